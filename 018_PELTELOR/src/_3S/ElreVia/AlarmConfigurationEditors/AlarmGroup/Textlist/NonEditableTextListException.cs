@@ -1,0 +1,16 @@
+using System;
+
+namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup.Textlist
+{
+	/// <summary>
+	/// Exception thrown when the text list could not be editable.
+	/// </summary>
+	sealed class NonEditableTextListException : Exception
+	{
+		/// <summary>
+		/// Constructor.
+		/// </summary>
+		public NonEditableTextListException ()
+		{}
+	}
+}

@@ -1,0 +1,16 @@
+namespace VisuUtilities
+{
+    internal static class CSS_FontFamily
+    {
+        /// <summary>
+        /// Generic CSS font family keywords, written into output without quotes.
+        /// </summary>
+        public const string SERIF = "serif";
+        public const string SANS_SERIF = "sans-serif";
+        public const string MONOSPACE = "monospace";
+        public const string SYSTEM_UI = "system-ui";
+        public const string UI_SERIF = "ui-serif";
+        public const string UI_SANS_SERIF = "ui-sans-serif";
+        public const string UI_MONOSPACE = "ui-monospace";
+    }
+}

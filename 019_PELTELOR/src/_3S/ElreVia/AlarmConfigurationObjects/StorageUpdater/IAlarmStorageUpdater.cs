@@ -1,0 +1,18 @@
+namespace _3S.ElreVia.AlarmConfigurationObjects.StorageUpdater
+{
+    using _3S.ElreVia.Core.Objects;
+
+    internal interface IAlarmStorageUpdater
+    {
+        /// <summary>
+        /// When this succeeds, the database should stand at TargetVersion.
+        /// </summary>
+        void PerformUpdate();
+
+        /// <summary>
+        /// The TargetVersion which shall be set by the updater when the update is successfully performed.
+        /// </summary>
+        EAlarmStorageVersions TargetVersion { get; }
+   
+    }
+}

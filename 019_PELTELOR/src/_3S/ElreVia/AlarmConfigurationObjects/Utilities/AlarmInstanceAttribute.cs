@@ -1,0 +1,20 @@
+namespace _3S.ElreVia.AlarmConfigurationObjects.Utilities
+{
+    using _3S.ElreVia.Core.Objects;
+
+    #region enums
+
+    /// <summary>
+    /// Settings for how alarms are created on instances: disabled, default, inheritance disabled,
+    /// or accepting an implicit name.
+    /// </summary>
+    internal enum AlarmInstanceAttribute
+    {
+        AlarmCreationDisable,
+        AlarmCreationDefault,
+        AlarmCreationInheritanceDisable,
+        AlarmCreationAcceptImplicitName
+    }
+
+    #endregion // enums
+}

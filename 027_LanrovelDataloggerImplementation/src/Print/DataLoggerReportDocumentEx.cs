@@ -1,0 +1,24 @@
+namespace Lanrovel.Datalogger.Implementations.Adapters.Print
+{
+    using System.Drawing.Printing;
+    using Gui.CustomPrintDialog;
+
+   /// <summary>
+   /// A report document whose last page is printed in landscape.
+   /// </summary>
+   internal class DataLoggerReportDocumentEx : ReportDocument
+    {
+        protected override void OnPrintPage(PrintPageEventArgs e)
+        {
+            // The base handler runs first, and the orientation is adjusted afterwards.
+            base.OnPrintPage(e);
+
+            // currentPage is zero-based here, so adding one makes it match TotalPages on the last
+            // page.
+            if (currentPage + 1 == TotalPages)
+            {
+                e.PageSettings.Landscape = true;
+            }
+        }
+    }
+}

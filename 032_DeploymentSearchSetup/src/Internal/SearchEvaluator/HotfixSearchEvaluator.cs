@@ -1,0 +1,31 @@
+using Deployment.Search.Setup.Internal.Entity;
+using Deployment.Search.Setup.SearchCriteria;
+using Deployment.Search.Setup.Internal;
+using Deployment.Search.Internal;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Deployment.Search.Setup.Internal.SearchEvaluator
+{
+    internal class HotfixSearchEvaluator : ISearchEvaluator<SetupSearchCriteria, SSetup>
+    {
+        private readonly SetupSearchDbContext _dbContext;
+        public HotfixSearchEvaluator(SetupSearchDbContext setupDbContext)
+        {
+            _dbContext = setupDbContext;
+        }
+        /// <summary>
+        /// A hotfix of 0 means unset, so the evaluator is skipped.
+        /// </summary>
+        public bool IsRelevant(SetupSearchCriteria searchCriteria)
+        {
+            return searchCriteria.Hotfix != default(int);
+        }
+
+        public IEnumerable<SSetup> Search(SetupSearchCriteria searchCriteria)
+        {
+            // This is an exact match, with no wildcards.
+            return _dbContext.Setups.Where(setup => searchCriteria.Hotfix == setup.Hotfix);
+        }
+    }
+}

@@ -1,0 +1,76 @@
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.DeviceEditorCIP.Scanner;
+using System.Net;
+using System.Windows.Forms;
+
+namespace PELTELOR.ElreVia.DeviceEditorCIP.Controls
+{
+    class IPAddressCellEditor : ITreeTableViewEditor
+    {
+        public object AcceptEdit(TreeTableViewNode node, Control control)
+        {
+            NOAdapterNode noAdapterNode = node.View.GetModelNode(node) as NOAdapterNode;
+            if (noAdapterNode != null)
+            {
+                IpTextBox textbox = control as IpTextBox;
+                IPAddress outIp = null;
+                if (textbox != null)
+                {
+                    if (IPAddress.TryParse(textbox.Text, out outIp))
+                    {
+                        // Returns the address bytes (4 for IPv4). Every other case returns
+                        // string.Empty, so callers get either a byte[] or a string.
+                        return outIp.GetAddressBytes();
+                    }
+                }
+            }
+            return string.Empty;
+        }
+
+        public Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
+        {
+            TreeTableView view = node.View;
+
+            NOAdapterNode noAdapterNode = view.GetModelNode(node) as NOAdapterNode;
+            if (noAdapterNode != null)
+            {
+                IpTextBox textbox = new IpTextBox();
+                textbox.BackColor = view.BackColor;
+                textbox.Font = view.Font;
+                textbox.ForeColor = view.ForeColor;
+                textbox.Text = "255.255.255.255";
+
+
+                ColumnHeader header = node.View.Columns[nColumnIndex];
+                // Widens the column so the control fits, plus 16 px for a checkbox.
+                if (header.Width < textbox.Width + 16)        //apply column width + 16= the size of a checkbox
+                {
+                    header.Width = textbox.Width + 16;
+                }
+
+                textbox.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
+
+                // Columns other than 1 start at 0.0.0.0.
+                byte[] ipBytes = new byte[4];
+                if (nColumnIndex == 1)
+                {
+                    ipBytes = noAdapterNode.IPAddress.ConvertStringToByteArray();
+                }
+
+                // IPAddress(byte[]) accepts only 4 or 16 bytes and throws ArgumentException
+                // otherwise.
+                IPAddress ipAddress = new IPAddress(ipBytes);
+
+                textbox.Text = ipAddress.ToString();
+                return textbox;
+            }
+
+            return null;
+        }
+
+        public bool OneClickEdit(TreeTableViewNode node, int nColumnIndex)
+        {
+            return false;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace Lanrovel.Engineering.DataLogger.Contracts.Model
+{
+    /// <summary>
+    /// Off is set to 255 and sits apart from the sequential edges, so it must not be renumbered.
+    /// </summary>
+    public enum TriggerEdge
+    {
+        ForceTrig,
+        LowHigh,
+        HighLow,
+        Changing,
+        Off = 255
+    }
+}

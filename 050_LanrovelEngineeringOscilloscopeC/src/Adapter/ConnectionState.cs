@@ -1,0 +1,19 @@
+namespace Lanrovel.Engineering.Oscilloscope.Contracts.Adapter
+{
+	/// <summary>
+	/// Defines the oscilloscope dialog's protocol implementation's connection to the device state.
+	/// </summary>
+	public enum ConnectionState
+	{
+		/// <summary>
+		/// The order fixes the implicit values 0, 1 and 2. Reordering changes any stored or cast
+		/// integer.
+		/// </summary>
+		Connected,
+		Disconnected,
+		/// <summary>
+		/// ConnectionStateEventArgs built from an error number always reports this state.
+		/// </summary>
+		Error
+	}
+}

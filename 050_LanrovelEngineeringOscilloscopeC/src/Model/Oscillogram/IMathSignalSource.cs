@@ -1,0 +1,67 @@
+using System;
+
+namespace Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram
+{
+    /// <summary>
+    /// Operator of a math channel; Fft uses a single input.
+    /// </summary>
+    public enum MathOperator
+    {
+        Add,
+        Sub,
+        Mul,
+        Div,
+        /// <summary>
+        /// FFT uses WindowFunction; the other operators combine two inputs.
+        /// </summary>
+        Fft
+    }
+
+    /// <summary>
+    /// Windowing applied before an FFT; None applies no window.
+    /// </summary>
+    public enum WindowFunction
+    {
+        None,
+        Bartlett,
+        Triangular,
+        Hanning,
+        Hamming,
+        Blackman,
+        BlackmanHarris,
+        BlackmanNuttall,
+        FlatTop
+    }
+
+    /// <summary>
+    /// Virtual source that combines other channels.
+    /// </summary>
+    public interface IMathSignalSource : IVirtualSignalSource
+    {
+        /// <summary>
+        /// The channel that shows the result; inputs are ChannelA and ChannelB.
+        /// </summary>
+        IChannel ParentChannel { get; set; }
+        /// <summary>
+        /// First operand of the math operation.
+        /// </summary>
+        IChannel ChannelA { get; set; }
+        /// <summary>
+        /// Second operand of the math operation.
+        /// </summary>
+        IChannel ChannelB { get; set; }
+        /// <summary>
+        /// Operation applied to the inputs.
+        /// </summary>
+        MathOperator Operator { get; set; }
+        /// <summary>
+        /// Window used for FFT results.
+        /// </summary>
+        WindowFunction WindowFunction { get; set; }
+
+        /// <summary>
+        /// Display name for a window function.
+        /// </summary>
+        String GetWindowFunctionName(WindowFunction windowFunction);
+    }
+}

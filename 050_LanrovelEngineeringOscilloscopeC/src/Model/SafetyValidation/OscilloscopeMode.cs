@@ -1,0 +1,7 @@
+namespace Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation
+{
+    /// <summary>
+    /// Normal recording or safety validation mode.
+    /// </summary>
+    public enum OscilloscopeMode { NormalMode, SafetyValidationMode };
+}

@@ -1,0 +1,16 @@
+namespace _3S.ElreVia.DeviceScan
+{
+    [_3S.ElreVia.Core.Components.ReleasedInterfaceAttribute]
+    public interface IScanConnector
+    {
+        /// <summary>
+        /// The fieldbus device type that factories use in Enabled and GetMatch.
+        /// </summary>
+        int DeviceType { get; }
+        /// <summary>
+        /// Looks up one parameter by its ID; NumParameters gives how many the connector holds.
+        /// </summary>
+        IScanParameter GetParameter(int parameterID);
+        ushort NumParameters { get; }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+
+using _3S.ElreVia.DeviceObject;
+
+namespace _3S.ElreVia.DeviceScan
+{
+    [_3S.ElreVia.Core.Components.ReleasedInterfaceAttribute]
+    public interface IScanDevdescProvider
+    {
+        /// <summary>
+        /// scanIndex is the position of the item within the scan result.
+        /// </summary>
+        List<IDeviceDescription> FindMatchingDevdescs(int scanIndex, ScannerDeviceItem scannerItem);
+    }
+}

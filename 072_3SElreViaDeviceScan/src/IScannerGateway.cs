@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Core.Online;
+
+namespace _3S.ElreVia.DeviceScan
+{
+    [_3S.ElreVia.Core.Components.ReleasedInterfaceAttribute]
+    public interface IScannerGateway
+    {
+        /// <summary>
+        /// Scans the network below rootdevice and returns one item per device found.
+        /// </summary>
+        List<ScannerDeviceItem> ScanForDevices(IDeviceObject rootdevice);
+
+        /// <summary>
+        /// bIdentifyOn switches the identification signal of the device on or off.
+        /// </summary>
+        void IdentifyDevice(IDeviceObject rootdevice, ScannerDeviceItem scandevice, bool bIdentifyOn);
+
+        /// <summary>
+        /// Nominates the scanned device on the network; a rescan may be needed afterwards to see
+        /// the change.
+        /// </summary>
+        void NominateDevice(IDeviceObject rootdevice, ScannerDeviceItem scandevice);
+    }
+}

@@ -1,0 +1,38 @@
+using _3S.ElreVia.Core.Components;
+
+namespace _3S.ElreVia.LibManObject
+{
+	#region PublicEnums
+	/// <summary>
+	/// Reports in which mode the <see cref="LibraryDocumentationEventHandler"/> handler is called.
+	/// </summary>
+	public enum DocumentationCreationStatus
+	{
+		/// <summary>
+		/// No specific mode.
+		/// </summary>
+        [ReleasedEnumMember]
+		None = 0,
+		/// <summary>
+		/// Called before the creation of the host document.
+		/// </summary>
+        [ReleasedEnumMember]
+		Creating,
+		/// <summary>
+		/// Called after the creation of the host document. 
+		/// </summary>
+        [ReleasedEnumMember]
+		Created,
+		/// <summary>
+		/// The creation process was cancelled.
+		/// </summary>
+        [ReleasedEnumMember]
+		Cancelled,
+		/// <summary>
+		/// The host document could not be created.
+		/// </summary>
+        [ReleasedEnumMember]
+		Failed,
+	}
+	#endregion
+}

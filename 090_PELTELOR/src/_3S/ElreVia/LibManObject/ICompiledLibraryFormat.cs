@@ -1,0 +1,22 @@
+using System;
+using _3S.ElreVia.Core.Components;
+
+namespace _3S.ElreVia.LibManObject
+{    
+    /// <summary>
+    /// An interface to save a compiledlibrary in different formats.
+    /// </summary>
+    [ReleasedInterface]
+    public interface ICompiledLibraryFormat : IEquatable<ICompiledLibraryFormat>
+    {        
+        /// <summary>
+        /// Returns a the file extension for the given format.
+        /// </summary>
+        string FileExtension { get; }
+
+        /// <summary>
+        /// Returns the localized name for the given format.
+        /// </summary>
+        string LocalizedName { get; }
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using _3S.ElreVia.Core.Components;
+
+namespace _3S.ElreVia.LibManObject
+{
+	/// <summary>
+	/// This interface represents the range of versions a library may be compatible with
+	/// </summary>
+    [ReleasedInterface]
+	public interface ICompilerVersionRange
+	{
+		/// <summary>
+		/// The lower bound of the compiler version of the library that is used by this actual version
+		/// </summary>
+		Version FromVersion { get; }
+
+		/// <summary>
+		/// The upper bound of the compiler version of the library that is used by this actual version
+		/// </summary>
+		Version ToVersion { get; }
+	}
+}

@@ -1,0 +1,17 @@
+using _3S.ElreVia.Core.Components;
+
+namespace _3S.ElreVia.LibManObject
+{
+	/// <summary>
+	/// This interface offers a method to provide library manager item docs for another application.
+	/// </summary>
+	[ReleasedInterface]
+	public interface ILibDocProvider
+	{
+		/// <summary>
+		/// Returns the path to an executable file that can provide the LibraryManagerItem's documentation.
+		/// </summary>
+		/// <value> Must be an executeable file name, e.g. "PELTELOR.ElreVia.SomeName.exe" </value>
+		string ExecutablePath { get; }
+	}
+}

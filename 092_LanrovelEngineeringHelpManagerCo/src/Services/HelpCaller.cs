@@ -1,0 +1,14 @@
+namespace Lanrovel.Engineering.HelpManager.Contracts.Services
+{
+    public enum HelpCaller
+    {
+        /// <summary>
+        /// ParameterCall takes 3 and None takes 4 by counting on from DeviceCall.
+        /// </summary>
+        ApplicationCall  = 0,
+        DeviceCall = 1,
+        DeviceModuleCall,
+        ParameterCall,
+        None
+    }
+}

@@ -1,0 +1,19 @@
+namespace Lanrovel.Engineering.HelpManager.Contracts.Services
+{
+    /// <summary>
+    /// Stepwise
+    /// </summary>
+    public enum HelpFileSearchPrecision
+    {
+        /// <summary>
+        /// Values rise from 0 to 4 through MainHelp, with None as 5; reordering members changes
+        /// these numbers.
+        /// </summary>
+        DownToCommonModuleHelp = 0,
+        DownToDeviceModuleHelp,
+        DownToDeviceHelp,
+        DownToProductHelp,
+        DownToMainHelp,
+        None
+    }
+}

@@ -1,0 +1,15 @@
+namespace Lanrovel.Engineering.HelpManager.Contracts.Services
+{
+    public enum MappingTag
+    {
+        /// <summary>
+        /// Tag names used in the help-file mapping data.
+        /// </summary>
+        CommonModule,
+        EncodedType,
+        TechApp,
+        DeviceLib,
+        SoftwareProduct,
+        HelpFileName
+    }
+}

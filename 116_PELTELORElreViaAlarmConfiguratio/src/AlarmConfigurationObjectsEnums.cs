@@ -1,0 +1,464 @@
+using System;
+using Core = PELTELOR.ElreVia.Core;
+
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects
+{
+	//**********************************************************************************************
+	//	EnumType AlarmState
+	//**********************************************************************************************
+	/// <summary>
+	/// Definition of symbolic constant to specify the state of an alarm.
+	/// </summary>
+
+	[Core.Components.TypeGuid( "{EA83E1A5-7926-4310-AE4E-46243F2BE6E3}" )]
+	[Core.StorageVersion( "3.4.3.0" )]
+	public enum AlarmState
+	{
+		/// <summary>
+		/// NORMAL		: Alarm is inactiv and acknowledged
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		Normal = ( 0 << 0 ), //3.4.0.7
+
+		/// <summary>
+		/// ACTIVE		: Alarm is activ and unacknowledged
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		Active = ( 1 << 1 ), //3.4.0.7
+
+		/// <summary>
+		/// WAITING_FOR_CONFIRMATION : Alarm is inactiv, but not acknowledged
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		WaitingForConfirmation = ( 3 << 0 ) | Active, //3.4.0.7
+
+		/// <summary>
+		/// ACTIVE_ACKNOWLEDGED : Alarm is activ and acknowledged
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		ActiveAcknowledged = ( 1 << 2 ), //3.4.0.7
+
+
+	}
+
+	//**********************************************************************************************
+	//	EnumType AlarmStateTransition
+	//**********************************************************************************************
+	/// <summary>
+	/// Definition of symbolic constant to specify the transition of an alarm state.
+	/// </summary>
+	
+	[Core.Components.TypeGuid("{E739136C-7873-4935-AF5C-B36F31803C76}")]
+	[Core.StorageVersion("3.4.3.0")]
+	public enum AlarmStateTransition
+	{
+		/// <summary>
+		/// ACTIVATE: Transition to state ACTIVE
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		Activate = 1,
+		/// <summary>
+		/// DEACTIVATE: Transition to state in which the user can confirm the alarm
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		Deactivate = 2,
+		/// <summary>
+		/// ACKNOWLEDGE: Transition to state in which the user can confirm the alarm
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		Acknowledge = 3,
+		/// <summary>
+		/// CONFIRM: Transition to state NORMAL
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		Confirm = 4,
+	}
+	
+	//**********************************************************************************************
+	//	EnumType DisplayOptionsProperty
+	//**********************************************************************************************
+	/// <summary>
+	/// Definitions of symbolic constants to specify alarm configuration properties concerning
+	/// alarm display options.
+	/// </summary>
+	
+	public enum DisplayOptionsProperty
+	{
+		/// <summary>
+		/// The property is undefined
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		Undefined		= 0,
+		/// <summary>
+		/// The alarm state the display options belong to
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		State			= 1,
+		/// <summary>
+		/// The font property
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		Font			= 2,
+		/// <summary>
+		/// The background color
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		BackgroundColor = 3,
+		/// <summary>
+		/// The image pool bitmap
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		Bitmap			= 4,
+		/// <summary>
+		/// The ison flag to leave the image transparent
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		Transparent		= 5,
+		/// <summary>
+		/// The color to be used as transparent
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		TransparentColor= 6
+	}
+	
+	//**********************************************************************************************
+	//	EnumType AlarmProperty
+	//**********************************************************************************************
+	/// <summary>
+	/// Definitions of symbolic constants to specify alarm configuration properties.
+	/// </summary>
+	public enum AlarmProperty
+	{
+		/// <summary>
+		/// The property is undefined
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		Undefined,
+		/// <summary>
+		/// The id of the alarm
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		Id,
+		/// <summary>
+		/// The observation type
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		ObservationType,
+		/// <summary>
+		/// The details of the alarm
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		Details,
+		/// <summary>
+		/// The deactivation property
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		Deactivation,
+		/// <summary>
+		/// The alarm class
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		AlarmClass,
+		/// <summary>
+		/// The message
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		Message,
+		/// <summary>
+		/// The minimum pendin time
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		MinPendingTime,
+		/// <summary>
+		/// The first latch variable
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		LatchVariable1,
+		/// <summary>
+		/// The second latch variable
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		LatchVariable2,
+		/// <summary>
+		/// The higher priority alarm property
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		HigherPrioAlarm,
+		/// <summary>
+		/// The third latch variable
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		LatchVariable3,
+		/// <summary>
+		/// The fourth latch variable
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		LatchVariable4,
+		/// <summary>
+		/// The fifth latch variable
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		LatchVariable5,
+		/// <summary>
+		/// The sixth latch variable
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		LatchVariable6,
+		/// <summary>
+		/// The seventh latch variable
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		LatchVariable7,
+		/// <summary>
+		/// The eigth latch variable
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		LatchVariable8,
+		/// <summary>
+		/// The ninth latch variable
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		LatchVariable9,
+		/// <summary>
+		/// The tenth latch variable
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		LatchVariable10,
+		/// <summary>
+		/// The off delay time
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		OffDelayTime
+	}
+	
+	//**********************************************************************************************
+	//	EnumType AlarmNotificationActionProperty
+	//**********************************************************************************************
+	/// <summary>
+	/// Definitions of symbolic constants to specify alarm configuration properties concerning
+	/// an alarm notification action.
+	/// </summary>
+	public enum AlarmNotificationActionProperty
+	{
+		/// <summary>
+		/// The property is undefined
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		Undefined,
+		/// <summary>
+		/// The action
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		Action,
+		/// <summary>
+		/// The details
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		Details,
+		/// <summary>
+		/// The deactivation
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		Deactivation
+	}
+
+	//**********************************************************************************************
+	//	EnumType AlarmInstanceCheckError
+	//**********************************************************************************************
+	/// <summary>
+	/// Symbolic constants to specify an error (location) occured while checking an alarm
+	/// </summary>
+	public enum AlarmInstanceCheckError
+	{
+		/// <summary>
+		/// No error
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		NoError,
+		/// <summary>
+		/// Warning
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		Warning,
+		/// <summary>
+		/// Error
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		Error
+	}
+
+	//**********************************************************************************************
+	//	EnumType AlarmSettingsCheckError
+	//**********************************************************************************************
+	/// <summary>
+	/// Symbolic constants to specify the occurred error when checking the alarm settings
+	/// </summary>
+	public enum AlarmSettingsCheckError
+	{
+		/// <summary>
+		/// No error
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		NoError,
+		/// <summary>
+		/// No value for lower limit
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		LowerLimit,
+		/// <summary>
+		/// No value for upper limit
+		/// </summary>
+		[Core.Components.ReleasedEnumMember]		UpperLimit
+	}
+
+	/// <summary>
+	/// The numeric values must match the column mapping in
+	/// IAdditionalParameterStructureColumnLookup.
+	/// </summary>
+	public enum AdditionalParameterStructureProperty
+	{
+		/// <summary>
+		/// The property is undefined
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]		Undefined		= 0,
+		/// <summary>
+		/// The lvalue expression related to the additional parameter
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]		LValue			= 1,
+		/// <summary>
+		///  The rvalue expression related to the additional parameter
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]		RValue			= 2,
+		/// <summary>
+		/// The datatype of the parameter
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]		Type			= 3,
+		/// <summary>
+		/// Equals to TRUE (mandatory parameter) or FALSE (optional parameter)
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]		Mandatory		= 4
+	}
+
+	/// <summary>
+	/// Specifies different interfaces for the notification method EXECUTE. Some guidlines are defined by
+	/// the enum EInstanceAlarmOptions.
+	/// </summary>
+	public enum EInstanceAlarmOptions
+	{
+		/// <summary>
+		/// Option values choose how a latch variable change is applied: with a prompt, silently
+		/// with a forced download, or silently.
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]		PromptForLatchVarChange = 0,
+		[Core.Components.ReleasedEnumMember()]		SilentLatchVarChangeForceDownload = 1,
+		[Core.Components.ReleasedEnumMember()]		SilentLatchVarChange = 2
+	}
+
+	//**********************************************************************************************
+	//	EnumType EditorPosition
+	//**********************************************************************************************
+	/// <summary>
+	/// Positions within the alarm configuration editors.
+	/// </summary>
+	public enum EditorPosition : long
+	{
+		/// <summary>
+		/// 0 is the default used by IncompleteConfigurationException when no position is given.
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]		Undefined = 0,
+		/// <summary>
+		/// Values 1 to 14 are alarm class positions; 101 to 128 are alarm group positions; 150 and
+		/// up are instance manager and storage positions.
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]		AlarmClassPriority = 1,
+		[Core.Components.ReleasedEnumMember()]		AlarmClassArchiving = 2,
+		[Core.Components.ReleasedEnumMember()]		AlarmClassAcknowledgeMethod = 3,
+		[Core.Components.ReleasedEnumMember()]		AlarmClassAcknowledgeSeparately = 4,
+		[Core.Components.ReleasedEnumMember()]		MessageNotifiableMessage = 5,
+		[Core.Components.ReleasedEnumMember()]		ExecuteNotifiableExecutable = 6,
+		[Core.Components.ReleasedEnumMember()]		ExecuteNotifiableParameters = 7,
+		[Core.Components.ReleasedEnumMember()]		VariableNotifiableLValue = 8,
+		[Core.Components.ReleasedEnumMember()]		VariableNotifiableRValue = 9,
+		[Core.Components.ReleasedEnumMember()]		CallNotifiableFBInstance = 10,
+		[Core.Components.ReleasedEnumMember()]		ReAlarmTime = 11,
+		[Core.Components.ReleasedEnumMember()]		AutoResetDigitalAlarms = 12,
+		[Core.Components.ReleasedEnumMember()]		AckInsteadOfConfirm = 13,
+		[Core.Components.ReleasedEnumMember()]		AlarmClassInternalIDNotUnique = 14,
+		/// <summary>
+		/// Alarm group positions start at 101, leaving room after the alarm class range.
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]		AlarmGroupDeactivation = 101,
+		[Core.Components.ReleasedEnumMember()]		DigitalExpression = 102,
+		[Core.Components.ReleasedEnumMember()]		DigitalComparison = 103,
+		[Core.Components.ReleasedEnumMember()]		DigitalExpressionToCompareWith = 104,
+		[Core.Components.ReleasedEnumMember()]		UpperLimitExpression = 105,
+		[Core.Components.ReleasedEnumMember()]		UpperLimitComparison = 106,
+		[Core.Components.ReleasedEnumMember()]		UpperLimitExpressionToCompareWith = 107,
+		[Core.Components.ReleasedEnumMember()]		UpperLimitHysteresis = 108,
+		[Core.Components.ReleasedEnumMember()]		LowerLimitExpression = 109,
+		[Core.Components.ReleasedEnumMember()]		LowerLimitComparison = 110,
+		[Core.Components.ReleasedEnumMember()]		LowerLimitExpressionToCompareWith = 111,
+		[Core.Components.ReleasedEnumMember()]		LowerLimitHysteresis = 112,
+		[Core.Components.ReleasedEnumMember()]		OutOfAreaExpression = 113,
+		[Core.Components.ReleasedEnumMember()]		OutOfAreaLowerBoundOperator = 114,
+		[Core.Components.ReleasedEnumMember()]		OutOfAreaLowerBoundExpression = 115,
+		[Core.Components.ReleasedEnumMember()]		OutOfAreaUpperBoundOperator = 116,
+		[Core.Components.ReleasedEnumMember()]		OutOfAreaUpperBoundExpression = 117,
+		[Core.Components.ReleasedEnumMember()]		OutOfAreaHysteresis = 118,
+		[Core.Components.ReleasedEnumMember()]		ForbiddenAreaExpression = 119,
+		[Core.Components.ReleasedEnumMember()]		ForbiddenAreaLowerBoundOperator = 120,
+		[Core.Components.ReleasedEnumMember()]		ForbiddenAreaLowerBoundExpression = 121,
+		[Core.Components.ReleasedEnumMember()]		ForbiddenAreaUpperBoundOperator = 122,
+		[Core.Components.ReleasedEnumMember()]		ForbiddenAreaUpperBoundExpression = 123,
+		[Core.Components.ReleasedEnumMember()]		ForbiddenAreaHysteresis = 124,
+		[Core.Components.ReleasedEnumMember()]		ChangeExpression = 125,
+		[Core.Components.ReleasedEnumMember()]		AlarmGroupAlarmStorage = 126,
+		[Core.Components.ReleasedEnumMember()]		TextList = 127,
+		[Core.Components.ReleasedEnumMember()]		AlarmGroupInternalIDNotUnique = 128,
+		/// <summary>
+		/// The instance manager block starts at 150.
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]		CreateOrUpdateAlarmInstance = 150,
+		[Core.Components.ReleasedEnumMember()]		AlarmConfigurationSettings = 151,
+		[Core.Components.ReleasedEnumMember()]		UpdateAlarmInstance = 152,
+		[Core.Components.ReleasedEnumMember()]		RemoveAlarmInstance = 153,
+		/// <summary>
+		/// The alarm definition type and instance start at 180.
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]		TypeForAlarmDefinition = 180,
+		[Core.Components.ReleasedEnumMember()]		InstanceForAlarmDefinition = 181,
+		/// <summary>
+		/// The storage limits use 192 and 193.
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]		MaxRowCount = 192,
+		[Core.Components.ReleasedEnumMember()]		MaxFileSize = 193
+	}
+
+	/// <summary>
+	/// Flags specifying the style of a font.
+	/// </summary>
+	[System.Flags]
+	[Core.Components.TypeGuid("{10288FFA-1D17-4718-9CC1-82B9FF40AE66}")]
+	[Core.StorageVersion("3.4.3.0")]
+	public enum FontStyleFlags : ushort
+	{
+	    /// <summary>
+	    /// Italic text.
+	    /// </summary>
+	    [Core.Components.ReleasedEnumMember()]
+		Italic = 0x0001,
+
+		/// <summary>
+		/// Bold text.
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]
+		Bold = 0x0002,
+
+		/// <summary>
+		/// Underline text.
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]
+		Underline = 0x0004,
+
+		/// <summary>
+		/// Text with a line through it.
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]
+		StrikeOut = 0x0008
+	}
+
+	/// <summary>
+	/// NoSubelement is the first member, so it is 0, the default value of the enum.
+	/// </summary>
+	public enum EmbeddedSubelement
+	{
+		/// <summary>
+		/// no sub element (default value)
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]	      NoSubelement,
+		/// <summary>
+		/// alarm nofications
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]	      AlarmNotificationActions,
+		/// <summary>
+		/// View options of alarms
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]	      DisplayOptions,
+		/// <summary>
+		/// Alarms
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]	      Alarms,
+		/// <summary>
+		/// additional parameters of an alarm (exchanged information between alarm function and alarm user interface)
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]	      AdditionalParameterStructure,
+		/// <summary>
+		/// Subelement of the alarm configuration editor in the alarm instance manager
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]	      AlarmsInstanceEditor,
+		/// <summary>
+		/// Subelement of the alarm configuration editor (alarm settings) in the alarm instance manager
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]	      AlarmsSettingsEditor,
+		/// <summary>
+		/// Special column of the alarm configuration editor in the alarm instance manager
+		/// </summary>
+		[Core.Components.ReleasedEnumMember()]	      AlarmsInstanceEditorRemoveInstance
+	}
+}

@@ -1,0 +1,17 @@
+using System;
+
+
+namespace Lanrovel.Engineering
+{
+  /// <summary>
+  /// Enum containing the lifetime types we can use.
+  /// </summary>
+  public enum LifetimeType
+  {
+    /// <summary>
+    /// Static and Transient are lifetime choices for registered services.
+    /// </summary>
+    Static,
+    Transient,
+  }
+}

@@ -1,0 +1,23 @@
+namespace Lanrovel.Engineering.ApplicationData.Contracts.Model
+{
+    /// <summary>
+    /// The Source of the GDC
+    /// </summary>
+    public enum GdcDataSource
+    {
+        /// <summary>
+        /// The source couldn't be determined
+        /// </summary>
+        Undetermined = 0,
+
+        /// <summary>
+        /// The GDC's source is GDC or GDC EQ
+        /// </summary>
+        GdcOrEqual = 1,
+
+        /// <summary>
+        /// The GDC's source is the engineer or Starter StartDrive EQ 
+        /// </summary>
+        EngineerEasyStarterOrEqual = 2
+    }
+}

@@ -1,0 +1,12 @@
+using System.Reflection;
+
+namespace Lanrovel.Motion.Contracts.EditorFacade {
+    [Obfuscation(Feature = "renaming", Exclude = true, ApplyToMembers = true)]
+    public enum MotionObjectType {
+        TrackGroup,
+        CamTrack,
+        TappetTrack,
+        CamRef,
+        TappetRef
+    }
+}

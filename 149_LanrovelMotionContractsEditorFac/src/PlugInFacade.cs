@@ -1,0 +1,8 @@
+using System.Reflection;
+
+namespace Lanrovel.Motion.Contracts.EditorFacade {
+    [Obfuscation(Feature = "renaming", Exclude = true, ApplyToMembers = true)]
+    public abstract class PlugInFacade {
+        public abstract void ResetReloadedEditorsList();
+    }
+}

@@ -1,0 +1,9 @@
+using System.Reflection;
+
+namespace Lanrovel.Motion.Contracts.EditorFacade {
+    [Obfuscation(Feature = "renaming", Exclude = true, ApplyToMembers = true)]
+    public enum PointDistribution {
+        Equidistant,
+        Optimized
+    }
+}

@@ -1,0 +1,10 @@
+using System.Reflection;
+
+namespace Lanrovel.Motion.Contracts.EditorFacade {
+    [Obfuscation(Feature = "renaming", Exclude = true, ApplyToMembers = true)]
+    public enum TrackType {
+        Curve,
+        Tappet,
+        All
+    }
+}

@@ -1,0 +1,9 @@
+using Prism.Events;
+
+namespace Lanrovel.Safety.Events
+{
+    /// <summary>
+    /// The payload type is this class itself; it carries no data.
+    /// </summary>
+    public class ParametersetResetEvent : PubSubEvent<ParametersetResetEvent> { }
+}

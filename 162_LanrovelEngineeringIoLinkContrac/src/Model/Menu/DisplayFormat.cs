@@ -1,0 +1,29 @@
+namespace Lanrovel.Engineering.IoLink.Contracts.Model.Menu
+{
+  /// <summary>
+  /// Definition of how a variable may be displayed
+  /// </summary>
+  public enum DisplayFormat
+  {
+    /// <summary>
+    /// Used if the DisplayFormat is not specified in the IODD
+    /// </summary>
+    Undefined,
+    /// <summary>
+    /// Display in binary format
+    /// </summary>
+    Bin,
+    /// <summary>
+    /// Display in hexadecimal format
+    /// </summary>
+    Hex,
+    /// <summary>
+    /// Display in decimal format
+    /// </summary>
+    Dec,
+    /// <summary>
+    /// Display in decimal format for sign and unsign int
+    /// </summary>
+    DecX
+  }
+}

@@ -1,0 +1,23 @@
+namespace Lanrovel.Engineering.IoLink.Contracts.Model
+{
+  /// <summary>
+  /// An enum which describes the purpose of parameter value
+  /// </summary>
+  public enum ParameterValuePurpose
+  {
+    /// <summary>
+    /// The parameter value is undefined (this is also the zero value)
+    /// </summary>
+    Undefined = 0,
+
+    /// <summary>
+    /// The parameter value was initialized with device defaults
+    /// </summary>
+    Reset = 1,
+
+    /// <summary>
+    /// The parameter value was created because a new value has bee written and not confirmed yet
+    /// </summary>
+    New = 2
+  }
+}

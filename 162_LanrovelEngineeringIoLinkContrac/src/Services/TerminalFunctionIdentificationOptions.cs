@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using System.IO;
+using Iodd.Abstractions;
+using Lanrovel.Engineering.IoLink.Contracts.Model;
+
+namespace Lanrovel.Engineering.IoLink.Contracts.Services;
+
+/// <summary>
+/// Immutable switches for terminal function identification, except SignalConsumerValues, which
+/// callers may set afterwards.
+/// </summary>
+public class TerminalFunctionIdentificationOptions
+{
+    /// <summary>
+    /// Only the first two flags are required; the defaults read the process data id normally, save
+    /// it, and do not skip application configuration identification.
+    /// </summary>
+    public TerminalFunctionIdentificationOptions(bool complete, bool identifySignalFlowsWithoutIodd, bool enforceReadProcessDataIdFromDevice = false, bool saveProcessDataId = true, bool skipIdentificationOfApplicationConfiguration = false, IDictionary<IoddIdentifier, FileInfo>? fallbackIoLinkDeviceDescriptions = null)
+    {
+        this.Complete = complete;
+        this.IdentifySignalFlowsWithoutIodd = identifySignalFlowsWithoutIodd;
+        this.EnforceReadProcessDataIdFromDevice = enforceReadProcessDataIdFromDevice;
+        this.SaveProcessDataId = saveProcessDataId;
+        this.SkipIdentificationOfApplicationConfiguration = skipIdentificationOfApplicationConfiguration;
+        this.FallbackIoLinkDeviceDescriptions = fallbackIoLinkDeviceDescriptions;
+    }
+    public bool Complete
+    {
+        get;
+    }
+    public bool SkipIdentificationOfApplicationConfiguration
+    {
+        get;
+    }
+    public bool IdentifySignalFlowsWithoutIodd
+    {
+        get;
+    }
+    public bool EnforceReadProcessDataIdFromDevice
+    {
+        get;
+    }
+    public bool SaveProcessDataId
+    {
+        get;
+    }
+    public IParameterValuePool? SignalConsumerValues
+    {
+        get; set;
+    } 
+
+    /// <summary>
+    /// Null means no fallback descriptions are supplied.
+    /// </summary>
+    public IDictionary<IoddIdentifier, FileInfo>? FallbackIoLinkDeviceDescriptions { get; }
+}

@@ -1,0 +1,26 @@
+namespace PELTELOR.ElreVia.VisualObject
+{
+	/// <exclude />
+	[PELTELOR.ElreVia.Core.Components.ReleasedEnum()]
+	public enum EOverlayNotUsableReason
+	{	
+		/// <exclude />
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		Usable = 0,
+		/// <exclude />
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		NotUsable,
+		/// <exclude />
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		NoTargetsPresent,
+		/// <exclude />
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		TargetSupport,
+		/// <exclude />
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		CompilerVersion,
+		/// <exclude />
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		VisuProfileVersion,
+	}
+}

@@ -1,0 +1,47 @@
+namespace PELTELOR.ElreVia.VisualObject
+{
+	/// <summary>
+	/// Specifies with which mask in the CmpAppForms VariableSelector shall be opened
+	/// to allow the user to map a given VisualObject to a variable.
+	/// </summary>
+	[PELTELOR.ElreVia.Core.Components.ReleasedEnum()]
+	public enum GetVariablesRequest
+	{
+		/// <summary>
+		/// To use a stored variable attribute.
+		/// </summary>
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		AsDeclaredInVisuFb = 0,
+
+		/// <summary>
+		/// To use a variable attribute custom stored by the ITargetVisualization Component.
+		/// </summary>
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		AsDeclaredInInputFb = 1,
+		
+		/// <summary>
+		/// Show only VarInputs to map a given VisualObject to.
+		/// </summary>
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		OnlyVarInputs = 2,
+		
+		/// <summary>
+		/// Show all variables that can be mapped to a given VisualObject.
+		/// </summary>
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		ForDialog = 3,
+		
+		/// <summary>
+		/// Nothing should be displayed 
+		/// (default for all not special VisualObjects).
+		/// </summary>
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		NotAvailable = 4,
+		
+		/// <summary>
+		/// Show all variables that can be mapped to a given VisualObject, but not show the in / out-only variables.
+		/// </summary>
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		ForDialogWithoutInOut = 5
+	}
+}

@@ -1,0 +1,30 @@
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.VisualObject
+{
+    /// <summary>
+    /// How a variable of a visual input is mapped. Values are stored, so keep the numbers
+    /// unchanged.
+    /// </summary>
+    public enum MappingType
+    {
+        /// <summary> 
+        /// The variable does not yet exist. Create a new one in Local: ("UNKNOWN")."
+        /// This is a default setting. 
+        /// </summary> 
+        [ReleasedEnumMember]
+        CreateNew = 0,
+
+        /// <summary> 
+        /// The variable is part of an existing POU. Create a mapping to this variable.
+        /// </summary> 
+        [ReleasedEnumMember]
+        MapToExisting = 1,
+
+        /// <summary> 
+        /// Like create new, but pointer variables are made VAR_IN_OUT (e.g. for lists and arrays)
+        /// </summary> 
+        [ReleasedEnumMember]
+        CreateNewVarInOut = 2
+    }
+}

@@ -1,0 +1,18 @@
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.VisualObject
+{
+    /// <summary>
+    /// Implicit values 0, 1, 2 are stored, so don't reorder the members.
+    /// </summary>
+    [TypeGuid("{34718B76-91F6-43de-8C65-B77E0B1EE621}")]
+    public enum VisualVisuSizeMode : uint
+    {
+        [ReleasedEnumMember]
+        AutoDetect,
+        [ReleasedEnumMember]
+        AutoDetectWithBgImage,
+        [ReleasedEnumMember]
+        Specified,
+    }
+}

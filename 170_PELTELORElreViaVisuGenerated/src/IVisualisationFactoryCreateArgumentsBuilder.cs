@@ -1,0 +1,21 @@
+namespace PELTELOR.ElreVia.VisuGenerated
+{
+	using System;
+
+	/// <summary>
+	/// Interface for the VisualisationFactoryCreateArguments builder
+	/// </summary>
+	[PELTELOR.ElreVia.Core.Components.ReleasedInterface]
+	[PELTELOR.ElreVia.IECCodeConverter.RegisterIdentifiers(false)]
+	public interface IVisualisationFactoryCreateArgumentsBuilder
+	{
+		/// <summary>
+		/// Create an instance of the IVisualisationFactoryCreateArguments interface by using the builder
+		/// </summary>
+		/// <param name="nProjectHandle">The project handle</param>
+		/// <param name="gdVisu">The visualisation GUID</param>
+		/// <param name="gdApplication">The application GUID</param>
+		/// <returns>The IVisualisationFactoryCreateArguments interface</returns>
+		IVisualisationFactoryCreateArguments CreateInstance(int nProjectHandle, Guid gdVisu, Guid gdApplication);
+	}
+}

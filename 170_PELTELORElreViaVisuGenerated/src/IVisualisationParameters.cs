@@ -1,0 +1,7 @@
+namespace PELTELOR.ElreVia.VisuGenerated
+{
+	using PELTELOR.ElreVia;
+	using PELTELOR.ElreVia.IECCodeConverter;
+
+
+}

@@ -1,0 +1,27 @@
+namespace PELTELOR.ElreVia.VisuGenerated
+{
+	using System;
+	using PELTELOR.ElreVia.IECCodeConverter;
+
+	/// <summary>
+	/// Describes how a variable shall be used.
+	/// </summary>
+	[System.Flags]
+	[PELTELOR.ElreVia.IECCodeConverter.RegisterIdentifiers(false)]
+	public enum InputVariableFlags
+	{
+		/// <summary>
+		/// Zero flags.
+		/// </summary>
+		/// <constant name="None" type="InputVariableFlags" />
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		None = 0,
+		
+		/// <summary>
+		/// The variable is writable.
+		/// </summary>
+		/// <constant name="Writable" type="InputVariableFlags" />
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		Writable = 1
+	}
+}

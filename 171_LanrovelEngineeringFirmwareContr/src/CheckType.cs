@@ -1,0 +1,12 @@
+namespace Lanrovel.Engineering.Firmware.Contracts.Model
+{
+    /// <summary>
+    /// The values are explicit; keep them fixed so stored numbers keep their meaning.
+    /// </summary>
+    public enum CheckType
+    {
+        None = 0, StringEqual = 1, IntEqual = 2, BitAnd = 3, Contains = 4,
+        NotBitAnd = 5
+    }
+
+}

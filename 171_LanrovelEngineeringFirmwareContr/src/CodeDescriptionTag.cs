@@ -1,0 +1,19 @@
+namespace Lanrovel.Engineering.Firmware.Contracts.Model
+{
+    /// <summary>
+    /// Values run without gaps from 0 to 14. Add new tags after Lock so existing numbers stay the
+    /// same.
+    /// </summary>
+    public enum CodeDescriptionTag
+    {
+        None = 0, TypeKey = 1, Version = 2, DeviceName = 3, ModuleTypeKey = 4,
+        ModuleVersion = 5, HardwareRevision = 6, MemoryAvailable = 7, RequiredEthernetVersion = 8,
+        TypeKeyAlternative = 9,
+        CheckControllerInhibit = 10,
+        CheckPlcStop = 11,
+        OpticalTrackingTime = 12,
+        OpticalTrackingStart = 13,
+        Lock = 14
+    }
+
+}

@@ -1,0 +1,13 @@
+namespace Lanrovel.Engineering.Firmware.Contracts.Model
+{
+    /// <summary>
+    /// Subtype of iX00 firmware; None when not set.
+    /// </summary>
+    public enum IxSubType
+    {
+        None = 0,
+        I700,
+        I900,
+        I750
+    }
+}

@@ -1,0 +1,12 @@
+namespace Lanrovel.Engineering.Firmware.Contracts.Model
+{
+    /// <summary>
+    /// How the SFTP connection authenticates.
+    /// </summary>
+    public enum SftpAuthenticationType
+    {
+        None = 0,
+        UserPassword = 1,
+        PrivateKeyPassphrase = 2
+    }
+}

@@ -1,0 +1,13 @@
+namespace ELREVIA.ProjectFormat
+{
+  using System;
+  using _3S.ElreVia.Core.Components;
+  /// <summary>
+  /// Maps a storage url to a path on the local file system.
+  /// </summary>
+  [ReleasedInterface()]
+  public interface IProjectLocalPathProvider
+  {
+    string GetLocalPathFor(Uri url);
+  }
+}

@@ -1,0 +1,40 @@
+using System;
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Core.Views
+{
+	/// <summary>
+	/// Flags: positions can be combined with a bitwise OR, for example Left | Bottom gives 0x12.
+	/// </summary>
+	[Flags]
+	public enum DockingPosition
+	{
+		[ReleasedEnumMember]
+		Floating			= 0x01,
+		[ReleasedEnumMember]
+		Left				= 0x02,
+		[ReleasedEnumMember]
+		Top					= 0x04,
+		[ReleasedEnumMember]
+		Right				= 0x08,
+		[ReleasedEnumMember]
+		Bottom				= 0x10,
+		[ReleasedEnumMember]
+		MDIChild			= 0x20,
+		[ReleasedEnumMember]
+		Horizontal			= Top | Bottom,
+		[ReleasedEnumMember]
+		Vertical			= Left | Right,
+		/// <summary>
+		/// All is 0x3F and does not include OpenInNewDockControlByDefault.
+		/// </summary>
+		[ReleasedEnumMember]
+		All					= Left | Top | Right | Bottom | Floating | MDIChild,
+		/// <summary>
+		/// 0x40 lies outside every position bit, so it can be combined with any position without
+		/// clashing.
+		/// </summary>
+		[ReleasedEnumMember]
+		OpenInNewDockControlByDefault = 0x40
+	}
+}

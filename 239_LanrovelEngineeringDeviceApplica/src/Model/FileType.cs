@@ -1,0 +1,13 @@
+namespace Lanrovel.Engineering.DeviceApplication.Contracts.Model
+{
+    /// <summary>
+    /// Category of a packaged file; builder methods use it to decide where the file is stored.
+    /// </summary>
+    public enum FileType
+    {
+        LoadFile,
+        SafetyFile,
+        DescriptionFile,
+        IoLinkFile
+    }
+}

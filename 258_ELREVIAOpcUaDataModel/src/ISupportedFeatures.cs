@@ -1,0 +1,18 @@
+using _3S.ElreVia.Core.Components;
+
+namespace ELREVIA.OpcUaDataModel
+{
+    /// \defgroup ReleasedInterfaceISupportedFeatures ISupportedFeatures
+    /// \ingroup ReleasedInterfaces
+    /// \{
+
+    [ReleasedInterfaceAttribute()]
+    /// <summary>Describes the features that are supported by the workspace service.</summary>
+    public interface ISupportedFeatures
+    {
+        /// <summary>Returns if the alarms and events is supported.</summary>
+        bool AlarmsAndEvents { get; }
+    }
+
+    /// \}
+}

@@ -1,0 +1,1 @@
+[assembly: System.Reflection.AssemblyVersion("3.5.21.60")]

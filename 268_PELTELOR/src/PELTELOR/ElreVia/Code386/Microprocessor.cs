@@ -1,0 +1,59 @@
+namespace PELTELOR.ElreVia.Code386
+{
+	public enum Access : byte
+	{
+		Read,
+		Write,
+		Set,
+		Reset,
+		NONE = byte.MaxValue
+	}
+
+	public enum Condition : byte
+	{
+		VOID = (byte)0b0,
+		/// <summary>
+		/// Values are the x86 condition-code nibbles used in Jcc/SETcc opcodes, e.g. EQ 0b100 gives
+		/// JE short 0x74.
+		/// </summary>
+		EQ = (byte)0b100,
+		NE = (byte)0b101,
+		LT_SIGNED = (byte)0b1100,
+		LT_UNSIGNED = (byte)0b0010,
+		LE_SIGNED = (byte)0b1110,
+		LE_UNSIGNED = (byte)0b0110,
+		GT_SIGNED = (byte)0b1111,
+		GT_UNSIGNED = (byte)0b0111,
+		GE_SIGNED = (byte)0b1101,
+		GE_UNSIGNED = (byte)0b0011,
+		P = (byte)0b1010,
+		NP = (byte)0b1011,
+		FALSE = (byte)0b11110110,
+		TRUE = (byte)0b11110111
+	}
+	public enum Register : byte
+	{
+		/// <summary>
+		/// Numbering follows the x86 register encoding in ModRM and opcode fields, so values 0-7
+		/// must not change.
+		/// </summary>
+		EAX = 0,
+		ECX = 1,
+		EDX = 2,
+		EBX = 3,
+		ESP = 4,
+		EBP = 5,
+		ESI = 6,
+		EDI = 7,
+		NONE = byte.MaxValue
+	}
+
+	[System.Flags]
+	public enum OperatorFlags
+	{
+		None = 1,
+		AddWithCarry = 2,
+		SubtractWithBorrow = 4,
+		Reverse = 8
+	}
+}

@@ -1,0 +1,25 @@
+using System;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.FileCommands.Properties;
+
+namespace _3S.ElreVia.FileCommands
+{
+    [TypeGuid("{933FD0D8-81EA-4955-B480-24146F7DDD40}")]
+    public class FileCommandCategory : ICommandCategory
+    {
+        /// <summary>
+        /// unique identifier of the category
+        /// </summary>
+        public static Guid Guid => ((TypeGuidAttribute)typeof(FileCommandCategory).GetCustomAttributes(typeof(TypeGuidAttribute), false)[0]).Guid;
+
+        #region ICommandCategory Members
+
+        public string Description => Resources.FileCategoryDescription;
+
+        public string Text => Resources.FileCategoryText;
+
+        #endregion
+    }
+}

@@ -1,0 +1,12 @@
+namespace Lanrovel.Communication.Ld2.Service.Driver.Contracts
+{
+    /// <summary>
+    /// Undefined is the default value before any connect.
+    /// </summary>
+    public enum ConnectionState
+    {
+        Undefined,
+        Connected,
+        Disconnected
+    }
+}

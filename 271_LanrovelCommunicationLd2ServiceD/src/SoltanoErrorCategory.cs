@@ -1,0 +1,21 @@
+namespace Lanrovel.Communication.Ld2.Service.Driver.Contracts
+{
+    /// <summary>
+    /// Undefined is used for results that carry no error.
+    /// </summary>
+    public enum SoltanoErrorCategory
+    {
+        Undefined,
+        Win,
+        Lanrovel,
+        Gci,
+        Device,
+        Soltano,
+        Udp,
+        Esdcp,
+        TcpIp,
+        Usb,
+        Ads,
+        Invalid = 999
+    }
+}

@@ -1,0 +1,28 @@
+using PELTELOR.ElreVia.Core.Objects;
+
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	/// <summary>
+	/// <para>IDeviceObject5</para>
+	/// <para>extended DeviceObject interface</para>
+	/// </summary>
+	[ReleasedInterface]
+	public interface IDeviceObject5 : IDeviceObject4
+	{
+		#region simulation mode
+
+		/// <summary>
+		/// <para>get device identification without simulation token</para>
+		/// </summary>
+		IDeviceIdentification DeviceIdentificationNoSimulation
+		{
+			// Use this when the real device identity is needed while simulation mode is on.
+			get;
+		}
+
+		#endregion
+	}
+}

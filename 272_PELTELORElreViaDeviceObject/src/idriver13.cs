@@ -1,0 +1,34 @@
+using System;
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	/// <summary>
+	/// <para>Enum to add some mode to the input channel "Diagnosis".</para>
+	/// <para>None is the default for all possible values</para>
+	/// </summary>
+	/// <remarks>
+	/// <para>Currently used for backward compatibility support</para>
+	/// </remarks>
+	public enum DiagnosisCheckboxEnum
+	{
+		/// <summary>Default behaviour</summary>
+		None = 0,
+		/// <summary>Diagnosis shall be handled as simple input bit, overriding the default behaviour</summary>
+		DiagToInputBits = 1
+
+	}
+	/// <summary>
+	/// <para>IDriverInfo13</para>
+	/// <para>extended DriverInfo interface</para>
+	/// </summary>
+	[ReleasedInterface]
+	public interface IDriverInfo13 : IDriverInfo12
+	{
+		/// <summary>
+		/// <para>GetSet the value for the backwards-compatibility case</para>
+		/// <para>Currently used to force Diag-Channel to bit type.</para>
+		/// </summary>
+		DiagnosisCheckboxEnum DiagnosisCheckboxMode { get; set; }
+	}
+}

@@ -1,0 +1,15 @@
+namespace Lanrovel.Engineering.ParameterFileManager.Contracts.Model
+{
+  public enum ParameterSetFileFormat
+  {
+    /// <summary>
+    /// None is zero, so an unset format field reads as None.
+    /// </summary>
+    None = 0,
+    Gdc = 1,
+    Csv = 2,
+    Txt = 3,
+    PrivalixXml = 4,
+    Lda = 5
+  }
+}

@@ -1,0 +1,18 @@
+namespace Lanrovel.Engineering.ParameterFileManager.Contracts.Services
+{
+  /// <summary>
+  /// Selects which parameters go into a written file.
+  /// </summary>
+  public enum ParameterSetWriteMode
+  {
+    Complete,
+    DifferFactorySettings,
+    WriteAccessOnly,
+    UserDefined,
+    /// <summary>
+    /// The PlusAllSafety modes add every safety parameter to the subset chosen by the base mode.
+    /// </summary>
+    DifferFactorySettingsPlusAllSafety,
+    WriteAccessOnlyPlusAllSafety,
+  }
+}

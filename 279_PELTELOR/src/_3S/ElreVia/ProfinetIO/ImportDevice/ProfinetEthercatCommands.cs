@@ -1,0 +1,3 @@
+namespace _3S.ElreVia.ProfinetIO.ImportDevice
+{
+}

@@ -1,0 +1,11 @@
+namespace Lanrovel.Engineering.Encoder.Contracts.Model
+{
+    /// <summary>
+    /// Rotative is the first member, so it is the default value.
+    /// </summary>
+    public enum EncoderMovement
+    {
+        Rotative,
+        Linear
+    }
+}

@@ -1,0 +1,201 @@
+namespace Lanrovel.Engineering.Communication.Contracts.Model
+{
+  using System;
+
+  /// <summary>
+  /// These data types are analogous to the VARTYPE in the Microsoft COM standard.
+  /// When variables are transferred via the OPC interface these data types are used in order to
+  /// specify the nature of the data so that it is transferred in the correct format.
+  /// </summary>
+  public enum ItemDataType
+  {
+    /// <summary>
+    /// EMPTY - no value.
+    /// </summary>
+    Empty = 0,
+
+    /// <summary>
+    /// INT16 - 16-bit signed integer.
+    /// </summary>
+    Int16 = 2,
+
+    /// <summary>
+    /// INT32 - 32-bit signed integer.
+    /// </summary>
+    Int32 = 3,
+
+    /// <summary>
+    /// FLOAT32 - 32-bit floating point (IEEE754-Format).
+    /// </summary>
+    Float = 4,
+
+    /// <summary>
+    /// FLOAT64 - 64-bit floating point (IEEE754-Format).
+    /// </summary>
+    Double = 5,
+
+    /// <summary>
+    /// DATE - Date value.
+    /// </summary>
+    Date = 7,
+
+    /// <summary>
+    /// STRING - A null terminated string.
+    /// </summary>
+    String = 8,
+
+    /// <summary>
+    /// BOOLEAN - Boolean (TRUE/FALSE).
+    /// </summary>
+    Bool = 11,
+
+    /// <summary>
+    /// INT8 - 8-bit signed integer.
+    /// </summary>
+    SByte = 16,
+
+    /// <summary>
+    /// UINT8 - 8-bit unsigned integer.
+    /// </summary>
+    Byte = 17,
+
+    /// <summary>
+    /// UINT16 - 16-bit unsigned integer.
+    /// </summary>
+    UInt16 = 18,
+
+    /// <summary>
+    /// UINT32 - 32-bit unsigned integer.
+    /// </summary>
+    UInt32 = 19,
+
+    /// <summary>
+    /// INT64 - 64-bit signed integer.
+    /// </summary>
+    Int64 = 101,
+
+    /// <summary>
+    /// UINT64 - 64-bit unsigned integer.
+    /// </summary>
+    UInt64 = 102,
+
+    /// <summary>
+    /// BYTE ARRAY - C# Byte Array.
+    /// </summary>
+    Array = 8209
+  }
+
+  /// <summary>
+  /// Extension methods for the <see cref="ItemDataType"/>.
+  /// </summary>
+  public static class ItemDataTypeExtensions
+  {
+    /// <summary>
+    /// Returns the native data type for the given <see cref="ItemDataType"/>.
+    /// </summary>
+    /// <param name="itemDataType">The item data type to return the native data type of.</param>
+    /// <returns>The native data type of the given item data type.</returns>
+    public static Type GetDataType(this ItemDataType itemDataType)
+    {
+      // Each supported enum value maps to its CLR type. Bool and Date have no branch and fall
+      // through to the exception, as do Empty and any undefined value.
+      if (itemDataType == ItemDataType.Array)
+      {
+        return typeof(byte[]);
+      }
+
+      if (itemDataType == ItemDataType.Byte)
+      {
+        return typeof(byte);
+      }
+
+      if (itemDataType == ItemDataType.Double)
+      {
+        return typeof(double);
+      }
+
+      if (itemDataType == ItemDataType.Float)
+      {
+        return typeof(float);
+      }
+
+      if (itemDataType == ItemDataType.Int16)
+      {
+        return typeof(short);
+      }
+
+      if (itemDataType == ItemDataType.Int32)
+      {
+        return typeof(int);
+      }
+
+      if (itemDataType == ItemDataType.Int64)
+      {
+        return typeof(long);
+      }
+
+      if (itemDataType == ItemDataType.SByte)
+      {
+        return typeof(sbyte);
+      }
+
+      if (itemDataType == ItemDataType.String)
+      {
+        return typeof(string);
+      }
+
+      if (itemDataType == ItemDataType.UInt16)
+      {
+        return typeof(ushort);
+      }
+
+      if (itemDataType == ItemDataType.UInt32)
+      {
+        return typeof(uint);
+      }
+
+      if (itemDataType == ItemDataType.UInt64)
+      {
+        return typeof(ulong);
+      }
+
+      // Reached for Empty, Bool, Date and any value outside the enum, so callers must not pass
+      // those.
+      throw new ArgumentException("Unknown item data type!");
+    }
+
+    /// <summary>
+    /// Returns the maximum length of the data type.
+    /// </summary>
+    /// <param name="itemDataType">The item data type.</param>
+    /// <returns>The maximum length of the data type. If no length could be determined, null will be returned.</returns>
+    /// <remarks>Types of variable size (e.g. strings) will be unspecified (null).</remarks>
+    public static int? GetItemDataTypeLength(this ItemDataType itemDataType)
+    {
+      // The length is in bits, not bytes: Byte gives 8 and Double gives 64. Bool counts as a
+      // single bit.
+      switch (itemDataType)
+      {
+        case ItemDataType.Bool:
+          return 1;
+        case ItemDataType.Byte:
+        case ItemDataType.SByte:
+          return 8;
+        case ItemDataType.Int16:
+        case ItemDataType.UInt16:
+          return 16;
+        case ItemDataType.Int32:
+        case ItemDataType.Float:
+        case ItemDataType.UInt32:
+          return 32;
+        case ItemDataType.Int64:
+        case ItemDataType.Double:
+        case ItemDataType.UInt64:
+          return 64;
+        // String, Array, Date, Empty and unknown values have no fixed width here and return null.
+        default:
+          return null;
+      }
+    }
+  }
+}

@@ -1,0 +1,29 @@
+namespace Lanrovel.Engineering.Parameter.Contracts.Model
+{
+    /// <summary>
+    /// Describes how numeric values are displayed for fix point parameter values.
+    /// </summary>
+    public enum NumberFormat
+    {
+        /// <summary>
+        /// The numeric value will be displayed internally as double value.
+        /// </summary>
+        Auto = 0,
+
+        /// <summary>
+        /// This is one of the display modes that the value formatting methods choose between; it is
+        /// selected explicitly rather than through Auto.
+        /// </summary>
+        Decimal = 1,
+
+        /// <summary>
+        /// This is the display mode that hex formatting uses for fixed-point values.
+        /// </summary>
+        Hex = 2,
+
+        /// <summary>
+        /// Used only for crooked values, if a crooked value should be displayed truncated, that means without fraction.
+        /// </summary>
+        TruncatedForCrooked = 3,
+    }
+}

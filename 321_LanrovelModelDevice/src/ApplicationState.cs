@@ -1,0 +1,13 @@
+namespace Lanrovel.Model.Device
+{
+    /// <summary>
+    /// Unknown is the first member, so a default value reads as Unknown rather than Stopped.
+    /// </summary>
+    public enum ApplicationState
+    {
+        Unknown,
+        Stopped,
+        Running,
+        None,
+    }
+}

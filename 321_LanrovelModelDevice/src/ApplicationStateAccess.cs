@@ -1,0 +1,12 @@
+namespace Lanrovel.Model.Device
+{
+    /// <summary>
+    /// None is the default value, so an unset access level grants no access.
+    /// </summary>
+    public enum ApplicationStateAccess
+    {
+        None,
+        Read,
+        ReadWrite,
+    }
+}

@@ -1,0 +1,12 @@
+namespace Lanrovel.Model.Device
+{
+    /// <summary>
+    /// Unknown is the first member, so a default value means the state was never read.
+    /// </summary>
+    public enum ControllerState
+    {
+        Unknown,
+        Disabled,
+        Enabled,
+    }
+}

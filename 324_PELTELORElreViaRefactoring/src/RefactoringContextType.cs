@@ -1,0 +1,23 @@
+using System;
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Refactoring
+{
+    /// <summary>
+    /// Flags can be combined, so Signature | Variable gives 0x3.
+    /// </summary>
+    [Flags]
+    public enum RefactoringContextType
+    {
+        /// <summary>
+        /// None is zero, meaning no context flag is set.
+        /// </summary>
+        [ReleasedEnumMember] None = 0x0,
+        [ReleasedEnumMember] Signature = 0x1,
+        [ReleasedEnumMember] Variable = 0x2,
+        [ReleasedEnumMember] Property = 0x4,
+        [ReleasedEnumMember] ObjectProvidingLanguageModel = 0x8,
+        [ReleasedEnumMember] DeclarationPart = 0x10,
+        [ReleasedEnumMember] Transition = 0x20
+    }
+}

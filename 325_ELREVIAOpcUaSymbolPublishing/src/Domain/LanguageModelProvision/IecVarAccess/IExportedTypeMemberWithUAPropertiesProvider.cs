@@ -1,0 +1,21 @@
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Components;
+
+namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccess
+{
+	[ReleasedInterface]
+	public interface IExportedTypeMemberWithUAPropertiesProvider
+	{
+		/// <summary>
+		/// Splits a variable with OPC UA properties into its value part and its properties part,
+		/// each with its own provider.
+		/// </summary>
+		IExportedTypeMemberProvider ProviderForValueType( IScope5 scope );
+
+		IVariable IecVariableOfValue();
+
+		IExportedTypeMemberProvider ProviderForPropertiesType( IScope5 scope );
+
+		IVariable IecVariableOfProperties();
+	}
+}

@@ -1,0 +1,10 @@
+using _3S.ElreVia.Core.Components;
+
+namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccess.Nodes
+{
+	[ReleasedInterface]
+	public interface IAlphabeticallySortableNode
+	{
+		string LowerCaseName { get; }
+	}
+}

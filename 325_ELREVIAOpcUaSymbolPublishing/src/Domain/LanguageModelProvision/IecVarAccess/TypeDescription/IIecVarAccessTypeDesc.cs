@@ -1,0 +1,25 @@
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Components;
+
+namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccess.TypeDescription
+{
+	[ReleasedInterface]
+	public interface IIecVarAccessTypeDesc
+	{
+		string ImplicitVariableName { get; set; }
+
+		TypeClass TypeClass { get; }
+
+		TypeDescClass TypeDescClass { get; }
+
+		/// <summary>
+		/// Client and native sizes can differ, so offsets must be taken from the layout they belong
+		/// to.
+		/// </summary>
+		int ClientTypeSize { get; }
+
+		int NativeTypeSize { get; }
+
+		ITypeDescMetadata Metadata { get; set; }
+	}
+}

@@ -1,0 +1,15 @@
+using _3S.ElreVia.Core.Components;
+
+namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccess.TypeDescription
+{
+	[ReleasedInterface]
+	public interface ITypeDescMethod : ITypeDescUserDef, IIecVarAccessTypeDesc
+	{
+		string QualifiedMethodName { get; }
+
+		/// <summary>
+		/// The user-defined type that declares this method.
+		/// </summary>
+		ITypeDescUserDef DefiningSignature { get; }
+	}
+}

@@ -1,0 +1,10 @@
+using _3S.ElreVia.Core.Components;
+
+namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccess.TypeDescription
+{
+	[ReleasedInterface]
+	public interface ITypeDescOpcUaBuiltIn : IIecVarAccessTypeDesc
+	{
+		string Name { get; }
+	}
+}

@@ -1,0 +1,16 @@
+using ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccess.Nodes;
+using _3S.ElreVia.Core.Components;
+using System.Collections.Generic;
+
+namespace ELREVIA.OpcUaSymbolPublishing
+{
+	[ReleasedInterface]
+	public interface IIecVarAccessTagTraverser
+	{
+		/// <summary>
+		/// Walks the tree from rootNode and builds each tag through the factory, so the caller
+		/// decides the tag type T.
+		/// </summary>
+		IEnumerable<T> TraverseTags<T>(IBranchTreeNode rootNode, TagFactory<T> factory);
+	}
+}

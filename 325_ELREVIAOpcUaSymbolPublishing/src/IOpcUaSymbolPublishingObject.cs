@@ -1,0 +1,14 @@
+using _3S.ElreVia.Core.Components;
+using ELREVIA.OpcUaInformationModelRepository;
+
+namespace ELREVIA.OpcUaSymbolPublishing
+{
+	[ReleasedInterface]
+	public interface IOpcUaSymbolPublishingObject
+	{
+		/// <summary>
+		/// Names the information model this publishing object is bound to.
+		/// </summary>
+		IOpcUaInformationModelIdentification InformationModelId { get; }
+	}
+}

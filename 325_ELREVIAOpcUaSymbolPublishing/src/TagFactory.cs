@@ -1,0 +1,7 @@
+using _3S.ElreVia.Core.Components;
+
+namespace ELREVIA.OpcUaSymbolPublishing
+{
+	[ReleasedDelegate]
+	public delegate T TagFactory<T>( EKindOfTag kind, string name, string baseSymbolType, int cardinality, T[] children );
+}

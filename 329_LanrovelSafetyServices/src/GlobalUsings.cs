@@ -1,0 +1,11 @@
+global using System;
+global using System.Collections.Generic;
+global using System.Collections.ObjectModel;
+global using System.IO;
+global using System.Text;
+global using System.Threading.Tasks;
+global using System.Linq;
+global using Lanrovel.Safety.Integration.Adapters;
+global using Lanrovel.Safety.Model;
+global using Lanrovel.Safety.Model.CipSafety;
+global using Lanrovel.Safety.Services.Exceptions;

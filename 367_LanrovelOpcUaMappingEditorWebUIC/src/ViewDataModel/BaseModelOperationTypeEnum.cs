@@ -1,0 +1,12 @@
+namespace Lanrovel.OpcUaMappingEditor.WebUI.Contracts.ViewDataModel
+{
+    /// <summary>
+    /// Tells BaseModelOperationEventArgs listeners which base model change took place.
+    /// </summary>
+    public enum BaseModelOperationTypeEnum
+    {
+        AddedBaseModel,
+        DeletedBaseModel,
+        UpdatedBaseModelVersion,
+    }
+}

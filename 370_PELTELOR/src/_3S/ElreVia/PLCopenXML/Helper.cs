@@ -1,0 +1,46 @@
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.TextDocument;
+
+namespace _3S.ElreVia.PLCopenXML
+{
+    /// <summary>
+    /// Helperclass for PLCopenXML im- and export
+    /// </summary>
+    public static class Helper
+	{
+		/// <summary>
+		/// Returns the absolute character offset of a source position in the document, or -1 when
+		/// either argument is null or the line is not found. nLength is 0 in those cases.
+		/// </summary>
+		public static int GetPositionInDocument(ITextDocument textDocument, ISourcePosition position, out int nLength)
+		{
+            nLength = 0;
+
+			if (textDocument != null && position != null)
+			{
+				long lIdAndOffset = position.Position;
+                int nOffset = position.PositionOffset;
+                nLength = position.Length;
+
+				long lId;
+				short sOffset;
+				// Only the short offset is used; the full packed value is what the line lookup
+				// expects.
+				PositionHelper.SplitPosition(lIdAndOffset, out lId, out sOffset);
+
+				int nLine = textDocument.FindLineById(lIdAndOffset);
+				// Line numbers of 0 or below are treated as not found.
+				if (nLine > 0)
+				{
+					// Start of line plus the in-line offset plus the extra position offset; for
+					// example, a line start of 100 with offsets 4 and 2 gives 106.
+					int documentOffset = textDocument.GetLineStartOffset(nLine) + sOffset + nOffset;
+					return documentOffset;
+				}
+			}
+
+			return -1;
+		}
+	}
+}

@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace Soltano.Service.Contracts {
+
+	[Serializable, DataContract]
+	public class CloseConnectionsResult : ServerResult {
+
+		/// <summary>
+		///   <para>Get or set SingleConnectionResults</para>
+		/// </summary>
+		[DataMember]
+		public IEnumerable<CloseSingleConnectionResult> SingleConnectionResults;
+
+		/// <summary>
+		/// Summarises the batch. The last failure wins. A success that follows a failure sets the
+		/// mixed code. Because Errors are compared by reference, a success after no failure can
+		/// also trigger the mixed code. An empty list leaves a new Error().
+		/// </summary>
+		public CloseConnectionsResult(IEnumerable<CloseSingleConnectionResult> singleConnectionResults) {
+			SingleConnectionResults = singleConnectionResults;
+			Error = new Error();
+			Error lastError = new Error();
+			// A null list throws here.
+			foreach (CloseSingleConnectionResult connResult in SingleConnectionResults) {
+				if (connResult.Failed) {
+					lastError = connResult.Error;
+					Error = connResult.Error;
+				} else if (lastError != connResult.Error) {
+					Error = new Error(0xDDE0000Bu, 0x1000u);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Takes the outcome from res. It is used when the batch could not be processed as a whole.
+		/// </summary>
+		public CloseConnectionsResult(ServerResult res, IEnumerable<CloseSingleConnectionResult> singleConnectionResults = null) : base(res) {
+			SingleConnectionResults = singleConnectionResults;
+		}
+
+		public CloseConnectionsResult(Error error, IEnumerable<CloseSingleConnectionResult> singleConnectionResults = null) : base(error) {
+			SingleConnectionResults = singleConnectionResults;
+		}
+
+
+	}
+}

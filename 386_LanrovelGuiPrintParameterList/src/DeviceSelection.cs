@@ -1,0 +1,18 @@
+namespace Lanrovel.Gui.PrintParameterList
+{
+    /// <summary>
+    /// All is 0, so an unset DeviceSelection means all parameters.
+    /// </summary>
+    internal enum DeviceSelection
+    {
+        /// <summary>
+        /// Selected
+        /// </summary>
+        Selected = 1,
+
+        /// <summary>
+        /// All
+        /// </summary>
+        All = 0
+    }
+}

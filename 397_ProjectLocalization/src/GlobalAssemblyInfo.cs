@@ -1,0 +1,5 @@
+using System.Security;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+
+[assembly: ReleasedAssembly]

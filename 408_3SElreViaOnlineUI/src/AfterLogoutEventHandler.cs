@@ -1,0 +1,10 @@
+using _3S.ElreVia.Core.Components;
+namespace _3S.ElreVia.OnlineUI
+{
+	/// <summary>
+	/// Gets the event AfterLogout and is called after logout</summary>
+	/// <param name="sender">object, which raised the event</param>
+	/// <param name="e">object of type <see cref="OnlineUIServicesEventArgs"/>,containing the event data</param>
+	[ReleasedDelegate]
+	public delegate void AfterLogoutEventHandler(object sender, OnlineUIServicesEventArgs e);
+}

@@ -1,0 +1,22 @@
+using System;
+using _3S.ElreVia.Core.Components;
+
+namespace _3S.ElreVia.OnlineUI
+{
+	/// <summary>
+	/// Extension Provider used by MultipleDownload.
+	/// </summary>
+	[ReleasedInterface]
+	public interface IMultipleDownloadExtensionProvider
+	{
+		/// <summary>
+		/// The name of the Provider.
+		/// </summary>
+		string Name { get; }
+		
+		/// <summary>
+		/// Array of available extensions.
+		/// </summary>
+		IMultipleDownloadExtension[] GetExtensions();
+	}
+}

@@ -1,0 +1,28 @@
+using System;
+
+namespace Deployment.Repository.Virtual
+{
+	/// <summary>
+	/// Configures a cached repository.
+	/// </summary>
+	/// <typeparam name="TKey">The key type.</typeparam>
+	/// <typeparam name="TVersion">The version type.</typeparam>
+	public class CachedKeysAndVersionsRepositoryConfiguration<TKey, TVersion>
+		: RepositoryConfigurationBase<TKey, TVersion>
+	{
+		/// <summary>
+		/// Gets/sets the source repository name.
+		/// </summary>
+		public String? SourceRepository { get; set; }
+
+		/// <summary>
+		/// Gets/sets the proxy storage name.
+		/// </summary>
+		public String? ProxyStorage { get; set; }
+
+		/// <summary>
+		/// Gets/sets the update check interval, in minutes.
+		/// </summary>
+		public Int32 CheckIntervalInMinutes { get; set; }
+	}
+}

@@ -1,0 +1,23 @@
+namespace Lanrovel.Model.ProjectManager
+{
+    /// <summary>
+    /// Enum of the possible reason why device could not be identified
+    /// </summary>
+    public enum UnidentificationReason
+    {
+        /// <summary>
+        /// Device is identified
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// Device Identity/Unidentification reason is unknown
+        /// </summary>
+        Unknown = 1,
+
+        /// <summary>
+        /// Device is unidentified because authentication failed
+        /// </summary>
+        AuthenticationFailed = 2
+    }
+}

@@ -1,0 +1,22 @@
+namespace Lanrovel.PackageStrategy.StrategyLibrary
+{
+    using System;
+    using System.Diagnostics.CodeAnalysis;
+
+    /// <summary>
+    /// Represents the installation strategy for encoder description lpks.
+    /// </summary>
+    [SuppressMessage("Microsoft.Design", "CA1034:NestedTypesShouldNotBeVisible", Justification = "Reviewed. Suppression is OK here.")]
+    [CLSCompliant(false)]
+    public class EncoderDescriptionInstallStrategy : DefaultInstallStrategy
+    {
+        /// <summary>
+        /// Gets the name of the strategy.
+        /// </summary>
+        /// <value>The name of the strategy.</value>
+        public override string Name
+        {
+            get { return "EncoderDescriptionInstallStrategy"; }
+        }
+    }
+}

@@ -1,0 +1,67 @@
+using PELTELOR.ElreVia.Core.Components;
+using System;
+
+namespace PELTELOR.ElreVia.SymbolConfigObject
+{
+    /// <summary>
+    /// OPC UA target setting of a symbol config object
+    /// </summary>
+    public enum SymbolConfigOpcUaTargetSetting
+    {
+        /// <summary>
+        /// No setting
+        /// </summary>
+        [ReleasedEnumMember]
+        None = 0,
+        /// <summary>
+        /// Forced
+        /// </summary>
+        [ReleasedEnumMember]
+        Forced = 1,
+        /// <summary>
+        /// Enabled
+        /// </summary>
+        [ReleasedEnumMember]
+        Enabled = 2,
+        /// <summary>
+        /// Allowed
+        /// </summary>
+        [ReleasedEnumMember]
+        Allowed = 3,
+        /// <summary>
+        /// Forbidden
+        /// </summary>
+        [ReleasedEnumMember]
+        Forbidden = 4,
+    }
+
+    /// <summary>
+    /// Symbol config object interface fixing runtime import settings
+    /// </summary>
+    [ReleasedInterface]
+    public interface ISymbolConfigObject13 : ISymbolConfigObject12
+    {
+        /// <summary>
+        /// Generate as separate application
+        /// </summary>
+        bool GenerateAsSeparateApplication { get; }
+
+        /// <summary>
+        /// Only XML
+        /// </summary>
+        bool TransferXMLOnly { get; }
+
+        /// <summary>
+        /// Address info
+        /// </summary>
+        bool GenerateAddressInfo { get; }
+
+        /// <summary>
+        /// Get OPC UA target settings.
+        /// </summary>
+        /// <param name="opcUa">the opcua settings</param>
+        /// <param name="allowCalls">the call settings</param>
+        /// <param name="warningAction">the optional warning log</param>
+        void GetOpcUaTargetSettings(out SymbolConfigOpcUaTargetSetting opcUa, out SymbolConfigOpcUaTargetSetting allowCalls, Action<string> warningAction = null);
+    }
+}

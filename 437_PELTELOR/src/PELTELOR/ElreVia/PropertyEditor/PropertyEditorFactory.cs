@@ -1,0 +1,71 @@
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.PropertyObject;
+using System;
+
+namespace PELTELOR.ElreVia.PropertyEditor
+{
+	/// <summary>
+	/// Creates editors for property objects.
+	/// </summary>
+	[TypeGuid("{c307936f-666e-4c4a-bea1-b50f0313cb34}")]
+	public class PropertyEditorFactory : IModelessEditorViewFactory
+	{
+		#region IEditorViewFactory Members
+
+		public IEditorView Create()
+		{
+			return new PropertyEditor();
+		}
+
+		/// <summary>
+		/// Accepts only a property type that embeds exactly one declaration object; a null or
+		/// differently sized embedded list is rejected.
+		/// </summary>
+		public bool AcceptsObjectType(Type objectItfType, Type[] embeddedObjectItfTypes)
+		{
+			return typeof(IPropertyObject).IsAssignableFrom(objectItfType) &&
+				embeddedObjectItfTypes != null && embeddedObjectItfTypes.Length == 1 &&
+				typeof(IVarDeclObject).IsAssignableFrom(embeddedObjectItfTypes[0]);
+		}
+
+		#endregion
+
+		#region IView Members
+		
+		public System.Drawing.Icon LargeIcon
+		{
+			get {return SmallIcon;}
+		}
+
+		public string Description
+		{
+			get { return	APEnvironment.Engine.ResourceManager.GetString(typeof(Strings),"PropertyEditorFactory_Description");	}
+		}
+
+		public string Name
+		{
+			get { return APEnvironment.Engine.ResourceManager.GetString(typeof(Strings),"PropertyEditorFactory_Name");				}
+		}
+
+		public System.Drawing.Icon SmallIcon
+		{
+			get { return APEnvironment.Engine.ResourceManager.GetIcon(GetType(), "PELTELOR.ElreVia.PropertyEditor.Resources.PropertySmall.ico"); }
+		}
+
+		#endregion
+
+		#region IComponent Members
+
+		public static Guid TypeGuid
+		{
+			get {return ((TypeGuidAttribute)typeof(PropertyEditorFactory).GetCustomAttributes(typeof(TypeGuidAttribute),false)[0]).Guid;}
+		}
+
+		#endregion
+	}
+
+}

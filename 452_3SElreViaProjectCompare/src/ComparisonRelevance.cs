@@ -1,0 +1,19 @@
+using _3S.ElreVia.Core.Components;
+
+namespace _3S.ElreVia.ProjectCompare
+{
+	/// <summary>
+	/// Relevance of a compared element, used by <see cref="DefaultComparisonAttribute"/>.
+	/// </summary>
+	public enum ComparisonRelevance
+	{
+		/// <summary>
+		/// Values are explicit and ordered from most to least relevant, with None last at 4.
+		/// </summary>
+		[ReleasedEnumMember]Text		= 0,
+		[ReleasedEnumMember]Property	= 1,
+		[ReleasedEnumMember]Comment		= 2,
+		[ReleasedEnumMember]Whitespace	= 3,
+		[ReleasedEnumMember]None		= 4
+	}
+}

@@ -1,0 +1,161 @@
+using System;
+using _3S.ElreVia.Core.Components;
+using System.Collections;
+using System.Collections.Generic;
+using _3S.ElreVia.Core.Objects;
+
+namespace _3S.ElreVia.ProjectCompare
+{
+	#region flags & SPs
+
+	/// <summary>
+	/// Overall State of a single line of a diff
+	/// </summary>
+	/// <remarks>Contains flags to combine individual states.</remarks>
+	[Flags]
+	public enum DiffState : byte
+	{
+		/// <summary>
+		/// Item is equal
+		/// </summary>
+		[ReleasedEnumMember]Equal				= 0,
+		/// <summary>
+		/// Item was added
+		/// </summary>
+		[ReleasedEnumMember]Added				= 1 << 0,
+		/// <summary>
+		/// Item was deleted
+		/// </summary>
+		[ReleasedEnumMember]Deleted				= 1 << 1,
+		/// <summary>
+		/// Only content of an item is different
+		/// </summary>
+		[ReleasedEnumMember]ContentDifferent	= 1 << 2,
+		/// <summary>
+		/// Only the folder of the item is different
+		/// </summary>
+		[ReleasedEnumMember]FolderDifferent		= 1 << 3,
+		/// <summary>
+		/// Only the accessright of the item is different
+		/// </summary>
+		[ReleasedEnumMember]AccessRightsDifferent= 1 << 4,
+		/// <summary>
+		/// Only the properties of an item are different
+		/// </summary>
+		[ReleasedEnumMember]PropertiesDifferent	= 1 << 5,
+		/// <summary>
+		/// Any properties of an item are different
+		/// </summary>
+		[ReleasedEnumMember]AnyPropertyDifferent	= 7 << 3,
+		/// <summary>
+		/// Anything in an item is different
+		/// </summary>
+		[ReleasedEnumMember]AnythingDifferent		= 15 << 2,
+		/// <summary>
+		/// The name of an item chaned
+		/// </summary>
+		[ReleasedEnumMember]NameChanged = 1 << 6,
+		/// <summary>
+		/// Either something changed or added/deleted
+		/// </summary>
+		[ReleasedEnumMember]AnyChange = Added|Deleted|AnythingDifferent|NameChanged,
+
+		/// <summary>
+		/// Outside AnyChange, so a skipped run of equal items never counts as a change.
+		/// </summary>
+		[ReleasedEnumMember]SkippedEqualItems = 1 << 7
+	}
+
+	/// <summary>
+	/// Overall State of a single line of a three-way diff
+	/// </summary>
+	public enum Diff3ItemState : byte
+	{
+		/// <summary>
+		/// Plain values, not flags, so exactly one state applies to a three-way row.
+		/// </summary>
+		[ReleasedEnumMember]None = 0,
+		[ReleasedEnumMember]BothEqual = 1,
+		[ReleasedEnumMember]LeftAdded = 2,
+		[ReleasedEnumMember]RightAdded = 3,
+		[ReleasedEnumMember]LeftDeleted = 4,
+		[ReleasedEnumMember]RightDeleted = 5,
+		[ReleasedEnumMember]BothAdded = 6,
+		[ReleasedEnumMember]BothDeleted = 7,
+		[ReleasedEnumMember]Skipped = 8
+	}
+
+	/// <summary>
+	/// Flags that represent individual DiffStates
+	/// </summary>
+	[Flags]
+	public enum Diff3SequenceState : byte
+	{
+	    [ReleasedEnumMember]None = 0,
+		[ReleasedEnumMember]Equal = 1 << 0,
+		[ReleasedEnumMember]Mergeable = 1 << 1,
+		/// <summary>
+		/// Conflict is 3, the union of Equal and Mergeable, so testing for Mergeable also matches
+		/// Conflict.
+		/// </summary>
+		[ReleasedEnumMember]Conflict = 3 << 0
+	}
+
+	/// <summary>
+	/// Custom is 0x0004 and ThreeWay 0x0008; Partial takes the sign bit, so the combined value is
+	/// negative as an int.
+	/// </summary>
+	[Flags]
+	public enum DiffDisplayMode
+	{
+		[ReleasedEnumMember]None				= 0x0000,
+		[ReleasedEnumMember]TwoColumn			= 0x0001,
+		[ReleasedEnumMember]SingleColumn		= 0x0002,
+		[ReleasedEnumMember]ThreeWay			= 0x0008,
+		[ReleasedEnumMember]Custom				= 0x0004,
+		[ReleasedEnumMember]Partial				= unchecked((int)0x80000000),
+	}
+
+	#endregion
+
+	#region delegates
+
+	/// <summary>
+	/// Marks a method to compose a list of objects from the left, base and right objects of a conflict.
+	/// </summary>
+	[ReleasedDelegate]
+	public delegate IEnumerable<Object> ConflictFormatter(
+		IEnumerable<Object> leftObjects,
+		IEnumerable<Object> baseObjects,
+		IEnumerable<Object> rightObjects);
+
+	/// <summary>
+	/// Returning true lets the comparison of these two objects be skipped.
+	/// </summary>
+	[ReleasedDelegate]
+	public delegate bool AssumeEqualDelegate(Guid leftObjectGuid, Guid rightObjectGuid);
+
+	/// <returns>Returns the list of exceptions produced by the comparison</returns>
+	[ReleasedDelegate]
+	public delegate IEnumerable<Exception> AssumeFailureDelegate(Guid leftObjectGuid, Guid rightObjectGuid);
+
+	/// <summary>
+	/// IgnoreableFlagsMask covers the low 16 bits, which hold all three ignore flags.
+	/// </summary>
+	[Flags]
+	public enum DiffFlags : int
+	{
+		[ReleasedEnumMember]None			= 0,
+		[ReleasedEnumMember] IgnoreableFlagsMask = 0xffff,
+		[ReleasedEnumMember]IgnoreWhitespace	= 1 << 0,
+		[ReleasedEnumMember]IgnoreComments		= 1 << 1,
+		[ReleasedEnumMember]IgnoreProperties	= 1 << 2
+	}
+
+	/// <summary>
+	/// Marks a method to compose a list of objects to represent a single conflict.
+	/// </summary>
+	[ReleasedDelegate]
+	public delegate IEnumerable<Object> RejectedHunkFormatter(IDiff3Item rowWithConflict);
+	#endregion
+}

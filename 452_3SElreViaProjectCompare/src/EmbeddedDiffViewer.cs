@@ -1,0 +1,24 @@
+using System;
+using System.Windows.Forms;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Standard;
+using _3S.ElreVia.Core.References;
+
+namespace _3S.ElreVia.ProjectCompare
+{
+	#region LocalEmbeddedDiffViewers
+	/// <summary>
+	/// Local interface for <see cref="EmbeddedDiffViewer"/> delegation.<br/>
+	/// A wrapping <see cref="EmbeddedDiffViewer"/> casts the wrapped viewer into <see cref="ISpecificEmbeddedDiffViewer"/> 
+	/// in case,the wrapped viewer is an instance of this interface.
+	/// </summary>
+	internal interface ISpecificEmbeddedDiffViewer
+	{
+		/// <summary>
+		/// To implement the listener interface for an <see cref="EmbeddedDiffViewer"/> that is beeing wrapped.
+		/// </summary>
+		void EmbeddedObjectsSaved(int nLeftProjectHandle, Guid leftObjectGuid, int nRightProjectHandle, Guid rightObjectGuid);
+	}
+	#endregion
+}

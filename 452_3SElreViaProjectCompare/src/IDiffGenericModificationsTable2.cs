@@ -1,0 +1,13 @@
+using _3S.ElreVia.Core.Components;
+
+namespace _3S.ElreVia.ProjectCompare
+{
+	/// <summary>
+	/// Reset clears every recorded modification.
+	/// </summary>
+	[ReleasedInterface]
+	public interface IDiffGenericModificationsTable2 : IDiffGenericModificationsTable
+	{
+		void Reset();
+	}
+}

@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using System.Windows.Forms;
+using _3S.ElreVia.Core.Components;
+
+namespace _3S.ElreVia.PackageManagement
+{
+	/// <summary>
+	/// This service provides addition methods for automatic package uninstallation and automatic installation with signatures
+	/// </summary>
+	[ReleasedInterface()]
+	public interface IPackageUIService4 : IPackageUIService3
+	{
+        /// <summary>
+        /// Shows the uninstallation wizard.
+        /// </summary>
+        /// <param name="owner">The owner.</param>
+        /// <param name="context">The context.</param>
+		/// <param name="bAutomaticInstallation">if set to <c>true</c> [b automatic installation].</param>
+        /// <returns></returns>
+        DialogResult ShowUninstallationWizard(IWin32Window owner, IPackageInstallationContext[] context, bool bAutomaticInstallation);
+
+		/// <summary>
+		/// Shows the installation wizard.
+		/// </summary>
+		/// <param name="owner">The owner.</param>
+		/// <param name="context">The context.</param>
+		/// <param name="packageFile">The package file.</param>
+		/// <param name="acceptedPackageSignatures">The Package Signature Info.</param>
+		/// <returns></returns>
+		DialogResult ShowInstallationWizard(IWin32Window owner, IPackageInstallationContext context, string packageFile, IAcceptedPackageSignature[] acceptedPackageSignatures);
+
+		/// <summary>
+		/// Shows the installation wizard.
+		/// </summary>
+		/// <param name="owner">The owner.</param>
+		/// <param name="context">The context.</param>
+		/// <param name="packageFile">The package file.</param>
+		/// <param name="bAutomaticInstallation">if set to <c>true</c> [b automatic installation].</param>
+		/// <param name="acceptedPackageSignatures">The Package Signature Info.</param>
+		/// <returns></returns>
+		DialogResult ShowInstallationWizard(IWin32Window owner, IPackageInstallationContext context, string packageFile, bool bAutomaticInstallation, IAcceptedPackageSignature[] acceptedPackageSignatures);
+
+		/// <summary>
+		/// Shows the installation wizard.
+		/// </summary>
+		/// <param name="owner">The owner.</param>
+		/// <param name="contexts">The contexts.</param>
+		/// <param name="packageFiles">The package files.</param>
+		/// <param name="allAcceptedPackageSignatures">The all accepted package signatures.</param>
+		/// <returns></returns>
+		DialogResult ShowInstallationWizard(IWin32Window owner, IEnumerable<IPackageInstallationContext> contexts, IEnumerable<string> packageFiles,
+			IEnumerable<IAcceptedPackageSignature[]> allAcceptedPackageSignatures);
+	}
+}

@@ -1,0 +1,23 @@
+using _3S.ElreVia.Core.Components;
+
+namespace _3S.ElreVia.PackageManagement
+{
+	/// <summary>
+	/// Describes the mode of installation.
+	/// </summary>
+	public enum InstallationMode
+	{
+		/// <summary>
+		/// External installation means that the plug-in is installed by an external application.
+        /// Or if the plug-in is designed as a library, that the library installation is done via the library manager.
+		/// </summary>
+		[ReleasedEnumMember("3.5.0.0")]
+		External,
+
+		/// <summary>
+		/// Internal installation means that the plug-in gets installed by the Generic Installer.
+		/// </summary>
+		[ReleasedEnumMember("3.5.0.0")]
+		Internal
+	}
+}

@@ -1,0 +1,35 @@
+using _3S.ElreVia.Core.Components;
+
+namespace _3S.ElreVia.PackageManagement
+{
+	/// <summary>
+	/// Further detailed description of the state of a plug-in.
+	/// </summary>
+	public enum InstallationState
+	{
+		/// <summary>
+		/// Plug-in has been installed.
+		/// </summary>
+		[ReleasedEnumMember("3.5.0.0")]
+		Installed,
+
+		/// <summary>
+		/// Plug-in has been overwritten.
+		/// </summary>
+		[ReleasedEnumMember("3.5.0.0")]
+		Overwritten,
+
+		/// <summary>
+		/// Plug-in has been installed, but files are identical.
+		/// </summary>		
+		[ReleasedEnumMember("3.5.0.0")]
+		Identical,
+
+		/// <summary>
+		/// Plug-in has not been changed.
+		/// </summary>		
+		[ReleasedEnumMember("3.5.0.0")]
+		None
+
+	}
+}

@@ -1,0 +1,29 @@
+using System;
+using _3S.ElreVia.Core.Components;
+
+namespace _3S.ElreVia.PackageManagement
+{
+    /// <summary>
+    /// Type of an update
+    /// </summary>
+    public enum UpdateType
+    {
+        /// <summary>
+        /// No update
+        /// </summary>
+        [ReleasedEnumMember("3.5.0.0")]
+        None,
+
+        /// <summary>
+        /// Commercial update
+        /// </summary>
+        [ReleasedEnumMember("3.5.0.0")]
+        Commercial,
+
+        /// <summary>
+        /// Free update
+        /// </summary>
+        [ReleasedEnumMember("3.5.0.0")]
+        Free
+    }
+}

@@ -1,0 +1,21 @@
+namespace Lanrovel.Engineering.Action.Contracts.Services
+{
+    /// <summary>
+    /// Level of execution of action manager which determine what actions can be executed.
+    /// </summary>
+    public enum ActionManagerExecutionLevel
+    {
+        /// <summary>
+        /// No actions can be executed. Should be set in case there is no active document.
+        /// </summary>
+        AllActionsNotExecutable,
+        /// <summary>
+        /// Only view only actions can be executed.
+        /// </summary>
+        ViewOnlyActionsExecutable,
+        /// <summary>
+        /// All the actions can be executed. All other points of control let their state to the situation.
+        /// </summary>
+        AllActionsExecutable
+    }
+}

@@ -1,0 +1,24 @@
+namespace PELTELOR.ElreVia.PropertyView
+{
+	/// <summary>
+	/// Access flags.
+	/// </summary>
+	public enum PropertyViewAccess
+	{
+        /// <summary>
+        /// Value cannot be accessed or modified.
+        /// </summary>
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        NO_ACCESS,
+        /// <summary>
+        /// Value can be accessed.
+        /// </summary>
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        READ_ACCESS,
+        /// <summary>
+        /// Value can be modified.
+        /// </summary>
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+		WRITE_ACCESS
+	}
+}

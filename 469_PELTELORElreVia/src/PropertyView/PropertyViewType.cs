@@ -1,0 +1,192 @@
+namespace PELTELOR.ElreVia.PropertyView
+{
+	/// <summary>
+	/// Types of property view nodes.
+	/// </summary>
+	public enum PropertyViewType
+	{
+		/// <summary>
+		/// The persisted or compared number of a member depends on its position, because no values
+		/// are given explicitly. Append new members at the end.
+		/// </summary>
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type Object.
+        /// </summary>
+		OBJECT, 
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type bool.
+        /// </summary>
+		BOOL,
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type sbyte.
+        /// </summary>
+		SBYTE,
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type byte.
+        /// </summary>
+		BYTE,
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type short.
+        /// </summary>
+		SHORT,
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type ushort.
+        /// </summary>
+		USHORT,
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type int.
+        /// </summary>
+		INT,
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type uint.
+        /// </summary>
+		UINT,
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type long.
+        /// </summary>
+		LONG,
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type ulong.
+        /// </summary>
+		ULONG,
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type float.
+        /// </summary>
+		FLOAT,
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type double.
+        /// </summary>
+		DOUBLE,
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type decimal.
+        /// </summary>
+		DECIMAL,
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type string or char.
+        /// </summary>
+		STRING, 
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type Enum.
+        /// </summary>
+		ENUM,
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type Color.
+        /// </summary>
+		COLOR,
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type Font.
+        /// </summary>
+		FONT,
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type File.
+        /// </summary>
+		FILE, 
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type Item. Is Parent node.
+        /// </summary>
+		CATEGORY,
+
+		/// <summary>
+		/// Marked as experimental.
+		/// </summary>
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Resevered, not tested.
+        /// </summary>
+		EXPRESSION, // experimental
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type TextList.
+        /// </summary>
+		TEXTLIST, 
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type MultilineString .
+        /// </summary>
+		MULTILINESTRING, 
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type Gradient color.
+        /// </summary>
+		GRADIENTCOLOR,
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type integer value range.
+        /// </summary>
+		INTVALUERANGE,
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type ImagePoolList.
+        /// </summary>
+		IMAGEPOOLLIST,
+
+		/// <summary>
+		/// Members from here on come after the existing ones, so their positions do not change.
+		/// </summary>
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+        /// <summary>
+        /// Property view node of type UserManagement.
+        /// </summary>
+        USERMANAGEMENT,
+
+        /// <summary>
+        /// 'Style or int value' type. minor difference to OBJECT for category list and textlist in category Data.
+        /// </summary>
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+		STYLEOROWNVALUE,
+
+        /// <summary>
+        /// Visualisation transparency value.
+        /// </summary>
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        TRANSPARENCYVALUE,
+
+        /// <summary>
+        /// Constant value with optional expression.
+        /// </summary>
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        CONSTANTWITHOPTIONALEXPRESSION,
+	}
+}

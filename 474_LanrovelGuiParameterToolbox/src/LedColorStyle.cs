@@ -1,0 +1,13 @@
+namespace Lanrovel.Gui.ParameterToolbox
+{
+	/// <summary>
+	/// Colour shown when the LED is on; resources also include grey off and red error images.
+	/// </summary>
+	public enum LedColorStyle
+	{
+		Green,
+		Yellow,
+		Red,
+		Orange
+	}
+}

@@ -1,0 +1,11 @@
+namespace Lanrovel.Gui.ParameterToolbox
+{
+	/// <summary>
+	/// Direction in which the signal flows through the control.
+	/// </summary>
+	public enum SignalFlowLayout
+	{
+		RightToLeft,
+		LeftToRight
+	}
+}

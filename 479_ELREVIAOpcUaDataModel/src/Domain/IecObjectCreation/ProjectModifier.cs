@@ -1,0 +1,38 @@
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Objects;
+using ELREVIA.OpcUaDataModel.Infrastructure.Messages;
+using System;
+
+namespace ELREVIA.OpcUaDataModel.Domain.IecObjectCreation
+{
+    /// <summary>
+    /// Adds objects to the project. On a name clash it records a message instead of throwing.
+    /// </summary>
+    class ProjectModifier
+    {
+        IPSNode PSRootNode { get; set; }
+        IMetaObject InfoModelMetaObject { get; set; }
+
+        internal IPSNode AddIecObjectToRoot(IObject typeObj, string iecNodeName)
+        {
+            return AddIecObjectTo(PSRootNode, typeObj, iecNodeName);
+        }
+
+        internal IPSNode AddIecObjectTo(IPSNode parent, IObject typeObj, string iecNodeName)
+        {
+            IPSNode newNode = null;
+            try
+            {
+                // The index -1 passed to AddNode is kept as is.
+                newNode = parent.AddNode(Guid.NewGuid(), typeObj, iecNodeName, -1);
+            }
+            catch (ObjectNameNotUniqueException)
+            {
+                // Only a name clash is caught; any other exception reaches the caller. The caller
+                // receives null.
+                APEnvironment.MessageStorage.AddMessage(OpcUaInformationModelMessageCategory.Instance, new IecTypeNameNotUniqueMessage(iecNodeName, InfoModelMetaObject.ObjectGuid));
+            }
+            return newNode;
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.LanguageModelManager.InternalInterfaces;
+using ELREVIA.OpcUaSymbolPublishing.Domain.IecLanguageModel;
+using ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision;
+using ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.PreCompile;
+
+namespace ELREVIA.OpcUaSymbolPublishing.Domain.SymbolMapping
+{
+    /// <summary>
+    /// Persisted symbol that points at an existing controller variable identified by its declaring
+    /// POU, library and name.
+    /// </summary>
+    [TypeGuid("{910E6D9D-62F2-48FD-9CD0-F97204C00331}")]
+    [StorageVersion("4.0.0.0")]
+    public class SymbolMappedToExisting : PublishedSymbol
+    {
+        [DefaultDuplicationAttribute(DuplicationMethod.Deep)]
+        [DefaultSerializationAttribute("IecVariableId")]
+        [StorageVersionAttribute("4.0.0.0")]
+        [StorageDefaultValue(null)]
+        internal IecPrecompileVariableId IecPrecompileVariableId { get; private set; }
+        
+        internal SymbolMappedToExisting(int id, string name, IecPrecompileVariableId iecPrecompileVarId, string opcUaTypeExpandedId)
+            : base(id, name, opcUaTypeExpandedId)
+        {
+            IecPrecompileVariableId = iecPrecompileVarId;
+        }
+
+        /// <summary>
+        /// Parameterless constructor for the storage framework to create the object before loading
+        /// its members.
+        /// </summary>
+        public SymbolMappedToExisting()
+        {
+        }
+    }
+}

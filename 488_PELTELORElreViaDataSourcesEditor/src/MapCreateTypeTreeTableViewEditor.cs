@@ -1,0 +1,57 @@
+using System.Windows.Forms;
+using PELTELOR.ElreVia.DataSourcesObject;
+using PELTELOR.ElreVia.Controls.Controls;
+using System.Drawing;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.GVLObject;
+
+namespace PELTELOR.ElreVia.DataSourcesEditor
+{
+	public class MapCreateTypeTreeTableViewEditor : ITreeTableViewEditor
+	{
+		internal readonly static MapCreateTypeTreeTableViewEditor Singleton = new MapCreateTypeTreeTableViewEditor();
+
+		#region ITreeTableViewEditor Members
+
+		public Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
+		{
+			
+			// The zero-size text box only carries the new value in Tag; the edit completes at once
+			// without showing it.
+			TextBox textBox = new TextBox();	// Dummy
+			textBox.Bounds = Rectangle.Empty;
+
+			MapCreateType createType = (MapCreateType)node.CellValues[nColumnIndex];
+			// One click cycles Read → Write → ReadWrite → Read; other values leave Tag null.
+			switch (createType)
+			{
+				case MapCreateType.Read:
+					textBox.Tag = MapCreateType.Write;
+					break;
+
+				case MapCreateType.Write:
+					textBox.Tag = MapCreateType.ReadWrite;
+					break;
+
+				case MapCreateType.ReadWrite:
+					textBox.Tag = MapCreateType.Read;
+					break;
+			}
+            bEditComplete = true;	// Edit is complete
+            return textBox;
+        }
+
+        public object AcceptEdit(TreeTableViewNode node, Control control)
+        {
+            return control.Tag;
+        }
+
+        public bool OneClickEdit(TreeTableViewNode node, int nColumnIndex)
+        {
+            // Disabled cells cannot be toggled.
+            return (MapCreateType)node.CellValues[nColumnIndex] != MapCreateType.Disabled;
+        }
+
+		#endregion
+	}
+}

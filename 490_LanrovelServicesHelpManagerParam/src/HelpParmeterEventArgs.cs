@@ -1,0 +1,42 @@
+using System;
+using Lanrovel.Model.Device;
+using Lanrovel.Model.Parameter;
+
+namespace Lanrovel.Services.HelpManager.ParameterHints
+{
+    public partial class HelpParmeterEventArgs : EventArgs
+    {
+        /// <summary>
+        /// Set only in the constructors; the class is partial, so Parameter and Device are declared
+        /// elsewhere and are assigned here too.
+        /// </summary>
+        public string RtfHelpText { get; private set; }                           
+        public string StringHelpText { get; private set; }
+        public bool HelpExists { get; private set; }
+
+        public HelpParmeterEventArgs(bool helpExists, IParameter parameter, 
+            string rtfHelpText, string helpTextValue)
+        {
+            this.Parameter = parameter;
+            this.RtfHelpText = rtfHelpText;
+            this.StringHelpText = helpTextValue;
+            this.HelpExists = helpExists;
+        }
+
+        /// <summary>
+        /// Same as the four-argument constructor but also sets Device; with the other overload
+        /// Device stays unassigned.
+        /// </summary>
+        public HelpParmeterEventArgs(bool helpExists, IParameter parameter,
+            string rtfHelpText, string helpTextValue, IDevice device)
+        {
+            this.Parameter = parameter;
+            this.RtfHelpText = rtfHelpText;
+            this.StringHelpText = helpTextValue;
+            this.Device = device;
+            this.HelpExists = helpExists;
+        }
+
+    }
+
+}

@@ -1,0 +1,28 @@
+using System;
+
+namespace Lanrovel.Engineering.Motor.Contracts.Services
+{
+    /// <summary>
+    /// Bit flags; combine with bitwise OR to initialize several controllers in one run.
+    /// </summary>
+    [Flags]
+    [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1726")]
+    public enum InitializationFlags
+    {
+        /// <summary>
+        /// Each value is a distinct power of two so flags do not overlap.
+        /// </summary>
+        CurrentController = 1,
+        IminController = 2,
+        FieldController = 4,
+        FieldWeakController = 8,
+        ImaxController = 16,
+        FlyRestartController = 32,
+        SpeedController = 64,
+        VfcSettings = 128,
+        ProtectionSettings = 256,
+        SynchronousMachineControl = 512,
+        SlvcController = 1024,
+        FixBoost = 2048
+    }
+}

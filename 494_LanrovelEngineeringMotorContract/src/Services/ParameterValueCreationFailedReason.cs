@@ -1,0 +1,14 @@
+namespace Lanrovel.Engineering.Motor.Contracts.Services
+{
+    /// <summary>
+    /// Why creating a parameter value failed.
+    /// </summary>
+    public enum ParameterValueCreationFailedReason
+    {
+        /// <summary>
+        /// The parameter id does not exist on the device.
+        /// </summary>
+        ParameterNotFound,
+        Other
+    }
+}

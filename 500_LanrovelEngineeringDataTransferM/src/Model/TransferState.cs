@@ -1,0 +1,33 @@
+namespace Lanrovel.Engineering.DataTransferManager.Contracts.Model
+{
+    /// <summary>
+    /// The transfer state.
+    /// </summary>
+    public enum TransferState
+    {
+        /// <summary>
+        /// The status is Initialized
+        /// </summary>
+        Initialized,
+
+        /// <summary>
+        /// The status is launched
+        /// </summary>
+        Running,
+
+        /// <summary>
+        /// The status is successfully
+        /// </summary>
+        Successful,
+
+        /// <summary>
+        /// The status is failed
+        /// </summary>
+        Failed,
+
+        /// <summary>
+        /// The status is aborted
+        /// </summary>
+        Aborted
+    }
+}

@@ -1,0 +1,7 @@
+namespace PELTELOR.ElreVia.InputAssistant
+{
+    public interface IBuidInInputAssistantCategory
+    {
+        InputAssistantScope AssistantScope { get; set; }
+    }
+}

@@ -1,0 +1,31 @@
+#nullable enable
+
+using Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Resources;
+using System;
+using Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Contracts;
+
+namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages.Entities;
+
+/// <summary>
+/// Response to a file delete; the payload carries nothing this class reads.
+/// </summary>
+public class FileDeleteResponse : MessageResponse
+{
+    #region Constructors
+
+    public FileDeleteResponse(IHeader requestHeader)
+        : base(requestHeader)
+    {
+    }
+
+    #endregion
+
+    #region Methods
+
+    protected override void OnComplete(Byte[] payload)
+    {
+        // There is no information that was received from the device
+    }
+
+    #endregion
+}

@@ -1,0 +1,36 @@
+#nullable enable
+
+using System;
+using Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Contracts;
+
+namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages.Entities;
+
+/// <summary>
+/// Asks the device for its segment size; the header declares 20 bytes while the payload sent is
+/// empty.
+/// </summary>
+public class GetSegmentSizeRequest : MessageRequest<GetSegmentSizeResponse>
+{
+    #region Overrides
+
+    public override GetSegmentSizeResponse ToResponse()
+    {
+        return new(this.Header);
+    }
+
+    #endregion
+
+    #region Methods
+
+    protected override HeaderData GetHeader(TransactionId id)
+    {
+        return new(id, GciServiceId.GET_SEGMENT_SIZE, 20, GciDirection.DOWNLOAD);
+    }
+
+    protected override Byte[] GetPayload()
+    {
+        return Array.Empty<Byte>();
+    }
+
+    #endregion
+}

@@ -1,0 +1,44 @@
+using Lanrovel.Communication.Ld2.Service.Driver.Contracts;
+using Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Contracts;
+
+namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages.Entities {
+  /// <summary>
+  /// Single parameter write; only object and string values increase the declared payload size.
+  /// </summary>
+  public class WriteRequest : MessageRequest<WriteResponse> {
+    private readonly GciType dataType;
+    private readonly DrvParameter parameter;
+    private readonly byte[] valueBytes;
+
+    #region Constructors
+
+    public WriteRequest (DrvParameter parameter, object value) {
+      this.parameter = parameter;
+      valueBytes = GciValueConverter.GetBytes (value, parameter.DataType);
+
+      dataType = parameter.DataType.ToGciDataType ();
+    }
+
+    #endregion Constructors
+
+    #region Methods
+
+    public override WriteResponse ToResponse () => new (Header, parameter);
+
+    public override string ToString () => $"{base.ToString ()} for {parameter}";
+
+    protected override HeaderData GetHeader (TransactionId id) {
+      var size = 20;
+      if (dataType == GciType.Object || dataType == GciType.String) {
+        // Other types add nothing here, so their value has to fit within the 20-byte fixed part.
+        size += valueBytes.Length;
+      }
+
+      return new (
+        id, GciServiceId.Write, size, 0, 0, GciMessageType.Request
+      );
+    }
+
+    #endregion Methods
+  }
+}

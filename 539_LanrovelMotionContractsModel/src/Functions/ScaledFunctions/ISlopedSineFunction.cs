@@ -1,0 +1,14 @@
+using Lanrovel.Motion.Contracts.Model.Functions.NormedFunctions;
+using System;
+using System.ComponentModel;
+
+namespace Lanrovel.Motion.Contracts.Model.Functions.ScaledFunctions
+{
+  /// <summary>
+  /// Scaled sloped sine cam curve backed by its normed function.
+  /// </summary>
+  public interface ISlopedSineFunction : ICamCurve, ICurve, ICurveSegment, IMathematicalObject, ICloneable, INotifyPropertyChanged, IScalable, IInvertible, IVelocityStartCondition, IVelocityEndCondition, IReversible, IAccelerationStartCondition, IAccelerationEndCondition, IPeriodic, IJerkStartCondition, IJerkEndCondition, IResizable, IFlippable, IVerticallyFlippable
+  {
+    INormedSlopedSineFunction NormedSlopedSineFunction { get; }
+  }
+}

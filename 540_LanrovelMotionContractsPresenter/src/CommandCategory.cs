@@ -1,0 +1,8 @@
+namespace Lanrovel.Motion.Contracts.Presenter
+{
+    public enum CommandCategory
+    {
+        DataChanging = 0,
+        NonDataChanging = 1,
+    }
+}

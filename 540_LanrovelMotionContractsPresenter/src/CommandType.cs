@@ -1,0 +1,8 @@
+namespace Lanrovel.Motion.Contracts.Presenter
+{
+    public enum CommandType
+    {
+        Generic = 0,
+        Specific = 1,
+    }
+}

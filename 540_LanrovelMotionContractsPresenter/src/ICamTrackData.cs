@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using Lanrovel.Motion.Contracts.Presenter.Adapters;
+
+namespace Lanrovel.Motion.Contracts.Presenter
+{
+    public interface ICamTrackData
+    {
+        IAppliedMeasureSystemAdapter XMeasuringSystem { get; }
+
+        IAppliedMeasureSystemAdapter YMeasuringSystem { get; }
+
+        ReadOnlyCollection<byte[]> GraphBitmaps { get; }
+
+        ReadOnlyCollection<ICurveSegmentData> CurveDataCollection { get; }
+
+        ReadOnlyCollection<ITappetTrackData> TappetDataCollection { get; }
+
+        string VelocityUnit { get; }
+
+        string AccelerationUnit { get; }
+
+        string JerkUnit { get; }
+
+        string CamTrackFileName { get; }
+
+        List<string> TappetTrackFileNames { get; }
+    }
+}

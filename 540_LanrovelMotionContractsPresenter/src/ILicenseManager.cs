@@ -1,0 +1,9 @@
+using Lanrovel.Motion.Contracts.EditorFacade;
+
+namespace Lanrovel.Motion.Contracts.Presenter
+{
+    public interface ILicenseManager : IManager
+    {
+        bool ValidateLicense(object instance);
+    }
+}

@@ -1,0 +1,9 @@
+using System.ComponentModel;
+
+namespace Lanrovel.Motion.Contracts.Presenter
+{
+    public interface IPresenterAdapter : INotifyPropertyChanged
+    {
+        void Initialize(IApplicationStateManager applicationStateManager);
+    }
+}

@@ -1,0 +1,19 @@
+using Lanrovel.Motion.Contracts.Math;
+
+namespace Lanrovel.Motion.Contracts.Presenter
+{
+    public interface ITappetTrackData
+    {
+        string TrackName { get; }
+
+        WorkingDirection WorkDirection { get; }
+
+        TrackModeKind TrackMode { get; }
+
+        MotionNumber Left { get; }
+
+        MotionNumber Right { get; }
+
+        MotionNumber Length { get; }
+    }
+}

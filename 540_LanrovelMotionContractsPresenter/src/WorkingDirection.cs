@@ -1,0 +1,9 @@
+namespace Lanrovel.Motion.Contracts.Presenter
+{
+    public enum WorkingDirection
+    {
+        Positive = 0,
+        Negative = 1,
+        Both = 2,
+    }
+}

@@ -1,0 +1,18 @@
+namespace Lanrovel.Motion.Contracts.View
+{
+    /// <summary>
+    /// Supported data models as provided by cam commander
+    /// </summary>
+    public enum DataModel
+    {
+        /// <summary>
+        /// Segment based data model, for which curve editing is supported
+        /// </summary>
+        Segments,
+
+        /// <summary>
+        /// Points based data model, for which table editing is supported
+        /// </summary>
+        PointTable,
+    }
+}

@@ -1,0 +1,79 @@
+namespace Lanrovel.Motion.Implementations.View
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Drawing;
+    using System.Linq;
+
+    using Lanrovel.Motion.Contracts.Math;
+
+    /// <summary>
+    /// Extended similar interface for implementation
+    /// </summary>
+    public static class ExtensionMethod
+    {
+        #region Public methods
+
+        /// <summary>
+        /// To the point F.
+        /// </summary>
+        /// <param name="point">The point.</param>
+        /// <returns>System.Drawing.PointF.</returns>
+        public static PointF ToPointF(this IPointXY point)
+        {
+            // Converts both coordinates to float, as System.Drawing needs, so precision can be
+            // lost.
+            return new PointF(point.X.ToSingle(), point.Y.ToSingle());
+        }
+
+        /// <summary>
+        /// Points to pointf array.
+        /// </summary>
+        /// <param name="points">The points.</param>
+        /// <returns>System.Drawing.PointF[].</returns>
+        public static PointF[] ToPointFArray(this IEnumerable<IPointXY> points)
+        {
+            // Evaluated at once, so the array does not reflect later changes to the source.
+            return points.Select(p => p.ToPointF()).ToArray();
+        }
+
+        /// <summary>
+        /// To the point xy.
+        /// </summary>
+        /// <param name="point">The point.</param>
+        /// <param name="numberFactory">The number set.</param>
+        /// <returns>The created point.</returns>
+        public static IPointXY ToPointXY(this PointF point, INumberSet numberFactory)
+        {
+            // Both coordinates are created through numberFactory, so the point uses that set's
+            // number type.
+            var x = numberFactory.CreateNumber(point.X);
+            var y = numberFactory.CreateNumber(point.Y);
+
+            return new PointXY(x, y);
+        }
+
+        /// <summary>
+        /// Convert Max method which accept params
+        /// </summary>
+        /// <param name="values">array of int</param>
+        /// <returns>max value</returns>
+        public static int Max(params int[] values)
+        {
+            // An empty argument list returns int.MinValue instead of throwing. Passing a null
+            // array throws at the foreach.
+            int maxValue = int.MinValue;
+            foreach (int value in values)
+            {
+                if (value > maxValue)
+                {
+                    maxValue = value;
+                }
+            }
+
+            return maxValue;
+        }
+
+        #endregion Public methods
+    }
+}

@@ -1,0 +1,15 @@
+namespace Lanrovel.OpcUaModel.InformationModel.Project.RequiredModels
+{
+    public enum AddRequiredModelResult
+    {
+        Succeeded,
+        InvalidModelFilePath,
+        ModelFileDoesNotExist,
+        CanNotLoadProvidedModel,
+        /// <summary>
+        /// Returned when the same model, or a newer version of it, is already present.
+        /// </summary>
+        SomeOrNewerVersionAlreadyExists,
+        FailedToAdd
+    }
+}

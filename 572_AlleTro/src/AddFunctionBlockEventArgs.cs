@@ -1,0 +1,9 @@
+using _3S.ElreVia.POUObject;
+
+namespace AlleTro
+{
+    /// <summary>
+    /// Raised when a function block is added.
+    /// </summary>
+    public delegate void AddFunctionBlockEventHandler(object sender, AddFunctionBlockEventArgs e);
+}

@@ -1,0 +1,20 @@
+using PELTELOR.ElreVia.LibManObject;
+
+namespace PELTELOR.ElreVia.LibManEditor
+{
+    /// <summary>
+    /// Translates between Editor Position Controls and presentation layer controls.
+    /// </summary>
+    public enum EEditorPosition
+    {
+        /// <summary>
+        /// Undefined is the zero default, so an unset position matches no control.
+        /// </summary>
+        Undefined,
+        StartDownload,
+        CancelDownload,
+        Uninstall,
+        ProgressIndicator,
+        Close,
+    }
+}

@@ -1,0 +1,18 @@
+using System.Drawing;
+using _3S.ElreVia.Core;
+
+namespace _3S.ElreVia.LibManEditor.LibraryDownload {
+
+	/// <summary>
+	/// Wraps resource lookups behind an interface; Instance is settable so callers can swap in
+	/// another implementation.
+	/// </summary>
+	public class APEnvironmentFacade : IAPEnvironmentFacade {
+		
+		internal static IAPEnvironmentFacade Instance { get; set; } = new APEnvironmentFacade();
+		
+		public Icon GetIcon(string stResourceName) {
+			return APEnvironment.Engine.ResourceManager.GetIcon(typeof (APEnvironmentFacade), stResourceName);
+		}
+	}
+}

@@ -1,0 +1,32 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+namespace PELTELOR.ELREVIA.LadderEditor.Paint.Glyphs
+{
+    /// <summary>
+    /// Mirror image of the left arrow: tip at (1, 0), base on x = -1.
+    /// </summary>
+    internal sealed class RightArrowGlyph
+        : AbstractGlyph
+    {
+        public override bool PreferSmoothing
+        {
+            get { return false; }
+        }
+        
+        protected override SizeF BaseSize
+        {
+            get
+            {
+                return new SizeF(2, 2);
+            }
+        }
+        
+        protected override void SetupPath(GraphicsPath path)
+        {
+            // Tip first, then the base ends. CloseFigure draws the base edge.
+            path.AddLines(new PointF[] { new PointF(1, 0), new PointF(-1, -1), new PointF(-1, 1) });
+            path.CloseFigure();
+        }
+    }
+}

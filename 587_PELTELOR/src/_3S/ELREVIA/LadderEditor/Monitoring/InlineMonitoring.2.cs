@@ -1,0 +1,15 @@
+using System.Drawing.Drawing2D;
+using _3S.ELREVIA.LadderEditor.Commands;
+using _3S.ELREVIA.LadderEditor.Resources;
+
+namespace _3S.ELREVIA.LadderEditor.Monitoring
+{
+    #region delegates
+    /// <summary>
+    /// Delegat für Ereignisse des Inline-Monitorings
+    /// </summary>
+    /// <param name="sender">Klasse von der der Aufruf ausgeht</param>
+    /// <param name="e">Parameter/Argument</param>
+    public delegate void InlineMonitoringEventHandler(object sender, InlineMonitoringEventArgs e);
+    #endregion
+}

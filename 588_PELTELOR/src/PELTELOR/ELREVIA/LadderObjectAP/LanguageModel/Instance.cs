@@ -1,0 +1,9 @@
+namespace PELTELOR.ELREVIA.LadderObjectAP.LanguageModel
+{
+    public enum Instance
+    {
+        NotRequired,
+        CanBeEmpty,
+        Required
+    }
+}

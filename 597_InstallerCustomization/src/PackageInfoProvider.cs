@@ -1,0 +1,14 @@
+using ELREVIA.Installer;
+
+namespace InstallerCustomization;
+
+internal class PackageInfoProvider : ELREVIA.Installer.Customization.IPackageInfoProvider
+{
+    /// <summary>
+    /// Null means no release notes URL is supplied.
+    /// </summary>
+    public string GetNotesUrl(IPackageId package, string proposal, bool teaser, string language)
+    {
+        return null;
+    }
+}

@@ -1,0 +1,75 @@
+using Lanrovel.Engineering;
+using Lanrovel.Engineering.Communication.Contracts;
+using Lanrovel.Engineering.Communication.Contracts.Service;
+using Lanrovel.Engineering.Configuration.Contracts.Factories;
+using Lanrovel.Engineering.ConnectionManager.Contracts;
+using Lanrovel.Engineering.Firmware.Contracts.Model;
+using Lanrovel.Engineering.Firmware.Contracts.Service;
+using Lanrovel.Engineering.Infrastructure.ProgressNotification;
+using Lanrovel.Engineering.PackageManagement.Contracts.Administration;
+using Lanrovel.Engineering.PackageManagement.Contracts.ProductPackage;
+using Lanrovel.Engineering.Strings;
+using Lanrovel.OSLoader.LocalDownloadStrategies;
+using Jalnenia.Engineering.Customization.Contracts.GuiSupport;
+using Jalnenia.Engineering.Customization.Contracts.Messaging;
+using Jalnenia.Engineering.Customization.Contracts.MessaginProvider;
+using Jalnenia.Engineering.LPK.Framework.Common;
+using Microsoft.Practices.Unity;
+using System;
+using System.Net.Sockets;
+using System.Security.Authentication;
+using System.Windows.Forms;
+using Xceed.FileSystem;
+using Xceed.SSH.Client;
+using Xceed.SSH.Core;
+using Xceed.SSH.Protocols;
+using Xceed.Zip;
+// Workaround for MdCore
+using MessageBoxButtons = Lanrovel.Engineering.Customization.Contracts.Messaging.MessageBoxButtons;
+using MessageBoxIcon = Lanrovel.Engineering.Customization.Contracts.Messaging.MessageBoxIcon;
+namespace Lanrovel.OSLoader
+{
+    /// <summary>
+    /// Describes a delegate that is invoked when the internal firmware buffer was updated
+    /// </summary>
+    public delegate void ContentChangedEventHandler(int index, string ip, string user, string password);
+
+
+
+    /// <summary>
+    /// Handle the downloading process
+    /// </summary>
+    /// <param name="way2Communicate"></param>
+    /// <param name="firmware"></param>
+    public delegate void DownloadCommunicationEventHandler(string way2Communicate, IFirmware firmware);
+    /// <summary>
+    /// Compares against internally defined values of incompatible versions between device and Api. Device below InitialVersion is not handled
+    /// </summary>
+    public enum CannotBeExchangedReason
+    {
+        /// <summary>
+        /// No reason
+        /// </summary>
+        None = 0,
+        /// <summary>
+        /// Minimum initial Version higher than available Api level
+        /// </summary>
+        InitialVersionHigher,
+        /// <summary>
+        /// Major Version between device and Api level do not match
+        /// </summary>
+        MajorVersionDiffers,
+        /// <summary>
+        /// Device version not valid
+        /// </summary>
+        VersionInvalid,
+    }
+    /// <summary>
+    /// Execution delegate for the download process is provided for callback
+    /// </summary>
+    /// <param name="ip">IP address</param>
+    /// <param name="done">The download is complete</param>
+    /// <param name="exitCode">Result of the download</param>
+    /// <param name="log">name of log file</param>
+    public delegate void DownloadCallbackEventHandler(string ip, bool done, int exitCode, string log);
+}

@@ -1,0 +1,150 @@
+using System;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.ProjectObject;
+using System.IO;
+using _3S.ElreVia;
+using System.Windows.Forms;
+using _3S.ElreVia.Utilities;
+
+namespace Lanrovel.PlcDesigner.Essential.Plugin.Commands
+{
+    /// <summary>
+    /// Replaces only the display name of the built-in project export command; everything else,
+    /// including execution, is passed to the original command.
+    /// </summary>
+    [TypeGuid("{E49291FB-0B47-48DA-9022-0048F24A8A97}")]
+    public class CommandProjectExportOverride : ICustomizedStandardCommand
+    {
+        // Command Category: File
+        // Command `Project export`
+        private readonly Guid GUID_PROJECT_EXPORT = new Guid("{2b5ca59b-ba1d-457d-8f49-0016a3f0e4d7}");
+
+        #region ICustomizedStandardCommand Members
+
+        /// <summary>
+        /// Documented in interface ICommand
+        /// </summary>
+        public string[] CreateBatchArguments(bool bInvokedByContextMenu, IStandardCommand originalCommand)
+        {
+            // Arguments come unchanged from the original, so batch calls behave as they do without
+            // the override.
+            string[] res = originalCommand.CreateBatchArguments();
+            return res;
+        }
+
+        /// <summary>
+        /// Documented in interface ICustomizedCommand
+        /// </summary>
+        public Guid OriginalCommandGuid
+        {
+            get
+            {
+                return GUID_PROJECT_EXPORT;
+            }
+        }
+
+        /// <summary>
+        /// Documented in interface ICustomizedCommand
+        /// </summary>
+        public void AddedToUI(ICommand originalCommand)
+        {
+            // Forwarded so the original command keeps its own UI setup and teardown.
+            originalCommand.AddedToUI();
+        }
+
+        /// <summary>
+        /// Documented in interface ICustomizedCommand
+        /// </summary>
+        public void RemovedFromUI(ICommand originalCommand)
+        {
+            originalCommand.RemovedFromUI();
+        }
+
+        /// <summary>
+        /// Documented in interface ICustomizedCommand
+        /// </summary>
+        public Guid GetCategory(ICommand originalCommand)
+        {
+            return originalCommand.Category;
+        }
+
+        /// <summary>
+        /// Documented in interface ICustomizedCommand
+        /// </summary>
+        public string GetName(ICommand originalCommand)
+        {
+            // The only member not taken from the original command; description and tooltip still
+            // show the original text.
+            return Properties.Resources.CommandElreviaExport;
+        }
+
+        /// <summary>
+        /// Documented in interface ICustomizedCommand
+        /// </summary>
+        public string GetDescription(ICommand originalCommand)
+        {
+            return originalCommand.Description;
+        }
+
+        /// <summary>
+        /// Documented in interface ICustomizedCommand
+        /// </summary>
+        public string GetToolTipText(ICommand originalCommand)
+        {
+            return originalCommand.ToolTipText;
+        }
+
+        /// <summary>
+        /// Documented in interface ICustomizedCommand
+        /// </summary>
+        public System.Drawing.Icon GetSmallIcon(ICommand originalCommand)
+        {
+            return originalCommand.SmallIcon;
+        }
+
+        /// <summary>
+        /// Documented in interface ICustomizedCommand
+        /// </summary>
+        public System.Drawing.Icon GetLargeIcon(ICommand originalCommand)
+        {
+            return originalCommand.LargeIcon;
+        }
+
+        /// <summary>
+        /// Documented in interface ICustomizedCommand
+        /// </summary>
+        public bool GetEnabled(ICommand originalCommand)
+        {
+            return originalCommand.Enabled;
+        }
+
+        /// <summary>
+        /// Documented in interface ICustomizedCommand
+        /// </summary>
+        public bool IsVisible(bool bContextMenu, ICommand originalCommand)
+        {
+            return originalCommand.IsVisible(bContextMenu);
+        }
+
+        /// <summary>
+        /// Documented in interface ICustomizedCommand
+        /// </summary>
+        public string[] GetBatchCommand(ICommand originalCommand)
+        {
+            return originalCommand.BatchCommand;
+        }
+
+        /// <summary>
+        /// Documented in interface ICustomizedCommand
+        /// </summary>
+        public void ExecuteBatch(string[] arguments, ICommand originalCommand)
+        {
+            // Execution is left fully to the original export command.
+            originalCommand.ExecuteBatch(arguments);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,118 @@
+using _3S.ElreVia.ApplicationObject;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Device;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Online;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.LibManObject;
+using Lanrovel.PlcDesigner.Essential.Plugin.Gateway;
+using Lanrovel.PlcDesigner.Essential.Plugin.Loader;
+using Lanrovel.PlcDesigner.Essential.Plugin.Properties;
+using Lanrovel.PlcDesigner.Utilities.Contracts;
+using Lanrovel.PlcDesigner.Utilities.Contracts.SBOM;
+using Newtonsoft.Json;
+using System;
+using System.Drawing.Printing;
+using System.IO;
+using System.Text;
+using static Lanrovel.PlcDesigner.Utilities.Contracts.CallContextDef;
+
+namespace Lanrovel.PlcDesigner.Essential.Plugin.SBOM;
+
+internal partial class SBOMGeneratorForPlcApplication
+{
+    static Guid GUID_MANAGEDLIBRARYMANAGER = new Guid("{2846AD45-4AB1-4511-8FB7-FA0376C588D6}");
+    static IManagedLibraryManager10 ManagedLibraryManager = null;
+
+    static string ComponentDirectoryName = "ComponentDirectory";
+    static string CyclonDxFileName = "ComponentDirectoryApplicationSW.json";
+
+    public static bool Download(string cyclonDxFileContent, IDeviceObject devicePlc, string targetDirectory)
+    {
+        if (devicePlc == null)
+        {
+            return false;
+        }
+
+        IDevDescCustomItemsPlc devDescCustomItemsPlc = APEnvironment.LanrovelUtilities.DevDesc.ReadDevDescCustomItemsPlc(devicePlc);
+        // A missing description or a disabled library list counts as success; nothing needs to be
+        // sent.
+        if (devDescCustomItemsPlc == null || !devDescCustomItemsPlc.CreatePlcPrgLibraryList)
+        {
+            return true;
+        }
+
+        // Simulated devices are skipped and reported as success.
+        if (((IDeviceObject9)devicePlc).SimulationMode)
+        {
+            return true;
+        }
+
+        IOnlineDevice3 onlineDevice = (IOnlineDevice3)APEnvironment.OnlineMgr.GetOnlineDevice(devicePlc.MetaObject.ObjectGuid);
+        // Not connected returns false without reporting an error.
+        if (!onlineDevice.IsConnected)
+        {
+            return false;
+        }
+
+        try
+        {
+            // Forward slashes are used because this is a path on the device, e.g.
+            // "<target>/ComponentDirectory/ComponentDirectoryApplicationSW.json".
+            string downloadPath = targetDirectory + @"/" + ComponentDirectoryName + @"/" + CyclonDxFileName;
+            // ASCII encoding turns every non-ASCII character in the JSON into '?'.
+            byte[] fileContent = Encoding.ASCII.GetBytes(cyclonDxFileContent);
+            var stream = new MemoryStream(fileContent);
+            var progress = (IProgressCallback2)APEnvironment.Engine.StartLengthyOperation();
+            // The length is the encoded byte count, which equals the character count under ASCII.
+            int length = Convert.ToInt32(fileContent.Length);
+
+            progress.NextTask(Resources.DownloadSBOMFilesMsg, length, "bytes");
+            APEnvironment.LanrovelUtilities.Online.DownloadFile(onlineDevice, progress, stream, CyclonDxFileName, downloadPath, length);
+            progress.Finish();
+        }
+        catch (PathTooLongException)
+        {
+            APEnvironment.Engine.MessageService.Error(String.Format(Resources.SBOMFileCreationErrorPathToLong, CyclonDxFileName));
+            return false;
+        }
+        catch (Exception e)
+        {
+            APEnvironment.Engine.MessageService.Error(String.Format(Resources.SBOMFileDownloadError, e.Message));
+            return false;
+        }
+        return true;
+    }
+
+    public static void CreateOfflineBootProject(string baseDirPath, IDeviceObject devicePlc)
+    {
+        try
+        {
+            string content = Create(devicePlc);
+            if (content == null)
+            {
+                return;
+            }
+
+            // The base directory is not created; a missing one silently skips writing.
+            if (!Directory.Exists(baseDirPath))
+            {
+                return;
+            }
+
+            string subDirectoryPath = Path.Combine(baseDirPath, ComponentDirectoryName);
+            if (!Directory.Exists(subDirectoryPath))
+            {
+                Directory.CreateDirectory(subDirectoryPath);
+            }
+
+            // Overwrites any existing file; File.WriteAllText writes UTF-8, unlike the ASCII used
+            // for device download.
+            File.WriteAllText(Path.Combine(subDirectoryPath, CyclonDxFileName), content);
+        }
+        catch (Exception ex)
+        {
+            APEnvironment.Engine.MessageService.Error("ComponentDirectoryApplicationSW.CreateOfflineBootProject:\n\n " + ex.Message);
+        }
+    }
+}

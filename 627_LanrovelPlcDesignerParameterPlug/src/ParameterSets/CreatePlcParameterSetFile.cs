@@ -1,0 +1,44 @@
+using _3S.ElreVia;
+using _3S.ElreVia.Engine;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.FieldbusSupport;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.ObjectManagerInterface;
+using _3S.ElreVia.OnlineInterface;
+using Lanrovel.PlcDesigner.LESAdapter.Contracts;
+using DeviceIdentification;
+using _3S.ElreVia.Compiler;
+using _3S.ElreVia.Core.PluginCommandInterface;
+
+namespace Lanrovel.PlcDesigner.Parameter.Plugin.ParameterSets
+{
+    /// <summary>
+    /// helper class to create a plc designer parameter set file
+    /// </summary>
+    public class CreatePlcParameterSetFile
+    {
+        /// <summary>
+        /// Cretes a plc designer parameter set file
+        /// </summary>
+        /// <param name="lesDevice">ILesDevice</param>
+        /// <param name="fileName">filepath</param>
+        /// <param name="inclusiveParameterWithDefaultValue">true: include the parameters eqal to default value, no addressing support</param>
+        /// <param name="referenceParameterSet">addressing, order, offset</param>
+        /// <returns>True if the file was created, otherwise false</returns>
+        public static bool CreateParametersetFile(ILesDevice lesDevice, string fileName, bool inclusiveParameterWithDefaultValue, ParameterSetFileReverseConverter.ParameterSet referenceParameterSet)
+        {
+            // Stays false on every path, so callers always get false from this method.
+            bool parameterSetFileOk = false;
+
+            // access compiler category
+            CompilerMessageCategory compiler = APEnvironment.LanrovelUtilities.Messages.GetMessageCompilerCategory() ?? APEnvironment.LanrovelLesAdapter.LesMessageCategory;
+
+            // The device is resolved through the LES adapter before its parameters are requested;
+            // the getter and compiler category are not used further in this method.
+            IParameterGetter getter = APEnvironment.EngineeringSystemProvider.ParameterManager.GetParameters(lesDevice.GetDeviceFromLes());
+
+            return parameterSetFileOk;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.CrcHandling;
+using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
+using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
+
+using AP.Util;
+
+namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Parser
+{
+	[ConditionalActivateMessages("AP.Safety")]
+	internal struct Constant
+	{
+		internal Constant(int nVal, int nInf, int nLay)
+		{
+			BinaryVal = nVal;
+			ValueInfo = nInf;
+			LayoutInfo = nLay;
+		}
+
+		internal int BinaryVal;
+		internal int ValueInfo;
+		internal int LayoutInfo;
+	}
+}

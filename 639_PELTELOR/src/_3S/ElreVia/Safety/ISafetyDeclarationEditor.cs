@@ -1,0 +1,68 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Views;
+
+using _3S.ElreVia.SafetyChecker.CodeChecker;
+
+using _3S.ElreVia.Safety.NetVar;
+
+namespace _3S.ElreVia.Safety
+{
+    /// <summary>
+    /// Placeholder
+    /// </summary>
+    public interface ISafetyDeclarationEditor : IEditorView
+    {
+        /// <summary>
+        /// Placeholder
+        /// </summary>
+        [SuppressMessage("AP.Patterns", "AvoidPropertiesReturningArrays")]
+        ISafetyDeclarationTableEntry[] Entries { get; }
+        /// <summary>
+        /// Placeholder
+        /// </summary>
+        /// <param name="nAtIndex"></param>
+        /// <param name="entry"></param>
+        /// <param name="bIsFirst"></param>
+        /// <param name="bIsLast"></param>
+        void InsertEntry(int nAtIndex, ISafetyDeclarationTableEntry entry, bool bIsFirst, bool bIsLast);
+        /// <summary>
+        /// Placeholder
+        /// </summary>
+        /// <param name="nAtIndex"></param>
+        /// <param name="entry"></param>
+        /// <param name="bIsFirst"></param>
+        /// <param name="bIsLast"></param>
+        void ReplaceEntry(int nAtIndex, ISafetyDeclarationTableEntry entry, bool bIsFirst, bool bIsLast);
+        /// <summary>
+        /// Placeholder
+        /// </summary>
+        /// <param name="nAtIndex"></param>
+        /// <param name="bIsFirst"></param>
+        /// <param name="bIsLast"></param>
+        void RemoveEntry(int nAtIndex, bool bIsFirst, bool bIsLast);
+        /// <summary>
+        /// Placeholder
+        /// </summary>
+        IList SelectedNodes { get; }
+        /// <summary>
+        /// Placeholder
+        /// </summary>
+        CodeClass CodeClass { get; }
+        /// <summary>
+        /// Placeholder
+        /// </summary>
+        /// <returns></returns>
+        string InvokeInputAssistantForType();
+        /// <summary>
+        /// Placeholder
+        /// </summary>
+        IUndoManager UndoManager { get; }
+    }
+}

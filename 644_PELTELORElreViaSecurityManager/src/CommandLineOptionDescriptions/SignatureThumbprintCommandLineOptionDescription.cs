@@ -1,0 +1,50 @@
+#region
+
+
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+
+#endregion
+
+namespace PELTELOR.ElreVia.SecurityManager.CommandLineOptionDescriptions
+{
+	#region [rgn] Class SignatureThumbprintCommandLineOptionDescription (public, 3)
+
+	/// <summary>
+	/// Command line option for signing certificate Thumbprint
+	/// </summary>
+	[TypeGuid("{BF636BAF-EEC6-4AF9-8D1D-A1C423B5A528}")]
+	public class SignatureThumbprintCommandLineOptionDescription : AbstractCommandLineOptionDescription
+		{
+
+		/// <summary>
+		/// Parameter name to control
+		/// </summary>
+		internal const string CMDLINE_NAME = "signaturethumbprint";
+		#region [rgn] ICommandLineDescription Members (2)
+
+		/// <summary>
+		/// The command line parameter name. This value is used on command line when using this option, 
+		/// e.g. /name=value or enter <see cref="CmdName"/> in startup options.
+		/// </summary>
+		/// <since>3.5.14.0</since>
+		public override string CmdName
+			{
+			// Used as /signaturethumbprint=value. Uniqueness, optionality and the empty default
+			// come from the base class.
+			get { return CMDLINE_NAME; }
+			}
+
+		/// <summary>
+		/// Description of the command line parameter, e.g. printed when ElreVia is called with /? option. 
+		/// </summary>
+		/// <since>3.5.14.0</since>
+		public override string CmdDescription
+			{
+			// Localized text shown for the /? listing.
+			get { return Resources.SignatureThumbprintOption_Description; }
+			}
+		#endregion
+		}
+		#endregion
+	}

@@ -1,0 +1,52 @@
+using System.Diagnostics.CodeAnalysis;
+
+namespace Lanrovel.SmartMotor.Model {
+
+    [SuppressMessage("Microsoft.Design", "CA1008:EnumsShouldHaveZeroValue")]
+    public enum ParameterId {
+        ParameterSetName = 1,
+        Speed1,
+        Speed2,
+        Speed3,
+        Speed4,
+        Speed5,
+        AccelerationTime,
+        DecelerationTime,
+        MotorControlEco,
+        VminBoost,
+        SwitchingFrequency,
+        ImaxInMotorMode,
+        SettingOfMotorOverload,
+        InitialValueMotorOverload,
+        ThresholdMotorBrake,
+        ValueBrakeResistor,
+        RatedPowerBrakeResistor,
+        HeatCapacityBrakeResistor,
+        ReductionBrakeChopperThreshold,
+        OscillationDampingInfluence,
+        FilterTimeOscillationDamping,
+        Pin,
+        NewPin,
+        Error1,
+        Error2,
+        Error3,
+        Error4,
+        ElapsedHourMeter,
+        PowerOnTimeMeter,
+        MaterialNumber,
+        DeviceType,
+        FirmwareVersion,
+        HardwareVersion,
+        Motor,
+        Gearbox,
+        GearRatio,
+        Brake,
+        SerialNumber,
+        MaxForImaxInMotorMode,
+        Rotation,
+        BrResistor,
+        DevicesMechanicallyCoupled,
+        MaximumDeviceUtilisation,
+        MaximumBrUtilisation
+    }
+}

@@ -1,0 +1,136 @@
+using System;
+using System.Drawing;
+using System.Text;
+
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.OnlineHelp;
+
+namespace _3S.ElreVia.TextList
+{
+    /// <summary>
+    /// A command to export all text lists in Unicode XML text format to Unicode XML files.
+    /// </summary>
+    [TypeGuid("{5FE4C666-C36B-4885-AA1F-A814604143AD}")]
+    [AssociatedOnlineHelpTopic("elrevia.chm::/_fenvavel_cmd_export_unicode_text_list_files.htm")]
+    [AssociatedOnlineHelpTopic("core.Textlist.Textlistcommands.chm::/Export_All_Unicode_xml_Text_List_Files.htm")]
+    public class ExportAllUnicodeXmlFilesTextListCommand : IStandardCommand
+    {
+        #region Private fields
+
+        /// <summary>Batch command name.</summary>
+        private static readonly string[] BATCH_COMMAND = new string[] { "textlist", "exportallunicodexmlfiles" };
+        #endregion
+
+
+        #region IStandardCommand Members
+
+        /// <summary>
+        /// Get this command's arguments for batch mode.
+        /// </summary>
+        public string[] CreateBatchArguments()
+        {
+            return new string[0];
+        }
+
+        /// <summary>
+        /// Get the command's tooltip
+        /// </summary>
+        public string ToolTipText
+        {
+            get { return this.Name; }
+        }
+
+        /// <summary>
+        /// Query whether or not the command should be visible in menus or toolbars
+        /// </summary>
+        public bool IsVisible(bool bContextMenu)
+        {
+            return TextListCommandHelper.TextListEditorActive;
+        }
+
+        /// <summary>
+        /// Get the large icon
+        /// </summary>
+        public System.Drawing.Icon LargeIcon
+        {
+            get { return this.SmallIcon; }
+        }
+
+        /// <summary>
+        /// Get the localized description of this command (e.g. for menu help/status bar/tool tips)
+        /// </summary>
+        public string Description
+        {
+            get { return Strings.TextListExportAllUnicodeXML_Description; }
+        }
+
+        /// <summary>
+        /// Get the localized name of this command
+        /// </summary>
+        public string Name
+        {
+            get { return Strings.TextListExportAllUnicodeXML_Name; }
+        }
+
+        #endregion
+
+        #region ICommand Members
+
+        /// <summary>
+        /// Command enabled
+        /// </summary>
+        public bool Enabled
+        {
+            get
+            {
+                return APEnvironment.Engine.Projects.PrimaryProject != null;
+            }
+        }
+
+        /// <summary>
+        /// Executes the command in batch mode.
+        /// </summary>
+        /// <param name="arguments">A string[] containing the arguments to the command.</param>
+        public void ExecuteBatch(string[] arguments)
+        {
+            // Shares the export routine. The flag true selects XML, and the encoding is UTF-16;
+            // only the encoding differs from ExportAllXmlFilesTextListCommand.
+            ImportExportCommon.ExecuteExportBatch(arguments, this.BatchCommand, true, Encoding.Unicode);
+        }
+        #endregion
+
+        #region IEditorCommand Members
+
+        public void AddedToUI()
+        {
+        }
+
+        public Icon SmallIcon
+        {
+            get { return APEnvironment.Engine.ResourceManager.GetIcon(this.GetType(), "_3S.ElreVia.TextList.Resources.ExportXMLSmall.ico"); }
+        }
+
+        public void RemovedFromUI()
+        {
+        }
+
+        #endregion
+
+        #region IAssignedCommand Members
+
+        public Guid Category
+        {
+            get { return TextListCommandCategory.Guid; }
+        }
+
+        /// <summary>
+        /// Gets the primary batch to execute this command (or null if this is not relevant).
+        /// </summary>
+        public string[] BatchCommand
+        {
+            get { return BATCH_COMMAND; }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,142 @@
+using System;
+using System.Drawing;
+
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.OnlineHelp;
+
+namespace _3S.ElreVia.TextList
+{
+    /// <summary>
+    /// A command to remove a language from a TextList.
+    /// </summary>
+    [TypeGuid("{A36E8F54-4CD8-44c5-B8B4-E537AC822BEF}")]
+    [AssociatedOnlineHelpTopic("elrevia.chm::/_fenvavel_cmd_remove_language.htm")]
+    [AssociatedOnlineHelpTopic("core.Textlist.Textlistcommands.chm::/Remove_language.htm")]
+    public class RemoveLanguageCommand : IStandardCommand
+    {
+        #region Private fields
+
+        /// <summary>Batch command name.</summary>
+        private static readonly string[] BATCH_COMMAND = new string[] { "textlist", "removelanguage" };
+        #endregion
+        #region IStandardCommand Members
+
+        /// <summary>
+        /// Get this command's arguments for batch mode.
+        /// </summary>
+        public string[] CreateBatchArguments()
+        {
+            return new string[0];
+        }
+
+        /// <summary>
+        /// Get the command's tooltip
+        /// </summary>
+        public string ToolTipText
+        {
+            get { return this.Name; }
+        }
+
+        /// <summary>
+        /// Query whether or not the command should be visible in menus or toolbars
+        /// </summary>
+        public bool IsVisible(bool bContextMenu)
+        {
+            // Shown only while a text list editor is active; Enabled checks only for a primary
+            // project.
+            return TextListCommandHelper.TextListEditorActive;
+        }
+
+        /// <summary>
+        /// Get the large icon
+        /// </summary>
+        public System.Drawing.Icon LargeIcon
+        {
+            get { return this.SmallIcon; }
+        }
+
+        /// <summary>
+        /// Get the localized description of this command (e.g. for menu help/status bar/tool tips)
+        /// </summary>
+        public string Description
+        {
+            get { return Strings.TextListRemoveLanguage_Description; }
+        }
+
+        /// <summary>
+        /// Get the localized name of this command
+        /// </summary>
+        public string Name
+        {
+            get { return Strings.TextListRemoveLanguage_Name; }
+        }
+        #endregion
+
+        #region ICommand Members
+
+        /// <summary>
+        /// Command enabled
+        /// </summary>
+        public bool Enabled
+        {
+            get
+            {
+                return APEnvironment.Engine.Projects.PrimaryProject != null;
+            }
+        }
+
+        /// <summary>
+        /// Executes the command in batch mode.
+        /// </summary>
+        /// <param name="arguments">A string[] containing the arguments to the command.</param>
+        public void ExecuteBatch(string[] arguments)
+        {
+            if(arguments == null) throw new ArgumentNullException("arguments");
+            if(arguments.Length != 0) throw new BatchTooManyArgumentsException(this.BatchCommand, arguments.Length, 0);
+
+            // If no text list editor is current, the call does nothing and raises no error.
+            TextListEditor editor = TextListCommandHelper.CurrentTextListEditor;
+            if (editor != null)
+            {
+                // The editor decides which language to remove, so the selection and any
+                // confirmation are handled there.
+                editor.RemoveLanguage();
+            }
+        }
+        #endregion
+
+        #region IEditorCommand Members
+
+        public void AddedToUI()
+        {
+        }
+
+        public Icon SmallIcon
+        {
+            get { return APEnvironment.Engine.ResourceManager.GetIcon(this.GetType(), "_3S.ElreVia.TextList.Resources.RemoveLanguageSmall.ico"); }
+        }
+
+        public void RemovedFromUI()
+        {
+        }
+
+        #endregion
+
+        #region IAssignedCommand Members
+
+        public Guid Category
+        {
+            get { return TextListCommandCategory.Guid; }
+        }
+
+        /// <summary>
+        /// Gets the primary batch to execute this command (or null if this is not relevant).
+        /// </summary>
+        public string[] BatchCommand
+        {
+            get { return BATCH_COMMAND; }
+        }
+        #endregion
+    }
+}

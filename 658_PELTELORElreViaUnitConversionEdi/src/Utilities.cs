@@ -1,0 +1,82 @@
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.UnitConversionObject;
+using PELTELOR.ElreVia.ProjectCompare;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Objects;
+
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace PELTELOR.ElreVia.UnitConversionEditor
+{
+	internal static class Utilities
+	{
+		/// <summary>
+		/// Walks up the base signatures until one holds a variable with the same precompile id and
+		/// original name; if none matches, the signature passed in is returned.
+		/// </summary>
+		internal static ISignature GetSignatureForVariable(ISignature signature, IVariable variable)
+		{
+			ISignature sigCurrent = signature;
+			IVariable varCompare = sigCurrent.GetVariableForPrecompileId(variable.PrecompileId);
+			if (varCompare != null && varCompare.OrgName == variable.OrgName)
+				return sigCurrent;
+
+			while (true)
+			{
+				sigCurrent = APEnvironment.LanguageModelMgr.GetBaseSignature(sigCurrent);
+				if (sigCurrent != null)
+					varCompare = sigCurrent.GetVariableForPrecompileId(variable.PrecompileId);
+				else
+				{
+					sigCurrent = signature; // use org on failure
+					break;
+				}
+				if (varCompare != null && varCompare.OrgName == variable.OrgName)
+					break;
+			}
+			return sigCurrent;
+		}
+
+		/// <summary>
+		/// Offsets are measured against the value wrapped in one pair of brackets, so offset 1 is
+		/// the first character of the original value.
+		/// </summary>
+		internal static string ReplaceConsideringBrackets(string stValueOrg, int iPosition, short nPositionOffset,
+		                                                   int nLength, string stReplacement)
+		{
+			string stReplaced = stValueOrg;
+
+			try
+			{
+				// to make things easier check is build framing brackets around the value
+				string stV = "(" + stValueOrg + ")";
+
+				// Trimming strips every leading '(' and trailing ')', including ones that were
+				// part of the value itself.
+				return stV.Remove(nPositionOffset, nLength).Insert(nPositionOffset, stReplacement).TrimStart(new char[] { '(' }).TrimEnd(new char[] { ')' });
+			}
+			catch { }
+			return stReplaced;
+		}
+
+		/// <summary>
+		/// Offsets here count from the start of the unwrapped value; on any failure the original
+		/// string comes back.
+		/// </summary>
+		internal static string Replace(string stValueOrg, int iPosition, short nPositionOffset,
+								   int nLength, string stReplacement)
+		{
+			string stReplaced = stValueOrg;
+
+			try
+			{
+				return stValueOrg.Remove(nPositionOffset, nLength).Insert(nPositionOffset, stReplacement);
+			}
+			catch { }
+			return stReplaced;
+		}
+	}
+}

@@ -1,0 +1,39 @@
+using System;
+
+using _3S.ElreVia.Core.Components;
+
+namespace _3S.ElreVia.VisualElem
+{
+	/// <summary>
+	/// Each handle is its own bit so any set of resize handles can be combined; Rotated sits far
+	/// above the eight handle bits.
+	/// </summary>
+	[Flags]
+	public enum ModifiablePoints : int
+	{
+		[ReleasedEnumMember]
+		None = 0,
+		[ReleasedEnumMember]
+		TopLeft = 1,
+		[ReleasedEnumMember]
+		Top = 2,
+		[ReleasedEnumMember]
+		TopRight = 4,
+		[ReleasedEnumMember]
+		Right = 8,
+		[ReleasedEnumMember]
+		BottomRight = 16,
+		[ReleasedEnumMember]
+		Bottom = 32,
+		[ReleasedEnumMember]
+		BottomLeft = 64,
+		[ReleasedEnumMember]
+		Left = 128,
+		/// <summary>
+		/// Rotated (0x10000) is a state bit rather than a handle and does not collide with the
+		/// handle bits 1 to 128.
+		/// </summary>
+		[ReleasedEnumMember]
+		Rotated = 0x10000,
+	}
+}

@@ -1,0 +1,22 @@
+using _3S.ElreVia.Core.Components;
+
+namespace _3S.ElreVia.VisualElem
+{
+	/// <summary>
+	/// Directions are single bits, so Top and Left may be combined, e.g. 1 | 2 = 3, even without
+	/// the Flags attribute.
+	/// </summary>
+	public enum PaintOffsetDirection : uint
+	{
+		[ReleasedEnumMember]
+		None = 0,
+		[ReleasedEnumMember]
+		Top = 1,
+		[ReleasedEnumMember]
+		Left = 2,
+		[ReleasedEnumMember]
+		Right = 4,
+		[ReleasedEnumMember]
+		Bottom = 8
+	}
+}

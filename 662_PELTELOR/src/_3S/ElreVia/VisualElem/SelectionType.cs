@@ -1,0 +1,15 @@
+using _3S.ElreVia.Core.Components;
+
+namespace _3S.ElreVia.VisualElem
+{
+	/// <summary>
+	/// Values are stored as int; keep RECT_SELECTION at zero so it stays the default.
+	/// </summary>
+	public enum SelectionType : int
+	{
+		[ReleasedEnumMember]
+		RECT_SELECTION = 0,
+		[ReleasedEnumMember]
+		POLYGON_SELECTION = 1
+	}
+}

@@ -1,0 +1,23 @@
+using System;
+
+using _3S.ElreVia.Core.Components;
+
+namespace _3S.ElreVia.VisualElem
+{
+	/// <summary>
+	/// Normal is zero, so a mode with no bits set paints only the regular commands; the others are
+	/// separate bits that may be combined.
+	/// </summary>
+	[Flags]
+	public enum SpecialPaintMode : int
+	{
+		[ReleasedEnumMember]
+		Normal = 0,
+		[ReleasedEnumMember]
+		BeforePaintCommands = 1,
+		[ReleasedEnumMember]
+		AfterPaintCommands = 2,
+		[ReleasedEnumMember]
+		InsteadPaintCommands = 4
+    }
+}

@@ -1,0 +1,23 @@
+using _3S.ElreVia.Core.Components;
+
+namespace _3S.ElreVia.VisualElem
+{
+	/// <summary>
+	/// Identifies which part of a hotkey configuration changed when a change event is raised.
+	/// </summary>
+	public enum VisualElementHotkeyConfigurationChangedValue : int
+	{
+		[ReleasedEnumMember]
+		Keyname = 0,
+		[ReleasedEnumMember]
+		ModifierAlt = 1,
+		[ReleasedEnumMember]
+		ModifierShift = 2,
+		[ReleasedEnumMember]
+		ModifierControl = 3,
+		[ReleasedEnumMember]
+		RaisedEvents = 4,
+		[ReleasedEnumMember]
+		AccessRightsFromElem = 5,
+	}
+}

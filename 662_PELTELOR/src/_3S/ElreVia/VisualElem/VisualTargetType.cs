@@ -1,0 +1,15 @@
+using _3S.ElreVia.Core.Components;
+
+namespace _3S.ElreVia.VisualElem
+{
+	/// <summary>
+	/// ElreVia denotes the editor-side visualization, Target the controller-side one.
+	/// </summary>
+	public enum VisualTargetType : int
+	{
+		[ReleasedEnumMember]
+		ElreVia = 0,
+		[ReleasedEnumMember]
+		Target = 1,
+	}
+}

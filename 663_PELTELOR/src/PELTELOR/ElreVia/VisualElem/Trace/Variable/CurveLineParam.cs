@@ -1,0 +1,21 @@
+using System.Diagnostics;
+using System.Windows.Forms;
+using PELTELOR.ElreVia.Controls;
+
+namespace PELTELOR.ElreVia.VisualElem.Trace.Variable
+{
+    public partial class CurveLineParam : UserControl
+    {
+        #region constructors and destructor
+
+        /// <summary>
+        /// Layout, items and texts all come from the resources applied in InitializeComponent.
+        /// </summary>
+        public CurveLineParam()
+        {
+            this.InitializeComponent();
+        }
+     
+        #endregion
+    }
+}

@@ -1,0 +1,58 @@
+using System;
+
+namespace PELTELOR.ElreVia.VisualElem
+{
+	/// <summary>
+	/// Implementation of the IMessage-Interface.
+	/// </summary>
+	class VisualMessage : PELTELOR.ElreVia.Utilities.MessageStorageMessage, Core.Messages.IMessage
+	{
+		/// <summary>
+		/// Initializes a new instance of the <see cref="VisualMessage"/> class.
+		/// </summary>
+		/// <param name="stText">Text of the message (this is usually a resource-string).</param>
+		public VisualMessage(string stText) : base(ProjectHandleIntern, Guid.Empty, stText, (int)Core.Messages.Severity.Information, 0, 0, 0)
+		{
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="VisualMessage"/> class.
+		/// </summary>
+		/// <param name="sev">Severity.</param>
+		/// <param name="stText">Text of the message (this is usually a resource-string).</param>
+		public VisualMessage(Core.Messages.Severity sev, string stText) : base(ProjectHandleIntern, Guid.Empty, stText, (int)sev, 0, 0, 0)
+		{
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="VisualMessage"/> class.
+		/// </summary>
+		/// <param name="sev">Severity.</param>
+		/// <param name="stText">Text of the message (this is usually a resource-string).</param>
+		/// <param name="objGuid">Guid of the object that causes this message.</param>
+        public VisualMessage(Core.Messages.Severity sev, string stText, Guid objGuid) : base(ProjectHandleIntern, objGuid, stText, (int)sev, 0, 0, 0)
+		{
+		}
+
+        /// <summary>
+        /// Casts the stored integer back to the severity enum the constructors stored.
+        /// </summary>
+        public Core.Messages.Severity Severity { get { return (Core.Messages.Severity)SeverityInt; } }
+
+		/// <summary>
+		/// The message is tied to the primary project when one exists, otherwise to -1.
+		/// </summary>
+		private static int ProjectHandleIntern
+		{get{return (APEnvironment.Engine.Projects != null && APEnvironment.Engine.Projects.PrimaryProject != null) ? APEnvironment.Engine.Projects.PrimaryProject.Handle : -1;}}
+
+		/// <summary>
+		/// The explicit interface members only pass the base storage values through.
+		/// </summary>
+		int Core.Messages.IMessage.ProjectHandle { get { return base.ProjectHandle; } }
+		Guid Core.Messages.IMessage.ObjectGuid { get { return base.ObjectGuid; } }
+		long Core.Messages.IMessage.Position { get { return base.Position; } }
+        short Core.Messages.IMessage.PositionOffset { get { return base.PositionOffset; } }
+        short Core.Messages.IMessage.Length { get { return base.Length; } }
+        string Core.Messages.IMessage.Text { get { return base.Text; } }
+	}
+}

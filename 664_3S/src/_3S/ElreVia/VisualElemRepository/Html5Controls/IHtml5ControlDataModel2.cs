@@ -1,0 +1,14 @@
+using _3S.ElreVia.Core.Components;
+
+namespace _3S.ElreVia.VisualElemRepository.Html5Controls
+{
+    #region Interface IHtml5ControlDataModel2
+    // Provides access to the data model of an HTML5 control.
+    [ReleasedInterface]
+    public interface IHtml5ControlDataModel2 : IHtml5ControlDataModel
+    {
+        // Name of the control.
+        string DisplayName { get; set; }
+    }
+    #endregion
+}

@@ -1,0 +1,14 @@
+using _3S.ElreVia.Core.Components;
+
+namespace _3S.ElreVia.VisualElemRepository.Html5Controls
+{
+    #region Interface IHtml5ControlHashValue
+    // Represents a hash value.
+    [ReleasedInterface]
+    public interface IHtml5ControlHashValue
+    {
+        // The string respresentation of the hash value.
+        string StringRepresentation { get; }
+    }
+    #endregion
+}

@@ -1,0 +1,82 @@
+#region Using directives
+using _3S.ElreVia.Core.Components;
+#endregion
+
+namespace _3S.ElreVia.VisualElemRepository
+{
+    #region Interface VerificationResult
+    /// <summary>Describes verification results of the IVisualElementSigning interface</summary>
+    [TypeGuid("{E7DB0D49-E3BF-46FA-BC7F-6C39812F160E}")]
+    public enum VerificationResult
+    {
+        /// <summary>Verification succeeded</summary>
+        [ReleasedEnumMember]
+        Ok,
+        /// <summary> An error occurred while verifying, reinstall your debug ElreVia version</summary>
+        [ReleasedEnumMember]
+        Error,
+        /// <summary>The file, directory or requested feature is not signed</summary>
+        [ReleasedEnumMember]
+        Unsigned,
+        /// <summary>The digital signature of the referenced signature is invalid (that is, it fails to verify the signature)</summary>
+        [ReleasedEnumMember]
+        SignatureInvalid,
+        /// <summary>A certificate in the certificate chain is not time-valid and the certificate is not the most recent time-valid one. Such validity is determined by the installed revocation method</summary>
+        [ReleasedEnumMember]
+        CertificateInvalid,
+        /// <summary>A certificate in the chain is not time-valid (expired) and it is the most recent time-valid one. Such validity is determined by the installed revocation method</summary>
+        [ReleasedEnumMember]
+        CertificateExpired,
+        /// <summary>A certificate in the chain is untrusted that is, it does not match any locally trusted certificates</summary>
+        [ReleasedEnumMember]
+        CertificateUntrusted,
+        /// <summary>A time stamp related error is detected in the time-stamp token</summary>
+        [ReleasedEnumMember]
+        TimeStampInvalid,
+        /// <summary>A certificate of the TSA in the chain is not time-valid and the certificate is not the most recent time-valid one. Such validity is determined by the installed revocation method</summary>
+        [ReleasedEnumMember]
+        TSACertificateInvalid,
+        /// <summary>A certificate of the TSA in the chain is not time-valid (expired) and it is the most recent time-valid one. Such validity is determined by the installed revocation method</summary>
+        [ReleasedEnumMember]
+        TSACertificateExpired,
+        /// <summary>A certificate of the TSA in the chain is untrusted that is, it does not match any locally trusted certificates</summary>
+        [ReleasedEnumMember]
+        TSACertificateUntrusted
+    }
+    #endregion
+
+
+    #region Interface IVisualElementSigning
+    /// <summary>
+    /// Signs and verifies installed HTML5 controls. SignHtml5Control returns nothing, so success is
+    /// not reported through a return value. VerifyHtml5Control returns one VerificationResult and
+    /// also assigns signingInfo through an out parameter on every normal return. Ok is only one of
+    /// the eleven values. The rest separate an unsigned control, an invalid signature, certificate
+    /// problems (invalid, expired, untrusted) and time-stamp problems (TSA certificate invalid,
+    /// expired, untrusted), so callers should not treat every non-Ok value the same way. A project
+    /// reference stores this result in IHtml5ControlReference2.AcceptedVerificationResult, and only
+    /// a control whose result matches the stored one can be loaded into a visualization. This means
+    /// changing how a result is computed can stop controls from loading in existing projects.
+    /// </summary>
+    [ReleasedInterface]
+    public interface IVisualElementSigning
+    {
+        #region Method SignHtml5Control
+        /// <summary>Sign the given html5 control with the given certificate</summary>
+
+        /// <param name="stThumbprint"> your thumbprint of the certificate to sign the control</param>
+
+        /// <param name="stTimestampingServerURL"> the timestapingserver url</param>
+        void SignHtml5Control(IVisualElementIdentification elementId, string stThumbprint, string stTimestampingServerURL);
+        #endregion
+
+        #region Method VerifyHtml5Control
+        /// <summary>Validate the given html5 control</summary>
+        VerificationResult VerifyHtml5Control(IVisualElementIdentification elementId, out ISignatureInfo signingInfo);
+        #endregion
+    }
+    #endregion
+
+
+
+}

@@ -1,0 +1,26 @@
+#region Using directives
+using _3S.ElreVia.Core.Components;
+#endregion
+
+namespace _3S.ElreVia.VisualElemRepository
+{
+	#region Enum VisualElementType
+	/// <summary>Basic kinds of visual elements.</summary>
+	[TypeGuid("{BF9949CB-F504-4EC1-8BAC-E8E0E3359DEC}")]
+	public enum VisualElementType
+	{
+		/// <summary>Rectangle element</summary>
+		[ReleasedEnumMember]
+		Rectangle,
+		/// <summary>Polygon element</summary>
+		[ReleasedEnumMember]
+		Polygon,
+		/// <summary>Frame element</summary>
+		[ReleasedEnumMember]
+		Frame,
+		/// <summary>Pie element</summary>
+		[ReleasedEnumMember]
+		Pie
+	}
+	#endregion
+}

@@ -1,0 +1,12 @@
+namespace _3S.ElreVia.VisualElemRepository.Html5Controls
+{
+	/// <summary>
+	/// Where a description text came from.
+	/// </summary>
+	internal enum DescriptionLocalizationOrigin
+	{
+		GeneralTabPage = 0,
+		DescNodeDefaultValue = 1,
+		DescNodeDescriptionId = 2
+	}
+}

@@ -1,0 +1,11 @@
+namespace _3S.ElreVia.VisualElemRepository.Profiles
+{
+    /// <summary>
+    /// Which part of the project a profile switch updater handles.
+    /// </summary>
+    public enum ProfileSwitchUpdaterType
+    {
+        UpdateVisualization = 0,
+        UpdateLibraries = 1
+    }
+}

@@ -1,0 +1,21 @@
+namespace _3S.ElreVia.VisualObject.CodeGeneration
+{
+  using System.Collections.Generic;
+  using _3S.ElreVia.VisualElem;
+
+  internal class InputHandlingVariableDeclarationTable : InputHandlingVariableDeclarationTable_Base
+  {
+    internal InputHandlingVariableDeclarationTable(IEnumerable<VarInfo> alreadyDeclaredVars)
+      : base(alreadyDeclaredVars)
+    {
+      // Template locked names are reserved first so that generated variables never take them.
+      foreach (string st in FunctionBlockTemplates.InputHandlingTemplate.LockedVars)
+        DeclareUnique(st);
+    }
+
+    protected override string MethodByHotkey(IHotkey hotkey)
+    {
+      return FunctionBlockTemplates.InputHandlingTemplate.MethodByHotkey(hotkey);
+    }
+  }
+}

@@ -1,0 +1,91 @@
+using System.Drawing;
+
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.StorageObjects;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.VisualEditor;
+using _3S.ElreVia.ImagePool;
+
+namespace _3S.ElreVia.VisualPaintCommands
+{
+  /// <summary>
+  /// Implements the Offline and Online HTML5Control command used by visualizations.
+  /// </summary>
+  [TypeGuid("{5F16EB68-87A5-4602-871C-15BF8611511C}")] 
+  [StorageVersion("3.5.14.0")]
+  public class DrawHTML5ControlCommand : RectangleCommandBase, IOfflinePositionablePaintCommand
+  {
+
+    private Bitmap offlineBitmap;
+
+    public DrawHTML5ControlCommand()
+    {}
+
+    public DrawHTML5ControlCommand(Rectangle rectangle, Bitmap offlineBitmap = null)
+    {
+      Rectangle = rectangle;
+      this.offlineBitmap = offlineBitmap;
+    }
+
+
+    #region IOfflinePositionablePaintCommand Members
+
+    public Rectangle SurroundingRectangle
+    {
+      get
+      {
+        return this.Rectangle;
+      }
+    }
+
+    #endregion
+
+
+    #region IVisualPaintCommand Members
+
+    public override void Execute(Graphics g, IVisualEditorRenderer rend)
+    {
+      // Without an offline bitmap nothing is drawn. The black border is drawn only together with
+      // the image.
+      if (this.offlineBitmap != null)
+      {
+        Rectangle rect = TransformedRectangle (rend);
+        g.DrawImage(this.offlineBitmap, rect);
+
+        using (Pen pen = new Pen(Color.Black))
+        {
+          g.DrawRectangle(pen, rect);
+        }
+      }
+    }
+
+    #endregion
+
+    #region IOfflinePositionablePaintCommand Members
+
+    public void Scale(Point ptRef, double x, double y)
+    {
+        Rectangle = OfflineRectCommandHelper.Scale(Rectangle, ptRef, x, y);
+    }
+
+    public void Offset(int x, int y)
+    {
+        // Unlike the pie command, this treats x and y as the new absolute location rather than as
+        // a shift relative to the current position.
+        Rectangle = new Rectangle(x, y, Rectangle.Width, Rectangle.Height);
+    }
+    #endregion
+
+    /// <summary>
+    /// Worker method to convert this object to a readable string
+    /// </summary>
+    /// <returns>Command text</returns>
+    public override string ToString()
+    {
+      return string.Format("DrawHTML5ControlCommand:\n\t{0}",
+        base.ToString());
+    }
+
+ }
+}

@@ -1,0 +1,10 @@
+namespace PELTELOR.ElreVia.VisuGenerated.Online.LocalVar
+{
+    /// <summary>
+    /// Marker type joining the visualization and online variable contracts; the var refs accept it
+    /// but require the concrete LocalVisualizationVariable.
+    /// </summary>
+    internal interface ILocalVisualizationVariable : PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.IVisuOnlineVariable, PELTELOR.ElreVia.Core.Online.IOnlineVariable
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace _3S.ElreVia.VisuGenerated.Assignments
+{
+    /// <summary>
+    /// Kinds of assignment.
+    /// </summary>
+    enum AssignmentType
+    {
+        Initialize,
+        Update,
+        ConstantWithOptionalExpression
+    }
+}

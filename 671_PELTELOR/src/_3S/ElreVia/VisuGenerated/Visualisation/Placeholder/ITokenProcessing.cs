@@ -1,0 +1,12 @@
+using System.Text;
+
+namespace _3S.ElreVia.VisuGenerated.Visualisation.Placeholder
+{
+    /// <summary>
+    /// Replaces tokens inside the builder and reports whether the first token was replaced.
+    /// </summary>
+    interface ITokenProcessing
+    {
+        void Perform(StringBuilder sb, out bool bFirstTokenReplaced);
+    }
+}
