@@ -2,7 +2,7 @@ using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
 using ICSharpCode.SharpZipLib.Zip.Compression;
 using Lanrovel.Engineering.Compression.FileSystem;
-using Lanrovel.Engineering.Compression.FileSystem.Directory;
+using Lanrovel.Engineering.Compression.FileSystem.Folder;
 using Lanrovel.Engineering.Compression.FileSystem.File;
 using Lanrovel.Engineering.Compression.Zip.Exceptions;
 using System;

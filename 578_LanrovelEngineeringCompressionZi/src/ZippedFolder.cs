@@ -9,6 +9,7 @@ using Lanrovel.Engineering.Compression.Zip.Exceptions;
 using ICSharpCode.SharpZipLib.Core;
 using ICSharpCode.SharpZipLib.Zip;
 using ZipException = Lanrovel.Engineering.Compression.Zip.Exceptions.ZipException;
+using NameFilter = ICSharpCode.SharpZipLib.Core.NameFilter;
 
 namespace Lanrovel.Engineering.Compression.Zip
 {
