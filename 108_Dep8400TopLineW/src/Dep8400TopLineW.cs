@@ -1,4 +1,4 @@
-using Contracts.Dependencies.Impl;
+using Lanrovel.Contracts.Dependencies;
 
 namespace Dep8400TopLineW
 {

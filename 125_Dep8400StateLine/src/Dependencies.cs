@@ -1,5 +1,5 @@
 using System;
-using Contracts;
+using Lanrovel.Contracts.Dependencies;
 
 namespace Dep8400StateLine
 {

@@ -1,4 +1,4 @@
-using Lanrovel.Engineering.Contracts.Services;
+using Lanrovel.Engineering;
 using System.Collections.Generic;
 
 namespace Lanrovel.Engineering.Certificates.Contracts

@@ -2,6 +2,18 @@ namespace Dep8400ProtecHighLine
 {
     public partial class Dep8400ProtecHighLine
     {
+        /// <summary>
+        /// Rows of {relative code, subcode count} that Config5 clears before a profile, ended by
+        /// {0, 0}. The first commit holds no rows for this device, so only the end row stands.
+        /// </summary>
+        private static int[][] CfgCodes = { new int[] { 0, 0 } };
+
+        /// <summary>
+        /// Profiles keyed by the selection at code 5. The first commit holds none for this device:
+        /// no selection matches, so Config5 goes on to the variant part and the re-check writes nothing.
+        /// </summary>
+        private static CfgTab[] Cfg = new CfgTab[0];
+
         public Dep8400ProtecHighLine()
         {
         }

@@ -1,4 +1,4 @@
-using Lz.Engineering.Compression.Zip;
+using Lanrovel.Engineering.Compression.Zip;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

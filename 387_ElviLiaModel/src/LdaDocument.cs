@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel.Design;
 using System.Globalization;
 using System.Xml;
-using Lz.Engineering.Compression.Zip;
+using Lanrovel.Engineering.Compression.Zip;
 
 namespace ElviLia.Model
 {

@@ -1,5 +1,6 @@
 using Lanrovel.Contracts.Dependencies;
 using System;
+using Dep8400HighLineV4;
 
 namespace Dep8400HighLine
 {

@@ -1,7 +1,21 @@
+using Dep8400HighLineV4;
+
 namespace Dep8400HighLine
 {
     public partial class Dep8400HighLine
     {
+        /// <summary>
+        /// Rows of {relative code, subcode count} that Config5 clears before a profile, ended by
+        /// {0, 0}. The first commit holds no rows for this device, so only the end row stands.
+        /// </summary>
+        private static int[][] CfgCodes = { new int[] { 0, 0 } };
+
+        /// <summary>
+        /// Profiles keyed by the value set at code 5. The first commit holds none for this device:
+        /// with no match, Config5 goes on to the variant part at code 7.
+        /// </summary>
+        private static CfgTab[] Cfg = new CfgTab[0];
+
         public Dep8400HighLine()
         {
         }

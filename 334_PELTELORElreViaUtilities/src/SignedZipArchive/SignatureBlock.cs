@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
-using Org.BouncyCastle.IO;
 using Org.BouncyCastle.Asn1.Esf;
 
 namespace PELTELOR.ElreVia.Utilities.SignedZipArchive

@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+
+namespace PELTELOR.ElreVia.Utilities
+{
+   /// <summary>
+   /// File access of the platform: like System.IO.File, and a file that has a signature file beside
+   /// it is verified through AuthFileStream.ActionVerifyBytes (set by the security manager) before
+   /// it is read.
+   /// </summary>
+   public static class AuthFile
+   {
+      public static string GetSignatureFileName(string stPath)
+      {
+         return stPath + ".p7s";
+      }
+
+      public static bool Exists(string stPath)
+      {
+         return File.Exists(stPath);
+      }
+
+      public static void Delete(string stPath)
+      {
+         File.Delete(stPath);
+      }
+
+      public static FileAttributes GetAttributes(string stPath)
+      {
+         return File.GetAttributes(stPath);
+      }
+
+      public static void SetAttributes(string stPath, FileAttributes attributes)
+      {
+         File.SetAttributes(stPath, attributes);
+      }
+
+      public static DateTime GetLastWriteTime(string stPath)
+      {
+         return File.GetLastWriteTime(stPath);
+      }
+
+      public static void SetLastWriteTime(string stPath, DateTime timestamp)
+      {
+         File.SetLastWriteTime(stPath, timestamp);
+      }
+
+      public static void SetLastAccessTime(string stPath, DateTime timestamp)
+      {
+         File.SetLastAccessTime(stPath, timestamp);
+      }
+
+      public static void SetCreationTime(string stPath, DateTime timestamp)
+      {
+         File.SetCreationTime(stPath, timestamp);
+      }
+
+      /// <summary>
+      /// Verifies the signature of a file opened for reading, where a verifier is set and the file
+      /// has a signature file.
+      /// </summary>
+      public static void CheckAuthenticationLongPath(string stPath, FileMode mode, FileAccess access, FileShare share)
+      {
+         string stPlainPath = LongPathUtils.RemoveLongPathPrefix(LongPathUtils.NormalizeLongPath(stPath, "path"));
+         if (AuthFileStream.ActionVerifyBytes == null || (access & FileAccess.Read) == 0 || mode == FileMode.Create
+            || mode == FileMode.CreateNew || mode == FileMode.Truncate || !File.Exists(GetSignatureFileName(stPlainPath)))
+         {
+            return;
+         }
+         AuthFileStream.ActionVerifyBytes(stPath, File.ReadAllBytes(stPlainPath), File.ReadAllBytes(GetSignatureFileName(stPlainPath)));
+      }
+   }
+}

@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+
+namespace PELTELOR.ElreVia.Utilities
+{
+   /// <summary>
+   /// The platform's list type.
+   /// </summary>
+   public class LList<T> : List<T>
+   {
+      public LList() { }
+      public LList(int capacity) : base(capacity) { }
+      public LList(IEnumerable<T> collection) : base(collection) { }
+   }
+
+   /// <summary>
+   /// The platform's dictionary type.
+   /// </summary>
+   public class LDictionary<TKey, TValue> : Dictionary<TKey, TValue>
+   {
+      public LDictionary() { }
+      public LDictionary(int capacity) : base(capacity) { }
+      public LDictionary(IEqualityComparer<TKey> comparer) : base(comparer) { }
+   }
+
+   /// <summary>
+   /// The platform's stack type.
+   /// </summary>
+   [DebuggerTypeProxy(typeof(LStackDebugView<>))]
+   public class LStack<T> : Stack<T>
+   {
+      public LStack() { }
+   }
+}
+
+namespace PELTELOR.ElreVia.Utilities
+{
+   /// <summary>
+   /// Extensions of the platform's collections.
+   /// </summary>
+   public static class LCollectionExtensions
+   {
+      /// <summary>
+      /// Returns a read-only view of the items.
+      /// </summary>
+      public static IList<T> ToReadonlyList<T>(this IEnumerable<T> items)
+      {
+         return new System.Collections.ObjectModel.ReadOnlyCollection<T>(items as IList<T> ?? new List<T>(items));
+      }
+   }
+}

@@ -1,0 +1,28 @@
+namespace ElviLia.Model
+{
+    /// <summary>
+    /// Preview of an LDA file: its archive and XML documents and the files of its areas.
+    /// </summary>
+    public class LDAPreview
+    {
+        /// <summary>
+        /// Folder of a file area inside the LDA file; the archive area is the root folder.
+        /// </summary>
+        public static string GetFolderName(FileArea fileArea)
+        {
+            switch (fileArea)
+            {
+                case FileArea.Load:
+                    return "Load";
+                case FileArea.Safety:
+                    return "Safety";
+                case FileArea.Description:
+                    return "Description";
+                case FileArea.IoLink:
+                    return "IoLink";
+                default:
+                    return string.Empty;
+            }
+        }
+    }
+}

@@ -1,0 +1,56 @@
+// Stand-in for the IDE platform's component attributes (the host that loads the plug-in parts is not
+// rebuilt). They mark released API and tell the component manager which class is which plug-in.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Components
+{
+   [AttributeUsage(AttributeTargets.Interface)]
+   public sealed class ReleasedInterfaceAttribute : Attribute { }
+
+   [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct)]
+   public sealed class ReleasedClassAttribute : Attribute { }
+
+   [AttributeUsage(AttributeTargets.Field)]
+   public sealed class ReleasedEnumMemberAttribute : Attribute { }
+
+   [AttributeUsage(AttributeTargets.Delegate)]
+   public sealed class ReleasedDelegateAttribute : Attribute { }
+
+   /// <summary>
+   /// The guid by which the component manager creates a plug-in class.
+   /// </summary>
+   [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct, Inherited = false)]
+   public sealed class TypeGuidAttribute : Attribute
+   {
+      public TypeGuidAttribute(string stGuid)
+      {
+         Guid = new Guid(stGuid);
+      }
+
+      public Guid Guid { get; }
+   }
+
+   /// <summary>
+   /// Marks the class that the component manager creates once as the system instance of the named
+   /// interface.
+   /// </summary>
+   [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+   public sealed class SystemInterfaceAttribute : Attribute
+   {
+      public SystemInterfaceAttribute(string stInterfaceName)
+      {
+         InterfaceName = stInterfaceName;
+      }
+
+      public string InterfaceName { get; }
+   }
+
+   /// <summary>
+   /// A system instance that is told when all system instances have been created.
+   /// </summary>
+   [ReleasedInterface]
+   public interface ISystemInstanceRequiresInitialization
+   {
+      void OnAllSystemInstancesAvailable();
+   }
+}

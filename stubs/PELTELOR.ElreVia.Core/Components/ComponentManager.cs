@@ -1,0 +1,236 @@
+// Stand-in for the IDE platform's component manager (the host that loads the plug-in parts is not
+// rebuilt). It finds the plug-in classes in the part assemblies by their attributes, creates them
+// and hands out the system instances.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+
+namespace PELTELOR.ElreVia.Core.Components
+{
+   public sealed class ComponentManager
+   {
+      private static readonly Lazy<ComponentManager> s_singleton = new Lazy<ComponentManager>(() => new ComponentManager());
+
+      private readonly object _lock = new object();
+      private readonly HashSet<Assembly> _scanned = new HashSet<Assembly>();
+      private readonly Dictionary<Guid, Type> _typesByGuid = new Dictionary<Guid, Type>();
+      private readonly Dictionary<string, Type> _systemTypes = new Dictionary<string, Type>();
+      private readonly Dictionary<Type, object> _systemInstances = new Dictionary<Type, object>();
+      private bool _bPlugInsFolderLoaded;
+
+      public static ComponentManager Singleton
+      {
+         get { return s_singleton.Value; }
+      }
+
+      /// <summary>
+      /// The folder the plug-in assemblies are loaded from: the folder of the running program.
+      /// </summary>
+      public string PlugInsFolder
+      {
+         get { return AppDomain.CurrentDomain.BaseDirectory; }
+      }
+
+      /// <summary>
+      /// The two prefixes of the platform name one namespace.
+      /// </summary>
+      private static string NormalizeName(string stName)
+      {
+         return stName.StartsWith("_3S.") ? "PELTELOR." + stName.Substring(4) : stName;
+      }
+
+      private void Scan()
+      {
+         foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+         {
+            if (assembly.IsDynamic || !_scanned.Add(assembly))
+            {
+               continue;
+            }
+            Type[] types;
+            try
+            {
+               types = assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+               types = e.Types.Where(t => t != null).ToArray();
+            }
+            foreach (Type type in types)
+            {
+               if (!type.IsClass || type.IsAbstract)
+               {
+                  continue;
+               }
+               TypeGuidAttribute typeGuid = (TypeGuidAttribute)Attribute.GetCustomAttribute(type, typeof(TypeGuidAttribute), false);
+               if (typeGuid != null && !_typesByGuid.ContainsKey(typeGuid.Guid))
+               {
+                  _typesByGuid.Add(typeGuid.Guid, type);
+               }
+               SystemInterfaceAttribute systemInterface = (SystemInterfaceAttribute)Attribute.GetCustomAttribute(type, typeof(SystemInterfaceAttribute), false);
+               if (systemInterface != null)
+               {
+                  _systemTypes[NormalizeName(systemInterface.InterfaceName)] = type;
+               }
+            }
+         }
+      }
+
+      /// <summary>
+      /// Loads the assemblies of the plug-ins folder once, so that plug-ins not yet loaded are found.
+      /// </summary>
+      private void LoadPlugInsFolder()
+      {
+         _bPlugInsFolderLoaded = true;
+         HashSet<string> loaded = new HashSet<string>(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name), StringComparer.OrdinalIgnoreCase);
+         foreach (string stFile in Directory.GetFiles(PlugInsFolder, "*.dll"))
+         {
+            if (loaded.Contains(Path.GetFileNameWithoutExtension(stFile)))
+            {
+               continue;
+            }
+            try
+            {
+               Assembly.LoadFrom(stFile);
+            }
+            catch (BadImageFormatException)
+            {
+            }
+            catch (FileLoadException)
+            {
+            }
+         }
+      }
+
+      private Type FindType(Guid typeGuid)
+      {
+         Type type;
+         Scan();
+         if (!_typesByGuid.TryGetValue(typeGuid, out type) && !_bPlugInsFolderLoaded)
+         {
+            LoadPlugInsFolder();
+            Scan();
+            _typesByGuid.TryGetValue(typeGuid, out type);
+         }
+         return type;
+      }
+
+      private Type FindSystemType(Type interfaceType)
+      {
+         for (int nPass = 0; nPass < 2; nPass++)
+         {
+            Scan();
+            Type type;
+            if (_systemTypes.TryGetValue(NormalizeName(interfaceType.FullName), out type))
+            {
+               return type;
+            }
+            type = _systemTypes.Values.FirstOrDefault(t => interfaceType.IsAssignableFrom(t));
+            if (type != null || _bPlugInsFolderLoaded)
+            {
+               return type;
+            }
+            LoadPlugInsFolder();
+         }
+         return null;
+      }
+
+      /// <summary>
+      /// Creates a new instance of the plug-in class with the given type guid.
+      /// </summary>
+      public object CreateInstance(Guid typeGuid)
+      {
+         Type type;
+         lock (_lock)
+         {
+            type = FindType(typeGuid);
+         }
+         if (type == null)
+         {
+            throw new ArgumentException("No plug-in class has the type guid " + typeGuid.ToString("B"), "typeGuid");
+         }
+         return Activator.CreateInstance(type, true);
+      }
+
+      public T CreateInstance<T>(Guid typeGuid)
+      {
+         return (T)CreateInstance(typeGuid);
+      }
+
+      public object TryCreateInstance(Guid typeGuid)
+      {
+         Type type;
+         lock (_lock)
+         {
+            type = FindType(typeGuid);
+         }
+         return type == null ? null : Activator.CreateInstance(type, true);
+      }
+
+      /// <summary>
+      /// Returns the system instance of the interface, or null where no plug-in class serves it.
+      /// </summary>
+      public T TryGetSystemInstance<T>() where T : class
+      {
+         lock (_lock)
+         {
+            Type type = FindSystemType(typeof(T));
+            if (type == null)
+            {
+               return null;
+            }
+            object instance;
+            if (!_systemInstances.TryGetValue(type, out instance))
+            {
+               instance = Activator.CreateInstance(type, true);
+               _systemInstances.Add(type, instance);
+            }
+            return instance as T;
+         }
+      }
+
+      /// <summary>
+      /// Returns the system instance of the interface; throws where no plug-in class serves it.
+      /// </summary>
+      public T GetSystemInstance<T>() where T : class
+      {
+         T instance = TryGetSystemInstance<T>();
+         if (instance == null)
+         {
+            throw new InvalidOperationException("No system instance for " + typeof(T).FullName);
+         }
+         return instance;
+      }
+
+      /// <summary>
+      /// Creates the system instance of every system interface found, then tells those that ask
+      /// for it that all are there.
+      /// </summary>
+      public void CreateSystemInstances()
+      {
+         List<object> created = new List<object>();
+         lock (_lock)
+         {
+            if (!_bPlugInsFolderLoaded)
+            {
+               LoadPlugInsFolder();
+            }
+            Scan();
+            foreach (Type type in _systemTypes.Values.Distinct())
+            {
+               if (!_systemInstances.ContainsKey(type))
+               {
+                  _systemInstances.Add(type, Activator.CreateInstance(type, true));
+               }
+            }
+            created.AddRange(_systemInstances.Values);
+         }
+         foreach (ISystemInstanceRequiresInitialization instance in created.OfType<ISystemInstanceRequiresInitialization>())
+         {
+            instance.OnAllSystemInstancesAvailable();
+         }
+      }
+   }
+}

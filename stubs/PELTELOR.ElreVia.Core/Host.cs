@@ -1,0 +1,134 @@
+// Stand-in for the IDE platform's host interfaces: engine, managers and storages that the system
+// instances answer (the host that loads the plug-in parts is not rebuilt). Called members only.
+using System;
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Core
+{
+   [ReleasedInterface]
+   public interface IEngine
+   {
+      Views.IFrame Frame { get; }
+   }
+
+   [ReleasedInterface]
+   public interface IMessageServiceWithKeys
+   {
+   }
+
+   [ReleasedInterface]
+   public interface IMessageService
+   {
+   }
+
+   [ReleasedInterface]
+   public interface IProgressCallback
+   {
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.Commands
+{
+   [ReleasedInterface]
+   public interface ICommand
+   {
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.Views
+{
+   [ReleasedInterface]
+   public interface IToolbarItemBase
+   {
+   }
+
+   [ReleasedInterface]
+   public interface ISeparatorToolbarItem : IToolbarItemBase
+   {
+   }
+
+   [ReleasedInterface]
+   public interface ISeparatorMenuItem
+   {
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.Components
+{
+   /// <summary>
+   /// A profile: the set of plug-ins and their versions that make up one product installation.
+   /// </summary>
+   [ReleasedClass]
+   public class Profile
+   {
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   [ReleasedInterface]
+   public interface ILanguageModelManager
+   {
+   }
+
+   [ReleasedInterface]
+   public interface ICompilerVersionManager
+   {
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.Messages
+{
+   [ReleasedInterface]
+   public interface IMessageStorage
+   {
+   }
+
+   public enum Severity
+   {
+      [ReleasedEnumMember]
+      FatalError,
+      [ReleasedEnumMember]
+      Error,
+      [ReleasedEnumMember]
+      Warning,
+      [ReleasedEnumMember]
+      Information,
+      [ReleasedEnumMember]
+      Text
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.Options
+{
+   [ReleasedInterface]
+   public interface IOptionStorage
+   {
+   }
+
+   [ReleasedInterface]
+   public interface IFeatureSettingsManager
+   {
+   }
+
+   [ReleasedInterface]
+   public interface IOptionKey
+   {
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.TargetSettings
+{
+   [ReleasedInterface]
+   public interface ITargetSettingsManager
+   {
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+   [ReleasedInterface]
+   public interface IOnlineManager
+   {
+   }
+}

@@ -1,0 +1,293 @@
+// Stand-in for the IDE platform's object model types that the platform's object parts name (the
+// host that loads the plug-in parts is not rebuilt). Shells: members come as their callers need them.
+using System;
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+   [ReleasedInterface]
+   public interface IObject
+   {
+   }
+
+   [ReleasedInterface]
+   public interface IMetaObject
+   {
+   }
+
+   [ReleasedInterface]
+   public interface IMetaObjectStub
+   {
+   }
+
+   [ReleasedInterface]
+   public interface IObjectProperty
+   {
+   }
+
+   [ReleasedInterface]
+   public interface IObjectMerger
+   {
+   }
+
+   [ReleasedInterface]
+   public interface IOrderedSubObjects
+   {
+   }
+
+   [ReleasedInterface]
+   public interface IProjectConverter
+   {
+   }
+
+   [ReleasedInterface]
+   public interface IProjectConverterFactoryManager
+   {
+   }
+
+   [ReleasedInterface]
+   public interface IProjectInspectionReporter
+   {
+   }
+
+   [ReleasedInterface]
+   public interface IProjectSource
+   {
+   }
+
+   [ReleasedInterface]
+   public interface IProjectStructure
+   {
+   }
+
+   [ReleasedInterface]
+   public interface ISharedDataStorage
+   {
+   }
+
+   [ReleasedInterface]
+   public interface IArchiveReporter
+   {
+   }
+
+   [ReleasedInterface]
+   public interface IDongleEncryption
+   {
+   }
+
+   [ReleasedInterface]
+   public interface IStructuredView
+   {
+   }
+
+   [ReleasedInterface]
+   public interface IEditor
+   {
+   }
+
+   public class ProjectLoadingEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ProjectLoadingEventHandler(object sender, ProjectLoadingEventArgs e);
+
+   public class ProjectLoadedEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ProjectLoadedEventHandler(object sender, ProjectLoadedEventArgs e);
+
+   public class ProjectSavingEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ProjectSavingEventHandler(object sender, ProjectSavingEventArgs e);
+
+   public class ProjectSavedEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ProjectSavedEventHandler(object sender, ProjectSavedEventArgs e);
+
+   public class ProjectCreatingEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ProjectCreatingEventHandler(object sender, ProjectCreatingEventArgs e);
+
+   public class ProjectCreatedEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ProjectCreatedEventHandler(object sender, ProjectCreatedEventArgs e);
+
+   public class ProjectClosingEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ProjectClosingEventHandler(object sender, ProjectClosingEventArgs e);
+
+   public class ProjectClosedEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ProjectClosedEventHandler(object sender, ProjectClosedEventArgs e);
+
+   public class ProjectDirtyChangedEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ProjectDirtyChangedEventHandler(object sender, ProjectDirtyChangedEventArgs e);
+
+   public class ProjectLoadFinishedEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ProjectLoadFinishedEventHandler(object sender, ProjectLoadFinishedEventArgs e);
+
+   public class ObjectEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ObjectEventHandler(object sender, ObjectEventArgs e);
+
+   public class ObjectCancelEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ObjectCancelEventHandler(object sender, ObjectCancelEventArgs e);
+
+   public class ObjectAddingEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ObjectAddingEventHandler(object sender, ObjectAddingEventArgs e);
+
+   public class ObjectRemovingEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ObjectRemovingEventHandler(object sender, ObjectRemovingEventArgs e);
+
+   public class ObjectRemovedEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ObjectRemovedEventHandler(object sender, ObjectRemovedEventArgs e);
+
+   public class ObjectModifiedEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ObjectModifiedEventHandler(object sender, ObjectModifiedEventArgs e);
+
+   public class ObjectRenamingEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ObjectRenamingEventHandler(object sender, ObjectRenamingEventArgs e);
+
+   public class ObjectRenamedEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ObjectRenamedEventHandler(object sender, ObjectRenamedEventArgs e);
+
+   public class ObjectMovingEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ObjectMovingEventHandler(object sender, ObjectMovingEventArgs e);
+
+   public class ObjectMovedEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ObjectMovedEventHandler(object sender, ObjectMovedEventArgs e);
+
+   public class ObjectPropertyModifyingEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ObjectPropertyModifyingEventHandler(object sender, ObjectPropertyModifyingEventArgs e);
+
+   public class ObjectPropertyModifiedEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ObjectPropertyModifiedEventHandler(object sender, ObjectPropertyModifiedEventArgs e);
+
+   public class ObjectSetEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void ObjectSetEventHandler(object sender, ObjectSetEventArgs e);
+
+   public class PromptEncryptionPasswordEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void PromptEncryptionPasswordEventHandler(object sender, PromptEncryptionPasswordEventArgs e);
+
+   public class LossOfDataWarningEventArgs : EventArgs
+   {
+   }
+
+   public class UnserializableDataErrorEventArgs : EventArgs
+   {
+   }
+
+   public class UnknownDataWarningEventArgs : EventArgs
+   {
+   }
+
+   public class SVNodesRemovingEventArgs : EventArgs
+   {
+   }
+
+   public class SVNodesPastingEventArgs : EventArgs
+   {
+   }
+
+   public class SVNodesCopyingEventArgs : EventArgs
+   {
+   }
+
+   [ReleasedDelegate]
+   public delegate void SVNodesRemovingInterceptionHandler(object sender, SVNodesRemovingEventArgs e);
+
+   [ReleasedDelegate]
+   public delegate void SVNodesPastingInterceptionHandler(object sender, SVNodesPastingEventArgs e);
+
+   [ReleasedDelegate]
+   public delegate void UndoSetObjectNotificationHandler(object sender, EventArgs e);
+}
+
+namespace PELTELOR.ElreVia.Core.UndoManager
+{
+   // The platform's undo manager namespace: the parts name it in using lines only.
+}

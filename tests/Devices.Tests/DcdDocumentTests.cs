@@ -1,0 +1,37 @@
+using System.IO;
+using DcdDocument;
+using Xunit;
+
+namespace Devices.Tests
+{
+    public class DcdDocumentTests
+    {
+        [Fact]
+        public void ReaderBuildsTheDriveSolutionTheImportReads()
+        {
+            var path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + Dcd.DcdExtension);
+            File.WriteAllText(path,
+                "<DriveCommissioningData Format=\"1.0\"><DriveSolution>" +
+                "<Supply Voltage=\"400\"/>" +
+                "<Inverter><Type EncodedTypePattern=\"I55AE*\"><AdditionalSelector Name=\"Safety\" Value=\"STO\"/></Type>" +
+                "<Settings><MotorMonitoring OverloadResponse=\"Fault\"/></Settings></Inverter>" +
+                "<Motor><ThermalSensor Type=\"Pt1000\"/></Motor>" +
+                "</DriveSolution></DriveCommissioningData>");
+            try
+            {
+                var dcd = new DcdReader().Read(path, new ReaderOptions());
+
+                Assert.Equal(new System.Version(1, 0), new DcdReader().ReadFormat(path));
+                Assert.Equal(400u, dcd.DriveSolution.Supply.VoltageValue);
+                Assert.Equal("I55AE*", dcd.DriveSolution.Inverter.Type.EncodedTypePattern);
+                Assert.Equal("STO", dcd.DriveSolution.Inverter.Type.GetAdditionalSelectorValue("Safety"));
+                Assert.Equal(MotorMonitoring.Response.Fault, dcd.DriveSolution.Inverter.Settings.MotorMonitoring.OverloadResponseValue);
+                Assert.Equal(ThermalSensor.ThermalSensorValue.Pt1000, dcd.DriveSolution.Motor.ThermalSensor.TypeValue);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+    }
+}
