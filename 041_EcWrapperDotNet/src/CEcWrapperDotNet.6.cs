@@ -16,7 +16,7 @@ namespace EcWrapperDotNet
             UInt16             iObIndex            = (UInt16)CEcWrapperTypes.Conv(wObIndex);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwCoeGetObjectDescReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iObIndex, iTimeout);
+			uint retVal = CEcWrapper.ecwCoeGetObjectDescReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iObIndex, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -33,7 +33,7 @@ namespace EcWrapperDotNet
             Byte               iValueInfo          = (Byte)CEcWrapperTypes.Conv(byValueInfo);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwCoeGetEntryDescReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iObIndex, iObSubIndex, iValueInfo, iTimeout);
+			uint retVal = CEcWrapper.ecwCoeGetEntryDescReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iObIndex, iObSubIndex, iValueInfo, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -49,7 +49,7 @@ namespace EcWrapperDotNet
             UInt32             iNumber             = (UInt32)CEcWrapperTypes.Conv(dwNumber);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwCoeRxPdoTfer(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iNumber, iTimeout);
+			uint retVal = CEcWrapper.ecwCoeRxPdoTfer(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iNumber, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -65,7 +65,7 @@ namespace EcWrapperDotNet
             UInt32             iChannel            = (UInt32)CEcWrapperTypes.Conv(dwChannel);
             SDN_EC_T_PROFILE_CHANNEL_INFO             iInfo               = (SDN_EC_T_PROFILE_CHANNEL_INFO            )CEcWrapperTypes.Conv( pInfo             );
 			
-			int retVal = CEcWrapper.ecwCoeProfileGetChannelInfo(m_dwMasterInstanceId, iStationAddress, iSlaveAddress, iChannel, iInfo);
+			uint retVal = CEcWrapper.ecwCoeProfileGetChannelInfo(m_dwMasterInstanceId, iStationAddress, iSlaveAddress, iChannel, iInfo);
 			return ConvResAsError(retVal);
 
         }
@@ -89,7 +89,7 @@ namespace EcWrapperDotNet
             UInt32             iPassword           = (UInt32)CEcWrapperTypes.Conv(dwPassword);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwFoeFileUpload(m_dwMasterInstanceId, iSlaveId, iFileName, iFileNameLen, iData, iDataLen, ref iOutDataLen, iPassword, iTimeout);
+			uint retVal = CEcWrapper.ecwFoeFileUpload(m_dwMasterInstanceId, iSlaveId, iFileName, iFileNameLen, iData, iDataLen, ref iOutDataLen, iPassword, iTimeout);
 			// The native call fills only the local copy passed by ref. Writing it back here is the
 			// only way the caller's out parameter receives the uploaded byte count. Removing this
 			// line leaves the caller with 0 even on success.
@@ -111,7 +111,7 @@ namespace EcWrapperDotNet
             UInt32             iPassword           = (UInt32)CEcWrapperTypes.Conv(dwPassword);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwFoeFileDownload(m_dwMasterInstanceId, iSlaveId, iFileName, iFileNameLen, iData, iDataLen, iPassword, iTimeout);
+			uint retVal = CEcWrapper.ecwFoeFileDownload(m_dwMasterInstanceId, iSlaveId, iFileName, iFileNameLen, iData, iDataLen, iPassword, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -129,7 +129,7 @@ namespace EcWrapperDotNet
             UInt32             iPassword           = (UInt32)CEcWrapperTypes.Conv(dwPassword);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwFoeUploadReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iFileName, iFileNameLen, iPassword, iTimeout);
+			uint retVal = CEcWrapper.ecwFoeUploadReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iFileName, iFileNameLen, iPassword, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -148,7 +148,7 @@ namespace EcWrapperDotNet
             UInt32             iPassword           = (UInt32)CEcWrapperTypes.Conv(dwPassword);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwFoeSegmentedUploadReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iFileName, iFileNameLen, iFileSize, iPassword, iTimeout);
+			uint retVal = CEcWrapper.ecwFoeSegmentedUploadReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iFileName, iFileNameLen, iFileSize, iPassword, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -162,7 +162,7 @@ namespace EcWrapperDotNet
             UInt32             iPassword           = (UInt32)CEcWrapperTypes.Conv(dwPassword);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwFoeDownloadReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iFileName, iFileNameLen, iPassword, iTimeout);
+			uint retVal = CEcWrapper.ecwFoeDownloadReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iFileName, iFileNameLen, iPassword, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -177,7 +177,7 @@ namespace EcWrapperDotNet
             UInt32             iPassword           = (UInt32)CEcWrapperTypes.Conv(dwPassword);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwFoeSegmentedDownloadReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iFileName, iFileNameLen, iFileSize, iPassword, iTimeout);
+			uint retVal = CEcWrapper.ecwFoeSegmentedDownloadReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iFileName, iFileNameLen, iFileSize, iPassword, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -194,7 +194,7 @@ namespace EcWrapperDotNet
             UInt32             iDataLen            = (UInt32)CEcWrapperTypes.Conv(dwDataLen);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwSoeWrite(m_dwMasterInstanceId, iSlaveId, iDriveNo, iElementFlags, iIDN, iData, iDataLen, iTimeout);
+			uint retVal = CEcWrapper.ecwSoeWrite(m_dwMasterInstanceId, iSlaveId, iDriveNo, iElementFlags, iIDN, iData, iDataLen, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -217,7 +217,7 @@ namespace EcWrapperDotNet
             UInt32             iOutDataLen         = (UInt32)CEcWrapperTypes.Conv(pdwOutDataLen);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwSoeRead(m_dwMasterInstanceId, iSlaveId, iDriveNo, iElementFlags, iIDN, iData, iDataLen, ref iOutDataLen, iTimeout);
+			uint retVal = CEcWrapper.ecwSoeRead(m_dwMasterInstanceId, iSlaveId, iDriveNo, iElementFlags, iIDN, iData, iDataLen, ref iOutDataLen, iTimeout);
 			// The read length reaches the caller only through this copy-back from the ref local.
 			// It is assigned whatever the native result code is, so callers should check the
 			// returned ECError before trusting it.
@@ -237,7 +237,7 @@ namespace EcWrapperDotNet
             UInt16             iIDN                = (UInt16)CEcWrapperTypes.Conv(wIDN);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwSoeAbortProcCmd(m_dwMasterInstanceId, iSlaveId, iDriveNo, iElementFlags, iIDN, iTimeout);
+			uint retVal = CEcWrapper.ecwSoeAbortProcCmd(m_dwMasterInstanceId, iSlaveId, iDriveNo, iElementFlags, iIDN, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -251,7 +251,7 @@ namespace EcWrapperDotNet
             UInt16             iIDN                = (UInt16)CEcWrapperTypes.Conv(wIDN);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwSoeWriteReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iDriveNo, iElementFlags, iIDN, iTimeout);
+			uint retVal = CEcWrapper.ecwSoeWriteReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iDriveNo, iElementFlags, iIDN, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -265,7 +265,7 @@ namespace EcWrapperDotNet
             UInt16             iIDN                = (UInt16)CEcWrapperTypes.Conv(wIDN);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwSoeReadReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iDriveNo, iElementFlags, iIDN, iTimeout);
+			uint retVal = CEcWrapper.ecwSoeReadReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iDriveNo, iElementFlags, iIDN, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -281,7 +281,7 @@ namespace EcWrapperDotNet
             poAoeNetId = new DN_EC_T_AOE_NETID();
             SDN_EC_T_AOE_NETID             iAoeNetId           = (SDN_EC_T_AOE_NETID            )CEcWrapperTypes.Conv( poAoeNetId           );
 			
-			int retVal = CEcWrapper.ecwAoeGetSlaveNetId(m_dwMasterInstanceId, iSlaveId, ref iAoeNetId);
+			uint retVal = CEcWrapper.ecwAoeGetSlaveNetId(m_dwMasterInstanceId, iSlaveId, ref iAoeNetId);
 			// The net id filled in by the native side lives in the internal struct, so it is
 			// converted back into the public type and replaces the placeholder created above.
 			// Without this the caller would get the empty instance from the earlier line.
@@ -312,7 +312,7 @@ namespace EcWrapperDotNet
             UInt32             iCmdResult          = (UInt32)CEcWrapperTypes.Conv(pdwCmdResult);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwAoeRead(m_dwMasterInstanceId, iSlaveId, ref iTargetNetId, iTargetPort, iIndexGroup, iIndexOffset, iDataLen, iData, ref iDataOutLen, ref iErrorCode, ref iCmdResult, iTimeout);
+			uint retVal = CEcWrapper.ecwAoeRead(m_dwMasterInstanceId, iSlaveId, ref iTargetNetId, iTargetPort, iIndexGroup, iIndexOffset, iDataLen, iData, ref iDataOutLen, ref iErrorCode, ref iCmdResult, iTimeout);
 			// The three outputs are copied back after the call whatever retVal is. On a failed
 			// call they hold whatever the native side left in the locals, starting from 0.
 			pdwCmdResult = iCmdResult;
@@ -336,7 +336,7 @@ namespace EcWrapperDotNet
             UInt32             iIndexOffset        = (UInt32)CEcWrapperTypes.Conv(dwIndexOffset);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwAoeReadReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iTargetNetId, iTargetPort, iIndexGroup, iIndexOffset, iTimeout);
+			uint retVal = CEcWrapper.ecwAoeReadReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iTargetNetId, iTargetPort, iIndexGroup, iIndexOffset, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -358,7 +358,7 @@ namespace EcWrapperDotNet
             UInt32             iCmdResult          = (UInt32)CEcWrapperTypes.Conv(pdwCmdResult);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwAoeWrite(m_dwMasterInstanceId, iSlaveId, ref iTargetNetId, iTargetPort, iIndexGroup, iIndexOffset, iDataLen, iData, ref iErrorCode, ref iCmdResult, iTimeout);
+			uint retVal = CEcWrapper.ecwAoeWrite(m_dwMasterInstanceId, iSlaveId, ref iTargetNetId, iTargetPort, iIndexGroup, iIndexOffset, iDataLen, iData, ref iErrorCode, ref iCmdResult, iTimeout);
 			// Only the error code and command result come back from a write. There is no
 			// data-length output here, unlike AoeRead and AoeReadWrite.
 			pdwCmdResult = iCmdResult;
@@ -381,7 +381,7 @@ namespace EcWrapperDotNet
             UInt32             iIndexOffset        = (UInt32)CEcWrapperTypes.Conv(dwIndexOffset);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwAoeWriteReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iTargetNetId, iTargetPort, iIndexGroup, iIndexOffset, iTimeout);
+			uint retVal = CEcWrapper.ecwAoeWriteReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iTargetNetId, iTargetPort, iIndexGroup, iIndexOffset, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -407,7 +407,7 @@ namespace EcWrapperDotNet
             UInt32             iCmdResult          = (UInt32)CEcWrapperTypes.Conv(pdwCmdResult);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwAoeReadWrite(m_dwMasterInstanceId, iSlaveId, ref iTargetNetId, iTargetPort, iIndexGroup, iIndexOffset, iReadDataLen, iWriteDataLen, iData, ref iDataOutLen, ref iErrorCode, ref iCmdResult, iTimeout);
+			uint retVal = CEcWrapper.ecwAoeReadWrite(m_dwMasterInstanceId, iSlaveId, ref iTargetNetId, iTargetPort, iIndexGroup, iIndexOffset, iReadDataLen, iWriteDataLen, iData, ref iDataOutLen, ref iErrorCode, ref iCmdResult, iTimeout);
 			// The output values are copied back in the same order as in AoeRead. The order does
 			// not matter because each targets a separate parameter.
 			pdwCmdResult = iCmdResult;
@@ -433,7 +433,7 @@ namespace EcWrapperDotNet
             UInt32             iCmdResult          = (UInt32)CEcWrapperTypes.Conv(pdwCmdResult);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwAoeWriteControl(m_dwMasterInstanceId, iSlaveId, iTargetNetId, iTargetPort, iAoEState, iDeviceState, iDataLen, iData, ref iErrorCode, ref iCmdResult, iTimeout);
+			uint retVal = CEcWrapper.ecwAoeWriteControl(m_dwMasterInstanceId, iSlaveId, iTargetNetId, iTargetPort, iAoEState, iDeviceState, iDataLen, iData, ref iErrorCode, ref iCmdResult, iTimeout);
 			// The native results overwrite the caller's ref values only here. Until this point the
 			// caller still holds its own input values.
 			pdwCmdResult = iCmdResult;
@@ -453,7 +453,7 @@ namespace EcWrapperDotNet
             UInt32             iOutDataLen         = (UInt32)CEcWrapperTypes.Conv(pdwOutDataLen);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwVoeRead(m_dwMasterInstanceId, iSlaveId, iData, iDataLen, ref iOutDataLen, iTimeout);
+			uint retVal = CEcWrapper.ecwVoeRead(m_dwMasterInstanceId, iSlaveId, iData, iDataLen, ref iOutDataLen, iTimeout);
 			pdwOutDataLen = iOutDataLen;
 			return ConvResAsError(retVal);
 
@@ -469,7 +469,7 @@ namespace EcWrapperDotNet
             UInt32             iDataLen            = (UInt32)CEcWrapperTypes.Conv(dwDataLen);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwVoeWrite(m_dwMasterInstanceId, iSlaveId, iData, iDataLen, iTimeout);
+			uint retVal = CEcWrapper.ecwVoeWrite(m_dwMasterInstanceId, iSlaveId, iData, iDataLen, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -484,7 +484,7 @@ namespace EcWrapperDotNet
             UInt32             iSlaveId            = (UInt32)CEcWrapperTypes.Conv(dwSlaveId);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwVoeWriteReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iTimeout);
+			uint retVal = CEcWrapper.ecwVoeWriteReq(m_dwMasterInstanceId, iMbxTfer, iSlaveId, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -499,7 +499,7 @@ namespace EcWrapperDotNet
             UInt32             iLength             = (UInt32)CEcWrapperTypes.Conv(dwLength);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwGetProcessData(m_dwMasterInstanceId, iOutputData, iOffset, iData, iLength, iTimeout);
+			uint retVal = CEcWrapper.ecwGetProcessData(m_dwMasterInstanceId, iOutputData, iOffset, iData, iLength, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -516,7 +516,7 @@ namespace EcWrapperDotNet
             UInt32             iLength             = (UInt32)CEcWrapperTypes.Conv(dwLength);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwSetProcessData(m_dwMasterInstanceId, iOutputData, iOffset, iData, iLength, iTimeout);
+			uint retVal = CEcWrapper.ecwSetProcessData(m_dwMasterInstanceId, iOutputData, iOffset, iData, iLength, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -533,7 +533,7 @@ namespace EcWrapperDotNet
             UInt32             iBitLengthSrc       = (UInt32)CEcWrapperTypes.Conv(dwBitLengthSrc);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwSetProcessDataBits(m_dwMasterInstanceId, iOutputData, iBitOffsetPd, iDataSrc, iBitLengthSrc, iTimeout);
+			uint retVal = CEcWrapper.ecwSetProcessDataBits(m_dwMasterInstanceId, iOutputData, iBitOffsetPd, iDataSrc, iBitLengthSrc, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -550,7 +550,7 @@ namespace EcWrapperDotNet
             UInt32             iBitLengthDst       = (UInt32)CEcWrapperTypes.Conv(dwBitLengthDst);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwGetProcessDataBits(m_dwMasterInstanceId, iOutputData, iBitOffsetPd, iDataDst, iBitLengthDst, iTimeout);
+			uint retVal = CEcWrapper.ecwGetProcessDataBits(m_dwMasterInstanceId, iOutputData, iBitOffsetPd, iDataDst, iBitLengthDst, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -569,7 +569,7 @@ namespace EcWrapperDotNet
             Byte[]             iData               = (Byte[])CEcWrapperTypes.Conv(pbyData);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwForceProcessDataBits(m_dwMasterInstanceId, iClientId, iOutputData, iBitOffsetPd, iBitLength, iData, iTimeout);
+			uint retVal = CEcWrapper.ecwForceProcessDataBits(m_dwMasterInstanceId, iClientId, iOutputData, iBitOffsetPd, iBitLength, iData, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -586,7 +586,7 @@ namespace EcWrapperDotNet
             UInt16             iBitLength          = (UInt16)CEcWrapperTypes.Conv(wBitLength);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwReleaseProcessDataBits(m_dwMasterInstanceId, iClientId, iOutputData, iBitOffsetPd, iBitLength, iTimeout);
+			uint retVal = CEcWrapper.ecwReleaseProcessDataBits(m_dwMasterInstanceId, iClientId, iOutputData, iBitOffsetPd, iBitLength, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -599,7 +599,7 @@ namespace EcWrapperDotNet
             UInt32             iClientId           = (UInt32)CEcWrapperTypes.Conv(dwClientId);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwReleaseAllProcessDataBits(m_dwMasterInstanceId, iClientId, iTimeout);
+			uint retVal = CEcWrapper.ecwReleaseAllProcessDataBits(m_dwMasterInstanceId, iClientId, iTimeout);
 			return ConvResAsError(retVal);
 
         }
@@ -649,7 +649,7 @@ namespace EcWrapperDotNet
             UInt32             iNumOutData         = (UInt32)CEcWrapperTypes.Conv(pdwNumOutData);
             UInt32             iTimeout            = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			
-			int retVal = CEcWrapper.ecwReadSlaveEEPRomReq(m_dwMasterInstanceId, iClientId, iTferId, iFixedAddressing, iSlaveAddress, iEEPRomStartOffset, ref iReadData, iReadLen, ref iNumOutData, iTimeout);
+			uint retVal = CEcWrapper.ecwReadSlaveEEPRomReq(m_dwMasterInstanceId, iClientId, iTferId, iFixedAddressing, iSlaveAddress, iEEPRomStartOffset, ref iReadData, iReadLen, ref iNumOutData, iTimeout);
 			// Both outputs are written back after the call even on failure, so callers should
 			// check the returned ECError before using them.
 			pwReadData = iReadData;

@@ -237,7 +237,7 @@ namespace EcWrapperDotNet
             IntPtr mbxPtr = data.AddrOfPinnedObject();
             // Destination comes first: bits go to bit 0 of pData from bit dwBitOffset of the
             // image.
-            CEcWrapper.ecBitCopy(mbxPtr, 0, pProcessData, dwBitOffset, dwBitLen);
+            CEcWrapper.ecwBitCopy(mbxPtr, 0, pProcessData, dwBitOffset, dwBitLen);
 
             // The handle must be freed, or the array stays pinned for good.
             data.Free();
@@ -260,7 +260,7 @@ namespace EcWrapperDotNet
             IntPtr mbxPtr = data.AddrOfPinnedObject();
             // Argument order is the reverse of GetPdBits: the image is the destination and pData
             // the source.
-            CEcWrapper.ecBitCopy(pProcessData, dwBitOffset, mbxPtr, 0, dwBitLen);
+            CEcWrapper.ecwBitCopy(pProcessData, dwBitOffset, mbxPtr, 0, dwBitLen);
 
             data.Free();
         }
@@ -323,7 +323,7 @@ namespace EcWrapperDotNet
             pData = new byte[dwLength];
 
             // Byte offset added to the base pointer; nothing checks it against the image size.
-            IntPtr ptr = CEcWrapper.ecIntPtrAdd(pProcessData, dwOffset);
+            IntPtr ptr = CEcWrapper.ecwIntPtrAdd(pProcessData, dwOffset);
             // Copies whole bytes only, so data not aligned to a byte needs GetPdBits instead.
             Marshal.Copy(ptr, pData, 0, dwLength);
         }
@@ -338,7 +338,7 @@ namespace EcWrapperDotNet
         */
         public static void SetPdByte(IntPtr pProcessData, UInt32 dwOffset, ref byte[] pData)
         {
-            IntPtr ptr = CEcWrapper.ecIntPtrAdd(pProcessData, dwOffset);
+            IntPtr ptr = CEcWrapper.ecwIntPtrAdd(pProcessData, dwOffset);
             // Copies all of pData; its length decides how many image bytes are overwritten.
             Marshal.Copy(pData, 0, ptr, pData.Length);
         }

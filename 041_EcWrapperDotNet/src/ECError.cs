@@ -8,6 +8,11 @@ namespace EcWrapperDotNet
     public enum ECError : uint
     {
         EC_NOERROR          = 0,
+        // The names the application code uses for the same codes.
+        EC_E_NOERROR        = EC_NOERROR,
+        EC_E_ERROR          = EC_ERROR,
+        eEcatError_SUCCESS  = EC_NOERROR,
+        eEcatError_TIMEOUT  = EC_TIMEOUT,
 
         #region EC_E_BASE - EC_E_LAST
         /// <summary>

@@ -133,6 +133,7 @@ public enum DN_EC_T_COE_ODLIST_TYPE : uint
 {
     Lengths = 0,
     ALL = 1,
+    ALL_OBJECTS = ALL,
     RxPdoMap = 2,
     TxPdoMap = 3,
     StoredFRepl = 4,
@@ -168,6 +169,12 @@ public enum DN_EC_T_STATE : uint
     BOOTSTRAP  =  3, 
     SAFEOP     =  4,
     OP         =  8,
+    // The names the application code uses for the same states.
+    EC_E_STATE_UNKNOWN     = UNKNOWN,
+    EC_E_STATE_INIT        = INIT,
+    EC_E_STATE_PREOP       = PREOP,
+    EC_E_STATE_SAFEOP      = SAFEOP,
+    EC_E_STATE_OPERATIONAL = OP,
     BCppDummy  = unchecked((uint)(-1)), /* Needed to save the type of bitmasks      */
 }
 

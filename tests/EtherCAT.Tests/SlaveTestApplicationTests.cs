@@ -1,0 +1,127 @@
+using System;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using EcWrapperDotNet;
+using Xunit;
+using TestForm = EcSlaveTestApplication.EcSlaveTestApplication;
+
+namespace EtherCAT.Tests
+{
+    /// <summary>
+    /// The jobs of the slave test application, run through its own form and buttons against the
+    /// EcWrapper stand-in (a simulated bus of three slaves at station addresses 1001 to 1003).
+    /// </summary>
+    public class SlaveTestApplicationTests
+    {
+        private static T Get<T>(TestForm oForm, string szField)
+        {
+            return (T)typeof(TestForm).GetField(szField, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(oForm);
+        }
+
+        /// <summary>Buttons react to clicks only on the page that is shown.</summary>
+        private static void ShowPage(TestForm oForm, string szPage)
+        {
+            Get<TabControl>(oForm, "tc_navigation").SelectedTab = Get<TabPage>(oForm, szPage);
+            Application.DoEvents();
+        }
+
+        private static void WaitFor(Func<bool> fnDone)
+        {
+            DateTime tEnd = DateTime.Now.AddSeconds(10);
+            while (!fnDone() && DateTime.Now < tEnd)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            Application.DoEvents();
+        }
+
+        /// <summary>Opens the window and presses Connect, which also scans the bus.</summary>
+        private static TestForm Connect()
+        {
+            TestForm oForm = new TestForm(new string[0]);
+            oForm.Show();
+            Get<Button>(oForm, "btn_InitializeMaster").PerformClick();
+            TreeView tvTopology = Get<TreeView>(oForm, "tv_Topology");
+            WaitFor(() => tvTopology.Nodes.Count == 1 && tvTopology.Nodes[0].Nodes.Count == 3);
+            return oForm;
+        }
+
+        [Fact]
+        public void ConnectScansTheBusAndListsTheSlaves()
+        {
+            TestForm oForm = Connect();
+            try
+            {
+                TreeNode oMaster = Get<TreeView>(oForm, "tv_Topology").Nodes[0];
+                Assert.Equal("Master", oMaster.Text);
+                Assert.Equal(new[] { "Coupler", "Digital IO 8/8", "Servo drive" },
+                    new[] { oMaster.Nodes[0].Text, oMaster.Nodes[1].Text, oMaster.Nodes[2].Text });
+                Assert.Equal("3", Get<TextBox>(oForm, "tb_bt_ConnectedSlaves").Text);
+                Assert.Equal("SUCCESS", Get<TextBox>(oForm, "tb_bt_ScanResult").Text);
+            }
+            finally { oForm.Close(); }
+        }
+
+        [Fact]
+        public void StateButtonsChangeMasterAndSlaveState()
+        {
+            TestForm oForm = Connect();
+            try
+            {
+                TextBox tbCurMasterState = Get<TextBox>(oForm, "tb_CurMasterState");
+                Get<Button>(oForm, "btn_MS_Preop").PerformClick();
+                WaitFor(() => tbCurMasterState.Text.Contains("PREOP"));
+                Assert.Equal(DN_EC_T_STATE.PREOP, (DN_EC_T_STATE)Enum.Parse(typeof(DN_EC_T_STATE), tbCurMasterState.Text));
+
+                // Selecting the servo drive in the tree opens it on the slave page.
+                TreeView tvTopology = Get<TreeView>(oForm, "tv_Topology");
+                ShowPage(oForm, "tp_Slave");
+                tvTopology.SelectedNode = tvTopology.Nodes[0].Nodes[2];
+                Assert.Equal("1003", Get<TextBox>(oForm, "tb_slave_slavefaddr").Text);
+                Assert.Equal("PREOP", Get<TextBox>(oForm, "tb_SS_CurState").Text);
+
+                Get<Button>(oForm, "btn_SS_SafeOp").PerformClick();
+                TextBox tbSlaveState = Get<TextBox>(oForm, "tb_SS_CurState");
+                WaitFor(() => tbSlaveState.Text == "SAFEOP");
+                Assert.Equal("SAFEOP", tbSlaveState.Text);
+                Assert.Equal("No error", Get<TextBox>(oForm, "tb_SS_Status").Text);
+            }
+            finally { oForm.Close(); }
+        }
+
+        [Fact]
+        public void RegisterWriteIsReadBack()
+        {
+            TestForm oForm = Connect();
+            try
+            {
+                ShowPage(oForm, "tp_Slave");
+                Get<TextBox>(oForm, "tb_slave_slavefaddr").Text = "1002";
+                NumericUpDown nudOffset = Get<NumericUpDown>(oForm, "nud_RegOffset");
+                NumericUpDown nudSize = Get<NumericUpDown>(oForm, "nud_Reg_Size");
+                TextBox tbReadData = Get<TextBox>(oForm, "tb_Reg_ReadData");
+
+                // Configured station alias (0x0012), then station address and alias together.
+                nudOffset.Value = 0x12;
+                nudSize.Value = 2;
+                Get<TextBox>(oForm, "tb_Reg_WriteData").Text = "34 12";
+                Get<Button>(oForm, "btn_reg_write").PerformClick();
+                WaitFor(() => tbReadData.Text == "34 12 ");
+
+                nudOffset.Value = 0x10;
+                nudSize.Value = 4;
+                Get<Button>(oForm, "btn_reg_read").PerformClick();
+                WaitFor(() => tbReadData.Text.Length == 12);
+                Assert.Equal("EA 03 34 12 ", tbReadData.Text);
+
+                // A write the box cannot parse is refused with a message and never sent.
+                Get<TextBox>(oForm, "tb_Reg_WriteData").Text = "XY";
+                Get<Button>(oForm, "btn_reg_write").PerformClick();
+                Assert.StartsWith("ERROR: Invalid data format", tbReadData.Text);
+            }
+            finally { oForm.Close(); }
+        }
+    }
+}
