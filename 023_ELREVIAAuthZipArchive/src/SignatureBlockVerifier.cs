@@ -23,7 +23,7 @@ namespace ELREVIA.AuthZipArchive
 		private ushort                  Version                 { get; set; } = 1;
 		private TimeStampResponse       Timestamp               { get; set; }
 		internal X509Certificate2       TSACertificate          { get; private set; }
-		private X509Certificate         TSACertificateBC        { get; set; }
+		private Org.BouncyCastle.X509.X509Certificate        TSACertificateBC        { get; set; }
 		internal bool IsVersionSupported => Version == 1;
 
 		internal SignatureBlockVerifier(Stream stream)

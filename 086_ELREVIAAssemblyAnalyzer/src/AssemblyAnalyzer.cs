@@ -8,7 +8,7 @@ using System.Reflection.Metadata;
 using System.Text;
 using System.Xml;
 using System.Reflection.PortableExecutable;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 using System.Runtime.InteropServices;
 using System.Globalization;
 

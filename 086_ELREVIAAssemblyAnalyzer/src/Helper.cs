@@ -10,7 +10,7 @@ namespace ELREVIA.AssemblyAnalyzer
 	using System.Security.Cryptography;
 	using System.Text;
 	using System.Text.RegularExpressions;
-	using _3S.ElreVia.Utilities;
+	using PELTELOR.ElreVia.Utilities;
 
 	/// <summary>
 	/// Contains helper methods for assembly analyzer.

@@ -61,6 +61,9 @@ namespace PELTELOR.ElreVia.RepairMenuConfig
                         // need no change keep their bytes and timestamp.
                         using (var stream = AuthFile.OpenWrite(fileName))
                         {
+                            // OpenWrite keeps the old bytes: the shorter document must not leave
+                            // their tail behind.
+                            stream.SetLength(0);
                             document.Save(stream);
                         }
                         ++repairCounter;

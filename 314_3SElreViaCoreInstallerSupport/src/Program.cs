@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 
 namespace _3S.ElreVia.CoreInstallerSupport
 {

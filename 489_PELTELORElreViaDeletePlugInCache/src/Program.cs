@@ -260,7 +260,16 @@ namespace PELTELOR.ElreVia.DeletePlugInCache
         /// </summary>
         private static string GetNonVirtualizedFolderName(string stFolder)
         {
-            IntPtr hKernelDll = LoadLibrary("kernel32.dll");
+            IntPtr hKernelDll;
+            try
+            {
+                hKernelDll = LoadLibrary("kernel32.dll");
+            }
+            catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException)
+            {
+                // No kernel32 on this system (e.g. under Mono): the function cannot be bound.
+                hKernelDll = IntPtr.Zero;
+            }
             if (hKernelDll != IntPtr.Zero)
             {
                 try
