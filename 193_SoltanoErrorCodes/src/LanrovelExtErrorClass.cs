@@ -29,6 +29,13 @@ namespace Soltano.ErrorCodes
         Ads = 0x00000800,
         Soltano = 0x00001000,
         Epl = 0x00002000,
-        Udp = 0x00004000
+        Udp = 0x00004000,
+        // Names the drivers and protocols use for the classes above
+        LanrovelExtErr = Lanrovel,
+        DrvErr = Soltano,
+        CCdtProtocol = Soltano,
+        CCdtSystem = Win,
+        HResult = Win,
+        EcsyErrorClass = Win
     }
 }

@@ -23,5 +23,30 @@ namespace Soltano.Driver.Contracts
     /// Equals the byte type 17 combined with the array flag 8192.
     /// </summary>
     UI1Arr = 8209,
+    /// <summary>Raw data block (VarEnum VT_BLOB).</summary>
+    CanBlank = 65,
+
+    // Names the drivers and protocols use for the types above
+    Eklschar = I1,
+    Eklbyte = UI1,
+    Eklint = I2,
+    Eklword = UI2,
+    Eklint32 = I4,
+    Eklword32 = UI4,
+    Eklint64 = I8,
+    Eklword64 = UI8,
+    Eklfloat = R4,
+    Eklreal = R8,
+    Eklstring = Bstr,
+    Eklbool = Bool,
+    Eklsbyte = UI1Arr,
+    VtSInt8 = I1,
+    VtUInt8 = UI1,
+    VtSInt16 = I2,
+    VtUInt16 = UI2,
+    VtSInt32 = I4,
+    VtUInt32 = UI4,
+    VtRFloat = R4,
+    VtBool = Bool,
   }
 }

@@ -7,7 +7,6 @@ using Soltano.Driver.Contracts;
 using Soltano.Driver.Core.Common;
 using Soltano.Error.Codes;
 using Soltano.Logger.Contracts;
-using Soltano.Logger.Helpers;
 
 namespace Soltano.Driver.Simulation
 {
