@@ -25,6 +25,16 @@ namespace PELTELOR.ElreVia.Utilities
          File.Delete(stPath);
       }
 
+      public static AuthFileStream OpenRead(string stPath)
+      {
+         return new AuthFileStream(stPath, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, FileOptions.None, false);
+      }
+
+      public static AuthFileStream OpenWrite(string stPath)
+      {
+         return new AuthFileStream(stPath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None, 4096, FileOptions.None, false);
+      }
+
       public static FileAttributes GetAttributes(string stPath)
       {
          return File.GetAttributes(stPath);
