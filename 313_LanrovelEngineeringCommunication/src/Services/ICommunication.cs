@@ -3,7 +3,6 @@ namespace Lanrovel.Engineering.Communication.Contracts.Services
   using System;
   using System.Collections.Generic;
   using System.Collections.ObjectModel;
-  using Elrevia.Engineering.Infrastructure.ServiceProvider;
   using Lanrovel.Engineering.Communication.Contracts.Model;
 
   /// <summary>

@@ -1,7 +1,6 @@
 namespace Lanrovel.Engineering.Communication.Contracts.Services
 {
   using System;
-  using Elrevia.Engineering.Infrastructure.ServiceProvider;
   using Lanrovel.Engineering.Communication.Contracts.Model;
   using Lanrovel.Engineering.Infrastructure.ProgressNotification;
 

@@ -1,7 +1,6 @@
 namespace Lanrovel.Engineering.Communication.Contracts.Services
 {
   using System.Collections.Generic;
-  using Elrevia.Engineering.Infrastructure.ServiceProvider;
   using Lanrovel.Engineering.Communication.Contracts.Model;
 
   /// <summary>

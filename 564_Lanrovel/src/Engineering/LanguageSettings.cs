@@ -19,7 +19,7 @@ namespace Lanrovel.Engineering
         /// Registry access and culture setup for UI language and regional formats. All state is
         /// static and shared by the whole process.
         /// </summary>
-        private static readonly ILogger Tracing = SystemManager.GetTracing(typeof(LanguageSettings));
+        private static readonly ITracing Tracing = SystemManager.GetTracing(typeof(LanguageSettings));
         #endregion
 
         #region Fields

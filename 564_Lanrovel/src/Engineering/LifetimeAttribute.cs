@@ -78,12 +78,12 @@ namespace Lanrovel.Engineering
         /// <summary>
         /// Gets all arguments.
         /// </summary>
-        public static ElementCollection<string> Arguments
+        public static ReadOnlyCollection<string> Arguments
         {
             get
             {
                 // Each call wraps the current list in a new collection.
-                var result = new ElementCollection<string>(arguments);
+                var result = new ReadOnlyCollection<string>(arguments);
                 return result;
             }
         }

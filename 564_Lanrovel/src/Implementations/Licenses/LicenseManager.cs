@@ -19,7 +19,7 @@ namespace Lanrovel.Implementations.Licenses {
         private const byte BlowFishControlValue = 90;
         private const byte LicenseVersionPcTools = 2;
         private const string UltimateLevelName = "EASY Ultimate";
-        private readonly ILogger tracing;
+        private readonly ITracing tracing;
         private ILicenseStore licenseStore;
         private readonly LicenseBlackList blackList;
         private readonly Dictionary<string, string> cultureMapping = new Dictionary<string, string> {

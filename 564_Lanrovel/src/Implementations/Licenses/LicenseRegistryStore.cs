@@ -22,7 +22,7 @@ namespace Lanrovel.Implementations.Licenses
         private const string LicenseConverted = "Converted";
         #endregion
 
-        private readonly ILogger tracing;
+        private readonly ITracing tracing;
 
         private string licenseKeyPath;
 

@@ -25,7 +25,17 @@ namespace Lanrovel.Model.Licenses
         /// <summary>
         /// Ultimate level.
         /// </summary>
-        Ultimate = 3
+        Ultimate = 3,
+
+        /// <summary>
+        /// Device level; like every level above Ultimate it was read as Ultimate before.
+        /// </summary>
+        Device = 4,
+
+        /// <summary>
+        /// Buyout level.
+        /// </summary>
+        Buyout = 5
     }
 
     /// <summary>

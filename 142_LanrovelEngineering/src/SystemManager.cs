@@ -1,0 +1,232 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Reflection;
+using Engineering.ComponentModel.FunctionStrategies;
+using Lanrovel.Engineering.Adapter;
+using Unity;
+
+namespace Lanrovel.Engineering
+{
+    /// <summary>
+    /// Service locator of the engineering platform. The program registers instances and adds its
+    /// engineering modules after <see cref="Initialize"/>; <see cref="Startup"/> adds the services
+    /// of the modules and initializes them, <see cref="StartServices"/> creates and starts every
+    /// service. Components are created by the Unity container, get their [Dependency] members
+    /// injected and, when they are an <see cref="IComponent"/>, are started once.
+    /// </summary>
+    public static class SystemManager
+    {
+        private const string BuildName = "SystemManager.Build";
+        private static readonly object syncRoot = new object();
+        private static readonly IUnityContainer container = new UnityContainer();
+        private static readonly Dictionary<Type, object> components = new Dictionary<Type, object>();
+        private static readonly List<Type> services = new List<Type>();
+        private static readonly EngineeringServicesContainer servicesContainer = new EngineeringServicesContainer();
+        private static EngineeringModulesContainer modulesContainer;
+        private static DirectoryInfo temporaryDirectory;
+
+        /// <summary>Raised when <see cref="StartServices"/> has started all services.</summary>
+        public static event EventHandler ProgramInitialized;
+
+        public static bool IsInitialized { get; private set; }
+
+        /// <summary>The object that runs calls on the program's main thread; null without one.</summary>
+        public static ISynchronizeInvoke Main { get; private set; }
+
+        public static ITraceAdapter CurrentTraceAdapter { get; set; } = new DefaultTraceAdapter();
+
+        public static FunctionStrategyManager FunctionStrategyManager { get; } = new FunctionStrategyManager();
+
+        /// <summary>Folder for temporary files of this program; created on first use.</summary>
+        public static DirectoryInfo TemporaryDirectory
+        {
+            get
+            {
+                if (temporaryDirectory == null)
+                {
+                    temporaryDirectory = new DirectoryInfo(Path.Combine(Path.GetTempPath(), "Lanrovel.Engineering"));
+                    temporaryDirectory.Create();
+                }
+
+                return temporaryDirectory;
+            }
+        }
+
+        public static EngineeringModulesContainer Initialize(ISynchronizeInvoke main = null)
+        {
+            lock (syncRoot)
+            {
+                Main = main;
+                if (modulesContainer == null)
+                {
+                    modulesContainer = new EngineeringModulesContainer();
+                }
+
+                IsInitialized = true;
+                return modulesContainer;
+            }
+        }
+
+        /// <summary>
+        /// Adds the services of all modules added so far, then initializes those modules.
+        /// </summary>
+        public static void Startup()
+        {
+            if (modulesContainer == null)
+            {
+                throw new InvalidOperationException("SystemManager is not initialized.");
+            }
+
+            modulesContainer.AddServices(servicesContainer);
+            modulesContainer.InitializeModules();
+        }
+
+        /// <summary>
+        /// Creates (and so starts) every registered service that is not running yet.
+        /// </summary>
+        public static void StartServices()
+        {
+            Type[] serviceTypes;
+            lock (syncRoot)
+            {
+                serviceTypes = services.ToArray();
+            }
+
+            foreach (var serviceType in serviceTypes)
+            {
+                container.Resolve(serviceType);
+            }
+
+            ProgramInitialized?.Invoke(null, EventArgs.Empty);
+        }
+
+        public static void RegisterInstance<TService>(TService instance)
+        {
+            lock (syncRoot)
+            {
+                container.RegisterInstance<TService>(instance);
+            }
+        }
+
+        /// <summary>Returns the service, or null when none is registered for it.</summary>
+        public static TService GetService<TService>()
+        {
+            return container.IsRegistered(typeof(TService)) ? container.Resolve<TService>() : default(TService);
+        }
+
+        public static ITracing GetTracing(object sender)
+        {
+            return CurrentTraceAdapter.GetTracing(sender);
+        }
+
+        public static ITracing GetTracing(Type senderType)
+        {
+            return CurrentTraceAdapter.GetTracing(senderType);
+        }
+
+        /// <summary>
+        /// Sets every field and property of the target (its type's static ones too) that is marked
+        /// with a Dependency attribute and still empty to the registered service of its type.
+        /// </summary>
+        public static void InjectServices(object target)
+        {
+            if (target == null)
+            {
+                return;
+            }
+
+            const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            for (var type = target.GetType(); type != null && type != typeof(object); type = type.BaseType)
+            {
+                foreach (var member in type.GetMembers(Flags))
+                {
+                    var field = member as FieldInfo;
+                    var property = member as PropertyInfo;
+                    if ((field == null && (property == null || !property.CanWrite)) || !IsDependency(member))
+                    {
+                        continue;
+                    }
+
+                    var memberType = field != null ? field.FieldType : property.PropertyType;
+                    var owner = (field != null ? field.IsStatic : property.GetSetMethod(true).IsStatic) ? null : target;
+                    var value = field != null ? field.GetValue(owner) : property.GetValue(owner, null);
+                    if (value == null && container.IsRegistered(memberType))
+                    {
+                        value = container.Resolve(memberType);
+                        if (field != null)
+                        {
+                            field.SetValue(owner, value);
+                        }
+                        else
+                        {
+                            property.SetValue(owner, value, null);
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Registers the implementation behind the service. A component class is created once
+        /// and shared by all its services, unless it is marked as transient.
+        /// </summary>
+        internal static void RegisterComponent(Type serviceType, Type implementationType)
+        {
+            lock (syncRoot)
+            {
+                if (!container.IsRegistered(implementationType, BuildName))
+                {
+                    container.RegisterType(implementationType, implementationType, BuildName);
+                }
+
+                container.RegisterFactory(serviceType, c => CreateComponent(implementationType));
+                if (!services.Contains(serviceType))
+                {
+                    services.Add(serviceType);
+                }
+            }
+        }
+
+        private static object CreateComponent(Type implementationType)
+        {
+            var attribute = (ComponentAttribute)Attribute.GetCustomAttribute(implementationType, typeof(ComponentAttribute));
+            bool shared = attribute == null || attribute.Lifetime == LifetimeType.Static;
+            object component;
+            lock (syncRoot)
+            {
+                if (shared && components.TryGetValue(implementationType, out component))
+                {
+                    return component;
+                }
+
+                component = container.Resolve(implementationType, BuildName);
+                if (shared)
+                {
+                    // Kept before the injection, so components that depend on each other get
+                    // this same instance.
+                    components[implementationType] = component;
+                }
+
+                InjectServices(component);
+                (component as IComponent)?.StartUp();
+            }
+
+            return component;
+        }
+
+        private static bool IsDependency(MemberInfo member)
+        {
+            foreach (var attribute in member.GetCustomAttributes(false))
+            {
+                if (attribute.GetType().Name == "DependencyAttribute")
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+    }
+}

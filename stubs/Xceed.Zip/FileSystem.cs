@@ -1,0 +1,30 @@
+// Stand-in for the Xceed file system classes the callers use (not served by a registry): a file
+// that can be opened for reading, on disk or inside a zip archive.
+using System.IO;
+
+namespace Xceed.FileSystem
+{
+    public abstract class AbstractFile
+    {
+        public abstract bool Exists { get; }
+
+        public abstract Stream OpenRead();
+    }
+
+    public class DiskFile : AbstractFile
+    {
+        public DiskFile(string fullName)
+        {
+            FullName = fullName;
+        }
+
+        public string FullName { get; }
+
+        public override bool Exists => File.Exists(FullName);
+
+        public override Stream OpenRead()
+        {
+            return File.OpenRead(FullName);
+        }
+    }
+}
