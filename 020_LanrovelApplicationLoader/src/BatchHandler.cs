@@ -40,7 +40,7 @@ using Lanrovel.Model.Device;
 using Lanrovel.Model.Device.Identification;
 using Lanrovel.Model.ProjectManager;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Lanrovel.ApplicationLoader
 {
@@ -149,7 +149,7 @@ namespace Lanrovel.ApplicationLoader
                     {
                         SystemManager.InjectServices(this);
                     }
-                    catch (Microsoft.Practices.Unity.ResolutionFailedException)
+                    catch (global::Unity.ResolutionFailedException)
                     {
                         return null;
                     }
@@ -193,7 +193,7 @@ namespace Lanrovel.ApplicationLoader
                     {
                         SystemManager.InjectServices(this);
                     }
-                    catch (Microsoft.Practices.Unity.ResolutionFailedException)
+                    catch (global::Unity.ResolutionFailedException)
                     {
                         return null;
                     }

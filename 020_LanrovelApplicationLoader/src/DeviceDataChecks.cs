@@ -100,7 +100,7 @@ namespace Lanrovel.ApplicationLoader
 
             foreach (IApplicationDataFile applicationDataFile in applicationData.Content)
             {
-                Lanrovel.Engineering.IReadOnlyCollection<Xceed.FileSystem.AbstractFile> appFiles = applicationDataFile.ApplicationDataAbstractFiles;
+                Lanrovel.Engineering.IReadOnlyCollection<Lanrovel.Engineering.Compression.FileSystem.File.AbstractFile> appFiles = applicationDataFile.ApplicationDataAbstractFiles;
                 if (appFiles == null)
                 {
                     return new Result<int>(0, errorParas);

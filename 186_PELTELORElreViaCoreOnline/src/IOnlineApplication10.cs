@@ -1,8 +1,6 @@
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Components.ViewData;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Online.GwClient;
-using PELTELOR.ElreVia.Core.Harmony;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 

@@ -13,5 +13,12 @@ public enum GciMessageType : byte
 	/// <summary>
 	/// Equal to <see cref="Undefined"/>
 	/// </summary>
-	Default = 1
+	Default = 1,
+
+	/// <summary>
+	/// The message type every GCI frame carries, requests and replies alike.
+	/// </summary>
+	Gci = Default,
+
+	Request = Default
 }

@@ -9,28 +9,12 @@ namespace PELTELOR.ElreVia.Core
    public interface IEngine
    {
       Views.IFrame Frame { get; }
-   }
 
-   [ReleasedInterface]
-   public interface IMessageServiceWithKeys
-   {
-   }
-
-   [ReleasedInterface]
-   public interface IMessageService
-   {
+      IMessageService MessageService { get; }
    }
 
    [ReleasedInterface]
    public interface IProgressCallback
-   {
-   }
-}
-
-namespace PELTELOR.ElreVia.Core.Commands
-{
-   [ReleasedInterface]
-   public interface ICommand
    {
    }
 }
@@ -129,6 +113,17 @@ namespace PELTELOR.ElreVia.Core.Online
 {
    [ReleasedInterface]
    public interface IOnlineManager
+   {
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.Commands
+{
+   /// <summary>
+   /// Metadata of a command line switch: a command line option without a value.
+   /// </summary>
+   [ReleasedInterface]
+   public interface ICommandLineSwitchDescription : ICommandLineDescription
    {
    }
 }

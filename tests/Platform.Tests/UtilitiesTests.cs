@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Platform.Tests
 {
+   [Collection("AuthFileStream")]
    public class UtilitiesTests
    {
       [Fact]

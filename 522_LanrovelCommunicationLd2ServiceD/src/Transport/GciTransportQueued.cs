@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using Lanrovel.Common.Tools.Contracts.Generic;
 using Lanrovel.Common.Tools.Contracts.Timing;
 using Lanrovel.Communication.Ld2.Service.Driver.Contracts;
 using Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Contracts;

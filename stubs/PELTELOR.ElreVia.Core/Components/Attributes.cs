@@ -19,7 +19,7 @@ namespace PELTELOR.ElreVia.Core.Components
    /// <summary>
    /// The guid by which the component manager creates a plug-in class.
    /// </summary>
-   [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct, Inherited = false)]
+   [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Enum | AttributeTargets.Interface, Inherited = false)]
    public sealed class TypeGuidAttribute : Attribute
    {
       public TypeGuidAttribute(string stGuid)
@@ -52,5 +52,32 @@ namespace PELTELOR.ElreVia.Core.Components
    public interface ISystemInstanceRequiresInitialization
    {
       void OnAllSystemInstancesAvailable();
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.Components
+{
+   /// <summary>
+   /// The cache of plug-in classes that a relocated type is listed in.
+   /// </summary>
+   public enum KindOfCache
+   {
+      [ReleasedEnumMember]
+      General
+   }
+
+   /// <summary>
+   /// Marks a plug-in class that has moved from one assembly to another; the component manager
+   /// finds it by its type guid wherever it now lives.
+   /// </summary>
+   [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+   public sealed class RelocatedTypeAttribute : Attribute
+   {
+      public RelocatedTypeAttribute(KindOfCache kindOfCache)
+      {
+         KindOfCache = kindOfCache;
+      }
+
+      public KindOfCache KindOfCache { get; }
    }
 }

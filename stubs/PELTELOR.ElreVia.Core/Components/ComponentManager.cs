@@ -138,6 +138,70 @@ namespace PELTELOR.ElreVia.Core.Components
       }
 
       /// <summary>
+      /// The class that serves the interface: its system class, else the one plug-in class with a
+      /// type guid that implements it.
+      /// </summary>
+      private Type FindImplementation(Type interfaceType)
+      {
+         Type type = FindSystemType(interfaceType);
+         if (type == null)
+         {
+            type = _typesByGuid.Values.FirstOrDefault(t => interfaceType.IsAssignableFrom(t));
+         }
+         return type;
+      }
+
+      /// <summary>
+      /// Whether a loaded plug-in class serves the interface.
+      /// </summary>
+      public bool HasImplementation(Type interfaceType)
+      {
+         lock (_lock)
+         {
+            return FindImplementation(interfaceType) != null;
+         }
+      }
+
+      /// <summary>
+      /// The one instance of the class that serves the interface, shared by all callers.
+      /// </summary>
+      public object GetSharedInstance(Type interfaceType)
+      {
+         lock (_lock)
+         {
+            Type type = FindImplementation(interfaceType);
+            if (type == null)
+            {
+               throw new InvalidOperationException("No plug-in class implements " + interfaceType.FullName);
+            }
+            object instance;
+            if (!_systemInstances.TryGetValue(type, out instance))
+            {
+               instance = Activator.CreateInstance(type, true);
+               _systemInstances.Add(type, instance);
+            }
+            return instance;
+         }
+      }
+
+      /// <summary>
+      /// A new instance of the class that serves the interface.
+      /// </summary>
+      public object CreateInstanceOf(Type interfaceType)
+      {
+         Type type;
+         lock (_lock)
+         {
+            type = FindImplementation(interfaceType);
+         }
+         if (type == null)
+         {
+            throw new InvalidOperationException("No plug-in class implements " + interfaceType.FullName);
+         }
+         return Activator.CreateInstance(type, true);
+      }
+
+      /// <summary>
       /// Creates a new instance of the plug-in class with the given type guid.
       /// </summary>
       public object CreateInstance(Guid typeGuid)

@@ -1,3 +1,5 @@
+using System;
+using static System.Buffer;
 using Lanrovel.Communication.Ld2.Service.Driver.Contracts;
 using Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Contracts;
 
@@ -37,6 +39,20 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages.Entiti
       return new (
         id, GciServiceId.Write, size, 0, 0, GciMessageType.Request
       );
+    }
+
+    protected override byte[] GetPayload () {
+      // Same layout as a read reply: byte 2 the type, bytes 4 onward the index, byte 8 the sub
+      // index; object and string values start after the 20-byte fixed part, others at byte 12.
+      var payload = new byte[Header.ByteCountPayload];
+      SetByte (payload, 2, (byte)dataType);
+      var indexBytes = BitConverter.GetBytes (parameter.Index);
+      BlockCopy (indexBytes, 0, payload, 4, indexBytes.Length);
+      SetByte (payload, 8, parameter.SubIndex);
+      var offset = dataType == GciType.Object || dataType == GciType.String ? 20 : 12;
+      BlockCopy (valueBytes, 0, payload, offset, Math.Min (valueBytes.Length, payload.Length - offset));
+
+      return payload;
     }
 
     #endregion Methods

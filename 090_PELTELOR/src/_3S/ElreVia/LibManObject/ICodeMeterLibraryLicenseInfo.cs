@@ -1,8 +1,8 @@
-namespace _3S.ElreVia.LibManObject
+namespace PELTELOR.ElreVia.LibManObject
 {
     using System;
     using System.Collections.Generic;
-    using _3S.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Components;
 
 	/// <summary>
 	/// Defines properties that expose informations about the required licensing in the case that the license is covered by a CodeMeter key. 

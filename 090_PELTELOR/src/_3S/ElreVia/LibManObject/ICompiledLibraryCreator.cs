@@ -1,9 +1,9 @@
 using System;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using System.Security.Cryptography;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using System.Collections.Generic;
-namespace _3S.ElreVia.LibManObject
+namespace PELTELOR.ElreVia.LibManObject
 {
 	/// <summary>
 	/// Interface providing creation and information entities regarding CompiledLibraries.

@@ -1,8 +1,8 @@
 using System.Security.Cryptography.X509Certificates;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using System;
 
-namespace _3S.ElreVia.LibManObject
+namespace PELTELOR.ElreVia.LibManObject
 {
 	/// <summary>
 	/// Provides information about the status of the verification process of a signed CompiledLibrary

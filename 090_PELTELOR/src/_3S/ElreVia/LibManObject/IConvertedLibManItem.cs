@@ -1,8 +1,8 @@
 using System;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 
-namespace _3S.ElreVia.LibManObject
+namespace PELTELOR.ElreVia.LibManObject
 {
 	/// <summary>
 	/// Interface for a converted library within a library manager node of type <see cref="J:ILibraryManager.ITEM_CONVERTED_PATH"/> 

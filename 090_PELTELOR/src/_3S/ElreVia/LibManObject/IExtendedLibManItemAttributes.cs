@@ -1,7 +1,7 @@
-namespace _3S.ElreVia.LibManObject
+namespace PELTELOR.ElreVia.LibManObject
 {
 	using System;
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Components;
 
 	/// <summary>
 	/// Interface defining a set of extended ILibManItem Attributes

@@ -1,13 +1,13 @@
 using System;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.External;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.External;
+using PELTELOR.ElreVia.Core.Components;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Collections;
 
-namespace _3S.ElreVia.LibManObject
+namespace PELTELOR.ElreVia.LibManObject
 {
     /// <summary>
     /// Interface for a library manager item, to get information about the Id, the reference path or the name of the library

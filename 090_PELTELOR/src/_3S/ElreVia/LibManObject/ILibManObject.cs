@@ -1,11 +1,11 @@
 using System;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Components;
 using System.Collections.Generic;
 using System.Collections;
 
-namespace _3S.ElreVia.LibManObject
+namespace PELTELOR.ElreVia.LibManObject
 {
     /// <summary>
     /// Interface to a LibraryManager object. Allows access to items that are saved in this container object. These items are generally refered to as LibraryManagerItems.

@@ -1,7 +1,7 @@
-namespace _3S.ElreVia.LibManObject
+namespace PELTELOR.ElreVia.LibManObject
 {
 	using System.Collections.Generic;
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Components;
 
 	/// <summary>
 	/// Provides access to all libraries and library nodes in the global standard library repository (not just the visible ones).

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.Core
+namespace PELTELOR.ElreVia.Core
 {
 	/// <summary>
 	/// Interface of the command manager.

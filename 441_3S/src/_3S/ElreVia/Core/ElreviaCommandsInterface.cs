@@ -1,9 +1,9 @@
 using System;
 using System.Drawing;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Commands;
 
-namespace _3S.ElreVia.Core
+namespace PELTELOR.ElreVia.Core
 {
 	/// <summary>
 	/// Common payload of all command execution events. The command is identified both by guid and
@@ -14,12 +14,12 @@ namespace _3S.ElreVia.Core
  	public abstract class AbstractCommandExecutionEventArgs : EventArgs
 	{
 		private Guid _commandGuid = Guid.Empty;
-		private _3S.ElreVia.Core.Commands.ICommand _command;
-		private _3S.ElreVia.Core.Commands.ICustomizedCommand _customizedCommand;
+		private PELTELOR.ElreVia.Core.Commands.ICommand _command;
+		private PELTELOR.ElreVia.Core.Commands.ICustomizedCommand _customizedCommand;
 		private string[] _batchArguments;
 
-		public AbstractCommandExecutionEventArgs(Guid commandGuid, _3S.ElreVia.Core.Commands.ICommand command,
-			_3S.ElreVia.Core.Commands.ICustomizedCommand customizedCommand, string[] batchArguments)
+		public AbstractCommandExecutionEventArgs(Guid commandGuid, PELTELOR.ElreVia.Core.Commands.ICommand command,
+			PELTELOR.ElreVia.Core.Commands.ICustomizedCommand customizedCommand, string[] batchArguments)
 		{
 			_commandGuid = commandGuid;
 			_command = command;
@@ -35,7 +35,7 @@ namespace _3S.ElreVia.Core
 			}
 		}
 
-		public _3S.ElreVia.Core.Commands.ICommand Command 
+		public PELTELOR.ElreVia.Core.Commands.ICommand Command 
 		{
 			get
 			{
@@ -43,7 +43,7 @@ namespace _3S.ElreVia.Core
 			}
 		}
 
-		public _3S.ElreVia.Core.Commands.ICustomizedCommand CustomizedCommand
+		public PELTELOR.ElreVia.Core.Commands.ICustomizedCommand CustomizedCommand
 		{
 			get
 			{
@@ -69,8 +69,8 @@ namespace _3S.ElreVia.Core
 	{
 		private bool _bDisplayMessage = false;
 
-		public CommandExceptionEventArgs(Guid commandGuid, _3S.ElreVia.Core.Commands.ICommand command,
-			_3S.ElreVia.Core.Commands.ICustomizedCommand customizedCommand, string[] batchArguments, 
+		public CommandExceptionEventArgs(Guid commandGuid, PELTELOR.ElreVia.Core.Commands.ICommand command,
+			PELTELOR.ElreVia.Core.Commands.ICustomizedCommand customizedCommand, string[] batchArguments, 
 			Exception exception,
 			bool bExecutionCancelled)
 			: base(commandGuid, command, customizedCommand, batchArguments, 
@@ -79,7 +79,7 @@ namespace _3S.ElreVia.Core
 			// The exception is matched by full type name rather than by type, so this file needs
 			// no reference to the assembly that defines it. Renaming or moving that type silently
 			// turns its message back on.
-			bool bIsSilent = exception != null && exception.GetType().FullName == "_3S.ElreVia.Core.Objects.SilentOperationCancelledException";
+			bool bIsSilent = exception != null && exception.GetType().FullName == "PELTELOR.ElreVia.Core.Objects.SilentOperationCancelledException";
 			// Any other exception, and a null exception, leaves DisplayMessage true until a
 			// handler calls SuppressMessage.
 			_bDisplayMessage = !bIsSilent;
@@ -113,8 +113,8 @@ namespace _3S.ElreVia.Core
 		private Exception _exception = null;
 		private bool _bExecutionCancelled = false;
 
-		public CommandExecutedEventArgs(Guid commandGuid, _3S.ElreVia.Core.Commands.ICommand command,
-			_3S.ElreVia.Core.Commands.ICustomizedCommand customizedCommand, string[] batchArguments, 
+		public CommandExecutedEventArgs(Guid commandGuid, PELTELOR.ElreVia.Core.Commands.ICommand command,
+			PELTELOR.ElreVia.Core.Commands.ICustomizedCommand customizedCommand, string[] batchArguments, 
 			Exception exception, 
 			bool bExecutionCancelled)
 			: base(commandGuid, command, customizedCommand, batchArguments)
@@ -149,8 +149,8 @@ namespace _3S.ElreVia.Core
 	{
 		private Exception _exception = null;
 
-		public CommandExecutingEventArgs(Guid commandGuid, _3S.ElreVia.Core.Commands.ICommand command,
-			_3S.ElreVia.Core.Commands.ICustomizedCommand customizedCommand, 
+		public CommandExecutingEventArgs(Guid commandGuid, PELTELOR.ElreVia.Core.Commands.ICommand command,
+			PELTELOR.ElreVia.Core.Commands.ICustomizedCommand customizedCommand, 
 			string[] batchArguments)
 			: base (commandGuid, command, customizedCommand, batchArguments )
 		{
@@ -191,8 +191,8 @@ namespace _3S.ElreVia.Core
 	{
 		public QueryCommandEnabledEventArgs(
 			Guid commandGuid, 
-			_3S.ElreVia.Core.Commands.ICommand command, 
-			_3S.ElreVia.Core.Commands.ICustomizedCommand customizedCommand)
+			PELTELOR.ElreVia.Core.Commands.ICommand command, 
+			PELTELOR.ElreVia.Core.Commands.ICustomizedCommand customizedCommand)
 			: base(commandGuid, command, customizedCommand, null)
 		{
 			this.WillBeDisabled = false;
@@ -215,8 +215,8 @@ namespace _3S.ElreVia.Core
 	{
 		public QueryCommandVisibleEventArgs(
 			Guid commandGuid,
-			_3S.ElreVia.Core.Commands.ICommand command,
-			_3S.ElreVia.Core.Commands.ICustomizedCommand customizedCommand,
+			PELTELOR.ElreVia.Core.Commands.ICommand command,
+			PELTELOR.ElreVia.Core.Commands.ICustomizedCommand customizedCommand,
 			bool contextMenu)
 			: base(commandGuid, command, customizedCommand, null)
 		{
@@ -234,7 +234,7 @@ namespace _3S.ElreVia.Core
 	}
 }
 
-namespace _3S.ElreVia.Core.Commands
+namespace PELTELOR.ElreVia.Core.Commands
 {
 	/// <summary>
 	/// Base class of all exceptions concerning the batch language.
@@ -495,29 +495,29 @@ namespace ELREVIA.Commands
     [ReleasedInterfaceAttribute]
 	public interface ICommandsCustomizer
 	{
-		void AddedToUI(_3S.ElreVia.Core.Commands.ICommand originalCommand, 
+		void AddedToUI(PELTELOR.ElreVia.Core.Commands.ICommand originalCommand, 
 			System.Guid guidOriginalCommand, out bool bHandled);
-		void RemovedFromUI(_3S.ElreVia.Core.Commands.ICommand originalCommand,
+		void RemovedFromUI(PELTELOR.ElreVia.Core.Commands.ICommand originalCommand,
 			System.Guid guidOriginalCommand, out bool bHandled);
-		Guid GetCategory(_3S.ElreVia.Core.Commands.ICommand originalCommand, 
+		Guid GetCategory(PELTELOR.ElreVia.Core.Commands.ICommand originalCommand, 
 			System.Guid guidOriginalCommand, out bool bHandled);
-		string GetName(_3S.ElreVia.Core.Commands.ICommand originalCommand, 
+		string GetName(PELTELOR.ElreVia.Core.Commands.ICommand originalCommand, 
 			System.Guid guidOriginalCommand, out bool bHandled);
-		string GetDescription(_3S.ElreVia.Core.Commands.ICommand originalCommand, 
+		string GetDescription(PELTELOR.ElreVia.Core.Commands.ICommand originalCommand, 
 			System.Guid guidOriginalCommand, out bool bHandled);
-		string GetToolTipText(_3S.ElreVia.Core.Commands.ICommand originalCommand, 
+		string GetToolTipText(PELTELOR.ElreVia.Core.Commands.ICommand originalCommand, 
 			System.Guid guidOriginalCommand, out bool bHandled);
-		System.Drawing.Icon GetSmallIcon(_3S.ElreVia.Core.Commands.ICommand originalCommand, 
+		System.Drawing.Icon GetSmallIcon(PELTELOR.ElreVia.Core.Commands.ICommand originalCommand, 
 			System.Guid guidOriginalCommand, out bool bHandled);
-		System.Drawing.Icon GetLargeIcon(_3S.ElreVia.Core.Commands.ICommand originalCommand, 
+		System.Drawing.Icon GetLargeIcon(PELTELOR.ElreVia.Core.Commands.ICommand originalCommand, 
 			System.Guid guidOriginalCommand, out bool bHandled);
-		bool GetEnabled(_3S.ElreVia.Core.Commands.ICommand originalCommand, 
+		bool GetEnabled(PELTELOR.ElreVia.Core.Commands.ICommand originalCommand, 
 			System.Guid guidOriginalCommand, out bool bHandled);
-		bool IsVisible(bool bContextMenu, _3S.ElreVia.Core.Commands.ICommand originalCommand, 
+		bool IsVisible(bool bContextMenu, PELTELOR.ElreVia.Core.Commands.ICommand originalCommand, 
 			System.Guid guidOriginalCommand, out bool bHandled);
-		string[] GetBatchCommand(_3S.ElreVia.Core.Commands.ICommand originalCommand, 
+		string[] GetBatchCommand(PELTELOR.ElreVia.Core.Commands.ICommand originalCommand, 
 			System.Guid guidOriginalCommand, out bool bHandled);
-		void ExecuteBatch(string[] arguments, _3S.ElreVia.Core.Commands.ICommand originalCommand, 
+		void ExecuteBatch(string[] arguments, PELTELOR.ElreVia.Core.Commands.ICommand originalCommand, 
 			System.Guid guidOriginalCommand, out bool bHandled);
 	}
 
@@ -528,14 +528,14 @@ namespace ELREVIA.Commands
 	[ReleasedInterfaceAttribute]
 	public interface IListCommandsCustomizer : ICommandsCustomizer
 	{
-		string[] GetSubcommands(_3S.ElreVia.Core.Commands.IListCommand originalCommand, 
+		string[] GetSubcommands(PELTELOR.ElreVia.Core.Commands.IListCommand originalCommand, 
 			Guid guidOriginalCommand, out bool bHandled);
 		string[] CreateBatchArguments(int nIndex, bool bInvokedByContextMenu, 
-			_3S.ElreVia.Core.Commands.IListCommand originalCommand, System.Guid guidOriginalCommand, 
+			PELTELOR.ElreVia.Core.Commands.IListCommand originalCommand, System.Guid guidOriginalCommand, 
 			out bool bHandled);
-		System.Drawing.Icon[] GetSubcommandIcons(_3S.ElreVia.Core.Commands.IListCommand2 originalCommand, 
+		System.Drawing.Icon[] GetSubcommandIcons(PELTELOR.ElreVia.Core.Commands.IListCommand2 originalCommand, 
 			Guid guidOriginalCommand, out bool bHandled);
-		int GetDefaultIndex(_3S.ElreVia.Core.Commands.IListCommand4 originalCommand, 
+		int GetDefaultIndex(PELTELOR.ElreVia.Core.Commands.IListCommand4 originalCommand, 
 			System.Guid guidOriginalCommand, out bool bHandled);
 	}
 
@@ -543,32 +543,32 @@ namespace ELREVIA.Commands
 	public interface IStandardCommandsCustomizer : ICommandsCustomizer
 	{
 		string[] CreateBatchArguments(bool bInvokedByContextMenu, 
-			_3S.ElreVia.Core.Commands.IStandardCommand originalCommand, System.Guid guidOriginalCommand, 
+			PELTELOR.ElreVia.Core.Commands.IStandardCommand originalCommand, System.Guid guidOriginalCommand, 
 			out bool bHandled);
 	}
 
 	[ReleasedInterfaceAttribute]
 	public interface ITextCommandsCustomizer : ICommandsCustomizer
 	{
-		_3S.ElreVia.Core.Commands.DropDownListStyle GetDropDownListStyle(_3S.ElreVia.Core.Commands.ITextCommand originalCommand, 
+		PELTELOR.ElreVia.Core.Commands.DropDownListStyle GetDropDownListStyle(PELTELOR.ElreVia.Core.Commands.ITextCommand originalCommand, 
 			System.Guid guidOriginalCommand, out bool bHandled);
-		string[] GetListItems(_3S.ElreVia.Core.Commands.ITextCommand originalCommand, 
+		string[] GetListItems(PELTELOR.ElreVia.Core.Commands.ITextCommand originalCommand, 
 			System.Guid guidOriginalCommand, out bool bHandled);
 		string[] CreateBatchArguments(string stText, bool bInvokedByContextMenu, 
-			_3S.ElreVia.Core.Commands.ITextCommand originalCommand, System.Guid guidOriginalCommand, out bool bHandled);
-		string GetCurrentText(_3S.ElreVia.Core.Commands.ITextCommand3 originalCommand,
+			PELTELOR.ElreVia.Core.Commands.ITextCommand originalCommand, System.Guid guidOriginalCommand, out bool bHandled);
+		string GetCurrentText(PELTELOR.ElreVia.Core.Commands.ITextCommand3 originalCommand,
 			Guid guidOriginalCommand, out bool bHandled);
 	}
 	
 	[ReleasedInterfaceAttribute]
 	public interface IToggleCommandsCustomizer : ICommandsCustomizer
 	{
-		bool GetRadioCheck(_3S.ElreVia.Core.Commands.IToggleCommand originalCommand, 
+		bool GetRadioCheck(PELTELOR.ElreVia.Core.Commands.IToggleCommand originalCommand, 
 			System.Guid guidOriginalCommand, out bool bHandled);
-		bool GetChecked(_3S.ElreVia.Core.Commands.IToggleCommand originalCommand, 
+		bool GetChecked(PELTELOR.ElreVia.Core.Commands.IToggleCommand originalCommand, 
 			System.Guid guidOriginalCommand, out bool bHandled);
 		string[] CreateBatchArguments(bool bInvokedByContextMenu, 
-			_3S.ElreVia.Core.Commands.IToggleCommand originalCommand, System.Guid guidOriginalCommand, 
+			PELTELOR.ElreVia.Core.Commands.IToggleCommand originalCommand, System.Guid guidOriginalCommand, 
 			out bool bHandled);
 	}
 }

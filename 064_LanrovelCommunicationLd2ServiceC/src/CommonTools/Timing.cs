@@ -1,0 +1,23 @@
+namespace Lanrovel.Common.Tools.Contracts.Timing;
+
+/// <summary>
+/// A clock that raises Pulse every IntervalMs while enabled and counts its pulses in Generation.
+/// </summary>
+public interface IClockTimer
+{
+    event EventHandler Pulse;
+
+    bool Enabled { get; set; }
+
+    long Generation { get; }
+
+    int IntervalMs { get; }
+}
+
+/// <summary>
+/// Hands out one shared clock per interval.
+/// </summary>
+public interface IClockFactory
+{
+    IClockTimer GetClock(int intervalMs);
+}

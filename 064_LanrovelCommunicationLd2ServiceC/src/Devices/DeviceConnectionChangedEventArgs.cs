@@ -1,0 +1,22 @@
+using Lanrovel.Communication.Ld2.Service.Contracts.Handles;
+
+namespace Lanrovel.Communication.Ld2.Service.Contracts.Devices;
+
+public class DeviceConnectionChangedEventArgs : EventArgs
+{
+    public DeviceConnectionChangedEventArgs(ChannelHandle channel, IConnectionAddress connection, bool isOpen, bool isExchangedDevice)
+    {
+        Channel = channel;
+        Connection = connection;
+        IsOpen = isOpen;
+        IsExchangedDevice = isExchangedDevice;
+    }
+
+    public ChannelHandle Channel { get; }
+
+    public IConnectionAddress Connection { get; }
+
+    public bool IsOpen { get; }
+
+    public bool IsExchangedDevice { get; }
+}

@@ -1,0 +1,28 @@
+namespace Lanrovel.Communication.Ld2.Service.Contracts.Handles;
+
+/// <summary>
+/// Number that names one object of the service; 0 stands for none.
+/// </summary>
+public readonly struct ChannelHandle : IEquatable<ChannelHandle>
+{
+    public ChannelHandle(int value)
+    {
+        Value = value;
+    }
+
+    public int Value { get; }
+
+    public bool IsEmpty => Value == 0;
+
+    public bool Equals(ChannelHandle other) => Value == other.Value;
+
+    public override bool Equals(object? obj) => obj is ChannelHandle other && Equals(other);
+
+    public override int GetHashCode() => Value;
+
+    public static bool operator ==(ChannelHandle left, ChannelHandle right) => left.Equals(right);
+
+    public static bool operator !=(ChannelHandle left, ChannelHandle right) => !left.Equals(right);
+
+    public override string ToString() => Value.ToString();
+}

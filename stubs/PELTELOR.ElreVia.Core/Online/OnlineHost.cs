@@ -1,0 +1,148 @@
+// Stand-in for the IDE platform's types that the online interfaces (part 186) name in their
+// signatures: runtime states, event arguments, language-model and device types of the host that is
+// not rebuilt. Plain declarations; only what the signatures need.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Components
+{
+   [AttributeUsage(AttributeTargets.Property)]
+   public sealed class ReleasedPropertyAttribute : Attribute { }
+}
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+   public interface IGenericObject { }
+
+   public interface IArchivable { }
+
+   public interface IComposite { }
+}
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   public interface ICompiledPOU { }
+
+   public interface IBreakpoint { }
+
+   public interface IExpression { }
+
+   public interface IAddressInfo { }
+
+   public interface ITypeItem { }
+
+   public interface ILocalVariable { }
+
+   public interface IVarRef { }
+
+   public interface IDataLocation { }
+
+   public interface IUniqueAddressRef { }
+
+   public interface IIecTypeForAddr { }
+
+   public enum TypeClass { }
+}
+
+namespace PELTELOR.ElreVia.Core.Device
+{
+   public interface IDeviceIdentification { }
+
+   public class DeviceAddressVolatileInformation { }
+}
+
+namespace PELTELOR.ElreVia.Core.Online.GwClient
+{
+   public enum BlockDriverType { }
+
+   public enum AdjustTimeoutUseCase { }
+
+   public interface IGatewayConnection { }
+}
+
+namespace PELTELOR.ElreVia.DeviceIdentification
+{
+   public enum DeviceStore { }
+}
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+   public enum ParamType { }
+
+   public class OnlineEventArgs : EventArgs { }
+
+   public class OnlineCancelEventArgs : OnlineEventArgs { }
+
+   public class OnlineCancelEventArgs2 : OnlineCancelEventArgs { }
+
+   public class OnlineResetEventArgs : OnlineCancelEventArgs { }
+
+   public class DuringDeviceLoginEventArgs : EventArgs { }
+
+   public delegate void OperatingStateChangedEventHandler(object sender, EventArgs e);
+
+   public enum OperatingState { }
+
+   public enum ResetOption { }
+
+   public enum ResetOriginConfigurations { }
+
+   public enum TargetProperties { }
+
+   public enum TargetByteOrder { }
+
+   public enum CoreDesiredAppMode { }
+
+   public enum CredentialOriginKind { }
+
+   public enum RuntimeEncryptionSupport { }
+
+   public enum TimeFormat { }
+
+   public enum AdditionalDirInfo { }
+
+   public enum ContentAlignment { }
+
+   public enum AdditionalCertificateInformationUsage { }
+
+   public enum PacketFlags { }
+
+   public enum PacketState { }
+
+   public enum TriggerEdge { }
+
+   public enum TriggerFlags { }
+
+   public enum TriggerState { }
+
+   public enum VarRefState { }
+
+   public enum UploadProgress { }
+
+   public enum SyncOnlineFileTiming { }
+
+   public class TargetInformation { }
+
+   public class CustomDownloadInformation { }
+
+   public class ConfiguredPolicies { }
+
+   public class RuntimePasswordPolicySettings { }
+
+   public class InitialDeviceUserCredentials { }
+
+   public interface IDataLocationInformation { }
+
+   public interface ITaggedServiceWriter { }
+
+   public interface ICustomServiceWriter { }
+
+   public interface IDataTable { }
+
+   public interface IDownloadInfo { }
+
+   public interface IApplicationContent { }
+
+   public interface IPreparedProcessExecution { }
+
+   public interface IConfigurationManager { }
+}

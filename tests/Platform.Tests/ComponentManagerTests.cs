@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using Xunit;
+
+namespace Platform.Tests
+{
+   public class ComponentManagerTests
+   {
+      [Fact]
+      public void MessageServiceIsCreatedByTypeGuidAndReachesTheEngine()
+      {
+         IMessageServiceWithKeys2 service = (IMessageServiceWithKeys2)SystemInstances.MessageService;
+
+         Assert.Equal("PELTELOR.ElreVia.Core.MessageServiceWithKeys", service.GetType().FullName);
+         service.ErrorWithDetails("disk full", null, EventArgs.Empty, "ErrDiskFull");
+         Assert.Equal(new[] { "Error: disk full" }, TestEngine.Messages);
+         Assert.False(service.SupportsMultipleChoicePrompt);
+         Assert.Throws<NotImplementedException>(() => service.MultipleChoicePrompt("pick", new[] { "a", "b" }, 0, true, "Pick"));
+      }
+   }
+
+   /// <summary>
+   /// The host engine that the platform hands to its plug-ins, with a plain message service.
+   /// </summary>
+   [SystemInterface("PELTELOR.ElreVia.Core.IEngine")]
+   public class TestEngine : IEngine, IMessageService
+   {
+      public static readonly List<string> Messages = new List<string>();
+
+      public PELTELOR.ElreVia.Core.Views.IFrame Frame => null;
+
+      public IMessageService MessageService => this;
+
+      public void Error(string stMessage) => Messages.Add("Error: " + stMessage);
+
+      public void Warning(string stMessage) => Messages.Add("Warning: " + stMessage);
+
+      public void Information(string stMessage) => Messages.Add("Information: " + stMessage);
+
+      public PromptResult Prompt(string stMessage, PromptChoice choice, PromptResult defaultResult) => defaultResult;
+
+      public PromptResult Prompt(string stMessage, object[] items, PromptChoice choice, PromptResult defaultResult, out bool[] selection)
+      {
+         selection = new bool[items.Length];
+         return defaultResult;
+      }
+   }
+}
