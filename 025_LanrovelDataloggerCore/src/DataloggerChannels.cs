@@ -140,6 +140,11 @@ namespace Lanrovel.Datalogger.Core
             return newChannel;
         }
 
+        public virtual IChannel CreateChannel(short channelNumber, IDataSet dataSet, IDataSet sourceDataSet, IChannel sourceChannel)
+        {
+            return this.CreateChannel(channelNumber, sourceChannel.Variable);
+        }
+
         public bool Remove(int channelNumber)
         {
             if (this.channelCollection.ContainsKey(channelNumber))

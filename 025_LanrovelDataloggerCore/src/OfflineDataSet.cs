@@ -1,16 +1,8 @@
 using System;
 using System.IO;
-using Lanrovel.Engineering.DataLogger.Contracts.Export.Csv;
-using Lanrovel.Engineering.DataLogger.Contracts.Export.IgorBinary;
-using Lanrovel.Engineering.DataLogger.Contracts.Export.MatlabTxt;
-using Lanrovel.Engineering.DataLogger.Contracts.Export.MicroframeType;
-using Lanrovel.Engineering.DataLogger.Contracts.Export.MicroframeTypeBinary;
-using Lanrovel.Engineering.DataLogger.Contracts.Export.Xdl;
-using Lanrovel.Engineering.DataLogger.Contracts.IO;
 using Lanrovel.Engineering.DataLogger.Contracts.Model;
 using Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel;
 using Lanrovel.Engineering.DataLogger.Contracts.Model.Specification;
-using Lanrovel.Engineering.DataLogger.Resources;
 using Lanrovel.Datalogger.Core.View;
 
 namespace Lanrovel.Datalogger.Core

@@ -2,7 +2,6 @@ namespace Lanrovel.Datalogger.Core
 {
     #region Using directives
 
-    using Microsoft.Practices.EnterpriseLibrary.ExceptionHandling;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -12,15 +11,11 @@ namespace Lanrovel.Datalogger.Core
     using Lanrovel.Datalogger.Core.View;
     using Lanrovel.Engineering.DataLogger.Contracts.Model;
     using Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel;
-    using Lanrovel.Engineering.DataLogger.Contracts.Model.Recordings;
     using Lanrovel.Engineering.DataLogger.Contracts.Model.Specification;
-    using Lanrovel.Engineering.DataLogger.Contracts.Rules;
     using Lanrovel.Engineering.DataLogger.Contracts.Session;
-    using Lanrovel.Engineering.DataLogger.Contracts.Configuration;
     using Lanrovel.Engineering.DataLogger.Contracts.Services;
     
     using System.Globalization;
-    using Lanrovel.Engineering.DataLogger.Contracts.Model.MotionService;
 
     #endregion
     #region Summary

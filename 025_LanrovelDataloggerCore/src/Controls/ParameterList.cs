@@ -1447,7 +1447,7 @@ namespace Lanrovel.Datalogger.Core.Controls
             this.listView.MultiSelect = false;
             this.listView.Name = "listView";
             this.listView.UseCompatibleStateImageBehavior = false;
-            this.listView.View = View.Details;
+            this.listView.View = System.Windows.Forms.View.Details;
             this.listView.SelectedIndexChanged += new EventHandler(this.listView_SelectedIndexChanged);
             this.listView.DoubleClick += new EventHandler(this.listView_DoubleClick);
             // 

@@ -150,7 +150,7 @@ namespace Lanrovel.Datalogger.Core.Controls
 
             this.cmbTimeBase.Items.Clear();
 			
-            List<double> timeBaseValidEntries = this.dataSet.TimingSpecifications.GetTimeBaseValidEntries(TIME_BASE_MIN_Microseconds, TIME_BASE_MAX_Microseconds);
+            IList<double> timeBaseValidEntries = this.dataSet.TimingSpecifications.GetTimeBaseValidEntries(TIME_BASE_MIN_Microseconds, TIME_BASE_MAX_Microseconds);
 
 			foreach (double timeBase in timeBaseValidEntries)
 			{
@@ -186,7 +186,7 @@ namespace Lanrovel.Datalogger.Core.Controls
 
 			// These entries are stored and labelled as milliseconds as returned, with no division,
 			// so 1000 gives "1sec".
-			List<double> SampleRateValidEntries = this.dataSet.TimingSpecifications.GetTimeBaseValidEntries(100, 60000);
+			IList<double> SampleRateValidEntries = this.dataSet.TimingSpecifications.GetTimeBaseValidEntries(100, 60000);
 
 			foreach (double SampleRate in SampleRateValidEntries)
 			{

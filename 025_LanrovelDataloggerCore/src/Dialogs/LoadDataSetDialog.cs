@@ -251,7 +251,7 @@ namespace Lanrovel.Datalogger.Core.Dialogs
 			Cursor oldCursor = this.Cursor;
 
 			this.Cursor = Cursors.WaitCursor;
-			ReadOnlyCollection<XmlVariable> missingCodeParameters = null;
+			System.Collections.ObjectModel.ReadOnlyCollection<XmlVariable> missingCodeParameters = null;
 			string errorMessages = string.Empty;
 			ErrorInfo errorInfo = ErrorInfo.NoError;
 			try
@@ -266,7 +266,7 @@ namespace Lanrovel.Datalogger.Core.Dialogs
 
 				// Details must be null or a ReadOnlyCollection of XmlVariable. Any other type
 				// throws here and is reported as a load error.
-				missingCodeParameters = (ReadOnlyCollection<XmlVariable>)errorInfo.Details;
+				missingCodeParameters = (System.Collections.ObjectModel.ReadOnlyCollection<XmlVariable>)errorInfo.Details;
 				if (errorInfo.ErrorCode == (int)ErrorInfo.ErrorType.InvalidTriggerSource)
 				{
 					this.invalidTriggerSource = errorInfo.ErrorMessage;

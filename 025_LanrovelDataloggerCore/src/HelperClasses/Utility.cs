@@ -473,7 +473,7 @@ namespace Lanrovel.Datalogger.Core.HelperClasses
         /// <param name="isMax">is maximum value indicates</param>
         /// <param name="array">array to select the value</param>
         /// <returns>max/minvalue</returns>
-        public static T GetMaxOrMinValueArray<T>(bool isMax, T[] array)
+        public static T GetMaxOrMinValueArray<T>(bool isMax, params T[] array)
         {
             // Copies before sorting so the caller's array keeps its order; an empty array throws
             // on the index, and T must be comparable for Sort.

@@ -8,6 +8,14 @@ namespace Lanrovel.Engineering.DataLogger.Contracts.Model
         Added,
         Removed,
         Updated,
-        RemovedAll
+        RemovedAll,
+        Add = Added,
+        Insert = Added,
+        Remove = Removed,
+        Delete = Removed,
+        Update = Updated,
+        Reset = RemovedAll,
+        DeleteAll = RemovedAll,
+        Disable
     }
 }

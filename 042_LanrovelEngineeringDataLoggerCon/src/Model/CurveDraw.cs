@@ -8,6 +8,7 @@ namespace Lanrovel.Engineering.DataLogger.Contracts.Model
         None,
         HorizontalDataOnly,
         VerticalDataOnly,
-        AllData
+        AllData,
+        All = AllData
     }
 }

@@ -8,6 +8,8 @@ namespace Lanrovel.Engineering.DataLogger.Contracts.Model
         NotConnected,
         Ok,
         Error,
-        None
+        None,
+        Disconnected = NotConnected,
+        UnKnown = None
     }
 }

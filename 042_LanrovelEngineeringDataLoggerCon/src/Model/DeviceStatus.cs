@@ -8,6 +8,13 @@ namespace Lanrovel.Engineering.DataLogger.Contracts.Model
         None,
         Offline,
         Deleted,
-        ReadError
+        ReadError,
+        Ok = None,
+        Connected = None,
+        Enabled = None,
+        DeviceConnectionLost = Offline,
+        DoesNotExist = Deleted,
+        ErrorInReading = ReadError,
+        ChannelDataAre0OrConstantlychanging = ReadError
     }
 }

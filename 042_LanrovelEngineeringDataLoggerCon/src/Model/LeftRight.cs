@@ -6,6 +6,8 @@ namespace Lanrovel.Engineering.DataLogger.Contracts.Model
     public enum LeftRight
     {
         SetLeft,
-        SetRight
+        SetRight,
+        Left = SetLeft,
+        Right = SetRight
     }
 }

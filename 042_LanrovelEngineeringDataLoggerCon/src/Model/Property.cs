@@ -31,6 +31,39 @@ namespace Lanrovel.Engineering.DataLogger.Contracts.Model
 
         CursorValues,
 
-        ChannelStatus
+        ChannelStatus,
+
+        // Names the code of the datalogger core uses for the same changes.
+        Channels = ChannelConfiguration,
+
+        ChannelsUpdated = ChannelConfiguration,
+
+        CurveData = ChannelConfiguration,
+
+        PropertyTimeBaseChanged = TimeBase,
+
+        PropertyTriggerSourceChanged = TriggerSource,
+
+        PropertyTriggerDelayChanged = TriggerDelay,
+
+        PropertyTriggerPropertiesChanged = TriggerProperties,
+
+        PropertyUserMinMaxValuesChanged = ChannelUserLimit,
+
+        PropertyXPosition = XScalePosition,
+
+        PositionX = XScalePosition,
+
+        SetCursorValues = CursorValues,
+
+        PropertyCurrentValueOffline = ChannelStatus + 1,
+
+        PropertyRangeChanged,
+
+        ValueAmplitude,
+
+        CurveInverseType,
+
+        XScale
     }
 }

@@ -9,6 +9,12 @@ namespace Lanrovel.Engineering.DataLogger.Contracts.Model
         LowHigh,
         HighLow,
         Changing,
+        Positive = LowHigh,
+        RisingEdge = LowHigh,
+        Negative = HighLow,
+        FallingEdge = HighLow,
+        Any = Changing,
+        BothEdges = Changing,
         Off = 255
     }
 }

@@ -7,6 +7,12 @@ namespace Lanrovel.Engineering.DataLogger.Contracts.Model
     {
         ForcedTrigger,
         VariableTrigger,
-        ChannelTrigger
+        ChannelTrigger,
+        ForceTrigger = ForcedTrigger,
+        None = ForcedTrigger,
+        Variable = VariableTrigger,
+        Channel = ChannelTrigger,
+        RisingEdge,
+        FallingEdge
     }
 }

@@ -21,8 +21,7 @@ public class ConsoleLogger : LoggerBase
 
         switch (row.Level)
         {
-            case LogLevel.Trace:
-            case LogLevel.Debug:
+            case LogLevel.Verbose:
                 color = ConsoleColor.DarkGray;
                 break;
 
@@ -30,7 +29,7 @@ public class ConsoleLogger : LoggerBase
                 color = ConsoleColor.Gray;
                 break;
 
-            case LogLevel.Warn:
+            case LogLevel.Warning:
                 color = ConsoleColor.Yellow;
                 break;
 
@@ -39,7 +38,7 @@ public class ConsoleLogger : LoggerBase
                 break;
 
             default:
-                // A level outside Trace to Error throws here, on the writing thread.
+                // A level outside Verbose to Error throws here, on the writing thread.
                 throw new ArgumentOutOfRangeException();
         }
 

@@ -159,9 +159,9 @@ public abstract class LoggerBase : ILogger
 
         switch (asyncOptions.OverflowBehaviour)
         {
-            // DropOlder only raises the event; the row is still queued and nothing is removed
+            // None only raises the event; the row is still queued and nothing is removed
             // here.
-            case QueueOverflowBehaviour.DropOlder:
+            case QueueOverflowBehaviour.None:
                 return;
 
             case QueueOverflowBehaviour.Clip:
@@ -172,7 +172,7 @@ public abstract class LoggerBase : ILogger
                     isFirstClipSet = true;
                     RunWrite(new LogRow
                         {
-                            Level = LogLevel.Warn,
+                            Level = LogLevel.Warning,
                             Text = TextData.LoggerBase_ClippingMessage,
                             Scope = 10000
                         },
@@ -183,14 +183,14 @@ public abstract class LoggerBase : ILogger
 
                 return;
 
-            case QueueOverflowBehaviour.ThrowError:
+            case QueueOverflowBehaviour.Throw:
                 throw new InvalidOperationException(string.Format(TextData.LoggerBase_QueueOverflowError,
                     asyncOptions.MaxQueueLength));
 
-            case QueueOverflowBehaviour.RunSynchronous:
+            case QueueOverflowBehaviour.SwitchToSync:
                 RunWrite(new LogRow
                     {
-                        Level = LogLevel.Warn,
+                        Level = LogLevel.Warning,
                         Text = TextData.LoggerBase_SwitchedToSyncMessage,
                         Scope = 10000
                     },

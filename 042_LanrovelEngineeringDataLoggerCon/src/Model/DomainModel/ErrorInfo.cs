@@ -37,5 +37,18 @@ namespace Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel
                 return new ErrorInfo() { ErrorCode = 0, ErrorMessage = string.Empty };
             }
         }
+
+        /// <summary>
+        /// The error codes a data set load or configuration check reports in ErrorCode.
+        /// </summary>
+        public enum ErrorType
+        {
+            NoError = 0,
+            InvalidTriggerSource,
+            InaccurateConfigurationFileVersionHistoryMismatch,
+            InaccurateConfigurationFileIncompatibleDevice,
+            InvalidDataloggerDataSet,
+            Measuring
+        }
     }
 }   
