@@ -1,7 +1,6 @@
 using System;
 using System.Configuration;
 using System.IO;
-using DryIoc;
 using Lanrovel.Safety.Integration.Adapters;
 using Lanrovel.Safety.Services;
 

@@ -1,0 +1,6 @@
+namespace Lanrovel.Safety.Model.CipSafety
+{
+    public interface ICipSafetySetting
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Lanrovel.Safety.Model.CipSafety
+{
+    public class SafetyConfigurationSignatureData
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Lanrovel.Safety.Model.CipSafety
+{
+    /// <summary>
+    /// Target unique network identifier of a CIP Safety device.
+    /// </summary>
+    public class TunId
+    {
+    }
+}

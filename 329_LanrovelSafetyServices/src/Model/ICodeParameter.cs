@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace Lanrovel.Safety.Model
+{
+    public interface ICodeParameter
+    {
+        int Code { get; }
+
+        int SubCode { get; }
+
+        int DataLength { get; }
+    }
+}

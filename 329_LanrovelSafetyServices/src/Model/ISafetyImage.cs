@@ -1,0 +1,13 @@
+using System.Drawing;
+
+namespace Lanrovel.Safety.Model
+{
+    public interface ISafetyImage
+    {
+        Image Image { get; }
+
+        string FileName { get; }
+
+        Checksum Checksum { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.ObjectModel;
+
+namespace Lanrovel.Safety.Model
+{
+    public interface ISelectList : IParameterValueRange
+    {
+        ReadOnlyCollection<object> Values { get; }
+
+        string GetText(object value);
+    }
+}

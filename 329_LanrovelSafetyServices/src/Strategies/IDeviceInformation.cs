@@ -1,0 +1,6 @@
+namespace Lanrovel.Safety.Strategies
+{
+    public interface IDeviceInformation : IDeviceStrategy
+    {
+    }
+}
