@@ -1,4 +1,5 @@
 using Lanrovel.Setup.Frame.Contracts;
+using Lanrovel.Setup.Frame.Contracts.Parameters;
 
 namespace Lanrovel.Setup.Frame.Engine.Controller.Common
 {

@@ -77,6 +77,11 @@ namespace Lanrovel.Setup.Frame.Engine.Controller.WiX
         string PayloadPath { get; set; }
 
         /// <summary>
+        /// Gets or sets the language chosen before the setup starts.
+        /// </summary>
+        string PredefinedLanguage { get; set; }
+
+        /// <summary>
         /// Gets the build releasestate.
         /// </summary>
         ReleaseStateType ReleaseState { get; }

@@ -180,7 +180,7 @@ namespace Lanrovel.Setup.Frame.Engine.Controller.Common.Timing
                 this.currentPackageId = packageId;
 
                 this.log(
-                    string.Format(ControllerTextData.RemainingTimeCalculatorStartNext, this.currentPackageId),
+                    string.Format(ControllerTextData.RemainingTimeCalculatorStartNext, this.currentPackageId, DateTime.Now),
                     LogLevelType.Info);
             }
         }

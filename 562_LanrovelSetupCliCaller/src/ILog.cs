@@ -1,0 +1,10 @@
+namespace Lanrovel.Setup.Contracts
+{
+    /// <summary>
+    /// The log that the setup's command-line tools write to; msg is a format string for p.
+    /// </summary>
+    public interface ILog
+    {
+        void Log(string msg, params object[] p);
+    }
+}

@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Lanrovel.Setup.Frame.Contracts;
+using Lanrovel.Setup.Frame.Engine.Controller.WiX;
+using Lanrovel.Setup.Frame.Engine.Controller.WiX.Readers;
+using Lanrovel.Setup.Frame.Silent;
+using Lanrovel.Setup.MessageTunnel;
+using WixToolset.BootstrapperApplicationApi;
+using Xunit;
+
+namespace Setup.Tests
+{
+    public class SetupFrameTests
+    {
+        /// <summary>The silent path of the frame's bootstrapper, on the bundle host stand-in, without a licence store.</summary>
+        private class SilentBootstrapper : BootstrapperApplication
+        {
+            private ISetupApplication app;
+
+            public WiXSetupController Controller { get; private set; }
+
+            protected override void OnCreate(CreateEventArgs args)
+            {
+                var variables = new WiXVariables(args.Engine);
+                this.Controller = new WiXSetupController(this, args.Engine, args.Command, null, variables, new WxlTranslations(variables.LocalisationFileName, null));
+                this.app = new NoUiSetupApplication(this.Controller, EnumConverter.Convert(args.Command.Action));
+                base.OnCreate(args);
+            }
+
+            protected override void Run() => this.app.Run();
+        }
+
+        [Fact]
+        public void SilentSetupRunsThePluginStepsAndEndsWithSuccess()
+        {
+            var debugLog = Path.Combine(Path.GetTempPath(), "SetupDebugLog.txt");
+            File.Delete(debugLog);
+            var ba = new SilentBootstrapper();
+
+            var exitCode = ManagedBootstrapperApplication.Run(ba, new[] { "-quiet" });
+
+            Assert.Equal((int)ActionResultType.Success, exitCode);
+            var log = File.ReadAllText(debugLog);
+            Assert.Contains("OnStep2Initialized", log);
+            Assert.Contains("OnStep6InstallationDone", log);
+            Assert.Contains("PACKAGE DisplayName:\tTools for the try", log);
+            Assert.Equal(RequestStateType.Present, ba.Controller.Content.Packages.Single().RequestedState);
+        }
+
+        [Fact]
+        public void MessageTunnelPassesALineToTheSetupLog()
+        {
+            var ba = new SilentBootstrapper();
+            ManagedBootstrapperApplication.Run(ba, new[] { "-quiet" });
+            var received = new BlockingCollection<string>();
+            ba.Controller.LogReceived += (s, e) => received.Add(e.Entry.Message);
+            var watcher = new MessageFileWatcher();
+            watcher.Start(ba.Controller);
+            try
+            {
+                new MessageFileWriter().SendText("  Installing plug-in 42  ");
+
+                string line;
+                var deadline = DateTime.Now.AddSeconds(10);
+                do
+                {
+                    received.TryTake(out line, 500);
+                }
+                while (line != "Installing plug-in 42" && DateTime.Now < deadline);
+                Assert.Equal("Installing plug-in 42", line);
+            }
+            finally
+            {
+                watcher.Stop();
+            }
+        }
+    }
+}
