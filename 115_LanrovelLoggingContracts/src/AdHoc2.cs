@@ -93,6 +93,16 @@ namespace Lanrovel.Logging.Contracts
 		/// <summary>
 		/// Only fields holding a non-default value are listed; the timestamp is always listed.
 		/// </summary>
+		// The level enum holds aliases, so its own ToString may give any of a value's names.
+		private static string LevelName (LogLevel level) => level switch
+		{
+			LogLevel.Verbose => nameof (LogLevel.Verbose),
+			LogLevel.Info => nameof (LogLevel.Info),
+			LogLevel.Warning => nameof (LogLevel.Warning),
+			LogLevel.Error => nameof (LogLevel.Error),
+			_ => level.ToString ()
+		};
+
 		public override string ToString ()
 		{
 			var sb = new StringBuilder ();
@@ -102,7 +112,7 @@ namespace Lanrovel.Logging.Contracts
 			if (Category > 0)
 				sb.Append ($"Cat={Category}, ");
 			if (Level != LogLevel.None)
-				sb.Append ($"Level={Level}, ");
+				sb.Append ($"Level={LevelName (Level)}, ");
 			if (Scope != 0)
 				sb.Append ($"Scope={Scope}, ");
 			if (Content != 0)
@@ -280,7 +290,18 @@ namespace Lanrovel.Logging.Contracts
 		Verbose = 1,
 		Info = 2,
 		Warning = 3,
-		Error = 4
+		Error = 4,
+
+		// Other names the callers use; 580's writers know only the values above.
+		Trace = Verbose,
+		Debug = Verbose,
+		Detail = Verbose,
+		Data = Verbose,
+		Information = Info,
+		INFO = Info,
+		MetaInformation = Info,
+		Standard = Info,
+		Warn = Warning
 	}
 
 	public static class MetaInfoKeys

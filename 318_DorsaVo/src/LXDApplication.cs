@@ -131,7 +131,7 @@ namespace DorsaVo
 					child = new LXDObjectList(this);
 					break;
 				// The constant keeps its spelling as declared in the parameter group list class.
-				case(LXDParameterGroupList.LXD_PARAMEGERGROUPLIST):
+				case(LXDParameterGroupList.LXD_PARAMETERGROUPLIST):
 					child = new LXDParameterGroupList(this);
 					break;
 				case(LXDVariableList.LXD_VARIABLELIST):
@@ -249,7 +249,7 @@ namespace DorsaVo
 		{
 			get
 			{
-				return GetFirstChildWith(LXDParameterGroupList.LXD_PARAMEGERGROUPLIST) as LXDParameterGroupList;
+				return GetFirstChildWith(LXDParameterGroupList.LXD_PARAMETERGROUPLIST) as LXDParameterGroupList;
 			}
 		}
 

@@ -61,7 +61,7 @@ namespace DorsaVo
         case LXDUsedPortList.LXD_USEDPORTLIST:
           element = new LXDUsedPortList(this);
           break;
-        case LXDMultiplexerList.LXD_MULTLIPLEXERLIST:
+        case LXDMultiplexerList.LXD_MULTIPLEXERLIST:
           element = new LXDMultiplexerList(this);
           break;
         case LXDVariableList.LXD_VARIABLELIST:
@@ -150,7 +150,7 @@ namespace DorsaVo
     {
       get
       {
-        return GetFirstChildWith(LXDMultiplexerList.LXD_MULTLIPLEXERLIST) as LXDMultiplexerList;
+        return GetFirstChildWith(LXDMultiplexerList.LXD_MULTIPLEXERLIST) as LXDMultiplexerList;
       }
     }
     /// <summary>

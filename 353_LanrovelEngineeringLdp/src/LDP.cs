@@ -13,8 +13,7 @@ namespace Lanrovel.Engineering.Ldp
 	using Lanrovel.Engineering.Compression.Zip;
 	using Lanrovel.Engineering.Ldp.DocumentArchive;
 	using Lanrovel.Engineering.Ldp.DocumentArchive.Model;
-	using Lanrovel.Engineering.Lxd;
-	using Lanrovel.Engineering.Lxd.Common;
+	using DorsaVo;
 
 	/// <summary>
 	/// LDP - The document package.

@@ -5,8 +5,7 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using System.Xml.Schema;
-using Lanrovel.Engineering.Lxd;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 
 namespace Lanrovel.Engineering.Ldp
 {

@@ -3,9 +3,12 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using Xceed.FileSystem;
-using Xceed.Zip;
-using NordeVo;
+using Lanrovel.Engineering.Compression.FileSystem;
+using Lanrovel.Engineering.Compression.FileSystem.File;
+using Lanrovel.Engineering.Compression.FileSystem.Folder;
+using Lanrovel.Engineering.Compression.Zip;
+using Lanrovel.Engineering.Ldp;
+using Licenser = Xceed.Zip.Licenser;
 using DrameTro.Manifest;
 using DrameTro.MetaInfo;
 using System.Security.Cryptography;
@@ -391,7 +394,7 @@ namespace DrameTro
                     throw new InvalidOperationException("The version of a package can not be decreased");
                 PackageManifest.Version = version;
             }
-            else if (packageFile != null && PackageManifest.Version != null)
+            else if (this.packageFile != null && PackageManifest.Version != null)
             {
                 // If only saved but a) has never before saved (packageFile==null) --> No increasment of the version (The version is initialized when the package is created)
                 // b) The version of the loaded package is incremented by one (Minor version). Note: if version == null, the version of the package is not changed (e.g. not initialized by LPK.InitializeProject)
@@ -576,7 +579,7 @@ namespace DrameTro
                 file.CopyTo(moduleMemoryFile, true);
                 // Only zipped entries ending in .LDP or .ZIP, in any case, take these branches.
                 // Every other module gets a SHA-256 of its raw bytes.
-                packageModuleContentHash = NordeVo.LDP.CalculateContentHash(moduleMemoryFile, logWriter);
+                packageModuleContentHash = LDP.CalculateContentHash(moduleMemoryFile, logWriter);
                 moduleMemoryFile.Delete();
             }
             else if (file.Name.ToUpperInvariant().EndsWith(".ZIP") && file is ZippedFile)
@@ -587,7 +590,7 @@ namespace DrameTro
                     documentName = PackageManifest.PackageName.Text; // Preferred: package name with version
                 MemoryFile moduleMemoryFile = new MemoryFile(documentName, file.FullName);
                 file.CopyTo(moduleMemoryFile, true);
-                packageModuleContentHash = NordeVo.LDP.CalculateZipHash(moduleMemoryFile);
+                packageModuleContentHash = LDP.CalculateZipHash(moduleMemoryFile);
                 moduleMemoryFile.Delete();
             }
             else

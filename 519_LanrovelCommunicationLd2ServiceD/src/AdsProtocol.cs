@@ -77,7 +77,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.AdsEtherCat
             var result = await customAdsTransport.TryConnectAsync().ConfigureAwait(false);
 
             // A false from TryConnectAsync is reported as Failed rather than thrown.
-            return result ? ProtocolInitResult.Succeeded : ProtocolInitResult.Failed;
+            return result ? ProtocolInitResult.Initialized : ProtocolInitResult.Failed;
         }
 
         /// <inheritdoc />

@@ -178,7 +178,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.AdsEtherCat
 
                 expr.Set("InitResult", result);
 
-                if (result == ProtocolInitResult.Error) //"idle" from ads means the PC is not paired
+                if (result == ProtocolInitResult.Failed) //"idle" from ads means the PC is not paired
                 {
                     //Checking the internet connection not necessary, if we are here.
 
@@ -190,7 +190,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.AdsEtherCat
                 else
                 {
                     // Every init result other than Error or Unknown counts as initialized.
-                    this.isInitialized = (result != ProtocolInitResult.Unknown);
+                    this.isInitialized = (result != ProtocolInitResult.Failed);
                 }
 
                 //Disconnect if we have not been initialized

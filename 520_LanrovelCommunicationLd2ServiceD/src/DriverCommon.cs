@@ -79,7 +79,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Common {
     public virtual Task ConfigureDeviceAsync(ISettings configData) {
       // The base driver does not support device configuration; derived drivers must override this
       // to provide it.
-      throw new SoltanoException(SoltanoError.InvalidDriverArgument, SoltanoErrorCategory.Service, string.Format(TextData.DriverCommonFunctionNotAvailable, Name));
+      throw new SoltanoException(SoltanoError.FunctionNotAvailable, SoltanoErrorCategory.Lanrovel, string.Format(TextData.DriverCommonFunctionNotAvailable, Name));
     }
 
     /// <inheritdoc />
@@ -190,7 +190,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Common {
     /// <returns>Execution result containing all found devices.</returns>
     protected virtual Task<DeviceScanResultExtended> DoScanExtendedAsync() {
       // Drivers without an extended scan return a result carrying an error instead of throwing.
-      return Task.FromResult(new DeviceScanResultExtended(SoltanoError.InvalidDriverArgument));
+      return Task.FromResult(new DeviceScanResultExtended(SoltanoError.FunctionNotAvailable));
     }
 
     /// <summary>

@@ -27,11 +27,11 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Common
             IGciConfiguration config)
         {
             this.Address = address;
-            this.fingerprintState = FingerprintState.New;
+            this.fingerprintState = FingerprintState.FirstTime;
             this.Log = log;
             // Fixed test parameter read after a successful protocol init. Its result decides
             // whether the link counts as initialised.
-            this.readTestParameter = new DrvParameter(4096, 0, SoltanoDataType.UnsignedInteger16);
+            this.readTestParameter = new DrvParameter(4096, 0, SoltanoDataType.Ui2);
             // The protocol and the transport event subscription are created on first use of Value.
             // This defers access to the abstract Transport until the derived constructor has run.
             // Dispose relies on IsValueCreated to know whether there is anything to unsubscribe.
@@ -66,15 +66,15 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Common
                 // identical one gives Equal.
                 if (string.IsNullOrEmpty(this.fingerprint))
                 {
-                    this.fingerprintState = FingerprintState.New;
+                    this.fingerprintState = FingerprintState.FirstTime;
                 }
                 else if (this.fingerprint == value)
                 {
-                    this.fingerprintState = FingerprintState.Equal;
+                    this.fingerprintState = FingerprintState.Unchanged;
                 }
                 else
                 {
-                    this.fingerprintState = FingerprintState.UpdateUserparameter;
+                    this.fingerprintState = FingerprintState.Changed;
                 }
 
                 this.fingerprint = value;
@@ -99,7 +99,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Common
                 // finally block.
                 expr.Set("InitResult", initResult);
 
-                if (initResult == ProtocolInitResult.Connected)
+                if (initResult == ProtocolInitResult.Initialized)
                 {
                     // Read testdata to check if userparameters need migration
                     // OperationCodeNotSupported is also not an error, but no UserParameters
@@ -110,13 +110,13 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Common
                     // parameters. Any other failure leaves the link uninitialised, and the finally
                     // block then disconnects it.
                     this.isInitialized = readResult.Result.Success
-                        || readResult.Result.ErrorClass == SoltanoErrorCategory.NotSupported;
+                        || readResult.Result.ErrorClass == SoltanoErrorCategory.Device;
                 }
                 else
                 {
                     // Any init result other than Connected or Error counts as initialised without
                     // the probe read. IsConnected still depends on the transport state afterwards.
-                    this.isInitialized = initResult != ProtocolInitResult.Error;
+                    this.isInitialized = initResult != ProtocolInitResult.Failed;
                 }
             }
             catch (Exception e)

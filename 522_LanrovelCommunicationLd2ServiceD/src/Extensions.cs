@@ -16,13 +16,13 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci
         {
             switch (dataType)
             {
-                case SoltanoDataType.SignedByte16:
-                case SoltanoDataType.SignedByte32:
-                case SoltanoDataType.float32:
-                case SoltanoDataType.SingedByte8:
-                case SoltanoDataType.UnsignedByte8:
-                case SoltanoDataType.UnsignedByte16:
-                case SoltanoDataType.UnsignedByte32:
+                case SoltanoDataType.I2:
+                case SoltanoDataType.I4:
+                case SoltanoDataType.R4:
+                case SoltanoDataType.I1:
+                case SoltanoDataType.Ui1:
+                case SoltanoDataType.Ui2:
+                case SoltanoDataType.Ui4:
                     return true;
                 default:
                     return false;
@@ -38,19 +38,19 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci
         {
             switch (dataType)
             {
-                case SoltanoDataType.SingedByte8:
-                case SoltanoDataType.UnsignedByte8:
+                case SoltanoDataType.I1:
+                case SoltanoDataType.Ui1:
                     return 1;
-                case SoltanoDataType.UnsignedByte16:
-                case SoltanoDataType.SignedByte16:
+                case SoltanoDataType.Ui2:
+                case SoltanoDataType.I2:
                     return 2;
-                case SoltanoDataType.UnsignedByte32:
-                case SoltanoDataType.SignedByte32:
-                case SoltanoDataType.float32:
+                case SoltanoDataType.Ui4:
+                case SoltanoDataType.I4:
+                case SoltanoDataType.R4:
                     return 4;
-                case SoltanoDataType.UnsignedByte64:
-                case SoltanoDataType.SignedByte64:
-                case SoltanoDataType.float64:
+                case SoltanoDataType.Ui8:
+                case SoltanoDataType.I8:
+                case SoltanoDataType.R8:
                     return 8;
                 case SoltanoDataType.Bool:
                     return 1;
@@ -68,34 +68,34 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci
         {
             switch (dataType)
             {
-                case SoltanoDataType.SingedByte8:
-                    return GciType.SingleByte;
-                case SoltanoDataType.UnsignedByte16:
-                    return GciType.UnsignedDoubleByte;
-                case SoltanoDataType.UnsignedByte32:
-                    return GciType.UnsignedQuadByte;
-                case SoltanoDataType.StringIEC:
-                    return GciType.StringIEC;
-                case SoltanoDataType.float32:
-                    return GciType.Float;
-                case SoltanoDataType.SignedByte16:
-                    return GciType.DoubleByte;
-                case SoltanoDataType.SignedByte32:
-                    return GciType.QuadByte;
-                case SoltanoDataType.SignedByte64:
-                    return GciType.OctByte;
-                case SoltanoDataType.UnsignedByte64:
-                    return GciType.UnsignedOctByte;
-                case SoltanoDataType.UnsignedByte8:
-                    return GciType.UnsignedSingleByte;
-                case SoltanoDataType.float64:
-                    return GciType.Double;
+                case SoltanoDataType.I1:
+                    return GciType.Integer8;
+                case SoltanoDataType.Ui2:
+                    return GciType.Unsigned16;
+                case SoltanoDataType.Ui4:
+                    return GciType.Unsigned32;
+                case SoltanoDataType.String:
+                    return GciType.VisibleString;
+                case SoltanoDataType.R4:
+                    return GciType.FloatingPoint;
+                case SoltanoDataType.I2:
+                    return GciType.Integer16;
+                case SoltanoDataType.I4:
+                    return GciType.Integer32;
+                case SoltanoDataType.I8:
+                    return GciType.Integer64;
+                case SoltanoDataType.Ui8:
+                    return GciType.Unsigned64;
+                case SoltanoDataType.Ui1:
+                    return GciType.Unsigned8;
+                case SoltanoDataType.R8:
+                    return GciType.FloatingPoint64;
                 case SoltanoDataType.Bool:
-                    return GciType.ByteArray;
+                    return GciType.OctetString;
                 case SoltanoDataType.ByteArray:
-                    return GciType.ByteArray;
+                    return GciType.OctetString;
                 default:
-                    return GciType.None;
+                    return GciType.InvalidType;
             }
         }
 
@@ -123,17 +123,17 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci
         {
             switch (mode)
             {
-                case ContractFileAccess.Read:
+                case ContractFileAccess.ReadFromStart:
                     return "rb";
-                case ContractFileAccess.ReadWrite:
+                case ContractFileAccess.ReadOrWriteExisting:
                     return "rb+";
-                case ContractFileAccess.Write:
+                case ContractFileAccess.WriteNew:
                     return "wb";
-                case ContractFileAccess.WriteRead:
+                case ContractFileAccess.ReadOrWriteNew:
                     return "wb+";
                 case ContractFileAccess.Append:
                     return "ab";
-                case ContractFileAccess.AppendRead:
+                case ContractFileAccess.ReadOrAppend:
                     return "ab+";
                 default: 
                     return "";

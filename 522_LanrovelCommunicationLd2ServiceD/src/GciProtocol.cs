@@ -39,7 +39,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci
         {
             this.config = config;
             // This parameter is read periodically just to keep the connection alive.
-            keepAliveParameter = new DrvParameter(0x1000, 0x00, SoltanoDataType.FourByteType);
+            keepAliveParameter = new DrvParameter(0x1000, 0x00, SoltanoDataType.I4);
             infoContainer = c;
             this.dynamicDetector = dynamicDetector;
 
@@ -78,6 +78,67 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci
         public void Dispose()
         {
             gciTransport.Dispose();
+        }
+
+        /// <summary>
+        ///     Identifies the device through the dynamic detector and reads segment size and
+        ///     supported services into the shared info container.
+        /// </summary>
+        /// <inheritdoc />
+        public async Task<ProtocolInitResult> InitializeAsync(string fingerprint)
+        {
+            // The container is shared between usages, so the same device needs no second negotiation.
+            if (infoContainer.IsInitialized && fingerprint == lastFingerprint)
+            {
+                return ProtocolInitResult.AlreadyInitialized;
+            }
+
+            if (!await gciTransport.ConnectAsync().ConfigureAwait(false))
+            {
+                throw new InvalidOperationException(TextData.ErrorGciNoConnectionDuringInitialize);
+            }
+
+            var device = await dynamicDetector.IdentifyAsync(fingerprint, ReadIdentificationParameterAsync).ConfigureAwait(false);
+            device.TryGet(out AdvancedDeviceOptionsGci options);
+            var granted = options?.Services?.ToArray() ?? new GciServiceId[0];
+
+            var segment = CheckResponse(await gciTransport.RoundtripAsync<GetSegmentSizeRequest, GetSegmentSizeResponse>(
+                    new GetSegmentSizeRequest(), config.GciIdentificationWaitTimeout, config.GciIdentificationReadTimeout)
+                .ConfigureAwait(false), TextData.ErrorGetSegmentSize);
+            // The container holds the size counted from the start of the message.
+            switch (options?.SegmentSizeKind ?? SegmentSizeMode.BytesFromStart)
+            {
+                case SegmentSizeMode.BytesAfterP4:
+                    infoContainer.SegmentSize = segment.SegmentSize + Messages.Constants.AfterP4Offset;
+                    break;
+                case SegmentSizeMode.BytesAfterHeader:
+                    infoContainer.SegmentSize = segment.SegmentSize + Messages.Constants.HeaderSize;
+                    break;
+                default:
+                    infoContainer.SegmentSize = segment.SegmentSize;
+                    break;
+            }
+
+            var servicesData = default(SupportedServicesData);
+            if (options?.SupportsReadingOfSupportedServices != false)
+            {
+                var r = await gciTransport.RoundtripAsync<GetSupportedServicesRequest, GetSupportedServicesResponse>(
+                        new GetSupportedServicesRequest(), config.GciIdentificationWaitTimeout, config.GciIdentificationReadTimeout)
+                    .ConfigureAwait(false);
+                servicesData = CheckResponse(r, string.Format(TextData.ErrorGetSupportedServices, r.State)).ServicesInfo;
+            }
+
+            infoContainer.SupportedServices = new ServicesProvider(granted).GetSupportedServices(servicesData);
+            // An unknown device still gets single transfers.
+            infoContainer.MaxReadItemsPerBlock = Math.Max(1, device.MaxReadItemsPerBlock);
+            infoContainer.MaxWriteItemsPerBlock = Math.Max(1, device.MaxWriteItemsPerBlock);
+
+            IsKnownDevice = !device.IsEmpty;
+            IsReadBlockSupported = infoContainer.IsReadBlockSupported;
+            IsWriteBlockSupported = infoContainer.IsWriteBlockSupported;
+            IsDeviceIndexType = infoContainer.IsIdxDevice;
+            lastFingerprint = fingerprint;
+            return ProtocolInitResult.Initialized;
         }
 
         /// <inheritdoc />
@@ -138,19 +199,19 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci
         /// </summary>
         private T CheckResponse<T>(RoundtripResult<T> r, string errorMessage) where T : IMessageResponse
         {
-            if (r.State.HasFlag(ResponseState.Aborted))
+            if (r.State.HasFlag(ResponseState.Cancelled))
             {
                 throw new TimeoutException(errorMessage);
             }
 
             if (r.State.HasFlag(ResponseState.Offline))
             {
-                throw new SoltanoException(SoltanoError.OperationMode, SoltanoErrorCategory.DriverError, errorMessage);
+                throw new SoltanoException(SoltanoError.LostConnection, SoltanoErrorCategory.Gci, errorMessage);
             }
 
-            if (!r.HasValue || r.Response.Error != SoltanoError.Ok)
+            if (!r.HasValue || r.Response.Error != SoltanoError.None)
             {
-                throw new SoltanoException(r.Response.Error, SoltanoErrorCategory.DriverError, errorMessage);
+                throw new SoltanoException(r.Response.Error, SoltanoErrorCategory.Gci, errorMessage);
             }
 
             return r.Response;
@@ -196,16 +257,16 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci
                     config.GciIdentificationWaitTimeout, config.GciIdentificationReadTimeout)
                 .ConfigureAwait(false);
             // This requires exactly None, so any other flag, even combined, counts as a failure.
-            if (ans.State == ResponseState.None)
+            if (ans.State == ResponseState.Ok)
             {
-                return ans.Response.Error == SoltanoError.Ok
+                return ans.Response.Error == SoltanoError.None
                     ? new ReadSingleResult(parameter, ans.Response.Value, true)
-                    : new ReadSingleResult(parameter, ans.Response.Error, SoltanoErrorCategory.DriverError, true);
+                    : new ReadSingleResult(parameter, ans.Response.Error, SoltanoErrorCategory.Gci, true);
             }
 
             return new ReadSingleResult(parameter,
-                ans.State == ResponseState.Offline ? SoltanoError.OperationMode : SoltanoError.Timeout,
-                SoltanoErrorCategory.DriverError);
+                ans.State == ResponseState.Offline ? SoltanoError.LostConnection : SoltanoError.Timeout,
+                SoltanoErrorCategory.Gci);
         }
 
         private async Task<ReadSingleResult> ReadParameter(DrvParameter parameter)
@@ -218,26 +279,26 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci
             // Index 0x3E76 (15990) returns the response of the last raw message
             if (parameter.Index == 0x3E76)
             {
-                return lastRawResponse ?? new ReadSingleResult(parameter, SoltanoError.NotPossible, SoltanoErrorCategory.DriverError);
+                return lastRawResponse ?? new ReadSingleResult(parameter, SoltanoError.FunctionNotAvailable, SoltanoErrorCategory.Gci);
             }
 
             var ans = await gciTransport.RoundtripAsync<ReadRequest, ReadResponse>(new ReadRequest(parameter),
                     config.GciQueueWaitTimeout, config.ReceiveTimeoutGci)
                 .ConfigureAwait(false);
 
-            if (ans.State == ResponseState.None)
+            if (ans.State == ResponseState.Ok)
             {
                 // On success the result carries the parameter echoed in the response, not the one
                 // that was requested.
-                return ans.Response.Error == SoltanoError.Ok
+                return ans.Response.Error == SoltanoError.None
                     ? new ReadSingleResult(ans.Response.Parameter, ans.Response.Value, true)
-                    : new ReadSingleResult(ans.Response.Parameter, ans.Response.Error, SoltanoErrorCategory.DriverError, true);
+                    : new ReadSingleResult(ans.Response.Parameter, ans.Response.Error, SoltanoErrorCategory.Gci, true);
             }
 
             // Any state other than None without the Offline flag is reported as a timeout.
             bool offline = ans.State.HasFlag(ResponseState.Offline);
-            return new ReadSingleResult(parameter, offline ? SoltanoError.OperationMode : SoltanoError.Timeout,
-                SoltanoErrorCategory.DriverError);
+            return new ReadSingleResult(parameter, offline ? SoltanoError.LostConnection : SoltanoError.Timeout,
+                SoltanoErrorCategory.Gci);
         }
 
         private async Task<ReadBlockResult> ReadParametersMixed(
@@ -272,7 +333,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci
                 // Advance the pending list by exactly the number of parameters sent, so a failed
                 // round trip never repeats the same block and the loop always ends.
                 blocks.RemoveRange(0, range.Length);
-                if (ans.State == ResponseState.None)
+                if (ans.State == ResponseState.Ok)
                 {
                     // The results come straight from the block response, so their order and count
                     // are whatever the device returned, and they follow the single results in the
@@ -281,10 +342,10 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci
                     continue;
                 }
 
-                var error = ans.State.HasFlag(ResponseState.Offline) ? SoltanoError.OperationMode : SoltanoError.Timeout;
+                var error = ans.State.HasFlag(ResponseState.Offline) ? SoltanoError.LostConnection : SoltanoError.Timeout;
                 // A timed-out or offline block still gives one error result per requested
                 // parameter, so the caller gets an entry for every item in that block.
-                results.AddRange(range.Select(p => new ReadSingleResult(p, error, SoltanoErrorCategory.DriverError)));
+                results.AddRange(range.Select(p => new ReadSingleResult(p, error, SoltanoErrorCategory.Gci)));
             }
 
             return new ReadBlockResult(results);
@@ -316,17 +377,17 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci
                 config.ReceiveTimeoutGci).ConfigureAwait(false);
             // With no response value the error starts as Ok, and only the Aborted or Offline flags
             // turn it into a failure. Aborted wins over Offline when both are set.
-            var rawError = r.HasValue ? r.Response.Error : SoltanoError.Ok;
-            if (r.State.HasFlag(ResponseState.Aborted))
+            var rawError = r.HasValue ? r.Response.Error : SoltanoError.None;
+            if (r.State.HasFlag(ResponseState.Cancelled))
             {
                 rawError = SoltanoError.Timeout;
             }
             else if (r.State.HasFlag(ResponseState.Offline))
             {
-                rawError = SoltanoError.OperationMode;
+                rawError = SoltanoError.LostConnection;
             }
 
-            return new WriteSingleResult(valuePerParameter.Parameter, rawError, SoltanoErrorCategory.DriverError, true);
+            return new WriteSingleResult(valuePerParameter.Parameter, rawError, SoltanoErrorCategory.Gci, true);
         }
 
         private async Task<WriteBlockResult> WriteParametersMixed(
@@ -357,10 +418,10 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci
                 blocks.RemoveRange(0, range.Length);
                 // Any state other than None is reported as a timeout unless the Offline flag is
                 // set. That includes a plain Aborted state or any other combination of flags.
-                if (ans.State != ResponseState.None)
+                if (ans.State != ResponseState.Ok)
                 {
-                    var error = ans.State.HasFlag(ResponseState.Offline) ? SoltanoError.OperationMode : SoltanoError.Timeout;
-                    results.AddRange(range.Select(r => new WriteSingleResult(r.Parameter, error, SoltanoErrorCategory.DriverError)));
+                    var error = ans.State.HasFlag(ResponseState.Offline) ? SoltanoError.LostConnection : SoltanoError.Timeout;
+                    results.AddRange(range.Select(r => new WriteSingleResult(r.Parameter, error, SoltanoErrorCategory.Gci)));
                 }
                 else
                 {
@@ -390,7 +451,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci
             // without touching the transport.
             if (!(valuePerParameter.Value is byte[] raw))
             {
-                return new WriteSingleResult(valuePerParameter.Parameter, SoltanoError.TypeNotSupported, SoltanoErrorCategory.DriverError);
+                return new WriteSingleResult(valuePerParameter.Parameter, SoltanoError.PcInvalidType, SoltanoErrorCategory.Gci);
             }
 
             var r = await gciTransport.RoundtripAsync<RawMessageRequest, RawMessageResponse>(new RawMessageRequest((raw)),
@@ -399,22 +460,22 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci
                 .ConfigureAwait(false);
             // The error is built the same way as in a normal write. If neither flag is set and
             // there is no value, the Ok path below reads r.Response.RawData.
-            var rawError = r.HasValue ? r.Response.Error : SoltanoError.Ok;
-            if (r.State.HasFlag(ResponseState.Aborted))
+            var rawError = r.HasValue ? r.Response.Error : SoltanoError.None;
+            if (r.State.HasFlag(ResponseState.Cancelled))
             {
                 rawError = SoltanoError.Timeout;
             }
             else if (r.State.HasFlag(ResponseState.Offline))
             {
-                rawError = SoltanoError.OperationMode;
+                rawError = SoltanoError.LostConnection;
             }
 
             // Store the outcome so that a later read of index 0x3E76 returns it. On success this
             // is the raw response data, and on failure it is the error.
-            lastRawResponse = rawError == SoltanoError.Ok
+            lastRawResponse = rawError == SoltanoError.None
                 ? new ReadSingleResult(valuePerParameter.Parameter, r.Response.RawData, false)
-                : new ReadSingleResult(valuePerParameter.Parameter, rawError, SoltanoErrorCategory.DriverError);
-            return new WriteSingleResult(valuePerParameter.Parameter, rawError, SoltanoErrorCategory.DriverError, true);
+                : new ReadSingleResult(valuePerParameter.Parameter, rawError, SoltanoErrorCategory.Gci);
+            return new WriteSingleResult(valuePerParameter.Parameter, rawError, SoltanoErrorCategory.Gci, true);
         }
     }
 }

@@ -74,6 +74,14 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci
 
         private partial class Entry
         {
+            public Entry(GciServiceId id, GciSupportAttribute support)
+            {
+                Id = id;
+                // Fields without the attribute get a zero mask and are dropped as invalid.
+                Mask = support?.Mask ?? 0;
+                SlotIndex = (int) (support?.Slot ?? GciParameterSlot.P1);
+            }
+
             public GciServiceId Id { get; }
 
             public bool IsValid => Mask != 0;

@@ -420,6 +420,16 @@ namespace Lanrovel.Engineering.Compression.Zip
                 if (_zipFile is ZippedFile zippedFile) return new ZipFile(zippedFile.OpenWrite());
                 if (_zipFile is StreamFile s) return new ZipFile(s.OpenWrite());
 
+                // A missing or empty file is no zip yet: an empty archive is written first.
+                if (!System.IO.File.Exists(path) || new System.IO.FileInfo(path).Length == 0)
+                {
+                    using (var newZip = ICSharpCode.SharpZipLib.Zip.ZipFile.Create(path))
+                    {
+                        newZip.BeginUpdate();
+                        newZip.CommitUpdate();
+                    }
+                }
+
                 // Attempt read-write, allowing Delete|Read|Write sharing so that
                 // external processes can also attempt to access, but may still fail.
                 var stream = new FileStream(
@@ -428,9 +438,6 @@ namespace Lanrovel.Engineering.Compression.Zip
                     FileAccess.ReadWrite,
                     FileShare.Delete | FileShare.Read | FileShare.Write
                 );
-                // OpenOrCreate produces an empty file when none exists, which SharpZipLib may not
-                // accept as a zip; the resulting exception is handled by ProtectedZip, not by this
-                // method.
                 return new ZipFile(stream);
             }
             catch (IOException ex)

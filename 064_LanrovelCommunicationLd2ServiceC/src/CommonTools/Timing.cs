@@ -21,3 +21,21 @@ public interface IClockFactory
 {
     IClockTimer GetClock(int intervalMs);
 }
+
+/// <summary>
+/// A pulse clock that also converts milliseconds and wall-clock times into its generations.
+/// </summary>
+public interface IClock : IClockTimer
+{
+    long GetGenerations(int milliseconds);
+
+    long TimestampToGeneration(DateTime timestamp);
+}
+
+/// <summary>
+/// Hands out one shared clock per interval.
+/// </summary>
+public interface IClockRepository
+{
+    IClock GetClock(int intervalMs);
+}

@@ -14,7 +14,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Contracts.Results
         }
 
         public ReadSingleResult(DrvParameter parameter, SoltanoError errorCode, SoltanoErrorCategory errorClass,
-            bool isFromDevice)
+            bool isFromDevice = false)
         {
             Parameter = parameter;
             IsFromDevice = isFromDevice;

@@ -12,7 +12,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Contracts.Results
         }
 
         public WriteSingleResult(DrvParameter parameter, SoltanoError errorCode, SoltanoErrorCategory errorClass,
-            bool isFromDevice)
+            bool isFromDevice = false)
         {
             Result = new DriverResult(errorCode, errorClass);
             Parameter = parameter;

@@ -61,16 +61,16 @@ namespace Lanrovel.Engineering.Ldp.DocumentArchive
 			switch (compressionLevel)
 			{
 				case CompressionLevel.High:
-					archive.DefaultCompressionLevel = Compression.Zip.CompressionLevel.Level9;
+					archive.DefaultCompressionLevel = Compression.Zip.CompressionLevel.Highest;
 					break;
 				case CompressionLevel.Normal:
-					archive.DefaultCompressionLevel = Compression.Zip.CompressionLevel.Level6;
+					archive.DefaultCompressionLevel = Compression.Zip.CompressionLevel.Normal;
 					break;
 				case CompressionLevel.Low:
-					archive.DefaultCompressionLevel = Compression.Zip.CompressionLevel.Level1;
+					archive.DefaultCompressionLevel = Compression.Zip.CompressionLevel.Lowest;
 					break;
 				case CompressionLevel.None:
-					archive.DefaultCompressionLevel = Compression.Zip.CompressionLevel.Level0;
+					archive.DefaultCompressionLevel = Compression.Zip.CompressionLevel.None;
 					break;
 			}
 			archiveRootFolder = archive;

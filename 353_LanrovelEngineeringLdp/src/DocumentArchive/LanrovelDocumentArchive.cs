@@ -80,13 +80,13 @@ public class LanrovelDocumentArchive
 		switch (compressionLevel)
 		{
 			case CompressionLevel.High :
-				destArchive.DefaultCompressionLevel = Lanrovel.Engineering.Compression.Zip.CompressionLevel.BestCompression;
+				destArchive.DefaultCompressionLevel = Lanrovel.Engineering.Compression.Zip.CompressionLevel.Highest;
 				break;
 			case CompressionLevel.Normal :
-				destArchive.DefaultCompressionLevel = Lanrovel.Engineering.Compression.Zip.CompressionLevel.Default;
+				destArchive.DefaultCompressionLevel = Lanrovel.Engineering.Compression.Zip.CompressionLevel.Normal;
 				break;
 			case CompressionLevel.Low :
-				destArchive.DefaultCompressionLevel = Lanrovel.Engineering.Compression.Zip.CompressionLevel.BestSpeed; //zlib has no "faster" option
+				destArchive.DefaultCompressionLevel = Lanrovel.Engineering.Compression.Zip.CompressionLevel.Lowest; //zlib has no "faster" option
 				break;
 			case CompressionLevel.None :
 				destArchive.DefaultCompressionLevel = Lanrovel.Engineering.Compression.Zip.CompressionLevel.None;

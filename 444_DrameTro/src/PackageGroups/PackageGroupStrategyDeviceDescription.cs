@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Text.RegularExpressions;
-using NordeVo;
+using Lanrovel.Engineering.Ldp;
 using DorsaVo;
 using DrameTro.DictionaryView;
 using DrameTro.Manifest;

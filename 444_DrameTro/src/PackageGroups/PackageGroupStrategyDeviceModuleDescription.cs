@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using NordeVo;
+using Lanrovel.Engineering.Ldp;
 using DrameTro.DictionaryView;
 
 namespace DrameTro.PackageGroups

@@ -35,7 +35,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Files
         /// <param name="input">The input test content.</param>
         /// <param name="directoryName">The directory name if the test is positive.</param>
         /// <returns>A positive result if the content is a directory name.</returns>
-        public static bool IsDirectoryPartName(string input, out string directoryName)
+        public static bool IsDirectoryPartName(this string input, out string directoryName)
         {
             var m = DirectoryOrFileNameRegex.Match(input);
             if (m.Success)
@@ -52,7 +52,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Files
         /// </summary>
         /// <param name="path">The device path to test.</param>
         /// <returns>Flag, whether the file path is rooted or not.</returns>
-        public static bool IsRootedDevicePath(string path)
+        public static bool IsRootedDevicePath(this string path)
         {
             return IsRootedPathRegex.IsMatch(path);
         }
@@ -62,7 +62,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Files
         /// </summary>
         /// <param name="path">The path to split.</param>
         /// <returns>An enumeration of the path segments.</returns>
-        public static IEnumerable<string> SplitPathIntoFolders(string path)
+        public static IEnumerable<string> SplitPathIntoFolders(this string path)
         {
             // A null path is treated as empty. Separator and whitespace-only segments fail the
             // name check and are dropped, so "/a//b/" yields "a" and "b".

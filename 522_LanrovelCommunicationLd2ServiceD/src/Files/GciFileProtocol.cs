@@ -41,7 +41,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Files
         {
             // The support check comes first, so an unsupported service fails locally before any
             // message is sent.
-            CheckSupport(GciServiceId.GciDirectoryDelete);
+            CheckSupport(GciServiceId.FileRemoveDir);
             var response = await gciTransport.RoundtripAsync<DirectoryDeleteRequest, DirectoryDeleteResponse>(
                 new DirectoryDeleteRequest(directory), config.GciQueueWaitTimeout, config.ReceiveTimeoutGci).ConfigureAwait(false);
             CheckResult(response, directory);
@@ -50,7 +50,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Files
         /// <inheritdoc />
         public async Task<string[]> DirectoryGetContentAsync(string directory)
         {
-            CheckSupport(GciServiceId.GciDirectoryReadStart);
+            CheckSupport(GciServiceId.FileReadDirStart);
             var start = await gciTransport.RoundtripAsync<DirectoryReadStartRequest, DirectoryReadStartResponse>(
                 new DirectoryReadStartRequest(directory), config.GciQueueWaitTimeout, config.ReceiveTimeoutGci).ConfigureAwait(false);
             CheckResult(start, directory);
@@ -85,7 +85,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Files
         /// <inheritdoc />
         public async Task<DirectorySize> DirectoryGetSizeAsync(string directory)
         {
-            CheckSupport(GciServiceId.GciDirectoryGetSize);
+            CheckSupport(GciServiceId.GetSizeDir);
             var answer = await gciTransport.RoundtripAsync<DirectoryGetSizeRequest, DirectoryGetSizeResponse>(
                 new DirectoryGetSizeRequest(directory), config.GciQueueWaitTimeout, config.ReceiveTimeoutGci).ConfigureAwait(false);
             CheckResult(answer, directory);
@@ -95,7 +95,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Files
         /// <inheritdoc />
         public async Task DirectorySetCurrentAsync(string directory)
         {
-            CheckSupport(GciServiceId.GciDirectorySelect);
+            CheckSupport(GciServiceId.FileChangeDir);
             // A single folder name is selected in one step; any other path is walked one folder at
             // a time.
             if (directory.IsDirectoryPartName(out var targetFolder))
@@ -111,7 +111,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Files
                     for (var i = 0; i < 10; i++)
                     {
                         var error = await SetCurrentFolder("..").ConfigureAwait(false);
-                        if (error != SoltanoError.NoError)
+                        if (error != SoltanoError.None)
                         {
                             break;
                         }
@@ -132,7 +132,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Files
         /// <inheritdoc />
         public async Task FileCloseAsync(FileHandle handle)
         {
-            CheckSupport(GciServiceId.GciFileClose);
+            CheckSupport(GciServiceId.FileClose);
             // An empty handle is rejected before any message goes out.
             CheckHandle(handle);
             var response = await gciTransport.RoundtripAsync<FileCloseRequest, FileCloseResponse>(
@@ -143,7 +143,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Files
         /// <inheritdoc />
         public async Task FileDeleteAsync(FileIdentification file)
         {
-            CheckSupport(GciServiceId.GciFileDelete);
+            CheckSupport(GciServiceId.FileDelete);
             var response = await gciTransport.RoundtripAsync<FileDeleteRequest, FileDeleteResponse>(
                 new FileDeleteRequest(file.FileName, file.KnownFileId), config.GciQueueWaitTimeout, config.ReceiveTimeoutGci).ConfigureAwait(false);
             CheckResult(response, file.ToString());
@@ -152,7 +152,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Files
         /// <inheritdoc />
         public async Task<uint> FileGetSizeAsync(FileIdentification file)
         {
-            CheckSupport(GciServiceId.GciFileGetSize);
+            CheckSupport(GciServiceId.FileGetSize);
             var answer = await gciTransport.RoundtripAsync<FileGetSizeRequest, FileGetSizeResponse>(
                 new FileGetSizeRequest(file.FileName, file.KnownFileId), config.GciQueueWaitTimeout, config.ReceiveTimeoutGci).ConfigureAwait(false);
             CheckResult(answer, file.ToString());
@@ -162,7 +162,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Files
         /// <inheritdoc />
         public async Task<FileHandle> FileOpenAsync(FileAccess mode, FileIdentification file)
         {
-            CheckSupport(GciServiceId.GciFileOpen);
+            CheckSupport(GciServiceId.FileOpen);
             var answer = await gciTransport.RoundtripAsync<FileOpenRequest, FileOpenResponse>(
                 new FileOpenRequest(mode, file.FileName, file.KnownFileId), config.GciQueueWaitTimeout, config.ReceiveTimeoutGci).ConfigureAwait(false);
             CheckResult(answer, file.ToString());
@@ -172,7 +172,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Files
         /// <inheritdoc />
         public async Task FilePrepareWriteAsync(FileHandle handle, uint size)
         {
-            CheckSupport(GciServiceId.GciFileStart);
+            CheckSupport(GciServiceId.FileStart);
             CheckHandle(handle);
             var response = await gciTransport.RoundtripAsync<FileStartRequest, FileStartResponse>(
                 new FileStartRequest(handle, size), config.GciQueueWaitTimeout, config.ReceiveTimeoutGci).ConfigureAwait(false);
@@ -182,7 +182,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Files
         /// <inheritdoc />
         public async Task<byte[]> FileReadAsync(FileHandle handle, uint position, uint size)
         {
-            CheckSupport(GciServiceId.GciFileRead);
+            CheckSupport(GciServiceId.FileRead);
             CheckHandle(handle);
             var answer = await gciTransport.RoundtripAsync<FileReadRequest, FileReadResponse>(
                 new FileReadRequest(handle, position, size), config.GciQueueWaitTimeout, config.ReceiveTimeoutGci).ConfigureAwait(false);
@@ -195,7 +195,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Files
         {
             // Writing is gated by the same service id as prepare-write, not a separate write
             // service.
-            CheckSupport(GciServiceId.GciFileStart);
+            CheckSupport(GciServiceId.FileStart);
             CheckHandle(handle);
             var response = await gciTransport.RoundtripAsync<FileWriteRequest, FileWriteResponse>(
                 new FileWriteRequest(handle, offset, data), config.GciQueueWaitTimeout, config.ReceiveTimeoutGci).ConfigureAwait(false);
@@ -207,7 +207,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Files
         {
             if (handle.IsEmpty)
             {
-                throw new SoltanoException(SoltanoError.DriverInvalidArgs, SoltanoErrorCategory.DriverSimulator, string.Format(TextData.ErrorEmptyFileHandle), null);
+                throw new SoltanoException(SoltanoError.InvalidParameters, SoltanoErrorCategory.Gci, string.Format(TextData.ErrorEmptyFileHandle), null);
             }
         }
 
@@ -219,13 +219,13 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Files
         {
             if (response.State != ResponseState.Ok)
             {
-                if (response.State.HasFlag(ResponseState.AbortedTimeoutSend))
+                if (response.State.HasFlag(ResponseState.Cancelled))
                 {
-                    throw new SoltanoException(SoltanoError.DriverTimeoutSend, SoltanoErrorCategory.DriverSimulator, fileInfo, null);
+                    throw new SoltanoException(SoltanoError.Timeout, SoltanoErrorCategory.Gci, fileInfo, null);
                 }
-                else if (response.State.HasFlag(ResponseState.AbortedTimeoutReceive))
+                else if (response.State.HasFlag(ResponseState.Cancelled))
                 {
-                    throw new SoltanoException(SoltanoError.DriverTimeoutGci, SoltanoErrorCategory.DriverSimulator, fileInfo, null);
+                    throw new SoltanoException(SoltanoError.PcSrvTimeout, SoltanoErrorCategory.Gci, fileInfo, null);
                 }
             }
             else
@@ -239,11 +239,11 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Files
 
         private void CheckResult(SoltanoError error, string fileInfo)
         {
-            if (error != SoltanoError.NoError)
+            if (error != SoltanoError.None)
             {
                 // The protocol error code from the controller is passed on unchanged, with the
                 // file or folder text added to the message.
-                throw new SoltanoException(error, SoltanoErrorCategory.DriverSimulator, string.Format(TextData.ErrorOnFileOperation, fileInfo), null);
+                throw new SoltanoException(error, SoltanoErrorCategory.Gci, string.Format(TextData.ErrorOnFileOperation, fileInfo), null);
             }
         }
 

@@ -86,7 +86,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.MessageQueue {
       Func<TRequest, System.Threading.CancellationToken, System.Threading.Tasks.Task<RoundtripResult<TResponse>>> callbackAsync
     ) where TRequest : IMessageRequest<TResponse> where TResponse : IMessageResponse {
       // A disabled queue answers at once with an Unknown state and queues nothing.
-      if (! Enable) return System.Threading.Tasks.Task.FromResult<RoundtripResult<TResponse>>(new(default, ResponseState.Unknown));
+      if (! Enable) return System.Threading.Tasks.Task.FromResult<RoundtripResult<TResponse>>(new(default, ResponseState.Offline));
 
       var e = GetOrAddNode (new TaskCollectionQueueNode<TRequest, TResponse> (request, callbackAsync, clock));
       // A merged duplicate hands back the node already queued, so both callers await the same

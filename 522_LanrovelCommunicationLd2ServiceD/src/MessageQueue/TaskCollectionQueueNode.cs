@@ -57,7 +57,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.MessageQueue
                 // Every waiter that is still open gets a Cancel result instead of an exception
                 // when the node is disposed without finishing.
                 waitTasks.Where(n => !n.IsClosed).ToList()
-                    .ForEach(wt => ThreadPool.QueueUserWorkItem(_ => wt.TaskCompletion.SetResult(new RoundtripResult<TResponse>(default, ResponseState.Cancel))));
+                    .ForEach(wt => ThreadPool.QueueUserWorkItem(_ => wt.TaskCompletion.SetResult(new RoundtripResult<TResponse>(default, ResponseState.Cancelled))));
                 waitTasks.Clear();
             }
         }
@@ -169,7 +169,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.MessageQueue
                         // instead.
                         if (cancel.IsCancellationRequested)
                         {
-                            wt.TaskCompletion.SetResult(new RoundtripResult<TResponse>(default, ResponseState.Cancel));
+                            wt.TaskCompletion.SetResult(new RoundtripResult<TResponse>(default, ResponseState.Cancelled));
                             return;
                         }
                         if (error != null)

@@ -34,29 +34,29 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages
       // 2C 01 00 00.
       switch ( dataType )
       {
-        case SoltanoDataType.None      : return Array.Empty<byte>();
-        case SoltanoDataType.Int16     : return BitConverter.GetBytes( Convert.ToInt16( value ) );
-        case SoltanoDataType.Int32     : return BitConverter.GetBytes( Convert.ToInt32( value ) );
-        case SoltanoDataType.Float     : return BitConverter.GetBytes( Convert.ToSingle( value ) );
-        case SoltanoDataType.PointFloat: return BitConverter.GetBytes( Convert.ToDouble( value ) );
+        case SoltanoDataType.Empty      : return Array.Empty<byte>();
+        case SoltanoDataType.I2     : return BitConverter.GetBytes( Convert.ToInt16( value ) );
+        case SoltanoDataType.I4     : return BitConverter.GetBytes( Convert.ToInt32( value ) );
+        case SoltanoDataType.R4     : return BitConverter.GetBytes( Convert.ToSingle( value ) );
+        case SoltanoDataType.R8: return BitConverter.GetBytes( Convert.ToDouble( value ) );
         // Surrounding spaces and NUL characters are trimmed before encoding, and no terminator is
         // appended. Both " AB " and "AB\0\0" encode as two bytes.
-        case SoltanoDataType.CharArray : return GetGciEncoding().GetBytes( value.ToString().Trim().Trim('\0') );
+        case SoltanoDataType.String : return GetGciEncoding().GetBytes( value.ToString().Trim().Trim('\0') );
         // True is sent as the two bytes FF FF and false as two zero bytes. Only bool, int and byte
         // can produce true; a positive long or short, for example, encodes as false.
-        case SoltanoDataType.BoolValue : return value is bool boolValue && boolValue ||
+        case SoltanoDataType.Bool : return value is bool boolValue && boolValue ||
                                             value is int intValue && intValue > 0  ||
                                             value is byte uintValue && uintValue > 0
                                            ? new byte[]{0xff, 0xff}
                                            : new byte[2];
         // Both byte-like cases always return exactly one byte.
-        case SoltanoDataType.SignedByte:   return FromSignedByteLike( value );
-        case SoltanoDataType.UnsignedByte: return FromUnsignedByteLike( value );
-        case SoltanoDataType.UWord:        return BitConverter.GetBytes( Convert.ToUInt16( value ) );
-        case SoltanoDataType.ULong:        return BitConverter.GetBytes( Convert.ToUInt32( value ) );
-        case SoltanoDataType.DInt:         return BitConverter.GetBytes( Convert.ToInt64( value ) );
-        case SoltanoDataType.UDInt:        return BitConverter.GetBytes( Convert.ToUInt64( value ) );
-        case SoltanoDataType.Array_USINT:  return (byte[]) value;
+        case SoltanoDataType.I1:   return FromSignedByteLike( value );
+        case SoltanoDataType.Ui1: return FromUnsignedByteLike( value );
+        case SoltanoDataType.Ui2:        return BitConverter.GetBytes( Convert.ToUInt16( value ) );
+        case SoltanoDataType.Ui4:        return BitConverter.GetBytes( Convert.ToUInt32( value ) );
+        case SoltanoDataType.I8:         return BitConverter.GetBytes( Convert.ToInt64( value ) );
+        case SoltanoDataType.Ui8:        return BitConverter.GetBytes( Convert.ToUInt64( value ) );
+        case SoltanoDataType.ByteArray:  return (byte[]) value;
         default:                       throw new ArgumentOutOfRangeException( nameof( dataType ), dataType, null );
       }
     }
@@ -179,49 +179,49 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages
 
       switch ( dataType )
       {
-        case SoltanoDataType.None:       
+        case SoltanoDataType.Empty:       
           return null;
         
-        case SoltanoDataType.Int16:
+        case SoltanoDataType.I2:
           return BitConverter.ToInt16( data, startIndex );
         
-        case SoltanoDataType.Int32:
+        case SoltanoDataType.I4:
           return BitConverter.ToInt32( data, startIndex );
         
-        case SoltanoDataType.Float:
+        case SoltanoDataType.R4:
           return BitConverter.ToSingle( data, startIndex );
         
-        case SoltanoDataType.PointFloat:
+        case SoltanoDataType.R8:
           return BitConverter.ToDouble( data, startIndex );
 
-        case SoltanoDataType.CharArray:
+        case SoltanoDataType.String:
           return GetGciEncoding().GetString( data, startIndex, length ).Trim().Trim('\0');
 
-        case SoltanoDataType.BoolValue:
+        case SoltanoDataType.Bool:
           // Any non-zero byte reads as true. Only the first byte is examined, although encoding
           // writes two.
           return data[startIndex] > 0;
 
-        case SoltanoDataType.SignedByte:
+        case SoltanoDataType.I1:
           // The byte is reinterpreted, so FF decodes as -1.
           return unchecked((sbyte)data[startIndex]);
 
-        case SoltanoDataType.UnsignedByte:
+        case SoltanoDataType.Ui1:
           return data[startIndex];
 
-        case SoltanoDataType.UWord:
+        case SoltanoDataType.Ui2:
           return BitConverter.ToUInt16( data, startIndex );
 
-        case SoltanoDataType.ULong:
+        case SoltanoDataType.Ui4:
           return BitConverter.ToUInt32( data, startIndex );
 
-        case SoltanoDataType.DInt:
+        case SoltanoDataType.I8:
           return BitConverter.ToInt64( data, startIndex );
 
-        case SoltanoDataType.UDInt:
+        case SoltanoDataType.Ui8:
           return BitConverter.ToUInt64( data, startIndex );
 
-        case SoltanoDataType.Array_USINT:        
+        case SoltanoDataType.ByteArray:        
           return data.Skip( startIndex ).Take( length ).ToArray();
 
         default: throw new ArgumentOutOfRangeException( nameof( dataType ), dataType, null );

@@ -87,7 +87,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages
       var service = (GciServiceId) data[1];
       // Byte 2 is masked separately for each enum so that each one holds only its own bit; other
       // bits in that byte are dropped.
-      var state = (GciState)( data[2] & (int) GciState.IsError );
+      var state = (GciState)( data[2] & (int) GciState.Error );
       var direction = (GciDirection)( data[2] & (int) GciDirection.Response );
       var tid = new TransactionId( data[3] ); 
       var payloaddSize = BitConverter.ToInt32( data, 4 );

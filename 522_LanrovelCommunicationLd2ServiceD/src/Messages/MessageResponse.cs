@@ -56,7 +56,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages
       // carries. A shorter response throws before any header check.
       if ( receivedBytes.Count < 28 )
       {
-        throw new SoltanoException(SoltanoError.InitResponseSize, SoltanoErrorCategory.Communication,  $"Init-response error: Size was smaller than 28: {receivedBytes.Count}.");
+        throw new SoltanoException(SoltanoError.PcDataSize, SoltanoErrorCategory.Gci,  $"Init-response error: Size was smaller than 28: {receivedBytes.Count}.");
       }
 
       Error = ValidateHeader();
@@ -79,20 +79,20 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages
     {
       if ( Header.Gmt != GciMessageType.Gci )
       {
-        return SoltanoError.InitResponseInvType;
+        return SoltanoError.PcGmtWrong;
       }
       // Only the request direction is rejected; any other direction value is accepted.
-      if ( Header.Direction == GciDirection.ToController )
+      if ( Header.Direction == GciDirection.Request )
       {
-        return SoltanoError.InitResponseInvDir;
+        return SoltanoError.PcGmqWrong;
       }
       if ( Header.Id.Value != requestHeader.Id.Value ) //also validated in client, but needed for individual telegram validation
       {
-        return SoltanoError.InitResponseInvId;
+        return SoltanoError.PcTidWrong;
       }
       if ( Header.Service != requestHeader.Service )
       {
-        return SoltanoError.InitResponseInvService;
+        return SoltanoError.PcGsvWrong;
       }
       return SoltanoError.None;
     }

@@ -115,7 +115,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Transport
             var items = messageQueue.Value.Count;
             // Requests are served only while the connection is established; in every other state
             // the queue is switched off.
-            messageQueue.Value.Enable = e.StateOfConnection == ConnectionState.Established;
+            messageQueue.Value.Enable = e.StateOfConnection == ConnectionState.Connected;
             Log.Create()
                 .Level(LogLevel.Verbose)
                 .Text(ToString)

@@ -34,9 +34,9 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages.Entiti
     public override DirectoryDeleteResponse ToResponse() => new DirectoryDeleteResponse( Header );
 
     /// <inheritdoc />
-    protected override HeaderData GetHeader( TransactionId id ) => new HeaderData( id, GciServiceId.DirectoryDeleteRequest, 
+    protected override HeaderData GetHeader( TransactionId id ) => new HeaderData( id, GciServiceId.FileRemoveDir, 
                                                                                    20 + pathInBytes.Length, 
-                                                                                   GciDirection.ToController );
+                                                                                   GciDirection.Request );
 
     /// <inheritdoc />
     protected override byte[] GetPayload()

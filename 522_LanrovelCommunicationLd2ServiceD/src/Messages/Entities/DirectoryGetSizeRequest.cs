@@ -34,8 +34,8 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages.Entiti
     public override DirectoryGetSizeResponse ToResponse() => new DirectoryGetSizeResponse( Header );
 
     /// <inheritdoc />
-    protected override HeaderData GetHeader( TransactionId id ) => new HeaderData( id, GciServiceId.DirectoryGetSizeRequest, 20 + pathInBytes.Length, 
-                                                                                   GciDirection.ToController );
+    protected override HeaderData GetHeader( TransactionId id ) => new HeaderData( id, GciServiceId.GetSizeDir, 20 + pathInBytes.Length, 
+                                                                                   GciDirection.Request );
 
     /// <inheritdoc />
     protected override byte[] GetPayload()

@@ -30,8 +30,8 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages.Entiti
     public override DirectoryReadNextResponse ToResponse() => new DirectoryReadNextResponse( Header, Handle );
 
     /// <inheritdoc />
-    protected override HeaderData GetHeader( TransactionId id ) => new HeaderData( id, GciServiceId.DirectoryReadNextRequest, 
-                                                                                   20, GciDirection.ToController, GciState.Ok );
+    protected override HeaderData GetHeader( TransactionId id ) => new HeaderData( id, GciServiceId.FileReadDirNext, 
+                                                                                   20, GciDirection.Request, GciState.Ok );
 
     /// <inheritdoc />
     protected override byte[] GetPayload()

@@ -45,7 +45,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages.Entiti
       var handle = new DirectoryHandle( BitConverter.ToUInt32( payload, 12 ) );
       if ( ! Handle.Equals( handle ) )
       {
-        throw new SoltanoException(SoltanoError.InvalidFileHandle, SoltanoErrorCategory.Communication, 
+        throw new SoltanoException(SoltanoError.GciInvalidFileHandle, SoltanoErrorCategory.Gci, 
                                string.Format( TextData.ErrorInvalidFileHandle, handle, Handle ) );
       }
       // The entry text runs from offset 16 to the end of the payload. If nothing remains after

@@ -51,10 +51,10 @@ public class DirectoryReadStartRequest : MessageRequest<DirectoryReadStartRespon
         // Payload length is 20 plus the encoded path, e.g. "/a" with its zero is 3 bytes, giving
         // 23.
         HeaderData header = new(id,
-                                GciServiceId.DIRECTORY_READ_START,
+                                GciServiceId.FileReadDirStart,
                                 20 // fixed part
                               + this.pathInBytes.Length, // path
-                                GciDirection.DOWNLOAD);
+                                GciDirection.Request);
 
         return header;
     }

@@ -50,10 +50,10 @@ public class DirectorySelectRequest : MessageRequest<DirectorySelectResponse>
     {
         // Payload length is 20 plus the encoded path length, including its terminating zero.
         HeaderData header = new(id,
-                                GciServiceId.DIRECTORY_SELECT,
+                                GciServiceId.FileChangeDir,
                                 20 // fixed part
                               + this.pathInBytes.Length, // path
-                                GciDirection.DOWNLOAD);
+                                GciDirection.Request);
 
         return header;
     }

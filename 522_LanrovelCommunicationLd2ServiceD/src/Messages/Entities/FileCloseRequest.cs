@@ -42,9 +42,9 @@ public class FileCloseRequest : MessageRequest<FileCloseResponse>
     {
         // Fixed 20-byte payload; nothing beyond the handle is sent.
         return new(id,
-                   GciServiceId.FILE_CLOSE,
+                   GciServiceId.FileClose,
                    20,
-                   GciDirection.DOWNLOAD);
+                   GciDirection.Request);
     }
 
     protected override Byte[] GetPayload()

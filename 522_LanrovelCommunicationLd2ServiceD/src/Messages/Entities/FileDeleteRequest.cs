@@ -56,9 +56,9 @@ public class FileDeleteRequest : MessageRequest<FileDeleteResponse>
     protected override HeaderData GetHeader(TransactionId id)
     {
         HeaderData header = new(id,
-                                GciServiceId.FILE_DELETE,
+                                GciServiceId.FileDelete,
                                 this.payload.Length, // delete request content
-                                GciDirection.DOWNLOAD);
+                                GciDirection.Request);
 
         return header;
     }

@@ -56,9 +56,9 @@ public class FileGetSizeRequest : MessageRequest<FileGetSizeResponse>
     protected override HeaderData GetHeader(TransactionId id)
     {
         return new(id,
-                   GciServiceId.FILE_GET_SIZE,
+                   GciServiceId.FileGetSize,
                    this.payload.Length, // content
-                   GciDirection.DOWNLOAD);
+                   GciDirection.Request);
     }
 
     protected override Byte[] GetPayload()

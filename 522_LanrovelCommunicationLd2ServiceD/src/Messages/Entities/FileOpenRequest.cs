@@ -61,9 +61,9 @@ public class FileOpenRequest : MessageRequest<FileOpenResponse>
     protected override HeaderData GetHeader(TransactionId id)
     {
         HeaderData header = new(id,
-                                GciServiceId.FILE_OPEN,
+                                GciServiceId.FileOpen,
                                 this.payload.Length, // content
-                                GciDirection.DOWNLOAD);
+                                GciDirection.Request);
 
         return header;
     }

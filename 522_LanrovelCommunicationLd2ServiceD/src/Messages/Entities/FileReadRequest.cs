@@ -49,9 +49,9 @@ public class FileReadRequest : MessageRequest<FileReadResponse>
     protected override HeaderData GetHeader(TransactionId id)
     {
         return new(id,
-                   GciServiceId.FILE_READ,
+                   GciServiceId.FileRead,
                    20, // content
-                   GciDirection.DOWNLOAD);
+                   GciDirection.Request);
     }
 
     protected override Byte[] GetPayload()

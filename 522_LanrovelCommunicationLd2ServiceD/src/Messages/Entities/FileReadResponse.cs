@@ -46,7 +46,7 @@ public class FileReadResponse : MessageResponse
         {
             // Thrown rather than stored in Error, so no content is kept for a mismatched handle.
             throw new SoltanoException(unchecked((SoltanoError)0xDDE11006),
-                                   SoltanoErrorCategory.Protocol,
+                                   SoltanoErrorCategory.Gci,
                                    String.Format(Resources.TextData.ErrorInvalidFileHandle,
                                                  readHandle,
                                                  this.Handle));

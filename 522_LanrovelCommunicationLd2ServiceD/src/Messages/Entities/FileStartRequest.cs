@@ -44,9 +44,9 @@ public class FileStartRequest : MessageRequest<FileStartResponse>
     protected override HeaderData GetHeader(TransactionId id)
     {
         HeaderData header = new(id,
-                                GciServiceId.FILE_START,
+                                GciServiceId.FileStart,
                                 20, // content
-                                GciDirection.DOWNLOAD);
+                                GciDirection.Request);
 
         return header;
     }

@@ -41,7 +41,7 @@ public class FileStartResponse : MessageResponse
         {
             // A mismatch throws a protocol error instead of setting Error.
             throw new SoltanoException(unchecked((SoltanoError)0xDDE11006),
-                                   SoltanoErrorCategory.Protocol,
+                                   SoltanoErrorCategory.Gci,
                                    String.Format(Resources.TextData.ErrorInvalidFileHandle,
                                                  readHandle,
                                                  this.Handle));

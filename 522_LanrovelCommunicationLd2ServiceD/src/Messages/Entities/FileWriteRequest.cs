@@ -51,10 +51,10 @@ public class FileWriteRequest : MessageRequest<FileWriteResponse>
     {
         // Length is 20 plus the content, e.g. 100 bytes of data give 120.
         return new(id,
-                   GciServiceId.FILE_WRITE,
+                   GciServiceId.FileWrite,
                    20 // fixed part
                  + this.FileContent.Length,
-                   GciDirection.DOWNLOAD);
+                   GciDirection.Request);
     }
 
     protected override Byte[] GetPayload()

@@ -44,7 +44,7 @@ public class FileWriteResponse : MessageResponse
         if (!readHandle.Equals(this.Handle))
         {
             throw new SoltanoException(unchecked((SoltanoError)0xDDE11006),
-                                   SoltanoErrorCategory.Protocol,
+                                   SoltanoErrorCategory.Gci,
                                    String.Format(Resources.TextData.ErrorInvalidFileHandle,
                                                  readHandle,
                                                  this.Handle));

@@ -24,7 +24,7 @@ public class GetSegmentSizeRequest : MessageRequest<GetSegmentSizeResponse>
 
     protected override HeaderData GetHeader(TransactionId id)
     {
-        return new(id, GciServiceId.GET_SEGMENT_SIZE, 20, GciDirection.DOWNLOAD);
+        return new(id, GciServiceId.GetSegmentSize, 20, GciDirection.Request);
     }
 
     protected override Byte[] GetPayload()

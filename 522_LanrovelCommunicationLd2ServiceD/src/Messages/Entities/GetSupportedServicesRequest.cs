@@ -24,9 +24,9 @@ public class GetSupportedServicesRequest : MessageRequest<GetSupportedServicesRe
     protected override HeaderData GetHeader(TransactionId id)
     {
         return new(id,
-                   GciServiceId.GET_SUPPORTED_SERVICES,
+                   GciServiceId.GetSupportedServices,
                    20,
-                   GciDirection.DOWNLOAD);
+                   GciDirection.Request);
     }
 
     protected override Byte[] GetPayload()

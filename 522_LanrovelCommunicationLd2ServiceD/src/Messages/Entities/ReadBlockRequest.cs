@@ -52,9 +52,9 @@ public class ReadBlockRequest : MessageRequest<ReadBlockResponse>
         // bytes.
         Int32 contentSize = 4 * (this.Parameters.Length + 5);
         HeaderData header = new(id,
-                                GciServiceId.READ_DATA_BLOCK,
+                                GciServiceId.ParameterReadBlock,
                                 contentSize,
-                                GciDirection.DOWNLOAD);
+                                GciDirection.Request);
 
         return header;
     }

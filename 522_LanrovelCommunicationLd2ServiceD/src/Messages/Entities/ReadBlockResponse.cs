@@ -39,11 +39,11 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages.Entiti
 
     private ReadSingleResult[] DecodeResults (byte[] payload) {
       // Default: Alle Parameter ohne Ergebnis auf Error =Byte Credit limit=
-      var parameterToResult = Parameters.ToDictionary(p => p.Id, p => new ReadSingleResult(p, SoltanoError.ByteCreditLimit, SoltanoErrorCategory.ByteCredit, true));
+      var parameterToResult = Parameters.ToDictionary(p => p.Id, p => new ReadSingleResult(p, SoltanoError.GciNoRespAvailable, SoltanoErrorCategory.Gci, true));
       // The fixed part of the reply is 20 bytes, so anything shorter cannot hold the entry count
       // and is rejected.
       if (payload == null || payload.Length < 20)
-        throw new SoltanoException (SoltanoError.ResponseTooShort, SoltanoErrorCategory.ByteCredit, TextData.ErrorReadBlockResponseNotEnoughBytes);
+        throw new SoltanoException (SoltanoError.PcDataSize, SoltanoErrorCategory.Gci, TextData.ErrorReadBlockResponseNotEnoughBytes);
 
       // Byte 4 carries the number of 8-byte entries that follow the 20-byte fixed part.
       var length = payload [4];
@@ -53,7 +53,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages.Entiti
       var totalLength = position + (length * stepLength);
       if (payload.Length < totalLength)
         throw new SoltanoException (
-          SoltanoError.ResponseTooShort, SoltanoErrorCategory.ByteCredit,
+          SoltanoError.PcDataSize, SoltanoErrorCategory.Gci,
           string.Format (TextData.ErrorReadBlockResponseNotEnoughBytes2, totalLength, payload.Length, length)
         );
 
@@ -69,7 +69,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages.Entiti
           // A content length of 0x84 marks the 4 data bytes as an error code instead of a value.
           if (contentLength == ErrorSizeValue) {
             var error = (SoltanoError)BitConverter.ToUInt32 (payload, position + 4);
-            parameterToResult [parameterId] = new ReadSingleResult (currentResult.Parameter, error, SoltanoErrorCategory.ByteCredit, true);
+            parameterToResult [parameterId] = new ReadSingleResult (currentResult.Parameter, error, SoltanoErrorCategory.Gci, true);
           }
           else {
             var dataType = currentResult.Parameter.DataType;

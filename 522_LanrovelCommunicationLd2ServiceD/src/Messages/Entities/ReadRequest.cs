@@ -32,7 +32,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages.Entiti
     public override string ToString () => $"{base.ToString ()} for {Parameter}";
 
     protected override HeaderData GetHeader (TransactionId id) => new (
-        id, GciServiceId.Read, 20, 0, 0, GciMessageType.Request
+        id, GciServiceId.ParameterRead, 20, 0, 0, GciMessageType.Request
     );
 
     protected override byte[] GetPayload () {

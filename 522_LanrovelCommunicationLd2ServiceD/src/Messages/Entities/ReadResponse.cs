@@ -32,7 +32,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages.Entiti
 
       var type = payload [2];
       DataType = (Contracts.GciType)type;
-      if (DataType == Contracts.GciType.Object || DataType == Contracts.GciType.String) {
+      if (DataType == Contracts.GciType.OctetString || DataType == Contracts.GciType.VisibleString) {
         // Object and string values start after the 20-byte fixed part; other types start at byte
         // 12.
         Value = GciValueConverter.GetValue (payload, Parameter.DataType, 20, int.MaxValue);
@@ -54,10 +54,10 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages.Entiti
       // The sub index is read as two bytes starting at byte 8.
       var subIndexRes = BitConverter.ToUInt16 (payload, 8);
       if (! (index == indexRes)) {
-        Error = SoltanoError.InvalidParamIndex;
+        Error = SoltanoError.PcInvalidIndex;
       }
       if (! (subIndex == subIndexRes)) {
-        Error = SoltanoError.InvalidParamSubIndex;
+        Error = SoltanoError.PcInvalidSubIndex;
       }
     }
 

@@ -28,7 +28,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages.Entiti
       // Example: 10 parameters give 20 + 10 * 8 = 100 bytes.
       var size = 20 + (parameters.Length * 4 * 2);
       return new (
-        id, GciServiceId.WriteBlock, size, 0, 0, GciMessageType.Request
+        id, GciServiceId.ParameterWriteBlock, size, 0, 0, GciMessageType.Request
       );
     }
 

@@ -36,7 +36,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages.Entiti
 
     private WriteSingleResult[] DecodeResult (byte[] payload) {
       // Default: Alle Parameter ohne Ergebnis auf Error =Byte Credit limit=
-      var parameterToResult = requests.ToDictionary(r => r.Parameter.Id, r => new WriteSingleResult(r.Parameter, SoltanoError.ByteCreditLimit, SoltanoErrorCategory.ByteCredit, true));
+      var parameterToResult = requests.ToDictionary(r => r.Parameter.Id, r => new WriteSingleResult(r.Parameter, SoltanoError.GciNoRespAvailable, SoltanoErrorCategory.Gci, true));
 
       var stepLength = 8;
       var position = 20;
@@ -59,7 +59,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages.Entiti
         if (parameterToResult.TryGetValue (parameterId, out currentResult)) {
           if (contentLength == ErrorSizeValue) {
             var error = (SoltanoError)BitConverter.ToUInt32 (payload, position + 4);
-            parameterToResult[parameterId] = new WriteSingleResult(currentResult.Parameter, error, SoltanoErrorCategory.ByteCredit, true);
+            parameterToResult[parameterId] = new WriteSingleResult(currentResult.Parameter, error, SoltanoErrorCategory.Gci, true);
           }
           else {
             parameterToResult[parameterId] = new WriteSingleResult(currentResult.Parameter, true);

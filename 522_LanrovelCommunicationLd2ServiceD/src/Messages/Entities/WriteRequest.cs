@@ -31,13 +31,13 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages.Entiti
 
     protected override HeaderData GetHeader (TransactionId id) {
       var size = 20;
-      if (dataType == GciType.Object || dataType == GciType.String) {
+      if (dataType == GciType.OctetString || dataType == GciType.VisibleString) {
         // Other types add nothing here, so their value has to fit within the 20-byte fixed part.
         size += valueBytes.Length;
       }
 
       return new (
-        id, GciServiceId.Write, size, 0, 0, GciMessageType.Request
+        id, GciServiceId.ParameterWrite, size, 0, 0, GciMessageType.Request
       );
     }
 
@@ -49,7 +49,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Messages.Entiti
       var indexBytes = BitConverter.GetBytes (parameter.Index);
       BlockCopy (indexBytes, 0, payload, 4, indexBytes.Length);
       SetByte (payload, 8, parameter.SubIndex);
-      var offset = dataType == GciType.Object || dataType == GciType.String ? 20 : 12;
+      var offset = dataType == GciType.OctetString || dataType == GciType.VisibleString ? 20 : 12;
       BlockCopy (valueBytes, 0, payload, offset, Math.Min (valueBytes.Length, payload.Length - offset));
 
       return payload;
