@@ -3,7 +3,7 @@ using System.Text;
 using System.Reflection;
 using System.Xml;
 using System.Xml.Serialization;
-using _3S.ElreVia.PInvoke;
+using PELTELOR.ElreVia.PInvoke;
 using System.Runtime.InteropServices;
 using System.IO;
 

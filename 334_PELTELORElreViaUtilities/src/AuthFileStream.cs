@@ -19,6 +19,11 @@ namespace PELTELOR.ElreVia.Utilities
       private readonly string _stPath;
       private bool _bWritten;
 
+      public AuthFileStream(string stPath, FileMode mode, FileAccess access)
+         : this(stPath, mode, access, FileShare.Read, 4096, FileOptions.None, false)
+      {
+      }
+
       public AuthFileStream(string stPath, FileMode mode, FileAccess access, FileShare share, int bufferSize, FileOptions options, bool bSkipAuthentication)
          : base(Checked(stPath, mode, access, share, bSkipAuthentication), mode, access, share, bufferSize, options)
       {

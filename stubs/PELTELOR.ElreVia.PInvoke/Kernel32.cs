@@ -125,6 +125,24 @@ namespace PELTELOR.ElreVia.PInvoke
          return Try(() => File.Copy(Plain(stSource), Plain(stDest), !bFailIfExists));
       }
 
+      /// <summary>
+      /// The long form of a path: here every name is already long, so the path itself.
+      /// </summary>
+      public static uint GetLongPathName(string stShortPath, System.Text.StringBuilder sbLongPath, uint nBufferLength)
+      {
+         string stPlain = Plain(stShortPath);
+         if (!File.Exists(stPlain) && !Directory.Exists(stPlain))
+         {
+            return 0;
+         }
+         if (stShortPath.Length >= nBufferLength)
+         {
+            return (uint)stShortPath.Length + 1;
+         }
+         sbLongPath.Clear().Append(stShortPath);
+         return (uint)stShortPath.Length;
+      }
+
       public static SafeFileHandle CreateFile(string stPath, FileAccessFlags access, FileShare share, IntPtr securityAttributes,
          FileMode mode, FileFlagsAndAttributes flags, IntPtr template)
       {

@@ -34,6 +34,34 @@ namespace PELTELOR.ElreVia.Core.Components
       }
 
       /// <summary>
+      /// The plug-in cache file of an installation's root folder: one per user and root folder, in
+      /// the user's local application data, named by a hash of the root folder's full path.
+      /// </summary>
+      public static string CalculatePlugInCacheFile(string stRootFolder, bool bCreateDirectoryIfNotExisting)
+      {
+         string stFullRoot = Path.GetFullPath(stRootFolder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar).ToLowerInvariant();
+         string stHash;
+         using (System.Security.Cryptography.SHA1 sha1 = System.Security.Cryptography.SHA1.Create())
+         {
+            stHash = BitConverter.ToString(sha1.ComputeHash(System.Text.Encoding.UTF8.GetBytes(stFullRoot))).Replace("-", "");
+         }
+         string stFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ELREVIA", "PlugInCaches");
+         if (bCreateDirectoryIfNotExisting)
+         {
+            Directory.CreateDirectory(stFolder);
+         }
+         return Path.Combine(stFolder, stHash + ".plugincache");
+      }
+
+      /// <summary>
+      /// The plug-in cache files of an installation's root folder.
+      /// </summary>
+      public static string[] CalculatePlugInCacheFile(string stRootFolder)
+      {
+         return new string[] { CalculatePlugInCacheFile(stRootFolder, false) };
+      }
+
+      /// <summary>
       /// The two prefixes of the platform name one namespace.
       /// </summary>
       private static string NormalizeName(string stName)

@@ -1,0 +1,29 @@
+using System.Text;
+
+namespace PELTELOR.ElreVia.Utilities
+{
+   /// <summary>
+   /// The platform's string builder (StringBuilder is sealed, so it wraps one).
+   /// </summary>
+   public class LStringBuilder
+   {
+      private readonly StringBuilder _sb = new StringBuilder();
+
+      public LStringBuilder Append(string value)
+      {
+         _sb.Append(value);
+         return this;
+      }
+
+      public LStringBuilder AppendLine(string value)
+      {
+         _sb.AppendLine(value);
+         return this;
+      }
+
+      public override string ToString()
+      {
+         return _sb.ToString();
+      }
+   }
+}
