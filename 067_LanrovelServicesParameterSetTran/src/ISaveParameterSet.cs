@@ -25,5 +25,7 @@ namespace Lanrovel.Services.ParameterSetTransfer
         /// Set only by the constructor, so a handler sees one fixed outcome per save.
         /// </summary>
         public bool Success { get; private set; }
+
+        public IDevice Device { get; private set; }
     }
 }

@@ -13,5 +13,11 @@ namespace Lanrovel.Engineering
     /// </summary>
     Static,
     Transient,
+
+    /// <summary>
+    /// The names some components use: Singleton is Static; Default is Unity's default, Transient.
+    /// </summary>
+    Singleton = Static,
+    Default = Transient,
   }
 }

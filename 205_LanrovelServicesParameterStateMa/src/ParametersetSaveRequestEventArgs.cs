@@ -17,5 +17,7 @@ namespace Lanrovel.Services.ParameterStateManager {
       // comes from CancelEventArgs and starts false.
       this.Devices = devices;
     }
+
+    public ReadOnlyCollection<IDevice> Devices { get; private set; }
   }
 }

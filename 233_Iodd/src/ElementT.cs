@@ -126,7 +126,7 @@ namespace Iodd
 			}
 		}
 
-		public IEnumerable<T> GetChildren<T>(string elementName)
+		public IEnumerable<T> GetChildren<T>(string elementName = null)
 			where T : ElementT
 		{
 			// Returns null rather than an empty list when the element has never had children;

@@ -61,5 +61,7 @@ namespace Lanrovel.Engineering.ParameterStateManager.Contracts.Services
             // handler sets it to true to ask that the save of these parameter sets be stopped.
             this.Devices = devices;
         }
+
+        public Lanrovel.Engineering.ReadOnlyCollection<IDevice> Devices { get; private set; }
     }
 }

@@ -1,18 +1,19 @@
 using System;
 using Lanrovel.Model.Device;
-using Lanrovel.Model.Parameter;
+using Lanrovel.Engineering.Parameter.Contracts.Model;
 
 namespace Lanrovel.Services.HelpManager.ParameterHints
 {
     public partial class HelpParmeterEventArgs : EventArgs
     {
         /// <summary>
-        /// Set only in the constructors; the class is partial, so Parameter and Device are declared
-        /// elsewhere and are assigned here too.
+        /// Set only in the constructors, Parameter and Device as well.
         /// </summary>
         public string RtfHelpText { get; private set; }                           
         public string StringHelpText { get; private set; }
         public bool HelpExists { get; private set; }
+        public IParameter Parameter { get; private set; }
+        public IDevice Device { get; private set; }
 
         public HelpParmeterEventArgs(bool helpExists, IParameter parameter, 
             string rtfHelpText, string helpTextValue)

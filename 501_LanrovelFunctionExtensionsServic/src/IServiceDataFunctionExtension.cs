@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Engineering.ComponentModel.FunctionStrategies;
-using Lanrovel.Model.Parameter;
+using Lanrovel.Engineering.Parameter.Contracts.Model;
 
 namespace Lanrovel.FunctionExtensions.ServiceDataUpload
 {

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Engineering.Tests
 {
+    [Collection("SystemManager")]
     public class SystemManagerTests
     {
         private class ConfigurationUser

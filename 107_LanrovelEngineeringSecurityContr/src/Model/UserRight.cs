@@ -10,6 +10,7 @@ namespace Lanrovel.Engineering.Security.Contracts.Model
     public enum UserRight : uint
     {
         None = 0,
+        NoRight = None,
         BasicDiagnosis = 0x0001u,
         ManualOperation = 0x0002u,
         AdvancedDiagnosis = 0x0004u,

@@ -12,6 +12,8 @@ namespace Lanrovel.Engineering.MonitorWindowManager.Contracts.Model
             // visible to handlers; null is accepted unchanged.
             Parameters = listParameters;
         }
+
+        public Collection<IParameter> Parameters { get; private set; }
     }
 
 }

@@ -1,0 +1,12 @@
+using System;
+
+namespace Lanrovel.Engineering
+{
+    /// <summary>
+    /// Marks an interface as a strategy: a function that each device type implements in its own way.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Interface, AllowMultiple = false, Inherited = false)]
+    public sealed class StrategyAttribute : Attribute
+    {
+    }
+}
