@@ -14,6 +14,8 @@ namespace Lanrovel.Safety.Services
 		Muting,
 		ChangeCipSafetyPassword,
 		VerifyCipSafetyPassword,
-		ResetCipSafetyOutputConnectionOwnership
+		ResetCipSafetyOutputConnectionOwnership,
+		// The name the verification module asks for the password dialog by.
+		Password = EnterPassword
 	}
 }

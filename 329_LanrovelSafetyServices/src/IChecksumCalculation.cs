@@ -14,6 +14,7 @@ public interface IChecksumCalculation
 	/// </summary>
 	Checksum CalculateChecksum( byte[] value, Checksum baseChecksum );
 	Checksum CalculateChecksum( string value, Checksum baseChecksum );
+	Checksum CalculateChecksum( short value, Checksum baseChecksum );
 	/// <summary>
 	/// The data type decides how the value is turned into bytes before it is added.
 	/// </summary>

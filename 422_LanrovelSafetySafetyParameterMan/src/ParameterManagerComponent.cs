@@ -16,6 +16,7 @@ namespace Lanrovel.Safety.SafetyParameterManager
        
         private readonly IEventAggregator eventAggregator;
         private SafetyParameterset parameterset;
+        private EncryptedParameterset encryptedParameterset;
         private IParameterValue sosObservedParameter;
         private IDictionary<string, List<IParameterRelation>> irrelevantParametersMap;
         private IDictionary<string, IParameterValue> cachedParametersMap;

@@ -59,3 +59,62 @@ namespace Safety.Tests
         public void Dispose() { }
     }
 }
+
+namespace Safety.Tests
+{
+    // A safety option description as the description manager reads it from a package: parameters and relations only.
+    internal class TestDescription : ISafetyOptionDescription
+    {
+        public List<ISafetyParameter> ParameterList = new List<ISafetyParameter>();
+        public List<IParameterRelation> Relations = new List<IParameterRelation>();
+        public string DeviceTypeName => "test";
+        public Version Version => new Version(1, 0);
+        public Version InternalVersion => Version;
+        public IEnumerable<ISafetyOptionStrategy> Strategies => new ISafetyOptionStrategy[0];
+        public List<ISafetyOptionStrategy> StrategyList = new List<ISafetyOptionStrategy>();
+        public ISafetyOptionStrategy GetStrategy(string name) => StrategyList.Find(s => s.Name == name);
+        public IEnumerable<ISafetyParameter> Parameters => ParameterList;
+        public IEnumerable<IParameterGroup> ParameterGroups => new IParameterGroup[0];
+        public IEnumerable<IParameterRelation> ParameterRelations => Relations;
+        public IEnumerable<IParameterMapping> ParameterMappings => new IParameterMapping[0];
+        public IParameterRelation GetParameterRelation(ISafetyParameter parameter, object value) => Relations.Find(r => r.BaseParameter == parameter && r.Value.Equals(value));
+        public void AddChecksum(ChecksumSource source, Checksum checksum) { }
+        public Checksum GetChecksum(ChecksumSource source) => null;
+    }
+
+    internal class TestRelation : IParameterRelation
+    {
+        public ISafetyParameter BaseParameter { get; set; }
+        public object Value { get; set; }
+        public IEnumerable<ISafetyParameter> IrrelevantParameters { get; set; }
+    }
+}
+
+namespace Safety.Tests
+{
+    // The description manager as the host loads it: hands out one description with its strategies.
+    internal class TestDescriptionManager : Lanrovel.Safety.Services.IDescriptionManager
+    {
+        public ISafetyOptionDescription SafetyOptionDescription { get; set; }
+        public string ErrorMessage { get; set; }
+        public OperationResult LoadSafetyOptionDescription(object engineeringDevice, FileInfo safetyPackageFile, System.Globalization.CultureInfo culture) => throw new NotSupportedException();
+        public ISafetyOptionDescription GetSafetyOptionDescription(object engineeringDevice) => SafetyOptionDescription;
+        public Checksum CalculateChecksum(ISafetyOptionDescription description, ChecksumSource checksumSource) => throw new NotSupportedException();
+        public Checksum CalculateChecksum(object document, ChecksumSource checksumSource) => throw new NotSupportedException();
+        public Checksum CalculateResourceChecksum(object resource, object document) => throw new NotSupportedException();
+        public OperationResult<System.Drawing.Image> GetImage(ISafetyOptionDescription description, IParameterGroup parameterGroup) => throw new NotSupportedException();
+        public string GetSelectText(ISafetyParameter parameter, object value) => throw new NotSupportedException();
+        public bool HasParameter(ISafetyOptionDescription description, string parameterId) => throw new NotSupportedException();
+        public ISafetyParameter GetParameter(ISafetyOptionDescription description, string parameterId) => throw new NotSupportedException();
+        public bool HasVisibleParameters(IParameterGroup parameterGroup) => throw new NotSupportedException();
+    }
+
+    internal class TestStrategy : ISafetyOptionStrategy
+    {
+        public Dictionary<string, string> Values = new Dictionary<string, string>();
+        public string Name { get; set; }
+        public string Implementation => Name;
+        public IEnumerable<IStrategyProperty> Properties => new IStrategyProperty[0];
+        public string GetProperty(string name) => Values.TryGetValue(name, out var value) ? value : null;
+    }
+}

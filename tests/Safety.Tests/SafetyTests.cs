@@ -101,6 +101,10 @@ namespace Safety.Tests
         {
             public TestDeviceInformation(string encodedType) { EncodedType = encodedType; }
             public string EncodedType { get; }
+            public bool HasMemoryModuleChecksum => false;
+            public string SafetyModuleChecksum => null;
+            public string MemoryModuleChecksum => null;
+            public string DeviceName => null;
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Lanrovel.Safety.Model
             ErrorCode = errorCode;
             Index = index;
             SubIndex = subIndex;
-            ErrorDescription = errorDescription;
+            Description = errorDescription;
         }
 
         public string ErrorCode { get; private set; }
@@ -19,6 +19,6 @@ namespace Lanrovel.Safety.Model
 
         public int SubIndex { get; private set; }
 
-        public string ErrorDescription { get; private set; }
+        public string Description { get; private set; }
     }
 }

@@ -7,7 +7,8 @@ namespace Lanrovel.Safety.Integration.Adapters
     {
         Offline,
         Online,
-        ConnectedOffline,
-        ConnectedOnline
+        // The names the device communication uses for the same two states.
+        ConnectedOffline = Offline,
+        ConnectedOnline = Online
     }
 }

@@ -5,5 +5,8 @@ namespace Lanrovel.Safety.Model.CipSafety
     /// </summary>
     public class TunId
     {
+        public string NodeId { get; set; }
+
+        public string SafetyNetworkNumber { get; set; }
     }
 }
