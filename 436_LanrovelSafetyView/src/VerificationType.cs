@@ -10,6 +10,12 @@ namespace Lanrovel.Safety.View
 		ParametersetRelease,
 		SafetyEncoderConfirmation,
 		RestartAcknowledge,
-		ResetErrorAcknowledge
+		ResetErrorAcknowledge,
+		// The names the verification module uses.
+		Confirmation = SafetyAddressConfirmation,
+		Release = ParametersetRelease,
+		Encoder = SafetyEncoderConfirmation,
+		Restart = RestartAcknowledge,
+		ResetError = ResetErrorAcknowledge
 	}
 }
