@@ -36,6 +36,7 @@ namespace Soltano.ErrorCodes
         CCdtProtocol = Soltano,
         CCdtSystem = Win,
         HResult = Win,
-        EcsyErrorClass = Win
+        EcsyErrorClass = Win,
+        DriverLocalError = Win
     }
 }

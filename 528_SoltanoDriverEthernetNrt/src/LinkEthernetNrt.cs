@@ -82,7 +82,7 @@ namespace Soltano.Driver.EthernetNrt
             Id = id;
 
             // read Mac Addr without Arp the first time Lanrovel_i500 Ethernet2serial
-            if (((DriverEthernetNrt) DriverParent
+            if ((((DriverEthernetNrt) DriverParent)
                                        .VerifyGciPropertiesByMac ==
                  1) & readMac) // i500_2_Serial_V1_8
             {
