@@ -291,15 +291,15 @@ namespace Lanrovel.Oscilloscope2.Common
                     return Resources.Rising;
                 case TriggerEdge.Falling:
                     return Resources.Falling;
-                case TriggerEdge.Change:
+                case TriggerEdge.Changing:
                     return Resources.Changing;
-                case TriggerEdge.EqualTo:
+                case TriggerEdge.EqualToValue:
                     return Resources.EqualToValue;
-                case TriggerEdge.NotEqualTo:
+                case TriggerEdge.NotEqualToValue:
                     return Resources.NotEqualToValue;
-                case TriggerEdge.GreaterThan:
+                case TriggerEdge.GreaterThanValue:
                     return Resources.GreaterThanValue;
-                case TriggerEdge.LessThan:
+                case TriggerEdge.LessThanValue:
                     return Resources.LessThanValue;
                 // Edges not listed give an empty label.
                 default:

@@ -2,7 +2,6 @@ using Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation;
 using System.ComponentModel;
 using System;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
-using Lanrovel.Engineering.Oscilloscope.Contracts.Model.CycleBased;
 
 namespace Lanrovel.Engineering.Oscilloscope.Contracts.View
 {

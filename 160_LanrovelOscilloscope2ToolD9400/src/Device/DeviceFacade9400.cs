@@ -2283,7 +2283,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Device
             long setPointMid = (this.DeviceAdapter.ReadParameterValue(this._toolBase.ModelFactory.CreateAddress<ICodeAddress>(DataNo730 + triggerIndex, DataIndexTrigger + 1)).ToInt64() << 0x10) & 0x00ffffff0000;
             long setPointHigh = (this.DeviceAdapter.ReadParameterValue(this._toolBase.ModelFactory.CreateAddress<ICodeAddress>(DataNo730 + triggerIndex, DataIndexTrigger + 2)).ToInt64() << 0x28) & unchecked((long)0xffffff0000000000);
             long setPoint = setPointLow | setPointMid | setPointHigh;
-            TriggerEdge edge = mode == (int)TriggerMode.FallingEdge ? TriggerEdge.Falling : (mode == (int)TriggerMode.RisingEdge ? TriggerEdge.Rising : TriggerEdge.Change);
+            TriggerEdge edge = mode == (int)TriggerMode.FallingEdge ? TriggerEdge.Falling : (mode == (int)TriggerMode.RisingEdge ? TriggerEdge.Rising : TriggerEdge.Changing);
 
             foreach (IChannel channel in oscillogram.Channels)
             {
@@ -2688,7 +2688,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Device
             return triggerList.AsReadOnly();
         }
 
-        public IEnumerable<TriggerEdge> AllowedTriggerEdges => new List<TriggerEdge> { TriggerEdge.Rising, TriggerEdge.Falling, TriggerEdge.Change }.AsReadOnly();
+        public IEnumerable<TriggerEdge> AllowedTriggerEdges => new List<TriggerEdge> { TriggerEdge.Rising, TriggerEdge.Falling, TriggerEdge.Changing }.AsReadOnly();
 
         public string TriggerConditionLabel => string.Empty;
 

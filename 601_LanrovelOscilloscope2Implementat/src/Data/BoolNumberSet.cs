@@ -69,9 +69,9 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
 		{
 			switch (numberSymbol)
 			{
-				case NumberSymbol.SetEmpty:
+				case NumberSymbol.Zero:
 					return new BoolNumber(false);
-				case NumberSymbol.SetOne:
+				case NumberSymbol.One:
 					return new BoolNumber(true);
 				// Symbols other than SetOne give false, since a boolean has no pi, NaN or epsilon.
 				default:

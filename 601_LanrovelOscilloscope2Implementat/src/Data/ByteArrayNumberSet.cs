@@ -52,23 +52,23 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
 		{
 			switch (numberSymbol)
 			{
-				case NumberSymbol.SetEmpty:
+				case NumberSymbol.Zero:
 					// Symbols produce single-byte ByteNumber values, not byte sequences.
 					return new ByteNumber(0);
-				case NumberSymbol.SetOne:
+				case NumberSymbol.One:
 					return new ByteNumber(1);
-				case NumberSymbol.SetPi:
+				case NumberSymbol.π:
 					// Pi and e round to 3 and 3.
 					return new ByteNumber(System.Convert.ToByte(System.Math.Round(Math.PI)));
-				case NumberSymbol.SetE:
+				case NumberSymbol.E:
 					return new ByteNumber(System.Convert.ToByte(System.Math.Round(Math.E)));
-				case NumberSymbol.SetEpsilon:
+				case NumberSymbol.ε:
 					return new ByteNumber(1);
-				case NumberSymbol.SetNaN:
+				case NumberSymbol.NotANumber:
 					return new ByteNumber(0);
-				case NumberSymbol.SetMin:
+				case NumberSymbol.NegativeInfinity:
 					return new ByteNumber(0);
-				case NumberSymbol.SetMax:
+				case NumberSymbol.PositiveInfinity:
 					return new ByteNumber(255);
 				default:
 					// Unknown symbols give the default ByteNumber.

@@ -85,22 +85,22 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
                 case NumberSymbol.One:
                     converted = new ByteNumber(1);
                     break;
-                case NumberSymbol.Pi:
+                case NumberSymbol.π:
                     converted = new ByteNumber(Convert.ToByte(Math.Round(Math.PI)));
                     break;
                 case NumberSymbol.E:
                     converted = new ByteNumber(Convert.ToByte(Math.Round(Math.E)));
                     break;
-                case NumberSymbol.Epsilon:
+                case NumberSymbol.ε:
                     converted = new ByteNumber(1);
                     break;
-                case NumberSymbol.NaN:
+                case NumberSymbol.NotANumber:
                     converted = new ByteNumber(0);
                     break;
-                case NumberSymbol.MinValue:
+                case NumberSymbol.NegativeInfinity:
                     converted = new ByteNumber(0);
                     break;
-                case NumberSymbol.MaxValue:
+                case NumberSymbol.PositiveInfinity:
                     converted = new ByteNumber(255);
                     break;
                 default:

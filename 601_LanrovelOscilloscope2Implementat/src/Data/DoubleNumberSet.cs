@@ -65,13 +65,13 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
                 case NumberSymbol.NegativeInfinity:
                     value = new DoubleNumber(double.NegativeInfinity);
                     break;
-                case NumberSymbol.NaN:
+                case NumberSymbol.NotANumber:
                     value = new DoubleNumber(double.NaN);
                     break;
                 case NumberSymbol.One:
                     value = new DoubleNumber(1.0);
                     break;
-                case NumberSymbol.Pi:
+                case NumberSymbol.π:
                     value = new DoubleNumber(Math.PI);
                     break;
                 case NumberSymbol.PositiveInfinity:
@@ -83,7 +83,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
                 case NumberSymbol.E:
                     value = new DoubleNumber(Math.E);
                     break;
-                case NumberSymbol.Epsilon:
+                case NumberSymbol.ε:
                     value = new DoubleNumber(double.Epsilon);
                     break;
             }

@@ -80,7 +80,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
                     result = new Int16Number(1);
                     break;
 
-                case NumberSymbol.PI:
+                case NumberSymbol.π:
                     // PI rounds to 3.
                     result = new Int16Number(Convert.ToInt16(Math.Round(Math.PI)));
                     break;
@@ -94,13 +94,11 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
                     result = new Int16Number(Convert.ToByte(Math.Round(Math.E)));
                     break;
 
-                case NumberSymbol.Min:
                     // Min and Max give 0 and 1, not the Int16 range. The range comes from the
                     // MinValue and MaxValue properties.
                     result = new Int16Number(0);
                     break;
 
-                case NumberSymbol.Max:
                     result = new Int16Number(1);
                     break;
                 default:

@@ -85,7 +85,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
             Int32Number number;
             switch (numberSymbol)
             {
-                case NumberSymbol.MinusInf:
+                case NumberSymbol.NegativeInfinity:
                     number = new Int32Number(Int32.MinValue);
                     break;
                 case NumberSymbol.Zero:
@@ -96,11 +96,11 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
                     break;
                 // Whole numbers have no smaller positive step, so Epsilon maps to 1, the same
                 // value as ToleranceOffsetValue.
-                case NumberSymbol.Epsilon:
+                case NumberSymbol.ε:
                     number = new Int32Number(1);
                     break;
                 // An int has no NaN, so NaN maps to 0, and IsNaN on the result is false.
-                case NumberSymbol.NaN:
+                case NumberSymbol.NotANumber:
                     number = new Int32Number(0);
                     break;
                 case NumberSymbol.E:
@@ -109,10 +109,10 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
                     break;
                 // The infinities map to the ends of the int range, so comparisons against them
                 // behave like comparisons with the limits.
-                case NumberSymbol.Infinity:
+                case NumberSymbol.PositiveInfinity:
                     number = new Int32Number(Int32.MaxValue);
                     break;
-                case NumberSymbol.Pi:
+                case NumberSymbol.π:
                     // Rounding pi (about 3.142) gives 3.
                     number = new Int32Number(Convert.ToInt32(Math.Round(Math.PI)));
                     break;

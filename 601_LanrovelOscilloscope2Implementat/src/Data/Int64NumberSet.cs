@@ -61,31 +61,31 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
 			var res = new Int64Number();
 			switch (numberSymbol)
 			{
-				case NumberSymbol.MinValue:
+				case NumberSymbol.NegativeInfinity:
 					res = new Int64Number(Int64.MinValue);
 					break;
 				case NumberSymbol.Zero:
 					res = new Int64Number(0);
 					break;
-				case NumberSymbol.EulerNumber:
+				case NumberSymbol.E:
 					// E rounds to 3 and Pi also rounds to 3.
 					res = new Int64Number(Convert.ToInt64(Math.Round(Math.E)));
 					break;
 				case NumberSymbol.One:
 					res = new Int64Number(1);
 					break;
-				case NumberSymbol.PiNumber:
+				case NumberSymbol.π:
 					res = new Int64Number(Convert.ToInt64(Math.Round(Math.PI)));
 					break;
-				case NumberSymbol.Epsilon:
+				case NumberSymbol.ε:
 					// The smallest positive step for an integer is 1.
 					res = new Int64Number(1);
 					break;
-				case NumberSymbol.NaN:
+				case NumberSymbol.NotANumber:
 					// NaN has no integer form and is mapped to zero.
 					res = new Int64Number(0);
 					break;
-				case NumberSymbol.MaxValue:
+				case NumberSymbol.PositiveInfinity:
 					res = new Int64Number(Int64.MaxValue);
 					break;
 			}

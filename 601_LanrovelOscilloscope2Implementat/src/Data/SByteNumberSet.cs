@@ -76,14 +76,14 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
                 case NumberSymbol.NegativeInfinity:
                     res = new SByteNumber(sbyte.MinValue);
                     break;
-                case NumberSymbol.NaN:
+                case NumberSymbol.NotANumber:
                     res = new SByteNumber(0);
                     break;
                 case NumberSymbol.One:
-                case NumberSymbol.Epsilon:
+                case NumberSymbol.ε:
                     res = new SByteNumber(1);
                     break;
-                case NumberSymbol.Pi:
+                case NumberSymbol.π:
                     // Pi and E both round to 3, so they cannot be told apart in this set.
                     res = new SByteNumber(Convert.ToSByte(Math.Round(Math.PI)));
                     break;

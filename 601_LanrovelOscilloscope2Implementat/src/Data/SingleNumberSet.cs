@@ -72,13 +72,13 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
                 case Engineering.Oscilloscope.Contracts.Model.Data.NumberSymbol.NegativeInfinity:
                     res = new SingleNumber(float.NegativeInfinity);
                     break;
-                case Engineering.Oscilloscope.Contracts.Model.Data.NumberSymbol.NaN:
+                case Engineering.Oscilloscope.Contracts.Model.Data.NumberSymbol.NotANumber:
                     res = new SingleNumber(float.NaN);
                     break;
                 case Engineering.Oscilloscope.Contracts.Model.Data.NumberSymbol.One:
                     res = new SingleNumber(1);
                     break;
-                case Engineering.Oscilloscope.Contracts.Model.Data.NumberSymbol.Pi:
+                case Engineering.Oscilloscope.Contracts.Model.Data.NumberSymbol.π:
                     res = new SingleNumber(Convert.ToSingle(Math.PI));
                     break;
                 case Engineering.Oscilloscope.Contracts.Model.Data.NumberSymbol.E:
@@ -90,7 +90,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
                 case Engineering.Oscilloscope.Contracts.Model.Data.NumberSymbol.Zero:
                     res = new SingleNumber(0);
                     break;
-                case Engineering.Oscilloscope.Contracts.Model.Data.NumberSymbol.Epsilon:
+                case Engineering.Oscilloscope.Contracts.Model.Data.NumberSymbol.ε:
                     // float.Epsilon is the smallest positive denormal, not machine epsilon.
                     res = new SingleNumber(float.Epsilon);
                     break;

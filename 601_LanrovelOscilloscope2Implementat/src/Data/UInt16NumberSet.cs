@@ -66,11 +66,11 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
             UInt16Number value;
             switch (numberSymbol)
             {
-                case NumberSymbol.Pi:
+                case NumberSymbol.π:
                     // Pi rounds to 3.
                     value = new UInt16Number(Convert.ToUInt16(Math.Round(Math.PI)));
                     break;
-                case NumberSymbol.Max:
+                case NumberSymbol.PositiveInfinity:
                     value = new UInt16Number(UInt16.MaxValue);
                     break;
                 case NumberSymbol.E:
@@ -80,14 +80,13 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
                 case NumberSymbol.One:
                     value = new UInt16Number(0x01);
                     break;
-                case NumberSymbol.IterateFalseFirst:
+                case NumberSymbol.NegativeInfinity:
                     value = new UInt16Number(0x00);
                     break;
-                case NumberSymbol.NaN:
+                case NumberSymbol.NotANumber:
                 case NumberSymbol.Zero:
                     value = new UInt16Number(0x00);
                     break;
-                case NumberSymbol.IterateTrueFirst:
                     value = new UInt16Number(0x01);
                     break;
                 default:

@@ -71,12 +71,12 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
 
       switch (numberSymbol)
       {
-      case NumberSymbol.ZERO:
+      case NumberSymbol.Zero:
       {
         res = new UInt32Number(0);
         break;
       }  
-      case NumberSymbol.ONE:
+      case NumberSymbol.One:
       {
         res = new UInt32Number(1);
         break;
@@ -89,31 +89,29 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
         break;
       }
 
-      case NumberSymbol.PI:
+      case NumberSymbol.π:
       {
         res = new UInt32Number(Convert.ToUInt32(Math.Round(Math.PI)));
         break;
       }
 
-      case NumberSymbol.MAXIMUM:
+      case NumberSymbol.PositiveInfinity:
       {
             res = new UInt32Number(UInt32.MaxValue);
             break;
       }
 
-      case NumberSymbol.MINIMUM:
+      case NumberSymbol.NegativeInfinity:
       {
             res = new UInt32Number(0);
             break;
       }
 
-      case NumberSymbol.BOOLEAN_MINIMUM:
       {
             res = new UInt32Number(0);
             break;
       }
 
-      case NumberSymbol.BOOLEAN_MAXIMUM:
       {
            
             res = new UInt32Number(1);

@@ -153,15 +153,15 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
             switch (numberSymbol)
             {
                 case NumberSymbol.Zero:
-                case NumberSymbol.MinValue:
+                case NumberSymbol.NegativeInfinity:
 					// The minimum of an unsigned type coincides with zero.
 					value = new UInt64Number(0);
                     break;
                 case NumberSymbol.One:
-                case NumberSymbol.MinPosValue:
+                case NumberSymbol.ε:
 					value = new UInt64Number(1);
                     break;
-                case NumberSymbol.Pi:
+                case NumberSymbol.π:
 					// Rounded to 3, the nearest integer.
 					value = new UInt64Number(Convert.ToUInt64(Math.Round(Math.PI)));
                     break;
@@ -169,7 +169,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
 					// Rounded to 3, the nearest integer.
 					value = new UInt64Number(Convert.ToUInt64(Math.Round(Math.E)));
                     break;
-                case NumberSymbol.Infinity:
+                case NumberSymbol.PositiveInfinity:
 					// Infinity maps to long.MaxValue, not ulong.MaxValue, which keeps it positive
 					// when read back through ToInt64.
 					value = new UInt64Number(Convert.ToUInt64(long.MaxValue));

@@ -13,7 +13,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Oscillogram
         /// </summary>
         internal ChannelTrigger()
         {
-            TriggerEdge = TriggerEdge.PositiveEdge;
+            TriggerEdge = TriggerEdge.Rising;
             Delay = 0;
             TriggerIndex = -1;
         }
@@ -91,7 +91,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Oscillogram
                 // Boolean sources always trigger on True, replacing any earlier value.
                 if (_channel.SignalSource.NumberSet.IsBool)
                 {
-                    TriggerValue = _channel.SignalSource.NumberSet.CreateNumber(NumberSymbol.True);
+                    TriggerValue = _channel.SignalSource.NumberSet.CreateNumber(NumberSymbol.One);
                 }
                 else
                 {

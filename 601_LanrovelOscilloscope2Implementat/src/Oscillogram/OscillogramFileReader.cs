@@ -626,19 +626,19 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Oscillogram
             }
             else if (operatorString == @"Sub")
             {
-                mathSignalSource.Operator = MathOperator.Subtract;
+                mathSignalSource.Operator = MathOperator.Sub;
             }
             else if (operatorString == @"Mul")
             {
-                mathSignalSource.Operator = MathOperator.Multiply;
+                mathSignalSource.Operator = MathOperator.Mul;
             }
             else if (operatorString == @"Div")
             {
-                mathSignalSource.Operator = MathOperator.Divide;
+                mathSignalSource.Operator = MathOperator.Div;
             }
             else if (operatorString == @"FFT")
             {
-                mathSignalSource.Operator = MathOperator.FastFourier;
+                mathSignalSource.Operator = MathOperator.Fft;
             }
             else
             {
@@ -646,7 +646,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Oscillogram
                 throw new XmlException(@"Operator in formula is unknown.");
             }
 
-            if (mathSignalSource.Operator == MathOperator.FastFourier)
+            if (mathSignalSource.Operator == MathOperator.Fft)
             {
                 var xmlWindowFunction = xmlMath.GetAttribute(@"WindowFunction");
                 if (xmlWindowFunction == @"Bartlett")
@@ -684,7 +684,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Oscillogram
                 else
                 {
                     // Any missing or unknown window name falls back to Rectangular.
-                    mathSignalSource.WindowFunction = WindowFunction.Rectangular;
+                    mathSignalSource.WindowFunction = WindowFunction.None;
                 }
             }
 
@@ -1176,16 +1176,16 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Oscillogram
                     trigger.TriggerEdge = TriggerEdge.Changing;
                     break;
                 case @"GreaterThanValue":
-                    trigger.TriggerEdge = TriggerEdge.GreaterThan;
+                    trigger.TriggerEdge = TriggerEdge.GreaterThanValue;
                     break;
                 case @"LessThanValue":
-                    trigger.TriggerEdge = TriggerEdge.LessThan;
+                    trigger.TriggerEdge = TriggerEdge.LessThanValue;
                     break;
                 case @"EqualToValue":
-                    trigger.TriggerEdge = TriggerEdge.Equal;
+                    trigger.TriggerEdge = TriggerEdge.EqualToValue;
                     break;
                 case @"NotEqualToValue":
-                    trigger.TriggerEdge = TriggerEdge.NotEqual;
+                    trigger.TriggerEdge = TriggerEdge.NotEqualToValue;
                     break;
                 
             }
@@ -1278,19 +1278,19 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Oscillogram
                 }
                 else if (edge == @"GreaterThan")
                 {
-                    channelTrigger.TriggerEdge = TriggerEdge.GreaterThan;
+                    channelTrigger.TriggerEdge = TriggerEdge.GreaterThanValue;
                 }
                 else if (edge == @"LessThan")
                 {
-                    channelTrigger.TriggerEdge = TriggerEdge.LessThan;
+                    channelTrigger.TriggerEdge = TriggerEdge.LessThanValue;
                 }
                 else if (edge == @"Equal")
                 {
-                    channelTrigger.TriggerEdge = TriggerEdge.Equal;
+                    channelTrigger.TriggerEdge = TriggerEdge.EqualToValue;
                 }
                 else if (edge == @"NotEqual")
                 {
-                    channelTrigger.TriggerEdge = TriggerEdge.NotEqual;
+                    channelTrigger.TriggerEdge = TriggerEdge.NotEqualToValue;
                 }
 
                 return channelTrigger;

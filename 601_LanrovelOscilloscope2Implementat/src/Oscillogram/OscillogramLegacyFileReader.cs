@@ -492,7 +492,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Oscillogram
                     Tools.InitializeTriggerSetPointValue(ToolBase, oscillogram.Trigger as ITriggerWithValue);
 
                     //TriggerEdge
-                    valueTrigger.TriggerEdge = xmlElementGlobalTriggerCondition.Attributes[TRIGGEREDGE].Value == "LowHigh" ? TriggerEdge.LowHigh : TriggerEdge.HighLow;
+                    valueTrigger.TriggerEdge = xmlElementGlobalTriggerCondition.Attributes[TRIGGEREDGE].Value == "LowHigh" ? TriggerEdge.Rising : TriggerEdge.Falling;
 
                     //<Record TriggerPositionPoint=></Record>
                     XmlElement recordElement = xmlElementGdo[RECORD];
@@ -572,11 +572,11 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Oscillogram
             // Both "LowHigh" and "1" mean a rising edge; every other value means falling.
             if (triggerEdgeConfigValue == "LowHigh" || triggerEdgeConfigValue == "1")
             {
-                trigger.TriggerEdge = TriggerEdge.LowHigh;
+                trigger.TriggerEdge = TriggerEdge.Rising;
             }
             else
             {
-                trigger.TriggerEdge = TriggerEdge.HighLow;
+                trigger.TriggerEdge = TriggerEdge.Falling;
             }
 
             //TriggerValue 
@@ -585,7 +585,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Oscillogram
             // falling edge at 0.
             if (triggerChannel.SignalSource.NumberSet.IsBool)
             {
-                trigger.TriggerValue = trigger.TriggerEdge == TriggerEdge.LowHigh ? triggerChannel.SignalSource.NumberSet.CreateNumber(1) : triggerChannel.SignalSource.NumberSet.CreateNumber(0);
+                trigger.TriggerValue = trigger.TriggerEdge == TriggerEdge.Rising ? triggerChannel.SignalSource.NumberSet.CreateNumber(1) : triggerChannel.SignalSource.NumberSet.CreateNumber(0);
             }
             else
             {
@@ -1153,7 +1153,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Oscillogram
                 var values = Convert.FromBase64String(yData.Attributes["CurveYData"].Value);
 
                 // Clone Number Values
-                var curveData=channel.SignalSource.NumberSet.IsBool ? ConvertArray(values, typeof(bool)) : ConvertArray(values, channel.SignalSource.NumberSet.CreateNumber(NumberSymbol.First).Value.GetType());
+                var curveData=channel.SignalSource.NumberSet.IsBool ? ConvertArray(values, typeof(bool)) : ConvertArray(values, channel.SignalSource.NumberSet.CreateNumber(NumberSymbol.Zero).Value.GetType());
 
                 //<Curves ChannelNo="1">@QualityData</Curves>
                 var qualityData = Convert.FromBase64String(yData.Attributes[QUALITY].Value);                 

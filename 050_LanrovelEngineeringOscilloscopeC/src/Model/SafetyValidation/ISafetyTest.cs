@@ -1,3 +1,4 @@
+using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Data;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
 using System.Collections.Generic;
 

@@ -3,7 +3,6 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTe
     using Engineering.Oscilloscope.Contracts;
     using Engineering.Oscilloscope.Contracts.Model.SafetyValidation;
     using Engineering.Oscilloscope.Contracts.Model.Oscillogram;
-    using Properties;
 
     /// <summary>
     /// Class SLP3PositiveTest.

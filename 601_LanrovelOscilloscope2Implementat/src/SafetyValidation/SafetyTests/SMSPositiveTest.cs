@@ -3,7 +3,7 @@ using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation;
 using System;
 using System.Collections.Generic;
-using Resources = Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTests.SafetyTestResources;
+using Resources = Lanrovel.Oscilloscope2.Implementations.Model.Resources;
 
 namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTests
 {

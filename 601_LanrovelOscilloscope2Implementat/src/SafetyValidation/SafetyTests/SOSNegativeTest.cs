@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation;
-using Resources = Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTests.SafetyTestResources;
+using Resources = Lanrovel.Oscilloscope2.Implementations.Model.Resources;
 using Lanrovel.Engineering.Oscilloscope.Contracts;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
 

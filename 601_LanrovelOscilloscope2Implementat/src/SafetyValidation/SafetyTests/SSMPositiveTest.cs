@@ -4,7 +4,6 @@ using Lanrovel.Engineering.Oscilloscope.Contracts;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Data;
-using Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTestTosResources;
 #endregion
 
 

@@ -5,7 +5,6 @@ using Lanrovel.Engineering.Oscilloscope.Contracts;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Data;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation;
-using Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTestTosResources;
 using Lanrovel.Oscilloscope2.Resources;
 #endregion
 

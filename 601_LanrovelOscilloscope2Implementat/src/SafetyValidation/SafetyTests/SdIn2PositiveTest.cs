@@ -3,7 +3,6 @@ using Lanrovel.Engineering.Oscilloscope.Contracts;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Data;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation;
-using Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTests.Resources;
 
 namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTests
 {

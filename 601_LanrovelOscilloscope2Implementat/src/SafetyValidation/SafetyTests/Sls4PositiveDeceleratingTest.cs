@@ -4,7 +4,7 @@ using Lanrovel.Engineering.Oscilloscope.Contracts;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Data;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation;
-using Resources = Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTests.SafetyTestResources;
+using Resources = Lanrovel.Oscilloscope2.Implementations.Model.Resources;
 
 namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTests
 {

@@ -4,7 +4,6 @@ using Lanrovel.Engineering.Logging;
 using Lanrovel.Engineering.Oscilloscope.Contracts;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Data;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
-using Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTestTosResources;
 using Lanrovel.Oscilloscope2.Resources;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation;
 #endregion
