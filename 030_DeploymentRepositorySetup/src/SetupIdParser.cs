@@ -82,7 +82,7 @@ namespace Deployment.Repository.Setup
                 throw new ArgumentNullException(nameof(storageKey));
 
             // strip file extension
-            string spec = storageKey.Split(Path.AltDirectorySeparatorChar).Last();
+            string spec = storageKey.Split('/').Last();
             // Only these extensions are accepted. ".setup.zip" names keep their extension because
             // the generic pattern expects it, and any other extension yields null.
             if (spec.EndsWith(".exe"))

@@ -123,7 +123,7 @@ public sealed class StatisticsService(
     try
     {
       await using var stream = new TemporaryStream(_environment.FileSystem, 1024 * 1024, true);
-      await using var writer = new StreamWriter(stream);
+      using var writer = new StreamWriter(stream);
 
       foreach (var entry in old)
       {

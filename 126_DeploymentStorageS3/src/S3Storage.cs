@@ -76,6 +76,7 @@ namespace Deployment.Storage.S3
 				// A custom endpoint gets path-style addressing, so the bucket name goes in the URL
 				// path rather than the host name.
 				awsS3Config.ForcePathStyle = true; //needed for minio or localstack
+				awsS3Config.UseDualstackEndpoint = false; // the SDK refuses dual-stack with a custom endpoint
 			}
 
 			// SQS does not get the dual-stack endpoint; only S3 does.

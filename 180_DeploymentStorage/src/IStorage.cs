@@ -20,7 +20,7 @@ public interface IStorage : IAsyncDisposable
     /// </summary>
     /// <param name="prefix">Prefix.</param>
     /// <returns>Observable sequence of object keys.</returns>
-    IObservable<string> EnumerateObjects(string prefix);
+    IObservable<string> EnumerateObjects(string prefix = "");
 
     /// <summary>
     /// Checks whether the referenced object exists in storage.

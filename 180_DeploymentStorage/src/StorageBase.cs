@@ -62,7 +62,7 @@ public abstract class StorageBase : IStorage
         }
     }
 
-    public IObservable<string> EnumerateObjects(string prefix)
+    public IObservable<string> EnumerateObjects(string prefix = "")
     {
         AssertOperationalState();
         return DoEnumerateObjects(prefix);

@@ -12,7 +12,7 @@ public static class StorageExtensions
     /// A source that never completes never finishes the task. Cancelling the token cancels the
     /// task.
     /// </summary>
-    public static Task<IEnumerable<string>> EnumerateObjectsAsync(this IStorage storage, string prefix, CancellationToken cancellationToken = default)
+    public static Task<IEnumerable<string>> EnumerateObjectsAsync(this IStorage storage, string prefix = "", CancellationToken cancellationToken = default)
     {
         return storage.EnumerateObjects(prefix)
             .Aggregate(new List<string>(), (accumulator, nextKey) =>

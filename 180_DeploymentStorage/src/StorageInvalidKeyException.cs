@@ -9,7 +9,7 @@ public class StorageInvalidKeyException : StorageException
     /// <summary>
     /// Signals that a key is badly formed for the store, such as having wrong delimiters.
     /// </summary>
-    public StorageInvalidKeyException(string? paramName, string? message, Exception? innerException)
+    public StorageInvalidKeyException(string? paramName, string? message, Exception? innerException = null)
         : base(paramName, message, innerException)
     {}
 

@@ -10,7 +10,7 @@ public class StorageNoSuchKeyException : StorageException
     /// Signals that the requested key does not exist, as opposed to an invalid key or a general
     /// store failure.
     /// </summary>
-    public StorageNoSuchKeyException(string? paramName, string? message, Exception? innerException)
+    public StorageNoSuchKeyException(string? paramName, string? message, Exception? innerException = null)
         : base(paramName, message, innerException)
     {}
 

@@ -12,7 +12,7 @@ public sealed class StorageObjectContent : IDisposable
     /// </summary>
     public Stream? Stream { get; private set; }
 
-    public StorageObjectContent(StorageObjectMetadata metadata, Stream? stream)
+    public StorageObjectContent(StorageObjectMetadata metadata, Stream? stream = null)
     {
         Metadata = metadata;
         Stream = stream;

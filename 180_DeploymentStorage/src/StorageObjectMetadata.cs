@@ -9,10 +9,10 @@ public class StorageObjectMetadata
     public long Size { get; }
     public DateTime LastModified { get; }
     public string ETag { get; }
-    public StorageObjectMetadata(long size, DateTime lastModified, string etag)
+    public StorageObjectMetadata(long size, DateTime lastModified, string eTag)
     {
         Size = size;
         LastModified = lastModified;
-        ETag = etag;
+        ETag = eTag;
     }
 }

@@ -7,7 +7,7 @@ public static class StorageUtils
     /// Delimiter checks are optional because some stores accept any key. When they are on, a
     /// backslash or a leading or trailing "/" is rejected, but an embedded "//" is allowed.
     /// </summary>
-    public static void ValidateKey(string? key, bool checkDirectoryDelimiters, string paramName)
+    public static void ValidateKey(string? key, bool checkDirectoryDelimiters = false, string paramName = "key")
     {
         if (key is null)
             throw new ArgumentNullException(paramName);

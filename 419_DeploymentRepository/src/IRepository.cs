@@ -9,8 +9,9 @@ namespace Deployment.Repository;
 
 public enum RepositoryProgressUnit
 {
-    Files,
-    Bytes
+    File,
+    Bytes,
+    BytePercent
 }
 
 public interface IRepository<TKey, TVersion> : IAsyncDisposable

@@ -18,10 +18,10 @@ public abstract class RepositoryBase<TKey, TVersion> : IRepository<TKey, TVersio
     private IArtifactHandler<TKey, TVersion>? _artifactHandler;
     private readonly bool _constructedByConfiguration;
 
-    protected RepositoryBase(IEnvironment environment, bool constructedByConfiguration)
+    protected RepositoryBase(IEnvironment environment, bool isInitializedSelf)
     {
         Environment = environment ?? throw new ArgumentNullException(nameof(environment));
-        _constructedByConfiguration = constructedByConfiguration;
+        _constructedByConfiguration = isInitializedSelf;
     }
 
     /// <summary>

@@ -1,6 +1,4 @@
 using Deployment.Common;
-using Deployment.Common.Helpers;
-using Deployment.Common.IO;
 using Deployment.Repository.Internal;
 using Deployment.Repository.Setup.Internal.OemSetupCache;
 using Deployment.Repository.Source;
@@ -32,7 +30,7 @@ namespace Deployment.Repository.Setup.Source
 		{
 			// The cache is created first because the enumerator and downloader share this one
 			// instance.
-			_oemSetupCache = new OemSetupCache.OemSetupCache(storage, environment.FileSystem);
+			_oemSetupCache = new OemSetupCache(storage, environment.FileSystem);
 			// SetupHandler reads ArtifactHandler, which the base constructor has already set up by
 			// the time this body runs.
 			_enumerator = new LocalSetupRepositoryEnumerator(storage, SetupHandler, environment.FileSystem, _oemSetupCache);
@@ -49,7 +47,7 @@ namespace Deployment.Repository.Setup.Source
 		{
 			// Storage is used here because this overload gets its storage from the configuration
 			// through the base class.
-			_oemSetupCache = new OemSetupCache.OemSetupCache(Storage, environment.FileSystem);
+			_oemSetupCache = new OemSetupCache(Storage, environment.FileSystem);
 			_enumerator = new LocalSetupRepositoryEnumerator(Storage, SetupHandler, environment.FileSystem, _oemSetupCache);
 			_downloader = new LocalSetupRepositoryDownloader(Storage, SetupHandler, environment.FileSystem, _oemSetupCache);
 		}

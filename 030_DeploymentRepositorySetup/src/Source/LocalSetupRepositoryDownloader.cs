@@ -1,6 +1,4 @@
 using Deployment.Common;
-using Deployment.Common.Helpers;
-using Deployment.Common.IO;
 using Deployment.Repository.Internal;
 using Deployment.Repository.Setup.Internal.OemSetupCache;
 using Deployment.Repository.Source;

@@ -24,7 +24,7 @@ namespace Deployment.Repository.Virtual
         private DateTimeOffset _invalidationTimeout = DateTimeOffset.MinValue;
 
         protected CombinedRepositoryBase(string name, bool isPublic, IEnumerable<IRepository<TKey, TVersion>> sourceRepositories, IEnvironment environment, IStorage browseDataStorage = null, JsonConverter[] jsonConverters = null)
-            : base(environment, initialized: false)
+            : base(environment, false)
         {
             Name = name ?? throw new ArgumentNullException(nameof(name));
             IsPublic = isPublic;
@@ -36,7 +36,7 @@ namespace Deployment.Repository.Virtual
         }
 
         protected CombinedRepositoryBase(CombinedRepositoryConfiguration<TKey, TVersion> configuration, IEnvironment environment, JsonConverter[] jsonConverters = null)
-            : base(environment, initialized: true)      // initialization from configuration
+            : base(environment, true)      // initialization from configuration
         {
             if (configuration == null)
                 throw new ArgumentNullException(nameof(configuration));
