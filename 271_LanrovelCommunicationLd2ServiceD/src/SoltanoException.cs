@@ -26,7 +26,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Contracts
         /// is None, the category becomes Undefined.
         /// </summary>
         public SoltanoException(SoltanoError errorCode,
-            SoltanoErrorCategory c,
+            SoltanoErrorCategory c = SoltanoErrorCategory.Soltano,
             string additionalInfo = "",
             Exception inner = null)
             : this(new DriverResult(errorCode, c), additionalInfo, inner)

@@ -236,8 +236,8 @@ namespace Lanrovel.Communication.Ld2.Service.Core.Cache.Legacy
 
         private async Task RaiseChannelViewChangedEventAsync(IChannelCacheView view)
         {
-            // The event always carries the Changed type together with the view's current state.
-            await cacheEventRaiser.RaiseChannelChangedAsync(new ChannelStateChangeEventArguments(Handle, new ChannelState(view.State, Changed), view.ClientHandle));
+            // The event always carries the StateChanged type together with the view's current state.
+            await cacheEventRaiser.RaiseChannelChangedAsync(new ChannelStateChangeEventArguments(Handle, new ChannelState(view.State, StateChanged), view.ClientHandle));
         }
     }
 }

@@ -3,6 +3,7 @@ namespace Lanrovel.Communication.Ld2.Service.Core.Cache.Legacy;
 using Contracts.Cache;
 using Contracts.Devices.FileAccess;
 using Contracts.EventHub;
+using Ld2.Service.Contracts;
 using Ld2.Service.Contracts.Devices;
 using Ld2.Service.Contracts.Handles;
 using Logging.Contracts;
@@ -210,7 +211,7 @@ public class ConnectionCacheEntry : IConnectionCacheEntry
         {
             // TryAdd keeps an existing state, so registering the same client twice does not reset
             // it to closed.
-            this.usages.TryAdd(handle, UsageState.IsClosed);
+            if (!this.usages.ContainsKey(handle)) this.usages.Add(handle, UsageState.IsClosed);
         }
 
         this.LogUsages(row);

@@ -9,30 +9,27 @@ namespace Lanrovel.Communication.Ld2.Service.Core.Driver;
 public static class Converters
 {
     /// <summary>
-    /// IP4_ADDRESS is passed as a visible string and BOOL_ARRAY as unknown. MAX is rejected as a
-    /// bound, not a type. Other defined members map to unknown, while undefined values, such as a
+    /// ArrayOfBool is passed as unknown. Other defined members map to unknown, while undefined values, such as a
     /// cast out-of-range integer, throw ArgumentOutOfRangeException.
     /// </summary>
     public static SoltanoDataType Convert(ItemDataType t) => t switch
     {
-        ItemDataType.IGNORE       => SoltanoDataType.SOLTANO_TYPE_UNKNOWN,
-        ItemDataType.UINT8        => SoltanoDataType.SOLTANO_TYPE_U8,
-        ItemDataType.INT8         => SoltanoDataType.SOLTANO_TYPE_I8,
-        ItemDataType.INT16        => SoltanoDataType.SOLTANO_TYPE_I16,
-        ItemDataType.UINT16       => SoltanoDataType.SOLTANO_TYPE_U16,
-        ItemDataType.INT32        => SoltanoDataType.SOLTANO_TYPE_I32,
-        ItemDataType.UINT32       => SoltanoDataType.SOLTANO_TYPE_U32,
-        ItemDataType.INT64        => SoltanoDataType.SOLTANO_TYPE_I64,
-        ItemDataType.UINT64       => SoltanoDataType.SOLTANO_TYPE_U64,
-        ItemDataType.REAL32       => SoltanoDataType.SOLTANO_TYPE_REAL32,
-        ItemDataType.REAL64       => SoltanoDataType.SOLTANO_TYPE_REAL64,
-        ItemDataType.STRING       => SoltanoDataType.SOLTANO_TYPE_VISIBLE_STRING,
-        ItemDataType.BOOL         => SoltanoDataType.SOLTANO_TYPE_BOOL,
-        ItemDataType.IP4_ADDRESS  => SoltanoDataType.SOLTANO_TYPE_VISIBLE_STRING,
-        ItemDataType.UINT8_ARRAY  => SoltanoDataType.SOLTANO_ARRAY_U8,
-        ItemDataType.BOOL_ARRAY   => SoltanoDataType.SOLTANO_TYPE_UNKNOWN,
-        ItemDataType.MAX => throw new ArgumentOutOfRangeException(nameof(t), t, null),
-        _ when Enum.IsDefined(t) => SoltanoDataType.SOLTANO_TYPE_UNKNOWN,
+        ItemDataType.Undefined    => SoltanoDataType.Empty,
+        ItemDataType.Byte         => SoltanoDataType.Ui1,
+        ItemDataType.Sbyte        => SoltanoDataType.I1,
+        ItemDataType.Short        => SoltanoDataType.I2,
+        ItemDataType.Ushort       => SoltanoDataType.Ui2,
+        ItemDataType.Int          => SoltanoDataType.I4,
+        ItemDataType.Uint         => SoltanoDataType.Ui4,
+        ItemDataType.Long         => SoltanoDataType.I8,
+        ItemDataType.Ulong        => SoltanoDataType.Ui8,
+        ItemDataType.Float        => SoltanoDataType.R4,
+        ItemDataType.Double       => SoltanoDataType.R8,
+        ItemDataType.String       => SoltanoDataType.String,
+        ItemDataType.Bool         => SoltanoDataType.Bool,
+        ItemDataType.ArrayOfByte  => SoltanoDataType.ByteArray,
+        ItemDataType.ArrayOfBool  => SoltanoDataType.Empty,
+        _ when Enum.IsDefined(typeof(ItemDataType), t) => SoltanoDataType.Empty,
         _ => throw new ArgumentOutOfRangeException(nameof(t), t, null)
     };
 }

@@ -48,11 +48,11 @@ namespace Lanrovel.Communication.Ld2.Service.Core.Driver
             this.log = log;
             this.clock = clock;
             times = new List<double>();
-            Info = new ChannelInfo(new ChannelHandle(handleFactory.GetNext())
+            Info = new ChannelInfo(new ChannelHandle(handleFactory.GetNext()))
             {
                 Id = driver.Id,
                 DisplayName = driver.Name
-            });
+            };
 
             deviceFileAccessDictionary = new ConcurrentDictionary<IConnectionAddress, IDeviceFileAccess>();
         }

@@ -1,7 +1,7 @@
 using Lanrovel.Communication.Ld2.Service.Contracts.Devices;
 using Lanrovel.Communication.Ld2.Service.Contracts.Devices.FileAccess;
 using Lanrovel.Communication.Ld2.Service.Contracts.Handles;
-using Lanrovel.Communication.Ld2.Service.Contracts.OnlineStates;
+//using Lanrovel.Communication.Ld2.Service.Contracts.OnlineStates;
 using Lanrovel.Communication.Ld2.Service.Driver.Contracts;
 using Lanrovel.Communication.Ld2.Service.Driver.Contracts.Files;
 using Lanrovel.Logging.Contracts;
@@ -121,9 +121,9 @@ namespace Lanrovel.Communication.Ld2.Service.Core.Driver
 		{
 			try
 			{
-				// Any SoltanoException from the time query counts as "does not exist", whatever its
+				// Any SoltanoException from the size query counts as "does not exist", whatever its
 				// cause.
-				var time=await handling.FileGetTimeAsync(new FileIdentification(filePath,0));
+				var time=await handling.FileGetSizeAsync(new FileIdentification(filePath,0));
 				return true;
 			}
 			catch(SoltanoException ex)
@@ -223,9 +223,9 @@ namespace Lanrovel.Communication.Ld2.Service.Core.Driver
 		{
 			var row = log.Create().Level(LogLevel.Info).Text(ToString).StartSpan();
 			var maxBytes=(uint)handling.MaxByteCount;
-			var handle=await handling.FileOpenAsync(FileAccess.ReadOnly,new FileIdentification(file, 0)).ConfigureAwait(false);
+			var handle=await handling.FileOpenAsync(FileAccess.ReadFromStart,new FileIdentification(file, 0)).ConfigureAwait(false);
 			FireBusyPulse();
-			var size = await handling.FileGetSizeAsync(handle).ConfigureAwait(false);
+			var size = await handling.FileGetSizeAsync(new FileIdentification(file, 0)).ConfigureAwait(false);
 			FireBusyPulse();
             var state=new OpenFileState(handle,size,true,maxBytes);
 			// The driver handle must not already be tracked. Otherwise the open is rejected.
@@ -251,16 +251,16 @@ namespace Lanrovel.Communication.Ld2.Service.Core.Driver
 				row.Error(ex);
 			}
 
-			var time = await handling.FileGetTimeAsync(handle).ConfigureAwait(false);
-			FireBusyPulse();
-			row.Text(TextData.DeviceFileAccessReadFileStart, handle, file, time.ToDateTimeUtc(), size).Set("State",state.ToString()).Write();
-			return new FileReadStartContent(Convert(handle),usedHashName??"",size,time.TimeInUtcOrDefault());
+			// The file protocol reports no file time, so the start content carries the default time.
+			var time = default(DateTime);
+			row.Text(TextData.DeviceFileAccessReadFileStart, handle, file, time, size).Set("State",state.ToString()).Write();
+			return new FileReadStartContent(Convert(handle),usedHashName??"",size,time);
         }
 
 		public async Task<FileWriteStartContent> StartWriteFileAsync(string file,uint fileSize,string hashName)
 		{
 			var row = log.Create().Level(LogLevel.Debug).Text(ToString).StartSpan();
-			var handle=await handling.FileOpenAsync(FileAccess.WriteOnly,new FileIdentification(file, 0)).ConfigureAwait(false);
+			var handle=await handling.FileOpenAsync(FileAccess.WriteNew,new FileIdentification(file, 0)).ConfigureAwait(false);
 			FireBusyPulse();
             // A write state starts at size 0. Only Position advances while writing.
             var state=new OpenFileState(handle,0,false,(uint)handling.MaxByteCount);

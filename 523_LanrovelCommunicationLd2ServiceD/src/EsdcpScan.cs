@@ -67,7 +67,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Scan.Esdcp
             // in the meantime are discarded.
             if (!isSendOk.Result)
             {
-                throw new Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoException(Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoError.TransportNoDataSended);
+                throw new Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoException(Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoError.IpNoValidInterface);
             }
 
             string[] result = [.. this.GetIpAddresses(responseTask.Result)];
@@ -92,7 +92,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Scan.Esdcp
 
             if (!isSendOk.Result)
             {
-                throw new Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoException(Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoError.TransportNoDataSended);
+                throw new Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoException(Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoError.IpNoValidInterface);
             }
 
             System.Collections.Generic.List<Lanrovel.Communication.Ld2.Shared.Contracts.IEthernetScanResult> result = this.GetScanResults(responseTask.Result);
@@ -123,7 +123,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Scan.Esdcp
 
             if (!isSendOk.Result)
             {
-                throw new Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoException(Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoError.TransportNoDataSended);
+                throw new Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoException(Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoError.IpNoValidInterface);
             }
 
             EsdcpScan.CheckSetIpResponseForError(responseTask.Result, configData);
@@ -143,9 +143,9 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Scan.Esdcp
                 case EsdcpCommand.ConfigAcknowledged:
                     break;
                 case EsdcpCommand.ConfigRejected:
-                    throw new Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoException(Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoError.EsdcpResponseUnexpected);
+                    throw new Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoException(Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoError.EsdcpConfigRefused);
                 default:
-                    throw new Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoException(Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoError.EsdcpResponseInvalid);
+                    throw new Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoException(Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoError.EsdcpInvalidResponse);
             }
 
             // Address, mask and gateway are compared only when the answer is longer than 54;
@@ -156,17 +156,17 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Scan.Esdcp
                 // the same error.
                 if (!answer.IpAddress.IsSame(configData.ValueIpAddress, 4))
                 {
-                    throw new Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoException(Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoError.EsdcpResponseInvalidIpAdr);
+                    throw new Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoException(Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoError.EsdcpConfigDontMatch);
                 }
 
                 if (!answer.SubnetMask.IsSame(configData.ValueSubnetMask, 4))
                 {
-                    throw new Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoException(Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoError.EsdcpResponseInvalidIpAdr);
+                    throw new Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoException(Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoError.EsdcpConfigDontMatch);
                 }
 
                 if (!answer.DefaultGateway.IsSame(configData.ValueGateway, 4))
                 {
-                    throw new Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoException(Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoError.EsdcpResponseInvalidIpAdr);
+                    throw new Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoException(Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoError.EsdcpConfigDontMatch);
                 }
             }
         }
@@ -299,7 +299,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Scan.Esdcp
             // no-data error.
             if (res.Data.Length == 0)
             {
-                throw new Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoException(Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoError.EsdcpResponseNoDataArrived);
+                throw new Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoException(Lanrovel.Communication.Ld2.Service.Driver.Contracts.SoltanoError.UdpRxTimeout);
             }
 
             return res.Data;

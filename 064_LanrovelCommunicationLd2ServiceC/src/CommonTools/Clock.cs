@@ -36,6 +36,8 @@ public class Clock : IClock, IDisposable
 
     public long GetGenerations(int milliseconds) => (milliseconds + IntervalMs - 1) / IntervalMs;
 
+    public TimeSpan GetTimeSince(long generation) => TimeSpan.FromMilliseconds((Generation - generation) * (double)IntervalMs);
+
     public long TimestampToGeneration(DateTime timestamp) =>
         (long)Math.Floor((timestamp.ToUniversalTime() - start).TotalMilliseconds / IntervalMs);
 

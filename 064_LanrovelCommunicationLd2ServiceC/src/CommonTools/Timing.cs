@@ -29,6 +29,8 @@ public interface IClock : IClockTimer
 {
     long GetGenerations(int milliseconds);
 
+    TimeSpan GetTimeSince(long generation);
+
     long TimestampToGeneration(DateTime timestamp);
 }
 

@@ -4,17 +4,17 @@ namespace Lanrovel.Communication.Ld2.Service.Contracts.Devices;
 
 public class DeviceConnectionChangedEventArgs : EventArgs
 {
-    public DeviceConnectionChangedEventArgs(ChannelHandle channel, IConnectionAddress connection, bool isOpen, bool isExchangedDevice)
+    public DeviceConnectionChangedEventArgs(ChannelHandle channel, IConnectionAddress address, bool isOpen, bool isExchangedDevice)
     {
         Channel = channel;
-        Connection = connection;
+        Address = address;
         IsOpen = isOpen;
         IsExchangedDevice = isExchangedDevice;
     }
 
     public ChannelHandle Channel { get; }
 
-    public IConnectionAddress Connection { get; }
+    public IConnectionAddress Address { get; }
 
     public bool IsOpen { get; }
 

@@ -3,7 +3,7 @@ using Lanrovel.Communication.Ld2.Service.Contracts.EventHub;
 using Lanrovel.Communication.Ld2.Service.Contracts.Handles;
 using Lanrovel.Communication.Ld2.Service.Core.Resources;
 using Lanrovel.Common.Tools.Contracts.Performance;
-using Lanrovel.Common.Tools;
+using Lanrovel.Communication.Ld2.Service.Driver.Common;
 using Lanrovel.Logging.Contracts;
 using System;
 using System.Collections.Concurrent;

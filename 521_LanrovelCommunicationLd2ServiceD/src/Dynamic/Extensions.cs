@@ -15,20 +15,19 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Polyfill.Dynamic
         public static Type ToClrType(this SoltanoDataType dataType) =>
             dataType switch
             {
-                SoltanoDataType.BooleanList or
                 SoltanoDataType.String => typeof(string),
-                SoltanoDataType.Boolean => typeof(bool),
-                SoltanoDataType.Integer8 => typeof(sbyte),
-                SoltanoDataType.Unsigned8 => typeof(byte),
-                SoltanoDataType.Integer16 => typeof(short),
-                SoltanoDataType.Unsigned16 => typeof(ushort),
-                SoltanoDataType.Integer32 => typeof(int),
-                SoltanoDataType.Unsigned32 => typeof(uint),
-                SoltanoDataType.Integer64 => typeof(long),
-                SoltanoDataType.Unsigned64 => typeof(ulong),
-                SoltanoDataType.Real => typeof(float),
-                SoltanoDataType.Real64 => typeof(double),
-                SoltanoDataType.OctetString => typeof(byte[]),
+                SoltanoDataType.Bool => typeof(bool),
+                SoltanoDataType.I1 => typeof(sbyte),
+                SoltanoDataType.Ui1 => typeof(byte),
+                SoltanoDataType.I2 => typeof(short),
+                SoltanoDataType.Ui2 => typeof(ushort),
+                SoltanoDataType.I4 => typeof(int),
+                SoltanoDataType.Ui4 => typeof(uint),
+                SoltanoDataType.I8 => typeof(long),
+                SoltanoDataType.Ui8 => typeof(ulong),
+                SoltanoDataType.R4 => typeof(float),
+                SoltanoDataType.R8 => typeof(double),
+                SoltanoDataType.ByteArray => typeof(byte[]),
                 _ => throw new ArgumentOutOfRangeException(nameof(dataType), dataType, null)
             };
     }

@@ -51,7 +51,7 @@ public class ItemRepository {
 
         var def = this.GetDefinitionNode(connection, address, entryFactory);
 
-        client.AddDefinition(@delegate: def);
+        client.AddDefinition(def);
         def.AddClient(client);
 
         return def;
@@ -108,7 +108,7 @@ public class ItemRepository {
         if (this._items.TryAdd(node.Handle, node)) this._metrics.SimpleCounter(TextData.KpiCacheTotalItemCount).Set(this._items.Count);
 
         client.AddItem(node);
-        client.AddDefinition(@delegate: definitionNode);
+        client.AddDefinition(definitionNode);
 
         definitionNode.AddItem(node);
 
