@@ -37,17 +37,6 @@ namespace PELTELOR.ElreVia.Core.Views
    }
 }
 
-namespace PELTELOR.ElreVia.Core.Components
-{
-   /// <summary>
-   /// A profile: the set of plug-ins and their versions that make up one product installation.
-   /// </summary>
-   [ReleasedClass]
-   public class Profile
-   {
-   }
-}
-
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    [ReleasedInterface]

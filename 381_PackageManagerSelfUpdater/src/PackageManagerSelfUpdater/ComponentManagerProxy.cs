@@ -19,16 +19,16 @@ namespace PackageManagerSelfUpdater
         private const string ASM_CORE = "Core.dll";
 
         private const string TYPE_COMPONENTMANAGER =
-            "_3S.ElreVia.Core.Components.ComponentManager";
+            "PELTELOR.ElreVia.Core.Components.ComponentManager";
 
         private const string TYPE_EXACTVERSIONCONSTRAINT =
-            "_3S.ElreVia.Core.Components.ExactVersionConstraint";
+            "PELTELOR.ElreVia.Core.Components.ExactVersionConstraint";
 
         private const string TYPE_NEWESTVERSIONCONSTRAINT =
-            "_3S.ElreVia.Core.Components.NewestVersionConstraint";
+            "PELTELOR.ElreVia.Core.Components.NewestVersionConstraint";
 
         private const string TYPE_PLUGINNAME =
-            "_3S.ElreVia.Core.Components.PlugInName";
+            "PELTELOR.ElreVia.Core.Components.PlugInName";
 
         #endregion
 

@@ -47,7 +47,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
       public bool Optional { get; set; }
    }
 
-   public sealed class ComponentModel
+   public sealed partial class ComponentModel
    {
       private static readonly ComponentModel s_singleton = new ComponentModel();
 

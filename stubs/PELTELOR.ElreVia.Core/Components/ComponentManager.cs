@@ -9,9 +9,9 @@ using System.Reflection;
 
 namespace PELTELOR.ElreVia.Core.Components
 {
-   public sealed class ComponentManager
+   public partial class ComponentManager
    {
-      private static readonly Lazy<ComponentManager> s_singleton = new Lazy<ComponentManager>(() => new ComponentManager());
+      private static ComponentManager s_singleton;
 
       private readonly object _lock = new object();
       private readonly HashSet<Assembly> _scanned = new HashSet<Assembly>();
@@ -20,17 +20,19 @@ namespace PELTELOR.ElreVia.Core.Components
       private readonly Dictionary<Type, object> _systemInstances = new Dictionary<Type, object>();
       private bool _bPlugInsFolderLoaded;
 
+      /// <summary>
+      /// The last component manager created; one is created on first use where none is.
+      /// </summary>
       public static ComponentManager Singleton
       {
-         get { return s_singleton.Value; }
-      }
-
-      /// <summary>
-      /// The folder the plug-in assemblies are loaded from: the folder of the running program.
-      /// </summary>
-      public string PlugInsFolder
-      {
-         get { return AppDomain.CurrentDomain.BaseDirectory; }
+         get
+         {
+            if (s_singleton == null)
+            {
+               new ComponentManager();
+            }
+            return s_singleton;
+         }
       }
 
       /// <summary>
@@ -113,7 +115,7 @@ namespace PELTELOR.ElreVia.Core.Components
       {
          _bPlugInsFolderLoaded = true;
          HashSet<string> loaded = new HashSet<string>(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name), StringComparer.OrdinalIgnoreCase);
-         foreach (string stFile in Directory.GetFiles(PlugInsFolder, "*.dll"))
+         foreach (string stFile in Directory.Exists(PlugInsFolder) ? Directory.GetFiles(PlugInsFolder, "*.dll") : new string[0])
          {
             if (loaded.Contains(Path.GetFileNameWithoutExtension(stFile)))
             {

@@ -291,3 +291,45 @@ namespace PELTELOR.ElreVia.Core.UndoManager
 {
    // The platform's undo manager namespace: the parts name it in using lines only.
 }
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+   /// <summary>
+   /// An archivable object that is stored with a storage version.
+   /// </summary>
+   [ReleasedInterface]
+   public interface IArchivable2 : IArchivable
+   {
+   }
+
+   /// <summary>
+   /// Marks a field or property that the archive stores under the value name.
+   /// </summary>
+   [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+   public sealed class DefaultSerializationAttribute : Attribute
+   {
+      public DefaultSerializationAttribute(string stValueName)
+      {
+         ValueName = stValueName;
+      }
+
+      public string ValueName { get; }
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.Components
+{
+   /// <summary>
+   /// The storage versions that a class or member is stored in.
+   /// </summary>
+   [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Field | AttributeTargets.Property)]
+   public sealed class StorageVersionAttribute : Attribute
+   {
+      public StorageVersionAttribute(string stVersionRangeList)
+      {
+         VersionRangeList = stVersionRangeList;
+      }
+
+      public string VersionRangeList { get; }
+   }
+}

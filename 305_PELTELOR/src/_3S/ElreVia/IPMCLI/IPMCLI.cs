@@ -8,6 +8,7 @@ using System.Linq;
 using System.Resources;
 using System.Text;
 using System.Threading.Tasks;
+using PELTELOR.ElreVia.IPMCLI;
 
 namespace _3S.ElreVia.IPMCLI
 {
