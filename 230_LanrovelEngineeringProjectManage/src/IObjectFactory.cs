@@ -1,8 +1,7 @@
 namespace Lanrovel.Engineering.ProjectManager.Contracts.Services
 {
   using System.IO;
-  using Lanrovel.Engineering.Lxd.Application;
-  using Lanrovel.Engineering.Lxd.Common;
+  using DorsaVo;
   using Lanrovel.Model.Device;
   using Lanrovel.Model.ProjectManager;
 

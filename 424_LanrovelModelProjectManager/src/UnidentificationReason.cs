@@ -18,6 +18,11 @@ namespace Lanrovel.Model.ProjectManager
         /// <summary>
         /// Device is unidentified because authentication failed
         /// </summary>
-        AuthenticationFailed = 2
+        AuthenticationFailed = 2,
+
+        /// <summary>
+        /// Device is unidentified because the identification failed
+        /// </summary>
+        IdentificationFailed = 3
     }
 }

@@ -3,7 +3,7 @@ namespace Lanrovel.Engineering.ApplicationLogic.Contracts.FunctionExtensions
     using System.Collections.Generic;
 
     using global::Engineering.ComponentModel.FunctionStrategies;
-    using Lanrovel.Engineering.Lxd.Common;
+    using DorsaVo;
     using Lanrovel.Engineering.Parameter.Contracts.Model;
 
     /// <summary>

@@ -1,0 +1,16 @@
+using Lanrovel.Model.Device;
+
+namespace Lanrovel.Engineering.Device.Contracts.Services
+{
+    /// <summary>
+    /// Reads and sets the application state (running, stopped) of a device.
+    /// </summary>
+    public interface IApplicationState
+    {
+        ApplicationStateAccess HasApplicationState(IDevice device);
+
+        IApplicationStateResult GetApplicationState(IDevice device, bool useCache);
+
+        IApplicationStateResult SetApplicationState(IDevice device, ApplicationState applicationState);
+    }
+}

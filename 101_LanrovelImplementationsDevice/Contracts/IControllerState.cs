@@ -1,0 +1,16 @@
+using Lanrovel.Model.Device;
+
+namespace Lanrovel.Engineering.Device.Contracts.Services
+{
+    /// <summary>
+    /// Reads and sets the controller state (enabled, inhibited) of a device.
+    /// </summary>
+    public interface IControllerState
+    {
+        bool HasControllerState(IDevice device);
+
+        IControllerStateResult GetControllerState(IDevice device, bool useCache);
+
+        IControllerStateResult SetControllerState(IDevice device, ControllerState controllerState);
+    }
+}

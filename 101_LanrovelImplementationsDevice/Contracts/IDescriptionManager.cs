@@ -1,0 +1,16 @@
+using Lanrovel.Model.Device;
+
+namespace Lanrovel.Engineering.Device.Contracts.Services
+{
+    /// <summary>
+    /// Holds the index of the device descriptions and the description of each device and module.
+    /// </summary>
+    public interface IDescriptionManager
+    {
+        void LoadDescriptionIndex();
+
+        IDeviceDescription GetDescription(IDevice device);
+
+        IDeviceModuleDescription GetDescription(IDeviceModule deviceModule);
+    }
+}

@@ -1,0 +1,18 @@
+using DorsaVo;
+using Lanrovel.Engineering.Ldp;
+using Lanrovel.Model.Device;
+
+namespace Lanrovel.Engineering.Device.Contracts.Services
+{
+    /// <summary>
+    /// Gives the LXD document of a device or module and the LDP package a description comes from.
+    /// </summary>
+    public interface ILxdDescriptionManager
+    {
+        LXDDevice GetLxd(IDevice device);
+
+        LXDDeviceModuleBase GetLxd(IDeviceModule deviceModule);
+
+        LDP GetLdp(IDescription description);
+    }
+}
