@@ -7,14 +7,14 @@ namespace Lanrovel.Motion.Contracts.Model
 	/// </summary>
 	public class ElementCollectionChangedEventArgs : CollectionChangeEventArgs
 	{
-		public ElementCollectionChangedEventArgs(System.ComponentModel.CollectionChangeAction action, MeasureSystemKind kind, ElementInfo changedElement) : base(action, changedElement)
+		public ElementCollectionChangedEventArgs(System.ComponentModel.CollectionChangeAction action, MeasureSystemKind kind, IMeasureSystem changedElement) : base(action, changedElement)
 		{
 			this.Kind = kind;
 			this.ChangedElement = changedElement;
 		}
 
-		private ElementInfo changedElement;
-		public ElementInfo ChangedElement
+		private IMeasureSystem changedElement;
+		public IMeasureSystem ChangedElement
 		{
 			get { return changedElement; }
 			private set { changedElement = value; }

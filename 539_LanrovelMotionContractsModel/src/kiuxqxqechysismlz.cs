@@ -28,7 +28,7 @@ List<int> MaxAllowedTappets { get; set; }
 int MaxAllowedSegments { get; set; }
 List<string> TappetTrackNames { get; set; }
 string CamTrackName { get; set; }
-ITappet CreateTappet(int trackId, int index, Quantity startPosition, Quantity endPosition, INumberSet numberFactory);
+ITappet CreateTappet(int trackId, int index, INumber startPosition, INumber endPosition, INumberSet numberFactory);
 bool RemoveTappet(int trackId);
 ITrack GetTrack(int trackId);
 ReadOnlyCollection<ITappet> GetTappets(int trackId);
@@ -46,15 +46,15 @@ T GetTemplateMeasureSystem<T>(int measureSystemId) where T : IMeasureSystemTempl
 /// Primary and Secondary each have their own applied measure system, selected by measurePurpose.
 /// </summary>
 int GetAppliedMeasureSystemId(MeasureSystemKind measurePurpose);
-ElementInfo GetAppliedMeasureSystem(MeasureSystemKind measurePurpose);
+IMeasureSystem GetAppliedMeasureSystem(MeasureSystemKind measurePurpose);
 void ApplyMeasureSystem(MeasureSystemKind measurePurpose, int measureSystemId);
 event CollectionChangeEventHandler TemplateMeasureSystemCollectionChanged;
 event CollectionChangeEventHandler AppliedMeasureSystemChanged;
-IMathematicalObject CreateMathematicalObject(int id, string classIdentifier, INumberSet numberFactory, ModelPoint startPosition, ModelPoint endPosition);
+IMathematicalObject CreateMathematicalObject(int id, string classIdentifier, INumberSet numberFactory, ExtremumPoint startPosition, ExtremumPoint endPosition);
 /// <summary>
 /// Same as the overload above, with the component's TargetTypeMode set from targetTypeMode.
 /// </summary>
-IMathematicalObject CreateMathematicalObject(int id, string classIdentifier, INumberSet numberFactory, ModelPoint startPosition, ModelPoint endPosition, int targetTypeMode);
+IMathematicalObject CreateMathematicalObject(int id, string classIdentifier, INumberSet numberFactory, ExtremumPoint startPosition, ExtremumPoint endPosition, int targetTypeMode);
 T GetComponent<T>(int id);
 IEnumerable<T> GetComponents<T>() where T : IMathematicalObject;
 void AddComponent(IMathematicalObject component);
@@ -65,19 +65,19 @@ bool ContainComponent(int id);
 /// Moves the given components by deltaPosition. The bool result reports whether the slide was
 /// carried out, so callers check it rather than assume the move took place.
 /// </summary>
-bool TrySlideModelComponents(int[] ids, Quantity deltaPosition, SlideBoundary slidingDirection, INumberSet numberFactory, ConditionMode PreviousState);
+bool TrySlideModelComponents(int[] ids, INumber deltaPosition, SlideBoundary slidingDirection, INumberSet numberFactory, ConditionMode PreviousState);
 /// <summary>
 /// Velocity, acceleration and jerk slides share the shape of the model slide but take no
 /// SlideBoundary.
 /// </summary>
-bool TrySlideVelocityComponents(int[] ids, Quantity deltaPosition, INumberSet numberFactory, ConditionMode PreviousState);
-bool TrySlideAccelerationComponents(int[] ids, Quantity deltaPosition, INumberSet numberFactory, ConditionMode PreviousState);
-bool TrySlideJerkComponents(int[] ids, Quantity deltaPosition, INumberSet numberFactory, ConditionMode PreviousState);
-bool TryMoveControlPoint(int id, int stepSize, int pointIndex, Quantity increment, INumberSet numberFactory);
+bool TrySlideVelocityComponents(int[] ids, INumber deltaPosition, INumberSet numberFactory, ConditionMode PreviousState);
+bool TrySlideAccelerationComponents(int[] ids, INumber deltaPosition, INumberSet numberFactory, ConditionMode PreviousState);
+bool TrySlideJerkComponents(int[] ids, INumber deltaPosition, INumberSet numberFactory, ConditionMode PreviousState);
+bool TryMoveControlPoint(int id, int stepSize, int pointIndex, INumber increment, INumberSet numberFactory);
 event CollectionChangeEventHandler ComponentCollectionChanged;
 event EventHandler<StateEventArgs> ContinuityBroken;
 event PropertyChangedEventHandler CamTrackPropertyChange;
-ISegment CreateSegment(INumberSet numberFactory, Quantity startPosition, Quantity endPosition);
+ISegment CreateSegment(INumberSet numberFactory, INumber startPosition, INumber endPosition);
 void AddSegment(ISegment segment);
 bool ContainSegment(int id);
 [SuppressMessage("Microsoft.Design", "CA1024:UsePropertiesWhereAppropriate")]
@@ -86,7 +86,7 @@ ISegment GetSegment(int id);
 /// <summary>
 /// Looks a segment up by a position inside the model rather than by its id.
 /// </summary>
-ISegment GetSegment(Quantity position);
+ISegment GetSegment(INumber position);
 IMathematicalObject GetComponentBySegementId(int id);
 ISegment GetSegmentByComponentId(int id);
 /// <summary>
@@ -99,13 +99,13 @@ void DetachComponentToSegment(int segmentId, int componentId);
 void ClearAllComponents();
 event CollectionChangeEventHandler SegmentCollectionChanged;
 void AppyTraverseType(TraverseDirection traverseType);
-void MoveSegmentGroup(int[] segmentIds, Quantity deltaValue);
+void MoveSegmentGroup(int[] segmentIds, INumber deltaValue);
 event EventHandler<RangeChangedEventArgs> SegmentAttachmentChanged;
 /// <summary>
 /// Two range pairs are passed: rangeMin/rangeMax and rangeMin2/rangeMax2, followed by
 /// distancePerRev.
 /// </summary>
-void CreateMeasureSystem(MeasureSystemKind measurePurpose, string displayName, string name, TraverseDirection traverseType, Quantity rangeMax, Quantity rangeMin, Quantity rangeMax2, Quantity rangeMin2, Quantity distancePerRev, bool modelUnchanged);
+void CreateMeasureSystem(MeasureSystemKind measurePurpose, string displayName, string name, TraverseDirection traverseType, INumber rangeMax, INumber rangeMin, INumber rangeMax2, INumber rangeMin2, INumber distancePerRev, bool modelUnchanged);
 void RemoveTracks(int numberOfTracks);
 void RenameTappetTrackNames(List<string> TappetTrackNames);
 void RenameCamTrackName(string camTrackName);
@@ -225,21 +225,21 @@ Adaptive = 1
 public interface IScaleProvider {
 ScalingMode Scaling { get; set; }
 string GetScaleUnit(byte dim);
-ElementInfo OrthogonalMeasureSystem { get; set; }
+IMeasureSystem OrthogonalMeasureSystem { get; set; }
 }
 public interface IMeasureSystemBase {
 int Id { get; }
 string Name { get; set; }
-Quantity RangeMin { get; set; }
-Quantity RangeMax { get; set; }
+INumber RangeMin { get; set; }
+INumber RangeMax { get; set; }
 TraverseDirection TraverseType { get; set; }
 string Unit { get; set; }
 string UserDefinedUnit { get; set; }
-Quantity ReferenceVelocity { get; set; }
+INumber ReferenceVelocity { get; set; }
 }
 public interface IMeasureSystemTemplate : IMeasureSystemBase, INotifyPropertyChanged {
 [SuppressMessage("Microsoft.Design", "CA1024:UsePropertiesWhereAppropriate")]
-ElementInfo CreateNewInstance();
+IMeasureSystem CreateNewInstance();
 }
 /// <summary>
 /// A single term of a polynomial, built from a coefficient and an exponent.
@@ -248,8 +248,8 @@ public interface IPolynomialTerm : ICloneable {
 /// <summary>
 /// Calculate the value of this term
 /// </summary>
-Quantity CalculateTermValue(Quantity t);
-Quantity Coefficient { get; set; }
+INumber CalculateTermValue(INumber t);
+INumber Coefficient { get; set; }
 /// <summary>
 /// Returns the derivative as a new term.
 /// </summary>
@@ -261,20 +261,20 @@ int Exponent { get; set; }
 bool IsNegativeExponent { get; }
 bool IsZero { get; }
 string ToString();
-void Change(Quantity t, int x);
+void Change(INumber t, int x);
 }
 }
 
 namespace Lanrovel.Motion.Contracts.Model.Functions {
 #region Mathematical Object Interface Definitions
 public interface IConstantProvider {
-Quantity Constant { get; set; }
+INumber Constant { get; set; }
 }
 /// <summary>
 /// A cam curve is a curve that is also scalable and adds the Lambda parameter.
 /// </summary>
 public interface ICamCurve : ICurve, ICurveSegment, IMathematicalObject, ICloneable, INotifyPropertyChanged, IScalable {
-Quantity Lambda { get; set; }
+INumber Lambda { get; set; }
 }
 /// <summary>
 /// This interface is implemented by mathematical objects that
@@ -285,13 +285,13 @@ public interface IScalable {
 /// <summary>
 /// Scales a value to the corresponding dimension on the measure system.
 /// </summary>
-Quantity Scale(byte dim, Quantity argument);
+INumber Scale(byte dim, INumber argument);
 
 /// <summary>
 /// Unscales a value to the internal form.
 /// </summary>
-Quantity Unscale(byte dim, Quantity argument);
-Quantity VerticalScaleFactor { get; }
+INumber Unscale(byte dim, INumber argument);
+INumber VerticalScaleFactor { get; }
 ScalingMode VerticalScaling { get; set; }
 string GetVerticalScaleUnit(byte dim);
 string GetHorizontalScaleUnit();
@@ -302,33 +302,33 @@ string GetHorizontalScaleUnit();
 /// </summary>
 public interface IVelocityStartCondition {
 bool IsVelocityStartConditionAdjustable { get; }
-Quantity VelocityStartCondition { get; set; }
+INumber VelocityStartCondition { get; set; }
 }
 public interface IVelocityEndCondition {
 bool IsVelocityEndConditionAdjustable { get; }
-Quantity VelocityEndCondition { get; set; }
+INumber VelocityEndCondition { get; set; }
 }
 public interface IAccelerationStartCondition {
 bool IsAccelerationStartConditionAdjustable { get; }
-Quantity AccelerationStartCondition { get; set;}
+INumber AccelerationStartCondition { get; set;}
 }
 public interface IAccelerationEndCondition {
 bool IsAccelerationEndConditionAdjustable { get; }
-Quantity AccelerationEndCondition { get; set; }
+INumber AccelerationEndCondition { get; set; }
 }
 public interface IJerkStartCondition {
 bool IsJerkStartConditionAdjustable { get; }
-Quantity JerkStartCondition { get; set; }
+INumber JerkStartCondition { get; set; }
 }
 public interface IJerkEndCondition {
 bool IsJerkEndConditionAdjustable { get; }
-Quantity JerkEndCondition { get; set; }
+INumber JerkEndCondition { get; set; }
 }
 public interface IControlPointProvider {
 /// <summary>
 /// Returns the control points of a mathematical object.
 /// </summary>
-ReadOnlyCollection<ControlPoint> GetControlPoints(byte dim);
+ReadOnlyCollection<ExtremumPoint> GetControlPoints(byte dim);
 }
 /// <summary>
 /// Link and Unlink return whether the link set actually changed.
@@ -352,12 +352,12 @@ void ReceiveModifications(ILinkedCurve source, PropertyChangedEventArgs transfer
 /// </summary>
 public interface IMathematicalObject : ICloneable, INotifyPropertyChanged {
 int ComponentId { get; }
-ModelPoint Position { get; set; }
+ExtremumPoint Position { get; set; }
 int ModelTypeKey { get; }
 int TargetTypeKey { get; }
 int TargetTypeMode { get; set; }
-ElementInfo HorizontalDisplacementMeasureSystem { get; }
-MeasureSystemInformation VerticalDisplacementMeasureSystem { get; }
+IMeasureSystem HorizontalDisplacementMeasureSystem { get; }
+IMeasureSystem VerticalDisplacementMeasureSystem { get; }
 byte VisibilityLayer { get; }
 /// <summary>
 /// This flag indicates whether the mathematical object is enabled or disabled.
@@ -380,17 +380,17 @@ public interface ICurve : ICurveSegment, IMathematicalObject, ICloneable, INotif
 /// <summary>
 /// Calculates the value at a given position.
 /// </summary>
-Quantity Evaluate(byte dim, Quantity position);
+INumber Evaluate(byte dim, INumber position);
 /// <summary>
 /// nextPosition computes each sampling position from the one before it, so the caller controls the
 /// spacing of the points.
 /// </summary>
-ReadOnlyCollection<ModelPoint> GetInternalPoints(byte dim, int increment, Func<Quantity, Quantity> nextPosition);
-ReadOnlyCollection<ModelPoint> GetInternalPointsForExport(byte dim, int increment);
-Quantity PositionTolerance { get; }
-Quantity Denormalize(byte dim, Quantity position);
-Quantity GetLocalMaximum(byte dim);
-Quantity GetLocalMinimum(byte dim);
+ReadOnlyCollection<ExtremumPoint> GetInternalPoints(byte dim, int increment, Func<INumber, INumber> nextPosition);
+ReadOnlyCollection<ExtremumPoint> GetInternalPointsForExport(byte dim, int increment);
+INumber PositionTolerance { get; }
+INumber Denormalize(byte dim, INumber position);
+INumber GetLocalMaximum(byte dim);
+INumber GetLocalMinimum(byte dim);
 }
 public interface IFlippable {
 void FlipHorizontally();
@@ -399,13 +399,13 @@ void FlipHorizontally();
 /// A curve part spanning from Position to EndPosition. SetPosition sets both ends in a single call.
 /// </summary>
 public interface ICurveSegment : IMathematicalObject, ICloneable, INotifyPropertyChanged {
-ModelPoint EndPosition { get; set; }
+ExtremumPoint EndPosition { get; set; }
 INumberSet NumberFactory { get; }
-void SetPosition(ModelPoint startPoint, ModelPoint endPoint);
+void SetPosition(ExtremumPoint startPoint, ExtremumPoint endPoint);
 void ResetMarginValues();
-Quantity GetMinimum(byte dim);
-Quantity GetMaximum(byte dim);
-ModelPoint[] GetAllLocalExtremumPoints(byte dim);
+INumber GetMinimum(byte dim);
+INumber GetMaximum(byte dim);
+ExtremumPoint[] GetAllLocalExtremumPoints(byte dim);
 }
 #endregion
 }

@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 
 /// <summary>
 /// Mutable value type: copies are independent, and default holds zero, zero.

@@ -7,6 +7,7 @@ namespace Lanrovel.Motion.Contracts.EditorFacade.Logging {
         Debug = 1,
         Info = 2,
         Warn = 3,
+        Warning = Warn,
         Error = 4,
         Fatal = 5,
         Off = 6

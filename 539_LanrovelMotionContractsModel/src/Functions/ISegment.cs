@@ -12,17 +12,17 @@ namespace Lanrovel.Motion.Contracts.Model.Functions
   {
     int SegmentId { get; }
     int Index { get; }
-    Quantity Position { get; }
-    Quantity EndPosition { get; }
-    Quantity Width { get; }
+    INumber Position { get; }
+    INumber EndPosition { get; }
+    INumber Width { get; }
     ISegment LeftSegment { get; }
     ISegment RightSegment { get; }
 
     /// <summary>
     /// Lets callers test a boundary move before committing it with MoveBoundary.
     /// </summary>
-    bool CanMoveBoundaryTo(Quantity x, Quantity y);
-    void MoveBoundary(Quantity x, Quantity y);
+    bool CanMoveBoundaryTo(INumber x, INumber y);
+    void MoveBoundary(INumber x, INumber y);
 
     /// <summary>
     /// Per continuity kind and derivative degree, tells whether margin values stay synchronized

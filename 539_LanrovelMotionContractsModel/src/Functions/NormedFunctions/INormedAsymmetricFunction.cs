@@ -8,6 +8,6 @@ namespace Lanrovel.Motion.Contracts.Model.Functions.NormedFunctions
   /// </summary>
   public interface INormedAsymmetricFunction : INormedFunction
   {
-    Lanrovel.Motion.Contracts.Math.Quantity Lambda { get; set; }
+    Lanrovel.Motion.Contracts.Math.INumber Lambda { get; set; }
   }
 }

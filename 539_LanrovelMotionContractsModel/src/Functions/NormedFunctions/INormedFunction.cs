@@ -17,16 +17,16 @@ namespace Lanrovel.Motion.Contracts.Model.Functions.NormedFunctions
     /// <summary>
     /// Degree selects the derivative to evaluate, bounded by MaximumDegree.
     /// </summary>
-    Quantity Evaluate(byte degree, Quantity argument);
+    INumber Evaluate(byte degree, INumber argument);
 
-    Quantity Minimum(byte degree);
-    Quantity Maximum(byte degree);
+    INumber Minimum(byte degree);
+    INumber Maximum(byte degree);
 
     /// <summary>
     /// Returns every extremum point for the given degree, not only the first one.
     /// </summary>
-    ModelPoint[] GetAllMinimumPoints(byte degree);
-    ModelPoint[] GetAllMaximumPoints(byte degree);
+    ExtremumPoint[] GetAllMinimumPoints(byte degree);
+    ExtremumPoint[] GetAllMaximumPoints(byte degree);
 
     /// <summary>
     /// Returns a normed function, hiding ICloneable's object-typed Clone on implementers.

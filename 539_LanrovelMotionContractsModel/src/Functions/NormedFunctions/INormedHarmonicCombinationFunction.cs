@@ -7,6 +7,6 @@ namespace Lanrovel.Motion.Contracts.Model.Functions.NormedFunctions
   /// </summary>
   public interface INormedHarmonicCombinationFunction : INormedFunction, IInvertible, IVelocityStartCondition, IVelocityEndCondition, IReversible, IAccelerationStartCondition, IAccelerationEndCondition, IPeriodic, IJerkStartCondition, IJerkEndCondition
   {
-    Lanrovel.Motion.Contracts.Math.Quantity Lambda { get; set; }
+    Lanrovel.Motion.Contracts.Math.INumber Lambda { get; set; }
   }
 }

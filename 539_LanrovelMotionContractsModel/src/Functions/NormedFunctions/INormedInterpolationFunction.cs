@@ -12,6 +12,6 @@ namespace Lanrovel.Motion.Contracts.Model.Functions.NormedFunctions
     /// <summary>
     /// Replaced as a whole collection because the exposed type is read-only.
     /// </summary>
-    ReadOnlyCollection<Lanrovel.Motion.Contracts.Math.ModelPoint> Points { get; set; }
+    ReadOnlyCollection<Lanrovel.Motion.Contracts.Math.ExtremumPoint> Points { get; set; }
   }
 }

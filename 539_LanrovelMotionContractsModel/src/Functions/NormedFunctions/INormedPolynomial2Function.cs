@@ -11,9 +11,9 @@ namespace Lanrovel.Motion.Contracts.Model.Functions.NormedFunctions
     /// <summary>
     /// Zero coefficient of the polynomial. is not changeable.
     /// </summary>
-    Lanrovel.Motion.Contracts.Math.Quantity C0 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C1 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C2 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C0 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C1 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C2 { get; }
     /// <summary>
     /// Switches whether the velocity start condition may be adjusted for this quadratic.
     /// </summary>

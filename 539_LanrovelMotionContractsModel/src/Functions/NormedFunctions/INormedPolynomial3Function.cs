@@ -11,12 +11,12 @@ namespace Lanrovel.Motion.Contracts.Model.Functions.NormedFunctions
     /// <summary>
     /// Zero coefficient of the polynomial. is not changeable.
     /// </summary>
-    Lanrovel.Motion.Contracts.Math.Quantity C0 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C0 { get; }
     /// <summary>
     /// C1 to C3 are the higher coefficients, read-only through this contract.
     /// </summary>
-    Lanrovel.Motion.Contracts.Math.Quantity C1 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C2 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C3 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C1 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C2 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C3 { get; }
   }
 }

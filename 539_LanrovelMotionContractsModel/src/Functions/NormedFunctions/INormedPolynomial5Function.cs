@@ -10,14 +10,14 @@ namespace Lanrovel.Motion.Contracts.Model.Functions.NormedFunctions
     /// <summary>
     /// Zero coefficient of the polynomial. is not changeable.
     /// </summary>
-    Lanrovel.Motion.Contracts.Math.Quantity C0 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C0 { get; }
     /// <summary>
     /// C1 to C5 are read-only; they are changed through the condition interfaces it inherits.
     /// </summary>
-    Lanrovel.Motion.Contracts.Math.Quantity C1 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C2 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C3 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C4 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C5 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C1 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C2 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C3 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C4 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C5 { get; }
   }
 }

@@ -10,16 +10,16 @@ namespace Lanrovel.Motion.Contracts.Model.Functions.NormedFunctions
     /// <summary>
     /// Zero coefficient of the polynomial. is not changeable.
     /// </summary>
-    Lanrovel.Motion.Contracts.Math.Quantity C0 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C0 { get; }
     /// <summary>
     /// C1 to C7 are exposed read-only; jerk conditions at both ends are part of this contract.
     /// </summary>
-    Lanrovel.Motion.Contracts.Math.Quantity C1 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C2 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C3 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C4 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C5 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C6 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C7 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C1 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C2 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C3 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C4 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C5 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C6 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C7 { get; }
   }
 }

@@ -12,7 +12,7 @@ namespace Lanrovel.Motion.Contracts.Model.Functions.ScaledFunctions
   /// </summary>
   public interface IInterpolationFunction : ICurve, ICurveSegment, IMathematicalObject, ICloneable, INotifyPropertyChanged, IScalable, IInvertible, IVelocityStartCondition, IVelocityEndCondition, IReversible, IAccelerationStartCondition, IAccelerationEndCondition, IPeriodic, IJerkStartCondition, IJerkEndCondition, IResizable, IFlippable, IVerticallyFlippable
   {
-    ReadOnlyCollection<Lanrovel.Motion.Contracts.Math.ModelPoint> Points { get; set; }
+    ReadOnlyCollection<Lanrovel.Motion.Contracts.Math.ExtremumPoint> Points { get; set; }
 
     /// <summary>
     /// The normed function underlying this scaled curve.
@@ -31,30 +31,30 @@ namespace Lanrovel.Motion.Contracts.Model.Functions.ScaledFunctions
     /// <summary>
     /// The Original members describe the unscaled table, separate from the current Points.
     /// </summary>
-    ReadOnlyCollection<ModelPoint> OriginalPoints { get; }
+    ReadOnlyCollection<ExtremumPoint> OriginalPoints { get; }
 
     /// <summary>
     /// First position of function
     /// </summary>
-    ModelPoint OriginalPosition { get; }
+    ExtremumPoint OriginalPosition { get; }
     /// <summary>
     /// Last position of function
     /// </summary>
-    ModelPoint OriginalEndPosition { get; }
+    ExtremumPoint OriginalEndPosition { get; }
     /// <summary>
     /// Extremes, extent and range of the original table, used as the reference for scaling.
     /// </summary>
-    Lanrovel.Motion.Contracts.Math.Quantity OriginalMinimum { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity OriginalMaximum { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity OriginalWidth { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity OriginalHeight { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity OriginalVerticalRange { get; }
+    Lanrovel.Motion.Contracts.Math.INumber OriginalMinimum { get; }
+    Lanrovel.Motion.Contracts.Math.INumber OriginalMaximum { get; }
+    Lanrovel.Motion.Contracts.Math.INumber OriginalWidth { get; }
+    Lanrovel.Motion.Contracts.Math.INumber OriginalHeight { get; }
+    Lanrovel.Motion.Contracts.Math.INumber OriginalVerticalRange { get; }
 
     /// <summary>
     /// Vertical limits set on the scaled function.
     /// </summary>
-    Lanrovel.Motion.Contracts.Math.Quantity UpperBound { get; set; }
-    Lanrovel.Motion.Contracts.Math.Quantity LowerBound { get; set; }
+    Lanrovel.Motion.Contracts.Math.INumber UpperBound { get; set; }
+    Lanrovel.Motion.Contracts.Math.INumber LowerBound { get; set; }
 
 
   }

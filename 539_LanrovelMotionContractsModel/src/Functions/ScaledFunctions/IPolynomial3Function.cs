@@ -9,10 +9,10 @@ namespace Lanrovel.Motion.Contracts.Model.Functions.ScaledFunctions
   /// </summary>
   public interface IPolynomial3Function : IPolynomialFunction
   {
-    Lanrovel.Motion.Contracts.Math.Quantity C0 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C1 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C2 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C3 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C0 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C1 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C2 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C3 { get; }
 
     Lanrovel.Motion.Contracts.Model.Functions.NormedFunctions.INormedPolynomial3Function NormedPolynomial3Function { get; }
   }

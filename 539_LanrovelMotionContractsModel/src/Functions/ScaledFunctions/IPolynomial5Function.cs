@@ -9,12 +9,12 @@ namespace Lanrovel.Motion.Contracts.Model.Functions.ScaledFunctions
   /// </summary>
   public interface IPolynomial5Function : IPolynomialFunction
   {
-    Lanrovel.Motion.Contracts.Math.Quantity C0 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C1 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C2 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C3 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C4 { get; }
-    Lanrovel.Motion.Contracts.Math.Quantity C5 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C0 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C1 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C2 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C3 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C4 { get; }
+    Lanrovel.Motion.Contracts.Math.INumber C5 { get; }
 
     Lanrovel.Motion.Contracts.Model.Functions.NormedFunctions.INormedPolynomial5Function NormedPolynomial5Function { get; }
   }

@@ -12,6 +12,6 @@ namespace Lanrovel.Motion.Contracts.Model.Functions.ScaledFunctions
   /// </summary>
   public interface IPolynomialFunction : ICurve, ICurveSegment, IMathematicalObject, ICloneable, INotifyPropertyChanged, IScalable, IInvertible, IVelocityStartCondition, IVelocityEndCondition, IReversible, IAccelerationStartCondition, IAccelerationEndCondition, IPeriodic, IJerkStartCondition, IJerkEndCondition, IResizable, IFlippable, IVerticallyFlippable
   {
-    ReadOnlyCollection<Lanrovel.Motion.Contracts.Math.Quantity> Coefficients { get; }
+    ReadOnlyCollection<Lanrovel.Motion.Contracts.Math.INumber> Coefficients { get; }
   }
 }

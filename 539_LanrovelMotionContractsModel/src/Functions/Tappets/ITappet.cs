@@ -12,7 +12,7 @@ namespace Lanrovel.Motion.Contracts.Model.Functions.Tappets
 		/// <summary>
 		/// Settable end point; Length is read-only and is not set directly.
 		/// </summary>
-		Lanrovel.Motion.Contracts.Math.ModelPoint EndPosition { get; set; }
+		Lanrovel.Motion.Contracts.Math.ExtremumPoint EndPosition { get; set; }
 
     /// <summary>
     /// Neighbouring tappets, read-only through this contract.
@@ -22,10 +22,10 @@ namespace Lanrovel.Motion.Contracts.Model.Functions.Tappets
     /// <summary>
     /// Merge location and previous position are settable, so callers can record where tappets join.
     /// </summary>
-    Lanrovel.Motion.Contracts.Math.ModelPoint MergeLocation { get; set; }
-    Lanrovel.Motion.Contracts.Math.ModelPoint PreviousPosition { get; set; }
+    Lanrovel.Motion.Contracts.Math.ExtremumPoint MergeLocation { get; set; }
+    Lanrovel.Motion.Contracts.Math.ExtremumPoint PreviousPosition { get; set; }
 
 		Lanrovel.Motion.Contracts.Math.INumberSet NumberFactory { get; }
-		Lanrovel.Motion.Contracts.Math.Quantity Length { get; }
+		Lanrovel.Motion.Contracts.Math.INumber Length { get; }
 	}
 }

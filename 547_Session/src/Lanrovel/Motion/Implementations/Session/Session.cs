@@ -6,7 +6,7 @@ namespace Lanrovel.Motion.Implementations.Session
 	using Lanrovel.Motion.Contracts.EditorFacade;
 	using Lanrovel.Motion.Contracts.EditorFacade.Logging;
 	using Lanrovel.Motion.Contracts.Math;
-	using Microsoft.Practices.Unity;
+	using Unity;
   using System.IO;
 
 	/// <summary>

@@ -1,0 +1,7 @@
+namespace Lanrovel.Motion.Contracts.EditorFacade {
+    /// <summary>
+    /// A service that a presenter session hands out by type (IPresenterSession.GetService).
+    /// </summary>
+    public interface IService {
+    }
+}

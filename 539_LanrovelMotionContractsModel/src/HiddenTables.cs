@@ -1,0 +1,18 @@
+// The obfuscator's lookups of this assembly's hidden strings and constants. Their tables are not in
+// the first commit, and hidden strings stay hidden: nothing here rebuilds or decodes them, so each
+// lookup reports that its table is missing.
+internal static class ResourceStrings
+{
+	internal static string GetString(int id)
+	{
+		throw new System.InvalidOperationException("Hidden string table missing: " + id);
+	}
+}
+
+internal static class ConstantLookup
+{
+	internal static int GetValue(int id)
+	{
+		throw new System.InvalidOperationException("Hidden constant table missing: " + id);
+	}
+}
