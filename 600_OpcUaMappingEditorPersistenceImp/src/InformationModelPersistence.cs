@@ -5,7 +5,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using OpcInformationModel;
 using OpcUaMappingEditor.Persistence.Contracts;
-using OpcUaMappingEditor.Persistence.Contracts.Extensions;
 using OpcUaMappingEditor.Persistence.Contracts.Helper;
 using OpcUaMappingEditor.Persistence.Contracts.SerializationModel;
 using OpcUaMappingEditor.Persistence.Contracts.SerializationModel.InformationModel;

@@ -8,7 +8,6 @@ using OpcUaMappingEditor.Persistence.Contracts.SerializationModel.InformationMod
 using OpcUaMappingEditor.Persistence.Contracts.SerializationModel.Symbols;
 using System.Collections.Generic;
 using Lanrovel.OpcUaModel.DataSources.Contracts;
-using OpcUaMappingEditor.Persistence.Contracts.Extensions;
 
 namespace OpcUaMappingEditor.Persistence.Implementation
 {

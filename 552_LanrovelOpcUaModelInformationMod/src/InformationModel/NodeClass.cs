@@ -1,4 +1,4 @@
-namespace Lanrovel.OpcUaModel.InformationModel.InformationModel
+namespace Lanrovel.OpcUaModel.InformationModel.Nodeset
 {
     /// <summary>
     /// String node-class tags used for the NodeClass properties. Argument is included even though

@@ -6,7 +6,7 @@ namespace DataSource.SymbolConfiguration.Persistence.Interface.SerializationMode
     /// Root of a symbol configuration file: the types of the symbols and the tree of symbol nodes.
     /// </summary>
     [XmlRoot("Symbolconfiguration")]
-    public class Symbolconfiguration
+    public class Symbolconfiguration : Lanrovel.OpcUaModel.DataSources.Contracts.IDataSourceModel
     {
         [XmlArrayItem("TypeSimple", typeof(TypeSimple))]
         [XmlArrayItem("TypeArray", typeof(TypeArray))]

@@ -11,6 +11,7 @@ using Lanrovel.OpcUaMappingEditor.BackEndQueries.Contracts.ExtensionObjects;
 using Lanrovel.OpcUaMappingEditor.BackEndQueries.Utilities.Additional;
 using Lanrovel.OpcUaMappingEditor.WebUI.Contracts.ViewDataModel;
 using OpcInformationModel.Types;
+using NodeId = Lanrovel.OpcUaModel.InformationModel.InformationModel.NodeId;
 
 namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Utilities.BackEndWebQueries.InformationModelHelpers
 {

@@ -1,4 +1,3 @@
-using OpcUaMappingEditor.Persistence.Contracts.PersistenceObjects;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Lanrovel.OpcUaModel.InformationModel.Project.RequiredModels
