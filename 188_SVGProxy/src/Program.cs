@@ -1,8 +1,8 @@
 using System;
 using System.IO;
-using _3S.ElreVia.PInvoke;
-using _3S.ElreVia.SVGRendererCommon;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.PInvoke;
+using PELTELOR.ElreVia.SVGRendererCommon;
+using PELTELOR.ElreVia.Utilities;
 using System.Diagnostics;
 
 namespace SVGProxy
@@ -152,7 +152,7 @@ namespace SVGProxy
         {
             if (context.NativeBMP != IntPtr.Zero)
             {
-                _3S.ElreVia.PInvoke.Gdi32.DeleteObject(context.NativeBMP);
+                PELTELOR.ElreVia.PInvoke.Gdi32.DeleteObject(context.NativeBMP);
                 context.NativeBMP = IntPtr.Zero;
             }
 

@@ -40,5 +40,26 @@ namespace PELTELOR.ElreVia.Utilities
          }
          Directory.CreateDirectory(LongPathUtils.RemoveLongPathPrefix(stNormalizedPath));
       }
+
+      /// <summary>
+      /// Deletes the directory (with bRecursive its contents too); a failure is not thrown but
+      /// returned as false.
+      /// </summary>
+      public static bool SafeDeleteDir(string stPath, bool bRecursive)
+      {
+         try
+         {
+            Directory.Delete(LongPathUtils.RemoveLongPathPrefix(LongPathUtils.NormalizeLongPath(stPath, "path")), bRecursive);
+            return true;
+         }
+         catch (IOException)
+         {
+            return false;
+         }
+         catch (System.UnauthorizedAccessException)
+         {
+            return false;
+         }
+      }
    }
 }

@@ -11,6 +11,44 @@ namespace PELTELOR.ElreVia.Core
       Views.IFrame Frame { get; }
 
       IMessageService MessageService { get; }
+
+      IResourceManager ResourceManager { get; }
+   }
+
+   /// <summary>
+   /// The engine with the installation's customization, the primary thread and its end.
+   /// </summary>
+   [ReleasedInterface]
+   public interface IEngine3 : IEngine
+   {
+      IOEMCustomization OEMCustomization { get; }
+
+      object InvokeInPrimaryThread(Delegate dlgt, object[] args, bool bAsync);
+
+      event ExitingEventHandler Exiting;
+   }
+
+   [ReleasedDelegate]
+   public delegate void ExitingEventHandler();
+
+   /// <summary>
+   /// The values that the installation's maker sets, by section and key.
+   /// </summary>
+   [ReleasedInterface]
+   public interface IOEMCustomization
+   {
+      bool HasValue(string stSection, string stKey);
+
+      object GetValue(string stSection, string stKey);
+   }
+
+   /// <summary>
+   /// Hands out the resources that the plug-in assemblies embed.
+   /// </summary>
+   [ReleasedInterface]
+   public interface IResourceManager
+   {
+      System.Drawing.Icon GetIcon(Type type, string stResourceName);
    }
 
    [ReleasedInterface]

@@ -25,13 +25,27 @@ namespace Platform.Tests
    /// The host engine that the platform hands to its plug-ins, with a plain message service.
    /// </summary>
    [SystemInterface("PELTELOR.ElreVia.Core.IEngine")]
-   public class TestEngine : IEngine, IMessageService
+   public class TestEngine : IEngine3, IMessageService, IOEMCustomization
    {
       public static readonly List<string> Messages = new List<string>();
 
       public PELTELOR.ElreVia.Core.Views.IFrame Frame => null;
 
       public IMessageService MessageService => this;
+
+      public IResourceManager ResourceManager { get; } = new TestResourceManager();
+
+      public static readonly Dictionary<string, object> Customization = new Dictionary<string, object>();
+
+      public IOEMCustomization OEMCustomization => this;
+
+      public bool HasValue(string stSection, string stKey) => Customization.ContainsKey(stSection + "/" + stKey);
+
+      public object GetValue(string stSection, string stKey) => Customization[stSection + "/" + stKey];
+
+      public object InvokeInPrimaryThread(Delegate dlgt, object[] args, bool bAsync) => dlgt.DynamicInvoke(args);
+
+      public event ExitingEventHandler Exiting;
 
       public void Error(string stMessage) => Messages.Add("Error: " + stMessage);
 
@@ -45,6 +59,20 @@ namespace Platform.Tests
       {
          selection = new bool[items.Length];
          return defaultResult;
+      }
+   }
+
+   /// <summary>
+   /// The engine's resources: those the plug-in assemblies embed.
+   /// </summary>
+   public class TestResourceManager : IResourceManager
+   {
+      public System.Drawing.Icon GetIcon(Type type, string stResourceName)
+      {
+         using (var stream = type.Assembly.GetManifestResourceStream(stResourceName))
+         {
+            return stream == null ? null : new System.Drawing.Icon(stream);
+         }
       }
    }
 }

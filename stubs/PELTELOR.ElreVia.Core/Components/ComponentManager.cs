@@ -302,6 +302,11 @@ namespace PELTELOR.ElreVia.Core.Components
       /// Creates the system instance of every system interface found, then tells those that ask
       /// for it that all are there.
       /// </summary>
+      public void CreateSystemInstances(object callback)
+      {
+         CreateSystemInstances();
+      }
+
       public void CreateSystemInstances()
       {
          List<object> created = new List<object>();

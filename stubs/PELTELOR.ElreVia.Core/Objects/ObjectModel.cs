@@ -10,14 +10,60 @@ namespace PELTELOR.ElreVia.Core.Objects
    {
    }
 
+   /// <summary>
+   /// An object of a project as the object manager hands it out: the object with its place.
+   /// </summary>
    [ReleasedInterface]
    public interface IMetaObject
    {
+      Guid ParentObjectGuid { get; }
    }
 
+   /// <summary>
+   /// What the object manager tells of an object without loading it for modification.
+   /// </summary>
    [ReleasedInterface]
    public interface IMetaObjectStub
    {
+      int ProjectHandle { get; }
+
+      Guid ObjectGuid { get; }
+
+      Guid ParentObjectGuid { get; }
+
+      Type ObjectType { get; }
+
+      IObjectProperty[] Properties { get; }
+   }
+
+   /// <summary>
+   /// Hands out ids that are unique within what it generates for.
+   /// </summary>
+   [ReleasedInterface]
+   public interface IUniqueIdGenerator
+   {
+      long GetNext(bool withRecord);
+
+      void Use(long nId);
+   }
+
+   /// <summary>
+   /// A folder of the project tree.
+   /// </summary>
+   [ReleasedInterface]
+   public interface IFolderObject : IObject
+   {
+   }
+
+   /// <summary>
+   /// The property of a folder that tells, per structured view, the object the folder belongs to.
+   /// </summary>
+   [ReleasedInterface]
+   public interface ISVFoldersProperty : IObjectProperty
+   {
+      Guid[] StructuredViews { get; }
+
+      Guid GetParentObject(Guid structuredView);
    }
 
    [ReleasedInterface]
@@ -322,7 +368,7 @@ namespace PELTELOR.ElreVia.Core.Components
    /// <summary>
    /// The storage versions that a class or member is stored in.
    /// </summary>
-   [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Field | AttributeTargets.Property)]
+   [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Enum | AttributeTargets.Field | AttributeTargets.Property)]
    public sealed class StorageVersionAttribute : Attribute
    {
       public StorageVersionAttribute(string stVersionRangeList)
