@@ -1,7 +1,7 @@
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.WpfInfrastructure;
 using Lanrovel.Model.ProjectManager;
-using Microsoft.Practices.Unity;
+using Unity;
 
 
 namespace Lanrovel.AddIn.PropertyPages

@@ -2,7 +2,7 @@ using Lanrovel.Engineering.AddInManagement.Contracts;
 using Lanrovel.Engineering.AddInManagement.Contracts.Model;
 using Lanrovel.Engineering.AddInManagement.Contracts.Services;
 using Lanrovel.Model.ProjectManager;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Windows;
 using System.Xaml;
 using WinFormsControl = System.Windows.Forms.Control;

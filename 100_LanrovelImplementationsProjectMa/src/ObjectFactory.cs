@@ -4,9 +4,9 @@ using Lanrovel.Engineering;
 using Lanrovel.Model.ProjectManager;
 using Lanrovel.Engineering.ProjectManager.Contracts.Services;
 using Lanrovel.Model.Device;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Implementations.ProjectManager.ProjectElements;
-using Lanrovel.Engineering.Lxd.Application;
+using DorsaVo;
 
 namespace Lanrovel.Implementations.ProjectManager
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.ProjectManager.Contracts.Services;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
 using Lanrovel.Model.ProjectManager;
 using Lanrovel.Implementations.ProjectManager.DataElements;

@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.ProjectManager.Contracts.Services;

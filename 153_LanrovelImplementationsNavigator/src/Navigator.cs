@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Microsoft.Practices.Unity;
+using Unity;
 using Lanrovel.Engineering.Navigator.Contracts.Services;
 using Lanrovel.Engineering.Navigator.Contracts.Model;
 using Lanrovel.Engineering.ProjectManager.Contracts.Services;

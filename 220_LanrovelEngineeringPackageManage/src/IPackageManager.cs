@@ -5,7 +5,6 @@ namespace Lanrovel.Engineering.PackageManagement.Contracts.Services
     using System.Collections.ObjectModel;
     using System.IO;
     using System.Linq;
-    using Lanrovel.Engineering.Context;
     using Lanrovel.Engineering.Lpk;
     using Lanrovel.Engineering.Lpk.Manifest;
     using Lanrovel.Engineering.PackageManagement.Contracts.Model;

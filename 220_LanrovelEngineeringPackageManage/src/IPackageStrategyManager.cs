@@ -2,7 +2,6 @@ namespace Lanrovel.Engineering.PackageManagement.Contracts.Services
 {
     using System.Collections.Generic;
     using System.IO;
-    using Lanrovel.Engineering.Context;
 
     /// <summary>
     /// Service interface for the <see cref="PackageStrategyManager"/>.

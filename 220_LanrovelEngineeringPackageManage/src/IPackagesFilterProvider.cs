@@ -1,7 +1,6 @@
 namespace Lanrovel.Engineering.PackageManagement.Contracts.Services
 {
     using System.Collections.Generic;
-    using Lanrovel.Engineering.Context;
     using Lanrovel.Engineering.Lpk.Manifest;
     using Lanrovel.Engineering.PackageDictionaries.PackageGroups;
     using Lanrovel.Engineering.PackageManagement.Contracts.Model;

@@ -3,7 +3,6 @@ namespace Lanrovel.Engineering.PackageManagement.Contracts.Services
     using System;
     using System.Collections.Generic;
     using System.IO;
-    using Lanrovel.Engineering.Context;
     using Lanrovel.Engineering.Lpk.Manifest;
 
     /// <summary>

@@ -2,7 +2,6 @@ namespace Lanrovel.Engineering.PackageManagement.Contracts.Services
 {
     using System;
     using System.IO;
-    using Lanrovel.Engineering.Context;
     using Lanrovel.Engineering.PackageManagement.Contracts.Model;
 
     /// <summary>

@@ -1,7 +1,6 @@
 namespace Lanrovel.Engineering.PackageManagement.Contracts.Services
 {
     using System.Collections.Generic;
-    using Lanrovel.Engineering.Context;
 
     /// <summary>
     /// Defines the information related to the Packages and Tools tabs in System Configuration.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using Microsoft.Practices.Unity;
+using Unity;
 using Lanrovel.Engineering;
 using Lanrovel.Model.Device;
 using Lanrovel.Model.ProjectManager;
@@ -200,7 +200,7 @@ namespace Lanrovel.Implementations.WriteAccessProtection
 				if (connection != null)
 				{
 					// defines the ItemDefinition
-					var itemDef = this.Communication.CreateItemDefinitionByIndex(connection, 8255, 0, ItemDataType.Unsigned16, 0);
+					var itemDef = this.Communication.CreateItemDefinitionByIndex(connection, 8255, 0, ItemDataType.UInt16, 0);
 					// write the write access protection pin
 					this.Communication.Write(connection.Channel, itemDef.ResultObject, pin);
 				}

@@ -8,7 +8,7 @@ using Lanrovel.Engineering.Lpk;
 using Lanrovel.Engineering.Lpk.Manifest;
 using Lanrovel.Engineering.PackageManagement.Contracts.Services;
 using Lanrovel.SystemManagement.Utilities;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Lanrovel.Implementations.ModuleRepository
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
-using Microsoft.Practices.Unity;
+using Unity;
 using Lanrovel.Engineering.Navigator.Contracts.Services;
 using Lanrovel.Engineering.MonitorWindowManager.Contracts.Services;
 using Lanrovel.Model.Device;

@@ -6,7 +6,7 @@ namespace Lanrovel.Engineering.FunctionExtensionLibrary.IdentificationObjects
     using Model.Device;
     using Parameter.Contracts.Model;
     using Parameter.Contracts.Services;
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     /// <summary>
     /// Base for firmware-version readers; each subclass picks the parameter and how to turn its

@@ -18,7 +18,7 @@ using Lanrovel.Engineering.PackageManagement.Contracts;
 using Lanrovel.Engineering.PackageManagement.Contracts.Services;
 using Lanrovel.SystemManagement.Utilities;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Lanrovel.Implementations.DownloadManagement
 {

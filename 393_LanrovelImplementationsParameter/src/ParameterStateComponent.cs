@@ -10,7 +10,7 @@ namespace Lanrovel.Implementations.ParameterStateManager
     using Lanrovel.Engineering.ParameterSetTransfer.Contracts.Services;
     using Lanrovel.Engineering.ParameterStateManager.Contracts.Services;
     using Lanrovel.Model.Device;
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     [Component]
     public class ParameterStateComponent : IParameterStateManager, IComponent
@@ -249,7 +249,7 @@ namespace Lanrovel.Implementations.ParameterStateManager
 
             // Outside user interaction the request is not raised and the caller is told to
             // continue, so non-interactive runs never block on a prompt.
-            if (actionManager.ExecutionLevel != Lanrovel.Engineering.Action.Contracts.Services.ActionManagerExecutionLevel.UserInteraction)
+            if (actionManager.ExecutionLevel != Lanrovel.Engineering.Action.Contracts.Services.ActionManagerExecutionLevel.AllActionsExecutable)
             {
                 return true;
             }

@@ -19,6 +19,9 @@ namespace Lanrovel.Engineering.ParameterStateManager.Contracts.Services
         ///     This event is raised When the save activity is requested and Engineering is in global save state or in view save state
         /// </summary>
         event EventHandler<ParametersetSaveRequestEventArgs> ParameterSetSaveRequest;
+
+        /// <summary>Saved state of the device's parameters: null while unknown.</summary>
+        bool? GetParametersSavedState(IDevice device);
     }
 
     /// <summary>
@@ -33,6 +36,9 @@ namespace Lanrovel.Engineering.ParameterStateManager.Contracts.Services
         ///   <c>true</c> if [parameter set saved state]; otherwise, <c>false</c>.
         /// </value>
         public bool ParameterSetSavedState { get; set; }
+
+        /// <summary>Gets or sets the devices whose saved state changed.</summary>
+        public System.Collections.Generic.IEnumerable<IDevice> Devices { get; set; }
     }
 
     /// <summary>

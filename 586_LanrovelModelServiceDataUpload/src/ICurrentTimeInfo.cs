@@ -1,4 +1,4 @@
-using Lanrovel.Model.Parameter;
+using Lanrovel.Engineering.Parameter.Contracts.Model;
 
 namespace Lanrovel.Model.ServiceDataUpload
 {

@@ -1,6 +1,6 @@
 using Lanrovel.Engineering;
 using Lanrovel.Model.DataTransferManager;
-using Lanrovel.Model.Parameter;
+using Lanrovel.Engineering.Parameter.Contracts.Model;
 
 namespace Lanrovel.Model.ServiceDataUpload
 {

@@ -10,12 +10,11 @@ using Lanrovel.Engineering;
 using Lanrovel.Engineering.Ldp;
 using Lanrovel.Engineering.Lpk;
 using Lanrovel.Engineering.Lpk.Manifest;
-using Lanrovel.Engineering.Lxd;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.PackageManagement.Contracts.Services;
 using Lanrovel.Engineering.PackageManagement.Contracts.Model;
 using Lanrovel.Engineering.PackageManagement.Contracts.Services.Strategies;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Lanrovel.PackageStrategy.ReleaseStrategyLibrary
 {
@@ -583,7 +582,7 @@ namespace Lanrovel.PackageStrategy.ReleaseStrategyLibrary
 				}
 
 				log("Reading preview of {0}", lxdFileStructure.MainDocumentName);
-				Lanrovel.Engineering.Lxd.Common.LXD lxd = lxdReader.ReadPreview(lxdFileStructure.MainDocumentPath);
+				DorsaVo.LXD lxd = lxdReader.ReadPreview(lxdFileStructure.MainDocumentPath);
 				if (!lxd.IsDeviceDocument)
 				{
 					log("ERROR: extracted LXD is no device document.");

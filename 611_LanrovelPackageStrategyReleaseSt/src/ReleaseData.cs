@@ -9,7 +9,7 @@ using Lanrovel.Engineering;
 using Lanrovel.Engineering.Ldp;
 using Lanrovel.Engineering.Lpk;
 using Lanrovel.Engineering.Lpk.Manifest;
-using Lanrovel.Engineering.Lxd;
+using DorsaVo;
 
 namespace Lanrovel.PackageStrategy.ReleaseStrategyLibrary
 {

@@ -1,7 +1,7 @@
 using System.Drawing;
 
 using Lanrovel.Engineering;
-using Lanrovel.Model.Action;
+using Lanrovel.Engineering.Action.Contracts.Model;
 
 namespace Lanrovel.Services.Action
 {

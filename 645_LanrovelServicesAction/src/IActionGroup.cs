@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 
-using Lanrovel.Model.Action;
+using Lanrovel.Engineering.Action.Contracts.Model;
 
 namespace Lanrovel.Services.Action
 {

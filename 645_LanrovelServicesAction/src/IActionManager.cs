@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 
 using Lanrovel.Engineering;
-using Lanrovel.Model.Action;
+using Lanrovel.Engineering.Action.Contracts.Model;
 
 namespace Lanrovel.Services.Action
 {

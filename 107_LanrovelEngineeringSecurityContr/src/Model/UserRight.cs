@@ -19,6 +19,7 @@ namespace Lanrovel.Engineering.Security.Contracts.Model
         EditSafety = 0x0020u,
         EditSecurity = 0x0040u,
         FavoriteReading = 0x0080u,
-        FavoriteWriting = 0x0100u
+        FavoriteWriting = 0x0100u,
+        ObtainAccess = 0x0200u
     }
 }

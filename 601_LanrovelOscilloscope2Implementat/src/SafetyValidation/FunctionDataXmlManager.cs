@@ -73,14 +73,14 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation
                 try
                 {
                     var data = (FunctionData)serializer.Deserialize(reader);
-                    // An unknown test name, or a null Tests list, reads as NotDone. A null list
-                    // throws here and the catch reports it before returning NotDone.
-                    return data.Tests.FirstOrDefault(test => test.TestName == testName)?.TestStatus ?? TestStatus.NotDone;
+                    // An unknown test name, or a null Tests list, reads as NotExecuted. A null list
+                    // throws here and the catch reports it before returning NotExecuted.
+                    return data.Tests.FirstOrDefault(test => test.TestName == testName)?.TestStatus ?? TestStatus.NotExecuted;
                 }
                 catch (Exception exc)
                 {
                     this.ShowErrorMessage(exc.Message);
-                    return TestStatus.NotDone;
+                    return TestStatus.NotExecuted;
                 }
             }
         }
@@ -107,7 +107,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation
                         var test = new Test
                         {
                             TestName = testName,
-                            TestStatus = TestStatus.NotDone
+                            TestStatus = TestStatus.NotExecuted
                         };
 
                         // Throws when Tests is null, which is the case right after

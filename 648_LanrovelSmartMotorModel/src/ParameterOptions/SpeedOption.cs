@@ -19,8 +19,8 @@ namespace Lanrovel.SmartMotor.Model.ParameterOptions {
         private readonly short limitPosLow = 5000;
         private readonly short limitPosHigh = 26000;
 
-        public SpeedOption(bool checkInnerLimit) {
-            this.CheckInnerLimit = checkInnerLimit;
+        public SpeedOption(bool plusValues) {
+            this.CheckInnerLimit = plusValues;
         }
 
         public SpeedOption(bool checkInnerLimit, short limitNegLow, short limitPosHigh) {

@@ -1,11 +1,7 @@
 using Lanrovel.Engineering.Oscilloscope.Contracts;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Adapter;
-using Lanrovel.Engineering.Oscilloscope.Contracts.ErrorLogging;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Data;
-using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Device.Parameters;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation;
-using Lanrovel.Engineering.Oscilloscope.Contracts.Properties;
-using Lanrovel.Engineering.Oscilloscope.Contracts.Unit.Measurement;
 using System;
 
 namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyHint
@@ -40,7 +36,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyHi
             switch (placeholder)
             {
                 case "%c":
-                    return Engineering.Oscilloscope.Contracts.Properties.Resources.PerCvalueUnit;
+                    return Resources.PerCvalueUnit;
                 case "%a01":
                     return this.ReadParamValueInStringFormat(10399,1);
                 case "%a02":

@@ -194,8 +194,8 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTe
 		{
 			get
 			{
-				// An unused function always reports Untested, whatever its data file holds.
-				if (!this.safetyFunction.IsUsed) return TestStatus.Untested;
+				// An unused function always reports NotExecuted, whatever its data file holds.
+				if (!this.safetyFunction.IsUsed) return TestStatus.NotExecuted;
 				return this.functionDataXmlManager.GetTestStatus(this.testNameForVariable);
 			}
 		}
@@ -216,7 +216,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTe
 		/// Requires validation and no stored result yet.
 		/// </summary>
 		public bool IsTestNotValidatedYet{
-            get { return IsTestMustBeValidated && TestStatus == TestStatus.Untested; }
+            get { return IsTestMustBeValidated && TestStatus == TestStatus.NotExecuted; }
         }
 
 		public bool IsOscilloscopeBasedTest
@@ -257,7 +257,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTe
 			if (IsTestMustBeValidated)
 			{
 				// always test the selected test to start with
-				IsTestSelected = TestStatus == TestStatus.Untested;
+				IsTestSelected = TestStatus == TestStatus.NotExecuted;
 				return;
 			}
 			IsTestSelected = false;
@@ -282,7 +282,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTe
 				string losFullFileName;
 				var screenShotFileName = Path.Combine(this.functionFolderPath, this.TestNameForVariable + ".png");
 
-                if (testStatus == TestStatus.Successful) {
+                if (testStatus == TestStatus.Passed) {
 					// File names for TST=OK
 					gdcFullFileName = Path.Combine(this.functionFolderPath, this.safetyFunction.FunctionNameForVariable + " OK.gdc");
 					// A timestamp in the name gives each run its own oscillogram file, while the
@@ -310,7 +310,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTe
 						this.toolBase.ModelFactory.GetOscillogramFileWriter(this.toolBase).Write(osciGram, losFullFileName);
 					}
 					// save image when successful
-					if (testStatus == TestStatus.Successful)
+					if (testStatus == TestStatus.Passed)
 						this.toolBase.ViewFactory.CreateOsciGraphManager(this.toolBase).SaveOscilloscopeAsBitmap(screenShotFileName);
 					else if(File.Exists(screenShotFileName))
 						File.Delete(screenShotFileName);

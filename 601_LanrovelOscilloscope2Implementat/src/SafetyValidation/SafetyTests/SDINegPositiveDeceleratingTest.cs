@@ -3,10 +3,8 @@ using Lanrovel.Engineering.Oscilloscope.Contracts.Model;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Data;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
-using Lanrovel.Oscilloscope2.Common.Util;
 using System.Collections.Generic;
 
-using static Lanrovel.Oscilloscope2.Resources.OscilloscopeResources;
 
 namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTests
 {
@@ -109,17 +107,17 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTe
             if (parameterResult == null)
             {
                 var indexAddress = toolBase.ModelFactory.CreateAddress<IIndexAddress>(0x2870, 2);
-                Bitpar2870Sub2Bit7Val = parameterValueStorage.ReadBitValueFromDevice(indexAddress, 7u).IsEqualTo(1);
-                Bitpar2870Sub2Bit23Val = parameterValueStorage.ReadBitValueFromDevice(indexAddress, 23u).IsEqualTo(1);
-                Bitpar2870Sub2Bit24Val = parameterValueStorage.ReadBitValueFromDevice(indexAddress, 24u).IsEqualTo(1);
+                Bitpar2870Sub2Bit7Val = parameterValueStorage.ReadBitValueFromDevice(indexAddress, 7).IsEqualTo(1);
+                Bitpar2870Sub2Bit23Val = parameterValueStorage.ReadBitValueFromDevice(indexAddress, 23).IsEqualTo(1);
+                Bitpar2870Sub2Bit24Val = parameterValueStorage.ReadBitValueFromDevice(indexAddress, 24).IsEqualTo(1);
             }
             else if (!string.IsNullOrWhiteSpace(parameterId) && parameterId == "0x2870:002")
             {
                 // A result for any other parameter id leaves the bit fields as they were from the
                 // last call, and the LEDs are then recomputed from those values.
-                Bitpar2870Sub2Bit7Val = parameterValueStorage.ReadBitValueFromParameterResult(parameterResult, 7u).IsEqualTo(1);
-                Bitpar2870Sub2Bit23Val = parameterValueStorage.ReadBitValueFromParameterResult(parameterResult, 23u).IsEqualTo(1);
-                Bitpar2870Sub2Bit24Val = parameterValueStorage.ReadBitValueFromParameterResult(parameterResult, 24u).IsEqualTo(1);
+                Bitpar2870Sub2Bit7Val = parameterValueStorage.ReadBitValueFromParameterResult(parameterResult, 7).IsEqualTo(1);
+                Bitpar2870Sub2Bit23Val = parameterValueStorage.ReadBitValueFromParameterResult(parameterResult, 23).IsEqualTo(1);
+                Bitpar2870Sub2Bit24Val = parameterValueStorage.ReadBitValueFromParameterResult(parameterResult, 24).IsEqualTo(1);
             }
 
             // Hint Position 1

@@ -3,10 +3,8 @@ using Lanrovel.Engineering.Oscilloscope.Contracts.Model;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Data;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
-using Lanrovel.Oscilloscope2.Common.Util;
 using System.Collections.Generic;
 
-using static Lanrovel.Oscilloscope2.Resources.OscilloscopeResources;
 
 namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTests
 {
@@ -97,13 +95,13 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTe
             if (parameterResult == null)
             {
                 var indexAddress = toolBase.ModelFactory.CreateAddress<IIndexAddress>(0x2870, 2);
-                Bitpar2870Sub2Bit6Val = parameterValueStorage.ReadBitValueFromDevice(indexAddress, 6u).IsEqualTo(1);
-                Bitpar2870Sub2Bit31Val = parameterValueStorage.ReadBitValueFromDevice(indexAddress, 31u).IsEqualTo(1);
+                Bitpar2870Sub2Bit6Val = parameterValueStorage.ReadBitValueFromDevice(indexAddress, 6).IsEqualTo(1);
+                Bitpar2870Sub2Bit31Val = parameterValueStorage.ReadBitValueFromDevice(indexAddress, 31).IsEqualTo(1);
             }
             else if (!string.IsNullOrWhiteSpace(parameterId) && parameterId == "0x2870:002")
             {
-                Bitpar2870Sub2Bit6Val = parameterValueStorage.ReadBitValueFromParameterResult(parameterResult, 6u).IsEqualTo(1);
-                Bitpar2870Sub2Bit31Val = parameterValueStorage.ReadBitValueFromParameterResult(parameterResult, 31u).IsEqualTo(1);
+                Bitpar2870Sub2Bit6Val = parameterValueStorage.ReadBitValueFromParameterResult(parameterResult, 6).IsEqualTo(1);
+                Bitpar2870Sub2Bit31Val = parameterValueStorage.ReadBitValueFromParameterResult(parameterResult, 31).IsEqualTo(1);
             }
 
             // Hint Position 1

@@ -1,4 +1,3 @@
-using Lanrovel.Engineering.Oscilloscope.Common;
 using Lanrovel.Engineering.Oscilloscope.Contracts;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation;

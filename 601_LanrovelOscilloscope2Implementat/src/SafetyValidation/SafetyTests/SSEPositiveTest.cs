@@ -1,11 +1,9 @@
 #region using
 using System.Collections.Generic;
-using Lanrovel.Engineering.Logging;
 using Lanrovel.Engineering.Oscilloscope.Contracts;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Data;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation;
-using Lanrovel.Oscilloscope2.Resources;
 #endregion
 
 namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTests
@@ -22,17 +20,17 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTe
             testNo = "";
             functionNameForDialog = safetyFunction.FunctionNameForDialog;
             functionNameForVariable = safetyFunction.FunctionNameForVariable;
-            test = Lanrovel.Oscilloscope2.Resources.Resources.Positive;
+            test = Resources.Positive;
             variant = "";
-            testNameForDialog = Lanrovel.Oscilloscope2.Resources.Resources.SSEPositiveTestName;
+            testNameForDialog = Resources.SSEPositiveTestName;
             testNameForVariable = "SSE_Positive";
-            // 10472u is 0x28E8, so subindex 2 of that object is written with 2 before recording.
+            // 10472 is 0x28E8, so subindex 2 of that object is written with 2 before recording.
             requiredParameterSettingsForOscilloscope = new List<ISettingParameter>
             {
-                new SettingParameter(toolBase.ModelFactory.CreateAddress<IIndexAddress>(10472u,2),toolBase.CreateNumber(2)),
+                new SettingParameter(toolBase.ModelFactory.CreateAddress<IIndexAddress>(10472,2),toolBase.CreateNumber(2)),
             };
             bitmapName = "SSE.jpg";
-            additionalDescription = Lanrovel.Oscilloscope2.Resources.Resources.SSEPositiveTestAdditionalDescription;
+            additionalDescription = Resources.SSEPositiveTestAdditionalDescription;
             barDisplayVariable = "";
             sBusControlBit = 23;
             invOfChannelFour = "variable";
@@ -91,13 +89,13 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTe
             HintInformation hintInformation1 = new HintInformation
             {
                 LedStatus = Bitpar2870Sub2Bit23Val && !Bitpar2870Sub1Bit0Val,
-                HintText = GetResolvedHintText(Resources.Resources.SSEPositiveTestHintText1)
+                HintText = GetResolvedHintText(Resources.SSEPositiveTestHintText1)
             };
             // Lit when both bits are clear; at most one of the two LEDs can be lit at a time.
             HintInformation hintInformation2 = new HintInformation
             {
                 LedStatus = !Bitpar2870Sub2Bit23Val && !Bitpar2870Sub1Bit0Val,
-                HintText = GetResolvedHintText(Resources.Resources.SSEPositiveTestHintText2)
+                HintText = GetResolvedHintText(Resources.SSEPositiveTestHintText2)
             };
             hintData.HintInformation = new List<HintInformation>() { hintInformation1, hintInformation2 };
         }

@@ -30,12 +30,12 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTe
             testNo = "P11";
             functionNameForDialog = safetyFunction.FunctionNameForDialog;
             functionNameForVariable = safetyFunction.FunctionNameForVariable;
-            test = Lanrovel.Oscilloscope2.Resources.Resources.Positive;
+            test = Resources.Positive;
             variant = "";
-            testNameForDialog = Lanrovel.Oscilloscope2.Resources.Resources.SSMPositiveTestName;
+            testNameForDialog = Resources.SSMPositiveTestName;
             testNameForVariable = "SSM_Positive";
             bitmapName = "";
-            additionalDescription = Lanrovel.Oscilloscope2.Resources.Resources.SSMPositiveTestAdditionalDescription;
+            additionalDescription = Resources.SSMPositiveTestAdditionalDescription;
             barDisplayVariable = "";
             invOfChannelFour = "";
             oscilloscopeTemplateFileName = "SSM_Positive";
@@ -97,7 +97,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTe
             HintInformation hintInformation2 = new HintInformation
             {
                 LedStatus = Par287B3GreaterThanPar28B2Sub1,
-                HintText = GetResolvedHintText(Resources.Resources.SSMPositiveTestHintText1)
+                HintText = GetResolvedHintText(Resources.SSMPositiveTestHintText1)
             };
 
             hintData.HintInformation = new List<HintInformation>() { hintInformation2 };

@@ -1,11 +1,9 @@
 #region using
 using System.Collections.Generic;
-using Lanrovel.Engineering.Logging;
 using Lanrovel.Engineering.Oscilloscope.Contracts;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Data;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation;
-using Lanrovel.Oscilloscope2.Resources;
 #endregion
 
 namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTests
@@ -22,12 +20,12 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTe
             testNo = "P1";
             functionNameForDialog = safetyFunction.FunctionNameForDialog;
             functionNameForVariable = safetyFunction.FunctionNameForVariable;
-            test = Lanrovel.Oscilloscope2.Resources.Resources.Positive;
+            test = Resources.Positive;
             variant = "";
-            testNameForDialog = Lanrovel.Oscilloscope2.Resources.Resources.StoPositiveTestName;
+            testNameForDialog = Resources.StoPositiveTestName;
             testNameForVariable = "STO_Positive";
             bitmapName = "STO.jpg";
-            additionalDescription = Lanrovel.Oscilloscope2.Resources.Resources.StoPositiveAdditionalDescription;
+            additionalDescription = Resources.StoPositiveAdditionalDescription;
             barDisplayVariable = "";
             invOfChannelFour = "";
             oscilloscopeTemplateFileName = "STO_Positive";
@@ -77,13 +75,13 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTe
             HintInformation hintInformation1 = new HintInformation
             {
                 LedStatus = Bitpar2870Sub2Bit23Val && !Bitpar2870Sub1Bit0Val,
-                HintText = GetResolvedHintText(Resources.Resources.STOPositiveTestHintText1)
+                HintText = GetResolvedHintText(Resources.STOPositiveTestHintText1)
             };
             // Lit when both bits are clear; the two LEDs cannot both be lit.
             HintInformation hintInformation2 = new HintInformation
             {
                 LedStatus = !Bitpar2870Sub2Bit23Val && !Bitpar2870Sub1Bit0Val,
-                HintText = GetResolvedHintText(Resources.Resources.STOPositiveTestHintText2)
+                HintText = GetResolvedHintText(Resources.STOPositiveTestHintText2)
             };
             hintData.HintInformation = new List<HintInformation>() { hintInformation1, hintInformation2 };
         }

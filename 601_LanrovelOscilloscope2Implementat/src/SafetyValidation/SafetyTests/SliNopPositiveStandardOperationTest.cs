@@ -1,6 +1,5 @@
 using Lanrovel.Engineering.Oscilloscope.Contracts;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
-using Lanrovel.Engineering.Oscilloscope.Contracts.Model.OscillogramData;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation;
 using System.Collections.Generic;
 namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTests

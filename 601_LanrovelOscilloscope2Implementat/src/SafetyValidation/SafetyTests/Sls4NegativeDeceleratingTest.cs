@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Lanrovel.Engineering.Information;
 using Lanrovel.Engineering.Oscilloscope.Contracts;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Data;

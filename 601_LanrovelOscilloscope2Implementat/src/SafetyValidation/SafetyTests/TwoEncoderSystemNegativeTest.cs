@@ -1,10 +1,8 @@
 #region using
 using System.Collections.Generic;
-using Lanrovel.Engineering.Logging;
 using Lanrovel.Engineering.Oscilloscope.Contracts;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Data;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
-using Lanrovel.Oscilloscope2.Resources;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation;
 #endregion
 namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTests
@@ -21,19 +19,19 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTe
             testNo = "N24";
             functionNameForDialog = safetyFunction.FunctionNameForDialog;
             functionNameForVariable = safetyFunction.FunctionNameForVariable;
-            test = Lanrovel.Oscilloscope2.Resources.Resources.Negative;
+            test = Resources.Negative;
             variant = "";
-            testNameForDialog = Lanrovel.Oscilloscope2.Resources.Resources.TwoEncoderSystemNegativeTestName;
+            testNameForDialog = Resources.TwoEncoderSystemNegativeTestName;
             testNameForVariable = "2_encoder_system_Negative";
             // Writes 10 to subindex 1 and 11 to subindex 2 of object 10472 (0x28E8) before
             // recording.
             requiredParameterSettingsForOscilloscope = new List<ISettingParameter>
             {
-                new SettingParameter(toolBase.ModelFactory.CreateAddress<IIndexAddress>(10472u,1),toolBase.CreateNumber(10)),
-                new SettingParameter(toolBase.ModelFactory.CreateAddress<IIndexAddress>(10472u,2),toolBase.CreateNumber(11)),
+                new SettingParameter(toolBase.ModelFactory.CreateAddress<IIndexAddress>(10472,1),toolBase.CreateNumber(10)),
+                new SettingParameter(toolBase.ModelFactory.CreateAddress<IIndexAddress>(10472,2),toolBase.CreateNumber(11)),
             };
             bitmapName = "";
-            additionalDescription = Lanrovel.Oscilloscope2.Resources.Resources.TwoEncoderSystemNegativeTestAdditionalDescription;
+            additionalDescription = Resources.TwoEncoderSystemNegativeTestAdditionalDescription;
             barDisplayVariable = "";
             invOfChannelFour = "";
             oscilloscopeTemplateFileName = "2_encoder_system_Negative";
@@ -72,7 +70,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.SafetyValidation.SafetyTe
             HintInformation hintInformation1 = new HintInformation
             {
                 LedStatus = !Bitpar2870Sub2Bit31Val,
-                HintText = GetResolvedHintText(Resources.Resources._2encodersystemNegativeTestHintText1)
+                HintText = GetResolvedHintText(Resources._2encodersystemNegativeTestHintText1)
             };
 
             hintData.HintInformation = new List<HintInformation>() { hintInformation1 };

@@ -1,0 +1,9 @@
+namespace Lanrovel.Engineering.PackageManagement.Contracts.Model
+{
+    /// <summary>
+    /// The attributes a package gives for identifying a device online.
+    /// </summary>
+    public interface IOnlineIdentificationAttributes
+    {
+    }
+}

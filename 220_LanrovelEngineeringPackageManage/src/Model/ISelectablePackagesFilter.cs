@@ -1,0 +1,9 @@
+namespace Lanrovel.Engineering.PackageManagement.Contracts.Model
+{
+    /// <summary>
+    /// A filter of packages the user can select.
+    /// </summary>
+    public interface ISelectablePackagesFilter
+    {
+    }
+}

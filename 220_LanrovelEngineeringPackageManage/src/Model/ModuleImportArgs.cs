@@ -1,0 +1,9 @@
+namespace Lanrovel.Engineering.PackageManagement.Contracts.Model
+{
+    /// <summary>
+    /// Arguments handed to a module import strategy.
+    /// </summary>
+    public class ModuleImportArgs
+    {
+    }
+}
