@@ -1311,7 +1311,7 @@ namespace Lanrovel.ApplicationLoader
 
             var writeResult = opcChannel.WriteItems(attributes);
 
-            var removeResult = opcChannel.RemoveItems(attributes.Keys);
+            opcChannel.RemoveItems(attributes.Keys);
         }
 
         /// <summary>
@@ -1799,9 +1799,11 @@ namespace Lanrovel.ApplicationLoader
                 SystemManager.InjectServices(this);
 
                 this.CommunicationAdapterPool.Register(new Adapters.Communication.Opc.CommunicationAdapterOpc());
+#if ADAPTERS_OPCUA_SOLTANO_LD2 // defined once 002, 405 and 001 build
                 this.CommunicationAdapterPool.Register(new Adapters.Communication.OpcUa.CommunicationAdapterOpcUa(SystemManager.GetService<ICertificatesManager>()));
                 this.CommunicationAdapterPool.Register(new Lanrovel.Adapters.Communication.SOLTANO.CommunicationAdapterSoltano());
                 this.CommunicationAdapterPool.Register(new Lanrovel.Adapters.Communication.Ld2.CommunicationAdapterLd2());
+#endif
 
                 IAddInManager adnMgr = SystemManager.GetService<IAddInManager>();
                 var addInFolderInfo = new DirectoryInfo(Path.Combine(path.FullName, "AddIns"));

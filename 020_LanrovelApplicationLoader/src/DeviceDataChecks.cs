@@ -10,7 +10,6 @@ using Lanrovel.Engineering.ApplicationData.Contracts.Model;
 using Lanrovel.Engineering.ApplicationData.Contracts.Services;
 using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
-using Lanrovel.Engineering.Device.Contracts.Model;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.LorlatixFilesTransfer.Contracts.FunctionExtensions;
 using Lanrovel.Engineering.LorlatixFilesTransfer.Contracts.Model;

@@ -100,7 +100,7 @@ namespace Lanrovel.ApplicationLoader
         {
             int percent = max != 0 && current <= max ? (current * 100) / max : 0;
             progressBar.Value = Math.Max(0, Math.Min(100, percent));
-            percentLabel.Text = Convert.ToString(percent, CultureInfo.InvariantCulture) + Resources.DownloadControl_LabelPercent;
+            percentLabel.Text = Convert.ToString(percent, CultureInfo.InvariantCulture) + Properties.Resources.DownloadControl_LabelPercent;
             Helper.NotifyProgressTextResult text = Helper.GetNotifyProgressTextFromResource(message);
             if (!text.Debug)
             {

@@ -3,17 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Lanrovel.ApplicationLoader.Resources;
-using Lanrovel.Engineering.ApplicationData.Contracts.Constants;
-using Lanrovel.Engineering.GuiSupport.Contracts;
 using Lanrovel.Gui.Wizard;
 using Lanrovel.Engineering.ApplicationData.Contracts.Model;
 using Lanrovel.Engineering.Communication.Contracts.Model;
-using Lanrovel.Engineering.DataTransferManager.Contracts.Constants;
 using Lanrovel.Engineering.LorlatixFilesTransfer.Contracts.Model;
-using Lanrovel.Engineering.ProgramBinFileTransfer.Contracts.Constants;
 using Lanrovel.Engineering.ProgramBinFileTransfer.Contracts.Model;
 using Lanrovel.Model.Device;
-using Lanrovel.Model.Device.Constants;
 
 namespace Lanrovel.ApplicationLoader
 {

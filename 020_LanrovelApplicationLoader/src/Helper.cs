@@ -15,8 +15,8 @@ using Lanrovel.Engineering.LorlatixFilesTransfer.Contracts.FunctionExtensions;
 using Lanrovel.Engineering.LorlatixFilesTransfer.Contracts.Model;
 using Lanrovel.Engineering.LorlatixFilesTransfer.Contracts.Services;
 using Lanrovel.Engineering.Lpk.Manifest;
-using Lanrovel.Engineering.Lxd.Code;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
+using DorsaVo.Common;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.ParameterFileManager.Contracts.Model;
 using Lanrovel.Engineering.ParameterFileManager.Contracts.Services;
@@ -32,8 +32,6 @@ using Unity;
 using Lanrovel.Engineering.Ldp;
 using Lanrovel.Engineering.Compression.FileSystem.File;
 using FileInfo = System.IO.FileInfo;
-using Lanrovel.Engineering.Certificates.Contracts.Model;
-using Lanrovel.Engineering.Certificates.Contracts.Services;
 
 namespace Lanrovel.ApplicationLoader
 {
@@ -69,7 +67,8 @@ namespace Lanrovel.ApplicationLoader
             FtpUser = 0x00000005,
             FtpPassword = 0x00000006,
             BackupData = 0x00000007,
-            StorePath = 0x00000008
+            StorePath = 0x00000008,
+            ParameterSetNumber = 0x00000009
         }
 
         #endregion

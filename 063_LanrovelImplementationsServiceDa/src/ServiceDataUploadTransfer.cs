@@ -18,7 +18,7 @@ using Lanrovel.Engineering.ServiceDataUpload.Contracts.FunctionExtensions;
 using Lanrovel.Engineering.ServiceDataUpload.Contracts.Model;
 using Lanrovel.Model.Device;
 using Lanrovel.Model.ProjectManager;
-using Microsoft.Practices.Unity;
+using Unity;
 
 #endregion
 

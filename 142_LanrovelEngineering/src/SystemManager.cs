@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Reflection;
+using Engineering.ComponentModel.DeviceStrategies;
 using Engineering.ComponentModel.FunctionStrategies;
 using Lanrovel.Engineering.Adapter;
 using Unity;
@@ -100,6 +101,92 @@ namespace Lanrovel.Engineering
             }
 
             ProgramInitialized?.Invoke(null, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Loads the implementation assemblies in the folder (file names holding "Implementations."
+        /// and ending in ".dll") and registers their modules and components. A file that fails is
+        /// handed to <paramref name="onError"/> and skipped.
+        /// </summary>
+        public static void LoadImplementations(string path, Action<Exception> onError)
+        {
+            if (string.IsNullOrEmpty(path) || !Directory.Exists(path))
+            {
+                return;
+            }
+
+            foreach (var file in Directory.GetFiles(path, "*.dll"))
+            {
+                if (Path.GetFileName(file).IndexOf("Implementations.", StringComparison.OrdinalIgnoreCase) < 0)
+                {
+                    continue;
+                }
+
+                try
+                {
+                    RegisterComponents(Assembly.LoadFrom(file));
+                }
+                catch (Exception ex)
+                {
+                    onError?.Invoke(ex);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Adds the engineering modules of the assembly and registers each [Component] class for
+        /// the [Service] interfaces it implements.
+        /// </summary>
+        public static void RegisterComponents(Assembly assembly)
+        {
+            var modules = Initialize(Main);
+            foreach (var type in assembly.GetTypes())
+            {
+                if (!type.IsClass || type.IsAbstract)
+                {
+                    continue;
+                }
+
+                if (typeof(IEngineeringModule).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    modules.Add((IEngineeringModule)Activator.CreateInstance(type));
+                }
+
+                if (Attribute.IsDefined(type, typeof(ComponentAttribute)))
+                {
+                    foreach (var serviceType in type.GetInterfaces())
+                    {
+                        if (Attribute.IsDefined(serviceType, typeof(ServiceAttribute), false))
+                        {
+                            RegisterComponent(serviceType, type);
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Registers the strategies of a strategy library: its device strategy registrars are run
+        /// and its function strategy factories are added to <see cref="FunctionStrategyManager"/>.
+        /// </summary>
+        public static void RegisterStrategyComponents(Assembly assembly)
+        {
+            foreach (var type in assembly.GetTypes())
+            {
+                if (!type.IsClass || type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null)
+                {
+                    continue;
+                }
+
+                if (typeof(IDeviceStrategiesRegistrar).IsAssignableFrom(type))
+                {
+                    ((IDeviceStrategiesRegistrar)Activator.CreateInstance(type)).RegisterDeviceStrategies();
+                }
+                else if (typeof(IFunctionStrategyFactory).IsAssignableFrom(type))
+                {
+                    FunctionStrategyManager.RegisterFunctionStrategyFactory((IFunctionStrategyFactory)Activator.CreateInstance(type));
+                }
+            }
         }
 
         public static void RegisterInstance<TService>(TService instance)

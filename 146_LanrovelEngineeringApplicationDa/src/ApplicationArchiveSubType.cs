@@ -12,6 +12,7 @@ namespace Lanrovel.Engineering.ApplicationData.Contracts.Model
         LflClassic = 0,
         LflIncludedFolders = 1,
         Lda = 2,
-        Undefined = 3
+        Undefined = 3,
+        DeviceDataset = 4
     }
 }

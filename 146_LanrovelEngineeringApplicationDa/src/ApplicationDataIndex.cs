@@ -75,6 +75,9 @@ namespace Lanrovel.Engineering.ApplicationData.Contracts.Model
         PlcDesignerExportFolderIdentLicense = 631,
         PlcDesignerExportFolderIdentCompatible = 632,
         LorlatixLoaderSafetyIncluded = 633,
-        LorlatixLoaderApplicationCredit = 634
+        LorlatixLoaderApplicationCredit = 634,
+        RangeOfApplicationSetVersions = 635,
+        ResourceVersion = 636,
+        ResourceFinalVersion = 637
     }
 }

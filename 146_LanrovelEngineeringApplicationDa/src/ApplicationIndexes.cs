@@ -26,7 +26,31 @@ namespace Lanrovel.Engineering.ApplicationData.Contracts.Model
         /// LdaXml has no extension in GetExtensionForIndex or GetKnownDataTypes, so it maps to an
         /// empty string and is left out of the known list.
         /// </summary>
-        LdaXml = 0x40
+        LdaXml = 0x40,
+        IndexLanrovelEngineeringFiles = 0x80,
+        IndexLanrovelBackupFiles = 0x100,
+        IndexLanrovelGDC = 0x200,
+        IndexLanrovelParameterSet = 0x400,
+        IndexLanrovelParameterFile = 0x800,
+        IndexLanrovelCompleteParameterFile = 0x1000,
+        IndexLanrovelProgramBinFile = 0x2000,
+        IndexLanrovelCurvesLocal = 0x4000,
+        IndexLanrovelPlcCurves = 0x8000,
+        RawDataAndWk5File = 0x10000,
+        LcdaTXTDataFile = 0x20000,
+        CurveData = 0x40000,
+        ParameterData = 0x80000,
+        ParameterSetData = 0x100000,
+        ProgramFile = 0x200000,
+        ProgramData = 0x400000,
+        AifEkzAifBatch = 0x800000,
+        DeviceEkz = 0x1000000,
+        DeviceParameter = 0x2000000,
+        DeviceGdc = 0x4000000,
+        DeviceLxd = 0x8000000,
+        DeviceBin = 0x10000000,
+        DeviceBinExt = 0x20000000,
+        DeviceLc9 = 0x40000000
     }
 
     /// <summary>

@@ -7,7 +7,8 @@ namespace Lanrovel.Engineering.ApplicationData.Contracts.Model
     {
         PlcLicense,
         IdentKey,
-        None
+        None,
+        ParameterFile
     }
 
     /// <summary>

@@ -18,6 +18,17 @@ namespace Lanrovel.Engineering.ApplicationData.Contracts.Model
         /// <summary>
         /// The GDC's source is the engineer or Starter StartDrive EQ 
         /// </summary>
-        EngineerEasyStarterOrEqual = 2
+        EngineerEasyStarterOrEqual = 2,
+        None = 3,
+
+        Lorlatix = 4,
+
+        ExportPackage = 5,
+
+        IEC_GDC = 6,
+
+        PLC_GDC = 7,
+
+        GdcFile = 8
     }
 }

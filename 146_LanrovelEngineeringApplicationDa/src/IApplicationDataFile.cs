@@ -1,9 +1,10 @@
+using System.Collections.Generic;
+
 namespace Lanrovel.Engineering.ApplicationData.Contracts.Model
 {
     using Lanrovel.Engineering.Compression.FileSystem.File;
     using Lanrovel.Engineering.Compression.FileSystem.Folder;
     using Lanrovel.Model.Device;
-    using System.Collections.Generic;
 
     /// <summary>
     /// The interface for all kinds of data file types.

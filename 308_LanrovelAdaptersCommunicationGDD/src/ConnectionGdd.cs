@@ -88,6 +88,8 @@ namespace Lanrovel.Adapters.Communication.GDD
 
     public Credentials Credentials { get; set; }
 
+    public UserIdentity UserIdentity { get; set; }
+
     public bool StoreCredentials => false;
 
     public void WriteCredentials()

@@ -8,5 +8,6 @@ namespace Lanrovel.Model.Device
         None,
         Read,
         ReadWrite,
+        Full,
     }
 }

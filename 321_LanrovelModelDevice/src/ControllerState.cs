@@ -8,5 +8,6 @@ namespace Lanrovel.Model.Device
         Unknown,
         Disabled,
         Enabled,
+        Inhibit,
     }
 }

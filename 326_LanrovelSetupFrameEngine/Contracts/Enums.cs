@@ -32,7 +32,12 @@ namespace Lanrovel.Setup.Frame.Contracts
         Modify,
         Repair,
         Uninstall,
-        Diagnostics
+        Diagnostics,
+        Remove,
+        RemoveElevated,
+        RemoveInteractive,
+        Result,
+        RemovePackages
     }
 
     public enum BuildConfigurationType
@@ -47,12 +52,6 @@ namespace Lanrovel.Setup.Frame.Contracts
         Internal
     }
 
-    public enum VersionHandlingMode
-    {
-        Standard,
-        Security
-    }
-
     public enum PackageStateType
     {
         Unknown,
@@ -62,7 +61,9 @@ namespace Lanrovel.Setup.Frame.Contracts
         Present,
         Superseded,
         Permanent,
-        Corrupted
+        Corrupted,
+        Installed,
+        NotInstalled
     }
 
     public enum RequestStateType
@@ -72,7 +73,14 @@ namespace Lanrovel.Setup.Frame.Contracts
         Absent,
         Cache,
         Present,
-        Repair
+        Repair,
+        CacheAndPresent,
+        Current,
+        Update,
+        DoNothing = None,
+        Install = Present,
+        Remove = Absent,
+        Add = Present
     }
 
     public enum FeatureStateType
@@ -85,7 +93,9 @@ namespace Lanrovel.Setup.Frame.Contracts
         Invalid,
         CurrentOnly,
         AllCurrent,
-        All
+        All,
+        Present,
+        Unchanged
     }
 
     /// <summary>The first values follow the bundle engine's related operation, so the engine casts between them.</summary>
@@ -99,7 +109,17 @@ namespace Lanrovel.Setup.Frame.Contracts
         Install,
         Repair,
         Upgrade,
-        UpgradingSameVersion
+        UpgradingSameVersion,
+        Update,
+        Cache,
+        RemoveInstallNever,
+        RepairInstallNever,
+        SameVersionReinstall,
+        SkipDowngrade,
+        Unknown,
+        UpdateToNever,
+        MinorUpgrade = MinorUpdate,
+        NoAction = None
     }
 
     [Flags]
@@ -110,7 +130,8 @@ namespace Lanrovel.Setup.Frame.Contracts
         Vital = 2,
         Cached = 4,
         Compressed = 8,
-        DisplayInternalUI = 16
+        DisplayInternalUI = 16,
+        NoProductMatch = 32
     }
 
     [Flags]
@@ -129,7 +150,11 @@ namespace Lanrovel.Setup.Frame.Contracts
         NotInstalled,
         HasPreviousInstalls,
         ObsoleteProduct,
-        ProductAlreadyInstalled
+        ProductAlreadyInstalled,
+        Initial,
+        Installed,
+        NewerVersionExists,
+        Present
     }
 
     [Flags]
@@ -139,7 +164,11 @@ namespace Lanrovel.Setup.Frame.Contracts
         Canceled = 1,
         RollbackOccured = 2,
         ErrorOccured = 4,
-        FatalErrorOccured = 8
+        FatalErrorOccured = 8,
+        Warning = 16,
+        Error = ErrorOccured,
+        Critical = FatalErrorOccured,
+        Rollback = RollbackOccured
     }
 
     public enum ControllerState
@@ -151,6 +180,16 @@ namespace Lanrovel.Setup.Frame.Contracts
         ReadyToInstall,
         Running,
         Apply,
-        WaitToRelease
+        WaitToRelease,
+        AppStart
+    }
+}
+
+namespace Lanrovel.Setup.Frame.Contracts.Gui
+{
+    public enum VersionHandlingMode
+    {
+        Standard,
+        Security
     }
 }

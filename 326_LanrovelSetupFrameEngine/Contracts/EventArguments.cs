@@ -6,6 +6,16 @@ namespace Lanrovel.Setup.Frame.Contracts.EventArguments
     {
     }
 
+    public class LicenceChangedEventArgs : EventArgs
+    {
+        public LicenceChangedEventArgs(License.ILicenseInfo license)
+        {
+            this.License = license;
+        }
+
+        public License.ILicenseInfo License { get; }
+    }
+
     public class LogEventArgs : EventArgs
     {
         public LogEventArgs(LogEntry entry)
@@ -30,6 +40,10 @@ namespace Lanrovel.Setup.Frame.Contracts.EventArguments
 
         public int PackageProgress { get; set; }
 
+        public string CurrentPackageName { get; set; }
+
+        public int TotalProgress => this.ProgressValue;
+
         public string ProgressInfo { get; }
 
         public int ProgressValue { get; }
@@ -53,5 +67,7 @@ namespace Lanrovel.Setup.Frame.Contracts.EventArguments
         }
 
         public Exception Exception { get; }
+
+        public Exception Error => this.Exception;
     }
 }

@@ -66,6 +66,8 @@ namespace Lanrovel.Setup.Frame.Contracts
 
         bool LicenseTermsAccepted { get; }
 
+        IMessageRepository Messages { get; }
+
         string PayloadPath { get; set; }
 
         ReleaseStateType ReleaseState { get; }
@@ -92,6 +94,8 @@ namespace Lanrovel.Setup.Frame.Contracts
 
         string[] GetForbiddenProcessNames();
 
+        ProgressHealth GetHealth();
+
         void Log(string message, LogLevelType level, bool showAsStep = false);
     }
 
@@ -108,13 +112,23 @@ namespace Lanrovel.Setup.Frame.Contracts
 
         event EventHandler<ControllerErrorEventArgs> Error;
 
+        event EventHandler<LicenceChangedEventArgs> LicenseChanged;
+
+        event EventHandler ApplicationEnd;
+
         ILicenseAccess LicenseManager { get; }
 
-        IMessageRepository Messages { get; }
+        bool IsReadyToInstall { get; }
 
         string PredefinedLanguage { get; }
 
         void ApproveReboot(bool approve);
+
+        /// <summary>Gives the estimated time the installation still takes, when there is an estimate.</summary>
+        bool EstimatedRemainingTime(out TimeSpan time);
+
+        /// <summary>The log entries of the levels that the health flags name (warnings, errors).</summary>
+        LogEntry[] GetLogs(ProgressHealth filter);
 
         void Cancel();
 
@@ -133,6 +147,14 @@ namespace Lanrovel.Setup.Frame.Contracts
         void SetLicenseTermsAccepted(bool accepted);
 
         void SetOverride(string variableName, string value);
+    }
+
+    /// <summary>Resolves the front end's views and services from its container.</summary>
+    public interface IResolver
+    {
+        object Resolve(Type type);
+
+        T Resolve<T>() where T : class;
     }
 
     /// <summary>The texts the setup shows, in the current UI language.</summary>
@@ -189,9 +211,11 @@ namespace Lanrovel.Setup.Frame.Contracts
 
         string Id { get; }
 
-        RelatedOperationType RelatedOperation { get; set; }
+        long InstalledSize { get; }
 
-        string RelatedVersion { get; set; }
+        RelatedOperationType RelatedOperation { get; }
+
+        string RelatedVersion { get; }
 
         RequestStateType RequestedState { get; set; }
 
@@ -262,7 +286,7 @@ namespace Lanrovel.Setup.Frame.Contracts
             this.Exception = exception;
             this.Type = type;
             this.ShowAsStep = showAsStep;
-            this.Time = DateTime.Now;
+            this.Timestamp = DateTime.Now;
         }
 
         public Exception Exception { get; }
@@ -271,7 +295,7 @@ namespace Lanrovel.Setup.Frame.Contracts
 
         public bool ShowAsStep { get; }
 
-        public DateTime Time { get; }
+        public DateTime Timestamp { get; }
 
         public LogLevelType Type { get; }
     }

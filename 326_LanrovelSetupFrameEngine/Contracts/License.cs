@@ -9,7 +9,8 @@ namespace Lanrovel.Setup.Frame.Contracts.License
         NoLicense = 0,
         Exists = 1,
         Registered = 2,
-        TestLicense = 4
+        TestLicense = 4,
+        Valid = 8
     }
 
     public enum LicenseNumberValidationResult
@@ -17,7 +18,12 @@ namespace Lanrovel.Setup.Frame.Contracts.License
         Empty,
         Accepted,
         Denied,
-        InvalidNumber
+        InvalidNumber,
+        ERROR,
+        HIDDEN,
+        NONE,
+        Valid,
+        ValidObservationLicense
     }
 
     public interface ILicenseInfo

@@ -17,6 +17,8 @@ namespace Lanrovel.Engineering.LorlatixFilesTransfer.Contracts.FunctionExtension
     {
         bool HasLock { get; }
 
+        bool LockActive { get; }
+
         bool SetLock(uint key);
 
         bool ReSetLock(uint key);

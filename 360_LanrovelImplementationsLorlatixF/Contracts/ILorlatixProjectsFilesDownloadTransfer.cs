@@ -7,5 +7,10 @@ namespace Lanrovel.Engineering.LorlatixFilesTransfer.Contracts.Model
     /// </summary>
     public interface ILorlatixProjectsFilesDownloadTransfer : ITransfer
     {
+        /// <summary>
+        /// Runs the action that follows the transfer, for example after a device reset.
+        /// </summary>
+        /// <param name="messageHandler">The message handler to use.</param>
+        void PostTransferAction(ITransferMessageHandler messageHandler);
     }
 }

@@ -9,7 +9,7 @@ namespace Lanrovel.Engineering.LorlatixFilesTransfer.Contracts.Model
     {
         NonBusServerCommunication DownloadCommunication { get; }
 
-        int ApplicationNumber { get; }
+        uint ApplicationNumber { get; }
 
         string Busserver { get; }
 
@@ -26,7 +26,7 @@ namespace Lanrovel.Engineering.LorlatixFilesTransfer.Contracts.Model
 
     public class LorlatixProjectsFilesDownloadParameter : ILorlatixProjectsFilesDownloadParameter
     {
-        public LorlatixProjectsFilesDownloadParameter(int applicationNumber)
+        public LorlatixProjectsFilesDownloadParameter(uint applicationNumber)
         {
             this.DownloadCommunication = NonBusServerCommunication.ApplicationNumber;
             this.ApplicationNumber = applicationNumber;
@@ -51,7 +51,7 @@ namespace Lanrovel.Engineering.LorlatixFilesTransfer.Contracts.Model
 
         public NonBusServerCommunication DownloadCommunication { get; }
 
-        public int ApplicationNumber { get; }
+        public uint ApplicationNumber { get; }
 
         public string Busserver { get; }
 

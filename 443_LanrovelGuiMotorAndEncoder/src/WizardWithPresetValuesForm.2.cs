@@ -5,7 +5,7 @@ using Lanrovel.Engineering.Encoder.Contracts.Model;
 using Lanrovel.Engineering.Encoder.Contracts.Services;
 using Lanrovel.Engineering.Gui.Common;
 using Lanrovel.Engineering.Gui.Common.MessageBus;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Motor.Contracts;
 using Lanrovel.Engineering.Motor.Contracts.Model;
 using Lanrovel.Engineering.Motor.Contracts.Services;

@@ -14,7 +14,7 @@ using Lanrovel.Engineering;
 using Lanrovel.Engineering.Encoder.Contracts;
 using Lanrovel.Engineering.Encoder.Contracts.Model;
 using Lanrovel.Engineering.Encoder.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Gms.FwStd.Resources;
 using Lanrovel.Engineering.Customization;

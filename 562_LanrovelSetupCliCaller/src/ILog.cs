@@ -6,5 +6,8 @@ namespace Lanrovel.Setup.Contracts
     public interface ILog
     {
         void Log(string msg, params object[] p);
+
+        /// <summary>Sends the console output, and with it the log, to the file.</summary>
+        void RedirectConsole(string logFilePath);
     }
 }

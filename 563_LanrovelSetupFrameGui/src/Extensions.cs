@@ -28,6 +28,22 @@ namespace Lanrovel.Setup.Frame.Gui
             return Equals(uiThread, thisThread) ? ThreadOption.UIThread : ThreadOption.PublisherThread;
         }
 
+        /// <summary>The group of the advanced list a package falls in: present ones are installed, absent ones not.</summary>
+        public static CurrentStateType GetCurrentStateType(this IPackage pack)
+        {
+            switch (pack?.CurrentState)
+            {
+                case PackageStateType.Present:
+                case PackageStateType.Installed:
+                    return CurrentStateType.Installed;
+                case PackageStateType.Absent:
+                case PackageStateType.NotInstalled:
+                    return CurrentStateType.NotInstalled;
+                default:
+                    return CurrentStateType.Undefined;
+            }
+        }
+
         public static bool IsMainPackage(this IPackage pack)
         {
             return pack?.Settings?.Mode.HasFlag(PackageModeFlags.Surface) ?? false;

@@ -9,5 +9,6 @@ namespace Lanrovel.Setup.Plcd.FinalJobs
         None = 0,
         Prepare = 1,
         Execute = 2,
+        Undefined = None,
     }
 }

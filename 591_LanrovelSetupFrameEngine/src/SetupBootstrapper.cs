@@ -1,6 +1,7 @@
 namespace Lanrovel.Setup.Frame.Engine
 {
     using System;
+    using System.Runtime.CompilerServices;
     using Contracts;
     using Controller.WiX;
     using Controller.WiX.Readers;
@@ -60,10 +61,20 @@ namespace Lanrovel.Setup.Frame.Engine
             switch (command.Display)
             {
                 case Display.Full:
-                    return new GuiSetupApplication(setupController);
+                    return CreateGuiSetupApplication(setupController);
                 default:
                     return new NoUiSetupApplication(setupController, EnumConverter.Convert(command.Action));
             }
+        }
+
+        /// <summary>
+        /// Kept out of CreateSetupApplication so that the silent path runs where the WPF assemblies cannot be loaded
+        /// (Mono): the runtime loads the graphical front end's types only when this method is compiled.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static ISetupApplication CreateGuiSetupApplication(ISetupController setupController)
+        {
+            return new GuiSetupApplication(setupController);
         }
     }
 }

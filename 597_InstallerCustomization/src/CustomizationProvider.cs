@@ -4,12 +4,12 @@ using System.IO.Abstractions;
 using System.Reflection;
 using System.Threading;
 using System.Windows;
-using ELREVIA.Installer.Services;
+using PELTELOR.ELREVIA.Installer.Services;
 
 
 namespace InstallerCustomization;
 
-using ELREVIA.Installer.Customization;
+using PELTELOR.ELREVIA.Installer.Customization;
 
 internal class CustomizationProvider : ICustomizationProvider
 {

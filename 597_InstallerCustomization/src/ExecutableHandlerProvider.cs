@@ -3,13 +3,13 @@ using System.Diagnostics;
 
 namespace InstallerCustomization;
 
-public class ExecutableHandlerProvider : ELREVIA.Installer.Customization.IExecutableHandlerProvider
+public class ExecutableHandlerProvider : PELTELOR.ELREVIA.Installer.Customization.IExecutableHandlerProvider
 {
     /// <summary>
     /// Returns null if the file cannot be read at all; an unsigned file still yields information,
     /// with a null certificate.
     /// </summary>
-    public ELREVIA.Installer.Customization.IExecutableInformation GetExecutableInformation(string pathToExecutable)
+    public PELTELOR.ELREVIA.Installer.Customization.IExecutableInformation GetExecutableInformation(string pathToExecutable)
     {
         try
         {
@@ -26,7 +26,7 @@ public class ExecutableHandlerProvider : ELREVIA.Installer.Customization.IExecut
 
             var versionInfo = FileVersionInfo.GetVersionInfo(pathToExecutable);
 
-            return new ELREVIA.Installer.Customization.DefaultExecutableInformation
+            return new PELTELOR.ELREVIA.Installer.Customization.DefaultExecutableInformation
             {
                 Certificate = certificate,
                 Name = versionInfo.ProductName,

@@ -2,7 +2,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using ELREVIA.Installer;
+using PELTELOR.ELREVIA.Installer;
 
 namespace InstallerCustomization;
 
@@ -10,7 +10,7 @@ namespace InstallerCustomization;
 /// Describes one installation; when the product is modular, a Name selects a named additional
 /// folder below the root.
 /// </summary>
-internal class InstallationInfo : ELREVIA.Installer.IInstallationInfo
+internal class InstallationInfo : PELTELOR.ELREVIA.Installer.IInstallationInfo
 {
     public IProductId ProductId { get; set; }
     public Guid InstallationId { get; set; }

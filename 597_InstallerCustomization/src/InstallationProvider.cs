@@ -9,14 +9,14 @@ using System.Security.Principal;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using ELREVIA.Installer;
+using PELTELOR.ELREVIA.Installer;
 
 namespace InstallerCustomization;
 
-public class InstallationProvider : ELREVIA.Installer.Customization.IInstallationProvider
+public class InstallationProvider : PELTELOR.ELREVIA.Installer.Customization.IInstallationProvider
 {
     private readonly IFileSystem _io;
-    private readonly ELREVIA.Installer.Services.IShellService _shellService;
+    private readonly PELTELOR.ELREVIA.Installer.Services.IShellService _shellService;
 
     private const RegistryHive HKLM = RegistryHive.LocalMachine;
 
@@ -337,7 +337,7 @@ public class InstallationProvider : ELREVIA.Installer.Customization.IInstallatio
         // cleared successfully.
         if (didAttemptUninstall)
         {
-            if (await ELREVIA.Installer.IOUtils.ClearDirectoryAsync(info.Location, _io))
+            if (await PELTELOR.ELREVIA.Installer.IOUtils.ClearDirectoryAsync(info.Location, _io))
             {
                 _io?.Directory.Delete(info.Location);
             }

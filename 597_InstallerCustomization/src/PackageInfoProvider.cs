@@ -1,8 +1,8 @@
-using ELREVIA.Installer;
+using PELTELOR.ELREVIA.Installer;
 
 namespace InstallerCustomization;
 
-internal class PackageInfoProvider : ELREVIA.Installer.Customization.IPackageInfoProvider
+internal class PackageInfoProvider : PELTELOR.ELREVIA.Installer.Customization.IPackageInfoProvider
 {
     /// <summary>
     /// Null means no release notes URL is supplied.

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Text.RegularExpressions;
-using ELREVIA.Installer;
+using PELTELOR.ELREVIA.Installer;
 
 namespace InstallerCustomization;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using ELREVIA.Installer;
+using PELTELOR.ELREVIA.Installer;
 
 namespace InstallerCustomization;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -76,6 +77,58 @@ namespace Setup.Tests
             {
                 watcher.Stop();
             }
+        }
+    
+
+        [Fact]
+        public void ToolsPluginCopiesTheLicenceFilesAfterASilentInstall()
+        {
+            var target = "/tmp/SetupTryLicenses";
+            if (Directory.Exists(target))
+            {
+                Directory.Delete(target, true);
+            }
+
+            var exitCode = ManagedBootstrapperApplication.Run(new SilentBootstrapper(), new[] { "-quiet" });
+
+            Assert.Equal((int)ActionResultType.Success, exitCode);
+            Assert.Equal("licence file made for the try", File.ReadAllText(Path.Combine(target, "Try.lic")).Trim());
+        }
+
+        [Fact]
+        public void EasyStarterPluginRemovesTheLanrovelTempFolderWhenTheSetupEnds()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "Lanrovel");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "left.txt"), "left from the install");
+
+            ManagedBootstrapperApplication.Run(new SilentBootstrapper(), new[] { "-quiet" });
+
+            Assert.False(Directory.Exists(folder));
+        }
+
+        [Fact]
+        public void FinalJobsPrepareStepRunsFromItsCommandLine()
+        {
+            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Lanrovel.Setup.Plcd.FinalJobs.exe");
+            var log = "FinalJobsTry.log";
+            File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, log));
+            var start = new ProcessStartInfo("mono", $"\"{exe}\" -m Prepare -a Install -l {log}")
+            {
+                UseShellExecute = false,
+                WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory
+            };
+
+            using (var process = Process.Start(start))
+            {
+                process.WaitForExit(60000);
+                Assert.Equal(0, process.ExitCode);
+            }
+
+            var text = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, log));
+            Assert.Contains("ModeOperation = Prepare", text);
+            Assert.Contains("Starting SubstituteFilesAction", text);
+            Assert.Contains("PlcDesigner4", text);
         }
     }
 }

@@ -10,5 +10,7 @@ namespace Lanrovel.Engineering.Configuration.Contracts.Model
         GlobalUser,
         ApplicationAllUsers,
         ApplicationUser,
+        Volatile,
+        Permanent,
     }
 }

@@ -1,5 +1,4 @@
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Encoder;
+using DorsaVo;
 
 namespace Lanrovel.Engineering.Encoder.Contracts.Model
 {

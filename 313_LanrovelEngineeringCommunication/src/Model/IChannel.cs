@@ -51,6 +51,7 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
     /// The user identity or <c>null</c>, if unknown.
     /// </value>
     UserIdentity UserIdentity { get; set; }
+    Credentials DefaultCredentials { get; }
 
     /// <summary>
     /// Event is called for any validation check.

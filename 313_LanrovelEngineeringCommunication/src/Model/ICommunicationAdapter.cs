@@ -2,7 +2,6 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
 {
   using System;
   using System.Collections.Generic;
-  using System.Collections.ObjectModel;
 
   /// <summary>
   /// An adapter for a specific kind of communication network, managing its channels, connections and items.

@@ -34,6 +34,8 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
     /// </value>
     UserIdentity UserIdentity { get; set; }
 
+    Credentials Credentials { get; set; }
+
     /// <summary>
     /// Gets a value indicating whether the credentials shall be stored.
     /// </summary>

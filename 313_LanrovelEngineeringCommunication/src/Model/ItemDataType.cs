@@ -82,7 +82,19 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
     /// <summary>
     /// BYTE ARRAY - C# Byte Array.
     /// </summary>
-    Array = 8209
+    Array = 8209,
+
+    Undefined = Empty,
+    Short = Int16,
+    Int = Int32,
+    Long = Int64,
+    Ushort = UInt16,
+    Uint = UInt32,
+    Ulong = UInt64,
+    Sbyte = SByte,
+    ArrayOfByte = Array,
+    DateTime = Date,
+    Boolean = Bool,
   }
 
   /// <summary>

@@ -23,6 +23,8 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
     /// <summary>
     /// Login without known user.
     /// </summary>
-    WithoutLogin = 4
+    WithoutLogin = 4,
+    Password = 8,
+    Certificate = 16
   }
 }

@@ -1,7 +1,6 @@
 namespace Lanrovel.Engineering.Communication.Contracts.Model
 {
   using System;
-  using System.Collections.ObjectModel;
 
   /// <summary>
   /// Event args for data changed events.

@@ -14,6 +14,15 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
         private readonly string idString;
 
         /// <summary>
+        /// Creates a new ID object for sub code 0 of the code.
+        /// </summary>
+        /// <param name="code">A parameter code.</param>
+        public CodeId(int code)
+            : this(code, 0)
+        {
+        }
+
+        /// <summary>
         /// Creates a new ID object.
         /// </summary>
         /// <param name="code">A parameter code.</param>

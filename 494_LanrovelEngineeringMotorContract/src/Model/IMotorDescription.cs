@@ -1,6 +1,5 @@
 namespace Lanrovel.Engineering.Motor.Contracts.Model {
-    using Lanrovel.Engineering.Lxd.Common;
-    using Lanrovel.Engineering.Lxd.Motor;
+    using DorsaVo;
 
     /// <summary>
     /// Motor description file, the file content of a motor and its model.

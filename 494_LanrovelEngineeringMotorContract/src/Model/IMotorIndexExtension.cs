@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 
 namespace Lanrovel.Engineering.Motor.Contracts.Model {
     /// <summary>

@@ -1,6 +1,5 @@
 namespace Lanrovel.Engineering.Motor.Contracts.Model {
     using System.Collections.Generic;
-    using Lanrovel.Engineering.AppFramework.CommonViews;
     using Lanrovel.Engineering.Motor.Contracts.Model;
     using Lanrovel.Engineering.Motor.Contracts.Services;
     using Lanrovel.Engineering.Parameter.Contracts.Model;

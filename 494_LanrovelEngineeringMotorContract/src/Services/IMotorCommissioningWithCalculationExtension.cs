@@ -1,6 +1,5 @@
 using Engineering.ComponentModel.FunctionStrategies;
-using Lanrovel.Engineering.ComponentModel.Annotations;
-using Lanrovel.Engineering.Frameworks.Calculations;
+using Lanrovel.Engineering;
 using Lanrovel.Engineering.Motor.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Model.Device;

@@ -1,5 +1,4 @@
-using Lanrovel.Engineering.ComponentModel.Annotations;
-using Lanrovel.Engineering.Frameworks.Calculations;
+using Lanrovel.Engineering;
 using Lanrovel.Engineering.Motor.Contracts.Strategies;
 using Lanrovel.Engineering.Motor.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Model;

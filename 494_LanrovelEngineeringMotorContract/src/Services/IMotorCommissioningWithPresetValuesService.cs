@@ -1,4 +1,4 @@
-using Lanrovel.Engineering.ComponentModel.Annotations;
+using Lanrovel.Engineering;
 using Lanrovel.Engineering.Motor.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Model.Device;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Lanrovel.Engineering.ComponentModel.Annotations;
+using Lanrovel.Engineering;
 using Lanrovel.Engineering.Motor.Contracts.Model;
 
 namespace Lanrovel.Engineering.Motor.Contracts.Services

@@ -1,4 +1,4 @@
-using Lanrovel.Engineering.ComponentModel.Annotations;
+using Lanrovel.Engineering;
 using Lanrovel.Model.Device;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 

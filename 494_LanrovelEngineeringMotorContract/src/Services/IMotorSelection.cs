@@ -1,4 +1,4 @@
-using Lanrovel.Engineering.ComponentModel.Annotations;
+using Lanrovel.Engineering;
 using Lanrovel.Model.Device;
 
 namespace Lanrovel.Engineering.Motor.Contracts.Services

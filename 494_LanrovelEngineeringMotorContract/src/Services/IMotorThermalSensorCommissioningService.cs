@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Lanrovel.Engineering.ComponentModel.Annotations;
+using Lanrovel.Engineering;
 using Lanrovel.Engineering.Motor.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Model.Device;

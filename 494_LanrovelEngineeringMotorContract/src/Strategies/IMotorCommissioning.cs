@@ -1,4 +1,4 @@
-using Lanrovel.Engineering.ComponentModel.FunctionStrategies;
+using Engineering.ComponentModel.FunctionStrategies;
 using Lanrovel.Engineering.Motor.Contracts.Model;
 using Lanrovel.Engineering.Motor.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;

@@ -26,7 +26,7 @@ namespace Lanrovel.Setup.Frame.Gui.Common
             if (cfg == null) return LanrovelVersion.Empty;
 
             // Security mode, or a config with no packages, always uses the config's own version.
-            if(cfg.Content?.Packages is null || cfg.VersionMode == Contracts.Gui.VersionHandlingMode.Security) return Parse(cfg.Version);
+            if(cfg.Content?.Packages is null || cfg.VersionMode == Lanrovel.Setup.Frame.Contracts.Gui.VersionHandlingMode.Security) return Parse(cfg.Version);
 
             // Only main packages count; Distinct drops repeated version strings before they are
             // parsed.

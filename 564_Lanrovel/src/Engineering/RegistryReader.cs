@@ -7,7 +7,7 @@ namespace Lanrovel.Engineering
     /// Opens keys through the 32-bit registry view, so 64-bit processes see the same WOW6432Node
     /// entries as 32-bit ones.
     /// </summary>
-    internal static class RegistryReader
+    public static class RegistryReader
     {
         /// <summary>
         /// Open the requested registry key of HKEY_CURRENT_USER in the 32 bit mode

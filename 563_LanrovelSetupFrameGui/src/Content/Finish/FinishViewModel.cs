@@ -171,7 +171,7 @@ namespace Lanrovel.Setup.Frame.Gui.Content.Finish
 
             // Cancel, Close or any other result leaves the reboot unapproved and keeps the window
             // open.
-            if (result != ConfirmationResult.Ok)
+            if (result != DialogResult.OK)
             {
                 return;
             }

@@ -43,6 +43,10 @@ namespace Lanrovel.Setup.Frame.Engine.Controller.Common
 
         public event EventHandler<StateChangedEventArgs> StateChanged;
 
+        public event EventHandler<LicenceChangedEventArgs> LicenseChanged;
+
+        public event EventHandler ApplicationEnd;
+
         public abstract LaunchActionType BootstrapperAction { get; }
 
         public abstract BuildConfigurationType BuildConfiguration { get; }
@@ -60,6 +64,8 @@ namespace Lanrovel.Setup.Frame.Engine.Controller.Common
         public abstract int InstallPathMaxLength { get; }
 
         public bool IsRebootApproved { get; private set; }
+
+        public bool IsReadyToInstall => this.State == ControllerState.ReadyToInstall;
 
         public bool IsRebootRequired { get; protected set; }
 
@@ -136,6 +142,22 @@ namespace Lanrovel.Setup.Frame.Engine.Controller.Common
 
         public abstract string[] GetForbiddenProcessNames();
 
+        public bool EstimatedRemainingTime(out TimeSpan time)
+        {
+            time = TimeSpan.Zero;
+            return this.RemainingTime?.EstimateRemainingTime(out time) ?? false;
+        }
+
+        /// <summary>Warnings and errors of the log, as the health flags ask for them.</summary>
+        public LogEntry[] GetLogs(ProgressHealth filter)
+        {
+            lock (this.logEntries)
+            {
+                return this.logEntries.Where(e => (filter.HasFlag(ProgressHealth.Warning) && e.Type == LogLevelType.Warning) ||
+                                                  (filter.HasFlag(ProgressHealth.Error) && e.Type >= LogLevelType.Error)).ToArray();
+            }
+        }
+
         public virtual void Initialize()
         {
             this.State = ControllerState.Started;
@@ -180,6 +202,7 @@ namespace Lanrovel.Setup.Frame.Engine.Controller.Common
         public virtual void QuitApplication(ActionResultType result)
         {
             this.State = ControllerState.WaitToRelease;
+            this.ApplicationEnd?.Invoke(this, EventArgs.Empty);
         }
 
         public abstract void SetInstallPath(string path);
@@ -188,6 +211,7 @@ namespace Lanrovel.Setup.Frame.Engine.Controller.Common
         {
             this.License = lic;
             this.RunPlugins(p => p.OnStep3LicenseChange(this));
+            this.LicenseChanged?.Invoke(this, new LicenceChangedEventArgs(lic));
         }
 
         public void SetLicenseTermsAccepted(bool accepted)
@@ -224,7 +248,7 @@ namespace Lanrovel.Setup.Frame.Engine.Controller.Common
             this.Error?.Invoke(this, new ControllerErrorEventArgs(ex));
         }
 
-        protected ProgressHealth GetHealth() => this.health;
+        public ProgressHealth GetHealth() => this.health;
 
         protected string[] GetProcessNamesByExpression(string expression)
         {
@@ -303,7 +327,7 @@ namespace Lanrovel.Setup.Frame.Engine.Controller.Common
             Directory.CreateDirectory(this.TempFolder);
             lock (this.logEntries)
             {
-                File.WriteAllLines(Path.Combine(this.TempFolder, "Setup.log"), this.logEntries.Select(e => $"{e.Time:HH:mm:ss} {e.Type}: {e.Message}"));
+                File.WriteAllLines(Path.Combine(this.TempFolder, "Setup.log"), this.logEntries.Select(e => $"{e.Timestamp:HH:mm:ss} {e.Type}: {e.Message}"));
             }
         }
     }

@@ -17,6 +17,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Timestamp = Google.Protobuf.WellKnownTypes.Timestamp;
+using ItemDataType = Lanrovel.AdapterProtocol.gRPC.Generated.ItemDataType;
 
 namespace Lanrovel.Adapters.Communication.Ld2
 {
@@ -115,6 +116,8 @@ namespace Lanrovel.Adapters.Communication.Ld2
         public Credentials DefaultCredentials => new Credentials("EngineeringItf", string.Empty);
 
         public Credentials Credentials { get; set; }
+
+        public UserIdentity UserIdentity { get; set; }
 
         public event EventHandler<CertificateArgs> CertificateValidating;
 

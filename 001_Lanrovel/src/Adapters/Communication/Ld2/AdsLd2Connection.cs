@@ -78,6 +78,8 @@ namespace Lanrovel.Adapters.Communication.Ld2
         /// <value>The credentials.</value>
         public Credentials Credentials { get; set; }
 
+        public UserIdentity UserIdentity { get; set; }
+
         /// <summary>
         /// Gets a value indicating whether we should save the credentials when saving the project.
         /// </summary>
