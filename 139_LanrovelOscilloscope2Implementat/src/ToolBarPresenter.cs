@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using Commands = Lanrovel.Engineering.Oscilloscope.Contracts.View.CommandNames;
 
 namespace Lanrovel.Oscilloscope2.Implementations.Presenter
 {
@@ -291,7 +292,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Presenter
                     {
                         // The verdict is stored on the test object, which the protocol reads later
                         // from _allSafetyTest.
-                        _selectedSafetyTest.UpdateTestStatus(TestStatus.Succeeded);
+                        _selectedSafetyTest.UpdateTestStatus(TestStatus.Passed);
                     }
 
                     // Each verdict removes the test's oscilloscope configuration and returns to
@@ -415,7 +416,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Presenter
                 {
                     var passTest = ShowTestsWithoughtOscilloscopeDialog(_selectedSafetyTest);
 
-                    _selectedSafetyTest.UpdateTestStatus(!passTest ? TestStatus.Failed : TestStatus.Succeeded);
+                    _selectedSafetyTest.UpdateTestStatus(!passTest ? TestStatus.Failed : TestStatus.Passed);
 
                     ToolBarView.ToolBase.FrameSafetyValidationFactory.CreateSafetyValidation().ClearSafetyOscilloscopeConfiguration(ToolBarView.ToolBase, _safetyParameterValueStorage);
 
@@ -659,9 +660,9 @@ namespace Lanrovel.Oscilloscope2.Implementations.Presenter
 
             toolSettingsView.LoadAlwaysWithoutRequest = OscilloscopeView.ToolBase.IsOscillogramAutoLoadActive;
             toolSettingsView.StartRecordingAlwaysAfterStop = OscilloscopeView.ToolBase.IsAutoStartRecordingActive;
-            // The view encodes the method as a number: 1 stands for Avg, 2 for CursorRange;
-            // reading it back maps every value other than 1 to CursorRange.
-            toolSettingsView.SummarizationMethod = GlobalToolSettings.Instance.CursorValuesSummarizationSelection == SummarizationMethod.Avg ? 1 : 2;
+            // The view encodes the method as a number: 1 stands for RootMeanSquare, 2 for DeltaY;
+            // reading it back maps every value other than 1 to DeltaY.
+            toolSettingsView.SummarizationMethod = GlobalToolSettings.Instance.CursorValuesSummarizationSelection == SummarizationMethod.RootMeanSquare ? 1 : 2;
 
             toolSettingsDialog.Title = Resources.ToolSettings;
             toolSettingsDialog.View = toolSettingsView;
@@ -674,7 +675,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Presenter
                 OscilloscopeView.ToolBase.IsOscillogramAutoLoadActive = toolSettingsView.LoadAlwaysWithoutRequest;
                 OscilloscopeView.ToolBase.IsAutoStartRecordingActive = toolSettingsView.StartRecordingAlwaysAfterStop;
 
-                GlobalToolSettings.Instance.CursorValuesSummarizationSelection = toolSettingsView.SummarizationMethod == 1 ? SummarizationMethod.Avg : SummarizationMethod.CursorRange;
+                GlobalToolSettings.Instance.CursorValuesSummarizationSelection = toolSettingsView.SummarizationMethod == 1 ? SummarizationMethod.RootMeanSquare : SummarizationMethod.DeltaY;
             }
 
             return true;
@@ -1498,7 +1499,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Presenter
                 var presenter = ToolBarView.ToolBase.OscilloscopeControl.Presenter as IOscilloscopePresenter;
                 // Presenter is assumed to implement IOscilloscopePresenter here; a different
                 // presenter type makes the cast null and Mode throws.
-                if (presenter.Mode == OscilloscopeMode.Safety && oscillogram is IOnlineOscillogram)
+                if (presenter.Mode == OscilloscopeMode.SafetyValidationMode && oscillogram is IOnlineOscillogram)
                 {
                     ShowSafetyTestName();
                 }
@@ -1543,7 +1544,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Presenter
                 ToolBarView.SetCommandEnabled(Commands.AutoLoad, true);
 
                 var presenter = ToolBarView.ToolBase.OscilloscopeControl.Presenter as IOscilloscopePresenter;
-                if (presenter.Mode == OscilloscopeMode.Safety)
+                if (presenter.Mode == OscilloscopeMode.SafetyValidationMode)
                 {
                         ShowSafetyTestName();
                 }

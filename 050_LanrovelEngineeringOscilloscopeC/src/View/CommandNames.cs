@@ -136,5 +136,30 @@ namespace Lanrovel.Engineering.Oscilloscope.Contracts.View
         /// Marks a safety test failed.
         /// </summary>
         public const string SafetyTestFailed = "SafetyTestFailed";
+
+        /// <summary>
+        /// Second start recording button.
+        /// </summary>
+        public const string StartRecording2 = "StartRecording2";
+
+        /// <summary>
+        /// Copy drop-down.
+        /// </summary>
+        public const string Copy = "Copy";
+
+        /// <summary>
+        /// Center cursor drop-down.
+        /// </summary>
+        public const string CenterCursor = "CenterCursor";
+
+        /// <summary>
+        /// Automatic oscillogram load option.
+        /// </summary>
+        public const string AutoLoad = "AutoLoad";
+
+        /// <summary>
+        /// Applies the recording setup.
+        /// </summary>
+        public const string ApplySetup = "ApplySetup";
     }
 }
