@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using PELTELOR.ElreVia.EdsFiles.Extensions;
+using _3S.ElreVia.EdsFiles;
 
 namespace PELTELOR.ElreVia.EdsFiles
 {

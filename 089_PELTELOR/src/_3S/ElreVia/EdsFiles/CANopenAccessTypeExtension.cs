@@ -1,3 +1,5 @@
+using PELTELOR.ElreVia.EdsFiles.Extensions;
+
 namespace _3S.ElreVia.EdsFiles
 {
     public static class CANopenAccessTypeExtension

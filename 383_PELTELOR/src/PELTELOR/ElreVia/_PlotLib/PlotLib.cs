@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
+using _3S.ElreVia._PlotLib;
 namespace PELTELOR.ElreVia._PlotLib
 {
 	public class PlotLib : UserControl

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
+using _3S.ElreVia._PlotLib;
 namespace PELTELOR.ElreVia._PlotLib
 {
     #region PlotLibCursor

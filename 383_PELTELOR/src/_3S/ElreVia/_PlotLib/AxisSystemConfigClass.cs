@@ -5,6 +5,7 @@ using System.Collections;
 using System.ComponentModel;
 
 
+using PELTELOR.ElreVia._PlotLib;
 namespace _3S.ElreVia._PlotLib
 {
 	/// <summary>

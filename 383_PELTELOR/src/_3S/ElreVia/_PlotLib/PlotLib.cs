@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
+using PELTELOR.ElreVia._PlotLib;
 namespace _3S.ElreVia._PlotLib
 {
     public interface LineGraphInterface : GraphInterface

@@ -1,0 +1,63 @@
+// Stand-in for the IDE platform's compiler interfaces that plug-ins call: the line scanner of the
+// structured-text editor and the compiler version manager (the host's compiler is not rebuilt;
+// the program that loads the plug-ins hands in their implementations). Called members only.
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   /// <summary>
+   /// Tells which compiler version the project is compiled with.
+   /// </summary>
+   [ReleasedInterface]
+   public interface ICompilerVersionManager6 : ICompilerVersionManager
+   {
+      bool CompilerVersionGreaterEq(int nMajor, int nMinor, int nServicePack, int nPatch);
+   }
+
+   /// <summary>
+   /// The scanner of a language, which the line scanner splits a line with.
+   /// </summary>
+   [ReleasedInterface]
+   public interface IScanner
+   {
+   }
+
+   /// <summary>
+   /// The kind of a token; None where a line leaves no token open.
+   /// </summary>
+   public enum TokenType
+   {
+      [ReleasedEnumMember]
+      None,
+      [ReleasedEnumMember]
+      Comment,
+      [ReleasedEnumMember]
+      String
+   }
+
+   /// <summary>
+   /// A token that the line scanner found.
+   /// </summary>
+   [ReleasedInterface]
+   public interface IToken
+   {
+   }
+
+   /// <summary>
+   /// What one scanned line hands on to the next: the token it left open.
+   /// </summary>
+   [ReleasedInterface]
+   public interface ILineScannerContext
+   {
+      TokenType IncompleteTokenType { get; }
+   }
+
+   /// <summary>
+   /// Scans text line by line, carrying the open token from one line to the next.
+   /// </summary>
+   [ReleasedInterface]
+   public interface ILineScanner
+   {
+      ILineScannerContext ScanLine(IScanner scanner, string stLine, ILineScannerContext context, bool bCollectTokens, out IToken[] tokens);
+   }
+}
