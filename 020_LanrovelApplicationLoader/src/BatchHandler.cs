@@ -636,6 +636,11 @@ namespace Lanrovel.ApplicationLoader
                             {
                                 id = this.logFile.WriteLogLineInternalWarning(3, Texts.NoDeviceFound + ": EASY USB", 0);
                             }
+                            else if (connection == null)
+                            {
+                                // no published channel names the server of the command file
+                                id = this.logFile.WriteLogLineInternalWarning(3, Texts.NoDeviceFound + ": " + cmdFile.NodeAddress[loop], 0);
+                            }
                             else
                             {
                                 id = this.logFile.WriteLogLineInternalWarning(3, Texts.NoDeviceFound + ": " + connection.Id, 0);
@@ -1799,11 +1804,11 @@ namespace Lanrovel.ApplicationLoader
                 SystemManager.InjectServices(this);
 
                 this.CommunicationAdapterPool.Register(new Adapters.Communication.Opc.CommunicationAdapterOpc());
-#if ADAPTERS_OPCUA_SOLTANO_LD2 // defined once 002, 405 and 001 build
+#if ADAPTERS_OPCUA_SOLTANO // defined once 002 and 405 build
                 this.CommunicationAdapterPool.Register(new Adapters.Communication.OpcUa.CommunicationAdapterOpcUa(SystemManager.GetService<ICertificatesManager>()));
                 this.CommunicationAdapterPool.Register(new Lanrovel.Adapters.Communication.SOLTANO.CommunicationAdapterSoltano());
-                this.CommunicationAdapterPool.Register(new Lanrovel.Adapters.Communication.Ld2.CommunicationAdapterLd2());
 #endif
+                this.CommunicationAdapterPool.Register(new Lanrovel.Adapters.Communication.Ld2.CommunicationAdapterLd2());
 
                 IAddInManager adnMgr = SystemManager.GetService<IAddInManager>();
                 var addInFolderInfo = new DirectoryInfo(Path.Combine(path.FullName, "AddIns"));

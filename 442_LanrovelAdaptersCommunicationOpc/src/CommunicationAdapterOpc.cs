@@ -74,7 +74,9 @@ namespace Lanrovel.Adapters.Communication.Opc
                 try
                 {
                     Type serverListType = Type.GetTypeFromCLSID(clsIdServerlist);
-                    if (serverListType == null)
+                    // Mono has no COM activation (creating the object ends the process there), so
+                    // no server list is found on it.
+                    if (serverListType == null || Type.GetType("Mono.Runtime") != null)
                     {
                         throw new InvalidOperationException("ServerList not found: " + clsIdServerlist.ToString());
                     }

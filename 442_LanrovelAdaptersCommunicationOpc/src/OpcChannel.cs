@@ -106,6 +106,8 @@ namespace Lanrovel.Adapters.Communication.Opc
 
 		public UserIdentity UserIdentity { get; set; }
 
+		public Credentials DefaultCredentials => null;
+
 		public event EventHandler<CertificateArgs> CertificateValidating;
 
 		public LoginMode SupportedLoginModes => default(LoginMode);

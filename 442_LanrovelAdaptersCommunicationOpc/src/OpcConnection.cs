@@ -88,6 +88,8 @@ namespace Lanrovel.Adapters.Communication.Opc
     /// </summary>
     public UserIdentity UserIdentity { get; set; }
 
+    public Credentials Credentials { get; set; }
+
     /// <summary>
     /// Is the Username and Password stored in the encrypted form in the communication adapter of the connection. Very important for authentification
     /// </summary>

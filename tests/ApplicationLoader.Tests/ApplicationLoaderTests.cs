@@ -7,22 +7,28 @@ namespace ApplicationLoader.Tests
 {
     public class ApplicationLoaderTests
     {
-        // The batch job: the command line as Program hands it over, then the command file, each
-        // mistake ending in its code from CommandReturnValues.
+        // The batch job: the command line as Program hands it over, then the command file. The
+        // program loads the implementations beside its exe; here they stand beside the tests.
         [Fact]
-        public void BatchCallsWithMistakesEndInTheirReturnCodes()
+        public void BatchRunsACommandFileToItsReturnCode()
         {
+            Lanrovel.Engineering.SystemManager.LoadImplementations(System.AppDomain.CurrentDomain.BaseDirectory, ex => { });
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ApplicationLoaderTry")).FullName;
+            var good = Path.Combine(folder, "good.cmd");
+            File.WriteAllText(good, "[COMMON]\r\nNumberOfDevices=1\r\n[DEVICE001]\r\nNodeAddress=EASY TCP/IP.1\r\nIP=127_0_0_1\r\nBinFile=app.bin\r\n");
+            var mistake = Path.Combine(folder, "mistake.cmd");
+            File.WriteAllText(mistake, "[COMMON]\r\nNumberOfDevices=0\r\n");
+            var log = Path.Combine(folder, "try.log");
+
             using (var handler = new BatchHandler())
             {
                 Assert.Equal(CommandReturnValues.InvalidArguments, handler.Run(new[] { "Lanrovel.ApplicationLoader.exe", "/BATCH" }));
                 Assert.Equal(CommandReturnValues.IPAddressInvalid, handler.Run(new[] { "Lanrovel.ApplicationLoader.exe", "-ethernet", "256.0.0.1", "data.gdc" }));
-            }
 
-            var file = Path.Combine(Path.GetTempPath(), "ApplicationLoaderTry.cmd");
-            File.WriteAllText(file, "[COMMON]\r\nNumberOfDevices=0\r\n");
-            var cmdFile = new CmdFile(new FileInfo(file));
-            Assert.False(cmdFile.Check);
-            Assert.Equal(CommandReturnValues.NumberOfDevicesOutOfRange, cmdFile.Error);
+                // No channel publishes the server of the good file here, so its device is not found.
+                Assert.Equal(CommandReturnValues.DeviceDoesnotExist, handler.Run(new[] { "Lanrovel.ApplicationLoader.exe", "/BATCH", good, log }));
+                Assert.Equal(CommandReturnValues.NumberOfDevicesOutOfRange, handler.Run(new[] { "Lanrovel.ApplicationLoader.exe", "/BATCH", mistake, log }));
+            }
         }
 
         // The window: Main opens on its first page, the device selection.

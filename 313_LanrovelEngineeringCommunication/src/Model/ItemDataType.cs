@@ -95,6 +95,12 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
     ArrayOfByte = Array,
     DateTime = Date,
     Boolean = Bool,
+    AsciiText = String,
+
+    /// <summary>
+    /// OFFSET8 - a signed byte that the OPC adapter sends as one raw byte (no VARIANT type of its own).
+    /// </summary>
+    Offset8 = 1000,
   }
 
   /// <summary>

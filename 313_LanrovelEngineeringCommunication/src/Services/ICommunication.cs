@@ -2,7 +2,6 @@ namespace Lanrovel.Engineering.Communication.Contracts.Services
 {
   using System;
   using System.Collections.Generic;
-  using System.Collections.ObjectModel;
   using Lanrovel.Engineering.Communication.Contracts.Model;
 
   /// <summary>
