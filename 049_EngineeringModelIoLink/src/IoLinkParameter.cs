@@ -6,7 +6,7 @@ using System.Text;
 using Engineering.Model.Device;
 using Iodd.Abstractions;
 
-namespace Engineering.Model.IoLink
+namespace Lanrovel.Engineering.IoLink.Contracts.Model
 {
 	/// <summary>
 	/// One configurable item of a device variable. Converts user text or raw device bits into an

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 // ReSharper disable VirtualMemberCallInConstructor
-namespace Engineering.Model.IoLink
+namespace Lanrovel.Engineering.IoLink.Contracts.Model
 {
     /// <summary>
     /// Describes one function a terminal of the master can take, with the device description,

@@ -28,6 +28,11 @@ namespace Lanrovel.Engineering
         private static EngineeringModulesContainer modulesContainer;
         private static DirectoryInfo temporaryDirectory;
 
+        [ThreadStatic]
+        private static List<object> injectingTargets;
+
+        private static List<object> injecting => injectingTargets ?? (injectingTargets = new List<object>());
+
         /// <summary>Raised when <see cref="StartServices"/> has started all services.</summary>
         public static event EventHandler ProgramInitialized;
 
@@ -219,11 +224,26 @@ namespace Lanrovel.Engineering
         /// </summary>
         public static void InjectServices(object target)
         {
-            if (target == null)
+            // Dependency getters that inject on first read call back into here; a target already
+            // being injected on this thread returns at once.
+            if (target == null || injecting.Exists(item => ReferenceEquals(item, target)))
             {
                 return;
             }
 
+            injecting.Add(target);
+            try
+            {
+                InjectDependencies(target);
+            }
+            finally
+            {
+                injecting.RemoveAt(injecting.Count - 1);
+            }
+        }
+
+        private static void InjectDependencies(object target)
+        {
             const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (var type = target.GetType(); type != null && type != typeof(object); type = type.BaseType)
             {

@@ -5,7 +5,7 @@ namespace Lanrovel.Motion.Contracts.Math
     /// <summary>
     /// A point of a curve: X is the position, Y the value there.
     /// </summary>
-    public class ExtremumPoint
+    public class ExtremumPoint : IPoint
     {
         public INumber X { get; set; }
 

@@ -13,7 +13,7 @@ namespace Lanrovel.Motion.Contracts.Presenter
 
         T GetTemplateMeasureSystemAdapter<T>(int measureSystemId) where T : IMeasureSystemAdapter;
 
-        T GetAppliedMeasureSystemAdapter<T>(AxisScale pScale) where T : IAppliedMeasureSystemAdapter;
+        T GetAppliedMeasureSystemAdapter<T>(AxisScale pScale) where T : IMeasureSystemAppliedAdapter;
 
         INumberSet NumberFactory { get; }
 

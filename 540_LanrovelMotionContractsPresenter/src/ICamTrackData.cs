@@ -6,9 +6,9 @@ namespace Lanrovel.Motion.Contracts.Presenter
 {
     public interface ICamTrackData
     {
-        IAppliedMeasureSystemAdapter XMeasuringSystem { get; }
+        IMeasureSystemAppliedAdapter XMeasuringSystem { get; }
 
-        IAppliedMeasureSystemAdapter YMeasuringSystem { get; }
+        IMeasureSystemAppliedAdapter YMeasuringSystem { get; }
 
         ReadOnlyCollection<byte[]> GraphBitmaps { get; }
 

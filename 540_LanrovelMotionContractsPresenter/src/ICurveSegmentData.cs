@@ -1,4 +1,5 @@
 using Lanrovel.Motion.Contracts.Math;
+using MotionNumber = Lanrovel.Motion.Contracts.Math.INumber;
 
 namespace Lanrovel.Motion.Contracts.Presenter
 {

@@ -93,7 +93,7 @@ namespace Lanrovel.Motion.Contracts.View
         /// <param name="operation">The overridepaint operation to stop paint in views</param>
         /// <param name="view">Interface which provides opperation overridepaint,the view  to open Print dialog</param>
         /// <param name="printData">Print data for the view being printed</param>
-        void ShowPrintDialog(OverridePaintHandler operation, IView view, txkvetcwpbadshxem printData);
+        void ShowPrintDialog(OverridePaintHandler operation, IView view, ICamTrackData printData);
 
         /// <summary>
         /// Shows the dialog to save a binary file with a specific suffix.

@@ -14,7 +14,7 @@ namespace Lanrovel.Motion.Contracts.View
         /// <param name="trackHash">Hash of the track at which the position change is caught.</param>
         /// <param name="inExecution">Track in execution.</param>
         /// <param name="position">Position at which the bit has to be reset.</param>
-        public OnlineValueChangedEventArgs(int trackHash, bool inExecution, dsvihtrjywwjakabj position)
+        public OnlineValueChangedEventArgs(int trackHash, bool inExecution, IPoint position)
     	{
     		// The three values are fixed at construction because every setter is private.
     		TrackHash = trackHash;
@@ -44,7 +44,7 @@ namespace Lanrovel.Motion.Contracts.View
         /// <summary>
         /// Gets the trigger position at which the bit has to be reset.
         /// </summary>
-        public dsvihtrjywwjakabj Position
+        public IPoint Position
         {
             // The position type is used as given; this class only carries the value.
             get;

@@ -45,6 +45,7 @@ namespace Prism.DryIoc
         {
             base.OnStartup(e);
             var container = new UnityContainerExtension();
+            ContainerLocator.SetContainerExtension(() => container);
             Container = container;
             container.RegisterInstance(typeof(IContainerProvider), container);
             container.RegisterInstance(typeof(IEventAggregator), new EventAggregator());

@@ -11,32 +11,6 @@ using Prism.Ioc;
 
 namespace Prism.Regions
 {
-    public interface IRegion
-    {
-        string Name { get; }
-
-        IEnumerable<object> Views { get; }
-
-        IEnumerable<object> ActiveViews { get; }
-
-        void Add(object view);
-
-        void Activate(object view);
-
-        void Deactivate(object view);
-
-        void Remove(object view);
-
-        void RemoveAll();
-    }
-
-    public interface IRegionCollection : IEnumerable<IRegion>
-    {
-        IRegion this[string regionName] { get; }
-
-        bool ContainsRegionWithName(string regionName);
-    }
-
     public class Region : IRegion
     {
         private readonly List<object> views = new List<object>();

@@ -1,6 +1,7 @@
 // Stand-in for Prism's container abstraction, modules and regions (Prism.Ioc, Prism.Modularity, Prism.Regions):
-// the members the safety modules call; the shell's region manager and container implement them.
+// the members the safety modules and the setup frame GUI call; the shell's region manager and container implement them.
 using System;
+using System.Collections.Generic;
 
 namespace Prism.Ioc
 {
@@ -28,8 +29,36 @@ namespace Prism.Modularity
 
 namespace Prism.Regions
 {
+    public interface IRegion
+    {
+        string Name { get; }
+
+        IEnumerable<object> Views { get; }
+
+        IEnumerable<object> ActiveViews { get; }
+
+        void Add(object view);
+
+        void Activate(object view);
+
+        void Deactivate(object view);
+
+        void Remove(object view);
+
+        void RemoveAll();
+    }
+
+    public interface IRegionCollection : IEnumerable<IRegion>
+    {
+        IRegion this[string regionName] { get; }
+
+        bool ContainsRegionWithName(string regionName);
+    }
+
     public interface IRegionManager
     {
+        IRegionCollection Regions { get; }
+
         IRegionManager RegisterViewWithRegion(string regionName, Type viewType);
     }
 }

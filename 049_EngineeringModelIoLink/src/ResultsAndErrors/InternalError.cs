@@ -1,4 +1,4 @@
-namespace Engineering.Model.IoLink.ResultsAndErrors
+namespace Lanrovel.Engineering.IoLink.Contracts.Model.ResultsAndErrors
 {
     /// <summary>
     /// Internal error attached to a parameter index.

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 
 // ReSharper disable VirtualMemberCallInConstructor
-namespace Engineering.Model.IoLink.ResultsAndErrors
+namespace Lanrovel.Engineering.IoLink.Contracts.Model.ResultsAndErrors
 {
     public class ParameterAccessResult
     {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 // ReSharper disable RedundantTernaryExpression
-namespace Engineering.Model.IoLink.ResultsAndErrors
+namespace Lanrovel.Engineering.IoLink.Contracts.Model.ResultsAndErrors
 {
     /// <summary>
     /// Collects raw SMI read results of a pre-read run, possibly framed by start, break and end

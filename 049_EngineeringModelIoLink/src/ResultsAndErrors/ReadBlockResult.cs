@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Engineering.Model.IoLink.ResultsAndErrors
+namespace Lanrovel.Engineering.IoLink.Contracts.Model.ResultsAndErrors
 {
     /// <summary>
     /// Same scheme as PreReadBlockResult, but for parsed parameter read results.

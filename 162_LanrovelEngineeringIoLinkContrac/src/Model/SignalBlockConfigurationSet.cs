@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Lanrovel.Engineering.Lxd.Object;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Model.Device;
 

@@ -40,6 +40,10 @@ namespace Iodd.Abstractions
             /// </summary>
             Boolean,
             /// <summary>
+            /// Name the process-data users give a one-bit (boolean) signal
+            /// </summary>
+            Binary = Boolean,
+            /// <summary>
             /// Unsigned Integer, possible values 0 to 2^n-1
             /// </summary>
             UInteger,

@@ -1,5 +1,6 @@
 using System;
 using Lanrovel.Motion.Contracts.Math;
+using MathQuantity = Lanrovel.Motion.Contracts.Math.INumber;
 
 namespace Lanrovel.Motion.Contracts.Presenter.Adapters
 {

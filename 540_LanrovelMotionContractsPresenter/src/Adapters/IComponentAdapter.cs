@@ -6,6 +6,7 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
     using Lanrovel.Motion.Contracts.EditorFacade;
     using Lanrovel.Motion.Contracts.Presenter.Commands;
     using Lanrovel.Motion.Contracts.Math;
+    using MotionNumber = Lanrovel.Motion.Contracts.Math.INumber;
 
     /// <summary>
     /// Represents an adapter of a graphical component of the camming graph.
@@ -40,12 +41,12 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         /// <summary>
         /// Gets the position of the component.
         /// </summary>
-        Point2D Position { get; }
+        IPoint Position { get; }
 
         /// <summary>
         /// Gets the control points of the component.
         /// </summary>
-        Collection<Point2D> ControlPoints { get; }
+        Collection<IPoint> ControlPoints { get; }
 
         /// <summary>
         /// Gets the index of the selected control point.
@@ -113,7 +114,7 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         /// </summary>
         /// <param name="degree">The derivative degree.</param>
         /// <returns>The control points.</returns>
-        ReadOnlyCollection<Point2D> GetControlPoints(byte degree);
+        ReadOnlyCollection<IPoint> GetControlPoints(byte degree);
     }
 
     /// <summary>
@@ -124,7 +125,7 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         /// <summary>
         /// Gets the end position.
         /// </summary>
-        Point2D EndPosition { get; }
+        IPoint EndPosition { get; }
 
         /// <summary>
         /// Gets the index of the end position.
@@ -169,7 +170,7 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         /// <param name="pointCount">The number of points.</param>
         /// <param name="transform">The transformation applied to the values.</param>
         /// <returns>The internal points.</returns>
-        ReadOnlyCollection<Point2D> GetInternalPoints(byte degree, int pointCount, Func<MotionNumber, MotionNumber> transform);
+        ReadOnlyCollection<IPoint> GetInternalPoints(byte degree, int pointCount, Func<MotionNumber, MotionNumber> transform);
 
         /// <summary>
         /// Gets the internal points to be exported.
@@ -177,7 +178,7 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         /// <param name="degree">The derivative degree.</param>
         /// <param name="pointCount">The number of points.</param>
         /// <returns>The internal points.</returns>
-        ReadOnlyCollection<Point2D> GetInternalPointsForExport(byte degree, int pointCount);
+        ReadOnlyCollection<IPoint> GetInternalPointsForExport(byte degree, int pointCount);
 
         /// <summary>
         /// Scales a value.

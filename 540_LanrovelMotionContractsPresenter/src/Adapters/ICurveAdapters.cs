@@ -2,6 +2,7 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
 {
     using System.Collections.ObjectModel;
     using Lanrovel.Motion.Contracts.Math;
+    using MotionNumber = Lanrovel.Motion.Contracts.Math.INumber;
 
     /// <summary>
     /// Represents a curve.

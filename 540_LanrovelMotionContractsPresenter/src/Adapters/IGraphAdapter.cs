@@ -67,7 +67,7 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         /// </summary>
         /// <seealso cref="RulerValue"/>
         /// <seealso cref="IsReferenceLineVisible"/>
-        Point2D ReferenceLinePosition { get; }
+        IPoint ReferenceLinePosition { get; }
         
         /// <summary>
         /// Gets the value of the ruler as selected by the reference line in the currently selected graphical object.<br></br>
@@ -290,7 +290,7 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         /// <summary>
         /// Set the in-memory value of the current mouse position.
         /// </summary>        
-        Point2D MousePosition { get; set; }
+        IPoint MousePosition { get; set; }
 
         /// <summary>
         /// Gets or sets the current view name for this adapter.

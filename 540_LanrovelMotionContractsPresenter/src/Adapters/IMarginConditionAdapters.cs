@@ -1,6 +1,7 @@
 namespace Lanrovel.Motion.Contracts.Presenter.Adapters
 {
     using Lanrovel.Motion.Contracts.Math;
+    using MotionNumber = Lanrovel.Motion.Contracts.Math.INumber;
 
     /// <summary>
     /// Represents the velocity start condition of a curve.

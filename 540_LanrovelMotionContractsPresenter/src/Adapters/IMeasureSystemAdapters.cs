@@ -5,6 +5,7 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
     using Lanrovel.Motion.Contracts.EditorFacade;
     using Lanrovel.Motion.Contracts.Presenter.Commands;
     using Lanrovel.Motion.Contracts.Math;
+    using MotionNumber = Lanrovel.Motion.Contracts.Math.INumber;
 
     /// <summary>
     /// Represents a measure system applied to the camming model.

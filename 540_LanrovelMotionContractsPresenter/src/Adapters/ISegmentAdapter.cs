@@ -4,6 +4,7 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
     using Lanrovel.Motion.Contracts.EditorFacade;
     using Lanrovel.Motion.Contracts.Presenter.Commands;
     using Lanrovel.Motion.Contracts.Math;
+    using MotionNumber = Lanrovel.Motion.Contracts.Math.INumber;
 
     /// <summary>
     /// Represents a segment of a multisegment camming model.

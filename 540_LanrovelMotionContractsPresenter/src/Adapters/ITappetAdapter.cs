@@ -4,6 +4,7 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
     using System.Collections.ObjectModel;
     using Lanrovel.Motion.Contracts.EditorFacade;
     using Lanrovel.Motion.Contracts.Math;
+    using MotionNumber = Lanrovel.Motion.Contracts.Math.INumber;
 
     /// <summary>
     /// Represents an adapter which has the support to access and alter tappet properties directly related to curve graph.
@@ -25,17 +26,17 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         /// The points in the units of the curve, as opposed to the normed points below. Compare
         /// against OriginalPoints to tell whether the table was edited.
         /// </summary>
-        ReadOnlyCollection<Point2D> Points { get; }
+        ReadOnlyCollection<IPoint> Points { get; }
 
         /// <summary>
         /// Gets a read-only collection of normed points of the graph to be displayed.
         /// </summary>
-        ReadOnlyCollection<Point2D> NormedPoints { get; }
+        ReadOnlyCollection<IPoint> NormedPoints { get; }
 
         /// <summary>
         /// This property is used to configure tappet to support table editing and to determine if the tappet table is modified or not.
         /// </summary>
-        ReadOnlyCollection<Point2D> OriginalPoints { get; }
+        ReadOnlyCollection<IPoint> OriginalPoints { get; }
 
         /// <summary>
         /// Gets a value representing the path to the point table file.
@@ -78,7 +79,7 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         /// <summary>
         /// Gets the end position of the tappet.
         /// </summary>
-        Point2D EndPosition { get; }
+        IPoint EndPosition { get; }
 
         /// <summary>
         /// Gets the length of the tappet.
@@ -113,7 +114,7 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         /// <summary>
         /// Gets the internal points of the tappet.
         /// </summary>
-        Collection<Point2D> InternalPoints { get; }
+        Collection<IPoint> InternalPoints { get; }
     }
 
     /// <summary>

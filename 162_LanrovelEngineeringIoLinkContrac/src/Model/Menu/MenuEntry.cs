@@ -1,5 +1,5 @@
 using System;
-using Iodd.Abstractions.VariableDescription;
+using Iodd.Abstractions;
 
 namespace Lanrovel.Engineering.IoLink.Contracts.Model.Menu
 {

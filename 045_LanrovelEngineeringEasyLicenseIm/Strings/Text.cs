@@ -1,0 +1,11 @@
+namespace Lanrovel.Engineering.Strings
+{
+    /// <summary>
+    /// The engineering's shared strings. The password of the licence number lists is kept hidden by the product and
+    /// is not in the first commit: none is written here, so those lists cannot be opened and no licence number passes them.
+    /// </summary>
+    public static class Text
+    {
+        public static string LicenseZipDecrypPwd => null;
+    }
+}

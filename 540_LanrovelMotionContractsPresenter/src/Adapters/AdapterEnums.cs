@@ -1,0 +1,58 @@
+// Adapter enums that the presenter contracts and their implementations (546, 548) name and no part declares;
+// the members are the ones their callers use.
+namespace Lanrovel.Motion.Contracts.Presenter.Adapters
+{
+    public enum ComponentClassification
+    {
+        Unknown = 0,
+        Block = 1,
+        Line = 2,
+        Input = 3,
+        Output = 4,
+    }
+
+    public enum MeasureSystemType
+    {
+        Position = 0,
+        Time = 1,
+        Load = 2,
+        Work = 3,
+        Angle = 4,
+        Current = 5,
+        PositionStep = 6,
+        AccelerationStep = 7,
+    }
+
+    public enum TraverseMode
+    {
+        Other = 0,
+        Cyclic = 1,
+        Bounceless = 2,
+        LeftRight = 3,
+        UpDown = 4,
+        FixedIp = 5,
+    }
+
+    public enum MarginValueKind
+    {
+        Start = 0,
+        End = 1,
+        Left = 2,
+        Right = 3,
+        Beginning = 4,
+        DC = 5,
+        CMD = 6,
+    }
+
+    public enum TrackMode
+    {
+        Default = 0,
+        Inactive = 1,
+        TimeBased = 2,
+        PositionBased = 3,
+        Velocity = 4,
+        Ranged = 5,
+        Waypoint = 6,
+        Append = 7,
+    }
+}
