@@ -1,4 +1,5 @@
 using Lanrovel.Engineering;
+using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;

@@ -15,5 +15,8 @@ namespace Lanrovel.Engineering.Device.Contracts.Services
         IEnumerable<IDeviceModule> GetDeviceModules(IDevice device);
 
         ISlot GetSlot(IDeviceModule deviceModule);
+
+        /// <summary>The device the module is plugged into.</summary>
+        IDevice GetDevice(IDeviceModule deviceModule);
     }
 }

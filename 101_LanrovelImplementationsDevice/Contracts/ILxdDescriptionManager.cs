@@ -13,6 +13,8 @@ namespace Lanrovel.Engineering.Device.Contracts.Services
 
         LXDDeviceModuleBase GetLxd(IDeviceModule deviceModule);
 
+        LXD GetLxd(IDescription description);
+
         LDP GetLdp(IDescription description);
     }
 }

@@ -8,5 +8,7 @@ namespace Lanrovel.Engineering
     [AttributeUsage(AttributeTargets.Interface, AllowMultiple = false, Inherited = false)]
     public sealed class StrategyAttribute : Attribute
     {
+        /// <summary>The name under which device descriptions list the strategy; null for the interface name.</summary>
+        public string Name { get; set; }
     }
 }

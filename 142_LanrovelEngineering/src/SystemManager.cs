@@ -24,10 +24,10 @@ namespace Lanrovel.Engineering
         private static readonly IUnityContainer container = new UnityContainer();
         private static readonly Dictionary<Type, object> components = new Dictionary<Type, object>();
         private static readonly List<Type> services = new List<Type>();
+        private static readonly Dictionary<Type, List<Type>> strategyComponents = new Dictionary<Type, List<Type>>();
         private static readonly EngineeringServicesContainer servicesContainer = new EngineeringServicesContainer();
         private static EngineeringModulesContainer modulesContainer;
         private static DirectoryInfo temporaryDirectory;
-
         [ThreadStatic]
         private static List<object> injectingTargets;
 
@@ -171,8 +171,9 @@ namespace Lanrovel.Engineering
         }
 
         /// <summary>
-        /// Registers the strategies of a strategy library: its device strategy registrars are run
-        /// and its function strategy factories are added to <see cref="FunctionStrategyManager"/>.
+        /// Registers the strategies of a strategy library: its [StrategyComponent] classes for the
+        /// interfaces they implement, its device strategy registrars are run and its function
+        /// strategy factories are added to <see cref="FunctionStrategyManager"/>.
         /// </summary>
         public static void RegisterStrategyComponents(Assembly assembly)
         {
@@ -181,6 +182,14 @@ namespace Lanrovel.Engineering
                 if (!type.IsClass || type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null)
                 {
                     continue;
+                }
+
+                if (Attribute.IsDefined(type, typeof(StrategyComponentAttribute)))
+                {
+                    foreach (var strategyType in type.GetInterfaces())
+                    {
+                        RegisterStrategyComponent(strategyType, type);
+                    }
                 }
 
                 if (typeof(IDeviceStrategiesRegistrar).IsAssignableFrom(type))
@@ -192,6 +201,43 @@ namespace Lanrovel.Engineering
                     FunctionStrategyManager.RegisterFunctionStrategyFactory((IFunctionStrategyFactory)Activator.CreateInstance(type));
                 }
             }
+        }
+
+        /// <summary>
+        /// Registers the implementation as one more candidate for the strategy interface; a device
+        /// description names the candidate that serves its device.
+        /// </summary>
+        public static void RegisterStrategyComponent<TStrategy, TImplementation>()
+            where TImplementation : TStrategy
+        {
+            RegisterStrategyComponent(typeof(TStrategy), typeof(TImplementation));
+        }
+
+        /// <summary>
+        /// Creates the strategy implementation registered for <typeparamref name="TStrategy"/> under
+        /// the class name (or full name) given, with its services injected; null when none is.
+        /// </summary>
+        public static TStrategy GetStrategy<TStrategy>(string implementationName)
+            where TStrategy : class
+        {
+            Type implementationType = null;
+            lock (syncRoot)
+            {
+                List<Type> implementations;
+                if (implementationName != null && strategyComponents.TryGetValue(typeof(TStrategy), out implementations))
+                {
+                    implementationType = implementations.Find(type => type.Name == implementationName || type.FullName == implementationName);
+                }
+            }
+
+            if (implementationType == null)
+            {
+                return null;
+            }
+
+            var strategy = (TStrategy)Activator.CreateInstance(implementationType);
+            InjectServices(strategy);
+            return strategy;
         }
 
         public static void RegisterInstance<TService>(TService instance)
@@ -292,6 +338,23 @@ namespace Lanrovel.Engineering
                 if (!services.Contains(serviceType))
                 {
                     services.Add(serviceType);
+                }
+            }
+        }
+
+        private static void RegisterStrategyComponent(Type strategyType, Type implementationType)
+        {
+            lock (syncRoot)
+            {
+                List<Type> implementations;
+                if (!strategyComponents.TryGetValue(strategyType, out implementations))
+                {
+                    strategyComponents[strategyType] = implementations = new List<Type>();
+                }
+
+                if (!implementations.Contains(implementationType))
+                {
+                    implementations.Add(implementationType);
                 }
             }
         }

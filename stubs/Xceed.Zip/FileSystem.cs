@@ -8,6 +8,8 @@ namespace Xceed.FileSystem
     {
         public abstract bool Exists { get; }
 
+        public abstract string Name { get; }
+
         public abstract Stream OpenRead();
     }
 
@@ -21,6 +23,8 @@ namespace Xceed.FileSystem
         public string FullName { get; }
 
         public override bool Exists => File.Exists(FullName);
+
+        public override string Name => Path.GetFileName(FullName);
 
         public override Stream OpenRead()
         {

@@ -1,6 +1,7 @@
 // Stand-in for the Xceed Zip library (not served by a registry): it reads the entries of a zip
 // archive, decrypting them with the default password, through the served DotNetZip package.
 using System.IO;
+using System.Linq;
 using Ionic.Zip;
 using Xceed.FileSystem;
 
@@ -27,6 +28,17 @@ namespace Xceed.Zip
             return new ZippedFile(this, name);
         }
 
+        /// <summary>The files of the archive; recursive takes those in its folders too.</summary>
+        public AbstractFile[] GetFiles(bool recursive)
+        {
+            using (var stream = zipFile.OpenRead())
+            using (var zip = ZipFile.Read(stream))
+            {
+                return zip.Entries.Where(e => !e.IsDirectory && (recursive || !e.FileName.TrimEnd('/').Contains('/')))
+                          .Select(e => (AbstractFile)new ZippedFile(this, e.FileName)).ToArray();
+            }
+        }
+
         private class ZippedFile : AbstractFile
         {
             private readonly ZipArchive archive;
@@ -37,6 +49,8 @@ namespace Xceed.Zip
                 this.archive = archive;
                 this.name = name;
             }
+
+            public override string Name => Path.GetFileName(name);
 
             public override bool Exists
             {

@@ -15,7 +15,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
   /// "Name.channel.index". All positions are derived from the module's place among the device's
   /// modules, so reordering modules moves every offset.
   /// </summary>
-  [ComponentModel.StrategyComponent]
+  [StrategyComponent]
   public class SliceIOModuleDataAccessCAN : IModuleDataAccess
   {
     public IParameterManager ParameterManager

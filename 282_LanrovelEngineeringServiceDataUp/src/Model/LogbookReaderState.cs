@@ -11,6 +11,11 @@ namespace Lanrovel.Engineering.ServiceDataUpload.Contracts.Model
         Finished,
         Monitoring,
         Failed,
-        Aborted
+        Aborted,
+        // The names the 9400 strategy library (651) reports the same states under.
+        Starting = Initializing,
+        Completed = Finished,
+        Faulted = Failed,
+        Aborting = Aborted
     }
 }

@@ -65,6 +65,11 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
         /// <summary>
         /// Is a motor parameter This parameter is assigned to the motor list.
         /// </summary>
-        ReferencedByMotorParameterGroup = 1024
+        ReferencedByMotorParameterGroup = 1024,
+
+        // Names other parts read AccessRead under.
+        ReadAccess = AccessRead,
+
+        Read = AccessRead
     }
 }

@@ -8,6 +8,8 @@ namespace Lanrovel.Engineering.ConnectionManager.Contracts.Model
     {
         NotConnected, 
         Ok,
-        Error
+        Error,
+        /// <summary>The name the connection manager's callers use for <see cref="NotConnected"/>.</summary>
+        Offline = NotConnected
     }
 }

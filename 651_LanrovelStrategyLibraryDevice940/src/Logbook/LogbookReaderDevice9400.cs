@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Lanrovel.Engineering;
-using Lanrovel.Engineering.Device.Contracts.Model;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
 using Lanrovel.Engineering.GciManager.Contracts.Model;
 using Lanrovel.Engineering.GciManager.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
-using Lanrovel.Engineering.Parameter.Contracts.SystemFacade;
+using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.ServiceDataUpload.Contracts.Model;
 using Lanrovel.Engineering.ServiceDataUpload.Contracts.Strategies;
 using Microsoft.Practices.Unity;
