@@ -21,5 +21,17 @@ namespace Lanrovel.Engineering.PackageManagement.Contracts.Services
         /// <param name="moduleInfo">The module file or folder.</param>
         /// <returns>The manifest of the package.</returns>
         PackageManifest GetPackageManifest(FileSystemInfo moduleInfo);
+
+        /// <summary>The installed files of the package's modules that match the filter.</summary>
+        Lanrovel.Engineering.ReadOnlyCollection<FileInfo> GetModules(PackageManifest packageManifest, System.Func<PackageModule, bool> filter);
+
+        /// <summary>The installed module files whose name contains the text.</summary>
+        Lanrovel.Engineering.ReadOnlyCollection<FileInfo> GetModules(string moduleName);
+
+        /// <summary>
+        /// The installed module files whose name contains the text, of the packages with the content
+        /// (any, when null) that pass the filter (all, when null).
+        /// </summary>
+        Lanrovel.Engineering.ReadOnlyCollection<FileInfo> GetModules(string moduleName, string content, System.Func<PackageManifest, bool> packageFilter);
     }
 }

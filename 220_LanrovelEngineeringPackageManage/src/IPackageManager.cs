@@ -255,7 +255,7 @@ namespace Lanrovel.Engineering.PackageManagement.Contracts.Services
         /// <value>
         /// The development import strategies.
         /// </value>
-        ReadOnlyCollection<IDevelopmentImportStrategy> DevelopmentImportStrategies { get; }
+        Lanrovel.Engineering.ReadOnlyCollection<IDevelopmentImportStrategy> DevelopmentImportStrategies { get; }
 
         /// <summary>
         /// Gets all file extensions which are importable by the <see cref="IPackageManager"/>.

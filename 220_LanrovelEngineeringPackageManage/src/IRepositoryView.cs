@@ -37,6 +37,6 @@ namespace Lanrovel.Engineering.PackageManagement.Contracts.Services
         /// </summary>
         /// <param name="view">The view.</param>
         /// <param name="packages">The packages.</param>
-        void SetPackageDictionary(PackageDictionaryView view, IReadOnlyCollection<PackageManifest> packages);
+        void SetPackageDictionary(PackageDictionaryView view, Lanrovel.Engineering.IReadOnlyCollection<PackageManifest> packages);
     }
 }

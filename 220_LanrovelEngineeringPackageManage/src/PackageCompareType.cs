@@ -10,6 +10,9 @@ namespace Lanrovel.Engineering.PackageManagement.Contracts.Services
         /// </summary>
         None,
         PackageIdentification,
-        OnlineIdentificationAttributes
+        OnlineIdentificationAttributes,
+        ProductName,
+        Equal,
+        OnlineIdentification = OnlineIdentificationAttributes
     }
 }

@@ -10,6 +10,7 @@ namespace Lanrovel.Engineering.PackageManagement.Contracts.Services
         /// </summary>
         None,
         Unusable,
-        Deleted
+        Deleted,
+        Hidden
     }
 }

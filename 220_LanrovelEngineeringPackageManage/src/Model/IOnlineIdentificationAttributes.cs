@@ -5,5 +5,7 @@ namespace Lanrovel.Engineering.PackageManagement.Contracts.Model
     /// </summary>
     public interface IOnlineIdentificationAttributes
     {
+        /// <summary>The attributes as text, for messages.</summary>
+        string GetAttributeText { get; }
     }
 }

@@ -1,4 +1,4 @@
-namespace Lanrovel.Engineering.PackageManagement.Contracts.Model
+namespace Lanrovel.Engineering.PackageManagement.Contracts.Services
 {
     using System.ComponentModel;
     using Lanrovel.Engineering.Lpk.Manifest;

@@ -1,10 +1,26 @@
 namespace Lanrovel.Engineering.PackageManagement.Contracts.Model
 {
+    using Lanrovel.Engineering.Lpk;
+
     /// <summary>
     /// The result of releasing a package.
     /// </summary>
     public class ReleaseResult
     {
+        public ReleaseResult(bool isSuccess)
+        {
+            IsSuccess = isSuccess;
+        }
+
+        public ReleaseResult(bool isSuccess, LPK package)
+            : this(isSuccess)
+        {
+            Package = package;
+        }
+
         public bool IsSuccess { get; set; }
+
+        /// <summary>The released package; null when releasing failed.</summary>
+        public LPK Package { get; }
     }
 }

@@ -70,7 +70,7 @@ namespace Lanrovel.Engineering.PackageManagement.Contracts.Services.Strategies
         /// </summary>
         /// <param name="packageManifest">The package manifest.</param>
         /// <param name="viewNodes">View nodes of the package's dictionary view</param>
-        void UpdateViewNodes(PackageManifest packageManifest, IReadOnlyCollection<ViewNode> viewNodes);
+        void UpdateViewNodes(PackageManifest packageManifest, Lanrovel.Engineering.IReadOnlyCollection<ViewNode> viewNodes);
 
         /// <summary>
         /// Tests if there are any ambiguities to be blocked before (user-visible) installation handling. 
