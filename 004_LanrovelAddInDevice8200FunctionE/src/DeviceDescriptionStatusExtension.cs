@@ -35,7 +35,7 @@ namespace Lanrovel.AddIn.Device8200.FunctionExtensions
                 }
 
                 // process Firmware->FDR
-                var section = OldDeviceDescriptionSection.CreateWarningSection(Device, idResult);
+                IWarningSection section = OldDeviceDescriptionSection.CreateWarningSection(Device, idResult);
                 // A null section means that check found nothing to warn about; at most two
                 // sections are ever returned.
                 if (section != null)

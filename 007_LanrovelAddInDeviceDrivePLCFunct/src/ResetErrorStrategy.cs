@@ -62,7 +62,7 @@ namespace Lanrovel.AddIn.DeviceDrivePLC.FunctionExtensions
 				}
 
 				// Writing zero to this parameter is what triggers the error reset.
-				IParameterValue value = parameterManager.CreateParameterValue(parameter, 0);
+				IParameterValue value = parameterManager.CreateParameterValue(parameter, 0, null);
 				IParameterResult result = parameterManager.Write(value);
 				// A write that completes but reports an error is traced and counted as failure,
 				// the same as a thrown exception.

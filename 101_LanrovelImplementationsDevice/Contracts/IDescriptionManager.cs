@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Lanrovel.Model.Device;
 
 namespace Lanrovel.Engineering.Device.Contracts.Services
@@ -12,5 +13,11 @@ namespace Lanrovel.Engineering.Device.Contracts.Services
         IDeviceDescription GetDescription(IDevice device);
 
         IDeviceModuleDescription GetDescription(IDeviceModule deviceModule);
+
+        IEnumerable<IDeviceDescription> DeviceDescriptions { get; }
+
+        IEnumerable<IDeviceModuleDescription> GetDeviceModuleDescriptions(IDeviceDescription deviceDescription);
+
+        void ResolvePreview(IDescription description);
     }
 }

@@ -9,6 +9,8 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Checksum = Lanrovel.Safety.Model.Checksum;
+using ParameterListElement = Lanrovel.Safety.Documents.LanrovelSafetyDocument.Parameters.SafetyParameterListElement;
+using DefaultValueElement = Lanrovel.Safety.Documents.LanrovelSafetyDocument.ValueElement;
 
 namespace Lanrovel.Safety.DescriptionManager
 {

@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using Lanrovel.AddIn.EASYStarter.Devicec500.FunctionExtensions;
 using Lanrovel.Engineering.Device.Contracts.FunctionStrategies;
 
 namespace Lanrovel.Gui.Information.WarningSections; 
@@ -21,6 +22,6 @@ public class NoMatchingUserDescriptionSection : IWarningSection
         section.AddWarningMessage(WarningResources.NoMatchingUserDescriptionDetails, customization.PackageManager.Title, Section.FormatIcon(Engineering.CommonResources.Icons.PackageManager), customization.EasyStarter.Title);
         section.isPictureVisible = false;
 
-        return new WarningSectionControl(section);
+        return new DeviceDescriptionWarningControl(section);
     }
 }

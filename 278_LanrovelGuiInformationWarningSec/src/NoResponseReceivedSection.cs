@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using Lanrovel.AddIn.EASYStarter.Devicec500.FunctionExtensions;
 using Lanrovel.Engineering.Device.Contracts.FunctionStrategies;
 
 namespace Lanrovel.Gui.Information.WarningSections;
@@ -16,6 +17,6 @@ public class NoResponseReceivedSection : IWarningSection
         section.AddWarningMessage(WarningResources.UnidentifiedDeviceDetails);
         section.isPictureVisible = false;
 
-        return new WarningSectionControl(section);
+        return new DeviceDescriptionWarningControl(section);
     }
 }

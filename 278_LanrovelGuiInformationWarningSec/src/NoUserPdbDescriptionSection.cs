@@ -1,5 +1,6 @@
 using System.Windows.Forms;
-using Lanrovel.Engineering.Lxd.Common;
+using Lanrovel.AddIn.EASYStarter.Devicec500.FunctionExtensions;
+using DorsaVo;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.CommonResources;
 using Lanrovel.Engineering.Customization.Contracts.Services;
@@ -39,6 +40,6 @@ public class NoUserPdbDescriptionSection : IWarningSection
     section.AddWarningMessage(WarningResources.MissingUserDescriptionPDBFileDetails, customization.PackageManager.Title, Section.FormatIcon(Icons.PackageManager), customization.EasyStarter.Title);
     section.isPictureVisible = false;
 
-    return new WarningSectionControl(section);
+    return new DeviceDescriptionWarningControl(section);
   }
 }

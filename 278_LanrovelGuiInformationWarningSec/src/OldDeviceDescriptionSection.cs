@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using Lanrovel.AddIn.EASYStarter.Devicec500.FunctionExtensions;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Customization.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.FunctionStrategies;
@@ -48,6 +49,6 @@ public class OldDeviceDescriptionSection : IWarningSection
 
         section.isPictureVisible = false;
 
-        return new WarningSectionControl(section);
+        return new DeviceDescriptionWarningControl(section);
     }
 }

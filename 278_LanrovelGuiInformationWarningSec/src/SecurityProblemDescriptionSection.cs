@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using Lanrovel.AddIn.EASYStarter.Devicec500.FunctionExtensions;
 using Lanrovel.Engineering.Device.Contracts.FunctionStrategies;
 
 namespace Lanrovel.Gui.Information.WarningSections;
@@ -27,6 +28,6 @@ public class SecurityProblemDescriptionSection : IWarningSection
         section.AddWarningMessage(_warningMessage);
         section.isPictureVisible = _showPicture;
 
-        return new WarningSectionControl(section);
+        return new DeviceDescriptionWarningControl(section);
     }
 }

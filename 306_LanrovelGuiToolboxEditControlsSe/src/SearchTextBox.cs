@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Lanrovel.Common.Resources;
+using Lanrovel.Gui.Common;
 using Lanrovel.GuiToolbox.Properties;
 
 namespace Lanrovel.GuiToolbox.EditControls.Search

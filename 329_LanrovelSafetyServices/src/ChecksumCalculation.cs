@@ -84,7 +84,6 @@ public class ChecksumCalculation : IChecksumCalculation
 		var culture = CultureInfo.InvariantCulture;
 		switch( dataType )
 		{
-			case ParameterDataType.Bool:
 			case ParameterDataType.Boolean:
 			case ParameterDataType.BOOL:
 			case ParameterDataType.BOOLEAN:
@@ -92,34 +91,25 @@ public class ChecksumCalculation : IChecksumCalculation
 			case ParameterDataType.Byte:
 			case ParameterDataType.BYTE:
 			case ParameterDataType.UnsignedByte:
-			case ParameterDataType.Unsigned8:
 			case ParameterDataType.USINT:
 				return BitConverter.GetBytes( (short)Convert.ToByte( value, culture ) );
 			case ParameterDataType.SINT:
 				return BitConverter.GetBytes( (short)Convert.ToSByte( value, culture ) );
 			case ParameterDataType.Short:
-			case ParameterDataType.Int16:
-			case ParameterDataType.Integer16:
 			case ParameterDataType.SignedWord:
 				return BitConverter.GetBytes( Convert.ToInt16( value, culture ) );
 			case ParameterDataType.UnsignedShort:
-			case ParameterDataType.UInt16:
-			case ParameterDataType.Unsigned16:
 			case ParameterDataType.UNSIGNED16:
 			case ParameterDataType.UnsignedWord:
 			case ParameterDataType.Word:
 				return BitConverter.GetBytes( Convert.ToUInt16( value, culture ) );
 			case ParameterDataType.Integer:
 			case ParameterDataType.INTEGER:
-			case ParameterDataType.Int32:
-			case ParameterDataType.Integer32:
 			case ParameterDataType.INTEGER32:
 			case ParameterDataType.DINT:
 			case ParameterDataType.SignedDoubleWord:
 				return BitConverter.GetBytes( Convert.ToInt32( value, culture ) );
 			case ParameterDataType.UnsignedInteger:
-			case ParameterDataType.UInt32:
-			case ParameterDataType.Unsigned32:
 			case ParameterDataType.UNSIGNED32:
 			case ParameterDataType.UDINT:
 			case ParameterDataType.UnsignedDoubleWord:
@@ -127,15 +117,11 @@ public class ChecksumCalculation : IChecksumCalculation
 				return BitConverter.GetBytes( Convert.ToUInt32( value, culture ) );
 			case ParameterDataType.Long:
 			case ParameterDataType.LongInteger:
-			case ParameterDataType.Int64:
-			case ParameterDataType.Integer64:
 			case ParameterDataType.INTEGER64:
 			case ParameterDataType.LINT:
 			case ParameterDataType.SignedQuodleWord:
 				return BitConverter.GetBytes( Convert.ToInt64( value, culture ) );
 			case ParameterDataType.UnsigendLongInteger:
-			case ParameterDataType.UInt64:
-			case ParameterDataType.Unsigned64:
 			case ParameterDataType.UNSIGNED64:
 			case ParameterDataType.ULINT:
 			case ParameterDataType.UnsignedQuodleWord:

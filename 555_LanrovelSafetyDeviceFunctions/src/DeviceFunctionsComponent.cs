@@ -6,7 +6,6 @@ namespace Lanrovel.Safety.DeviceFunctions
     using System.Globalization;
     using System.IO;
     using System.Linq;
-    using DeviceFunctions.Properties;
     using DeviceFunctions.Verification;
     using Events;
     using Integration.Adapters;

@@ -46,7 +46,8 @@ namespace Safety.Tests
         public ConnectionState State = ConnectionState.ConnectedOnline;
         public CommunicationResult ReadParameter(object device, int address, int subaddress) =>
             Values.TryGetValue(Tuple.Create(address, subaddress), out var v) ? new CommunicationResult(true, v, string.Empty) : new CommunicationResult(false, null, "no such parameter");
-        public CommunicationResult WriteParameter(object device, int address, int subaddress, object value, Type type) { Values[Tuple.Create(address, subaddress)] = value; return new CommunicationResult(true, null, string.Empty); }
+        public Action<Tuple<int, int>> OnWrite = key => { };
+        public CommunicationResult WriteParameter(object device, int address, int subaddress, object value, Type type) { Values[Tuple.Create(address, subaddress)] = value; OnWrite(Tuple.Create(address, subaddress)); return new CommunicationResult(true, null, string.Empty); }
         public CommunicationResult DownloadFile(object device, string filePath, BinaryReader reader, int length) => throw new NotSupportedException();
         public CommunicationResult UploadFile(object device, string filePath, BinaryWriter writer) => throw new NotSupportedException();
         public CommunicationResult DeleteFile(object device, string filePath) => throw new NotSupportedException();

@@ -1,5 +1,5 @@
 using System;
-using Lanrovel.Engineering.Commons.Basics;
+using Lanrovel.Engineering;
 
 namespace Lanrovel.Engineering.ZenmeTo.Contracts.Model
 {

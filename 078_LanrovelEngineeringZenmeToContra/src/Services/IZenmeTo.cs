@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Lanrovel.Engineering.Commons.Basics;
-using Lanrovel.Engineering.ServiceManagement;
+using Lanrovel.Engineering;
+using Lanrovel.Engineering;
 using Lanrovel.Engineering.ZenmeTo.Contracts.Model;
 
 namespace Lanrovel.Engineering.ZenmeTo.Contracts.Services

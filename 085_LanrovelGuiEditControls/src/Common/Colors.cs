@@ -30,5 +30,7 @@ namespace Lanrovel.Gui.Common
         public static readonly Color STOActive = Color.Yellow;
 
         public static readonly Color DriveFault = Color.FromArgb(255, 96, 96);
+
+        public static readonly Color FilterActiveColor = Color.LightYellow;
     }
 }

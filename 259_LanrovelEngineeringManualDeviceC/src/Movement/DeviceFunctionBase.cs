@@ -308,7 +308,7 @@ namespace Lanrovel.Engineering.ManualDeviceControl.Main.Services.Movement
                 #region Initialisierung und Precondition prüfen
                     // Enter conditions are read before Initialize and checked only after it, so
                     // the strategy is initialised even when control is refused.
-                    lastConditions = this.conditionResultCache.SetResults(PreconditionType.Enter, this.Strategy.GetPreconditions(this.SelectedAxisNumber));
+                    lastConditions = this.conditionResultCache.SetResults(PreconditionType.ForControl, this.Strategy.GetPreconditions(this.SelectedAxisNumber));
                     this.Strategy.Initialize(this.SelectedAxisNumber);
                     if (!lastConditions.All(c => c.IsOk))
                     {
@@ -575,9 +575,9 @@ namespace Lanrovel.Engineering.ManualDeviceControl.Main.Services.Movement
         private void FirePreconditionsChanged(PreconditionType type, IConditionResult[] res)
         {
             // C2L-Gesamtevent weiterschicken
-            var forwardingEvent = new PreconditionsChangedEventArguments(type == PreconditionType.Run, res);
+            var forwardingEvent = new PreconditionsChangedEventArguments(type == PreconditionType.ForRunning, res);
             this.PreconditionsChanged?.Invoke(this, forwardingEvent);
-            if (type != PreconditionType.Run)
+            if (type != PreconditionType.ForRunning)
             {
                 return;
             }
@@ -593,7 +593,7 @@ namespace Lanrovel.Engineering.ManualDeviceControl.Main.Services.Movement
         /// </summary>
         private void FireRunConditionsChanged()
         {
-            var lastConditions = this.conditionResultCache.SetResults(PreconditionType.Run, this.Strategy.GetPreconditions(this.SelectedAxisNumber));
+            var lastConditions = this.conditionResultCache.SetResults(PreconditionType.ForRunning, this.Strategy.GetPreconditions(this.SelectedAxisNumber));
             this.allRunningConditionsOk = lastConditions.All(c => c.IsOk);
             this.SetOperationMode(this.allRunningConditionsOk ? DeviceOperationMode.ReadyToRun : DeviceOperationMode.RunningConditionCheck);
             this.PreconditionsChanged?.Invoke(this, new PreconditionsChangedEventArguments(isRunCondition: true, lastConditions));

@@ -114,7 +114,6 @@ public static class Converter
 	{
 		switch( dataType )
 		{
-			case ParameterDataType.Bool:
 			case ParameterDataType.Boolean:
 			case ParameterDataType.BOOL:
 			case ParameterDataType.BOOLEAN:
@@ -122,32 +121,23 @@ public static class Converter
 			case ParameterDataType.Byte:
 			case ParameterDataType.BYTE:
 			case ParameterDataType.UnsignedByte:
-			case ParameterDataType.Unsigned8:
 			case ParameterDataType.USINT:
 				return typeof( byte );
 			case ParameterDataType.Short:
-			case ParameterDataType.Int16:
-			case ParameterDataType.Integer16:
 			case ParameterDataType.SignedWord:
 				return typeof( short );
 			case ParameterDataType.UnsignedShort:
-			case ParameterDataType.UInt16:
-			case ParameterDataType.Unsigned16:
 			case ParameterDataType.UNSIGNED16:
 			case ParameterDataType.UnsignedWord:
 			case ParameterDataType.Word:
 				return typeof( ushort );
 			case ParameterDataType.Integer:
 			case ParameterDataType.INTEGER:
-			case ParameterDataType.Int32:
-			case ParameterDataType.Integer32:
 			case ParameterDataType.INTEGER32:
 			case ParameterDataType.DINT:
 			case ParameterDataType.SignedDoubleWord:
 				return typeof( int );
 			case ParameterDataType.UnsignedInteger:
-			case ParameterDataType.UInt32:
-			case ParameterDataType.Unsigned32:
 			case ParameterDataType.UNSIGNED32:
 			case ParameterDataType.UDINT:
 			case ParameterDataType.UnsignedDoubleWord:
@@ -155,15 +145,11 @@ public static class Converter
 				return typeof( uint );
 			case ParameterDataType.Long:
 			case ParameterDataType.LongInteger:
-			case ParameterDataType.Int64:
-			case ParameterDataType.Integer64:
 			case ParameterDataType.INTEGER64:
 			case ParameterDataType.LINT:
 			case ParameterDataType.SignedQuodleWord:
 				return typeof( long );
 			case ParameterDataType.UnsigendLongInteger:
-			case ParameterDataType.UInt64:
-			case ParameterDataType.Unsigned64:
 			case ParameterDataType.UNSIGNED64:
 			case ParameterDataType.ULINT:
 			case ParameterDataType.UnsignedQuodleWord:

@@ -17,6 +17,14 @@ namespace Lanrovel.Safety.Model
             Value = value;
         }
 
+        /// <summary>
+        /// Reads a checksum as the documents write it; text that does not parse gives zero.
+        /// </summary>
+        public Checksum(string text)
+        {
+            Value = TryParse(text, out var checksum) ? checksum.Value : 0;
+        }
+
         public ulong Value { get; private set; }
 
         public static bool TryParse(string text, out Checksum checksum)

@@ -7,7 +7,7 @@ namespace Lanrovel.Safety.Model
     {
         string DisplayName { get; }
 
-        ISafetyImage Image { get; }
+        ISafetyImage Image { get; set; }
 
         IEnumerable<IParameterGroup> Subgroups { get; }
 

@@ -4,7 +4,7 @@ namespace Lanrovel.Safety.Model
 {
     public interface ISafetyImage
     {
-        Image Image { get; }
+        Image Image { get; set; }
 
         string FileName { get; }
 

@@ -14,7 +14,7 @@ namespace Lanrovel.Safety.Model
 
         Checksum ParametersetChecksum { get; }
 
-        uint AxisType { get; }
+        ushort AxisType { get; }
 
         TunId TargetUniqueIdentifier { get; }
     }

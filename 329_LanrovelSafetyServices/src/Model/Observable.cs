@@ -17,6 +17,12 @@ namespace Lanrovel.Safety.Model
             return new PropertyChangedEventArgs(((MemberExpression)body).Member.Name);
         }
 
+        protected static PropertyChangedEventArgs CreateArgs<TModel>(Expression<Func<TModel, object>> property)
+        {
+            var body = property.Body is UnaryExpression unary ? unary.Operand : property.Body;
+            return new PropertyChangedEventArgs(((MemberExpression)body).Member.Name);
+        }
+
         protected void OnPropertyChanged(PropertyChangedEventArgs args)
         {
             PropertyChanged?.Invoke(this, args);

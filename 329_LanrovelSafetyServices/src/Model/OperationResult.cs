@@ -17,8 +17,8 @@ namespace Lanrovel.Safety.Model
             Success = success;
         }
 
-        public OperationResult(bool success, string message)
-            : this(success)
+        public OperationResult(bool operationState, string message)
+            : this(operationState)
         {
             AddMessage(message);
         }

@@ -5,7 +5,7 @@ namespace Lanrovel.Safety.Model
 {
     public class SafetyError
     {
-        public SafetyError(string errorCode, int index, int subIndex, string errorDescription)
+        public SafetyError(uint errorCode, int index, int subIndex, string errorDescription)
         {
             ErrorCode = errorCode;
             Index = index;
@@ -13,7 +13,7 @@ namespace Lanrovel.Safety.Model
             Description = errorDescription;
         }
 
-        public string ErrorCode { get; private set; }
+        public uint ErrorCode { get; private set; }
 
         public int Index { get; private set; }
 

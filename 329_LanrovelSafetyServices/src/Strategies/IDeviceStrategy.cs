@@ -1,10 +1,9 @@
 namespace Lanrovel.Safety.Strategies
 {
     /// <summary>
-    /// What a device family contributes to the safety functions; found by the device strategy manager.
+    /// Marks what a device family contributes to the safety functions.
     /// </summary>
     public interface IDeviceStrategy
     {
-        string EncodedType { get; }
     }
 }

@@ -50,7 +50,7 @@ namespace Lanrovel.Engineering.ManualDeviceControl.Functions.ReversingDrive.Gui.
 		/// <summary>
 		/// Gets a value indicating whether start movement button can be enabled (true) or not (false).
 		/// </summary>
-		public bool ButtonStartEnable => !IsBusy && control?.OperationMode == DeviceOperationMode.Ready;
+		public bool ButtonStartEnable => !IsBusy && control?.OperationMode == DeviceOperationMode.ReadyToRun;
 
 		/// <summary>
 		/// Gets a value indicating whether stop movement button can be enabled (true) or not (false).
@@ -326,8 +326,8 @@ namespace Lanrovel.Engineering.ManualDeviceControl.Functions.ReversingDrive.Gui.
 		private void OnDirectionChanged(object sender, MovementDirectionEventArgs e)
 		{
 			// Any direction other than CW or CCW clears both flags.
-			IsRunningClockWise = e.Direction == MovementDirection.CW;
-			IsRunningCounterClockWise = e.Direction == MovementDirection.CCW;
+			IsRunningClockWise = e.Direction == MovementDirection.Clockwise;
+			IsRunningCounterClockWise = e.Direction == MovementDirection.CounterClockwise;
 		}
 
 		/// <summary>
@@ -352,7 +352,7 @@ namespace Lanrovel.Engineering.ManualDeviceControl.Functions.ReversingDrive.Gui.
 				// not as an error.
 				if (e.Error != null && e.Error is not InvalidOperationModeException)
 				{
-					messageType = StatusMessageType.Error;
+					messageType = StatusMessageType.DeviceError;
 					text = e.Error.GetFullExceptionText();
 				}
 
@@ -428,8 +428,8 @@ namespace Lanrovel.Engineering.ManualDeviceControl.Functions.ReversingDrive.Gui.
 
 			var direction = control.CurrentDirection;
 
-			IsRunningClockWise = direction == MovementDirection.CW;
-			IsRunningCounterClockWise = direction == MovementDirection.CCW;
+			IsRunningClockWise = direction == MovementDirection.Clockwise;
+			IsRunningCounterClockWise = direction == MovementDirection.CounterClockwise;
 
 			var s = control.GetSpeed();
 			// A controller speed of 0 is replaced by 60 here, so the screen never opens with a
@@ -466,13 +466,13 @@ namespace Lanrovel.Engineering.ManualDeviceControl.Functions.ReversingDrive.Gui.
 			string text;
 			switch (control?.OperationMode)
 			{
-				case DeviceOperationMode.Ready:
+				case DeviceOperationMode.ReadyToRun:
 					text = TextData.StatusReadyToRun;
 					break;
 				case DeviceOperationMode.Running:
 					text = TextData.StatusRunning;
 					break;
-				case DeviceOperationMode.NotReady:
+				case DeviceOperationMode.RunningConditionCheck:
 					text = TextData.StatusNotReadyToRun;
 					break;
 				// Other modes or no controller leave the current status text unchanged.

@@ -1,8 +1,8 @@
 using System;
 using Lanrovel.Engineering.AddInManagement.Contracts.Model;
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Common;
-using Microsoft.Practices.Unity;
+using DorsaVo;
+using Unity;
 
 namespace Lanrovel.AddIn.EASYStarter.DeviceIPC
 {

@@ -9,6 +9,11 @@ namespace Lanrovel.Safety.Integration.Adapters
         Online,
         // The names the device communication uses for the same two states.
         ConnectedOffline = Offline,
-        ConnectedOnline = Online
+        ConnectedOnline = Online,
+        Connected = Online,
+        NotConnected = Offline,
+        /// <summary>The communication with a connected device broke off.</summary>
+        ConnectionLost = 2,
+        Stopped = ConnectionLost
     }
 }

@@ -95,11 +95,11 @@ namespace Lanrovel.Engineering.ManualDeviceControl.Functions.RotationIndication.
         public bool ButtonStartEnable
             => this.IsValidControlContent
                 && !this.IsBusy
-                && this.control?.OperationMode == DeviceOperationMode.ReadyToRunShown
+                && this.control?.OperationMode == DeviceOperationMode.ReadyToRun
                 && !this.ShowLoadElectricalCurrentProgress;
 
         public bool ButtonStopEnable
-            => !this.IsBusy && this.control?.OperationMode == DeviceOperationMode.RunningShown
+            => !this.IsBusy && this.control?.OperationMode == DeviceOperationMode.Running
                                        && !this.ShowLoadElectricalCurrentProgress;
 
         public IAxisInformation CurrentAxis
@@ -259,7 +259,7 @@ namespace Lanrovel.Engineering.ManualDeviceControl.Functions.RotationIndication.
             }
         }
 
-        public virtual bool ShowProgress => this.control?.OperationMode == DeviceOperationMode.RunningShown;
+        public virtual bool ShowProgress => this.control?.OperationMode == DeviceOperationMode.Running;
 
         public virtual string SpeedUnit => this.control?.GetSpeedUnit();
 
@@ -393,19 +393,19 @@ namespace Lanrovel.Engineering.ManualDeviceControl.Functions.RotationIndication.
 
                     // A mode change away from running, by the device or another caller, also ends
                     // the local timers.
-                    if (this.animationTimer.Enabled && this.control?.OperationMode != DeviceOperationMode.RunningShown)
+                    if (this.animationTimer.Enabled && this.control?.OperationMode != DeviceOperationMode.Running)
                     {
                         this.animationTimer.Stop();
                         this.stopMovementTimer.Stop();
                     }
 
-                    StatusMessageType type = StatusMessageType.Message;
+                    StatusMessageType type = StatusMessageType.Info;
                     string message = null;
                     // An InvalidOperationModeException is reported as a plain message, not as an
                     // error.
                     if (e.Error != null && !(e.Error is InvalidOperationModeException))
                     {
-                        type = StatusMessageType.Error;
+                        type = StatusMessageType.DeviceError;
                         message = e.Error.GetFullExceptionText();
                     }
 
@@ -511,15 +511,15 @@ namespace Lanrovel.Engineering.ManualDeviceControl.Functions.RotationIndication.
             string statusText = null;
             switch (this.control?.OperationMode)
             {
-                case DeviceOperationMode.NotReadyToRunShown:
+                case DeviceOperationMode.RunningConditionCheck:
                     statusText = TextData.StatusNotReadyToRun;
                     break;
 
-                case DeviceOperationMode.ReadyToRunShown:
+                case DeviceOperationMode.ReadyToRun:
                     statusText = TextData.StatusReadyToRun;
                     break;
 
-                case DeviceOperationMode.RunningShown:
+                case DeviceOperationMode.Running:
                     statusText = TextData.StatusRunning;
                     break;
             }
@@ -530,7 +530,7 @@ namespace Lanrovel.Engineering.ManualDeviceControl.Functions.RotationIndication.
                 return;
             }
 
-            this.control?.DeviceInfo?.Control?.FireStatus(new StatusMessageEventArguments(statusText));
+            this.control?.DeviceInfo?.Control?.FireStatus(new StatusMessageEventArguments(statusText, null));
         }
     }
 
