@@ -248,6 +248,12 @@ namespace Lanrovel.Engineering
             }
         }
 
+        /// <summary>True when a service of the type is registered (a component or an instance).</summary>
+        public static bool IsServiceRunning(Type serviceType)
+        {
+            return container.IsRegistered(serviceType);
+        }
+
         /// <summary>Returns the service, or null when none is registered for it.</summary>
         public static TService GetService<TService>()
         {

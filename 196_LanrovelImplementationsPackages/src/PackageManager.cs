@@ -11,8 +11,6 @@ namespace Lanrovel.Implementations.Packages
 
     using Lanrovel.SystemManagement.Utilities;
     using Lanrovel.Engineering;
-    using Lanrovel.Engineering.Customization.Contracts.Model.PackageReferences.Contribution;
-    using Lanrovel.Engineering.Customization.Contracts.Model.PackageReferences.PackageView;
     using Lanrovel.Engineering.Customization.Contracts.Services;
     using Lanrovel.Engineering.Compression.FileSystem.Exceptions;
     using Lanrovel.Engineering.Compression.FileSystem.File;
@@ -86,6 +84,11 @@ namespace Lanrovel.Implementations.Packages
             this.tracing.LeaveService(result);
             return result;
         }
+
+        // The interface keeps these two only as compile errors for their callers.
+        LPK IPackageManager.CreatePackage(FileInfo packageFile) => throw new NotSupportedException("Do not create a package with a file info");
+
+        FileInfo IPackageManager.SavePackage(LPK package, Version version) => throw new NotSupportedException("Package can only be saved with specifying a file");
 
         /// <summary>
         /// Packages the open.
@@ -710,7 +713,7 @@ namespace Lanrovel.Implementations.Packages
         public ReleaseResult ReleasePackage(FileInfo releaseConfigurationFile, FileInfo packageFile)
         {
             IReleasePackageStrategy selectedStrategy = null;
-            List<IReleasePackageStrategy> strategies = PackageStrategyManager.GetStrategies<IReleasePackageStrategy>();
+            IEnumerable<IReleasePackageStrategy> strategies = PackageStrategyManager.GetStrategies<IReleasePackageStrategy>();
 
             foreach (IReleasePackageStrategy strategy in strategies)
             {

@@ -225,7 +225,7 @@ namespace Lanrovel.Implementations.Packages
 
         private void UpdatePackageGroupInformation(PackageGroupInformation packageGroupInformation, LPK package, Engineering.PackageDictionaries.DictionaryView.PackageDictionaryView packageDictionaryView)
         {
-            PackageGroupStrategy strategy = this.packageGroupStrategyFactory.GetPackageGroupStrategy(package);
+            IPackageGroupStrategy strategy = this.packageGroupStrategyFactory.GetPackageGroupStrategy(package);
             PackageClassification packageClassification = strategy?.GetPackageClassification(package, packageDictionaryView);
 
             // Packages with no matching strategy, or whose strategy gives no classification, are
@@ -307,7 +307,7 @@ namespace Lanrovel.Implementations.Packages
         private PackageFileInfo CreatePackageFileInfo(FileInfo packageFile)
         {
             var crc = new HashValue();
-            crc.Compute(packageFile, PackageHashAlgorithm.Crc);
+            crc.Compute(packageFile, PackageHashAlgorithm.Default);
             var pfi = new PackageFileInfo
             {
                 Name = packageFile.Name,
@@ -316,7 +316,7 @@ namespace Lanrovel.Implementations.Packages
             };
 
             var sha512 = new HashValue();
-            sha512.Compute(packageFile, PackageHashAlgorithm.Sha512);
+            sha512.Compute(packageFile, PackageHashAlgorithm.SHA512);
             pfi.AddHashValue(sha512);
 
             return pfi;

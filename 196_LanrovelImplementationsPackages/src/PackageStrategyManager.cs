@@ -6,7 +6,7 @@ namespace Lanrovel.Implementations.Packages
     using System.Linq;
     using System.Reflection;
     using Engineering;
-    using Engineering.Lxd.Common;
+    using DorsaVo;
     using Engineering.PackageManagement.Contracts.Services;
     using Engineering.PackageManagement.Contracts.Services.Strategies;
     using Ldp = Engineering.Ldp;
@@ -201,7 +201,7 @@ namespace Lanrovel.Implementations.Packages
         {
             strategies = new Dictionary<Type, List<object>>();
 
-            var directory = Path.GetDirectoryName(typeof (PackageHelper).Assembly.CodeBase.Replace("file:///", ""));
+            var directory = Path.GetDirectoryName(typeof (PackageHelper).Assembly.Location);
             if (directory == null)
             {
                 return;

@@ -7,7 +7,6 @@ namespace Lanrovel.Implementations.HelpManager
 
     using Lanrovel.Engineering;
     using Lanrovel.Engineering.Customization.Contracts.Services;
-    using Lanrovel.Engineering.Customization.Contracts.Services.Utilities;
     using Lanrovel.Engineering.HelpManager.Contracts.Model;
     using Lanrovel.Engineering.HelpManager.Contracts.Services;
     using Lanrovel.Implementations.HelpManager.FileReading;

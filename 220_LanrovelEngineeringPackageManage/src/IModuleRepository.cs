@@ -33,7 +33,7 @@ namespace Lanrovel.Engineering.PackageManagement.Contracts.Services
         event EventHandler<PackageInstallEventArgs> InstallingPackage;
 
         /// <summary>
-        /// Installs the package; returns an error text, empty when it was installed.
+        /// Installs the package; returns an error text, null when it was installed.
         /// installationSource records where the package came from.
         /// </summary>
         string InstallPackage(FileInfo packageFile, string installationSource);

@@ -186,9 +186,9 @@ namespace Lanrovel.PackageStrategy.ImportStrategyLibrary
             return new ImportResultObject(importInfo, package, result, lpkName, null);
         }
 
-        private static void SetPackageManifest(Lanrovel.Engineering.Lpk.LPK package, Lanrovel.Engineering.Lxd.Common.LXD lxd)
+        private static void SetPackageManifest(Lanrovel.Engineering.Lpk.LPK package, DorsaVo.LXD lxd)
         {
-            Lanrovel.Engineering.Lxd.Common.LXDIdentity identity = null;
+            DorsaVo.LXDIdentity identity = null;
             // fill package manifest
             if (lxd.IsDeviceDocument)
             {
@@ -200,7 +200,7 @@ namespace Lanrovel.PackageStrategy.ImportStrategyLibrary
             {
                 package.PackageManifest.Content = "DeviceModuleDescription";
                 package.PackageManifest.InstallStrategyName = "DeviceDescriptionStrategy";
-                identity = ((Lanrovel.Engineering.Lxd.Common.LXDDeviceModuleBase)lxd.DeviceModule).Identity;
+                identity = ((DorsaVo.LXDDeviceModuleBase)lxd.DeviceModule).Identity;
             }
 
             // If the document is neither kind, Content and the package name are left unchanged.

@@ -7,7 +7,7 @@ using Lanrovel.Engineering.PackageManagement.Contracts.Services;
 using Lanrovel.Engineering.Lpk.Manifest;
 using Lanrovel.Engineering.Lpk;
 using Lanrovel.Engineering.Ldp;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Implementations.Packages.Model;
 using Lanrovel.PackageStrategy.ImportStrategyLibrary.Properties;
 using Lanrovel.Engineering;

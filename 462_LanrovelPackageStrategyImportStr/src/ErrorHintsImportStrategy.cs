@@ -6,11 +6,10 @@ using System.Linq;
 using Lanrovel.Engineering.PackageManagement.Contracts.Services;
 using Lanrovel.PackageStrategy.ImportStrategyLibrary.Properties;
 using Lanrovel.Engineering.Lpk;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.PackageManagement.Contracts.Model;
 using Lanrovel.Implementations.Packages.Model;
 using Lanrovel.Engineering.Lpk.Manifest;
-using Lanrovel.Engineering.Lpk.Storage;
 using Lanrovel.Engineering;
 using System.Xml;
 

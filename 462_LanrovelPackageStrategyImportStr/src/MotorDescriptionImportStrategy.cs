@@ -5,8 +5,7 @@ using System.IO;
 
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Ldp;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Motor;
+using DorsaVo;
 using Lanrovel.Engineering.Lpk;
 using Lanrovel.Engineering.Lpk.Manifest;
 using Lanrovel.Engineering.PackageManagement.Contracts;

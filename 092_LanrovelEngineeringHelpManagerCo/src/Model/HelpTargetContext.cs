@@ -11,6 +11,21 @@ namespace Lanrovel.Engineering.HelpManager.Contracts.Model
         DeviceModuleHelp          ,
         DeviceHelp                ,
         ProductHelp               ,
-        MainHelp
+        MainHelp,
+
+        // Names of the help manager implementation for the same contexts.
+        UserInterfaceHelp = CommonModuleHelp,
+        AppHelp = TechnologyApplicationHelp,
+        ModuleHelp = DeviceModuleHelp,
+        ParameterHelp = DeviceHelp,
+        TaskPlaneHelp = ProductHelp,
+        MainHelpIndex = MainHelp,
+        ProductContext = ProductHelp,
+        LanrovelHelpContext = MainHelp,
+
+        // Names the dialogs and add-in pages use: their pages are found in the main help's dialog map.
+        Dialogs = MainHelp,
+        DialogHelp = MainHelp,
+        AddInPage = MainHelp
     }
 }

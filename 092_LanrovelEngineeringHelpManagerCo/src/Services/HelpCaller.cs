@@ -9,6 +9,11 @@ namespace Lanrovel.Engineering.HelpManager.Contracts.Services
         DeviceCall = 1,
         DeviceModuleCall,
         ParameterCall,
-        None
+        None,
+
+        // Names of the help manager implementation for the same callers.
+        EditorAndEngineering = DeviceCall,
+        Module = DeviceModuleCall,
+        DialogOrControl = ParameterCall
     }
 }

@@ -14,6 +14,12 @@ namespace Lanrovel.Engineering.HelpManager.Contracts.Services
         DownToDeviceHelp,
         DownToProductHelp,
         DownToMainHelp,
-        None
+        None,
+
+        // Names of the help manager implementation for the same precisions.
+        Lib = DownToDeviceModuleHelp,
+        Device = DownToDeviceHelp,
+        ProductHelp = DownToProductHelp,
+        MainHelp = DownToMainHelp
     }
 }

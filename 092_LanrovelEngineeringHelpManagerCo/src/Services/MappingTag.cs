@@ -10,6 +10,11 @@ namespace Lanrovel.Engineering.HelpManager.Contracts.Services
         TechApp,
         DeviceLib,
         SoftwareProduct,
-        HelpFileName
+        HelpFileName,
+
+        // Tags of the file identification in a help map; the name is the XML element name.
+        Product,
+        ClassName,
+        TechnologicalApplicationId
     }
 }

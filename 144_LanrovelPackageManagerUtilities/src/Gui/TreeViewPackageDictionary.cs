@@ -158,10 +158,10 @@ namespace Lanrovel.PackageManager.Utilities.Gui
 
             RepositoryView.SetPackageDictionary(packageDictionaryView, packages);
 
-            foreach (var viewNode in packageDictionaryView.GetContentNodes())
+            foreach (var viewNode in packageDictionaryView.GetContentNodes(false))
             {
                 // Content nodes with neither subfolders nor packages are left out of the tree.
-                if (viewNode.GetChildNodes().Count != 0 || viewNode.PackageManifests.Count != 0)
+                if (viewNode.GetChildNodes(false).Count != 0 || viewNode.PackageManifests.Count != 0)
                 {
                     string nodeName = viewNode.GetText(CultureSettings.Language);
                     // A content node without text for the current language would show an empty
@@ -209,7 +209,7 @@ namespace Lanrovel.PackageManager.Utilities.Gui
                 CreatePackageNode(treeNode, package);
             }
 
-            foreach (var viewSubNode in viewNode.GetChildNodes())
+            foreach (var viewSubNode in viewNode.GetChildNodes(false))
             {
                 var childTreeNode = new PackageTreeNode(viewSubNode.GetText(CultureSettings.Language))
                                         {
@@ -418,9 +418,9 @@ namespace Lanrovel.PackageManager.Utilities.Gui
             }
 
             var restriction = PackagesRestrictions.GetPackageRestriction(manifest);
-            // Packages restricted as NoPackage get the unusable icon, and their file tooltip is
+            // Packages restricted as Unusable get the unusable icon, and their file tooltip is
             // replaced by the unusable text.
-            if (restriction == PackageRestriction.NoPackage)
+            if (restriction == PackageRestriction.Unusable)
             {
                 node.Update(PackageUnusableIconKey, Resources.Unusable);
             }

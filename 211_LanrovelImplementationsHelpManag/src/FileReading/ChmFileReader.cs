@@ -403,10 +403,10 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
         /// <returns></returns>
         private static string CheckForLocalHelp(CultureInfo helpculture)
         {
-            // The entry assembly may be null when hosted by unmanaged code, which would throw
-            // here.
-            var fileInfo = new FileInfo(Assembly.GetEntryAssembly().Location);
-            if (string.IsNullOrEmpty(fileInfo.DirectoryName))
+            // The entry assembly is null when hosted by unmanaged code; then there is no local help.
+            var entryAssembly = Assembly.GetEntryAssembly();
+            var fileInfo = entryAssembly != null ? new FileInfo(entryAssembly.Location) : null;
+            if (string.IsNullOrEmpty(fileInfo?.DirectoryName))
             {
                 return string.Empty;
             }

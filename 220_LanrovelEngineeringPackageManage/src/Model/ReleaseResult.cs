@@ -9,7 +9,7 @@ namespace Lanrovel.Engineering.PackageManagement.Contracts.Model
     {
         public ReleaseResult(bool isSuccess)
         {
-            IsSuccess = isSuccess;
+            Success = isSuccess;
         }
 
         public ReleaseResult(bool isSuccess, LPK package)
@@ -18,7 +18,10 @@ namespace Lanrovel.Engineering.PackageManagement.Contracts.Model
             Package = package;
         }
 
-        public bool IsSuccess { get; set; }
+        public bool Success { get; set; }
+
+        /// <summary>Tells why releasing failed; null when it did not.</summary>
+        public string Message { get; set; }
 
         /// <summary>The released package; null when releasing failed.</summary>
         public LPK Package { get; }

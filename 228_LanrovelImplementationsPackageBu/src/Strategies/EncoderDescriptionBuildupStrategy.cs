@@ -4,7 +4,7 @@ using System.IO;
 using Lanrovel.Engineering.Ldp;
 using Lanrovel.Engineering.Lpk;
 using Lanrovel.Engineering.Lpk.Manifest;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.PackageBuilder.Contracts.Services;
 using Lanrovel.Implementations.PackageBuilder.Properties;
 

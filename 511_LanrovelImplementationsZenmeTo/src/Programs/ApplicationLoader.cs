@@ -9,7 +9,7 @@ namespace Lanrovel.Implementations.ZenmeTo.Programs
     /// Looks in two registry locations, the shared EASY Starter key with its own value name and a
     /// dedicated key, in the order listed.
     /// </summary>
-    internal class ApplicationLoader : ProgramBase, INavigatorProgram
+    internal class ApplicationLoader : ProgramBase, IProgram
     {
         public override string Name => "Application Loader";
 

@@ -10,7 +10,7 @@ using ExecutableRegistryEntry = Lanrovel.Implementations.ZenmeTo.Model.Executabl
 
 namespace Lanrovel.Implementations.ZenmeTo.Programs
 {
-    internal class DSC : ProgramBase, INavigatorProgram
+    internal class DSC : ProgramBase, IProgram
     {
         /// <summary>
         /// The watcher is held only through its event subscription. Each connectivity change raises

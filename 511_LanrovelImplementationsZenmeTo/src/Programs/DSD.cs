@@ -11,7 +11,7 @@ using System.Text.RegularExpressions;
 
 namespace Lanrovel.Implementations.ZenmeTo.Programs
 {
-    internal class DSD : ProgramBase, INavigatorProgram
+    internal class DSD : ProgramBase, IProgram
     {
         /// <summary>
         /// Older 3.0 installs are found through their uninstall entry, which is unversioned. Newer

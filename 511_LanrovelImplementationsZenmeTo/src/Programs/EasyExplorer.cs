@@ -4,7 +4,7 @@ using ExecutableInfo = Lanrovel.Implementations.ZenmeTo.Model.ExecutableInfo;
 
 namespace Lanrovel.Implementations.ZenmeTo.Programs
 {
-    internal class EasyExplorer : ProgramBase, INavigatorProgram
+    internal class EasyExplorer : ProgramBase, IProgram
     {
         public EasyExplorer()
         {

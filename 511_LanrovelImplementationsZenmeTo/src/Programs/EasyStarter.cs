@@ -4,7 +4,7 @@ using Lanrovel.Implementations.ZenmeTo.Model;
 
 namespace Lanrovel.Implementations.ZenmeTo.Programs
 {
-    internal class EasyStarter : ProgramBase, INavigatorProgram
+    internal class EasyStarter : ProgramBase, IProgram
     {
         public override string Name => "EASY Starter";
 

@@ -4,7 +4,7 @@ using Lanrovel.Implementations.ZenmeTo.Model;
 
 namespace Lanrovel.Implementations.ZenmeTo.Programs
 {
-    internal class EasyStarterOnline : ProgramBase, INavigatorProgram
+    internal class EasyStarterOnline : ProgramBase, IProgram
     {
         public override string Name => "EASY Starter (online only)";
 

@@ -5,7 +5,7 @@ using Lanrovel.Implementations.ZenmeTo.Model;
 
 namespace Lanrovel.Implementations.ZenmeTo.Programs
 {
-    internal class EasyStarterViewOnly : ProgramBase, INavigatorProgram
+    internal class EasyStarterViewOnly : ProgramBase, IProgram
     {
         public override string Name => "EASY Starter (online and view only)";
 

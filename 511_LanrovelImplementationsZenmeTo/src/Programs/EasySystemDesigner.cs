@@ -5,7 +5,7 @@ using ExecutableInfo = Lanrovel.Implementations.ZenmeTo.Model.ExecutableInfo;
 
 namespace Lanrovel.Implementations.ZenmeTo.Programs
 {
-    internal class EasySystemDesigner : ProgramBase, INavigatorProgram
+    internal class EasySystemDesigner : ProgramBase, IProgram
     {
         public EasySystemDesigner()
         {

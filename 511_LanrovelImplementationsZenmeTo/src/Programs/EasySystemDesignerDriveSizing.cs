@@ -5,7 +5,7 @@ using ExecutableInfo = Lanrovel.Implementations.ZenmeTo.Model.ExecutableInfo;
 
 namespace Lanrovel.Implementations.ZenmeTo.Programs
 {
-    internal class EasySystemDesignerDriveSizing : ProgramBase, INavigatorProgram
+    internal class EasySystemDesignerDriveSizing : ProgramBase, IProgram
     {
         public EasySystemDesignerDriveSizing()
         {

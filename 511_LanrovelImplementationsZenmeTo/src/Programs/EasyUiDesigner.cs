@@ -14,7 +14,7 @@ namespace Lanrovel.Implementations.ZenmeTo.Programs
     /// Reads the single registry entry under HKLM SOFTWARE, picks the highest numeric version
     /// subkey and reports at most one executable for it.
     /// </summary>
-    internal class EasyUiDesigner : ProgramBase, INavigatorProgram
+    internal class EasyUiDesigner : ProgramBase, IProgram
     {
         public override string Name
         {
@@ -194,7 +194,7 @@ namespace Lanrovel.Implementations.ZenmeTo.Programs
     /// Reports executables from two registry roots, HighLevel and StateLevel, by switching the path
     /// that ExecutableRegistryEntries returns.
     /// </summary>
-    internal class Engineer : ProgramBase, INavigatorProgram
+    internal class Engineer : ProgramBase, IProgram
     {
         public override string Name
         {

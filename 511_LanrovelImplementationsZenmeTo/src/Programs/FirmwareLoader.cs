@@ -14,7 +14,7 @@ namespace Lanrovel.Implementations.ZenmeTo.Programs
     /// Shown in the launcher only while the firmware folder holds at least one *.lfw file; a folder
     /// watcher reports changes to that state.
     /// </summary>
-    internal sealed class FirmwareLoader : ProgramBase, INavigatorProgram
+    internal sealed class FirmwareLoader : ProgramBase, IProgram
     {
         private bool loaderEnabled;
         public FirmwareLoader()

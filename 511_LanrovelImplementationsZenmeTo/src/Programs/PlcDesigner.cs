@@ -14,7 +14,7 @@ namespace Lanrovel.Implementations.ZenmeTo.Programs
     /// Gathers versions from the 64-bit PlcDesigner key and the PlcDesigner3.x key, newest first;
     /// an installed installer narrows the list to newest plus installer.
     /// </summary>
-    internal class PlcDesigner : ProgramBase, INavigatorProgram
+    internal class PlcDesigner : ProgramBase, IProgram
     {
         public override string Name
         {

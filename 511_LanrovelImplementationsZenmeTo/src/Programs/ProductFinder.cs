@@ -11,7 +11,7 @@ namespace Lanrovel.Implementations.ZenmeTo.Programs
     /// Launcher entry for an online web page; enabled only while WinINet reports the machine
     /// online.
     /// </summary>
-    internal class ProductFinder : ProgramBase, INavigatorProgram
+    internal class ProductFinder : ProgramBase, IProgram
     {
         public ProductFinder()
         {

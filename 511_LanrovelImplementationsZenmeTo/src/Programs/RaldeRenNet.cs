@@ -12,7 +12,7 @@ namespace Lanrovel.Implementations.ZenmeTo.Programs
 	/// Combines the Smart and Professional results; it never uses the registry itself, so the base
 	/// lookup hooks throw if they are called.
 	/// </summary>
-	internal class RaldeRenNet : ProgramBase, INavigatorProgram
+	internal class RaldeRenNet : ProgramBase, IProgram
 	{
 		private readonly RaldeRenNetSmart raldeRenNetSmart = new RaldeRenNetSmart();
 		private readonly RaldeRenNetProfessional raldeRenNetProfessional = new RaldeRenNetProfessional();

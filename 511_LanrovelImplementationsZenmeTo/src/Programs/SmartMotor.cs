@@ -14,7 +14,7 @@ namespace Lanrovel.Implementations.ZenmeTo.Programs
 	/// Listed under two registry locations; both are merged, then duplicates are removed by
 	/// AdjustVersions.
 	/// </summary>
-	public class SmartMotor : ProgramBase, INavigatorProgram
+	public class SmartMotor : ProgramBase, IProgram
 	{
 		public override string Name { get { return "Smart Motor"; } }
 		public override bool Versioned { get { return true; } }
