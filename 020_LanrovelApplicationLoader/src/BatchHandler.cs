@@ -1809,6 +1809,7 @@ namespace Lanrovel.ApplicationLoader
                 this.CommunicationAdapterPool.Register(new Lanrovel.Adapters.Communication.SOLTANO.CommunicationAdapterSoltano());
 #endif
                 this.CommunicationAdapterPool.Register(new Lanrovel.Adapters.Communication.Ld2.CommunicationAdapterLd2());
+                this.CommunicationAdapterPool.Register(new Lanrovel.Adapters.Communication.Simulation.CommunicationAdapterSimulation());
 
                 IAddInManager adnMgr = SystemManager.GetService<IAddInManager>();
                 var addInFolderInfo = new DirectoryInfo(Path.Combine(path.FullName, "AddIns"));

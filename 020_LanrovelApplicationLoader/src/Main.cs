@@ -98,6 +98,12 @@ namespace Lanrovel.ApplicationLoader
             {
                 SystemManager.LoadImplementations(path.FullName, ex => { });
                 SystemManager.Startup();
+
+                // the adapters the batch registers (BatchHandler.InitEnvironment)
+                var pool = SystemManager.GetService<Lanrovel.Engineering.Communication.Contracts.Services.ICommunicationAdapterPool>();
+                pool.Register(new Adapters.Communication.Opc.CommunicationAdapterOpc());
+                pool.Register(new Adapters.Communication.Ld2.CommunicationAdapterLd2());
+                pool.Register(new Adapters.Communication.Simulation.CommunicationAdapterSimulation());
             }
         }
     }

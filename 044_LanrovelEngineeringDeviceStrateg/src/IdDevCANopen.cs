@@ -1,9 +1,9 @@
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Services.Identification;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
+using IIdentification = Lanrovel.Engineering.Device.Contracts.Strategies.IIdentification;
 using Lanrovel.Engineering.Infrastructure.ProgressNotification;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Object;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Model.Device;
 using Microsoft.Practices.Unity;

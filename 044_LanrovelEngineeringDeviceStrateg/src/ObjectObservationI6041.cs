@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
+using ISTOState = Lanrovel.Engineering.Device.Contracts.Services.ISTOState;
 using Lanrovel.Engineering.Parameter.Contracts;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Model.Device;

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
+using IControllerState = Lanrovel.Engineering.Device.Contracts.Services.IControllerState;
+using ISTOState = Lanrovel.Engineering.Device.Contracts.Services.ISTOState;
 using Lanrovel.Engineering.Parameter.Contracts;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.WriteAccessProtection.Contracts.Model;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Model.Device;
@@ -99,7 +99,7 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies
       LXDDevice lxd = lxdDescriptionManager.GetLxd(Device);
       if (lxd != null && lxd.WriteFirst != null)
       {
-        foreach (Lanrovel.Engineering.Lxd.Code.LXDCodeRef cRef in lxd.WriteFirst.CodeRefs)
+        foreach (DorsaVo.LXDCodeRef cRef in lxd.WriteFirst.CodeRefs)
         {
           // Order here follows the WriteFirst list, not the incoming values, and only codes
           // present in the set are written.

@@ -12,5 +12,8 @@ namespace Lanrovel.Engineering.Device.Contracts.Services
         IApplicationStateResult GetApplicationState(IDevice device, bool useCache);
 
         IApplicationStateResult SetApplicationState(IDevice device, ApplicationState applicationState);
+
+        /// <summary>Is called by the observation strategies with a state read from the device.</summary>
+        void NotifyApplicationStateChanged(IDevice device, ApplicationState newApplicationState);
     }
 }

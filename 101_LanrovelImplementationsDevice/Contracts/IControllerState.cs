@@ -12,5 +12,8 @@ namespace Lanrovel.Engineering.Device.Contracts.Services
         IControllerStateResult GetControllerState(IDevice device, bool useCache);
 
         IControllerStateResult SetControllerState(IDevice device, ControllerState controllerState);
+
+        /// <summary>Is called by the observation strategies with a state read from the device.</summary>
+        void NotifyControllerStateChanged(IDevice device, ControllerState newControllerState);
     }
 }

@@ -16,5 +16,11 @@ namespace Lanrovel.Engineering.Device.Contracts.Services
         LXD GetLxd(IDescription description);
 
         LDP GetLdp(IDescription description);
+
+        /// <summary>The LXD element (device or module) behind a description.</summary>
+        LXDElement GetLxdElement(IDescription description);
+
+        /// <summary>Creates a device description from the LXD of a document package.</summary>
+        IDeviceDescription CreateDeviceDescription(LDP ldp, DescriptionSource descriptionSource = DescriptionSource.Unknown);
     }
 }

@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 	/// </summary>
 	#region AttributesOfClass
 	[PELTELOR.ElreVia.Core.Components.TypeGuidAttribute("{C8305076-921B-4f2e-98A6-A4439621AEC6}")]
-	[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+	[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 	#endregion
 	public abstract class AbstractBasedValue : AbstractValue
 	{
@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 		/// Type name used as TypeText; stays null when built with the parameterless constructor
 		/// until deserialization fills it.
 		/// </summary>
-		[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 		[Core.Objects.DefaultSerialization("BaseType")]
 		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Normal)]
 		protected string _stBaseType;

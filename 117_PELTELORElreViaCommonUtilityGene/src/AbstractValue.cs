@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 	/// Base class which implements IGenericValue.
 	/// </summary>
 	[PELTELOR.ElreVia.Core.Components.TypeGuidAttribute("{5C1D5F1D-17B6-40ac-A347-9942A5150BDE}")]
-	[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+	[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 	public abstract class AbstractValue :PELTELOR.ElreVia.Core.Objects.GenericObject2,
 		IGenericValue
 	{
@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 		/// Text form of the value; subclasses keep their typed field in step with it, and it is
 		/// what gets stored and duplicated.
 		/// </summary>
-		[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 		[Core.Objects.DefaultSerialization("Value")]
 		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Normal)]
 		protected string _stValue = String.Empty;	/**< Symbolic value	*/
@@ -33,7 +33,7 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 		/// Text form of the default; no subclass shown parses it, so it carries no typed
 		/// counterpart.
 		/// </summary>
-		[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 		[Core.Objects.DefaultSerialization("DefaultValue")]
 		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Normal)]
 		protected string _stDefault = String.Empty;	/**< Symbolic default value	*/

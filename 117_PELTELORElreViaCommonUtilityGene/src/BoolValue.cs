@@ -15,7 +15,7 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 	#region AttributesOfClass
 	//---------------------------------------------------------------------------
 	[PELTELOR.ElreVia.Core.Components.TypeGuidAttribute("{89E1C7BB-C9F8-4be3-B8A7-019CDBB9F7E8}")]
-	[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+	[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 	#endregion
 	public class BoolValue : AbstractValue, IBoolValue
 	{

@@ -5,7 +5,7 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 	/// </summary>
 	#region AttributesOfClass
 	[PELTELOR.ElreVia.Core.Components.TypeGuidAttribute("{4185E6DA-1717-44c9-B705-102861764479}")]
-	[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+	[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 	#endregion
 	public class EnumEntry : PELTELOR.ElreVia.Core.Objects.GenericObject2
 	{
@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 		/// <summary>
 		/// Name compared against user input by the template, without case by default.
 		/// </summary>
-		[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 		[Core.Objects.DefaultSerialization("Identifier")]
 		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Normal)]
 		protected string _stIdentifier;
@@ -21,14 +21,14 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 		/// Numeric value; duplicates are not prevented, and lookups return the first matching
 		/// entry.
 		/// </summary>
-		[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 		[Core.Objects.DefaultSerialization("Value")]
 		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Normal)]
 		protected long _lValue;
 		/// <summary>
 		/// Localization key looked up in the template's table for the display text.
 		/// </summary>
-		[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 		[Core.Objects.DefaultSerialization("Key")]
 		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Normal)]
 		protected string _stKey;

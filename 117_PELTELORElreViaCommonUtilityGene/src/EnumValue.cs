@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 	/// </summary>
 	#region AttributesOfClass
 	[PELTELOR.ElreVia.Core.Components.TypeGuidAttribute("{4DD7572B-4B9D-4d35-963E-6A34A4AAA5C1}")]
-	[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+	[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 	#endregion
 	public class EnumValue : AbstractBasedValue, IEnumValue
 	{
@@ -37,7 +37,7 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 		/// Only the guid is stored; the template itself must be registered with EnumTemplateManager
 		/// before use.
 		/// </summary>
-		[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 		[Core.Objects.DefaultSerialization("TemplateGuid")]
 		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.ReferenceCopy)]
 		protected System.Guid _guidTemplate;

@@ -12,23 +12,23 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 	/// </summary>
 	#region AttributesOfClass
 	[PELTELOR.ElreVia.Core.Components.TypeGuidAttribute("{D6BFE4F0-D62F-4b5f-9F95-2BBEB1950E28}")]
-	[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+	[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 	#endregion
 	public class EnumValueTemplate : PELTELOR.ElreVia.Core.Objects.GenericObject2, IEnumValueTemplate
 	{
 		#region Attributes
-		[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 		[Core.Objects.DefaultSerialization("TemplateGuid")]
 		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.ReferenceCopy)]
 		protected System.Guid _guidTemplate;
-		[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 		[Core.Objects.DefaultSerialization("BaseType")]
 		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Normal)]
 		protected string _stBaseType;
 		/// <summary>
 		/// Entry order is the index order used by GetIdentifierAt and GetValue(int).
 		/// </summary>
-		[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 		[Core.Objects.DefaultSerialization("Values")]
 		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.ReferenceCopy)]
 		protected ArrayList _alValues = new ArrayList();  // list of enum values

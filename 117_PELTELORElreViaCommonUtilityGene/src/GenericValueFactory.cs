@@ -1,6 +1,5 @@
 using System;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.ObjectLifeCycle;
 
 namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 {

@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 	#region AttributesOfClass
 	//---------------------------------------------------------------------------
 	[PELTELOR.ElreVia.Core.Components.TypeGuidAttribute("{502EB901-A808-4ffc-80DE-8DFBC791C554}")]
-	[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+	[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 	#endregion
 	public class IECValue : AbstractBasedValue, IIECValue
 	{

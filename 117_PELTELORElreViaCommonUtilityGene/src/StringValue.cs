@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 	#region AttributesOfClass
 	//---------------------------------------------------------------------------
 	[PELTELOR.ElreVia.Core.Components.TypeGuidAttribute("{778C8BAC-3FA0-41e1-99D3-2B628D12D3E5}")]
-	[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+	[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 	#endregion
 	public class StringValue : AbstractValue, IStringValue
 	{

@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 	#region AttributesOfClass
 	//---------------------------------------------------------------------------
 	[PELTELOR.ElreVia.Core.Components.TypeGuidAttribute("{A2B0E9B5-971F-4780-93B5-3BAFFBBC018D}")]
-	[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+	[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 	#endregion
 	public class SubrangeValue : AbstractBasedValue, ISubrangeValue
 	{
@@ -24,11 +24,11 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 		/// <summary>
 		/// Bounds are stored; _lValue is not, and is rebuilt from text after cloning or loading.
 		/// </summary>
-		[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 		[Core.Objects.DefaultSerialization("Lower")]
 		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Normal)]
 		protected long _lLower;
-		[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 		[Core.Objects.DefaultSerialization("Upper")]
 		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Normal)]
 		protected long _lUpper;

@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 	#region AttributesOfClass
 	//---------------------------------------------------------------------------
 	[PELTELOR.ElreVia.Core.Components.TypeGuidAttribute("{A2DFF4B8-4F31-447b-9D12-1BA1A80D2108}")]
-	[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+	[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 	#endregion
 	public class SubrangeValueTemplate : ValueTemplate, ISubrangeValueTemplate
 	{

@@ -6,7 +6,7 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 	#region AttributesOfClass
 	//---------------------------------------------------------------------------
 	[PELTELOR.ElreVia.Core.Components.TypeGuidAttribute("{EC72E0FC-2A61-4c55-96BE-AE13100F9CBE}")]
-	[PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+	[PELTELOR.ElreVia.Core.Components.StorageVersion("3.3.0.0")]
 	#endregion
 	public abstract class ValueTemplate : PELTELOR.ElreVia.Core.Objects.GenericObject2, IGenericValueTemplate
 	{

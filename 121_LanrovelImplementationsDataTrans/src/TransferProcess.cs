@@ -45,13 +45,13 @@ namespace Lanrovel.Implementations.DataTransferManager {
     public bool IsRunning => this.activeWorkers.Count > 0;
 
     /// <summary>
-    /// An empty process counts as successful, and so does one whose transfers all reached Finished.
+    /// An empty process counts as successful, and so does one whose transfers all reached Successful.
     /// </summary>
     public bool Successful {
       get {
         lock (this.transferWorkers) {
           foreach (var transfer in this.transferWorkers) {
-            if (transfer.Transfer.State != TransferState.Finished) {
+            if (transfer.Transfer.State != TransferState.Successful) {
               return false;
             }
           }

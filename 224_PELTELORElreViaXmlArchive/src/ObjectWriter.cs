@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Xml;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Utilities;
 namespace PELTELOR.ElreVia.XmlArchive
 {

@@ -68,6 +68,7 @@ namespace Lanrovel.Adapters.Communication.Simulation
         }
 
         public UserIdentity UserIdentity { get; set; }
+        public Credentials DefaultCredentials => null;
 
         public event EventHandler<CertificateArgs> CertificateValidating;
 

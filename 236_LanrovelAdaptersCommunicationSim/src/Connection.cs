@@ -29,6 +29,7 @@ namespace Lanrovel.Adapters.Communication.Simulation
 		public IDictionary<string, object> Properties { get; }
 
 		public UserIdentity UserIdentity { get; set; }
+		public Credentials Credentials { get; set; }
 
 		public bool StoreCredentials { get; } = false;
 

@@ -1,4 +1,4 @@
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 
 namespace Lanrovel.Adapters.Communication.Simulation
 {

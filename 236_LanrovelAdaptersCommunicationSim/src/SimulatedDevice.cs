@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using Lanrovel.Engineering;
-using Lanrovel.Engineering.Lxd;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
-using Lanrovel.Engineering.Lxd.Code;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Object;
 
 namespace Lanrovel.Adapters.Communication.Simulation
 {

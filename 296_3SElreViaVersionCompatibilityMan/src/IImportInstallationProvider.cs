@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.VersionCompatibilityManager
+namespace PELTELOR.ElreVia.VersionCompatibilityManager
 {
 	/// <summary>
 	/// Provides functionality to provide version selection provider which contains all available components of one installation 

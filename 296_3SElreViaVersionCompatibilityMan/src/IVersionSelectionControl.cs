@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.VersionCompatibilityManager
+namespace PELTELOR.ElreVia.VersionCompatibilityManager
 {
 	/// <summary>
 	/// Provides functionality to select a version for a version selection provider

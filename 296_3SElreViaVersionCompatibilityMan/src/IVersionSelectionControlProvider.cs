@@ -1,7 +1,7 @@
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.VersionCompatibilityManager
+namespace PELTELOR.ElreVia.VersionCompatibilityManager
 {
 	/// <summary>
 	/// Provides functionality to support manually updating of versions of different systems

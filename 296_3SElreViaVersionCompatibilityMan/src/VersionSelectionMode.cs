@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.VersionCompatibilityManager
+namespace PELTELOR.ElreVia.VersionCompatibilityManager
 {
 	/// <summary>
 	/// Identifies which mode is used when the version selection is performed. The VersionSelectionMode is passed to 

@@ -1,7 +1,7 @@
 using System;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.VersionCompatibilityManager
+namespace PELTELOR.ElreVia.VersionCompatibilityManager
 {
     /// <summary>
     /// Identifies which mode is used during selection of placeholders.

@@ -1,5 +1,5 @@
 using System.Security;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
 
 [assembly: ReleasedAssembly]

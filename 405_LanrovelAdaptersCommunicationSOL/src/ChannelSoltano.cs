@@ -74,6 +74,8 @@ namespace Lanrovel.Adapters.Communication.SOLTANO
 
         public UserIdentity UserIdentity { get; set; }
 
+        public Credentials DefaultCredentials => null;
+
         public event EventHandler<CertificateArgs> CertificateValidating;
 
         public LoginMode SupportedLoginModes => LoginMode.Password | LoginMode.Certificate;

@@ -1372,13 +1372,13 @@ namespace Lanrovel.Adapters.Communication.SOLTANO
 				// Duplicates are compared by raw Id, while the trace shows the standardised Id.
 				if (writeIdentifiers.Contains(item.Id))
 				{
-					firstDuplicate = this.StandardItemId(item.Id);
+					firstDuplicate = StandardItemId(item.Id);
 					_tracing.Error(
 						$"duplicated item address in write block command: {channel.Name}, {firstDuplicate}");
 					break;
 				}
 
-				_tracing.Debug($"{channel.Name}, {this.StandardItemId(item.Id)}");
+				_tracing.Debug($"{channel.Name}, {StandardItemId(item.Id)}");
 				writeIdentifiers.Add(item.Id);
 			}
 

@@ -116,6 +116,8 @@ namespace Lanrovel.Adapters.Communication.SOLTANO {
         /// <summary>
         /// SOLTANO adapter does not support storing of the user's credentials.
         /// </summary>
+        public Credentials Credentials { get; set; }
+
         public bool StoreCredentials => false;
 
         /// <summary>

@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core.Components;
-namespace _3S.ElreVia.OnlineUI
+using PELTELOR.ElreVia.Core.Components;
+namespace PELTELOR.ElreVia.OnlineUI
 {
 	/// <summary>
 	/// Gets the event AfterLogout and is called after logout</summary>

@@ -1,7 +1,7 @@
 using System;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.OnlineUI
+namespace PELTELOR.ElreVia.OnlineUI
 {
 	/// <summary>
 	/// This interface is defined as a service. A service is similar to a command or main entry and can be called from any project.
@@ -45,6 +45,6 @@ namespace _3S.ElreVia.OnlineUI
 		/// <param name="bForced">represents state of initial value checkbox</param>
 		/// <param name="application">guid of application with error markers or empty guid</param>
 		/// <returns>true if dialog state is 'OK'</returns>
-		bool Invoke(string stExpression, _3S.ElreVia.Core.LanguageModel.ICompiledType cType, string stCurrentValue, ref object oPreparedValue, bool bForced, Guid application);
+		bool Invoke(string stExpression, PELTELOR.ElreVia.Core.LanguageModel.ICompiledType cType, string stCurrentValue, ref object oPreparedValue, bool bForced, Guid application);
 	}
 }

@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.OnlineUI
+namespace PELTELOR.ElreVia.OnlineUI
 {
 	/// <summary>
 	/// Implemented if a document has online modes (debug, diagnose, etc.).</summary>

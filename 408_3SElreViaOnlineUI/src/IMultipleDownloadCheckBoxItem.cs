@@ -1,7 +1,7 @@
 using System;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.OnlineUI
+namespace PELTELOR.ElreVia.OnlineUI
 {
 	/// <summary>
 	/// Represents an MultipleDownload CheckBoxItem.</summary>

@@ -1,7 +1,7 @@
 using System;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.OnlineUI
+namespace PELTELOR.ElreVia.OnlineUI
 {
 	/// <summary>
 	/// Provides methods to show the online user interface or to configure object dependencies.</summary>
@@ -70,7 +70,7 @@ namespace _3S.ElreVia.OnlineUI
 		/// <summary>
 		/// Test wether an object is used online</summary>
 		/// <param name="mos">Object to test</param>
-		bool IsUsedOnline(_3S.ElreVia.Core.Objects.IMetaObjectStub mos);
+		bool IsUsedOnline(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub mos);
 	}
 
 	/// <summary>

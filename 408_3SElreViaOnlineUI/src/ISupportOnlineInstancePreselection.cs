@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.OnlineUI
+namespace PELTELOR.ElreVia.OnlineUI
 {
 	/// <summary>
 	/// Implemented for formatting the text of instance path respectively.</summary>

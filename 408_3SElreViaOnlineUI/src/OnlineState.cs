@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.Core.Components;
-namespace _3S.ElreVia.OnlineUI
+using PELTELOR.ElreVia.Core.Components;
+namespace PELTELOR.ElreVia.OnlineUI
 {
 	/// <summary>
 	/// Datatype for storing the online state of an object</summary>

@@ -7,7 +7,7 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies.Logbook
     using System.Text;
 
     using Lanrovel.Engineering.DeviceStrategies.Strategies.Properties;
-    using Lanrovel.Engineering.Lxd.Common;
+    using DorsaVo;
     using Lanrovel.Engineering.ServiceDataUpload.Contracts.Model;
     using Lanrovel.Model.Device;
 

@@ -5,8 +5,8 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies.Motor
     using System.Globalization;
     using System.Text.RegularExpressions;
     using Engineering.Communication.Contracts.Model;
-    using Engineering.Lxd.Common;
-    using Engineering.MDC.Strategies.Contracts;
+    using DorsaVo;
+    using Engineering.ManualDeviceControl.Strategies.Contracts;
     using Engineering.Motor.Contracts.Services;
     using Engineering.Parameter.Contracts.Model;
     using Engineering.Parameter.Contracts.Services;

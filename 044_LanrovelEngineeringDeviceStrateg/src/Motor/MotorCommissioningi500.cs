@@ -1,6 +1,5 @@
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Motor;
+using DorsaVo;
 using Lanrovel.Engineering.Motor.Contracts.Model;
 using Lanrovel.Engineering.Motor.Contracts.Services;
 using Lanrovel.Engineering.Motor.Contracts.Strategies;
@@ -821,7 +820,7 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies.Motor
                     item = PartitionShift.GetItem(itemName);
                     double d;
                     if ((item?.Value != null)
-                        && double.TryParse(item.Value, NumberStyles.Float, Lanrovel.Engineering.Lxd.Common.LXD.NUMERICFORMATPROVIDER, out d)
+                        && double.TryParse(item.Value, NumberStyles.Float, DorsaVo.LXD.NUMERICFORMATPROVIDER, out d)
                         && (d >= -90) && (d <= 90))
                     {
                         shifts.Add(i, item.Value);
@@ -979,8 +978,8 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies.Motor
                 if (linearOption.HighLimit?.Value != null)
                 {
                     double highLimit;
-                    if (double.TryParse(string.Format(Lanrovel.Engineering.Lxd.Common.LXD.NUMERICFORMATPROVIDER, "{0}", linearOption.HighLimit.Value),
-                                        NumberStyles.Float, Lanrovel.Engineering.Lxd.Common.LXD.NUMERICFORMATPROVIDER, out highLimit))
+                    if (double.TryParse(string.Format(DorsaVo.LXD.NUMERICFORMATPROVIDER, "{0}", linearOption.HighLimit.Value),
+                                        NumberStyles.Float, DorsaVo.LXD.NUMERICFORMATPROVIDER, out highLimit))
                     {
                         // A high limit between 3276 and 3277 (for example 3276.7) means the
                         // current-limit parameter counts in 0.1 %, so values are divided by 100.

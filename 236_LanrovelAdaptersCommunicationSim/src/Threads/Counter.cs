@@ -3,8 +3,7 @@ using System.Globalization;
 using System.Xml;
 
 using Lanrovel.Adapters.Communication.Simulation;
-using Lanrovel.Engineering.Lxd.Code;
-using Lanrovel.Engineering.Lxd.Object;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 
 namespace Lanrovel.Adapters.Communication.Simulation.Threads

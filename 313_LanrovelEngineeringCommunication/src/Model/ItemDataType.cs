@@ -96,6 +96,19 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
     DateTime = Date,
     Boolean = Bool,
     AsciiText = String,
+    // 8-byte integers (the SOLTANO adapter sends them as VT_I8 / VT_UI8).
+    Int8 = Int64,
+    UInt8 = UInt64,
+
+    // Protocol-coded names; the hex number is the type code they stand for.
+    I32_0x02 = Int16,
+    I64_0x03 = Int32,
+    LI8_0x10 = SByte,
+    LU8_0x11 = Byte,
+    LU32_0x12 = UInt16,
+    LU64_0x13 = UInt32,
+    UTF_8_String_UTF16_0x65 = Int64,
+    UTF_8_String_0x66 = UInt64,
 
     /// <summary>
     /// OFFSET8 - a signed byte that the OPC adapter sends as one raw byte (no VARIANT type of its own).

@@ -64,6 +64,10 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
       {
          foreach (PropertyInfo property in type.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
          {
+            if (Attribute.IsDefined(property, typeof(InjectAnyTypeInformationAttribute)))
+               property.GetSetMethod(true).Invoke(target, new object[] { new AnyTypeInformation() });
+            if (Attribute.IsDefined(property, typeof(InjectAnyInstanceAttribute)))
+               property.GetSetMethod(true).Invoke(target, new object[] { Activator.CreateInstance(typeof(AnyInstanceProvider<>).MakeGenericType(property.PropertyType.GetGenericArguments()[0])) });
             InjectSingleInstanceAttribute single = (InjectSingleInstanceAttribute)Attribute.GetCustomAttribute(property, typeof(InjectSingleInstanceAttribute));
             if (single != null)
             {

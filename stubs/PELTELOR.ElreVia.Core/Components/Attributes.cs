@@ -28,6 +28,8 @@ namespace PELTELOR.ElreVia.Core.Components
       }
 
       public Guid Guid { get; }
+
+      public static TypeGuidAttribute FromObject(object obj) => obj == null ? null : (TypeGuidAttribute)GetCustomAttribute(obj.GetType(), typeof(TypeGuidAttribute));
    }
 
    /// <summary>

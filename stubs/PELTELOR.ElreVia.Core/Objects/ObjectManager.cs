@@ -25,6 +25,7 @@ namespace PELTELOR.ElreVia.Core.Objects
          public string WorkingFolder;
          public DateTime LastChange = DateTime.Now;
          public readonly List<MetaObject> Objects = new List<MetaObject>();
+         public IUndoManager UndoManager;
 
          public MetaObject Find(Guid objectGuid)
          {
@@ -225,7 +226,7 @@ namespace PELTELOR.ElreVia.Core.Objects
       public void FinishLoadProject(int nProjectHandle) => throw NotHosted();
       public bool IsLoadProjectFinished(int nProjectHandle, out int nObjectsRemaining) => throw NotHosted();
       public int CreateProject(string stWorkingFolder) => throw NotHosted();
-      public IUndoManager GetUndoManager(int nProjectHandle) => throw NotHosted();
+      public IUndoManager GetUndoManager(int nProjectHandle) => GetProject(nProjectHandle).UndoManager ?? (GetProject(nProjectHandle).UndoManager = (IUndoManager)ComponentManager.Singleton.CreateInstanceOf(typeof(IUndoManager)));
       public Guid AddObject(int nProjectHandle, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, int nIndex) => throw NotHosted();
       public void ImportObject(byte[] metaObjectData, byte[] objectData, out Guid parentObjectGuid, out Guid objectGuid, out IObject obj, out string stName, out IObjectProperty[] properties) => throw NotHosted();
       public void ExportObject(int nProjectHandle, Guid objectGuid, out byte[] metaObjectData, out byte[] objectData) => throw NotHosted();

@@ -1,6 +1,7 @@
 // Stand-in for the IDE platform's object model types that the platform's object parts name (the
 // host that loads the plug-in parts is not rebuilt). Shells: members come as their callers need them.
 using System;
+using System.Linq;
 using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.Core.Objects
@@ -346,6 +347,8 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedInterface]
    public interface IArchivable2 : IArchivable
    {
+      string[] GetSerializableValueNames(IArchiveVersionInfo versionInfo, IArchiveReporter reporter);
+      object GetSerializableValue(string stValueName, IArchiveVersionInfo versionInfo, IArchiveReporter reporter);
    }
 
    /// <summary>
@@ -377,5 +380,10 @@ namespace PELTELOR.ElreVia.Core.Components
       }
 
       public string VersionRangeList { get; }
+
+      /// <summary>
+      /// Whether the version lies in one of the list's ranges ("a-b" inclusive, "a" or "a-" from a on).
+      /// </summary>
+      public bool IsVersionInVersionRangeList(Version version) => VersionRangeList.Split(',', ';').Select(r => r.Split('-')).Any(r => version >= new Version(r[0].Trim()) && (r.Length < 2 || r[1].Trim().Length == 0 || version <= new Version(r[1].Trim())));
    }
 }

@@ -13,7 +13,14 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
    public interface IGenericObject { }
 
-   public interface IArchivable { }
+   public interface IArchivable
+   {
+      string[] SerializableValueNames { get; }
+      object GetSerializableValue(string stValueName);
+      void SetSerializableValue(string stValueName, object value);
+      void BeforeSerialize();
+      void AfterDeserialize();
+   }
 
    public interface IComposite { }
 }

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using System.Globalization;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.TextDocument;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.TextDocument;
 
-namespace _3S.ElreVia.ProjectLocalization
+namespace PELTELOR.ElreVia.ProjectLocalization
 {
     #region LocalizationContent enum
 

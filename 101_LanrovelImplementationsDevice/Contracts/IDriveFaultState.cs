@@ -1,0 +1,12 @@
+using Lanrovel.Model.Device;
+
+namespace Lanrovel.Engineering.Device.Contracts.Services
+{
+    /// <summary>
+    /// Keeps the drive fault state of the devices; the observation strategies report it.
+    /// </summary>
+    public interface IDriveFaultState
+    {
+        void NotifyDriveFaultStateChanged(IDevice device, AxisDriveFaultState newDriveFaultState);
+    }
+}
