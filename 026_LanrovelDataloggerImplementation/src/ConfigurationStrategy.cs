@@ -8,6 +8,14 @@ namespace Lanrovel.Datalogger.Implementation.Strategies
 {
     public class ConfigurationStrategy : IConfigurationStrategy, IStrategy
     {
+        /// <summary>
+        /// This strategy reads comments only; the datalogger strategy writes a data set with the device identity.
+        /// </summary>
+        public virtual string CreateDataSetConfiguration(IDataSet onlineDataSet, string deviceName, string devicePrefix, bool deviceConnectionStatus, bool saveCurveData)
+        {
+            throw new System.NotSupportedException();
+        }
+
         public string GetComment(string filePath)
         {
             XmlDocument doc = new XmlDocument();

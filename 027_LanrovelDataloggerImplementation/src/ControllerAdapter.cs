@@ -14,7 +14,7 @@ using Lanrovel.Engineering.DataLogger.Contracts.Model;
 using Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel;
 using Lanrovel.Engineering.DataLogger.Contracts.Session;
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.ParameterMenu.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.ParameterMenu.Contracts.Services;

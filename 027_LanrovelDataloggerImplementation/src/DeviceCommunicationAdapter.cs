@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
-using Lanrovel.Engineering;
+using SystemManager = Lanrovel.Engineering.SystemManager;
 using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.Engineering.Communication.Contracts.Services;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
@@ -14,6 +14,7 @@ using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Model.ProjectManager;
 using ErrorInfo = Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel.ErrorInfo;
+using IParameter = Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel.IParameter;
 namespace Lanrovel.Datalogger.Implementations.Adapters
 {
     /// <summary>

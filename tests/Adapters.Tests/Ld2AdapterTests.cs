@@ -45,6 +45,7 @@ namespace Adapters.Tests
       finally
       {
         server.ShutdownAsync().Wait();
+        GrpcEnvironment.ShutdownChannelsAsync().Wait();
       }
     }
   }

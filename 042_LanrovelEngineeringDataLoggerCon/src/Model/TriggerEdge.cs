@@ -15,6 +15,10 @@ namespace Lanrovel.Engineering.DataLogger.Contracts.Model
         FallingEdge = HighLow,
         Any = Changing,
         BothEdges = Changing,
+        Rising = LowHigh,
+        Falling = HighLow,
+        RisingOrFalling = Changing,
+        None = ForceTrig,
         Off = 255
     }
 }

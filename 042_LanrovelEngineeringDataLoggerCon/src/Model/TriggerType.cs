@@ -9,6 +9,7 @@ namespace Lanrovel.Engineering.DataLogger.Contracts.Model
         VariableTrigger,
         ChannelTrigger,
         ForceTrigger = ForcedTrigger,
+        Forced = ForcedTrigger,
         None = ForcedTrigger,
         Variable = VariableTrigger,
         Channel = ChannelTrigger,

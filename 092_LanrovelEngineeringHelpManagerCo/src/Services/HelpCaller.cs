@@ -14,6 +14,10 @@ namespace Lanrovel.Engineering.HelpManager.Contracts.Services
         // Names of the help manager implementation for the same callers.
         EditorAndEngineering = DeviceCall,
         Module = DeviceModuleCall,
-        DialogOrControl = ParameterCall
+        DialogOrControl = ParameterCall,
+
+        // Names the help providers of the help manager utilities use.
+        Device = DeviceCall,
+        ParameterManager = ParameterCall
     }
 }

@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.HelpManager.Contracts.Services.Utilities.Strategies;
-using Lanrovel.Engineering.Lxd.Common;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Model.Device;
 using DorsaVo;

@@ -1,0 +1,24 @@
+using System.Drawing;
+using System.Resources;
+
+namespace Lanrovel.Gui.Common
+{
+    /// <summary>
+    /// Texts and images the GUI parts share: texts from CommonResources.resx, images from the
+    /// system's icons.
+    /// </summary>
+    public static class CommonResources
+    {
+        private static readonly ResourceManager ResourceManager = new ResourceManager("Lanrovel.Gui.Common.CommonResources", typeof(CommonResources).Assembly);
+
+        public static string Information => ResourceManager.GetString("Information");
+
+        public static Image ImageWarning => SystemIcons.Warning.ToBitmap();
+
+        public static Image Warning16x16 => new Bitmap(SystemIcons.Warning.ToBitmap(), 16, 16);
+
+        public static Image DeviceErrorInfo => new Bitmap(SystemIcons.Error.ToBitmap(), 16, 16);
+
+        public static Image NoDeviceDescription_16x16 => new Bitmap(SystemIcons.Question.ToBitmap(), 16, 16);
+    }
+}
