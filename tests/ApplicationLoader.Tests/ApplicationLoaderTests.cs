@@ -12,7 +12,7 @@ namespace ApplicationLoader.Tests
         [Fact]
         public void BatchRunsACommandFileToItsReturnCode()
         {
-            Lanrovel.Engineering.SystemManager.LoadImplementations(System.AppDomain.CurrentDomain.BaseDirectory, ex => { });
+            Lanrovel.Engineering.SystemManager.LoadImplementations(System.IO.Path.GetDirectoryName(typeof(ApplicationLoader.Tests.TestFolder).Assembly.Location), ex => { });
             var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ApplicationLoaderTry")).FullName;
             var good = Path.Combine(folder, "good.cmd");
             File.WriteAllText(good, "[COMMON]\r\nNumberOfDevices=1\r\n[DEVICE001]\r\nNodeAddress=EASY TCP/IP.1\r\nIP=127_0_0_1\r\nBinFile=app.bin\r\n");
@@ -35,6 +35,9 @@ namespace ApplicationLoader.Tests
         [Fact]
         public void MainWindowOpensWithItsPages()
         {
+            // Under the test host the exe's folder is the SDK's: the implementations lie beside the tests.
+            Lanrovel.Engineering.SystemManager.LoadImplementations(System.IO.Path.GetDirectoryName(typeof(ApplicationLoader.Tests.TestFolder).Assembly.Location), ex => { });
+            Lanrovel.Engineering.SystemManager.Startup();
             using (var main = new Main(null))
             {
                 main.Show();

@@ -50,7 +50,7 @@ namespace ApplicationLoader.Tests
         [Fact]
         public void TransferProcessRunsItsTransfersAndReportsTheOutcome()
         {
-            SystemManager.LoadImplementations(AppDomain.CurrentDomain.BaseDirectory, ex => { });
+            SystemManager.LoadImplementations(System.IO.Path.GetDirectoryName(typeof(ApplicationLoader.Tests.TestFolder).Assembly.Location), ex => { });
             SystemManager.Startup();
             var manager = SystemManager.GetService<IDataTransferManager>();
 
