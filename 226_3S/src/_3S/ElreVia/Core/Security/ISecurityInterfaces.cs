@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.Core.Security
+namespace PELTELOR.ElreVia.Core.Security
 {
 	[ReleasedInterface]
 	public interface ISecureChannel

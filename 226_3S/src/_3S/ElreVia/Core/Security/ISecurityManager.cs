@@ -1,8 +1,8 @@
 using System;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Device;
 
-namespace _3S.ElreVia.Core.Security
+namespace PELTELOR.ElreVia.Core.Security
 {
 	[ReleasedInterface]
 	public interface ISecurityManager

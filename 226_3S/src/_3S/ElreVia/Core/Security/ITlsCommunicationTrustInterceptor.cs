@@ -1,7 +1,7 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using System.Security.Cryptography.X509Certificates;
 
-namespace _3S.ElreVia.Core.Security
+namespace PELTELOR.ElreVia.Core.Security
 {
     [ReleasedInterface]
     public interface ITlsCommunicationTrustInterceptor

@@ -1,10 +1,10 @@
 using System;
 using System.Security.Cryptography.X509Certificates;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using System.Net.Security;
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Device;
 
-namespace _3S.ElreVia.Core.Security
+namespace PELTELOR.ElreVia.Core.Security
 {
 	/// <summary>
 	/// Explicit values keep the numbering fixed, so existing callers that compare or store these

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography;
 using System.Diagnostics.CodeAnalysis;
 
-namespace _3S.ElreVia.Core.Security
+namespace PELTELOR.ElreVia.Core.Security
 {
 	/// <summary>
 	/// The constructor stores the lists as given, so callers see the same list objects the raiser

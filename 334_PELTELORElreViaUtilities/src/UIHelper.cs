@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace PELTELOR.ElreVia.Utilities
+{
+  /// <summary>
+  /// Helpers around the controls of the user interface.
+  /// </summary>
+  public static class UIHelper
+  {
+    /// <summary>
+    /// The elements of the requested type on the focus path: the control that has the focus first,
+    /// then its parents up to the form that contains it. Empty when no open form has the focus.
+    /// </summary>
+    public static IEnumerable<T> GetFocusedUiElements<T>() where T : class
+    {
+      Control focused = null;
+      foreach (Form form in Application.OpenForms)
+      {
+        if (form.ContainsFocus)
+        {
+          focused = form;
+          break;
+        }
+      }
+      // Descend to the innermost control that holds the focus.
+      bool bDescended = focused != null;
+      while (bDescended)
+      {
+        bDescended = false;
+        foreach (Control child in focused.Controls)
+        {
+          if (child.ContainsFocus)
+          {
+            focused = child;
+            bDescended = true;
+            break;
+          }
+        }
+      }
+      for (Control control = focused; control != null; control = control.Parent)
+      {
+        T element = control as T;
+        if (element != null)
+          yield return element;
+      }
+    }
+  }
+}

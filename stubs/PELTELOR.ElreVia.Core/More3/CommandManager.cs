@@ -1,0 +1,104 @@
+// Stand-in for the IDE platform's command manager (the host that loads the plug-in parts is not
+// rebuilt): the engine hands it out; it knows the command plug-ins of the loaded parts by their type
+// guids and groups them by category. Called members only.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Core
+{
+   public static class EngineCommandManager
+   {
+      extension(IEngine engine)
+      {
+         /// <summary>
+         /// The command manager of the engine: the system instance of ICommandManager.
+         /// </summary>
+         public ICommandManager CommandManager => ComponentManager.Singleton.GetSystemInstance<ICommandManager>();
+      }
+   }
+
+   [SystemInterface("PELTELOR.ElreVia.Core.ICommandManager")]
+   public sealed class HostCommandManager : ICommandManager
+   {
+      private readonly Dictionary<Guid, ICommand> _commands = new Dictionary<Guid, ICommand>();
+      private readonly Dictionary<Guid, ICommandCategory> _categories = new Dictionary<Guid, ICommandCategory>();
+
+      /// <summary>
+      /// Creates each command and category plug-in class of the loaded parts once.
+      /// </summary>
+      private void Load()
+      {
+         foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic))
+         {
+            Type[] types;
+            try
+            {
+               types = assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+               types = e.Types.Where(t => t != null).ToArray();
+            }
+            foreach (Type type in types.Where(t => t.IsClass && !t.IsAbstract && (typeof(ICommand).IsAssignableFrom(t) || typeof(ICommandCategory).IsAssignableFrom(t))))
+            {
+               TypeGuidAttribute typeGuid = (TypeGuidAttribute)Attribute.GetCustomAttribute(type, typeof(TypeGuidAttribute), false);
+               if (typeGuid == null || _commands.ContainsKey(typeGuid.Guid) || _categories.ContainsKey(typeGuid.Guid))
+                  continue;
+               object instance = ComponentManager.Singleton.CreateInstance(typeGuid.Guid);
+               if (instance is ICommand)
+                  _commands.Add(typeGuid.Guid, (ICommand)instance);
+               else
+                  _categories.Add(typeGuid.Guid, (ICommandCategory)instance);
+            }
+         }
+      }
+
+      public ICommandCategory[] Categories
+      {
+         get
+         {
+            Load();
+            return _categories.Values.ToArray();
+         }
+      }
+
+      public ICommandCategory GetCategory(Guid categoryGuid)
+      {
+         Load();
+         ICommandCategory category;
+         return _categories.TryGetValue(categoryGuid, out category) ? category : null;
+      }
+
+      public ICommand[] Commands
+      {
+         get
+         {
+            Load();
+            return _commands.Values.ToArray();
+         }
+      }
+
+      public ICommand GetCommand(Guid commandGuid)
+      {
+         Load();
+         ICommand command;
+         return _commands.TryGetValue(commandGuid, out command) ? command : null;
+      }
+
+      public ICommand[] GetCommands(Guid categoryGuid)
+      {
+         Load();
+         return _commands.Values.Where(c => c.Category == categoryGuid).ToArray();
+      }
+
+      public ICommand GetBatchCommand(string[] tokens)
+      {
+         Load();
+         return _commands.Values.FirstOrDefault(c => c.BatchCommand != null && c.BatchCommand.Length <= tokens.Length && c.BatchCommand.SequenceEqual(tokens.Take(c.BatchCommand.Length), StringComparer.OrdinalIgnoreCase));
+      }
+   }
+}
