@@ -4,7 +4,6 @@ using System.Linq;
 using Iodd.Abstractions;
 using Iodd.ApplicationConfiguration;
 using Lanrovel.Engineering;
-using Lanrovel.Engineering.ComponentModel;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
 using Lanrovel.Engineering.IoLink.Contracts.Model;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Iodd;
-using Iodd.Abstractions.PdiSignalDescription;
+using static Iodd.Abstractions.PdiSignalDescription;
 using Iodd.ApplicationConfiguration;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.IoLink.Contracts.Model;

@@ -3,18 +3,14 @@ using System.Collections.Generic;
 using Iodd.Abstractions;
 using Iodd.ApplicationConfiguration;
 using Lanrovel.Engineering;
-using Lanrovel.Engineering.ComponentModel;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
-using Lanrovel.Engineering.Device.Contracts.Model;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.IoLink.Contracts.Model;
 using Lanrovel.Engineering.IoLink.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
-using Lanrovel.Engineering.ProjectManager.Contracts.Model;
-using Lanrovel.Engineering.SystemManager;
 using Lanrovel.Model.Device;
 
 namespace Engineering.Implementations.IoLink

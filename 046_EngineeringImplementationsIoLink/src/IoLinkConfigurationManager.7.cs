@@ -1,19 +1,15 @@
-using Engineering.Infrastructure.ProgressNotification;
+using Lanrovel.Engineering.Infrastructure.ProgressNotification;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Jalnenia.Engineering.Compression.Zip;
 using Lanrovel.Model.Device;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.IoLink.Contracts.Model;
 using Lanrovel.Engineering.IoLink.Contracts.Services;
-using Jalnenia.Engineering.Ldp;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
-using Jalnenia.Engineering.LXD;
 using Iodd.ApplicationConfiguration;
 using Iodd.Abstractions;
-using Jalnenia.Engineering.Compression.FileSystem;
 
 namespace Engineering.Implementations.IoLink
 {

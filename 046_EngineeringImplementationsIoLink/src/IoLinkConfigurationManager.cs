@@ -8,7 +8,6 @@ using Lanrovel.Engineering.IoLink.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Model.Device;
-using Lanrovel.Engineering.SystemManager;
 using Lanrovel.Engineering;
 
 namespace Engineering.Implementations.IoLink

@@ -10,6 +10,7 @@ using Lanrovel.Engineering.Infrastructure.ProgressNotification;
 using Lanrovel.Engineering.IoLink.Contracts.Model;
 using Lanrovel.Engineering.IoLink.Contracts.Model.ResultsAndErrors;
 using Lanrovel.Engineering.IoLink.Contracts.Services;
+using IComponent = Lanrovel.Engineering.IComponent;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Model.Device;

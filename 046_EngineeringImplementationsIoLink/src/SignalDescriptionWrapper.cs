@@ -1,8 +1,6 @@
 using Iodd.Abstractions;
-using Lanrovel.Engineering.IoLink.Contracts.Model.CommunicationInterfaces;
 using Lanrovel.Engineering.IoLink.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
-using Lanrovel.Engineering.Parameter.Contracts.Model.TransferData;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 namespace Engineering.Implementations.IoLink
 {

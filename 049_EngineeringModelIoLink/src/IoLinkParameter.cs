@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
-using Engineering.Model.Device;
+using Lanrovel.Model.Device;
 using Iodd.Abstractions;
 
 namespace Lanrovel.Engineering.IoLink.Contracts.Model

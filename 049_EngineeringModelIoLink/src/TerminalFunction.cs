@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Lanrovel.Engineering.IoLink.Contracts.Model.NonIoLFlows;
 
 // ReSharper disable VirtualMemberCallInConstructor
 namespace Lanrovel.Engineering.IoLink.Contracts.Model

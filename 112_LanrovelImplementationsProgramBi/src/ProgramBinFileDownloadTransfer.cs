@@ -99,7 +99,7 @@ public class ProgramBinFileDownloadTransfer : IProgramBinFileDownloadTransfer, I
 
 	public ProgramBinFileDownloadTransfer(IDevice device)
 	{
-		State = TransferState.None;
+		State = TransferState.Initialized;
 		Device = device;
 		// Computed once at construction from the current connection. A device with no connection
 		// counts as not sequential.
@@ -135,7 +135,7 @@ public class ProgramBinFileDownloadTransfer : IProgramBinFileDownloadTransfer, I
 
 	public void Execute(ITransferMessageHandler messageHandler)
 	{
-		State = TransferState.Transferring;
+		State = TransferState.Running;
 		MessageHandler = messageHandler;
 		// The strategy is assigned before the checks below. Even when Execute fails early, Abort
 		// and StoreValues then see a non-null strategy.
@@ -143,20 +143,20 @@ public class ProgramBinFileDownloadTransfer : IProgramBinFileDownloadTransfer, I
 		if (strategy == null)
 		{
 			MessageHandler.NotifyError(this, Resources.NoDownloadStrategy);
-			State = TransferState.Error;
+			State = TransferState.Failed;
 			return;
 		}
 		if (!strategy.HasProgramBinFileDownload)
 		{
 			MessageHandler.NotifyError(this, Resources.NotSupported);
-			State = TransferState.Error;
+			State = TransferState.Failed;
 			return;
 		}
 		// The controller is stopped before the application. Each step runs only if its option is
 		// set and the device exposes that state.
 		if (InhibitController && ControllerState.HasControllerState(Device))
 		{
-			ControllerState.SetControllerState(Device, global::Lanrovel.Model.Device.ControllerState.Stopped);
+			ControllerState.SetControllerState(Device, global::Lanrovel.Model.Device.ControllerState.Inhibit);
 		}
 		// Stopping requires read-write access. Read-only application state is silently skipped.
 		if (StopApplication && ApplicationState.HasApplicationState(Device) == ApplicationStateAccess.ReadWrite)
@@ -175,7 +175,7 @@ public class ProgramBinFileDownloadTransfer : IProgramBinFileDownloadTransfer, I
 		{
 			ControllerState.SetControllerState(Device, global::Lanrovel.Model.Device.ControllerState.Enabled);
 		}
-		State = ((!flag) ? TransferState.Error : TransferState.Success);
+		State = ((!flag) ? TransferState.Failed : TransferState.Successful);
 	}
 
 	public void Abort()

@@ -1,4 +1,4 @@
-using Iodd.Abstractions.VariableItemDescription;
+using static Iodd.Abstractions.VariableItemDescription;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.IoLink.Contracts.Model;
 using Lanrovel.Engineering.IoLink.Contracts.Model.Menu;

@@ -68,6 +68,8 @@ namespace Iodd
 			description.DeviceName = description.GetLocalizedText(identity.DeviceName, languageId);
 			description.FallbackDeviceName = description.GetLocalizedText(identity.DeviceName);
 			description.DeviceFamily = description.GetLocalizedText(identity.DeviceFamily, languageId);
+			description.DeviceNameTranslations = description.AvailableTranslations.ToDictionary(l => l, l => description.GetLocalizedText(identity.DeviceName, l));
+			description.DeviceFamilyTranslations = description.AvailableTranslations.ToDictionary(l => l, l => description.GetLocalizedText(identity.DeviceFamily, l));
 
 			var deviceFunction = ioDevice.ProfileBody.DeviceFunction;
 			if (options.ReadVariablesAbstractions && deviceFunction?.VariableCollection != null)
@@ -99,6 +101,21 @@ namespace Iodd
 			ReadDocumentInfo(standards, definitions);
 			IoLinkDescriptionBase.ReadVariables(standards, definitions.VariableCollection?.VariableItems, languageIdForAbstractionModel);
 			return standards;
+		}
+
+		/// <summary>
+		/// Reads the standard unit definitions (IODDStandardUnitDefinitions root) like
+		/// ReadIoddStandards; returns null when the file holds no such root.
+		/// </summary>
+		public IoddStandardUnits ReadStandardUnits(string path, string schemaPath, IEnumerable<string> languageIds, string languageIdForAbstractionModel)
+		{
+			if (!(ReadRoot(path, null, new IoddStandardUnitDefinitionsT()) is IoddStandardUnitDefinitionsT definitions))
+				return null;
+
+			var standardUnits = new IoddStandardUnits { IoddStandardUnitDefinitions = definitions };
+			ReadDocumentInfo(standardUnits, definitions);
+			standardUnits.ReadUnits(languageIdForAbstractionModel);
+			return standardUnits;
 		}
 
 		/// <summary>

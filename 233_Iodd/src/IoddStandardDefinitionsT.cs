@@ -22,7 +22,13 @@ namespace Iodd
 
         internal override ElementT CreateChild(string childElementName)
         {
-            return childElementName == "VariableCollection" ? new VariableCollectionT(this) : base.CreateChild(childElementName);
+            switch (childElementName)
+            {
+                case "VariableCollection": return new VariableCollectionT(this);
+                case DocumentInfoT.ConstDocumentInfo: return new DocumentInfoT(this);
+                case ExternalTextCollectionT.ConstExternalTextCollection: return new ExternalTextCollectionT(this);
+                default: return base.CreateChild(childElementName);
+            }
         }
 
         public VariableCollectionT VariableCollection => GetFirstChildWith("VariableCollection") as VariableCollectionT;

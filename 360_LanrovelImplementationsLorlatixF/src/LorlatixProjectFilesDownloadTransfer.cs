@@ -135,7 +135,7 @@ namespace Lanrovel.Implementations.LorlatixFilesTransfer
         /// <param name="device">The device to do the transfer for.</param>
         public LorlatixProjectFilesDownloadTransfer(IDevice device)
         {
-            this.State = TransferState.Idle;
+            this.State = TransferState.Initialized;
             this.Device = device;
             // Computed once at construction from the current connection, so a connection opened or
             // changed later is not reflected in IsSequential.
@@ -244,7 +244,7 @@ namespace Lanrovel.Implementations.LorlatixFilesTransfer
         /// <param name="messageHandler">The message handler to use while executing the transfer.</param>
         public void Execute(ITransferMessageHandler messageHandler)
         {
-            this.State = TransferState.Progress;
+            this.State = TransferState.Running;
             this.MessageHandler = messageHandler;
 
             // find strategy to use in device
@@ -269,7 +269,7 @@ namespace Lanrovel.Implementations.LorlatixFilesTransfer
             {
                 if (this.ControllerState.HasControllerState(this.Device))
                 {
-                    this.ControllerState.SetControllerState(this.Device, Model.Device.ControllerState.Inhibited);
+                    this.ControllerState.SetControllerState(this.Device, Model.Device.ControllerState.Inhibit);
                 }
             }
 
@@ -279,7 +279,7 @@ namespace Lanrovel.Implementations.LorlatixFilesTransfer
             {
                 if (this.ApplicationState.HasApplicationState(this.Device) == ApplicationStateAccess.ReadWrite)
                 {
-                    this.ApplicationState.SetApplicationState(this.Device, Model.Device.ApplicationState.Default);
+                    this.ApplicationState.SetApplicationState(this.Device, Model.Device.ApplicationState.Stopped);
                 }
             }
 
@@ -304,7 +304,7 @@ namespace Lanrovel.Implementations.LorlatixFilesTransfer
             {
                 if (this.ApplicationState.HasApplicationState(this.Device) == ApplicationStateAccess.ReadWrite)
                 {
-                    this.ApplicationState.SetApplicationState(this.Device, Model.Device.ApplicationState.Run);
+                    this.ApplicationState.SetApplicationState(this.Device, Model.Device.ApplicationState.Running);
                 }
             }
 
@@ -336,7 +336,7 @@ namespace Lanrovel.Implementations.LorlatixFilesTransfer
 
             // The final state depends only on the download result; failures in the save or state
             // steps do not change it.
-            this.State = done ? TransferState.Done : TransferState.Failed;
+            this.State = done ? TransferState.Successful : TransferState.Failed;
         }
 
         /// <summary>

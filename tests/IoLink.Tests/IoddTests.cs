@@ -40,14 +40,19 @@ namespace IoLink.Tests
   </ExternalTextCollection>
 </IODevice>";
 
-		private static IoLinkDeviceDescription ReadTestIodd(string directory)
+		internal static string WriteTestIodd(string directory, string releaseDate = "2019-02-18")
 		{
 			string path = Path.Combine(directory, "Test-Sensor-20190218-IODD1.1.xml");
-			File.WriteAllText(path, Iodd);
-			return new IoddReader().Read(path, new IoddReaderOptions { LanguageIdForAbstractionModel = "en" });
+			File.WriteAllText(path, Iodd.Replace("releaseDate=\"2019-02-18\"", "releaseDate=\"" + releaseDate + "\""));
+			return path;
 		}
 
-		private static string NewDirectory()
+		private static IoLinkDeviceDescription ReadTestIodd(string directory)
+		{
+			return new IoddReader().Read(WriteTestIodd(directory), new IoddReaderOptions { LanguageIdForAbstractionModel = "en" });
+		}
+
+		internal static string NewDirectory()
 		{
 			string directory = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 			Directory.CreateDirectory(directory);

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using Engineering.IoLink.Contracts.Parameters;
+using Lanrovel.Engineering.IoLink.Contracts.Model;
 using Lanrovel.Gui.Common;
 
 namespace Engineering.IoLink.Gui.Parametrization.EditControls

@@ -1,3 +1,5 @@
+using Engineering.Model.IoLink;
+
 namespace Lanrovel.Engineering.IoLink.Contracts.Model;
 
 public class IoLinkError

@@ -18,6 +18,9 @@ namespace Lanrovel.Engineering.IoLink.Contracts.Model
     /// <summary>
     /// The parameter value was created because a new value has bee written and not confirmed yet
     /// </summary>
-    New = 2
+    New = 2,
+
+    // Name other parts read Undefined under.
+    None = Undefined
   }
 }

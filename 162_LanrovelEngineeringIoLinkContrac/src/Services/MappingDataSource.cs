@@ -6,6 +6,9 @@ namespace Lanrovel.Engineering.IoLink.Contracts.Services
     public enum MappingDataSource
     {
         Observer,
-        Device
+        Device,
+
+        // Name other parts read Observer under.
+        Observe = Observer
     }
 }

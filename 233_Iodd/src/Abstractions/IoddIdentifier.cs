@@ -26,6 +26,33 @@ namespace Iodd.Abstractions
 		public ProfileRevision Revision { get; }
 		public string DocumentVersion { get; }
 
+		/// <summary>
+		/// The revision as a directory name in the repository, e.g. "1.1".
+		/// </summary>
+		public string ProfileRevisionText => GetProfileRevisionText(Revision);
+
+		/// <summary>
+		/// "1.0" and "1.1"; an unknown revision gives "0.0".
+		/// </summary>
+		public static string GetProfileRevisionText(ProfileRevision revision)
+		{
+			switch (revision)
+			{
+				case ProfileRevision.OneDotZero: return "1.0";
+				case ProfileRevision.OneDotOne: return "1.1";
+				default: return "0.0";
+			}
+		}
+
+		/// <summary>
+		/// Vendor, device, revision and document version joined with '_', e.g. "888_4711_1.1_V1.0.2";
+		/// usable as a file name.
+		/// </summary>
+		public string GetUniqueString()
+		{
+			return VendorId + "_" + DeviceId + "_" + ProfileRevisionText + "_" + DocumentVersion;
+		}
+
 		public override bool Equals(object obj)
 		{
 			return obj is IoddIdentifier other && other.VendorId == VendorId && other.DeviceId == DeviceId

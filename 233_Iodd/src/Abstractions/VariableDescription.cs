@@ -796,7 +796,12 @@ namespace Iodd.Abstractions
             /// <summary>
             /// Array
             /// </summary>
-            Array = 2
+            Array = 2,
+
+            /// <summary>
+            /// Record whose items are arrays
+            /// </summary>
+            StructureOfArrays = 3
         }
         #endregion
     }

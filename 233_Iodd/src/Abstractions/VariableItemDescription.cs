@@ -20,7 +20,12 @@ namespace Iodd.Abstractions
             /// <summary>
             /// Simple ASCII encoding, chars up to 0x7F are being used.
             /// </summary>
-            UsAscii
+            UsAscii,
+
+            // Names other parts read the encodings under.
+            UTF8 = Utf8,
+            ASCII = UsAscii,
+            Ascii = UsAscii
         }
 
         /// <summary>
@@ -67,7 +72,24 @@ namespace Iodd.Abstractions
             /// <summary>
             /// Represents time interval.
             /// </summary>
-            TimeSpan
+            TimeSpan,
+
+            // Names other parts read the data types under (the IODD datatype names).
+            BooleanT = Boolean,
+            UIntegerT = UInteger,
+            UnsignedInteger = UInteger,
+            IntegerT = Integer,
+            Float32T = Float32,
+            Float = Float32,
+            StringT = String,
+            OctetStringT = OctetString,
+            TimeT = Time,
+            TimeSpanT = TimeSpan,
+
+            /// <summary>
+            /// Byte array of variable length, up to the bit length
+            /// </summary>
+            ByteArrayVariable
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using Engineering.LogWriter;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
 using Lanrovel.Engineering.DeviceApplication.Contracts.Model;
 

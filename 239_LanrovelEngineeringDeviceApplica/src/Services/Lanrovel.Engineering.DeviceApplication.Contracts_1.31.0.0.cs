@@ -1,7 +1,7 @@
 namespace Lanrovel.Engineering.DeviceApplication.Contracts.Services
 {
-    [Lanrovel.Engineering.ComponentModel.ServiceAttribute()]
-    public interface IDeviceApplicationData : Engineering.ComponentModel.IComponent
+    [Lanrovel.Engineering.ServiceAttribute()]
+    public interface IDeviceApplicationData : Engineering.IComponent
     {
         Lanrovel.Model.Device.IApplicationDescription GetApplicationDescription(Lanrovel.Engineering.DeviceApplication.Contracts.Model.IDeviceApplicationPreview deviceApplicationPreview, Lanrovel.Model.Device.IDevice device);
         string GetApplicationInformation(Lanrovel.Engineering.DeviceApplication.Contracts.Model.IDeviceApplicationPreview deviceApplicationPreview, Lanrovel.Model.Device.IDevice device);
@@ -24,7 +24,7 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Services
         System.Collections.Generic.IEnumerable<Lanrovel.Engineering.Parameter.Contracts.Model.IParameterValue> ClassifyParameterValues(Lanrovel.Model.Device.IDevice device, System.Collections.Generic.IEnumerable<Lanrovel.Engineering.Parameter.Contracts.Model.IParameterValue> parameterValues, bool excludeCommunicationParameters, bool excludeMotorParameters);
     }
 
-    [Lanrovel.Engineering.ComponentModel.ServiceAttribute()]
+    [Lanrovel.Engineering.ServiceAttribute()]
     public interface IDeviceApplicationManager
     {
         bool HasDeviceApplication(Lanrovel.Model.Device.IDevice device);
@@ -38,7 +38,7 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Services
         /// The answer comes wrapped in IResult&lt;bool&gt; rather than as a plain bool, unlike
         /// HasDevicePassword and CheckCompatibility.
         /// </summary>
-        Lanrovel.Engineering.DeviceApplication.Contracts.IResult<bool> CanCreateDevice(Lanrovel.Engineering.DeviceApplication.Contracts.Model.IDeviceApplicationPreview deviceApplicationPreview);
+        Lanrovel.Engineering.IResult<bool> CanCreateDevice(Lanrovel.Engineering.DeviceApplication.Contracts.Model.IDeviceApplicationPreview deviceApplicationPreview);
         Lanrovel.Model.Device.IDevice CreateDevice(Lanrovel.Engineering.DeviceApplication.Contracts.Model.IDeviceApplicationPreview deviceApplicationPreview);
         /// <summary>
         /// Overload of CreateDevice that takes insertIntoProject as an explicit flag; the
@@ -59,7 +59,7 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Services
         bool ExtendedUploadOfDeviceApplicationIsSupported(Lanrovel.Model.Device.IDevice device);
     }
     
-    [Lanrovel.Engineering.ComponentModel.ServiceAttribute()]
+    [Lanrovel.Engineering.ServiceAttribute()]
     public interface IISeriesMotecDeviceApplicationDataService
     {
         Lanrovel.Engineering.DeviceApplication.Contracts.Model.ism.ParameterSetFile.IParameterSetFile ReadParameterSetFile(System.IO.Stream stream);
@@ -137,38 +137,10 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Services
         /// </summary>
         void Write(Lanrovel.Engineering.DeviceApplication.Contracts.Model.ILoaderConfiguration configurationFile, System.IO.Stream stream);
     }
-
-    public interface IParametersetBuilder
-    {
-        /// <summary>
-        /// The overload below takes no device application and creates the set from the address type
-        /// alone.
-        /// </summary>
-        Lanrovel.Engineering.DeviceApplication.Contracts.Model.IParameterset CreateParameterset(Lanrovel.Engineering.DeviceApplication.Contracts.Model.IDeviceApplication deviceApplication, Lanrovel.Engineering.DeviceApplication.Contracts.Model.AddressType addressType);
-        Lanrovel.Engineering.DeviceApplication.Contracts.Model.IParameterset CreateParameterset(Lanrovel.Engineering.DeviceApplication.Contracts.Model.AddressType addressType);
-        void AddDeviceIdentification(Lanrovel.Engineering.DeviceApplication.Contracts.Model.IParameterset parametersetFile, Lanrovel.Engineering.Lxd.Common.LXDDevice lxdDevice);
-        void AddDeviceModuleIdentification(Lanrovel.Engineering.DeviceApplication.Contracts.Model.IParameterset parametersetFile, string slotName, Lanrovel.Engineering.Lxd.Common.LXDDeviceModuleBase lxdDeviceModule);
-        void AddDeviceIdentification(Lanrovel.Engineering.DeviceApplication.Contracts.Model.IParameterset parametersetFile, string encodedType, System.Version version);
-        void AddDeviceModuleIdentification(Lanrovel.Engineering.DeviceApplication.Contracts.Model.IParameterset parametersetFile, string slotName, string encodedType, System.Version version);
-        /// <summary>
-        /// A value is addressed by the pair of address and subAddress, the same pair used by
-        /// GetParameterValue.
-        /// </summary>
-        void AddDeviceIdentificationValuePattern(Lanrovel.Engineering.DeviceApplication.Contracts.Model.IParameterset parametersetFile, int address, int subAddress, string value);
-        void AddProgramDescriptionProperty(Lanrovel.Engineering.DeviceApplication.Contracts.Model.IParameterset parametersetFile, string propertyName, string propertyValue);
-        System.Collections.Generic.IEnumerable<Lanrovel.Engineering.DeviceApplication.Contracts.Model.ParameterValue> GetParameterValues(Lanrovel.Engineering.DeviceApplication.Contracts.Model.IParameterset parameterset);
-        /// <summary>
-        /// Looks up a single value by its address and subAddress pair within the given parameter
-        /// set.
-        /// </summary>
-        Lanrovel.Engineering.DeviceApplication.Contracts.Model.ParameterValue GetParameterValue(Lanrovel.Engineering.DeviceApplication.Contracts.Model.IParameterset parameterset, int address, int subAddress);
-        void SetParameterValues(Lanrovel.Engineering.DeviceApplication.Contracts.Model.IParameterset parametersetFile, System.Collections.Generic.IEnumerable<Lanrovel.Engineering.DeviceApplication.Contracts.Model.ParameterValue> parameterValues);
-        void SetAndFillUpParameterValues(Lanrovel.Engineering.DeviceApplication.Contracts.Model.IParameterset parametersetFile, System.Collections.Generic.IEnumerable<Lanrovel.Engineering.DeviceApplication.Contracts.Model.ParameterValue> parameterValues);
-    }
 }
 namespace Lanrovel.Engineering.DeviceApplication.Contracts.Strategies 
 {
-    [Lanrovel.Engineering.ComponentModel.StrategyAttribute()]
+    [Lanrovel.Engineering.StrategyAttribute()]
     public interface IExtendedLdaUpload : Lanrovel.Engineering.Device.Contracts.Strategies.IDeviceStrategy
     {
 		/// <summary>

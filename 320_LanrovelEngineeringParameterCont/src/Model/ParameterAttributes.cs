@@ -67,6 +67,11 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
         /// </summary>
         ReferencedByMotorParameterGroup = 1024,
 
+        /// <summary>
+        /// Exchanged cyclically as process data, not written by a configuration transfer.
+        /// </summary>
+        CyclicData = 2048,
+
         // Names other parts read AccessRead under.
         ReadAccess = AccessRead,
 

@@ -24,6 +24,19 @@ namespace Lanrovel.Engineering.IoLink.Contracts.Model.Menu
     /// <summary>
     /// Display in decimal format for sign and unsign int
     /// </summary>
-    DecX
+    DecX,
+
+    // Names other parts read the formats under.
+    Normal = Undefined,
+    Auto = Undefined,
+    GradientAndOffset = Undefined,
+    BinaryWithSuffix = Bin,
+    Hexadecimal = Hex,
+    HexadecimalWithSuffix = Hex,
+    Decimal = Dec,
+    RawValue = Dec,
+    Formatted = DecX,
+    FormattedValue = DecX,
+    DecimalWithCaption = DecX
   }
 }

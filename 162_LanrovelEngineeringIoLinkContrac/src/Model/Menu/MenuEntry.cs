@@ -1,5 +1,6 @@
 using System;
 using Iodd.Abstractions;
+using AccessRights = Iodd.Abstractions.VariableDescription.AccessRights;
 
 namespace Lanrovel.Engineering.IoLink.Contracts.Model.Menu
 {

@@ -137,29 +137,29 @@ namespace Lanrovel.Engineering.IoLink.Contracts.Model.NonIoLFlows
 
       switch (parameter.ItemDataType)
       {
-        case Communication.Contracts.Model.ItemDataType.BYTE:
+        case Communication.Contracts.Model.ItemDataType.Byte:
           return typeof(byte);
-        case Communication.Contracts.Model.ItemDataType.SBYTE:
+        case Communication.Contracts.Model.ItemDataType.SByte:
           return typeof(sbyte);
 
-        case Communication.Contracts.Model.ItemDataType.INT16:
+        case Communication.Contracts.Model.ItemDataType.Int16:
           return typeof(short);
-        case Communication.Contracts.Model.ItemDataType.UINT16:
+        case Communication.Contracts.Model.ItemDataType.UInt16:
           return typeof(ushort);
 
-        case Communication.Contracts.Model.ItemDataType.INT32:
+        case Communication.Contracts.Model.ItemDataType.Int32:
           return typeof(int);
-        case Communication.Contracts.Model.ItemDataType.UINT32:
+        case Communication.Contracts.Model.ItemDataType.UInt32:
           return typeof(uint);
 
-        case Communication.Contracts.Model.ItemDataType.INT64:
+        case Communication.Contracts.Model.ItemDataType.Int64:
           return typeof(long);
-        case Communication.Contracts.Model.ItemDataType.UINT64:
+        case Communication.Contracts.Model.ItemDataType.UInt64:
           return typeof(ulong);
 
-        case Communication.Contracts.Model.ItemDataType.FLOAT32:
+        case Communication.Contracts.Model.ItemDataType.Float:
           return typeof(float);
-        case Communication.Contracts.Model.ItemDataType.FLOAT64:
+        case Communication.Contracts.Model.ItemDataType.Double:
           return typeof(double);
       }
       return typeof(Object);

@@ -1,5 +1,5 @@
 using Lanrovel.Engineering.DeviceApplication.Contracts.Model;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using System;
 using System.Collections.Generic;
 
