@@ -214,7 +214,7 @@ namespace Lanrovel.Implementations.ConnectionManager
 				throw new ArgumentNullException ("connectableElement");
 			}
 		
-			var connection = ProjectManager.GetDataElement<DeviceConnection>(connectableElement).Connection;
+			var connection = ProjectManager.GetDataElement<DeviceConnection>((IProjectElement)connectableElement).Connection;
 
 			tracing.LeaveService (connection);
 
@@ -284,7 +284,7 @@ namespace Lanrovel.Implementations.ConnectionManager
 				throw new ArgumentNullException ("connectableElement");
 			}
 
-			ProjectManager.GetDataElement<DeviceConnection>(connectableElement).IdentificationResult = identificationResult;
+			ProjectManager.GetDataElement<DeviceConnection>((IProjectElement)connectableElement).IdentificationResult = identificationResult;
 
 			tracing.LeaveService ();
 		}
@@ -298,7 +298,7 @@ namespace Lanrovel.Implementations.ConnectionManager
 				throw new ArgumentNullException ("connectableElement");
 			}
 
-			ProjectManager.GetDataElement<DeviceConnection>(connectableElement).Connection = connection;
+			ProjectManager.GetDataElement<DeviceConnection>((IProjectElement)connectableElement).Connection = connection;
 
 			tracing.LeaveService ();
 		}
@@ -312,7 +312,7 @@ namespace Lanrovel.Implementations.ConnectionManager
 				throw new ArgumentNullException ("connectableElement");
 			}
 
-			var identificationResult = ProjectManager.GetDataElement<DeviceConnection>(connectableElement).IdentificationResult;
+			var identificationResult = ProjectManager.GetDataElement<DeviceConnection>((IProjectElement)connectableElement).IdentificationResult;
 
 			tracing.LeaveService (identificationResult);
 
@@ -745,7 +745,7 @@ namespace Lanrovel.Implementations.ConnectionManager
 
 			if (channelName.StartsWith("Lanrovel ", StringComparison.InvariantCulture))
 			{
-				return channelName.Substring(6);
+				return channelName.Substring("Lanrovel ".Length);
 			}
 
 			return channelName;

@@ -14,9 +14,13 @@ namespace Lanrovel.Engineering.Device.Contracts.Services
 
         IDeviceModuleDescription GetDescription(IDeviceModule deviceModule);
 
-        IEnumerable<IDeviceDescription> DeviceDescriptions { get; }
+        ReadOnlyCollection<IDeviceDescription> DeviceDescriptions { get; }
 
-        IEnumerable<IDeviceModuleDescription> GetDeviceModuleDescriptions(IDeviceDescription deviceDescription);
+        ReadOnlyCollection<IApplicationDescription> ApplicationDescriptions { get; }
+
+        ReadOnlyCollection<IDeviceModuleDescription> GetDeviceModuleDescriptions(IDeviceDescription deviceDescription);
+
+        ReadOnlyCollection<ISlotDescription> GetSlotDescriptions(IDeviceDescription deviceDescription);
 
         void ResolvePreview(IDescription description);
     }

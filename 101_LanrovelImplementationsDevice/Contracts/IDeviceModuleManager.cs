@@ -10,6 +10,9 @@ namespace Lanrovel.Engineering.Device.Contracts.Services
     {
         IEnumerable<ISlot> GetSlots(IDevice device);
 
+        /// <summary>The slot of the device with the id (as the slot descriptions name it); null if there is none.</summary>
+        ISlot GetSlot(IDevice device, string slotId);
+
         IDeviceModule GetDeviceModule(ISlot slot);
 
         IEnumerable<IDeviceModule> GetDeviceModules(IDevice device);
@@ -18,5 +21,8 @@ namespace Lanrovel.Engineering.Device.Contracts.Services
 
         /// <summary>The device the module is plugged into.</summary>
         IDevice GetDevice(IDeviceModule deviceModule);
+
+        /// <summary>Creates a module from the description and plugs it into the slot.</summary>
+        IDeviceModule InsertDeviceModule(IDeviceModuleDescription deviceModuleDescription, ISlot slot);
     }
 }

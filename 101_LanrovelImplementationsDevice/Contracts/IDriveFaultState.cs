@@ -1,3 +1,4 @@
+using System;
 using Lanrovel.Model.Device;
 
 namespace Lanrovel.Engineering.Device.Contracts.Services
@@ -7,6 +8,12 @@ namespace Lanrovel.Engineering.Device.Contracts.Services
     /// </summary>
     public interface IDriveFaultState
     {
+        bool HasDriveFaultState(IDevice device);
+
+        IDriveFaultResult GetDriveFaultState(IDevice device, bool useCache);
+
         void NotifyDriveFaultStateChanged(IDevice device, AxisDriveFaultState newDriveFaultState);
+
+        event EventHandler<DriveFaultEventArgs> DriveFaultStateChanged;
     }
 }

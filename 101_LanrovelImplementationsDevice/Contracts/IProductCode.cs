@@ -1,3 +1,4 @@
+using System;
 using Lanrovel.Model.Device;
 
 namespace Lanrovel.Engineering.Device.Contracts.Services
@@ -11,5 +12,10 @@ namespace Lanrovel.Engineering.Device.Contracts.Services
         void NotifyProductCodeChanged(IDevice device, string productCode);
 
         uint GetTANumberFromProductCode(uint productCode);
+
+        /// <summary>True when the device reported another product code than the one it was created with.</summary>
+        bool HasProductCodeMismatch(IDevice device);
+
+        event EventHandler<ProductCodeEventArgs> ProductCodeChanged;
     }
 }

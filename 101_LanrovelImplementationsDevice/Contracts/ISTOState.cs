@@ -1,3 +1,4 @@
+using System;
 using Lanrovel.Model.Device;
 
 namespace Lanrovel.Engineering.Device.Contracts.Services
@@ -7,6 +8,12 @@ namespace Lanrovel.Engineering.Device.Contracts.Services
     /// </summary>
     public interface ISTOState
     {
+        bool HasSTOState(IDevice device);
+
+        ISTOStateResult GetSTOState(IDevice device, bool useCache);
+
         void NotifySTOStateChanged(IDevice device, AxisSTOState newSTOState);
+
+        event EventHandler<STOStateEventArgs> STOStateChanged;
     }
 }

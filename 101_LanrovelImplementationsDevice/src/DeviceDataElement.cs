@@ -1,6 +1,6 @@
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.ProjectManager.Contracts.Services;
 using Lanrovel.Implementations.Device.Description;
 using Lanrovel.Model.Device;

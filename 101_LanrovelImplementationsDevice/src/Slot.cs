@@ -1,5 +1,5 @@
 using Lanrovel.Engineering;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Model.Device;
 using System.Globalization;
 

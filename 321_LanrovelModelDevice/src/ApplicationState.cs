@@ -9,5 +9,6 @@ namespace Lanrovel.Model.Device
         Stopped,
         Running,
         None,
+        InvalidState,
     }
 }

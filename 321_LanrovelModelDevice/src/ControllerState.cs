@@ -9,5 +9,6 @@ namespace Lanrovel.Model.Device
         Disabled,
         Enabled,
         Inhibit,
+        InvalidState,
     }
 }

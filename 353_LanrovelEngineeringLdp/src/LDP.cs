@@ -145,7 +145,11 @@ namespace Lanrovel.Engineering.Ldp
 			/// <summary>
 			/// String table with short text.
 			/// </summary>
-			ShortTxt = 2
+			ShortTxt = 2,
+			/// <summary>
+			/// Standard string table; a culture without a table is left out.
+			/// </summary>
+			WithOptionalCulture = Standard
 		}
 
 		#region Private member variables

@@ -12,5 +12,11 @@ namespace Lanrovel.Engineering.Configuration.Contracts.Model
         ApplicationUser,
         Volatile,
         Permanent,
+        /// <summary>The name the connection manager and the application logic use for <see cref="ApplicationUser"/>.</summary>
+        UserSettings = ApplicationUser,
+        /// <summary>The name the application logic stores the last session under (reconnect, reopen, reselect); read back at the next start.</summary>
+        SessionStorage = ApplicationUser,
+        /// <summary>The name the display settings and device add-ins use for <see cref="ApplicationUser"/>.</summary>
+        User = ApplicationUser,
     }
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
-using Lanrovel.Engineering.Lxd.Application;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Model.Device;
 
 namespace Lanrovel.Implementations.Device.Description

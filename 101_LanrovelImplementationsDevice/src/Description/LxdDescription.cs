@@ -6,8 +6,7 @@ using System.Text;
 using System.Xml;
 
 using Lanrovel.Engineering;
-using Lanrovel.Engineering.Lxd;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Model.Device;
 
 namespace Lanrovel.Implementations.Device.Description

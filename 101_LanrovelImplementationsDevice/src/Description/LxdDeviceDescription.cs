@@ -4,9 +4,7 @@ using System.IO;
 using System.Linq;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Ldp;
-using Lanrovel.Engineering.Lxd;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Object;
+using DorsaVo;
 using Lanrovel.Model.Device;
 
 namespace Lanrovel.Implementations.Device.Description

@@ -1,6 +1,6 @@
 using System.IO;
 using Lanrovel.Engineering;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Model.Device;
 
 namespace Lanrovel.Implementations.Device.Description

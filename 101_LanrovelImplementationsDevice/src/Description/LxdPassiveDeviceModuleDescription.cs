@@ -1,5 +1,5 @@
 using System.IO;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 
 namespace Lanrovel.Implementations.Device.Description
 {

@@ -1,4 +1,4 @@
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Model.Device;
 
 namespace Lanrovel.Implementations.Device.Description

@@ -110,6 +110,13 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
     UTF_8_String_UTF16_0x65 = Int64,
     UTF_8_String_0x66 = UInt64,
 
+    // Names of the device object dictionary types.
+    VisibleString = String,
+    OpenconfiguratorUnsigned8 = Byte,
+    OpenconfiguratorUnsigned16 = UInt16,
+    OpenconfiguratorUnsigned32 = UInt32,
+    OpenconfiguratorSigned32 = Int32,
+
     /// <summary>
     /// OFFSET8 - a signed byte that the OPC adapter sends as one raw byte (no VARIANT type of its own).
     /// </summary>

@@ -33,6 +33,16 @@ namespace Lanrovel.Model.Device.Identification
         /// <summary>
         /// unknown error
         /// </summary>
-        UnknownError
+        UnknownError,
+
+        /// <summary>
+        /// the device offers no known security function, so nothing could be checked
+        /// </summary>
+        UnknownDeviceSecurityFunction,
+
+        NotRequired = NoDeviceAuthenticationRequired,
+        Required = DeviceAuthenticationRequired,
+        DeviceAuthenticationIsRequired = DeviceAuthenticationRequired,
+        Error = UnknownError,
     }
 }

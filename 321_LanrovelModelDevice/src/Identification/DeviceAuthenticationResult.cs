@@ -33,6 +33,14 @@ namespace Lanrovel.Model.Device.Identification
         /// <summary>
         /// Has no summary like the other members.
         /// </summary>
-        UnsupportedUserRightsSetting
+        UnsupportedUserRightsSetting,
+
+        /// <summary>
+        /// no authentication was made on the device
+        /// </summary>
+        NotAuthenticated,
+
+        NoUserRightsSet = UnsupportedUserRightsSetting,
+        NegativeFeedback = CredentialsInvalid,
     }
 }

@@ -10,6 +10,9 @@ namespace Lanrovel.Engineering.ConnectionManager.Contracts.Model
         Ok,
         Error,
         /// <summary>The name the connection manager's callers use for <see cref="NotConnected"/>.</summary>
-        Offline = NotConnected
+        Offline = NotConnected,
+        /// <summary>The names the connection manager gives the states of a device's connection.</summary>
+        Connected = Ok,
+        Disconnected = NotConnected
     }
 }

@@ -1,0 +1,135 @@
+using System;
+using System.IO;
+using DorsaVo;
+using Lanrovel.Engineering;
+using Lanrovel.Engineering.Device.Contracts.Services;
+using Lanrovel.Engineering.Ldp;
+using Lanrovel.Implementations.Device.Description;
+using Lanrovel.Model.Device;
+using Microsoft.Practices.Unity;
+
+namespace Lanrovel.Implementations.Device.Components
+{
+    /// <summary>
+    /// Gives the LXD behind the descriptions of the devices and modules; a preview description is
+    /// loaded fully first.
+    /// </summary>
+    [Component]
+    internal class LxdDescriptionManager : ILxdDescriptionManager
+    {
+        private IDescriptionManager descriptionManager;
+
+        /// <summary>
+        /// Gets or sets the <see cref="IDescriptionManager"/> service (injected).
+        /// </summary>
+        [Dependency]
+        public IDescriptionManager DescriptionManager
+        {
+            get
+            {
+                if (this.descriptionManager == null)
+                {
+                    SystemManager.InjectServices(this);
+                }
+
+                return this.descriptionManager;
+            }
+
+            set { this.descriptionManager = value; }
+        }
+
+        public LXDDevice GetLxd(IDevice device)
+        {
+            var description = this.DescriptionManager.GetDescription(device) as LxdDeviceDescription;
+            if (description == null)
+            {
+                return null;
+            }
+
+            Resolve(description);
+            return description.LxdDevice;
+        }
+
+        public LXDDeviceModuleBase GetLxd(IDeviceModule deviceModule)
+        {
+            var description = this.DescriptionManager.GetDescription(deviceModule) as LxdDeviceModuleDescription;
+            if (description == null)
+            {
+                return null;
+            }
+
+            Resolve(description);
+            return description.LxdDeviceModuleBase;
+        }
+
+        public LXD GetLxd(IDescription description)
+        {
+            var lxdDescription = description as LxdDescription;
+            if (lxdDescription == null)
+            {
+                return null;
+            }
+
+            Resolve(lxdDescription);
+            return lxdDescription.Lxd;
+        }
+
+        /// <summary>
+        /// Opens the description package of the description for reading; the caller closes it.
+        /// </summary>
+        public LDP GetLdp(IDescription description)
+        {
+            var lxdDescription = description as LxdDescription;
+            if (lxdDescription == null)
+            {
+                return null;
+            }
+
+            var ldp = new LDP();
+            ldp.Open(lxdDescription.EnclosingDocumentPackageFile.FullName, FileAccess.Read);
+            return ldp;
+        }
+
+        public LXDElement GetLxdElement(IDescription description)
+        {
+            var lxdDescription = description as LxdDescription;
+            if (lxdDescription == null)
+            {
+                return null;
+            }
+
+            Resolve(lxdDescription);
+            return lxdDescription.RootElement;
+        }
+
+        /// <summary>
+        /// The first device document of the package gives the description; null when it holds none.
+        /// </summary>
+        public IDeviceDescription CreateDeviceDescription(LDP ldp, DescriptionSource descriptionSource = DescriptionSource.Unknown)
+        {
+            if (ldp == null)
+            {
+                throw new ArgumentNullException(nameof(ldp));
+            }
+
+            foreach (string mainDocumentName in ldp.GetMainDocumentNames())
+            {
+                LXD lxd = ldp.GetLXD(mainDocumentName);
+                if (lxd != null && lxd.IsDeviceDocument)
+                {
+                    return new LxdDeviceDescription(lxd.Device, new FileInfo(ldp.PackageFilePath), descriptionSource);
+                }
+            }
+
+            return null;
+        }
+
+        private static void Resolve(LxdDescription description)
+        {
+            if (description.IsPreview)
+            {
+                description.ResolvePreview();
+            }
+        }
+    }
+}
