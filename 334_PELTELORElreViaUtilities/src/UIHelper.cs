@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace PELTELOR.ElreVia.Utilities
@@ -44,6 +46,22 @@ namespace PELTELOR.ElreVia.Utilities
         if (element != null)
           yield return element;
       }
+    }
+
+    /// <summary>
+    /// A form that lies on no screen's working area (e.g. saved on a screen that is gone) is moved
+    /// onto the primary screen and made to fit it.
+    /// </summary>
+    public static void AssureFormIsVisibleOnScreen(Form form)
+    {
+      Rectangle bounds = form.Bounds;
+      foreach (Screen screen in Screen.AllScreens)
+      {
+        if (screen.WorkingArea.IntersectsWith(bounds))
+          return;
+      }
+      Rectangle area = Screen.PrimaryScreen.WorkingArea;
+      form.Bounds = new Rectangle(area.Left, area.Top, Math.Min(bounds.Width, area.Width), Math.Min(bounds.Height, area.Height));
     }
   }
 }

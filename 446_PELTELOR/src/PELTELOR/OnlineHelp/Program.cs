@@ -13,6 +13,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Globalization;
 using System.Text;
+using _3S.OnlineHelp;
 
 namespace PELTELOR.OnlineHelp
 {

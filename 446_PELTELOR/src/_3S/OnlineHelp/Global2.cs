@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using Microsoft.Win32;
 using System.Text;
 
-using _3S.CL.Utility;
+using PELTELOR.OnlineHelp;
 
 namespace _3S.OnlineHelp
 {

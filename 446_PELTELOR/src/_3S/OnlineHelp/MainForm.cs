@@ -12,13 +12,14 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
-using _3S.ElreVia.HtmlHelp;
-using _3S.ElreVia.HtmlHelp.UIComponents;
-using _3S.ElreVia.Utilities;
-using _3S.OnlineHelp.Properties;
+using PELTELOR.ElreVia.HtmlHelp;
+using PELTELOR.ElreVia.HtmlHelp.UIComponents;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.OnlineHelp;
+using PELTELOR.OnlineHelp.Properties;
 using TD.SandBar;
 using TD.SandDock;
-using Settings = _3S.OnlineHelp.Properties.Settings;
+using Settings = PELTELOR.OnlineHelp.Properties.Settings;
 
 namespace _3S.OnlineHelp
 {
@@ -55,8 +56,8 @@ namespace _3S.OnlineHelp
         private TD.SandBar.StatusBar _statusBar;
         private TD.SandBar.StatusBarItem _statusBarItem;
         private TD.SandBar.ButtonItem _contentsButton;
-        private _3S.ElreVia.HtmlHelp.UIComponents.helpIndex _indexWindow;
-        private _3S.ElreVia.HtmlHelp.UIComponents.TocTree _contentsWindow;
+        private PELTELOR.ElreVia.HtmlHelp.UIComponents.helpIndex _indexWindow;
+        private PELTELOR.ElreVia.HtmlHelp.UIComponents.TocTree _contentsWindow;
         private TD.SandBar.ButtonItem _backButton;
         private TD.SandBar.ButtonItem _forwardButton;
         private System.Windows.Forms.Timer _updateTimer;
@@ -1046,9 +1047,9 @@ namespace _3S.OnlineHelp
             TD.SandDock.DockContainer dockContainer1;
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainForm));
             this._contentsContainer = new TD.SandDock.DockableWindow();
-            this._contentsWindow = new _3S.ElreVia.HtmlHelp.UIComponents.TocTree();
+            this._contentsWindow = new PELTELOR.ElreVia.HtmlHelp.UIComponents.TocTree();
             this._indexContainer = new TD.SandDock.DockableWindow();
-            this._indexWindow = new _3S.ElreVia.HtmlHelp.UIComponents.helpIndex();
+            this._indexWindow = new PELTELOR.ElreVia.HtmlHelp.UIComponents.helpIndex();
             this._searchContainer = new TD.SandDock.DockableWindow();
             this._doSearchButton = new System.Windows.Forms.Button();
             this._titlesOnlyCheckBox = new System.Windows.Forms.CheckBox();
@@ -1126,7 +1127,7 @@ namespace _3S.OnlineHelp
             resources.ApplyResources(this._contentsWindow, "_contentsWindow");
             this._contentsWindow.Name = "_contentsWindow";
             this._contentsWindow.Load += new System.EventHandler(this._contentsWindow_Load);
-            this._contentsWindow.TocSelected += new _3S.ElreVia.HtmlHelp.UIComponents.TocSelectedEventHandler(this._contentsWindow_TocSelected);
+            this._contentsWindow.TocSelected += new PELTELOR.ElreVia.HtmlHelp.UIComponents.TocSelectedEventHandler(this._contentsWindow_TocSelected);
             // 
             // _indexContainer
             // 
@@ -1142,8 +1143,8 @@ namespace _3S.OnlineHelp
             resources.ApplyResources(this._indexWindow, "_indexWindow");
             this._indexWindow.Name = "_indexWindow";
             this._indexWindow.Load += new System.EventHandler(this._indexWindow_Load);
-            this._indexWindow.IndexSelected += new _3S.ElreVia.HtmlHelp.UIComponents.IndexSelectedEventHandler(this._indexWindow_IndexSelected);
-            this._indexWindow.TopicsFound += new _3S.ElreVia.HtmlHelp.UIComponents.TopicsFoundEventHandler(this._indexWindow_TopicsFound);
+            this._indexWindow.IndexSelected += new PELTELOR.ElreVia.HtmlHelp.UIComponents.IndexSelectedEventHandler(this._indexWindow_IndexSelected);
+            this._indexWindow.TopicsFound += new PELTELOR.ElreVia.HtmlHelp.UIComponents.TopicsFoundEventHandler(this._indexWindow_TopicsFound);
             // 
             // _searchContainer
             // 
