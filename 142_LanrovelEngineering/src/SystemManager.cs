@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Engineering.ComponentModel.DeviceStrategies;
 using Engineering.ComponentModel.FunctionStrategies;
@@ -152,9 +153,14 @@ namespace Lanrovel.Engineering
                     continue;
                 }
 
-                if (typeof(IEngineeringModule).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+                // A module is created through a constructor whose parameters are all optional
+                // (e.g. DeviceModule's strategy registration), with their default values.
+                var moduleConstructor = typeof(IEngineeringModule).IsAssignableFrom(type)
+                    ? Array.Find(type.GetConstructors(), c => c.GetParameters().All(p => p.IsOptional))
+                    : null;
+                if (moduleConstructor != null)
                 {
-                    modules.Add((IEngineeringModule)Activator.CreateInstance(type));
+                    modules.Add((IEngineeringModule)moduleConstructor.Invoke(moduleConstructor.GetParameters().Select(p => p.DefaultValue).ToArray()));
                 }
 
                 if (Attribute.IsDefined(type, typeof(ComponentAttribute)))
