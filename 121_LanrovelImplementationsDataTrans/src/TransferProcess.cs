@@ -74,8 +74,8 @@ namespace Lanrovel.Implementations.DataTransferManager {
     }
 
     /// <summary>
-    /// Each worker is added to activeWorkers before its thread starts, so a fast transfer cannot
-    /// finish and remove itself before it is added.
+    /// Every worker is added to activeWorkers before the first thread starts, so a fast transfer cannot
+    /// finish and remove itself before it is added, nor empty the list while others are still to come.
     /// </summary>
     public void Start(ITransferMessageHandler messageHandler) {
       if (this.IsRunning) {
@@ -96,7 +96,9 @@ namespace Lanrovel.Implementations.DataTransferManager {
           lock (this.activeWorkers) {
             this.activeWorkers.Add(worker);
           }
+        }
 
+        foreach (var worker in this.transferWorkers) {
           worker.Start();
         }
       }
