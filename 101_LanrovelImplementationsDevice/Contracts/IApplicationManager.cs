@@ -10,5 +10,7 @@ namespace Lanrovel.Engineering.Device.Contracts.Services
         IApplication GetApplication(IDevice device);
 
         bool ApplicationSupportedBy(IDevice device);
+
+        IApplication InsertApplication(IApplicationDescription description, IDevice device);
     }
 }

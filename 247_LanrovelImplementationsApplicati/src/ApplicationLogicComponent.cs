@@ -34,11 +34,9 @@ namespace Lanrovel.Implementations.ApplicationLogic
     using Lanrovel.Implementations.ApplicationLogic.DataElements;
     using Lanrovel.Implementations.ApplicationLogic.DoubleAxisWindow;
     using Lanrovel.Implementations.ApplicationLogic.Properties;
-    using Lanrovel.Engineering.LXD;
-    using Lanrovel.Engineering.Lxd.Common;
+    using DorsaVo;
     using Lanrovel.Model.Device;
     using Lanrovel.Model.Device.Identification;
-    using Lanrovel.Model.Device.Strategies;
     using Lanrovel.Model.ProjectManager;
 
     using Microsoft.Practices.Unity;

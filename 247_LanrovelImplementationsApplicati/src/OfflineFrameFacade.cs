@@ -30,8 +30,10 @@ using Lanrovel.Model.Device.Identification;
 using Lanrovel.Model.ProjectManager;
 using Lanrovel.OpcUaClient.Errors;
 using ElviLia;
+using ElviLia.Model;
 using MessageBox = System.Windows.Forms.MessageBox;
 using Microsoft.Practices.Unity;
+using DependencyAttribute = Microsoft.Practices.Unity.DependencyAttribute;
 
 namespace Lanrovel.Implementations.ApplicationLogic
 {

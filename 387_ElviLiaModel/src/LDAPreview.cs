@@ -3,7 +3,7 @@ namespace ElviLia.Model
     /// <summary>
     /// Preview of an LDA file: its archive and XML documents and the files of its areas.
     /// </summary>
-    public class LDAPreview
+    public partial class LDAPreview
     {
         /// <summary>
         /// Folder of a file area inside the LDA file; the archive area is the root folder.

@@ -3,7 +3,7 @@ namespace Lanrovel.Model.ProjectManager
     /// <summary>
     /// The folder of the project that holds the devices found online.
     /// </summary>
-    public interface IOnlineFolder : IProjectElement
+    public interface IOnlineFolder : IFolder
     {
     }
 }

@@ -17,6 +17,11 @@ namespace Lanrovel.Engineering.ApplicationLogic.Contracts.Model
         DeviceName,
         CommunicationPathAndType,
         FileName,
-        DeviceNameAndType
+        DeviceNameAndType,
+
+        // The names the display info provider uses for the members above.
+        Unknown = None,
+        CommunicationPath = CommunicationPathAndType,
+        ApplicationName = FileName
     }
 }

@@ -18,6 +18,10 @@ namespace Lanrovel.Engineering.ApplicationLogic.Contracts.Model
         /// <summary>
         /// Type and name (ex. "8400_HighLine_46C_S000(Ax1)")
         /// </summary>
-        TypeAndName
+        TypeAndName,
+
+        // The names the offline frame uses for the members above.
+        NameOnly = Name,
+        WithProductName = TypeAndName
     }
 }

@@ -1,6 +1,7 @@
 namespace Lanrovel.Engineering.ApplicationLogic.Contracts.Strategies.i750
 {
     using Lanrovel.Engineering.Device.Contracts.Strategies;
+    using Lanrovel.Model.Device;
 
 
     /// <summary>
@@ -9,6 +10,11 @@ namespace Lanrovel.Engineering.ApplicationLogic.Contracts.Strategies.i750
     [Strategy]
     public interface IDoubleAxis : IDeviceStrategy
     {
+        /// <summary>
+        /// Gets or sets the device the strategy reads from and writes to.
+        /// </summary>
+        IDevice Device { get; set; }
+
         /// <summary>
         /// Gets the axis type parameter identifier.
         /// </summary>
