@@ -20,7 +20,7 @@ namespace Lanrovel.Implementations.Password
     /// IPasswordStrategy, while keeping its own per-device protection state fed by
     /// NotifyProtectionStateChanged.
     /// </summary>
-    [Component]
+    [ComponentAttribute]
     public class PasswordComponent : IPasswordManager
     {
         #region Fields

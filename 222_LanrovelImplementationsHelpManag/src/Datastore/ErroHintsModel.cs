@@ -25,6 +25,6 @@ namespace Lanrovel.Implementations.HelpManager.ErrorHints.Datastore
         /// Gets or sets the error hints.
         /// </summary>
         [XmlElement(typeof(ErrorHint))]
-        public List<IErrorHint> ErrorHints { get; set; }
+        public List<ErrorHint> ErrorHints { get; set; }
     }
 }

@@ -4,6 +4,10 @@ namespace Lanrovel.Engineering.Password.Contracts.Model
     {
         #region Constructors
 
+        public ProtectionStateResult(ProtectionState result) : this(result, null)
+        {
+        }
+
         public ProtectionStateResult(ProtectionState result, object errorInstance)
         {
             Result = result;
@@ -45,6 +49,11 @@ namespace Lanrovel.Engineering.Password.Contracts.Model
     {
         Disabled,
         Enabled,
-        Unknown
+        Unknown,
+        None,
+        Permanent,
+        Protected,
+        NotProtected,
+        Error
     }
 }
