@@ -26,6 +26,11 @@ namespace Lanrovel.Engineering.HelpManager.Contracts.Model
         // Names the dialogs and add-in pages use: their pages are found in the main help's dialog map.
         Dialogs = MainHelp,
         DialogHelp = MainHelp,
-        AddInPage = MainHelp
+        AddInPage = MainHelp,
+        Dialog = MainHelp,
+        DialogPage = MainHelp,
+
+        // The device add-ins' name for the help of the device.
+        Device = DeviceHelp
     }
 }

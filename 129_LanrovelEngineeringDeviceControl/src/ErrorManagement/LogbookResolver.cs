@@ -672,7 +672,7 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.Implementations.ErrorMa
                     case 'c': // CV  Control value Boolean, 1-byte unsigned integer. Format depends on the device
                         // Only Boolean parameters are formatted for 'c'; every other data type
                         // leaves the placeholder in the text.
-                        if (parameter.DataType == ParameterDataType.Boolean)
+                        if (parameter.DataType == ParameterDataType.Bool)
                         {
                             Boolean booleanValue = BitConverter.ToBoolean(parameter.Value, 0);
                             return booleanValue.ToString();
@@ -683,18 +683,18 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.Implementations.ErrorMa
                     case 'd': // INT Decimal signed integer number, range = 2147483648 to 2147483647
                         switch (parameter.DataType)
                         {
-                            case ParameterDataType.Integer8:
+                            case ParameterDataType.Signed8:
                                 // Integer8 is read as the raw byte, so it prints in the range 0 to
                                 // 255, not as a signed value.
                                 return parameter.Value[0].ToString(regionalSettings);
 
-                            case ParameterDataType.Integer16:
+                            case ParameterDataType.Signed16:
                                 return BitConverter.ToInt16(parameter.Value, 0).ToString(regionalSettings);
 
-                            case ParameterDataType.Integer32:
+                            case ParameterDataType.Signed32:
                                 return BitConverter.ToInt32(parameter.Value, 0).ToString(regionalSettings);
 
-                            case ParameterDataType.Integer64:
+                            case ParameterDataType.Signed64:
                                 return BitConverter.ToInt64(parameter.Value, 0).ToString(regionalSettings);
 
                             default:
@@ -725,18 +725,18 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.Implementations.ErrorMa
                     case 'x': // INTX    Hexadecimal signed integer number, range = 80000000 to 7FFFFFFF
                         switch (parameter.DataType)
                         {
-                            case ParameterDataType.Integer8:
+                            case ParameterDataType.Signed8:
                                 // Hex output carries no "0x" prefix and no padding; Int16 -1
                                 // prints as "ffff", Unsigned8 10 prints as "a".
                                 return parameter.Value[0].ToString("x", regionalSettings);
 
-                            case ParameterDataType.Integer16:
+                            case ParameterDataType.Signed16:
                                 return BitConverter.ToInt16(parameter.Value, 0).ToString("x", regionalSettings);
 
-                            case ParameterDataType.Integer32:
+                            case ParameterDataType.Signed32:
                                 return BitConverter.ToInt32(parameter.Value, 0).ToString("x", regionalSettings);
 
-                            case ParameterDataType.Integer64:
+                            case ParameterDataType.Signed64:
                                 return BitConverter.ToInt64(parameter.Value, 0).ToString("x", regionalSettings);
 
                             case ParameterDataType.Unsigned8:
@@ -758,16 +758,16 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.Implementations.ErrorMa
                     case 'X': // INTX Hexadecimal signed integer number, range = 80000000 to 7FFFFFFF
                         switch (parameter.DataType)
                         {
-                            case ParameterDataType.Integer8:
+                            case ParameterDataType.Signed8:
                                 return parameter.Value[0].ToString("X", regionalSettings);
 
-                            case ParameterDataType.Integer16:
+                            case ParameterDataType.Signed16:
                                 return BitConverter.ToInt16(parameter.Value, 0).ToString("X", regionalSettings);
 
-                            case ParameterDataType.Integer32:
+                            case ParameterDataType.Signed32:
                                 return BitConverter.ToInt32(parameter.Value, 0).ToString("X", regionalSettings);
 
-                            case ParameterDataType.Integer64:
+                            case ParameterDataType.Signed64:
                                 return BitConverter.ToInt64(parameter.Value, 0).ToString("X", regionalSettings);
 
                             case ParameterDataType.Unsigned8:
@@ -789,20 +789,20 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.Implementations.ErrorMa
                     case 's':
                         switch (parameter.DataType)
                         {
-                            case ParameterDataType.String:
+                            case ParameterDataType.UnicodeString:
                                 {
                                     // UTF-8 strings are returned without trimming, whereas Latin-1
                                     // strings below have trailing NUL bytes removed.
                                     return Encoding.UTF8.GetString(parameter.Value);
                                 }
 
-                            case ParameterDataType.Latin1String:
+                            case ParameterDataType.AsciiString:
                                 {
                                     return Encoding.ASCII.GetString(parameter.Value).TrimEnd('\0');
                                 }
 
-                            case ParameterDataType.EventId:
-                            case ParameterDataType.ErrorEventId:
+                            case ParameterDataType.TextRefId:
+                            case ParameterDataType.TextListId:
                                 {
                                     // ErrorEventId packs two IDs in one 32-bit value: the upper 16
                                     // bits select the text list and the lower 16 bits the event.
@@ -810,8 +810,8 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.Implementations.ErrorMa
                                     // EventId uses the whole value as the event and takes the text
                                     // list from the logbook entry itself.
                                     UInt32 value = BitConverter.ToUInt32(parameter.Value, 0);
-                                    UInt32 event_id = parameter.DataType == ParameterDataType.EventId ? BitConverter.ToUInt32(parameter.Value, 0) : value & 0xffff;
-                                    UInt32 errorse_id = parameter.DataType == ParameterDataType.EventId ? logbookItem.TextListId : value >> 16;
+                                    UInt32 event_id = parameter.DataType == ParameterDataType.TextRefId ? BitConverter.ToUInt32(parameter.Value, 0) : value & 0xffff;
+                                    UInt32 errorse_id = parameter.DataType == ParameterDataType.TextRefId ? logbookItem.TextListId : value >> 16;
 
                                     // Convert.ToUInt16 throws for an EventId above 65535; the
                                     // catch then returns the placeholder. A null text from the

@@ -404,7 +404,7 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.Implementations.ModuleH
             bool exportSucceeded =
                 this.DeviceCommands.CreateDeviceCommand(
                     device,
-                    Contracts.Services.DeviceCommand.LmhFileExport).Execute();
+                    Contracts.Services.DeviceCommand.ExportLmhFileCommand).Execute();
             return exportSucceeded
                        ? new Result()
                        : new Result(Properties.Resources.ExportLmhFileFailed);

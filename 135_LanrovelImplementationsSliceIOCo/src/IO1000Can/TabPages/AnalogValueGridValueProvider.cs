@@ -12,6 +12,7 @@ using Microsoft.Practices.Unity;
 
 namespace Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages
 {
+    using System.Collections.ObjectModel;
     internal class AnalogValueGridValueProvider : IGridValueProvider, IParameterResultNotification
     {
         private readonly ITracing tracing;

@@ -10,6 +10,7 @@ using Microsoft.Practices.Unity;
 
 namespace Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages
 {
+    using System.Collections.ObjectModel;
     /// <summary>
     /// Common base for grid value providers that are bound to a single parameter value.
     /// </summary>

@@ -14,6 +14,7 @@ using Lanrovel.Engineering.Parameter.Contracts.Services;
 
 namespace Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages
 {	
+    using System.Collections.ObjectModel;
     /// <summary>
     /// Value provider for parameters spread over 4 individual bytes
     /// i.e. to be read as a single unsigned word value

@@ -9,6 +9,7 @@ using Lanrovel.Engineering.Parameter.Contracts.Services;
 
 namespace Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages
 {	
+    using System.Collections.ObjectModel;
 	/// <summary>
 	/// HighLowByte Value provider
 	/// </summary>

@@ -11,7 +11,7 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages
     #region Using Directives
 
     using Engineering;
-    using Parameter.Contracts.Model;
+    using Engineering.Parameter.Contracts.Model;
 
     #endregion Using Directives
 
@@ -405,13 +405,13 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages
         /// <summary>
         /// The contained parameters.
         /// </summary>
-        public ReadOnlyCollection<IParameterValue> Parameters
+        public System.Collections.ObjectModel.ReadOnlyCollection<IParameterValue> Parameters
         {
             get
             {
                 // A new single-entry collection is built on every call, so it holds the value
                 // current at that moment.
-                return new ReadOnlyCollection<IParameterValue>(new[] { _parameterValue });
+                return new System.Collections.ObjectModel.ReadOnlyCollection<IParameterValue>(new[] { _parameterValue });
             }
         }
 

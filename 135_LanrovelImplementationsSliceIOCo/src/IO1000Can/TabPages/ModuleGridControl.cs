@@ -14,6 +14,7 @@ using Lanrovel.Engineering.HelpManager.Contracts.Model;
 using Lanrovel.Engineering.HelpManager.Contracts.Services.Utilities;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
+using PartialByteComboBoxItem = Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.TabPages.PartialByteComboBoxItem;
 using Lanrovel.Engineering.SliceIO.Contracts.Strategies;
 using Lanrovel.Gui.Common;
 using Lanrovel.GUI.HelpManager;

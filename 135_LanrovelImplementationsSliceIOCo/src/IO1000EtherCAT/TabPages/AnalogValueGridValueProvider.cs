@@ -9,6 +9,7 @@ using Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages;
 
 namespace Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.TabPages
 {
+    using System.Collections.ObjectModel;
     /// <summary>
     /// Shows one raw analog parameter as an engineering value, scaled by a table chosen from the
     /// signal-function parameter; it never writes back.

@@ -11,6 +11,7 @@ using Microsoft.Practices.Unity;
 
 namespace Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.TabPages
 {
+    using System.Collections.ObjectModel;
     /// <summary>
     /// Base Grid Value Provider
     /// </summary>

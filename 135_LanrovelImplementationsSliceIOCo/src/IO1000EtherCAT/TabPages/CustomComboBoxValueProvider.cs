@@ -11,6 +11,7 @@ using Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages;
 
 namespace Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.TabPages
 {
+    using System.Collections.ObjectModel;
     /// <summary>
     /// Shows a parameter as one of a fixed list of named options and writes the chosen option's
     /// integer back.

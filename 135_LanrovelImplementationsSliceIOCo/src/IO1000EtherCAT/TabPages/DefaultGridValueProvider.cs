@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
+using Lanrovel.Gui.Common;
 using Lanrovel.Gui.EditControls;
 using System.Windows.Forms;
 

@@ -10,6 +10,7 @@ using Microsoft.Practices.Unity;
 
 namespace Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.TabPages
 {
+    using System.Collections.ObjectModel;
     /// <summary>
     /// Edits a bit field inside a one-byte parameter through a drop-down and writes the whole byte
     /// with all other bits kept.

@@ -8,6 +8,7 @@ using Lanrovel.Engineering.Parameter.Contracts.Model;
 
 namespace Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.TabPages
 {
+    using System.Collections.ObjectModel;
     /// <summary>
     /// Represents the grid control for the subtraction of grid cell.
     /// </summary>

@@ -125,7 +125,7 @@ namespace Lanrovel.Engineering.SliceIO.Contracts.Implementations
 
             // re-create device with newly inserted module and set module data
             var newDevice = DeviceManager.CreateDevice(newDescription);
-            var slots = DeviceModuleManager.GetSlots(newDevice);
+            var slots = DeviceModuleManager.GetSlots(newDevice).ToArray();
             for (var i = 0; i < this.FindMaxSlotIndex(newDevice); i++)
             {
                 if (moduleDescriptions[i] != null)
@@ -203,7 +203,7 @@ namespace Lanrovel.Engineering.SliceIO.Contracts.Implementations
 
             // re-create device with the remaining modules and set module data
             var newDevice = DeviceManager.CreateDevice(newDescription);
-            var slots = DeviceModuleManager.GetSlots(newDevice);
+            var slots = DeviceModuleManager.GetSlots(newDevice).ToArray();
             for (var i = 0; i < this.FindMaxSlotIndex(newDevice); i++)
             {
                 if (moduleDescriptions[i] != null)
@@ -285,7 +285,7 @@ namespace Lanrovel.Engineering.SliceIO.Contracts.Implementations
 
             // re-create device with the reordered modules and set module data
             var newDevice = DeviceManager.CreateDevice(newDescription);
-            var slots = DeviceModuleManager.GetSlots(newDevice);
+            var slots = DeviceModuleManager.GetSlots(newDevice).ToArray();
             for (var i = 0; i < moduleDescriptions.Length; i++)
             {
                 DeviceModuleManager.InsertDeviceModule(moduleDescriptions[i], slots[i]);
@@ -388,7 +388,7 @@ namespace Lanrovel.Engineering.SliceIO.Contracts.Implementations
 
             // re-create device with newly inserted module and set module data
             var newDevice = DeviceManager.CreateDevice(newDescription);
-            var slots = DeviceModuleManager.GetSlots(newDevice);
+            var slots = DeviceModuleManager.GetSlots(newDevice).ToArray();
             for (var i = 0; i < this.FindMaxSlotIndex(newDevice); i++)
             {
                 if (moduleDescriptions[i] != null)
@@ -540,7 +540,7 @@ namespace Lanrovel.Engineering.SliceIO.Contracts.Implementations
                     // those parameters.
                     if (value != null)
                     {
-                        var parameterValue = this.ParameterManager.CreateParameterValue(parameter, value);
+                        var parameterValue = this.ParameterManager.CreateParameterValue(parameter, value, null);
 
                         this.ParameterManager.Write(parameterValue);
                     }

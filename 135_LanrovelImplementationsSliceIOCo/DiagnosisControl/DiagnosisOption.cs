@@ -1,0 +1,11 @@
+namespace Lanrovel.Gui.DiagnosisControl
+{
+    /// <summary>The buttons of the diagnosis page's tool bar.</summary>
+    public enum DiagnosisOption
+    {
+        Logbook,
+        FieldBus,
+        IOTerminal,
+        DeviceIdentification
+    }
+}
