@@ -20,7 +20,13 @@ namespace DcdDocument
             /// <summary>
             /// States that an inverter raises an error to a motor overload condition.
             /// </summary>
-            Fault = 1
+            Fault = 1,
+            /// <summary>
+            /// The names the drive commissioning data import uses: FaultA is the error response,
+            /// Abort states that an inverter aborts (stops) on a motor overload condition.
+            /// </summary>
+            FaultA = Fault,
+            Abort = 2
         }
 
         /// <summary>

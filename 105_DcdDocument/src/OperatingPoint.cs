@@ -53,7 +53,12 @@ namespace DcdDocument
             /// <summary>
             /// Circuit type is undefined.
             /// </summary>
-            Undefined
+            Undefined,
+            /// <summary>
+            /// The names the drive commissioning data import uses for the star and delta circuit.
+            /// </summary>
+            star = Y,
+            delta = D
         };
 
         #region == construction ============================================

@@ -20,8 +20,8 @@ namespace Lanrovel.Engineering
     /// </summary>
     public class Result<TResultType> : Result, IResult<TResultType>
     {
-        public Result(TResultType resultObject, object errorObject = null)
-            : base(errorObject)
+        public Result(TResultType resultObject, object objError = null)
+            : base(objError)
         {
             ResultObject = resultObject;
         }

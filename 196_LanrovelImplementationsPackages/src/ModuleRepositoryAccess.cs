@@ -18,6 +18,20 @@ namespace Lanrovel.Implementations.Packages
 
         public PackageDictionary InstalledPackagesDictionary => ModuleRepository.InstalledPackagesDictionary;
 
+        public Engineering.IReadOnlyCollection<PackageManifest> GetInstalledPackages(string content)
+        {
+            var result = new List<PackageManifest>();
+            foreach (var manifest in InstalledPackagesDictionary.PackageManifests)
+            {
+                if (manifest.Content == content)
+                {
+                    result.Add(manifest);
+                }
+            }
+
+            return new ReadOnlyCollection<PackageManifest>(result);
+        }
+
         /// <summary>
         /// The installed package one of whose module files is the given file; null when none is.
         /// </summary>
@@ -73,6 +87,31 @@ namespace Lanrovel.Implementations.Packages
             }
 
             return new ReadOnlyCollection<FileInfo>(result);
+        }
+
+        /// <summary>
+        /// One hash per content, combined from the ids and versions of the installed packages with
+        /// that content, so it changes whenever such a package is installed, updated or removed.
+        /// </summary>
+        public Engineering.PackageManagement.Contracts.Model.IHashValueList ContentHashList
+        {
+            get
+            {
+                var list = new Model.HashValueList();
+                foreach (var manifest in InstalledPackagesDictionary.PackageManifests)
+                {
+                    if (manifest.Content == null)
+                    {
+                        continue;
+                    }
+
+                    var packageHash = new HashValue();
+                    packageHash.Compute(manifest.IdString + " " + manifest.Version);
+                    list.Add(manifest.Content, packageHash.Add(list[manifest.Content]));
+                }
+
+                return list;
+            }
         }
     }
 }

@@ -149,7 +149,11 @@ namespace Lanrovel.Engineering.Ldp
 			/// <summary>
 			/// Standard string table; a culture without a table is left out.
 			/// </summary>
-			WithOptionalCulture = Standard
+			WithOptionalCulture = Standard,
+			/// <summary>
+			/// Standard string table, the localized strings of the given cultures.
+			/// </summary>
+			LocalizedStrings = Standard
 		}
 
 		#region Private member variables

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Lanrovel.Engineering.ParameterFileManager.Contracts.Model;
+using Lanrovel.Implementations.ParameterFileManager.FileFormats;
 using Lanrovel.Model.Device;
 
 namespace Lanrovel.Implementations.ParameterFileManager

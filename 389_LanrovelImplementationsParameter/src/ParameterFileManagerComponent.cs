@@ -8,14 +8,12 @@ using Lanrovel.Engineering.ParameterFileManager.Contracts.Services;
 using Lanrovel.Model.Device;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Microsoft.Practices.Unity;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Object;
+using DorsaVo;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.ParameterFileManager.Contracts.FunctionExtensions;
 using Lanrovel.Engineering.ParameterFileManager.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts;
-using Lanrovel.Engineering.Configuration.Validation.Structures;
 using Lanrovel.Implementations.ParameterFileManager.FileFormats;
 
 namespace Lanrovel.Implementations.ParameterFileManager
@@ -179,7 +177,7 @@ namespace Lanrovel.Implementations.ParameterFileManager
 			// add Module PDB-ID if device module is known
 			//
 			var deviceModules = this.DeviceModuleManager.GetDeviceModules(device);
-			if ((null != deviceModules) && (0 < deviceModules.Count))
+			if ((null != deviceModules) && (0 < deviceModules.Count()))
 			{
 				IDeviceModulePdbIdExtension pdbIdExtension;
 				LXDDeviceModuleBase lxd;
@@ -727,7 +725,7 @@ namespace Lanrovel.Implementations.ParameterFileManager
 			}
 
 			var deviceModules = this.DeviceModuleManager.GetDeviceModules(device);
-			if ((null != deviceModules) && (0 < deviceModules.Count))
+			if ((null != deviceModules) && (0 < deviceModules.Count()))
 			{
 				foreach (var deviceModule in deviceModules)
 				{

@@ -4,8 +4,7 @@ using System.Globalization;
 using System.IO;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Ldp;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Motor;
+using DorsaVo;
 using Lanrovel.Engineering.Motor.Contracts.Model;
 
 

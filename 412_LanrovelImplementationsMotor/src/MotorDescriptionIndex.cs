@@ -321,10 +321,10 @@ namespace Lanrovel.Implementations.Motor
         ///     A <see cref="ReadOnlyCollection&lt;IMotorDescriptionIndexEntry&gt;" /> of
         ///     <see cref="MotorDescriptionIndexEntry" />.
         /// </value>
-        public ReadOnlyCollection<IMotorDescriptionIndexEntry> Entries
+        public System.Collections.ObjectModel.ReadOnlyCollection<IMotorDescriptionIndexEntry> Entries
         {
             // A read-only view over the live list, so later Add or Remove calls show through it.
-            get { return new ReadOnlyCollection<IMotorDescriptionIndexEntry>(entryList); }
+            get { return new System.Collections.ObjectModel.ReadOnlyCollection<IMotorDescriptionIndexEntry>(entryList); }
         }
 
         /// <summary>

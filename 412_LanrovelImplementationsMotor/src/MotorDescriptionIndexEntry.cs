@@ -6,8 +6,8 @@ using System.Xml;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Ldp;
 using Lanrovel.Engineering.Lpk.Manifest;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Motor;
+using DorsaVo;
+using DorsaVo.Common;
 using Lanrovel.Engineering.Motor.Contracts.Model;
 
 namespace Lanrovel.Implementations.Motor

@@ -9,7 +9,7 @@ namespace Lanrovel.Implementations.Motor
     using Lanrovel.Engineering;
     using Lanrovel.Engineering.Lpk.Manifest;
     using Lanrovel.Engineering.Ldp;
-    using Lanrovel.Engineering.Lxd.Common;
+    using DorsaVo;
     using Lanrovel.Engineering.Motor.Contracts.Model;
     using Lanrovel.Engineering.Motor.Contracts.Services;
     using Lanrovel.Engineering.PackageDictionaries.Dictionary;

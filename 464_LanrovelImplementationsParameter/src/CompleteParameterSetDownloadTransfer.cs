@@ -102,7 +102,7 @@ namespace Lanrovel.Implementations.ParameterSetTransfer
         /// </summary>
         public CompleteParameterSetDownloadTransfer(IDevice device)
         {
-            State = TransferState.Created;
+            State = TransferState.Initialized;
             Device = device;
             IsSequential = IsSequentialDevice(device);
         }
@@ -187,7 +187,7 @@ namespace Lanrovel.Implementations.ParameterSetTransfer
         {
             // MessageHandler must be set before any NotifyProgress or NotifyError call, since
             // those forward to it without a null check.
-            State = TransferState.Active;
+            State = TransferState.Running;
             MessageHandler = messageHandler;
             strategy = (ICompleteParameterSetDownload)DeviceStrategyManager.GetStrategy<ICompleteParameterSetDownload>(Device);
             if (strategy == null)
@@ -210,18 +210,18 @@ namespace Lanrovel.Implementations.ParameterSetTransfer
             // when the device exposes those states with the needed access.
             if (InhibitController && ControllerState.HasControllerState(Device))
             {
-                ControllerState.SetControllerState(Device, Lanrovel.Model.Device.ControllerState.Inhibited);
+                ControllerState.SetControllerState(Device, Lanrovel.Model.Device.ControllerState.Inhibit);
             }
-            if (StopApplication && ApplicationState.HasApplicationState(Device) == ApplicationStateAccess.ReadAndWrite)
+            if (StopApplication && ApplicationState.HasApplicationState(Device) == ApplicationStateAccess.ReadWrite)
             {
                 ApplicationState.SetApplicationState(Device, Lanrovel.Model.Device.ApplicationState.Stopped);
             }
             // Start and enable run after the download whatever its result, so a failed download
             // still leaves the device running if those options were set.
             bool result = strategy.DownloadParameterSet(parameterSetToLoad, values, safety, this);
-            if (StartApplication && ApplicationState.HasApplicationState(Device) == ApplicationStateAccess.ReadAndWrite)
+            if (StartApplication && ApplicationState.HasApplicationState(Device) == ApplicationStateAccess.ReadWrite)
             {
-                ApplicationState.SetApplicationState(Device, Lanrovel.Model.Device.ApplicationState.Started);
+                ApplicationState.SetApplicationState(Device, Lanrovel.Model.Device.ApplicationState.Running);
             }
             if(EnableController && ControllerState.HasControllerState(Device))
             {
@@ -230,7 +230,7 @@ namespace Lanrovel.Implementations.ParameterSetTransfer
 
             if (result)
             {
-                State = TransferState.Finished;
+                State = TransferState.Successful;
             }
             else
             {
@@ -252,7 +252,7 @@ namespace Lanrovel.Implementations.ParameterSetTransfer
 
             strategy.Abort();
 
-            State = TransferState.Interrupted;
+            State = TransferState.Aborted;
         }
 
         #region Parameters

@@ -103,7 +103,7 @@ namespace Lanrovel.Implementations.ParameterSetTransfer
         /// </summary>
         public ParameterSetDownloadTransfer(IDevice device)
         {
-            State = TransferState.Created;
+            State = TransferState.Initialized;
             Device = device;
             // The sequential check is shared with the complete download transfer.
             IsSequential = CompleteParameterSetDownloadTransfer.IsSequentialDevice(device);
@@ -158,7 +158,7 @@ namespace Lanrovel.Implementations.ParameterSetTransfer
         /// <param name="messageHandler">The message handler.</param>
         public void Execute(ITransferMessageHandler messageHandler)
         {
-            State = TransferState.Active;
+            State = TransferState.Running;
             MessageHandler = messageHandler;
             // Example: sets {1: 3 values, 2: null, 3: 0 values} give sum 3; null collections are
             // skipped, and only a total of 0 fails the transfer.
@@ -196,9 +196,9 @@ namespace Lanrovel.Implementations.ParameterSetTransfer
 
             if (InhibitController && ControllerState.HasControllerState(Device))
             {
-                ControllerState.SetControllerState(Device, Lanrovel.Model.Device.ControllerState.Inhibited);
+                ControllerState.SetControllerState(Device, Lanrovel.Model.Device.ControllerState.Inhibit);
             }
-            if (StopApplication && ApplicationState.HasApplicationState(Device) == ApplicationStateAccess.ReadAndWrite)
+            if (StopApplication && ApplicationState.HasApplicationState(Device) == ApplicationStateAccess.ReadWrite)
             {
                 ApplicationState.SetApplicationState(Device, Lanrovel.Model.Device.ApplicationState.Stopped);
             }
@@ -246,9 +246,9 @@ namespace Lanrovel.Implementations.ParameterSetTransfer
                         }
                     }
                 }
-                if (StartApplication && ApplicationState.HasApplicationState(this.Device) == ApplicationStateAccess.ReadAndWrite)
+                if (StartApplication && ApplicationState.HasApplicationState(this.Device) == ApplicationStateAccess.ReadWrite)
                 {
-                    ApplicationState.SetApplicationState(this.Device, Lanrovel.Model.Device.ApplicationState.Started);
+                    ApplicationState.SetApplicationState(this.Device, Lanrovel.Model.Device.ApplicationState.Running);
                 }
                 if (EnableController && ControllerState.HasControllerState(this.Device))
                 {
@@ -280,7 +280,7 @@ namespace Lanrovel.Implementations.ParameterSetTransfer
             }
             if (errorOcurred)
             {
-                State = TransferState.Finished;
+                State = TransferState.Successful;
             }
             else
             {
@@ -300,7 +300,7 @@ namespace Lanrovel.Implementations.ParameterSetTransfer
 
             strategy.Abort();
 
-            State = TransferState.Interrupted;
+            State = TransferState.Aborted;
         }
 
         #region Parameters

@@ -7,6 +7,8 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Model
     {
         Engineering,
         Device,
-        Undefined
+        Undefined,
+        // The name the parameter file readers use for the engineering (software) value.
+        Software = Engineering
     }
 }

@@ -7,6 +7,12 @@ namespace Lanrovel.Engineering.ParameterFileManager.Contracts.Model
   {
     SingleAxisDevice,
 
-    MultipleAxesDevice
+    MultipleAxesDevice,
+
+    /// <summary>
+    /// No axis information: no parameter file extension for the device, or none in the file.
+    /// </summary>
+    None,
+    Undefined = None
   }
 }

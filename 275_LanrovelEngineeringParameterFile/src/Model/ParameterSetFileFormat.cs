@@ -10,6 +10,10 @@ namespace Lanrovel.Engineering.ParameterFileManager.Contracts.Model
     Csv = 2,
     Txt = 3,
     PrivalixXml = 4,
-    Lda = 5
+    Lda = 5,
+    // The names the file format classes use.
+    Xml = PrivalixXml,
+    XmlEcat = PrivalixXml,
+    LanrovelDrivesApplication = Lda
   }
 }

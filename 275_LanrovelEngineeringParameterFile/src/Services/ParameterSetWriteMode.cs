@@ -14,5 +14,11 @@ namespace Lanrovel.Engineering.ParameterFileManager.Contracts.Services
     /// </summary>
     DifferFactorySettingsPlusAllSafety,
     WriteAccessOnlyPlusAllSafety,
+    // The names the parameter file manager uses.
+    AllParams = Complete,
+    NotDefaultValueParams = DifferFactorySettings,
+    Settings = WriteAccessOnly,
+    SettingsPlusSafetyParams = WriteAccessOnlyPlusAllSafety,
+    SettingsNotDefaultValuePlusSafetyParams = DifferFactorySettingsPlusAllSafety,
   }
 }

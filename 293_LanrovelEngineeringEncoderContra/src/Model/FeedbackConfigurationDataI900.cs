@@ -12,6 +12,8 @@ namespace Lanrovel.Engineering.Encoder.Contracts.Model
         {
             Motor,
             Application,
+            /// <summary>The drive commissioning data import's name for the motor feedback, which gives the actual position.</summary>
+            ActualPosition = Motor,
         }
 
         /// <summary>

@@ -121,6 +121,24 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
     /// OFFSET8 - a signed byte that the OPC adapter sends as one raw byte (no VARIANT type of its own).
     /// </summary>
     Offset8 = 1000,
+
+    // Names of the device object dictionary types as the parameter file formats write them.
+    Integer8 = SByte,
+    Integer16 = Int16,
+    Integer32 = Int32,
+    Integer64 = Int64,
+    Unsigned8 = Byte,
+    Unsigned16 = UInt16,
+    Unsigned32 = UInt32,
+    Unsigned64 = UInt64,
+    Float32 = Float,
+    Float64 = Double,
+    Real32 = Float,
+    Real64 = Double,
+    Single = Float,
+    OctetString = Array,
+    UTF8 = String,
+    DS301ErrorRegister = Byte,
   }
 
   /// <summary>

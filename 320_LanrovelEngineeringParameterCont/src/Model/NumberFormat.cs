@@ -25,5 +25,10 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
         /// Used only for crooked values, if a crooked value should be displayed truncated, that means without fraction.
         /// </summary>
         TruncatedForCrooked = 3,
+
+        /// <summary>
+        /// The name the parameter file formats use for Hex.
+        /// </summary>
+        Hexadecimal = Hex,
     }
 }

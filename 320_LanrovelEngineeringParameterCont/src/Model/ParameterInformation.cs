@@ -14,6 +14,13 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
         /// <summary>
         /// Contains the secondary parameter number. In cas of indexed parameters the "SubIndex" is accessed.
         /// </summary>
-        SubCodeOrSubIndexLevel = 1
+        SubCodeOrSubIndexLevel = 1,
+
+        // The names the parameter file formats use for the same two levels.
+        IndexOrCode = CodeOrIndexLevel,
+        Index = CodeOrIndexLevel,
+        SubindexOrSubcode = SubCodeOrSubIndexLevel,
+        SubIndexOrSubCode = SubCodeOrSubIndexLevel,
+        Subindex = SubCodeOrSubIndexLevel
     }
 }

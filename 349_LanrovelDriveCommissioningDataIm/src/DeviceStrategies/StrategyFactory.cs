@@ -1,5 +1,4 @@
 using Lanrovel.Engineering;
-using Lanrovel.Engineering.Device.Contracts.Model;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Model.Device;
 

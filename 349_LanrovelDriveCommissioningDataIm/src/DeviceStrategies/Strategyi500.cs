@@ -3,12 +3,13 @@ using System.Collections.Generic;
 using System.Globalization;
 using Lanrovel.DriveCommissioningData.Contracts.Model;
 using Lanrovel.Engineering;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Motor.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Model.Device;
 using DcdDocument;
+using ThermalSensor = Lanrovel.Engineering.Motor.Contracts.Model.ThermalSensor;
 
 namespace Lanrovel.DriveCommissioningData.Implementations.DeviceStrategies
 {

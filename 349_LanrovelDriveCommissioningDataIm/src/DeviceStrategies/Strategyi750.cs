@@ -6,6 +6,7 @@ using Lanrovel.Engineering.Motor.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Model.Device;
 using DcdDocument;
+using ThermalSensor = Lanrovel.Engineering.Motor.Contracts.Model.ThermalSensor;
 
 namespace Lanrovel.DriveCommissioningData.Implementations.DeviceStrategies
 {

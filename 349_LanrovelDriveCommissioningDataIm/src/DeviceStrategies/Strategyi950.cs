@@ -8,7 +8,7 @@ using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Model.Device;
 using DcdDocument;
-using Lanrovel.Engineering.Encoder.Contracts.Service;
+using ThermalSensor = Lanrovel.Engineering.Motor.Contracts.Model.ThermalSensor;
 using Lanrovel.Engineering.Encoder.Contracts.Model;
 
 namespace Lanrovel.DriveCommissioningData.Implementations.DeviceStrategies

@@ -13,6 +13,10 @@ namespace Lanrovel.Engineering.ConnectionManager.Contracts.Model
         Offline = NotConnected,
         /// <summary>The names the connection manager gives the states of a device's connection.</summary>
         Connected = Ok,
-        Disconnected = NotConnected
+        Disconnected = NotConnected,
+        /// <summary>The names the motor and drive commissioning implementations use.</summary>
+        Online = Ok,
+        Unknown = 3,
+        NotDefined = Unknown
     }
 }

@@ -14,10 +14,8 @@ namespace Lanrovel.Implementations.ParameterFileManager.FileFormats
 	using System.Linq;
 	using System.Text;
 	using System.Windows.Forms;
-	using Lanrovel.Engineering.Lxd.Code;
-	using Lanrovel.Engineering.Lxd.Common;
+	using DorsaVo;
 	using Lanrovel.Engineering.Customization.Contracts.Services;
-	using Lanrovel.Engineering.Lxd.Object;
 	using Lanrovel.Engineering.Parameter.Contracts.Services;
 	using Lanrovel.Engineering.Configuration.Contracts.Services;
 	using Lanrovel.Engineering.Device.Contracts.Services;

@@ -1,7 +1,6 @@
 namespace Lanrovel.Implementations.ParameterFileManager.FileFormats
 {
     using Engineering;
-    using Engineering.Device.Contracts.Model;
     using Engineering.DeviceApplication.Contracts.Model;
     using Engineering.DeviceApplication.Contracts.Services;
     using Engineering.Parameter.Contracts.Model;

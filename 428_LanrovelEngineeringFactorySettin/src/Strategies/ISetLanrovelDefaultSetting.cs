@@ -13,6 +13,12 @@ namespace Lanrovel.Engineering.FactorySettings.Contracts.Strategies
         bool CanSetLanrovelDefaultSetting { get; }
 
         /// <summary>
+        /// Loads the Lanrovel default setting to the device, reporting progress and errors to the notification.
+        /// </summary>
+        /// <returns>True if the default setting was loaded, otherwise false</returns>
+        bool SetLanrovelDefaultSetting(Lanrovel.Engineering.ParameterSetTransfer.Contracts.SystemFacade.IParameterSetTransferNotification notification);
+
+        /// <summary>
         /// Abort factory settings
         /// </summary>
         void Abort();

@@ -21,7 +21,13 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
         /// <summary>
         /// Supply voltage 460V, only permitted configuration for Uss motors.
         /// </summary>
-        SupplyVoltage460V
+        SupplyVoltage460V,
+
+        /// <summary>The names the motor implementation uses for the values above.</summary>
+        NotDetermined = NotInialized,
+        Max400VAC = SupplyVoltage400V,
+        Max230VAC = SupplyVoltage230V,
+        Max460VAC = SupplyVoltage460V
     }
 
     /// <summary>
@@ -39,7 +45,12 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
         /// <summary>
         /// D-Verschaltung - delta connection (mostly used for 400V).
         /// </summary>
-        D
+        D,
+
+        /// <summary>The names the motor implementation and the drive commissioning data use.</summary>
+        None = NotInitialized,
+        Star = Y,
+        Delta = D
     }
 
     /// <summary>
@@ -50,7 +61,10 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
         Request,
 
         /// <summary>Information.</summary>
-        Information
+        Information,
+
+        /// <summary>The name the motor index uses for every category other than a request.</summary>
+        SubsystemFunction = Information
     }
 
     /// <summary>
@@ -64,7 +78,13 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
         LanrovelMotor,
 
         /// <summary>User motor.</summary>
-        UserMotor
+        UserMotor,
+
+        /// <summary>The motor implementation's name for a Lanrovel motor.</summary>
+        ProprietaryMotor = LanrovelMotor,
+
+        /// <summary>Neither a Lanrovel motor nor a user motor.</summary>
+        Otherwise = 3
     }
 
     /// <summary>
@@ -91,7 +111,11 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
         /// The flag is irrelevant since the inverter firmware support was not requested. 
         /// The inverter defines the characteristic via its parameter value. Only a few device types require this evaluation.
         /// </summary>
-        Unknown
+        Unknown,
+
+        /// <summary>The names the motor implementation uses for True and False.</summary>
+        Yes = True,
+        No = False
     }
 
     /// <summary>
@@ -136,7 +160,36 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
         /// <summary>
         /// Motor contains unknown type of thermal sensor, e.g. because of error detection.
         /// </summary>
-        UnknownType
+        UnknownType,
+
+        /// <summary>Motor uses two PTCs only.</summary>
+        TwoPtc,
+
+        /// <summary>The device does not parameterize a thermal sensor.</summary>
+        NoThermalSensorParameterization,
+
+        /// <summary>Thermal switch (e.g. a bimetal contact).</summary>
+        Switch,
+
+        /// <summary>Motor uses a PTC.</summary>
+        PTC,
+
+        /// <summary>Motor uses an NTC.</summary>
+        NTC,
+
+        /// <summary>Thermal monitoring in the system (inrush), no sensor in the motor.</summary>
+        ThermalInSystemInrush,
+
+        /// <summary>The names the motor implementation and the drive commissioning data use.</summary>
+        NoThermalSensorExists = NoSensorExists,
+        None = NoSensorExists,
+        Unknown = UnknownType,
+        Kty83_110 = Kty83110,
+        Kty83_Ptc = Kty83And2XPtc,
+        Kty84_130 = Kty84130,
+        KTTY = Kty84130,
+        PT1000 = Pt1000,
+        Pt1000_Ptc = Pt1000And2XPtc
     }
 
     /// <summary>
@@ -151,6 +204,12 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
         /// <summary>
         /// Motor description of user motor.
         /// </summary>
-        UserMotorDescription
+        UserMotorDescription,
+
+        /// <summary>The names the motor implementation uses.</summary>
+        ManufacturerMotorDescription = LanrovelMotorDescription,
+        StandardMotor = LanrovelMotorDescription,
+        CustomerMotorDescription = UserMotorDescription,
+        UserMotor = UserMotorDescription
     }
 }

@@ -19,7 +19,24 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
         WithErrors,
 
         /// <summary>Use case was aborted due to a critical error.</summary>
-        Aborted
+        Aborted,
+
+        /// <summary>Use case finished, with a warning.</summary>
+        Warning,
+
+        /// <summary>Use case finished, but some values could not be written.</summary>
+        FinishedWithErrors,
+
+        /// <summary>Use case cannot be performed with this device.</summary>
+        NotPossibleWithDevice,
+
+        /// <summary>The names the motor implementation and the drive commissioning data use.</summary>
+        Unspecified = Undefined,
+        Unknown = Undefined,
+        Successful = Success,
+        Ok = Success,
+        Failed = WithErrors,
+        Error = WithErrors
     }
 
     /// <summary>

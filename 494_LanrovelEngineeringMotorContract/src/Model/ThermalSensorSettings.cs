@@ -418,7 +418,17 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
             /// <summary>
             /// The value of the inverter parameter is to be swichted to 'Specific'.
             /// </summary>
-            Specific
+            Specific,
+
+            /// <summary>
+            /// The characteristic is approximated by a spline.
+            /// </summary>
+            SplineApproximation,
+
+            /// <summary>
+            /// The motor implementation's name for the approximated linear (specific) characteristic.
+            /// </summary>
+            LinearApproximation = Specific
         }
     }
 }

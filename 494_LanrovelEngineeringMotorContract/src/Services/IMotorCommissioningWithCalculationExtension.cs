@@ -14,7 +14,10 @@ namespace Lanrovel.Engineering.Motor.Contracts.Services
     public enum ControllerInitializationUseCase
     {
         AssignMotor,
-        InitializeControllerSettingsOnly
+        InitializeControllerSettingsOnly,
+        // The names the motor implementation uses.
+        RegularMotor = AssignMotor,
+        ProprietaryMotor = InitializeControllerSettingsOnly
     }
 
     /// <summary>

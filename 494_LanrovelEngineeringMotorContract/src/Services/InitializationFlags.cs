@@ -23,6 +23,9 @@ namespace Lanrovel.Engineering.Motor.Contracts.Services
         ProtectionSettings = 256,
         SynchronousMachineControl = 512,
         SlvcController = 1024,
-        FixBoost = 2048
+        FixBoost = 2048,
+        // The names the motor implementation uses.
+        SpeedControllerSettings = SpeedController,
+        InitializeSlvcController = SlvcController
     }
 }

@@ -9,6 +9,11 @@ namespace Lanrovel.Engineering.Motor.Contracts.Services
         /// The parameter id does not exist on the device.
         /// </summary>
         ParameterNotFound,
-        Other
+        Other,
+
+        /// <summary>
+        /// The value text could not be parsed for the parameter.
+        /// </summary>
+        ParsingFailed
     }
 }

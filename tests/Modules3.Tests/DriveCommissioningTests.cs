@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using System.Linq;
+using Lanrovel.DriveCommissioningData.Contracts.Services;
+using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
+using Moq;
+using Xunit;
+
+namespace Modules3.Tests
+{
+    public class DriveCommissioningTests
+    {
+        private static IDriveCommissioningDataService Service => Modules3System.Get<IDriveCommissioningDataService>();
+
+        [Fact]
+        public void DcdOperatingPointFindsTheMotorInTheMotorCatalogue()
+        {
+            Assert.Equal(3, Modules3System.ManufacturerIndex.Entries.Count);
+            var dcd = Service.Read(Modules3System.WriteDcd("1.0",
+                "<Motor><OperatingPoint Voltage=\"400\" Frequency=\"50\" C86Code=\"4711\" CircuitConfiguration=\"D\"/></Motor>"));
+
+            // Same code, voltage and frequency: only the motor wired in delta ("Dreieck") fits.
+            Assert.Equal(new[] { "m-delta" }, Service.SearchMotor(dcd).Select(e => e.Id));
+
+            // Without the C86 code the catalogue cannot be searched.
+            var withoutCode = Service.Read(Modules3System.WriteDcd("1.0",
+                "<Motor><OperatingPoint Voltage=\"400\" Frequency=\"50\" CircuitConfiguration=\"D\"/></Motor>"));
+            Assert.Null(Service.SearchMotor(withoutCode));
+        }
+
+        [Fact]
+        public void OnlyFormatOneDotZeroIsSupportedAndAnUnreadableFileCannotBeTold()
+        {
+            Assert.True(Service.FormatSupported(Modules3System.WriteDcd("1.0", "")));
+            Assert.False(Service.FormatSupported(Modules3System.WriteDcd("1.0.0", "")));
+            var garbage = Path.Combine(Modules3System.InstallationFolder.FullName, "garbage.dcd");
+            File.WriteAllText(garbage, "not xml");
+            Assert.Null(Service.FormatSupported(garbage));
+            Assert.Throws<ArgumentNullException>(() => Service.Read(""));
+        }
+
+        [Fact]
+        public void ImportNeedsTheCustomizationAndADeviceFamilyWhoseTypeMatchesTheDcd()
+        {
+            var i950 = Modules3System.Device("1900A1");
+            var unknown = Modules3System.Device("XYZ");
+            var dcd = Service.Read(Modules3System.WriteDcd("1.0", "<Inverter><Type EncodedTypePattern=\"1900\"/></Inverter>"));
+
+            Modules3System.Customization.Setup(c => c.EasyStarter.IsDcdImportSupported).Returns(false);
+            Assert.False(Service.ImportSupported(i950));
+            Modules3System.Customization.Setup(c => c.EasyStarter.IsDcdImportSupported).Returns(true);
+            Assert.True(Service.ImportSupported(i950));
+            Assert.False(Service.ImportSupported(unknown));
+
+            Assert.True(Service.IsCompatible(i950, dcd));
+            Assert.False(Service.IsCompatible(Modules3System.Device("69075001"), dcd));
+        }
+
+        [Fact]
+        public void ImportIsRefusedOfflineAndAllowedWithoutADefinedConnectionState()
+        {
+            var i750 = Modules3System.Device("69075003");
+
+            Modules3System.ConnectionManager.Setup(m => m.GetConnectionState(i750)).Returns(ConnectionState.Offline);
+            var offline = Service.DeviceStatusAllowsImport(i750);
+            Assert.False(offline.ResultObject);
+            Assert.Equal("Connection is needed to apply the data.", offline.ErrorObject);
+
+            Modules3System.ConnectionManager.Setup(m => m.GetConnectionState(i750)).Returns(ConnectionState.NotDefined);
+            Assert.True(Service.DeviceStatusAllowsImport(i750).ResultObject);
+
+            // A device of no known family gets no strategy and a reason instead of null.
+            var unknown = Service.DeviceStatusAllowsImport(Modules3System.Device("XYZ"));
+            Assert.False(unknown.ResultObject);
+            Assert.NotNull(unknown.ErrorObject);
+        }
+    }
+}
