@@ -23,5 +23,8 @@ namespace Lanrovel.Engineering.Device.Contracts.Services
         ReadOnlyCollection<ISlotDescription> GetSlotDescriptions(IDeviceDescription deviceDescription);
 
         void ResolvePreview(IDescription description);
+
+        /// <summary>The description package file (*.ldp) the description was read from; null when unknown.</summary>
+        System.IO.FileInfo GetDescriptionFile(IDescription description);
     }
 }

@@ -9,7 +9,7 @@ using Lanrovel.Engineering;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.GciManager.Contracts.Model;
 using Lanrovel.Engineering.GciManager.Contracts.Services;
-using Lanrovel.Engineering.Lxd;
+using DorsaVo;
 using Lanrovel.Engineering.PackageManagement.Contracts.Model;
 using Lanrovel.Engineering.PackageManagement.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;

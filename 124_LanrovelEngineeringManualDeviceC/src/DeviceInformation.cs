@@ -76,7 +76,7 @@ namespace Lanrovel.Engineering.ManualDeviceControl.Main.Implementations.Engine
         {
             // Only functions in an operation mode other than None are released; idle ones are not
             // waited for.
-            IDeviceFunction[] functions = [.. this.movementFunctions.Value.Where(e => e.OperationMode != OperationMode.None)];
+            IDeviceFunction[] functions = [.. this.movementFunctions.Value.Where(e => e.OperationMode != DeviceOperationMode.Off)];
 
             int counter = functions.Length;
             // Returning early avoids waiting on an event that no callback would ever set.

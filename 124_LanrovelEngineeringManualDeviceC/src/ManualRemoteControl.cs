@@ -15,6 +15,7 @@ using Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts.Setpoint;
 using Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts.ReversingDrive;
 using Lanrovel.Model.Device;
 using Lanrovel.Engineering.ManualDeviceControl.Functions.OpenLoop.Process;
+using ComponentNature = Lanrovel.Engineering;
 
 namespace Lanrovel.Engineering.ManualDeviceControl.Main.Implementations.Engine
 {

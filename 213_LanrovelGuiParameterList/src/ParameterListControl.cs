@@ -7,7 +7,6 @@ using System.Linq;
 using System.Windows.Forms;
 
 using Lanrovel.Engineering.Action.Contracts.Services;
-using Lanrovel.Engineering.ConnectionManager.Contracts.Model.Events;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;

@@ -5,7 +5,7 @@ using Lanrovel.Engineering;
 using Lanrovel.Engineering.AddInManagement.Contracts.Model;
 using Lanrovel.Engineering.AddInManagement.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Model.Device;
 
 namespace Lanrovel.AddIn.DeviceIPC
@@ -141,6 +141,15 @@ namespace Lanrovel.AddIn.DeviceIPC
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// Creates this add-in's control by its type, without a description or device; other types
+        /// give null.
+        /// </summary>
+        public TAddInControlType CreateControl<TAddInControlType>() where TAddInControlType : IAddInControl
+        {
+            return typeof(TAddInControlType) == typeof(DiagnosisControl) ? (TAddInControlType)(IAddInControl)new DiagnosisControl() : default(TAddInControlType);
         }
 
         public void ReleaseAddInControl(IAddInControl addInControl)

@@ -18,5 +18,7 @@ namespace Lanrovel.Engineering.Configuration.Contracts.Model
         SessionStorage = ApplicationUser,
         /// <summary>The name the display settings and device add-ins use for <see cref="ApplicationUser"/>.</summary>
         User = ApplicationUser,
+        /// <summary>The name the parameter list stores its column widths under, the same for every device.</summary>
+        DeviceIndependent = ApplicationUser,
     }
 }

@@ -20,6 +20,9 @@ namespace Lanrovel.Engineering.HelpManager.Contracts.Services
         Lib = DownToDeviceModuleHelp,
         Device = DownToDeviceHelp,
         ProductHelp = DownToProductHelp,
-        MainHelp = DownToMainHelp
+        MainHelp = DownToMainHelp,
+
+        // The parameter list's name for help of the parameter's own device only.
+        ExactMatch = DownToDeviceHelp
     }
 }

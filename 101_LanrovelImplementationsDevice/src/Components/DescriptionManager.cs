@@ -222,5 +222,10 @@ namespace Lanrovel.Implementations.Device.Components
                 lxdDescription.ResolvePreview();
             }
         }
+
+        public FileInfo GetDescriptionFile(IDescription description)
+        {
+            return (description as LxdDescription)?.EnclosingDocumentPackageFile;
+        }
     }
 }

@@ -16,6 +16,7 @@ using Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts.RotationIndi
 using Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts.Setpoint;
 using Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts.ReversingDrive;
 using Lanrovel.Model.Device;
+using IControllerState = Lanrovel.Engineering.Device.Contracts.Strategies.IControllerState;
 
 namespace Lanrovel.Engineering.ManualDeviceControl.Main.Implementations.Engine.Provider
 {

@@ -13,6 +13,14 @@ namespace Lanrovel.Engineering.ManualDeviceControl.Main.Services.Contracts
 
         DeviceError,
 
-        FatalError
+        FatalError,
+
+        /// <summary>
+        /// The names the remote control's status tracing uses: Error is a device error, Fatal a
+        /// fatal one, Reason an error of unknown cause.
+        /// </summary>
+        Error = DeviceError,
+        Fatal = FatalError,
+        Reason = UnknownError
     }
 }

@@ -8,7 +8,6 @@ using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using System.Resources;
 using System.Xml;
-using GuiToolbox;
 using Microsoft.Practices.Unity;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.ServiceDataUpload.Contracts.FunctionExtensions;

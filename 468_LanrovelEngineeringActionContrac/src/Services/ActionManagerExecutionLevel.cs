@@ -16,6 +16,10 @@ namespace Lanrovel.Engineering.Action.Contracts.Services
         /// <summary>
         /// All the actions can be executed. All other points of control let their state to the situation.
         /// </summary>
-        AllActionsExecutable
+        AllActionsExecutable,
+        /// <summary>
+        /// The parameter list's name for <see cref="AllActionsExecutable"/>: values may be edited.
+        /// </summary>
+        Full = AllActionsExecutable
     }
 }

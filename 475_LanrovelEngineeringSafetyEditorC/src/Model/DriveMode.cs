@@ -7,6 +7,14 @@ namespace Lanrovel.Engineering.SafetyEditor.Contracts.Model
   {
     None,
     LogicDrive,
-    MotionDrive
+    MotionDrive,
+
+    /// <summary>
+    /// All matches a parameter set of any drive mode; SmartControl and SmartExpert are the modes of
+    /// the i900 safety options.
+    /// </summary>
+    All,
+    SmartControl,
+    SmartExpert
   }
 }
