@@ -1,0 +1,16 @@
+namespace Lanrovel.Engineering.GuiSupport.Contracts.Services
+{
+    /// <summary>
+    /// The licence state as the tools' windows show it: whether a trial runs, and the hint that
+    /// tells the user so.
+    /// </summary>
+    [Service]
+    public interface IGuiSupport
+    {
+        /// <summary>True while a registered test licence has days left.</summary>
+        bool IsTestLicenseActive { get; }
+
+        /// <summary>Tells the user that a test licence runs and how many days it has left.</summary>
+        void ShowTestLicenseHint();
+    }
+}

@@ -1,0 +1,18 @@
+using Lanrovel.Engineering.GuiSupport.Contracts.Services;
+using Xunit;
+
+namespace Modules6.Tests
+{
+    public class GuiSupportTests
+    {
+        /// <summary>
+        /// The tools ask IGuiSupport whether to show the test licence hint; it reads the trial
+        /// through the licence manager that EasyLicenseModule registers. This machine has none.
+        /// </summary>
+        [Fact]
+        public void IsTestLicenseActive_IsFalseWithoutARegisteredTrial()
+        {
+            Assert.False(Modules6System.Get<IGuiSupport>().IsTestLicenseActive);
+        }
+    }
+}

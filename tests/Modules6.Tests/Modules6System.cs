@@ -1,0 +1,49 @@
+using Lanrovel.Engineering;
+using Lanrovel.Engineering.Customization.Contracts.Services;
+using Lanrovel.Engineering.Device.Contracts.Services;
+using Lanrovel.Engineering.EasyLicense.Implementations;
+using Lanrovel.Engineering.GuiSupport.Implementations;
+using Lanrovel.Engineering.PackageManagement.Contracts.Services;
+using Lanrovel.Engineering.Parameter.Contracts.Services;
+using Lanrovel.Implementations.HelpManager.ParameterHints;
+using Moq;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Modules6.Tests
+{
+    /// <summary>
+    /// The engineering system as Initializer.StartEngineeringSystem starts these parts: their
+    /// modules added to the SystemManager. The customization (498 is out), the parameter,
+    /// description, device module and module repository managers are not in this build's reach
+    /// here: Moq doubles stand in for them.
+    /// </summary>
+    internal static class Modules6System
+    {
+        public static readonly Mock<IParameterManager> ParameterManager = new Mock<IParameterManager>();
+        public static readonly Mock<IDescriptionManager> DescriptionManager = new Mock<IDescriptionManager>();
+        public static readonly Mock<IDeviceModuleManager> DeviceModuleManager = new Mock<IDeviceModuleManager>();
+        public static readonly Mock<IModuleRepositoryAccess> ModuleRepositoryAccess = new Mock<IModuleRepositoryAccess>();
+
+        static Modules6System()
+        {
+            SystemManager.Initialize()
+                .Add(new EasyLicenseModule())
+                .Add(new GuiSupportModule())
+                .Add(new HelpManagerParameterHintsModule());
+            SystemManager.Startup();
+            var customization = new Mock<ICustomization>();
+            customization.Setup(c => c.CompanyNameKey).Returns("Lanrovel");
+            SystemManager.RegisterInstance(customization.Object);
+            SystemManager.RegisterInstance(ParameterManager.Object);
+            SystemManager.RegisterInstance(DescriptionManager.Object);
+            SystemManager.RegisterInstance(DeviceModuleManager.Object);
+            SystemManager.RegisterInstance(ModuleRepositoryAccess.Object);
+        }
+
+        public static TService Get<TService>()
+        {
+            return SystemManager.GetService<TService>();
+        }
+    }
+}
