@@ -13,7 +13,9 @@ namespace ElviLia.Model
         {
             Engineering,
             Device,
-            Undefined
+            Undefined,
+            /// <summary>Values written from their binary form; read back with the list's default type.</summary>
+            Binary
         }
 
         protected LDAParameterValueBase(LDAElement parentLdaElement)

@@ -7,14 +7,26 @@ namespace ElviLia.Model
 {
     /// <summary>
     /// Opening an LDA file: the file is a zip archive whose root folder holds the archive document
-    /// (the XML file with the <see cref="LDAArchive.ArchiveElementName"/> root element).
+    /// (the XML file with the <see cref="LDAArchive.ArchiveElementName"/> root element) and may hold
+    /// the LDA XML document; the files of the areas lie in the sub folders named by GetFolderName.
     /// </summary>
     public partial class LDAPreview
     {
         /// <summary>
         /// The archive document of the opened file.
         /// </summary>
-        public LDAArchive LDAArchive { get; private set; }
+        public LDAArchive LDAArchive { get; protected set; }
+
+        /// <summary>
+        /// The LDA XML document (parameter values, description and tooling) of the opened file;
+        /// null when the file holds none.
+        /// </summary>
+        public LDAXml LDAXml { get; protected set; }
+
+        /// <summary>
+        /// The file that was opened, or the one last saved to.
+        /// </summary>
+        public FileInfo LdaFile { get; protected set; }
 
         /// <summary>
         /// Opens the LDA file for a preview of its metadata.
@@ -42,34 +54,52 @@ namespace ElviLia.Model
                 {
                     foreach (var entry in zipArchive.Entries)
                     {
-                        // Only XML files of the root folder (the archive area) are looked at.
+                        // Files of the areas (sub folders) are kept for GetFileNames and OpenFile;
+                        // folder entries themselves carry no content.
                         if (entry.FullName.IndexOfAny(new[] { '/', '\\' }) >= 0 || !entry.Name.EndsWith(".xml", StringComparison.OrdinalIgnoreCase))
                         {
+                            if (entry.Name.Length > 0)
+                            {
+                                lda.ReadFile(entry);
+                            }
                             continue;
                         }
 
                         using (var xmlReader = XmlReader.Create(entry.Open()))
                         {
                             xmlReader.MoveToContent();
-                            if (xmlReader.LocalName != LDAArchive.ArchiveElementName)
+                            LDADocument document;
+                            if (xmlReader.LocalName == LDAArchive.ArchiveElementName)
                             {
-                                continue;
+                                document = lda.LDAArchive = new LDAArchive();
                             }
-
-                            var archive = new LDAArchive();
-                            if (previewOnly)
+                            else if (xmlReader.LocalName == LDAXml.DocumentElementName)
                             {
-                                archive.ReadPreview(xmlReader);
+                                document = lda.LDAXml = new LDAXml();
                             }
                             else
                             {
-                                archive.Read(xmlReader);
+                                // Any other XML file of the root folder is a file of the archive area.
+                                lda.ReadFile(entry);
+                                continue;
                             }
 
-                            lda.LDAArchive = archive;
-                            return new LDAResult<T>(lda, null);
+                            if (previewOnly)
+                            {
+                                document.ReadPreview(xmlReader);
+                            }
+                            else
+                            {
+                                document.Read(xmlReader);
+                            }
                         }
                     }
+                }
+
+                if (lda.LDAArchive != null)
+                {
+                    lda.LdaFile = ldaFile;
+                    return new LDAResult<T>(lda, null);
                 }
 
                 return new LDAResult<T>(null, new InvalidDataException("No archive document in " + ldaFile.FullName));

@@ -20,6 +20,16 @@ namespace ElviLia.Model
                     return "Description";
                 case FileArea.IoLink:
                     return "IoLink";
+                case FileArea.General:
+                    return "General";
+                case FileArea.Parameterset:
+                    return "Parameterset";
+                case FileArea.Documents:
+                    return "Documents";
+                case FileArea.Modules:
+                    return "Modules";
+                case FileArea.None:
+                    return "None";
                 default:
                     return string.Empty;
             }

@@ -186,7 +186,7 @@ namespace ElviLia.Model
         {
             // Archive stores the bare file name, which puts it at the root of the package. The
             // other areas prefix the area folder and a backslash, so "a.xml" in FileArea.Load
-            // becomes "Load\a.xml". A FileArea value not listed here leaves Path as it was.
+            // becomes "Load\a.xml". The areas not listed here prefix their folder name the same way.
             switch (fileArea)
             {
                 case FileArea.Archive:
@@ -202,6 +202,9 @@ namespace ElviLia.Model
                     break;
                 case FileArea.Description:
                     Path = string.Format(CultureInfo.InvariantCulture, "{0}\\{1}", "Description", fileName);
+                    break;
+                default:
+                    Path = string.Format(CultureInfo.InvariantCulture, "{0}\\{1}", LDAPreview.GetFolderName(fileArea), fileName);
                     break;
             }
         }

@@ -6,6 +6,10 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Model
     public enum AddressType
     {
         Code = 0,
-        Index = 1
+        Index = 1,
+        /// <summary>Symbolic code addressing is code addressing.</summary>
+        SymCode = Code,
+        /// <summary>Object addressing is index addressing.</summary>
+        Object = Index
     }
 }

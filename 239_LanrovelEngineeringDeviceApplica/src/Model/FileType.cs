@@ -8,6 +8,10 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Model
         LoadFile,
         SafetyFile,
         DescriptionFile,
-        IoLinkFile
+        IoLinkFile,
+        General,
+        Parametersets,
+        Documentation,
+        Modules
     }
 }

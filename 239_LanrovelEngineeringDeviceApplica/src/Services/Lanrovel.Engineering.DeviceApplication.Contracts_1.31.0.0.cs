@@ -107,7 +107,11 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Services
         MemoryModuleSlot,
         SafetyModuleSlot,
         CommunicationModule1Slot,
-        CommunicationModule2Slot
+        CommunicationModule2Slot,
+        Control = CommunicationModule1Slot,
+        Two = CommunicationModule2Slot,
+        Memory = MemoryModuleSlot,
+        Safety = SafetyModuleSlot
     }
 
     public interface ILoaderConfigurationBuilder

@@ -87,6 +87,7 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
     Undefined = Empty,
     Short = Int16,
     Int = Int32,
+    Dint = Int32,
     Long = Int64,
     Ushort = UInt16,
     Uint = UInt32,
@@ -139,6 +140,23 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
     OctetString = Array,
     UTF8 = String,
     DS301ErrorRegister = Byte,
+
+    // Names the parameter implementations (509) use; Sint..Lreal are the IEC 61131 names.
+    Int8U = Byte,
+    IntegerIeee8 = SByte,
+    UnsignedInteger8 = Byte,
+    UnsignedInteger16 = UInt16,
+    UnsignedInteger32 = UInt32,
+    VisableString = String,
+    T_VisibleString = String,
+    Char = String,
+    ByteStringSizeUnlimited = Array,
+    Sint = SByte,
+    Lint = Int64,
+    Udint = UInt32,
+    Ulint = UInt64,
+    Real = Float,
+    Lreal = Double,
   }
 
   /// <summary>

@@ -11,9 +11,19 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
         Device = 0,
 
         /// <summary>
+        /// The name the service data upload (063) reads over the device's connection under.
+        /// </summary>
+        Connection = Device,
+
+        /// <summary>
         /// From the offline value.
         /// </summary>
         Offline = 1,
+
+        /// <summary>
+        /// The SliceIO combo boxes' name for <see cref="Offline"/>: the drive's offline data set.
+        /// </summary>
+        DriveOfflineDataSet = Offline,
 
         /// <summary>
         /// The value a view shows: the device value while the device is online, else the offline value.
@@ -28,6 +38,14 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
         /// <summary>
         /// From the device while it is online.
         /// </summary>
-        Online = 4
+        Online = 4,
+
+        // Names the parameter implementations (509) use: a device read result, the offline value
+        // shown after a disconnect, and the cached (offline) value that a dependency reads.
+        DeviceProject = Device,
+
+        LastValueOffline = Offline,
+
+        CachedValue = Offline
     }
 }

@@ -28,6 +28,36 @@ namespace ElviLia
         /// <summary>
         /// 'IO link' file area
         /// </summary>
-        IoLink
+        IoLink,
+
+        /// <summary>
+        /// 'General' file area (also named 'Offline': the loader configuration lies here)
+        /// </summary>
+        General,
+
+        /// <summary>
+        /// The offline area is the general area
+        /// </summary>
+        Offline = General,
+
+        /// <summary>
+        /// 'Parameterset' file area
+        /// </summary>
+        Parameterset,
+
+        /// <summary>
+        /// 'Documents' file area
+        /// </summary>
+        Documents,
+
+        /// <summary>
+        /// 'Modules' file area
+        /// </summary>
+        Modules,
+
+        /// <summary>
+        /// No area: stands for file types that have none, and holds no files
+        /// </summary>
+        None
     }
 }

@@ -28,6 +28,10 @@ namespace Lanrovel.Engineering.DataTransferManager.Contracts.Model
         /// <summary>
         /// The status is aborted
         /// </summary>
-        Aborted
+        Aborted,
+
+        /// <summary>The names the service data upload (063) sets its transfer states under.</summary>
+        Ok = Successful,
+        Error = Failed
     }
 }

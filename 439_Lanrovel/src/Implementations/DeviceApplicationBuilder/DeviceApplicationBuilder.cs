@@ -972,6 +972,14 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
                     return FileArea.Documents;
                 case FileType.Modules:
                     return FileArea.Modules;
+                case FileType.LoadFile:
+                    return FileArea.Load;
+                case FileType.SafetyFile:
+                    return FileArea.Safety;
+                case FileType.DescriptionFile:
+                    return FileArea.Description;
+                case FileType.IoLinkFile:
+                    return FileArea.IoLink;
                 default:
                     return FileArea.None;
             }

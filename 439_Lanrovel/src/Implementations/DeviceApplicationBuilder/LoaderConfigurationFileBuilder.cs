@@ -5,6 +5,7 @@ using Lanrovel.Engineering.Compression.FileSystem.File;
 using Lanrovel.Engineering.DeviceApplication.Contracts.Model;
 using Lanrovel.Engineering.DeviceApplication.Contracts.Services;
 using ElviLia;
+using ElviLia.Model;
 using Lanrovel.Implementations.DeviceApplicationBuilder.Model;
 using Lanrovel.Implementations.DeviceApplicationBuilder.Properties;
 

@@ -1,9 +1,7 @@
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.DeviceApplication.Contracts.Model;
 using Lanrovel.Engineering.DeviceApplication.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Code;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Object;
+using DorsaVo;
 using Lanrovel.Implementations.DeviceApplicationBuilder.Properties;
 using ElviLia.Model;
 using System;
