@@ -23,10 +23,6 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies
         {
             SystemManager.RegisterStrategyComponent<IMotorCommissioning, MotorCommissioningi500>();
 
-            SystemManager.RegisterStrategyComponent<IMotorCommissioning, MotorCommissioningi700>();
-
-            SystemManager.RegisterStrategyComponent<IMotorCommissioning, MotorCommissioningI900>();
-
             // ControllerPlatformIdentificationStrategy is abstract, so this registration depends
             // on how RegisterStrategyComponent resolves it.
             SystemManager.RegisterStrategyComponent<IIdentification, ControllerPlatformIdentificationStrategy>();
@@ -54,10 +50,6 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies
 
             SystemManager.RegisterStrategyComponent<IOpticalTracking, OpticalTrackingIndex0x2021>();
             
-            SystemManager.RegisterStrategyComponent<IManualControl, ManualControlI900>();
-
-            SystemManager.RegisterStrategyComponent<IManualControl, ManualControli700>();
-
             SystemManager.RegisterStrategyComponent<IAxisDetector, AxisDetectori700>();
 
             SystemManager.RegisterStrategyComponent<IAxisDetector, AxisDetectori900>();

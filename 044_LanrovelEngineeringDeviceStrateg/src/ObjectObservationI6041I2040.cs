@@ -53,7 +53,7 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies
       if (0x6041 == id.Index)
       {
         // 24641
-        var controllerState = ((System.Convert.ToUInt16(parameterValue.DeviceValue, CultureSettings.RegionalSettings) & 4) == 4) ? ControllerState.Inhibit : ControllerState.Active;
+        var controllerState = ((System.Convert.ToUInt16(parameterValue.DeviceValue, CultureSettings.RegionalSettings) & 4) == 4) ? ControllerState.Inhibit : ControllerState.Enabled;
         // Bit 2 (4) set reports the controller as inhibited, for example 0x0004 gives Inhibit.
         ControllerStateNotification.NotifyControllerStateChanged(Device, controllerState);
 

@@ -5,6 +5,7 @@ using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Model.Device;
 using Microsoft.Practices.Unity;
+using IOpticalTracking = Lanrovel.Engineering.Device.Contracts.Strategies.IOpticalTracking;
 
 namespace Lanrovel.Engineering.DeviceStrategies.Strategies
 {

@@ -29,5 +29,19 @@ namespace Lanrovel.Engineering.SliceIO.Contracts.Strategies
         int GetNumberOfChannels(IDeviceModule module);
 
         int[] GetModuleSpecificIndexListOfBaseDevice();
+
+        /// <summary>
+        /// The CAN station's running offsets of a module among the modules before it, which its
+        /// configuration grid adds to the object indices and sub-indices of the station.
+        /// </summary>
+        int GetChannelOffset(IDeviceModule module);
+
+        int GetModuleOffset(IDeviceModule module, bool digitalModules, bool analogModules, bool inputModules, bool outputModules, bool counterModules);
+
+        int GetCounterIndex5400Offset(IDeviceModule module);
+
+        int GetCounterIndexOffset(IDeviceModule module, int index);
+
+        int GetCounterIndex5410Offset(IDeviceModule module);
     }
 }

@@ -8,5 +8,9 @@ namespace Lanrovel.Engineering.WriteAccessProtection.Contracts.Model
         Unprotected,
         WriteProtectedOwning,
         WriteProtectedNotOwning,
+        // The device's own write protection (0x2040, device strategies library 044).
+        Unlocked = Unprotected,
+        Locked,
+        PermanentlyLocked,
     }
 }

@@ -10,5 +10,9 @@ namespace Lanrovel.Model.Device
         Running,
         None,
         InvalidState,
+        // Whether the device holds the right application (device strategies library, 044).
+        Correct,
+        Incorrect,
+        Unavailable,
     }
 }

@@ -8,5 +8,8 @@ namespace Lanrovel.Model.Device
         SingleAxis,
         AxisA,
         AxisB,
+        // The names the device strategies library (044) gives the axis of a single-axis device.
+        Axis0 = SingleAxis,
+        First = SingleAxis,
     }
 }

@@ -10,5 +10,8 @@ namespace Lanrovel.Model.Device
         Enabled,
         Inhibit,
         InvalidState,
+        // The controller platform states (device strategies library, 044).
+        Booting,
+        Online,
     }
 }

@@ -8,5 +8,10 @@ namespace Lanrovel.Model.Device
         Unknown,
         Fault,
         NoFault,
+        // The names the device strategies library (044) uses.
+        Present = Fault,
+        Active = Fault,
+        NotPresent = NoFault,
+        Inactive = NoFault,
     }
 }

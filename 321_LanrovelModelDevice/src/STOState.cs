@@ -8,5 +8,8 @@ namespace Lanrovel.Model.Device
         Unknown,
         Inactive,
         Active,
+        // The names the device strategies library (044) uses: STO inhibits the drive, or has released it.
+        Inhibit = Active,
+        Released = Inactive,
     }
 }

@@ -71,6 +71,28 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies.Properties
     }
 
     /// <summary>
+    ///   Looks up a localized string similar to Gear unit.
+    /// </summary>
+    public static string AxisName1
+    {
+      get
+      {
+        return ResourceManager.GetString("AxisName1", resourceCulture);
+      }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Fixed gear.
+    /// </summary>
+    public static string AxisName2
+    {
+      get
+      {
+        return ResourceManager.GetString("AxisName2", resourceCulture);
+      }
+    }
+
+    /// <summary>
     ///   Looks up a localized string similar to Value.
     /// </summary>
     public static string AnalogInputChannel

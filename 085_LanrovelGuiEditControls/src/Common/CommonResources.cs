@@ -13,6 +13,8 @@ namespace Lanrovel.Gui.Common
 
         public static string Information => ResourceManager.GetString("Information");
 
+        public static string DiagnosisInfo => ResourceManager.GetString("DiagnosisInfo");
+
         public static Image ImageWarning => SystemIcons.Warning.ToBitmap();
 
         public static Image Warning16x16 => new Bitmap(SystemIcons.Warning.ToBitmap(), 16, 16);

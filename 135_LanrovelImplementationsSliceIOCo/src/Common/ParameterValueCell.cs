@@ -4,6 +4,7 @@ using System.Text;
 using System.Windows.Forms;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
+using Lanrovel.Gui.ParameterList;
 using Microsoft.Practices.Unity;
 
 namespace Lanrovel.Implementations.SliceIO.Controls.Common

@@ -117,7 +117,7 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT
 			// 
 			// pictureBox1
 			// 
-			this.pictureBox1.Image = global::Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.Resources.EPM_S700_250x325;
+			this.pictureBox1.Image = global::Lanrovel.Implementations.SliceIO.Controls.Resources.EPM_S700_250x325;
 			resources.ApplyResources(this.pictureBox1, "pictureBox1");
 			this.pictureBox1.Name = "pictureBox1";
 			this.pictureBox1.TabStop = false;

@@ -15,7 +15,6 @@ using Lanrovel.Gui.DiagnosisControl;
 using Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.DeviceIdentification;
 using Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.ModuleIdentification;
 using Lanrovel.Model.Device;
-using Lanrovel.Model.SliceIO;
 using IDevice = Lanrovel.Model.Device.IDevice;
 
 namespace Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT

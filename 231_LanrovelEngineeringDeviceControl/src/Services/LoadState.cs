@@ -33,6 +33,13 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.Contracts.Services
         /// <summary>
         /// The logbook retrieving has been cancelled by the user.
         /// </summary>
-        Aborted
+        Aborted,
+
+        // The names the device strategies library (044) reports the same states under.
+        ChecksumChanged,
+        Reload,
+        Init = Initializing,
+        Load = Reading,
+        Abort = Aborted
     }
 }

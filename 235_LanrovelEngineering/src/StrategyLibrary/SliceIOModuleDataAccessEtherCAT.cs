@@ -589,6 +589,33 @@ namespace Lanrovel.Engineering.StrategyLibrary
             return moduleSpecificIndexInBaseDevice;
         }
 
+        // The EtherCAT station addresses each module by its own indices; only the CAN station
+        // counts offsets over the modules before it, and only its configuration grid asks.
+        int IModuleDataAccess.GetChannelOffset(IDeviceModule module)
+        {
+            throw new NotSupportedException("An EtherCAT station has no channel offsets.");
+        }
+
+        int IModuleDataAccess.GetModuleOffset(IDeviceModule module, bool digitalModules, bool analogModules, bool inputModules, bool outputModules, bool counterModules)
+        {
+            throw new NotSupportedException("An EtherCAT station has no module offsets.");
+        }
+
+        int IModuleDataAccess.GetCounterIndex5400Offset(IDeviceModule module)
+        {
+            throw new NotSupportedException("An EtherCAT station has no counter offsets.");
+        }
+
+        int IModuleDataAccess.GetCounterIndexOffset(IDeviceModule module, int index)
+        {
+            throw new NotSupportedException("An EtherCAT station has no counter offsets.");
+        }
+
+        int IModuleDataAccess.GetCounterIndex5410Offset(IDeviceModule module)
+        {
+            throw new NotSupportedException("An EtherCAT station has no counter offsets.");
+        }
+
         #endregion
 
         #region private methods

@@ -16,6 +16,14 @@ namespace Lanrovel.Engineering.ServiceDataUpload.Contracts.Model
         Starting = Initializing,
         Completed = Finished,
         Faulted = Failed,
-        Aborting = Aborted
+        Aborting = Aborted,
+        // The names the device strategies library (044) reports under.
+        Calculating,
+        Reloading,
+        Success = Finished,
+        Error = Failed,
+        Initialize = Initializing,
+        Loading = Reading,
+        Idle = None
     }
 }

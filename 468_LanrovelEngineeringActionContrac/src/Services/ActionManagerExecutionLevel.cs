@@ -20,6 +20,18 @@ namespace Lanrovel.Engineering.Action.Contracts.Services
         /// <summary>
         /// The parameter list's name for <see cref="AllActionsExecutable"/>: values may be edited.
         /// </summary>
-        Full = AllActionsExecutable
+        Full = AllActionsExecutable,
+        /// <summary>
+        /// The SliceIO configuration and diagnosis pages' names for <see cref="AllActionsExecutable"/>:
+        /// their values may be edited and their alarms reset.
+        /// </summary>
+        Online = AllActionsExecutable,
+        OfflineOrBlocking = AllActionsExecutable,
+        LocalParameterization = AllActionsExecutable,
+        Config = AllActionsExecutable,
+        OutputDelayTime = AllActionsExecutable,
+        Extended = AllActionsExecutable,
+        ExpertWithDebugCommands = AllActionsExecutable,
+        Default = AllActionsExecutable
     }
 }

@@ -26,6 +26,11 @@ namespace Lanrovel.Engineering.Motor.Contracts.Services
         FixBoost = 2048,
         // The names the motor implementation uses.
         SpeedControllerSettings = SpeedController,
-        InitializeSlvcController = SlvcController
+        InitializeSlvcController = SlvcController,
+        // The names the device strategies library (044) uses.
+        CascadeControl = 4096,
+        SLVCController = SlvcController,
+        SLVCSettings = VfcSettings,
+        FixBoostSettings = FixBoost
     }
 }

@@ -14,6 +14,11 @@ namespace Lanrovel.Engineering.Motor.Contracts.Services
         /// <summary>
         /// The value text could not be parsed for the parameter.
         /// </summary>
-        ParsingFailed
+        ParsingFailed,
+
+        /// <summary>
+        /// The value lies outside the value range of the parameter.
+        /// </summary>
+        ParameterValueNotInValueRange
     }
 }

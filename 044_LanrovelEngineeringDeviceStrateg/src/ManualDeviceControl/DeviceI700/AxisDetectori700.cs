@@ -7,6 +7,7 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies.ManualDeviceControl.D
     using Device.Contracts.Strategies;
     using Engineering.ManualDeviceControl.Strategies.Contracts;
     using Model.Device;
+    using Properties;
 
     /// <summary>
     /// Axis detector strategy to detect axis on a device i700.

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
+using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Gui.ParameterToolbox;
 using Lanrovel.Gui.DiagnosisControl;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Lanrovel.Engineering.Gui.Common.Extensions;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Gui.Common;
 using Lanrovel.Gui.EditControls;

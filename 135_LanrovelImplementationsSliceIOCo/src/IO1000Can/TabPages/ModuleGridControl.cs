@@ -7,9 +7,7 @@ using Lanrovel.Engineering;
 using Lanrovel.Engineering.Action.Contracts.Services;
 using Lanrovel.Engineering.AddInManagement.Contracts.Model;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
-using Lanrovel.Engineering.Device.Contracts.Model;
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.Gui.Common;
 using Lanrovel.Engineering.HelpManager.Contracts.Model;
 using Lanrovel.Engineering.HelpManager.Contracts.Services.Utilities;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
@@ -288,7 +286,7 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages
         /// </summary>
         private void CreateGrid()
         {
-            var schedule = this.grid;
+            System.ComponentModel.ISupportInitialize schedule = this.grid;
             schedule.BeginInit();
             try
             {

@@ -136,7 +136,7 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.Common
                 isEditable = false;
                 return;
             }
-            isEditable = MultiParameterValueTextBoxControl.IsEditable(EditMode, parameter);
+            isEditable = ValueEditControl.IsEditable(EditMode, parameter);
             Enabled = EditMode != EditMode.ReadOnlyFromAll;
         }
 

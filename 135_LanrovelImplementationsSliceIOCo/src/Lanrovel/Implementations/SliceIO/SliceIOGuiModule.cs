@@ -1,7 +1,6 @@
 namespace Lanrovel.Implementations.SliceIO
 {
     using Engineering.SliceIO.Contracts.Services;
-    using SliceIOGuiFactory = Lanrovel.Implementations.SliceIO.SliceIOGuiFactory;
 
     public class SliceIOGuiModule : Engineering.IEngineeringModule
     {
