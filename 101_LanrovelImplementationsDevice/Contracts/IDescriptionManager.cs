@@ -14,6 +14,8 @@ namespace Lanrovel.Engineering.Device.Contracts.Services
 
         IDeviceModuleDescription GetDescription(IDeviceModule deviceModule);
 
+        IApplicationDescription GetDescription(IApplication application);
+
         ReadOnlyCollection<IDeviceDescription> DeviceDescriptions { get; }
 
         ReadOnlyCollection<IApplicationDescription> ApplicationDescriptions { get; }

@@ -4,8 +4,7 @@ using System.Globalization;
 using System.Text;
 
 using Lanrovel.Engineering;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Code;
+using DorsaVo;
 using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 
@@ -104,6 +103,14 @@ namespace Lanrovel.Implementations.Parameter
                 return value;
             }
             return this.OptionBase.ConvertToDeviceValue(value);
+        }
+
+        /// <summary>
+        /// The value as text in the default number format.
+        /// </summary>
+        public string GetValueText(object value)
+        {
+            return this.GetValueText(value, NumberFormat.Default);
         }
 
         /// <summary>
@@ -553,7 +560,7 @@ namespace Lanrovel.Implementations.Parameter
 
             // The element may point to a template, so the data type is resolved through it instead
             // of being read from the element itself.
-            var lxdDataType = Lanrovel.Engineering.Lxd.LXDServiceProvider.ResolveTemplateElement<LXDDataType>(lxdElement);
+            var lxdDataType = LXDServiceProvider.ResolveTemplateElement<LXDDataType>(lxdElement);
 
             if (lxdDataType == null)
             {
@@ -706,7 +713,7 @@ namespace Lanrovel.Implementations.Parameter
             }
 
             //Check, if it is a floating point value (by reading the "DisplayFactor" of the lxd)
-            LXDElement resolvedElement = Lanrovel.Engineering.Lxd.LXDServiceProvider.ResolveTemplateElement<LXDDisplayFactor>(lxdElement);
+            LXDElement resolvedElement = LXDServiceProvider.ResolveTemplateElement<LXDDisplayFactor>(lxdElement);
 
             if (resolvedElement != null)
             {
@@ -720,7 +727,7 @@ namespace Lanrovel.Implementations.Parameter
             }
 
             //Check, if it is a floating point value (by reading the "limits" of the lxd)
-            resolvedElement = Lanrovel.Engineering.Lxd.LXDServiceProvider.ResolveTemplateElement<LXDLimits>(lxdElement);
+            resolvedElement = LXDServiceProvider.ResolveTemplateElement<LXDLimits>(lxdElement);
 
             if (resolvedElement != null)
             {

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Code;
-using Lanrovel.Engineering.Lxd.Object;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Model.Device;
 using Microsoft.Practices.Unity;

@@ -27,6 +27,14 @@ namespace Lanrovel.Implementations.Parameter
             this.IsVerified = true;
         }
 
+        /// <summary>
+        /// A value given by its engineering value alone; the device value is converted from it.
+        /// </summary>
+        public ParameterValue(IParameter parameter, object value)
+            : this(parameter, value, null)
+        {
+        }
+
         public ParameterValue(IParameter parameter, object value, object deviceValue, bool isVerified)
         {
             this.tracing = SystemManager.GetTracing(this);

@@ -162,6 +162,16 @@ namespace Lanrovel.Implementations.Device.Components
             return DescriptionDataElement.GetInstance(deviceModule).Description as IDeviceModuleDescription;
         }
 
+        public IApplicationDescription GetDescription(IApplication application)
+        {
+            if (application == null)
+            {
+                throw new ArgumentNullException(nameof(application));
+            }
+
+            return DescriptionDataElement.GetInstance(application).Description as IApplicationDescription;
+        }
+
         /// <summary>
         /// The modules that fit a slot of the device: the module descriptions of the index whose slot
         /// type one of its slots has, and the passive modules the device description holds itself.

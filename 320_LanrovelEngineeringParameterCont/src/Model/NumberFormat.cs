@@ -30,5 +30,17 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
         /// The name the parameter file formats use for Hex.
         /// </summary>
         Hexadecimal = Hex,
+
+        /// <summary>
+        /// The names the parameter implementations (509) use for Auto and Hex.
+        /// </summary>
+        Default = Auto,
+
+        HexNumber = Hex,
+
+        /// <summary>
+        /// Decimal display that shows crooked values truncated to exactly the after-comma digits.
+        /// </summary>
+        AdvancedDecimal = 4,
     }
 }

@@ -75,6 +75,27 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
         // Names other parts read AccessRead under.
         ReadAccess = AccessRead,
 
-        Read = AccessRead
+        Read = AccessRead,
+
+        // Names the parameter implementations (509) use.
+        WriteAccess = AccessWrite,
+
+        CinhDepend = CinhDependent,
+
+        Hidden = Invisible,
+
+        Unsaved = ExcludeFromDownload,
+
+        DownloadExcluded = ExcludeFromDownload,
+
+        PlcstopDepend = PlcStopDependent,
+
+        ReceiveOnly = ReceivePdoMappingAllowed,
+
+        TransmitOnly = TransmitPdoMappingAllowed,
+
+        CommunicationParameterGroup = ReferencedByCommunicationParameterGroup,
+
+        MotorParameterGroup = ReferencedByMotorParameterGroup
     }
 }

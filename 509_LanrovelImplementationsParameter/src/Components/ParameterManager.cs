@@ -11,16 +11,13 @@ namespace Lanrovel.Implementations.Parameter.Components
 
     using Lanrovel.Engineering;
     using Lanrovel.Engineering.ApplicationController.Contracts.Services;
-    using Lanrovel.Engineering.ComponentModel;
+    using IComponent = Lanrovel.Engineering.IComponent;
     using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
     using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
     using Lanrovel.Engineering.Communication.Contracts.Model;
     using Lanrovel.Engineering.Communication.Contracts.Services;
     using Lanrovel.Engineering.Device.Contracts.Services;
-    using Lanrovel.Engineering.Lxd.Application;
-    using Lanrovel.Engineering.Lxd.Code;
-    using Lanrovel.Engineering.Lxd.Common;
-    using Lanrovel.Engineering.Lxd.Object;
+    using DorsaVo;
     using Lanrovel.Engineering.Parameter.Contracts.Model;
     using Lanrovel.Engineering.Parameter.Contracts.Services;
     using Lanrovel.Engineering.ProjectManager.Contracts.Services;

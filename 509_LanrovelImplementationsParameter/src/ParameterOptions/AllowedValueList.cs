@@ -1,8 +1,6 @@
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Communication.Contracts.Model;
-using Lanrovel.Engineering.Lxd;
-using Lanrovel.Engineering.Lxd.Code;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using System;
 using System.Collections.Generic;

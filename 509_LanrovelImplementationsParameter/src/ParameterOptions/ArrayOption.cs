@@ -1,8 +1,7 @@
 using System;
 using System.Text;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
-using Lanrovel.Engineering.Lxd.Code;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 
 namespace Lanrovel.Implementations.Parameter.ParameterOptions
 {
@@ -44,7 +43,7 @@ namespace Lanrovel.Implementations.Parameter.ParameterOptions
         private void Initialize()
         {
             // get data type
-            LXDDataType lxdDataType = Engineering.Lxd.LXDServiceProvider.ResolveTemplateElement<LXDDataType>(this.lxdElement);
+            LXDDataType lxdDataType = LXDServiceProvider.ResolveTemplateElement<LXDDataType>(this.lxdElement);
 
             // get length
             this.Length = lxdDataType.GetByteLength();

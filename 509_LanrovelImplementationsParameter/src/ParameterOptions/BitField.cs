@@ -2,8 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
-using Lanrovel.Engineering.Lxd.Code;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using System.Text;
 using Lanrovel.Engineering.Communication.Contracts.Model;
 
@@ -50,13 +49,13 @@ namespace Lanrovel.Implementations.Parameter.ParameterOptions
         private void Initialize()
         {
             // get data type
-            LXDDataType lxdDataType = Engineering.Lxd.LXDServiceProvider.ResolveTemplateElement<LXDDataType>(this.lxdElement);
+            LXDDataType lxdDataType = LXDServiceProvider.ResolveTemplateElement<LXDDataType>(this.lxdElement);
 
             // get bit count
             this.BitCount = lxdDataType.GetByteLength() * 8;
 
             // get LXD bit text list
-            LXDBitTextList lxdBitTextList = Engineering.Lxd.LXDServiceProvider.ResolveTemplateElement<LXDBitTextList>(this.lxdElement);
+            LXDBitTextList lxdBitTextList = LXDServiceProvider.ResolveTemplateElement<LXDBitTextList>(this.lxdElement);
             if (lxdBitTextList != null)
             {
                 foreach (LXDBitText lxdBitText in lxdBitTextList.BitTexts)

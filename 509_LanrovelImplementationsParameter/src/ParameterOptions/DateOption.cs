@@ -1,6 +1,5 @@
 using Lanrovel.Engineering.Parameter.Contracts.Model;
-using Lanrovel.Engineering.Lxd.Code;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 
 namespace Lanrovel.Implementations.Parameter.ParameterOptions
 {
@@ -20,7 +19,7 @@ namespace Lanrovel.Implementations.Parameter.ParameterOptions
             : base(parameter)
         {
             // get data type
-            var lxdDataType = Engineering.Lxd.LXDServiceProvider.ResolveTemplateElement<LXDDataType>(lxdElement);
+            var lxdDataType = LXDServiceProvider.ResolveTemplateElement<LXDDataType>(lxdElement);
 
             // get length
             this.Length = lxdDataType.GetByteLength();

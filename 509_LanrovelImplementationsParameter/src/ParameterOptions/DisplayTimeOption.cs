@@ -1,8 +1,6 @@
 using System;
 using Lanrovel.Engineering.Communication.Contracts.Model;
-using Lanrovel.Engineering.Lxd.Code;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Object;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 
 namespace Lanrovel.Implementations.Parameter.ParameterOptions
@@ -38,7 +36,7 @@ namespace Lanrovel.Implementations.Parameter.ParameterOptions
                     return false;
                 }
 
-                LXDCodeAttributes codeAttributes = Engineering.Lxd.LXDServiceProvider.ResolveTemplateElement<LXDCodeAttributes>(lxdElement);
+                LXDCodeAttributes codeAttributes = LXDServiceProvider.ResolveTemplateElement<LXDCodeAttributes>(lxdElement);
                 if (codeAttributes != null)
                 {
                     // Writable parameters are never shown as a duration, only read-only ones.
@@ -48,7 +46,7 @@ namespace Lanrovel.Implementations.Parameter.ParameterOptions
                     }
                 }
 
-                LXDObjectAttributes objectAttributes = Engineering.Lxd.LXDServiceProvider.ResolveTemplateElement<LXDObjectAttributes>(lxdElement);
+                LXDObjectAttributes objectAttributes = LXDServiceProvider.ResolveTemplateElement<LXDObjectAttributes>(lxdElement);
                 if (objectAttributes != null)
                 {
                     if (objectAttributes.AccessWrite)
@@ -57,7 +55,7 @@ namespace Lanrovel.Implementations.Parameter.ParameterOptions
                     }
                 }
 
-                LXDDisplayFactor displayFactor = Engineering.Lxd.LXDServiceProvider.ResolveTemplateElement<LXDDisplayFactor>(lxdElement);
+                LXDDisplayFactor displayFactor = LXDServiceProvider.ResolveTemplateElement<LXDDisplayFactor>(lxdElement);
                 if (displayFactor != null)
                 {
                     // Any scaling other than a one-to-one factor keeps the plain numeric display.
@@ -70,7 +68,7 @@ namespace Lanrovel.Implementations.Parameter.ParameterOptions
                 string limit = "";
 
 
-                   LXDLimits limits = Engineering.Lxd.LXDServiceProvider.ResolveTemplateElement<LXDLimits>(lxdElement);
+                   LXDLimits limits = LXDServiceProvider.ResolveTemplateElement<LXDLimits>(lxdElement);
                 if (limits == null)
                      {
                          // get data type

@@ -4,8 +4,7 @@ using System.Globalization;
 using System.Linq;
 using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
-using Lanrovel.Engineering.Lxd.Code;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using static System.Math;
 
 namespace Lanrovel.Implementations.Parameter.ParameterOptions
@@ -84,7 +83,7 @@ namespace Lanrovel.Implementations.Parameter.ParameterOptions
         private void Initialize()
         {
             // get factor
-            LXDDisplayFactor lxdDisplayFactor = Engineering.Lxd.LXDServiceProvider.ResolveTemplateElement<LXDDisplayFactor>(this.lxdElement);
+            LXDDisplayFactor lxdDisplayFactor = LXDServiceProvider.ResolveTemplateElement<LXDDisplayFactor>(this.lxdElement);
             if (lxdDisplayFactor != null)
             {
                 this.Numerator = int.Parse(lxdDisplayFactor.Numerator, ParameterBase.LxdFormatProvider);
@@ -125,7 +124,7 @@ namespace Lanrovel.Implementations.Parameter.ParameterOptions
             }
 
             // get limits
-            LXDLimits lxdLimits = Engineering.Lxd.LXDServiceProvider.ResolveTemplateElement<LXDLimits>(this.lxdElement);
+            LXDLimits lxdLimits = LXDServiceProvider.ResolveTemplateElement<LXDLimits>(this.lxdElement);
             if (lxdLimits != null)
             {
                 var lowLimit = ParameterBase.Parse(this.Parameter.ValueDataType, lxdLimits.LowLimit, ParameterBase.LxdFormatProvider);
@@ -191,7 +190,7 @@ namespace Lanrovel.Implementations.Parameter.ParameterOptions
 
             switch (this.Parameter.ItemDataType)
             {
-                case ItemDataType.Int:
+                case ItemDataType.Short:
                     // Convert.To* already throws OverflowException when the value exceeds the
                     // target range.
                     checked
@@ -208,7 +207,7 @@ namespace Lanrovel.Implementations.Parameter.ParameterOptions
                     {
                         return Convert.ToInt64(tmpResult);
                     }
-                case ItemDataType.Uint:
+                case ItemDataType.Ushort:
                     checked
                     {
                         return Convert.ToUInt16(tmpResult);

@@ -1,7 +1,4 @@
-using Lanrovel.Engineering.Lxd;
-using Lanrovel.Engineering.Lxd.Code;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Serialization;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 
 namespace Lanrovel.Implementations.Parameter.ParameterOptions

@@ -1,10 +1,7 @@
 using System;
 using System.IO;
 using Lanrovel.Engineering;
-using Lanrovel.Engineering.Lxd;
-using Lanrovel.Engineering.Lxd.Code;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Serialization;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 
 namespace Lanrovel.Implementations.Parameter.ParameterOptions

@@ -2,10 +2,7 @@ using System;
 using System.Globalization;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Communication.Contracts.Model;
-using Lanrovel.Engineering.Lxd;
-using Lanrovel.Engineering.Lxd.Code;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Serialization;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 
 namespace Lanrovel.Implementations.Parameter.ParameterOptions
