@@ -200,10 +200,10 @@ namespace Lanrovel.Implementations.DeviceApplication
 				var strategy = LdaDeviceStrategyFactory.GetStrategy(this.device);
 				// Modules stay Unknown when the device has no strategy or the strategy cannot map
 				// the slot, and such modules are not added to the loader configuration.
-				var deviceApplicationModuleSlot = ModuleSlot.Unknown;
+				var deviceApplicationModuleSlot = ModuleSlot.None;
 				if (strategy != null)
 					deviceApplicationModuleSlot = strategy.GetModuleSlot(slot);
-				if (deviceApplicationModuleSlot != ModuleSlot.Unknown)
+				if (deviceApplicationModuleSlot != ModuleSlot.None)
 					this.LoaderConfigurationBuilder.AddDeviceModule(loaderConfiguration, deviceApplicationModuleSlot, moduleEncodedType, moduleVersion);
 			}
 			this.DeviceApplicationBuilder.AddLoaderConfigurationFile(deviceApplication, loaderConfiguration);

@@ -123,12 +123,12 @@ namespace Lanrovel.Implementations.DeviceApplication
 				// A project value is returned as the project value and an actual device value as
 				// the device value; values with any other target or an unknown id are dropped.
 				if (parameterDictionary.ContainsKey(parameterValue.Id) &&
-					parameterValue.Target == ParameterValueTarget.ProjectValue)
+					parameterValue.Target == ParameterValueTarget.Engineering)
 				{
 					values.Add(this.ParameterManager.CreateParameterValue(parameterDictionary[parameterValue.Id], parameterValue.Value, null));
 				}
 				if (parameterDictionary.ContainsKey(parameterValue.Id) &&
-				    parameterValue.Target == ParameterValueTarget.ActualDeviceValue)
+				    parameterValue.Target == ParameterValueTarget.Device)
 				{
 					values.Add(this.ParameterManager.CreateParameterValue(parameterDictionary[parameterValue.Id], null, parameterValue.Value));
 				}

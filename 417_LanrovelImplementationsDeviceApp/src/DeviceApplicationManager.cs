@@ -14,7 +14,7 @@ namespace Lanrovel.Implementations.DeviceApplication
     using Lanrovel.Engineering.Ldp;
     using Lanrovel.Engineering.Lpk;
     using Lanrovel.Engineering.Lpk.Manifest;
-    using Lanrovel.Engineering.Lxd.Common;
+    using DorsaVo;
     using Lanrovel.Engineering.PackageManagement.Contracts.Services;
     using Lanrovel.Engineering.Parameter.Contracts.Model;
     using Lanrovel.Engineering.Parameter.Contracts.Services;
@@ -22,7 +22,6 @@ namespace Lanrovel.Implementations.DeviceApplication
     using Lanrovel.Engineering.SafetyEditor.Contracts.Model;
     using Lanrovel.Engineering.SafetyEditor.Contracts.Services;
     using Lanrovel.Implementations.DeviceApplication.DeviceStrategies;
-    using Lanrovel.Implementations.DeviceApplication.UploadStrategies;
     using Lanrovel.Implementations.DeviceApplicationBuilder.Model;
     using Lanrovel.Model.Device;
     using Lanrovel.Model.ProjectManager;
@@ -31,10 +30,10 @@ namespace Lanrovel.Implementations.DeviceApplication
     using Lanrovel.SystemManagement.Utilities;
     using IParameter = Engineering.Parameter.Contracts.Model.IParameter;
     using Lanrovel.Engineering.DeviceApplication.Contracts.Strategies;
-    using Lanrovel.Engineering.Device.Contracts.Model;
     using System.Linq;
     using Lanrovel;
     using ElviLia;
+    using ElviLia.Model;
 
     /// <summary>
     /// Provides the data of the drive controller and methods to load or store a device application with LDA
@@ -368,7 +367,7 @@ namespace Lanrovel.Implementations.DeviceApplication
                 {
                     // An Io value is passed as the second argument and an Engineering value as the
                     // third, so the value lands on the matching side of the device parameter.
-                    if (applicationParameterValue.Target == ParameterValueTarget.Io)
+                    if (applicationParameterValue.Target == ParameterValueTarget.Device)
                     {
                         parameterValues.Add(ParameterManager.CreateParameterValue(conversionTable[applicationParameterValue.Id], applicationParameterValue.Value, null));
                     }

@@ -201,7 +201,7 @@ namespace Lanrovel.Implementations.DeviceApplication
 
 			switch (parameter.ItemDataType)
 			{
-				case ItemDataType.BOOLEAN:
+				case ItemDataType.Bool:
 				{
 					// Every numeric case reads from offset 0 and needs at least the type's size in
 					// bytes; shorter arrays throw ArgumentException from BitConverter. Byte order
@@ -210,13 +210,13 @@ namespace Lanrovel.Implementations.DeviceApplication
 					break;
 				}
 
-				case ItemDataType.UNSIGNED8:
+				case ItemDataType.Byte:
 				{
 					result = valueBytes[0];
 					break;
 				}
 
-				case ItemDataType.INTEGER8:
+				case ItemDataType.SByte:
 				{
 					// unchecked reinterprets the byte as a signed value, so 0xFF gives -1 instead
 					// of an overflow.
@@ -224,62 +224,62 @@ namespace Lanrovel.Implementations.DeviceApplication
 					break;
 				}
 
-				case ItemDataType.INTEGER16:
+				case ItemDataType.Int16:
 				{
 					result = BitConverter.ToInt16(valueBytes, 0);
 					break;
 				}
 
-				case ItemDataType.UNSIGNED16:
+				case ItemDataType.UInt16:
 				{
 					result = BitConverter.ToUInt16(valueBytes, 0);
 					break;
 				}
 
-				case ItemDataType.INTEGER32:
+				case ItemDataType.Int32:
 				{
 					result = BitConverter.ToInt32(valueBytes, 0);
 					break;
 				}
 
-				case ItemDataType.UNSIGNED32:
+				case ItemDataType.UInt32:
 				{
 					result = BitConverter.ToUInt32(valueBytes, 0);
 					break;
 				}
 
-				case ItemDataType.INTEGER64:
+				case ItemDataType.Int64:
 				{
 					result = BitConverter.ToInt64(valueBytes, 0);
 					break;
 				}
 
-				case ItemDataType.UNSIGNED64:
+				case ItemDataType.UInt64:
 				{
 					result = BitConverter.ToUInt64(valueBytes, 0);
 					break;
 				}
 
-				case ItemDataType.REAL32:
+				case ItemDataType.Float:
 				{
 					result = BitConverter.ToSingle(valueBytes, 0);
 					break;
 				}
 
-				case ItemDataType.REAL64:
+				case ItemDataType.Double:
 				{
 					result = BitConverter.ToDouble(valueBytes, 0);
 					break;
 				}
 
-				case ItemDataType.OCTET_STRING:
+				case ItemDataType.Array:
 				{
 					// The caller's array is returned as is, not copied.
 					result = valueBytes;
 					break;
 				}
 
-				case ItemDataType.VISIBLE_STRING20:
+				case ItemDataType.String:
 				{
 					// The bytes are decoded as ISO-8859-1, the encoding the parameter set file
 					// uses.
@@ -618,7 +618,7 @@ namespace Lanrovel.Implementations.DeviceApplication
 						// Only read-write values go into the rebuilt parameter file. This
 						// filtering must match the rules used when the stored CRC was produced, or
 						// the CRCs will never agree.
-						var writableParameterValues = FilterWritable(ioLinkParameterFileData.ParameterValues);
+						var writableParameterValues = FilterWritable(ioLinkParameterFileData.ParameterValues.ToList());
 
 						var ioLinkParameterSetFileBytes = ioLinkParameterFileManager.GetParameterFile(
 							device,
@@ -672,7 +672,7 @@ namespace Lanrovel.Implementations.DeviceApplication
 			var crc = UInt32.MaxValue;
 			foreach (var byteValue in byteArray)
 			{
-				crc = ism.ParameterSetFile.Checksum.GetCRCChecksum(new[] { byteValue }, crc);
+				crc = DorsaVo.Checksum.GetCRCChecksum(new[] { byteValue }, crc);
 			}
 
 			this.tracing?.LeaveService(crc);
@@ -1180,7 +1180,7 @@ namespace Lanrovel.Implementations.DeviceApplication
 		{
 			return parameterValues
 				.Where(parameterValue => parameterValue?.Parameter != null
-				&& parameterValue.Parameter.AccessRights == Iodd.Abstractions.VariableDescription.AccessRights.rw)
+				&& parameterValue.Parameter.AccessRights == Iodd.Abstractions.VariableDescription.AccessRights.ReadWrite)
 				.ToList();
 		}
 

@@ -94,11 +94,11 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
             switch (slot.Type)
             {
                 case "MCI8400":
-                    reserved = ModuleSlot.X1_I;
+                    reserved = ModuleSlot.CommunicationModule1Slot;
                     break;
 
                 case "MSI8400":
-                    reserved = ModuleSlot.X1_II;
+                    reserved = ModuleSlot.SafetyModuleSlot;
                     break;
             }
 

@@ -9,21 +9,18 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
     using Engineering.AddOns;
     using Engineering.ApplicationLogic.Contracts.Model;
     using Engineering.ApplicationLogic.Contracts.Services;
-    using Engineering.ComponentModel;
     using Engineering.DeviceApplication.Contracts.Model;
     using Engineering.DeviceApplication.Contracts.Services;
     using Engineering.Device.Contracts.Services;
     using Engineering.IoLink.Contracts.Services;
-    using Engineering.Lxd.Code;
-    using Engineering.Lxd.Common;
+    using DorsaVo;
     using Resources = Lanrovel.Implementations.DeviceApplication.Properties.Resources;
     using Engineering.Parameter.Contracts.Model;
     using Engineering.Parameter.Contracts.Services;
     using Lanrovel.Model.Device;
     using Lanrovel.Model.ProjectManager;
     using SelleVik;
-    using LzCompression.FileSystem;
-    using IOddResources = Iodd.Resources;
+    using Lanrovel.Engineering.Compression.FileSystem;
 
     /// <summary>
     /// Strategy for device descriptions whose encoded type starts with "E94". It matches stored
@@ -127,7 +124,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
             // read.
             if (!AddOnManager.IsInstalled(AddOns.Automotive))
             {
-                return new Result<bool>(success: false, reason: Resources.DeviceTypeNotSupported);
+                return new Result<bool>(resultObject: false, objError: Resources.DeviceTypeNotSupported);
             }
 
             string checksum = deviceApplicationPreview.GetProgramDescriptionProperty(ApplParDescCheckSum);
@@ -137,17 +134,17 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
             if (checksum == null)
             {
                 // apps without ApplParDescCheckSum are compatible to everything
-                return new Result<bool>(success: true);
+                return new Result<bool>(resultObject: true);
             }
 
             IApplicationDescription appDescription =
                     GetApplicationDescription(deviceApplicationPreview);
             if (appDescription != null)
             {
-                return new Result<bool>(success: true);
+                return new Result<bool>(resultObject: true);
             }
 
-            return new Result<bool>(success: false, reason: Resources.ApplicationParameterPackageNotInstalled);
+            return new Result<bool>(resultObject: false, objError: Resources.ApplicationParameterPackageNotInstalled);
         }
 
         /// <summary>
@@ -166,7 +163,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
             ParameterGroups excludedParameterGroups = ParameterGroups.None;
             if (excludedCommunicationParameters)
             {
-                excludedParameterGroups = ParameterGroups.PCCommunicationParameters;
+                excludedParameterGroups = ParameterGroups.CommunicationParameters;
             }
 
             if (excludedMotorParameters)
@@ -180,7 +177,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
             // existing setting is left unchanged.
             if (excludedCommunicationParameters || excludedMotorParameters)
             {
-                this.OfflineDeviceFacade.SetSaveAllParameter(device, saveAll: false);
+                this.OfflineDeviceFacade.SetSaveAllParameter(device, value: false);
             }
         }
 
@@ -203,11 +200,11 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
             // consistent.
             CreateParametersetFile(deviceApplication, device, excludedParameterGroups);
 
-            bool excludedCommunicationParameters = excludedParameterGroups.HasFlag(ParameterGroups.PCCommunicationParameters);
+            bool excludedCommunicationParameters = excludedParameterGroups.HasFlag(ParameterGroups.CommunicationParameters);
             bool excludedMotorParameters = excludedParameterGroups.HasFlag(ParameterGroups.MotorParameters);
             // Safety is recorded in the loader configuration but GetParameters filters only motor
             // and communication groups, so safety parameters still go into the file.
-            bool excludedSafetyParameters = excludedParameterGroups.HasFlag(ParameterGroups.Safety);
+            bool excludedSafetyParameters = excludedParameterGroups.HasFlag(ParameterGroups.SafeParameters);
             this.DeviceApplicationBuilder.LoaderConfigurationBuilder.ExcludeCommunicationParameter(deviceApplication.LoaderConfiguration, excludedCommunicationParameters);
             this.DeviceApplicationBuilder.LoaderConfigurationBuilder.ExcludeMotorParameter(deviceApplication.LoaderConfiguration, excludedMotorParameters);
             this.DeviceApplicationBuilder.LoaderConfigurationBuilder.ExcludeSafetyParameter(deviceApplication.LoaderConfiguration, excludedSafetyParameters);
@@ -277,21 +274,21 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
                     // other to Mxi2, so an Id such as "Slot10" or "21" also lands on Mxi1.
                     if (slot.Id.Contains("1"))
                     {
-                        moduleSlot = ModuleSlot.Mxi1;
+                        moduleSlot = ModuleSlot.CommunicationModule1Slot;
                     }
                     else
                     {
-                        moduleSlot = ModuleSlot.Mxi2;
+                        moduleSlot = ModuleSlot.CommunicationModule2Slot;
                     }
 
                     break;
 
                 case "MMI9400":
-                    moduleSlot = ModuleSlot.Mmi;
+                    moduleSlot = ModuleSlot.MemoryModuleSlot;
                     break;
 
                 case "MSI9400":
-                    moduleSlot = ModuleSlot.Msi;
+                    moduleSlot = ModuleSlot.SafetyModuleSlot;
                     break;
 
                 // Unknown slot types map to ModuleSlot.None.
@@ -395,7 +392,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
                     }
                 }
 
-                if ((excludedparameterGroups & ParameterGroups.PCCommunicationParameters) != 0)
+                if ((excludedparameterGroups & ParameterGroups.CommunicationParameters) != 0)
                 {
                     // PC communication parameter group
                     LXDParameterGroup pcCommParamGroup = deviceLxd.ParameterGroupList.GetParameterGroup(CommunicationParameterGroup);
@@ -466,7 +463,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
             // are excluded; with no groups set nothing is added.
             IDeviceModuleManager deviceModuleManager = SystemManager.GetService<IDeviceModuleManager>();
             var deviceModules = deviceModuleManager.GetDeviceModules(device);
-            if (deviceModules == null || deviceModules.Count == 0)
+            if (deviceModules == null || deviceModules.Count() == 0)
             {
                 return;
             }
@@ -506,7 +503,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
                             }
                         }
 
-                        if ((excludedParameterGroups & ParameterGroups.PCCommunicationParameters) != 0)
+                        if ((excludedParameterGroups & ParameterGroups.CommunicationParameters) != 0)
                         {
                             // PC communication parameter group
                             var pcCommParamGroup = moduleLxd.ParameterGroupList.GetParameterGroup(CommunicationParameterGroup);

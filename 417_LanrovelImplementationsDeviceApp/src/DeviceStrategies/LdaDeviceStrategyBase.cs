@@ -11,9 +11,8 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
     using Lanrovel.Model.ProjectManager;
     using Properties;
     using System.Linq;
-    using LzCompression.FileSystem;
+    using Lanrovel.Engineering.Compression.FileSystem;
     using SystemManagement.Utilities;
-    using Resources = ElviLia.Resources;
     using System.Xml.Serialization;
     /// <summary>
     /// Default strategy behaviour shared by all device families. Each virtual member returns a
@@ -35,7 +34,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
         /// </summary>
         public virtual IResult<bool> CanInsertDevice(DeviceApplicationPreview deviceApplicationPreview)
         {
-            return new Result<bool>(success: true);
+            return new Result<bool>(resultObject: true);
         }
 
         /// <summary>

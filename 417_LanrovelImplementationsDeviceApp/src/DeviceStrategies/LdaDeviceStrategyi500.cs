@@ -16,7 +16,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
     using Lanrovel.Engineering.Device.Contracts.Services;
     using Lanrovel.Engineering.IoLink.Contracts.Model;
     using Lanrovel.Engineering.IoLink.Contracts.Services;
-    using Lanrovel.Engineering.Lxd.Common;
+    using DorsaVo;
     using Lanrovel.Engineering.Parameter.Contracts.Model;
     using Lanrovel.Engineering.Parameter.Contracts.Services;
     using Lanrovel.Engineering.PackageManagement.Contracts.Model;
@@ -239,9 +239,9 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
             SaveFileUserData(deviceApplication, device, excludedParameterGroups);
 
             // Evaluate for which parameter groups parameters should be excluded in the LDA
-            var excludeCommunicationParameters = excludedParameterGroups.HasFlag(ParameterGroups.Communication);
-            var excludeMotorParameters = excludedParameterGroups.HasFlag(ParameterGroups.Motor);
-            var excludeSafetyParameters = excludedParameterGroups.HasFlag(ParameterGroups.Safety);
+            var excludeCommunicationParameters = excludedParameterGroups.HasFlag(ParameterGroups.CommunicationParameters);
+            var excludeMotorParameters = excludedParameterGroups.HasFlag(ParameterGroups.MotorParameters);
+            var excludeSafetyParameters = excludedParameterGroups.HasFlag(ParameterGroups.SafeParameters);
 
             DeviceApplicationBuilder.LoaderConfigurationBuilder.ExcludeCommunicationParameter(deviceApplication.LoaderConfiguration, excludeCommunicationParameters);
             DeviceApplicationBuilder.LoaderConfigurationBuilder.ExcludeMotorParameter(deviceApplication.LoaderConfiguration, excludeMotorParameters);
@@ -623,7 +623,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
 
                 if (ioLinkDeviceDescriptionFileExists)
                 {
-                    IoLinkParameterFileManager.WriteParameterFile(device, terminalNumber, ioLinkDeviceDescription, ioLinkParameterData.ParameterValues);
+                    IoLinkParameterFileManager.WriteParameterFile(device, terminalNumber, ioLinkDeviceDescription, ioLinkParameterData.ParameterValues.ToList());
                 }
                 else
                 {
@@ -692,7 +692,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
             if (lxdDevice.ParameterGroupList != null)
             {
                 // Communication parameters
-                if ((excludedParameterGroups & ParameterGroups.Communication) != 0)
+                if ((excludedParameterGroups & ParameterGroups.CommunicationParameters) != 0)
                 {
                     var parameterGroup = lxdDevice.ParameterGroupList.GetParameterGroup(CommunicationParameterGroup);
                     if (parameterGroup != null)

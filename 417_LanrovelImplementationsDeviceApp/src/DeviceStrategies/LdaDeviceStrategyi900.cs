@@ -11,9 +11,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
   using Lanrovel.Engineering.Communication.Contracts.Model;
   using Lanrovel.Engineering.DeviceApplication.Contracts.Model;
   using Lanrovel.Engineering.DeviceApplication.Contracts.Services;
-  using Lanrovel.Engineering.Lxd;
-  using Lanrovel.Engineering.Lxd.Common;
-  using Lanrovel.Engineering.Lxd.Object;
+  using DorsaVo;
   using Lanrovel.Engineering.PackageManagement.Contracts.Model;
   using Lanrovel.Engineering.Parameter.Contracts.Model;
   using Lanrovel.Engineering.Parameter.Contracts.Services;
@@ -111,12 +109,12 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
       ParameterGroups excludedParameterGroups = 0;
       if (excludeCommunicationParameters)
       {
-        excludedParameterGroups = ParameterGroups.Communication;
+        excludedParameterGroups = ParameterGroups.CommunicationParameters;
       }
 
       if (excludeMotorParameters)
       {
-        excludedParameterGroups |= ParameterGroups.Motor;
+        excludedParameterGroups |= ParameterGroups.MotorParameters;
       }
 
       OfflineDeviceFacade.SetExcludedParameterGroups(device, excludedParameterGroups);
@@ -152,9 +150,9 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
 
       // The loader options are derived from the same excluded groups used to write the file, so
       // the recorded options match the file contents.
-      bool excludeCommunicationParameters = excludedParameterGroups.HasFlag(ParameterGroups.Communication);
-      bool excludeMotorParameters = excludedParameterGroups.HasFlag(ParameterGroups.Motor);
-      bool excludeSafetyParameters = excludedParameterGroups.HasFlag(ParameterGroups.Safety);
+      bool excludeCommunicationParameters = excludedParameterGroups.HasFlag(ParameterGroups.CommunicationParameters);
+      bool excludeMotorParameters = excludedParameterGroups.HasFlag(ParameterGroups.MotorParameters);
+      bool excludeSafetyParameters = excludedParameterGroups.HasFlag(ParameterGroups.SafeParameters);
 
       DeviceApplicationBuilder.LoaderConfigurationBuilder.ExcludeCommunicationParameter(deviceApplication.LoaderConfiguration, excludeCommunicationParameters);
       DeviceApplicationBuilder.LoaderConfigurationBuilder.ExcludeMotorParameter(deviceApplication.LoaderConfiguration, excludeMotorParameters);
@@ -303,7 +301,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
       LXDDevice lxdDevice = Lanrovel.Engineering.SystemManager.GetService<ILxdDescriptionManager>().GetLxd(device);
       // Only the Communication group is resolved into index exclusions here. Motor and Safety
       // exclusions do not remove any parameters in this method.
-      if (lxdDevice.ParameterGroupList != null && ((excludedParameterGroups & ParameterGroups.Communication) != 0))
+      if (lxdDevice.ParameterGroupList != null && ((excludedParameterGroups & ParameterGroups.CommunicationParameters) != 0))
       {
         LXDParameterGroup communicationGroup = lxdDevice.ParameterGroupList.GetParameterGroup(CommunicationParameterGroup);
         if (communicationGroup != null)

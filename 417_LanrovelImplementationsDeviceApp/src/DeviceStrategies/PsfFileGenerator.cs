@@ -6,8 +6,7 @@ using System.Text;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.Lxd;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Model.Device;
 using Microsoft.Practices.Unity;
@@ -511,13 +510,13 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
             {
                 return BitConverter.GetBytes((Int64) parameterValue.DeviceValue);
             }
-            if (parameter.ItemDataType == ItemDataType.StringType)
+            if (parameter.ItemDataType == ItemDataType.String)
             {
                 // Uses the system ANSI code page, so the bytes depend on the machine running the
                 // code.
                 return Encoding.Default.GetBytes((String) parameterValue.DeviceValue);
             }
-            if (parameter.ItemDataType == ItemDataType.WStringType)
+            if (parameter.ItemDataType == ItemDataType.Array)
             {
                 // A value that is not a byte array gives null here, and WriteParameter then traces
                 // the exception from data.Length.

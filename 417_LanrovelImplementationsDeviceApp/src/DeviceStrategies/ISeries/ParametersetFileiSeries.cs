@@ -6,7 +6,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Lanrovel.Engineering;
-using Lanrovel.Engineering.Lxd;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 
 namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies.ISeries

@@ -41,11 +41,11 @@ namespace Lanrovel.Implementations.DeviceApplication.ism.ParameterSetFile
                 BinaryReader binaryReader = new BinaryReader(inputStream);
 
                 // ReadFileHeader
-                parameterSetFile.FileHeader = FileHeader.Read(binaryReader);
+                parameterSetFile.FileHeader = Lanrovel.Implementations.DeviceApplication.ism.ParameterSetFile.FileHeader.Read(binaryReader);
 
                 // ReadDataHeader
                 binaryReader.BaseStream.Position = parameterSetFile.FileHeader.DataOffset;
-                parameterSetFile.DataHeader = DataHeader.Read(binaryReader);
+                parameterSetFile.DataHeader = Lanrovel.Implementations.DeviceApplication.ism.ParameterSetFile.DataHeader.Read(binaryReader);
 
                 // ReadParamDataEntries
                 binaryReader.BaseStream.Position = parameterSetFile.DataHeader.ParamDataOffset;
@@ -200,7 +200,7 @@ namespace Lanrovel.Implementations.DeviceApplication.ism.ParameterSetFile
             {
                 byte[] tmp = new byte[1];
                 tmp[0] = br.ReadByte();
-                crc = Checksum.GetCRCChecksum(tmp, crc);
+                crc = DorsaVo.Checksum.GetCRCChecksum(tmp, crc);
             }
 
             stream.Position = oldPos;
