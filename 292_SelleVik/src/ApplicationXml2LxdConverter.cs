@@ -4,9 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using Lanrovel.Engineering.Compression.Zip;
-using Lanrovel.Engineering.Lxd.Application;
-using Lanrovel.Engineering.Lxd.Code;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 
 namespace SelleVik
 {

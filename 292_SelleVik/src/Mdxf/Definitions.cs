@@ -1,8 +1,4 @@
-using Lanrovel.Engineering.Lxd.Common.BasicTypes;
-using Lanrovel.Engineering.Lxd.Common.Data;
-using Lanrovel.Engineering.Lxd.Common.LxDescriptionMeta;
-using Lanrovel.Engineering.Lxd.Common.SystemDefinition;
-using Lanrovel.Engineering.Lxd.Common.Types;
+using DorsaVo;
 
 namespace SelleVik.Mdxf
 {

@@ -4,9 +4,8 @@ using System.Globalization;
 using System.IO;
 using System.Xml;
 using System.Xml.Schema;
-using Lanrovel.Engineering.Lxd;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Motor;
+using DorsaVo;
+using DorsaVo.Common;
 
 namespace SelleVik.Mdxf
 {
@@ -99,8 +98,8 @@ namespace SelleVik.Mdxf
         private static void XmlReaderSettingsOnValidationEventHandler(object sender, ValidationEventArgs e)
         {
             throw new XmlSchemaValidationException(
-                Definitions.GetFormattedString(MdxfResources.Line) + " " + e.Exception.LineNumber + ", "
-                + Definitions.GetFormattedString(MdxfResources.Position) + " " + e.Exception.LinePosition + ": " +
+                Definitions.GetFormattedString(MdxfResources.Line, e.Exception.LineNumber) + ", "
+                + Definitions.GetFormattedString(MdxfResources.Position, e.Exception.LinePosition) + ": " +
                 e.Message, e.Exception);
         }
 

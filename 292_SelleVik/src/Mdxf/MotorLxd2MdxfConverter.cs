@@ -1,7 +1,7 @@
 #region Using directives
 
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Motor;
+using DorsaVo;
+using DorsaVo.Common;
 using System;
 using System.Globalization;
 using System.IO;

@@ -1,7 +1,5 @@
 using System;
-using Lanrovel.Engineering.Lxd.Common.LxDescriptionMeta;
-using Lanrovel.Engineering.Lxd.Common.SystemDefinition;
-using Lanrovel.Engineering.Lxd.Common.Types;
+using DorsaVo;
 
 namespace SelleVik.Mdxf
 {
@@ -11,14 +9,14 @@ namespace SelleVik.Mdxf
     /// </summary>
     public class UserMotorLxd
     {
-        public UserMotorLxd(Lanrovel.Engineering.Lxd.Common.LXD lxd, DateTime creation, string userPackageId)
+        public UserMotorLxd(DorsaVo.LXD lxd, DateTime creation, string userPackageId)
         {
             Lxd = lxd;
             Creation = creation;
             UserPackageId = userPackageId;
         }
 
-        public Lanrovel.Engineering.Lxd.Common.LXD Lxd { get; }
+        public DorsaVo.LXD Lxd { get; }
         public DateTime Creation { get; }
         public string UserPackageId { get; }
     }
