@@ -1783,7 +1783,7 @@ namespace Lanrovel.ApplicationLoader
         /// <summary>
         /// Initializes the application environment.
         /// </summary>
-        private void InitEnvironment()
+        internal void InitEnvironment()
         {
             // Start-up order matters. Services are loaded and injected before the adapters are
             // registered, because registering uses CommunicationAdapterPool. Configuration must

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Globalization;
-using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Lanrovel.ApplicationLoader.Resources;
@@ -93,17 +92,11 @@ namespace Lanrovel.ApplicationLoader
                 SystemManager.Initialize(this);
             }
 
-            DirectoryInfo path = new FileInfo(Application.ExecutablePath).Directory;
-            if (path != null)
+            // the same environment as the batch: implementations, adapters, descriptions, strategy
+            // libraries and the project the devices are created in
+            using (var environment = new BatchHandler())
             {
-                SystemManager.LoadImplementations(path.FullName, ex => { });
-                SystemManager.Startup();
-
-                // the adapters the batch registers (BatchHandler.InitEnvironment)
-                var pool = SystemManager.GetService<Lanrovel.Engineering.Communication.Contracts.Services.ICommunicationAdapterPool>();
-                pool.Register(new Adapters.Communication.Opc.CommunicationAdapterOpc());
-                pool.Register(new Adapters.Communication.Ld2.CommunicationAdapterLd2());
-                pool.Register(new Adapters.Communication.Simulation.CommunicationAdapterSimulation());
+                environment.InitEnvironment();
             }
         }
     }

@@ -146,7 +146,7 @@ namespace Lanrovel.Engineering
         public static void RegisterComponents(Assembly assembly)
         {
             var modules = Initialize(Main);
-            foreach (var type in assembly.GetTypes())
+            foreach (var type in LoadableTypes(assembly))
             {
                 if (!type.IsClass || type.IsAbstract)
                 {
@@ -173,6 +173,39 @@ namespace Lanrovel.Engineering
                         }
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// The types of the assembly that load: where some of its types cannot be loaded (under
+        /// Mono, an assembly's WPF types), the others are taken from the exception.
+        /// </summary>
+        private static IEnumerable<Type> LoadableTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                return ex.Types.Where(type => type != null);
+            }
+        }
+
+        /// <summary>
+        /// Whether instances of the type can be created here: a class with fields of types that
+        /// cannot be loaded (under Mono, WPF types) cannot.
+        /// </summary>
+        private static bool CanCreate(Type type)
+        {
+            try
+            {
+                type.GetConstructors();
+                return true;
+            }
+            catch (TypeLoadException)
+            {
+                return false;
             }
         }
 
@@ -339,6 +372,12 @@ namespace Lanrovel.Engineering
         /// </summary>
         internal static void RegisterComponent(Type serviceType, Type implementationType)
         {
+            // A component that cannot be created here stays unregistered: its dependents get none.
+            if (!CanCreate(implementationType))
+            {
+                return;
+            }
+
             lock (syncRoot)
             {
                 if (!container.IsRegistered(implementationType, BuildName))

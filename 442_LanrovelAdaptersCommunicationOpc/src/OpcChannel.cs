@@ -120,7 +120,9 @@ namespace Lanrovel.Adapters.Communication.Opc
 
 			var serverType = Type.GetTypeFromCLSID(clsid);
 
-			if (serverType == null)
+			// Mono has no COM activation (creating the object ends the process there), as in
+			// CommunicationAdapterOpc.SearchAvailableChannels.
+			if (serverType == null || Type.GetType("Mono.Runtime") != null)
 			{
 				throw new InvalidOperationException("Server not found: " + clsid.ToString());
 			}

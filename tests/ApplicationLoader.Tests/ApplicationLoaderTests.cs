@@ -1,6 +1,8 @@
 using System.IO;
 using Lanrovel.ApplicationLoader;
 using Lanrovel.ApplicationLoader.Resources;
+using Lanrovel.Engineering;
+using Lanrovel.Engineering.Device.Contracts.Services;
 using Xunit;
 
 namespace ApplicationLoader.Tests
@@ -12,12 +14,14 @@ namespace ApplicationLoader.Tests
         [Fact]
         public void BatchRunsACommandFileToItsReturnCode()
         {
-            Lanrovel.Engineering.SystemManager.LoadImplementations(System.IO.Path.GetDirectoryName(typeof(ApplicationLoader.Tests.TestFolder).Assembly.Location), ex => { });
-            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ApplicationLoaderTry")).FullName;
+            TrySystem.Start();
+            var folder = Path.Combine(Path.GetTempPath(), "ApplicationLoaderTry");
             var good = Path.Combine(folder, "good.cmd");
             File.WriteAllText(good, "[COMMON]\r\nNumberOfDevices=1\r\n[DEVICE001]\r\nNodeAddress=EASY TCP/IP.1\r\nIP=127_0_0_1\r\nBinFile=app.bin\r\n");
             var mistake = Path.Combine(folder, "mistake.cmd");
             File.WriteAllText(mistake, "[COMMON]\r\nNumberOfDevices=0\r\n");
+            var simulation = Path.Combine(folder, "simulation.cmd");
+            File.WriteAllText(simulation, "[COMMON]\r\nNumberOfDevices=1\r\n[DEVICE001]\r\nNodeAddress=Simulation.1\r\nBinFile=app.bin\r\n");
             var log = Path.Combine(folder, "try.log");
 
             using (var handler = new BatchHandler())
@@ -28,21 +32,34 @@ namespace ApplicationLoader.Tests
                 // No channel publishes the server of the good file here, so its device is not found.
                 Assert.Equal(CommandReturnValues.DeviceDoesnotExist, handler.Run(new[] { "Lanrovel.ApplicationLoader.exe", "/BATCH", good, log }));
                 Assert.Equal(CommandReturnValues.NumberOfDevicesOutOfRange, handler.Run(new[] { "Lanrovel.ApplicationLoader.exe", "/BATCH", mistake, log }));
+
+                // A command file names only the bus servers the loader knows; the simulation
+                // adapter's channel is none of them.
+                Assert.Equal(CommandReturnValues.UnknownCommunicationAddress, handler.Run(new[] { "Lanrovel.ApplicationLoader.exe", "/BATCH", simulation, log }));
             }
         }
 
-        // The window: Main opens on its first page, the device selection.
+        // The window: Main opens on its first page, the device selection, which identifies the
+        // devices behind the channels of the adapters the loader registered. The simulated device
+        // answers its type, so the description of the folder names it, and the application logic
+        // creates it.
         [Fact]
-        public void MainWindowOpensWithItsPages()
+        public void MainWindowOpensWithItsPagesAndFindsTheSimulatedDevice()
         {
-            // Under the test host the exe's folder is the SDK's: the implementations lie beside the tests.
-            Lanrovel.Engineering.SystemManager.LoadImplementations(System.IO.Path.GetDirectoryName(typeof(ApplicationLoader.Tests.TestFolder).Assembly.Location), ex => { });
-            Lanrovel.Engineering.SystemManager.Startup();
+            TrySystem.Start();
             using (var main = new Main(null))
             {
                 main.Show();
                 Assert.Equal(3, main.Wizard.Navigation.Count);
-                Assert.NotNull(main.Wizard.CurrentControl);
+                var page = Assert.IsType<DeviceSelectionControl>(main.Wizard.CurrentControl);
+                Assert.Empty(page.Devices);
+
+                TrySystem.SimulateDevices();
+                page.Search();
+                var found = Assert.Single(page.Devices);
+                Assert.Equal("1", found.Value.Id);
+                Assert.Equal("Simulation", found.Value.Channel.Name);
+                Assert.Equal("E94TRY", SystemManager.GetService<IDescriptionManager>().GetDescription(found.Key).Identity.EncodedType);
             }
         }
     }
