@@ -7,5 +7,10 @@ namespace Lanrovel.Engineering.Strings
     public static class Text
     {
         public static string LicenseZipDecrypPwd => null;
+
+        /// <summary>
+        /// The passphrase of the SFTP key, hidden by the product as well: none is written here.
+        /// </summary>
+        public static string Sftp => null;
     }
 }

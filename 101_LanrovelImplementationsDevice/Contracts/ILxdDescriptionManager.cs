@@ -22,5 +22,11 @@ namespace Lanrovel.Engineering.Device.Contracts.Services
 
         /// <summary>Creates a device description from the LXD of a document package.</summary>
         IDeviceDescription CreateDeviceDescription(LDP ldp, DescriptionSource descriptionSource = DescriptionSource.Unknown);
+
+        /// <summary>Creates a description from an LXD held in memory (an application document); null for other documents.</summary>
+        IDescription CreateDescription(LXD lxd);
+
+        /// <summary>Creates an application description from the first application document of a package; null when it holds none.</summary>
+        IApplicationDescription CreateApplicationDescription(LDP ldp, bool suppressResolvePreview);
     }
 }

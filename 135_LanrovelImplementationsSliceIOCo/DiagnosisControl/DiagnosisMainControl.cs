@@ -46,6 +46,12 @@ namespace Lanrovel.Gui.DiagnosisControl
             set { this.tsLogbook.Enabled = value; }
         }
 
+        public bool FieldBusDiagnosisVisible
+        {
+            get { return this.tsFieldBus.Available; }
+            set { this.tsFieldBus.Available = value; }
+        }
+
         public bool IOTerminalVisible
         {
             get { return this.tsIOTerminal.Available; }

@@ -52,7 +52,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
         public IApplicationStateResult ReadApplicationState()
         {
             // Starts as unknown so a failed read reports unknown with the read error.
-            ApplicationState applicationState = ApplicationState.IsState_Unknown;
+            ApplicationState applicationState = ApplicationState.Unknown;
 
             // Code 155 is a bit field read as a 16-bit value; only one bit of it decides run or
             // stop here.
@@ -66,11 +66,11 @@ namespace Lanrovel.Engineering.StrategyLibrary
             // gives Service. Any successful read yields Run or Service, never unknown.
             if ((command.ResultObject & 2048) == 2048)
             {
-                applicationState = ApplicationState.IsState_Run;
+                applicationState = ApplicationState.Running;
             }
             else
             {
-                applicationState = ApplicationState.IsState_Service;
+                applicationState = ApplicationState.Stopped;
             }
 
             return new ApplicationStateResult(applicationState, null);
@@ -85,11 +85,11 @@ namespace Lanrovel.Engineering.StrategyLibrary
 
             // Only Run and Service are sent; other requested states return unchanged with no
             // device access and no error.
-            if (applicationState == ApplicationState.IsState_Run)
+            if (applicationState == ApplicationState.Running)
             {
                 command = 31; // START PLC 
             }
-            else if (applicationState == ApplicationState.IsState_Service)
+            else if (applicationState == ApplicationState.Stopped)
             {
                 command = 32; // STOP PLC 
             }
@@ -105,7 +105,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
             {
                 // After a failed command the device state is not known, so unknown is reported
                 // with the executor's error.
-                return new ApplicationStateResult(ApplicationState.IsState_Unknown, commandExecutor.ErrorObject);
+                return new ApplicationStateResult(ApplicationState.Unknown, commandExecutor.ErrorObject);
             }
 
             // Success echoes the requested state without reading it back from the device.

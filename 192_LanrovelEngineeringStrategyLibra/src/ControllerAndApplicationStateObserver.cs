@@ -5,6 +5,7 @@ using System;
 using Lanrovel.Model.Device;
 using System.Collections.Generic;
 using Microsoft.Practices.Unity;
+using IControllerState = Lanrovel.Engineering.Device.Contracts.Services.IControllerState;
 
 // ReSharper disable once CheckNamespace
 
@@ -77,8 +78,8 @@ namespace Lanrovel.Engineering.StrategyLibrary
                 var controllerStateValue = Convert.ToUInt16(parameterValue.DeviceValue, CultureSettings.RegionalSettings);
                 // check VL inhibit bit
                 ControllerState controllerState = ((controllerStateValue & 0x0080) == 0x0080)
-                    ? ControllerState.IsState_VLInhibit
-                    : ControllerState.IsState_VLNoInhibit;
+                    ? ControllerState.Inhibit
+                    : ControllerState.Enabled;
                 ControllerStateNotification.NotifyControllerStateChanged(this.Device, controllerState);
             }
 
@@ -90,11 +91,11 @@ namespace Lanrovel.Engineering.StrategyLibrary
                 if ((applicationStateValue & 0x0800) == 0x0800)
                 {
                     // PLC state = running
-                    ApplicationStateNotification.NotifyApplicationStateChanged(this.Device, ApplicationState.IsState_Run);
+                    ApplicationStateNotification.NotifyApplicationStateChanged(this.Device, ApplicationState.Running);
                 }
                 else
                 {
-                    ApplicationStateNotification.NotifyApplicationStateChanged(this.Device, ApplicationState.IsState_Service);
+                    ApplicationStateNotification.NotifyApplicationStateChanged(this.Device, ApplicationState.Stopped);
                 }
             }
         }

@@ -5,6 +5,7 @@ using System;
 using Lanrovel.Model.Device;
 using System.Collections.Generic;
 using Microsoft.Practices.Unity;
+using IControllerState = Lanrovel.Engineering.Device.Contracts.Services.IControllerState;
 
 // ReSharper disable once CheckNamespace
 
@@ -77,8 +78,8 @@ namespace Lanrovel.Engineering.StrategyLibrary
                 var controllerStateValue = Convert.ToUInt16(parameterValue.DeviceValue, CultureSettings.RegionalSettings);
                 // check VL inhibit bit
                 ControllerState controllerState = ((controllerStateValue & 0x0080) == 0x0080)
-                    ? ControllerState.IsState_VLInhibit
-                    : ControllerState.IsState_VLNoInhibit;
+                    ? ControllerState.Inhibit
+                    : ControllerState.Enabled;
                 ControllerStateNotification.NotifyControllerStateChanged(this.Device, controllerState);
             }
 
@@ -86,7 +87,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
             {
                 // Any mode value other than 10000 or 20000 is reported as unknown rather than
                 // skipped, which matches ModeApplicationState.
-                ApplicationState applicationState = ApplicationState.IsState_Unknown;
+                ApplicationState applicationState = ApplicationState.Unknown;
 
                 // Read as 32 bits because the mode values go beyond one byte; a non-numeric value
                 // throws.
@@ -94,11 +95,11 @@ namespace Lanrovel.Engineering.StrategyLibrary
                 switch (state)
                 {
                     case 10000:
-                        applicationState = ApplicationState.IsState_Run;
+                        applicationState = ApplicationState.Running;
                         break;
 
                     case 20000:
-                        applicationState = ApplicationState.IsState_Service;
+                        applicationState = ApplicationState.Stopped;
                         break;
                 }
 

@@ -5,6 +5,7 @@ using System;
 using Lanrovel.Model.Device;
 using System.Collections.Generic;
 using Microsoft.Practices.Unity;
+using IControllerState = Lanrovel.Engineering.Device.Contracts.Services.IControllerState;
 
 // ReSharper disable once CheckNamespace
 
@@ -71,8 +72,8 @@ namespace Lanrovel.Engineering.StrategyLibrary
                 var controllerStateValue = Convert.ToUInt16(parameterValue.DeviceValue, CultureSettings.RegionalSettings);
                 // check VL inhibit bit
                 ControllerState controllerState = ((controllerStateValue & 0x0080) == 0x0080)
-                    ? ControllerState.IsState_VLInhibit
-                    : ControllerState.IsState_VLNoInhibit;
+                    ? ControllerState.Inhibit
+                    : ControllerState.Enabled;
                 ControllerStateNotification.NotifyControllerStateChanged(this.Device, controllerState);
             }
         }

@@ -1,5 +1,4 @@
 using Engineering.ComponentModel.DeviceStrategies;
-using Lanrovel.Engineering.StrategyLibrary.DeviceName;
 using Lanrovel.Engineering.StrategyLibrary.Logbook;
 using Lanrovel.Engineering.StrategyLibrary.SaveParameterSet;
 using Lanrovel.Engineering.StrategyLibrary.SetLanrovelDefaultSetting;
@@ -52,8 +51,6 @@ namespace Lanrovel.Engineering.StrategyLibrary
             SystemManager.RegisterStrategyComponent<IEncoderCommissioning, EncoderCommissioning8400>();
             SystemManager.RegisterStrategyComponent<IEncoderCommissioning, EncoderCommissioning8400BaseLine>();
             SystemManager.RegisterStrategyComponent<IEncoderCommissioning, EncoderCommissioning9400>();
-            SystemManager.RegisterStrategyComponent<IApplicationIdentification, IdApplParDesc9400>();
-            SystemManager.RegisterStrategyComponent<IApplicationIdentification, IdApplParDescIpc>();
             // IIdentification candidates are split into two groups, with the module identification
             // lines between them. Together they are the four registrations for this interface.
             SystemManager.RegisterStrategyComponent<IIdentification, IdDevEkz>();
@@ -75,15 +72,6 @@ namespace Lanrovel.Engineering.StrategyLibrary
             SystemManager.RegisterStrategyComponent<IParameterObservation, ObjectObservationI1018Sub2I6041>();
             SystemManager.RegisterStrategyComponent<IOpticalTracking, OpticalTrackingC2Sub0>();
             SystemManager.RegisterStrategyComponent<IOpticalTracking, OpticalTrackingC2Sub27>();
-            // Complete parameter set download (ICompleteParameterSetDownload) and single parameter
-            // set download (IParameterSetDownload) are separate interfaces, each with its own
-            // candidates.
-            SystemManager.RegisterStrategyComponent<ICompleteParameterSetDownload, ParameterSetDownload455OnePs>();
-            SystemManager.RegisterStrategyComponent<ICompleteParameterSetDownload, ParameterSetDownloadC465C358FourPs>();
-            SystemManager.RegisterStrategyComponent<ICompleteParameterSetDownload, ParameterSetDownloadC465C358OnePs>();
-            SystemManager.RegisterStrategyComponent<IParameterSetDownload, ParameterSetDownloadDefault>();
-            SystemManager.RegisterStrategyComponent<IParameterSetUpload, ParameterSetUpload8400>();
-            SystemManager.RegisterStrategyComponent<IParameterSetUpload, ParameterSetUploadDefault>();
             // Password, restart, safe torque off, default setting and logbook each have exactly
             // one registration here, so each line is the only candidate for its interface.
             SystemManager.RegisterStrategyComponent<IPasswordStrategy, PasswordStrategy>();
@@ -105,12 +93,6 @@ namespace Lanrovel.Engineering.StrategyLibrary
             SystemManager.RegisterStrategyComponent<ISaveParameterSet, Lanrovel.Engineering.StrategyLibrary.SaveParameterSet.SaveParameterSetI2022Sub3>();
             SystemManager.RegisterStrategyComponent<ISaveParameterSet, Lanrovel.Engineering.StrategyLibrary.SaveParameterSet.SaveParameterSetI2022Sub6>();
             SystemManager.RegisterStrategyComponent<ILogbookStrategy, Lanrovel.Engineering.StrategyLibrary.Logbook.LogbookReaderParameters>();
-            // Device naming has several candidates, one for each object or code named in the type.
-            SystemManager.RegisterStrategyComponent<IDeviceName, Lanrovel.Engineering.StrategyLibrary.DeviceName.DeviceName0x2001>();
-            SystemManager.RegisterStrategyComponent<IDeviceName, Lanrovel.Engineering.StrategyLibrary.DeviceName.DeviceNameC1216>();
-            SystemManager.RegisterStrategyComponent<IDeviceName, Lanrovel.Engineering.StrategyLibrary.DeviceName.DeviceNameC13>();
-            SystemManager.RegisterStrategyComponent<IDeviceName, Lanrovel.Engineering.StrategyLibrary.DeviceName.DeviceNameC199>();
-            SystemManager.RegisterStrategyComponent<IDeviceName, Lanrovel.Engineering.StrategyLibrary.DeviceName.DeviceNameC199Sub1>();
         }
     }
 }

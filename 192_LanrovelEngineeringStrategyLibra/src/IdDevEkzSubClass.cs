@@ -8,6 +8,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
   using Engineering.Device.Contracts.Services;
   using Engineering.DeviceStrategies.Strategies;
   using Microsoft.Practices.Unity;
+  using IIdentification = Lanrovel.Engineering.Device.Contracts.Strategies.IIdentification;
 
 
   /// <summary>

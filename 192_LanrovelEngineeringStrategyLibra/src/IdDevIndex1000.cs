@@ -9,6 +9,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
   using Engineering.Device.Contracts.Strategies;
   using Engineering.Parameter.Contracts.Model;
   using Microsoft.Practices.Unity;
+  using IIdentification = Lanrovel.Engineering.Device.Contracts.Strategies.IIdentification;
   
 
   /// <summary>

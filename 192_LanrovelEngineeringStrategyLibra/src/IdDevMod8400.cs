@@ -4,7 +4,6 @@ using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Services.Identification;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
 using Lanrovel.Engineering.DeviceStrategies.Strategies;
-using Lanrovel.Engineering.DeviceStrategies.Strategies.Interfaces;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Model.Device;
 using Microsoft.Practices.Unity;

@@ -4,7 +4,6 @@ using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Services.Identification;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
 using Lanrovel.Engineering.DeviceStrategies.Strategies;
-using Lanrovel.Engineering.DeviceStrategies.Strategies.Interfaces;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Model.Device;
 using Microsoft.Practices.Unity;
@@ -138,8 +137,8 @@ namespace Lanrovel.Engineering.StrategyLibrary
 
             // The as-cast yields null for any element that is not an LXDPassiveDeviceModule, so
             // the type test that follows is true only for passive modules.
-            var passiveDeviceModule = (LxdDescriptionManager.GetLxdElement(deviceModuleDescription) as Lanrovel.Engineering.Lxd.Common.LXDPassiveDeviceModule);
-            if (passiveDeviceModule is Lxd.Common.LXDPassiveDeviceModule)
+            var passiveDeviceModule = (LxdDescriptionManager.GetLxdElement(deviceModuleDescription) as DorsaVo.LXDPassiveDeviceModule);
+            if (passiveDeviceModule is DorsaVo.LXDPassiveDeviceModule)
             {
                 isPassive = true;
             }

@@ -3,11 +3,12 @@ using Lanrovel.Engineering.DeviceStrategies.Strategies;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Services.Identification;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Model.Device;
 using CommunicationModel = Lanrovel.Engineering.Communication.Contracts.Model;
-using Lanrovel.Engineering.Lxd.Device;
+using DorsaVo;
+using IIdentification = Lanrovel.Engineering.Device.Contracts.Strategies.IIdentification;
 
 namespace Lanrovel.Engineering.StrategyLibrary
 {

@@ -7,6 +7,7 @@ using Lanrovel.Engineering.Device.Contracts.Strategies;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Model.Device;
 using CommunicationModel = Lanrovel.Engineering.Communication.Contracts.Model;
+using IIdentification = Lanrovel.Engineering.Device.Contracts.Strategies.IIdentification;
 
 namespace Lanrovel.Engineering.StrategyLibrary
 {

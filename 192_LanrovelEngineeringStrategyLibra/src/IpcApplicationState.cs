@@ -54,7 +54,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
         {
             // Starts as unknown so that any early return and any unmatched text from the device
             // report an unknown state rather than a guess.
-            ApplicationState applicationState = ApplicationState.IsState_Unknown;
+            ApplicationState applicationState = ApplicationState.Unknown;
 
             // Code 620 holds the controller program state as text; a failed read returns its error
             // object and leaves the state unknown.
@@ -76,11 +76,11 @@ namespace Lanrovel.Engineering.StrategyLibrary
             switch (result)
             {
                 case "PLC_STATE_RUNNING":
-                    applicationState = ApplicationState.IsState_Run;
+                    applicationState = ApplicationState.Running;
                     break;
 
                 case "PLC_STATE_STOP":
-                    applicationState = ApplicationState.IsState_Service;
+                    applicationState = ApplicationState.Stopped;
                     break;
             }
 
@@ -96,11 +96,11 @@ namespace Lanrovel.Engineering.StrategyLibrary
 
             // Only Run and Service map to a device command; any other requested state returns at
             // once without touching the device.
-            if (applicationState == ApplicationState.IsState_Run)
+            if (applicationState == ApplicationState.Running)
             {
                 command = 512; // PLC_CMD_RUN
             }
-            else if (applicationState == ApplicationState.IsState_Service)
+            else if (applicationState == ApplicationState.Stopped)
             {
                 command = 513; // PLC_CMD_STOP
             }
@@ -116,7 +116,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
             {
                 // On a failed command the real device state is not known, so unknown is reported
                 // together with the executor's error.
-                return new ApplicationStateResult(ApplicationState.IsState_Unknown, commandExecutor.ErrorObject);
+                return new ApplicationStateResult(ApplicationState.Unknown, commandExecutor.ErrorObject);
             }
 
             // Success echoes the requested state; the device is not read back to confirm it.

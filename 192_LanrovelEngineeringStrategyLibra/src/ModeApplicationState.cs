@@ -52,7 +52,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
         public IApplicationStateResult ReadApplicationState()
         {
             // Starts as unknown so a failed read or an unlisted value reports unknown.
-            ApplicationState applicationState = ApplicationState.IsState_Unknown;
+            ApplicationState applicationState = ApplicationState.Unknown;
 
             // Code 2108 is both read and written here as a plain mode value; 10000 and 20000 are
             // the only values mapped.
@@ -66,11 +66,11 @@ namespace Lanrovel.Engineering.StrategyLibrary
             switch (command.ResultObject)
             {
                 case 10000:
-                    applicationState = ApplicationState.IsState_Run;
+                    applicationState = ApplicationState.Running;
                     break;
 
                 case 20000:
-                    applicationState = ApplicationState.IsState_Service;
+                    applicationState = ApplicationState.Stopped;
                     break;
             }
 
@@ -86,11 +86,11 @@ namespace Lanrovel.Engineering.StrategyLibrary
 
             // The values written are the same ones read back in ReadApplicationState, so a write
             // followed by a read should map to the same state.
-            if (applicationState == ApplicationState.IsState_Run)
+            if (applicationState == ApplicationState.Running)
             {
                 command = 10000;
             }
-            else if (applicationState == ApplicationState.IsState_Service)
+            else if (applicationState == ApplicationState.Stopped)
             {
                 command = 20000;
             }

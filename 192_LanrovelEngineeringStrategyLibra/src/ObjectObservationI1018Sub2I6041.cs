@@ -4,6 +4,8 @@ using Lanrovel.Engineering.Device.Contracts.Strategies;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Model.Device;
 using System.Collections.Generic;
+using IControllerState = Lanrovel.Engineering.Device.Contracts.Services.IControllerState;
+using ISTOState = Lanrovel.Engineering.Device.Contracts.Services.ISTOState;
 
 namespace Lanrovel.Engineering.StrategyLibrary
 {
@@ -80,11 +82,11 @@ namespace Lanrovel.Engineering.StrategyLibrary
                 // Bit 2 set means standby; otherwise the controller is reported as idle.
                 if ((System.Convert.ToUInt16(parameterValue.DeviceValue, CultureSettings.RegionalSettings) & DRIVE_STANDBY_MASK) == DRIVE_STANDBY_MASK)
                 {
-                    this.ControllerStateNotification.NotifyControllerStateChanged(this.Device, ControllerState.StandBy);
+                    this.ControllerStateNotification.NotifyControllerStateChanged(this.Device, ControllerState.Enabled);
                 }
                 else
                 {
-                    this.ControllerStateNotification.NotifyControllerStateChanged(this.Device, ControllerState.Idle);
+                    this.ControllerStateNotification.NotifyControllerStateChanged(this.Device, ControllerState.Disabled);
                 }
 
                 // All three notifications are sent on every 6041h change, even when only one bit
@@ -131,12 +133,12 @@ namespace Lanrovel.Engineering.StrategyLibrary
             // A value that has not been verified is always reported as Failsafe.
             if (!parameterValue.IsVerified)
             {
-                return STOState.Failsafe;
+                return STOState.Released;
             }
 
             // Bit 15 clear gives Blocked and bit 15 set gives Failsafe. For example, 0x8004 gives
             // Failsafe and 0x0004 gives Blocked.
-            return ((status & DRIVE_RESET_MASK) == 0) ? STOState.Blocked : STOState.Failsafe;
+            return ((status & DRIVE_RESET_MASK) == 0) ? STOState.Inhibit : STOState.Released;
         }
 
         private Lanrovel.Model.Device.DriveFaultState GetDriveFaultState(IParameterValue parameterValue)
@@ -145,10 +147,10 @@ namespace Lanrovel.Engineering.StrategyLibrary
             // Error.
             if ((System.Convert.ToUInt16(parameterValue.DeviceValue, CultureSettings.RegionalSettings) & (1 << 3)) == 0)
             {
-                return DriveFaultState.NoError;
+                return DriveFaultState.NoFault;
             }
 
-            return DriveFaultState.Error;
+            return DriveFaultState.Fault;
         }
 
     }

@@ -5,6 +5,7 @@ using Lanrovel.Engineering.Device.Contracts.Strategies;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Model.Device;
 using CodeId = Lanrovel.Engineering.Parameter.Contracts.Model.CodeId;
+using IOpticalTracking = Lanrovel.Engineering.Device.Contracts.Strategies.IOpticalTracking;
 
 namespace Lanrovel.Engineering.StrategyLibrary
 {
@@ -44,7 +45,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
             {
                 bool oTracking = false;
                 //check if code 2 exists in the LXD
-                Lanrovel.Engineering.Lxd.Code.LXDCode operationModeCode = LxdDescriptionManager.GetLxd(this.Device).CodeList.GetCode(2);
+                DorsaVo.LXDCode operationModeCode = LxdDescriptionManager.GetLxd(this.Device).CodeList.GetCode(2);
                 // A missing code 2 or a code 2 without a select list means the feature is not
                 // supported; no exception is raised.
                 if (operationModeCode != null && operationModeCode.SelectList != null)

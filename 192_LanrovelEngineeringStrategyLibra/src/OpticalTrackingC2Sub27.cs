@@ -4,6 +4,7 @@ using Lanrovel.Engineering.Device.Contracts.Strategies;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Model.Device;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
+using IOpticalTracking = Lanrovel.Engineering.Device.Contracts.Strategies.IOpticalTracking;
 
 namespace Lanrovel.Engineering.StrategyLibrary
 {

@@ -1,8 +1,5 @@
 using Lanrovel.Engineering.StrategyLibrary;
-using Lanrovel.Engineering.ComponentModel.Extensions;
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.Error.Contracts.Model;
-using Lanrovel.Engineering.Error.Contracts.Service;
 using Lanrovel.Engineering.Password.Contracts.Model;
 using Lanrovel.Engineering.Password.Contracts.Strategies;
 using Lanrovel.Engineering.Parameter.Contracts.Model;

@@ -32,18 +32,18 @@ namespace Lanrovel.Engineering.StrategyLibrary
             Dictionary<AxisSpecifier, STOState> states = new Dictionary<AxisSpecifier, STOState>();
             if (parameter == null)
             {
-                states.Add(AxisSpecifier.Single, STOState.Unknown);
+                states.Add(AxisSpecifier.SingleAxis, STOState.Unknown);
                 return new STOStateResult(states);
             }
 
             IParameterResult parameterResult = this.ParameterManager.Read(parameter);
             if (parameterResult == null)
             {
-                states.Add(AxisSpecifier.Single, STOState.Unknown);
+                states.Add(AxisSpecifier.SingleAxis, STOState.Unknown);
                 return new STOStateResult(states);
             }
 
-            states.Add(AxisSpecifier.Single, GetSTOState(parameterResult.ParameterValue.DeviceValue, parameterResult.ParameterValue.IsVerified));
+            states.Add(AxisSpecifier.SingleAxis, GetSTOState(parameterResult.ParameterValue.DeviceValue, parameterResult.ParameterValue.IsVerified));
             return new STOStateResult(states);
         }
 
@@ -54,9 +54,9 @@ namespace Lanrovel.Engineering.StrategyLibrary
         private STOState GetSTOState(object value, bool isVerified)
         {
             if ((Convert.ToUInt16(value, CultureSettings.RegionalSettings) & (0x8000)) != 0 || !isVerified)
-                return STOState.SafeTorqueOff;
+                return STOState.Active;
             else
-                return STOState.Ok;
+                return STOState.Inactive;
         }
     }
 }

@@ -7,19 +7,14 @@ namespace Lanrovel.Engineering.StrategyLibrary
     using Lanrovel.Model.Device;
     using Microsoft.Practices.Unity;
     using Lanrovel.Engineering.Device.Contracts.Strategies;
-    using AttributeEngineering.Strategies;
     using Lanrovel.Engineering.Parameter.Contracts.Services;
     using Lanrovel.Engineering.ErrorTexts.Contracts.Services;
     using System.Globalization;
-    using Lanrovel.Model.ParameterSet;
-    using Lanrovel.Model.Factory;
-    using Lanrovel.Engineering.StrategyLibrary.Parameter;
-    using EngineeringServiceDataUpload.Contracts;
     using Lanrovel.Engineering.Password.Contracts.Services;
     using Lanrovel.Engineering.Password.Contracts.Model;
-    using Lanrovel.Engineering.Device.Contracts.Notification;
     using System.Linq.Expressions;
     using IControllerState = Lanrovel.Engineering.Device.Contracts.Strategies.IControllerState;
+    using IApplicationState = Lanrovel.Engineering.Device.Contracts.Services.IApplicationState;
 
     [StrategyComponent]
     public class CodeObservationC150C507Sub1 : IParameterObservation
@@ -59,7 +54,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
                 // Bit 7 (mask 128) of code 150 set means configuration mode, clear means running.
                 // For example, 0x0084 has bit 7 set and gives Configuration, while 0x0004 gives
                 // Running.
-                ControllerState controllerstate = (Convert.ToUInt16(parameterValue.DeviceValue, CultureSettings.RegionalSettings) & 128) == 128 ? ControllerState.Configuration : ControllerState.Running;
+                ControllerState controllerstate = (Convert.ToUInt16(parameterValue.DeviceValue, CultureSettings.RegionalSettings) & 128) == 128 ? ControllerState.Inhibit : ControllerState.Enabled;
                 this.ControllerStateNotification.NotifyControllerStateChanged(this.Device, controllerstate);
             }
             else if (codeId.Code == 507)
@@ -177,7 +172,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
 
             // The same bit 7 rule as the code 150 observation applies here, so reading and
             // observing report the same state for a given value.
-            controllerstate = (result.ResultObject & 128) == 128 ? ControllerState.Configuration : ControllerState.Running;
+            controllerstate = (result.ResultObject & 128) == 128 ? ControllerState.Inhibit : ControllerState.Enabled;
             return new ControllerStateResult(controllerstate, null);
         }
 
@@ -186,11 +181,11 @@ namespace Lanrovel.Engineering.StrategyLibrary
             // The command numbers 42 and 41 go to the 9400 C2 command. Only Running and
             // Configuration produce a command.
             uint command;
-            if (controllerState == ControllerState.Running)
+            if (controllerState == ControllerState.Enabled)
             {
                 command = 42;
             }
-            else if (controllerState == ControllerState.Configuration)
+            else if (controllerState == ControllerState.Inhibit)
             {
                 command = 41;
             }
@@ -235,7 +230,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
                 return new ControllerStateResult(controllerState, result.ErrorObject);
             }
 
-            controllerState = (result.ResultObject & 128) == 128 ? ControllerState.Configuration : ControllerState.Running;
+            controllerState = (result.ResultObject & 128) == 128 ? ControllerState.Inhibit : ControllerState.Enabled;
             return new ControllerStateResult(controllerState, null);
         }
 
@@ -243,11 +238,11 @@ namespace Lanrovel.Engineering.StrategyLibrary
         {
             // The 8400 command takes subcommand 16 with an argument of 1 to run or 0 to configure.
             byte command;
-            if (controllerState == ControllerState.Running)
+            if (controllerState == ControllerState.Enabled)
             {
                 command = 1;
             }
-            else if (controllerState == ControllerState.Configuration)
+            else if (controllerState == ControllerState.Inhibit)
             {
                 command = 0;
             }
@@ -290,20 +285,20 @@ namespace Lanrovel.Engineering.StrategyLibrary
                 return new ControllerStateResult(controllerState, result.ErrorObject);
             }
 
-            controllerState = (result.ResultObject & 128) == 128 ? ControllerState.Configuration : ControllerState.Running;
+            controllerState = (result.ResultObject & 128) == 128 ? ControllerState.Inhibit : ControllerState.Enabled;
             return new ControllerStateResult(controllerState, null);
         }
 
         public IControllerStateResult SetControllerState(ControllerState controllerState)
         {
             uint command;
-            if (controllerState == ControllerState.Running)
+            if (controllerState == ControllerState.Enabled)
             {
                 // Code 40 is written directly: 10000 requests running and 0 requests
                 // configuration.
                 command = 10000;
             }
-            else if (controllerState == ControllerState.Configuration)
+            else if (controllerState == ControllerState.Inhibit)
             {
                 command = 0;
             }
@@ -364,20 +359,20 @@ namespace Lanrovel.Engineering.StrategyLibrary
             }
             // This family uses the opposite sense to code 150: bit 2 (mask 4) set means Running.
             // For example, 0x0004 is Running and 0x0000 is Configuration.
-            controllerState = (Convert.ToUInt16(readResult.ParameterValue.DeviceValue, CultureInfo.InvariantCulture) & 4) == 4 ? ControllerState.Running : ControllerState.Configuration;
+            controllerState = (Convert.ToUInt16(readResult.ParameterValue.DeviceValue, CultureInfo.InvariantCulture) & 4) == 4 ? ControllerState.Enabled : ControllerState.Inhibit;
             return new ControllerStateResult(controllerState);
         }
 
         public IControllerStateResult SetControllerState(ControllerState controllerState)
         {
             string newValue;
-            if (controllerState == ControllerState.Running)
+            if (controllerState == ControllerState.Enabled)
             {
                 // The value is given as text and parsed with the invariant culture, so "1" and "0"
                 // must be valid for index 10274 subindex 1.
                 newValue = "1";
             }
-            else if (controllerState == ControllerState.Configuration)
+            else if (controllerState == ControllerState.Inhibit)
             {
                 newValue = "0";
             }
@@ -455,20 +450,20 @@ namespace Lanrovel.Engineering.StrategyLibrary
             {
                 return new ControllerStateResult(controllerState, readResult.Error);
             }
-            controllerState = (Convert.ToUInt16(readResult.ParameterValue.DeviceValue, CultureInfo.InvariantCulture) & 4) == 4 ? ControllerState.Running : ControllerState.Configuration;
+            controllerState = (Convert.ToUInt16(readResult.ParameterValue.DeviceValue, CultureInfo.InvariantCulture) & 4) == 4 ? ControllerState.Enabled : ControllerState.Inhibit;
             return new ControllerStateResult(controllerState);
         }
 
         public IControllerStateResult SetControllerState(ControllerState controllerState)
         {
             uint command;
-            if (controllerState == ControllerState.Running)
+            if (controllerState == ControllerState.Enabled)
             {
                 // Commands 52 and 51 are written to index 10274 subindex 0. That is subindex 0
                 // here, where the I2822 strategy writes subindex 1.
                 command = 52;
             }
-            else if (controllerState == ControllerState.Configuration)
+            else if (controllerState == ControllerState.Inhibit)
             {
                 command = 51;
             }
@@ -520,7 +515,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
             {
                 return new ControllerStateResult(controllerState, readResult.Error);
             }
-            controllerState = (Convert.ToUInt16(readResult.ParameterValue.DeviceValue, CultureInfo.InvariantCulture) & 4) == 4 ? ControllerState.Running : ControllerState.Configuration;
+            controllerState = (Convert.ToUInt16(readResult.ParameterValue.DeviceValue, CultureInfo.InvariantCulture) & 4) == 4 ? ControllerState.Enabled : ControllerState.Inhibit;
             return new ControllerStateResult(controllerState);
         }
 

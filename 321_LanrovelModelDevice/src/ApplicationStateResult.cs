@@ -9,6 +9,14 @@ namespace Lanrovel.Model.Device
     /// </summary>
     public class ApplicationStateResult : IApplicationStateResult
     {
+        /// <summary>
+        /// A result without an error.
+        /// </summary>
+        public ApplicationStateResult(ApplicationState result)
+            : this(result, null)
+        {
+        }
+
         public ApplicationStateResult(ApplicationState result, object errorInstance)
         {
             this.Result = result;

@@ -9,6 +9,14 @@ namespace Lanrovel.Model.Device
     /// </summary>
     public class ControllerStateResult : IControllerStateResult
     {
+        /// <summary>
+        /// A result without an error.
+        /// </summary>
+        public ControllerStateResult(ControllerState result)
+            : this(result, null)
+        {
+        }
+
         public ControllerStateResult(ControllerState result, object errorInstance)
         {
             Result = result;

@@ -10,6 +10,14 @@ namespace Lanrovel.Model.Device
     /// </summary>
     public class STOStateResult : ISTOStateResult
     {
+        /// <summary>
+        /// A result without an error.
+        /// </summary>
+        public STOStateResult(Dictionary<AxisSpecifier, STOState> result)
+            : this(result, null)
+        {
+        }
+
         public STOStateResult(Dictionary<AxisSpecifier, STOState> result, object errorInstance)
         {
             this.Result = result;

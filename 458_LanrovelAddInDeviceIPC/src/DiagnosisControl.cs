@@ -123,7 +123,7 @@ namespace Lanrovel.AddIn.DeviceIPC
         
         protected override void OnDiagnosisOptionButtonClick(DiagnosisOption option)
         {
-            if (option == DiagnosisOption.LogbookControl)
+            if (option == DiagnosisOption.Logbook)
             {                
                 this.OnLogbookClick();
             }

@@ -10,11 +10,31 @@ namespace Lanrovel.Gui.ParameterToolbox
 	public class ParameterControl : UserControl, IParameterMonitorClient
 	{
 		private readonly TextBox valueBox = new TextBox { Dock = DockStyle.Fill, ReadOnly = true };
+		private readonly Label textLabel = new Label { Dock = DockStyle.Left, AutoSize = true, Visible = false };
+		private readonly Label unitLabel = new Label { Dock = DockStyle.Right, AutoSize = true, Visible = false };
 		private IParameterMonitor parameterMonitor;
+		private int lanrovelLayout;
 
 		public ParameterControl()
 		{
 			this.Controls.Add(this.valueBox);
+			this.Controls.Add(this.textLabel);
+			this.Controls.Add(this.unitLabel);
+		}
+
+		/// <summary>
+		/// The shown parts, one bit per LanrovelLayoutOption (bit 1 &lt;&lt; option): TextVisible shows
+		/// the parameter's name before the value, UnitVisible its unit after it.
+		/// </summary>
+		public int LanrovelLayout
+		{
+			get { return this.lanrovelLayout; }
+			set
+			{
+				this.lanrovelLayout = value;
+				this.textLabel.Visible = (value & (1 << (int)LanrovelLayoutOption.TextVisible)) != 0;
+				this.unitLabel.Visible = (value & (1 << (int)LanrovelLayoutOption.UnitVisible)) != 0;
+			}
 		}
 
 		public IParameterMonitor ParameterMonitor
@@ -35,6 +55,8 @@ namespace Lanrovel.Gui.ParameterToolbox
 		public void Initialize(IParameter parameter)
 		{
 			this.valueBox.Text = string.Empty;
+			this.textLabel.Text = parameter.DisplayName;
+			this.unitLabel.Text = parameter.Unit;
 		}
 
 		public void Release(IParameter parameter)

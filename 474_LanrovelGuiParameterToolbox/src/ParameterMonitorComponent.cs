@@ -32,6 +32,12 @@ namespace Lanrovel.Gui.ParameterToolbox
 
 		public event EventHandler<ParameterResultEventArgs> ParameterNotified;
 
+		/// <summary>The device whose parameters the clients show, as given to Initialize.</summary>
+		public IDevice Device
+		{
+			get { return this.device; }
+		}
+
 		private static IParameterManager ParameterManager => SystemManager.GetService<IParameterManager>();
 
 		/// <summary>Binds the registered clients to the parameters of the device.</summary>
@@ -138,7 +144,8 @@ namespace Lanrovel.Gui.ParameterToolbox
 
 		private void Bind(IParameterMonitorClient client)
 		{
-			ParameterId id = ParameterId.FromIdString(client.ParameterId);
+			// A code without sub code ("C3", as the IPC diagnosis page names them) is sub code 0.
+			ParameterId id = ParameterId.FromIdString(client.ParameterId) ?? ParameterId.FromIdString(client.ParameterId + ":0");
 			IParameter parameter = id == null ? null : ParameterManager.GetParameter(this.device, id);
 			if (parameter == null)
 			{

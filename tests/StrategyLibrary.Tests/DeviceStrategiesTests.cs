@@ -44,7 +44,7 @@ namespace StrategyLibrary.Tests
                 : value is AxisDriveFaultState ? ((int)((AxisDriveFaultState)value).State).ToString() : Convert.ToInt32(value).ToString();
         }
 
-        private static DeviceStrategyManager CreateManager(string strategy, string implementation, Func<string, object[], object> communication = null)
+        internal static DeviceStrategyManager CreateManager(string strategy, string implementation, Func<string, object[], object> communication = null)
         {
             var lxd = new LXDDevice(new LXD());
             new LXDAdapterUsing(lxd).AddService(strategy, implementation);
@@ -54,7 +54,7 @@ namespace StrategyLibrary.Tests
             return new DeviceStrategyManager { LxdDescriptionManager = descriptions };
         }
 
-        private static IParameterValue Value(object deviceValue, bool verified = true)
+        internal static IParameterValue Value(object deviceValue, bool verified = true)
         {
             return Fake<IParameterValue>.Create((member, none) => member == "get_DeviceValue" ? deviceValue : member == "get_IsVerified" ? (object)verified : null);
         }

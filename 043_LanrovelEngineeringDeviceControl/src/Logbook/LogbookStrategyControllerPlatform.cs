@@ -5,7 +5,6 @@ using Lanrovel.Engineering.Device.ControllerPlatform.Contracts.Model;
 using Lanrovel.Engineering.Device.ControllerPlatform.Contracts.Services;
 using Lanrovel.Engineering.Device.ControllerPlatform.StrategyLibrary.Properties;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
-using Lanrovel.Engineering.Parameter.Contracts.Exceptions;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.ServiceDataUpload.Contracts.Model;
@@ -94,9 +93,9 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.StrategyLibrary.Logbook
 
                 var moduleHandler = SystemManager.GetService<IModuleHandler>();
                 var hasModuleInformation = moduleHandler.IsModuleHandlerAvailable(this.Device);
-                // Logbook file versions from 1002 on carry a target group, which adds the
+                // Logbook file versions from 0x1002 on carry a target group, which adds the
                 // TargetGroup column; module information adds the two component columns.
-                this.Logbook = new StrategyLogbook(logbookResult.LogbookFileVersion >= 1002, hasModuleInformation)
+                this.Logbook = new StrategyLogbook(logbookResult.LogbookFileVersion >= 0x1002, hasModuleInformation)
                 {
                     Checksum = logbookResult.Checksum
                 };
@@ -156,22 +155,22 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.StrategyLibrary.Logbook
                 case LoadState.Initializing:
                     state = LogbookReaderState.Initializing;
                     break;
-                case LoadState.Transferring:
-                    state = LogbookReaderState.Transferring;
+                case LoadState.Reading:
+                    state = LogbookReaderState.Reading;
                     break;
                 // Unreachable because Finished returns early above; kept so the mapping lists
                 // every state.
                 case LoadState.Finished:
                     state = LogbookReaderState.Finished;
                     break;
-                case LoadState.Error:
+                case LoadState.Failed:
                     state = LogbookReaderState.Error;
                     break;
                 case LoadState.Aborted:
                     state = LogbookReaderState.Aborted;
                     break;
                 default:
-                    state = LogbookReaderState.NotReadYet;
+                    state = LogbookReaderState.None;
                     break;
             }
 
@@ -219,7 +218,7 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.StrategyLibrary.Logbook
             const uint index = 10305;
             try
             {
-                var parameter = parameterManager.GetParameter(this.Device, new IndexId(index, 0));
+                var parameter = parameterManager.GetParameter(this.Device, new IndexId((int)index, 0));
                 // A device without this parameter is treated as success and nothing is written.
                 if (parameter != null)
                 {

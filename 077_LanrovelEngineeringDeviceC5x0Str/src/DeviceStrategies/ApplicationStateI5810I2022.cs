@@ -49,7 +49,7 @@ namespace Lanrovel.Engineering.DeviceC5x0.Strategies.DeviceStrategies
                 IParameter forceAppStopCmd = ParameterManager.GetParameter(Device, new IndexId(8226, 45));
                 if (appStopCommand != null && forceAppStopCmd != null)
                 {
-                    return ApplicationStateAccess.Write;
+                    return ApplicationStateAccess.ReadWrite;
                 }
                 return ApplicationStateAccess.Read;
             }
@@ -61,7 +61,7 @@ namespace Lanrovel.Engineering.DeviceC5x0.Strategies.DeviceStrategies
         /// <returns> Returns an object of type IApplicationStateResult with information about application state</returns>
         public IApplicationStateResult ReadApplicationState()
         {
-            ApplicationState applicationState = ApplicationState.Undefined;
+            ApplicationState applicationState = ApplicationState.Unknown;
             var readResult = ParameterCommunication.ReadByte(Device, new IndexId(22544, 1));
             if (readResult.HasError)
             {
@@ -69,7 +69,7 @@ namespace Lanrovel.Engineering.DeviceC5x0.Strategies.DeviceStrategies
             }
             // Only byte value 1 means started; any other value, including unknown codes, is
             // reported as stopped.
-            applicationState = (readResult.ResultObject == 1) ? ApplicationState.Started : ApplicationState.Stopped;
+            applicationState = (readResult.ResultObject == 1) ? ApplicationState.Running : ApplicationState.Stopped;
             return new ApplicationStateResult(applicationState);
         }
 
@@ -82,13 +82,13 @@ namespace Lanrovel.Engineering.DeviceC5x0.Strategies.DeviceStrategies
             IDeviceCommand command = null;
             // Starting is done as an application restart. Any other requested state sends no
             // command and is reported as successful.
-            if (applicationState == ApplicationState.Started)
+            if (applicationState == ApplicationState.Running)
             {
-                command = DeviceCommands.CreateDeviceCommand(Device, DeviceCommand.RestartApplication);
+                command = DeviceCommands.CreateDeviceCommand(Device, DeviceCommand.StartApplicationCommand);
             }
             else if (applicationState == ApplicationState.Stopped)
             {
-                command = DeviceCommands.CreateDeviceCommand(Device, DeviceCommand.StopApplication);
+                command = DeviceCommands.CreateDeviceCommand(Device, DeviceCommand.StopApplicationCommand);
             }
 
             if (command != null)

@@ -3,8 +3,7 @@ using System.Globalization;
 
 using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.Engineering.DeviceStrategies.Strategies;
-using Lanrovel.Engineering.Infrastructure.ErrorHandling;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Model.Device;
 

@@ -6,7 +6,6 @@ using Lanrovel.Engineering.Communication.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Services.Identification;
 using Lanrovel.Engineering.GciManager.Contracts.Services;
-using Lanrovel.Engineering.Infrastructure.ErrorHandling;
 using Lanrovel.Engineering.Infrastructure.ProgressNotification;
 using LanrovelLdp = Lanrovel.Engineering.Ldp.LDP;
 using Lanrovel.Model.Device;

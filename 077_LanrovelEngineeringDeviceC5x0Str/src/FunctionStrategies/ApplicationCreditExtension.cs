@@ -2,7 +2,6 @@ using System;
 using Lanrovel.Engineering.LorlatixFilesTransfer.Contracts.FunctionExtensions;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
-using Lanrovel.Engineering.Parameter.Contracts.FunctionExtensions;
 using Lanrovel.Model.Device;
 
 namespace Lanrovel.Engineering.DeviceC5x0.Strategies.FunctionStrategies

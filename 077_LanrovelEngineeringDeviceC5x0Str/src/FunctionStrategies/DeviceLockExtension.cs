@@ -3,7 +3,6 @@ using System.Diagnostics;
 using Lanrovel.Engineering.LorlatixFilesTransfer.Contracts.FunctionExtensions;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
-using Lanrovel.Engineering.Parameter.Contracts.FunctionExtensions;
 using Lanrovel.Model.Device;
 
 namespace Lanrovel.Engineering.DeviceC5x0.Strategies.FunctionStrategies

@@ -15,6 +15,8 @@ namespace Lanrovel.Gui.Common
 
         public static string DiagnosisInfo => ResourceManager.GetString("DiagnosisInfo");
 
+        public static string TabPageNameDiagnosis => ResourceManager.GetString("TabPageNameDiagnosis");
+
         public static Image ImageWarning => SystemIcons.Warning.ToBitmap();
 
         public static Image Warning16x16 => new Bitmap(SystemIcons.Warning.ToBitmap(), 16, 16);

@@ -124,6 +124,43 @@ namespace Lanrovel.Implementations.Device.Components
             return null;
         }
 
+        /// <summary>
+        /// The LXD was built in memory (e.g. from an application's info archive): its file is no
+        /// description package, so the description is never resolved from it.
+        /// </summary>
+        public IDescription CreateDescription(LXD lxd)
+        {
+            if (lxd == null)
+            {
+                throw new ArgumentNullException(nameof(lxd));
+            }
+
+            return lxd.IsApplicationDocument ? new LxdApplicationDescription(lxd.Application, lxd.FileInfo, null, true) : null;
+        }
+
+        /// <summary>
+        /// The first application document of the package gives the description (e.g. the parameter
+        /// package that a controller holds for its running application); null when it holds none.
+        /// </summary>
+        public IApplicationDescription CreateApplicationDescription(LDP ldp, bool suppressResolvePreview)
+        {
+            if (ldp == null)
+            {
+                throw new ArgumentNullException(nameof(ldp));
+            }
+
+            foreach (string mainDocumentName in ldp.GetMainDocumentNames())
+            {
+                LXD lxd = ldp.GetLXD(mainDocumentName);
+                if (lxd != null && lxd.IsApplicationDocument)
+                {
+                    return new LxdApplicationDescription(lxd.Application, new FileInfo(ldp.PackageFilePath), null, suppressResolvePreview);
+                }
+            }
+
+            return null;
+        }
+
         private static void Resolve(LxdDescription description)
         {
             if (description.IsPreview)

@@ -20,6 +20,10 @@ namespace Lanrovel.Engineering.Security.Contracts.Model
         EditSecurity = 0x0040u,
         FavoriteReading = 0x0080u,
         FavoriteWriting = 0x0100u,
-        ObtainAccess = 0x0200u
+        ObtainAccess = 0x0200u,
+        // The activities that the controller logbook (482) asks for: deleting its entries and
+        // resetting errors.
+        ActivityParameterEditor = 0x0400u,
+        ActivityUserManagment = 0x0800u
     }
 }

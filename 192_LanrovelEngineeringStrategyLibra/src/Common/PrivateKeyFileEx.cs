@@ -12,7 +12,7 @@ namespace Lanrovel.Engineering.StrategyLibrary.Common
     /// </summary>
     public class PrivateKeyFileEx : PrivateKeyFile, IPrivateKeySource
     {
-        private void SortHostKeys(IReadOnlyCollection<HostAlgorithm> baseHostKeyAlgorithms)
+        private void SortHostKeys(System.Collections.Generic.IReadOnlyCollection<HostAlgorithm> baseHostKeyAlgorithms)
         {
             HostAlgorithm[] hostAlgorithms = baseHostKeyAlgorithms.ToArray();
 
@@ -46,7 +46,7 @@ namespace Lanrovel.Engineering.StrategyLibrary.Common
         /// Hides the base member with 'new'. Only calls made through the PrivateKeyFileEx type see
         /// the reordered list.
         /// </summary>
-        public new IReadOnlyCollection<HostAlgorithm> HostKeyAlgorithms { get; set; }
+        public new System.Collections.Generic.IReadOnlyCollection<HostAlgorithm> HostKeyAlgorithms { get; set; }
 
         public PrivateKeyFileEx(Key key)
             : base(key)

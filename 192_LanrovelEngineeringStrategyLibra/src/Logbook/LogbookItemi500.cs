@@ -1,3 +1,4 @@
+using Lanrovel.Engineering.DeviceStrategies.Strategies.Logbook;
 using Lanrovel.Engineering.ServiceDataUpload.Contracts.Model;
 using Lanrovel.Model.Device;
 using System;

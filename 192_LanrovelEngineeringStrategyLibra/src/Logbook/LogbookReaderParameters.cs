@@ -2,7 +2,6 @@ using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.ServiceDataUpload.Contracts.Model;
 using Lanrovel.Engineering.ServiceDataUpload.Contracts.Strategies;
-using Lanrovel.Engineering.StrategyLibrary.Properties;
 using Lanrovel.Model.Device;
 using Microsoft.Practices.Unity;
 using System;

@@ -1,7 +1,8 @@
+using Lanrovel.Engineering.DeviceStrategies.Strategies.Logbook;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
 using Lanrovel.Engineering.Parameter.Contracts;
-using Lanrovel.Engineering.Parameter.Contracts.SystemFacade;
+using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.ServiceDataUpload.Contracts.Model;
 using Lanrovel.Engineering.ServiceDataUpload.Contracts.Strategies;
 using Lanrovel.Model.Device;

@@ -1,3 +1,4 @@
+using Lanrovel.Engineering.DeviceStrategies.Strategies.Logbook;
 using Lanrovel.Engineering.ServiceDataUpload.Contracts.Model;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

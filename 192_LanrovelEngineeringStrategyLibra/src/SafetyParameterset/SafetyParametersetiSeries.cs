@@ -4,7 +4,7 @@ using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.SafetyEditor.Contracts.Strategies;
 using Lanrovel.Model.Device;
 using Microsoft.Practices.Unity;
-using Lanrovel.Engineering.Parameter.Contracts.SystemFacade;
+using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 
 namespace Lanrovel.Engineering.StrategyLibrary.SafetyParameterset

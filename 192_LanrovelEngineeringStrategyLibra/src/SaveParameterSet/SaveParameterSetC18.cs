@@ -1,5 +1,4 @@
 using Lanrovel.Engineering.Parameter.Contracts.Services;
-using Lanrovel.Engineering.ParameterSetTransfer.Contracts.Properties;
 using Lanrovel.Engineering.ParameterSetTransfer.Contracts.Strategies;
 using Lanrovel.Engineering.ParameterSetTransfer.Contracts.SystemFacade;
 using Lanrovel.Model.Device;

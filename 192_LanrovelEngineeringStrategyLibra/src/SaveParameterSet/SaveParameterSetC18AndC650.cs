@@ -1,7 +1,6 @@
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.ParameterSetTransfer.Contracts.Strategies;
 using Lanrovel.Engineering.ParameterSetTransfer.Contracts.SystemFacade;
-using Lanrovel.Engineering.StrategyLibrary.Properties;
 using Lanrovel.Model.Device;
 using Microsoft.Practices.Unity;
 using System;

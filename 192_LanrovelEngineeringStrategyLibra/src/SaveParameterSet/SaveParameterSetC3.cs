@@ -1,9 +1,7 @@
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
-using Lanrovel.Engineering.ParameterSetTransfer.Contracts.Properties;
 using Lanrovel.Engineering.ParameterSetTransfer.Contracts.Strategies;
 using Lanrovel.Engineering.ParameterSetTransfer.Contracts.SystemFacade;
-using Lanrovel.Engineering.StrategyLibrary.Properties;
 using Lanrovel.Model.Device;
 using Microsoft.Practices.Unity;
 using System;

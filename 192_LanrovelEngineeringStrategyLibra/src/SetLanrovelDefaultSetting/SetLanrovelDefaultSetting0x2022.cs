@@ -1,13 +1,13 @@
 using Lanrovel.Engineering.Communication.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
 using Lanrovel.Engineering.FactorySettings.Contracts.Strategies;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Errors;
+using DorsaVo;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Model.Device;
 using Microsoft.Practices.Unity;
 using Lanrovel.Engineering.ParameterSetTransfer.Contracts.SystemFacade;
-using Lanrovel.Engineering.Parameter.Contracts.SystemFacade;
+using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 
 namespace Lanrovel.Engineering.StrategyLibrary.SetLanrovelDefaultSetting

@@ -1,9 +1,8 @@
-using Lanrovel.Engineering.FactorySettings.Contracts.Services;
+using Lanrovel.Engineering.FactorySettings.Contracts.SystemFacade;
 using Lanrovel.Engineering.FactorySettings.Contracts.Strategies;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.ParameterSetTransfer.Contracts.SystemFacade;
-using Lanrovel.Engineering.StrategyLibrary.Properties;
 using Lanrovel.Model.Device;
 using Microsoft.Practices.Unity;
 using System;

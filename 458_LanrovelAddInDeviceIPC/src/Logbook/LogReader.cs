@@ -19,6 +19,7 @@ using Lanrovel.Engineering.GciManager.Contracts.Model;
 using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.Engineering.Device.Contracts;
 using Lanrovel.Model.Device;
+using DorsaVo;
 
 namespace Lanrovel.AddIn.DeviceIPC.Logbook
 {
@@ -595,7 +596,7 @@ namespace Lanrovel.AddIn.DeviceIPC.Logbook
                         {
                             field1 = m.Value[index + 1];
                         }
-                        char field2 = m.Value[index + 2];
+                        char field2 = m.Value[index + (field1 == '\0' ? 1 : 2)];
                         return new Placeholder(field1, field2, m.Value);
                     }
                 }

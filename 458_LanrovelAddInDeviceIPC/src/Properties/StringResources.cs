@@ -67,6 +67,11 @@ namespace Lanrovel.AddIn.DeviceIPC
             get { return ResourceManager.GetString("InvalidChecksum", resourceCulture); }
         }
 
+        internal static string Logbook
+        {
+            get { return ResourceManager.GetString("Logbook", resourceCulture); }
+        }
+
         internal static string NoConnection
         {
             get { return ResourceManager.GetString("NoConnection", resourceCulture); }

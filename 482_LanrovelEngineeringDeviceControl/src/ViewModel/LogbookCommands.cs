@@ -9,8 +9,7 @@ using System.Windows;
 using Lanrovel.Engineering.Device.ControllerPlatform.Contracts.Services;
 using Lanrovel.Engineering.Device.ControllerPlatform.Gui.Wpf.ViewModel.Filter;
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Common.Services;
+using DorsaVo;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
 using Lanrovel.Engineering.Device.ControllerPlatform.Contracts.Model;
@@ -27,11 +26,8 @@ using Lanrovel.Model.Device;
 using Lanrovel.Model.ProjectManager;
 using Microsoft.Win32;
 using Lanrovel.Engineering.Device.ControllerPlatform.Gui.Wpf.Properties;
-using Lanrovel.Engineering.Device.ControllerPlatform.Gui.Wpf.View.EventSpecific;
 using Lanrovel.Engineering.Infrastructure.DateAndTime;
 using Lanrovel.Engineering.Infrastructure.ProgressNotification;
-using Lanrovel.Engineering.Lxd.Common.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Common.Model;
 using ApplicationSwitches = Lanrovel.Engineering.ApplicationController.Contracts.Services.ApplicationSwitches;
 
 namespace Lanrovel.Engineering.Device.ControllerPlatform.Gui.Wpf.ViewModel

@@ -345,7 +345,7 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.Gui.Wpf.ViewModel
             ConnectionState = ConnectionManager.GetConnectionState(device);
 
             //If logbook is not loaded and connection is open load current Logbook
-            if (ConnectionState == ConnectionState.Open && !isLogbookLoaded)
+            if (ConnectionState == ConnectionState.Connected && !isLogbookLoaded)
             {
                 UpdateLogbook();
             }
@@ -367,7 +367,7 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.Gui.Wpf.ViewModel
                 ConnectionState = ConnectionManager.GetConnectionState(device);
 
                 //If logbook is not loaded and connection is open load logbook
-                if (ConnectionState == ConnectionState.Open && !isLogbookLoaded)
+                if (ConnectionState == ConnectionState.Connected && !isLogbookLoaded)
                 {
                     UpdateLogbook();
                 }
@@ -495,7 +495,7 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.Gui.Wpf.ViewModel
         {
             // This guard makes repeated calls harmless while a read is in progress or the device
             // is offline. It relies on ReadingLogbook being set before the first await.
-            if (ReadingLogbook || ConnectionState != ConnectionState.Open) // already updating or not connected to device
+            if (ReadingLogbook || ConnectionState != ConnectionState.Connected) // already updating or not connected to device
                 return;
 
             Logbook logbook;

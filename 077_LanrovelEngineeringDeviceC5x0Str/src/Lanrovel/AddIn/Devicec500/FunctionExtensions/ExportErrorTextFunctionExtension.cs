@@ -5,14 +5,10 @@ using System.Globalization;
 using System.Linq;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.DeviceStrategies.Strategies;
-using Lanrovel.Engineering.ErrorTextsExportManager.Contracts.FunctionExtensions;
 using Lanrovel.Engineering.ErrorTextsExportManager.Contracts.Model;
 using Lanrovel.Engineering.ErrorTextsExportManager.Contracts.Services;
 using Lanrovel.Engineering.Ldp;
-using Lanrovel.Engineering.Lxd.Common;
 using Lanrovel.Model.Device;
-using Lz.Engineering.Ldp;
-using Lz.Engineering.LXD;
 using Lanrovel.Engineering.Device.Contracts.Services;
 
 namespace Lanrovel.AddIn.Devicec500.FunctionExtensions
@@ -84,8 +80,8 @@ namespace Lanrovel.AddIn.Devicec500.FunctionExtensions
                 if (ldp != null && ldp.GetMainDocumentNames().Count > 0)
                 {
                     var deviceLXD = LxdDescriptionManager.GetLxd(device);
-                    var txtStringTables = GetLxdStringTables(ldp, deviceLXD.EnclosingLXD.FileName, LDP.StringTableType.Txt);
-                    var cppStringTables = GetLxdStringTables(ldp, deviceLXD.EnclosingLXD.FileName, LDP.StringTableType.Cpp);
+                    var txtStringTables = GetLxdStringTables(ldp, deviceLXD.EnclosingLXD.FileName, LDP.StringTableType.ShortTxt);
+                    var cppStringTables = GetLxdStringTables(ldp, deviceLXD.EnclosingLXD.FileName, LDP.StringTableType.Standard);
 
                     if (deviceLXD.ErrorList != null && deviceLXD.ErrorList.Errors.Count > 0)
                     {
