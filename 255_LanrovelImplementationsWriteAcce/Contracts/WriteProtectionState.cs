@@ -12,5 +12,9 @@ namespace Lanrovel.Engineering.WriteAccessProtection.Contracts.Model
         Unlocked = Unprotected,
         Locked,
         PermanentlyLocked,
+        // The parameter list's names: protected by another user, and protected by this user, who
+        // may still edit the favorites menu.
+        WriteProtected = WriteProtectedNotOwning,
+        WriteProtectedFavoritesMenuEnabled = WriteProtectedOwning,
     }
 }

@@ -13,6 +13,11 @@ namespace Lanrovel.Gui.PrintParameterList
         /// <summary>
         /// All
         /// </summary>
-        All = 0
+        All = 0,
+
+        /// <summary>
+        /// The name the dialog records an upload of all devices under.
+        /// </summary>
+        OneOrMoreDevices = All
     }
 }

@@ -18,6 +18,7 @@ using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.ParameterSetTransfer.Contracts.Model;
 using Lanrovel.Engineering.ParameterSetTransfer.Contracts.Services;
+using Lanrovel.Gui.Common;
 using Lanrovel.Gui.CustomPrintDialog;
 using Lanrovel.Gui.DataTransfer;
 using Lanrovel.Gui.FunctionExtensions;

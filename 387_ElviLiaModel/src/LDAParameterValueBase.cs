@@ -15,7 +15,9 @@ namespace ElviLia.Model
             Device,
             Undefined,
             /// <summary>Values written from their binary form; read back with the list's default type.</summary>
-            Binary
+            Binary,
+            /// <summary>Default type when values of an imported archive are read: the entries' own types decide.</summary>
+            ImportDataMode
         }
 
         protected LDAParameterValueBase(LDAElement parentLdaElement)

@@ -30,6 +30,14 @@ namespace ElviLia.Model
                     return "Modules";
                 case FileArea.None:
                     return "None";
+                case FileArea.CopyOfSafetyFileArea:
+                    return "CopyOfSafety";
+                case FileArea.IoLinkProcessDataArea:
+                    return "IoLinkProcessData";
+                case FileArea.HistoryFileArea:
+                    return "History";
+                case FileArea.ArchiveCommentArea:
+                    return "ArchiveComment";
                 default:
                     return string.Empty;
             }

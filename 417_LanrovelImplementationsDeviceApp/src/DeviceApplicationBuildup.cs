@@ -100,7 +100,7 @@ namespace Lanrovel.Implementations.DeviceApplication
 				{
 					// The file information is kept so the version, drive mode, CRC and edit
 					// password can be attached to the safety file as supplements.
-					safetyParameterFileInformation = this.DeviceApplicationBuilder.AddFile(deviceApplication, safetyData, FileType.Safety, deviceApplication.SafetyParameterSetFileName);
+					safetyParameterFileInformation = this.DeviceApplicationBuilder.AddFile(deviceApplication, safetyData, FileType.SafetyFile, deviceApplication.SafetyParameterSetFileName);
 					var safetyParametersetVersion = this.SafetyManager.GetParametersetVersion(this.device);
 					if (safetyParametersetVersion != null)
 						this.DeviceApplicationBuilder.SetSupplement(safetyParameterFileInformation, "ParametersetVersion", safetyParametersetVersion.ToString());
@@ -120,11 +120,11 @@ namespace Lanrovel.Implementations.DeviceApplication
 
 					// add loader password
 					if (!Password.IsNullOrEmpty(safetyPasswords.LoaderPassword))
-						this.DeviceApplicationBuilder.AddFile(deviceApplication, safetyPasswords.LoaderPassword.ToByteArray(), FileType.Safety, deviceApplication.SafetyLoaderPasswordFileName);
+						this.DeviceApplicationBuilder.AddFile(deviceApplication, safetyPasswords.LoaderPassword.ToByteArray(), FileType.SafetyFile, deviceApplication.SafetyLoaderPasswordFileName);
 
 					// add download password
 					if (!Password.IsNullOrEmpty(safetyPasswords.DownloadPassword))
-						this.DeviceApplicationBuilder.AddFile(deviceApplication, safetyPasswords.DownloadPassword.ToByteArray(), FileType.Safety, deviceApplication.SafetyDownloadPasswordFileName);
+						this.DeviceApplicationBuilder.AddFile(deviceApplication, safetyPasswords.DownloadPassword.ToByteArray(), FileType.SafetyFile, deviceApplication.SafetyDownloadPasswordFileName);
 				}
 			}
 		}

@@ -166,7 +166,7 @@ namespace Lanrovel.Implementations.DeviceApplication
 			if (safetyData == null)
 				return;
 
-			var safetyFileInformation = this.DeviceApplicationBuilder.AddFile(deviceApplicationFile, safetyData.ParameterSet, FileType.Safety, deviceApplicationFile.SafetyParameterSetFileName);
+			var safetyFileInformation = this.DeviceApplicationBuilder.AddFile(deviceApplicationFile, safetyData.ParameterSet, FileType.SafetyFile, deviceApplicationFile.SafetyParameterSetFileName);
 
 			// Same eight-digit invariant hex CRC format as when the file is built from the
 			// project.

@@ -849,7 +849,7 @@ namespace Lanrovel.Implementations.DeviceApplication
                 case DeviceApplicationContracts.Model.FileType.ArchiveComment:
                     return FileArea.ArchiveCommentArea;
                 default:
-                    return FileArea.EngineeringFileArea;
+                    return FileArea.General;
             }
         }
 

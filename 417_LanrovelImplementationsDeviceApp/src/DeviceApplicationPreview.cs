@@ -453,7 +453,7 @@ namespace Lanrovel.Implementations.DeviceApplication
 
         private bool LdaContainsDeviceDescription()
         {
-            return LDAPreview.ContainsFiles(FileArea.Device);
+            return LDAPreview.ContainsFiles(FileArea.Description);
         }
 
         /// <summary>
@@ -461,13 +461,13 @@ namespace Lanrovel.Implementations.DeviceApplication
         /// </summary>
         private IDeviceDescription CreateDeviceDescriptionFromLda()
         {
-            if (LDAPreview.ContainsFiles(FileArea.Device))
+            if (LDAPreview.ContainsFiles(FileArea.Description))
             {
-                foreach (string fileName in LDAPreview.GetFileNames(FileArea.Device))
+                foreach (string fileName in LDAPreview.GetFileNames(FileArea.Description))
                 {
                     if (fileName.EndsWith(".lpk", StringComparison.OrdinalIgnoreCase))
                     {
-                        FileInfo tempLpkFile = CopyFileFromLdaToTempDirectory(FileArea.Device, fileName);
+                        FileInfo tempLpkFile = CopyFileFromLdaToTempDirectory(FileArea.Description, fileName);
                         return CreateDeviceDescription(tempLpkFile);
                     }
                 }

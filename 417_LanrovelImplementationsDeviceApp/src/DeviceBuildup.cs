@@ -98,7 +98,7 @@ namespace Lanrovel.Implementations.DeviceApplication
 
                     // load safety parameters, if exist
 
-                    if (DeviceApplicationBuilder.ContainsFiles(deviceApplication, FileType.Safety))
+                    if (DeviceApplicationBuilder.ContainsFiles(deviceApplication, FileType.SafetyFile))
                     {
                         // Safety files are written only when the archive opens and contains a
                         // safety area. Otherwise the device keeps its defaults.
@@ -178,7 +178,7 @@ namespace Lanrovel.Implementations.DeviceApplication
         /// </summary>
         private byte[] ReadSafetyFile(IDeviceApplication deviceApplication, string fileName)
         {
-            Stream inputStream = DeviceApplicationBuilder.OpenFile(deviceApplication, fileName, FileType.Safety);
+            Stream inputStream = DeviceApplicationBuilder.OpenFile(deviceApplication, fileName, FileType.SafetyFile);
 
             if (inputStream != null)
             {

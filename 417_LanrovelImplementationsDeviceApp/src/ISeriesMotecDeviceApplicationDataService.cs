@@ -519,7 +519,7 @@ namespace Lanrovel.Implementations.DeviceApplication
 				IIoLinkDataFile ioLinkDataFile = null;
 				var file = GetFile(
 					applicationDataFile,
-					FileType.Ap,
+					FileType.LoadFile,
 					"IO_LINK_DATA");
 				if (file != null)
 				{
@@ -539,7 +539,7 @@ namespace Lanrovel.Implementations.DeviceApplication
 				IParameterSetFile userDataFile = null;
 				file = GetFile(
 					applicationDataFile,
-					FileType.Ap,
+					FileType.LoadFile,
 					"USER_DATA");
 				if (file != null)
 				{
@@ -1131,7 +1131,7 @@ namespace Lanrovel.Implementations.DeviceApplication
 				return null;
 			}
 
-			if (fileType == FileType.Ios)
+			if (fileType == FileType.IoLinkFile)
 			{
 				foreach (var file in applicationDataFile.IoLinkDataAbstractFiles)
 				{
@@ -1143,7 +1143,7 @@ namespace Lanrovel.Implementations.DeviceApplication
 					}
 				}
 			}
-			else if (fileType == FileType.Ap)
+			else if (fileType == FileType.LoadFile)
 			{
 				foreach (var file in applicationDataFile.ApplicationDataAbstractFiles)
 				{
@@ -1153,7 +1153,7 @@ namespace Lanrovel.Implementations.DeviceApplication
 					}
 				}
 			}
-			else if (fileType == FileType.S)
+			else if (fileType == FileType.SafetyFile)
 			{
 				// For safety files the dictionary maps each file to its name, so the value is
 				// compared and the key is returned.
@@ -1267,7 +1267,7 @@ namespace Lanrovel.Implementations.DeviceApplication
 				var ioLinkDataService = SystemManager.GetService<IISeriesMotecDeviceApplicationDataService>();
 				var file = GetFile(
 					applicationDataFile,
-					FileType.Ios,
+					FileType.IoLinkFile,
 					"IoLink.info");
 				// ReSharper disable once PossibleNullReferenceException
 				if (file != null)

@@ -14,29 +14,17 @@ namespace DeviceApplication.Tests
 {
     /// <summary>
     /// The device application builder as Initializer.StartEngineeringSystem joins it: its module
-    /// added to the SystemManager, the builder taken from the system; the LDA archives are made in a
-    /// fresh temporary folder.
+    /// added to the SystemManager (see DeviceApplicationSystem), the builder taken from the system;
+    /// the LDA archives are made in a fresh temporary folder.
     /// </summary>
     public class DeviceApplicationBuilderTests
     {
-        private static readonly DirectoryInfo Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "DeviceApplication." + Path.GetRandomFileName()));
-        private static readonly IDeviceApplicationBuilder Builder = StartSystem();
+        private static readonly IDeviceApplicationBuilder Builder = DeviceApplicationSystem.Builder;
         private static readonly ModificationToolData Tool = new ModificationToolData("Engineer", new Version(2, 1, 0, 0));
-
-        private static IDeviceApplicationBuilder StartSystem()
-        {
-            if (!SystemManager.IsInitialized)
-            {
-                SystemManager.Initialize().Add(new DeviceApplicationBuilderModule());
-                SystemManager.Startup();
-            }
-
-            return SystemManager.GetService<IDeviceApplicationBuilder>();
-        }
 
         private static FileInfo NewFile()
         {
-            return new FileInfo(Path.Combine(Folder.FullName, Path.GetRandomFileName() + ".lda"));
+            return DeviceApplicationSystem.NewFile();
         }
 
         /// <summary>A device application built from a device's parameters, its loader configuration and a safety file, saved.</summary>

@@ -6,6 +6,8 @@ using Lanrovel.Engineering.GuiSupport.Implementations;
 using Lanrovel.Engineering.PackageManagement.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Implementations.HelpManager.ParameterHints;
+using Lanrovel.AddIn.ParameterList;
+using Lanrovel.Implementations.AddInManagement;
 using Moq;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -16,7 +18,8 @@ namespace Modules6.Tests
     /// The engineering system as Initializer.StartEngineeringSystem starts these parts: their
     /// modules added to the SystemManager. The customization (498 is out), the parameter,
     /// description, device module and module repository managers are not in this build's reach
-    /// here: Moq doubles stand in for them.
+    /// here: Moq doubles stand in for them. The add-in manager gets the parameter list add-in as
+    /// Initializer.RegisterAddIns hands it over.
     /// </summary>
     internal static class Modules6System
     {
@@ -30,7 +33,8 @@ namespace Modules6.Tests
             SystemManager.Initialize()
                 .Add(new EasyLicenseModule())
                 .Add(new GuiSupportModule())
-                .Add(new HelpManagerParameterHintsModule());
+                .Add(new HelpManagerParameterHintsModule())
+                .Add(new AddInManagerModule(addInManager => addInManager.RegisterAddIn(new ParameterListAddIn())));
             SystemManager.Startup();
             var customization = new Mock<ICustomization>();
             customization.Setup(c => c.CompanyNameKey).Returns("Lanrovel");

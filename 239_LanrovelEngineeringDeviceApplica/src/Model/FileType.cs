@@ -12,6 +12,10 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Model
         General,
         Parametersets,
         Documentation,
-        Modules
+        Modules,
+        CopyOfSafetyApplicationFile,
+        IoLinkProcessDataFile,
+        HistoryFile,
+        ArchiveComment
     }
 }

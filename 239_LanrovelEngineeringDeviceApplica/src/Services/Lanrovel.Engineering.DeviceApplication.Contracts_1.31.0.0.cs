@@ -108,6 +108,7 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Services
         SafetyModuleSlot,
         CommunicationModule1Slot,
         CommunicationModule2Slot,
+        Reserved,
         Control = CommunicationModule1Slot,
         Two = CommunicationModule2Slot,
         Memory = MemoryModuleSlot,

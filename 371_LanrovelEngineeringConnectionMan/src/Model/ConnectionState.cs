@@ -14,6 +14,7 @@ namespace Lanrovel.Engineering.ConnectionManager.Contracts.Model
         /// <summary>The names the connection manager gives the states of a device's connection.</summary>
         Connected = Ok,
         Disconnected = NotConnected,
+        Closed = NotConnected,
         Idle = NotConnected,
         /// <summary>The names the motor and drive commissioning implementations use.</summary>
         Online = Ok,

@@ -58,6 +58,26 @@ namespace ElviLia
         /// <summary>
         /// No area: stands for file types that have none, and holds no files
         /// </summary>
-        None
+        None,
+
+        /// <summary>
+        /// 'Copy of safety' file area: a copy of the safety application
+        /// </summary>
+        CopyOfSafetyFileArea,
+
+        /// <summary>
+        /// 'IO link process data' file area
+        /// </summary>
+        IoLinkProcessDataArea,
+
+        /// <summary>
+        /// 'History' file area
+        /// </summary>
+        HistoryFileArea,
+
+        /// <summary>
+        /// 'Archive comment' file area
+        /// </summary>
+        ArchiveCommentArea
     }
 }

@@ -32,7 +32,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
 
         public override void DeviceCreated(IDevice device, Lanrovel.Engineering.DeviceApplication.Contracts.Model.IDeviceApplication deviceApplication)
         {
-            Stream passwordStream = this.DeviceApplicationBuilder.OpenFile(deviceApplication, DevicePasswordFileName, FileType.Common);
+            Stream passwordStream = this.DeviceApplicationBuilder.OpenFile(deviceApplication, DevicePasswordFileName, FileType.General);
             if (null != passwordStream)
             {
                 string password = ReadDevicePassword(passwordStream);
@@ -51,7 +51,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
                 CreateDevicePasswordFile(devicePasswordStream, password);
                 devicePasswordStream.Position = 0;
 
-                this.DeviceApplicationBuilder.AddFile(deviceApplicationFile, devicePasswordStream.ToArray(), FileType.Common, DevicePasswordFileName);
+                this.DeviceApplicationBuilder.AddFile(deviceApplicationFile, devicePasswordStream.ToArray(), FileType.General, DevicePasswordFileName);
                 devicePasswordStream.Close();
             }
         }
@@ -59,7 +59,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
         public override bool VerifyPasswords(DeviceApplicationPreview deviceApplicationPreview)
         {
             string devicePassword = null;
-            using (Stream stream = OpenRead(deviceApplicationPreview, DevicePasswordFileName, FileType.Common))
+            using (Stream stream = OpenRead(deviceApplicationPreview, DevicePasswordFileName, FileType.General))
             {
                 if (null != stream)
                 {
@@ -75,7 +75,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
         public override string ReadDevicePassword(DeviceApplicationPreview deviceApplicationPreview)
         {
             string devicePassword = null;
-            using (Stream stream = OpenRead(deviceApplicationPreview, DevicePasswordFileName, FileType.Common))
+            using (Stream stream = OpenRead(deviceApplicationPreview, DevicePasswordFileName, FileType.General))
             {
                 if (null != stream)
                 {

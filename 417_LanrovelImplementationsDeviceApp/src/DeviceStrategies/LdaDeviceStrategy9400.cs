@@ -359,7 +359,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
             ms.Position = 0;
 
             byte[] content = ms.ToArray();
-            this.DeviceApplicationBuilder.AddFile(deviceApplication, content, FileType.Parameterset, "Par000.psf");
+            this.DeviceApplicationBuilder.AddFile(deviceApplication, content, FileType.Parametersets, "Par000.psf");
             ms.Close();
         }
 

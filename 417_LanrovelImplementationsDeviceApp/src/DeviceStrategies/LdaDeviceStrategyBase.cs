@@ -136,9 +136,8 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
         /// <para> </para>
         /// For <see cref="FileType"/> types are
         /// <para>
-        /// <see cref="FileType.Application"/> return PscAppt.bin file;<br></br>
-        /// <see cref="FileType.ApplicationParameter"/> return ApplPar.bin file;<br></br>
-        /// <see cref="FileType.Parameterset"/> return Par.bin file.</para>
+        /// <see cref="FileType.LoadFile"/> return PscAppt.bin and ApplPar.bin files;<br></br>
+        /// <see cref="FileType.Parametersets"/> return Par.bin file.</para>
         /// </summary>
         /// <param name="deviceApplicationPreview">Device application preview object.</param>
         /// <param name="fileName">name of the file stored in a LDA.</param>
@@ -162,7 +161,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
 
         /// <summary>
         /// Get the Area in which a file is located
-        /// Fallback to FileArea.Base if the FileType is unknown
+        /// Fallback to FileArea.General if the FileType is unknown
         /// </summary>
         /// <param name="fileType">File type</param>
         /// <returns>FileArea</returns>
@@ -170,18 +169,16 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
         {
             switch (fileType)
             {
-                case FileType.Application:
-                    return ElviLia.FileArea.Application;
-                case FileType.ApplicationParameter:
-                    return ElviLia.FileArea.ApplicationParameter;
-                case FileType.Parameterset:
-                    return ElviLia.FileArea.Parameter;
-                case FileType.Safety:
+                case FileType.LoadFile:
+                    return ElviLia.FileArea.Load;
+                case FileType.Parametersets:
+                    return ElviLia.FileArea.Parameterset;
+                case FileType.SafetyFile:
                     return ElviLia.FileArea.Safety;
                 // Any file type not listed, including ones added to FileType later, is looked up
-                // in the base area.
+                // in the general area, where the builder stores general files.
                 default:
-                    return ElviLia.FileArea.Base;
+                    return ElviLia.FileArea.General;
             }
         }
 

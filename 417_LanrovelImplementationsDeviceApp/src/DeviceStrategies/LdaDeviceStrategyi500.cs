@@ -385,7 +385,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
             }
 
             // Delete all IODD zip archives which has been included in the LDA to support i-Series
-            DeviceApplicationBuilder?.DeleteFiles(deviceApplication, FileType.Encoded, new List<string>()
+            DeviceApplicationBuilder?.DeleteFiles(deviceApplication, FileType.IoLinkFile, new List<string>()
             {
                 ".zip",
                 IoLinkParameterFileData.IoLinkParameterValueSetFileExtension,
@@ -403,7 +403,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
                     {
                         // Example: terminal 2 is saved as Port2 plus the parameter value set
                         // extension, which PortIolParValSetRegex matches again on insert.
-                        DeviceApplicationBuilder?.AddFile(deviceApplication, ioLinkParameterFileData, FileType.Encoded, $"{PortFilePrefix}{terminalNumber}{IoLinkParameterFileData.IoLinkParameterValueSetFileExtension}");
+                        DeviceApplicationBuilder?.AddFile(deviceApplication, ioLinkParameterFileData, FileType.IoLinkFile, $"{PortFilePrefix}{terminalNumber}{IoLinkParameterFileData.IoLinkParameterValueSetFileExtension}");
                     }
                 }
 
@@ -422,7 +422,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
                     {
                         // The file name is derived from the identifier's unique string, so
                         // distinct IODDs get distinct archive names.
-                        DeviceApplicationBuilder?.AddFile(deviceApplication, ioLinkDeviceDescriptionData, FileType.Encoded, GetArchiveFileNameForSavingInLda(ioLinkDeviceDescription));
+                        DeviceApplicationBuilder?.AddFile(deviceApplication, ioLinkDeviceDescriptionData, FileType.IoLinkFile, GetArchiveFileNameForSavingInLda(ioLinkDeviceDescription));
                         winnerIodds.Add(ioLinkDeviceDescription.Identifier);
                     }
                 }
@@ -449,7 +449,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
             var result = new List<IoLinkDeviceDescription>();
             try
             {
-                var fileInformationCollection = DeviceApplicationBuilder?.GetFiles(deviceApplication, FileType.Encoded);
+                var fileInformationCollection = DeviceApplicationBuilder?.GetFiles(deviceApplication, FileType.IoLinkFile);
                 if (fileInformationCollection is null)
                 {
                     return result;
@@ -522,7 +522,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
         {
             try
             {
-                var fileInformationCollection = DeviceApplicationBuilder?.GetFiles(deviceApplication, FileType.Encoded);
+                var fileInformationCollection = DeviceApplicationBuilder?.GetFiles(deviceApplication, FileType.IoLinkFile);
                 if (fileInformationCollection is null)
                 {
                     return;
@@ -668,7 +668,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
                     deviceApplicationDataService.WriteParameterSetFile(device, parameterSetFileStream, parameterValues, safetyParameterSetCrc, safetyParameterSetFile);
 
                     // User Data
-                    DeviceApplicationBuilder.AddFile(deviceApplication, parameterSetFileStream.ToArray(), FileType.User, "USER_DATA");
+                    DeviceApplicationBuilder.AddFile(deviceApplication, parameterSetFileStream.ToArray(), FileType.LoadFile, "USER_DATA");
                 }
                 catch
                 {

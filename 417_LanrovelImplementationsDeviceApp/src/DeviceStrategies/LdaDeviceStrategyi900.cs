@@ -240,7 +240,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
       memoryStream.Position = 0;
       byte[] parameterSetArray = memoryStream.ToArray();
 
-      DeviceApplicationBuilder.AddFile(deviceApplication, parameterSetArray, FileType.Parameterset, ParametersetFileName);
+      DeviceApplicationBuilder.AddFile(deviceApplication, parameterSetArray, FileType.Parametersets, ParametersetFileName);
       memoryStream.Close();
 
       tracing.LeaveMethod();
@@ -427,7 +427,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies
           fileBytesArray[i + 4] = checkSum[i];
         }
 
-        DeviceApplicationBuilder.AddFile(deviceApplication, fileBytesArray, FileType.Parameterset, ParametersetConfigurationFileName);
+        DeviceApplicationBuilder.AddFile(deviceApplication, fileBytesArray, FileType.Parametersets, ParametersetConfigurationFileName);
       }
       catch (Exception ex)
       {

@@ -32,6 +32,10 @@ namespace Lanrovel.Engineering.DataTransferManager.Contracts.Model
 
         /// <summary>The names the service data upload (063) sets its transfer states under.</summary>
         Ok = Successful,
-        Error = Failed
+        Error = Failed,
+
+        /// <summary>The names the upload dialog of the parameter list printing reports under.</summary>
+        Done = Successful,
+        Cancel = Aborted
     }
 }

@@ -980,6 +980,14 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
                     return FileArea.Description;
                 case FileType.IoLinkFile:
                     return FileArea.IoLink;
+                case FileType.CopyOfSafetyApplicationFile:
+                    return FileArea.CopyOfSafetyFileArea;
+                case FileType.IoLinkProcessDataFile:
+                    return FileArea.IoLinkProcessDataArea;
+                case FileType.HistoryFile:
+                    return FileArea.HistoryFileArea;
+                case FileType.ArchiveComment:
+                    return FileArea.ArchiveCommentArea;
                 default:
                     return FileArea.None;
             }

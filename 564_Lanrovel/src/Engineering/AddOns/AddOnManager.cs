@@ -40,5 +40,19 @@ namespace Lanrovel.Engineering.AddOns
 
             return AddOnRegistry.IsInstalled(AddOnIds[addOn]);
         }
+
+        /// <summary>
+        /// Answers whether an installed AddOn offers the named function (see <see cref="AddOnRegistry"/>).
+        /// </summary>
+        public static bool IsFunctionAvailable(string functionName)
+        {
+            if (!initialized)
+            {
+                AddOnRegistry.Initialize();
+                initialized = true;
+            }
+
+            return AddOnRegistry.IsFunctionAvailable(functionName);
+        }
     }
 }

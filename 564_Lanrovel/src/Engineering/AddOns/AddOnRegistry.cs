@@ -21,6 +21,11 @@ namespace Lanrovel.Engineering.AddOns
         /// </summary>
         private static readonly Dictionary<Guid, AddOnInfo> InstalledAddOns = new Dictionary<Guid, AddOnInfo>();
 
+        /// <summary>
+        /// Names of the functions the installed AddOns offer (their "Functions" value).
+        /// </summary>
+        private static readonly HashSet<string> AvailableFunctions = new HashSet<string>(StringComparer.Ordinal);
+
         #region Methods
 
         /// <summary>
@@ -95,6 +100,10 @@ namespace Lanrovel.Engineering.AddOns
                     // Add throws on a key already present, so calling Initialize twice without
                     // clearing the map fails on the first AddOn.
                     InstalledAddOns.Add(addOnIdentifier, addOn);
+                    if (customerKey.GetValue("Functions") is string[] functions)
+                    {
+                        AvailableFunctions.UnionWith(functions);
+                    }
                 }
             }
         }
@@ -110,6 +119,14 @@ namespace Lanrovel.Engineering.AddOns
         {
             // Answers false for every id until Initialize has run.
             return InstalledAddOns.ContainsKey(id);
+        }
+
+        /// <summary>
+        /// Determines whether an installed AddOn offers the function; false until Initialize has run.
+        /// </summary>
+        public static bool IsFunctionAvailable(string functionName)
+        {
+            return functionName != null && AvailableFunctions.Contains(functionName);
         }
     }
 }

@@ -1,0 +1,34 @@
+using System.Windows.Forms;
+
+namespace Lanrovel.Gui.Common
+{
+    /// <summary>
+    /// The layout the dialogs share.
+    /// </summary>
+    public static class FormLayout
+    {
+        /// <summary>
+        /// Makes the form a fixed dialog centred on its parent with OK and Cancel at its bottom
+        /// right, and returns the OK button. OK only is the accept button: what it does is the
+        /// form's Click handler; Cancel closes the dialog.
+        /// </summary>
+        public static Button InitializeOkCancelDialog(Form form)
+        {
+            form.MaximizeBox = false;
+            form.MinimizeBox = false;
+            form.ShowInTaskbar = false;
+            form.StartPosition = FormStartPosition.CenterParent;
+            form.FormBorderStyle = FormBorderStyle.FixedDialog;
+
+            var buttonCancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
+            var buttonOk = new Button { Text = "OK", Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
+            buttonCancel.Location = new System.Drawing.Point(form.ClientSize.Width - buttonCancel.Width - 12, form.ClientSize.Height - buttonCancel.Height - 12);
+            buttonOk.Location = new System.Drawing.Point(buttonCancel.Left - buttonOk.Width - 6, buttonCancel.Top);
+            form.Controls.Add(buttonOk);
+            form.Controls.Add(buttonCancel);
+            form.AcceptButton = buttonOk;
+            form.CancelButton = buttonCancel;
+            return buttonOk;
+        }
+    }
+}
