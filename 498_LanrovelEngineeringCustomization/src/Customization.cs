@@ -36,7 +36,26 @@ namespace Lanrovel.Engineering.Customization.Lanrovel
 
         public ISafetyParameterList SafetyParameterList => new LanrovelSafetyParameterList();
 
+        public IProgram ApplicationLoader { get; } = new Program("Easy Starter (Application Loader)");
+
+        public IProgram FirmwareLoader { get; } = new Program("Easy Starter (Firmware Loader)");
+
+        public IPackageManager PackageManager { get; } = new PackageManager("EASY Package Manager");
+
         public IPackageRepository PackageRepository => null;
+
+        /// <summary>
+        /// Machine-wide package folder, CommonApplicationData\Lanrovel, with the additional
+        /// folder of the package repository when one is given.
+        /// </summary>
+        public System.IO.DirectoryInfo GetPackageRepositoryDirectory()
+        {
+            var packageRepositoryPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), CompanyName);
+            if (PackageRepository?.AdditionalFolderName != null)
+                packageRepositoryPath = System.IO.Path.Combine(packageRepositoryPath, PackageRepository.AdditionalFolderName);
+
+            return new System.IO.DirectoryInfo(packageRepositoryPath);
+        }
 
         public System.Collections.Generic.IEnumerable<ICustomer> Customers => new System.Collections.Generic.List<ICustomer>();
 

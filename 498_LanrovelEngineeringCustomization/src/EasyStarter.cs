@@ -11,6 +11,26 @@ namespace Lanrovel.Engineering.Customization.Lanrovel
     /// </summary>
     internal class EasyStarter : IEasyStarter, IProgram
     {
+        /// <summary>
+        /// The product name that ReplaceProductNames puts for {EASY_STARTER}.
+        /// </summary>
+        public string Title => "Easy Starter";
+
+        /// <summary>
+        /// Null, so the default splash screen from the resources is shown.
+        /// </summary>
+        public SplashScreenInfo GetSplashScreenInfo(string mode = null) => null;
+
+        public ICommunication Communication { get; } = new Communication();
+
+        /// <summary>
+        /// No package is forced offline: each is installed from the server when it is reachable.
+        /// </summary>
+        public bool IsOfflinePackage(string packageName) => false;
+
+        public bool ShowSystemBusConfiguration => true;
+
+        public ISettingsCustomization SettingsCustomization { get; } = new SettingsCustomization();
 
         /// <summary>
         /// start page image in the report file header

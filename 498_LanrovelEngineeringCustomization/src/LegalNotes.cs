@@ -52,19 +52,19 @@ namespace Lanrovel.Engineering.Customization.Lanrovel
             "Legal notes\\Lanrovel+Impressum.pdf");
 
         public ILegalNoteEntry CyberSecurityInformation => 
-            CreateResource(Url, 
+            CreateResource(Link, 
             "https://docs.example/goto1002", 
             "https://docs.example/goto1001");
         /// <summary>
         /// Both languages point to the same address.
         /// </summary>
         public ILegalNoteEntry SecurityText => 
-            CreateResource(Url, 
+            CreateResource(Link, 
             "https://docs.example/goto1000", 
             "https://docs.example/goto1000"); 
 
         public ILegalNoteEntry CertAdvisories => 
-            CreateResource(Url, 
+            CreateResource(Link, 
             "https://docs.example/goto1004", 
             "https://docs.example/goto1003");
 
