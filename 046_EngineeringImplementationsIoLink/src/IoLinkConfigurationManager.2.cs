@@ -25,7 +25,7 @@ namespace Engineering.Implementations.IoLink
         /// <inheritdoc cref="IIoLinkConfigurationManager.InitializeSignalFlow"/>
         public void InitializeSignalFlow(IDevice device, OutputSignalFlow signalFlow, int bitLength, Iodd.Abstractions.PdiSignalDescription.SignalDataType dataType, ITerminalCapabilities terminalCapabilities)
         {
-            if (signalFlow?.SignalPool != null && signalFlow.SignalPool.Type == SignalPoolType.BINARY)
+            if (signalFlow?.SignalPool != null && signalFlow.SignalPool.Type == SignalPoolType.Binary)
             {
                 // Only the first binary block is configured. The null check covers only a missing
                 // Output, and indexing an empty list throws.
@@ -55,7 +55,7 @@ namespace Engineering.Implementations.IoLink
                     }
                 }
             }
-            else if (signalFlow?.SignalPool != null && signalFlow.SignalPool.Type == SignalPoolType.ANALOG)
+            else if (signalFlow?.SignalPool != null && signalFlow.SignalPool.Type == SignalPoolType.Analog)
             {
                 // As for binary, only the first analog block is used, and an empty list throws.
                 OutputSignalBlock analogSignalBlock = terminalCapabilities.Output?.AnalogSignalBlockList[0];
@@ -95,11 +95,11 @@ namespace Engineering.Implementations.IoLink
                             int? outputType = null;
                             // Unsigned data maps to output type 1 and signed data to 0. Any other
                             // data type passes null, so no value is given to the setting.
-                            if (dataType == Iodd.Abstractions.PdiSignalDescription.SignalDataType.Unsigned)
+                            if (dataType == Iodd.Abstractions.PdiSignalDescription.SignalDataType.UInteger)
                             {
                                 outputType = 1;
                             }
-                            else if (dataType == Iodd.Abstractions.PdiSignalDescription.SignalDataType.Signed)
+                            else if (dataType == Iodd.Abstractions.PdiSignalDescription.SignalDataType.Integer)
                             {
                                 outputType = 0;
                             }
@@ -274,13 +274,13 @@ namespace Engineering.Implementations.IoLink
             // A scenario that is not listed here returns an empty list.
             switch (parameterSelectionScenario)
             {
-                case ParameterSelectionScenario.DIRECT_INPUT_MAPPING:
+                case ParameterSelectionScenario.DirectInputMapping:
                     DetermineSelectionParametersForDirectInputMapping(device, selectionParameterList);
                     break;
-                case ParameterSelectionScenario.DIRECT_OUTPUT_MAPPING:
+                case ParameterSelectionScenario.DirectOutputMapping:
                     DetermineSelectionParametersForDirectOutputMapping(device, selectionParameterList);
                     break;
-                case ParameterSelectionScenario.OUTPUT_SAV:
+                case ParameterSelectionScenario.SourceParameterForOutputSav:
                     DetermineSourceParameterForOutputSav(device, selectionParameterList);
                     break;
             }
@@ -332,7 +332,7 @@ namespace Engineering.Implementations.IoLink
             // The saved id is used unless a device read is forced while the device is not
             // disconnected. If nothing is saved, the code falls through to the connection check,
             // so a disconnected device with no saved id still returns null.
-            if (!enforceReadFromDevice || ConnectionState.DISCONNECTED == deviceConnectionState)
+            if (!enforceReadFromDevice || ConnectionState.Disconnected == deviceConnectionState)
             {
                 // BUT: process data description parameter must be written whenever starting a new project with existing device description (not read from the device,
                 // but connection established), to propagate save value to device description manager. The IODD device description manager has save value due to processing
@@ -346,7 +346,7 @@ namespace Engineering.Implementations.IoLink
             }
 
             // first, check if the device is connected
-            if (ConnectionState.CONNECTED != deviceConnectionState)
+            if (ConnectionState.Connected != deviceConnectionState)
             {
                 if (save)
                 {

@@ -81,15 +81,15 @@ namespace Engineering.Implementations.IoLink
               // Float is 2 only on terminals with Float32 support. Any other case stays null, and
               // that null is passed on as the requested value.
               int? inputType = null;
-              if (dataType == SignalDataType.Bit)
+              if (dataType == SignalDataType.Boolean)
               {
                 inputType = 0;
               }
-              else if (dataType == SignalDataType.Unsigned)
+              else if (dataType == SignalDataType.UInteger)
               {
                 inputType = 1;
               }
-              else if (dataType == SignalDataType.Float && terminalCapabilities.Input.Float32Support)
+              else if (dataType == SignalDataType.Float32 && terminalCapabilities.Input.Float32Support)
               {
                 inputType = 2;
               }

@@ -170,11 +170,11 @@ namespace Engineering.Implementations.IoLink
                             // The output type default depends only on the data type. Int8 and
                             // Int16 each map to a fixed device value, and any other type leaves it
                             // null. An old setting always wins over this default.
-                            if (dataType == PdiSignalDescription.SignalDataType.Int8)
+                            if (dataType == PdiSignalDescription.SignalDataType.Integer)
                             {
                                 outputType = 1;
                             }
-                            else if (dataType == PdiSignalDescription.SignalDataType.Int16)
+                            else if (dataType == PdiSignalDescription.SignalDataType.Integer)
                             {
                                 outputType = 0;
                             }
@@ -288,7 +288,7 @@ namespace Engineering.Implementations.IoLink
                         var signalDescription = pdDescription.PdiInDescription.GetSignalDescription(item);
                         if (signalDescription is not null)
                         {
-                            if (signalDescription.DataType == PdiSignalDescription.SignalDataType.Bool)
+                            if (signalDescription.DataType == PdiSignalDescription.SignalDataType.Boolean)
                             {
                                 if (terminalCapabilities.Input.BinarySignalBlockList is not null &&
                                     boolIdx <= terminalCapabilities.Input.BinarySignalBlockList.Count)
@@ -298,8 +298,8 @@ namespace Engineering.Implementations.IoLink
                                     boolIdx++;
                                 }
                             }
-                            else if (signalDescription.DataType == PdiSignalDescription.SignalDataType.Int16 ||
-                                     signalDescription.DataType == PdiSignalDescription.SignalDataType.Int8 ||
+                            else if (signalDescription.DataType == PdiSignalDescription.SignalDataType.Integer ||
+                                     signalDescription.DataType == PdiSignalDescription.SignalDataType.Integer ||
                                      (signalDescription.DataType == PdiSignalDescription.SignalDataType.Float32 &&
                                       terminalCapabilities.Input.Float32Support))
                             {
@@ -393,7 +393,7 @@ namespace Engineering.Implementations.IoLink
                         var signalDescription = pdDescription.PdiOutDescription.GetSignalDescription(item);
                         if (signalDescription is not null)
                         {
-                            if (signalDescription.DataType == PdiSignalDescription.SignalDataType.Bool)
+                            if (signalDescription.DataType == PdiSignalDescription.SignalDataType.Boolean)
                             {
                                 if (terminalCapabilities.Output.BinarySignalBlockList is not null &&
                                     boolIdx <= terminalCapabilities.Output.BinarySignalBlockList.Count)
@@ -405,8 +405,8 @@ namespace Engineering.Implementations.IoLink
                                     boolIdx++;
                                 }
                             }
-                            else if (signalDescription.DataType == PdiSignalDescription.SignalDataType.Int16 ||
-                                     signalDescription.DataType == PdiSignalDescription.SignalDataType.Int8)
+                            else if (signalDescription.DataType == PdiSignalDescription.SignalDataType.Integer ||
+                                     signalDescription.DataType == PdiSignalDescription.SignalDataType.Integer)
                             {
                                 if (terminalCapabilities.Output.AnalogSignalBlockList is not null &&
                                     floatIdx <= terminalCapabilities.Output.AnalogSignalBlockList.Count)

@@ -62,7 +62,7 @@ namespace Engineering.Implementations.IoLink
             {
               var signalPool = oldSignalFlow.SignalPool;
               if ((null != signalPool) &&
-                  ((signalPool.Type == Iodd.ApplicationConfiguration.SignalPoolType.BinarySignals) &&
+                  ((signalPool.Type == Iodd.ApplicationConfiguration.SignalPoolType.Binary) &&
                    (signalDescription.DataType == Iodd.Abstractions.PdiSignalDescription.SignalDataType.Binary)))
               {
                 // Each binary signal takes one binary block of the new terminal; once the blocks
@@ -75,20 +75,20 @@ namespace Engineering.Implementations.IoLink
                   newSignalFlows.Add(oldBitOffset,
                     new Iodd.ApplicationConfiguration.InputSignalFlow(oldBitOffset,
                       new Iodd.ApplicationConfiguration.InputSignalPool(
-                        Iodd.ApplicationConfiguration.SignalPoolType.BinarySignals)));
+                        Iodd.ApplicationConfiguration.SignalPoolType.Binary)));
                   oldSignalFlows.Add(oldBitOffset, oldSignalFlow);
                   ++binaryBlockSelector;
                 }
               }
               else if ((null != signalPool) &&
-                       (signalPool.Type == Iodd.ApplicationConfiguration.SignalPoolType.AnalogSignals))
+                       (signalPool.Type == Iodd.ApplicationConfiguration.SignalPoolType.Analog))
               {
                 // Analog pools accept 32-bit integers always, and Float32 only when the new
                 // terminal supports it.
                 if ((signalDescription.DataType ==
-                     Iodd.Abstractions.PdiSignalDescription.SignalDataType.Int32) ||
+                     Iodd.Abstractions.PdiSignalDescription.SignalDataType.Integer) ||
                     (signalDescription.DataType ==
-                     Iodd.Abstractions.PdiSignalDescription.SignalDataType.UInt32) ||
+                     Iodd.Abstractions.PdiSignalDescription.SignalDataType.UInteger) ||
                     ((signalDescription.DataType ==
                       Iodd.Abstractions.PdiSignalDescription.SignalDataType.Float32) &&
                      (terminalCapabilities.Input.Float32Support)))
@@ -99,7 +99,7 @@ namespace Engineering.Implementations.IoLink
                     newSignalFlows.Add(oldBitOffset,
                       new Iodd.ApplicationConfiguration.InputSignalFlow(oldBitOffset,
                         new Iodd.ApplicationConfiguration.InputSignalPool(
-                          Iodd.ApplicationConfiguration.SignalPoolType.AnalogSignals)));
+                          Iodd.ApplicationConfiguration.SignalPoolType.Analog)));
                     oldSignalFlows.Add(oldBitOffset, oldSignalFlow);
                     ++analogBlockSelector;
                   }
@@ -108,9 +108,9 @@ namespace Engineering.Implementations.IoLink
               else if ((signalPool == null) && (oldSignalFlow.DestinationParameter != null))
               {
                 if ((signalDescription.DataType ==
-                     Iodd.Abstractions.PdiSignalDescription.SignalDataType.Int32) ||
+                     Iodd.Abstractions.PdiSignalDescription.SignalDataType.Integer) ||
                     (signalDescription.DataType ==
-                     Iodd.Abstractions.PdiSignalDescription.SignalDataType.UInt32))
+                     Iodd.Abstractions.PdiSignalDescription.SignalDataType.UInteger))
                 {
                   newSignalFlows.Add(oldBitOffset,
                     new Iodd.ApplicationConfiguration.InputSignalFlow(oldBitOffset, null,
@@ -209,7 +209,7 @@ namespace Engineering.Implementations.IoLink
             {
               var signalPool = oldSignalFlow.SignalPool;
               if ((null != signalPool) &&
-                  ((signalPool.Type == Iodd.ApplicationConfiguration.SignalPoolType.BinarySignals) &&
+                  ((signalPool.Type == Iodd.ApplicationConfiguration.SignalPoolType.Binary) &&
                    (signalDescription.DataType == Iodd.Abstractions.PdiSignalDescription.SignalDataType.Binary)))
               {
                 if ((terminalCapabilities.Output.BinarySignalBlockList != null) &&
@@ -223,21 +223,21 @@ namespace Engineering.Implementations.IoLink
                   newSignalFlows.Add(oldBitOffset,
                     new Iodd.ApplicationConfiguration.OutputSignalFlow(allBitOffsets,
                       new Iodd.ApplicationConfiguration.OutputSignalPool(
-                        Iodd.ApplicationConfiguration.SignalPoolType.BinarySignals)));
+                        Iodd.ApplicationConfiguration.SignalPoolType.Binary)));
                   oldSignalFlows.Add(oldBitOffset, oldSignalFlow);
                   ++binaryBlockSelector;
                   alreadySelectedBitOffsets.AddRange(allBitOffsets);
                 }
               }
               else if ((null != signalPool) &&
-                       (signalPool.Type == Iodd.ApplicationConfiguration.SignalPoolType.AnalogSignals))
+                       (signalPool.Type == Iodd.ApplicationConfiguration.SignalPoolType.Analog))
               {
                 // Unlike the input side, analog outputs accept only 32-bit integers; Float32 is
                 // not carried over.
                 if ((signalDescription.DataType ==
-                     Iodd.Abstractions.PdiSignalDescription.SignalDataType.Int32) ||
+                     Iodd.Abstractions.PdiSignalDescription.SignalDataType.Integer) ||
                     (signalDescription.DataType ==
-                     Iodd.Abstractions.PdiSignalDescription.SignalDataType.UInt32))
+                     Iodd.Abstractions.PdiSignalDescription.SignalDataType.UInteger))
                 {
                   if ((terminalCapabilities.Output.AnalogSignalBlockList != null) &&
                       (analogBlockSelector <= terminalCapabilities.Output.AnalogSignalBlockList.Count))
@@ -248,7 +248,7 @@ namespace Engineering.Implementations.IoLink
                     newSignalFlows.Add(oldBitOffset,
                       new Iodd.ApplicationConfiguration.OutputSignalFlow(allBitOffsets,
                         new Iodd.ApplicationConfiguration.OutputSignalPool(
-                          Iodd.ApplicationConfiguration.SignalPoolType.AnalogSignals)));
+                          Iodd.ApplicationConfiguration.SignalPoolType.Analog)));
                     oldSignalFlows.Add(oldBitOffset, oldSignalFlow);
                     ++analogBlockSelector;
                     alreadySelectedBitOffsets.AddRange(allBitOffsets);
@@ -258,9 +258,9 @@ namespace Engineering.Implementations.IoLink
               else if ((signalPool == null) && (oldSignalFlow.SourceParameter != null))
               {
                 if ((signalDescription.DataType ==
-                     Iodd.Abstractions.PdiSignalDescription.SignalDataType.Int32) ||
+                     Iodd.Abstractions.PdiSignalDescription.SignalDataType.Integer) ||
                     (signalDescription.DataType ==
-                     Iodd.Abstractions.PdiSignalDescription.SignalDataType.UInt32))
+                     Iodd.Abstractions.PdiSignalDescription.SignalDataType.UInteger))
                 {
                   newSignalFlows.Add(oldBitOffset,
                     new Iodd.ApplicationConfiguration.OutputSignalFlow(new List<int>() { oldBitOffset }, null,
@@ -367,12 +367,12 @@ namespace Engineering.Implementations.IoLink
       {
         if (ParameterAttribute.WriteAccess == (indexParameter.Attributes & ParameterAttribute.WriteAccess))
         {
-          if ((indexParameter.ItemDataType == ItemDataType.bool8) ||
-              (indexParameter.ItemDataType == ItemDataType.integer8) ||
-              (indexParameter.ItemDataType == ItemDataType.integer16) ||
-              (indexParameter.ItemDataType == ItemDataType.unsigned8) ||
-              (indexParameter.ItemDataType == ItemDataType.unsigned16) ||
-              (indexParameter.ItemDataType == ItemDataType.unsigned32))
+          if ((indexParameter.ItemDataType == ItemDataType.Bool) ||
+              (indexParameter.ItemDataType == ItemDataType.Integer8) ||
+              (indexParameter.ItemDataType == ItemDataType.Integer16) ||
+              (indexParameter.ItemDataType == ItemDataType.Unsigned8) ||
+              (indexParameter.ItemDataType == ItemDataType.Unsigned16) ||
+              (indexParameter.ItemDataType == ItemDataType.Unsigned32))
           {
             if ((null != ioLinkInputValueParameters) && (0 < ioLinkInputValueParameters.Count))
             {
@@ -415,12 +415,12 @@ namespace Engineering.Implementations.IoLink
       {
         if (ParameterAttribute.ReadAccess == (indexParameter.Attributes & ParameterAttribute.ReadAccess))
         {
-          if ((indexParameter.ItemDataType == ItemDataType.bool8) ||
-              (indexParameter.ItemDataType == ItemDataType.integer8) ||
-              (indexParameter.ItemDataType == ItemDataType.integer16) ||
-              (indexParameter.ItemDataType == ItemDataType.unsigned8) ||
-              (indexParameter.ItemDataType == ItemDataType.unsigned16) ||
-              (indexParameter.ItemDataType == ItemDataType.unsigned32))
+          if ((indexParameter.ItemDataType == ItemDataType.Bool) ||
+              (indexParameter.ItemDataType == ItemDataType.Integer8) ||
+              (indexParameter.ItemDataType == ItemDataType.Integer16) ||
+              (indexParameter.ItemDataType == ItemDataType.Unsigned8) ||
+              (indexParameter.ItemDataType == ItemDataType.Unsigned16) ||
+              (indexParameter.ItemDataType == ItemDataType.Unsigned32))
           {
             if ((null != ioLinkOutputValueParameters) && (0 < ioLinkOutputValueParameters.Count))
             {
@@ -462,12 +462,12 @@ namespace Engineering.Implementations.IoLink
       {
         if (ParameterAttribute.ReadAccess == (indexParameter.Attributes & ParameterAttribute.ReadAccess))
         {
-          if ((indexParameter.ItemDataType == ItemDataType.bool8) ||
-              (indexParameter.ItemDataType == ItemDataType.integer8) ||
-              (indexParameter.ItemDataType == ItemDataType.integer16) ||
-              (indexParameter.ItemDataType == ItemDataType.unsigned8) ||
-              (indexParameter.ItemDataType == ItemDataType.unsigned16) ||
-              (indexParameter.ItemDataType == ItemDataType.unsigned32))
+          if ((indexParameter.ItemDataType == ItemDataType.Bool) ||
+              (indexParameter.ItemDataType == ItemDataType.Integer8) ||
+              (indexParameter.ItemDataType == ItemDataType.Integer16) ||
+              (indexParameter.ItemDataType == ItemDataType.Unsigned8) ||
+              (indexParameter.ItemDataType == ItemDataType.Unsigned16) ||
+              (indexParameter.ItemDataType == ItemDataType.Unsigned32))
           {
             if ((null != notAllowedSavSourceParameters) && (0 < notAllowedSavSourceParameters.Count))
             {

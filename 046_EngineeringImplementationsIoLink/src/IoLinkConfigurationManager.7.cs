@@ -125,7 +125,7 @@ namespace Engineering.Implementations.IoLink
                     {
                         InputSignalBlock signalBlock = null;
                         SignalBlockConfigurationSet signalBlockConfigurationSet = null;
-                        if (inputSignalFlow.SignalPool.Type == SignalPoolType.BinarySignals)
+                        if (inputSignalFlow.SignalPool.Type == SignalPoolType.Binary)
                         {
                             if (paramIndexBinSignalBlock > terminalCapabilities.Input.BinarySignalBlockList.Count) {
                                 return string.Format("Count of needed signal pool items for binary inputs exceeds maximum ({0})", terminalCapabilities.Input.BinarySignalBlockList.Count);
@@ -135,7 +135,7 @@ namespace Engineering.Implementations.IoLink
                             signalBlock = terminalCapabilities.Input.BinarySignalBlockList[paramIndexBinSignalBlock++-1];
                             signalBlockConfigurationSet = terminalConfigurationSet.GetBinaryInputSignalBlockConfigurationSet(signalBlock.BlockIndex);
                         }
-                        else if (inputSignalFlow.SignalPool.Type == SignalPoolType.AnalogSignals)
+                        else if (inputSignalFlow.SignalPool.Type == SignalPoolType.Analog)
                         {
                             if (paramIndexAnlgSignalBlock > terminalCapabilities.Input.AnalogSignalBlockList.Count)
                             {
@@ -187,7 +187,7 @@ namespace Engineering.Implementations.IoLink
                                 }
 
                                 // Create parameter values for destination parameters and fill it up with the ConsumerValue
-                                if (signalBlock.Type == SignalPoolType.BinarySignals)
+                                if (signalBlock.Type == SignalPoolType.Binary)
                                 {
                                     terminalConfigurationSet.DeviceConfigurationSet.SetNewBinarySignalConsumerValue(destinationUsageParameterValue, signalName, CreateParameterValue);
                                 }
@@ -240,9 +240,9 @@ namespace Engineering.Implementations.IoLink
                             // supports Float32, and any other type fails the whole configuration.
                             switch (signalDescriptionWrapper.SignalDescription.DataType)
                             {
-                                case PdiSignalDescription.SignalDataType.BinarySignal: inputTypeParameterValue = CreateParameterValue(inputTypeParameter, null, 0, ParameterValuePurpose.LocalInitialisation); break;
+                                case PdiSignalDescription.SignalDataType.Boolean: inputTypeParameterValue = CreateParameterValue(inputTypeParameter, null, 0, ParameterValuePurpose.LocalInitialisation); break;
                                 case PdiSignalDescription.SignalDataType.UInteger: inputTypeParameterValue = CreateParameterValue(inputTypeParameter, null, 1, ParameterValuePurpose.LocalInitialisation); break;
-                                case PdiSignalDescription.SignalDataType.FloatingPoint when terminalCapabilities.Input.Float32Support: inputTypeParameterValue = CreateParameterValue(inputTypeParameter, null, 2, ParameterValuePurpose.LocalInitialisation); break;
+                                case PdiSignalDescription.SignalDataType.Float32 when terminalCapabilities.Input.Float32Support: inputTypeParameterValue = CreateParameterValue(inputTypeParameter, null, 2, ParameterValuePurpose.LocalInitialisation); break;
                                 default:
                                     return string.Format("Unsupported input data type {0}", signalDescriptionWrapper.SignalDescription.DataType);
                             }
@@ -261,7 +261,7 @@ namespace Engineering.Implementations.IoLink
                             signalBlockConfigurationSet.NewInputValidBitsValue = inputValidBitsParameterValue;
                         }
 
-                        if (inputSignalFlow.SignalPool.Type == SignalPoolType.AnalogSignals)
+                        if (inputSignalFlow.SignalPool.Type == SignalPoolType.Analog)
                         {
                             if (signalBlock.MinInputValueAddress != null && signalDescriptionWrapper.SignalDescription != null)
                             {

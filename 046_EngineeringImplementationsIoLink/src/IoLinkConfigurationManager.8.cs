@@ -87,7 +87,7 @@ namespace Engineering.Implementations.IoLink
             else
             {
                 // a description for the used process data was not yet loaded, determine signal descriptionsbased on the used process data, that were configured previously 
-                this.DetermineSignalDescriptionWrappers(terminalFunction, signalDescriptions, Iodd.Abstractions.PdiDescription.Direction.Output);
+                this.DetermineSignalDescriptionWrappers(terminalFunction, signalDescriptions, Iodd.Abstractions.PdiDescription.Direction.Out);
             }
 
             SortedDictionary<int, Iodd.ApplicationConfiguration.OutputSignalFlow> processDataOutSignalFlows = new SortedDictionary<int, OutputSignalFlow>();
@@ -135,7 +135,7 @@ namespace Engineering.Implementations.IoLink
                 // Padding is written only when there is a gap between the end of the previous
                 // mapped signal and this one. Without it, later entries would shift to the wrong
                 // bit positions.
-                if (InsertStuffingEntryIfNeeded(device, new IndexId(terminalCapabilities.Output.MappingSubIndexZero.Index, currentMappingSubIndex), bitOffset, currentBitOffset, terminalConfigurationSet, Iodd.Abstractions.PdiDescription.Direction.Output))
+                if (InsertStuffingEntryIfNeeded(device, new IndexId(terminalCapabilities.Output.MappingSubIndexZero.Index, currentMappingSubIndex), bitOffset, currentBitOffset, terminalConfigurationSet, Iodd.Abstractions.PdiDescription.Direction.Out))
                 {
                     // After padding, the running offset moves to the signal's own offset. The
                     // padding entry has used up the current subindex, so the next one is taken,
@@ -540,7 +540,7 @@ namespace Engineering.Implementations.IoLink
                 uint stuffingMappingValue = 327680 + offset; // 0x50000 + Offset
                 IParameter parameter = this.ParameterManager.GetParameter(device, mappingObject);
                 ConfigurationSetParameterValue configurationSetParameterValue = this.CreateParameterValue(parameter, null, stuffingMappingValue, ParameterValuePurpose.Configuration);
-                if (direction == Iodd.Abstractions.PdiDescription.Direction.Input)
+                if (direction == Iodd.Abstractions.PdiDescription.Direction.In)
                 {
                     terminalConfigurationSet.SetNewIoLinkInputMappingValue(configurationSetParameterValue);
                 }
@@ -573,7 +573,7 @@ namespace Engineering.Implementations.IoLink
                     return Convert.ToInt32(minValue);
                 }
 
-                if (Iodd.Abstractions.PdiSignalDescription.SignalDataType.Float == dataType)
+                if (Iodd.Abstractions.PdiSignalDescription.SignalDataType.Float32 == dataType)
                 {
                     // For float signals, the raw IEEE 754 bits of float.MinValue are passed as an
                     // int, not a numeric value.
@@ -620,7 +620,7 @@ namespace Engineering.Implementations.IoLink
                     return Convert.ToInt32(maxValue);
                 }
 
-                if (Iodd.Abstractions.PdiSignalDescription.SignalDataType.Float == dataType)
+                if (Iodd.Abstractions.PdiSignalDescription.SignalDataType.Float32 == dataType)
                 {
                     return BitConverter.ToInt32(BitConverter.GetBytes(float.MaxValue), 0);
                 }

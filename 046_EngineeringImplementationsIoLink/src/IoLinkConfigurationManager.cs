@@ -164,7 +164,7 @@ namespace Engineering.Implementations.IoLink
 
               if (signalFlow.SignalPool.ConfigurationSettingList != null)
               {
-                if (signalPool.Type == SignalPoolType.Digital && binarySignalBlock != null)
+                if (signalPool.Type == SignalPoolType.Binary && binarySignalBlock != null)
                 {
                   // binary in
                   foreach (ConfigurationSetting configurationSetting in signalFlow.SignalPool.ConfigurationSettingList)
@@ -299,7 +299,7 @@ namespace Engineering.Implementations.IoLink
 
               if (signalFlow.SignalPool.ConfigurationSettingList != null)
               {
-                if (signalPool.Type == SignalPoolType.Digital && binarySignalBlock != null)
+                if (signalPool.Type == SignalPoolType.Binary && binarySignalBlock != null)
                 {
                   //binary out
                   foreach (ConfigurationSetting configurationSetting in signalFlow.SignalPool.ConfigurationSettingList)
@@ -414,7 +414,7 @@ namespace Engineering.Implementations.IoLink
     public void InitializeSignalFlow(IDevice device, InputSignalFlow signalFlow, int bitLength, PdiSignalDescription.SignalDataType dataType, ITerminalCapabilities terminalCapabilities)
     {
       // Pools of any other type, and flows without a pool, receive no defaults.
-      if (signalFlow?.SignalPool != null && signalFlow.SignalPool.Type == SignalPoolType.Digital)
+      if (signalFlow?.SignalPool != null && signalFlow.SignalPool.Type == SignalPoolType.Binary)
       {
         //initialize configuration settings with default values
         InputSignalBlock binarySignalBlock = terminalCapabilities.Input?.BinarySignalBlockList[0];
@@ -443,11 +443,11 @@ namespace Engineering.Implementations.IoLink
               // The default input type follows the data type: UInt gives 0, Int gives 1, and Float
               // gives 2 only when the terminal reports Float32 support. Otherwise null is passed
               // and no default value is chosen here.
-              if (dataType == PdiSignalDescription.SignalDataType.UInt)
+              if (dataType == PdiSignalDescription.SignalDataType.UInteger)
                 deviceValue = 0;
-              else if (dataType == PdiSignalDescription.SignalDataType.Int)
+              else if (dataType == PdiSignalDescription.SignalDataType.Integer)
                 deviceValue = 1;
-              else if (dataType == PdiSignalDescription.SignalDataType.Float)
+              else if (dataType == PdiSignalDescription.SignalDataType.Float32)
               {
                 if (terminalCapabilities.Input.Float32Support)
                   deviceValue = 2;

@@ -209,7 +209,7 @@ namespace Engineering.Implementations.IoLink
 			}
 
 			SortedDictionary<int, PdiSignalDescription> signalDescriptions;
-			if (PdiDescription.Direction.Input == signalDirection)
+			if (PdiDescription.Direction.In == signalDirection)
 			{
 				if (null == pdDescription.PdiInDescription)
 				{
@@ -257,7 +257,7 @@ namespace Engineering.Implementations.IoLink
 		public string GetInputSignalName(IDevice device, int portNumber, string processDataId, int bitOffset)
 		{
 			tracing?.EnterService(device, portNumber, processDataId, bitOffset);
-			string inputSignalName = GetSignalName(device, portNumber, processDataId, PdiDescription.Direction.Input, bitOffset);
+			string inputSignalName = GetSignalName(device, portNumber, processDataId, PdiDescription.Direction.In, bitOffset);
 			tracing?.LeaveService(inputSignalName);
 			return inputSignalName;
 		}
@@ -265,7 +265,7 @@ namespace Engineering.Implementations.IoLink
 		public string GetOutputSignalName(IDevice device, int portNumber, string processDataId, int bitOffset)
 		{
 			tracing?.EnterService(device, portNumber, processDataId, bitOffset);
-			string outputSignalName = GetSignalName(device, portNumber, processDataId, PdiDescription.Direction.Output, bitOffset);
+			string outputSignalName = GetSignalName(device, portNumber, processDataId, PdiDescription.Direction.Out, bitOffset);
 			tracing?.LeaveService(outputSignalName);
 			return outputSignalName;
 		}
@@ -539,7 +539,7 @@ namespace Engineering.Implementations.IoLink
 					if (ioddIdentifier.DeviceId != deviceId) continue;
 
 					// check if revision matches (if smth. is specified)
-					if (IoddIdentifier.ProfileRevision.Unspecified != revision)
+					if (IoddIdentifier.ProfileRevision.Unknown != revision)
 					{
 						if (ioddIdentifier.Revision != revision)
 							continue;
@@ -607,7 +607,7 @@ namespace Engineering.Implementations.IoLink
 					if (leaflet.DeviceId != deviceId) continue;
 
 					// check if revision matches (if smth. is specified)
-					if (IoddIdentifier.ProfileRevision.Unspecified != revision)
+					if (IoddIdentifier.ProfileRevision.Unknown != revision)
 					{
 						if (leaflet.Revision != revision)
 							continue;
@@ -1063,7 +1063,7 @@ namespace Engineering.Implementations.IoLink
 							continue;
 
 						// check if revision matches (if smth. is specified)
-						if (IoddIdentifier.ProfileRevision.Unspecified != revisionOfIoLinkDevice)
+						if (IoddIdentifier.ProfileRevision.Unknown != revisionOfIoLinkDevice)
 						{
 							if (identifier.Revision != revisionOfIoLinkDevice)
 								continue;
@@ -1094,7 +1094,7 @@ namespace Engineering.Implementations.IoLink
 					// revision matches too.
 					if (selected.VendorId != vendorIdOfIoLinkDevice || selected.DeviceId != deviceIdOfIoLinkDevice)
 						selected = null;
-					else if (IoddIdentifier.ProfileRevision.Unspecified != revisionOfIoLinkDevice && selected.Revision != revisionOfIoLinkDevice)
+					else if (IoddIdentifier.ProfileRevision.Unknown != revisionOfIoLinkDevice && selected.Revision != revisionOfIoLinkDevice)
 						selected = null;
 				}
 

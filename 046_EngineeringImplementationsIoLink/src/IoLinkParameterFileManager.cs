@@ -620,10 +620,10 @@ namespace Engineering.Implementations.IoLink
             XmlAttribute profileRevisionAttribute = xmlDocument.CreateAttribute(IoLinkParameterFileManager.ProfileRevision);
             switch (ioLinkDeviceDescription.Identifier.Revision)
             {
-                case IoddIdentifier.ProfileRevision.Rev1_0:
+                case IoddIdentifier.ProfileRevision.OneDotZero:
                     profileRevisionAttribute.Value = "1.0";
                     break;
-                case IoddIdentifier.ProfileRevision.Rev1_1:
+                case IoddIdentifier.ProfileRevision.OneDotOne:
                     profileRevisionAttribute.Value = "1.1";
                     break;
                 default:
@@ -925,18 +925,18 @@ namespace Engineering.Implementations.IoLink
 
             // Only "1.0" and "1.1" are accepted. The writer's fallback "255.255" therefore cannot
             // be read back and fails here.
-            profileRevision = IoddIdentifier.ProfileRevision.Rev_Undefined;
+            profileRevision = IoddIdentifier.ProfileRevision.Unknown;
             switch (profileRevisionString)
             {
                 case "1.0":
-                    profileRevision = IoddIdentifier.ProfileRevision.Rev1_0;
+                    profileRevision = IoddIdentifier.ProfileRevision.OneDotZero;
                     break;
                 case "1.1":
-                    profileRevision = IoddIdentifier.ProfileRevision.Rev1_1;
+                    profileRevision = IoddIdentifier.ProfileRevision.OneDotOne;
                     break;
             }
 
-            if (profileRevision == IoddIdentifier.ProfileRevision.Rev_Undefined)
+            if (profileRevision == IoddIdentifier.ProfileRevision.Unknown)
             {
                 throw new ReadParameterFileException(string.Format(Resources.InvalidX, IoLinkParameterFileManager.ProfileRevision));
             }

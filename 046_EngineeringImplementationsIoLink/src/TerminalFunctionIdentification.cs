@@ -1171,10 +1171,10 @@ namespace Engineering.Implementations.IoLink
 				// Determination of Input/Output MappingData
 				PortMapping inputMappingData =
 						this.IoLinkMappingObserver.GetInputMappingData(device, terminalCapabilities.TerminalNumber,
-								MappingDataSource.Online);
+								MappingDataSource.Device);
 				PortMapping outputMappingData =
 						this.IoLinkMappingObserver.GetOutputMappingData(device, terminalCapabilities.TerminalNumber,
-								MappingDataSource.Online);
+								MappingDataSource.Device);
 				// Valid IODD
 				bool isEmbeddedIoddResult = isEmbeddedIodd;
 				if (isEmbeddedIoddResult)
@@ -1934,13 +1934,13 @@ namespace Engineering.Implementations.IoLink
 						// Fill the InputSignalPool with data
 						if (options == null || !options.Complete)
 						{
-							inputSignalPool = new InputSignalPool(SignalPoolType.BinarySignalPool);
+							inputSignalPool = new InputSignalPool(SignalPoolType.Binary);
 						}
 						else
 						{
 							inputSignalPool =
 								IdentifyInputSignalPool(device, lxdObjectList, binarySignalBlock,
-									SignalPoolType.BinarySignalPool, parameterValuePool,
+									SignalPoolType.Binary, parameterValuePool,
 									binarySignalConsumer, signalConsumerValuePool);
 						}
 
@@ -1962,12 +1962,12 @@ namespace Engineering.Implementations.IoLink
 						// Fill the InputSignalPool with data
 						if (options == null || !options.Complete)
 						{
-							inputSignalPool = new InputSignalPool(SignalPoolType.AnalogSignalPool);
+							inputSignalPool = new InputSignalPool(SignalPoolType.Analog);
 						}
 						else
 						{
 							inputSignalPool = IdentifyInputSignalPool(device, lxdObjectList, analogSignalBlock,
-									SignalPoolType.AnalogSignalPool, parameterValuePool, analogSignalConsumer,
+									SignalPoolType.Analog, parameterValuePool, analogSignalConsumer,
 									signalConsumerValuePool);
 						}
 						break;
@@ -2400,13 +2400,13 @@ namespace Engineering.Implementations.IoLink
                         // Fill the OutputSignalPool with data
                         if (options == null || !options.Complete)
                         {
-                            outputSignalPool = new OutputSignalPool(SignalPoolType.BinarySignalPool);
+                            outputSignalPool = new OutputSignalPool(SignalPoolType.Binary);
                         }
                         else
                         {
                             outputSignalPool =
                                 IdentifyOutputSignalPool(device, lxdObjectList, binarySignalBlock,
-                                    SignalPoolType.BinarySignalPool, parameterValuePool);
+                                    SignalPoolType.Binary, parameterValuePool);
                         }
 
                         break;
@@ -2427,12 +2427,12 @@ namespace Engineering.Implementations.IoLink
                         // Fill the OutputSignalPool with data
                         if (options == null || !options.Complete)
                         {
-                            outputSignalPool = new OutputSignalPool(SignalPoolType.AnalogSignalPool);
+                            outputSignalPool = new OutputSignalPool(SignalPoolType.Analog);
                         }
                         else
                         {
                             outputSignalPool = IdentifyOutputSignalPool(device, lxdObjectList, analogSignalBlock,
-                                    SignalPoolType.AnalogSignalPool, parameterValuePool);
+                                    SignalPoolType.Analog, parameterValuePool);
                         }
                         break;
                     }
