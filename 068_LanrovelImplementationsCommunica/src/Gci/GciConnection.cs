@@ -3,7 +3,6 @@ using System.Globalization;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Communication.Contracts.Services;
 using Lanrovel.Engineering.Communication.Contracts.Model;
-using Lanrovel.Engineering.Converter;
 using Lanrovel.Engineering.GciManager.Contracts.Model;
 
 namespace Lanrovel.Implementations.Communication.Gci 
@@ -12,7 +11,7 @@ namespace Lanrovel.Implementations.Communication.Gci
     /// Represents a connection to a device using either the GCI protocol 
     /// or an extended form of the CAN-Protocol.
     /// </summary>
-    internal class GciConnection : IGciConnection
+    internal class GciConnection : IGciConnection, IDisposable
     {
         readonly ICommunication communication;
         readonly IConnection connection;

@@ -1,7 +1,7 @@
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.Engineering.Communication.Contracts.Services;
-using Lanrovel.Engineering.Gci.Contracts.Model;
+using Lanrovel.Engineering.GciManager.Contracts.Model;
 using Lanrovel.Engineering.Infrastructure.ProgressNotification;
 using System;
 

@@ -94,6 +94,8 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
     Ulong = UInt64,
     Sbyte = SByte,
     ArrayOfByte = Array,
+    // The raw GCI frames (068) travel as byte arrays.
+    Raw = Array,
     DateTime = Date,
     Boolean = Bool,
     AsciiText = String,
