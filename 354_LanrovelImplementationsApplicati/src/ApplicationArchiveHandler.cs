@@ -1,7 +1,6 @@
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.ApplicationData.Contracts.Model;
 using Lanrovel.Engineering.ApplicationData.Contracts.Services;
-using Lanrovel.Engineering.ComponentModel;
 using Lanrovel.Engineering.DeviceApplication.Contracts.Model;
 using Lanrovel.Engineering.DeviceApplication.Contracts.Services;
 using Microsoft.Practices.Unity;
@@ -10,8 +9,12 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Xml;
-using Xceed.FileSystem;
-using Xceed.Zip;
+using Lanrovel.Engineering.Compression.FileSystem;
+using Lanrovel.Engineering.Compression.FileSystem.File;
+using Lanrovel.Engineering.Compression.FileSystem.Folder;
+using Lanrovel.Engineering.Compression.FileSystem.Exceptions;
+using Lanrovel.Engineering.Compression.Zip;
+using Lanrovel.Engineering.Compression.Zip.Exceptions;
 
 namespace Lanrovel.Implementations.ApplicationData
 {

@@ -8,7 +8,7 @@ using Lanrovel.Engineering.ApplicationData.Contracts.Model;
 using Lanrovel.Engineering.ApplicationData.Contracts.Services;
 using Lanrovel.Engineering.Configuration.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Model.Device;
 using Lanrovel.Model.Device.Identification;
 using Lanrovel.Model.ProjectManager;
@@ -129,6 +129,11 @@ namespace Lanrovel.Implementations.ApplicationData
         public IApplicationDataSet CreateDataSet()
         {
             return new ApplicationDataSet();
+        }
+
+        IList<IResult<int>> IApplicationDataProvider.CheckDataDeviceCombination(IDevice device, IApplicationDataSet dataSet)
+        {
+            return this.CheckDataDeviceCombination(device, dataSet).ToList();
         }
 
         /// <summary>
@@ -372,11 +377,11 @@ namespace Lanrovel.Implementations.ApplicationData
 
             if (device == null) throw new ArgumentNullException("device");
             ILxdDescriptionManager lxdDescriptionManager = SystemManager.GetService<ILxdDescriptionManager>();
-            Lanrovel.Engineering.Lxd.Common.LXDDevice enclosingDevice = lxdDescriptionManager.GetLxd(device);
+            LXDDevice enclosingDevice = lxdDescriptionManager.GetLxd(device);
             // Returning null instead of an empty list leaves CheckPdbIds to handle a device
             // without description info.
             if (enclosingDevice == null) return null;
-            Lanrovel.Engineering.Lxd.Common.LXDDescriptionInfo lxdDescriptionInfo = enclosingDevice.EnclosingLXD.DescriptionInformation;
+            LXDDescriptionInfo lxdDescriptionInfo = enclosingDevice.EnclosingLXD.DescriptionInformation;
             if (lxdDescriptionInfo == null) return null;
             pdbIds.Add(lxdDescriptionInfo.PDBID);
 

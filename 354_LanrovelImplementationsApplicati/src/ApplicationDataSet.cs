@@ -3,7 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.ApplicationData.Contracts.Model;
-using Xceed.FileSystem;
+using Lanrovel.Engineering.Compression.FileSystem;
+using Lanrovel.Engineering.Compression.FileSystem.File;
+using Lanrovel.Engineering.Compression.FileSystem.Folder;
 
 namespace Lanrovel.Implementations.ApplicationData {
     /// <summary>
@@ -121,6 +123,8 @@ namespace Lanrovel.Implementations.ApplicationData {
         /// Returns the stored content array of the AData set
         /// </summary>
         public Engineering.IReadOnlyCollection<IApplicationDataFile> Content => new ReadOnlyCollection<IApplicationDataFile>(content);
+
+        System.Collections.Generic.IReadOnlyCollection<IApplicationDataFile> IApplicationDataSet.Content => content.ToList().AsReadOnly();
 
         /// <summary>
         /// Returns if added a ApplicationDataFile with an specific type

@@ -5,7 +5,9 @@ using ILzEngineeringReadOnlyFileCollection = Lanrovel.Engineering.IReadOnlyColle
 using Lanrovel.Engineering.ApplicationData.Contracts.Model;
 using Xceed.Tar;
 using Xceed.GZip;
-using Xceed.FileSystem;
+using Lanrovel.Engineering.Compression.FileSystem;
+using Lanrovel.Engineering.Compression.FileSystem.File;
+using Lanrovel.Engineering.Compression.FileSystem.Folder;
 using Lanrovel.Engineering;
 
 namespace Lanrovel.Implementations.ApplicationData

@@ -7,7 +7,9 @@ namespace Lanrovel.Implementations.ApplicationData
     using System.IO;
     using System.Linq;
 
-    using Xceed.FileSystem;
+    using Lanrovel.Engineering.Compression.FileSystem;
+    using Lanrovel.Engineering.Compression.FileSystem.File;
+    using Lanrovel.Engineering.Compression.FileSystem.Folder;
     using Engineering;
     using Engineering.ApplicationData.Contracts.Model;
 

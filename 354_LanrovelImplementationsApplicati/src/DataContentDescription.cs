@@ -8,7 +8,6 @@ namespace Lanrovel.Implementations.ApplicationData
     using Engineering.Device.Contracts.FunctionStrategies;
     using Engineering.Device.Contracts.Services;
     using Engineering.Parameter.Contracts.Model;
-    using Gui.FunctionExtensions;
     using Model.Device;
     using Model.Device.Identification;
     using Model.ProjectManager;

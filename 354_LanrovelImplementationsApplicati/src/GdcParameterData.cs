@@ -6,9 +6,8 @@ using System.Linq;
 using Lanrovel.Engineering.ApplicationData.Contracts.Model;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Lpk;
-using Lanrovel.Engineering.Lxd;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Code;
+using DorsaVo;
+using DorsaVo.Common;
 using Lanrovel.Engineering.PackageManagement.Contracts.Model;
 using Lanrovel.Engineering.PackageManagement.Contracts.Services;
 using Lanrovel.Engineering.ParameterFileManager.Contracts.Model;
@@ -16,7 +15,9 @@ using Lanrovel.Engineering.ParameterFileManager.Contracts.Services;
 using Lanrovel.Model.Device;
 using Lanrovel.Model.ProjectManager;
 using Microsoft.Practices.Unity;
-using Xceed.FileSystem;
+using Lanrovel.Engineering.Compression.FileSystem;
+using Lanrovel.Engineering.Compression.FileSystem.File;
+using Lanrovel.Engineering.Compression.FileSystem.Folder;
 
 namespace Lanrovel.Implementations.ApplicationData
 {

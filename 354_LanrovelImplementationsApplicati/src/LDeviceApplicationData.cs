@@ -11,9 +11,11 @@ using Lanrovel.Engineering.DeviceApplication.Contracts.Services;
 using Lanrovel.Engineering.Strings;
 using Xceed.GZip;
 using Xceed.Tar;
-using Xceed.FileSystem;
-using Xceed.Zip;
-using Model.Device;
+using Lanrovel.Engineering.Compression.FileSystem;
+using Lanrovel.Engineering.Compression.FileSystem.File;
+using Lanrovel.Engineering.Compression.FileSystem.Folder;
+using Lanrovel.Engineering.Compression.Zip;
+using Lanrovel.Model.Device;
 
 namespace Lanrovel.Implementations.ApplicationData
 {

@@ -2,8 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using Xceed.FileSystem;
-using Xceed.Zip;
+using Lanrovel.Engineering.Compression.FileSystem;
+using Lanrovel.Engineering.Compression.FileSystem.File;
+using Lanrovel.Engineering.Compression.FileSystem.Folder;
+using Lanrovel.Engineering.Compression.Zip;
+using Lanrovel.Engineering.Compression.Zip.Exceptions;
 // ReSharper disable RedundantNameQualifier
 
 namespace Lanrovel.Implementations.ApplicationData
@@ -75,7 +78,7 @@ namespace Lanrovel.Implementations.ApplicationData
                 }
 
                 List<string> appFiles = new List<string>();
-                Xceed.Zip.ZipArchive zip;
+                ZipArchive zip;
                 // try to open the file
                 try
                 {
@@ -95,11 +98,11 @@ namespace Lanrovel.Implementations.ApplicationData
                     zip.DefaultDecryptionPassword = LorlatixLoaderApplicationData.OldPassword;
                     zip.CopyFilesTo(copiedContent, true, true);
                 }
-                catch (Xceed.Zip.ZipException e)
+                catch (ZipException e)
                 {
                     // Only a wrong password leads to a second try; any other zip failure ends with
                     // null.
-                    if (!(e is Xceed.Zip.InvalidDecryptionPasswordException))
+                    if (!(e is InvalidDecryptionPasswordException))
                     {
                         return null;
                     }
@@ -110,7 +113,7 @@ namespace Lanrovel.Implementations.ApplicationData
                         // copied under the old password are replaced rather than duplicated.
                         zip.CopyFilesTo(copiedContent, true, true);
                     }
-                    catch (Xceed.Zip.ZipException)
+                    catch (ZipException)
                     {
                         return null;
                     }
@@ -178,7 +181,7 @@ namespace Lanrovel.Implementations.ApplicationData
                 }
 
                 List<AbstractFile> appFiles = new List<AbstractFile>();
-                Xceed.Zip.ZipArchive zip;
+                ZipArchive zip;
                 // try to open the file
                 try
                 {
@@ -196,9 +199,9 @@ namespace Lanrovel.Implementations.ApplicationData
                     zip.DefaultDecryptionPassword = LorlatixLoaderApplicationData.OldPassword;
                     zip.CopyFilesTo(copiedContent, true, true);
                 }
-                catch (Xceed.Zip.ZipException e)
+                catch (ZipException e)
                 {
-                    if (!(e is Xceed.Zip.InvalidDecryptionPasswordException))
+                    if (!(e is InvalidDecryptionPasswordException))
                     {
                         return null;
                     }
@@ -207,7 +210,7 @@ namespace Lanrovel.Implementations.ApplicationData
                         zip.DefaultDecryptionPassword = LorlatixLoaderApplicationData.NewPassword;
                         zip.CopyFilesTo(copiedContent, true, true);
                     }
-                    catch (Xceed.Zip.ZipException)
+                    catch (ZipException)
                     {
                         return null;
                     }
@@ -260,7 +263,7 @@ namespace Lanrovel.Implementations.ApplicationData
                 }
 
                 IDictionary<AbstractFile, string> appFiles = new Dictionary<AbstractFile, string>();
-                Xceed.Zip.ZipArchive zip;
+                ZipArchive zip;
                 AbstractFolder folder;
                 // try to open the file
                 try
@@ -286,9 +289,9 @@ namespace Lanrovel.Implementations.ApplicationData
                     // from it, so the folder copy uses the archive's default password.
                     folder.CopyFilesTo(copiedContent, true, true);
                 }
-                catch (Xceed.Zip.ZipException e)
+                catch (ZipException e)
                 {
-                    if (!(e is Xceed.Zip.InvalidDecryptionPasswordException))
+                    if (!(e is InvalidDecryptionPasswordException))
                     {
                         return null;
                     }
@@ -297,7 +300,7 @@ namespace Lanrovel.Implementations.ApplicationData
                         zip.DefaultDecryptionPassword = LorlatixLoaderApplicationData.NewPassword;
                         folder.CopyFilesTo(copiedContent, true, true);
                     }
-                    catch (Xceed.Zip.ZipException)
+                    catch (ZipException)
                     {
                         return null;
                     }
