@@ -1,11 +1,11 @@
 using System.Linq;
 using System.Windows.Forms;
+using Lanrovel.Engineering;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.WpfDialogService.Contracts.Services;
 using Lanrovel.Model.Device;
 using MessageBoxButton = Lanrovel.Engineering.WpfDialogService.Contracts.Services.MessageBoxButton;
 using MessageBoxResult = Lanrovel.Engineering.WpfDialogService.Contracts.Services.MessageBoxResult;
-using MessageBox = Lanrovel.Engineering.WpfDialogService.Contracts.Services.MessageBox;
 using MessageBoxImage = Lanrovel.Engineering.WpfDialogService.Contracts.Services.MessageBoxImage;
 
 namespace Lanrovel.EASYStarter.Commands
@@ -124,7 +124,7 @@ namespace Lanrovel.EASYStarter.Commands
                         // application is stopped; starting leaves the controller state as it is.
                         if (applicationState.Equals(Model.Device.ApplicationState.Stopped))
                         {
-                            SetStateInController(Model.Device.ControllerState.Inhibited);
+                            SetStateInController(Model.Device.ControllerState.Inhibit);
                         }
                         foreach (IDevice device in Navigator.SelectedOnlineDevices)
                         {

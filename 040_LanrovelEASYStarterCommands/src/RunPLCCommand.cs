@@ -63,7 +63,7 @@ namespace Lanrovel.EASYStarter.Commands
         {
             // Switching the application state is left to the online base class, which also
             // evaluates CanExecuteApplicationStateCommands.
-            this.SetApplicationState(ApplicationState.Run);
+            this.SetApplicationState(Model.Device.ApplicationState.Running);
         }
 
         private void ConnectionManager_ConnectionStateChanged(object sender, DeviceEventArgs e)

@@ -62,7 +62,7 @@ namespace Lanrovel.EASYStarter.Commands
         public override void Execute(object parameter)
         {
             // Stopping uses the same state path as RunPlcCommand, only with the stop state.
-            this.SetApplicationState(ApplicationState.Stop);
+            this.SetApplicationState(Model.Device.ApplicationState.Stopped);
         }
 
         private void ConnectionManager_ConnectionStateChanged(object sender, DeviceEventArgs e)

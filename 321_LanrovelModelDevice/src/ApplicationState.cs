@@ -14,5 +14,7 @@ namespace Lanrovel.Model.Device
         Correct,
         Incorrect,
         Unavailable,
+        // A state the device has by its type and that cannot be switched (EASY Starter commands, 040).
+        Static,
     }
 }

@@ -13,5 +13,7 @@ namespace Lanrovel.Model.Device
         // The controller platform states (device strategies library, 044).
         Booting,
         Online,
+        // A state the device has by its type and that cannot be switched (EASY Starter commands, 040).
+        Static,
     }
 }
