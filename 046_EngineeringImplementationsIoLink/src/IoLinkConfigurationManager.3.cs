@@ -118,7 +118,7 @@ namespace Engineering.Implementations.IoLink
               var parameterPair = ParameterManager.GetParameter(device, signalBlock.MinInputValueAddress);
               var minInputValue = GetMinValue(dataType, bitLength, parameterPair);
               if (null != oldInputSignalFlow?.SignalPool?.MinInputValue)
-                minInputValue = oldInputSignalFlow.SignalPool.MinInputValue.DeviceValue;
+                minInputValue = (int)oldInputSignalFlow.SignalPool.MinInputValue.DeviceValue;
 
               newInputSignalFlow.SignalPool.MinInputValue = InitializeConfigurationSetting<ConfigurationSettingLinearValue>(device, ParameterManager, newInputSignalFlow.SignalPool, signalBlock.ConfigurationBaseAddress.SubIndex, signalBlock.MinInputValueAddress, minInputValue);
             }
@@ -128,7 +128,7 @@ namespace Engineering.Implementations.IoLink
               var parameterPair = ParameterManager.GetParameter(device, signalBlock.MaxInputValueAddress);
               var maxInputValue = GetMaxValue(dataType, bitLength, parameterPair);
               if (null != oldInputSignalFlow?.SignalPool?.MaxInputValue)
-                maxInputValue = oldInputSignalFlow.SignalPool.MaxInputValue.DeviceValue;
+                maxInputValue = (int)oldInputSignalFlow.SignalPool.MaxInputValue.DeviceValue;
 
               newInputSignalFlow.SignalPool.MaxInputValue = InitializeConfigurationSetting<ConfigurationSettingLinearValue>(device, ParameterManager, newInputSignalFlow.SignalPool, signalBlock.ConfigurationBaseAddress.SubIndex, signalBlock.MaxInputValueAddress, maxInputValue);
             }

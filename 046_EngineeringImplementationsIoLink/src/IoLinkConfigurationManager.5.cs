@@ -6,6 +6,7 @@ using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.Engineering.IoLink.Contracts.Model;
 using Lanrovel.Engineering.IoLink.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
+using ParameterAttribute = Lanrovel.Engineering.Parameter.Contracts.Model.ParameterAttributes;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Model.Device;
 using Lanrovel.Model.ProjectManager;
@@ -75,7 +76,7 @@ namespace Engineering.Implementations.IoLink
                   newSignalFlows.Add(oldBitOffset,
                     new Iodd.ApplicationConfiguration.InputSignalFlow(oldBitOffset,
                       new Iodd.ApplicationConfiguration.InputSignalPool(
-                        Iodd.ApplicationConfiguration.SignalPoolType.Binary)));
+                        Iodd.ApplicationConfiguration.SignalPoolType.Binary), null));
                   oldSignalFlows.Add(oldBitOffset, oldSignalFlow);
                   ++binaryBlockSelector;
                 }
@@ -99,7 +100,7 @@ namespace Engineering.Implementations.IoLink
                     newSignalFlows.Add(oldBitOffset,
                       new Iodd.ApplicationConfiguration.InputSignalFlow(oldBitOffset,
                         new Iodd.ApplicationConfiguration.InputSignalPool(
-                          Iodd.ApplicationConfiguration.SignalPoolType.Analog)));
+                          Iodd.ApplicationConfiguration.SignalPoolType.Analog), null));
                     oldSignalFlows.Add(oldBitOffset, oldSignalFlow);
                     ++analogBlockSelector;
                   }
@@ -223,7 +224,7 @@ namespace Engineering.Implementations.IoLink
                   newSignalFlows.Add(oldBitOffset,
                     new Iodd.ApplicationConfiguration.OutputSignalFlow(allBitOffsets,
                       new Iodd.ApplicationConfiguration.OutputSignalPool(
-                        Iodd.ApplicationConfiguration.SignalPoolType.Binary)));
+                        Iodd.ApplicationConfiguration.SignalPoolType.Binary), null));
                   oldSignalFlows.Add(oldBitOffset, oldSignalFlow);
                   ++binaryBlockSelector;
                   alreadySelectedBitOffsets.AddRange(allBitOffsets);
@@ -248,7 +249,7 @@ namespace Engineering.Implementations.IoLink
                     newSignalFlows.Add(oldBitOffset,
                       new Iodd.ApplicationConfiguration.OutputSignalFlow(allBitOffsets,
                         new Iodd.ApplicationConfiguration.OutputSignalPool(
-                          Iodd.ApplicationConfiguration.SignalPoolType.Analog)));
+                          Iodd.ApplicationConfiguration.SignalPoolType.Analog), null));
                     oldSignalFlows.Add(oldBitOffset, oldSignalFlow);
                     ++analogBlockSelector;
                     alreadySelectedBitOffsets.AddRange(allBitOffsets);

@@ -10,6 +10,7 @@ using Lanrovel.Engineering.IoLink.Contracts.Model;
 using Lanrovel.Engineering.IoLink.Contracts.Services;
 using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
+using ParameterAttribute = Lanrovel.Engineering.Parameter.Contracts.Model.ParameterAttributes;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Model.Device;
 
@@ -198,8 +199,8 @@ namespace Engineering.Implementations.IoLink
             foreach (var parameter in parametersOfDevice)
             {
                 var iIndexParameter = parameter as IIndexParameter;
-                if (iIndexParameter != null && ((iIndexParameter.Attributes & ParameterAttribute.ReceiveMappable)
-                                                == ParameterAttribute.ReceiveMappable))
+                if (iIndexParameter != null && ((iIndexParameter.Attributes & ParameterAttribute.ReceivePdoMappingAllowed)
+                                                == ParameterAttribute.ReceivePdoMappingAllowed))
                 {
                     var isConstantSignal = false;
                     foreach (var constantProcessDataMappingParameter in constantProcessDataMappingParameters)
@@ -249,8 +250,8 @@ namespace Engineering.Implementations.IoLink
             foreach (var parameter in parametersOfDevice)
             {
                 var iIndexParameter = parameter as IIndexParameter;
-                if (iIndexParameter != null && ((iIndexParameter.Attributes & ParameterAttribute.TransmitMappable)
-                                                == ParameterAttribute.TransmitMappable))
+                if (iIndexParameter != null && ((iIndexParameter.Attributes & ParameterAttribute.TransmitPdoMappingAllowed)
+                                                == ParameterAttribute.TransmitPdoMappingAllowed))
                 {
                     var isConstantSignal = false;
                     foreach (var constantProcessDataMappingParameter in constantProcessDataMappingParameters)

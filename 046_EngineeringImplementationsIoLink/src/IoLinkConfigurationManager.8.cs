@@ -87,7 +87,7 @@ namespace Engineering.Implementations.IoLink
             else
             {
                 // a description for the used process data was not yet loaded, determine signal descriptionsbased on the used process data, that were configured previously 
-                this.DetermineSignalDescriptionWrappers(terminalFunction, signalDescriptions, Iodd.Abstractions.PdiDescription.Direction.Out);
+                DetermineSignalDescriptionWrappers(terminalFunction, signalDescriptions, Iodd.Abstractions.PdiDescription.Direction.Out);
             }
 
             SortedDictionary<int, Iodd.ApplicationConfiguration.OutputSignalFlow> processDataOutSignalFlows = new SortedDictionary<int, OutputSignalFlow>();
@@ -249,22 +249,22 @@ namespace Engineering.Implementations.IoLink
 
                             switch (parameter.ItemDataType)
                             {
-                                case ItemDataType.BOOLEAN:
-                                case ItemDataType.UBIT:
+                                case ItemDataType.Bool:
+                                case ItemDataType.Byte:
 
                                     // bit offset is always 0
                                     inputMappingValue |= 1 << 3;
                                     break;
 
-                                case ItemDataType.INTEGER16:
-                                case ItemDataType.SINT16:
+                                case ItemDataType.Int16:
+                                case ItemDataType.UInt16:
 
                                     // bit offset is always 0
                                     inputMappingValue |= 2 << 3;
                                     break;
 
-                                case ItemDataType.INTEGER32:
-                                case ItemDataType.SINT32:
+                                case ItemDataType.Int32:
+                                case ItemDataType.UInt32:
 
                                     // bit offset is always 0
                                     inputMappingValue |= 4 << 3;

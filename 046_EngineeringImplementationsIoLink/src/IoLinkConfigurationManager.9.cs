@@ -122,7 +122,7 @@ namespace Engineering.Implementations.IoLink
         /// When the setting cannot be built, nothing is added and null is returned.
         /// </summary>
         private static T InitializeConfigurationSetting<T>(IDevice device, IParameterManager parameterManager, InputSignalPool inputSignalPool,
-            int subIndexBase, ParameterId indexId, long? deviceValue) where T : ConfigurationSetting
+            int subIndexBase, ParameterId indexId, long? deviceValue = null) where T : ConfigurationSetting
         {
             var configurationInfo = InitializeConfigurationSetting<T>(device, parameterManager, indexId, subIndexBase, deviceValue);
             if (configurationInfo == null)
@@ -135,7 +135,7 @@ namespace Engineering.Implementations.IoLink
 
         }
         private static T InitializeConfigurationSetting<T>(IDevice device, IParameterManager parameterManager, OutputSignalPool outputSignalPool,
-            int subIndexBase, ParameterId indexId, long? deviceValue) where T : ConfigurationSetting
+            int subIndexBase, ParameterId indexId, long? deviceValue = null) where T : ConfigurationSetting
         {
             var configurationInfo = InitializeConfigurationSetting<T>(device, parameterManager, indexId, subIndexBase, deviceValue);
             if (configurationInfo == null)

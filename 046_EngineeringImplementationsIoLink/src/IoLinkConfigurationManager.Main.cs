@@ -4,6 +4,7 @@ using System.Linq;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
 using Engineering.ComponentModel.FunctionStrategies;
+using Iodd.ApplicationConfiguration;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.IoLink.Contracts.Model;
 using Lanrovel.Engineering.IoLink.Contracts.Services;
@@ -286,6 +287,21 @@ namespace Engineering.Implementations.IoLink
             }
 
             return result;
+        }
+
+        // Builds the setting of the parameter at the index id; a given device value becomes its current value.
+        private static T InitializeConfigurationSetting<T>(IDevice device, IParameterManager parameterManager, ParameterId indexId, int subIndexBase, long? deviceValue) where T : ConfigurationSetting
+        {
+            var parameter = parameterManager.GetParameter(device, indexId);
+            ConfigurationSetting configurationSetting = typeof(T) == typeof(ConfigurationSettingLinearValue)
+                ? (ConfigurationSetting)InitializeConfigurationSettingLinearValue(parameter, subIndexBase)
+                : InitializeConfigurationSettingAllowedValue(parameter, subIndexBase);
+            if (configurationSetting != null && deviceValue.HasValue)
+            {
+                configurationSetting.ValueText = deviceValue.Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            }
+
+            return configurationSetting as T;
         }
 
         // A mapping entry value holds index (16 bits), sub index (8 bits) and bit length (8 bits).

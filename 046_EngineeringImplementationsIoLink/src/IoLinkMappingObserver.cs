@@ -10,6 +10,7 @@ using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Model.Device;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Microsoft.Practices.Unity;
+using Engineering.ComponentModel.FunctionStrategies;
 
 using IDevice = Lanrovel.Model.Device.IDevice;
 

@@ -699,17 +699,17 @@ namespace Engineering.Implementations.IoLink
 		{
 			switch (access)
 			{
-				case AbstractVariableT.Access.Read:
-					return VariableDescription.AccessRights.Read;
-				case AbstractVariableT.Access.Write:
-					return VariableDescription.AccessRights.Write;
+				case AbstractVariableT.Access.ReadOnly:
+					return VariableDescription.AccessRights.ReadOnly;
+				case AbstractVariableT.Access.WriteOnly:
+					return VariableDescription.AccessRights.WriteOnly;
 				case AbstractVariableT.Access.ReadWrite:
 					return VariableDescription.AccessRights.ReadWrite;
 				case AbstractVariableT.Access.WriteRead:
 					return VariableDescription.AccessRights.WriteRead;
 				default:
 					// An unknown access restriction defaults to read-only.
-					return VariableDescription.AccessRights.Read;
+					return VariableDescription.AccessRights.ReadOnly;
 			}
 		}
 

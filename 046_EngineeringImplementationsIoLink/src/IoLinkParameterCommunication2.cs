@@ -935,7 +935,7 @@ namespace Engineering.Implementations.IoLink
                         {
                             // extracting each IO-Link parameter
                             ParameterReadResult parameterReadResult;
-                            IoLinkParameter ioLinkParameter = parametersToReadForGivenIndex[subIndex];
+                            ioLinkParameter = parametersToReadForGivenIndex[subIndex];
                             try
                             {
                                 // Extract takes just this member's bits out of the complete index.
@@ -1064,7 +1064,7 @@ namespace Engineering.Implementations.IoLink
                 // bytes are built first.
                 InternalError error = new InternalError(index, Resources.InternalErrorWhileCalculatingByteArrayToWriteForCompleteIndexAccess, providingSingleValueReportIsPossible);
                 ReportProgress(backgroundWorker, error);
-                _ = writeBlockResult.SaveInternalErrorInformation(error);
+                writeBlockResult.SaveInternalErrorInformation(error);
                 return false;
             }
 
@@ -1139,7 +1139,7 @@ namespace Engineering.Implementations.IoLink
 
                 InternalError error = new InternalError(index, Resources.InternalErrorWhileCalculatingByteArrayToWriteForSubIndexAccess, providingSingleValueReportIsPossible);
                 ReportProgress(backgroundWorker, error);
-                _ = writeBlockResult.SaveInternalErrorInformation(error);
+                writeBlockResult.SaveInternalErrorInformation(error);
                 return false;
             }
 

@@ -329,8 +329,8 @@ namespace Engineering.Implementations.IoLink
                             new TerminalFunctionIdentificationOptions(
                                 complete: false,
                                 identifySignalFlowsWithoutIodd: false,
-                                readCurrentIdsOnlyIfConfiguredIdsAreNotAvailable: true,
-                                writeConfiguredIdsOnlyIfNotEqualToCurrentIds: true,
+                                enforceReadProcessDataIdFromDevice: false,
+                                saveProcessDataId: true,
                                 skipIdentificationOfApplicationConfiguration: false,
                                 null));
 
@@ -1130,7 +1130,7 @@ namespace Engineering.Implementations.IoLink
 
 
             IoLinkDeviceDescription ioLinkDeviceDescription =
-					ioLinkDeviceDescriptionManager.SearchIodd(device, vendorId, deviceId, IoddIdentifier.ProfileRevision.None, out bool isEmbeddedIodd, alternativeIoLinkDeviceDescriptionPath);
+					ioLinkDeviceDescriptionManager.SearchIodd(device, vendorId, deviceId, IoddIdentifier.ProfileRevision.Unknown, out bool isEmbeddedIodd, alternativeIoLinkDeviceDescriptionPath);
 			// Without an IODD, the code returns here only when signal flows are not to be
 			// identified without an IODD. Otherwise it continues with a null description, which
 			// the null-conditional accesses below allow for.
@@ -1161,7 +1161,7 @@ namespace Engineering.Implementations.IoLink
 						ioLinkDeviceDescription?.FileInfo.Name);
 
                 return new TerminalFunction(terminalCapabilities.TerminalNumber,
-                        isEmbeddedIodd ? TerminalFunction.FunctionSource.EmbeddedIodd : TerminalFunction.FunctionSource.IoddKVDB,
+                        isEmbeddedIodd ? TerminalFunction.FunctionSource.EmbeddedIoddAndRelatedConfig : TerminalFunction.FunctionSource.IoddKVDB,
                         functionSelectionValue, supportedByPresentToolVersion,
 						terminalFunctionSelectionParameterValue.IsValid,
 						tfId, true, GetTerminalFunctionDisplayName(ioLinkDeviceDescription), vendorId, deviceId, ioLinkDeviceDescription, null) { IdOfCurrentProcessData = this.IoLinkConfigurationManager.GetIdOfActiveProcessData(device, terminalCapabilities.TerminalNumber, ioLinkDeviceDescription, options.EnforceReadProcessDataIdFromDevice, options.SaveProcessDataId) };
@@ -1184,7 +1184,7 @@ namespace Engineering.Implementations.IoLink
 
 					TerminalFunction terminalFunction =
 							new TerminalFunction(terminalCapabilities.TerminalNumber,
-									TerminalFunction.FunctionSource.EmbeddedIodd,
+									TerminalFunction.FunctionSource.EmbeddedIoddAndRelatedConfig,
 									functionSelectionValue, supportedByPresentToolVersion,
 									terminalFunctionSelectionParameterValue.IsValid,
 									tfId, true, GetTerminalFunctionDisplayName(ioLinkDeviceDescription), vendorId, deviceId, ioLinkDeviceDescription, null)
@@ -1431,7 +1431,7 @@ namespace Engineering.Implementations.IoLink
 				// identifications in the same second produce the same string.
 				applicationConfiguration.SetIdentifier((uint)terminalFunction.VendorId,
 						(uint)terminalFunction.DeviceId,
-						IoddIdentifier.ProfileRevision.V1_1,
+						IoddIdentifier.ProfileRevision.OneDotOne,
 						DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss"));
 			}
 

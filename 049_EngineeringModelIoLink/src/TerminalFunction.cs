@@ -15,7 +15,12 @@ namespace Lanrovel.Engineering.IoLink.Contracts.Model
         {
             LesCoded = 0,
             EmbeddedIoddAndRelatedConfig = 1,
-            ParameterDescriptionInLxd = 2
+            ParameterDescriptionInLxd = 2,
+            // An IODD taken from the IODD repository (not embedded in the device).
+            IoddKVDB = 3,
+            // The predefined functions that the selection parameter writes as 1 (simple) and 3 (expert).
+            PredefinedSimple = 4,
+            PredefinedExpert = 5
         }
         #region constructors incl. dependent methods
         /// <summary>

@@ -9,7 +9,7 @@ namespace Iodd
     /// </summary>
     public class AbstractVariableT : ElementT
     {
-        public enum Access { Undefined, ReadOnly, ReadWrite, WriteOnly };
+        public enum Access { Undefined, ReadOnly, ReadWrite, WriteOnly, WriteRead };
         public const string ConstId = "id";
         public const string ConstName = "Name";
         public const string ConstDescription = "Description";

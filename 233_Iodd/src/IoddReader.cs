@@ -72,6 +72,8 @@ namespace Iodd
 			description.DeviceFamilyTranslations = description.AvailableTranslations.ToDictionary(l => l, l => description.GetLocalizedText(identity.DeviceFamily, l));
 
 			var deviceFunction = ioDevice.ProfileBody.DeviceFunction;
+			if (deviceFunction?.Features != null)
+				description.Features = new Features(deviceFunction.Features);
 			if (options.ReadVariablesAbstractions && deviceFunction?.VariableCollection != null)
 			{
 				IoLinkDescriptionBase.ReadVariables(description, deviceFunction.VariableCollection.VariableItems, languageId);
@@ -132,6 +134,20 @@ namespace Iodd
 			return mainFile.Directory.GetFiles(prefix + "*.xml")
 				.Where(f => regex.Match(f.Name) is var m && m.Success && (languageIds == null || languageIds.Contains(m.Groups["lang"].Value)))
 				.ToArray();
+		}
+
+		/// <summary>
+		/// The files an IODD consists of: the main file, its language files and the images it names.
+		/// </summary>
+		public static IEnumerable<string> GetAllFiles(IoLinkDeviceDescription ioLinkDeviceDescription)
+		{
+			if (ioLinkDeviceDescription?.FileInfo == null)
+				return null;
+
+			var files = new List<string> { ioLinkDeviceDescription.FileInfo.FullName };
+			files.AddRange(SearchLanguageFiles(ioLinkDeviceDescription.FileInfo, StandardLanguageFileFileNameRegex, null).Select(f => f.FullName));
+			files.AddRange(ioLinkDeviceDescription.SearchRelatedImageFiles());
+			return files;
 		}
 
 		private static ElementT ReadRoot(string path, XmlSchema schema, ElementT root)

@@ -1,4 +1,4 @@
-using Lanrovel.Engineering.DeviceI700.Strategies;
+using Lanrovel.AddIn.DeviceI700Base;
 using Lanrovel.Gui.DiagnosisControl;
 
 namespace Lanrovel.AddIn.DeviceI700

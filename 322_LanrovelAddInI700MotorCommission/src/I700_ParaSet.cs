@@ -116,7 +116,7 @@ namespace Lanrovel.AddIn.I700MotorCommissioning
                     if (parameterValue.Value.ErrorObject != null)
                     {
                         Lanrovel.Engineering.Motor.Contracts.Services.ParameterValueCreationError parameterValueCreationError = parameterValue.Value.ErrorObject as Lanrovel.Engineering.Motor.Contracts.Services.ParameterValueCreationError;
-                        if (parameterValueCreationError != null && parameterValueCreationError.Reason == Engineering.Motor.Contracts.Services.ParameterValueCreationFailedReason.MissingProperty)
+                        if (parameterValueCreationError != null && parameterValueCreationError.Reason == Engineering.Motor.Contracts.Services.ParameterValueCreationFailedReason.ParameterNotFound)
                         {
                             // A value that could not be created because of a missing property is
                             // skipped silently: it does not set the error flag, and since it was

@@ -18,6 +18,16 @@ namespace Lanrovel.Gui.ParameterToolbox
 
 		public LedColorStyle LedColorStyle { get; set; }
 
+		/// <summary>The parameter the LED stands for; LedParameterControl shows its value.</summary>
+		public string ParameterId { get; set; }
+
+		/// <summary>Marks the LED as a search hit with a frame.</summary>
+		public bool HighlightControl
+		{
+			get { return this.BorderStyle == BorderStyle.FixedSingle; }
+			set { this.BorderStyle = value ? BorderStyle.FixedSingle : BorderStyle.None; }
+		}
+
 		public bool LedState
 		{
 			get { return this.ledState; }

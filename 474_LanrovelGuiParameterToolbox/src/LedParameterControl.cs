@@ -17,8 +17,6 @@ namespace Lanrovel.Gui.ParameterToolbox
 			set { ParameterMonitorClient.SetMonitor(this, ref this.parameterMonitor, value); }
 		}
 
-		public string ParameterId { get; set; }
-
 		public object OnValue { get; set; }
 
 		public void Initialize(IParameter parameter)

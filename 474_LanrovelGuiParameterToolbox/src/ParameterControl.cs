@@ -1,5 +1,7 @@
 using System.Windows.Forms;
+using Lanrovel.Engineering;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
+using Lanrovel.Engineering.Parameter.Contracts.Services;
 
 namespace Lanrovel.Gui.ParameterToolbox
 {
@@ -14,12 +16,29 @@ namespace Lanrovel.Gui.ParameterToolbox
 		private readonly Label unitLabel = new Label { Dock = DockStyle.Right, AutoSize = true, Visible = false };
 		private IParameterMonitor parameterMonitor;
 		private int lanrovelLayout;
+		private IParameter parameter;
+		private bool writeProtected;
 
 		public ParameterControl()
 		{
 			this.Controls.Add(this.valueBox);
 			this.Controls.Add(this.textLabel);
 			this.Controls.Add(this.unitLabel);
+			this.valueBox.KeyDown += this.ValueBoxKeyDown;
+		}
+
+		/// <summary>Marks the control as a search hit.</summary>
+		public bool HighlightControl
+		{
+			get { return this.valueBox.BackColor == System.Drawing.Color.Yellow; }
+			set { this.valueBox.BackColor = value ? System.Drawing.Color.Yellow : System.Drawing.SystemColors.Window; }
+		}
+
+		/// <summary>While protected, the value field takes no input, whatever AllowEdit says.</summary>
+		public void SetWriteProtection(bool isProtected)
+		{
+			this.writeProtected = isProtected;
+			this.valueBox.ReadOnly = isProtected || !this.allowEdit;
 		}
 
 		/// <summary>
@@ -48,12 +67,19 @@ namespace Lanrovel.Gui.ParameterToolbox
 		/// <summary>Whether the user may type into the value field.</summary>
 		public bool AllowEdit
 		{
-			get { return !this.valueBox.ReadOnly; }
-			set { this.valueBox.ReadOnly = !value; }
+			get { return this.allowEdit; }
+			set
+			{
+				this.allowEdit = value;
+				this.valueBox.ReadOnly = this.writeProtected || !value;
+			}
 		}
+
+		private bool allowEdit;
 
 		public void Initialize(IParameter parameter)
 		{
+			this.parameter = parameter;
 			this.valueBox.Text = string.Empty;
 			this.textLabel.Text = parameter.DisplayName;
 			this.unitLabel.Text = parameter.Unit;
@@ -61,6 +87,7 @@ namespace Lanrovel.Gui.ParameterToolbox
 
 		public void Release(IParameter parameter)
 		{
+			this.parameter = null;
 			this.valueBox.Text = string.Empty;
 		}
 
@@ -72,6 +99,35 @@ namespace Lanrovel.Gui.ParameterToolbox
 		public void Notify(IParameterResult parameterResult)
 		{
 			this.valueBox.Text = parameterResult.HasError || parameterResult.ParameterValue == null ? string.Empty : parameterResult.ParameterValue.ValueText;
+		}
+
+		/// <summary>
+		/// Enter writes the typed text: the parameter manager parses it for the parameter and writes the
+		/// value; the field then shows the written value, or, when the text does not parse or the write
+		/// fails, turns red and keeps the text for correction.
+		/// </summary>
+		private void ValueBoxKeyDown(object sender, KeyEventArgs e)
+		{
+			if (e.KeyCode != Keys.Enter || this.valueBox.ReadOnly || this.parameter == null)
+			{
+				return;
+			}
+
+			e.Handled = true;
+			var parameterManager = SystemManager.GetService<IParameterManager>();
+			IParseResult parseResult = parameterManager.Parse(this.parameter, this.valueBox.Text);
+			if (parseResult == null || !parseResult.Successful)
+			{
+				this.valueBox.BackColor = System.Drawing.Color.LightCoral;
+				return;
+			}
+
+			IParameterResult result = parameterManager.Write(parseResult.Value);
+			this.valueBox.BackColor = result == null || result.HasError ? System.Drawing.Color.LightCoral : System.Drawing.SystemColors.Window;
+			if (result != null && !result.HasError)
+			{
+				this.Notify(result);
+			}
 		}
 	}
 }

@@ -120,7 +120,7 @@ namespace Lanrovel.Gui.ParameterDialogs
             var parameterControl = control as ParameterControl;
             if (parameterControl != null)
             {
-                if (writeProtectionState == WriteProtectionState.None)
+                if (writeProtectionState == WriteProtectionState.Unprotected)
                 {
                     parameterControl.SetWriteProtection(false);
                 }
@@ -133,7 +133,7 @@ namespace Lanrovel.Gui.ParameterDialogs
             var invertBitControl = control as InvertBitControl;
             if (invertBitControl != null)
             {
-                if (writeProtectionState == WriteProtectionState.None)
+                if (writeProtectionState == WriteProtectionState.Unprotected)
                 {
                     invertBitControl.SetWriteProtection(false);
                 }
@@ -146,7 +146,7 @@ namespace Lanrovel.Gui.ParameterDialogs
             var bitCheckboxControl = control as BitCheckboxControl;
             if (bitCheckboxControl != null)
             {
-                if (writeProtectionState == WriteProtectionState.None)
+                if (writeProtectionState == WriteProtectionState.Unprotected)
                 {
                     bitCheckboxControl.SetWriteProtection(false);
                 }
@@ -159,7 +159,7 @@ namespace Lanrovel.Gui.ParameterDialogs
             var checkboxParameterControl = control as CheckboxParameterControl;
             if (checkboxParameterControl != null)
             {
-                if (writeProtectionState == WriteProtectionState.None)
+                if (writeProtectionState == WriteProtectionState.Unprotected)
                 {
                     checkboxParameterControl.SetWriteProtection(false);
                 }

@@ -1990,7 +1990,7 @@ namespace Lanrovel.Gui.ParameterDialogs
             // 1 indicates that a matching parameter is not visible.
             if (isVisible == 1)
             {
-                this.searchDialogTextBox.DisplayNoParameterVisible(MessageType.InvisibleParameter);
+                this.searchDialogTextBox.DisplayNoParameterVisible(MessageType.ParameterNotVisible);
             }
         }
 
@@ -2415,7 +2415,7 @@ namespace Lanrovel.Gui.ParameterDialogs
                 var configuration = SystemManager.GetService<IConfiguration>();
                 if (configuration != null)
                 {
-                    configuration.SetValue(StorageOption.UserSpecific, "NavigationTreeViewVisibility", value);
+                    configuration.SetValue(StorageOption.ApplicationUser, "NavigationTreeViewVisibility", value);
                     // The setter raises the change event, and ToggleNavigationTreeViewVisibility
                     // raises it again. The handler only sets state, so running it twice is
                     // harmless.
@@ -2448,7 +2448,7 @@ namespace Lanrovel.Gui.ParameterDialogs
                 var configuration = SystemManager.GetService<IConfiguration>();
                 if (configuration != null)
                 {
-                    configuration.SetValue(StorageOption.UserSpecific, "NavigationTreeViewSplitterDistance", value);
+                    configuration.SetValue(StorageOption.ApplicationUser, "NavigationTreeViewSplitterDistance", value);
                 }
             }
         }

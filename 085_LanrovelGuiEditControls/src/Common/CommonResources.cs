@@ -19,6 +19,12 @@ namespace Lanrovel.Gui.Common
 
         public static Image ImageWarning => SystemIcons.Warning.ToBitmap();
 
+        public static Image ImageInfo => SystemIcons.Information.ToBitmap();
+
+        public static Image ImageError => SystemIcons.Error.ToBitmap();
+
+        public static Image ImageQuestion => SystemIcons.Question.ToBitmap();
+
         public static Image Warning16x16 => new Bitmap(SystemIcons.Warning.ToBitmap(), 16, 16);
 
         public static Image DeviceErrorInfo => new Bitmap(SystemIcons.Error.ToBitmap(), 16, 16);

@@ -30,5 +30,18 @@ namespace Lanrovel.Gui.Common
             form.CancelButton = buttonCancel;
             return buttonOk;
         }
+
+        /// <summary>
+        /// Makes the form a dialog centred on its parent, without minimise and maximise boxes and
+        /// taskbar entry; fixed unless <paramref name="sizable"/>.
+        /// </summary>
+        public static void InitializeCommonDialog(Form form, bool sizable)
+        {
+            form.MaximizeBox = false;
+            form.MinimizeBox = false;
+            form.ShowInTaskbar = false;
+            form.StartPosition = FormStartPosition.CenterParent;
+            form.FormBorderStyle = sizable ? FormBorderStyle.Sizable : FormBorderStyle.FixedDialog;
+        }
     }
 }

@@ -20,6 +20,21 @@ namespace Lanrovel.Engineering.IoLink.Contracts.Model
     /// </summary>
     New = 2,
 
+    /// <summary>
+    /// The parameter value was created by the configuration of a terminal function
+    /// </summary>
+    Configuration = 3,
+
+    /// <summary>
+    /// The parameter value was created by the local initialisation of a signal mapping
+    /// </summary>
+    LocalInitialisation = 4,
+
+    /// <summary>
+    /// The parameter value holds the current value read from the device
+    /// </summary>
+    Current = 5,
+
     // Name other parts read Undefined under.
     None = Undefined
   }

@@ -775,7 +775,17 @@ namespace Iodd.Abstractions
             /// <summary>
             /// WriteOnly
             /// </summary>
-            WriteOnly = 3
+            WriteOnly = 3,
+
+            /// <summary>
+            /// WriteRead
+            /// </summary>
+            WriteRead = 4,
+
+            /// <summary>
+            /// ReadWrite, written as part of a control flow
+            /// </summary>
+            ReadWriteControlFlow = 5
         }
 
         /// <summary>

@@ -8,6 +8,11 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
     public abstract class ParameterId : IComparable
     {
         /// <summary>
+        /// No parameter id: the value an address holds when it is not given (<c>null</c>).
+        /// </summary>
+        public static readonly ParameterId Empty = null;
+
+        /// <summary>
         /// Gets the textual represantation of this id in the format "C06001:003" as code id or "0x2244:001" as an index id.
         /// </summary>
         public abstract string IdString { get; }

@@ -11,7 +11,7 @@ using Lanrovel.Engineering.Customization.Contracts.Services;
 using Lanrovel.Engineering.Encoder.Contracts.Model;
 using Lanrovel.Engineering.Encoder.Contracts.Services;
 using Lanrovel.Engineering.Encoder.Contracts.Strategies;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Gui.Common;
 using Lanrovel.Model.Device;
@@ -196,13 +196,13 @@ namespace Lanrovel.AddIn.I700MotorCommissioning.Feedback
                 string key = GetType().Name;
 
                 configurationService.SetValue(
-                    Lanrovel.Engineering.Configuration.Contracts.Model.StorageOption.MachineAndUser,
+                    Lanrovel.Engineering.Configuration.Contracts.Model.StorageOption.ApplicationUser,
                     key + ".Type",
                     tbType.Text ?? string.Empty);
 
                 if (comboBoxEncoderInterface.SelectedItem != null)
                     configurationService.SetValue(
-                        Lanrovel.Engineering.Configuration.Contracts.Model.StorageOption.MachineAndUser,
+                        Lanrovel.Engineering.Configuration.Contracts.Model.StorageOption.ApplicationUser,
                         key + ".EncoderInterface",
                         comboBoxEncoderInterface.SelectedItem.ToString());
 
@@ -219,19 +219,19 @@ namespace Lanrovel.AddIn.I700MotorCommissioning.Feedback
                         out iprParsed)))
                 {
                     configurationService.SetValue(
-                        Lanrovel.Engineering.Configuration.Contracts.Model.StorageOption.MachineAndUser,
+                        Lanrovel.Engineering.Configuration.Contracts.Model.StorageOption.ApplicationUser,
                         key + ".IncrementsPerRevolution",
-                        iprParsed.ToString(Lanrovel.Engineering.Lxd.Common.LXD.NUMERICFORMATPROVIDER));
+                        iprParsed.ToString(DorsaVo.LXD.NUMERICFORMATPROVIDER));
                 }
                 else
                 {
                     configurationService.SetValue(
-                        Lanrovel.Engineering.Configuration.Contracts.Model.StorageOption.MachineAndUser,
+                        Lanrovel.Engineering.Configuration.Contracts.Model.StorageOption.ApplicationUser,
                         key + ".IncrementsPerRevolution", string.Empty);
                 }
 
                 configurationService.SetValue(
-                    Lanrovel.Engineering.Configuration.Contracts.Model.StorageOption.MachineAndUser,
+                    Lanrovel.Engineering.Configuration.Contracts.Model.StorageOption.ApplicationUser,
                     key + ".OnlyAbsoluteEncoders",
                     checkBoxOnlyAbsoluteEncoders.Checked);
             }
@@ -467,7 +467,7 @@ namespace Lanrovel.AddIn.I700MotorCommissioning.Feedback
                     if (uint.TryParse(
                         ipr,
                         NumberStyles.Integer,
-                        Lanrovel.Engineering.Lxd.Common.LXD.NUMERICFORMATPROVIDER,
+                        DorsaVo.LXD.NUMERICFORMATPROVIDER,
                         out iprParsed))
                     {
                         tbIncrementsPerRevolution.Text = ipr;
@@ -598,7 +598,7 @@ namespace Lanrovel.AddIn.I700MotorCommissioning.Feedback
                     if (!uint.TryParse(
                         dataItemIncrementsPerRevolution.Value,
                         NumberStyles.Integer,
-                        Lanrovel.Engineering.Lxd.Common.LXD.NUMERICFORMATPROVIDER,
+                        DorsaVo.LXD.NUMERICFORMATPROVIDER,
                         out increments))
                     {
                         tracing.Error("Error in conversion of entry \"{0}\" in encoder with Id = \"{1}\"",
@@ -632,7 +632,7 @@ namespace Lanrovel.AddIn.I700MotorCommissioning.Feedback
                     // decimals cause the encoder to be skipped.
                     if (!ushort.TryParse(dataItemAbsoluteRevolutions.Value,
                                          NumberStyles.Integer,
-                                         Lanrovel.Engineering.Lxd.Common.LXD.NUMERICFORMATPROVIDER,
+                                         DorsaVo.LXD.NUMERICFORMATPROVIDER,
                                          out revolutions))
                     {
                         tracing.Error("Error in conversion of entry \"{0}\" in encoder with Id = \"{1}\"",
@@ -877,7 +877,7 @@ namespace Lanrovel.AddIn.I700MotorCommissioning.Feedback
                         // the UI culture. Text that does not parse is shown unchanged.
                         if (double.TryParse(value,
                                             NumberStyles.Float,
-                                            Lanrovel.Engineering.Lxd.Common.LXD.NUMERICFORMATPROVIDER,
+                                            DorsaVo.LXD.NUMERICFORMATPROVIDER,
                                             out valueParsed))
                         {
                             value = valueParsed.ToString(myCurrentCulture);

@@ -174,7 +174,7 @@ internal class WorkerLibrary
 
         // MotorAssignment selects which controllers are initialised after an assignment.
         // InitializeControllerSettings passes AllController for the same call.
-        var initializationFlags = motorStrategy.GetInitializationFlags(workerInput.Device, workerInput.Offset, ControllerInitializationUseCase.MotorAssignment);
+        var initializationFlags = motorStrategy.GetInitializationFlags(workerInput.Device, workerInput.Offset, ControllerInitializationUseCase.AssignMotor);
 
         var inputParametersControllerSettings = workerInput.MotorCommissioningStrategy.GetInputParametersControllerSettingsInitialization(
             workerInput.Device,workerInput.Offset,  initializationFlags);
@@ -520,7 +520,7 @@ internal class WorkerLibrary
             return report;
         }
 
-        var initializationFlags = functionStrategy.GetInitializationFlags(workerInput.Device, workerInput.Offset, ControllerInitializationUseCase.AllController);
+        var initializationFlags = functionStrategy.GetInitializationFlags(workerInput.Device, workerInput.Offset, ControllerInitializationUseCase.InitializeControllerSettingsOnly);
 
         var inputParameters = workerInput.MotorCommissioningStrategy.GetInputParametersControllerSettingsInitialization(
             workerInput.Device,workerInput.Offset,   initializationFlags);
@@ -859,7 +859,7 @@ internal class WorkerLibrary
                 if (null != parameter && !string.IsNullOrEmpty(parameter.Unit))
                 {
                     // The unit is escaped because it is placed into RTF text.
-                    unit = parameter.Unit.GetEscapedUnicode();
+                    unit = WizardFunctionLibrary.GetEscapedUnicode(parameter.Unit);
                 }
 
                 // Check if the initialization of the value failed because the parameter is not relevant for the selected motor
@@ -868,7 +868,7 @@ internal class WorkerLibrary
                     // Values that do not apply to the selected motor are skipped silently. They do
                     // not count as failures and are not added to the result.
                     if (parameterValue.Value.ErrorObject is ParameterValueCreationError errorObject
-                        && errorObject.Reason == ParameterValueCreationFailedReason.RelevanceMismatch)
+                        && errorObject.Reason == ParameterValueCreationFailedReason.ParameterNotFound)
                     {
                         continue;
                     }
@@ -931,10 +931,10 @@ internal class WorkerLibrary
                     {
                         workerReport.ReportRtfLine(@"\par\tab\tab\b {0}\b0",
                             string.Format(Resources.ParameterCorrectionWithUnitNote1, proposedParameterValue.ValueText,
-                                proposedParameterValue.Parameter.Unit.GetEscapedUnicode(), linearValueOption.LowLimit.ValueText,
-                                linearValueOption.HighLimit.ValueText, proposedParameterValue.Parameter.Unit.GetEscapedUnicode()));
+                                WizardFunctionLibrary.GetEscapedUnicode(proposedParameterValue.Parameter.Unit), linearValueOption.LowLimit.ValueText,
+                                linearValueOption.HighLimit.ValueText, WizardFunctionLibrary.GetEscapedUnicode(proposedParameterValue.Parameter.Unit)));
                         workerReport.ReportRtfLine(@"\par\tab\tab\b {0}\b0",
-                            string.Format(Resources.ParameterCorrectionWithUnitNote2, parameterValue.Value.ResultObject.ValueText, proposedParameterValue.Parameter.Unit.GetEscapedUnicode()));
+                            string.Format(Resources.ParameterCorrectionWithUnitNote2, parameterValue.Value.ResultObject.ValueText, WizardFunctionLibrary.GetEscapedUnicode(proposedParameterValue.Parameter.Unit)));
                     }
                 }
 

@@ -3,7 +3,7 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using Lanrovel.Engineering;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Motor.Contracts.Model;
 using Lanrovel.Engineering.Motor.Contracts.Strategies;
 

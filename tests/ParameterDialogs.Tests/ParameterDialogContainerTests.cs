@@ -1,0 +1,170 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Lanrovel.Engineering;
+using Lanrovel.Engineering.Parameter.Contracts.Model;
+using Lanrovel.Engineering.Parameter.Contracts.Services;
+using Lanrovel.Engineering.WriteAccessProtection.Contracts.Model;
+using Lanrovel.Engineering.WriteAccessProtection.Contracts.Services;
+using Lanrovel.Gui.ParameterDialogs;
+using Lanrovel.Gui.ParameterToolbox;
+using Lanrovel.Model.Device;
+using Moq;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ParameterDialogs.Tests
+{
+    /// <summary>A page as the device add-ins write them: one parameter field fed by the page's monitor.</summary>
+    public class SpeedPage : ParameterDialogBase
+    {
+        internal readonly ParameterControl speedControl = new ParameterControl { ParameterId = "0x2910:1", AllowEdit = true };
+
+        public SpeedPage()
+        {
+            this.speedControl.ParameterMonitor = this.parameterMonitorComponent;
+            this.Controls.Add(this.speedControl);
+        }
+    }
+
+    public class ParameterDialogContainerTests
+    {
+        private readonly IDevice device = new Mock<IDevice>().Object;
+        private readonly Mock<IParameter> speed = new Mock<IParameter>();
+        private readonly Mock<IParameterManager> parameterManager = new Mock<IParameterManager>();
+        private readonly Mock<IWriteAccessProtectionManager> writeAccess = new Mock<IWriteAccessProtectionManager>();
+
+        public ParameterDialogContainerTests()
+        {
+            SystemManager.Initialize();
+            this.speed.Setup(p => p.DisplayName).Returns("Speed");
+            this.parameterManager.Setup(m => m.GetParameter(this.device, It.Is<ParameterId>(id => id.IdString == "0x2910:001"))).Returns(this.speed.Object);
+            // The manager answers a subscription with the current value, as the real one does on its first cycle.
+            this.parameterManager.Setup(m => m.Subscribe(It.IsAny<IParameterSubscriber>(), It.IsAny<System.Collections.Generic.IEnumerable<IParameter>>()))
+                .Callback<IParameterSubscriber, System.Collections.Generic.IEnumerable<IParameter>>((subscriber, parameters) => subscriber.Notify(this.Result(1500)));
+            this.writeAccess.Setup(w => w.GetWriteAccessProtectionState(this.device)).Returns(WriteProtectionState.Unprotected);
+            SystemManager.RegisterInstance(this.parameterManager.Object);
+            SystemManager.RegisterInstance(this.writeAccess.Object);
+        }
+
+        [Fact]
+        public void ShownPageDisplaysTheDeviceValueAndWritesAnEditedValue()
+        {
+            using (var container = this.ShowContainer())
+            {
+                var page = HostedPage(container);
+                TextBox valueBox = page.speedControl.Controls.OfType<TextBox>().Single();
+                Assert.Equal("1500", valueBox.Text);
+                Assert.False(valueBox.ReadOnly);
+
+                var typed = new Mock<IParameterValue>().Object;
+                var parse = new Mock<IParseResult>();
+                parse.Setup(r => r.Successful).Returns(true);
+                parse.Setup(r => r.Value).Returns(typed);
+                this.parameterManager.Setup(m => m.Parse(this.speed.Object, "1200")).Returns(parse.Object);
+                this.parameterManager.Setup(m => m.Write(typed)).Returns(this.Result(1200));
+
+                valueBox.Text = "1200";
+                PressEnter(valueBox);
+
+                this.parameterManager.Verify(m => m.Write(typed), Times.Once);
+                Assert.Equal("1200", valueBox.Text);
+            }
+        }
+
+        [Fact]
+        public void WriteProtectionLocksThePageInputsWhenTheStateChanges()
+        {
+            using (var container = this.ShowContainer())
+            {
+                TextBox valueBox = HostedPage(container).speedControl.Controls.OfType<TextBox>().Single();
+                Assert.False(valueBox.ReadOnly);
+
+                this.writeAccess.Setup(w => w.GetWriteAccessProtectionState(this.device)).Returns(WriteProtectionState.WriteProtectedNotOwning);
+                this.writeAccess.Raise(w => w.WriteAccessProtectionStateChanged += null, new DeviceEventArgs(this.device));
+                Assert.True(valueBox.ReadOnly);
+
+                valueBox.Text = "1";
+                PressEnter(valueBox);
+                this.parameterManager.Verify(m => m.Parse(It.IsAny<IParameter>(), It.IsAny<string>()), Times.Never);
+            }
+        }
+
+        [Fact]
+        public void TextThatDoesNotParseIsNotWritten()
+        {
+            using (var container = this.ShowContainer())
+            {
+                TextBox valueBox = HostedPage(container).speedControl.Controls.OfType<TextBox>().Single();
+                var parse = new Mock<IParseResult>();
+                parse.Setup(r => r.Successful).Returns(false);
+                this.parameterManager.Setup(m => m.Parse(this.speed.Object, "fast")).Returns(parse.Object);
+
+                valueBox.Text = "fast";
+                PressEnter(valueBox);
+
+                this.parameterManager.Verify(m => m.Write(It.IsAny<IParameterValue>()), Times.Never);
+                Assert.Equal("fast", valueBox.Text);
+            }
+        }
+
+        [Fact]
+        public void ExistsDialogFindsNestedPagesOnly()
+        {
+            var child = new ParameterDialogDescription("motor.brake", "Brake", typeof(SpeedPage), null);
+            var root = new ParameterDialogDescription("motor", "Motor", typeof(SpeedPage), new IParameterDialogDescription[] { child });
+            using (var container = new ParameterDialogContainer())
+            {
+                container.Initialize(this.device, null, new[] { root });
+                Assert.True(container.ExistsDialog("motor.brake"));
+                Assert.False(container.ExistsDialog("motor.fan"));
+                Assert.Equal("Motor", container.GetFullName());
+            }
+        }
+
+        private ParameterDialogContainer ShowContainer()
+        {
+            var container = new ParameterDialogContainer();
+            // As the device add-in does: initialize with the page descriptions, then the host shows it.
+            container.Initialize(this.device, null, new[] { new ParameterDialogDescription("speed", "Speed", typeof(SpeedPage), null) });
+            container.OnShowAddInControl();
+            return container;
+        }
+
+        private static SpeedPage HostedPage(Control container)
+        {
+            return AllControls(container).OfType<SpeedPage>().Single();
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> AllControls(Control root)
+        {
+            foreach (Control child in root.Controls)
+            {
+                yield return child;
+                foreach (var grandChild in AllControls(child))
+                {
+                    yield return grandChild;
+                }
+            }
+        }
+
+        private static void PressEnter(TextBox valueBox)
+        {
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(valueBox, new object[] { new KeyEventArgs(Keys.Enter) });
+        }
+
+        private IParameterResult Result(int value)
+        {
+            var parameterValue = new Mock<IParameterValue>();
+            parameterValue.Setup(v => v.Value).Returns(value);
+            parameterValue.Setup(v => v.ValueText).Returns(value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            var result = new Mock<IParameterResult>();
+            result.Setup(r => r.Parameter).Returns(this.speed.Object);
+            result.Setup(r => r.ParameterValue).Returns(parameterValue.Object);
+            return result.Object;
+        }
+    }
+}
