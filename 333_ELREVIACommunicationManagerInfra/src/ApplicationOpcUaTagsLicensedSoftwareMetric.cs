@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
-using _3S.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.LicenseManagement;
 
 namespace ELREVIA.CommunicationManager.Infrastructure.LicensedSoftwareMetrics
 {
@@ -24,7 +24,7 @@ namespace ELREVIA.CommunicationManager.Infrastructure.LicensedSoftwareMetrics
             ObjectGuid = gdObject;
         }
 
-        internal void ConsiderOpcUaTagMetricsProvider(_3S.ElreVia.Core.Objects.IMetaObject m, OpcUaTagsLicensedSoftwareMetric lsm)
+        internal void ConsiderOpcUaTagMetricsProvider(PELTELOR.ElreVia.Core.Objects.IMetaObject m, OpcUaTagsLicensedSoftwareMetric lsm)
         {
             Guid gd = m.ObjectGuid;
             // A second registration for the same object is ignored; the first metric instance is

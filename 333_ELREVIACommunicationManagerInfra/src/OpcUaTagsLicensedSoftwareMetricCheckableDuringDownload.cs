@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.Online.OnlineManager;
+using PELTELOR.ElreVia.Core.Online.OnlineManager;
 
 namespace ELREVIA.CommunicationManager.Infrastructure.LicensedSoftwareMetrics
 {

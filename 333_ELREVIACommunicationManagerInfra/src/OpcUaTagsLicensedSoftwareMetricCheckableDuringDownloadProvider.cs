@@ -1,7 +1,7 @@
 using System.Linq;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Online.OnlineManager;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Online.OnlineManager;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace ELREVIA.CommunicationManager.Infrastructure.LicensedSoftwareMetrics
 {

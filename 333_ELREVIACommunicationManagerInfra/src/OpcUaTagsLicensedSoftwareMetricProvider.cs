@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.LicenseManagement;
 
 namespace ELREVIA.CommunicationManager.Infrastructure.LicensedSoftwareMetrics
 {
@@ -71,7 +71,7 @@ namespace ELREVIA.CommunicationManager.Infrastructure.LicensedSoftwareMetrics
         /// An object that sits under no known application is not counted at all, so applications
         /// must be registered before their tag objects are considered.
         /// </summary>
-        private void ConsiderOpcUaTagMetricsProvider(_3S.ElreVia.Core.Objects.IMetaObject m, IOpcUaTagLicensedSoftwareMetricsProvider metricProvider)
+        private void ConsiderOpcUaTagMetricsProvider(PELTELOR.ElreVia.Core.Objects.IMetaObject m, IOpcUaTagLicensedSoftwareMetricsProvider metricProvider)
         {
             var alsm = FindApplicationOpcUaTagsLicensedSoftwareMetric(m.ObjectGuid);
             string stObjectName = GetObjectName(m);

@@ -1,8 +1,8 @@
 using System;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ObjectManagerUtilities;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.TaskConfig;
 
 namespace _3S.ElreVia.TaskConfigUtilities
 {
@@ -77,7 +77,7 @@ namespace _3S.ElreVia.TaskConfigUtilities
         public DependencyBag()
         {
             // Fills the provider properties below; until this returns, every provider is null.
-            Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, this.GetType());
+            PELTELOR.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, this.GetType());
         }
 
 
