@@ -12,5 +12,12 @@ namespace Lanrovel.Engineering.Strings
         /// The passphrase of the SFTP key, hidden by the product as well: none is written here.
         /// </summary>
         public static string Sftp => null;
+
+        /// <summary>
+        /// The passwords of the loader files (.lfl), old and new, hidden by the product as well: none is written here.
+        /// </summary>
+        public static string LoaderFileOld => null;
+
+        public static string LoaderFileNew => null;
     }
 }

@@ -4,7 +4,7 @@ using Lanrovel.Engineering;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.LflManagement.Contracts.Model;
 using Lanrovel.Engineering.LflManagement.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.ParameterFileManager.Contracts.Services;
 using Lanrovel.Engineering.ProjectManager.Contracts.Services;
@@ -236,7 +236,7 @@ namespace Lanrovel.Implementations.LflManagement
 
                 // Load parameters to device
                 DependencyManager.IsActive = false;
-                var result = ParameterFileManager.EvaluateParameterFile(file.ParameterFileInfo, device);
+                var result = ParameterFileManager.EvaluateParameterFile(file.ParameterFileInfo, device, false);
                 foreach (var set in result.ParameterSets)
                 {
                     ParameterManager.Write(set.ValidParameterValues);

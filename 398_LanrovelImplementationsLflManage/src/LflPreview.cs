@@ -5,7 +5,7 @@ using Lanrovel.Engineering;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.LflManagement.Contracts.Model;
 using Lanrovel.Engineering.LflManagement.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Model.Device;
 
 namespace Lanrovel.Implementations.LflManagement
@@ -117,7 +117,7 @@ namespace Lanrovel.Implementations.LflManagement
 
             foreach (IDeviceDescription description in this.DescriptionManager.DeviceDescriptions)
             {
-                Engineering.Lxd.Common.LXD lxd = this.LxdDescriptionManager.GetLxd(description);
+                LXD lxd = this.LxdDescriptionManager.GetLxd(description);
                 if (lxd != null && lxd.IsDeviceDocument)
                 {
                     LXDLanrovelSoftwareIdentification identity = lxd.Device.Identity.LanrovelSoftwareIdentification;
@@ -148,7 +148,7 @@ namespace Lanrovel.Implementations.LflManagement
             // Get module descriptions
             foreach (IDeviceModuleDescription description in this.DescriptionManager.GetDeviceModuleDescriptions(deviceDescription))
             {
-                Engineering.Lxd.Common.LXD lxd = this.LxdDescriptionManager.GetLxd(description);
+                LXD lxd = this.LxdDescriptionManager.GetLxd(description);
                 if (lxd != null && lxd.IsDeviceModuleDocument)
                 {
                     LXDLanrovelSoftwareIdentification identity = ((LXDDeviceModuleBase)lxd.DeviceModule).Identity.LanrovelSoftwareIdentification;

@@ -9,9 +9,10 @@ using Lanrovel.Engineering.ParameterFileManager.Contracts.Services;
 using Lanrovel.Engineering.Strings;
 using Lanrovel.Model.Device;
 using Lanrovel.SystemManagement.Utilities;
-using Xceed.FileSystem;
-using Xceed.Zip;
-using ZipArchive = Xceed.Zip.ZipArchive;
+using Lanrovel.Engineering.Compression.FileSystem.File;
+using Lanrovel.Engineering.Compression.Zip;
+using Lanrovel.Engineering.Compression.Zip.Exceptions;
+using ZipArchive = Lanrovel.Engineering.Compression.Zip.ZipArchive;
 
 namespace Lanrovel.Implementations.LflManagement
 {
@@ -271,7 +272,7 @@ namespace Lanrovel.Implementations.LflManagement
                 var stream = files[0].OpenRead();
                 try
                 {
-                    ParameterFileInfo = service.ReadParameterFile(stream, ParameterSetFileFormat.V6F_8400);
+                    ParameterFileInfo = service.ReadParameterFile(stream, ParameterSetFileFormat.Gdc);
                 }
                 finally
                 {
@@ -378,7 +379,7 @@ namespace Lanrovel.Implementations.LflManagement
                 var temporaryFile = temp.AddFileName("8400_par.gdc");
 
                 var service = SystemManager.GetService<IParameterFileManager>();
-                var writer = service.GetParameterSetWriter(ParameterSetFileFormat.V6F_8400);
+                var writer = service.GetParameterSetWriter(ParameterSetFileFormat.Gdc);
                 service.WriteParameterFile(writer, temporaryFile, device, parameterValues);
 
                 // Add file to archive
