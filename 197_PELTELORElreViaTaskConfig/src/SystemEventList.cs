@@ -4,7 +4,6 @@ using System.Collections;
 #region ElreVia specific namespace
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.TargetSettings;
 #endregion
 
 namespace PELTELOR.ElreVia.TaskConfig
