@@ -24,6 +24,9 @@ namespace Lanrovel.Engineering.Security.Contracts.Model
         // The activities that the controller logbook (482) asks for: deleting its entries and
         // resetting errors.
         ActivityParameterEditor = 0x0400u,
-        ActivityUserManagment = 0x0800u
+        ActivityUserManagment = 0x0800u,
+        // The names the EtherCAT logbook control (380) asks for the same two activities under.
+        ModifyDevice = ActivityParameterEditor,
+        ControlDevice = ActivityUserManagment
     }
 }

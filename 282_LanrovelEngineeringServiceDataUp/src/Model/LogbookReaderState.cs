@@ -24,6 +24,8 @@ namespace Lanrovel.Engineering.ServiceDataUpload.Contracts.Model
         Error = Failed,
         Initialize = Initializing,
         Loading = Reading,
-        Idle = None
+        Idle = None,
+        // The name the logbook controls (380) wait for at the end of a read.
+        Ready = Finished
     }
 }

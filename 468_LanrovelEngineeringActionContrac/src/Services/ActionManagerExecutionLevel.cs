@@ -32,6 +32,10 @@ namespace Lanrovel.Engineering.Action.Contracts.Services
         OutputDelayTime = AllActionsExecutable,
         Extended = AllActionsExecutable,
         ExpertWithDebugCommands = AllActionsExecutable,
-        Default = AllActionsExecutable
+        Default = AllActionsExecutable,
+        /// <summary>
+        /// The EtherCAT logbook control's (380) name for <see cref="AllActionsExecutable"/>: the logbook may be deleted and errors reset.
+        /// </summary>
+        Editing = AllActionsExecutable
     }
 }
