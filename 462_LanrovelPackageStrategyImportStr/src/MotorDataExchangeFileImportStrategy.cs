@@ -536,7 +536,7 @@ namespace Lanrovel.PackageStrategy.ImportStrategyLibrary
             var tempLxdFile = new FileInfo(Path.Combine(tempDirectory.FullName, newLxdFileName));
             // When there is no predecessor, the target file does not exist; this relies on the
             // compare to create it in the temp directory.
-            LXDServiceProvider.CompareAndUpdateLXDFile(newLxdFile, tempLxdFile, LXDServiceProvider.LXDCompareMode.Compare, LXDServiceProvider.LXDUpdateMode.Update, schema);
+            LXDServiceProvider.CompareAndUpdateLXDFile(newLxdFile, tempLxdFile, LXDServiceProvider.LXDCompareMode.IgnoreDescriptiveData, LXDServiceProvider.LXDUpdateMode.MergeDescriptiveData, schema);
 
             return tempLxdFile;
         }

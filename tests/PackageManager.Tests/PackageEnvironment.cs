@@ -41,7 +41,9 @@ namespace PackageManager.Tests
                 SystemManager.Initialize()
                     .Add(new PackagesModule(strategies => strategies
                         .RegisterStrategy<IInstallPackageStrategy>(new StandardInstallStrategy())
-                        .RegisterStrategy<IImportModuleStrategy>(new FirmwareImportStrategy())));
+                        .RegisterStrategy<IInstallPackageStrategy>(new MotorWithUserPackageIdInstallStrategy())
+                        .RegisterStrategy<IImportModuleStrategy>(new FirmwareImportStrategy())
+                        .RegisterStrategy<IImportModuleStrategy>(new MotorDataExchangeFileImportStrategy())));
                 SystemManager.Startup();
                 SystemManager.StartServices();
                 started = true;
