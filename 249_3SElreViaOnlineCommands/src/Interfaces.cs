@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.OnlineCommands
+namespace PELTELOR.ElreVia.OnlineCommands
 {
 
 	#region Delegate definitions

@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Device;
 using System.Drawing;
 using System.IO;
 
-namespace _3S.ElreVia.OnlineCommands
+namespace PELTELOR.ElreVia.OnlineCommands
 {
 
 	#region ILoginService

@@ -1,0 +1,15 @@
+// Stand-in for the IDE platform host (not rebuilt): the host types that the online command interfaces (249) name.
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   /// <summary>The compile context of one application, handed out by the host's language model manager.</summary>
+   [ReleasedInterface]
+   public interface ICompileContext9 { }
+}
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+   /// <summary>The arguments of an online event that the host raises with its cause.</summary>
+   public class OnlineEventArgs2 : OnlineEventArgs { }
+}
