@@ -7,7 +7,7 @@ namespace _3S.ElreVia.DeviceScan
     /// Describes one extra per-device value shown as a column in the scan view, together with the
     /// factory that converts and checks it.
     /// </summary>
-    [_3S.ElreVia.Core.Components.ReleasedClassAttribute]
+    [PELTELOR.ElreVia.Core.Components.ReleasedClassAttribute]
 	public class DeviceScanAdditionalParameters
 	{
 		/// <summary>

@@ -7,7 +7,7 @@ namespace _3S.ElreVia.DeviceScan
 	/// DeviceScanAdditionalParameters is the type used by the current interfaces.
 	/// </summary>
 	[System.Obsolete("this class is not supported any more!", true)]
-    [_3S.ElreVia.Core.Components.ReleasedClassAttribute]
+    [PELTELOR.ElreVia.Core.Components.ReleasedClassAttribute]
     public class DeviceScanAdditionalParams
     {
         public int nColumnIndex;

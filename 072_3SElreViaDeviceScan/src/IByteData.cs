@@ -4,7 +4,7 @@ namespace _3S.ElreVia.DeviceScan
     /// Sequential reader over a parameter's bytes; each Read call continues from where the previous
     /// one stopped, so the calls must follow the field order.
     /// </summary>
-    [_3S.ElreVia.Core.Components.ReleasedInterfaceAttribute]
+    [PELTELOR.ElreVia.Core.Components.ReleasedInterfaceAttribute]
     public interface IByteData
     {
         byte ReadByte();

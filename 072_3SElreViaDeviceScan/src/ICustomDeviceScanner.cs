@@ -4,7 +4,7 @@ namespace _3S.ElreVia.DeviceScan
     /// Optional per-root-device scanner, for scans that cannot be done through the standard
     /// connector path.
     /// </summary>
-    [_3S.ElreVia.Core.Components.ReleasedInterfaceAttribute]
+    [PELTELOR.ElreVia.Core.Components.ReleasedInterfaceAttribute]
     public interface ICustomDeviceScanner
     {
         /// <summary>
@@ -13,6 +13,6 @@ namespace _3S.ElreVia.DeviceScan
 		/// Else use the devicescanner's standard connections of connectors
 		/// </summary>
 		/// <param name="rootdevice">The root device</param>
-        void ScanDevice(_3S.ElreVia.DeviceObject.IDeviceObject rootdevice);
+        void ScanDevice(PELTELOR.ElreVia.DeviceObject.IDeviceObject rootdevice);
     }
 }

@@ -1,13 +1,13 @@
 using System.Collections.Generic;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Online;
 
 namespace _3S.ElreVia.DeviceScan
 {
     /// <summary>
     /// Implementation of a customer specific way to interface the device scanner service
     /// </summary>
-    [_3S.ElreVia.Core.Components.ReleasedInterfaceAttribute]
+    [PELTELOR.ElreVia.Core.Components.ReleasedInterfaceAttribute]
     public interface ICustomScanService : System.IDisposable
     {
         /// <summary>

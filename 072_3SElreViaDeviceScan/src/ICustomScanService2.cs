@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Online;
 
 namespace _3S.ElreVia.DeviceScan
 {
@@ -8,13 +8,13 @@ namespace _3S.ElreVia.DeviceScan
     /// Receives the connectors found by ScanAsync together with a status code, so one callback
     /// reports both results and failure.
     /// </summary>
-    [_3S.ElreVia.Core.Components.ReleasedDelegateAttribute]
+    [PELTELOR.ElreVia.Core.Components.ReleasedDelegateAttribute]
     public delegate void CustomScanResultCallback(IList<IScanConnector> scanConnectors, ushort errorCode);
 
     /// <summary>
     /// Extends <see cref="ICustomScanService"/> to enable customer specific asynchronous scanning
     /// </summary>
-    [_3S.ElreVia.Core.Components.ReleasedInterfaceAttribute]
+    [PELTELOR.ElreVia.Core.Components.ReleasedInterfaceAttribute]
     public interface ICustomScanService2 : ICustomScanService
     {
         /// <summary>

@@ -1,15 +1,15 @@
 using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Online;
 
 namespace _3S.ElreVia.DeviceScan
 {
 	/// <summary>
 	/// This Interface is responsible for scanning devices of a special type and get additional data to the scanned devices.
 	/// </summary>
-    [_3S.ElreVia.Core.Components.ReleasedInterfaceAttribute]
+    [PELTELOR.ElreVia.Core.Components.ReleasedInterfaceAttribute]
 	[System.Obsolete("this interface is not supported any more!", true)]
 	public interface IDeviceScanFactory
 	{

@@ -6,7 +6,7 @@ namespace _3S.ElreVia.DeviceScan
     /// A per-project, per-root instance is obtained through GetInstance, so state for one multidrop
     /// scan does not leak into another root device.
     /// </summary>
-    [_3S.ElreVia.Core.Components.ReleasedInterfaceAttribute]
+    [PELTELOR.ElreVia.Core.Components.ReleasedInterfaceAttribute]
     public interface IDeviceScannerFactory3: IDeviceScannerFactory2, IDeviceScannerFactory
     {
         /// <summary>
@@ -23,7 +23,7 @@ namespace _3S.ElreVia.DeviceScan
     /// Extends the instance factory with a dialog service and IDisposable, so each instance
     /// returned by GetInstance should be disposed by its caller.
     /// </summary>
-    [_3S.ElreVia.Core.Components.ReleasedInterfaceAttribute]
+    [PELTELOR.ElreVia.Core.Components.ReleasedInterfaceAttribute]
     public interface IDeviceScannerFactory4 : IDeviceScannerFactory3, IDeviceScannerFactory2, IDeviceScannerFactory, IDisposable
     {
         /// <summary>

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace _3S.ElreVia.DeviceScan
 {
-    [_3S.ElreVia.Core.Components.ReleasedInterfaceAttribute]
+    [PELTELOR.ElreVia.Core.Components.ReleasedInterfaceAttribute]
     public interface IScanDevdescProvider
     {
         /// <summary>

@@ -1,6 +1,6 @@
 namespace _3S.ElreVia.DeviceScan
 {
-    [_3S.ElreVia.Core.Components.ReleasedInterfaceAttribute]
+    [PELTELOR.ElreVia.Core.Components.ReleasedInterfaceAttribute]
     public interface IScanDialogService
     {
         IScanViewModel ViewModel { get; }

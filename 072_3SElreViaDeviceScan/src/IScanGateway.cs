@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Online;
 
 namespace _3S.ElreVia.DeviceScan
 {
@@ -8,7 +8,7 @@ namespace _3S.ElreVia.DeviceScan
     /// Obsolete with the error flag set; IScannerGateway is the replacement that uses
     /// ScannerDeviceItem.
     /// </summary>
-    [_3S.ElreVia.Core.Components.ReleasedInterfaceAttribute]
+    [PELTELOR.ElreVia.Core.Components.ReleasedInterfaceAttribute]
     [System.Obsolete("this interface is not supported any more!", true)]
 	public interface IScanGateway
 	{

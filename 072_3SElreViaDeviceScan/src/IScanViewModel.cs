@@ -6,7 +6,7 @@ namespace _3S.ElreVia.DeviceScan
     /// <summary>
     /// UI interface to access the devicescanner's results
     /// </summary>
-    [_3S.ElreVia.Core.Components.ReleasedInterfaceAttribute]
+    [PELTELOR.ElreVia.Core.Components.ReleasedInterfaceAttribute]
     public interface IScanViewModel
     {
         /// <summary>
@@ -31,7 +31,7 @@ namespace _3S.ElreVia.DeviceScan
     /// <summary>
     /// Adds the ability to identify subsequent scan dependencies eg for multi drops
     /// </summary>
-    [_3S.ElreVia.Core.Components.ReleasedInterfaceAttribute]
+    [PELTELOR.ElreVia.Core.Components.ReleasedInterfaceAttribute]
     public interface IScanViewModel2 : IScanViewModel
     {
         /// <summary>

@@ -3,15 +3,15 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Forms;
 
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Device;
 
 namespace _3S.ElreVia.DeviceScan
 {
     /// <summary>
     /// Interface used by scanner tree methods
     /// </summary>
-    [_3S.ElreVia.Core.Components.ReleasedInterfaceAttribute]
+    [PELTELOR.ElreVia.Core.Components.ReleasedInterfaceAttribute]
     public interface IScannedDevice
     {
         /// <summary>

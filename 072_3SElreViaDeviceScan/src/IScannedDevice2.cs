@@ -2,15 +2,15 @@ using System.Windows;
 using System.Windows.Forms;
 using System.Collections.Generic;
 
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Device;
 
 namespace _3S.ElreVia.DeviceScan
 {
     /// <summary>
     /// Extends <see cref="IScannedDevice"/> to enable the parent child relationship among scanned devices
     /// </summary>
-    [_3S.ElreVia.Core.Components.ReleasedInterfaceAttribute]
+    [PELTELOR.ElreVia.Core.Components.ReleasedInterfaceAttribute]
     public interface IScannedDevice2 : IScannedDevice
     {
         /// <summary>

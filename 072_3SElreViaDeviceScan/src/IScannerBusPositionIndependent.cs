@@ -5,7 +5,7 @@ namespace _3S.ElreVia.DeviceScan
     /// <summary>
     /// Allows a device scanner to find an already configured device and return it <see cref="System.Guid"/>. The device will be activated and not newly inserted.
     /// </summary>
-    [_3S.ElreVia.Core.Components.ReleasedInterfaceAttribute]
+    [PELTELOR.ElreVia.Core.Components.ReleasedInterfaceAttribute]
     public interface IScannerBusPositionIndependent
     {
         /// <summary>

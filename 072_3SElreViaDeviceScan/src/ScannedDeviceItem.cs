@@ -9,7 +9,7 @@ namespace _3S.ElreVia.DeviceScan
     /// interfaces.
     /// </summary>
     [System.Obsolete("this class is not supported any more!", true)]
-    [_3S.ElreVia.Core.Components.ReleasedClassAttribute]
+    [PELTELOR.ElreVia.Core.Components.ReleasedClassAttribute]
     public class ScannedDeviceItem
     {
         public int iVendorId;

@@ -6,7 +6,7 @@ namespace _3S.ElreVia.DeviceScan
     /// Item type returned by gateways, result providers and the view model, and passed to the
     /// dialog service and factories.
     /// </summary>
-    [_3S.ElreVia.Core.Components.ReleasedClassAttribute]
+    [PELTELOR.ElreVia.Core.Components.ReleasedClassAttribute]
 	public class ScannerDeviceItem
 	{
 		/// <summary>

@@ -19,7 +19,7 @@ namespace _3S.ElreVia.TargetSettings
 
     #region Private members
 
-    private readonly _3S.ElreVia.Core.Options.IOptionKey OptionKeyUser;
+    private readonly PELTELOR.ElreVia.Core.Options.IOptionKey OptionKeyUser;
     #endregion
 
     #region Constructors
@@ -29,7 +29,7 @@ namespace _3S.ElreVia.TargetSettings
     /// </summary>
     /// <param name="optionKeyUserRoot">Sub-key of options in user context.</param>
     /// <since>3.5.11.40</since>
-    internal RecipeManOptionsHelper(_3S.ElreVia.Core.Options.IOptionKey optionKeyUserRoot)
+    internal RecipeManOptionsHelper(PELTELOR.ElreVia.Core.Options.IOptionKey optionKeyUserRoot)
     {
       // All settings live under a fixed sub-key of the user root, so every instance built on the
       // same root reads the same values.

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Utilities;
 
 namespace _3S.ElreVia.TargetSettings
 {

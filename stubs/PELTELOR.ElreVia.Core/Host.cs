@@ -113,7 +113,7 @@ namespace PELTELOR.ElreVia.Core.Messages
 namespace PELTELOR.ElreVia.Core.Options
 {
    [ReleasedInterface]
-   public interface IOptionStorage
+   public partial interface IOptionStorage
    {
    }
 
@@ -123,7 +123,7 @@ namespace PELTELOR.ElreVia.Core.Options
    }
 
    [ReleasedInterface]
-   public interface IOptionKey
+   public partial interface IOptionKey
    {
    }
 }

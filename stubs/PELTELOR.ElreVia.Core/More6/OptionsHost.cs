@@ -1,0 +1,77 @@
+// Stand-in for the IDE platform host (not rebuilt): the option storage that 178 reads.
+// Compiles once IOptionStorage and IOptionKey in ../Host.cs are marked partial; rename to OptionsHost.cs then.
+using System;
+using System.Collections.Generic;
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Core.Options
+{
+   public enum OptionRoot
+   {
+      HKCU,
+      HKLM
+   }
+
+   // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.
+   public partial interface IOptionStorage
+   {
+      IOptionKey GetRootKey(OptionRoot root);
+   }
+
+   public partial interface IOptionKey
+   {
+      IOptionKey CreateSubKey(string stName);
+      bool HasValue(string stValueName, Type type);
+      object this[string stValueName] { get; }
+   }
+
+   /// <summary>
+   /// The platform's option storage (system instance), kept in memory for the session.
+   /// </summary>
+   [TypeGuid("{7C1D2E3F-4A5B-4C6D-8E9F-0A1B2C3D4E5F}")]
+   [SystemInterface("PELTELOR.ElreVia.Core.Options.IOptionStorage")]
+   public class OptionStorage : IOptionStorage
+   {
+      private readonly Dictionary<OptionRoot, OptionKey> _roots = new Dictionary<OptionRoot, OptionKey>();
+
+      public IOptionKey GetRootKey(OptionRoot root)
+      {
+         OptionKey key;
+         if (!_roots.TryGetValue(root, out key))
+         {
+            key = new OptionKey();
+            _roots.Add(root, key);
+         }
+         return key;
+      }
+   }
+
+   public class OptionKey : IOptionKey
+   {
+      private readonly Dictionary<string, object> _values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+      private readonly Dictionary<string, OptionKey> _subKeys = new Dictionary<string, OptionKey>(StringComparer.OrdinalIgnoreCase);
+
+      public IOptionKey CreateSubKey(string stName)
+      {
+         OptionKey key;
+         if (!_subKeys.TryGetValue(stName, out key))
+         {
+            key = new OptionKey();
+            _subKeys.Add(stName, key);
+         }
+         return key;
+      }
+
+      public bool HasValue(string stValueName, Type type)
+      {
+         object value;
+         return _values.TryGetValue(stValueName, out value) && value != null && type.IsInstanceOfType(value);
+      }
+
+      public object this[string stValueName]
+      {
+         get { return _values[stValueName]; }
+         set { _values[stValueName] = value; }
+      }
+   }
+}
