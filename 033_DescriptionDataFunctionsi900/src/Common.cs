@@ -11,8 +11,7 @@ using DescriptionDataFunctions.i900.Contracts;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Ldp;
 using Lanrovel.Engineering.Lpk;
-using Lanrovel.Engineering.Lxd;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 
 namespace DescriptionDataFunctions.i900
 {
@@ -38,8 +37,8 @@ namespace DescriptionDataFunctions.i900
         /// Cultures for which localized package names and display node texts are reported; other
         /// cultures are not listed.
         /// </summary>
-        public static readonly ReadOnlyCollection<CultureInfo> SupportedCultures =
-            new ReadOnlyCollection<CultureInfo>(new List<CultureInfo> {LXD.CiEnUs, LXD.CiDeDe});
+        public static readonly System.Collections.ObjectModel.ReadOnlyCollection<CultureInfo> SupportedCultures =
+            new System.Collections.ObjectModel.ReadOnlyCollection<CultureInfo>(new List<CultureInfo> {LXD.CiEnUs, LXD.CiDeDe});
 
         /// <summary>
         /// The encoded type must carry this separator at positions 4 and 11, giving three

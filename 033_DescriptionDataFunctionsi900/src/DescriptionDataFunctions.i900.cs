@@ -1,5 +1,4 @@
 using DescriptionDataFunctions.i900.Contracts;
-using Engineering.PackageBuilder.Contracts;
 
 namespace DescriptionDataFunctions.i900
 {

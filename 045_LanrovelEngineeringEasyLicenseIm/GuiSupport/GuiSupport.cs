@@ -39,6 +39,26 @@ namespace Lanrovel.Engineering.GuiSupport.Implementations
             this.tracing.LeaveService();
         }
 
+        public string GetApplicationTitle(string productTitle, System.Version productVersion, Lanrovel.SignatureVerification.ProductState productState)
+        {
+            var title = new System.Text.StringBuilder(productTitle);
+            if (productVersion != null)
+            {
+                title.AppendFormat(CultureInfo.InvariantCulture, " V{0}.{1}", productVersion.Major, productVersion.Minor);
+                if (productVersion.Build > 0)
+                {
+                    title.AppendFormat(CultureInfo.InvariantCulture, " SP{0}", productVersion.Build);
+                }
+            }
+
+            if (productState != Lanrovel.SignatureVerification.ProductState.Product)
+            {
+                title.AppendFormat(CultureInfo.InvariantCulture, " ({0})", productState);
+            }
+
+            return title.ToString();
+        }
+
         /// <summary>0 when no test licence is registered or it has expired.</summary>
         private int RemainingTestDays
         {

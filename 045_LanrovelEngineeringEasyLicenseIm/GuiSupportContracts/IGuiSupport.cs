@@ -12,5 +12,8 @@ namespace Lanrovel.Engineering.GuiSupport.Contracts.Services
 
         /// <summary>Tells the user that a test licence runs and how many days it has left.</summary>
         void ShowTestLicenseHint();
+
+        /// <summary>The window title of a tool: its title, version and, for builds that are not released, their state.</summary>
+        string GetApplicationTitle(string productTitle, System.Version productVersion, Lanrovel.SignatureVerification.ProductState productState);
     }
 }

@@ -19,5 +19,10 @@ namespace Lanrovel.Engineering.Strings
         public static string LoaderFileOld => null;
 
         public static string LoaderFileNew => null;
+
+        /// <summary>
+        /// The licence key of the Xceed archive libraries, hidden by the product as well: none is written here.
+        /// </summary>
+        public static string XceedZip70 => null;
     }
 }

@@ -13,6 +13,7 @@ namespace Lanrovel.Engineering.ApplicationData.Contracts.Model
         LflIncludedFolders = 1,
         Lda = 2,
         Undefined = 3,
-        DeviceDataset = 4
+        DeviceDataset = 4,
+        CompactProject = 5
     }
 }

@@ -78,6 +78,15 @@ namespace Lanrovel.Engineering.ApplicationData.Contracts.Model
         LorlatixLoaderApplicationCredit = 634,
         RangeOfApplicationSetVersions = 635,
         ResourceVersion = 636,
-        ResourceFinalVersion = 637
+        ResourceFinalVersion = 637,
+        ContainsLoaderPassword = 638,
+        CompatibleDC = 639,
+        CompatibleDeviceTypeCompact = 640,
+        CompatibleImplementationMajorCA = 641,
+        FWDeviceCA = 642,
+        CompatibleEncodedTypeContact = 643,
+        CompatibleEncodedTypeDrive = 644,
+        CompatibleEncodedTypeTechnologyUnit = 645,
+        AssemblyNumber = 646
     }
 }

@@ -9,7 +9,7 @@ namespace Lanrovel.Engineering.ApplicationData.Contracts.Model
     /// Holds all types which are known in <see cref="IApplicationDataProvider"/> component.
     /// </summary>
     [Flags]
-    public enum ApplicationIndexes
+    public enum ApplicationIndexes : long
     {
         /// <summary>
         /// Each value is a single bit, so several types can be combined in one mask.
@@ -50,7 +50,20 @@ namespace Lanrovel.Engineering.ApplicationData.Contracts.Model
         DeviceLxd = 0x8000000,
         DeviceBin = 0x10000000,
         DeviceBinExt = 0x20000000,
-        DeviceLc9 = 0x40000000
+        DeviceLc9 = 0x40000000,
+        LdaMotionFile = 0x80000000,
+        DeviceDescription = 0x100000000,
+        SafetyDataAndDeviceLogic = 0x200000000,
+        OLD_ENCODER_MOTOR = 0x400000000,
+        OLD_ENCODER_COM = 0x800000000,
+        Module = 0x1000000000,
+        LdaReplaceModule = 0x2000000000,
+        LdaParameterGenerationNoMotion = 0x4000000000,
+        LdaParameterGeneration = 0x8000000000,
+        LdaLanrovelParameter = 0x10000000000,
+        CompactProject = 0x20000000000,
+        Cfc = 0x40000000000,
+        BootData = 0x80000000000
     }
 
     /// <summary>

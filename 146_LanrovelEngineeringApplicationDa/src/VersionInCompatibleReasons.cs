@@ -17,6 +17,10 @@ namespace Lanrovel.Engineering.ApplicationData.Contracts.Model
         /// <summary>
         /// Version incompatible
         /// </summary>
-        VersionIncompatible
+        VersionIncompatible,
+        /// <summary>
+        /// The file gives no version information
+        /// </summary>
+        Unknown
     }
 }

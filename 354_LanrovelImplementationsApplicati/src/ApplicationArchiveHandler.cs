@@ -71,7 +71,7 @@ namespace Lanrovel.Implementations.ApplicationData
             this.ArchiveSubType = this.GetApplicationArchiveSubType(applicationArchive);
             switch (this.ArchiveSubType)
             {
-                case ApplicationArchiveSubType.Lfl:
+                case ApplicationArchiveSubType.LflIncludedFolders:
                     ZipArchive lflZip = new ZipArchive(new DiskFile(applicationArchive));
                     List<LfLExportFolder> exportFolders = new List<LfLExportFolder>();
                     // The PlcDesignerExport and RaldeRenNetExport folders are each optional. Each
@@ -84,7 +84,7 @@ namespace Lanrovel.Implementations.ApplicationData
                         AbstractFile srcFile = srcFolders.GetFile(ExportFolderContent);
                         if (srcFile != null && srcFile.Exists)
                         {
-                            Stream exportFolderContentFile = this.GetStreamFromAbstractFile(lflZip, srcFile);
+                            Stream exportFolderContentFile = GetStreamFromAbstractFile(lflZip, srcFile);
                             if (exportFolderContentFile != null)
                             {
                                 XmlElement root = this.GetXmlRootFromStream(exportFolderContentFile);
@@ -135,7 +135,7 @@ namespace Lanrovel.Implementations.ApplicationData
                         AbstractFile srcFile = scopeFolders.GetFile(ExportFolderContent);
                         if (srcFile != null && srcFile.Exists)
                         {
-                            Stream exportFolderContentFile = this.GetStreamFromAbstractFile(lflZip, srcFile);
+                            Stream exportFolderContentFile = GetStreamFromAbstractFile(lflZip, srcFile);
                             if (exportFolderContentFile != null)
                             {
                                 XmlElement root = this.GetXmlRootFromStream(exportFolderContentFile);
@@ -184,12 +184,12 @@ namespace Lanrovel.Implementations.ApplicationData
                     }
 
                     break;
-                case ApplicationArchiveSubType.Loader:
+                case ApplicationArchiveSubType.LflClassic:
                     // Archive whose root holds ProjectExportList.xml. It is read with the same
                     // password fallback used for the export folders.
                     ZipArchive TwoPwZip = new ZipArchive(new DiskFile(applicationArchive));
                     AbstractFile exportFile = TwoPwZip.GetFile(ProjectExportList);
-                    Stream exportStream = this.GetStreamFromAbstractFile(TwoPwZip, exportFile);
+                    Stream exportStream = GetStreamFromAbstractFile(TwoPwZip, exportFile);
                     if (exportStream == null)
                     {
                         this.HandlerState = false;
@@ -260,7 +260,7 @@ namespace Lanrovel.Implementations.ApplicationData
 
                     //Load PM.ExportedCustomizedFiles
 
-                    var projectExportListStream = deviceApplicationManager.OpenRead(preview, ProjectExportList);
+                    var projectExportListStream = deviceApplicationManager.OpenRead(preview, ProjectExportList, FileType.General);
                   #region ProjectExportList handling
                     // The project export list is optional in an .lda. When it is missing, the
                     // parsed properties stay null and the handler still reports success below.
@@ -309,7 +309,7 @@ namespace Lanrovel.Implementations.ApplicationData
                             // The password file is read only when the preview reports safety
                             // files. A missing item raises ItemDoesNotExistException, which is
                             // ignored below.
-                            var pwdStream = deviceApplicationManager.OpenRead(preview, LoaderPwd, FileType.Generic);
+                            var pwdStream = deviceApplicationManager.OpenRead(preview, LoaderPwd, FileType.General);
                             if (pwdStream != null)
                             {
                                 this.ContainsLoaderPassword = true;
@@ -366,7 +366,7 @@ namespace Lanrovel.Implementations.ApplicationData
             {
                 this.HandlerState = false;
                 this.HandlerErrorIndex = (int)LfLErrorMessage.NoData;
-                return ApplicationArchiveSubType.Unknown;
+                return ApplicationArchiveSubType.Undefined;
             }
 
             FileInfo fileInfo = new FileInfo(applicationArchive);
@@ -374,7 +374,7 @@ namespace Lanrovel.Implementations.ApplicationData
             {
                 this.HandlerState = false;
                 this.HandlerErrorIndex = (int)LfLErrorMessage.NoData;
-                return ApplicationArchiveSubType.Unknown;
+                return ApplicationArchiveSubType.Undefined;
             }
 
             ZipArchive zipArchive;
@@ -388,14 +388,14 @@ namespace Lanrovel.Implementations.ApplicationData
             {
                 this.HandlerState = false;
                 this.HandlerErrorIndex = (int)LfLErrorMessage.NoData;
-                return ApplicationArchiveSubType.Unknown;
+                return ApplicationArchiveSubType.Undefined;
             }
 
             if (string.IsNullOrEmpty(fileInfo.Extension))
             {
                 this.HandlerState = false;
                 this.HandlerErrorIndex = (int)LfLErrorMessage.NoData;
-                return ApplicationArchiveSubType.Unknown;
+                return ApplicationArchiveSubType.Undefined;
             }
 
             // ToLower uses the current culture. The comparison targets are plain ASCII extensions.
@@ -408,7 +408,7 @@ namespace Lanrovel.Implementations.ApplicationData
                     {
                         this.HandlerState = false;
                         this.HandlerErrorIndex = (int)LfLErrorMessage.NoData;
-                        return ApplicationArchiveSubType.Unknown;
+                        return ApplicationArchiveSubType.Undefined;
                     }
 
                     // Content decides the kind. A root ProjectExportList.xml wins over the export
@@ -417,7 +417,7 @@ namespace Lanrovel.Implementations.ApplicationData
                     if (exportFile != null && exportFile.Exists)
                     {
                         this.HandlerState = true;
-                        return ApplicationArchiveSubType.Loader;
+                        return ApplicationArchiveSubType.LflClassic;
                     }
                     // Without an export list, one export folder holding its descriptor is enough
                     // to treat the archive as Lfl. The folder contents are read later in the
@@ -429,7 +429,7 @@ namespace Lanrovel.Implementations.ApplicationData
                         if (exportFolderContentFile != null && exportFolderContentFile.Exists)
                         {
                             this.HandlerState = true;
-                            return ApplicationArchiveSubType.Lfl;
+                            return ApplicationArchiveSubType.LflIncludedFolders;
                         }
                     }
                     AbstractFolder scopeFolder = zipArchive.GetFolder("RaldeRenNetExport");
@@ -439,13 +439,13 @@ namespace Lanrovel.Implementations.ApplicationData
                         if (exportFolderContentFile != null && exportFolderContentFile.Exists)
                         {
                             this.HandlerState = true;
-                            return ApplicationArchiveSubType.Lfl;
+                            return ApplicationArchiveSubType.LflIncludedFolders;
                         }
                     }
 
                     this.HandlerState = false;
                     this.HandlerErrorIndex = (int)LfLErrorMessage.NoData;
-                    return ApplicationArchiveSubType.Unknown;
+                    return ApplicationArchiveSubType.Undefined;
                 }
                 case ".lda":
                 {
@@ -455,7 +455,7 @@ namespace Lanrovel.Implementations.ApplicationData
 
             this.HandlerState = false;
             this.HandlerErrorIndex = (int)LfLErrorMessage.NoData;
-            return ApplicationArchiveSubType.Unknown;
+            return ApplicationArchiveSubType.Undefined;
         }
 
         /// <summary>
@@ -980,7 +980,7 @@ namespace Lanrovel.Implementations.ApplicationData
         /// rejected. Any other failure returns null. Afterwards the archive keeps whichever
         /// password was set last.
         /// </summary>
-        private Stream GetStreamFromAbstractFile(ZipArchive lflArchive, AbstractFile file)
+        internal static Stream GetStreamFromAbstractFile(ZipArchive lflArchive, AbstractFile file)
         {
             Stream stream;
             try

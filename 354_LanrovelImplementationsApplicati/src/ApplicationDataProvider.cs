@@ -91,17 +91,17 @@ namespace Lanrovel.Implementations.ApplicationData
                         {
                             switch (es.Index)
                             {
-                                case ApplicationIndexes.LorlatixLnk:
+                                case ApplicationIndexes.LflApplication:
                                     return new LorlatixLoaderApplicationData(fileInfo.FullName);
-                                case ApplicationIndexes.Lanrovel1800ParFile:
+                                case ApplicationIndexes.GdcParameter:
                                     return new GdcParameterData(fileInfo.FullName);
-                                case ApplicationIndexes.ProgramBinaryFile:
+                                case ApplicationIndexes.BinProgram:
                                     return new BinProgramData(fileInfo.FullName);
-                                case ApplicationIndexes.Curve_C9xx:
+                                case ApplicationIndexes.LC9Curve:
                                     return new CurveLc9Data(fileInfo.FullName);
-                                case ApplicationIndexes.Curve_C77:
+                                case ApplicationIndexes.LC7Curve:
                                     return new CurveLc7Data(fileInfo.FullName);
-                                case ApplicationIndexes.ApplicationFile:
+                                case ApplicationIndexes.LdaArchive:
                                     return new LDeviceApplicationData(fileInfo.FullName);
                                 // The first extension match decides the result. A known extension
                                 // whose index is not handled here returns null without checking
@@ -152,7 +152,7 @@ namespace Lanrovel.Implementations.ApplicationData
             {
                 switch (dataFile.DataType.Index)
                 {
-                    case ApplicationIndexes.Lanrovel1800ParFile:
+                    case ApplicationIndexes.GdcParameter:
                         if (lxd == null)
                         {
                             errors.Add(new Result<int>((int)GdcErrorCodes.NoDescription,
@@ -160,7 +160,7 @@ namespace Lanrovel.Implementations.ApplicationData
                             return new ReadOnlyCollection<IResult<int>>(errors);
                         }
 
-                        IApplicationDataFile programDataFile = dataSet.GetApplicationDataFile(ApplicationIndexes.ProgramBinaryFile);
+                        IApplicationDataFile programDataFile = dataSet.GetApplicationDataFile(ApplicationIndexes.BinProgram);
 
                         if (programDataFile != null)
                         {
@@ -182,7 +182,7 @@ namespace Lanrovel.Implementations.ApplicationData
                         // Descriptions newer than it are not accepted as compatible.
                         IResult<int> lorlatixCheck = CheckPdbIds(device
                                                                , GetPdbIdEntries(device)
-                                                               , dataFile.GetDataText(ApplicationDataIndex.CompatiblePDBIds),
+                                                               , dataFile.GetDataText(ApplicationDataIndex.ParameterFileInfoPdbId),
                                                                  (int)lxd.Identity.LanrovelSoftwareIdentification.TypedVersion.Major,
                                                                  (int)lxd.Identity.LanrovelSoftwareIdentification.TypedVersion.Minor);
 
@@ -192,14 +192,14 @@ namespace Lanrovel.Implementations.ApplicationData
 
                         errors.Add(lorlatixCheck);
                         return new ReadOnlyCollection<IResult<int>>(errors);
-                    case ApplicationIndexes.ApplicationFile:
+                    case ApplicationIndexes.LdaArchive:
                         // An application file decides the result on its own. Any files after it in
                         // the set are never examined.
                         IList<IResult<int>> ldaResults = CheckDeviceDescriptionAgainstApplication(device, dataFile);
                         IResult<int> safetyCheck = VerifySafetyVersion(device, dataFile);
                         if (safetyCheck.HasError) ldaResults.Add(safetyCheck);
                         return new ReadOnlyCollection<IResult<int>>(ldaResults);
-                    case ApplicationIndexes.ProgramBinaryFile:
+                    case ApplicationIndexes.BinProgram:
                         IApplicationDataFileBin curveDataBin = dataFile as IApplicationDataFileBin;
 
                         if (curveDataBin == null)
@@ -229,7 +229,7 @@ namespace Lanrovel.Implementations.ApplicationData
                             return new ReadOnlyCollection<IResult<int>>(errors);
                         }
                         break;
-                    case ApplicationIndexes.LorlatixLnk:
+                    case ApplicationIndexes.LflApplication:
                         IList<IResult<int>> gdcResults = CheckDeviceDescriptionAgainstApplication(device, dataFile);
                         return new ReadOnlyCollection<IResult<int>>(gdcResults);
                 }
@@ -250,7 +250,7 @@ namespace Lanrovel.Implementations.ApplicationData
         {
             // Connection types are defined only for application downloads to controllers. Every
             // other combination returns null.
-            if ((deviceType == DeviceType.Controller) && (DownloadType == ApplicationIndexes.ApplicationFile))
+            if ((deviceType == DeviceType.i900) && (DownloadType == ApplicationIndexes.LdaArchive))
             {
                 // The extra connection type is offered only when the configuration flag is set. It
                 // defaults to off.
@@ -387,7 +387,7 @@ namespace Lanrovel.Implementations.ApplicationData
 
             IDeviceModuleManager deviceModuleManager = SystemManager.GetService<IDeviceModuleManager>();
             if (deviceModuleManager == null) return null;
-            ReadOnlyCollection<IDeviceModule> deviceModules = deviceModuleManager.GetDeviceModules(device);
+            IEnumerable<IDeviceModule> deviceModules = deviceModuleManager.GetDeviceModules(device);
             foreach (IDeviceModule deviceModule in deviceModules)
             {
                 LXDDescriptionInfo descriptionInfo = lxdDescriptionManager.GetLxd(deviceModule).EnclosingLXD.DescriptionInformation;
@@ -432,14 +432,14 @@ namespace Lanrovel.Implementations.ApplicationData
             // the file to one of these cases, or the method returns null.
             switch (dataFile.DataType.InternalIndex)
             {
-                case ApplicationIndexes.Lanrovel1800ParFile:
+                case ApplicationIndexes.GdcParameter:
                     // a GDC can only be combined with a Non-Neutralized device
                     neutralizationOK = false;
                     // The parameter file shares all the checks below. The only difference is that
                     // version mismatches against the device become hard errors.
-                    goto case ApplicationIndexes.LorlatixLnk;
-                case ApplicationIndexes.LorlatixLnk:
-                case ApplicationIndexes.ApplicationFile:
+                    goto case ApplicationIndexes.LflApplication;
+                case ApplicationIndexes.LflApplication:
+                case ApplicationIndexes.LdaArchive:
                 case ApplicationIndexes.CompactProject:
                     // project file information
                     IDataContentDescription dataContentDescription = GetDataContentDescription(device);
@@ -457,7 +457,7 @@ namespace Lanrovel.Implementations.ApplicationData
                                                    (int)lxdDevice.Identity.LanrovelSoftwareIdentification.TypedVersion.Revision,
                                                };
                     // parameter file information
-                    string fileVersion = dataFile.GetDataText(ApplicationDataIndex.CompatibleDeviceVersion);
+                    string fileVersion = dataFile.GetDataText(ApplicationDataIndex.LorlatixLoaderFirmwareVersion);
                     IList<int> fileVersions = GetVersionList(fileVersion);
 
                     // Plain f/w download goes directly to flash and can be masked from other versions
@@ -487,7 +487,7 @@ namespace Lanrovel.Implementations.ApplicationData
                     // A compact project is judged only by its device code and its compact device
                     // type. None of the version, module, credit or safety checks below are applied
                     // to it.
-                    if (ApplicationDataType.GetLflSubTypeFromApplicationDataIndexString(dataFile.GetDataText(ApplicationDataIndex.SubType)) == ApplicationArchiveSubType.CompactProject)
+                    if (ApplicationDataType.GetLflSubTypeFromApplicationDataIndexString(dataFile.GetDataText(ApplicationDataIndex.LorlatixLoaderSubType)) == ApplicationArchiveSubType.CompactProject)
                     {
                         string deviceCode = dataFile.GetDataText(ApplicationDataIndex.CompatibleDC);
 
@@ -504,7 +504,7 @@ namespace Lanrovel.Implementations.ApplicationData
                                 // file's own device code plus any compatible devices it lists, so
                                 // a device counts as compatible when its encoded type appears
                                 // anywhere in that list.
-                                ReadOnlyCollection<string> alternativeCompatibleValues = GetCompatibleValues(CompatibleValue.CompatibleDeviceType, device, dataFile);
+                                ReadOnlyCollection<string> alternativeCompatibleValues = GetCompatibleValues(CompatibleValue.IdentKey, device, dataFile);
 
                                 if (alternativeCompatibleValues != null && alternativeCompatibleValues.Count > 0 && alternativeCompatibleValues.Contains(lxdLanrovelSoftwareIdentification.EncodedType))
                                 {
@@ -562,7 +562,7 @@ namespace Lanrovel.Implementations.ApplicationData
                     string encodedTypeDrive = null;
                     string encodedTypeTechunit = null;
 
-                    ReadOnlyCollection<IDeviceModule> deviceModules = deviceModuleManager.GetDeviceModules(device);
+                    IEnumerable<IDeviceModule> deviceModules = deviceModuleManager.GetDeviceModules(device);
                     bool safetyCodesFound = false;
                     foreach (IDeviceModule deviceModule in deviceModules)
                     {
@@ -682,7 +682,7 @@ namespace Lanrovel.Implementations.ApplicationData
                         }
                     }
 
-                    string deviceTypeInProject = dataFile.GetDataText(ApplicationDataIndex.CompatibleDeviceType);
+                    string deviceTypeInProject = dataFile.GetDataText(ApplicationDataIndex.LorlatixLoaderIdentFirmware);
 
                     // The types count as matching if they are equal ignoring case, or if one of
                     // the special mappings in TypeCheckSpecials accepts them.
@@ -692,7 +692,7 @@ namespace Lanrovel.Implementations.ApplicationData
                         errors.Add(new Result<int>((int)GdcErrorCodes.DeviceTypeMismatch,
                                                    new[]
                                                    {
-                                                       lxdDevice.Identity.ProductName + " (" + lxdLanrovelSoftwareIdentification.EncodedType + ")", dataFile.GetDataText(ApplicationDataIndex.CompatibleDeviceType)
+                                                       lxdDevice.Identity.ProductName + " (" + lxdLanrovelSoftwareIdentification.EncodedType + ")", dataFile.GetDataText(ApplicationDataIndex.LorlatixLoaderIdentFirmware)
                                                    }));
                     }
 
@@ -858,7 +858,7 @@ namespace Lanrovel.Implementations.ApplicationData
                         }
                     }
 
-                    string applicationCredit = dataFile.GetDataText(ApplicationDataIndex.ApplicationCreditRequired);
+                    string applicationCredit = dataFile.GetDataText(ApplicationDataIndex.LorlatixLoaderApplicationCredit);
                     uint appCredit;
                     // A missing or non-numeric credit value skips the credit check entirely, so it
                     // does not count as an error.
@@ -1152,7 +1152,7 @@ namespace Lanrovel.Implementations.ApplicationData
         {
             List<string> returnValue = new List<string>();
             LorlatixLoaderApplicationData lorlatixLoaderApplicationData = dataFile as LorlatixLoaderApplicationData;
-            if (compatibleValue == CompatibleValue.CompatibleDeviceType)
+            if (compatibleValue == CompatibleValue.IdentKey)
             {
                 string candidate = dataFile.GetDataText(ApplicationDataIndex.CompatibleDC);
 
@@ -1173,7 +1173,7 @@ namespace Lanrovel.Implementations.ApplicationData
                 return new ReadOnlyCollection<string>(returnValue);
             }
 
-            if (compatibleValue == CompatibleValue.CompatibleDC)
+            if (compatibleValue == CompatibleValue.PlcLicense)
             {
                 ILxdDescriptionManager lxdDescriptionManager = SystemManager.GetService<ILxdDescriptionManager>();
 

@@ -124,7 +124,7 @@ namespace Lanrovel.Implementations.ApplicationData {
         /// </summary>
         public Engineering.IReadOnlyCollection<IApplicationDataFile> Content => new ReadOnlyCollection<IApplicationDataFile>(content);
 
-        System.Collections.Generic.IReadOnlyCollection<IApplicationDataFile> IApplicationDataSet.Content => content.ToList().AsReadOnly();
+        System.Collections.Generic.IReadOnlyCollection<IApplicationDataFile> IApplicationDataSet.Content => new List<IApplicationDataFile>(content).AsReadOnly();
 
         /// <summary>
         /// Returns if added a ApplicationDataFile with an specific type

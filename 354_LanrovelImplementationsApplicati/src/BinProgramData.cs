@@ -113,19 +113,19 @@ namespace Lanrovel.Implementations.ApplicationData {
                 // device description with a resolvable description does not stop the loop.
                 if (!applicationDataFile.Equals(this)) {
                     var emptyMessage = new[] { applicationDataFile.DataType.Name, "" };
-                    if (applicationDataFile.DataType.Index == ApplicationIndexes.Xml) {
+                    if (applicationDataFile.DataType.Index == ApplicationIndexes.LdaXml) {
                         return new Result<int>((int)BasicApplicationDataErrors.MissingParameterFile, emptyMessage);
                     }
-                    if (applicationDataFile.DataType.Index == ApplicationIndexes.Lxd) {
+                    if (applicationDataFile.DataType.Index == ApplicationIndexes.DeviceLxd) {
                         return new Result<int>((int)BasicApplicationDataErrors.MissingFileDescriptionLxd, emptyMessage);
                     }
-                    if (applicationDataFile.DataType.Index == ApplicationIndexes.Bin) {
+                    if (applicationDataFile.DataType.Index == ApplicationIndexes.BinProgram) {
                         return new Result<int>((int)BasicApplicationDataErrors.MissingBinProgram, emptyMessage);
                     }
                     if (applicationDataFile.DataType.Index == ApplicationIndexes.DeviceDescription) {
                         // For a device description the message carries this program's project name
                         // instead of the other file's type name.
-                        emptyMessage[0] = GetDataText(ApplicationDataIndex.ProjectName);
+                        emptyMessage[0] = GetDataText(ApplicationDataIndex.BinProgramProjectName);
                         emptyMessage[1] = "";
                         if (DeviceDescription == null) {
                             // Device description missing! This is a workaround for the case if the
@@ -159,7 +159,7 @@ namespace Lanrovel.Implementations.ApplicationData {
                     if (applicationDataFile.DataType.Index == ApplicationIndexes.DeviceDescription) {
                         xmlExists = true;
                     }
-                    if (applicationDataFile.DataType.Index == ApplicationIndexes.Lda) {
+                    if (applicationDataFile.DataType.Index == ApplicationIndexes.LdaArchive) {
                         ldaExists = true;
                     }
                 }
@@ -197,8 +197,8 @@ namespace Lanrovel.Implementations.ApplicationData {
         public BinProgramData(string fileName) {
             FullFileName = fileName;
             DataType.Name = "BIN Program file";
-            DataType.Index = ApplicationIndexes.Bin;
-            DataType.InternalIndex = ApplicationIndexes.Bin;
+            DataType.Index = ApplicationIndexes.BinProgram;
+            DataType.InternalIndex = ApplicationIndexes.BinProgram;
             DataType.Extension = "bin";
 
             // Parsing happens in the constructor, so FileState and the data are fixed for this
@@ -230,28 +230,28 @@ namespace Lanrovel.Implementations.ApplicationData {
                 FileStateErrorIndex = (int)TechnologyErrorcodes.NoTechnologyError;
 
                 // Short filename
-                data.Add(ApplicationDataIndex.NameWithoutPath, fileInfo.Name);
+                data.Add(ApplicationDataIndex.FileName, fileInfo.Name);
 
                 // Complete filename with path
-                data.Add(ApplicationDataIndex.NameWithPath, fileInfo.FullName);
+                data.Add(ApplicationDataIndex.FilePath, fileInfo.FullName);
 
                 // Format the date with TheCultureInfo for consistency
                 var localFileInfo = File.GetCreationTime(fileInfo.FullName);
                 // Example: created 5 March 2024 at 09:07 gives "05.03.2024 09:07".
                 var timeStr = string.Format(CultureSettings.RegionalSettings, "{0:D2}.{1:D2}.{2:D4} {3:D2}:{4:D2}",
                                                     localFileInfo.Day, localFileInfo.Month, localFileInfo.Year, localFileInfo.Hour, localFileInfo.Minute);
-                data.Add(ApplicationDataIndex.Date, timeStr);
+                data.Add(ApplicationDataIndex.FileCreationDate, timeStr);
 
-                data.Add(ApplicationDataIndex.ProjectName, binProgramFileHandler.ProjectName);
-                data.Add(ApplicationDataIndex.CompileTime, binProgramFileHandler.CompileTime);
-                data.Add(ApplicationDataIndex.TargetId, binProgramFileHandler.TargetId.ToString(CultureInfo.InvariantCulture));
-                data.Add(ApplicationDataIndex.CountUnits, binProgramFileHandler.CountUnits.ToString(CultureInfo.InvariantCulture));
+                data.Add(ApplicationDataIndex.BinProgramProjectName, binProgramFileHandler.ProjectName);
+                data.Add(ApplicationDataIndex.BinProgramCompileInfo, binProgramFileHandler.CompileTime);
+                data.Add(ApplicationDataIndex.BinProgramTarget, binProgramFileHandler.TargetId.ToString(CultureInfo.InvariantCulture));
+                data.Add(ApplicationDataIndex.BinProgramUnits, binProgramFileHandler.CountUnits.ToString(CultureInfo.InvariantCulture));
                 // DLAddress must be stored before the Device entry, because TargetInfo reads it
                 // back from data.
-                data.Add(ApplicationDataIndex.DLAddress, binProgramFileHandler.DlAddress.ToString(CultureInfo.InvariantCulture));
+                data.Add(ApplicationDataIndex.BinProgramDownloadAddress, binProgramFileHandler.DlAddress.ToString(CultureInfo.InvariantCulture));
                 // Null when the download address is not one of the known values; the display then
                 // shows no device text.
-                data.Add(ApplicationDataIndex.Device, TargetInfo?.DisplayInfo);
+                data.Add(ApplicationDataIndex.BinProgramTargetSystemName, TargetInfo?.DisplayInfo);
             } else {
                 FileStateErrorIndex = (int)TechnologyErrorcodes.ParseError;
             }
@@ -264,47 +264,47 @@ namespace Lanrovel.Implementations.ApplicationData {
         private ReadOnlyCollection<IApplicationFileDisplayData> GetFileInfoData() {
             var outputCollection = new List<IApplicationFileDisplayData>();
             if (data != null) {
-                var temporaryApplicationFileDisplayData = SetDataText(ApplicationDataIndex.NameWithoutPath);
+                var temporaryApplicationFileDisplayData = SetDataText(ApplicationDataIndex.FileName);
                 if (temporaryApplicationFileDisplayData != null) {
                     outputCollection.Add(temporaryApplicationFileDisplayData);
                 }
 
-                temporaryApplicationFileDisplayData = SetDataText(ApplicationDataIndex.NameWithPath);
+                temporaryApplicationFileDisplayData = SetDataText(ApplicationDataIndex.FilePath);
                 if (temporaryApplicationFileDisplayData != null) {
                     outputCollection.Add(temporaryApplicationFileDisplayData);
                 }
 
-                temporaryApplicationFileDisplayData = SetDataText(ApplicationDataIndex.Date);
+                temporaryApplicationFileDisplayData = SetDataText(ApplicationDataIndex.FileCreationDate);
                 if (temporaryApplicationFileDisplayData != null) {
                     outputCollection.Add(temporaryApplicationFileDisplayData);
                 }
 
-                temporaryApplicationFileDisplayData = SetDataText(ApplicationDataIndex.ProjectName);
+                temporaryApplicationFileDisplayData = SetDataText(ApplicationDataIndex.BinProgramProjectName);
                 if (temporaryApplicationFileDisplayData != null) {
                     outputCollection.Add(temporaryApplicationFileDisplayData);
                 }
 
-                temporaryApplicationFileDisplayData = SetDataText(ApplicationDataIndex.CompileTime);
+                temporaryApplicationFileDisplayData = SetDataText(ApplicationDataIndex.BinProgramCompileInfo);
                 if (temporaryApplicationFileDisplayData != null) {
                     outputCollection.Add(temporaryApplicationFileDisplayData);
                 }
 
-                temporaryApplicationFileDisplayData = SetDataText(ApplicationDataIndex.TargetId);
+                temporaryApplicationFileDisplayData = SetDataText(ApplicationDataIndex.BinProgramTarget);
                 if (temporaryApplicationFileDisplayData != null) {
                     outputCollection.Add(temporaryApplicationFileDisplayData);
                 }
 
-                temporaryApplicationFileDisplayData = SetDataText(ApplicationDataIndex.CountUnits);
+                temporaryApplicationFileDisplayData = SetDataText(ApplicationDataIndex.BinProgramUnits);
                 if (temporaryApplicationFileDisplayData != null) {
                     outputCollection.Add(temporaryApplicationFileDisplayData);
                 }
 
-                temporaryApplicationFileDisplayData = SetDataText(ApplicationDataIndex.DLAddress);
+                temporaryApplicationFileDisplayData = SetDataText(ApplicationDataIndex.BinProgramDownloadAddress);
                 if (temporaryApplicationFileDisplayData != null) {
                     outputCollection.Add(temporaryApplicationFileDisplayData);
                 }
 
-                temporaryApplicationFileDisplayData = SetDataText(ApplicationDataIndex.Device);
+                temporaryApplicationFileDisplayData = SetDataText(ApplicationDataIndex.BinProgramTargetSystemName);
                 if (temporaryApplicationFileDisplayData != null) {
                     outputCollection.Add(temporaryApplicationFileDisplayData);
                 }
@@ -408,7 +408,7 @@ namespace Lanrovel.Implementations.ApplicationData {
                 var lxdService = Engineering.SystemManager.GetService<Engineering.Device.Contracts.Services.ILxdDescriptionManager>();
                 var deviceDescriptionManager = Engineering.SystemManager.GetService<Engineering.Device.Contracts.Services.IDescriptionManager>();
 
-                var projectName = GetDataText(ApplicationDataIndex.ProjectName);
+                var projectName = GetDataText(ApplicationDataIndex.BinProgramProjectName);
 
                 foreach (var deviceCandidate in deviceDescriptionManager.DeviceDescriptions) {
                     var lxd = lxdService.GetLxd(deviceCandidate);
@@ -481,7 +481,7 @@ namespace Lanrovel.Implementations.ApplicationData {
                 var target = new TargetInfo();
                 // The download address picks the controller family; for example 0x60000 (393216)
                 // gives the 9300 Servo PLC.
-                switch (Convert.ToInt32(GetDataText(ApplicationDataIndex.DLAddress), CultureInfo.InvariantCulture)) {
+                switch (Convert.ToInt32(GetDataText(ApplicationDataIndex.BinProgramDownloadAddress), CultureInfo.InvariantCulture)) {
                     case 0x60000:
                         target.DisplayInfo = "9300 Servo PLC";
                         target.TargetType = "9300I_";

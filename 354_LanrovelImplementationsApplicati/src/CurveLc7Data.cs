@@ -100,7 +100,7 @@ namespace Lanrovel.Implementations.ApplicationData
           return new Result<int>((int)ApplicationDataFileError.AlreadyExistingBoot, result);
         if(data.DataType.Index == ApplicationIndexes.Cfc)
           return new Result<int>((int)ApplicationDataFileError.AlreadyExistingCfc, result);
-        if(data.DataType.Index == ApplicationIndexes.Loader)
+        if(data.DataType.Index == ApplicationIndexes.LflApplication)
           return new Result<int>((int)ApplicationDataFileError.AlreadyExistingLoader, result);
         if(data.DataType.Index == ApplicationIndexes.CurveData)
           return new Result<int>((int)ApplicationDataFileError.AlreadyExistingCurveData, result);
@@ -250,13 +250,13 @@ namespace Lanrovel.Implementations.ApplicationData
           temporaryFileInfo.Add(actualData);
         }
 
-        actualData = this.SetDataText(ApplicationDataIndex.FileNameWithPath);
+        actualData = this.SetDataText(ApplicationDataIndex.FilePath);
 
         if (actualData != null)
         {
           temporaryFileInfo.Add(actualData);
         }
-        actualData = this.SetDataText(ApplicationDataIndex.TimeStamp);
+        actualData = this.SetDataText(ApplicationDataIndex.FileCreationDate);
 
         if (actualData != null)
         {
@@ -276,14 +276,14 @@ namespace Lanrovel.Implementations.ApplicationData
         return false;
 
       this.data.Add(ApplicationDataIndex.FileName, info.Name);
-      this.data.Add(ApplicationDataIndex.FileNameWithPath, info.FullName);
+      this.data.Add(ApplicationDataIndex.FilePath, info.FullName);
 
       DateTime creationTime = File.GetCreationTime(info.FullName);
 
       String TimeString = String.Format(CultureSettings.RegionalSettings, "{0:D2}.{1:D2}.{2:D4} {3:D2}:{4:D2}", creationTime.Day, creationTime.Month, creationTime.Year, creationTime.Hour, creationTime.Minute);
 
 
-      this.data.Add(ApplicationDataIndex.TimeStamp, TimeString);
+      this.data.Add(ApplicationDataIndex.FileCreationDate, TimeString);
 
       return true;
     }

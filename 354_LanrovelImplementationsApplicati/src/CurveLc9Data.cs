@@ -389,8 +389,8 @@ namespace Lanrovel.Implementations.ApplicationData
             // missing file leaves an empty data dictionary, not null.
             this.FullFileName = fileName;
             this.DataType.Name = "LC9 curve file";
-            this.DataType.Index = ApplicationIndexes.CurveLc9FileIndex;
-            this.DataType.InternalIndex = ApplicationIndexes.CurveLc9FileIndex;
+            this.DataType.Index = ApplicationIndexes.LC9Curve;
+            this.DataType.InternalIndex = ApplicationIndexes.LC9Curve;
             this.DataType.Extension = "lc97";
             // The bool result is discarded, so a missing file only shows up as empty file info and
             // null data texts.
@@ -428,24 +428,24 @@ namespace Lanrovel.Implementations.ApplicationData
 
             /* load curve file data into the data dictionary */
             this.data.Add(ApplicationDataIndex.FileName, diskFileInfo.Name);
-            this.data.Add(ApplicationDataIndex.FileLocation, diskFileInfo.FullName);
+            this.data.Add(ApplicationDataIndex.FilePath, diskFileInfo.FullName);
             // This uses the creation time from the file system, not the header Timestamp; both are
             // stored under different keys.
             DateTime fileTimestamp = System.IO.File.GetCreationTime(diskFileInfo.FullName);
             // Day first, then month, year, hour and minute, all zero-padded: for example 5 March
             // 2021 at 09:07 gives "05.03.2021 09:07".
             string timestamp = string.Format(CultureSettings.RegionalSettings, "{0:D2}.{1:D2}.{2:D4} {3:D2}:{4:D2}", fileTimestamp.Day, fileTimestamp.Month, fileTimestamp.Year, fileTimestamp.Hour, fileTimestamp.Minute);
-            this.data.Add(ApplicationDataIndex.CreationTime, timestamp);
+            this.data.Add(ApplicationDataIndex.FileCreationDate, timestamp);
             // Header numbers use invariant culture, so the stored text does not depend on the
             // regional settings used for the date.
-            this.data.Add(ApplicationDataIndex.FileTypeNr, sc19.DataType.ToString(CultureInfo.InvariantCulture));
-            this.data.Add(ApplicationDataIndex.Version, sc19.Version.ToString(CultureInfo.InvariantCulture));
-            this.data.Add(ApplicationDataIndex.RealSize, sc19.RealSize.ToString(CultureInfo.InvariantCulture));
-            this.data.Add(ApplicationDataIndex.Timestamp, sc19.Timestamp.ToString(CultureInfo.InvariantCulture));
-            this.data.Add(ApplicationDataIndex.LicenseInfo, sc19.LicenseInfo.ToString(CultureInfo.InvariantCulture));
+            this.data.Add(ApplicationDataIndex.LCCurveFileType, sc19.DataType.ToString(CultureInfo.InvariantCulture));
+            this.data.Add(ApplicationDataIndex.LCCurveDataFormatVersion, sc19.Version.ToString(CultureInfo.InvariantCulture));
+            this.data.Add(ApplicationDataIndex.LCCurveDataRealSize, sc19.RealSize.ToString(CultureInfo.InvariantCulture));
+            this.data.Add(ApplicationDataIndex.LCCurveTimeStamp, sc19.Timestamp.ToString(CultureInfo.InvariantCulture));
+            this.data.Add(ApplicationDataIndex.LCCurveLicenseInfo, sc19.LicenseInfo.ToString(CultureInfo.InvariantCulture));
             // SymbolicName can be null when the header ended early; a null value is still added,
             // and a lookup then returns it.
-            this.data.Add(ApplicationDataIndex.SymbolicName, sc19.SymbolicName);
+            this.data.Add(ApplicationDataIndex.LCCurveSymbolicName, sc19.SymbolicName);
 
             return true;
         }
@@ -468,49 +468,49 @@ namespace Lanrovel.Implementations.ApplicationData
                     fileInfoData.Add(data);
                 }
 
-                data = this.SetDataText(ApplicationDataIndex.FileLocation);
+                data = this.SetDataText(ApplicationDataIndex.FilePath);
                 if (data != null)
                 {
                     fileInfoData.Add(data);
                 }
 
-                data = this.SetDataText(ApplicationDataIndex.CreationTime);
+                data = this.SetDataText(ApplicationDataIndex.FileCreationDate);
                 if (data != null)
                 {
                     fileInfoData.Add(data);
                 }
 
-                data = this.SetDataText(ApplicationDataIndex.FileTypeNr);
+                data = this.SetDataText(ApplicationDataIndex.LCCurveFileType);
                 if (data != null)
                 {
                     fileInfoData.Add(data);
                 }
 
-                data = this.SetDataText(ApplicationDataIndex.Version);
+                data = this.SetDataText(ApplicationDataIndex.LCCurveDataFormatVersion);
                 if (data != null)
                 {
                     fileInfoData.Add(data);
                 }
 
-                data = this.SetDataText(ApplicationDataIndex.RealSize);
+                data = this.SetDataText(ApplicationDataIndex.LCCurveDataRealSize);
                 if (data != null)
                 {
                     fileInfoData.Add(data);
                 }
 
-                data = this.SetDataText(ApplicationDataIndex.Timestamp);
+                data = this.SetDataText(ApplicationDataIndex.LCCurveTimeStamp);
                 if (data != null)
                 {
                     fileInfoData.Add(data);
                 }
 
-                data = this.SetDataText(ApplicationDataIndex.LicenseInfo);
+                data = this.SetDataText(ApplicationDataIndex.LCCurveLicenseInfo);
                 if (data != null)
                 {
                     fileInfoData.Add(data);
                 }
 
-                data = this.SetDataText(ApplicationDataIndex.SymbolicName);
+                data = this.SetDataText(ApplicationDataIndex.LCCurveSymbolicName);
                 if (data != null)
                 {
                     fileInfoData.Add(data);

@@ -11,6 +11,7 @@ namespace Lanrovel.Implementations.ApplicationData
     using Model.Device;
     using Model.Device.Identification;
     using Model.ProjectManager;
+    using Gui.FunctionExtensions;
 
     /// <summary>
     /// Information provider for describing the LDA (Lanrovel Device Archive).
@@ -141,7 +142,7 @@ namespace Lanrovel.Implementations.ApplicationData
                 var functionStrategyParameterization =
                     SystemManager.FunctionStrategyManager.GetFunctionStrategy<IIdentificationObjectsFunctionExtension>(device);
 
-                IResult<Version> onlineResult = functionStrategyParameterization?.ReadFirmwareVersion(ParameterValueDataSource.WorkingStoreParameters);
+                IResult<Version> onlineResult = functionStrategyParameterization?.ReadFirmwareVersion(ParameterValueDataSource.Device);
 
                 if (onlineResult != null && !onlineResult.HasError)
                 {

@@ -49,7 +49,7 @@ namespace Lanrovel.Implementations.ApplicationData
 					{
 						SystemManager.InjectServices(this);
 					}
-					catch (ResolutionFailedException)
+					catch (global::Unity.ResolutionFailedException)
 					{
 						return null;
 					}
@@ -154,13 +154,13 @@ namespace Lanrovel.Implementations.ApplicationData
 			{
 				if (!adf.Equals(this))
 				{
-					if (adf.DataType.Index == ApplicationIndexes.PARA)
+					if (adf.DataType.Index == ApplicationIndexes.ParameterData)
 						return new Result<int>(2, res);
 
-					if (adf.DataType.Index == ApplicationIndexes.GDC)
+					if (adf.DataType.Index == ApplicationIndexes.GdcParameter)
 						return new Result<int>(6, res);
 
-					if (adf.DataType.Index == ApplicationIndexes.BIN)
+					if (adf.DataType.Index == ApplicationIndexes.BinProgram)
 					{
 						var desc = ((IApplicationDataFileBin)adf).DeviceDescription;
 						if (desc != null)
@@ -169,12 +169,12 @@ namespace Lanrovel.Implementations.ApplicationData
 							// Ids are compared after FormatPdbId, so "PDB" prefix, length beyond
 							// 14 characters and trailing blanks do not count. If this file has no
 							// Pdb entry, FormatPdbId receives null.
-							if (String.Compare(FormatPdbId(GetDataText(ApplicationDataIndex.Pdb)), FormatPdbId(pdb), StringComparison.OrdinalIgnoreCase) != 0)
+							if (String.Compare(FormatPdbId(GetDataText(ApplicationDataIndex.ParameterFileInfoPdbId)), FormatPdbId(pdb), StringComparison.OrdinalIgnoreCase) != 0)
 							{
 								// res carries the BIN drive id first and this file's id second for
 								// the message; it stays two nulls for codes 2 and 6.
 								res[0] = FormatPdbId(pdb);
-								res[1] = FormatPdbId(GetDataText(ApplicationDataIndex.Pdb));
+								res[1] = FormatPdbId(GetDataText(ApplicationDataIndex.ParameterFileInfoPdbId));
 								return new Result<int>(5003, res);
 							}
 						}
@@ -210,7 +210,7 @@ namespace Lanrovel.Implementations.ApplicationData
 				if (adf.DataType.Index == ApplicationIndexes.OLD_ENCODER_COM)
 					foundCom = true;
 
-				if (adf.DataType.Index == ApplicationIndexes.BIN)
+				if (adf.DataType.Index == ApplicationIndexes.BinProgram)
 					foundBin = true;
 			}
 
@@ -229,8 +229,8 @@ namespace Lanrovel.Implementations.ApplicationData
 			FullFileName = fileName;
 
 			DataType.Name = "GDC parameter data file";
-			DataType.Index = ApplicationIndexes.GDC;
-			DataType.InternalIndex = ApplicationIndexes.GDC;
+			DataType.Index = ApplicationIndexes.GdcParameter;
+			DataType.InternalIndex = ApplicationIndexes.GdcParameter;
 			DataType.Extension = "gdc";
 			Source = GdcDataSource.None;
 			LoadLanrovelDefault = null;
@@ -247,7 +247,7 @@ namespace Lanrovel.Implementations.ApplicationData
 
 			// Motor exclusion is offered only for old-style files, and only when code 58 of the
 			// matching description is writable; other sources keep false.
-			if (Source == GdcDataSource.Old)
+			if (Source == GdcDataSource.GdcOrEqual)
 			{
 				HasExcludeMotorParameter = IsC58Writable;
 				return;
@@ -286,7 +286,7 @@ namespace Lanrovel.Implementations.ApplicationData
 		{
 			get
 			{
-				return Source == GdcDataSource.BigStuff ? ParameterChangeTypes.No : ParameterChangeTypes.Yes;
+				return Source == GdcDataSource.EngineerEasyStarterOrEqual ? ParameterChangeTypes.None : ParameterChangeTypes.MotorCommunication;
 			}
 		}
 
@@ -294,7 +294,7 @@ namespace Lanrovel.Implementations.ApplicationData
 		{
 			get
 			{
-				return ParameterChangeable == ParameterChangeTypes.Yes;
+				return ParameterChangeable == ParameterChangeTypes.MotorCommunication;
 			}
 		}
 
@@ -319,36 +319,36 @@ namespace Lanrovel.Implementations.ApplicationData
 			{
 				// Set gdc file data
 				data.Add(ApplicationDataIndex.FileName, fi.Name);
-				data.Add(ApplicationDataIndex.FullFileName, fi.FullName);
+				data.Add(ApplicationDataIndex.FilePath, fi.FullName);
 				DateTime dt = File.GetCreationTime(fi.FullName);
 				// Produces "dd.MM.yyyy HH:mm", e.g. 5 March 2021 at 09:07 gives "05.03.2021
 				// 09:07"; this is the creation time, not the last write time.
 				String date = String.Format(CultureSettings.RegionalSettings,
 											"{0:D2}.{1:D2}.{2:D4} {3:D2}:{4:D2}",
 											dt.Day, dt.Month, dt.Year, dt.Hour, dt.Minute);
-				data.Add(ApplicationDataIndex.LastEditedAt, date);
+				data.Add(ApplicationDataIndex.FileCreationDate, date);
 
 
 
 				IParameterFileInfo pdi = ParameterFileManager.ReadParameterFile(fi);
 
 				// Set pdb/ldp  data
-				data.Add(ApplicationDataIndex.DeviceName, pdi.Name);
-				data.Add(ApplicationDataIndex.Pdb, pdi.PdbId);
-				data.Add(ApplicationDataIndex.DescriptionFile, pdi.PdbName);
-				data.Add(ApplicationDataIndex.ParameterValueCount, pdi.ParameterValueCount.ToString(CultureInfo.InvariantCulture));
+				data.Add(ApplicationDataIndex.ParameterFileInfoName, pdi.Name);
+				data.Add(ApplicationDataIndex.ParameterFileInfoPdbId, pdi.PdbId);
+				data.Add(ApplicationDataIndex.ParameterFileInfoPdbName, pdi.PdbName);
+				data.Add(ApplicationDataIndex.ParameterFileInfoValueCount, pdi.ParameterValueCount.ToString(CultureInfo.InvariantCulture));
 
 				// Both suffix checks run in order, so a name ending in "pdb" wins over one ending
 				// in "ldp" only if both apply; the device-name test below runs only when neither
 				// suffix matched.
 				if (pdi.PdbName.EndsWith("ldp", StringComparison.OrdinalIgnoreCase))
 				{
-					Source = GdcDataSource.BigStuff;
+					Source = GdcDataSource.EngineerEasyStarterOrEqual;
 				}
 
 				if (pdi.PdbName.EndsWith("pdb", StringComparison.OrdinalIgnoreCase))
 				{
-					Source = GdcDataSource.Old;
+					Source = GdcDataSource.GdcOrEqual;
 				}
 
 				if (Source == GdcDataSource.None)
@@ -359,7 +359,7 @@ namespace Lanrovel.Implementations.ApplicationData
 						pdi.Name.Contains("9400") ||
 						pdi.Name.Contains("i950"))
 					{
-						Source = GdcDataSource.BigStuff;
+						Source = GdcDataSource.EngineerEasyStarterOrEqual;
 					}
 				}
 
@@ -369,12 +369,12 @@ namespace Lanrovel.Implementations.ApplicationData
 					if (pdi.LoadLanrovelDefaultSetting.Value)
 					{
 						LoadLanrovelDefault = true;
-						data.Add(ApplicationDataIndex.ExcludeLanrovelDefaultInfo, "1");
+						data.Add(ApplicationDataIndex.LoadLanrovelDefaultSettings, "1");
 					}
 					else
 					{
 						LoadLanrovelDefault = false;
-						data.Add(ApplicationDataIndex.ExcludeLanrovelDefaultInfo, "0");
+						data.Add(ApplicationDataIndex.LoadLanrovelDefaultSettings, "0");
 					}
 				}
 			}
@@ -384,16 +384,16 @@ namespace Lanrovel.Implementations.ApplicationData
 		{
 			// Source is a non-nullable value, so only the comparison with Old can fail here.
 			var source = Source as GdcDataSource?;
-			if (source == null || source != GdcDataSource.Old) // if not old pdb do nothing
+			if (source == null || source != GdcDataSource.GdcOrEqual) // if not old pdb do nothing
 				return false;
-			if (!data.ContainsKey(ApplicationDataIndex.FullFileName)) // if full file name is not available do nothing
+			if (!data.ContainsKey(ApplicationDataIndex.FilePath)) // if full file name is not available do nothing
 				return false;
-			if (!data.ContainsKey(ApplicationDataIndex.DescriptionFile)) // if descriptionfile name is not available do nothing
+			if (!data.ContainsKey(ApplicationDataIndex.ParameterFileInfoPdbName)) // if descriptionfile name is not available do nothing
 				return false;
-			if (!data.ContainsKey(ApplicationDataIndex.Pdb)) // drive must exists
+			if (!data.ContainsKey(ApplicationDataIndex.ParameterFileInfoPdbId)) // drive must exists
 				return false;
 
-			var gdc = new FileInfo(data[ApplicationDataIndex.FullFileName]);
+			var gdc = new FileInfo(data[ApplicationDataIndex.FilePath]);
 			if (gdc.Directory != null)
 			{
 				var packageFilesAvailable = false;
@@ -401,10 +401,10 @@ namespace Lanrovel.Implementations.ApplicationData
 				{
 					// Matching is by substring of the stored description file text, which may list
 					// several names; the parsed PDB id must then match exactly, case-sensitive.
-					if (data[ApplicationDataIndex.DescriptionFile].Contains(pdb.Name))
+					if (data[ApplicationDataIndex.ParameterFileInfoPdbName].Contains(pdb.Name))
 					{
 						var drive = GetPdbIdPParser(pdb);
-						if (!string.IsNullOrEmpty(drive) && string.CompareOrdinal(drive, data[ApplicationDataIndex.Pdb]) == 0)
+						if (!string.IsNullOrEmpty(drive) && string.CompareOrdinal(drive, data[ApplicationDataIndex.ParameterFileInfoPdbId]) == 0)
 						// found the pdb file for the gdc file
 						{
 							if (pdb.DirectoryName != null)
@@ -416,21 +416,21 @@ namespace Lanrovel.Implementations.ApplicationData
 								{
 									case ImportResult.Success:
 										break;
-									case ImportResult.Stop:
+									case ImportResult.Failed:
 										if (!string.IsNullOrEmpty(importResult.ErrorMessage))
-											data.Add(ApplicationDataIndex.IncludedSocSafetyDataInfo, importResult.ErrorMessage);
+											data.Add(ApplicationDataIndex.PdbInstalled, importResult.ErrorMessage);
 										break;
 									default:
 										if (ModuleRepository.GetInstallationState(createdPackage).IsInstalled)
 											// the new created package file is already installed, just add the name in the list
-											data.Add(ApplicationDataIndex.IncludedSocSafetyDataInfo, createdPackage.PackageManifest.PackageName.Text);
+											data.Add(ApplicationDataIndex.PdbInstalled, createdPackage.PackageManifest.PackageName.Text);
 										else // install the package
 										{
 											// The description index is reloaded by the constructor
 											// only when this returns true, so an already-installed
 											// package adds a display entry but triggers no reload.
 											var installedfile = ModuleRepository.InstallPackage(createdPackage, pdb.FullName);
-											data.Add(ApplicationDataIndex.IncludedSocSafetyDataInfo, string.IsNullOrEmpty(installedfile) ? pdb.Name : installedfile);
+											data.Add(ApplicationDataIndex.PdbInstalled, string.IsNullOrEmpty(installedfile) ? pdb.Name : installedfile);
 											packageFilesAvailable = true;
 										}
 										break;
@@ -487,28 +487,28 @@ namespace Lanrovel.Implementations.ApplicationData
 				ApplicationFileDisplayData temp = SetDataText(ApplicationDataIndex.FileName);
 				if (temp != null)
 					list.Add(temp);
-				temp = SetDataText(ApplicationDataIndex.FullFileName);
+				temp = SetDataText(ApplicationDataIndex.FilePath);
 				if (temp != null)
 					list.Add(temp);
-				temp = SetDataText(ApplicationDataIndex.LastEditedAt);
+				temp = SetDataText(ApplicationDataIndex.FileCreationDate);
 				if (temp != null)
 					list.Add(temp);
-				temp = SetDataText(ApplicationDataIndex.DeviceName);
+				temp = SetDataText(ApplicationDataIndex.ParameterFileInfoName);
 				if (temp != null)
 					list.Add(temp);
-				temp = SetDataText(ApplicationDataIndex.DescriptionFile);
+				temp = SetDataText(ApplicationDataIndex.ParameterFileInfoPdbName);
 				if (temp != null)
 					list.Add(temp);
-				temp = SetDataText(ApplicationDataIndex.Pdb);
+				temp = SetDataText(ApplicationDataIndex.ParameterFileInfoPdbId);
 				if (temp != null)
 					list.Add(temp);
-				temp = SetDataText(ApplicationDataIndex.ParameterValueCount);
+				temp = SetDataText(ApplicationDataIndex.ParameterFileInfoValueCount);
 				if (temp != null)
 					list.Add(temp);
-				temp = SetDataText(ApplicationDataIndex.IncludedSocSafetyDataInfo);
+				temp = SetDataText(ApplicationDataIndex.PdbInstalled);
 				if (temp != null)
 					list.Add(temp);
-				temp = SetDataText(ApplicationDataIndex.ExcludeLanrovelDefaultInfo);
+				temp = SetDataText(ApplicationDataIndex.LoadLanrovelDefaultSettings);
 				if (temp != null)
 					list.Add(temp);
 			}
@@ -563,7 +563,7 @@ namespace Lanrovel.Implementations.ApplicationData
 				var ldm = SystemManager.GetService<ILxdDescriptionManager>();
 				var ds = SystemManager.GetService<IDescriptionManager>();
 
-				var pdbFile = GetDataText(ApplicationDataIndex.DescriptionFile);
+				var pdbFile = GetDataText(ApplicationDataIndex.ParameterFileInfoPdbName);
 
 				if (string.IsNullOrEmpty(pdbFile)) // we have no file name we return true;
 				{

@@ -52,14 +52,14 @@ namespace Lanrovel.Implementations.ApplicationData
         {
             FullFileName = fileName;
             DataType.Name = "Device application";
-            DataType.Index = ApplicationIndexes.DeviceApplications;
+            DataType.Index = ApplicationIndexes.LdaArchive;
             // This reads ApplicationDataAbstractFiles before SetFileData runs, so the archive is
             // opened here once already. FullFileName must be set first or the getter returns null
             // and the index stays DeviceApplications. fileCaching is still false at this point, so
             // this read is never served from the cache.
-            dataType.InternalIndex = SetInternalApplicationIndex(ApplicationIndexes.DeviceApplications);
+            dataType.InternalIndex = SetInternalApplicationIndex(ApplicationIndexes.LdaArchive);
             DataType.Extension = "lda";
-            CurrentVersionDoesNotSupportThisDownload = VersionInCompatibleReasons.OK;
+            CurrentVersionDoesNotSupportThisDownload = VersionInCompatibleReasons.None;
             SetFileData(fileName);
         }
 
@@ -69,7 +69,7 @@ namespace Lanrovel.Implementations.ApplicationData
         /// </summary>
         private ApplicationIndexes SetInternalApplicationIndex(ApplicationIndexes originApplicationIndex)
         {
-            if (originApplicationIndex == ApplicationIndexes.DeviceApplications)
+            if (originApplicationIndex == ApplicationIndexes.LdaArchive)
             {
                 var appDataFiles = ApplicationDataAbstractFiles;
                 if (appDataFiles != null && appDataFiles.Count == 0)
@@ -106,7 +106,7 @@ namespace Lanrovel.Implementations.ApplicationData
                 {
                     return null;
                 }
-                var files = applicationBuilder.GetFiles(ldaFile, Lanrovel.Engineering.DeviceApplication.Contracts.Model.FileType.None);
+                var files = applicationBuilder.GetFiles(ldaFile, Lanrovel.Engineering.DeviceApplication.Contracts.Model.FileType.LoadFile);
                 var filesReturn = new List<string>();
                 foreach (var file in files)
                 {
@@ -129,7 +129,7 @@ namespace Lanrovel.Implementations.ApplicationData
         {
             var files = new List<AbstractFile>();
             IEnumerable<Lanrovel.Engineering.DeviceApplication.Contracts.Model.IFileInformation> filesRead = deviceApplicationBuilder.GetFiles(deviceApplication,
-                Lanrovel.Engineering.DeviceApplication.Contracts.Model.FileType.None);
+                Lanrovel.Engineering.DeviceApplication.Contracts.Model.FileType.LoadFile);
             // use memory file folder because there is a problem in FetchResult to read MemoryFile from current folder
             var memFolder = new MemoryFolder();
             foreach (var file in filesRead)
@@ -274,7 +274,7 @@ namespace Lanrovel.Implementations.ApplicationData
         {
             var files = new Dictionary<AbstractFile, string>();
             foreach (Lanrovel.Engineering.DeviceApplication.Contracts.Model.IFileInformation file in
-                deviceApplicationBuilder.GetFiles(deviceApplication, Lanrovel.Engineering.DeviceApplication.Contracts.Model.FileType.Safety))
+                deviceApplicationBuilder.GetFiles(deviceApplication, Lanrovel.Engineering.DeviceApplication.Contracts.Model.FileType.SafetyFile))
             {
                 string transferName;
                 if ((string.Compare(file.FileName, "Loader.pwd", StringComparison.OrdinalIgnoreCase) != 0) && 
@@ -354,9 +354,9 @@ namespace Lanrovel.Implementations.ApplicationData
             {
                 switch (content.CurrentVersionDoesNotSupportThisDownload)
                 {
-                    case VersionInCompatibleReasons.OK:
+                    case VersionInCompatibleReasons.None:
                         break;
-                    case VersionInCompatibleReasons.S900VersionToLow:
+                    case VersionInCompatibleReasons.WithoutSafetyNotSupported:
                         replaceParam[0] = content.FullFileName;
                         replaceParam[1] = string.Empty;
                         return new Result<int>(14, replaceParam);
@@ -543,30 +543,30 @@ namespace Lanrovel.Implementations.ApplicationData
             // Each key is added at most once. Dictionary.Add throws on a duplicate, so adding a
             // key a second time would make the constructor fail.
             data.Add(ApplicationDataIndex.FileName, fi.Name);
-            data.Add(ApplicationDataIndex.FullPath, fi.FullName);
+            data.Add(ApplicationDataIndex.FilePath, fi.FullName);
             var d = File.GetCreationTime(fi.FullName);
             // Formatted as day.month.year hour:minute with zero padding, e.g. 05.03.2021 09:07.
             var datetime = string.Format(CultureSettings.RegionalSettings, "{0:D2}.{1:D2}.{2:D4} {3:D2}:{4:D2}", d.Day, d.Month, d.Year,
                 d.Hour, d.Minute);
-            data.Add(ApplicationDataIndex.DateTime, datetime);
+            data.Add(ApplicationDataIndex.FileCreationDate, datetime);
             bool is900App = false;
             if (handler.Ident != null)
             {
-                data.Add(ApplicationDataIndex.IdentFirmware, handler.Ident.IdentFirmware);
-                data.Add(ApplicationDataIndex.IdentSlot1, handler.Ident.IdentModuleSlot1);
-                data.Add(ApplicationDataIndex.IdentSlot2, handler.Ident.IdentModuleSlot2);
-                data.Add(ApplicationDataIndex.IdentMemory, handler.Ident.IdentMemoryModule);
-                data.Add(ApplicationDataIndex.IdentSafety, handler.Ident.IdentSafetyModule);
+                data.Add(ApplicationDataIndex.LorlatixLoaderIdentFirmware, handler.Ident.IdentFirmware);
+                data.Add(ApplicationDataIndex.LorlatixLoaderIdentModuleSlot1, handler.Ident.IdentModuleSlot1);
+                data.Add(ApplicationDataIndex.LorlatixLoaderIdentModuleSlot2, handler.Ident.IdentModuleSlot2);
+                data.Add(ApplicationDataIndex.LorlatixLoaderIdentMemoryModule, handler.Ident.IdentMemoryModule);
+                data.Add(ApplicationDataIndex.LorlatixLoaderIdentSafetyModule, handler.Ident.IdentSafetyModule);
                 // other descriptions
                 if (handler.Ident.ApplicationCredit >= 0)
                 {
-                    data.Add(ApplicationDataIndex.ApplicationCredit,
+                    data.Add(ApplicationDataIndex.LorlatixLoaderApplicationCredit,
                         handler.Ident.ApplicationCredit.ToString(CultureInfo.InvariantCulture));
                 }
             }
             if (handler.FileListInfo != null)
             {
-                data.Add(ApplicationDataIndex.ApplicationName, handler.FileListInfo.ApplicationName);
+                data.Add(ApplicationDataIndex.LorlatixLoaderApplicationName, handler.FileListInfo.ApplicationName);
             }
             if (handler.Ident != null)
             {
@@ -579,42 +579,42 @@ namespace Lanrovel.Implementations.ApplicationData
                     is900App = true;
                     versionString = Geti900VersionString(handler.Ident.IdentFirmware, versionString);
                 }
-                data.Add(ApplicationDataIndex.FirmwareVersion, versionString);
+                data.Add(ApplicationDataIndex.LorlatixLoaderFirmwareVersion, versionString);
                 if (!string.IsNullOrEmpty(handler.Ident.ModuleSlot1Version))
                 {
-                    data.Add(ApplicationDataIndex.IdentSlot1Version, handler.Ident.ModuleSlot1Version);
+                    data.Add(ApplicationDataIndex.LorlatixLoaderModuleSlot1Version, handler.Ident.ModuleSlot1Version);
                 }
             }
             if (handler.ParamSet != null)
             {
-                data.Add(ApplicationDataIndex.IncludesCommunication,
+                data.Add(ApplicationDataIndex.LorlatixLoaderParameterSetContainsCommunication,
                     handler.ParamSet.ParamsetContainsCommunication.ToString(CultureInfo.InvariantCulture));
-                data.Add(ApplicationDataIndex.IncludesMotor,
+                data.Add(ApplicationDataIndex.LorlatixLoaderParameterSetContainsMotor,
                     handler.ParamSet.ParamsetContainsMotor.ToString(CultureInfo.InvariantCulture));
             }
             if (handler.FileListInfo != null)
             {
-                data.Add(ApplicationDataIndex.NumberOfFiles,
+                data.Add(ApplicationDataIndex.LorlatixLoaderNumberOfFiles,
                     handler.FileListInfo.NumberOfFiles.ToString(CultureInfo.InvariantCulture));
             }
             if (handler.CurveData != null)
             {
                 if (handler.CurveData.ContainsCurveData)
                 {
-                    data.Add(ApplicationDataIndex.CurveFilePasswordDependend,
+                    data.Add(ApplicationDataIndex.LorlatixLoaderCurvePasswordDependent,
                         handler.CurveData.CurvePasswordDependend.ToString(CultureInfo.InvariantCulture));
-                    data.Add(ApplicationDataIndex.CurveFileMemoryDependend,
+                    data.Add(ApplicationDataIndex.LorlatixLoaderCurveMemoryModuleDependent,
                         handler.CurveData.CurveMemoryModuleDependend.ToString(CultureInfo.InvariantCulture));
-                    data.Add(ApplicationDataIndex.CurveFileMemoryDependendSerialNumber,
+                    data.Add(ApplicationDataIndex.LorlatixLoaderCurveMemoryModuleSerialNumber,
                         handler.CurveData.CurveMemoryModuleSerialNumber);
-                    data.Add(ApplicationDataIndex.CurveFileGuid, handler.CurveData.CurveFileGuid);
-                    data.Add(ApplicationDataIndex.CurveFileMechanicalDataName,
+                    data.Add(ApplicationDataIndex.LorlatixLoaderCurveFileGuid, handler.CurveData.CurveFileGuid);
+                    data.Add(ApplicationDataIndex.LorlatixLoaderCurveMechanicalDataName,
                         handler.CurveData.CurveMechanicalDataName);
-                    data.Add(ApplicationDataIndex.CurveFileMechanicalDataNumber,
+                    data.Add(ApplicationDataIndex.LorlatixLoaderCurveMechanicalDataNumber,
                         handler.CurveData.CurveMechanicalDataNumber.ToString(CultureInfo.InvariantCulture));
-                    data.Add(ApplicationDataIndex.CurveFileTimeStamp,
+                    data.Add(ApplicationDataIndex.LorlatixLoaderCurveTimeStamp,
                         handler.CurveData.CurveTimeStamp.ToString(CultureInfo.InvariantCulture));
-                    data.Add(ApplicationDataIndex.CurveFileMinMinMemoryModuleLicence,
+                    data.Add(ApplicationDataIndex.LorlatixLoaderCurveMinMemoryModuleLicence,
                         handler.CurveData.CurveMinMemoryModuleLicence.ToString(CultureInfo.InvariantCulture));
                 }
             }
@@ -634,7 +634,7 @@ namespace Lanrovel.Implementations.ApplicationData
                 if (is900App)
                 {
                     // We allow not to write safe parameters only for 900 applications (FuSW 3.90)
-                    CurrentVersionDoesNotSupportThisDownload = VersionInCompatibleReasons.S900VersionToLow;
+                    CurrentVersionDoesNotSupportThisDownload = VersionInCompatibleReasons.WithoutSafetyNotSupported;
                 }
             }
             // Safety files are listed only when safe parameters are downloaded and the handler
@@ -671,7 +671,7 @@ namespace Lanrovel.Implementations.ApplicationData
 
             // The archive password is checked separately from the handler above. Without a
             // password, the method succeeds only if the error index is zero.
-            PasswordFileHandler temporaryHandler = new PasswordFileHandler(fileName, ApplicationArchiveSubType.Device);
+            PasswordFileHandler temporaryHandler = new PasswordFileHandler(fileName, ApplicationArchiveSubType.DeviceDataset);
             HasPassword = temporaryHandler.HandlerState;
             if (HasPassword == false)
             {
@@ -749,103 +749,103 @@ namespace Lanrovel.Implementations.ApplicationData
                     returnCollection.Add(internalData);
                 }
                 //Full path
-                internalData = SetDataText(ApplicationDataIndex.FullPath);
+                internalData = SetDataText(ApplicationDataIndex.FilePath);
                 if (internalData != null)
                 {
                     returnCollection.Add(internalData);
                 }
                 //Date and Time
-                internalData = SetDataText(ApplicationDataIndex.DateTime);
+                internalData = SetDataText(ApplicationDataIndex.FileCreationDate);
                 if (internalData != null)
                 {
                     returnCollection.Add(internalData);
                 }
                 //Application credit
-                internalData = SetDataText(ApplicationDataIndex.ApplicationCredit);
+                internalData = SetDataText(ApplicationDataIndex.LorlatixLoaderApplicationCredit);
                 if (internalData != null)
                 {
                     returnCollection.Add(internalData);
                 }
                 //Application name
-                internalData = SetDataText(ApplicationDataIndex.ApplicationName);
+                internalData = SetDataText(ApplicationDataIndex.LorlatixLoaderApplicationName);
                 if (internalData != null)
                 {
                     returnCollection.Add(internalData);
                 }
                 //Software version
-                internalData = SetDataText(ApplicationDataIndex.FirmwareVersion);
+                internalData = SetDataText(ApplicationDataIndex.LorlatixLoaderFirmwareVersion);
                 if (internalData != null)
                 {
                     returnCollection.Add(internalData);
                 }
                 //include parameter
-                internalData = SetDataText(ApplicationDataIndex.IncludesCommunication);
+                internalData = SetDataText(ApplicationDataIndex.LorlatixLoaderParameterSetContainsCommunication);
                 if (internalData != null)
                 {
                     returnCollection.Add(internalData);
                 }
                 //Exclude motor data
-                internalData = SetDataText(ApplicationDataIndex.IncludesMotor);
+                internalData = SetDataText(ApplicationDataIndex.LorlatixLoaderParameterSetContainsMotor);
                 if (internalData != null)
                 {
                     returnCollection.Add(internalData);
                 }
                 //Number of files
-                internalData = SetDataText(ApplicationDataIndex.NumberOfFiles);
+                internalData = SetDataText(ApplicationDataIndex.LorlatixLoaderNumberOfFiles);
                 if (internalData != null)
                 {
                     returnCollection.Add(internalData);
                 }
                 //Password dependend
-                internalData = SetDataText(ApplicationDataIndex.CurveFilePasswordDependend);
+                internalData = SetDataText(ApplicationDataIndex.LorlatixLoaderCurvePasswordDependent);
                 if (internalData != null)
                 {
                     returnCollection.Add(internalData);
                 }
                 //Memory modul dependend
-                internalData = SetDataText(ApplicationDataIndex.CurveFileMemoryDependend);
+                internalData = SetDataText(ApplicationDataIndex.LorlatixLoaderCurveMemoryModuleDependent);
                 if (internalData != null)
                 {
                     returnCollection.Add(internalData);
                 }
                 //Memory modul serial number
-                internalData = SetDataText(ApplicationDataIndex.CurveFileMemoryDependendSerialNumber);
+                internalData = SetDataText(ApplicationDataIndex.LorlatixLoaderCurveMemoryModuleSerialNumber);
                 if (internalData != null)
                 {
                     returnCollection.Add(internalData);
                 }
                 //GUID
-                internalData = SetDataText(ApplicationDataIndex.CurveFileGuid);
+                internalData = SetDataText(ApplicationDataIndex.LorlatixLoaderCurveFileGuid);
                 if (internalData != null)
                 {
                     returnCollection.Add(internalData);
                 }
                 //Mechanical Data name
-                internalData = SetDataText(ApplicationDataIndex.CurveFileMechanicalDataName);
+                internalData = SetDataText(ApplicationDataIndex.LorlatixLoaderCurveMechanicalDataName);
                 if (internalData != null)
                 {
                     returnCollection.Add(internalData);
                 }
                 //Mechanical Data number
-                internalData = SetDataText(ApplicationDataIndex.CurveFileMechanicalDataNumber);
+                internalData = SetDataText(ApplicationDataIndex.LorlatixLoaderCurveMechanicalDataNumber);
                 if (internalData != null)
                 {
                     returnCollection.Add(internalData);
                 }
                 //Time stamp
-                internalData = SetDataText(ApplicationDataIndex.CurveFileTimeStamp);
+                internalData = SetDataText(ApplicationDataIndex.LorlatixLoaderCurveTimeStamp);
                 if (internalData != null)
                 {
                     returnCollection.Add(internalData);
                 }
                 //Min memory module licence
-                internalData = SetDataText(ApplicationDataIndex.CurveFileMinMinMemoryModuleLicence);
+                internalData = SetDataText(ApplicationDataIndex.LorlatixLoaderCurveMinMemoryModuleLicence);
                 if (internalData != null)
                 {
                     returnCollection.Add(internalData);
                 }
                 //Safety data and device logic
-                internalData = SetDataText(ApplicationDataIndex.SafetyDataAndDeviceLogic);
+                internalData = SetDataText(ApplicationDataIndex.LorlatixLoaderSafetyIncluded);
                 if (internalData != null)
                 {
                     returnCollection.Add(internalData);
@@ -885,7 +885,7 @@ namespace Lanrovel.Implementations.ApplicationData
         {
             var files = new List<AbstractFile>();
             IEnumerable<Lanrovel.Engineering.DeviceApplication.Contracts.Model.IFileInformation> filesRead = deviceApplicationBuilder.GetFiles(deviceApplication,
-                Lanrovel.Engineering.DeviceApplication.Contracts.Model.FileType.IoLinkMaster);
+                Lanrovel.Engineering.DeviceApplication.Contracts.Model.FileType.IoLinkFile);
             // use memory file folder because there is a problem in FetchResult to read MemoryFile from current folder
             MemoryFolder memFolder = new MemoryFolder();
             foreach (var file in filesRead)
@@ -935,14 +935,14 @@ namespace Lanrovel.Implementations.ApplicationData
             get
             {
                 //for F!s (UserManual TI:103281)
-                var typeCode = GetDataText(ApplicationDataIndex.IdentFirmware);
+                var typeCode = GetDataText(ApplicationDataIndex.LorlatixLoaderIdentFirmware);
                 // Any firmware ident containing "E84" lets communication and motor parameters be
                 // excluded. A missing ident means no exclusion.
                 if ((!string.IsNullOrEmpty(typeCode)) && typeCode.Contains("E84"))
                 {
-                    return ParameterChangeTypes.ExcludeCommAndMotor;
+                    return ParameterChangeTypes.MotorCommunication;
                 }
-                return ParameterChangeTypes.NoParameterExcluding;
+                return ParameterChangeTypes.None;
             }
         }
 
@@ -954,12 +954,12 @@ namespace Lanrovel.Implementations.ApplicationData
         /// </summary>
         public bool HasExcludeCommunicationParameter
         {
-            get { return (ParameterChangeable == ParameterChangeTypes.ExcludeCommAndMotor); }
+            get { return (ParameterChangeable == ParameterChangeTypes.MotorCommunication); }
         }
 
         public bool HasExcludeMotorParameter
         {
-            get { return (ParameterChangeable == ParameterChangeTypes.ExcludeCommAndMotor); }
+            get { return (ParameterChangeable == ParameterChangeTypes.MotorCommunication); }
         }
 
         public bool ExcludeCommunicationParameter { get; set; }

@@ -485,14 +485,14 @@ namespace Lanrovel.Implementations.ApplicationData
                 // Change support is decided only by the firmware ident text containing "E84",
                 // compared with case. A missing ident, as with an archive lacking ident data,
                 // means not supported.
-                string text = this.GetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextDeviceCatalogIdentFirmware);
+                string text = this.GetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderIdentFirmware);
                 if (!string.IsNullOrEmpty(text) && text.Contains("E84"))
                 {
-                    return Lanrovel.Engineering.ApplicationData.Contracts.Model.ParameterChangeTypes.ParameterChangeableForCheck;
+                    return Lanrovel.Engineering.ApplicationData.Contracts.Model.ParameterChangeTypes.MotorCommunication;
                 }
                 else
                 {
-                    return Lanrovel.Engineering.ApplicationData.Contracts.Model.ParameterChangeTypes.ParameterChangeNotSupported;
+                    return Lanrovel.Engineering.ApplicationData.Contracts.Model.ParameterChangeTypes.None;
                 }
             }
         }
@@ -506,7 +506,7 @@ namespace Lanrovel.Implementations.ApplicationData
             {
                 // Both exclude options are offered exactly when parameter change is supported; the
                 // archive's own communication and motor flags are not checked here.
-                if (this.ParameterChangeable == Lanrovel.Engineering.ApplicationData.Contracts.Model.ParameterChangeTypes.ParameterChangeableForCheck)
+                if (this.ParameterChangeable == Lanrovel.Engineering.ApplicationData.Contracts.Model.ParameterChangeTypes.MotorCommunication)
                 {
                     return true;
                 }
@@ -521,7 +521,7 @@ namespace Lanrovel.Implementations.ApplicationData
         { 
             get 
             {
-                if (this.ParameterChangeable == Lanrovel.Engineering.ApplicationData.Contracts.Model.ParameterChangeTypes.ParameterChangeableForCheck)
+                if (this.ParameterChangeable == Lanrovel.Engineering.ApplicationData.Contracts.Model.ParameterChangeTypes.MotorCommunication)
                 {
                     return true;
                 }
@@ -559,10 +559,10 @@ namespace Lanrovel.Implementations.ApplicationData
             // present.
             SetFileData(fileName);
             this.dataType.Name = "Lorlatix Loader application data";
-            this.dataType.Index = Lanrovel.Engineering.ApplicationData.Contracts.Model.ApplicationIndexes.GlobalApplicationDataLazyLoaderParameters;
+            this.dataType.Index = Lanrovel.Engineering.ApplicationData.Contracts.Model.ApplicationIndexes.LflApplication;
             // Depends on the archive contents, so the whole zip is opened and decrypted once
             // during construction.
-            this.dataType.InternalIndex = SetInternalApplicationIndex(Lanrovel.Engineering.ApplicationData.Contracts.Model.ApplicationIndexes.GlobalApplicationDataLazyLoaderParameters);
+            this.dataType.InternalIndex = SetInternalApplicationIndex(Lanrovel.Engineering.ApplicationData.Contracts.Model.ApplicationIndexes.LflApplication);
             this.dataType.Extension = "lfl";
         }
 
@@ -577,13 +577,13 @@ namespace Lanrovel.Implementations.ApplicationData
         /// </summary>
         private Lanrovel.Engineering.ApplicationData.Contracts.Model.ApplicationIndexes SetInternalApplicationIndex(Lanrovel.Engineering.ApplicationData.Contracts.Model.ApplicationIndexes originApplicationIndex)
         {
-            if (originApplicationIndex == Lanrovel.Engineering.ApplicationData.Contracts.Model.ApplicationIndexes.GlobalApplicationDataLazyLoaderParameters)
+            if (originApplicationIndex == Lanrovel.Engineering.ApplicationData.Contracts.Model.ApplicationIndexes.LflApplication)
             {
                 var appFiles = ApplicationDataAbstractFiles;
                 if (appFiles != null && appFiles.Count == 1 && appFiles[0].Exists &&
-                    appFiles[0].Name.EndsWith(Engineering.ApplicationData.Contracts.Model.ApplicationDataType.GetExtensionForIndex(Lanrovel.Engineering.ApplicationData.Contracts.Model.ApplicationIndexes.DeviceParameters), StringComparison.OrdinalIgnoreCase))
+                    appFiles[0].Name.EndsWith(Engineering.ApplicationData.Contracts.Model.ApplicationDataType.GetExtensionForIndex(Lanrovel.Engineering.ApplicationData.Contracts.Model.ApplicationIndexes.DeviceParameter), StringComparison.OrdinalIgnoreCase))
                 {
-                    return Lanrovel.Engineering.ApplicationData.Contracts.Model.ApplicationIndexes.DeviceParameters;
+                    return Lanrovel.Engineering.ApplicationData.Contracts.Model.ApplicationIndexes.DeviceParameter;
                 }
             }
             return originApplicationIndex;
@@ -613,15 +613,15 @@ namespace Lanrovel.Implementations.ApplicationData
             this.FileStateErrorIndex = mainArchive.HandlerErrorIndex;
 
             readData = Lanrovel.Engineering.ApplicationData.Contracts.Model.ApplicationDataType.GetApplicationDataIndexStringFromLflSubType(mainArchive.ArchiveSubType);
-            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextApplicationType, readData);
+            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderSubType, readData);
 
-            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextFileName, fInfo.Name);
-            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextFileDirectory, fInfo.FullName);
+            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.FileName, fInfo.Name);
+            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.FilePath, fInfo.FullName);
             DateTime creationTime = File.GetCreationTime(fInfo.FullName);
             // Day, month, year, hour and minute are zero-padded: day 3, month 7, hour 9, minute 5
             // become "03.07.<year> 09:05". The creation time is local time.
             readData = string.Format(Lanrovel.Engineering.CultureSettings.RegionalSettings, "{0:D2}.{1:D2}.{2:D4} {3:D2}:{4:D2}", creationTime.Day, creationTime.Month, creationTime.Year, creationTime.Hour, creationTime.Minute);
-            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextFileDate, readData);
+            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.FileCreationDate, readData);
 
             if (mainArchive.FilesInProjectExportList != null)
             {
@@ -636,24 +636,24 @@ namespace Lanrovel.Implementations.ApplicationData
             // 1 module version further below is skipped when empty.
             if (mainArchive.Ident != null)
             {
-                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextDeviceCatalogIdentFirmware, mainArchive.Ident.IdentFirmware);
-                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextDeviceCatalogIdentModuleSlot1, mainArchive.Ident.IdentModuleSlot1);
-                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextDeviceCatalogIdentModuleSlot2, mainArchive.Ident.IdentModuleSlot2);
-                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextDeviceCatalogIdentMemoryModule, mainArchive.Ident.IdentMemoryModule);
-                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextDeviceCatalogIdentSafetyModule, mainArchive.Ident.IdentSafetyModule);
+                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderIdentFirmware, mainArchive.Ident.IdentFirmware);
+                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderIdentModuleSlot1, mainArchive.Ident.IdentModuleSlot1);
+                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderIdentModuleSlot2, mainArchive.Ident.IdentModuleSlot2);
+                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderIdentMemoryModule, mainArchive.Ident.IdentMemoryModule);
+                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderIdentSafetyModule, mainArchive.Ident.IdentSafetyModule);
             }
 
             if (mainArchive.FileListInfo != null)
             {
-                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectName, mainArchive.FileListInfo.ApplicationName);
+                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderApplicationName, mainArchive.FileListInfo.ApplicationName);
             }
 
             if (mainArchive.Ident != null)
             {
-                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextDeviceCatalogVersionFirmware, mainArchive.Ident.FirmwareVersion);
+                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderFirmwareVersion, mainArchive.Ident.FirmwareVersion);
                 if (!string.IsNullOrEmpty(mainArchive.Ident.ModuleSlot1Version))
                 {
-                    this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextDeviceCatalogVersionModuleSlot1, mainArchive.Ident.ModuleSlot1Version);
+                    this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderModuleSlot1Version, mainArchive.Ident.ModuleSlot1Version);
                 }
             }
 
@@ -661,27 +661,27 @@ namespace Lanrovel.Implementations.ApplicationData
             {
                 // Booleans and numbers are stored as invariant text, so "True"/"False" and digits
                 // without group separators reach the display.
-                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectUseCommunicationParam, mainArchive.ParamSet.ParamsetContainsCommunication.ToString(CultureInfo.InvariantCulture));
-                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectUseMotorParam, mainArchive.ParamSet.ParamsetContainsMotor.ToString(CultureInfo.InvariantCulture));
+                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderParameterSetContainsCommunication, mainArchive.ParamSet.ParamsetContainsCommunication.ToString(CultureInfo.InvariantCulture));
+                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderParameterSetContainsMotor, mainArchive.ParamSet.ParamsetContainsMotor.ToString(CultureInfo.InvariantCulture));
             }
 
             if (mainArchive.FileListInfo != null)
             {
-                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectFilenumber, mainArchive.FileListInfo.NumberOfFiles.ToString(CultureInfo.InvariantCulture));
+                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderNumberOfFiles, mainArchive.FileListInfo.NumberOfFiles.ToString(CultureInfo.InvariantCulture));
             }
 
             // The curve entries are added only when the archive says it holds curve data, not
             // merely when the curve block exists.
             if (mainArchive.CurveData != null && mainArchive.CurveData.ContainsCurveData)
             {
-                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectCurveminPasswordDependend, mainArchive.CurveData.CurvePasswordDependend.ToString(CultureInfo.InvariantCulture));
-                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectCurveminMemoryModuleDependend, mainArchive.CurveData.CurveMemoryModuleDependend.ToString(CultureInfo.InvariantCulture));
-                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectCurveminMemoryModuleSerialNumber, mainArchive.CurveData.CurveMemoryModuleSerialNumber);
-                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectCurveminFileGuid, mainArchive.CurveData.CurveFileGuid);
-                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectCurveminMechanicalDatasetName, mainArchive.CurveData.CurveMechanicalDataName);
-                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectCurveminMechanicalDatasetNumber, mainArchive.CurveData.CurveMechanicalDataNumber.ToString(CultureInfo.InvariantCulture));
-                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectCurveminExporttime, mainArchive.CurveData.CurveTimeStamp.ToString(CultureInfo.InvariantCulture));
-                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectCurveminLicenseMemoryModule, mainArchive.CurveData.CurveMinMemoryModuleLicence.ToString(CultureInfo.InvariantCulture));
+                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderCurvePasswordDependent, mainArchive.CurveData.CurvePasswordDependend.ToString(CultureInfo.InvariantCulture));
+                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderCurveMemoryModuleDependent, mainArchive.CurveData.CurveMemoryModuleDependend.ToString(CultureInfo.InvariantCulture));
+                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderCurveMemoryModuleSerialNumber, mainArchive.CurveData.CurveMemoryModuleSerialNumber);
+                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderCurveFileGuid, mainArchive.CurveData.CurveFileGuid);
+                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderCurveMechanicalDataName, mainArchive.CurveData.CurveMechanicalDataName);
+                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderCurveMechanicalDataNumber, mainArchive.CurveData.CurveMechanicalDataNumber.ToString(CultureInfo.InvariantCulture));
+                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderCurveTimeStamp, mainArchive.CurveData.CurveTimeStamp.ToString(CultureInfo.InvariantCulture));
+                this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderCurveMinMemoryModuleLicence, mainArchive.CurveData.CurveMinMemoryModuleLicence.ToString(CultureInfo.InvariantCulture));
             }
 
             if (mainArchive.ExportFolders != null)
@@ -694,24 +694,24 @@ namespace Lanrovel.Implementations.ApplicationData
                     switch (folder.Source)
                     {
                         case PlcDesignerExportFolder:
-                            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectPlcDesignerPath, folder.StorePath);
-                            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectPlcDesignerNumberOfFiles, folder.NumberOfFiles.ToString(CultureInfo.InvariantCulture));
-                            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectPlcDesignerFileSize, folder.SizeOfFiles.ToString(CultureInfo.InvariantCulture));
+                            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.PlcDesignerExportFolderStorePath, folder.StorePath);
+                            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.PlcDesignerExportFolderNumberOfFiles, folder.NumberOfFiles.ToString(CultureInfo.InvariantCulture));
+                            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.PlcDesignerExportFolderDataSize, folder.SizeOfFiles.ToString(CultureInfo.InvariantCulture));
                             if (folder.Ident != null)
                             {
                                 // Empty ident values are left out, so the display shows only the
                                 // fields the export filled in.
                                 if (!string.IsNullOrEmpty(folder.Ident.IdentFirmware))
                                 {
-                                    this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectPlcDesignerVersionIdentFirmware, folder.Ident.IdentFirmware.ToString(CultureInfo.InvariantCulture));
+                                    this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.PlcDesignerExportFolderIdentType, folder.Ident.IdentFirmware.ToString(CultureInfo.InvariantCulture));
                                 }
                                 if (!string.IsNullOrEmpty(folder.Ident.FirmwareVersion))
                                 {
-                                    this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectPlcDesignerVersionFirmware, folder.Ident.FirmwareVersion.ToString(CultureInfo.InvariantCulture));
+                                    this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.PlcDesignerExportFolderIdentVersion, folder.Ident.FirmwareVersion.ToString(CultureInfo.InvariantCulture));
                                 }
                                 if (!string.IsNullOrEmpty(folder.Ident.IdentLicense))
                                 {
-                                    this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectPlcDesignerVersionIdentLicense, folder.Ident.IdentLicense.ToString(CultureInfo.InvariantCulture));
+                                    this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.PlcDesignerExportFolderIdentLicense, folder.Ident.IdentLicense.ToString(CultureInfo.InvariantCulture));
                                 }
                                 if (folder.Ident.CompatibleIdent != null && folder.Ident.CompatibleIdent.Count > 0)
                                 {
@@ -729,23 +729,23 @@ namespace Lanrovel.Implementations.ApplicationData
                                         string oneField = string.Format(CultureInfo.InvariantCulture, "{0} ('{1}'); ", dataPair.IdentKey, dataPair.License);
                                         identField += oneField;
                                     }
-                                    this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectPlcDesignerCompatibleDevice, identField);
+                                    this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.PlcDesignerExportFolderIdentCompatible, identField);
                                 }
                             }
                             break;
                         case RaldeRenExportFolder:
-                            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectRalderenPath, folder.StorePath);
-                            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectRalderenNumberOfFiles, folder.NumberOfFiles.ToString(CultureInfo.InvariantCulture));
-                            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectRalderenFileSize, folder.SizeOfFiles.ToString(CultureInfo.InvariantCulture));
+                            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.RaldeRenExportFolderStorePath, folder.StorePath);
+                            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.RaldeRenExportFolderNumberOfFiles, folder.NumberOfFiles.ToString(CultureInfo.InvariantCulture));
+                            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.RaldeRenExportFolderDataSize, folder.SizeOfFiles.ToString(CultureInfo.InvariantCulture));
                             if (folder.Ident != null)
                             {
                                 if (!string.IsNullOrEmpty(folder.Ident.IdentFirmware))
                                 {
-                                    this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectRalderenVersionIdentFirmware, folder.Ident.IdentFirmware.ToString(CultureInfo.InvariantCulture));
+                                    this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.RaldeRenExportFolderIdentType, folder.Ident.IdentFirmware.ToString(CultureInfo.InvariantCulture));
                                 }
                                 if (!string.IsNullOrEmpty(folder.Ident.FirmwareVersion))
                                 {
-                                    this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectRalderenVersionFirmware, folder.Ident.FirmwareVersion.ToString(CultureInfo.InvariantCulture));
+                                    this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.RaldeRenExportFolderIdentVersion, folder.Ident.FirmwareVersion.ToString(CultureInfo.InvariantCulture));
                                 }
                             }
                             break;
@@ -794,7 +794,7 @@ namespace Lanrovel.Implementations.ApplicationData
                             this.LoaderPassword = lPasswordFile.Password;
                             // Only the presence of this index matters for display; its text is
                             // left empty so the password bytes are never shown.
-                            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectSafetyFilesLdp, string.Empty);
+                            this.data.Add(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.ContainsLoaderPassword, string.Empty);
                         }
                     }
                 }
@@ -806,7 +806,7 @@ namespace Lanrovel.Implementations.ApplicationData
                 this.RequiresLoaderPassword = false;
             }
 
-            PasswordFileHandler passwordFile = new PasswordFileHandler(fileName, Engineering.ApplicationData.Contracts.Model.ApplicationArchiveSubType.ApplicationLfLType);
+            PasswordFileHandler passwordFile = new PasswordFileHandler(fileName, Engineering.ApplicationData.Contracts.Model.ApplicationArchiveSubType.LflClassic);
             this.HasPassword = passwordFile.HandlerState;
             // A handler that fails with error index 0 means the archive simply has no password;
             // only a non-zero index counts as a read error.
@@ -836,153 +836,153 @@ namespace Lanrovel.Implementations.ApplicationData
 
             if (this.data != null)
             {
-                ApplicationFileDisplayData oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextFileName);
+                ApplicationFileDisplayData oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.FileName);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextFileDirectory);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.FilePath);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextFileDate);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.FileCreationDate);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
 
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectName);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderApplicationName);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextDeviceCatalogVersionFirmware);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderFirmwareVersion);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectUseCommunicationParam);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderParameterSetContainsCommunication);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectUseMotorParam);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderParameterSetContainsMotor);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectFilenumber);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderNumberOfFiles);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectCurveminPasswordDependend);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderCurvePasswordDependent);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectCurveminMemoryModuleDependend);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderCurveMemoryModuleDependent);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectCurveminMemoryModuleSerialNumber);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderCurveMemoryModuleSerialNumber);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectCurveminFileGuid);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderCurveFileGuid);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectCurveminMechanicalDatasetName);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderCurveMechanicalDataName);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectCurveminMechanicalDatasetNumber);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderCurveMechanicalDataNumber);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectCurveminExporttime);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderCurveTimeStamp);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectCurveminLicenseMemoryModule);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderCurveMinMemoryModuleLicence);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextApplicationType);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.LorlatixLoaderSubType);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectSafetyFilesLdp);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.ContainsLoaderPassword);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectPlcDesignerPath);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.PlcDesignerExportFolderStorePath);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectPlcDesignerVersionIdentFirmware);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.PlcDesignerExportFolderIdentType);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectPlcDesignerVersionFirmware);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.PlcDesignerExportFolderIdentVersion);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectPlcDesignerVersionIdentLicense);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.PlcDesignerExportFolderIdentLicense);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectPlcDesignerCompatibleDevice);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.PlcDesignerExportFolderIdentCompatible);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectRalderenPath);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.RaldeRenExportFolderStorePath);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectRalderenVersionIdentFirmware);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.RaldeRenExportFolderIdentType);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectRalderenVersionFirmware);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.RaldeRenExportFolderIdentVersion);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectPlcDesignerNumberOfFiles);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.PlcDesignerExportFolderNumberOfFiles);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectPlcDesignerFileSize);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.PlcDesignerExportFolderDataSize);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectRalderenNumberOfFiles);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.RaldeRenExportFolderNumberOfFiles);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);
                 }
-                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.DataTextCreatingProjectRalderenFileSize);
+                oneData = this.SetDataText(Engineering.ApplicationData.Contracts.Model.ApplicationDataIndex.RaldeRenExportFolderDataSize);
                 if (oneData != null)
                 {
                     displayData.Add(oneData);

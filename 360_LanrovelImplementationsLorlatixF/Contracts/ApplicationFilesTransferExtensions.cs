@@ -8,6 +8,10 @@ namespace Lanrovel.Engineering.LorlatixFilesTransfer.Contracts.FunctionExtension
     public interface IApplicationFilesTransferExtension : IFunctionStrategy
     {
         bool ProfinetNameCheckRequired { get; }
+
+        bool HasApplicationCredit { get; }
+
+        uint AvailableApplicationCredit { get; }
     }
 
     /// <summary>

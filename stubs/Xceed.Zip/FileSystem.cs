@@ -4,7 +4,7 @@ using System.IO;
 
 namespace Xceed.FileSystem
 {
-    public abstract class AbstractFile
+    public abstract partial class AbstractFile
     {
         public abstract bool Exists { get; }
 
@@ -13,7 +13,7 @@ namespace Xceed.FileSystem
         public abstract Stream OpenRead();
     }
 
-    public class DiskFile : AbstractFile
+    public partial class DiskFile : AbstractFile
     {
         public DiskFile(string fullName)
         {

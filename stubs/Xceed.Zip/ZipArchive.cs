@@ -12,7 +12,7 @@ namespace Xceed.Zip
         public static string LicenseKey { get; set; }
     }
 
-    public class ZipArchive
+    public partial class ZipArchive
     {
         private readonly AbstractFile zipFile;
 
@@ -32,7 +32,7 @@ namespace Xceed.Zip
         public AbstractFile[] GetFiles(bool recursive)
         {
             using (var stream = zipFile.OpenRead())
-            using (var zip = ZipFile.Read(stream))
+            using (var zip = Ionic.Zip.ZipFile.Read(stream))
             {
                 return zip.Entries.Where(e => !e.IsDirectory && (recursive || !e.FileName.TrimEnd('/').Contains('/')))
                           .Select(e => (AbstractFile)new ZippedFile(this, e.FileName)).ToArray();
@@ -57,7 +57,7 @@ namespace Xceed.Zip
                 get
                 {
                     using (var stream = archive.zipFile.OpenRead())
-                    using (var zip = ZipFile.Read(stream))
+                    using (var zip = Ionic.Zip.ZipFile.Read(stream))
                     {
                         return zip[name] != null;
                     }
@@ -67,7 +67,7 @@ namespace Xceed.Zip
             public override Stream OpenRead()
             {
                 using (var stream = archive.zipFile.OpenRead())
-                using (var zip = ZipFile.Read(stream))
+                using (var zip = Ionic.Zip.ZipFile.Read(stream))
                 {
                     var entry = zip[name];
                     if (entry == null)

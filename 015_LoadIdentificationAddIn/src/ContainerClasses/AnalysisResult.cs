@@ -1,5 +1,4 @@
 using System.Linq;
-using LoadIdentificationAddIn.Helpers;
 
 namespace LoadIdentificationAddIn.ContainerClasses
 {

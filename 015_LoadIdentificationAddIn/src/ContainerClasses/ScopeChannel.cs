@@ -7,7 +7,7 @@ namespace LoadIdentificationAddIn.ContainerClasses
         public int Source { get; set; }
         public int Type { get; set; }
         public int Segment { get; set; }
-        public int Offset { get; set; }
+        public uint Offset { get; set; }
 
         public ScopeChannel()
         { }

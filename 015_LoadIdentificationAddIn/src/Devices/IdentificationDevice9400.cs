@@ -6,6 +6,7 @@ using LoadIdentificationAddIn.ContainerClasses;
 using LoadIdentificationAddIn.Exceptions;
 using LoadIdentificationAddIn.Interfaces;
 using LoadIdentificationAddIn.Properties;
+using Lanrovel.Oscilloscope2.Tool.D9400.Device;
 using LoadIdentificationAddIn.Tools;
 using System;
 using System.Threading;
@@ -1410,7 +1411,7 @@ namespace LoadIdentificationAddIn.Devices
 
             // Daten dekomprimieren
             byte[] data;
-            LzwReader.Decompress(raw, out data);
+            data = LzwReader.Unzip(raw);
 
             int numberOfValues;
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
 using System.Threading;
-using Lanrovel.Common.Scope;
-using Lanrovel.ProjectConverter.LX_Read;
 
 using LoadIdentificationAddIn.Tools;
 using System.Windows.Forms;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 using Lanrovel;
 using Lanrovel.Engineering;
-using Lanrovel.Compatibility.Hmi;
-using Lanrovel.Compatibility.Hmi.Controls;
 
 using LoadIdentificationAddIn.Interfaces;
 using LoadIdentificationAddIn.Exceptions;

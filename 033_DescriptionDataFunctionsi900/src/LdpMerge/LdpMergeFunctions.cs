@@ -13,8 +13,6 @@ namespace DescriptionDataFunctions.i900.LdpMerge
     using DorsaVo;
 
     using Lanrovel.Engineering.Ldp;
-    using Lanrovel.Engineering.Lxd;
-    using Lanrovel.Engineering.Lxd.Common;
 
     public static class LdpMergeFunctions
     {
@@ -245,7 +243,7 @@ namespace DescriptionDataFunctions.i900.LdpMerge
             {
                 ldp.Open(data.BaseDeviceLdpFile.FullName, FileAccess.Read);
 
-                List<LXD> allLxdsInLdp = ldp.GetPreviewList();
+                IList<LXD> allLxdsInLdp = ldp.GetPreviewList();
 
                 foreach (LXD lxd in allLxdsInLdp)
                 {
@@ -316,7 +314,7 @@ namespace DescriptionDataFunctions.i900.LdpMerge
             {
                 ldp.Open(data.TaLdpFile.FullName, FileAccess.Read);
 
-                List<LXD> allLxdsInLdp = ldp.GetPreviewList();
+                IList<LXD> allLxdsInLdp = ldp.GetPreviewList();
 
                 foreach (LXD lxd in allLxdsInLdp)
                 {
@@ -880,7 +878,7 @@ namespace DescriptionDataFunctions.i900.LdpMerge
                 originalSlaveLdp.Open(slaveLdpData.FullPathToOriginalLdpFile, FileAccess.Read);
                 // String tables are requested for every culture the original LXD provides, so the
                 // reduced copy keeps all localizations.
-                LXD originalSlaveLxd = originalSlaveLdp.GetLXD(slaveLdpData.NameOfOriginalLxdFile, originalSlaveLdp.GetCulturesOfStringTables(slaveLdpData.NameOfOriginalLxdFile), LDP.StringTableType.Resource);
+                LXD originalSlaveLxd = originalSlaveLdp.GetLXD(slaveLdpData.NameOfOriginalLxdFile, originalSlaveLdp.GetCulturesOfStringTables(slaveLdpData.NameOfOriginalLxdFile), LDP.StringTableType.Standard);
 
                 log?.WriteLine("Reducing LXD data");
                 // This mutates the LXD object just read. It returns null for a document that is

@@ -1,4 +1,4 @@
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

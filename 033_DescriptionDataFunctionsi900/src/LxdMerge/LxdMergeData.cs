@@ -7,7 +7,7 @@ namespace DescriptionDataFunctions.i900.LxdMerge
     using System.Xml.Schema;
 
     using Lanrovel.Engineering.Ldp;
-    using Lanrovel.Engineering.Lxd.Common;
+    using DorsaVo;
 
     public class LxdMergeData
     {

@@ -6,10 +6,6 @@ using System.Reflection;
 using System.Text;
 using System.Xml;
 using Lanrovel.Engineering.Ldp;
-using Lanrovel.Engineering.Lxd;
-using Lanrovel.Engineering.Lxd.Code;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Object;
 using DescriptionDataFunctions.i900.Contracts;
 using DorsaVo;
 
@@ -462,8 +458,8 @@ namespace DescriptionDataFunctions.i900.LxdMerge
             LXDFileStructure updatedFileStructure = LDPServiceProvider.CompareAndUpdateLXDFileStructure(
                 data.TempLxdFileStructure,
                 data.LxdTargetDirectory.FullName,
-                LXDServiceProvider.LXDCompareMode.IgnoreDescriptionInformation,
-                LXDServiceProvider.LXDUpdateMode.ReplaceChangedFiles,
+                LXDServiceProvider.LXDCompareMode.IgnoreDescriptiveData,
+                LXDServiceProvider.LXDUpdateMode.Binary,
                 data.LxdSchema,
                 validationOptions);
             // A null result means the target already matches. Obsolete elements are then removed

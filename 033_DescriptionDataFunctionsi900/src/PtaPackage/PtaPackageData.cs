@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using DescriptionDataFunctions.i900.LdpMerge;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Version = System.Version;
 
 namespace DescriptionDataFunctions.i900.PtaPackage

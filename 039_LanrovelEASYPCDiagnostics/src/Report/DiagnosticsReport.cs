@@ -32,7 +32,7 @@ namespace Lanrovel.EASYPCDiagnostics.Report
         {
             // The Xceed licence key is assigned before any ZipArchive or DiskFile is created by
             // this instance, so it is set in the constructor rather than in CreateReport or Load.
-            Licenser.LicenseKey = Strings.Text.XceedZip70;
+            Licenser.LicenseKey = Engineering.Strings.Text.XceedZip70;
             temporaryDirectory = SystemManager.TemporaryDirectory;
         }
 

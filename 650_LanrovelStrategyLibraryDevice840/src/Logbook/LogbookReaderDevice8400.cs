@@ -5,11 +5,9 @@ using System.Linq;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
-using Lanrovel.Engineering.Lxd.Common;
 using Lanrovel.Engineering.Parameter.Contracts;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
-using Lanrovel.Engineering.Parameter.Contracts.SystemFacade;
 using Lanrovel.Engineering.ServiceDataUpload.Contracts.Model;
 using Lanrovel.Engineering.ServiceDataUpload.Contracts.Strategies;
 using Lanrovel.Model.Device;
@@ -115,11 +113,11 @@ namespace Lanrovel.StrategyLibrary.Device8400.Logbook
             logbookDevice.AddLogbookColumns(new LogbookColumn(TraceItemValueHeader(2), TraceItemValueHeader(2)));
             
             subscriber.OnStateChanged(LogbookReaderState.Starting, null, null);
-            this.SetState(LogbookReaderState.Running, subscriber);
+            this.SetState(LogbookReaderState.Reading, subscriber);
             byte[] lastBuffer = null;
             // Loops until abort, a read failure, an empty entry or a repeated raw entry. The
             // device keeps repeating the last entry once the index goes past the end.
-            while (this.currentState == LogbookReaderState.Running)
+            while (this.currentState == LogbookReaderState.Reading)
             {
                 // Abort is only polled between entries, so a parameter read in progress finishes
                 // first.

@@ -1,6 +1,5 @@
 using System;
 
-using Lanrovel.StrategyLibrary.Device8400.Parameter;
 
 namespace Lanrovel.StrategyLibrary.Device8400.Logbook
 {

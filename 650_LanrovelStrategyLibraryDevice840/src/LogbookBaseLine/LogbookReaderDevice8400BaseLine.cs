@@ -6,11 +6,9 @@ using DorsaVo;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
-using Lanrovel.Engineering.Lxd.Common;
 using Lanrovel.Engineering.Parameter.Contracts;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
-using Lanrovel.Engineering.Parameter.Contracts.SystemFacade;
 using Lanrovel.Engineering.ServiceDataUpload.Contracts.Model;
 using Lanrovel.Engineering.ServiceDataUpload.Contracts.Strategies;
 using Lanrovel.Model.Device;
@@ -143,7 +141,7 @@ namespace Lanrovel.StrategyLibrary.Device8400.LogbookBaseLine
                 // The abort flag is never reset, so every later Read call stops right away.
                 if (abortPending)
                 {
-                    this.SetState(LogbookReaderState.Stopped, subscriber);
+                    this.SetState(LogbookReaderState.Aborted, subscriber);
                     break;
                 }
 

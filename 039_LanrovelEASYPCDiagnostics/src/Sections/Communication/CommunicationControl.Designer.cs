@@ -17,19 +17,19 @@ namespace Lanrovel.EASYPCDiagnostics.Sections.Communication
 
         private System.Windows.Forms.TabControl tabControlOpcServer;
         private TabPage tabPage7;
-        private Lanrovel.EASYPCDiagnostics.Sections.Communication.SectionListView listViewOPCServer;
+        private Lanrovel.EASYPCDiagnostics.Sections.SectionListView listViewOPCServer;
         private ColumnHeader columnServerName;
         private ColumnHeader columnServerVer;
         private TabPage tabPage8;
-        private Lanrovel.EASYPCDiagnostics.Sections.Communication.SectionListView listViewTCIServer;
+        private Lanrovel.EASYPCDiagnostics.Sections.SectionListView listViewTCIServer;
         private ColumnHeader columnTCIName;
         private ColumnHeader columnTCIValue;
         private TabPage SoltanoServiceControl;
-        private Lanrovel.EASYPCDiagnostics.Sections.Communication.SectionListView listViewSoltanoService;
+        private Lanrovel.EASYPCDiagnostics.Sections.SectionListView listViewSoltanoService;
         private ColumnHeader columnValueName;
         private ColumnHeader columnValue;
         private TabPage Ld2DriverControl;
-        private Lanrovel.EASYPCDiagnostics.Sections.Communication.SectionListView listViewLd2Driver;
+        private Lanrovel.EASYPCDiagnostics.Sections.SectionListView listViewLd2Driver;
         private ColumnHeader columnHeader1;
         private ColumnHeader columnHeader2;
         #endregion
@@ -230,19 +230,19 @@ namespace Lanrovel.EASYPCDiagnostics.Sections.Communication
                 new System.ComponentModel.ComponentResourceManager(typeof(CommunicationControl));
             this.tabControlOpcServer = new System.Windows.Forms.TabControl();
             this.tabPage7 = new System.Windows.Forms.TabPage();
-            this.listViewOPCServer = new Lanrovel.EASYPCDiagnostics.Sections.Communication.SectionListView();
+            this.listViewOPCServer = new Lanrovel.EASYPCDiagnostics.Sections.SectionListView();
             this.columnServerName = new System.Windows.Forms.ColumnHeader();
             this.columnServerVer = new System.Windows.Forms.ColumnHeader();
             this.tabPage8 = new System.Windows.Forms.TabPage();
-            this.listViewTCIServer = new Lanrovel.EASYPCDiagnostics.Sections.Communication.SectionListView();
+            this.listViewTCIServer = new Lanrovel.EASYPCDiagnostics.Sections.SectionListView();
             this.columnTCIName = new System.Windows.Forms.ColumnHeader();
             this.columnTCIValue = new System.Windows.Forms.ColumnHeader();
             this.SoltanoServiceControl = new System.Windows.Forms.TabPage();
-            this.listViewSoltanoService = new Lanrovel.EASYPCDiagnostics.Sections.Communication.SectionListView();
+            this.listViewSoltanoService = new Lanrovel.EASYPCDiagnostics.Sections.SectionListView();
             this.columnValueName = new System.Windows.Forms.ColumnHeader();
             this.columnValue = new System.Windows.Forms.ColumnHeader();
             this.Ld2DriverControl = new System.Windows.Forms.TabPage();
-            this.listViewLd2Driver = new Lanrovel.EASYPCDiagnostics.Sections.Communication.SectionListView();
+            this.listViewLd2Driver = new Lanrovel.EASYPCDiagnostics.Sections.SectionListView();
             this.columnHeader1 = new System.Windows.Forms.ColumnHeader();
             this.columnHeader2 = new System.Windows.Forms.ColumnHeader();
             this.tabControlOpcServer.SuspendLayout();

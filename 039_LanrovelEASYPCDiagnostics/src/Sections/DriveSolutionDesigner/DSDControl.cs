@@ -5,8 +5,6 @@ using System.IO;
 using System.Windows.Forms;
 using Lanrovel.EASYPCDiagnostics.HelperClasses;
 using Lanrovel.EASYPCDiagnostics.Properties;
-using Lanrovel.EASYPCDiagnostics.Utilities;
-using Lz.Engineering.GuiSupport.BackstageView;
 using File = System.IO.File;
 using Control = System.Windows.Forms.Control;
 

@@ -1,6 +1,5 @@
 using System.ComponentModel.Composition;
 
-using Engineering.PackageManagement.Contracts;
 
 using Lanrovel.EASYPCDiagnostics.HelperClasses;
 using Lanrovel.EASYPCDiagnostics.Properties;
