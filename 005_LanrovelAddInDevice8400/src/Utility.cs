@@ -2,7 +2,7 @@ using System;
 using Lanrovel.Model.Device;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Code;
+using DorsaVo;
 
 namespace Lanrovel.AddIn.Device8400
 {
@@ -451,7 +451,7 @@ namespace Lanrovel.AddIn.Device8400
                 return null;
             }
 
-            Lanrovel.Engineering.Lxd.Common.LXDDevice lxd = lxdDescriptionManager.GetLxd(device);
+            DorsaVo.LXDDevice lxd = lxdDescriptionManager.GetLxd(device);
 
             if (lxd != null && lxd.Identity != null && lxd.Identity.LanrovelSoftwareIdentification != null)
             {
@@ -515,7 +515,7 @@ namespace Lanrovel.AddIn.Device8400
                 return MotecDeviceModule.None;
             }
 
-            Lanrovel.Engineering.Lxd.Common.LXDDeviceModuleBase lxd = lxdDescriptionManager.GetLxd(deviceModule);
+            DorsaVo.LXDDeviceModuleBase lxd = lxdDescriptionManager.GetLxd(deviceModule);
 
             // Identity and software identification are both checked because either may be absent
             // in a module description.
@@ -589,7 +589,7 @@ namespace Lanrovel.AddIn.Device8400
                 return ProtecCommunicationModule.None;
             }
 
-            Lanrovel.Engineering.Lxd.Common.LXDDeviceModuleBase lxd = lxdDescriptionManager.GetLxd(deviceModule);
+            DorsaVo.LXDDeviceModuleBase lxd = lxdDescriptionManager.GetLxd(deviceModule);
 
             if (lxd != null && lxd.Identity != null && lxd.Identity.LanrovelSoftwareIdentification != null)
             {
@@ -658,7 +658,7 @@ namespace Lanrovel.AddIn.Device8400
                 return ProtecSafetyModule.None;
             }
 
-            Lanrovel.Engineering.Lxd.Common.LXDDeviceModuleBase lxd = lxdDescriptionManager.GetLxd(deviceModule);
+            DorsaVo.LXDDeviceModuleBase lxd = lxdDescriptionManager.GetLxd(deviceModule);
 
             if (lxd != null && lxd.Identity != null && lxd.Identity.LanrovelSoftwareIdentification != null)
             {

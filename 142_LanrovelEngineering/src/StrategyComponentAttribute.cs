@@ -10,5 +10,16 @@ namespace Lanrovel.Engineering
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = true)]
     public sealed class StrategyComponentAttribute : Attribute
     {
+        public StrategyComponentAttribute()
+        {
+        }
+
+        /// <summary>Marks the class as the strategy implementation that callers ask for by this name.</summary>
+        public StrategyComponentAttribute(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
     }
 }

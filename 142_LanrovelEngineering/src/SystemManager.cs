@@ -265,7 +265,8 @@ namespace Lanrovel.Engineering
                 List<Type> implementations;
                 if (implementationName != null && strategyComponents.TryGetValue(typeof(TStrategy), out implementations))
                 {
-                    implementationType = implementations.Find(type => type.Name == implementationName || type.FullName == implementationName);
+                    implementationType = implementations.Find(type => type.Name == implementationName || type.FullName == implementationName
+                        || ((StrategyComponentAttribute)Attribute.GetCustomAttribute(type, typeof(StrategyComponentAttribute)))?.Name == implementationName);
                 }
             }
 

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Threading;
 using Lanrovel.Engineering.Strings;
-using Xceed.FileSystem;
+using Lanrovel.Engineering.Compression.FileSystem.File;
 using Xceed.GZip;
 using Xceed.Tar;
 

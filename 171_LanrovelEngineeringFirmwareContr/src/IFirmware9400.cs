@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using Xceed.FileSystem;
+using Lanrovel.Engineering.Compression.FileSystem.File;
 
 namespace Lanrovel.Engineering.Firmware.Contracts.Model
 {

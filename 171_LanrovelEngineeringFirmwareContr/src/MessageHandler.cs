@@ -1,5 +1,4 @@
 using System;
-using Lanrovel.Engineering.Firmware.Contracts.Interfaces;
 
 namespace Lanrovel.Engineering.Firmware.Contracts.Model
 {

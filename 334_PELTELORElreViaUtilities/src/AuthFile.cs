@@ -65,6 +65,27 @@ namespace PELTELOR.ElreVia.Utilities
          File.SetCreationTime(stPath, timestamp);
       }
 
+      public static string ReadAllText(string stPath)
+      {
+         using (StreamReader reader = new StreamReader(OpenRead(stPath)))
+            return reader.ReadToEnd();
+      }
+
+      public static void WriteAllText(string stPath, string stContents)
+      {
+         File.WriteAllText(stPath, stContents);
+      }
+
+      public static void WriteAllText(string stPath, string stContents, System.Text.Encoding encoding)
+      {
+         File.WriteAllText(stPath, stContents, encoding);
+      }
+
+      public static void Copy(string stSourcePath, string stDestPath, bool bOverwrite)
+      {
+         File.Copy(stSourcePath, stDestPath, bOverwrite);
+      }
+
       /// <summary>
       /// Verifies the signature of a file opened for reading, where a verifier is set and the file
       /// has a signature file.

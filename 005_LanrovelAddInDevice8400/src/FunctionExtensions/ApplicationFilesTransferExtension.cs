@@ -1,10 +1,10 @@
 namespace Lanrovel.AddIn.Device8400.FunctionExtensions
 {
     using System;
-    using Engineering.ComponentModel.FunctionStrategies;
+    using global::Engineering.ComponentModel.FunctionStrategies;
     using Lanrovel.Engineering.Device.Contracts.Services;
     using Lanrovel.Engineering.LorlatixFilesTransfer.Contracts.FunctionExtensions;
-    using Lanrovel.Engineering.Lxd.Common;
+    using DorsaVo;
     using Lanrovel.Model.Device;
 
     /// <summary>

@@ -19,7 +19,7 @@ using Lanrovel.Model.ProjectManager;
 
 namespace Lanrovel.AddIn.Device8400.FunctionExtensions
 {
-    public class FactorySettingsTransfer8400 : IFactorySettingsTransfer, IFactorySettingsNotification, IParameterSetTransferNotification
+    public class FactorySettingsTransfer8400 : IFactorySettingsTransfer, ITransfer, IFactorySettingsNotification, IParameterSetTransferNotification
     {
         private readonly ITracing tracing;
 
@@ -163,14 +163,14 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
                 if (setLanrovelDefaultSettingStrategy == null)
                 {
                     MessageHandler.NotifyError(this, Strings.NoUploadStrategy);
-                    State = TransferState.ParameterError;
+                    State = TransferState.Failed;
                 }
                 else
                 {
                     if (!setLanrovelDefaultSettingStrategy.CanSetLanrovelDefaultSetting)
                     {
                         MessageHandler.NotifyError(this, Strings.NotSupported);
-                        State = TransferState.ParameterError;
+                        State = TransferState.Failed;
                         // Returning here ends Execute without the final 100% report, and every
                         // later option is skipped.
                         return;
@@ -185,11 +185,11 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
                         // State holds only the outcome of the last step that set it. A later
                         // success overwrites an earlier ParameterError, and a logbook error or
                         // failed save leaves State unchanged.
-                        State = TransferState.Finished;
+                        State = TransferState.Successful;
                     }
                     else
                     {
-                        State = TransferState.ParameterError;
+                        State = TransferState.Failed;
                         // If loading the factory setting fails, the saved-set load, the save, the
                         // logbook and the node reset are all skipped.
                         return;
@@ -208,11 +208,11 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
 
                 if (LoadUserSettings(Device, this))
                 {
-                    State = TransferState.Finished;
+                    State = TransferState.Successful;
                 }
                 else
                 {
-                    State = TransferState.ParameterError;
+                    State = TransferState.Failed;
                 }
 
                 // The ten-second wait runs even when the load failed.
@@ -266,7 +266,7 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
                     }
                     else
                     {
-                        State = TransferState.Finished;
+                        State = TransferState.Successful;
                     }
                     Thread.Sleep(2000);
                 }
@@ -281,11 +281,11 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
 
                 if (ResetCanNode(Device, this))
                 {
-                    State = TransferState.Finished;
+                    State = TransferState.Successful;
                 }
                 else
                 {
-                    State = TransferState.ParameterError;
+                    State = TransferState.Failed;
                 }
             }
 
@@ -363,7 +363,7 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
             if ((communicationService != null) && (connectionManager != null))
             {
                 IConnection connection = connectionManager.GetConnection(device);
-                var resultCreateItem = communicationService.CreateItemDefinitionByCode(connection, 2, 0x1a, ItemDataType.SINT /*;Reset CAN node*/, 0);
+                var resultCreateItem = communicationService.CreateItemDefinitionByCode(connection, 2, 0x1a, ItemDataType.SByte /*;Reset CAN node*/, 0);
                 if (!resultCreateItem.HasError)
                 {
                     var resultWrite = communicationService.Write(connection.Channel, resultCreateItem.ResultObject, 1);
@@ -395,7 +395,7 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
             {
                 Lanrovel.Engineering.Communication.Contracts.Model.IConnection connection = connectionManager.GetConnection(device);
 
-                var resultCreateItem = communicationService.CreateItemDefinitionByCode(connection, 2, 6 /* load own par set */,ItemDataType.SINT, 0);
+                var resultCreateItem = communicationService.CreateItemDefinitionByCode(connection, 2, 6 /* load own par set */,ItemDataType.SByte, 0);
                 if (!resultCreateItem.HasError)
                 {
                     var resultWrite = communicationService.Write(connection.Channel, resultCreateItem.ResultObject, (Byte)1);

@@ -13,7 +13,7 @@ using Lanrovel.Engineering.ServiceDataUpload.Contracts.Strategies;
 using Lanrovel.Model.Device;
 using System.Threading;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
-using Lanrovel.Engineering.Parameter.Contracts.Strategies;
+using IControllerState = Lanrovel.Engineering.Device.Contracts.Services.IControllerState;
 
 namespace Lanrovel.AddIn.Device8400.FunctionExtensions
 {
@@ -91,7 +91,7 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
 
         public void Execute(ITransferMessageHandler messageHandler)
         {
-            this.State = TransferState.Active;
+            this.State = TransferState.Running;
             this.MessageHandler = messageHandler;
             // Counts the progress steps. There is always at least one step for the inhibit, so the
             // division below never divides by zero.
@@ -135,7 +135,7 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
                 messageHandler.NotifyMessage(this, Strings.SetInhibit);
                 messageHandler.NotifyProgress(this, step, 100, Strings.SetInhibit);
                 step = step + stepOneHundredPercent;
-                this.ControllerState.SetControllerState(this.Device, Model.Device.ControllerState.Inhibited);
+                this.ControllerState.SetControllerState(this.Device, Model.Device.ControllerState.Inhibit);
                 Thread.Sleep(1000);
             }
 
@@ -164,7 +164,7 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
                     step = step + stepOneHundredPercent;
                     if (setLanrovelDefaultSetting.SetLanrovelDefaultSetting(this))
                     {
-                        this.State = TransferState.Completed;
+                        this.State = TransferState.Successful;
                     }
                     else
                     {
@@ -186,7 +186,7 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
                 // failure.
                 if (this.LoadUserSettings(this.Device, this))
                 {
-                    this.State = TransferState.Completed;
+                    this.State = TransferState.Successful;
                 }
                 else
                 {
@@ -235,7 +235,7 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
                     }
                     else
                     {
-                        this.State = TransferState.Completed;
+                        this.State = TransferState.Successful;
                     }
 
                     Thread.Sleep(2000);
@@ -249,7 +249,7 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
                 step = step + stepOneHundredPercent;
                 if (this.ResetCanNode(this.Device, this))
                 {
-                    this.State = TransferState.Completed;
+                    this.State = TransferState.Successful;
                 }
                 else
                 {
@@ -318,7 +318,7 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
             if (communication != null && connectionManager!=null)
             {
                 IConnection connection = connectionManager.GetConnection(device);
-                var resultDefinition = communication.CreateItemDefinitionByCode(connection, 2, 26, Engineering.Communication.Contracts.Model.ItemDataType.G, 0);
+                var resultDefinition = communication.CreateItemDefinitionByCode(connection, 2, 26, Engineering.Communication.Contracts.Model.ItemDataType.SByte, 0);
                 if (!resultDefinition.HasError)
                 {
                     var resultWrite = communication.Write(connection.Channel, resultDefinition.ResultObject, 1);
@@ -349,7 +349,7 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
             if (communication != null && connectionManager != null)
             {
                 IConnection connection = connectionManager.GetConnection(device);
-                var resultDefinition = communication.CreateItemDefinitionByCode(connection, 2, 2, Engineering.Communication.Contracts.Model.ItemDataType.G, 0);
+                var resultDefinition = communication.CreateItemDefinitionByCode(connection, 2, 2, Engineering.Communication.Contracts.Model.ItemDataType.SByte, 0);
                 if (!resultDefinition.HasError)
                 {
                     var resultWrite = communication.Write(connection.Channel, resultDefinition.ResultObject, (byte)0x01);

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Engineering.ComponentModel.FunctionStrategies;
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.DeviceApplication.Contracts.Service;
+using Lanrovel.Engineering.DeviceApplication.Contracts.Services;
 using Lanrovel.Engineering.Motor.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;

@@ -8,7 +8,7 @@ using Lanrovel.Engineering.Configuration.Contracts.Services;
 using Lanrovel.Engineering.Configuration.Contracts.Model;
 using Lanrovel.Engineering.FactorySettings.Contracts.FunctionExtensions;
 using Lanrovel.Engineering.Password.Contracts.Services;
-using Lanrovel.Engineering.SystemManager;
+using SystemManager = Lanrovel.Engineering.SystemManager;
 
 namespace Lanrovel.AddIn.Device8400.FunctionExtensions
 {
@@ -55,14 +55,14 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
             {
                 // A changed value raises checkBoxResetParameterSet_CheckedChanged, so a stored
                 // false disables the load and save sub-options at once.
-                this.checkBoxResetParameterSet.Checked = this.Configuration.GetValue<bool>("ResetDeviceResetParameterSet8400", true);
+                this.checkBoxResetParameterSet.Checked = this.Configuration.GetValue("ResetDeviceResetParameterSet8400", true);
                 // Both radio buttons share this control as parent, so checking one unchecks the
                 // other. If both stored values are true, the factory setting assigned next wins.
-                this.radioButtonLoadSavedParameterSet.Checked = this.Configuration.GetValue<bool>("ApplicationLoadDefaultSettings8400", false);
-                this.radioButtonLoadFactorySetting.Checked = this.Configuration.GetValue<bool>("ResetDeviceLoadDefaultSettings8400", true);
-                this.checkBoxSaveParameterSet.Checked = this.Configuration.GetValue<bool>("ResetDeviceSaveParameterSet8400", true);
-                this.checkBoxDeleteLogbook.Checked = this.Configuration.GetValue<bool>("ResetDeviceDeleteLogbook8400", false);
-                this.checkBoxCanResetNode.Checked = this.Configuration.GetValue<bool>("ResetDeviceCanResetNode8400", true);
+                this.radioButtonLoadSavedParameterSet.Checked = this.Configuration.GetValue("ApplicationLoadDefaultSettings8400", false);
+                this.radioButtonLoadFactorySetting.Checked = this.Configuration.GetValue("ResetDeviceLoadDefaultSettings8400", true);
+                this.checkBoxSaveParameterSet.Checked = this.Configuration.GetValue("ResetDeviceSaveParameterSet8400", true);
+                this.checkBoxDeleteLogbook.Checked = this.Configuration.GetValue("ResetDeviceDeleteLogbook8400", false);
+                this.checkBoxCanResetNode.Checked = this.Configuration.GetValue("ResetDeviceCanResetNode8400", true);
                 // Both stored values false leaves no load source selected, so fall back to the
                 // factory setting.
                 if (this.radioButtonLoadSavedParameterSet.Checked == false && this.radioButtonLoadFactorySetting.Checked == false)
@@ -104,13 +104,13 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
         {
             if (this.Configuration != null)
             {
-                this.Configuration.SetValue<bool>(StorageOption.LocalFile, "ResetDevicePasswordReset8400", this.checkBoxPasswordReset.Checked);
-                this.Configuration.SetValue<bool>(StorageOption.LocalFile, "ResetDeviceResetParameterSet8400", this.checkBoxResetParameterSet.Checked);
-                this.Configuration.SetValue<bool>(StorageOption.LocalFile, "ApplicationLoadDefaultSettings8400", this.radioButtonLoadSavedParameterSet.Checked);
-                this.Configuration.SetValue<bool>(StorageOption.LocalFile, "ResetDeviceLoadDefaultSettings8400", this.radioButtonLoadFactorySetting.Checked);
-                this.Configuration.SetValue<bool>(StorageOption.LocalFile, "ResetDeviceSaveParameterSet8400", this.checkBoxSaveParameterSet.Checked);
-                this.Configuration.SetValue<bool>(StorageOption.LocalFile, "ResetDeviceDeleteLogbook8400", this.checkBoxDeleteLogbook.Checked);
-                this.Configuration.SetValue<bool>(StorageOption.LocalFile, "ResetDeviceCanResetNode8400", this.checkBoxCanResetNode.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ResetDevicePasswordReset8400", this.checkBoxPasswordReset.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ResetDeviceResetParameterSet8400", this.checkBoxResetParameterSet.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ApplicationLoadDefaultSettings8400", this.radioButtonLoadSavedParameterSet.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ResetDeviceLoadDefaultSettings8400", this.radioButtonLoadFactorySetting.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ResetDeviceSaveParameterSet8400", this.checkBoxSaveParameterSet.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ResetDeviceDeleteLogbook8400", this.checkBoxDeleteLogbook.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ResetDeviceCanResetNode8400", this.checkBoxCanResetNode.Checked);
             }
         }
 

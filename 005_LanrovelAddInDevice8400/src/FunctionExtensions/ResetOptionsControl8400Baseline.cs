@@ -1,7 +1,7 @@
 using Lanrovel.Engineering.Configuration.Contracts.Model;
 using Lanrovel.Engineering.Configuration.Contracts.Services;
 using Lanrovel.Engineering.FactorySettings.Contracts.FunctionExtensions;
-using Lanrovel.Engineering.SystemManager.GetService;
+using SystemManager = Lanrovel.Engineering.SystemManager;
 using Lanrovel.Model.Device;
 using System;
 using System.ComponentModel;
@@ -93,12 +93,12 @@ public class ResetOptionsControl8400Baseline : UserControl
         {
             //Save Data
             //load default settings
-            Configuration.SetValue(StorageOption.UserSpecific, "ResetDeviceResetParameterSet8400Base", checkBoxResetParameterSet.Checked);
-            Configuration.SetValue(StorageOption.UserSpecific, "ApplicationLoadDefaultSettings8400Base", radioButtonLoadSavedParameterSet.Checked);
-            Configuration.SetValue(StorageOption.UserSpecific, "ResetDeviceLoadDefaultSettings8400Base", radioButtonLoadFactorySetting.Checked);
-            Configuration.SetValue(StorageOption.UserSpecific, "ResetDeviceSaveParameterSet8400Base", checkBoxSaveParameterSet.Checked);
-            Configuration.SetValue(StorageOption.UserSpecific, "ResetDeviceDeleteLogbook8400Base", checkBoxDeleteLogbook.Checked);
-            Configuration.SetValue(StorageOption.UserSpecific, "ResetDeviceCanResetNode8400Base", checkBoxCanResetNode.Checked);
+            Configuration.SetValue(StorageOption.User, "ResetDeviceResetParameterSet8400Base", checkBoxResetParameterSet.Checked);
+            Configuration.SetValue(StorageOption.User, "ApplicationLoadDefaultSettings8400Base", radioButtonLoadSavedParameterSet.Checked);
+            Configuration.SetValue(StorageOption.User, "ResetDeviceLoadDefaultSettings8400Base", radioButtonLoadFactorySetting.Checked);
+            Configuration.SetValue(StorageOption.User, "ResetDeviceSaveParameterSet8400Base", checkBoxSaveParameterSet.Checked);
+            Configuration.SetValue(StorageOption.User, "ResetDeviceDeleteLogbook8400Base", checkBoxDeleteLogbook.Checked);
+            Configuration.SetValue(StorageOption.User, "ResetDeviceCanResetNode8400Base", checkBoxCanResetNode.Checked);
         }
     }
 

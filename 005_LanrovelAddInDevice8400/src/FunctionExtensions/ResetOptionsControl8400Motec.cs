@@ -3,13 +3,13 @@ using System.Windows.Forms;
 using Lanrovel.AddIn.Device8400.FunctionExtensions.FactorySettings;
 
 using Lanrovel.Model.Device;
-using Lanrovel.Model.Project;
+using Lanrovel.Model.ProjectManager;
 
 using Lanrovel.Engineering.Configuration.Contracts.Services;
 using Lanrovel.Engineering.Configuration.Contracts.Model;
 using Lanrovel.Engineering.FactorySettings.Contracts.FunctionExtensions;
 using Lanrovel.Engineering.Password.Contracts.Services;
-using Lanrovel.Engineering.SystemManager;
+using SystemManager = Lanrovel.Engineering.SystemManager;
 
 namespace Lanrovel.AddIn.Device8400.FunctionExtensions
 {
@@ -81,17 +81,17 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
             this.Configuration = SystemManager.GetService<IConfiguration>();
             if (this.Configuration != null)
             {
-                checkBoxPasswordReset.Checked = this.Configuration.GetValue<bool>("ResetDevicePasswordReset8400Motec", false);
-                this.checkBoxResetParameterSet.Checked = this.Configuration.GetValue<bool>("ResetDeviceResetParameterSet8400Motec", true);
+                checkBoxPasswordReset.Checked = this.Configuration.GetValue("ResetDevicePasswordReset8400Motec", false);
+                this.checkBoxResetParameterSet.Checked = this.Configuration.GetValue("ResetDeviceResetParameterSet8400Motec", true);
                 // Both radio buttons share this control as parent, so checking one unchecks the
                 // other. If both stored values are true, the factory setting assigned next wins.
-                this.radioButtonLoadSavedParameterSet.Checked = this.Configuration.GetValue<bool>("ApplicationLoadDefaultSettings8400Motec", false);
-                this.radioButtonLoadFactorySetting.Checked = this.Configuration.GetValue<bool>("ResetDeviceLoadDefaultSettings8400Motec", true);
-                this.checkBoxSaveParameterSet.Checked = this.Configuration.GetValue<bool>("ResetDeviceSaveParameterSet8400Motec", true);
-                this.checkBoxDeleteLogbook.Checked = this.Configuration.GetValue<bool>("ResetDeviceDeleteLogbook8400Motec", false);
+                this.radioButtonLoadSavedParameterSet.Checked = this.Configuration.GetValue("ApplicationLoadDefaultSettings8400Motec", false);
+                this.radioButtonLoadFactorySetting.Checked = this.Configuration.GetValue("ResetDeviceLoadDefaultSettings8400Motec", true);
+                this.checkBoxSaveParameterSet.Checked = this.Configuration.GetValue("ResetDeviceSaveParameterSet8400Motec", true);
+                this.checkBoxDeleteLogbook.Checked = this.Configuration.GetValue("ResetDeviceDeleteLogbook8400Motec", false);
                 // The short-circuit keeps the option false on modules without CAN, whatever was
                 // stored, and skips reading the key.
-                this.checkBoxCanResetNode.Checked = canResetNodeAvailable && this.Configuration.GetValue<bool>("ResetDeviceCanResetNode8400Motec", true);
+                this.checkBoxCanResetNode.Checked = canResetNodeAvailable && this.Configuration.GetValue("ResetDeviceCanResetNode8400Motec", true);
                 // Both stored values false leaves no load source selected, so fall back to the
                 // factory setting.
                 if (this.radioButtonLoadSavedParameterSet.Checked == false && this.radioButtonLoadFactorySetting.Checked == false)
@@ -130,14 +130,14 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
         {
             if (this.Configuration != null)
             {
-                this.Configuration.SetValue<bool>(StorageOption.LocalFile, "ResetDevicePasswordReset8400Motec", this.checkBoxPasswordReset.Checked);
-                this.Configuration.SetValue<bool>(StorageOption.LocalFile, "ResetDeviceResetParameterSet8400Motec", this.checkBoxResetParameterSet.Checked);
-                this.Configuration.SetValue<bool>(StorageOption.LocalFile, "ApplicationLoadDefaultSettings8400Motec", this.radioButtonLoadSavedParameterSet.Checked);
-                this.Configuration.SetValue<bool>(StorageOption.LocalFile, "ResetDeviceLoadDefaultSettings8400Motec", this.radioButtonLoadFactorySetting.Checked);
-                this.Configuration.SetValue<bool>(StorageOption.LocalFile, "ResetDeviceSaveParameterSet8400Motec", this.checkBoxSaveParameterSet.Checked);
-                this.Configuration.SetValue<bool>(StorageOption.LocalFile, "ResetDeviceDeleteLogbook8400Motec", this.checkBoxDeleteLogbook.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ResetDevicePasswordReset8400Motec", this.checkBoxPasswordReset.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ResetDeviceResetParameterSet8400Motec", this.checkBoxResetParameterSet.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ApplicationLoadDefaultSettings8400Motec", this.radioButtonLoadSavedParameterSet.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ResetDeviceLoadDefaultSettings8400Motec", this.radioButtonLoadFactorySetting.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ResetDeviceSaveParameterSet8400Motec", this.checkBoxSaveParameterSet.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ResetDeviceDeleteLogbook8400Motec", this.checkBoxDeleteLogbook.Checked);
                 // On a module without CAN this stores false, replacing any earlier stored true.
-                this.Configuration.SetValue<bool>(StorageOption.LocalFile, "ResetDeviceCanResetNode8400Motec", this.checkBoxCanResetNode.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ResetDeviceCanResetNode8400Motec", this.checkBoxCanResetNode.Checked);
             }
         }
 

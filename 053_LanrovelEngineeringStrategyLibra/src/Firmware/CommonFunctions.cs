@@ -2,7 +2,6 @@ namespace Lanrovel.Engineering.StrategyLibrary.EASYStarter.Firmware
 {
     using System;
     using System.Collections.Generic;
-    using System.Collections.ObjectModel;
     using System.Globalization;
     using System.Linq;
     using System.Text.RegularExpressions;
@@ -12,14 +11,11 @@ namespace Lanrovel.Engineering.StrategyLibrary.EASYStarter.Firmware
     using Lanrovel.Engineering.DeviceApplication.Contracts.Model;
     using Lanrovel.Engineering.Firmware.Contracts;
 
-    using Lanrovel.Engineering.Firmware.Contracts.Diagnosis;
     using Lanrovel.Engineering.Firmware.Contracts.Model;
     using Lanrovel.Engineering.Firmware.Contracts.Strategies;
     using Lanrovel.Engineering.Firmware.Interfaces.TransferToDevice;
-    using Lanrovel.Engineering.Firmware.Model;
     using Lanrovel.Engineering.ApplicationData.Contracts;
     using Lanrovel.Engineering.StrategyLibrary;
-    using Lanrovel.Engineering.Firmware.Interfaces;
     using Lanrovel.Engineering.Infrastructure.ProgressNotification;
     using Lanrovel.Engineering.Strings;
     using Lanrovel.Engineering.Communication.Contracts.Model;

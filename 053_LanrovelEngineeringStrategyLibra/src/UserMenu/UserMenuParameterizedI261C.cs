@@ -4,7 +4,7 @@ using System.Globalization;
 
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
-using Lanrovel.Engineering.Lxd.Object;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.UserMenu.Contracts.Strategies;

@@ -17,6 +17,10 @@ namespace Lanrovel.Gui.Common
 
         public static string TabPageNameDiagnosis => ResourceManager.GetString("TabPageNameDiagnosis");
 
+        public static string TabPageNameSettings => ResourceManager.GetString("TabPageNameSettings");
+
+        public static string TabPageNameLogbook => ResourceManager.GetString("TabPageNameLogbook");
+
         public static Image ImageWarning => SystemIcons.Warning.ToBitmap();
 
         public static Image ImageInfo => SystemIcons.Information.ToBitmap();

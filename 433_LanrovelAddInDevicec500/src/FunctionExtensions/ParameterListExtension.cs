@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using Lanrovel.Engineering;
-using Lanrovel.Engineering.ComponentModel.FunctionStrategies;
+using Engineering.ComponentModel.FunctionStrategies;
 using Lanrovel.Engineering.Configuration.Contracts.Model;
 using Lanrovel.Engineering.Configuration.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
-using Lanrovel.Engineering.Parameter.Contracts.ValueObject;
 using Lanrovel.Gui.CommonDialogs;
 using Lanrovel.Gui.ParameterList;
 using Lanrovel.Model.Device;

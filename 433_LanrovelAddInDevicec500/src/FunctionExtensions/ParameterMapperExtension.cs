@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Lanrovel.ParameterDialogs.Devicec500;
-using Lanrovel.Engineering.ComponentModel.FunctionStrategies;
+using Engineering.ComponentModel.FunctionStrategies;
 using Lanrovel.Gui.FunctionExtensions;
 using Lanrovel.Gui.ParameterList;
 using Lanrovel.Model.Device;

@@ -29,14 +29,14 @@ namespace Lanrovel.AddIn.Devicec500.FunctionStrategy
                     } as TStrategyType;
 
                 }
-                else if (typeof(TStrategyType) == typeof(Gui.ParameterList.IParameterListExtension))
+                else if (typeof(TStrategyType) == typeof(Lanrovel.Gui.ParameterList.IParameterListExtension))
                 {
                     return new ParameterListExtension()
                     {
                         Context = context
                     } as TStrategyType;
                 }
-                else if (typeof(TStrategyType) == typeof(Gui.FunctionExtensions.IParameterMapperExtension))
+                else if (typeof(TStrategyType) == typeof(Lanrovel.Gui.FunctionExtensions.IParameterMapperExtension))
                 {
                     return new ParameterMapperExtension()
                     {

@@ -1,5 +1,4 @@
 using System;
-using Controls;
 using CodeMeter;
 using System.IO;
 using System.Text;
@@ -49,7 +48,7 @@ namespace WibuLcGatewayApi
 
             Api api = new Api();
 
-            global::CodeMeter.CmAccess2 access2 = _3S.ElreVia.CodeMeter.CodeMeterHelper.CreateSecureCmAccess2();
+            global::CodeMeter.CmAccess2 access2 = PELTELOR.ElreVia.CodeMeter.CodeMeterHelper.CreateSecureCmAccess2();
             // The external command list flag lets this access work without a specific box. It is
             // needed for the LicenseInformationFile_PutData call below.
             access2.Ctrl |= CmAccess.Option.CMAC_CTRL_SKIP_USER_AGENT_HEADER_FIELD;
@@ -123,7 +122,7 @@ namespace WibuLcGatewayApi
 
             try
             {
-                using (var fileStream = new _3S.ElreVia.Utilities.AuthFileStream(FileName, FileMode.Open, FileAccess.Read))
+                using (var fileStream = new PELTELOR.ElreVia.Utilities.AuthFileStream(FileName, FileMode.Open, FileAccess.Read))
                 {
                     // read contents of the file
                     byte[] fileContents = new byte[fileStream.Length];
@@ -147,7 +146,7 @@ namespace WibuLcGatewayApi
         {
             Api api = new Api();
 
-            global::CodeMeter.CmAccess2 access2 = _3S.ElreVia.CodeMeter.CodeMeterHelper.CreateSecureCmAccess2();
+            global::CodeMeter.CmAccess2 access2 = PELTELOR.ElreVia.CodeMeter.CodeMeterHelper.CreateSecureCmAccess2();
             // A malformed serial parses to mask 0 and serial 0 in StringToSerial. A wrongly shaped
             // serial such as "x-y" throws instead.
             access2.BoxMask = StringToSerial(Serial).Mask;
@@ -188,7 +187,7 @@ namespace WibuLcGatewayApi
                     // is left unchanged.
                     CmRemoteContext = CmRemoteContext.Replace("00020006-0001-1100-8005-0000c06b5161", "00020006-0001-1100-8005-0000C06B5161");
                     // Written as ASCII. The context is expected to contain only ASCII text.
-                    _3S.ElreVia.Utilities.AuthFile.WriteAllText(FileName, CmRemoteContext, Encoding.ASCII);
+                    PELTELOR.ElreVia.Utilities.AuthFile.WriteAllText(FileName, CmRemoteContext, Encoding.ASCII);
                 }
                 catch
                 {
@@ -205,7 +204,7 @@ namespace WibuLcGatewayApi
 
             Api api = new Api();
 
-            global::CodeMeter.CmAccess2 access2 = _3S.ElreVia.CodeMeter.CodeMeterHelper.CreateSecureCmAccess2();
+            global::CodeMeter.CmAccess2 access2 = PELTELOR.ElreVia.CodeMeter.CodeMeterHelper.CreateSecureCmAccess2();
             access2.Ctrl |= CmAccess.Option.CMAC_CTRL_SKIP_USER_AGENT_HEADER_FIELD;
             access2.Ctrl |= CmAccess.Option.CMAC_CTRL_IGNORE_NETWORK_MISMATCH;
             access2.Ctrl |= CmAccess.Option.CMAC_CTRL_USE_EXTERNAL_COMMAND_LIST;
@@ -243,7 +242,7 @@ namespace WibuLcGatewayApi
             try
             {
                 string newSerial;
-                success = SetRemoteUpdateBuffer(_3S.ElreVia.Utilities.AuthFile.ReadAllText(FileName), out newSerial);
+                success = SetRemoteUpdateBuffer(PELTELOR.ElreVia.Utilities.AuthFile.ReadAllText(FileName), out newSerial);
             }
             catch (Exception)
             {
@@ -257,7 +256,7 @@ namespace WibuLcGatewayApi
         {
             Api api = new Api();
 
-            global::CodeMeter.CmAccess2 access2 = _3S.ElreVia.CodeMeter.CodeMeterHelper.CreateSecureCmAccess2();
+            global::CodeMeter.CmAccess2 access2 = PELTELOR.ElreVia.CodeMeter.CodeMeterHelper.CreateSecureCmAccess2();
             access2.BoxMask = StringToSerial(Serial).Mask;
             access2.SerialNumber = StringToSerial(Serial).Serial;
             access2.Ctrl |= CmAccess.Option.CMAC_CTRL_SKIP_USER_AGENT_HEADER_FIELD;
@@ -295,7 +294,7 @@ namespace WibuLcGatewayApi
         {
             Api api = new Api();
 
-            global::CodeMeter.CmAccess2 access2 = _3S.ElreVia.CodeMeter.CodeMeterHelper.CreateSecureCmAccess2();
+            global::CodeMeter.CmAccess2 access2 = PELTELOR.ElreVia.CodeMeter.CodeMeterHelper.CreateSecureCmAccess2();
             access2.Ctrl |= CmAccess.Option.CMAC_CTRL_USE_EXTERNAL_COMMAND_LIST;
             access2.Ctrl |= CmAccess.Option.CMAC_CTRL_IGNORE_NETWORK_MISMATCH;
 
@@ -393,7 +392,7 @@ namespace WibuLcGatewayApi
             {
                 Api api = new Api();
 
-                global::CodeMeter.CmAccess2 access2 = _3S.ElreVia.CodeMeter.CodeMeterHelper.CreateSecureCmAccess2();
+                global::CodeMeter.CmAccess2 access2 = PELTELOR.ElreVia.CodeMeter.CodeMeterHelper.CreateSecureCmAccess2();
                 access2.BoxMask = StringToSerial(Serial).Mask;
                 access2.SerialNumber = StringToSerial(Serial).Serial;
                 access2.Ctrl |= CmAccess.Option.CMAC_CTRL_SKIP_USER_AGENT_HEADER_FIELD;
@@ -427,7 +426,7 @@ namespace WibuLcGatewayApi
             {
                 Api api = new Api();
 
-                global::CodeMeter.CmAccess2 access2 = _3S.ElreVia.CodeMeter.CodeMeterHelper.CreateSecureCmAccess2();
+                global::CodeMeter.CmAccess2 access2 = PELTELOR.ElreVia.CodeMeter.CodeMeterHelper.CreateSecureCmAccess2();
                 bool result = false;
 
                 access2.BoxMask = StringToSerial(Serial).Mask;

@@ -196,7 +196,7 @@ namespace WibuLcGatewayApi
         /// Unlike the calls above, the status is derived again from the typed ReturnMessage. A
         /// parse failure here reports ServerFormatError, not UnknownError.
         /// </summary>
-        public static JsonReturnType GetAutoUpdateInformation(string serial, string urlServer, out global::_3S.ElreVia.CodeMeter.JsonGetAutoUpdateInformation getAutoUpdateInformation)
+        public static JsonReturnType GetAutoUpdateInformation(string serial, string urlServer, out global::PELTELOR.ElreVia.CodeMeter.JsonGetAutoUpdateInformation getAutoUpdateInformation)
         {
             string URL = urlServer;
             string query = string.Format("cmserial={0}&lang=en&modus=gateway&requiredversion=2002", serial);
@@ -213,7 +213,7 @@ namespace WibuLcGatewayApi
             try
             {
                 JavaScriptSerializer JSONSerializer = new JavaScriptSerializer();
-                getAutoUpdateInformation = JSONSerializer.Deserialize<global::_3S.ElreVia.CodeMeter.JsonGetAutoUpdateInformation>(result);
+                getAutoUpdateInformation = JSONSerializer.Deserialize<global::PELTELOR.ElreVia.CodeMeter.JsonGetAutoUpdateInformation>(result);
 
                 // Throws if ReturnMessage is null, which the catch below turns into
                 // ServerFormatError. In practice doWebRequest has already rejected that case.
@@ -235,7 +235,7 @@ namespace WibuLcGatewayApi
             }
         }
 
-        public static JsonReturnType DoLicenseUpdate(string serial, uint firmCode, string cmActId, string remoteContext, string urlServer, out global::_3S.ElreVia.CodeMeter.JsonUpdate getAutoUpdateInformation)
+        public static JsonReturnType DoLicenseUpdate(string serial, uint firmCode, string cmActId, string remoteContext, string urlServer, out global::PELTELOR.ElreVia.CodeMeter.JsonUpdate getAutoUpdateInformation)
         {
             string URL = urlServer;
             // id and ticketlicenseids are sent empty. The request is keyed by cmserial, firmcode
@@ -254,7 +254,7 @@ namespace WibuLcGatewayApi
             try
             {
                 JavaScriptSerializer JSONSerializer = new JavaScriptSerializer();
-                getAutoUpdateInformation = JSONSerializer.Deserialize<global::_3S.ElreVia.CodeMeter.JsonUpdate>(result);
+                getAutoUpdateInformation = JSONSerializer.Deserialize<global::PELTELOR.ElreVia.CodeMeter.JsonUpdate>(result);
 
                 if (getAutoUpdateInformation.ReturnMessage.ReturnCode == 0)
                 {
@@ -278,7 +278,7 @@ namespace WibuLcGatewayApi
         /// Confirms an update that was applied without a ticket, since id is sent empty. The same
         /// status mapping is used as in GetAutoUpdateInformation.
         /// </summary>
-        internal static JsonReturnType ConfirmLicenseUpdate2(string remoteContext, string serial, string urlServer, out global::_3S.ElreVia.CodeMeter.JsonStatus getJsonStatus)
+        internal static JsonReturnType ConfirmLicenseUpdate2(string remoteContext, string serial, string urlServer, out global::PELTELOR.ElreVia.CodeMeter.JsonStatus getJsonStatus)
         {
             string URL = urlServer;
             string query = string.Format("id=&cmserial={0}&context={1}&lang=en&modus=gateway&requiredversion=2002", serial, remoteContext);
@@ -295,7 +295,7 @@ namespace WibuLcGatewayApi
             try
             {
                 JavaScriptSerializer JSONSerializer = new JavaScriptSerializer();
-                getJsonStatus = JSONSerializer.Deserialize<global::_3S.ElreVia.CodeMeter.JsonStatus>(result);
+                getJsonStatus = JSONSerializer.Deserialize<global::PELTELOR.ElreVia.CodeMeter.JsonStatus>(result);
 
                 if (getJsonStatus.ReturnMessage.ReturnCode == 0)
                 {

@@ -100,7 +100,7 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions.Transfers
       // Every run resets state, results and the abort flag, so one instance can run more than
       // once.
       this.MessageHandler = messageHandler;
-      this.State = TransferState.InProgress;
+      this.State = TransferState.Running;
       this.IsAborted = false;
       this.HasUploadErrors = false;
       this.ParameterValues = null;
@@ -115,7 +115,7 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions.Transfers
           throw new Exception(Strings.UploadErrorDeviceProtected);
         }
 
-        messageHandler.NotifyProgress(this, 5, 100);
+        messageHandler.NotifyProgress(this, 5, 100, null);
         if (this.IsAborted)
         {
           throw new TransferAbortedException();
@@ -147,7 +147,7 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions.Transfers
           throw new TransferAbortedException();
         }
 
-        messageHandler.NotifyProgress(this, 70, 100);
+        messageHandler.NotifyProgress(this, 70, 100, null);
         if (this.IsAborted)
         {
           throw new TransferAbortedException();
@@ -171,13 +171,13 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions.Transfers
           }
         }
 
-        messageHandler.NotifyProgress(this, 100, 100);
+        messageHandler.NotifyProgress(this, 100, 100, null);
         if (this.IsAborted)
         {
           throw new TransferAbortedException();
         }
 
-        this.State = TransferState.Succeeded;
+        this.State = TransferState.Successful;
       }
       catch (TransferAbortedException)
       {
@@ -185,7 +185,7 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions.Transfers
       }
       catch (Exception ex)
       {
-        this.State = TransferState.FailedWithError;
+        this.State = TransferState.Failed;
         messageHandler.NotifyError(this, ex.Message);
       }
       finally

@@ -171,7 +171,7 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions.Transfers
 
                 // Only the strategy's result decides success. Per-parameter errors reported above
                 // do not make the transfer fail.
-                this.State = isDownloaded ? TransferState.Succeeded : TransferState.Failed;
+                this.State = isDownloaded ? TransferState.Successful : TransferState.Failed;
             }
             catch (TransferAbortedException)
             {

@@ -244,7 +244,7 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions.Transfers
                 }
 
                 // Reported per-parameter and safety errors do not change this result.
-                this.State = TransferState.Succeeded;
+                this.State = TransferState.Successful;
             }
             catch (TransferAbortedException)
             {

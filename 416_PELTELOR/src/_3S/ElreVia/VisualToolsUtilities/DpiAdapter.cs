@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Drawing.Text;
 using System.Security;
 
-namespace _3S.ElreVia.VisualToolsUtilities
+namespace PELTELOR.ElreVia.VisualToolsUtilities
 {
   /// <summary>Class for adapting controls while vhanging DPI (if the build in mechanism doesn't work)</summary>
   public class DpiAdapter

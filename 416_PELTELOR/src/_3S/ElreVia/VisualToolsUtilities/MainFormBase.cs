@@ -5,10 +5,11 @@ using System.ComponentModel;
 using System.Resources;
 using System.Collections;
 using SysPInvoke = System.Runtime.InteropServices;
-using _3S.ElreVia.VisualToolsUtilities.Commands;
+using PELTELOR.ElreVia.VisualToolsUtilities.Commands;
 using TD.SandBar;
+using ToolBar = TD.SandBar.ToolBar;
 
-namespace _3S.ElreVia.VisualToolsUtilities
+namespace PELTELOR.ElreVia.VisualToolsUtilities
 {
   /// <summary>
   /// Base class for main form with central MenuCommand handling

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using TD.SandBar;
-using _3S.ElreVia.VisualToolsUtilities.Commands;
+using PELTELOR.ElreVia.VisualToolsUtilities.Commands;
 
-namespace _3S.ElreVia.VisualToolsUtilities
+namespace PELTELOR.ElreVia.VisualToolsUtilities
 {
   [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1034:NestedTypesShouldNotBeVisible")]
   internal class MenuHelper

@@ -2,9 +2,9 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Resources;
-using _3S.ElreVia.VisualToolsUtilities.Properties;
+using PELTELOR.ElreVia.VisualToolsUtilities.Properties;
 
-namespace _3S.ElreVia.VisualToolsUtilities
+namespace PELTELOR.ElreVia.VisualToolsUtilities
 {
   public class PleaseWaitForm : System.Windows.Forms.Form
   {
@@ -13,14 +13,14 @@ namespace _3S.ElreVia.VisualToolsUtilities
     /// The eight frames are created once per type from icon handles and shared by all instances.
     /// </summary>
     private static readonly Image[] IMAGES = new Image[8] {
-      Bitmap.FromHicon(                   global::_3S.ElreVia.VisualToolsUtilities.Properties.Resources.PleaseWait0.Handle),
-      Bitmap.FromHicon(                   global::_3S.ElreVia.VisualToolsUtilities.Properties.Resources.PleaseWait1.Handle),
-      Bitmap.FromHicon(                   global::_3S.ElreVia.VisualToolsUtilities.Properties.Resources.PleaseWait2.Handle),
-      Bitmap.FromHicon(                   global::_3S.ElreVia.VisualToolsUtilities.Properties.Resources.PleaseWait3.Handle),
-      Bitmap.FromHicon(                   global::_3S.ElreVia.VisualToolsUtilities.Properties.Resources.PleaseWait4.Handle),
-      Bitmap.FromHicon(                   global::_3S.ElreVia.VisualToolsUtilities.Properties.Resources.PleaseWait5.Handle),
-      Bitmap.FromHicon(                   global::_3S.ElreVia.VisualToolsUtilities.Properties.Resources.PleaseWait6.Handle),
-      Bitmap.FromHicon(                   global::_3S.ElreVia.VisualToolsUtilities.Properties.Resources.PleaseWait7.Handle)
+      Bitmap.FromHicon(                   global::PELTELOR.ElreVia.VisualToolsUtilities.Properties.Resources.PleaseWait0.Handle),
+      Bitmap.FromHicon(                   global::PELTELOR.ElreVia.VisualToolsUtilities.Properties.Resources.PleaseWait1.Handle),
+      Bitmap.FromHicon(                   global::PELTELOR.ElreVia.VisualToolsUtilities.Properties.Resources.PleaseWait2.Handle),
+      Bitmap.FromHicon(                   global::PELTELOR.ElreVia.VisualToolsUtilities.Properties.Resources.PleaseWait3.Handle),
+      Bitmap.FromHicon(                   global::PELTELOR.ElreVia.VisualToolsUtilities.Properties.Resources.PleaseWait4.Handle),
+      Bitmap.FromHicon(                   global::PELTELOR.ElreVia.VisualToolsUtilities.Properties.Resources.PleaseWait5.Handle),
+      Bitmap.FromHicon(                   global::PELTELOR.ElreVia.VisualToolsUtilities.Properties.Resources.PleaseWait6.Handle),
+      Bitmap.FromHicon(                   global::PELTELOR.ElreVia.VisualToolsUtilities.Properties.Resources.PleaseWait7.Handle)
     };
 
     private int _nImage;

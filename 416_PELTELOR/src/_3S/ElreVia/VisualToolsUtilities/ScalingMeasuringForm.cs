@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace _3S.ElreVia.VisualToolsUtilities
+namespace PELTELOR.ElreVia.VisualToolsUtilities
 {
   public sealed class ScalingMeasuringForm : Form
   {    

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Drawing;
 using System;
 
-namespace _3S.ElreVia.VisualToolsUtilities
+namespace PELTELOR.ElreVia.VisualToolsUtilities
 {
   public class SelectProfileDialog : Form
   {

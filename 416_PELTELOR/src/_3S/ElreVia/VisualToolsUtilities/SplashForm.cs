@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 
-namespace _3S.ElreVia.VisualToolsUtilities
+namespace PELTELOR.ElreVia.VisualToolsUtilities
 {
   public class SplashForm : Form
   {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using CodeMeter;
 using WibuLcGatewayApi;
 namespace PELTELOR.ElreVia.CodeMeter
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls.MessageBoxes;
 using PELTELOR.ElreVia.Controls.Controls;
-using WibuCmNET;
 using System.Net;
 using System.ComponentModel;
 using System.Drawing;

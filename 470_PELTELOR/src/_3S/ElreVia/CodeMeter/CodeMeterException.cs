@@ -1,7 +1,7 @@
 using CodeMeter;
 using System;
 
-namespace _3S.ElreVia.CodeMeter
+namespace PELTELOR.ElreVia.CodeMeter
 {
     /// <summary>
     /// Carries the runtime's last error code and text, or a message supplied by the caller. Message

@@ -1,7 +1,7 @@
 using CodeMeter;
 using System;
 
-namespace _3S.ElreVia.CodeMeter
+namespace PELTELOR.ElreVia.CodeMeter
 {
     /// <summary>
     /// Every CmAccess in this library is created here, so all accesses report the same runtime

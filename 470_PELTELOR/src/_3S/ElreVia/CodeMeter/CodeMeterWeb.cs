@@ -4,7 +4,7 @@ using System.IO;
 using System.Net;
 using System.Text;
 
-namespace _3S.ElreVia.CodeMeter
+namespace PELTELOR.ElreVia.CodeMeter
 {
     /// <summary>
     /// Thin wrappers around the license gateway. The Json-based methods do not throw for gateway
@@ -105,7 +105,7 @@ namespace _3S.ElreVia.CodeMeter
             }
             WibuLcGatewayApi.JsonGetLicenses json;
             var retValue = WibuLcGatewayApi.JsonCall.GetLicenses(stTicketId, nFirmCode, stContext, ids, stUrl, out json);
-            if(retValue != WibuLcGatewayApi.JsonReturnType.NoError)
+            if(retValue != WibuLcGatewayApi.JsonReturnType.Ok)
             {
                 if(json != null)
                 {
@@ -138,7 +138,7 @@ namespace _3S.ElreVia.CodeMeter
             }
             WibuLcGatewayApi.JsonConfirmLicenseUpdate json;
             var retValue = WibuLcGatewayApi.JsonCall.ConfirmLicenseUpdate(stTicketId, nFirmcode, stContext, ids, stUrl, out json);
-            if (retValue != WibuLcGatewayApi.JsonReturnType.NoError)
+            if (retValue != WibuLcGatewayApi.JsonReturnType.Ok)
             {
                 if (json != null)
                 {
@@ -170,7 +170,7 @@ namespace _3S.ElreVia.CodeMeter
             }
             WibuLcGatewayApi.JsonReturnLicenses json;
             var retValue = WibuLcGatewayApi.JsonCall.ReturnLicenses(stTicketId, nFirmcode, stContext, ids, stUrl, out json);
-            if (retValue != WibuLcGatewayApi.JsonReturnType.NoError)
+            if (retValue != WibuLcGatewayApi.JsonReturnType.Ok)
             {
                 if (json != null)
                 {
@@ -196,7 +196,7 @@ namespace _3S.ElreVia.CodeMeter
             WibuLcGatewayApi.JsonGetTicketInformation json = new WibuLcGatewayApi.JsonGetTicketInformation();
             // The instance created above is replaced by the out value.
             var retValue = WibuLcGatewayApi.JsonCall.GetTicketInformation(stTicketId, stUrl, out json);
-            if (retValue != WibuLcGatewayApi.JsonReturnType.NoError)
+            if (retValue != WibuLcGatewayApi.JsonReturnType.Ok)
             {
                 if (json != null)
                 {
@@ -230,7 +230,7 @@ namespace _3S.ElreVia.CodeMeter
             resultCode = 0;
             JsonGetAutoUpdateInformation result;
             var retValue = WibuLcGatewayApi.JsonCall.GetAutoUpdateInformation(containerSerial, serverUrl, out result);
-            if (retValue != WibuLcGatewayApi.JsonReturnType.NoError)
+            if (retValue != WibuLcGatewayApi.JsonReturnType.Ok)
             {
                 if (result != null)
                 {
@@ -255,7 +255,7 @@ namespace _3S.ElreVia.CodeMeter
             var retValue = WibuLcGatewayApi.JsonCall.DoLicenseUpdate(state.Serial, state.Firmcode, state.ActId, remoteContext, serverUrl, out result);
             // Records the outcome name in state on every call, success included.
             state.ResultMessage = retValue.ToString();
-            if (retValue != WibuLcGatewayApi.JsonReturnType.NoError)
+            if (retValue != WibuLcGatewayApi.JsonReturnType.Ok)
             {
                 if (result != null)
                 {
@@ -278,7 +278,7 @@ namespace _3S.ElreVia.CodeMeter
             resultCode = 0;
             JsonStatus result;
             var retValue = WibuLcGatewayApi.JsonCall.ConfirmLicenseUpdate2(remoteContext, serial, serverUrl, out result);
-            if (retValue != WibuLcGatewayApi.JsonReturnType.NoError)
+            if (retValue != WibuLcGatewayApi.JsonReturnType.Ok)
             {
                 if (result != null)
                 {

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 using CodeMeter;
 using WibuLcGatewayApi;
 
-namespace _3S.ElreVia.CodeMeter
+namespace PELTELOR.ElreVia.CodeMeter
 {
     /// <summary>
     /// Static state. Initialize must run before any method that uses the gateway URLs or the temp
@@ -295,10 +295,10 @@ namespace _3S.ElreVia.CodeMeter
             }
         }
 
-        public static _3S.ElreVia.CodeMeter.ITicketInformation GetTicketInformation(string stTicketId)
+        public static PELTELOR.ElreVia.CodeMeter.ITicketInformation GetTicketInformation(string stTicketId)
         {
             string stReturnMessage;
-            _3S.ElreVia.CodeMeter.ITicketInformation ret = CodeMeterWeb.GetTicketInformation(stTicketId, _stUrlTicketInformation, out stReturnMessage);
+            PELTELOR.ElreVia.CodeMeter.ITicketInformation ret = CodeMeterWeb.GetTicketInformation(stTicketId, _stUrlTicketInformation, out stReturnMessage);
             if (ret == null)
             {
                 throw new Exception(stReturnMessage);

@@ -1,9 +1,9 @@
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.CodeMeter.Properties;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.CodeMeter.Properties;
 using System;
 using System.Drawing;
 
-namespace _3S.ElreVia.CodeMeter
+namespace PELTELOR.ElreVia.CodeMeter
 {
     /// <summary>
     /// Read-only leaf row for one licence in a single-column tree table. It never has a parent or

@@ -1,9 +1,9 @@
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-namespace _3S.ElreVia.CodeMeter
+namespace PELTELOR.ElreVia.CodeMeter
 {
     /// <summary>
     /// Every button has DialogResult.OK, so any button closes the dialog. Callers read Result to
@@ -33,9 +33,9 @@ namespace _3S.ElreVia.CodeMeter
             _requiredLicenseView.Model = new MissingLicenseTreeTableModel(missingLicenses);
             _usage = usage;
             if (_usage == MissingLicenseDialogUsage.Runtime)
-                _continueButton.Text = Properties.Resources.ContinueButtonRuntimeText;
-            else
                 _continueButton.Text = Properties.Resources.ContinueButtonStartupText;
+            else
+                _continueButton.Text = Properties.Resources.ContinueButtonRuntimeText;
         }
 
         protected override void OnLoad(System.EventArgs e)
@@ -133,7 +133,7 @@ namespace _3S.ElreVia.CodeMeter
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MissingLicenseDialog));
-            this._requiredLicenseView = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._requiredLicenseView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this._retryButton = new System.Windows.Forms.Button();
             this._continueButton = new System.Windows.Forms.Button();
             this._exitButton = new System.Windows.Forms.Button();

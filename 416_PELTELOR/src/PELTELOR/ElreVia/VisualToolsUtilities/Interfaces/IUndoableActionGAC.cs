@@ -1,4 +1,3 @@
-using PELTELOR.ElreVia.Controls.Actions.Undo;
 
 namespace PELTELOR.ElreVia.VisualToolsUtilities.Interfaces
 {

@@ -3,9 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Controls.Actions.Undo;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Controls.Options;
 using PELTELOR.ElreVia.VisualToolsUtilities.Commands;
 using PELTELOR.ElreVia.VisualToolsUtilities.Localization;
 

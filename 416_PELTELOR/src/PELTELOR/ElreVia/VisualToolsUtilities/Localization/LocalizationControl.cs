@@ -8,7 +8,7 @@ namespace PELTELOR.ElreVia.VisualToolsUtilities.Localization
     using System.IO;
     using System.Linq;
     using System.Windows.Forms;
-    using PELTELOR.ElreVia.Controls.Collections;
+    using ELREVIA.AuthZipArchive;
     using PELTELOR.ElreVia.Controls.Common;
     using PELTELOR.ElreVia.Controls.Controls;
     using PELTELOR.ElreVia.Utilities;

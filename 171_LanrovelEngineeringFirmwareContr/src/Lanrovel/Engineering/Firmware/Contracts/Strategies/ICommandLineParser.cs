@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Lanrovel.Engineering.Communication.Contracts.Model;
-using Lanrovel.Engineering.Strings.Localization;
 
 namespace Lanrovel.Engineering.Firmware.Contracts.Strategies
 {

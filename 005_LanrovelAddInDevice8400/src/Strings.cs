@@ -1,0 +1,60 @@
+using System.Globalization;
+using System.Resources;
+
+namespace Lanrovel.AddIn.Device8400
+{
+    /// <summary>
+    /// The texts of the 8400 add-in's transfers and data dialogs, read from Strings.resx.
+    /// </summary>
+    internal static class Strings
+    {
+        private static ResourceManager resourceManager;
+
+        internal static ResourceManager ResourceManager
+        {
+            get
+            {
+                if (resourceManager == null)
+                {
+                    resourceManager = new ResourceManager("Lanrovel.AddIn.Device8400.Strings", typeof(Strings).Assembly);
+                }
+
+                return resourceManager;
+            }
+        }
+
+        internal static CultureInfo Culture { get; set; }
+
+        internal static string DeleteLogbook => ResourceManager.GetString("DeleteLogbook", Culture);
+
+        internal static string LoadLanrovelDefaultSetting => ResourceManager.GetString("LoadLanrovelDefaultSetting", Culture);
+
+        internal static string LoadUserSettings => ResourceManager.GetString("LoadUserSettings", Culture);
+
+        internal static string NoSafetyDataPresent => ResourceManager.GetString("NoSafetyDataPresent", Culture);
+
+        internal static string NoUploadStrategy => ResourceManager.GetString("NoUploadStrategy", Culture);
+
+        internal static string NotSupported => ResourceManager.GetString("NotSupported", Culture);
+
+        internal static string ParameterNotFoundAtTarget => ResourceManager.GetString("ParameterNotFoundAtTarget", Culture);
+
+        internal static string ParameterSetUploadFailed => ResourceManager.GetString("ParameterSetUploadFailed", Culture);
+
+        internal static string ParameterValueNotValidAtTarget => ResourceManager.GetString("ParameterValueNotValidAtTarget", Culture);
+
+        internal static string ResetCanNode => ResourceManager.GetString("ResetCanNode", Culture);
+
+        internal static string ResetPassword => ResourceManager.GetString("ResetPassword", Culture);
+
+        internal static string SafetyDataNotPresent => ResourceManager.GetString("SafetyDataNotPresent", Culture);
+
+        internal static string SaveUserSetting => ResourceManager.GetString("SaveUserSetting", Culture);
+
+        internal static string SetInhibit => ResourceManager.GetString("SetInhibit", Culture);
+
+        internal static string UploadErrorDeviceProtected => ResourceManager.GetString("UploadErrorDeviceProtected", Culture);
+
+        internal static string UploadErrorNoStrategy => ResourceManager.GetString("UploadErrorNoStrategy", Culture);
+    }
+}

@@ -1,0 +1,372 @@
+// Stand-in for the IDE platform's tree-table control library (PELTELOR.ElreVia.Controls.Controls; the platform
+// host is not rebuilt): a model of columns and nodes under a sentinel, and a plain view that mirrors the model's
+// nodes as view nodes with selection and focus. It draws nothing of its own. Called members only.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace PELTELOR.ElreVia.Controls.Controls
+{
+    /// <summary>A node of a tree-table model.</summary>
+    public interface ITreeTableNode
+    {
+        int ChildCount { get; }
+        ITreeTableNode GetChild(int nIndex);
+        int GetIndex(ITreeTableNode node);
+        object GetValue(int nColumnIndex);
+        bool HasChildren { get; }
+        bool IsEditable(int nColumnIndex);
+        ITreeTableNode Parent { get; }
+        void SetValue(int nColumnIndex, object value);
+        void SwapChildren(int nIndex1, int nIndex2);
+    }
+
+    /// <summary>Draws the cells of a column.</summary>
+    public interface ITreeTableViewRenderer { }
+
+    /// <summary>Edits the cells of a column.</summary>
+    public interface ITreeTableViewEditor { }
+
+    /// <summary>Renders the value of a cell as text (in the given font style).</summary>
+    public class LabelTreeTableViewRenderer : ITreeTableViewRenderer
+    {
+        public static readonly LabelTreeTableViewRenderer NormalString = new LabelTreeTableViewRenderer(false);
+
+        public LabelTreeTableViewRenderer(bool bMultiLine) { }
+
+        /// <summary>The font style of a cell; the text of the cell is its value's string.</summary>
+        protected virtual FontStyle GetFontStyle(TreeTableViewNode node, int nColumnIndex) { return FontStyle.Regular; }
+    }
+
+    /// <summary>Renders an <see cref="IconLabelTreeTableViewCellData"/> as its image and label.</summary>
+    public class IconLabelTreeTableViewRenderer : LabelTreeTableViewRenderer
+    {
+        public static new readonly IconLabelTreeTableViewRenderer NormalString = new IconLabelTreeTableViewRenderer(false);
+
+        public IconLabelTreeTableViewRenderer(bool bMultiLine) : base(bMultiLine) { }
+    }
+
+    /// <summary>A cell value made of an image and a label.</summary>
+    public class IconLabelTreeTableViewCellData
+    {
+        public IconLabelTreeTableViewCellData(Image image, string stLabel)
+        {
+            Image = image;
+            Label = stLabel;
+        }
+
+        public Image Image { get; private set; }
+        public string Label { get; private set; }
+
+        public override string ToString() { return Label; }
+    }
+
+    /// <summary>Edits a cell in a text box.</summary>
+    public class TextBoxTreeTableViewEditor : ITreeTableViewEditor
+    {
+        public static readonly TextBoxTreeTableViewEditor TextBox = new TextBoxTreeTableViewEditor();
+    }
+
+    /// <summary>Tells which child nodes of a parent changed.</summary>
+    public class TreeTableModelEventArgs : EventArgs
+    {
+        public TreeTableModelEventArgs(ITreeTableNode parentNode, int nIndex, ITreeTableNode node)
+        {
+            ParentNode = parentNode;
+            Index = nIndex;
+            Node = node;
+        }
+
+        public ITreeTableNode ParentNode { get; private set; }
+        public int Index { get; private set; }
+        public ITreeTableNode Node { get; private set; }
+    }
+
+    public delegate void TreeTableModelEventHandler(object sender, TreeTableModelEventArgs e);
+
+    /// <summary>A model as the view sees it.</summary>
+    public interface ITreeTableModel
+    {
+        int ColumnCount { get; }
+        string GetColumnName(int nColumnIndex);
+        ITreeTableViewRenderer GetRenderer(int nColumnIndex);
+        int GetRootCount();
+        ITreeTableNode GetRoot(int nIndex);
+        event TreeTableModelEventHandler StructureChanged;
+        event TreeTableModelEventHandler NodesChanged;
+    }
+
+    /// <summary>The root of the model's nodes: its children are the root nodes.</summary>
+    public class SentinelTreeTableNode : ITreeTableNode
+    {
+        internal readonly List<ITreeTableNode> Children = new List<ITreeTableNode>();
+
+        public int ChildCount { get { return Children.Count; } }
+        public ITreeTableNode GetChild(int nIndex) { return Children[nIndex]; }
+        public int GetIndex(ITreeTableNode node) { return Children.IndexOf(node); }
+        public object GetValue(int nColumnIndex) { return null; }
+        public bool HasChildren { get { return Children.Count > 0; } }
+        public bool IsEditable(int nColumnIndex) { return false; }
+        public ITreeTableNode Parent { get { return null; } }
+        public void SetValue(int nColumnIndex, object value) { throw new InvalidOperationException(); }
+
+        public void SwapChildren(int nIndex1, int nIndex2)
+        {
+            ITreeTableNode node = Children[nIndex1];
+            Children[nIndex1] = Children[nIndex2];
+            Children[nIndex2] = node;
+        }
+    }
+
+    /// <summary>Holds the columns and the root nodes of a model.</summary>
+    public class DefaultTreeTableModel
+    {
+        private class Column
+        {
+            internal string Name;
+            internal HorizontalAlignment Alignment;
+            internal ITreeTableViewRenderer Renderer;
+            internal ITreeTableViewEditor Editor;
+            internal bool Editable;
+        }
+
+        private readonly List<Column> _columns = new List<Column>();
+        private readonly AbstractTreeTableModel _owner;
+
+        internal DefaultTreeTableModel(AbstractTreeTableModel owner) { _owner = owner; }
+
+        internal SentinelTreeTableNode Sentinel { get; } = new SentinelTreeTableNode();
+
+        public int ColumnCount { get { return _columns.Count; } }
+
+        internal string GetColumnName(int nColumnIndex) { return _columns[nColumnIndex].Name; }
+
+        internal ITreeTableViewRenderer GetRenderer(int nColumnIndex) { return _columns[nColumnIndex].Renderer; }
+
+        public void AddColumn(string stName, HorizontalAlignment alignment, ITreeTableViewRenderer renderer, ITreeTableViewEditor editor, bool bEditable)
+        {
+            InsertColumn(_columns.Count, stName, alignment, renderer, editor, bEditable);
+        }
+
+        public void InsertColumn(int nIndex, string stName, HorizontalAlignment alignment, ITreeTableViewRenderer renderer, ITreeTableViewEditor editor, bool bEditable)
+        {
+            _columns.Insert(nIndex, new Column { Name = stName, Alignment = alignment, Renderer = renderer, Editor = editor, Editable = bEditable });
+            _owner.RaiseStructureChanged(new TreeTableModelEventArgs(null, -1, null));
+        }
+
+        public void RemoveColumn(int nIndex)
+        {
+            _columns.RemoveAt(nIndex);
+            _owner.RaiseStructureChanged(new TreeTableModelEventArgs(null, -1, null));
+        }
+
+        public void AddRootNode(ITreeTableNode node)
+        {
+            Sentinel.Children.Add(node);
+            _owner.RaiseStructureChanged(new TreeTableModelEventArgs(null, Sentinel.Children.Count - 1, node));
+        }
+
+        public void RemoveRootNode(ITreeTableNode node)
+        {
+            int nIndex = Sentinel.Children.IndexOf(node);
+            if (nIndex >= 0)
+            {
+                Sentinel.Children.RemoveAt(nIndex);
+                _owner.RaiseStructureChanged(new TreeTableModelEventArgs(null, nIndex, node));
+            }
+        }
+
+        /// <summary>Sorts the children of a parent node (the sentinel for the roots).</summary>
+        public void Sort(ITreeTableNode parent, bool bRootOnly, IComparer comparer)
+        {
+            SentinelTreeTableNode sentinel = parent as SentinelTreeTableNode;
+            if (sentinel == null)
+                throw new NotSupportedException("Only the root level can be sorted.");
+            // OrderBy is stable: equal nodes keep their order
+            ITreeTableNode[] sorted = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OrderBy(sentinel.Children, n => n, Comparer<ITreeTableNode>.Create((a, b) => comparer.Compare(a, b))));
+            sentinel.Children.Clear();
+            sentinel.Children.AddRange(sorted);
+            _owner.RaiseStructureChanged(new TreeTableModelEventArgs(null, -1, null));
+        }
+    }
+
+    /// <summary>Base of the models: the underlying model holds columns and nodes.</summary>
+    public abstract class AbstractTreeTableModel : ITreeTableModel
+    {
+        protected AbstractTreeTableModel() { UnderlyingModel = new DefaultTreeTableModel(this); }
+
+        public DefaultTreeTableModel UnderlyingModel { get; private set; }
+
+        public ITreeTableNode Sentinel { get { return UnderlyingModel.Sentinel; } }
+
+        public int ColumnCount { get { return UnderlyingModel.ColumnCount; } }
+
+        public string GetColumnName(int nColumnIndex) { return UnderlyingModel.GetColumnName(nColumnIndex); }
+
+        public ITreeTableViewRenderer GetRenderer(int nColumnIndex) { return UnderlyingModel.GetRenderer(nColumnIndex); }
+
+        public int GetRootCount() { return UnderlyingModel.Sentinel.ChildCount; }
+
+        public ITreeTableNode GetRoot(int nIndex) { return UnderlyingModel.Sentinel.GetChild(nIndex); }
+
+        public event TreeTableModelEventHandler StructureChanged;
+        public event TreeTableModelEventHandler NodesChanged;
+
+        internal void RaiseStructureChanged(TreeTableModelEventArgs e) { StructureChanged?.Invoke(this, e); }
+
+        /// <summary>Tells the views that the values of a node changed.</summary>
+        protected void RaiseChanged(TreeTableModelEventArgs e) { NodesChanged?.Invoke(this, e); }
+    }
+
+    /// <summary>A model node as the view shows it.</summary>
+    public class TreeTableViewNode
+    {
+        private readonly TreeTableView _view;
+        private bool _bSelected;
+
+        internal TreeTableViewNode(TreeTableView view, ITreeTableNode modelNode)
+        {
+            _view = view;
+            ModelNode = modelNode;
+        }
+
+        internal ITreeTableNode ModelNode { get; private set; }
+
+        public bool Selected
+        {
+            get { return _bSelected; }
+            set
+            {
+                if (_bSelected == value)
+                    return;
+                if (value && !_view.MultiSelect)
+                    _view.DeselectAll();
+                _bSelected = value;
+                _view.RaiseSelectionChanged();
+            }
+        }
+
+        public void Focus(int nColumnIndex) { _view.SetFocusedNode(this, nColumnIndex); }
+
+        public void EnsureVisible(int nColumnIndex) { }
+
+        /// <summary>Cells are not edited in place by this view.</summary>
+        public bool IsEditing(int nColumnIndex) { return false; }
+    }
+
+    /// <summary>The view of a tree-table model: one view node per root node of the model.</summary>
+    public class TreeTableView : Control
+    {
+        private ITreeTableModel _model;
+        private readonly List<TreeTableViewNode> _nodes = new List<TreeTableViewNode>();
+        private TreeTableViewNode _focusedNode;
+        private int _nFocusedColumn = -1;
+        private int _nUpdateCount;
+
+        public ITreeTableModel Model
+        {
+            get { return _model; }
+            set
+            {
+                if (_model != null)
+                {
+                    _model.StructureChanged -= OnModelStructureChanged;
+                    _model.NodesChanged -= OnModelNodesChanged;
+                }
+                _model = value;
+                if (_model != null)
+                {
+                    _model.StructureChanged += OnModelStructureChanged;
+                    _model.NodesChanged += OnModelNodesChanged;
+                }
+                Rebuild();
+            }
+        }
+
+        /// <summary>The view nodes of the root nodes, in the model's order.</summary>
+        public IList<TreeTableViewNode> Nodes { get { return _nodes.AsReadOnly(); } }
+
+        public IList<TreeTableViewNode> SelectedNodes { get { return _nodes.FindAll(n => n.Selected).AsReadOnly(); } }
+
+        public bool AllowColumnReorder { get; set; }
+        public bool AutoRestoreSelection { get; set; }
+        public bool DoNotShrinkColumnsAutomatically { get; set; }
+        public bool ForceFocusOnClick { get; set; }
+        public bool GridLines { get; set; }
+        public bool HideSelection { get; set; }
+        public ColumnHeaderStyle HeaderStyle { get; set; }
+        public bool ImmediateEdit { get; set; }
+        public int Indent { get; set; }
+        public bool KeepColumnWidthsAdjusted { get; set; }
+        public bool MultiSelect { get; set; }
+        public bool NoSearchStrings { get; set; }
+        public bool OnlyWhenFocused { get; set; }
+        public bool OpenEditOnDblClk { get; set; }
+        public bool ReadOnly { get; set; }
+        public bool Scrollable { get; set; }
+        public bool ShowLines { get; set; }
+        public bool ShowPlusMinus { get; set; }
+        public bool ShowRootLines { get; set; }
+        public bool ToggleOnDblClk { get; set; }
+        public BorderStyle BorderStyle { get; set; }
+
+        public event EventHandler SelectionChanged;
+
+        public void BeginUpdate() { _nUpdateCount++; }
+
+        public void EndUpdate()
+        {
+            if (_nUpdateCount > 0 && --_nUpdateCount == 0)
+                Invalidate();
+        }
+
+        public TreeTableViewNode GetViewNode(ITreeTableNode modelNode) { return _nodes.Find(n => n.ModelNode == modelNode); }
+
+        public ITreeTableNode GetModelNode(TreeTableViewNode viewNode) { return viewNode != null ? viewNode.ModelNode : null; }
+
+        public TreeTableViewNode GetFocusedNode(out int nColumnIndex)
+        {
+            nColumnIndex = _focusedNode != null ? _nFocusedColumn : -1;
+            return _focusedNode;
+        }
+
+        public void DeselectAll()
+        {
+            foreach (TreeTableViewNode node in _nodes)
+                if (node.Selected)
+                    node.Selected = false;
+        }
+
+        internal void SetFocusedNode(TreeTableViewNode node, int nColumnIndex)
+        {
+            _focusedNode = node;
+            _nFocusedColumn = nColumnIndex;
+        }
+
+        internal void RaiseSelectionChanged() { SelectionChanged?.Invoke(this, EventArgs.Empty); }
+
+        private void OnModelStructureChanged(object sender, TreeTableModelEventArgs e) { Rebuild(); }
+
+        private void OnModelNodesChanged(object sender, TreeTableModelEventArgs e) { Invalidate(); }
+
+        /// <summary>Keeps the view nodes (and their selection) of model nodes that are still there.</summary>
+        private void Rebuild()
+        {
+            List<TreeTableViewNode> old = new List<TreeTableViewNode>(_nodes);
+            _nodes.Clear();
+            if (_model != null)
+            {
+                for (int i = 0; i < _model.GetRootCount(); i++)
+                {
+                    ITreeTableNode modelNode = _model.GetRoot(i);
+                    _nodes.Add(old.Find(n => n.ModelNode == modelNode) ?? new TreeTableViewNode(this, modelNode));
+                }
+            }
+            if (_focusedNode != null && !_nodes.Contains(_focusedNode))
+                SetFocusedNode(null, -1);
+            Invalidate();
+        }
+    }
+}

@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using DorsaVo;
+using Lanrovel.AddIn.Device8400.FunctionExtensions;
+using Lanrovel.Engineering;
+using Lanrovel.Engineering.Configuration.Contracts.Model;
+using Lanrovel.Engineering.Configuration.Contracts.Services;
+using Lanrovel.Engineering.DataTransferManager.Contracts.Model;
+using Lanrovel.Engineering.Device.Contracts.Services;
+using Lanrovel.Engineering.Motor.Contracts.Model;
+using Lanrovel.Engineering.Parameter.Contracts.Model;
+using Lanrovel.Engineering.Parameter.Contracts.Services;
+using Lanrovel.Engineering.ServiceDataUpload.Contracts.Strategies;
+using Lanrovel.Model.Device;
+using Moq;
+using Xunit;
+
+// The tests share the one static SystemManager, so they run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Device8400.Tests
+{
+    /// <summary>
+    /// The 8400 function strategies as the engineering system hands them a device: the services
+    /// they take from the SystemManager are Moq doubles (the parameter, description, strategy and
+    /// configuration services are other parts), registered once.
+    /// </summary>
+    public class Device8400Tests
+    {
+        private static readonly Mock<IConfiguration> Configuration = new Mock<IConfiguration>();
+        private static readonly Mock<IDescriptionManager> DescriptionManager = new Mock<IDescriptionManager>();
+        private static readonly Mock<ICodeParameterManager> ParameterManager = new Mock<ICodeParameterManager>();
+        private static readonly Mock<IDeviceStrategyManager> StrategyManager = new Mock<IDeviceStrategyManager>();
+        private static readonly Mock<IControllerState> ControllerState = new Mock<IControllerState>();
+        private static readonly Mock<ILxdDescriptionManager> LxdDescriptionManager = new Mock<ILxdDescriptionManager>();
+        private static readonly Mock<IDeviceModuleManager> DeviceModuleManager = new Mock<IDeviceModuleManager>();
+
+        static Device8400Tests()
+        {
+            SystemManager.Initialize();
+            SystemManager.Startup();
+            SystemManager.RegisterInstance(Configuration.Object);
+            SystemManager.RegisterInstance(DescriptionManager.Object);
+            SystemManager.RegisterInstance<IParameterManager>(ParameterManager.Object);
+            SystemManager.RegisterInstance(ParameterManager.Object);
+            SystemManager.RegisterInstance(StrategyManager.Object);
+            SystemManager.RegisterInstance(ControllerState.Object);
+            SystemManager.RegisterInstance(LxdDescriptionManager.Object);
+            SystemManager.RegisterInstance(DeviceModuleManager.Object);
+        }
+
+        private static IDevice Device(string encodedType, string version = "1.0")
+        {
+            IDevice device = new Mock<IDevice>().Object;
+            var identity = Mock.Of<IDescriptionIdentity>(i => i.EncodedType == encodedType && i.Version == new Version(version));
+            DescriptionManager.Setup(m => m.GetDescription(device)).Returns(Mock.Of<IDeviceDescription>(d => d.Identity == identity));
+            return device;
+        }
+
+        private static ICodeParameter Parameter(int code, int subCode, object option = null) =>
+            Mock.Of<ICodeParameter>(p => p.Code == code && p.SubCode == subCode && p.Option == option);
+
+        // Reset device: the options panel starts from the stored choices, the transfer runs the
+        // chosen steps only (here: delete the logbook), and the choices are stored back. A Motec
+        // device gets the Motec panel.
+        [Fact]
+        public void FactorySettingsResetRunsTheStoredOptionsAndStoresThem()
+        {
+            var stored = new Dictionary<string, bool> { ["ResetDeviceResetParameterSet8400"] = false, ["ResetDeviceDeleteLogbook8400"] = true, ["ResetDeviceCanResetNode8400"] = false };
+            Configuration.Setup(c => c.GetValue(It.IsAny<string>(), It.IsAny<bool>())).Returns((string key, bool value) => stored.TryGetValue(key, out bool s) ? s : value);
+            IDevice device = Device("E84AFGSC");
+            var logbook = new Mock<ILogbookStrategy>();
+            logbook.Setup(l => l.CanDeleteLogbook).Returns(true);
+            logbook.Setup(l => l.DeleteLogbook()).Returns(Mock.Of<IResult<bool>>(r => r.HasError == false));
+            StrategyManager.Setup(m => m.GetStrategy<ILogbookStrategy>(device)).Returns(logbook.Object);
+            var extension = new FactorySettingsFunctionExtension8400 { Context = device };
+
+            Assert.IsType<ResetOptionsControl8400>(extension.GetResetOptionControl);
+            var transfer = (ITransfer)extension.GetFactorySettingsTransfer(device);
+            var handler = new Mock<ITransferMessageHandler>();
+            transfer.Execute(handler.Object);
+
+            logbook.Verify(l => l.DeleteLogbook(), Times.Once);
+            StrategyManager.Verify(m => m.GetStrategy<Lanrovel.Engineering.FactorySettings.Contracts.Strategies.ISetLanrovelDefaultSetting>(device), Times.Never);
+            handler.Verify(h => h.NotifyMessage(transfer, It.IsAny<string>(), false), Times.Once);
+            Assert.Equal(TransferState.Successful, transfer.State);
+            Configuration.Verify(c => c.SetValue(StorageOption.User, "ResetDeviceDeleteLogbook8400", true));
+            Configuration.Verify(c => c.SetValue(StorageOption.User, "ResetDeviceResetParameterSet8400", false));
+
+            Assert.IsType<ResetOptionsControl8400Motec>(new FactorySettingsFunctionExtension8400 { Context = Device("E84DFGVx") }.GetResetOptionControl);
+        }
+
+        // Reset a BaseLine device: its own panel and stored choices; a device whose strategy cannot
+        // load the factory setting fails the transfer before any later step.
+        [Fact]
+        public void BaselineResetStopsWhenTheFactorySettingCannotBeLoaded()
+        {
+            Configuration.Setup(c => c.GetValue(It.IsAny<string>(), It.IsAny<bool>())).Returns((string key, bool value) => key != "ResetDeviceSaveParameterSet8400Base" && value);
+            IDevice device = Device("E84AFGBx");
+            StrategyManager.Setup(m => m.GetStrategy<Lanrovel.Engineering.FactorySettings.Contracts.Strategies.ISetLanrovelDefaultSetting>(device))
+                .Returns(Mock.Of<Lanrovel.Engineering.FactorySettings.Contracts.Strategies.ISetLanrovelDefaultSetting>(s => s.CanSetLanrovelDefaultSetting == false));
+            var extension = new FactorySettingsFunctionExtension8400Baseline { Context = device };
+
+            Assert.IsType<ResetOptionsControl8400Baseline>(extension.GetResetOptionControl);
+            var transfer = (ITransfer)extension.GetFactorySettingsTransfer(device);
+            var handler = new Mock<ITransferMessageHandler>();
+            transfer.Execute(handler.Object);
+
+            Assert.Equal(TransferState.Failed, transfer.State);
+            handler.Verify(h => h.NotifyError(transfer, It.IsAny<string>()), Times.Once);
+            StrategyManager.Verify(m => m.GetStrategy<ILogbookStrategy>(device), Times.Never);
+            Configuration.Verify(c => c.SetValue(StorageOption.User, "ResetDeviceLoadDefaultSettings8400Base", true));
+        }
+
+        // Reset error: writes 1 to C2/19; a device without that parameter is not reset.
+        [Fact]
+        public void ResetErrorWritesTheResetCodeOrFailsWithoutIt()
+        {
+            IDevice device = Device("E84AFGSC");
+            ICodeParameter reset = Parameter(2, 19);
+            IParameterValue one = Mock.Of<IParameterValue>();
+            ParameterManager.Setup(m => m.GetCodeParameter(device, 2, 19)).Returns(reset);
+            ParameterManager.Setup(m => m.CreateParameterValue(reset, null, (byte)1)).Returns(one);
+            ParameterManager.Setup(m => m.Write(one)).Returns(Mock.Of<IParameterResult>(r => r.HasError == false));
+
+            var strategy = new ResetErrorStrategy { Context = device };
+            Assert.Equal(1, strategy.GetAxis(device));
+            Assert.True(strategy.ResetError(device, 1));
+            ParameterManager.Verify(m => m.Write(one), Times.Once);
+            Assert.False(strategy.ResetError(Device("E84AFGSC"), 1));
+        }
+
+        // Motor commissioning: the user is asked about I²xt monitoring only where C606/0 exists;
+        // the preset value of C606/0 is then left out and the user's choice written instead.
+        [Fact]
+        public void I2xtMonitoringIsAskedWhereTheParameterExistsAndTheChoiceReplacesThePreset()
+        {
+            IDevice withMonitoring = Device("E84DFGVx");
+            IDevice without = Device("E84AFGSC");
+            var allowed = Mock.Of<IAllowedValueList>();
+            IParameter monitoring = Parameter(606, 0, allowed);
+            ParameterManager.Setup(m => m.GetParameter(withMonitoring, It.Is<ParameterId>(id => ((CodeId)id).Code == 606))).Returns(monitoring);
+
+            Assert.True(new MotorMonitoringExtension { Context = withMonitoring }.UserMustDecideAboutI2XtMonitoring());
+            Assert.Same(allowed, new MotorMonitoringExtension { Context = withMonitoring }.GetAllowedValueListOfI2XtMonitoringParameter());
+            Assert.False(new MotorMonitoringExtension { Context = without }.UserMustDecideAboutI2XtMonitoring());
+
+            var presets = new MotorCommissioningWithPresetValuesExtension();
+            var choice = new MonitoringUserInput { UserSelectionI2XtMonitoring = Mock.Of<IParameterValue>() };
+            Assert.True(presets.IgnoreParameterValue(new CodeId(606, 0), choice));
+            Assert.False(presets.IgnoreParameterValue(new CodeId(607, 0), choice));
+            Assert.False(presets.IgnoreParameterValue(new CodeId(606, 0), new MonitoringUserInput()));
+            Assert.Same(choice.UserSelectionI2XtMonitoring, presets.GetAdditionalMotorMonitoringSettings(choice).Single());
+            Assert.Null(presets.GetAdditionalMotorMonitoringSettings(new MonitoringUserInput()));
+        }
+
+        // Motor commissioning: the motor parameter set C6/0 is chosen from the motor kind (second
+        // letter of its product info) and the device line; a value the list lacks becomes 6.
+        [Fact]
+        public void MotorParameterSetIsChosenFromMotorKindAndDeviceLine()
+        {
+            var motor = new LXDMotor(null);
+            motor.CreateChild<LXDMotorIdentity>().CreateChild<LXDLocalizedElement>(LXDMotorIdentity.LXD_PRODUCTINFOTEXT).CDATA = "MSSMA";
+            var description = Mock.Of<IMotorDescription>(d => d.LxdMotor == motor);
+            IParameterValue Value(int value)
+            {
+                return Mock.Of<IParameterValue>(v => v.Value == (object)value);
+            }
+
+            var values = new Dictionary<IParameterValue, string> { [Value(1)] = "1", [Value(3)] = "3", [Value(6)] = "6" };
+            var allowed = Mock.Of<IAllowedValueList>(l => l.AllowedValues == values);
+            ICodeParameter parameterSet = Parameter(6, 0, allowed);
+            IParameterValue preset = Mock.Of<IParameterValue>(v => v.Parameter == parameterSet && v.Value == (object)2);
+            ParameterManager.Setup(m => m.Parse(parameterSet, It.IsAny<string>(), It.IsAny<IFormatProvider>()))
+                .Returns((IParameter p, string text, IFormatProvider f) =>
+                {
+                    IParameterValue parsed = Value(int.Parse(text));
+                    return Mock.Of<IParseResult>(r => r.Successful && r.Value == parsed);
+                });
+            var presets = new MotorCommissioningWithPresetValuesExtension();
+
+            Assert.Equal(1, presets.ReviseParameterPresetValue(preset, Device("E84AFGTx"), description).Value);
+            Assert.Equal(3, presets.ReviseParameterPresetValue(preset, Device("E84AFGHC"), description).Value);
+            Assert.Equal(3, presets.ReviseParameterPresetValue(preset, Device("E84DFGVx"), description).Value);
+            Assert.Equal(6, presets.ReviseParameterPresetValue(preset, Device("E84AFGBx"), description).Value);
+            var asynchronous = new LXDMotor(null);
+            asynchronous.CreateChild<LXDMotorIdentity>().CreateChild<LXDLocalizedElement>(LXDMotorIdentity.LXD_PRODUCTINFOTEXT).CDATA = "MASMA";
+            Assert.Equal(6, presets.ReviseParameterPresetValue(preset, Device("E84AFGHC"), Mock.Of<IMotorDescription>(d => d.LxdMotor == asynchronous)).Value);
+            IParameterValue other = Mock.Of<IParameterValue>(v => v.Parameter == Parameter(7, 0, allowed));
+            Assert.Same(other, presets.ReviseParameterPresetValue(other, Device("E84AFGTx"), description));
+        }
+
+        // Feedback commissioning: State, High and Top Line support it always, Motec from V2.0 on.
+        [Fact]
+        public void FeedbackCommissioningIsSupportedByTheLinesAndByMotecFromVersionTwo()
+        {
+            var extension = new FeedbackCommissioningExtension();
+            Assert.True(extension.FeedbackSupported(Device("E84AFGSC")));
+            Assert.True(extension.FeedbackSupported(Device("E84DFGVx", "2.0.0.0")));
+            Assert.False(extension.FeedbackSupported(Device("E84DFGVx", "1.9")));
+            Assert.False(extension.FeedbackSupported(Device("E84AFGBx")));
+        }
+
+        // Application files: the PROFINET name check is demanded when a module is an 8400
+        // PROFINET module (an "R" at the eighth place of its encoded type).
+        [Fact]
+        public void ProfinetNameCheckIsRequiredForAProfinetModule()
+        {
+            IDevice device = Device("E84AFGTx");
+            IDeviceModule Module(string encodedType)
+            {
+                var lxd = new LXDDeviceModule(null);
+                lxd.CreateChild<LXDIdentity>().CreateChild<LXDLanrovelSoftwareIdentification>().EncodedType = encodedType;
+                IDeviceModule module = Mock.Of<IDeviceModule>();
+                LxdDescriptionManager.Setup(m => m.GetLxd(module)).Returns(lxd);
+                return module;
+            }
+
+            var extension = new ApplicationFilesTransferExtension { Device = device };
+            DeviceModuleManager.Setup(m => m.GetDeviceModules(device)).Returns(new[] { Module("E84AYCPx"), Module("E84AYCER") });
+            Assert.True(extension.ProfinetNameCheckRequired);
+            DeviceModuleManager.Setup(m => m.GetDeviceModules(device)).Returns(new[] { Module("E84AYCEr"), Module("E84AYCE") });
+            Assert.False(extension.ProfinetNameCheckRequired);
+            Assert.False(extension.HasApplicationCredit);
+        }
+    }
+}
