@@ -1384,7 +1384,7 @@ namespace Lanrovel.ApplicationLoader
                     #endregion
 
 
-                case ApplicationIndexes.DeviceBin:
+                case ApplicationIndexes.BinProgram:
                 case ApplicationIndexes.DeviceBinExt:
                     IProgramBinFileDownload programBinFileDownload = SystemManager.GetService<IProgramBinFileDownload>();
                     if (programBinFileDownload == null)
@@ -1398,7 +1398,7 @@ namespace Lanrovel.ApplicationLoader
 
                     string pFile = null;
                     string sFile = null;
-                    if (fileToDownload.DataType.InternalIndex == ApplicationIndexes.DeviceBin)
+                    if (fileToDownload.DataType.InternalIndex == ApplicationIndexes.BinProgram)
                     {
                         pFile = applicationFile;
                         if (additionalData != null && additionalData.Count > 0)

@@ -5,7 +5,7 @@ namespace PELTELOR.ElreVia.CFCObject
     /// bits.
     /// </summary>
     [Core.Components.TypeGuid("{90B9D27A-B946-46EE-BA89-8093929D1B2E}")]
-    [Core.StorageVersion("3.5.3.0")]
+    [Core.Components.StorageVersion("3.5.3.0")]
     public enum PointFlags
     {
         [Core.Components.ReleasedEnumMember]

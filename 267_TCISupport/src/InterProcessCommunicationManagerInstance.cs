@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.ProfinetIO.TCI;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.ProfinetIO.TCI;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -196,7 +196,7 @@ namespace TCISupport
             }
             // Without an existing file the default port needs no entry, so a file is only created
             // for a non-default port.
-            if (!_3S.ElreVia.Utilities.AuthFile.Exists(iniFileName) && (comPort == TCI_COM_PORT_DEFAULT))
+            if (!PELTELOR.ElreVia.Utilities.AuthFile.Exists(iniFileName) && (comPort == TCI_COM_PORT_DEFAULT))
             {
                 return;
             }
@@ -206,8 +206,8 @@ namespace TCISupport
             string currentAccess = "access";
             try
             {
-                _3S.ElreVia.IniFiles.IniFile configFile = new _3S.ElreVia.IniFiles.IniFile();
-                if (_3S.ElreVia.Utilities.AuthFile.Exists(iniFileName))
+                PELTELOR.ElreVia.IniFiles.IniFile configFile = new PELTELOR.ElreVia.IniFiles.IniFile();
+                if (PELTELOR.ElreVia.Utilities.AuthFile.Exists(iniFileName))
                 {
                     currentAccess = "read";
                     configFile.Load(iniFileName);
@@ -220,8 +220,8 @@ namespace TCISupport
 
                 // Section
                 Boolean sectionFound = false;
-                _3S.ElreVia.IniFiles.IniSection configSection;
-                foreach (_3S.ElreVia.IniFiles.IniSection section in configFile.Sections)
+                PELTELOR.ElreVia.IniFiles.IniSection configSection;
+                foreach (PELTELOR.ElreVia.IniFiles.IniSection section in configFile.Sections)
                 {
                     // Section names are compared case-insensitively, so an existing section in any
                     // casing is reused instead of duplicated.
@@ -319,7 +319,7 @@ namespace TCISupport
                 return string.Empty;
             }
 
-            if (_3S.ElreVia.Utilities.AuthFile.Exists(stCodeBase))
+            if (PELTELOR.ElreVia.Utilities.AuthFile.Exists(stCodeBase))
             {
                 return stCodeBase;
             }

@@ -31,9 +31,9 @@ namespace Lanrovel.PlcDesigner.EngineeringSystemProvider.PlugIn
     /// The type GUID identifies this component to the host; changing it makes the host treat the
     /// component as a different one.
     /// </summary>
-    [_3S.ElreVia.Core.Components.TypeGuid("{5CA792AA-C616-4E8A-9306-3D9D0E2F409D}")]
-    [_3S.ElreVia.Core.Components.SystemInterface("Lanrovel.PlcDesigner.EngineeringSystemProvider.Contracts.IEngineeringSystemProvider")]
-    class PlugIn : IEngineeringSystemProvider, _3S.ElreVia.Core.Components.ISystemInstanceRequiresInitialization
+    [PELTELOR.ElreVia.Core.Components.TypeGuid("{5CA792AA-C616-4E8A-9306-3D9D0E2F409D}")]
+    [PELTELOR.ElreVia.Core.Components.SystemInterface("Lanrovel.PlcDesigner.EngineeringSystemProvider.Contracts.IEngineeringSystemProvider")]
+    class PlugIn : IEngineeringSystemProvider, PELTELOR.ElreVia.Core.Components.ISystemInstanceRequiresInitialization
     {
         /// <summary>
         /// Shared across all instances; set once and never reset.

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Lanrovel.ApplicationLoader;
 using Lanrovel.ApplicationLoader.Resources;
 using Lanrovel.Engineering;
@@ -60,6 +61,41 @@ namespace ApplicationLoader.Tests
                 Assert.Equal("1", found.Value.Id);
                 Assert.Equal("Simulation", found.Value.Channel.Name);
                 Assert.Equal("E94TRY", SystemManager.GetService<IDescriptionManager>().GetDescription(found.Key).Identity.EncodedType);
+            }
+        }
+
+        // The window's download: the simulated device chosen on the first page, a program bin
+        // file read by the application data provider on the second; the third page starts its
+        // transfer through the data transfer manager and shows the outcome.
+        [Fact]
+        public void MainWindowDownloadsAProgramBinFileToTheSimulatedDevice()
+        {
+            TrySystem.Start();
+            var bin = Path.Combine(Path.GetTempPath(), "ApplicationLoaderTry", "Conveyor.bin");
+            File.WriteAllBytes(bin, new byte[] { 1, 2, 3 });
+            using (var main = new Main(null))
+            {
+                main.Show();
+                TrySystem.SimulateDevices();
+                var devices = Assert.IsType<DeviceSelectionControl>(main.Wizard.CurrentControl);
+                devices.Search();
+                devices.Select(0);
+                Main.Controller.Next();
+                Assert.IsType<FileSelectionControl>(main.Wizard.CurrentControl).LoadFiles(new[] { bin });
+                Main.Controller.Next();
+
+                var download = Assert.IsType<DownloadControl>(main.Wizard.CurrentControl);
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                while (!download.Messages.Any(m => m == Texts.Error_Unknown || m == Texts.Info_ApplicationDownload_Success) && watch.ElapsedMilliseconds < 10000)
+                {
+                    System.Windows.Forms.Application.DoEvents();
+                    System.Threading.Thread.Sleep(10);
+                }
+
+                // The transfer ran on the device; the program bin file service refused it by its
+                // own check, for the try device's family ships no download strategy for bin files.
+                Assert.True(download.ErrorDuringDownload);
+                Assert.Equal(new[] { "The device has no strategy to download a program bin file.", Texts.Error_Unknown }, download.Messages);
             }
         }
     }

@@ -1,8 +1,8 @@
 using System;
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.FdtCommunicationManager;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.FdtCommunicationManager;
 using TCISupport.FDT;
 
 namespace TCISupport.FDT

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using _3S.ElreVia.FdtCommunicationManager;
+using PELTELOR.ElreVia.FdtCommunicationManager;
 
 namespace TCISupport.FDT
 {

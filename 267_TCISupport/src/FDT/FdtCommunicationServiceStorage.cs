@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.FdtCommunicationManager;
+using PELTELOR.ElreVia.FdtCommunicationManager;
 using TCISupport.FDT;
 
 namespace TCISupport.FDT

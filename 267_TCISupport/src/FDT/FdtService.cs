@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.FdtCommunicationManager;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.FdtCommunicationManager;
 
 namespace TCISupport.FDT
 {

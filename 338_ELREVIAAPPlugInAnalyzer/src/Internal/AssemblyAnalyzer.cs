@@ -170,8 +170,8 @@ namespace ELREVIA.APPlugInAnalyzer.Internal
         {
             // One type definition may produce several entries, so the results are flattened.
             assemblyInfo.Types = metaReader.TypeDefinitions
-                .Where(hTypeDefinition => !hTypeDefinition.IsNil)
-                .SelectMany(hTypeDefinition => typeAnalyzer.ProcessType(hTypeDefinition, assemblyInfo))
+                .Where(hTypeDefinition => !hTypeDefinition.IsNil && metaReader.GetTypeDefinition(hTypeDefinition).GetDeclaringType().IsNil)
+                .SelectMany(hTypeDefinition => typeAnalyzer.ProcessType(hTypeDefinition, assemblyInfo, null))
                 .ToArray();
         }
 
@@ -270,7 +270,7 @@ namespace ELREVIA.APPlugInAnalyzer.Internal
                     attributeAnalyzer.ProcessAttributes(asmDef.GetCustomAttributes(),
                         (fullName, attrib) =>
                         {
-                            if (fullName == "_3S.ElreVia.Core.Components.LicenseAgreementResourceNameAttribute")
+                            if (fullName == "PELTELOR.ElreVia.Core.Components.LicenseAgreementResourceNameAttribute")
                             {
                                 assemblyInfo.LicenseAgreementResourceName = attributeAnalyzer.GetFirstFixedValueAsString(attrib);
                             }
@@ -335,23 +335,23 @@ namespace ELREVIA.APPlugInAnalyzer.Internal
             // The checks short-circuit at the first matching name; a malformed GUID or layer value
             // throws out of Guid.Parse or int.Parse.
             var result =
-                   CheckAndSetValue(fullName, "_3S.ElreVia.Core.Components.PlugInGuidAttribute", attrib, attributeAnalyzer.GetFirstFixedValueAsString, s => Guid.Parse(s), v => { plugInInfo.Guid = v; })
+                   CheckAndSetValue(fullName, "PELTELOR.ElreVia.Core.Components.PlugInGuidAttribute", attrib, attributeAnalyzer.GetFirstFixedValueAsString, s => Guid.Parse(s), v => { plugInInfo.Guid = v; })
                 || CheckAndSetValue(fullName, AttributeNames.Company, attrib, attributeAnalyzer.GetFirstFixedValueAsString, s => s, v => { assemblyInfo.Company = v; })
                 || CheckAndSetValue(fullName, AttributeNames.Copyright, attrib, attributeAnalyzer.GetFirstFixedValueAsString, s => s, v => { assemblyInfo.Copyright = v; })
                 || CheckAndSetValue(fullName, AttributeNames.Description, attrib, attributeAnalyzer.GetFirstFixedValueAsString, s => s, v => { assemblyInfo.Description = v; })
                 || CheckAndSetValue(fullName, AttributeNames.Product, attrib, attributeAnalyzer.GetFirstFixedValueAsString, s => s, v => { assemblyInfo.Product = v; })
                 || CheckAndSetValue(fullName, AttributeNames.Title, attrib, attributeAnalyzer.GetFirstFixedValueAsString, s => s, v => { assemblyInfo.Title = v; })
                 || CheckAndSetValue(fullName, AttributeNames.Trademark, attrib, attributeAnalyzer.GetFirstFixedValueAsString, s => s, v => { assemblyInfo.Trademark = v; })
-                || CheckAndSetValue(fullName, "_3S.ElreVia.Core.Licensing.LicenseProtectionAttribute", attrib, attributeAnalyzer.GetFirstFixedValueAsStringArray, s => s, v => { plugInInfo.LicenseProtectionData = v; })
-                || CheckAndSetValue(fullName, "_3S.ElreVia.Core.Licensing.AlternativeLicenseProtectionAttribute", attrib, attributeAnalyzer.GetFirstFixedValueAsStringArray, s => s, v => { plugInInfo.AlternativeLicenseProtectionData = v; })
-                || CheckAndSetValue(fullName, "_3S.ElreVia.Core.Components.PlugInLayerAttribute", attrib, attributeAnalyzer.GetFirstFixedValueAsString, s => int.Parse(s), v => { plugInInfo.APLayer = v; })
-                || CheckAndSetValue(fullName, "_3S.ElreVia.Core.Components.LicenseAgreementResourceNameAttribute", attrib, attributeAnalyzer.GetFirstFixedValueAsString, s => s, v => { assemblyInfo.LicenseAgreementResourceName = v; })
+                || CheckAndSetValue(fullName, "PELTELOR.ElreVia.Core.Licensing.LicenseProtectionAttribute", attrib, attributeAnalyzer.GetFirstFixedValueAsStringArray, s => s, v => { plugInInfo.LicenseProtectionData = v; })
+                || CheckAndSetValue(fullName, "PELTELOR.ElreVia.Core.Licensing.AlternativeLicenseProtectionAttribute", attrib, attributeAnalyzer.GetFirstFixedValueAsStringArray, s => s, v => { plugInInfo.AlternativeLicenseProtectionData = v; })
+                || CheckAndSetValue(fullName, "PELTELOR.ElreVia.Core.Components.PlugInLayerAttribute", attrib, attributeAnalyzer.GetFirstFixedValueAsString, s => int.Parse(s), v => { plugInInfo.APLayer = v; })
+                || CheckAndSetValue(fullName, "PELTELOR.ElreVia.Core.Components.LicenseAgreementResourceNameAttribute", attrib, attributeAnalyzer.GetFirstFixedValueAsString, s => s, v => { assemblyInfo.LicenseAgreementResourceName = v; })
                 ;
 
             if (result)
                 return;
 
-            if (fullName == "_3S.ElreVia.Core.Components.PlugInKeyAttribute")
+            if (fullName == "PELTELOR.ElreVia.Core.Components.PlugInKeyAttribute")
             {
                 var attValues = attributeAnalyzer.GetAttributeValues(attrib, out var namedParameters);
 
@@ -364,7 +364,7 @@ namespace ELREVIA.APPlugInAnalyzer.Internal
                 Array.Copy(attValues, 1, keyFlags, 0, attValues.Length - 1);
                 plugInInfo.KeyFlags = keyFlags;
             }
-            else if (fullName == "_3S.ElreVia.Core.Components.AdditionalFileReferencesAttribute")
+            else if (fullName == "PELTELOR.ElreVia.Core.Components.AdditionalFileReferencesAttribute")
             {
                 var fileRefs = GetAdditionalFileRefs(attrib, attributeAnalyzer, out var opt, out var usePatternMatching);
                 if (fileRefs != null)
@@ -373,7 +373,7 @@ namespace ELREVIA.APPlugInAnalyzer.Internal
                     assemblyInfo.AdditionalFileReferences.Add(item);
                 }
             }
-            else if (fullName == "_3S.ElreVia.Core.Components.AlternativeLicenseInformationTextAttribute")
+            else if (fullName == "PELTELOR.ElreVia.Core.Components.AlternativeLicenseInformationTextAttribute")
             {
                 var attValues = attributeAnalyzer.GetAttributeValues(attrib, out var namedParameters);
 

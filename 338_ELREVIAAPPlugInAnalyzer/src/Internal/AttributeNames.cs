@@ -27,31 +27,31 @@ internal static class AttributeNames
     /// These strings must match the declared namespace exactly, since lookups compare the names as
     /// plain text.
     /// </summary>
-    public const string PlugInGuid = "_3S.ElreVia.Core.Components.PlugInGuidAttribute";
-    public const string PlugInKey = "_3S.ElreVia.Core.Components.PlugInKeyAttribute";
-    public const string LicenseProtection = "_3S.ElreVia.Core.Licensing.LicenseProtectionAttribute";
+    public const string PlugInGuid = "PELTELOR.ElreVia.Core.Components.PlugInGuidAttribute";
+    public const string PlugInKey = "PELTELOR.ElreVia.Core.Components.PlugInKeyAttribute";
+    public const string LicenseProtection = "PELTELOR.ElreVia.Core.Licensing.LicenseProtectionAttribute";
 
     public const string AlternativeLicenseProtection =
-        "_3S.ElreVia.Core.Licensing.AlternativeLicenseProtectionAttribute";
+        "PELTELOR.ElreVia.Core.Licensing.AlternativeLicenseProtectionAttribute";
 
-    public const string PlugInLayer = "_3S.ElreVia.Core.Components.PlugInLayerAttribute";
-    public const string LicenseAgreementResourceName = "_3S.ElreVia.Core.Components.LicenseAgreementResourceNameAttribute";
+    public const string PlugInLayer = "PELTELOR.ElreVia.Core.Components.PlugInLayerAttribute";
+    public const string LicenseAgreementResourceName = "PELTELOR.ElreVia.Core.Components.LicenseAgreementResourceNameAttribute";
 
     public const string AlternativeLicenseInformationText =
-        "_3S.ElreVia.Core.Components.AlternativeLicenseInformationTextAttribute";
+        "PELTELOR.ElreVia.Core.Components.AlternativeLicenseInformationTextAttribute";
 
-    public const string TypeGuid = "_3S.ElreVia.Core.Components.TypeGuidAttribute";
-    public const string SystemInterface = "_3S.ElreVia.Core.Components.SystemInterfaceAttribute";
-    public const string APTypeForwardedFrom = "_3S.ElreVia.Core.Components.APTypeForwardedFromAttribute";
+    public const string TypeGuid = "PELTELOR.ElreVia.Core.Components.TypeGuidAttribute";
+    public const string SystemInterface = "PELTELOR.ElreVia.Core.Components.SystemInterfaceAttribute";
+    public const string APTypeForwardedFrom = "PELTELOR.ElreVia.Core.Components.APTypeForwardedFromAttribute";
 
     /// <summary>
     /// The Released attributes mark the types that Checksum covers. Types without them produce no
     /// checksum.
     /// </summary>
-    public const string ReleasedClass = "_3S.ElreVia.Core.Components.ReleasedClassAttribute";
-    public const string ReleasedInterface = "_3S.ElreVia.Core.Components.ReleasedInterfaceAttribute";
-    public const string ReleasedDelegate = "_3S.ElreVia.Core.Components.ReleasedDelegateAttribute";
-    public const string ReleasedEnumMember = "_3S.ElreVia.Core.Components.ReleasedEnumMemberAttribute";
+    public const string ReleasedClass = "PELTELOR.ElreVia.Core.Components.ReleasedClassAttribute";
+    public const string ReleasedInterface = "PELTELOR.ElreVia.Core.Components.ReleasedInterfaceAttribute";
+    public const string ReleasedDelegate = "PELTELOR.ElreVia.Core.Components.ReleasedDelegateAttribute";
+    public const string ReleasedEnumMember = "PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute";
 
-    public const string AdditionalFileReferences = "_3S.ElreVia.Core.Components.AdditionalFileReferencesAttribute";
+    public const string AdditionalFileReferences = "PELTELOR.ElreVia.Core.Components.AdditionalFileReferencesAttribute";
 }

@@ -306,7 +306,7 @@ internal class Disassembler :
     {
         Type t = Type.GetType(type.Replace('/', '+'));
 
-        if (type.Contains("_3S.ElreVia.Core.Components.APLayer"))
+        if (type.Contains("PELTELOR.ElreVia.Core.Components.APLayer"))
             return PrimitiveTypeCode.Int32;
         if (t == typeof(SByteEnumm))
             return PrimitiveTypeCode.SByte;

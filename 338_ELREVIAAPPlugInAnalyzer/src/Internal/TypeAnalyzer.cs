@@ -123,7 +123,7 @@ internal class TypeAnalyzer
     {
         switch (fullName)
         {
-            case AttribNames.TypeGuidAttrName:
+            case AttributeNames.TypeGuid:
                 // Guid.Parse throws FormatException when the attribute argument is not a valid
                 // GUID string, which aborts processing of the whole type.
                 typeGuid = Guid.Parse(_attributeAnalyzer.GetFirstFixedValueAsString(attrib));
@@ -131,17 +131,17 @@ internal class TypeAnalyzer
 
             // Any one of the three release markers is enough; the attribute's arguments are not
             // read.
-            case AttribNames.ReleasedClassAttrName:
-            case AttribNames.ReleasedInterfaceAttrName:
-            case AttribNames.ReleasedDelegateAttrName:
+            case AttributeNames.ReleasedClass:
+            case AttributeNames.ReleasedInterface:
+            case AttributeNames.ReleasedDelegate:
                 isReleased = true;
                 break;
 
-            case AttribNames.SystemInterfaceAttrName:
+            case AttributeNames.SystemInterface:
                 systemInterface = _attributeAnalyzer.GetFirstFixedValueAsString(attrib);
                 break;
 
-            case AttribNames.APTypeForwardedFromAttrName:
+            case AttributeNames.APTypeForwardedFrom:
                 typeForwardedFrom = _attributeAnalyzer.GetFirstFixedValueAsString(attrib);
                 break;
         }
@@ -231,9 +231,9 @@ internal class TypeAnalyzer
             // get additional attributes
             _attributeAnalyzer.ProcessAttributes(typeDef.GetCustomAttributes(), (fullName, attrib) =>
             {
-                if (fullName == AttribNames.TypeGuidAttrName)
+                if (fullName == AttributeNames.TypeGuid)
                     classInfo.TypeGuid = Guid.Parse(_attributeAnalyzer.GetFirstFixedValueAsString(attrib));
-                else if (fullName == AttribNames.SystemInterfaceAttrName)
+                else if (fullName == AttributeNames.SystemInterface)
                     classInfo.SystemInterface = _attributeAnalyzer.GetFirstFixedValueAsString(attrib);
             });
 
@@ -435,7 +435,7 @@ internal class TypeAnalyzer
             bool isReleaseEnumValue = false;
             _attributeAnalyzer.ProcessAttributes(fieldDef.GetCustomAttributes(), (fullName, attrib) =>
             {
-                if (fullName == AttribNames.ReleasedEnumMemberAttrName)
+                if (fullName == AttributeNames.ReleasedEnumMember)
                     isReleaseEnumValue = true;
             });
 

@@ -1,4 +1,4 @@
-namespace WelteVo.FDT
+namespace TCISupport.FDT
 {
     /// <summary>
     /// Public interface for internal FDT communication that requires object references.

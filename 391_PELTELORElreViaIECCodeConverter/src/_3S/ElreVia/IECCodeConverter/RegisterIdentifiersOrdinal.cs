@@ -1,7 +1,7 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 #pragma warning disable 1591	// no XML documentation
-namespace _3S.ElreVia.IECCodeConverter
+namespace PELTELOR.ElreVia.IECCodeConverter
 {
     /// <summary>
     /// Each member's value is its slot number: 289 slots from 0 to 28800 in steps of 100, plus

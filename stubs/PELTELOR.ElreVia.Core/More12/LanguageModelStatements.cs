@@ -1,0 +1,27 @@
+// Stand-in for the IDE platform host (not rebuilt): the language-model types that the CFC object
+// interfaces (095) name. No built caller uses a member of them.
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   [ReleasedInterface]
+   public interface IStatement
+   {
+   }
+
+   [ReleasedInterface]
+   public interface ISequenceStatement : IStatement
+   {
+   }
+
+   [ReleasedInterface]
+   public interface IAssignmentExpression : IExpression
+   {
+   }
+
+   /// <summary>The context of one pre-compile run.</summary>
+   [ReleasedInterface]
+   public interface IPreCompileContext
+   {
+   }
+}
