@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Framework;
 
 namespace PELTELOR.ElreVia.UserManagement
 {

@@ -208,7 +208,7 @@ namespace PELTELOR.ElreVia.Main
         {
             switch (result)
             {
-                case PromptResult.Ok:
+                case PromptResult.OK:
                     return Resources.Option_OK;
                 case PromptResult.Abort:
                     return Resources.Option_Abort;
@@ -246,9 +246,9 @@ namespace PELTELOR.ElreVia.Main
                     Console.WriteLine(Resources.EnterToContinue);
                     // Blocks until a line is read, whatever it holds.
                     Console.ReadLine();
-                    return PromptResult.Ok;
+                    return PromptResult.OK;
                 case PromptChoice.OKCancel:
-                    return PromptInternal(stMessage, defaultResult, PromptResult.Ok, PromptResult.Cancel);
+                    return PromptInternal(stMessage, defaultResult, PromptResult.OK, PromptResult.Cancel);
                 case PromptChoice.YesNo:
                     return PromptInternal(stMessage, defaultResult, PromptResult.Yes, PromptResult.No);
                 case PromptChoice.YesNoCancel:
@@ -291,7 +291,7 @@ namespace PELTELOR.ElreVia.Main
                 case PromptChoice.OKCancel:
                     Keys = new string[] { Resources.Key_OK, Resources.Key_Cancel };
                     Help = new string[] { Resources.Help_OK, Resources.Help_Cancel };
-                    results = new PromptResult[] { PromptResult.Ok, PromptResult.Cancel };
+                    results = new PromptResult[] { PromptResult.OK, PromptResult.Cancel };
                     break;
                 case PromptChoice.RetryCancel:
                     Keys = new string[] { Resources.Key_Retry, Resources.Key_Cancel };
@@ -407,8 +407,8 @@ namespace PELTELOR.ElreVia.Main
         /// <summary>
         /// Cause the prompt functions of a MessageService to no longer display message boxes
         /// Instread the functions return the default results, like:
-        /// PromptResult.Ok for PromptChoice.OK
-        /// PromptResult.Ok for PromptChoice.OKCancel
+        /// PromptResult.OK for PromptChoice.OK
+        /// PromptResult.OK for PromptChoice.OKCancel
         /// PromptResult.Retry for PromptChoice.RetryCancel
         /// PromptResult.Yes for PromptChoice.YesNo
         /// </summary>

@@ -173,7 +173,7 @@ namespace PELTELOR.ElreVia.Main
 
 			switch (dlg.Result)
 			{
-                case MissingLicenseDialogResult.Deactivate:
+                case MissingLicenseDialogResult.Continue:
                     return true;	
 				case MissingLicenseDialogResult.Exit:
 					return false;

@@ -317,12 +317,12 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Device
 
                     // minus formula
                     IMathSignalSource minusFormula = this._toolBase.ModelFactory.CreateSignalSource<IMathSignalSource>();
-                    minusFormula.Operator = MathOperator.Minus;
+                    minusFormula.Operator = MathOperator.Sub;
                     mathSource.Add(minusFormula);
 
                     // multiplication formula
                     IMathSignalSource multFormula = this._toolBase.ModelFactory.CreateSignalSource<IMathSignalSource>();
-                    multFormula.Operator = MathOperator.Mult;
+                    multFormula.Operator = MathOperator.Mul;
                     mathSource.Add(multFormula);
 
                     // division formula
@@ -1727,7 +1727,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Device
             catch (CommunicationException e)
             {
                 this._toolBase.FrameAdapterFactory.CreateFrameEnvironmentAdapter().ShowQuietError(Resources.ErrorReadingOscilloscopeState, e);
-                return OscilloscopeStates.Unknown;
+                return OscilloscopeStates.Error;
             }
         }
 
@@ -1742,21 +1742,21 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Device
             // Triggered, and bit 5 means WaitingForTrigger. For example, 0x05 gives Recorded |
             // Charging.
             uint deviceValue = Convert.ToUInt32(number.Value, CultureInfo.InvariantCulture);
-            OscilloscopeStates retValue = OscilloscopeStates.Off;
+            OscilloscopeStates retValue = OscilloscopeStates.Ready;
 
             if (IsBitSet(deviceValue, 0))
             {
-                retValue |= OscilloscopeStates.Recorded;
+                retValue |= OscilloscopeStates.RecordingFinished;
             }
 
             if (IsBitSet(deviceValue, 1))
             {
-                retValue |= OscilloscopeStates.Enabled;
+                retValue |= OscilloscopeStates.Recording;
             }
 
             if (IsBitSet(deviceValue, 2))
             {
-                retValue |= OscilloscopeStates.Charging;
+                retValue |= OscilloscopeStates.Canceled;
             }
 
             if (IsBitSet(deviceValue, 3))
@@ -1771,7 +1771,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Device
 
             if (IsBitSet(deviceValue, 5))
             {
-                retValue |= OscilloscopeStates.WaitingForTrigger;
+                retValue |= OscilloscopeStates.Recording;
             }
 
             return retValue;
@@ -1783,23 +1783,23 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Device
         }
 
         /// <summary>
-        /// The device counts as recording only when it is neither Off nor Unknown, has no Ready or
-        /// Triggered flag, and has not yet Recorded.
+        /// The device counts as recording only when it is neither Ready nor Error, has no Triggered
+        /// flag, and has not yet finished the recording.
         /// </summary>
         public bool CheckIfDeviceIsRecording(OscilloscopeStates state)
         {
             switch (state)
             {
-                case OscilloscopeStates.Off:
-                case OscilloscopeStates.Unknown:
+                case OscilloscopeStates.Ready:
+                case OscilloscopeStates.Error:
                     return false;
                 default:
-                    if (state.HasFlag(OscilloscopeStates.Ready) || state.HasFlag(OscilloscopeStates.Triggered))
+                    if (state.HasFlag(OscilloscopeStates.Triggered))
                     {
                         return false;
                     }
 
-                    return !state.HasFlag(OscilloscopeStates.Recorded);
+                    return !state.HasFlag(OscilloscopeStates.RecordingFinished);
             }
         }
 
@@ -1850,7 +1850,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Device
 
             try
             {
-                this._toolBase.OscilloscopeControl.MouseCursorShape = MouseCursorShape.Wait;
+                this._toolBase.OscilloscopeControl.MouseCursorShape = MouseCursorShape.Busy;
                 this._toolBase.OscilloscopeControl.ToolBarView.IsUserHintReactive = false;
 
                 foreach (IChannel channel in oscillogram.Channels)
@@ -1886,7 +1886,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Device
                 /*
                 * Reset Mouse here due a popup may have opened in upload.. this also includes loading application moules!
                 */
-                this._toolBase.OscilloscopeControl.MouseCursorShape = MouseCursorShape.Wait;
+                this._toolBase.OscilloscopeControl.MouseCursorShape = MouseCursorShape.Busy;
                 int startIndex = this.DeviceAdapter.ReadParameterValue(this._toolBase.ModelFactory.CreateAddress<ICodeAddress>(DataNo739, DataIndexTransferBlockSize1)).ToInt32();
                 // A start index of 0 is treated as 1, because the value is used 1-based below
                 // (startIndex - 1).
@@ -2347,7 +2347,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Device
 
             try
             {
-                this._toolBase.OscilloscopeControl.MouseCursorShape = MouseCursorShape.Wait;
+                this._toolBase.OscilloscopeControl.MouseCursorShape = MouseCursorShape.Busy;
 
                 this.UploadChannelConfiguration(oscillogram);
 
@@ -2596,7 +2596,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Device
             }
 
             OscilloscopeStates status = this.ReadOscilloscopeStatus();
-            return (status.HasFlag(OscilloscopeStates.Recorded));
+            return (status.HasFlag(OscilloscopeStates.RecordingFinished));
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using EciDatabase;
 
 namespace Lanrovel.Oscilloscope2.Tool.D9400.Device
 {

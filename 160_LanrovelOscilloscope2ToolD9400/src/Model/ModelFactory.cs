@@ -1,3 +1,4 @@
+using Contracts = Lanrovel.Engineering.Oscilloscope.Contracts;
 using Lanrovel.Engineering.Oscilloscope.Contracts;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;

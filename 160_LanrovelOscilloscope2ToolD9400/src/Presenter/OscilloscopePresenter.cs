@@ -80,7 +80,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Presenter
             AssignOscillogram(OscilloscopeView.ToolBarView.Oscillograms.SelectedOscillogram);
             
             OscilloscopeView.ToolBase.DeviceFacade.DeviceAdapter.ConnectionStateChanged += DeviceAdapter_ConnectionStateChanged;
-            bool isOnline = (OscilloscopeView.ToolBase.DeviceFacade.DeviceAdapter.ConnectionState == ConnectionState.Online);
+            bool isOnline = (OscilloscopeView.ToolBase.DeviceFacade.DeviceAdapter.ConnectionState == ConnectionState.Connected);
             // Read-only comes from either the device adapter or the frame's view-only mode; the
             // non-short-circuit | evaluates both sides.
             bool isReadOnly = _isReadOnlyMode = OscilloscopeView.ToolBase.DeviceFacade.DeviceAdapter.IsReadOnly | OscilloscopeView.ToolBase.FrameAdapterFactory.CreateFrameEnvironmentAdapter().IsViewOnlyModeActive;
@@ -110,7 +110,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Presenter
                  _timeBaseInDevice = ReadTimeBaseFromDevice();
             }
 
-            if (_lastOscilloscopeStatus == OscilloscopeStates.AwaitingTrigger)
+            if (_lastOscilloscopeStatus == OscilloscopeStates.Recording)
             {
                 OscilloscopeView.StatusView.Message = String.Empty;
                 OscilloscopeView.StatusView.OscilloscopeStatus = Resources.AwaitingTrigger;
@@ -160,14 +160,14 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Presenter
             {
                 return;
             }
-            if (OscilloscopeView.ToolBase.DeviceFacade.DeviceAdapter.ConnectionState != ConnectionState.Online)
+            if (OscilloscopeView.ToolBase.DeviceFacade.DeviceAdapter.ConnectionState != ConnectionState.Connected)
             {
                 return;
             }
 
             OscilloscopeStates state = OscilloscopeView.ToolBase.DeviceFacade.ReadOscilloscopeStatus();
 
-            if (!state.HasFlag(OscilloscopeStates.OscillogramAvailable))
+            if (!state.HasFlag(OscilloscopeStates.RecordingFinished))
             {
                 return;
             }
@@ -281,13 +281,13 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Presenter
             OscilloscopeView.StatusView.OscilloscopeStatus = Resources.AwaitingTrigger;
             // The state is set ahead of the next poll so the first poll reporting AwaitingTrigger
             // is not treated as a change.
-            _lastOscilloscopeStatus = OscilloscopeStates.AwaitingTrigger;
+            _lastOscilloscopeStatus = OscilloscopeStates.Recording;
 
             Thread.Sleep(100); // slow down amok-running-pooling in thread
 
 
             // einfrieren
-            UpdateReadOnlyMode(OscilloscopeStates.AwaitingTrigger);
+            UpdateReadOnlyMode(OscilloscopeStates.Recording);
 
             _oscillogramRecordingFinished = false;
             if (onlineOscillogram.TimeBase >= 500000000) // 0.5s
@@ -405,7 +405,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Presenter
             {
                 return;
             }
-            if (OscilloscopeView.ToolBase.DeviceFacade.DeviceAdapter.ConnectionState != ConnectionState.Online)
+            if (OscilloscopeView.ToolBase.DeviceFacade.DeviceAdapter.ConnectionState != ConnectionState.Connected)
             {
                 return;
             }
@@ -449,7 +449,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Presenter
 
         private void DeviceAdapter_ConnectionStateChanged(Object sender, ConnectionStateEventArgs args)
         {
-            if (args.ConnectionState == ConnectionState.Online)
+            if (args.ConnectionState == ConnectionState.Connected)
             {
                 StartActiveStatusRequest();
                 // Coming online unfreezes the views; the status read and the load prompt only run
@@ -473,7 +473,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Presenter
                     }
                 }
                 // A recording that finished while offline is offered to the user once reconnected.
-                if (!_lastOscilloscopeStatus.HasFlag(OscilloscopeStates.OscillogramAvailable))
+                if (!_lastOscilloscopeStatus.HasFlag(OscilloscopeStates.RecordingFinished))
                 {
                     return;
                 }
@@ -546,7 +546,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Presenter
                     OscilloscopeView.StatusView.StartRecordingTimePrediction(recordingDuration);
                 }
             }
-            else if (oscilloscopeState.HasFlag(OscilloscopeStates.AwaitingTrigger))
+            else if (oscilloscopeState.HasFlag(OscilloscopeStates.Recording))
             {
                 _oscillogramLoadToken = false;
                 _oscillogramRecordingFinished = false;
@@ -562,7 +562,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Presenter
                 OscilloscopeView.ToolBase.DeviceFacade.UploadConfiguration(onlineOscillogram);
                 UpdateReadOnlyMode(oscilloscopeState);
             }
-            else if (oscilloscopeState.HasFlag(OscilloscopeStates.Security))
+            else if (oscilloscopeState.HasFlag(OscilloscopeStates.Canceled))
             {
                 OscilloscopeView.StatusView.Message = String.Empty;
                 OscilloscopeView.StatusView.OscilloscopeStatus = Resources.Ready;
@@ -585,7 +585,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Presenter
                 UpdateReadOnlyMode(oscilloscopeState);
                 ((IChargeableDeviceFacade)OscilloscopeView.ToolBase.DeviceFacade).StartCharging();
             }
-            else if (oscilloscopeState.HasFlag(OscilloscopeStates.OscillogramAvailable))
+            else if (oscilloscopeState.HasFlag(OscilloscopeStates.RecordingFinished))
             {
                 // The load token makes the OscillogramAvailable branch run once per recording; it
                 // is cleared again when the device reports Triggered or AwaitingTrigger, or when a
@@ -609,7 +609,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Presenter
                 // This branch is reached only when the state has the OscillogramAvailable flag but
                 // does not have Security, because the Security branch above is checked first. So
                 // this check never matches.
-                if (oscilloscopeState.HasFlag(OscilloscopeStates.Security))
+                if (oscilloscopeState.HasFlag(OscilloscopeStates.Canceled))
                 {
                     OscilloscopeView.StatusView.Message = Resources.RecordingCancelled;
                     ((IChargeableDeviceFacade)OscilloscopeView.ToolBase.DeviceFacade).StartCharging();

@@ -81,7 +81,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.DigitalOutput
 				case Lanrovel.Engineering.ConnectionManager.Contracts.Model.ConnectionState.Disconnected:
 					deviceState = DeviceState.Offline;
 					break;
-				case Lanrovel.Engineering.ConnectionManager.Contracts.Model.ConnectionState.TimedOut:
+				case Lanrovel.Engineering.ConnectionManager.Contracts.Model.ConnectionState.Error:
 					deviceState = DeviceState.Error;
 					break;
 				default:
