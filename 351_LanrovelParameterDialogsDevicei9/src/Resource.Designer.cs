@@ -4,6 +4,35 @@ namespace Lanrovel.ParameterDialogs.Devicei900 {
     /// </summary>
     public partial class Resource {
         
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        /// <summary>
+        ///   Returns the cached ResourceManager instance used by this class.
+        /// </summary>
+        public static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    resourceMan = new global::System.Resources.ResourceManager("Lanrovel.ParameterDialogs.Devicei900.Resource", typeof(Resource).Assembly);
+                }
+                return resourceMan;
+            }
+        }
+        
+        /// <summary>
+        ///   Overrides the current thread's CurrentUICulture property for all
+        ///   resource lookups using this strongly typed resource class.
+        /// </summary>
+        public static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+        
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
@@ -1409,6 +1438,79 @@ namespace Lanrovel.ParameterDialogs.Devicei900 {
         public static string ic_cross_cutter {
             get {
                 return ResourceManager.GetString("ic_cross_cutter", resourceCulture);
+            }
+        }
+    
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Calculating.
+        /// </summary>
+        public static string Calculating {
+            get {
+                return ResourceManager.GetString("Calculating", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Writing parameter values.
+        /// </summary>
+        public static string WritingParameterValues {
+            get {
+                return ResourceManager.GetString("WritingParameterValues", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error while calculating parameter values:.
+        /// </summary>
+        public static string ErrorWhileCalculatingParameterValues {
+            get {
+                return ResourceManager.GetString("ErrorWhileCalculatingParameterValues", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error while reading parameter:.
+        /// </summary>
+        public static string ErrorWhileReadingParameter {
+            get {
+                return ResourceManager.GetString("ErrorWhileReadingParameter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Value is not initialized..
+        /// </summary>
+        public static string ValueIsNotInitialized {
+            get {
+                return ResourceManager.GetString("ValueIsNotInitialized", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The following parameters are not available:.
+        /// </summary>
+        public static string TheFollowingParametersAreNotAvailable {
+            get {
+                return ResourceManager.GetString("TheFollowingParametersAreNotAvailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Estimate and derive motor parameters.
+        /// </summary>
+        public static string EstimateAndDeriveMotorParametersHeadline {
+            get {
+                return ResourceManager.GetString("EstimateAndDeriveMotorParametersHeadline", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error while writing parameter:.
+        /// </summary>
+        public static string ErrorWhileWritingParameter {
+            get {
+                return ResourceManager.GetString("ErrorWhileWritingParameter", resourceCulture);
             }
         }
     }

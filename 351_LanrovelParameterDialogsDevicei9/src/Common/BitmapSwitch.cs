@@ -8,7 +8,6 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Common
     using Lanrovel.Engineering;
     using Lanrovel.Engineering.WriteAccessProtection.Contracts.Model;
     using Lanrovel.Engineering.WriteAccessProtection.Contracts.Services;
-    using Lanrovel.Gui.ParameterDialogs.Common.Model;
     using Lanrovel.Gui.ParameterList;
     using Lanrovel.Gui.ParameterToolbox;
     using Lanrovel.Model.Device;
@@ -312,9 +311,9 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Common
 
         void ApplyCurrentWriteProtection()
         {
-            // Every state other than NotProtected, including any future state, makes the children
+            // Every state other than Unprotected, including any future state, makes the children
             // read only.
-            bool isReadOnly = GetContainerWriteProtectionState() != WriteProtectionState.NotProtected;
+            bool isReadOnly = GetContainerWriteProtectionState() != WriteProtectionState.Unprotected;
             ApplyWriteProtectionToChildren(this, isReadOnly);
         }
 
@@ -324,7 +323,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Common
             if (null == device)
             {
                 // With no monitor or device, there is nothing to protect against.
-                return WriteProtectionState.NotProtected;
+                return WriteProtectionState.Unprotected;
             }
             return SystemManager.GetService<IWriteAccessProtectionManager>().GetWriteAccessProtectionState(device);
         }

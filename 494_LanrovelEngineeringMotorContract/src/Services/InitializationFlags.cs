@@ -31,6 +31,8 @@ namespace Lanrovel.Engineering.Motor.Contracts.Services
         CascadeControl = 4096,
         SLVCController = SlvcController,
         SLVCSettings = VfcSettings,
-        FixBoostSettings = FixBoost
+        FixBoostSettings = FixBoost,
+        // Asynchronous servo motor data (the i900 motor worker, 351, adds it for "Servo-ASM" and "ASM" motors).
+        ServoAsm = 8192
     }
 }

@@ -19,6 +19,11 @@ namespace Lanrovel.Engineering.Motor.Contracts.Services
         /// <summary>
         /// The value lies outside the value range of the parameter.
         /// </summary>
-        ParameterValueNotInValueRange
+        ParameterValueNotInValueRange,
+
+        /// <summary>
+        /// The device description holds no usable definition of the parameter (the i900 motor worker reads it).
+        /// </summary>
+        InvalidParameterDefinition
     }
 }

@@ -1,5 +1,4 @@
 using Lanrovel.Engineering.Parameter.Contracts.Model;
-using Lanrovel.Engineering.Parameter.Gui.Contracts.Model;
 
 namespace Lanrovel.ParameterDialogs.Devicei900.Basic.IoTerminals
 {

@@ -11,8 +11,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
   using Lanrovel.Engineering.Configuration.Contracts.Services;
   using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
   using Lanrovel.Engineering.Encoder.Contracts.Model;
-  using Lanrovel.Engineering.Gui.Common;
-  using Lanrovel.Engineering.Lxd.Common;
+  using DorsaVo;
   using Lanrovel.Engineering.Motor.Contracts.Model;
   using Lanrovel.Engineering.Motor.Contracts.Strategies;
   using Lanrovel.Engineering.Parameter.Contracts.Services;

@@ -9,7 +9,7 @@ using Lanrovel.Engineering.Communication.Contracts.Services;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Encoder.Contracts.Model;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Motor.Contracts.Model;
 using Lanrovel.Engineering.Motor.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts;
@@ -196,7 +196,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
                 return report;
             }
 
-            var inputParameterList0 = functionStrategy.GetInitializationFlags(workerInput.Device, workerInput.Offset, ControllerInitializationUseCase.FullInitialization);
+            var inputParameterList0 = functionStrategy.GetInitializationFlags(workerInput.Device, workerInput.Offset, ControllerInitializationUseCase.AssignMotor);
             // Full initialization flags are extended with ServoAsm when the selected motor's data
             // set names an asynchronous type.
             inputParameterList0 = CheckIfSlvcControllerMustBeInitialized(inputParameterList0, workerInput.RecentlySelectedMotor);
@@ -448,7 +448,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
 
             // None means no step flagged an error, so it is promoted to Success. Any step that set
             // WithErrors gets the plain finished line instead.
-            if (UseCaseResult.None == report.UseCaseResult)
+            if (UseCaseResult.Undefined == report.UseCaseResult)
             {
                 report.UseCaseResult = UseCaseResult.Success;
 
@@ -588,7 +588,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
                 report.UseCaseResult = UseCaseResult.WithErrors;
             }
 
-            if (UseCaseResult.None == report.UseCaseResult)
+            if (UseCaseResult.Undefined == report.UseCaseResult)
             {
                 report.UseCaseResult = UseCaseResult.Success;
 
@@ -619,7 +619,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
 
             // Uses the controller-only initialization flags, which differ from the full
             // initialization used by AssignMotor.
-            var inputParameterList0 = functionStrategy.GetInitializationFlags(workerInput.Device, workerInput.Offset, ControllerInitializationUseCase.ControllerSettingsInitialization);
+            var inputParameterList0 = functionStrategy.GetInitializationFlags(workerInput.Device, workerInput.Offset, ControllerInitializationUseCase.InitializeControllerSettingsOnly);
             inputParameterList0 = CheckIfSlvcControllerMustBeInitialized(inputParameterList0, workerInput.RecentlySelectedMotor);
             var inputParameterList = workerInput.MotorCommissioningStrategy.GetInputParametersControllerSettingsInitialization(workerInput.Device, workerInput.Offset, inputParameterList0);
             if (inputParameterList.HasError)
@@ -656,7 +656,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
                 report.UseCaseResult = UseCaseResult.WithErrors;
             }
 
-            if (UseCaseResult.None == report.UseCaseResult)
+            if (UseCaseResult.Undefined == report.UseCaseResult)
             {
                 report.UseCaseResult = UseCaseResult.Success;
 
@@ -717,7 +717,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
                 report.UseCaseResult = UseCaseResult.WithErrors;
             }
 
-            if (UseCaseResult.None == report.UseCaseResult)
+            if (UseCaseResult.Undefined == report.UseCaseResult)
             {
                 report.UseCaseResult = UseCaseResult.Success;
 
@@ -782,7 +782,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
                 report.UseCaseResult = UseCaseResult.WithErrors;
             }
 
-            if (UseCaseResult.None == report.UseCaseResult)
+            if (UseCaseResult.Undefined == report.UseCaseResult)
             {
                 report.UseCaseResult = UseCaseResult.Success;
 
@@ -1183,7 +1183,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
 
             // Parsing uses the description's numeric format provider, not the thread culture. So
             // the dot-separated table strings parse the same whatever culture DoWork applied.
-            var parseResult = parameterManager.Parse(parameter, valueString, Lanrovel.Engineering.Lxd.Common.LXD.NUMERICFORMATPROVIDER);
+            var parseResult = parameterManager.Parse(parameter, valueString, DorsaVo.LXD.NUMERICFORMATPROVIDER);
 
             if ((parseResult.Value == null) || !parseResult.Successful)
             {

@@ -1,5 +1,5 @@
 using Lanrovel.Engineering;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Motor.Contracts.Model;
 using Lanrovel.Engineering.Motor.Contracts.Strategies;
 using Lanrovel.Engineering.Parameter.Contracts.Model;

@@ -1,4 +1,3 @@
-using Lanrovel.Engineering.Parameter.Gui.Contracts.Utilities;
 
 namespace Lanrovel.ParameterDialogs.Devicei900.Communication.CANopen
 {

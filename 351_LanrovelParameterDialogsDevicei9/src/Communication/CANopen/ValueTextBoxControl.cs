@@ -5,7 +5,6 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Communication.CANopen
     using System;
     using System.Drawing;
     using System.Windows.Forms;
-    using ProtocolStatus;
 
     /// <summary>
     /// Text box for an unsigned device value that marks edits as changed and checks them against

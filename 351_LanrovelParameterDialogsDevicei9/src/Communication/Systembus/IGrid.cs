@@ -1,7 +1,5 @@
 using Lanrovel.Engineering.Parameter.Contracts.Model;
-using Lanrovel.Engineering.Parameter.Gui.Contracts.Model;
 using System.Windows.Forms;
-using Lanrovel.Engineering.ComponentModel;
 
 namespace Lanrovel.ParameterDialogs.Devicei900.Communication.Systembus
 {

@@ -1,4 +1,3 @@
-using Lanrovel.Engineering.ComponentModel;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using System.Windows.Forms;
 

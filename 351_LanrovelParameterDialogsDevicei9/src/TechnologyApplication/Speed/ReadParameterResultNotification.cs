@@ -33,7 +33,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.Speed
 
             // Only results read over the bus system count as online; any other data source is
             // shown as an offline value.
-            if (result.DataSource == ParameterValueDataSource.BusSystem)
+            if (result.DataSource == ParameterValueDataSource.Device)
             {
                 Grid.NotifyOnlineResult(cell, result);
             }

@@ -1,6 +1,7 @@
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
+using Lanrovel.Gui.Common;
 using Lanrovel.Gui.EditControls;
 using Lanrovel.Gui.ParameterList;
 using System;
