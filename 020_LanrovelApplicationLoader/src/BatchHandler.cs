@@ -923,7 +923,7 @@ namespace Lanrovel.ApplicationLoader
                                             ITransfer reference = null;
                                             switch (aFile.DataType.Index)
                                             {
-                                                case ApplicationIndexes.RawDataAndWk5File:
+                                                case ApplicationIndexes.BinProgram:
                                                     // A firmware file may carry its LC9 text file as a
                                                     // second entry in the same group. That file is
                                                     // passed along as additional data instead of being
@@ -947,12 +947,12 @@ namespace Lanrovel.ApplicationLoader
                                                     this.saveParameter = true;
                                                     reference = helper.DoDownload(val[0].FullFileName, startIt, transferControllerEnable, this.devices[0], null, schouldUseCommunication, this, this.logFile);
                                                     break;
-                                                case ApplicationIndexes.ParameterData:
+                                                case ApplicationIndexes.GdcParameter:
                                                     this.saveParameter = true;
                                                     additionalDataDictionary.Add(Helper.AdditionalDataKey.ParameterSetNumber, cmdFile.DuplicateParameterSet[loop].ToString(CultureInfo.InvariantCulture));
                                                     reference = helper.DoDownload(val[0].FullFileName, startIt, transferControllerEnable, this.devices[0], additionalDataDictionary, schouldUseCommunication, this, this.logFile);
                                                     break;
-                                                case ApplicationIndexes.ProgramFile:
+                                                case ApplicationIndexes.LflApplication:
                                                 case ApplicationIndexes.ProgramData:
                                                     // For program data, the internal type decides
                                                     // whether a parameter save follows. This is the same

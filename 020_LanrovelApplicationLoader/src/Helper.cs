@@ -849,6 +849,7 @@ namespace Lanrovel.ApplicationLoader
             // a GDC or AIF batch file apart from other files that share the same internal index.
             switch (fileToDownload.DataType.InternalIndex)
             {
+                case ApplicationIndexes.GdcParameter:
                 case ApplicationIndexes.DeviceEkz:
                 case ApplicationIndexes.DeviceParameter:
                     var allowDownload = false;
@@ -857,7 +858,7 @@ namespace Lanrovel.ApplicationLoader
                     // GDC and AIF batch files never set allowDownload, so they always take the
                     // parameter-set path below. Other files only do so when they come from an
                     // export package or have an unknown source.
-                    if (fileToDownload.DataType.Index != ApplicationIndexes.AifEkzAifBatch && fileToDownload.DataType.Index != ApplicationIndexes.DeviceGdc)
+                    if (fileToDownload.DataType.Index != ApplicationIndexes.AifEkzAifBatch && fileToDownload.DataType.Index != ApplicationIndexes.GdcParameter)
                     {
                         if (fileToDownload is IApplicationDataFileGdc gdc)
                         {
@@ -909,7 +910,7 @@ namespace Lanrovel.ApplicationLoader
                             }
                             transfer = parameterSetDownloadTransfer;
                             service.SetStartStopOptions(parameterSetDownloadTransfer, false, false, startController, enableController, loadLanrovelDefault, true);
-                            if (fileToDownload.DataType.Index == ApplicationIndexes.DeviceGdc)
+                            if (fileToDownload.DataType.Index == ApplicationIndexes.GdcParameter)
                             {
                                 // Read drive description file
                                 var fileInfo =  new FileInfo(fileToDownload.FullFileName);
@@ -958,7 +959,7 @@ namespace Lanrovel.ApplicationLoader
                             transfer = parameterSetDownloadTransfer;
 
                             service.SetStartStopOptions(parameterSetDownloadTransfer, false, false, startController, enableController);
-                            if (fileToDownload.DataType.Index == ApplicationIndexes.DeviceGdc)
+                            if (fileToDownload.DataType.Index == ApplicationIndexes.GdcParameter)
                             {
                                 // Read drive description file
                                 var fileInfo = new FileInfo(fileToDownload.FullFileName);
@@ -1296,7 +1297,7 @@ namespace Lanrovel.ApplicationLoader
                     break;
 
                 case ApplicationIndexes.AifEkzAifBatch:
-                case ApplicationIndexes.DeviceLxd:
+                case ApplicationIndexes.LflApplication:
                     #region LXD-Files (LPK, LFL)
 
                     var dataNumber = 1u;
@@ -1344,7 +1345,7 @@ namespace Lanrovel.ApplicationLoader
 
                     // A plain device-description download is wrapped so it runs as an application
                     // transfer, while an AIF batch uses the project transfer directly.
-                    if (fileToDownload.DataType.InternalIndex == ApplicationIndexes.DeviceLxd)
+                    if (fileToDownload.DataType.InternalIndex == ApplicationIndexes.LflApplication)
                     {
                         transfer = new DownloadDeviceApplicationTransfer(lorlatixProject);
                     }

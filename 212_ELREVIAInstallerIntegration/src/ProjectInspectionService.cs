@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using ELREVIA.InstallerIntegration.Data;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace ELREVIA.InstallerIntegration
 {

@@ -87,6 +87,14 @@ namespace PELTELOR.ElreVia.Utilities
       }
 
       /// <summary>
+      /// Packs the files into a new zip archive, each under the name at the same index.
+      /// </summary>
+      public static void PackIntoZip(string stZipFile, string[] arrFiles, string[] arrNames, int nCompressionLevel = -1)
+      {
+         LongPathFile.PackIntoZip(stZipFile, arrFiles, arrNames, nCompressionLevel);
+      }
+
+      /// <summary>
       /// Verifies the signature of a file opened for reading, where a verifier is set and the file
       /// has a signature file.
       /// </summary>

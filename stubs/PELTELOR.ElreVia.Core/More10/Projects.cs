@@ -10,6 +10,9 @@ namespace PELTELOR.ElreVia.Core
    {
       /// <summary>The project's id as text.</summary>
       string Id { get; }
+
+      /// <summary>The full path of the project file.</summary>
+      string Path { get; }
    }
 
    /// <summary>
