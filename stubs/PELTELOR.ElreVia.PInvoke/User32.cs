@@ -1,5 +1,4 @@
-// Stand-in for the IDE platform's user32 bindings (PELTELOR.ElreVia.PInvoke; the platform host is not rebuilt):
-// the window messages that callers send to edit controls, and the calls they make, done on the WinForms
+// The window messages that callers send to edit controls, and the calls they make, done on the WinForms
 // controls themselves so they run under Mono. Called members only.
 using System;
 using System.Windows.Forms;

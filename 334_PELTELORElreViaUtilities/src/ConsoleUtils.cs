@@ -1,11 +1,11 @@
-// Stand-in for the IDE platform's console helpers (PELTELOR.ElreVia.Utilities.ConsoleUtils; declared by no
-// part, the platform host is not rebuilt): reads one answer from the console, character by character,
-// through a filter and an optional key handler. Called members only.
 using System;
 using System.Text;
 
 namespace PELTELOR.ElreVia.Utilities
 {
+   /// <summary>
+   /// Reads one answer from the console, character by character, through a filter and an optional key handler.
+   /// </summary>
    public static class ConsoleUtils
    {
       /// <summary>What a key handler makes of a key.</summary>
