@@ -1,0 +1,124 @@
+using PELTELOR.ElreVia.Core.Components;
+
+// Interfaces of the device object that this part's files name and no part declares.
+// Only the members that this part's files and the parts in the build call (none yet).
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	[ReleasedInterface]
+	public interface IParameter
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IParameterSet
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IParameterSection
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IParameterSection2 : IParameterSection
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IParameterSection3 : IParameterSection2
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IDriverInfo3 : IDriverInfo2
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IDriverInfo4 : IDriverInfo3
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IDriverInfo5 : IDriverInfo4
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IDriverInfo6 : IDriverInfo5
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IDriverInfo7 : IDriverInfo6
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IDriverInfo8 : IDriverInfo7
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IDriverInfo9 : IDriverInfo8
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IIoProvider
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IIoModuleIterator
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IIoMapping
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IIOTaskUsage
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IModuleRuntimeInfo
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IModuleStatusEventArgs
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IFbInstanceList
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IEnumerationValue
+	{
+	}
+}
+
+// The communication editor's list settings that ICommunicationSettings3 stores; no part declares them.
+// They stand here because the editor (part 059) uses this part, so it sees them through its reference.
+namespace PELTELOR.ElreVia.DeviceCommunicationEditor
+{
+	public enum CommSettingFilterEnum
+	{
+		NoFilter,
+		MatchingDeviceId
+	}
+
+	public enum CommSettingSortingEnum
+	{
+		NoSorting,
+		SortAscending,
+		SortDescending
+	}
+}
