@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
+#if DEVICEIXXX_DIAGNOSIS_CONTROL // see the project file
 using Lanrovel.Gui.Deviceixxx.DiagnosticDialogs;
+#endif
 using Lanrovel.Gui.Deviceixxx.ParameterDialogs;
 using Lanrovel.Gui.ParameterDialogs;
 using Lanrovel.AddIn.Devicei400.FunctionExtensions;
@@ -126,6 +128,7 @@ namespace Lanrovel.AddIn.Devicei400
             }
             else
             {
+#if DEVICEIXXX_DIAGNOSIS_CONTROL // see the project file
                 // return diagnosis control
                 if (controlDescription == this.diagnosisControlDescription)
                 {
@@ -134,6 +137,8 @@ namespace Lanrovel.AddIn.Devicei400
                     return diagnosisControl;
                 }
 
+#endif
+#if DEVICEIXXX_DIALOG_TREE // see the project file
                 // return settings control
                 if (controlDescription == this.settingsControlDescription)
                 {
@@ -149,6 +154,7 @@ namespace Lanrovel.AddIn.Devicei400
                             });
                     return setupContainer;
                 }
+#endif
             }
 
             // Reached when the description belongs to this add-in but is neither cached instance.

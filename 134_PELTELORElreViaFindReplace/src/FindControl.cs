@@ -629,6 +629,12 @@ namespace PELTELOR.ElreVia.FindReplace
 			UpdateControlStates();
 		}
 
+		// The timer keeps the buttons in step with states that raise no event here (e.g. a project closed elsewhere).
+		private void OnTimerTick(object sender, EventArgs e)
+		{
+			UpdateControlStates();
+		}
+
 		private void OnFindNextButtonClick(object sender, EventArgs e)
 		{
 			// Go find the next occurrence of the search string.

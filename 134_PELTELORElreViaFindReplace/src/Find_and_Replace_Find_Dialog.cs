@@ -110,7 +110,7 @@ namespace PELTELOR.ElreVia.FindReplace
 						DockingPosition.Bottom |
 						DockingPosition.Left |
 						DockingPosition.Right |
-						DockingPosition.ToFloatingWindow);
+						DockingPosition.Floating);
 			}
 		}
 

@@ -52,7 +52,7 @@ namespace PELTELOR.ElreVia.FindReplace
 			s_overflowMessages.Remove(categoryGuid);
 		}
 
-		public static void AddMessage(IMessageCategory category, IMessage message, bool forceNoQueue)
+		public static void AddMessage(IMessageCategory category, IMessage message, bool forceNoQueue = false)
 		{
 			Guid categoryGuid = category.ToGuid(); 
 			PrepareDataStructures(categoryGuid);

@@ -762,6 +762,12 @@ namespace PELTELOR.ElreVia.FindReplace
 			UpdateControlStates();
 		}
 
+		// The timer keeps the buttons in step with states that raise no event here (e.g. a project closed elsewhere).
+		private void OnTimerTick(object sender, EventArgs e)
+		{
+			UpdateControlStates();
+		}
+
 		#endregion
 
 		#region Handling of Enter key

@@ -1,4 +1,5 @@
 using System.Drawing;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Core.Components;
 

@@ -97,7 +97,7 @@ namespace PELTELOR.ElreVia.FindReplace
                     DockingPosition.Left |
                     DockingPosition.Right |
                     DockingPosition.Top |
-                    DockingPosition.Float;
+                    DockingPosition.Floating;
             }
         }
         #endregion // IView

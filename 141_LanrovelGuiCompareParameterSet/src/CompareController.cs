@@ -11,18 +11,16 @@ using Microsoft.Practices.Unity;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
-using Lanrovel.Engineering.Device.Contracts.Model;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
 using Lanrovel.Engineering.Configuration.Contracts.Services;
 using Lanrovel.Engineering.ParameterMenu.Contracts.Model;
-using Lanrovel.Engineering.Parameter.Contracts.Model.Common;
 using Lanrovel.Engineering.ApplicationData.Contracts.Model;
-using Lanrovel.Engineering.ProjectManager.Contracts.Model;
 using Lanrovel.Engineering.Parameters.Gui.Wpf.Controls.ParameterDetails;
 using Lanrovel.Engineering.HelpManager.Contracts.Model;
 using Engineering.ComponentModel.FunctionStrategies;
 using Lanrovel.Gui.Common;
+using Resources = Lanrovel.Gui.CompareParameterSet.Texts.Texts;
 
 using Lanrovel.Engineering.WriteAccessProtection.Contracts.Services;
 

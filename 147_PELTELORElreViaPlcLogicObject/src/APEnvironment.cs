@@ -60,7 +60,7 @@ namespace PELTELOR.ElreVia.PlcLogicObject
         /// </summary>
         public DependencyBag()
         {
-            ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
+            PELTELOR.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
         }
 
         #region IDependencyInjectable Members

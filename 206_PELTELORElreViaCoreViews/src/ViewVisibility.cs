@@ -17,6 +17,8 @@ namespace PELTELOR.ElreVia.Core.Views
         [ReleasedEnumMember]
         Covered,
         [ReleasedEnumMember]
-        Closed
+        Closed,
+        [ReleasedEnumMember]
+        Hidden
     }
 }

@@ -11,7 +11,7 @@ namespace PELTELOR.ElreVia.ToolBox
 		{
 			// Fills this bag's own properties marked with InjectSingleInstance from the shared
 			// component model.
-			ComponentModel.ComponentModel.Singleton.InjectDependencies(this, this.GetType());
+			PELTELOR.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, this.GetType());
 		}
 
 		public void InjectionComplete()

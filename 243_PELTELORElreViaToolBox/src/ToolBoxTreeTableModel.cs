@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Controls.Collections;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.ToolBox

@@ -97,7 +97,7 @@ namespace Lanrovel.PlcDesigner.Utilities.Contracts
     /// <param name="stBaseName">base name of new object name</param>
     /// <param name="hostStub">object stub of host, if existing, or null</param>
     /// <returns>name of new object (maybe unique object)</returns>
-    string CreateUniqueObjectName(int nProjectHandle, string stBaseName, _3S.ElreVia.Core.Objects.IMetaObjectStub hostStub);
+    string CreateUniqueObjectName(int nProjectHandle, string stBaseName, PELTELOR.ElreVia.Core.Objects.IMetaObjectStub hostStub);
 
     /// <summary>
     /// check if the object name is unique in same host context
@@ -106,7 +106,7 @@ namespace Lanrovel.PlcDesigner.Utilities.Contracts
     /// <param name="stIdentifier">current object name</param>
     /// <param name="hostStub">object stub of host, if existing, or null</param>
     /// <returns>true -> new object name is unique, false -> not unique</returns>
-    bool CheckUniqueObjectName(int nProjectHandle, string stIdentifier, _3S.ElreVia.Core.Objects.IMetaObjectStub hostStub);
+    bool CheckUniqueObjectName(int nProjectHandle, string stIdentifier, PELTELOR.ElreVia.Core.Objects.IMetaObjectStub hostStub);
 
     /// <summary>
     /// converts a hexadecimal (Iec syntax: 16#FFFF1) or a integer string value to type

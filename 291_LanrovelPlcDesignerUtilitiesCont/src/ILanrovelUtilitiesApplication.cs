@@ -8,13 +8,13 @@ namespace Lanrovel.PlcDesigner.Utilities.Contracts
   /// </summary>
   public interface ILanrovelUtilitiesApplication
   {
-    List<_3S.ElreVia.ApplicationObject.IApplicationObject> GetApplications(Guid guidPlcDevice);
+    List<PELTELOR.ElreVia.ApplicationObject.IApplicationObject> GetApplications(Guid guidPlcDevice);
 
     /// <summary>
     /// Two overloads, so callers can pass either a loaded meta object or only its stub.
     /// </summary>
-    bool IsApplicationParent(Guid guidApplication, _3S.ElreVia.Core.Objects.IMetaObject mo);
+    bool IsApplicationParent(Guid guidApplication, PELTELOR.ElreVia.Core.Objects.IMetaObject mo);
 
-    bool IsApplicationParent(Guid guidApplication, _3S.ElreVia.Core.Objects.IMetaObjectStub mos);
+    bool IsApplicationParent(Guid guidApplication, PELTELOR.ElreVia.Core.Objects.IMetaObjectStub mos);
   }
 }

@@ -1,5 +1,5 @@
 using System;
-using _3S.ElreVia.GVLObject;
+using PELTELOR.ElreVia.GVLObject;
 
 namespace Lanrovel.PlcDesigner.Utilities.Contracts
 {

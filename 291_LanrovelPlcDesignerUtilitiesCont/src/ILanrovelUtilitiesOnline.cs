@@ -1,8 +1,8 @@
 using System;
 using System.IO;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace Lanrovel.PlcDesigner.Utilities.Contracts
 {
@@ -40,7 +40,7 @@ namespace Lanrovel.PlcDesigner.Utilities.Contracts
     /// <returns></returns>
     bool DownloadFile(
       IOnlineDevice3 onlineDevice,
-      _3S.ElreVia.Core.IProgressCallback2 progressCallback,
+      PELTELOR.ElreVia.Core.IProgressCallback2 progressCallback,
       Stream fs,
       string fileName,
       string fullTargetFileName,

@@ -1,7 +1,7 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.TaskConfig;
 
 namespace Lanrovel.PlcDesigner.Utilities.Contracts
 {

@@ -35,6 +35,11 @@ namespace PELTELOR.ElreVia.Utilities
          return new AuthFileStream(stPath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None, 4096, FileOptions.None, false);
       }
 
+      public static AuthFileStream Create(string stPath)
+      {
+         return new AuthFileStream(stPath, FileMode.Create, FileAccess.Write, FileShare.None, 4096, FileOptions.None, false);
+      }
+
       public static FileAttributes GetAttributes(string stPath)
       {
          return File.GetAttributes(stPath);

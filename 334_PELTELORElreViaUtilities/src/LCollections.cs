@@ -25,6 +25,14 @@ namespace PELTELOR.ElreVia.Utilities
    }
 
    /// <summary>
+   /// The platform's hash set type.
+   /// </summary>
+   public class LHashSet<T> : HashSet<T>
+   {
+      public LHashSet() { }
+   }
+
+   /// <summary>
    /// The platform's stack type.
    /// </summary>
    [DebuggerTypeProxy(typeof(LStackDebugView<>))]

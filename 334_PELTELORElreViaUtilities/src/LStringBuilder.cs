@@ -15,6 +15,18 @@ namespace PELTELOR.ElreVia.Utilities
          return this;
       }
 
+      public LStringBuilder AppendFormat(string format, params object[] args)
+      {
+         _sb.AppendFormat(format, args);
+         return this;
+      }
+
+      public LStringBuilder AppendLine()
+      {
+         _sb.AppendLine();
+         return this;
+      }
+
       public LStringBuilder AppendLine(string value)
       {
          _sb.AppendLine(value);

@@ -1,7 +1,7 @@
 using System;
 using PELTELOR.ElreVia.Core.ComponentModel;
-using PELTELOR.ELREVIA.Environment;
-using PELTELOR.ELREVIA.GatewayService;
+using _3S.ELREVIA.Environment;
+using PELTELOR.ElreVia.GatewayService;
 
 
 namespace PELTELOR.ElreVia.DefaultGatewayClient

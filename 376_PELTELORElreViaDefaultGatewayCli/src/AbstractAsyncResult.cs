@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.Online.GwClient;
 
 namespace PELTELOR.ElreVia.DefaultGatewayClient

@@ -5,6 +5,7 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
 	using PELTELOR.ElreVia.Core;
 	using PELTELOR.ElreVia.Core.Components;
 	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.Core.Device;
 	using PELTELOR.ElreVia.Core.Online;
 	using System.Diagnostics.CodeAnalysis;
 

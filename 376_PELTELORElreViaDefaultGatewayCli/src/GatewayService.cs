@@ -4,7 +4,7 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
   using PELTELOR.ElreVia.Core.Online;
 
   [TypeGuid("{0EC418E9-FA09-4366-B9F2-F9DCBA72F5D7}")]
-  public class GatewayService : PELTELOR.ELREVIA.GatewayService.IGatewayService
+  public class GatewayService : PELTELOR.ElreVia.GatewayService.IGatewayService
 
   {
     /// <summary>

@@ -50,6 +50,8 @@ namespace PELTELOR.ElreVia.MessageView
 		/// </summary>
 		internal static readonly MessageItemDetailsRenderer Singleton = new MessageItemDetailsRenderer();
 
+		private static readonly StringFormat _centerFormat = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
+
 		/// <summary>
 		/// Initializes the current instance.
 		/// </summary>

@@ -279,8 +279,8 @@ namespace PELTELOR.ElreVia.MessageView
 		{
 			get
 			{
-				// Error and Critical both count as errors, and other severities are not counted.
-				// For example, 2 Error, 1 Critical and 3 Warning give 3 errors and 3 warnings.
+				// Error and FatalError both count as errors, and other severities are not counted.
+				// For example, 2 Error, 1 FatalError and 3 Warning give 3 errors and 3 warnings.
 				// Null category or message arrays count as zero.
 				int errors = 0;
 				int warnings = 0;
@@ -298,13 +298,13 @@ namespace PELTELOR.ElreVia.MessageView
 								switch (message.Severity)
 								{
 									case Severity.Error:
-									case Severity.Critical:
+									case Severity.FatalError:
 										++errors;
 										break;
 									case Severity.Warning:
 										++warnings;
 										break;
-									case Severity.Log:
+									case Severity.Information:
 										++messages;
 										break;
 								}

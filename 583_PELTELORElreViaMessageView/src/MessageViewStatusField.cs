@@ -328,9 +328,9 @@ namespace PELTELOR.ElreVia.MessageView
 				if (worstPrecompileMessage != null)
 				{
 					MessageItem item = new MessageItem(worstPrecompileMessage);
-					string nameEntry = (string) ((IconLabelTreeTableViewCellData) item.GetValue((int) Columns.Message)).Label;
-					string nameSource = (string) item.GetValue((int) Columns.Project);
-					string nameObject = (string) item.GetValue((int) Columns.Object);
+					string nameEntry = (string) ((IconLabelTreeTableViewCellData) item.GetValue(MessageItem.COLUMNINDEX_DESCRIPTION)).Label;
+					string nameSource = (string) item.GetValue(MessageItem.COLUMNINDEX_PROJECT);
+					string nameObject = (string) item.GetValue(MessageItem.COLUMNINDEX_OBJECT);
 
 					// Long messages are cut to 128 characters plus the suffix; a 200-character
 					// message becomes 131 characters.

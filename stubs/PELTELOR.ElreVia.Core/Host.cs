@@ -6,7 +6,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Core
 {
    [ReleasedInterface]
-   public interface IEngine
+   public partial interface IEngine
    {
       Views.IFrame Frame { get; }
 
@@ -46,7 +46,7 @@ namespace PELTELOR.ElreVia.Core
    /// Hands out the resources that the plug-in assemblies embed.
    /// </summary>
    [ReleasedInterface]
-   public interface IResourceManager
+   public partial interface IResourceManager
    {
       System.Drawing.Icon GetIcon(Type type, string stResourceName);
    }
@@ -91,7 +91,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 namespace PELTELOR.ElreVia.Core.Messages
 {
    [ReleasedInterface]
-   public interface IMessageStorage
+   public partial interface IMessageStorage
    {
    }
 
@@ -106,7 +106,13 @@ namespace PELTELOR.ElreVia.Core.Messages
       [ReleasedEnumMember]
       Information,
       [ReleasedEnumMember]
-      Text
+      Text,
+      [ReleasedEnumMember]
+      Comment,
+      [ReleasedEnumMember]
+      OverflowMessages,
+      [ReleasedEnumMember]
+      None
    }
 }
 
@@ -131,7 +137,7 @@ namespace PELTELOR.ElreVia.Core.Options
 namespace PELTELOR.ElreVia.Core.TargetSettings
 {
    [ReleasedInterface]
-   public interface ITargetSettingsManager
+   public partial interface ITargetSettingsManager
    {
    }
 }

@@ -35,6 +35,8 @@ namespace Platform.Tests
 
       public IResourceManager ResourceManager { get; } = new TestResourceManager();
 
+      public event EngineStateHandler UIReady { add { } remove { } }
+
       public static readonly Dictionary<string, object> Customization = new Dictionary<string, object>();
 
       public IOEMCustomization OEMCustomization => this;
@@ -74,5 +76,17 @@ namespace Platform.Tests
             return stream == null ? null : new System.Drawing.Icon(stream);
          }
       }
+
+      public System.Drawing.Bitmap GetBitmap(Type type, string stResourceName) => new System.Drawing.Bitmap(type.Assembly.GetManifestResourceStream(stResourceName));
+
+      public System.Windows.Forms.Cursor GetCursor(Type type, string stResourceName) => new System.Windows.Forms.Cursor(type.Assembly.GetManifestResourceStream(stResourceName));
+
+      public object GetObject(Type type, string stName) => GetObject(type, stName, null);
+
+      public object GetObject(Type type, string stName, System.Globalization.CultureInfo culture) => new System.Resources.ResourceManager(type).GetObject(stName, culture);
+
+      public string GetString(Type type, string stName) => GetString(type, stName, null);
+
+      public string GetString(Type type, string stName, System.Globalization.CultureInfo culture) => new System.Resources.ResourceManager(type).GetString(stName, culture);
    }
 }

@@ -23,7 +23,14 @@ namespace Platform2.Tests
          Assert.Throws<ArgumentNullException>(() => provider.GetLanguageModelSnippet(document, null));
       }
 
-      private sealed class TestScanner : IScanner { }
+      private sealed class TestScanner : IScanner
+      {
+         public bool AllowMultipleUnderlines { get; set; }
+
+         public TokenType GetNext(out IToken token) => throw new NotSupportedException();
+
+         public string GetIdentifier(IToken token) => throw new NotSupportedException();
+      }
 
       private sealed class Context : ILineScannerContext
       {

@@ -36,6 +36,7 @@ namespace Platform2.Tests
       public PELTELOR.ElreVia.Core.Views.IFrame Frame => null;
       public PELTELOR.ElreVia.Core.IMessageService MessageService => null;
       public PELTELOR.ElreVia.Core.IResourceManager ResourceManager => null;
+      public event PELTELOR.ElreVia.Core.EngineStateHandler UIReady;
    }
 
    public class XmlArchiveTests

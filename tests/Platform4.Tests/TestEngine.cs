@@ -31,5 +31,19 @@ namespace Platform4.Tests
       public event ExitingEventHandler Exiting;
 
       public System.Drawing.Icon GetIcon(Type type, string stResourceName) => null;
+
+      public event EngineStateHandler UIReady { add { } remove { } }
+
+      public System.Drawing.Bitmap GetBitmap(Type type, string stResourceName) => new System.Drawing.Bitmap(type.Assembly.GetManifestResourceStream(stResourceName));
+
+      public System.Windows.Forms.Cursor GetCursor(Type type, string stResourceName) => new System.Windows.Forms.Cursor(type.Assembly.GetManifestResourceStream(stResourceName));
+
+      public object GetObject(Type type, string stName) => GetObject(type, stName, null);
+
+      public object GetObject(Type type, string stName, System.Globalization.CultureInfo culture) => new System.Resources.ResourceManager(type).GetObject(stName, culture);
+
+      public string GetString(Type type, string stName) => GetString(type, stName, null);
+
+      public string GetString(Type type, string stName, System.Globalization.CultureInfo culture) => new System.Resources.ResourceManager(type).GetString(stName, culture);
    }
 }

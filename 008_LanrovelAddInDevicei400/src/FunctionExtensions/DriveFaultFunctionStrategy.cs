@@ -41,7 +41,7 @@ namespace Lanrovel.AddIn.Devicei400.FunctionExtensions
             if (parameter == null)
             {
                 driveState.Add(AxisSpecifier.First, DriveFaultState.Unknown);
-                return new DriveFaultStateResult(driveState);
+                return new DriveFaultStateResult(driveState, null);
             }
 
             IParameterResult parameterResult = parameterManager.Read(parameter);
@@ -49,12 +49,12 @@ namespace Lanrovel.AddIn.Devicei400.FunctionExtensions
             if (parameterResult == null)
             {
                 driveState.Add(AxisSpecifier.First, DriveFaultState.Unknown);
-                return new DriveFaultStateResult(driveState);
+                return new DriveFaultStateResult(driveState, null);
             }
 
             // Only the first axis is ever reported.
             driveState.Add(AxisSpecifier.First, this.GetDriveFaultState(parameterResult.ParameterValue.DeviceValue, parameterResult.ParameterValue.IsVerified));
-            return new DriveFaultStateResult(driveState);
+            return new DriveFaultStateResult(driveState, null);
         }
 
         /// <summary>
@@ -67,11 +67,11 @@ namespace Lanrovel.AddIn.Devicei400.FunctionExtensions
             // 0..65535.
             if ((Convert.ToUInt16(parameterValue, Engineering.CultureSettings.RegionalSettings) & (1 << 3)) != 0 || !isVerified)
             {
-                return DriveFaultState.Warning;
+                return DriveFaultState.Fault;
             }
             else
             {
-                return DriveFaultState.Normal;
+                return DriveFaultState.NoFault;
             }
         }
     }

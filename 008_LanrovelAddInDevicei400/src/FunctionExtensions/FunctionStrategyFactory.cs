@@ -43,6 +43,7 @@ namespace Lanrovel.AddIn.Devicei400.FunctionExtensions
                         Context = context,
                     } as TStrategyType;
                 }
+#if DEVICEI500_FUNCTION_EXTENSIONS // see the project file
                 else if (typeof(TStrategyType) == typeof(IServiceDataFunctionExtension))
                 {
                     return new ServiceDataFunctionExtension
@@ -57,10 +58,12 @@ namespace Lanrovel.AddIn.Devicei400.FunctionExtensions
                         Context = context,
                     } as TStrategyType;
                 }
+#endif
                 else if (typeof(TStrategyType) == typeof(IParameterCompareListController))
                 {
                     return new ParCompareListController { Context = context } as TStrategyType;
                 }
+#if DEVICEI500_FUNCTION_EXTENSIONS // see the project file
                 else if (typeof(TStrategyType) == typeof(IParameterMenuExtension))
                 {
                     return new ParameterMenuExtension
@@ -68,6 +71,7 @@ namespace Lanrovel.AddIn.Devicei400.FunctionExtensions
                         Context = context,
                     } as TStrategyType; 
                 }
+#endif
                 else if (typeof(TStrategyType) == typeof(IFactorySettingsFunctionExtension))
                 {
                     return new FactorySettingsFunctionExtensioni400
@@ -75,6 +79,7 @@ namespace Lanrovel.AddIn.Devicei400.FunctionExtensions
                         Context = context,
                     } as TStrategyType;
                 }
+#if DEVICEI500_FUNCTION_EXTENSIONS // see the project file
                 else if (typeof(TStrategyType) == typeof(IParameterMapperExtension))
                 {
                     return new ParameterMapperExtension
@@ -98,11 +103,13 @@ namespace Lanrovel.AddIn.Devicei400.FunctionExtensions
                         Context = context
                     } as TStrategyType;
                 }
+#endif
                 else if (typeof(TStrategyType) == typeof(IIdentificationObjectsFunctionExtension))
                 {
                     return new IdentificationObjectsIndex2000 { Context = context } as TStrategyType;
 
                 }
+#if DEVICEI500_FUNCTION_EXTENSIONS // see the project file
                 else if (typeof(TStrategyType) == typeof(IExportErrorTextFunctionExtension))
                 {
                     return new ExportErrorTextDataExtension
@@ -110,6 +117,7 @@ namespace Lanrovel.AddIn.Devicei400.FunctionExtensions
                         Context = context,
                     } as TStrategyType;
                 }
+#endif
                 else if (typeof(TStrategyType) == typeof(IResetErrorFunctionStrategy))
                 {
                     // These strategies receive the context cast to IDevice, so a non-device
@@ -126,6 +134,7 @@ namespace Lanrovel.AddIn.Devicei400.FunctionExtensions
                         Context = context as Model.Device.IDevice
                     } as TStrategyType;
                 }
+#if DEVICEI500_FUNCTION_EXTENSIONS // see the project file
                 else if (typeof(TStrategyType) == typeof(IDeviceApplicationUpload))
                 {
                     return new Lanrovel.AddIn.Devicei400.FunctionExtensions.DeviceApplicationUpload.DeviceApplicationUpload
@@ -140,6 +149,7 @@ namespace Lanrovel.AddIn.Devicei400.FunctionExtensions
                         Context = context
                     } as TStrategyType;
                 }
+#endif
             }
             // default of a reference type is null.
             return default(TStrategyType);

@@ -17,7 +17,7 @@ namespace Lanrovel.AddIn.Devicei400.FunctionExtensions
         {
             get
             {
-                return Engineering.ParameterFileManager.Contracts.Model.AxesDeviceType.SingleAxis;
+                return Engineering.ParameterFileManager.Contracts.Model.AxesDeviceType.SingleAxisDevice;
             }
         }
         /// <summary>

@@ -7,7 +7,7 @@ namespace Lanrovel.Engineering.FactorySettings.Contracts.FunctionExtensions
     /// Implemented by a device to declare online and offline reset support and to supply its
     /// confirmation panel.
     /// </summary>
-    public interface IFactorySettingsFunctionExtension
+    public interface IFactorySettingsFunctionExtension : global::Engineering.ComponentModel.FunctionStrategies.IFunctionStrategy
     {
         /// <summary>
         /// Returns true if the device supports a created transfer that could be utilized by the

@@ -12,7 +12,10 @@ namespace PELTELOR.ElreVia.Core.Objects
    public enum DuplicationMethod
    {
       Normal,
-      ReferenceCopy
+      ReferenceCopy,
+      StoreData,
+      Default,
+      TypeGuidClone
    }
 
    /// <summary>
@@ -59,9 +62,33 @@ namespace PELTELOR.ElreVia.Core.Objects
       public virtual object GetSerializableValue(string stValueName) => FindField(stValueName)?.GetValue(this);
 
       /// <summary>
+      /// The value names written for the archive's target version; by default those of SerializableValueNames.
+      /// </summary>
+      public virtual string[] GetSerializableValueNames(IArchiveVersionInfo versionInfo, IArchiveReporter reporter) => SerializableValueNames;
+
+      public virtual object GetSerializableValue(string stValueName, IArchiveVersionInfo versionInfo, IArchiveReporter reporter) => GetSerializableValue(stValueName);
+
+      /// <summary>
       /// Sets the marked field; a name that no field carries is ignored.
       /// </summary>
       public virtual void SetSerializableValue(string stValueName, object value) => FindField(stValueName)?.SetValue(this, value);
+
+      public virtual void SetSerializableValue(string stValueName, object value, IArchiveReporter reporter) => SetSerializableValue(stValueName, value);
+
+      /// <summary>
+      /// A copy with the same field values (arrays and objects are shared); AfterClone runs on the copy.
+      /// </summary>
+      public virtual object Clone()
+      {
+         GenericObject2 copy = (GenericObject2)MemberwiseClone();
+         copy.AfterClone();
+         return copy;
+      }
+
+      /// <summary>
+      /// Orders objects by their text (ToString), ordinal.
+      /// </summary>
+      public virtual int CompareTo(object obj) => string.CompareOrdinal(ToString(), obj?.ToString());
 
       public virtual void BeforeSerialize()
       {

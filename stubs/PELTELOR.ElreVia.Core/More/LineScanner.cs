@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    /// The scanner of a language, which the line scanner splits a line with.
    /// </summary>
    [ReleasedInterface]
-   public interface IScanner
+   public partial interface IScanner
    {
    }
 
@@ -32,7 +32,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       [ReleasedEnumMember]
       Comment,
       [ReleasedEnumMember]
-      String
+      String,
+      [ReleasedEnumMember]
+      Ident,
+      [ReleasedEnumMember]
+      EndOfFile
    }
 
    /// <summary>

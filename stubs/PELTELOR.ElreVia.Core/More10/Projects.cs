@@ -6,7 +6,7 @@ namespace PELTELOR.ElreVia.Core
    /// A project open in the host.
    /// </summary>
    [Components.ReleasedInterface]
-   public interface IProject
+   public partial interface IProject
    {
       /// <summary>The project's id as text.</summary>
       string Id { get; }

@@ -15,13 +15,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface IAssignmentExpression : IExpression
+   public partial interface IAssignmentExpression : IExpression
    {
    }
 
    /// <summary>The context of one pre-compile run.</summary>
    [ReleasedInterface]
-   public interface IPreCompileContext
+   public partial interface IPreCompileContext
    {
    }
 }

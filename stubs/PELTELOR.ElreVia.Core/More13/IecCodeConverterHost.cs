@@ -6,24 +6,24 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    /// <summary>A declared IEC variable.</summary>
    [ReleasedInterface]
-   public interface IVariable { }
+   public partial interface IVariable { }
 
    /// <summary>An IEC data type.</summary>
    [ReleasedInterface]
-   public interface IType { }
+   public partial interface IType { }
 
    /// <summary>The signature of a POU or data type.</summary>
    [ReleasedInterface]
-   public interface ISignature { }
+   public partial interface ISignature { }
 
    /// <summary>The compiler's context of one application.</summary>
    [ReleasedInterface]
-   public interface ICompileContext { }
+   public partial interface ICompileContext { }
 }
 
 namespace PELTELOR.ElreVia.Core.Messages
 {
    /// <summary>A message shown in the host's message view.</summary>
    [ReleasedInterface]
-   public interface IMessage { }
+   public partial interface IMessage { }
 }

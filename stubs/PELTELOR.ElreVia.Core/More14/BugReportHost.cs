@@ -46,7 +46,7 @@ namespace PELTELOR.ElreVia.Core
    /// The projects open in the host.
    /// </summary>
    [ReleasedInterface]
-   public interface IProjectManager
+   public partial interface IProjectManager
    {
       /// <summary>The primary project, or null where none is open.</summary>
       IProject PrimaryProject { get; }

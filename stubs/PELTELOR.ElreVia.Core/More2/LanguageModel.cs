@@ -2,5 +2,5 @@
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    /// <summary>A compiled IEC type, handed through by the host's compiler.</summary>
-   public interface ICompiledType { }
+   public partial interface ICompiledType { }
 }

@@ -9,7 +9,8 @@ namespace PELTELOR.ElreVia.Core.Options
    public enum OptionRoot
    {
       HKCU,
-      HKLM
+      HKLM,
+      User
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.
@@ -22,7 +23,7 @@ namespace PELTELOR.ElreVia.Core.Options
    {
       IOptionKey CreateSubKey(string stName);
       bool HasValue(string stValueName, Type type);
-      object this[string stValueName] { get; }
+      object this[string stValueName] { get; set; }
    }
 
    /// <summary>
@@ -46,7 +47,7 @@ namespace PELTELOR.ElreVia.Core.Options
       }
    }
 
-   public class OptionKey : IOptionKey
+   public partial class OptionKey : IOptionKey
    {
       private readonly Dictionary<string, object> _values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
       private readonly Dictionary<string, OptionKey> _subKeys = new Dictionary<string, OptionKey>(StringComparer.OrdinalIgnoreCase);

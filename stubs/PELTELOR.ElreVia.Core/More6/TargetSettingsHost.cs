@@ -12,7 +12,7 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
    /// device description sets no value.
    /// </summary>
    [ReleasedInterface]
-   public interface IRegisteredTargetSetting
+   public partial interface IRegisteredTargetSetting
    {
       string Path { get; }
    }
@@ -47,7 +47,7 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
       IRegisteredTargetSetting CreateDynamicSection(string path, string description);
    }
 
-   public class RegisteredTargetSetting : IRegisteredTargetSetting
+   public partial class RegisteredTargetSetting : IRegisteredTargetSetting
    {
       public RegisteredTargetSetting(string path, object defaultValue)
       {
@@ -75,7 +75,7 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
    /// </summary>
    [TypeGuid("{5B0E8E43-6E0A-4C4B-9C7D-1A2F3B4C5D6E}")]
    [SystemInterface("PELTELOR.ElreVia.Core.TargetSettings.ITargetSettingsManager")]
-   public class TargetSettingsManager : ITargetSettingsManager3
+   public partial class TargetSettingsManager : ITargetSettingsManager3
    {
       public IRegisteredTargetSetting CreateSetting(string path, object defaultValue, string description, string requiredComponents = "", Version minVersion = null, Version maxVersion = null)
       {

@@ -30,7 +30,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
     public interface ITreeTableViewEditor { }
 
     /// <summary>Renders the value of a cell as text (in the given font style).</summary>
-    public class LabelTreeTableViewRenderer : ITreeTableViewRenderer
+    public partial class LabelTreeTableViewRenderer : ITreeTableViewRenderer
     {
         public static readonly LabelTreeTableViewRenderer NormalString = new LabelTreeTableViewRenderer(false);
 
@@ -121,7 +121,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
     }
 
     /// <summary>Holds the columns and the root nodes of a model.</summary>
-    public class DefaultTreeTableModel
+    public partial class DefaultTreeTableModel
     {
         private class Column
         {
@@ -137,7 +137,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
         internal DefaultTreeTableModel(AbstractTreeTableModel owner) { _owner = owner; }
 
-        internal SentinelTreeTableNode Sentinel { get; } = new SentinelTreeTableNode();
+        public SentinelTreeTableNode Sentinel { get; } = new SentinelTreeTableNode();
 
         public int ColumnCount { get { return _columns.Count; } }
 
@@ -193,7 +193,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
     }
 
     /// <summary>Base of the models: the underlying model holds columns and nodes.</summary>
-    public abstract class AbstractTreeTableModel : ITreeTableModel
+    public abstract partial class AbstractTreeTableModel : ITreeTableModel
     {
         protected AbstractTreeTableModel() { UnderlyingModel = new DefaultTreeTableModel(this); }
 
@@ -217,11 +217,11 @@ namespace PELTELOR.ElreVia.Controls.Controls
         internal void RaiseStructureChanged(TreeTableModelEventArgs e) { StructureChanged?.Invoke(this, e); }
 
         /// <summary>Tells the views that the values of a node changed.</summary>
-        protected void RaiseChanged(TreeTableModelEventArgs e) { NodesChanged?.Invoke(this, e); }
+        public void RaiseChanged(TreeTableModelEventArgs e) { NodesChanged?.Invoke(this, e); }
     }
 
     /// <summary>A model node as the view shows it.</summary>
-    public class TreeTableViewNode
+    public partial class TreeTableViewNode
     {
         private readonly TreeTableView _view;
         private bool _bSelected;
@@ -257,7 +257,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
     }
 
     /// <summary>The view of a tree-table model: one view node per root node of the model.</summary>
-    public class TreeTableView : Control
+    public partial class TreeTableView : Control
     {
         private ITreeTableModel _model;
         private readonly List<TreeTableViewNode> _nodes = new List<TreeTableViewNode>();
@@ -288,7 +288,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
         /// <summary>The view nodes of the root nodes, in the model's order.</summary>
         public IList<TreeTableViewNode> Nodes { get { return _nodes.AsReadOnly(); } }
 
-        public IList<TreeTableViewNode> SelectedNodes { get { return _nodes.FindAll(n => n.Selected).AsReadOnly(); } }
+        public IList<TreeTableViewNode> SelectedNodes { get { return AllNodes().FindAll(n => n.Selected).AsReadOnly(); } }
 
         public bool AllowColumnReorder { get; set; }
         public bool AutoRestoreSelection { get; set; }
@@ -322,7 +322,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
                 Invalidate();
         }
 
-        public TreeTableViewNode GetViewNode(ITreeTableNode modelNode) { return _nodes.Find(n => n.ModelNode == modelNode); }
+        public TreeTableViewNode GetViewNode(ITreeTableNode modelNode) { return AllNodes().Find(n => n.ModelNode == modelNode); }
 
         public ITreeTableNode GetModelNode(TreeTableViewNode viewNode) { return viewNode != null ? viewNode.ModelNode : null; }
 
@@ -334,7 +334,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
         public void DeselectAll()
         {
-            foreach (TreeTableViewNode node in _nodes)
+            foreach (TreeTableViewNode node in AllNodes())
                 if (node.Selected)
                     node.Selected = false;
         }
@@ -354,7 +354,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
         /// <summary>Keeps the view nodes (and their selection) of model nodes that are still there.</summary>
         private void Rebuild()
         {
-            List<TreeTableViewNode> old = new List<TreeTableViewNode>(_nodes);
+            List<TreeTableViewNode> old = AllNodes();
             _nodes.Clear();
             if (_model != null)
             {
@@ -364,7 +364,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
                     _nodes.Add(old.Find(n => n.ModelNode == modelNode) ?? new TreeTableViewNode(this, modelNode));
                 }
             }
-            if (_focusedNode != null && !_nodes.Contains(_focusedNode))
+            foreach (TreeTableViewNode root in _nodes)
+                root.RebuildChildren(old);
+            if (_focusedNode != null && !AllNodes().Contains(_focusedNode))
                 SetFocusedNode(null, -1);
             Invalidate();
         }

@@ -17,7 +17,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Core.Objects
 {
    [SystemInterface("PELTELOR.ElreVia.Core.Objects.IObjectManager")]
-   public class ObjectManager : IObjectManager8
+   public partial class ObjectManager : IObjectManager8
    {
       private sealed class Project
       {
@@ -227,7 +227,7 @@ namespace PELTELOR.ElreVia.Core.Objects
       public bool IsLoadProjectFinished(int nProjectHandle, out int nObjectsRemaining) => throw NotHosted();
       public int CreateProject(string stWorkingFolder) => throw NotHosted();
       public IUndoManager GetUndoManager(int nProjectHandle) => GetProject(nProjectHandle).UndoManager ?? (GetProject(nProjectHandle).UndoManager = (IUndoManager)ComponentManager.Singleton.CreateInstanceOf(typeof(IUndoManager)));
-      public Guid AddObject(int nProjectHandle, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, int nIndex) => throw NotHosted();
+      public Guid AddObject(int nProjectHandle, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, int nIndex) => AddObjectToProject(nProjectHandle, parentObjectGuid, objectGuid, obj, stName, nIndex);
       public void ImportObject(byte[] metaObjectData, byte[] objectData, out Guid parentObjectGuid, out Guid objectGuid, out IObject obj, out string stName, out IObjectProperty[] properties) => throw NotHosted();
       public void ExportObject(int nProjectHandle, Guid objectGuid, out byte[] metaObjectData, out byte[] objectData) => throw NotHosted();
       public void RemoveObject(int nProjectHandle, Guid objectGuid) => throw NotHosted();
@@ -298,7 +298,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    /// <summary>
    /// An object of an open project: the object with its place and properties.
    /// </summary>
-   public class MetaObject : IMetaObject
+   public partial class MetaObject : IMetaObject
    {
       public MetaObject(int nProjectHandle, Guid objectGuid, Guid parentObjectGuid, string stName, IObject obj, IObjectProperty[] properties)
       {
@@ -331,7 +331,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    /// <summary>
    /// What the object manager tells of an object at the time it was asked.
    /// </summary>
-   public class MetaObjectStub : IMetaObjectStub
+   public partial class MetaObjectStub : IMetaObjectStub
    {
       internal MetaObjectStub(MetaObject metaObject)
       {
@@ -379,14 +379,14 @@ namespace PELTELOR.ElreVia.Core.Objects
    /// The platform's folder object.
    /// </summary>
    [TypeGuid("{738bea1e-99bb-4f04-90bb-a7a567e74e3a}")]
-   public class FolderObject : IFolderObject
+   public partial class FolderObject : IFolderObject
    {
    }
 
    /// <summary>
    /// An object whose type is not loaded: kept with its type guid so that it is stored again.
    /// </summary>
-   public class UnknownObject : IObject
+   public partial class UnknownObject : IObject
    {
       public UnknownObject(Guid typeGuid)
       {

@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Core.Objects
 {
    [ReleasedInterface]
-   public interface IObject
+   public partial interface IObject
    {
    }
 
@@ -15,7 +15,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    /// An object of a project as the object manager hands it out: the object with its place.
    /// </summary>
    [ReleasedInterface]
-   public interface IMetaObject
+   public partial interface IMetaObject
    {
       Guid ParentObjectGuid { get; }
    }
@@ -24,13 +24,15 @@ namespace PELTELOR.ElreVia.Core.Objects
    /// What the object manager tells of an object without loading it for modification.
    /// </summary>
    [ReleasedInterface]
-   public interface IMetaObjectStub
+   public partial interface IMetaObjectStub
    {
       int ProjectHandle { get; }
 
       Guid ObjectGuid { get; }
 
       Guid ParentObjectGuid { get; }
+
+      string Name { get; }
 
       Type ObjectType { get; }
 
@@ -103,7 +105,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    }
 
    [ReleasedInterface]
-   public interface IProjectStructure
+   public partial interface IProjectStructure
    {
    }
 
@@ -128,7 +130,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    }
 
    [ReleasedInterface]
-   public interface IEditor
+   public partial interface IEditor
    {
    }
 
@@ -195,21 +197,21 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedDelegate]
    public delegate void ProjectDirtyChangedEventHandler(object sender, ProjectDirtyChangedEventArgs e);
 
-   public class ProjectLoadFinishedEventArgs : EventArgs
+   public partial class ProjectLoadFinishedEventArgs : EventArgs
    {
    }
 
    [ReleasedDelegate]
    public delegate void ProjectLoadFinishedEventHandler(object sender, ProjectLoadFinishedEventArgs e);
 
-   public class ObjectEventArgs : EventArgs
+   public partial class ObjectEventArgs : EventArgs
    {
    }
 
    [ReleasedDelegate]
    public delegate void ObjectEventHandler(object sender, ObjectEventArgs e);
 
-   public class ObjectCancelEventArgs : EventArgs
+   public partial class ObjectCancelEventArgs : EventArgs
    {
    }
 
@@ -237,7 +239,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedDelegate]
    public delegate void ObjectRemovedEventHandler(object sender, ObjectRemovedEventArgs e);
 
-   public class ObjectModifiedEventArgs : EventArgs
+   public partial class ObjectModifiedEventArgs : EventArgs
    {
    }
 
@@ -251,7 +253,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedDelegate]
    public delegate void ObjectRenamingEventHandler(object sender, ObjectRenamingEventArgs e);
 
-   public class ObjectRenamedEventArgs : EventArgs
+   public partial class ObjectRenamedEventArgs : EventArgs
    {
    }
 
@@ -300,7 +302,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedDelegate]
    public delegate void PromptEncryptionPasswordEventHandler(object sender, PromptEncryptionPasswordEventArgs e);
 
-   public class LossOfDataWarningEventArgs : EventArgs
+   public partial class LossOfDataWarningEventArgs : EventArgs
    {
    }
 
@@ -377,6 +379,11 @@ namespace PELTELOR.ElreVia.Core.Components
       public StorageVersionAttribute(string stVersionRangeList)
       {
          VersionRangeList = stVersionRangeList;
+      }
+
+      public StorageVersionAttribute(string[] versionRanges)
+         : this(string.Join(",", versionRanges))
+      {
       }
 
       public string VersionRangeList { get; }

@@ -31,7 +31,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public interface IBreakpoint { }
 
-   public interface IExpression { }
+   public partial interface IExpression { }
 
    public interface IAddressInfo { }
 
@@ -47,21 +47,25 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public interface IIecTypeForAddr { }
 
-   public enum TypeClass { }
+   public enum TypeClass { T_BOOL, T_BIT, T_BYTE, T_WORD, T_DWORD, T_LWORD, T_SINT, T_INT, T_DINT, T_LINT, T_USINT, T_UINT, T_UDINT, T_ULINT, T_REAL, T_LREAL, T_STRING, T_WSTRING, T_TIME, T_DATE, T_DATETIME, T_DT, T_TOD, T_ENUM, T_UNKNOWN = 29 }
 }
 
 namespace PELTELOR.ElreVia.Core.Device
 {
-   public interface IDeviceIdentification { }
+   public partial interface IDeviceIdentification { }
 
-   public class DeviceAddressVolatileInformation { }
+   public class DeviceAddressVolatileInformation
+   {
+      /// <summary>The description of the device as the last scan reported it (not stored).</summary>
+      public PELTELOR.ElreVia.Core.Online.ITargetDescription4 VolatileTargetDescription { get; set; }
+   }
 }
 
 namespace PELTELOR.ElreVia.Core.Online.GwClient
 {
    public enum BlockDriverType { }
 
-   public enum AdjustTimeoutUseCase { }
+   public enum AdjustTimeoutUseCase { EnumDevices, ResolveAddress, ResolveBlockDriverAddress, ResolveName }
 
    public interface IGatewayConnection { }
 }
@@ -73,7 +77,7 @@ namespace PELTELOR.ElreVia.DeviceIdentification
 
 namespace PELTELOR.ElreVia.Core.Online
 {
-   public enum ParamType { }
+   public enum ParamType { Int8, Int16, Int32, Int64, UInt8, UInt16, UInt32, UInt64, Bool, StringAnsi, StringUnicode }
 
    public class OnlineEventArgs : EventArgs { }
 
@@ -95,13 +99,13 @@ namespace PELTELOR.ElreVia.Core.Online
 
    public enum TargetProperties { }
 
-   public enum TargetByteOrder { }
+   public enum TargetByteOrder { LeastSignificantByteFirst, MostSignificantByteFirst }
 
    public enum CoreDesiredAppMode { }
 
    public enum CredentialOriginKind { }
 
-   public enum RuntimeEncryptionSupport { }
+   public enum RuntimeEncryptionSupport { Unknown, Supported, Required }
 
    public enum TimeFormat { }
 
@@ -121,7 +125,7 @@ namespace PELTELOR.ElreVia.Core.Online
 
    public enum TriggerState { }
 
-   public enum VarRefState { }
+   public enum VarRefState { Good }
 
    public enum UploadProgress { }
 

@@ -1,5 +1,4 @@
 using Lanrovel.Engineering;
-using Lanrovel.Engineering.Device.Contracts.Model;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.DataTransferManager.Contracts.Model;
 using Lanrovel.Engineering.FactorySettings.Contracts.Model;
@@ -23,7 +22,7 @@ namespace Lanrovel.AddIn.Devicei400.FunctionExtensions.FactorySettings
     /// logbook, delete PLC program, enable. The first failing step sets State to Failed and
     /// returns, so later steps never run.
     /// </summary>
-    public class FactorySettingsTransferi400 : IFactorySettingsTransfer, IFactorySettingsNotification
+    public class FactorySettingsTransferi400 : IFactorySettingsTransfer, ITransfer, IFactorySettingsNotification
                                                , IParameterSetTransferNotification
     {
         private IControllerState controllerState;
@@ -102,7 +101,7 @@ namespace Lanrovel.AddIn.Devicei400.FunctionExtensions.FactorySettings
 
         public void Execute(ITransferMessageHandler messageHandler)
         {
-            State = TransferState.Working;
+            State = TransferState.Running;
 
             MessageHandler = messageHandler;
 
@@ -295,7 +294,7 @@ namespace Lanrovel.AddIn.Devicei400.FunctionExtensions.FactorySettings
             // that did not advance progress.
             messageHandler.NotifyProgress(this, 100, 100, string.Empty);
 
-            State = TransferState.Finished;
+            State = TransferState.Successful;
 
         }
 

@@ -85,14 +85,14 @@ namespace Lanrovel.AddIn.Devicei400.FunctionExtensions.FactorySettings
         {
             if (this.Configuration != null)
             {
-                this.Configuration.SetValue(StorageOption.Device, "ResetDeviceResetParameterSetI400", this.checkBoxResetParameterSet.Checked);
-                this.Configuration.SetValue(StorageOption.Device, "ResetDeviceLoadSavedParameterSetI400", this.radioButtonLoadSavedParameterSet.Checked);
-                this.Configuration.SetValue(StorageOption.Device, "ResetDeviceLoadOemParameterSetI400", this.radioButtonLoadOemParameterSet.Checked);
-                this.Configuration.SetValue(StorageOption.Device, "ResetDeviceLoadDefaultSettingsI400", this.radioButtonLoadFactorySetting.Checked);
-                this.Configuration.SetValue(StorageOption.Device, "ResetDeviceSaveParameterSetI400", this.checkBoxSaveParameterSet.Checked);
-                this.Configuration.SetValue(StorageOption.Device, "ResetDeviceDeleteLogbookI400", this.checkBoxDeleteLogbook.Checked);
-                this.Configuration.SetValue(StorageOption.Device, "ResetDeviceDeletePLCApplicationI400", this.checkBoxDeletePLCApplication.Checked);
-                this.Configuration.SetValue(StorageOption.Device, "ResetDeviceEnableI400", this.checkBoxEnable.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ResetDeviceResetParameterSetI400", this.checkBoxResetParameterSet.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ResetDeviceLoadSavedParameterSetI400", this.radioButtonLoadSavedParameterSet.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ResetDeviceLoadOemParameterSetI400", this.radioButtonLoadOemParameterSet.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ResetDeviceLoadDefaultSettingsI400", this.radioButtonLoadFactorySetting.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ResetDeviceSaveParameterSetI400", this.checkBoxSaveParameterSet.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ResetDeviceDeleteLogbookI400", this.checkBoxDeleteLogbook.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ResetDeviceDeletePLCApplicationI400", this.checkBoxDeletePLCApplication.Checked);
+                this.Configuration.SetValue(StorageOption.User, "ResetDeviceEnableI400", this.checkBoxEnable.Checked);
             }
         }
 

@@ -25,7 +25,7 @@ internal abstract class StringFunction : StandardLibCall
         return _cQuote;
       }
       _cQuote = '\'';
-      if (_call != null && ((IExpression)_call).Type != null && ((IType)((IExpression)_call).Type).Class == TypeClass.WString)
+      if (_call != null && ((IExpression)_call).Type != null && ((IType)((IExpression)_call).Type).Class == TypeClass.T_WSTRING)
       {
         _cQuote = '"';
       }
@@ -54,7 +54,7 @@ internal abstract class StringFunction : StandardLibCall
     IExpression rValue = _call.InputAssigns[iIndex].RValue;
     ExpressionTreeEvaluator expressionTreeEvaluator = new ExpressionTreeEvaluator(_gdOnlineApplication, rValue, _onlineVarRefs, null);
     ICompiledType typeOfExpression = expressionTreeEvaluator.GetTypeOfExpression(rValue);
-    if (TypeClass.String != ((IType)typeOfExpression).Class && TypeClass.WString != ((IType)typeOfExpression).Class)
+    if (TypeClass.T_STRING != ((IType)typeOfExpression).Class && TypeClass.T_WSTRING != ((IType)typeOfExpression).Class)
     {
       string expression = ((IExprement)rValue).ToString();
       throw new OnlineExpressionException(expression, string.Format(Strings.NoStringType_Error, expression));
@@ -68,7 +68,7 @@ internal abstract class StringFunction : StandardLibCall
   private string UnquoteString(string stToUnquote, ICompiledType type)
   {
     string text = "'";
-    if (type != null && ((IType)type).Class == TypeClass.WString)
+    if (type != null && ((IType)type).Class == TypeClass.T_WSTRING)
     {
       text = "\"";
     }

@@ -5,15 +5,15 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
 
-using _3S.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls;
 
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 
-namespace _3S.ElreVia.TextEditorBase
+namespace PELTELOR.ElreVia.TextEditorBase
 {
     [TypeGuidAttribute("{012502CA-ABFB-41cb-90FA-EBD2DCAD1813}")]
     [AssociatedOnlineHelpTopic(@"elrevia.chm::/_fenvavel_cmd_overwrite_mode.htm")]
@@ -344,12 +344,12 @@ namespace _3S.ElreVia.TextEditorBase
             // This fixed Guid keys the saved dialog state, so folder and filter carry over between
             // uses of this command. Changing it drops the saved state.
             Guid guid = new Guid(0x5fe47764, 0x4b83, 0x475f, 0xb5, 0x25, 0x20, 0x36, 0xdf, 0x22, 0xd6, 0x16);
-            _3S.ElreVia.Controls.Common.FileDialogHelper.RestoreState(dlg, guid);
+            PELTELOR.ElreVia.Controls.Common.FileDialogHelper.RestoreState(dlg, guid);
 
             if (dlg.ShowDialog(APEnvironment.FrameForm) == DialogResult.OK)
             {
                 // State is stored only after OK, so cancelling keeps the previous folder.
-                _3S.ElreVia.Controls.Common.FileDialogHelper.StoreState(dlg, guid);
+                PELTELOR.ElreVia.Controls.Common.FileDialogHelper.StoreState(dlg, guid);
                 return new string[] { dlg.FileName };
             }
             else

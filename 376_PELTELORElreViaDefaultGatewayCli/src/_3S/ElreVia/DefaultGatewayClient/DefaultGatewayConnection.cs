@@ -1,14 +1,15 @@
 using System;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.Core.Online.GwClient;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online.GwClient;
+using PELTELOR.ElreVia.Core.Online;
 using System.Runtime.InteropServices;
 
 
 
 namespace _3S.ElreVia.DefaultGatewayClient
 {
+	using DefaultGatewayClient = PELTELOR.ElreVia.DefaultGatewayClient.DefaultGatewayClient;
 	public class DefaultGatewayConnection : IGatewayConnection4
 	{
         // This is NOT the max size of OEM data between 2 devices
@@ -274,7 +275,7 @@ namespace _3S.ElreVia.DefaultGatewayClient
                             // The service name can be set through customization; without a setting
                             // the built-in name is used.
                             if (APEnvironment.EnvironmentForCustomization != null)
-                                APEnvironment.EnvironmentForCustomization.TryGetValue<string>("DefaultGatewayClient", "GatewayServiceName", ref localServiceName);
+                                APEnvironment.EnvironmentForCustomization.TryGetValue<string>("DefaultGatewayClient", "GatewayServiceName", out localServiceName);
                             if (localServiceName == null)
                                 localServiceName = "ElreVia Gateway V3";
 

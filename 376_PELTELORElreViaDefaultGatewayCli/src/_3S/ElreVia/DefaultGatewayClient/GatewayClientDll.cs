@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
-using _3S.ElreVia;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.GatewayService;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.GatewayService;
 
 namespace _3S.ElreVia.DefaultGatewayClient
 {

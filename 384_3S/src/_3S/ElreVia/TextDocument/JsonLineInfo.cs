@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json;
 
-namespace _3S.ElreVia.TextDocument
+namespace PELTELOR.ElreVia.TextDocument
 {
 	public class JsonLineInfo
 	{

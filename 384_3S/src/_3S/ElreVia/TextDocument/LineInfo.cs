@@ -8,14 +8,14 @@ using System.Security.Cryptography;
 
 using Newtonsoft.Json;
 
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
 
 #endregion namespaces
 
-namespace _3S.ElreVia.TextDocument
+namespace PELTELOR.ElreVia.TextDocument
 {
 	#region class LineInfo
 

@@ -15,7 +15,7 @@ namespace PELTELOR.ElreVia.Logging
 		/// </summary>
 		[DefaultSerialization("TimeStamp")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.Reference)]
+		[DefaultDuplication(DuplicationMethod.ReferenceCopy)]
 		[StorageDefaultValue((Int64)0)]
 		protected Int64 TimeStampForSerialize
 		{
@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.Logging
 
 		[DefaultSerialization("Severity")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.Reference)]
+		[DefaultDuplication(DuplicationMethod.ReferenceCopy)]
 		[StorageDefaultValue((Int64)8)]
 		protected Int64 SeverityForSerialize
 		{
@@ -37,7 +37,7 @@ namespace PELTELOR.ElreVia.Logging
 
 		[DefaultSerialization("Text")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.Reference)]
+		[DefaultDuplication(DuplicationMethod.ReferenceCopy)]
 		[StorageDefaultValue("")]
 		protected String _stText = String.Empty;
 		

@@ -11,12 +11,12 @@ namespace PELTELOR.ElreVia.Logging
 	{
 		[DefaultSerialization("ObjectGuid")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.Value)]
+		[DefaultDuplication(DuplicationMethod.Normal)]
 		protected Guid _gdObject;
 
 		[DefaultSerialization("ObjectName")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.Value)]
+		[DefaultDuplication(DuplicationMethod.Normal)]
 		protected String _stObjectName = String.Empty;
 
 		public ObjectLogEntry()

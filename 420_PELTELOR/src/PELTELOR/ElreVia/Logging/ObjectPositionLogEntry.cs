@@ -11,7 +11,7 @@ namespace PELTELOR.ElreVia.Logging
 	{
 		[DefaultSerialization("Pos")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.Value)]
+		[DefaultDuplication(DuplicationMethod.Normal)]
 		protected Int64 _lPosition;
 
 		/// <summary>
@@ -19,12 +19,12 @@ namespace PELTELOR.ElreVia.Logging
 		/// </summary>
 		[DefaultSerialization("Offset")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.Value)]
+		[DefaultDuplication(DuplicationMethod.Normal)]
 		protected Int16 _sOffset;
 
 		[DefaultSerialization("Len")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.Value)]
+		[DefaultDuplication(DuplicationMethod.Normal)]
 		protected Int16 _sLength;
 
 		public ObjectPositionLogEntry()

@@ -11,12 +11,12 @@ namespace PELTELOR.ElreVia.Logging
 	{
 		[DefaultSerialization("UserName")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.Value)]
+		[DefaultDuplication(DuplicationMethod.Normal)]
 		private String _stUserName;
 
 		[DefaultSerialization("UserId")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.Value)]
+		[DefaultDuplication(DuplicationMethod.Normal)]
 		private Guid _gdUserId;
 
 		public ObjectUserLogEntry()

@@ -12,12 +12,12 @@ namespace PELTELOR.ElreVia.Logging
 
 		[DefaultSerialization("UserId")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.Value)]
+		[DefaultDuplication(DuplicationMethod.Normal)]
 		private Guid _gdUserId;
 
 		[DefaultSerialization("UserName")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.Value)]
+		[DefaultDuplication(DuplicationMethod.Normal)]
 		private String _stUserName = String.Empty;
 
 		public ObjectUserPositionLogEntry()

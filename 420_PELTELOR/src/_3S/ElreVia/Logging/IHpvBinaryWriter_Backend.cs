@@ -2,8 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
-using _3S.ElreVia.Core.Logging;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Logging;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace _3S.ElreVia.Logging
 {

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Logging;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.UserManagement;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Logging;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.UserManagement;
 
 namespace _3S.ElreVia.Logging
 {
@@ -243,7 +243,7 @@ namespace _3S.ElreVia.Logging
 
 			private string GetCategoryOnlySearchString(ILogCategory category)
 			{
-				return Logging.Utilities.GetCategoryGuid(category).ToString();
+				return PELTELOR.ElreVia.Logging.Utilities.GetCategoryGuid(category).ToString();
 			}
 		}
 		#endregion

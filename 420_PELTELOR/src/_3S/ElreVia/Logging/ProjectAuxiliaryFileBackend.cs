@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Logging;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Logging;
+using PELTELOR.ElreVia.Core.Objects;
 
 
 namespace _3S.ElreVia.Logging
@@ -347,10 +347,10 @@ namespace _3S.ElreVia.Logging
 		private static string GetAuxiliaryName(ILogCategory category)
 		{
 			Debug.Assert(category != null);
-			string asString = Logging.Utilities.GetCategoryGuid(category).ToString("N");
+			string asString = PELTELOR.ElreVia.Logging.Utilities.GetCategoryGuid(category).ToString("N");
 			if (category.SubCategory != null)
 			{
-				asString += _3S.ElreVia.Utilities.EscapeHelper.EscapePathChars(category.SubCategory.ComparisonKey);
+				asString += PELTELOR.ElreVia.Utilities.EscapeHelper.EscapePathChars(category.SubCategory.ComparisonKey);
 			}
 			return asString;
 		}

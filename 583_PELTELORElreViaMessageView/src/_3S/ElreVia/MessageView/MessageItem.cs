@@ -1,20 +1,24 @@
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+#if LIBMAN
 using _3S.ElreVia.LibManEditor;
 using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.MessageStorage;
-using _3S.ElreVia.OptionStorage;
-using _3S.ElreVia.Utilities;
+#endif
+using PELTELOR.ElreVia.MessageStorage;
+#if OPTIONSTORAGE // namespace of 316 (out); nothing here uses it
+using PELTELOR.ElreVia.OptionStorage;
+#endif
+using PELTELOR.ElreVia.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 
-namespace _3S.ElreVia.MessageView
+namespace PELTELOR.ElreVia.MessageView
 {
     internal class MessageItem : ITreeTableNode
     {
@@ -91,7 +95,7 @@ namespace _3S.ElreVia.MessageView
             Image image;
             switch (severity)
             {
-                case Severity.Fatal:
+                case Severity.FatalError:
                     image = IMAGE_FATALERROR;
                     break;
                 case Severity.Error:
@@ -100,7 +104,7 @@ namespace _3S.ElreVia.MessageView
                 case Severity.Warning:
                     image = IMAGE_WARNING;
                     break;
-                case Severity.Info:
+                case Severity.Information:
                     image = IMAGE_INFO;
                     break;
                 default:
@@ -222,6 +226,7 @@ namespace _3S.ElreVia.MessageView
         #endregion
 
 
+#if LIBMAN // waits on 090 (ILibManObject, ILibManItem)
         private bool ContainsLibrary(int nProjectHandle, Guid guidLibMan, IProject proj, bool bRecursiv)
         {
             IMetaObject lmo = APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle, guidLibMan);
@@ -311,6 +316,7 @@ namespace _3S.ElreVia.MessageView
 
             return Guid.Empty;
         }
+#endif
 
         public void GotoSourcePosition()
         {
@@ -342,6 +348,7 @@ namespace _3S.ElreVia.MessageView
                     long combinedPosition = PositionHelper.CombinePosition(_message.Position, _message.PositionOffset);
                     view.Select(combinedPosition, (int)_message.Length);
                 }
+#if LIBMAN // the library navigation waits on 090 (ILibManObject, ILibManItem) and ILibManEditor2
                 else
                 {
                     // When no editor opens, the message may come from a compiled library; this
@@ -371,6 +378,7 @@ namespace _3S.ElreVia.MessageView
                         }
                     }
                 }
+#endif
             }
             catch
             {

@@ -1,0 +1,12 @@
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+
+// The application object that the plc logic object creates below itself; no part declares it.
+// It stands here because its implementation (part 122) uses this part. Only the members callers use.
+namespace PELTELOR.ElreVia.ApplicationObject
+{
+	[ReleasedInterface]
+	public interface IApplicationObject : IObject
+	{
+	}
+}

@@ -1,0 +1,439 @@
+// Stand-in for the IDE platform's language model (the host's IEC scanner, parser, typifier and
+// compiler are not rebuilt; the program that loads the plug-ins hands in their implementations):
+// the expression tree, its visitor and the managers that the online expression interpreter (part
+// 598) calls. Called members only.
+using System;
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   /// <summary>A node of a parsed program: visited, and folded to a literal where it is constant.</summary>
+   [ReleasedInterface]
+   public interface IExprement
+   {
+      void AcceptVisitor(IExprVisitor visitor);
+
+      ILiteralValue Literal(IScope scope);
+   }
+
+   [ReleasedInterface]
+   public partial interface IExpression : IExprement
+   {
+      /// <summary>The type that the typifier gave the expression; null before typifying.</summary>
+      ICompiledType Type { get; }
+   }
+
+   [ReleasedInterface]
+   public partial interface ICompiledType
+   {
+      TypeClass Class { get; }
+
+      TypeClass BaseType { get; }
+
+      bool IsInteger { get; }
+   }
+
+   public partial interface IType
+   {
+      TypeClass Class { get; }
+   }
+
+   [ReleasedInterface]
+   public interface IEnumType2 : ICompiledType
+   {
+      int SignatureId { get; }
+   }
+
+   public partial interface IAssignmentExpression
+   {
+      IExpression RValue { get; }
+   }
+
+   [ReleasedInterface]
+   public interface ICallExpression : IExpression
+   {
+      IExpression Callee { get; }
+
+      IAssignmentExpression[] InputAssigns { get; }
+   }
+
+   [ReleasedInterface]
+   public interface IOperatorExpression : IExpression
+   {
+      Operator Code { get; }
+
+      IExpression[] Operands { get; }
+   }
+
+   [ReleasedInterface]
+   public interface IConversionExpression : IExpression
+   {
+      TypeClass From { get; }
+
+      TypeClass To { get; }
+
+      IExpression Exp { get; }
+   }
+
+   [ReleasedInterface]
+   public interface ILiteralExpression : IExpression { }
+
+   [ReleasedInterface]
+   public interface IVariableExpression : IExpression
+   {
+      int SignatureId { get; }
+   }
+
+   [ReleasedInterface]
+   public interface IIndexAccessExpression : IExpression
+   {
+      IExpression Var { get; }
+
+      IExpression[] Accesses { get; }
+   }
+
+   [ReleasedInterface]
+   public interface ICompoAccessExpression : IExpression
+   {
+      IExpression Left { get; }
+
+      IExpression Right { get; }
+   }
+
+   [ReleasedInterface]
+   public interface IDeRefAccessExpression : IExpression
+   {
+      IExpression Base { get; }
+   }
+
+   /// <summary>A node where the parser met a syntax error.</summary>
+   [ReleasedInterface]
+   public interface IErrorExpression : IExpression { }
+
+   [ReleasedInterface]
+   public interface IGlobalScopeExpression : IExpression { }
+
+   [ReleasedInterface]
+   public interface IAddressExpression : IExpression { }
+
+   [ReleasedInterface]
+   public interface IThisExpression : IExpression { }
+
+   [ReleasedInterface]
+   public interface IBaseExpression : IExpression { }
+
+   [ReleasedInterface]
+   public interface ICaseRangeExpression : IExpression
+   {
+      IExpression Low { get; }
+
+      IExpression High { get; }
+   }
+
+   [ReleasedInterface]
+   public interface IExpressionStatement : IStatement { }
+
+   [ReleasedInterface]
+   public interface IWhileStatement : IStatement { }
+
+   [ReleasedInterface]
+   public interface IRepeatStatement : IStatement { }
+
+   [ReleasedInterface]
+   public interface IForStatement : IStatement { }
+
+   [ReleasedInterface]
+   public interface IExitStatement : IStatement { }
+
+   [ReleasedInterface]
+   public interface IContinueStatement : IStatement { }
+
+   [ReleasedInterface]
+   public interface IIfStatement : IStatement { }
+
+   [ReleasedInterface]
+   public interface IReturnStatement : IStatement { }
+
+   [ReleasedInterface]
+   public interface IJumpStatement : IStatement { }
+
+   [ReleasedInterface]
+   public interface ILabelStatement : IStatement { }
+
+   [ReleasedInterface]
+   public interface ICommentStatement : IStatement { }
+
+   [ReleasedInterface]
+   public interface IPragmaStatement : IStatement { }
+
+   [ReleasedInterface]
+   public interface IEmptyStatement : IStatement { }
+
+   [ReleasedInterface]
+   public interface ICaseLabelStatement : IStatement
+   {
+      IExpression[] cases { get; }
+   }
+
+   [ReleasedInterface]
+   public interface ICaseStatement : IStatement { }
+
+   [ReleasedInterface]
+   public interface IBreakPointStatement : IStatement { }
+
+   [ReleasedInterface]
+   public interface IDefineReference { }
+
+   [ReleasedInterface]
+   public interface IVariableReference { }
+
+   [ReleasedInterface]
+   public interface ITypeReference { }
+
+   [ReleasedInterface]
+   public interface IPouReference { }
+
+   [ReleasedInterface]
+   public interface IDefinedExpression { }
+
+   [ReleasedInterface]
+   public interface IPragmaOperatorExpression { }
+
+   [ReleasedInterface]
+   public interface IPragmaIfStatement { }
+
+   [ReleasedInterface]
+   public interface IDefineStatement { }
+
+   [ReleasedInterface]
+   public interface IHasTypeExpression { }
+
+   [ReleasedInterface]
+   public interface IHasAttributeExpression { }
+
+   [ReleasedInterface]
+   public interface IHasValueExpression { }
+
+   [ReleasedInterface]
+   public interface IPragmaAssertion { }
+
+   /// <summary>Visits the nodes of an expression or statement tree.</summary>
+   [ReleasedInterface]
+   public interface IExprVisitor
+   {
+      void visit(IWhileStatement whilst);
+      void visit(IRepeatStatement repeat);
+      void visit(IForStatement forloop);
+      void visit(IExitStatement exit);
+      void visit(IContinueStatement cont);
+      void visit(ISequenceStatement seq);
+      void visit(IIfStatement ifst);
+      void visit(IReturnStatement returnst);
+      void visit(IJumpStatement gotost);
+      void visit(ILabelStatement label);
+      void visit(ICommentStatement comment);
+      void visit(IPragmaStatement pragma);
+      void visit(IEmptyStatement empty);
+      void visit(ICaseLabelStatement caselabel);
+      void visit(ICaseStatement casest);
+      void visit(IBreakPointStatement bpstate);
+      void visit(IAssignmentExpression assign);
+      void visit(IExpressionStatement expstat);
+      void visit(ICallExpression call);
+      void visit(IOperatorExpression op);
+      void visit(IConversionExpression conv);
+      void visit(IThisExpression thisexp);
+      void visit(IBaseExpression baseexp);
+      void visit(ILiteralExpression literal);
+      void visit(IAddressExpression address);
+      void visit(IVariableExpression variable);
+      void visit(IIndexAccessExpression indexaccess);
+      void visit(ICompoAccessExpression compo);
+      void visit(IDeRefAccessExpression deref);
+      void visit(IGlobalScopeExpression globexp);
+      void visit(ICaseRangeExpression caserange);
+      void visit(IDefineReference defref);
+      void visit(IVariableReference varref);
+      void visit(ITypeReference typeref);
+      void visit(IPouReference pouref);
+      void visit(IDefinedExpression defexp);
+      void visit(IPragmaOperatorExpression popexp);
+      void visit(IPragmaIfStatement pifst);
+      void visit(IDefineStatement defstate);
+      void visit(IHasTypeExpression hastype);
+      void visit(IHasAttributeExpression hasattribute);
+      void visit(IHasValueExpression hasvalue);
+      void visit(IPragmaAssertion assertion);
+   }
+
+   /// <summary>The kind of value a folded literal holds.</summary>
+   public enum KindOfLiteral
+   {
+      [ReleasedEnumMember]
+      SignedLong,
+      [ReleasedEnumMember]
+      UnsignedLong,
+      [ReleasedEnumMember]
+      FloatingPoint
+   }
+
+   /// <summary>A constant expression folded by the compiler.</summary>
+   [ReleasedInterface]
+   public interface ILiteralValue
+   {
+      KindOfLiteral KindOf { get; }
+
+      long SignedLong { get; }
+
+      ulong UnsignedLong { get; }
+
+      double Float { get; }
+   }
+
+   [ReleasedInterface]
+   public interface IScope { }
+
+   [ReleasedInterface]
+   public interface ISourcePosition { }
+
+   [ReleasedInterface]
+   public interface ICodeGeneratorAttributes { }
+
+   /// <summary>
+   /// The operator codes of the compiler; the numbered codes that the interpreter lists by number
+   /// are the unnamed ones. Program and GlobalVariableList are the POU kinds of a signature.
+   /// </summary>
+   public enum Operator
+   {
+      None = 0,
+      MINADDR = 40, MAXADDR = 41, ROLDWORD = 45, RORDWORD = 46, SHLDWORD = 47, SHRDWORD = 48, EXPTDREAL = 50,
+      ADDINT = 122, SUBINT = 123, MULTINT = 124, DIVINT = 125, MODINT = 126, ANDBOOL = 127, ORBOOL = 129, XORBOOL = 131,
+      EQINT = 134, NOTEQINT = 135, GEINT = 136, GTINT = 137, LEINT = 138, LTINT = 139,
+      ADDDINT = 157, SUBDINT = 158, MULTDINT = 159, EXPTDINT = 160, DIVDINT = 161,
+      LTDINT = 175, GTDINT = 176, LEDINT = 177, GEDINT = 178, EQDINT = 179, NOTEQDINT = 180,
+      Mul = 200, Div = 201, Program = 210, GlobalVariableList = 211
+   }
+
+   public partial interface IScanner
+   {
+      bool AllowMultipleUnderlines { get; set; }
+
+      TokenType GetNext(out IToken token);
+
+      string GetIdentifier(IToken token);
+   }
+
+   [ReleasedInterface]
+   public interface IParser
+   {
+      ICompiledType ParseTypeDeclaration();
+   }
+
+   [ReleasedInterface]
+   public interface IParser2 : IParser
+   {
+      IExpression ParseExpression();
+   }
+
+   [ReleasedInterface]
+   public interface IExpressionTypifier { }
+
+   [ReleasedInterface]
+   public interface IExpressionTypifier2 : IExpressionTypifier
+   {
+      void TypifyExpression(IExpression expression);
+   }
+
+   /// <summary>Gives the result type of calls that the typifier does not know.</summary>
+   [ReleasedInterface]
+   public interface IPredefinedCalleeTypeProvider
+   {
+      ICompiledType GetType(ICallExpression callExpression);
+   }
+
+   [ReleasedInterface]
+   public interface IExpressionTypifier4 : IExpressionTypifier2
+   {
+      void TypifyExpression(IExpression expression, IPredefinedCalleeTypeProvider provider);
+   }
+
+   public partial interface ICompileContext
+   {
+      ISignature GetSignatureById(int nSignatureId);
+
+      IScope CreateGlobalIScope();
+   }
+
+   public partial interface ISignature
+   {
+      string OrgName { get; }
+
+      string LibraryPath { get; }
+
+      Operator POUType { get; }
+   }
+
+   [ReleasedInterface]
+   public interface ILanguageModelManager21 : ILanguageModelManager
+   {
+      IScanner CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4);
+
+      IParser CreateParser(IScanner scanner);
+
+      IExpressionTypifier CreateTypifier(Guid guidApplication, int nPosition, bool b1, bool b2);
+
+      ICompileContext GetCompileContext(Guid guidApplication);
+
+      IPreCompileContext GetPrecompileContext(Guid guidApplication);
+   }
+
+   [ReleasedInterface]
+   public interface ILanguageModelManager22 : ILanguageModelManager21
+   {
+      Guid GetApplicationGuidByName(string stApplicationName);
+   }
+}
+
+namespace PELTELOR.ElreVia.LanguageModelManager.InternalInterfaces
+{
+   using PELTELOR.ElreVia.Core.LanguageModel;
+
+   [ReleasedInterface]
+   public interface _ILibraryTable
+   {
+      string GetLocalLibraryNamespaceRecursiveExt(_IPreCompileContext context, string stLibraryPath);
+   }
+
+   [ReleasedInterface]
+   public interface _IPreCompileContext : IPreCompileContext
+   {
+      _ILibraryTable _GetLibraryTable(Guid guidApplication);
+   }
+
+   [ReleasedInterface]
+   public interface _IUserdefType : ICompiledType
+   {
+      int ScopeId { get; }
+
+      int SignatureId { get; }
+   }
+}
+
+namespace PELTELOR.ElreVia.Compiler
+{
+   /// <summary>The compiler's cross reference service.</summary>
+   [ReleasedInterface]
+   public interface ICrossReferenceService4 { }
+}
+
+namespace PELTELOR.ElreVia.LanguageModelUtilities
+{
+   /// <summary>Helpers of the language model; nothing of it is called.</summary>
+   internal static class LanguageModelUtilitiesNamespace { }
+}
+
+namespace PELTELOR.ElreVia.Core.AP
+{
+   /// <summary>The platform's application-programming helpers; nothing of it is called.</summary>
+   internal static class APNamespace { }
+}

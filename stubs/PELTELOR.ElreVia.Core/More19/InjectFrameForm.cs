@@ -1,0 +1,14 @@
+// Stand-in for the IDE platform's injection attribute of the main window's proxy (the host that
+// loads the plug-in parts is not rebuilt; its frame window is not hosted, so nothing is injected).
+using System;
+
+namespace PELTELOR.ElreVia.Core.ComponentModel
+{
+   /// <summary>
+   /// Marks the dependency-bag property that takes the proxy of the host's frame window (IWinFormWrapperProxy).
+   /// </summary>
+   [AttributeUsage(AttributeTargets.Property)]
+   public sealed class InjectFrameFormAttribute : Attribute
+   {
+   }
+}

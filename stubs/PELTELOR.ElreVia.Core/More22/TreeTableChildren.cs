@@ -1,0 +1,130 @@
+// Stand-in for the IDE platform's tree-table control library (the platform host is not rebuilt), the
+// parts the tool box uses: child rows of a node (kept below their parent's view node), expanding,
+// tool tips and drag of a row, cells by column. The view lays out and draws nothing of its own, so no
+// row lies at a point. Called members only.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace PELTELOR.ElreVia.Controls.Controls
+{
+    /// <summary>A node that has a tool tip per cell.</summary>
+    public interface ITreeTableNode2 : ITreeTableNode
+    {
+        string GetToolTipText(int nColumnIndex);
+    }
+
+    /// <summary>A renderer that draws, measures and describes its cells itself.</summary>
+    public interface ITreeTableViewRenderer2 : ITreeTableViewRenderer
+    {
+    }
+
+    /// <summary>The part of a cell whose bounds are asked for.</summary>
+    public enum CellBoundsPortion
+    {
+        Entire,
+        Label,
+        Cell,
+        Icon,
+        Edit,
+        Editable
+    }
+
+    /// <summary>Tells which view node is dragged.</summary>
+    public class TreeTableViewDragEventArgs : EventArgs
+    {
+        public TreeTableViewDragEventArgs(TreeTableViewNode node)
+        {
+            Node = node;
+        }
+
+        public TreeTableViewNode Node { get; private set; }
+    }
+
+    public delegate void TreeTableViewDragEventHandler(object sender, TreeTableViewDragEventArgs e);
+
+    public partial class DefaultTreeTableModel
+    {
+        public void ClearRootNodes()
+        {
+            Sentinel.Children.Clear();
+            _owner.RaiseStructureChanged(new TreeTableModelEventArgs(null, -1, null));
+        }
+    }
+
+    public abstract partial class AbstractTreeTableModel
+    {
+        /// <summary>Tells the views that a node was inserted below a parent.</summary>
+        public void RaiseInserted(TreeTableModelEventArgs e) { RaiseStructureChanged(e); }
+    }
+
+    public partial class TreeTableViewNode
+    {
+        private readonly List<TreeTableViewNode> _children = new List<TreeTableViewNode>();
+
+        public TreeTableView View { get { return _view; } }
+
+        public bool Expanded { get; private set; }
+
+        /// <summary>The values of the node's cells, by column.</summary>
+        public object[] CellValues
+        {
+            get
+            {
+                int nCount = _view.Model != null ? _view.Model.ColumnCount : 0;
+                object[] values = new object[nCount];
+                for (int i = 0; i < nCount; i++)
+                    values[i] = ModelNode.GetValue(i);
+                return values;
+            }
+        }
+
+        public void Expand() { Expanded = true; }
+
+        public void Collapse() { Expanded = false; }
+
+        public void Toggle() { Expanded = !Expanded; }
+
+        /// <summary>The view has no layout: a cell has no area.</summary>
+        public Rectangle GetBounds(int nColumnIndex, CellBoundsPortion portion) { return Rectangle.Empty; }
+
+        internal void CollectNodes(List<TreeTableViewNode> nodes)
+        {
+            nodes.Add(this);
+            foreach (TreeTableViewNode child in _children)
+                child.CollectNodes(nodes);
+        }
+
+        /// <summary>Keeps the view nodes (and their state) of child model nodes that are still there.</summary>
+        internal void RebuildChildren(List<TreeTableViewNode> old)
+        {
+            _children.Clear();
+            for (int i = 0; i < ModelNode.ChildCount; i++)
+            {
+                ITreeTableNode modelNode = ModelNode.GetChild(i);
+                TreeTableViewNode child = old.Find(n => n.ModelNode == modelNode) ?? new TreeTableViewNode(_view, modelNode);
+                _children.Add(child);
+                child.RebuildChildren(old);
+            }
+        }
+    }
+
+    public partial class TreeTableView
+    {
+        public event TreeTableViewDragEventHandler NodeDrag;
+
+        /// <summary>The view has no layout: no node lies at a point.</summary>
+        public TreeTableViewNode GetNodeAt(int x, int y) { return null; }
+
+        protected virtual void OnNodeDrag(TreeTableViewDragEventArgs e) { NodeDrag?.Invoke(this, e); }
+
+        /// <summary>All view nodes, each followed by its children.</summary>
+        private List<TreeTableViewNode> AllNodes()
+        {
+            List<TreeTableViewNode> nodes = new List<TreeTableViewNode>();
+            foreach (TreeTableViewNode node in _nodes)
+                node.CollectNodes(nodes);
+            return nodes;
+        }
+    }
+}

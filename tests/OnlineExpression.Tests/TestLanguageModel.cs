@@ -1,0 +1,52 @@
+// Test helper: the host's language model for integer literals only (the IEC compiler is not rebuilt).
+using System;
+using PELTELOR.ElreVia.Compiler;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Online;
+
+namespace OnlineExpression.Tests
+{
+   [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager22")]
+   public class TestLanguageModel : ILanguageModelManager22, IScanner, IParser2, IExpressionTypifier2, ICompileContext
+   {
+      private string _stText;
+      public bool AllowMultipleUnderlines { get; set; }
+      public IScanner CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4) { return new TestLanguageModel { _stText = stText }; }
+      public IParser CreateParser(IScanner scanner) { return (IParser)scanner; }
+      public IExpressionTypifier CreateTypifier(Guid guidApplication, int nPosition, bool b1, bool b2) { return this; }
+      public ICompileContext GetCompileContext(Guid guidApplication) { return this; }
+      public IPreCompileContext GetPrecompileContext(Guid guidApplication) { return null; }
+      public Guid GetApplicationGuidByName(string stApplicationName) { return Guid.Empty; }
+      public TokenType GetNext(out IToken token) { token = null; return TokenType.EndOfFile; }
+      public string GetIdentifier(IToken token) { return null; }
+      public ICompiledType ParseTypeDeclaration() { return null; }
+      public IExpression ParseExpression() { long l; return long.TryParse(_stText, out l) ? new LiteralNode(l) : null; }
+      public void TypifyExpression(IExpression expression) { }
+      public ISignature GetSignatureById(int nSignatureId) { return null; }
+      public IScope CreateGlobalIScope() { return null; }
+
+      private sealed class LiteralNode : ILiteralExpression, ILiteralValue, ICompiledType
+      {
+         private readonly long _l;
+         public LiteralNode(long l) { _l = l; }
+         public ICompiledType Type { get { return this; } }
+         public TypeClass Class { get { return TypeClass.T_LINT; } }
+         public TypeClass BaseType { get { return TypeClass.T_LINT; } }
+         public bool IsInteger { get { return false; } }
+         public void AcceptVisitor(IExprVisitor visitor) { visitor.visit(this); }
+         public ILiteralValue Literal(IScope scope) { return this; }
+         public KindOfLiteral KindOf { get { return KindOfLiteral.SignedLong; } }
+         public long SignedLong { get { return _l; } }
+         public ulong UnsignedLong { get { return 0; } }
+         public double Float { get { return 0; } }
+         public override string ToString() { return _l.ToString(); }
+      }
+   }
+
+   [SystemInterface("PELTELOR.ElreVia.Compiler.ICrossReferenceService4")]
+   public class TestCrossReferenceService : ICrossReferenceService4 { }
+
+   [SystemInterface("PELTELOR.ElreVia.Core.Online.IOnlineManager")]
+   public class TestOnlineManager : IOnlineManager { }
+}

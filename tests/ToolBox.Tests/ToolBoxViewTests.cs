@@ -1,0 +1,146 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.Windows.Forms;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.ToolBox;
+using Xunit;
+
+namespace ToolBox.Tests
+{
+   public class ToolBoxViewTests
+   {
+      /// <summary>The tool box view opened by its factory's guid follows the editor in front.</summary>
+      [Fact]
+      public void OpenedToolBoxShowsTheItemsOfTheEditorInFront()
+      {
+         TestEngine.Reset();
+         IFrame frame = ComponentManager.Singleton.GetSystemInstance<IEngine>().Frame;
+         var view = (IToolBoxView3)frame.OpenView(new Guid("{1C243B97-28C7-494b-BF6C-4B158342FA86}"), null);
+         using (var form = new Form())
+         using (var editor = new TestEditor())
+         {
+            form.Controls.Add(view.Control);
+            form.Show();
+            int nChanged = 0;
+            view.SelectedItemChanged += (s, e) => nChanged++;
+            frame.EditorViewInFront = editor;
+            var watch = Stopwatch.StartNew();
+            while (view.SelectedItem == null && watch.ElapsedMilliseconds < 5000)
+            {
+               Application.DoEvents();
+               System.Threading.Thread.Sleep(10);
+            }
+            // The first categorised item is selected; the category is known to the view.
+            Assert.Same(editor.Items[1], view.SelectedItem);
+            Assert.Equal(1, nChanged);
+            Assert.False(view.IsCategoryExpanded(editor.Category));
+            view.ExpandCategory(editor.Category);
+            Assert.True(view.IsCategoryExpanded(editor.Category));
+            Assert.Equal("ToolBox", view.Caption);
+         }
+      }
+   }
+
+   internal class TestCategory : IToolBoxCategory
+   {
+      public string Text => "Logic";
+      public string Description => null;
+   }
+
+   internal class TestItem : IToolBoxItem
+   {
+      public IToolBoxCategory Category { get; set; }
+      public string Name { get; set; }
+      public string Description => Name;
+      public Icon SmallIcon => null;
+      public Icon LargeIcon => null;
+      public bool Enabled => true;
+      public bool Draggable => true;
+   }
+
+   /// <summary>An editor that offers an item without a category and two items in one category.</summary>
+   internal class TestEditor : UserControl, IEditorView, IHasToolBoxItems2
+   {
+      public readonly TestCategory Category = new TestCategory();
+      public readonly IToolBoxItem[] Items;
+
+      public TestEditor()
+      {
+         Items = new IToolBoxItem[] { new TestItem { Name = "Loose" }, new TestItem { Name = "And", Category = Category }, new TestItem { Name = "Or", Category = Category } };
+      }
+
+      public IToolBoxItem[] ToolBoxItems => Items;
+      public bool HasToolBoxItems => true;
+      public IEditor Editor => null;
+      public void Mark(long nPosition, int nLength, object tag) { }
+      public void UnmarkAll(object tag) { }
+      public void Select(long nPosition, int nLength) { }
+      public void GetSelection(out long nPosition, out int nLength) { nPosition = 0; nLength = 0; }
+      public int ComparePositions(long nPosition1, long nPosition2) => nPosition1.CompareTo(nPosition2);
+      public Control Control => this;
+      public Control[] Panes => new Control[0];
+      public string Caption => "Editor";
+      public string Description => Caption;
+      public Icon SmallIcon => null;
+      public Icon LargeIcon => null;
+      public bool CanExecuteStandardCommand(Guid commandGuid) => false;
+      public void ExecuteStandardCommand(Guid commandGuid) { }
+      public DockingPosition DefaultDockingPosition => DockingPosition.Left;
+      public DockingPosition PossibleDockingPositions => DockingPosition.Left;
+   }
+
+   /// <summary>The host: an engine whose frame opens views through the factories found by their guid.</summary>
+   [SystemInterface("PELTELOR.ElreVia.Core.IEngine")]
+   public class TestEngine : IEngine, IResourceManager, IFrame
+   {
+      private static TestEngine s_current;
+
+      public TestEngine() { s_current = this; }
+
+      internal static void Reset()
+      {
+         ComponentManager.Singleton.GetSystemInstance<IEngine>();
+         s_current.EditorViewInFront = null;
+      }
+
+      public IFrame Frame => this;
+      public IMessageService MessageService => null;
+      public IResourceManager ResourceManager => this;
+      public Icon GetIcon(Type type, string stResourceName) => new Icon(type.Assembly.GetManifestResourceStream(stResourceName));
+      public string GetString(Type type, string stName) => GetString(type, stName, null);
+      public string GetString(Type type, string stName, System.Globalization.CultureInfo culture) => new System.Resources.ResourceManager(type).GetString(stName, culture);
+      public object GetObject(Type type, string stName) => GetObject(type, stName, null);
+      public object GetObject(Type type, string stName, System.Globalization.CultureInfo culture) => new System.Resources.ResourceManager(type).GetObject(stName, culture);
+      public Bitmap GetBitmap(Type type, string stResourceName) => new Bitmap(type.Assembly.GetManifestResourceStream(stResourceName));
+      public Cursor GetCursor(Type type, string stResourceName) => new Cursor(type.Assembly.GetManifestResourceStream(stResourceName));
+      public event EngineStateHandler UIReady { add { } remove { } }
+
+      public IView OpenView(Guid factoryGuid, string stInstanceData) => ((IViewFactory)ComponentManager.Singleton.CreateInstance(factoryGuid)).Create();
+      public IEditorView EditorViewInFront { get; set; }
+      public IView ActiveView { get; set; }
+
+      public Form Form => throw new NotSupportedException();
+      public IViewFactoryManager ViewFactoryManager => throw new NotSupportedException();
+      public IEditorView OpenEditorView(IMetaObjectStub metaObject, Guid factoryGuid, string stInstanceData) => throw new NotSupportedException();
+      public IEditorView[] GetEditorViews() => throw new NotSupportedException();
+      public IEditorView[] GetEditorViews(IMetaObjectStub metaObject) => throw new NotSupportedException();
+      public IEditorView[] GetEditorViews(int nProjectHandle, Guid objectGuid) => throw new NotSupportedException();
+      public void CloseView(IView view) => throw new NotSupportedException();
+      public IView[] GetViews() => throw new NotSupportedException();
+      public IView[] GetViews(Guid factoryGuid) => throw new NotSupportedException();
+      public void UpdateCaption(IView view) { }
+      public IProgressCallback StartLengthyOperation() => throw new NotSupportedException();
+      public void DisplayContextMenu(Guid defaultCommandGuid, Guid[] additionalCommandGuids, ContextMenuFilterCallback filterCallback, Control control, Point clientPos) => throw new NotSupportedException();
+      public Guid SelectEditorViewFactory(IMetaObjectStub mos) => throw new NotSupportedException();
+      public bool FullScreen { get; set; }
+      public Icon GetIconForObject(IMetaObjectStub mos, bool bLargeIcon) => throw new NotSupportedException();
+      public Icon GetCommonIcon(string stIconName) => throw new NotSupportedException();
+      public event ViewCancelEventHandler ViewOpening { add { } remove { } }
+      public event ViewEventHandler ViewOpened { add { } remove { } }
+      public event ViewEventHandler ViewClosed { add { } remove { } }
+   }
+}
