@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace _3S.ElreVia.NavigatorControl {
   /// <summary>
@@ -40,7 +40,7 @@ namespace _3S.ElreVia.NavigatorControl {
     /// IMetaObject.IsModified, signal 2 to message storage, and signals 3 and 4 to the object
     /// controller.
     /// </summary>
-    CodeIndicatorState GetState(Core.Objects.IMetaObjectStub mos);
+    CodeIndicatorState GetState(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub mos);
   }
 
   /// <summary>

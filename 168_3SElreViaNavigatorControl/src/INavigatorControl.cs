@@ -1,7 +1,7 @@
 using System;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
 using System.Windows.Forms;
 using System.Drawing;
 
@@ -10,10 +10,10 @@ namespace _3S.ElreVia.NavigatorControl {
 	/// Derive from this interface to implement your own Project-Navigator!
 	/// </summary>
 	/// <category type="Derive">
-	///<referencedtype name="_3S.ElreVia.Core.Views.IView" vereinbarung="optional_implement"/>
+	///<referencedtype name="PELTELOR.ElreVia.Core.Views.IView" vereinbarung="optional_implement"/>
 	/// </category>
-	[_3S.ElreVia.Core.Components.ReleasedInterface]
-	public interface INavigatorControl : _3S.ElreVia.Core.Views.IView {
+	[PELTELOR.ElreVia.Core.Components.ReleasedInterface]
+	public interface INavigatorControl : PELTELOR.ElreVia.Core.Views.IView {
 		/// <summary>
 		/// Sets the appearance for the navigator control
 		/// </summary>
@@ -22,8 +22,8 @@ namespace _3S.ElreVia.NavigatorControl {
 		/// <param name="stCaption">The text for the title, caption and location.</param>
 		/// <param name="defaultDockingPosition">The default docking position for the view.</param>
 		/// <param name="possibleDockingPositions">The number of possible docking position for the view.</param>
-		void SetAppearance(Icon smallIcon, Icon largeIcon, string stCaption, _3S.ElreVia.Core.Views.DockingPosition defaultDockingPosition, 
-		  _3S.ElreVia.Core.Views.DockingPosition possibleDockingPositions, NavigatorRenderingCallback renderingCallback, object renderingCallbackData);
+		void SetAppearance(Icon smallIcon, Icon largeIcon, string stCaption, PELTELOR.ElreVia.Core.Views.DockingPosition defaultDockingPosition, 
+		  PELTELOR.ElreVia.Core.Views.DockingPosition possibleDockingPositions, NavigatorRenderingCallback renderingCallback, object renderingCallbackData);
 
 		/// <summary>
 		/// Sets the structured view to be used e.g. with the Project-Navigator, and the callback function for the filtering 
@@ -176,7 +176,7 @@ namespace _3S.ElreVia.NavigatorControl {
 	/// for INavigatorControl2 and later versions to reach the newer members. Released interfaces
 	/// are extended by adding a new number, never by editing an existing one.
 	/// </summary>
-	[_3S.ElreVia.Core.Components.ReleasedInterface]
+	[PELTELOR.ElreVia.Core.Components.ReleasedInterface]
 	public interface INavigatorControl2 : INavigatorControl {
 		/// <summary>
 		/// show checkboxes for nodes
@@ -201,8 +201,8 @@ namespace _3S.ElreVia.NavigatorControl {
 	/// INavigatorControl2 already implies them. It adds no members and keeps the inheritance chain
 	/// explicit.
 	/// </summary>
-	[_3S.ElreVia.Core.Components.ReleasedInterface]
-	public interface INavigatorControl3 : _3S.ElreVia.Core.Views.IView, INavigatorControl, INavigatorControl2 {
+	[PELTELOR.ElreVia.Core.Components.ReleasedInterface]
+	public interface INavigatorControl3 : PELTELOR.ElreVia.Core.Views.IView, INavigatorControl, INavigatorControl2 {
 		/// <summary>
 		/// collapse a Node that is identified by the META-object guid
 		/// </summary>
@@ -230,14 +230,14 @@ namespace _3S.ElreVia.NavigatorControl {
 	/// argument is passed through unchanged, as the caller supplied it.
 	/// </summary>
 	[ReleasedDelegate]
-	public delegate bool NavigatorControlAddObjectFilterCallback(INavigatorControl control, Core.Objects.IObjectFactory objectFactory, object data);
+	public delegate bool NavigatorControlAddObjectFilterCallback(INavigatorControl control, PELTELOR.ElreVia.Core.Objects.IObjectFactory objectFactory, object data);
 
 	/// <summary>
 	/// The filter receives the callbackData given to SetContent. The bool result decides whether
 	/// the meta object is shown, which callers must check in the implementation.
 	/// </summary>
 	[ReleasedDelegate]
-	public delegate bool NavigatorControlFilterCallback(INavigatorControl control, _3S.ElreVia.Core.Objects.IMetaObjectStub metaObject, object data);
+	public delegate bool NavigatorControlFilterCallback(INavigatorControl control, PELTELOR.ElreVia.Core.Objects.IMetaObjectStub metaObject, object data);
 	#endregion helper delegates
 
   #region INavigatorControl4
@@ -245,8 +245,8 @@ namespace _3S.ElreVia.NavigatorControl {
   /// This adds the sort menus as a pair of separate switches, so the sort-type and sort-order menus
   /// can be shown independently.
   /// </summary>
-  [_3S.ElreVia.Core.Components.ReleasedInterface]
-  public interface INavigatorControl4 : _3S.ElreVia.Core.Views.IView, INavigatorControl, INavigatorControl2, INavigatorControl3 {
+  [PELTELOR.ElreVia.Core.Components.ReleasedInterface]
+  public interface INavigatorControl4 : PELTELOR.ElreVia.Core.Views.IView, INavigatorControl, INavigatorControl2, INavigatorControl3 {
     /// <summary>
     /// Ļf set to true, the navigator shows a sorttype menu
     /// </summary>
@@ -264,8 +264,8 @@ namespace _3S.ElreVia.NavigatorControl {
   /// Setting ProjectModelProvider replaces the model the control builds through CreateProjectModel
   /// with the extension's own.
   /// </summary>
-  [_3S.ElreVia.Core.Components.ReleasedInterface]
-  public interface INavigatorControl5 : _3S.ElreVia.Core.Views.IView, INavigatorControl, INavigatorControl2, INavigatorControl3, INavigatorControl4 {
+  [PELTELOR.ElreVia.Core.Components.ReleasedInterface]
+  public interface INavigatorControl5 : PELTELOR.ElreVia.Core.Views.IView, INavigatorControl, INavigatorControl2, INavigatorControl3, INavigatorControl4 {
     /// <summary>
     /// IProjectModel implementation to use
     /// </summary>
@@ -278,8 +278,8 @@ namespace _3S.ElreVia.NavigatorControl {
   /// UpdateGlobalSelection defaults to true. Setting it to false keeps selection changes local to
   /// this control.
   /// </summary>
-  [_3S.ElreVia.Core.Components.ReleasedInterface]
-  public interface INavigatorControl6 : _3S.ElreVia.Core.Views.IView, INavigatorControl, INavigatorControl2, INavigatorControl3, INavigatorControl4, INavigatorControl5 {
+  [PELTELOR.ElreVia.Core.Components.ReleasedInterface]
+  public interface INavigatorControl6 : PELTELOR.ElreVia.Core.Views.IView, INavigatorControl, INavigatorControl2, INavigatorControl3, INavigatorControl4, INavigatorControl5 {
     /// <summary>
     /// Sets or gets if the global selection is updated after a selection change.
     /// Default: true.
@@ -293,8 +293,8 @@ namespace _3S.ElreVia.NavigatorControl {
   /// This filter applies when adding objects rather than when showing them, and is distinct from
   /// the display filter passed to SetContent.
   /// </summary>
-  [_3S.ElreVia.Core.Components.ReleasedInterface]
-  public interface INavigatorControl7 : _3S.ElreVia.Core.Views.IView, INavigatorControl, INavigatorControl2, INavigatorControl3, INavigatorControl4, INavigatorControl5, INavigatorControl6 {
+  [PELTELOR.ElreVia.Core.Components.ReleasedInterface]
+  public interface INavigatorControl7 : PELTELOR.ElreVia.Core.Views.IView, INavigatorControl, INavigatorControl2, INavigatorControl3, INavigatorControl4, INavigatorControl5, INavigatorControl6 {
     /// <summary>
     /// This can be read and replaced after setup, unlike the display filter, which is fixed by
     /// SetContent.

@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
 using System.Drawing;
 
 namespace _3S.ElreVia.NavigatorControl
@@ -98,7 +98,7 @@ namespace _3S.ElreVia.NavigatorControl
   /// <summary>
   /// NonClientNode-data.
   /// </summary>
-  [_3S.ElreVia.Core.Components.ReleasedInterface]
+  [PELTELOR.ElreVia.Core.Components.ReleasedInterface]
   public interface INavigatorControlObjectNodeData
   {
     /// <summary>

@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace _3S.ElreVia.NavigatorControl
 {
@@ -11,7 +11,7 @@ namespace _3S.ElreVia.NavigatorControl
   /// </summary>
   /// <category type="Derive">
   ///</category>
-  [_3S.ElreVia.Core.Components.ReleasedInterface]
+  [PELTELOR.ElreVia.Core.Components.ReleasedInterface]
 	public interface INavigatorDragData : IArchivable {
 
     /// <summary>

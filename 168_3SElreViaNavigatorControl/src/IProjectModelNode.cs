@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace _3S.ElreVia.NavigatorControl
 {

@@ -4,7 +4,7 @@ namespace _3S.ElreVia.NavigatorControl {
   //
   // Summary:
 	//   Provides data for the IProjectModel.NodeAdded/NodeRemoved/NodeLoaded/NodeModified/NodeMoved/NodeRenamed events.
-	[_3S.ElreVia.Core.Components.ReleasedClass]
+	[PELTELOR.ElreVia.Core.Components.ReleasedClass]
 	public class ProjectModelNodeEventArgs : EventArgs {
     /// <summary>
     /// Set once in the constructor and never reassigned, so Node always returns the node the event

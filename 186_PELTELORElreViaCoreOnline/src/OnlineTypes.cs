@@ -62,6 +62,16 @@ namespace PELTELOR.ElreVia.Core.Online {
     /// </summary>
     [ReleasedEnumMember]
     Monitoring2 = 0x200,
+    // The trace manager's address kinds (part 655 sends them with each traced variable); values
+    // chosen by the stand-in, above the flags the online types use.
+    SINGLEADDRESS = 0x0,
+    SEGMENTRELATIVE = 0x1000,
+    STLOCATIONADDRESS = 0x2000,
+    MANAGERSEGMENT = 0x4000,
+    MONITORINGSERVICE = 0x8000,
+    MONITORING2BYTECODE = 0x10000,
+    APPLICATIONOBJECT_ADDRESS = 0x20000,
+    APPLICATIONOBJECT_OFFSETADDRESS = 0x40000,
   }
 
   /// <summary>

@@ -5,12 +5,20 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.DeviceObject
 {
 	[ReleasedInterface]
-	public interface IParameter
+	public interface IParameter : IDataElement
 	{
 	}
 
 	[ReleasedInterface]
 	public interface IParameterSet
+	{
+		IParameter GetParameter(long lParameterId);
+
+		bool Contains(long lParameterId);
+	}
+
+	[ReleasedInterface]
+	public interface IParameterSet5 : IParameterSet
 	{
 	}
 
@@ -67,6 +75,13 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IIoProvider
 	{
+		IIoProvider Parent { get; }
+
+		IIoProvider[] Children { get; }
+
+		PELTELOR.ElreVia.Core.Objects.IMetaObject GetMetaObject();
+
+		void GetModuleAddress(out uint uiModuleType, out uint uiInstance);
 	}
 
 	[ReleasedInterface]
@@ -102,6 +117,13 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IEnumerationValue
 	{
+		string VisibleName { get; }
+	}
+
+	[ReleasedInterface]
+	public interface IEnumerationDataElement : IDataElement
+	{
+		IEnumerationValue[] EnumerationValues { get; }
 	}
 }
 

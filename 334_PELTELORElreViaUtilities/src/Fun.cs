@@ -29,6 +29,6 @@ namespace PELTELOR.ElreVia.Utilities
 
         public static T Nth<T>(int n, IEnumerable<T> seq) { return seq.ElementAt(n); }
 
-        public static T[] ToArr<T>(IEnumerable<T> seq) { return seq.ToArray(); }
+        public static T[] ToArr<T>(this IEnumerable<T> seq) { return seq.ToArray(); }
     }
 }

@@ -1,17 +1,17 @@
 using System;
 
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 using Lanrovel.Engineering.DeviceIPC.Contracts;
 using System.IO;
 using Lanrovel.Engineering.HelpManager.Contracts.Services.Utilities;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceEditor;
 
 
 namespace Lanrovel.PlcDesigner.Parameter.Contracts

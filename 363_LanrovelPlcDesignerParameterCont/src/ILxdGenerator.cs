@@ -1,4 +1,4 @@
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 using DescriptionDataFunctions.i900.Contracts;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using System;

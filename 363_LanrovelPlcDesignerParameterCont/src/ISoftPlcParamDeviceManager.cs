@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
+using IParameter = Lanrovel.Engineering.Parameter.Contracts.Model.IParameter;
 
 namespace Lanrovel.PlcDesigner.Parameter.Contracts
 {

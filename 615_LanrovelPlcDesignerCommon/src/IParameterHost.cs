@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online;
 
 namespace Lanrovel.PlcDesigner.Common
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 using System.Windows.Forms;
 
 namespace Lanrovel.PlcDesigner.Common
@@ -16,7 +16,7 @@ namespace Lanrovel.PlcDesigner.Common
         {
             try
             {
-                var cmd = new _3S.ElreVia.Utilities.CommandLine();
+                var cmd = new PELTELOR.ElreVia.Utilities.CommandLine();
                 var val = cmd.GetOptionValue("ta_lanrovel_edit");
                 // The comparison ignores case, so "ON" and "On" also count. Any other value, or an
                 // absent option, gives false.
@@ -33,7 +33,7 @@ namespace Lanrovel.PlcDesigner.Common
         {
             try
             {
-                var cmd = new _3S.ElreVia.Utilities.CommandLine();
+                var cmd = new PELTELOR.ElreVia.Utilities.CommandLine();
                 var val = cmd.GetOptionValue("elreviaProjectInspection");
                 return ((val != null) && (val.ToLower() == "on"));
 
@@ -49,7 +49,7 @@ namespace Lanrovel.PlcDesigner.Common
         {
             try
             {
-                var cmd = new _3S.ElreVia.Utilities.CommandLine();
+                var cmd = new PELTELOR.ElreVia.Utilities.CommandLine();
                 var val = cmd.GetOptionValue("elreviaProjectInspection");
                 return ((val != null) && (val.ToLower() == "off"));
 
@@ -69,7 +69,7 @@ namespace Lanrovel.PlcDesigner.Common
         {
             try
             {
-                var cmd = new _3S.ElreVia.Utilities.CommandLine();
+                var cmd = new PELTELOR.ElreVia.Utilities.CommandLine();
                 var val = cmd.GetOptionValue("elreviaProjectInspection");
                 return (val != null);
 
@@ -85,7 +85,7 @@ namespace Lanrovel.PlcDesigner.Common
         {
             try
             {
-                var cmd = new _3S.ElreVia.Utilities.CommandLine();
+                var cmd = new PELTELOR.ElreVia.Utilities.CommandLine();
                 var val = cmd.GetOptionValue("disable_PrjInspector");
                 return ((val != null) && (val.ToLower() == "on"));
 
@@ -103,7 +103,7 @@ namespace Lanrovel.PlcDesigner.Common
         {
             try
             {
-                var cmd = new _3S.ElreVia.Utilities.CommandLine();
+                var cmd = new PELTELOR.ElreVia.Utilities.CommandLine();
                 var val = cmd.GetOptionValue("noUI");
                 // Only presence is tested; the option's value is ignored.
                 return (val != null);
@@ -120,7 +120,7 @@ namespace Lanrovel.PlcDesigner.Common
         {
             try
             {
-                var cmd = new _3S.ElreVia.Utilities.CommandLine();
+                var cmd = new PELTELOR.ElreVia.Utilities.CommandLine();
                 // Searches Switches rather than option values, so the switch is matched by name
                 // alone, ignoring case.
                 return cmd.Switches.FirstOrDefault(val => val.ToLower() == "displayborders") != null;

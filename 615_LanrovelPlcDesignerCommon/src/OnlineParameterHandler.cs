@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,5 @@
 using System;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online;
 
 namespace ELREVIA.TraceOnlineCommunication
 {
@@ -45,6 +45,14 @@ namespace ELREVIA.TraceOnlineCommunication
         public IServiceReader EndExecuteService(IAsyncResult asyncResult)
         {
             return _onlineDevice.EndExecuteService(asyncResult);
+        }
+
+        /// <summary>
+        /// The Begin/End pair as a task, for the packet reads that go on from one reply to the next.
+        /// </summary>
+        public System.Threading.Tasks.Task<IServiceReader> ExecuteServiceAsync(IServiceWriter service)
+        {
+            return System.Threading.Tasks.Task<IServiceReader>.Factory.FromAsync(BeginExecuteService, EndExecuteService, service, null);
         }
 
         private readonly IOnlineDevice _onlineDevice;

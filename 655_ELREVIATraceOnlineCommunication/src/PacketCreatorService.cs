@@ -1,7 +1,8 @@
 using System;
 using System.Text;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Utilities;
+using ELREVIA.TraceOnlineCommunication.Resources;
 
 namespace ELREVIA.TraceOnlineCommunication
 {
@@ -90,7 +91,7 @@ namespace ELREVIA.TraceOnlineCommunication
                         ERROR riError = (ERROR)reader.ReadShort();
                         // An error tag holding NoError is skipped and the scan goes on looking for
                         // the handle.
-                        if (riError != ERROR.NoError)
+                        if (riError != ERROR.Ok)
                             ResultHandling.ThrowResultException(riError);
                         break;
                     default:
@@ -300,7 +301,7 @@ namespace ELREVIA.TraceOnlineCommunication
                     case TraceOnlineManager.TAG_ERROR:
                         ERROR riError = (ERROR)reader.ReadShort();
                         // A NoError tag ends the scan, even if a handle tag comes after it.
-                        if(riError == ERROR.NoError)
+                        if(riError == ERROR.Ok)
                             return;
                         ResultHandling.ThrowResultException(riError);
                         break;
@@ -321,7 +322,7 @@ namespace ELREVIA.TraceOnlineCommunication
                 if (reader.TagId == TraceOnlineManager.TAG_ERROR)
                 {
                     ERROR riError = (ERROR)reader.ReadShort();
-                    if(riError == ERROR.NoError)
+                    if(riError == ERROR.Ok)
                         return;
                     ResultHandling.ThrowResultException(riError);
                 }

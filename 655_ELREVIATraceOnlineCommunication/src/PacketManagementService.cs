@@ -1,5 +1,5 @@
 #region Using directives
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online;
 using System.Collections.Generic;
 using System.Text;
 #endregion
@@ -93,7 +93,7 @@ namespace ELREVIA.TraceOnlineCommunication
                         break;
                     case TraceOnlineManager.TAG_ERROR:
                         var error = (ERROR)reader.ReadShort();
-                        if (error == ERROR.NoError)
+                        if (error == ERROR.Ok)
                             return nPacketHandle;
                         ResultHandling.ThrowResultException(error);
                         break;
@@ -117,7 +117,7 @@ namespace ELREVIA.TraceOnlineCommunication
                 if (reader.TagId == TraceOnlineManager.TAG_ERROR)
                 {
                     var error = (ERROR)reader.ReadShort();
-                    if (error == ERROR.NoError)
+                    if (error == ERROR.Ok)
                         return;
                     // A Parameter error is not raised when the previous command value was 3.
                     if ((ERROR.Parameter == error) && (3 == (int)lastSentCommand))
@@ -158,7 +158,7 @@ namespace ELREVIA.TraceOnlineCommunication
                         break;
                     case TraceOnlineManager.TAG_ERROR:
                         var error = (ERROR)reader.ReadShort();
-                        if (error != ERROR.NoError)
+                        if (error != ERROR.Ok)
                             ResultHandling.ThrowResultException(error);
                         break;
                 }
@@ -240,7 +240,7 @@ namespace ELREVIA.TraceOnlineCommunication
                 if (reader.TagId == TraceOnlineManager.TAG_ERROR)
                 {
                     ERROR riError = (ERROR)reader.ReadShort();
-                    if(riError != ERROR.NoError)
+                    if(riError != ERROR.Ok)
                         ResultHandling.ThrowResultException(riError);
                 }
             }

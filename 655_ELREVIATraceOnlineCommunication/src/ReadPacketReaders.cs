@@ -9,9 +9,9 @@ namespace ELREVIA.TraceOnlineCommunication
     /// </summary>
     internal class TagReaderStream : Stream
     {
-        private readonly _3S.ElreVia.Core.Online.IServiceTagReader m_tr;
+        private readonly PELTELOR.ElreVia.Core.Online.IServiceTagReader m_tr;
 
-        public TagReaderStream(_3S.ElreVia.Core.Online.IServiceTagReader tr)
+        public TagReaderStream(PELTELOR.ElreVia.Core.Online.IServiceTagReader tr)
         {
             m_tr = tr ?? throw new ArgumentNullException("tr");
         }

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.TargetSettings;
 
 namespace ELREVIA.TraceOnlineCommunication
 {

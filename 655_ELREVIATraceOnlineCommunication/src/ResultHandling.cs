@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Security;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Security;
 
 namespace ELREVIA.TraceOnlineCommunication
 {

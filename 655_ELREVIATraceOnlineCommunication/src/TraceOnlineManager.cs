@@ -2,16 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using ELREVIA.TraceOnlineCommunication.Helpers;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core;
 
 namespace ELREVIA.TraceOnlineCommunication 
 {
     /// <summary>
     /// Manager interface class to encapsulate all the online functions of the trace component.
     /// </summary>
-    public class TraceOnlineManager : IDeviceTraceManager6
+    public partial class TraceOnlineManager : IDeviceTraceManager6
     {
         private readonly OnlineService _onlineDevice;
         private readonly ITraceObjectFactory _traceObjectFactory;
@@ -143,7 +143,7 @@ namespace ELREVIA.TraceOnlineCommunication
         {
             var command = _onlineDevice.CreateService(TraceManagerCommands.GET_CONFIG_FROM_FILE);
             // The file name travels in a FileName data tag aligned to 0x40 bytes.
-            var parameters = command.AddDataTag((uint)TraceManagerTags.FileName, ContentAlignment.Align40);
+            var parameters = command.AddDataTag((int)TraceManagerTags.FileName, ContentAlignment.Align40);
             parameters.Write(stFilename, STRING_ENCODING);
             // Pads the tag with zero bytes up to its alignment boundary; the string written before
             // it has no terminator of its own.

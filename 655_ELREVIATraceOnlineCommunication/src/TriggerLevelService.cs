@@ -1,8 +1,8 @@
 namespace ELREVIA.TraceOnlineCommunication
 {
     using System;
-	using _3S.ElreVia.Core.Online;
-	using _3S.ElreVia.Core.LanguageModel;
+	using PELTELOR.ElreVia.Core.Online;
+	using PELTELOR.ElreVia.Core.LanguageModel;
 
 	public class TriggerLevelService : ITriggerLevelService
 	{

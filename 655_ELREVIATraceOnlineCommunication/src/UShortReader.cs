@@ -10,7 +10,7 @@ namespace ELREVIA.TraceOnlineCommunication {
 		    // Always consumes two bytes, little-endian, even when only one bit is wanted.
 		    UInt16 nValue = binReader.ReadUInt16();
 		    // Cast to object unifies branch types; whole value stays a boxed UInt16.
-		    return m_bBitAccess ? _3S.ElreVia.Utilities.BitHelper.GetBit((UInt32)nValue, m_nBitOffset) : (object)nValue;
+		    return m_bBitAccess ? PELTELOR.ElreVia.Utilities.BitHelper.GetBit((UInt32)nValue, m_nBitOffset) : (object)nValue;
         }
 	}
 }

@@ -1,8 +1,8 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.ApplicationObject;
 
 namespace ELREVIA.TraceOnlineCommunication.Helpers
 {
@@ -254,7 +254,7 @@ namespace ELREVIA.TraceOnlineCommunication.Helpers
                 case KindOfLiteral.UnsignedLong:
                     v = litval.UnsignedLong;
                     return true;
-                case KindOfLiteral.Float:
+                case KindOfLiteral.FloatingPoint:
                     v = litval.Float;
                     return true;
                 case KindOfLiteral.String:

@@ -494,7 +494,7 @@ namespace PELTELOR.ElreVia.Core.Components
    /// A profile: the plug-ins and their version constraints that make up one product installation.
    /// </summary>
    [ReleasedClass]
-   public class Profile
+   public partial class Profile
    {
       private readonly Dictionary<Guid, VersionConstraint> _constraints = new Dictionary<Guid, VersionConstraint>();
       private readonly HashSet<Guid> _extensions = new HashSet<Guid>();

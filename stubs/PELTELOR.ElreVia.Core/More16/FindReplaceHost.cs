@@ -89,18 +89,6 @@ namespace PELTELOR.ElreVia.Core
       bool IsFunctionAvailable(string stFunction);
       System.Xml.XmlDocument CallFunction(string stFunction, System.Xml.XmlDocument xmlInput);
    }
-
-   /// <summary>A node of a structured view (e.g. the project tree).</summary>
-   [ReleasedInterface]
-   public interface ISVNode
-   {
-      Guid ObjectGuid { get; }
-      ISVNode Parent { get; }
-      ISVNode[] Children { get; }
-      int ChildCount { get; }
-      StructuredView.IStructuredView StructuredView { get; }
-      IMetaObjectStub GetMetaObjectStub();
-   }
 }
 
 namespace PELTELOR.ElreVia.Core.StructuredView
@@ -189,6 +177,18 @@ namespace PELTELOR.ElreVia.Core.Views
 
 namespace PELTELOR.ElreVia.Core.Objects
 {
+   /// <summary>A node of a structured view (e.g. the project tree).</summary>
+   [ReleasedInterface]
+   public interface ISVNode
+   {
+      Guid ObjectGuid { get; }
+      ISVNode Parent { get; }
+      ISVNode[] Children { get; }
+      int ChildCount { get; }
+      PELTELOR.ElreVia.Core.StructuredView.IStructuredView StructuredView { get; }
+      IMetaObjectStub GetMetaObjectStub();
+   }
+
    public static class ObjectFindReplaceServices
    {
       extension(IObjectManager objectManager)
@@ -322,7 +322,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    }
 
    [ReleasedInterface]
-   public interface IPSChange
+   public partial interface IPSChange
    {
       IPSNode AffectedNode { get; }
    }

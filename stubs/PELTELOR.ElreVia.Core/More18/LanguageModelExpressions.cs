@@ -274,7 +274,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       [ReleasedEnumMember]
       UnsignedLong,
       [ReleasedEnumMember]
-      FloatingPoint
+      FloatingPoint,
+      [ReleasedEnumMember]
+      Bool,
+      [ReleasedEnumMember]
+      String
    }
 
    /// <summary>A constant expression folded by the compiler.</summary>

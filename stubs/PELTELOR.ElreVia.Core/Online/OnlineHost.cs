@@ -47,7 +47,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public interface IIecTypeForAddr { }
 
-   public enum TypeClass { T_BOOL, T_BIT, T_BYTE, T_WORD, T_DWORD, T_LWORD, T_SINT, T_INT, T_DINT, T_LINT, T_USINT, T_UINT, T_UDINT, T_ULINT, T_REAL, T_LREAL, T_STRING, T_WSTRING, T_TIME, T_DATE, T_DATETIME, T_DT, T_TOD, T_ENUM, T_UNKNOWN = 29 }
+   public enum TypeClass { T_BOOL, T_BIT, T_BYTE, T_WORD, T_DWORD, T_LWORD, T_SINT, T_INT, T_DINT, T_LINT, T_USINT, T_UINT, T_UDINT, T_ULINT, T_REAL, T_LREAL, T_STRING, T_WSTRING, T_TIME, T_DATE, T_DATETIME, T_DT, T_TOD, T_ENUM, T_UNKNOWN = 29, SINT, INT, DINT, LINT, TIME, LTIME, TOD, DT, t_real, t_lreal, t_ptr, t_funcptr, t_null }
 }
 
 namespace PELTELOR.ElreVia.Core.Device
@@ -111,21 +111,21 @@ namespace PELTELOR.ElreVia.Core.Online
 
    public enum AdditionalDirInfo { }
 
-   public enum ContentAlignment { }
+   public enum ContentAlignment { Align40 = 0x40 }
 
    public enum AdditionalCertificateInformationUsage { }
 
-   public enum PacketFlags { }
+   [Flags] public enum PacketFlags { CONDITION = 0x8 }
 
    public enum PacketState { }
 
    public enum TriggerEdge { }
 
-   public enum TriggerFlags { }
+   [Flags] public enum TriggerFlags { TRIGGERED = 0x1, POSTPONED = 0x2 }
 
    public enum TriggerState { }
 
-   public enum VarRefState { Good }
+   public enum VarRefState { Good, Ready, Bad, Suspend }
 
    public enum UploadProgress { }
 
@@ -143,7 +143,7 @@ namespace PELTELOR.ElreVia.Core.Online
 
    public interface IDataLocationInformation { }
 
-   public interface ITaggedServiceWriter { }
+   public partial interface ITaggedServiceWriter { }
 
    public interface ICustomServiceWriter { }
 

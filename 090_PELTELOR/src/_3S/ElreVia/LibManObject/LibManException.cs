@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.CodeMeter;
 using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.LibManObject

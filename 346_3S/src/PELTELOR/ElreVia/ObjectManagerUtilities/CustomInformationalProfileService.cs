@@ -1,4 +1,5 @@
 using PELTELOR.ElreVia.Core.Components;
+using _3S.ElreVia.ObjectManagerUtilities;
 using System;
 using System.Collections.Generic;
 using System.IO;

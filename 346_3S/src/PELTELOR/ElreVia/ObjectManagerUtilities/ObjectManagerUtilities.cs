@@ -4,6 +4,7 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.ObjectManagerUtilities;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

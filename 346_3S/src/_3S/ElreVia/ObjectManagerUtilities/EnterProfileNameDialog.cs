@@ -1,6 +1,6 @@
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 
 namespace _3S.ElreVia.ObjectManagerUtilities
 {

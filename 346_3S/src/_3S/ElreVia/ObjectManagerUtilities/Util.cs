@@ -9,17 +9,16 @@ using System.Resources;
 using System.Linq;
 using System.Windows.Forms;
 using Embedded = _3S.ElreVia.ObjectManagerUtilities.Properties.Resources;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Engine;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+#if PACKAGEMANAGEMENT
 using _3S.ElreVia.PackageManagement;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.Controls;
-using _3S.ElreVia.Core.Controls.Controls;
+#endif
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Controls.Controls;
 using ELREVIA.Engine;
 
 namespace _3S.ElreVia.ObjectManagerUtilities
@@ -48,6 +47,7 @@ namespace _3S.ElreVia.ObjectManagerUtilities
 			}
 		}
 
+#if PACKAGEMANAGEMENT
 		/// <summary>
 		/// Yields every installed package whose plug-in list contains the GUID, so the result may
 		/// hold several packages or none. Only IPackageInstallationInfo2 exposes plug-in infos, so
@@ -60,6 +60,7 @@ namespace _3S.ElreVia.ObjectManagerUtilities
 					if(((IPackageInstallationInfo2)package).PluginInfos.Any(p => p.PluginGuid == plugInGuid))
 						yield return package;
 		}
+#endif
 
 		/// <summary>
 		/// A full path set under "ObjectManagerUtils" is returned as is. Otherwise the folder is
@@ -131,6 +132,7 @@ namespace _3S.ElreVia.ObjectManagerUtilities
 			}
 		}
 
+#if PACKAGEMANAGEMENT
 		/// <summary>
 		/// The installed-package list is read once, on first access, and then kept for the rest of
 		/// the process.
@@ -138,7 +140,9 @@ namespace _3S.ElreVia.ObjectManagerUtilities
 		internal static Lazy<IList<IPackageInstallationInfo>> InstalledPackages = new Lazy<IList<IPackageInstallationInfo>>(() =>
 			APEnvironment.PackageEngine.GetInstalledPackages()
 			);
+#endif
 
+#if PACKAGEMANAGEMENT
 		/// <summary>
 		/// Stores the list under the project's auxiliary entry "MissingTypeInformation".
 		/// </summary>
@@ -155,6 +159,7 @@ namespace _3S.ElreVia.ObjectManagerUtilities
 			APEnvironment.ObjectMgr.PutAuxiliaryFileEntry(projectHandle, "MissingTypeInformation", stream);//Don't dispose it because PutAuxiliaryFileEntry
 			//will close the stream after putting it
 		}
+#endif
 
 		internal static IArchiveWriter CreateArchiveWriter(Stream stream)
 		{
@@ -176,7 +181,9 @@ namespace _3S.ElreVia.ObjectManagerUtilities
 		public static IObjectManager ObjectMgr { get { return s_bag.Value.ObjectMgrProvider.Value; } }
 		public static IWinFormWrapper FrameForm { get { return s_bag.Value.FrameFormProxy.FrameForm; } }
 		public static IEngine10 Engine { get { return s_bag.Value.EngineProvider.Value; } }
+#if PACKAGEMANAGEMENT
 		public static IPackageEngine PackageEngine { get { return s_bag.Value.PackageEngineProvider.Value; } }
+#endif
 		public static Profile Profile { get { return s_bag.Value.ProfileInformation.Profile; } }
 		public static IMessageServiceWithKeys MessageService { get { return s_bag.Value.MessageServiceProvider.Value; } }
 		public static TypeInformation GetTypeInformation(Guid typeGuid) { return s_bag.Value.AnyTypeInfo.GetTypeInformation(typeGuid); }
@@ -191,7 +198,7 @@ namespace _3S.ElreVia.ObjectManagerUtilities
 	{
 		public DependencyBag()
 		{
-			ComponentModel.ComponentModel.Singleton.InjectDependencies(this, this.GetType());
+			PELTELOR.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, this.GetType());
 		}
 		public void InjectionComplete() { } // not needed but required by the interface
 
@@ -207,8 +214,10 @@ namespace _3S.ElreVia.ObjectManagerUtilities
 		public IProfileInformation ProfileInformation { get; private set; }
 		[InjectAnyTypeInformation]
 		public IAnyTypeInformation AnyTypeInfo { get; private set; }
+#if PACKAGEMANAGEMENT
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IPackageEngine> PackageEngineProvider { get; private set; }
+#endif
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<IArchiveWriter> NewBinaryArchiveWriterProvider { get; private set; }
 		[InjectSingleInstance(Optional = false, Shared = true)]

@@ -49,7 +49,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Contracts
         {
             get;
         }
-        public _3S.ElreVia.DeviceObject.IDeviceObject DevicePlc
+        public PELTELOR.ElreVia.DeviceObject.IDeviceObject DevicePlc
         {
             get;
         }
@@ -58,7 +58,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Contracts
         /// of the property declarations. Callers passing positional arguments must follow this
         /// signature.
         /// </summary>
-        public BeforeLpkGenerationEventArgs(System.IO.DirectoryInfo tempFolder, string baseProjectFileName, _3S.ElreVia.DeviceObject.IDeviceObject devicePlc, bool isCia402Application)
+        public BeforeLpkGenerationEventArgs(System.IO.DirectoryInfo tempFolder, string baseProjectFileName, PELTELOR.ElreVia.DeviceObject.IDeviceObject devicePlc, bool isCia402Application)
         {
             TempFolder = tempFolder;
             BaseProjectFileName = baseProjectFileName;
@@ -146,15 +146,15 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Contracts
         {
             get;
         }
-        public System.Collections.Generic.List<_3S.ElreVia.DeviceEditor.IEditorPage> Pages
+        public System.Collections.Generic.List<PELTELOR.ElreVia.DeviceEditor.IEditorPage> Pages
         {
             get;
         }
-        public _3S.ElreVia.DeviceEditor.IConnectorEditor Editor
+        public PELTELOR.ElreVia.DeviceEditor.IConnectorEditor Editor
         {
             get;
         }
-        public LesDeviceTabPagesAddedEventArgs(ILesDevice lesDevice, System.Collections.Generic.List<_3S.ElreVia.DeviceEditor.IEditorPage> pages, _3S.ElreVia.DeviceEditor.IConnectorEditor editor)
+        public LesDeviceTabPagesAddedEventArgs(ILesDevice lesDevice, System.Collections.Generic.List<PELTELOR.ElreVia.DeviceEditor.IEditorPage> pages, PELTELOR.ElreVia.DeviceEditor.IConnectorEditor editor)
         {
             LesDevice = lesDevice;
             Pages = pages;
@@ -199,13 +199,13 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Contracts
     /// </summary>
     public class OnCustomSpeceficDownloadDataEventArgs
     {
-        public OnCustomSpeceficDownloadDataEventArgs(_3S.ElreVia.Core.Online.IComplexNodeWriter complexNodeForAddingCustomTag, System.Guid applicationGuid, bool isOnlineChange)
+        public OnCustomSpeceficDownloadDataEventArgs(PELTELOR.ElreVia.Core.Online.IComplexNodeWriter complexNodeForAddingCustomTag, System.Guid applicationGuid, bool isOnlineChange)
         {
             ComplexNodeForAddingCustomTag = complexNodeForAddingCustomTag;
             ApplicationGuid = applicationGuid;
             IsOnlineChange = isOnlineChange;
         }
-        public _3S.ElreVia.Core.Online.IComplexNodeWriter ComplexNodeForAddingCustomTag
+        public PELTELOR.ElreVia.Core.Online.IComplexNodeWriter ComplexNodeForAddingCustomTag
         {
             get;
         }
@@ -379,7 +379,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Contracts
         /// The result separates three cases: no safety files available, files created, and the user
         /// cancelling.
         /// </summary>
-        LdaSafetyFileCreationStatus CreateAndAddSafetyFiles(int projectHandle, _3S.ElreVia.DeviceObject.IDeviceObject devicePlc, Lanrovel.Engineering.DeviceApplication.Contracts.Services.IDeviceApplicationBuilder deviceApplicationBuilder, object deviceApplicationFile);
+        LdaSafetyFileCreationStatus CreateAndAddSafetyFiles(int projectHandle, PELTELOR.ElreVia.DeviceObject.IDeviceObject devicePlc, Lanrovel.Engineering.DeviceApplication.Contracts.Services.IDeviceApplicationBuilder deviceApplicationBuilder, object deviceApplicationFile);
         string PreparePtaFolder(System.IO.DirectoryInfo tempDirectory);
     }
     /// <summary>
@@ -401,10 +401,10 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Contracts
         ILesDevice GetLesDevice(System.Guid deviceGuid);
         System.Collections.Generic.List<ILesControllerDevice> GetAllLesControllerDevices();
         System.Collections.Generic.List<ILesDevice> GetAllLesDevices();
-        ILesOnlineDevice CreateLesOnlineDevice(_3S.ElreVia.DeviceEditor.IConnectorEditor editor);
-        bool HasLesAdapter(_3S.ElreVia.DeviceObject.IConnector connector);
-        _3S.ElreVia.DeviceObject.IConnector GetConnectorWithLesParameterList(_3S.ElreVia.DeviceObject.IDeviceObject deviceObject);
-        Lanrovel.PlcDesigner.LESAdapter.Contracts.DevDescCustomItems.IDevDescCustomItemsLesDevice ReadDevDescCustomItemsLesDevice(_3S.ElreVia.DeviceObject.IConnector connector);
+        ILesOnlineDevice CreateLesOnlineDevice(PELTELOR.ElreVia.DeviceEditor.IConnectorEditor editor);
+        bool HasLesAdapter(PELTELOR.ElreVia.DeviceObject.IConnector connector);
+        PELTELOR.ElreVia.DeviceObject.IConnector GetConnectorWithLesParameterList(PELTELOR.ElreVia.DeviceObject.IDeviceObject deviceObject);
+        Lanrovel.PlcDesigner.LESAdapter.Contracts.DevDescCustomItems.IDevDescCustomItemsLesDevice ReadDevDescCustomItemsLesDevice(PELTELOR.ElreVia.DeviceObject.IConnector connector);
         System.Collections.Generic.List<Lanrovel.PlcDesigner.LESAdapter.Contracts.DevDescCustomItems.IDevDescCustomItemsSlaveInfos> ReadAllDevDescCustomItems(System.Guid guidApplication);
         void SetLesDeviceDirty(System.Guid guidDeviceObject);
         /// <summary>
@@ -440,11 +440,11 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Contracts
         {
             get;
         }
-        _3S.ElreVia.Core.Messages.IMessageCategory LesMessageCategory
+        PELTELOR.ElreVia.Core.Messages.IMessageCategory LesMessageCategory
         {
             get;
         }
-        _3S.ElreVia.Core.Messages.IMessage CreateLesMessage(string stMessage, _3S.ElreVia.Core.Messages.Severity severity, System.Guid objectGuid);
+        PELTELOR.ElreVia.Core.Messages.IMessage CreateLesMessage(string stMessage, PELTELOR.ElreVia.Core.Messages.Severity severity, System.Guid objectGuid);
         IEssentiellProjectWizard LanrovelProjectWizard
         {
             get;
@@ -473,8 +473,8 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Contracts
         /// treeNodes and deviceGuid both default to null. possibleExports is a two-dimensional
         /// string table.
         /// </summary>
-        void InitEasyExportHelper(string[,] possibleExports, _3S.ElreVia.Core.Objects.ISVNode[] treeNodes = default(_3S.ElreVia.Core.Objects.ISVNode[]), string deviceGuid = default(string));
-        void StartEasyExport(string[] arguments, _3S.ElreVia.Core.Objects.ISVNode[] nodes);
+        void InitEasyExportHelper(string[,] possibleExports, PELTELOR.ElreVia.Core.Objects.ISVNode[] treeNodes = default(PELTELOR.ElreVia.Core.Objects.ISVNode[]), string deviceGuid = default(string));
+        void StartEasyExport(string[] arguments, PELTELOR.ElreVia.Core.Objects.ISVNode[] nodes);
         bool IsEasyExportPossible(System.Guid[] objectsGuid);
         bool IsLdaExportPossible(System.Guid[] objectsGuid);
     }
@@ -496,23 +496,23 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Contracts
         {
             get;
         }
-        uint GetProductCode(_3S.ElreVia.DeviceObject.IDeviceObject devObjPlc);
-        uint GetProductCodeRevision(_3S.ElreVia.DeviceObject.IDeviceObject devObjPlc);
+        uint GetProductCode(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObjPlc);
+        uint GetProductCodeRevision(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObjPlc);
         /// <summary>
         /// taVersion is a uint here but a byte in GetTaVersion and SetAllTaSettings. Values above
         /// 255 cannot come from those paths.
         /// </summary>
         uint GetProductCodeRevisionFromFirmwareVersion(System.Version firmwareVersion, uint taVersion);
-        byte GetTaVersion(_3S.ElreVia.DeviceObject.IDeviceObject devObjPlc);
+        byte GetTaVersion(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObjPlc);
         uint GetTaNumber(uint productCode);
-        string GetTaName(_3S.ElreVia.DeviceObject.IDeviceObject devObjPlc);
-        string GetTaDescription(_3S.ElreVia.DeviceObject.IDeviceObject devObjPlc);
-        string GetTaManufacturer(_3S.ElreVia.DeviceObject.IDeviceObject devObjPlc);
+        string GetTaName(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObjPlc);
+        string GetTaDescription(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObjPlc);
+        string GetTaManufacturer(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObjPlc);
         /// <summary>
         /// Derives a new product code from the old one and a new TA number. The result depends on
         /// devObjPlc, so the same inputs for a different PLC may give a different code.
         /// </summary>
-        uint CalculateNewProductCode(_3S.ElreVia.DeviceObject.IDeviceObject devObjPlc, uint oldProductCode, uint newTaNumer);
+        uint CalculateNewProductCode(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObjPlc, uint oldProductCode, uint newTaNumer);
         bool SetAllTaSettings(System.Guid guidController, string taName, uint taNumber, byte taVersion, string manufacturer);
         void CheckAndUpdateProductCode(System.Guid guidController);
     }
@@ -522,7 +522,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Contracts
         /// client identifies the owner of the connection. The same client must be passed to
         /// RemoveConnection.
         /// </summary>
-        Lanrovel.Engineering.Communication.Contracts.Model.IConnection AddConnection(object client, _3S.ElreVia.DeviceObject.IConnector connector, Lanrovel.Model.Device.IDevice device);
+        Lanrovel.Engineering.Communication.Contracts.Model.IConnection AddConnection(object client, PELTELOR.ElreVia.DeviceObject.IConnector connector, Lanrovel.Model.Device.IDevice device);
         void RemoveConnection(Lanrovel.Engineering.Communication.Contracts.Model.IConnection connection, object client);
         Lanrovel.Engineering.IResult<Lanrovel.Engineering.Communication.Contracts.Model.IItemDefinition, object> ReadItem(Lanrovel.Engineering.Communication.Contracts.Model.IConnection connection, Lanrovel.Engineering.Communication.Contracts.Model.IItemDefinition itemDefinition);
         /// <summary>
@@ -617,16 +617,16 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Contracts
         int GetIndexOrCodeFromElreviaParId(long parId);
         int GetSubIndexOrSubCodeFromElreviaParId(long parId);
         void SetNewParameterValue(Lanrovel.Engineering.Parameter.Contracts.Model.IParameter lanrovelParameter, object value, int numberParameterSet);
-        bool WriteElreviaParameter(_3S.ElreVia.DeviceObject.IDeviceObject devObj, _3S.ElreVia.DeviceObject.IParameterSet5 parameterSet, _3S.ElreVia.DeviceObject.IParameter elreviaParameter, Lanrovel.Engineering.Parameter.Contracts.Model.IParameter lesPar, object value, int parameterSetNumber);
-        _3S.ElreVia.DeviceObject.IParameter AddAndWriteElreviaParameter(_3S.ElreVia.DeviceObject.IDeviceObject devObj, _3S.ElreVia.DeviceObject.IParameterSet5 parameterSet, _3S.ElreVia.DeviceObject.IParameterSection2 parameterSection, Lanrovel.Engineering.Parameter.Contracts.Model.IParameter lanrovelParameter, int otherIndexAsPartFromDisplayName, long parId, object value);
+        bool WriteElreviaParameter(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObj, PELTELOR.ElreVia.DeviceObject.IParameterSet5 parameterSet, PELTELOR.ElreVia.DeviceObject.IParameter elreviaParameter, Lanrovel.Engineering.Parameter.Contracts.Model.IParameter lesPar, object value, int parameterSetNumber);
+        PELTELOR.ElreVia.DeviceObject.IParameter AddAndWriteElreviaParameter(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObj, PELTELOR.ElreVia.DeviceObject.IParameterSet5 parameterSet, PELTELOR.ElreVia.DeviceObject.IParameterSection2 parameterSection, Lanrovel.Engineering.Parameter.Contracts.Model.IParameter lanrovelParameter, int otherIndexAsPartFromDisplayName, long parId, object value);
         bool StoreParameterValueIntoCustomItem(System.Xml.XmlTextWriter xmlWriter, System.Guid deviceObjectGuid, int baseIndex, Lanrovel.Engineering.Parameter.Contracts.Model.IParameter parameter, Lanrovel.Engineering.Parameter.Contracts.Model.IParameterValue parValue);
         /// <summary>
         /// The parResult out value is set alongside the bool result. The overload below adds the
         /// device object and the parameter set number.
         /// </summary>
         bool IsParameterForParameterSetFile(Lanrovel.Engineering.Parameter.Contracts.Model.IParameter parameter, bool checkVerifiedFlag, out Lanrovel.Engineering.Parameter.Contracts.Model.IParameterResult parResult);
-        bool IsParameterForParameterSetFile(_3S.ElreVia.DeviceObject.IDeviceObject deviceObject, Lanrovel.Engineering.Parameter.Contracts.Model.IParameter parameter, bool checkVerifiedFlag, int numberParameterSet, out Lanrovel.Engineering.Parameter.Contracts.Model.IParameterResult parResult);
-        Lanrovel.Engineering.Parameter.Contracts.Model.IParameterResult GetParameterValueFromElreviaParameter(_3S.ElreVia.DeviceObject.IDeviceObject deviceObject, Lanrovel.Engineering.Parameter.Contracts.Model.IParameter parameter, int numberParameterSet);
+        bool IsParameterForParameterSetFile(PELTELOR.ElreVia.DeviceObject.IDeviceObject deviceObject, Lanrovel.Engineering.Parameter.Contracts.Model.IParameter parameter, bool checkVerifiedFlag, int numberParameterSet, out Lanrovel.Engineering.Parameter.Contracts.Model.IParameterResult parResult);
+        Lanrovel.Engineering.Parameter.Contracts.Model.IParameterResult GetParameterValueFromElreviaParameter(PELTELOR.ElreVia.DeviceObject.IDeviceObject deviceObject, Lanrovel.Engineering.Parameter.Contracts.Model.IParameter parameter, int numberParameterSet);
         bool IsParameterForCopy(Lanrovel.Engineering.Parameter.Contracts.Model.IParameter parameter);
         bool IsSafetyParameter(Lanrovel.Engineering.Parameter.Contracts.Model.IParameter parameter);
         bool IsRelatedSafteyParameter(Lanrovel.Engineering.Parameter.Contracts.Model.IParameter parameter);
@@ -676,7 +676,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Contracts
         {
             get;
         }
-        _3S.ElreVia.DeviceObject.IConnector GetConnectorWithFirmwareParameter(_3S.ElreVia.DeviceObject.IDeviceObject devObj);
+        PELTELOR.ElreVia.DeviceObject.IConnector GetConnectorWithFirmwareParameter(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObj);
         bool CheckIfFirmwareVersionMustStoredInElreviaParameter();
     }
     /// <summary>
@@ -693,13 +693,13 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Contracts
         {
             get;
         }
-        string GetFileNameIntern(_3S.ElreVia.DeviceObject.IDeviceObject devObjPlc);
+        string GetFileNameIntern(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObjPlc);
         /// <summary>
         /// Returns a bool for overall success. callContext separates UI-driven calls from other
         /// calls.
         /// </summary>
         bool CreateFiles(System.Guid guidPlcDevice, Lanrovel.PlcDesigner.Utilities.Contracts.CallContextDef.CallContexts callContext, string fullLpkFileName, string fullLdpFileName, bool IsCia402Application);
-        string[] GetStringArgumentsForCrateConfigFile(ILesControllerDevice lesControllerDevice, _3S.ElreVia.DeviceObject.IDeviceObject devicePlc, int taNumber);
+        string[] GetStringArgumentsForCrateConfigFile(ILesControllerDevice lesControllerDevice, PELTELOR.ElreVia.DeviceObject.IDeviceObject devicePlc, int taNumber);
         /// <summary>
         /// taVersion is a byte, which matches ILanrovelTaIdentification.GetTaVersion.
         /// </summary>
@@ -1044,11 +1044,11 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Contracts.DevDescCustomItems
         {
             get;
         }
-        _3S.ElreVia.DeviceObject.IConnector ConMaster
+        PELTELOR.ElreVia.DeviceObject.IConnector ConMaster
         {
             get;
         }
-        _3S.ElreVia.DeviceObject.IConnector ConSlave
+        PELTELOR.ElreVia.DeviceObject.IConnector ConSlave
         {
             get;
         }
@@ -1061,7 +1061,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Contracts.DevDescCustomItems
     /// Extends the ELREVIA device identification with the default instance name that is used for
     /// soft motion devices.
     /// </summary>
-    public interface IDevDescCustomItemsSoftMotionDeviceIdentification : _3S.ElreVia.Core.Device.IDeviceIdentification
+    public interface IDevDescCustomItemsSoftMotionDeviceIdentification : PELTELOR.ElreVia.Core.Device.IDeviceIdentification
     {
         string DefaultInstanceName
         {

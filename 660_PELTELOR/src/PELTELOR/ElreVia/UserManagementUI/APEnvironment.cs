@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.UserManagement;
 using PELTELOR.ElreVia.Core.Messages;
-using ELREVIA.UserManagementUIWin;
+using PELTELOR.ElreVia.UserManagementUIWin;
 
 #endregion
 

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.UserManagement;
-using ELREVIA.UserManagementUIWin;
+using PELTELOR.ElreVia.UserManagementUIWin;
 
 #endregion
 

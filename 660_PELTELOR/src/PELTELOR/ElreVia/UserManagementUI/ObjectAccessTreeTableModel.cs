@@ -108,14 +108,14 @@ namespace PELTELOR.ElreVia.UserManagementUI
 		{
 			Debug.Assert(metaObject != null);
 
-			PermissionState state = PermissionState.Cleared;
+			PermissionState state = PermissionState.Default;
 
 			if (prop != null)
 			{
 				Guid id = prop.GetPermissionId(stVerb);
 				if (!prop.IsPermissionSpecified(groupId, id))
 				{
-					state = PermissionState.Cleared;
+					state = PermissionState.Default;
 				}
 				else if (prop.IsPermissionGranted(groupId, id))
 				{
@@ -125,7 +125,7 @@ namespace PELTELOR.ElreVia.UserManagementUI
 					state = PermissionState.Denied;
 			}
 
-			if (bResolveDefault && state == PermissionState.Cleared)
+			if (bResolveDefault && state == PermissionState.Default)
 			{
 				// An object with its own default decides here, and the walk up to the parent
 				// stops.
@@ -158,7 +158,7 @@ namespace PELTELOR.ElreVia.UserManagementUI
 
 			// Reached only at the root with nothing specified on the way up, so the result is
 			// Granted.
-			if (bResolveDefault && state == PermissionState.Cleared)
+			if (bResolveDefault && state == PermissionState.Default)
 			{
 				// If there is no parent object take granted by default.
 				state = PermissionState.Granted;
@@ -249,7 +249,7 @@ namespace PELTELOR.ElreVia.UserManagementUI
 						prop.DenyPermission(group.Id, permissionId);
 					break;
 				default:
-					if (APEnvironment.UserManagement.CheckSetPermissionState(_permissionChecker, group.Id, permissionId, PermissionState.Cleared, false))
+					if (APEnvironment.UserManagement.CheckSetPermissionState(_permissionChecker, group.Id, permissionId, PermissionState.Default, false))
 						prop.ClearPermission(group.Id, permissionId);
 					break;
 			}

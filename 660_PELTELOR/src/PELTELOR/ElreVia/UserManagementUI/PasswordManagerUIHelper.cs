@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.UserManagement;
 using PELTELOR.ElreVia;
-using ELREVIA.UserManagementUIWin;
+using PELTELOR.ElreVia.UserManagementUIWin;
 
 namespace PELTELOR.ElreVia.UserManagementUI
 {

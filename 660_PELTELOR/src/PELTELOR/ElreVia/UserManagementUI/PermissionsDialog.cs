@@ -146,7 +146,7 @@ namespace PELTELOR.ElreVia.UserManagementUI
 
                     // Cleared shows which state is inherited, taken from the resolved lookup. If
                     // the resolved state is also Cleared, this permission yields None.
-                    if (unresolvedPermissionState == PermissionState.Cleared)
+                    if (unresolvedPermissionState == PermissionState.Default)
                     {
                         if (resolvedPermissionState == PermissionState.Granted)
                         {
@@ -200,13 +200,13 @@ namespace PELTELOR.ElreVia.UserManagementUI
             Guid guidObject = iObjectPermissionChecker.GetObjectGuid(_nProjectHandle, permission.Id, out objectPermissionKind);
             if (guidObject == Guid.Empty)
             {
-                return PermissionState.Cleared;
+                return PermissionState.Default;
             }
 
             IObjectAccessProperty objectAccessProperty = APEnvironment.ObjectMgr.GetMetaObjectStub(_nProjectHandle, guidObject).GetProperty(GUID_OBJECTACCESSPROPERTY) as IObjectAccessProperty;
             if (objectAccessProperty == null)
             {
-                return PermissionState.Cleared;
+                return PermissionState.Default;
             }
 
             // The enum member's name is the lookup key on the access property, so renaming an
@@ -214,7 +214,7 @@ namespace PELTELOR.ElreVia.UserManagementUI
             Guid permissionId = objectAccessProperty.GetPermissionId(objectPermissionKind.ToString());
             if (permissionId == Guid.Empty)
             {
-                return PermissionState.Cleared;
+                return PermissionState.Default;
             }
 
             if (objectAccessProperty.IsPermissionSpecified(groupId, permissionId))
@@ -230,7 +230,7 @@ namespace PELTELOR.ElreVia.UserManagementUI
             }
             else
             {
-                return PermissionState.Cleared;
+                return PermissionState.Default;
             }
         }
 
@@ -726,7 +726,7 @@ namespace PELTELOR.ElreVia.UserManagementUI
 
         private void OnClearButtonClick(object sender, EventArgs e)
         {
-            SetPermissionState(PermissionState.Cleared);
+            SetPermissionState(PermissionState.Default);
         }
 
         private void OnExportAllPermissionsItemClick(object sender, EventArgs e)

@@ -6,7 +6,7 @@ using System.Diagnostics.CodeAnalysis;
 using PELTELOR.ElreVia.UserManagementUI;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.UserManagement;
-using ELREVIA.UserManagementUIWin;
+using PELTELOR.ElreVia.UserManagementUIWin;
 
 namespace PELTELOR.ElreVia.UserManagementUI
 {

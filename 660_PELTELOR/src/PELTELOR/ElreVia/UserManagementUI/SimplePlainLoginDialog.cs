@@ -1,5 +1,5 @@
 using PELTELOR.ElreVia.UserManagement;
-using ELREVIA.UserManagementUIWin;
+using PELTELOR.ElreVia.UserManagementUIWin;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;

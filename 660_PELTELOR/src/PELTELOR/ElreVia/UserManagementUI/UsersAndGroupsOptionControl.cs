@@ -4,13 +4,11 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.Collections;
 using PELTELOR.ElreVia.Controls.Common;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.UserManagement;
-using PELTELOR.ElreVia.UserManagement.Types;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.UserManagementUI
@@ -19,7 +17,7 @@ namespace PELTELOR.ElreVia.UserManagementUI
 	[SuppressMessage("Major Code Smell", "S1200:Classes should not be coupled to too many other classes (Single Responsibility Principle)", Justification = "Approved classes as this one shall not be refactored on the fly.")]
     [AssociatedOnlineHelpTopic("elrevia.chm::/_fenvavel_dlg_project_settings_user_groups.htm")]
     [AssociatedOnlineHelpTopic("core.UserManagementUI.ProjectSettings.chm::/core_usermanagementui_projectsettings_home.htm")]
-	public class UsersAndGroupsOptionControl : UserControl, ELREVIA.Engine.IOperationStatusProvider
+	public class UsersAndGroupsOptionControl : UserControl, PELTELOR.ElreVia.Engine.IOperationStatusProvider
 	{
 		#region Fields
 
@@ -54,7 +52,7 @@ namespace PELTELOR.ElreVia.UserManagementUI
 
 		private readonly UsersTreeTableModel _usersModel = new UsersTreeTableModel();
 		private readonly GroupsTreeTableModel _groupsModel = new GroupsTreeTableModel();
-		private ELREVIA.Engine.OperationStatusCallback _operationStatusCallback;
+		private PELTELOR.ElreVia.Engine.OperationStatusCallback _operationStatusCallback;
 
 		#endregion
 
@@ -764,7 +762,7 @@ namespace PELTELOR.ElreVia.UserManagementUI
 				// re-enabled when the import throws.
 				if (_operationStatusCallback != null)
 				{
-					_operationStatusCallback.Invoke(ELREVIA.Engine.OperationStatus.Started);
+					_operationStatusCallback.Invoke(PELTELOR.ElreVia.Engine.OperationStatus.Started);
 					Enabled = false;
 				}
 
@@ -781,14 +779,14 @@ namespace PELTELOR.ElreVia.UserManagementUI
 				if (_operationStatusCallback != null)
 				{
 					Enabled = true;
-					_operationStatusCallback.Invoke(ELREVIA.Engine.OperationStatus.Finished);
+					_operationStatusCallback.Invoke(PELTELOR.ElreVia.Engine.OperationStatus.Finished);
 				}
 			}
 		}
 
 		#region IOperationStatusProvider Members
 
-		public void RegisterCallback(ELREVIA.Engine.OperationStatusCallback callback)
+		public void RegisterCallback(PELTELOR.ElreVia.Engine.OperationStatusCallback callback)
 		{
 			// Only one callback is kept, and a new registration replaces the previous one.
 			_operationStatusCallback = callback;

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Globals;
 using PELTELOR.ElreVia.Core.Options;
-using ELREVIA.Engine;
+using PELTELOR.ElreVia.Engine;
 
 namespace PELTELOR.ElreVia.UserManagementUI
 {

@@ -1,7 +1,7 @@
-using ELREVIA.UserManagement;
-using ELREVIA.UserManagementUIWin;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.UserManagement;
+using PELTELOR.ElreVia.UserManagementUIWin;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.UserManagement;
-using _3S.ElreVia.WorkspaceObject;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.UserManagement;
+using PELTELOR.ElreVia.WorkspaceObject;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace _3S.ElreVia.UserManagementUI
 {

@@ -2,11 +2,11 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 using System.Diagnostics;
 using _3S.ElreVia.UserManagementUI;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.UserManagement;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.UserManagement;
 
 namespace _3S.ElreVia.UserManagementUI
 {

@@ -3,12 +3,12 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.UserManagement;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.UserManagement;
 
 namespace _3S.ElreVia.UserManagementUI
 {
@@ -17,7 +17,7 @@ namespace _3S.ElreVia.UserManagementUI
     /// before the page loads or reloads, since those steps read the project and object through the
     /// editor.
     /// </summary>
-    public class ObjectAccessPropertiesEditorView : System.Windows.Forms.UserControl, IPropertiesEditorView
+    public class ObjectAccessPropertiesEditorView : System.Windows.Forms.UserControl, IPropertiesEditorView, IEditor
     {
         private IEditor _editor;
         private Label _label;
@@ -79,7 +79,7 @@ namespace _3S.ElreVia.UserManagementUI
         {
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ObjectAccessPropertiesEditorView));
 			this._label = new System.Windows.Forms.Label();
-			this._treeTableView = new _3S.ElreVia.Controls.Controls.TreeTableView();
+			this._treeTableView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
 			this._legendLabel = new System.Windows.Forms.Label();
 			this._deniedLabel = new System.Windows.Forms.Label();
 			this._grantedLabel = new System.Windows.Forms.Label();

@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using PELTELOR.ElreVia.Core.Objects;
+
+namespace PELTELOR.ElreVia.ProjectInfoObject
+{
+    /// <summary>
+    /// The project's descriptive key/value properties (title, version, company, ...), one object per project.
+    /// </summary>
+    public interface IProjectInfoObject : IObject
+    {
+        object GetValue(string stKey);
+
+        void PutValue(string stKey, object value);
+
+        void RemoveValue(string stKey);
+
+        bool ContainsValue(string stKey);
+
+        string[] Keys { get; }
+    }
+
+    public interface IProjectInfoObject2 : IProjectInfoObject
+    {
+        bool GeneratePropertyAccessorFunctions { get; set; }
+
+        bool IsPropertyAccessor(Guid guid);
+    }
+
+    public interface IProjectInfoObject3 : IProjectInfoObject2
+    {
+        bool GenerateProjectInfoFunctions { get; set; }
+
+        bool GenerateLibraryInfoFunctions { get; set; }
+    }
+
+    public interface IProjectInfoObject4 : IProjectInfoObject3
+    {
+        IEnumerable<Guid> RetrieveInfoFunctionGuids();
+
+        bool IsInfoFunction(Guid guid);
+    }
+
+    /// <summary>
+    /// A version value stored in the project information (four parts, like System.Version).
+    /// </summary>
+    public interface IVersion
+    {
+        int Major { get; }
+
+        int Minor { get; }
+
+        int Build { get; }
+
+        int Revision { get; }
+
+        Version ToVersion();
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+
+namespace PELTELOR.ElreVia.Refactoring
+{
+    /// <summary>
+    /// The refactoring plug-in's settings (automatic refactorings per context).
+    /// </summary>
+    [ReleasedInterface]
+    public interface IRefactoringConfiguration
+    {
+    }
+
+    /// <summary>
+    /// Creates the refactoring operations that callers hand to PerformRefactoring.
+    /// </summary>
+    [ReleasedInterface]
+    public interface IRefactoringFactories
+    {
+        IRefactoringRenameSignatureOperation CreateRenameSignatureOperation(ISignature signature, string stReason, string newName);
+        IRefactoringRenameSignatureOperation CreateRenameSignatureOperation(Guid signatureObjectGuid, string stReason, string newName);
+        IRefactoringRenameVariableOperation CreateRenameVariableOperation(ISignature signature, IVariable variable, string stReason, string newName);
+        IRefactoringRenameVariableOperation CreateRenameVariableOperation(Guid signatureObjectGuid, string stVariable, string stReason, string newName);
+        IRefactoringRenamePropertyOperation CreateRenamePropertyOperation(Guid pouSignatureGuid, string stProperty, string stReason, string newName);
+        IMultiRefactoringOperation CreateMultiRefactoringOperation(IEnumerable<IRefactoringOperation> operations);
+        IRefactoringRenameLanguageModelProvidingObjectOperation CreateRenameLanguageModelProvidingObjectOperation(int nProjectHandle, Guid objectGuid, string stReason, string newName);
+    }
+
+    /// <summary>
+    /// Helpers for the objects that take part in a refactoring.
+    /// </summary>
+    [ReleasedInterface]
+    public interface IRefactoringHelper
+    {
+        ICrossRefCollection CreateCrossRefCollection(IEnumerable<ICrossReferenceNode> nodes, IRefactoringOperation operation);
+        bool FindExternalRefactoringSupporterFor(Type operation, Type objectType, Type[] embeddedTypes, out ISupportExternalRefactoring supporter);
+        bool FindExternalRefactoringSupporterFor(Type operation, Type embeddedObjectType, out ISupportEmbeddedExternalRefactoring supporter);
+    }
+
+    /// <summary>
+    /// Asks (per the configuration) and performs the refactorings that follow from an edit.
+    /// </summary>
+    [ReleasedInterface]
+    public interface IAutomaticRefactoringHelper
+    {
+    }
+}

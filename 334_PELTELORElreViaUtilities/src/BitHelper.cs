@@ -1,0 +1,43 @@
+using System.Runtime.InteropServices;
+
+namespace PELTELOR.ElreVia.Utilities
+{
+	/// <summary>
+	/// Reads single bits of integral values (the trace readers of part 655 extract bit-addressed
+	/// values with it).
+	/// </summary>
+	public static class BitHelper
+	{
+		/// <summary>Bit nBit of the value, counted from the least significant bit.</summary>
+		public static bool GetBit(long nValue, int nBit)
+		{
+			return GetBit((ulong)nValue, nBit);
+		}
+
+		/// <summary>Bit nBit of the value, counted from the least significant bit.</summary>
+		public static bool GetBit(ulong ulValue, int nBit)
+		{
+			return ((ulValue >> nBit) & 1UL) != 0;
+		}
+	}
+
+	/// <summary>
+	/// One 64-bit storage seen as its parts, so a value's bit pattern is read as another type
+	/// (part 655 sends a float's bits as an unsigned integer).
+	/// </summary>
+	[StructLayout(LayoutKind.Explicit)]
+	public struct Int64Union
+	{
+		[FieldOffset(0)]
+		public float m_float;
+
+		[FieldOffset(0)]
+		public uint m_uint0;
+
+		/// <summary>A union with all bits zero.</summary>
+		public static Int64Union Empty()
+		{
+			return new Int64Union();
+		}
+	}
+}

@@ -1,0 +1,246 @@
+// Stand-in for the IDE platform's language model and code generator members that the trace online
+// communication (part 655) calls: the host's compiler, literal converters and target code
+// generators are not rebuilt; the program that loads the plug-ins hands in their implementations.
+// Plain declarations, called members only. Members that the part calls on interfaces which test
+// doubles already implement are extension members here that forward to ILanguageModelManager14,
+// ILiteralValue2 and ICompileContext2, so those doubles need no change.
+using System;
+using System.Collections.Generic;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.TargetSettings;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   /// <summary>The byte order of a target; the second names are those of the code generators.</summary>
+   public enum ByteOrder
+   {
+      LSBFirst,
+      MSBFirst,
+      Intel = LSBFirst,
+      Pritatro = MSBFirst
+   }
+
+   /// <summary>A target's code generator.</summary>
+   [ReleasedInterface]
+   public interface ICodegenerator
+   {
+      bool PritatroByteOrder { get; }
+
+      void Setup(ITargetSettings ts);
+   }
+
+   public enum VarFlag
+   {
+      VarGlobal,
+      VarLocal
+   }
+
+   public enum SignatureFlag
+   {
+      Enum
+   }
+
+   public partial interface IVariable
+   {
+      bool HasFlag(VarFlag flag);
+
+      IExpression6 Initial { get; }
+   }
+
+   public partial interface ISignature
+   {
+      bool GetFlag(SignatureFlag flag);
+
+      IVariable[] Constant { get; }
+   }
+
+   [ReleasedInterface]
+   public interface IExpression6 : IExpression
+   {
+      bool IsLiteral { get; }
+   }
+
+   [ReleasedInterface]
+   public partial interface IPrecompileScope
+   {
+      bool FindDeclaration(string stName, out IVariable variable, out ISignature signature, out IPrecompileScope scope);
+   }
+
+   public partial interface IPreCompileContext
+   {
+      IPrecompileScope CreatePrecompileScope(Guid guidObject);
+   }
+
+   [ReleasedInterface]
+   public interface IExpressionTypifier6 : IExpressionTypifier
+   {
+      void TypifyExpression(IExpression expression, out IEnumerable<IMessage> messages);
+   }
+
+   [ReleasedInterface]
+   public interface ILiteralValue2 : ILiteralValue
+   {
+      bool Bool { get; }
+
+      string String { get; }
+   }
+
+   [ReleasedInterface]
+   public interface ICompileContext2 : ICompileContext
+   {
+      ICodegenerator Codegenerator { get; }
+   }
+
+   public enum DisplayMode
+   {
+      Readable
+   }
+
+   /// <summary>Converts IEC literal text to values and values to IEC literal text.</summary>
+   [ReleasedInterface]
+   public partial interface ILiteralConverter
+   {
+      void GetLiteralValue(string stLiteral, out object value, out TypeClass typeClass);
+
+      string GetLiteralText(object value, TypeClass typeClass);
+   }
+
+   [ReleasedInterface]
+   public interface ILanguageModelManager2 : ILanguageModelManager
+   {
+      ICompileContext GetReferenceContextIfAvailable(Guid guidApplication);
+   }
+
+   [ReleasedInterface]
+   public interface ILanguageModelManager14 : ILanguageModelManager2
+   {
+      IScanner CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4);
+
+      IParser CreateParser(IScanner scanner);
+
+      IExpressionTypifier CreateTypifier(Guid guidApplication, int nPosition);
+
+      IPreCompileContext GetPrecompileContext(Guid guidApplication);
+
+      ILiteralConverter GetConverterFromIEC();
+
+      ILiteralConverter GetConverterToIEC(bool b1, bool b2, DisplayMode mode);
+
+      byte[] ConvertToRaw(object value, IType type, Guid guidApplication, ByteOrder byteOrder);
+
+      object ConvertRaw(byte[] raw, IType type, Guid guidApplication, ByteOrder byteOrder);
+   }
+
+   public static class TraceOnlineLanguageModelExtensions
+   {
+      public static IScanner CreateScanner(this ILanguageModelManager manager, string stText, bool b1, bool b2, bool b3, bool b4)
+      {
+         return ((ILanguageModelManager14)manager).CreateScanner(stText, b1, b2, b3, b4);
+      }
+
+      public static IParser CreateParser(this ILanguageModelManager manager, IScanner scanner)
+      {
+         return ((ILanguageModelManager14)manager).CreateParser(scanner);
+      }
+
+      public static IExpressionTypifier CreateTypifier(this ILanguageModelManager manager, Guid guidApplication, int nPosition)
+      {
+         return ((ILanguageModelManager14)manager).CreateTypifier(guidApplication, nPosition);
+      }
+
+      public static IPreCompileContext GetPrecompileContext(this ILanguageModelManager manager, Guid guidApplication)
+      {
+         return ((ILanguageModelManager14)manager).GetPrecompileContext(guidApplication);
+      }
+
+      public static ILiteralConverter GetConverterFromIEC(this ILanguageModelManager manager)
+      {
+         return ((ILanguageModelManager14)manager).GetConverterFromIEC();
+      }
+
+      public static byte[] ConvertToRaw(this ILanguageModelManager manager, object value, IType type, Guid guidApplication, ByteOrder byteOrder)
+      {
+         return ((ILanguageModelManager14)manager).ConvertToRaw(value, type, guidApplication, byteOrder);
+      }
+
+      extension(ILiteralValue value)
+      {
+         public bool Bool => ((ILiteralValue2)value).Bool;
+
+         public string String => ((ILiteralValue2)value).String;
+      }
+
+      extension(ICompileContext context)
+      {
+         public ICodegenerator Codegenerator => (context as ICompileContext2)?.Codegenerator;
+      }
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   public partial interface ICompiledType : IType { }
+
+   [ReleasedInterface]
+   public interface ICompiledType2 : ICompiledType
+   {
+      int Size(IScope scope);
+   }
+
+   public partial interface IPrecompileScope : IScope { }
+
+   public static class TraceOnlineCompiledTypeExtensions
+   {
+      public static int Size(this ICompiledType type, IScope scope)
+      {
+         return ((ICompiledType2)type).Size(scope);
+      }
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+   /// <summary>The writer of a tagged request; the device's reply comes back as an IServiceReader.</summary>
+   public partial interface ITaggedServiceWriter : IServiceWriter, IComplexNodeWriter { }
+
+   /// <summary>The device does not know the command (group).</summary>
+   public class UnknownCommandException : OnlineManagerException
+   {
+      public UnknownCommandException(string stMessage, bool bUnknownGroup) : base(stMessage)
+      {
+         UnknownGroup = bUnknownGroup;
+      }
+
+      public bool UnknownGroup { get; }
+   }
+
+   /// <summary>The application on the device is not created or not valid.</summary>
+   public class AppInvalidException : OnlineManagerException
+   {
+      public AppInvalidException(string stMessage, string stApplication) : base(stMessage)
+      {
+         Application = stApplication;
+      }
+
+      public string Application { get; }
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.TargetSettings
+{
+   public partial interface IRegisteredTargetSetting
+   {
+      /// <summary>The device's value of this setting, else its registered default.</summary>
+      bool GetBoolValue(ITargetSettings ts);
+   }
+
+   public partial class RegisteredTargetSetting
+   {
+      public bool GetBoolValue(ITargetSettings ts)
+      {
+         bool bDefault = Convert.ToBoolean(Forced ? ForcedValue : DefaultValue);
+         return ts != null && !Forced ? ts.GetBoolValue(Path, bDefault) : bDefault;
+      }
+   }
+}

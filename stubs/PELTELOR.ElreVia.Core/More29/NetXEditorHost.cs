@@ -1,0 +1,48 @@
+// Stand-in for the IDE platform host (not rebuilt): the project structure's change event and the
+// literal converter's integer parsing that the netX device editor (part 036) calls. Plain
+// declarations, called members only; the program that loads the plug-ins hands in the
+// implementations.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+   public delegate void PSChangedEventHandler(object sender, PSChangedEventArgs e);
+
+   public enum PSChangeAction
+   {
+      Insert
+   }
+
+   public partial interface IProjectStructure
+   {
+      int ProjectHandle { get; }
+
+      event PSChangedEventHandler Changed;
+   }
+
+   public partial interface IPSChange
+   {
+      PSChangeAction Action { get; }
+   }
+
+   /// <summary>Change event arguments that name the project whose structure changed.</summary>
+   public class PSChangedEventArgs2 : PSChangedEventArgs
+   {
+      public PSChangedEventArgs2(int nProjectHandle, IPSChange[] changes)
+         : base(changes)
+      {
+         ProjectHandle = nProjectHandle;
+      }
+
+      public int ProjectHandle { get; private set; }
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   public partial interface ILiteralConverter
+   {
+      /// <summary>Parses an IEC integer literal into its value and type class.</summary>
+      void GetInteger(string stLiteral, out object value, out TypeClass typeClass);
+   }
+}

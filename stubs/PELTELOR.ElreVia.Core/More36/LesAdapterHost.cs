@@ -1,0 +1,12 @@
+// Stand-in for the IDE platform host (not rebuilt): the pasted-object type of the object manager's paste
+// event, which the PLC designer parameter contracts (part 363) name. Called members only (none yet).
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+   /// <summary>An object that is being pasted into the project.</summary>
+   [ReleasedInterface]
+   public interface IPastedObject
+   {
+   }
+}
