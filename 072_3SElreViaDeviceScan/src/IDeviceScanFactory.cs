@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core.Online;
+using IDeviceDescription = PELTELOR.ElreVia.DeviceObject.IDeviceDescription;
 
 namespace _3S.ElreVia.DeviceScan
 {

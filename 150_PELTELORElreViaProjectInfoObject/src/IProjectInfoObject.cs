@@ -55,5 +55,8 @@ namespace PELTELOR.ElreVia.ProjectInfoObject
         int Revision { get; }
 
         Version ToVersion();
+
+        /// <summary>Sets the four parts from text such as "3.5.1.0".</summary>
+        void FromString(string stVersion);
     }
 }

@@ -76,6 +76,15 @@ namespace PELTELOR.ElreVia.Utilities
             return reader.ReadToEnd();
       }
 
+      public static string[] ReadAllLines(string stPath)
+      {
+         var lines = new System.Collections.Generic.List<string>();
+         using (StreamReader reader = new StreamReader(OpenRead(stPath)))
+            for (string stLine = reader.ReadLine(); stLine != null; stLine = reader.ReadLine())
+               lines.Add(stLine);
+         return lines.ToArray();
+      }
+
       public static void WriteAllText(string stPath, string stContents)
       {
          File.WriteAllText(stPath, stContents);

@@ -10,6 +10,7 @@ using System.Xml.Schema;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.ProjectInfoObject;
+using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.RepTool

@@ -182,14 +182,14 @@ namespace PELTELOR.ElreVia.RepTool
 	            
 	            // Create system instances, and shut down on exit
 				compManager.CreateSystemInstances();
-				Engine.Initialize();
-				if (Engine is IEngine2)
+				SystemInstances.Engine.Initialize();
+				if (SystemInstances.Engine is IEngine2)
 				{
-					((IEngine2)Engine).SetMessageService(new MessageService());
+					((IEngine2)SystemInstances.Engine).SetMessageService(new MessageService());
 				}
-				if (Engine is IEngine7)
+				if (SystemInstances.Engine is IEngine7)
 				{
-					((IEngine7)Engine).ReportConsoleReady();
+					((IEngine7)SystemInstances.Engine).ReportConsoleReady();
 				}
 	            
 	            // Process the remaining switches
@@ -564,8 +564,8 @@ namespace PELTELOR.ElreVia.RepTool
 						profile.SetVersionConstraint(GUID_SOURCECONTROL, originalVersionConstraints);
 						ComponentManager.Singleton.ProfileList.SaveProfile(stProfileName, profile);
 	          		}
-					if (Engine != null) {
-						Engine.Shutdown();
+					if (SystemInstances.Engine != null) {
+						SystemInstances.Engine.Shutdown();
 					}
               	} catch {
               		// ignore exceptions during shutdown
@@ -718,7 +718,7 @@ namespace PELTELOR.ElreVia.RepTool
 					string[] stDependenciesList = new string[]{};
 					bool bQualifiedOnly = false;
 
-					project = Engine.Projects.OpenProject(stLibrary);
+					project = SystemInstances.Engine.Projects.OpenProject(stLibrary);
 					Debug.Assert(project != null,"Bad project");
 
 					// Get all objects in project
@@ -1182,7 +1182,7 @@ namespace PELTELOR.ElreVia.RepTool
 					IProject project = null;
 					try
 					{
-						project = Engine.Projects.OpenProject(stLibraryPath, ProjectAttributes.Primary);
+						project = SystemInstances.Engine.Projects.OpenProject(stLibraryPath, ProjectAttributes.Primary);
 						Debug.Assert(project != null);
 						Guid[] allObjectIds = ObjectMgr.GetAllObjects(project.Handle);
 						Debug.Assert(allObjectIds != null);
@@ -1637,7 +1637,7 @@ namespace PELTELOR.ElreVia.RepTool
 			{
 				throw new InvalidOperationException("This operation requires at least IManagedLibraryManager3");
 			}
-			IProject project = Engine.Projects.OpenProject(stLibPath, new Guid[]{ProjectAttributes.Primary, ProjectAttributes.ProvidesLanguageModel, ProjectAttributes.ReadOnly});
+			IProject project = SystemInstances.Engine.Projects.OpenProject(stLibPath, new Guid[]{ProjectAttributes.Primary, ProjectAttributes.ProvidesLanguageModel, ProjectAttributes.ReadOnly});
 			try
 			{
 				Debug.Assert(project != null);
@@ -1658,7 +1658,7 @@ namespace PELTELOR.ElreVia.RepTool
 			{
 				throw new InvalidOperationException("This operation requires at least IManagedLibraryManager15");
 			}
-			IProject project = Engine.Projects.OpenProject(stLibPath, new Guid[] { ProjectAttributes.Primary, ProjectAttributes.ProvidesLanguageModel, ProjectAttributes.ReadOnly });
+			IProject project = SystemInstances.Engine.Projects.OpenProject(stLibPath, new Guid[] { ProjectAttributes.Primary, ProjectAttributes.ProvidesLanguageModel, ProjectAttributes.ReadOnly });
 			try
 			{
 				Debug.Assert(project != null);
@@ -1715,7 +1715,7 @@ namespace PELTELOR.ElreVia.RepTool
 				{
 					Console.WriteLine(">> {0}", stLibPath);
 
-					project = Engine.Projects.OpenProject(stLibPath);
+					project = SystemInstances.Engine.Projects.OpenProject(stLibPath);
 					Debug.Assert(project != null);
 					// Get project info object
 					Guid[] allObjects = ObjectMgr.GetAllObjects(project.Handle);
@@ -2591,7 +2591,7 @@ namespace PELTELOR.ElreVia.RepTool
 				Directory.CreateDirectory(stTempFolder);
 
 				//project for evaluation of dependcies
-				IProject projectAdaptLibRefs = Engine.Projects.CreateProject(stTempFolder, stTempFileName, new Guid[]{ProjectAttributes.Primary, ProjectAttributes.ProvidesLanguageModel});
+				IProject projectAdaptLibRefs = SystemInstances.Engine.Projects.CreateProject(stTempFolder, stTempFileName, new Guid[]{ProjectAttributes.Primary, ProjectAttributes.ProvidesLanguageModel});
 				try
 				{
 					// Add library manager
@@ -3089,7 +3089,7 @@ namespace PELTELOR.ElreVia.RepTool
 				Directory.CreateDirectory(stFolder);
 				
 				// Build project to evaluate the dependencies
-				IProject projectLoadLibs = Engine.Projects.CreateProject(stFolder, stFileName, new Guid[]{ProjectAttributes.Primary, ProjectAttributes.ProvidesLanguageModel});
+				IProject projectLoadLibs = SystemInstances.Engine.Projects.CreateProject(stFolder, stFileName, new Guid[]{ProjectAttributes.Primary, ProjectAttributes.ProvidesLanguageModel});
 				try
 				{
 					//go over all libraries in the repository
@@ -3139,11 +3139,11 @@ namespace PELTELOR.ElreVia.RepTool
 
 										if(objResolver is ILibraryPlaceholderResolution)
 										{
-											stReplaceValue = ((ILibraryPlaceholderResolution) objResolver).ResolvePlaceholder((ITargetSettings)null, stDependencyUpdated, "", ref stResolvedPlaceholder);
+											stReplaceValue = ((ILibraryPlaceholderResolution) objResolver).ResolvePlaceholder((ITargetSettings)null, stDependencyUpdated, "", out stResolvedPlaceholder);
 										}
 										else if (objResolver is ILibraryPlaceholderResolutionEx)
 										{
-											stReplaceValue = ((ILibraryPlaceholderResolutionEx) objResolver).ResolvePlaceholder(Guid.Empty, stDependencyUpdated, "", ref stResolvedPlaceholder);
+											stReplaceValue = ((ILibraryPlaceholderResolutionEx) objResolver).ResolvePlaceholder(Guid.Empty, stDependencyUpdated, "", out stResolvedPlaceholder);
 										}
 										else
 										{

@@ -1,0 +1,36 @@
+// Stand-in for the IDE platform's engine (the host, not rebuilt): a console engine with no main
+// window and no resources. It takes the program's message service and hosts no project storage.
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Engine
+{
+   [SystemInterface("PELTELOR.ElreVia.Core.IEngine")]
+   public class ConsoleEngine : IEngine7, IEngineLifetime
+   {
+      private IMessageService _messageService;
+
+      public Core.Views.IFrame Frame => null;
+
+      public IMessageService MessageService => _messageService;
+
+      public IResourceManager ResourceManager => null;
+
+      public event EngineStateHandler UIReady { add { } remove { } }
+
+      public void SetMessageService(IMessageService messageService) => _messageService = messageService;
+
+      public void ReportConsoleReady()
+      {
+      }
+
+      public void Initialize()
+      {
+      }
+
+      public void Shutdown()
+      {
+         _messageService = null;
+      }
+   }
+}
