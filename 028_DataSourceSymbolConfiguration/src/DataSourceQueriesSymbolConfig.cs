@@ -18,6 +18,7 @@ using Lanrovel.OpcUaModel.SymbolConfiguration.ViewModel;
 using Lanrovel.OpcUaMappingEditor.BackEndQueries.Utilities.Additional;
 using OpcInformationModel.Types;
 using OpcUaMappingEditor.Persistence.Contracts.SerializationModel;
+using NodeId = Lanrovel.OpcUaModel.InformationModel.InformationModel.NodeId;
 
 namespace DataSource.SymbolConfiguration
 {
@@ -240,7 +241,7 @@ namespace DataSource.SymbolConfiguration
                     return GetSymbolConfigNodeInfoMethodInputOutputNode(
                         symbolPath,
                         methodInputPathIndex,
-                        ScNodeModel.IecDeclVarType.Input);
+                        ScNodeModel.IecDeclVarType.VarInput);
                 }
 
                 int methodOutputPathIndex = symbolPath.IndexOf(";" + IdPartMethodVarOutput, StringComparison.Ordinal);
@@ -249,7 +250,7 @@ namespace DataSource.SymbolConfiguration
                     return GetSymbolConfigNodeInfoMethodInputOutputNode(
                         symbolPath,
                         methodOutputPathIndex,
-                        ScNodeModel.IecDeclVarType.Output);
+                        ScNodeModel.IecDeclVarType.VarOutput);
                 }
 
                 return GetSymbolConfigNodeInfoNormalNode(symbolPath);
@@ -303,10 +304,10 @@ namespace DataSource.SymbolConfiguration
 
             var result = new DataSourceNodeInfo
             {
-                Id = parent.SymbolPath + ";" + (varType == ScNodeModel.IecDeclVarType.Input
+                Id = parent.SymbolPath + ";" + (varType == ScNodeModel.IecDeclVarType.VarInput
                                                     ? IdPartMethodVarInput
                                                     : IdPartMethodVarOutput),
-                Name = varType == ScNodeModel.IecDeclVarType.Input
+                Name = varType == ScNodeModel.IecDeclVarType.VarInput
                            ? Resource.SymbolConfigMethodInputName
                            : Resource.SymbolConfigMethodOutputName,
                 NodeClass = string.Empty,
@@ -351,7 +352,7 @@ namespace DataSource.SymbolConfiguration
 
                     switch (scNodeModelChild.VarType)
                     {
-                        case ScNodeModel.IecDeclVarType.InOut:
+                        case ScNodeModel.IecDeclVarType.Other:
                             continue;
                         case ScNodeModel.IecDeclVarType.Var:
                             method = true;
@@ -586,7 +587,7 @@ namespace DataSource.SymbolConfiguration
                     continue;
                 }
 
-                if (scNodeModelChild.VarType == ScNodeModel.IecDeclVarType.Output)
+                if (scNodeModelChild.VarType == ScNodeModel.IecDeclVarType.VarOutput)
                 {
                     result.Add(scNodeModelChild);
                 }
@@ -1159,7 +1160,7 @@ namespace DataSource.SymbolConfiguration
                             foreach (UaNodeModel eventTypeNodeChild in eventNodeChildren)
                             {
                                 if (CheckEventPropertyToSymbolVars(
-                                    ScNodeModel.IecDeclVarType.Output,
+                                    ScNodeModel.IecDeclVarType.VarOutput,
                                     eventTypeNodeChild,
                                     usedScEventVars))
                                 {
@@ -1195,7 +1196,7 @@ namespace DataSource.SymbolConfiguration
                     string argumentLower = mappingEventVariable.BrowsePath.ToLower();
                     foreach (ScNodeModel eventVar in usedScEventVars)
                     {
-                        if (eventVar.VarType != ScNodeModel.IecDeclVarType.Output)
+                        if (eventVar.VarType != ScNodeModel.IecDeclVarType.VarOutput)
                         {
                             continue;
                         }
@@ -1490,12 +1491,12 @@ namespace DataSource.SymbolConfiguration
             {
                 // The access level is only filled in when the target has none, and only if the
                 // symbol allows some access. An existing level is never overwritten.
-                if (uaVariableNode.AccessLevel == 0 && scNode.Access != ScNodeModel.VarAccess.NoAccess)
+                if (uaVariableNode.AccessLevel == 0 && scNode.Access != ScNodeModel.VarAccess.None)
                 {
                     var accessValues = new List<string>();
                     switch (scNode.Access)
                     {
-                        case ScNodeModel.VarAccess.Any:
+                        case ScNodeModel.VarAccess.ReadWrite:
                             accessValues.Add("CurrentRead");
                             accessValues.Add("CurrentWrite");
                             break;
@@ -1668,7 +1669,7 @@ namespace DataSource.SymbolConfiguration
                     {
                         MappingItemAddArguments(
                             mappingItem,
-                            ScNodeModel.IecDeclVarType.Input,
+                            ScNodeModel.IecDeclVarType.VarInput,
                             child,
                             scNodeModel);
                     }
@@ -1678,7 +1679,7 @@ namespace DataSource.SymbolConfiguration
                     {
                         MappingItemAddArguments(
                             mappingItem,
-                            ScNodeModel.IecDeclVarType.Output,
+                            ScNodeModel.IecDeclVarType.VarOutput,
                             child,
                             scNodeModel);
                     }
@@ -1686,7 +1687,7 @@ namespace DataSource.SymbolConfiguration
                     {
                         MappingItemAddArguments(
                             mappingItem,
-                            ScNodeModel.IecDeclVarType.Input,
+                            ScNodeModel.IecDeclVarType.VarInput,
                             child,
                             scNodeModel);
                     }
@@ -1694,7 +1695,7 @@ namespace DataSource.SymbolConfiguration
                     {
                         MappingItemAddArguments(
                             mappingItem,
-                            ScNodeModel.IecDeclVarType.Output,
+                            ScNodeModel.IecDeclVarType.VarOutput,
                             child,
                             scNodeModel);
                     }
@@ -1877,7 +1878,7 @@ namespace DataSource.SymbolConfiguration
             // The list is attached to the item before it is filled, so it ends up holding every
             // argument.
             var methodArguments = new List<MethodArgument>(arguments.Count);
-            if (varType == ScNodeModel.IecDeclVarType.Input)
+            if (varType == ScNodeModel.IecDeclVarType.VarInput)
             {
                 mappingItem.MethodInputArguments = methodArguments;
             }
@@ -2194,7 +2195,7 @@ namespace DataSource.SymbolConfiguration
                     foreach (UaNodeModel eventTypeNodeChild in eventNodeChildren)
                     {
                         if (CheckEventPropertyToSymbolVars(
-                            ScNodeModel.IecDeclVarType.Output,
+                            ScNodeModel.IecDeclVarType.VarOutput,
                             eventTypeNodeChild,
                             scNodeModelChildren))
                         {

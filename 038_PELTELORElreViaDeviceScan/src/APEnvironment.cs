@@ -9,6 +9,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.OnlineUI;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Views;
+using _3S.ElreVia.DeviceScan;
 
 namespace PELTELOR.ElreVia.DeviceScan
 {

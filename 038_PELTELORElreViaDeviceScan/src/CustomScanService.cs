@@ -7,6 +7,7 @@ using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Utilities;
 using System.Windows.Forms;
+using _3S.ElreVia.DeviceScan;
 
 namespace PELTELOR.ElreVia.DeviceScan
 {
@@ -470,7 +471,7 @@ namespace PELTELOR.ElreVia.DeviceScan
 		{
 			this.bytes = bytes;
 			this.typeClass = typeClass;
-			this._swapper = new Swapper(byteOrder == TargetByteOrder.BigEndian);
+			this._swapper = new Swapper(byteOrder == TargetByteOrder.MostSignificantByteFirst);
 		}
 
 		#endregion
@@ -568,9 +569,9 @@ namespace PELTELOR.ElreVia.DeviceScan
 			// string and leaves the position where it was.
 			switch (typeClass)
 			{
-				case PELTELOR.ElreVia.Core.LanguageModel.TypeClass.TC_STRING:
+				case PELTELOR.ElreVia.Core.LanguageModel.TypeClass.T_STRING:
 					return ReadString(System.Text.Encoding.ASCII);
-				case PELTELOR.ElreVia.Core.LanguageModel.TypeClass.TC_WSTRING:
+				case PELTELOR.ElreVia.Core.LanguageModel.TypeClass.T_WSTRING:
 					return ReadString(System.Text.Encoding.Unicode);
 				default:
 					return string.Empty;

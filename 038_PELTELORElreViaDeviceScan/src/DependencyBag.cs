@@ -8,6 +8,7 @@ using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.OnlineUI;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceScan;
 
 namespace PELTELOR.ElreVia.DeviceScan
 {

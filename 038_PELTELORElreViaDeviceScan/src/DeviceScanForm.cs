@@ -4,6 +4,7 @@ using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core;
+using _3S.ElreVia.DeviceScan;
 
 namespace PELTELOR.ElreVia.DeviceScan
 {

@@ -11,9 +11,10 @@ using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.NavigatorControl;
+using _3S.ElreVia.NavigatorControl;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceScan;
 
 
 
@@ -88,7 +89,7 @@ namespace PELTELOR.ElreVia.DeviceScan
 				false, false, false, false);
 			
 			scanner.GetNext(out token);
-			if (token.Type != TokenType.Identifier)
+			if (token.Type != TokenType.Ident)
 				return s + "_";
 			return s;
 		}
@@ -217,7 +218,7 @@ namespace PELTELOR.ElreVia.DeviceScan
                 {
                     foreach (IConnector7 connector in explCon.Connectors)
                     {
-                        if (connector.ConnectorRole == ConnectorRole.Master) //only connectors of type master
+                        if (connector.ConnectorRole == ConnectorRole.Parent) //only connectors of type master
                         {
                             if (connector.IsExplicit) //first add the childrens of the explicit connectors
                             {
@@ -385,7 +386,7 @@ namespace PELTELOR.ElreVia.DeviceScan
                         {
                             foreach (IConnector conn in ((subParent.Object as IDeviceObject).Connectors))
                             {
-                                if (conn.ConnectorRole != ConnectorRole.Slave && conn.ModuleType == subdevice.uiModuleType)
+                                if (conn.ConnectorRole != ConnectorRole.Child && conn.ModuleType == subdevice.uiModuleType)
                                 {
                                     foreach (IAdapter iadap in conn.Adapters)
                                     {
@@ -750,7 +751,7 @@ namespace PELTELOR.ElreVia.DeviceScan
                                 {
                                     foreach (IConnector conn in ((subParent.Object as IDeviceObject).Connectors))
                                     {
-                                        if (conn.ConnectorRole != ConnectorRole.Slave && conn.ModuleType == subdevice.uiModuleType)
+                                        if (conn.ConnectorRole != ConnectorRole.Child && conn.ModuleType == subdevice.uiModuleType)
                                         {
                                             foreach (IAdapter iadap in conn.Adapters)
                                             {
@@ -1158,10 +1159,10 @@ namespace PELTELOR.ElreVia.DeviceScan
 											{
 												switch (compType.Class)
 												{
-													case TypeClass.String:
+													case TypeClass.T_STRING:
 														((IDataElement)(connParam)).Value = "'" + para.stValue.Trim('\'') + "'";
 														break;
-													case TypeClass.WString:
+													case TypeClass.T_WSTRING:
 														((IDataElement)(connParam)).Value = "\"" + para.stValue.Trim('\"') + "\"";
 														break;
 													default:

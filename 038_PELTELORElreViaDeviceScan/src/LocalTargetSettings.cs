@@ -2,7 +2,6 @@ using PELTELOR.ElreVia.Core.Application;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.DeviceIdentification;
 using PELTELOR.ElreVia.Core.IoMapping;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.Project;
 using PELTELOR.ElreVia.Core.Settings;
 using PELTELOR.ElreVia.Core.TargetSettings;

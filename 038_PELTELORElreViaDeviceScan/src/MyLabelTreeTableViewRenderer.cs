@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using PELTELOR.ElreVia.Controls.Controls;
 using System.Windows.Forms;
+using _3S.ElreVia.DeviceScan;
 
 namespace PELTELOR.ElreVia.DeviceScan
 {
@@ -161,7 +162,7 @@ namespace PELTELOR.ElreVia.DeviceScan
                 state = state.Replace("\n", "  ");
                 StringFormat format = GetStringFormat(pView, nColumnIndex);
                 Rectangle bounds = node.GetBounds(
-					nColumnIndex, CellBoundsPortion.TextBounds);
+					nColumnIndex, CellBoundsPortion.Label);
                 // Leaves a 2-pixel gap at the left edge of the text area.
                 bounds.X += 2;
                 bounds.Width -= 2;

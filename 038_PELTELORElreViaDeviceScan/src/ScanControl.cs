@@ -7,6 +7,7 @@ using Utilities = PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.Device;
+using _3S.ElreVia.DeviceScan;
 
 namespace PELTELOR.ElreVia.DeviceScan
 {

@@ -12,6 +12,8 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.Core.Device;
+using _3S.ElreVia.DeviceScan;
+using ELREVIA.AuthZipArchive;
 
 namespace PELTELOR.ElreVia.DeviceScan
 {
@@ -316,53 +318,53 @@ namespace PELTELOR.ElreVia.DeviceScan
             {
                 switch (type)
                 {
-                    case TypeClass.String:
+                    case TypeClass.T_STRING:
                         stValue = str.ReadString(System.Text.Encoding.ASCII);
                         break;
-                    case TypeClass.WString:
+                    case TypeClass.T_WSTRING:
                         stValue = str.ReadString(System.Text.Encoding.Unicode);
                         break;
-                    case TypeClass.Bool:
+                    case TypeClass.T_BOOL:
                         byte bValue = str.ReadByte();
                         if (bValue == 0)
                             stValue = "FALSE";
                         else
                             stValue = "TRUE";
                         break;
-                    case TypeClass.Bit:
-                    case TypeClass.Byte:
-                    case TypeClass.USInt:
+                    case TypeClass.T_BIT:
+                    case TypeClass.T_BYTE:
+                    case TypeClass.T_USINT:
                         stValue = (str.ReadByte()).ToString();
                         break;
-                    case TypeClass.SInt:
+                    case TypeClass.T_SINT:
                         // The signed byte is shown as the character with that code, not as a
                         // number; WriteParameterToService reverses this with char.TryParse.
                         stValue = ((char)str.ReadByte()).ToString();
                         break;
-                    case TypeClass.Word:
-                    case TypeClass.UInt:
+                    case TypeClass.T_WORD:
+                    case TypeClass.T_UINT:
                         ushort usValue = str.ReadUShort();
                         stValue = usValue.ToString();
                         break;
-                    case TypeClass.DWord:
-                    case TypeClass.UDInt:
+                    case TypeClass.T_DWORD:
+                    case TypeClass.T_UDINT:
                         uint uiValue = str.ReadUInt();
                         stValue = uiValue.ToString();
                         break;
-                    case TypeClass.DInt:
+                    case TypeClass.T_DINT:
                         int iValue = (int)str.ReadInt();
                         stValue = iValue.ToString();
                         break;
-                    case TypeClass.Int:
+                    case TypeClass.T_INT:
                         short sValue = (short)str.ReadShort();
                         stValue = sValue.ToString();
                         break;
-                    case TypeClass.LInt:
+                    case TypeClass.T_LINT:
                         long lValue = str.ReadLong();
                         stValue = lValue.ToString();
                         break;
-                    case TypeClass.LWord:
-                    case TypeClass.ULInt:
+                    case TypeClass.T_LWORD:
+                    case TypeClass.T_ULINT:
                         ulong ulValue = str.ReadULong();
                         stValue = ulValue.ToString();
                         break;
@@ -407,19 +409,19 @@ namespace PELTELOR.ElreVia.DeviceScan
                 
                 // Strings are sent with a terminating zero, so their bit length is (length + 1) *
                 // 8; "AB" gives 24. For other types the stored wLen is sent as is.
-                if (param.wType == (ushort)TypeClass.String)
+                if (param.wType == (ushort)TypeClass.T_STRING)
                     param.wLen = (ushort)((param.stValue.Length + 1) * 8);
                 tagParameter.Write((ushort)param.wLen);
                 tagParameter.Write((ushort)param.wType);
                 switch ((TypeClass)param.wType)
                 {
-                    case TypeClass.String:
+                    case TypeClass.T_STRING:
                         tagParameter.Write(param.stValue, System.Text.Encoding.ASCII);
                         break;
-                    case TypeClass.WString:
+                    case TypeClass.T_WSTRING:
                         tagParameter.Write(param.stValue, System.Text.Encoding.Unicode);
                         break;
-                    case TypeClass.Bool:
+                    case TypeClass.T_BOOL:
                         bool bValue;
                         // Accepts "true"/"false" in any case; otherwise only "1" counts as true.
                         if (!bool.TryParse(param.stValue, out bValue))
@@ -427,49 +429,49 @@ namespace PELTELOR.ElreVia.DeviceScan
                         byte byB = (byte)((bValue) ? 1 : 0);
                         tagParameter.Write((byte)(byB));
                         break;
-                    case TypeClass.Bit:
-                    case TypeClass.Byte:
-                    case TypeClass.USInt:
+                    case TypeClass.T_BIT:
+                    case TypeClass.T_BYTE:
+                    case TypeClass.T_USINT:
                         byte byB1;
                         // The numeric cases ignore parse failures and send 0 for text that cannot
                         // be read.
                         byte.TryParse(param.stValue, out byB1);
                         tagParameter.Write((byte)(byB1));
                         break;
-                    case TypeClass.SInt:
+                    case TypeClass.T_SINT:
                         char chVal;
                         char.TryParse(param.stValue, out chVal);
                         tagParameter.Write((byte)(chVal));
                         break;
-                    case TypeClass.Word:
-                    case TypeClass.UInt:
+                    case TypeClass.T_WORD:
+                    case TypeClass.T_UINT:
                         ushort usValue;
                         ushort.TryParse(param.stValue, out usValue);
                         tagParameter.Write((ushort)(usValue));
                         break;
-                    case TypeClass.DWord:
-                    case TypeClass.UDInt:
+                    case TypeClass.T_DWORD:
+                    case TypeClass.T_UDINT:
                         uint uiValue;
                         uint.TryParse(param.stValue, out uiValue);
                         tagParameter.Write((uint)(uiValue));
                         break;
-                    case TypeClass.DInt:
+                    case TypeClass.T_DINT:
                         int iVal;
                         int.TryParse(param.stValue, out iVal);
                         tagParameter.Write((int)(iVal));
                         break;
-                    case TypeClass.Int:
+                    case TypeClass.T_INT:
                         short siVal;
                         short.TryParse(param.stValue, out siVal);
                         tagParameter.Write((short)(siVal));
                         break;
-                    case TypeClass.LInt:
+                    case TypeClass.T_LINT:
                         long lVal;
                         long.TryParse(param.stValue, out lVal);
                         tagParameter.Write((long)(lVal));
                         break;
-                    case TypeClass.LWord:
-                    case TypeClass.ULInt:
+                    case TypeClass.T_LWORD:
+                    case TypeClass.T_ULINT:
                         ulong ulVal;
                         ulong.TryParse(param.stValue, out ulVal);
                         tagParameter.Write((ulong)(ulVal));
@@ -545,7 +547,7 @@ namespace PELTELOR.ElreVia.DeviceScan
             if (dev.IsConnected)
             {
                 ITaggedServiceWriter service = dev.CreateService((ushort)CommandGroup.DEVICESCAN, (ushort)IOMgrCommands.IOMGRSCANMODULES);
-                IComplexNodeWriter cw = service.AddComplexTag(TAG_DEVICESCAN_LIST);
+                IComplexNodeWriter cw = service.AddComplexTag((int)TAG_DEVICESCAN_LIST);
                 // The root device tag holds the module type and address, followed by two fixed
                 // values of 1.
                 IDataNodeWriter param = cw.AddDataTag((ushort)TAG_DEVICESCAN_ROOTDEVICE, ContentAlignment.Align40);
@@ -904,7 +906,7 @@ namespace PELTELOR.ElreVia.DeviceScan
                                 usCommand = (ushort)IOMgrCommands.IOMGRNOMINATE;
                             }
                             ITaggedServiceWriter service = _dev.CreateService((ushort)CommandGroup.DEVICESCAN, usCommand);
-                            IComplexNodeWriter cw = service.AddComplexTag(TAG_DEVICESCAN_LIST);
+                            IComplexNodeWriter cw = service.AddComplexTag((int)TAG_DEVICESCAN_LIST);
                             IDataNodeWriter param = cw.AddDataTag((ushort)TAG_DEVICESCAN_ROOTDEVICE, ContentAlignment.Align40);
                             param.Write((ushort)iModuletype);
                             param.Write((uint)uiModuleAddress);

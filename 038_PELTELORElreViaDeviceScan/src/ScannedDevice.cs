@@ -8,6 +8,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.DeviceScan;
 
 namespace PELTELOR.ElreVia.DeviceScan
 {
@@ -225,7 +226,7 @@ namespace PELTELOR.ElreVia.DeviceScan
 			scanner.GetNext(out t);
 			// Only the first token is checked. If it is not an identifier, for example a keyword,
 			// an underscore is appended.
-			if (t.Type == TokenType.Identifier)
+			if (t.Type == TokenType.Ident)
 			{
 				return stIdentifier;
 			}

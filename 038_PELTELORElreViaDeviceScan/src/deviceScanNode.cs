@@ -2,6 +2,7 @@ using System;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Controls.Controls;
 using device = PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceScan;
 
 
 namespace PELTELOR.ElreVia.DeviceScan

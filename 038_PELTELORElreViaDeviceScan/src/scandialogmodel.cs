@@ -22,6 +22,7 @@ using PELTELOR.ElreVia.OnlineDialog;
 using PELTELOR.ElreVia.Help;
 using PELTELOR.ElreVia.Core.DeviceIdentification;
 using PELTELOR.ElreVia.Core.Access;
+using _3S.ElreVia.DeviceScan;
 
 namespace PELTELOR.ElreVia.DeviceScan
 {

@@ -322,6 +322,11 @@ namespace PELTELOR.ElreVia.OnlineCommands
         /// </summary>
         [ReleasedEnumMember]
         ImplicitlyAfterCreatingBootProject = 1,
+        /// <summary>
+        /// Sources are downloaded to the device on their own, as after an explicit download.
+        /// </summary>
+        [ReleasedEnumMember]
+        NormalDownload = 2,
     }
 
 	/// <summary>

@@ -5,7 +5,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.DeviceObject
 {
 	[ReleasedInterface]
-	public interface IParameter : IDataElement
+	public interface IParameter : IDataElement6
 	{
 	}
 
@@ -40,6 +40,19 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IDriverInfo3 : IDriverInfo2
 	{
+		bool DeviceScanSupported { get; }
+		bool DeviceIdentifySupported { get; }
+		bool DeviceNominateSupported { get; }
+		bool DeviceUploadDescriptionSupported { get; }
+	}
+
+	/// <summary>
+	/// A connector that stands in the device tree as an object of its own (it replaces IConnectorObject).
+	/// </summary>
+	[ReleasedInterface]
+	public interface IExplicitConnector : PELTELOR.ElreVia.Core.Objects.IObject, IConnector7
+	{
+		string[] GetPossibleInterfacesForInsert(int nInsertPosition);
 	}
 
 	[ReleasedInterface]

@@ -4,7 +4,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Platform;
 using PELTELOR.ElreVia.Core.Components;
 
-using PELTELOR.ElreVia.ProjectCompare;
+using _3S.ElreVia.ProjectCompare;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {

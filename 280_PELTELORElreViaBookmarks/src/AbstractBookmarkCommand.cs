@@ -2,6 +2,7 @@ using System;
 using PELTELOR.ElreVia.Bookmarks.Resources;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using PELTELOR.ElreVia.Core.Views;

@@ -313,7 +313,7 @@ namespace PELTELOR.ElreVia.Bookmarks
 		{
 			get
 			{
-				return DockingPosition.Float | DockingPosition.Right | DockingPosition.Bottom;
+				return DockingPosition.Floating | DockingPosition.Right | DockingPosition.Bottom;
 			}
 		}
 

@@ -91,7 +91,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 		/// This is the non-interactive creation path, which takes arguments instead of a wizard
 		/// page. IObjectFactory2 defines how those arguments round-trip with the wizard page.
 		/// </summary>
-		IObject Create(string[] stBatchArguments);
+		IObject Create(params string[] stBatchArguments);
 
 		Type ObjectType
 		{

@@ -34,6 +34,15 @@ namespace PELTELOR.ElreVia.Utilities
 		[FieldOffset(0)]
 		public uint m_uint0;
 
+		[FieldOffset(0)]
+		public long m_long;
+
+		[FieldOffset(0)]
+		public int m_int0;
+
+		[FieldOffset(4)]
+		public int m_int1;
+
 		/// <summary>A union with all bits zero.</summary>
 		public static Int64Union Empty()
 		{

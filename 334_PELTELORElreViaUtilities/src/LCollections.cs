@@ -39,6 +39,8 @@ namespace PELTELOR.ElreVia.Utilities
    public class LStack<T> : Stack<T>
    {
       public LStack() { }
+
+      public LStack(IEnumerable<T> collection) : base(collection) { }
    }
 }
 
@@ -55,6 +57,14 @@ namespace PELTELOR.ElreVia.Utilities
       public static IList<T> ToReadonlyList<T>(this IEnumerable<T> items)
       {
          return new System.Collections.ObjectModel.ReadOnlyCollection<T>(items as IList<T> ?? new List<T>(items));
+      }
+
+      /// <summary>
+      /// Copies the items into a new platform list.
+      /// </summary>
+      public static LList<T> ToLList<T>(this IEnumerable<T> items)
+      {
+         return new LList<T>(items);
       }
    }
 }

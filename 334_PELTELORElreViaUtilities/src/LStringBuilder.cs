@@ -15,6 +15,12 @@ namespace PELTELOR.ElreVia.Utilities
          return this;
       }
 
+      public LStringBuilder Append(char value)
+      {
+         _sb.Append(value);
+         return this;
+      }
+
       public LStringBuilder AppendFormat(string format, params object[] args)
       {
          _sb.AppendFormat(format, args);

@@ -49,6 +49,16 @@ namespace PELTELOR.ElreVia.Utilities
     }
 
     /// <summary>
+    /// The first element of the requested type on the focus path, or null where none is.
+    /// </summary>
+    public static T GetFirstFocusedUiElement<T>() where T : class
+    {
+      foreach (T element in GetFocusedUiElements<T>())
+        return element;
+      return null;
+    }
+
+    /// <summary>
     /// A form that lies on no screen's working area (e.g. saved on a screen that is gone) is moved
     /// onto the primary screen and made to fit it.
     /// </summary>

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using ELREVIA.InstallerIntegration;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace Lanrovel.PlcDesigner.ProjectInspection.Plugin
 {

@@ -1,7 +1,7 @@
 using System;
 using ELREVIA.InstallerIntegration;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
 using Microsoft.Win32;
 using Lanrovel.PlcDesigner.Common;
 

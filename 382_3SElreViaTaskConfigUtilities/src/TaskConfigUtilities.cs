@@ -5,6 +5,7 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.TaskConfigUtilities;
 
 namespace _3S.ElreVia.TaskConfigUtilities
 {   
@@ -288,7 +289,7 @@ namespace _3S.ElreVia.TaskConfigUtilities
                         tOb.Priority = priorityOut.ToString();
 						tOb.IntervalUnit = "ms";
                     }
-                    else if (kotsOut == KindOfTask.External)
+                    else if (kotsOut == KindOfTask.ExternalEvent)
                     {
                         string stEventNameOut;
                         // An empty event name is used when the target gives no default.

@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using Lanrovel.PlcDesigner.Essential.Contracts.Gateway;
 using Lanrovel.PlcDesigner.Essential.Contracts.Loader;
 using Lanrovel.PlcDesigner.Essential.Contracts.MonitoringService;

@@ -44,14 +44,14 @@ namespace Lanrovel.PlcDesigner.Essential.Contracts
         /// </summary>
         /// <param name="devObjPlc">Device object of the Plc</param>
         /// <returns>Productcode of Plc</returns>
-        uint GetProductCode(_3S.ElreVia.DeviceObject.IDeviceObject devObjPlc);
+        uint GetProductCode(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObjPlc);
 
         /// <summary>
         /// Get ProductcodeRevision of a device
         /// </summary>
         /// <param name="devObjPlc">Device object of the Plc</param>
         /// <returns>Productcode Revision of Plc</returns>
-        uint GetProductCodeRevision(_3S.ElreVia.DeviceObject.IDeviceObject devObjPlc);
+        uint GetProductCodeRevision(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObjPlc);
 
         /// <summary>
         /// Get ProductcodeRevision from firmwareVersion
@@ -66,7 +66,7 @@ namespace Lanrovel.PlcDesigner.Essential.Contracts
         /// </summary>
         /// <param name="devObjPlc">Device object of the Plc</param>
         /// <returns>Ta Version of Plc</returns>
-        byte GetTaVersion(_3S.ElreVia.DeviceObject.IDeviceObject devObjPlc);
+        byte GetTaVersion(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObjPlc);
 
         /// <summary>
         /// Calculate TaNumber from productcode
@@ -80,21 +80,21 @@ namespace Lanrovel.PlcDesigner.Essential.Contracts
         /// </summary>
         /// <param name="devObjPlc">Device object of the Plc</param>
         /// <returns>Name of ta</returns>
-        string GetTaName(_3S.ElreVia.DeviceObject.IDeviceObject devObjPlc);
+        string GetTaName(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObjPlc);
 
         /// <summary>
         /// Get description of ta
         /// </summary>
         /// <param name="devObjPlc">Device object of the Plc</param>
         /// <returns>Description of ta</returns>
-        string GetTaDescription(_3S.ElreVia.DeviceObject.IDeviceObject devObjPlc);
+        string GetTaDescription(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObjPlc);
 
         /// <summary>
         /// Get manufacturer of ta
         /// </summary>
         /// <param name="devObjPlc">Device object of the Plc</param>
         /// <returns>Manufacturer of ta</returns>
-        string GetTaManufacturer(_3S.ElreVia.DeviceObject.IDeviceObject devObjPlc);
+        string GetTaManufacturer(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObjPlc);
 
         /// <summary>
         /// Change TaNumber of the given productcode.
@@ -104,7 +104,7 @@ namespace Lanrovel.PlcDesigner.Essential.Contracts
         /// <param name="oldProductCode">Old productcode to change</param>
         /// <param name="newTaNumer">new Ta number to change in productcode</param>
         /// <returns>Changed productcode</returns>
-        uint CalculateNewProductCode(_3S.ElreVia.DeviceObject.IDeviceObject devObjPlc, uint oldProductCode, uint newTaNumer);
+        uint CalculateNewProductCode(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObjPlc, uint oldProductCode, uint newTaNumer);
 
         /// <summary>
         /// Set ta settings of the controller in one run

@@ -1,8 +1,8 @@
 using System;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using System.Collections;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace _3S.ElreVia.ProjectCompare
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Standard;
-using _3S.ElreVia.Core.References;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace _3S.ElreVia.ProjectCompare
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace _3S.ElreVia.ProjectCompare
 {
@@ -75,7 +75,7 @@ namespace _3S.ElreVia.ProjectCompare
 		ConflictFormatter CreateSimpleConflictFormatter(object leftHeader, object baseHeader, object rightHeader, object footer, bool bPrintEmptySections = true);
 		
 		// patch tools:
-		RejectedHunkFormatter CreateSimpleRejectedHunkFormatter(object RejectionHeader, object equalHeader, object deletionHeader, object insertionHeader, object mergedContentHeader);
+		PELTELOR.ElreVia.ProjectCompare.RejectedHunkFormatter CreateSimpleRejectedHunkFormatter(object RejectionHeader, object equalHeader, object deletionHeader, object insertionHeader, object mergedContentHeader);
 		/// <summary>
 		/// minimumContext defaults to 3 matching items; rejectformatter renders hunks that fail to
 		/// apply.
@@ -83,7 +83,7 @@ namespace _3S.ElreVia.ProjectCompare
 		IList Apply(IList<IDiffItem> diffList, IList destinationObject, 
 			IDiffComparer comparer, DiffFlags diffFlags,
 			ConflictFormatter conflictFormatter, 
-			RejectedHunkFormatter rejectformatter,
+			PELTELOR.ElreVia.ProjectCompare.RejectedHunkFormatter rejectformatter,
 			int minimumContext = 3, bool bMergeMergeableRanges = true);
 	}
 

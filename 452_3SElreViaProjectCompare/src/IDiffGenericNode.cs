@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using System.Drawing;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace _3S.ElreVia.ProjectCompare
 {
@@ -31,7 +31,7 @@ namespace _3S.ElreVia.ProjectCompare
 	[ReleasedInterface]
 	public interface IDiffGenericNodeWithReplacableChildren
 	{
-		void AssignChildReplacements(ElreVia.Core.Objects.IObject modifiableObject, IEnumerable<IDiffGenericChildReplacement> replacements);
+		void AssignChildReplacements(PELTELOR.ElreVia.Core.Objects.IObject modifiableObject, IEnumerable<IDiffGenericChildReplacement> replacements);
 	}
 
 	[ReleasedInterface]
@@ -40,7 +40,7 @@ namespace _3S.ElreVia.ProjectCompare
 		/// <summary>
 		/// Writes the accepted value into modifiableObject.
 		/// </summary>
-		void AssignValue(ElreVia.Core.Objects.IObject modifiableObject, Object value);
+		void AssignValue(PELTELOR.ElreVia.Core.Objects.IObject modifiableObject, Object value);
 		object Value { get; }
 	}
 

@@ -57,8 +57,120 @@ namespace OpcUaMappingEditor.Persistence.Contracts.SerializationModel
 
         public string EventTypeNamespaceUri { get; set; }
 
+        public List<UaMappingMemberVariable> UaNodeMemberVariables { get; set; }
+
+        public List<UaMappingEnumerationValue> UaNodeEnumerationValues { get; set; }
+
+        public List<MethodArgument> MethodInputArguments { get; set; }
+
+        public List<MethodArgument> MethodOutputArguments { get; set; }
+
+        public List<MappingEventVariable> MappingEventVariables { get; set; }
+
         [XmlIgnore]
         public string ErrorMessage { get; set; }
+    }
+
+    /// <summary>
+    /// One argument of a mapped method and the symbol variable it is mapped to.
+    /// </summary>
+    public class MethodArgument
+    {
+        public string UaModelArgumentName { get; set; }
+
+        public string TargetName { get; set; }
+
+        public string UaModelDataTypeNodeId { get; set; }
+    }
+
+    /// <summary>
+    /// One variable of a mapped event type and the symbol variable it is mapped to.
+    /// </summary>
+    public class MappingEventVariable
+    {
+        public string BrowsePath { get; set; }
+
+        public string TargetName { get; set; }
+
+        public string UaDataTypeNodeId { get; set; }
+    }
+
+    /// <summary>
+    /// One member of the structure data type a variable is mapped to (upper-cased names).
+    /// </summary>
+    public class UaMappingMemberVariable
+    {
+        public UaMappingMemberVariable()
+        {
+        }
+
+        public UaMappingMemberVariable(
+            string name,
+            int valueField,
+            string dataTypeName,
+            string dataTypeNodeId,
+            List<UaMappingVariableArrayDimension> dimensions,
+            int valueRank)
+        {
+            Name = name;
+            ValueField = valueField;
+            DataTypeName = dataTypeName;
+            DataTypeNodeId = dataTypeNodeId;
+            Dimensions = dimensions;
+            ValueRank = valueRank;
+        }
+
+        public string Name { get; set; }
+
+        public int ValueField { get; set; }
+
+        public string DataTypeName { get; set; }
+
+        public string DataTypeNodeId { get; set; }
+
+        public List<UaMappingVariableArrayDimension> Dimensions { get; set; }
+
+        public int ValueRank { get; set; }
+    }
+
+    /// <summary>
+    /// Lower and upper bound of one array dimension (-1 where unknown).
+    /// </summary>
+    public class UaMappingVariableArrayDimension
+    {
+        public UaMappingVariableArrayDimension()
+        {
+        }
+
+        public UaMappingVariableArrayDimension(int lowerBound, int upperBound)
+        {
+            LowerBound = lowerBound;
+            UpperBound = upperBound;
+        }
+
+        public int LowerBound { get; set; }
+
+        public int UpperBound { get; set; }
+    }
+
+    /// <summary>
+    /// One value of the enumeration data type a variable is mapped to.
+    /// </summary>
+    public class UaMappingEnumerationValue
+    {
+        public UaMappingEnumerationValue()
+        {
+        }
+
+        public UaMappingEnumerationValue(string name, int value)
+        {
+            Name = name;
+            Value = value;
+        }
+
+        public string Name { get; set; }
+
+        public int Value { get; set; }
     }
 
     /// <summary>

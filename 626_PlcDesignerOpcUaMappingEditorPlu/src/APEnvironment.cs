@@ -1,12 +1,12 @@
 namespace PlcDesigner.OpcUaMappingEditor.PlugIn
 {
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.Core.Messages;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.Core.Online;
-    using _3S.ElreVia.Core.Project;
-    using _3S.ElreVia.ObjectManagerUtilities;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Online;
+    using PELTELOR.ElreVia.Core.Project;
+    using PELTELOR.ElreVia.ObjectManagerUtilities;
     using Lanrovel.PlcDesigner.Essential.Contracts;
     using Lanrovel.PlcDesigner.Utilities.Contracts;
     using System;

@@ -52,7 +52,7 @@ namespace PELTELOR.ElreVia.Core
    }
 
    [ReleasedInterface]
-   public interface IProgressCallback
+   public partial interface IProgressCallback
    {
    }
 }
@@ -145,7 +145,7 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
 namespace PELTELOR.ElreVia.Core.Online
 {
    [ReleasedInterface]
-   public interface IOnlineManager
+   public partial interface IOnlineManager
    {
    }
 }

@@ -36,7 +36,9 @@ namespace PELTELOR.ElreVia.Core
       [ReleasedEnumMember]
       Retry,
       [ReleasedEnumMember]
-      Ignore
+      Ignore,
+      [ReleasedEnumMember]
+      Unknown
    }
 
    /// <summary>

@@ -35,6 +35,8 @@ namespace DeviceEditor2.Tests
       public bool IsFunctionAvailable(string stFunction) => false;
       public System.Xml.XmlDocument CallFunction(string stFunction, System.Xml.XmlDocument xmlInput) => null;
       public event PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched { add { } remove { } }
+      public event PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched { add { } remove { } }
+      public event PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched { add { } remove { } }
    }
 
    /// <summary>The host's compiler (not rebuilt): version 3.5.16.0, integer literals of the IEC forms 123 and 16#7B.</summary>

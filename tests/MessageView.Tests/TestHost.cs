@@ -55,6 +55,7 @@ namespace MessageView.Tests
       public IProject[] Projects => new IProject[0];
       public IProject GetProjectByHandle(int nProjectHandle) => null;
       public event PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched;
+      public event PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched, AfterPrimaryProjectSwitched;
    }
 
    /// <summary>The main window: opens each view once, by its factory's type guid.</summary>

@@ -25,6 +25,28 @@ namespace OnlineExpression.Tests
       public void TypifyExpression(IExpression expression) { }
       public ISignature GetSignatureById(int nSignatureId) { return null; }
       public IScope CreateGlobalIScope() { return null; }
+      public void Initialize(string stText) { _stText = stText; }
+      public int Match(TokenType type, bool bConsume, out IToken token) { token = null; return 0; }
+      public void GetDuration(IToken token, out uint nMilliseconds, out bool bOverflow) { nMilliseconds = 0; bOverflow = true; }
+      public event CompileEventHandler BeforeCompile { add { } remove { } }
+      public event EventHandler AfterLazyLibraryLoad { add { } remove { } }
+      public int PendingLibrariesInLoadQueue { get { return 0; } }
+      public ITypeInfo TypeInfo { get { return null; } }
+      public IPreCompileContext[] LibraryContexts { get { return new IPreCompileContext[0]; } }
+      public ISignature FindSignature(Guid guidObject, out IPreCompileContext context) { context = null; return null; }
+      public IVariable[] GetAllVariables(ISignature2 signature) { return signature.All; }
+      public IPreCompileContext[] AllPreCompileContexts(bool bApplications, bool bLibraries) { return new IPreCompileContext[0]; }
+      public bool IsExcludedFromBuild(int nProjectHandle, Guid guidObject) { return false; }
+      public void PutLanguageModel(ILanguageModelProvider provider, bool bUpdate) { }
+      public void RemoveLanguageModelOfObject(int nProjectHandle, Guid guidObject) { }
+      public void ForceRebuildAll(Guid guidApplication) { }
+      public void ClearDownloadContext(Guid guidApplication) { }
+      public bool ExecutionpointLoggingEnabled(Guid guidApplication) { return false; }
+      public ICompileContext GetReferenceContextIfAvailable(Guid guidApplication) { return this; }
+      public string GetApplicationNameByGuid(Guid guidApplication) { return null; }
+      public void SaveToProject(int nProjectHandle) { }
+      public void ClearAll(bool bClearReferenceContexts) { }
+      public void RemoveLanguageModelOfProject(string stProjectId) { }
 
       private sealed class LiteralNode : ILiteralExpression, ILiteralValue, ICompiledType
       {
@@ -48,5 +70,5 @@ namespace OnlineExpression.Tests
    public class TestCrossReferenceService : ICrossReferenceService4 { }
 
    [SystemInterface("PELTELOR.ElreVia.Core.Online.IOnlineManager")]
-   public class TestOnlineManager : IOnlineManager { }
+   public class TestOnlineManager : IOnlineManager { public IOnlineDevice GetOnlineDevice(Guid objectGuid) { return null; } }
 }

@@ -37,6 +37,7 @@ namespace PlcLogic.Tests
       public bool IsFunctionAvailable(string stFunction) => false;
       public System.Xml.XmlDocument CallFunction(string stFunction, System.Xml.XmlDocument xmlInput) => null;
       public event PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched;
+      public event PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched, AfterPrimaryProjectSwitched;
    }
 
    /// <summary>The application object (its part is not in this test): found by its type guid.</summary>

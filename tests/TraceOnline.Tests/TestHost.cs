@@ -37,6 +37,7 @@ namespace TraceOnline.Tests
       public bool IsFunctionAvailable(string stFunction) => false;
       public System.Xml.XmlDocument CallFunction(string stFunction, System.Xml.XmlDocument xmlInput) => null;
       public event PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched;
+      public event PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched, AfterPrimaryProjectSwitched;
    }
 
    /// <summary>The host's compiler (not rebuilt); the trace jobs tested here do not convert trigger levels.</summary>

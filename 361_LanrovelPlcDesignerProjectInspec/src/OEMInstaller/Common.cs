@@ -2,9 +2,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using ELREVIA.InstallerIntegration;
 
 namespace Lanrovel.PlcDesigner.ProjectInspection.Plugin.OEMInstaller
 {

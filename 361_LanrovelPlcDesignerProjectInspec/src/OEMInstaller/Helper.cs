@@ -5,10 +5,10 @@ using System.Windows.Forms;
 using System;
 using System.IO;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using System.Linq;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace Lanrovel.PlcDesigner.ProjectInspection.Plugin.OEMInstaller
 {

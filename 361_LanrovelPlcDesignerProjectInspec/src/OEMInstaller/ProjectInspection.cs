@@ -4,8 +4,8 @@ using System.Linq;
 using System.Windows.Forms;
 using ELREVIA.InstallerIntegration;
 using Lanrovel.PlcDesigner.Common;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace Lanrovel.PlcDesigner.ProjectInspection.Plugin.OEMInstaller
 {

@@ -6,7 +6,7 @@ using System.Globalization;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Threading;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace Lanrovel.PlcDesigner.ProjectInspection.Plugin.OEMInstaller
 {

@@ -1,5 +1,5 @@
 using System;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
 
 namespace Lanrovel.PlcDesigner.Essential.Contracts.Loader

@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
 using System;
 using System.Collections.Generic;
@@ -27,7 +27,7 @@ namespace Lanrovel.PlcDesigner.Essential.Contracts.Loader
     /// <summary>
     /// fileLength is passed separately, so the stream need not support Length or seeking.
     /// </summary>
-    bool DownloadFile(IOnlineDevice3 onlineDevice, _3S.ElreVia.Core.IProgressCallback progressCallback, Stream fs, string fullTargetFileName, long fileLength);
+    bool DownloadFile(IOnlineDevice3 onlineDevice, PELTELOR.ElreVia.Core.IProgressCallback progressCallback, Stream fs, string fullTargetFileName, long fileLength);
     /// <summary>
     /// Returns the uploaded content in memory; fileTypeName describes the file for messages.
     /// </summary>

@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using Lanrovel.OpcUaMappingEditor.PlugIn.Contracts.Storage;
 
 namespace PlcDesigner.OpcUaMappingEditor.PlugIn.Storage
@@ -25,7 +25,7 @@ namespace PlcDesigner.OpcUaMappingEditor.PlugIn.Storage
         /// </summary>
         [DefaultSerialization("CrcXmlInformationModel")]
         [StorageVersion("3.26.0.0")]
-        [DefaultDuplication(DuplicationMethod.Reference)]
+        [DefaultDuplication(DuplicationMethod.ReferenceCopy)]
         protected uint crcXmlInformationModel;
 
         #endregion
@@ -47,7 +47,7 @@ namespace PlcDesigner.OpcUaMappingEditor.PlugIn.Storage
 
         [DefaultSerialization("FileName")]
         [StorageVersion("3.26.0.0")]
-        [DefaultDuplication(DuplicationMethod.Reference)]
+        [DefaultDuplication(DuplicationMethod.ReferenceCopy)]
         public string FileName
         {
             get => fileName;
@@ -56,7 +56,7 @@ namespace PlcDesigner.OpcUaMappingEditor.PlugIn.Storage
 
         [DefaultSerialization("ModelUri")]
         [StorageVersion("3.26.0.0")]
-        [DefaultDuplication(DuplicationMethod.Reference)]
+        [DefaultDuplication(DuplicationMethod.ReferenceCopy)]
         public string ModelUri
         {
             get => modelUri;
@@ -65,7 +65,7 @@ namespace PlcDesigner.OpcUaMappingEditor.PlugIn.Storage
 
         [DefaultSerialization("Version")]
         [StorageVersion("3.26.0.0")]
-        [DefaultDuplication(DuplicationMethod.Reference)]
+        [DefaultDuplication(DuplicationMethod.ReferenceCopy)]
         public string Version
         {
             get => version;
@@ -74,7 +74,7 @@ namespace PlcDesigner.OpcUaMappingEditor.PlugIn.Storage
 
         [DefaultSerialization("RequiredModelUris")]
         [StorageVersion("3.26.0.0")]
-        [DefaultDuplication(DuplicationMethod.Reference)]
+        [DefaultDuplication(DuplicationMethod.ReferenceCopy)]
         public string[] RequiredModelUris
         {
             get => requiredModelUris;
@@ -87,7 +87,7 @@ namespace PlcDesigner.OpcUaMappingEditor.PlugIn.Storage
         /// </summary>
         [DefaultSerialization("ZipXmlInformationModel")]
         [StorageVersion("3.26.0.0")]
-        [DefaultDuplication(DuplicationMethod.Reference)]
+        [DefaultDuplication(DuplicationMethod.ReferenceCopy)]
         public byte[] ZipXmlInformationModel
         {
             get => this.zipXmlInformationModel;

@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using Lanrovel.OpcUaMappingEditor.PlugIn.Contracts.Storage;
 
 namespace PlcDesigner.OpcUaMappingEditor.PlugIn.Storage
@@ -29,7 +29,7 @@ namespace PlcDesigner.OpcUaMappingEditor.PlugIn.Storage
         private bool canBeUsed;
         [DefaultSerialization("UaModel")]
         [StorageVersion("3.26.0.0")]
-        [DefaultDuplication(DuplicationMethod.Reference)]
+        [DefaultDuplication(DuplicationMethod.ReferenceCopy)]
         public IUaModelStorageObject UaModel
         {
             get => uaModel;
@@ -38,7 +38,7 @@ namespace PlcDesigner.OpcUaMappingEditor.PlugIn.Storage
 
         [DefaultSerialization("IsInDevDesc")]
         [StorageVersion("3.26.0.0")]
-        [DefaultDuplication(DuplicationMethod.Reference)]
+        [DefaultDuplication(DuplicationMethod.ReferenceCopy)]
         public bool IsInDevDesc
         {
             get => isInDevDesc;
@@ -47,7 +47,7 @@ namespace PlcDesigner.OpcUaMappingEditor.PlugIn.Storage
 
         [DefaultSerialization("NameInDevDesc")]
         [StorageVersion("3.26.0.0")]
-        [DefaultDuplication(DuplicationMethod.Reference)]
+        [DefaultDuplication(DuplicationMethod.ReferenceCopy)]
         public string NameInDevDesc
         {
             get => nameInDevDesc;
@@ -56,7 +56,7 @@ namespace PlcDesigner.OpcUaMappingEditor.PlugIn.Storage
 
         [DefaultSerialization("CanBeUsed")]
         [StorageVersion("3.26.0.0")]
-        [DefaultDuplication(DuplicationMethod.Reference)]
+        [DefaultDuplication(DuplicationMethod.ReferenceCopy)]
         public bool CanBeUsed
         {
             get => canBeUsed;

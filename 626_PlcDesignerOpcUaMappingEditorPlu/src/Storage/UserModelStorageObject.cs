@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using Lanrovel.OpcUaMappingEditor.PlugIn.Contracts.Storage;
 
 namespace PlcDesigner.OpcUaMappingEditor.PlugIn.Storage
@@ -25,7 +25,7 @@ namespace PlcDesigner.OpcUaMappingEditor.PlugIn.Storage
         /// </summary>
         [DefaultSerialization("UaModel")]
         [StorageVersion("3.26.0.0")]
-        [DefaultDuplication(DuplicationMethod.Reference)]
+        [DefaultDuplication(DuplicationMethod.ReferenceCopy)]
         public IUaModelStorageObject UaModel
         {
             get => uaModel;

@@ -29,7 +29,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
    /// Creates a new instance of the one plug-in class that implements T on each call.
    /// </summary>
    [ReleasedInterface]
-   public interface ISingleInstanceProvider<T>
+   public partial interface ISingleInstanceProvider<T>
    {
       T Create();
    }
@@ -68,6 +68,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
                property.GetSetMethod(true).Invoke(target, new object[] { new AnyTypeInformation() });
             if (Attribute.IsDefined(property, typeof(InjectAnyInstanceAttribute)))
                property.GetSetMethod(true).Invoke(target, new object[] { Activator.CreateInstance(typeof(AnyInstanceProvider<>).MakeGenericType(property.PropertyType.GetGenericArguments()[0])) });
+            InjectMultipleInstances(target, property);
             InjectSingleInstanceAttribute single = (InjectSingleInstanceAttribute)Attribute.GetCustomAttribute(property, typeof(InjectSingleInstanceAttribute));
             if (single != null)
             {
@@ -114,7 +115,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
          }
       }
 
-      private sealed class SingleInstanceProvider<T> : ISingleInstanceProvider<T>
+      private sealed partial class SingleInstanceProvider<T> : ISingleInstanceProvider<T>
       {
          public T Create()
          {

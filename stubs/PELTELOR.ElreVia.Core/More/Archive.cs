@@ -106,7 +106,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
    /// <summary>
    /// Creates any plug-in instance of T by its type guid.
    /// </summary>
-   public interface IAnyInstanceProvider<T>
+   public partial interface IAnyInstanceProvider<T>
    {
       T Create(Guid typeGuid);
    }
@@ -133,7 +133,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
 
 namespace PELTELOR.ElreVia.Core.ComponentModel
 {
-   internal sealed class AnyInstanceProvider<T> : IAnyInstanceProvider<T>
+   internal sealed partial class AnyInstanceProvider<T> : IAnyInstanceProvider<T>
    {
       public T Create(Guid typeGuid)
       {

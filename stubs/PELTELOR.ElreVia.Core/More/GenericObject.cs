@@ -15,7 +15,12 @@ namespace PELTELOR.ElreVia.Core.Objects
       ReferenceCopy,
       StoreData,
       Default,
-      TypeGuidClone
+      TypeGuidClone,
+      Clone,
+      Deep,
+      Never,
+      NewId,
+      CopyById
    }
 
    /// <summary>

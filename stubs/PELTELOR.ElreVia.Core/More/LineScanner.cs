@@ -36,14 +36,16 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       [ReleasedEnumMember]
       Ident,
       [ReleasedEnumMember]
-      EndOfFile
+      EndOfFile,
+      [ReleasedEnumMember]
+      Duration
    }
 
    /// <summary>
    /// A token that the line scanner found.
    /// </summary>
    [ReleasedInterface]
-   public interface IToken
+   public partial interface IToken
    {
    }
 

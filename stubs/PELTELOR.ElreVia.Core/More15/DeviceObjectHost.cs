@@ -22,7 +22,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 namespace PELTELOR.ElreVia.Core.Device
 {
    [ReleasedInterface]
-   public interface IModuleIdentification : IDeviceIdentification
+   public partial interface IModuleIdentification : IDeviceIdentification
    {
    }
 }

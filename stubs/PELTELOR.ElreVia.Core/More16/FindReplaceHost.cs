@@ -45,7 +45,7 @@ namespace PELTELOR.ElreVia.Core
       void Finish();
    }
 
-   internal sealed class LengthyOperation : IProgressCallback2
+   internal sealed partial class LengthyOperation : IProgressCallback2
    {
       public bool Abortable { get; set; }
       public bool Aborting { get; private set; }
@@ -84,7 +84,7 @@ namespace PELTELOR.ElreVia.Core
 
    /// <summary>Lets an editor or object offer functions by name, with XML input and output.</summary>
    [ReleasedInterface]
-   public interface IGenericInterfaceExtensionProvider
+   public partial interface IGenericInterfaceExtensionProvider
    {
       bool IsFunctionAvailable(string stFunction);
       System.Xml.XmlDocument CallFunction(string stFunction, System.Xml.XmlDocument xmlInput);
@@ -179,7 +179,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
    /// <summary>A node of a structured view (e.g. the project tree).</summary>
    [ReleasedInterface]
-   public interface ISVNode
+   public partial interface ISVNode
    {
       Guid ObjectGuid { get; }
       ISVNode Parent { get; }

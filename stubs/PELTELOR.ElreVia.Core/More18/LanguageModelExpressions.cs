@@ -39,7 +39,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface IEnumType2 : ICompiledType
+   public partial interface IEnumType2 : ICompiledType
    {
       int SignatureId { get; }
    }
@@ -298,7 +298,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface IScope { }
 
    [ReleasedInterface]
-   public interface ISourcePosition { }
+   public partial interface ISourcePosition { }
 
    [ReleasedInterface]
    public interface ICodeGeneratorAttributes { }
@@ -315,7 +315,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       EQINT = 134, NOTEQINT = 135, GEINT = 136, GTINT = 137, LEINT = 138, LTINT = 139,
       ADDDINT = 157, SUBDINT = 158, MULTDINT = 159, EXPTDINT = 160, DIVDINT = 161,
       LTDINT = 175, GTDINT = 176, LEDINT = 177, GEDINT = 178, EQDINT = 179, NOTEQDINT = 180,
-      Mul = 200, Div = 201, Program = 210, GlobalVariableList = 211
+      Mul = 200, Div = 201, Program = 210, GlobalVariableList = 211, function_block = 212
    }
 
    public partial interface IScanner
@@ -378,7 +378,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface ILanguageModelManager21 : ILanguageModelManager
+   public partial interface ILanguageModelManager21 : ILanguageModelManager
    {
       IScanner CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4);
 
@@ -392,7 +392,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface ILanguageModelManager22 : ILanguageModelManager21
+   public partial interface ILanguageModelManager22 : ILanguageModelManager21
    {
       Guid GetApplicationGuidByName(string stApplicationName);
    }

@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
 namespace PELTELOR.ElreVia.Controls.Controls
 {
     /// <summary>Edits a cell of icon and label data by its label in a text box.</summary>
-    public class IconTextBoxTreeTableViewEditor : ITreeTableViewEditor
+    public partial class IconTextBoxTreeTableViewEditor : ITreeTableViewEditor
     {
         public static readonly IconTextBoxTreeTableViewEditor TextBox = new IconTextBoxTreeTableViewEditor();
     }

@@ -38,7 +38,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public enum SignatureFlag
    {
-      Enum
+      Enum,
+      typedef,
+      union
    }
 
    public partial interface IVariable
@@ -94,7 +96,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public enum DisplayMode
    {
-      Readable
+      Readable,
+      Decimal
    }
 
    /// <summary>Converts IEC literal text to values and values to IEC literal text.</summary>

@@ -5,7 +5,7 @@ namespace PELTELOR.ElreVia.Core.External
    /// <summary>
    /// A reference to a file of the project or a library, kept relative to its project.
    /// </summary>
-   public interface IFileReference
+   public partial interface IFileReference
    {
       string RelativePath { get; }
 

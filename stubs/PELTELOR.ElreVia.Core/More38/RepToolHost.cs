@@ -96,7 +96,7 @@ namespace PELTELOR.ElreVia.Core
          public void Save() => throw NotHosted();
 
          /// <summary>Closes the project in the object manager.</summary>
-         public void Close() => SystemInstances.ObjectMgr.CloseProject(project.Handle);
+         public bool Close() { SystemInstances.ObjectMgr.CloseProject(project.Handle); return true; }
       }
 
       private static NotSupportedException NotHosted()

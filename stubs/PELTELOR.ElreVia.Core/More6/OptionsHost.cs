@@ -10,7 +10,9 @@ namespace PELTELOR.ElreVia.Core.Options
    {
       HKCU,
       HKLM,
-      User
+      User,
+      Global,
+      Project
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

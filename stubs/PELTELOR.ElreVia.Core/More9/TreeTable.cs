@@ -27,7 +27,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
     public interface ITreeTableViewRenderer { }
 
     /// <summary>Edits the cells of a column.</summary>
-    public interface ITreeTableViewEditor { }
+    public partial interface ITreeTableViewEditor { }
 
     /// <summary>Renders the value of a cell as text (in the given font style).</summary>
     public partial class LabelTreeTableViewRenderer : ITreeTableViewRenderer
@@ -64,7 +64,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
     }
 
     /// <summary>Edits a cell in a text box.</summary>
-    public class TextBoxTreeTableViewEditor : ITreeTableViewEditor
+    public partial class TextBoxTreeTableViewEditor : ITreeTableViewEditor
     {
         public static readonly TextBoxTreeTableViewEditor TextBox = new TextBoxTreeTableViewEditor();
     }
@@ -288,7 +288,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
         /// <summary>The view nodes of the root nodes, in the model's order.</summary>
         public IList<TreeTableViewNode> Nodes { get { return _nodes.AsReadOnly(); } }
 
-        public IList<TreeTableViewNode> SelectedNodes { get { return AllNodes().FindAll(n => n.Selected).AsReadOnly(); } }
+        public PELTELOR.ElreVia.Controls.Collections.SelectedTreeTableViewNodeCollection SelectedNodes { get { return new PELTELOR.ElreVia.Controls.Collections.SelectedTreeTableViewNodeCollection(AllNodes().FindAll(n => n.Selected)); } }
 
         public bool AllowColumnReorder { get; set; }
         public bool AutoRestoreSelection { get; set; }

@@ -148,7 +148,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedDelegate]
    public delegate void ProjectLoadedEventHandler(object sender, ProjectLoadedEventArgs e);
 
-   public class ProjectSavingEventArgs : EventArgs
+   public partial class ProjectSavingEventArgs : EventArgs
    {
    }
 
@@ -176,7 +176,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedDelegate]
    public delegate void ProjectCreatedEventHandler(object sender, ProjectCreatedEventArgs e);
 
-   public class ProjectClosingEventArgs : EventArgs
+   public partial class ProjectClosingEventArgs : EventArgs
    {
    }
 
@@ -232,7 +232,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedDelegate]
    public delegate void ObjectRemovingEventHandler(object sender, ObjectRemovingEventArgs e);
 
-   public class ObjectRemovedEventArgs : EventArgs
+   public partial class ObjectRemovedEventArgs : EventArgs
    {
    }
 
@@ -246,7 +246,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedDelegate]
    public delegate void ObjectModifiedEventHandler(object sender, ObjectModifiedEventArgs e);
 
-   public class ObjectRenamingEventArgs : EventArgs
+   public partial class ObjectRenamingEventArgs : EventArgs
    {
    }
 
@@ -267,7 +267,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedDelegate]
    public delegate void ObjectMovingEventHandler(object sender, ObjectMovingEventArgs e);
 
-   public class ObjectMovedEventArgs : EventArgs
+   public partial class ObjectMovedEventArgs : EventArgs
    {
    }
 

@@ -47,7 +47,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public interface IIecTypeForAddr { }
 
-   public enum TypeClass { T_BOOL, T_BIT, T_BYTE, T_WORD, T_DWORD, T_LWORD, T_SINT, T_INT, T_DINT, T_LINT, T_USINT, T_UINT, T_UDINT, T_ULINT, T_REAL, T_LREAL, T_STRING, T_WSTRING, T_TIME, T_DATE, T_DATETIME, T_DT, T_TOD, T_ENUM, T_UNKNOWN = 29, SINT, INT, DINT, LINT, TIME, LTIME, TOD, DT, t_real, t_lreal, t_ptr, t_funcptr, t_null }
+   public enum TypeClass { T_BOOL, T_BIT, T_BYTE, T_WORD, T_DWORD, T_LWORD, T_SINT, T_INT, T_DINT, T_LINT, T_USINT, T_UINT, T_UDINT, T_ULINT, T_REAL, T_LREAL, T_STRING, T_WSTRING, T_TIME, T_DATE, T_DATETIME, T_DT, T_TOD, T_ENUM, T_UNKNOWN = 29, SINT, INT, DINT, LINT, TIME, LTIME, TOD, DT, t_real, t_lreal, t_ptr, t_funcptr, t_null, T_BIT8, T_BIT16, T_BIT32, T_BIT64, T_POINTER, T_REFERENCE, T_SUBRANGE, T_ARRAY, T_STRUCT, T_VOID }
 }
 
 namespace PELTELOR.ElreVia.Core.Device
@@ -79,7 +79,7 @@ namespace PELTELOR.ElreVia.Core.Online
 {
    public enum ParamType { Int8, Int16, Int32, Int64, UInt8, UInt16, UInt32, UInt64, Bool, StringAnsi, StringUnicode }
 
-   public class OnlineEventArgs : EventArgs { }
+   public partial class OnlineEventArgs : EventArgs { }
 
    public class OnlineCancelEventArgs : OnlineEventArgs { }
 
@@ -113,7 +113,7 @@ namespace PELTELOR.ElreVia.Core.Online
 
    public enum ContentAlignment { Align40 = 0x40 }
 
-   public enum AdditionalCertificateInformationUsage { }
+   public enum AdditionalCertificateInformationUsage { KeylengthSelection }
 
    [Flags] public enum PacketFlags { CONDITION = 0x8 }
 

@@ -119,7 +119,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
 			int iSize = 0;
 			switch (type.Class)
 			{
-				case TypeClass.Userdef:
+				case TypeClass.T_STRUCT:
 				{
 					if (type is IUserdefType2 userType)
 					{
@@ -151,7 +151,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
 									return -1;
 								}
 
-								if (signature.GetFlag(SignatureFlag.enumType))
+								if (signature.GetFlag(SignatureFlag.Enum))
 								{
 									IVariable[] allEnumVars = signature.All;
 									if (allEnumVars.Length == 0)
@@ -216,7 +216,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
 										// are expanded and is removed afterwards, so only a type
 										// containing itself on the current path is reported.
 										int currentNestedTypePrecompileId = -1;
-										if (itemVar.Type != null && itemVar.Type.Class == TypeClass.Userdef)
+										if (itemVar.Type != null && itemVar.Type.Class == TypeClass.T_STRUCT)
 										{
 											IUserdefType2 nestedUserType = itemVar.Type as IUserdefType2;
 											// The outer scope check does not guard this lookup, so
@@ -271,7 +271,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
 				}
 
 				break;
-				case TypeClass.Array:
+				case TypeClass.T_ARRAY:
 				{
 					if (!(type is IArrayType arrayType))
 					{
@@ -350,7 +350,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
 
 					break;
 				}
-				case TypeClass.Subrange:
+				case TypeClass.T_SUBRANGE:
 				{
 					// type is a derived data type: subrange
 					if (!(type is ISubrangeType2 subrangeType))
@@ -369,7 +369,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
 
 					break;
 				}
-				case TypeClass.Reference:
+				case TypeClass.T_REFERENCE:
 					stError = Helper.I18N("NetVarsError", stVarName);
 					stError += Helper.I18N("ReferencesNotAllowed");
 					return -1;

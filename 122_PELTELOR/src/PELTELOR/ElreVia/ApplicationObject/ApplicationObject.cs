@@ -359,7 +359,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
         private void BeforeApplicationLogout(OnlineCancelEventArgs e)
         {
             // check if this object is affected
-            if (ApplicationGuid != e.ObjectGuid)
+            if (ApplicationGuid != e.GuidObject)
                 return;
             // Refreshes the cached state while still logged in, so the later project-close check
             // can use it after the connection is gone.
@@ -491,7 +491,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
                 }
             }
 
-            BootProjectTransferMode transferMode = BootProjectTransferMode.ApplicationSettings;
+            BootProjectTransferMode transferMode = BootProjectTransferMode.UseProjectSetting;
             // With compact download, the mode in the event is ignored and the application's own
             // boot settings decide.
             if (!bCompactDownload)
@@ -520,8 +520,8 @@ namespace PELTELOR.ElreVia.ApplicationObject
         {
             // Source mode always acts. ApplicationSettings mode acts only if the user enabled boot
             // creation on online change.
-            if (transferMode == BootProjectTransferMode.Source || 
-                (transferMode == BootProjectTransferMode.ApplicationSettings && this.BootApplicationSettings.CreateBootApplicationOnOnlineChange))
+            if (transferMode == BootProjectTransferMode.ForceBootProjectTransfer || 
+                (transferMode == BootProjectTransferMode.UseProjectSetting && this.BootApplicationSettings.CreateBootApplicationOnOnlineChange))
             {
                 try
                 {
@@ -554,8 +554,8 @@ namespace PELTELOR.ElreVia.ApplicationObject
 
         private void AfterApplicationDownload_HandleDownload(IOnlineApplication3 onlappl, IOnlineApplication8 onlappl8, IBootApplicationSettings2 bootApplicationSettings2, BootProjectTransferMode transferMode)
         {
-            if (transferMode == BootProjectTransferMode.Source || 
-                (transferMode == BootProjectTransferMode.ApplicationSettings && this.BootApplicationSettings.CreateBootApplicationOnDownload))
+            if (transferMode == BootProjectTransferMode.ForceBootProjectTransfer || 
+                (transferMode == BootProjectTransferMode.UseProjectSetting && this.BootApplicationSettings.CreateBootApplicationOnDownload))
             {
                 try
                 {
@@ -693,7 +693,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
 			}
 			Debug.Assert(scan != null);
 			IToken oToken;
-			int nFound = scan.Match(TokenType.Identifier, true, out oToken);
+			int nFound = scan.Match(TokenType.Ident, true, out oToken);
 			// Match returns how many characters the identifier token covers; zero means the text
 			// does not start with an identifier.
 			return nFound > 0;
@@ -2727,7 +2727,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
             {
                 signatureGuid = this._metaObject.ObjectGuid;
                 stDescription = this._metaObject.Name;
-                return RefactoringContextType.OnDeclarationWithInstances;
+                return RefactoringContextType.ObjectProvidingLanguageModel;
             }
             signatureGuid = Guid.Empty;
             stDescription = String.Empty;
@@ -2736,5 +2736,34 @@ namespace PELTELOR.ElreVia.ApplicationObject
 
         #endregion
     }
+
+}
+
+namespace PELTELOR.ElreVia.ApplicationObject
+{
+	/// <summary>
+	/// object with transient property
+	/// </summary>
+	[TypeGuid("{6C18428F-9489-4435-BFC1-E25CB7497787}"), StorageVersion("3.3.0.0")]
+	public class HiddenAndTransientApplicationObject : ApplicationObject, PELTELOR.ElreVia.Core.Objects.ITransientObject, PELTELOR.ElreVia.Core.Objects.IHiddenObject
+	{
+		/// <summary>
+		/// default constructor
+		/// </summary>
+        public HiddenAndTransientApplicationObject() : base() { }
+	}
+
+
+	/// <summary>
+	/// object with hidden property
+	/// </summary>
+	[TypeGuid("{B6BB8495-F8DE-43C6-B51E-F5AE5811EAE0}"),StorageVersion("3.5.0.0")]
+	public class HiddenApplicationObject : ApplicationObject, PELTELOR.ElreVia.Core.Objects.IHiddenObject
+	{
+		/// <summary>
+		/// default constructor
+		/// </summary>
+		public HiddenApplicationObject() : base() { }
+	}
 
 }

@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Utilities;
 
-using PELTELOR.ElreVia.NavigatorControl;
+using _3S.ElreVia.NavigatorControl;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.PlcLogicObject;
 
@@ -99,11 +99,11 @@ namespace PELTELOR.ElreVia.ApplicationObject
             Guid guid=parentObject.MetaObject.ObjectGuid;
             IMetaObjectStub mosParent=APEnvironment.ObjectMgr.GetMetaObjectStub(hProj,guid);
             bool bWorkaroundAddingAppAsChild=
-                ReflectionHelper.CheckImplementsInterface(parentObject, typeof(IApplicationObject).FullName) &&
+                ReflectionHelper.CheckImplementsInterface(parentObject.GetType(), typeof(IApplicationObject).FullName) &&
                 bCalledFromObjectAndNotFromObjectFactory;
             return
                 (
-                ReflectionHelper.CheckImplementsInterface(parentObject,typeof(PlcLogicObject.IPlcLogicObject).FullName)
+                ReflectionHelper.CheckImplementsInterface(parentObject.GetType(),typeof(PlcLogicObject.IPlcLogicObject).FullName)
                 || bWorkaroundAddingAppAsChild
                 )
                 &&

@@ -107,8 +107,8 @@ namespace PELTELOR.ElreVia.ApplicationObject
                 if (app.GetRuntimeVersion() >= new Version(3, 5, 10, 0) &&
                     APEnvironment.SecurityMgr.X509CertificateProvider is IX509CertificateProvider2)
                 {
-                    _bX509EncryptionSupported = APEnvironment.SecurityMgr.X509CertificateProvider.IsUseCaseSupported(X509UseCase.DownloadSourcecode);
-                    _bX509SigningSupported = APEnvironment.SecurityMgr.X509CertificateProvider.IsUseCaseSupported(X509UseCase.SignApplication);
+                    _bX509EncryptionSupported = APEnvironment.SecurityMgr.X509CertificateProvider.IsUseCaseSupported(X509UseCase.EncryptIecDownloadCode);
+                    _bX509SigningSupported = APEnvironment.SecurityMgr.X509CertificateProvider.IsUseCaseSupported(X509UseCase.SignIecDownloadCode);
                 }
 
                 // Dongle-based encryption support is read from the target settings of the device
@@ -117,7 +117,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
                 IMetaObject simulationDeviceObject = APEnvironment.ObjectMgr.GetObjectToRead(appobj.ProjectHandle, app.DeviceGuid);
                 if (simulationDeviceObject != null && simulationDeviceObject.Object is PELTELOR.ElreVia.DeviceObject.IDeviceObject)
                 {
-                    string deviceId = (simulationDeviceObject.Object as PELTELOR.ElreVia.DeviceObject.IDeviceObject).DeviceIdentification;
+                    PELTELOR.ElreVia.Core.Device.IDeviceIdentification deviceId = (simulationDeviceObject.Object as PELTELOR.ElreVia.DeviceObject.IDeviceObject).DeviceIdentification;
 
                     ITargetSettings targetSettings = APEnvironment.TargetSettingsMgr.Settings.GetTargetSettingsById(deviceId);
                     if (targetSettings != null)
@@ -169,7 +169,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
 
                 // An enforced signing rule locks the checkbox in the checked state, whatever value
                 // the application stores.
-                if (APEnvironment.SecurityMgr.X509CertificateProvider.IsUseCaseEnforced(X509UseCase.SignApplication))
+                if (APEnvironment.SecurityMgr.X509CertificateProvider.IsUseCaseEnforced(X509UseCase.SignIecDownloadCode))
                 {
                     _cbxSignApplication.Enabled = false;
                     _cbxSignApplication.Checked = true;
@@ -201,14 +201,14 @@ namespace PELTELOR.ElreVia.ApplicationObject
                 // An enforced encryption rule wins over an enforced signing rule. In both enforced
                 // branches the firm and product code boxes are not refilled, and
                 // UpdateEncryptionFields_UpdateGroupboxStates is not called.
-                if (APEnvironment.SecurityMgr.X509CertificateProvider.IsUseCaseEnforced(X509UseCase.DownloadSourcecode))
+                if (APEnvironment.SecurityMgr.X509CertificateProvider.IsUseCaseEnforced(X509UseCase.EncryptIecDownloadCode))
                 {
                     this._dropSelection.SelectedIndex = _INDEX_X509_ENC;
                     this._dropSelection.Enabled = false;
                     this._grbEncryption.Enabled = false;
                     this._grpX509.Enabled = _bX509EncryptionSupported;
                 }
-                else if (APEnvironment.SecurityMgr.X509CertificateProvider.IsUseCaseEnforced(X509UseCase.SignApplication))
+                else if (APEnvironment.SecurityMgr.X509CertificateProvider.IsUseCaseEnforced(X509UseCase.SignIecDownloadCode))
                 {
                     this._dropSelection.SelectedIndex = _INDEX_X509_SIGN;
                     this._dropSelection.Enabled = false;
@@ -246,7 +246,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
                 try
                 {
                     X509Certificate2Collection certs =
-                        ((IX509CertificateProvider2)(APEnvironment.SecurityMgr.X509CertificateProvider)).CollectCertificates(X509UseCase.DownloadSourcecode, appobj.EncryptedDownloadX509Thumbprints);
+                        ((IX509CertificateProvider2)(APEnvironment.SecurityMgr.X509CertificateProvider)).CollectCertificates(X509UseCase.EncryptIecDownloadCode, appobj.EncryptedDownloadX509Thumbprints);
 
                     if (certs != null && certs.Count > 0)
                     {
@@ -424,7 +424,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
                 app.FirmCode = 0;
                 app.ProductCode = 0;
 
-                if (APEnvironment.SecurityMgr.X509CertificateProvider.IsUseCaseEnforced(X509UseCase.SignApplication))
+                if (APEnvironment.SecurityMgr.X509CertificateProvider.IsUseCaseEnforced(X509UseCase.SignIecDownloadCode))
                 {
                     // When signing is enforced, the checkbox is set before
                     // SaveUpdatedCertificates, which copies the checkbox into the signing flag.
@@ -552,8 +552,8 @@ namespace PELTELOR.ElreVia.ApplicationObject
                     ApplicationObject app = this.GetObjectToRead().Object as ApplicationObject;
 
                     // The dialog opens with the currently stored certificates preselected.
-                    X509Certificate2Collection preSelectedCerts = ((IX509CertificateProvider2)APEnvironment.SecurityMgr.X509CertificateProvider).CollectCertificates(X509UseCase.DownloadSourcecode, app.EncryptedDownloadX509Thumbprints);
-                    X509Certificate2Collection selectedCerts = ((IX509UIService)APEnvironment.SecurityMgr.X509UIProvider).DisplayAndSelectCertificates(X509UseCase.DownloadSourcecode, preSelectedCerts, this.ProjectHandle, this.ObjectGuid, null);
+                    X509Certificate2Collection preSelectedCerts = ((IX509CertificateProvider2)APEnvironment.SecurityMgr.X509CertificateProvider).CollectCertificates(X509UseCase.EncryptIecDownloadCode, app.EncryptedDownloadX509Thumbprints);
+                    X509Certificate2Collection selectedCerts = ((IX509UIService)APEnvironment.SecurityMgr.X509UIProvider).DisplayAndSelectCertificates(X509UseCase.EncryptIecDownloadCode, preSelectedCerts, this.ProjectHandle, this.ObjectGuid, null);
 
                     this._model.Refill(selectedCerts);
                     this.SaveUpdatedCertificates(false);

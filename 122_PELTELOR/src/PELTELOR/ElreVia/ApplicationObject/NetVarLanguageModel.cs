@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.GVLObject;
 using PELTELOR.ElreVia.NVLObject;
-using PELTELOR.ElreVia.TargetSettings;
+using _3S.ElreVia.TargetSettings;
 using PELTELOR.ElreVia.TaskConfig;
 using System.Xml;
 using PELTELOR.ElreVia.PlcLogicObject;
@@ -503,7 +503,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
                 string stThisType;
                 // For arrays the element type is compared, so ARRAY OF BOOL passes a check for
                 // BOOL.
-                if (TypeClass.ARRAY == nwII[0].Type.Class)
+                if (TypeClass.T_ARRAY == nwII[0].Type.Class)
                     stThisType = ((IArrayType)nwII[0].Type).Base.ToString();
                 else
                     stThisType = nwII[0].Type.ToString();
@@ -538,7 +538,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
                     return false;
                 // The text must be a single duration literal with nothing after it. "T#10ms"
                 // passes; "T#10ms 5" does not.
-                if (s_scanner.GetNext(out s_token) != TokenType.End)
+                if (s_scanner.GetNext(out s_token) != TokenType.EndOfFile)
                     return false;
                 if (iDuration == 0)
                     return false;
@@ -722,9 +722,22 @@ namespace PELTELOR.ElreVia.ApplicationObject
         /// <summary>
         /// Returns the byte size of the type. 0 means a string length that could not be resolved.
         /// </summary>
+        /// <summary>
+        /// Folds a constant expression (an array border, a string length) to its integer value.
+        /// </summary>
+        internal static bool ResolveLiteralExpression(IExpression2 expression, IPrecompileScope scope, out int nValue)
+        {
+            nValue = 0;
+            ILiteralValue literal = expression == null ? null : expression.Literal(scope as IScope);
+            if (literal == null)
+                return false;
+            nValue = (int)literal.SignedLong;
+            return true;
+        }
+
         public static int GetTypeSize(IType type, IPrecompileScope scope)
         {
-            if (type.Class == TypeClass.STRING)
+            if (type.Class == TypeClass.T_STRING)
             {
                 IStringType str = type as IStringType;
                 // A STRING with no length holds 80 characters plus a terminator, giving 81 bytes.
@@ -737,7 +750,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
                     return 0;
                 return nLength + 1;
             }
-            else if (type.Class == TypeClass.WSTRING)
+            else if (type.Class == TypeClass.T_WSTRING)
             {
                 IWStringType wstr = type as IWStringType;
                 // A WSTRING with no length is 81 two-byte characters, giving 162 bytes.

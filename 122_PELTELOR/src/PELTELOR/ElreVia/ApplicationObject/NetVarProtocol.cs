@@ -472,7 +472,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
 			if (nwVar.VarType != null)
 			{
 				int nTypeSize = nwVar.TypeSize;
-                if (nwVar.VarType.Class == TypeClass.String || nwVar.VarType.Class == TypeClass.WString)
+                if (nwVar.VarType.Class == TypeClass.T_STRING || nwVar.VarType.Class == TypeClass.T_WSTRING)
 				{
 					// String and WString lengths are passed as negative numbers so the library can
 					// tell text from fixed-size data; a STRING of size 81 is written as nDataLen

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.ApplicationObject
+namespace PELTELOR.ElreVia.ApplicationObject
 {
 	partial class ApplicationBuildOptions
 	{

@@ -1,16 +1,16 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Engine;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Engine;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Messages;
 
-namespace _3S.ElreVia.ApplicationObject
+namespace PELTELOR.ElreVia.ApplicationObject
 {
 	#region class Options
 	public partial class ApplicationBuildOptions : UserControl,IPropertiesEditorView,IEditor

@@ -1,11 +1,11 @@
 using System;
 using System.Drawing;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
 
-namespace _3S.ElreVia.ApplicationObject
+namespace PELTELOR.ElreVia.ApplicationObject
 {
 	[TypeGuid("{E28DCB8D-767F-4192-85CA-3C6BE2251051}")]
 	public class ApplicationInfoPropertiesEditorFactory : IPropertiesEditorViewFactory, IEditorViewFactory

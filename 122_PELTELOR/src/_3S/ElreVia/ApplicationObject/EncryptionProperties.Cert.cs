@@ -1,12 +1,12 @@
 using System;
 using System.Security.Cryptography.X509Certificates;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Security;
-using _3S.ElreVia.Engine;
-using _3S.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Security;
+using PELTELOR.ElreVia.Engine;
+using PELTELOR.ElreVia.Controls;
 
-namespace _3S.ElreVia.ApplicationObject
+namespace PELTELOR.ElreVia.ApplicationObject
 {
 	public class CertSelectionModel : AbstractTreeTableModel
 	{

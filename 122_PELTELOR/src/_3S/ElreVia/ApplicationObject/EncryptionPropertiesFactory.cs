@@ -1,23 +1,23 @@
 using System;
 using System.Windows.Forms;
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Core.Security;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Engine;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Security;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Engine;
 using System.Reflection;
-using _3S.ElreVia.Core.Control.Commands;
+using PELTELOR.ElreVia.Core.Commands;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography;
-using _3S.ElreVia.Core.Security.Xml;
-using _3S.ElreVia.Core.Xml;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.ExtendedGUI.Controls;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Security.Xml;
+using PELTELOR.ElreVia.Core.Xml;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.ExtendedGUI.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 
-namespace _3S.ElreVia.ApplicationObject
+namespace PELTELOR.ElreVia.ApplicationObject
 {
 	#region Factory
 

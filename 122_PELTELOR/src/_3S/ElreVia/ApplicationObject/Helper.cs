@@ -1,16 +1,16 @@
 using System;
 using System.Text;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Documents;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Refactoring;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Documents;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Refactoring;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.ApplicationObject
+namespace PELTELOR.ElreVia.ApplicationObject
 {
 	#region Helper class
 	internal abstract class Helper

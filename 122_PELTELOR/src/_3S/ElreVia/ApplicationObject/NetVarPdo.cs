@@ -1,13 +1,13 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.Utilities;
 using System;
 using System.Collections;
 using System.Diagnostics;
 using System.Text;
 
-namespace _3S.ElreVia.ApplicationObject
+namespace PELTELOR.ElreVia.ApplicationObject
 {
     /// <summary>
     /// Packs fixed-size network variables into one data packet and builds the initialisation text

@@ -1,12 +1,12 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.DeviceObject;
 using System.Collections;
 using System.IO;
 
-namespace _3S.ElreVia.ApplicationObject
+namespace PELTELOR.ElreVia.ApplicationObject
 {
     /// <summary>
     /// Reads network variable protocol settings from the device's target settings; every lookup
@@ -226,7 +226,7 @@ namespace _3S.ElreVia.ApplicationObject
         public uint ScanDuration(string stDuration) 
         {    
             s_scanner.Initialize(stDuration);
-            if (s_scanner.GetNext(out s_token) == TokenType.DURATION)
+            if (s_scanner.GetNext(out s_token) == TokenType.Duration)
             {
                 uint msecs;
                 bool overflow;
@@ -235,7 +235,7 @@ namespace _3S.ElreVia.ApplicationObject
                 if (overflow)
                     return 0;
 
-                if (s_scanner.GetNext(out s_token) != TokenType.TOK_EOT) // end of text
+                if (s_scanner.GetNext(out s_token) != TokenType.EndOfFile) // end of text
                     return 0;
 
                 return msecs;

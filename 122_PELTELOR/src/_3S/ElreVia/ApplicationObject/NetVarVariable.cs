@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.ApplicationObject
+namespace PELTELOR.ElreVia.ApplicationObject
 {
     /// <summary>
     /// Immutable record of one packed variable: its name, type and size in bytes as computed when

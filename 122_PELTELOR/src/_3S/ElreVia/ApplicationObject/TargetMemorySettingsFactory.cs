@@ -1,12 +1,12 @@
 using System;
 using System.Text;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using System.Drawing;
-using _3S.ElreVia.Core.Documents;
+using PELTELOR.ElreVia.Core.Documents;
 
-namespace _3S.ElreVia.ApplicationObject
+namespace PELTELOR.ElreVia.ApplicationObject
 {
 	/// <summary>
 	/// The factory for the <see cref="TargetMemorySettings"/>

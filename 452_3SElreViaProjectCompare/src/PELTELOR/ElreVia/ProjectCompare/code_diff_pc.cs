@@ -69,30 +69,30 @@ namespace PELTELOR.ElreVia.ProjectCompare
 		/// Both the left and right project handles and object Guids are needed to identify the two
 		/// sides being shown.
 		/// </summary>
-		PELTELOR.ElreVia.ProjectCompare.IEmbeddedDiffViewer2 WrapToVersion2IfNeeded(PELTELOR.ElreVia.ProjectCompare.IEmbeddedDiffViewer viewer, int nLeftProjectHandle, System.Guid leftObjectGuid, int nRightProjectHandle, System.Guid rightObjectGuid);
+		_3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer2 WrapToVersion2IfNeeded(_3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer viewer, int nLeftProjectHandle, System.Guid leftObjectGuid, int nRightProjectHandle, System.Guid rightObjectGuid);
 
 		/// <summary>
 		/// This differs from WrapToVersion2IfNeeded only by the callback used to transfer embedded
 		/// objects between source and destination.
 		/// </summary>
-		PELTELOR.ElreVia.ProjectCompare.IEmbeddedDiffViewer2 WrapEmbeddedToVersion2IfNeeded(PELTELOR.ElreVia.ProjectCompare.IEmbeddedDiffViewer viewer, int nLeftProjectHandle, System.Guid leftObjectGuid, int nRightProjectHandle, System.Guid rightObjectGuid, PELTELOR.ElreVia.ProjectCompare.TransferEmbeddedObjectCallback callback);
+		_3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer2 WrapEmbeddedToVersion2IfNeeded(_3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer viewer, int nLeftProjectHandle, System.Guid leftObjectGuid, int nRightProjectHandle, System.Guid rightObjectGuid, PELTELOR.ElreVia.ProjectCompare.TransferEmbeddedObjectCallback callback);
 
 		/// <summary>
 		/// Viewers are passed as params, so a call with no viewers gets an empty array, not null.
 		/// </summary>
-		PELTELOR.ElreVia.ProjectCompare.DiffDisplayMode GetCombinedCurrentDisplayMode(params PELTELOR.ElreVia.ProjectCompare.IEmbeddedDiffViewer2[] viewers);
+		_3S.ElreVia.ProjectCompare.DiffDisplayMode GetCombinedCurrentDisplayMode(params _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer2[] viewers);
 
-		PELTELOR.ElreVia.ProjectCompare.DiffDisplayMode GetCombinedSupportedDisplayModes(params PELTELOR.ElreVia.ProjectCompare.IEmbeddedDiffViewer2[] viewers);
+		_3S.ElreVia.ProjectCompare.DiffDisplayMode GetCombinedSupportedDisplayModes(params _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer2[] viewers);
 
 		/// <summary>
 		/// The same mode is applied to every viewer passed. Passing none is legal at the call site.
 		/// </summary>
-		void SetDisplayModes(PELTELOR.ElreVia.ProjectCompare.DiffDisplayMode mode, params PELTELOR.ElreVia.ProjectCompare.IEmbeddedDiffViewer2[] viewers);
+		void SetDisplayModes(_3S.ElreVia.ProjectCompare.DiffDisplayMode mode, params _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer2[] viewers);
 
 		/// <summary>
 		/// The result is nullable, so callers must handle a missing count as well as zero.
 		/// </summary>
-		int? GetAcceptionCount(PELTELOR.ElreVia.ProjectCompare.DiffState state, params PELTELOR.ElreVia.ProjectCompare.IEmbeddedDiffViewer2[] viewers);
+		int? GetAcceptionCount(_3S.ElreVia.ProjectCompare.DiffState state, params _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer2[] viewers);
 	}
 
 	[PELTELOR.ElreVia.Core.Components.ReleasedInterface]
@@ -211,7 +211,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
 	}
 
 	[PELTELOR.ElreVia.Core.Components.ReleasedInterface]
-	public interface IObjectPropertyDiffViewer : PELTELOR.ElreVia.ProjectCompare.IEmbeddedDiffViewer3, PELTELOR.ElreVia.ProjectCompare.IEmbeddedDiffViewer2, PELTELOR.ElreVia.ProjectCompare.IEmbeddedDiffViewer
+	public interface IObjectPropertyDiffViewer : _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer3, _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer2, _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer
 	{
 		System.Type PropertyType { get; }
 	}
@@ -221,7 +221,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
 	{
 		bool AcceptsPropertyType(System.Type propertyType);
 
-		PELTELOR.ElreVia.ProjectCompare.IObjectPropertyDiffViewer Create(PELTELOR.ElreVia.Core.Objects.IObjectProperty propLeft, PELTELOR.ElreVia.Core.Objects.IMetaObjectStub mosLeft, PELTELOR.ElreVia.Core.Objects.IObjectProperty propRight, PELTELOR.ElreVia.Core.Objects.IMetaObjectStub mosRight, PELTELOR.ElreVia.ProjectCompare.ProjectDiffOptions options);
+		PELTELOR.ElreVia.ProjectCompare.IObjectPropertyDiffViewer Create(PELTELOR.ElreVia.Core.Objects.IObjectProperty propLeft, PELTELOR.ElreVia.Core.Objects.IMetaObjectStub mosLeft, PELTELOR.ElreVia.Core.Objects.IObjectProperty propRight, PELTELOR.ElreVia.Core.Objects.IMetaObjectStub mosRight, _3S.ElreVia.ProjectCompare.ProjectDiffOptions options);
 	}
 
 	[PELTELOR.ElreVia.Core.Components.ReleasedInterface]
@@ -237,9 +237,9 @@ namespace PELTELOR.ElreVia.ProjectCompare
 
 		bool ShowProjectsAreEqualMessage { get; set; }
 
-		PELTELOR.ElreVia.ProjectCompare.AssumeEqualDelegate AssumeEqualCallback { get; set; }
+		_3S.ElreVia.ProjectCompare.AssumeEqualDelegate AssumeEqualCallback { get; set; }
 
-		PELTELOR.ElreVia.ProjectCompare.AssumeFailureDelegate MarkAsFailureCallback { get; set; }
+		_3S.ElreVia.ProjectCompare.AssumeFailureDelegate MarkAsFailureCallback { get; set; }
 	}
 
 	[PELTELOR.ElreVia.Core.Components.ReleasedInterface]
@@ -281,15 +281,15 @@ namespace PELTELOR.ElreVia.ProjectCompare
 
 		System.Guid RightObjectGuid { get; }
 
-		PELTELOR.ElreVia.ProjectCompare.DiffState DiffState { get; }
+		_3S.ElreVia.ProjectCompare.DiffState DiffState { get; }
 	}
 
 	[PELTELOR.ElreVia.Core.Components.ReleasedInterface]
 	public interface IProjectDiffTreeRoot : PELTELOR.ElreVia.ProjectCompare.IProjectDiffTreeElement
 	{
-		PELTELOR.ElreVia.ProjectCompare.ICompareProject LeftProject { get; }
+		_3S.ElreVia.ProjectCompare.ICompareProject LeftProject { get; }
 
-		PELTELOR.ElreVia.ProjectCompare.ICompareProject RightProject { get; }
+		_3S.ElreVia.ProjectCompare.ICompareProject RightProject { get; }
 	}
 
 	[PELTELOR.ElreVia.Core.Components.ReleasedInterface]
@@ -347,11 +347,11 @@ namespace PELTELOR.ElreVia.ProjectCompare
 		/// <summary>
 		/// Two flags are passed per project alongside its handle and label.
 		/// </summary>
-		PELTELOR.ElreVia.ProjectCompare.ICompareProject CreateCompareProject(int nProjectHandle, string stLabel, bool bCloseProject, bool bDeleteProject);
+		_3S.ElreVia.ProjectCompare.ICompareProject CreateCompareProject(int nProjectHandle, string stLabel, bool bCloseProject, bool bDeleteProject);
 
 		PELTELOR.ElreVia.ProjectCompare.IProjectDiffOptions CreateProjectDiffOptions();
 
-		void DisplayTwoProjects(PELTELOR.ElreVia.ProjectCompare.ICompareProject leftProject, PELTELOR.ElreVia.ProjectCompare.ICompareProject rightProject, PELTELOR.ElreVia.ProjectCompare.IProjectDiffOptions options);
+		void DisplayTwoProjects(_3S.ElreVia.ProjectCompare.ICompareProject leftProject, _3S.ElreVia.ProjectCompare.ICompareProject rightProject, PELTELOR.ElreVia.ProjectCompare.IProjectDiffOptions options);
 
 		bool IsDirty();
 
@@ -365,7 +365,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
 		/// each calling assembly. Changing it here does not affect callers until they are
 		/// recompiled.
 		/// </summary>
-		void SetAllAccepted(PELTELOR.ElreVia.ProjectCompare.AcceptState acceptState = PELTELOR.ElreVia.ProjectCompare.AcceptState.Content);
+		void SetAllAccepted(_3S.ElreVia.ProjectCompare.AcceptState acceptState = _3S.ElreVia.ProjectCompare.AcceptState.Content);
 	}
 
 	/// <summary>
@@ -426,14 +426,14 @@ namespace PELTELOR.ElreVia.ProjectCompare
 	/// DiffState.
 	/// </summary>
 	[PELTELOR.ElreVia.Core.Components.ReleasedDelegate]
-	public delegate void ObjectChangesSavedEventHandler(int leftProjectHandle, System.Guid leftObjectGuid, int rightProjectHandle, System.Guid rightObjectGuid, PELTELOR.ElreVia.ProjectCompare.DiffState diffState);
+	public delegate void ObjectChangesSavedEventHandler(int leftProjectHandle, System.Guid leftObjectGuid, int rightProjectHandle, System.Guid rightObjectGuid, _3S.ElreVia.ProjectCompare.DiffState diffState);
 
 	/// <summary>
 	/// The merged sequence and the rejected hunks arrive as separate enumerables. The result is a
 	/// loose sequence of objects.
 	/// </summary>
 	[PELTELOR.ElreVia.Core.Components.ReleasedDelegate]
-	public delegate System.Collections.Generic.IEnumerable<object> RejectedHunkFormatter(System.Collections.Generic.IEnumerable<PELTELOR.ElreVia.ProjectCompare.IDiffItem> mergedSequence, System.Collections.Generic.IEnumerable<System.Collections.Generic.IEnumerable<PELTELOR.ElreVia.ProjectCompare.IDiffItem>> rejectedHunks);
+	public delegate System.Collections.Generic.IEnumerable<object> RejectedHunkFormatter(System.Collections.Generic.IEnumerable<_3S.ElreVia.ProjectCompare.IDiffItem> mergedSequence, System.Collections.Generic.IEnumerable<System.Collections.Generic.IEnumerable<_3S.ElreVia.ProjectCompare.IDiffItem>> rejectedHunks);
 
 	/// <summary>
 	/// These are const fields, so their text is compiled into every referencing assembly. Changing

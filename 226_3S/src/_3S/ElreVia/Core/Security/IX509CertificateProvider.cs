@@ -389,6 +389,8 @@ namespace PELTELOR.ElreVia.Core.Security
 		[ReleasedEnumMember]
 		VerifySignedPackage = 20,
 		[ReleasedEnumMember]
-		SignCertificate = 21
+		SignCertificate = 21,
+		[ReleasedEnumMember]
+		Validate = 22
 	};
 }

@@ -1,0 +1,101 @@
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+
+// The application object's own interfaces that its callers name (this part, the online manager, symbol
+// configuration, trace) and that no file declares. Only the members callers use.
+namespace PELTELOR.ElreVia.ApplicationObject
+{
+	[ReleasedInterface]
+	public interface IApplicationObject2 : IApplicationObject { }
+	[ReleasedInterface]
+	public interface IApplicationObject3 : IApplicationObject2 { }
+	[ReleasedInterface]
+	public interface IApplicationObject4 : IApplicationObject3 { }
+	[ReleasedInterface]
+	public interface IApplicationObject5 : IApplicationObject4 { }
+	[ReleasedInterface]
+	public interface IApplicationObject6 : IApplicationObject5 { }
+	[ReleasedInterface]
+	public interface IApplicationObject7 : IApplicationObject6 { }
+	[ReleasedInterface]
+	public interface IApplicationObject8 : IApplicationObject7 { }
+	[ReleasedInterface]
+	public interface IApplicationObject9 : IApplicationObject8 { }
+
+	[ReleasedInterface]
+	public interface IMemorySettings { }
+	[ReleasedInterface]
+	public interface IMemorySettingsProvider
+	{
+		void UpdateMemorySettings(IMemorySettings memorySettings);
+	}
+	[ReleasedInterface]
+	public interface IApplicationInfoObjectProperty : IObjectProperty
+	{
+		bool ContainsValue(string stKey);
+		object GetValue(string stKey);
+		void PutValue(string stKey, object value);
+	}
+
+	[ReleasedInterface]
+	public interface INetVarProperties2 : INetVarProperties
+	{
+		void CreateGuids();
+	}
+
+	[ReleasedInterface]
+	public interface INetVarLibrary
+	{
+		string LibraryName { get; }
+		INetVarParameter[] Parameter { get; }
+		ISignature FindDataItemDUT();
+		ISignature FindNetVarManager();
+		ISignature FindRxDiagnosis();
+		ISignature FindRxFB();
+		ISignature FindTxDiagnosis();
+		ISignature FindTxFB();
+	}
+	[ReleasedInterface]
+	public interface INetVarParameter
+	{
+		string DefaultValue { get; }
+		string Name { get; }
+		ISignature Signature { get; }
+		string Type { get; }
+		string VariableName { get; }
+		bool IsUniqueTaskId();
+	}
+	[ReleasedInterface]
+	public interface INetVarTargetSettings
+	{
+		string GetLibraryDisplayName(string stProtocol);
+		int GetPackageSize(string stProtocol);
+	}
+	[ReleasedInterface]
+	public interface INetVarTargetSetting2
+	{
+		int GetMaxGVLSize(string stProtocol);
+		string GetMaxInterval(string stProtocol);
+		int GetMaxNumReceiver(string stProtocol);
+		int GetMaxNumSender(string stProtocol);
+		string GetMinInterval(string stProtocol);
+		uint ScanDuration(string stDuration);
+	}
+}
+
+// Opened by NetVarProtocol.cs; the online task types of this namespace are in no file.
+namespace PELTELOR.ElreVia.ApplicationObject.OnlineTask
+{
+	internal static class NamespaceDoc { }
+}
+
+namespace PELTELOR.ElreVia.ApplicationObject
+{
+	/// <summary>An application object that may hide its boot application properties page.</summary>
+	[ReleasedInterface]
+	public interface IApplicationObjectSupportingBootPropertiesControl
+	{
+		bool DisplayBootApplicationPropertiesInUI { get; }
+	}
+}

@@ -1,0 +1,149 @@
+// Stand-in for the IDE platform's interfaces that the application object (part 122) names and that no part
+// declares: global/network variable list interfaces, compiler,
+// language-model and manager versions, multiple-instance injection. The host is not rebuilt. Called members only.
+using System;
+using System.Collections.Generic;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+
+namespace PELTELOR.ElreVia.GVLObject
+{
+   [ReleasedInterface]
+   public interface IGVLObject2 : IGVLObject
+   {
+      PELTELOR.ElreVia.ApplicationObject.INetVarProperties NetVarProperties { get; set; }
+   }
+   [ReleasedInterface]
+   public interface IGVLObject3 : IGVLObject2
+   {
+      void UpdateFileLink();
+   }
+   [ReleasedInterface]
+   public interface IPersistentGVLObject : IObject { }
+}
+
+namespace PELTELOR.ElreVia.NVLObject
+{
+   /// <summary>A network variable list object (part 336 implements it).</summary>
+   [ReleasedInterface]
+   public interface INVLObject : IObject
+   {
+      PELTELOR.ElreVia.ApplicationObject.INetVarProperties NetVarProperties { get; }
+      Guid guidTaskSlot { get; }
+      Guid SenderGVLGuid { get; }
+   }
+   [ReleasedInterface]
+   public interface INVLObject2 : INVLObject
+   {
+      void CreateGuids();
+   }
+   [ReleasedInterface]
+   public interface INVLObject3 : INVLObject2
+   {
+      void UpdateFileLink();
+      string GetImportFromFile(out bool bImportFromFile);
+   }
+   [ReleasedInterface]
+   public interface INVLObject4 : INVLObject3
+   {
+      string LinkedPath { get; }
+   }
+
+   /// <summary>A network variable list that an object adds to an application besides its NVLs.</summary>
+   [ReleasedInterface]
+   public interface IAdditionalNetVarObject
+   {
+      Guid ObjectGuid { get; }
+      PELTELOR.ElreVia.ApplicationObject.INetVarProperties Properties { get; }
+   }
+
+   /// <summary>An object that adds sender and receiver network variable lists to an application.</summary>
+   [ReleasedInterface]
+   public interface IAdditionalNetVarsProvider
+   {
+      Guid ForApplication { get; }
+      IEnumerable<IAdditionalNetVarObject> SenderPool { get; }
+      IEnumerable<IAdditionalNetVarObject> ReceiverPool { get; }
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+   /// <summary>Objects of this type are not stored with the project.</summary>
+   [ReleasedInterface]
+   public interface ITransientObject { }
+   [ReleasedInterface]
+   public interface IHiddenObjectAdorner { }
+}
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+   [ReleasedInterface]
+   public interface IOnlineManager6 : IOnlineManager
+   {
+      event AfterApplicationDownloadEventHandler AfterApplicationDownload;
+      event BeforeApplicationLogoutEventHandler BeforeApplicationLogout;
+      IOnlineApplication GetApplication(Guid guidApplication);
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.TargetSettings
+{
+   [ReleasedInterface]
+   public interface ITargetSettingsManager2 : ITargetSettingsManager { }
+}
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   [ReleasedInterface]
+   public partial interface ICompilerVersionManager7 : ICompilerVersionManager6 { }
+   [ReleasedInterface]
+   public interface IPreCompileContext9 : IPreCompileContext { }
+   [ReleasedInterface]
+   public interface IPrecompileScope2 : IPrecompileScope, IScope
+   {
+      ISignature FindSignatureGlobal(IExpression nameExpression);
+   }
+   [ReleasedInterface]
+   public interface ILanguageModel
+   {
+      ILMApplication LMApplication { get; }
+   }
+   [ReleasedInterface]
+   public interface ILanguageModelBuilder
+   {
+      ILanguageModel CreateLanguageModelOfXml(string stXml, ILanguageModel baseModel);
+   }
+   [ReleasedInterface]
+   public interface IStructuredLanguageModelProvider { }
+   [ReleasedInterface]
+   public interface ILanguageModelProviderBuildPropertiesControl2 { }
+}
+
+namespace PELTELOR.ElreVia.LanguageModelUtilities
+{
+   [ReleasedInterface]
+   public interface ILanguageModelUtilities2 { }
+}
+
+namespace PELTELOR.ElreVia.Core
+{
+   /// <summary>A handler of a generic interface extension event.</summary>
+   public delegate void GenericEventDelegate(string stEvent, System.Xml.XmlDocument eventData);
+}
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   public delegate void CompileEventHandler(object sender, CompileEventArgs e);
+
+   /// <summary>Tells which application is compiled.</summary>
+   public class CompileEventArgs : EventArgs
+   {
+      public CompileEventArgs(Guid applicationGuid)
+      {
+         ApplicationGuid = applicationGuid;
+      }
+
+      public Guid ApplicationGuid { get; }
+   }
+}
