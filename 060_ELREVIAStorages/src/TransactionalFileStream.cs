@@ -1,7 +1,7 @@
 using System;
 using System.IO;
-using _3S.ElreVia.PInvoke;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.PInvoke;
+using PELTELOR.ElreVia.Utilities;
 using ELREVIA.ProjectFormat;
 using FileAttributes = System.IO.FileAttributes;
 

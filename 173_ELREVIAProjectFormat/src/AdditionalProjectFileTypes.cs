@@ -1,7 +1,7 @@
 namespace ELREVIA.ProjectFormat
 {
-  using _3S.ElreVia.Core;
-  using _3S.ElreVia.Core.Components;
+  using PELTELOR.ElreVia.Core;
+  using PELTELOR.ElreVia.Core.Components;
 
   /// <summary>
   /// The two kinds of extra files kept with a project.

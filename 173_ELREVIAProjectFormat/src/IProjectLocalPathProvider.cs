@@ -1,7 +1,7 @@
 namespace ELREVIA.ProjectFormat
 {
   using System;
-  using _3S.ElreVia.Core.Components;
+  using PELTELOR.ElreVia.Core.Components;
   /// <summary>
   /// Maps a storage url to a path on the local file system.
   /// </summary>

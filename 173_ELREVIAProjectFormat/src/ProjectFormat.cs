@@ -3,10 +3,10 @@ namespace ELREVIA.ProjectFormat
   using System;
   using System.Collections.Generic;
   using System.IO;
-  using _3S.ElreVia.Core;
-  using _3S.ElreVia.Core.Components;
-  using _3S.ElreVia.Core.ComponentModel;
-  using _3S.ElreVia.Core.Objects;
+  using PELTELOR.ElreVia.Core;
+  using PELTELOR.ElreVia.Core.Components;
+  using PELTELOR.ElreVia.Core.ComponentModel;
+  using PELTELOR.ElreVia.Core.Objects;
   using ELREVIA.ProjectFormat.ProjectContext;
   using ELREVIA.ProjectFormat.Engine;
 

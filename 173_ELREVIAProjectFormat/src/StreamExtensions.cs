@@ -4,7 +4,7 @@ namespace ELREVIA.ProjectFormat
   using System.Collections.Generic;
   using System.IO;
   using System.Linq;
-  using _3S.ElreVia.Core.Components;
+  using PELTELOR.ElreVia.Core.Components;
 
   public enum FileEntryType
   {

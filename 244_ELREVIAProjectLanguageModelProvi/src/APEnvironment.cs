@@ -1,12 +1,12 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
 using ELREVIA.ProjectFormat.SideCar;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.ObjectManagerUtilities;
-using _3S.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.Core.TargetSettings;
 
 namespace ELREVIA.ProjectLanguageModelProvider
 {

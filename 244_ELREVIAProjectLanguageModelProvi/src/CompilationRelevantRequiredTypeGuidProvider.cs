@@ -3,13 +3,13 @@ using System.Collections.Generic;
 
 using ELREVIA.InstallerIntegration;
 
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Device;
 
-using ObjectManagerUtilities;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.TargetSettings;
+using _3S.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.TargetSettings;
 
 namespace ELREVIA.ProjectLanguageModelProvider
 {

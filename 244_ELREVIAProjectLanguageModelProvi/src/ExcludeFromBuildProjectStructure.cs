@@ -1,9 +1,9 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Utilities;
-using ObjectManagerUtilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.ObjectManagerUtilities;
 
 namespace ELREVIA.ProjectLanguageModelProvider
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 
 namespace ELREVIA.ProjectLanguageModelProvider
 {

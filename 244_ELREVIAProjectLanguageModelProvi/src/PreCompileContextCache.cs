@@ -2,14 +2,15 @@ using System;
 using System.IO;
 using System.IO.Compression;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Utilities;
 using ELREVIA.ProjectFormat;
+using ELREVIA.AuthZipArchive;
 
-using ObjectManagerUtilities;
+using _3S.ElreVia.ObjectManagerUtilities;
 
 namespace ELREVIA.ProjectLanguageModelProvider
 {

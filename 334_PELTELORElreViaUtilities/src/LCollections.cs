@@ -30,6 +30,16 @@ namespace PELTELOR.ElreVia.Utilities
    public class LHashSet<T> : HashSet<T>
    {
       public LHashSet() { }
+      public LHashSet(IEnumerable<T> collection) : base(collection) { }
+   }
+
+   /// <summary>
+   /// The platform's queue type.
+   /// </summary>
+   public class LQueue<T> : Queue<T>
+   {
+      public LQueue() { }
+      public LQueue(IEnumerable<T> collection) : base(collection) { }
    }
 
    /// <summary>
@@ -65,6 +75,15 @@ namespace PELTELOR.ElreVia.Utilities
       public static LList<T> ToLList<T>(this IEnumerable<T> items)
       {
          return new LList<T>(items);
+      }
+
+      /// <summary>
+      /// Adds the entries of another dictionary; an existing key takes the new value.
+      /// </summary>
+      public static void AddRange<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, IEnumerable<KeyValuePair<TKey, TValue>> entries)
+      {
+         foreach (KeyValuePair<TKey, TValue> entry in entries)
+            dictionary[entry.Key] = entry.Value;
       }
    }
 }

@@ -61,5 +61,70 @@ namespace PELTELOR.ElreVia.Utilities
             return false;
          }
       }
+
+      /// <summary>
+      /// Creates the directory and its missing parents; an existing directory is no error.
+      /// </summary>
+      public static void CreateDirectory(string stPath)
+      {
+         CreateDirectory(stPath, true, false);
+      }
+
+      /// <summary>
+      /// Creates the directory; an existing directory is no error.
+      /// </summary>
+      public static void CreateDirectory(string stPath, bool bCreateParentDirectories)
+      {
+         CreateDirectory(stPath, bCreateParentDirectories, false);
+      }
+
+      /// <summary>
+      /// Deletes the directory (with bRecursive its contents too); with bChangePermissions read-only
+      /// files are made writable first.
+      /// </summary>
+      public static void Delete(string stPath, bool bRecursive, bool bChangePermissions = false)
+      {
+         string stPlainPath = LongPathUtils.RemoveLongPathPrefix(LongPathUtils.NormalizeLongPath(stPath, "path"));
+         if (bChangePermissions)
+         {
+            foreach (string stFile in EnumerateFiles(stPlainPath, null, bRecursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly))
+            {
+               LongPathUtils.SetReadWrite(stFile, LongPathUtils.NormalizeLongPath(stFile, "path"));
+            }
+         }
+         Directory.Delete(stPlainPath, bRecursive);
+      }
+
+      /// <summary>
+      /// Lists the subdirectories matching the pattern (null: all).
+      /// </summary>
+      public static System.Collections.Generic.IEnumerable<string> EnumerateDirectories(string stPath, string stSearchPattern, SearchOption searchOption)
+      {
+         return Directory.EnumerateDirectories(LongPathUtils.RemoveLongPathPrefix(LongPathUtils.NormalizeLongPath(stPath, "path")), stSearchPattern ?? "*", searchOption);
+      }
+
+      /// <summary>
+      /// Lists the files matching the pattern (null: all).
+      /// </summary>
+      public static System.Collections.Generic.IEnumerable<string> EnumerateFiles(string stPath, string stSearchPattern, SearchOption searchOption)
+      {
+         return Directory.EnumerateFiles(LongPathUtils.RemoveLongPathPrefix(LongPathUtils.NormalizeLongPath(stPath, "path")), stSearchPattern ?? "*", searchOption);
+      }
+
+      /// <summary>
+      /// Lists the files and subdirectories matching the pattern (null: all).
+      /// </summary>
+      public static System.Collections.Generic.IEnumerable<string> EnumerateFileSystemEntries(string stPath, string stSearchPattern, SearchOption searchOption)
+      {
+         return Directory.EnumerateFileSystemEntries(LongPathUtils.RemoveLongPathPrefix(LongPathUtils.NormalizeLongPath(stPath, "path")), stSearchPattern ?? "*", searchOption);
+      }
+
+      /// <summary>
+      /// Gets the attributes of the directory.
+      /// </summary>
+      public static FileAttributes GetAttributes(string stPath)
+      {
+         return LongPathFile.GetAttributes(stPath);
+      }
    }
 }

@@ -124,7 +124,7 @@ namespace PELTELOR.ElreVia.Core.Options
    }
 
    [ReleasedInterface]
-   public interface IFeatureSettingsManager
+   public partial interface IFeatureSettingsManager
    {
    }
 

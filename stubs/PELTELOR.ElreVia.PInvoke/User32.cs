@@ -15,7 +15,7 @@ namespace PELTELOR.ElreVia.PInvoke
         WM_UNDO = 0x0304,
     }
 
-    public static class User32
+    public static partial class User32
     {
         /// <summary>The window of the control that has the keyboard focus, or zero.</summary>
         public static IntPtr GetFocus()

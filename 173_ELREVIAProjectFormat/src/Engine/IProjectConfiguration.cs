@@ -1,9 +1,9 @@
 namespace ELREVIA.ProjectFormat.Engine
 {
   using System;
-  using _3S.ElreVia.Core;
-  using _3S.ElreVia.Core.Components;
-  using _3S.ElreVia.Core.Objects;
+  using PELTELOR.ElreVia.Core;
+  using PELTELOR.ElreVia.Core.Components;
+  using PELTELOR.ElreVia.Core.Objects;
 
   /// <summary>
   /// Where a project lives and the attribute guids it is opened or created with.

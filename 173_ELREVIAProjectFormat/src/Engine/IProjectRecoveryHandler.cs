@@ -1,6 +1,6 @@
 namespace ELREVIA.ProjectFormat.Engine
 {
-  using _3S.ElreVia.Core.Components;
+  using PELTELOR.ElreVia.Core.Components;
 
   /// <summary>
   /// Saves or clears recovery data kept in UnsavedDataDirectory. The flag tells whether the project
@@ -10,7 +10,7 @@ namespace ELREVIA.ProjectFormat.Engine
   public interface IProjectRecoveryHandler
   {
     string UnsavedDataDirectory { get; set; }
-    void SaveRecoveryInformation(_3S.ElreVia.Core.IProject project);
+    void SaveRecoveryInformation(PELTELOR.ElreVia.Core.IProject project);
     void ClearRecoveryInformation(bool bProjectClosed);
   }
 }

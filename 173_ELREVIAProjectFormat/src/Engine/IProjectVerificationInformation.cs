@@ -2,7 +2,7 @@ namespace ELREVIA.ProjectFormat.Engine
 {
   using System;
   using System.Security.Cryptography.X509Certificates;
-  using _3S.ElreVia.Core.Components;
+  using PELTELOR.ElreVia.Core.Components;
 
   /// <summary>
   /// Filled in while a project is verified: the name, certificates and UTC timestamp.

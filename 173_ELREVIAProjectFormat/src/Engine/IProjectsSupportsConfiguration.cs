@@ -1,7 +1,7 @@
 namespace ELREVIA.ProjectFormat.Engine
 {
-  using _3S.ElreVia.Core;
-  using _3S.ElreVia.Core.Components;
+  using PELTELOR.ElreVia.Core;
+  using PELTELOR.ElreVia.Core.Components;
 
   /// <summary>
   /// Opens or creates a project described by a configuration.

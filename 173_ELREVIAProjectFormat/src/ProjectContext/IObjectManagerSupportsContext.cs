@@ -1,7 +1,7 @@
 namespace ELREVIA.ProjectFormat.ProjectContext
 {
-  using _3S.ElreVia.Core.Components;
-  using _3S.ElreVia.Core.Objects;
+  using PELTELOR.ElreVia.Core.Components;
+  using PELTELOR.ElreVia.Core.Objects;
   using ELREVIA.ProjectFormat.Engine;
 
   /// <summary>

@@ -20,7 +20,11 @@ namespace PELTELOR.ElreVia.Core.Objects
       Deep,
       Never,
       NewId,
-      CopyById
+      CopyById,
+      Ignore,
+      None,
+      Shallow,
+      Value
    }
 
    /// <summary>

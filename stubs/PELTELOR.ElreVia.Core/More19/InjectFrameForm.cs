@@ -10,5 +10,6 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
    [AttributeUsage(AttributeTargets.Property)]
    public sealed class InjectFrameFormAttribute : Attribute
    {
+      public bool Optional { get; set; }
    }
 }

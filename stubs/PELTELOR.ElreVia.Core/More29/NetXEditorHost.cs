@@ -10,7 +10,8 @@ namespace PELTELOR.ElreVia.Core.Objects
 
    public enum PSChangeAction
    {
-      Insert
+      Insert,
+      Delete
    }
 
    public partial interface IProjectStructure

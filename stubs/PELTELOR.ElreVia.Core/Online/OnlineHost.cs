@@ -129,7 +129,7 @@ namespace PELTELOR.ElreVia.Core.Online
 
    public enum UploadProgress { }
 
-   public enum SyncOnlineFileTiming { }
+   public enum SyncOnlineFileTiming { Unknown, RightAfterApplicationDownloaded }
 
    public class TargetInformation { }
 
