@@ -58,5 +58,8 @@ namespace PELTELOR.ElreVia.ProjectInfoObject
 
         /// <summary>Sets the four parts from text such as "3.5.1.0".</summary>
         void FromString(string stVersion);
+
+        /// <summary>Sets the four parts from the version.</summary>
+        void FromVersion(Version version);
     }
 }

@@ -39,7 +39,7 @@ namespace PELTELOR.ElreVia.ExternalFileObject
 		{
 			if (mos == null)
 				throw new ArgumentNullException("mos");
-			Exception cRes = APEnvironment.Engine.CheckObjectAccess(mos.ProjectHandle, mos.ObjectGuid, ObjectPermissionKind.ObjectView);
+			Exception cRes = APEnvironment.Engine.CheckObjectAccess(mos.ProjectHandle, mos.ObjectGuid, ObjectPermissionKind.View);
 			if (cRes != null)
 			{
 				APEnvironment.MessageService.Error(cRes.Message, "CheckObjectAccess");

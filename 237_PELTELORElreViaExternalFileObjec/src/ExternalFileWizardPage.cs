@@ -59,23 +59,23 @@ namespace PELTELOR.ElreVia.ExternalFileObject
 		public ReferenceMode ReferenceMode
 		{
 			// Exactly one mode button is expected to be checked; if none is, debug builds assert
-			// and release builds fall back to Link.
+			// and release builds fall back to Local.
 			get
 			{
 				if (_linkRadioButton.Checked)
 				{
-					return ReferenceMode.Link;
+					return ReferenceMode.Local;
 				}
 				if (_linkAndEmbedRadioButton.Checked)
 				{
-					return ReferenceMode.LinkAndEmbed;
+					return ReferenceMode.EmbeddedAutoUpdate;
 				}
 				if (_embedRadioButton.Checked)
 				{
-					return ReferenceMode.Embed;
+					return ReferenceMode.EmbeddedFrozen;
 				}
 				System.Diagnostics.Debug.Fail("Unknown ReferenceMode.");
-				return ReferenceMode.Link;
+				return ReferenceMode.Local;
 			}
 
 			// Each case sets all three buttons explicitly, so the result does not depend on which
@@ -84,17 +84,17 @@ namespace PELTELOR.ElreVia.ExternalFileObject
 			{
 				switch (value)
 				{
-					case ReferenceMode.Link:
+					case ReferenceMode.Local:
 						_linkRadioButton.Checked = true;
 						_linkAndEmbedRadioButton.Checked = false;
 						_embedRadioButton.Checked = false;
 						break;
-					case ReferenceMode.LinkAndEmbed:
+					case ReferenceMode.EmbeddedAutoUpdate:
 						_linkRadioButton.Checked = false;
 						_linkAndEmbedRadioButton.Checked = true;
 						_embedRadioButton.Checked = false;
 						break;
-					case ReferenceMode.Embed:
+					case ReferenceMode.EmbeddedFrozen:
 						_linkRadioButton.Checked = false;
 						_linkAndEmbedRadioButton.Checked = false;
 						_embedRadioButton.Checked = true;
@@ -113,45 +113,45 @@ namespace PELTELOR.ElreVia.ExternalFileObject
 		{
 			get
 			{
-				// Reload behaviour applies only to a linked and embedded file; Link and Embed
-				// always report NoReload whatever the reload buttons show.
-				if (ReferenceMode == ReferenceMode.LinkAndEmbed)
+				// Reload behaviour applies only to a linked and embedded file; Local and EmbeddedFrozen
+				// always report Nothing whatever the reload buttons show.
+				if (ReferenceMode == ReferenceMode.EmbeddedAutoUpdate)
 				{
 					if (_autoReloadRadioButton.Checked)
 					{
-						return AutoUpdateMode.AutoReload;
+						return AutoUpdateMode.Auto;
 					}
 					if (_promptReloadRadioButton.Checked)
 					{
-						return AutoUpdateMode.PromtReload;
+						return AutoUpdateMode.Prompt;
 					}
 					if (_noReloadRadioButton.Checked)
 					{
-						return AutoUpdateMode.NoReload;
+						return AutoUpdateMode.Nothing;
 					}
 					System.Diagnostics.Debug.Fail("Unknown AutoUpdateMode.");
-					// PromtReload is also the designer default.
-					return AutoUpdateMode.PromtReload;
+					// Prompt is also the designer default.
+					return AutoUpdateMode.Prompt;
 				}
-				return AutoUpdateMode.NoReload;
+				return AutoUpdateMode.Nothing;
 			}
 			// This does not switch the reference mode, so a value set while the mode is not
-			// LinkAndEmbed reads back as NoReload.
+			// EmbeddedAutoUpdate reads back as Nothing.
 			internal set
 			{
 				switch (value)
 				{
-					case AutoUpdateMode.AutoReload:
+					case AutoUpdateMode.Auto:
 						_autoReloadRadioButton.Checked = true;
 						_promptReloadRadioButton.Checked = false;
 						_noReloadRadioButton.Checked = false;
 						break;
-					case AutoUpdateMode.PromtReload:
+					case AutoUpdateMode.Prompt:
 						_autoReloadRadioButton.Checked = false;
 						_promptReloadRadioButton.Checked = true;
 						_noReloadRadioButton.Checked = false;
 						break;
-					case AutoUpdateMode.NoReload:
+					case AutoUpdateMode.Nothing:
 						_autoReloadRadioButton.Checked = false;
 						_promptReloadRadioButton.Checked = false;
 						_noReloadRadioButton.Checked = true;
@@ -213,7 +213,7 @@ namespace PELTELOR.ElreVia.ExternalFileObject
 		{
 			base.OnLoad(e);
 			// Runs before the download defaults so the group and button states match the designer
-			// defaults: Link mode and an empty path.
+			// defaults: Local mode and an empty path.
 			UpdateControlStates();
 
 			#region OnlineDownload

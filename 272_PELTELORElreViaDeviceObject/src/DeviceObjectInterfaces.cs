@@ -7,10 +7,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IParameter : IDataElement6
 	{
+		long Id { get; }
 	}
 
 	[ReleasedInterface]
-	public interface IParameterSet
+	public interface IParameterSet : System.Collections.IEnumerable
 	{
 		IParameter GetParameter(long lParameterId);
 
@@ -100,6 +101,23 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IIoModuleIterator
 	{
+		IIoModule Current { get; }
+	}
+
+	/// <summary>A module of the I/O tree, as the module iterator hands it out.</summary>
+	[ReleasedInterface]
+	public interface IIoModule
+	{
+		IIoModuleEditorHelper CreateEditorHelper();
+	}
+
+	/// <summary>Edits a module's connector on a copy of its device object; Save stores it.</summary>
+	[ReleasedInterface]
+	public interface IIoModuleEditorHelper : System.IDisposable
+	{
+		IConnector GetConnector(bool bToModify);
+
+		void Save(bool bCommit, object editor);
 	}
 
 	[ReleasedInterface]
@@ -137,6 +155,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 	public interface IEnumerationDataElement : IDataElement
 	{
 		IEnumerationValue[] EnumerationValues { get; }
+
+		string GetValueForEnumeration(IEnumerationValue enumValue);
 	}
 }
 

@@ -65,6 +65,36 @@ namespace PELTELOR.ElreVia.Utilities
          File.SetLastAccessTime(stPath, timestamp);
       }
 
+      public static DateTime GetCreationTimeUtc(string stPath)
+      {
+         return File.GetCreationTimeUtc(stPath);
+      }
+
+      public static DateTime GetLastAccessTimeUtc(string stPath)
+      {
+         return File.GetLastAccessTimeUtc(stPath);
+      }
+
+      public static DateTime GetLastWriteTimeUtc(string stPath)
+      {
+         return File.GetLastWriteTimeUtc(stPath);
+      }
+
+      public static void SetCreationTimeUtc(string stPath, DateTime timestamp)
+      {
+         File.SetCreationTimeUtc(stPath, timestamp);
+      }
+
+      public static void SetLastAccessTimeUtc(string stPath, DateTime timestamp)
+      {
+         File.SetLastAccessTimeUtc(stPath, timestamp);
+      }
+
+      public static void SetLastWriteTimeUtc(string stPath, DateTime timestamp)
+      {
+         File.SetLastWriteTimeUtc(stPath, timestamp);
+      }
+
       public static void SetCreationTime(string stPath, DateTime timestamp)
       {
          File.SetCreationTime(stPath, timestamp);
@@ -74,6 +104,16 @@ namespace PELTELOR.ElreVia.Utilities
       {
          using (StreamReader reader = new StreamReader(OpenRead(stPath)))
             return reader.ReadToEnd();
+      }
+
+      public static byte[] ReadAllBytes(string stPath)
+      {
+         using (var stream = OpenRead(stPath))
+         using (var memory = new MemoryStream())
+         {
+            stream.CopyTo(memory);
+            return memory.ToArray();
+         }
       }
 
       public static string[] ReadAllLines(string stPath)
@@ -98,6 +138,21 @@ namespace PELTELOR.ElreVia.Utilities
       public static void Copy(string stSourcePath, string stDestPath, bool bOverwrite)
       {
          File.Copy(stSourcePath, stDestPath, bOverwrite);
+      }
+
+      public static void Copy(string stSourcePath, string stDestPath)
+      {
+         File.Copy(stSourcePath, stDestPath);
+      }
+
+      public static void Move(string stSourcePath, string stDestPath)
+      {
+         File.Move(stSourcePath, stDestPath);
+      }
+
+      public static System.Collections.Generic.IEnumerable<string> ReadLines(string stPath)
+      {
+         return ReadAllLines(stPath);
       }
 
       /// <summary>

@@ -24,6 +24,11 @@ namespace PELTELOR.ElreVia.Utilities
       {
       }
 
+      public AuthFileStream(string stPath, FileMode mode, FileAccess access, FileShare share, bool bSkipAuthentication)
+         : this(stPath, mode, access, share, 4096, FileOptions.None, bSkipAuthentication)
+      {
+      }
+
       public AuthFileStream(string stPath, FileMode mode, FileAccess access, FileShare share, int bufferSize, FileOptions options, bool bSkipAuthentication)
          : base(Checked(stPath, mode, access, share, bSkipAuthentication), mode, access, share, bufferSize, options)
       {

@@ -19,6 +19,25 @@ namespace PELTELOR.ElreVia.Utilities
 		{
 			return ((ulValue >> nBit) & 1UL) != 0;
 		}
+
+		public static byte LoByte(ushort usValue) => (byte)(usValue & 0xFF);
+
+		public static byte HiByte(ushort usValue) => (byte)(usValue >> 8);
+
+		public static ushort LoWord(uint uiValue) => (ushort)(uiValue & 0xFFFF);
+
+		public static ushort HiWord(uint uiValue) => (ushort)(uiValue >> 16);
+
+		/// <summary>Reverses the byte order of the value (the hex file writes big-endian targets with it).</summary>
+		public static void Swap(ref ushort usValue)
+		{
+			usValue = (ushort)((usValue << 8) | (usValue >> 8));
+		}
+
+		public static void Swap(ref uint uiValue)
+		{
+			uiValue = (uiValue << 24) | ((uiValue & 0xFF00) << 8) | ((uiValue >> 8) & 0xFF00) | (uiValue >> 24);
+		}
 	}
 
 	/// <summary>
@@ -42,6 +61,12 @@ namespace PELTELOR.ElreVia.Utilities
 
 		[FieldOffset(4)]
 		public int m_int1;
+
+		[FieldOffset(0)]
+		public ulong m_ulong;
+
+		[FieldOffset(4)]
+		public ushort m_ushort2;
 
 		/// <summary>A union with all bits zero.</summary>
 		public static Int64Union Empty()

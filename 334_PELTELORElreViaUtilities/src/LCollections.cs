@@ -78,12 +78,12 @@ namespace PELTELOR.ElreVia.Utilities
       }
 
       /// <summary>
-      /// Adds the entries of another dictionary; an existing key takes the new value.
+      /// Adds the items to the collection (a list, or a dictionary taking the entries of another).
       /// </summary>
-      public static void AddRange<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, IEnumerable<KeyValuePair<TKey, TValue>> entries)
+      public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
       {
-         foreach (KeyValuePair<TKey, TValue> entry in entries)
-            dictionary[entry.Key] = entry.Value;
+         foreach (T item in items)
+            collection.Add(item);
       }
    }
 }

@@ -126,5 +126,63 @@ namespace PELTELOR.ElreVia.Utilities
       {
          return LongPathFile.GetAttributes(stPath);
       }
+
+      /// <summary>
+      /// Deletes the directory like the three-argument form; with bIgnoreMissing a directory that is not there is
+      /// no error, with bIgnoreErrors a failed delete is not thrown.
+      /// </summary>
+      public static void Delete(string stPath, bool bRecursive, bool bChangePermissions, bool bIgnoreMissing, bool bIgnoreErrors)
+      {
+         if (bIgnoreMissing && !Exists(stPath))
+         {
+            return;
+         }
+         try
+         {
+            Delete(stPath, bRecursive, bChangePermissions);
+         }
+         catch (IOException) when (bIgnoreErrors)
+         {
+         }
+      }
+
+      /// <summary>
+      /// The files matching the pattern (null: all).
+      /// </summary>
+      public static string[] GetFiles(string stPath, string stSearchPattern, SearchOption searchOption)
+      {
+         return System.Linq.Enumerable.ToArray(EnumerateFiles(stPath, stSearchPattern, searchOption));
+      }
+
+      /// <summary>
+      /// The subdirectories matching the pattern (null: all).
+      /// </summary>
+      public static string[] GetDirectories(string stPath, string stSearchPattern, SearchOption searchOption)
+      {
+         return System.Linq.Enumerable.ToArray(EnumerateDirectories(stPath, stSearchPattern, searchOption));
+      }
+
+      /// <summary>
+      /// The files and subdirectories matching the pattern (null: all).
+      /// </summary>
+      public static string[] GetFileSystemEntries(string stPath, string stSearchPattern, SearchOption searchOption)
+      {
+         return System.Linq.Enumerable.ToArray(EnumerateFileSystemEntries(stPath, stSearchPattern, searchOption));
+      }
+
+      public static void SetCreationTime(string stPath, System.DateTime timestamp)
+      {
+         Directory.SetCreationTime(LongPathUtils.RemoveLongPathPrefix(LongPathUtils.NormalizeLongPath(stPath, "path")), timestamp);
+      }
+
+      public static void SetLastAccessTime(string stPath, System.DateTime timestamp)
+      {
+         Directory.SetLastAccessTime(LongPathUtils.RemoveLongPathPrefix(LongPathUtils.NormalizeLongPath(stPath, "path")), timestamp);
+      }
+
+      public static void SetLastWriteTime(string stPath, System.DateTime timestamp)
+      {
+         Directory.SetLastWriteTime(LongPathUtils.RemoveLongPathPrefix(LongPathUtils.NormalizeLongPath(stPath, "path")), timestamp);
+      }
    }
 }

@@ -4,7 +4,7 @@ using System.IO;
 
 using System.Security.Cryptography.X509Certificates;
 
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace _3S.ElreVia.PackageManagement
 {

@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using System.Collections.Generic;
 using System.Globalization;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace _3S.ElreVia.PackageManagement
 {

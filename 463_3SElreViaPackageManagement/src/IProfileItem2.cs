@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace _3S.ElreVia.PackageManagement
 {
@@ -18,7 +18,7 @@ namespace _3S.ElreVia.PackageManagement
     /// Yes, if the file is newer than the cached file or not cached at all:<br/>
     /// "NonVersion Part#ServicePack[#VersionPart]#[ServerPath]"
     /// </remarks>
-    [_3S.ElreVia.Core.Components.ReleasedInterfaceAttribute("3.5.7.0")]
+    [PELTELOR.ElreVia.Core.Components.ReleasedInterfaceAttribute("3.5.7.0")]
     public interface IProfileItem2 : IProfileItem, IFileBasedItem, IItem
     {
         /// <summary>

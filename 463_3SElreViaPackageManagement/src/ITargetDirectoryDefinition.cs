@@ -1,11 +1,11 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace _3S.ElreVia.PackageManagement
 {
     /// <summary>
     /// Definition of a user-defined target directory.
     /// </summary>
-    [_3S.ElreVia.Core.Components.ReleasedInterfaceAttribute("3.5.9.0")]
+    [PELTELOR.ElreVia.Core.Components.ReleasedInterfaceAttribute("3.5.9.0")]
     public interface ITargetDirectoryDefinition
     {
         /// <summary>

@@ -1,10 +1,10 @@
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ApplicationObject;
 using System.Collections.Generic;
-using _3S.ElreVia.PlcLogicObject;
+using PELTELOR.ElreVia.PlcLogicObject;
 using System;
 
 namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin
@@ -16,12 +16,12 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin
         /// not run while the class itself loads.
         /// </summary>
         static readonly Lazy<DependencyBag> s_bag = new Lazy<DependencyBag>(() => new DependencyBag());
-        public static _3S.ElreVia.Core.Objects.IObjectManager13 ObjectMgr => s_bag.Value.ObjectMgrProvider.Value;
-        public static _3S.ElreVia.Core.IEngine5 Engine => s_bag.Value.EngineProvider.Value;
+        public static PELTELOR.ElreVia.Core.Objects.IObjectManager13 ObjectMgr => s_bag.Value.ObjectMgrProvider.Value;
+        public static PELTELOR.ElreVia.Core.IEngine5 Engine => s_bag.Value.EngineProvider.Value;
         public static Lanrovel.PlcDesigner.Utilities.Contracts.ILanrovelUtilities LanrovelUtilities => s_bag.Value.LanrovelUtilities.Value; 
-        public static _3S.ElreVia.Core.Online.IOnlineManager OnlineMgr => s_bag.Value.OnlineMgrProvider.Value;
-        public static _3S.ElreVia.Core.Messages.IMessageStorage2 MessageStorage => s_bag.Value.MessageStorageProvider.Value;
-        public static _3S.ElreVia.Core.LanguageModel.ILanguageModelManager12 LanguageModelMgr => s_bag.Value.LanguageModelMgrProvider.Value;
+        public static PELTELOR.ElreVia.Core.Online.IOnlineManager OnlineMgr => s_bag.Value.OnlineMgrProvider.Value;
+        public static PELTELOR.ElreVia.Core.Messages.IMessageStorage2 MessageStorage => s_bag.Value.MessageStorageProvider.Value;
+        public static PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21 LanguageModelMgr => s_bag.Value.LanguageModelMgrProvider.Value;
     }
 
     /// <summary>
@@ -330,7 +330,7 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin
                         for (int i = 0; i < adapter.Modules.Length; i++)
                         {
                             // Each module guid is resolved in the container's own project.
-                            IDeviceObject slice = (IDeviceObject)_3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(iOContainer.MetaObject.ProjectHandle, adapter.Modules[i]).Object;
+                            IDeviceObject slice = (IDeviceObject)PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(iOContainer.MetaObject.ProjectHandle, adapter.Modules[i]).Object;
                             if ((slice.DeviceIdentification.Type == DEVICE_TYPE_ID_SLICE) && !slice.Disable)
                             {
                                 slices.Add(slice);
@@ -355,12 +355,12 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin
             // any further applications are ignored.
             foreach (Guid guidChild in plc.MetaObject.SubObjectGuids)
             {
-                IMetaObject moChild = _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(nProjectHandle, guidChild);
+                IMetaObject moChild = PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(nProjectHandle, guidChild);
                 if (moChild.Object is IPlcLogicObject)
                 {
                     foreach (Guid guidAppl in moChild.SubObjectGuids)
                     {
-                        IMetaObject moAPp = _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(nProjectHandle, guidAppl);
+                        IMetaObject moAPp = PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(nProjectHandle, guidAppl);
                         if (moAPp.Object is IApplicationObject)
                         {
                             return (IApplicationObject)moAPp.Object;

@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Util;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Util;
 
 namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin
 {
@@ -18,14 +18,14 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin
         }
 
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<_3S.ElreVia.Core.IEngine5> EngineProvider
+        public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.IEngine5> EngineProvider
         {
             get;
             private set;
         }
 
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<_3S.ElreVia.Core.Objects.IObjectManager13> ObjectMgrProvider
+        public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Objects.IObjectManager13> ObjectMgrProvider
         {
             get;
             private set;
@@ -43,21 +43,21 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin
         }
 
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<_3S.ElreVia.Core.Online.IOnlineManager> OnlineMgrProvider
+        public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Online.IOnlineManager> OnlineMgrProvider
         {
             get;
             private set;
         }
 
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<_3S.ElreVia.Core.Messages.IMessageStorage2> MessageStorageProvider
+        public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Messages.IMessageStorage2> MessageStorageProvider
         {
             get;
             private set;
         }
 
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<_3S.ElreVia.Core.LanguageModel.ILanguageModelManager12> LanguageModelMgrProvider
+        public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21> LanguageModelMgrProvider
         {
             get;
             private set;

@@ -1,16 +1,16 @@
 using System;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using System.Diagnostics;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 using Lanrovel.PlcDesigner.BackPlaneBus.Contracts;
 using Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.IO;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.IO;
 using System.Xml;
 
 namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin

@@ -1,8 +1,8 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.Essential.Contracts.Loader;
 using Lanrovel.PlcDesigner.Firmware.Contracts;
 using Lanrovel.PlcDesigner.Firmware.Plugin.FileHandler;
@@ -108,7 +108,7 @@ internal class Plugin : ILanrovelFirmware, ISystemInstanceRequiresInitialization
 
       // Casts the instance to ICompilerVersionManager7. If the instance does not implement that
       // interface, the cast throws and the error is reported through the catch below.
-      this.CompilerVersionManager = (ICompilerVersionManager7)_3S.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<ICompilerVersionManager>();
+      this.CompilerVersionManager = (ICompilerVersionManager7)PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<ICompilerVersionManager>();
     }
     catch (Exception ex)
     {

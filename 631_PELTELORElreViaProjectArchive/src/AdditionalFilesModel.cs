@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Controls.Utilities;
 using PELTELOR.ElreVia.ProjectArchive.Properties;
 
 namespace PELTELOR.ElreVia.ProjectArchive

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.Core.Components;
 
 using PELTELOR.ElreVia.Utilities;
 #endregion

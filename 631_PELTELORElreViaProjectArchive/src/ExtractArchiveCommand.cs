@@ -356,7 +356,7 @@ namespace PELTELOR.ElreVia.ProjectArchive {
 					case PromptResult.Yes:
 						return PromptOverwriteResult.Yes;
 					case PromptResult.Cancel:
-						return PromptOverwriteResult.Abort;
+						return PromptOverwriteResult.Cancel;
 					// Any unexpected prompt result counts as No, which keeps the existing file.
 					case PromptResult.No:
 					default:
@@ -366,12 +366,12 @@ namespace PELTELOR.ElreVia.ProjectArchive {
 
 			public PromptErrorResult PromptError(string stItemOrFile, string stReason) {
 				var message = string.Format(Resources.PromptError, stItemOrFile, stReason);
-				// Only OK retries. Cancel, which is the default, or any other result skips the
-				// item.
+				// Only OK goes on. Cancel, which is the default, or any other result cancels the
+				// extraction.
 				if(APEnvironment.MessageService.Prompt(message, PromptChoice.OKCancel, PromptResult.Cancel, "PromptError") != PromptResult.OK) {
-					return PromptErrorResult.SkipItem;
+					return PromptErrorResult.Cancel;
 				}
-				return PromptErrorResult.RetryOrSkip;
+				return PromptErrorResult.OK;
 			}
 
 			/// <summary>
@@ -417,7 +417,7 @@ namespace PELTELOR.ElreVia.ProjectArchive {
 					case PromptResult.No:
 						return PromptOverwriteResult.No;
 					case PromptResult.Cancel:
-						return PromptOverwriteResult.Abort;
+						return PromptOverwriteResult.Cancel;
 					case PromptResult.Yes:
 					default:
 						return PromptOverwriteResult.Yes;

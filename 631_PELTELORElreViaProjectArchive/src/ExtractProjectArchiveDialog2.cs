@@ -5,7 +5,6 @@ using System.IO;
 using System.Windows.Forms;
 
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Controls.Utilities;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.ProjectArchive.Properties;

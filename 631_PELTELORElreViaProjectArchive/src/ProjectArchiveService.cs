@@ -755,15 +755,15 @@ namespace PELTELOR.ElreVia.ProjectArchive
             {
                 using (new NotifyHandlerSetAdditionalFilesAsCurrentCategory(notifyHandler))
                 {
-                    switch (notifyHandler?.PromptOverwrite(stTargetFile, null) ?? PromptOverwriteResult.NO)
+                    switch (notifyHandler?.PromptOverwrite(stTargetFile, null) ?? PromptOverwriteResult.No)
                     {
-                        case PromptOverwriteResult.YES:
+                        case PromptOverwriteResult.Yes:
                             bExtract = true;
                             break;
-                        case PromptOverwriteResult.NO:
+                        case PromptOverwriteResult.No:
                             bExtract = false;
                             break;
-                        case PromptOverwriteResult.CANCEL:
+                        case PromptOverwriteResult.Cancel:
                         default:
                             return false;
                     }
@@ -975,7 +975,7 @@ namespace PELTELOR.ElreVia.ProjectArchive
                         {
                             // A failing entry asks the handler whether to go on. With no handler
                             // the whole extraction stops.
-                            if ((notifyHandler?.PromptError(entry.FullName, e.Message) ?? PromptControllerResult.ABORT) == PromptControllerResult.ABORT)
+                            if ((notifyHandler?.PromptError(entry.FullName, e.Message) ?? PromptErrorResult.Cancel) == PromptErrorResult.Cancel)
                             {
                                 return false;
                             }

@@ -9,6 +9,7 @@ using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Engine;
+using _3S.ElreVia.ProjectArchive;
 
 namespace PELTELOR.ElreVia.ProjectArchive
 {

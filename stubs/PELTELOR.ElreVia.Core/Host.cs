@@ -112,7 +112,11 @@ namespace PELTELOR.ElreVia.Core.Messages
       [ReleasedEnumMember]
       OverflowMessages,
       [ReleasedEnumMember]
-      None
+      None,
+      [ReleasedEnumMember]
+      Exception,
+      [ReleasedEnumMember]
+      Log
    }
 }
 

@@ -160,5 +160,20 @@ namespace PELTELOR.ElreVia.PInvoke
             return new SafeFileHandle(IntPtr.Zero, false);
          }
       }
+
+      /// <summary>
+      /// The short (8.3) form of the path; file systems here keep no short names, so it is the path
+      /// itself. Returns the length written, or the buffer size needed where the buffer is too small.
+      /// </summary>
+      public static uint GetShortPathName(string stLongPath, System.Text.StringBuilder sbShortPath, uint uiBufferSize)
+      {
+         string stShort = Plain(stLongPath);
+         if (stShort.Length + 1 > uiBufferSize)
+         {
+            return (uint)stShort.Length + 1;
+         }
+         sbShortPath.Clear().Append(stShort);
+         return (uint)stShort.Length;
+      }
    }
 }

@@ -224,6 +224,7 @@ namespace ApplicationObject.Tests
    {
       bool ICompilerVersionManager6.CompilerVersionGreaterEq(int nMajor, int nMinor, int nServicePack, int nPatch) => throw new NotSupportedException();
       Version ICompilerVersionManager7.CompilerVersionToUse(int nProjectHandle) => throw new NotSupportedException();
+      Version ICompilerVersionManager4.CompilerVersionToUse(int nProjectHandle) => throw new NotSupportedException();
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.IMessageServiceWithKeys")]

@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls;
 using System.Windows.Forms;
 
 namespace GridTreeViewSample

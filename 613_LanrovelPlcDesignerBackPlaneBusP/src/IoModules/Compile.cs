@@ -1,14 +1,14 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.TaskConfig;
 using Lanrovel.PlcDesigner.Common;
 
 namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules
@@ -202,6 +202,22 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// The bus cycle task that drives the I/O container: the one its slice container connector
+        /// names through the utilities plug-in, or null where it has none.
+        /// </summary>
+        private static ITaskObject2 GetBuscycleTaskOfIoContainer(int nProjectHandle, IDeviceObject plcDevice, IDeviceObject2 ioContainer)
+        {
+            foreach (IConnector connector in ioContainer.Connectors)
+            {
+                if (connector.ModuleType == Common.CONNECTOR_ID_SLICE_CONTAINER && connector is IConnector9)
+                {
+                    return APEnvironment.LanrovelUtilities.Tasks.GetBusCycleTask((IConnector9)connector);
+                }
+            }
+            return null;
         }
 
         private static ITaskObject GetTaskOfSlice(int nHandle, IConnector conSlice, ITaskObject2 busCycleTask)

@@ -1,8 +1,8 @@
 using System.Collections;
 using System.Collections.Specialized;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.DeviceObject.Identification;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.DeviceObject.Identification;
 using System;
 
 namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules

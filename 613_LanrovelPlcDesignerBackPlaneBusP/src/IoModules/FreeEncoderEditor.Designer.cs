@@ -1,3 +1,5 @@
+using Lanrovel.PlcDesigner.Common.Gui;
+
 namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules
 {
     partial class FreeEncoderEditor

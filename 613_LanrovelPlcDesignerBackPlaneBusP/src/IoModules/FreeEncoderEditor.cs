@@ -3,8 +3,9 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules
     using System;
     using System.Drawing;
     using System.Windows.Forms;
-    using _3S.ElreVia.DeviceObject;
-    using _3S.ElreVia.DeviceEditor;
+    using PELTELOR.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.DeviceEditor;
+    using Lanrovel.PlcDesigner.Common.Gui;
     using Lanrovel.PlcDesigner.BackPlaneBus.Plugin.Properties;
 
     public partial class FreeEncoderEditor : UserControl, IEditorPage, IMyEditorPage, IEditorPageAppearance2, IEditorPageAppearance

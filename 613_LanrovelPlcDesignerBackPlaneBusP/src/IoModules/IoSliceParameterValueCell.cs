@@ -1,7 +1,7 @@
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Online;
 
 namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules
 {

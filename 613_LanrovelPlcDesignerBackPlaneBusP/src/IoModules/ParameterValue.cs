@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online;
 
 namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules
 {
@@ -37,7 +37,7 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules
 
 		public bool Error
 		{
-			get { return onlineState == VarRefState.Error; }
+			get { return onlineState == VarRefState.Bad; }
 		}
 
 		public string ErrorText

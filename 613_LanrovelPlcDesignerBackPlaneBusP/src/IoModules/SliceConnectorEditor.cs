@@ -1,7 +1,7 @@
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
 
 
 namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules

@@ -1,8 +1,8 @@
 using System;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.DeviceEditor;
 using System.Windows.Forms;
 using System.Globalization;
 
@@ -65,9 +65,9 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules
 			if (connector.Interface == Common.SLICE_CONTAINER_ITF_NAME)
 			{
 				if ((moduleType == Common.CONNECTOR_ID_SLICE_CONTAINER
-						&& connector.ConnectorRole == ConnectorRole.Master)
+						&& connector.ConnectorRole == ConnectorRole.Parent)
 					 || (moduleType == Common.CONNECTOR_ID_SLICE
-						 && connector.ConnectorRole == ConnectorRole.Slave))
+						 && connector.ConnectorRole == ConnectorRole.Child))
 				{
 					if (moduleType == Common.CONNECTOR_ID_SLICE)
 					{
@@ -102,7 +102,7 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules
 			// Free encoders match on their own interface, independent of the check above.
 			if (connector.Interface == Common.SLICE_FREE_ENCODER
 				&& moduleType == Common.CONNECTOR_ID_FREE_ENCODER
-				&& connector.ConnectorRole == ConnectorRole.Slave)
+				&& connector.ConnectorRole == ConnectorRole.Child)
 			{
 				iMatch = 100;
 			}

@@ -1,12 +1,12 @@
 using System;
 using System.Windows.Forms;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.BackPlaneBus.Plugin.Properties;
 
 namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.Profibus
 {
-    public partial class PbTabPageConfiguration : System.Windows.Forms.UserControl, IEditorPage, _3S.ElreVia.DeviceEditor.IEditorPageAppearance
+    public partial class PbTabPageConfiguration : System.Windows.Forms.UserControl, IEditorPage, PELTELOR.ElreVia.DeviceEditor.IEditorPageAppearance
     {
         private IConnectorEditor editor;
         /// <summary>

@@ -1,13 +1,13 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 using System;
 
 namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.Profibus
 {
-    [_3S.ElreVia.Core.Components.TypeGuid("{DB8F388F-63B6-42EA-9CA7-DB8440667D07}")]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid("{DB8F388F-63B6-42EA-9CA7-DB8440667D07}")]
     class ProfibusTabPageFactory : IConnectorEditorFactory
     {
 

@@ -1,7 +1,7 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.Engineering.PackageManagement.Contracts.Services;
 using Lanrovel.PlcDesigner.Firmware.Plugin.FileHandler;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
@@ -303,7 +303,7 @@ namespace Lanrovel.PlcDesigner.Firmware.Plugin.Editors
 
         #region IEditorPage Members
 
-        public _3S.ElreVia.DeviceEditor.IConnectorEditor Editor { get; set; }
+        public PELTELOR.ElreVia.DeviceEditor.IConnectorEditor Editor { get; set; }
 
         public System.Windows.Forms.Control Control
         {

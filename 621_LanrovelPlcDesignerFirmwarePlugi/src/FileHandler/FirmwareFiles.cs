@@ -8,14 +8,14 @@ using System.Linq;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Online;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Compression.GZip;
 using Lanrovel.Engineering.Compression.Tar;
@@ -97,7 +97,7 @@ namespace Lanrovel.PlcDesigner.Firmware.Plugin.FileHandler
 
         public bool CreateFiles(Guid guidApplication, CallContextDef.CallContexts callContext, IOnlineTargetSupportedFunctions onlineTargetSupportedFunctions)
         {
-            IApplicationObject appObj = SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, guidApplication).Object as IApplicationObject;
+            IApplicationObject4 appObj = SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, guidApplication).Object as IApplicationObject4;
             if (appObj != null)
             {
 
@@ -405,7 +405,7 @@ namespace Lanrovel.PlcDesigner.Firmware.Plugin.FileHandler
                 int posDot = SystemInstances.Engine.Projects.PrimaryProject.Path.LastIndexOf('.');
                 if (posDot < 1) return null;
 
-                IApplicationObject applicationObject = SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, guidApplication).Object as IApplicationObject;
+                IApplicationObject4 applicationObject = SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, guidApplication).Object as IApplicationObject4;
                 if (applicationObject == null)
                     return null;
 
@@ -433,7 +433,7 @@ namespace Lanrovel.PlcDesigner.Firmware.Plugin.FileHandler
 
         public void DeleteAllFilesInProject()
         {
-            APEnvironment.LanrovelUtilities.Files.DeleteAllFilesInProjectWithExtensions(FIRMWARE_CONFIG_FILE_EXTENSION);
+            APEnvironment.LanrovelUtilities.Files.DeleteAllFilesInProjectWithExtensions(new string[] { FIRMWARE_CONFIG_FILE_EXTENSION });
         }
 
         public int ConfigurationFileTypeOnTarget
@@ -540,7 +540,7 @@ namespace Lanrovel.PlcDesigner.Firmware.Plugin.FileHandler
                 foreach (FileInformation fileInfo in fileNameInfosFromProject)
                 {
                     // gibt es die Datei nicht auf dem Target wird sie überschrieben
-                    fileInfo.ChangedType = FileInformation.FileChangedType.FileNotExist;
+                    fileInfo.ChangedType = FileInformation.FileChangedType.NewFile;
                     newFilesInformationsForDownload.FileNamesForDownload.Add(fileInfo);
                 }
             }
@@ -557,7 +557,7 @@ namespace Lanrovel.PlcDesigner.Firmware.Plugin.FileHandler
                     if (!firmwareFileNameList.ContainsKey(fileInfo.FileName))
                     {
                         // gibt es die Datei nicht auf dem Target wird sie überschrieben
-                        fileInfo.ChangedType = FileInformation.FileChangedType.FileNotExist;
+                        fileInfo.ChangedType = FileInformation.FileChangedType.NewFile;
                         newFilesInformationsForDownload.FileNamesForDownload.Add(fileInfo);
                     }
                 }

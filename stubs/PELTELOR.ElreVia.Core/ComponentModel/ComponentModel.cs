@@ -36,8 +36,8 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
 
    /// <summary>
    /// Injects the single plug-in that implements the property's interface: Shared for the one
-   /// shared instance, else a provider that creates new ones. Optional leaves the property null
-   /// where no plug-in implements it.
+   /// shared instance, else a provider that creates new ones. Optional gives a provider that answers
+   /// null where no plug-in implements it.
    /// </summary>
    [AttributeUsage(AttributeTargets.Property)]
    public sealed class InjectSingleInstanceAttribute : Attribute
@@ -99,7 +99,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
          {
             if (single.Optional)
             {
-               return null;
+               return Activator.CreateInstance(typeof(NoInstanceProvider<>).MakeGenericType(instanceType));
             }
             throw new InvalidOperationException("No plug-in implements " + instanceType.FullName + " for " + property.DeclaringType.FullName + "." + property.Name);
          }
@@ -113,6 +113,15 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
          {
             get { return (T)ComponentManager.Singleton.GetSharedInstance(typeof(T)); }
          }
+      }
+
+      private sealed class NoInstanceProvider<T> : ISharedSingleInstanceProvider<T>, ISingleInstanceProvider<T>
+      {
+         public T Value => default(T);
+
+         public T Create() => default(T);
+
+         public Guid TypeGuid => Guid.Empty;
       }
 
       private sealed partial class SingleInstanceProvider<T> : ISingleInstanceProvider<T>

@@ -5,16 +5,16 @@ using System;
 namespace PELTELOR.ElreVia.Core.Components
 {
    [AttributeUsage(AttributeTargets.Interface)]
-   public sealed class ReleasedInterfaceAttribute : Attribute { }
+   public sealed partial class ReleasedInterfaceAttribute : Attribute { }
 
    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct)]
    public sealed class ReleasedClassAttribute : Attribute { }
 
    [AttributeUsage(AttributeTargets.Field)]
-   public sealed class ReleasedEnumMemberAttribute : Attribute { }
+   public sealed partial class ReleasedEnumMemberAttribute : Attribute { }
 
    [AttributeUsage(AttributeTargets.Delegate)]
-   public sealed class ReleasedDelegateAttribute : Attribute { }
+   public sealed partial class ReleasedDelegateAttribute : Attribute { }
 
    /// <summary>
    /// The guid by which the component manager creates a plug-in class.

@@ -461,7 +461,7 @@ namespace PELTELOR.ElreVia.Core.Components
    /// Creates plug-in types in the plug-in version that a version constraint chooses.
    /// </summary>
    [ReleasedClass]
-   public sealed class InstanceFactory
+   public sealed partial class InstanceFactory
    {
       private readonly ComponentManager _componentManager;
 

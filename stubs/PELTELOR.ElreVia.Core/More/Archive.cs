@@ -98,6 +98,9 @@ namespace PELTELOR.ElreVia.Core.Components
       }
 
       public Guid Guid { get; }
+
+      /// <summary>The plug-in guid of the assembly: its attribute, else the guid the plug-in cache gives it.</summary>
+      public static PlugInGuidAttribute FromAssembly(System.Reflection.Assembly assembly) => (PlugInGuidAttribute)GetCustomAttribute(assembly, typeof(PlugInGuidAttribute)) ?? new PlugInGuidAttribute(PlugInCache.GetPlugInGuid(assembly).ToString("B"));
    }
 }
 

@@ -86,7 +86,7 @@ namespace PELTELOR.ElreVia.Core
       int Handle { get; }
 
       /// <summary>The profile that best matches the project's settings, and its name.</summary>
-      void GetProfile(out Profile profile, out string stProfileName);
+      bool GetProfile(out Profile profile, out string stProfileName);
    }
 
    [ReleasedInterface]

@@ -27,7 +27,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
         Cell,
         Icon,
         Edit,
-        Editable
+        Editable,
+        TextAndImage,
+        EntireCell
     }
 
     /// <summary>Tells which view node is dragged.</summary>

@@ -58,7 +58,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface IExpression6 : IExpression
+   public partial interface IExpression6 : IExpression
    {
       bool IsLiteral { get; }
    }

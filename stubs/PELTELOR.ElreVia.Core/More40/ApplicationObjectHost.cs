@@ -235,7 +235,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface IIdentifierInfo
+   public partial interface IIdentifierInfo
    {
       IType Type { get; }
    }
@@ -380,7 +380,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    /// <summary>Names of the compiler attributes.</summary>
-   public static class CompileAttributes
+   public static partial class CompileAttributes
    {
       public const string ATTRIBUTE_EXPLICIT_INIT_EXIT_HANDLING = "explicit_init_exit_handling";
    }

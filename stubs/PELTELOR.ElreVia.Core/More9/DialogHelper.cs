@@ -8,7 +8,7 @@ using System.Windows.Forms;
 namespace PELTELOR.ElreVia.Controls.Common
 {
     /// <summary>Keeps the size and place of dialogs by their guid, for this session.</summary>
-    public static class DialogHelper
+    public static partial class DialogHelper
     {
         private static readonly Dictionary<Guid, Rectangle> s_states = new Dictionary<Guid, Rectangle>();
 

@@ -218,7 +218,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedDelegate]
    public delegate void ObjectCancelEventHandler(object sender, ObjectCancelEventArgs e);
 
-   public class ObjectAddingEventArgs : EventArgs
+   public partial class ObjectAddingEventArgs : EventArgs
    {
    }
 

@@ -6,7 +6,7 @@ using System;
 namespace PELTELOR.ElreVia.Core.Components
 {
    [AttributeUsage(AttributeTargets.Property)]
-   public sealed class ReleasedPropertyAttribute : Attribute { }
+   public sealed partial class ReleasedPropertyAttribute : Attribute { }
 }
 
 namespace PELTELOR.ElreVia.Core.Objects

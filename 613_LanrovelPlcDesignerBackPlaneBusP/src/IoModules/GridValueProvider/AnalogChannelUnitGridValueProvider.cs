@@ -1,6 +1,6 @@
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider
 {

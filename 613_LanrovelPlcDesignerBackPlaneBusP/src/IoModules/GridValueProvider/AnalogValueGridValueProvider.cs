@@ -11,7 +11,7 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider {
         readonly long parameterIDValue;
         readonly long parameterIDValueSignalFunction;
         ISliceEditorHost parameterHost;
-        readonly _3S.ElreVia.Controls.Controls.TableCell cell;
+        readonly PELTELOR.ElreVia.Controls.Controls.TableCell cell;
         readonly ReadOnlyCollection<long> parameterIds;
         ParameterValue onlineValueRawValue;
         ParameterValue onlineValueSignalFunction;
@@ -19,7 +19,7 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider {
         /// <summary>
         /// Both IDs go into ParameterIds in this order, raw value first and signal function second.
         /// </summary>
-        public AnalogValueGridValueProvider(_3S.ElreVia.Controls.Controls.TableCell cell, ISliceEditorHost parameterHost,
+        public AnalogValueGridValueProvider(PELTELOR.ElreVia.Controls.Controls.TableCell cell, ISliceEditorHost parameterHost,
                                             Int64 parameterIDValue, Int64 parameterIDValueSignalFunction) {
             this.cell = cell;
             this.parameterHost = parameterHost;
@@ -32,7 +32,7 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider {
             this.parameterIds = ids.AsReadOnly();
         }
 
-        public _3S.ElreVia.Controls.Controls.TableCell Cell {
+        public PELTELOR.ElreVia.Controls.Controls.TableCell Cell {
             get {
                 return cell;
             }

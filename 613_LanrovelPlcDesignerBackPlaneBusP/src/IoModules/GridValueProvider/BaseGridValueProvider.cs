@@ -8,13 +8,13 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider {
     /// primary parameter whose value is shown.
     /// </summary>
     internal abstract class BaseGridValueProvider : IGridValueProvider {
-        readonly _3S.ElreVia.Controls.Controls.TableCell cell;
+        readonly PELTELOR.ElreVia.Controls.Controls.TableCell cell;
         protected readonly ISliceEditorHost parameterHost;
         readonly ReadOnlyCollection<long> parameterIds;
 
         ParameterValue[] storedOnlineValues;
 
-        public BaseGridValueProvider(_3S.ElreVia.Controls.Controls.TableCell cell, ISliceEditorHost parameterHost, Int64 parameterID) {
+        public BaseGridValueProvider(PELTELOR.ElreVia.Controls.Controls.TableCell cell, ISliceEditorHost parameterHost, Int64 parameterID) {
             this.cell = cell;
             this.parameterHost = parameterHost;
             var ids = new List<long>(1);
@@ -27,7 +27,7 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider {
         /// <summary>
         /// parameterIDs must not be null. Its order fixes which slot each online value goes into.
         /// </summary>
-        public BaseGridValueProvider(_3S.ElreVia.Controls.Controls.TableCell cell, ISliceEditorHost parameterHost, Int64[] parameterIDs) {
+        public BaseGridValueProvider(PELTELOR.ElreVia.Controls.Controls.TableCell cell, ISliceEditorHost parameterHost, Int64[] parameterIDs) {
             this.cell = cell;
             this.parameterHost = parameterHost;
             var ids = new List<long>(parameterIDs.Length);
@@ -36,7 +36,7 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider {
             storedOnlineValues = new ParameterValue[parameterIDs.Length];
         }
 
-        public _3S.ElreVia.Controls.Controls.TableCell Cell {
+        public PELTELOR.ElreVia.Controls.Controls.TableCell Cell {
             get {
                 return cell;
             }

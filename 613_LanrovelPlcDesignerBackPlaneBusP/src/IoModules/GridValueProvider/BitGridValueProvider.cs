@@ -4,8 +4,8 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider {
     using System.ComponentModel;
     using System.Windows.Forms;
 
-    using _3S.ElreVia.Controls.Controls;
-    using _3S.ElreVia.Core;
+    using PELTELOR.ElreVia.Controls.Controls;
+    using PELTELOR.ElreVia.Core;
 
     /// <summary>
     /// Shows and edits one bit of a parameter as a choice between two texts, value0Text for 0 and

@@ -3,7 +3,7 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider {
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
 
-    using _3S.ElreVia.Controls.Controls;
+    using PELTELOR.ElreVia.Controls.Controls;
 
     /// <summary>
     /// Not tied to one cell. Checks whether a parameter's value is one of the switch values.

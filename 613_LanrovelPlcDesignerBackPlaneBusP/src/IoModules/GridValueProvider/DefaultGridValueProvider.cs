@@ -3,8 +3,8 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider {
     using System.ComponentModel;
     using System.Windows.Forms;
 
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Controls.Controls;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Controls.Controls;
     using System.Linq;
 
     /// <summary>

@@ -1,9 +1,9 @@
 using System;
 using System.Windows.Forms;
-using _3S.ElreVia;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider
 {
@@ -36,7 +36,7 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider
                 cell.Renderer = new CustomFixedChoiceTableCellRenderer(enumData, HorizontalAlignment.Left);
                 cell.Editor = new CustomFixedChoiceTableCellEditor(enumData);
 
-                cell.PropertyChanged += new _3S.ElreVia.Controls.Controls.TableCell.PropertyChangedHandler(CellValueChanged);
+                cell.PropertyChanged += new PELTELOR.ElreVia.Controls.Controls.TableCell.PropertyChangedHandler(CellValueChanged);
             }
         }
 

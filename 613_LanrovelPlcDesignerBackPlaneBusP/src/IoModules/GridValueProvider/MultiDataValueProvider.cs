@@ -1,9 +1,9 @@
 using System;
 using System.Windows.Forms;
-using _3S.ElreVia;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.DeviceObject;
 using GridTreeViewSample;
 using Lanrovel.PlcDesigner.BackPlaneBus.Plugin.Properties;
 
@@ -88,7 +88,7 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider
                 // The description parameter id is kept in the Tag so that ValidateTextboxValue can
                 // look up the range again.
                 cell.Tag = descriptionParameterID;
-                cell.PropertyChanged += new _3S.ElreVia.Controls.Controls.TableCell.PropertyChangedHandler(CellValueChanged);
+                cell.PropertyChanged += new PELTELOR.ElreVia.Controls.Controls.TableCell.PropertyChangedHandler(CellValueChanged);
             }
         }
        

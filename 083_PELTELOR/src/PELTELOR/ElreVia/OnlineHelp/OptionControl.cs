@@ -4,6 +4,7 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using PELTELOR.ElreVia.Core;
+using _3S.ElreVia.OnlineHelp;
 
 #endregion // Using Directives
 

@@ -24,7 +24,7 @@ namespace PELTELOR.ElreVia.OnlineHelp
 			get
 			{
 				// Uses the project option root, the same root OptionsHelper reads and writes.
-				return OptionRoot.ProjectOptions;
+				return OptionRoot.Project;
 			}
 		}
 

@@ -171,7 +171,7 @@ namespace PELTELOR.ElreVia.OnlineHelp
 			get
 			{
 				// Resolved again on every access rather than cached.
-				IOptionKey rootKey = APEnvironment.OptionStorage.GetRootKey(OptionRoot.ProjectOptions);
+				IOptionKey rootKey = APEnvironment.OptionStorage.GetRootKey(OptionRoot.Project);
 				return rootKey.CreateSubKey(SUB_KEY);
 			}
 		}

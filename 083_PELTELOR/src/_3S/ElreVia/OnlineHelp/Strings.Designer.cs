@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.OnlineHelp
+namespace PELTELOR.ElreVia.OnlineHelp
 {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "16.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

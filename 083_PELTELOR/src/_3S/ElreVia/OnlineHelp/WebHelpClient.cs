@@ -8,7 +8,8 @@ namespace _3S.ElreVia.OnlineHelp
 	using System.Linq;
 	using System.Net;
 	using ELREVIA.OnlineHelp;
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.OnlineHelp;
 	using Newtonsoft.Json;
 
 	[SuppressMessage("Major Code Smell", "S1200:Classes should not be coupled to too many other classes (Single Responsibility Principle)", Justification = "Cannot be changed anymore for compatibility reasons")]

@@ -11,7 +11,11 @@ namespace PELTELOR.ElreVia.ApplicationObject
 	[ReleasedInterface]
 	public interface IApplicationObject3 : IApplicationObject2 { }
 	[ReleasedInterface]
-	public interface IApplicationObject4 : IApplicationObject3 { }
+	public interface IApplicationObject4 : IApplicationObject3
+	{
+		// The device the application belongs to (the backplane bus plug-in, 613, reads it).
+		System.Guid DeviceGuid { get; }
+	}
 	[ReleasedInterface]
 	public interface IApplicationObject5 : IApplicationObject4 { }
 	[ReleasedInterface]
@@ -97,5 +101,12 @@ namespace PELTELOR.ElreVia.ApplicationObject
 	public interface IApplicationObjectSupportingBootPropertiesControl
 	{
 		bool DisplayBootApplicationPropertiesInUI { get; }
+	}
+
+	/// <summary>An application object that wraps its own build: the build commands (177) hand it the plain build to call back.</summary>
+	[ReleasedInterface]
+	public interface IApplicationObjectWrapBuildCommand
+	{
+		void BuildActiveApplication(System.Guid guidApplication, System.Func<System.Guid, bool> build);
 	}
 }

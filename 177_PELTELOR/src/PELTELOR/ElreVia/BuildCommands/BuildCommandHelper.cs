@@ -9,7 +9,6 @@ using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.ProjectInfoObject;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core.TargetSettings;
-using PELTELOR.ElreVia.LocalTargetSettings;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.Device;
 

@@ -10,6 +10,8 @@ using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using System.ComponentModel;
 
+using _3S.ElreVia.BuildCommands;
+
 namespace PELTELOR.ElreVia.BuildCommands
 {
     /// <summary>

@@ -6,6 +6,8 @@ using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 
+using _3S.ElreVia.BuildCommands;
+
 namespace PELTELOR.ElreVia.BuildCommands
 {
   /// <summary>

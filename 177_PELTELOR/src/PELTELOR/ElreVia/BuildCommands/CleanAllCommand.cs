@@ -7,6 +7,8 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 
+using _3S.ElreVia.BuildCommands;
+
 namespace PELTELOR.ElreVia.BuildCommands
 {
   /// <summary>

@@ -6,12 +6,8 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.ConfigStorage;
-using PELTELOR.ElreVia.Core.ConfigurationManagement;
 using PELTELOR.ElreVia.Core.Messages;
 
-using PELTELOR.ElreVia.ObjectsWin;
-using PELTELOR.ElreVia.ObjectsWin.Views;
 
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.ApplicationObject;

@@ -9,6 +9,8 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Core.Messages;
 
+using _3S.ElreVia.BuildCommands;
+
 namespace PELTELOR.ElreVia.BuildCommands
 {
   /// <summary>

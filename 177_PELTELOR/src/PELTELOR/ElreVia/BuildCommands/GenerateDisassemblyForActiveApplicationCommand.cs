@@ -10,6 +10,8 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Messages;
 
+using _3S.ElreVia.BuildCommands;
+
 namespace PELTELOR.ElreVia.BuildCommands
 {
     /// <summary>

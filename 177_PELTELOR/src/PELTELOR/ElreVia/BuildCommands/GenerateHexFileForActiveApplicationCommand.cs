@@ -4,10 +4,11 @@ using System.Drawing;
 
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.ConfigurationManagement;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.OnlineHelp;
+
+using _3S.ElreVia.BuildCommands;
 
 namespace PELTELOR.ElreVia.BuildCommands
 {

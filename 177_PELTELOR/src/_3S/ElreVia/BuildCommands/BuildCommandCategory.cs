@@ -1,8 +1,10 @@
 using System;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+
+using PELTELOR.ElreVia.BuildCommands;
 
 namespace _3S.ElreVia.BuildCommands
 {

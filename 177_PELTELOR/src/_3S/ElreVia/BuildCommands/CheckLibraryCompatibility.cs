@@ -4,19 +4,21 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Collections.Generic;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.External;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.External;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.LibManObject;
 
-using _3S.ElreVia.ProjectInfoObject;
+using PELTELOR.ElreVia.ProjectInfoObject;
 
+
+using PELTELOR.ElreVia.BuildCommands;
 
 namespace _3S.ElreVia.BuildCommands
 {

@@ -5,16 +5,18 @@ using System.Windows.Forms;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.ProjectInfoObject;
-using _3S.ElreVia.Controls.Common;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.ProjectInfoObject;
+using PELTELOR.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+
+using PELTELOR.ElreVia.BuildCommands;
 
 namespace _3S.ElreVia.BuildCommands
 {

@@ -7,6 +7,8 @@ using System.Globalization;
 using PELTELOR.ElreVia.Utilities;
 using System.Text;
 
+using _3S.ElreVia.ProjectInfoEditor;
+
 namespace PELTELOR.ElreVia.ProjectInfoEditor
 {
 	/// <summary>

@@ -1,5 +1,7 @@
 using PELTELOR.ElreVia.Core.Options;
 
+using _3S.ElreVia.ProjectInfoEditor;
+
 namespace PELTELOR.ElreVia.ProjectInfoEditor
 {
     public static class OptionHelper

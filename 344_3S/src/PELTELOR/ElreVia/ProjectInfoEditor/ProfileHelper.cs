@@ -4,6 +4,8 @@ using System;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 
+using _3S.ElreVia.ProjectInfoEditor;
+
 namespace PELTELOR.ElreVia.ProjectInfoEditor
 {
     internal class ProfileHelper

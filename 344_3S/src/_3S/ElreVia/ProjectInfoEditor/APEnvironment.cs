@@ -1,20 +1,22 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.ComponentModel;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Engine;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Core.Printing;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.ProjectInfoObject;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Printing;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.ProjectInfoObject;
+using PELTELOR.ElreVia.LibManObject;
 using _3S.ElreVia.ObjectManagerUtilities;
 
+
+using PELTELOR.ElreVia.ObjectManagerUtilities;
+
+using PELTELOR.ElreVia.ProjectInfoEditor;
 
 namespace _3S.ElreVia.ProjectInfoEditor
 {
@@ -83,7 +85,7 @@ namespace _3S.ElreVia.ProjectInfoEditor
 		{
 			// Fills the attributed properties below from the component model. Until this returns,
 			// they are null.
-			Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, this.GetType());
+			PELTELOR.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, this.GetType());
 		}
 		#endregion
 

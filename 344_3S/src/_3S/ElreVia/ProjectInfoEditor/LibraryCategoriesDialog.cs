@@ -3,15 +3,15 @@ using System.Collections.Generic;
 using System.Text;
 using System.Diagnostics;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Roadmap;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Controls.Collections;
-using _3S.ElreVia.Controls.Common;
-using _3S.ElreVia.ComponentModel;
-using _3S.ElreVia.ProjectInfoObject;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Collections;
+using PELTELOR.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.ProjectInfoObject;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Objects;
+
+using PELTELOR.ElreVia.ProjectInfoEditor;
 
 namespace _3S.ElreVia.ProjectInfoEditor
 {
@@ -185,7 +185,7 @@ namespace _3S.ElreVia.ProjectInfoEditor
 						_libraryOpenFileDialog.FileName,
 						new Guid[]
 						{
-							_3S.ElreVia.Core.ProjectAttributes.ReadOnly
+							PELTELOR.ElreVia.Core.ProjectAttributes.ReadOnly
 						});
 					Debug.Assert(project != null);
 					Guid[] objectGuids = APEnvironment.ObjectMgr.GetAllObjects(project.Handle);
@@ -292,7 +292,7 @@ namespace _3S.ElreVia.ProjectInfoEditor
 			this.components = new System.ComponentModel.Container();
 			System.Windows.Forms.GroupBox groupBox1;
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(LibraryCategoriesDialog));
-			this._categoryView = new _3S.ElreVia.Controls.Controls.TreeTableView();
+			this._categoryView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
 			this._removeButton = new System.Windows.Forms.Button();
 			this._addButton = new System.Windows.Forms.Button();
 			this._cancelButton = new System.Windows.Forms.Button();

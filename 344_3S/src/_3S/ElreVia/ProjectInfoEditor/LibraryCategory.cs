@@ -1,11 +1,14 @@
 using System;
 using System.Collections;
 using System.Diagnostics;
-using _3S.ElreVia.ComponentModel;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ProjectInfoObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ProjectInfoObject;
+
+using PELTELOR.ElreVia.LibManObject;
+
+using PELTELOR.ElreVia.ProjectInfoEditor;
 
 namespace _3S.ElreVia.ProjectInfoEditor
 {
@@ -125,17 +128,17 @@ namespace _3S.ElreVia.ProjectInfoEditor
 
 		[DefaultSerialization("Id")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.ShallowCopy)]
+		[DefaultDuplication(DuplicationMethod.Shallow)]
 		private Guid _id;
 
 		[DefaultSerialization("ParentCategoryId")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.ShallowCopy)]
+		[DefaultDuplication(DuplicationMethod.Shallow)]
 		private Guid _parentCategoryId;
 
 		[DefaultSerialization("DefaultName")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.ShallowCopy)]
+		[DefaultDuplication(DuplicationMethod.Shallow)]
 		private string _stDefaultName;
 
 		/// <summary>

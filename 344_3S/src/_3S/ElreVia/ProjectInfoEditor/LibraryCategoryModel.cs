@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
+
+using PELTELOR.ElreVia.ProjectInfoEditor;
 
 namespace _3S.ElreVia.ProjectInfoEditor
 {

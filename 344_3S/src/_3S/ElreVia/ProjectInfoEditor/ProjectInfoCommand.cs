@@ -1,14 +1,14 @@
 using System;
 using System.Diagnostics;
 using System.Drawing;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Controls;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.View;
-using _3S.ElreVia.ProjectInfoObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ProjectInfoObject;
+
+using PELTELOR.ElreVia.ProjectInfoEditor;
 
 namespace _3S.ElreVia.ProjectInfoEditor
 {
@@ -189,7 +189,7 @@ namespace _3S.ElreVia.ProjectInfoEditor
 
             // At this point the object either existed already or was just added, so the stub
             // lookup by the fixed GUID is expected to succeed.
-            Core.Objects.IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(nHandle, GUID_PROJECTINFOOBJECT);
+            PELTELOR.ElreVia.Core.Objects.IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(nHandle, GUID_PROJECTINFOOBJECT);
             Debug.Assert(mos != null);
 
             // Opening the editor view is the only effect of the command; the values are edited and

@@ -10,22 +10,20 @@ using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Common;
-using _3S.ElreVia.Controls.Views;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Printing;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.PInvoke;
-using _3S.ElreVia.Printing;
-using _3S.ElreVia.ProjectInfoObject;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Printing;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.PInvoke;
+using PELTELOR.ElreVia.ProjectInfoObject;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.LibManObject;
 using PrintPainterDefinition = System.Collections.Generic.List<string[]>;
-using _3S.ElreVia.Core.Messager;
-using _3S.ElreVia.ObjectsBase;
+
+using PELTELOR.ElreVia.ProjectInfoEditor;
 
 namespace _3S.ElreVia.ProjectInfoEditor
 {
@@ -1278,11 +1276,11 @@ namespace _3S.ElreVia.ProjectInfoEditor
 
             // Errors are set even during a reload, so invalid stored values are flagged when the
             // page fills. The text is written only when it passes both checks.
-            if (checkResults.Any(res => res == ELibraryPropertyCheckResult.InvalidCharacters))
+            if (checkResults.Any(res => res == ELibraryPropertyCheckResult.IllegalCharacters))
             {
                 _errorProvider.SetError(_titleTextBox, Strings.IllegalTitleCharacters);
             }
-            else if (checkResults.Any(res => res == ELibraryPropertyCheckResult.LeadingOrTrailingWhitespaceCharacter))
+            else if (checkResults.Any(res => res == ELibraryPropertyCheckResult.BlanksAtBeginningOrEnd))
             {
                 _errorProvider.SetError(_titleTextBox, Strings.IllegalBeginningOrTrailingTitleCharacters);
             }
@@ -1324,11 +1322,11 @@ namespace _3S.ElreVia.ProjectInfoEditor
 
             // Validation follows the same rule as the title: invalid characters first, then
             // leading or trailing whitespace.
-            if (checkResults.Any(res => res == ELibraryPropertyCheckResult.InvalidCharacters))
+            if (checkResults.Any(res => res == ELibraryPropertyCheckResult.IllegalCharacters))
             {
                 _errorProvider.SetError(_companyTextBox, Strings.IllegalCompanyCharacters);
             }
-            else if (checkResults.Any(res => res == ELibraryPropertyCheckResult.LeadingOrTrailingWhitespaceCharacter))
+            else if (checkResults.Any(res => res == ELibraryPropertyCheckResult.BlanksAtBeginningOrEnd))
             {
                 _errorProvider.SetError(_companyTextBox, Strings.IllegalBeginningOrTrailingCompanyCharacters);
             }

@@ -1,3 +1,5 @@
+using PELTELOR.ElreVia.ProjectInfoEditor;
+
 namespace _3S.ElreVia.ProjectInfoEditor
 {
     using System;
@@ -8,10 +10,11 @@ namespace _3S.ElreVia.ProjectInfoEditor
     using System.Globalization;
     using System.Linq;
     using System.Windows.Forms;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.ProjectInfoObject;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.ProjectInfoObject;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.LibManObject;
 
     [TypeGuid("{DB43064F-B11D-4294-B32A-900B2C21A333}")]
     public class ProjectInfoServices : IProjectInfoServices3

@@ -18,6 +18,9 @@ using System.Security.Principal;
 
 namespace PELTELOR.ElreVia.PackageManagement
 {
+  // Another version of IProfileSelectionList and IPackage4 to IPackage9: the package management (394) implements the copies in
+  // _3S.ElreVia.PackageManagement (IProfileSelectionList.cs, IPackage4.cs ...), which are built instead.
+#if PACKAGE_INTERFACES_V3
   #region ProfileSelectionList
 
   #region interface IProfileSelectionList
@@ -245,6 +248,7 @@ namespace PELTELOR.ElreVia.PackageManagement
   }
 
   #endregion
+#endif
 
   #region IComponent4
 

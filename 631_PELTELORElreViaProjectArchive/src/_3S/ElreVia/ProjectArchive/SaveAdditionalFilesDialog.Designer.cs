@@ -6,7 +6,7 @@ namespace _3S.ElreVia.ProjectArchive
 		private System.Windows.Forms.Button _cancelButton;
 		private System.Windows.Forms.Button _okButton;
 		private System.Windows.Forms.Button _addFileButton;
-		private _3S.ElreVia.Controls.Controls.TreeTableView _treeTableView;
+		private PELTELOR.ElreVia.Controls.Controls.TreeTableView _treeTableView;
 		private System.Windows.Forms.Button _removeButton;
 		private System.Windows.Forms.OpenFileDialog _openFileDialog;
 		private System.Windows.Forms.Button _addFolderButton;
@@ -33,7 +33,7 @@ namespace _3S.ElreVia.ProjectArchive
 			this._addFolderButton = new System.Windows.Forms.Button();
 			this._removeButton = new System.Windows.Forms.Button();
 			this._addFileButton = new System.Windows.Forms.Button();
-			this._treeTableView = new _3S.ElreVia.Controls.Controls.TreeTableView();
+			this._treeTableView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
 			this._cancelButton = new System.Windows.Forms.Button();
 			this._okButton = new System.Windows.Forms.Button();
 			this._openFileDialog = new System.Windows.Forms.OpenFileDialog();

@@ -4,11 +4,12 @@ using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Controls.Common;
-using _3S.ElreVia.Controls.Collections;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.Controls.Collections;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.ProjectArchive;
 
 namespace _3S.ElreVia.ProjectArchive
 {

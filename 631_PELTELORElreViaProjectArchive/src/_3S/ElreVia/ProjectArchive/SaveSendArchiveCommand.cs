@@ -7,15 +7,16 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.FileCommands;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.ProjectArchive.Properties;
-using _3S.ElreVia.PInvoke;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.FileCommands;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.ProjectArchive;
+using PELTELOR.ElreVia.ProjectArchive.Properties;
+using PELTELOR.ElreVia.PInvoke;
 
 namespace _3S.ElreVia.ProjectArchive
 {
@@ -76,9 +77,9 @@ namespace _3S.ElreVia.ProjectArchive
 				// With a 4-byte pointer (32-bit process) the save-and-send name is shown, and a
 				// 64-bit process shows the save-only name. Description follows the same rule.
 				if (IntPtr.Size != 8)
-					return ProjectArchive.Properties.Resources.SaveSendArchiveCommandName;
+					return PELTELOR.ElreVia.ProjectArchive.Properties.Resources.SaveSendArchiveCommandName;
 
-				return ProjectArchive.Properties.Resources.SaveArchiveCommandName;
+				return PELTELOR.ElreVia.ProjectArchive.Properties.Resources.SaveArchiveCommandName;
 			}
 		}
 
@@ -90,9 +91,9 @@ namespace _3S.ElreVia.ProjectArchive
 			get
 			{
 				if (IntPtr.Size != 8)
-					return ProjectArchive.Properties.Resources.SaveSendArchiveCommandDescription;
+					return PELTELOR.ElreVia.ProjectArchive.Properties.Resources.SaveSendArchiveCommandDescription;
 
-				return ProjectArchive.Properties.Resources.SaveArchiveCommandDescription;
+				return PELTELOR.ElreVia.ProjectArchive.Properties.Resources.SaveArchiveCommandDescription;
 			}
 		}
 
@@ -175,7 +176,7 @@ namespace _3S.ElreVia.ProjectArchive
 			// Cancelling the content dialog raises Cancelled and writes nothing.
 			if (service.SelectArchiveContentsToSave(APEnvironment.FrameForm, nProjectHandle, Common.GUID_PERSISTENCE, out bIncludeSource, out includedObjects, out additionalFiles, out stArchiveVersionInformation, out stArchiveFileName, out bSendArchive) != DialogResult.OK)
 			{
-				APEnvironment.ProjectArchiveEventProvider.RaiseProjectArchiveCreated (ProjectArchiveCreationStatus.Cancelled, null);
+				APEnvironment.ProjectArchiveEventProvider.RaiseProjectArchiveCreated (ProjectArchiveCreationStatus.Canceled, null);
 				return;
 			}
 			AuthFileStream fileStream = null;
@@ -215,15 +216,15 @@ namespace _3S.ElreVia.ProjectArchive
 			// file is deleted, even when it is the path the user chose.
 			if (!bSaved)
 			{
-				APEnvironment.ProjectArchiveEventProvider.RaiseProjectArchiveCreated (ProjectArchiveCreationStatus.Cancelled, null);
+				APEnvironment.ProjectArchiveEventProvider.RaiseProjectArchiveCreated (ProjectArchiveCreationStatus.Canceled, null);
 				AuthFile.Delete(stArchiveFileName);
 				return;
 			}
 			if (exception != null)
 				APEnvironment.ProjectArchiveEventProvider.RaiseProjectArchiveCreated (
-				ProjectArchiveCreationStatus.FinishedWithError, exception);
+				ProjectArchiveCreationStatus.Failed, exception);
 			else
-				APEnvironment.ProjectArchiveEventProvider.RaiseProjectArchiveCreated (ProjectArchiveCreationStatus.Finished, null);
+				APEnvironment.ProjectArchiveEventProvider.RaiseProjectArchiveCreated (ProjectArchiveCreationStatus.Succeeded, null);
 
 			#region Send archive file
 			// Only a saved archive is mailed, and SendMail deletes the temp file afterwards.

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.OnlineHelp.Properties
+namespace PELTELOR.ElreVia.OnlineHelp.Properties
 {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "16.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -200,6 +200,54 @@ namespace _3S.ElreVia.OnlineHelp.Properties
                 object obj = ResourceManager.GetObject("SyncContentsSmall", resourceCulture); 
                 return ((System.Drawing.Icon)(obj));
             } 
+        }
+        
+        internal static string HelpContentsCommand_Description
+        {
+            get
+            {
+                return ResourceManager.GetString("HelpContentsCommand_Description", resourceCulture);
+            }
+        }
+        
+        internal static string HelpContentsCommand_Name
+        {
+            get
+            {
+                return ResourceManager.GetString("HelpContentsCommand_Name", resourceCulture);
+            }
+        }
+        
+        internal static string HelpIndexCommand_Description
+        {
+            get
+            {
+                return ResourceManager.GetString("HelpIndexCommand_Description", resourceCulture);
+            }
+        }
+        
+        internal static string HelpIndexCommand_Name
+        {
+            get
+            {
+                return ResourceManager.GetString("HelpIndexCommand_Name", resourceCulture);
+            }
+        }
+        
+        internal static string HelpSearchCommand_Description
+        {
+            get
+            {
+                return ResourceManager.GetString("HelpSearchCommand_Description", resourceCulture);
+            }
+        }
+        
+        internal static string HelpSearchCommand_Name
+        {
+            get
+            {
+                return ResourceManager.GetString("HelpSearchCommand_Name", resourceCulture);
+            }
         }
     }
 }

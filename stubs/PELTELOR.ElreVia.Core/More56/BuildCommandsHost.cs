@@ -1,0 +1,399 @@
+// Stand-in for the IDE platform's host interfaces that the build commands (177) and the project info
+// editor (344) call: the engine, online manager, compile contexts, code pieces, build cleanup,
+// C-extension exporters, printing and the informational profiles (the host that loads the plug-in
+// parts is not rebuilt). Called members only.
+using System;
+using System.Collections.Generic;
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Core
+{
+   [ReleasedInterface]
+   public interface IEngine4 : IEngine3
+   {
+      /// <summary>Told before and after all builds are cleaned, so the views drop what they show of them.</summary>
+      void BeginCleanAll();
+
+      void EndCleanAll();
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+   [Flags]
+   public enum AreaFlags
+   {
+      [ReleasedEnumMember]
+      None = 0,
+      /// <summary>The area that takes the boot project.</summary>
+      [ReleasedEnumMember]
+      Last = 0x8000
+   }
+
+   /// <summary>A memory area of the device that code is downloaded to.</summary>
+   [ReleasedInterface]
+   public interface IArea
+   {
+      int Index { get; }
+
+      int StartAddress { get; }
+
+      AreaFlags Flags { get; }
+   }
+
+   /// <summary>The code pieces and areas of a download.</summary>
+   [ReleasedInterface]
+   public interface IDownloadInfo2 : IDownloadInfo
+   {
+      LanguageModel.ICodePiece2[] CodePieces { get; }
+
+      IArea[] Areas { get; }
+   }
+
+   /// <summary>The area and the offset in it.</summary>
+   [ReleasedInterface]
+   public interface IDataLocation2 : LanguageModel.IDataLocation
+   {
+      int Area { get; }
+
+      int Offset { get; }
+   }
+
+   [ReleasedInterface]
+   public interface IOnlineManager3 : IOnlineManager
+   {
+      IOnlineApplication GetApplication(Guid guidApplication);
+
+      Guid[] GetLoggedInApplications(bool bIncludeSimulation);
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.FeatureConfiguration
+{
+   /// <summary>The properties of the device that a check of all pool objects compiles for.</summary>
+   [ReleasedInterface]
+   public interface IDeviceSpecificProperties
+   {
+      int PointerSize { get; }
+   }
+
+}
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   /// <summary>Hands the device properties to the check of all pool objects; null where none apply.</summary>
+   [ReleasedInterface]
+   public interface ICheckAllPoolObjectsConfigurationProvider
+   {
+      FeatureConfiguration.IDeviceSpecificProperties DeviceSpecificProperties { get; }
+   }
+
+   /// <summary>Cleans what a plug-in keeps of an application's build.</summary>
+   [ReleasedInterface]
+   public interface IBuildCleanupProvider
+   {
+      void Clean(Guid guidApplication);
+
+      void CleanAll();
+   }
+
+   /// <summary>The memory of one download area and how much of it the code takes.</summary>
+   [ReleasedInterface]
+   public interface IMemoryManager
+   {
+      int Size { get; }
+
+      int SizeAllocated { get; }
+   }
+
+   /// <summary>A code generator that can also show its code as assembler text.</summary>
+   [ReleasedInterface]
+   public interface IDisassembler
+   {
+   }
+
+   [ReleasedInterface]
+   public interface ICompileContext6 : ICompileContext
+   {
+      IMemoryManager GetMemoryManager(ushort usArea);
+   }
+
+   [ReleasedInterface]
+   public interface ICompileContext12 : ICompileContext6
+   {
+      object Codegenerator { get; }
+   }
+
+   [ReleasedInterface]
+   public interface ICompileContext13 : ICompileContext12
+   {
+      ISignature[] AllSignatures { get; }
+
+      ICompiledPOU GetCompiledPOUById(int nId);
+
+      string GetDisassembly(ICompiledPOU cpou);
+   }
+
+   [ReleasedInterface]
+   public interface ICompileContext14 : ICompileContext13
+   {
+      bool ContainsOnlineChangeCode { get; }
+   }
+
+   /// <summary>The signatures and their inner signatures (methods, actions) by id.</summary>
+   [ReleasedInterface]
+   public interface ISignatureIds
+   {
+      int Id { get; }
+
+      ISignature[] SubSignatures { get; }
+   }
+
+   /// <summary>The code of a compiled POU and where it lies.</summary>
+   [ReleasedInterface]
+   public interface ICompiledCode
+   {
+      ICodeLocation Location { get; }
+   }
+
+   [ReleasedInterface]
+   public interface ICodeLocation
+   {
+      int Offset { get; }
+
+      ushort Area { get; }
+   }
+
+   [ReleasedInterface]
+   public interface ICompiledPOU2 : ICompiledPOU
+   {
+      ICompiledCode CompiledCode { get; }
+   }
+
+   /// <summary>A piece of generated code and the place it is downloaded to.</summary>
+   [ReleasedInterface]
+   public interface ICodePiece2
+   {
+      IDataLocation Destination { get; }
+
+      byte[] Code { get; }
+   }
+
+   /// <summary>The language model's build jobs for an application.</summary>
+   [ReleasedInterface]
+   public interface ILanguageModelBuild
+   {
+      bool Compile(Guid guidApplication);
+
+      bool GenerateCode(Guid guidApplication, bool bOnlineChange, bool bKeepCompileInfo);
+
+      void ClearAll();
+
+      Online.IDownloadInfo GetDownloadInfo(Guid guidApplication, bool bOnlineChange, bool bCreateBootProject);
+
+      void CheckAllApplicationObjects(Guid guidApplication);
+
+      Messages.IMessage[] CheckLibraryCompatibility(IPreCompileContext newContext, IPreCompileContext oldContext, bool bShowMessages);
+
+      void ProcessQueuedLibraryPreCompileContexts(bool bWait);
+   }
+
+   public enum ECheckAllPoolObjectsTargetPointerSize
+   {
+      [ReleasedEnumMember]
+      TargetCheckAllPoolObjectsPointerSizeAll = 0,
+      [ReleasedEnumMember]
+      TargetCheckAllPoolObjectsPointerSize32 = 4,
+      [ReleasedEnumMember]
+      TargetCheckAllPoolObjectsPointerSize64 = 8
+   }
+
+   [ReleasedInterface]
+   public interface ILMLibraryDevelopmentOptions2
+   {
+      ECheckAllPoolObjectsTargetPointerSize CheckAllPoolObjectsTargetPointerSize { get; }
+   }
+
+   [ReleasedInterface]
+   public interface ILMConfigurationService
+   {
+      object LibraryDevelopmentOptions { get; }
+   }
+
+   [ReleasedInterface]
+   public interface ILMServiceProvider3 : ILMServiceProvider
+   {
+      ILMConfigurationService ConfigurationService { get; }
+   }
+
+   /// <summary>Exports an application's signatures as a C extension of the runtime system.</summary>
+   [ReleasedInterface]
+   public interface IRTSComponentExporter
+   {
+      string ProjectDirectory { get; set; }
+
+      string ProjectName { get; set; }
+
+      string Namespace { get; set; }
+
+      bool GenerateM4 { get; set; }
+
+      bool GenerateC { get; set; }
+
+      bool UseCAAGuidelines { get; set; }
+
+      uint LibVersion { get; set; }
+
+      Messages.IMessageCategory MessageCategory { get; set; }
+
+      void Run(ICompileContext context, ISignature[] signatures);
+   }
+
+   [ReleasedInterface]
+   public interface IRTSComponentExporter3 : IRTSComponentExporter
+   {
+      string Placeholder { get; set; }
+   }
+
+   [ReleasedInterface]
+   public interface IRTSComponentExporter4 : IRTSComponentExporter3
+   {
+      bool UseOriginalTypeNames { get; set; }
+   }
+
+   [ReleasedInterface]
+   public interface IRTSComponentExporter5 : IRTSComponentExporter4
+   {
+      IList<ISignature> FilterSignatures(ISignature[] signatures);
+   }
+
+   [ReleasedInterface]
+   public interface IRTSComponentExporter6 : IRTSComponentExporter5
+   {
+      bool ExportLibTypes { get; set; }
+   }
+
+   [ReleasedInterface]
+   public interface IProjectDirty
+   {
+      void SetDirty();
+   }
+
+   [ReleasedInterface]
+   public interface IEditorList
+   {
+      Objects.IEditor[] GetEditors();
+   }
+
+   [ReleasedInterface]
+   public interface IEditorSave
+   {
+      void Save(bool bSilent);
+   }
+
+   /// <summary>The members above on the host interfaces that other parts implement or declare.</summary>
+   public static class BuildCommandsHostMembers
+   {
+      extension(ILanguageModelManager21 manager)
+      {
+         public bool Compile(Guid guidApplication) => ((ILanguageModelBuild)manager).Compile(guidApplication);
+
+         public bool GenerateCode(Guid guidApplication, bool bOnlineChange, bool bKeepCompileInfo) => ((ILanguageModelBuild)manager).GenerateCode(guidApplication, bOnlineChange, bKeepCompileInfo);
+
+         public void ClearAll() => ((ILanguageModelBuild)manager).ClearAll();
+
+         public Online.IDownloadInfo GetDownloadInfo(Guid guidApplication, bool bOnlineChange, bool bCreateBootProject) => ((ILanguageModelBuild)manager).GetDownloadInfo(guidApplication, bOnlineChange, bCreateBootProject);
+
+         public void CheckAllApplicationObjects(Guid guidApplication) => ((ILanguageModelBuild)manager).CheckAllApplicationObjects(guidApplication);
+
+         public Messages.IMessage[] CheckLibraryCompatibility(IPreCompileContext newContext, IPreCompileContext oldContext, bool bShowMessages) => ((ILanguageModelBuild)manager).CheckLibraryCompatibility(newContext, oldContext, bShowMessages);
+
+         public void ProcessQueuedLibraryPreCompileContexts(bool bWait) => ((ILanguageModelBuild)manager).ProcessQueuedLibraryPreCompileContexts(bWait);
+      }
+
+      extension(ICompileContext context)
+      {
+         public ISignature[] AllSignatures => ((ICompileContext13)context).AllSignatures;
+      }
+
+      extension(ISignature signature)
+      {
+         public int Id => ((ISignatureIds)signature).Id;
+
+         public ISignature[] SubSignatures => ((ISignatureIds)signature).SubSignatures;
+      }
+
+      extension(ICompiledPOU pou)
+      {
+         public ICompiledCode CompiledCode => ((ICompiledPOU2)pou).CompiledCode;
+      }
+
+      extension(ILMServiceProvider provider)
+      {
+         public ILMConfigurationService ConfigurationService => ((ILMServiceProvider3)provider).ConfigurationService;
+      }
+
+      extension(Online.IDownloadInfo info)
+      {
+         public ICodePiece2[] CodePieces => ((Online.IDownloadInfo2)info).CodePieces;
+
+         public Online.IArea[] Areas => ((Online.IDownloadInfo2)info).Areas;
+      }
+
+      extension(IDataLocation location)
+      {
+         public int Area => ((Online.IDataLocation2)location).Area;
+
+         public int Offset => ((Online.IDataLocation2)location).Offset;
+      }
+
+      extension(IProject project)
+      {
+         public void SetDirty() => ((IProjectDirty)project).SetDirty();
+      }
+
+      extension(IEditorManager manager)
+      {
+         public Objects.IEditor[] GetEditors() => ((IEditorList)manager).GetEditors();
+      }
+
+      /// <summary>Saves the editor's pending changes into its object.</summary>
+      public static void Save(this Objects.IEditor editor, bool bSilent) => ((IEditorSave)editor).Save(bSilent);
+
+      /// <summary>Whether the compiler is the given version or newer, any patch.</summary>
+      public static bool CompilerVersionGreaterEq(this ICompilerVersionManager6 manager, int nMajor, int nMinor, int nServicePack) => manager.CompilerVersionGreaterEq(nMajor, nMinor, nServicePack, 0);
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.Printing
+{
+   /// <summary>Paints a printout page by page (for the project info editor, 344).</summary>
+   [ReleasedInterface]
+   public interface IPrintPainter
+   {
+      /// <summary>Paints the next page into the rectangle; true while more pages follow.</summary>
+      bool PrintPage(System.Drawing.Graphics g, System.Drawing.Rectangle pageRect, out int nConsumedHeight);
+   }
+
+   /// <summary>A view that can be printed.</summary>
+   [ReleasedInterface]
+   public interface IPrintable
+   {
+      IPrintPainter CreatePrintPainter(long nPosition, int nLength);
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.Components
+{
+   public partial class ComponentManager
+   {
+      /// <summary>
+      /// The profiles that are known only to describe projects of other installations (for the project
+      /// info editor, 344): the "Informational" folder in the profiles folder.
+      /// </summary>
+      public ProfileList InformationalProfileList
+      {
+         get { return new ProfileList(System.IO.Path.Combine(ProfilesFolder, "Informational")); }
+      }
+   }
+}
