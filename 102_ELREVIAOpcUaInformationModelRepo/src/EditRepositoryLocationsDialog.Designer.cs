@@ -34,7 +34,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
             this._addButton = new System.Windows.Forms.Button();
             this._modifyButton = new System.Windows.Forms.Button();
             this._removeButton = new System.Windows.Forms.Button();
-            this._repositoriesView = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._repositoriesView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this._divider = new System.Windows.Forms.Label();
             this._closeButton = new System.Windows.Forms.Button();
             this._moveUpButton = new System.Windows.Forms.Button();
@@ -145,7 +145,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
         private System.Windows.Forms.Button _addButton;
         private System.Windows.Forms.Button _modifyButton;
         private System.Windows.Forms.Button _removeButton;
-        private _3S.ElreVia.Controls.Controls.TreeTableView _repositoriesView;
+        private PELTELOR.ElreVia.Controls.Controls.TreeTableView _repositoriesView;
         private System.Windows.Forms.Label _divider;
         private System.Windows.Forms.Button _closeButton;
         private System.Windows.Forms.Button _moveUpButton;

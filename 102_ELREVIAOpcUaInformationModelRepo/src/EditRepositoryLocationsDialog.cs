@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Common;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.Core;
 
 namespace ELREVIA.OpcUaInformationModelRepository
 {

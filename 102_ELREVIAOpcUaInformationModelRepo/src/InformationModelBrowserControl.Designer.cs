@@ -32,7 +32,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(InformationModelBrowserControl));
             this._publisherLabel = new System.Windows.Forms.Label();
             this._publisherComboBox = new System.Windows.Forms.ComboBox();
-            this._ttvInformationModels = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._ttvInformationModels = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this._showAllVersionsCheckBox = new System.Windows.Forms.CheckBox();
             this.SuspendLayout();
             // 
@@ -101,7 +101,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
         #endregion
 
         private System.Windows.Forms.ComboBox _publisherComboBox;
-        private _3S.ElreVia.Controls.Controls.TreeTableView _ttvInformationModels;
+        private PELTELOR.ElreVia.Controls.Controls.TreeTableView _ttvInformationModels;
         private System.Windows.Forms.CheckBox _showAllVersionsCheckBox;
         private System.Windows.Forms.Label _publisherLabel;
     }

@@ -1,6 +1,6 @@
-using _3S.ElreVia;
-using _3S.ElreVia.Controls.Collections;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Controls.Collections;
+using PELTELOR.ElreVia.Controls.Controls;
 using System;
 using System.Collections.Generic;
 
@@ -108,7 +108,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
         /// </summary>
         /// <param name="coll">The collection.</param>
         /// <param name="dictToFill">The dictionary to fill with the nodecollection and the corresponding model nodes.</param>
-        private void CollectVersionNodes(TreeTableViewNodeCollection coll, Dictionary<TreeTableViewNode, InformationModelVersionNode> dictToFill)
+        private void CollectVersionNodes(IList<TreeTableViewNode> coll, Dictionary<TreeTableViewNode, InformationModelVersionNode> dictToFill)
         {
             // Walks the whole subtree depth-first. Each node is expanded before its children are
             // read and, in finally, collapsed again only if it was collapsed before, so the user's
@@ -141,7 +141,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
         /// </summary>
         /// <param name="coll">The collection.</param>
         /// <param name="dictToFill">The dictionary to fill with the nodecollection and the corresponding model nodes.</param>
-        private void CollectPublisherVersionNodes(TreeTableViewNodeCollection coll, Dictionary<TreeTableViewNode, InformationModelVersionPublisherNode> dictToFill)
+        private void CollectPublisherVersionNodes(IList<TreeTableViewNode> coll, Dictionary<TreeTableViewNode, InformationModelVersionPublisherNode> dictToFill)
         {
             // Same walk as CollectVersionNodes, but for the publisher-grouped node type used while
             // the all-versions checkbox is cleared.

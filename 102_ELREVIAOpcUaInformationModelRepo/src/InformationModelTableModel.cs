@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using _3S.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls;
 
 namespace ELREVIA.OpcUaInformationModelRepository
 {
@@ -10,9 +10,9 @@ namespace ELREVIA.OpcUaInformationModelRepository
     using System.Drawing;
     using System.Windows.Forms;
 
-    using _3S.ElreVia.Controls.Controls;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Controls.Controls;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Tree-table model over the installed information models, with two layouts. With all versions

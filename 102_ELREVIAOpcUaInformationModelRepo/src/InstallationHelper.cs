@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace ELREVIA.OpcUaInformationModelRepository
 {
-    using _3S.ElreVia.Controls.Common;
+    using PELTELOR.ElreVia.Controls.Common;
     using ELREVIA.OpcUaInformationModelRepository.AssignDocumentationDialog;
     using ELREVIA.OpcUaInformationModelRepository.Resources;
 

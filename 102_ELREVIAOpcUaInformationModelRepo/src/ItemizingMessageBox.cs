@@ -1,5 +1,5 @@
-using _3S.ElreVia;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Controls.Controls;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
@@ -97,7 +97,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ItemizingMessageBox));
-            this._ttvItems = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._ttvItems = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this._lblProlog = new System.Windows.Forms.Label();
             this._lblIcon = new System.Windows.Forms.Label();
             this._panel = new System.Windows.Forms.Panel();

@@ -1,9 +1,8 @@
 using System;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using System.Drawing;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commanding;
+using PELTELOR.ElreVia.Core;
 
 namespace ELREVIA.OpcUaInformationModelRepository
 {
@@ -15,7 +14,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
         /// <summary>
         /// Loaded once for all nodes; GetValue shares this image between every cell.
         /// </summary>
-        private static readonly Image IMAGE_BULLET = Image.FromHicon(
+        private static readonly Image IMAGE_BULLET = Bitmap.FromHicon(
             APEnvironment.Engine.ResourceManager.GetIcon(
                 typeof(ItemizingTreeTableNode),
                 "ELREVIA.OpcUaInformationModelRepository.Resources.Bullet.ico").Handle);

@@ -1,6 +1,5 @@
-using _3S.ElreVia.Utilities;
-using Opc.Ua;
-using Opc.Ua.Export;
+using PELTELOR.ElreVia.Utilities;
+using OpcInformationModel;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -61,7 +60,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
             UANodeSet nodeset = null;
             using (AuthFileStream stream = AuthFile.OpenRead(stFileName))
             {
-                nodeset = UANodeSet.Read(stream);
+                nodeset = (UANodeSet)new System.Xml.Serialization.XmlSerializer(typeof(UANodeSet)).Deserialize(stream);
             }
 
             // A nodeset without a model table is rejected. Only the first model entry is used.

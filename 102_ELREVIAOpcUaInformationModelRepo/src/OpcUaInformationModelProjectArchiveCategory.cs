@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ProjectArchive;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Compression.Checksums;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ProjectArchive;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Compression.Checksums;
 using System.IO.Compression;
 using System.Globalization;
 

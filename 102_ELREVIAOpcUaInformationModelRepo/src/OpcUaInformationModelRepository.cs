@@ -1,5 +1,6 @@
-using _3S.ElreVia;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using ELREVIA.OpcUaInformationModelRepository.Resources;
 using System;
 using System.Collections.Generic;
@@ -522,7 +523,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
         /// <returns><c>true</c> if matching, <c>false</c> otherwise</returns>
         internal static bool IsValidIdentifier(string st)
         {
-            return APEnvironment.LanguageModelMgr.CreateScanner(st, true, true, true, true).Match(_3S.ElreVia.Core.LanguageModel.TokenType.Identifier, true, out _) > 0;
+            return APEnvironment.LanguageModelMgr.CreateScanner(st, true, true, true, true).Match(PELTELOR.ElreVia.Core.LanguageModel.TokenType.Ident, true, out _) > 0;
         }
 
         internal static void ShowConsistencyMessageBox(string stPrefixText, IEnumerable<string> messages)
@@ -596,7 +597,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
             return NormalizePath(stPath, bCaseInsensitive, out bool _);
         }
 
-        internal static string LimitNumberOfLines(System.Text.StringBuilder sbProblems)
+        internal static string LimitNumberOfLines(this System.Text.StringBuilder sbProblems)
         {
             return LimitNumberOfLines(sbProblems, 20);
         }

@@ -1,8 +1,8 @@
 using System;
 using System.Text;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Utilities;
 
 namespace ELREVIA.OpcUaInformationModelRepository
 {

@@ -1,11 +1,11 @@
-using _3S.ElreVia.Controls.Common;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Utilities;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -484,7 +484,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
 		/// <summary>
 		/// The engine instance.
 		/// </summary>
-		public static _3S.ElreVia.Core.IEngine9 Engine
+		public static PELTELOR.ElreVia.Core.IEngine9 Engine
 		{
 			get
 			{
@@ -495,7 +495,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
 		/// <summary>
 		/// The option storage manager.
 		/// </summary>
-		public static _3S.ElreVia.Core.Options.IOptionStorage OptionStorage
+		public static PELTELOR.ElreVia.Core.Options.IOptionStorage OptionStorage
 		{
 			get
 			{
@@ -506,7 +506,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
 		/// <summary>
 		/// The language model manager.
 		/// </summary>
-		public static _3S.ElreVia.Core.LanguageModel.ILanguageModelManager LanguageModelMgr
+		public static PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager LanguageModelMgr
 		{
 			get
 			{
@@ -517,7 +517,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
 		/// <summary>
 		/// The form of the application's frame window.
 		/// </summary>
-		public static _3S.ElreVia.Core.Views.IWinFormWrapper FrameForm
+		public static PELTELOR.ElreVia.Core.Views.IWinFormWrapper FrameForm
 		{
 			get
 			{
@@ -528,7 +528,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
 		/// <summary>
 		/// The message service.
 		/// </summary>
-		public static _3S.ElreVia.Core.IMessageServiceWithKeys MessageService
+		public static PELTELOR.ElreVia.Core.IMessageServiceWithKeys MessageService
 		{
 			get
 			{
@@ -539,7 +539,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
 		/// <summary>
 		/// Creates binary archive reader.
 		/// </summary>
-		public static _3S.ElreVia.Core.Objects.IArchiveReader CreateBinaryArchiveReader()
+		public static PELTELOR.ElreVia.Core.Objects.IArchiveReader CreateBinaryArchiveReader()
 		{
 			return s_bag.Value.BinaryArchiveReaderProvider.Create();
 		}
@@ -547,7 +547,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
 		/// <summary>
 		/// Creates binary archive writer.
 		/// </summary>
-		public static _3S.ElreVia.Core.Objects.IArchiveWriter CreateBinaryArchiveWriter()
+		public static PELTELOR.ElreVia.Core.Objects.IArchiveWriter CreateBinaryArchiveWriter()
 		{
 			return s_bag.Value.BinaryArchiveWriterProvider.Create();
 		}
@@ -555,7 +555,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
 		/// <summary>
 		/// Gets profiles list information.
 		/// </summary>
-		public static _3S.ElreVia.Core.ComponentModel.IProfileInformation ProfileInformation
+		public static PELTELOR.ElreVia.Core.Components.IProfileInformation ProfileInformation
 		{
 			get
 			{
@@ -587,7 +587,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
 	{
 		public DependencyBag()
 		{
-			_3S.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
+			PELTELOR.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
 		}
 
 		public void InjectionComplete()
@@ -595,34 +595,34 @@ namespace ELREVIA.OpcUaInformationModelRepository
 		}
 
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.IEngine9> EngineProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.IEngine9> EngineProvider { get; private set; }
 
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.Options.IOptionStorage> OptionStorageProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Options.IOptionStorage> OptionStorageProvider { get; private set; }
 
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.LanguageModel.ILanguageModelManager> LanguageModelMgrProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager> LanguageModelMgrProvider { get; private set; }
 
 		[InjectFrameForm]
 		public IWinFormWrapperProxy FrameFormProxy { get; private set; }
 
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.IMessageServiceWithKeys> MessageServiceProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.IMessageServiceWithKeys> MessageServiceProvider { get; private set; }
 
 		[InjectSingleInstance()]
-		public ISingleInstanceProvider<_3S.ElreVia.Core.Objects.IArchiveReader> BinaryArchiveReaderProvider { get; private set; }
+		public ISingleInstanceProvider<PELTELOR.ElreVia.Core.Objects.IArchiveReader> BinaryArchiveReaderProvider { get; private set; }
 
 		[InjectSingleInstance()]
-		public ISingleInstanceProvider<_3S.ElreVia.Core.Objects.IArchiveWriter> BinaryArchiveWriterProvider { get; private set; }
+		public ISingleInstanceProvider<PELTELOR.ElreVia.Core.Objects.IArchiveWriter> BinaryArchiveWriterProvider { get; private set; }
 
 		[InjectActiveProfile]
-		public _3S.ElreVia.Core.ComponentModel.IProfileInformation ProfileInformation { get; private set; }
+		public PELTELOR.ElreVia.Core.Components.IProfileInformation ProfileInformation { get; private set; }
 
 		/// <summary>
 		/// Gets the object manager.
 		/// </summary>
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.Objects.IObjectManager> ObjectMgrProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Objects.IObjectManager> ObjectMgrProvider { get; private set; }
 
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<Repository> RepositoryProvider { get; private set; }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
-using _3S.ElreVia;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Controls.Controls;
 
 namespace ELREVIA.OpcUaInformationModelRepository
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Drawing;
 using System.Drawing.Text;
-using _3S.ElreVia;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Controls.Controls;
 using ELREVIA.OpcUaInformationModelRepository.Resources;
 
 namespace ELREVIA.OpcUaInformationModelRepository
@@ -57,7 +57,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
             // infoModelNode is null at the Icon access.
             var infoModelNode = view.GetModelNode(node) as AbstractInformationModelNode;
 
-            Rectangle bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.EditableArea);
+            Rectangle bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Editable);
             // Insets the content 2 px from the left edge while keeping the right edge in place.
             bounds.X += 2;
             bounds.Width -= 2;
@@ -95,7 +95,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
                 throw new ArgumentNullException("node");
             }
 
-            return node.GetBounds(nColumnIndex, CellBoundsPortion.EditableArea);
+            return node.GetBounds(nColumnIndex, CellBoundsPortion.Editable);
         }
 
         public int GetPreferredWidth(TreeTableViewNode node, int nColumnIndex, Graphics g)

@@ -7,9 +7,9 @@ namespace ELREVIA.OpcUaInformationModelRepository
 	using System.Linq;
 	using System.Windows.Forms;
 
-	using _3S.ElreVia.Controls;
-	using _3S.ElreVia.Controls.Controls;
-	using _3S.ElreVia.Core;
+	using PELTELOR.ElreVia.Controls;
+	using PELTELOR.ElreVia.Controls.Controls;
+	using PELTELOR.ElreVia.Core;
 
 	using ELREVIA.OpcUaInformationModelRepository.Resources;
 

@@ -2,7 +2,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
 {
 	using System.Windows.Forms;
 
-	using _3S.ElreVia.Core.OnlineHelp;
+	using PELTELOR.ElreVia.Core.OnlineHelp;
 
 	[AssociatedOnlineHelpTopic("elrevia.chm::/_fenvavel_cmd_opc_ua_information_model_repository.htm")]
 	public class RepositoryDialog : Form

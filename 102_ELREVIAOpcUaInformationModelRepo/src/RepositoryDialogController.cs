@@ -8,8 +8,8 @@ namespace ELREVIA.OpcUaInformationModelRepository
     using ELREVIA.OpcUaInformationModelRepository.DetailsDialog;
     using ELREVIA.OpcUaInformationModelRepository.Resources;
     using System.IO;
-    using _3S.ElreVia.Controls.Common;
-    using _3S.ElreVia.Utilities;
+    using PELTELOR.ElreVia.Controls.Common;
+    using PELTELOR.ElreVia.Utilities;
 
     /// <summary>
     /// Mediates between the repository dialog view and the repository: tracks the selected

@@ -5,11 +5,11 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using ELREVIA.OpcUaInformationModelRepository.Resources;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using UtilitiesAuthFile = _3S.ElreVia.Utilities.AuthFile;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using UtilitiesAuthFile = PELTELOR.ElreVia.Utilities.AuthFile;
+using PELTELOR.ElreVia.Utilities;
 
 namespace ELREVIA.OpcUaInformationModelRepository
 {
@@ -450,7 +450,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
         /// <summary>
         ///     The name of the repository source
         /// </summary>
-        [DefaultDuplication(DuplicationMethod.NonDuplicatable)]
+        [DefaultDuplication(DuplicationMethod.Never)]
         [DefaultSerialization("Name")]
         [StorageVersion("4.0.0.0")]
         private string _stName;
@@ -458,7 +458,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
         /// <summary>
         ///     Gets or sets the location (i.e. folder path).
         /// </summary>
-        [DefaultDuplication(DuplicationMethod.NonDuplicatable)]
+        [DefaultDuplication(DuplicationMethod.Never)]
         [DefaultSerialization("Location")]
         [StorageVersion("4.0.0.0")]
         private string _stRootFolder;
@@ -466,7 +466,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
         /// <summary>
         ///     Indicates whether this packagesource is internal (i.e. no edit permissions by the user)
         /// </summary>
-        [DefaultDuplication(DuplicationMethod.NonDuplicatable)]
+        [DefaultDuplication(DuplicationMethod.Never)]
         [DefaultSerialization("Internal")]
         [StorageVersion("4.0.0.0")]
         private bool _bInternal;
@@ -540,12 +540,13 @@ namespace ELREVIA.OpcUaInformationModelRepository
         /// </summary>
         private void RecursivelyDeleteEmptyDirectories(string stPath)
         {
-            stPath = Utilities.NormalizePath(stPath, true);
+            // The paths are compared case-insensitively; the folders are reached through their own
+            // spelling, which a case-sensitive file system needs.
             var stRootPath = Utilities.NormalizePath(_stRootFolder, true);
-            while (stRootPath != stPath && Directory.GetFileSystemEntries(stPath).Length == 0)
+            while (stRootPath != Utilities.NormalizePath(stPath, true) && Directory.GetFileSystemEntries(stPath).Length == 0)
             {
                 Directory.Delete(stPath);
-                stPath = Utilities.NormalizePath(Path.GetDirectoryName(stPath), true);
+                stPath = Path.GetDirectoryName(stPath);
             }
         }
 

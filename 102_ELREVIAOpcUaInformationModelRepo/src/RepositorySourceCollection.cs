@@ -4,12 +4,12 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Linq;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.IniFiles;
-using _3S.ElreVia;
-using UtilitiesAuthFile = _3S.ElreVia.Utilities.AuthFile;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.IniFiles;
+using PELTELOR.ElreVia;
+using UtilitiesAuthFile = PELTELOR.ElreVia.Utilities.AuthFile;
 
 namespace ELREVIA.OpcUaInformationModelRepository
 {
@@ -24,12 +24,12 @@ namespace ELREVIA.OpcUaInformationModelRepository
     {
         #region Serialization
 
-        [DefaultDuplication(DuplicationMethod.NonDuplicatable)]
+        [DefaultDuplication(DuplicationMethod.Never)]
         [DefaultSerialization("SystemIndex")]
         [StorageVersion("3.4.4.0")]
         private int _iSystemIndex;
 
-        [DefaultDuplication(DuplicationMethod.NonDuplicatable)]
+        [DefaultDuplication(DuplicationMethod.Never)]
         [DefaultSerialization("Collection")]
         [StorageVersion("3.4.4.0")]
         private List<RepositorySource> CollectionForStorage

@@ -12,6 +12,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IDeviceObject5 : IDeviceObject4
 	{
+		/// <summary>
+		/// <para>namespace of the device (empty when the device has none)</para>
+		/// </summary>
+		System.Guid Namespace { get; }
+
 		#region simulation mode
 
 		/// <summary>

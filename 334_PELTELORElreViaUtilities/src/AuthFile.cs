@@ -106,6 +106,12 @@ namespace PELTELOR.ElreVia.Utilities
             return reader.ReadToEnd();
       }
 
+      public static string ReadAllText(string stPath, System.Text.Encoding encoding)
+      {
+         using (StreamReader reader = new StreamReader(OpenRead(stPath), encoding))
+            return reader.ReadToEnd();
+      }
+
       public static byte[] ReadAllBytes(string stPath)
       {
          using (var stream = OpenRead(stPath))

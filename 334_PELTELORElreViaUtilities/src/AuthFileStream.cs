@@ -47,6 +47,9 @@ namespace PELTELOR.ElreVia.Utilities
          _stPath = stPath;
       }
 
+      /// <summary>The path the stream was opened with.</summary>
+      public string FileName { get { return _stPath; } }
+
       private static string Checked(string stPath, FileMode mode, FileAccess access, FileShare share, bool bSkipAuthentication)
       {
          if (!bSkipAuthentication)

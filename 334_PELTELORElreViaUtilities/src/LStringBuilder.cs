@@ -7,7 +7,23 @@ namespace PELTELOR.ElreVia.Utilities
    /// </summary>
    public class LStringBuilder
    {
-      private readonly StringBuilder _sb = new StringBuilder();
+      private readonly StringBuilder _sb;
+
+      public LStringBuilder()
+      {
+         _sb = new StringBuilder();
+      }
+
+      public LStringBuilder(int nCapacity)
+      {
+         _sb = new StringBuilder(nCapacity);
+      }
+
+      public int Length
+      {
+         get { return _sb.Length; }
+         set { _sb.Length = value; }
+      }
 
       public LStringBuilder Append(string value)
       {

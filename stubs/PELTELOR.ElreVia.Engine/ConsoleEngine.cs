@@ -6,7 +6,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Engine
 {
    [SystemInterface("PELTELOR.ElreVia.Core.IEngine")]
-   public class ConsoleEngine : IEngine7, IEngineLifetime
+   public partial class ConsoleEngine : IEngine7, IEngineLifetime
    {
       private IMessageService _messageService;
 
@@ -20,8 +20,11 @@ namespace PELTELOR.ElreVia.Engine
 
       public void SetMessageService(IMessageService messageService) => _messageService = messageService;
 
+      public event EngineStateHandler ConsoleReady;
+
       public void ReportConsoleReady()
       {
+         ConsoleReady?.Invoke();
       }
 
       public void Initialize()

@@ -56,6 +56,7 @@ namespace OnlineExpression.Tests
          public TypeClass Class { get { return TypeClass.T_LINT; } }
          public TypeClass BaseType { get { return TypeClass.T_LINT; } }
          public bool IsInteger { get { return false; } }
+         public bool IsLiteral { get { return true; } }
          public void AcceptVisitor(IExprVisitor visitor) { visitor.visit(this); }
          public ILiteralValue Literal(IScope scope) { return this; }
          public KindOfLiteral KindOf { get { return KindOfLiteral.SignedLong; } }

@@ -21,6 +21,7 @@ namespace OnlineHelp2.Tests
       public object InvokeInPrimaryThread(Delegate dlgt, object[] args, bool bAsync) => dlgt.DynamicInvoke(args);
       public event ExitingEventHandler Exiting;
       public event EngineStateHandler UIReady;
+      public event EngineStateHandler Initialized { add { } remove { } }
    }
 
    /// <summary>The host's message service: errors are collected for the tests.</summary>

@@ -21,6 +21,7 @@ namespace ProjectArchive.Tests
       public object InvokeInPrimaryThread(Delegate dlgt, object[] args, bool bAsync) => dlgt.DynamicInvoke(args);
       public void SetMessageService(IMessageService messageService) { }
       public void ReportConsoleReady() { }
+      public event EngineStateHandler ConsoleReady { add { } remove { } }
       public event EngineStateHandler UIReady { add { } remove { } }
       public event ExitingEventHandler Exiting { add { } remove { } }
    }

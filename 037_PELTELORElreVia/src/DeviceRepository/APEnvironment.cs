@@ -11,7 +11,7 @@ using PELTELOR.ElreVia.Core.Security;
 using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.FdtIntegration;
+using _3S.ElreVia.FdtIntegration;
 using PELTELOR.ElreVia.LibManObject;
 using System.Linq;
 

@@ -60,7 +60,7 @@ namespace PELTELOR.ElreVia.DeviceRepository
 			}
 			else
 			{
-				_role = ConnectorRole.Host;
+				_role = ConnectorRole.Parent;
 			}
 			// Use the same string object for the same string
 			_stInterface = String.Intern(reader.GetAttribute("interface"));

@@ -148,15 +148,15 @@ namespace PELTELOR.ElreVia.DeviceRepository
 			System.Drawing.Image img = null;
 			switch (_severity)
 			{
-				case PELTELOR.ElreVia.DeviceObject.DeviceDescriptionMessageSeverity.ERROR:
+				case PELTELOR.ElreVia.DeviceObject.DeviceDescriptionMessageSeverity.Error:
 					// A fresh bitmap is created from the shared icon handle on every call; the
 					// static icons themselves are never disposed here.
 					img = System.Drawing.Bitmap.FromHicon(ERROR_ICON.Handle);
 					break;
-				case PELTELOR.ElreVia.DeviceObject.DeviceDescriptionMessageSeverity.INFORMATION:
+				case PELTELOR.ElreVia.DeviceObject.DeviceDescriptionMessageSeverity.Information:
 					img = System.Drawing.Bitmap.FromHicon(INFORMATION_ICON.Handle);
 					break;
-				case PELTELOR.ElreVia.DeviceObject.DeviceDescriptionMessageSeverity.WARNING:
+				case PELTELOR.ElreVia.DeviceObject.DeviceDescriptionMessageSeverity.Warning:
 					img = System.Drawing.Bitmap.FromHicon(WARNING_ICON.Handle);
 					break;
 			}
@@ -171,7 +171,7 @@ namespace PELTELOR.ElreVia.DeviceRepository
 					DeviceInstallNode _ipaNode = _child as DeviceInstallNode;
 					if (_ipaNode != null)
 					{
-						if (_ipaNode._severity == PELTELOR.ElreVia.DeviceObject.DeviceDescriptionMessageSeverity.ERROR)
+						if (_ipaNode._severity == PELTELOR.ElreVia.DeviceObject.DeviceDescriptionMessageSeverity.Error)
 						{
 							img = System.Drawing.Bitmap.FromHicon(ERROR_ICON.Handle);
 							break;
@@ -179,8 +179,8 @@ namespace PELTELOR.ElreVia.DeviceRepository
 						// A WARNING child only wins while this node is not itself ERROR; the loop
 						// stops at the first WARNING, so an ERROR child after it is not seen.
 						// Grandchildren are never inspected.
-						if (_severity != PELTELOR.ElreVia.DeviceObject.DeviceDescriptionMessageSeverity.ERROR &&
-							_ipaNode._severity == PELTELOR.ElreVia.DeviceObject.DeviceDescriptionMessageSeverity.WARNING)
+						if (_severity != PELTELOR.ElreVia.DeviceObject.DeviceDescriptionMessageSeverity.Error &&
+							_ipaNode._severity == PELTELOR.ElreVia.DeviceObject.DeviceDescriptionMessageSeverity.Warning)
 						{
 							img = System.Drawing.Bitmap.FromHicon(WARNING_ICON.Handle);
 							break;

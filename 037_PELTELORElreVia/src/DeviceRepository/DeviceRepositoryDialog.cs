@@ -19,7 +19,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.FdtIntegration;
+using _3S.ElreVia.FdtIntegration;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.DeviceRepository
@@ -1431,9 +1431,9 @@ namespace PELTELOR.ElreVia.DeviceRepository
 				{
 					foreach (IView v in views)
 					{
-                        if (v is NavigatorControl.INavigatorControl)
+                        if (v is _3S.ElreVia.NavigatorControl.INavigatorControl)
                         {
-                            (v as NavigatorControl.INavigatorControl).Refill();
+                            (v as _3S.ElreVia.NavigatorControl.INavigatorControl).Refill();
                         }
 					}
 				}

@@ -11,13 +11,11 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.FdtIntegration;
+using _3S.ElreVia.FdtIntegration;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.CommonIcons;
-using PELTELOR.ElreVia.Core.UserMessages;
-using PELTELOR.ElreVia.Core.Help;
 using PELTELOR.ElreVia.Utilities;
 /// <summary>
 /// Tree table model listing the installed device descriptions.
@@ -323,14 +321,13 @@ internal class DeviceRepositoryModel : AbstractTreeTableModel
                     {
                         if (factory is IDeviceCatalogueFactory2)
                         {
-                            // Each factory may set bSkip through the ref argument, and a later
-                            // factory sees the value left by an earlier one. The loop stops at the
+                            // Each factory sets bSkip through the out argument. The loop stops at the
                             // first factory reporting an exclusive match.
-                            bExclusiveMatch = (factory as IDeviceCatalogueFactory2).Match(mos, devPlusSource.Device, devPlusSource.Source, ref bSkip, _addDeviceContext);
+                            bExclusiveMatch = (factory as IDeviceCatalogueFactory2).Match(mos, devPlusSource.Device, devPlusSource.Source, out bSkip, _addDeviceContext);
                         }
                         else
                         {
-                            bExclusiveMatch = factory.Match(mos, devPlusSource.Device, devPlusSource.Source, ref bSkip);
+                            bExclusiveMatch = factory.Match(mos, devPlusSource.Device, devPlusSource.Source, out bSkip);
                         }
 
                         if (bExclusiveMatch)

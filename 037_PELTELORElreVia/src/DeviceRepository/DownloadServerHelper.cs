@@ -33,7 +33,7 @@ namespace PELTELOR.ElreVia.DeviceRepository
                 {
                     // Urls of all providers are concatenated in provider order; duplicates are
                     // kept.
-                    urls.AddRange(prov.GetServerUrls(ServerUsage.Devices));
+                    urls.AddRange(prov.GetServerUrls(ServerUsage.DeviceDownload));
                 }
             }
 
@@ -47,7 +47,7 @@ namespace PELTELOR.ElreVia.DeviceRepository
 
             foreach (var prov in APEnvironment.SecureServerProviders)
             {
-                if (prov.IsValidServerAddress(ServerUsage.Devices, urlToCheck))
+                if (prov.IsValidServerAddress(ServerUsage.DeviceDownload, urlToCheck))
                 {
                     checkUrlOkay = true;
                     break;

@@ -9,20 +9,12 @@ namespace PELTELOR.ElreVia.DeviceRepository
 
 	using PELTELOR.ElreVia;
 	using PELTELOR.ElreVia.Utilities;
-	using PELTELOR.ElreVia.Objects;
 	using PELTELOR.ElreVia.Core;
 	using PELTELOR.ElreVia.Core.Components;
-	using PELTELOR.ElreVia.Commands;
-	using PELTELOR.ElreVia.ObjectsWin;
-	using PELTELOR.ElreVia.ComponentModel;
-	using PELTELOR.ElreVia.ComponentModelWin;
 	using PELTELOR.ElreVia.Help;
 	using PELTELOR.ElreVia.Controls;
-	using PELTELOR.ElreVia.LibraryManager;
 	using PELTELOR.ElreVia.Core.Objects;
 	using PELTELOR.ElreVia.Core.Device;
-	using PELTELOR.ElreVia.Core.References;
-	using PELTELOR.ElreVia.Core.CheckConsistency;
 
 	using PELTELOR.ElreVia.DeviceObject;
     using PELTELOR.ElreVia.ProjectArchive;

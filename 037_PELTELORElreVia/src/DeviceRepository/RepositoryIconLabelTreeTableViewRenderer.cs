@@ -45,6 +45,11 @@ namespace PELTELOR.ElreVia.DeviceRepository
 		/// Constructs a new instance.
 		/// </summary>
 		/// <param name="highlightSubstringDelegate">Delegate to get the highlight string to be highlighted temporary in device repository names.</param>
+		public RepositoryIconLabelTreeTableViewRenderer(Func<string> highlightSubstringDelegate)
+			: this(highlightSubstringDelegate, false)
+		{
+		}
+
 		public RepositoryIconLabelTreeTableViewRenderer(Func<string> highlightSubstringDelegate, bool bPathEllipses)
 		{
 			this.HighlightSubstringDelegate = highlightSubstringDelegate;
@@ -112,7 +117,7 @@ namespace PELTELOR.ElreVia.DeviceRepository
 
 			RepositoryIconLabelTreeTableViewCellData cellData = node.CellValues[nColumnIndex] as RepositoryIconLabelTreeTableViewCellData;
 			// Cells whose value is not RepositoryIconLabelTreeTableViewCellData stay empty.
-			Rectangle rc = node.GetBounds(nColumnIndex, CellBoundsPortion.Value);
+			Rectangle rc = node.GetBounds(nColumnIndex, CellBoundsPortion.Cell);
 
 			if (cellData != null)
 			{
@@ -219,7 +224,7 @@ namespace PELTELOR.ElreVia.DeviceRepository
 			// Only the main image narrows the editable area, and the gap after it is
 			// _iOuterPadding, not _iInnerPadding.
 			RepositoryIconLabelTreeTableViewCellData cellData = node.CellValues[nColumnIndex] as RepositoryIconLabelTreeTableViewCellData;
-			Rectangle rc = node.GetBounds(nColumnIndex, CellBoundsPortion.Value);
+			Rectangle rc = node.GetBounds(nColumnIndex, CellBoundsPortion.Cell);
 
 			// set usable bounds
 			rc.X += _iOuterPadding;

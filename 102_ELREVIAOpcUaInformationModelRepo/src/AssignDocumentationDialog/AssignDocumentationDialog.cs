@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.Controls.Common;
 
 namespace ELREVIA.OpcUaInformationModelRepository.AssignDocumentationDialog
 {
@@ -66,10 +66,10 @@ namespace ELREVIA.OpcUaInformationModelRepository.AssignDocumentationDialog
 			this._separatorAddRemove = new System.Windows.Forms.ToolStripSeparator();
 			this.toolStripButton2 = new System.Windows.Forms.ToolStripButton();
 			this._labelFoundPDFFiles = new System.Windows.Forms.Label();
-			this._lbDocumentationFiles = new _3S.ElreVia.Controls.Controls.IconListBox();
+			this._lbDocumentationFiles = new PELTELOR.ElreVia.Controls.Controls.IconListBox();
 			this._labelModelToInstall = new System.Windows.Forms.Label();
 			this._splitContainer = new System.Windows.Forms.SplitContainer();
-			this._ttvInformationModelsToInstall = new _3S.ElreVia.Controls.Controls.TreeTableView();
+			this._ttvInformationModelsToInstall = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
 			this._toolTip = new System.Windows.Forms.ToolTip(this.components);
 			this._toolStrip.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this._splitContainer)).BeginInit();
@@ -235,10 +235,10 @@ namespace ELREVIA.OpcUaInformationModelRepository.AssignDocumentationDialog
 		private DocumentationFile GetDocumentation(object obj)
 		{
 			DocumentationFile documentation = null;
-			if (obj is _3S.ElreVia.Controls.Controls.IconListboxItem == false)
+			if (obj is PELTELOR.ElreVia.Controls.Controls.IconListboxItem == false)
 				return null;
 
-			_3S.ElreVia.Controls.Controls.IconListboxItem item = (_3S.ElreVia.Controls.Controls.IconListboxItem)obj;
+			PELTELOR.ElreVia.Controls.Controls.IconListboxItem item = (PELTELOR.ElreVia.Controls.Controls.IconListboxItem)obj;
 			documentation = item.Tag as DocumentationFile;
 
 			return documentation;
@@ -279,11 +279,11 @@ namespace ELREVIA.OpcUaInformationModelRepository.AssignDocumentationDialog
 			if (m_bFromController)
 				return;
 
-			_3S.ElreVia.Controls.Collections.SelectedTreeTableViewNodeCollection selectedNodes = _ttvInformationModelsToInstall.SelectedNodes;
+			PELTELOR.ElreVia.Controls.Collections.SelectedTreeTableViewNodeCollection selectedNodes = _ttvInformationModelsToInstall.SelectedNodes;
 			IOpcUaInformationModelIdentification informationModel = null;
 			if (0 < selectedNodes.Count)
 			{
-				_3S.ElreVia.Controls.Controls.TreeTableViewNode selectedViewNode = selectedNodes[0];
+				PELTELOR.ElreVia.Controls.Controls.TreeTableViewNode selectedViewNode = selectedNodes[0];
 				TreeTableNode node = _ttvInformationModelsToInstall.GetModelNode(selectedViewNode) as TreeTableNode;
 				// A view node without a TreeTableNode behind it is reported as no selection
 				// (null).
@@ -325,9 +325,9 @@ namespace ELREVIA.OpcUaInformationModelRepository.AssignDocumentationDialog
 			return (Icon.FromHandle(newBmp.GetHicon()));
 		}
 
-		_3S.ElreVia.Controls.Controls.TreeTableViewNode FindViewNode(IOpcUaInformationModelIdentification informationModel)
+		PELTELOR.ElreVia.Controls.Controls.TreeTableViewNode FindViewNode(IOpcUaInformationModelIdentification informationModel)
 		{
-			_3S.ElreVia.Controls.Controls.TreeTableViewNode windowsNode = null;
+			PELTELOR.ElreVia.Controls.Controls.TreeTableViewNode windowsNode = null;
 			if (informationModel != null)
 			{
 				TreeTableModel model = _ttvInformationModelsToInstall.Model as TreeTableModel;
@@ -386,7 +386,7 @@ namespace ELREVIA.OpcUaInformationModelRepository.AssignDocumentationDialog
 					// the registered PDF viewer.
 					Icon icon = Icon.ExtractAssociatedIcon(documentationFile.FileInfo.FullName);
 					icon = ShrinkIcon(icon);
-					_3S.ElreVia.Controls.Controls.IconListboxItem item = new _3S.ElreVia.Controls.Controls.IconListboxItem(documentationFile, icon);
+					PELTELOR.ElreVia.Controls.Controls.IconListboxItem item = new PELTELOR.ElreVia.Controls.Controls.IconListboxItem(documentationFile, icon);
 					_lbDocumentationFiles.Items.Add(item);
 				}
 			}
@@ -402,7 +402,7 @@ namespace ELREVIA.OpcUaInformationModelRepository.AssignDocumentationDialog
 			try
 			{
 				_ttvInformationModelsToInstall.DeselectAll();
-				_3S.ElreVia.Controls.Controls.TreeTableViewNode windowsNode = FindViewNode(informationModel);
+				PELTELOR.ElreVia.Controls.Controls.TreeTableViewNode windowsNode = FindViewNode(informationModel);
 				if (windowsNode != null)
 				{
 					windowsNode.Selected = true;
@@ -426,7 +426,7 @@ namespace ELREVIA.OpcUaInformationModelRepository.AssignDocumentationDialog
 				if (documentationFile != null)
 				{
 					int i = 0;
-					foreach (_3S.ElreVia.Controls.Controls.IconListboxItem item in _lbDocumentationFiles.Items)
+					foreach (PELTELOR.ElreVia.Controls.Controls.IconListboxItem item in _lbDocumentationFiles.Items)
 					{
 						System.IO.FileInfo fileInfo = this.GetDocumentation(item)?.FileInfo;
 						// Matched by FileInfo equality rather than by object identity, because the
@@ -454,7 +454,7 @@ namespace ELREVIA.OpcUaInformationModelRepository.AssignDocumentationDialog
 		/// </summary>
 		public void Rename(IOpcUaInformationModelIdentification informationModel)
 		{
-			_3S.ElreVia.Controls.Controls.TreeTableViewNode windowsNode = FindViewNode(informationModel);
+			PELTELOR.ElreVia.Controls.Controls.TreeTableViewNode windowsNode = FindViewNode(informationModel);
 			if (windowsNode != null)
 			{
 				windowsNode.BeginEdit(0);
@@ -474,13 +474,13 @@ namespace ELREVIA.OpcUaInformationModelRepository.AssignDocumentationDialog
 		private System.Windows.Forms.ToolStripButton _buttonRenameInformationModel;
 		private System.Windows.Forms.ToolStripSeparator _separatorAddRemove;
 		private System.Windows.Forms.Label _labelFoundPDFFiles;
-		private _3S.ElreVia.Controls.Controls.IconListBox _lbDocumentationFiles;
+		private PELTELOR.ElreVia.Controls.Controls.IconListBox _lbDocumentationFiles;
 		private System.Windows.Forms.Label _labelModelToInstall;
 		private System.Windows.Forms.SplitContainer _splitContainer;
 		private System.Windows.Forms.ToolStripButton _buttonUnassign;
 		private System.Windows.Forms.ToolStripButton toolStripButton2;
 		private System.Windows.Forms.ToolStripButton _buttonAssign;
-		private _3S.ElreVia.Controls.Controls.TreeTableView _ttvInformationModelsToInstall;
+		private PELTELOR.ElreVia.Controls.Controls.TreeTableView _ttvInformationModelsToInstall;
 		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.ToolTip _toolTip;
 		private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.Controls.Common;
 using ELREVIA.OpcUaInformationModelRepository.Resources;
 
 namespace ELREVIA.OpcUaInformationModelRepository.DetailsDialog

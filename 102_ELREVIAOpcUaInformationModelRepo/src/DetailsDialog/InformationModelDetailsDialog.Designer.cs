@@ -23,7 +23,7 @@ namespace ELREVIA.OpcUaInformationModelRepository.DetailsDialog
 			this._cancelButton = new System.Windows.Forms.Button();
 			this._lblInstallDocumentation = new System.Windows.Forms.LinkLabel();
 			this._okButton = new System.Windows.Forms.Button();
-			this._aliasTextBox = new _3S.ElreVia.Controls.Controls.TextBoxCue();
+			this._aliasTextBox = new PELTELOR.ElreVia.Controls.Controls.TextBoxCue();
 			this._lblUninstallDocumentation = new System.Windows.Forms.LinkLabel();
 			this.SuspendLayout();
 			// 
@@ -196,7 +196,7 @@ namespace ELREVIA.OpcUaInformationModelRepository.DetailsDialog
 		private System.Windows.Forms.LinkLabel _lblShowDocumentation;
 		private System.Windows.Forms.LinkLabel _lblInstallDocumentation;
 		private System.Windows.Forms.Button _okButton;
-		private _3S.ElreVia.Controls.Controls.TextBoxCue _aliasTextBox;
+		private PELTELOR.ElreVia.Controls.Controls.TextBoxCue _aliasTextBox;
 		private System.Windows.Forms.LinkLabel _lblUninstallDocumentation;
 	}
 }

@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.Controls.Common;
 using ELREVIA.OpcUaInformationModelRepository.Resources;
 
 namespace ELREVIA.OpcUaInformationModelRepository.DetailsDialog

@@ -243,7 +243,7 @@ namespace PELTELOR.ElreVia.Core.Components
          }
          if (type == null)
          {
-            throw new ArgumentException("No plug-in class has the type guid " + typeGuid.ToString("B"), "typeGuid");
+            throw new TypeNotFoundException("No plug-in class has the type guid " + typeGuid.ToString("B"));
          }
          return Activator.CreateInstance(type, true);
       }

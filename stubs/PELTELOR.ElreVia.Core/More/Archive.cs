@@ -36,7 +36,8 @@ namespace PELTELOR.ElreVia.Core.Objects
       List2,
       Dictionary0,
       Dictionary1,
-      Dictionary2
+      Dictionary2,
+      Legacy
    }
 
    [ReleasedInterface]

@@ -24,7 +24,10 @@ namespace PELTELOR.ElreVia.Core.Objects
       Ignore,
       None,
       Shallow,
-      Value
+      Value,
+      ByCopy,
+      Copy,
+      CopyReference
    }
 
    /// <summary>
@@ -44,7 +47,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    /// <summary>
    /// The base of objects that are stored field by field (see DefaultSerializationAttribute).
    /// </summary>
-   public abstract class GenericObject2 : IArchivable
+   public abstract partial class GenericObject2 : IArchivable
    {
       private FieldInfo[] SerializedFields
       {

@@ -29,7 +29,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
         Edit,
         Editable,
         TextAndImage,
-        EntireCell
+        EntireCell,
+        Columns,
+        IconAndLabel
     }
 
     /// <summary>Tells which view node is dragged.</summary>

@@ -44,7 +44,7 @@ namespace PELTELOR.ElreVia.Core
 
    /// <summary>The engine that is told when a console program is ready.</summary>
    [ReleasedInterface]
-   public interface IEngine7 : IEngine2
+   public partial interface IEngine7 : IEngine2
    {
       void ReportConsoleReady();
    }

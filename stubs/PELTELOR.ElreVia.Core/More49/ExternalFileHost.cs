@@ -104,7 +104,8 @@ namespace PELTELOR.ElreVia.Core.Options
    public enum FeatureSettingAccess
    {
       User,
-      System
+      System,
+      ReadWrite
    }
 
    /// <summary>

@@ -78,7 +78,7 @@ namespace ELREVIA.OnlineHelp
 namespace PELTELOR.ElreVia.Core
 {
    [ReleasedInterface]
-   public interface IEngine9 : IEngine3
+   public partial interface IEngine9 : IEngine3
    {
    }
 }

@@ -12,7 +12,12 @@ namespace PELTELOR.ElreVia.Core.Options
       HKLM,
       User,
       Global,
-      Project
+      Project,
+      CurrentMachine,
+      CurrentUserThisMachine,
+      UserKeyCurrentVersion,
+      UserKeyLastVersion,
+      EnvironmentGlobal
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

@@ -51,16 +51,16 @@ namespace PELTELOR.ElreVia.Controls.Controls
     /// <summary>A cell value made of an image and a label.</summary>
     public class IconLabelTreeTableViewCellData
     {
-        public IconLabelTreeTableViewCellData(Image image, string stLabel)
+        public IconLabelTreeTableViewCellData(Image image, object stLabel)
         {
             Image = image;
             Label = stLabel;
         }
 
         public Image Image { get; private set; }
-        public string Label { get; private set; }
+        public object Label { get; private set; }
 
-        public override string ToString() { return Label; }
+        public override string ToString() { return Convert.ToString(Label); }
     }
 
     /// <summary>Edits a cell in a text box.</summary>
@@ -214,7 +214,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
         public event TreeTableModelEventHandler StructureChanged;
         public event TreeTableModelEventHandler NodesChanged;
 
-        internal void RaiseStructureChanged(TreeTableModelEventArgs e) { StructureChanged?.Invoke(this, e); }
+        public void RaiseStructureChanged(TreeTableModelEventArgs e) { StructureChanged?.Invoke(this, e); }
 
         /// <summary>Tells the views that the values of a node changed.</summary>
         public void RaiseChanged(TreeTableModelEventArgs e) { NodesChanged?.Invoke(this, e); }

@@ -281,7 +281,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedDelegate]
    public delegate void ObjectPropertyModifyingEventHandler(object sender, ObjectPropertyModifyingEventArgs e);
 
-   public class ObjectPropertyModifiedEventArgs : EventArgs
+   public partial class ObjectPropertyModifiedEventArgs : EventArgs
    {
    }
 

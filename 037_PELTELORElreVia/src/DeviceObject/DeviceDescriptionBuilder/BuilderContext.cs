@@ -251,7 +251,7 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 
 			IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(stIdentifier, false, false, false, false);
 			IToken token;
-			scanner.Match(TokenType.Identifier, false, out token);
+			scanner.Match(TokenType.Ident, false, out token);
 			// A partial match fails the check; for example, "ab c" scans only "ab".
 			if ((token == null) || (token.Length != stIdentifier.Length))
 				return false;

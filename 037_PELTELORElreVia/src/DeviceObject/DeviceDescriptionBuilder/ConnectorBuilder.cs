@@ -50,9 +50,9 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
             if (_xmlElement.GetAttribute("role") == null)
             {
                 string stRole;
-                if (role == ConnectorRole.parent)
+                if (role == ConnectorRole.Parent)
                     stRole = "parent";
-                else if (role == ConnectorRole.child)
+                else if (role == ConnectorRole.Child)
                     stRole = "child";
                 else
                     throw new ArgumentException("Unknown ConnectorRole");
@@ -326,10 +326,10 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
                 string str = String.Empty;
                 switch(mode)
                 {
-                    case AlwaysMappingMode.onlyIfUnused:
+                    case AlwaysMappingMode.OnlyIfUnused:
                         str="OnlyIfUnused";
                         break;
-                    case AlwaysMappingMode.alwaysInBusCycle:
+                    case AlwaysMappingMode.AlwaysInBusCycle:
                         str="AlwaysInBusCycle";
                         break;
                     default:

@@ -60,22 +60,22 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 			if (!_context.IsIdentifierSyntaxOk(stMethodName, false, false, false))
 				throw new ArgumentException("stMethodName is not a correct IEC Identifier");
 			string stWhenToCall;
-			if (whenToCall == CallSpec.afterReadInputs)
+			if (whenToCall == CallSpec.AfterReadInputs)
 				stWhenToCall = "afterReadInputs";
-			else if (whenToCall == CallSpec.afterWriteOutputs)
+			else if (whenToCall == CallSpec.AfterWriteOutputs)
 				stWhenToCall = "afterWriteOutputs";
-			else if (whenToCall == CallSpec.beforeReadInputs)
+			else if (whenToCall == CallSpec.BeforeReadInputs)
 				stWhenToCall = "beforeReadInputs";
-			else if (whenToCall == CallSpec.beforeWriteOutputs)
+			else if (whenToCall == CallSpec.BeforeWriteOutputs)
 				stWhenToCall = "beforeWriteOutputs";
 			else
 				throw new ArgumentException("Unknown CallSpec");
 			string stTask;
-			if (task == TaskSpec.buscycleTask)
+			if (task == TaskSpec.BusCycleTask)
 				stTask = "#buscycletask";
-			else if (task == TaskSpec.eachTask)
+			else if (task == TaskSpec.EachTask)
 				stTask = "#eachtask";
-            else if (task == TaskSpec.userdefTask)
+            else if (task == TaskSpec.UserDefTask)
                 stTask = "#userdeftask";
             else
 				throw new ArgumentException("Unknown TaskSpec");

@@ -137,7 +137,7 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 					case AccessRight.Write:
 						strAccess = "write";
 						break;
-					case AccessRight.NoAccess:
+					case AccessRight.None:
 						strAccess = "none";
 						break;
 				}
@@ -170,7 +170,7 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 					case AccessRight.Write:
 						strAccess = "write";
 						break;
-					case AccessRight.NoAccess:
+					case AccessRight.None:
 						strAccess = "none";
 						break;
 				}
@@ -247,10 +247,10 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 				string strDiagType = "none";
 				switch (diagType)
 				{
-					case DiagType.Diag:
+					case DiagType.Diagnosis:
 						strDiagType = "diag";
 						break;
-					case DiagType.DiagAck:
+					case DiagType.Acknowledge:
 						strDiagType = "diagAck";
 						break;
 					case DiagType.None:

@@ -3,11 +3,11 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Diagnostics;
 using System.ComponentModel;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace _3S.ElreVia.DeviceRepository {
 

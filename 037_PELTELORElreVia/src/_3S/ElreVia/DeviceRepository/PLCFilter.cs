@@ -1,12 +1,12 @@
 using System;
 
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.PlcLogicObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.PlcLogicObject;
 using System.Xml;
 
 namespace _3S.ElreVia.DeviceRepository

@@ -1,4 +1,4 @@
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace _3S.ElreVia.DeviceRepository {
 	/// <summary>

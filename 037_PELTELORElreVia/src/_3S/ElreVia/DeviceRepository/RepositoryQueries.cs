@@ -1,8 +1,8 @@
 using System;
 
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Utilities;
 
 namespace _3S.ElreVia.DeviceRepository {
 	internal class ChildConnectorFilter: IDeviceCatalogueFilter {

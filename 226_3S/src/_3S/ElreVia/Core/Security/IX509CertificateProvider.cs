@@ -391,6 +391,12 @@ namespace PELTELOR.ElreVia.Core.Security
 		[ReleasedEnumMember]
 		SignCertificate = 21,
 		[ReleasedEnumMember]
-		Validate = 22
+		Validate = 22,
+		[ReleasedEnumMember]
+		DeviceDescription = 23,
+		[ReleasedEnumMember]
+		Usb = 24,
+		[ReleasedEnumMember]
+		RepositorySignatureValidation = 25
 	};
 }
