@@ -2,13 +2,13 @@ namespace _3S.ElreVia.VersionCompatibilityManager {
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia.ComponentModelWin;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.LibManObject;
 using _3S.ElreVia.PackageManagement;
 using ELREVIA.ProjectUpdateConfigurator;
 

@@ -1,17 +1,17 @@
 namespace _3S.ElreVia.VersionCompatibilityManager {
 using System;
 using System.Drawing;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Controls.Common;
 using _3S.ElreVia.PackageManagement;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.LibManObject;
 using ELREVIA.ProjectUpdateConfigurator;
 
 #region command CheckAvailableVersions

@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Options;
 
 namespace _3S.ElreVia.VersionCompatibilityManager
 {
@@ -54,6 +54,6 @@ namespace _3S.ElreVia.VersionCompatibilityManager
         }
 
         private static IOptionKey ProjectUserOptionKey =>
-            APEnvironment.OptionStorage.GetRootKey(OptionRoot.Project_User).CreateSubKey(SUB_KEY);
+            APEnvironment.OptionStorage.GetRootKey(OptionRoot.Project).CreateSubKey(SUB_KEY);
     }
 }

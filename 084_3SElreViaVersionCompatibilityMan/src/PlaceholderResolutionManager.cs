@@ -2,9 +2,9 @@ namespace _3S.ElreVia.VersionCompatibilityManager {
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.LibManObject;
 
 /// <summary>
 /// Resolves library placeholders that appear during an update, leaving alone those that were
@@ -30,7 +30,7 @@ class PlaceholderResolutionManager {
 	}
 
 	void VCMEndUpdateEnvironmentStage(object sender, UpdateEnvironmentEventArgs e) {
-		if (UpdateEnvironmentStage.End == e.Stage) {
+		if (UpdateEnvironmentStage.Saving == e.Stage) {
 			// Unsubscribing first means later update runs never call this instance again.
 			DetachFromEvents();
 			PerformPlaceholderResolution();
@@ -86,7 +86,7 @@ class PlaceholderResolutionManager {
 	}
 
 	void VCMBeginUpdateEnvironmentStage(object sender, UpdateEnvironmentEventArgs e) {
-		if (e.Stage == UpdateEnvironmentStage.Lmm || e.Stage == UpdateEnvironmentStage.Lib) {
+		if (e.Stage == UpdateEnvironmentStage.Compiler || e.Stage == UpdateEnvironmentStage.Libraries) {
 			_bPerformResolution = true;
 			// Only the first library stage takes the snapshot, so a Lib stage after Lmm doesn't
 			// hide placeholders that Lmm introduced.

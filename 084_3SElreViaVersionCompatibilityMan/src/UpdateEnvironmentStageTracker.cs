@@ -17,11 +17,11 @@ class UpdateEnvironmentStageTracker {
 
 	// it is a static variable for performances sake so that the dictionary is created only once and be always availale.
 	static Dictionary<Guid, UpdateEnvironmentStage> s_htProviderToStageMapping = new Dictionary<Guid, UpdateEnvironmentStage> {
-		{ APEnvironment.LMMVersionSelectionControlProviderTypeGuid, UpdateEnvironmentStage.Lmm },
-		{ APEnvironment.DeviceVersionSelectionControlProviderTypeGuid, UpdateEnvironmentStage.Device },
-		{ APEnvironment.LibManVersionSelectionControlProviderTypeGuid, UpdateEnvironmentStage.Lib },
-		{ APEnvironment.UnresolvedUnboundPlaceholderVersionSelectionControlProviderTypeGuid, UpdateEnvironmentStage.Lib },
-		{ APEnvironment.RebrandedLibVersionSelectionControlProviderTypeGuid, UpdateEnvironmentStage.Lib },
+		{ APEnvironment.LMMVersionSelectionControlProviderTypeGuid, UpdateEnvironmentStage.Compiler },
+		{ APEnvironment.DeviceVersionSelectionControlProviderTypeGuid, UpdateEnvironmentStage.Devices },
+		{ APEnvironment.LibManVersionSelectionControlProviderTypeGuid, UpdateEnvironmentStage.Libraries },
+		{ APEnvironment.UnresolvedUnboundPlaceholderVersionSelectionControlProviderTypeGuid, UpdateEnvironmentStage.Libraries },
+		{ APEnvironment.RebrandedLibVersionSelectionControlProviderTypeGuid, UpdateEnvironmentStage.Libraries },
 	};
 
 	/// <summary>
@@ -62,14 +62,14 @@ class UpdateEnvironmentStageTracker {
 		foreach (IVersionSelectionControl enumerateIt in controlsInCorrectOrderForSave) {
 			IVersionSelectionControl2 controlV2 = enumerateIt as IVersionSelectionControl2;
 			if (controlV2 == null){
-				providersAndStages.Add(new ProviderAndStage { Stage = UpdateEnvironmentStage.None });
+				providersAndStages.Add(new ProviderAndStage { Stage = UpdateEnvironmentStage.Unknown });
 				continue;
 			}
 			UpdateEnvironmentStage stage;
 			if (s_htProviderToStageMapping.TryGetValue(controlV2.Provider, out stage)){
 				providersAndStages.Add(new ProviderAndStage { ProviderGuid = controlV2.Provider, Stage = stage });
 			} else {
-				providersAndStages.Add(new ProviderAndStage { Stage = UpdateEnvironmentStage.None });
+				providersAndStages.Add(new ProviderAndStage { Stage = UpdateEnvironmentStage.Unknown });
 			}
 		}
 		_providersAndStages = providersAndStages.ToArray();
@@ -80,7 +80,7 @@ class UpdateEnvironmentStageTracker {
 	/// begin at positions 0 and 1 only.
 	/// </summary>
 	internal bool IsBeginOfNewStage(IVersionSelectionControl currentlyProcessedControl, out UpdateEnvironmentStage eNewStage) {
-		eNewStage = UpdateEnvironmentStage.None;
+		eNewStage = UpdateEnvironmentStage.Unknown;
 		IVersionSelectionControl2 controlV2 = (currentlyProcessedControl as IVersionSelectionControl2);
 		if (controlV2 == null) {
 			return false;
@@ -92,7 +92,7 @@ class UpdateEnvironmentStageTracker {
 		// The first entry begins a stage unless its stage is None.
 		if (position == 0) {
 			eNewStage = _providersAndStages[position].Stage;
-			return !(UpdateEnvironmentStage.None == eNewStage);
+			return !(UpdateEnvironmentStage.Unknown == eNewStage);
 		}
 
 		UpdateEnvironmentStage previousStage = _providersAndStages[position - 1].Stage;
@@ -105,7 +105,7 @@ class UpdateEnvironmentStageTracker {
 	/// positions 0 and 2.
 	/// </summary>
 	internal bool IsEndOfCurrentStage(IVersionSelectionControl currentlyProcessedControl, out UpdateEnvironmentStage eCurrentStage) {
-		eCurrentStage = UpdateEnvironmentStage.None;
+		eCurrentStage = UpdateEnvironmentStage.Unknown;
 		IVersionSelectionControl2 controlV2 = (currentlyProcessedControl as IVersionSelectionControl2);
 		if (controlV2 == null) {
 			return false;
@@ -116,7 +116,7 @@ class UpdateEnvironmentStageTracker {
 		}
 		if (position == _providersAndStages.Length - 1) {
 			eCurrentStage = _providersAndStages[position].Stage;
-			return !(UpdateEnvironmentStage.None == eCurrentStage);
+			return !(UpdateEnvironmentStage.Unknown == eCurrentStage);
 		}
 
 		UpdateEnvironmentStage nextStage = _providersAndStages[position + 1].Stage;

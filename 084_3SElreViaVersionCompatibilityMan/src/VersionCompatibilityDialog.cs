@@ -5,11 +5,10 @@ using System.Diagnostics;
 using System.Linq;
 using System.Windows.Forms;
 using ELREVIA.ProjectUpdateConfigurator;
-using _3S.ElreVia.Controls.Common;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.SmartMessage;
+using PELTELOR.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 
 namespace _3S.ElreVia.VersionCompatibilityManager
 {
@@ -297,7 +296,7 @@ namespace _3S.ElreVia.VersionCompatibilityManager
             var bBreakSave = false;
             try {
                 progressCallback = APEnvironment.Engine.StartLengthyOperation();
-                _mgrOrNull?.RaiseBeginStage(UpdateEnvironmentStage.None);
+                _mgrOrNull?.RaiseBeginStage(UpdateEnvironmentStage.Saving);
                 var list = new List<IVersionSelectionControl>();
                 for (var i = 0; i < _tabs.TabPages.Count; i++)
                     list.AddRange(_tabs.TabPages[i].Controls.OfType<IVersionSelectionControl>());
@@ -342,7 +341,7 @@ namespace _3S.ElreVia.VersionCompatibilityManager
                     APEnvironment.Engine.Projects.PrimaryProject?.Close();
                 }
                 else {
-                    _mgrOrNull?.RaiseEndStage(UpdateEnvironmentStage.None);
+                    _mgrOrNull?.RaiseEndStage(UpdateEnvironmentStage.Saving);
                     if (progressCallback != null)
                         progressCallback.Finish();
                 }

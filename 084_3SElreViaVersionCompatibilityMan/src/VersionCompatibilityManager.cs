@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using ELREVIA.ProjectUpdateConfigurator;
-using _3S.ElreVia.Controls.Common;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.LibManObject;
 
 namespace _3S.ElreVia.VersionCompatibilityManager
 {
@@ -149,32 +149,32 @@ namespace _3S.ElreVia.VersionCompatibilityManager
             // Manual and any unrecognised mode both clear the flags, which selects the interactive
             // check.
             switch (mode) {
-                case VersionSelectionMode.Manual:
-                    _flags = VersionUpdateFlags.NoFlagsDefined;
+                case VersionSelectionMode.REGULAR:
+                    _flags = VersionUpdateFlags.Regular;
                     break;
-                case VersionSelectionMode.NoUpdate:
-                    _flags = VersionUpdateFlags.SkipUpdate;
+                case VersionSelectionMode.SILENT_NO_UPDATES:
+                    _flags = VersionUpdateFlags.NoUpdates;
                     break;
-                case VersionSelectionMode.AutoUpdate:
+                case VersionSelectionMode.SILENT_UPDATE_ALL:
                     _flags = VersionUpdateFlags.UpdateAll;
                     break;
-                case VersionSelectionMode.AutoUpdateLMM:
-                    _flags = VersionUpdateFlags.AutoUpdate | VersionUpdateFlags.ManualLibManager;
+                case VersionSelectionMode.SILENT_UPDATE_COMPILER:
+                    _flags = VersionUpdateFlags.SilentMode | VersionUpdateFlags.UpdateCompiler;
                     break;
-                case VersionSelectionMode.AutoUpdateDevice:
-                    _flags = VersionUpdateFlags.AutoUpdate | VersionUpdateFlags.ManualDevice;
+                case VersionSelectionMode.SILENT_UPDATE_DEVICES:
+                    _flags = VersionUpdateFlags.SilentMode | VersionUpdateFlags.UpdateDevices;
                     break;
-                case VersionSelectionMode.AutoUpdateLibraries:
-                    _flags = VersionUpdateFlags.AutoUpdate | VersionUpdateFlags.UnresolvedUnboundElement;
+                case VersionSelectionMode.SILENT_UPDATE_LIBRARIES:
+                    _flags = VersionUpdateFlags.SilentMode | VersionUpdateFlags.UpdateLibraries;
                     break;
-                case VersionSelectionMode.AutoUpdateVisu:
-                    _flags = VersionUpdateFlags.AutoUpdate | VersionUpdateFlags.ManualVisualization;
+                case VersionSelectionMode.SILENT_UPDATE_VISUALISATION:
+                    _flags = VersionUpdateFlags.SilentMode | VersionUpdateFlags.UpdateVisualisation;
                     break;
-                case VersionSelectionMode.AutoUpdateVisuStyle:
-                    _flags = VersionUpdateFlags.AutoUpdate | VersionUpdateFlags.VisuStyle;
+                case VersionSelectionMode.SILENT_UPDATE_VISUALIZATIONSTYLES:
+                    _flags = VersionUpdateFlags.SilentMode | VersionUpdateFlags.UpdateVisualisationStyles;
                     break;
                 default:
-                    _flags = VersionUpdateFlags.NoFlagsDefined;
+                    _flags = VersionUpdateFlags.Regular;
                     break;
             }
         }
@@ -202,7 +202,7 @@ namespace _3S.ElreVia.VersionCompatibilityManager
         private void ResetUpdateOptions()
         {
             APEnvironment.ProjectUpdateConfiguratorOrNull?.SetVersionUpdateOptions((VersionUpdateOptions?)null);
-            _flags = VersionUpdateFlags.NoFlagsDefined;
+            _flags = VersionUpdateFlags.Regular;
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ using PELTELOR.ElreVia.Core.OnlineHelp;
 
 using PELTELOR.ElreVia.Utilities;
 
-using ELREVIA.Engine;
+using PELTELOR.ElreVia.Engine;
 using PELTELOR.ElreVia.Controls.Collections;
 using PELTELOR.ElreVia.Core.Views;
 
@@ -272,7 +272,7 @@ namespace PELTELOR.ElreVia.WorkspaceEditor
 					Control control = (item != null) ? item.Control : null;
 					string message = null;
 					Control focusControl = null;
-					if((control != null) && ! item.OptionEditor.Save(control, out message, out focusControl))
+					if((control != null) && ! item.OptionEditor.Save(control, ref message, ref focusControl))
 					{
 						if(message != null)
 							APEnvironment.Engine.MessageService.Error(message);
@@ -486,14 +486,14 @@ namespace PELTELOR.ElreVia.WorkspaceEditor
 		{
 			switch(status)
 			{
-				case OperationStatus.ONGOING:
+				case OperationStatus.Started:
 					_okButton.Enabled = false;
 					_cancelButton.Enabled = false; 
 					_categoryList.Enabled = false; 
 					this.Cursor = Cursors.WaitCursor;
 					break;
 
-				case OperationStatus.DONE:
+				case OperationStatus.Finished:
 					_okButton.Enabled = true;
 					_cancelButton.Enabled = true;
 					_categoryList.Enabled = true;

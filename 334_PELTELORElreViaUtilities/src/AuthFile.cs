@@ -136,6 +136,11 @@ namespace PELTELOR.ElreVia.Utilities
          File.WriteAllText(stPath, stContents);
       }
 
+      public static void WriteAllLines(string stPath, string[] contents)
+      {
+         File.WriteAllLines(stPath, contents);
+      }
+
       public static void WriteAllText(string stPath, string stContents, System.Text.Encoding encoding)
       {
          File.WriteAllText(stPath, stContents, encoding);

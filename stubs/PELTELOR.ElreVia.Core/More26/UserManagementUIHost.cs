@@ -85,7 +85,7 @@ namespace PELTELOR.ElreVia.WorkspaceObject
    /// <summary>
    /// The project's workspace object (the object that holds the project's settings).
    /// </summary>
-   public interface IWorkspaceObject
+   public partial interface IWorkspaceObject
    {
    }
 }

@@ -121,7 +121,7 @@ namespace ELREVIA.ProjectUpdateConfigurator
 
    /// <summary>The settings of the project update that follows opening a project.</summary>
    [ReleasedInterface]
-   public interface IProjectUpdateConfigurator
+   public partial interface IProjectUpdateConfigurator
    {
       void SetProjectInspectionOptions(ProjectInspectionOptions options);
    }

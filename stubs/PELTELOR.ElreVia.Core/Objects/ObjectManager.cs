@@ -236,7 +236,7 @@ namespace PELTELOR.ElreVia.Core.Objects
       public IMetaObject GetObjectToRead(int nProjectHandle, int nIndex) => throw NotHosted();
       public IMetaObject GetObjectToModify(int nProjectHandle, int nIndex) => throw NotHosted();
       public IMetaObject GetObjectToModify(IMetaObject metaObject) => throw NotHosted();
-      public bool IsObjectToModify(IMetaObject metaObject) => throw NotHosted();
+      public bool IsObjectToModify(IMetaObject metaObject) => metaObject.IsToModify;
       public Guid[] GetAllObjects(int nProjectHandle, string stName) => throw NotHosted();
       public Guid[] GetAllObjects(int nProjectHandle, string[] namePath) => throw NotHosted();
       public void MoveObject(int nProjectHandle, Guid objectGuid, Guid newParentObjectGuid, int nNewIndex) => throw NotHosted();
