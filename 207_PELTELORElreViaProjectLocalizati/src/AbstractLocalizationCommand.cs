@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 
 namespace PELTELOR.ElreVia.ProjectLocalization

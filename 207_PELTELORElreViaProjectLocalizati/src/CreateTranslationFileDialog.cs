@@ -47,10 +47,10 @@ namespace PELTELOR.ElreVia.ProjectLocalization
         /// </summary>
         private void OnLoad(object sender, EventArgs e)
         {
-            _cbNames.Checked = OptionsHelper.Content.HasFlag(LocalizationContent.Name);
-            _cbIdentifiers.Checked = OptionsHelper.Content.HasFlag(LocalizationContent.Identifier);
-            _cbStrings.Checked = OptionsHelper.Content.HasFlag(LocalizationContent.String);
-            _cbComments.Checked = OptionsHelper.Content.HasFlag(LocalizationContent.Comment);
+            _cbNames.Checked = OptionsHelper.Content.HasFlag(LocalizationContent.Names);
+            _cbIdentifiers.Checked = OptionsHelper.Content.HasFlag(LocalizationContent.Identifiers);
+            _cbStrings.Checked = OptionsHelper.Content.HasFlag(LocalizationContent.Strings);
+            _cbComments.Checked = OptionsHelper.Content.HasFlag(LocalizationContent.Comments);
             _cbPositions.SelectedIndex = PositionInformationToIndex(OptionsHelper.PositionInformation);
         }
 
@@ -71,10 +71,10 @@ namespace PELTELOR.ElreVia.ProjectLocalization
                 {
                     // save content
                     LocalizationContent content = LocalizationContent.None;
-                    if (_cbNames.Checked) content |= LocalizationContent.Name;
-                    if (_cbIdentifiers.Checked) content |= LocalizationContent.Identifier;
-                    if (_cbStrings.Checked) content |= LocalizationContent.String;
-                    if (_cbComments.Checked) content |= LocalizationContent.Comment;
+                    if (_cbNames.Checked) content |= LocalizationContent.Names;
+                    if (_cbIdentifiers.Checked) content |= LocalizationContent.Identifiers;
+                    if (_cbStrings.Checked) content |= LocalizationContent.Strings;
+                    if (_cbComments.Checked) content |= LocalizationContent.Comments;
                     if (content == LocalizationContent.None) content = LocalizationContent.All;
                     OptionsHelper.Content = content;
 
@@ -89,7 +89,7 @@ namespace PELTELOR.ElreVia.ProjectLocalization
             switch (position)
             {
                 case PositionInformation.None: return POSITIONINFORMATION_NONE;
-                case PositionInformation.First: return POSITIONINFORMATION_FIRST;
+                case PositionInformation.FirstAppereance: return POSITIONINFORMATION_FIRST;
                 case PositionInformation.All:
                 default: return POSITIONINFORMATION_ALL;
             }
@@ -103,7 +103,7 @@ namespace PELTELOR.ElreVia.ProjectLocalization
             switch (nIndex)
             {
                 case POSITIONINFORMATION_NONE: return PositionInformation.None;
-                case POSITIONINFORMATION_FIRST: return PositionInformation.First;
+                case POSITIONINFORMATION_FIRST: return PositionInformation.FirstAppereance;
                 case POSITIONINFORMATION_ALL:
                 default: return PositionInformation.All;
             }

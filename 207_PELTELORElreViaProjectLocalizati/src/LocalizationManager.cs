@@ -10,7 +10,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using System.Threading.Tasks;
 using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.NavigatorControl;
+using _3S.ElreVia.NavigatorControl;
 using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.ProjectLocalization
@@ -349,7 +349,7 @@ namespace PELTELOR.ElreVia.ProjectLocalization
 				{
 					// Positions are merged only with Position set; with PositionRelaxed alone
 					// duplicates keep just the first occurrence's positions.
-					if (text.PositionTexts != null && args.PositionInformation.HasFlag(PositionInformation.Position))
+					if (text.PositionTexts != null && args.PositionInformation.HasFlag(PositionInformation.All))
 					{
 						using (IEnumerator<string> posEnumerator = text.PositionTexts.GetEnumerator())
 						{
@@ -411,10 +411,10 @@ namespace PELTELOR.ElreVia.ProjectLocalization
 		{
 			IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(stToken, true /* comments */, false /* pragma */, false /* pou electrical information */, false /* includeWhiteSpaces */);
 			IToken token;
-			TokenType tokenType = TokenType.NotSet;
-			while (scanner.GetNext(out token) != TokenType.Eof)
+			TokenType tokenType = TokenType.None;
+			while (scanner.GetNext(out token) != TokenType.EndOfFile)
 			{
-				if (token.Type != TokenType.Eof)
+				if (token.Type != TokenType.EndOfFile)
 					tokenType = token.Type;
 			}
 
@@ -507,7 +507,7 @@ namespace PELTELOR.ElreVia.ProjectLocalization
 											currentTokens.Add(new InternalToken(textBlock.Text, stLocalizedText, 0, 0, textBlock.Text.Length));
 										break;
 
-									case TokenType.StrConst:
+									case TokenType.String:
 									case TokenType.StrConstD:
                                     case TokenType.StrConstS:
 										if (LocalizedContent != null && LocalizedContent.Value.HasFlag(LocalizationContent.Strings))
@@ -526,7 +526,7 @@ namespace PELTELOR.ElreVia.ProjectLocalization
 								IToken token;
 								string stTokenText;
 
-								while (scanner.GetNext(out token) != TokenType.Eof)
+								while (scanner.GetNext(out token) != TokenType.EndOfFile)
 								{
 									stTokenText = scanner.GetTokenText(token);
 									if (TryGetLocalization(stTokenText, out stLocalizedText))
@@ -542,7 +542,7 @@ namespace PELTELOR.ElreVia.ProjectLocalization
 												if (LocalizedContent != null && LocalizedContent.Value.HasFlag(LocalizationContent.Identifiers))
 													currentTokens.Add(ConvertToInternal(stTokenText, stLocalizedText, token));
 												break;
-											case TokenType.StrConst:
+											case TokenType.String:
                                             case TokenType.StrConstD:
                                             case TokenType.StrConstS:
                                                 if (LocalizedContent != null && LocalizedContent.Value.HasFlag(LocalizationContent.Strings))
@@ -873,7 +873,7 @@ namespace PELTELOR.ElreVia.ProjectLocalization
 						if (string.IsNullOrEmpty(text.Text))
 							continue;
 
-						if (position.HasFlag(PositionInformation.Position) || position.HasFlag(PositionInformation.PositionRelaxed))
+						if (position.HasFlag(PositionInformation.All) || position.HasFlag(PositionInformation.FirstAppereance))
 						{
 							if(text.PositionTexts != null)
 							{
@@ -969,7 +969,7 @@ namespace PELTELOR.ElreVia.ProjectLocalization
 			IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(stExpression, true /* comments */, false /* pragma */, false /* pou electrical information */, true);
 
 			IToken token;
-			while (scanner.GetNext(out token) != TokenType.Eof)
+			while (scanner.GetNext(out token) != TokenType.EndOfFile)
 			{
 				string stTokenText = scanner.GetTokenText(token);
 				TokenType tokenType = token.Type;
@@ -980,7 +980,7 @@ namespace PELTELOR.ElreVia.ProjectLocalization
                         // fallthrough
                     case TokenType.Pragma:
 						// fallthrough
-					case TokenType.StrConst:
+					case TokenType.String:
                         // fallthrough
                     case TokenType.StrConstS:
                         // fallthrough

@@ -40,13 +40,13 @@ namespace PELTELOR.ElreVia.ProjectLocalization
             {
                 // Serves as the out target for TryParse; on failure the full default set is
                 // returned below.
-                LocalizationContent result = LocalizationContent.Text | LocalizationContent.StringConstant | LocalizationContent.Comment | LocalizationContent.Identifier;
+                LocalizationContent result = LocalizationContent.Names | LocalizationContent.Strings | LocalizationContent.Comments | LocalizationContent.Identifiers;
                 // Stored as int, so a value such as 6 round-trips through its string form into the
                 // flags enum.
                 if (OptionKey.HasValue(INCLUDES, typeof(int)) &&
                     Enum.TryParse(OptionKey[INCLUDES].ToString(), out result))
                     return result;
-                return (LocalizationContent)(LocalizationContent.Text | LocalizationContent.StringConstant | LocalizationContent.Comment | LocalizationContent.Identifier);
+                return (LocalizationContent)(LocalizationContent.Names | LocalizationContent.Strings | LocalizationContent.Comments | LocalizationContent.Identifiers);
             }
             set
             {
@@ -63,7 +63,7 @@ namespace PELTELOR.ElreVia.ProjectLocalization
                 if (OptionKey.HasValue(POSITION_INFORMATION, typeof(string)))
                     return (PositionInformation)POSITION_INFORMATION_CONVERTER.ConvertFromInvariantString((string)OptionKey[POSITION_INFORMATION]);
                 // All positions is the default when nothing has been stored.
-                return PositionInformation.AllPositions;
+                return PositionInformation.All;
             }
             set
             {
@@ -115,8 +115,8 @@ namespace PELTELOR.ElreVia.ProjectLocalization
             }
         }
 
-        private static IOptionKey OptionKey => APEnvironment.OptionStorage.GetRootKey(OptionRoot.WORKSTATION_OPTIONS).CreateSubKey(SUB_KEY);
+        private static IOptionKey OptionKey => APEnvironment.OptionStorage.GetRootKey(OptionRoot.CurrentUserThisMachine).CreateSubKey(SUB_KEY);
 
-        private static IOptionKey UserProjectOptionKey => APEnvironment.OptionStorage.GetRootKey(OptionRoot.USER_PROJECT_OPTIONS).CreateSubKey(USER_PROJECT_SUB_KEY);
+        private static IOptionKey UserProjectOptionKey => APEnvironment.OptionStorage.GetRootKey(OptionRoot.Project).CreateSubKey(USER_PROJECT_SUB_KEY);
     }
 }

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Utilities.Extensions;
 using System.Globalization;
 using System.Resources;
-using PELTELOR.ElreVia.Utilities.Logging;
 using System.IO;
 
 namespace PELTELOR.ElreVia.ProjectLocalization
@@ -116,14 +114,14 @@ namespace PELTELOR.ElreVia.ProjectLocalization
                             var stParts = stContent.Split('|', ' ');
                             // Default is cleared as soon as one part parses, so "Content:
                             // Comment|Identifier" gives just those two flags.
-                            LocalizationContent loc = LocalizationContent.Default;
+                            LocalizationContent loc = LocalizationContent.None;
                             foreach (string stPart in stParts)
                             {
                                 try
                                 {
                                     if (Enum.TryParse(stPart, out LocalizationContent i))
                                     {
-                                        loc &= ~LocalizationContent.Default;
+                                        loc &= ~LocalizationContent.None;
                                         loc |= i;
                                     }
                                 }

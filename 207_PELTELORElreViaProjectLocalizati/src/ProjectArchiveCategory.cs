@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Help;
 using PELTELOR.ElreVia.ProjectArchive;
 using System.IO;
 using PELTELOR.ElreVia.Utilities;
@@ -57,22 +56,22 @@ namespace PELTELOR.ElreVia.ProjectLocalization
             {
                 string stDest = APEnvironment.LocalizationManager.LocationProvider.GetLocalizationToWrite(stProjectFilePath, language);
 
-                PromptOverwriteResult overwrite = PromptOverwriteResult.Ok;
+                PromptOverwriteResult overwrite = PromptOverwriteResult.Yes;
                 // Without a notify handler an existing file is overwritten without asking.
                 if (AuthFile.Exists(stDest) && notifyHandler != null)
                     overwrite = notifyHandler.PromptOverwrite(stDest, null);
 
                 switch (overwrite)
                 {
-                    case PromptOverwriteResult.Ok:
+                    case PromptOverwriteResult.Yes:
                         AuthFile.Copy(stTempFile, stDest, true);
                         AuthFile.Delete(stTempFile);
                         break;
-                    case PromptOverwriteResult.Cancel:
+                    case PromptOverwriteResult.No:
                         // Cancel skips just this item and lets extraction go on; Abort reports
                         // failure.
                         return true;
-                    case PromptOverwriteResult.Abort:
+                    case PromptOverwriteResult.Cancel:
                         return false;
                 }
                 return true;

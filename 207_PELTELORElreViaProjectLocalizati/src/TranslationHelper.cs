@@ -44,13 +44,13 @@ namespace PELTELOR.ElreVia.ProjectLocalization
             LList<ILocalizableText> lResult = new LList<ILocalizableText>();
             // Returns nothing for a null document or when the Default flag is set in the requested
             // content.
-            if (text == null || args.Content.HasFlag(LocalizationContent.Default))
+            if (text == null || args.Content.HasFlag(LocalizationContent.None))
                 return lResult;
             // The second argument asks the scanner for string constants only when they were
             // requested, so comments and identifiers are still scanned either way.
-            IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(text.Text, args.Content.HasFlag(LocalizationContent.StringConstant), false, false, false);
+            IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(text.Text, args.Content.HasFlag(LocalizationContent.Strings), false, false, false);
             IToken token;
-            while (scanner.GetNext(out token) != TokenType.EOF)
+            while (scanner.GetNext(out token) != TokenType.EndOfFile)
             {
                 // Scanner lines are zero-based; position strings use one-based lines, so a token
                 // on scanner line 0 is reported as line 1.
@@ -61,23 +61,23 @@ namespace PELTELOR.ElreVia.ProjectLocalization
                     //.........................................................................
                     // normal strings
                     //.........................................................................
-                    case TokenType.StringConstant:
+                    case TokenType.String:
                     case TokenType.TlOperand:
-                        localizableText = CreateText(args.Content, LocalizationContent.StringConstant, scanner.GetTokenText(token));
+                        localizableText = CreateText(args.Content, LocalizationContent.Strings, scanner.GetTokenText(token));
                         break;
                     //.........................................................................
                     // comment texts
                     //.........................................................................
                     case TokenType.Comment:
-                        localizableText = CreateText(args.Content, LocalizationContent.Comment, scanner.GetTokenText(token));
+                        localizableText = CreateText(args.Content, LocalizationContent.Comments, scanner.GetTokenText(token));
                         break;
                     //.........................................................................
                     // identifiers:
                     //.........................................................................
-                    case TokenType.Identifier:
+                    case TokenType.Ident:
                     case TokenType.KEYWORD_IDENTIFIER:
                     case TokenType.ExtendedContent:
-                        localizableText = CreateText(args.Content, LocalizationContent.Identifier, scanner.GetTokenText(token));
+                        localizableText = CreateText(args.Content, LocalizationContent.Identifiers, scanner.GetTokenText(token));
                         break;
                 }
                 if (localizableText != null)
@@ -88,7 +88,7 @@ namespace PELTELOR.ElreVia.ProjectLocalization
                     ILocalizableText ex = lResult.FirstOrDefault(p => p.Text.Equals(localizableText.Text.TrimEnd(), StringComparison.InvariantCultureIgnoreCase));
                     // A duplicate is only merged when all positions are wanted; otherwise the
                     // branches below add it again as a separate entry.
-                    if (ex != null && args.PositionInformation.HasFlag(PositionInformation.AllPositions))
+                    if (ex != null && args.PositionInformation.HasFlag(PositionInformation.All))
                     {
                         //.....................................................................
                         // same text allready found and all position informations should be stored
@@ -168,7 +168,7 @@ namespace PELTELOR.ElreVia.ProjectLocalization
             {
                 string stPositionText = null;
                 ILocalizableText ex = result.FirstOrDefault(p => p.Text.Equals(tt.Text.TrimEnd(), StringComparison.InvariantCultureIgnoreCase));
-                if (ex != null && args.PositionInformation.HasFlag(PositionInformation.AllPositions))
+                if (ex != null && args.PositionInformation.HasFlag(PositionInformation.All))
                 {
                     //.....................................................................
                     // same text allready found and all position informations should be stored

@@ -285,6 +285,7 @@ namespace ApplicationObject.Tests
       public TestScanner(string stText) { _stText = stText; }
       TokenType IScanner.GetNext(out IToken token) { token = default; throw new NotSupportedException(); }
       string IScanner.GetIdentifier(IToken token) => throw new NotSupportedException();
+      string IScanner.GetTokenText(IToken token) => throw new NotSupportedException();
       void IScanner.Initialize(string stText) { _stText = stText; }
       int IScanner.Match(TokenType type, bool bConsume, out IToken token)
       {

@@ -106,6 +106,9 @@ namespace DeviceRepository.Tests
       public TestScanner(string stText) { _stText = stText; }
       TokenType IScanner.GetNext(out IToken token) { token = default; throw new NotSupportedException(); }
       string IScanner.GetIdentifier(IToken token) { throw new NotSupportedException(); }
+      string IScanner.GetTokenText(IToken token) { throw new NotSupportedException(); }
+      int IToken.SourceLine => throw new NotSupportedException();
+      int IToken.SourceOffset => throw new NotSupportedException();
       void IScanner.Initialize(string stText) { _stText = stText; }
       int IScanner.Match(TokenType type, bool bConsume, out IToken token)
       {

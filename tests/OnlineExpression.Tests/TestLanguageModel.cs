@@ -20,6 +20,7 @@ namespace OnlineExpression.Tests
       public Guid GetApplicationGuidByName(string stApplicationName) { return Guid.Empty; }
       public TokenType GetNext(out IToken token) { token = null; return TokenType.EndOfFile; }
       public string GetIdentifier(IToken token) { return null; }
+      public string GetTokenText(IToken token) { return null; }
       public ICompiledType ParseTypeDeclaration() { return null; }
       public IExpression ParseExpression() { long l; return long.TryParse(_stText, out l) ? new LiteralNode(l) : null; }
       public void TypifyExpression(IExpression expression) { }

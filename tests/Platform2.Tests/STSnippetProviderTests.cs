@@ -30,6 +30,7 @@ namespace Platform2.Tests
          public TokenType GetNext(out IToken token) => throw new NotSupportedException();
 
          public string GetIdentifier(IToken token) => throw new NotSupportedException();
+         public string GetTokenText(IToken token) => throw new NotSupportedException();
          public void Initialize(string stText) => throw new NotSupportedException();
          public int Match(TokenType type, bool bConsume, out IToken token) => throw new NotSupportedException();
          public void GetDuration(IToken token, out uint nMilliseconds, out bool bOverflow) => throw new NotSupportedException();

@@ -38,7 +38,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       [ReleasedEnumMember]
       EndOfFile,
       [ReleasedEnumMember]
-      Duration
+      Duration,
+      Pragma, KwIterationHeader, StrConstD, StrConstS, TlOperand, KEYWORD_IDENTIFIER, ExtendedContent
    }
 
    /// <summary>
