@@ -204,14 +204,22 @@ namespace PELTELOR.ElreVia.Core.Components
             {
                throw new InvalidOperationException("No plug-in class implements " + interfaceType.FullName);
             }
-            object instance;
-            if (!_systemInstances.TryGetValue(type, out instance))
-            {
-               instance = Activator.CreateInstance(type, true);
-               _systemInstances.Add(type, instance);
-            }
-            return instance;
+            return SharedInstanceOf(type);
          }
+      }
+
+      /// <summary>
+      /// The one shared instance of the plug-in class, created on first use. Called under the lock.
+      /// </summary>
+      private object SharedInstanceOf(Type type)
+      {
+         object instance;
+         if (!_systemInstances.TryGetValue(type, out instance))
+         {
+            instance = Activator.CreateInstance(type, true);
+            _systemInstances.Add(type, instance);
+         }
+         return instance;
       }
 
       /// <summary>
@@ -275,13 +283,7 @@ namespace PELTELOR.ElreVia.Core.Components
             {
                return null;
             }
-            object instance;
-            if (!_systemInstances.TryGetValue(type, out instance))
-            {
-               instance = Activator.CreateInstance(type, true);
-               _systemInstances.Add(type, instance);
-            }
-            return instance as T;
+            return SharedInstanceOf(type) as T;
          }
       }
 

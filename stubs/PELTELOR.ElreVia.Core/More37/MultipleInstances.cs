@@ -58,19 +58,7 @@ namespace PELTELOR.ElreVia.Core.Components
       {
          lock (_lock)
          {
-            Scan();
-            List<object> instances = new List<object>();
-            foreach (Type type in _typesByGuid.Values.Where(t => interfaceType.IsAssignableFrom(t) && !t.IsAbstract))
-            {
-               object instance;
-               if (!_systemInstances.TryGetValue(type, out instance))
-               {
-                  instance = Activator.CreateInstance(type, true);
-                  _systemInstances.Add(type, instance);
-               }
-               instances.Add(instance);
-            }
-            return instances;
+            return GetPlugInTypes(interfaceType).Select(SharedInstanceOf).ToList();
          }
       }
    }
