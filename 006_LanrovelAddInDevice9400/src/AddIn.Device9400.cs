@@ -168,16 +168,16 @@ namespace Lanrovel.AddIn.Device9400.FunctionExtensions
     }
 }
 
+#if DEVICE9400_DESCRIPTION_STATUS
 namespace Lanrovel.AddIn.Device9400.FunctionExtensions
 {
     using System;
     using Lanrovel.Engineering.Communication.Contracts.Model;
     using Lanrovel.Engineering.Device.Contracts.FunctionStrategies;
-    using Lanrovel.Engineering.Device.Contracts.Model;
     using Lanrovel.Engineering.Device.Contracts.Services;
     using Lanrovel.Engineering.GciManager.Contracts.Model;
     using Lanrovel.Engineering.GciManager.Contracts.Services;
-    using Lanrovel.Engineering.Lxd.Common;
+    using DorsaVo;
     using Lanrovel.Engineering.ParameterFileManager.Contracts.FunctionExtensions;
     using Lanrovel.Gui.Information.WarningSections;
     using Lanrovel.Model.Device;
@@ -278,6 +278,7 @@ namespace Lanrovel.AddIn.Device9400.FunctionExtensions
         }
     }
 }
+#endif
 
 namespace Lanrovel.AddIn.Device9400.FunctionExtensions
 {
@@ -286,6 +287,7 @@ namespace Lanrovel.AddIn.Device9400.FunctionExtensions
     using Lanrovel.AddIn.Device9400.DeviceFiles;
     using global::Engineering.ComponentModel.FunctionStrategies;
     using Lanrovel.Engineering.DeviceApplication.Contracts.FunctionStrategies;
+    using Lanrovel.Engineering.DeviceApplication.Contracts.Model;
     using Lanrovel.Engineering.DeviceApplication.Contracts.Services;
     using Lanrovel.Engineering.Parameter.Contracts.Model;
     using Lanrovel.Model.Device;
@@ -295,7 +297,7 @@ namespace Lanrovel.AddIn.Device9400.FunctionExtensions
         public bool BinaryParameterSetFileExists(Engineering.DeviceApplication.Contracts.Model.IDeviceApplication deviceApplication)
         {
             var deviceApplicationBuilder = Engineering.SystemManager.GetService<IDeviceApplicationBuilder>();
-            return deviceApplicationBuilder.FileExists(deviceApplication, ParameterSetFileName);
+            return deviceApplicationBuilder.FileExists(deviceApplication, ParameterSetFileName, FileType.Parametersets);
         }
 
         private const string ParameterSetFileName = "Par000.psf";
@@ -305,7 +307,7 @@ namespace Lanrovel.AddIn.Device9400.FunctionExtensions
             var deviceApplicationBuilder = Engineering.SystemManager.GetService<IDeviceApplicationBuilder>();
 
             // Throws if the parameter set file is absent; call BinaryParameterSetFileExists first.
-            using (var stream = deviceApplicationBuilder.OpenFile(deviceApplication, ParameterSetFileName))
+            using (var stream = deviceApplicationBuilder.OpenFile(deviceApplication, ParameterSetFileName, FileType.Parametersets))
             {
                 IList<IParameterValue> parameterValues = new List<IParameterValue>();
                 using (var reader = new BinaryReader(stream))

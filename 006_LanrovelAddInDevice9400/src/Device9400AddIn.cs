@@ -2,15 +2,17 @@ using Lanrovel.Model.Device;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using Control = System.Windows.Forms.Control;
+#if DEVICE9400_EXTRAS
 using Lanrovel.AddIn.Device9400.Extras;
+#endif
 using Lanrovel.AddIn.Device9400.FunctionExtensions;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.AddInManagement.Contracts.Model;
 using Lanrovel.Engineering.AddInManagement.Contracts.Services;
 using Lanrovel.Engineering.AddOns;
 using Lanrovel.Engineering.ConnectionManager.Contracts;
+using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
-using Lanrovel.Engineering.Device9400.Strategies;
 using Lanrovel.Gui.Common;
 using Lanrovel.Gui.ParameterDialogs;
 using Lanrovel.Wpf.Integration;
@@ -30,7 +32,7 @@ namespace Lanrovel.AddIn.Device9400
         IAddInControlDescription diagnosisControlDescription;
         IAddInControlDescription settingsControlDescription;
         IAddInControlDescription extrasControlDescription;
-        private readonly EncodedTypeEquator9400 encodedType = new EncodedTypeEquator9400();
+        private readonly EncodedTypeEquator encodedType = new EncodedTypeEquator();
 
         IConnectionManager connectionManager;
 
@@ -147,13 +149,16 @@ namespace Lanrovel.AddIn.Device9400
 
             // The power supply check repeats the one made when the tab list was built, in case a
             // stale description is passed with a power supply device.
+#if DEVICE9400_SETTINGS_PAGES
             if (controlDescription == this.settingsControlDescription && !this.encodedType.Is9400PSModule(device))
             {
                 ParameterDialogContainer parameterDialogContainer = new ParameterDialogContainer();
                 parameterDialogContainer.Initialize(device, controlDescription, new System.Collections.Generic.List<ParameterDialogDescription>() { Defines.Overview(device) });
                 return parameterDialogContainer;
             }
+#endif
 
+#if DEVICE9400_EXTRAS
             if (controlDescription == this.extrasControlDescription)
             {
                 Extras9400Control extrasControl = new Extras9400Control
@@ -164,6 +169,7 @@ namespace Lanrovel.AddIn.Device9400
                 // the host can notify the view.
                 return new WpfHostAddInControl(this.extrasControlDescription, extrasControl, extrasControl.UpdateCommunicationPath);
             }
+#endif
 
             return null;
         }

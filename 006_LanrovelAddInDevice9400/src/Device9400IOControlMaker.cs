@@ -1,4 +1,3 @@
-using Lanrovel.Engineering.Device9400.Strategies;
 using Lanrovel.Gui.DiagnosisControl;
 
 namespace Lanrovel.AddIn.Device9400
@@ -8,7 +7,7 @@ namespace Lanrovel.AddIn.Device9400
     /// </summary>
     public class Device9400IOControlMaker : IControlMaker
     {
-        EncodedTypeEquator9400 encodedType = new EncodedTypeEquator9400();
+        EncodedTypeEquator encodedType = new EncodedTypeEquator();
 
         public IDiagnosisMonitorControl GetControl(object context)
         {

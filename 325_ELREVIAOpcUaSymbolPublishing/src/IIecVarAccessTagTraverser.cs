@@ -1,5 +1,5 @@
 using ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccess.Nodes;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using System.Collections.Generic;
 
 namespace ELREVIA.OpcUaSymbolPublishing

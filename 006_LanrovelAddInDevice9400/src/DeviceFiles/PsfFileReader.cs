@@ -7,7 +7,7 @@ namespace Lanrovel.AddIn.Device9400.DeviceFiles
   using Lanrovel.Engineering;
   using Lanrovel.Engineering.Communication.Contracts.Model;
   using Lanrovel.Engineering.DeviceApplication.Contracts.Model;
-  using Lanrovel.Engineering.Lxd;
+  using DorsaVo;
   using Lanrovel.Engineering.Parameter.Contracts.Model;
   using Lanrovel.Engineering.Parameter.Contracts.Services;
   using Lanrovel.Model.Device;
@@ -222,7 +222,7 @@ namespace Lanrovel.AddIn.Device9400.DeviceFiles
         {
           value = BitConverter.ToUInt64(deviceValueData, 0);
         }
-        else if (itemDataType == ItemDataType.Boolenum8)
+        else if (itemDataType == ItemDataType.Integer8)
         {
           byte data = deviceValueData[0];
           // This builds an sbyte with the same bits as the byte. When the power reaches 128 it

@@ -9,8 +9,7 @@ namespace Lanrovel.AddIn.Device9400.DeviceFiles
   using Lanrovel.Engineering;
   using Lanrovel.Engineering.Communication.Contracts.Model;
   using Lanrovel.Engineering.Device.Contracts.Services;
-  using Lanrovel.Engineering.Lxd;
-  using Lanrovel.Engineering.Lxd.Common;
+  using DorsaVo;
   using Lanrovel.Engineering.Parameter.Contracts.Model;
   using Lanrovel.Model.Device;
 
@@ -677,7 +676,7 @@ namespace Lanrovel.AddIn.Device9400.DeviceFiles
         return BitConverter.GetBytes((ulong)parameterValue.DeviceValue);
       }
 
-      if (parameter.ItemDataType == ItemDataType.Boolenum8)
+      if (parameter.ItemDataType == ItemDataType.Integer8)
       {
         // BitConverter.GetBytes(sbyte) widens the value to a 2-byte short, so only the low byte is
         // kept to match the 1-byte reader format.

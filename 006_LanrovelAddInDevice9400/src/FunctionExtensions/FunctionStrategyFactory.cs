@@ -1,5 +1,4 @@
 using Engineering.ComponentModel.FunctionStrategies;
-using Lanrovel.Engineering.Device9400.Strategies;
 using Lanrovel.Gui.DataTransfer;
 using Lanrovel.Model.Device;
 
@@ -7,7 +6,7 @@ namespace Lanrovel.AddIn.Device9400.FunctionExtensions
 {
     internal class FunctionStrategyFactory : IFunctionStrategyFactory
     {
-        private readonly EncodedTypeEquator9400 encodedType = new EncodedTypeEquator9400();
+        private readonly EncodedTypeEquator encodedType = new EncodedTypeEquator();
 
         public TStrategyType GetFunctionStrategy<TStrategyType>(object context) where TStrategyType : class, IFunctionStrategy
         {
@@ -20,8 +19,10 @@ namespace Lanrovel.AddIn.Device9400.FunctionExtensions
             var strategyType = typeof(TStrategyType);
 
             // Only the upload strategy is provided; any other requested type gets null.
+#if DEVICE9400_APPLICATION_UPLOAD
             if (strategyType == typeof(IDeviceApplicationUpload))
                 return new DeviceApplicationUpload() { Context = device } as TStrategyType;
+#endif
             return null;
         }
     }

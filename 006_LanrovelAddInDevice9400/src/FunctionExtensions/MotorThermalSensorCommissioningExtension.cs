@@ -5,7 +5,7 @@ using System.Linq;
 using Engineering.ComponentModel.FunctionStrategies;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Motor.Contracts.Model;
 using Lanrovel.Engineering.Motor.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;

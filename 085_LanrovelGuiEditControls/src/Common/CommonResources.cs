@@ -21,6 +21,8 @@ namespace Lanrovel.Gui.Common
 
         public static string TabPageNameLogbook => ResourceManager.GetString("TabPageNameLogbook");
 
+        public static string TabPageNameExtras => ResourceManager.GetString("TabPageNameExtras");
+
         public static Image ImageWarning => SystemIcons.Warning.ToBitmap();
 
         public static Image ImageInfo => SystemIcons.Information.ToBitmap();

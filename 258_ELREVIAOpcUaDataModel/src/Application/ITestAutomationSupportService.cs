@@ -2,10 +2,10 @@ using ELREVIA.OpcUaDataModel.Domain.IecTypeMapping;
 using ELREVIA.OpcUaDataModel.Domain.LanguageModelProvision;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
 using ELREVIA.OpcUaInformationModelRepository;
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace ELREVIA.OpcUaDataModel.Application {
     /// \defgroup ReleasedInterfaceITestAutomationSupportService ITestAutomationSupportService

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
 
 namespace ELREVIA.OpcUaSymbolPublishing.Domain

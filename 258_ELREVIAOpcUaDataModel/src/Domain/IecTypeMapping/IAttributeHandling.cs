@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
 
 namespace ELREVIA.OpcUaDataModel.Domain.IecTypeMapping {

@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace ELREVIA.OpcUaDataModel.Domain.IecTypeMapping {
     /// <summary>Interface for dealing with IEC identifiers.</summary>

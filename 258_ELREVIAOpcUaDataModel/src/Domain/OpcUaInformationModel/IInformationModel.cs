@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using ELREVIA.OpcUaInformationModelRepository;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel {
     /// <summary>Interface for single information models.</summary>

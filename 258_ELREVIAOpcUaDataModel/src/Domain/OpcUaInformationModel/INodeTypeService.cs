@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel {
     /// <summary>Service for requests for node types.</summary>

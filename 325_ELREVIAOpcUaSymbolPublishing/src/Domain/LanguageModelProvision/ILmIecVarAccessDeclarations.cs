@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Components;
 using ELREVIA.OpcUaDataModel.Domain.LanguageModelProvision;
 
 namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision

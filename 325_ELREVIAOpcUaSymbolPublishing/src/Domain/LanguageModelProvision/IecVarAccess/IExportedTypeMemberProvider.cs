@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccess
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using _3S.ElreVia.PackageManagement;
+using PELTELOR.ElreVia.PackageManagement;
 
 // PRQA S 4002
 namespace _3S.ElreVia.PackageManager

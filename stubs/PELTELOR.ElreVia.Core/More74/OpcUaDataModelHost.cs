@@ -1,0 +1,16 @@
+// Stand-in for the IDE platform's language-model interfaces that parts 325 (OPC UA symbol publishing contracts)
+// and 479 (OPC UA data model plug-in) name. The compiler host is not rebuilt. Called members only.
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   [ReleasedInterface]
+   public interface IScope5 : IScope
+   {
+   }
+
+   [ReleasedInterface]
+   public interface ILanguageModelBuilder3 : ILanguageModelBuilder
+   {
+   }
+}
