@@ -9,7 +9,7 @@ namespace Engineering.StrategyLibrary.IoLink
     using Lanrovel.Model.Device.Identification;
     using System.Text.RegularExpressions;
     using Iodd.Abstractions;
-    using Iodd.Abstractions.IoddIdentifier;
+    using static Iodd.Abstractions.IoddIdentifier;
 
     /// <summary>
     /// This class does the identification for a device that utilizes the applications I/O module.
