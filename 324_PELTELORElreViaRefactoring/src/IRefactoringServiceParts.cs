@@ -12,6 +12,9 @@ namespace PELTELOR.ElreVia.Refactoring
     [ReleasedInterface]
     public interface IRefactoringConfiguration
     {
+        IAutomaticRefactoringOperationContext ContextByGuid(Guid guid);
+        IAutomaticRefactoringOperationInfo OperationByGuid(Guid guid);
+        bool IsEnabled(IAutomaticRefactoringOperationContext context, IAutomaticRefactoringOperationInfo operation);
     }
 
     /// <summary>
@@ -46,5 +49,6 @@ namespace PELTELOR.ElreVia.Refactoring
     [ReleasedInterface]
     public interface IAutomaticRefactoringHelper
     {
+        AutomaticRefactoringQueryResult TryQueryAndPerformRenameOfObject(Guid contextGuid, int nProjectHandle, Guid objectGuid, string stNewName);
     }
 }

@@ -50,6 +50,12 @@ namespace PELTELOR.ElreVia.Utilities
          File.SetAttributes(stPath, attributes);
       }
 
+      public static void WriteAllBytes(string stPath, byte[] bytes)
+      {
+         using (AuthFileStream stream = Create(stPath))
+            stream.Write(bytes, 0, bytes.Length);
+      }
+
       public static DateTime GetLastWriteTime(string stPath)
       {
          return File.GetLastWriteTime(stPath);

@@ -22,6 +22,7 @@ namespace PELTELOR.ElreVia.Utilities
       public LDictionary() { }
       public LDictionary(int capacity) : base(capacity) { }
       public LDictionary(IEqualityComparer<TKey> comparer) : base(comparer) { }
+      public LDictionary(IDictionary<TKey, TValue> dictionary) : base(dictionary) { }
    }
 
    /// <summary>

@@ -23,7 +23,7 @@ namespace Lanrovel.Gui.ApplicationDialogs
         {
             get;
             set;
-        }
+        } = true;
 
         private string linkTarget;
 

@@ -25,7 +25,7 @@ namespace Lanrovel.Gui.ApplicationDialogs
         {
             get;
             set;
-        }
+        } = true;
 
         private string parameterId;
 

@@ -62,7 +62,7 @@ namespace Lanrovel.Gui.ParameterToolbox
 			set { ParameterMonitorClient.SetMonitor(this, ref this.parameterMonitor, value); }
 		}
 
-		public string ParameterId { get; set; }
+		public virtual string ParameterId { get; set; }
 
 		/// <summary>Whether the user may type into the value field.</summary>
 		public bool AllowEdit

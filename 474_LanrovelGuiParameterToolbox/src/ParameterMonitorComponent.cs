@@ -142,6 +142,27 @@ namespace Lanrovel.Gui.ParameterToolbox
 			base.Dispose(disposing);
 		}
 
+		/// <summary>
+		/// Parses a parameter id as the forms write it: "C3:1", "0x5030:010", or "I5030:10" / "I0x6041"
+		/// (hex index after "I", decimal sub index); a sub index or sub code left out is the default one.
+		/// </summary>
+		public static ParameterId ParseParameterId(string parameterId, int defaultSubIndex)
+		{
+			ParameterId id = ParameterId.FromIdString(parameterId);
+			if (id != null || parameterId == null)
+			{
+				return id;
+			}
+
+			var match = System.Text.RegularExpressions.Regex.Match(parameterId, @"^I(?:0x)?([0-9a-fA-F]+)(?::(\d+))?$");
+			if (match.Success)
+			{
+				return new IndexId(Convert.ToInt32(match.Groups[1].Value, 16), match.Groups[2].Success ? int.Parse(match.Groups[2].Value) : defaultSubIndex);
+			}
+
+			return ParameterId.FromIdString(parameterId + ":" + defaultSubIndex);
+		}
+
 		private void Bind(IParameterMonitorClient client)
 		{
 			// A code without sub code ("C3", as the IPC diagnosis page names them) is sub code 0.

@@ -16,7 +16,7 @@ using PELTELOR.ElreVia.TaskConfig;
 namespace PELTELOR.ElreVia.NavigatorControl
 {
 	/// <summary>
-	/// Keeps a New/Modified/Compiled state per object of the primary project's active application.
+	/// Keeps a Changed/Unchanged state per object of the primary project's active application.
 	/// The table is rebuilt on compile, successful download, primary project switch and active
 	/// application change, and navigator views are told which objects changed.
 	/// </summary>
@@ -58,13 +58,13 @@ namespace PELTELOR.ElreVia.NavigatorControl
 			if (_nPrimaryProjectHandle != mos.ProjectHandle)
 			{
 				// mos is not in the primary project --> cannot be amended
-				return CodeIndicatorState.None;
+				return CodeIndicatorState.NotApplicable;
 			}
 
 			CodeIndicatorState result;
 			if (!_stateTable.TryGetValue(mos.ObjectGuid, out result))
 			{
-				result = CodeIndicatorState.None;
+				result = CodeIndicatorState.NotApplicable;
 			}
 
 			return result;
@@ -162,7 +162,7 @@ namespace PELTELOR.ElreVia.NavigatorControl
 				{
 					IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(_nPrimaryProjectHandle, objectGuid);
 					CodeIndicatorState codeIndicatorState;
-					// Only POUs, actions and methods get a state. All other objects stay None and
+					// Only POUs, actions and methods get a state. All other objects stay NotApplicable and
 					// are never stored.
 					if (typeof(IPOUObject).IsAssignableFrom(mos.ObjectType) ||
 						typeof(IActionObject).IsAssignableFrom(mos.ObjectType) ||
@@ -182,12 +182,12 @@ namespace PELTELOR.ElreVia.NavigatorControl
 						// An object unknown to the compile context has not been compiled yet.
 						if (compiledPOU == null)
 						{
-							codeIndicatorState = CodeIndicatorState.New;
+							codeIndicatorState = CodeIndicatorState.Changed;
 						}
 						else
 						{
 							// When no reference context is available, every compiled object falls
-							// to Modified below.
+							// to Changed below.
 							IReferenceContext rc = APEnvironment.LanguageModelMgr.GetReferenceContextIfAvailable(primaryProject.ActiveApplication);
 							ICompiledPOU compiledPOUInApp = (rc != null) ? rc.GetCompiledPOU(mos.ObjectGuid) : null;
 							ICompiledPOU3 compiledPOU3InApp = compiledPOUInApp as ICompiledPOU3;
@@ -198,26 +198,26 @@ namespace PELTELOR.ElreVia.NavigatorControl
 								return;
 							}
 
-							// Modified means there is no counterpart in the reference context or
-							// the checksums differ. Compiled means the checksums are equal.
+							// Changed means there is no counterpart in the reference context or
+							// the checksums differ. Unchanged means the checksums are equal.
 							if (compiledPOU3InApp == null || compiledPOU3InApp.Checksum != compiledPOU3.Checksum)
 							{
-								codeIndicatorState = CodeIndicatorState.Modified;
+								codeIndicatorState = CodeIndicatorState.Changed;
 							}
 							else
 							{
-								codeIndicatorState = CodeIndicatorState.Compiled;
+								codeIndicatorState = CodeIndicatorState.Unchanged;
 							}
 						}
 					}
 					else
 					{
-						codeIndicatorState = CodeIndicatorState.None;
+						codeIndicatorState = CodeIndicatorState.NotApplicable;
 					}
 
 					// None is never stored, so a missing key and None mean the same thing in
 					// GetState and in the diff.
-					if (codeIndicatorState != CodeIndicatorState.None)
+					if (codeIndicatorState != CodeIndicatorState.NotApplicable)
 					{
 						_stateTable[mos.ObjectGuid] = codeIndicatorState;
 					}

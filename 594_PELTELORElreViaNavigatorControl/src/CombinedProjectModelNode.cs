@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Refactoring;
 
@@ -80,13 +81,13 @@ namespace PELTELOR.ElreVia.NavigatorControl
             var refactoringService = APEnvironment.RefactoringServiceOrNull;
             if (refactoringService != null)
             {
-                // Any result other than Proceed, such as a cancelled query, leaves the name
+                // Any result other than NotApplicable, such as a performed or aborted query, leaves the name
                 // unchanged. Without a refactoring service the rename goes ahead directly.
                 if (refactoringService.AutomaticRefactoringHelper.TryQueryAndPerformRenameOfObject(
                     NavigatorControlAutomaticRefactoringOperationDefinitions.ConfigContext_Navigator,
                     _psNode.ProjectHandle,
                     _psNode.ObjectGuid,
-                    name) != AutomaticRefactoringQueryResult.Proceed)
+                    name) != AutomaticRefactoringQueryResult.NotApplicable)
                 {
                     return;
                 }

@@ -62,7 +62,7 @@ namespace PELTELOR.ElreVia.NavigatorControl
                 // Command managers without ICommandManager4 are not asked.
                 if (APEnvironment.Engine.CommandManager is ICommandManager4 cm4)
 				{
-					if (!cm4.CheckPermission(NavigatorControl.GUID_EDITCOPY, false))
+					if (!cm4.CheckPermission(_3S.ElreVia.NavigatorControl.NavigatorControl.GUID_EDITCOPY, false))
 						// we only want to copy anyway
 						return;
 				}
@@ -82,7 +82,7 @@ namespace PELTELOR.ElreVia.NavigatorControl
 			{
                 if (APEnvironment.Engine.CommandManager is ICommandManager4 cm4)
 				{
-					if (!cm4.CheckPermission(NavigatorControl.GUID_EDITPASTE, false))
+					if (!cm4.CheckPermission(_3S.ElreVia.NavigatorControl.NavigatorControl.GUID_EDITPASTE, false))
 						return;
 				}
 			}

@@ -96,7 +96,7 @@ namespace PELTELOR.ElreVia.NavigatorControl
 				// exists.
 				if (refactoringService.AutomaticRefactoringHelper.TryQueryAndPerformRenameOfObject(
 				        NavigatorControlAutomaticRefactoringOperationDefinitions.ConfigContext_Navigator, _svNode.ProjectHandle, _svNode.ObjectGuid, newName) 
-				    != AutomaticRefactoringQueryResult.PerformStandardOperation)
+				    != AutomaticRefactoringQueryResult.NotApplicable)
 					return;
 			}
 

@@ -204,7 +204,7 @@ namespace PELTELOR.ElreVia.NavigatorControl
 
 		private bool IsVerticalScrollBarVisible(TreeTableViewNode node)
 		{
-			var isVerticalScrollBarApplicableNavigatorControl = (node?.View?.Parent) as NavigatorControl;
+			var isVerticalScrollBarApplicableNavigatorControl = (node?.View?.Parent) as _3S.ElreVia.NavigatorControl.NavigatorControl;
 			return isVerticalScrollBarApplicableNavigatorControl?.IsVerticalScrollBarVisible() == true;
 		}
 
@@ -254,7 +254,7 @@ namespace PELTELOR.ElreVia.NavigatorControl
 
             
             // Cells beyond the node's values draw nothing.
-            if (nColumnIndex >= node.CellValues.Count)
+            if (nColumnIndex >= node.CellValues.Length)
                 return;
 
             

@@ -722,7 +722,7 @@ namespace PELTELOR.ElreVia.NavigatorControl
 				if (bMove)
 				{
 					ICommandManager4? cmdMgr = APEnvironment.Engine.CommandManager as ICommandManager4;
-					if (cmdMgr != null && !cmdMgr.CheckPermission(NavigatorControl.GUID_EDITCUT, false))
+					if (cmdMgr != null && !cmdMgr.CheckPermission(_3S.ElreVia.NavigatorControl.NavigatorControl.GUID_EDITCUT, false))
 					{
 						bHasBeenEffective = false;
 						return null;
@@ -961,7 +961,7 @@ namespace PELTELOR.ElreVia.NavigatorControl
 			ObjectNode? node = new ObjectNode(this, pmNode.ObjectGuid, parent);
 			_objectNodes[pmNode.ObjectGuid] = node;
 
-			IProjectModelNode[] childNodes = pmNode.GetChildNodes();
+			IProjectModelNode[] childNodes = System.Linq.Enumerable.ToArray(pmNode.GetChildNodes());
 			foreach (IProjectModelNode childNode in childNodes)
 			{
 				if (GetObjectNode(childNode.ObjectGuid) == null)

@@ -239,7 +239,7 @@ namespace PELTELOR.ElreVia.NavigatorControl
                 // replaced by the localized name. Any text the rendering callback added is left as
                 // is. OrgName stays unlocalized so that renaming compares against the real name.
                 if(APEnvironment.LocalizationManagerOrNull != null && APEnvironment.LocalizationManagerOrNull.IsLocalizationActive && !string.IsNullOrEmpty(OrgName)){
-					text = text.Replace(OrgName, APEnvironment.LocalizationManagerOrNull.GetLocalization(OrgName, LocalizationContent.InContext));
+					text = text.Replace(OrgName, APEnvironment.LocalizationManagerOrNull.GetLocalization(OrgName, LocalizationContent.Names));
                 }
 
                 // OrgName goes into the orgName slot and the display text into the text slot.

@@ -116,7 +116,11 @@ namespace PELTELOR.ElreVia.Core.Messages
       [ReleasedEnumMember]
       Exception,
       [ReleasedEnumMember]
-      Log
+      Log,
+      [ReleasedEnumMember]
+      StructureError,
+      [ReleasedEnumMember]
+      Abort
    }
 }
 

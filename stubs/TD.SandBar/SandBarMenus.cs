@@ -76,9 +76,19 @@ namespace TD.SandBar
    /// </summary>
    public class MenuBarItem : MenuItemBase
    {
+      public MenuBarItem() { }
+
       public MenuBarItem(string text)
       {
          Text = text;
+      }
+
+      /// <summary>
+      /// Shows the item's sub-items as a drop-down menu at the point of the control.
+      /// </summary>
+      public void Show(Control control, Point position)
+      {
+         StripItem.DropDown.Show(control, position);
       }
    }
 
@@ -87,6 +97,11 @@ namespace TD.SandBar
    /// </summary>
    public class MenuButtonItem : MenuItemBase
    {
+      public bool Checked
+      {
+         get { return StripItem.Checked; }
+         set { StripItem.Checked = value; }
+      }
    }
 
    /// <summary>

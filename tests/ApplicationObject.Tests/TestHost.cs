@@ -223,6 +223,7 @@ namespace ApplicationObject.Tests
    public class TestCompilerVersionManager : ICompilerVersionManager7
    {
       bool ICompilerVersionManager6.CompilerVersionGreaterEq(int nMajor, int nMinor, int nServicePack, int nPatch) => throw new NotSupportedException();
+      public event EventHandler<CompilerVersionChangedEventArgs> CompilerVersionChanged { add { } remove { } }
       Version ICompilerVersionManager7.CompilerVersionToUse(int nProjectHandle) => throw new NotSupportedException();
       Version ICompilerVersionManager4.CompilerVersionToUse(int nProjectHandle) => throw new NotSupportedException();
    }

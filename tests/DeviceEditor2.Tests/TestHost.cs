@@ -44,6 +44,7 @@ namespace DeviceEditor2.Tests
    public class TestLanguageModel : ILanguageModelManager14, ICompilerVersionManager6, ILiteralConverter
    {
       public ICompileContext GetReferenceContextIfAvailable(Guid guidApplication) => null;
+      public event EventHandler<CompilerVersionChangedEventArgs> CompilerVersionChanged { add { } remove { } }
       public IScanner CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4) => throw new NotSupportedException();
       public IParser CreateParser(IScanner scanner) => throw new NotSupportedException();
       public IExpressionTypifier CreateTypifier(Guid guidApplication, int nPosition) => null;

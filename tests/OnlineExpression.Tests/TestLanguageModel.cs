@@ -11,6 +11,7 @@ namespace OnlineExpression.Tests
    public class TestLanguageModel : ILanguageModelManager22, IScanner, IParser2, IExpressionTypifier2, ICompileContext
    {
       private string _stText;
+      public ICompiledPOU GetCompiledPOU(Guid objectGuid) => null;
       public bool AllowMultipleUnderlines { get; set; }
       public IScanner CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4) { return new TestLanguageModel { _stText = stText }; }
       public IParser CreateParser(IScanner scanner) { return (IParser)scanner; }

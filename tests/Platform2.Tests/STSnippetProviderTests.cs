@@ -60,6 +60,7 @@ namespace Platform2.Tests
       [TypeGuid("{0B8E1F52-3C4A-4D7E-8F90-1A2B3C4D5E6F}")]
       public sealed class CompilerVersionManager : ICompilerVersionManager6
       {
+         public event EventHandler<CompilerVersionChangedEventArgs> CompilerVersionChanged { add { } remove { } }
          public bool CompilerVersionGreaterEq(int nMajor, int nMinor, int nServicePack, int nPatch)
          {
             return new Version(3, 5, 17, 0) >= new Version(nMajor, nMinor, nServicePack, nPatch);

@@ -73,6 +73,7 @@ namespace ProjectFormat.Tests
    {
       public bool CompilerVersionGreaterEq(int nMajor, int nMinor, int nServicePack, int nPatch) => true;
       public Version CompilerVersionToUse(int nProjectHandle) => throw new NotSupportedException();
+      public event EventHandler<CompilerVersionChangedEventArgs> CompilerVersionChanged { add { } remove { } }
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILMServiceProvider")]

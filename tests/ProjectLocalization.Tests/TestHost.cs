@@ -105,6 +105,7 @@ namespace ProjectLocalization.Tests
 
    public class TestProject : IProject
    {
+      public event ActiveApplicationChangedEventHandler ActiveApplicationChanged { add { } remove { } }
       public int Handle => 1;
       public string Path => TestProjectManager.ProjectPath;
       public string Id => "Test";

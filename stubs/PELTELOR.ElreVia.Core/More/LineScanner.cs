@@ -9,7 +9,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    /// Tells which compiler version the project is compiled with.
    /// </summary>
    [ReleasedInterface]
-   public interface ICompilerVersionManager6 : ICompilerVersionManager
+   public partial interface ICompilerVersionManager6 : ICompilerVersionManager
    {
       bool CompilerVersionGreaterEq(int nMajor, int nMinor, int nServicePack, int nPatch);
    }

@@ -31,7 +31,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
         TextAndImage,
         EntireCell,
         Columns,
-        IconAndLabel
+        IconAndLabel,
+        ContentArea,
+        ContentsWithPadding
     }
 
     /// <summary>Tells which view node is dragged.</summary>

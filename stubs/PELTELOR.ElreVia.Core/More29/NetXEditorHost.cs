@@ -11,7 +11,12 @@ namespace PELTELOR.ElreVia.Core.Objects
    public enum PSChangeAction
    {
       Insert,
-      Delete
+      Delete,
+      TreeAdd,
+      TreeRemove,
+      NodeMove,
+      DataName,
+      DataModify
    }
 
    public partial interface IProjectStructure

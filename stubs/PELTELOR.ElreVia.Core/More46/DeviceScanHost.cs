@@ -236,14 +236,14 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
    public partial class TextBoxTreeTableViewEditor
    {
-      public Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
+      public virtual Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
       {
          TextBox textBox = new TextBox();
          textBox.Text = cImmediate != '\0' ? cImmediate.ToString() : Convert.ToString(node.CellValues[nColumnIndex]);
          return textBox;
       }
 
-      public object AcceptEdit(TreeTableViewNode node, Control control) { return control.Text; }
+      public virtual object AcceptEdit(TreeTableViewNode node, Control control) { return control.Text; }
 
       public bool OneClickEdit(TreeTableViewNode node, int nColumnIndex) { return false; }
    }

@@ -161,7 +161,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    }
 
    [ReleasedInterface]
-   public interface IProjectStructure8 : IProjectStructure2
+   public partial interface IProjectStructure8 : IProjectStructure2
    {
       /// <summary>The top-level nodes.</summary>
       IPSNode[] GetNodes();

@@ -183,7 +183,14 @@ namespace PELTELOR.ElreVia.Controls.Controls
         {
             SentinelTreeTableNode sentinel = parent as SentinelTreeTableNode;
             if (sentinel == null)
-                throw new NotSupportedException("Only the root level can be sorted.");
+            {
+                // Other parents sort their children in place through SwapChildren (insertion sort: stable).
+                for (int i = 1; i < parent.ChildCount; i++)
+                    for (int j = i; j > 0 && comparer.Compare(parent.GetChild(j - 1), parent.GetChild(j)) > 0; j--)
+                        parent.SwapChildren(j - 1, j);
+                _owner.RaiseStructureChanged(new TreeTableModelEventArgs(parent, -1, null));
+                return;
+            }
             // OrderBy is stable: equal nodes keep their order
             ITreeTableNode[] sorted = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OrderBy(sentinel.Children, n => n, Comparer<ITreeTableNode>.Create((a, b) => comparer.Compare(a, b))));
             sentinel.Children.Clear();

@@ -54,7 +54,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    /// A folder of the project tree.
    /// </summary>
    [ReleasedInterface]
-   public interface IFolderObject : IObject
+   public partial interface IFolderObject : IObject
    {
    }
 
@@ -125,7 +125,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    }
 
    [ReleasedInterface]
-   public interface IStructuredView
+   public partial interface IStructuredView
    {
    }
 

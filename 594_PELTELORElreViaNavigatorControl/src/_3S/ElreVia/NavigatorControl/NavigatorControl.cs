@@ -8,17 +8,17 @@ using System.Text;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Controls.Collections;
-using _3S.ElreVia.Controls.Common;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.PInvoke;
-using _3S.ElreVia.ObjectsWin;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Controls.Collections;
+using PELTELOR.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.PInvoke;
+using PELTELOR.ElreVia.ObjectsWin;
 using Debug = System.Diagnostics.Debug;
 
 
@@ -31,7 +31,7 @@ namespace _3S.ElreVia.NavigatorControl {
 	[AssociatedOnlineHelpTopic("elrevia.chm::/_fenvavel_dropdown_menu_in_standard_views.htm")]
 	[AssociatedOnlineHelpTopic("elrevia.chm::/core_DefaultNavigators_View_home.htm")]
 	[AssociatedOnlineHelpTopic("core.defaultNavigators.View.chm::/home.htm")]
-	public class NavigatorControl : System.Windows.Forms.UserControl, INavigatorControl7, IView, IHasAssociatedOnlineHelpTopic2, _3S.ElreVia.Refactoring.IRefactoringCommandContext, INotifyOnVisibilityChanged {
+	public class NavigatorControl : System.Windows.Forms.UserControl, INavigatorControl7, IView, IHasAssociatedOnlineHelpTopic2, PELTELOR.ElreVia.Refactoring.IRefactoringCommandContext, INotifyOnVisibilityChanged {
 		/// <summary>
 		/// Create a NavigatorControl object.
 		/// </summary>
@@ -62,7 +62,7 @@ namespace _3S.ElreVia.NavigatorControl {
 
 		#region Event Handlers
 		// translation
-		private void OnTranslationManagerTranslationDone(object sender, _3S.ElreVia.ProjectLocalization.LocalizationDoneEventArgs e) {
+		private void OnTranslationManagerTranslationDone(object sender, PELTELOR.ElreVia.ProjectLocalization.LocalizationDoneEventArgs e) {
 			// Refills the tree after a localization run. Exceptions are swallowed, so the event
 			// source never sees them.
 			try {
@@ -933,7 +933,7 @@ namespace _3S.ElreVia.NavigatorControl {
 				}
 				_model.Delete(selectedObjectNodes.ToArray());
 			} catch (SilentOperationCancelledException) {
-			} catch (_3S.ElreVia.UserManagement.PermissionNotGrantedException2 ex) {
+			} catch (PELTELOR.ElreVia.UserManagement.PermissionNotGrantedException2 ex) {
 				// Permission errors that were already reported are not shown a second time.
 				if (!ex.AlreadyReported)
 					exceptionToReport = ex;
@@ -1035,7 +1035,7 @@ namespace _3S.ElreVia.NavigatorControl {
 		private void InitializeComponent() {
 			this.components = new System.ComponentModel.Container();
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(NavigatorControl));
-			this._treeTableView = new _3S.ElreVia.Controls.Controls.TreeTableView();
+			this._treeTableView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
 			this._timer = new System.Windows.Forms.Timer(this.components);
 			this._optionsButton = new System.Windows.Forms.Panel();
 			this._menuBar = new TD.SandBar.MenuBar();
@@ -1062,7 +1062,7 @@ namespace _3S.ElreVia.NavigatorControl {
 			this._treeTableView.ShowLines = true;
 			this._treeTableView.ShowPlusMinus = true;
 			this._treeTableView.ShowRootLines = false;
-			this._treeTableView.AfterCollapse += new _3S.ElreVia.Controls.Controls.TreeTableViewEventHandler(this.OnTreeTableViewAfterCollapse);
+			this._treeTableView.AfterCollapse += new PELTELOR.ElreVia.Controls.Controls.TreeTableViewEventHandler(this.OnTreeTableViewAfterCollapse);
 			this._treeTableView.SelectionChanged += new System.EventHandler(this.OnTreeTableViewSelectionChanged);
 			this._treeTableView.Scroll += new System.EventHandler(this.OnTreeTableViewScroll);
 			this._treeTableView.MouseMove += new System.Windows.Forms.MouseEventHandler(this.OnTreeTableViewMouseMove);
@@ -1072,9 +1072,9 @@ namespace _3S.ElreVia.NavigatorControl {
 			this._treeTableView.MouseUp += new System.Windows.Forms.MouseEventHandler(this.OnTreeTableViewMouseUp);
 			this._treeTableView.Enter += new System.EventHandler(this.OnTreeTableViewEnter);
 			this._treeTableView.Leave += new System.EventHandler(this.OnTreeTableViewLeave);
-			this._treeTableView.BeforeEdit += new _3S.ElreVia.Controls.Controls.TreeTableViewEditEventHandler(this.OnTreeTableViewBeforeEdit);
+			this._treeTableView.BeforeEdit += new PELTELOR.ElreVia.Controls.Controls.TreeTableViewEditEventHandler(this.OnTreeTableViewBeforeEdit);
 			this._treeTableView.KeyDown += new System.Windows.Forms.KeyEventHandler(this.OnTreeTableViewKeyDown);
-			this._treeTableView.AfterExpand += new _3S.ElreVia.Controls.Controls.TreeTableViewEventHandler(this.OnTreeTableViewAfterExpand);
+			this._treeTableView.AfterExpand += new PELTELOR.ElreVia.Controls.Controls.TreeTableViewEventHandler(this.OnTreeTableViewAfterExpand);
 			// 
 			// _timer
 			// 
@@ -1452,7 +1452,7 @@ namespace _3S.ElreVia.NavigatorControl {
 			_selectionStates[stateGuid] = newSelectedObjects.ToArray();
 		} // StoreSelectedObjects
 
-		private void CollectExpandedObjects(TreeTableViewNodeCollection nodes, IList<Guid> listToFill) {
+		private void CollectExpandedObjects(IList<TreeTableViewNode> nodes, IList<Guid> listToFill) {
 			Debug.Assert(nodes != null);
 			Debug.Assert(listToFill != null);
 			// Children are visited before their parent, so the list comes out in post-order. An
@@ -1728,7 +1728,7 @@ namespace _3S.ElreVia.NavigatorControl {
 					// is the interception provider asked, and after that the tree model.
 					if (_model.ProjectModel is IProjectModelDragDrop) {
 						(_model.ProjectModel as IProjectModelDragDrop).DragOver(objectNode.ObjectGuid, e.Data, true, 
-							ref bAllowedCopy, ref bAllowedMove, ref bHandledInInterceptionProvider);
+							out bAllowedCopy, out bAllowedMove, out bHandledInInterceptionProvider);
 					}
 					if (!bHandledInInterceptionProvider) {
 						SVNodesDragOverEventArgs eventArgs = new SVNodesDragOverEventArgs(_model.GetEffectiveProjectHandle(), objectNode.ObjectGuid, e.Data, e.Effect, e.KeyState, 
@@ -1744,7 +1744,7 @@ namespace _3S.ElreVia.NavigatorControl {
 					// whether the cursor is over any node at all.
 					if (_model.ProjectModel is IProjectModelDragDrop) {
 						(_model.ProjectModel as IProjectModelDragDrop).DragOver(Guid.Empty, e.Data, modelNode != null, 
-							ref bAllowedCopy, ref bAllowedMove, ref bHandledInInterceptionProvider);
+							out bAllowedCopy, out bAllowedMove, out bHandledInInterceptionProvider);
 					}
 					if (!bHandledInInterceptionProvider) {
 						SVNodesDragOverEventArgs eventArgs = new SVNodesDragOverEventArgs(_model.GetEffectiveProjectHandle(), Guid.Empty, e.Data, e.Effect, e.KeyState, modelNode != null);
@@ -1832,7 +1832,7 @@ namespace _3S.ElreVia.NavigatorControl {
 						ObjectNode objectNode = modelNode as ObjectNode;
 						if (_model.ProjectModel is IProjectModelDragDrop) {
 							// The bool passed here is true for a move and false for a copy.
-							moved = (_model.ProjectModel as IProjectModelDragDrop).DragDrop(objectNode.ObjectGuid, e.Data, (e.Effect == DragDropEffects.Move), ref bDragDropSucceeded, ref bHandledInInterceptionProvider);
+							moved = (_model.ProjectModel as IProjectModelDragDrop).DragDrop(objectNode.ObjectGuid, e.Data, (e.Effect == DragDropEffects.Move), out bDragDropSucceeded, out bHandledInInterceptionProvider);
 						}
 						if (!bHandledInInterceptionProvider) {
 							SVNodesDragDropEventArgs args = new SVNodesDragDropEventArgs(_model.GetEffectiveProjectHandle(), objectNode.ObjectGuid, e.Data, e.Effect);
@@ -1841,7 +1841,7 @@ namespace _3S.ElreVia.NavigatorControl {
 						}
 					} else if (modelNode is TopLevelNode) {
 						if (_model.ProjectModel is IProjectModelDragDrop) {
-							moved = (_model.ProjectModel as IProjectModelDragDrop).DragDrop(Guid.Empty, e.Data, (e.Effect == DragDropEffects.Move), ref bDragDropSucceeded, ref bHandledInInterceptionProvider);
+							moved = (_model.ProjectModel as IProjectModelDragDrop).DragDrop(Guid.Empty, e.Data, (e.Effect == DragDropEffects.Move), out bDragDropSucceeded, out bHandledInInterceptionProvider);
 						}
 						if (!bHandledInInterceptionProvider) {
 							SVNodesDragDropEventArgs args = new SVNodesDragDropEventArgs(_model.GetEffectiveProjectHandle(), Guid.Empty, e.Data, e.Effect);
@@ -2188,7 +2188,7 @@ namespace _3S.ElreVia.NavigatorControl {
         /// <param name="signatureGuid">Returns the SignatureGuid representing the selected item, if a valid refactoring operation can be performed on it (Rename, Signature change, ...).</param>
         /// <param name="stDescription">Returns the name of the selected signature</param>
         /// <returns>Returns any combination of enum RefactoringContext representing which refactoring operations can be performed on the node selected.</returns>
-        public _3S.ElreVia.Refactoring.RefactoringContextType GetRefactoringContext(out Guid signatureGuid, out string stDescription) {
+        public PELTELOR.ElreVia.Refactoring.RefactoringContextType GetRefactoringContext(out Guid signatureGuid, out string stDescription) {
             signatureGuid = Guid.Empty;
             stDescription = null;
 
@@ -2199,14 +2199,14 @@ namespace _3S.ElreVia.NavigatorControl {
                     ISVNode node = currentProject.SelectedSVNodes[0];
                     if (null != node) {
                         // query the interface, let it decide
-                        if (typeof(_3S.ElreVia.Refactoring.IRefactoringCommandContext).IsAssignableFrom(node.ObjectType)) {
-                            return ((_3S.ElreVia.Refactoring.IRefactoringCommandContext)node.GetObjectToRead().Object).GetRefactoringContext(out signatureGuid, out stDescription);
+                        if (typeof(PELTELOR.ElreVia.Refactoring.IRefactoringCommandContext).IsAssignableFrom(node.ObjectType)) {
+                            return ((PELTELOR.ElreVia.Refactoring.IRefactoringCommandContext)node.GetObjectToRead().Object).GetRefactoringContext(out signatureGuid, out stDescription);
                         }
                         else {
                             // do we know it as signature?
                             Guid guidSignatureInFocus = node.ObjectGuid;
-                            _3S.ElreVia.Core.LanguageModel.IPreCompileContext libSigPrecompileContext1;
-                            _3S.ElreVia.Core.LanguageModel.ISignature signatureInFocus = APEnvironment.LanguageModelMgr.FindSignature(guidSignatureInFocus, out libSigPrecompileContext1);
+                            PELTELOR.ElreVia.Core.LanguageModel.IPreCompileContext libSigPrecompileContext1;
+                            PELTELOR.ElreVia.Core.LanguageModel.ISignature signatureInFocus = APEnvironment.LanguageModelMgr.FindSignature(guidSignatureInFocus, out libSigPrecompileContext1);
                             // Otherwise only a rename is offered. That requires the object GUID to
                             // be a signature whose name matches the node name ignoring case and
                             // that does not come from a library.
@@ -2219,13 +2219,13 @@ namespace _3S.ElreVia.NavigatorControl {
                                 // yep!
                                 signatureGuid = guidSignatureInFocus;
                                 stDescription = node.Name;
-                                return _3S.ElreVia.Refactoring.RefactoringContextType.Rename;
+                                return PELTELOR.ElreVia.Refactoring.RefactoringContextType.Signature;
                             }
                         }
                     }
                 }
             }
-            return _3S.ElreVia.Refactoring.RefactoringContextType.None;
+            return PELTELOR.ElreVia.Refactoring.RefactoringContextType.None;
         } // GetRefactoringContext
 
         #region INotifyOnVisibilityChanged members
@@ -2241,7 +2241,7 @@ namespace _3S.ElreVia.NavigatorControl {
                     // A controller without IDeviceController3 is probed by reflection for public
                     // ResumeMonitoring or SuspendMonitoring instance methods that take the
                     // application GUID. If neither path applies, nothing happens.
-                    if (!(APEnvironment.DeviceControllerOrNull is _3S.ElreVia.DeviceObject.IDeviceController3)) {
+                    if (!(APEnvironment.DeviceControllerOrNull is PELTELOR.ElreVia.DeviceObject.IDeviceController3)) {
                         Type deviceControllerType = APEnvironment.DeviceControllerOrNull.GetType();
                         try {
                             if (bVisible)
@@ -2258,12 +2258,12 @@ namespace _3S.ElreVia.NavigatorControl {
                             try {
                                 monitoringMethod.Invoke(APEnvironment.DeviceControllerOrNull, new object[] { applicationGuid });
                             } catch { }
-                        } else if (APEnvironment.DeviceControllerOrNull is _3S.ElreVia.DeviceObject.IDeviceController3) {
+                        } else if (APEnvironment.DeviceControllerOrNull is PELTELOR.ElreVia.DeviceObject.IDeviceController3) {
                             try {
                                 if (bVisible)
-                                    ((_3S.ElreVia.DeviceObject.IDeviceController3)APEnvironment.DeviceControllerOrNull).ResumeMonitoring(applicationGuid);
+                                    ((PELTELOR.ElreVia.DeviceObject.IDeviceController3)APEnvironment.DeviceControllerOrNull).ResumeMonitoring(applicationGuid);
                                 else
-                                    ((_3S.ElreVia.DeviceObject.IDeviceController3)APEnvironment.DeviceControllerOrNull).SuspendMonitoring(applicationGuid);
+                                    ((PELTELOR.ElreVia.DeviceObject.IDeviceController3)APEnvironment.DeviceControllerOrNull).SuspendMonitoring(applicationGuid);
                             } catch { }
                         }
                     }
@@ -2282,7 +2282,7 @@ namespace _3S.ElreVia.NavigatorControl {
                 int nProjectHandle = APEnvironment.Engine.Projects.PrimaryProject.Handle;
                 foreach (Guid objectGuid in APEnvironment.ObjectMgr.GetAllObjects(nProjectHandle)) {
                     IMetaObjectStub metaObjectStub = APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, objectGuid);
-                    if(typeof(_3S.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(metaObjectStub.ObjectType)) { 
+                    if(typeof(PELTELOR.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(metaObjectStub.ObjectType)) { 
                         result.Add(objectGuid);
                     }
                 }

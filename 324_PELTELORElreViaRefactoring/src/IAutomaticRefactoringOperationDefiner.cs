@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Refactoring
+{
+    /// <summary>
+    /// A context (an editor or view) in which automatic refactorings can be switched on or off.
+    /// </summary>
+    [ReleasedInterface]
+    public interface IAutomaticRefactoringOperationContext
+    {
+    }
+
+    /// <summary>
+    /// An automatic refactoring operation that the configuration can enable per context.
+    /// </summary>
+    [ReleasedInterface]
+    public interface IAutomaticRefactoringOperationInfo
+    {
+    }
+
+    /// <summary>
+    /// Plug-ins define their automatic refactoring contexts and operations, and which operation is available in which context.
+    /// </summary>
+    [ReleasedInterface]
+    public interface IAutomaticRefactoringOperationDefiner
+    {
+        IEnumerable<KeyValuePair<Guid, string>> DefinedContexts { get; }
+        IEnumerable<KeyValuePair<Guid, string>> DefinedOperations { get; }
+        IEnumerable<KeyValuePair<Guid, Guid>> AvailableOperations { get; }
+    }
+
+    /// <summary>
+    /// What an automatic refactoring query came to: performed by the refactoring, aborted by the user,
+    /// or not applicable (the caller performs its standard operation).
+    /// </summary>
+    public enum AutomaticRefactoringQueryResult
+    {
+        [ReleasedEnumMember] NotApplicable,
+        [ReleasedEnumMember] Performed,
+        [ReleasedEnumMember] Aborted
+    }
+}
