@@ -15,5 +15,8 @@ namespace Lanrovel.Engineering.Device.Contracts.Services
 
         /// <summary>Is called by the observation strategies with a state read from the device.</summary>
         void NotifyApplicationStateChanged(IDevice device, ApplicationState newApplicationState);
+
+        /// <summary>Raised when NotifyApplicationStateChanged reports a new state.</summary>
+        event System.EventHandler<ApplicationStateEventArgs> ApplicationStateChanged;
     }
 }

@@ -15,5 +15,8 @@ namespace Lanrovel.Engineering.Device.Contracts.Services
 
         /// <summary>Is called by the observation strategies with a state read from the device.</summary>
         void NotifyControllerStateChanged(IDevice device, ControllerState newControllerState);
+
+        /// <summary>Raised when NotifyControllerStateChanged reports a new state.</summary>
+        event System.EventHandler<ControllerStateEventArgs> ControllerStateChanged;
     }
 }

@@ -12,6 +12,18 @@ namespace Lanrovel.Gui.Information.WarningSections
 
         internal static CultureInfo Culture { get; set; }
 
+        internal static string AuthenticationFailedDetails => ResourceManager.GetString(nameof(AuthenticationFailedDetails), Culture);
+
+        internal static string AuthenticationFailedHeader => ResourceManager.GetString(nameof(AuthenticationFailedHeader), Culture);
+
+        internal static string MissingDeviceDescriptionDetails => ResourceManager.GetString(nameof(MissingDeviceDescriptionDetails), Culture);
+
+        internal static string MissingDeviceDescriptionHeader => ResourceManager.GetString(nameof(MissingDeviceDescriptionHeader), Culture);
+
+        internal static string NoLanrovelDeviceDetails => ResourceManager.GetString(nameof(NoLanrovelDeviceDetails), Culture);
+
+        internal static string NoLanrovelDeviceHeader => ResourceManager.GetString(nameof(NoLanrovelDeviceHeader), Culture);
+
         internal static string MissingUserDescriptionPDBFileDetails => ResourceManager.GetString(nameof(MissingUserDescriptionPDBFileDetails), Culture);
 
         internal static string MissingUserDescriptionPDBFileHeader => ResourceManager.GetString(nameof(MissingUserDescriptionPDBFileHeader), Culture);

@@ -23,6 +23,11 @@ namespace Lanrovel.Model.ProjectManager
         /// <summary>
         /// Device is unidentified because the identification failed
         /// </summary>
-        IdentificationFailed = 3
+        IdentificationFailed = 3,
+
+        /// <summary>
+        /// Device has not been identified yet (the status view's name for it)
+        /// </summary>
+        NotYetIdentified = 4
     }
 }

@@ -668,7 +668,7 @@ namespace Lanrovel.Gui.StatusViewControl
             ConnectionStateLabel.Image = Icons.GetIcon(device);
             bool descriptionValid = CheckDescription(device);
 
-            if (connectionState == ConnectionState.ConnectionLost)
+            if (connectionState == ConnectionState.Error)
             {
                 ConnectionStateLabel.Visible = true;
                 ConnectionStateLabel.Text = Resources.NoConnection;
@@ -715,7 +715,7 @@ namespace Lanrovel.Gui.StatusViewControl
         {
             // While the connection is lost, visibility is left as it was before, so the label
             // shows "Error" only if it was already visible.
-            if (connectionState == ConnectionState.ConnectionLost)
+            if (connectionState == ConnectionState.Error)
             {
                 ControllerStatusLabel.Text = Resources.Error;
                 ControllerStatusLabel.Image = null;
@@ -761,7 +761,7 @@ namespace Lanrovel.Gui.StatusViewControl
         {
             // While the connection is lost, visibility is left unchanged, in the same way as the
             // controller state.
-            if (connectionState == ConnectionState.ConnectionLost)
+            if (connectionState == ConnectionState.Error)
             {
                 ApplicationStatusLabel.Text = Resources.Error;
                 ApplicationStatusLabel.Image = null;
@@ -776,7 +776,7 @@ namespace Lanrovel.Gui.StatusViewControl
             }
 
             // Only ReadOnly and ReadWrite access count. Any other access value hides the label.
-            bool hasApplicationState = this.ApplicationState.HasApplicationState(device) == ApplicationStateAccess.ReadOnly
+            bool hasApplicationState = this.ApplicationState.HasApplicationState(device) == ApplicationStateAccess.Read
                 || this.ApplicationState.HasApplicationState(device) == ApplicationStateAccess.ReadWrite;
             ApplicationStatusLabel.Visible = hasApplicationState;
             if (hasApplicationState)
@@ -801,7 +801,7 @@ namespace Lanrovel.Gui.StatusViewControl
 
                 // A device that reports no application hides the label instead of showing an
                 // error.
-                if (state == Lanrovel.Model.Device.ApplicationState.NoApplication)
+                if (state == Lanrovel.Model.Device.ApplicationState.None)
                 {
                     ApplicationStatusLabel.Visible = false;
                     return;
@@ -855,7 +855,7 @@ namespace Lanrovel.Gui.StatusViewControl
                                 stoActive = true;
                             }
                         }
-                        else if (states[AxisSpecifier.None] == Lanrovel.Model.Device.STOState.Active)
+                        else if (states[AxisSpecifier.SingleAxis] == Lanrovel.Model.Device.STOState.Active)
                         {
                             STOStateLabel.Text = Resources.STOActive;
                             stoActive = true;
@@ -867,9 +867,9 @@ namespace Lanrovel.Gui.StatusViewControl
 
                         if (stoActive)
                         {
-                            STOStateLabel.Image = CommonResources.Warning_16x16;
+                            STOStateLabel.Image = CommonResources.Warning16x16;
                             STOStateLabel.BackColor = Colors.STOActive;
-                            if (connectionState == ConnectionState.ConnectionLost)
+                            if (connectionState == ConnectionState.Error)
                             {
                                 STOStateLabel.BackColor = Colors.ReadError;
                             }
@@ -923,7 +923,7 @@ namespace Lanrovel.Gui.StatusViewControl
                                 driveFault = true;
                             }
                         }
-                        else if (states[AxisSpecifier.None] == Lanrovel.Model.Device.DriveFaultState.Fault)
+                        else if (states[AxisSpecifier.SingleAxis] == Lanrovel.Model.Device.DriveFaultState.Fault)
                         {
                             DriveFaultStateLabel.Text = Resources.DriveFault;
                             driveFault = true;
@@ -935,9 +935,9 @@ namespace Lanrovel.Gui.StatusViewControl
 
                         if (driveFault)
                         {
-                            DriveFaultStateLabel.Image = CommonResources.ic_delete_16x16;
+                            DriveFaultStateLabel.Image = Icons_16x16.ic_delete_16x16;
                             DriveFaultStateLabel.BackColor = Colors.DriveFault;
-                            if (connectionState == ConnectionState.ConnectionLost)
+                            if (connectionState == ConnectionState.Error)
                             {
                                 DriveFaultStateLabel.BackColor = Colors.ReadError;
                             }
@@ -1068,18 +1068,18 @@ namespace Lanrovel.Gui.StatusViewControl
 
             switch (this.WriteAccessProtectionManager.GetWriteAccessProtectionState(device))
             {
-                case WriteProtectionState.NoProtection:
+                case WriteProtectionState.Unprotected:
                     toolStripStatusLabelWriteAccessProtection.BackColor = Colors.StateEnabled;
                     toolStripStatusLabelWriteAccessProtection.Text = Resources.NoWAPProtection;
                     // NoProtection hides the label even though its text and colour are set.
                     toolStripStatusLabelWriteAccessProtection.Visible = false;
                     break;
-                case WriteProtectionState.FavoritesOnly:
+                case WriteProtectionState.WriteProtectedFavoritesMenuEnabled:
                     toolStripStatusLabelWriteAccessProtection.BackColor = Colors.StateDisabled;
                     toolStripStatusLabelWriteAccessProtection.Text = Resources.FavoritesOnlyWAPProtection;
                     toolStripStatusLabelWriteAccessProtection.Visible = true;
                     break;
-                case WriteProtectionState.FullProtection:
+                case WriteProtectionState.WriteProtected:
                     toolStripStatusLabelWriteAccessProtection.BackColor = Colors.StateDisabled;
                     toolStripStatusLabelWriteAccessProtection.Text = Resources.FullWAPProtection;
                     toolStripStatusLabelWriteAccessProtection.Visible = true;

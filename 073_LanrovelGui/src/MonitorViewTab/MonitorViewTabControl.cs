@@ -283,8 +283,8 @@ namespace Lanrovel.Gui.MonitorViewTab
                 return;
             }
 
-            parameterListControl1.AllowEdit = WriteAccessProtectionManager.GetWriteAccessProtectionState(Device) != WriteProtectionState.Read;
-            parameterListControl2.AllowEdit = WriteAccessProtectionManager.GetWriteAccessProtectionState(Device) != WriteProtectionState.Read;
+            parameterListControl1.AllowEdit = WriteAccessProtectionManager.GetWriteAccessProtectionState(Device) != WriteProtectionState.WriteProtected;
+            parameterListControl2.AllowEdit = WriteAccessProtectionManager.GetWriteAccessProtectionState(Device) != WriteProtectionState.WriteProtected;
             ApplyWriteProtectionOnParameterList();
         }
 
@@ -516,8 +516,8 @@ namespace Lanrovel.Gui.MonitorViewTab
 
                 if (WriteAccessProtectionManager.HasWriteAccessProtectionState(Device))
                 {
-                    parameterListControl1.AllowEdit = WriteAccessProtectionManager.GetWriteAccessProtectionState(Device) != WriteProtectionState.Read;
-                    parameterListControl2.AllowEdit = WriteAccessProtectionManager.GetWriteAccessProtectionState(Device) != WriteProtectionState.Read;
+                    parameterListControl1.AllowEdit = WriteAccessProtectionManager.GetWriteAccessProtectionState(Device) != WriteProtectionState.WriteProtected;
+                    parameterListControl2.AllowEdit = WriteAccessProtectionManager.GetWriteAccessProtectionState(Device) != WriteProtectionState.WriteProtected;
                 }
                 ApplyWriteProtectionOnParameterList();
             }

@@ -31,20 +31,26 @@ namespace Lanrovel.AddIn.DeviceI700.FunctionExtensions
             if (typeof(TStrategyType) == typeof(IParameterFileExtension))
                 return new ParameterSetTransferExtension { Context = context } as TStrategyType;
 
+#if DEVICEI700_EXTENSIONS
             if (typeof(TStrategyType) == typeof(IFactorySettingsFunctionExtension))
                 return new FactorySettingsFunctionExtensioni700 { Context = context } as TStrategyType;
+#endif
 
             if (typeof(TStrategyType) == typeof(IIdentificationObjectsFunctionExtension))
                 return new IdentificationObjectsCanOpen { Context = context as IDevice } as TStrategyType;
 
+#if DEVICEI700_EXTENSIONS
             if (typeof(TStrategyType) == typeof(IExportErrorTextFunctionExtension))
                 return new ExportErrorTextDataExtension { Context = context as IDevice } as TStrategyType;
+#endif
 
             if (typeof(TStrategyType) == typeof(IResetErrorFunctionStrategy))
                 return new ResetErrorStrategy { Context = context as IDevice } as TStrategyType;
 
+#if DEVICEI700_EXTENSIONS
             if (typeof(TStrategyType) == typeof(IDriveFaultStrategy))
                 return new DriveFaultFunctionStrategy { Context = context as IDevice } as TStrategyType;
+#endif
 
             return null;
         }

@@ -96,9 +96,9 @@ namespace Lanrovel.AddIn.DeviceI700.FunctionExtensions
                     throw new ArgumentException("Context of i700 function extension is wrong.");
 
                 if (this.isI700EncodedType.IsDoubleAxis(this.Context))
-                    return AxesDeviceType.Double;
+                    return AxesDeviceType.MultipleAxesDevice;
                 else
-                    return AxesDeviceType.Single;
+                    return AxesDeviceType.SingleAxisDevice;
             }
         }
 

@@ -78,9 +78,9 @@ namespace Lanrovel.AddIn.DeviceI700.FunctionExtensions
         {
             if (Configuration != null)
             {
-                Configuration.SetValue(StorageOption.Device, "ResetDeviceResetParameterSetI700", checkBoxResetParameterSet.Checked);
-                Configuration.SetValue(StorageOption.Device, "ResetDeviceLoadDefaultSettingsI700", radioButtonLoadFactorySetting.Checked);
-                Configuration.SetValue(StorageOption.Device, "ResetDeviceDeleteLogbookI700", checkBoxDeleteLogbook.Checked);
+                Configuration.SetValue(StorageOption.User, "ResetDeviceResetParameterSetI700", checkBoxResetParameterSet.Checked);
+                Configuration.SetValue(StorageOption.User, "ResetDeviceLoadDefaultSettingsI700", radioButtonLoadFactorySetting.Checked);
+                Configuration.SetValue(StorageOption.User, "ResetDeviceDeleteLogbookI700", checkBoxDeleteLogbook.Checked);
             }
         }
         [SuppressMessage(
