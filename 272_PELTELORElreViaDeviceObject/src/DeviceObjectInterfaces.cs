@@ -16,6 +16,10 @@ namespace PELTELOR.ElreVia.DeviceObject
 		IParameter GetParameter(long lParameterId);
 
 		bool Contains(long lParameterId);
+
+		IParameter AddParameter(long lId, string stName, AccessRight onlineaccess, AccessRight offlineaccess, ChannelType channeltype, string stType);
+
+		void RemoveParameter(long lId);
 	}
 
 	[ReleasedInterface]

@@ -21,7 +21,10 @@ namespace PELTELOR.ElreVia.VersionCompatibilityManager
 		[ReleasedEnumMember]
 		Devices,
 		[ReleasedEnumMember]
-		Libraries
+		Libraries,
+		/// <summary>The environment is only being described (read by the library manager, 574).</summary>
+		[ReleasedEnumMember]
+		EnvironmentInformation
 	}
 	
 	/// <summary>

@@ -1,17 +1,21 @@
 using System;
 using System.Diagnostics;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using Lanrovel.Engineering.AddInManagement.Contracts.Model;
 using Lanrovel.Engineering.AddInManagement.Contracts.Services;
 using Engineering.ComponentModel.DeviceStrategies;
 using Engineering.ComponentModel.FunctionStrategies;
 using Lanrovel.Engineering.Device.Contracts.Services;
+#if I700_STRATEGIES
 using Lanrovel.Engineering.DeviceI700.Strategies.DeviceStrategies;
 using Lanrovel.Engineering.DeviceI700.Strategies.FunctionStrategies;
+#endif
 using Lanrovel.PlcDesigner.DeviceFamilyi7xx.Contracts;
 using Lanrovel.PlcDesigner.Essential.Contracts;
 using Lanrovel.AddIn.DeviceI700;
+#if I700_ADDINS
 using Lanrovel.AddIn.I700ControllerSettings;
+#endif
 using Lanrovel.AddIn.I700MotorCommissioning;
 using Lanrovel.PlcDesigner.DeviceFamilyi7xx.Plugin.DoubleAxis;
 
@@ -85,11 +89,13 @@ namespace Lanrovel.PlcDesigner.DeviceFamilyi7xx.Plugin
             var deviceI700Addin = new Devicei700AddIn();
             addInMgr.RegisterAddIn(deviceI700Addin);
 
+#if I700_ADDINS
             var controllerSettingsAddin = new ControllerSettingsAddIn();
             addInMgr.RegisterAddIn(controllerSettingsAddin);
 
             var motorCommissioningAddin = new MotorCommissioningAddIn();
             addInMgr.RegisterAddIn(motorCommissioningAddin);
+#endif
         }
 
         /// <summary>
@@ -98,12 +104,14 @@ namespace Lanrovel.PlcDesigner.DeviceFamilyi7xx.Plugin
         private void RegisterDeviceSpecificStratagies()
         {
             IDeviceStrategyManager deviceStrategyMgr = APEnvironment.EngineeringSystemProvider.DeviceStrategyManager;
+#if I700_STRATEGIES
 
             var deviceStrategiesRegistrarI700 = new DeviceStrategiesRegistrarI700();
             deviceStrategyMgr.AddDeviceStrategies(deviceStrategiesRegistrarI700);
 
             var functionStrategyFactoryI700 = new FunctionStrategyFactoryI700();
             deviceStrategyMgr.AddFunctionStrategyFactory(functionStrategyFactoryI700);
+#endif
         }
 
         /// <summary>

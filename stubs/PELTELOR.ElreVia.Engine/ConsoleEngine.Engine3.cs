@@ -8,7 +8,7 @@ namespace PELTELOR.ElreVia.Engine
 {
    public partial class ConsoleEngine : IEngine3
    {
-      public IOEMCustomization OEMCustomization => null;
+      public IOEMCustomization OEMCustomization { get; } = new HostOEMCustomization();
 
       public object InvokeInPrimaryThread(Delegate dlgt, object[] args, bool bAsync) => dlgt.DynamicInvoke(args);
 

@@ -80,7 +80,7 @@ namespace NavigatorControl.Tests
       public TestProject(int nHandle) { Handle = nHandle; }
       public int Handle { get; }
       public string Path => null;
-      public string Id => "Test";
+      public string Id { get; set; } = "Test";
       public Guid ActiveApplication { get; set; }
       public bool Library => false;
       public ISVNode[] SelectedSVNodes => new ISVNode[0];

@@ -44,6 +44,13 @@ namespace OnlineExpression.Tests
       public void ForceRebuildAll(Guid guidApplication) { }
       public void ClearDownloadContext(Guid guidApplication) { }
       public bool ExecutionpointLoggingEnabled(Guid guidApplication) { return false; }
+      public event EventHandler AfterClearAll { add { } remove { } }
+      public event EventHandler<SetLibraryPreCompileContextCompletionPostProcessEventArgs> SetLibraryPreCompileContextCompletionPostProcess { add { } remove { } }
+      public IPreCompileContext GetLibraryPrecompileContext(string stProjectId) => null;
+      public IPreCompileContext CheckInterfaceLibraryCompatibility(IPreCompileContext master, IPreCompileContext client) => throw new NotSupportedException();
+      public void EnqueueSetLibraryPreCompileContextFromArchive(System.IO.Stream stream, Guid archiveReaderTypeGuid, string stProjectId, PELTELOR.ElreVia.Core.Objects.ISharedDataStorage sharedDataStorage, EventHandler<SetLibraryPreCompileContextCompletionEventArgs> completion, object callerData) => throw new NotSupportedException();
+      public void SetLibraryPreCompileContextFromArchive(PELTELOR.ElreVia.Core.Objects.IArchiveReader reader, string stProjectId) => throw new NotSupportedException();
+      public void SetLibraryPreCompileContextFromArchive(PELTELOR.ElreVia.Core.Objects.IArchiveReader2 reader, string stProjectId, PELTELOR.ElreVia.Core.Objects.ISharedDataStorage sharedDataStorage) => throw new NotSupportedException();
       public ICompileContext GetReferenceContextIfAvailable(Guid guidApplication) { return this; }
       public string GetApplicationNameByGuid(Guid guidApplication) { return null; }
       public void SaveToProject(int nProjectHandle) { }

@@ -13,6 +13,7 @@ namespace Platform5.Tests
         private sealed class Settings : ITargetSettings
         {
             public readonly Dictionary<string, object> Values = new Dictionary<string, object>();
+            public ITargetSectionCollection Sections => null;
             public bool GetBoolValue(string stPath, bool bDefault) { object o; return Values.TryGetValue(stPath, out o) ? (bool)o : bDefault; }
             public int GetIntValue(string stPath, int nDefault) { object o; return Values.TryGetValue(stPath, out o) ? (int)o : nDefault; }
             public string GetStringValue(string stPath, string stDefault) { object o; return Values.TryGetValue(stPath, out o) ? (string)o : stDefault; }

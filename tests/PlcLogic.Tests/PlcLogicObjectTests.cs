@@ -21,6 +21,7 @@ namespace PlcLogic.Tests
       private sealed class DeviceSettings : ITargetSettings
       {
          public readonly System.Collections.Generic.Dictionary<string, object> Values = new System.Collections.Generic.Dictionary<string, object>();
+         public PELTELOR.ElreVia.Core.TargetSettings.ITargetSectionCollection Sections => null;
          public bool GetBoolValue(string stPath, bool bDefault) => Values.TryGetValue(stPath, out object o) ? (bool)o : bDefault;
          public int GetIntValue(string stPath, int nDefault) => Values.TryGetValue(stPath, out object o) ? (int)o : nDefault;
          public string GetStringValue(string stPath, string stDefault) => Values.TryGetValue(stPath, out object o) ? (string)o : stDefault;

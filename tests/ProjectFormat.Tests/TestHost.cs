@@ -66,6 +66,13 @@ namespace ProjectFormat.Tests
       public void ForceRebuildAll(Guid guidApplication) { }
       public void ClearDownloadContext(Guid guidApplication) { }
       public bool ExecutionpointLoggingEnabled(Guid guidApplication) => false;
+      public event EventHandler AfterClearAll { add { } remove { } }
+      public event EventHandler<SetLibraryPreCompileContextCompletionPostProcessEventArgs> SetLibraryPreCompileContextCompletionPostProcess { add { } remove { } }
+      public IPreCompileContext GetLibraryPrecompileContext(string stProjectId) => null;
+      public IPreCompileContext CheckInterfaceLibraryCompatibility(IPreCompileContext master, IPreCompileContext client) => throw new NotSupportedException();
+      public void EnqueueSetLibraryPreCompileContextFromArchive(System.IO.Stream stream, Guid archiveReaderTypeGuid, string stProjectId, PELTELOR.ElreVia.Core.Objects.ISharedDataStorage sharedDataStorage, EventHandler<SetLibraryPreCompileContextCompletionEventArgs> completion, object callerData) => throw new NotSupportedException();
+      public void SetLibraryPreCompileContextFromArchive(PELTELOR.ElreVia.Core.Objects.IArchiveReader reader, string stProjectId) => throw new NotSupportedException();
+      public void SetLibraryPreCompileContextFromArchive(PELTELOR.ElreVia.Core.Objects.IArchiveReader2 reader, string stProjectId, PELTELOR.ElreVia.Core.Objects.ISharedDataStorage sharedDataStorage) => throw new NotSupportedException();
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ICompilerVersionManager")]
@@ -81,6 +88,8 @@ namespace ProjectFormat.Tests
    {
       public ILMCachingService CachingService => throw new NotSupportedException();
       public ILMDownloadedApplicationService DownloadedApplicationService => throw new NotSupportedException();
+      public ILMCreatorService CreatorService => throw new NotSupportedException();
+      public ILMPreCompileService PreCompileService => throw new NotSupportedException();
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.IMessageServiceWithKeys")]

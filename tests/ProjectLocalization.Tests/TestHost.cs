@@ -108,7 +108,7 @@ namespace ProjectLocalization.Tests
       public event ActiveApplicationChangedEventHandler ActiveApplicationChanged { add { } remove { } }
       public int Handle => 1;
       public string Path => TestProjectManager.ProjectPath;
-      public string Id => "Test";
+      public string Id { get; set; } = "Test";
       public Guid ActiveApplication => Guid.Empty;
       public bool Library => false;
       public ISVNode[] SelectedSVNodes => new ISVNode[0];

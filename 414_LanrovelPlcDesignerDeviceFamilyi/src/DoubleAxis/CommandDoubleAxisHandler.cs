@@ -1,12 +1,12 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.DeviceObject;
 using _3S.ElreVia.NavigatorControl;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 
@@ -247,7 +247,7 @@ namespace Lanrovel.PlcDesigner.DeviceFamilyi7xx.Plugin.DoubleAxis
                 var iMetaObject = APEnvironment.ObjectMgr.GetObjectToRead(dev.MetaObject.ProjectHandle, dev.MetaObject.ObjectGuid);
                 // Any failure here, including a null LanrovelLesAdapter, returns null, which
                 // callers must expect.
-                return APEnvironment.LanrovelLesAdapter.GetLesDevice(iMetaObject.ObjectGuid);
+                return APEnvironment.LanrovelLesAdapter.GetLesDevice(iMetaObject.ObjectGuid) as ILesFieldDevice;
             }
             catch(Exception)
             {

@@ -436,7 +436,7 @@ namespace PELTELOR.ElreVia.LibManObject
                                 // The licensee string uses the same "Title, Version (Company)"
                                 // form as display names.
                                 string laicenceeString = String.Format("{0}, {1} ({2})", stTitle, stVersion, stCompany);
-                                IEnumerable<uint> alternativefirmCodes = LibManObject.Common.ParseFirmCodes(stAlternativeFirmCodes);
+                                IEnumerable<uint> alternativefirmCodes = Common.ParseFirmCodes(stAlternativeFirmCodes);
                                 requiredLicenseInfo = new CodeMeterLibraryLicenseInfo(laicenceeString, firmCode, productCode, stActivationUrl, stActivationMail, alternativefirmCodes);
                             }
                             catch { }
@@ -1288,7 +1288,7 @@ namespace PELTELOR.ElreVia.LibManObject
             using (AuthFileStream fileStream = LongPathFile.Open(stPinfoDestPath, FileMode.Create, FileAccess.Write, FileShare.None, 1024, FileOptions.None))
             {
                 bw.Initialize(fileStream, Encoding.Unicode);
-                bw.Save(projectInfo);
+                bw.Save((IArchivable)projectInfo);
             }
         }
 
@@ -1301,7 +1301,7 @@ namespace PELTELOR.ElreVia.LibManObject
             // Signature checks apply only to compiled libraries with signing turned on in their
             // project info.
             if (bCompiledLibrary
-                    && APEnvironment.ProjectInfoServices.GetActivateSigning(projectInfo.Object, out string _)
+                    && ((IProjectInfoServices2)APEnvironment.ProjectInfoServices).GetActivateSigning(projectInfo.Object, out string _)
                     && !SignatureVerificationInfo.CreateFromPath(path).IsVerified)
             {
                 throw new ManagedLibraryNotVerifiedException(projectInfo.DisplayName);
@@ -1616,7 +1616,7 @@ namespace PELTELOR.ElreVia.LibManObject
                 if (APEnvironment.LanguageModelMgr.PendingLibrariesInLoadQueue > 0)
                 {
                     // process all primitive pending library contexts
-                    APEnvironment.LanguageModelMgr.ProcessQueuedLibraryPreCompileContexts(processUndoCompilationRequests: true);
+                    APEnvironment.LanguageModelMgr.ProcessQueuedLibraryPreCompileContexts(true);
                 }
                 IPreCompileContext preCompileContextMaster = libraryProject1Id != null ? GetPreCompileContext(libraryProject1Id) : null;
                 IPreCompileContext preCompileContextClient = libraryProject2Id != null ? GetPreCompileContext(libraryProject2Id) : null;
@@ -2046,7 +2046,7 @@ namespace PELTELOR.ElreVia.LibManObject
         /// <exception cref="OverflowException">One of the guids cannot be parsed.</exception>
         private static void AddLibraryToCache(IDictionary<string, IManagedLibrary> cachedLibraries, IDictionary<Guid, ILibraryCategory> cachedLibraryCategories, IReadOnlyList<string> libraryFiles, string stTitle, Version version, string stCompany)
         {
-            ManagedLibrary library = new ManagedLibrary(libraryFiles[0], stTitle, version, stCompany);
+            ManagedLibrary library = new ManagedLibrary(libraryFiles[0], stTitle, version, stCompany, null, null, null);
             // Checks that the install is complete; a missing project info throws here and is
             // turned into a message by the caller.
             library.AssertValidInstallation();

@@ -265,7 +265,7 @@ namespace PELTELOR.ElreVia.LibManObject
 		/// </summary>
 		internal void LoadLibrary(string stDisplayName, int nProjectHandle, Guid applicationObjectGuid, ELoadLibraryParameters eLLParameters)
 		{
-			bool bLinkAllContent = (eLLParameters & ELoadLibraryParameters.ellLinkAllContent) != 0;
+			bool bLinkAllContent = (eLLParameters & ELoadLibraryParameters.LinkAllContent) != 0;
 
             // Get LibMan guid of application of existing one
             var lmoGuid = applicationObjectGuid == Guid.Empty
@@ -354,7 +354,7 @@ namespace PELTELOR.ElreVia.LibManObject
 				}
 				if (lmi is AbstractLibManItem lmiAbstract)
 				{
-					lmiAbstract.SystemLibrary = ((eLLParameters & ELoadLibraryParameters.ellSystemLibrary) != 0);
+					lmiAbstract.SystemLibrary = ((eLLParameters & ELoadLibraryParameters.SystemLibrary) != 0);
 					lmiAbstract.LinkAllContent = bLinkAllContent;
 				}
 
@@ -386,7 +386,7 @@ namespace PELTELOR.ElreVia.LibManObject
 		internal string LoadPlaceholderLibraryInternal(string stPlaceholderName, string stDefaultResolution, int nProjectHandle, Guid applicationObjectGuid, 
 			Guid resolverGuid, ELoadLibraryParameters eLLParameters)
 		{
-			bool bSystemLib = (eLLParameters & ELoadLibraryParameters.ellSystemLibrary) != 0;
+			bool bSystemLib = (eLLParameters & ELoadLibraryParameters.SystemLibrary) != 0;
 
             // Get LibMan guid of application or existing one
             var lmoGuid = applicationObjectGuid == Guid.Empty
@@ -478,7 +478,7 @@ namespace PELTELOR.ElreVia.LibManObject
 			lmi.TryLoad();
 			if (lmi is AbstractLibManItem lmiAbstract)
 			{
-				lmiAbstract.LinkAllContent = (eLLParameters & ELoadLibraryParameters.ellLinkAllContent) != 0;
+				lmiAbstract.LinkAllContent = (eLLParameters & ELoadLibraryParameters.LinkAllContent) != 0;
 			}
 		}
 

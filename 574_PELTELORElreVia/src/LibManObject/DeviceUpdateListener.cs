@@ -23,7 +23,7 @@ namespace PELTELOR.ElreVia.LibManObject
 		/// <summary>
 		/// List of placeholders that were contained in the current project before change of device
 		/// </summary>
-		public IList<string>? DevicePlaceholdersBeforeDeviceChange { get; set; } = null;
+		public IList<Tuple<string, string>>? DevicePlaceholdersBeforeDeviceChange { get; set; } = null;
 
 		/// <summary>
 		/// To be called whenever the assemblies with the main utility commands are loaded.
@@ -54,12 +54,12 @@ namespace PELTELOR.ElreVia.LibManObject
 			return false;
 		}
 
-		private static LList<string> GetAllPlaceholdersBelowDevice(int nProjectHandle, Guid guidMainPlcObject)
+		internal static LList<Tuple<string, string>> GetAllPlaceholdersBelowDevice(int nProjectHandle, Guid guidMainPlcObject)
 		{ // determine what placeholders are currently out there, some may be become obsolete when PLC device changes
 			// The parent test is repeated for every device in the project, so the cost grows with
 			// the number of devices times the tree depth.
 			var allDeviceObjects = MetaObjectSearchingService.GetAllObjectGuids<IDeviceObject>(nProjectHandle).Where(p => IsParentDevice(nProjectHandle, guidMainPlcObject, p));
-			var allPlaceholders = new LList<string>();
+			var allPlaceholders = new LList<Tuple<string, string>>();
 
 			foreach (var deviceObject in allDeviceObjects)
 			{
@@ -85,7 +85,7 @@ namespace PELTELOR.ElreVia.LibManObject
 
 			if (!CurrentMainDevice.HasValue)
 			{
-				var deviceMo = APEnvironment.DeviceMgr.GetPlcDevice(project.Handle, e.ObjectGuid);
+				var deviceMo = ((IDeviceManager10)APEnvironment.DeviceMgr).GetPlcDevice(project.Handle, e.ObjectGuid);
 				if(deviceMo is not null)
 				{
 					DevicePlaceholdersBeforeDeviceChange = GetAllPlaceholdersBelowDevice(project.Handle, deviceMo.ObjectGuid);
@@ -94,23 +94,23 @@ namespace PELTELOR.ElreVia.LibManObject
 			}
 		}
 
-		private static IEnumerable<string> GetAllDevicePlaceholders(IDeviceIdentification devIdent)
+		private static IEnumerable<Tuple<string, string>> GetAllDevicePlaceholders(IDeviceIdentification devIdent)
 		{
 			if (devIdent is null)
-				return System.Linq.Enumerable.Empty<string>();
+				return System.Linq.Enumerable.Empty<Tuple<string, string>>();
 			// Any missing target settings, section or subsection gives an empty result rather than
 			// an exception.
 			var plcDevicePlaceholderSection = APEnvironment.TargetSettingsMgr.Settings.GetTargetSettingsById(devIdent)?.Sections?["library-management"]?.SubSections?["placeholder-libraries"];
 			if (plcDevicePlaceholderSection?.Settings is null)
-				return System.Linq.Enumerable.Empty<string>();
+				return System.Linq.Enumerable.Empty<Tuple<string, string>>();
 
-			var result = new LList<string>();
+			var result = new LList<Tuple<string, string>>();
 			foreach (ITargetSetting ph in plcDevicePlaceholderSection.Settings)
 			{ // get names of pot. placeholders
 				string name = ph.Name;
 				if (string.IsNullOrEmpty(name))
 					continue;
-				result.Add(name);
+				result.Add(Tuple.Create(name, ph.Value));
 			}
 			return result;
 		}
@@ -134,7 +134,7 @@ namespace PELTELOR.ElreVia.LibManObject
 				var projectHandle = change.AffectedNode.ProjectHandle;
 				// Only placeholders the new device brings in are resolved. Ones that already
 				// existed before keep their resolution.
-				var newPlaceholders = GetAllPlaceholdersBelowDevice(projectHandle, CurrentMainDevice.Value).Except(DevicePlaceholdersBeforeDeviceChange).ToLList();
+				var newPlaceholders = GetAllPlaceholdersBelowDevice(projectHandle, CurrentMainDevice.Value).Except(DevicePlaceholdersBeforeDeviceChange).Select(placeholder => placeholder.Item1).ToLList();
 				APEnvironment.UnboundPlaceholderService.FindAndResolveUnboundPlaceholders(projectHandle, CurrentMainDevice.Value, newPlaceholders);
 				libraryLoader.CloseUnusedLibraryProjects(projectHandle);
 				// Clearing the state lets the next device update take a new snapshot.

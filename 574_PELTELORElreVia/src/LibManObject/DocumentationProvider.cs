@@ -148,7 +148,7 @@ namespace PELTELOR.ElreVia.LibManObject
                 {
                     // Create a new CommandLineParameter structure
                     DocCreationArguments dca = new DocCreationArguments(stLibraryRootPath, stDisplayName, stLibCompany, stLibTitle, verLibVersion,
-                        nProjectHandle, progressCallback, DocumentationCreationStatus.Asynchronous);
+                        nProjectHandle, progressCallback, DocumentationCreationStatus.Creating);
                     // generate synchron the documentation
                     this.GetLibraryDocumentation_Generate(dca);
                 }
@@ -173,11 +173,11 @@ namespace PELTELOR.ElreVia.LibManObject
             try
             {
                 if (this.CreateDocumentation(dca))
-                    dca.Status = DocumentationCreationStatus.Succeeded;
+                    dca.Status = DocumentationCreationStatus.Created;
                 else
                     dca.Status = DocumentationCreationStatus.Failed;
                 // index the documentation
-                if (dca.Status == DocumentationCreationStatus.Succeeded)
+                if (dca.Status == DocumentationCreationStatus.Created)
                 {
                     // The handle is recorded before indexing, so TryGetLibraryDocumentation later
                     // skips Index for this project and relies on the URIs collected here.
@@ -679,7 +679,7 @@ namespace PELTELOR.ElreVia.LibManObject
                     APEnvironment.MessageStorage.AddMessage(
                         DocumentationProvider.s_libDocMessageCategory,
                         new LibDocMessage(nProjectHandle, Guid.Empty,
-                                          Strings.DocScriptingMessageCreatedOK, Severity.Done));
+                                          Strings.DocScriptingMessageCreatedOK, Severity.Information));
                 return;
             }
             string warning = ": WARNING: ";

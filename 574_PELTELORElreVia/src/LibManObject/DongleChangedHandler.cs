@@ -114,7 +114,7 @@ namespace PELTELOR.ElreVia.LibManObject
                 {
                     // A match needs the firm code, either the main one or an alternative, and also
                     // the product code.
-                    if (e.FirmCode == lic.FirmCode || Array.Exists(e.AlternativeFirmCodes, x => x == lic.FirmCode))
+                    if (e.FirmCode == lic.FirmCode || System.Linq.Enumerable.Any(e.AlternativeFirmCodes, x => x == lic.FirmCode))
                     {
                         if (e.ProductCode == lic.ProductCode)
                         {

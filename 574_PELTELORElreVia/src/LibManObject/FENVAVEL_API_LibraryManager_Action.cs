@@ -414,9 +414,9 @@ namespace PELTELOR.ElreVia.LibManObject
         /// <summary>
         /// User options and machine options share the same subkey name under their different roots.
         /// </summary>
-        static IOptionKey OptionKey => APEnvironment.OptionStorage.GetRootKey(OptionRoot.CurrentUser).CreateSubKey(SUB_KEY);
+        static IOptionKey OptionKey => APEnvironment.OptionStorage.GetRootKey(OptionRoot.User).CreateSubKey(SUB_KEY);
 
-        static IOptionKey MachineOptionKey => APEnvironment.OptionStorage.GetRootKey(OptionRoot.LocalMachine).CreateSubKey(SUB_KEY);
+        static IOptionKey MachineOptionKey => APEnvironment.OptionStorage.GetRootKey(OptionRoot.CurrentMachine).CreateSubKey(SUB_KEY);
         #endregion
     }
 

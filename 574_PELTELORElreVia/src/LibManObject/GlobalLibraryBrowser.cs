@@ -28,7 +28,7 @@ namespace PELTELOR.ElreVia.LibManObject
 				// skipped.
 				if (repository is AbstractFileBasedManagedLibraryRepository afbmlr) {
 					try {
-						var libraryBrowser = afbmlr.GetLibraryBrowser(callback, newestVersionsOnly, sortVersions: true);
+						var libraryBrowser = afbmlr.GetLibraryBrowser(callback, newestVersionsOnly, true);
 						var browserLibraries = libraryBrowser.Libraries;
 						// A null list means the search was cancelled, so no further repositories
 						// are searched, but libraries already gathered are kept.

@@ -300,7 +300,7 @@ namespace PELTELOR.ElreVia.LibManObject
 			// The pin is skipped when RequiredLibraryProvider itself is adding the item, since
 			// that call would otherwise recurse back here.
 			if (!bCalledFromRequiredLibraryProvider && _metaObject != null)
-				APEnvironment.RequiredLibraryProviderSystemInstance.MarkAsPinned(item, _metaObject.ObjectGuid);
+				(APEnvironment.RequiredLibraryProviderSystemInstance as RequiredLibraryProviderSystemInstance)?.MarkAsPinned(item, _metaObject.ObjectGuid);
 
 			return index;
 		}
@@ -1220,8 +1220,8 @@ namespace PELTELOR.ElreVia.LibManObject
 						// as a missing reference rather than dropped.
 						if (lmi.TryLoad(ctx) != null)
 						{
-							var attributes = new ExtendedLibManItemAttributes();
-							AddMissingLibToLM(lmbuilder, lmi.Name, lmi.Namespace, attributes, lmliblist, bPoolLibs);
+							var missingAttributes = new ExtendedLibManItemAttributes();
+							AddMissingLibToLM(lmbuilder, lmi.Name, lmi.Namespace, missingAttributes, lmliblist, bPoolLibs);
 							continue;
 						}
 						string stLibraryId;
@@ -2289,7 +2289,7 @@ namespace PELTELOR.ElreVia.LibManObject
 					_metaObject.ObjectGuid,
 					(LibManObject) _metaObject.Object);
 			else if (item is ILibManItem5)
-				lmi = ((ILibManItem5) item).Clone(ctx);
+				lmi = (ILibManItem) ((ILibManItem5) item).Clone(ctx);
 			else
 				lmi = (ILibManItem) item.Clone();
 			return lmi as T;

@@ -36,7 +36,11 @@ namespace PELTELOR.ElreVia.LibManObject
 		/// <summary>
 		/// Is used when external libs are installed and also own project and gui libraries (for sql and xml libraries).
 		/// </summary>
-		CalledFromRequiredLibraryProvider = 0x04
+		CalledFromRequiredLibraryProvider = 0x04,
+		/// <summary>
+		/// The new reference is matched against the placeholders of the library manager when it is added.
+		/// </summary>
+		MatchPlaceholders = 0x08
 	}
 
 	/// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.LibManObject
 {
@@ -19,7 +20,7 @@ namespace PELTELOR.ElreVia.LibManObject
 			// Open editors are saved first so their pending edits reach the target before it is
 			// taken for modification.
 			foreach (var editor in allEditors)
-				editor.Save(permitDialogs: true);
+				editor.Save(false);
 
 			IMetaObject mo = null;
 
@@ -32,7 +33,7 @@ namespace PELTELOR.ElreVia.LibManObject
 
 				// Each item is cloned so the target never shares item instances with the source
 				// object.
-				var all = ((ILibManObject)sourceObject).GetAllLibraries(allLanguageModels: false);
+				var all = ((ILibManObject)sourceObject).GetAllLibraries(false);
 				Debug.Assert(all != null);
 
 				foreach (var item in all)

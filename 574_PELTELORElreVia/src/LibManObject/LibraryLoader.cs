@@ -326,7 +326,7 @@ namespace PELTELOR.ElreVia.LibManObject
 
                     CloseUnusedLibraryProjects(change.AffectedNode.ProjectHandle);
 
-                    if (change.Action == PSChangeAction.NodeDeleted)
+                    if (change.Action == PSChangeAction.Delete)
                     {
                         Guid appGuid = change.AffectedNode.ParentNode?.ObjectGuid ?? Guid.Empty;
                         LibrariesPerApplicationTable.RemoveLibrariesPerApplication(change.AffectedNode.ProjectHandle, appGuid);
@@ -1144,9 +1144,9 @@ namespace PELTELOR.ElreVia.LibManObject
         #region ILibraryLoader13
 
         /// <summary />
-        public void ResolveUnboundPlaceholdersRecursively(int projectHandle, Guid objectGuid, ILibManItem lmi, IList<string> filter)
+        public void ResolveUnboundPlaceholdersRecursively(int projectHandle, Guid objectGuid, ILibManItem lmi, IList<string> filter = null)
         {
-            APEnvironment.UnboundPlaceholderService.ResolveUnboundPlaceholdersRecursively(projectHandle, objectGuid, lmi, filter);
+            ((IUnboundPlaceholderService)APEnvironment.UnboundPlaceholderService).ResolveUnboundPlaceholdersRecursively(projectHandle, objectGuid, lmi, filter);
         }
 
         /// <summary />

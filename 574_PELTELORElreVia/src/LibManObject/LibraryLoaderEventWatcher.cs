@@ -67,7 +67,7 @@ namespace PELTELOR.ElreVia.LibManObject
 
             APEnvironment.Engine.Projects.Projects.ToArray();
 
-            IProjectStructure2 projectStructure = APEnvironment.ObjectMgr.GetProjectStructure(newproject.Handle);
+            IProjectStructure2 projectStructure = (IProjectStructure2)APEnvironment.ObjectMgr.GetProjectStructure(newproject.Handle);
             // Only the new project's structure is watched; the handler is not removed from the old
             // project's structure here.
             projectStructure.Changed += OnProjectStructureChanged;

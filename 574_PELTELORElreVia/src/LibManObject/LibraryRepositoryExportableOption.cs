@@ -26,7 +26,7 @@ namespace PELTELOR.ElreVia.LibManObject
 
         public OptionRoot Root
         {
-            get { return OptionRoot.HKEY_LOCAL_USER; }
+            get { return OptionRoot.HKCU; }
         }
     }
 }

@@ -24,7 +24,7 @@ namespace PELTELOR.ElreVia.LibManObject
             {
                 // No signed library can be verified if there is no internet connection.
                 // Using this prevents signed libraries from being labeled as tampered.
-                LastSignedLibraryVerificationState = EAuthZipArchiveVerificationState.IsUntrustedSelfSignedCertificate;
+                LastSignedLibraryVerificationState = EAuthZipArchiveVerificationState.SelfSigned;
             }
         }
 
@@ -67,7 +67,7 @@ namespace PELTELOR.ElreVia.LibManObject
                 verificationInfo = SignatureVerificationInfo.DetermineVerification(zipArchive, timeOfUse);
                 if (!verificationInfo.IsVerified)
                 {
-                    throw new X509UsageException(X509UseCase.LibraryInstallation, "Corrupted zip archive");
+                    throw new X509UsageException(X509UseCase.VerifySignedCompiledLibrary, "Corrupted zip archive");
                 }
 
                 return new DecryptedStreamWrapper(zipArchive);
@@ -80,7 +80,7 @@ namespace PELTELOR.ElreVia.LibManObject
 			catch (ArchiveSignatureVerificationException)
 			{
 				zipArchive?.Dispose();
-				throw new SilentOperationCancelledException(new X509UsageException(X509UseCase.LibraryInstallation, "Verification of zip archive failed"));
+				throw new SilentOperationCancelledException(new X509UsageException(X509UseCase.VerifySignedCompiledLibrary, "Verification of zip archive failed"));
 			}
 			catch (Exception)
 			{
@@ -91,7 +91,7 @@ namespace PELTELOR.ElreVia.LibManObject
 		}
 
         private static EAuthZipArchiveVerificationState LastSignedLibraryVerificationState { get; set; }
-            = EAuthZipArchiveVerificationState.None;
+            = EAuthZipArchiveVerificationState.Undefined;
 
 		private static readonly byte[] ARCHIVE_EMBEDDED_SIGNATURE_MAGIC = Guid.Parse("{A7D5A610-EF6B-4DA0-B4DE-2C309FBC0BC5}").ToByteArray();
     }
@@ -104,16 +104,16 @@ namespace PELTELOR.ElreVia.LibManObject
 
         public bool IsExpired
         {
-            get => (int)(SignedLibraryVerificationState & ESignedLibraryVerificationStates.Expired) != 0;
+            get => (int)(SignedLibraryVerificationState & ESignedLibraryVerificationStates.CertificateExpired) != 0;
             set
             {
                 if (value)
                 {
-                    SignedLibraryVerificationState |= ESignedLibraryVerificationStates.Expired;
+                    SignedLibraryVerificationState |= ESignedLibraryVerificationStates.CertificateExpired;
                 }
                 else
                 {
-                    SignedLibraryVerificationState &= ~ESignedLibraryVerificationStates.Expired;
+                    SignedLibraryVerificationState &= ~ESignedLibraryVerificationStates.CertificateExpired;
                 }
             }
         }
@@ -246,20 +246,20 @@ namespace PELTELOR.ElreVia.LibManObject
                     // library file has not been changed), the certificates in the store should at least be able to build
                     // a chain up to the point where the publisher's certificate is self-signed.
                     APEnvironment.SecurityMgrOrNull.X509CertificateProvider.ValidateCertificates(
-                        X509UseCase.LibraryInstallationRegistered, new X509Certificate2Collection(zipArchive.Certificate), zipArchive.Certificate.NotAfter);
+                        X509UseCase.VerifySignedCompiledLibrary, new X509Certificate2Collection(zipArchive.Certificate), zipArchive.Certificate.NotAfter);
 
                     isVerified = zipArchive.IsVerified;
                     if (isVerified && zipArchive.VerificationState != null)
                     {
                         var state = zipArchive.VerificationState.State;
 
-                        if (!state.CheckFlag(EAuthZipArchiveVerificationState.IsExpired)
-                            && state.CheckFlag(EAuthZipArchiveVerificationState.TimestampVerified)
+                        if (!state.CheckFlag(EAuthZipArchiveVerificationState.Expired)
+                            && state.CheckFlag(EAuthZipArchiveVerificationState.Timestamped)
                             && APEnvironment.SecurityMgrOrNull.IsUntrustedSelfSignedCertificate(zipArchive.TSACertificate))
                         {
                             if (timeOfUse < zipArchive.Certificate.NotBefore || timeOfUse > zipArchive.Certificate.NotAfter)
                             {
-                                state |= EAuthZipArchiveVerificationState.IsExpired;
+                                state |= EAuthZipArchiveVerificationState.Expired;
                             }
                         }
 
@@ -282,7 +282,7 @@ namespace PELTELOR.ElreVia.LibManObject
                 zipArchive.TSACertificate,
                 zipArchive.Timestamp,
                 ToCollection(zipArchive.AdditionalCertificates),
-                zipArchive.VerificationState?.State.CheckFlag(EAuthZipArchiveVerificationState.TimestampVerified) == true,
+                zipArchive.VerificationState?.State.CheckFlag(EAuthZipArchiveVerificationState.Timestamped) == true,
                 verificationState,
                 isVerified);
         }
@@ -301,7 +301,7 @@ namespace PELTELOR.ElreVia.LibManObject
     {
         public static bool CheckFlag(this EAuthZipArchiveVerificationState self, EAuthZipArchiveVerificationState flag)
         {
-            return (self & flag) != EAuthZipArchiveVerificationState.None;
+            return (self & flag) != EAuthZipArchiveVerificationState.Undefined;
         }
 
         public static ESignedLibraryVerificationStates ToSignedLibraryVerificationState(this EAuthZipArchiveVerificationState state)
@@ -322,9 +322,9 @@ namespace PELTELOR.ElreVia.LibManObject
         private static readonly Dictionary<EAuthZipArchiveVerificationState, ESignedLibraryVerificationStates> s_htMappings
             = new Dictionary<EAuthZipArchiveVerificationState, ESignedLibraryVerificationStates>
             {
-                { EAuthZipArchiveVerificationState.IsExpired, ESignedLibraryVerificationStates.Expired },
-                { EAuthZipArchiveVerificationState.IsUntrustedSelfSignedCertificate, ESignedLibraryVerificationStates.IsUntrustedSelfSignedCertificate },
-                { EAuthZipArchiveVerificationState.IsRevoked, ESignedLibraryVerificationStates.RevocationState }
+                { EAuthZipArchiveVerificationState.Expired, ESignedLibraryVerificationStates.CertificateExpired },
+                { EAuthZipArchiveVerificationState.SelfSigned, ESignedLibraryVerificationStates.IsUntrustedSelfSignedCertificate },
+                { EAuthZipArchiveVerificationState.RevocationStatusUnknown, ESignedLibraryVerificationStates.RevocationStatusUnknown }
             };
     }
 }

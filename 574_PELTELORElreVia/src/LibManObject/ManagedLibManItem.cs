@@ -167,7 +167,7 @@ namespace PELTELOR.ElreVia.LibManObject
               // Cleared before the update, and restored if the update fails, so the item keeps
               // being reported as not installed.
               this._bNotInstalled = false;
-              ((IEngine2)APEnvironment.Engine).UpdateLanguageModel(this._nRootLibManProjectHandle, this._rootLibManObjectGuid);
+              ((IEngine3)APEnvironment.Engine).UpdateLanguageModel(this._nRootLibManProjectHandle, this._rootLibManObjectGuid);
             }
             catch
             {

@@ -68,7 +68,7 @@ namespace PELTELOR.ElreVia.LibManObject
             get
             {
                 // Resolved anew on every access instead of being cached.
-                return APEnvironment.OptionStorage.GetRootKey(OptionRoot.HKEY_LOCAL_USER).CreateSubKey(
+                return APEnvironment.OptionStorage.GetRootKey(OptionRoot.HKCU).CreateSubKey(
                     SUB_KEY);
             }
         }

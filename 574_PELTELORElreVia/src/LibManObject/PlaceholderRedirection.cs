@@ -121,7 +121,7 @@ namespace PELTELOR.ElreVia.LibManObject
 			resultWithPreservedAsterisk = null;
 			IEnumerable<IMetaObjectStub> knownLMOStubs = null;
 			bHasBeenRedirected = false;
-			IProject prj = Engine.Projects.PrimaryProject;
+			IProject prj = APEnvironment.Engine.Projects.PrimaryProject;
 			
 			// 1st step, check for placeholder redirections
 			if ( bConsiderRedirection &&
@@ -288,7 +288,7 @@ namespace PELTELOR.ElreVia.LibManObject
 		public bool IsDevicePlaceholder( ITargetSettings tarset, Guid appObjectGuid, string placeholderName)
 		{
 			// check for subdevice's placeholder definitions
-			IProject prj = Engine.Projects.PrimaryProject;
+			IProject prj = APEnvironment.Engine.Projects.PrimaryProject;
 			// This follows the subdevice and device-setting steps of the full resolution. A
 			// redirection or profile match alone does not make a placeholder device specific.
 			if ( prj != null &&
@@ -430,13 +430,13 @@ namespace PELTELOR.ElreVia.LibManObject
 
 			public LibManObjectCache()
 			{
-				IProject prj = Engine.Projects.PrimaryProject;
+				IProject prj = APEnvironment.Engine.Projects.PrimaryProject;
 				if ( prj != null )
 				{
 					_projectHandle = prj.Handle;
 				}
 
-				Engine.Projects.BeforePrimaryProjectSwitched += OnBeforePrimaryProjectSwitched;
+				APEnvironment.Engine.Projects.BeforePrimaryProjectSwitched += OnBeforePrimaryProjectSwitched;
 				APEnvironment.ObjectMgr.ObjectAdded += OnObjectAdded;
 				APEnvironment.ObjectMgr.ObjectRemoved += OnObjectRemoved;
 			}
@@ -459,7 +459,7 @@ namespace PELTELOR.ElreVia.LibManObject
 
 			public void Dispose()
 			{
-				Engine.Projects.BeforePrimaryProjectSwitched -= OnBeforePrimaryProjectSwitched;
+				APEnvironment.Engine.Projects.BeforePrimaryProjectSwitched -= OnBeforePrimaryProjectSwitched;
 				APEnvironment.ObjectMgr.ObjectAdded -= OnObjectAdded;
 				APEnvironment.ObjectMgr.ObjectRemoved -= OnObjectRemoved;
 			}

@@ -30,10 +30,10 @@ namespace PELTELOR.ElreVia.LibManObject
                 bIsCompiledLibrary = ProjectStructureHelper.IsCompiledLibrary(stPath);
                 // Compiled libraries open as compiled; others are opened as language model
                 // providers.
-                Guid primaryLibraryAttributes = bIsCompiledLibrary ? ProjectAttributes.CompiledLibrary : ProjectAttributes.ProvidesLanguageModel;
+                Guid primaryLibraryAttributes = bIsCompiledLibrary ? ProjectAttributes.CompiledLibrary.Guid : ProjectAttributes.ProvidesLanguageModel;
                 LList<Guid> attributes = new LList<Guid>
                 {
-                    ProjectAttributes.Library,
+                    ProjectAttributes.Library.Guid,
                     ProjectAttributes.ReadOnly,
                     primaryLibraryAttributes
                 };

@@ -132,7 +132,7 @@ namespace PELTELOR.ElreVia.LibManObject
 		/// <param name="stDisplayName">The display name of the library to look for</param>
 		/// <param name="bRecursive">If <see langword="true"/>, do a recursive deep search through the library</param>
 		/// <returns>If the parameters are valid and there is such a library, a reference the library; <see langword="null"/>, otherwise</returns>
-		internal static ILibManItem FindLibraryInLibMan(int nProjectHandle, Guid libManObjectGuid, string stDisplayName, bool bRecursive)
+		internal static ILibManItem FindLibraryInLibMan(int nProjectHandle, Guid libManObjectGuid, string stDisplayName, bool bRecursive = false)
 		{
 			IMetaObject mo = APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle, libManObjectGuid);
 			Debug.Assert(mo != null);

@@ -81,7 +81,7 @@ namespace PELTELOR.ElreVia.LibManObject
 
             // Every consistency message in the category is removed, whether or not its folder
             // could be deleted.
-            APEnvironment.MessageStorage.RemoveMessages(LibManObjectMessageCategory.Singleton, msg => msg is ConsistenceCheckMessage);
+            ((IMessageStorage3)APEnvironment.MessageStorage).RemoveMessages(LibManObjectMessageCategory.Singleton, msg => msg is ConsistenceCheckMessage);
             _lstMessages.Clear();
         }
 

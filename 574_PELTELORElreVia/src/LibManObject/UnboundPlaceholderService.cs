@@ -1,4 +1,5 @@
 using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.ProjectInfoObject;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Undo;
@@ -6,7 +7,6 @@ using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.LibManObject.APEnvironment_LibMan;
 using PELTELOR.ElreVia.ManagedLibraryManager;
 using PELTELOR.ElreVia.PlcLogicObject;
-using PELTELOR.ElreVia.PlcLogicObject.APEnvironment;
 using PELTELOR.ElreVia.VersionCompatibilityManager;
 using PELTELOR.ElreVia.Utilities;
 using System;
@@ -28,10 +28,10 @@ namespace PELTELOR.ElreVia.LibManObject
 	public class UnboundPlaceholderService : IUnboundPlaceholderService2, ISystemInstanceRequiresInitialization
 	{
 		/// <summary>
-		/// Defaults to All, meaning no update stage is running. The begin and end stage handlers
-		/// set it, and the end handler always sets it back to All.
+		/// Defaults to Unknown, meaning no update stage is running. The begin and end stage handlers
+		/// set it, and the end handler always sets it back to Unknown.
 		/// </summary>
-		internal VersionCompatibilityManager.UpdateEnvironmentStage UpdateStage { get; private set; } = VersionCompatibilityManager.UpdateEnvironmentStage.All;
+		internal VersionCompatibilityManager.UpdateEnvironmentStage UpdateStage { get; private set; } = VersionCompatibilityManager.UpdateEnvironmentStage.Unknown;
 
 		private RebrandingHandler _rebrandingHandler;
 
@@ -138,7 +138,7 @@ namespace PELTELOR.ElreVia.LibManObject
 			// A redirection is only written when the placeholder does not already resolve, because
 			// overwriting is not allowed. A placeholder that already resolves leaves the result
 			// false.
-			if (string.IsNullOrEmpty(APEnvironment.LibraryLoader.ResolvePlaceholderLibrary(projectHandle, appObjectGuid, placeholderName, proposedResolution, AllowOverwrite: false, APEnvironment.LibraryLoader.DefaultPlaceholderResolverTypeGuid, out string _, out bool hasError)))
+			if (string.IsNullOrEmpty(APEnvironment.LibraryLoader.ResolvePlaceholderLibrary(projectHandle, appObjectGuid, placeholderName, proposedResolution, false, APEnvironment.LibraryLoader.DefaultPlaceholderResolverTypeGuid, out string _, out bool hasError)))
 			{
 				// Transform library id 'SomeName, *(UnknownCompany)' to 'SomeName, V3.5.125.0 (UnknownCompany)'.
 				if (proposedResolution.Contains("*"))
@@ -171,7 +171,7 @@ namespace PELTELOR.ElreVia.LibManObject
 					{
 						// SetObject runs in finally so the object taken for modification is always
 						// handed back, even on an early return.
-						APEnvironment.ObjectMgr.SetObject(metaObject, showLockingErrorMessage: true);
+						APEnvironment.ObjectMgr.SetObject(metaObject, true, null);
 					}
 				}
 				result = true;
@@ -238,11 +238,11 @@ namespace PELTELOR.ElreVia.LibManObject
 			{
 				// The object is always handed back. A locking error is only shown when a
 				// redirection was actually cleared.
-				APEnvironment.ObjectMgr.SetObject(metaObject, showLockingErrorMessage: setObject);
+				APEnvironment.ObjectMgr.SetObject(metaObject, true, null);
 			}
 		}
 
-		internal void ResolveUnboundPlaceholdersRecursively(int projectHandle, Guid objectGuid, ILibManItem lmi, HashSet<string> filter)
+		internal void ResolveUnboundPlaceholdersRecursively(int projectHandle, Guid objectGuid, ILibManItem lmi, HashSet<string> filter = null)
 		{
 			if (lmi == null)
 			{
@@ -395,7 +395,7 @@ namespace PELTELOR.ElreVia.LibManObject
 			}
 			finally
 			{
-				APEnvironment.ObjectMgr.SetObject(metaObject, showLockingErrorMessage: true);
+				APEnvironment.ObjectMgr.SetObject(metaObject, true, null);
 			}
 		}
 
@@ -564,7 +564,7 @@ namespace PELTELOR.ElreVia.LibManObject
 				ILibManObject libManObject = APEnvironment.ObjectMgr.GetObjectToRead(libManMetaObject.ProjectHandle, libManMetaObject.ObjectGuid)?.Object as ILibManObject;
 				if (libManObject != null)
 				{
-					ILibManItem[] libManItems = libManObject.GetAllLibraries(showLockingMessage: false) ?? [];
+					ILibManItem[] libManItems = libManObject.GetAllLibraries(false) ?? [];
 					ResolveUnboundPlaceholdersRecursivelyMany(libManMetaObject.ProjectHandle, libManMetaObject.ObjectGuid, libManItems);
 				}
 			}
@@ -576,9 +576,9 @@ namespace PELTELOR.ElreVia.LibManObject
 			{
 				return;
 			}
-			// The queue is created only at LibraryVersionFixing. Other stages just record the
+			// The queue is created only at the Libraries stage. Other stages just record the
 			// stage.
-			if (e.Stage == VersionCompatibilityManager.UpdateEnvironmentStage.LibraryVersionFixing)
+			if (e.Stage == VersionCompatibilityManager.UpdateEnvironmentStage.Libraries)
 			{
 				_delayedPlaceholders = new LList<PlaceholderResolutionItem>();
 			}
@@ -587,7 +587,7 @@ namespace PELTELOR.ElreVia.LibManObject
 
 		private void VersionCompatibilityMgrOrNull_EndUpdateEnvironmentStage(object sender, UpdateEnvironmentEventArgs e)
 		{
-			if (e != null && e.Stage == VersionCompatibilityManager.UpdateEnvironmentStage.LibraryVersionFixing)
+			if (e != null && e.Stage == VersionCompatibilityManager.UpdateEnvironmentStage.Libraries)
 			{
 				if (_delayedPlaceholders != null)
 				{
@@ -623,7 +623,7 @@ namespace PELTELOR.ElreVia.LibManObject
 				// above.
 				APEnvironment.LibraryLoader.CloseUnusedLibraryProjects(APEnvironment.Engine.Projects.PrimaryProject.Handle);
 			}
-			UpdateStage = VersionCompatibilityManager.UpdateEnvironmentStage.All;
+			UpdateStage = VersionCompatibilityManager.UpdateEnvironmentStage.Unknown;
 		}
 	}
 }

@@ -1228,7 +1228,7 @@ namespace PELTELOR.ElreVia.LibManObject
         {
             if (stSignatureThumbprint == null
                 && APEnvironment.SecurityMgrOrNull != null
-                && !((ISecurityManager2)APEnvironment.SecurityMgrOrNull).X509CertificateProvider.IsUseCaseEnforced(X509UseCase.VerifyLibrarySignature))
+                && !((ISecurityManager2)APEnvironment.SecurityMgrOrNull).X509CertificateProvider.IsUseCaseEnforced(X509UseCase.VerifySignedLibrary))
             {
                 return false;
             }

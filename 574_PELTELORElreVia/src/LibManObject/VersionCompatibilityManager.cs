@@ -1,5 +1,6 @@
 using PELTELOR.ElreVia.ProjectInfoObject;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Utilities;
 using System;
 using System.Collections.Generic;
@@ -298,7 +299,7 @@ namespace PELTELOR.ElreVia.LibManObject
 			PELTELOR.ElreVia.Core.IProjects5 projects = (PELTELOR.ElreVia.Core.IProjects5)APEnvironment.Engine.Projects;
 			PELTELOR.ElreVia.Core.IProject project = projects.CreateProject( System.IO.Path.GetDirectoryName( this.Path ), System.IO.Path.GetFileName( this.Path ),
 				APEnvironment.ProfileName, APEnvironment.Profile, this.ProjectSource,
-				new Guid[] { PELTELOR.ElreVia.Core.ProjectAttributes.Library, PELTELOR.ElreVia.Core.ProjectAttributes.ProvidesLanguageModel, PELTELOR.ElreVia.Core.ProjectAttributes.ReadOnly } );
+				new Guid[] { PELTELOR.ElreVia.Core.ProjectAttributes.Library.Guid, PELTELOR.ElreVia.Core.ProjectAttributes.ProvidesLanguageModel, PELTELOR.ElreVia.Core.ProjectAttributes.ReadOnly } );
 			return project;
 		}
 

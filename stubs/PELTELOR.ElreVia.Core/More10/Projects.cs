@@ -9,7 +9,7 @@ namespace PELTELOR.ElreVia.Core
    public partial interface IProject
    {
       /// <summary>The project's id as text.</summary>
-      string Id { get; }
+      string Id { get; set; }
 
       /// <summary>The full path of the project file.</summary>
       string Path { get; }

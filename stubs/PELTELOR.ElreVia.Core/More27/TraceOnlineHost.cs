@@ -40,7 +40,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       Enum,
       typedef,
-      union
+      union,
+      // Visibility and origin flags the library manager (574) reads.
+      None = 0,
+      IsFromLibrary = 0x100,
+      ObjectSelectedForComplexEmbedding = 0x200,
+      ObjectSelectedForListEmbedding = 0x400,
+      ObjectSelectedForBlackboxEmbedding = 0x800
    }
 
    public partial interface IVariable

@@ -105,12 +105,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       ISignature FindSignatureGlobal(IExpression nameExpression);
    }
    [ReleasedInterface]
-   public interface ILanguageModel
+   public partial interface ILanguageModel
    {
       ILMApplication LMApplication { get; }
    }
    [ReleasedInterface]
-   public interface ILanguageModelBuilder
+   public partial interface ILanguageModelBuilder
    {
       ILanguageModel CreateLanguageModelOfXml(string stXml, ILanguageModel baseModel);
    }

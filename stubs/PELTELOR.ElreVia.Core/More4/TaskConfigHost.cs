@@ -8,7 +8,7 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
    /// gives where the device description sets no value.
    /// </summary>
    [ReleasedInterface]
-   public interface ITargetSettings
+   public partial interface ITargetSettings
    {
       bool GetBoolValue(string stPath, bool bDefault);
       int GetIntValue(string stPath, int nDefault);

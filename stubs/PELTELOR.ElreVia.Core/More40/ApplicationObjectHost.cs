@@ -339,7 +339,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    /// <summary>Builds identifiers from a namespace guid and a name that stay the same on every run.</summary>
-   public static class GuidHelper
+   public static partial class GuidHelper
    {
       public static Guid CreateNameBasedGuid(Guid namespaceGuid, string stName)
       {

@@ -9,7 +9,7 @@ using PELTELOR.ElreVia.Core.TargetSettings;
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    [ReleasedInterface]
-   public interface ILMServiceProvider
+   public partial interface ILMServiceProvider
    {
       ILMCachingService CachingService { get; }
 
@@ -140,7 +140,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 
    /// <summary>The build property of an object: whether it is left out of the build.</summary>
    [ReleasedInterface]
-   public interface IBuildProperty : IObjectProperty
+   public partial interface IBuildProperty : IObjectProperty
    {
       /// <summary>Left out, by its own flag or a parent folder's.</summary>
       bool ExcludeFromBuild { get; }

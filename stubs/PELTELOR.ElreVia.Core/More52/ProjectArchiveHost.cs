@@ -24,14 +24,14 @@ namespace PELTELOR.ElreVia.Core
 
    /// <summary>Hands out temporary files that are removed when the host ends.</summary>
    [ReleasedInterface]
-   public interface ITemporaryFileService
+   public partial interface ITemporaryFileService
    {
       /// <summary>Creates an empty temporary file whose name starts with the prefix and returns its path.</summary>
       string GetTempFile(string stPrefix);
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.ITemporaryFileService")]
-   public sealed class HostTemporaryFileService : ITemporaryFileService
+   public sealed partial class HostTemporaryFileService : ITemporaryFileService
    {
       public string GetTempFile(string stPrefix)
       {

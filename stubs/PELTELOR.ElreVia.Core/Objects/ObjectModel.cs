@@ -100,7 +100,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    }
 
    [ReleasedInterface]
-   public interface IProjectSource
+   public partial interface IProjectSource
    {
    }
 
@@ -295,7 +295,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedDelegate]
    public delegate void ObjectSetEventHandler(object sender, ObjectSetEventArgs e);
 
-   public class PromptEncryptionPasswordEventArgs : EventArgs
+   public partial class PromptEncryptionPasswordEventArgs : EventArgs
    {
    }
 

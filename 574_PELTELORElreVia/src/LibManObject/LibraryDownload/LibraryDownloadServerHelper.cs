@@ -31,7 +31,7 @@ namespace PELTELOR.ElreVia.LibManObject.LibraryDownload
 			{
 				foreach (var provider in APEnvironment.SecureServerProviders)
 				{
-					var list = provider.GetServerUrls(ServerUsage.ExternalResourceDownloadRequest);
+					var list = provider.GetServerUrls(ServerUsage.LibraryDownload);
 					ret.AddRange(list);
 				}
 			}
@@ -60,7 +60,7 @@ namespace PELTELOR.ElreVia.LibManObject.LibraryDownload
 			bool isOk = false;
 			foreach (var provider in APEnvironment.SecureServerProviders)
 			{
-				if (provider.IsValidServerAddress(ServerUsage.ExternalResourceDownloadRequest, urlToCheck))
+				if (provider.IsValidServerAddress(ServerUsage.LibraryDownload, urlToCheck))
 				{
 					isOk = true;
 					break;

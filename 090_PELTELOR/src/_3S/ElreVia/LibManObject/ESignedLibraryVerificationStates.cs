@@ -27,6 +27,10 @@ namespace PELTELOR.ElreVia.LibManObject
 
         [ReleasedEnumMember]
 		RevocationStatusUnknown = 0x0004,
+
+        /// <summary>The signing certificate is self-signed and not trusted (set by the library manager, 574).</summary>
+        [ReleasedEnumMember]
+		IsUntrustedSelfSignedCertificate = 0x0008,
 	}
 	#endregion
 }

@@ -16,6 +16,11 @@ namespace PELTELOR.ElreVia.LibManObject
     public interface ILibManItem : IGenericObject
     {
         /// <summary>
+        /// A copy of the item (574's library manager clones its items when it merges or adds them).
+        /// </summary>
+        Object Clone();
+
+        /// <summary>
         /// The Id of the item.
         /// </summary>
         Int64 Id { get; }

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.LibManObject
+namespace PELTELOR.ElreVia.LibManObject
 {
     [TypeGuid("{DE24C167-B159-40D3-9DDA-CB1D6483AE42}")]
     [SystemInterface("_3S.ElreVia.LibManObject.IHardCodedUpdateProvider")]

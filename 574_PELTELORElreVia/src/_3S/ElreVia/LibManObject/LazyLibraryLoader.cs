@@ -1,12 +1,12 @@
-namespace _3S.ElreVia.LibManObject
+namespace PELTELOR.ElreVia.LibManObject
 {
     using System;
     using System.Diagnostics;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.DeviceObject;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.Utilities;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.DeviceObject;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Utilities;
 
     /// <summary>
     /// Provides the lazy library loader

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.LibManObject
+namespace PELTELOR.ElreVia.LibManObject
 {
     using System;
     using System.Collections;
@@ -6,10 +6,10 @@ namespace _3S.ElreVia.LibManObject
     using System.Diagnostics;
     using System.Linq;
     using LibManEditor;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.External;
-    using _3S.ElreVia.Utilities;
-    using _3S.ElreVia.VersionCompatibilityManager;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.External;
+    using PELTELOR.ElreVia.Utilities;
+    using PELTELOR.ElreVia.VersionCompatibilityManager;
 
     /// <summary>
     /// Tracks libraries that are used by applications
@@ -334,7 +334,7 @@ namespace _3S.ElreVia.LibManObject
         internal IEnumerable<string> GetUnusedLibrariesOfProject(int nProjectHandle)
         {
             // An empty result is returned unless the update stage is running.
-            if (APEnvironment.UnboundPlaceholderService.UpdateStage != UpdateEnvironmentStage.Running)
+            if (APEnvironment.UnboundPlaceholderService.UpdateStage != UpdateEnvironmentStage.Unknown)
             {
                 return Array.Empty<string>();
             }

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.LibManObject
+namespace PELTELOR.ElreVia.LibManObject
 {
     [TypeGuid("bbbbbbbb-8689-48f0-94e0-ddc175a8b82d")]  // DO NOT CHANGE SYSID !!
     public class LibraryPropertyCheckerService:
@@ -26,17 +26,17 @@ namespace _3S.ElreVia.LibManObject
             if (stItem.IndexOfAny(new char[] {'(', ')', ','}) >= 0)
             {
                 bError = true;
-                yield return ELibraryPropertyCheckResult.ErrorInvalidCharacters;
+                yield return ELibraryPropertyCheckResult.IllegalCharacters;
             }
             if (stItem.EndsWith(" ") || stItem.StartsWith(" "))
             {
                 bError = true;
-                yield return ELibraryPropertyCheckResult.WarningSurroundingSpaces;
+                yield return ELibraryPropertyCheckResult.BlanksAtBeginningOrEnd;
             }
             // Ok is only produced when no error or warning was yielded. Results are lazy and come
             // again on each enumeration.
             if (!bError)
-                yield return ELibraryPropertyCheckResult.Ok;
+                yield return ELibraryPropertyCheckResult.Success;
         }
 
     }

@@ -1,6 +1,6 @@
-namespace _3S.ElreVia.LibManObject
+namespace PELTELOR.ElreVia.LibManObject
 {
-    using _3S.ElreVia.ProjectInfoObject;
+    using PELTELOR.ElreVia.ProjectInfoObject;
 
     /// <summary>
     /// Library specific project info object extensions.

@@ -1,8 +1,7 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.ProjectArchive;
+using PELTELOR.ElreVia.Core.Components;
 using System.Collections.Generic;
 
-namespace _3S.ElreVia.LibManObject
+namespace PELTELOR.ElreVia.LibManObject
 {
     [TypeGuid("{99999999-f8ea-480b-8e68-8cb1db91912f}")]
     public class RebrandingHandler : IRebrandingHandler

@@ -1,14 +1,14 @@
 using System;
 using System.Linq;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Events;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.LibManObject.Events;
-using _3S.ElreVia.ProjectInfoObject;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Events;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.LibManObject.Events;
+using PELTELOR.ElreVia.ProjectInfoObject;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.LibManObject
+namespace PELTELOR.ElreVia.LibManObject
 {
 	internal class UnavailableLibraryCollector
 	{
@@ -146,7 +146,7 @@ namespace _3S.ElreVia.LibManObject
 			foreach (IProject project in APEnvironment.Engine.Projects.Projects)
 			{
 				int num;
-				if (project.Attributes.Contains(ProjectAttributes.ProvidesLanguageModel) && !APEnvironment.ObjectMgr.IsLoadProjectFinished(project.Handle, out num))
+				if (project.HasAttribute(ProjectAttributes.ProvidesLanguageModel) && !APEnvironment.ObjectMgr.IsLoadProjectFinished(project.Handle, out num))
 				{
 					return false;
 				}

@@ -1,6 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 
-namespace _3S.ElreVia.LibManObject
+namespace PELTELOR.ElreVia.LibManObject
 {
     [SuppressMessage(category: "Style", checkId: "IDE1006:Naming Styles", Justification = "Class name cannot begin with a digit")]
     public class _3SToElreviaRebranding : IRebranding

@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.LibManObject;
+using Xunit;
+
+namespace LibMan.Tests
+{
+   public class LibraryManagerTests
+   {
+      private static readonly Guid ManagedLibraryManagerTypeGuid = new Guid("{2846AD45-4AB1-4511-8FB7-FA0376C588D6}");
+
+      /// <summary>The plug-ins (this part, the parts it references and the host's engine) sit beside the tests.</summary>
+      static LibraryManagerTests()
+      {
+         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(LibraryManagerTests).Assembly.Location));
+         ComponentManager.SetRelativePlugInsFolder(".");
+      }
+
+      [Fact]
+      public void HostCreatesLibraryManagerAndARepositoryIsAdded()
+      {
+         var manager = (IManagedLibraryManager)ComponentManager.Singleton.CreateInstance(ManagedLibraryManagerTypeGuid);
+         string stRoot = Path.Combine(Path.GetTempPath(), "LibManTests-" + Guid.NewGuid().ToString("N"));
+         try
+         {
+            Directory.CreateDirectory(stRoot);
+            int nBefore = manager.RepositoryCount;
+            IManagedLibraryRepository repository = manager.InsertRepository(manager.RepositoryCount, stRoot, "Test repository");
+            Assert.Equal(nBefore + 1, manager.RepositoryCount);
+            Assert.Equal(manager.RepositoryCount - 1, manager.FindRepository(repository));
+            Assert.Equal(0, manager.GetLibraryCount(repository));
+         }
+         finally
+         {
+            if (Directory.Exists(stRoot))
+               Directory.Delete(stRoot, true);
+         }
+      }
+   }
+}
