@@ -186,39 +186,39 @@ namespace Lanrovel.Datalogger.Implementations.Adapters
             // String.
             if(systemDataType == typeof(bool))
             {
-                return DataType.Boolean;
+                return DataType.Bool;
             }
             else if(systemDataType == typeof(byte))
             {
-                return DataType.Uint8;
+                return DataType.USInt;
             }
             else if(systemDataType == typeof(sbyte))
             {
-                return DataType.Int8;
+                return DataType.SInt;
             }
             else if(systemDataType == typeof(Int16))
             {
-                return DataType.Int16;
+                return DataType.Int;
             }
             else if(systemDataType == typeof(UInt16))
             {
-                return DataType.Uint16;
+                return DataType.UInt;
             }
             else if(systemDataType == typeof(int))
             {
-                return DataType.Int32;
+                return DataType.Dint;
             }
             else if(systemDataType == typeof(uint))
             {
-                return DataType.Uint32;
+                return DataType.UDInt;
             }
             else if(systemDataType == typeof(float))
             {
-                return DataType.Real32;
+                return DataType.Real;
             }
             else
             {
-                return DataType.String;
+                return DataType.TypeNotDefined;
             }
         }
     }

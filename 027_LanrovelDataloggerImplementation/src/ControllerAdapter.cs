@@ -387,7 +387,7 @@ namespace Lanrovel.Datalogger.Implementations.Adapters
                         dataSet.Channels.RemoveAll();
                     }
 
-                    foreach (Engineering.Lxd.Code.LXDCodeMonitor codeMonitor in winConf.CodeMonitors)
+                    foreach (LXDCodeMonitor codeMonitor in winConf.CodeMonitors)
                     {
                         IVariable variable = GetCodeIndexedVariable(codeMonitor.Number, codeMonitor.SubCode, false, 0, true, Utility.GetDeviceIdentityFromDevice(device), false);
                         if (variable != null)
@@ -396,7 +396,7 @@ namespace Lanrovel.Datalogger.Implementations.Adapters
                         }
                     }
 
-                    foreach (Engineering.Lxd.Object.LXDObjectMonitor objectMonitor in winConf.ObjectMonitors)
+                    foreach (LXDObjectMonitor objectMonitor in winConf.ObjectMonitors)
                     {
                         IVariable variable = GetCodeIndexedVariable(objectMonitor.Index, objectMonitor.SubIndex, false, 0, false, Utility.GetDeviceIdentityFromDevice(device), false);
                         if (variable != null)
@@ -747,7 +747,7 @@ namespace Lanrovel.Datalogger.Implementations.Adapters
 
                 foreach (Lanrovel.Engineering.Parameter.Contracts.Model.IParameter parameter in parameters)
                 {
-                    if ((parameter.Attributes & ParameterAttribute.Invisible) == ParameterAttribute.Invisible)
+                    if ((parameter.Attributes & ParameterAttributes.Invisible) == ParameterAttributes.Invisible)
                     {
                         // ShowInvisibleParameter always returns true, so invisible parameters are
                         // currently kept.
@@ -955,12 +955,12 @@ namespace Lanrovel.Datalogger.Implementations.Adapters
 
             // Read Attribute
             xmlAttribute = xmlDocument.CreateAttribute("accessread");
-            xmlAttribute.Value = ((((IParameter)parameter).Attributes & ParameterAttribute.Read) == ParameterAttribute.Read) ? "True" : "False";
+            xmlAttribute.Value = ((((IParameter)parameter).Attributes & ParameterAttributes.Read) == ParameterAttributes.Read) ? "True" : "False";
             xmlNode.Attributes.Append(xmlAttribute);
 
             // Write Attribute
             xmlAttribute = xmlDocument.CreateAttribute("accesswrite");
-            xmlAttribute.Value = ((((IParameter)parameter).Attributes & ParameterAttribute.Write) == ParameterAttribute.Write) ? "True" : "False";
+            xmlAttribute.Value = ((((IParameter)parameter).Attributes & ParameterAttributes.WriteAccess) == ParameterAttributes.WriteAccess) ? "True" : "False";
             xmlNode.Attributes.Append(xmlAttribute);
 
             // Bit Field
@@ -1001,12 +1001,12 @@ namespace Lanrovel.Datalogger.Implementations.Adapters
 
             // Read Attribute
             xmlAttribute = xmlDocument.CreateAttribute("accessread");
-            xmlAttribute.Value = ((((IParameter)parameter).Attributes & ParameterAttribute.Read) == ParameterAttribute.Read) ? "True" : "False";
+            xmlAttribute.Value = ((((IParameter)parameter).Attributes & ParameterAttributes.Read) == ParameterAttributes.Read) ? "True" : "False";
             xmlNode.Attributes.Append(xmlAttribute);
 
             // Write Attribute
             xmlAttribute = xmlDocument.CreateAttribute("accesswrite");
-            xmlAttribute.Value = ((((IParameter)parameter).Attributes & ParameterAttribute.Write) == ParameterAttribute.Write) ? "True" : "False";
+            xmlAttribute.Value = ((((IParameter)parameter).Attributes & ParameterAttributes.WriteAccess) == ParameterAttributes.WriteAccess) ? "True" : "False";
             xmlNode.Attributes.Append(xmlAttribute);
 
             // Bit Field
@@ -1116,7 +1116,7 @@ namespace Lanrovel.Datalogger.Implementations.Adapters
         /// </summary>
         public static DeviceType HasCodeParameter(IMenuDescription parentMenu, IDevice device, IParameterMenu parameterMenu)
         {
-            DeviceType deviceType = DeviceType.Unknown;
+            DeviceType deviceType = DeviceType.NonDeterminable;
 
             foreach (IMenuDescription menu in parentMenu.SubMenus)
             {
@@ -1124,7 +1124,7 @@ namespace Lanrovel.Datalogger.Implementations.Adapters
                 // parameters of later sibling menus are not examined.
                 if (menu.SubMenus.Count > 0)
                 {
-                    if (deviceType != DeviceType.Both)
+                    if (deviceType != DeviceType.HybridDevice)
                         return HasCodeParameter(menu, device, parameterMenu);
                     else
                         return deviceType;
@@ -1135,25 +1135,25 @@ namespace Lanrovel.Datalogger.Implementations.Adapters
                 {
                     if (parameter is ICodeParameter)
                     {
-                        if (deviceType == DeviceType.InforA)
+                        if (deviceType == DeviceType.IODevice)
                         {
-                            deviceType = DeviceType.Both;
+                            deviceType = DeviceType.HybridDevice;
                             // This break leaves only the inner parameter loop, and scanning
                             // continues with the next menu.
                             break;
                         }
 
-                        deviceType = DeviceType.Hildegard4;
+                        deviceType = DeviceType.NonIODevice;
                     }
                     else
                     {
-                        if (deviceType == DeviceType.Hildegard4)
+                        if (deviceType == DeviceType.NonIODevice)
                         {
-                            deviceType = DeviceType.Both;
+                            deviceType = DeviceType.HybridDevice;
                             break;
                         }
 
-                        deviceType = DeviceType.InforA;
+                        deviceType = DeviceType.IODevice;
                     }
                 }
             }
@@ -1172,7 +1172,7 @@ namespace Lanrovel.Datalogger.Implementations.Adapters
             // Returns UnKnown when the device is null or ConnectionManager is unavailable.
             if ((device != null) && (ConnectionManager != null))
             {
-                return ConnectionManager.GetConnectionState(device);
+                return (DLConnectionState)ConnectionManager.GetConnectionState(device);
             }
 
             return DLConnectionState.UnKnown;
@@ -1186,7 +1186,7 @@ namespace Lanrovel.Datalogger.Implementations.Adapters
         {
             get
             {
-                DeviceType deviceType = DeviceType.Unknown;
+                DeviceType deviceType = DeviceType.NonDeterminable;
                 IDevice device = Utility.SelectedDevice(this.Session);
 
                 if (device != null)

@@ -137,11 +137,15 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IModuleRuntimeInfo
 	{
+		bool StatusAvailable { get; }
+		ModuleStatus Status { get; }
 	}
 
 	[ReleasedInterface]
 	public interface IModuleStatusEventArgs
 	{
+		int ProjectHandle { get; }
+		System.Guid ObjectGuid { get; }
 	}
 
 	[ReleasedInterface]

@@ -136,6 +136,17 @@ namespace PELTELOR.ElreVia.DefaultNavigators
 
 		#region RenderingCallback
 
+		/// <summary>
+		/// Objects excluded from the build are shown in gray, objects with an external implementation in italics.
+		/// </summary>
+		public static void RenderingCallback(INavigatorControl control, IMetaObjectStub mos, object data, ref string stText, ref Color foreColor, ref Color backColor, ref FontStyle fontStyle, ref Icon[] decoratingIcons)
+		{
+			if (IsExcludedFromBuild(mos))
+				foreColor = SystemColors.GrayText;
+			if (IsExternalImplementation(mos))
+				fontStyle |= FontStyle.Italic;
+		}
+
 		private static bool IsExcludedFromBuild(IMetaObjectStub mos)
 		{
 			return APEnvironment.LanguageModelMgr.IsExcludedFromBuild(mos.ProjectHandle, mos.ObjectGuid);

@@ -40,8 +40,8 @@ namespace PELTELOR.ElreVia.PrintEngine
 
 		public static PELTELOR.ElreVia.Core.Options.IOptionStorage OptionStorage { get { return s_bag.Value.OptionStorageProvider.Value; } }
 
-		public static PELTELOR.ElreVia.NavigatorControl.INavigatorControl5 CreateNavigatorControl() { return s_bag.Value.NavigatorControlProvider.Create(); }
-		public static PELTELOR.ElreVia.NavigatorControl.IProjectModelProvider CreateCombinedProjectModelProvider() { return s_bag.Value.CombinedProjectModelProviderProvider.Create(); }
+		public static _3S.ElreVia.NavigatorControl.INavigatorControl5 CreateNavigatorControl() { return s_bag.Value.NavigatorControlProvider.Create(); }
+		public static _3S.ElreVia.NavigatorControl.IProjectModelProvider CreateCombinedProjectModelProvider() { return s_bag.Value.CombinedProjectModelProviderProvider.Create(); }
 
 		public static PELTELOR.ElreVia.Core.IEngine8 Engine { get { return s_bag.Value.EngineProvider.Value; } }
 

@@ -24,35 +24,35 @@ namespace PELTELOR.ElreVia.PrintEngine
 		/// </summary>
 		[DefaultSerialization("Rows")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.Reference)]
+		[DefaultDuplication(DuplicationMethod.ReferenceCopy)]
 		private ArrayList _rows = new ArrayList();
 		/// <summary>
 		/// Stores the width values for the columns.
 		/// </summary>
 		[DefaultSerialization("Columns")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.Reference)]
+		[DefaultDuplication(DuplicationMethod.ReferenceCopy)]
 		private ArrayList _columns = new ArrayList();
 		/// <summary>
 		/// Stores alle cells.
 		/// </summary>
 		[DefaultSerialization("Cells")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.Reference)]
+		[DefaultDuplication(DuplicationMethod.ReferenceCopy)]
 		private ArrayList _cells = new ArrayList();
 		/// <summary>
 		/// Stores all horizontal cell borders.
 		/// </summary>
 		[DefaultSerialization("HorizontalBorders")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.Reference)]
+		[DefaultDuplication(DuplicationMethod.ReferenceCopy)]
 		private ArrayList _horizontalBorders = new ArrayList(new ArrayList[]{new ArrayList(new CellBorder[]{new CellBorder()})});
 		/// <summary>
 		/// Stores all vertical cell borders.
 		/// </summary>
 		[DefaultSerialization("VerticalBorders")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.Reference)]
+		[DefaultDuplication(DuplicationMethod.ReferenceCopy)]
 		private ArrayList _verticalBorders = new ArrayList(new ArrayList[]{new ArrayList(new CellBorder[]{new CellBorder()})});
 		#endregion
 
@@ -961,7 +961,7 @@ namespace PELTELOR.ElreVia.PrintEngine
 			/// </summary>
 			[DefaultSerialization("Interior")]
 			[StorageVersion("3.3.0.0")]
-			[DefaultDuplication(DuplicationMethod.Reference)]
+			[DefaultDuplication(DuplicationMethod.ReferenceCopy)]
 			private CellInterior _interior = new CellInterior();
 			/// <summary>
 			/// Whether to wrap lines or not.
@@ -982,7 +982,7 @@ namespace PELTELOR.ElreVia.PrintEngine
 			/// </summary>
 			[DefaultSerialization("Content")]
 			[StorageVersion("3.3.0.0")]
-			[DefaultDuplication(DuplicationMethod.Reference)]
+			[DefaultDuplication(DuplicationMethod.ReferenceCopy)]
 			private CellContent _content = new TextCellContent(string.Empty);
 			#endregion
 
@@ -1079,7 +1079,7 @@ namespace PELTELOR.ElreVia.PrintEngine
 			/// <value>Serializable representation of the font.</value>
 			[DefaultSerialization("Font")]
 			[StorageVersion("3.3.0.0")]
-			[DefaultDuplication(DuplicationMethod.Reference)]
+			[DefaultDuplication(DuplicationMethod.ReferenceCopy)]
 			private SerializableFont _Font
 			{
 				// The Font itself is not stored directly; this wrapper is saved and loaded under
@@ -1099,7 +1099,7 @@ namespace PELTELOR.ElreVia.PrintEngine
 			/// <value>Serializable representation of the foreground color.</value>
 			[DefaultSerialization("ForeColor")]
 			[StorageVersion("3.3.0.0")]
-			[DefaultDuplication(DuplicationMethod.Reference)]
+			[DefaultDuplication(DuplicationMethod.ReferenceCopy)]
 			private SerializableColor _ForeColor
 			{
 				// Color is stored through this wrapper; a null value on load keeps Black.
@@ -1116,7 +1116,7 @@ namespace PELTELOR.ElreVia.PrintEngine
 			/// <value>Serializable representation of the horizontal alignment.</value>
 			[DefaultSerialization("HorizontalAlignment")]
 			[StorageVersion("3.3.0.0")]
-			[DefaultDuplication(DuplicationMethod.Reference)]
+			[DefaultDuplication(DuplicationMethod.ReferenceCopy)]
 			private SerializableStringAlignment _HorizontalAlignment
 			{
 				// StringAlignment is stored through this wrapper. The field's default is Near, the
@@ -1134,7 +1134,7 @@ namespace PELTELOR.ElreVia.PrintEngine
 			/// <value>Serializable representation of the vertical alignment.</value>
 			[DefaultSerialization("VerticalAlignment")]
 			[StorageVersion("3.3.0.0")]
-			[DefaultDuplication(DuplicationMethod.Reference)]
+			[DefaultDuplication(DuplicationMethod.ReferenceCopy)]
 			private SerializableStringAlignment _VerticalAlignment
 			{
 				get { return new SerializableStringAlignment(this.VerticalAlignment); }
@@ -1342,7 +1342,7 @@ namespace PELTELOR.ElreVia.PrintEngine
 		/// <value>Serializable representation of the color.</value>
 		[DefaultSerialization("Color")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.Reference)]
+		[DefaultDuplication(DuplicationMethod.ReferenceCopy)]
 		private SerializableColor _Color
 		{
 			// Color is saved through this wrapper; a null stored value on load keeps the current
@@ -1419,7 +1419,7 @@ namespace PELTELOR.ElreVia.PrintEngine
 		/// <value>Serializable representation of the color.</value>
 		[DefaultSerialization("Color")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.Reference)]
+		[DefaultDuplication(DuplicationMethod.ReferenceCopy)]
 		private SerializableColor _Color
 		{
 			// Color is saved through this wrapper; a null stored value keeps the current colour.

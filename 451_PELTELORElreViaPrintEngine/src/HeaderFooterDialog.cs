@@ -170,7 +170,7 @@ namespace PELTELOR.ElreVia.PrintEngine
 			// The dialog edits a clone, so the caller's object stays untouched until the caller
 			// reads the HeaderFooter property. That property returns the edited clone whether the
 			// user pressed OK or Cancel, so the caller must check the dialog result.
-			_headerFooter = (HeaderFooter)(((GenericObject)headerFooter).Clone());
+			_headerFooter = (HeaderFooter)(((GenericObject2)headerFooter).Clone());
 			_nPreviewWidth = nPreviewWidth;
 			_previewControl.HeaderFooter = _headerFooter;
 			_previewControl.PreviewWidth = _nPreviewWidth;

@@ -368,7 +368,7 @@ namespace PELTELOR.ElreVia.PrintEngine
 			{
 				// Resolved on every access. These values belong to the project options root,
 				// unlike the user root used by UserProjectOptionsHelper.
-				return APEnvironment.OptionStorage.GetRootKey(OptionRoot.Projects).CreateSubKey(SUB_KEY);
+				return APEnvironment.OptionStorage.GetRootKey(OptionRoot.Project).CreateSubKey(SUB_KEY);
 			}
 		}
 

@@ -14,7 +14,7 @@ namespace PELTELOR.ElreVia.PrintEngine {
     public class PictureCellContent : CellContent, PELTELOR.ElreVia.Core.Printing.IPictureCellContent {
         [DefaultSerialization("ImageData")]
         [StorageVersion("3.3.0.0")]
-        [DefaultDuplication(DuplicationMethod.Reference)]
+        [DefaultDuplication(DuplicationMethod.ReferenceCopy)]
         private byte[] _imageData;
 
         public PictureCellContent() : base() {
@@ -31,7 +31,7 @@ namespace PELTELOR.ElreVia.PrintEngine {
                 if (_imageData != null) {
                     // Each read decodes a new Image from the bytes, so the caller owns and must
                     // dispose every instance it gets.
-                    return System.Drawing.Image.FromStream(new PELTELOR.ElreVia.Utilities.ChunkedMemoryStream(_imageData));
+                    return System.Drawing.Image.FromStream(new ELREVIA.AuthZipArchive.ChunkedMemoryStream(_imageData));
                 }
                 // With no image data the property returns null instead of throwing.
                 return null;

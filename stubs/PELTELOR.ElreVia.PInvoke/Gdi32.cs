@@ -103,6 +103,13 @@ namespace PELTELOR.ElreVia.PInvoke
       {
          return NativeHandles.Close(hObject);
       }
+
+      // The enhanced-metafile calls bind gdi32 itself: no managed library reads a metafile handle's bytes.
+      [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+      public static extern uint GetEnhMetaFileBits(IntPtr hemf, uint cbBuffer, byte[] lpbBuffer);
+
+      [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+      public static extern bool DeleteEnhMetaFile(IntPtr hemf);
    }
 
    public static class PinvokeBitmapHandling

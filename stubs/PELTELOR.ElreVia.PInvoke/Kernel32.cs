@@ -68,6 +68,23 @@ namespace PELTELOR.ElreVia.PInvoke
 
    public static class Kernel32
    {
+      // Global memory handed out here is fixed memory (Marshal.AllocHGlobal), whose lock is its own address.
+      public static IntPtr GlobalLock(IntPtr hMem)
+      {
+         return hMem;
+      }
+
+      public static bool GlobalUnlock(IntPtr hMem)
+      {
+         return false;
+      }
+
+      public static IntPtr GlobalFree(IntPtr hMem)
+      {
+         System.Runtime.InteropServices.Marshal.FreeHGlobal(hMem);
+         return IntPtr.Zero;
+      }
+
       private static string Plain(string stPath)
       {
          if (stPath.StartsWith(@"\\?\UNC\"))

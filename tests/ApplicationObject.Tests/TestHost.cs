@@ -28,6 +28,7 @@ namespace ApplicationObject.Tests
    [SystemInterface("PELTELOR.ElreVia.Core.Online.IOnlineManager6")]
    public class TestOnlineManager : IOnlineManager6
    {
+      public event AfterApplicationLoginEventHandler AfterApplicationLogin { add { } remove { } } public event AfterApplicationLogoutEventHandler AfterApplicationLogout { add { } remove { } } public event AfterDeviceLoginEventHandler AfterDeviceLogin { add { } remove { } } public event AfterDeviceLogoutEventHandler AfterDeviceLogout { add { } remove { } } public event ApplicationStateChangedEventHandler ApplicationStateChanged { add { } remove { } }
       IOnlineApplication IOnlineManager6.GetApplication(Guid guidApplication) => throw new NotSupportedException();
       IOnlineDevice IOnlineManager.GetOnlineDevice(Guid objectGuid) => throw new NotSupportedException();
       event AfterApplicationDownloadEventHandler IOnlineManager6.AfterApplicationDownload { add { } remove { } }

@@ -83,7 +83,7 @@ namespace NavigatorControl.Tests
       public string Id { get; set; } = "Test";
       public Guid ActiveApplication { get; set; }
       public bool Library => false;
-      public ISVNode[] SelectedSVNodes => new ISVNode[0];
+      public ISVNode[] SelectedSVNodes { get => new ISVNode[0]; set { } }
       public bool HasAttribute(Guid attribute) => false;
       public bool HasAttribute(ProjectAttributes attribute) => false;
       public bool GetProfile(out Profile profile, out string stProfileName) => throw new NotSupportedException();
@@ -106,6 +106,7 @@ namespace NavigatorControl.Tests
    [SystemInterface("PELTELOR.ElreVia.Core.Online.IOnlineManager2")]
    public class TestOnlineManager : IOnlineManager2
    {
+      public event AfterApplicationLoginEventHandler AfterApplicationLogin { add { } remove { } } public event AfterApplicationLogoutEventHandler AfterApplicationLogout { add { } remove { } } public event AfterDeviceLoginEventHandler AfterDeviceLogin { add { } remove { } } public event AfterDeviceLogoutEventHandler AfterDeviceLogout { add { } remove { } } public event ApplicationStateChangedEventHandler ApplicationStateChanged { add { } remove { } }
       public IOnlineDevice GetOnlineDevice(Guid objectGuid) => null;
       public IOnlineApplication GetApplication(Guid guidApplication) => null;
       public event AfterApplicationDownloadEventHandler AfterApplicationDownload { add { } remove { } }
@@ -185,5 +186,6 @@ namespace NavigatorControl.Tests
    public class TestStructuredViewDeterminator : IStructuredViewDeterminator
    {
       public IStructuredView GetStructuredViewForRootObjectType(int nProjectHandle, Type rootObjectType) => null;
+      public Guid GetStructuredViewGuidForRootObjectType(Type rootObjectType) => Guid.Empty;
    }
 }

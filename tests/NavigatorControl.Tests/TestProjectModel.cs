@@ -48,6 +48,7 @@ namespace NavigatorControl.Tests
       private readonly TestProjectModel _model;
 
       public TestNode(TestProjectModel model, IMetaObjectStub stub) { _model = model; Stub = stub; }
+      public void AddObject(Guid objectGuid, IObject obj, string stName, int nIndex) => throw new NotSupportedException();
 
       internal IMetaObjectStub Stub { get; }
       public ISVNode SVNode => this;

@@ -80,5 +80,5 @@ namespace OnlineExpression.Tests
    public class TestCrossReferenceService : ICrossReferenceService4 { }
 
    [SystemInterface("PELTELOR.ElreVia.Core.Online.IOnlineManager")]
-   public class TestOnlineManager : IOnlineManager { public IOnlineDevice GetOnlineDevice(Guid objectGuid) { return null; } }
+   public class TestOnlineManager : IOnlineManager { public IOnlineDevice GetOnlineDevice(Guid objectGuid) { return null; } public event AfterApplicationLoginEventHandler AfterApplicationLogin { add { } remove { } } public event AfterApplicationLogoutEventHandler AfterApplicationLogout { add { } remove { } } public event AfterDeviceLoginEventHandler AfterDeviceLogin { add { } remove { } } public event AfterDeviceLogoutEventHandler AfterDeviceLogout { add { } remove { } } public event ApplicationStateChangedEventHandler ApplicationStateChanged { add { } remove { } } }
 }

@@ -86,6 +86,7 @@ namespace PlcDesigner5.Tests
    [SystemInterface("PELTELOR.ElreVia.Core.Online.IOnlineManager")]
    public class TestOnlineManager : IOnlineManager
    {
+      public event AfterApplicationLoginEventHandler AfterApplicationLogin { add { } remove { } } public event AfterApplicationLogoutEventHandler AfterApplicationLogout { add { } remove { } } public event AfterDeviceLoginEventHandler AfterDeviceLogin { add { } remove { } } public event AfterDeviceLogoutEventHandler AfterDeviceLogout { add { } remove { } } public event ApplicationStateChangedEventHandler ApplicationStateChanged { add { } remove { } }
       public IOnlineDevice GetOnlineDevice(Guid objectGuid) => null;
    }
 

@@ -111,7 +111,7 @@ namespace ProjectLocalization.Tests
       public string Id { get; set; } = "Test";
       public Guid ActiveApplication => Guid.Empty;
       public bool Library => false;
-      public ISVNode[] SelectedSVNodes => new ISVNode[0];
+      public ISVNode[] SelectedSVNodes { get => new ISVNode[0]; set { } }
       public bool HasAttribute(Guid attribute) => false;
       public bool HasAttribute(ProjectAttributes attribute) => false;
       public bool GetProfile(out Profile profile, out string stProfileName) => throw new NotSupportedException();

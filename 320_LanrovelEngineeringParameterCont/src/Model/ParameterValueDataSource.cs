@@ -46,6 +46,9 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
 
         LastValueOffline = Offline,
 
-        CachedValue = Offline
+        CachedValue = Offline,
+
+        // A read result whose source is not known; the datalogger adapters (027) count it as a failed read.
+        Unknown = -1
     }
 }

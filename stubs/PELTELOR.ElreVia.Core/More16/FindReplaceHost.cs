@@ -74,7 +74,7 @@ namespace PELTELOR.ElreVia.Core
    {
       bool Library { get; }
 
-      ISVNode[] SelectedSVNodes { get; }
+      ISVNode[] SelectedSVNodes { get; set; }
    }
 
    public partial interface IProjectManager

@@ -73,7 +73,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedInterface]
    public interface ITransientObject { }
    [ReleasedInterface]
-   public interface IHiddenObjectAdorner { }
+   public partial interface IHiddenObjectAdorner { }
 }
 
 namespace PELTELOR.ElreVia.Core.Online

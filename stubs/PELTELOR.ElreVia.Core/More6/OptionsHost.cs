@@ -17,7 +17,9 @@ namespace PELTELOR.ElreVia.Core.Options
       CurrentUserThisMachine,
       UserKeyCurrentVersion,
       UserKeyLastVersion,
-      EnvironmentGlobal
+      EnvironmentGlobal,
+      Extensions,
+      All
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.
