@@ -1,6 +1,6 @@
 using System.Xml.Linq;
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace ELREVIA.IecXchange
 {

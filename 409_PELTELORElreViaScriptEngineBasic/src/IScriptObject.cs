@@ -1,5 +1,4 @@
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Object;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

@@ -8,7 +8,7 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
     /// </summary>
     [ReleasedInterface]
     [VersionHint("3.4.4.0")]
-    public interface IScriptObject2 : IScriptObject, IScriptTreeObject, Core.Object.IBaseObject<IScriptObject>, System.IEquatable<IScriptObject>, System.IEquatable<IExtendedObject<IScriptObject>>
+    public interface IScriptObject2 : IScriptObject, IScriptTreeObject, IBaseObject<IScriptObject>, System.IEquatable<IScriptObject>, System.IEquatable<IExtendedObject<IScriptObject>>
     {
         /// <summary>
         /// export a subobject as IEC XML

@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
     /// </summary>
     [ReleasedInterface]
     [VersionHint("3.5.2.0")]
-    public interface IScriptObject3 : IScriptObject2, IScriptObject, IScriptTreeObject, Core.Object.IBaseObject<IScriptObject>, IEquatable<IScriptObject>, IEquatable<IExtendedObject<IScriptObject>>
+    public interface IScriptObject3 : IScriptObject2, IScriptObject, IScriptTreeObject, IBaseObject<IScriptObject>, IEquatable<IScriptObject>, IEquatable<IExtendedObject<IScriptObject>>
     {
         /// <summary>
         /// if this object is a folder, create a sub folder 

@@ -8,7 +8,7 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
     /// </summary>
     [ReleasedInterface]
     [VersionHint("3.5.3.0")]
-    public interface IScriptObject4 : IScriptObject3, IScriptObject2, IScriptObject, IScriptTreeObject, Core.Object.IBaseObject<IScriptObject>, IEquatable<IScriptObject>, IEquatable<IExtendedObject<IScriptObject>>
+    public interface IScriptObject4 : IScriptObject3, IScriptObject2, IScriptObject, IScriptTreeObject, IBaseObject<IScriptObject>, IEquatable<IScriptObject>, IEquatable<IExtendedObject<IScriptObject>>
     {
         /// <summary>
         /// export a subobject as IEC XML

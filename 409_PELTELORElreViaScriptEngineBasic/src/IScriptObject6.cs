@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
     /// </summary>
     [ReleasedInterface]
     [VersionHint("3.5.7.0")]
-    public interface IScriptObject6 : IScriptObject5, IScriptObject4, IScriptObject3, IScriptObject2, IScriptObject, IScriptTreeObject, Core.Object.IBaseObject<IScriptObject>, IEquatable<IScriptObject>, IEquatable<IExtendedObject<IScriptObject>>
+    public interface IScriptObject6 : IScriptObject5, IScriptObject4, IScriptObject3, IScriptObject2, IScriptObject, IScriptTreeObject, IBaseObject<IScriptObject>, IEquatable<IScriptObject>, IEquatable<IExtendedObject<IScriptObject>>
     {
         /// <summary>
         /// the build properties of this object

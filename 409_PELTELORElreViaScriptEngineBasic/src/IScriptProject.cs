@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
     /// this one, so its members must keep their signatures for existing scripts.
     /// </summary>
     [ReleasedInterface]
-    public interface IScriptProject : IScriptTreeObject, Core.Object.IBaseObject<IScriptProject>, IEquatable<IScriptProject>, IEquatable<IExtendedObject<IScriptProject>>
+    public interface IScriptProject : IScriptTreeObject, IBaseObject<IScriptProject>, IEquatable<IScriptProject>, IEquatable<IExtendedObject<IScriptProject>>
     {
         /// <summary>
         /// close open project

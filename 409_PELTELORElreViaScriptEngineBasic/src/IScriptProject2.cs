@@ -11,7 +11,7 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
     /// </summary>
     [ReleasedInterface]
     [VersionHint("3.4.4.0")]
-    public interface IScriptProject2 : IScriptProject, IScriptTreeObject, Core.Object.IBaseObject<IScriptProject>, System.IEquatable<IScriptProject>, System.IEquatable<IExtendedObject<IScriptProject>>
+    public interface IScriptProject2 : IScriptProject, IScriptTreeObject, IBaseObject<IScriptProject>, System.IEquatable<IScriptProject>, System.IEquatable<IExtendedObject<IScriptProject>>
     {
         /// <summary>
         /// export a subtree of project as IEC XML

@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
     /// </summary>
     [ReleasedInterface]
     [VersionHint("3.4.1.10")]
-    public interface IScriptProject3 : IScriptProject2, IScriptProject, IScriptTreeObject, Core.Object.IBaseObject<IScriptProject>, IEquatable<IScriptProject>, IEquatable<IExtendedObject<IScriptProject>>
+    public interface IScriptProject3 : IScriptProject2, IScriptProject, IScriptTreeObject, IBaseObject<IScriptProject>, IEquatable<IScriptProject>, IEquatable<IExtendedObject<IScriptProject>>
     {
         /// <summary>
         /// log open project into userAdmin with the given credentials

@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
     /// </summary>
     [ReleasedInterface]
     [VersionHint("3.5.1.0")]
-    public interface IScriptProject4 : IScriptProject3, IScriptProject2, IScriptProject, IScriptTreeObject, Core.Object.IBaseObject<IScriptProject>, IEquatable<IScriptProject>, IEquatable<IExtendedObject<IScriptProject>>
+    public interface IScriptProject4 : IScriptProject3, IScriptProject2, IScriptProject, IScriptTreeObject, IBaseObject<IScriptProject>, IEquatable<IScriptProject>, IEquatable<IExtendedObject<IScriptProject>>
     {
         /// <summary>
         /// the user management of this object

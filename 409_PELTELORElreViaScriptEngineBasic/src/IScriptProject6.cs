@@ -6,7 +6,7 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
     /// interface for <see cref="IScriptProject5"/> with more recent functionality
     /// </summary>
     [ReleasedInterface]
-    public interface IScriptProject6 : IScriptProject5, IScriptProject4, IScriptProject3, IScriptProject2, IScriptProject, IScriptTreeObject, Core.Object.IBaseObject<IScriptProject>, IEquatable<IScriptProject>, IEquatable<IExtendedObject<IScriptProject>>
+    public interface IScriptProject6 : IScriptProject5, IScriptProject4, IScriptProject3, IScriptProject2, IScriptProject, IScriptTreeObject, IBaseObject<IScriptProject>, IEquatable<IScriptProject>, IEquatable<IExtendedObject<IScriptProject>>
     {
         /// <summary>
         /// Create a folder in the project. This works within device trees as well.

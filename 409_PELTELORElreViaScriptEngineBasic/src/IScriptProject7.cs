@@ -8,7 +8,7 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
     /// interface for <see cref="IScriptProject6"/>, with support for export of plain text declarations
     /// </summary>
     [ReleasedInterface]
-    public interface IScriptProject7 : IScriptProject6, IScriptProject5, IScriptProject4, IScriptProject3, IScriptProject2, IScriptProject, IScriptTreeObject, Core.Object.IBaseObject<IScriptProject>, System.IEquatable<IScriptProject>, System.IEquatable<IExtendedObject<IScriptProject>>
+    public interface IScriptProject7 : IScriptProject6, IScriptProject5, IScriptProject4, IScriptProject3, IScriptProject2, IScriptProject, IScriptTreeObject, IBaseObject<IScriptProject>, System.IEquatable<IScriptProject>, System.IEquatable<IExtendedObject<IScriptProject>>
     {
         /// <summary>
         /// export a subtree of project as IEC XML

@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
     /// </summary>
     [ReleasedInterface]
     [VersionHint("3.5.5.0")]
-    public interface IScriptProject9 : IScriptProject8, IScriptProject7, IScriptProject6, IScriptProject5, IScriptProject4, IScriptProject3, IScriptProject2, IScriptProject, IScriptTreeObject, Core.Object.IBaseObject<IScriptProject>, System.IEquatable<IScriptProject>, System.IEquatable<IExtendedObject<IScriptProject>>
+    public interface IScriptProject9 : IScriptProject8, IScriptProject7, IScriptProject6, IScriptProject5, IScriptProject4, IScriptProject3, IScriptProject2, IScriptProject, IScriptTreeObject, IBaseObject<IScriptProject>, System.IEquatable<IScriptProject>, System.IEquatable<IExtendedObject<IScriptProject>>
     {
         /// <summary>
         /// save archive as ZIP file
@@ -22,7 +22,7 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
         /// <summary>
         /// export documentation
         /// </summary>
-        string export_doc([Optional]string path, [Optional]string ext_path, Formatting formatting = Formatting.Standard);
+        string export_doc([Optional]string path, [Optional]string ext_path, Formatting formatting = Formatting.None);
 
 
         #region IScriptObject5

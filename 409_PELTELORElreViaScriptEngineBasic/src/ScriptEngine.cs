@@ -199,7 +199,7 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
         /// <since>3.5.8.0</since>
         IExtendedObject<IScriptProject> open(string path, string encryption_password = null, 
                 string session_user = null, string session_password = null, bool primary = true,
-                VersionUpdateFlags update_flags = VersionUpdateFlags.Requested,
+                VersionUpdateFlags update_flags = VersionUpdateFlags.Regular,
                 bool allow_readonly = false);
         
         /// <summary>
@@ -209,7 +209,7 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
         IExtendedObject<IScriptProject> open_archive(string archivefile, 
                 string projectpath, bool overwrite = false, string encryption_password = null, 
                 string session_user = null, string session_password = null, 
-                VersionUpdateFlags update_flags = VersionUpdateFlags.Requested);
+                VersionUpdateFlags update_flags = VersionUpdateFlags.Regular);
     }
     
     /// <summary>

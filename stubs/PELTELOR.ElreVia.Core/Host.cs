@@ -120,7 +120,9 @@ namespace PELTELOR.ElreVia.Core.Messages
       [ReleasedEnumMember]
       StructureError,
       [ReleasedEnumMember]
-      Abort
+      Abort,
+      [ReleasedEnumMember]
+      All
    }
 }
 

@@ -86,7 +86,7 @@ namespace ApplicationLoader.Tests
 
                 var download = Assert.IsType<DownloadControl>(main.Wizard.CurrentControl);
                 var watch = System.Diagnostics.Stopwatch.StartNew();
-                while (!download.Messages.Any(m => m == Texts.Error_Unknown || m == Texts.Info_ApplicationDownload_Success) && watch.ElapsedMilliseconds < 10000)
+                while (!Snapshot(download).Any(m => m == Texts.Error_Unknown || m == Texts.Info_ApplicationDownload_Success) && watch.ElapsedMilliseconds < 10000)
                 {
                     System.Windows.Forms.Application.DoEvents();
                     System.Threading.Thread.Sleep(10);
@@ -96,6 +96,16 @@ namespace ApplicationLoader.Tests
                 // own check, for the try device's family ships no download strategy for bin files.
                 Assert.True(download.ErrorDuringDownload);
                 Assert.Equal(new[] { "The device has no strategy to download a program bin file.", Texts.Error_Unknown }, download.Messages);
+            }
+        }
+
+        // The transfer thread adds messages while the test polls them; a read that meets an add is tried again.
+        private static string[] Snapshot(DownloadControl download)
+        {
+            while (true)
+            {
+                try { return download.Messages.ToArray(); }
+                catch (System.InvalidOperationException) { }
             }
         }
     }

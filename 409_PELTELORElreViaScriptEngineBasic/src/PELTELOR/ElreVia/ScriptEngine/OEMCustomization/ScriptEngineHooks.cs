@@ -21,6 +21,6 @@ namespace PELTELOR.ElreVia.ScriptEngine.OEMCustomization {
     /// Constrained to IBaseObject&lt;T&gt; to match CustomizeCreateExtendedObject.
     /// </summary>
     [ReleasedDelegate]
-    public delegate PELTELOR.ElreVia.Core.IExtendedObject<T> ExtendedObjectCreator<T>(T baseObject) where T : IBaseObject<T>;
+    public delegate IExtendedObject<T> ExtendedObjectCreator<T>(T baseObject) where T : IBaseObject<T>;
 
 }
