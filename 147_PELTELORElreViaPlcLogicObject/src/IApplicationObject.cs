@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
 	[ReleasedInterface]
 	public interface IApplicationObject : IObject
 	{
+		// The device the application belongs to (630's utilities read it from any application object).
+		System.Guid DeviceGuid { get; }
 	}
 }

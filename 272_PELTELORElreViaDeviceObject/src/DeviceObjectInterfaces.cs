@@ -68,6 +68,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IDriverInfo5 : IDriverInfo4
 	{
+		System.Guid BusCycleTaskGuid { get; set; }
 	}
 
 	[ReleasedInterface]
@@ -106,12 +107,20 @@ namespace PELTELOR.ElreVia.DeviceObject
 	public interface IIoModuleIterator
 	{
 		IIoModule Current { get; }
+
+		bool MoveToFirstChild();
+
+		bool MoveToNextSibling();
+
+		bool MoveToParent();
 	}
 
 	/// <summary>A module of the I/O tree, as the module iterator hands it out.</summary>
 	[ReleasedInterface]
 	public interface IIoModule
 	{
+		bool IsConnector { get; }
+
 		IIoModuleEditorHelper CreateEditorHelper();
 	}
 

@@ -1,9 +1,9 @@
 using System;
 using System.Xml.XPath;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace Lanrovel.PlcDesigner.Utilities.Plugin
 {
@@ -43,7 +43,7 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
             return this.ReadDevDescCustomItemsPlc(plcDevObj);
         }
 
-        public Contracts.IDevDescCustomItemsPlc ReadDevDescCustomItemsPlc(_3S.ElreVia.DeviceObject.IDeviceObject devObj)
+        public Contracts.IDevDescCustomItemsPlc ReadDevDescCustomItemsPlc(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObj)
         {
             DevDescCustomItemsPlc plcDevDescCustomItems = new DevDescCustomItemsPlc();
             plcDevDescCustomItems.Read(devObj);

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace Lanrovel.PlcDesigner.Utilities.Plugin
 {
@@ -88,9 +88,9 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
                 {
                     // Requester connectors point up toward the parent, so only the device's own
                     // outgoing connectors are searched.
-                    if (con.ConnectorRole != ConnectorRole.ConnectorRequester)
+                    if (con.ConnectorRole != ConnectorRole.Child)
                     {
-                        IIoModuleIterator iterator = (_3S.ElreVia.DeviceObject.IIoModuleIterator)con.CreateModuleIterator();
+                        IIoModuleIterator iterator = (PELTELOR.ElreVia.DeviceObject.IIoModuleIterator)con.CreateModuleIterator();
                         //Search from the child node of the iterator mod.
                         GetSubModulesRecurcive(iterator, deviceIdentificationType, false, retVal);
                     }
@@ -112,7 +112,7 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
         private bool GetSubModulesRecurcive(IIoModuleIterator iterator, int moduleType, bool isChild, List<Contracts.IDeviceListEntry> subModules)
         {
             //Current node of iterator.
-            IIoModuleReference mod = iterator.Current;
+            IIoModule mod = iterator.Current;
             IConnector conNext = null;
             DeviceListEntry device;
 
@@ -139,7 +139,7 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
             if (conNext != null)
             {
                 //Create a new list entry.
-                if (conNext.ModuleType == moduleType && conNext.ConnectorRole == ConnectorRole.ConnectorRequester)
+                if (conNext.ModuleType == moduleType && conNext.ConnectorRole == ConnectorRole.Child)
                 {
                     device = new DeviceListEntry(isChild, conNext.GetDeviceObject());
                     subModules.Add(device);
@@ -272,7 +272,7 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
         public bool FindConnector(IIoModuleIterator iterator, int moduleType, List<IConnector5> connectors)
         {
             //Current node of iterator.
-            IIoModuleReference mod = iterator.Current;
+            IIoModule mod = iterator.Current;
             IConnector conNext = null;
 
             //Get adressed connector
@@ -373,7 +373,7 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
         private bool FindDevices(IIoModuleIterator iterator, int deviceType, List<IDeviceObject> devices)
         {
             //Current node of iterator.
-            IIoModuleReference mod = iterator.Current;
+            IIoModule mod = iterator.Current;
             IConnector conNext = null;
 
             //Get adressed connector

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace Lanrovel.PlcDesigner.Utilities.Plugin
 {
@@ -55,7 +55,7 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
             // only be found through a continuous chain of connectors.
             while (iterator.MoveToParent())
             {
-                IIoModuleReference mod = iterator.Current;
+                IIoModule mod = iterator.Current;
                 bool bIsConnector = mod.IsConnector;
                 if (bIsConnector)
                 {
@@ -65,7 +65,7 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
 
                         // Only list-role connectors (the parent side of a bus) of a CAN, PROFIBUS
                         // or EtherCAT master qualify.
-                        if (conMaster != null && conMaster != null && conMaster.ConnectorRole == ConnectorRole.ConnectorList)
+                        if (conMaster != null && conMaster != null && conMaster.ConnectorRole == ConnectorRole.Parent)
                         {
                             if (conMaster.ModuleType == APEnvironment.LanrovelUtilities.DeviceTypeNumbers.CanMaster ||
                                 conMaster.ModuleType == APEnvironment.LanrovelUtilities.DeviceTypeNumbers.ProfiBusMaster ||

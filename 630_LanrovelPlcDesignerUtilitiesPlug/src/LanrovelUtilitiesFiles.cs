@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using Lanrovel.PlcDesigner.Utilities.Plugin.Module;
+using PELTELOR.ElreVia.Core;
+using Lanrovel.PlcDesigner.Common;
 
 namespace Lanrovel.PlcDesigner.Utilities.Plugin
 {
@@ -57,10 +58,10 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
                     catch
                     {
                         // Get compiler message category to add error message
-                        _3S.ElreVia.Core.Messages.IMessageCategory compilerCategory = APEnvironment.LanrovelUtilities.Messages.GetMessageCompilerCategory();
+                        PELTELOR.ElreVia.Core.Messages.IMessageCategory compilerCategory = APEnvironment.LanrovelUtilities.Messages.GetMessageCompilerCategory();
 
                         // Prepare message with failed file path
-                        LanrovelCompilerMessage message = new LanrovelCompilerMessage(string.Format(Lanrovel.PlcDesigner.Utilities.Plugin.Properties.Resources.FileDeleteError, fileName), _3S.ElreVia.Core.Messages.Severity.Error);
+                        LanrovelCompilerMessage message = new LanrovelCompilerMessage(string.Format(Lanrovel.PlcDesigner.Utilities.Plugin.Properties.Resources.FileDeleteError, fileName), PELTELOR.ElreVia.Core.Messages.Severity.Error);
 
                         // Fire compiler message
                         APEnvironment.MessageStorage.AddMessage(compilerCategory, message);

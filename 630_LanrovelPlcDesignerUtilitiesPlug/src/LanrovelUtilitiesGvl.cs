@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.VarDeclObject;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
 
 namespace Lanrovel.PlcDesigner.Utilities.Plugin

@@ -1,4 +1,5 @@
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Messages;
+using Lanrovel.PlcDesigner.Common;
 using System.Linq;
 
 namespace Lanrovel.PlcDesigner.Utilities.Plugin

@@ -1,8 +1,8 @@
 using System;
-using _3S.ElreVia;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
 
 namespace Lanrovel.PlcDesigner.Utilities.Plugin

@@ -1,17 +1,17 @@
 using System;
 using System.Globalization;
 using System.Text;
-using _3S.ElreVia;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using System.IO;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceIdentification;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Commands;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceIdentification;
+using PELTELOR.ElreVia.Core.Online;
+//using PELTELOR.ElreVia.Commands;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
 
 namespace Lanrovel.PlcDesigner.Utilities.Plugin
@@ -98,15 +98,15 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
 
                     switch (downloadProgress)
                     {
-                        case DownloadProgress.Connecting:
+                        case DownloadProgress.Initialize:
                             progressCallback.TaskProgress(strProgressText, 0);
                             break;
-                        case DownloadProgress.TransferingFile:
+                        case DownloadProgress.Download:
                             // The progress value is cast to int and wraps for transfers over
                             // int.MaxValue bytes.
                             progressCallback.TaskProgress(strProgressText, (int)lngBytesTransferred);
                             break;
-                        case DownloadProgress.CreatingFile:
+                        case DownloadProgress.Finish:
                             progressCallback.TaskProgress(strProgressText, (int)lngTotalBytesToTransfer);
                             break;
                     }

@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace Lanrovel.PlcDesigner.Utilities.Plugin
 {
@@ -11,7 +11,7 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
         /// <summary>
         /// Errors are shown in the message service rather than thrown.
         /// </summary>
-        public void AddProperty(_3S.ElreVia.Core.Objects.IMetaObject metaObject, _3S.ElreVia.Core.Objects.IObjectProperty property)
+        public void AddProperty(PELTELOR.ElreVia.Core.Objects.IMetaObject metaObject, PELTELOR.ElreVia.Core.Objects.IObjectProperty property)
         {
             if (metaObject == null || property == null)
                 return;
@@ -37,7 +37,7 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
             }
         }
 
-        public bool HasProperty(_3S.ElreVia.Core.Objects.IMetaObject metaObject, Type propertyType)
+        public bool HasProperty(PELTELOR.ElreVia.Core.Objects.IMetaObject metaObject, Type propertyType)
         {
             // True if any property is of propertyType or derives from it. A null metaObject or
             // type throws.
@@ -52,7 +52,7 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
         /// <summary>
         /// Returns the first property assignable to propertyType, or null if none is found.
         /// </summary>
-        public IObjectProperty GetProperty(_3S.ElreVia.Core.Objects.IMetaObject metaObject, Type propertyType)
+        public IObjectProperty GetProperty(PELTELOR.ElreVia.Core.Objects.IMetaObject metaObject, Type propertyType)
         {
             foreach (IObjectProperty ioboProperty in metaObject.Properties)
             {
@@ -66,16 +66,16 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
         /// Compares value names exactly and case-sensitively. Returns null when the name is absent,
         /// which cannot be told apart from a stored null value.
         /// </summary>
-        public object GetPropertyValueByName(_3S.ElreVia.Core.Objects.IObjectProperty property, string searchedProperty)
+        public object GetPropertyValueByName(PELTELOR.ElreVia.Core.Objects.IObjectProperty property, string searchedProperty)
         {
             // Search for value of string
-            string[] SerializableValueNames = property.SerializableValueNames;
+            string[] SerializableValueNames = ((IArchivable)property).SerializableValueNames;
             foreach (string SerializableValue in SerializableValueNames)
             {
                 // property found, return its value
                 if (SerializableValue == searchedProperty)
                 {
-                    return property.GetSerializableValue(SerializableValue);
+                    return ((IArchivable)property).GetSerializableValue(SerializableValue);
                 }
             }
             return null;

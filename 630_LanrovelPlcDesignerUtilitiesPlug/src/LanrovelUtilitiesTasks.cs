@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.TaskConfig;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
 
 namespace Lanrovel.PlcDesigner.Utilities.Plugin
@@ -75,7 +75,7 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
                 // parent connector.
                 IIoModuleIterator moduleIterator = connector.CreateModuleIterator();
                 moduleIterator.MoveToParent();
-                IIoModuleReference current = moduleIterator.Current;
+                IIoModule current = moduleIterator.Current;
                 if (current.IsConnector)
                 {
                     // Cleared first so that a failed lookup in the editor helper ends the loop
@@ -220,6 +220,26 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
                     APEnvironment.ObjectMgr.SetObject(plcMetaObject, success, null);
             }
             return success;
+        }
+
+        /// <summary>
+        /// Gets the task with the highest priority (the lowest priority number) of a project; the first
+        /// task found wins among equal ones. Tasks whose priority is no number are skipped.
+        /// </summary>
+        public ITaskObject GetHighestPriorityTask(IProject project)
+        {
+            ITaskObject highest = null;
+            int highestPriority = int.MaxValue;
+            foreach (IMetaObjectStub taskStub in APEnvironment.ObjectManagerUtilities.GetAllMetaObjectStubs(project.Handle, typeof(ITaskObject)))
+            {
+                ITaskObject task = APEnvironment.ObjectMgr.GetObjectToRead(project.Handle, taskStub.ObjectGuid).Object as ITaskObject;
+                if (task != null && int.TryParse(task.Priority, out int priority) && priority < highestPriority)
+                {
+                    highest = task;
+                    highestPriority = priority;
+                }
+            }
+            return highest;
         }
 
         /// <summary>

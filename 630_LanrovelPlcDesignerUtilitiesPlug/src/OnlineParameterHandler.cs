@@ -1,7 +1,7 @@
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 using System;
 using System.Collections.Generic;
 
@@ -98,7 +98,7 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
             {
                 foreach(IOnlineVarRef ovr in onlineVarRefs)
                 {
-                    if(ovr.State != VarRefState.Suspended)
+                    if(ovr.State != VarRefState.Suspend)
                     {
                         ovr.SuspendMonitoring();
                     }
@@ -115,7 +115,7 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
             {
                 foreach(IOnlineVarRef ovr in onlineVarRefs)
                 {
-                    if(ovr.State == VarRefState.Suspended)
+                    if(ovr.State == VarRefState.Suspend)
                     {
                         ovr.ResumeMonitoring();
                     }
@@ -168,7 +168,7 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
                             IOnlineDevice2 device2 = this.onlineDevice as IOnlineDevice2;
                             // Only a reference in Ok state is written; a suspended or bad one
                             // makes the write fail.
-                            if(ovr.State != VarRefState.Ok)
+                            if(ovr.State != VarRefState.Good)
                             {
                                 return false;
                             }
@@ -297,7 +297,7 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
         private void onlineRef_Changed(IOnlineVarRef varRef)
         {
             // Ok with a null value is ignored; states other than Ok and Bad are not reported.
-            if(varRef.State == VarRefState.Ok && varRef.Value != null)
+            if(varRef.State == VarRefState.Good && varRef.Value != null)
             {
                 parameterHost.OnlineValueReceived((long)((IOnlineVarRef2)varRef).Tag, varRef.Value, varRef);
             }

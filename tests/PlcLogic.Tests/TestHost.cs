@@ -46,6 +46,7 @@ namespace PlcLogic.Tests
    {
       public IMetaObject MetaObject { get; set; }
       public IUniqueIdGenerator UniqueIdGenerator => null;
+      public Guid DeviceGuid { get; set; }
       public string GetContentString(ref long nPosition, ref int nLength, bool bWord) => string.Empty;
    }
 }
