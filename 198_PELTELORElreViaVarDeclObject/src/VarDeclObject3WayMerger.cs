@@ -48,7 +48,7 @@ namespace PELTELOR.ElreVia.VarDeclObject
 			
 			// Respond to CancelledWithConflicts if the destination text has changed only!
 			//
-			if (nMergeRes != MergeResult.CancelledWithConflicts )
+			if (nMergeRes != MergeResult.Conflict )
 			{
 				((ITextVarDeclObject)destinationObject).TextDocument.Text = stDestinationDecl;
 			}
@@ -75,7 +75,7 @@ namespace PELTELOR.ElreVia.VarDeclObject
 
 			// Respond to CancelledWithConflicts if the destination text has changed only!
 			//
-			if (nMergeRes != MergeResult.CancelledWithConflicts)
+			if (nMergeRes != MergeResult.Conflict)
 			{
 				((ITextVarDeclObject)destinationObject).TextDocument.Text = stDestinationDecl;
 			}

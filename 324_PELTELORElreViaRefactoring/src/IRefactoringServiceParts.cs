@@ -41,6 +41,8 @@ namespace PELTELOR.ElreVia.Refactoring
         ICrossRefCollection CreateCrossRefCollection(IEnumerable<ICrossReferenceNode> nodes, IRefactoringOperation operation);
         bool FindExternalRefactoringSupporterFor(Type operation, Type objectType, Type[] embeddedTypes, out ISupportExternalRefactoring supporter);
         bool FindExternalRefactoringSupporterFor(Type operation, Type embeddedObjectType, out ISupportEmbeddedExternalRefactoring supporter);
+        bool CheckRefactoringSupportForEmbeddedObjects(Type operation, PELTELOR.ElreVia.Core.Objects.IEmbeddedObject[] embeddedObjects);
+        bool PerformRefactoringForEmbeddedObjects(RefactoringExecutionPerformerEventArgs refactoringEvent, ICrossRefCollection crossReferences, PELTELOR.ElreVia.Core.Objects.IEmbeddedObject[] embeddedObjects);
     }
 
     /// <summary>

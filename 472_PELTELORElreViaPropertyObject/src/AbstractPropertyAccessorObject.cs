@@ -156,7 +156,7 @@ namespace PELTELOR.ElreVia.PropertyObject
 
         /// <summary>
         /// Checks if the name is a valid POU name, i.e. a
-        /// <see cref="TokenType.Identifier"/>.
+        /// <see cref="TokenType.Ident"/>.
         /// </summary>
         /// <param name="stName"></param>
         /// <returns></returns>
@@ -167,7 +167,7 @@ namespace PELTELOR.ElreVia.PropertyObject
 
         /// <summary>
         /// Checks if the name is a valid POU name, i.e. a
-        /// <see cref="TokenType.Identifier"/>.
+        /// <see cref="TokenType.Ident"/>.
         /// </summary>
         /// <param name="stText"></param>
         /// <returns></returns>
@@ -178,7 +178,7 @@ namespace PELTELOR.ElreVia.PropertyObject
             IScanner scanner = ((ILanguageModelManager21)APEnvironment.LanguageModelMgr).CreateScanner(stText, true, true, true, true);
             Debug.Assert(scanner != null);
             IToken token;
-            return scanner.Match(TokenType.Identifier, true, out token) > 0;
+            return scanner.Match(TokenType.Ident, true, out token) > 0;
         }
 
         /// <summary>
@@ -324,7 +324,7 @@ namespace PELTELOR.ElreVia.PropertyObject
                 IScanner scanner = ((ILanguageModelManager21)APEnvironment.LanguageModelMgr).CreateScanner(stInputVariableSnippet, true, false, true, false);
                 string stIdentifier = null;
                 IToken token = null;
-                for (TokenType retToken = scanner.GetNext(out token); retToken != TokenType.EOF; retToken = scanner.GetNext(out token))
+                for (TokenType retToken = scanner.GetNext(out token); retToken != TokenType.EndOfFile; retToken = scanner.GetNext(out token))
                 {
                     stIdentifier = scanner.GetTokenText(token);
                     if(retToken == TokenType.Comment)
@@ -353,7 +353,7 @@ namespace PELTELOR.ElreVia.PropertyObject
             // A reference type is spelled out with its base type, because the compiled type's own
             // text is not used for references.
             if ((type != null) && 
-                (type.Class == TypeClass.Reference))
+                (type.Class == TypeClass.T_REFERENCE))
                 stType = "REFERENCE TO " + type.BaseType.ToString();
             string stVarInput = ((ILanguageModelSnippetProvider)Interface).GetDeclarationSnippet();
 
@@ -373,7 +373,7 @@ namespace PELTELOR.ElreVia.PropertyObject
                 // are allowed, so everything from there on stays in the declaration; before that
                 // cut-off, pointer or reference operators are recorded as the return-type prefix
                 // and removed.
-                for (TokenType retToken = scanner.GetNext(out token); retToken != TokenType.EOF && doBreak == false; retToken = scanner.GetNext(out token))
+                for (TokenType retToken = scanner.GetNext(out token); retToken != TokenType.EndOfFile && doBreak == false; retToken = scanner.GetNext(out token))
                 {
                     notDeletedDown = scanner.GetTokenText(token);
                     bool doDelete = true;
@@ -707,7 +707,7 @@ namespace PELTELOR.ElreVia.PropertyObject
         /// </summary>
         [DefaultSerialization("UniqueIdGenerator")]
         [StorageVersion("3.3.0.0")]
-        [DefaultDuplication(DuplicationMethod.NoDuplication)]
+        [DefaultDuplication(DuplicationMethod.Never)]
         private string UniqueIdGeneratorString
         {
             get { return _idGen.StoreToString(); }

@@ -266,7 +266,7 @@ namespace PELTELOR.ElreVia.PropertyObject
 				TokenType tokenType = scanner.GetNext(out token);
 				// The scan stops at the first Abstract operator or at the end of the declaration;
 				// other operators are skipped.
-				while (tokenType != TokenType.Eof && !bAbstract)
+				while (tokenType != TokenType.EndOfFile && !bAbstract)
 				{
 					if (tokenType == TokenType.Operator)
 					{
@@ -669,7 +669,7 @@ namespace PELTELOR.ElreVia.PropertyObject
 												// function block; a program, or any parse failure,
 												// falls through to the interface check below and
 												// then to false.
-												return Operator.FunctionBlockType == signature.POUType;
+												return Operator.function_block == signature.POUType;
 											}
 										}
 									}

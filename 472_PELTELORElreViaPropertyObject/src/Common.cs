@@ -161,7 +161,7 @@ namespace PELTELOR.ElreVia.PropertyObject
 				// comparisons below.
 				Operator firstOp = 0;
 
-				while (scanner.GetNext(out aToken) != TokenType.Eof)
+				while (scanner.GetNext(out aToken) != TokenType.EndOfFile)
 				{
 					if (aToken.Type == TokenType.Operator)
 					{
@@ -171,7 +171,7 @@ namespace PELTELOR.ElreVia.PropertyObject
 
 				}
 
-				return firstOp == Operator.ProgramType || firstOp == Operator.FunctionBlockType;
+				return firstOp == Operator.Program || firstOp == Operator.function_block;
 			}
 
 			return false;

@@ -111,7 +111,7 @@ namespace PELTELOR.ElreVia.PropertyObject
             string propertyType = t == null ? "INT" : t.ToString();
             // For a reference type the text is rebuilt from the base type with the "REFERENCE TO "
             // prefix, instead of using the type's own string form.
-            if (t != null && t.Class == TypeClass.Reference)
+            if (t != null && t.Class == TypeClass.T_REFERENCE)
             {
                 propertyType = "REFERENCE TO " + t.BaseType.ToString();
             }

@@ -35,7 +35,7 @@ namespace PELTELOR.ElreVia.PropertyObject
 		{
 			get
 			{
-				return APEnvironment.OptionStorage.GetRootKey(OptionRoot.CurrentAppUser).CreateSubKey(SUB_KEY);
+				return APEnvironment.OptionStorage.GetRootKey(OptionRoot.User).CreateSubKey(SUB_KEY);
 			}
 		}
 
@@ -43,7 +43,7 @@ namespace PELTELOR.ElreVia.PropertyObject
 		{
 			get
 			{
-				return APEnvironment.OptionStorage.GetRootKey(OptionRoot.CurrentAppUser).CreateSubKey(SUB_KEY_POU);
+				return APEnvironment.OptionStorage.GetRootKey(OptionRoot.User).CreateSubKey(SUB_KEY_POU);
 			}
 		}
 	}

@@ -41,6 +41,17 @@ namespace PELTELOR.ElreVia.PropertyObject
             }
         }
 
+        /// <summary>
+        /// The body of the accessor for the language model: the implementation's snippet, or null
+        /// without an implementation.
+        /// </summary>
+        public override string GetLanguageModelImplementation()
+        {
+            if (Implementation == null)
+                return null;
+            return ((ILanguageModelSnippetProvider)Implementation).GetImplementationSnippet();
+        }
+
         #endregion
 
         #region EmbeddedObjects

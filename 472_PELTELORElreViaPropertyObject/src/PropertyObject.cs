@@ -64,16 +64,16 @@ namespace PELTELOR.ElreVia.PropertyObject
         IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(_interface.GetDeclarationSnippet(), false, false, false, false);
         IToken token;
         // The type is read only after "PROPERTY [modifier] Name :"; any other shape returns null.
-        if (scanner.GetNext(out token) == TokenType.OPERATOR && scanner.GetOperator(token) == Operator.PROPERTY)
+        if (scanner.GetNext(out token) == TokenType.Operator && scanner.GetOperator(token) == Operator.Property)
         {
           // Access and ABSTRACT/FINAL modifiers are recognized only from 3.4.4; on older compilers
           // a modifier makes the identifier check below fail.
           if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 4))
           {
-            if (scanner.GetNext(out token) == TokenType.OPERATOR && (scanner.GetOperator(token) == Operator.PUBLIC 
-                                                              ||     scanner.GetOperator(token) == Operator.PRIVATE
-                                                              ||     scanner.GetOperator(token) == Operator.PROTECTED
-                                                              ||     scanner.GetOperator(token) == Operator.INTERNAL))
+            if (scanner.GetNext(out token) == TokenType.Operator && (scanner.GetOperator(token) == Operator.Public 
+                                                              ||     scanner.GetOperator(token) == Operator.Private
+                                                              ||     scanner.GetOperator(token) == Operator.Protected
+                                                              ||     scanner.GetOperator(token) == Operator.Internal))
             {
               stAccessModifier = scanner.GetTokenText(token);
             }
@@ -85,7 +85,7 @@ namespace PELTELOR.ElreVia.PropertyObject
 
             if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 13))
             {
-              if (scanner.GetNext(out token) == TokenType.OPERATOR && (scanner.GetOperator(token) == Operator.ABSTRACT || scanner.GetOperator(token) == Operator.FINAL))
+              if (scanner.GetNext(out token) == TokenType.Operator && (scanner.GetOperator(token) == Operator.Abstract || scanner.GetOperator(token) == Operator.Final))
               {
                 stAccessModifier = stAccessModifier + " " + scanner.GetTokenText(token);
               }
@@ -96,7 +96,7 @@ namespace PELTELOR.ElreVia.PropertyObject
             }
             else
             {
-              if (scanner.GetNext(out token) == TokenType.OPERATOR && scanner.GetOperator(token) == Operator.ABSTRACT)
+              if (scanner.GetNext(out token) == TokenType.Operator && scanner.GetOperator(token) == Operator.Abstract)
               {
                 stAccessModifier = stAccessModifier + " " + scanner.GetTokenText(token);
               }
@@ -107,7 +107,7 @@ namespace PELTELOR.ElreVia.PropertyObject
             }
           }
 
-          if (scanner.GetNext(out token) == TokenType.IDENTIFIER && scanner.GetNext(out token) == TokenType.OPERATOR && scanner.GetOperator(token) == Operator.COLON)
+          if (scanner.GetNext(out token) == TokenType.Ident && scanner.GetNext(out token) == TokenType.Operator && scanner.GetOperator(token) == Operator.Colon)
           {
             return APEnvironment.LanguageModelMgr.CreateParser(scanner).ParseTypeDeclaration();
           }
@@ -120,7 +120,7 @@ namespace PELTELOR.ElreVia.PropertyObject
 
     [StorageVersion("3.3.0.0")]
     [DefaultSerialization("Interface")]
-		[DefaultDuplication(DuplicationMethod.Reference)]
+		[DefaultDuplication(DuplicationMethod.ReferenceCopy)]
 
     public IVarDeclObject Interface
 		{
@@ -167,7 +167,7 @@ namespace PELTELOR.ElreVia.PropertyObject
       IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(stText, true, true, true, true);
       System.Diagnostics.Debug.Assert(scanner != null);
       IToken token;
-      return scanner.Match(TokenType.IDENTIFIER, true, out token) > 0;
+      return scanner.Match(TokenType.Ident, true, out token) > 0;
     }
 
     public void HandleRenamed()
@@ -196,7 +196,7 @@ namespace PELTELOR.ElreVia.PropertyObject
     }
     #endregion
 
-    [DefaultDuplication(DuplicationMethod.New)]
+    [DefaultDuplication(DuplicationMethod.NewId)]
     [DefaultSerialization("UniqueIdGenerator")]
     [StorageVersion("3.3.0.0")]
     private String UniqueIdGeneratorString
@@ -436,11 +436,11 @@ namespace PELTELOR.ElreVia.PropertyObject
       // Compilers before 3.4 only do a text search: the part before PROPERTY is lower-cased and
       // stripped of spaces, so "{attribute 'monitoring' := 'variable'}" is found with any spacing
       // or case.
-      if (!APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4))
+      if (!APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 0, 0))
       {
         IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(stDecl, false, false, false, false);
         IToken token;
-        if (scanner.GetNext(out token) == TokenType.OPERATOR && scanner.GetOperator(token) == Operator.PROPERTY)
+        if (scanner.GetNext(out token) == TokenType.Operator && scanner.GetOperator(token) == Operator.Property)
         {
           string stAttr = stDecl.Substring(0, token.SourceOffset);
           stAttr = stAttr.Replace(" ","");
@@ -466,7 +466,7 @@ namespace PELTELOR.ElreVia.PropertyObject
       {
         IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(stDecl, false, false, true, false);
         IToken token;
-        while (scanner.GetNext(out token) == TokenType.PRAGMA)
+        while (scanner.GetNext(out token) == TokenType.Pragma)
         {
           String stPragmaText = scanner.GetPragma(token);
           IScanner scanner2 = APEnvironment.LanguageModelMgr.CreateScanner(stPragmaText, false, false, false, false);
@@ -474,17 +474,17 @@ namespace PELTELOR.ElreVia.PropertyObject
           // From 3.4.4 the word "attribute" must match case-sensitively; earlier versions ignore
           // case.
           if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 4) 
-          &&  scanner2.GetNext(out token2) == TokenType.IDENTIFIER 
+          &&  scanner2.GetNext(out token2) == TokenType.Ident 
           &&  string.Compare(scanner2.GetIdentifier(token2), "attribute", false) == 0
           ||(!APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 4)
-          &&  scanner2.GetNext(out token2) == TokenType.IDENTIFIER
+          &&  scanner2.GetNext(out token2) == TokenType.Ident
           &&  string.Compare(scanner2.GetIdentifier(token2), "attribute", true) == 0))
           {
-            if (scanner2.GetNext(out token2) == TokenType.SINGLE_BYTE_STRING && scanner2.GetSingleByteString(token2) == CompileAttributes.ATTRIBUTE_MONITORING)
+            if (scanner2.GetNext(out token2) == TokenType.StrConstS && scanner2.GetSingleByteString(token2) == CompileAttributes.ATTRIBUTE_MONITORING)
             {
-              if (scanner2.GetNext(out token2) == TokenType.OPERATOR && scanner2.GetOperator(token2) == Operator.ASSIGN_VAL)
+              if (scanner2.GetNext(out token2) == TokenType.Operator && scanner2.GetOperator(token2) == Operator.Assign)
               {
-                if (scanner2.GetNext(out token2) == TokenType.SINGLE_BYTE_STRING)
+                if (scanner2.GetNext(out token2) == TokenType.StrConstS)
                 {
                   string stMonitoring = scanner2.GetSingleByteString(token2);
                   if (stMonitoring == "variable")
@@ -516,9 +516,9 @@ namespace PELTELOR.ElreVia.PropertyObject
         String stUnparsedDecl = _interface.GetDeclarationSnippet();
         IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(stUnparsedDecl, false, false, false, false);
         IToken token;
-        while (scanner.GetNext(out token) == TokenType.OPERATOR) ;
+        while (scanner.GetNext(out token) == TokenType.Operator) ;
         String result = stUnparsedDecl.Substring(token.SourceOffset);
-        if (token.Type == TokenType.IDENTIFIER)
+        if (token.Type == TokenType.Ident)
         {
           scanner.GetNext(out token);
           result = stReplaceName + " " + stUnparsedDecl.Substring(token.SourceOffset);
@@ -540,19 +540,19 @@ namespace PELTELOR.ElreVia.PropertyObject
       String stDecl = _interface.GetDeclarationSnippet();
       IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(stDecl, false, false, false, false);
       IToken token;
-      if (scanner.GetNext(out token) == TokenType.OPERATOR && scanner.GetOperator(token) == Operator.PROPERTY)
+      if (scanner.GetNext(out token) == TokenType.Operator && scanner.GetOperator(token) == Operator.Property)
       {
         stAttributes = stDecl.Substring(0, token.SourceOffset);
         int iStart = token.SourceOffset;
         
 				// iEnd marks the end of the last keyword consumed; it moves forward past an
 				// optional access modifier and an optional ABSTRACT or FINAL.
-				int iEnd = token.SourceOffset + scanner.GetOperatorText(Operator.PROPERTY).Length;
-        if (scanner.GetNext(out token) == TokenType.OPERATOR 
-        && (scanner.GetOperator(token) == Operator.PUBLIC 
-        || scanner.GetOperator(token) == Operator.PRIVATE 
-        || scanner.GetOperator(token) == Operator.PROTECTED 
-        || scanner.GetOperator(token) == Operator.INTERNAL))
+				int iEnd = token.SourceOffset + scanner.GetOperatorText(Operator.Property).Length;
+        if (scanner.GetNext(out token) == TokenType.Operator 
+        && (scanner.GetOperator(token) == Operator.Public 
+        || scanner.GetOperator(token) == Operator.Private 
+        || scanner.GetOperator(token) == Operator.Protected 
+        || scanner.GetOperator(token) == Operator.Internal))
         {
           iEnd = token.SourceOffset + scanner.GetOperatorText(scanner.GetOperator(token)).Length;
         }
@@ -562,14 +562,14 @@ namespace PELTELOR.ElreVia.PropertyObject
 
         if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 13))
         {
-          if (scanner.GetNext(out token) == TokenType.OPERATOR && (scanner.GetOperator(token) == Operator.ABSTRACT || scanner.GetOperator(token) == Operator.FINAL))
+          if (scanner.GetNext(out token) == TokenType.Operator && (scanner.GetOperator(token) == Operator.Abstract || scanner.GetOperator(token) == Operator.Final))
           {
             iEnd = token.SourceOffset + scanner.GetOperatorText(scanner.GetOperator(token)).Length;
           }
         }
         else
         {
-          if (scanner.GetNext(out token) == TokenType.OPERATOR && scanner.GetOperator(token) == Operator.ABSTRACT)
+          if (scanner.GetNext(out token) == TokenType.Operator && scanner.GetOperator(token) == Operator.Abstract)
           {
             iEnd = token.SourceOffset + scanner.GetOperatorText(scanner.GetOperator(token)).Length;
           }
@@ -579,7 +579,7 @@ namespace PELTELOR.ElreVia.PropertyObject
         // Only the identifier read last matters here: if the written name differs from the object
         // name, apart from case, the object-name attribute keeps the written name, since the
         // emitted declaration is tied to MetaObject.Name.
-        if (scanner.CurrentToken.Type == TokenType.IDENTIFIER && !scanner.GetTokenText(scanner.CurrentToken).Equals(MetaObject.Name, System.StringComparison.InvariantCultureIgnoreCase))
+        if (scanner.CurrentToken.Type == TokenType.Ident && !scanner.GetTokenText(scanner.CurrentToken).Equals(MetaObject.Name, System.StringComparison.InvariantCultureIgnoreCase))
         {
           // name attribute must be added, because content of property attribute will be modified (= MetaObject.Name)
           stAttributes = "{attribute '" + CompileAttributes.ATTRIBUTE_OBJECT_NAME + "':='" + MetaObject.Name + "'}" + stAttributes;
@@ -796,11 +796,11 @@ namespace PELTELOR.ElreVia.PropertyObject
       {
         signatureGuid = _metaObject.ParentObjectGuid;
         stDescription = _metaObject.Name;
-        return RefactoringContextType.Symbol;
+        return RefactoringContextType.Property;
       }
       signatureGuid = Guid.Empty;
       stDescription = String.Empty;
-      return RefactoringContextType.Unknown;
+      return RefactoringContextType.None;
     }
 
     #endregion

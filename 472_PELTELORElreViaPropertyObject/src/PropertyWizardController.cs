@@ -355,9 +355,9 @@ namespace PELTELOR.ElreVia.PropertyObject
                 scanner.SetPosition(token);
            
 
-            if (scanner.GetNext(out token) == TokenType.Identifier && 
+            if (scanner.GetNext(out token) == TokenType.Ident && 
                 scanner.GetNext(out token) == TokenType.Operator &&
-                scanner.GetOperator(token) == Operator.ColonOperator)
+                scanner.GetOperator(token) == Operator.Colon)
             {
                 // The return type is cut from stItf at the type's offset, with the length of the
                 // parsed type's string form. This keeps the user's own spelling of the type.

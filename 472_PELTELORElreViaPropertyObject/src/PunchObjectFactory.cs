@@ -610,11 +610,11 @@ namespace PELTELOR.ElreVia.PropertyObject
 			string declarationText = pou.Interface.GetDeclarationSnippet();
 			IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(declarationText, false, false, false, false);
 			IToken token;
-			while (scanner.GetNext(out token) != TokenType.Eof)
+			while (scanner.GetNext(out token) != TokenType.EndOfFile)
 			{
 				if (token.Type == TokenType.Operator)
 				{
-					if (scanner.GetOperator(token) == Operator.FunctionType)
+					if (scanner.GetOperator(token) == Operator.Function)
 					{
 						return false;
 					}

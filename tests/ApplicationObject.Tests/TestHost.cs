@@ -296,5 +296,11 @@ namespace ApplicationObject.Tests
       }
       void IScanner.GetDuration(IToken token, out uint nMilliseconds, out bool bOverflow) { nMilliseconds = default; bOverflow = default; throw new NotSupportedException(); }
       bool IScanner.AllowMultipleUnderlines { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+      Operator IScanner.GetOperator(IToken token) => throw new NotSupportedException();
+      string IScanner.GetOperatorText(Operator op) => throw new NotSupportedException();
+      void IScanner.SetPosition(IToken token) => throw new NotSupportedException();
+      string IScanner.GetSingleByteString(IToken token) => throw new NotSupportedException();
+      string IScanner.GetPragma(IToken token) => throw new NotSupportedException();
+      IToken IScanner.CurrentToken => throw new NotSupportedException();
    }
 }

@@ -21,6 +21,8 @@ namespace LibMan.Tests
       public ICompileContext GetReferenceContextIfAvailable(Guid guidApplication) => null;
       public IScanner CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4) => throw new NotSupportedException();
       public IParser CreateParser(IScanner scanner) => throw new NotSupportedException();
+      public ISignature6 GetSignatureForPrecompileID(int nPrecompileId) => throw new NotSupportedException();
+      public IPreCompileContext GetPrecompileContextOfSignature(ISignature signature) => throw new NotSupportedException();
       public IExpressionTypifier CreateTypifier(Guid guidApplication, int nPosition, bool b1, bool b2) => throw new NotSupportedException();
       public ICompileContext GetCompileContext(Guid guidApplication) => throw new NotSupportedException();
       public IPreCompileContext GetPrecompileContext(Guid guidApplication) => throw new NotSupportedException();

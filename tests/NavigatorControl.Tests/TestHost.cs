@@ -169,6 +169,7 @@ namespace NavigatorControl.Tests
       public IMetaObject MetaObject => null;
       public IUniqueIdGenerator UniqueIdGenerator => null;
       public string GetContentString(ref long nPosition, ref int nLength, bool bWord) => string.Empty;
+      public PELTELOR.ElreVia.VarDeclObject.IVarDeclObject Interface => null;
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.Messages.IMessageStorage2")]

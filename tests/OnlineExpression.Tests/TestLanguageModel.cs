@@ -30,6 +30,14 @@ namespace OnlineExpression.Tests
       public void Initialize(string stText) { _stText = stText; }
       public int Match(TokenType type, bool bConsume, out IToken token) { token = null; return 0; }
       public void GetDuration(IToken token, out uint nMilliseconds, out bool bOverflow) { nMilliseconds = 0; bOverflow = true; }
+      public Operator GetOperator(IToken token) { return Operator.None; }
+      public string GetOperatorText(Operator op) { return null; }
+      public void SetPosition(IToken token) { }
+      public string GetSingleByteString(IToken token) { return null; }
+      public string GetPragma(IToken token) { return null; }
+      public IToken CurrentToken { get { return null; } }
+      public ISignature6 GetSignatureForPrecompileID(int nPrecompileId) { return null; }
+      public IPreCompileContext GetPrecompileContextOfSignature(ISignature signature) { return null; }
       public event CompileEventHandler BeforeCompile { add { } remove { } }
       public event EventHandler AfterLazyLibraryLoad { add { } remove { } }
       public int PendingLibrariesInLoadQueue { get { return 0; } }

@@ -34,6 +34,12 @@ namespace Platform2.Tests
          public void Initialize(string stText) => throw new NotSupportedException();
          public int Match(TokenType type, bool bConsume, out IToken token) => throw new NotSupportedException();
          public void GetDuration(IToken token, out uint nMilliseconds, out bool bOverflow) => throw new NotSupportedException();
+         public Operator GetOperator(IToken token) => throw new NotSupportedException();
+         public string GetOperatorText(Operator op) => throw new NotSupportedException();
+         public void SetPosition(IToken token) => throw new NotSupportedException();
+         public string GetSingleByteString(IToken token) => throw new NotSupportedException();
+         public string GetPragma(IToken token) => throw new NotSupportedException();
+         public IToken CurrentToken => throw new NotSupportedException();
       }
 
       private sealed class Context : ILineScannerContext

@@ -41,6 +41,14 @@ namespace TextDocument.Tests
          public long GetNext(bool withRecord) => ++_next;
 
          public void Use(long nId) => _next = Math.Max(_next, nId);
+
+         public void Reset() => _next = 0;
+
+         public bool IsUsed(long nId) => nId <= _next;
+
+         public void RestoreFromString(string st) => _next = long.Parse(st);
+
+         public string StoreToString() => _next.ToString();
       }
    }
 }

@@ -8,7 +8,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    /// An object that lives inside another object (e.g. the implementation of a POU).
    /// </summary>
    [ReleasedInterface]
-   public interface IEmbeddedObject
+   public partial interface IEmbeddedObject
    {
    }
 }
@@ -19,7 +19,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    /// An object that hands the language model a snippet of its code.
    /// </summary>
    [ReleasedInterface]
-   public interface ILanguageModelSnippetProvider
+   public partial interface ILanguageModelSnippetProvider
    {
    }
 }
@@ -30,7 +30,7 @@ namespace PELTELOR.ElreVia.ImplementationObject
    /// The implementation part of a programming object, in whatever language it is written.
    /// </summary>
    [ReleasedInterface]
-   public interface IImplementationObject
+   public partial interface IImplementationObject
    {
    }
 }

@@ -39,7 +39,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       EndOfFile,
       [ReleasedEnumMember]
       Duration,
-      Pragma, KwIterationHeader, StrConstD, StrConstS, TlOperand, KEYWORD_IDENTIFIER, ExtendedContent
+      Pragma, KwIterationHeader, StrConstD, StrConstS, TlOperand, KEYWORD_IDENTIFIER, ExtendedContent,
+      Operator, DocuComment, Attribute
    }
 
    /// <summary>

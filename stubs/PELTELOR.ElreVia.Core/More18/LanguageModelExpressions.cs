@@ -315,7 +315,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       EQINT = 134, NOTEQINT = 135, GEINT = 136, GTINT = 137, LEINT = 138, LTINT = 139,
       ADDDINT = 157, SUBDINT = 158, MULTDINT = 159, EXPTDINT = 160, DIVDINT = 161,
       LTDINT = 175, GTDINT = 176, LEDINT = 177, GEDINT = 178, EQDINT = 179, NOTEQDINT = 180,
-      Mul = 200, Div = 201, Program = 210, GlobalVariableList = 211, function_block = 212
+      Mul = 200, Div = 201, Program = 210, GlobalVariableList = 211, function_block = 212,
+      // Keywords and punctuation that the property object (472) reads from the scanner.
+      Function = 213, fbaction = 214, Property = 215, Abstract = 216, Final = 217, Public = 218, Private = 219,
+      Protected = 220, Internal = 221, Colon = 230, Assign = 231, Semicolon = 232, Separator = 233, LeftParen = 234,
+      LBracket = 235, LBrace = 236, RBrace = 237, Ellipsis = 238, Less = 239, Greater = 240, Minus = 241, Caret = 242,
+      Exclamation = 243, Reference = 244
    }
 
    public partial interface IScanner

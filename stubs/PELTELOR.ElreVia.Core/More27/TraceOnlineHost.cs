@@ -46,7 +46,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       IsFromLibrary = 0x100,
       ObjectSelectedForComplexEmbedding = 0x200,
       ObjectSelectedForListEmbedding = 0x400,
-      ObjectSelectedForBlackboxEmbedding = 0x800
+      ObjectSelectedForBlackboxEmbedding = 0x800,
+      // Modifier flags the property object (472) reads.
+      Final = 0x1000,
+      Hidden = 0x2000,
+      Protected = 0x4000,
+      Internal = 0x8000
    }
 
    public partial interface IVariable

@@ -172,7 +172,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface ISignature2 : ISignature { }
+   public partial interface ISignature2 : ISignature { }
 
    [ReleasedInterface]
    public interface ISignature6 : ISignature2

@@ -50,7 +50,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    /// <summary>The pre-compile service.</summary>
    [ReleasedInterface]
-   public interface ILMPreCompileService
+   public partial interface ILMPreCompileService
    {
    }
 

@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Objects;
 namespace PELTELOR.ElreVia.POUObject
 {
    [ReleasedInterface]
-   public interface IPOUObject : IObject { }
+   public partial interface IPOUObject : IObject { }
 }
 
 namespace PELTELOR.ElreVia.ActionObject

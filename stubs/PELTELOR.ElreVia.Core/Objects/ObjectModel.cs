@@ -48,6 +48,14 @@ namespace PELTELOR.ElreVia.Core.Objects
       long GetNext(bool withRecord);
 
       void Use(long nId);
+
+      void Reset();
+
+      bool IsUsed(long nId);
+
+      void RestoreFromString(string st);
+
+      string StoreToString();
    }
 
    /// <summary>

@@ -1,0 +1,398 @@
+// Stand-in for the IDE platform's interfaces that the property object (part 472) and the variable
+// declaration object (part 198) use and that no part declares: the host that loads the plug-in parts is
+// not rebuilt, it hands in their implementations. Called members only.
+using System;
+using System.Collections.Generic;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+
+namespace PELTELOR.ElreVia.Core
+{
+   [ReleasedInterface]
+   public interface IEngine11 : IEngine10, IEngine9
+   {
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   /// <summary>An object that declares variables implicitly (a property its return variable).</summary>
+   [ReleasedInterface]
+   public interface IImplicitDeclarationSnippetProvider
+   {
+   }
+
+   /// <summary>An object that tells the language model how it is built.</summary>
+   [ReleasedInterface]
+   public interface ILanguageModelProviderBuildPropertiesControl
+   {
+   }
+
+   /// <summary>The cross reference service of the language model.</summary>
+   [ReleasedInterface]
+   public partial interface ICrossReferenceService
+   {
+   }
+
+   [ReleasedInterface]
+   public partial interface ICrossReferenceService2 : ICrossReferenceService
+   {
+   }
+
+   /// <summary>Where cross references are searched.</summary>
+   public enum CrossRefSearchType
+   {
+      Body,
+      Declaration
+   }
+
+   /// <summary>Which kind of occurrence a cross reference search looks for.</summary>
+   [Flags]
+   public enum CrossRefOccurence
+   {
+      Decl = 1,
+      Usage = 2
+   }
+
+   /// <summary>How a searched name is matched.</summary>
+   [Flags]
+   public enum CrossReferenceMatchType
+   {
+      Exact = 1
+   }
+
+   /// <summary>Adds the cross references that the compiler does not see (e.g. names in attributes).</summary>
+   [ReleasedInterface]
+   public interface IAdditionalCrossReferenceProvider
+   {
+   }
+}
+
+namespace PELTELOR.ElreVia.LanguageModelUtilities
+{
+   /// <summary>Which relations between signatures are followed.</summary>
+   [Flags]
+   public enum SignatureRelationFlags
+   {
+      None = 0,
+      UseDerivedCallers = 1,
+      UseWeakReferences = 2,
+      UseCalledDelegates = 4,
+      UseSpecializingClasses = 8
+   }
+}
+
+namespace PELTELOR.ElreVia.InterfaceObject
+{
+   /// <summary>An interface (a POU kind whose members are only declared).</summary>
+   [ReleasedInterface]
+   public interface IInterfaceObject : IObject
+   {
+   }
+}
+
+namespace PELTELOR.ElreVia.ImplementationObject
+{
+   /// <summary>Creates the implementation object of one language.</summary>
+   [ReleasedInterface]
+   public partial interface IImplementationObjectFactory
+   {
+   }
+
+   [ReleasedInterface]
+   public interface IImplementationObjectFactory2 : IImplementationObjectFactory
+   {
+      /// <summary>False where the language is not available (e.g. not licensed).</summary>
+      bool IsAvailable { get; }
+   }
+
+   [ReleasedInterface]
+   public partial interface IImplementationObjectFactory3 : IImplementationObjectFactory
+   {
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.Workspaces
+{
+   public static class NamespaceDoc { }
+}
+
+namespace PELTELOR.ElreVia.Core.LanguageModel.Workspace
+{
+   public static class NamespaceDoc { }
+}
+
+namespace PELTELOR.ElreVia.Core.Parser
+{
+   public static class NamespaceDoc { }
+}
+
+namespace PELTELOR.ElreVia.Core.Units
+{
+   public static class NamespaceDoc { }
+}
+
+namespace PELTELOR.ElreVia.Core.Compile
+{
+   public static class NamespaceDoc { }
+}
+
+namespace PELTELOR.ElreVia.Core.ErrorHandling
+{
+   public static class NamespaceDoc { }
+}
+
+namespace PELTELOR.ElreVia.Core.References.Operations
+{
+   public static class NamespaceDoc { }
+}
+
+namespace PELTELOR.ElreVia.Views
+{
+   public static class NamespaceDoc { }
+}
+
+namespace PELTELOR.ElreVia.Utilities.Localization
+{
+   public static class NamespaceDoc { }
+}
+
+namespace PELTELOR.ElreVia.ProjectLocalization.LocalizationObjects
+{
+   public static class NamespaceDoc { }
+}
+
+namespace PELTELOR.ElreVia.VarDeclObject
+{
+   /// <summary>
+   /// The declaration part of a programming object, embedded in it. Declared here beside the POU
+   /// object interface that hands it out (More65); part 198 holds its text form and its class.
+   /// </summary>
+   [ReleasedInterface]
+   public interface IVarDeclObject : IEmbeddedObject, PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelSnippetProvider
+   {
+      IObject OwnerObject { get; set; }
+
+      void HandleRenamed();
+   }
+}
+
+namespace PELTELOR.ElreVia.POUObject
+{
+   public partial interface IPOUObject
+   {
+      PELTELOR.ElreVia.VarDeclObject.IVarDeclObject Interface { get; }
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+   /// <summary>An object read from the object manager.</summary>
+   [ReleasedInterface]
+   public interface IObjectHandle
+   {
+      IObject Object { get; }
+   }
+
+   public partial interface IMetaObject : IObjectHandle
+   {
+   }
+
+   public partial interface IEmbeddedObject
+   {
+      /// <summary>Text that describes a position within the object; null where it holds none.</summary>
+      string GetPositionText(long nPosition);
+
+      /// <summary>The content at a position (a word where bWord); the position and length are set to it.</summary>
+      string GetContentString(ref long nPosition, ref int nLength, bool bWord);
+   }
+}
+
+namespace PELTELOR.ElreVia.ImplementationObject
+{
+   public partial interface IImplementationObject : IEmbeddedObject
+   {
+      IObject OwnerObject { get; set; }
+   }
+
+   public partial interface IImplementationObjectFactory
+   {
+      string Name { get; }
+
+      EEmbeddedObjectTypeSelector EmbeddedObjectType { get; }
+
+      IImplementationObject Create();
+   }
+
+   public partial interface IImplementationObjectFactory3
+   {
+      /// <summary>Called once the object that embeds a new implementation is added to the project.</summary>
+      void ObjectCreated(int nProjectHandle, Guid objectGuid);
+   }
+
+   /// <summary>Which kind of embedding an implementation factory serves.</summary>
+   public enum EEmbeddedObjectTypeSelector
+   {
+      Standard,
+      Special
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   public partial interface ILanguageModelSnippetProvider
+   {
+      string GetDeclarationSnippet();
+
+      string GetImplementationSnippet();
+   }
+
+   /// <summary>An implementation that adds attributes to the signature of its object.</summary>
+   [ReleasedInterface]
+   public interface ISignatureAttribute
+   {
+      string SignatureAttributes { get; }
+   }
+
+   public partial interface IScanner
+   {
+      Operator GetOperator(IToken token);
+
+      string GetOperatorText(Operator op);
+
+      /// <summary>Goes back to the token, so that it is read next.</summary>
+      void SetPosition(IToken token);
+
+      string GetSingleByteString(IToken token);
+
+      string GetPragma(IToken token);
+
+      IToken CurrentToken { get; }
+   }
+
+   [ReleasedInterface]
+   public interface IParser3 : IParser2
+   {
+      ISignature ParseInterface();
+   }
+
+   public partial interface ICrossReferenceService
+   {
+      IEnumerable<IRelatedSignature> GetRelatedSignatures(ISignature signature, SignatureRelationFlags flags);
+   }
+
+   public partial interface ICrossReferenceService2
+   {
+      ISourcePosition CreateSourcePosition(int nProjectHandle, Guid objectGuid, long nLineId, short sColumn, short sLength);
+
+      IAccessInfo CreateAccessInfo(ISourcePosition position, AccessFlag flags, Guid applicationGuid, Guid contextGuid);
+
+      ICrossReferenceNode CreateNode(string stName, IAccessInfo accessInfo, IVariable variable, ISignature signature, CrossRefSearchType searchType, CrossRefOccurence occurence, CrossReferenceMatchType matchType);
+   }
+
+   /// <summary>How a place in the code accesses what it names.</summary>
+   [Flags]
+   public enum AccessFlag
+   {
+      None = 0,
+      Attribute = 1,
+      Verbatim = 2
+   }
+
+   /// <summary>Where and how a cross reference accesses its declaration.</summary>
+   [ReleasedInterface]
+   public interface IAccessInfo
+   {
+   }
+
+   /// <summary>A signature related to another (a caller, a derived or overriding one) and why.</summary>
+   [ReleasedInterface]
+   public interface IRelatedSignature
+   {
+      ISignature Signature { get; }
+
+      string Reason { get; }
+   }
+
+   [ReleasedInterface]
+   public interface IRelatedSignature2 : IRelatedSignature
+   {
+      ESignatureRelationship SignatureRelationship { get; }
+   }
+
+   public enum ESignatureRelationship
+   {
+      Caller,
+      Derived,
+      Overriding
+   }
+
+   public partial interface ISignature
+   {
+      /// <summary>The object that declares the signature (the POU of a method or accessor).</summary>
+      Guid ParentObjectGuid { get; }
+   }
+
+   public partial interface ISignature2
+   {
+      /// <summary>The expression of the base that the signature extends.</summary>
+      IExpression BaseExpression { get; }
+   }
+
+   public partial interface IPrecompileScope
+   {
+      ISignature FindSignatureGlobal(string stName);
+   }
+
+   [ReleasedInterface]
+   public interface IPrecompileScope3 : IPrecompileScope
+   {
+      ISignature FindSignatureGlobal(IExpression expression, ref string stOut);
+   }
+
+   public partial interface IPreCompileContext
+   {
+      ISignature[] GetSubSignatures(Guid objectGuid);
+   }
+
+   public partial interface ILMPreCompileService
+   {
+      IEnumerable<ISignature> GetAllInterfaces(ISignature signature, Guid applicationGuid);
+
+      ISignature2 GetBaseSignature(ISignature signature, Guid applicationGuid);
+
+      bool IsHiddenSignature(ISignature signature, GUIHidingFlags flags);
+   }
+
+   /// <summary>From where a hidden signature is hidden.</summary>
+   [Flags]
+   public enum GUIHidingFlags
+   {
+      None = 0,
+      HideFromDiagnosis = 1
+   }
+
+   public partial interface ILanguageModelManager22
+   {
+      ISignature6 GetSignatureForPrecompileID(int nPrecompileId);
+
+      IPreCompileContext GetPrecompileContextOfSignature(ISignature signature);
+   }
+
+   /// <summary>The form of FindSignature that takes the context by reference.</summary>
+   public static class LanguageModelManagerFindSignature
+   {
+      public static ISignature FindSignature(this ILanguageModelManager manager, Guid guidObject, ref IPreCompileContext context)
+      {
+         return ((ILanguageModelManager21)manager).FindSignature(guidObject, out context);
+      }
+   }
+
+   public static partial class CompileAttributes
+   {
+      public const string ATTRIBUTE_MONITORING = "monitoring";
+      public const string ATTRIBUTE_OBJECT_NAME = "object_name";
+   }
+}
