@@ -11,7 +11,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 	/// </summary>
 
 	[Core.Components.TypeGuid( "{EA83E1A5-7926-4310-AE4E-46243F2BE6E3}" )]
-	[Core.StorageVersion( "3.4.3.0" )]
+	[Core.Components.StorageVersion( "3.4.3.0" )]
 	public enum AlarmState
 	{
 		/// <summary>
@@ -45,7 +45,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 	/// </summary>
 	
 	[Core.Components.TypeGuid("{E739136C-7873-4935-AF5C-B36F31803C76}")]
-	[Core.StorageVersion("3.4.3.0")]
+	[Core.Components.StorageVersion("3.4.3.0")]
 	public enum AlarmStateTransition
 	{
 		/// <summary>
@@ -395,7 +395,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 	/// </summary>
 	[System.Flags]
 	[Core.Components.TypeGuid("{10288FFA-1D17-4718-9CC1-82B9FF40AE66}")]
-	[Core.StorageVersion("3.4.3.0")]
+	[Core.Components.StorageVersion("3.4.3.0")]
 	public enum FontStyleFlags : ushort
 	{
 	    /// <summary>

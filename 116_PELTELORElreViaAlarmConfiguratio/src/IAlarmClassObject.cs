@@ -12,7 +12,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 	/// </summary>
 
 	[Core.Components.TypeGuid( "{BB53CC3F-9C80-4137-90F3-49C82D3256FF}" )]
-	[Core.StorageVersion( "3.4.3.0" )]
+	[Core.Components.StorageVersion( "3.4.3.0" )]
 	public enum AcknowledgeMethod
 	{
 		/// <summary>

@@ -124,7 +124,7 @@ namespace PELTELOR.ElreVia.InterfaceObject
             Debug.Assert(scanner != null);
             IToken token;
             // A positive match count means the text is accepted as an identifier.
-            return (scanner.Match(TokenType.Identifier, true, out token) > 0);
+            return (scanner.Match(TokenType.Ident, true, out token) > 0);
         }
 
         public static bool CheckIdentifierPath(string stText)

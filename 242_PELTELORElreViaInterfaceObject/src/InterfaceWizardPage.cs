@@ -270,7 +270,7 @@ namespace PELTELOR.ElreVia.InterfaceObject
 				InputAssistant.IInputAssistantCategory[] categories = new InputAssistant.IInputAssistantCategory[1]{null};
 
 				InputAssistant.IStructuredTypesInputAssistantCategory stypeCategory = APEnvironment.CreateStructuredTypesInputAssistantCategory ();
-				stypeCategory.POUTypes = new Operator[]{Operator.ITFType};
+				stypeCategory.POUTypes = new Operator[]{Operator.Interface};
 				stypeCategory.Name = APEnvironment.Engine.ResourceManager.GetString (typeof (Strings), "Interfaces");
 				categories[0] = stypeCategory;
 

@@ -37,6 +37,12 @@ namespace PELTELOR.ElreVia.Utilities
          return this;
       }
 
+      public LStringBuilder Remove(int nStartIndex, int nLength)
+      {
+         _sb.Remove(nStartIndex, nLength);
+         return this;
+      }
+
       public LStringBuilder AppendFormat(string format, params object[] args)
       {
          _sb.AppendFormat(format, args);

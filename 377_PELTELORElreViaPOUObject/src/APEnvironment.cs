@@ -70,7 +70,7 @@ namespace PELTELOR.ElreVia.POUObject
 			get { return s_bag.Value.RefactoringServiceProvider.Value; }
 		}
 
-		public static global::PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceService CrossReferenceService {
+		public static global::PELTELOR.ElreVia.Core.LanguageModel.ICrossReferenceService CrossReferenceService {
 			get { return s_bag.Value.CrossReferenceServiceProvider.Value; }
 		}
 		

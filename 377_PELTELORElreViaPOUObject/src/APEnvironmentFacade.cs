@@ -147,7 +147,7 @@ namespace PELTELOR.ElreVia.POUObject
 			IStructuredTypesInputAssistantCategory iac = APEnvironment.CreateStructuredTypesInputAssistantCategory();
 			// Restricts the structured category to function blocks, because only a function block
 			// can be extended.
-			iac.POUTypes = new Operator[] { Operator.FunBlock };
+			iac.POUTypes = new Operator[] { Operator.function_block };
 			iac.SetFlag(CategoryFlags.ShowItemOnlyInto, false);
 			iac.Name = APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "Functionblocks");
 			internalCategories = new IInputAssistantCategory[] { iac };

@@ -277,7 +277,7 @@ namespace PELTELOR.ElreVia.POUObject
                                         IToken token = null;
                                         // Every ABSTRACT operator token is removed, not just the
                                         // first one found.
-                                        for (TokenType tt = scanner.GetNext(out token); TokenType.Eof != tt; tt = scanner.GetNext(out token))
+                                        for (TokenType tt = scanner.GetNext(out token); TokenType.EndOfFile != tt; tt = scanner.GetNext(out token))
                                         {
                                             if (TokenType.Operator == tt)
                                             {
@@ -289,7 +289,7 @@ namespace PELTELOR.ElreVia.POUObject
                                                     // declaration would be shifted by the earlier cut.
                                                     LStringBuilder sb = new LStringBuilder();
                                                     sb.Append(sText);
-                                                    sb.Remove((int)token.PositionOffset, token.Length);
+                                                    sb.Remove((int)token.SourceOffset, token.Length);
                                                     sText = sb.ToString();
                                                 }
                                             }

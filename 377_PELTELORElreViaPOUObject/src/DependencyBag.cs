@@ -72,7 +72,7 @@ namespace PELTELOR.ElreVia.POUObject
 		{ get; private set; }
 		
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<global::PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceService> CrossReferenceServiceProvider
+		public ISharedSingleInstanceProvider<global::PELTELOR.ElreVia.Core.LanguageModel.ICrossReferenceService> CrossReferenceServiceProvider
 		{ get; private set; }
 
 		

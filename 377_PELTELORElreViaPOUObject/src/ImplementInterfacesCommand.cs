@@ -204,7 +204,7 @@ namespace PELTELOR.ElreVia.POUObject
 					ISignature2	signature = GetPOUSignature(mos);
 					// Enabled only for function blocks that implement at least one interface or
 					// extend a base block, because nothing else has methods to complete.
-					if (signature != null && signature.POUType == Operator.FunctionBlock)
+					if (signature != null && signature.POUType == Operator.function_block)
 					{
 						// An empty interface array counts the same as a null one.
 						if ((signature.InterfaceExpressions != null && signature.InterfaceExpressions.Length > 0) || signature.BaseExpression != null)

@@ -324,7 +324,7 @@ namespace PELTELOR.ElreVia.POUObject
                     declSTSnippet.AppendLine(noCheckAttribute);
                 }
 
-                if (AddAttributeSubsequent && pouOperator == Operator.Functionblock)
+                if (AddAttributeSubsequent && pouOperator == Operator.function_block)
                 {
                     string subsequentAttribute = "{attribute 'subsequent'}";
                     declSTSnippet.AppendLine(subsequentAttribute);
@@ -482,7 +482,7 @@ namespace PELTELOR.ElreVia.POUObject
             IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(stText, true, true, true, true);
             Debug.Assert(scanner != null);
             IToken token;
-            return scanner.Match(TokenType.Identifier, true, out token) > 0;
+            return scanner.Match(TokenType.Ident, true, out token) > 0;
         }
 
         /// <summary>
@@ -1088,7 +1088,7 @@ namespace PELTELOR.ElreVia.POUObject
             // create the interface subtree
 
             ISequenceStatement interfaceSS = null;
-            Operator pouOperator = Operator.Dummy;
+            Operator pouOperator = Operator.None;
             string pouName = null;
 
             if (Interface is IStructuredLanguageModelSnippetProvider)
@@ -1213,13 +1213,13 @@ namespace PELTELOR.ElreVia.POUObject
                     }
                 }
 
-                if (_bAddAttributeSubsequent && pouOperator == Operator.Functionblock)
+                if (_bAddAttributeSubsequent && pouOperator == Operator.function_block)
                 {
                     IStatement pragmaStatement = lmbuilder3.CreatePragmaStatement2(null, "attribute 'subsequent'");
                     interfaceSequence.AddStatement(pragmaStatement);
                 }
 
-                if (pouOperator == Operator.ProgramDecl && this.MemoryReserveForOnlineChangeEnabled)
+                if (pouOperator == Operator.Program && this.MemoryReserveForOnlineChangeEnabled)
                 {
                     IBuildProperty5 bp = this.MetaObject.GetProperty(POUObject.GUID_BUILDPROPERTY) as IBuildProperty5;
                     if (bp != null && bp.MemoryReserveForOnlineChange > 0)
@@ -1420,7 +1420,7 @@ namespace PELTELOR.ElreVia.POUObject
         /// <param name="name">POU name.</param>
         internal static void GetHeaderInfo(string decl, out Operator kind, out string name)
         {
-            kind = Operator.Dummy;
+            kind = Operator.None;
             name = null;
             IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(decl, false, false, false, false);
             Debug.Assert(scanner != null);
@@ -1428,20 +1428,20 @@ namespace PELTELOR.ElreVia.POUObject
             IToken token;
             // Only the first operator token decides the kind. The inner break leaves the switch,
             // and the outer break stops scanning at any operator, including one not in the list.
-            // Kind then stays Dummy.
-            while (scanner.GetNext(out token) != TokenType.Eof)
+            // Kind then stays None.
+            while (scanner.GetNext(out token) != TokenType.EndOfFile)
             {
                 if (token.Type == TokenType.Operator)
                 {
                     Operator op = scanner.GetOperator(token);
                     switch (op)
                     {
-                        case Operator.FunctionDecl:
-                        case Operator.ProgramDecl:
-                        case Operator.Functionblock:
-                        case Operator.Actiondecl:
+                        case Operator.Function:
+                        case Operator.Program:
+                        case Operator.function_block:
+                        case Operator.fbaction:
                         case Operator.Methoddecl:
-                        case Operator.PropertyDecl:
+                        case Operator.Property:
                         case Operator.Class:
                             // need these operators only
                             found = true;
@@ -1454,7 +1454,7 @@ namespace PELTELOR.ElreVia.POUObject
             // The name is taken only if the token directly after the declaring keyword is an
             // identifier. Otherwise name stays null, and callers then skip the object name
             // attribute.
-            if (found && (scanner.GetNext(out token) == TokenType.Identifier))
+            if (found && (scanner.GetNext(out token) == TokenType.Ident))
                 name = scanner.GetIdentifier(token);
         }
 

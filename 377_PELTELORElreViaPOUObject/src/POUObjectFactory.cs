@@ -578,39 +578,39 @@ namespace PELTELOR.ElreVia.POUObject
 						return;
 					}
 					POUObjectCheckFunction pouoCF = obj as POUObjectCheckFunction;
-					// CheckBOUNDS is the starting value, so a kind not listed in the switch is
+					// CheckBounds is the starting value, so a kind not listed in the switch is
 					// checked against the bounds attribute.
 					string strAttrib = CompileAttributes.ATTRIBUTE_CHECK_BOUNDS;
                     switch (pouoCF.KindOfCheckFunction)
 					{
-                        case CheckFunctionSelection.CheckBOUNDS:
+                        case CheckFunctionSelection.CheckBounds:
                             strAttrib = CompileAttributes.ATTRIBUTE_CHECK_BOUNDS;
                             break;
-                        case CheckFunctionSelection.CheckDIVInt32:
+                        case CheckFunctionSelection.CheckDivDInt:
                             strAttrib = CompileAttributes.ATTRIBUTE_CHECK_DIV_INT32;
                             break;
-                        case CheckFunctionSelection.CheckDIVInt64:
+                        case CheckFunctionSelection.CheckDivLInt:
                             strAttrib = CompileAttributes.ATTRIBUTE_CHECK_DIV_INT64;
                             break;
-                        case CheckFunctionSelection.CheckDIVReal32:
+                        case CheckFunctionSelection.CheckDivReal:
                             strAttrib = CompileAttributes.ATTRIBUTE_CHECK_DIV_REAL32;
                             break;
-                        case CheckFunctionSelection.CheckDIVReal64:
+                        case CheckFunctionSelection.CheckDivLReal:
                             strAttrib = CompileAttributes.ATTRIBUTE_CHECK_DIV_REAL64;
                             break;
-                        case CheckFunctionSelection.CheckLRANGESigned:
+                        case CheckFunctionSelection.CheckLRangeSigned:
                             strAttrib = CompileAttributes.ATTRIBUTE_CHECK_LRANGE_SIGNED;
                             break;
-                        case CheckFunctionSelection.CheckLRANGEUnsigned:
+                        case CheckFunctionSelection.CheckLRangeUnsigned:
                             strAttrib = CompileAttributes.ATTRIBUTE_CHECK_LRANGE_UNSIGNED;
                             break;
-                        case CheckFunctionSelection.CheckPOINTER:
+                        case CheckFunctionSelection.CheckPointer:
                             strAttrib = CompileAttributes.ATTRIBUTE_CHECK_POINTER;
                             break;
-                        case CheckFunctionSelection.CheckRANGESigned:
+                        case CheckFunctionSelection.CheckRangeSigned:
                             strAttrib = CompileAttributes.ATTRIBUTE_CHECK_RANGE_SIGNED;
                             break;
-                        case CheckFunctionSelection.CheckRANGEUnsigned:
+                        case CheckFunctionSelection.CheckRangeUnsigned:
                             strAttrib = CompileAttributes.ATTRIBUTE_CHECK_RANGE_UNSIGNED;
                             break;
 					}

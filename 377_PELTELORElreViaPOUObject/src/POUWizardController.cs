@@ -462,7 +462,7 @@ namespace PELTELOR.ElreVia.POUObject
 
 				switch (sign.POUType)
 				{
-					case Operator.FunBlock:
+					case Operator.function_block:
 						this._model.POUType = ObjectType.FunctionBlock;
 						ISignature2 sign2 = sign as ISignature2;
 						if (null != sign2)

@@ -39,7 +39,7 @@ namespace PELTELOR.ElreVia.POUObject
 			foreach (PELTELOR.ElreVia.Refactoring.IRefactoringRemoveVariableOperation removeVariable in args.Operation.OfType<PELTELOR.ElreVia.Refactoring.IRefactoringRemoveVariableOperation>())
 			{
 				PELTELOR.ElreVia.Core.LanguageModel.ISignature sign = removeVariable.Signature;
-				if (sign.POUType == PELTELOR.ElreVia.Core.LanguageModel.Operator.FunctionBlock)
+				if (sign.POUType == PELTELOR.ElreVia.Core.LanguageModel.Operator.function_block)
 				{
 					// Indexer, not Add: a repeated pair keeps the last operation instead of
 					// throwing.
@@ -56,7 +56,7 @@ namespace PELTELOR.ElreVia.POUObject
 				if (variable.HasFlag(PELTELOR.ElreVia.Core.LanguageModel.VarFlag.VAR_INPUT) || variable.HasFlag(PELTELOR.ElreVia.Core.LanguageModel.VarFlag.VAR_INST) || variable.HasFlag(PELTELOR.ElreVia.Core.LanguageModel.VarFlag.VAR_OUTPUT))
 				{
 					PELTELOR.ElreVia.Core.LanguageModel.ISignature sign = removeVariable.Signature;
-					foreach (PELTELOR.ElreVia.LanguageModelUtilities.IRelatedSignature relatedSign in APEnvironment.CrossReferenceService.GetRelatedSignatures(sign, FLAGS))
+					foreach (PELTELOR.ElreVia.Core.LanguageModel.IRelatedSignature relatedSign in APEnvironment.CrossReferenceService.GetRelatedSignatures(sign, FLAGS))
 					{
 						// Matched by name; a related signature without that name gets nothing.
 						PELTELOR.ElreVia.Core.LanguageModel.IVariable relatedVar = relatedSign.Signature[variable.Name];
@@ -81,7 +81,7 @@ namespace PELTELOR.ElreVia.POUObject
 			foreach (PELTELOR.ElreVia.Refactoring.IRefactoringAddVariableOperation addVariable in args.Operation.OfType<PELTELOR.ElreVia.Refactoring.IRefactoringAddVariableOperation>())
 			{
 				PELTELOR.ElreVia.Core.LanguageModel.ISignature sign = addVariable.Signature;
-				if (sign.POUType == PELTELOR.ElreVia.Core.LanguageModel.Operator.FunctionBlock)
+				if (sign.POUType == PELTELOR.ElreVia.Core.LanguageModel.Operator.function_block)
 				{
 					// Keyed by name, since the variable does not exist in the signature yet.
 					addVariableRefactorings[Tuple.Create(sign, addVariable.Name)] = addVariable;
@@ -94,7 +94,7 @@ namespace PELTELOR.ElreVia.POUObject
 				{
 					PELTELOR.ElreVia.Core.LanguageModel.ISignature sign = addVariable.Signature;
 					string name = addVariable.Name;
-					foreach (PELTELOR.ElreVia.LanguageModelUtilities.IRelatedSignature relatedSign in APEnvironment.CrossReferenceService.GetRelatedSignatures(sign, FLAGS))
+					foreach (PELTELOR.ElreVia.Core.LanguageModel.IRelatedSignature relatedSign in APEnvironment.CrossReferenceService.GetRelatedSignatures(sign, FLAGS))
 					{
 						// Skipped when the related signature already has a variable of that name,
 						// whatever its kind.

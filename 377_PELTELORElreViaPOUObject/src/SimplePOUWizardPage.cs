@@ -349,7 +349,7 @@ namespace PELTELOR.ElreVia.POUObject
                 ISignature isignature = iparser.ParseInterface();
                 switch (isignature.POUType)
                 {
-                    case Operator.Function_Block:
+                    case Operator.function_block:
                         _functionBlockRadioButton.Checked = true;
                         break;
                     case Operator.Program:

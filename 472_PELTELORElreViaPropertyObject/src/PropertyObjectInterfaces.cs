@@ -26,9 +26,9 @@ namespace PELTELOR.ElreVia.PropertyObject
 	{
 		IVarDeclObject Interface { get; }
 
-		IImplementationObject Implementation { get; }
+		IImplementationObject Implementation { get; set; }
 
-		bool IsGetAccessor { get; }
+		bool IsGetAccessor { get; set; }
 	}
 
 	/// <summary>

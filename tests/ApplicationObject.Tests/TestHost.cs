@@ -188,6 +188,9 @@ namespace ApplicationObject.Tests
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21")]
    public class TestLanguageModelManager : ILanguageModelManager21, ILanguageModelManager14
    {
+      event EventHandler<SignatureChangedEventArgs> ILanguageModelManager21.SignatureInserted { add { } remove { } }
+      event EventHandler<SignatureChangedEventArgs> ILanguageModelManager21.SignatureChanged { add { } remove { } }
+      ILanguageModelBuilder ILanguageModelManager21.CreateLanguageModelBuilder() => throw new NotSupportedException();
       IScanner ILanguageModelManager14.CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4) => new TestScanner(stText);
       IParser ILanguageModelManager14.CreateParser(IScanner scanner) => throw new NotSupportedException();
       IExpressionTypifier ILanguageModelManager14.CreateTypifier(Guid guidApplication, int nPosition) => throw new NotSupportedException();

@@ -12,6 +12,9 @@ namespace LibMan.Tests
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager")]
    public class TestLanguageModelManager : ILanguageModelManager22
    {
+      event EventHandler<SignatureChangedEventArgs> ILanguageModelManager21.SignatureInserted { add { } remove { } }
+      event EventHandler<SignatureChangedEventArgs> ILanguageModelManager21.SignatureChanged { add { } remove { } }
+      ILanguageModelBuilder ILanguageModelManager21.CreateLanguageModelBuilder() => throw new NotSupportedException();
       public void PutLanguageModel(ILanguageModelProvider provider, bool bUpdate) { }
       public void RemoveLanguageModelOfObject(int nProjectHandle, Guid guidObject) { }
       public void SaveToProject(int nProjectHandle) { }

@@ -117,6 +117,9 @@ namespace NavigatorControl.Tests
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager9")]
    public class TestLanguageModelManager : ILanguageModelManager9, ICompilerVersionManager6
    {
+      event EventHandler<SignatureChangedEventArgs> ILanguageModelManager21.SignatureInserted { add { } remove { } }
+      event EventHandler<SignatureChangedEventArgs> ILanguageModelManager21.SignatureChanged { add { } remove { } }
+      ILanguageModelBuilder ILanguageModelManager21.CreateLanguageModelBuilder() => throw new NotSupportedException();
       public static TestCompileContext Compiled;
       public static TestCompileContext Downloaded;
       public void Compile(Guid guidApplication) => AfterCompile?.Invoke(this, new CompileEventArgs(guidApplication));
@@ -170,6 +173,7 @@ namespace NavigatorControl.Tests
       public IUniqueIdGenerator UniqueIdGenerator => null;
       public string GetContentString(ref long nPosition, ref int nLength, bool bWord) => string.Empty;
       public PELTELOR.ElreVia.VarDeclObject.IVarDeclObject Interface => null;
+      public PELTELOR.ElreVia.ImplementationObject.IImplementationObject Implementation => null;
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.Messages.IMessageStorage2")]

@@ -62,6 +62,7 @@ namespace NavigatorControl.Tests
       public ISVNode[] Children => _model.ChildrenOf(ObjectGuid).ToArray();
       public int ChildCount => Children.Length;
       public bool OrderedSubObjects => false;
+      public bool IsFolder => false;
       public IMetaObjectStub GetMetaObjectStub() => Stub;
       public IMetaObject GetObjectToRead() => ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetObjectToRead(ProjectHandle, ObjectGuid);
       public PELTELOR.ElreVia.Core.StructuredView.IStructuredView StructuredView => null;

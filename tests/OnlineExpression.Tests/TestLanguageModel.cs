@@ -10,6 +10,9 @@ namespace OnlineExpression.Tests
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager22")]
    public class TestLanguageModel : ILanguageModelManager22, IScanner, IParser2, IExpressionTypifier2, ICompileContext
    {
+      event EventHandler<SignatureChangedEventArgs> ILanguageModelManager21.SignatureInserted { add { } remove { } }
+      event EventHandler<SignatureChangedEventArgs> ILanguageModelManager21.SignatureChanged { add { } remove { } }
+      ILanguageModelBuilder ILanguageModelManager21.CreateLanguageModelBuilder() => throw new NotSupportedException();
       private string _stText;
       public ICompiledPOU GetCompiledPOU(Guid objectGuid) => null;
       public bool AllowMultipleUnderlines { get; set; }

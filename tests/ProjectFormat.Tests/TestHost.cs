@@ -40,6 +40,9 @@ namespace ProjectFormat.Tests
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager")]
    public class TestLanguageModelManager : ILanguageModelManager22
    {
+      event EventHandler<SignatureChangedEventArgs> ILanguageModelManager21.SignatureInserted { add { } remove { } }
+      event EventHandler<SignatureChangedEventArgs> ILanguageModelManager21.SignatureChanged { add { } remove { } }
+      ILanguageModelBuilder ILanguageModelManager21.CreateLanguageModelBuilder() => throw new NotSupportedException();
       public static readonly List<ILanguageModelProvider> Put = new List<ILanguageModelProvider>();
       public void PutLanguageModel(ILanguageModelProvider provider, bool bUpdate) => Put.Add(provider);
       public void RemoveLanguageModelOfObject(int nProjectHandle, Guid guidObject) { }

@@ -45,6 +45,9 @@ namespace PropertyObject.Tests
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager")]
    public class TestLanguageModelManager : ILanguageModelManager22
    {
+      event EventHandler<SignatureChangedEventArgs> ILanguageModelManager21.SignatureInserted { add { } remove { } }
+      event EventHandler<SignatureChangedEventArgs> ILanguageModelManager21.SignatureChanged { add { } remove { } }
+      ILanguageModelBuilder ILanguageModelManager21.CreateLanguageModelBuilder() => throw new NotSupportedException();
       event EventHandler ILanguageModelManager22.AfterClearAll { add { } remove { } }
       event EventHandler<SetLibraryPreCompileContextCompletionPostProcessEventArgs> ILanguageModelManager22.SetLibraryPreCompileContextCompletionPostProcess { add { } remove { } }
       ISignature6 ILanguageModelManager22.GetSignatureForPrecompileID(int nPrecompileId) { throw new NotSupportedException(); }

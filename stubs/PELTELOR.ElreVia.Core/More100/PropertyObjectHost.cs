@@ -22,6 +22,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public interface IImplicitDeclarationSnippetProvider
    {
+      string GetImplicitDeclarationSnippet();
    }
 
    /// <summary>An object that tells the language model how it is built.</summary>
@@ -80,7 +81,9 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
       UseDerivedCallers = 1,
       UseWeakReferences = 2,
       UseCalledDelegates = 4,
-      UseSpecializingClasses = 8
+      UseSpecializingClasses = 8,
+      Inheritance = 16,
+      HierarchicalUp = 32
    }
 }
 

@@ -12,6 +12,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public interface ISequenceStatement : IStatement
    {
+      IStatement[] Statements { get; }
+
+      void AddStatement(IStatement statement);
+
+      void InsertStatement(int nIndex, IStatement statement);
    }
 
    [ReleasedInterface]

@@ -320,7 +320,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Function = 213, fbaction = 214, Property = 215, Abstract = 216, Final = 217, Public = 218, Private = 219,
       Protected = 220, Internal = 221, Colon = 230, Assign = 231, Semicolon = 232, Separator = 233, LeftParen = 234,
       LBracket = 235, LBrace = 236, RBrace = 237, Ellipsis = 238, Less = 239, Greater = 240, Minus = 241, Caret = 242,
-      Exclamation = 243, Reference = 244
+      Exclamation = 243, Reference = 244,
+      // POU kinds the POU object (377) reads.
+      Methoddecl = 245, Interface = 246, Class = 247
    }
 
    public partial interface IScanner

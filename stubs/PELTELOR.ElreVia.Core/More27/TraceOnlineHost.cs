@@ -33,7 +33,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public enum VarFlag
    {
       VarGlobal,
-      VarLocal
+      VarLocal,
+      // Read by the POU object (377).
+      VAR_INPUT,
+      VAR_OUTPUT,
+      VAR_INST
    }
 
    public enum SignatureFlag
@@ -51,7 +55,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Final = 0x1000,
       Hidden = 0x2000,
       Protected = 0x4000,
-      Internal = 0x8000
+      Internal = 0x8000,
+      // Read by the POU object (377).
+      Abstract = 0x10000
    }
 
    public partial interface IVariable

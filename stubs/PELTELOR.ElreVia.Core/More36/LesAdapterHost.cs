@@ -8,5 +8,11 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedInterface]
    public interface IPastedObject
    {
+      // Read and set by the POU object (377).
+      IObject Object { get; set; }
+
+      System.Guid ObjectGuid { get; }
+
+      System.Guid ParentSVNodeGuid { get; }
    }
 }

@@ -19,5 +19,11 @@ namespace PELTELOR.ElreVia.ActionObject
 namespace PELTELOR.ElreVia.MethodObject
 {
    [ReleasedInterface]
-   public interface IPOUMethodObject : IObject { }
+   public interface IPOUMethodObject : IObject
+   {
+      // Read and set by the POU object (377).
+      PELTELOR.ElreVia.VarDeclObject.IVarDeclObject Interface { get; }
+
+      PELTELOR.ElreVia.ImplementationObject.IImplementationObject Implementation { get; set; }
+   }
 }

@@ -328,6 +328,19 @@ namespace PELTELOR.ElreVia.Core.Objects
 
    public class SVNodesPastingEventArgs : EventArgs
    {
+      public SVNodesPastingEventArgs(System.Collections.IList objectsToPaste, int nProjectHandle, Guid selectedNodeGuid)
+      {
+         ObjectsToPaste = objectsToPaste;
+         ProjectHandle = nProjectHandle;
+         SelectedNodeGuid = selectedNodeGuid;
+      }
+
+      public int ProjectHandle { get; private set; }
+
+      public Guid SelectedNodeGuid { get; private set; }
+
+      /// <summary>The objects to paste; a handler that clears it cancels the paste.</summary>
+      public System.Collections.IList ObjectsToPaste { get; private set; }
    }
 
    public class SVNodesCopyingEventArgs : EventArgs

@@ -1,0 +1,38 @@
+using System;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+
+// The alarm configuration contracts that the other contracts of this part name and that no part declares;
+// bases as the sibling object contracts (IAlarmGroupObject, IAlarmClassObject) have them. Called members only.
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects
+{
+    /// <summary>
+    /// implemented by an AlarmConfiguration.
+    /// </summary>
+    [ReleasedInterface]
+    public interface IAlarmConfigurationObject : IObject, IGenericObject, IArchivable, ICloneable, IComparable
+    {
+    }
+
+    /// <summary>
+    /// implemented by the runtime storage object an alarm group stores its alarms in.
+    /// </summary>
+    [ReleasedInterface]
+    public interface IAlarmStorageObject : IObject, IGenericObject, IArchivable, ICloneable, IComparable
+    {
+    }
+
+    /// <summary>
+    /// implemented by an alarm storage kept in a database file.
+    /// </summary>
+    [ReleasedInterface]
+    public interface IDatabaseFileAlarmStorageObject : IAlarmStorageObject
+    {
+    }
+}
+
+// The part's resources namespace, which its contracts open with a using line and no type of it used.
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Resources
+{
+    internal static class NamespaceDoc { }
+}
