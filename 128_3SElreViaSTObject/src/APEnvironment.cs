@@ -1,4 +1,9 @@
 using System;
+using Core = PELTELOR.ElreVia.Core;
+using TextDocument = PELTELOR.ElreVia.TextDocument;
+using Refactoring = PELTELOR.ElreVia.Refactoring;
+using STSnippetProvider = PELTELOR.ElreVia.STSnippetProvider;
+using ProjectLocalization = PELTELOR.ElreVia.ProjectLocalization;
 
 namespace _3S.ElreVia.STObject
 {
@@ -47,12 +52,12 @@ namespace _3S.ElreVia.STObject
 			return s_bag.Value.GenericInterfaceExtensionProviderImplProvider.Create();
 		}
 
-		public static ProjectCompare.IIECTextComparer IECTextComparer
+		public static global::PELTELOR.ElreVia.ProjectCompare.IIECTextComparer IECTextComparer
 		{
 			get { return s_bag.Value.IECTextComparerProvider.Value; }
 		}
 
-		public static ProjectCompare.IString3WayMerger LineBasedText3WayMerger
+		public static global::PELTELOR.ElreVia.ProjectCompare.IString3WayMerger LineBasedText3WayMerger
 		{
 			get { return s_bag.Value.LineBasedText3WayMergerProvider.Value; }
 		}
@@ -122,10 +127,10 @@ namespace _3S.ElreVia.STObject
 		public Core.ComponentModel.ISingleInstanceProvider<Core.IGenericInterfaceExtensionProvider> GenericInterfaceExtensionProviderImplProvider { get; private set; }
 
 		[Core.ComponentModel.InjectSingleInstance(Shared = true)]
-		public Core.ComponentModel.ISharedSingleInstanceProvider<ProjectCompare.IIECTextComparer> IECTextComparerProvider { get; private set; }
+		public Core.ComponentModel.ISharedSingleInstanceProvider<global::PELTELOR.ElreVia.ProjectCompare.IIECTextComparer> IECTextComparerProvider { get; private set; }
 
 		[Core.ComponentModel.InjectSingleInstance(Shared = true)]
-		public Core.ComponentModel.ISharedSingleInstanceProvider<ProjectCompare.IString3WayMerger> LineBasedText3WayMergerProvider { get; private set; }
+		public Core.ComponentModel.ISharedSingleInstanceProvider<global::PELTELOR.ElreVia.ProjectCompare.IString3WayMerger> LineBasedText3WayMergerProvider { get; private set; }
 
 		[Core.ComponentModel.InjectSingleInstance(Shared = true)]
 		public Core.ComponentModel.ISharedSingleInstanceProvider<Core.LanguageModel.ILanguageModelManager> LanguageModelMgrProvider { get; private set; }

@@ -3,17 +3,18 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Diagnostics;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.ProjectCompare;
-using _3S.ElreVia.ProjectLocalization;
-using _3S.ElreVia.VarDeclObject;
-using _3S.ElreVia.TextDocument;
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.Refactoring;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.STObject;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.ProjectCompare;
+using PELTELOR.ElreVia.ProjectLocalization;
+using PELTELOR.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.TextDocument;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.Refactoring;
 
 namespace _3S.ElreVia.STObject
 {
@@ -49,7 +50,7 @@ namespace _3S.ElreVia.STObject
 					var initCtx = new TextDocumentInitializationContext
 					{
 						OwnerObject = _ownerObject,
-						UseCase = TextDocumentUseCase.ImplementationObject
+						UseCase = TextDocumentUseCase.Implementation
 					};
 					// The document must be initialized before line ids are checked, because
 					// initialization needs the owner context.
@@ -426,6 +427,26 @@ namespace _3S.ElreVia.STObject
 		}
 		#endregion
 
+		#region ISupportLineNumberMapping
+		/// <summary>
+		/// Maps a position (line id and column) to the zero-based line of this body; -1 when the
+		/// line id no longer exists.
+		/// </summary>
+		public LineNumberMapper LineNumberMapper
+		{
+			get
+			{
+				return nPosition =>
+				{
+					long id;
+					short nColumn;
+					PositionHelper.SplitPosition(nPosition, out id, out nColumn);
+					return _textDocument.FindLineById(id);
+				};
+			}
+		}
+		#endregion
+
 		#region IRefactoringSupport
 		static IRefactoringHelper3 RefactoringHelper3
 		{
@@ -469,7 +490,7 @@ namespace _3S.ElreVia.STObject
 		/// Serialized under the name "TextDocument" and deep-copied on duplication, so copies never
 		/// share one document.
 		/// </summary>
-		[DefaultSerialization("TextDocument"), StorageVersion("3.3.0.0"), DefaultDuplication(global::_3S.ElreVia.Core.Objects.DuplicationMethod.Deep)]
+		[DefaultSerialization("TextDocument"), StorageVersion("3.3.0.0"), DefaultDuplication(global::PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Deep)]
 		readonly ITextDocument3 _textDocument;
 
 		IObject _ownerObject;

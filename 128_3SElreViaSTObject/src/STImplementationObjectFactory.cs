@@ -1,6 +1,8 @@
 using System;
 
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.STObject;
+using ImplementationObject = PELTELOR.ElreVia.ImplementationObject;
 
 namespace _3S.ElreVia.STObject
 {
@@ -37,6 +39,14 @@ namespace _3S.ElreVia.STObject
 		{
 			// Both icon sizes return the same small icon.
 			get { return SmallIcon; }
+		}
+
+		/// <summary>
+		/// ST is a standard language, so the wizards list it among the implementation languages.
+		/// </summary>
+		public ImplementationObject.EEmbeddedObjectTypeSelector EmbeddedObjectType
+		{
+			get { return ImplementationObject.EEmbeddedObjectTypeSelector.Standard; }
 		}
 
 		public ImplementationObject.IImplementationObject Create()

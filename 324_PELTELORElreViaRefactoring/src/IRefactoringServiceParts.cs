@@ -33,6 +33,15 @@ namespace PELTELOR.ElreVia.Refactoring
     }
 
     /// <summary>
+    /// Factories that rename a signature either virtually (with its overriding methods) or alone (584 calls it).
+    /// </summary>
+    [ReleasedInterface]
+    public interface IRefactoringFactories6 : IRefactoringFactories
+    {
+        IRefactoringRenameSignatureOperation CreateRenameSignatureOperation(ISignature signature, string stReason, string newName, bool isVirtualRenaming);
+    }
+
+    /// <summary>
     /// Helpers for the objects that take part in a refactoring.
     /// </summary>
     [ReleasedInterface]
@@ -41,8 +50,8 @@ namespace PELTELOR.ElreVia.Refactoring
         ICrossRefCollection CreateCrossRefCollection(IEnumerable<ICrossReferenceNode> nodes, IRefactoringOperation operation);
         bool FindExternalRefactoringSupporterFor(Type operation, Type objectType, Type[] embeddedTypes, out ISupportExternalRefactoring supporter);
         bool FindExternalRefactoringSupporterFor(Type operation, Type embeddedObjectType, out ISupportEmbeddedExternalRefactoring supporter);
-        bool CheckRefactoringSupportForEmbeddedObjects(Type operation, PELTELOR.ElreVia.Core.Objects.IEmbeddedObject[] embeddedObjects);
-        bool PerformRefactoringForEmbeddedObjects(RefactoringExecutionPerformerEventArgs refactoringEvent, ICrossRefCollection crossReferences, PELTELOR.ElreVia.Core.Objects.IEmbeddedObject[] embeddedObjects);
+        bool CheckRefactoringSupportForEmbeddedObjects(Type operation, params PELTELOR.ElreVia.Core.Objects.IEmbeddedObject[] embeddedObjects);
+        bool PerformRefactoringForEmbeddedObjects(RefactoringExecutionPerformerEventArgs refactoringEvent, ICrossRefCollection crossReferences, params PELTELOR.ElreVia.Core.Objects.IEmbeddedObject[] embeddedObjects);
     }
 
     /// <summary>

@@ -15,7 +15,20 @@ namespace PELTELOR.ElreVia.VarDeclObject
         Output,
         InOut,
         Instance,
-        VarConfig
+        VarConfig,
+        // The access scopes the method objects (584) pass on to related methods.
+        Protected,
+        Public,
+        Localized
+    }
+
+    public static class VarDeclarationScopeExtensions
+    {
+        /// <summary>True where the scope is one of the given ones.</summary>
+        public static bool OneOf(this VarDeclarationScope scope, params VarDeclarationScope[] scopes)
+        {
+            return System.Array.IndexOf(scopes, scope) >= 0;
+        }
     }
 
     /// <summary>The declaration of one variable, as a refactoring adds it.</summary>

@@ -19,6 +19,17 @@ namespace PELTELOR.ElreVia.Utilities
          _sb = new StringBuilder(nCapacity);
       }
 
+      public LStringBuilder(string value)
+      {
+         _sb = new StringBuilder(value);
+      }
+
+      public char this[int nIndex]
+      {
+         get { return _sb[nIndex]; }
+         set { _sb[nIndex] = value; }
+      }
+
       public int Length
       {
          get { return _sb.Length; }
@@ -40,6 +51,12 @@ namespace PELTELOR.ElreVia.Utilities
       public LStringBuilder Remove(int nStartIndex, int nLength)
       {
          _sb.Remove(nStartIndex, nLength);
+         return this;
+      }
+
+      public LStringBuilder Insert(int nIndex, string value)
+      {
+         _sb.Insert(nIndex, value);
          return this;
       }
 

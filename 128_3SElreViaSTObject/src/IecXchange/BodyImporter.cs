@@ -1,8 +1,9 @@
 using System.Xml.Linq;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.STObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ImplementationObject;
 using ELREVIA.IecXchange;
 
 namespace _3S.ElreVia.STObject.IecXchange

@@ -1,0 +1,18 @@
+using System;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.TextDocument;
+
+namespace PELTELOR.ElreVia.Refactoring
+{
+    /// <summary>
+    /// The refactoring helper's standard operations on a plain text document (declared by no part;
+    /// members as 128, 595 and 663 call them and 254's RefactoringHelper implements them).
+    /// </summary>
+    [ReleasedInterface]
+    public interface IRefactoringHelper3 : IRefactoringHelper
+    {
+        bool SupportsStandardOperationForText(Type operation);
+
+        bool PerformStandardOperationForTextDocument(RefactoringExecutionPerformerEventArgs refactoringEvent, ICrossRefCollection crossReferences, Guid objectGuid, ITextDocument textDocument);
+    }
+}
