@@ -65,7 +65,7 @@ namespace PELTELOR.ElreVia.DUTObject
 		/// <summary> interface of the DUT </summary>
 		[DefaultSerialization("Interface")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.UseDuplicate)]
+		[DefaultDuplication(DuplicationMethod.Deep)]
 		public IVarDeclObject Interface
 		{
 			get { return _interface; }
@@ -160,7 +160,7 @@ namespace PELTELOR.ElreVia.DUTObject
 			IToken token;
 			// A return value greater than zero means the scanner matched an identifier at the
 			// start of the text.
-			return (iScanner.Match(TokenType.Identifier, true, out token) > 0);
+			return (iScanner.Match(TokenType.Ident, true, out token) > 0);
 		}
 
 		/// <summary> Check if the given string (list) is a legal path name list for a DUT. </summary>
@@ -207,7 +207,7 @@ namespace PELTELOR.ElreVia.DUTObject
 			bool bValid = false;
 			IToken token;
 			// Check normal identifier
-			if (iScanner.Match(TokenType.Identifier, true, out token) > 0)
+			if (iScanner.Match(TokenType.Ident, true, out token) > 0)
 				bValid = true;
 			// Check dot operator invisibly
 			else if(token.Type == TokenType.Operator && iScanner.GetOperator(token) == Operator.Dot)
@@ -352,7 +352,7 @@ namespace PELTELOR.ElreVia.DUTObject
 		/// <summary> String representation of the unique ID generator </summary>
 		[DefaultSerialization("UniqueIdGenerator")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.New)]
+		[DefaultDuplication(DuplicationMethod.NewId)]
 		string UniqueIdGeneratorString
 		{
 			get { return _idGen.StoreToString(); }
@@ -418,7 +418,7 @@ namespace PELTELOR.ElreVia.DUTObject
 			IToken tok;
 			// Only the first operator is examined. The loop breaks there whether it matches or
 			// not, so text such as ": STRUCT" yields null.
-			while (TokenType.EndOfInput != scanner.GetNext(out tok))
+			while (TokenType.EndOfFile != scanner.GetNext(out tok))
 			{
 				if (tok.Type == TokenType.Operator)
 				{
@@ -435,7 +435,7 @@ namespace PELTELOR.ElreVia.DUTObject
 				}
 			}
 			// Now find the name.
-			if (bSeenStruct && TokenType.Identifier == scanner.GetNext(out tok))
+			if (bSeenStruct && TokenType.Ident == scanner.GetNext(out tok))
 			{
 				return scanner.GetIdentifier(tok);
 			}
@@ -492,7 +492,7 @@ namespace PELTELOR.ElreVia.DUTObject
 				{
 					if (xnBlock is XmlElement && xnBlock.Name == "SearchableTextBlock")
 					{
-						SearchableTextBlock stb;
+						SearchableTextBlock stb = new SearchableTextBlock();
 						// A missing Text element yields null text. Missing PositionIds or
 						// PositionOffsets containers yield null arrays, not empty ones.
 						stb.Text = ((XmlElement)xnBlock)["Text"] != null ? ((XmlElement)xnBlock)["Text"].InnerText : null;

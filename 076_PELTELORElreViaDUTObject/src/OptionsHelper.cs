@@ -42,7 +42,7 @@ namespace PELTELOR.ElreVia.DUTObject
             get
             {
                 // The subkey is looked up through CreateSubKey on every access, not cached.
-                return APEnvironment.OptionStorage.GetRootKey(OptionRoot.Projects).CreateSubKey(SUB_KEY);
+                return APEnvironment.OptionStorage.GetRootKey(OptionRoot.Project).CreateSubKey(SUB_KEY);
             }
         }
     }

@@ -72,7 +72,7 @@ namespace PELTELOR.ElreVia.ActionObject
 		/// <summary>
 		/// Gets or sets the implementation (ST, IL, CFC, ...) of this action.
 		/// </summary>
-		[DefaultSerialization("Implementation"), StorageVersion("3.3.0.0"), DefaultDuplication(DuplicationMethod.EmbeddedObject)]
+		[DefaultSerialization("Implementation"), StorageVersion("3.3.0.0"), DefaultDuplication(DuplicationMethod.Deep)]
 		public IImplementationObject Implementation
 		{
 			get { return _implementation; }
@@ -173,7 +173,7 @@ namespace PELTELOR.ElreVia.ActionObject
 			IToken token;
 			// Match returns a count greater than zero on success; zero or less means the text does
 			// not begin with an identifier.
-			return scanner.Match(TokenType.Identifier, true, out token) > 0;
+			return scanner.Match(TokenType.Ident, true, out token) > 0;
 		}
 
 		#endregion
@@ -839,7 +839,7 @@ namespace PELTELOR.ElreVia.ActionObject
 			// text implementation is parsed as ST.
 			if (Implementation is IStructuredLanguageModelSnippetProvider)
 			{
-				body = ((IStructuredLanguageModelSnippetProvider)Implementation).GetStructuredImplementationSnippet(lmbuilder);
+				body = ((IStructuredLanguageModelSnippetProvider)Implementation).GetStructuredImplementationSnippet((ILanguageModelBuilder3)lmbuilder);
 			}
 			
 			if (body == null)
@@ -955,7 +955,7 @@ namespace PELTELOR.ElreVia.ActionObject
 		/// </summary>
 		/// <param name="lmbuilder">The language model builder used to construct the structured language model elements</param>
 		/// <returns>Structured declaration snippet of the declaration in the object</returns>
-		public ISequenceStatement GetStructuredImplicitDeclarationSnippet(ILanguageModelBuilder lmbuilder)
+		public ISequenceStatement GetStructuredImplicitDeclarationSnippet(ILanguageModelBuilder3 lmbuilder)
 		{
 			// Error checking
 			if (!(lmbuilder is ILanguageModelBuilder3))

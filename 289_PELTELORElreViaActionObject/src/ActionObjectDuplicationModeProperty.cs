@@ -22,7 +22,7 @@ namespace PELTELOR.ElreVia.ActionObject
 		/// </summary>
 		[DefaultSerialization("Embedded")]
 		[StorageVersion("3.5.9.0")] 
-		[DefaultDuplication(DuplicationMethod.DuplicateReference)]
+		[DefaultDuplication(DuplicationMethod.ReferenceCopy)]
 		protected bool _bEmbedded = false;
 
 		#region IActionObjectDuplicationModeProperty Members

@@ -32,7 +32,7 @@ namespace PELTELOR.ElreVia.ActionObject
             if (APEnvironment.LocalizationManagerOrNull != null)
             {
                 // Objects that are not action objects give an empty list.
-                IActionObject actionObject = obj as IActionObject;
+                IActionObject2 actionObject = obj as IActionObject2;
                 if (actionObject != null)
                     localizableTexts.AddRange(APEnvironment.LocalizationManagerOrNull.Helper.GetLocalizableTextsForEmbeddedObjects(args, new IEmbeddedObject[] { actionObject.Implementation }));
             }

@@ -138,7 +138,7 @@ namespace PELTELOR.ElreVia.ActionObject
                 foreach (var sig in preccont.GetSubSignatures(sigAct.ObjectGuid))
                 {
                     // An action name defined on both the base and an interface is yielded twice.
-                    if (sig != null && sig.POUType == Operator.FbOfCppAction)
+                    if (sig != null && sig.POUType == Operator.fbaction)
                     {
                         yield return sig.OrgName;
                     }

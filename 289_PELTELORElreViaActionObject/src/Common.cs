@@ -33,7 +33,7 @@ namespace PELTELOR.ElreVia.ActionObject
 			// Only the first section keyword counts. If it is NO_INSTANCE_METHOD the parent is
 			// refused; any other section ends the scan and accepts the parent. A declaration with
 			// no section is accepted.
-			while (scanner.GetNext(out token) != TokenType.EndOfStream)
+			while (scanner.GetNext(out token) != TokenType.EndOfFile)
 			{
 				if (token.Type == TokenType.Section)
 				{

@@ -70,7 +70,7 @@ namespace PELTELOR.ElreVia.ActionObject
                 foreach (ISignature sigAct in APEnvironment.LanguageModelMgr.GetPrecompileContextOfSignature(sig).GetSubSignatures(sig.ObjectGuid))
                 {
                     // Only action sub-signatures receive the variable.
-                    if (sigAct.POUType != Operator.FbOfCppAction)
+                    if (sigAct.POUType != Operator.fbaction)
                     {
                         continue;
                     }

@@ -122,7 +122,9 @@ namespace PELTELOR.ElreVia.Core.Messages
       [ReleasedEnumMember]
       Abort,
       [ReleasedEnumMember]
-      All
+      All,
+      [ReleasedEnumMember]
+      OptionalError
    }
 }
 

@@ -271,6 +271,7 @@ namespace ApplicationObject.Tests
    [SystemInterface("PELTELOR.ElreVia.LanguageModelUtilities.ILanguageModelUtilities2")]
    public class TestLanguageModelUtilities : ILanguageModelUtilities2
    {
+      IPreCompileUtilities ILanguageModelUtilities2.PreCompileUtils => throw new NotSupportedException();
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.IGenericInterfaceExtensionProvider")]

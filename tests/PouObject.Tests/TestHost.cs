@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.ImplementationObject;
 using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.MethodObject;
 using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.VarDeclObject;
 
@@ -37,6 +36,7 @@ namespace PouObject.Tests
    [SystemInterface("PELTELOR.ElreVia.LanguageModelUtilities.ILanguageModelUtilities2")]
    public class TestLanguageModelUtilities : ILanguageModelUtilities2
    {
+      IPreCompileUtilities ILanguageModelUtilities2.PreCompileUtils => throw new NotSupportedException();
    }
 
    [SystemInterface("PELTELOR.ElreVia.LanguageModelUtilities.IMethodImplementationService")]
@@ -46,17 +46,6 @@ namespace PouObject.Tests
       System.Collections.Generic.IEnumerable<IAbstractMethodDescription> IMethodImplementationService.GetAbstractMethodsToImplement(ISignature signature, IPreCompileContext precompileContext) => throw new NotSupportedException();
       string IMethodImplementationService.GetQualifiedTypeText(IType type, IPreCompileContext3 contextDeclaration, IPreCompileContext3 contextDestination) => throw new NotSupportedException();
       string IMethodImplementationService.CreateTextualInterface(ISignature2 signType, ISignature2 signature, IPreCompileContext3 contextLibrary, IPreCompileContext3 contextDestination, IAdditionalAttributeProvider additionalAttributeProvider) => throw new NotSupportedException();
-   }
-
-   /// <summary>The method objects of part 584 (not built; not used by these jobs).</summary>
-   [TypeGuid("{2B0C7E41-5D6A-4F18-9E3B-7C1D0A2F4E63}")]
-   public class TestPOUMethodObject : IPOUMethodObject, IInterfaceMethodObject, IAbstractPOUMethodObject
-   {
-      public IMetaObject MetaObject => null;
-      public IUniqueIdGenerator UniqueIdGenerator => null;
-      public string GetContentString(ref long nPosition, ref int nLength, bool bWord) => string.Empty;
-      public IVarDeclObject Interface => null;
-      public IImplementationObject Implementation { get; set; }
    }
 
    /// <summary>An implementation language (the ST object, part 128, is not built).</summary>

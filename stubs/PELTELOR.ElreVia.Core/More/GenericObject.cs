@@ -27,7 +27,9 @@ namespace PELTELOR.ElreVia.Core.Objects
       Value,
       ByCopy,
       Copy,
-      CopyReference
+      CopyReference,
+      ShallowCopy,
+      Iterative
    }
 
    /// <summary>

@@ -40,7 +40,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       [ReleasedEnumMember]
       Duration,
       Pragma, KwIterationHeader, StrConstD, StrConstS, TlOperand, KEYWORD_IDENTIFIER, ExtendedContent,
-      Operator, DocuComment, Attribute
+      Operator, DocuComment, Attribute,
+      // Read by the action object (289).
+      Section
    }
 
    /// <summary>

@@ -83,7 +83,10 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
       UseCalledDelegates = 4,
       UseSpecializingClasses = 8,
       Inheritance = 16,
-      HierarchicalUp = 32
+      HierarchicalUp = 32,
+      Lineage = 64,
+      UnclarifedLineage = 128,
+      UnclarifiedStructuralReference = 256
    }
 }
 
@@ -105,7 +108,7 @@ namespace PELTELOR.ElreVia.ImplementationObject
    }
 
    [ReleasedInterface]
-   public interface IImplementationObjectFactory2 : IImplementationObjectFactory
+   public partial interface IImplementationObjectFactory2 : IImplementationObjectFactory
    {
       /// <summary>False where the language is not available (e.g. not licensed).</summary>
       bool IsAvailable { get; }
@@ -329,7 +332,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       Caller,
       Derived,
-      Overriding
+      Overriding,
+      Shared
    }
 
    public partial interface ISignature
@@ -374,7 +378,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public enum GUIHidingFlags
    {
       None = 0,
-      HideFromDiagnosis = 1
+      HideFromDiagnosis = 1,
+      AllDialogs = 2
    }
 
    public partial interface ILanguageModelManager22

@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    /// <summary>One POU of a structured language model: its declaration and its body.</summary>
    [PELTELOR.ElreVia.Core.Components.ReleasedInterface]
-   public interface ILMPOU
+   public partial interface ILMPOU
    {
       ISequenceStatement Interface { get; set; }
 

@@ -92,7 +92,8 @@ namespace PELTELOR.ElreVia.ImplementationObject
    /// <summary>Where attributes an implementation adds to its POU apply.</summary>
    public enum AttributeScope
    {
-      POU
+      POU,
+      LocalDeclaration
    }
 
    /// <summary>An implementation that adds attributes to the declaration of its POU.</summary>

@@ -322,7 +322,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       LBracket = 235, LBrace = 236, RBrace = 237, Ellipsis = 238, Less = 239, Greater = 240, Minus = 241, Caret = 242,
       Exclamation = 243, Reference = 244,
       // POU kinds the POU object (377) reads.
-      Methoddecl = 245, Interface = 246, Class = 247
+      Methoddecl = 245, Interface = 246, Class = 247,
+      // Type declaration keywords the DUT object (076) reads.
+      Dot = 248, TypeName = 249, Type = 250, Struct = 251, Union = 252, Enum = 253, StructDeclaration = 254,
+      // Section keyword the action object (289) reads.
+      NoInstanceMethod = 260
    }
 
    public partial interface IScanner

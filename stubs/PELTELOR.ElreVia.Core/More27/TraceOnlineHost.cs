@@ -37,7 +37,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the POU object (377).
       VAR_INPUT,
       VAR_OUTPUT,
-      VAR_INST
+      VAR_INST,
+      // Read by the method objects (584).
+      Localized,
+      Protected,
+      Public
    }
 
    public enum SignatureFlag
@@ -57,7 +61,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Protected = 0x4000,
       Internal = 0x8000,
       // Read by the POU object (377).
-      Abstract = 0x10000
+      Abstract = 0x10000,
+      // Read by the method objects (584).
+      PS_MethodCanBeAbstract = 0x20000,
+      PS_GeneratedPOUIsPrivate = 0x40000
    }
 
    public partial interface IVariable

@@ -123,7 +123,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 namespace PELTELOR.ElreVia.LanguageModelUtilities
 {
    [ReleasedInterface]
-   public interface ILanguageModelUtilities2 { }
+   public partial interface ILanguageModelUtilities2 { }
 }
 
 namespace PELTELOR.ElreVia.Core

@@ -175,7 +175,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public partial interface ISignature2 : ISignature { }
 
    [ReleasedInterface]
-   public interface ISignature6 : ISignature2
+   public partial interface ISignature6 : ISignature2
    {
       Guid ObjectGuid { get; }
 

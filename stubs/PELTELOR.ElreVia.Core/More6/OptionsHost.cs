@@ -19,7 +19,8 @@ namespace PELTELOR.ElreVia.Core.Options
       UserKeyLastVersion,
       EnvironmentGlobal,
       Extensions,
-      All
+      All,
+      AskAlways
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface ILanguageModelBuilder3 : ILanguageModelBuilder
+   public partial interface ILanguageModelBuilder3 : ILanguageModelBuilder
    {
       /// <summary>A pragma statement with the given text, e.g. "attribute 'no_check'".</summary>
       IStatement CreatePragmaStatement2(ISourcePosition position, string stPragma);

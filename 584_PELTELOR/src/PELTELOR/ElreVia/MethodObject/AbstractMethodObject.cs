@@ -193,7 +193,7 @@ namespace PELTELOR.ElreVia.MethodObject
             IToken tok;
             // A match count of zero or less means the text does not begin with an identifier, and
             // the name is rejected.
-            if (scanner.Match(TokenType.Identifier, true, out tok) <= 0)
+            if (scanner.Match(TokenType.Ident, true, out tok) <= 0)
                 return false;
             return true;
         }

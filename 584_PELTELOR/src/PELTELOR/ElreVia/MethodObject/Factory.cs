@@ -547,7 +547,7 @@ namespace PELTELOR.ElreVia.MethodObject
 
         /// <summary>
         /// The POU kind is taken from the first operator token in its declaration snippet. For
-        /// example, a snippet that starts with FUNCTION_BLOCK yields Operator.FunctionBlock.
+        /// example, a snippet that starts with FUNCTION_BLOCK yields Operator.function_block.
         /// </summary>
         private static bool IsObjectType(IObject obj, Operator POUType)
         {
@@ -565,7 +565,7 @@ namespace PELTELOR.ElreVia.MethodObject
 
                 IToken token;
                 Operator op = Operator.None;
-                while (scanner.GetNext(out token) != TokenType.EOF)
+                while (scanner.GetNext(out token) != TokenType.EndOfFile)
                 {
                     if (token.Type == TokenType.Operator)
                     {
@@ -582,7 +582,7 @@ namespace PELTELOR.ElreVia.MethodObject
 
         private static bool IsFunctionBlock(IObject obj)
         {
-            return Common.IsObjectType(obj, Operator.FunctionBlock);
+            return Common.IsObjectType(obj, Operator.function_block);
         }
 
         private static bool IsProgram(IObject obj)

@@ -206,14 +206,14 @@ namespace PELTELOR.ElreVia.MethodObject
             IScanner sc = APEnvironment.LanguageModelMgr.CreateScanner(stItf, true, true, true, true);
             IToken token = null;
             TokenType type = sc.GetNext(out token);
-            while (!bAdded && type != TokenType.EndStream)
+            while (!bAdded && type != TokenType.EndOfFile)
             {
-                if (type == TokenType.Identifier)
+                if (type == TokenType.Ident)
                 {
                     bAdded = true;
                     LStringBuilder stBuilder = new LStringBuilder();
                     stBuilder.Append(stItf);
-                    stBuilder.Insert((int)token.PositionOffset, "ABSTRACT ");
+                    stBuilder.Insert((int)token.SourceOffset, "ABSTRACT ");
                     stItf = stBuilder.ToString();
                 }
                 type = sc.GetNext(out token);
@@ -232,16 +232,16 @@ namespace PELTELOR.ElreVia.MethodObject
             IScanner sc = APEnvironment.LanguageModelMgr.CreateScanner(stItf, true, true, true, true);
             IToken token = null;
             TokenType type = sc.GetNext(out token);
-            while (type != TokenType.EndStream)
+            while (type != TokenType.EndOfFile)
             {
                 if (type == TokenType.Operator)
                 {
                     Operator op = sc.GetOperator(token);
-                    if (op == Operator.OP_ABSTRACT)
+                    if (op == Operator.Abstract)
                     {
                         LStringBuilder stBuilder = new LStringBuilder();
                         stBuilder.Append(stItf);
-                        stBuilder.Remove((int)token.PositionOffset, token.Length);
+                        stBuilder.Remove((int)token.SourceOffset, token.Length);
                         stItf = stBuilder.ToString();
                     }
                 }
@@ -422,11 +422,11 @@ namespace PELTELOR.ElreVia.MethodObject
 
                 // Only real methods are offered; methods carrying the "property" attribute are
                 // skipped as well.
-                if (method.POUType != Operator.OP_METHOD || method.HasAttribute("property"))
+                if (method.POUType != Operator.Methoddecl || method.HasAttribute("property"))
                     continue;
 
                 if (APEnvironment.LMServiceProvider.PreCompileService.IsHiddenSignature(method, GUIHidingFlags.AllDialogs) ||
-                    method.GetFlag(SignatureFlag.PS_CanBeOverwritten_No))
+                    method.GetFlag(SignatureFlag.Final))
                 {
                     htMethodHiddenOrFinal[method.OrgName] = true;
                     continue;
@@ -456,11 +456,11 @@ namespace PELTELOR.ElreVia.MethodObject
             // interface methods to be abstract. A function block method becomes AbstractMethod
             // only when both the method and its parent carry the flag.
             EMethodDescription kindOf = EMethodDescription.Normal;
-            if (Operator.OP_INTERFACE == parent.POUType && bAllowInterfaceMethodsToBeAbstract)
+            if (Operator.Interface == parent.POUType && bAllowInterfaceMethodsToBeAbstract)
             {
                 kindOf = EMethodDescription.InterfaceMethod;
             }
-            else if (Operator.OP_FUNCTIONBLOCK == parent.POUType
+            else if (Operator.function_block == parent.POUType
                     && method.GetFlag(SignatureFlag.PS_MethodCanBeAbstract)
                     && parent.GetFlag(SignatureFlag.PS_MethodCanBeAbstract))
             {
@@ -470,9 +470,9 @@ namespace PELTELOR.ElreVia.MethodObject
                 retType = method.Outputs[0].Type.ToString();
             // Only PROTECTED and INTERNAL are carried over. Any other access yields an empty
             // modifier.
-            if (method.GetFlag(SignatureFlag.PS_GeneratedPOUIsProtected))
+            if (method.GetFlag(SignatureFlag.Protected))
                 access = "PROTECTED";
-            else if (method.GetFlag(SignatureFlag.PS_GeneratedPOUIsInternal))
+            else if (method.GetFlag(SignatureFlag.Internal))
                 access = "INTERNAL";
             return new MethodSuggestion()
             {
@@ -511,7 +511,7 @@ namespace PELTELOR.ElreVia.MethodObject
                     _suggestions[methodSuggestion.Name] = methodSuggestion;
             }
 
-            if (pou.POUType == Operator.OP_FUNCTIONBLOCK)
+            if (pou.POUType == Operator.function_block)
             {
                 // Step 2
                 if (!subObjectNames.ContainsKey("FB_Init") && !_suggestions.ContainsKey("FB_Init"))
@@ -573,11 +573,11 @@ namespace PELTELOR.ElreVia.MethodObject
                 {
                     IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner("", false, false, false, false);
                     _accessComboBox.Items.Add("");
-                    _accessComboBox.Items.Add(scanner.GetOperatorText(Operator.OP_PUBLIC) + " ");
-                    _stPrivateKeyWord = scanner.GetOperatorText(Operator.OP_PRIVATE) + " ";
+                    _accessComboBox.Items.Add(scanner.GetOperatorText(Operator.Public) + " ");
+                    _stPrivateKeyWord = scanner.GetOperatorText(Operator.Private) + " ";
                     _accessComboBox.Items.Add(_stPrivateKeyWord);
-                    _accessComboBox.Items.Add(scanner.GetOperatorText(Operator.OP_PROTECTED) + " ");
-                    _accessComboBox.Items.Add(scanner.GetOperatorText(Operator.OP_INTERNAL) + " ");
+                    _accessComboBox.Items.Add(scanner.GetOperatorText(Operator.Protected) + " ");
+                    _accessComboBox.Items.Add(scanner.GetOperatorText(Operator.Internal) + " ");
                     _accessComboBox.SelectedIndex = 0;
                     _accessComboBox.Enabled = true;
                 }
@@ -756,9 +756,9 @@ namespace PELTELOR.ElreVia.MethodObject
                     // position 0. "METHOD PUBLIC Foo : INT" selects index 1.
                     if (signture.GetFlag(SignatureFlag.PS_GeneratedPOUIsPrivate))
                         _accessComboBox.SelectedIndex = 2;
-                    else if (signture.GetFlag(SignatureFlag.PS_GeneratedPOUIsProtected))
+                    else if (signture.GetFlag(SignatureFlag.Protected))
                         _accessComboBox.SelectedIndex = 3;
-                    else if (signture.GetFlag(SignatureFlag.PS_GeneratedPOUIsInternal))
+                    else if (signture.GetFlag(SignatureFlag.Internal))
                         _accessComboBox.SelectedIndex = 4;
                     else if (stItf.IndexOf(" PUBLIC ", StringComparison.InvariantCultureIgnoreCase) > 0)
                         _accessComboBox.SelectedIndex = 1;

@@ -1,18 +1,18 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.VarDeclObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Refactoring;
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.ImplementationObject;
-using _3S.ElreVia.ProjectCompare;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.ProjectLocalization;
+using PELTELOR.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Refactoring;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.ProjectCompare;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.ProjectLocalization;
 
 namespace _3S.ElreVia.MethodObject
 {

@@ -2,12 +2,12 @@ namespace _3S.ElreVia.MethodObject
 {
     using System;
     using System.Globalization;
-    using _3S.ElreVia.POUObject;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.VarDeclObject;
-    using _3S.ElreVia.ImplementationObject;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.POUObject;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.VarDeclObject;
+    using PELTELOR.ElreVia.ImplementationObject;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.LanguageModel;
 
     /// <summary>
     /// Builds the compiler's structured language model for one method object. The interface and the
