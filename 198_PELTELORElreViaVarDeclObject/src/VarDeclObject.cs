@@ -135,21 +135,12 @@ namespace PELTELOR.ElreVia.VarDeclObject
 			if (nColumn >= stLine.Length)
 				return null;
 
-			int nWordStart = nColumn;
-			while (nWordStart > 0 && IsWordChar(stLine[nWordStart - 1]))
-				nWordStart--;
-			int nWordEnd = nColumn + 1;
-			while (nWordEnd < stLine.Length && IsWordChar(stLine[nWordEnd]))
-				nWordEnd++;
+			int nWordStart = TextUtilities.FindWordStart(stLine, nColumn, null);
+			int nWordEnd = TextUtilities.FindWordEnd(stLine, nColumn + 1, null);
 
 			nPosition = PositionHelper.CombinePosition(nLineId, (short)nWordStart);
 			nLength = nWordEnd - nWordStart;
 			return stLine.Substring(nWordStart, nLength);
-		}
-
-		private static bool IsWordChar(char c)
-		{
-			return char.IsLetterOrDigit(c) || c == '_';
 		}
 	}
 }

@@ -187,16 +187,5 @@ namespace PELTELOR.ElreVia.LibManObject
 		{
 		}
 	}
-
-	/// <summary>
-	/// An operation that runs without a user was cancelled; the cause is the inner exception.
-	/// </summary>
-	public class SilentOperationCancelledException : OperationCanceledException
-	{
-		public SilentOperationCancelledException(Exception innerException)
-			: base(innerException?.Message, innerException)
-		{
-		}
-	}
 	#endregion
 }

@@ -26,11 +26,11 @@ namespace PELTELOR.ElreVia.Core
       object GetValue(string stSection, string stKey);
    }
 
-   /// <summary>Cancels an operation without an error message to the user.</summary>
+   /// <summary>Cancels an operation without an error message to the user; the cause is the inner exception.</summary>
    [Serializable]
    public class SilentOperationCancelledException : Exception
    {
-      public SilentOperationCancelledException(OperationCanceledException innerException)
+      public SilentOperationCancelledException(Exception innerException)
          : base(innerException?.Message, innerException)
       {
       }
