@@ -15,6 +15,11 @@ namespace PELTELOR.ElreVia.Utilities
          return stPath + ".p7s";
       }
 
+      public static System.Security.AccessControl.FileSecurity GetAccessControl(string stPath)
+      {
+         return File.GetAccessControl(stPath);
+      }
+
       public static bool Exists(string stPath)
       {
          return File.Exists(stPath);

@@ -19,6 +19,11 @@ namespace PELTELOR.ElreVia.Utilities
       private readonly string _stPath;
       private bool _bWritten;
 
+      public AuthFileStream(string stPath, FileMode mode)
+         : this(stPath, mode, mode == FileMode.Append ? FileAccess.Write : FileAccess.ReadWrite)
+      {
+      }
+
       public AuthFileStream(string stPath, FileMode mode, FileAccess access)
          : this(stPath, mode, access, FileShare.Read, 4096, FileOptions.None, false)
       {

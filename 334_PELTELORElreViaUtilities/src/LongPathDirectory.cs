@@ -11,6 +11,16 @@ namespace PELTELOR.ElreVia.Utilities
       /// <summary>
       /// Tells whether the path names an existing directory.
       /// </summary>
+      public static string GetCurrentDirectory()
+      {
+         return Directory.GetCurrentDirectory();
+      }
+
+      public static void SetCurrentDirectory(string stPath)
+      {
+         Directory.SetCurrentDirectory(stPath);
+      }
+
       public static bool Exists(string stPath)
       {
          bool bIsDirectory;

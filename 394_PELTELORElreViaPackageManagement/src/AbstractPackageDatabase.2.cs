@@ -16,7 +16,6 @@ using PELTELOR.ElreVia.ToolsAppearance;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.IniFileAccess;
 using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.Environment;
 using PELTELOR.ElreVia.Core.Messaging;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Options;

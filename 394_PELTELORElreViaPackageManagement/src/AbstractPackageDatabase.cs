@@ -741,11 +741,11 @@ namespace PELTELOR.ElreVia.PackageManagement
 					if (updateInfos.ContainsKey(stStoreInstallationKey))
 						updateInfo = updateInfos[stStoreInstallationKey];
 					else
-						updateInfo = new UpdateInfo(UpdateType.Default);
+						updateInfo = new UpdateInfo(UpdateType.None);
 				}
 				else
 				{
-					updateInfo = new UpdateInfo(UpdateType.Default);
+					updateInfo = new UpdateInfo(UpdateType.None);
 				}
 
 				result = new PackageInstallationInfo(guid, version, packageName, vendor, copyright,

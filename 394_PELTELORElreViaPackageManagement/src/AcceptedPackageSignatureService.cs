@@ -86,7 +86,7 @@ namespace PELTELOR.ElreVia.PackageManagement
       // bytes and the timestamp data must then match exactly.
       if (SignatureHelper.HasRawData(acceptedPackageSignature.GetCertificate()))
       {
-        if (state == SignatureVerificationStates.None)
+        if (state == SignatureVerificationStates.Unsigned)
           return false;
         if ((state & SignatureVerificationStates.Signed) == 0)
           return false;
@@ -115,7 +115,7 @@ namespace PELTELOR.ElreVia.PackageManagement
       }
       // Without a stored certificate the match holds only when the current package is also
       // unsigned with no flags at all.
-      return state == SignatureVerificationStates.None;
+      return state == SignatureVerificationStates.Unsigned;
     }
 
     /// <summary>

@@ -40,7 +40,7 @@ namespace PELTELOR.ElreVia.PackageManagement
         {
             get
             {
-                return ItemKind.AddMenuCommandItem;
+                return ItemKind.AddMenuCommand;
             }
         }
 

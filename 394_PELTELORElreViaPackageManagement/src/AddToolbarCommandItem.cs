@@ -37,8 +37,8 @@ namespace PELTELOR.ElreVia.PackageManagement
 		/// <summary>
 		/// Returns the item kind.
 		/// </summary>
-		/// <value>Always returns <b>ItemKind.AddToolbarCommandItem</b>.</value>
-		public override ItemKind Kind { get { return ItemKind.AddToolbarCommandItem; } }
+		/// <value>Always returns <b>ItemKind.AddToolbarCommand</b>.</value>
+		public override ItemKind Kind { get { return ItemKind.AddToolbarCommand; } }
 
 		/// <summary>
 		/// Returns the native (not localized) name of the item kind.

@@ -41,8 +41,8 @@ namespace PELTELOR.ElreVia.PackageManagement
 		/// <summary>
 		/// Returns the item kind.
 		/// </summary>
-		/// <value>Always returns <b>ItemKind.AddViewItem</b>.</value>
-		public override ItemKind Kind { get { return ItemKind.AddViewItem; } }
+		/// <value>Always returns <b>ItemKind.AddView</b>.</value>
+		public override ItemKind Kind { get { return ItemKind.AddView; } }
 
 		/// <summary>
 		/// Returns the native (not localized) name of the item kind.

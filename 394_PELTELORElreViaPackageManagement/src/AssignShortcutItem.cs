@@ -157,8 +157,8 @@ namespace PELTELOR.ElreVia.PackageManagement
 		/// <summary>
 		/// Returns the item kind.
 		/// </summary>
-		/// <value>Always returns <b>ItemKind.AssignShortcutItem</b>.</value>
-		public override ItemKind Kind { get { return ItemKind.AssignShortcutItem; } }
+		/// <value>Always returns <b>ItemKind.AssignShortcut</b>.</value>
+		public override ItemKind Kind { get { return ItemKind.AssignShortcut; } }
 
 		/// <summary>
 		/// Returns the native (not localized) name of the item kind.

@@ -343,9 +343,9 @@ namespace PELTELOR.ElreVia.PackageManagement
 
 		private static string MakeAbsolutePathIfRelative(string path, string basePath)
 		{
-			if (Path.IsPathRooted(path))
+			if (System.IO.Path.IsPathRooted(path))
 				return path;
-			return Path.Combine(basePath, path);
+			return System.IO.Path.Combine(basePath, path);
 		}
 
 		private static string ResolveRepositoryLocation()
@@ -517,7 +517,7 @@ namespace PELTELOR.ElreVia.PackageManagement
 					{
 						// Remove throws when AppData does not lie under the user profile and is
 						// shorter than it. In that case only the current user is returned.
-						subFolderPath = stAppDataFolder.Remove(0, stUserProfileFolder.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+						subFolderPath = stAppDataFolder.Remove(0, stUserProfileFolder.Length).TrimStart(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar);
 					}
 					catch
 					{

@@ -109,12 +109,12 @@ namespace PELTELOR.ElreVia.PackageManagement
         string userVariablesFile = cmd.GetOptionValue("userVariables");
         if (AuthFile.Exists(userVariablesFile))
         {
-          tempFileName = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+          tempFileName = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName());
           AuthFile.Copy(userVariablesFile, tempFileName);
         }
         else if (string.IsNullOrEmpty(userVariablesFile))
         {
-          tempFileName = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+          tempFileName = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName());
           EnvironmentVariables.SerializeUserEnvironmentVariables(tempFileName);
         }
       }

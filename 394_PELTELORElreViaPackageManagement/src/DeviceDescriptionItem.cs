@@ -124,7 +124,7 @@ namespace PELTELOR.ElreVia.PackageManagement
               // repository cache rebuild; older contexts use the two-argument overload.
               if (context is IPackageInstallationContext7) {
                   APEnvironment.DeviceRepository.ImportDevice(this.Path.ExtractedLocalPath, null, false);
-                  ((IPackageInstallationContext7)context).AddCacheForRebuild(KindOfCaches.DeviceRepository);
+                  ((IPackageInstallationContext7)context).AddCacheForRebuild(KindOfCaches.Device);
               } else {
                   APEnvironment.DeviceRepository.ImportDevice(this.Path.ExtractedLocalPath, null);
               }
@@ -154,7 +154,7 @@ namespace PELTELOR.ElreVia.PackageManagement
               }
               if (context is IPackageInstallationContext7) {
                   APEnvironment.DeviceRepository.RemoveDevice(this.DeviceId, null, false);
-                  ((IPackageInstallationContext7)context).AddCacheForRebuild(KindOfCaches.DeviceRepository);
+                  ((IPackageInstallationContext7)context).AddCacheForRebuild(KindOfCaches.Device);
               } else {
                   APEnvironment.DeviceRepository.RemoveDevice(this.DeviceId, null);
               }

@@ -237,6 +237,11 @@ namespace PELTELOR.ElreVia.PackageManagement
             get { return ItemKind.ExternalCall; }
         }
 
+        public bool ShouldBeExecutedUnconditionally()
+        {
+            return true;
+        }
+
         public override string NativeKindText
         {
             get { return "External call"; }

@@ -182,8 +182,8 @@ namespace PELTELOR.ElreVia.PackageManagement
             if (!LongPathDirectory.Exists(stTargetDir))
             {
                 LongPathDirectory.CreateDirectory(stTargetDir,
-                    createParentDirectories: true,
-                    optional: false);
+                    true,
+                    false);
             }
 
             // The decision is taken before copying, so a file that already exists is judged

@@ -261,8 +261,8 @@ namespace PELTELOR.ElreVia.PackageManagement
             if (!LongPathDirectory.Exists(stDestination))
             {
                 LongPathDirectory.CreateDirectory(stDestination,
-                    createParentDirectories: true,
-                    optional: false);
+                    true,
+                    false);
 
             }
 

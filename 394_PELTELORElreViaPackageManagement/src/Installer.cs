@@ -123,8 +123,8 @@ namespace PELTELOR.ElreVia.PackageManagement
                 // throw-away project.
                 string stTempProjectFileName = APEnvironment.Engine.TemporaryFileService.GetTempFile("InstallerExecute", ".project");
                 return APEnvironment.Engine.Projects.CreateProject(
-                    Path.GetDirectoryName(stTempProjectFileName),
-                    Path.GetFileName(stTempProjectFileName),
+                    System.IO.Path.GetDirectoryName(stTempProjectFileName),
+                    System.IO.Path.GetFileName(stTempProjectFileName),
                     ProjectAttributes.Primary, ProjectAttributes.ProvidesLanguageModel, ProjectAttributes.ReadOnly);
             }
             return null;

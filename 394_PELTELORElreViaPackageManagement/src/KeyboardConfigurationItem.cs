@@ -23,8 +23,8 @@ namespace PELTELOR.ElreVia.PackageManagement
 		/// <summary>
 		/// Returns the item kind.
 		/// </summary>
-		/// <value>Always returns <b>ItemKind.KeyboardConfigurationItem</b>.</value>
-		public override ItemKind Kind { get { return ItemKind.KeyboardConfigurationItem; } }
+		/// <value>Always returns <b>ItemKind.KeyboardConfiguration</b>.</value>
+		public override ItemKind Kind { get { return ItemKind.KeyboardConfiguration; } }
 
 		/// <summary>
 		/// Returns the native (not localized) name of the item kind.

@@ -130,7 +130,7 @@ namespace PELTELOR.ElreVia.PackageManagement
 				{
 					APEnvironment.ManagedLibraryMgr.BeginCompoundOperation(repos);
 				}
-				((IPackageInstallationContext7)context).AddCacheForRebuild(KindOfCaches.SystemLibraryRepository);
+				((IPackageInstallationContext7)context).AddCacheForRebuild(KindOfCaches.Library);
 			}
 		}
 

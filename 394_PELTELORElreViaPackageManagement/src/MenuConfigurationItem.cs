@@ -26,8 +26,8 @@ namespace PELTELOR.ElreVia.PackageManagement
 		/// <summary>
 		/// Returns the item kind.
 		/// </summary>
-		/// <value>Always returns <b>ItemKind.MenuConfigurationItem</b>.</value>
-		public override ItemKind Kind { get { return ItemKind.MenuConfigurationItem; } }
+		/// <value>Always returns <b>ItemKind.MenuConfiguration</b>.</value>
+		public override ItemKind Kind { get { return ItemKind.MenuConfiguration; } }
 
 		/// <summary>
 		/// Returns the native (not localized) name of the item kind.

@@ -38,7 +38,7 @@ set
 public PostInstallActionKind Kind
 {
 get
-{return PostInstallActionKind.Always;}
+{return PostInstallActionKind.OpenProject;}
 }
 public string GetKindText()
 {

@@ -38,7 +38,7 @@ namespace PELTELOR.ElreVia.PackageManagement
         {
             get
             {
-                return APEnvironment.OptionStorage.GetRootKey(OptionRoot.WORKSTATION).CreateSubKey(SUB_KEY_AUTO_UPDATE);
+                return APEnvironment.OptionStorage.GetRootKey(OptionRoot.CurrentMachine).CreateSubKey(SUB_KEY_AUTO_UPDATE);
             }
         }
 
@@ -74,7 +74,7 @@ namespace PELTELOR.ElreVia.PackageManagement
         {
             get
             {
-                return APEnvironment.OptionStorage.GetRootKey(OptionRoot.USER).CreateSubKey(SUB_KEY_RATING_SCHEDULER);
+                return APEnvironment.OptionStorage.GetRootKey(OptionRoot.User).CreateSubKey(SUB_KEY_RATING_SCHEDULER);
             }
         }
         #endregion ReminderDate

@@ -131,7 +131,7 @@ namespace PELTELOR.ElreVia.PackageManagement
             // AllUsers writes the value to the LocalMachine root here and then copies it into
             // every other user's option file below.
             if (command == "AllUsers")
-                optionRoot = OptionRoot.LocalMachine;
+                optionRoot = OptionRoot.HKLM;
             else
                 optionRoot = (OptionRoot)Enum.Parse(typeof(OptionRoot), command);
             IOptionKey key = GetOptionRootKey(optionRoot);

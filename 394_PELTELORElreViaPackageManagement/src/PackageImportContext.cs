@@ -135,11 +135,11 @@ namespace PELTELOR.ElreVia.PackageManagement
 				// The timestamp is kept only when the verification state flags the signing time as
 				// valid; otherwise MinValue is passed on and timestamping is treated as
 				// unsupported.
-				if ((verificationState.State & EAuthZipArchiveVerificationState.TSPSigTimeValid) != 0)
+				if ((verificationState.State & EAuthZipArchiveVerificationState.Timestamped) != 0)
 				{
 					tsaTimestamp = timestamp;
 				}
-				if ((verificationState.State & EAuthZipArchiveVerificationState.CertExpired) != 0)
+				if ((verificationState.State & EAuthZipArchiveVerificationState.Expired) != 0)
 				{
 					isExpired = true;
 				}
@@ -177,7 +177,7 @@ namespace PELTELOR.ElreVia.PackageManagement
 					X509Certificate2Collection certificates = new X509Certificate2Collection(Certificate);
 					// The certificate is validated as of its own NotAfter time, so plain expiry is
 					// reported through IsExpired rather than failing validation here.
-					securityManager.X509CertificateProvider.ValidateCertificates(X509UseCase.PackageManager, certificates, certificates[0].NotAfter);
+					securityManager.X509CertificateProvider.ValidateCertificates(X509UseCase.VerifySignedPackage, certificates, certificates[0].NotAfter);
 					SetVerifiedAndExpired(isVerified, isExpired, securityManager);
 				}
 				catch

@@ -40,7 +40,7 @@ namespace PELTELOR.ElreVia.PackageManagement
 				try
 				{
 					// A missing or unreadable icon file yields null instead of an exception.
-					return Icon.ExtractAssociatedIcon(Path.Combine(basePath, this.IconPath));
+					return Icon.ExtractAssociatedIcon(System.IO.Path.Combine(basePath, this.IconPath));
 				}
 				catch
 				{

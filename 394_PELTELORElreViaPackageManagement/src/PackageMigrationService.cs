@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.PackageManagement.Properties;
 
 namespace PELTELOR.ElreVia.PackageManagement
 {
@@ -153,13 +154,13 @@ namespace PELTELOR.ElreVia.PackageManagement
 			// process the files
 			foreach (string file in Directory.EnumerateFiles(src))
 			{
-				File.Copy(file, Path.Combine(dest, Path.GetFileName(file)), true);
+				File.Copy(file, System.IO.Path.Combine(dest, System.IO.Path.GetFileName(file)), true);
 			}
 
 			// process the directories
 			foreach (string dir in Directory.EnumerateDirectories(src))
 			{
-				var newDir = Directory.CreateDirectory(Path.Combine(dest, Path.GetFileName(dir)));
+				var newDir = Directory.CreateDirectory(System.IO.Path.Combine(dest, System.IO.Path.GetFileName(dir)));
 				CopyDirectory(dir, newDir.FullName);
 			}
 		}

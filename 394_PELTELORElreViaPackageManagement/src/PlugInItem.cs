@@ -187,8 +187,8 @@ namespace PELTELOR.ElreVia.PackageManagement
             foreach (var asm in referencedAssemblies)
             {
                 // Unresolved assemblies returned through the out parameter are not examined here.
-                if (asm.ResolutionType == ComponentManager.AssemblyResolutionType.NotFoundInGac
-                    || asm.ResolutionType == ComponentManager.AssemblyResolutionType.InvalidInGac
+                if (asm.ResolutionType == ComponentManager.ReferencedAssembly.AssemblyResolutionType.Failed
+                    || asm.ResolutionType == ComponentManager.ReferencedAssembly.AssemblyResolutionType.FailButExistInGac
                 )
                 {
                     prerequisitesFault.AppendLine(asm.Explanation);
@@ -242,7 +242,7 @@ namespace PELTELOR.ElreVia.PackageManagement
                 throw new ArgumentNullException("context");
             // Packages without IPackage6 are treated as 32-bit only, so they are refused in a
             // 64-bit process.
-            var pm2 = context.Package as PELTELOR.ElreVia.PackageManagement.IPackage6;
+            var pm2 = context.Package as _3S.ElreVia.PackageManagement.IPackage6;
             bool target64 = pm2 != null ? pm2.Is64BitCompatible : false;
             // The exception is returned, not thrown, so the caller decides how to report it.
             if (ComponentManager.Singleton.Is64BitProcess && !target64)

@@ -392,7 +392,7 @@ namespace PELTELOR.ElreVia.PackageManagement
 
             // Only the Profiles subfolder is searched, one level deep, once for each known profile
             // extension.
-            string profilesFolder = Path.Combine(additionalFolderName, "Profiles");
+            string profilesFolder = System.IO.Path.Combine(additionalFolderName, "Profiles");
 			foreach (string profileCommonExtension in ProfileCommon.ProfileExtensions)
             {
                 string[] profilesInAdditionalFolder = LongPathDirectory.GetFiles(profilesFolder, "*"+profileCommonExtension, SearchOption.TopDirectoryOnly);
@@ -412,7 +412,7 @@ namespace PELTELOR.ElreVia.PackageManagement
         /// <summary>
         /// Worked out once, when the class is first used, from the root folder of the singleton.
         /// </summary>
-        private static readonly string additionalFoldersRoot = Path.Combine(ComponentManager.Singleton.RootFolder, "AdditionalFolders");
+        private static readonly string additionalFoldersRoot = System.IO.Path.Combine(ComponentManager.Singleton.RootFolder, "AdditionalFolders");
 
         #endregion
     }

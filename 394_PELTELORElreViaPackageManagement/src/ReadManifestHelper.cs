@@ -6,7 +6,7 @@ using System.Xml.Schema;
 
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.InstallerIntegration;
+using ELREVIA.InstallerIntegration;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.PackageManagement

@@ -1,4 +1,4 @@
-using PELTELOR.ElreVia.InstallerIntegration;
+using ELREVIA.InstallerIntegration;
 
 namespace PELTELOR.ElreVia.PackageManagement
 {

@@ -26,8 +26,8 @@ namespace PELTELOR.ElreVia.PackageManagement
 		/// <summary>
 		/// Returns the item kind.
 		/// </summary>
-		/// <value>Always returns <b>ItemKind.ToolbarConfigurationItem</b>.</value>
-		public override ItemKind Kind { get { return ItemKind.ToolbarConfigurationItem; } }
+		/// <value>Always returns <b>ItemKind.ToolbarConfiguration</b>.</value>
+		public override ItemKind Kind { get { return ItemKind.ToolbarConfiguration; } }
 
 		/// <summary>
 		/// Returns the native (not localized) name of the item kind.

@@ -121,8 +121,8 @@ namespace PELTELOR.ElreVia.PackageManagement
 		/// <summary>
 		/// Returns the item kind.
 		/// </summary>
-		/// <value>Always returns <b>ItemKind.UnassignShortcutItem</b>.</value>
-		public override ItemKind Kind { get { return ItemKind.UnassignShortcutItem; } }
+		/// <value>Always returns <b>ItemKind.UnassignShortcut</b>.</value>
+		public override ItemKind Kind { get { return ItemKind.UnassignShortcut; } }
 
 		/// <summary>
 		/// Returns the native (not localized) name of the item kind.
@@ -172,6 +172,11 @@ namespace PELTELOR.ElreVia.PackageManagement
 			// Always null, so the target never counts as existing. This goes together with
 			// IItemShouldBeExecutedUnconditionally.
 			return null;
+		}
+
+		public bool ShouldBeExecutedUnconditionally()
+		{
+			return true;
 		}
 	}
 

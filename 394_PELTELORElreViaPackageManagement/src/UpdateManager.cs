@@ -71,7 +71,7 @@ namespace PELTELOR.ElreVia.PackageManagement
 
                 if (!originURL.Contains(FTP_SERVER_BASE_URL) && ! originURL.Contains(HTTPS_BASE))
                 {
-                    updateInfo.UpdateType = UpdateType.UPDATE_INVALID;
+                    updateInfo.UpdateType = UpdateType.None;
                     return updateInfo;
                 }
                 
@@ -128,7 +128,7 @@ namespace PELTELOR.ElreVia.PackageManagement
                         var manifestString = norebasedUrl + "/" + version.ToString() + "/package.manifest";
                         // Each manifest is loaded into its own temporary folder. The finally block
                         // deletes it even when the loop continues past an incompatible version.
-                        var tmpFolder = LongPath.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+                        var tmpFolder = LongPath.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString());
                         LongPathDirectory.CreateDirectory(tmpFolder, true, false);
                         try
                         {
@@ -181,7 +181,7 @@ namespace PELTELOR.ElreVia.PackageManagement
                                     }
                                     catch (System.Exception)
                                     {
-                                        updateInfo.UpdateType = UpdateType.UPDATE_INVALID;
+                                        updateInfo.UpdateType = UpdateType.None;
                                     }
                                 }
                             }
@@ -202,7 +202,7 @@ namespace PELTELOR.ElreVia.PackageManagement
                 }
                 if (newPackageVersion == null)
                 {
-                    updateInfo.UpdateType = UpdateType.UPDATE_INVALID;
+                    updateInfo.UpdateType = UpdateType.None;
                     return updateInfo;
                 }
               
@@ -226,7 +226,7 @@ namespace PELTELOR.ElreVia.PackageManagement
                 }
                 if (string.IsNullOrEmpty(urlToInstaller))
                 {
-                    updateInfo.UpdateType = UpdateType.UPDATE_INVALID;
+                    updateInfo.UpdateType = UpdateType.None;
                     return updateInfo;
                 }
                 updateInfo.UpdateURL = norebasedUrl + "/" + newPackageVersion.ToString() + "/" + urlToInstaller;
@@ -234,7 +234,7 @@ namespace PELTELOR.ElreVia.PackageManagement
             }
             catch(Exception)
             {
-                updateInfo.UpdateType = UpdateType.UPDATE_INVALID;
+                updateInfo.UpdateType = UpdateType.None;
             }
             return updateInfo;
         }
@@ -253,16 +253,16 @@ namespace PELTELOR.ElreVia.PackageManagement
                 {
                     if (updateType.Trim().ToLower() == "true")
                     {
-                        return UpdateType.UPDATE_NEW_VERSION_FREE;
+                        return UpdateType.Free;
                     }
-                    return UpdateType.UPDATE_NEW_VERSION_LICENSE;
+                    return UpdateType.Commercial;
                 }
             }
             catch (System.Exception)
             {
-                return UpdateType.UPDATE_INVALID;
+                return UpdateType.None;
             }
-            return UpdateType.UPDATE_INVALID;
+            return UpdateType.None;
         }
 
         /// <summary>

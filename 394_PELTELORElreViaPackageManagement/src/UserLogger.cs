@@ -68,7 +68,7 @@ namespace PELTELOR.ElreVia.PackageManagement
 			// Items that are neither file- nor path-based, and patterns GetState does not
 			// recognise, are dropped. The exception is items marked for unconditional execution,
 			// which always reach the switch.
-			if (!(e.Item is IFileBasedItem || e.Item is IPathBasedItem) || state == InstallationState.Ignore)
+			if (!(e.Item is IFileBasedItem || e.Item is IPathBasedItem) || state == InstallationState.None)
 			{
 				if (!(e.Item is IItemShouldBeExecutedUnconditionally))
 					return;
@@ -76,17 +76,14 @@ namespace PELTELOR.ElreVia.PackageManagement
 
 			switch (e.Item.Kind)
 			{
-				case ItemKind.DeviceItem:
-					_stringBuilder.AppendLine(GetNativeInstallationText(state, e.Item));
-					break;
-				case ItemKind.DeviceDataItem:
-				case ItemKind.DeviceImageItem:
+				case ItemKind.DeviceDescription:
+				case ItemKind.VendorDescription:
 					// Device data and image items are reported against the system device
 					// repository, not against the item's own target.
 					IRepositorySource source = Common.GetSystemDeviceRepository(((IDeviceRepository)APEnvironment.DeviceRepository).Sources);
 					_stringBuilder.AppendLine(GetRepositoryInstallationText(state, source, e.Item));
 					break;
-				case ItemKind.LibraryItem:
+				case ItemKind.Library:
 					// Library items are always reported against the repository at index 0.
 					IManagedLibraryRepository repository = ((IManagedLibraryManager)APEnvironment.ManagedLibraryMgr).GetRepository(0);
 					_stringBuilder.AppendLine(GetRepositoryInstallationText(state, repository.Name, e.Item));
@@ -103,25 +100,25 @@ namespace PELTELOR.ElreVia.PackageManagement
 						_stringBuilder.AppendLine(GetFileInstallationText(state, ((IFolderItem)e.Item).GetTargetDirectory(_context, true), e.Item));
 					}
 					break;
-				case ItemKind.OnlineHelpMerge:
+				case ItemKind.OnlineHelpMergeItem:
 					if (e.Item is OnlineHelpMergeItem)
 					{
 						_stringBuilder.AppendLine(GetFileInstallationText(state, ((OnlineHelpMergeItem)e.Item).GetTargetPath(_context), e.Item));
 					}
 					break;
-				case ItemKind.OnlineHelp:
+				case ItemKind.OnlineHelpFileItem:
 					if (e.Item is OnlineHelpFileItem)
 					{
 						_stringBuilder.AppendLine(GetFileInstallationText(state, ((OnlineHelpFileItem)e.Item).GetTargetPath(), e.Item));
 					}
 					break;
-				case ItemKind.OnlineHelpStructure:
+				case ItemKind.OnlineHelpStructureItem:
 					if (e.Item is OnlineHelpStructureItem)
 					{
 						_stringBuilder.AppendLine(GetFileInstallationText(state, ((OnlineHelpStructureItem)e.Item).GetTargetPath(_context), e.Item));
 					}
 					break;
-				case ItemKind.Command:
+				case ItemKind.ExternalCall:
 					// A command is reported only when it is marked for unconditional execution and
 					// the creation pattern fired. The pattern must match GetState's "created" text
 					// exactly.
@@ -130,7 +127,7 @@ namespace PELTELOR.ElreVia.PackageManagement
 						_stringBuilder.AppendLine(GetExternalCallExecutionText((IExternalCallItem)e.Item));
 					}
 					break;
-				case ItemKind.Script:
+				case ItemKind.ExtensionItem:
 					{
 						// Takes the text from the first extension factory that returns non-null.
 						// If every factory returns null, nothing is logged for the script.
@@ -157,11 +154,11 @@ namespace PELTELOR.ElreVia.PackageManagement
 		{
 			switch (state)
 			{
-				case InstallationState.ItemInstalled:
+				case InstallationState.Installed:
 					return string.Format(Strings.UserLogSuccessfullyCopiedTo, item.GetKindText(), item.GetDataText(), stFile);
-				case InstallationState.ItemAlreadyExists:
+				case InstallationState.Identical:
 					return string.Format(Strings.UserLogAlreadyExistingAt, item.GetKindText(), item.GetDataText(), stFile);
-				case InstallationState.ItemOverwritten:
+				case InstallationState.Overwritten:
 					return string.Format(Strings.UserLogSuccessfullyOverwrittenAt, item.GetKindText(), item.GetDataText(), stFile);
 			}
 
@@ -177,11 +174,11 @@ namespace PELTELOR.ElreVia.PackageManagement
 		{
 			switch (state)
 			{
-				case InstallationState.ItemInstalled:
+				case InstallationState.Installed:
 					return string.Format(Strings.UserLogSuccessfullyInstalledInRepository, item.GetKindText(), item.GetDataText(), stRepositoryName);
-				case InstallationState.ItemAlreadyExists:
+				case InstallationState.Identical:
 					return string.Format(Strings.UserLogAlreadyExistingInRepository, item.GetKindText(), item.GetDataText(), stRepositoryName);
-				case InstallationState.ItemOverwritten:
+				case InstallationState.Overwritten:
 					return string.Format(Strings.UserLogSuccessfullyOverwrittenInRepository, item.GetKindText(), item.GetDataText(), stRepositoryName);
 			}
 
@@ -192,11 +189,11 @@ namespace PELTELOR.ElreVia.PackageManagement
 		{
 			switch (state)
 			{
-				case InstallationState.ItemInstalled:
+				case InstallationState.Installed:
 					return string.Format(Strings.UserLogSuccessfullyInstalled, item.GetKindText(), item.GetDataText());
-				case InstallationState.ItemAlreadyExists:
+				case InstallationState.Identical:
 					return string.Format(Strings.UserLogItemAlreadyExisting, item.GetKindText(), item.GetDataText());
-				case InstallationState.ItemOverwritten:
+				case InstallationState.Overwritten:
 					return string.Format(Strings.UserLogItemSuccessfullyOverwritten, item.GetKindText(), item.GetDataText());
 			}
 
@@ -209,17 +206,17 @@ namespace PELTELOR.ElreVia.PackageManagement
 		/// </summary>
 		private InstallationState GetState(string stPattern)
 		{
-			InstallationState state = InstallationState.Ignore;
+			InstallationState state = InstallationState.None;
 			switch (stPattern)
 			{
 				case "Source item is identical to target item.":
-					state = InstallationState.ItemAlreadyExists;
+					state = InstallationState.Identical;
 					break;
 				case "==> Target item has been overwritten.":
-					state = InstallationState.ItemOverwritten;
+					state = InstallationState.Overwritten;
 					break;
 				case "==> Target item has been created.":
-					state = InstallationState.ItemInstalled;
+					state = InstallationState.Installed;
 					break;
 			}
 

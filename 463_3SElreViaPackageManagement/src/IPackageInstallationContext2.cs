@@ -17,7 +17,7 @@ namespace _3S.ElreVia.PackageManagement
 		/// <param name="finalizationData">The finalization data.</param>
 		void EnqueueFinalization(
 			IItem item, 
-			FinalizationDelegate finalizationDelegate, 
+			PELTELOR.ElreVia.PackageManagement.FinalizationDelegate finalizationDelegate, 
 			object finalizationData);
 	}
 }

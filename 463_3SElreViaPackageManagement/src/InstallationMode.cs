@@ -18,6 +18,11 @@ namespace _3S.ElreVia.PackageManagement
 		/// Internal installation means that the plug-in gets installed by the Generic Installer.
 		/// </summary>
 		[ReleasedEnumMember("3.5.0.0")]
-		Internal
+		Internal,
+
+		/// <summary>
+		/// Installation of deferred packages while the program loads.
+		/// </summary>
+		InstallationDuringLoad
 	}
 }

@@ -70,7 +70,7 @@ namespace PELTELOR.ElreVia.Core.Views
    }
 
    [ReleasedInterface]
-   public interface ISeparatorMenuItem
+   public interface ISeparatorMenuItem : IMenuItemBase
    {
    }
 }

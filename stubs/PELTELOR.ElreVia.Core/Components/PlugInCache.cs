@@ -629,6 +629,18 @@ namespace PELTELOR.ElreVia.Core.Components
       {
          profile.Save(GetFile(stProfile));
       }
+
+      /// <summary>Copies a profile file into the folder, under its own file name.</summary>
+      public void ImportProfile(string stFile)
+      {
+         Directory.CreateDirectory(_stFolder);
+         File.Copy(stFile, System.IO.Path.Combine(_stFolder, System.IO.Path.GetFileName(stFile)), true);
+      }
+
+      public void DeleteProfile(string stProfile)
+      {
+         File.Delete(GetFile(stProfile));
+      }
    }
 }
 

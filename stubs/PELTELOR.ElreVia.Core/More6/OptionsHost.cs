@@ -41,7 +41,7 @@ namespace PELTELOR.ElreVia.Core.Options
    /// </summary>
    [TypeGuid("{7C1D2E3F-4A5B-4C6D-8E9F-0A1B2C3D4E5F}")]
    [SystemInterface("PELTELOR.ElreVia.Core.Options.IOptionStorage")]
-   public class OptionStorage : IOptionStorage
+   public partial class OptionStorage : IOptionStorage2
    {
       private readonly Dictionary<OptionRoot, OptionKey> _roots = new Dictionary<OptionRoot, OptionKey>();
 

@@ -6,7 +6,7 @@ namespace _3S.ElreVia.PackageManagement
     /// Base for items that place one help file from the package into the help folder. Installing
     /// always asks for elevation, and the data text is the file's path inside the package archive.
     /// </summary>
-    internal abstract class AbstractOnlineHelpItem : AbstractItem, IPathBasedItem, IPackageDesignEntity, _3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic
+    internal abstract class AbstractOnlineHelpItem : AbstractItem, IPathBasedItem, IPackageDesignEntity, PELTELOR.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic
     {
         /// <summary>
         /// Set by each subclass constructor. Everything that reads the archive path or the

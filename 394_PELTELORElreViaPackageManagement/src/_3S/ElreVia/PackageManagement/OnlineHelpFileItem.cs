@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.PackageManagement.Properties;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.PackageManagement.Properties;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 
 namespace _3S.ElreVia.PackageManagement
 {
@@ -67,7 +67,7 @@ namespace _3S.ElreVia.PackageManagement
 
         public override ItemKind Kind
         {
-            get { return ItemKind.OnlineHelpFile; }
+            get { return ItemKind.OnlineHelpFileItem; }
         }
 
         public override string NativeKindText

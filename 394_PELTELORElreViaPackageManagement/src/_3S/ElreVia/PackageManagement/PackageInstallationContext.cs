@@ -6,10 +6,11 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Diagnostics;
 
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 
-using _3S.ElreVia.PackageManagement.ExternalDependency;
-using _3S.ElreVia.PackageManagement.Properties;
+using PELTELOR.ElreVia.PackageManagement.Properties;
+using Core = PELTELOR.ElreVia.Core;
+using Properties = PELTELOR.ElreVia.PackageManagement.Properties;
 
 
 namespace _3S.ElreVia.PackageManagement
@@ -1456,7 +1457,7 @@ namespace _3S.ElreVia.PackageManagement
 			_bNeedOptionProtection = true;
 		}
 
-		public void EnqueueFinalization(IItem item, FinalizationDelegate finalizationDelegate, Object finalizationData)
+		public void EnqueueFinalization(IItem item, PELTELOR.ElreVia.PackageManagement.FinalizationDelegate finalizationDelegate, Object finalizationData)
 		{
 			_finalizationQueue.Enqueue(new FinalizationQueueItem(Common.GetDisplayText(item), finalizationDelegate, finalizationData));
 		}
@@ -1507,10 +1508,10 @@ namespace _3S.ElreVia.PackageManagement
 		private class FinalizationQueueItem
 		{
 			readonly internal string Name;
-			readonly internal FinalizationDelegate Delegate;
+			readonly internal PELTELOR.ElreVia.PackageManagement.FinalizationDelegate Delegate;
 			readonly internal Object Data;
 
-			internal FinalizationQueueItem(string stName, FinalizationDelegate dlgt, Object data)
+			internal FinalizationQueueItem(string stName, PELTELOR.ElreVia.PackageManagement.FinalizationDelegate dlgt, Object data)
 			{
 				this.Name = stName;
 				this.Delegate = dlgt;

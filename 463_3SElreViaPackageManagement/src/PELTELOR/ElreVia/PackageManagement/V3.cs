@@ -258,6 +258,8 @@ namespace PELTELOR.ElreVia.PackageManagement
   [ReleasedInterface]
   public interface IComponent4 : IComponent3
   {
+    // The package management (394), the one implementation, was written against the version of IComponent4 without these members.
+#if PACKAGE_INTERFACES_V3
     /// <summary>
     /// Gets whether the component can only be installed per user or per machine or both.
     /// </summary>
@@ -277,6 +279,7 @@ namespace PELTELOR.ElreVia.PackageManagement
     /// Gets whether the component is visible during the Component selection.
     /// </summary>
     bool Visible { get; }
+#endif
   }
 
   #endregion

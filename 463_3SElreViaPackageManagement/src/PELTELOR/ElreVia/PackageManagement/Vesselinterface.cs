@@ -30,6 +30,21 @@ namespace PELTELOR.ElreVia.PackageManagement
     /// </summary>
     [ReleasedEnumMember]
     InternalOnly,
+
+    /// <summary>
+    /// A post-install action run at the end of a regular installation
+    /// </summary>
+    RegularExecution,
+
+    /// <summary>
+    /// A post-install action run also when packages are installed while the program loads
+    /// </summary>
+    ExecuteDuringLoad,
+
+    /// <summary>
+    /// A post-install action run after the devices have been checked
+    /// </summary>
+    AfterCheckdevice,
   }
 
   #endregion
