@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 			APEnvironment.Engine.Projects.AfterPrimaryProjectSwitched += new PrimaryProjectSwitchedEventHandler(OnAfterPrimaryProjectSwitched);
 			APEnvironment.ObjectMgr.ObjectAdded += new ObjectEventHandler(this.OnObjectAdded);
 			APEnvironment.ObjectMgr.ObjectRenamed += new ObjectRenamedEventHandler(this.OnObjectRenamed);
-			APEnvironment.CompilerVersionMgr.CompilerVersionChanged += new CompilerVersionChangedEventHandler(OnCompilerVersionChanged);
+			APEnvironment.CompilerVersionMgr.CompilerVersionChanged += OnCompilerVersionChanged;
 			APEnvironment.LanguageModelMgr.AfterSimulationModeChanged += new SimulationModeChangedEventHandler(OnAfterSimulationModeChanged);
 		}
 

@@ -111,13 +111,13 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 					return "_implicit_cyclic";
 				case KindOfTask.Freewheeling:
 					return "_implicit_freewheeling";
-				case KindOfTask.InterruptLike:
+				case KindOfTask.Event:
 					return "_implicit_event";
-				case KindOfTask.External:
+				case KindOfTask.ExternalEvent:
 					return "_implicit_external";
-				case KindOfTask.TriggerLike:
+				case KindOfTask.Status:
 					return "_implicit_event";
-				case KindOfTask.ExternalParentSyncEvent:
+				case KindOfTask.ParentSynchron:
 					if(tco.SupportNewParentSyncTaskType == true)
 						return "_implicit_parentsync";
 					else
@@ -183,7 +183,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 			// entirely.
 			if(task.POUs.Count == 0 && !bEmptyBodyAllowed)
 			{
-				stbBody.Append(GetPositionPragma(PositionInfo.NoPou));
+				stbBody.Append(GetPositionPragma(PositionInfo.TaskPOUs));
 				string stWarning = GetWarningPragma(string.Format(APEnvironment.Engine.ResourceManager.GetString(typeof(Resources), "WrnNoPouDefined"), task.Name));
 				stbBody.Append(stWarning);
 				stbBody.Append(";");
@@ -377,7 +377,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 			long pou_flag = 1;
 			string attr_pouflag = "{attribute 'pou_flag' := '" + pou_flag.ToString() + "'}\r\n";
 			stbBody.Append(attr_pouflag);
-			if(task.KindOf == KindOfTask.TriggerLike)
+			if(task.KindOf == KindOfTask.Status)
 			{
 				stbBody.AppendFormat(@"FUNCTION {0} : BOOL
 			VAR_INPUT
@@ -416,7 +416,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 		/// </summary>
 		internal static string GetTaskEvent(ITaskObject task)
 		{
-			if(task.KindOf == KindOfTask.ExternalParentSyncEvent)
+			if(task.KindOf == KindOfTask.ParentSynchron)
 			{
 				//Not supported for this KindOfTask
 				return "FALSE";
@@ -437,12 +437,12 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 			stbBody.Append(GetMessageGuidPragma(task));
 
 			stbBody.Append("{implicit on}\r\n");
-			string stPosInfo = GetPositionPragma(PositionInfo.TaskEvent);
+			string stPosInfo = GetPositionPragma(PositionInfo.Event);
 			stbBody.Append(stPosInfo);
 			// For trigger tasks the result is the event's current level. In the edge variants the
 			// result is set TRUE only on a FALSE-to-TRUE change, and is otherwise left at the
 			// function's default. The older variant evaluates the event expression twice per call.
-			if(task.KindOf == KindOfTask.TriggerLike)
+			if(task.KindOf == KindOfTask.Status)
 			{
 				stbBody.AppendFormat(@"
 			// do not check for rising edge, just for status of event
@@ -560,19 +560,19 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 					if(profiler2.CurrentTaskGuid == task.MetaObject.ObjectGuid)
 						stProfilingTaskFlag = "TRUE";
 				}
-				stbInit.AppendFormat("{0} bProfilingTask := {1},", GetPositionPragma(PositionInfo.Zero), stProfilingTaskFlag);
+				stbInit.AppendFormat("{0} bProfilingTask := {1},", GetPositionPragma(PositionInfo.None), stProfilingTaskFlag);
 				
 				CreateAssignmentToImplicitTaskInfoStructVersionMember(tco, stbInit);
 
 				alStringTable.Add("'" + task.Name + "'");
-				stbInit.AppendFormat("{0} pszName := ADR(__task_string_table[{1}]),", GetPositionPragma(PositionInfo.Name),
+				stbInit.AppendFormat("{0} pszName := ADR(__task_string_table[{1}]),", GetPositionPragma(PositionInfo.TaskName),
 					alStringTable.Count - 1);
 
 				stbInit.AppendFormat("{0} nPriority := {1},", GetPositionPragma(PositionInfo.Priority), task.Priority);
 				
 				stbInit.AppendFormat("{0} KindOf := {1},", GetPositionPragma(PositionInfo.KindOf), KindOfTaskToString(tco,task.KindOf));
 
-				stbInit.AppendFormat("{0} bWatchdog := {1},", GetPositionPragma(PositionInfo.Zero), task.Watchdog.Enabled ? "TRUE" : "FALSE");
+				stbInit.AppendFormat("{0} bWatchdog := {1},", GetPositionPragma(PositionInfo.None), task.Watchdog.Enabled ? "TRUE" : "FALSE");
 
 				CreateAssignmentToEventFunctionPointerVariable(task, stbInit);
 
@@ -590,13 +590,13 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 				string stAutostart = "FALSE";
 				if(task.WithinSPSTimeSlicing)
 					stAutostart = "TRUE";
-				stbInit.AppendFormat(", {0} bWithinSPSTimeSlicing := {1}", GetPositionPragma(PositionInfo.Zero), stAutostart);
+				stbInit.AppendFormat(", {0} bWithinSPSTimeSlicing := {1}", GetPositionPragma(PositionInfo.None), stAutostart);
 
 				if(APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 21, 0))
 				{
 					if(tco.SupportsConfigurableStackSize && tco.UseConfigurableStackSize)
 					{
-						stbInit.Append(string.Format(", {0} dwStackSize := {1}", GetPositionPragma(PositionInfo.LibMgrOffset), tco.StackSize));
+						stbInit.Append(string.Format(", {0} dwStackSize := {1}", GetPositionPragma(PositionInfo.StackSize), tco.StackSize));
 					}
 				}
 
@@ -619,7 +619,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 		{
 			if(tco.SupportNewParentSyncTaskType == true)
 			{
-				if(task.KindOf == KindOfTask.ExternalParentSyncEvent)
+				if(task.KindOf == KindOfTask.ParentSynchron)
 				{
 					alStringTable.Add("'" + ((ITaskObject4)task).ParentSynchronTask + "'");
 					stbInit.AppendFormat(", {0} pszParentTaskName := ADR(__task_string_table[{1}])", GetPositionPragma(PositionInfo.ExternalEvent),
@@ -645,7 +645,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 				{
 					if (tco.SupportNewParentSyncTaskType == true)
 					{
-						stbInit.AppendFormat(", {0} pTaskGroup := 0", GetPositionPragma(PositionInfo.Group));
+						stbInit.AppendFormat(", {0} pTaskGroup := 0", GetPositionPragma(PositionInfo.TaskGroup));
 					}
 				}
 				return;
@@ -655,15 +655,15 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 			{
 				if(tco.MultiCore)
 				{
-					stbInit.AppendFormat(", {0} nCoreConfigured := {1}", GetPositionPragma(PositionInfo.Zero), ((ITaskObject3)task).Core);
-					stbInit.AppendFormat(", {0} nCoreCurrent := INT#-1", GetPositionPragma(PositionInfo.Zero));
+					stbInit.AppendFormat(", {0} nCoreConfigured := {1}", GetPositionPragma(PositionInfo.None), ((ITaskObject3)task).Core);
+					stbInit.AppendFormat(", {0} nCoreCurrent := INT#-1", GetPositionPragma(PositionInfo.None));
 				}
 			}
 			else if(APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 9, 0)
 				&& eLanguageModelGenerationConfiguration.ByteSupport)
 			{
-				stbInit.AppendFormat(", {0} nCoreConfigured := {1}", GetPositionPragma(PositionInfo.Zero), ((ITaskObject3)task).Core);
-				stbInit.AppendFormat(", {0} nCoreCurrent := INT#-1", GetPositionPragma(PositionInfo.Zero));
+				stbInit.AppendFormat(", {0} nCoreConfigured := {1}", GetPositionPragma(PositionInfo.None), ((ITaskObject3)task).Core);
+				stbInit.AppendFormat(", {0} nCoreCurrent := INT#-1", GetPositionPragma(PositionInfo.None));
 			}
 		}
 
@@ -678,8 +678,8 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 				core = taskGroup.Core;
 			}
 			
-			stbInit.AppendFormat(", {0} nCoreConfigured := {1}", GetPositionPragma(PositionInfo.Zero), core);
-			stbInit.AppendFormat(", {0} nCoreCurrent := INT#-1", GetPositionPragma(PositionInfo.Zero));
+			stbInit.AppendFormat(", {0} nCoreConfigured := {1}", GetPositionPragma(PositionInfo.None), core);
+			stbInit.AppendFormat(", {0} nCoreCurrent := INT#-1", GetPositionPragma(PositionInfo.None));
 
 			// If the task names no existing group, the index stays 0 and the pointer refers to the
 			// first group in the array.
@@ -694,7 +694,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 				}
 			}
 
-			stbInit.AppendFormat(", {0} pTaskGroup := ADR(__Implicit_TaskGroupArray[{1}])", GetPositionPragma(PositionInfo.Group),
+			stbInit.AppendFormat(", {0} pTaskGroup := ADR(__Implicit_TaskGroupArray[{1}])", GetPositionPragma(PositionInfo.TaskGroup),
 				groupArrayIndex);
 		}
 		private int CreateAssignmentToJitterVariables(TaskConfigObject tco, int nNumOfJitterDistributions, ITaskObject5 task, StringBuilder stbInit)
@@ -720,7 +720,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 		}
 		private static void CreateAssignmentToExternalEventVariable(ArrayList alStringTable, ITaskObject5 task, StringBuilder stbInit)
 		{
-			if(task.KindOf == KindOfTask.External)
+			if(task.KindOf == KindOfTask.ExternalEvent)
 			{
 				alStringTable.Add("'" + task.ExternalEvent + "'");
 				stbInit.AppendFormat("{0} pszExternalEvent := ADR(__task_string_table[{1}]),", GetPositionPragma(PositionInfo.ExternalEvent),
@@ -733,14 +733,14 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 		}
 		private static void CreateAssignmentToEventFunctionPointerVariable(ITaskObject5 task, StringBuilder stbInit)
 		{
-			if(task.KindOf == KindOfTask.InterruptLike || task.KindOf == KindOfTask.TriggerLike
-				|| task.KindOf == KindOfTask.ExternalParentSyncEvent)
+			if(task.KindOf == KindOfTask.Event || task.KindOf == KindOfTask.Status
+				|| task.KindOf == KindOfTask.ParentSynchron)
 			{
-				stbInit.AppendFormat("{0} dwEventFunctionPointer := {1},", GetPositionPragma(PositionInfo.TaskEvent), GetEventFunctionAddress(task));
+				stbInit.AppendFormat("{0} dwEventFunctionPointer := {1},", GetPositionPragma(PositionInfo.Event), GetEventFunctionAddress(task));
 			}
 			else
 			{
-				stbInit.AppendFormat("{0} dwEventFunctionPointer := 0,", GetPositionPragma(PositionInfo.TaskEvent));
+				stbInit.AppendFormat("{0} dwEventFunctionPointer := 0,", GetPositionPragma(PositionInfo.Event));
 			}
 		}
 		private static void CreateAssignmentToTaskEntryFunctionPointerVariable(
@@ -757,20 +757,20 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 				if(task.POUs.Count == 1)
 				{
 					stbInit.AppendFormat("{0} dwTaskEntryFunctionPointer := ADR({1}),",
-						GetPositionPragma(PositionInfo.Name),
+						GetPositionPragma(PositionInfo.TaskName),
 						task.POUs[0].Name);
 				}
 				else
 				{
 					stbInit.AppendFormat("{0} dwTaskEntryFunctionPointer := ADR(CallTask__{1}),",
-						GetPositionPragma(PositionInfo.Name),
+						GetPositionPragma(PositionInfo.TaskName),
 						task.Name);
 				}
 			}
 			else
 			{
 				stbInit.AppendFormat("{0} dwTaskEntryFunctionPointer := ADR(__cycle__code__{1}),",
-					GetPositionPragma(PositionInfo.Name),
+					GetPositionPragma(PositionInfo.TaskName),
 					task.Name);
 			}
 		}
@@ -845,7 +845,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 			else
 				nVersion = 1;
 
-			stbInit.Append( string.Format("{0} dwVersion := {1},", GetPositionPragma(PositionInfo.Zero), nVersion));
+			stbInit.Append( string.Format("{0} dwVersion := {1},", GetPositionPragma(PositionInfo.None), nVersion));
 		}
 
 		/// <summary>
@@ -882,10 +882,10 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 			{
 				ITaskGroup taskGroup = allGroups[i];
 				stbDecl.Append("(");
-				stbDecl.AppendFormat("{0} dwVersion := {1}", GetPositionPragma(PositionInfo.Group), 0);
+				stbDecl.AppendFormat("{0} dwVersion := {1}", GetPositionPragma(PositionInfo.TaskGroup), 0);
 
 				alStringTable.Add("'" + taskGroup.Groupname + "'");
-				stbDecl.AppendFormat(", {0} pszGroupName := ADR(__task_string_table[{1}])", GetPositionPragma(PositionInfo.Group),
+				stbDecl.AppendFormat(", {0} pszGroupName := ADR(__task_string_table[{1}])", GetPositionPragma(PositionInfo.TaskGroup),
 					alStringTable.Count - 1);
 
 				uint options;
@@ -898,9 +898,9 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 				// the emitted copy again.
 				switch((TaskGroupType)taskGroup.Core)
 				{
-					case TaskGroupType.MultiCore:
-					case TaskGroupType.hidden_ReadOnly:
-					case TaskGroupType.LimitCores:
+					case TaskGroupType.FreeFloating:
+					case TaskGroupType.SequentialPinned:
+					case TaskGroupType.FixedPinned:
 						options = GetNumericValueOfCore((TaskGroupType)taskGroup.Core);
 						foreach(int core in multiCoreCores)
 						{
@@ -923,11 +923,11 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 						break;
 				}
 
-				stbDecl.AppendFormat(", {0} dwTaskGroupOptions := {1}", GetPositionPragma(PositionInfo.Group), options);
-				stbDecl.AppendFormat(", {0} diMaxCores := {1}", GetPositionPragma(PositionInfo.Group), tco.MaxCores);
+				stbDecl.AppendFormat(", {0} dwTaskGroupOptions := {1}", GetPositionPragma(PositionInfo.TaskGroup), options);
+				stbDecl.AppendFormat(", {0} diMaxCores := {1}", GetPositionPragma(PositionInfo.TaskGroup), tco.MaxCores);
 
 				string coreBitsArrayName = AddCoreBitsArray(stbInit, tco, taskGroup, i);
-				stbDecl.AppendFormat(", {0} parrdwCoreBits := ADR({1})", GetPositionPragma(PositionInfo.Group), coreBitsArrayName);
+				stbDecl.AppendFormat(", {0} parrdwCoreBits := ADR({1})", GetPositionPragma(PositionInfo.TaskGroup), coreBitsArrayName);
 				
 				stbDecl.Append(")");
 				if(i < allGroups.Length-1)
@@ -944,11 +944,11 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 		{
 			switch(core)
 			{
-				case TaskGroupType.MultiCore:
+				case TaskGroupType.FreeFloating:
 					return 0;
-				case TaskGroupType.hidden_ReadOnly:
+				case TaskGroupType.SequentialPinned:
 					return 2;
-				case TaskGroupType.LimitCores:
+				case TaskGroupType.FixedPinned:
 					return 1;
 				default:
 					Debug.Assert(false);
@@ -964,9 +964,9 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 			IList<int> multiCoreCores = ((ITargetTaskInfo8)tco.GetITargetTaskInfo() as ITargetTaskInfo10).MultiCoreCores;
 			switch((TaskGroupType)taskGroup.Core)
 			{
-				case TaskGroupType.MultiCore:
-				case TaskGroupType.hidden_ReadOnly:
-				case TaskGroupType.LimitCores:
+				case TaskGroupType.FreeFloating:
+				case TaskGroupType.SequentialPinned:
+				case TaskGroupType.FixedPinned:
 					foreach(int core in multiCoreCores)
 					{
 						if(core >= 0)
@@ -1070,7 +1070,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 			foreach(ITaskObject task in tco.TasksNotExcludedFromBuild)
 			{
 				stbBody.AppendLine();
-				if(task.KindOf == KindOfTask.ExternalParentSyncEvent)
+				if(task.KindOf == KindOfTask.ParentSynchron)
 				{
 					//HINT For internal storage of parent task name
 					if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 12, 0))

@@ -95,7 +95,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                         String stError = APEnvironment.Engine.ResourceManager.GetString(typeof(Resources), "ErrInvalidCore");
                         stError = string.Format(stError, taskgroup.Groupname);
                         sbErrors.Append(
-                            LanguageModelContents.GetErrorLine(_tco.MetaObject.ObjectGuid, _tco.MetaObject.Name, PositionInfo.TaskGroupCoreValue, stError));
+                            LanguageModelContents.GetErrorLine(_tco.MetaObject.ObjectGuid, _tco.MetaObject.Name, PositionInfo.CoreNumber, stError));
                     }
                 }
             }
@@ -124,7 +124,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                     else
                     {
                         String stError = APEnvironment.Engine.ResourceManager.GetString(typeof(Resources), "ErrPriorityAlreadyUsed");
-                        sbErrors.Append(LanguageModelContents.GetErrorLine(task.MetaObject.ObjectGuid, task, PositionInfo.PriorityValue, stError));
+                        sbErrors.Append(LanguageModelContents.GetErrorLine(task.MetaObject.ObjectGuid, task, PositionInfo.Priority, stError));
                     }
                 }
             }
@@ -169,7 +169,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                     stError = string.Format(stError, task.Name);
                     sbErrors.Append(
                         LanguageModelContents.GetErrorLine(
-                            _tco.MetaObject.ObjectGuid, _tco.MetaObject.Name, PositionInfo.EntireHeader, stError));
+                            _tco.MetaObject.ObjectGuid, _tco.MetaObject.Name, PositionInfo.None, stError));
 
                     // The value is unused, and only the key marks the name as reported.
                     ht.Add(task.Name, 0);
@@ -215,7 +215,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                     string stError = APEnvironment.Engine.ResourceManager.GetString(typeof(Resources), "ErrInvalidWatchdogTime");
                     sbErrors.Append(
                         LanguageModelContents.GetErrorLine(
-                            guidTask, task, PositionInfo.WatchdogTimeValue, stError));
+                            guidTask, task, PositionInfo.WatchdogTime, stError));
                 }
 
                 // Sensitivity is checked independently, so one task can get both watchdog errors.
@@ -224,7 +224,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                     string stError = APEnvironment.Engine.ResourceManager.GetString(typeof(Resources), "ErrInvalidWatchdogSensitivity");
                     sbErrors.Append(
                         LanguageModelContents.GetErrorLine(
-                            guidTask, task, PositionInfo.WatchdogSensitivityValue, stError));
+                            guidTask, task, PositionInfo.WatchdogSensitivity, stError));
                 }
             }
         }
@@ -232,13 +232,13 @@ namespace PELTELOR.ElreVia.TaskConfigObject
         private void CheckExternalEvent(StringBuilder sbErrors, ITaskObject2 task, Guid guidTask)
         {
             // Only external tasks need an external event. Other kinds are never checked here.
-            if (task.KindOf == KindOfTask.External &&
+            if (task.KindOf == KindOfTask.ExternalEvent &&
                 !_taskChecker.CheckEvent(task.ExternalEvent))
             {
                 string stError = APEnvironment.Engine.ResourceManager.GetString(typeof(Resources), "ErrInvalidTaskEvent");
                 sbErrors.Append(
                     LanguageModelContents.GetErrorLine(
-                        guidTask, task, PositionInfo.ExternalEventValue, stError));
+                        guidTask, task, PositionInfo.ExternalEvent, stError));
             }
         }
 
@@ -253,7 +253,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                     string stError = APEnvironment.Engine.ResourceManager.GetString(typeof(Resources), "ErrInvalidTaskEvent");
                     sbErrors.Append(
                         LanguageModelContents.GetErrorLine(
-                            guidTask, task, PositionInfo.EventValue, stError));
+                            guidTask, task, PositionInfo.Event, stError));
                 }
             }
         }
@@ -306,7 +306,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 
                 sbErrors.Append(
                     LanguageModelContents.GetErrorLine(
-                        guidTask, task, PositionInfo.IntervalValue, stError));
+                        guidTask, task, PositionInfo.Interval, stError));
                 bOk = false;
             }
 
@@ -317,7 +317,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                 stError = APEnvironment.Engine.ResourceManager.GetString(typeof(Resources), "ErrInvalidTaskInterval");
                 sbErrors.Append(
                     LanguageModelContents.GetErrorLine(
-                        guidTask, task, PositionInfo.IntervalValue, stError));
+                        guidTask, task, PositionInfo.Interval, stError));
             }
 
             // The system tick check runs even after an interval error, but its own guard then
@@ -340,7 +340,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                 stMessage = string.Format(stMessage, _tco.TargetTaskInfo.SystemTick);
                 sbErrors.Append(
                     LanguageModelContents.GetErrorLine(
-                        guidTask, task, PositionInfo.IntervalValue, stMessage));
+                        guidTask, task, PositionInfo.Interval, stMessage));
             }
         }
 
@@ -359,7 +359,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                         String stError = APEnvironment.Engine.ResourceManager.GetString(typeof(Resources), "ErrTaskGroupUndefined");
                         stError = string.Format(stError, task5.TaskGroup);
                         sbErrors.Append(LanguageModelContents.GetErrorLine(
-                            guidTask, task, PositionInfo.TaskGroupValue, stError));
+                            guidTask, task, PositionInfo.TaskGroup, stError));
                     }
                 }
             }
@@ -372,12 +372,12 @@ namespace PELTELOR.ElreVia.TaskConfigObject
             {
                 stError = APEnvironment.Engine.ResourceManager.GetString(typeof(Resources), "ErrIdentifierExpected");
                 sbErrors.Append(LanguageModelContents.GetErrorLine(
-                    guidTask, task, PositionInfo.TaskNameValue, stError));
+                    guidTask, task, PositionInfo.TaskName, stError));
             }
             else if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 16, 0) && !_taskChecker.CheckTaskName(task.Name, out stError))
             {
                 sbErrors.Append(LanguageModelContents.GetErrorLine(
-                    guidTask, task, PositionInfo.TaskNameValue, stError));
+                    guidTask, task, PositionInfo.TaskName, stError));
             }
         }
 
@@ -403,7 +403,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                 string stError = APEnvironment.Engine.ResourceManager.GetString(typeof(Resources), "ErrInvalidTaskPriority");
                 sbErrors.Append(
                     LanguageModelContents.GetErrorLine(
-                        guidTask, task, PositionInfo.PriorityValue, stError));
+                        guidTask, task, PositionInfo.Priority, stError));
             }
         }
 
@@ -411,13 +411,13 @@ namespace PELTELOR.ElreVia.TaskConfigObject
         {
             // This limit applies even without a Support flag, unlike the other kind counts.
             int maxExternalTasks = _tco.TargetTaskInfo.MaxExternalEvents;
-            int nrOfTypes = NumOfTasksNotExcluded(KindOfTask.External);
+            int nrOfTypes = NumOfTasksNotExcluded(KindOfTask.ExternalEvent);
             if (nrOfTypes > maxExternalTasks)
             {
                 string stError = APEnvironment.Engine.ResourceManager.GetString(typeof(Resources), "MaxExternalEventTasksReached");
                 sbErrors.Append(
                     LanguageModelContents.GetErrorLine(
-                        _tco.MetaObject.ObjectGuid, _tco.MetaObject.Name, PositionInfo.EntireHeader, stError));
+                        _tco.MetaObject.ObjectGuid, _tco.MetaObject.Name, PositionInfo.None, stError));
             }
         }
 
@@ -432,7 +432,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                 string stError = APEnvironment.Engine.ResourceManager.GetString(typeof(Resources), "ErrMaxStatusTasksReached");
                 sbErrors.Append(
                     LanguageModelContents.GetErrorLine(
-                        _tco.MetaObject.ObjectGuid, _tco.MetaObject.Name, PositionInfo.EntireHeader, stError));
+                        _tco.MetaObject.ObjectGuid, _tco.MetaObject.Name, PositionInfo.None, stError));
             }
         }
 
@@ -446,7 +446,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                 string stError = APEnvironment.Engine.ResourceManager.GetString(typeof(Resources), "ErrMaxEventTasksReached");
                 sbErrors.Append(
                     LanguageModelContents.GetErrorLine(
-                        _tco.MetaObject.ObjectGuid, _tco.MetaObject.Name, PositionInfo.EntireHeader, stError));
+                        _tco.MetaObject.ObjectGuid, _tco.MetaObject.Name, PositionInfo.None, stError));
             }
         }
 
@@ -461,7 +461,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                 string stError = APEnvironment.Engine.ResourceManager.GetString(typeof(Resources), "ErrMaxFreewheelingTasksReached");
                 sbErrors.Append(
                     LanguageModelContents.GetErrorLine(
-                        _tco.MetaObject.ObjectGuid, _tco.MetaObject.Name, PositionInfo.EntireHeader, stError));
+                        _tco.MetaObject.ObjectGuid, _tco.MetaObject.Name, PositionInfo.None, stError));
             }
         }
 
@@ -476,7 +476,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                 string stError = APEnvironment.Engine.ResourceManager.GetString(typeof(Resources), "ErrMaxCyclicTasksReached");
                 sbErrors.Append(
                     LanguageModelContents.GetErrorLine(
-                        _tco.MetaObject.ObjectGuid, _tco.MetaObject.Name, PositionInfo.EntireHeader, stError));
+                        _tco.MetaObject.ObjectGuid, _tco.MetaObject.Name, PositionInfo.None, stError));
             }
         }
 
@@ -490,7 +490,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                 string stError = APEnvironment.Engine.ResourceManager.GetString(typeof(Resources), "ErrMaxTasksReached");
                 sbErrors.Append(
                     LanguageModelContents.GetErrorLine(
-                        _tco.MetaObject.ObjectGuid, _tco.MetaObject.Name, PositionInfo.EntireHeader, stError));
+                        _tco.MetaObject.ObjectGuid, _tco.MetaObject.Name, PositionInfo.None, stError));
             }
         }
 
@@ -503,7 +503,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                 string stError = APEnvironment.Engine.ResourceManager.GetString(typeof(Resources), "ErrNoTaskDefined");
                 sbErrors.Append(
                     LanguageModelContents.GetErrorLine(
-                        _tco.MetaObject.ObjectGuid, _tco.MetaObject.Name, PositionInfo.EntireHeader, stError));
+                        _tco.MetaObject.ObjectGuid, _tco.MetaObject.Name, PositionInfo.None, stError));
             }
         }
 

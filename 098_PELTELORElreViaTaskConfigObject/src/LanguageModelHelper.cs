@@ -42,13 +42,13 @@ namespace PELTELOR.ElreVia.TaskConfigObject
             {
                 // Stops with false on an empty string and after a trailing dot, because an
                 // identifier is expected there but the input has ended.
-                if (scan.GetNext(out token) == TokenType.tEOF) break; // an identifier is missing
-                if (token.Type != TokenType.tIdentifier) break;
+                if (scan.GetNext(out token) == TokenType.EndOfFile) break; // an identifier is missing
+                if (token.Type != TokenType.Ident) break;
                 // the next element has to be a dot or the end
                 scan.GetNext(out token);
-                if (token.Type == TokenType.tEOF) return true; // end of scanning, there was no contradiction
-                if (token.Type != TokenType.tOther) break;
-                if (scan.GetOperator(token) != Operator.oDot) break;
+                if (token.Type == TokenType.EndOfFile) return true; // end of scanning, there was no contradiction
+                if (token.Type != TokenType.Operator) break;
+                if (scan.GetOperator(token) != Operator.Dot) break;
             }
             return false;
         }
@@ -69,7 +69,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
             scan.Initialize(st);
 
             IToken token;
-            if (scan.GetNext(out token) == TokenType.tIntegerLiteral)
+            if (scan.GetNext(out token) == TokenType.IntegerLiteral)
             {
                 ulong nu;
                 bool bhasBrackets, bhasSign;
@@ -89,7 +89,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                 IToken token2;
                 // Trailing text after the literal, including whitespace, makes the whole string
                 // invalid.
-                if (scan.GetNext(out token2) != TokenType.tEOF) return false;
+                if (scan.GetNext(out token2) != TokenType.EndOfFile) return false;
 
                 n = (int)nl; // this cast works
 
@@ -113,7 +113,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
             scan.Initialize(st);
 
             IToken token;
-            if (scan.GetNext(out token) == TokenType.tIntegerLiteral)
+            if (scan.GetNext(out token) == TokenType.IntegerLiteral)
             {
                 ulong n;
                 bool bhasBrackets, bhasSign;
@@ -126,7 +126,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 
                 // there must be no other token
                 IToken token2;
-                if (scan.GetNext(out token2) != TokenType.tEOF) return false;
+                if (scan.GetNext(out token2) != TokenType.EndOfFile) return false;
 
                 ui = (uint)n; // this cast works
 
@@ -170,7 +170,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
         {
             switch (lv.KindOf)
             {
-                case KindOfLiteral.kolSignedLong:
+                case KindOfLiteral.SignedLong:
                     long l = lv.SignedLong;
                     if (l >= 0)
                     {
@@ -182,7 +182,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                         ul = 0;
                         return false;
                     }
-                case KindOfLiteral.kolUnsignedLong:
+                case KindOfLiteral.UnsignedLong:
                     ul = lv.UnsignedLong;
                     return true;
                 default:

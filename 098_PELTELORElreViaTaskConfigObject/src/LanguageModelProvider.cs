@@ -224,7 +224,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                 xmlwriter.WriteAttributeString("object-id", _tco.MetaObject.ObjectGuid.ToString());
                 // The guid is name-based on the type guid, the object guid and a fixed name, so it
                 // stays the same across builds of the same object.
-                Guid guid1 = GuidHelper.CreateNameBasedGuid(AddTaskConfigListener.TYPEGUID, _tco.MetaObject.ObjectGuid, "TASKGROUP_STRUCT_GUID", GuidHelper.UUIDVersion.ClassNamedSHA1);
+                Guid guid1 = GuidHelper.CreateNameBasedGuid(AddTaskConfigListener.TYPEGUID, _tco.MetaObject.ObjectGuid, "TASKGROUP_STRUCT_GUID", GuidHelper.UUIDVersion.Version5);
                 xmlwriter.WriteAttributeString("id", guid1.ToString() );
                 xmlwriter.WriteAttributeString("name", "_Implicit_TaskGroup_Info");
                 xmlwriter.WriteElementString("interface",
@@ -322,7 +322,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                 xmlwriter.WriteAttributeString("id", task.MetaObject.ObjectGuid.ToString());
                 xmlwriter.WriteAttributeString("name", task.Name);
 				//#12774 write parent sync task type only, if task type parent sync is set
-				if(task.KindOf == KindOfTask.ParentSync && task is ITaskObject4)
+				if(task.KindOf == KindOfTask.ParentSynchron && task is ITaskObject4)
 		            xmlwriter.WriteAttributeString("parent-synch-task", (task as ITaskObject4).ParentSynchronTask);
                 xmlwriter.WriteEndElement();
             }

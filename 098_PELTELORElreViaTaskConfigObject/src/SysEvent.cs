@@ -6,63 +6,63 @@ using System;
 namespace PELTELOR.ElreVia.TaskConfigObject
 {
     [Core.Components.TypeGuidAttribute("{357FAACA-A279-4878-8C2F-EC7C49896FA3}")]
-    [Core.StorageVersionAttribute("3.5.1.0")]
+    [Core.Components.StorageVersionAttribute("3.5.1.0")]
     public class SysEvent : GenericObject2, ISysEvent
     {
         #region fields
         [DefaultDuplication(DuplicationMethod.Copy)]
         [DefaultSerialization("Eventname")]
-        [Core.StorageVersion("3.5.1.0")]
+        [Core.Components.StorageVersion("3.5.1.0")]
         private string _stEventname;
 
         [DefaultDuplication(DuplicationMethod.Copy)]
         [DefaultSerialization("Description")]
-        [Core.StorageVersion("3.5.1.0")]
+        [Core.Components.StorageVersion("3.5.1.0")]
         private string _stDescription;
 
         [DefaultDuplication(DuplicationMethod.Copy)]
         [DefaultSerialization("stComponentId")]
-        [Core.StorageVersion("3.5.1.0")]
+        [Core.Components.StorageVersion("3.5.1.0")]
         private string _stComponentId = string.Empty;
 
         [DefaultDuplication(DuplicationMethod.Copy)]
         [DefaultSerialization("stEventId")]
-        [Core.StorageVersion("3.5.1.0")]
+        [Core.Components.StorageVersion("3.5.1.0")]
         private string _stEventId = string.Empty;
 
         [DefaultDuplication(DuplicationMethod.Copy)]
         [DefaultSerialization("stParameterId")]
-        [Core.StorageVersion("3.5.1.0")]
+        [Core.Components.StorageVersion("3.5.1.0")]
         private string _stParameterId = string.Empty;
 
         [DefaultDuplication(DuplicationMethod.Copy)]
         [DefaultSerialization("stParameterVersion")]
-        [Core.StorageVersion("3.5.1.0")]
+        [Core.Components.StorageVersion("3.5.1.0")]
         private string _stParameterVersion = string.Empty;
 
         [DefaultDuplication(DuplicationMethod.Copy)]
         [DefaultSerialization("ParameterStruct")]
-        [Core.StorageVersion("3.5.1.0")]
+        [Core.Components.StorageVersion("3.5.1.0")]
         private string _stParameterStruct;
 
         [DefaultDuplication(DuplicationMethod.Copy)]
         [DefaultSerialization("Library")]
-        [Core.StorageVersion("3.5.1.0")]
+        [Core.Components.StorageVersion("3.5.1.0")]
         private string _stLibrary;
 
         [DefaultDuplication(DuplicationMethod.Copy)]
         [DefaultSerialization("Active")]
-        [Core.StorageVersion("3.5.1.0")]
+        [Core.Components.StorageVersion("3.5.1.0")]
         private bool _bActive;
 
         [DefaultDuplication(DuplicationMethod.Copy)]
         [DefaultSerialization("FunctionToCall")]
-        [Core.StorageVersion("3.5.1.0")]
+        [Core.Components.StorageVersion("3.5.1.0")]
         private string _stFunctionToCall;
 
         [DefaultDuplication(DuplicationMethod.Copy)]
         [DefaultSerialization("Position")]
-        [Core.StorageVersion("3.5.1.0")]
+        [Core.Components.StorageVersion("3.5.1.0")]
         private short _sPosition = -1;
 
         #endregion

@@ -8,6 +8,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject {
 	using PELTELOR.ElreVia.Core.TargetSettings;
 	using PELTELOR.ElreVia.Core.Utilities;
 	using PELTELOR.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.LibManObject;
 	using PELTELOR.ElreVia.TaskConfig;
 	using PELTELOR.ElreVia.Utilities;
 	using System.Diagnostics.CodeAnalysis;

@@ -110,7 +110,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
         /// <summary>
         /// <p>Determines whether the target system supports an additional sensitivity configuration for the WatchDog.</p>
         /// <p>This additional sensitivity configuration is only valid for <see cref="KindOfTask.Interval">Interval</see>,
-        /// <see cref="KindOfTask.Event">Event</see> and <see cref="KindOfTask.External">External</see> tasks.</p>
+        /// <see cref="KindOfTask.Event">Event</see> and <see cref="KindOfTask.ExternalEvent">External</see> tasks.</p>
         /// <p>(By default false.)</p>
         /// </summary>
         /// <seealso cref="TaskConfig.ITask.SingleWatchSensCtrl">ITask.SingleWatchSensCtrl</seealso>
@@ -459,7 +459,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                 string[] stsPath = stPath.Split( new char[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries );
 
                 // get section by path
-                ITargetSectionList tslSections = ts.Sections;
+                ITargetSectionCollection tslSections = ts.Sections;
                 ITargetSection tsFound = null;
                 foreach ( string stSectionName in stsPath )
                 {
@@ -496,7 +496,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                     }
                     else if ( _stKindOfTask.Equals( "ExternalEvent", StringComparison.OrdinalIgnoreCase ) )
                     {
-                        return KindOfTask.External;
+                        return KindOfTask.ExternalEvent;
                     }
                     else if ( _stKindOfTask.Equals( "Status", StringComparison.OrdinalIgnoreCase ) )
                     {

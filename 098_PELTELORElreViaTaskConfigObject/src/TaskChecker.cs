@@ -48,7 +48,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject {
 			IScanner varScanner = APEnvironment.LanguageModelMgr.CreateScanner(stName, true, true, true, true);
 			System.Diagnostics.Debug.Assert(varScanner != null);
 
-			bool bResult = varScanner.Match(TokenType.ID, true, out var varToken) > 0;
+			bool bResult = varScanner.Match(TokenType.Ident, true, out var varToken) > 0;
 
 			if (!bResult) {
 				stMessage = APEnvironment.Engine.ResourceManager.GetString(typeof(Resources), "ErrIdentifierExpected");
@@ -104,7 +104,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject {
 			IExpression varResult = varParser.ParseOperand();
 
 			if (varResult != null) {
-				if (varScanner.GetNext(out var varToken) == TokenType.EOF) {
+				if (varScanner.GetNext(out var varToken) == TokenType.EndOfFile) {
 					// Only a plain variable, a component access or an index access counts as an
 					// event, and nothing may follow the operand.
 					if (varResult is IVariableExpression || varResult is ICompoAccessExpression || varResult is IIndexAccessExpression)
@@ -251,14 +251,14 @@ namespace PELTELOR.ElreVia.TaskConfigObject {
 			// Only a single TIME token counts; an overflowing literal or trailing tokens return
 			// false.
 			TokenType nRes = varScanner.GetNext(out s_token);
-			if (nRes == TokenType.TIME) {
+			if (nRes == TokenType.Duration) {
 				bool bOverflow;
 				varScanner.GetDuration(s_token, out uiDuration, out bOverflow);
 				if (bOverflow) {
 					return false;
 				}
 
-				if (varScanner.GetNext(out s_token) != TokenType.EOF) {
+				if (varScanner.GetNext(out s_token) != TokenType.EndOfFile) {
 					return false;
 				}
 
@@ -283,7 +283,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject {
 			TokenType nRes = varScanner.GetNext(out s_token);
 			// LTIME is read in nanoseconds and divided by 1000 into microseconds, so anything
 			// below 1 µs truncates to zero.
-			if (nRes == TokenType.LTIME) {
+			if (nRes == TokenType.LDuration) {
 				ulong ulDuration;
 				bool bOverflow;
 				varScanner.GetLDuration(s_token, out ulDuration, out bOverflow);
@@ -291,7 +291,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject {
 					return false;
 				}
 
-				if (varScanner.GetNext(out s_token) != TokenType.EOF) {
+				if (varScanner.GetNext(out s_token) != TokenType.EndOfFile) {
 					return false;
 				}
 
@@ -326,7 +326,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject {
 			var varToken = varScanner.GetNext(out s_token);
 
 			switch (varToken) {
-				case TokenType.TIME:
+				case TokenType.Duration:
 					bool bTimeOverflow;
 					uint uiTime;
 					varScanner.GetDuration(s_token, out uiTime, out bTimeOverflow);
@@ -337,7 +337,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject {
 					tsInterval = TimeSpan.FromMilliseconds(uiTime);
 					break;
 
-				case TokenType.LTIME:
+				case TokenType.LDuration:
 					bool bLTimeOverflow;
 					ulong ulTime;
 					varScanner.GetLDuration(s_token, out ulTime, out bLTimeOverflow);
@@ -352,7 +352,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject {
 
 				// The task object's IntervalUnit decides the scale; any unit other than "µs" or
 				// "ms" makes the whole evaluation fail.
-				case TokenType.INT_LITERAL: // no literal suffix. Assume us unless the task object is set to ms.
+				case TokenType.IntegerLiteral: // no literal suffix. Assume us unless the task object is set to ms.
 					bool bIsOverflow;
 					bool bIsSigned;
 					Operator varOperator;
@@ -372,7 +372,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject {
 						return false;
 					break;
 
-				case TokenType.ID: // e.g. _100ms, CONSTANT_MS, _100us, CONSTANT_US, CONSTANT_INT
+				case TokenType.Ident: // e.g. _100ms, CONSTANT_MS, _100us, CONSTANT_US, CONSTANT_INT
 					if (!EvaluateTaskIntervalForIdentifier(to, ref tsInterval, out stError, stInterval)) return false;
 					break;
 
@@ -382,7 +382,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject {
 			}
 
 			// Check for trailing characters
-			if (varScanner.GetNext(out s_token) != TokenType.EOF) {
+			if (varScanner.GetNext(out s_token) != TokenType.EndOfFile) {
 				stError = "Unexpected trailing characters";
 				return false;
 			}

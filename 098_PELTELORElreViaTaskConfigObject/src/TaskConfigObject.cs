@@ -16,6 +16,7 @@ using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.ProjectCompare;
+using _3S.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.PlcLogicObject;
 
@@ -42,7 +43,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
             if (IsCompatibilitySerializationMember(valueName))
             {
                 if (forceLegacy || IsCompatibilitySerializationVersion(info))
-                    return GenericCollectionSerializationMode.Compatibility;
+                    return GenericCollectionSerializationMode.Legacy;
             }
 
             return base.GetGenericCollectionSerializationMode(valueName, info, forceLegacy, reporter);
@@ -375,7 +376,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                     {
                         ITaskObject task = child.Object as ITaskObject;
                         // Only tasks of kind Parent_synchron_task are returned, sorted by name.
-                        if (task.KindOf == KindOfTask.Parent_synchron_task)
+                        if (task.KindOf == KindOfTask.ParentSynchron)
                         {
                             sorted.Add(task.Name, task);
                         }
@@ -657,7 +658,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
                 // The guid is derived from the type guid, the object guid and the error POU name
                 // with SHA-1. The same object with the same name therefore always yields the same
                 // guid. It is computed only while no guid is set.
-                _errorGuid = GuidHelper.CreateNameBasedGuid(AddTaskConfigListener.TYPEGUID, MetaObject.ObjectGuid, stErrorName, GuidHelper.UUIDVersion.NameBasedSHA1);
+                _errorGuid = GuidHelper.CreateNameBasedGuid(AddTaskConfigListener.TYPEGUID, MetaObject.ObjectGuid, stErrorName, GuidHelper.UUIDVersion.Version5);
             }
         }
 

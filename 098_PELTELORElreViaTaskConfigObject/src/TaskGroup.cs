@@ -6,28 +6,28 @@ using System;
 namespace PELTELOR.ElreVia.TaskConfigObject
 {
     [PELTELOR.ElreVia.Core.Components.TypeGuidAttribute("{609A42D4-F974-4041-8548-F80E229CA5ED}")]
-    [PELTELOR.ElreVia.Core.StorageVersionAttribute("3.5.12.0")]
+    [PELTELOR.ElreVia.Core.Components.StorageVersionAttribute("3.5.12.0")]
     public class TaskGroup : GenericObject2, ITaskGroup2
     {
         #region fields
         [DefaultDuplication(DuplicationMethod.Copy)]
         [DefaultSerialization("DefaultGroup")]
-        [PELTELOR.ElreVia.Core.StorageVersion("3.5.12.0")]
+        [PELTELOR.ElreVia.Core.Components.StorageVersion("3.5.12.0")]
         private bool _bDefaultGroup;
 
         [DefaultDuplication(DuplicationMethod.Copy)]
         [DefaultSerialization("Groupname")]
-        [PELTELOR.ElreVia.Core.StorageVersion("3.5.12.0")]
+        [PELTELOR.ElreVia.Core.Components.StorageVersion("3.5.12.0")]
         private string _stGroupname = string.Empty;
 
         [DefaultDuplication(DuplicationMethod.Copy)]
         [DefaultSerialization("Core")]
-        [PELTELOR.ElreVia.Core.StorageVersion("3.5.12.0")]
+        [PELTELOR.ElreVia.Core.Components.StorageVersion("3.5.12.0")]
         private int _nCore = -1;
 
         [DefaultDuplication(DuplicationMethod.Copy)]
         [DefaultSerialization("Editable")]
-        [PELTELOR.ElreVia.Core.StorageVersion("3.5.12.0")]
+        [PELTELOR.ElreVia.Core.Components.StorageVersion("3.5.12.0")]
         private bool _bEditable = true;
 
         #endregion

@@ -1,6 +1,7 @@
 using System;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.TaskConfig;
 
 namespace PELTELOR.ElreVia.TaskConfigObject
 {

@@ -195,7 +195,7 @@ namespace PELTELOR.ElreVia.TaskObject
 		private ITaskObject _currentTask;
 		private static readonly Operator[] s_InputAssistantOperators =
 			new Operator[]{
-												 Operator.ReferenceAddress
+												 Operator.Program
 											 };
 		#endregion
 

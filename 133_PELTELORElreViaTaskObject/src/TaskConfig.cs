@@ -572,13 +572,13 @@ namespace PELTELOR.ElreVia.TaskObject
 			// Actions other than these three leave both counters at zero.
 			switch (eAction)
 			{
-				case PSChangeAction.AddNode:
+				case PSChangeAction.Insert:
 					++_iCountAdd;
 					break;
-				case PSChangeAction.DeleteNode:
+				case PSChangeAction.Delete:
 					--_iCountAdd;
 					break;
-				case PSChangeAction.Modify:
+				case PSChangeAction.DataModify:
 					++_iCountModify;
 					break;
 			}
@@ -613,15 +613,15 @@ namespace PELTELOR.ElreVia.TaskObject
 				// Modify.
 				if (0 < _iCountModify)
 				{
-					eConsolidatedAction = PSChangeAction.Modify;
+					eConsolidatedAction = PSChangeAction.DataModify;
 				}
 				else if (0 < _iCountAdd)
 				{
-					eConsolidatedAction = PSChangeAction.AddNode;
+					eConsolidatedAction = PSChangeAction.Insert;
 				}
 				else if (_iCountAdd < 0)
 				{
-					eConsolidatedAction = PSChangeAction.DeleteNode;
+					eConsolidatedAction = PSChangeAction.Delete;
 				}
 				return eConsolidatedAction;
 			}

@@ -21,6 +21,7 @@ using PELTELOR.ElreVia.TaskConfig;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Refactoring;
 using PELTELOR.ElreVia.NavigatorControl;
+using _3S.ElreVia.NavigatorControl;
 using PELTELOR.ElreVia.TextDocument;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.POUObject;
@@ -507,7 +508,7 @@ namespace PELTELOR.ElreVia.TaskObject
 
 			IToken token;
 			// The name is valid only if the scanner matches an identifier at the start.
-			return scanner.Match(TokenType.Identifier, true, out token) > 0;
+			return scanner.Match(TokenType.Ident, true, out token) > 0;
 		}
 		// Bug 2572
 		// We need the parent device of the task object because it includes
@@ -575,7 +576,7 @@ namespace PELTELOR.ElreVia.TaskObject
 			{
 				signatureGuid = MetaObject.ObjectGuid;
 				stDescription = MetaObject.Name;
-				return RefactoringContextType.Task;
+				return RefactoringContextType.ObjectProvidingLanguageModel;
 			}
 			signatureGuid = Guid.Empty;
 			stDescription = string.Empty;
@@ -600,28 +601,28 @@ namespace PELTELOR.ElreVia.TaskObject
 			// GetSearchableTextBlocks leaves them out.
 			switch ((PositionInfo) (short) lId)
 			{
-				case PositionInfo.TaskPriority:
+				case PositionInfo.Priority:
 					return Priority;
-				case PositionInfo.KindOfTask:
+				case PositionInfo.KindOf:
 					return KindOf.ToString();
-                case PositionInfo.TaskInterval:
+                case PositionInfo.Interval:
                     if (KindOf == KindOfTask.Cyclic)
 					    return Interval;
                     break;
-                case PositionInfo.TaskWatchdogTime:
+                case PositionInfo.WatchdogTime:
                     return this.Watchdog.Time;
-                case PositionInfo.TaskWatchdogSensitivity:
+                case PositionInfo.WatchdogSensitivity:
                     return this.Watchdog.Sensitivity;
-                case PositionInfo.TaskInterrupt:
-                    if (KindOf == KindOfTask.Interrupt || KindOf == KindOfTask.Status)
+                case PositionInfo.Event:
+                    if (KindOf == KindOfTask.Event || KindOf == KindOfTask.Status)
 					    return _event;
                     break;
-                case PositionInfo.TaskExternalEvent:
-                    if (KindOf == KindOfTask.External)
+                case PositionInfo.ExternalEvent:
+                    if (KindOf == KindOfTask.ExternalEvent)
 					    return _externalEvent;
                     break;
-                case PositionInfo.TaskParentSynchronTask:
-                    if (KindOf == KindOfTask.Synchronized)
+                case PositionInfo.ParentSynchronTask:
+                    if (KindOf == KindOfTask.ParentSynchron)
                         return ParentSynchronTask;
                     break;
             }
@@ -670,54 +671,54 @@ namespace PELTELOR.ElreVia.TaskObject
 			}
 
 			startup.Text += Priority;
-			ids.Add((long) PositionInfo.TaskPriority);
+			ids.Add((long) PositionInfo.Priority);
 			positions.Add(iStart);
 			iStart = startup.Text.Length;
 
 			startup.Text += KindOf.ToString();
-			ids.Add((long) PositionInfo.KindOfTask);
+			ids.Add((long) PositionInfo.KindOf);
 			positions.Add(iStart);
 			iStart = startup.Text.Length;
 
             if (KindOf == KindOfTask.Cyclic)
             {
                 startup.Text += Interval;
-                ids.Add((long)PositionInfo.TaskInterval);
+                ids.Add((long)PositionInfo.Interval);
                 positions.Add(iStart);
                 iStart = startup.Text.Length;
             }
 
 
             startup.Text += this.Watchdog.Time;
-            ids.Add((long)PositionInfo.TaskWatchdogTime);
+            ids.Add((long)PositionInfo.WatchdogTime);
             positions.Add(iStart);
             iStart = startup.Text.Length;
 
             startup.Text += this.Watchdog.Sensitivity;
-            ids.Add((long)PositionInfo.TaskWatchdogSensitivity);
+            ids.Add((long)PositionInfo.WatchdogSensitivity);
             positions.Add(iStart);
             iStart = startup.Text.Length;
 
-            if(KindOf == KindOfTask.Interrupt || KindOf == KindOfTask.Status) 
+            if(KindOf == KindOfTask.Event || KindOf == KindOfTask.Status) 
             {
 				startup.Text += _event;
-				ids.Add((long) PositionInfo.TaskInterrupt);
+				ids.Add((long) PositionInfo.Event);
 				positions.Add(iStart);
 				iStart = startup.Text.Length;
 			}
 
-            if(KindOf == KindOfTask.External) 
+            if(KindOf == KindOfTask.ExternalEvent) 
             {
 				startup.Text += _externalEvent;
-				ids.Add((long) PositionInfo.TaskExternalEvent);
+				ids.Add((long) PositionInfo.ExternalEvent);
 				positions.Add(iStart);
 				iStart = startup.Text.Length;
 			}
 
-            if (KindOf == KindOfTask.Synchronized)
+            if (KindOf == KindOfTask.ParentSynchron)
             {
                 startup.Text += ParentSynchronTask;
-                ids.Add((long)PositionInfo.TaskParentSynchronTask);
+                ids.Add((long)PositionInfo.ParentSynchronTask);
                 positions.Add(iStart);
                 iStart = startup.Text.Length;
             }
@@ -756,7 +757,7 @@ namespace PELTELOR.ElreVia.TaskObject
 				}
 			switch ((PositionInfo) (short) lId)
 			{
-				case PositionInfo.TaskPriority:
+				case PositionInfo.Priority:
 					{
 						string tp = Priority;
 						tp = tp.Remove(nPos, nLength);
@@ -765,10 +766,10 @@ namespace PELTELOR.ElreVia.TaskObject
 						return;
 					}
 				// The kind of task is shown in search results but is never replaced.
-				case PositionInfo.KindOfTask:
+				case PositionInfo.KindOf:
 					// the related identifier field is read only!
 					return;
-                case PositionInfo.TaskInterval:
+                case PositionInfo.Interval:
                     if (KindOf == KindOfTask.Cyclic)
                     {
                         string ti = Interval;
@@ -777,21 +778,21 @@ namespace PELTELOR.ElreVia.TaskObject
                         Interval = ti;
                     }
                     return;
-                case PositionInfo.TaskWatchdogTime:
+                case PositionInfo.WatchdogTime:
                     string wdt = this.Watchdog.Time;
                     wdt = wdt.Remove(nPos, nLength);
                     wdt = wdt.Insert(nPos, stReplacement);
                     this.Watchdog.Time = wdt;
                     return;
-                case PositionInfo.TaskWatchdogSensitivity:
+                case PositionInfo.WatchdogSensitivity:
                     string wds = this.Watchdog.Sensitivity;
                     wds = wds.Remove(nPos, nLength);
                     wds = wds.Insert(nPos, stReplacement);
                     this.Watchdog.Sensitivity = wds;
                     return;
 
-                case PositionInfo.TaskInterrupt:
-                    if (KindOf == KindOfTask.Interrupt || KindOf == KindOfTask.Status)
+                case PositionInfo.Event:
+                    if (KindOf == KindOfTask.Event || KindOf == KindOfTask.Status)
                     {
                         // _event and _externalEvent are written directly, missing the null check
                         // in their setters; the replaced text is not null here.
@@ -801,8 +802,8 @@ namespace PELTELOR.ElreVia.TaskObject
                         _event = te;
                     }
                     return;
-                case PositionInfo.TaskExternalEvent:
-                    if (KindOf == KindOfTask.External)
+                case PositionInfo.ExternalEvent:
+                    if (KindOf == KindOfTask.ExternalEvent)
                     {
                         string tee = _externalEvent;
                         tee = tee.Remove(nPos, nLength);
@@ -810,8 +811,8 @@ namespace PELTELOR.ElreVia.TaskObject
                         _externalEvent = tee;
                     }
                     return;
-                case PositionInfo.TaskParentSynchronTask:
-                    if (KindOf == KindOfTask.Synchronized)
+                case PositionInfo.ParentSynchronTask:
+                    if (KindOf == KindOfTask.ParentSynchron)
                     {
                         string tee = ParentSynchronTask;
                         tee = tee.Remove(nPos, nLength);
@@ -1133,9 +1134,9 @@ namespace PELTELOR.ElreVia.TaskObject
 				// Higher languages compiler features can not be trusted.
 				// Thus: Use the scanner;
 				Operator op = new Operator();
-				while (scanner.GetNext(out token) != TokenType.Eof)
+				while (scanner.GetNext(out token) != TokenType.EndOfFile)
 				{
-					if (token.Type == TokenType.Keyword)
+					if (token.Type == TokenType.Operator)
 					{
 						op = scanner.GetOperator(token);
 						break;;

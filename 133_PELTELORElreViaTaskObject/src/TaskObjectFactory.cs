@@ -129,30 +129,30 @@ namespace PELTELOR.ElreVia.TaskObject
 
 			// Initialize interval task.
 			if (target.SupportInterval &&
-				NumOfTasks(tco, guidObject, KindOfTask.IntervalTask) < target.MaxIntervalTasks)
-				task.KindOf = KindOfTask.IntervalTask;
+				NumOfTasks(tco, guidObject, KindOfTask.Cyclic) < target.MaxIntervalTasks)
+				task.KindOf = KindOfTask.Cyclic;
 
 
             // Initialize free wheeling task.
             else if (target.SupportFreewheeling &&
-                    NumOfTasks(tco, guidObject, KindOfTask.FreewheelingTask) < target.MaxFreeTasks)
-				task.KindOf = KindOfTask.FreewheelingTask;
+                    NumOfTasks(tco, guidObject, KindOfTask.Freewheeling) < target.MaxFreeTasks)
+				task.KindOf = KindOfTask.Freewheeling;
 			
 			// Initialize event task.
 			else if (target.SupportEvent &&
-				NumOfTasks(tco, guidObject, KindOfTask.EventTask) < target.MaxEventTasks)
-				task.KindOf = KindOfTask.EventTask;
+				NumOfTasks(tco, guidObject, KindOfTask.Event) < target.MaxEventTasks)
+				task.KindOf = KindOfTask.Event;
 			
 			// Initialize status task.
 			else if (target.SupportStatus &&
-				NumOfTasks(tco, guidObject, KindOfTask.StatusTask) < target.MaxStatusTasks)
-				task.KindOf = KindOfTask.StatusTask;
+				NumOfTasks(tco, guidObject, KindOfTask.Status) < target.MaxStatusTasks)
+				task.KindOf = KindOfTask.Status;
 			
 			// Initialize external task.
 			else if (target.SupportExternal &&
-				NumOfTasks(tco, guidObject, KindOfTask.ExternalTask) < target.MaxExternalEvents)
+				NumOfTasks(tco, guidObject, KindOfTask.ExternalEvent) < target.MaxExternalEvents)
 			{
-				task.KindOf = KindOfTask.ExternalTask;
+				task.KindOf = KindOfTask.ExternalEvent;
 				// ExternalEvent is set only when the target lists at least one event; the first is
 				// taken.
 				if (target.ExternalEvents != null &&
@@ -162,7 +162,7 @@ namespace PELTELOR.ElreVia.TaskObject
 			
 			// Initialize interval task.
 			else
-				task.KindOf = KindOfTask.IntervalTask;
+				task.KindOf = KindOfTask.Cyclic;
 
 			// Initialize remaining properties.
 			task.Priority = target.DefaultTaskPriority.ToString();

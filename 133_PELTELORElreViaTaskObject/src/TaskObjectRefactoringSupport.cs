@@ -135,7 +135,7 @@ namespace PELTELOR.ElreVia.TaskObject
                 }
                 // The event line is added last, so its line number equals the POU count. For
                 // example, 3 calls give lines 0 to 2 and the event on line 3.
-                if (_taskObject.KindOf == KindOfTask.EventTask || _taskObject.KindOf == KindOfTask.StatusTask)
+                if (_taskObject.KindOf == KindOfTask.Event || _taskObject.KindOf == KindOfTask.Status)
                 {
 					var fakeTask = new EventFakePouObject(_taskList.Count, _taskObject);
 	                _byId[fakeTask.Id] = fakeTask;

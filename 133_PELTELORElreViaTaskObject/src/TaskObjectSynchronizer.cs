@@ -93,8 +93,8 @@ namespace PELTELOR.ElreVia.TaskObject
 				// removal or addition. At least two changes are needed for either pattern.
 				if (changes.CountChanges >= 2)
 				{
-					taskSwapped = changes.HasChange(typeof(TaskObject), PSChangeAction.Modify) && changes.HasChange(typeof(TaskPOUCallObject), PSChangeAction.Remove);
-					taskRenamedOrMoved = changes.HasChange(typeof(TaskObject), PSChangeAction.Modify) && changes.HasChange(typeof(TaskPOUCallObject), PSChangeAction.Add);
+					taskSwapped = changes.HasChange(typeof(TaskObject), PSChangeAction.DataModify) && changes.HasChange(typeof(TaskPOUCallObject), PSChangeAction.Delete);
+					taskRenamedOrMoved = changes.HasChange(typeof(TaskObject), PSChangeAction.DataModify) && changes.HasChange(typeof(TaskPOUCallObject), PSChangeAction.Insert);
 				}
 
 				var tc = unfiltered.TransactionContext;
@@ -133,7 +133,7 @@ namespace PELTELOR.ElreVia.TaskObject
 				var moveOrAdditionRoots = new HashSet<Guid>();
 				foreach (IPSChange change in e.Changes)
 				{
-					if (change.Action == PSChangeAction.Move || change.Action == PSChangeAction.Rename)
+					if (change.Action == PSChangeAction.NodeMove || change.Action == PSChangeAction.DataName)
 					{
 						// case: import container containing task objects from repository, where the guids are existing subjects but the repository addition causes a change event
 						moveOrAdditionRoots.Add(change.AffectedNode.ObjectGuid);
@@ -162,7 +162,7 @@ namespace PELTELOR.ElreVia.TaskObject
 							EqualizeTaskCallList(change.AffectedNode.ProjectHandle, change.AffectedNode.ParentNode.ObjectGuid);
 						}
 					}
-					else if (change.Action == PSChangeAction.Add)
+					else if (change.Action == PSChangeAction.Insert)
 					{
 						EqualizeTaskCallObjectsRecursively(change.AffectedNode);
 					}

@@ -133,7 +133,7 @@ namespace PELTELOR.ElreVia.TaskObject
 			// text change. When the checker is not an ITaskChecker6, every name passes. The task
 			// limit is not checked here.
 			ITaskChecker6 checker = _tco.Checker as ITaskChecker6;
-			if ( null != checker && !checker.CheckTaskName( NameControl.Text, ref stMessage ) )
+			if ( null != checker && !checker.CheckTaskName( NameControl.Text, out stMessage ) )
 			{
 				failedControl = NameControl;
 				_errorProvider.SetError( _tbName, stMessage );

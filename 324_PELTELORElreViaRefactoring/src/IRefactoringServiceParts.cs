@@ -52,6 +52,9 @@ namespace PELTELOR.ElreVia.Refactoring
         bool FindExternalRefactoringSupporterFor(Type operation, Type embeddedObjectType, out ISupportEmbeddedExternalRefactoring supporter);
         bool CheckRefactoringSupportForEmbeddedObjects(Type operation, params PELTELOR.ElreVia.Core.Objects.IEmbeddedObject[] embeddedObjects);
         bool PerformRefactoringForEmbeddedObjects(RefactoringExecutionPerformerEventArgs refactoringEvent, ICrossRefCollection crossReferences, params PELTELOR.ElreVia.Core.Objects.IEmbeddedObject[] embeddedObjects);
+
+        /// <summary>Renames in the text what the cross references into the searched text point at; whether the text changed.</summary>
+        bool PerformRenameInText(ICrossRefCollection crossReferences, PELTELOR.ElreVia.TextDocument.ITextDocument searchedText, PELTELOR.ElreVia.TextDocument.ITextDocument textDocument);
     }
 
     /// <summary>

@@ -3,8 +3,8 @@ using System.Runtime.InteropServices;
 namespace PELTELOR.ElreVia.Utilities
 {
 	/// <summary>
-	/// Reads single bits of integral values (the trace readers of part 655 extract bit-addressed
-	/// values with it).
+	/// Reads and sets single bits of integral values (the trace readers of part 655 extract
+	/// bit-addressed values with it; part 098 sets the core bits of its task groups).
 	/// </summary>
 	public static class BitHelper
 	{
@@ -18,6 +18,15 @@ namespace PELTELOR.ElreVia.Utilities
 		public static bool GetBit(ulong ulValue, int nBit)
 		{
 			return ((ulValue >> nBit) & 1UL) != 0;
+		}
+
+		/// <summary>Sets or clears bit nBit of the value, counted from the least significant bit.</summary>
+		public static void SetBit(ref uint uiValue, int nBit, bool bSet)
+		{
+			if (bSet)
+				uiValue |= 1u << nBit;
+			else
+				uiValue &= ~(1u << nBit);
 		}
 
 		public static byte LoByte(ushort usValue) => (byte)(usValue & 0xFF);

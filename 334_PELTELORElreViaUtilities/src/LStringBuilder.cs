@@ -48,6 +48,12 @@ namespace PELTELOR.ElreVia.Utilities
          return this;
       }
 
+      public LStringBuilder Append(object value)
+      {
+         _sb.Append(value);
+         return this;
+      }
+
       public LStringBuilder Remove(int nStartIndex, int nLength)
       {
          _sb.Remove(nStartIndex, nLength);

@@ -8,12 +8,14 @@ namespace _3S.ElreVia.ProjectCompare
 	public enum ComparisonRelevance
 	{
 		/// <summary>
-		/// Values are explicit and ordered from most to least relevant, with None last at 4.
+		/// Values are explicit and ordered from most to least relevant, with None at 4; SizeLevel (5)
+		/// marks members that no comparison category takes.
 		/// </summary>
 		[ReleasedEnumMember]Text		= 0,
 		[ReleasedEnumMember]Property	= 1,
 		[ReleasedEnumMember]Comment		= 2,
 		[ReleasedEnumMember]Whitespace	= 3,
-		[ReleasedEnumMember]None		= 4
+		[ReleasedEnumMember]None		= 4,
+		[ReleasedEnumMember]SizeLevel	= 5
 	}
 }

@@ -14,5 +14,6 @@ namespace ActionObject.Tests
    [SystemInterface("PELTELOR.ElreVia.LanguageModelUtilities.ILanguageModelUtilities")]
    public class TestLanguageModelUtilities : ILanguageModelUtilities
    {
+      IPreCompileUtilities ILanguageModelUtilities.PreCompileUtils => throw new System.NotSupportedException();
    }
 }

@@ -92,7 +92,7 @@ namespace DeviceEditor2.Tests
 namespace DeviceEditor2.Tests
 {
    /// <summary>
-   /// The task configuration object (part 098, not in the build yet) that the netX editor's
+   /// A task configuration object (in place of part 098's) that the netX editor's
    /// dependency bag asks the host for; the jobs tested here do not use it.
    /// </summary>
    [TypeGuid("{8b1e1c6e-6a43-4c1e-9f57-0c2f4de1a036}")]

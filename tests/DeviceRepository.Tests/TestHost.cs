@@ -124,6 +124,9 @@ namespace DeviceRepository.Tests
       string IScanner.GetSingleByteString(IToken token) => throw new NotSupportedException();
       string IScanner.GetPragma(IToken token) => throw new NotSupportedException();
       IToken IScanner.CurrentToken => throw new NotSupportedException();
+      bool IScanner.IncludeWhitespaces { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+      void IScanner.GetInteger(IToken token, out ulong ulValue, out bool bHasBrackets, out Operator typePrefix, out bool bHasSign) => throw new NotSupportedException();
+      void IScanner.GetLDuration(IToken token, out ulong ulNanoseconds, out bool bOverflow) => throw new NotSupportedException();
       TokenType IToken.Type => TokenType.Ident;
       int IToken.Length => _nLength;
    }
@@ -131,6 +134,7 @@ namespace DeviceRepository.Tests
    public class TestTargetSettingsProvider : ITargetSettingsProvider
    {
       IRegisteredTargetSetting ITargetSettingsProvider.GetSetting(string path) { throw new NotSupportedException(); }
+      IRegisteredTargetSetting ITargetSettingsProvider.GetSetting(string path, object ovrDefaultValue) { throw new NotSupportedException(); }
    }
    [SystemInterface("PELTELOR.ElreVia.Core.IMessageServiceWithKeys")]
    public class TestMessageService : IMessageServiceWithKeys

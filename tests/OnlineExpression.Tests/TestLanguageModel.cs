@@ -26,6 +26,10 @@ namespace OnlineExpression.Tests
       public string GetIdentifier(IToken token) { return null; }
       public string GetTokenText(IToken token) { return null; }
       public ICompiledType ParseTypeDeclaration() { return null; }
+      public IExpression ParseOperand() { throw new NotSupportedException(); }
+      public bool IncludeWhitespaces { get; set; }
+      public void GetInteger(IToken token, out ulong ulValue, out bool bHasBrackets, out Operator typePrefix, out bool bHasSign) { throw new NotSupportedException(); }
+      public void GetLDuration(IToken token, out ulong ulNanoseconds, out bool bOverflow) { throw new NotSupportedException(); }
       public IExpression ParseExpression() { long l; return long.TryParse(_stText, out l) ? new LiteralNode(l) : null; }
       public void TypifyExpression(IExpression expression) { }
       public ISignature GetSignatureById(int nSignatureId) { return null; }

@@ -89,5 +89,8 @@ namespace OpcUaInfoModelRepo.Tests
       string IScanner.GetSingleByteString(IToken token) => throw new NotSupportedException();
       string IScanner.GetPragma(IToken token) => throw new NotSupportedException();
       IToken IScanner.CurrentToken => throw new NotSupportedException();
+      bool IScanner.IncludeWhitespaces { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+      void IScanner.GetInteger(IToken token, out ulong ulValue, out bool bHasBrackets, out Operator typePrefix, out bool bHasSign) => throw new NotSupportedException();
+      void IScanner.GetLDuration(IToken token, out ulong ulNanoseconds, out bool bOverflow) => throw new NotSupportedException();
    }
 }

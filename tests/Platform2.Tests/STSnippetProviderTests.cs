@@ -40,6 +40,9 @@ namespace Platform2.Tests
          public string GetSingleByteString(IToken token) => throw new NotSupportedException();
          public string GetPragma(IToken token) => throw new NotSupportedException();
          public IToken CurrentToken => throw new NotSupportedException();
+         public bool IncludeWhitespaces { get; set; }
+         public void GetInteger(IToken token, out ulong ulValue, out bool bHasBrackets, out Operator typePrefix, out bool bHasSign) => throw new NotSupportedException();
+         public void GetLDuration(IToken token, out ulong ulNanoseconds, out bool bOverflow) => throw new NotSupportedException();
       }
 
       private sealed class Context : ILineScannerContext

@@ -22,6 +22,7 @@ namespace PouObject.Tests
    public class TestTargetSettingsProvider : ITargetSettingsProvider
    {
       IRegisteredTargetSetting ITargetSettingsProvider.GetSetting(string path) => throw new NotSupportedException();
+      IRegisteredTargetSetting ITargetSettingsProvider.GetSetting(string path, object ovrDefaultValue) => throw new NotSupportedException();
    }
 
    [SystemInterface("PELTELOR.ElreVia.ProjectCompare.IGenericEmbeddedObject3WayMerger")]

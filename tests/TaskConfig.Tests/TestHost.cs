@@ -54,7 +54,7 @@ namespace TaskConfig.Tests
       public void Save(IArchivable rootObject) => throw new NotSupportedException();
    }
 
-   /// <summary>The task configuration object (part 098, not in the build yet), without target task info.</summary>
+   /// <summary>A task configuration object (in place of part 098's), without target task info.</summary>
    [TypeGuid("{5f3c0a3e-9e41-4c55-8d7b-38b2a0c97a01}")]
    public class TestTaskConfig : ITaskConfigObject2
    {
@@ -70,7 +70,7 @@ namespace TaskConfig.Tests
       public ITaskObject[] Tasks => null;
    }
 
-   /// <summary>The task object (part 133, not in the build yet): its settings and its POU calls.</summary>
+   /// <summary>A task object (in place of part 133's): its settings and its POU calls.</summary>
    [TypeGuid("{5f3c0a3e-9e41-4c55-8d7b-38b2a0c97a02}")]
    public class TestTask : ITaskObject
    {

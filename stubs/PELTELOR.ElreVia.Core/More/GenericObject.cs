@@ -29,7 +29,10 @@ namespace PELTELOR.ElreVia.Core.Objects
       Copy,
       CopyReference,
       ShallowCopy,
-      Iterative
+      Iterative,
+      // Named by the task object (133).
+      Keep,
+      Simple
    }
 
    /// <summary>

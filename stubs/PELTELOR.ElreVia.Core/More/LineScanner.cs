@@ -42,7 +42,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Pragma, KwIterationHeader, StrConstD, StrConstS, TlOperand, KEYWORD_IDENTIFIER, ExtendedContent,
       Operator, DocuComment, Attribute,
       // Read by the action object (289).
-      Section
+      Section,
+      // Literals the task configuration object (098) reads.
+      IntegerLiteral, LDuration
    }
 
    /// <summary>

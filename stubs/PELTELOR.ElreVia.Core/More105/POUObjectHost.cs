@@ -41,6 +41,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       public const string ATTRIBUTE_CHECK_LRANGE_UNSIGNED = "checklrangeunsigned";
       public const string ATTRIBUTE_FB_ALLOC_PLUS = "fb_alloc_plus";
       public const string ATTRIBUTEVALUE_CALL = "call";
+      public const string ATTRIBUTE_NO_PRECOMPILE_CHECKS = "no_precompile_checks";
+      public const string ATTRIBUTE_HIDE_FROM_TASK_CONFIGURATION = "hide_from_task_configuration";
    }
 
    /// <summary>The signature flags that an attribute may set on a signature.</summary>
@@ -109,6 +111,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
    [AttributeUsage(AttributeTargets.Property)]
    public sealed class InjectSingleTypeInformationAttribute : Attribute
    {
+      public bool Optional { get; set; }
    }
 
    /// <summary>The type information of one plug-in class.</summary>

@@ -57,6 +57,10 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
    [ReleasedInterface]
    public interface IPreCompileUtilities
    {
+      /// <summary>The scope that constant expressions are evaluated in: an application and the object they stand in.</summary>
+      IEvaluationContext CreateContext(System.Guid guidApplication, System.Guid guidObject);
+
+      IConstantEvaluator CreateConstantEvaluator(IEvaluationContext context);
    }
 
    [ReleasedInterface]

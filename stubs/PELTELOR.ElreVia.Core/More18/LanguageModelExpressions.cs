@@ -342,6 +342,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface IParser
    {
       ICompiledType ParseTypeDeclaration();
+
+      /// <summary>Parses one operand (a variable, a component or an index access, a literal); null where the text starts with none.</summary>
+      IExpression ParseOperand();
    }
 
    [ReleasedInterface]

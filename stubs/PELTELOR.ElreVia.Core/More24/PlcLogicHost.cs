@@ -47,6 +47,12 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
 
       /// <summary>The device's value of this setting, else its registered default.</summary>
       string GetStringValue(ITargetSettings ts);
+
+      /// <summary>The raw text of a CDATA setting of the device; empty where it sets none.</summary>
+      string GetCDATAValue(ITargetSettings ts);
+
+      /// <summary>The value the setting has where a device sets none.</summary>
+      object DefaultValue { get; }
    }
 
    public partial class RegisteredTargetSetting
@@ -61,6 +67,11 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
       {
          string stDefault = Convert.ToString(Forced ? ForcedValue : DefaultValue) ?? string.Empty;
          return ts != null && !Forced ? ts.GetStringValue(Path, stDefault) : stDefault;
+      }
+
+      public string GetCDATAValue(ITargetSettings ts)
+      {
+         return ts != null && !Forced ? ts.GetCDATAValue(Path) : Convert.ToString(Forced ? ForcedValue : DefaultValue) ?? string.Empty;
       }
    }
 

@@ -12,5 +12,9 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
    {
       Guid ObjectGuid { get; }
       IMetaObject MetaObject { get; }
+
+      /// <summary>The position id of the reference in its object, and its offset there.</summary>
+      long Position { get; }
+      short PositionOffset { get; }
    }
 }

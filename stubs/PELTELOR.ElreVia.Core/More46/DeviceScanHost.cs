@@ -124,6 +124,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       /// <summary>Whether the object is excluded from the build of its application.</summary>
       bool IsExcludedFromBuild(int nProjectHandle, Guid objectGuid);
+
+      void PutLanguageModel(ILanguageModelProvider provider, bool bUpdate);
+
+      void RemoveLanguageModelOfObject(int nProjectHandle, Guid guidObject);
+
+      /// <summary>Raised once a PLC logic has switched its simulation mode.</summary>
+      event SimulationModeChangedEventHandler AfterSimulationModeChanged;
    }
 
    public partial interface IToken

@@ -224,6 +224,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface ILMServiceProvider3 : ILMServiceProvider
    {
       ILMConfigurationService ConfigurationService { get; }
+
+      ITaskLMService TaskLMService { get; }
    }
 
    /// <summary>Exports an application's signatures as a C extension of the runtime system.</summary>

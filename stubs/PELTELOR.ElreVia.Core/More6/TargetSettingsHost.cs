@@ -24,12 +24,13 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
    public interface ITargetSettingsProvider
    {
       IRegisteredTargetSetting GetSetting(string path);
+
+      IRegisteredTargetSetting GetSetting(string path, object ovrDefaultValue);
    }
 
    [ReleasedInterface]
    public interface ITargetSettingsProvider3 : ITargetSettingsProvider
    {
-      IRegisteredTargetSetting GetSetting(string path, object ovrDefaultValue);
       void ForceOverrideSetting(string path, object forcedValue);
       void UnforceOverrideSetting(string path);
       bool AddSetting(IRegisteredTargetSetting setting, out IRegisteredTargetSetting alreadyRegisteredSetting);

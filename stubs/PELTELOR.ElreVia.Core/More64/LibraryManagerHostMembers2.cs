@@ -126,6 +126,9 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
       string Name { get; }
 
       string Value { get; }
+
+      /// <summary>The value, typed as the device description declares it.</summary>
+      object DefaultValue { get; }
    }
 
    /// <summary>The settings given for a device whose description is not installed (all values are defaults).</summary>

@@ -134,6 +134,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface ILMCompiledApplicationSet
    {
       IEnumerable<ISignature> AllSignaturesFlat { get; }
+
+      /// <summary>The signature of that id; null where the set holds none.</summary>
+      ISignature GetSignatureById(int nSignatureId);
    }
 
    /// <summary>A condition the compiler waits for before it pre-compiles.</summary>

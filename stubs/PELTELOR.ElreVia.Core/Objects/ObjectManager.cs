@@ -254,7 +254,7 @@ namespace PELTELOR.ElreVia.Core.Objects
       public void ImportObject(Stream metaObjectStream, Stream objectStream, Guid archiveReaderGuid, out Guid parentObjectGuid, out Guid objectGuid, out IObject obj, out string stName, out IObjectProperty[] properties) => throw NotHosted();
       public void ExportObject(int nProjectHandle, Guid objectGuid, Stream metaObjectStream, Stream objectStream, Guid archiveWriterGuid) => throw NotHosted();
       public Guid AddObjectUnchecked(int nProjectHandle, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, int nIndex) => throw NotHosted();
-      public void MergeObject(IObjectMerger merger, IObject sourceObject, int nTargetProjectHandle, Guid targetObjectGuid) => throw NotHosted();
+      public void MergeObject(IObjectMerger merger, IObject sourceObject, int nTargetProjectHandle, Guid targetObjectGuid) => merger.Merge(sourceObject, nTargetProjectHandle, targetObjectGuid);
       public bool GetObjectModificationRecording(int nProjectHandle) => throw NotHosted();
       public void SetObjectModificationRecording(int nProjectHandle, bool bRecord, UndoSetObjectNotificationHandler undoNotificationHandler) => throw NotHosted();
       public ProjectCompressionLevel GetProjectCompressionLevel(int nProjectHandle) => throw NotHosted();

@@ -85,11 +85,15 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedInterface]
    public interface IObjectMerger
    {
+      /// <summary>Merges the source object into the project's object.</summary>
+      void Merge(IObject sourceObject, int nTargetProjectHandle, Guid targetObjectGuid);
    }
 
    [ReleasedInterface]
    public interface IOrderedSubObjects
    {
+      /// <summary>The index of the sub-object among the ordered ones; -1 where it is not one of them.</summary>
+      int GetChildIndex(Guid subObjectGuid);
    }
 
    [ReleasedInterface]
@@ -360,6 +364,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 namespace PELTELOR.ElreVia.Core.UndoManager
 {
    // The platform's undo manager namespace: the parts name it in using lines only.
+   public static class NamespaceDoc { }
 }
 
 namespace PELTELOR.ElreVia.Core.Objects
