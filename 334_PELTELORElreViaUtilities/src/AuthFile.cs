@@ -40,6 +40,16 @@ namespace PELTELOR.ElreVia.Utilities
          return new AuthFileStream(stPath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None, 4096, FileOptions.None, false);
       }
 
+      public static AuthFileStream Open(string stPath, FileMode mode)
+      {
+         return Open(stPath, mode, mode == FileMode.Append ? FileAccess.Write : FileAccess.ReadWrite, FileShare.Read);
+      }
+
+      public static AuthFileStream Open(string stPath, FileMode mode, FileAccess access, FileShare share)
+      {
+         return new AuthFileStream(stPath, mode, access, share, 4096, FileOptions.None, false);
+      }
+
       public static AuthFileStream Create(string stPath)
       {
          return new AuthFileStream(stPath, FileMode.Create, FileAccess.Write, FileShare.None, 4096, FileOptions.None, false);

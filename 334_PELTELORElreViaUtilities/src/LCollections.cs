@@ -44,6 +44,14 @@ namespace PELTELOR.ElreVia.Utilities
    }
 
    /// <summary>
+   /// The platform's sorted list type.
+   /// </summary>
+   public class LSortedList<TKey, TValue> : SortedList<TKey, TValue>
+   {
+      public LSortedList() { }
+   }
+
+   /// <summary>
    /// The platform's stack type.
    /// </summary>
    [DebuggerTypeProxy(typeof(LStackDebugView<>))]

@@ -29,9 +29,7 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
         private static readonly LanrovelUtilitiesApplication LanrovelUtilitiesApplication = new LanrovelUtilitiesApplication();
         private static readonly LanrovelUtilitiesFiles LanrovelUtilitiesFiles = new LanrovelUtilitiesFiles();
         private static readonly LanrovelUtilitiesFieldBus LanrovelUtilitiesFieldBus = new LanrovelUtilitiesFieldBus();
-#if VAR_DECL_OBJECT
         private static readonly LanrovelUtilitiesGvl LanrovelUtilitiesGvl = new LanrovelUtilitiesGvl();
-#endif
         private static readonly LanrovelUtilitiesCommands LanrovelUtilitiesCommands = new LanrovelUtilitiesCommands();
 
         #region variables
@@ -114,12 +112,7 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
         /// <summary>
         /// All helping method in class LanrovelUtilitiesGvl
         /// </summary>
-#if VAR_DECL_OBJECT
         public ILanrovelUtilitiesGvl Gvl => LanrovelUtilitiesGvl;
-#else
-        // LanrovelUtilitiesGvl waits on the var-decl object contracts (ITextVarDeclObject, part 198) and IGVLObject.Interface (part 413).
-        public ILanrovelUtilitiesGvl Gvl => null;
-#endif
 
         /// <summary>
         /// All helping method in class LanrovelUtilitiesCommands

@@ -124,7 +124,9 @@ namespace PELTELOR.ElreVia.Core.Messages
       [ReleasedEnumMember]
       All,
       [ReleasedEnumMember]
-      OptionalError
+      OptionalError,
+      // The detail lines the GVL object (413) adds below a message.
+      DetailedInfo
    }
 }
 

@@ -60,6 +60,8 @@ namespace ApplicationObject.Tests
    [SystemInterface("PELTELOR.ElreVia.GVLObject.IGVLObject")]
    public class TestGVLObject : IGVLObject
    {
+      PELTELOR.ElreVia.VarDeclObject.IVarDeclObject IGVLObject.Interface { get => throw new NotSupportedException(); }
+      IEmbeddedObject[] IGVLObject.EmbeddedObjects { get => throw new NotSupportedException(); }
       string IObject.GetContentString(ref long nPosition, ref int nLength, bool bWord) => throw new NotSupportedException();
       IMetaObject IObject.MetaObject { get => throw new NotSupportedException(); }
       IUniqueIdGenerator IObject.UniqueIdGenerator { get => throw new NotSupportedException(); }
@@ -229,6 +231,7 @@ namespace ApplicationObject.Tests
       bool ICompilerVersionManager6.CompilerVersionGreaterEq(int nMajor, int nMinor, int nServicePack, int nPatch) => throw new NotSupportedException();
       public event EventHandler<CompilerVersionChangedEventArgs> CompilerVersionChanged { add { } remove { } }
       Version ICompilerVersionManager7.CompilerVersionToUse(int nProjectHandle) => throw new NotSupportedException();
+      string ICompilerVersionManager7.MapFromInternalToOEMTextSave(Version version) => throw new NotSupportedException();
       Version ICompilerVersionManager4.CompilerVersionToUse(int nProjectHandle) => throw new NotSupportedException();
    }
 
@@ -290,6 +293,9 @@ namespace ApplicationObject.Tests
       private string _stText;
       public TestScanner(string stText) { _stText = stText; }
       TokenType IScanner.GetNext(out IToken token) { token = default; throw new NotSupportedException(); }
+      void IScanner.GetInteger(IToken token, out ulong nValue, out bool bNegative, out Operator typeOperator, out bool bOutOfRange) => throw new NotSupportedException();
+      void IScanner.GetReal(IToken token, out double value, out Operator typeOperator, out bool bOutOfRange) => throw new NotSupportedException();
+      void IScanner.GetLDuration(IToken token, out ulong nNanoseconds, out bool bOverflow) => throw new NotSupportedException();
       string IScanner.GetIdentifier(IToken token) => throw new NotSupportedException();
       string IScanner.GetTokenText(IToken token) => throw new NotSupportedException();
       void IScanner.Initialize(string stText) { _stText = stText; }

@@ -57,6 +57,7 @@ namespace LibMan.Tests
       public bool CompilerVersionGreaterEq(int nMajor, int nMinor, int nServicePack, int nPatch) => true;
       public Version CompilerVersionToUse(int nProjectHandle) => new Version(3, 5, 19, 0);
       public event EventHandler<CompilerVersionChangedEventArgs> CompilerVersionChanged { add { } remove { } }
+      public string MapFromInternalToOEMTextSave(Version version) => throw new NotSupportedException();
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILMServiceProvider")]
@@ -66,6 +67,8 @@ namespace LibMan.Tests
       public ILMDownloadedApplicationService DownloadedApplicationService => throw new NotSupportedException();
       public ILMCreatorService CreatorService => throw new NotSupportedException();
       public ILMPreCompileService PreCompileService => throw new NotSupportedException();
+      public ILMCompileService CompileService => throw new NotSupportedException();
+      public ILMLanguageModelProviderService LanguageModelProviderService => throw new NotSupportedException();
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.IMessageServiceWithKeys")]

@@ -157,6 +157,7 @@ namespace NavigatorControl.Tests
       public ICompiledPOU GetCompiledPOU(Guid objectGuid) => _checksums.ContainsKey(objectGuid) ? new TestCompiledPOU(_checksums[objectGuid]) : null;
       public ISignature GetSignatureById(int nSignatureId) => null;
       public IScope CreateGlobalIScope() => throw new NotSupportedException();
+      public ISignature GetSignature(Guid objectGuid) => throw new NotSupportedException();
    }
 
    public class TestCompiledPOU : ICompiledPOU3

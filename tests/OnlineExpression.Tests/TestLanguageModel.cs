@@ -37,6 +37,10 @@ namespace OnlineExpression.Tests
       public void Initialize(string stText) { _stText = stText; }
       public int Match(TokenType type, bool bConsume, out IToken token) { token = null; return 0; }
       public void GetDuration(IToken token, out uint nMilliseconds, out bool bOverflow) { nMilliseconds = 0; bOverflow = true; }
+      public void GetInteger(IToken token, out ulong nValue, out bool bNegative, out Operator typeOperator, out bool bOutOfRange) => throw new NotSupportedException();
+      public void GetReal(IToken token, out double value, out Operator typeOperator, out bool bOutOfRange) => throw new NotSupportedException();
+      public void GetLDuration(IToken token, out ulong nNanoseconds, out bool bOverflow) => throw new NotSupportedException();
+      public ISignature GetSignature(Guid objectGuid) => throw new NotSupportedException();
       public Operator GetOperator(IToken token) { return Operator.None; }
       public string GetOperatorText(Operator op) { return null; }
       public void SetPosition(IToken token) { }
@@ -83,6 +87,7 @@ namespace OnlineExpression.Tests
          public bool IsLiteral { get { return true; } }
          public void AcceptVisitor(IExprVisitor visitor) { visitor.visit(this); }
          public ILiteralValue Literal(IScope scope) { return this; }
+         public int Size(IScope scope) => throw new NotSupportedException();
          public KindOfLiteral KindOf { get { return KindOfLiteral.SignedLong; } }
          public long SignedLong { get { return _l; } }
          public ulong UnsignedLong { get { return 0; } }

@@ -86,6 +86,7 @@ namespace ProjectFormat.Tests
       public bool CompilerVersionGreaterEq(int nMajor, int nMinor, int nServicePack, int nPatch) => true;
       public Version CompilerVersionToUse(int nProjectHandle) => throw new NotSupportedException();
       public event EventHandler<CompilerVersionChangedEventArgs> CompilerVersionChanged { add { } remove { } }
+      public string MapFromInternalToOEMTextSave(Version version) => throw new NotSupportedException();
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILMServiceProvider")]
@@ -95,6 +96,8 @@ namespace ProjectFormat.Tests
       public ILMDownloadedApplicationService DownloadedApplicationService => throw new NotSupportedException();
       public ILMCreatorService CreatorService => throw new NotSupportedException();
       public ILMPreCompileService PreCompileService => throw new NotSupportedException();
+      public ILMCompileService CompileService => throw new NotSupportedException();
+      public ILMLanguageModelProviderService LanguageModelProviderService => throw new NotSupportedException();
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.IMessageServiceWithKeys")]

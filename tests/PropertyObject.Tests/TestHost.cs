@@ -100,6 +100,8 @@ namespace PropertyObject.Tests
       ILMDownloadedApplicationService ILMServiceProvider.DownloadedApplicationService { get => throw new NotSupportedException(); }
       ILMCreatorService ILMServiceProvider.CreatorService { get => throw new NotSupportedException(); }
       ILMPreCompileService ILMServiceProvider.PreCompileService { get => throw new NotSupportedException(); }
+      ILMCompileService ILMServiceProvider.CompileService { get => throw new NotSupportedException(); }
+      ILMLanguageModelProviderService ILMServiceProvider.LanguageModelProviderService { get => throw new NotSupportedException(); }
    }
 
    /// <summary>The cross reference service (not used by these jobs).</summary>

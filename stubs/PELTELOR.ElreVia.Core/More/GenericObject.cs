@@ -12,6 +12,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    public enum DuplicationMethod
    {
       Normal,
+      Mirror, Use, Create, Original, Reference,
       ReferenceCopy,
       StoreData,
       Default,

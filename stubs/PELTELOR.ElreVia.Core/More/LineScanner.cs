@@ -44,7 +44,20 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the action object (289).
       Section,
       // Literals the task configuration object (098) reads.
-      IntegerLiteral, LDuration
+      IntegerLiteral, LDuration,
+      // The literal tokens the GVL object (413) checks values with.
+      IntLit = IntegerLiteral,
+      BoolLit,
+      CharacterLit,
+      StringLit,
+      FloatLit,
+      LTimeLit = LDuration,
+      DateLit,
+      DateAndTimeLit,
+      TimeLit = Duration,
+      CDT_DURATION = Duration,
+      EOF = EndOfFile,
+      CDT_END = EndOfFile
    }
 
    /// <summary>

@@ -46,7 +46,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public enum CrossRefSearchType
    {
       Body,
-      Declaration
+      Declaration,
+      // Searched by the GVL object (413).
+      Identifiers
    }
 
    /// <summary>Which kind of occurrence a cross reference search looks for.</summary>
@@ -54,14 +56,17 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public enum CrossRefOccurence
    {
       Decl = 1,
-      Usage = 2
+      Usage = 2,
+      // Searched by the GVL object (413).
+      SameProject = 4
    }
 
    /// <summary>How a searched name is matched.</summary>
    [Flags]
    public enum CrossReferenceMatchType
    {
-      Exact = 1
+      Exact = 1,
+      ExactName = Exact
    }
 
    /// <summary>Adds the cross references that the compiler does not see (e.g. names in attributes).</summary>
@@ -282,6 +287,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface IParser3 : IParser2
    {
       ISignature ParseInterface();
+
+      ISignature ParseGlobalVarlist(string stName);
    }
 
    public partial interface ICrossReferenceService

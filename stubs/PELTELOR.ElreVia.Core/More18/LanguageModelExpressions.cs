@@ -82,6 +82,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface IVariableExpression : IExpression
    {
       int SignatureId { get; }
+
+      string Name { get; }
+
+      ISourcePosition Position { get; }
    }
 
    [ReleasedInterface]
@@ -278,7 +282,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       [ReleasedEnumMember]
       Bool,
       [ReleasedEnumMember]
-      String
+      String,
+      // Read by the GVL object (413).
+      Unsigned = UnsignedLong
    }
 
    /// <summary>A constant expression folded by the compiler.</summary>
@@ -326,7 +332,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Type declaration keywords the DUT object (076) reads.
       Dot = 248, TypeName = 249, Type = 250, Struct = 251, Union = 252, Enum = 253, StructDeclaration = 254,
       // Section keyword the action object (289) reads.
-      NoInstanceMethod = 260
+      NoInstanceMethod = 260,
+      // Read by the GVL object (413).
+      FunctionBlock = function_block
    }
 
    public partial interface IScanner

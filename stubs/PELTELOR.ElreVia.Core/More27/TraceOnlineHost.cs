@@ -41,7 +41,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the method objects (584).
       Localized,
       Protected,
-      Public
+      Public,
+      // Read by the GVL object (413).
+      AllowNIL,
+      StaticMemberOfFb,
+      Retain
    }
 
    public enum SignatureFlag
@@ -64,7 +68,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Abstract = 0x10000,
       // Read by the method objects (584).
       PS_MethodCanBeAbstract = 0x20000,
-      PS_GeneratedPOUIsPrivate = 0x40000
+      PS_GeneratedPOUIsPrivate = 0x40000,
+      // Read by the GVL object (413): the persistent variable list, and the list the online persistent values belong to.
+      Custom1 = 0x80000,
+      OnlinePersistentMarker = 0x100000
    }
 
    public partial interface IVariable

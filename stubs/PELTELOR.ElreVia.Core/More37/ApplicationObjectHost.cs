@@ -1,26 +1,10 @@
 // Stand-in for the IDE platform's interfaces that the application object (part 122) names and that no part
-// declares: global/network variable list interfaces, compiler,
+// declares: network variable list interfaces, compiler,
 // language-model and manager versions, multiple-instance injection. The host is not rebuilt. Called members only.
 using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
-
-namespace PELTELOR.ElreVia.GVLObject
-{
-   [ReleasedInterface]
-   public interface IGVLObject2 : IGVLObject
-   {
-      PELTELOR.ElreVia.ApplicationObject.INetVarProperties NetVarProperties { get; set; }
-   }
-   [ReleasedInterface]
-   public interface IGVLObject3 : IGVLObject2
-   {
-      void UpdateFileLink();
-   }
-   [ReleasedInterface]
-   public interface IPersistentGVLObject : IObject { }
-}
 
 namespace PELTELOR.ElreVia.NVLObject
 {
@@ -28,7 +12,7 @@ namespace PELTELOR.ElreVia.NVLObject
    [ReleasedInterface]
    public interface INVLObject : IObject
    {
-      PELTELOR.ElreVia.ApplicationObject.INetVarProperties NetVarProperties { get; }
+      PELTELOR.ElreVia.GVLObject.INetVarProperties NetVarProperties { get; }
       Guid guidTaskSlot { get; }
       Guid SenderGVLGuid { get; }
    }
@@ -54,7 +38,7 @@ namespace PELTELOR.ElreVia.NVLObject
    public interface IAdditionalNetVarObject
    {
       Guid ObjectGuid { get; }
-      PELTELOR.ElreVia.ApplicationObject.INetVarProperties Properties { get; }
+      PELTELOR.ElreVia.GVLObject.INetVarProperties Properties { get; }
    }
 
    /// <summary>An object that adds sender and receiver network variable lists to an application.</summary>

@@ -1,28 +1,28 @@
 // Stand-in for the settings of a network variable list, which the GVL object (part 413) implements. It stays here,
-// not in the application object (part 122) whose namespace it has, because the stand-in's GVL and NVL object
-// interfaces (More37/ApplicationObjectHost.cs) name it. Called members only.
+// not with the GVL contracts of part 413 whose namespace it has, because the stand-in's NVL object interfaces
+// (More37/ApplicationObjectHost.cs) name it. Called members only.
 using PELTELOR.ElreVia.Core.Components;
 
-namespace PELTELOR.ElreVia.ApplicationObject
+namespace PELTELOR.ElreVia.GVLObject
 {
    [ReleasedInterface]
    public interface INetVarProperties
    {
-      System.Guid guidTaskStartSlot { get; }
-      System.Guid guidTaskEndSlot { get; }
-      bool Acknowledge { get; }
-      bool Checksum { get; }
+      System.Guid guidTaskStartSlot { get; set; }
+      System.Guid guidTaskEndSlot { get; set; }
+      bool Acknowledge { get; set; }
+      bool Checksum { get; set; }
       bool Enabled { get; }
-      string EventVariable { get; }
-      string Interval { get; }
-      string ListIdentifier { get; }
-      string MinimumGap { get; }
-      bool PackVariables { get; }
-      string ProtocolName { get; }
-      string TaskName { get; }
-      bool TransmitCyclic { get; }
-      bool TransmitOnChange { get; }
-      bool TransmitOnEvent { get; }
+      string EventVariable { get; set; }
+      string Interval { get; set; }
+      string ListIdentifier { get; set; }
+      string MinimumGap { get; set; }
+      bool PackVariables { get; set; }
+      string ProtocolName { get; set; }
+      string TaskName { get; set; }
+      bool TransmitCyclic { get; set; }
+      bool TransmitOnChange { get; set; }
+      bool TransmitOnEvent { get; set; }
       bool GetParameterValue(string stParameterName, out string stValue);
       bool HasEqualSettings(INetVarProperties nwProps);
    }

@@ -36,6 +36,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [PELTELOR.ElreVia.Core.Components.ReleasedInterface]
    public interface IPointerType : IType
    {
+      IType Base { get; }
    }
 
    /// <summary>A user-defined type.</summary>

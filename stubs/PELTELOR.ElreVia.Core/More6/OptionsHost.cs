@@ -20,7 +20,9 @@ namespace PELTELOR.ElreVia.Core.Options
       EnvironmentGlobal,
       Extensions,
       All,
-      AskAlways
+      AskAlways,
+      // The per-user options of a project, which the GVL object (413) keeps.
+      ProjectUserSpecific
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

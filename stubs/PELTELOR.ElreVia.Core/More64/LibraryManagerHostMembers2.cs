@@ -83,7 +83,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       /// <summary>The name-based guid versions of RFC 4122.</summary>
       public enum UUIDVersion
       {
-         Version5 = 5
+         Version5 = 5,
+         NameBasedSHA1 = Version5
       }
 
       /// <summary>A name-based guid of the given version (version 5, SHA-1, the one CreateNameBasedGuid makes).</summary>

@@ -137,6 +137,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       /// <summary>The signature of that id; null where the set holds none.</summary>
       ISignature GetSignatureById(int nSignatureId);
+
+      IEnumerable<ISignature> GVLSignatureSet { get; }
+
+      uint CheckSumData { get; }
    }
 
    /// <summary>A condition the compiler waits for before it pre-compiles.</summary>

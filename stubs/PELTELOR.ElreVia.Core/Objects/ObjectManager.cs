@@ -235,7 +235,7 @@ namespace PELTELOR.ElreVia.Core.Objects
       public IMetaObjectStub GetMetaObjectStub(int nProjectHandle, int nIndex) => throw NotHosted();
       public IMetaObject GetObjectToRead(int nProjectHandle, int nIndex) => throw NotHosted();
       public IMetaObject GetObjectToModify(int nProjectHandle, int nIndex) => throw NotHosted();
-      public IMetaObject GetObjectToModify(IMetaObject metaObject) => throw NotHosted();
+      public IMetaObject GetObjectToModify(IMetaObject metaObject) => GetObjectToModify(metaObject.ProjectHandle, metaObject.ObjectGuid);
       public bool IsObjectToModify(IMetaObject metaObject) => metaObject.IsToModify;
       public Guid[] GetAllObjects(int nProjectHandle, string stName) => throw NotHosted();
       public Guid[] GetAllObjects(int nProjectHandle, string[] namePath) => throw NotHosted();
@@ -320,7 +320,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 
       public IObject Object { get; }
 
-      public IObjectProperty[] Properties { get; }
+      public IObjectProperty[] Properties { get; private set; }
 
       internal MetaObject Clone()
       {

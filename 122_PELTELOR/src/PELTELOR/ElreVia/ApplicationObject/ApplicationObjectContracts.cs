@@ -7,7 +7,11 @@ using PELTELOR.ElreVia.Core.Objects;
 namespace PELTELOR.ElreVia.ApplicationObject
 {
 	[ReleasedInterface]
-	public interface IApplicationObject2 : IApplicationObject { }
+	public interface IApplicationObject2 : IApplicationObject
+	{
+		// Inserts the network variable library of the protocol (the GVL object's sender page, 413, calls it).
+		INetVarLibrary InsertLibrary(string stProtocolName);
+	}
 	[ReleasedInterface]
 	public interface IApplicationObject3 : IApplicationObject2 { }
 	[ReleasedInterface]
@@ -43,12 +47,6 @@ namespace PELTELOR.ElreVia.ApplicationObject
 	}
 
 	[ReleasedInterface]
-	public interface INetVarProperties2 : INetVarProperties
-	{
-		void CreateGuids();
-	}
-
-	[ReleasedInterface]
 	public interface INetVarLibrary
 	{
 		string LibraryName { get; }
@@ -65,6 +63,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
 	{
 		string DefaultValue { get; }
 		string Name { get; }
+		string Value { get; set; }
 		ISignature Signature { get; }
 		string Type { get; }
 		string VariableName { get; }
@@ -79,6 +78,8 @@ namespace PELTELOR.ElreVia.ApplicationObject
 	[ReleasedInterface]
 	public interface INetVarTargetSetting2
 	{
+		string GetLibrary(string stProtocol);
+		System.Collections.ArrayList GetProtocolNames();
 		int GetMaxGVLSize(string stProtocol);
 		string GetMaxInterval(string stProtocol);
 		int GetMaxNumReceiver(string stProtocol);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.DataObject;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.VarDeclObject.Lib;
@@ -107,7 +106,7 @@ namespace PELTELOR.ElreVia.GVLObject
 				}
 				// Lists are removed when their objects are deleted. The handle is kept so the
 				// closing handler can unsubscribe from the same structure.
-				APEnvironment.ObjectMgr.GetProjectStructure(newProject.Handle).Changed += new EventHandler<PSChangedEventArgs>(ProjectStructure_Changed);
+				APEnvironment.ObjectMgr.GetProjectStructure(newProject.Handle).Changed += new PSChangedEventHandler(ProjectStructure_Changed);
 				_savedHandle = newProject.Handle;
 				ReadAuxiliaryEntry(newProject);
 				if (_persvartable.PersistentVariables == null)
@@ -150,7 +149,7 @@ namespace PELTELOR.ElreVia.GVLObject
 			{
 				if (e.ProjectHandle == _savedHandle)
 				{
-					APEnvironment.ObjectMgr.GetProjectStructure(e.ProjectHandle).Changed -= new EventHandler<PSChangedEventArgs>(ProjectStructure_Changed);
+					APEnvironment.ObjectMgr.GetProjectStructure(e.ProjectHandle).Changed -= new PSChangedEventHandler(ProjectStructure_Changed);
 					_savedHandle = -1;
 				}
 			}
@@ -581,7 +580,7 @@ namespace PELTELOR.ElreVia.GVLObject
 						// one error plus a detailed line for each change.
 						if (APEnvironment.MessageService.Prompt(sb.ToString(), PromptChoice.YesNo, PromptResult.No, "VarPersTypeChangedListHeader", new object[0]) == PromptResult.No)
 						{
-							messages.Add(new MMessage(moPers, Strings.VarPersTypeChangedListErrorMessage, null, Severity.Error));
+							messages.Add(new MMessage(moPers, Strings.VarPersTypeChangedListErrorMessage, (ISourcePosition)null, Severity.Error));
 							foreach (Tuple<IVariable, string> tup in varTypeChangedList)
 							{
 								messages.Add(new MMessage(moPers, tup.Item2, tup.Item1, Severity.DetailedInfo));
@@ -851,7 +850,7 @@ namespace PELTELOR.ElreVia.GVLObject
 				{
 					var proj = ObjectManagerUtilities.GetProjectById(s.LibraryPath);
 					var mo = APEnvironment.ObjectMgr.GetObjectToRead(proj.Handle, s.ObjectGuid);
-					beforeCompEventArgs?.AddMessage(new MMessage(mo, Strings.Error_LibrariesMayNotContainPersistentVarsObject, null, Severity.Warning));
+					beforeCompEventArgs?.AddMessage(new MMessage(mo, Strings.Error_LibrariesMayNotContainPersistentVarsObject, (ISourcePosition)null, Severity.Warning));
 				}
 			}
 

@@ -150,7 +150,7 @@ namespace PELTELOR.ElreVia.GVLObject
         {
             // The result is ignored. If loading fails, generation goes on and the BOLT type is
             // left to fail at compile.
-            AddCAATypesExternLibrary((Core.APEnvironment.Engine as Core.IEngine).Projects.PrimaryProject.Handle, this._guidApplication);
+            AddCAATypesExternLibrary((APEnvironment.Engine as Core.IEngine).Projects.PrimaryProject.Handle, this._guidApplication);
 
             _xmlwriter.WriteStartElement("language-model-list");
 

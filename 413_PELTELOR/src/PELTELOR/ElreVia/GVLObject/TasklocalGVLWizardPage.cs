@@ -6,6 +6,7 @@ namespace PELTELOR.ElreVia.GVLObject
 	using System.ComponentModel;
 	using System.Drawing;
 
+	using PELTELOR.ElreVia.Core;
 	using PELTELOR.ElreVia.Core.Views;
 	using PELTELOR.ElreVia.Core.OnlineHelp;
 	using PELTELOR.ElreVia.Core.Objects;

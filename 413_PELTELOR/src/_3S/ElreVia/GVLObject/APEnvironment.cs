@@ -1,20 +1,20 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core.Undo;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.ObjectManagerUtilities;
-using _3S.ElreVia.ProjectCompare;
-using _3S.ElreVia.ProjectLocalization;
-using _3S.ElreVia.Refactoring;
-using _3S.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.Undo;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.ProjectCompare;
+using PELTELOR.ElreVia.ProjectLocalization;
+using PELTELOR.ElreVia.Refactoring;
+using PELTELOR.ElreVia.VarDeclObject;
 
 namespace _3S.ElreVia.GVLObject
 {
@@ -154,7 +154,7 @@ namespace _3S.ElreVia.GVLObject
         /// <summary>
         /// Its provider is declared Optional in DependencyBag.
         /// </summary>
-        public static IVarPersistentValueStorage VarPersistentValueStorageOrNull
+        public static IVarPersistentValueStorage5 VarPersistentValueStorageOrNull
         {
             get { return s_bag.Value.VarPersistentValueStorageProvider.Value; }
         }
@@ -186,7 +186,7 @@ namespace _3S.ElreVia.GVLObject
         {
             // Injection runs inside the constructor, so all providers are set before s_bag.Value
             // returns.
-            _3S.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
+            PELTELOR.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
         }
 
         /// <summary>
@@ -242,7 +242,7 @@ namespace _3S.ElreVia.GVLObject
         /// Injected as optional. The OrNull name of the accessor reflects this.
         /// </summary>
         [InjectSingleInstance(Shared = true, Optional = true)]
-        public ISharedSingleInstanceProvider<IVarPersistentValueStorage> VarPersistentValueStorageProvider { get; private set; }
+        public ISharedSingleInstanceProvider<IVarPersistentValueStorage5> VarPersistentValueStorageProvider { get; private set; }
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IOptionStorage> OptionStorageProvider { get; private set; }
         [InjectSingleInstance(Shared = true)]

@@ -1,9 +1,10 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.TaskConfig;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Utilities;
 
 namespace _3S.ElreVia.GVLObject
 {
@@ -63,7 +64,7 @@ namespace _3S.ElreVia.GVLObject
                 return;
             }
             string name = e.MetaObject.Name;
-            IMetaObjectStub[] allMetaObjectStubs = APEnvironment.ObjectMgrUtilities.GetAllMetaObjectStubs(e.MetaObject.ProjectHandle, typeof(TasklocalGVLObject));
+            var allMetaObjectStubs = APEnvironment.ObjectMgrUtilities.GetAllMetaObjectStubs(e.MetaObject.ProjectHandle, typeof(TasklocalGVLObject));
             foreach (IMetaObjectStub metaObjectStub in allMetaObjectStubs)
             {
                 string taskLocalVariablesGetCopyFunctionName = TaskLocalVariablesHelper.GetTaskLocalVariablesGetCopyFunctionName(metaObjectStub.Name, name);

@@ -1,9 +1,10 @@
 using System;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.Utilities;
 
 namespace _3S.ElreVia.GVLObject
 {
@@ -38,7 +39,7 @@ namespace _3S.ElreVia.GVLObject
                 // The primary project's handle is used, not the scope's project. The position ties
                 // the reference to the message guid and the reserved netvar-event position, with
                 // offset and length taken from the expression.
-                var pos = APEnvironment.CrossReferenceService.CreateSourcePosition(APEnvironment.Engine.Projects.PrimaryProject.Handle, _messageGuid, GVLObject.RESERVED_POSITION_FOR_NETVAR_EVENT, variableExpr.Position.PositionOffset, variableExpr.Position.Length);
+                var pos = APEnvironment.CrossReferenceService.CreateSourcePosition(APEnvironment.Engine.Projects.PrimaryProject.Handle, _messageGuid, PELTELOR.ElreVia.GVLObject.GVLObject.RESERVED_POSITION_FOR_NETVAR_EVENT, variableExpr.Position.PositionOffset, variableExpr.Position.Length);
 
                 var info = APEnvironment.CrossReferenceService.CreateAccessInfo(pos, access, _appGuid, _messageGuid);
 

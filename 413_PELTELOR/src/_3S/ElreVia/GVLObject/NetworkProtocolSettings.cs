@@ -1,13 +1,13 @@
 using System;
 using System.Windows.Forms;
 using System.Collections;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Utilities;
 
 namespace _3S.ElreVia.GVLObject
 {

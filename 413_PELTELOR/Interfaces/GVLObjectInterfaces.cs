@@ -1,0 +1,122 @@
+using System;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VarDeclObject;
+
+namespace PELTELOR.ElreVia.GVLObject
+{
+	/// <summary>
+	/// A global variable list object: its declaration is the embedded variable declaration object.
+	/// </summary>
+	[ReleasedInterface]
+	public interface IGVLObject : IObject
+	{
+		IVarDeclObject Interface { get; }
+
+		IEmbeddedObject[] EmbeddedObjects { get; }
+	}
+
+	/// <summary>
+	/// A global variable list that may be sent over the network; null settings where it is not.
+	/// </summary>
+	[ReleasedInterface]
+	public interface IGVLObject2 : IGVLObject
+	{
+		INetVarProperties NetVarProperties { get; set; }
+	}
+
+	/// <summary>
+	/// A global variable list that may be linked to a file it exports to or imports from.
+	/// </summary>
+	[ReleasedInterface]
+	public interface IGVLObject3 : IGVLObject2
+	{
+		void UpdateFileLink();
+	}
+
+	[ReleasedInterface]
+	public interface IGVLObject4 : IGVLObject3
+	{
+	}
+
+	/// <summary>
+	/// A global variable list that one task writes and every other task reads a copy of.
+	/// </summary>
+	[ReleasedInterface]
+	public interface ITasklocalGVLObject : IGVLObject
+	{
+		Guid GuidTaskForWriteAccess { get; }
+	}
+
+	/// <summary>
+	/// An object whose settings include those of a network variable list.
+	/// </summary>
+	[ReleasedInterface]
+	public interface IHasNetVarProperties
+	{
+	}
+
+	/// <summary>
+	/// The list of retain-persistent variables of an application.
+	/// </summary>
+	[ReleasedInterface]
+	public interface IPersistentGVLObject : IObject
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IPersistentGVLObject2 : IPersistentGVLObject
+	{
+		/// <summary>Drops the stored variable order, so that the list is built again from the declaration.</summary>
+		void CleanList();
+	}
+
+	[ReleasedInterface]
+	public interface IPersistentGVLObject3 : IPersistentGVLObject2
+	{
+		/// <summary>Whether the declaration no longer matches the stored variable order.</summary>
+		bool CheckIfListIsChanged();
+	}
+
+	/// <summary>
+	/// One variable of the persistent list as it was last stored.
+	/// </summary>
+	[ReleasedInterface]
+	public interface IPersistentVariable
+	{
+	}
+
+	/// <summary>
+	/// Whether a linked file is written from the list or read into it.
+	/// </summary>
+	public enum LinkType
+	{
+		Export,
+		Import
+	}
+
+	/// <summary>
+	/// The file a global variable list is linked to, with the time the file was last written or read.
+	/// </summary>
+	[ReleasedInterface]
+	public interface IFileLink
+	{
+		string FileName { get; set; }
+
+		LinkType Linkage { get; set; }
+
+		long TimeStamp { get; set; }
+	}
+
+	[ReleasedInterface]
+	public interface INetVarProperties2 : INetVarProperties
+	{
+		/// <summary>Gives the list new task start and end slots.</summary>
+		void CreateGuids();
+	}
+
+	[ReleasedInterface]
+	public interface INetVarProperties3 : INetVarProperties2
+	{
+	}
+}
