@@ -29,6 +29,11 @@ namespace PELTELOR.ElreVia.Utilities
       {
       }
 
+      public AuthFileStream(string stPath, FileMode mode, FileAccess access, FileShare share)
+         : this(stPath, mode, access, share, 4096, FileOptions.None, false)
+      {
+      }
+
       public AuthFileStream(string stPath, FileMode mode, FileAccess access, FileShare share, bool bSkipAuthentication)
          : this(stPath, mode, access, share, 4096, FileOptions.None, bSkipAuthentication)
       {

@@ -92,6 +92,7 @@ namespace PELTELOR.ElreVia.InputAssistant
 
 	public interface IInputAssistantItem2 : IInputAssistantItem
 	{
+		new bool Selectable { set; }
 		string Comment { get; }
 		void AddIntelliSenseItems(string stAccessPath, Dictionary<string, IInputAssistantItem> items);
 	}
@@ -193,12 +194,12 @@ namespace PELTELOR.ElreVia.InputAssistant
 	{
 		string Name { get; }
 		bool EnableStructuredView { get; }
-		bool Sorted { get; }
 		IInputAssistantItem[] GetItems(bool bStructuredView, int nProjectHandle, Guid objectGuid);
 	}
 
 	public interface IInputAssistantCategory2 : IInputAssistantCategory
 	{
+		bool Sorted { get; }
 		bool GetFlag(CategoryFlags cfFlag);
 		void SetFlag(CategoryFlags cfFlag, bool bSetTrue);
 		bool IsEmpty(int nProjectHandle, Guid objectGuid);

@@ -53,7 +53,7 @@ namespace ApplicationObject.Tests
    public class TestPersistentGVLObject : IPersistentGVLObject
    {
       string IObject.GetContentString(ref long nPosition, ref int nLength, bool bWord) => throw new NotSupportedException();
-      IMetaObject IObject.MetaObject { get => throw new NotSupportedException(); }
+      IMetaObject IObject.MetaObject { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
       IUniqueIdGenerator IObject.UniqueIdGenerator { get => throw new NotSupportedException(); }
    }
 
@@ -63,7 +63,7 @@ namespace ApplicationObject.Tests
       PELTELOR.ElreVia.VarDeclObject.IVarDeclObject IGVLObject.Interface { get => throw new NotSupportedException(); }
       IEmbeddedObject[] IGVLObject.EmbeddedObjects { get => throw new NotSupportedException(); }
       string IObject.GetContentString(ref long nPosition, ref int nLength, bool bWord) => throw new NotSupportedException();
-      IMetaObject IObject.MetaObject { get => throw new NotSupportedException(); }
+      IMetaObject IObject.MetaObject { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
       IUniqueIdGenerator IObject.UniqueIdGenerator { get => throw new NotSupportedException(); }
    }
 
@@ -105,7 +105,7 @@ namespace ApplicationObject.Tests
       event LibManItemEventHandler ILibManObject.ItemContentChanged { add { } remove { } }
       IEnumerator IEnumerable.GetEnumerator() => throw new NotSupportedException();
       string IObject.GetContentString(ref long nPosition, ref int nLength, bool bWord) => throw new NotSupportedException();
-      IMetaObject IObject.MetaObject { get => throw new NotSupportedException(); }
+      IMetaObject IObject.MetaObject { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
       IUniqueIdGenerator IObject.UniqueIdGenerator { get => throw new NotSupportedException(); }
       string ILanguageModelProvider.GetLanguageModel() => throw new NotSupportedException();
    }
@@ -170,7 +170,7 @@ namespace ApplicationObject.Tests
       ITaskChecker ITaskConfigObject.Checker { get => throw new NotSupportedException(); }
       ITaskObject[] ITaskConfigObject.Tasks { get => throw new NotSupportedException(); }
       string IObject.GetContentString(ref long nPosition, ref int nLength, bool bWord) => throw new NotSupportedException();
-      IMetaObject IObject.MetaObject { get => throw new NotSupportedException(); }
+      IMetaObject IObject.MetaObject { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
       IUniqueIdGenerator IObject.UniqueIdGenerator { get => throw new NotSupportedException(); }
       string ILanguageModelProvider.GetLanguageModel() => throw new NotSupportedException();
    }
@@ -275,6 +275,7 @@ namespace ApplicationObject.Tests
    public class TestLanguageModelUtilities : ILanguageModelUtilities2
    {
       IPreCompileUtilities ILanguageModelUtilities2.PreCompileUtils => throw new NotSupportedException();
+      ICompileUtilities ILanguageModelUtilities2.CompileUtils => throw new NotSupportedException();
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.IGenericInterfaceExtensionProvider")]
@@ -293,9 +294,7 @@ namespace ApplicationObject.Tests
       private string _stText;
       public TestScanner(string stText) { _stText = stText; }
       TokenType IScanner.GetNext(out IToken token) { token = default; throw new NotSupportedException(); }
-      void IScanner.GetInteger(IToken token, out ulong nValue, out bool bNegative, out Operator typeOperator, out bool bOutOfRange) => throw new NotSupportedException();
       void IScanner.GetReal(IToken token, out double value, out Operator typeOperator, out bool bOutOfRange) => throw new NotSupportedException();
-      void IScanner.GetLDuration(IToken token, out ulong nNanoseconds, out bool bOverflow) => throw new NotSupportedException();
       string IScanner.GetIdentifier(IToken token) => throw new NotSupportedException();
       string IScanner.GetTokenText(IToken token) => throw new NotSupportedException();
       void IScanner.Initialize(string stText) { _stText = stText; }

@@ -100,7 +100,7 @@ namespace DeviceEditor2.Tests
    {
       public string GetLanguageModel() => null;
       public string GetContentString(ref long nPosition, ref int nLength, bool bWord) => string.Empty;
-      public IMetaObject MetaObject => null;
+      public IMetaObject MetaObject { get; set; }
       public IUniqueIdGenerator UniqueIdGenerator => null;
       public PELTELOR.ElreVia.TaskConfig.ITaskChecker Checker => null;
       public PELTELOR.ElreVia.TaskConfig.ISystemEvent CreateSystemEvent() => null;

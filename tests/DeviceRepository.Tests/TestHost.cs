@@ -117,9 +117,7 @@ namespace DeviceRepository.Tests
          return _nLength;
       }
       void IScanner.GetDuration(IToken token, out uint nMilliseconds, out bool bOverflow) { nMilliseconds = default; bOverflow = default; throw new NotSupportedException(); }
-      void IScanner.GetInteger(IToken token, out ulong nValue, out bool bNegative, out Operator typeOperator, out bool bOutOfRange) => throw new NotSupportedException();
       void IScanner.GetReal(IToken token, out double value, out Operator typeOperator, out bool bOutOfRange) => throw new NotSupportedException();
-      void IScanner.GetLDuration(IToken token, out ulong nNanoseconds, out bool bOverflow) => throw new NotSupportedException();
       bool IScanner.AllowMultipleUnderlines { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
       Operator IScanner.GetOperator(IToken token) => throw new NotSupportedException();
       string IScanner.GetOperatorText(Operator op) => throw new NotSupportedException();

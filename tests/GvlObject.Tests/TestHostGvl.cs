@@ -91,6 +91,7 @@ namespace GvlObject.Tests
    public class TestTargetSettingsProvider : ITargetSettingsProvider
    {
       IRegisteredTargetSetting ITargetSettingsProvider.GetSetting(string path) => throw new NotSupportedException();
+      IRegisteredTargetSetting ITargetSettingsProvider.GetSetting(string path, object defaultValue) => throw new NotSupportedException();
    }
 
    [SystemInterface("PELTELOR.ElreVia.ProjectCompare.IObjectComparer")]
@@ -112,6 +113,7 @@ namespace GvlObject.Tests
    [SystemInterface("PELTELOR.ElreVia.LanguageModelUtilities.ILanguageModelUtilities")]
    public class TestLanguageModelUtilities : ILanguageModelUtilities
    {
+      IPreCompileUtilities ILanguageModelUtilities.PreCompileUtils => throw new NotSupportedException();
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.Objects.IArchiveWriter")]

@@ -170,7 +170,7 @@ namespace NavigatorControl.Tests
    [TypeGuid("{0E3C5A57-91B4-4E7A-A2B8-6C1F7D3E9A10}")]
    public class TestPou : PELTELOR.ElreVia.POUObject.IPOUObject
    {
-      public IMetaObject MetaObject => null;
+      public IMetaObject MetaObject { get; set; }
       public IUniqueIdGenerator UniqueIdGenerator => null;
       public string GetContentString(ref long nPosition, ref int nLength, bool bWord) => string.Empty;
       public PELTELOR.ElreVia.VarDeclObject.IVarDeclObject Interface => null;

@@ -37,9 +37,7 @@ namespace OnlineExpression.Tests
       public void Initialize(string stText) { _stText = stText; }
       public int Match(TokenType type, bool bConsume, out IToken token) { token = null; return 0; }
       public void GetDuration(IToken token, out uint nMilliseconds, out bool bOverflow) { nMilliseconds = 0; bOverflow = true; }
-      public void GetInteger(IToken token, out ulong nValue, out bool bNegative, out Operator typeOperator, out bool bOutOfRange) => throw new NotSupportedException();
       public void GetReal(IToken token, out double value, out Operator typeOperator, out bool bOutOfRange) => throw new NotSupportedException();
-      public void GetLDuration(IToken token, out ulong nNanoseconds, out bool bOverflow) => throw new NotSupportedException();
       public ISignature GetSignature(Guid objectGuid) => throw new NotSupportedException();
       public Operator GetOperator(IToken token) { return Operator.None; }
       public string GetOperatorText(Operator op) { return null; }

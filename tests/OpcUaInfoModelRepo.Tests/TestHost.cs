@@ -73,9 +73,7 @@ namespace OpcUaInfoModelRepo.Tests
       private string _stText;
       public TestScanner(string stText) { _stText = stText; }
       TokenType IScanner.GetNext(out IToken token) { token = default; throw new NotSupportedException(); }
-      void IScanner.GetInteger(IToken token, out ulong nValue, out bool bNegative, out Operator typeOperator, out bool bOutOfRange) => throw new NotSupportedException();
       void IScanner.GetReal(IToken token, out double value, out Operator typeOperator, out bool bOutOfRange) => throw new NotSupportedException();
-      void IScanner.GetLDuration(IToken token, out ulong nNanoseconds, out bool bOverflow) => throw new NotSupportedException();
       string IScanner.GetIdentifier(IToken token) => throw new NotSupportedException();
       string IScanner.GetTokenText(IToken token) => throw new NotSupportedException();
       void IScanner.Initialize(string stText) { _stText = stText; }

@@ -29,11 +29,7 @@ namespace Platform2.Tests
 
          public TokenType GetNext(out IToken token) => throw new NotSupportedException();
 
-         public void GetInteger(IToken token, out ulong nValue, out bool bNegative, out Operator typeOperator, out bool bOutOfRange) => throw new NotSupportedException();
-
          public void GetReal(IToken token, out double value, out Operator typeOperator, out bool bOutOfRange) => throw new NotSupportedException();
-
-         public void GetLDuration(IToken token, out ulong nNanoseconds, out bool bOverflow) => throw new NotSupportedException();
 
          public string GetIdentifier(IToken token) => throw new NotSupportedException();
          public string GetTokenText(IToken token) => throw new NotSupportedException();

@@ -38,6 +38,7 @@ namespace PouObject.Tests
    public class TestLanguageModelUtilities : ILanguageModelUtilities2
    {
       IPreCompileUtilities ILanguageModelUtilities2.PreCompileUtils => throw new NotSupportedException();
+      ICompileUtilities ILanguageModelUtilities2.CompileUtils => throw new NotSupportedException();
    }
 
    [SystemInterface("PELTELOR.ElreVia.LanguageModelUtilities.IMethodImplementationService")]

@@ -146,7 +146,7 @@ namespace PropertyObject.Tests
       AcceptOperatorEventHandler IStandardTypesInputAssistantCategory.CallbackOperator { set => throw new NotSupportedException(); }
       string IInputAssistantCategory.Name { get => throw new NotSupportedException(); }
       bool IInputAssistantCategory.EnableStructuredView { get => throw new NotSupportedException(); }
-      bool IInputAssistantCategory.Sorted { get => throw new NotSupportedException(); }
+      bool IInputAssistantCategory2.Sorted { get => throw new NotSupportedException(); }
       IInputAssistantItem[] IInputAssistantCategory.GetItems(bool bStructuredView, int nProjectHandle, Guid objectGuid) { throw new NotSupportedException(); }
       bool IInputAssistantCategory2.GetFlag(CategoryFlags cfFlag) { throw new NotSupportedException(); }
       void IInputAssistantCategory2.SetFlag(CategoryFlags cfFlag, bool bSetTrue) { throw new NotSupportedException(); }
@@ -162,7 +162,7 @@ namespace PropertyObject.Tests
       AcceptSignatureEventHandler IStructuredTypesInputAssistantCategory.CallbackSignature { set => throw new NotSupportedException(); }
       string IInputAssistantCategory.Name { get => throw new NotSupportedException(); }
       bool IInputAssistantCategory.EnableStructuredView { get => throw new NotSupportedException(); }
-      bool IInputAssistantCategory.Sorted { get => throw new NotSupportedException(); }
+      bool IInputAssistantCategory2.Sorted { get => throw new NotSupportedException(); }
       IInputAssistantItem[] IInputAssistantCategory.GetItems(bool bStructuredView, int nProjectHandle, Guid objectGuid) { throw new NotSupportedException(); }
       bool IInputAssistantCategory2.GetFlag(CategoryFlags cfFlag) { throw new NotSupportedException(); }
       void IInputAssistantCategory2.SetFlag(CategoryFlags cfFlag, bool bSetTrue) { throw new NotSupportedException(); }

@@ -98,6 +98,7 @@ namespace TaskConfigObject.Tests
       public bool IncludeWhitespaces { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
       public void GetInteger(IToken token, out ulong ulValue, out bool bHasBrackets, out Operator typePrefix, out bool bHasSign) => throw new NotSupportedException();
       public void GetLDuration(IToken token, out ulong ulNanoseconds, out bool bOverflow) => throw new NotSupportedException();
+      public void GetReal(IToken token, out double value, out Operator typeOperator, out bool bOutOfRange) => throw new NotSupportedException();
    }
 
    /// <summary>The compiler version manager: the newest compiler.</summary>
@@ -116,6 +117,8 @@ namespace TaskConfigObject.Tests
       ILMDownloadedApplicationService ILMServiceProvider.DownloadedApplicationService => throw new NotSupportedException();
       ILMCreatorService ILMServiceProvider.CreatorService => throw new NotSupportedException();
       ILMPreCompileService ILMServiceProvider.PreCompileService => throw new NotSupportedException();
+      ILMCompileService ILMServiceProvider.CompileService => throw new NotSupportedException();
+      ILMLanguageModelProviderService ILMServiceProvider.LanguageModelProviderService => throw new NotSupportedException();
       ILMConfigurationService ILMServiceProvider3.ConfigurationService => throw new NotSupportedException();
       ITaskLMService ILMServiceProvider3.TaskLMService => throw new NotSupportedException();
    }
@@ -201,7 +204,7 @@ namespace TaskConfigObject.Tests
       AcceptSignatureEventHandler IPOUsInputAssistantCategory.CallbackSignature { set => throw new NotSupportedException(); }
       string IInputAssistantCategory.Name => throw new NotSupportedException();
       bool IInputAssistantCategory.EnableStructuredView => throw new NotSupportedException();
-      bool IInputAssistantCategory.Sorted => throw new NotSupportedException();
+      bool IInputAssistantCategory2.Sorted => throw new NotSupportedException();
       IInputAssistantItem[] IInputAssistantCategory.GetItems(bool bStructuredView, int nProjectHandle, Guid objectGuid) => throw new NotSupportedException();
       bool IInputAssistantCategory2.GetFlag(CategoryFlags cfFlag) => throw new NotSupportedException();
       void IInputAssistantCategory2.SetFlag(CategoryFlags cfFlag, bool bSetTrue) => throw new NotSupportedException();

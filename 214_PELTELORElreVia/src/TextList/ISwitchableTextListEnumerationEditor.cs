@@ -5,7 +5,7 @@ using PELTELOR.ElreVia.Core.Views;
 namespace PELTELOR.ElreVia.TextList
 {
     [ReleasedInterface]
-    public interface ISwitchableTextListEnumerationEditor : IEditorView
+    public interface ISwitchableTextListEnumerationEditor : IEditorView, IEditor
     {
         /// <summary>
         /// The editor shows either plain text or the text list, and Mode switches between the two

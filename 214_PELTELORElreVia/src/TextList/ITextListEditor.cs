@@ -5,7 +5,7 @@ using PELTELOR.ElreVia.Core.Views;
 namespace PELTELOR.ElreVia.TextList
 {
     [ReleasedInterface]
-    public interface ITextListEditor : IEditorView
+    public interface ITextListEditor : IEditorView, IEditor
     {
         /// <summary>
         /// The provider decides which text list the editor shows for each object.

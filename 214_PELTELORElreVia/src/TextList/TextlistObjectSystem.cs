@@ -29,6 +29,12 @@ namespace PELTELOR.ElreVia.TextList
 
 		[ReleasedEnumMember]
 		TXT = 2,
+
+		[ReleasedEnumMember]
+		Other = 3,
+
+		[ReleasedEnumMember]
+		UnicodeTextFile = 4,
 	}
 
 	#endregion

@@ -33,7 +33,9 @@ namespace PELTELOR.ElreVia.Core.Objects
       Iterative,
       // Named by the task object (133).
       Keep,
-      Simple
+      Simple,
+      Interface,
+      InSameProject
    }
 
    /// <summary>

@@ -334,7 +334,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Section keyword the action object (289) reads.
       NoInstanceMethod = 260,
       // Read by the GVL object (413).
-      FunctionBlock = function_block
+      FunctionBlock = function_block,
+      // The integer type operator the text-list object (653) reads after an assignment.
+      IntOperator = 265
    }
 
    public partial interface IScanner

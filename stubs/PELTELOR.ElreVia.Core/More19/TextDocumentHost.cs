@@ -7,8 +7,8 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
    public partial interface IObject
    {
-      /// <summary>The object's place in its project, or null while it is in none.</summary>
-      IMetaObject MetaObject { get; }
+      /// <summary>The object's place in its project, or null while it is in none; set by the object manager.</summary>
+      IMetaObject MetaObject { get; set; }
 
       /// <summary>Hands out the ids of the object's parts (e.g. the lines of its text documents).</summary>
       IUniqueIdGenerator UniqueIdGenerator { get; }
@@ -23,14 +23,14 @@ namespace PELTELOR.ElreVia.Core.Objects
 
    public partial class FolderObject
    {
-      public IMetaObject MetaObject => null;
+      public IMetaObject MetaObject { get; set; }
 
       public IUniqueIdGenerator UniqueIdGenerator => null;
    }
 
    public partial class UnknownObject
    {
-      public IMetaObject MetaObject => null;
+      public IMetaObject MetaObject { get; set; }
 
       public IUniqueIdGenerator UniqueIdGenerator => null;
    }

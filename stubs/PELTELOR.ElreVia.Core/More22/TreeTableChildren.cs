@@ -33,7 +33,8 @@ namespace PELTELOR.ElreVia.Controls.Controls
         Columns,
         IconAndLabel,
         ContentArea,
-        ContentsWithPadding
+        ContentsWithPadding,
+        Value
     }
 
     /// <summary>Tells which view node is dragged.</summary>

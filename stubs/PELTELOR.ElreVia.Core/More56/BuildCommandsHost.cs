@@ -218,6 +218,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface ILMConfigurationService
    {
       object LibraryDevelopmentOptions { get; }
+
+      /// <summary>The compile options of the language model (read by property name, e.g. UTF8Encoding).</summary>
+      object CompileOptions { get; }
    }
 
    [ReleasedInterface]

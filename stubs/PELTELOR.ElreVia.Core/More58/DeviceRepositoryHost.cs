@@ -95,6 +95,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
    /// <summary>A label renderer for text of several lines.</summary>
    public class MultilineTextTreeTableViewRenderer : LabelTreeTableViewRenderer
    {
+      /// <summary>The shared renderer of multi-line texts.</summary>
+      public static readonly MultilineTextTreeTableViewRenderer MultilineString = new MultilineTextTreeTableViewRenderer();
+
       public MultilineTextTreeTableViewRenderer()
          : base(true)
       {

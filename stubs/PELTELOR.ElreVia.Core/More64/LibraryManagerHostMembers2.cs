@@ -84,7 +84,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       public enum UUIDVersion
       {
          Version5 = 5,
-         NameBasedSHA1 = Version5
+         NameBasedSHA1 = Version5,
+         SHA1 = Version5,
+         NameBased_SHA1 = Version5
       }
 
       /// <summary>A name-based guid of the given version (version 5, SHA-1, the one CreateNameBasedGuid makes).</summary>

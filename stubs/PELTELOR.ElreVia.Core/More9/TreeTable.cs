@@ -141,7 +141,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
         public int ColumnCount { get { return _columns.Count; } }
 
-        internal string GetColumnName(int nColumnIndex) { return _columns[nColumnIndex].Name; }
+        public string GetColumnName(int nColumnIndex) { return _columns[nColumnIndex].Name; }
 
         internal ITreeTableViewRenderer GetRenderer(int nColumnIndex) { return _columns[nColumnIndex].Renderer; }
 

@@ -74,6 +74,12 @@ namespace PELTELOR.ElreVia.Core.Objects
    /// <summary>The arguments of ObjectAdded where the object was pasted: the pasted object.</summary>
    public class ObjectAddedEventArgs2 : ObjectEventArgs
    {
+      public ObjectAddedEventArgs2(int nProjectHandle, Guid objectGuid, int nIndex, IPastedObject pastedObject)
+         : base(nProjectHandle, objectGuid, nIndex)
+      {
+         PastedObject = pastedObject;
+      }
+
       public IPastedObject PastedObject { get; protected set; }
    }
 }

@@ -126,11 +126,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public partial interface IScanner
    {
-      void GetInteger(IToken token, out ulong nValue, out bool bNegative, out Operator typeOperator, out bool bOutOfRange);
-
       void GetReal(IToken token, out double value, out Operator typeOperator, out bool bOutOfRange);
-
-      void GetLDuration(IToken token, out ulong nNanoseconds, out bool bOverflow);
    }
 
    public partial interface ICompileContext
@@ -215,11 +211,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       {
          return CreateNameBasedGuid(namespaceGuid, objectGuid.ToString("D") + stName);
       }
-
-      public static Guid CreateNameBasedGuid(Guid namespaceGuid, Guid objectGuid, string stName, UUIDVersion version)
-      {
-         return CreateNameBasedGuid(namespaceGuid, objectGuid.ToString("D") + stName, version);
-      }
    }
 }
 
@@ -248,10 +239,6 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
 
    public partial interface ICrossReferenceNode
    {
-      long Position { get; }
-
-      short PositionOffset { get; }
-
       short Length { get; }
    }
 
@@ -267,19 +254,6 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
 
 namespace PELTELOR.ElreVia.Core.Objects
 {
-   /// <summary>An object was added; for a paste, the object it was pasted from.</summary>
-   public class ObjectAddedEventArgs2 : ObjectEventArgs
-   {
-      public ObjectAddedEventArgs2(int nProjectHandle, Guid objectGuid, IMetaObject pastedObject)
-      {
-         ProjectHandle = nProjectHandle;
-         ObjectGuid = objectGuid;
-         PastedObject = pastedObject;
-      }
-
-      public IMetaObject PastedObject { get; }
-   }
-
    public partial class ObjectModifiedEventArgs
    {
       /// <summary>The editor that modified the object; null where none did.</summary>
@@ -321,20 +295,6 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 namespace PELTELOR.ElreVia.Core.Options
 {
-   public partial interface IOptionKey
-   {
-      /// <summary>The sub key of that name; null where there is none.</summary>
-      IOptionKey OpenSubKey(string stName);
-   }
-
-   public partial class OptionKey
-   {
-      public IOptionKey OpenSubKey(string stName)
-      {
-         OptionKey key;
-         return _subKeys.TryGetValue(stName, out key) ? key : null;
-      }
-   }
 }
 
 namespace PELTELOR.Core

@@ -135,7 +135,7 @@ namespace PELTELOR.ElreVia.Core.Online
 
    public enum UploadProgress { }
 
-   public enum SyncOnlineFileTiming { Unknown, RightAfterApplicationDownloaded }
+   public enum SyncOnlineFileTiming { Unknown, RightAfterApplicationDownloaded, BeforeReplaceAfterStopApplicaton }
 
    public class TargetInformation { }
 

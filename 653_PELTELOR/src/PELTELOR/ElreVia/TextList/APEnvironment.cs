@@ -10,7 +10,6 @@ namespace PELTELOR.ElreVia.TextList
     using PELTELOR.ElreVia.Core.Objects;
     using PELTELOR.ElreVia.Core.Online;
     using PELTELOR.ElreVia.Core.Options;
-    using PELTELOR.ElreVia.Core.Refactoring;
     using PELTELOR.ElreVia.Core.TargetSettings;
     using PELTELOR.ElreVia.DUTObject;
     using PELTELOR.ElreVia.EngineWin;
@@ -171,7 +170,7 @@ namespace PELTELOR.ElreVia.TextList
             return s_bag.Value.IECEmbeddedDiffViewerProvider.Create();
         }
 
-        public static PELTELOR.ElreVia.ProjectCompare.IEmbeddedDiffViewerFactory CreateGenericDiffViewFactory()
+        public static _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewerFactory CreateGenericDiffViewFactory()
         {
             return s_bag.Value.GenericDiffViewFactoryProvider.Create();
         }
@@ -181,12 +180,12 @@ namespace PELTELOR.ElreVia.TextList
             get { return s_bag.Value.MultiEmbeddedDiffViewerHelperProvider.Value; }
         }
 
-        public static PELTELOR.ElreVia.ProjectCompare.IDiffGenericViewer CreateGenericDiffView()
+        public static _3S.ElreVia.ProjectCompare.IDiffGenericViewer CreateGenericDiffView()
         {
             return s_bag.Value.GenericDiffViewProvider.Create();
         }
 
-        public static PELTELOR.ElreVia.ProjectCompare.IDiffGenericModificationsTable CreateDiffModificationsTable()
+        public static _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable CreateDiffModificationsTable()
         {
             return s_bag.Value.DiffModificationsTableProvider.Create();
         }
@@ -196,7 +195,7 @@ namespace PELTELOR.ElreVia.TextList
             get { return s_bag.Value.GenericEmbeddedObject3WayMergerProvider.Value; }
         }
 
-        public static PELTELOR.ElreVia.ProjectCompare.IDiffGenericComparisonService CreateDiffGenericComparisonService()
+        public static _3S.ElreVia.ProjectCompare.IDiffGenericComparisonService CreateDiffGenericComparisonService()
         {
             return s_bag.Value.DiffGenericComparisonServiceProvider.Create();
         }

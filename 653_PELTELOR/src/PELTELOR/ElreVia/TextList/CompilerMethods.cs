@@ -1,5 +1,4 @@
 using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.Core.Command;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.CompilerInterfaces;
 

@@ -9,7 +9,6 @@ using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.Engine;
-using PELTELOR.ElreVia.Core.Enums;
 
 
 #pragma warning disable

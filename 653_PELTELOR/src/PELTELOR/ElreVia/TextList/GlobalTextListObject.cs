@@ -7,18 +7,13 @@ using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.Compiler;
-using PELTELOR.ElreVia.Core.Command;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Engine;
-using PELTELOR.ElreVia.Core.Message;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Undo;
 using PELTELOR.ElreVia.Core.UserManagement;
 using PELTELOR.ElreVia.CompilerInterfaces;
-using PELTELOR.ElreVia.Core.View;
-using PELTELOR.ElreVia.Core.ObjectStorage;
-using PELTELOR.ElreVia.Core.Store;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Utilities;
 

@@ -111,7 +111,7 @@ namespace PELTELOR.ElreVia.TextList
                             }
                             // Reverses the masking applied on export, so the id and the text are
                             // compared in their stored form.
-                            TextListUtils.UnmaskTextStrings(lstComponents, globalTextListObject, cSeparator);
+                            TextListUtils.UnmaskTextStrings(lstComponents, globalTextListObject, cSeparator, 0);
                             string stId = lstComponents[0];
                             string stReplacementText = lstComponents[1];
                             // Only rows whose action is exactly "REPLACE" (case-sensitive) are

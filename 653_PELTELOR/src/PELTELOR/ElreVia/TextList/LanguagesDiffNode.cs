@@ -59,7 +59,7 @@ namespace PELTELOR.ElreVia.TextList
 
       bool bInsertLanguage = false;
 
-      ProjectCompare.IDiffGenericNodePair parentPair 
+      IDiffGenericNodePair parentPair 
         = ((TextListDiffContentProvider)_provider).ParentViewer.GetParentNode(this);
 
       // If either side's parent is a category, the list's languages themselves are merged.

@@ -43,18 +43,18 @@ namespace PELTELOR.ElreVia.TextList
                     IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(stDeclaration, false, false, false, false);
 					Debug.Assert(scanner != null);
                     IToken next;
-					Operator oper = Operator.Unknown;
+					Operator oper = Operator.None;
                     // The outer loop stops at the first colon; oper is never assigned, so only the
                     // EOF check or the returns end it.
-                    while ((scanner.GetNext(out next) != TokenType.EOF) && oper == Operator.Unknown)
+                    while ((scanner.GetNext(out next) != TokenType.EndOfFile) && oper == Operator.None)
 					{
                         if ((next.Type == TokenType.Operator) && (scanner.GetOperator(next) == Operator.Colon))
 						{
                             // Only tokens after the first colon are scanned, so "x : (A, B)" gets
                             // the suffix and "x : INT" does not.
-                            while (scanner.GetNext(out next) != TokenType.EOF)
+                            while (scanner.GetNext(out next) != TokenType.EndOfFile)
 							{
-                                if (next.Type == TokenType.Operator && scanner.GetOperator(next) == Operator.LeftParenthesis)
+                                if (next.Type == TokenType.Operator && scanner.GetOperator(next) == Operator.LeftParen)
 								{
 									stText = stText + " (ENUM)";
 									return;

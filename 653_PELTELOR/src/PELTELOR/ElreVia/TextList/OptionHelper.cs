@@ -227,7 +227,7 @@ namespace PELTELOR.ElreVia.TextList
         /// </summary>
         private static IOptionKey OptionKeyUser
         {
-            get { return APEnvironment.OptionStorage.GetRootKey(OptionRoot.CurrentUser).CreateSubKey(SUB_KEY); }
+            get { return APEnvironment.OptionStorage.GetRootKey(OptionRoot.User).CreateSubKey(SUB_KEY); }
         }
     }
 }

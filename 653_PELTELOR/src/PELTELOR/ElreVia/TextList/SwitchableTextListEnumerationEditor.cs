@@ -16,7 +16,6 @@ using PELTELOR.ElreVia.VarDeclObject;
 using PELTELOR.ElreVia.TextDocument;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Commands;
 
 
 namespace PELTELOR.ElreVia.TextList
@@ -211,14 +210,14 @@ namespace PELTELOR.ElreVia.TextList
         _panel.Controls.Clear();
         switch (_mode)
         {
-          case SwitchableTextListEnumerationEditorMode.Textual:
+          case SwitchableTextListEnumerationEditorMode.Text:
             _panel.Controls.Add(_textEditor.Control);
             _textualButtonItem.Checked = true;
             _tabularButtonItem.Checked = false;
             _textEditor.Control.Focus();
             break;
 
-          case SwitchableTextListEnumerationEditorMode.Tabular:
+          case SwitchableTextListEnumerationEditorMode.Textlist:
             _panel.Controls.Add(_textListEditor.Control);
             _textualButtonItem.Checked = false;
             _tabularButtonItem.Checked = true;
@@ -251,9 +250,9 @@ namespace PELTELOR.ElreVia.TextList
       {
         switch (_mode)
         {
-          case SwitchableTextListEnumerationEditorMode.Textual:
+          case SwitchableTextListEnumerationEditorMode.Text:
             return _textEditor.Editor;
-          case SwitchableTextListEnumerationEditorMode.Tabular:
+          case SwitchableTextListEnumerationEditorMode.Textlist:
             return _textListEditor.Editor;
           default:
             Debug.Fail("Unknown mode.");
@@ -285,12 +284,12 @@ namespace PELTELOR.ElreVia.TextList
     {
       if (Utilities.PositionBelongsToTextList(nPosition))
       {
-        Mode = SwitchableTextListEnumerationEditorMode.Tabular;
+        Mode = SwitchableTextListEnumerationEditorMode.Textlist;
         _textListEditor.Select(nPosition, nLength);
       }
       else
       {
-        Mode = SwitchableTextListEnumerationEditorMode.Textual;
+        Mode = SwitchableTextListEnumerationEditorMode.Text;
         _textEditor.Select(nPosition, nLength);
       }
     }
@@ -299,10 +298,10 @@ namespace PELTELOR.ElreVia.TextList
     {
       switch (_mode)
       {
-        case SwitchableTextListEnumerationEditorMode.Textual:
+        case SwitchableTextListEnumerationEditorMode.Text:
           _textEditor.GetSelection(out nPosition, out nLength);
           break;
-        case SwitchableTextListEnumerationEditorMode.Tabular:
+        case SwitchableTextListEnumerationEditorMode.Textlist:
           _textListEditor.GetSelection(out nPosition, out nLength);
           // The table's selection position goes through Utilities.SetTextListMarker before it is
           // returned. Select and UndoableReplace route by Utilities.PositionBelongsToTextList.
@@ -320,9 +319,9 @@ namespace PELTELOR.ElreVia.TextList
     {
       switch (_mode)
       {
-        case SwitchableTextListEnumerationEditorMode.Textual:
+        case SwitchableTextListEnumerationEditorMode.Text:
           return _textEditor.ComparePositions(nPosition1, nPosition2);
-        case SwitchableTextListEnumerationEditorMode.Tabular:
+        case SwitchableTextListEnumerationEditorMode.Textlist:
           return _textListEditor.ComparePositions(nPosition1, nPosition2);
         default:
           Debug.Fail("Unknown mode.");
@@ -343,9 +342,9 @@ namespace PELTELOR.ElreVia.TextList
       {
         switch (_mode)
         {
-          case SwitchableTextListEnumerationEditorMode.Textual:
+          case SwitchableTextListEnumerationEditorMode.Text:
             return new System.Windows.Forms.Control[] { _textEditor.Control };
-          case SwitchableTextListEnumerationEditorMode.Tabular:
+          case SwitchableTextListEnumerationEditorMode.Textlist:
             return new System.Windows.Forms.Control[] { _textListEditor.Control };
           default:
             Debug.Fail("Unknown mode.");
@@ -384,9 +383,9 @@ namespace PELTELOR.ElreVia.TextList
     {
       switch (_mode)
       {
-        case SwitchableTextListEnumerationEditorMode.Textual:
+        case SwitchableTextListEnumerationEditorMode.Text:
           return _textEditor.CanExecuteStandardCommand(commandGuid);
-        case SwitchableTextListEnumerationEditorMode.Tabular:
+        case SwitchableTextListEnumerationEditorMode.Textlist:
           return _textListEditor.CanExecuteStandardCommand(commandGuid);
         default:
           Debug.Fail("Unknown mode.");
@@ -398,10 +397,10 @@ namespace PELTELOR.ElreVia.TextList
     {
       switch (_mode)
       {
-        case SwitchableTextListEnumerationEditorMode.Textual:
+        case SwitchableTextListEnumerationEditorMode.Text:
           _textEditor.ExecuteStandardCommand(commandGuid);
           break;
-        case SwitchableTextListEnumerationEditorMode.Tabular:
+        case SwitchableTextListEnumerationEditorMode.Textlist:
           _textListEditor.ExecuteStandardCommand(commandGuid);
           break;
         default:
@@ -416,13 +415,13 @@ namespace PELTELOR.ElreVia.TextList
       {
         switch (_mode)
         {
-          case SwitchableTextListEnumerationEditorMode.Textual:
+          case SwitchableTextListEnumerationEditorMode.Text:
             return _textEditor.DefaultDockingPosition;
-          case SwitchableTextListEnumerationEditorMode.Tabular:
+          case SwitchableTextListEnumerationEditorMode.Textlist:
             return _textListEditor.DefaultDockingPosition;
           default:
             Debug.Fail("Unknown mode.");
-            return DockingPosition.Float;
+            return DockingPosition.Floating;
         }
       }
     }
@@ -433,13 +432,13 @@ namespace PELTELOR.ElreVia.TextList
       {
         switch (_mode)
         {
-          case SwitchableTextListEnumerationEditorMode.Textual:
+          case SwitchableTextListEnumerationEditorMode.Text:
             return _textEditor.PossibleDockingPositions;
-          case SwitchableTextListEnumerationEditorMode.Tabular:
+          case SwitchableTextListEnumerationEditorMode.Textlist:
             return _textListEditor.PossibleDockingPositions;
           default:
             Debug.Fail("Unknown mode.");
-            return DockingPosition.LeftRight | DockingPosition.TopBottom | DockingPosition.Float;
+            return DockingPosition.Vertical | DockingPosition.Horizontal | DockingPosition.Floating;
         }
       }
     }
@@ -471,7 +470,7 @@ namespace PELTELOR.ElreVia.TextList
 
       // Every object opens in the textual view. On the first call _objectSet is still false, so
       // this assignment neither saves nor reloads.
-      Mode = SwitchableTextListEnumerationEditorMode.Textual;
+      Mode = SwitchableTextListEnumerationEditorMode.Text;
 
       _objectSet = true;
     }
@@ -480,7 +479,7 @@ namespace PELTELOR.ElreVia.TextList
     {
       switch (_mode)
       {
-        case SwitchableTextListEnumerationEditorMode.Textual:
+        case SwitchableTextListEnumerationEditorMode.Text:
           // Dropping the cache makes the next GetObjectToRead fetch the object again.
           _metaObject = null;
           // The read-only state from before the reload is restored after it, so a reload never
@@ -495,7 +494,7 @@ namespace PELTELOR.ElreVia.TextList
           if (textEditor != null)
             textEditor.ReadOnly = bReadOnly;
           break;
-        case SwitchableTextListEnumerationEditorMode.Tabular:
+        case SwitchableTextListEnumerationEditorMode.Textlist:
           _textListEditor.Reload();
           break;
         default:
@@ -511,7 +510,7 @@ namespace PELTELOR.ElreVia.TextList
         // After the text editor saves, a cached object that is open for modification is written
         // back through ObjectMgr.SetObject with this editor. Then the cache is cleared, so the
         // next read or modify fetches the object again.
-        case SwitchableTextListEnumerationEditorMode.Textual:         
+        case SwitchableTextListEnumerationEditorMode.Text:         
           _textEditor.Save(bCommit);
           if (_metaObject != null && APEnvironment.ObjectMgr.IsObjectToModify(_metaObject))
           {
@@ -519,7 +518,7 @@ namespace PELTELOR.ElreVia.TextList
             _metaObject = null;
           }
           break;
-        case SwitchableTextListEnumerationEditorMode.Tabular:
+        case SwitchableTextListEnumerationEditorMode.Textlist:
           _textListEditor.Save(bCommit);
           break;
         default:
@@ -534,11 +533,11 @@ namespace PELTELOR.ElreVia.TextList
       {
         // In textual mode the object is cached. The cache can also hold the object taken for
         // modification, and reads return that same instance until Save clears it.
-        case SwitchableTextListEnumerationEditorMode.Textual:
+        case SwitchableTextListEnumerationEditorMode.Text:
           if (_metaObject == null)
             _metaObject = APEnvironment.ObjectMgr.GetObjectToRead(_nProjectHandle, _objectGuid);
           return _metaObject;
-        case SwitchableTextListEnumerationEditorMode.Tabular:
+        case SwitchableTextListEnumerationEditorMode.Textlist:
           return _textListEditor.GetObjectToRead();
         default:
           Debug.Fail("Unknown mode.");
@@ -550,7 +549,7 @@ namespace PELTELOR.ElreVia.TextList
     {
       switch (_mode)
       {
-        case SwitchableTextListEnumerationEditorMode.Textual:
+        case SwitchableTextListEnumerationEditorMode.Text:
           // Any exception while getting the object yields null instead of propagating.
           try
           {
@@ -580,7 +579,7 @@ namespace PELTELOR.ElreVia.TextList
           {
             return null;
           }
-        case SwitchableTextListEnumerationEditorMode.Tabular:
+        case SwitchableTextListEnumerationEditorMode.Textlist:
           return _textListEditor.GetObjectToModify();
         default:
           Debug.Fail("Unknown mode.");
@@ -592,12 +591,12 @@ namespace PELTELOR.ElreVia.TextList
     #region Event Handlers
     private void _textualButtonItem_Click(object sender, EventArgs e)
     {
-      Mode = SwitchableTextListEnumerationEditorMode.Textual;
+      Mode = SwitchableTextListEnumerationEditorMode.Text;
     }
 
     private void _tabularButtonItem_Click(object sender, EventArgs e)
     {
-      Mode = SwitchableTextListEnumerationEditorMode.Tabular;
+      Mode = SwitchableTextListEnumerationEditorMode.Textlist;
     }
     #endregion
 
@@ -605,14 +604,14 @@ namespace PELTELOR.ElreVia.TextList
     /// <summary>
     /// Gets the context type of the application using the <see cref="IRefactoringCommandContext"/>.
     /// </summary>
-    /// <param name="signatureGuid">If the result is <see cref="RefactoringContextType.RenameVariable"/> then the guid of the containt signature of the variable.</param>
-    /// <param name="stDescription">Contains the description of the application state or <see langword="null"/> if the context is not <see cref="RefactoringContextType.RenameVariable"/>.</param>
+    /// <param name="signatureGuid">If the result is <see cref="RefactoringContextType.Variable"/> then the guid of the containt signature of the variable.</param>
+    /// <param name="stDescription">Contains the description of the application state or <see langword="null"/> if the context is not <see cref="RefactoringContextType.Variable"/>.</param>
     /// <returns>Current refactoring context type.</returns>
     public RefactoringContextType GetRefactoringContext(out Guid signatureGuid, out string stDescription)
     {
-      // Refactoring is offered only in the textual view. The tabular view always reports Nothing
+      // Refactoring is offered only in the textual view. The tabular view always reports None
       // with an empty guid and a null description.
-      if (_mode == SwitchableTextListEnumerationEditorMode.Textual)
+      if (_mode == SwitchableTextListEnumerationEditorMode.Text)
       {
         signatureGuid = Guid.Empty;
         stDescription = null;
@@ -623,14 +622,14 @@ namespace PELTELOR.ElreVia.TextList
 
         IMetaObject metaObject = GetObjectToRead();
         if (metaObject == null)
-          return RefactoringContextType.Nothing;
+          return RefactoringContextType.None;
 
         // GetContentString takes the position and length by ref, so the values split below are the
         // ones it leaves behind.
         string stContent = metaObject.Object.GetContentString(ref nPosition, ref nLength, true);
-        // An empty selection is reported as NoMemberBlockSelection, not Nothing.
+        // An empty selection is reported as None.
         if (string.IsNullOrEmpty(stContent))
-          return RefactoringContextType.NoMemberBlockSelection;
+          return RefactoringContextType.None;
 
         IPreCompileContext context;
         ISignature signature = APEnvironment.LanguageModelMgr.FindSignature(this.ObjectGuid, out context);
@@ -651,7 +650,7 @@ namespace PELTELOR.ElreVia.TextList
           {
             signatureGuid = this.ObjectGuid;
             stDescription = variable.OrgName;
-            return RefactoringContextType.RenameVariable;
+            return RefactoringContextType.Variable;
           }
         }
 
@@ -659,14 +658,14 @@ namespace PELTELOR.ElreVia.TextList
         {
           signatureGuid = this.ObjectGuid;
           stDescription = signature.OrgName;
-          return RefactoringContextType.RenameObject;
+          return RefactoringContextType.Signature;
         }
 
-        return RefactoringContextType.NoMemberBlockSelection;
+        return RefactoringContextType.None;
       }
       signatureGuid = Guid.Empty;
       stDescription = null;
-      return RefactoringContextType.Nothing;
+      return RefactoringContextType.None;
     }
 
 

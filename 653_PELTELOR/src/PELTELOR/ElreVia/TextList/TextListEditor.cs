@@ -402,8 +402,8 @@ namespace PELTELOR.ElreVia.TextList
 			if(!sender.Equals(this._model))
 				return;
 			TreeTableModelEventArgs eventArgs = e as TreeTableModelEventArgs;
-			TextListNode nodeGeneral = eventArgs.Parent as TextListNode;
-			TextListNode node = eventArgs.Child as TextListNode;
+			TextListNode nodeGeneral = eventArgs.ParentNode as TextListNode;
+			TextListNode node = eventArgs.Node as TextListNode;
 		    
 			int nIndex = 0;
 			// Edits are matched to the stored row by ID, not by grid position, because the grid
@@ -606,11 +606,11 @@ namespace PELTELOR.ElreVia.TextList
 				// The file type comes only from a case-sensitive extension check; any other
 				// extension ends the import without a message.
 				if (filename.EndsWith(".xml"))
-					fileType = TextListFileType.Xml;
+					fileType = TextListFileType.XML;
 				else if (filename.EndsWith(".csv"))
-					fileType = TextListFileType.Csv;
+					fileType = TextListFileType.CSV;
 				else if (filename.EndsWith(".txt"))
-					fileType = TextListFileType.Txt;
+					fileType = TextListFileType.TXT;
 				else return;
 
                 if (GetObjectToModify() == null)
@@ -1448,7 +1448,7 @@ namespace PELTELOR.ElreVia.TextList
 		/// </summary>
 		public DockingPosition DefaultDockingPosition
 		{
-			get { return DockingPosition.MdiWindow; }
+			get { return DockingPosition.MDIChild; }
 		}
 
 		/// <summary>
@@ -1465,7 +1465,7 @@ namespace PELTELOR.ElreVia.TextList
 		/// </summary>
 		public DockingPosition PossibleDockingPositions
 		{
-			get { return DockingPosition.MdiWindow; }
+			get { return DockingPosition.MDIChild; }
 		}
 		#endregion
 

@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.TextList
     /// for text list objects.
     /// </summary>
     [PELTELOR.ElreVia.Core.Components.TypeGuid("{0E549F50-FCDE-4FB2-9FB5-556CCDE20D47}")]
-    public class TextListEditorDiffViewFactory : PELTELOR.ElreVia.ProjectCompare.IEmbeddedDiffViewerFactory
+    public class TextListEditorDiffViewFactory : _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewerFactory
     {
         #region IEmbeddedDiffViewerFactory Members
 
@@ -29,7 +29,7 @@ namespace PELTELOR.ElreVia.TextList
         /// Both sides are read through the project handle and object GUID, so objects from two
         /// separate project versions can be compared.
         /// </summary>
-        public PELTELOR.ElreVia.ProjectCompare.IEmbeddedDiffViewer Create(int nLeftProjectHandle,
+        public _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer Create(int nLeftProjectHandle,
                                                                      Guid leftObjectGuid,
                                                                      int nRightProjectHandle,
                                                                      Guid rightObjectGuid,
@@ -38,7 +38,7 @@ namespace PELTELOR.ElreVia.TextList
                                                                      string stLeftLabel, string stRightLabel)
         {
             // Every call creates a new viewer, and ownership passes to the caller.
-            PELTELOR.ElreVia.ProjectCompare.IDiffGenericViewer diffGenericViewer = APEnvironment.CreateGenericDiffView();
+            _3S.ElreVia.ProjectCompare.IDiffGenericViewer diffGenericViewer = APEnvironment.CreateGenericDiffView();
             TextListDiffContentProvider genericContentProvider = new TextListDiffContentProvider(nLeftProjectHandle,
                 leftObjectGuid, nRightProjectHandle, rightObjectGuid);
             // The content provider has to be attached before the viewer is returned, because the
@@ -52,9 +52,9 @@ namespace PELTELOR.ElreVia.TextList
         /// Same as the overload above, but it reads the text lists through the given object
         /// provider.
         /// </summary>
-        public PELTELOR.ElreVia.ProjectCompare.IEmbeddedDiffViewer Create(int nLeftProjectHandle, Guid leftObjectGuid, int nRightProjectHandle, Guid rightObjectGuid, bool bIgnoreWhitespace, bool bIgnoreComments, bool bIgnoreProperties, string stLeftLabel, string stRightLabel, ITextListObjectProvider textListObjectProvider)
+        public _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer Create(int nLeftProjectHandle, Guid leftObjectGuid, int nRightProjectHandle, Guid rightObjectGuid, bool bIgnoreWhitespace, bool bIgnoreComments, bool bIgnoreProperties, string stLeftLabel, string stRightLabel, ITextListObjectProvider textListObjectProvider)
         {
-            PELTELOR.ElreVia.ProjectCompare.IDiffGenericViewer diffGenericViewer = APEnvironment.CreateGenericDiffView();
+            _3S.ElreVia.ProjectCompare.IDiffGenericViewer diffGenericViewer = APEnvironment.CreateGenericDiffView();
             TextListDiffContentProvider genericContentProvider = new TextListDiffContentProvider(nLeftProjectHandle,
                 leftObjectGuid, nRightProjectHandle, rightObjectGuid, textListObjectProvider);
             diffGenericViewer.Initialize(genericContentProvider, bIgnoreWhitespace,

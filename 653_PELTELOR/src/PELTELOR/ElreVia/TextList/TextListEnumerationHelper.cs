@@ -5,11 +5,9 @@ using System.Windows.Forms;
 
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.Controls;
 using PELTELOR.ElreVia.Core.Engine;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Enums;
 
 using PELTELOR.ElreVia.DUTObject;
 using PELTELOR.ElreVia.LanguageModelUtilities;
@@ -184,13 +182,13 @@ namespace PELTELOR.ElreVia.TextList
             }
             switch (oLiteralValue.KindOf)
             {
-                case KindOfLiteral.Signed:
-                    oLiteralValue.GetSignedLong(out value);
+                case KindOfLiteral.SignedLong:
+                    value = oLiteralValue.SignedLong;
                     return true;
                 // Unsigned values above long.MaxValue wrap to negative numbers in this cast.
-                case KindOfLiteral.Unsigned:
+                case KindOfLiteral.UnsignedLong:
                     ulong ulTemp;
-                    oLiteralValue.GetUnsignedLong(out ulTemp);
+                    ulTemp = oLiteralValue.UnsignedLong;
                     value = (long)ulTemp;
                     return true;
             }
@@ -215,11 +213,11 @@ namespace PELTELOR.ElreVia.TextList
                 Operator opAfterNextAssignOpe = Operator.None;
 
                 //search the code for the assignment operator and check the operator that follows it
-                while (a_oScanner.GetNext(out a_oToken) != TokenType.EOS && opAfterNextAssignOpe == Operator.None)
+                while (a_oScanner.GetNext(out a_oToken) != TokenType.EndOfFile && opAfterNextAssignOpe == Operator.None)
                 {
                     if (a_oToken.Type == TokenType.Operator && a_oScanner.GetOperator(a_oToken) == Operator.Assign)
                     {
-                        while (a_oScanner.GetNext(out a_oToken) != TokenType.EOS)
+                        while (a_oScanner.GetNext(out a_oToken) != TokenType.EndOfFile)
                         {
                             if (a_oToken.Type == TokenType.Operator)
                             {

@@ -69,12 +69,12 @@ namespace PELTELOR.ElreVia.TextList
         }
 
         /// <summary>
-        /// <para>Returns always <see cref="FeatureSettingAccess.Both"/>.</para>
+        /// <para>Returns always <see cref="FeatureSettingAccess.ReadWrite"/>.</para>
         /// <para>See <see cref="IFeatureSettingProvider.Access"/>.</para>
         /// </summary>
         public FeatureSettingAccess Access
         {
-            get { return FeatureSettingAccess.Both; }
+            get { return FeatureSettingAccess.ReadWrite; }
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.TextList
       List<LanguageNameAndValue> languageValueList 
         = new List<LanguageNameAndValue>();
 
-      foreach (ProjectCompare.IDiffGenericNode childNode in node.ChildNodes)
+      foreach (IDiffGenericNode childNode in node.ChildNodes)
       {
         if (childNode is LanguagesDiffNode)
         {

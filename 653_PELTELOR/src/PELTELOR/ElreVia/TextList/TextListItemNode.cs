@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.TextList
     /// Tree node for one text list row: its title shows the row ID, and it holds a default setting
     /// node and, when the list has languages, a languages node with one child per language.
     /// </summary>
-    sealed internal class TextListItemNode : IconStringDiffNode, PELTELOR.ElreVia.ProjectCompare.IDiffGenericListMemberNode, IDiffGenericNodeWithSimpleValue
+    sealed internal class TextListItemNode : IconStringDiffNode, _3S.ElreVia.ProjectCompare.IDiffGenericListMemberNode, IDiffGenericNodeWithSimpleValue
     {
         readonly IDiffGenericModificationsTable _modificationsTable;
         private ITextListRow _textListRow = null;

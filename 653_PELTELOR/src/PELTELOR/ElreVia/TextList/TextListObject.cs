@@ -12,7 +12,6 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Core.Storage;
 using PELTELOR.ElreVia.LibManEditor;
 using PELTELOR.ElreVia.Utilities;
 
@@ -1545,15 +1544,15 @@ VAR
 			// Calculate Checksum for Dummy GVL
 			// Merge all data to an string and calculate the checksum of it. 
 			// Change to data will update the checksum.
-			PELTELOR.ElreVia.Compression.Checksums.Crc32 crc32 = new Compression.Checksums.Crc32();
+			CRC32 crc32 = new CRC32();
 			byte[] dataStrings = System.Text.Encoding.UTF8.GetBytes(CollectTextlistDataForDummyGVL());
-			crc32.Update(dataStrings);
+			crc32.Update(dataStrings, dataStrings.Length);
 
 			string instanceOfTextList = string.Empty;
 			if (bAddTextListFb)
 				instanceOfTextList = string.Format("{0}Inst : {0};\n", MetaObject.Name);
 
-			string gvlDummyContent = string.Format("VAR_GLOBAL\ncrcDummy_{0} : LINT := {0};\n{1}END_VAR", crc32.Value, instanceOfTextList);
+			string gvlDummyContent = string.Format("VAR_GLOBAL\ncrcDummy_{0} : LINT := {0};\n{1}END_VAR", crc32.Finish(), instanceOfTextList);
 			string gvlDummyName = string.Format("__{0}__GVL", MetaObject.Name);
             // The GUID is derived from the object GUID and the name "GVL", while DeleteDummyGVL
             // derives it from "__<Name>__GVL", so the two GUIDs differ.
@@ -1565,7 +1564,7 @@ VAR
 			xmlWriter.WriteAttributeString("name", gvlDummyName);
 			xmlWriter.WriteStartElement("interface");
 			xmlWriter.WriteString(String.Format("{{attribute '{0}'}}", "prevent-fastonlinechange"));
-			xmlWriter.WriteString(String.Format("{{attribute '{0}'}}", CompileAttributes.ATTRIBUTE_QUALIFIED_ONLY));
+			xmlWriter.WriteString(String.Format("{{attribute '{0}'}}", CompileAttributes.ATTRIBUTE_QUALIFIED_ACCESS_ONLY));
 			int iSignatureFlag = 0x40000000;
 			xmlWriter.WriteString(String.Format("{{attribute '{0}' := '{1}'}}", CompileAttributes.ATTRIBUTE_SIGNATURE_FLAG, iSignatureFlag.ToString()));
 			xmlWriter.WriteString("{implicit on}");
@@ -1695,17 +1694,17 @@ VAR
 
 		public bool AcceptsChildObject(Type childObjectType)
 		{
-            return this.Relationships.AcceptsChildObject(childObjectType);
+            return Relationships.AcceptsChildObject(childObjectType);
 		}
 
 		public virtual bool AcceptsParentObject(IObject parentObject)
 		{
-            return this.Relationships.AcceptsParentObject(parentObject);
+            return Relationships.AcceptsParentObject(parentObject);
 		}
 
 		public int CheckRelationships(IObject parentObject, IObject[] childObjects)
 		{
-			return this.Relationships.CheckRelationships(parentObject, childObjects);
+			return Relationships.CheckRelationships(parentObject, childObjects);
 		}
 
 		#endregion

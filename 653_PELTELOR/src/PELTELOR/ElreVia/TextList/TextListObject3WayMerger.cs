@@ -30,7 +30,7 @@ namespace PELTELOR.ElreVia.TextList
 		{
 			// Abort if any flags are set
 			if (((int)flags & 0xFFFF) != 0)
-				return MergeResult.CannotMerge;
+				return MergeResult.Conflict;
 
 			TextListObject tlDestinationObject = destinationObject as TextListObject;
 			TextListObject tlBaseObject = baseObject as TextListObject;
@@ -42,7 +42,7 @@ namespace PELTELOR.ElreVia.TextList
 
 			// Abort if any list as other languages
 			if (!HasSameLanguages(tlDestinationObject, tlBaseObject) || !HasSameLanguages(tlIncomingObject, tlBaseObject))
-				return MergeResult.CannotMerge;
+				return MergeResult.Conflict;
 
 			// Rows are keyed by id alone, so a changed row still finds its counterpart in the
 			// other diff.
@@ -64,7 +64,7 @@ namespace PELTELOR.ElreVia.TextList
 			{
 				if (destChanged.ContainsKey(row))
 					// Destination was changed locally, do not merge
-					return MergeResult.CannotMerge;
+					return MergeResult.Conflict;
 				
 				// Rows already removed in the destination are skipped rather than removed twice.
 				if (!destRemoved.ContainsKey(row))
@@ -80,7 +80,7 @@ namespace PELTELOR.ElreVia.TextList
 			{
 				if (destRemoved.ContainsKey(row))
 					// Destination has already deleted an entry we want to change, do not merge
-					return MergeResult.CannotMerge;
+					return MergeResult.Conflict;
 
 				int destIndex = -1;
 				int baseIndex = -1;
@@ -91,7 +91,7 @@ namespace PELTELOR.ElreVia.TextList
 					TextListRow baseRow = tlBaseObject.GetTextListRowAt(baseIndex) as TextListRow;
 					if (!destRow.Merge(row, baseRow))
 						// Could not merge all language entries, do not merge
-						return MergeResult.CannotMerge;
+						return MergeResult.Conflict;
 				}
 			}
 
@@ -107,13 +107,13 @@ namespace PELTELOR.ElreVia.TextList
 					{
 						if (!(tlDestinationObject.GetTextListRowAt(destIndex) as TextListRow).Equals(row))
 							// Inserted text list with same id and different values
-							return MergeResult.CannotMerge;
+							return MergeResult.Conflict;
 
 						// No else because inserted text lists with same id values have already inserted
 					}
 					else
 						// Inserted text lists with in destination with same id not found
-						return MergeResult.CannotMerge;
+						return MergeResult.Conflict;
 				}
 				else if (incomingInserted[row] <= tlDestinationObject.Count)
 					tlDestinationObject.InsertRow(row, incomingInserted[row]);

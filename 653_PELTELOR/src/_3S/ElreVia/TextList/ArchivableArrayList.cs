@@ -1,9 +1,9 @@
 namespace _3S.ElreVia.TextList
 {
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.Core;
 	using System.Collections;
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Components;
 	
 	/// <summary>
 	/// Inner class for storing and archiving ArrayList in TextListObjects

@@ -2,9 +2,9 @@ using System;
 using System.Drawing;
 using System.Text;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 
 namespace _3S.ElreVia.TextList
 {

@@ -3,9 +3,9 @@ namespace _3S.ElreVia.TextList
 	using System;
 	using System.Drawing;
 	using System.Resources;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Views;
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Views;
+	using PELTELOR.ElreVia.Core.Components;
 	
 	/// <summary>
 	/// Implementation of the IEditorFactory for creating an editor for

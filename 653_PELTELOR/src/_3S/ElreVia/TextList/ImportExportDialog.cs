@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Objects;
-using OptionHelper = _3S.ElreVia.LanguageModelUtilities.Helpers.OptionHelper;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Objects;
+using OptionHelper = PELTELOR.ElreVia.TextList.OptionHelper;
 
 namespace _3S.ElreVia.TextList
 {
@@ -129,9 +129,7 @@ namespace _3S.ElreVia.TextList
             {
                 switch (value)
                 {
-                    case ImportExportTypes.None:
-                    // None and any unknown integer cast from the stored option both fall back to
-                    // plain import.
+                    // Any unknown integer cast from the stored option falls back to plain import.
                     case ImportExportTypes.Import: _rbImport.Checked = true; break;
                     case ImportExportTypes.ImportReplacementFile: _rbImportReplacement.Checked = true; break;
                     case ImportExportTypes.Export: _rbExport.Checked = true; break;
@@ -192,7 +190,7 @@ namespace _3S.ElreVia.TextList
 			this._gbSelection = new System.Windows.Forms.GroupBox();
 			this._btSelectNone = new System.Windows.Forms.Button();
 			this._btSelectAll = new System.Windows.Forms.Button();
-			this._textListsView = new _3S.ElreVia.Controls.Controls.TreeTableView();
+			this._textListsView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
 			this._gbExportImport.SuspendLayout();
 			this._gbSelection.SuspendLayout();
 			this.SuspendLayout();
@@ -318,7 +316,7 @@ namespace _3S.ElreVia.TextList
 			this._textListsView.ShowPlusMinus = true;
 			this._textListsView.ShowRootLines = true;
 			this._textListsView.ToggleOnDblClk = false;
-			this._textListsView.AfterEdit += new _3S.ElreVia.Controls.Controls.TreeTableViewEditEventHandler(this._textListsView_AfterEdit);
+			this._textListsView.AfterEdit += new PELTELOR.ElreVia.Controls.Controls.TreeTableViewEditEventHandler(this._textListsView_AfterEdit);
 			this._textListsView.ColumnClick += new System.Windows.Forms.ColumnClickEventHandler(this.OnColumnClicked);
 			// 
 			// ImportExportDialog

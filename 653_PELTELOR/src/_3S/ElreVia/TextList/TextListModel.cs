@@ -6,9 +6,9 @@ namespace _3S.ElreVia.TextList
 	using System.Collections;
 	using System.Windows.Forms;
     using SC = System.Collections.Generic;
-    using _3S.ElreVia.Controls;
-	using _3S.ElreVia.Controls.Controls;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Controls;
+	using PELTELOR.ElreVia.Controls.Controls;
+    using PELTELOR.ElreVia.Core.Objects;
 
 	/// <summary>
 	/// One row of the table: column 0 is the ID, column 1 the default text, columns 2 and up map to

@@ -3,10 +3,9 @@ namespace _3S.ElreVia.TextList
 	using System;
 	using System.Collections;
 	using System.Text;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.Core.Serialization;
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.Core.Components;
 	using System.Diagnostics;
 
 	

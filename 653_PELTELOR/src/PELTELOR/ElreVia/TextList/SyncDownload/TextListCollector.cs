@@ -194,7 +194,7 @@ namespace PELTELOR.ElreVia.TextList.SyncDownload
                         var io = APEnvironment.ObjectMgr.GetObjectToRead(mos.ProjectHandle, mos.ObjectGuid);
                         if (io != null)
                         {
-                            allLibManObjsCandidates.Add(io);
+                            allLibManObjsCandidates.Add(io.Object);
                         }
                     }
                     else if (IsInstantiatableTextList(mos) || typeof(ITextListObjectContainer).IsAssignableFrom(mos.ObjectType))

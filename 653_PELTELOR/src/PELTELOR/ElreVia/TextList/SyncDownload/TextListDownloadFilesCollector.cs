@@ -108,7 +108,7 @@ namespace PELTELOR.ElreVia.TextList.SyncDownload
             Stream stream = null;
             try
             {
-                stream = new Utilities.ChunkedMemoryStream();
+                stream = new ChunkedMemoryStream();
                 StreamWriter streamWriter = null;
 
                 // Unicode is the default, the compile option UTF8Encoding can switch it to UTF-8,
@@ -151,7 +151,7 @@ namespace PELTELOR.ElreVia.TextList.SyncDownload
                 // A ChunkedMemoryStream stays open so it can be copied later; the collector's
                 // caller disposes it. The writer is not closed here, because closing it would also
                 // close the stream.
-                if (!(stream is Utilities.ChunkedMemoryStream))
+                if (!(stream is ChunkedMemoryStream))
                 {
                     streamWriter.Close();
                     stream.Close();
@@ -237,16 +237,16 @@ namespace PELTELOR.ElreVia.TextList.SyncDownload
             switch (literal.KindOf)
             {
                 //allow only integer values
-                case KindOfLiteral.SignedLiteral:
+                case KindOfLiteral.SignedLong:
                     {
-                        literal.GetSignedLong(out id);
+                        id = literal.SignedLong;
                         row.ID = id.ToString();
                         break;
                     }
-                case KindOfLiteral.UnsignedLiteral:
+                case KindOfLiteral.UnsignedLong:
                     {
                         ulong unsignedLong;
-                        literal.GetUnsignedLong(out unsignedLong);
+                        unsignedLong = literal.UnsignedLong;
                         // Unsigned values above long.MaxValue wrap to negative numbers in this
                         // cast.
                         id = (long)unsignedLong;
