@@ -9,5 +9,7 @@ namespace PELTELOR.ElreVia.PlcLogicObject
     [ReleasedInterface]
     public interface IPlcLogicObject : IObject
     {
+        /// <summary>The name of the device the object belongs to (the trace object, 654, reads it).</summary>
+        string DeviceName { get; }
     }
 }

@@ -72,6 +72,14 @@ namespace PELTELOR.ElreVia.Core.Online {
     MONITORING2BYTECODE = 0x10000,
     APPLICATIONOBJECT_ADDRESS = 0x20000,
     APPLICATIONOBJECT_OFFSETADDRESS = 0x40000,
+    // The same kinds under the names of the trace object (654), which compares traced addresses by them.
+    Area = SEGMENTRELATIVE,
+    AddressInArea = STLOCATIONADDRESS,
+    I2CParameterId = APPLICATIONOBJECT_ADDRESS,
+    Instance = APPLICATIONOBJECT_OFFSETADDRESS,
+    Bridge = MANAGERSEGMENT,
+    VariableCode = MONITORINGSERVICE,
+    VariableCode2 = MONITORING2BYTECODE,
   }
 
   /// <summary>

@@ -9,7 +9,6 @@ using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.PlcLogicObject;
-using PELTELOR.ElreVia.Core.DataObjects;
 using PELTELOR.ElreVia.Utilities;
 #endregion
  

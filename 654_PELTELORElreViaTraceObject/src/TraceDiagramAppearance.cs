@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Utilities;
 
-using PELTELOR.ElreVia.TraceObject.Properties;
+using PELTELOR.ElreVia.TraceObject.Resources;
 
 #endregion
 

@@ -15,13 +15,13 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.Core.OptionStorage;
 using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.PlcLogicObject;
 using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.TraceObject.Resources;
 using PELTELOR.ElreVia.Utilities;
 
 
@@ -1009,7 +1009,7 @@ namespace PELTELOR.ElreVia.TraceObject
             }
 
             // Non-boolean variable as trigger condition
-            IIECExprInfo tv = APEnvironment.TypeHelper.GetIECExprInfo(tr.stTriggerVariable, MetaObject.ParentObjectGuid);
+            LanguageModelUtilities.IIECExprInfo tv = APEnvironment.TypeHelper.GetIECExprInfo(tr.stTriggerVariable, MetaObject.ParentObjectGuid);
             if (tv == null)
             {
                 return string.Empty;
@@ -1115,7 +1115,7 @@ namespace PELTELOR.ElreVia.TraceObject
                 return;
             }
 
-            IIECExprInfo tv = APEnvironment.TypeHelper.GetIECExprInfo(tr.stTriggerVariable, MetaObject.ParentObjectGuid);
+            LanguageModelUtilities.IIECExprInfo tv = APEnvironment.TypeHelper.GetIECExprInfo(tr.stTriggerVariable, MetaObject.ParentObjectGuid);
             // Pointer and reference triggers are rejected because their value cannot be latched in
             // TRIGGER_VAL_OLD.
             if (tv == null || tv.Var == null || tv.Type is IPointerType || tv.Type is IReferenceType)
@@ -1335,7 +1335,7 @@ namespace PELTELOR.ElreVia.TraceObject
 
                 string stType;
                 int buffersize = ti.GetSize(TypeClass.ItfTime, null);
-                IIECExprInfo iecInfo = APEnvironment.TypeHelper.GetIECExprInfo(tTraceRecord.stVariableName, MetaObject.ParentObjectGuid);
+                LanguageModelUtilities.IIECExprInfo iecInfo = APEnvironment.TypeHelper.GetIECExprInfo(tTraceRecord.stVariableName, MetaObject.ParentObjectGuid);
 
                 if (iecInfo != null)
                 {
@@ -1521,7 +1521,7 @@ namespace PELTELOR.ElreVia.TraceObject
                 // Types are built incrementally, so we multiply index by 100 to reserve 100 declarations per variable
                 int nVarIndexOffset = (i + 1) * 100;
 
-                IIECExprInfo iecInfo = APEnvironment.TypeHelper.GetIECExprInfo
+                LanguageModelUtilities.IIECExprInfo iecInfo = APEnvironment.TypeHelper.GetIECExprInfo
                     (tTraceRecord.stVariableName, MetaObject.ParentObjectGuid);
                 if (iecInfo == null || iecInfo.Var == null || iecInfo.Type is IPointerType || iecInfo.Type is IReferenceType)
                 {

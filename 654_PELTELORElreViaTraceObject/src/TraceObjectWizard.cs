@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.TraceObject.Resources;
 
 namespace PELTELOR.ElreVia.TraceObject
 {

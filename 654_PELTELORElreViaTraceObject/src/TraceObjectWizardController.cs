@@ -1,7 +1,9 @@
 using System.Linq;
 using System.Collections.Generic;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.TraceObject.Resources;
 
 namespace PELTELOR.ElreVia.TraceObject
 {

@@ -90,7 +90,8 @@ namespace PELTELOR.ElreVia.Core.Components
             }
             foreach (Type type in types)
             {
-               if (!type.IsClass || type.IsAbstract)
+               // Enums with a type guid are found too: archives name the type of a stored enum value by it.
+               if ((!type.IsClass || type.IsAbstract) && !type.IsEnum)
                {
                   continue;
                }

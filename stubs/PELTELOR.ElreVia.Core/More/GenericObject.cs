@@ -35,7 +35,9 @@ namespace PELTELOR.ElreVia.Core.Objects
       Keep,
       Simple,
       Interface,
-      InSameProject
+      InSameProject,
+      Direct,
+      Serialize
    }
 
    /// <summary>
@@ -53,33 +55,38 @@ namespace PELTELOR.ElreVia.Core.Objects
    }
 
    /// <summary>
-   /// The base of objects that are stored field by field (see DefaultSerializationAttribute).
+   /// The base of objects that are stored field by field and property by property (see DefaultSerializationAttribute).
    /// </summary>
-   public abstract partial class GenericObject2 : IArchivable
+   public abstract partial class GenericObject2 : IArchivable5
    {
-      private FieldInfo[] SerializedFields
+      private MemberInfo[] SerializedFields
       {
          get
          {
-            // Private fields of base classes are only returned by their declaring type.
-            System.Collections.Generic.List<FieldInfo> fields = new System.Collections.Generic.List<FieldInfo>();
+            // Private members of base classes are only returned by their declaring type.
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            System.Collections.Generic.List<MemberInfo> members = new System.Collections.Generic.List<MemberInfo>();
             for (Type type = GetType(); type != null; type = type.BaseType)
             {
-               fields.AddRange(type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                  .Where(f => f.IsDefined(typeof(DefaultSerializationAttribute), false)));
+               members.AddRange(type.GetFields(flags).Where(f => f.IsDefined(typeof(DefaultSerializationAttribute), false)));
+               members.AddRange(type.GetProperties(flags).Where(p => p.IsDefined(typeof(DefaultSerializationAttribute), false)));
             }
-            return fields.ToArray();
+            return members.ToArray();
          }
       }
 
-      private FieldInfo FindField(string stValueName) => SerializedFields.FirstOrDefault(f => ((DefaultSerializationAttribute)f.GetCustomAttributes(typeof(DefaultSerializationAttribute), false)[0]).ValueName == stValueName);
+      private MemberInfo FindField(string stValueName) => SerializedFields.FirstOrDefault(f => ((DefaultSerializationAttribute)f.GetCustomAttributes(typeof(DefaultSerializationAttribute), false)[0]).ValueName == stValueName);
 
       /// <summary>
-      /// The value names of the fields marked with DefaultSerialization.
+      /// The value names of the fields and properties marked with DefaultSerialization.
       /// </summary>
       public virtual string[] SerializableValueNames => SerializedFields.Select(f => ((DefaultSerializationAttribute)f.GetCustomAttributes(typeof(DefaultSerializationAttribute), false)[0]).ValueName).ToArray();
 
-      public virtual object GetSerializableValue(string stValueName) => FindField(stValueName)?.GetValue(this);
+      public virtual object GetSerializableValue(string stValueName)
+      {
+         MemberInfo member = FindField(stValueName);
+         return member is PropertyInfo property ? property.GetValue(this) : (member as FieldInfo)?.GetValue(this);
+      }
 
       /// <summary>
       /// The value names written for the archive's target version; by default those of SerializableValueNames.
@@ -89,11 +96,35 @@ namespace PELTELOR.ElreVia.Core.Objects
       public virtual object GetSerializableValue(string stValueName, IArchiveVersionInfo versionInfo, IArchiveReporter reporter) => GetSerializableValue(stValueName);
 
       /// <summary>
-      /// Sets the marked field; a name that no field carries is ignored.
+      /// Sets the marked field or property; a name that none carries is ignored.
       /// </summary>
-      public virtual void SetSerializableValue(string stValueName, object value) => FindField(stValueName)?.SetValue(this, value);
+      public virtual void SetSerializableValue(string stValueName, object value)
+      {
+         MemberInfo member = FindField(stValueName);
+         if (member is PropertyInfo property)
+            property.SetValue(this, value);
+         else
+            (member as FieldInfo)?.SetValue(this, value);
+      }
 
       public virtual void SetSerializableValue(string stValueName, object value, IArchiveReporter reporter) => SetSerializableValue(stValueName, value);
+
+      /// <summary>
+      /// An empty collection of the marked member's type; each nesting step goes down to the type
+      /// of the collection's items (the values of a dictionary).
+      /// </summary>
+      public virtual object CreateSerializableValue(string stValueName, byte[] nesting, object context)
+      {
+         MemberInfo member = FindField(stValueName);
+         Type type = member is PropertyInfo property ? property.PropertyType : (member as FieldInfo)?.FieldType;
+         foreach (byte _ in nesting ?? new byte[0])
+         {
+            type = type?.GetInterfaces().Concat(new[] { type })
+               .FirstOrDefault(t => t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(System.Collections.Generic.IList<>) || t.GetGenericTypeDefinition() == typeof(System.Collections.Generic.IDictionary<,>)))
+               ?.GetGenericArguments().Last();
+         }
+         return type == null || type.IsInterface || type.IsAbstract ? null : Activator.CreateInstance(type, true);
+      }
 
       /// <summary>
       /// A copy with the same field values (arrays and objects are shared); AfterClone runs on the copy.
@@ -113,6 +144,11 @@ namespace PELTELOR.ElreVia.Core.Objects
       public virtual void BeforeSerialize()
       {
       }
+
+      /// <summary>
+      /// Called before the object is written for the archive's target version; by default as BeforeSerialize.
+      /// </summary>
+      public virtual void BeforeSerialize(IArchiveVersionInfo versionInfo) => BeforeSerialize();
 
       /// <summary>
       /// Called on the copy once all fields are duplicated.

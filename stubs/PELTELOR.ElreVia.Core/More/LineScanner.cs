@@ -57,7 +57,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       TimeLit = Duration,
       CDT_DURATION = Duration,
       EOF = EndOfFile,
-      CDT_END = EndOfFile
+      CDT_END = EndOfFile,
+      // Read by the trace object (654).
+      Name
    }
 
    /// <summary>

@@ -48,7 +48,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Body,
       Declaration,
       // Searched by the GVL object (413).
-      Identifiers
+      Identifiers,
+      // Read by the trace object (654).
+      NSType_Symbol,
+      NSType_Variable
    }
 
    /// <summary>Which kind of occurrence a cross reference search looks for.</summary>
@@ -58,7 +61,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Decl = 1,
       Usage = 2,
       // Searched by the GVL object (413).
-      SameProject = 4
+      SameProject = 4,
+      // A reference that a plug-in gives for a name outside the code (the trace object, 654).
+      XS_PROGRAMMATIC = 8
    }
 
    /// <summary>How a searched name is matched.</summary>
@@ -66,7 +71,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public enum CrossReferenceMatchType
    {
       Exact = 1,
-      ExactName = Exact
+      ExactName = Exact,
+      XM_EXACT_MATCH = Exact
    }
 
    /// <summary>Adds the cross references that the compiler does not see (e.g. names in attributes).</summary>
@@ -311,13 +317,16 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       None = 0,
       Attribute = 1,
-      Verbatim = 2
+      Verbatim = 2,
+      // A reading access (the trace object, 654).
+      MA_READ = 4
    }
 
    /// <summary>Where and how a cross reference accesses its declaration.</summary>
    [ReleasedInterface]
    public interface IAccessInfo
    {
+      ISourcePosition Position { get; }
    }
 
    /// <summary>A signature related to another (a caller, a derived or overriding one) and why.</summary>

@@ -267,13 +267,13 @@ namespace PELTELOR.ElreVia.Core.Objects
    }
 
    /// <summary>A block of an object's text that find/replace searches: the text and, per segment, its position id and start offset.</summary>
-   public class SearchableTextBlock
+   public struct SearchableTextBlock
    {
-      public string Text { get; set; }
+      public string Text;
 
-      public long[] PositionIds { get; set; }
+      public long[] PositionIds;
 
-      public int[] PositionOffsets { get; set; }
+      public int[] PositionOffsets;
    }
 
    /// <summary>An object whose text find/replace searches and changes.</summary>

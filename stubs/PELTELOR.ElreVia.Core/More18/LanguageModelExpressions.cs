@@ -46,6 +46,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public partial interface IAssignmentExpression
    {
+      IExpression LValue { get; }
+
       IExpression RValue { get; }
    }
 
@@ -55,6 +57,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       IExpression Callee { get; }
 
       IAssignmentExpression[] InputAssigns { get; }
+
+      IAssignmentExpression[] OutputAssigns { get; }
    }
 
    [ReleasedInterface]
@@ -85,6 +89,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       string Name { get; }
 
+      /// <summary>Where the variable stands in the parsed text.</summary>
       ISourcePosition Position { get; }
    }
 
@@ -115,7 +120,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface IErrorExpression : IExpression { }
 
    [ReleasedInterface]
-   public interface IGlobalScopeExpression : IExpression { }
+   public interface IGlobalScopeExpression : IExpression
+   {
+      IExpression Base { get; }
+   }
 
    [ReleasedInterface]
    public interface IAddressExpression : IExpression { }
@@ -135,7 +143,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface IExpressionStatement : IStatement { }
+   public interface IExpressionStatement : IStatement
+   {
+      IExpression Expr { get; }
+   }
 
    [ReleasedInterface]
    public interface IWhileStatement : IStatement { }
@@ -304,7 +315,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface IScope { }
 
    [ReleasedInterface]
-   public partial interface ISourcePosition { }
+   public partial interface ISourcePosition
+   {
+      /// <summary>The column in the line (or input) that Position names.</summary>
+      short PositionOffset { get; }
+
+      short Length { get; }
+   }
 
    [ReleasedInterface]
    public interface ICodeGeneratorAttributes { }

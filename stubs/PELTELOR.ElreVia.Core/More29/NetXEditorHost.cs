@@ -16,7 +16,9 @@ namespace PELTELOR.ElreVia.Core.Objects
       TreeRemove,
       NodeMove,
       DataName,
-      DataModify
+      DataModify,
+      // The trace object's (654) name for an inserted node.
+      Add = Insert
    }
 
    public partial interface IProjectStructure

@@ -39,10 +39,13 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
    public abstract partial class GenericObject2
    {
-      /// <summary>The way a generic collection value is stored; null leaves the choice to the archive.</summary>
+      /// <summary>
+      /// The way a generic collection value is stored: with its items' own types (List2,
+      /// Dictionary2); the reader asks CreateSerializableValue for the empty collection.
+      /// </summary>
       public virtual GenericCollectionSerializationMode? GetGenericCollectionSerializationMode(string stValueName, IArchiveVersionInfo versionInfo, bool bForceNonGeneric, IArchiveReporter reporter)
       {
-         return null;
+         return GetSerializableValue(stValueName) is System.Collections.IDictionary ? GenericCollectionSerializationMode.Dictionary2 : GenericCollectionSerializationMode.List2;
       }
    }
 }

@@ -53,12 +53,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Guid TaskGuid { get; }
    }
 
-   /// <summary>Visits the variables of an expression with the access the expression makes.</summary>
-   [ReleasedInterface]
-   public interface IVariableVisitor
-   {
-   }
-
    /// <summary>
    /// The compile of an application is about to start; handlers add their messages to it.
    /// </summary>
@@ -115,13 +109,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface IReferenceType : IType
    {
       IType Base { get; }
-   }
-
-   public partial interface ISourcePosition
-   {
-      short PositionOffset { get; }
-
-      short Length { get; }
    }
 
    public partial interface IScanner

@@ -53,7 +53,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       DintTyp = T_DINT, LintTyp = T_LINT, UsintTyp = T_USINT, UintTyp = T_UINT, UdintTyp = T_UDINT, UlintTyp = T_ULINT, RealTyp = T_REAL,
       LrealTyp = T_LREAL, String = T_STRING, Strings = T_STRING, WString = T_WSTRING, TimeTyp = T_TIME, LtimeTyp = LTIME, DateTyp = T_DATE,
       DateTimeTyp = T_DATETIME, Pointer = T_POINTER, Reference = T_REFERENCE, Subrange = T_SUBRANGE, Array = T_ARRAY, clsARRAY = T_ARRAY,
-      UserDefined = Userdef }
+      UserDefined = Userdef,
+      // Read by the trace object (654).
+      Bool = T_BOOL, ItfTime = CharTyp + 1, Invalid = -1 }
 }
 
 namespace PELTELOR.ElreVia.Core.Device
@@ -121,13 +123,17 @@ namespace PELTELOR.ElreVia.Core.Online
 
    public enum AdditionalCertificateInformationUsage { KeylengthSelection }
 
-   [Flags] public enum PacketFlags { CONDITION = 0x8 }
+   // Condition, Timestamp_MS/US and the trigger names below are the trace object's (654) names; the
+   // trigger is active under TRIGGERED, which it names TriggerVariable and Enabled.
+   [Flags] public enum PacketFlags { None = 0, CONDITION = 0x8, Condition = CONDITION, Timestamp_MS = 0x10, Timestamp_US = 0x20 }
 
    public enum PacketState { }
 
-   public enum TriggerEdge { }
+   [Components.TypeGuid("{3E7A1C52-9D84-4B0F-A6E3-52C18D7F0B21}")]
+   public enum TriggerEdge { None, Rising, Falling, OnChange }
 
-   [Flags] public enum TriggerFlags { TRIGGERED = 0x1, POSTPONED = 0x2 }
+   [Components.TypeGuid("{8C2F5D19-4A63-47E8-B1D0-7E95A3C64F08}")]
+   [Flags] public enum TriggerFlags { None = 0, TRIGGERED = 0x1, POSTPONED = 0x2, TriggerVariable = TRIGGERED, Enabled = TRIGGERED }
 
    public enum TriggerState { }
 

@@ -31,8 +31,30 @@ namespace PELTELOR.ElreVia.ApplicationObject
 	[ReleasedInterface]
 	public interface IApplicationObject9 : IApplicationObject8 { }
 
+	/// <summary>The memory areas of an application's code (the trace object, 654, adds its area).</summary>
 	[ReleasedInterface]
-	public interface IMemorySettings { }
+	public interface IMemorySettings
+	{
+		PELTELOR.ElreVia.Core.Online.IArea CreateArea(DataSegmentFlags flags, KindOfArea kind, int nSize, int nStartAddress, int nAlignment);
+		void AddArea(PELTELOR.ElreVia.Core.Online.IArea area);
+	}
+	[ReleasedInterface]
+	public interface IMemorySettings2 : IMemorySettings
+	{
+		/// <summary>An area whose remote requests carry at most nMaxRequestSize bytes.</summary>
+		PELTELOR.ElreVia.Core.Online.IArea CreateArea(DataSegmentFlags flags, KindOfArea kind, int nSize, int nStartAddress, int nAlignment, int nMaxRequestSize);
+	}
+	[System.Flags]
+	public enum DataSegmentFlags
+	{
+		None = 0,
+		ReadWrite = 0x1,
+		RetainedData = 0x2
+	}
+	public enum KindOfArea
+	{
+		Memory
+	}
 	[ReleasedInterface]
 	public interface IMemorySettingsProvider
 	{

@@ -3,10 +3,11 @@ namespace _3S.ElreVia.TraceObject
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.Core.Online;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.Core.Online;
+	using PELTELOR.ElreVia.TraceObject;
 	using System.Diagnostics.CodeAnalysis;
 	using System.Diagnostics;
 
