@@ -8,7 +8,7 @@ namespace Lanrovel.EASYStarter.Commands
     using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
     using Lanrovel.Engineering.Device.Contracts.Services;
     using Lanrovel.Engineering.FactorySettings.Contracts.FunctionExtensions;
-    using Lanrovel.Engineering.SystemManager;
+    using static Lanrovel.Engineering.SystemManager;
     using Lanrovel.EASYStarter.Commands.Properties;
     using Lanrovel.Gui.FactorySettings;
     using Lanrovel.Model.Device;

@@ -49,7 +49,7 @@ namespace Lanrovel.Implementations.ApplicationLogic
 
         private readonly ITracing tracing;
 
-        public ListCollectionView OfflineDevicesCollectionView { get; set; }
+        public System.ComponentModel.ICollectionView OfflineDevicesCollectionView { get; set; }
         public IOfflineFolder OfflineFolderRoot
         {
             get

@@ -28,8 +28,7 @@ namespace ApplicationLogic.Tests
     /// tests (application logic, project manager, connection manager, communication) are loaded
     /// and started by the SystemManager; the communication pool holds the simulation adapter.
     /// The device, parameter, description, navigator, configuration and device application
-    /// services are not in this build's reach here: Moq doubles stand in for them. The offline
-    /// frame needs WPF, which does not run under Mono.
+    /// services are not in this build's reach here: Moq doubles stand in for them.
     /// </summary>
     internal static class ApplicationLogicSystem
     {
@@ -77,9 +76,6 @@ namespace ApplicationLogic.Tests
             SystemManager.RegisterInstance(Configuration.Object);
             SystemManager.RegisterInstance(DeviceApplicationManager.Object);
             SystemManager.RegisterInstance(Identification.Object);
-            // The offline frame's contract holds a WPF collection view, and WPF does not run under
-            // Mono: no offline frame is handed out.
-            SystemManager.RegisterInstance<IOfflineFrameFacade>(null);
 
             ProjectManager.CurrentProject = SystemManager.GetService<IObjectFactory>().CreateProject("Project");
         }

@@ -78,9 +78,6 @@ namespace DeviceApplication.Tests
                 .Add(new ParameterModule())
                 .Add(new SafetyModule());
             SystemManager.Startup();
-            // The offline frame's contract holds a WPF collection view, and WPF does not run under
-            // Mono: no offline frame is handed out.
-            SystemManager.RegisterInstance<IOfflineFrameFacade>(null);
             SystemManager.GetService<IProjectManager>().CurrentProject = SystemManager.GetService<IObjectFactory>().CreateProject("DeviceApplications");
             SystemManager.GetService<IDescriptionManager>().LoadDescriptionIndex();
         }

@@ -20,5 +20,7 @@ namespace Lanrovel.Engineering.Configuration.Contracts.Model
         User = ApplicationUser,
         /// <summary>The name the parameter list stores its column widths under, the same for every device.</summary>
         DeviceIndependent = ApplicationUser,
+        /// <summary>The name the EASY Starter commands store the last chosen folder under.</summary>
+        LocalStorage = ApplicationUser,
     }
 }

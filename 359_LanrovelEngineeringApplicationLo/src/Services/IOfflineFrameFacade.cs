@@ -43,7 +43,7 @@ namespace Lanrovel.Engineering.ApplicationLogic.Contracts.Services
         /// <summary>
         /// Gets or sets the CollectionView of the ListView in the device list.
         /// </summary>
-        ListCollectionView OfflineDevicesCollectionView { get; set; }
+        System.ComponentModel.ICollectionView OfflineDevicesCollectionView { get; set; }
 
         /// <summary>
         /// Gets the <see cref="IOfflineFolder"/> where the offline devices are stored.

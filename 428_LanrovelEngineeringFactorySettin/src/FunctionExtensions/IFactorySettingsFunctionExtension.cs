@@ -35,5 +35,11 @@ namespace Lanrovel.Engineering.FactorySettings.Contracts.FunctionExtensions
         /// and close, for example keeping start disabled until the user confirms.
         /// </summary>
         event EventHandler<ResetOptionsEventArgs> ResetOptionChanged;
+
+        /// <summary>
+        /// Creates the transfer that resets the device with the options chosen on the control from
+        /// GetResetOptionControl; it runs through the data transfer manager.
+        /// </summary>
+        Model.IFactorySettingsTransfer GetFactorySettingsTransfer(Lanrovel.Model.Device.IDevice device);
     }
 }

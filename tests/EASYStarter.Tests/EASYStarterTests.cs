@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Lanrovel.EASYStarter;
+using Lanrovel.EASYStarter.Commands;
+using Lanrovel.EASYStarter.Gui;
+using Lanrovel.Engineering.ApplicationLogic.Contracts.Services;
+using Lanrovel.Engineering;
+using Lanrovel.Engineering.Device.Contracts.Services;
+using Lanrovel.Model.Device;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace EASYStarter.Tests
+{
+    public class EASYStarterTests
+    {
+        private static MainForm mainForm;
+
+        /// <summary>EASY Starter as its Main starts it, once for all tests; the user data folder is a temporary one.</summary>
+        private static MainForm Started()
+        {
+            if (mainForm == null)
+            {
+                var home = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "EASYStarter." + Path.GetRandomFileName()));
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home.FullName);
+                mainForm = Program.Start();
+                mainForm.Show();
+            }
+
+            return mainForm;
+        }
+
+        // The start identifies the simulated device beside the exe and lists it; selecting it shows
+        // the page the IPC add-in (registered by the engineering system) gives for IPC devices.
+        [Fact]
+        public void StartOpensTheMainFormWithTheSimulatedDeviceAndItsAddInPage()
+        {
+            var form = Started();
+
+            Assert.Same(form, SystemManager.Main);
+            IDevice device = Assert.Single(form.Devices);
+            Assert.Equal("IPCSIM", SystemManager.GetService<IDescriptionManager>().GetDescription(device).Identity.EncodedType);
+            form.SelectElements(new[] { device });
+            Assert.Equal("Diagnosis", Assert.Single(form.Pages.TabPages.Cast<TabPage>()).Text);
+        }
+    
+        // Save as for two offline devices of the simulated device's type: the folder is asked for,
+        // the file that exists already is answered with the renamed name, both are written and
+        // opened again; Save then writes a device into the file it was opened from.
+        [Fact]
+        public void SaveAsAndSaveWriteTheOfflineDevicesTheProjectReadsBack()
+        {
+            var form = Started();
+            var facade = SystemManager.GetService<IOfflineFrameFacade>();
+            var logic = SystemManager.GetService<IApplicationLogic>();
+            var description = SystemManager.GetService<IDescriptionManager>().GetDescription(form.Devices.First());
+            IDevice left = logic.AddDevices(description, "Left").Single();
+            IDevice right = logic.AddDevices(description, "Right").Single();
+            var target = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "EASYStarterSave." + Path.GetRandomFileName()));
+            var leftFile = Path.Combine(target.FullName, facade.GetDefaultFilename(left, ".lda"));
+            File.WriteAllText(leftFile, "older");
+
+            form.SelectElements(new[] { left, right });
+            var asked = new List<string>();
+            Answering(asked, target.FullName, () => Click(form, typeof(SaveAsCommand)));
+
+            Assert.Equal(new[] { "folder", "conflict" }, asked);
+            Assert.Equal("older", File.ReadAllText(leftFile));
+            var renamed = new FileInfo(leftFile.Replace(".lda", "~1.lda"));
+            var rightFile = new FileInfo(Path.Combine(target.FullName, facade.GetDefaultFilename(right, ".lda")));
+            Assert.True(renamed.Exists && rightFile.Exists);
+            var reopened = Reopen(target, renamed, rightFile);
+            Assert.Equal(new[] { renamed.FullName, rightFile.FullName }, reopened.Select(device => facade.GetFile(device).FullName).OrderBy(name => name));
+            Assert.All(reopened, device => Assert.Contains(device, form.Devices));
+
+            // Save writes the selected device into the file it was opened from.
+            IDevice saved = reopened.Single(device => facade.GetFile(device).FullName == rightFile.FullName);
+            File.SetLastWriteTime(rightFile.FullName, new DateTime(2000, 1, 1));
+            form.SelectElements(new[] { saved });
+            Click(form, typeof(SaveCommand));
+            Assert.True(File.GetLastWriteTime(rightFile.FullName).Year > 2000);
+            Assert.Equal("IPCSIM", facade.ReadDeviceFile(rightFile).EncodedType);
+        }
+
+        // The settings chosen in the Settings dialog name the files of devices saved the first
+        // time: the device name only instead of device type and name.
+        [Fact]
+        public void SettingsChooseHowNewDeviceFilesAreNamed()
+        {
+            var form = Started();
+            var facade = SystemManager.GetService<IOfflineFrameFacade>();
+            var description = SystemManager.GetService<IDescriptionManager>().GetDescription(form.Devices.First());
+            IDevice device = SystemManager.GetService<IApplicationLogic>().AddDevices(description, "Axis").Single();
+            Assert.EndsWith("_Axis.lda", facade.GetDefaultFilename(device, "lda"));
+
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (sender, e) =>
+            {
+                var settings = Application.OpenForms.OfType<SettingsForm>().FirstOrDefault();
+                if (settings != null)
+                {
+                    settings.Controls.OfType<RadioButton>().Single(radio => radio.Text.EndsWith("name only")).Checked = true;
+                    settings.AcceptButton.PerformClick();
+                }
+            };
+            timer.Start();
+            using (timer)
+            {
+                Click(form, typeof(SettingsCommand));
+            }
+
+            Assert.Equal("Axis.lda", facade.GetDefaultFilename(device, "lda"));
+        }
+
+        private static IEnumerable<IDevice> Reopen(DirectoryInfo folder, params FileInfo[] files)
+        {
+            var facade = SystemManager.GetService<IOfflineFrameFacade>();
+            var deviceFiles = files.Select(file => facade.ReadDeviceFile(file)).ToList();
+            facade.CloseOfflineData();
+            return facade.OpenOfflineData(folder, deviceFiles, false, null, null).ToList();
+        }
+
+        /// <summary>Clicks the menu item of the command.</summary>
+        private static void Click(MainForm form, Type command)
+        {
+            using (var instance = (CommandBase)Activator.CreateInstance(command))
+            {
+                form.MainMenuStrip.Items.Cast<ToolStripMenuItem>().SelectMany(menu => menu.DropDownItems.Cast<ToolStripItem>()).Single(item => item.Text == instance.Text).PerformClick();
+            }
+        }
+
+        /// <summary>Runs the action while a timer answers the folder and conflict dialogs it opens.</summary>
+        private static void Answering(List<string> asked, string folder, Action action)
+        {
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (sender, e) =>
+            {
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (dialog is DeviceFileConflictForm && !asked.Contains("conflict"))
+                    {
+                        asked.Add("conflict");
+                        dialog.Controls.OfType<RadioButton>().Single(radio => radio.Text.Contains("~1")).Checked = true;
+                        dialog.AcceptButton.PerformClick();
+                    }
+                    else if (dialog.Controls.OfType<TextBox>().Count() == 1 && dialog.AcceptButton != null && !asked.Contains("folder"))
+                    {
+                        asked.Add("folder");
+                        dialog.Controls.OfType<TextBox>().Single().Text = folder;
+                        dialog.AcceptButton.PerformClick();
+                    }
+                }
+            };
+            timer.Start();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+        }
+    }
+}
