@@ -20,7 +20,9 @@ namespace Lanrovel.Engineering.IoLink.Contracts.Model
             IoddKVDB = 3,
             // The predefined functions that the selection parameter writes as 1 (simple) and 3 (expert).
             PredefinedSimple = 4,
-            PredefinedExpert = 5
+            PredefinedExpert = 5,
+            // The ixxx IO-Link overview's name for a function identified from a device description (IODD).
+            IoLinkDeviceDescription = IoddKVDB
         }
         #region constructors incl. dependent methods
         /// <summary>

@@ -19,5 +19,10 @@ namespace Iodd
         /// Specialist.
         /// </summary>
         Specialist,
+
+        /// <summary>
+        /// The ixxx IO-Link overview's name for the role with full access to the device description's parameters.
+        /// </summary>
+        IodDesigner = Specialist,
     }
 }

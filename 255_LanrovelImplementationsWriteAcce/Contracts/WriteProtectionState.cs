@@ -16,5 +16,16 @@ namespace Lanrovel.Engineering.WriteAccessProtection.Contracts.Model
         // may still edit the favorites menu.
         WriteProtected = WriteProtectedNotOwning,
         WriteProtectedFavoritesMenuEnabled = WriteProtectedOwning,
+        // The parameter dialogs' names: no protection (the dialogs' inputs may change values),
+        // protected by this user (partially: the favorites stay open), protected by another.
+        None = Unprotected,
+        ReadWrite = Unprotected,
+        Disabled = Unprotected,
+        Changeable = Unprotected,
+        NotProtected = Unprotected,
+        WriteAccessAllowed = Unprotected,
+        Deactivated = Unprotected,
+        PartiallyProtected = WriteProtectedOwning,
+        Protected = WriteProtectedNotOwning,
     }
 }

@@ -15,5 +15,7 @@ namespace Lanrovel.Model.Device
         Online,
         // A state the device has by its type and that cannot be switched (EASY Starter commands, 040).
         Static,
+        // The ixxx overview's name for the state it assumes before one was read.
+        Ready = Unknown,
     }
 }

@@ -6,6 +6,7 @@ namespace Lanrovel.Gui.ParameterToolbox
 	public enum ButtonLayout
 	{
 		Invert,
-		Not
+		Not,
+		Button01
 	}
 }

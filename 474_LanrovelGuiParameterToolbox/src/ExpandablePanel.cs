@@ -66,10 +66,23 @@ namespace Lanrovel.Gui.ParameterToolbox
 			}
 		}
 
+		private bool clickHandlingDisabled;
+
+		/// <summary>From now on a click on the header does not fold the panel.</summary>
+		public void DisableClickHandling()
+		{
+			this.clickHandlingDisabled = true;
+		}
+
+		public void EnableClickHandling()
+		{
+			this.clickHandlingDisabled = false;
+		}
+
 		protected override void OnMouseClick(MouseEventArgs e)
 		{
 			base.OnMouseClick(e);
-			if (e.Y < HeaderHeight)
+			if (e.Y < HeaderHeight && !this.clickHandlingDisabled)
 			{
 				this.IsExpanded = !this.IsExpanded;
 			}

@@ -5,5 +5,9 @@ namespace Lanrovel.Gui.ParameterToolbox
 	/// </summary>
 	public class InvertBitControl : BitCheckboxControl
 	{
+		/// <summary>The direction of the signal line the switch sits in.</summary>
+		public SignalFlowLayout SignalFlow { get; set; }
+
+		public ButtonLayout AppliedButtonLayout { get; set; }
 	}
 }

@@ -1,14 +1,19 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
+using Lanrovel.Engineering.Parameter.Contracts.Model;
 
 namespace Lanrovel.Gui.ParameterToolbox
 {
 	/// <summary>
-	/// A round LED: lit in its colour while LedState is set, grey otherwise.
+	/// A round LED: lit in its colour while LedState is set, grey otherwise. Given a monitor, it
+	/// shows its parameter: with a BitIndex it is lit while that bit of the value is set, without
+	/// one while the value is not zero; a read error or a missing parameter turns it off.
 	/// </summary>
-	public class LedControl : UserControl
+	public class LedControl : UserControl, IParameterMonitorClient
 	{
 		private bool ledState;
+		private IParameterMonitor parameterMonitor;
 
 		public LedControl()
 		{
@@ -17,6 +22,42 @@ namespace Lanrovel.Gui.ParameterToolbox
 		}
 
 		public LedColorStyle LedColorStyle { get; set; }
+
+		/// <summary>The dialogs' name for <see cref="LedColorStyle"/>.</summary>
+		public LedColorStyle LedColor
+		{
+			get { return this.LedColorStyle; }
+			set { this.LedColorStyle = value; }
+		}
+
+		/// <summary>The bit of the value the LED shows; -1 shows the whole value.</summary>
+		public int BitIndex { get; set; } = -1;
+
+		public string BitExpression { get; set; }
+
+		/// <summary>Whether the LED draws its LabelText beside it.</summary>
+		public bool TextRequired { get; set; }
+
+		public string LabelText
+		{
+			get { return this.labelText; }
+			set
+			{
+				this.labelText = value;
+				this.TextRequired = true;
+				this.Invalidate();
+			}
+		}
+
+		private string labelText;
+
+		public Alignment TextAlignment { get; set; }
+
+		public IParameterMonitor ParameterMonitor
+		{
+			get { return this.parameterMonitor; }
+			set { ParameterMonitorClient.SetMonitor(this, ref this.parameterMonitor, value); }
+		}
 
 		/// <summary>The parameter the LED stands for; LedParameterControl shows its value.</summary>
 		public string ParameterId { get; set; }
@@ -38,6 +79,38 @@ namespace Lanrovel.Gui.ParameterToolbox
 			}
 		}
 
+		public void Initialize(IParameter parameter)
+		{
+			this.LedState = false;
+		}
+
+		public void Release(IParameter parameter)
+		{
+			this.LedState = false;
+		}
+
+		public void NotifyParameterNotFound()
+		{
+			this.LedState = false;
+		}
+
+		public virtual void Notify(IParameterResult parameterResult)
+		{
+			object value = parameterResult.HasError || parameterResult.ParameterValue == null ? null : parameterResult.ParameterValue.Value;
+			if (value == null)
+			{
+				this.LedState = false;
+			}
+			else if (this.BitIndex >= 0)
+			{
+				this.LedState = ((Convert.ToInt64(value) >> this.BitIndex) & 1) != 0;
+			}
+			else
+			{
+				this.LedState = Convert.ToDecimal(value) != 0;
+			}
+		}
+
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint(e);
@@ -50,6 +123,11 @@ namespace Lanrovel.Gui.ParameterToolbox
 			using (var brush = new SolidBrush(color))
 			{
 				e.Graphics.FillEllipse(brush, 0, 0, size, size);
+			}
+
+			if (this.TextRequired && !string.IsNullOrEmpty(this.labelText))
+			{
+				TextRenderer.DrawText(e.Graphics, this.labelText, this.Font, new Point(size + 4, 0), this.ForeColor);
 			}
 		}
 	}

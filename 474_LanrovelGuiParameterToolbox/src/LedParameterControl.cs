@@ -5,45 +5,18 @@ namespace Lanrovel.Gui.ParameterToolbox
 {
 	/// <summary>
 	/// An LED that shows its parameter: lit when the value equals OnValue, or, without an
-	/// OnValue, when the value is not zero. A read error or a missing parameter turns it off.
+	/// OnValue, as the LED shows any value. A read error or a missing parameter turns it off.
 	/// </summary>
-	public class LedParameterControl : LedControl, IParameterMonitorClient
+	public class LedParameterControl : LedControl
 	{
-		private IParameterMonitor parameterMonitor;
-
-		public IParameterMonitor ParameterMonitor
-		{
-			get { return this.parameterMonitor; }
-			set { ParameterMonitorClient.SetMonitor(this, ref this.parameterMonitor, value); }
-		}
-
 		public object OnValue { get; set; }
 
-		public void Initialize(IParameter parameter)
-		{
-			this.LedState = false;
-		}
-
-		public void Release(IParameter parameter)
-		{
-			this.LedState = false;
-		}
-
-		public void NotifyParameterNotFound()
-		{
-			this.LedState = false;
-		}
-
-		public void Notify(IParameterResult parameterResult)
+		public override void Notify(IParameterResult parameterResult)
 		{
 			object value = parameterResult.HasError || parameterResult.ParameterValue == null ? null : parameterResult.ParameterValue.Value;
-			if (value == null)
+			if (value == null || this.OnValue == null)
 			{
-				this.LedState = false;
-			}
-			else if (this.OnValue == null)
-			{
-				this.LedState = Convert.ToDecimal(value) != 0;
+				base.Notify(parameterResult);
 			}
 			else
 			{

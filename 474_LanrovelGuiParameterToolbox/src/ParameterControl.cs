@@ -12,7 +12,7 @@ namespace Lanrovel.Gui.ParameterToolbox
 	public class ParameterControl : UserControl, IParameterMonitorClient
 	{
 		private readonly TextBox valueBox = new TextBox { Dock = DockStyle.Fill, ReadOnly = true };
-		private readonly Label textLabel = new Label { Dock = DockStyle.Left, AutoSize = true, Visible = false };
+		private readonly LinkLabel textLabel = new LinkLabel { Dock = DockStyle.Left, AutoSize = true, Visible = false, LinkArea = new LinkArea(0, 0) };
 		private readonly Label unitLabel = new Label { Dock = DockStyle.Right, AutoSize = true, Visible = false };
 		private IParameterMonitor parameterMonitor;
 		private int lanrovelLayout;
@@ -25,7 +25,49 @@ namespace Lanrovel.Gui.ParameterToolbox
 			this.Controls.Add(this.textLabel);
 			this.Controls.Add(this.unitLabel);
 			this.valueBox.KeyDown += this.ValueBoxKeyDown;
+			this.textLabel.LinkClicked += (sender, e) => this.LinkClicked?.Invoke(this, e);
 		}
+
+		/// <summary>Raised when the name is shown as a link and clicked.</summary>
+		public event System.EventHandler<System.EventArgs> LinkClicked;
+
+		/// <summary>Shows the name before the value as a link that raises LinkClicked.</summary>
+		public bool LinkEnabled
+		{
+			get { return this.linkEnabled; }
+			set
+			{
+				this.linkEnabled = value;
+				this.textLabel.LinkArea = new LinkArea(0, value ? this.textLabel.Text.Length : 0);
+			}
+		}
+
+		/// <summary>The text before the value in place of the parameter's name; null shows the name.</summary>
+		public string LabelText
+		{
+			get { return this.labelText; }
+			set
+			{
+				this.labelText = value;
+				this.SetLabel(this.textLabel, value, this.parameter?.DisplayName);
+				this.LinkEnabled = this.linkEnabled;
+			}
+		}
+
+		/// <summary>The text after the value in place of the parameter's unit; null shows the unit.</summary>
+		public string UnitText
+		{
+			get { return this.unitText; }
+			set
+			{
+				this.unitText = value;
+				this.SetLabel(this.unitLabel, value, this.parameter?.Unit);
+			}
+		}
+
+		private bool linkEnabled;
+		private string labelText;
+		private string unitText;
 
 		/// <summary>Marks the control as a search hit.</summary>
 		public bool HighlightControl
@@ -81,8 +123,14 @@ namespace Lanrovel.Gui.ParameterToolbox
 		{
 			this.parameter = parameter;
 			this.valueBox.Text = string.Empty;
-			this.textLabel.Text = parameter.DisplayName;
-			this.unitLabel.Text = parameter.Unit;
+			this.SetLabel(this.textLabel, this.labelText, parameter.DisplayName);
+			this.SetLabel(this.unitLabel, this.unitText, parameter.Unit);
+			this.LinkEnabled = this.linkEnabled;
+		}
+
+		private void SetLabel(Label label, string text, string parameterText)
+		{
+			label.Text = text ?? parameterText ?? string.Empty;
 		}
 
 		public void Release(IParameter parameter)

@@ -165,8 +165,9 @@ namespace Lanrovel.Gui.ParameterToolbox
 
 		private void Bind(IParameterMonitorClient client)
 		{
-			// A code without sub code ("C3", as the IPC diagnosis page names them) is sub code 0.
-			ParameterId id = ParameterId.FromIdString(client.ParameterId) ?? ParameterId.FromIdString(client.ParameterId + ":0");
+			// A code without sub code ("C3", as the IPC diagnosis page names them) is sub code 0, and
+			// so is an index the device pages write without sub index ("I6075").
+			ParameterId id = ParseParameterId(client.ParameterId, 0);
 			IParameter parameter = id == null ? null : ParameterManager.GetParameter(this.device, id);
 			if (parameter == null)
 			{

@@ -6,6 +6,7 @@ namespace Lanrovel.Gui.ParameterToolbox
 	public enum SignalFlowLayout
 	{
 		RightToLeft,
-		LeftToRight
+		LeftToRight,
+		SignalFlowLayoutRightToLeft
 	}
 }

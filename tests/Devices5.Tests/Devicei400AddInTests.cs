@@ -8,6 +8,10 @@ using Lanrovel.Engineering.DataTransferManager.Contracts.Model;
 using Lanrovel.Engineering.Device.Contracts.FunctionStrategies;
 using Lanrovel.Engineering.FactorySettings.Contracts.FunctionExtensions;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
+using Lanrovel.Engineering.Parameter.Contracts.Services;
+using Lanrovel.Engineering.WriteAccessProtection.Contracts.Services;
+using Lanrovel.Gui.Deviceixxx.ParameterDialogs;
+using Lanrovel.Gui.ParameterDialogs;
 using Lanrovel.Gui.CompareParameterSet;
 using Lanrovel.Model.Device;
 using Moq;
@@ -33,6 +37,27 @@ namespace Devices5.Tests
 
             Assert.Equal(new[] { "Lanrovel.i400.Diagnosis", "Lanrovel.i400.Settings" }, descriptions.Select(d => d.SystemName));
             Assert.Empty(addInManager.GetAddInControlDescriptions(DeviceSystem.Device("E84AFGSC")));
+        }
+
+        // The settings tab is the ixxx dialog tree in a parameter dialog container, built for the
+        // device: an i400 has the pages its parameters allow and, like an i410, no fieldbus page.
+        [Fact]
+        public void SettingsTabHostsTheIxxxDialogTreeBuiltForTheDevice()
+        {
+            var i400 = DeviceSystem.Device("IOFW52Ex");
+            var formatter = new Mock<IParameterFormater>();
+            formatter.Setup(f => f.ExistsParameter(i400, new IndexId(16390, 1))).Returns(true);
+            SystemManager.RegisterInstance(formatter.Object);
+            SystemManager.RegisterInstance(Mock.Of<IWriteAccessProtectionManager>());
+            var settings = SystemManager.GetService<IAddInManager>().GetAddInControlDescriptions(i400).Single(d => d.SystemName == "Lanrovel.i400.Settings");
+
+            using (var container = (ParameterDialogContainer)settings.AddIn.GetControl(settings, i400))
+            {
+                Assert.True(container.ExistsDialog(Defines.PdIdLossOfLoadDetection));
+                Assert.True(container.ExistsDialog(Defines.PdIdMonitoringFunctions));
+                Assert.False(container.ExistsDialog(Defines.PdIdDualRating));
+                Assert.False(container.ExistsDialog(Defines.PdIdFieldbusSetup));
+            }
         }
 
         [Fact]

@@ -20,6 +20,11 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
     Int16 = 2,
 
     /// <summary>
+    /// The device pages' name for <see cref="Int16"/>.
+    /// </summary>
+    Signed16 = Int16,
+
+    /// <summary>
     /// INT32 - 32-bit signed integer.
     /// </summary>
     Int32 = 3,

@@ -48,6 +48,11 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
 
         CachedValue = Offline,
 
+        // The ixxx pages' names: a value from the offline project's data set, and one read from the device.
+        DatasetValues = Project,
+
+        ReadFromDevice = Device,
+
         // A read result whose source is not known; the datalogger adapters (027) count it as a failed read.
         Unknown = -1
     }

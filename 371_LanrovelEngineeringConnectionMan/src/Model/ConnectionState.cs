@@ -19,6 +19,12 @@ namespace Lanrovel.Engineering.ConnectionManager.Contracts.Model
         /// <summary>The names the motor and drive commissioning implementations use.</summary>
         Online = Ok,
         Unknown = 3,
-        NotDefined = Unknown
+        NotDefined = Unknown,
+        /// <summary>The names the device parameter pages use: a connection being set up, the
+        /// connected and the unconnected device, and a simulated device.</summary>
+        Connecting = 4,
+        ConnectedOnline = Ok,
+        ConnectedOffline = NotConnected,
+        SimulationMode = 5
     }
 }

@@ -64,7 +64,11 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
         Information,
 
         /// <summary>The name the motor index uses for every category other than a request.</summary>
-        SubsystemFunction = Information
+        SubsystemFunction = Information,
+
+        /// <summary>The ixxx motor selection's names: an electrical incompatibility blocks the motor, a mechanical one is only shown.</summary>
+        ConstructionElectrics = Request,
+        ConstructionMechanics = Information
     }
 
     /// <summary>

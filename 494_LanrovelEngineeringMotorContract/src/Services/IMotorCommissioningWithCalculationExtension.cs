@@ -17,7 +17,10 @@ namespace Lanrovel.Engineering.Motor.Contracts.Services
         InitializeControllerSettingsOnly,
         // The names the motor implementation uses.
         RegularMotor = AssignMotor,
-        ProprietaryMotor = InitializeControllerSettingsOnly
+        ProprietaryMotor = InitializeControllerSettingsOnly,
+        // The name the ixxx motor setup uses for the full initialization.
+        NormalInitialization = AssignMotor,
+        ControllerSettingsInitialization = InitializeControllerSettingsOnly
     }
 
     /// <summary>

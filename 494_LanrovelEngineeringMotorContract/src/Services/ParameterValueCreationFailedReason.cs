@@ -24,6 +24,9 @@ namespace Lanrovel.Engineering.Motor.Contracts.Services
         /// <summary>
         /// The device description holds no usable definition of the parameter (the i900 motor worker reads it).
         /// </summary>
-        InvalidParameterDefinition
+        InvalidParameterDefinition,
+
+        // The ixxx motor setup's name for a value outside the parameter's linear range.
+        LinearValue = ParameterValueNotInValueRange
     }
 }

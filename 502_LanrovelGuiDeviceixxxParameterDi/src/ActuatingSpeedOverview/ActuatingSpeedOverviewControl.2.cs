@@ -10,11 +10,9 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.ActuatingSpeedOverview
   using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
   using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
   using Lanrovel.Engineering.Customization.Contracts.Services;
-  using Lanrovel.Engineering.Device.Contracts.Model;
   using Lanrovel.Engineering.Device.Contracts.Services;
   using Lanrovel.Engineering.Parameter.Contracts.Model;
   using Lanrovel.Engineering.Parameter.Contracts.Services;
-  using Lanrovel.Engineering.Tracing.Contracts;
   using Lanrovel.Engineering.WriteAccessProtection.Contracts.Model;
   using Lanrovel.Engineering.WriteAccessProtection.Contracts.Services;
   using Lanrovel.Gui.ParameterDialogs;
@@ -143,7 +141,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.ActuatingSpeedOverview
 
       // Without a fieldbus, plain labels carrying the same text replace the fieldbus links, so the
       // diagram keeps its layout.
-      if (Defines.GetFieldBusType(device) == FieldBusProfile.None)
+      if (Defines.GetFieldBusType(device) == FieldbusTypes.None)
       {
         this.linkLabelFieldbusSetup.Visible = false;
         this.linkLabelFieldBusSetup1.Visible = false;

@@ -8,26 +8,16 @@ using Lanrovel.DriveCommissioningData.Gui;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.ApplicationLogic.Contracts.Model;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
-using Lanrovel.Engineering.Device.Model;
-using Lanrovel.Engineering.Gui.Common;
 using Lanrovel.Engineering.Motor.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
-using Lanrovel.Engineering.Parameter.Contracts.Proxies;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.WriteAccessProtection.Contracts.Services;
 using Lanrovel.Gui.Common;
-using Lanrovel.Gui.Common.EditControls;
 using Lanrovel.Gui.GraphicsToolbox;
 using Lanrovel.Gui.ParameterDialogs;
-using Lanrovel.Gui.ParameterManagement;
-using Lanrovel.Gui.Wizard.Common;
-using Lanrovel.Iodd;
-using Lanrovel.Motor.Gui;
 using IParameter = Lanrovel.Engineering.Parameter.Contracts.Model.IParameter;
 using SystemManager = Lanrovel.Engineering.SystemManager;
 using Lanrovel.Gui.Deviceixxx.ParameterDialogs.AdvMotSetup;
-using Lanrovel.Gui.ParameterDialogs.Dialogs;
-using Lanrovel.Gui.Wizard;
 
 namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.ActuatingSpeedOverview
 {
@@ -505,10 +495,19 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.ActuatingSpeedOverview
             }
 
             //finally write motor description to device
-            RtfReportWithProgressForm parameterizationDialog = new RtfReportWithProgressForm();
+            ReportWithProgressForm parameterizationDialog = new ReportWithProgressForm();
             // The motor is only written to the device in this dialog. Everything before it just
             // prepares the selection.
-            parameterizationDialog.PrepareAssignMotor(myDevice, null, RecentlySelectedMotor, null, null, ignoreInertiaMoment, null, AdvMotSetupResources.SelectMotorFromCatalog);
+            parameterizationDialog.Initialize(new WorkerInput
+            {
+                UseCase = UseCase.AssignMotor,
+                Device = myDevice,
+                Offset = myOffset,
+                IndexParameterManager = indexParameterManager,
+                MotorCommissioningStrategy = SystemManager.GetService<Lanrovel.Engineering.Device.Contracts.Services.IDeviceStrategyManager>()?.GetStrategy<Lanrovel.Engineering.Motor.Contracts.Strategies.IMotorCommissioning>(myDevice),
+                RecentlySelectedMotor = RecentlySelectedMotor,
+                IgnoreLoadMomentOfInertiaForSpeedController = ignoreInertiaMoment
+            });
             parameterizationDialog.ShowDialog();
             parameterizationDialog.Dispose();
             this.buttonSelectMotor.Enabled = true;

@@ -456,7 +456,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.ActuatingSpeedOverview
         /// user rights, connection state and controller state.
         /// </summary>
         /// <param name="forceEnable">Erzwungener Zustand oder <c>null</c></param>
-        private void EnableConfigureTerminalButton(bool? forceEnable)
+        private void EnableConfigureTerminalButton(bool? forceEnable = null)
         {
             // The reason text is cleared on every call so an old reason never outlives its state.
             // Forced states and the online state leave it null, so no tooltip appears for them.

@@ -7,10 +7,6 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.ActuatingSpeedOverview
 {
 	partial class ActuatingSpeedOverviewControl
 	{			
-		/// <summary>
-		/// Designer variable used to keep track of non-visual components.
-		/// </summary>
-		private System.ComponentModel.Container components;
 
 		
 		/// <summary>

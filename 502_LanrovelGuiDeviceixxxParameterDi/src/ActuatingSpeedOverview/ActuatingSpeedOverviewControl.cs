@@ -50,6 +50,10 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.ActuatingSpeedOverview
         /// </summary>
         private const int value0x2630Sub110 = int.MinValue;
         private MultipleDigitalInputWarningIndicator warningIndicator;
+        private static readonly Lanrovel.Engineering.Parameter.Contracts.Model.IndexId ParameterId401FSub3 = new Lanrovel.Engineering.Parameter.Contracts.Model.IndexId(0x401F, 3);
+        private static readonly Lanrovel.Engineering.Parameter.Contracts.Model.IndexId ParameterId6048Sub1 = new Lanrovel.Engineering.Parameter.Contracts.Model.IndexId(0x6048, 1);
+        private static readonly Lanrovel.Engineering.Parameter.Contracts.Model.IndexId ParameterId6049Sub1 = new Lanrovel.Engineering.Parameter.Contracts.Model.IndexId(0x6049, 1);
+        private static readonly Lanrovel.Engineering.Parameter.Contracts.Model.IndexId ParameterId2DB8Sub1 = new Lanrovel.Engineering.Parameter.Contracts.Model.IndexId(0x2DB8, 1);
         /// <summary>
         /// This gate decides whether the warning indicator may show a warning. The indicator field
         /// alone does not decide this.

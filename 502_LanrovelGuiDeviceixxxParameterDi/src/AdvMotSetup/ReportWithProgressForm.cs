@@ -8,13 +8,11 @@ using System.Drawing;
 using System.Globalization;
 using System.IO;
 
-using Lanrovel.Engineering.Gui.Common;
 using Lanrovel.Gui.Common;
-using Lanrovel.Engineering.Framework.Commands;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 #endregion
 
 namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.AdvMotSetup
@@ -211,7 +209,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.AdvMotSetup
       // "MotorParameterizationDevelopment" is true. If the value is absent, it counts as false.
       bool saveEngineeringFilesVisible = Lanrovel.Engineering.SystemManager
                                                            .GetService<Lanrovel.Engineering.Configuration.Contracts.Services.IConfiguration>()
-                                                           .GetValue<bool>("MotorParameterizationDevelopment", false);
+                                                           .GetValue("MotorParameterizationDevelopment", false);
 
       this.btnSaveToFile.Visible = saveEngineeringFilesVisible;
     }
@@ -423,11 +421,11 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.AdvMotSetup
     /// entries at or before it are ignored. With no entries the result is
     /// "2000-01-01T00:00:00.0000000", so the result is never empty.
     /// </summary>
-    private static string GetLastModification(Lanrovel.Engineering.Lxd.Common.LXDDescriptionInfo lxdDescriptionInfo)
+    private static string GetLastModification(DorsaVo.LXDDescriptionInfo lxdDescriptionInfo)
     {
       DateTime lastModification = new DateTime(2000, 1, 1);
       // find newest modification
-      foreach (Lanrovel.Engineering.Lxd.Common.LXDModification mod in lxdDescriptionInfo.Modifications)
+      foreach (DorsaVo.LXDModification mod in lxdDescriptionInfo.Modifications)
       {
         DateTime modificationDateTime = Convert.ToDateTime(mod.DateTime, CultureInfo.InvariantCulture);
         if (modificationDateTime > lastModification)

@@ -11,14 +11,12 @@ using Lanrovel.Engineering;
 using Lanrovel.Engineering.Configuration.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
-using Lanrovel.Engineering.Vcd.Services;
 using Lanrovel.Engineering.Motor.Contracts.Model;
 using Lanrovel.Engineering.Motor.Contracts.Services;
 using Lanrovel.Model.Device;
 using Lanrovel.Engineering.Motor.Contracts.Strategies;
 using Lanrovel.Gui.Deviceixxx.ParameterDialogs;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Communication.Contracts.Diagnosis;
+using DorsaVo;
 using Lanrovel.Engineering.Communication.Contracts.Services;
 
 #endregion
@@ -48,7 +46,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.AdvMotSetup
     /// and the returned values hold only the successful reads. Any failure makes the result carry
     /// the text "N errors".
     /// </summary>
-    internal static IResult<IList<IParameterValue>> ReadParameterValues(BackgroundWorker backgroundWorker, WizardReport report,
+    internal static IResult<IList<IParameterValue>> ReadParameterValues(BackgroundWorker backgroundWorker, WorkerReport report,
                                                    IParameterManager parameterManager, IDictionary<ParameterId, IParameter> parameterList)
     {
       report.ReportLine(AdvMotSetupResources.ReadingParameterValues);
@@ -93,7 +91,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.AdvMotSetup
     /// Backslashes are doubled so RTF does not read them as control words. Each non-empty line is
     /// tabbed and bold.
     /// </summary>
-    internal static void ReportErrorTextFromStrategyMessage(WizardReport report, object errorObject) //System.Runtime.InteropServices.COMException is not CLS-compliant
+    internal static void ReportErrorTextFromStrategyMessage(WorkerReport report, object errorObject) //System.Runtime.InteropServices.COMException is not CLS-compliant
     {
       string[] errorMessages = errorObject.ToString().Split('\n');
 
@@ -114,9 +112,9 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.AdvMotSetup
     /// <summary>
     /// Lists only the requested ids whose parameter is null.
     /// </summary>
-    internal static void ReportErrorsAfterGettingInputParameters(IResult<IDictionary<ParameterId, IParameter>> inputParameters, WizardReport report)
+    internal static void ReportErrorsAfterGettingInputParameters(IResult<IDictionary<ParameterId, IParameter>> inputParameters, WorkerReport report)
     {
-      report.ReportLine(AdvMotSetupResources.TheFollowingParametersAreNotAvailable, WizardReport.ReportLineFormat.Fat);
+      report.ReportLine(AdvMotSetupResources.TheFollowingParametersAreNotAvailable, WorkerReport.ReportLineFormat.Fat);
       report.ReportLine(string.Empty);
       foreach (KeyValuePair<ParameterId, IParameter> kvp in inputParameters.ResultObject)
       {

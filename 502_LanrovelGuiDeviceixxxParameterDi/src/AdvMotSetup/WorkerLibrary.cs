@@ -9,7 +9,7 @@ using Lanrovel.Engineering;
 using Lanrovel.Engineering.Motor.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Communication.Contracts.Services;
 using static Lanrovel.Gui.Deviceixxx.ParameterDialogs.AdvMotSetup.WizardFunctionLibrary;
 

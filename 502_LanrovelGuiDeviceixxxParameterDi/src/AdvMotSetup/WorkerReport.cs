@@ -1,11 +1,12 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Text;
 
 using Lanrovel.Engineering;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Motor.Contracts.Model;
 using Lanrovel.Engineering.Motor.Contracts.Strategies;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
@@ -25,6 +26,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.AdvMotSetup
     internal enum UseCaseResult
     {
         Undefined,
+        NotSet = Undefined,
         Success,
         WithErrors,
         Aborted
@@ -197,6 +199,59 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.AdvMotSetup
         internal void ReportRtfLine(string simpleString)
         {
             rtfStringBuilder.AppendLine(simpleString);
+        }
+
+        /// <summary>
+        ///     The text formats of <see cref="ReportLine(string, ReportLineFormat)"/>.
+        /// </summary>
+        internal enum ReportLineFormat
+        {
+            Normal,
+            Fat
+        }
+
+        /// <summary>
+        ///     The culture report texts are formatted in.
+        /// </summary>
+        internal CultureInfo CurrentCulture => CultureSettings.RegionalSettings;
+
+        /// <summary>
+        ///     Starts a new paragraph with the text, which may hold RTF control words.
+        /// </summary>
+        internal void ReportLine(string text)
+        {
+            ReportLine(text, ReportLineFormat.Normal);
+        }
+
+        internal void ReportLine(string text, ReportLineFormat format)
+        {
+            ReportRtfLine(format == ReportLineFormat.Fat ? @"\par\b " + text + @"\b0" : @"\par " + text);
+        }
+
+        /// <summary>
+        ///     Reports a parameter that was read or written: its id and name, and its value when there is one.
+        /// </summary>
+        internal void ReportParameterAccess(string prefix, IParameter parameter)
+        {
+            ReportRtfLine(@"\par\tab {0}{1}\tab {2}", prefix, parameter.Id, parameter.DisplayName);
+        }
+
+        internal void ReportParameterAccess(string prefix, IParameter parameter, IParameterValue parameterValue)
+        {
+            ReportRtfLine(@"\par\tab {0}{1}\tab {2}\tab {3}", prefix, parameter.Id, parameter.DisplayName, parameterValue.ValueText);
+        }
+
+        /// <summary>
+        ///     Reports an error line, with the error's text when one is given.
+        /// </summary>
+        internal void ReportError(string message)
+        {
+            ReportRtfLine(@"\par\tab\b {0}\b0", message);
+        }
+
+        internal void ReportError(string message, object error)
+        {
+            ReportRtfLine(@"\par\tab\b {0}\b0 {1}", message, error);
         }
 
         /// <summary>

@@ -9,7 +9,6 @@ using DorsaVo;
 using Lanrovel.Engineering.ApplicationController.Contracts.Services;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Common;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.WriteAccessProtection.Contracts.Model;

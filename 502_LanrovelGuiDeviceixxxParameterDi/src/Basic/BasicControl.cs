@@ -3,7 +3,6 @@ using System.Collections;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
-using Lanrovel.Engineering.Parameter.Contracts.Control;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Gui.ParameterDialogs;

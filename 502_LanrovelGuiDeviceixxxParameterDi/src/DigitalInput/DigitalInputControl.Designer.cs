@@ -3,7 +3,6 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.DigitalInput
     using System.ComponentModel;
     using System.Windows.Forms;
 
-    using Common.Resources;
     using Engineering.Parameter.Contracts.Model;
     using Gui.ParameterToolbox;
     using GuiToolbox;

@@ -11,7 +11,6 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.DigitalInput
     using Engineering.Parameter.Contracts.Services;
     using Gui.ParameterDialogs;
     using Gui.ParameterToolbox;
-    using Gui.ParameterToolbox.Services;
     using GuiToolbox;
     using Lanrovel.Model.Device;
 

@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Lanrovel.Common.Resources.Icons_16x16;
+using Lanrovel.Common.Resources;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Parameter.Contracts;
 using Lanrovel.Engineering.Parameter.Contracts.Model;

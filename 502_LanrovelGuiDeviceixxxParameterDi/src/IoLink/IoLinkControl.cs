@@ -5,7 +5,6 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.IoLink
 	using Lanrovel.Gui.Deviceixxx.ParameterDialogs.AlarmSuppression;
 	using Lanrovel.Gui.Deviceixxx.ParameterDialogs.FieldbusCustomWords;
 	using Lanrovel.Gui.ParameterDialogs;
-	using Lanrovel.Gui.ParameterList.Services;
 	using Lanrovel.Gui.ParameterToolbox;
 	using Lanrovel.GuiToolbox;
 	using Lanrovel.Model.Device;

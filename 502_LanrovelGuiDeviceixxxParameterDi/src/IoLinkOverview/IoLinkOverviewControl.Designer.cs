@@ -1,4 +1,3 @@
-using Iodd.Gui;
 
 namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.IoLinkOverview
 {

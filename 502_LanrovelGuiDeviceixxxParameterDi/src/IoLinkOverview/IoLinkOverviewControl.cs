@@ -8,7 +8,6 @@ using Engineering.IoLink.Gui.Parametrization;
 using Lanrovel.GuiToolbox;
 using Iodd;
 using Iodd.Abstractions;
-using Iodd.Gui;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.ApplicationController.Contracts.Services;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
@@ -657,12 +656,9 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.IoLinkOverview
         {
             var terminalFunctionIdentificationOptions =
                 new TerminalFunctionIdentificationOptions(
-                    skipAlreadyIdentifiedTerminalFunctions: false,
-                    identifyTerminalFunctionPermutations: true, 
-                    forceVendorLookup: true, 
-                    searchInIddContainers: true,
-                    searchInLibraryIodd: true,
-                    iddLookupByConfiguredId: null);
+                    complete: true,
+                    identifySignalFlowsWithoutIodd: true,
+                    enforceReadProcessDataIdFromDevice: true);
 
             var terminalFunctionList = new List<TerminalFunction>();
 

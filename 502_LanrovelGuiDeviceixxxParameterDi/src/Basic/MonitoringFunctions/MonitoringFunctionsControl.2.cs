@@ -1,12 +1,11 @@
 namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Basic.MonitoringFunctions
 {
-  using global::Common.Resources;
+  using Lanrovel.Common.Resources;
   using global::System;
   using global::System.Collections.Generic;
   using global::System.Linq;
   using global::System.Windows.Forms;
   using Lanrovel.Engineering;
-  using Lanrovel.Engineering.ComponentModel;
   using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
   using Lanrovel.Engineering.HelpManager.Contracts.Services;
   using Lanrovel.Engineering.Navigator.Contracts.Services;

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using Lanrovel.Engineering;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Gui.Common;
 using Lanrovel.Gui.ParameterToolbox;

@@ -1,0 +1,57 @@
+namespace Lanrovel.Gui.ParameterToolbox
+{
+	// Written for the build: the named layouts the dialogs' designers give ParameterControl.LanrovelLayout.
+	// No part holds their values; each is the set of LanrovelLayoutOption bits it shows: the
+	// parameter's name and unit beside the value, the small value area for the short and small ones.
+
+	/// <summary>Layouts of the parameter fields in the newer dialogs.</summary>
+	public static class ControlLayout
+	{
+		public const int Layout = LanrovelLayouts.TextAndUnit;
+		public const int Layout02 = LanrovelLayouts.TextAndUnit;
+		public const int Layout03 = LanrovelLayouts.TextAndUnit;
+		public const int DropdownControlStandardLayout = LanrovelLayouts.TextAndUnit;
+		public const int RadioButtonStandardLayout = LanrovelLayouts.TextAndUnit;
+	}
+
+	/// <summary>Layouts by the weight of the name's font.</summary>
+	public static class LanrovelLayoutEnum
+	{
+		public const int Bold = LanrovelLayouts.TextAndUnit;
+		public const int Regular = LanrovelLayouts.TextAndUnit;
+	}
+
+	/// <summary>Layouts of parameter fields shown as buttons and option boxes.</summary>
+	public static class Layout
+	{
+		public const int Button = LanrovelLayouts.TextAndUnit;
+		public const int OptionBox = LanrovelLayouts.TextAndUnit;
+	}
+
+	/// <summary>Layouts by the shape of the value field.</summary>
+	public static class ParameterControlLayout
+	{
+		public const int Hexadecimal = LanrovelLayouts.TextAndUnit;
+		public const int ShortControl = LanrovelLayouts.TextUnitAndSmallValue;
+	}
+
+	/// <summary>Holds the layouts of the fields whose value the plausibility check marks.</summary>
+	public static class PlausibilityCheckLabel
+	{
+		public static class PlausibilityCheckLabelLayout
+		{
+			public const int Lanrovel = LanrovelLayouts.TextAndUnit;
+			public const int LanrovelTransparent = LanrovelLayouts.TextAndUnit;
+			public const int LanrovelTransparentSmall = LanrovelLayouts.TextUnitAndSmallValue;
+			public const int ChangedByIndex = LanrovelLayouts.TextAndUnit;
+			public const int ChangedByValueLine = LanrovelLayouts.TextAndUnit;
+			public const int ChangedByValueLine2 = LanrovelLayouts.TextAndUnit;
+		}
+	}
+
+	internal static class LanrovelLayouts
+	{
+		internal const int TextAndUnit = (1 << (int)LanrovelLayoutOption.TextVisible) | (1 << (int)LanrovelLayoutOption.UnitVisible);
+		internal const int TextUnitAndSmallValue = TextAndUnit | (1 << (int)LanrovelLayoutOption.ValueAreaSmall);
+	}
+}
