@@ -25,6 +25,12 @@ namespace Lanrovel.Engineering.WriteAccessProtection.Contracts.Model
         NotProtected = Unprotected,
         WriteAccessAllowed = Unprotected,
         Deactivated = Unprotected,
+        // The i900 pages' names: no protection is active, and the state not (yet) read from the device.
+        Inactive = Unprotected,
+        NotActive = Unprotected,
+        Off = Unprotected,
+        Modifiable = Unprotected,
+        Unknown = -1,
         PartiallyProtected = WriteProtectedOwning,
         Protected = WriteProtectedNotOwning,
     }

@@ -1513,5 +1513,24 @@ namespace Lanrovel.ParameterDialogs.Devicei900 {
                 return ResourceManager.GetString("ErrorWhileWritingParameter", resourceCulture);
             }
         }
+        
+        public static string ApplicationQSDescValue0 {
+            get {
+                return ResourceManager.GetString("ApplicationQSDescValue0", resourceCulture);
+            }
+        }
+        
+        public static string ApplicationQSDescValue1 {
+            get {
+                return ResourceManager.GetString("ApplicationQSDescValue1", resourceCulture);
+            }
+        }
+        
+        public static System.Drawing.Bitmap stop_ramp2_300x225 {
+            get {
+                object obj = ResourceManager.GetObject("stop_ramp2_300x225", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
     }
 }

@@ -12,6 +12,7 @@ namespace Lanrovel.Gui.ParameterToolbox
 		public const int Layout03 = LanrovelLayouts.TextAndUnit;
 		public const int DropdownControlStandardLayout = LanrovelLayouts.TextAndUnit;
 		public const int RadioButtonStandardLayout = LanrovelLayouts.TextAndUnit;
+		public const int DecimalRightUnitRight = LanrovelLayouts.TextAndUnit;
 	}
 
 	/// <summary>Layouts by the weight of the name's font.</summary>

@@ -31,7 +31,10 @@ namespace Lanrovel.Gui.ParameterToolbox
 		}
 
 		/// <summary>The bit of the value the LED shows; -1 shows the whole value.</summary>
-		public int BitIndex { get; set; } = -1;
+		public long BitIndex { get; set; } = -1;
+
+		/// <summary>Lights the LED while the bit (or value) it shows is clear instead of set.</summary>
+		public bool BitInverted { get; set; }
 
 		public string BitExpression { get; set; }
 
@@ -103,11 +106,11 @@ namespace Lanrovel.Gui.ParameterToolbox
 			}
 			else if (this.BitIndex >= 0)
 			{
-				this.LedState = ((Convert.ToInt64(value) >> this.BitIndex) & 1) != 0;
+				this.LedState = (((Convert.ToInt64(value) >> (int)this.BitIndex) & 1) != 0) != this.BitInverted;
 			}
 			else
 			{
-				this.LedState = Convert.ToDecimal(value) != 0;
+				this.LedState = (Convert.ToDecimal(value) != 0) != this.BitInverted;
 			}
 		}
 

@@ -25,6 +25,11 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
     Signed16 = Int16,
 
     /// <summary>
+    /// The i900 pages' name for <see cref="SByte"/>.
+    /// </summary>
+    Signed8 = SByte,
+
+    /// <summary>
     /// INT32 - 32-bit signed integer.
     /// </summary>
     Int32 = 3,

@@ -25,6 +25,16 @@ namespace Lanrovel.Engineering.ConnectionManager.Contracts.Model
         Connecting = 4,
         ConnectedOnline = Ok,
         ConnectedOffline = NotConnected,
-        SimulationMode = 5
+        SimulationMode = 5,
+        /// <summary>The names the i900 motion and quick stop pages use.</summary>
+        OnLine = Ok,
+        OpenOnline = Ok,
+        ConnectOnline = Connecting,
+        OffLine = NotConnected,
+        OpenOffline = NotConnected,
+        Faulted = Error,
+        CommunicationError = Error,
+        OnlineCommunicationError = Error,
+        OnlineReadError = Error
     }
 }

@@ -8,6 +8,7 @@ using Lanrovel.Engineering.WriteAccessProtection.Contracts.Model;
 using Lanrovel.Engineering.WriteAccessProtection.Contracts.Services;
 using Lanrovel.Gui.ParameterDialogs;
 using Lanrovel.Gui.ParameterToolbox;
+using Lanrovel.GuiToolbox;
 using Lanrovel.Model.ProjectManager;
 
 using System;

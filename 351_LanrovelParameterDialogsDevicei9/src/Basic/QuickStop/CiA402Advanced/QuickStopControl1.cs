@@ -5,7 +5,6 @@ using Lanrovel.Engineering;
 using Lanrovel.Engineering.ApplicationController.Contracts.Services;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
-using Lanrovel.Engineering.Gui.ApplicationDialogs;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.WriteAccessProtection.Contracts.Model;
