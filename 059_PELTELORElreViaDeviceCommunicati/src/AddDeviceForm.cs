@@ -30,7 +30,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
         /// <summary>
         /// Stores the tracking mode.
         /// </summary>
-        private DeviceTrackingMode _mode = DeviceTrackingMode.IPAddress;
+        private DeviceTrackingMode _mode = DeviceTrackingMode.Name;
 
         /// <summary>
         /// The ipaddress of the device to track.
@@ -76,7 +76,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
 
             // The first item, Automatic, is selected at once; its index maps to
-            // DeviceTrackingMode.IPAddress when the selection handler casts the index to the enum.
+            // DeviceTrackingMode.Name when the selection handler casts the index to the enum.
             _boxAssignment.SelectedIndex = _boxAssignment.Items.Add(Strings.Mode_AddDevice_Automatic);
             _boxAssignment.Items.Add(Strings.Mode_AddDevice_NodeAddress);
             // This list has no UDP entry, so the TCP entry sits at index 2 and the selection
@@ -258,7 +258,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
             // The default port is set before parsing, so a port typed earlier does not carry over
             // when the colon is removed.
-            if( _mode == DeviceTrackingMode.UDPEthernetGateway )
+            if( _mode == DeviceTrackingMode.IPAddressUdp )
                 _usPort = 1740;
             else
                 _usPort = 11740;    
@@ -332,7 +332,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
         {
             // In Automatic mode the order of checks decides the meaning of ambiguous text: node
             // address first, then IP address, then DNS name, and plain name last.
-            if (_mode == DeviceTrackingMode.IPAddress)
+            if (_mode == DeviceTrackingMode.Name)
             {
                 IOnlineUtility2 util = APEnvironment.TryCreateOnlineUtility2();
 
@@ -347,7 +347,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                 {
                     // An IP address typed in Automatic mode is treated as a TCP/IP gateway
                     // address.
-                    _mode = DeviceTrackingMode.TCPIPGateway;
+                    _mode = DeviceTrackingMode.IPAddressTcp;
                     return;
                 }
                 else if (util != null && util.IsValidDns(_tbAddress.Text))
@@ -357,7 +357,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
                     if (util.TryGetIpFromDns(_tbAddress.Text, out ip, out port))
                     {
-                        _mode = DeviceTrackingMode.DeviceName;
+                        _mode = DeviceTrackingMode.DNS;
 
                         // For a resolved DNS name the typed text is kept both as system address
                         // and as name.
@@ -380,7 +380,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                     return;
                 }
             }
-            else if (_mode == DeviceTrackingMode.UDPEthernetGateway)
+            else if (_mode == DeviceTrackingMode.IPAddressUdp)
             {
                 // The address is converted again on OK, so DeviceTrackingMode.SystemAddress is
                 // reported with a freshly derived address.
@@ -397,13 +397,13 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
             // The TCP item is matched by its text because its index differs between the two
             // constructors.
             if ((string)_boxAssignment.SelectedItem == Strings.Mode_AddDevice_IP_TCP)
-                _mode = DeviceTrackingMode.TCPIPGateway;
+                _mode = DeviceTrackingMode.IPAddressTcp;
 
             switch(_mode)
             {
                 // The current text is checked again under the new mode, so the error marker and
                 // the OK button match the new choice.
-                case DeviceTrackingMode.IPAddress:
+                case DeviceTrackingMode.Name:
                 default:
             
                     if (IsValidSystemAddress())
@@ -434,7 +434,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                     _noteLabel.Text = Strings.Info_AddDevice_NodeAddress;
 
                     break;
-                case DeviceTrackingMode.UDPEthernetGateway:
+                case DeviceTrackingMode.IPAddressUdp:
                     if (!IsValidIPAddress())
                         this._errorProvider.SetError(this._tbAddress, Strings.InvalidAddressSpecification);
                     else
@@ -448,7 +448,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                     _noteLabel.Text = Strings.Info_AddDevice_IP_UDP;
 
                     break;
-                case DeviceTrackingMode.TCPIPGateway:
+                case DeviceTrackingMode.IPAddressTcp:
                     if (!IsValidIPAddress())
                         this._errorProvider.SetError(this._tbAddress, Strings.InvalidAddressSpecification);
                     else
@@ -469,7 +469,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
             // This repeats the checks of the selection handler on every keystroke.
             switch (_mode)
             {
-                case DeviceTrackingMode.IPAddress:
+                case DeviceTrackingMode.Name:
                 default:
                     if (IsValidSystemAddress())
                     {
@@ -498,7 +498,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                         this._errorProvider.SetError(this._tbAddress, string.Empty);
                     _noteLabel.Text = Strings.Info_AddDevice_NodeAddress;
                     break;
-                case DeviceTrackingMode.UDPEthernetGateway:
+                case DeviceTrackingMode.IPAddressUdp:
                     if (!IsValidIPAddress())
                         this._errorProvider.SetError(this._tbAddress, Strings.InvalidAddressSpecification);
                     else
@@ -508,7 +508,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                     }
                     _noteLabel.Text = Strings.Info_AddDevice_IP_UDP;
                     break;
-                case DeviceTrackingMode.TCPIPGateway:
+                case DeviceTrackingMode.IPAddressTcp:
                     if (!IsValidIPAddress())
                         this._errorProvider.SetError(this._tbAddress, Strings.InvalidAddressSpecification);
                     else

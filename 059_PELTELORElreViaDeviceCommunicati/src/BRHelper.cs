@@ -291,15 +291,15 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 						{
 							switch (progress)
 							{
-								case DownloadProgress.Initialize: callback.TaskProgress(Strings.ReadingFileInfo, 0); break;
-								case DownloadProgress.Prepare: callback.TaskProgress(Strings.FileTransferInitialize, 0); break;
+								case DownloadProgress.GetInfo: callback.TaskProgress(Strings.ReadingFileInfo, 0); break;
+								case DownloadProgress.Initialize: callback.TaskProgress(Strings.FileTransferInitialize, 0); break;
 								case DownloadProgress.Download:
 									// Reports only the bytes added since the last poll, because
 									// TaskProgress takes increments, not absolute positions.
 									callback.TaskProgress(Strings.FileTransferDownload, (int)(nPosition - nOldPosition));
 									nOldPosition = nPosition;
 									break;
-								case DownloadProgress.Finalize: callback.TaskProgress(Strings.FileTansferFinish, 0); break;
+								case DownloadProgress.Finish: callback.TaskProgress(Strings.FileTansferFinish, 0); break;
 							}
 
 							if (callback.Aborting)
@@ -382,11 +382,11 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 						{
 							switch (progress)
 							{
-								case UploadProgress.Initialize:
+								case UploadProgress.GetInfo:
 									callback.TaskProgress(Strings.ReadingFileInfo, 0);
 									break;
 
-								case UploadProgress.Prepare:
+								case UploadProgress.Initialize:
 									callback.TaskProgress(Strings.FileTransferInitialize, 0);
 									break;
 
@@ -400,7 +400,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 									nOldPosition = nPosition;
 									break;
 
-								case UploadProgress.Finalize:
+								case UploadProgress.Finish:
 									callback.TaskProgress(Strings.FileTansferFinish, 0);
 									break;
 							}
@@ -609,7 +609,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 					// than ten new apps write beyond the cleared range.
 					for (int i = 10; i > 0; i--)
 					{
-						DeviceCommunicationEditor.GatewayConfig.ConfigHandler.RemoveConfigString(online, "CmpApp", "Application." + i.ToString());
+						GatewayConfig.ConfigHandler.RemoveConfigString(online, "CmpApp", "Application." + i.ToString());
 					}
 
 					// Write new configstring entries
@@ -618,7 +618,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
 					foreach (string app in validApplications)
 					{
-						DeviceCommunicationEditor.GatewayConfig.ConfigHandler.WriteConfigString(online, "CmpApp", "Application." + nCount.ToString(), app);
+						GatewayConfig.ConfigHandler.WriteConfigString(online, "CmpApp", "Application." + nCount.ToString(), app);
 
 						nCount++;
 
@@ -671,19 +671,19 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			{
 				for (int i = 0; i < rgAppStates.Length; i++)
 				{
-					if (rgAppStates[i] == ApplicationState.Run)
+					if (rgAppStates[i] == ApplicationState.run)
 					{
 						listNames.Add(rgAppNames[i]);
 						listStates.Add(Strings.Application_State_Run);
 						bRet = true;
 					}
-					else if (rgAppStates[i] == ApplicationState.SingleCycle)
+					else if (rgAppStates[i] == ApplicationState.single_cycle)
 					{
 						listNames.Add(rgAppNames[i]);
 						listStates.Add(Strings.Application_State_Single_Cycle);
 						bRet = true;
 					}
-					else if (rgAppStates[i] == ApplicationState.BreakpointBreak || rgAppStates[i] == ApplicationState.StepOperation)
+					else if (rgAppStates[i] == ApplicationState.halt_on_bp || rgAppStates[i] == ApplicationState.debug_step)
 					{
 						listNames.Add(rgAppNames[i]);
 						listStates.Add(Strings.Application_State_Breakpoint);

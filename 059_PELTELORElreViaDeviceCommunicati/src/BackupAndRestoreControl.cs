@@ -563,7 +563,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 				return;
 			}
 
-			if (PromptResult.Cancel == APEnvironment.MessageService.Prompt(Strings.BackupAndRestore_Prompt_StartRestore, PromptChoice.OkCancel, PromptResult.Cancel, "BackupAndRestore_Prompt_StartRestore"))
+			if (PromptResult.Cancel == APEnvironment.MessageService.Prompt(Strings.BackupAndRestore_Prompt_StartRestore, PromptChoice.OKCancel, PromptResult.Cancel, "BackupAndRestore_Prompt_StartRestore"))
 			{
 				return;
 			}

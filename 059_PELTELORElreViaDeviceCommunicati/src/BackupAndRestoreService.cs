@@ -200,7 +200,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
             try
             {
                 _online.SharedConnect(guid);
-                uint currentRevision = BRHelper.GetTargetRuntimeVersion(_online);
+                Version currentRevision = BRHelper.GetTargetRuntimeVersion(_online);
                 if (currentRevision < BRHelper.MINIMUM_REQUIRED_VERSION)
                 {
                     throw new BackupAndRestoreException(Strings.BackupAndRestore_NotSupported);
@@ -349,7 +349,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
             try
             {
                 _online.SharedConnect(guid);
-                uint currentRevision = BRHelper.GetTargetRuntimeVersion(_online);
+                Version currentRevision = BRHelper.GetTargetRuntimeVersion(_online);
                 if (currentRevision < BRHelper.MINIMUM_REQUIRED_VERSION)
                 {
                     throw new BackupAndRestoreException(Strings.BackupAndRestore_NotSupported);

@@ -122,10 +122,10 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 					// order sends nothing.
 					switch (iCnW.ByteOrder)
 					{
-						case TargetByteOrder.Intel:
+						case TargetByteOrder.LeastSignificantByteFirst:
 							iDnW.Write(newName, Encoding.Unicode);
 							break;
-						case TargetByteOrder.Pritatro:
+						case TargetByteOrder.MostSignificantByteFirst:
 							iDnW.Write(newName, Encoding.BigEndianUnicode);
 							break;
 						default:

@@ -12,7 +12,6 @@ using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig;
 using PELTELOR.ElreVia.DeviceEditor;
 using System.Diagnostics.CodeAnalysis;
-using IComponent = PELTELOR.ElreVia.Core.Components.IComponent;
 
 namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 {
@@ -107,7 +106,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 					// excluded; ResolveIpAddressCommand handles them.
 					if (device != null && !_compage.IsScanInProgress(null) && device.DeviceAddress != null && device.DeviceAddress.ToString() != AddressMode.UNRESOLVED_ADDRESS)
 					{
-						if (device.ResolverInfo != null && device.ResolverInfo.BlockDriver == BlockDriverType.SL)
+						if (device.ResolverInfo != null && device.ResolverInfo.BlockDriver == BlockDriverType.TCP)
 							return false;
 
 						return true;
@@ -247,7 +246,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                     var device = _compage.SelectedNetworkNode as DeviceNetworkNode;
                     // This is the complement of ResolveAddressCommand: it is enabled only for SL
                     // block-driver devices. A null ResolverInfo disables it.
-                    if (device != null && device.ResolverInfo != null && device.ResolverInfo.BlockDriver == BlockDriverType.SL)
+                    if (device != null && device.ResolverInfo != null && device.ResolverInfo.BlockDriver == BlockDriverType.TCP)
                     {
                         return true;
                     }
@@ -379,7 +378,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 					var device = _compage.SelectedNetworkNode as DeviceNetworkNode;
 					// Resolving by name needs a name that CheckUniqueName accepts and the Local
 					// block driver. ResolverInfo is dereferenced here without a null check.
-					if (device != null && !_compage.IsScanInProgress(null) && _compage.CheckUniqueName(_compage.SelectedNetworkNode as DeviceNetworkNode) && device.ResolverInfo.BlockDriver == BlockDriverType.Local)
+					if (device != null && !_compage.IsScanInProgress(null) && _compage.CheckUniqueName(_compage.SelectedNetworkNode as DeviceNetworkNode) && device.ResolverInfo.BlockDriver == BlockDriverType.None)
 					{
 						return true;
 					}

@@ -13,7 +13,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.Controls.Controls;
@@ -1076,7 +1075,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                         Debug.WriteLine(ex.Message);
                         return;
                     }
-                    DeviceCommunicationHelper.UpdateScanInfoAndTrackingMode(scanInfo, device, DeviceTrackingMode.NetworkScan, false);
+                    DeviceCommunicationHelper.UpdateScanInfoAndTrackingMode(scanInfo, device, DeviceTrackingMode.Name, false);
                 }
             }
         }
@@ -1301,7 +1300,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			{
 				try
 				{
-					CreateDeviceForTcpOrDns(gw, BlockDriverType.BlockDriverTCP_IP, ipaddress, usPort);
+					CreateDeviceForTcpOrDns(gw, BlockDriverType.TCP, ipaddress, usPort);
 				}
 				catch (Exception ex)
 				{
@@ -1318,7 +1317,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			{
 				try
 				{
-					CreateDeviceForTcpOrDns(gw, BlockDriverType.BlockDriverTCP_DNS, ipaddress, usPort);
+					CreateDeviceForTcpOrDns(gw, BlockDriverType.TCP, ipaddress, usPort);
 				}
 				catch (Exception ex)
 				{
@@ -1335,10 +1334,10 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 		private void CreateDeviceForTcpOrDns(GatewayNetworkNode gwNode, BlockDriverType blockDriverType, IPAddress ip, ushort usPort)
 		{
 			_comEditor.TrackGatewayStartScan(gwNode.Gateway.GatewayGuid, false);
-			_nodeResolverInfo = new NodeResolverInfo(ip, usPort, blockDriverType, BlockDriverFlags.None, string.Empty, null, false);
+			_nodeResolverInfo = new NodeResolverInfo(ip, usPort, blockDriverType, BlockDriverFlags.ResolveBlkDrvAddressForPlc, string.Empty, null, false);
 
             // Address mode passed to SetDeviceAddressEx is always 0 for BlockDriverTCP_IP due to block driver setup
-            gwNode.BeginResolveBlkDrvAddr(BlockDriverType.BlockDriverTCP_IP, 0, TCP_ADDRESS_BIT_LENGTH, GetIPAddressAndPortBytes(ip, usPort), this.DeviceCallbackResolveBlkDrvAddr, this.ResolveBlkDrvAddrComplete, gwNode);
+            gwNode.BeginResolveBlkDrvAddr(BlockDriverType.TCP, 0, TCP_ADDRESS_BIT_LENGTH, GetIPAddressAndPortBytes(ip, usPort), this.DeviceCallbackResolveBlkDrvAddr, this.ResolveBlkDrvAddrComplete, gwNode);
 			_networkModel.RaiseChanged(new TreeTableModelEventArgs(gwNode.Parent, gwNode.Parent.GetIndex(gwNode), gwNode));
 
 			UpdateControlStates();
@@ -1706,13 +1705,13 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			{
 				try
 				{
-					if (form.TrackingMode == DeviceTrackingMode.ByDeviceName)
+					if (form.TrackingMode == DeviceTrackingMode.Name)
 						AddDeviceByName(form.DeviceName);
-					else if (form.TrackingMode == DeviceTrackingMode.BySystemAddress)
+					else if (form.TrackingMode == DeviceTrackingMode.SystemAddress)
 						AddDeviceBySystemAddress(form.SystemAddress);
-					else if (form.TrackingMode == DeviceTrackingMode.ByTcpIpAddress)
+					else if (form.TrackingMode == DeviceTrackingMode.IPAddressTcp)
 						AddDeviceByTcpIPAddress(form.IpAddress, form.PortNumber);
-					else if (form.TrackingMode == DeviceTrackingMode.ByDNS)
+					else if (form.TrackingMode == DeviceTrackingMode.DNS)
 					{
 						IPAddress tcpIpAddress;
 						// The out parameter always overwrites this value, so the default only
@@ -1724,7 +1723,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                             AddDeviceByDNS(tcpIpAddress, usPort);
 						}
 					}
-					else if (form.TrackingMode == DeviceTrackingMode.Serial)
+					else if (form.TrackingMode == DeviceTrackingMode.IPAddressUdp)
 					{
 						IPAddress ipAddr = form.IpAddress;
 						ushort port = form.PortNumber;
@@ -1820,14 +1819,14 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 				{
 					// Applies only to TCP nodes that carry resolver info and whose gateway is
 					// idle. ScanForDeviceByAddress handles all the other block drivers.
-					if( gw != null && gw.NetworkScanInProgress == false && node != null && node.ResolverInfo != null && node.ResolverInfo.BlockDriver == BlockDriverType.BlockDriverTCP_IP)
+					if( gw != null && gw.NetworkScanInProgress == false && node != null && node.ResolverInfo != null && node.ResolverInfo.BlockDriver == BlockDriverType.TCP)
 					{
 						_comEditor.TrackGatewayStartScan(gw.Gateway.GatewayGuid, false);
 
 						// For some reasons, a ping is seen to respond to IP broadcast, lets ignore this because we are specific here
 						node.PingFailed = true;
 						_nodeResolverInfo = new NodeResolverInfo(node.ResolverInfo.IP, node.ResolverInfo.Port, node.ResolverInfo.BlockDriver,
-							BlockDriverFlags.None, node.Name, node.DeviceAddress, node.Active);
+							BlockDriverFlags.ResolveBlkDrvAddressForPlc, node.Name, node.DeviceAddress, node.Active);
 						_adjustTimeoutUseCase = AdjustTimeoutUseCase.EditEntityInNetworkSettings;
 
 						// Gray out device until it has been resolved again
@@ -1837,7 +1836,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 						try
 						{
 							// Address mode passed to SetDeviceAddressEx is always 0 for BlockDriverTCP_IP due to block driver setup
-							gw.BeginResolveBlkDrvAddr (BlockDriverType.BlockDriverTCP_IP, 0, TCP_ADDRESS_BIT_LENGTH, GetIPAddressAndPortBytes(node.ResolverInfo.IP, node.ResolverInfo.Port), this.DeviceCallbackResolveBlkDrvAddr, this.ResolveBlkDrvAddrComplete, gw);
+							gw.BeginResolveBlkDrvAddr (BlockDriverType.TCP, 0, TCP_ADDRESS_BIT_LENGTH, GetIPAddressAndPortBytes(node.ResolverInfo.IP, node.ResolverInfo.Port), this.DeviceCallbackResolveBlkDrvAddr, this.ResolveBlkDrvAddrComplete, gw);
 						}
 						catch (Exception e)
 						{
@@ -1865,14 +1864,14 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
 				try
 				{
-					if( gw != null && gw.NetworkScanInProgress == false && node.ResolverInfo != null && node.ResolverInfo.BlockDriver != BlockDriverType.BlockDriverTCP_IP)
+					if( gw != null && gw.NetworkScanInProgress == false && node.ResolverInfo != null && node.ResolverInfo.BlockDriver != BlockDriverType.TCP)
 					{
                         _comEditor.TrackGatewayStartScan(gw.Gateway.GatewayGuid, false);
                         
 						// For some reasons, a ping is seen to respond to IP broadcast, lets ignore this because we are specific here
 						node.PingFailed = true;
 						_nodeResolverInfo = new NodeResolverInfo(node.ResolverInfo.IP, node.ResolverInfo.Port, node.ResolverInfo.BlockDriver,
-							BlockDriverFlags.None, node.Name, node.DeviceAddress, node.Active);
+							BlockDriverFlags.ResolveBlkDrvAddressForPlc, node.Name, node.DeviceAddress, node.Active);
 						_adjustTimeoutUseCase = AdjustTimeoutUseCase.EditDeviceSendingUpdateRequests;
 
 						// Gray out device until it has been resolved again
@@ -2852,9 +2851,9 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 						if (_comEditor.TrackGatewayGetDevicesFound(gwNode.Gateway.GatewayGuid) == 0)
 						{
 							// Clean-up unresolved devices from the tree
-							foreach (DeviceNetworkNode node in resolvedNodes)
+							foreach (DeviceNetworkNode resolvedNode in resolvedNodes)
 							{
-								_networkModel.RemoveDevice(node);
+								_networkModel.RemoveDevice(resolvedNode);
 							}
 						}
 						_comEditor.TrackGatewayDeviceFound(gwNode.Gateway.GatewayGuid);

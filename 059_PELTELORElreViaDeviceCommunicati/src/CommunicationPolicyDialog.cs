@@ -106,23 +106,23 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
             // flag.
             switch (oldUserMgmtPolicy)
             {
-                case _UMPolicy.NoUserManagement:
+                case _UMPolicy.OptionalProtection:
                     strCurrentUserMgmt = Strings.CommunicationPolicy_OptionalUserMgmt_Name;
                     _oldUserMgmtPolicyIndex = 0;
                     break;
                 
-                case _UMPolicy.NoUserManagement_AnonymousLogin:
+                case _UMPolicy.OptionalProtectionAllowAnonymousLogin:
                     strCurrentUserMgmt = Strings.CommunicationPolicy_OptionalUserMgmt_Name;
                     _oldUserMgmtPolicyIndex = 0;
                     anonymousAllowed = true;
                     break;
                 
-                case _UMPolicy.EnforcedUserManagement:
+                case _UMPolicy.EnforcedProtection:
                     this._oldUserMgmtPolicyIndex = 1;
                     strCurrentUserMgmt = Strings.CommunicationPolicy_EnforcedUserMgmt_Name;
                     break;
                 
-                case _UMPolicy.EnforcedUserManagement_AnonymousLogin:
+                case _UMPolicy.EnforcedProtectionAllowAnonymousLogin:
                     this._oldUserMgmtPolicyIndex = 1;
                     strCurrentUserMgmt = Strings.CommunicationPolicy_EnforcedUserMgmt_Name;
                     anonymousAllowed = true;
@@ -156,7 +156,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
             // Any policy other than signed-only, including unknown values, is shown and
             // preselected as the "all" option.
-            if (oldCodeProtectionPolicy == _CPPol.OnlyAccessPOUsSignedWithExpectedCertificate)
+            if (oldCodeProtectionPolicy == _CPPol.SignedOnly)
             {
                 _lb_CodeProtection_Current.Text = Strings.CodeProtectionPolicy_SignedOnly_Name;
                 _cbCodeProtection.SelectedIndex = INDEX_CODE_PROTECTION_SIGNED_ONLY;
@@ -199,11 +199,11 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                 // Only index 0 maps to Ignore; every other index returns the signed-only policy.
                 if(_cbCodeProtection.SelectedIndex == INDEX_CODE_PROTECTION_OPTIONAL)
                 {
-                    return _CPPol.Ignore;
+                    return _CPPol.Optional;
                 }
                 else
                 {
-                    return _CPPol.OnlyAccessPOUsSignedWithExpectedCertificate;
+                    return _CPPol.SignedOnly;
                 }
             }
         }

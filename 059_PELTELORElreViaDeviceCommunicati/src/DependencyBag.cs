@@ -108,49 +108,49 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
         /// each is optional and may be null when that driver is not installed.
         /// </summary>
         [InjectSingleInstance(Optional = true)]
-        public ISingleInstanceProvider<DeviceCommunicationEditor.GatewayConfig.IGatewayConfigInterface> CmpRouterProvider
+        public ISingleInstanceProvider<GatewayConfig.IGatewayConfigInterface> CmpRouterProvider
         {
             get;
             private set;
         }
 
         [InjectSingleInstance(Optional = true)]
-        public ISingleInstanceProvider<DeviceCommunicationEditor.GatewayConfig.IGatewayConfigInterface> ComPortDrvProvider
+        public ISingleInstanceProvider<GatewayConfig.IGatewayConfigInterface> ComPortDrvProvider
         {
             get;
             private set;
         }
 
         [InjectSingleInstance(Optional = true)]
-        public ISingleInstanceProvider<DeviceCommunicationEditor.GatewayConfig.IGatewayConfigInterface> ShmDrvProvider
+        public ISingleInstanceProvider<GatewayConfig.IGatewayConfigInterface> ShmDrvProvider
         {
             get;
             private set;
         }
 
         [InjectSingleInstance(Optional = true)]
-        public ISingleInstanceProvider<DeviceCommunicationEditor.GatewayConfig.IGatewayConfigInterface> UdpDrvProvider
+        public ISingleInstanceProvider<GatewayConfig.IGatewayConfigInterface> UdpDrvProvider
         {
             get;
             private set;
         }
 
         [InjectSingleInstance(Optional = true)]
-        public ISingleInstanceProvider<DeviceCommunicationEditor.GatewayConfig.IGatewayConfigInterface> TcpDrvProvider
+        public ISingleInstanceProvider<GatewayConfig.IGatewayConfigInterface> TcpDrvProvider
         {
             get;
             private set;
         }
 
         [InjectSingleInstance(Optional = true)]
-        public ISingleInstanceProvider<DeviceCommunicationEditor.GatewayConfig.IGatewayConfigInterface> UsbDrvProvider
+        public ISingleInstanceProvider<GatewayConfig.IGatewayConfigInterface> UsbDrvProvider
         {
             get;
             private set;
         }
         
         [InjectSingleInstance(Optional = true)]
-        public ISingleInstanceProvider<DeviceCommunicationEditor.GatewayConfig.IGatewayConfigInterface> CanClientProvider
+        public ISingleInstanceProvider<GatewayConfig.IGatewayConfigInterface> CanClientProvider
         {
             get;
             private set;

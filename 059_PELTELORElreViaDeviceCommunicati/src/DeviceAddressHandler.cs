@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceObject;
@@ -456,7 +455,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 				{
 					_address = desc.Address;
 				}
-                if (_nodeInfo.BlockDriver == BlockDriverType.EnumCustomCurrService)
+                if (_nodeInfo.BlockDriver == BlockDriverType.TCP)
                 {
                     _address = desc.Address;
                     return;

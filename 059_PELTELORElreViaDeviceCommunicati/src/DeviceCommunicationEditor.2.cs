@@ -162,6 +162,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
         DEVICE_DISCONNECTED,
         CUSTOM,
         GETTING_LOG_ENTRIES_FAILED,
+        NO_ERROR,
     }
 
     public enum ModelState

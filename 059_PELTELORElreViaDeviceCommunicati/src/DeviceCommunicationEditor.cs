@@ -133,12 +133,12 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 				// - communication settings without extended support or classic option -> classic com page
 				// - simple option -> simple com page
 				if (!(deviceObject.CommunicationSettings is ICommunicationSettings5) 
-					|| actualCOmPageMode == AvailableComPageModez.classic)
+					|| actualCOmPageMode == AvailableComPageModez.Classic)
 				{
 					_classicComPage = new CommunicationPage(this);
 					comPage = _classicComPage;
 				}
-				else if (actualCOmPageMode == AvailableComPageModez.simple)
+				else if (actualCOmPageMode == AvailableComPageModez.Standard)
 				{
 					_simpleComPage = new SimpleComPage(this);
 					comPage = _simpleComPage;
@@ -271,11 +271,11 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 					{
 						return GetPlcEditorPages(currentMode);
 					}
-					if (currentMode == AvailableComPageModez.classic)
+					if (currentMode == AvailableComPageModez.Classic)
 					{
 						return new IEditorPage[] { _classicComPage };
 					}
-					else if (currentMode == AvailableComPageModez.simple)
+					else if (currentMode == AvailableComPageModez.Standard)
 					{
 						return new IEditorPage[] { _simpleComPage };
 					}
@@ -294,11 +294,11 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 		private IEditorPage[] GetPlcEditorPages(AvailableComPageModez currentMode)
 		{
 			List<IEditorPage> editorPages = new List<IEditorPage>();
-			if (currentMode == AvailableComPageModez.classic)
+			if (currentMode == AvailableComPageModez.Classic)
 			{
 				editorPages.Add(this._classicComPage);
 			}
-			else if (currentMode == AvailableComPageModez.simple)
+			else if (currentMode == AvailableComPageModez.Standard)
 			{
 				editorPages.Add(this._simpleComPage);
 			}
@@ -760,7 +760,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 				// A system address is taken literally only while adding a device; in other
 				// tracking modes the identifier goes through IP, DNS or name lookup.
 				if (DeviceCommunicationHelper.IsValidSystemAddress(stIdentifier)
-					&& addDeviceMode == DeviceTrackingMode.WhileAdding)
+					&& addDeviceMode == DeviceTrackingMode.SystemAddress)
 				{
 					// Brackets around a system address are stripped before the driver parses it,
 					// e.g. "[0301.1234]" becomes "0301.1234".
@@ -875,7 +875,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 						{
 							// Encryption is tried up front only when the scan reported the target
 							// as enforcing it.
-							tryEncryptedCommunication = (volatileAddress3.VolatileInfos.VolatileTargetDescription.Encryption == RuntimeEncryptionSupport.Enforcing);
+							tryEncryptedCommunication = (volatileAddress3.VolatileInfos.VolatileTargetDescription.Encryption == RuntimeEncryptionSupport.Required);
 						}
 
 						try
@@ -948,7 +948,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 							// tolerated. The volatile node name is kept and the address stays
 							// valid, so the device is added for unencrypted use. Every other
 							// failure clears the address.
-							if (e is TlsCommunicationException && addDeviceMode == DeviceTrackingMode.WhileAdding && !string.IsNullOrEmpty(stVolatileNodeName))
+							if (e is TlsCommunicationException && addDeviceMode == DeviceTrackingMode.SystemAddress && !string.IsNullOrEmpty(stVolatileNodeName))
 							{
 								// we have a try encrypted failure for the selected gateway scan. We want to adding with not encrypted communication.
 								stNodeName = stVolatileNodeName;
@@ -1223,11 +1223,11 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 			if (gwScan != null && gwScan.GatewayGuid == gwGuid)
 			{
 				AdjustTimeoutUseCase timeoutUseCase = AdjustTimeoutUseCase.Undefined;
-				if (mode == DeviceTrackingMode.PingDevice)
+				if (mode == DeviceTrackingMode.SystemAddress)
 				{
 					timeoutUseCase = AdjustTimeoutUseCase.ElaboratePing;
 				}
-				else if (mode == DeviceTrackingMode.NetworkScan)
+				else if (mode == DeviceTrackingMode.Name)
 				{
 					if (_gwCurrentScan is IGateway4)
 					{

@@ -128,9 +128,9 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 		// Every CodeMeter state other than the two available states becomes None.
 		switch (_coderMeterInfo.State)
 		{
-		    case PELTELOR.ElreVia.CodeMeter.LicenseState.Available:
+		    case PELTELOR.ElreVia.CodeMeter.LicenseState.Active:
 			return LicenseState.Available;
-		    case PELTELOR.ElreVia.CodeMeter.LicenseState.AvailableNotExport:
+		    case PELTELOR.ElreVia.CodeMeter.LicenseState.Inactive:
 			return LicenseState.AvailableNotExport;
 		    default:
 			return LicenseState.None;

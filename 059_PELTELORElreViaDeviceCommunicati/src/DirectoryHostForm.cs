@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.DeviceObject;
 using System.IO;
 

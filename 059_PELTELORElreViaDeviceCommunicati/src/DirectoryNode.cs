@@ -81,12 +81,12 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
 			switch (sortColumn)
 			{
-				case FileInfoColumn.Filename:
+				case FileInfoColumn.COLIDX_NAME:
 					// Compares only the last path part, so the parent folder does not affect the
 					// order.
 					return String.Compare(System.IO.Path.GetFileName(Name),System.IO.Path.GetFileName(otherNode.Name), ignoreCase);
-				case FileInfoColumn.Size:
-				case FileInfoColumn.ChangeDate:
+				case FileInfoColumn.COLIDX_SIZE:
+				case FileInfoColumn.COLIDX_CHANGEDATE:
 					// Directories have no size or date here, so sorting by those columns treats
 					// all directories as equal.
 					break;

@@ -48,12 +48,12 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
 			switch (sortColumn)
 			{
-				case FileInfoColumn.Filename:
+				case FileInfoColumn.COLIDX_NAME:
 					// Drives sort only by name, ignoring case. Size and date give 0, leaving the
 					// order to the sort routine.
 					return String.Compare(Name, otherNode.Name, true);
-				case FileInfoColumn.Size:
-				case FileInfoColumn.ChangeDate:
+				case FileInfoColumn.COLIDX_SIZE:
+				case FileInfoColumn.COLIDX_CHANGEDATE:
 					break;
 			}
 			return 0;

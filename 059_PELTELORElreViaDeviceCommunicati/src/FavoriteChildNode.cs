@@ -85,7 +85,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			if(pFavoriteNode != null)
 			{
 				//only if favorite node entering engine/target specific data the value shall be editable
-				if(pFavoriteNode.Data.AddDeviceMode == DeviceTrackingMode.AddDeviceEngine)
+				if(pFavoriteNode.Data.AddDeviceMode == DeviceTrackingMode.Gateway)
 				{
 					blTargetData = true;
 					// An unknown gateway yields null here, so the driver check is skipped and the

@@ -61,7 +61,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 		{
 			// Description edits are written back only for NonePreset entries; for other modes they
 			// are ignored.
-			if (DeviceTrackingMode.NonePreset != _data.AddDeviceMode)
+			if (DeviceTrackingMode.Dummy != _data.AddDeviceMode)
 			{
 				return;
 			}
@@ -131,11 +131,11 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
 					
 					// NonePreset and TcpSymeApp show an empty description.
-					if (_data.AddDeviceMode == DeviceTrackingMode.Tcp)
+					if (_data.AddDeviceMode == DeviceTrackingMode.IPAddressTcp)
 					{
 						return Strings.Mode_AddDevice_IP_TCP;
 					}
-					else if (_data.AddDeviceMode == DeviceTrackingMode.UdpBroadcast)
+					else if (_data.AddDeviceMode == DeviceTrackingMode.SystemAddress)
 					{
 						return Strings.Mode_AddDevice_NodeAddress;
 					}
@@ -160,7 +160,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 		public bool IsEditable(int nColumnIndex)
 		{
 			// Only the identifier of a NonePreset entry can be renamed.
-			return _data.AddDeviceMode == DeviceTrackingMode.NonePreset && nColumnIndex == FavoritesModel.COLUMN_IDENTIFIER;
+			return _data.AddDeviceMode == DeviceTrackingMode.Dummy && nColumnIndex == FavoritesModel.COLUMN_IDENTIFIER;
 		}
 
 		public ITreeTableNode Parent

@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 		/// <summary>
 		/// The node may be null for add mode, but the model is required.
 		/// </summary>
-		public void Initialize(NetworkModel networkModel, GatewayNetworkNode gatewayNetworkNode)
+		public void Initialize(NetworkModel networkModel, GatewayNetworkNode gatewayNetworkNode = null)
 		{
 			if (networkModel == null)
 				throw new System.ArgumentNullException("networkModel");

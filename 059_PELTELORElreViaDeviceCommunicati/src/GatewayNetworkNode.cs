@@ -456,7 +456,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 				_deviceCallback = null;
 				_asyncResForEnumDevices = null;
 				_networkScanAsyncResult = null;
-				_blkDrvType = BlockDriverType.DefaultDriver;
+				_blkDrvType = BlockDriverType.None;
 			}
 		}
 

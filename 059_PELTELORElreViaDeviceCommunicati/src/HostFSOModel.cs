@@ -375,7 +375,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 					_bLoadImageFailed = true;
 					return null;
 				}
-				_image = Image.FromHicon(icon.Handle);
+				_image = Bitmap.FromHicon(icon.Handle);
 			}
 			return _image;
 		}

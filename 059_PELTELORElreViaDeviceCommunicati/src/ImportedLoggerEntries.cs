@@ -39,19 +39,19 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
             switch (p)
             {
                 case "exception":
-                    Severity = LogSeverity.Exception;
+                    Severity = LogSeverity.Exceptions;
                     break;
                 case "information":
-                    Severity = LogSeverity.Information;
+                    Severity = LogSeverity.Informations;
                     break;
                 case "error":
-                    Severity = LogSeverity.Error;
+                    Severity = LogSeverity.Errors;
                     break;
                 case "warning":
-                    Severity = LogSeverity.Warning;
+                    Severity = LogSeverity.Warnings;
                     break;
                 case "debug":
-                    Severity = LogSeverity.Debug;
+                    Severity = LogSeverity.DebugMessages;
                     break;
             }
         }

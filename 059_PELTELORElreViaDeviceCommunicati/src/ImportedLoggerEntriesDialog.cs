@@ -439,19 +439,19 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                     {
                         switch (_entry.Severity)
                         {
-                            case LogSeverity.Information:
+                            case LogSeverity.Informations:
                                 img = IMAGE_INFO;
                                 break;
-                            case LogSeverity.Warning:
+                            case LogSeverity.Warnings:
                                 img = IMAGE_WARNING;
                                 break;
-                            case LogSeverity.Error:
+                            case LogSeverity.Errors:
                                 img = IMAGE_ERROR;
                                 break;
-                            case LogSeverity.Exception:
+                            case LogSeverity.Exceptions:
                                 img = IMAGE_EXCEPTION;
                                 break;
-                            case LogSeverity.Debug:
+                            case LogSeverity.DebugMessages:
                                 img = IMAGE_DEBUG;
                                 break;
                             // Severity values not listed above also show the empty image.

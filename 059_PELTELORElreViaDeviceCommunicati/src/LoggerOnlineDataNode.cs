@@ -87,19 +87,19 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
                 switch (LoggerEntry.GetSeverity())
                 {
-                    case LogSeverity.Information:
+                    case LogSeverity.Informations:
                         stSeverity = "information";
                         break;
-                    case LogSeverity.Warning:
+                    case LogSeverity.Warnings:
                         stSeverity = "warning";
                         break;
-                    case LogSeverity.Error:
+                    case LogSeverity.Errors:
                         stSeverity = "error";
                         break;
-                    case LogSeverity.Exception:
+                    case LogSeverity.Exceptions:
                         stSeverity = "exception";
                         break;
-                    case LogSeverity.Debug:
+                    case LogSeverity.DebugMessages:
                         stSeverity = "debug";
                         break;
                 }
@@ -228,19 +228,19 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
             {
                 switch (severity)
                 {
-                    case LogSeverity.Information:
+                    case LogSeverity.Informations:
                         image = IMAGE_INFO;
                         break;
-                    case LogSeverity.Warning:
+                    case LogSeverity.Warnings:
                         image = IMAGE_WARNING;
                         break;
-                    case LogSeverity.Error:
+                    case LogSeverity.Errors:
                         image = IMAGE_ERROR;
                         break;
-                    case LogSeverity.Exception:
+                    case LogSeverity.Exceptions:
                         image = IMAGE_EXCEPTION;
                         break;
-                    case LogSeverity.Debug:
+                    case LogSeverity.DebugMessages:
                         image = IMAGE_DEBUG;
                         break;
                     default:

@@ -455,11 +455,11 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
         /// </summary>
         void UpdateShowButtons()
         {
-            int nErrors = _loggerModel.GetMessageCount(LogSeverity.Error);
-            int nWarnings = _loggerModel.GetMessageCount(LogSeverity.Warning);
-            int nInfos = _loggerModel.GetMessageCount(LogSeverity.Information);
-            int nCriticals = _loggerModel.GetMessageCount(LogSeverity.Exception);
-            int nDebugs = _loggerModel.GetMessageCount(LogSeverity.Debug);
+            int nErrors = _loggerModel.GetMessageCount(LogSeverity.Errors);
+            int nWarnings = _loggerModel.GetMessageCount(LogSeverity.Warnings);
+            int nInfos = _loggerModel.GetMessageCount(LogSeverity.Informations);
+            int nCriticals = _loggerModel.GetMessageCount(LogSeverity.Exceptions);
+            int nDebugs = _loggerModel.GetMessageCount(LogSeverity.DebugMessages);
 
             _showErrorsButton.Text = nErrors.ToString();
             _showWarningsButton.Text = nWarnings.ToString();
@@ -1093,7 +1093,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
         {
             if (_loggerModel != null)
             {
-                _loggerModel.SetVisibility(LogSeverity.Warning, _showWarningsButton.Checked);
+                _loggerModel.SetVisibility(LogSeverity.Warnings, _showWarningsButton.Checked);
             }
 
             // Like every severity button, this reloads the page that is currently shown, starting
@@ -1106,7 +1106,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
         {
             if (_loggerModel != null)
             {
-                _loggerModel.SetVisibility(LogSeverity.Exception, _showExceptionButton.Checked);
+                _loggerModel.SetVisibility(LogSeverity.Exceptions, _showExceptionButton.Checked);
             }
 
             UpdateLogEntries(_oldestLogID - 1, false);
@@ -1116,7 +1116,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
         {
             if (_loggerModel != null)
             {
-                _loggerModel.SetVisibility(LogSeverity.Error, _showErrorsButton.Checked);
+                _loggerModel.SetVisibility(LogSeverity.Errors, _showErrorsButton.Checked);
             }
 
             UpdateLogEntries(_oldestLogID - 1, false);
@@ -1126,7 +1126,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
         {
             if (_loggerModel != null)
             {
-                _loggerModel.SetVisibility(LogSeverity.Information, _showMessagesButton.Checked);
+                _loggerModel.SetVisibility(LogSeverity.Informations, _showMessagesButton.Checked);
             }
 
             UpdateLogEntries(_oldestLogID - 1, false);
@@ -1136,7 +1136,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
         {
             if (_loggerModel != null)
             {
-                _loggerModel.SetVisibility(LogSeverity.Debug, _showDebugButton.Checked);
+                _loggerModel.SetVisibility(LogSeverity.DebugMessages, _showDebugButton.Checked);
             }
 
             UpdateLogEntries(_oldestLogID - 1, false);

@@ -46,7 +46,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
         #region Internal
 
-        internal NetworkModel(ImageList networkImageList, long lTargetID, long lTargetType)
+        internal NetworkModel(ImageList networkImageList, long lTargetID = -1, long lTargetType = -1)
         {
             this._lTargetID = lTargetID;
             this._lTargetType = lTargetType;
@@ -145,7 +145,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                 nodeGatewayNode = NetworkModelHelper.GetGatewayNode(activeNode);
             }
 
-            if (filter == CommSettingFilterEnum.None)
+            if (filter == CommSettingFilterEnum.NoFilter)
             {
                 #region Default no filter
 
@@ -211,7 +211,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                         RaiseStructureChanged(new TreeTableModelEventArgs(tmpGwNode, 0, null));
                         // Any filter other than DeviceType leaves the gateway nodes empty, except
                         // for the restored active dummy.
-                        if (filter == CommSettingFilterEnum.DeviceType)
+                        if (filter == CommSettingFilterEnum.MatchingDeviceId)
                         {
                             foreach (ITargetDescription devDesc in tmpGwNode.Gateway.GetCachedDevices())
                             {
@@ -541,7 +541,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
         /// </summary>
         private DeviceNetworkNode AddDeviceToModelWithBlockDriverAddress(GatewayNetworkNode gwNode, ITargetDescription3 devDesc)
         {
-            if (devDesc.BlockDriver == BlockDriverType.UdpBroadcast || devDesc.BlockDriver == BlockDriverType.DirectIp)
+            if (devDesc.BlockDriver == BlockDriverType.UDP || devDesc.BlockDriver == BlockDriverType.TCP)
             {
                 string IPString = String.Empty;
                 string PortString = String.Empty;
@@ -567,11 +567,11 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                 NodeResolverInfo nodeResolverInfo = null;
                 switch (devDesc.BlockDriver)
                 {
-                    case BlockDriverType.UdpBroadcast:
-                        nodeResolverInfo = new NodeResolverInfo(ip, port, BlockDriverType.UdpBroadcast, BlockDriverFlags.None, string.Empty, null, false);
+                    case BlockDriverType.UDP:
+                        nodeResolverInfo = new NodeResolverInfo(ip, port, BlockDriverType.UDP, BlockDriverFlags.ResolveBlkDrvAddressForPlc, string.Empty, null, false);
                         break;
-                    case BlockDriverType.DirectIp:
-                        nodeResolverInfo = new NodeResolverInfo(ip, port, BlockDriverType.DirectIp, BlockDriverFlags.None, string.Empty, null, false);
+                    case BlockDriverType.TCP:
+                        nodeResolverInfo = new NodeResolverInfo(ip, port, BlockDriverType.TCP, BlockDriverFlags.ResolveBlkDrvAddressForPlc, string.Empty, null, false);
                         break;
                 }
                 if (nodeResolverInfo != null)

@@ -67,7 +67,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 		{
 			// Throws NullReferenceException if ResolverInfo was set to null; the default instance
 			// is created with the node.
-			if (_nodeResolverInfo.BlockDriver == BlockDriverType.IP)
+			if (_nodeResolverInfo.BlockDriver == BlockDriverType.TCP)
 				return _nodeResolverInfo.IP.ToString() + ":" + Convert.ToString(_nodeResolverInfo.Port);
 			else
 				return GetNodeAddress();

@@ -47,7 +47,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 		}
 
 		public NodeResolverInfo(IPAddress ip, ushort usPort, GwClient.BlockDriverType blkDrvType, 
-								BlockDriverFlags blkDrvFlags, string stName, IDeviceAddress deviceAddress, bool bIsActiveDevice)
+								BlockDriverFlags blkDrvFlags, string stName = "", IDeviceAddress deviceAddress = null, bool bIsActiveDevice = false)
 		{
 			_ip = ip;
 			_usPort = usPort;

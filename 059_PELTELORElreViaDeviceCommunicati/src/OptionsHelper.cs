@@ -244,7 +244,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
 		private static IOptionKey OptionKeyMachine
 		{
-			get { return APEnvironment.OptionStorage.GetRootKey(OptionRoot.Machine).CreateSubKey(SUB_KEY); }
+			get { return APEnvironment.OptionStorage.GetRootKey(OptionRoot.CurrentMachine).CreateSubKey(SUB_KEY); }
 		}
 
 		public static string CommunicationFavorites

@@ -177,16 +177,16 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 							// Enabled, and checked but disabled gives ForceEnabled. This mirrors
 							// the mapping in Reload, so the two must change together.
 							if (drvInfo5 is IDriverInfo9) {
-								AdditionalParameterEnum val = AdditionalParameterEnum.NotAvailable;
+								AdditionalParameterEnum val = AdditionalParameterEnum.Hidden;
 								if (_ckbEnableAdditionaParams.Visible) {
 									if (_ckbEnableAdditionaParams.Checked) {
 										if (_ckbEnableAdditionaParams.Enabled) {
 											val = AdditionalParameterEnum.Enabled;
 										} else {
-											val = AdditionalParameterEnum.ForceEnabled;
+											val = AdditionalParameterEnum.EnabledFixed;
 										}
 									} else {
-										val = AdditionalParameterEnum.Available;
+										val = AdditionalParameterEnum.Disabled;
 									}
 								}
 								(drvInfo5 as IDriverInfo9).AdditionalParameterSetting = val;
@@ -195,16 +195,16 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 								(drvInfo5 as IDriverInfo12).PlcCreateWarningsAsErros = _ckbWarningAsError.Checked;
 							}
 							if (drvInfo5 is IDriverInfo15) {
-								SymbolicAccessMode val = SymbolicAccessMode.NotAvailable;
+								SymbolicAccessMode val = SymbolicAccessMode.Hidden;
 								if (_ckbSymbolic.Visible) {
 									if (_ckbSymbolic.Checked) {
 										if (_ckbSymbolic.Enabled) {
 											val = SymbolicAccessMode.Enabled;
 										} else {
-											val = SymbolicAccessMode.ForceEnabled;
+											val = SymbolicAccessMode.EnabledFixed;
 										}
 									} else {
-										val = SymbolicAccessMode.Available;
+										val = SymbolicAccessMode.Disabled;
 									}
 								}
 								(drvInfo5 as IDriverInfo15).SymbolicAccess = val;
@@ -218,13 +218,13 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 								// only for index 2.
 								switch (_comboStopBehaviour.SelectedIndex) {
 								case 0:
-									drvInfo5.StopResetBehaviourSetting = StopResetBehaviour.MapToLastValue;
+									drvInfo5.StopResetBehaviourSetting = StopResetBehaviour.KeepCurrentValues;
 									break;
 								case 1:
-									drvInfo5.StopResetBehaviourSetting = StopResetBehaviour.MapToInitialValues;
+									drvInfo5.StopResetBehaviourSetting = StopResetBehaviour.SetToDefault;
 									break;
 								case 2:
-									drvInfo5.StopResetBehaviourSetting = StopResetBehaviour.MapFromProgram;
+									drvInfo5.StopResetBehaviourSetting = StopResetBehaviour.ExecuteProgram;
 									drvInfo5.StopResetBehaviourUserProgram = _tbUserProgram.Text;
 									break;
 								}
@@ -366,7 +366,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 						IPOUsInputAssistantCategory myCategory = APEnvironment.CreatePOUsInputAssistantCategory();
 						myCategory.Name = APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "Programs");
 						((IInputAssistantCategory2)myCategory).SetFlag(CategoryFlags.NoVariables, false);
-						myCategory.POUTypes = new Operator[] { Operator.program };
+						myCategory.POUTypes = new Operator[] { Operator.Program };
 						arInputAssCategories[0] = myCategory;
 						string attribute = inputAssService.Invoke(arInputAssCategories, null, null, null, null, null, nProjectHandle, guidIoApplication, this);
 						if (attribute == null || attribute == string.Empty)
@@ -384,7 +384,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 		/// children, that is logged in. On any failure or when none is logged in, it returns a
 		/// default state whose application guid is empty, which IsOnline treats as offline.
 		/// </summary>
-		internal OnlineState OnlineState {
+		internal ApplicationOnlineState OnlineState {
 			get {
 				try {
 					IDeviceObject deviceObject = _deviceEditor.GetDeviceObject(false);
@@ -397,7 +397,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 									if (mosPlc != null && typeof(IApplicationObject).IsAssignableFrom(mosPlc.ObjectType)) {
 										IOnlineApplication app = APEnvironment.OnlineMgr.GetApplication(plcGuid);
 										if (app != null && app.IsLoggedIn) {
-											return new OnlineState { OnlineApplication = plcGuid };
+											return new ApplicationOnlineState { OnlineApplication = plcGuid };
 										}
 									}
 								}
@@ -406,7 +406,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 					}
 				} catch {
 				}
-				return new OnlineState();
+				return new ApplicationOnlineState();
 			}
 		}
 
@@ -480,13 +480,13 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 							LoadAlwaysMapping(drvInfo4);
 
 							switch (drvInfo4.StopResetBehaviourSetting) {
-							case StopResetBehaviour.MapToLastValue:
+							case StopResetBehaviour.KeepCurrentValues:
 								_comboStopBehaviour.SelectedIndex = 0;
 								break;
-							case StopResetBehaviour.MapToInitialValues:
+							case StopResetBehaviour.SetToDefault:
 								_comboStopBehaviour.SelectedIndex = 1;
 								break;
-							case StopResetBehaviour.MapFromProgram:
+							case StopResetBehaviour.ExecuteProgram:
 								// A stored MapFromProgram that the target no longer allows is
 								// shown as index 0. The stored value is not changed until the next
 								// save writes that index back.
@@ -512,11 +512,11 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 								_ckkEnableDiagnosis.Enabled = true;
 								_ckkEnableDiagnosis.Visible = true;
 								break;
-							case DiagnosisCheckboxEnum.Invisible:
+							case DiagnosisCheckboxEnum.Hidden:
 								_ckkEnableDiagnosis.Enabled = false;
 								_ckkEnableDiagnosis.Visible = false;
 								break;
-							case DiagnosisCheckboxEnum.Disabled:
+							case DiagnosisCheckboxEnum.Readonly:
 								_ckkEnableDiagnosis.Enabled = false;
 								_ckkEnableDiagnosis.Visible = true;
 								break;
@@ -536,16 +536,16 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 							_ckbEnableAdditionaParams.Visible = true;
 							_ckbEnableAdditionaParams.Enabled = true;
 							switch ((drvInfo4 as IDriverInfo9).AdditionalParameterSetting) {
-							case AdditionalParameterEnum.NotAvailable:
+							case AdditionalParameterEnum.Hidden:
 								_ckbEnableAdditionaParams.Visible = false;
 								break;
-							case AdditionalParameterEnum.Available:
+							case AdditionalParameterEnum.Disabled:
 								_ckbEnableAdditionaParams.Checked = false;
 								break;
 							case AdditionalParameterEnum.Enabled:
 								_ckbEnableAdditionaParams.Checked = true;
 								break;
-							case AdditionalParameterEnum.ForceEnabled:
+							case AdditionalParameterEnum.EnabledFixed:
 								_ckbEnableAdditionaParams.Checked = true;
 								_ckbEnableAdditionaParams.Enabled = false;
 								break;
@@ -560,16 +560,16 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 							_ckbSymbolic.Visible = true;
 							_ckbSymbolic.Enabled = true;
 							switch ((drvInfo4 as IDriverInfo15).SymbolicAccess) {
-							case SymbolicAccessMode.NotAvailable:
+							case SymbolicAccessMode.Hidden:
 								_ckbSymbolic.Visible = false;
 								break;
-							case SymbolicAccessMode.Available:
+							case SymbolicAccessMode.Disabled:
 								_ckbSymbolic.Checked = false;
 								break;
 							case SymbolicAccessMode.Enabled:
 								_ckbSymbolic.Checked = true;
 								break;
-							case SymbolicAccessMode.ForceEnabled:
+							case SymbolicAccessMode.EnabledFixed:
 								_ckbSymbolic.Checked = true;
 								_ckbSymbolic.Enabled = false;
 								break;
@@ -593,7 +593,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 		/// stored value is never hidden.
 		/// </summary>
 		private void LoadAlwaysMapping(IDriverInfo driverInfo) {
-			AlwaysMappingMode mappingMode = AlwaysMappingMode.OnlyAsWhileAlwaysMapping;
+			AlwaysMappingMode mappingMode = AlwaysMappingMode.OnlyIfUnused;
 			bool bPlcAlwaysMapping = DriverInfo_GetPlcAlwaysMapping(driverInfo);
 			if (driverInfo is IDriverInfo11) {
 				mappingMode = (driverInfo as IDriverInfo11).PlcAlwaysMappingMode;
@@ -605,17 +605,17 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 			}
 			if (bPlcAlwaysMapping) {
 				switch (mappingMode) {
-				case AlwaysMappingMode.OnlyAsWhileAlwaysMapping:
+				case AlwaysMappingMode.OnlyIfUnused:
 					_comboUpdateVariables.SelectedIndex = 1;
 					break;
-				case AlwaysMappingMode.AsWhileAlwaysMappingAndInBusTasks:
+				case AlwaysMappingMode.AlwaysInBusCycle:
 					_comboUpdateVariables.SelectedIndex = 2;
 					break;
 				}
 			} else {
 				_comboUpdateVariables.SelectedIndex = 0;
 			}
-			if (mappingMode != AlwaysMappingMode.AsWhileAlwaysMappingAndInBusTasks) {
+			if (mappingMode != AlwaysMappingMode.AlwaysInBusCycle) {
 				IDeviceObject5 dev5 = _deviceEditor.GetDeviceObject(false) as IDeviceObject5;
 				if(dev5 != null) {
 					ITargetSettings tsCurrent = APEnvironment.TargetSettingsMgr.Settings.GetTargetSettingsById(dev5.DeviceIdentificationNoSimulation);
@@ -641,13 +641,13 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 			case 1:
 				DriverInfo_SetPlcAlwaysMapping(driverInfo, true);
 				if (driverInfo is IDriverInfo11) {
-					(driverInfo as IDriverInfo11).PlcAlwaysMappingMode = AlwaysMappingMode.OnlyAsWhileAlwaysMapping;
+					(driverInfo as IDriverInfo11).PlcAlwaysMappingMode = AlwaysMappingMode.OnlyIfUnused;
 				}
 				break;
 			case 2:
 				DriverInfo_SetPlcAlwaysMapping(driverInfo, true);
 				if (driverInfo is IDriverInfo11) {
-					(driverInfo as IDriverInfo11).PlcAlwaysMappingMode = AlwaysMappingMode.AsWhileAlwaysMappingAndInBusTasks;
+					(driverInfo as IDriverInfo11).PlcAlwaysMappingMode = AlwaysMappingMode.AlwaysInBusCycle;
 				}
 				break;
 			}

@@ -267,7 +267,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                     {
                         this.AddDeviceBySystemAddress(form.SystemAddress);
                     }
-                    else if (form.TrackingMode == DeviceTrackingMode.TcpIpAddress)
+                    else if (form.TrackingMode == DeviceTrackingMode.IPAddressTcp)
                     {
                         this.AddDeviceByTcpIpAddress(form.IpAddress, form.PortNumber);
                         // Devices added by IP, or by name that DNS resolved, are added directly,
@@ -452,7 +452,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
             // built by the caller is lost on older description types.
             if (res is ITargetDescription4 tgtDesc4)
             {
-                tgtDesc4.BlockDriver = BlockDriverType.IPAddress;
+                tgtDesc4.BlockDriver = BlockDriverType.TCP;
                 tgtDesc4.BlockDriverAddress = blockDriverAddress;
             }
             return res;
@@ -1575,6 +1575,24 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                 }
             }
         } // end of method CopyFromNetwork_WriteNewAddressToObject
+
+        /// <summary>
+        /// Replaces the project's device by the type of the device focused in the scan, through the host's
+        /// replace-device command (its batch arguments: device type, id and version). False where no scanned device
+        /// is focused or the host offers no replace-device command.
+        /// </summary>
+        private bool UpdateDeviceFromNetworkScan()
+        {
+            DeviceNetworkNode networkNode = _networkPathTreeTableView.GetModelNode(_networkPathTreeTableView.GetFocusedNode(out _)) as DeviceNetworkNode;
+            PELTELOR.ElreVia.Core.Commands.ICommand replaceCommand = APEnvironment.Engine.CommandManager.GetCommand(new Guid(COMMAND_GUID_REPLACEDEVICECMD));
+            if (networkNode?.DeviceDescription?.Ident == null || replaceCommand == null)
+            {
+                return false;
+            }
+            ITargetIdent ident = networkNode.DeviceDescription.Ident;
+            replaceCommand.ExecuteBatch(new string[] { ident.Type.ToString(), ident.Id.ToString("X"), ident.Version.ToString() });
+            return true;
+        }
 
         /// <summary>
         /// 19956 - brief description

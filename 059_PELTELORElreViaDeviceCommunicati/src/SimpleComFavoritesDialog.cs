@@ -339,13 +339,13 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 						string nodeAddress = string.Empty;
 						switch (dlg.TrackingMode)
 						{
-							case DeviceObject.DeviceTrackingMode.Tcp:
+							case DeviceObject.DeviceTrackingMode.IPAddressTcp:
 								identifier = dlg.IpAddress.ToString() + ":" + dlg.PortNumber.ToString();
 								break;
-							case DeviceObject.DeviceTrackingMode.TcpSymeApp:
+							case DeviceObject.DeviceTrackingMode.DNS:
 								identifier = dlg.SystemAddress;
 								break;
-							case DeviceObject.DeviceTrackingMode.UdpBroadcast:
+							case DeviceObject.DeviceTrackingMode.SystemAddress:
 								identifier = "[" + dlg.SystemAddress + "]";
 								nodeAddress = dlg.SystemAddress;
 								break;

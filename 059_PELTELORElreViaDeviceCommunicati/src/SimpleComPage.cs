@@ -60,7 +60,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 		// some time to boot-up!
 		private string _stVolatileNodeName = String.Empty;
 		private IDeviceAddress3 _volatileAddress;
-		private DeviceTrackingMode _trackingMode = DeviceTrackingMode.Automatic;
+		private DeviceTrackingMode _trackingMode = DeviceTrackingMode.SystemAddress;
 		private bool _abortRetryScan = false;
 		private DateTime _dtLastGatewayConnect = new DateTime(0);
 		private IOnlineHelpService2 _srvHelp;
@@ -401,7 +401,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 					activeDeviceData =
 						DeviceCommunicationHelper.CreateBasicPlc(
 							"[" + stElreviaAddress + "]",
-							DeviceTrackingMode.Automatic,
+							DeviceTrackingMode.SystemAddress,
 							stElreviaAddress);
 				}
 
@@ -465,9 +465,9 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 		/// </summary>
 		private void InitializeImages()
 		{
-			var imageLaptop = Strings.ImageLaptop;
-			var imagePlc = Strings.ImagePlc;
-			var imageGateway = Strings.ImageGatewayKoscher;
+			Image imageLaptop = Strings.ImageLaptop;
+			Image imagePlc = Strings.ImagePlc;
+			Image imageGateway = Strings.ImageGatewayKoscher;
 			
 			ICustomImageProvider customImageService = APEnvironment.TryCreateFirstCustomImageProvider();
 			var devObject = _comEditor.GetDeviceObject(false);
@@ -804,7 +804,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 				FavoriteData selected = _comboPlcs.SelectedItem as FavoriteData;
 				UpdatePlcComboBox(GetActiveDeviceData(), _favorites);
 				
-				if (selected != null && selected.AddDeviceMode != DeviceTrackingMode.None)
+				if (selected != null && selected.AddDeviceMode != DeviceTrackingMode.Dummy)
 				{
 					for (int i = 0; i < _comboPlcs.Items.Count; i++)
 					{
@@ -895,7 +895,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 				if (data != null)
 				{
 					UpdatePlcDescription(data);
-					if (!(data.AddDeviceMode != DeviceTrackingMode.None
+					if (!(data.AddDeviceMode != DeviceTrackingMode.Dummy
 						&& data.Descriptions.Count == 0 && data.Gateway == Guid.Empty 
 						&& _lbPlcInfo.Text.Length == 0))
 					{
@@ -948,7 +948,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 		private void UpdatePlcDescription(FavoriteData data)
 		{
 			_lbPlcInfo.Text = string.Empty;
-			if (data != null && data.AddDeviceMode != DeviceTrackingMode.None)
+			if (data != null && data.AddDeviceMode != DeviceTrackingMode.Dummy)
 			{
 				foreach (Tuple<string, string> entry in data.Descriptions)
 				{
@@ -1208,7 +1208,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 						string stGateway = null;
 						IDeviceIdentification overrideIdent = null;
 											
-						customSelector(APEnvironment.FrameForm, out stGateway, out address, out overrideIdent);
+						customSelector.Invoke(APEnvironment.FrameForm, out stGateway, out address, out overrideIdent);
 					   
 						// Update gateway from service using: 
 						if (!String.IsNullOrEmpty(stGateway))
@@ -1455,7 +1455,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 				if (!_comEditor.IsGatewayScanning(gState))
 				{
 					//Only exhange gateway if intended to resolve
-					if (trackingMode != DeviceTrackingMode.Automatic && _volatileAddress == null)
+					if (trackingMode != DeviceTrackingMode.SystemAddress && _volatileAddress == null)
 						_comEditor.TrackGatewayStartScan(gState, false);
 					TriggerActivePath(gState, stArg1, trackingMode);
 				}
@@ -1506,7 +1506,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 						this._onlineStatePlc = OnlineState.Online;
 						
 						// triggered by set active path command a search for children is required:
-						if (trackingMode == DeviceTrackingMode.DeviceProtocol || trackingMode == DeviceTrackingMode.Automatic)
+						if (trackingMode == DeviceTrackingMode.IPAddressTcp || trackingMode == DeviceTrackingMode.SystemAddress)
 						{
 							DeviceCommunicationHelper.SetActivePathForChildPlc(device, _comEditor.DeviceEditorFrame.Editor);
 						}
@@ -1770,15 +1770,15 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 				{
 					// For "[0001.1234]" this yields "0001.1234".
 					add = stIdentifier.Substring(1, stIdentifier.Length - 2);
-					trackingMode = DeviceTrackingMode.Automatic;
+					trackingMode = DeviceTrackingMode.SystemAddress;
 				}
 				else if (DeviceCommunicationHelper.IsValidIPAddress(stIdentifier, out ipAddress, out port))
 				{
-					trackingMode = DeviceTrackingMode.DeviceProtocol;
+					trackingMode = DeviceTrackingMode.IPAddressTcp;
 				}
 				else if (DeviceCommunicationHelper.IsValidName(stIdentifier))
 				{
-					trackingMode = DeviceTrackingMode.Volatile;
+					trackingMode = DeviceTrackingMode.Name;
 				}
 				else
 				{
@@ -1841,7 +1841,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			if (_comboPlcs.SelectedItem != null)
 			{
 				FavoriteData selected = _comboPlcs.SelectedItem as FavoriteData;
-				if (selected != null && selected.Gateway != Guid.Empty && selected.AddDeviceMode != DeviceTrackingMode.None)
+				if (selected != null && selected.Gateway != Guid.Empty && selected.AddDeviceMode != DeviceTrackingMode.Dummy)
 				{
 					selected = GetActiveDeviceData();
 				   
@@ -2143,7 +2143,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			if (_comboPlcs.SelectedItem != null)
 			{
 				FavoriteData data = _comboPlcs.SelectedItem as FavoriteData;
-				if (data != null && data.Gateway != Guid.Empty && data.AddDeviceMode != DeviceTrackingMode.None)
+				if (data != null && data.Gateway != Guid.Empty && data.AddDeviceMode != DeviceTrackingMode.Dummy)
 				{
 					data = GetActiveDeviceData();
 					if (data != null)
@@ -2458,7 +2458,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
 			try
 			{
-				if (data.AddDeviceMode != DeviceTrackingMode.None && data.Gateway != Guid.Empty)
+				if (data.AddDeviceMode != DeviceTrackingMode.Dummy && data.Gateway != Guid.Empty)
 				{
 					IGateway gwBackup = APEnvironment.OnlineMgr.GetGateway(data.Gateway);
 
@@ -2479,7 +2479,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 							ident = device.DeviceIdentification;
 						}
 
-						if (data.AddDeviceMode != DeviceTrackingMode.Automatic)
+						if (data.AddDeviceMode != DeviceTrackingMode.SystemAddress)
 						{
 							// gateway may have changed due to device selection
 							_comEditor.TrackGatewayStartScan(data.Gateway, false);
@@ -2559,7 +2559,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 								return;
 							}
 
-							if (data.AddDeviceMode == DeviceTrackingMode.Volatile || data.AddDeviceMode == DeviceTrackingMode.DeviceProtocol)
+							if (data.AddDeviceMode == DeviceTrackingMode.Name || data.AddDeviceMode == DeviceTrackingMode.IPAddressTcp)
 							{
 								// Volatile and protocol-tracked favorites can change address. The
 								// new one is stored, and the address description line is updated
@@ -2575,7 +2575,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 									_comboPlcs.SelectedItem = data;
 								}
 							}
-							else if (data.AddDeviceMode == DeviceTrackingMode.Automatic)
+							else if (data.AddDeviceMode == DeviceTrackingMode.SystemAddress)
 							{
 								if (data.Descriptions[0].Item1 == Strings.PropertyNodeName)
 								{
@@ -3040,8 +3040,8 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			{
 				var onlDev2 = onlineDevice as IOnlineDevice10;
 				if (onlDev2 != null
-					&& (newUserMgmtPolicy == OnlineUserManagementPolicy.AuthenticationOnLogin
-					|| newUserMgmtPolicy == OnlineUserManagementPolicy.AuthenticationOnAccess))
+					&& (newUserMgmtPolicy == OnlineUserManagementPolicy.EnforcedProtection
+					|| newUserMgmtPolicy == OnlineUserManagementPolicy.EnforcedProtectionAllowAnonymousLogin))
 				{
 					APEnvironment.Engine.CommandManager.GetCommand(GUID_ADDONLINEUSERCOMMAND).ExecuteBatch(new string[] { "EnforceActivateUserMgmt", onlDev2.DeviceObjectGuid.ToString() });
 					return;
@@ -3074,7 +3074,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 				OnlineUserManagementPolicy userMgmtPolicy;
 				result.CommunicationPolicy = onlDevSec.ReadCommunicationPolicy(out userMgmtPolicy);
 				result.UserMgmtPolicy = userMgmtPolicy;
-				result.CodeProtectionPolicy = CodeProtectionPolicy.AllowUnauthenticatedPlcCodeAccess;
+				result.CodeProtectionPolicy = CodeProtectionPolicy.Optional;
 			}
 
 			return result;

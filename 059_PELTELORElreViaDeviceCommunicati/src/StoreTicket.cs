@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.LicenseManagement;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.PlcLogicObject;
-using PELTELOR.ElreVia.Control;
 
 namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 {

@@ -19,7 +19,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 		{
 			Name = name;
 		}
-		public DevicePermissions AvailablePermissions { get; set; } = DevicePermissions.Upload;
+		public DevicePermissions AvailablePermissions { get; set; } = DevicePermissions.View;
 
 		public String Name { get; }
 
@@ -66,7 +66,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 				{
 					// Lists only the groups whose grant mask is exactly Upload, not merely ones
 					// that contain it.
-					if (entry.Value == DevicePermissions.Upload)
+					if (entry.Value == DevicePermissions.View)
 					{
 						list.Add(entry.Key);
 					}

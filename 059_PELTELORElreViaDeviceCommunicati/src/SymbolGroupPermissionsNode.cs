@@ -65,14 +65,14 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 				{
 					if (objectNode.Object is IDeviceRightsObject2)
 					{
-						if (((IDeviceRightsObject2)objectNode.Object).AvailablePermissions.HasFlag(DevicePermissions.Upload))
+						if (((IDeviceRightsObject2)objectNode.Object).AvailablePermissions.HasFlag(DevicePermissions.View))
 						{
-							nodeState = GetState(explicitelyGrantedPermissions, DevicePermissions.Upload);
+							nodeState = GetState(explicitelyGrantedPermissions, DevicePermissions.View);
 						}
 					}
 					else
 					{
-						nodeState = GetState(explicitelyGrantedPermissions, DevicePermissions.Upload);
+						nodeState = GetState(explicitelyGrantedPermissions, DevicePermissions.View);
 					}
 				}
 				else if (objectNode.Object is IDeviceRightsObject2)
@@ -81,13 +81,13 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 					// exists and Upload is available.
 					if ((Flags & DeviceUserManagementFlags.AllowSuperUserAccess) == DeviceUserManagementFlags.AllowSuperUserAccess)
 					{
-						nodeState = ((IDeviceRightsObject2)objectNode.Object).AvailablePermissions.HasFlag(DevicePermissions.Upload) ? State.Granted : State.Denied;
+						nodeState = ((IDeviceRightsObject2)objectNode.Object).AvailablePermissions.HasFlag(DevicePermissions.View) ? State.Granted : State.Denied;
 					}
 					else
 					{
 						// Without superuser access, the state is inherited from the nearest parent
 						// that has an explicit entry.
-						nodeState = ((IDeviceRightsObject2)objectNode.Object).AvailablePermissions.HasFlag(DevicePermissions.Upload) ? GetParentStateRecursively(objectNode.Object, DevicePermissions.Upload) : State.Denied;
+						nodeState = ((IDeviceRightsObject2)objectNode.Object).AvailablePermissions.HasFlag(DevicePermissions.View) ? GetParentStateRecursively(objectNode.Object, DevicePermissions.View) : State.Denied;
 					}
 				}
 				else
@@ -133,7 +133,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			// Values other than State are ignored. Only Granted and Denied change data; the other
 			// states are display-only.
 			State? state = value as State?;
-			DevicePermissions permission = DevicePermissions.Upload;
+			DevicePermissions permission = DevicePermissions.View;
 			if (state == null)
 			{
 				return;

@@ -402,7 +402,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                                             // Every group read from the device gets read
                                             // permission only. The table stores only group
                                             // membership per set, not finer rights.
-                                            currentDeviceRights.SetPermissions(group, DevicePermissions.Read, DevicePermissions.None);
+                                            currentDeviceRights.SetPermissions(group, DevicePermissions.View, DevicePermissions.None);
                                         }
                                     }
                                 }
@@ -581,7 +581,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                     var device = new SymbolDeviceRightsObject(rights.SymbolSetName) { ApplicationName = rights.ApplicationName };
                     foreach (var deviceUserGroup in rights.DevicePermissionses)
                     {
-                        device.SetPermissions(deviceUserGroup, DevicePermissions.Read, DevicePermissions.None);
+                        device.SetPermissions(deviceUserGroup, DevicePermissions.View, DevicePermissions.None);
                     }
                     deviceRights.Add(device);
                 }

@@ -1499,13 +1499,13 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 						//Update UI
 						switch(prog)
 						{
-							case UploadProgress.ReadingFileInfo:
+							case UploadProgress.GetInfo:
 								cb.TaskProgress(Strings.ReadingFileInfo, 0);
 								break;
 							case UploadProgress.Initialize:
 								cb.TaskProgress(Strings.FileTransferInitialize, 0);
 								break;
-							case UploadProgress.FileTransfer:
+							case UploadProgress.Upload:
 								if(bFirst)
 								{
 									// The real size is known only once the transfer phase starts,
@@ -1803,13 +1803,13 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 								//Update UI
 								switch(prog)
 								{
-									case DownloadProgress.ReadingFileInfo:
+									case DownloadProgress.GetInfo:
 										cb.TaskProgress(Strings.ReadingFileInfo, 0);
 										break;
 									case DownloadProgress.Initialize:
 										cb.TaskProgress(Strings.FileTransferInitialize, 0);
 										break;
-									case DownloadProgress.FileTransfer:
+									case DownloadProgress.Download:
 										cb.TaskProgress(Strings.FileTransferDownload, (int)(ullTotalPos - ullProgressDiff));
 										ullProgressDiff = ullTotalPos;
 										break;

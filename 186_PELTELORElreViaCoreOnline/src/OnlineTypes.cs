@@ -485,6 +485,30 @@ namespace PELTELOR.ElreVia.Core.Online {
     [ReleasedEnumMember]
     PasswordEditable = 0x2000,
     /// <summary>
+    /// The flags of single users and groups that the device editor's user pages set and read (the bits from
+    /// 0x10000 on are this build's own).
+    /// </summary>
+    [ReleasedEnumMember]
+    InternalUser = 0x10000,
+    [ReleasedEnumMember]
+    AlwaysRequestRightsForUser = 0x20000,
+    [ReleasedEnumMember]
+    AlwaysRequestRightsForMethod = 0x40000,
+    [ReleasedEnumMember]
+    DisallowLoginForUser = 0x80000,
+    [ReleasedEnumMember]
+    AlwaysAllowMethodsForUser = 0x100000,
+    [ReleasedEnumMember]
+    AlwaysDisallowMethodsForUser = 0x200000,
+    [ReleasedEnumMember]
+    AlwaysEncrypt = 0x400000,
+    [ReleasedEnumMember]
+    DisallowRuleAdministrationForUser = 0x800000,
+    [ReleasedEnumMember]
+    AllowSuperUserAccess = 0x1000000,
+    [ReleasedEnumMember]
+    DefaultGroup = 0x2000000,
+    /// <summary>
     /// ~Owner flips every bit of the uint except 0x80, which gives 0xFFFFFF7F. That includes the
     /// password bits and every unnamed bit, but never Owner. Testing (All &amp; Owner) gives 0.
     /// </summary>

@@ -63,6 +63,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IDriverInfo4 : IDriverInfo3
 	{
+		bool UpdateIOsInStop { get; set; }
+		StopResetBehaviour StopResetBehaviourSetting { get; set; }
+		string StopResetBehaviourUserProgram { get; set; }
 	}
 
 	[ReleasedInterface]
@@ -74,21 +77,25 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IDriverInfo6 : IDriverInfo5
 	{
+		bool PlcAlwaysMapping { get; set; }
 	}
 
 	[ReleasedInterface]
 	public interface IDriverInfo7 : IDriverInfo6
 	{
+		bool CreateForceVariables { get; set; }
 	}
 
 	[ReleasedInterface]
 	public interface IDriverInfo8 : IDriverInfo7
 	{
+		bool EnableDiagnosis { get; set; }
 	}
 
 	[ReleasedInterface]
 	public interface IDriverInfo9 : IDriverInfo8
 	{
+		AdditionalParameterEnum AdditionalParameterSetting { get; set; }
 	}
 
 	[ReleasedInterface]

@@ -35,14 +35,14 @@ namespace PELTELOR.ElreVia.Utilities
          return new AuthFileStream(stPath, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, FileOptions.None, false);
       }
 
+      public static AuthFileStream Open(string stPath, FileMode mode)
+      {
+         return new AuthFileStream(stPath, mode);
+      }
+
       public static AuthFileStream OpenWrite(string stPath)
       {
          return new AuthFileStream(stPath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None, 4096, FileOptions.None, false);
-      }
-
-      public static AuthFileStream Open(string stPath, FileMode mode)
-      {
-         return Open(stPath, mode, mode == FileMode.Append ? FileAccess.Write : FileAccess.ReadWrite, FileShare.Read);
       }
 
       public static AuthFileStream Open(string stPath, FileMode mode, FileAccess access, FileShare share)
@@ -152,6 +152,15 @@ namespace PELTELOR.ElreVia.Utilities
          return lines.ToArray();
       }
 
+      public static string[] ReadAllLines(string stPath, System.Text.Encoding encoding)
+      {
+         var lines = new System.Collections.Generic.List<string>();
+         using (StreamReader reader = new StreamReader(OpenRead(stPath), encoding))
+            for (string stLine = reader.ReadLine(); stLine != null; stLine = reader.ReadLine())
+               lines.Add(stLine);
+         return lines.ToArray();
+      }
+
       public static void WriteAllText(string stPath, string stContents)
       {
          File.WriteAllText(stPath, stContents);
@@ -160,6 +169,11 @@ namespace PELTELOR.ElreVia.Utilities
       public static void WriteAllLines(string stPath, string[] contents)
       {
          File.WriteAllLines(stPath, contents);
+      }
+
+      public static void WriteAllLines(string stPath, System.Collections.Generic.IEnumerable<string> contents, System.Text.Encoding encoding)
+      {
+         File.WriteAllLines(stPath, contents, encoding);
       }
 
       public static void WriteAllText(string stPath, string stContents, System.Text.Encoding encoding)

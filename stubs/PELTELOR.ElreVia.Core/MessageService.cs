@@ -143,7 +143,7 @@ namespace PELTELOR.ElreVia.Core
    {
       bool SupportsMultipleChoicePrompt { get; }
 
-      int MultipleChoicePrompt(string stMessage, string[] options, int nInitialSelection, bool bCancellable, string stMessageKey, params object[] messageArguments);
+      int MultipleChoicePrompt(string stMessage, string[] options, int defaultChoiceIndex, bool withCancel, string key, params object[] messageArguments);
 
       void ErrorWithDetails(string stMessage, EventHandler detailsClickHandler, EventArgs detailsClickArgs, string stMessageKey, params object[] messageArguments);
 

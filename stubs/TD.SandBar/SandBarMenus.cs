@@ -97,6 +97,15 @@ namespace TD.SandBar
    /// </summary>
    public class MenuButtonItem : MenuItemBase
    {
+      public MenuButtonItem() { }
+
+      /// <summary>An item of the text whose handler runs where it is chosen.</summary>
+      public MenuButtonItem(string text, EventHandler activateHandler)
+      {
+         Text = text;
+         Activate += activateHandler;
+      }
+
       public bool Checked
       {
          get { return StripItem.Checked; }

@@ -102,6 +102,7 @@ namespace LibMan.Tests
    public class TestSandboxService : ELREVIA.Engine.ISandboxService
    {
       public string CommonAppDataPath => System.IO.Path.GetTempPath();
+      public bool IsSandbox => false;
    }
 
    [TypeGuid("{5B0C2E55-34D8-4C8B-9E0C-1F2A8E6B7C01}")]

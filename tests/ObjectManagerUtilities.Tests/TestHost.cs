@@ -45,6 +45,7 @@ namespace ObjectManagerUtilities.Tests
    {
       public static readonly string Folder = Path.Combine(Path.GetTempPath(), "OMUTests" + Guid.NewGuid().ToString("N"));
       public string CommonAppDataPath => Folder;
+      public bool IsSandbox => false;
    }
 
    /// <summary>The host's binary archive writer (not used by these jobs).</summary>

@@ -43,5 +43,6 @@ namespace OnlineHelp2.Tests
    public class TestSandboxService : ISandboxService
    {
       public string CommonAppDataPath => Path.Combine(Path.GetTempPath(), "OnlineHelp2Tests");
+      public bool IsSandbox => false;
    }
 }

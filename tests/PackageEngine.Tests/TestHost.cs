@@ -46,6 +46,7 @@ namespace PackageEngine.Tests
    public class TestSandboxService : ISandboxService
    {
       public string CommonAppDataPath => Path.Combine(Path.GetTempPath(), "PETests");
+      public bool IsSandbox => false;
    }
 
    /// <summary>The compiler version manager (not used by these jobs).</summary>

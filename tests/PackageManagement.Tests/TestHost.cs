@@ -25,5 +25,6 @@ namespace PackageManagement.Tests
    {
       public static readonly string Folder = Path.Combine(Path.GetTempPath(), "PMTests" + Guid.NewGuid().ToString("N"));
       public string CommonAppDataPath => Folder;
+      public bool IsSandbox => false;
    }
 }

@@ -110,6 +110,7 @@ namespace PlcDesigner5.Tests
    {
       public static readonly string Folder = Path.Combine(Path.GetTempPath(), "PD5Sandbox" + Guid.NewGuid().ToString("N"));
       public string CommonAppDataPath => Folder;
+      public bool IsSandbox => false;
    }
 
    /// <summary>The host's binary archive writer (not used by these jobs).</summary>

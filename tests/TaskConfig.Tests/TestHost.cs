@@ -43,6 +43,7 @@ namespace TaskConfig.Tests
    public class TestSandboxService : ELREVIA.Engine.ISandboxService
    {
       public string CommonAppDataPath => System.IO.Path.GetTempPath();
+      public bool IsSandbox => false;
    }
 
    /// <summary>The host's binary archive writer (not used by these jobs).</summary>

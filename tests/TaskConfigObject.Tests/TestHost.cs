@@ -236,6 +236,7 @@ namespace TaskConfigObject.Tests
    public class TestSandboxService : ELREVIA.Engine.ISandboxService
    {
       public string CommonAppDataPath => throw new NotSupportedException();
+      public bool IsSandbox => false;
    }
 
    /// <summary>The refactoring service (part 254 is not built; not used by these jobs).</summary>

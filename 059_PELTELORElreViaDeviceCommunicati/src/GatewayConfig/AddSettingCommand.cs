@@ -99,7 +99,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
                     if ((Helper.GatewayConfigForm.SelectedNode != null)
                         && (!Helper.GatewayConfigForm.SelectedNode.IsReadOnly)
                         && Helper.GatewayConfigForm.IsUnusedSettingAvailable(Helper.GatewayConfigForm.SelectedNode)
-                        && Helper.GatewayConfigForm.SelectedNode.ConfigType == CmpRouterConfigType.ROUTER)
+                        && Helper.GatewayConfigForm.SelectedNode.ConfigType == ConfigNodeType.MainNet)
                         return true;
                 }
                 return false;

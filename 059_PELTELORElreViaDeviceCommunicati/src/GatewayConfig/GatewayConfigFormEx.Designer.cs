@@ -24,7 +24,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
     using PELTELOR.ElreVia.Controls.Controls;
     using PELTELOR.ElreVia.DeviceObject;
     using PELTELOR.ElreVia.Core.Objects;
-    using DeviceCommunicationEditor.GatewayConfig;
+    using PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig;
 
     /// <summary>
     /// Summary description for GatewayConfigFormEx.
@@ -327,7 +327,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
             if (node == null)
                 return;
 
-            if (node.ConfigType == ConfigNodeType.Interface)
+            if (node.ConfigType == ConfigNodeType.MainNet)
             {
                 //fill settings with default values
                 try
@@ -433,7 +433,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
 
             bool bOkMaxRouters = !this._controller.OnlineRouter.UseDefaultMaxRouters;
 
-            if (node.ConfigType == ConfigNodeType.Interface)
+            if (node.ConfigType == ConfigNodeType.MainNet)
             {
                 CmpRouterInstance curRouter = null;
                 bool bmanualAdd = false;
@@ -541,7 +541,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
                     this._btnMoveDown.Enabled = false;  //set default value
                     this._btnMoveUp.Enabled = false;    //set default value
                     this._noteLabel.Text = node.Documentation;
-                    if (node.ConfigType == ConfigNodeType.Interface)
+                    if (node.ConfigType == ConfigNodeType.MainNet)
                     {
                         if (this._treeTableView.SelectedNodes[0].Index < (this._model.Sentinel.ChildCount - 1))
                             this._btnMoveDown.Enabled = true;
@@ -656,7 +656,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
                                 if (driver != null)
                                 {
                                     int mainNetParitalViewID = -1;
-                                    ConfigNode ipRouterNode = new ConfigNode(driver.AssociatedDriverGuid, driver.InterfaceType, ConfigNodeType.Interface, GatewayConfigNodeEditorType.EditorNone, Strings.IconNetworkAdapter, string.Empty, driver.HumanReadableName, string.Empty);
+                                    ConfigNode ipRouterNode = new ConfigNode(driver.AssociatedDriverGuid, driver.InterfaceType, ConfigNodeType.MainNet, GatewayConfigNodeEditorType.EditorNone, Strings.IconNetworkAdapter, string.Empty, driver.HumanReadableName, string.Empty);
                                     ipRouterNode.Documentation = Helper.GetInterfaceDocumentation(driver.InterfaceType);
                                     if (IsDefaultInterface(item))
                                         ipRouterNode.IsReadOnly = true;
@@ -693,7 +693,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
             if (bOnlineConnectionOK == false)
             {
                 //add help on connection failed:
-                int viewID = this._model.AddNode(null, new ConfigNode(ConfigNodeType.Interface, GatewayConfigNodeEditorType.EditorNone,
+                int viewID = this._model.AddNode(null, new ConfigNode(ConfigNodeType.MainNet, GatewayConfigNodeEditorType.EditorNone,
                             Strings.IconError, Strings.Error, string.Empty));
 
                 typeLoadInfo = String.Format(Strings.Error_CheckGwSettings, this._ipaddress.ToString());
@@ -947,7 +947,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
                     if (node.Parent == null)
                     {
                         ConfigNode configNode = _treeTableView.GetModelNode(node) as ConfigNode;
-                        if (configNode != null && configNode.ConfigType == ConfigNodeType.Interface)
+                        if (configNode != null && configNode.ConfigType == ConfigNodeType.MainNet)
                             this._storedExpandedNodeGuids.Add(configNode.UniqueInstanceObjectGuid);
                     }
             }
@@ -987,7 +987,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
                     ITreeTableNode newParent = null;
 
                     ConfigNode node = this._treeTableView.GetModelNode(this._treeTableView.SelectedNodes[0]) as ConfigNode;
-                    if (node.ConfigType == ConfigNodeType.Interface)
+                    if (node.ConfigType == ConfigNodeType.MainNet)
                     {
                         int nIndexInList = _treeTableView.GetViewNode(node).Index;
                         if (bOkMaxRouters)
@@ -1098,7 +1098,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
 
         public void AddNetInterface()
         {
-            ConfigNode newNode = new ConfigNode(ConfigNodeType.DummyInterface, GatewayConfigNodeEditorType.EditorEnum,
+            ConfigNode newNode = new ConfigNode(ConfigNodeType.MainNetDummy, GatewayConfigNodeEditorType.EditorEnum,
                                                 Strings.IconNetworkAdapterNew, string.Empty, string.Empty);
             this._model.AddNode(null, newNode);
             TreeTableViewNode viewNode = this._treeTableView.GetViewNode(newNode);
@@ -1116,7 +1116,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
             {
                 ConfigNode node = this._treeTableView.GetModelNode(this._treeTableView.SelectedNodes[0]) as ConfigNode; 
                 
-                ConfigNode newNode = new ConfigNode(Guid.Empty, node.InterfaceType, ConfigNodeType.DummySetting, 
+                ConfigNode newNode = new ConfigNode(Guid.Empty, node.InterfaceType, ConfigNodeType.SettingDummy, 
                                             GatewayConfigNodeEditorType.EditorEnum, Strings.IconEmpty, 
                                             string.Empty, string.Empty, string.Empty);
                 
@@ -1145,7 +1145,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
             else
             {
                 ConfigNode newNode = new ConfigNode(Guid.Empty, GatewayConfigInterfaceType.ROUTER,
-                                                    ConfigNodeType.DummySetting, GatewayConfigNodeEditorType.EditorEnum,
+                                                    ConfigNodeType.SettingDummy, GatewayConfigNodeEditorType.EditorEnum,
                                                     Strings.IconEmpty, string.Empty, string.Empty, string.Empty);
                 this._model.AddNode(null, newNode);
                 TreeTableViewNode viewNode = this._treeTableView.GetViewNode(newNode);

@@ -205,8 +205,8 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
                                         NodeResolverInfo nodeResolverInfo = new NodeResolverInfo(
                                                                       ipaddr.Address,
                                                                       usConfigurationPort,
-                                                                      GwClient.BlockDriverType.Tcp,
-                                                                      BlockDriverFlags.FriendlyNameSupport);
+                                                                      GwClient.BlockDriverType.TCP,
+                                                                      BlockDriverFlags.ResolveBlkDrvAddressForGateway);
                                         // The method returns at the first address that qualifies.
                                         // Later interfaces are never tried, even if the device
                                         // cannot be reached through this one.
@@ -220,8 +220,8 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
                                                                                 ipaddr.Address,
                                                                                 usConfigurationPort,
                                                                                 gateway,
-                                                                                GwClient.BlockDriverType.Tcp,
-                                                                                BlockDriverFlags.FriendlyNameSupport);
+                                                                                GwClient.BlockDriverType.TCP,
+                                                                                BlockDriverFlags.ResolveBlkDrvAddressForGateway);
                                         return APEnvironment.OnlineMgr.CreateOnlineDevice(gateway.Name, deviceAddress) as IOnlineDevice5;
                                     }
                                 }

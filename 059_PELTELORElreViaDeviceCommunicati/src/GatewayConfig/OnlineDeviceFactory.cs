@@ -73,7 +73,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
 											CommunicationPage comPage = CommPageHelper.GetComPage();
 											if (comPage != null && gwNode != null && !comPage.IsScanInProgress(null))
 											{
-												gwNode.ResolverInfo = new NodeResolverInfo(uniAd.Address, nGatewayPort, PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.RS232, BlockDriverFlags.None, "", null, false);
+												gwNode.ResolverInfo = new NodeResolverInfo(uniAd.Address, nGatewayPort, PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.Com, BlockDriverFlags.ResolveBlkDrvAddressForPlc, "", null, false);
 												ipAddress = comPage.ScanForGatewayByIpAddressSyncronously(null);
 												// Returns on the first qualifying address; nothing
 												// else is tried once a scan has started.

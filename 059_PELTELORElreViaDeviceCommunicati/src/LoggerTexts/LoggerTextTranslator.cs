@@ -329,11 +329,11 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.LoggerTexts
                 // Section "RTSLog_<component>" and key "ID_<8 hex digits>", e.g. "RTSLog_CANdrv" /
                 // "ID_0000001A". The default language is tried first. The given language is tried
                 // only if that fails and the table is an IStringTable4.
-                bStringFound = stringTable.ResolveString("RTSLog_" + stComponentName, "ID_" + uiInfoID.ToString("X").PadLeft(8, '0'), string.Empty, ref stValue);
+                bStringFound = stringTable.ResolveString("RTSLog_" + stComponentName, "ID_" + uiInfoID.ToString("X").PadLeft(8, '0'), string.Empty, out stValue);
 
                 if (!bStringFound && stringTable is IStringTable4 && string.IsNullOrEmpty(stLanguage) == false)
                 {
-                    bStringFound = (stringTable as IStringTable4).ResolveString("RTSLog_" + stComponentName, stLanguage, "ID_" + uiInfoID.ToString("X").PadLeft(8, '0'), string.Empty, ref stValue);
+                    bStringFound = (stringTable as IStringTable4).ResolveString("RTSLog_" + stComponentName, stLanguage, "ID_" + uiInfoID.ToString("X").PadLeft(8, '0'), string.Empty, out stValue);
                 }
             }
             catch

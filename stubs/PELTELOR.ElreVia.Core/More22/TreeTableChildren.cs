@@ -34,6 +34,11 @@ namespace PELTELOR.ElreVia.Controls.Controls
         IconAndLabel,
         ContentArea,
         ContentsWithPadding,
+        Content,
+        Contents,
+        Data,
+        TextArea,
+        TextContentBounds,
         Value
     }
 

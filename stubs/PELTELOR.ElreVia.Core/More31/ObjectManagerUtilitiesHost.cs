@@ -24,6 +24,9 @@ namespace ELREVIA.Engine
    public interface ISandboxService
    {
       string CommonAppDataPath { get; }
+
+      /// <summary>Whether the host runs as a sandbox installation (its data beside its components).</summary>
+      bool IsSandbox { get; }
    }
 }
 

@@ -75,7 +75,7 @@ namespace PELTELOR.ElreVia.Core.Components
 namespace PELTELOR.ElreVia.Controls.Collections
 {
    /// <summary>The selected nodes of a tree-table view, as the view hands them to a drag.</summary>
-   public class SelectedTreeTableViewNodeCollection : ReadOnlyCollection<TreeTableViewNode>
+   public class SelectedTreeTableViewNodeCollection : TreeTableViewNodeCollection
    {
       public SelectedTreeTableViewNodeCollection(IList<TreeTableViewNode> nodes) : base(nodes)
       {

@@ -65,6 +65,36 @@ namespace PELTELOR.ElreVia.Core.Online
       IOnlineApplication GetApplication(Guid guidApplication);
 
       Guid[] GetLoggedInApplications(bool bIncludeSimulation);
+
+      /// <summary>The gateways of the host's gateway configuration.</summary>
+      IGateway[] GetGateways();
+
+      IGateway GetGateway(Guid gatewayGuid);
+
+      /// <summary>The gateway of the name; null where the configuration has none of that name.</summary>
+      IGateway GetGateway(string stGatewayName);
+
+      /// <summary>Adds a gateway reached through the driver with the parameters.</summary>
+      IGateway AddGateway(string stName, Guid driverGuid, IGatewayParams driverParams);
+
+      void RemoveGateway(Guid gatewayGuid);
+
+      /// <summary>The gateway drivers the host's gateway client offers.</summary>
+      IGatewayDriver[] GetGatewayDrivers();
+
+      IGatewayDriver GetGatewayDriver(Guid driverGuid);
+
+      /// <summary>The factory of the driver's own settings editor; null where the driver has none.</summary>
+      IGatewayConfigEditorFactory GetGatewayConfigEditorFactory(Guid driverGuid);
+
+      /// <summary>An online device for the device at the address behind the named gateway.</summary>
+      IOnlineDevice CreateOnlineDevice(string stGatewayName, IDeviceAddress address);
+
+      ITargetDescription CreateTargetDescription(IDeviceAddress address, IDeviceAddress parentAddress, string stName);
+
+      ITargetDescription CreateTargetDescription(IDeviceAddress address, IDeviceAddress parentAddress, string stName, string stTypeName);
+
+      ITargetDescription2 CreateTargetDescription2(IDeviceAddress address, IDeviceAddress parentAddress, uint nType, uint nId, uint nVersion, string stName, string stTypeName, string stVendorName);
    }
 }
 

@@ -184,6 +184,20 @@ namespace PELTELOR.ElreVia.Controls.Controls
       public static readonly CheckBoxTreeTableViewRenderer CheckBox = new CheckBoxTreeTableViewRenderer();
 
       public static readonly CheckBoxTreeTableViewRenderer CheckBoxWithReadOnly = new CheckBoxTreeTableViewRenderer();
+
+      /// <summary>Whether the renderer shows the value: a boolean.</summary>
+      protected virtual bool IsValidValue(object value) => value is bool;
+
+      /// <summary>The image of the value: a check box, ticked where the value is true.</summary>
+      protected virtual System.Drawing.Image GetImageByValue(object value)
+      {
+         System.Drawing.Bitmap image = new System.Drawing.Bitmap(16, 16);
+         using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(image))
+         {
+            ControlPaint.DrawCheckBox(g, 0, 0, 16, 16, value is bool b && b ? ButtonState.Checked : ButtonState.Normal);
+         }
+         return image;
+      }
    }
 
    /// <summary>Edits a boolean cell with a check box: one click toggles it.</summary>

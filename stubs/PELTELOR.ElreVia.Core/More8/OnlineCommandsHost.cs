@@ -5,7 +5,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    /// <summary>The compile context of one application, handed out by the host's language model manager.</summary>
    [ReleasedInterface]
-   public interface ICompileContext9 { }
+   public interface ICompileContext9
+   {
+      /// <summary>The content (POUs, their versions) of the application as the project compiles it.</summary>
+      PELTELOR.ElreVia.Core.Online.IApplicationContent GetApplicationContent();
+   }
 }
 
 namespace PELTELOR.ElreVia.Core.Online

@@ -290,5 +290,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    {
       /// <summary>Whether the object is hidden from the user (navigators, selections).</summary>
       bool ShouldBeHidden(IMetaObjectStub mos);
+
+      bool ShouldBeHidden(IObject obj);
    }
 }

@@ -96,6 +96,10 @@ namespace PELTELOR.ElreVia.Controls.Controls
         ITreeTableNode GetRoot(int nIndex);
         event TreeTableModelEventHandler StructureChanged;
         event TreeTableModelEventHandler NodesChanged;
+        /// <summary>Tells the views that the node of the arguments was inserted below its parent.</summary>
+        void RaiseInserted(TreeTableModelEventArgs e);
+        /// <summary>Tells the views that the node of the arguments was removed from its parent.</summary>
+        void RaiseRemoved(TreeTableModelEventArgs e);
     }
 
     /// <summary>The root of the model's nodes: its children are the root nodes.</summary>
@@ -162,10 +166,12 @@ namespace PELTELOR.ElreVia.Controls.Controls
             _owner.RaiseStructureChanged(new TreeTableModelEventArgs(null, -1, null));
         }
 
-        public void AddRootNode(ITreeTableNode node)
+        /// <summary>Adds the node after the other root nodes; answers its index.</summary>
+        public int AddRootNode(ITreeTableNode node)
         {
             Sentinel.Children.Add(node);
             _owner.RaiseStructureChanged(new TreeTableModelEventArgs(null, Sentinel.Children.Count - 1, node));
+            return Sentinel.Children.Count - 1;
         }
 
         public void RemoveRootNode(ITreeTableNode node)
@@ -223,8 +229,15 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
         public void RaiseStructureChanged(TreeTableModelEventArgs e) { StructureChanged?.Invoke(this, e); }
 
-        /// <summary>Tells the views that the values of a node changed.</summary>
-        public void RaiseChanged(TreeTableModelEventArgs e) { NodesChanged?.Invoke(this, e); }
+        /// <summary>Raised, after the views, where the values of a node changed.</summary>
+        public event TreeTableModelEventHandler Changed;
+
+        /// <summary>Tells the views, then the other listeners, that the values of a node changed.</summary>
+        public void RaiseChanged(TreeTableModelEventArgs e)
+        {
+            NodesChanged?.Invoke(this, e);
+            Changed?.Invoke(this, e);
+        }
     }
 
     /// <summary>A model node as the view shows it.</summary>

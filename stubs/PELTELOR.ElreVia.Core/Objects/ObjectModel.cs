@@ -190,6 +190,8 @@ namespace PELTELOR.ElreVia.Core.Objects
 
    public partial class ProjectClosingEventArgs : EventArgs
    {
+      /// <summary>The error that made closing fail already; null while closing goes ahead.</summary>
+      public Exception Exception { get; set; }
    }
 
    [ReleasedDelegate]

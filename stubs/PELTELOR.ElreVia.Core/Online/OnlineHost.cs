@@ -71,9 +71,10 @@ namespace PELTELOR.ElreVia.Core.Device
 
 namespace PELTELOR.ElreVia.Core.Online.GwClient
 {
-   public enum BlockDriverType { }
+   // The block drivers through which a gateway reaches a device (the numbers are this stand-in's own).
+   public enum BlockDriverType { None, Com, UDP, SharedMemmory, CanClient, CanServer, Direct, TCP, USB, TCPRouted, CanFd, EnumCustomCurrService }
 
-   public enum AdjustTimeoutUseCase { EnumDevices, ResolveAddress, ResolveBlockDriverAddress, ResolveName }
+   public enum AdjustTimeoutUseCase { EnumDevices, ResolveAddress, ResolveBlockDriverAddress, ResolveName, Undefined, Manual, Internal, EditEntityInNetworkSettings, EditDeviceSendingUpdateRequests, EditGateway, ElaboratePing, LxCommDeviceDriverScan, Nametable }
 
    public interface IGatewayConnection { }
 }
@@ -85,7 +86,7 @@ namespace PELTELOR.ElreVia.DeviceIdentification
 
 namespace PELTELOR.ElreVia.Core.Online
 {
-   public enum ParamType { Int8, Int16, Int32, Int64, UInt8, UInt16, UInt32, UInt64, Bool, StringAnsi, StringUnicode }
+   public enum ParamType { Int8, Int16, Int32, Int64, UInt8, UInt16, UInt32, UInt64, Bool, StringAnsi, StringUnicode, Char, Float, Double }
 
    public partial class OnlineEventArgs : EventArgs { }
 
@@ -103,7 +104,7 @@ namespace PELTELOR.ElreVia.Core.Online
 
    public enum ResetOption { }
 
-   public enum ResetOriginConfigurations { }
+   [Flags] public enum ResetOriginConfigurations { UnloadAndEndAllApps = 0x1, ResetGlobalDataOfApps = 0x2 }
 
    public enum TargetProperties { }
 
@@ -115,11 +116,11 @@ namespace PELTELOR.ElreVia.Core.Online
 
    public enum RuntimeEncryptionSupport { Unknown, Supported, Required }
 
-   public enum TimeFormat { }
+   public enum TimeFormat { Fast, Accurate, Nanosec, Microsec, Millisec }
 
-   public enum AdditionalDirInfo { }
+   [Flags] public enum AdditionalDirInfo { AdditionalDirInfoIsAccessible = 0x1, AdditionalDirInfoIsImplicit = 0x2 }
 
-   public enum ContentAlignment { Align40 = 0x40 }
+   public enum ContentAlignment { Align40 = 0x40, Align42 = 0x42 }
 
    public enum AdditionalCertificateInformationUsage { KeylengthSelection }
 
@@ -139,17 +140,43 @@ namespace PELTELOR.ElreVia.Core.Online
 
    public enum VarRefState { Good, Ready, Bad, Suspend }
 
-   public enum UploadProgress { }
+   public enum UploadProgress { GetInfo, Initialize, Upload, Finish }
 
-   public enum SyncOnlineFileTiming { Unknown, RightAfterApplicationDownloaded, BeforeReplaceAfterStopApplicaton }
+   public enum SyncOnlineFileTiming { Unknown, RightAfterApplicationDownloaded, BeforeReplaceAfterStopApplicaton, BeforeApplicationDownload, OnDemand }
 
    public class TargetInformation { }
 
    public class CustomDownloadInformation { }
 
-   public class ConfiguredPolicies { }
+   /// <summary>The security policies a device runs with.</summary>
+   public class ConfiguredPolicies
+   {
+      public CommunicationPolicy CommunicationPolicy { get; set; }
 
-   public class RuntimePasswordPolicySettings { }
+      public OnlineUserManagementPolicy UserMgmtPolicy { get; set; }
+
+      public CodeProtectionPolicy CodeProtectionPolicy { get; set; }
+   }
+
+   /// <summary>The password rules of a device's user management.</summary>
+   public class RuntimePasswordPolicySettings
+   {
+      public bool PasswordPolicyActive { get; set; }
+
+      public int PasswordLength { get; set; }
+
+      public int PasswordUniqueCharacters { get; set; }
+
+      public bool PasswordRequiresLowercase { get; set; }
+
+      public bool PasswordRequiresUppercase { get; set; }
+
+      public bool PasswordRequiresDigits { get; set; }
+
+      public bool PasswordRequiresSpecial { get; set; }
+
+      public bool PasswordNoUsername { get; set; }
+   }
 
    public class InitialDeviceUserCredentials { }
 

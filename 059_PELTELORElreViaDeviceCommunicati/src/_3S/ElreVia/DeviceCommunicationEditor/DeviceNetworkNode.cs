@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.DeviceCommunicationEditor
+namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 {
 	using System;
 	using System.Collections;
@@ -9,13 +9,13 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
 	using System.Windows.Forms;
 	using System.Diagnostics;
 	
-	using _3S.ElreVia.Core.Online;
-	using _3S.ElreVia.Controls;
-	using _3S.ElreVia.DeviceObject;
-	using _3S.ElreVia.Core.Device;
-	using _3S.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Online;
+	using PELTELOR.ElreVia.Controls;
+	using PELTELOR.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.Core.Device;
+	using PELTELOR.ElreVia.Core;
 
-	using _3S.ElreVia.DeviceCommunicationEditor;
+	using PELTELOR.ElreVia.DeviceCommunicationEditor;
 
 	
 	/// <summary>
@@ -111,7 +111,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
 			dictionary[APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "PropertyNodeName")]	= Name;
 			dictionary[APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "PropertyAddress")]		= _deviceDescription.Address.ToString();
 			
-			if (_nodeResolverInfo.BlockDriver == _3S.ElreVia.Core.Online.GwClient.BlockDriverType.TCP)
+			if (_nodeResolverInfo.BlockDriver == PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.TCP)
 			{
 				dictionary[APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "PropertyIPAddress")] = 
 					_nodeResolverInfo.IP.ToString() + ":" + Convert.ToString(_nodeResolverInfo.Port, 10);
@@ -161,7 +161,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
 						dictionary[APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "PropertyTls")]
 							= APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "PropertyTlsSupported");
 					}
-					else if (desc60.Encryption == RuntimeEncryptionSupport.Enforced)
+					else if (desc60.Encryption == RuntimeEncryptionSupport.Required)
 					{
 						dictionary[APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "PropertyTls")]
 							= APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "PropertyTlsEnforced");
@@ -171,39 +171,39 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
 					// none.
 					switch (desc60.RuntimeBlockDriver)
 					{
-					case _3S.ElreVia.Core.Online.GwClient.BlockDriverType.CanClient:
+					case PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.CanClient:
 						dictionary[APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "PropertyNetworkDriver")]
 							= APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "BlkDrvCanClient");
 						break;
-					case _3S.ElreVia.Core.Online.GwClient.BlockDriverType.CanServer:
+					case PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.CanServer:
 						dictionary[APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "PropertyNetworkDriver")]
 							= APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "BlkDrvCanServer");
 						break;
-					case _3S.ElreVia.Core.Online.GwClient.BlockDriverType.Com:
+					case PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.Com:
 						dictionary[APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "PropertyNetworkDriver")]
 							= APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "BlkDrvCom");
 						break;
-					case _3S.ElreVia.Core.Online.GwClient.BlockDriverType.Direct:
+					case PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.Direct:
 						dictionary[APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "PropertyNetworkDriver")]
 							= APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "BlkDrvDirectCall");
 						break;
-					case _3S.ElreVia.Core.Online.GwClient.BlockDriverType.SharedMemmory:
+					case PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.SharedMemmory:
 						dictionary[APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "PropertyNetworkDriver")]
 							= APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "BlkDrvShm");
 						break;
-					case _3S.ElreVia.Core.Online.GwClient.BlockDriverType.TCP:
+					case PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.TCP:
 						dictionary[APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "PropertyNetworkDriver")]
 							= APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "BlkDrvTcp");
 						break;
-					case _3S.ElreVia.Core.Online.GwClient.BlockDriverType.UDP:
+					case PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.UDP:
 						dictionary[APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "PropertyNetworkDriver")]
 							= APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "BlkDrvUdp");
 						break;
-					case _3S.ElreVia.Core.Online.GwClient.BlockDriverType.USB:
+					case PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.USB:
 						dictionary[APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "PropertyNetworkDriver")]
 							= APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "BlkDrvUsb");
 						break;
-					case _3S.ElreVia.Core.Online.GwClient.BlockDriverType.CanFd:
+					case PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.CanFd:
 						dictionary[APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "PropertyNetworkDriver")]
 							= APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "BlkDrvCan");
 						break;
@@ -336,11 +336,11 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
 						{
 							return (int)ImageListIndex.Dummy;
 						}
-						else if (_nodeResolverInfo.BlockDriver == _3S.ElreVia.Core.Online.GwClient.BlockDriverType.TCP)
+						else if (_nodeResolverInfo.BlockDriver == PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.TCP)
 						{
 							return (int)ImageListIndex.DeviceFilteredTCP;
 						}
-						else if (_nodeResolverInfo.BlockDriver == _3S.ElreVia.Core.Online.GwClient.BlockDriverType.TCPRouted)
+						else if (_nodeResolverInfo.BlockDriver == PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.TCPRouted)
 						{
 							return (int)ImageListIndex.DeviceFilteredTCPRouted;
 						}
@@ -351,11 +351,11 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
 					}
 					else if (((_lTargetID == -1) && (_lTargetType == -1)) || ((_lTargetID == _deviceDescription.Ident.Id) && (_lTargetType == _deviceDescription.Ident.Type)))
 					{
-						if (_nodeResolverInfo.BlockDriver == _3S.ElreVia.Core.Online.GwClient.BlockDriverType.TCP)
+						if (_nodeResolverInfo.BlockDriver == PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.TCP)
 						{
 							return (int)ImageListIndex.DeviceOnlineTCP;
 						}
-						else if (_nodeResolverInfo.BlockDriver == _3S.ElreVia.Core.Online.GwClient.BlockDriverType.TCPRouted)
+						else if (_nodeResolverInfo.BlockDriver == PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.TCPRouted)
 						{
 							return (int)ImageListIndex.DeviceOnlineTCPRouted;
 						}
@@ -376,13 +376,13 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
 							bImageFilter = APEnvironment.CustomDeviceIdentificationFilterOrNull.IsFilterPassed(devIdent, devDevIdent, false, out stReason);
 						}
 
-						if (_nodeResolverInfo.BlockDriver == _3S.ElreVia.Core.Online.GwClient.BlockDriverType.TCP)
+						if (_nodeResolverInfo.BlockDriver == PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.TCP)
 						{
 							if (bImageFilter)
 								return (int)ImageListIndex.DeviceOnlineTCP;
 							return (int)ImageListIndex.DeviceFilteredTCP;
 						}
-						else if (_nodeResolverInfo.BlockDriver == _3S.ElreVia.Core.Online.GwClient.BlockDriverType.TCPRouted)
+						else if (_nodeResolverInfo.BlockDriver == PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.TCPRouted)
 						{
 							if (bImageFilter)
 								return (int)ImageListIndex.DeviceOnlineTCPRouted;

@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using _3S.ElreVia.CodeMeter;
+using PELTELOR.ElreVia.CodeMeter;
 
-namespace _3S.ElreVia.DeviceCommunicationEditor
+namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 {
     /// <summary>
     /// Read-only licence data received from the device; members the device does not report return

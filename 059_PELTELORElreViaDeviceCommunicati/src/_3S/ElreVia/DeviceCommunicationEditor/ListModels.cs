@@ -1,15 +1,15 @@
-namespace _3S.ElreVia.DeviceCommunicationEditor {
+namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
     using System;
     using System.Collections.Generic;
     using System.IO;
     using System.Xml;
-    using _3S.ElreVia;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Commanding;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.Core.Online;
-    using _3S.ElreVia.Controls.Controls;
-    using _3S.ElreVia.Utilities;
+    using PELTELOR.ElreVia;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Commanding;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Online;
+    using PELTELOR.ElreVia.Controls.Controls;
+    using PELTELOR.ElreVia.Utilities;
 
     #region user management model classes
 
@@ -56,7 +56,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor {
         {
             get
             {
-                return _3S.ElreVia.DeviceCommunicationEditor.Strings.RemoveGroupActionDescription;
+                return PELTELOR.ElreVia.DeviceCommunicationEditor.Strings.RemoveGroupActionDescription;
             }
         }
 
@@ -159,7 +159,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor {
         {
             get
             {
-                return _3S.ElreVia.DeviceCommunicationEditor.Strings.EditGroupActionDescription;
+                return PELTELOR.ElreVia.DeviceCommunicationEditor.Strings.EditGroupActionDescription;
             }
         }
 
@@ -296,7 +296,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor {
         {
             get
             {
-                return _3S.ElreVia.DeviceCommunicationEditor.Strings.AddUserActionDescription;
+                return PELTELOR.ElreVia.DeviceCommunicationEditor.Strings.AddUserActionDescription;
             }
         }
 
@@ -390,7 +390,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor {
         {
             get
             {
-                return _3S.ElreVia.DeviceCommunicationEditor.Strings.ImportUsersActionDescription;
+                return PELTELOR.ElreVia.DeviceCommunicationEditor.Strings.ImportUsersActionDescription;
             }
         }
 
@@ -453,7 +453,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor {
                             }
                             catch
                             {
-                                ((IMessageServiceWithKeys)APEnvironment.MessageService).Error(_3S.ElreVia.DeviceCommunicationEditor.Strings.CannotAddUser, "Error_CannotAddUserRedo");
+                                ((IMessageServiceWithKeys)APEnvironment.MessageService).Error(PELTELOR.ElreVia.DeviceCommunicationEditor.Strings.CannotAddUser, "Error_CannotAddUserRedo");
                             }
                         }
                     }
@@ -523,7 +523,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor {
         {
             get
             {
-                return _3S.ElreVia.DeviceCommunicationEditor.Strings.RemoveUserActionDescription;
+                return PELTELOR.ElreVia.DeviceCommunicationEditor.Strings.RemoveUserActionDescription;
             }
         }
 
@@ -607,7 +607,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor {
         {
             get
             {
-                return _3S.ElreVia.DeviceCommunicationEditor.Strings.EditUserActionDescription;
+                return PELTELOR.ElreVia.DeviceCommunicationEditor.Strings.EditUserActionDescription;
             }
         }
 
@@ -688,7 +688,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor {
         {
             get
             {
-                return _3S.ElreVia.DeviceCommunicationEditor.Strings.UploadActionDescription;
+                return PELTELOR.ElreVia.DeviceCommunicationEditor.Strings.UploadActionDescription;
             }
         }
 
@@ -786,7 +786,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor {
         {
             get
             {
-                return _3S.ElreVia.DeviceCommunicationEditor.Strings.LoadFromDiscActionDescription;
+                return PELTELOR.ElreVia.DeviceCommunicationEditor.Strings.LoadFromDiscActionDescription;
             }
         }
 
@@ -883,7 +883,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor {
                 {
                     name = ((IOnlineDevice6)onlineDevice).LoggedOnUsername;
                     if (string.IsNullOrEmpty(name))
-                        name = _3S.ElreVia.DeviceCommunicationEditor.Strings.Anonymous;
+                        name = PELTELOR.ElreVia.DeviceCommunicationEditor.Strings.Anonymous;
                 }
                 else if(onlineDevice is IGenericInterfaceExtensionProvider && ((IGenericInterfaceExtensionProvider)onlineDevice).IsFunctionAvailable("GetLoggedOnUsername"))
                 {
@@ -893,7 +893,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor {
                     doc.AppendChild(doc.CreateElement("Input"));
                     name = ((IGenericInterfaceExtensionProvider)onlineDevice).CallFunction("GetLoggedOnUsername", doc).DocumentElement.InnerText;
                     if (string.IsNullOrEmpty(name))
-                        name = _3S.ElreVia.DeviceCommunicationEditor.Strings.Anonymous;
+                        name = PELTELOR.ElreVia.DeviceCommunicationEditor.Strings.Anonymous;
                 }
             }
             return name;

@@ -1,8 +1,8 @@
-namespace _3S.ElreVia.DeviceCommunicationEditor
+namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 {
 	using System;
 
-	using _3S.ElreVia.Controls.Controls;
+	using PELTELOR.ElreVia.Controls.Controls;
 	
 	internal abstract class NetworkModelHelper
 	{

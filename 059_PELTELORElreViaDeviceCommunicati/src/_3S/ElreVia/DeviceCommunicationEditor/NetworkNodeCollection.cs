@@ -1,13 +1,13 @@
-namespace _3S.ElreVia.DeviceCommunicationEditor
+namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 {
 	using System;
 	using System.Collections;
-	using _3S.ElreVia.Core;
+	using PELTELOR.ElreVia.Core;
 
 	/// <summary>
 	/// NetworkNodeCollection is a collection used to store network nodes.
 	/// </summary>
-	[_3S.ElreVia.Core.Components.TypeGuid("{CBD48939-77B2-46de-95E8-F025DA94A420}")]
+	[PELTELOR.ElreVia.Core.Components.TypeGuid("{CBD48939-77B2-46de-95E8-F025DA94A420}")]
 	[StorageVersion("3.3.0.0")]
 	public class NetworkNodeCollection : System.Collections.CollectionBase
 	{

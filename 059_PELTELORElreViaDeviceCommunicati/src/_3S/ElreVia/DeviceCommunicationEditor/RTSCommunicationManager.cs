@@ -3,19 +3,19 @@ using System.IO;
 using System.Linq;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Device.Security;
-using _3S.ElreVia.Core.Language;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Engine;
-using _3S.ElreVia.Device.Security;
-using _3S.ElreVia.LicenseManagement;
-using _3S.ElreVia.Utilities;
-using ExceptionHelper=_3S.ElreVia.Utilities.ExceptionHelper;
-using _3S.ElreVia.CodeMeter;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Device.Security;
+using PELTELOR.ElreVia.Core.Language;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Engine;
+using PELTELOR.ElreVia.Device.Security;
+using PELTELOR.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.Utilities;
+using ExceptionHelper=PELTELOR.ElreVia.Utilities.ExceptionHelper;
+using PELTELOR.ElreVia.CodeMeter;
 using GuidT = System.Guid;
 
-namespace _3S.ElreVia.DeviceCommunicationEditor
+namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 {
     /// <summary>
     /// Wraps one online device for the licence services of command group 0x1D; answers are expected
@@ -78,7 +78,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
                                     // running total; with 1000 bytes reported, then 2500, it gets
                                     // 1000, then 1500.
                                     case DownloadProgress.Download: info.TaskProgress("Download", (int)(actual - before)); before = actual; break;
-                                    case DownloadProgress.End: info.TaskProgress("Finish", 0); break;
+                                    case DownloadProgress.Finish: info.TaskProgress("Finish", 0); break;
                                 }
 
                                 // Cancel only requests an abort; the loop still waits until the
@@ -325,7 +325,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
                         case UploadProgress.Initialize: cb.TaskProgress("Initialize", 0); break;
                         // As with download, the delta since the previous poll is reported.
                         case UploadProgress.Upload: cb.TaskProgress("Upload", (int)(actual - before)); before = actual; break;
-                        case UploadProgress.End: cb.TaskProgress("Finish", 0); break;
+                        case UploadProgress.Finish: cb.TaskProgress("Finish", 0); break;
                     }
 
                     if (cb.Aborting)
@@ -590,7 +590,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
                                         nExpirationTimeAfterFirstStart = licenseTag.ReadUInt();
                                 }
                                 LicenseItem item = new LicenseItem(pcProductName, pcCompany, pFirmCode, pProductCode,
-                                                                   pFeatureMap, pwState == 1 ? LicenseState.Locked : LicenseState.Unlocked,
+                                                                   pFeatureMap, pwState == 1 ? PELTELOR.ElreVia.CodeMeter.LicenseState.Inactive : PELTELOR.ElreVia.CodeMeter.LicenseState.Active,
                                                                    pcURL, pcDescription, nUsagePeriodStartTimeInSeconds, nUsagePeriodInSeconds,
                                                                    nMaintenancePeriodStartInSeconds, nMaintenancePeriodEndInSeconds, nExpirationTimeActivation, nExpirationTimeAfterFirstStart);
                                 licenselist.Add(item);

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.DeviceCommunicationEditor
+namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 {
     partial class UserManagementPage
     {
@@ -33,13 +33,13 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
             this._tableLayoutPanel = new System.Windows.Forms.TableLayoutPanel();
             this._usersGroupBox = new System.Windows.Forms.GroupBox();
             this._importUsersButton = new System.Windows.Forms.Button();
-            this._usersView = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._usersView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this._deleteUserButton = new System.Windows.Forms.Button();
             this._editUserButton = new System.Windows.Forms.Button();
             this._addUserButton = new System.Windows.Forms.Button();
             this._groupsGroupBox = new System.Windows.Forms.GroupBox();
             this._importGroupsButton = new System.Windows.Forms.Button();
-            this._groupsView = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._groupsView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this._deleteGroupButton = new System.Windows.Forms.Button();
             this._editGroupButton = new System.Windows.Forms.Button();
             this._addGroupButton = new System.Windows.Forms.Button();
@@ -320,14 +320,14 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
         private System.Windows.Forms.Button _editGroupButton;
         private System.Windows.Forms.Button _addGroupButton;
         private System.Windows.Forms.Button _deleteGroupButton;
-        private _3S.ElreVia.Controls.Controls.TreeTableView _groupsView;
+        private PELTELOR.ElreVia.Controls.Controls.TreeTableView _groupsView;
         private System.Windows.Forms.Timer _initTimer;
         private System.Windows.Forms.Button _importGroupsButton;
         private System.Windows.Forms.SaveFileDialog _saveToDiskDialog;
         private System.Windows.Forms.OpenFileDialog _loadFromDiskDialog;
         private System.Windows.Forms.GroupBox _usersGroupBox;
         private System.Windows.Forms.Button _importUsersButton;
-        private _3S.ElreVia.Controls.Controls.TreeTableView _usersView;
+        private PELTELOR.ElreVia.Controls.Controls.TreeTableView _usersView;
         private System.Windows.Forms.Button _deleteUserButton;
         private System.Windows.Forms.Button _editUserButton;
         private System.Windows.Forms.Button _addUserButton;

@@ -5,27 +5,27 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.XPath;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.Common;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Controls.Collections;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Controls.Collections;
 using System.Drawing;
-using _3S.ElreVia.Core.Printing;
-using _3S.ElreVia.Core.Security;
-using _3S.ElreVia.DeviceCommunicationEditor.PasswordPolicy;
+using PELTELOR.ElreVia.Core.Printing;
+using PELTELOR.ElreVia.Core.Security;
+using PELTELOR.ElreVia.DeviceCommunicationEditor.PasswordPolicy;
 
 using System.Diagnostics.CodeAnalysis;
 
 
-namespace _3S.ElreVia.DeviceCommunicationEditor
+namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 {
     [AssociatedOnlineHelpTopic("elrevia.chm::/_fenvavel_edt_device_users_and_groups.htm")]
     [AssociatedOnlineHelpTopic("elrevia.chm::/Users_and_Groups.htm")]
@@ -396,7 +396,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
                             // empty, uneditable configuration.
                             if (_userMgmt.UserList.Count == 0 && _userMgmt.GroupList.Count == 0)
                             {
-                                APEnvironment.Engine.CommandManager.GetCommand(GUID_ADDONLINEUSERCOMMAND).ExecuteBatch("ActivateUserMgmtForDevice", _comEditor.DeviceEditorFrame.Editor.ObjectGuid.ToString());
+                                APEnvironment.Engine.CommandManager.GetCommand(GUID_ADDONLINEUSERCOMMAND).ExecuteBatch(new string[] { "ActivateUserMgmtForDevice", _comEditor.DeviceEditorFrame.Editor.ObjectGuid.ToString() });
                                 uploadAction = new UploadAction(_groupListModel, _userListModel, _rightsMgmtPage, _userMgmt);
                                 uploadAction.Redo();
                                 if (_userMgmt.UserList.Count == 0 && _userMgmt.GroupList.Count == 0)
@@ -565,7 +565,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
         #region User
         private void _addUserButton_Click(object sender, EventArgs e)
         {
-            if ((_userMgmt.UserList.Flags & DeviceUserManagementFlags.CanAdd) != DeviceUserManagementFlags.CanAdd)
+            if ((_userMgmt.UserList.Flags & DeviceUserManagementFlags.Create) != DeviceUserManagementFlags.Create)
             {
                 APEnvironment.MessageService.Error(Strings.AddingUsersNotSupported, "Error_AddingUsersNotSupported");
                 return;
@@ -630,18 +630,18 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
                     (DeviceUserManagementFlags.InternalUser
                    | DeviceUserManagementFlags.AlwaysRequestRightsForUser
                    | DeviceUserManagementFlags.AlwaysRequestRightsForMethod
-                   | DeviceUserManagementFlags.LoginUserCanChangePassword
+                   | DeviceUserManagementFlags.PasswordEditable
                    );
 
                 // When the user may not change the password, the LoginUserCanChangePassword flag
                 // is cleared.
                 if (!bUserCanChangePassword)
-                    flags &= ~DeviceUserManagementFlags.LoginUserCanChangePassword;
+                    flags &= ~DeviceUserManagementFlags.PasswordEditable;
                 // "Must change password" is stored by clearing LogopUserCanChangePassword. The
                 // edit dialog reads it back the same way, as the inverse of that flag, so the two
                 // places must stay in step.
                 if (bUserMustChangePassword)
-                    flags &= ~DeviceUserManagementFlags.LogopUserCanChangePassword;
+                    flags &= ~DeviceUserManagementFlags.PasswordUpToDate;
 
                 if (AreRuntimeAndUserMgmtAtLeastSP16())
                 {
@@ -682,7 +682,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
 
         private void _importUsersButton_Click(object sender, EventArgs e)
         {
-            if ((_userMgmt.UserList.Flags & DeviceUserManagementFlags.CanAdd) != DeviceUserManagementFlags.CanAdd)
+            if ((_userMgmt.UserList.Flags & DeviceUserManagementFlags.Create) != DeviceUserManagementFlags.Create)
             {
                 APEnvironment.MessageService.Error(Strings.AddingUsersNotSupported, "Error_ImportingUsersNotSupported");
                 return;
@@ -735,10 +735,10 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
                     _withinChangeOperation = true;
                     IDeviceUserManagement3 um = (IDeviceUserManagement4)_userMgmt;
                     um.AddOnlineUser(stUserName, pdlg.Password, DeviceUserManagementFlags.InternalUser | DeviceUserManagementFlags.AlwaysRequestRightsForUser
-                                                                | DeviceUserManagementFlags.AlwaysRequestRightsForMethod | DeviceUserManagementFlags.LoginUserCanChangePassword);
+                                                                | DeviceUserManagementFlags.AlwaysRequestRightsForMethod | DeviceUserManagementFlags.PasswordEditable);
 
                     AddUserWithUpdateModel(stUserName, DeviceUserManagementFlags.InternalUser | DeviceUserManagementFlags.AlwaysRequestRightsForUser
-                                                                                   | DeviceUserManagementFlags.AlwaysRequestRightsForMethod | DeviceUserManagementFlags.LoginUserCanChangePassword);
+                                                                                   | DeviceUserManagementFlags.AlwaysRequestRightsForMethod | DeviceUserManagementFlags.PasswordEditable);
                     _withinChangeOperation = false;
                 }
             }
@@ -794,7 +794,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
         {
             if ((searchFlag == DeviceUserManagementFlags.InternalUser) || (searchFlag == DeviceUserManagementFlags.DisallowLoginForUser)
                 || (searchFlag == DeviceUserManagementFlags.AlwaysRequestRightsForUser) || (searchFlag == DeviceUserManagementFlags.AlwaysRequestRightsForMethod)
-                || (searchFlag == DeviceUserManagementFlags.LogopUserCanChangePassword) || (searchFlag == DeviceUserManagementFlags.LoginUserCanChangePassword)
+                || (searchFlag == DeviceUserManagementFlags.PasswordUpToDate) || (searchFlag == DeviceUserManagementFlags.PasswordEditable)
                 || (searchFlag == DeviceUserManagementFlags.AlwaysAllowMethodsForUser) || (searchFlag == DeviceUserManagementFlags.AlwaysDisallowMethodsForUser)
                 || (searchFlag == DeviceUserManagementFlags.AlwaysEncrypt)
                 || (searchFlag == DeviceUserManagementFlags.DisallowRuleAdministrationForUser) || (searchFlag == DeviceUserManagementFlags.DisallowLoginForUser))
@@ -862,10 +862,10 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
 
             string stPassword;
             bool keepPassword;
-            bool bUserCanChangePassword = ContainsDeviceUserManagementFlag(modelNode.User.Flags, DeviceUserManagementFlags.LoginUserCanChangePassword);
+            bool bUserCanChangePassword = ContainsDeviceUserManagementFlag(modelNode.User.Flags, DeviceUserManagementFlags.PasswordEditable);
             // This is the inverse of the encoding used when saving. A missing
             // LogopUserCanChangePassword flag means the user must change the password.
-            bool bUserMustChangePassword = !ContainsDeviceUserManagementFlag(modelNode.User.Flags, DeviceUserManagementFlags.LogopUserCanChangePassword);
+            bool bUserMustChangePassword = !ContainsDeviceUserManagementFlag(modelNode.User.Flags, DeviceUserManagementFlags.PasswordUpToDate);
 
             IRuntimePasswordPolicyService passwordSettingsService = new RuntimePasswordPolicyService();
             var deviceSecurity = _onlineDevice as IOnlineDeviceSecurity;
@@ -901,13 +901,13 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
                 DeviceUserManagementFlags flags = DeviceUserManagementFlags.InternalUser
                    | DeviceUserManagementFlags.AlwaysRequestRightsForUser
                    | DeviceUserManagementFlags.AlwaysRequestRightsForMethod
-                   | DeviceUserManagementFlags.LoginUserCanChangePassword
+                   | DeviceUserManagementFlags.PasswordEditable
                    ;
 
                 if (!bUserCanChangePassword)
-                    flags &= ~DeviceUserManagementFlags.LoginUserCanChangePassword;
+                    flags &= ~DeviceUserManagementFlags.PasswordEditable;
                 if (bUserMustChangePassword)
-                    flags &= ~DeviceUserManagementFlags.LogopUserCanChangePassword; 
+                    flags &= ~DeviceUserManagementFlags.PasswordUpToDate; 
 
                 
                 if (!(AreRuntimeAndUserMgmtAtLeastSP16()))
@@ -953,7 +953,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
                     return;
                 }
             }
-            else if ((modelNode.User.Flags & DeviceUserManagementFlags.CanDelete) != DeviceUserManagementFlags.CanDelete)
+            else if ((modelNode.User.Flags & DeviceUserManagementFlags.Delete) != DeviceUserManagementFlags.Delete)
             {
                 APEnvironment.MessageService.Error(Strings.DeletingUserNotSupported, "Error_DeletingUserNotSupportedButtonClick");
                 return;
@@ -961,7 +961,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
             else if (modelNode.User.Name == _labelOnlineUser.Text)
             {
                 string stMsg = string.Format(Strings.PromptDeletingCurrentOnlineUser, modelNode.User.Name);
-                if (APEnvironment.MessageService.Prompt(stMsg, PromptChoice.OK_Cancel, PromptResult.Cancel, "Prompt_DeletingCurrentOnlineUser") != PromptResult.OK)
+                if (APEnvironment.MessageService.Prompt(stMsg, PromptChoice.OKCancel, PromptResult.Cancel, "Prompt_DeletingCurrentOnlineUser") != PromptResult.OK)
                     return;
             }
 
@@ -1026,7 +1026,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
         #region Group
         private void _addGroupButton_Click(object sender, EventArgs e)
         {
-            if ((_userMgmt.GroupList.Flags & DeviceUserManagementFlags.CanAdd) != DeviceUserManagementFlags.CanAdd)
+            if ((_userMgmt.GroupList.Flags & DeviceUserManagementFlags.Create) != DeviceUserManagementFlags.Create)
             {
                 APEnvironment.MessageService.Error(Strings.AddingGroupsNotSupported, "Error_AddingGroupsNotSupportedButtonClick");
                 return;
@@ -1066,7 +1066,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
 
         private void _importGroupsButton_Click(object sender, EventArgs e)
         {
-            if ((_userMgmt.GroupList.Flags & DeviceUserManagementFlags.CanAdd) != DeviceUserManagementFlags.CanAdd)
+            if ((_userMgmt.GroupList.Flags & DeviceUserManagementFlags.Create) != DeviceUserManagementFlags.Create)
             {
                 APEnvironment.MessageService.Error(Strings.AddingGroupsNotSupported, "Error_ImportingGroupsNotSupportedButtonClick");
                 return;
@@ -1153,7 +1153,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
                 return;
 
             //Check runtime support
-            if ((modelNode.Group.Flags & DeviceUserManagementFlags.CanEdit) != DeviceUserManagementFlags.CanEdit)
+            if ((modelNode.Group.Flags & DeviceUserManagementFlags.Edit) != DeviceUserManagementFlags.Edit)
             {
                 APEnvironment.MessageService.Error(Strings.EditingGroupNotSupported, "Error_EditingGroupNotSupportedButtonCLick");
                 return;
@@ -1198,7 +1198,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
             if (modelNode == null)
                 return;
 
-            if ((modelNode.Group.Flags & DeviceUserManagementFlags.CanDelete) != DeviceUserManagementFlags.CanDelete)
+            if ((modelNode.Group.Flags & DeviceUserManagementFlags.Delete) != DeviceUserManagementFlags.Delete)
             {
                 APEnvironment.MessageService.Error(Strings.DeletingGroupNotSupported, "Error_DeletingGroupNotSupported");
                 return;
@@ -1312,7 +1312,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
                 string stBackupFileName = "";
                 if (pdlg.ShowDialog(this)==DialogResult.OK)
                 {
-                    ((IDeviceUserManagement4)this._userMgmt).ExportUserManagement(pdlg.Password, ref stFilePath, ref stBackupFileName);
+                    ((IDeviceUserManagement4)this._userMgmt).ExportUserManagement(pdlg.Password, out stFilePath, out stBackupFileName);
                 }
                 else
                 {
@@ -1787,7 +1787,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
         {
             if (_bChanged && !_bConnectionEstablished && !e.Cancel)
             {
-                if (APEnvironment.MessageService.Prompt(Strings.WarningProjectClosing, PromptChoice.OK_Cancel, PromptResult.OK, "WarningProjectClosing") != PromptResult.OK)
+                if (APEnvironment.MessageService.Prompt(Strings.WarningProjectClosing, PromptChoice.OKCancel, PromptResult.OK, "WarningProjectClosing") != PromptResult.OK)
                 {
                     e.Cancel = true;
                     return;
@@ -1806,7 +1806,7 @@ namespace _3S.ElreVia.DeviceCommunicationEditor
 
             if (_bChanged && !_bConnectionEstablished && e.Exception == null)
             {
-                if (APEnvironment.MessageService.Prompt(Strings.WarningProjectClosing, PromptChoice.OK_Cancel, PromptResult.OK, "WarningProjectClosing") != PromptResult.OK)
+                if (APEnvironment.MessageService.Prompt(Strings.WarningProjectClosing, PromptChoice.OKCancel, PromptResult.OK, "WarningProjectClosing") != PromptResult.OK)
                 {
                     e.Cancel(new CancelledByUserException());
                     return;
