@@ -3874,7 +3874,7 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
             var parameterSet = collection as IParameterSet4;
             bool alwaysMapping = (null != parameterSet && parameterSet.AlwaysMapping);
 
-            foreach (var subChild in collection)
+            foreach (IDataElement subChild in collection)
             {
                 var param = subChild as IParameter5;
                 var child2 = subChild as IDataElement2;

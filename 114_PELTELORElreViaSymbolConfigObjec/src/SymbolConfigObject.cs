@@ -28,7 +28,7 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
         public static LibManObject.IManagedLibraryManager CreateManagedLibraryMgr() { return s_bag.Value.ManagedLibraryMgrProvider.Create(); }
         public static LibManObject.ILibraryLoader12 LibraryLoader { get { return s_bag.Value.LibraryLoaderProvider.Value; } }
         public static Core.Messages.IMessageStorage MessageStorage { get { return s_bag.Value.MessageStorageProvider.Value; } }
-        public static LanguageModelUtilities.ICrossReferenceService2 CrossReferenceService { get { return s_bag.Value.CrossReferenceServiceProvider.Value; } }
+        public static Core.LanguageModel.ICrossReferenceService2 CrossReferenceService { get { return s_bag.Value.CrossReferenceServiceProvider.Value; } }
         public static IEngine3 Engine { get { return s_bag.Value.EngineProvider.Value; } }
         public static Core.LanguageModel.ILanguageModelManager30 LanguageModelMgr { get { return s_bag.Value.LanguageModelMgrProvider.Value; } }
         public static Core.LanguageModel.ILMServiceProvider LMServiceProvider { get { return s_bag.Value.LMServiceProviderProvider.Value; } }
@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
         public static Core.Messages.IMessageCategory CompilerMessageCategory { get { return s_bag.Value.CompilerMessageCategoryProvider.Value; } }
         public static LanguageModelUtilities.ILanguageModelUtilities LanguageModelUtilities { get { return s_bag.Value.LanguageModelUtilitiesProvider.Value; } }
 
-        public static Core.ComponentModel.IProfileInformation ProfileInformation
+        public static Core.Components.IProfileInformation ProfileInformation
         {
             get
             {
@@ -89,7 +89,7 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<Core.Messages.IMessageStorage> MessageStorageProvider { get; private set; }
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<LanguageModelUtilities.ICrossReferenceService2> CrossReferenceServiceProvider { get; private set; }
+        public ISharedSingleInstanceProvider<Core.LanguageModel.ICrossReferenceService2> CrossReferenceServiceProvider { get; private set; }
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IEngine3> EngineProvider { get; private set; }
         [InjectSingleInstance(Shared = true)]
@@ -104,7 +104,7 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
         public ISharedSingleInstanceProvider<LanguageModelUtilities.ILanguageModelUtilities> LanguageModelUtilitiesProvider { get; private set; }
 
         [InjectActiveProfile]
-        public Core.ComponentModel.IProfileInformation ProfileInformation { get; private set; }
+        public Core.Components.IProfileInformation ProfileInformation { get; private set; }
 
         [InjectSingleInstance]
         public ISingleInstanceProvider<LibManObject.IRequiredPlaceholderLibrary> RequiredPlaceholderLibraryProvider { get; private set; }
@@ -144,7 +144,7 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
             this.SymbolConfigObject = obj;
             this.InputsAreWriteable = obj.SimulationModeInputsAreWriteable;
 
-            var tgtSettings = obj.FindTargetSettings(includeParentSettings: true);
+            var tgtSettings = obj.FindTargetSettings(true);
             if (null == tgtSettings)
             {
                 throw new InvalidOperationException("Target settings not found!");

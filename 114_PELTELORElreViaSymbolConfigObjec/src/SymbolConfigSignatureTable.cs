@@ -175,7 +175,7 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
             if (_updatedSignatures.Add(signatureName))
             {
                 // This is the first time a variable in this signature is updated, create + replace a modified copy.
-                if (CompilerVersions.GE_V35_13_0 && originalSignature is SymbolConfigObject.NewCodeGen.SymbolSetSignatureWrapper wrapper)
+                if (CompilerVersions.GE_V35_13_0 && originalSignature is NewCodeGen.SymbolSetSignatureWrapper wrapper)
                 {
                     modifiedSignature = wrapper.CreateWrapperCloneForLateTypeChange();
                 }
@@ -195,7 +195,7 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
             }
 
             ISymbolConfigVariable variableClone;
-            if (CompilerVersions.GE_V35_13_0 && originalVariable is SymbolConfigObject.NewCodeGen.SymbolSetVariableWrapper variableWrapper)
+            if (CompilerVersions.GE_V35_13_0 && originalVariable is NewCodeGen.SymbolSetVariableWrapper variableWrapper)
             {
                 variableClone = variableWrapper.CreateWrapperCloneWithNewType(((object)variable.Type).ToString());
             }

@@ -540,7 +540,11 @@ namespace PELTELOR.ElreVia.Core.Online {
     /// This has the value 3, the last stage.
     /// </summary>
     [ReleasedEnumMember]
-    Finish
+    Finish,
+    // The names that the symbol configuration object (114) reads.
+    Init = Initialize,
+    Transfer = Download,
+    End = Finish
   }
 
   /// <summary>

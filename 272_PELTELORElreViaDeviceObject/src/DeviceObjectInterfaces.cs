@@ -11,7 +11,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 	}
 
 	[ReleasedInterface]
-	public interface IParameterSet : System.Collections.IEnumerable
+	public interface IParameterSet : IDataElementCollection
 	{
 		IParameter GetParameter(long lParameterId);
 
@@ -25,6 +25,19 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IParameterSet5 : IParameterSet
 	{
+	}
+
+	[ReleasedInterface]
+	public interface IParameterSet4 : IParameterSet
+	{
+		// Whether all parameters of the set are mapped (114 reads it).
+		bool AlwaysMapping { get; }
+	}
+
+	[ReleasedInterface]
+	public interface IParameter5 : IParameter
+	{
+		bool AlwaysMapping { get; }
 	}
 
 	[ReleasedInterface]

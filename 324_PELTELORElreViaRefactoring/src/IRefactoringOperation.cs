@@ -31,6 +31,8 @@ namespace PELTELOR.ElreVia.Refactoring
     [ReleasedInterface]
     public interface IMultiRefactoringOperation : IRefactoringOperation, IReadOnlyList<IRefactoringOperation>
     {
+        // The sub-operations the user chose to carry out (the symbol configuration, 114, applies them).
+        IEnumerable<IRefactoringOperation> SelectedSubOperations { get; }
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 
 namespace PELTELOR.ElreVia.Utilities
 {
@@ -32,6 +33,7 @@ namespace PELTELOR.ElreVia.Utilities
    {
       public LHashSet() { }
       public LHashSet(IEnumerable<T> collection) : base(collection) { }
+      public LHashSet(IEqualityComparer<T> comparer) : base(comparer) { }
    }
 
    /// <summary>
@@ -93,6 +95,14 @@ namespace PELTELOR.ElreVia.Utilities
       {
          foreach (T item in items)
             collection.Add(item);
+      }
+
+      /// <summary>
+      /// The items of both sequences; a null sequence counts as empty.
+      /// </summary>
+      public static IEnumerable<T> ConcatNullable<T>(this IEnumerable<T> first, IEnumerable<T> second)
+      {
+         return (first ?? Enumerable.Empty<T>()).Concat(second ?? Enumerable.Empty<T>());
       }
    }
 }

@@ -158,6 +158,10 @@ namespace NavigatorControl.Tests
       public ISignature GetSignatureById(int nSignatureId) => null;
       public IScope CreateGlobalIScope() => throw new NotSupportedException();
       public ISignature GetSignature(Guid objectGuid) => throw new NotSupportedException();
+      public Guid ApplicationGuid => Guid.Empty;
+      public ISignature GetSignature(string stName) => null;
+      public IScope CreateIScope(int nSignatureId) => throw new NotSupportedException();
+      public string[] InstancePaths(ISignature signature, out IVariable[] variables, out ISignature[] signatures) => throw new NotSupportedException();
    }
 
    public class TestCompiledPOU : ICompiledPOU3

@@ -69,6 +69,10 @@ namespace OnlineExpression.Tests
       public void SetLibraryPreCompileContextFromArchive(PELTELOR.ElreVia.Core.Objects.IArchiveReader reader, string stProjectId) => throw new NotSupportedException();
       public void SetLibraryPreCompileContextFromArchive(PELTELOR.ElreVia.Core.Objects.IArchiveReader2 reader, string stProjectId, PELTELOR.ElreVia.Core.Objects.ISharedDataStorage sharedDataStorage) => throw new NotSupportedException();
       public ICompileContext GetReferenceContextIfAvailable(Guid guidApplication) { return this; }
+      Guid ICompileContext.ApplicationGuid => Guid.Empty;
+      ISignature ICompileContext.GetSignature(string stName) => null;
+      IScope ICompileContext.CreateIScope(int nSignatureId) => throw new NotSupportedException();
+      string[] ICompileContext.InstancePaths(ISignature signature, out IVariable[] variables, out ISignature[] signatures) => throw new NotSupportedException();
       public string GetApplicationNameByGuid(Guid guidApplication) { return null; }
       public void SaveToProject(int nProjectHandle) { }
       public void ClearAll(bool bClearReferenceContexts) { }
@@ -80,12 +84,14 @@ namespace OnlineExpression.Tests
          public LiteralNode(long l) { _l = l; }
          public ICompiledType Type { get { return this; } }
          public TypeClass Class { get { return TypeClass.T_LINT; } }
-         public TypeClass BaseType { get { return TypeClass.T_LINT; } }
+         public ICompiledType BaseType { get { return null; } }
+         public int Size(IScope scope) { return 8; }
+         public long LongValue { get { return _l; } }
+         public bool Bool { get { return _l != 0; } }
          public bool IsInteger { get { return false; } }
          public bool IsLiteral { get { return true; } }
          public void AcceptVisitor(IExprVisitor visitor) { visitor.visit(this); }
          public ILiteralValue Literal(IScope scope) { return this; }
-         public int Size(IScope scope) => throw new NotSupportedException();
          public KindOfLiteral KindOf { get { return KindOfLiteral.SignedLong; } }
          public long SignedLong { get { return _l; } }
          public ulong UnsignedLong { get { return 0; } }

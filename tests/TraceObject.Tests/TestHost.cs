@@ -18,8 +18,8 @@ namespace TraceObject.Tests
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ICrossReferenceService")]
    public class TestCrossReferenceService : ICrossReferenceService2
    {
-      public ISourcePosition CreateSourcePosition(int nProjectHandle, Guid objectGuid, long nLineId, short sColumn, short sLength) => throw new NotSupportedException();
-      public IAccessInfo CreateAccessInfo(ISourcePosition position, AccessFlag flags, Guid applicationGuid, Guid contextGuid) => throw new NotSupportedException();
+      public ISourcePosition CreateSourcePosition(int nProjectHandle, Guid objectGuid, long nLineId, short? sColumn, short sLength) => throw new NotSupportedException();
+      public IAccessInfo2 CreateAccessInfo(ISourcePosition position, AccessFlag flags, Guid applicationGuid, Guid contextGuid) => throw new NotSupportedException();
       public ICrossReferenceNode CreateNode(string stName, IAccessInfo accessInfo, IVariable variable, ISignature signature, CrossRefSearchType searchType, CrossRefOccurence occurence, CrossReferenceMatchType matchType) => throw new NotSupportedException();
       public IEnumerable<IRelatedSignature> GetRelatedSignatures(ISignature signature, SignatureRelationFlags flags) => throw new NotSupportedException();
    }

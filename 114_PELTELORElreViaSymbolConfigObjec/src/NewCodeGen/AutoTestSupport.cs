@@ -10,7 +10,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Online;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.SymbolConfigObject.NewCodeGen

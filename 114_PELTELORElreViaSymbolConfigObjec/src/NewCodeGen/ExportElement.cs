@@ -4,7 +4,6 @@ using System.Diagnostics;
 
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.Help;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.LanguageModel;

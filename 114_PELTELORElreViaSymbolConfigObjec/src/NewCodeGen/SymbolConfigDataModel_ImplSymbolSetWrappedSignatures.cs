@@ -2,15 +2,12 @@ using System;
 using System.Collections.Generic;
 
 using PELTELOR.ElreVia.ApplicationObject;
-using PELTELOR.ElreVia.Objects;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.PlcLogicObject;
-using PELTELOR.ElreVia.CommunicationManager;
-using PELTELOR.ElreVia.ApplicationObject.Commands;
 
 namespace PELTELOR.ElreVia.SymbolConfigObject.NewCodeGen
 {

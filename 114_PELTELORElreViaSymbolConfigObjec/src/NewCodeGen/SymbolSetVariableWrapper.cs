@@ -1,7 +1,6 @@
 using System;
 
 using PELTELOR.ElreVia.ApplicationObject;
-using PELTELOR.ElreVia.Objects;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
@@ -9,8 +8,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.PlcLogicObject;
-using PELTELOR.ElreVia.CommunicationManager;
-using PELTELOR.ElreVia.ApplicationObject.Commands;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Refactoring;
 

@@ -141,6 +141,12 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
         /// </summary>
         [ReleasedEnumMember]
         SeeminglyUnusedIo,
+
+        // The states the symbol configuration object (114) reports.
+        GlobalOrInOut,
+        Mapped,
+        NotMapped,
+        NotUsedOrMappedByUnknown,
     }
 
     /// <summary>
@@ -167,5 +173,9 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
         /// </summary>
         [ReleasedEnumMember]
         TargetSettingSeparateApplication = 0x2,
+
+        // The names the symbol configuration object (114) uses.
+        CompilerVersion = OldCompilerVersion,
+        ChildApplication = TargetSettingSeparateApplication,
     }
 }

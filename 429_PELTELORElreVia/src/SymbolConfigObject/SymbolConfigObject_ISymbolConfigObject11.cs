@@ -41,6 +41,18 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
         /// </summary>
         [ReleasedEnumMember]
         Regex,
+
+        // The names the symbol configuration object (114) and its editor use: Off filters
+        // nothing, Exclusive drops the HMI view attributes, Inclusive keeps only simple
+        // identifiers; the rest name the filters the editor offers.
+        Off = None,
+        Exclusive = All,
+        Inclusive = SimpleIdentifiers,
+        AllOpcUaAttributes = 0x100,
+        NoOpcUaAttributes,
+        CommaSeperatedPrefixList,
+        OnlySimpleIdentifiers,
+        RegularExpression,
     }
 
     /// <summary>
@@ -83,7 +95,16 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
         /// normal comments are attached.
         /// </summary>
         [ReleasedEnumMember]
-        PreferDocuComments
+        PreferDocuComments,
+
+        // The names the symbol configuration object (114) and its editor use: All is both kinds
+        // of comment; the rest name the choices the editor offers.
+        All = Both,
+        InlineCommentsOnly = 0x100,
+        DocumentationOnly,
+        InlineAndDocumentation,
+        InlineCommentsOrDocumentation,
+        DocumentationOrInlineComments
     }
 
     /// <summary>
@@ -189,6 +210,30 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
         /// </summary>
         [ReleasedEnumMember]
         XmlIncludeExecutables = 0x00100000,
+
+        // The names the symbol configuration object (114) uses: the runtime features under their
+        // other names, and the features that have no flag above.
+        OPCUA = SupportOPCUA,
+        SymbolComments = IncludeComments,
+        OPCUAAttributeFlag = IncludeAttributes,
+        VariableAttributes = IncludeAttributes,
+        TypeNodeCommentsAndAttributes = IncludeTypeNodeAttributes,
+        OpcuaMethods = IncludeExecutables,
+        OPCUACallExecGlobalVariables = IncludeExecutables,
+        TargetDecidesOpcUaCallExec = IncludeExecutables,
+        NamespaceDefaultEmpty = UseEmptyNamespaceByDefault,
+        OPCUAAttributeComments = 0x40,
+        VariableComments = OPCUAAttributeComments,
+        OPCUAIncreasedSize = 0x80,
+        EnableDirectIO = 0x100,
+        OPCUAAttributeFilter = 0x200,
+        VariableAttributesFiltered = OPCUAAttributeFilter,
+        SymbolCommentFilter = 0x400,
+        VariableCommentsFiltered = SymbolCommentFilter,
+        TypeNodeCommentsAndAttributesFiltered = 0x800,
+        SimulationModeWritesOutputs = 0x1000,
+        ExportCallables = XmlIncludeExecutables,
+        IncludeSymbolCount = 0x00200000,
     }
 
     /// <summary>

@@ -33,6 +33,15 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
         /// </summary>
         [ReleasedEnumMember]
         Forbidden = 4,
+
+        // The target-setting values the symbol configuration object (114) reads (parsed by name,
+        // ignoring case).
+        Default = None,
+        Supported = Allowed,
+        Unsupported = Forbidden,
+        Force = Forced,
+        On = Enabled,
+        Off = Forbidden,
     }
 
     /// <summary>

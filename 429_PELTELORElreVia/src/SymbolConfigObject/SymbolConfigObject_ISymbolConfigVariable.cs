@@ -57,7 +57,22 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
 		/// Write/execute
 		/// </summary>
 		[ReleasedEnumMember]
-		WriteExecute = Write + Execute
+		WriteExecute = Write + Execute,
+
+		// The names the symbol configuration object (114) uses: the single rights, the
+		// execute right of callable instances, and the value of a variable or signature whose
+		// 'symbol' attribute is not given (it does not constrain).
+		NoAccess = None,
+		ReadOnly = Read,
+		WriteOnly = Write,
+		Invoke = Execute,
+		Trigger = Execute,
+		ConstantRead = Read,
+		KeepVarRead = Read,
+		KeepVarWrite = Write,
+		KeepVarExecute = Execute,
+		Undefined = 0x100,
+		Unspecified = Undefined
 	}
 
 

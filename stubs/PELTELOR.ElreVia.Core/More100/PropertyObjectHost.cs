@@ -51,7 +51,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Identifiers,
       // Read by the trace object (654).
       NSType_Symbol,
-      NSType_Variable
+      NSType_Variable,
+      // Read by the symbol configuration object (114).
+      SearchVars,
+      SearchLibs
    }
 
    /// <summary>Which kind of occurrence a cross reference search looks for.</summary>
@@ -63,7 +66,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Searched by the GVL object (413).
       SameProject = 4,
       // A reference that a plug-in gives for a name outside the code (the trace object, 654).
-      XS_PROGRAMMATIC = 8
+      XS_PROGRAMMATIC = 8,
+      Declaration = Decl
    }
 
    /// <summary>How a searched name is matched.</summary>
@@ -72,7 +76,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       Exact = 1,
       ExactName = Exact,
-      XM_EXACT_MATCH = Exact
+      XM_EXACT_MATCH = Exact,
+      Name = 2
    }
 
    /// <summary>Adds the cross references that the compiler does not see (e.g. names in attributes).</summary>
@@ -304,9 +309,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public partial interface ICrossReferenceService2
    {
-      ISourcePosition CreateSourcePosition(int nProjectHandle, Guid objectGuid, long nLineId, short sColumn, short sLength);
+      ISourcePosition CreateSourcePosition(int nProjectHandle, Guid objectGuid, long nLineId, short? sColumn, short sLength);
 
-      IAccessInfo CreateAccessInfo(ISourcePosition position, AccessFlag flags, Guid applicationGuid, Guid contextGuid);
+      IAccessInfo2 CreateAccessInfo(ISourcePosition position, AccessFlag flags, Guid applicationGuid, Guid contextGuid);
 
       ICrossReferenceNode CreateNode(string stName, IAccessInfo accessInfo, IVariable variable, ISignature signature, CrossRefSearchType searchType, CrossRefOccurence occurence, CrossReferenceMatchType matchType);
    }
@@ -319,7 +324,15 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Attribute = 1,
       Verbatim = 2,
       // A reading access (the trace object, 654).
-      MA_READ = 4
+      MA_READ = 4,
+      // Read by the symbol configuration object (114).
+      Read = 4,
+      Write = 8,
+      ReadWrite = Read | Write,
+      Address = 16,
+      Size = 32,
+      Invoke = 64,
+      All = Read | Write | Address | Size | Invoke
    }
 
    /// <summary>Where and how a cross reference accesses its declaration.</summary>
@@ -395,7 +408,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       None = 0,
       HideFromDiagnosis = 1,
-      AllDialogs = 2
+      AllDialogs = 2,
+      // Read by the symbol configuration object (114).
+      DOT = 4,
+      CAST = 8,
+      THIS = 16,
+      SUPER = 32,
+      AllNew = 64
    }
 
    public partial interface ILanguageModelManager22

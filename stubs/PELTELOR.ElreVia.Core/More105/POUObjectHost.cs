@@ -91,17 +91,11 @@ namespace PELTELOR.ElreVia.ImplementationObject
    {
    }
 
-   /// <summary>Where attributes an implementation adds to its POU apply.</summary>
-   public enum AttributeScope
-   {
-      POU,
-      LocalDeclaration
-   }
-
-   /// <summary>An implementation that adds attributes to the declaration of its POU.</summary>
+   /// <summary>An implementation that adds attributes to the declaration of its POU (the scope is the
+   /// compiler's attribute scope, PELTELOR.ElreVia.Core.LanguageModel.AttributeScope).</summary>
    public interface ICustomAttributeProvider
    {
-      string[] GetAttributes(AttributeScope scope);
+      string[] GetAttributes(PELTELOR.ElreVia.Core.LanguageModel.AttributeScope scope);
    }
 }
 

@@ -14,7 +14,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface IDirectVariable
+   public partial interface IDirectVariable
    {
    }
 }

@@ -28,7 +28,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       TypeClass Class { get; }
 
-      TypeClass BaseType { get; }
+      /// <summary>The type an array, pointer or reference is made of, the base type of an enumeration.</summary>
+      ICompiledType BaseType { get; }
 
       bool IsInteger { get; }
    }
@@ -80,7 +81,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface ILiteralExpression : IExpression { }
+   public partial interface ILiteralExpression : IExpression { }
 
    [ReleasedInterface]
    public interface IVariableExpression : IExpression
@@ -294,13 +295,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Bool,
       [ReleasedEnumMember]
       String,
-      // Read by the GVL object (413).
+      // The names the symbol configuration object (114) reads.
+      Signed = SignedLong,
       Unsigned = UnsignedLong
    }
 
    /// <summary>A constant expression folded by the compiler.</summary>
    [ReleasedInterface]
-   public interface ILiteralValue
+   public partial interface ILiteralValue
    {
       KindOfLiteral KindOf { get; }
 
@@ -312,7 +314,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface IScope { }
+   public partial interface IScope { }
 
    [ReleasedInterface]
    public partial interface ISourcePosition
@@ -353,7 +355,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the GVL object (413).
       FunctionBlock = function_block,
       // The integer type operator the text-list object (653) reads after an assignment.
-      IntOperator = 265
+      IntOperator = 266,
+      // The POU kinds and variable kinds the symbol configuration object (114) reads; DUT is the
+      // kind of a global variable list's signature.
+      DUT = 261, GenericTypeAlias = 262, VAR = 263, VAR_EXTERNAL = 264, VAR_GLOBAL = 265,
+      POU_GLOBAL_VARIABLES = DUT, POU_PROGRAM = Program, Pou_Program = Program, FuncBlock = function_block,
+      POU_FUNCTION_BLOCK = function_block, Pou_FunctionBlock = function_block, POU_FUNCTION = Function, Pou_Function = Function,
+      Method = Methoddecl, POU_METHOD = Methoddecl, POU_ACTION = fbaction
    }
 
    public partial interface IScanner

@@ -45,7 +45,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the GVL object (413).
       AllowNIL,
       StaticMemberOfFb,
-      Retain
+      Retain,
+      // Read by the symbol configuration object (114).
+      Constant, DigitalInput, External, Global, Hidden, Input, IsDynamic, Local, NoCopy, Output, Ref, Static, Temp, FromGlobalVarList,
+      F_CONST = Constant, F_INPUT = Input, F_OUTPUT = Output, F_INOUT = 100, F_VAR = Local, F_GET = 101, F_SET = 102, F_STATIC_PROPERTY = 103
    }
 
    public enum SignatureFlag
@@ -71,7 +74,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       PS_GeneratedPOUIsPrivate = 0x40000,
       // Read by the GVL object (413): the persistent variable list, and the list the online persistent values belong to.
       Custom1 = 0x80000,
-      OnlinePersistentMarker = 0x100000
+      OnlinePersistentMarker = 0x100000,
+      // Read by the symbol configuration object (114).
+      Union = 0x200000, Alias = 0x400000, AnonymousUnion = 0x800000, Constructor = 0x1000000, DutUnion = 0x2000000, F_COMPACT_REF = 0x4000000,
+      InterfaceIsProperty = 0x8000000, NotCrossReferenceable = 0x10000000, Transient = 0x20000000, dxHidden = Hidden
    }
 
    public partial interface IVariable

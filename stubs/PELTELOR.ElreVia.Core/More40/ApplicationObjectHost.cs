@@ -148,7 +148,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       ISourcePosition SourcePosition { get; }
 
       /// <summary>The direct address (AT %...) of the variable; null if it has none.</summary>
-      object Address { get; }
+      IDirectVariable Address { get; }
 
       bool HasAttribute(string stAttribute);
 
@@ -195,13 +195,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface IExpression2 : IExpression { }
 
    [ReleasedInterface]
-   public interface IUserdefType2 : IType
+   public interface IUserdefType2 : IUserdefType
    {
       IExpression NameExpression { get; }
    }
 
    [ReleasedInterface]
-   public interface IArrayDimension
+   public partial interface IArrayDimension
    {
       IExpression LowerBorder { get; }
 

@@ -34,14 +34,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    /// <summary>A pointer type.</summary>
    [PELTELOR.ElreVia.Core.Components.ReleasedInterface]
-   public interface IPointerType : IType
+   public partial interface IPointerType : IType
    {
       IType Base { get; }
    }
 
    /// <summary>A user-defined type.</summary>
    [PELTELOR.ElreVia.Core.Components.ReleasedInterface]
-   public interface IUserdefType : IType
+   public partial interface IUserdefType : IType
    {
    }
 }

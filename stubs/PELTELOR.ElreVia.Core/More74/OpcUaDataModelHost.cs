@@ -5,7 +5,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    [ReleasedInterface]
-   public interface IScope5 : IScope
+   public partial interface IScope5 : IScope
    {
    }
 

@@ -6,12 +6,12 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    [ReleasedInterface]
-   public interface ICompileContext17 : ICompileContext14
+   public partial interface ICompileContext17 : ICompileContext16
    {
    }
 
    [ReleasedInterface]
-   public interface IVariable4 : IVariable
+   public partial interface IVariable4 : IVariable3
    {
    }
 }

@@ -8,19 +8,6 @@ using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-   /// <summary>An attribute name ({attribute '...'}) that a plug-in makes known to the language model.</summary>
-   [ReleasedInterface]
-   public interface IAttribute
-   {
-      string Name { get; }
-   }
-
-   /// <summary>A plug-in that makes attribute names known to the language model.</summary>
-   [ReleasedInterface]
-   public interface IAttributeProvider
-   {
-      IEnumerable<IAttribute> ProvidedAttributes { get; }
-   }
 }
 
 namespace PELTELOR.ElreVia.Controls.Controls

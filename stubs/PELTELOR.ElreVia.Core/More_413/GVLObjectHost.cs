@@ -77,16 +77,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public partial interface IVariable
    {
       string[] Attributes { get; }
-
-      IDataLocation DataLocation { get; }
-
-      ICompiledType CompiledType { get; }
-
-      IType OriginalType { get; }
    }
 
-   [ReleasedInterface]
-   public interface IVariable2 : IVariable
+   public partial interface IVariable2
    {
       void AddAttribute(string stName, string stValue);
    }
@@ -98,17 +91,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
          /// <summary>Whether the variable has the flag (the name another version gives HasFlag).</summary>
          public bool GetFlag(VarFlag flag) => variable.HasFlag(flag);
       }
-   }
-
-   public partial interface ICompiledType
-   {
-      int Size(IScope scope);
-   }
-
-   [ReleasedInterface]
-   public interface IReferenceType : IType
-   {
-      IType Base { get; }
    }
 
    public partial interface IScanner
@@ -155,6 +137,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       ILMCompiledApplicationQuery QueryCompiledApplicationSet(Guid applicationGuid);
 
       ILMCompiledApplicationSet GetCompiledApplicationSet(Guid applicationGuid);
+
+      bool IsUpToDate(Guid guidApplication);
    }
 
    [ReleasedInterface]
@@ -174,6 +158,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface ILMLanguageModelProviderService
    {
       void RemoveLanguageModelOfObject(int nProjectHandle, Guid guidObject);
+
+      bool DelayedLoaderWorking { get; }
    }
 
    public partial interface ICompilerVersionManager7

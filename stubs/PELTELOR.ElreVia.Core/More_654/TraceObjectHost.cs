@@ -92,15 +92,6 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
    {
       IAccessInfo AccessInfo { get; }
    }
-
-   public static class TraceLanguageModelUtilities
-   {
-      /// <summary>A source position without a column (null) starts at column 0.</summary>
-      public static ISourcePosition CreateSourcePosition(this ICrossReferenceService2 service, int nProjectHandle, Guid objectGuid, long nLineId, short? sColumn, short sLength)
-      {
-         return service.CreateSourcePosition(nProjectHandle, objectGuid, nLineId, sColumn ?? 0, sLength);
-      }
-   }
 }
 
 namespace PELTELOR.ElreVia.Core.LanguageModel

@@ -41,7 +41,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public interface IVarRef { }
 
-   public interface IDataLocation { }
+   public partial interface IDataLocation { }
 
    public interface IUniqueAddressRef { }
 
@@ -55,7 +55,19 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       DateTimeTyp = T_DATETIME, Pointer = T_POINTER, Reference = T_REFERENCE, Subrange = T_SUBRANGE, Array = T_ARRAY, clsARRAY = T_ARRAY,
       UserDefined = Userdef,
       // Read by the trace object (654).
-      Bool = T_BOOL, ItfTime = CharTyp + 1, Invalid = -1 }
+      Bool = T_BOOL, ItfTime = CharTyp + 1, Invalid = -1,
+      // The names the symbol configuration object (114) reads: the IEC names, their older C-style
+      // and upper-case spellings, and the type classes that have no T_ name.
+      Bit = T_BIT, Byte = T_BYTE, Word = T_WORD, DWord = T_DWORD, LWord = T_LWORD, SInt = SINT, Int = INT, DInt = DINT, LInt = LINT,
+      USInt = T_USINT, UInt = T_UINT, UDInt = T_UDINT, ULInt = T_ULINT, Real = T_REAL, LReal = T_LREAL,
+      Time = TIME, LTime = LTIME, Date = T_DATE, DateAndTime = DT, TimeOfDay = TOD, Enum = T_ENUM,
+      Char = Byte, SByte = SInt, USByte = USInt, Short = Int, UShort = UInt, Long = DInt, ULong = UDInt, LongLong = LInt, ULongLong = ULInt, Float = Real, Double = LReal,
+      BOOL = Bool, BIT = Bit, BYTE = Byte, WORD = Word, DWORD = DWord, LWORD = LWord, USINT = USInt, UINT = UInt, UDINT = UDInt, ULINT = ULInt, REAL = Real, LREAL = LReal,
+      STRING = String, WSTRING = WString, DATE = Date, DATEANDTIME = DateAndTime, TIMEOFDAY = TimeOfDay, ENUM = Enum, POINTER = Pointer, REF = Reference,
+      SUBRANGE = Subrange, ARRAY = Array, STRUCT = Userdef,
+      WChar = 60, Dummy, Execution, Label, Alias, LDate, LTimeOfDay, LDateAndTime, Graphic, Generic, Deref, Bitset, Nil, StringOfChar, ParamsList,
+      NamespaceRef, Any, LazyPointer, Bitconst, XInt, UXInt, XWord, Interface, Property,
+      LTOD = LTimeOfDay }
 }
 
 namespace PELTELOR.ElreVia.Core.Device

@@ -1,7 +1,7 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.TargetSettings;
 
-namespace _3S.ElreVia.SymbolConfigObject {
+namespace PELTELOR.ElreVia.SymbolConfigObject {
   /// <summary>
   /// Target-setting handles for the symbol configuration and the device's memory layout. Each
   /// getter looks its setting up by path on every access and keeps no cached copy.

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 
-namespace _3S.ElreVia.SymbolConfigObject {
+namespace PELTELOR.ElreVia.SymbolConfigObject {
   partial class SymbolConfigObjectWizard {
     private IContainer components;
     private TextBox _displayNameTextBox;

@@ -1,13 +1,13 @@
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.DeviceObject;
 using System;
 using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 
-namespace _3S.ElreVia.SymbolConfigObject {
+namespace PELTELOR.ElreVia.SymbolConfigObject {
   [AssociatedOnlineHelpTopic("elrevia.chm::/_fenvavel_obj_symbolconfiguration.htm")]
   [AssociatedOnlineHelpTopic("core.symbolconfigobject.symbolconfiguration.chm::/core_symbolconfigobject_symbolconfiguration_home.htm")]
   public sealed partial class SymbolConfigObjectWizard : UserControl, ISymbolConfigWizardProperties, IWizardPageHasDefaultSize {

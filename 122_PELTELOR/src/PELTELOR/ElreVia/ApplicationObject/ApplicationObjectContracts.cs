@@ -23,7 +23,14 @@ namespace PELTELOR.ElreVia.ApplicationObject
 	[ReleasedInterface]
 	public interface IApplicationObject5 : IApplicationObject4 { }
 	[ReleasedInterface]
-	public interface IApplicationObject6 : IApplicationObject5 { }
+	public interface IApplicationObject6 : IApplicationObject5
+	{
+		// The memory sizes the application sets instead of its target's (read by the symbol configuration, 114).
+		bool OverrideTargetMemorySizes { get; }
+		int TargetInputSize { get; }
+		int TargetOutputSize { get; }
+		int TargetMemorySize { get; }
+	}
 	[ReleasedInterface]
 	public interface IApplicationObject7 : IApplicationObject6 { }
 	[ReleasedInterface]
@@ -35,26 +42,34 @@ namespace PELTELOR.ElreVia.ApplicationObject
 	[ReleasedInterface]
 	public interface IMemorySettings
 	{
-		PELTELOR.ElreVia.Core.Online.IArea CreateArea(DataSegmentFlags flags, KindOfArea kind, int nSize, int nStartAddress, int nAlignment);
+		// The memory areas a memory settings provider adds for the application.
+		PELTELOR.ElreVia.Core.Online.IArea CreateArea(DataSegmentFlags flags, KindOfArea kind, uint uiAlign, uint uiAreaNumber, uint uiMemoryNumber);
 		void AddArea(PELTELOR.ElreVia.Core.Online.IArea area);
 	}
 	[ReleasedInterface]
 	public interface IMemorySettings2 : IMemorySettings
 	{
-		/// <summary>An area whose remote requests carry at most nMaxRequestSize bytes.</summary>
-		PELTELOR.ElreVia.Core.Online.IArea CreateArea(DataSegmentFlags flags, KindOfArea kind, int nSize, int nStartAddress, int nAlignment, int nMaxRequestSize);
+		// An area limited to the size one request of the device may take.
+		PELTELOR.ElreVia.Core.Online.IArea CreateArea(DataSegmentFlags flags, KindOfArea kind, uint uiAlign, uint uiAreaNumber, uint uiMemoryNumber, int nMaxAreaSize);
 	}
+	/// <summary>What a data segment of a memory area holds.</summary>
 	[System.Flags]
 	public enum DataSegmentFlags
 	{
 		None = 0,
-		ReadWrite = 0x1,
-		RetainedData = 0x2
+		Initialized = 0x1,
+		ReadWrite = 0x2,
+		RetainedData = 0x4
 	}
+	/// <summary>The kind of a memory area.</summary>
 	public enum KindOfArea
 	{
+		VarDefault,
 		Memory
 	}
+	/// <summary>An application below a device application (its own application on the device).</summary>
+	[ReleasedInterface]
+	public interface IDeviceApplication : IApplicationObject { }
 	[ReleasedInterface]
 	public interface IMemorySettingsProvider
 	{

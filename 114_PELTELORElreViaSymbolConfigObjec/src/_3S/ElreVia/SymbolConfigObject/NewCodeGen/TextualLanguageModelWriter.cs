@@ -8,12 +8,12 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.SymbolConfigObject.NewCodeGen
+namespace PELTELOR.ElreVia.SymbolConfigObject.NewCodeGen
 {
     /// <summary>
     /// Writes the symbol configuration as an XML language model. The model holds call-parameter
@@ -1406,9 +1406,9 @@ namespace _3S.ElreVia.SymbolConfigObject.NewCodeGen
                     }
                 }
                 // Hidden children force the namespace flags from compiler 3.5.15, even when flag
-                // export is otherwise off. LTNF_NO_FLAG is never written.
+                // export is otherwise off. A node without flags gets no flags entry.
                 bool fHasHiddenChildren=node.ParentNode.HasHiddenChildren && CompilerVersions.GE_V35_15_0;
-                if ((Writer.ExportNamespaceNodeFlags || forceNodeFlags || fHasHiddenChildren) && node.NamespaceNodeFlagsValue!=Core.Objects.NamespaceNodeFlags.LTNF_NO_FLAG)
+                if ((Writer.ExportNamespaceNodeFlags || forceNodeFlags || fHasHiddenChildren) && node.NamespaceNodeFlagsValue!=NamespaceNodeFlags.None)
                 {
                     Writer.WriteArrayAssignment(father, implSuf, implIdx, "_eNamespaceNodeFlags", NamespaceFlagFormatter.GetIecRepresentation(node.NamespaceNodeFlagsValue));
                 }
@@ -2009,7 +2009,7 @@ namespace _3S.ElreVia.SymbolConfigObject.NewCodeGen
                 WriteUserDefTypeSignature(exportSignature, pouType);
             }
 
-            private static string GetPouType(_3S.ElreVia.Core.LanguageModel.ISignature signature)
+            private static string GetPouType(PELTELOR.ElreVia.Core.LanguageModel.ISignature signature)
             {
                 string pouType;
                 if (signature.POUType == Operator.Function)
