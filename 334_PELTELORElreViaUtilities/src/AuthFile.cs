@@ -145,8 +145,13 @@ namespace PELTELOR.ElreVia.Utilities
 
       public static string[] ReadAllLines(string stPath)
       {
+         return ReadAllLines(stPath, System.Text.Encoding.UTF8);
+      }
+
+      public static string[] ReadAllLines(string stPath, System.Text.Encoding encoding)
+      {
          var lines = new System.Collections.Generic.List<string>();
-         using (StreamReader reader = new StreamReader(OpenRead(stPath)))
+         using (StreamReader reader = new StreamReader(OpenRead(stPath), encoding))
             for (string stLine = reader.ReadLine(); stLine != null; stLine = reader.ReadLine())
                lines.Add(stLine);
          return lines.ToArray();

@@ -19,13 +19,17 @@ namespace PELTELOR.ElreVia.PackageManagement
         /// <summary>
         /// Defaults to true when nothing is stored or the stored value is not a bool.
         /// </summary>
-        internal static bool AutoUpdateSearch
+        public static bool AutoUpdateSearch
         {
             get
             {
                 if (OptionKeyAutoUpdate.HasValue(AUTO_UPDATE_SEARCH, typeof(bool)))
                     return (bool)OptionKeyAutoUpdate[AUTO_UPDATE_SEARCH];
                 return true;
+            }
+            set
+            {
+                OptionKeyAutoUpdate[AUTO_UPDATE_SEARCH] = value;
             }
         }
 

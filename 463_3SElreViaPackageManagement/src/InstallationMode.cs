@@ -23,6 +23,26 @@ namespace _3S.ElreVia.PackageManagement
 		/// <summary>
 		/// Installation of deferred packages while the program loads.
 		/// </summary>
-		InstallationDuringLoad
+		InstallationDuringLoad,
+
+		/// <summary>
+		/// The package manager opened on its own.
+		/// </summary>
+		None,
+
+		/// <summary>
+		/// A context created for a package that is newly installed.
+		/// </summary>
+		NewInstallation,
+
+		/// <summary>
+		/// The package manager opened from another dialog.
+		/// </summary>
+		Passive,
+
+		/// <summary>
+		/// The package manager opened by its command.
+		/// </summary>
+		AdminMode
 	}
 }

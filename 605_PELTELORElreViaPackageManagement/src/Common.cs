@@ -354,26 +354,26 @@ namespace PELTELOR.ElreVia.PackageManagementUI
         /// </summary>
         internal static string VerificationState(SignatureVerificationStates signatureVerification)
         {
-            // NoSignature is tested by equality before the flag tests. Without a signing or
+            // Unsigned is tested by equality before the flag tests. Without a signing or
             // countersign flag the result is an unknown error. Without Verified the result is
             // unverified, whatever the certificate flags say.
-            if (signatureVerification == SignatureVerificationStates.NoSignature)
+            if (signatureVerification == SignatureVerificationStates.Unsigned)
                 return Properties.Resources.Sign_NoSignFound;
             string stText;
 
-            if ((signatureVerification & SignatureVerificationStates.SigningOrCounterSign) != 0)
+            if ((signatureVerification & SignatureVerificationStates.Signed) != 0)
             {
                 if ((signatureVerification & SignatureVerificationStates.Verified) != 0)
                 {
                     // A self-signed certificate adds a second line, trusted or untrusted depending
-                    // on CertificateIsUntrusted.
-                    if ((signatureVerification & SignatureVerificationStates.CertificateIsSelfSigned) == 0)
+                    // on Untrusted.
+                    if ((signatureVerification & SignatureVerificationStates.SelfSigned) == 0)
                     {
                         stText = Properties.Resources.Sign_VerifiedSign;
                     }
                     else
                     {
-                        if ((signatureVerification & SignatureVerificationStates.CertificateIsUntrusted) == 0)
+                        if ((signatureVerification & SignatureVerificationStates.Untrusted) == 0)
                         {
                             stText = Properties.Resources.Sign_VerifiedSign + Environment.NewLine + Properties.Resources.Sign_TrustedSelfSignedCert;
                         }

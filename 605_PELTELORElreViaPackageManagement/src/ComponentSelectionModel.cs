@@ -190,8 +190,8 @@ namespace PELTELOR.ElreVia.PackageManagementUI
 		/// <summary>
 		/// The icons are created once per type and shared by all nodes.
 		/// </summary>
-		private static Image IMAGE_CHECKED = Image.FromHicon(Resources.Ico_Checked.Handle);
-		private static Image IMAGE_UNCHECKED = Image.FromHicon(Resources.Ico_Unchecked.Handle);
+		private static Image IMAGE_CHECKED = Bitmap.FromHicon(Resources.Ico_Checked.Handle);
+		private static Image IMAGE_UNCHECKED = Bitmap.FromHicon(Resources.Ico_Unchecked.Handle);
 
 		private ComponentNode[] _childNodes;
 		private IComponent _component;

@@ -67,7 +67,7 @@ namespace PELTELOR.ElreVia.PackageManagementUI
             throw new ArgumentOutOfRangeException("nIndex1");
         }
 
-        private static Image IMAGE_ERROR = Image.FromHicon(Resources.Ico_Error.Handle);
+        private static Image IMAGE_ERROR = Bitmap.FromHicon(Resources.Ico_Error.Handle);
 
         private string _stText;
     }

@@ -138,7 +138,7 @@ namespace PELTELOR.ElreVia.PackageManagementUI
                     string fileName = INSTALLER_GUI_FILE;
                     //try getting installer location from pm
                     if (APEnvironment.InstallerServiceOrNull is ELREVIA.InstallerIntegration.IInstallerService4 iIS4)
-                        fileName = iIS4.GetInstallerLocation(ELREVIA.InstallerIntegration.KindOfExecutable.APInstallerGui);
+                        fileName = iIS4.GetInstallerLocation(ELREVIA.InstallerIntegration.KindOfExecutable.GUI);
 
                     // The additional root folder, when set, takes precedence over the root folder.
                     string location = !string.IsNullOrEmpty(ComponentManager.Singleton.AdditionalRootFolder) ? ComponentManager.Singleton.AdditionalRootFolder : ComponentManager.Singleton.RootFolder;

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.PackageManagement;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.PInvoke;
@@ -280,7 +281,7 @@ namespace PELTELOR.ElreVia.PackageManagementUI
             ITreeTableNode treeTableNode = _listView.GetModelNode(itemNode);
 
             bool result = (treeTableNode is PackageNode packageNode &&
-                    packageNode.UpdateType != PackageUpdateType.None);
+                    packageNode.UpdateType != UpdateType.None);
 
             return result;
         }

@@ -146,7 +146,7 @@ namespace PELTELOR.ElreVia.PackageManagementUI
             if (!string.IsNullOrEmpty(refFile) && Path.GetExtension(refFile).ToLowerInvariant() == ".package")
               packageSignatures.Add(referencedContext.Package.Id, GetPackageSignature(referencedContext, refFile));
             else
-              packageSignatures.Add(referencedContext.Package.Id, new PackageSignature() { State = SignatureVerificationStates.NotSigned, Id = referencedContext.Package.Id, Version = referencedContext.Package.Version, Name = referencedContext.Package.Name.LocalizedString });
+              packageSignatures.Add(referencedContext.Package.Id, new PackageSignature() { State = SignatureVerificationStates.Unsigned, Id = referencedContext.Package.Id, Version = referencedContext.Package.Version, Name = referencedContext.Package.Name.LocalizedString });
           }
         }
       }
@@ -176,7 +176,7 @@ namespace PELTELOR.ElreVia.PackageManagementUI
           X509Certificate2 timestampingCertificate;
           result.State = APEnvironment.PackageEngine.VerifyPackageFile(path, out signCert, out timestamp, out timestampingCertificate);
 
-          if (result.State != SignatureVerificationStates.NotSigned)
+          if (result.State != SignatureVerificationStates.Unsigned)
           {
             X509Certificate2Collection certChain = new X509Certificate2Collection();
             if (signCert != null)
@@ -197,7 +197,7 @@ namespace PELTELOR.ElreVia.PackageManagementUI
       catch (Exception e)
       {
         // A failed verification is reported as NotSigned, and the exception is kept for display.
-        result.State = SignatureVerificationStates.NotSigned;
+        result.State = SignatureVerificationStates.Unsigned;
         result.Exception = e;
 
         return result;
@@ -243,7 +243,7 @@ namespace PELTELOR.ElreVia.PackageManagementUI
       {
         // A signature that is present but not valid is always returned, whatever was accepted
         // before.
-        if ((ps.State & SignatureVerificationStates.HasSignature) != 0 && (ps.State & SignatureVerificationStates.SignatureValid) == 0)
+        if ((ps.State & SignatureVerificationStates.Signed) != 0 && (ps.State & SignatureVerificationStates.Verified) == 0)
           result.Add(ps);
         else
         {

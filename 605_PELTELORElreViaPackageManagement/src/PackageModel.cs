@@ -341,7 +341,7 @@ namespace PELTELOR.ElreVia.PackageManagementUI
                             _infoText = string.Format(Properties.Resources.FreeUpdateAvailable, newestPackage2.UpdateInfo.Version);
                             break;
 
-                        case UpdateType.Standard:
+                        case UpdateType.Commercial:
                             _infoText = string.Format(Properties.Resources.UpdateAvailable, newestPackage2.UpdateInfo.Version);
                             break;
 

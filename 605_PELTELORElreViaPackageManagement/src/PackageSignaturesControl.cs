@@ -29,12 +29,12 @@ namespace PELTELOR.ElreVia.PackageManagementUI
       this._packageSignatures = packageSignatures;
 
       // check before filling list, the state of the packageSignatures might change in course of preparing text/icon for display
-      this._containsUnsignedOrSelfSigned = packageSignatures.Any(ps => ps.State == SignatureVerificationStates.None ||
-        ((ps.State & SignatureVerificationStates.Success) == SignatureVerificationStates.Success && (ps.State & SignatureVerificationStates.SelfSigned) == SignatureVerificationStates.SelfSigned));
+      this._containsUnsignedOrSelfSigned = packageSignatures.Any(ps => ps.State == SignatureVerificationStates.Unsigned ||
+        ((ps.State & SignatureVerificationStates.Signed) == SignatureVerificationStates.Signed && (ps.State & SignatureVerificationStates.SelfSigned) == SignatureVerificationStates.SelfSigned));
       // A blocker is any signature with an exception, or one that succeeded without being
       // verified. A blocker keeps the list invalid whatever the checkbox says.
       this._containsBlocker = packageSignatures.Any(ps => ps.Exception != null ||
-        ((ps.State & SignatureVerificationStates.Success) == SignatureVerificationStates.Success && (ps.State & SignatureVerificationStates.Verified) != SignatureVerificationStates.Verified));
+        ((ps.State & SignatureVerificationStates.Signed) == SignatureVerificationStates.Signed && (ps.State & SignatureVerificationStates.Verified) != SignatureVerificationStates.Verified));
       // Runs only after both flags are set, since it derives ContainsInvalidPackages and the
       // checkbox visibility from them.
       this.UpdateState();
@@ -45,13 +45,13 @@ namespace PELTELOR.ElreVia.PackageManagementUI
         string[] text;
         int imgIndex;
         bool isError = false;
-        if (packSign.State == SignatureVerificationStates.None)
+        if (packSign.State == SignatureVerificationStates.Unsigned)
         {
           text = new string[] { packSign.Name, Resources.SignSource_Unsigned };
           imgIndex = this.GetImageIndex(SignState.Warn);
           packSign.StateDescription = Resources.Sign_NoSignFound;
         }
-        else if ((packSign.State & SignatureVerificationStates.Success) == SignatureVerificationStates.Success)
+        else if ((packSign.State & SignatureVerificationStates.Signed) == SignatureVerificationStates.Signed)
         {
           if ((packSign.State & SignatureVerificationStates.Verified) == SignatureVerificationStates.Verified)
           {
@@ -65,7 +65,7 @@ namespace PELTELOR.ElreVia.PackageManagementUI
             {
               // A trusted self-signed certificate gets the good icon; an untrusted one gets the
               // warning icon and needs consent.
-              if ((packSign.State & SignatureVerificationStates.UntrustedSelfSigned) != SignatureVerificationStates.UntrustedSelfSigned)
+              if ((packSign.State & SignatureVerificationStates.Untrusted) != SignatureVerificationStates.Untrusted)
               {
                 StringBuilder sb = new StringBuilder();
                 sb.AppendLine(Resources.Sign_VerifiedSign);

@@ -176,8 +176,8 @@ namespace PELTELOR.ElreVia.PackageManagementUI
 			throw new ArgumentOutOfRangeException("nIndex1");
 		}		
 
-		private static Image IMAGE_CHECKED = Image.FromHicon(Resources.Ico_Checked.Handle);
-		private static Image IMAGE_UNCHECKED = Image.FromHicon(Resources.Ico_Unchecked.Handle);
+		private static Image IMAGE_CHECKED = Bitmap.FromHicon(Resources.Ico_Checked.Handle);
+		private static Image IMAGE_UNCHECKED = Bitmap.FromHicon(Resources.Ico_Unchecked.Handle);
 
 		private string _stProfile;
 		private TargetProfileListModel _model;

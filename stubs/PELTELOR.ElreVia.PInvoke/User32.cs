@@ -17,6 +17,13 @@ namespace PELTELOR.ElreVia.PInvoke
 
     public static partial class User32
     {
+        /// <summary>Yields the thread until a message may be waiting; Mono's message queue is not reachable, so it waits a moment.</summary>
+        public static bool WaitMessage()
+        {
+            System.Threading.Thread.Sleep(10);
+            return true;
+        }
+
         /// <summary>The window of the control that has the keyboard focus, or zero.</summary>
         public static IntPtr GetFocus()
         {

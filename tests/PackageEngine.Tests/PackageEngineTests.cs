@@ -8,7 +8,7 @@ using Xunit;
 
 namespace PackageEngine.Tests
 {
-   public class PackageEngineTests
+   public partial class PackageEngineTests
    {
       private static readonly Guid PackageGuid = new Guid("{5E0C2B7A-3D41-4F7B-9A61-0C8E2D4B1F37}");
 
@@ -17,7 +17,7 @@ namespace PackageEngine.Tests
       public PackageEngineTests()
       {
          // The host loads the plug-in assembly; its package database and packages live in a folder of the test.
-         foreach (string stPlugIn in new[] { "PELTELOR.ElreVia.PackageManagement.Engine", "PELTELOR.ElreVia.XmlArchive", "LibManObject" })
+         foreach (string stPlugIn in new[] { "PELTELOR.ElreVia.PackageManagement.Engine", "PELTELOR.ElreVia.PackageManagementUI", "PELTELOR.ElreVia.XmlArchive", "LibManObject" })
             System.Reflection.Assembly.Load(stPlugIn);
          ComponentManager.SetRootFolder(_stRoot);
          Directory.CreateDirectory(_stRoot);

@@ -47,7 +47,7 @@ namespace PELTELOR.ElreVia.Controls.Common
    {
       private static readonly Dictionary<Guid, Tuple<string, int>> s_states = new Dictionary<Guid, Tuple<string, int>>();
 
-      public static void RestoreState(FileDialog dialog, Guid guid)
+      public static void RestoreState(this FileDialog dialog, Guid guid)
       {
          Tuple<string, int> state;
          if (s_states.TryGetValue(guid, out state))
@@ -57,7 +57,7 @@ namespace PELTELOR.ElreVia.Controls.Common
          }
       }
 
-      public static void StoreState(FileDialog dialog, Guid guid)
+      public static void StoreState(this FileDialog dialog, Guid guid)
       {
          s_states[guid] = Tuple.Create(Path.GetDirectoryName(dialog.FileName), dialog.FilterIndex);
       }

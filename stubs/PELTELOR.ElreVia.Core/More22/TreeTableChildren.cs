@@ -39,7 +39,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
         Data,
         TextArea,
         TextContentBounds,
-        Value
+        Value,
+        Text,
+        TextOnly
     }
 
     /// <summary>Tells which view node is dragged.</summary>

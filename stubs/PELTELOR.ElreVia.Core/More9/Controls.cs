@@ -58,6 +58,7 @@ namespace PELTELOR.ElreVia.ControlsContrib.Controls
         public enum Status { Default, Enabled, Disabled, Hidden }
 
         private readonly Panel _pagePanel = new Panel { Dock = DockStyle.Fill };
+        private readonly Label _title = new Label { Dock = DockStyle.Top, AutoSize = false, Height = 24 };
         private readonly FlowLayoutPanel _buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, AutoSize = true };
         internal readonly Button BackButton = new Button { Text = "< Back" };
         internal readonly Button NextButton = new Button { Text = "Next >" };
@@ -70,8 +71,12 @@ namespace PELTELOR.ElreVia.ControlsContrib.Controls
             WizardPages = new WizardPageCollection(this);
             _buttons.Controls.AddRange(new Control[] { CancelButton, FinishButton, NextButton, BackButton });
             Controls.Add(_pagePanel);
+            Controls.Add(_title);
             Controls.Add(_buttons);
         }
+
+        /// <summary>The title above the pages.</summary>
+        public string Title { get { return _title.Text; } set { _title.Text = value; } }
 
         public WizardPageCollection WizardPages { get; private set; }
 
@@ -128,7 +133,12 @@ namespace PELTELOR.ElreVia.ControlsContrib.Forms
     /// <summary>A dialog holding a wizard control; derived dialogs lead through the pages.</summary>
     public class WizardDialog : Form
     {
+        /// <summary>Where the wizard's title stands.</summary>
+        public enum TitleModes { Left }
+
         protected WizardControl wizardControl;
+
+        public TitleModes TitleMode { get; set; }
 
         public WizardDialog()
         {
@@ -137,7 +147,7 @@ namespace PELTELOR.ElreVia.ControlsContrib.Forms
             wizardControl.BackButton.Click += (s, e) => Step(OnBackClick, -1);
             wizardControl.NextButton.Click += (s, e) => Step(OnNextClick, +1);
             wizardControl.FinishButton.Click += (s, e) => OnFinishClick(s, e);
-            wizardControl.CancelButton.Click += (s, e) => { DialogResult = DialogResult.Cancel; Close(); };
+            wizardControl.CancelButton.Click += (s, e) => OnCancelClick(s, e);
             wizardControl.PageEntered += (s, e) => OnWizardPageEnter(wizardControl.WizardPages[wizardControl.SelectedIndex], wizardControl);
         }
 
@@ -157,6 +167,12 @@ namespace PELTELOR.ElreVia.ControlsContrib.Forms
         protected virtual void OnFinishClick(object sender, EventArgs e)
         {
             DialogResult = DialogResult.OK;
+            Close();
+        }
+
+        protected virtual void OnCancelClick(object sender, EventArgs e)
+        {
+            DialogResult = DialogResult.Cancel;
             Close();
         }
 

@@ -184,10 +184,10 @@ namespace PELTELOR.ElreVia.Controls.Controls
             }
         }
 
-        /// <summary>Sorts the children of a parent node (the sentinel for the roots).</summary>
+        /// <summary>Sorts the children of a parent node (the sentinel, or null, for the roots).</summary>
         public void Sort(ITreeTableNode parent, bool bRootOnly, IComparer comparer)
         {
-            SentinelTreeTableNode sentinel = parent as SentinelTreeTableNode;
+            SentinelTreeTableNode sentinel = (parent ?? Sentinel) as SentinelTreeTableNode;
             if (sentinel == null)
             {
                 // Other parents sort their children in place through SwapChildren (insertion sort: stable).

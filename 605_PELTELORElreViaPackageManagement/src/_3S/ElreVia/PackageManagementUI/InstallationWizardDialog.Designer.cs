@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.PackageManagementUI
+namespace PELTELOR.ElreVia.PackageManagementUI
 {
     partial class InstallationWizardDialog
     {
@@ -25,46 +25,46 @@ namespace _3S.ElreVia.PackageManagementUI
             System.Windows.Forms.Label label4;
             this._componentDescriptionLabel = new System.Windows.Forms.Label();
             this._customizedSetupDescriptionLabel = new System.Windows.Forms.Label();
-            this._licenseAgreementPage = new _3S.ElreVia.ControlsContrib.Controls.WizardPage();
+            this._licenseAgreementPage = new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage();
             this._cbShowDetails = new System.Windows.Forms.CheckBox();
             this._licenseAgreementWebBrowser = new System.Windows.Forms.WebBrowser();
             this._acceptLicenseAgreementCheckBox = new System.Windows.Forms.CheckBox();
-            this._setupTypePage = new _3S.ElreVia.ControlsContrib.Controls.WizardPage();
+            this._setupTypePage = new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage();
             this._customizedSetupRadioButton = new System.Windows.Forms.RadioButton();
             this._typicalSetupRadioButton = new System.Windows.Forms.RadioButton();
             this._completeSetupRadioButton = new System.Windows.Forms.RadioButton();
-            this._componentSelectionPage = new _3S.ElreVia.ControlsContrib.Controls.WizardPage();
+            this._componentSelectionPage = new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage();
             this._componentSelectionContainer = new System.Windows.Forms.SplitContainer();
-            this._componentTreeView = new _3S.ElreVia.Controls.Controls.TreeTableView();
-            this._targetProfileSelectionPage = new _3S.ElreVia.ControlsContrib.Controls.WizardPage();
-            this._targetProfileList = new _3S.ElreVia.Controls.Controls.TreeTableView();
-            this._directoriesPage = new _3S.ElreVia.ControlsContrib.Controls.WizardPage();
+            this._componentTreeView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
+            this._targetProfileSelectionPage = new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage();
+            this._targetProfileList = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
+            this._directoriesPage = new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage();
             this._directoryDescriptionLabel = new System.Windows.Forms.Label();
-            this._directoryList = new _3S.ElreVia.Controls.Controls.TreeTableView();
-            this._progressPage = new _3S.ElreVia.ControlsContrib.Controls.WizardPage();
+            this._directoryList = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
+            this._progressPage = new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage();
             this._itemProgressBar = new System.Windows.Forms.ProgressBar();
             this._currentItemLabel = new System.Windows.Forms.Label();
             this._currentComponentLabel = new System.Windows.Forms.Label();
             this._componentProgressBar = new System.Windows.Forms.ProgressBar();
-            this._setupCancelledPage = new _3S.ElreVia.ControlsContrib.Controls.WizardPage();
-            this._setupCompletedPage = new _3S.ElreVia.ControlsContrib.Controls.WizardPage();
+            this._setupCancelledPage = new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage();
+            this._setupCompletedPage = new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage();
             this._readMeRichTextBox = new System.Windows.Forms.RichTextBox();
             this._restartLabel = new System.Windows.Forms.Label();
             this._startInstallationTimer = new System.Windows.Forms.Timer(this.components);
-            this._setupSummaryPage = new _3S.ElreVia.ControlsContrib.Controls.WizardPage();
-            this._summaryTreeTableView = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._setupSummaryPage = new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage();
+            this._summaryTreeTableView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this.label3 = new System.Windows.Forms.Label();
-            this._setupDelayedPage = new _3S.ElreVia.ControlsContrib.Controls.WizardPage();
-            this._referencedPage = new _3S.ElreVia.ControlsContrib.Controls.WizardPage();
+            this._setupDelayedPage = new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage();
+            this._referencedPage = new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage();
             this.label6 = new System.Windows.Forms.Label();
             this.referencedPackagesListView = new System.Windows.Forms.ListView();
-            this._packageSignaturesPage = new _3S.ElreVia.ControlsContrib.Controls.WizardPage();
+            this._packageSignaturesPage = new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage();
             this._packageSignaturesControl = new PackageSignaturesControl();
-            this._releaseNotesPage = new _3S.ElreVia.ControlsContrib.Controls.WizardPage();
+            this._releaseNotesPage = new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage();
             this._webBrowserReleaseNotes = new WebBrowserWithNavigationControl();
-            this._fossLicensePage = new _3S.ElreVia.ControlsContrib.Controls.WizardPage();
+            this._fossLicensePage = new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage();
             this.webBrowserLicenses = new WebBrowserWithNavigationControl();
-            this._teaserPage = new _3S.ElreVia.ControlsContrib.Controls.WizardPage();
+            this._teaserPage = new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage();
             this._webBrowserTeaser = new WebBrowserWithNavigationControl();
             label1 = new System.Windows.Forms.Label();
             label2 = new System.Windows.Forms.Label();
@@ -96,10 +96,10 @@ namespace _3S.ElreVia.PackageManagementUI
             // 
             // wizardControl
             // 
-            this.wizardControl.Picture = global::_3S.ElreVia.PackageManagementUI.Properties.Resources.Bmp_Maintain;
+            this.wizardControl.Picture = global::PELTELOR.ElreVia.PackageManagementUI.Properties.Resources.Bmp_Maintain;
             this.wizardControl.SelectedIndex = 13;
             resources.ApplyResources(this.wizardControl, "wizardControl");
-            this.wizardControl.WizardPages.AddRange(new _3S.ElreVia.ControlsContrib.Controls.WizardPage[] {
+            this.wizardControl.WizardPages.AddRange(new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage[] {
             this._licenseAgreementPage,
             this._setupTypePage,
             this._componentSelectionPage,
@@ -580,48 +580,48 @@ namespace _3S.ElreVia.PackageManagementUI
 
         }
 
-        private _3S.ElreVia.ControlsContrib.Controls.WizardPage _licenseAgreementPage;
+        private PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage _licenseAgreementPage;
         private System.Windows.Forms.CheckBox _acceptLicenseAgreementCheckBox;
-        private _3S.ElreVia.ControlsContrib.Controls.WizardPage _setupTypePage;
+        private PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage _setupTypePage;
         private System.Windows.Forms.RadioButton _completeSetupRadioButton;
         private System.Windows.Forms.RadioButton _customizedSetupRadioButton;
         private System.Windows.Forms.RadioButton _typicalSetupRadioButton;
-        private _3S.ElreVia.ControlsContrib.Controls.WizardPage _componentSelectionPage;
-        private _3S.ElreVia.ControlsContrib.Controls.WizardPage _targetProfileSelectionPage;
-        private _3S.ElreVia.ControlsContrib.Controls.WizardPage _directoriesPage;
-        private _3S.ElreVia.ControlsContrib.Controls.WizardPage _progressPage;
+        private PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage _componentSelectionPage;
+        private PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage _targetProfileSelectionPage;
+        private PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage _directoriesPage;
+        private PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage _progressPage;
         private System.Windows.Forms.ProgressBar _itemProgressBar;
         private System.Windows.Forms.Label _currentItemLabel;
         private System.Windows.Forms.Label _currentComponentLabel;
         private System.Windows.Forms.ProgressBar _componentProgressBar;
-        private _3S.ElreVia.ControlsContrib.Controls.WizardPage _setupCancelledPage;
-        private _3S.ElreVia.ControlsContrib.Controls.WizardPage _setupCompletedPage;
+        private PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage _setupCancelledPage;
+        private PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage _setupCompletedPage;
         private System.Windows.Forms.Label _restartLabel;
         private System.Windows.Forms.RichTextBox _readMeRichTextBox;
         private System.Windows.Forms.WebBrowser _licenseAgreementWebBrowser;
         private System.Windows.Forms.Timer _startInstallationTimer;
-        private _3S.ElreVia.Controls.Controls.TreeTableView _componentTreeView;
+        private PELTELOR.ElreVia.Controls.Controls.TreeTableView _componentTreeView;
         private System.Windows.Forms.Label _componentDescriptionLabel;
-        private _3S.ElreVia.Controls.Controls.TreeTableView _targetProfileList;
+        private PELTELOR.ElreVia.Controls.Controls.TreeTableView _targetProfileList;
         private System.Windows.Forms.Label _directoryDescriptionLabel;
-        private _3S.ElreVia.Controls.Controls.TreeTableView _directoryList;
+        private PELTELOR.ElreVia.Controls.Controls.TreeTableView _directoryList;
         private System.Windows.Forms.Label _customizedSetupDescriptionLabel;
-        private _3S.ElreVia.ControlsContrib.Controls.WizardPage _setupSummaryPage;
+        private PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage _setupSummaryPage;
         private System.Windows.Forms.Label label3;
-        private _3S.ElreVia.Controls.Controls.TreeTableView _summaryTreeTableView;
-        private _3S.ElreVia.ControlsContrib.Controls.WizardPage _setupDelayedPage;
-        private _3S.ElreVia.ControlsContrib.Controls.WizardPage _referencedPage;
+        private PELTELOR.ElreVia.Controls.Controls.TreeTableView _summaryTreeTableView;
+        private PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage _setupDelayedPage;
+        private PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage _referencedPage;
         private System.Windows.Forms.Label label6;
         private System.Windows.Forms.ListView referencedPackagesListView;
-        private _3S.ElreVia.ControlsContrib.Controls.WizardPage _packageSignaturesPage;
+        private PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage _packageSignaturesPage;
         private PackageSignaturesControl _packageSignaturesControl;
         private System.Windows.Forms.CheckBox _cbShowDetails;
-        private _3S.ElreVia.ControlsContrib.Controls.WizardPage _releaseNotesPage;
-        private _3S.ElreVia.ControlsContrib.Controls.WizardPage _fossLicensePage;
+        private PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage _releaseNotesPage;
+        private PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage _fossLicensePage;
         private System.Windows.Forms.SplitContainer _componentSelectionContainer;
         private WebBrowserWithNavigationControl webBrowserLicenses;
         private WebBrowserWithNavigationControl _webBrowserReleaseNotes;
-        private _3S.ElreVia.ControlsContrib.Controls.WizardPage _teaserPage;
+        private PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage _teaserPage;
         private WebBrowserWithNavigationControl _webBrowserTeaser;
     }
 }

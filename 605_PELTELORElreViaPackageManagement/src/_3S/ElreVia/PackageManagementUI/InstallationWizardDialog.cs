@@ -10,17 +10,17 @@ using System.Text;
 using System.Security.Cryptography.X509Certificates;
 using System.Linq;
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.ControlsContrib.Controls;
-using _3S.ElreVia.ControlsContrib.Forms;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.ControlsContrib.Controls;
+using PELTELOR.ElreVia.ControlsContrib.Forms;
 using _3S.ElreVia.PackageManagement;
-using _3S.ElreVia.Utilities;
-using IComponent = _3S.ElreVia.PackageManagement.IComponent;
+using PELTELOR.ElreVia.Utilities;
+using IComponent = PELTELOR.ElreVia.PackageManagement.IComponent;
 
 
-namespace _3S.ElreVia.PackageManagementUI
+namespace PELTELOR.ElreVia.PackageManagementUI
 {
     [SuppressMessage("AP.Patterns", "Pat002", Justification = "/ No F1 help available")]
     public partial class InstallationWizardDialog : WizardDialog
