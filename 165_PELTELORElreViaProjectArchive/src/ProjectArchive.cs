@@ -28,6 +28,11 @@ namespace PELTELOR.ElreVia.ProjectArchive
         /// </summary>
         [ReleasedEnumMember]
         Cancel,
+
+        /// <summary>
+        /// The file/item and all that follow should be overwritten.
+        /// </summary>
+        ApplyToAll,
     }
 
     /// <summary>

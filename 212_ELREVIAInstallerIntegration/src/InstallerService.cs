@@ -21,7 +21,9 @@ namespace ELREVIA.InstallerIntegration
 		[ReleasedEnumMember]Downgrade,
 		[ReleasedEnumMember]Overshadow,
 		[ReleasedEnumMember]Matching,
-		[ReleasedEnumMember]Install
+		[ReleasedEnumMember]Install,
+		Ignore,
+		Disable
 	}
 	
 	[ReleasedInterface]

@@ -1,13 +1,13 @@
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
 using System;
 using System.Collections.Generic;
 using ELREVIA.ProjectUpdateConfigurator;
-using ComponentModel = _3S.ElreVia.Core.ComponentModel;
+using ComponentModel = PELTELOR.ElreVia.Core.ComponentModel;
 using _3S.ElreVia.PackageManagement;
-using _3S.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.Options;
 
 namespace ELREVIA.InstallerIntegration
 {
@@ -34,11 +34,11 @@ namespace ELREVIA.InstallerIntegration
 
         public static IWinFormWrapper FrameForm => s_bag.Value.FrameFormProxy.FrameForm;
 
-        public static _3S.ElreVia.Core.IEngine10 Engine => s_bag.Value.EngineProvider.Value;
+        public static PELTELOR.ElreVia.Core.IEngine10 Engine => s_bag.Value.EngineProvider.Value;
 
-        public static _3S.ElreVia.Core.IMessageServiceWithKeys MessageService => s_bag.Value.MessageServiceProvider.Value;
+        public static PELTELOR.ElreVia.Core.IMessageServiceWithKeys MessageService => s_bag.Value.MessageServiceProvider.Value;
 
-        public static _3S.ElreVia.ProjectArchive.IProjectArchiveEventProvider ProjectArchiveEventProvider =>
+        public static PELTELOR.ElreVia.ProjectArchive.IProjectArchiveEventProvider ProjectArchiveEventProvider =>
             s_bag.Value.ProjectArchiveEventProviderProvider.Value;
 
         public static IPackageEngine11 PackageEngine => s_bag.Value.PackageEngineProvider.Value;
@@ -49,7 +49,7 @@ namespace ELREVIA.InstallerIntegration
 
         public static EventListener EventListener => s_bag.Value.EventListenerProvider.Value;
 
-        public static _3S.ElreVia.Core.Messages.IMessageStorage MessageStorageOrNull => s_bag.Value.MessageStorageProvider.Value;
+        public static PELTELOR.ElreVia.Core.Messages.IMessageStorage MessageStorageOrNull => s_bag.Value.MessageStorageProvider.Value;
 
         public static RequiredAddOns.RequiredAddOnsService RequiredAddOnsService => s_bag.Value.RequiredAddOnsServiceProvider.Value;
 
@@ -101,7 +101,7 @@ namespace ELREVIA.InstallerIntegration
         /// Access to profile information.  Injected.
         /// </summary>
         [ComponentModel.InjectActiveProfile]
-        public ComponentModel.IProfileInformation ProfileInformation { get; private set; }
+        public IProfileInformation ProfileInformation { get; private set; }
 
         /// <summary>
         /// Access to frame form.  Injected.
@@ -110,13 +110,13 @@ namespace ELREVIA.InstallerIntegration
         public ComponentModel.IWinFormWrapperProxy FrameFormProxy { get; private set; }
 
         [ComponentModel.InjectSingleInstance(Shared = true)]
-        public ComponentModel.ISharedSingleInstanceProvider<_3S.ElreVia.Core.IEngine10> EngineProvider { get; private set; }
+        public ComponentModel.ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.IEngine10> EngineProvider { get; private set; }
 
         [ComponentModel.InjectSingleInstance(Shared = true)]
-        public ComponentModel.ISharedSingleInstanceProvider<_3S.ElreVia.Core.IMessageServiceWithKeys> MessageServiceProvider { get; private set; }
+        public ComponentModel.ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.IMessageServiceWithKeys> MessageServiceProvider { get; private set; }
 
         [ComponentModel.InjectSingleInstance(Shared = true)]
-        public ComponentModel.ISharedSingleInstanceProvider<_3S.ElreVia.ProjectArchive.IProjectArchiveEventProvider> ProjectArchiveEventProviderProvider { get; private set; }
+        public ComponentModel.ISharedSingleInstanceProvider<PELTELOR.ElreVia.ProjectArchive.IProjectArchiveEventProvider> ProjectArchiveEventProviderProvider { get; private set; }
         
         [ComponentModel.InjectSingleInstance(Shared = true)]
         public ComponentModel.ISharedSingleInstanceProvider<IPackageEngine11> PackageEngineProvider { get; private set; }
@@ -135,7 +135,7 @@ namespace ELREVIA.InstallerIntegration
        /// for a missing storage.
        /// </summary>
        [ComponentModel.InjectSingleInstance(Shared = true,Optional = true)]
-       public ComponentModel.ISharedSingleInstanceProvider<_3S.ElreVia.Core.Messages.IMessageStorage> MessageStorageProvider { get; private set; }
+       public ComponentModel.ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Messages.IMessageStorage> MessageStorageProvider { get; private set; }
 
         [ComponentModel.InjectSingleInstance(Shared = true)]
         public ComponentModel.ISharedSingleInstanceProvider<RequiredAddOns.RequiredAddOnsService> RequiredAddOnsServiceProvider { get; private set; }

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using _3S.ElreVia.PackageManagement;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 
 namespace ELREVIA.InstallerIntegration
 {
@@ -132,25 +132,7 @@ namespace ELREVIA.InstallerIntegration
         {
           continue;
         }
-        if(typeof(ITransientObject).IsAssignableFrom(mos.ObjectType) == true)
-        {
-          //do nothing in this case
-        }
-        else if(typeof(IUnknownObject).IsAssignableFrom(mos.ObjectType) == true)
-        {
-          AddObjectTypesToList(missingTypeGuids, allTypeGuids, mos);
-        }
-        else
-        {
-          if(mos.IncompleteDeserializationInfo != null && mos.IncompleteDeserializationInfo.Type != null)
-          {
-            missingTypeGuids.Add(TypeGuidAttribute.FromType(mos.IncompleteDeserializationInfo.Type).Guid);
-          }
-          else//normal objects
-          {
-            AddObjectTypesToList(missingTypeGuids, allTypeGuids, mos);
-          }
-        }
+        CollectTypeGuids(mos, missingTypeGuids, allTypeGuids);
       }
 
       // Provider-supplied types are added after the object scan; the sets ignore duplicates, so
@@ -198,6 +180,32 @@ namespace ELREVIA.InstallerIntegration
           allTypeGuids.Add(guid);// remember all, maybe the package for an available typeguid does not comply with all the profile version constraints. Then we need to search a "nearest" package with a different version.          
         }
       }
+    }
+
+    /// <summary>
+    /// The types one object needs, and of those the ones that no installed plug-in serves.
+    /// </summary>
+    internal static void CollectTypeGuids(IMetaObjectStub6 mos, LHashSet<Guid> missingTypeGuids, LHashSet<Guid> allTypeGuids)
+    {
+        if(typeof(ITransientObject).IsAssignableFrom(mos.ObjectType) == true)
+        {
+          //do nothing in this case
+        }
+        else if(typeof(IUnknownObject).IsAssignableFrom(mos.ObjectType) == true)
+        {
+          AddObjectTypesToList(missingTypeGuids, allTypeGuids, mos);
+        }
+        else
+        {
+          if(mos.IncompleteDeserializationInfo != null && mos.IncompleteDeserializationInfo.Type != null)
+          {
+            missingTypeGuids.Add(TypeGuidAttribute.FromType(mos.IncompleteDeserializationInfo.Type).Guid);
+          }
+          else//normal objects
+          {
+            AddObjectTypesToList(missingTypeGuids, allTypeGuids, mos);
+          }
+        }
     }
 
     private static void AddObjectTypesToList(LHashSet<Guid> missingTypes, LHashSet<Guid> allTypes, IMetaObjectStub6 mos)

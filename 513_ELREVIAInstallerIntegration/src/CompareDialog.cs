@@ -1,8 +1,8 @@
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using ELREVIA.InstallerIntegration.Data;
 
 namespace ELREVIA.InstallerIntegration
@@ -23,7 +23,7 @@ namespace ELREVIA.InstallerIntegration
         /// <summary>
         /// Call before showing; until then the view has no model. Each call replaces the model.
         /// </summary>
-        public void Initialize(ProjectInspectionData pid, bool includePlugins = false)
+        public void Initialize(Data.ProjectInspectionData pid, bool includePlugins = false)
         {
             _model = new CompareModel(pid, includePlugins);
             _compareView.Model = _model;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Components;
 using _3S.ElreVia.PackageManagement;
 
 namespace ELREVIA.InstallerIntegration

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using ELREVIA.InstallerIntegration.Data;
 using ELREVIA.InstallerIntegration.RequiredAddOns;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ProjectArchive;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ProjectArchive;
 
 namespace ELREVIA.InstallerIntegration
 {
@@ -31,14 +31,14 @@ namespace ELREVIA.InstallerIntegration
         {
             _requiredAddOnsWorker = new RequiredAddOnsWorker();
             APEnvironment.ProjectArchiveEventProvider.ProjectArchiveExtracted += OnProjectArchiveExtracted;
-            ((_3S.ElreVia.Core.IEngine) APEnvironment.Engine).Projects.PrimaryProjectSwitched += Projects_PrimaryProjectSwitched;
-            ((_3S.ElreVia.Core.Objects.IObjectManager) APEnvironment.ObjectMgr).ProjectSaving += ObjectMgrOnProjectSaving;
+            ((PELTELOR.ElreVia.Core.IEngine) APEnvironment.Engine).Projects.PrimaryProjectSwitched += Projects_PrimaryProjectSwitched;
+            ((PELTELOR.ElreVia.Core.Objects.IObjectManager) APEnvironment.ObjectMgr).ProjectSaving += ObjectMgrOnProjectSaving;
         }
 
         private void ObjectMgrOnProjectSaving(object sender, ProjectSavingEventArgs e)
         {
             // Auxiliary data is written only when the primary project is the one being saved.
-            if (((_3S.ElreVia.Core.IEngine) APEnvironment.Engine).Projects.PrimaryProject != null && ((_3S.ElreVia.Core.IEngine) APEnvironment.Engine).Projects.PrimaryProject.Handle == e.ProjectHandle)
+            if (((PELTELOR.ElreVia.Core.IEngine) APEnvironment.Engine).Projects.PrimaryProject != null && ((PELTELOR.ElreVia.Core.IEngine) APEnvironment.Engine).Projects.PrimaryProject.Handle == e.ProjectHandle)
             {
                 var serializer = new Serializer();
                 serializer.SerializeToAuxiliary(e.ProjectHandle);

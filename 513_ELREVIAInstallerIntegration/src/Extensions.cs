@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
 using _3S.ElreVia.PackageManagement;
 using ELREVIA.InstallerIntegration.Data;
 using Newtonsoft.Json;
@@ -58,7 +58,7 @@ namespace ELREVIA.InstallerIntegration
             {
                 return false;
             }
-            return (ai2.ActionType == AddOnAction.Overshadowed || ai2.ActionType == AddOnAction.Downgrade);
+            return (ai2.ActionType == AddOnAction.Overshadow || ai2.ActionType == AddOnAction.Downgrade);
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
 using _3S.ElreVia.PackageManagement;
 using ELREVIA.InstallerIntegration.Properties;
 using System;
@@ -75,7 +75,7 @@ namespace ELREVIA.InstallerIntegration
             else if (newestAvailableInstallation.CompareTo(addOnInfo.Version) > 0 && paisAvailable)
             {
                 addOnInfo.Action = String.Format(Strings.Overshadowed, addOnInfo.Version, newestAvailableInstallation);
-                addOnInfo.ActionType = AddOnAction.Overshadowed;
+                addOnInfo.ActionType = AddOnAction.Overshadow;
             }
             else if (newestAvailableInstallation.CompareTo(addOnInfo.Version) > 0)
             {
@@ -90,7 +90,7 @@ namespace ELREVIA.InstallerIntegration
             else
             {
                 addOnInfo.Action = Strings.UpdateAddOnActionMatching;
-                addOnInfo.ActionType = AddOnAction.UpToDate;
+                addOnInfo.ActionType = AddOnAction.Matching;
             }
         }
 
@@ -148,7 +148,7 @@ namespace ELREVIA.InstallerIntegration
             // DiscoverAddOns returning one entry per type in the same order.
             UpdateLists(allTypesAddons, context.AllProjectTypesAndVersions.ToList(), context.MissingTypeGuids, unknownTypesList, byProfile, missingAddOnInformations, typeToAddon);
 
-            IEnumerable<IAddOnInformation> typeRequiredByPar = null;
+            IList<IAddOnInformation> typeRequiredByPar = null;
 
             if (IsPriorSp17(context))
             {
@@ -193,7 +193,7 @@ namespace ELREVIA.InstallerIntegration
                 {
                     // Only raises the version: a newer version recorded at the last save wins over
                     // the profile's version.
-                    IAddOnInformation addOnInformationFromDuringLastSave = (APEnvironment.Engine.Projects.GetProjectByHandle(context.ProjectHandle.Value) as IProject7)?.AddOnsPresentDuringLastSave?.FirstOrDefault(p => p.PackageId == profileAddOnInformation.Id);
+                    var addOnInformationFromDuringLastSave = (APEnvironment.Engine.Projects.GetProjectByHandle(context.ProjectHandle.Value) as IProject7)?.AddOnsPresentDuringLastSave?.FirstOrDefault(p => p.PackageId == profileAddOnInformation.Id);
                     if (addOnInformationFromDuringLastSave != null && addOnInformationFromDuringLastSave.PackageVersion > profileAddOnInformation.Version)
                     {
                         profileAddOnInformation.Version = addOnInformationFromDuringLastSave.PackageVersion;

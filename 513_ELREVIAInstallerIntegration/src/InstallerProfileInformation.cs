@@ -1,7 +1,7 @@
 using System;
 using System.IO;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Utilities;
 
 namespace ELREVIA.InstallerIntegration
 {

@@ -1,17 +1,17 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Engine;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Engine;
 using _3S.ElreVia.PackageManagement;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 using System.Text;
 using System.Windows.Forms;
 using System.IO;
-using _3S.ElreVia.Core.Resources;
+using PELTELOR.ElreVia.Core.Resources;
 using ELREVIA.InstallerIntegration.Data;
 
 namespace ELREVIA.InstallerIntegration
@@ -60,7 +60,7 @@ namespace ELREVIA.InstallerIntegration
 			{
 				// Returns an empty string when the installer is unavailable or no add-on list
 				// comes back.
-				var requiredAddOns = InstallerAPI.GetRequiredAddOns(missingTypeGuids, missingTypeGuids);
+				var requiredAddOns = InstallerAPI.GetRequiredAddOns(missingTypeGuids, missingTypeGuids, null);
 				if (requiredAddOns != null)
 				{
 					var message = new StringBuilder();
@@ -223,13 +223,13 @@ namespace ELREVIA.InstallerIntegration
 		}
 
 		// Flat method with installation & JSON files parsing context
-		public bool? ShowWizard(WizardContext context, ProjectInspectionData inspectionData)
+		public bool? ShowWizard(WizardContext context, Data.ProjectInspectionData inspectionData)
 		{
 			return this.ShowDialog(context, inspectionData);
 		}
 
 		// Internal call of ui wizard for not changing apis
-		private bool? ShowDialog(WizardContext context, ProjectInspectionData inspectionData)
+		private bool? ShowDialog(WizardContext context, Data.ProjectInspectionData inspectionData)
 		{
 			try
 			{

@@ -1,8 +1,8 @@
 using ELREVIA.InstallerIntegration.Shared;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.OptionStorage;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.OptionStorage;
+using PELTELOR.ElreVia.Utilities;
 
 namespace ELREVIA.InstallerIntegration
 {

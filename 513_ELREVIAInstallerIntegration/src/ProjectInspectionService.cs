@@ -1,7 +1,7 @@
 using ELREVIA.InstallerIntegration.Data;
 using ELREVIA.Plugins.Terminology;
 using ELREVIA.ProjectUpdateConfigurator;
-using InstallerAPI;
+using static ELREVIA.InstallerIntegration.InstallerAPI;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,11 +10,11 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using _3S.ElreVia.PackageManagement;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 
 namespace ELREVIA.InstallerIntegration
 {
@@ -483,7 +483,7 @@ namespace ELREVIA.InstallerIntegration
                     foreach (var plugin in pluginGuidAndVersionOfExtensions)
                     {
                         var package
-                            = APEnvironment.PackageEngine.GetInstalledPackages().FirstOrDefault(r
+                            = APEnvironment.PackageEngine.GetInstalledPackages().OfType<IPackageInstallationInfo2>().FirstOrDefault(r
                                 => r.PluginInfos.Any(p => 
                                     p.PluginGuid.Equals(plugin.Key))) as IPackageInstallationInfo7;
 

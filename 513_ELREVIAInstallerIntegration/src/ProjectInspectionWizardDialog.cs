@@ -9,15 +9,15 @@ namespace ELREVIA.InstallerIntegration
     using System.Threading.Tasks;
     using System.Windows.Forms;
     using _3S.ElreVia;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.OnlineHelp;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.ControlsContrib;
-    using _3S.ElreVia.ControlsContrib.Controls;
-    using _3S.ElreVia.ControlsContrib.Forms;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.OnlineHelp;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.ControlsContrib;
+    using PELTELOR.ElreVia.ControlsContrib.Controls;
+    using PELTELOR.ElreVia.ControlsContrib.Forms;
     using _3S.ElreVia.PackageManagement;
-    using _3S.ElreVia.Utilities;
+    using PELTELOR.ElreVia.Utilities;
     using ELREVIA.InstallerIntegration.Data;
 
 	#region class ProjectInspectionWizardDialog
@@ -36,7 +36,7 @@ namespace ELREVIA.InstallerIntegration
 
         private IDictionary<GuidAndVersion, IAddOnInformation> _allPluginsToAddOn;
         private IDictionary<GuidAndVersion, IAddOnInformation> _typeToAddOn;
-        private ProjectInspectionData _inspectionData;
+        private Data.ProjectInspectionData _inspectionData;
 
         private Task _addonsTask;
         private Task _installationsTask;
@@ -65,7 +65,7 @@ namespace ELREVIA.InstallerIntegration
         }
 
         private void CalculateAddOnsFromInspectionData(WizardContext context,
-            ProjectInspectionData data,
+            Data.ProjectInspectionData data,
             out IEnumerable<IAddOnInformation> requiredAddons,
             out IEnumerable<IAddOnInformation> optionalAddOns,
             out IDictionary<GuidAndVersion, IAddOnInformation> allPluginsToAddOn,
@@ -128,7 +128,7 @@ namespace ELREVIA.InstallerIntegration
                 .Where(q => q.Value != null).ToDictionary(x => x.Key, x => x.Value);
         }
 
-        public void Initialize(WizardContext context, ProjectInspectionData inspectionData)
+        public void Initialize(WizardContext context, Data.ProjectInspectionData inspectionData)
         {
             _context = context;
             _overviewPage.SubTitle = string.Format(Strings.Header_Installation_Too_Old_3, context.ProfileName);

@@ -23,7 +23,7 @@ namespace PELTELOR.ElreVia.Core
    {
       IOEMCustomization OEMCustomization { get; }
 
-      object InvokeInPrimaryThread(Delegate dlgt, object[] args, bool bAsync);
+      object InvokeInPrimaryThread(Delegate dlgt, object[] args, bool async);
 
       event ExitingEventHandler Exiting;
    }

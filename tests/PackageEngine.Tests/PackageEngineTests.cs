@@ -17,10 +17,12 @@ namespace PackageEngine.Tests
       public PackageEngineTests()
       {
          // The host loads the plug-in assembly; its package database and packages live in a folder of the test.
-         foreach (string stPlugIn in new[] { "PELTELOR.ElreVia.PackageManagement.Engine", "PELTELOR.ElreVia.PackageManagementUI", "PELTELOR.ElreVia.XmlArchive", "LibManObject" })
+         foreach (string stPlugIn in new[] { "PELTELOR.ElreVia.PackageManagement.Engine", "PELTELOR.ElreVia.PackageManagementUI", "ELREVIA.InstallerIntegration.Plugin", "PELTELOR.ElreVia.ProjectArchive", "PELTELOR.ElreVia.XmlArchive", "LibManObject" })
             System.Reflection.Assembly.Load(stPlugIn);
          ComponentManager.SetRootFolder(_stRoot);
          Directory.CreateDirectory(_stRoot);
+         // The installer (stubs/APInstaller.CLI) beside the tests.
+         TestEngine.Customization["InstallerIntegration/InstallerLocation"] = Path.GetDirectoryName(typeof(PackageEngineTests).Assembly.Location);
       }
 
       /// <summary>A package archive whose one component copies readme.txt into the target folder.</summary>

@@ -13,16 +13,17 @@ using PELTELOR.ElreVia.DeviceObject;
 
 namespace PackageEngine.Tests
 {
-   /// <summary>The host engine (its customization is empty).</summary>
+   /// <summary>The host engine; its customization holds what a test puts in.</summary>
    [SystemInterface("PELTELOR.ElreVia.Core.IEngine")]
    public class TestEngine : IEngine10, IOEMCustomization
    {
+      internal static readonly Dictionary<string, object> Customization = new Dictionary<string, object>();
       public PELTELOR.ElreVia.Core.Views.IFrame Frame => null;
       public IMessageService MessageService => null;
       public IResourceManager ResourceManager => null;
       public IOEMCustomization OEMCustomization => this;
-      public bool HasValue(string stSection, string stKey) => false;
-      public object GetValue(string stSection, string stKey) => null;
+      public bool HasValue(string stSection, string stKey) => Customization.ContainsKey(stSection + "/" + stKey);
+      public object GetValue(string stSection, string stKey) => Customization.TryGetValue(stSection + "/" + stKey, out object value) ? value : null;
       public object InvokeInPrimaryThread(Delegate dlgt, object[] args, bool bAsync) => dlgt.DynamicInvoke(args);
       public event ExitingEventHandler Exiting { add { } remove { } }
       public event EngineStateHandler UIReady { add { } remove { } }

@@ -4,9 +4,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using _3S.ElreVia.Core.Objects;
-using ELREVIA.InstallerIntegration.InstallerAPI;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using static ELREVIA.InstallerIntegration.InstallerAPI;
+using PELTELOR.ElreVia.Core.Messages;
 
 namespace ELREVIA.InstallerIntegration.RequiredAddOns
 {

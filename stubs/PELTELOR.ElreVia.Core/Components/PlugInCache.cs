@@ -101,7 +101,7 @@ namespace PELTELOR.ElreVia.Core.Components
    /// The plug-in that a plug-in type belongs to.
    /// </summary>
    [ReleasedClass]
-   public sealed class OwningPlugInComponent
+   public sealed class OwningPlugInComponent : OwningComponent
    {
       public OwningPlugInComponent(PlugInName plugInName)
       {
@@ -109,6 +109,16 @@ namespace PELTELOR.ElreVia.Core.Components
       }
 
       public PlugInName PlugInName { get; }
+
+      public PlugInInformation PlugInInfo => ComponentManager.Singleton.PlugInCache.GetPlugInInformation(PlugInName);
+   }
+
+   /// <summary>
+   /// What a type belongs to.
+   /// </summary>
+   [ReleasedClass]
+   public abstract class OwningComponent
+   {
    }
 
    /// <summary>

@@ -17,8 +17,10 @@ namespace PELTELOR.ElreVia.Core.Objects
       NodeMove,
       DataName,
       DataModify,
-      // The trace object's (654) name for an inserted node.
-      Add = Insert
+      // Other names of the actions (the trace object 654, the installer integration 513).
+      Add = Insert,
+      Change = DataModify,
+      Remove = Delete
    }
 
    public partial interface IProjectStructure

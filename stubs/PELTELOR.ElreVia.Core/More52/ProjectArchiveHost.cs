@@ -116,7 +116,9 @@ namespace ELREVIA.ProjectUpdateConfigurator
    /// <summary>What the project inspection after an update or extraction may do.</summary>
    public enum ProjectInspectionOptions
    {
-      DONT_DELETE_BACKUP
+      DONT_DELETE_BACKUP,
+      DoNotAbort,
+      AbortAndOpenProject
    }
 
    /// <summary>The settings of the project update that follows opening a project.</summary>
@@ -124,5 +126,8 @@ namespace ELREVIA.ProjectUpdateConfigurator
    public partial interface IProjectUpdateConfigurator
    {
       void SetProjectInspectionOptions(ProjectInspectionOptions options);
+
+      /// <summary>The options set for the next inspection, or null where none are set.</summary>
+      ProjectInspectionOptions? GetProjectInspectionOptions();
    }
 }

@@ -36,6 +36,8 @@ namespace PELTELOR.ElreVia.ControlsContrib.Controls
         public bool FullPage { get; set; }
 
         public bool Selected { get; set; }
+
+        public string SubTitle { get; set; }
     }
 
     /// <summary>The pages of a wizard.</summary>
@@ -55,7 +57,7 @@ namespace PELTELOR.ElreVia.ControlsContrib.Controls
     /// <summary>Shows the selected page above a row of Back, Next, Finish and Cancel buttons.</summary>
     public class WizardControl : Control
     {
-        public enum Status { Default, Enabled, Disabled, Hidden }
+        public enum Status { Default, Enabled, Disabled, Hidden, Yes = Enabled, No = Disabled }
 
         private readonly Panel _pagePanel = new Panel { Dock = DockStyle.Fill };
         private readonly Label _title = new Label { Dock = DockStyle.Top, AutoSize = false, Height = 24 };
@@ -134,7 +136,7 @@ namespace PELTELOR.ElreVia.ControlsContrib.Forms
     public class WizardDialog : Form
     {
         /// <summary>Where the wizard's title stands.</summary>
-        public enum TitleModes { Left }
+        public enum TitleModes { Left, WizardPageTitle }
 
         protected WizardControl wizardControl;
 
