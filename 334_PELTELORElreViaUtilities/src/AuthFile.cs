@@ -157,21 +157,12 @@ namespace PELTELOR.ElreVia.Utilities
          return lines.ToArray();
       }
 
-      public static string[] ReadAllLines(string stPath, System.Text.Encoding encoding)
-      {
-         var lines = new System.Collections.Generic.List<string>();
-         using (StreamReader reader = new StreamReader(OpenRead(stPath), encoding))
-            for (string stLine = reader.ReadLine(); stLine != null; stLine = reader.ReadLine())
-               lines.Add(stLine);
-         return lines.ToArray();
-      }
-
       public static void WriteAllText(string stPath, string stContents)
       {
          File.WriteAllText(stPath, stContents);
       }
 
-      public static void WriteAllLines(string stPath, string[] contents)
+      public static void WriteAllLines(string stPath, System.Collections.Generic.IEnumerable<string> contents)
       {
          File.WriteAllLines(stPath, contents);
       }
