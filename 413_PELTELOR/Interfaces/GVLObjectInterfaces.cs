@@ -108,6 +108,31 @@ namespace PELTELOR.ElreVia.GVLObject
 		long TimeStamp { get; set; }
 	}
 
+	/// <summary>
+	/// The network settings of a global variable list that is sent, or of a network variable list that receives it.
+	/// </summary>
+	[ReleasedInterface]
+	public interface INetVarProperties : ICloneable
+	{
+		Guid guidTaskStartSlot { get; set; }
+		Guid guidTaskEndSlot { get; set; }
+		bool Acknowledge { get; set; }
+		bool Checksum { get; set; }
+		bool Enabled { get; }
+		string EventVariable { get; set; }
+		string Interval { get; set; }
+		string ListIdentifier { get; set; }
+		string MinimumGap { get; set; }
+		bool PackVariables { get; set; }
+		string ProtocolName { get; set; }
+		string TaskName { get; set; }
+		bool TransmitCyclic { get; set; }
+		bool TransmitOnChange { get; set; }
+		bool TransmitOnEvent { get; set; }
+		bool GetParameterValue(string stParameterName, out string stValue);
+		bool HasEqualSettings(INetVarProperties nwProps);
+	}
+
 	[ReleasedInterface]
 	public interface INetVarProperties2 : INetVarProperties
 	{
@@ -118,5 +143,7 @@ namespace PELTELOR.ElreVia.GVLObject
 	[ReleasedInterface]
 	public interface INetVarProperties3 : INetVarProperties2
 	{
+		/// <summary>Reads the settings from the NetvarSettings element below the given node of an exported list.</summary>
+		bool Import(System.Xml.XmlNode xmlRoot);
 	}
 }

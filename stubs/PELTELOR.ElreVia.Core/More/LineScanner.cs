@@ -59,7 +59,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       EOF = EndOfFile,
       CDT_END = EndOfFile,
       // Read by the trace object (654).
-      Name
+      Name,
+      // Read by the NVL object (336).
+      Identifier = Ident,
+      Eof = EndOfFile,
+      KeyWord
    }
 
    /// <summary>

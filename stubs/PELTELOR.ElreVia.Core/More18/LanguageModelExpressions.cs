@@ -361,7 +361,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       DUT = 261, GenericTypeAlias = 262, VAR = 263, VAR_EXTERNAL = 264, VAR_GLOBAL = 265,
       POU_GLOBAL_VARIABLES = DUT, POU_PROGRAM = Program, Pou_Program = Program, FuncBlock = function_block,
       POU_FUNCTION_BLOCK = function_block, Pou_FunctionBlock = function_block, POU_FUNCTION = Function, Pou_Function = Function,
-      Method = Methoddecl, POU_METHOD = Methoddecl, POU_ACTION = fbaction
+      Method = Methoddecl, POU_METHOD = Methoddecl, POU_ACTION = fbaction,
+      // The keyword of a direct address that the NVL object (336) drops from a sender's declaration.
+      At = 267
    }
 
    public partial interface IScanner

@@ -1,55 +1,9 @@
 // Stand-in for the IDE platform's interfaces that the application object (part 122) names and that no part
-// declares: network variable list interfaces, compiler,
-// language-model and manager versions, multiple-instance injection. The host is not rebuilt. Called members only.
+// declares: compiler, language-model and manager versions, multiple-instance injection. The host is not rebuilt. Called members only.
 using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
-
-namespace PELTELOR.ElreVia.NVLObject
-{
-   /// <summary>A network variable list object (part 336 implements it).</summary>
-   [ReleasedInterface]
-   public interface INVLObject : IObject
-   {
-      PELTELOR.ElreVia.GVLObject.INetVarProperties NetVarProperties { get; }
-      Guid guidTaskSlot { get; }
-      Guid SenderGVLGuid { get; }
-   }
-   [ReleasedInterface]
-   public interface INVLObject2 : INVLObject
-   {
-      void CreateGuids();
-   }
-   [ReleasedInterface]
-   public interface INVLObject3 : INVLObject2
-   {
-      void UpdateFileLink();
-      string GetImportFromFile(out bool bImportFromFile);
-   }
-   [ReleasedInterface]
-   public interface INVLObject4 : INVLObject3
-   {
-      string LinkedPath { get; }
-   }
-
-   /// <summary>A network variable list that an object adds to an application besides its NVLs.</summary>
-   [ReleasedInterface]
-   public interface IAdditionalNetVarObject
-   {
-      Guid ObjectGuid { get; }
-      PELTELOR.ElreVia.GVLObject.INetVarProperties Properties { get; }
-   }
-
-   /// <summary>An object that adds sender and receiver network variable lists to an application.</summary>
-   [ReleasedInterface]
-   public interface IAdditionalNetVarsProvider
-   {
-      Guid ForApplication { get; }
-      IEnumerable<IAdditionalNetVarObject> SenderPool { get; }
-      IEnumerable<IAdditionalNetVarObject> ReceiverPool { get; }
-   }
-}
 
 namespace PELTELOR.ElreVia.Core.Objects
 {

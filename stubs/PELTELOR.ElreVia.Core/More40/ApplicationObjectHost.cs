@@ -175,10 +175,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public partial interface ISignature2 : ISignature { }
 
    [ReleasedInterface]
-   public partial interface ISignature6 : ISignature2
+   public partial interface ISignature6 : ISignature5
    {
-      Guid ObjectGuid { get; }
-
       int PrecompileId { get; }
    }
 

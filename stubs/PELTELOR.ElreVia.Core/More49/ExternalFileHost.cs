@@ -105,7 +105,9 @@ namespace PELTELOR.ElreVia.Core.Options
    {
       User,
       System,
-      ReadWrite
+      ReadWrite,
+      // The NVL object's (336) feature setting.
+      Default
    }
 
    /// <summary>

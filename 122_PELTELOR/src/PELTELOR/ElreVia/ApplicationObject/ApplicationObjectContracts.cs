@@ -11,6 +11,9 @@ namespace PELTELOR.ElreVia.ApplicationObject
 	{
 		// Inserts the network variable library of the protocol (the GVL object's sender page, 413, calls it).
 		INetVarLibrary InsertLibrary(string stProtocolName);
+
+		// The network variable settings of the application's device (the NVL object, 336, reads its protocols).
+		INetVarTargetSettings NetVarTargetSettings { get; }
 	}
 	[ReleasedInterface]
 	public interface IApplicationObject3 : IApplicationObject2 { }
@@ -111,12 +114,13 @@ namespace PELTELOR.ElreVia.ApplicationObject
 	{
 		string GetLibraryDisplayName(string stProtocol);
 		int GetPackageSize(string stProtocol);
+		int ProtocolCount { get; }
+		System.Collections.ArrayList GetProtocolNames();
 	}
 	[ReleasedInterface]
-	public interface INetVarTargetSetting2
+	public interface INetVarTargetSetting2 : INetVarTargetSettings
 	{
 		string GetLibrary(string stProtocol);
-		System.Collections.ArrayList GetProtocolNames();
 		int GetMaxGVLSize(string stProtocol);
 		string GetMaxInterval(string stProtocol);
 		int GetMaxNumReceiver(string stProtocol);
