@@ -218,8 +218,8 @@ namespace NvlObject.Tests
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ICrossReferenceService")]
    public class TestCrossReferenceService : ICrossReferenceService2
    {
-      ISourcePosition ICrossReferenceService2.CreateSourcePosition(int nProjectHandle, Guid objectGuid, long nLineId, short sColumn, short sLength) => throw new NotSupportedException();
-      IAccessInfo ICrossReferenceService2.CreateAccessInfo(ISourcePosition position, AccessFlag flags, Guid applicationGuid, Guid contextGuid) => throw new NotSupportedException();
+      ISourcePosition ICrossReferenceService2.CreateSourcePosition(int nProjectHandle, Guid objectGuid, long nLineId, short? sColumn, short sLength) => throw new NotSupportedException();
+      IAccessInfo2 ICrossReferenceService2.CreateAccessInfo(ISourcePosition position, AccessFlag flags, Guid applicationGuid, Guid contextGuid) => throw new NotSupportedException();
       ICrossReferenceNode ICrossReferenceService2.CreateNode(string stName, IAccessInfo accessInfo, IVariable variable, ISignature signature, CrossRefSearchType searchType, CrossRefOccurence occurence, CrossReferenceMatchType matchType) => throw new NotSupportedException();
       IEnumerable<IRelatedSignature> ICrossReferenceService.GetRelatedSignatures(ISignature signature, SignatureRelationFlags flags) => throw new NotSupportedException();
    }
