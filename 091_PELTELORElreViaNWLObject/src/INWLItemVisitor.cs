@@ -16,4 +16,12 @@ namespace PELTELOR.ElreVia.NWLObject
 		void Visit(IILStatement iILStatement);
 		void Visit(IOperand iop);
 	}
+
+	/// <summary>
+	/// A visitor of the whole NWL item tree, parallel branches included.
+	/// </summary>
+	[ReleasedInterface]
+	public interface INWLItemVisitor2 : INWLItemVisitor, IBoxTreeVisitor4
+	{
+	}
 }

@@ -35,6 +35,9 @@ namespace PELTELOR.ElreVia.VarDeclObject
     public interface IVarDeclaration
     {
         VarDeclarationScope Scope { get; }
+
+        /// <summary>The declared type, as text (the NWL object, 595, gives it to the new box pin).</summary>
+        string Type { get; }
     }
 }
 
@@ -46,6 +49,9 @@ namespace PELTELOR.ElreVia.Refactoring
         ISignature Signature { get; }
 
         IVariable Variable { get; }
+
+        /// <summary>The name of the removed variable (the NWL object, 595, matches pins by it).</summary>
+        string Name { get; }
     }
 
     [ReleasedInterface]
@@ -56,6 +62,27 @@ namespace PELTELOR.ElreVia.Refactoring
         string Name { get; }
 
         IVarDeclaration VariableDeclaration { get; }
+
+        /// <summary>What the calls of the signature pass for the new parameter (254's operations, the NWL object, 595).</summary>
+        AddCallParameterMode CallParameterMode { get; }
+
+        /// <summary>The value the calls pass for the new parameter where they pass a value.</summary>
+        string DefaultParameterValue { get; }
+
+        /// <summary>The 1-based place of the new variable among the signature's variables.</summary>
+        int VariablePosition { get; }
+    }
+
+    /// <summary>How the calls of a signature get the parameter a refactoring adds.</summary>
+    public enum AddCallParameterMode
+    {
+        Undefined,
+        /// <summary>Every call passes the default value.</summary>
+        Dense,
+        /// <summary>Only calls that pass parameters by name get it.</summary>
+        Sparse,
+        /// <summary>The calls get a marker that the user replaces (NWL object, 595).</summary>
+        UseStRefactor
     }
 
     [ReleasedInterface]

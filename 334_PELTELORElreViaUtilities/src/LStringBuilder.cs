@@ -36,6 +36,12 @@ namespace PELTELOR.ElreVia.Utilities
          set { _sb.Length = value; }
       }
 
+      public LStringBuilder Clear()
+      {
+         _sb.Clear();
+         return this;
+      }
+
       public LStringBuilder Append(string value)
       {
          _sb.Append(value);

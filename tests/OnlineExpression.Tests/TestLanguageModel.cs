@@ -41,6 +41,7 @@ namespace OnlineExpression.Tests
       public ISignature GetSignature(Guid objectGuid) => throw new NotSupportedException();
       public Operator GetOperator(IToken token) { return Operator.None; }
       public string GetOperatorText(Operator op) { return null; }
+      public void GetConversion(IToken token, out Operator from, out Operator to) { throw new NotSupportedException(); }
       public void SetPosition(IToken token) { }
       public string GetSingleByteString(IToken token) { return null; }
       public string GetPragma(IToken token) { return null; }

@@ -86,6 +86,7 @@ namespace OpcUaInfoModelRepo.Tests
       bool IScanner.AllowMultipleUnderlines { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
       Operator IScanner.GetOperator(IToken token) => throw new NotSupportedException();
       string IScanner.GetOperatorText(Operator op) => throw new NotSupportedException();
+      void IScanner.GetConversion(IToken token, out Operator from, out Operator to) => throw new NotSupportedException();
       void IScanner.SetPosition(IToken token) => throw new NotSupportedException();
       string IScanner.GetSingleByteString(IToken token) => throw new NotSupportedException();
       string IScanner.GetPragma(IToken token) => throw new NotSupportedException();

@@ -38,6 +38,7 @@ namespace Platform2.Tests
          public void GetDuration(IToken token, out uint nMilliseconds, out bool bOverflow) => throw new NotSupportedException();
          public Operator GetOperator(IToken token) => throw new NotSupportedException();
          public string GetOperatorText(Operator op) => throw new NotSupportedException();
+         public void GetConversion(IToken token, out Operator from, out Operator to) => throw new NotSupportedException();
          public void SetPosition(IToken token) => throw new NotSupportedException();
          public string GetSingleByteString(IToken token) => throw new NotSupportedException();
          public string GetPragma(IToken token) => throw new NotSupportedException();

@@ -91,6 +91,7 @@ namespace TaskConfigObject.Tests
       public bool AllowMultipleUnderlines { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
       public Operator GetOperator(IToken token) => throw new NotSupportedException();
       public string GetOperatorText(Operator op) => throw new NotSupportedException();
+      public void GetConversion(IToken token, out Operator from, out Operator to) => throw new NotSupportedException();
       public void SetPosition(IToken token) => throw new NotSupportedException();
       public string GetSingleByteString(IToken token) => throw new NotSupportedException();
       public string GetPragma(IToken token) => throw new NotSupportedException();

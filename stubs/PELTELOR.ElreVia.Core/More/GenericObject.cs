@@ -37,7 +37,12 @@ namespace PELTELOR.ElreVia.Core.Objects
       Interface,
       InSameProject,
       Direct,
-      Serialize
+      Serialize,
+      // Named by the NWL object (595).
+      ByValue,
+      DeepCopy,
+      Content,
+      Generic
    }
 
    /// <summary>
@@ -55,9 +60,17 @@ namespace PELTELOR.ElreVia.Core.Objects
    }
 
    /// <summary>
+   /// The base of the host's archivable objects; its Clone is what the plug-ins call to duplicate one.
+   /// </summary>
+   public abstract partial class GenericObject
+   {
+      public abstract object Clone();
+   }
+
+   /// <summary>
    /// The base of objects that are stored field by field and property by property (see DefaultSerializationAttribute).
    /// </summary>
-   public abstract partial class GenericObject2 : IArchivable5
+   public abstract partial class GenericObject2 : GenericObject, IArchivable5
    {
       private MemberInfo[] SerializedFields
       {
@@ -127,11 +140,21 @@ namespace PELTELOR.ElreVia.Core.Objects
       }
 
       /// <summary>
-      /// A copy with the same field values (arrays and objects are shared); AfterClone runs on the copy.
+      /// A copy with the same field values (arrays and objects are shared, except that an object of a field marked
+      /// DuplicationMethod.Clone is cloned with it); AfterClone runs on the copy.
       /// </summary>
-      public virtual object Clone()
+      public override object Clone()
       {
          GenericObject2 copy = (GenericObject2)MemberwiseClone();
+         const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+         for (Type type = GetType(); type != null; type = type.BaseType)
+         {
+            foreach (FieldInfo field in type.GetFields(flags))
+            {
+               if (field.GetValue(this) is GenericObject value && (Attribute.GetCustomAttribute(field, typeof(DefaultDuplicationAttribute)) as DefaultDuplicationAttribute)?.Method == DuplicationMethod.Clone)
+                  field.SetValue(copy, value.Clone());
+            }
+         }
          copy.AfterClone();
          return copy;
       }

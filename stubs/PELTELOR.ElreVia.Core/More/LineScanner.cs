@@ -63,7 +63,16 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the NVL object (336).
       Identifier = Ident,
       Eof = EndOfFile,
-      KeyWord
+      KeyWord,
+      // Read by the NWL object (595).
+      Id = Ident,
+      EOS = EndOfFile,
+      Space,
+      NewLine,
+      Literal,
+      Colon,
+      WideString,
+      MultilineString
    }
 
    /// <summary>

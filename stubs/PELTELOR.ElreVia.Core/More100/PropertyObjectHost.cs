@@ -54,7 +54,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       NSType_Variable,
       // Read by the symbol configuration object (114).
       SearchVars,
-      SearchLibs
+      SearchLibs,
+      // Searched by the NWL object (595), which reads the search type as flags.
+      File = 16,
+      Project = 32
    }
 
    /// <summary>Which kind of occurrence a cross reference search looks for.</summary>
@@ -67,7 +70,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       SameProject = 4,
       // A reference that a plug-in gives for a name outside the code (the trace object, 654).
       XS_PROGRAMMATIC = 8,
-      Declaration = Decl
+      Declaration = Decl,
+      // Read by the NWL object (595).
+      Use = Usage
    }
 
    /// <summary>How a searched name is matched.</summary>
@@ -77,7 +82,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Exact = 1,
       ExactName = Exact,
       XM_EXACT_MATCH = Exact,
-      Name = 2
+      Name = 2,
+      // Read by the NWL object (595).
+      ExactMatch = Exact,
+      Whole = 2
    }
 
    /// <summary>Adds the cross references that the compiler does not see (e.g. names in attributes).</summary>
@@ -332,7 +340,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Address = 16,
       Size = 32,
       Invoke = 64,
-      All = Read | Write | Address | Size | Invoke
+      All = Read | Write | Address | Size | Invoke,
+      // The accesses the NWL object (595) gives and reads.
+      Ref = 128,
+      Label = 256
    }
 
    /// <summary>Where and how a cross reference accesses its declaration.</summary>
@@ -340,6 +351,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface IAccessInfo
    {
       ISourcePosition Position { get; }
+
+      AccessFlag Access { get; }
    }
 
    /// <summary>A signature related to another (a caller, a derived or overriding one) and why.</summary>

@@ -7,6 +7,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public interface IStatement
    {
+      void AcceptVisitor(IExprVisitor visitor);
    }
 
    [ReleasedInterface]

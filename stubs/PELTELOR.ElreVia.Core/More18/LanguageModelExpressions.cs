@@ -168,10 +168,20 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface IIfStatement : IStatement { }
 
    [ReleasedInterface]
-   public interface IReturnStatement : IStatement { }
+   public interface IReturnStatement : IStatement
+   {
+      /// <summary>The condition of a conditional return; null where it returns always.</summary>
+      IExpression Condition { get; }
+   }
 
    [ReleasedInterface]
-   public interface IJumpStatement : IStatement { }
+   public interface IJumpStatement : IStatement
+   {
+      /// <summary>The condition of a conditional jump; null where it jumps always.</summary>
+      IExpression Condition { get; }
+
+      string Label { get; }
+   }
 
    [ReleasedInterface]
    public interface ILabelStatement : IStatement { }
@@ -363,7 +373,17 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       POU_FUNCTION_BLOCK = function_block, Pou_FunctionBlock = function_block, POU_FUNCTION = Function, Pou_Function = Function,
       Method = Methoddecl, POU_METHOD = Methoddecl, POU_ACTION = fbaction,
       // The keyword of a direct address that the NVL object (336) drops from a sender's declaration.
-      At = 267
+      At = 267,
+      // The operators, call kinds and keywords the NWL object (595) reads and sets.
+      none = None,
+      ASSIGNOUT = 300, ASSIGNRESET = 301, ASSIGNSET = 302, Action = 303, And = 304, AssignFB = 305, AssignInstance = 306, AssignMethod = 307,
+      BECOMES = 308, BIT_TO_BOOL = 309, BOOL_TO_BIT = 310, Call = 311, CallAction = 312, CallWithProperty = 313, Callcnd = 314, Compassign = 315,
+      Conversion = 316, Eq = 317, ExpressionCallNode = 318, Expt = 319, FBCall = 320, FunctionCallNode = 321, Function_Block = 322, Ge = 323,
+      Gt = 324, Index = 325, JMP = 326, JMPC = 327, Jmpc = 328, Jmpibc = 329, Le = 330, LogicAnd = 331,
+      Lt = 332, MemberRef = 333, MethodCall = 335, MethodCallNode = 336, Ne = 337, Negate = 338, Not = 339,
+      Numeric = 340, OperatorCallNode = 341, Or = 342, OutputWiring = 343, Plus = 344, ProgramPOU = 345, StatementCallNode = 346, and = 347,
+      call = 348, demux = 349, functioncall = 350, jc = 351, jcn = 352, methodcall = 353, mux = 354, or = 355,
+      xor = 356
    }
 
    public partial interface IScanner

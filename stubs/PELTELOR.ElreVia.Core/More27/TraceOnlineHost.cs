@@ -46,9 +46,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       AllowNIL,
       StaticMemberOfFb,
       Retain,
-      // Read by the symbol configuration object (114).
-      Constant, DigitalInput, External, Global, Hidden, Input, IsDynamic, Local, NoCopy, Output, Ref, Static, Temp, FromGlobalVarList,
-      F_CONST = Constant, F_INPUT = Input, F_OUTPUT = Output, F_INOUT = 100, F_VAR = Local, F_GET = 101, F_SET = 102, F_STATIC_PROPERTY = 103
+      // Read by the symbol configuration object (114) and the NWL object (595).
+      Constant, DigitalInput, External, Global, Hidden, IsDynamic, NoCopy, Ref, Static, Temp, FromGlobalVarList, Inout,
+      Input = VAR_INPUT, Output = VAR_OUTPUT, Local = VarLocal,
+      F_CONST = Constant, F_INPUT = Input, F_OUTPUT = Output, F_INOUT = Inout, F_VAR = Local, F_GET = 101, F_SET = 102, F_STATIC_PROPERTY = 103
    }
 
    public enum SignatureFlag

@@ -25,6 +25,17 @@ namespace ELREVIA.Objects.Attributes
    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
    public sealed class StorageSaveAsNonGenericCollectionAttribute : Attribute
    {
+      public StorageSaveAsNonGenericCollectionAttribute()
+      {
+      }
+
+      /// <summary>Only in the storage versions of the range list (as StorageVersionAttribute's).</summary>
+      public StorageSaveAsNonGenericCollectionAttribute(string stVersionRangeList)
+      {
+         VersionRangeList = stVersionRangeList;
+      }
+
+      public string VersionRangeList { get; }
    }
 
    /// <summary>

@@ -22,7 +22,9 @@ namespace PELTELOR.ElreVia.Core.Options
       All,
       AskAlways,
       // The per-user options of a project, which the GVL object (413) keeps.
-      ProjectUserSpecific
+      ProjectUserSpecific,
+      // The user options that the NWL object (595) keeps.
+      Users = User
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

@@ -222,6 +222,9 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
       string ShadowedNewText { get; }
 
       string ShadowedOldText { get; }
+
+      /// <summary>True where a declaration of the same name nearer the reference hides the renamed one.</summary>
+      bool Shadowed { get; }
    }
 }
 

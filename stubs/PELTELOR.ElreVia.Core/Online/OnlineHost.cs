@@ -67,7 +67,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       SUBRANGE = Subrange, ARRAY = Array, STRUCT = Userdef,
       WChar = 60, Dummy, Execution, Label, Alias, LDate, LTimeOfDay, LDateAndTime, Graphic, Generic, Deref, Bitset, Nil, StringOfChar, ParamsList,
       NamespaceRef, Any, LazyPointer, Bitconst, XInt, UXInt, XWord, Interface, Property,
-      LTOD = LTimeOfDay }
+      LTOD = LTimeOfDay,
+      // Read by the NWL object (595).
+      Derivative = Userdef }
 }
 
 namespace PELTELOR.ElreVia.Core.Device

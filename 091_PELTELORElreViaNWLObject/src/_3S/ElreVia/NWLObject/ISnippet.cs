@@ -2,8 +2,8 @@ namespace _3S.ElreVia.NWLObject
 {
 	using System;
 
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Components;
 
 	// Interfaces to an element of a NwlObject ('Snipplet')
 
@@ -73,7 +73,7 @@ namespace _3S.ElreVia.NWLObject
 		/// <param name="ibt">BoxTree, i.e. The network to process</param>
 		/// <param name="snippetParams">Flags controlling how code is generated.</param>
 		/// <returns>Sequence statement with structured nwl code</returns>
-		Core.LanguageModel.ISequenceStatement GetStructuredSnippet(IBoxTree ibt, SnippetParams snippetParams);
+		PELTELOR.ElreVia.Core.LanguageModel.ISequenceStatement GetStructuredSnippet(IBoxTree ibt, SnippetParams snippetParams);
 
 		/// <summary>
 		/// Set object (snippet is part of).
@@ -105,6 +105,15 @@ namespace _3S.ElreVia.NWLObject
 		/// </summary>
 		[ReleasedEnumMember]
 		BoxShortCircuit = 1,
+
+		// The modes of a parallel branch (IBoxTreeParallel.Mode) that the snippet providers and the
+		// parallelization service read and set.
+		[ReleasedEnumMember]
+		Parallel = 2,
+		[ReleasedEnumMember]
+		Split = 3,
+		[ReleasedEnumMember]
+		Join = 4,
 	}
 
 	/// <summary>
@@ -243,7 +252,7 @@ namespace _3S.ElreVia.NWLObject
 
 namespace _3S.ElreVia.NWLObject.Modification
 {
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Components;
 
 	/// <summary>
 	/// Interface that allows to add variables when access to them is deleted.

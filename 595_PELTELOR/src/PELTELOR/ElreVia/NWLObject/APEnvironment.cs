@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.NWLObject
     /// Static access point for the editor's shared services; every property reads the same bag, so
     /// all callers see the same instances.
     /// </summary>
-    internal static class APEnvironment
+    internal static partial class APEnvironment
     {
         /// <summary>
         /// Lazy in its default thread-safe mode builds one DependencyBag on first access, so
@@ -80,25 +80,6 @@ namespace PELTELOR.ElreVia.NWLObject
         public static PELTELOR.ElreVia.ProjectLocalization.ILocalizationManager LocalizationManagerOrNull
         {
             get { return s_bag.Value.LocalizationManagerProvider.Value; }
-        }
-
-        public static IEnumerable<IPLCopenXMLAddDataProviderNWL> AddDataProviders
-        {
-            get { return s_bag.Value.AddDataProvidersProvider.Value; }
-        }
-
-        public static IEnumerable<IPLCopenXMLAddDataReaderNWL> AddDataReaders
-        {
-            get { return s_bag.Value.AddDataReadersProvider.Value; }
-        }
-        
-        /// <summary>
-        /// Typed as object because the bag resolves it by a fixed identifier rather than by
-        /// interface; callers must cast it themselves.
-        /// </summary>
-        public static object PlcOpenXmlBodyImporterLadder2OrNull
-        {
-            get { return s_bag.Value.PlcOpenXmlBodyImporterLadder2Provider.Value; }
         }
 
         /// <summary>

@@ -47,7 +47,7 @@ namespace PELTELOR.ElreVia.NWLObject
 		{
 			// Item id, parent id and index in parent let a repair locate the item, with
 			// guessAction and the hint describing the proposed change.
-			ElreVia.Compiler.RepairContext rc = new ElreVia.Compiler.RepairContext(lItemId, 
+			RepairContext rc = new RepairContext(lItemId, 
 																				   IParentItemId, 
 																				   nIndexInParent, 
 																				   guessAction, 

@@ -555,7 +555,7 @@ namespace PELTELOR.ElreVia.NWLObject
         {
             if (_inputFlags == null)
             {
-                bool needsInputFlags = flags != null && (flags.Modifier != FlagsModifier.Invalid || flags.Ftrig || flags.Rtrig);
+                bool needsInputFlags = flags != null && (flags.Modifier != FlagsModifier.None || flags.Ftrig || flags.Rtrig);
                 if (needsInputFlags)
                 {
                     if (Common.NewSemantics)

@@ -26,7 +26,7 @@ namespace PELTELOR.ElreVia.NWLObject
         /// Resolved on first use rather than at type initialisation, so touching Common does not
         /// require the language model utilities to be available yet.
         /// </summary>
-        private static readonly Lazy<IPreCompileUtilities7> s_precompileUtilities7 = new Lazy<IPreCompileUtilities7>(() => APEnvironment.LanguageModelUtilities.PreCompileUtils);
+        private static readonly Lazy<IPreCompileUtilities7> s_precompileUtilities7 = new Lazy<IPreCompileUtilities7>(() => (IPreCompileUtilities7)APEnvironment.LanguageModelUtilities.PreCompileUtils);
         /// <summary>
         /// LocalizationManagerOrNull may yield no manager; resolving lazily defers that lookup
         /// until a caller actually needs the helper.

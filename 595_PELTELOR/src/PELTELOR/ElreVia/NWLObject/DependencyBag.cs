@@ -14,7 +14,7 @@ namespace PELTELOR.ElreVia.NWLObject
     /// Holds the injected service providers; its properties are filled by the component model
     /// through their private setters.
     /// </summary>
-    internal class DependencyBag : IDependencyInjectable
+    internal partial class DependencyBag : IDependencyInjectable
     {
         public DependencyBag()
         {
@@ -123,36 +123,6 @@ namespace PELTELOR.ElreVia.NWLObject
             private set;
         }
 
-        /// <summary>
-        /// Optional multiple-instance injection collects every registered extension of this
-        /// interface; the set may be empty.
-        /// </summary>
-        [InjectMultipleInstances(Shared = true, Optional = true)]
-        public ISharedMultipleInstancesProvider<IPLCopenXMLAddDataProviderNWL> AddDataProvidersProvider
-        {
-            get;
-            private set;
-        }
-
-        [InjectMultipleInstances(Shared = true, Optional = true)]
-        public ISharedMultipleInstancesProvider<IPLCopenXMLAddDataReaderNWL> AddDataReadersProvider
-        {
-            get;
-            private set;
-        }
-
-        /// <summary>
-        /// Bound to one specific component by its identifier rather than by interface type, which
-        /// is why the provider is typed as object. Optional, so its absence does not stop
-        /// injection.
-        /// </summary>
-        [InjectSpecificInstance("{073E57DA-C372-415F-8AE5-15CCF131EA0D}", Shared = true, Optional = true)]
-        public ISharedSingleInstanceProvider<object> PlcOpenXmlBodyImporterLadder2Provider
-        {
-            get;
-            private set;
-        }
-        
         #endregion Dependencies
         
     }

@@ -121,6 +121,22 @@ namespace PELTELOR.ElreVia.NWLObject
         }
 
         /// <summary>
+        /// A standard language: the wizards list it among the implementation languages.
+        /// </summary>
+        public EEmbeddedObjectTypeSelector EmbeddedObjectType
+        {
+            get { return EEmbeddedObjectTypeSelector.Standard; }
+        }
+
+        /// <summary>
+        /// The language can be the implementation of a POU or method.
+        /// </summary>
+        public bool SupportsImplementation
+        {
+            get { return true; }
+        }
+
+        /// <summary>
         /// Is this implementation available?
         /// </summary>
         public bool IsAvailable
@@ -253,6 +269,22 @@ namespace PELTELOR.ElreVia.NWLObject
             }
 
             return io;
+        }
+
+        /// <summary>
+        /// A standard language: the wizards list it among the implementation languages.
+        /// </summary>
+        public EEmbeddedObjectTypeSelector EmbeddedObjectType
+        {
+            get { return EEmbeddedObjectTypeSelector.Standard; }
+        }
+
+        /// <summary>
+        /// The language can be the implementation of a POU or method.
+        /// </summary>
+        public bool SupportsImplementation
+        {
+            get { return true; }
         }
 
         /// <summary>
@@ -411,6 +443,22 @@ namespace PELTELOR.ElreVia.NWLObject
             io.AppendNetwork(n1);
 
             return io;
+        }
+
+        /// <summary>
+        /// A standard language: the wizards list it among the implementation languages.
+        /// </summary>
+        public EEmbeddedObjectTypeSelector EmbeddedObjectType
+        {
+            get { return EEmbeddedObjectTypeSelector.Standard; }
+        }
+
+        /// <summary>
+        /// The language can be the implementation of a POU or method.
+        /// </summary>
+        public bool SupportsImplementation
+        {
+            get { return true; }
         }
 
         /// <summary>

@@ -51,11 +51,11 @@ namespace PELTELOR.ElreVia.NWLObject
         public Flags(FlagsModifier modifier, Edge edge)
         {
             Modifier = modifier;
-            if (edge == Edge.eRising)
+            if (edge == Edge.Rising)
             {
                 Rtrig = true;
             }
-            if (edge == Edge.eFalling)
+            if (edge == Edge.Falling)
             {
                 Ftrig = true;
             }
@@ -65,7 +65,7 @@ namespace PELTELOR.ElreVia.NWLObject
         {
             get
             {
-                return new Flags(FlagsModifier.eNone, Edge.eNone);
+                return new Flags(FlagsModifier.None, Edge.None);
             }
         }
 
@@ -73,7 +73,7 @@ namespace PELTELOR.ElreVia.NWLObject
         {
             get
             {
-                return new Flags(FlagsModifier.eNegation, Edge.eNone);
+                return new Flags(FlagsModifier.Negation, Edge.None);
             }
         }
 
@@ -353,32 +353,32 @@ namespace PELTELOR.ElreVia.NWLObject
             {
                 if (Negation2)
                 {
-                    return FlagsModifier.eNegation;
+                    return FlagsModifier.Negation;
                 }
                 if (Set2)
                 {
-                    return FlagsModifier.eSet;
+                    return FlagsModifier.Set;
                 }
                 if (Reset)
                 {
-                    return FlagsModifier.eReset;
+                    return FlagsModifier.Reset;
                 }
-                return FlagsModifier.eNone;
+                return FlagsModifier.None;
             }
             set
             {
                 switch (value)
                 {
-                    case FlagsModifier.eNone:
+                    case FlagsModifier.None:
                         Reset = false;
                         break;
-                    case FlagsModifier.eNegation:
+                    case FlagsModifier.Negation:
                         Negation2 = true;
                         break;
-                    case FlagsModifier.eSet:
+                    case FlagsModifier.Set:
                         Set2 = true;
                         break;
-                    case FlagsModifier.eReset:
+                    case FlagsModifier.Reset:
                         Reset = true;
                         break;
                 }
@@ -408,13 +408,13 @@ namespace PELTELOR.ElreVia.NWLObject
             string stModifier = string.Empty;
             switch (Modifier)
             {
-                case FlagsModifier.eNegation:
+                case FlagsModifier.Negation:
                     stModifier = "!";
                     break;
-                case FlagsModifier.eSet:
+                case FlagsModifier.Set:
                     stModifier = "+";
                     break;
-                case FlagsModifier.eReset:
+                case FlagsModifier.Reset:
                     stModifier = "-";
                     break;
             }

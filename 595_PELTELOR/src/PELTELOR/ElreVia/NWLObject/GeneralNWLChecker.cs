@@ -23,7 +23,7 @@ namespace PELTELOR.ElreVia.NWLObject
 
 		/// <summary>
 		/// check the id of an INWLItem
-		/// ID -1 is ignored if option 'CheckingOptions.OMIT_UNSET_IDS' is set
+		/// ID -1 is ignored if option 'CheckingOptions.IgnoreNegativeOnesIds' is set
 		/// </summary>
 		/// <param name="item">INWLItem</param>	
 		void CheckId(INWLItem item)
@@ -31,7 +31,7 @@ namespace PELTELOR.ElreVia.NWLObject
 			// With OMIT_UNSET_IDS set, any number of items with id -1 pass. Without it, a second
 			// -1 counts as a duplicate. Contains makes each lookup linear, so checking n items
 			// costs O(n²).
-			if (item.Id == -1 && (Options & CheckingOptions.OMIT_UNSET_IDS) > 0)
+			if (item.Id == -1 && (Options & CheckingOptions.IgnoreNegativeOnesIds) > 0)
 			{
 				return;
 			}

@@ -13,5 +13,7 @@ namespace PELTELOR.ElreVia.NWLObject
         /// </summary>
         ClearModifier = 1,
         TransferRight = 2,
+        // No guess: the repair prompt asks without a default action (nwlformatcheck).
+        None = 3,
     }
 }

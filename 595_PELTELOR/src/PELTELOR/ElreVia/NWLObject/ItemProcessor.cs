@@ -3,7 +3,6 @@ using System.Diagnostics.Contracts;
 
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.STObject;

@@ -19,15 +19,9 @@ using System.Diagnostics;
 
 namespace PELTELOR.ElreVia.NWLObject
 {
-	public class ObjectToCheckAfterProjectLoad
-	{
-		public Guid ObjectGuidSignature { get; set; }
-		public Guid ObjectGuidToLoad { get; set; }
-	}
-
 	[TypeGuid("{25E509DE-33D4-4447-93F8-C9E4EA381C8B}")]
 	[StorageVersion("3.3.0.0")]
-	public class NWLImplementationObject:GenericObject2, INWLImplementationObject2
+	public class NWLImplementationObject:GenericObject2, INWLImplementationObject2, IStructuredLanguageModelSnippetProvider
 	{
 		[DefaultSerialization("NetworkListComment")]
 		[StorageVersion("3.3.0.0")]
@@ -243,7 +237,7 @@ namespace PELTELOR.ElreVia.NWLObject
 						substr = Strings.NWLBox + " '" + ((IBoxTreeBox)scollector.Item).BoxType + "'";
 
 					//zum ermitteln von "EN" und "ENO" bei internen boxen
-					if(nNetworkPos == NWLElementPosition.BoxName)
+					if(nNetworkPos == NWLElementPosition.EnEnoAssignment)
 						substr = Strings.NWLEnEnoAssignment + " " + substr;
 				}
 				else if(scollector.Item is IBoxTreeAssign)
@@ -432,7 +426,7 @@ namespace PELTELOR.ElreVia.NWLObject
 					{
 						// Comment, Branch and Jump parts of an operand hold no expression text, so
 						// only other parts read the expression.
-						if(operand != null && (nNetworkPos != NWLElementPosition.Comment && nNetworkPos != NWLElementPosition.Branch && nNetworkPos != NWLElementPosition.Jump) &&
+						if(operand != null && (nNetworkPos != NWLElementPosition.Comment && nNetworkPos != NWLElementPosition.OperandInConnector && nNetworkPos != NWLElementPosition.OperandOutConnector) &&
 							operand.OperandExpr != null)
 						{
 							string text = GetContentString(operand.OperandExpr, ref nOffset, ref nLength, bWord);
@@ -506,7 +500,7 @@ namespace PELTELOR.ElreVia.NWLObject
 							return text;
 						}
 						INetwork netw = finder.Item as INetwork;
-						if(netw != null && nNetworkPos == NWLElementPosition.TitleComment)
+						if(netw != null && nNetworkPos == NWLElementPosition.NetworkTitle)
 						{
 							string text = GetContentString(netw.Title, ref nOffset, ref nLength, bWord);
 							nPosition = PositionHelper.CombinePosition(lPosition, nOffset);
@@ -518,7 +512,7 @@ namespace PELTELOR.ElreVia.NWLObject
 							nPosition = PositionHelper.CombinePosition(lPosition, nOffset);
 							return text;
 						}
-						else if(netw != null && nNetworkPos == NWLElementPosition.Label)
+						else if(netw != null && nNetworkPos == NWLElementPosition.NetworkLabel)
 						{
 							string text = GetContentString(netw.Label, ref nOffset, ref nLength, bWord);
 							nPosition = PositionHelper.CombinePosition(lPosition, nOffset);
@@ -841,7 +835,7 @@ namespace PELTELOR.ElreVia.NWLObject
 			long id = ((INWLItem)_networkList[i]).Id;
 			SetImplObjOfNetwork(_networkList[i], null);
 			_networkList.RemoveAt(i);
-			OnChanged(new NetworkEventArgs2(null, id, i, NetworkOperation.Remove));
+			OnChanged(new NetworkEventArgs2(null, id, i, NetworkOperation.Delete));
 		}
 
 		/// <summary>
@@ -950,7 +944,7 @@ namespace PELTELOR.ElreVia.NWLObject
 		/// Mirrors the ST implementation object; kind and name are reset before any result is
 		/// returned. Builders without ILanguageModelBuilder5 give null.
 		/// </summary>
-		public ISequenceStatement GetStructuredDeclarationSnippet(ILanguageModelBuilder builder, out Operator kind, out string name)
+		public ISequenceStatement GetStructuredDeclarationSnippet(ILanguageModelBuilder3 builder, out Operator kind, out string name)
 		{
 			if (builder == null)
 				throw new ArgumentNullException("builder");
@@ -966,7 +960,7 @@ namespace PELTELOR.ElreVia.NWLObject
 			if (l5 == null)
 				return null;	// not supported
 
-			NWLStructuredDeclarationSnippetProvider provider = new NWLStructuredDeclarationSnippetProvider(l5, _ownerObject, SnippetParams.Default);
+			NWLStructuredDeclarationSnippetProvider provider = new NWLStructuredDeclarationSnippetProvider(l5, _ownerObject, SnippetParams.None);
 			Accept(provider);
 			if (provider.AttributeInstanceVarDeclared)
 			{
@@ -994,7 +988,7 @@ namespace PELTELOR.ElreVia.NWLObject
 			Common.ShowPrompt(message, PromptChoice.OK, PromptResult.OK, "NWLWarnSemanticsChange");
 		}
 
-		public ISequenceStatement GetStructuredImplementationSnippet(ILanguageModelBuilder builder)
+		public ISequenceStatement GetStructuredImplementationSnippet(ILanguageModelBuilder3 builder)
 		{
 			if (builder == null)
 				throw new ArgumentNullException("builder");
@@ -1003,7 +997,7 @@ namespace PELTELOR.ElreVia.NWLObject
 			if (l5 == null)
 				return null;	// not supported
 
-			NWLStructuredImplementationSnippetProvider provider = new NWLStructuredImplementationSnippetProvider(l5, _ownerObject, SnippetParams.Default);
+			NWLStructuredImplementationSnippetProvider provider = new NWLStructuredImplementationSnippetProvider(l5, _ownerObject, SnippetParams.None);
 			Accept(provider);
 			if (NWLSystemInterface.CriticalWarning && !NWLSystemInterface.AlreadySeen && !NWLSystemInterface.CompilerVersionChangeover)
 				ShowCriticalSemanticsChangeMessage();
@@ -1073,7 +1067,7 @@ namespace PELTELOR.ElreVia.NWLObject
 			IOperand operand = finder.Item as IOperand;
 			// An operand with a null expression does not return here and falls through to the
 			// checks below.
-			if(operand != null && nNetworkPos == NWLElementPosition.Operand)
+			if(operand != null && nNetworkPos == NWLElementPosition.Text)
 			{
 				if(operand.OperandExpr != null)
 				{
@@ -1111,7 +1105,7 @@ namespace PELTELOR.ElreVia.NWLObject
 			INetwork netw = finder.Item as INetwork;
 			if(netw != null)
 			{
-				if(nNetworkPos == NWLElementPosition.TitleComment)
+				if(nNetworkPos == NWLElementPosition.NetworkTitle)
 				{
 					string title = netw.Title;
 					title = title.Remove(nOffset, nLength);
@@ -1125,7 +1119,7 @@ namespace PELTELOR.ElreVia.NWLObject
 					netw.Comment = commentText.Insert(nOffset, stReplacement);
 					return;
 				}
-				else if(nNetworkPos == NWLElementPosition.Label)
+				else if(nNetworkPos == NWLElementPosition.NetworkLabel)
 				{
 					string label = netw.Label;
 					label = label.Remove(nOffset, nLength);
@@ -1349,7 +1343,7 @@ namespace PELTELOR.ElreVia.NWLObject
 			int projectHandle = APEnvironment.Engine.Projects.PrimaryProject.Handle;
 			try
 			{
-                if (ReflectionHelper.IsAssignableFrom("PELTELOR.ElreVia.TextDocument.ITextDocument4", textDocument.GetType()))
+                if (ReflectionHelper.CheckImplementsInterface(textDocument.GetType(), "PELTELOR.ElreVia.TextDocument.ITextDocument4"))
                 {
                     var method = textDocument.GetType().GetMethod(methodName);
                     // Arguments must match the target method's signature: project handle, object

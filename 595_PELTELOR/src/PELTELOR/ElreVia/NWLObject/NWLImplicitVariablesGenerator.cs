@@ -3,8 +3,6 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DocumentEngine;
 
-using PELTELOR.ElreVia.NWLObject.BoxTree.Operand;
-using PELTELOR.ElreVia.NWLObject.RefactoringHandler;
 
 using System;
 using System.Collections.Generic;

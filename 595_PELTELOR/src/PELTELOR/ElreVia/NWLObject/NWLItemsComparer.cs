@@ -53,7 +53,7 @@ namespace PELTELOR.ElreVia.NWLObject
 		{
 			// The default constructor leaves all three flags false, so whitespace, comments and
 			// dependencies all count until this is called.
-			_bIgnoreDependencies = (diffComparerParams & DiffComparerParams.IGNORE_DEPENDENCIES) > 0;
+			_bIgnoreDependencies = (diffComparerParams & DiffComparerParams.IgnoreDependencies) > 0;
 		}
 
 		bool TextsEqual(string stLeft, string stRight, bool bIgnoreWhitespace)

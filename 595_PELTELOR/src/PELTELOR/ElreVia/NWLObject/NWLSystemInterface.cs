@@ -13,7 +13,7 @@ using System.Reflection;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.MessageService;
 using PELTELOR.ElreVia.OptionStorage;
-using Strings = PELTELOR.ElreVia.NWLObject.Localization.Strings;
+using Strings = _3S.ElreVia.NWLObject.Strings;
 
 // Interface to the NWL plugin. An instance of the NWL interface class represents the system instance of the NWL plugin
 // and is the first plugin object to be instantiated by the runtime system after the plugin DLL has been loaded into the
@@ -250,7 +250,7 @@ namespace PELTELOR.ElreVia.NWLObject
 
             if (impl is INWLImplementationObject2 nwl)
             {
-              var displayMode = NWLDisplayMode.FUP;
+              var displayMode = NWLDisplayMode.FBD;
 
               // Any view mode other than "Ld" or "Il" defaults to FUP.
               if (((INWLImplementationObject)nwl).DefaultViewMode == "Ld")

@@ -140,20 +140,20 @@ namespace PELTELOR.ElreVia.NWLObject
 
             switch (mode)
             {
-                case TypeHandlingMode.eEmbeddedOtherwiseNull:
+                case TypeHandlingMode.Embedded:
                     known = IsBooleanFromEmbedded(iop);
                     break;
-                case TypeHandlingMode.eDeclarationOtherwiseNull:
+                case TypeHandlingMode.Declaration:
                     known = IsBooleanFromDeclaration(iop);
                     break;
-                case TypeHandlingMode.eDeclarationOtherwiseEmbedded:
+                case TypeHandlingMode.PreferDeclaration:
                     known = IsBooleanFromDeclaration(iop);
                     if (!known.HasValue)
                     {
                         known = IsBooleanFromEmbedded(iop);
                     }
                     break;
-                case TypeHandlingMode.eEmbeddedOtherwiseDeclaration:
+                case TypeHandlingMode.PreferEmbedded:
                     known = IsBooleanFromEmbedded(iop);
                     if (!known.HasValue)
                     {
@@ -174,7 +174,7 @@ namespace PELTELOR.ElreVia.NWLObject
         {
             IBoxTreeBox ibtb;
 
-            if (dm != NWLDisplayMode.eWiredLadder)
+            if (dm != NWLDisplayMode.LD)
             {
                 return false;
             }
@@ -220,7 +220,7 @@ namespace PELTELOR.ElreVia.NWLObject
                 {
                     // A negated AND/OR cannot be drawn as contacts, so the whole subtree falls
                     // back to box form.
-                    if ((((IBoxTree)ibtb).Flags as IFlags2).Modifier == FlagsModifier.eNegation)
+                    if ((((IBoxTree)ibtb).Flags as IFlags2).Modifier == FlagsModifier.Negation)
                     {
                         return false;
                     }
@@ -234,7 +234,7 @@ namespace PELTELOR.ElreVia.NWLObject
                         // contact form.
                         for (int i = 0; i < ibtbl.InputFlags.Length; i++)
                         {
-                            if (ibtbl.InputFlags[i].Modifier == FlagsModifier.eNegation)
+                            if (ibtbl.InputFlags[i].Modifier == FlagsModifier.Negation)
                             {
                                 return false;
                             }
@@ -252,7 +252,7 @@ namespace PELTELOR.ElreVia.NWLObject
                 {
                     for (int i = 0; i < abtInput.Length; i++)
                     {
-                        if (abtInput[i].IsOperand() && !IsBoolean((abtInput[i] as IBoxTreeOperand).Operand, TypeHandlingMode.eEmbeddedOtherwiseDeclaration))
+                        if (abtInput[i].IsOperand() && !IsBoolean((abtInput[i] as IBoxTreeOperand).Operand, TypeHandlingMode.PreferEmbedded))
                         {
                             return false;
                         }
@@ -279,7 +279,7 @@ namespace PELTELOR.ElreVia.NWLObject
                         }
                         // Inputs are always re-checked with embedded-otherwise-declaration typing,
                         // whatever mode the caller passed, and with bFirst false.
-                        if (abtInput[i] == null || !IsPureLadder(abtInput[i], dm, TypeHandlingMode.eEmbeddedOtherwiseDeclaration, false, stLegacyBranches))
+                        if (abtInput[i] == null || !IsPureLadder(abtInput[i], dm, TypeHandlingMode.PreferEmbedded, false, stLegacyBranches))
                         {
                             return false;
                         }

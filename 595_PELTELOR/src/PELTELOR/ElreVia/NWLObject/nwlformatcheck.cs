@@ -303,7 +303,7 @@ namespace PELTELOR.ElreVia.NWLObject
                 throw new ArgumentNullException("ibtb");
             _bTopLevelElement = false;
             // Asked once per box; a wired box never takes modifiers from its inputs.
-            bool bWired = _typeProvider.Wired(ibtb, _dm, TypeHandlingMode.Scan, true);
+            bool bWired = _typeProvider.Wired(ibtb, _dm, TypeHandlingMode.PreferEmbedded, true, null);
             IBoxTreeBox6 ibtb6 = ibtb as IBoxTreeBox6;
             for (int i = 0; i < ibtb.InputItemList.Length; i++)
             {
@@ -318,7 +318,7 @@ namespace PELTELOR.ElreVia.NWLObject
                     IBoxTreeOperand ibto = ibtCur as IBoxTreeOperand;
                     // Unwired box: only a pure ladder operand counts as carrying no type; every
                     // other input does.
-                    if (ibto != null && _typeProvider.IsPureLadder(ibto, _dm, TypeHandlingMode.Scan, true))
+                    if (ibto != null && _typeProvider.IsPureLadder(ibto, _dm, TypeHandlingMode.PreferEmbedded, true, null))
                     {
                         bContainsType = false;
                     }

@@ -1,9 +1,9 @@
 using System;
-using _3S.ElreVia.Refactoring;
+using PELTELOR.ElreVia.Refactoring;
 using System.Collections.Generic;
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.STObject;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.STObject;
 namespace _3S.ElreVia.NWLObject
 {
     /// <summary>

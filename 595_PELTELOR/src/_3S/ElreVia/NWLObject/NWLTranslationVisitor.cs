@@ -2,9 +2,9 @@ namespace _3S.ElreVia.NWLObject
 {
     using System;
     using System.Collections.Generic;
-    using Core.LanguageModel;
-    using Utilities;
-    using ProjectLocalization;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Utilities;
+    using PELTELOR.ElreVia.ProjectLocalization;
 
     /// <summary>
     /// Collects translatable texts from a network body, each paired with the 1-based number of the

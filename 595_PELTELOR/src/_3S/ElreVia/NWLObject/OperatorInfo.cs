@@ -1,4 +1,4 @@
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 using System;
 namespace _3S.ElreVia.NWLObject
 {

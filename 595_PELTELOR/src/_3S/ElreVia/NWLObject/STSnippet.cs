@@ -1,10 +1,10 @@
 namespace _3S.ElreVia.NWLObject
 {
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.ImplementationObject;
-    using _3S.ElreVia.STObject;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.ImplementationObject;
+    using PELTELOR.ElreVia.STObject;
 
     [TypeGuid("{B2131366-6917-4304-87A9-64C0585560A8}")]
     [StorageVersion("3.5.6.0")]

@@ -2,7 +2,7 @@ namespace _3S.ElreVia.NWLObject.Modification
 {
     using System;
 
-    using _3S.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Components;
 
     /// <summary>
     /// Interface that allows to construct parallelized network

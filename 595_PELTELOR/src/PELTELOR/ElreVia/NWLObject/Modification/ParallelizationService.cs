@@ -262,7 +262,7 @@ namespace PELTELOR.ElreVia.NWLObject.Modification
         private bool IsWired(IBoxTreeBox ibtb)
         {
             if (_typeProvider != null)
-                return _typeProvider.Wired(ibtb, _dm, TypeHandlingMode.Full, true, null);
+                return _typeProvider.Wired(ibtb, _dm, TypeHandlingMode.PreferDeclaration, true, null);
 
             bool bOrdinary = (ibtb as IBoxTreeBox4).Ordinary;
             if (Common.GetEnByPropertyOrParam(ibtb))
