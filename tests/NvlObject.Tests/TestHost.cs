@@ -171,6 +171,7 @@ namespace NvlObject.Tests
       public void GetInteger(IToken token, out ulong ulValue, out bool bHasBrackets, out Operator typePrefix, out bool bHasSign) => throw new NotSupportedException();
       public void GetLDuration(IToken token, out ulong ulNanoseconds, out bool bOverflow) => throw new NotSupportedException();
       public void GetReal(IToken token, out double value, out Operator typeOperator, out bool bOutOfRange) => throw new NotSupportedException();
+      public void GetConversion(IToken token, out Operator fromType, out Operator toType) => throw new NotSupportedException();
    }
 
    /// <summary>The compiler version of the project: the newest.</summary>

@@ -479,14 +479,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 namespace PELTELOR.ElreVia.Core.Messages
 {
-   public static class SymbolConfigMessageStorageExtensions
-   {
-      /// <summary>The messages of the category.</summary>
-      public static IMessage[] GetMessages(this IMessageStorage storage, IMessageCategory category)
-      {
-         return ((IMessageStorage3)storage).GetMessages(category);
-      }
-   }
 }
 
 namespace PELTELOR.ElreVia.Core.Objects
