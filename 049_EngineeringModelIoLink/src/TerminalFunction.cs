@@ -22,7 +22,13 @@ namespace Lanrovel.Engineering.IoLink.Contracts.Model
             PredefinedSimple = 4,
             PredefinedExpert = 5,
             // The ixxx IO-Link overview's name for a function identified from a device description (IODD).
-            IoLinkDeviceDescription = IoddKVDB
+            IoLinkDeviceDescription = IoddKVDB,
+            // The i500 IO-Link strategy's (132) names: a function of an embedded IODD with its
+            // configuration, one of the selection values the description lists, and a function of
+            // an extension box.
+            IoLinkDescription = EmbeddedIoddAndRelatedConfig,
+            PreInstalled = ParameterDescriptionInLxd,
+            ExtensionBox = 6
         }
         #region constructors incl. dependent methods
         /// <summary>

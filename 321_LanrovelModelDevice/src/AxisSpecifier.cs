@@ -11,5 +11,8 @@ namespace Lanrovel.Model.Device
         // The names the device strategies library (044) gives the axis of a single-axis device.
         Axis0 = SingleAxis,
         First = SingleAxis,
+        // The names the i500 strategies (132) give the axis of their single-axis devices.
+        NotSpecified = SingleAxis,
+        Undefined = SingleAxis,
     }
 }

@@ -17,5 +17,10 @@ namespace Lanrovel.Model.Device
         Static,
         // The ixxx overview's name for the state it assumes before one was read.
         Ready = Unknown,
+        // The names the i500 strategies (132) use: inhibit the controller, enable it again, and the
+        // state beside Online when the drive's operation is not enabled.
+        Inhibited = Inhibit,
+        EnableInhibited = Enabled,
+        Offline = Static + 1,
     }
 }

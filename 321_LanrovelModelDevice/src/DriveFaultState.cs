@@ -13,5 +13,10 @@ namespace Lanrovel.Model.Device
         Active = Fault,
         NotPresent = NoFault,
         Inactive = NoFault,
+        // The names the i500 strategies (132) use.
+        FaultActive = Fault,
+        Yes = Fault,
+        NoFaultActive = NoFault,
+        No = NoFault,
     }
 }

@@ -11,5 +11,7 @@ namespace Lanrovel.Model.Device
         // The names the device strategies library (044) uses: STO inhibits the drive, or has released it.
         Inhibit = Active,
         Released = Inactive,
+        // The i500 strategies' (132) name.
+        Activated = Active,
     }
 }

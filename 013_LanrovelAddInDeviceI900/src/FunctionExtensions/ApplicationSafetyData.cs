@@ -6,7 +6,7 @@ using Lanrovel.Engineering.Parameter.Contracts.Model;
 namespace Lanrovel.AddIn.DeviceI900.FunctionExtensions
 {
     [SuppressMessage("Microsoft.Naming", "CA1704:IdentifiersShouldBeSpelledCorrectly", MessageId = "parameterset")]
-    internal static class ApplicationSafetyData
+    public static class ApplicationSafetyData
     {
         public static Version GetParameterSetVersion(IEnumerable<IParameterValue> parameterValues)
         {

@@ -3,14 +3,13 @@
 using System;
 using Lanrovel.Engineering.Device.Contracts.Services.Identification;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
+using IIdentification = Lanrovel.Engineering.Device.Contracts.Strategies.IIdentification;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
-using Lanrovel.Engineering.Framework.Tracing.Contracts;
-using Lanrovel.Engineering.Framework.Tracing.Contracts.Services;
 using Lanrovel.Engineering.DeviceStrategies.Strategies;
 using Lanrovel.Model.Device;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Microsoft.Practices.Unity;
 
 #endregion

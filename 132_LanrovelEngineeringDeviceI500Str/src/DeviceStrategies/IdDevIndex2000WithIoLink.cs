@@ -3,8 +3,6 @@ using System.Text.RegularExpressions;
 using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.Engineering.Device.Contracts.Services.Identification;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
-using Lanrovel.Engineering.Framework.Tracing.Contracts;
-using Lanrovel.Engineering.Framework.Tracing.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Iodd.Abstractions;
 using Lanrovel.Engineering.Device.Contracts.Services;

@@ -2,11 +2,11 @@
 
 using System;
 using System.Collections.Generic;
-using Lanrovel.Engineering.Framework.Tracing.Contracts;
-using Lanrovel.Engineering.Framework.Tracing.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
+using IControllerState = Lanrovel.Engineering.Device.Contracts.Services.IControllerState;
+using ISTOState = Lanrovel.Engineering.Device.Contracts.Services.ISTOState;
 using Lanrovel.Model.Device;
 using Microsoft.Practices.Unity;
 

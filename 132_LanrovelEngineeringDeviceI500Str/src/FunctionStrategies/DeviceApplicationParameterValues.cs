@@ -4,20 +4,14 @@ using System.Linq;
 using Lanrovel.Engineering.DeviceApplication.Contracts;
 using Lanrovel.Engineering.DeviceApplication.Contracts.FunctionStrategies;
 using Lanrovel.Engineering.DeviceApplication.Contracts.Model;
-using Lanrovel.Engineering.DeviceApplication.Contracts.Model.FunctionStrategies;
-using Lanrovel.Engineering.DeviceApplication.Contracts.Model.ism.CompletionInfo;
 using Lanrovel.Engineering.DeviceApplication.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
-using Lanrovel.Engineering.Module.Contracts;
 using System.IO;
 using Lanrovel.Model.Device;
 using Lanrovel.Engineering.ApplicationLogic.Contracts;
-using Lanrovel.Engineering.DeviceApplication.Contracts.Services.CrossReference;
-using Lanrovel.Engineering.DeviceApplication.Contracts.Model.DownloadEstimation;
 using Engineering.ComponentModel.FunctionStrategies;
-using Lanrovel.Engineering.ParameterSetTransfer.Contracts.FunctionStrategies;
 
 namespace Lanrovel.Engineering.DeviceI500.Strategies.FunctionStrategies
 {
@@ -36,7 +30,7 @@ namespace Lanrovel.Engineering.DeviceI500.Strategies.FunctionStrategies
         {
             var deviceApplicationBuilder = SystemManager.GetService<IDeviceApplicationBuilder>();
 
-            return deviceApplicationBuilder.FileExists(deviceApplication, ParameterSetFileName);
+            return deviceApplicationBuilder.FileExists(deviceApplication, ParameterSetFileName, FileType.LoadFile);
         }
 
         /// <summary>
@@ -72,7 +66,7 @@ namespace Lanrovel.Engineering.DeviceI500.Strategies.FunctionStrategies
 
             // Whether OpenFile throws or returns null for a missing file is not handled here;
             // exceptions are caught only after the stream is opened.
-            using (Stream stream = deviceApplicationBuilder.OpenFile(deviceApplication, ParameterSetFileName))
+            using (Stream stream = deviceApplicationBuilder.OpenFile(deviceApplication, ParameterSetFileName, FileType.LoadFile))
             {
                 try
                 {

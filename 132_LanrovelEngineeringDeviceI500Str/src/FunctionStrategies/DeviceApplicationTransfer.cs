@@ -2,16 +2,15 @@ using System;
 using System.Collections.Generic;
 using Lanrovel.Engineering.Configuration.Contracts;
 using Lanrovel.Engineering.DeviceApplication.Contracts;
+using Lanrovel.AddIn.DeviceI900.FunctionExtensions;
 using Lanrovel.Engineering.DeviceApplication.Contracts.FunctionStrategies;
 using Lanrovel.Engineering.DeviceApplication.Contracts.Model;
-using Lanrovel.Engineering.DeviceApplication.Contracts.Model.FunctionStrategies;
 using Lanrovel.Engineering.Device.Contracts;
 using Lanrovel.Engineering.PackageManagement.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.SafetyEditor.Contracts.Services;
 using Lanrovel.Model.Device;
 using DeviceParameter = Lanrovel.Engineering.Parameter.Contracts.Model.IParameter;
-using Lanrovel.Engineering.Configuration.Contracts.Helper;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using static Lanrovel.Engineering.DeviceI500.Strategies.Properties.Resources;
 

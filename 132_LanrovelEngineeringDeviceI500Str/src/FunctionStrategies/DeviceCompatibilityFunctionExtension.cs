@@ -1,5 +1,5 @@
 using Lanrovel.Engineering.ApplicationLogic.Contracts.FunctionExtensions;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

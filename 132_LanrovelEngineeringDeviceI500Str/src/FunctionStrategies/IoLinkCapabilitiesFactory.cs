@@ -8,7 +8,6 @@ namespace Lanrovel.Engineering.DeviceI500.Strategies.FunctionStrategies
 
     using Lanrovel.Model.Device;
 
-    using Lanrovel.Engineering.Device.Contracts.Model.DescriptionHandling;
     using Lanrovel.Engineering.Device.Contracts.Services;
 
     /// <summary>

@@ -177,6 +177,24 @@ namespace Lanrovel.Engineering.DeviceI500.Strategies.FunctionStrategies
         }
 
         /// <summary>
+        /// The form in which <see cref="IoLinkCapabilitiesFactory"/> builds the capabilities from its
+        /// lists: the object counts per signal block and the parameter bag under its names, the
+        /// sync request address as the communication parameter. Float32 support is set on the terminals' inputs
+        /// afterwards, and the factory's devices do not connect through.
+        /// </summary>
+        internal IoLinkDeviceCapabilities(IDictionary<int, IoLink.Contracts.Model.ITerminalCapabilities> allTerminalCapabilities, IList<IndexId> binarySignalPoolConsumerList,
+                                          IDictionary<int, IndexId> selectionValuesForBinaryInputMapping, IList<IndexId> analogSignalPoolConsumerList,
+                                          IList<IndexId> analogSignalSelectionDisplayParameterList, IDictionary<int, IndexId> selectionValuesForAnalogInputMapping,
+                                          int maximumCountOfDigitalInputs, int maximumCountOfDigitalOutputs, int maximumCountOfAnalogInputs, int maximumCountOfAnalogOutputs,
+                                          bool supportsFloat32, List<IndexId> parameterBag, IndexId parameterAddressSyncRequestNow,
+                                          IDictionary<int, IDictionary<IndexId, int>> analogInputTerminalSignalConsumer)
+            : this(allTerminalCapabilities, binarySignalPoolConsumerList, selectionValuesForBinaryInputMapping, analogSignalPoolConsumerList,
+                   analogSignalSelectionDisplayParameterList, selectionValuesForAnalogInputMapping, maximumCountOfDigitalInputs, maximumCountOfDigitalOutputs,
+                   maximumCountOfAnalogInputs, maximumCountOfAnalogOutputs, false, (IList<IndexId>)parameterBag, parameterAddressSyncRequestNow, analogInputTerminalSignalConsumer)
+        {
+        }
+
+        /// <summary>
         /// Makes a copy of the given instance. Lists and dictionaries are rebuilt, except the
         /// analog input destination map.
         /// </summary>

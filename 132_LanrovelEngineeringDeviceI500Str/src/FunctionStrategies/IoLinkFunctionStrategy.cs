@@ -1,11 +1,10 @@
 using Engineering.ComponentModel.FunctionStrategies;
 using Iodd.Abstractions;
 using Iodd.ApplicationConfiguration;
-using Lanrovel.Engineering.DeviceI500.FunctionExtensionLibrary;
 using Lanrovel.Engineering.IoLink.Contracts.Model;
 using Lanrovel.Engineering.IoLink.Contracts.Model.NonIoLFlows;
 using Lanrovel.Engineering.IoLink.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Object;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Model.Device;
@@ -17,6 +16,8 @@ using System.Text.RegularExpressions;
 
 namespace Lanrovel.Engineering.DeviceI500.Strategies.FunctionStrategies
 {
+    using Encoder = Lanrovel.Engineering.IoLink.Contracts.Model.NonIoLFlows.Encoder;
+
     /// <summary>
     /// Lists the functions each X3 terminal offers, builds the IO-Link and non-IO-Link signal flows
     /// behind them, and writes the resulting settings into a device configuration set. Terminals
@@ -1373,7 +1374,7 @@ namespace Lanrovel.Engineering.DeviceI500.Strategies.FunctionStrategies
                 return;
             }
 
-            foreach (Engineering.Lxd.Object.LXDSingleRecordSubObject subObject in lxdObject.SubObjectRecord.SubObjects)
+            foreach (DorsaVo.LXDSingleRecordSubObject subObject in lxdObject.SubObjectRecord.SubObjects)
             {
                 // Only subindexes 1 to 255 are taken, so subindex 0 of a record is never returned.
                 if (0 != subObject.SubIndex && 1 <= subObject.SubIndex && 255 >= subObject.SubIndex)
@@ -1395,7 +1396,7 @@ namespace Lanrovel.Engineering.DeviceI500.Strategies.FunctionStrategies
                 return;
             }
 
-            foreach (Engineering.Lxd.Object.LXDSingleRecordSubObject subObject in lxdObject.SubObjectRecord.SubObjects)
+            foreach (DorsaVo.LXDSingleRecordSubObject subObject in lxdObject.SubObjectRecord.SubObjects)
             {
                 if (0 != subObject.SubIndex && 1 <= subObject.SubIndex && 255 >= subObject.SubIndex)
                 {

@@ -51,6 +51,23 @@ namespace Lanrovel.Engineering.DeviceI500.Strategies.FunctionStrategies
         }
 
         /// <summary>
+        /// The form in which <see cref="IoLinkCapabilitiesFactory"/> builds a terminal: the
+        /// terminal mapping address selects its function, the port's status object is its
+        /// configuration index and its manufacturer id the current vendor id. The port's cycle and
+        /// error counters have no place in the capabilities; the addresses it does not give stay
+        /// null.
+        /// </summary>
+        internal IoLinkTerminalCapabilities(int number, IndexId terminalMappingAddress, int pdInStatusAddress,
+          InputCapabilities input, OutputCapabilities output,
+          IndexId pdCycleWrite, IndexId pdCycleRead, IndexId cycleCount, IndexId errorCountMismatch, IndexId errorCountSetChangeCoid,
+          IndexId errorCountStackAborts, IndexId validDataCount, IndexId errorCount, IndexId errorLastCode,
+          IndexId errorLastMspSubException, IndexId errorLastDetails, IndexId manufacturerId)
+            : this(number, terminalMappingAddress, pdInStatusAddress, (IoLink.Contracts.Model.IInputCapabilities)input, output, manufacturerId,
+                   null, null, null, null, null, null, null, null, null, null, null)
+        {
+        }
+
+        /// <summary>
         /// Copy constructor that turns any ITerminalCapabilities into this concrete type. Input and
         /// Output get new wrapper objects, while the IndexId addresses are taken over as they are.
         /// </summary>

@@ -36,6 +36,9 @@ namespace Lanrovel.Engineering.IoLink.Contracts.Model
     Current = 5,
 
     // Name other parts read Undefined under.
-    None = Undefined
+    None = Undefined,
+
+    // Name the i500 IO-Link strategy (132) reads Reset (device defaults) under.
+    Default = Reset
   }
 }

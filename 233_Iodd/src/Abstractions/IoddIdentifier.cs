@@ -11,6 +11,8 @@ namespace Iodd.Abstractions
 			Unknown,
 			OneDotZero,
 			OneDotOne,
+			// The i500 identification's (132) name for a revision it does not know.
+			None = Unknown,
 		}
 
 		public IoddIdentifier(uint vendorId, uint deviceId, ProfileRevision revision, string documentVersion)

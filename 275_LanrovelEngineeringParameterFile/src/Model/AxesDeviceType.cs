@@ -13,6 +13,8 @@ namespace Lanrovel.Engineering.ParameterFileManager.Contracts.Model
     /// No axis information: no parameter file extension for the device, or none in the file.
     /// </summary>
     None,
-    Undefined = None
+    Undefined = None,
+    // The i500 parameter set extension's (132) name.
+    Singleaxis = SingleAxisDevice
   }
 }

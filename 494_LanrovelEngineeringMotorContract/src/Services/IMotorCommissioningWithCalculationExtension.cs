@@ -20,7 +20,10 @@ namespace Lanrovel.Engineering.Motor.Contracts.Services
         ProprietaryMotor = InitializeControllerSettingsOnly,
         // The name the ixxx motor setup uses for the full initialization.
         NormalInitialization = AssignMotor,
-        ControllerSettingsInitialization = InitializeControllerSettingsOnly
+        ControllerSettingsInitialization = InitializeControllerSettingsOnly,
+        // The i500 commissioning steps (132).
+        CoarseCommissioning,
+        FineCommissioning
     }
 
     /// <summary>

@@ -33,6 +33,19 @@ namespace Lanrovel.Engineering.Motor.Contracts.Services
         SLVCSettings = VfcSettings,
         FixBoostSettings = FixBoost,
         // Asynchronous servo motor data (the i900 motor worker, 351, adds it for "Servo-ASM" and "ASM" motors).
-        ServoAsm = 8192
+        ServoAsm = 8192,
+        // The i500 motor data (132): the motor kind and the characteristic, brake resistor and
+        // magnetizing current settings the calculation initializes.
+        MfdOrSerialMotor = 16384,
+        AsynchronousMotor = 32768,
+        SynchronousMotor = 65536,
+        RatedSpeedAsynchronousMotor = 131072,
+        MagnetizationOrNominalMagnetizingCurrentAccordingToNmRatedSpeed = 262144,
+        RPMNominalMagnetizingCurrentUsedForAsynchronousFrequencyControl = 524288,
+        RPMNominalMagnetizingCurrentUsedForVectorControlOrMagnetizingCurrentUsedForAsynchronousFrequencyControl = 1048576,
+        RPMNominalMagnetizingCurrentUsedForVectorControlOrNominalMagnetizingCurrentUsedForAsynchronousFrequencyControl = 2097152,
+        InvertercharacteristicFollowingSpeed = 4194304,
+        InverterCharacteristicTorqueControl = 8388608,
+        BrakeResistorSwitchOn = 16777216
     }
 }

@@ -36,6 +36,11 @@ namespace Lanrovel.Engineering.DataTransferManager.Contracts.Model
 
         /// <summary>The names the upload dialog of the parameter list printing reports under.</summary>
         Done = Successful,
-        Cancel = Aborted
+        Cancel = Aborted,
+
+        /// <summary>The names the i500 factory settings transfer (132) sets.</summary>
+        RUNNING = Running,
+        FINISHED = Successful,
+        ERROR = Failed
     }
 }

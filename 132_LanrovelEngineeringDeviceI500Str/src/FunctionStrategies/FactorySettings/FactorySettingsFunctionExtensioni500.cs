@@ -1,5 +1,6 @@
 namespace Lanrovel.Engineering.DeviceI500.Strategies.FunctionStrategies.FactorySettings
 {
+  using Lanrovel.AddIn.Devicei500.FunctionExtensions.FactorySettings;
   using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
   using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
   using Lanrovel.Engineering.FactorySettings.Contracts.FunctionExtensions;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Threading;
+using Lanrovel.AddIn.Devicei500.FunctionExtensions.FactorySettings;
 using Lanrovel.Engineering.DataTransferManager.Contracts.Model;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.DeviceI500.Strategies.Properties;
@@ -24,7 +25,7 @@ namespace Lanrovel.Engineering.DeviceI500.Strategies.FunctionStrategies.FactoryS
 ///     Class for Factory setting Transfer for i500
 /// </summary>
 
-public class FactorySettingsTransferi500 : IFactorySettingsTransfer, IFactorySettingsNotification, IParameterSetTransferNotification
+public class FactorySettingsTransferi500 : IFactorySettingsTransfer, ITransfer, IFactorySettingsNotification, IParameterSetTransferNotification
 {
     private IControllerState controllerState;
 
@@ -216,7 +217,7 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, IFactorySet
         IControllerState service = SystemManager.GetService<IControllerState>();
         // Inhibiting is only attempted online and only for devices that have a controller state.
         // It runs before anything is written so the drive is not running while parameters change.
-        if (ResetOptionSelections.AppliedOnlineState == OnlineStateApplicationType.Applied && service != null && service.HasControllerState(Device))
+        if (ResetOptionSelections.AppliedOnlineState == OnlineState.Online && service != null && service.HasControllerState(Device))
         {
             messageHandler.NotifyMessage(this, Resources.SetInhibit, false);
             messageHandler.NotifyProgress(this, num2, 100, Resources.SetInhibit);
@@ -270,7 +271,7 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, IFactorySet
             // the load. A failed read counts as false, so in that case the bit ends up cleared
             // afterwards.
             bool value = ReadParameter(8228, 1, 0);
-            if (ResetOptionSelections.AppliedOnlineState == OnlineStateApplicationType.Applied)
+            if (ResetOptionSelections.AppliedOnlineState == OnlineState.Online)
             {
                 if (ResetOptionSelections.LoadFactorySettingWithoutCommunication)
                 {
@@ -300,7 +301,7 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, IFactorySet
             {
                 // Online, the device loads the factory set itself through command 1. Offline, the
                 // defaults are written from the parameter model instead.
-                if (ResetOptionSelections.AppliedOnlineState == OnlineStateApplicationType.Applied)
+                if (ResetOptionSelections.AppliedOnlineState == OnlineState.Online)
                 {
                     if (WriteParameter(8226, 1))
                     {
@@ -320,7 +321,7 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, IFactorySet
                     return;
                 }
             }
-            if (ResetOptionSelections.AppliedOnlineState == OnlineStateApplicationType.Applied)
+            if (ResetOptionSelections.AppliedOnlineState == OnlineState.Online)
             {
                 // Restores the bit read before the load, whatever the load options did to it in
                 // between.
@@ -344,7 +345,7 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, IFactorySet
                         Lanrovel.Engineering.ParameterSetTransfer.Contracts.Services.ISaveParameterSet service3 = SystemManager.GetService<Lanrovel.Engineering.ParameterSetTransfer.Contracts.Services.ISaveParameterSet>();
                         if (service3 != null)
                         {
-                            service3.OnSaveParameterSetFinished(Device, isCommandSuccessful: true);
+                            service3.OnSaveParameterSetFinished(Device, success: true);
                             // Gives the finished save time to settle before the next step
                             // addresses the device.
                             Thread.Sleep(2000);

@@ -1,0 +1,65 @@
+using System;
+using Lanrovel.Engineering.Device.Contracts.Services;
+using Lanrovel.Engineering.DeviceApplication.Contracts.Model;
+using Lanrovel.Model.Device;
+
+namespace Lanrovel.Engineering.DeviceI500.Strategies
+{
+    /// <summary>
+    /// Classifies a device or application preview as i500, iSeries Motec or i650 cabinet device by
+    /// the prefix of its encoded type (declared by no part; written from the i500 function strategy
+    /// factory that asks it). The checks ignore case and look only at the start of the code.
+    /// </summary>
+    public static class I500EncodedTypeEquator
+    {
+        /// <summary>
+        /// The encoded type prefixes of the i510 and i550 cabinet inverters.
+        /// </summary>
+        private static readonly string[] EncodedTypePrefixesForI500 = { "IOFW50", "IOFW51" };
+
+        /// <summary>
+        /// The encoded type prefixes of the i550 and i650 Motec (the iSeries Motec).
+        /// </summary>
+        private static readonly string[] EncodedTypePrefixesForI500Motec = { "IOFW67", "IOFW68" };
+
+        /// <summary>
+        /// The encoded type prefix of the i6 family; its Motec devices are told apart by their own prefixes.
+        /// </summary>
+        private const string EncodedTypePrefixForI6 = "IOFW6";
+
+        public static bool Isi500(object context)
+        {
+            return StartsWithAny(GetEncodedType(context), EncodedTypePrefixesForI500);
+        }
+
+        public static bool Isi500Motec(object context)
+        {
+            return StartsWithAny(GetEncodedType(context), EncodedTypePrefixesForI500Motec);
+        }
+
+        public static bool Isi650Cabinet(object context)
+        {
+            string encodedType = GetEncodedType(context);
+            return StartsWithAny(encodedType, EncodedTypePrefixForI6) && !StartsWithAny(encodedType, EncodedTypePrefixesForI500Motec);
+        }
+
+        private static bool StartsWithAny(string encodedType, params string[] prefixes)
+        {
+            return !string.IsNullOrEmpty(encodedType) && Array.Exists(prefixes, prefix => encodedType.StartsWith(prefix, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// The encoded type of a device's description or of an application preview; null for any
+        /// other context, so that every check is false.
+        /// </summary>
+        private static string GetEncodedType(object context)
+        {
+            if (context is IDeviceApplicationPreview preview)
+            {
+                return preview.EncodedType;
+            }
+
+            return context is IDevice device ? SystemManager.GetService<IDescriptionManager>()?.GetDescription(device)?.Identity?.EncodedType : null;
+        }
+    }
+}
