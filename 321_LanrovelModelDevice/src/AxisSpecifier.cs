@@ -14,5 +14,8 @@ namespace Lanrovel.Model.Device
         // The names the i500 strategies (132) give the axis of their single-axis devices.
         NotSpecified = SingleAxis,
         Undefined = SingleAxis,
+        // The i700 strategies' (440) names for the axes of a double-axis device.
+        Axis1 = AxisA,
+        Axis2 = AxisB,
     }
 }

@@ -18,5 +18,8 @@ namespace Lanrovel.Model.Device
         Yes = Fault,
         NoFaultActive = NoFault,
         No = NoFault,
+        // The i700 strategies' (440) names.
+        DriveFault = Fault,
+        NoDriveFault = NoFault,
     }
 }

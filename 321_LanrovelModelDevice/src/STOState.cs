@@ -13,5 +13,10 @@ namespace Lanrovel.Model.Device
         Released = Inactive,
         // The i500 strategies' (132) name.
         Activated = Active,
+        // The i700 strategies' (440) names.
+        STOActive = Active,
+        STOInactive = Inactive,
+        Undefined = Unknown,
+        NotVerified = Unknown,
     }
 }

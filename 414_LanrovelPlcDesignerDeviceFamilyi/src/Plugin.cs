@@ -6,10 +6,8 @@ using Lanrovel.Engineering.AddInManagement.Contracts.Services;
 using Engineering.ComponentModel.DeviceStrategies;
 using Engineering.ComponentModel.FunctionStrategies;
 using Lanrovel.Engineering.Device.Contracts.Services;
-#if I700_STRATEGIES
 using Lanrovel.Engineering.DeviceI700.Strategies.DeviceStrategies;
 using Lanrovel.Engineering.DeviceI700.Strategies.FunctionStrategies;
-#endif
 using Lanrovel.PlcDesigner.DeviceFamilyi7xx.Contracts;
 using Lanrovel.PlcDesigner.Essential.Contracts;
 using Lanrovel.AddIn.DeviceI700;
@@ -104,14 +102,12 @@ namespace Lanrovel.PlcDesigner.DeviceFamilyi7xx.Plugin
         private void RegisterDeviceSpecificStratagies()
         {
             IDeviceStrategyManager deviceStrategyMgr = APEnvironment.EngineeringSystemProvider.DeviceStrategyManager;
-#if I700_STRATEGIES
 
             var deviceStrategiesRegistrarI700 = new DeviceStrategiesRegistrarI700();
             deviceStrategyMgr.AddDeviceStrategies(deviceStrategiesRegistrarI700);
 
             var functionStrategyFactoryI700 = new FunctionStrategyFactoryI700();
             deviceStrategyMgr.AddFunctionStrategyFactory(functionStrategyFactoryI700);
-#endif
         }
 
         /// <summary>

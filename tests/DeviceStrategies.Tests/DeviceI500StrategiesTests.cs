@@ -27,7 +27,7 @@ namespace DeviceStrategies.Tests
     /// </summary>
     public class DeviceI500StrategiesTests
     {
-        private static readonly IDevice I550 = Registered(() => StrategySystem.Online("IOFW51AT10",
+        private static readonly IDevice I550 = Registered(() => StrategySystem.Online("IOFW51AT10", string.Empty,
             StrategySystem.Object("6041", "UNSIGNED_16", 0x0637) + StrategySystem.Object("1600", "UNSIGNED_32", 0) +
             StrategySystem.Object("24E0", "UNSIGNED_16", 0) + StrategySystem.Object("2915", "UNSIGNED_16", 0) +
             StrategySystem.Record("2022", "UNSIGNED_32", 1, 4, 5, 49) + StrategySystem.Record("2024", "INTEGER_32", 1),

@@ -55,10 +55,10 @@ namespace DeviceStrategies.Tests
 
         /// <summary>
         /// The online device of the encoded type: its description names the strategy
-        /// implementations (interface name, class name pairs) and holds the objects (LXD
-        /// ObjectList content).
+        /// implementations (interface name, class name pairs) and holds the codes beside the
+        /// device type code (LXD CodeList content) and the objects (ObjectList content).
         /// </summary>
-        internal static IDevice Online(string encodedType, string objects, params string[] services)
+        internal static IDevice Online(string encodedType, string codes, string objects, params string[] services)
         {
             var lxdText =
                 "<DorsaVo SchemaVersion=\"1.0\" Lang=\"en-US\"><DescriptionInformation PDBID=\"4711\"/><Device>" +
@@ -66,7 +66,7 @@ namespace DeviceStrategies.Tests
                 "<AdapterUsing><Service Name=\"IIdentification\" Implementation=\"TypeCodeIdentification\"/>" +
                 string.Concat(Enumerable.Range(0, services.Length / 2).Select(i => "<Service Name=\"" + services[2 * i] + "\" Implementation=\"" + services[2 * i + 1] + "\"/>")) +
                 "</AdapterUsing>" +
-                "<CodeList><Code Number=\"200\"><Name><![CDATA[Device type]]></Name><DataType Value=\"VISIBLE_STRING\"/><ParameterType Value=\"String\"/><Default Value=\"" + encodedType + "\"/></Code></CodeList>" +
+                "<CodeList><Code Number=\"200\"><Name><![CDATA[Device type]]></Name><DataType Value=\"VISIBLE_STRING\"/><ParameterType Value=\"String\"/><Default Value=\"" + encodedType + "\"/></Code>" + codes + "</CodeList>" +
                 "<ObjectList>" + objects + "</ObjectList></Device></DorsaVo>";
             string lxdPath = Path.Combine(Folder.FullName, encodedType + ".lxd");
             File.WriteAllText(lxdPath, lxdText);
@@ -104,6 +104,20 @@ namespace DeviceStrategies.Tests
         internal static void Write(IDevice device, int index, object deviceValue, int subIndex = 0)
         {
             ParameterManager.Write(ParameterManager.CreateParameterValue(ParameterManager.GetParameter(device, new IndexId(index, subIndex)), null, deviceValue));
+        }
+
+        /// <summary>A code of the LXD: number, data type, default value.</summary>
+        internal static string Code(int number, string dataType, object defaultValue)
+        {
+            return "<Code Number=\"" + number + "\"><Name><![CDATA[Code " + number + "]]></Name><DataType Value=\"" + dataType + "\"/><ParameterType Value=\"LinearValue\"/><Default Value=\"" + defaultValue + "\"/></Code>";
+        }
+
+        /// <summary>A record code of the LXD: number, the data type and default 0 of its subcodes.</summary>
+        internal static string CodeRecord(int number, string dataType, params int[] subCodes)
+        {
+            return "<Code Number=\"" + number + "\"><Name><![CDATA[Code " + number + "]]></Name><SubCodeRecord>" +
+                string.Concat(subCodes.Select(sub => "<SubCode Number=\"" + sub + "\"><Name><![CDATA[Sub " + sub + "]]></Name><DataType Value=\"" + dataType + "\"/><ParameterType Value=\"LinearValue\"/><Default Value=\"0\"/></SubCode>")) +
+                "</SubCodeRecord></Code>";
         }
 
         /// <summary>A record object of the LXD: index (hex), the data type and default 0 of its subindices.</summary>

@@ -6,6 +6,9 @@ namespace Lanrovel.Engineering.Encoder.Contracts.Model
     public enum EncoderMovement
     {
         Rotative,
-        Linear
+        Linear,
+
+        // The i700 encoder commissioning's (440) name.
+        Rotary = Rotative
     }
 }

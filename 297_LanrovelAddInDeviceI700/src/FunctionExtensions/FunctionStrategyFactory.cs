@@ -15,7 +15,7 @@ namespace Lanrovel.AddIn.DeviceI700.FunctionExtensions
     /// Creates a strategy only for i700 contexts, so any other device type gets null for every
     /// strategy type.
     /// </summary>
-    internal class FunctionStrategyFactory : IFunctionStrategyFactory
+    public class FunctionStrategyFactory : IFunctionStrategyFactory
     {
         private readonly I700EncodedTypeEquator i700EncodedType = new I700EncodedTypeEquator();
 

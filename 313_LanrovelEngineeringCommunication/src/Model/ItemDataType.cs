@@ -169,6 +169,12 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
     Ulint = UInt64,
     Real = Float,
     Lreal = Double,
+
+    // Names the i700 parameter set upload (440) reads the parameters' types under.
+    BitSequence = Array,
+    SinglePrecisionFloatingPoint = Float,
+    DoublePrecisionFloatingPoint = Double,
+    AsciiString = String,
   }
 
   /// <summary>

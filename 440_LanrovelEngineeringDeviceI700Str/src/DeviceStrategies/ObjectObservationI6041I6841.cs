@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
+using IControllerState = Lanrovel.Engineering.Device.Contracts.Services.IControllerState;
+using ISTOState = Lanrovel.Engineering.Device.Contracts.Services.ISTOState;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.WriteAccessProtection.Contracts.Services;
 using Lanrovel.Model.Device;

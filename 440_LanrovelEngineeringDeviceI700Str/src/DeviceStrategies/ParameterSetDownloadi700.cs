@@ -8,7 +8,7 @@ using Lanrovel.Engineering.DeviceI700.Strategies.Properties;
 using Lanrovel.Engineering.ErrorTexts.Contracts.Services;
 using Lanrovel.Engineering.GciManager.Contracts.Model;
 using Lanrovel.Engineering.GciManager.Contracts.Services;
-using Lanrovel.Engineering.Lxd;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.ParameterSetTransfer.Contracts.SystemFacade;

@@ -9,7 +9,7 @@ using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
 using Lanrovel.Engineering.GciManager.Contracts.Model;
 using Lanrovel.Engineering.GciManager.Contracts.Services;
-using Lanrovel.Engineering.Lxd;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.ParameterSetTransfer.Contracts.Strategies;
