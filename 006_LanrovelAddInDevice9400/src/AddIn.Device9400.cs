@@ -106,7 +106,7 @@ namespace Lanrovel.AddIn.Device9400.FunctionExtensions
     using Lanrovel.Engineering.LorlatixFilesTransfer.Contracts.FunctionExtensions;
     using Lanrovel.Model.Device;
 
-    internal class ApplicationFilesTransferExtension : IApplicationFilesTransferExtension
+    public class ApplicationFilesTransferExtension : IApplicationFilesTransferExtension
     {
         public IDevice Device { get; set; }
 

@@ -16,6 +16,10 @@ namespace Lanrovel.Gui.Information.WarningSections
 
         internal static string AuthenticationFailedHeader => ResourceManager.GetString(nameof(AuthenticationFailedHeader), Culture);
 
+        internal static string IdInfoDatMissingDetails => ResourceManager.GetString(nameof(IdInfoDatMissingDetails), Culture);
+
+        internal static string IdInfoDatMissingHeader => ResourceManager.GetString(nameof(IdInfoDatMissingHeader), Culture);
+
         internal static string MissingDeviceDescriptionDetails => ResourceManager.GetString(nameof(MissingDeviceDescriptionDetails), Culture);
 
         internal static string MissingDeviceDescriptionHeader => ResourceManager.GetString(nameof(MissingDeviceDescriptionHeader), Culture);

@@ -9,7 +9,7 @@ namespace Lanrovel.AddIn.Device9400.FunctionExtensions
     /// <summary>
     /// Resets drive errors by writing a fixed command value to code 2, subcode 0.
     /// </summary>
-    internal class ResetErrorStrategy : IResetErrorFunctionStrategy, IFunctionStrategy
+    public class ResetErrorStrategy : IResetErrorFunctionStrategy, IFunctionStrategy
     {
         private readonly ITracing _tracing;
 

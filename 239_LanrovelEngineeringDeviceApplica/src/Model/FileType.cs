@@ -16,6 +16,8 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Model
         CopyOfSafetyApplicationFile,
         IoLinkProcessDataFile,
         HistoryFile,
-        ArchiveComment
+        ArchiveComment,
+        // The name the 9400 user menu extension (362) looks up the files attached to an application under.
+        AttachedFile = General
     }
 }

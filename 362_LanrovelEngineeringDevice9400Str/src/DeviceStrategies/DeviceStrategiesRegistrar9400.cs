@@ -1,4 +1,4 @@
-using Lanrovel.Engineering.Device9400.Strategies.DeviceStrategies.Logbook;
+using Lanrovel.StrategyLibrary.Device9400.Logbook;
 using Lanrovel.Engineering.ServiceDataUpload.Contracts.Strategies;
 
 namespace Lanrovel.Engineering.Device9400.Strategies.DeviceStrategies

@@ -12,6 +12,8 @@ using Lanrovel.Engineering.Motor.Contracts.Services;
 using Lanrovel.Engineering.DeviceApplication.Contracts.Model;
 using System.Dynamic;
 using Lanrovel.Engineering.Encoder.Contracts.Services;
+using Lanrovel.AddIn.Device9400.FunctionExtensions;
+using EncodedTypeEquator9400 = Lanrovel.AddIn.Device9400.EncodedTypeEquator;
 
 namespace Lanrovel.Engineering.Device9400.Strategies.FunctionStrategies
 {

@@ -8,7 +8,7 @@ using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.Motor.Contracts.Model;
 using Lanrovel.Engineering.Motor.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 
 using Lanrovel.Model.Device;
 

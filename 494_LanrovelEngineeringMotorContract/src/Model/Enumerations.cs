@@ -88,7 +88,11 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
         ProprietaryMotor = LanrovelMotor,
 
         /// <summary>Neither a Lanrovel motor nor a user motor.</summary>
-        Otherwise = 3
+        Otherwise = 3,
+
+        /// <summary>The motor kinds the 9400 thermal sensor commissioning (362) tells apart.</summary>
+        ASynchronous,
+        ExcitedSynchronous
     }
 
     /// <summary>

@@ -428,7 +428,16 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
             /// <summary>
             /// The motor implementation's name for the approximated linear (specific) characteristic.
             /// </summary>
-            LinearApproximation = Specific
+            LinearApproximation = Specific,
+
+            // The sensor characteristics the 9400 sensor parameter (C1190) selects (362): no
+            // sensor, the PTC and Pt1000 characteristics and the three NC sensors.
+            NoSensor,
+            Ptc3092,
+            Pt3916,
+            Ntc1,
+            Ntc2,
+            Ntc3
         }
     }
 }
