@@ -16,5 +16,8 @@ namespace Lanrovel.Model.Device
         Unavailable,
         // A state the device has by its type and that cannot be switched (EASY Starter commands, 040).
         Static,
+        // The I900 application state's (327) names: not read, and no application on the device.
+        Undefined = Unknown,
+        NoValueAvailable = None,
     }
 }

@@ -9,5 +9,7 @@ namespace Lanrovel.Model.Device
         Read,
         ReadWrite,
         Full,
+        // The I900 application state's (327) name.
+        ReadOnly = Read,
     }
 }

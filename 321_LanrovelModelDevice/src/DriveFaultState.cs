@@ -21,5 +21,9 @@ namespace Lanrovel.Model.Device
         // The i700 strategies' (440) names.
         DriveFault = Fault,
         NoDriveFault = NoFault,
+        // The I900 strategies' (327) names.
+        Undefined = Unknown,
+        Error = Fault,
+        NoError = NoFault,
     }
 }

@@ -10,7 +10,7 @@ namespace Lanrovel.Model.Device
     /// </summary>
     public class DriveFaultStateResult : IDriveFaultResult
     {
-        public DriveFaultStateResult(Dictionary<AxisSpecifier, DriveFaultState> result, object errorInstance)
+        public DriveFaultStateResult(Dictionary<AxisSpecifier, DriveFaultState> result, object errorInstance = null)
         {
             this.Result = result;
             // HasError mirrors whether an error object was given, independent of the dictionary

@@ -18,5 +18,8 @@ namespace Lanrovel.Model.Device
         STOInactive = Inactive,
         Undefined = Unknown,
         NotVerified = Unknown,
+        // The I900 strategies' (327) names: STO in (active) and out.
+        In = Active,
+        Out = Inactive,
     }
 }

@@ -153,7 +153,13 @@ namespace Lanrovel.Engineering.Ldp
 			/// <summary>
 			/// Standard string table, the localized strings of the given cultures.
 			/// </summary>
-			LocalizedStrings = Standard
+			LocalizedStrings = Standard,
+			/// <summary>
+			/// The I900 error text export's (327) names: the short texts that explain an error,
+			/// and the standard table of the document.
+			/// </summary>
+			ErrorExplanation = ShortTxt,
+			Document = Standard
 		}
 
 		#region Private member variables

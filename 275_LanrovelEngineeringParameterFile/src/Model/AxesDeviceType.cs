@@ -15,6 +15,8 @@ namespace Lanrovel.Engineering.ParameterFileManager.Contracts.Model
     None,
     Undefined = None,
     // The i500 parameter set extension's (132) name.
-    Singleaxis = SingleAxisDevice
+    Singleaxis = SingleAxisDevice,
+    // The I900 parameter file extension's (327) name.
+    SingleAxis = SingleAxisDevice
   }
 }

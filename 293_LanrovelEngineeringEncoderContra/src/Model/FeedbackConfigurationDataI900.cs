@@ -14,6 +14,8 @@ namespace Lanrovel.Engineering.Encoder.Contracts.Model
             Application,
             /// <summary>The drive commissioning data import's name for the motor feedback, which gives the actual position.</summary>
             ActualPosition = Motor,
+            // The I900 encoder commissioning's (327) name.
+            MotorFeedback = Motor,
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using Lanrovel.Engineering.Device.Contracts.Strategies;
 using Lanrovel.Engineering.Device.Contracts.Services;
+using IApplicationState = Lanrovel.Engineering.Device.Contracts.Strategies.IApplicationState;
 using Lanrovel.Engineering.ErrorTexts.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;

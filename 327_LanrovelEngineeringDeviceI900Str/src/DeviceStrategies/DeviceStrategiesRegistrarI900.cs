@@ -1,8 +1,10 @@
 using Engineering.ComponentModel.DeviceStrategies;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
+#if I900_MANUAL_CONTROL
 using Lanrovel.Engineering.DeviceI900.Strategies.ManualDeviceControl;
 using Lanrovel.Engineering.DeviceI900.Strategies.ManualDeviceControl.ManualOpenLoop;
 using Lanrovel.Engineering.DeviceI900.Strategies.ManualDeviceControl.ReversingDrive;
+#endif
 using Lanrovel.Engineering.Encoder.Contracts.Strategies;
 using Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts;
 using Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts.OpenLoop;
@@ -10,6 +12,7 @@ using Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts.ReversingDri
 using Lanrovel.Engineering.ParameterSetTransfer.Contracts.Strategies;
 using Lanrovel.Engineering.SafetyEditor.Contracts.Strategies;
 using Lanrovel.Engineering.ServiceDataUpload.Contracts.Strategies;
+using Lanrovel.Engineering.StrategyLibrary.SafetyParameterset;
 using ISafetyParametersetStrategy = Lanrovel.Engineering.SafetyEditor.Contracts.Strategies.ISafetyParametersetStrategy;
 
 namespace Lanrovel.Engineering.DeviceI900.Strategies.DeviceStrategies
@@ -33,11 +36,13 @@ namespace Lanrovel.Engineering.DeviceI900.Strategies.DeviceStrategies
             // kept, so the host decides how they are chosen.
             SystemManager.RegisterStrategyComponent<IParameterObservation, ObjectObservationI1018Sub2I6041I5810Sub1I2040>();
             SystemManager.RegisterStrategyComponent<IParameterObservation, ObjectObservationI6041I2040WithoutCtrlState>();
+#if I900_MANUAL_CONTROL
             // The manual control, test movement and axis detection strategies reuse i950
             // implementations, and the double-axis strategy uses the i750 one.
             SystemManager.RegisterStrategyComponent<IManualMOLProfile, ManualMOLProfilei950>();
             SystemManager.RegisterStrategyComponent<ITestMovement, TestMovementi950>();
             SystemManager.RegisterStrategyComponent<IAxisDetector, AxisDetectori950>();
+#endif
         }
     }
 }

@@ -2,7 +2,7 @@ using Lanrovel.Engineering.Device.Contracts.Strategies;
 using Lanrovel.Engineering.DeviceStrategies.Strategies;
 using Lanrovel.Engineering.Encoder.Contracts.Model;
 using Lanrovel.Engineering.Encoder.Contracts.Strategies;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Motor.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;

@@ -4,6 +4,8 @@ using System.Linq;
 
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
+using ISTOState = Lanrovel.Engineering.Device.Contracts.Services.ISTOState;
+using IControllerState = Lanrovel.Engineering.Device.Contracts.Services.IControllerState;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.WriteAccessProtection.Contracts.Model;
 using Lanrovel.Engineering.WriteAccessProtection.Contracts.Services;

@@ -1,6 +1,6 @@
 using System;
 using Lanrovel.Engineering.ApplicationLogic.Contracts.FunctionExtensions;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Model.Device;

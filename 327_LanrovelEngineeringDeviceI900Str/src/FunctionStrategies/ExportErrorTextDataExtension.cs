@@ -7,7 +7,7 @@ using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.ErrorTextsExportManager.Contracts.Model;
 using Lanrovel.Engineering.ErrorTextsExportManager.Contracts.Services;
 using Lanrovel.Engineering.Ldp;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Model.Device;
 
 namespace Lanrovel.Engineering.DeviceI900.Strategies.FunctionStrategies

@@ -1,4 +1,5 @@
 using Engineering.ComponentModel.FunctionStrategies;
+using Lanrovel.AddIn.DeviceI900Base;
 using Lanrovel.Engineering.ApplicationLogic.Contracts.FunctionExtensions;
 using Lanrovel.Engineering.DeviceI900.Strategies.Security;
 using Lanrovel.Engineering.Device.Contracts.FunctionStrategies;

@@ -2,7 +2,7 @@ namespace Lanrovel.Engineering.DeviceI900.Strategies.FunctionStrategies
 {
 	using global::Engineering.ComponentModel.FunctionStrategies;
 
-	using Lanrovel.Engineering.Lxd.Common;
+	using DorsaVo;
 	using Lanrovel.Engineering.Motor.Contracts.Model;
 	using Lanrovel.Engineering.Parameter.Contracts.Model;
 	using Lanrovel.Engineering.Parameter.Contracts.Services;

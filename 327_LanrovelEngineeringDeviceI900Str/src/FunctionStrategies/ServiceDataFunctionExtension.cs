@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Engineering.ComponentModel.FunctionStrategies;
-using Lanrovel.Engineering.DeviceI900.Strategies.FunctionStrategies.Models;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.ParameterMenu.Contracts.Model;

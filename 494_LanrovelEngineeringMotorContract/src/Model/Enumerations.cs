@@ -92,7 +92,10 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
 
         /// <summary>The motor kinds the 9400 thermal sensor commissioning (362) tells apart.</summary>
         ASynchronous,
-        ExcitedSynchronous
+        ExcitedSynchronous,
+
+        /// <summary>The I900 thermal sensor commissioning's (327) motor kind.</summary>
+        StandardInductionMotor
     }
 
     /// <summary>

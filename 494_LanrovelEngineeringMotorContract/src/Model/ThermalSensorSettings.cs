@@ -437,7 +437,15 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
             Pt3916,
             Ntc1,
             Ntc2,
-            Ntc3
+            Ntc3,
+
+            // The characteristics the I900 sensor parameter selects (327): none available, KTY,
+            // 1.2 V plus two PTC, PTC and TKTY.
+            NotAvailable,
+            KTY,
+            TwelveVplusTwoPTC,
+            PTC,
+            TKTY
         }
     }
 }

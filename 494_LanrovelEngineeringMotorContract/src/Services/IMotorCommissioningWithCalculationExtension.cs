@@ -23,7 +23,10 @@ namespace Lanrovel.Engineering.Motor.Contracts.Services
         ControllerSettingsInitialization = InitializeControllerSettingsOnly,
         // The i500 commissioning steps (132).
         CoarseCommissioning,
-        FineCommissioning
+        FineCommissioning,
+        // The I900 use cases (327): a device of the project, and the connected device.
+        SelectedProjectDevice,
+        ConnectedDevice
     }
 
     /// <summary>

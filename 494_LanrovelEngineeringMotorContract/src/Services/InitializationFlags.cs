@@ -7,7 +7,7 @@ namespace Lanrovel.Engineering.Motor.Contracts.Services
     /// </summary>
     [Flags]
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1726")]
-    public enum InitializationFlags
+    public enum InitializationFlags : long
     {
         /// <summary>
         /// Each value is a distinct power of two so flags do not overlap.
@@ -46,6 +46,18 @@ namespace Lanrovel.Engineering.Motor.Contracts.Services
         RPMNominalMagnetizingCurrentUsedForVectorControlOrNominalMagnetizingCurrentUsedForAsynchronousFrequencyControl = 2097152,
         InvertercharacteristicFollowingSpeed = 4194304,
         InverterCharacteristicTorqueControl = 8388608,
-        BrakeResistorSwitchOn = 16777216
+        BrakeResistorSwitchOn = 16777216,
+        // The I900 motor data (327): speed controller and sensorless vector control of the
+        // application, and the settings the calculation evaluates or initializes.
+        SpeedRegulatorUsedForApplication = SpeedController,
+        SensorlessVectorControlUsedForApplication = SlvcController,
+        SensorlessOperationOngoing = 1L << 25,
+        EvaluateMotorParameterSetIndex = 1L << 26,
+        EvaluateMppuSupplyPhaseMonitoring = 1L << 27,
+        EvaluateOutputCurrentLimitation = 1L << 28,
+        InitializeOtIfParameter = 1L << 29,
+        InitializePhaseImbalanceMonitoringIfParameter = 1L << 30,
+        SetParameterUsedForNamePlateSettings = 1L << 31,
+        SetMonitoredInverter = 1L << 32
     }
 }

@@ -7,7 +7,7 @@ using Lanrovel.Model.ProjectManager;
 
 namespace Lanrovel.Engineering.DeviceI500.Strategies.FunctionStrategies.Security
 {
-    internal class SecuritySettingsStrategyI500 : ISecuritySettingsStrategy
+    public class SecuritySettingsStrategyI500 : ISecuritySettingsStrategy
     {
         /// <summary>
         /// Only a connection on this channel id allows a security reset.

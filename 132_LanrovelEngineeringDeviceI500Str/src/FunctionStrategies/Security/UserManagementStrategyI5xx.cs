@@ -16,7 +16,7 @@ namespace Lanrovel.Engineering.DeviceI500.Strategies.FunctionStrategies.Security
   /// <seealso cref="Lanrovel.Engineering.Security.Contracts.Strategies.IUserManagementStrategy" />
   /// <seealso cref="Engineering.ComponentModel.FunctionStrategies.IFunctionStrategy" />
   [StrategyComponent]
-  internal class UserManagementStrategyI5xx : IUserManagementStrategy
+  public class UserManagementStrategyI5xx : IUserManagementStrategy
   {
     #region Properties
 
