@@ -26,7 +26,10 @@ namespace Lanrovel.Engineering.Motor.Contracts.Services
         FineCommissioning,
         // The I900 use cases (327): a device of the project, and the connected device.
         SelectedProjectDevice,
-        ConnectedDevice
+        ConnectedDevice,
+        // The I750 use cases (155): a servo drive, and a motion pack.
+        ServoDriveInit,
+        MotionpackInit
     }
 
     /// <summary>

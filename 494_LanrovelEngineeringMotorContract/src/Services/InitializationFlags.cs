@@ -58,6 +58,19 @@ namespace Lanrovel.Engineering.Motor.Contracts.Services
         InitializeOtIfParameter = 1L << 29,
         InitializePhaseImbalanceMonitoringIfParameter = 1L << 30,
         SetParameterUsedForNamePlateSettings = 1L << 31,
-        SetMonitoredInverter = 1L << 32
+        SetMonitoredInverter = 1L << 32,
+        // The I750 motor data (155): the master type, the compacted speed presets and the
+        // calculations of the f0n characteristic.
+        InitializeMasterType = 1L << 33,
+        CompactSpeedPresetsOnFirstInit = 1L << 34,
+        CompactSpeedPresetsOnAxisResolutionExtensionInit = 1L << 35,
+        F0nCalculation_Common = 1L << 36,
+        F0nCalculation_Up_Down_Ini90xx = 1L << 37,
+        F0nCalculation_Init11272 = 1L << 38,
+        F0nCalculation_CommonOnly_n_f_U_Calculation = 1L << 39,
+        F0nCalculation_CommonOnly_U_Calculation = 1L << 40,
+        F0nCalculation_CommonOnly_UxF_Calculation = 1L << 41,
+        F0nCalculation_CommonOnly_Ini90xx = 1L << 42,
+        F0nCalculation_Vector_Ini1101 = 1L << 43
     }
 }
