@@ -134,5 +134,11 @@ namespace PELTELOR.ElreVia.DataSourcesObject
         /// <summary>Invalid position</summary>
         [ReleasedEnumMember]
         Invalid = 0x7,
+        /// <summary>The whole mapping type or instance</summary>
+        [ReleasedEnumMember]
+        MappingAllMembers = 0x8,
+        /// <summary>A parameter of the data source itself, not of a mapping</summary>
+        [ReleasedEnumMember]
+        ContainerParameter = 0x9,
     }
 }

@@ -10,7 +10,6 @@ using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.TaskConfig;
 using PELTELOR.ElreVia.Core.ComponentModel;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Utilities.Tracing;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Utilities;

@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Core.StorageService;
 using System.Collections.Generic;
 
 namespace PELTELOR.ElreVia.DataSourcesObject

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Async;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Components;
@@ -70,7 +69,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
         private void OnlineMgr_BeforeApplicationLogout(object sender, OnlineCancelEventArgs e)
         {
             // Watches are released, but the controller entry stays in the map.
-            this._applications[e.ObjectGuid].Clear();
+            this._applications[e.GuidObject].Clear();
         }
         #endregion
 
@@ -81,7 +80,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
         {
             if (!IsPrimaryProject(nProjectHandle))
             {
-                state = DataSourceState.Unused;
+                state = DataSourceState.Undefined;
                 return false;
             }
             return _applications.GetDataSourceState(guidObject, out state);
@@ -160,7 +159,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
             {
                 if (e is OnlineDownloadEventArgs)
                 {
-                    OnlineEventKind kind = (e as OnlineDownloadEventArgs).KindOf;
+                    KindOfDownloadCommand kind = (e as OnlineDownloadEventArgs).KindOf;
                 }
                 _applications[e.GuidObject].Rebuild();
             }
@@ -177,7 +176,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
             {
                 if (e is OnlineDownloadEventArgs)
                 {
-                    OnlineEventKind kind = (e as OnlineDownloadEventArgs).KindOf;
+                    KindOfDownloadCommand kind = (e as OnlineDownloadEventArgs).KindOf;
                 }
                 _applications[e.GuidObject].Rebuild();
             }
@@ -266,7 +265,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 
             public bool GetDataSourceState(Guid guidObject, out DataSourceState state)
             {
-                state = DataSourceState.Unused;
+                state = DataSourceState.Undefined;
                 try
                 {
                     foreach (ApplicationController c in s_htAppGuidToAppController.Values)
@@ -289,11 +288,11 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                             {
                                 if (ovrValidLicense.State != VarRefState.OK)
                                 {
-                                    state = DataSourceState.Unused;
+                                    state = DataSourceState.Undefined;
                                     return false;
                                 }
                                 if ((bool)ovrValidLicense.Value)
-                                    state = DataSourceState.Active;
+                                    state = DataSourceState.Running;
                                 else
                                     state = DataSourceState.NoLicense;
                                 return true;
@@ -302,7 +301,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                             {
                                 if (ovrState.State != VarRefState.OK || ovrError.State != VarRefState.OK)
                                 {
-                                    state = DataSourceState.Unused;
+                                    state = DataSourceState.Undefined;
                                     return false;
                                 }
                                 string strState = ovrState.Value.ToString();
@@ -316,9 +315,9 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                                 if (error == 0)
                                 {
                                     if (strState.Equals("DataSourceMonitoringState.Ready") || strState.Equals("DataSourceMonitoringState.Busy") || strState.Equals("DataSourceMonitoringState.Connected"))
-                                        state = DataSourceState.Active;
+                                        state = DataSourceState.Running;
                                     else
-                                        state = DataSourceState.Stopped;
+                                        state = DataSourceState.Offline;
                                 }
                                 else
                                     state = DataSourceState.Error;

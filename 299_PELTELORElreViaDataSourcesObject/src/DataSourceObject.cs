@@ -175,17 +175,17 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 
         private string GetMappingDetailAsString(MappingPositionInfo info, DataSourceEditorPageType pageType)
         {
-            if (pageType == DataSourceEditorPageType.MappingType)
+            if (pageType == DataSourceEditorPageType.MappingTypes)
             {
                 switch (info)
                 {
-                    case MappingPositionInfo.LocalType:
+                    case MappingPositionInfo.LocalName:
                         return Strings.MappingTypesModel_LocalType;
-                    case MappingPositionInfo.Name:
+                    case MappingPositionInfo.MappingName:
                         return Strings.MappingTypesModel_MappingName;
-                    case MappingPositionInfo.RemoteType:
+                    case MappingPositionInfo.RemoteName:
                         return Strings.MappingTypesModel_RemoteType;
-                    case MappingPositionInfo.CreateOrMap:
+                    case MappingPositionInfo.CreateType:
                         return Strings.MappingTypesModel_CreateOrMap;
                 }
             }
@@ -193,13 +193,13 @@ namespace PELTELOR.ElreVia.DataSourcesObject
             {
                 switch (info)
                 {
-                    case MappingPositionInfo.LocalVariable:
+                    case MappingPositionInfo.LocalName:
                         return Strings.MappingInstancesModel_LocalVariable;
-                    case MappingPositionInfo.MappingType:
+                    case MappingPositionInfo.MappingName:
                         return Strings.MappingInstancesModel_MappingType;
-                    case MappingPositionInfo.RemoteVariable:
+                    case MappingPositionInfo.RemoteName:
                         return Strings.MappingInstancesModel_RemoteVariable;
-                    case MappingPositionInfo.CreateOrMap:
+                    case MappingPositionInfo.CreateType:
                         return Strings.MappingInstancesModel_CreateOrMap;
                 }
             }
@@ -282,12 +282,12 @@ namespace PELTELOR.ElreVia.DataSourcesObject
             ISourcePositionInfo sourcePosInfo = SourcePositionHelper.GetPositionInfo(posInfo);
 
             string text = string.Empty;
-            if ((sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.MappingInstance) ||
-                (sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.MappingTypeMember))
+            if ((sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.TopLevelInstances) ||
+                (sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.MappingTypeMembers))
             {
                 IMappingInstanceBase mapInstance = null;
 
-                if (sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.MappingInstance)
+                if (sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.TopLevelInstances)
                 {
                     mapInstance = _mapping.ToplevelMappings.GetMappingById(sourcePosInfo.MappingId);
                     // The cast relies on ToplevelMappings being a MappingInstances. If no mapping
@@ -295,7 +295,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                     int index = ((MappingInstances)_mapping.ToplevelMappings).GetIndex(mapInstance);
                     text = string.Format("{0}, {1}, Index: {2}, Id: {3}", Strings.DataSourceObject_Instance,
                                          GetMappingDetailAsString(sourcePosInfo.MappingDetails,
-                                                                  DataSourceEditorPageType.MappingInstance), index,
+                                                                  DataSourceEditorPageType.TopLevelInstances), index,
                                          mapInstance.Id);
                 }
                 else
@@ -307,17 +307,17 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                     // RemoteVariable.
                     text = string.Format("{0}, {1}, Index: {2}, Id: {3}", Strings.DataSourceObject_TypeMember,
                                          GetMappingDetailAsString(sourcePosInfo.MappingDetails,
-                                                                  DataSourceEditorPageType.MappingInstance), idx,
+                                                                  DataSourceEditorPageType.TopLevelInstances), idx,
                                          mapInstance.Id);
                 }
             }
-            else if (sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.MappingType)
+            else if (sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.MappingTypes)
             {
                 IMappingTypeBase mapType = _mapping.GetMappingTypeById(sourcePosInfo.MappingId);
                 int index = _mapping.GetIndexOfType(mapType);
                 text = string.Format("{0}, {1}, Index: {2}, Id: {3}", Strings.DataSourceObject_DataType,
                                      GetMappingDetailAsString(sourcePosInfo.MappingDetails,
-                                                              DataSourceEditorPageType.MappingType), index,
+                                                              DataSourceEditorPageType.MappingTypes), index,
                                      mapType.Id);
             }
 
@@ -342,12 +342,12 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 
             ISourcePositionInfo sourcePosInfo = SourcePositionHelper.GetPositionInfo(posInfo);
 
-            if ((sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.MappingInstance) ||
-                (sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.MappingTypeMember))
+            if ((sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.TopLevelInstances) ||
+                (sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.MappingTypeMembers))
             {
                 IMappingInstanceBase mapInstance = null;
 
-                if (sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.MappingInstance)
+                if (sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.TopLevelInstances)
                 {
                     mapInstance = _mapping.ToplevelMappings.GetMappingById(sourcePosInfo.MappingId);
 
@@ -373,20 +373,20 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                 string text = string.Empty;
                 switch (sourcePosInfo.MappingDetails)
                 {
-                    case MappingPositionInfo.LocalVariable:
+                    case MappingPositionInfo.LocalName:
                         text = mapInstance.LocalVariableName;
                         break;
-                    case MappingPositionInfo.MappingType:
+                    case MappingPositionInfo.MappingName:
                         text = mapInstance.MappingTypeName;
                         break;
-                    case MappingPositionInfo.RemoteVariable:
+                    case MappingPositionInfo.RemoteName:
                         text = mapInstance.RemoteVariableName;
                         break;
                 }
 
                 return text;
             }
-            else if (sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.MappingType)
+            else if (sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.MappingTypes)
             {
                 // we are in the type pane
                 IMappingTypeBase type = _mapping.GetMappingTypeById(sourcePosInfo.MappingId);
@@ -398,13 +398,13 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                 string text = string.Empty;
                 switch (sourcePosInfo.MappingDetails)
                 {
-                    case MappingPositionInfo.LocalType:
+                    case MappingPositionInfo.LocalName:
                         text = type.LocalType;
                         break;
-                    case MappingPositionInfo.Name:
+                    case MappingPositionInfo.MappingName:
                         text = type.Name;
                         break;
-                    case MappingPositionInfo.RemoteType:
+                    case MappingPositionInfo.RemoteName:
                         text = type.RemoteType;
                         break;
                 }
@@ -478,17 +478,17 @@ namespace PELTELOR.ElreVia.DataSourcesObject
             {
                 SourcePositionTool helper = SourcePositionTool.CreateForMappingInstanceTopLevel(inst,
                                                                                                 MappingPositionInfo.
-                                                                                                    LocalVariable);
+                                                                                                    LocalName);
                 SearchableTextBlockHelper stHelper = new SearchableTextBlockHelper();
                 stHelper.SetText(inst.LocalVariableName, helper.Position);
                 blocks.Add(stHelper.GetTextBlock());
 
-                helper = SourcePositionTool.CreateForMappingInstanceTopLevel(inst, MappingPositionInfo.MappingType);
+                helper = SourcePositionTool.CreateForMappingInstanceTopLevel(inst, MappingPositionInfo.MappingName);
                 stHelper = new SearchableTextBlockHelper();
                 stHelper.SetText(inst.MappingTypeName, helper.Position);
                 blocks.Add(stHelper.GetTextBlock());
 
-                helper = SourcePositionTool.CreateForMappingInstanceTopLevel(inst, MappingPositionInfo.RemoteVariable);
+                helper = SourcePositionTool.CreateForMappingInstanceTopLevel(inst, MappingPositionInfo.RemoteName);
                 stHelper = new SearchableTextBlockHelper();
                 stHelper.SetText(inst.RemoteVariableName, helper.Position);
                 blocks.Add(stHelper.GetTextBlock());
@@ -496,17 +496,17 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 
             foreach (IMappingTypeBase type in _mapping.MappingTypes)
             {
-                SourcePositionTool helper = SourcePositionTool.CreateForMappingType(type, MappingPositionInfo.LocalType);
+                SourcePositionTool helper = SourcePositionTool.CreateForMappingType(type, MappingPositionInfo.LocalName);
                 SearchableTextBlockHelper stHelper = new SearchableTextBlockHelper();
                 stHelper.SetText(type.LocalType, helper.Position);
                 blocks.Add(stHelper.GetTextBlock());
 
-                helper = SourcePositionTool.CreateForMappingType(type, MappingPositionInfo.Name);
+                helper = SourcePositionTool.CreateForMappingType(type, MappingPositionInfo.MappingName);
                 stHelper = new SearchableTextBlockHelper();
                 stHelper.SetText(type.Name, helper.Position);
                 blocks.Add(stHelper.GetTextBlock());
 
-                helper = SourcePositionTool.CreateForMappingType(type, MappingPositionInfo.RemoteType);
+                helper = SourcePositionTool.CreateForMappingType(type, MappingPositionInfo.RemoteName);
                 stHelper = new SearchableTextBlockHelper();
                 stHelper.SetText(type.RemoteType, helper.Position);
                 blocks.Add(stHelper.GetTextBlock());
@@ -521,17 +521,17 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                     foreach (IMappingInstanceMember member in (type as IMappingTypeStructured).Mappings.Mappings)
                     {
                         SourcePositionTool helper =
-                            SourcePositionTool.CreateForMappingTypeMember(member, MappingPositionInfo.LocalVariable);
+                            SourcePositionTool.CreateForMappingTypeMember(member, MappingPositionInfo.LocalName);
                         SearchableTextBlockHelper stHelper = new SearchableTextBlockHelper();
                         stHelper.SetText(member.LocalVariableName, helper.Position);
                         blocks.Add(stHelper.GetTextBlock());
 
-                        helper = SourcePositionTool.CreateForMappingTypeMember(member, MappingPositionInfo.MappingType);
+                        helper = SourcePositionTool.CreateForMappingTypeMember(member, MappingPositionInfo.MappingName);
                         stHelper = new SearchableTextBlockHelper();
                         stHelper.SetText(member.MappingTypeName, helper.Position);
                         blocks.Add(stHelper.GetTextBlock());
 
-                        helper = SourcePositionTool.CreateForMappingTypeMember(member, MappingPositionInfo.RemoteVariable);
+                        helper = SourcePositionTool.CreateForMappingTypeMember(member, MappingPositionInfo.RemoteName);
                         stHelper = new SearchableTextBlockHelper();
                         stHelper.SetText(member.RemoteVariableName, helper.Position);
                         blocks.Add(stHelper.GetTextBlock());
@@ -556,14 +556,14 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 
             ISourcePositionInfo sourcePosInfo = SourcePositionHelper.GetPositionInfo(posInfo);
 
-            if ((sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.MappingInstance) ||
-                (sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.MappingTypeMember))
+            if ((sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.TopLevelInstances) ||
+                (sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.MappingTypeMembers))
             {
                 // Unlike GetContentString, no member fallback is done and no null check is made.
                 // The position must come from GetSearchableTextBlocks.
                 IMappingInstanceBase mapInstance = null;
 
-                if (sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.MappingInstance)
+                if (sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.TopLevelInstances)
                 {
                     mapInstance = _mapping.ToplevelMappings.GetMappingById(sourcePosInfo.MappingId);
                 }
@@ -577,13 +577,13 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                 string text = string.Empty;
                 switch (sourcePosInfo.MappingDetails)
                 {
-                    case MappingPositionInfo.LocalVariable:
+                    case MappingPositionInfo.LocalName:
                         text = mapInstance.LocalVariableName;
                         break;
-                    case MappingPositionInfo.MappingType:
+                    case MappingPositionInfo.MappingName:
                         text = mapInstance.MappingTypeName;
                         break;
-                    case MappingPositionInfo.RemoteVariable:
+                    case MappingPositionInfo.RemoteName:
                         text = mapInstance.RemoteVariableName;
                         break;
                 }
@@ -596,31 +596,31 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 
                 switch (sourcePosInfo.MappingDetails)
                 {
-                    case MappingPositionInfo.LocalVariable:
+                    case MappingPositionInfo.LocalName:
                         mapInstance.LocalVariableName = text;
                         break;
-                    case MappingPositionInfo.MappingType:
+                    case MappingPositionInfo.MappingName:
                         mapInstance.MappingTypeName = text;
                         break;
-                    case MappingPositionInfo.RemoteVariable:
+                    case MappingPositionInfo.RemoteName:
                         mapInstance.RemoteVariableName = text;
                         break;
                 }
             }
-            else if (sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.MappingType)
+            else if (sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.MappingTypes)
             {
                 IMappingTypeBase type = _mapping.GetMappingTypeById(sourcePosInfo.MappingId);
 
                 string text = string.Empty;
                 switch (sourcePosInfo.MappingDetails)
                 {
-                    case MappingPositionInfo.LocalType:
+                    case MappingPositionInfo.LocalName:
                         text = type.LocalType;
                         break;
-                    case MappingPositionInfo.Name:
+                    case MappingPositionInfo.MappingName:
                         text = type.Name;
                         break;
-                    case MappingPositionInfo.RemoteType:
+                    case MappingPositionInfo.RemoteName:
                         text = type.RemoteType;
                         break;
                 }
@@ -632,13 +632,13 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 
                 switch (sourcePosInfo.MappingDetails)
                 {
-                    case MappingPositionInfo.LocalType:
+                    case MappingPositionInfo.LocalName:
                         type.LocalType = text;
                         break;
-                    case MappingPositionInfo.Name:
+                    case MappingPositionInfo.MappingName:
                         type.Name = text;
                         break;
-                    case MappingPositionInfo.RemoteType:
+                    case MappingPositionInfo.RemoteName:
                         type.RemoteType = text;
                         break;
                 }

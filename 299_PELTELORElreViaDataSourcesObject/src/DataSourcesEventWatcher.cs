@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.EventBroker;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
@@ -63,12 +62,12 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 			{
 				if (coe.KindOf == KindOfDownloadCommand.Download)
 				{
-					ICompileContext19 cc = APEnvironment.LanguageModelMgr.GetCompileContext(e.ObjectGuid) as ICompileContext19;
+					ICompileContext19 cc = APEnvironment.LanguageModelMgr.GetCompileContext(e.GuidObject) as ICompileContext19;
 					if (null == cc || false == cc.bFastOnlineChange)
 					{
 						// Stops at the first data source that cancels, so at most one cancel
 						// reason is reported per download.
-						foreach (IDataSourceObject dso in Utilities.GetAllObjectsOfTypeBelow<IDataSourceObject>(APEnvironment.Engine.Projects.PrimaryProject.Handle, e.ObjectGuid))
+						foreach (IDataSourceObject dso in Utilities.GetAllObjectsOfTypeBelow<IDataSourceObject>(APEnvironment.Engine.Projects.PrimaryProject.Handle, e.GuidObject))
 							if (CheckForExplicitMappings(dso, e))
 								return;
 					}
@@ -78,7 +77,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 
 		/// <summary>
 		/// Returns true after cancelling the download when a top-level mapping or a structured
-		/// mapping type is not Automatic. The message shows the data source name and the offending
+		/// mapping type is not CreateNew. The message shows the data source name and the offending
 		/// create type.
 		/// </summary>
 		private bool CheckForExplicitMappings(IDataSourceObject dso, OnlineCancelEventArgs e)
@@ -90,7 +89,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 				// Every top-level mapping is cast without a null check, so each entry must be an
 				// IMappingInstanceToplevel.
 				IMappingInstanceToplevel mit = b as IMappingInstanceToplevel;
-				if (MapCreateType.Automatic != mit.MapCreateType)
+				if (MapCreateType.CreateNew != mit.MapCreateType)
 				{
 					e.Cancel(new Exception(string.Format(s, dso.MetaObject.Name, mit.MapCreateType)));
 					return true;
@@ -100,7 +99,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 			{
 				// Non-structured mapping types, such as enumerations, never block the download.
 				IMappingTypeStructured mts = tb as IMappingTypeStructured;
-				if (null != mts && MapCreateType.Automatic != mts.MapCreateType)
+				if (null != mts && MapCreateType.CreateNew != mts.MapCreateType)
 				{
 					e.Cancel(new Exception(string.Format(s, dso.MetaObject.Name, mts.MapCreateType)));
 					return true;
@@ -261,9 +260,9 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 				IMappingTypeBase mappingTypeBase = dso.Mapping.GetMappingTypeByName(mb.MappingTypeName);
 				if (null != mappingTypeBase)
 				{
-					if (MapCreateType.StructuredOptimizedWithoutDUTSupport != mb.MapCreateType)
+					if (MapCreateType.MapToExisting != mb.MapCreateType)
 					{
-						SourcePositionTool tool = SourcePositionTool.CreateForMappingInstanceTopLevel(mb, MappingPositionInfo.Variable);
+						SourcePositionTool tool = SourcePositionTool.CreateForMappingInstanceTopLevel(mb, MappingPositionInfo.LocalName);
 						// '#' is replaced with '_' so that the type matches the DUT name made in
 						// EnsureAllStructuredTypes; for example A#B becomes A_B.
 						string mappingTypeLocalType = mappingTypeBase.LocalType.Replace("#", "_");
@@ -363,7 +362,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 		}
 
 		/// <summary>
-		/// Creates a DUT for every structured type with Automatic or StructuredOptimized, and for
+		/// Creates a DUT for every structured type with CreateNew, and for
 		/// every enumeration. Array types are skipped. A type that conflicts with one owned by
 		/// another data source is not written, but its name is still recorded so it is kept.
 		/// </summary>
@@ -374,7 +373,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 				if (tb is IMappingTypeStructured)
 				{
 					IMappingTypeStructured mts = tb as IMappingTypeStructured;
-					if (MapCreateType.Automatic == mts.MapCreateType || MapCreateType.StructuredOptimized == mts.MapCreateType)
+					if (MapCreateType.CreateNew == mts.MapCreateType || MapCreateType.CreateNew == mts.MapCreateType)
 					{
 						string stDutName = mts.LocalType;
 						// no arrays

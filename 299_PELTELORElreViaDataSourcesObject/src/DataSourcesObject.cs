@@ -12,6 +12,7 @@ using ELREVIA.CommunicationManager;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Utilities;
+using IArrayType = PELTELOR.ElreVia.Core.LanguageModel.IArrayType;
 
 namespace PELTELOR.ElreVia.DataSourcesObject
 {

@@ -6,10 +6,7 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Storage;
 
-using PELTELOR.ElreVia.DeviceObjectInternal;
-using PELTELOR.ElreVia.CmpHelp;
 
 namespace PELTELOR.ElreVia.DataSourcesObject
 {	

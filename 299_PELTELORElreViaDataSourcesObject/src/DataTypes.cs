@@ -8,7 +8,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;
-using PELTELOR.ElreVia.DataSourcesObject.Provider.V2;
 using PELTELOR.ElreVia.Utilities;
 using System.Xml.Serialization;
 
@@ -253,9 +252,9 @@ namespace PELTELOR.ElreVia.DataSourcesObject
         private readonly MappingInstances _subMappings = new MappingInstances();
 
         /// <summary>
-        /// AutomaticIfAvailable is used when neither the constructor nor stored data sets a value.
+        /// CreateNew is used when neither the constructor nor stored data sets a value.
         /// </summary>
-        private MapCreateType _mapCreateType = MapCreateType.AutomaticIfAvailable;
+        private MapCreateType _mapCreateType = MapCreateType.CreateNew;
 
         /// <summary>
         /// If the structured type has a name which differs from the system.mappingtypename
@@ -281,7 +280,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 
         /// <summary>
         /// Used when creating the object before storage fills in the fields. MapCreateType starts
-        /// as AutomaticIfAvailable and the base type name stays null.
+        /// as CreateNew and the base type name stays null.
         /// </summary>
         [SuppressMessage("Microsoft.Usage", "CA2214:DoNotCallOverridableMethodsInConstructors")]
         public MappingTypeStructured()

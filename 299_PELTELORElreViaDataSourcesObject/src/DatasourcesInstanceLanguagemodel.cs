@@ -222,7 +222,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                     {
                         IEnumerable<IProviderSettingError> warningsAndError;
                         providerBySourceCfg.Validate(dsAndCG.Datasource.ProviderSettings, dsAndCG.Datasource.MetaObject.ProjectHandle,
-                            dsAndCG.Datasource.MetaObject.ObjectGuid, ProviderValidationType.Compilation, out warningsAndError);
+                            dsAndCG.Datasource.MetaObject.ObjectGuid, ProviderValidationType.Codegeneration, out warningsAndError);
                         foreach (IProviderSettingError invalidProviderSetting in warningsAndError)
                         {
                             // A message counts as a warning only when it marks itself
@@ -243,14 +243,14 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                     string programName = string.Format("__{0}_error", dsAndCG.Datasource.MetaObject.Name);
                     IProgramBuilder programBuilder = _lmh.CreateProgramBuilder(programName, dsAndCG.Datasource.MetaObject.ObjectGuid);
                     programBuilder.AddAttribute(CompileAttributes.ATTRIBUTE_SIGNATURE_FLAG, ((int)VarFlag.Local).ToString());
-                    programBuilder.AddStatement(null, _lmh.CreateMessageStatement(Strings.DataSourceObject_ErrorNotSupported, Severity.Error));
+                    programBuilder.AddStatement(null, _lmh.CreateMessageStatement(Strings.DataSourceObject_ErrorNotSupported, Severity.Error, false));
                     _lmh.AddToLanguageModel(programBuilder);
                 }
             }
 
             // The array bound is Count - 1, e.g. four supported sources give ARRAY[0..3].
-            var allSourcesDecl = string.Format("ARRAY[0..{0}] OF {1}", datasourceListElements.Count - 1, LMC.DatasourcesTypeName(Constants.TYPENAME_DATASOURCE));
-            AddLocalVar(ARR_VAR_DECL_REAL_NAME, allSourcesDecl);
+            var allSourcesDecl = string.Format("ARRAY[0..{0}] OF {1}", datasourceListElements.Count - 1, LMC.DatasourceInstanceType);
+            AddLocalVar(LMC.DatasourcesArray, allSourcesDecl);
         }
 
         private void AddLocalVar(String varName, String type, IExpression optInitialValue = null)

@@ -5,8 +5,6 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.Core.Storage;
-using PELTELOR.ElreVia.DataSourcesObject.FormatSpecificInterface;
 
 namespace PELTELOR.ElreVia.DataSourcesObject
 {
@@ -52,7 +50,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                 _gvl.Name = program.Name + "GVL";
                 // Name based GUIDs from the plug-in, object GUID and POU name give the same GUID
                 // on each build, so generated POUs keep their identity between builds.
-                _gvl.Initialize(_lmh.LMB, PELTELOR.ElreVia.Utilities.GuidHelper.CreateNameBasedGuid(Utilities.PluginGuid,
+                _gvl.Initialize(_lmh.LMB, GuidHelper.CreateNameBasedGuid(Utilities.PluginGuid,
                                 _dso.MetaObject.ObjectGuid, _gvl.Name), _dso.MetaObject.ObjectGuid);
 
                 // create program that contains the calls to initialize the instances
@@ -60,13 +58,13 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                 // Instances are created in this function block, which is declared as a global
                 // variable below, so they exist before application POUs run.
                 _program.Name = program.Name + "FB";
-                _program.Initialize(_lmh.LMB, PELTELOR.ElreVia.Utilities.GuidHelper.CreateNameBasedGuid(Utilities.PluginGuid,
+                _program.Initialize(_lmh.LMB, GuidHelper.CreateNameBasedGuid(Utilities.PluginGuid,
                                     _dso.MetaObject.ObjectGuid, _program.Name), _dso.MetaObject.ObjectGuid);
 
                 // create program to initialize GVLs, called from _program
                 _programCaller = APEnvironment.CreateProgramBuilder();
                 _programCaller.Name = program.Name + "Call";
-                _programCaller.Initialize(_lmh.LMB, PELTELOR.ElreVia.Utilities.GuidHelper.CreateNameBasedGuid(Utilities.PluginGuid,
+                _programCaller.Initialize(_lmh.LMB, GuidHelper.CreateNameBasedGuid(Utilities.PluginGuid,
                                             _dso.MetaObject.ObjectGuid, _programCaller.Name), _dso.MetaObject.ObjectGuid);
 
                 // The caller program contains a single call of the global instance named after the

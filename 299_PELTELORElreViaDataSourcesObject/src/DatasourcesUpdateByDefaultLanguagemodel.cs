@@ -5,9 +5,7 @@ using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Core.Plugins;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.MetaInformation;
 using PELTELOR.ElreVia.Core;
 
 namespace PELTELOR.ElreVia.DataSourcesObject

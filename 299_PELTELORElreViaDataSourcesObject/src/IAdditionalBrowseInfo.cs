@@ -2,13 +2,11 @@ using System;
 using System.Xml;
 
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Checksum;
 using PELTELOR.ElreVia.Core.Components;
 
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.StructuredView;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Objects;
 using PELTELOR.ElreVia.Compiler;
 
 namespace PELTELOR.ElreVia.DataSourcesObject

@@ -133,7 +133,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 							// If Validate returns false, the wizard stays here with the errors in
 							// red. Otherwise any errors are still shown, in the normal colour, and
 							// browsing goes on.
-							bool cancel = !settingValidator.Validate(_dso.ProviderSettings, _nProjectHandle, _objectGuid, ProviderValidationType.None, out var errors);
+							bool cancel = !settingValidator.Validate(_dso.ProviderSettings, _nProjectHandle, _objectGuid, ProviderValidationType.FirstTime, out var errors);
 							if (errors.Any())
 							{
 								string error = string.Empty;

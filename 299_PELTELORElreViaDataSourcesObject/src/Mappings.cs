@@ -8,7 +8,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;
-using PELTELOR.ElreVia.DataSourcesObject.Provider.V2;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.DataSourcesObject
@@ -23,7 +22,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
         /// <summary>
         /// The accessRight
         /// </summary>
-        protected DataSourcesObject.Provider.BrowseAccess _accessRight = DataSourcesObject.Provider.BrowseAccess.ReadAndWrite;
+        protected Provider.BrowseAccess _accessRight = Provider.BrowseAccess.ReadWrite;
 
         /// <summary>
         /// Storage declaration
@@ -31,20 +30,20 @@ namespace PELTELOR.ElreVia.DataSourcesObject
         [DefaultSerializationAttribute("VarAccessRight")]
         [DefaultDuplication(DuplicationMethod.Deep)]
         [StorageVersion("3.5.10.0")]
-        [StorageDefaultValue((int)BrowseAccess.ReadAndWrite)]
+        [StorageDefaultValue((int)BrowseAccess.ReadWrite)]
         protected int AccessRightForStorage
         {
             // Stored as an int; the StorageDefaultValue is ReadAndWrite. Any int is accepted on
             // load, even one that BrowseAccess does not define.
             get { return (int)_accessRight; }
-            set { _accessRight = (DataSourcesObject.Provider.BrowseAccess)value; }
+            set { _accessRight = (Provider.BrowseAccess)value; }
         }
 
 
         /// <summary>
         /// The maximal accessRight
         /// </summary>
-        protected DataSourcesObject.Provider.BrowseAccess _maximalAccessRight = DataSourcesObject.Provider.BrowseAccess.ReadAndWrite;
+        protected Provider.BrowseAccess _maximalAccessRight = Provider.BrowseAccess.ReadWrite;
 
         /// <summary>
         /// Storage declaration
@@ -52,13 +51,13 @@ namespace PELTELOR.ElreVia.DataSourcesObject
         [DefaultSerializationAttribute("MaxVarAccessRight")]
         [DefaultDuplication(DuplicationMethod.Deep)]
         [StorageVersion("3.5.10.0")]
-        [StorageDefaultValue((int)BrowseAccess.ReadAndWrite)]
+        [StorageDefaultValue((int)BrowseAccess.ReadWrite)]
         protected int MaximalAccessRightForStorage
         {
             // Stored the same way as the access right. The two values are kept separately, and
             // nothing here keeps AccessRight within MaximalAccessRight.
             get { return (int)_maximalAccessRight; }
-            set { _maximalAccessRight = (DataSourcesObject.Provider.BrowseAccess)value; }
+            set { _maximalAccessRight = (Provider.BrowseAccess)value; }
         }
 
 
@@ -143,7 +142,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
         /// <param name="remoteVarName">The name of the remote variable</param>
         [SuppressMessage("Microsoft.Usage", "CA2214:DoNotCallOverridableMethodsInConstructors")]
         protected MappingInstanceBase(string mappingTypeName, string localVarName, string remoteVarName,
-            long id, DataSourcesObject.Provider.BrowseAccess accessRight, DataSourcesObject.Provider.BrowseAccess maximalAccessRight, EMappingInstanceFlags eFlags)
+            long id, Provider.BrowseAccess accessRight, Provider.BrowseAccess maximalAccessRight, EMappingInstanceFlags eFlags)
         {
             // The three names must not be null, but they may be empty. The id is checked only by
             // the collection that receives the instance.
@@ -248,7 +247,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
         }
 
 
-        public DataSourcesObject.Provider.BrowseAccess AccessRight
+        public Provider.BrowseAccess AccessRight
         {
             get
             {
@@ -260,7 +259,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
             }
         }
 
-        public DataSourcesObject.Provider.BrowseAccess MaximalAccessRight
+        public Provider.BrowseAccess MaximalAccessRight
         {
             get
             {
@@ -287,7 +286,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
         {
         }
         public MappingInstanceMember(string mappingTypeName, string localVarName, string remoteVarName,
-            long id, DataSourcesObject.Provider.BrowseAccess accessRight, DataSourcesObject.Provider.BrowseAccess maximalAccessRight, EMappingInstanceFlags eFlags)
+            long id, Provider.BrowseAccess accessRight, Provider.BrowseAccess maximalAccessRight, EMappingInstanceFlags eFlags)
             : base(mappingTypeName, localVarName, remoteVarName, id, accessRight, maximalAccessRight, eFlags)
         {
         }
@@ -335,19 +334,19 @@ namespace PELTELOR.ElreVia.DataSourcesObject
         /// <summary>
         /// MapCreate
         /// </summary>
-        private MapCreateType _mapCreateType = MapCreateType.AutomaticIfAvailable;
+        private MapCreateType _mapCreateType = MapCreateType.CreateNew;
 
         #endregion
         /// <summary>
         /// Used when creating the object before storage fills in the fields. MapCreateType starts
-        /// as AutomaticIfAvailable.
+        /// as CreateNew.
         /// </summary>
         public MappingInstanceToplevel()
         {
         }
 
         public MappingInstanceToplevel(string mappingTypeName, string localVarName, string remoteVarName, MapCreateType mapCreateType,
-            long id, DataSourcesObject.Provider.BrowseAccess accessRight, DataSourcesObject.Provider.BrowseAccess maximalAccessRight, EMappingInstanceFlags eFlags)
+            long id, Provider.BrowseAccess accessRight, Provider.BrowseAccess maximalAccessRight, EMappingInstanceFlags eFlags)
             : base(mappingTypeName, localVarName, remoteVarName, id, accessRight, maximalAccessRight, eFlags)
         {
             _mapCreateType = mapCreateType;

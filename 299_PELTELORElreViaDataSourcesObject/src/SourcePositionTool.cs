@@ -27,23 +27,23 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 
 			if (IsMappingInstanceTopLevel)
 			{
-				src.DataSourceEditorPageType = DataSourceEditorPageType.eMapInstancesToplevel;
+				src.DataSourceEditorPageType = DataSourceEditorPageType.TopLevelInstances;
 			}
 			else if (IsMappingType)
 			{
-				src.DataSourceEditorPageType = DataSourceEditorPageType.eMapType;
+				src.DataSourceEditorPageType = DataSourceEditorPageType.MappingTypes;
 			}
 			else if (IsMappingTypeMember)
 			{
-				src.DataSourceEditorPageType = DataSourceEditorPageType.eMapInstanceMembers;
+				src.DataSourceEditorPageType = DataSourceEditorPageType.MappingTypeMembers;
 			}
 			else if (IsCommunciation)
 			{
-				src.DataSourceEditorPageType = DataSourceEditorPageType.eCommunicationParameter;
+				src.DataSourceEditorPageType = DataSourceEditorPageType.Communication;
 			}
 			else
 			{
-				src.MappingDetails = MappingPositionInfo.eContainerParameter;
+				src.MappingDetails = MappingPositionInfo.ContainerParameter;
 			}
 
 			return src;
@@ -153,18 +153,18 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 			// position.
 			switch (info.DataSourceEditorPageType)
 			{
-				case DataSourceEditorPageType.eMapInstancesToplevel:
+				case DataSourceEditorPageType.TopLevelInstances:
 					// Id and detail are masked into their fields so an oversized value cannot
 					// spill into the page-kind bits.
 					lPos = BitHelper.MappingInstanceTopLevel | ((info.MappingId << 12) & BitHelper.IdMask) | ((int)info.MappingDetails & BitHelper.MappingDataMask);
 					break;
-				case DataSourceEditorPageType.eMapType:
+				case DataSourceEditorPageType.MappingTypes:
 					lPos = BitHelper.MappingType | ((info.MappingId << 12) & BitHelper.IdMask) | ((int)info.MappingDetails & BitHelper.MappingDataMask);
 					break;
-				case DataSourceEditorPageType.eMapInstanceMembers:
+				case DataSourceEditorPageType.MappingTypeMembers:
 					lPos = BitHelper.MappingTypeMember | ((info.MappingId << 12) & BitHelper.IdMask) | ((int)info.MappingDetails & BitHelper.MappingDataMask);
 					break;
-				case DataSourceEditorPageType.eCommunicationParameter:
+				case DataSourceEditorPageType.Communication:
 					lPos = BitHelper.Communication | ((info.MappingId << 12) & BitHelper.IdMask) | ((int)info.MappingDetails & BitHelper.MappingDataMask);
 					break;
 			}

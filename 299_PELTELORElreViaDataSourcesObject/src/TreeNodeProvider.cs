@@ -10,6 +10,7 @@ using PELTELOR.ElreVia.DataSourcesObject;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Utilities;
+using IVariable = PELTELOR.ElreVia.DataSourcesObject.Provider.IVariable;
 
 namespace PELTELOR.ElreVia.DataSourcesObject
 {
@@ -374,7 +375,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
         /// </summary>
         private void AddMappingTypeAmbiguityError(IDataSourceObject dso, IMappingTypeStructured structuredType, String otherDatasource)
         {
-            SetExprementPositionMappingTypes(structuredType, MappingPositionInfo.RemoteVariableName);
+            SetExprementPositionMappingTypes(structuredType, MappingPositionInfo.RemoteName);
 
             String msg = String.Format(Strings.TypeConflictContentErrorFound_Error, dso.MetaObject.Name, otherDatasource, structuredType.Name);
             
@@ -666,10 +667,10 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                 bool bBitAccessAddress = false;
                 if (topLevelMapping != null)
                 {
-                    // Unique mappings address the local variable directly by name and are flagged
+                    // MapToExisting mappings address the local variable directly by name and are flagged
                     // for bit-address correction. All other mappings are qualified with the data
                     // source name, e.g. "DS1.Var".
-                    if (topLevelMapping.MapCreateType == MapCreateType.Unique)
+                    if (topLevelMapping.MapCreateType == MapCreateType.MapToExisting)
                     {
                         bBitAccessAddress = true;
                     }
@@ -720,7 +721,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                     dataSourceInitVar = _lmbh.CreateLiteralArrayAccess(this._symbolsRootArrayVar, iMappingDataSourceInitCount + iMappingDataSourceIndex);
                 }
 
-                SetExprementPositionMappingInstances(mappingInstance, _bGenerateRemote ? MappingPositionInfo.RemoteVariableName : MappingPositionInfo.LocalVariableName, DataSourceEditorPageType.ToplevelMapping);
+                SetExprementPositionMappingInstances(mappingInstance, _bGenerateRemote ? MappingPositionInfo.RemoteName : MappingPositionInfo.LocalName, DataSourceEditorPageType.TopLevelInstances);
                 _program.AddStatement(_currentPosition, _lmbh.Assign(_lmbh.Compo(_lmbh.Dup(symbolsRootVar), "_pstName"),
                                                            _lmbh.Op(Operator.Reference, _lmbh.LMB.CreateLiteralExpression(_currentPosition, stName,
                                                                                                                     TypeClass.Refstring))));
@@ -787,7 +788,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 
                     if (bBitAccessAddress)
                     {
-                        // Unique mappings are flagged as mapped and get their address corrected to
+                        // MapToExisting mappings are flagged as mapped and get their address corrected to
                         // the bit's byte plus the bit offset. See
                         // AddStatementForBitOffsetAndAddrCorrection.
                         _program.AddStatement(_currentPosition, _lmbh.Assign(_lmbh.Compo(_lmbh.Dup(symbolsRootVar), "_xMapped"),
@@ -1152,11 +1153,11 @@ namespace PELTELOR.ElreVia.DataSourcesObject
             {
                 stLocalTypeStr = stLocalType;
             }
-            SetExprementPositionMappingTypes(structuredType, MappingPositionInfo.MappingBaseName);
+            SetExprementPositionMappingTypes(structuredType, MappingPositionInfo.LocalName);
 
             if (_bGenerateRemote)
             {
-                SetExprementPositionMappingTypes(structuredType, MappingPositionInfo.RemoteVariableName);
+                SetExprementPositionMappingTypes(structuredType, MappingPositionInfo.RemoteName);
             }
 
             this._lmbh.SetLastPosition(_currentPosition);
@@ -1370,7 +1371,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                     stArrayVarType = String.Format("m_{0}", MakeIdentifierString(stNewVarType));
                 }
 
-                SetExprementPositionMappingInstances(mappingInstance, _bGenerateRemote ? MappingPositionInfo.RemoteVariableName : MappingPositionInfo.LocalVariableName, DataSourceEditorPageType.MappingInstance);
+                SetExprementPositionMappingInstances(mappingInstance, _bGenerateRemote ? MappingPositionInfo.RemoteName : MappingPositionInfo.LocalName, DataSourceEditorPageType.MappingTypeMembers);
 
                 _program.AddStatement(_currentPosition, _lmbh.Assign(_lmbh.Compo(pointerIndexAccess, "_pstName"),
                                               _lmbh.Op(Operator.Reference, _lmbh.LMB.CreateLiteralExpression(_currentPosition, stVariableName, TypeClass.Refstring))));
@@ -1484,7 +1485,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 
                 // When the common loop ran, DsReadWrite members already hold the value written
                 // there. Every other case writes the access right explicitly.
-                if (!bUseMemCpy || mappingInstance.AccessRight != BrowseAccess.DsReadWrite)
+                if (!bUseMemCpy || mappingInstance.AccessRight != BrowseAccess.ReadWrite)
                 {
                     _program.AddStatement(_currentPosition, _lmbh.Assign(_lmbh.Compo(pointerIndexAccess, "_accessRights"),
                                                                   _lmbh.LMB.CreateLiteralExpression(_currentPosition, (long)(int)mappingInstance.AccessRight, TypeClass.Dword)));
@@ -1500,7 +1501,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                                                               _lmbh.Op(Operator.Reference, _lmbh.Dup(pointerIndexAccess))));
                 iMappingIndex++;
             }
-            SetExprementPositionMappingTypes(structuredType, MappingPositionInfo.MappingBaseName);
+            SetExprementPositionMappingTypes(structuredType, MappingPositionInfo.LocalName);
             // The component count is the number of valid members, not the number of declared
             // mappings. Skipped members leave unused slots at the end of ComponentsPtr.
             _program.AddStatement(_currentPosition, _lmbh.Assign(_lmbh.Compo(stVarType, "_iComponents"),
@@ -1852,7 +1853,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 
                 if (_bGenerateRemote)
                 {
-                    SetExprementPositionMappingTypes(structuredType, MappingPositionInfo.RemoteVariableName);
+                    SetExprementPositionMappingTypes(structuredType, MappingPositionInfo.RemoteName);
                     String stType = !String.IsNullOrEmpty(structuredType.OriginalRemoteType) ? structuredType.OriginalRemoteType : structuredType.RemoteType;
                     int iByteSize = FindRemoteTypeSize(stType);
                     if (iByteSize < 0)
@@ -1864,7 +1865,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                 }
                 else
                 {
-                    SetExprementPositionMappingTypes(structuredType, MappingPositionInfo.MappingBaseName);
+                    SetExprementPositionMappingTypes(structuredType, MappingPositionInfo.LocalName);
                     ICompiledType type = _lmbh.LMB.ParseType(structuredType.LocalType);
                     IExpression sizeofexprarray = _lmbh.LMB.CreateTypeExpression(null, type);
                     _program.AddStatement(null, _lmbh.Assign(_lmbh.Compo(stVarType, "_dwNativeSize"),
@@ -1910,7 +1911,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
             }
 
             SourcePosition sp = new SourcePosition();
-            sp.DataSourceEditorPageType = DataSourceEditorPageType.MappingType;
+            sp.DataSourceEditorPageType = DataSourceEditorPageType.MappingTypes;
             sp.MappingDetails = MappingPositionInfo.MappingAllMembers;
             sp.MappingId = mappingType.Id;
 
@@ -1922,13 +1923,13 @@ namespace PELTELOR.ElreVia.DataSourcesObject
             }
             if (String.IsNullOrEmpty(mappingType.LocalType))
             {
-                sp.MappingDetails = MappingPositionInfo.MappingBaseName;
+                sp.MappingDetails = MappingPositionInfo.LocalName;
                 _program.AddStatement(null, this._lmh.CreateMessageStatement(Strings.MappingLocalTypeEmpty_Error, Severity.Error, _lmbh.LMB.CreateExprementPosition(_sourePositionHelper.GetSourcePosition(sp)), true));
                 return false;
             }
             if (String.IsNullOrEmpty(mappingType.RemoteType))
             {
-                sp.MappingDetails = MappingPositionInfo.RemoteVariableName;
+                sp.MappingDetails = MappingPositionInfo.RemoteName;
                 _program.AddStatement(null, this._lmh.CreateMessageStatement(Strings.MappingRemoteTypeEmpty_Error, Severity.Error, _lmbh.LMB.CreateExprementPosition(_sourePositionHelper.GetSourcePosition(sp)), true));
                 return false;
             }
@@ -1951,10 +1952,10 @@ namespace PELTELOR.ElreVia.DataSourcesObject
             }
 
             SourcePosition sp = new SourcePosition();
-            sp.DataSourceEditorPageType = DataSourceEditorPageType.MappingInstance;
+            sp.DataSourceEditorPageType = DataSourceEditorPageType.MappingTypeMembers;
             if (mappingInstance is IMappingInstanceToplevel)
             {
-                sp.DataSourceEditorPageType = DataSourceEditorPageType.ToplevelMapping;
+                sp.DataSourceEditorPageType = DataSourceEditorPageType.TopLevelInstances;
             }
             sp.MappingDetails = MappingPositionInfo.MappingAllMembers;
             sp.MappingId = mappingInstance.Id;
@@ -1973,12 +1974,12 @@ namespace PELTELOR.ElreVia.DataSourcesObject
             }
             if (String.IsNullOrEmpty(mappingInstance.LocalVariableName))
             {
-                sp.MappingDetails = MappingPositionInfo.LocalVariableName;
+                sp.MappingDetails = MappingPositionInfo.LocalName;
                 _program.AddStatement(null, this._lmh.CreateMessageStatement(Strings.MappingInstanceLocalVariableNameEmpty_Error, Severity.Error, _lmbh.LMB.CreateExprementPosition(_sourePositionHelper.GetSourcePosition(sp)), true));
                 return false;
             }
             if (structuredMappingType != null
-                && structuredMappingType.MapCreateType != MapCreateType.Unique)
+                && structuredMappingType.MapCreateType != MapCreateType.MapToExisting)
             {
                 // IndexOf > 0 allows a local name that starts with '[' (a plain array element such
                 // as "[3]") but rejects "a[3]".
@@ -1986,7 +1987,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                 {
                     if (!mappingInstance.LocalVariableName.Equals("[...]"))
                     {
-                        sp.MappingDetails = MappingPositionInfo.LocalVariableName;
+                        sp.MappingDetails = MappingPositionInfo.LocalName;
                         _currentPosition = _lmbh.LMB.CreateExprementPosition(_sourePositionHelper.GetSourcePosition(sp));
                         if (!_bGenerateRemote)
                         {
@@ -1999,7 +2000,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
             }
             if (String.IsNullOrEmpty(mappingInstance.RemoteVariableName))
             {
-                sp.MappingDetails = MappingPositionInfo.RemoteVariableName;
+                sp.MappingDetails = MappingPositionInfo.RemoteName;
                 _program.AddStatement(null, this._lmh.CreateMessageStatement(Strings.MappingInstanceRemoteVariableNameEmpty_Error, Severity.Error, _lmbh.LMB.CreateExprementPosition(_sourePositionHelper.GetSourcePosition(sp)), true));
                 return false;
             }
@@ -2011,7 +2012,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
         private void SetExprementPositionMappingTypes(IMappingTypeBase mappingType, MappingPositionInfo posInfo)
         {
             SourcePosition sp = new SourcePosition();
-            sp.DataSourceEditorPageType = DataSourceEditorPageType.MappingType;
+            sp.DataSourceEditorPageType = DataSourceEditorPageType.MappingTypes;
             sp.MappingDetails = posInfo;
             sp.MappingId = mappingType.Id;
             _currentPosition = _lmbh.LMB.CreateExprementPosition(_sourePositionHelper.GetSourcePosition(sp));
@@ -2031,10 +2032,10 @@ namespace PELTELOR.ElreVia.DataSourcesObject
         private void AddMappingTypeNotFoundError(IMappingInstanceBase mappingInstance)
         {
             SourcePosition sp = new SourcePosition();
-            sp.DataSourceEditorPageType = DataSourceEditorPageType.MappingInstance;
+            sp.DataSourceEditorPageType = DataSourceEditorPageType.MappingTypeMembers;
             if (mappingInstance is IMappingInstanceToplevel)
             {
-                sp.DataSourceEditorPageType = DataSourceEditorPageType.ToplevelMapping;
+                sp.DataSourceEditorPageType = DataSourceEditorPageType.TopLevelInstances;
             }
             sp.MappingDetails = MappingPositionInfo.MappingAllMembers;
             sp.MappingId = mappingInstance.Id;
@@ -2215,12 +2216,12 @@ namespace PELTELOR.ElreVia.DataSourcesObject
         private void AddRemoteVariableNotFoundWarning(IMappingInstanceBase mappingInstance)
         {
             SourcePosition sp = new SourcePosition();
-            sp.DataSourceEditorPageType = DataSourceEditorPageType.MappingInstance;
+            sp.DataSourceEditorPageType = DataSourceEditorPageType.MappingTypeMembers;
             if (mappingInstance is IMappingInstanceToplevel)
             {
-                sp.DataSourceEditorPageType = DataSourceEditorPageType.ToplevelMapping;
+                sp.DataSourceEditorPageType = DataSourceEditorPageType.TopLevelInstances;
             }
-            sp.MappingDetails = MappingPositionInfo.RemoteVariableName;
+            sp.MappingDetails = MappingPositionInfo.RemoteName;
             sp.MappingId = mappingInstance.Id;
             string stMessage = String.Format(Strings.RemoteVariableNameNotFound_Error, mappingInstance.RemoteVariableName);
             _program.AddStatement(null, this._lmh.CreateMessageStatement(stMessage, Severity.Warning, _lmbh.LMB.CreateExprementPosition(_sourePositionHelper.GetSourcePosition(sp)), true));
@@ -2236,8 +2237,8 @@ namespace PELTELOR.ElreVia.DataSourcesObject
             else
             {
                 SourcePosition sp = new SourcePosition();
-                sp.DataSourceEditorPageType = DataSourceEditorPageType.MappingType;
-                sp.MappingDetails = this._bGenerateRemote ? MappingPositionInfo.RemoteVariableName : MappingPositionInfo.LocalVariableName;
+                sp.DataSourceEditorPageType = DataSourceEditorPageType.MappingTypes;
+                sp.MappingDetails = this._bGenerateRemote ? MappingPositionInfo.RemoteName : MappingPositionInfo.LocalName;
                 sp.MappingId = structuredMappingType.Id;
                 string stMessage = String.Format(Strings.NoValidArrayType_Error, this._bGenerateRemote ? structuredMappingType.RemoteType : structuredMappingType.LocalType);
                 _program.AddStatement(null, this._lmh.CreateMessageStatement(stMessage, Severity.Error, _lmbh.LMB.CreateExprementPosition(_sourePositionHelper.GetSourcePosition(sp)), true));
@@ -2247,12 +2248,12 @@ namespace PELTELOR.ElreVia.DataSourcesObject
         private void AddArrayIndexNoLiteralError(IMappingInstanceBase mappingInstance, bool bRemote)
         {
             SourcePosition sp = new SourcePosition();
-            sp.DataSourceEditorPageType = DataSourceEditorPageType.MappingInstance;
+            sp.DataSourceEditorPageType = DataSourceEditorPageType.MappingTypeMembers;
             if (mappingInstance is IMappingInstanceToplevel)
             {
-                sp.DataSourceEditorPageType = DataSourceEditorPageType.ToplevelMapping;
+                sp.DataSourceEditorPageType = DataSourceEditorPageType.TopLevelInstances;
             }
-            sp.MappingDetails = bRemote ? MappingPositionInfo.RemoteVariableName : MappingPositionInfo.LocalVariableName;
+            sp.MappingDetails = bRemote ? MappingPositionInfo.RemoteName : MappingPositionInfo.LocalName;
             sp.MappingId = mappingInstance.Id;
             string stMessage = String.Format(Strings.ArrayIndexNoLiteral_Error, bRemote ? mappingInstance.RemoteVariableName : mappingInstance.LocalVariableName);
             _program.AddStatement(null, this._lmh.CreateMessageStatement(stMessage, Severity.Error, _lmbh.LMB.CreateExprementPosition(_sourePositionHelper.GetSourcePosition(sp)), true));

@@ -72,7 +72,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 			{
                 // Variables that are not readable are dropped; the same rule applies to structure
                 // members.
-                if ((iVariable.MaximalAccess == BrowseAccess.ReadOnly) || (iVariable.MaximalAccess == BrowseAccess.ReadWrite))
+                if ((iVariable.MaximalAccess == BrowseAccess.Read) || (iVariable.MaximalAccess == BrowseAccess.ReadWrite))
                 {
                     _variables.Add(new Variable(iVariable.Name, GetOrCreateDataType(iVariable.Type), iVariable.ImplicitlyAdded));
 				}
@@ -186,7 +186,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 				Structure structure = new Structure(structType.Name, structType.Size);
 				foreach (IVariable member in structType.Members)
 				{
-	                if ((member.MaximalAccess == BrowseAccess.ReadOnly) || (member.MaximalAccess == BrowseAccess.ReadWrite))
+	                if ((member.MaximalAccess == BrowseAccess.Read) || (member.MaximalAccess == BrowseAccess.ReadWrite))
 					{
 						// Member types are created recursively before the structure is complete;
 						// the structure is cached only after all members are added.

@@ -13,13 +13,29 @@ namespace PELTELOR.ElreVia.Utilities
             _components = components.ToArray();
         }
 
-        /// <summary>
-        /// The components from nStart on, each followed by a dot, so that a name below them can be
-        /// appended: "Dev.Sub" from 1 gives "Sub.", from 2 gives "".
-        /// </summary>
-        public static string SubPath(DPath path, int nStart)
+        public int NumComponents
         {
-            return string.Concat(path._components.Skip(nStart).Select(stComponent => stComponent + "."));
+            get { return _components.Length; }
+        }
+
+        public string this[int nIndex]
+        {
+            get { return _components[nIndex]; }
+        }
+
+        /// <summary>The components from nStart on: "Dev.Sub" from 1 gives "Sub", from 2 the empty path.</summary>
+        public static DPath SubPath(DPath path, int nStart)
+        {
+            return new DPath(path._components.Skip(nStart));
+        }
+
+        /// <summary>
+        /// A name below the path: the components, each followed by a dot, then the name; the empty
+        /// path with "P" gives "P".
+        /// </summary>
+        public static string operator +(DPath path, string stName)
+        {
+            return string.Concat(path._components.Select(stComponent => stComponent + ".")) + stName;
         }
 
         public override string ToString()

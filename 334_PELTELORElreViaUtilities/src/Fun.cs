@@ -13,10 +13,10 @@ namespace PELTELOR.ElreVia.Utilities
     {
         public static int Count<T>(IEnumerable<T> seq) { return seq.Count(); }
 
-        public static IEnumerable<TResult> Map<T, TResult>(Func<T, TResult> func, IEnumerable<T> seq) { return seq.Select(func).ToList(); }
+        public static IEnumerable<TResult> Map<T, TResult>(Fun1<T, TResult> func, IEnumerable<T> seq) { return seq.Select(x => func(x)).ToList(); }
 
         /// <summary>The first element that matches, or the default.</summary>
-        public static T Find<T>(Predicate<T> pred, IEnumerable<T> seq) { return seq.FirstOrDefault(x => pred(x)); }
+        public static T Find<T>(Fun1<T, bool> pred, IEnumerable<T> seq) { return seq.FirstOrDefault(x => pred(x)); }
 
         /// <summary>The index of the first element that matches, or -1.</summary>
         public static int FindFirstIdx<T>(Predicate<T> pred, IEnumerable<T> seq)
@@ -57,5 +57,52 @@ namespace PELTELOR.ElreVia.Utilities
 
         /// <summary>Folds the elements from the left, starting with the first; an empty sequence throws.</summary>
         public static T Foldl1<T>(IEnumerable<T> seq, Fun2<T, T, T> func) { return seq.Aggregate((acc, x) => func(acc, x)); }
+
+        /// <summary>The elements that match, in a list.</summary>
+        public static IEnumerable<T> Filter<T>(Fun1<T, bool> pred, IEnumerable<T> seq) { return seq.Where(x => pred(x)).ToList(); }
+
+        /// <summary>A predicate that holds where both hold (the second is not asked where the first fails).</summary>
+        public static Fun1<T, bool> And<T>(Fun1<T, bool> pred1, Fun1<T, bool> pred2) { return x => pred1(x) && pred2(x); }
+
+        /// <summary>The function with its first argument fixed.</summary>
+        public static Fun1<T2, TResult> Bind1st<T1, T2, TResult>(Fun2<T1, T2, TResult> func, T1 arg1) { return arg2 => func(arg1, arg2); }
+
+        public static Pair<T1, T2> Pair<T1, T2>(T1 first, T2 second) { return new Pair<T1, T2>(first, second); }
+
+        /// <summary>The elements in reverse order, in a list.</summary>
+        public static IEnumerable<T> Reversed<T>(IEnumerable<T> seq) { return seq.Reverse().ToList(); }
+
+        public static bool IsEmpty<T>(IEnumerable<T> seq) { return !seq.Any(); }
+
+        /// <summary>The first element; an empty sequence throws.</summary>
+        public static T First<T>(IEnumerable<T> seq) { return seq.First(); }
+
+        /// <summary>The last element; an empty sequence throws.</summary>
+        public static T Last<T>(IEnumerable<T> seq) { return seq.Last(); }
+
+        /// <summary>The value, then next of it, then next of that, up to the first null (a null value gives nothing).</summary>
+        public static IEnumerable<T> IterateNull<T>(T start, Fun1<T, T> next) where T : class
+        {
+            List<T> values = new List<T>();
+            for (T value = start; value != null; value = next(value))
+                values.Add(value);
+            return values;
+        }
+
+        /// <summary>The root and all below it, depth first, each before its children.</summary>
+        public static IEnumerable<T> DFS<T>(T root, Fun1<T, IEnumerable<T>> children)
+        {
+            List<T> values = new List<T>();
+            Stack<T> work = new Stack<T>();
+            work.Push(root);
+            while (work.Count > 0)
+            {
+                T value = work.Pop();
+                values.Add(value);
+                foreach (T child in children(value).Reverse())
+                    work.Push(child);
+            }
+            return values;
+        }
     }
 }

@@ -111,6 +111,8 @@ namespace NavigatorControl.Tests
       public IOnlineApplication GetApplication(Guid guidApplication) => null;
       public event AfterApplicationDownloadEventHandler AfterApplicationDownload { add { } remove { } }
       public event BeforeApplicationLogoutEventHandler BeforeApplicationLogout { add { } remove { } }
+      public event BeforeApplicationDownloadEventHandler BeforeApplicationDownload { add { } remove { } }
+      public IOnlineVarRef CreateWatch(IVarRef varRef) => throw new NotSupportedException();
    }
 
    /// <summary>The code of the application as compiled last and as downloaded last.</summary>
@@ -178,7 +180,7 @@ namespace NavigatorControl.Tests
       public IUniqueIdGenerator UniqueIdGenerator => null;
       public string GetContentString(ref long nPosition, ref int nLength, bool bWord) => string.Empty;
       public PELTELOR.ElreVia.VarDeclObject.IVarDeclObject Interface => null;
-      public PELTELOR.ElreVia.ImplementationObject.IImplementationObject Implementation => null;
+      public PELTELOR.ElreVia.ImplementationObject.IImplementationObject Implementation { get => null; set { } }
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.Messages.IMessageStorage2")]

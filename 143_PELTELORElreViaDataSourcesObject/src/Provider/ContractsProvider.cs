@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.IndustrialProjects;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.TextList;
@@ -46,6 +45,9 @@ namespace PELTELOR.ElreVia.DataSourcesObject.Provider
         CompileContext,
         [ReleasedEnumMember]
         Codegeneration,
+        /// <summary>Before the data source is browsed.</summary>
+        [ReleasedEnumMember]
+        Browse,
     }
     #endregion
 
@@ -658,7 +660,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject.Provider
     /// Interface for the settings of a provider-implementation
     /// </summary>
     [ReleasedInterface]
-    public interface IProviderSettings : IGenericObject
+    public interface IProviderSettings : IGenericObject, IArchivable, ICloneable
     {
         /// <summary>
         /// Indicates, whether this provider supports the given feature (e.g. TopLevelVariablesAsGlobalScopeExpression)

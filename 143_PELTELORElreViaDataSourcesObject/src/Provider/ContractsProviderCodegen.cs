@@ -1,6 +1,5 @@
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Modularization;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
@@ -29,6 +28,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject.Provider
         IEnumerable<IDataType> DataTypes { get; }
     }
 
+#if OTHER_VERSION // an empty version of IProviderCodegeneration, which ../IProviderCodegeneration.cs holds in full
     /// <summary>
     /// Interface for codegeneration for an NcObject.
     /// </summary>
@@ -37,6 +37,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject.Provider
     {
     }
 
+#endif
     /// <summary>
     /// Library information interface.
     /// </summary>

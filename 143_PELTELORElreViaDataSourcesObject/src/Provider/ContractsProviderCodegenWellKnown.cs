@@ -3,6 +3,7 @@ using PELTELOR.ElreVia.TextList;
 
 namespace PELTELOR.ElreVia.DataSourcesObject.Provider
 {
+#if OTHER_VERSION // an empty version of IAdditionalBrowseInfo, which Provider/IAdditionalBrowseInfo.cs holds in full
     /// <summary>
     /// An interface for using directives that should get added automatically to generated code.
     /// </summary>
@@ -11,6 +12,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject.Provider
     {
     }
 
+#endif
     /// <summary>
     /// An interface to indicate 
     /// </summary>

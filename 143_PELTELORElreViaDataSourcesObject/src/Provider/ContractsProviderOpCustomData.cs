@@ -7,6 +7,7 @@ using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.DataSourcesObject.Provider
 {
+#if OTHER_VERSION // another version of EKindOfDataSource, which Provider/Enumerations.cs holds with its type guid
     /// <summary>
     /// The numbers are explicit and are returned through IProviderFactory2.KindOfDataSource, so an
     /// existing member must keep its number. The values 13 and 14 are not assigned in this enum. A
@@ -38,6 +39,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject.Provider
         FILEACCESS = 15,
     }
 
+#endif
     #region IVariable (used by provider generator -  interface)
     /// <summary>
     /// Description of one variable in a browsed data model. It serves as a top-level variable and

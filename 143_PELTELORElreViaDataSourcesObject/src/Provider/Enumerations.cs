@@ -78,6 +78,9 @@ namespace PELTELOR.ElreVia.DataSourcesObject.Provider
         Configured,
         /// <summary>At runtime of datasource operation.</summary>
         [ReleasedEnumMember]
-        AtRuntime
+        AtRuntime,
+        /// <summary>Not chosen yet.</summary>
+        [ReleasedEnumMember]
+        Unknown
     }
 }

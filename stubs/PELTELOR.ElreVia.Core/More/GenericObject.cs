@@ -42,7 +42,9 @@ namespace PELTELOR.ElreVia.Core.Objects
       ByValue,
       DeepCopy,
       Content,
-      Generic
+      Generic,
+      // Named by the data sources object (299).
+      New, NewGuid, Reinitialize, GenerateNewOnDuplication
    }
 
    /// <summary>

@@ -72,7 +72,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Literal,
       Colon,
       WideString,
-      MultilineString
+      MultilineString,
+      // Read by the data sources object (299): an identifier that may hold several underscores.
+      IdentifierExt
    }
 
    /// <summary>

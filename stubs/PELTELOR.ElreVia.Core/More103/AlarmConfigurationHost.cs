@@ -6,9 +6,13 @@ namespace PELTELOR.ElreVia.ImagePool
 {
    public interface IImagePoolItem
    {
+      string ID { get; }
+
+      /// <summary>The file of the image: the folder's guid and the file name, separated by '|'.</summary>
+      string FileID { get; set; }
    }
 
-   public interface IImagePoolObject
+   public interface IImagePoolObject : PELTELOR.ElreVia.Core.Objects.IObject
    {
    }
 }

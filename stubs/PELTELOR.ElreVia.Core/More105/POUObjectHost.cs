@@ -242,6 +242,6 @@ namespace PELTELOR.ElreVia.POUObject
 {
    public partial interface IPOUObject
    {
-      PELTELOR.ElreVia.ImplementationObject.IImplementationObject Implementation { get; }
+      PELTELOR.ElreVia.ImplementationObject.IImplementationObject Implementation { get; set; }
    }
 }

@@ -241,7 +241,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface IHasValueExpression { }
 
    [ReleasedInterface]
-   public interface IPragmaAssertion { }
+   public interface IPragmaAssertion : IStatement { }
 
    /// <summary>Visits the nodes of an expression or statement tree.</summary>
    [ReleasedInterface]
@@ -383,7 +383,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Lt = 332, MemberRef = 333, MethodCall = 335, MethodCallNode = 336, Ne = 337, Negate = 338, Not = 339,
       Numeric = 340, OperatorCallNode = 341, Or = 342, OutputWiring = 343, Plus = 344, ProgramPOU = 345, StatementCallNode = 346, and = 347,
       call = 348, demux = 349, functioncall = 350, jc = 351, jcn = 352, methodcall = 353, mux = 354, or = 355,
-      xor = 356
+      xor = 356,
+      // Operators the data sources object (299) builds code with.
+      Sizeof = 400, PointerReference = 401, RefAssign = 402, Add = 403, Offset = 404, __BITADR = 405
    }
 
    public partial interface IScanner

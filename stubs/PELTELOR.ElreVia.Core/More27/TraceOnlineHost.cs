@@ -46,9 +46,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       AllowNIL,
       StaticMemberOfFb,
       Retain,
-      // Read by the symbol configuration object (114) and the NWL object (595).
-      Constant, DigitalInput, External, Global, Hidden, IsDynamic, NoCopy, Ref, Static, Temp, FromGlobalVarList, Inout,
-      Input = VAR_INPUT, Output = VAR_OUTPUT, Local = VarLocal,
+      // Read by the symbol configuration object (114), the NWL object (595) and the data sources object (299).
+      Constant, DigitalInput, External, Hidden, IsDynamic, NoCopy, Ref, Static, Temp, FromGlobalVarList, Inout, VARFLAG_INTERNAL,
+      Input = VAR_INPUT, Output = VAR_OUTPUT, Local = VarLocal, Global = VarGlobal, InOut = Inout, VARFLAG_CONSTANT = Constant,
       F_CONST = Constant, F_INPUT = Input, F_OUTPUT = Output, F_INOUT = Inout, F_VAR = Local, F_GET = 101, F_SET = 102, F_STATIC_PROPERTY = 103
    }
 
@@ -78,7 +78,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       OnlinePersistentMarker = 0x100000,
       // Read by the symbol configuration object (114).
       Union = 0x200000, Alias = 0x400000, AnonymousUnion = 0x800000, Constructor = 0x1000000, DutUnion = 0x2000000, F_COMPACT_REF = 0x4000000,
-      InterfaceIsProperty = 0x8000000, NotCrossReferenceable = 0x10000000, Transient = 0x20000000, dxHidden = Hidden
+      InterfaceIsProperty = 0x8000000, NotCrossReferenceable = 0x10000000, Transient = 0x20000000, dxHidden = Hidden,
+      // Read by the data sources object (299).
+      SFLAG_INTERNAL = Internal,
+      SFLAG_GENERATED = 0x40000000
    }
 
    public partial interface IVariable

@@ -204,6 +204,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       IExpression LowerBorder { get; }
 
       IExpression UpperBorder { get; }
+
+      /// <summary>The number of elements of the dimension; bError where its borders are no constants.</summary>
+      int Range(out bool bError, IScope scope);
    }
 
    [ReleasedInterface]

@@ -15,7 +15,9 @@ namespace PELTELOR.ElreVia.Core.External
    {
       Nothing,
       Auto,
-      Prompt
+      Prompt,
+      // Read by the data sources object (299).
+      AutoUpdateOn = Auto
    }
 
    public partial interface IFileReference

@@ -86,7 +86,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
          Version5 = 5,
          NameBasedSHA1 = Version5,
          SHA1 = Version5,
-         NameBased_SHA1 = Version5
+         NameBased_SHA1 = Version5,
+         // Read by the data sources object (299).
+         Five = Version5
       }
 
       /// <summary>A name-based guid of the given version (version 5, SHA-1, the one CreateNameBasedGuid makes).</summary>

@@ -37,6 +37,9 @@ namespace PELTELOR.ElreVia.ControlsContrib.Controls
 
         public bool Selected { get; set; }
 
+        public string Title { get; set; }
+
+        /// <summary>The line under the title; the wizard shows it in its SubTitleColor.</summary>
         public string SubTitle { get; set; }
     }
 
@@ -83,6 +86,8 @@ namespace PELTELOR.ElreVia.ControlsContrib.Controls
         public WizardPageCollection WizardPages { get; private set; }
 
         public Image Picture { get; set; }
+
+        public Color SubTitleColor { get; set; } = Color.Black;
 
         public int SelectedIndex
         {

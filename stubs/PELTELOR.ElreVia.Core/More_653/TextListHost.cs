@@ -43,6 +43,10 @@ namespace PELTELOR.ElreVia.Core.Objects
 
       public IMetaObject MetaObject { get; }
 
+      public int ProjectHandle => MetaObject.ProjectHandle;
+
+      public Guid ObjectGuid => MetaObject.ObjectGuid;
+
       /// <summary>Why the modification was cancelled; null while it is allowed.</summary>
       public Exception Exception { get; private set; }
 

@@ -416,6 +416,9 @@ namespace PELTELOR.ElreVia.Core.Components
 
       public string VersionRangeList { get; }
 
+      /// <summary>The storage version of the object's class; null where it has none.</summary>
+      public static StorageVersionAttribute FromObject(object obj) => (StorageVersionAttribute)GetCustomAttribute(obj.GetType(), typeof(StorageVersionAttribute));
+
       /// <summary>
       /// Whether the version lies in one of the list's ranges ("a-b" inclusive, "a" or "a-" from a on).
       /// </summary>

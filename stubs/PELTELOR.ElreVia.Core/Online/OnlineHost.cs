@@ -39,7 +39,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public interface ILocalVariable { }
 
-   public interface IVarRef { }
+   public interface IVarRef
+   {
+      /// <summary>Where the variable lies; null where it has no address.</summary>
+      IAddressInfo AddressInfo { get; }
+   }
 
    public partial interface IDataLocation { }
 
@@ -69,7 +73,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       NamespaceRef, Any, LazyPointer, Bitconst, XInt, UXInt, XWord, Interface, Property,
       LTOD = LTimeOfDay,
       // Read by the NWL object (595).
-      Derivative = Userdef }
+      Derivative = Userdef,
+      // Read by the data sources object (299).
+      Dword = T_DWORD, Dint = DInt, Udint = UDInt, Void = T_VOID, Refstring = ItfTime + 1 }
 }
 
 namespace PELTELOR.ElreVia.Core.Device
@@ -104,7 +110,16 @@ namespace PELTELOR.ElreVia.Core.Online
 
    public partial class OnlineEventArgs : EventArgs { }
 
-   public class OnlineCancelEventArgs : OnlineEventArgs { }
+   public class OnlineCancelEventArgs : OnlineEventArgs
+   {
+      /// <summary>Why the operation is cancelled; null while it may go on.</summary>
+      public Exception CancelException { get; private set; }
+
+      public void Cancel(Exception exception)
+      {
+         CancelException = exception;
+      }
+   }
 
    public class OnlineCancelEventArgs2 : OnlineCancelEventArgs { }
 
@@ -152,7 +167,9 @@ namespace PELTELOR.ElreVia.Core.Online
 
    public enum TriggerState { }
 
-   public enum VarRefState { Good, Ready, Bad, Suspend }
+   public enum VarRefState { Good, Ready, Bad, Suspend,
+      // Read by the data sources object (299).
+      OK = Good }
 
    public enum UploadProgress { GetInfo, Initialize, Upload, Finish }
 

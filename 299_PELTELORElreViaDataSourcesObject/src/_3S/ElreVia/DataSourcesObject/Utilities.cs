@@ -4,18 +4,19 @@ using System.Linq;
 using System.Text;
 using System.Globalization;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.ProcessManagement;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.DataSourcesObject.Provider;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.DataSourcesObject;
+using PELTELOR.ElreVia.DataSourcesObject.Provider;
+using IEnumerationValue = PELTELOR.ElreVia.DataSourcesObject.Provider.IEnumerationValue;
 
 using System.Diagnostics;
 
-namespace _3S.ElreVia.DataSourcesObject
+namespace PELTELOR.ElreVia.DataSourcesObject
 {
     #region Utilities
 
@@ -25,9 +26,9 @@ namespace _3S.ElreVia.DataSourcesObject
     /// </summary>
     internal class Utilities
     {
-        internal static readonly Guid PluginGuid = _3S.ElreVia.Core.Components.PlugInGuidAttribute.FromAssembly(typeof(Utilities).Assembly).Guid;
+        internal static readonly Guid PluginGuid = PELTELOR.ElreVia.Core.Components.PlugInGuidAttribute.FromAssembly(typeof(Utilities).Assembly).Guid;
 
-        internal static readonly Guid PLUGIN_GUID = _3S.ElreVia.Core.Components.PlugInGuidAttribute.FromAssembly(System.Reflection.Assembly.GetExecutingAssembly()).Guid;
+        internal static readonly Guid PLUGIN_GUID = PELTELOR.ElreVia.Core.Components.PlugInGuidAttribute.FromAssembly(System.Reflection.Assembly.GetExecutingAssembly()).Guid;
 
         public static bool IsBaseType(TypeClass tc)
         {
@@ -62,7 +63,7 @@ namespace _3S.ElreVia.DataSourcesObject
             return false;
         }
 
-        internal static bool HasTypeConflict(_3S.ElreVia.Utilities.LDictionary<IMappingTypeStructured, IDataSourceObject> allOtherStructuredTypes, IMappingTypeStructured structuredType, string stDutInterface, out IDataSourceObject other)
+        internal static bool HasTypeConflict(PELTELOR.ElreVia.Utilities.LDictionary<IMappingTypeStructured, IDataSourceObject> allOtherStructuredTypes, IMappingTypeStructured structuredType, string stDutInterface, out IDataSourceObject other)
         {
             other = null;
             foreach (IMappingTypeStructured oStruct in allOtherStructuredTypes.Keys)
@@ -77,8 +78,8 @@ namespace _3S.ElreVia.DataSourcesObject
                     string stDutInterface2 = GenerateTextDocumentForDUT(oStruct, stDUTName, allOtherStructuredTypes[oStruct]);
 
                     // in case of override structured types should have a different namespace 
-                    if ( structuredType.MapCreateType == MapCreateType.Override 
-                        && oStruct.MapCreateType == MapCreateType.Override )
+                    if ( structuredType.MapCreateType == MapCreateType.MapToExisting 
+                        && oStruct.MapCreateType == MapCreateType.MapToExisting )
                     {
                         continue;
                     }
@@ -96,7 +97,7 @@ namespace _3S.ElreVia.DataSourcesObject
             return false;
         }
 
-        internal static bool HasTypeConflictEnumeration(_3S.ElreVia.Utilities.LDictionary<IMappingTypeEnumeration, IDataSourceObject> allOtherEnumerationTypes, IMappingTypeEnumeration enumerationType, string stDutInterface, out IDataSourceObject other)
+        internal static bool HasTypeConflictEnumeration(PELTELOR.ElreVia.Utilities.LDictionary<IMappingTypeEnumeration, IDataSourceObject> allOtherEnumerationTypes, IMappingTypeEnumeration enumerationType, string stDutInterface, out IDataSourceObject other)
         {
             other = null;
             foreach (IMappingTypeEnumeration oEnum in allOtherEnumerationTypes.Keys)
@@ -124,12 +125,12 @@ namespace _3S.ElreVia.DataSourcesObject
             sb.Append(GVLH.GEN_CODE_COMMENT);
 
             /* add overload attribute for external tc_io mapping */
-            if ( structuredType.MapCreateType == MapCreateType.ExternalOverride )
+            if ( structuredType.MapCreateType == MapCreateType.CreateToExisting )
             {
                 string stExportName = string.Empty;
                 string stExportNamespace = string.Empty;
 
-                // For an ExternalOverride, the remote type is split at the last '.': "A.B.T"
+                // For a CreateToExisting type, the remote type is split at the last '.': "A.B.T"
                 // yields the name "T" and the namespace "A.B", which is written upper-cased as
                 // "A.B".
                 string[] tokens = structuredType.RemoteType.Split('.');
@@ -176,7 +177,7 @@ namespace _3S.ElreVia.DataSourcesObject
             sb.Append("STRUCT");
             sb.AppendLine();
 
-            IMappingInstanceMember[] fields = structuredType.Mappings.Mappings;
+            IMappingInstanceMember[] fields = structuredType.Mappings.Mappings.Cast<IMappingInstanceMember>().ToArray();
             foreach (IMappingInstanceMember member in fields)
             {
                 // The member's type name is normalised from "ARRAY [" to "ARRAY[" before lookup,
@@ -193,7 +194,7 @@ namespace _3S.ElreVia.DataSourcesObject
                 {
                     // in case of IEC-to-IEC overrides structured types can have array and struct members
                     // in case of remote-to-IEC mapping structured types can have array members only
-                    if ((structuredType != null && structuredType.MapCreateType != MapCreateType.Override) && (member.LocalVariableName.Contains(".") || member.LocalVariableName.IndexOf('[') > 0 ))
+                    if ((structuredType != null && structuredType.MapCreateType != MapCreateType.MapToExisting) && (member.LocalVariableName.Contains(".") || member.LocalVariableName.IndexOf('[') > 0 ))
                         continue;
 
                     // '#' is replaced by '_' in emitted type names, the same substitution applied
@@ -448,7 +449,7 @@ namespace _3S.ElreVia.DataSourcesObject
 
         internal static bool CheckIdentifier(string identToCheck, bool allowImplicit = false)
         {
-            _3S.ElreVia.Core.LanguageModel.IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(identToCheck, true, true, true, true);
+            PELTELOR.ElreVia.Core.LanguageModel.IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(identToCheck, true, true, true, true);
             scanner.AllowMultipleUnderlines = allowImplicit;
             IToken tokenVar;
             // A positive match result for an extended identifier means the whole text is accepted;
@@ -484,12 +485,12 @@ namespace _3S.ElreVia.DataSourcesObject
         {
             // Name-based version 5 GUIDs from the plugin GUID, the object GUID and a fixed name
             // give the same result for the same data sources object on every call.
-            return _3S.ElreVia.Utilities.GuidHelper.CreateNameBasedGuid(PluginGuid, datasourcesObjectGuid, "__datasourcesDiagnosisFB", _3S.ElreVia.Utilities.GuidHelper.UUIDVersion.Version5);
+            return GuidHelper.CreateNameBasedGuid(PluginGuid, datasourcesObjectGuid, "__datasourcesDiagnosisFB", GuidHelper.UUIDVersion.Version5);
         }
 
         internal static Guid DiagnosisInterfaceGuid(Guid datasourcesObjectGuid)
         {
-            return _3S.ElreVia.Utilities.GuidHelper.CreateNameBasedGuid(PluginGuid, datasourcesObjectGuid, "IDatasourcesDiagnosis", _3S.ElreVia.Utilities.GuidHelper.UUIDVersion.Version5);
+            return GuidHelper.CreateNameBasedGuid(PluginGuid, datasourcesObjectGuid, "IDatasourcesDiagnosis", GuidHelper.UUIDVersion.Version5);
         }
 
         internal static IEnumerable<T> GetAllObjectsOfTypeBelow<T>(int projectHandle, Guid objectGuid)
@@ -682,7 +683,7 @@ namespace _3S.ElreVia.DataSourcesObject
             foreach (Guid guidChild in pApplication.SubObjectGuids)
             {
                 IMetaObjectStub child = APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, guidChild);
-                if (typeof(_3S.ElreVia.LibManObject.ILibManObject).IsAssignableFrom(child.ObjectType))
+                if (typeof(PELTELOR.ElreVia.LibManObject.ILibManObject).IsAssignableFrom(child.ObjectType))
                 {
                     return guidChild;
                 }
