@@ -29,7 +29,7 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
 		/// <param name="oldValue">The old value.</param>
 		/// <exception cref="System.ArgumentNullException">control</exception>
 		internal AssignSimpleValueAction(SettingsControl control, T newValue, T oldValue)
-			: this(control, newValue, oldValue, (settings, value) => settings.Clone(), (settings, value) => { })
+			: this(control, newValue, oldValue, (settings, value) => (Settings)settings.Clone(), (settings, value) => { })
 		{
 		}
 
@@ -41,7 +41,7 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
 		/// <param name="oldValue">The old value.</param>
 		/// <exception cref="System.ArgumentNullException">control</exception>
 		internal AssignSimpleValueAction(SettingsControl control, T newValue, T oldValue, Func<Settings, T, Settings> clone, Action<Settings, T> assign)
-			: base(null)
+			: base(control)
 		{
 			if (control == null)
 				throw new ArgumentNullException(nameof(control));

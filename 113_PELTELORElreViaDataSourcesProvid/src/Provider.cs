@@ -5,8 +5,6 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
     using PELTELOR.ElreVia.Core.Objects;
     using PELTELOR.ElreVia.Core.Options;
     using PELTELOR.ElreVia.DataSourcesObject;
-    using PELTELOR.ElreVia.DataSourcesObject.Common;
-    using PELTELOR.ElreVia.DataSourcesObject.Option;
     using PELTELOR.ElreVia.DataSourcesObject.Provider;
     using PELTELOR.ElreVia.DataSourcesProviderSymbolic.DataModel;
     using PELTELOR.ElreVia.DataSourcesProviderSymbolic.IecVarAccessBrowse;
@@ -53,7 +51,7 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
             IProviderCredentialsUserPassword optCredentials;
             switch (ourSettings.Credentials.CredentialsProvision)
             {
-                case CredentialsUserPasswordProvision.FromSettings:
+                case CredentialsUserPasswordProvision.Configured:
                     optCredentials = ourSettings.Credentials;
                     break;
 
@@ -84,7 +82,7 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
                     // Asking again happens only when the settings request it and a provider is
                     // available; in every other case the login failure goes straight to the
                     // caller.
-                    if (credentialsProvider != null && (ourSettings.Credentials.CredentialsProvision == CredentialsUserPasswordProvision.AskOnBrowse))
+                    if (credentialsProvider != null && (ourSettings.Credentials.CredentialsProvision == CredentialsUserPasswordProvision.AtRuntime))
                     {
                         optCredentials = credentialsProvider.GetUsernameAndPassword(null, out cancel);
 
@@ -101,7 +99,7 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
         private void ValidateAndThrow(Settings ourSettings, int projectHandleDatasources, Guid objectGuidContext)
         {
             IEnumerable<IProviderSettingError> errors;
-            if (!Validate(ourSettings, projectHandleDatasources, objectGuidContext, ProviderValidationType.ValidateForBrowse, out errors))
+            if (!Validate(ourSettings, projectHandleDatasources, objectGuidContext, ProviderValidationType.Browse, out errors))
             {
                 throw new Exception(string.Concat(Strings.PrefixInvalidConfiguration + Environment.NewLine, " • ",
                                       string.Join(Environment.NewLine + " • ", errors.Select(e => e.Message))));
@@ -186,16 +184,16 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
             string ip = null;
             switch (ourSettings.PlcHandlerConnectionType)
             {
-                case PlcHandlerItfType.ARTI:
+                case PlcHandlerItfType.V2:
                     ip = ourSettings.ArtiSettings.TcpIp.Address;
                     break;
-                case PlcHandlerItfType.Gateway:
+                case PlcHandlerItfType.V2_Gateway:
                     ip = ourSettings.GatewaySettings.CommSettings.TcpIp.Address;
                     break;
-                case PlcHandlerItfType.ARTIv3:
+                case PlcHandlerItfType.V3:
                     ip = ourSettings.Arti3Settings.Address;
                     break;
-                case PlcHandlerItfType.Gatewayv3:
+                case PlcHandlerItfType.V3_Gateway:
                     ip = ourSettings.Gateway3Settings.CommSettings.Address;
                     break;
             }
@@ -556,7 +554,7 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
                                 }
 
                                 ITextListObject alarmConfigTextList = APEnvironment.CreateTextListObject();
-                                alarmConfigTextList.Import(textListContent, TextListFileType.Trf);
+                                alarmConfigTextList.Import(textListContent, TextListFileType.TXT);
 
                                 tempAlarmConfigTextListInfo.AddTextList(alarmConfigTextList, textListName);
 
@@ -715,7 +713,7 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
 
             List<SettingsMessage> result = new List<SettingsMessage>();
 
-            if (validationType == ProviderValidationType.ValidateForBrowse || validationType == ProviderValidationType.ValidateForCodeGeneration)
+            if (validationType == ProviderValidationType.Browse || validationType == ProviderValidationType.Codegeneration)
             {
                 // The INI content is checked for forbidden sections unless the ini comes from the
                 // settings themselves.
@@ -728,7 +726,7 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
                 {
                     // For a browse that uses symbol information, connection addresses are not
                     // checked; they are checked for code generation and for a pure online browse.
-                    if (validationType != ProviderValidationType.ValidateForBrowse || oursettings.VariableItfInfo.VariableInformationType == VariableInformationType.None)
+                    if (validationType != ProviderValidationType.Browse || oursettings.VariableItfInfo.VariableInformationType == VariableInformationType.None)
                     {
                         CheckCommSettings(oursettings, result, dsName);
                     }
@@ -758,7 +756,7 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
                     {
                         // The symbol file hash is always checked, except during code generation
                         // with compilers older than 3.5.15.0.
-                        bool checkFileHash = validationType != ProviderValidationType.ValidateForCodeGeneration || APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 15, 0);
+                        bool checkFileHash = validationType != ProviderValidationType.Codegeneration || APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 15, 0);
                         ProjectAccessFromSymbolConfigFileChecker symbolConfigChecker = new ProjectAccessFromSymbolConfigFileChecker(settings.SymbolConfigFile, false, checkFileHash);
                         errors.AddRange(symbolConfigChecker.Problems);
                     }
@@ -777,10 +775,10 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
         {
             switch (settings.PlcHandlerConnectionType)
             {
-                case PlcHandlerItfType.ARTI:
+                case PlcHandlerItfType.V2:
                     CheckArtiSettings(settings.ArtiSettings, errors);
                     break;
-                case PlcHandlerItfType.Gateway:
+                case PlcHandlerItfType.V2_Gateway:
                     {
                         if (string.IsNullOrEmpty(settings.GatewaySettings.Gateway.Address))
                         {
@@ -789,10 +787,10 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
                         CheckArtiSettings(settings.GatewaySettings.CommSettings, errors);
                     }
                     break;
-                case PlcHandlerItfType.ARTIv3:
+                case PlcHandlerItfType.V3:
                     CheckArti3Settings(settings.Arti3Settings, errors);
                     break;
-                case PlcHandlerItfType.Gatewayv3:
+                case PlcHandlerItfType.V3_Gateway:
                     {
                         if (string.IsNullOrEmpty(settings.Gateway3Settings.Gateway.Address))
                         {
@@ -900,7 +898,7 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
                     // The machine-wide save-before-build option is switched off while the symbol
                     // configuration generates its XML, and its previous value is kept in
                     // bSaveBeforeBuild so Dispose or the failure path can put it back.
-                    IOptionKey key = APEnvironment.OptionStorage.GetRootKey(OptionRoot.LocalComputer).CreateSubKey(SUB_KEY);
+                    IOptionKey key = APEnvironment.OptionStorage.GetRootKey(OptionRoot.CurrentMachine).CreateSubKey(SUB_KEY);
                     if (key.HasValue(SAVE_BEFORE_BUILD, typeof(bool)))
                     {
                         bSaveBeforeBuild = (bool)key[SAVE_BEFORE_BUILD];
@@ -953,7 +951,7 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
             private void ResetAutomaticBuildOption()
             {
                 if (bSaveBeforeBuild.HasValue)
-                    APEnvironment.OptionStorage.GetRootKey(OptionRoot.LocalComputer).CreateSubKey(SUB_KEY)[SAVE_BEFORE_BUILD] = bSaveBeforeBuild.Value;
+                    APEnvironment.OptionStorage.GetRootKey(OptionRoot.CurrentMachine).CreateSubKey(SUB_KEY)[SAVE_BEFORE_BUILD] = bSaveBeforeBuild.Value;
             }
         }
     }

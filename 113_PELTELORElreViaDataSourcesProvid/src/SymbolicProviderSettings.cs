@@ -4,6 +4,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;
 using PELTELOR.ElreVia.DataSourcesObject;
+using EFeatures = PELTELOR.ElreVia.DataSourcesObject.Provider.EFeatures;
 
 namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
 {
@@ -276,7 +277,7 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
       public VariableItfInfo()
       {
          // A fresh instance means variables come from communication, with no symbol configuration.
-         _variableInformationType = VariableInformationType.Communication;
+         _variableInformationType = VariableInformationType.None;
          _guidSymbolConfig = Guid.Empty;
          _stSymbolConfigFile = string.Empty;
       }
@@ -311,11 +312,11 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
       /// </summary>
       public override string ToString()
       {
-         if (_variableInformationType == VariableInformationType.Communication)
+         if (_variableInformationType == VariableInformationType.None)
             return Strings.VariableInformationFromCommunication;
-         if (_variableInformationType == VariableInformationType.SymbolConfiguration)
+         if (_variableInformationType == VariableInformationType.ExternallyGenerated)
             return _stSymbolConfigFile;
-         if (_variableInformationType == VariableInformationType.SymbolFile)
+         if (_variableInformationType == VariableInformationType.Project)
             return Strings.VariableInformationFromSymbolFile;
          return "";
       }

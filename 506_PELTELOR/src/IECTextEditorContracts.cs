@@ -46,4 +46,45 @@ namespace PELTELOR.ElreVia.IECTextEditor
    public interface IIECEmbeddedDiffViewer
    {
    }
+
+   /// <summary>The items the input assistant offers after an access path: icons, texts and descriptions.</summary>
+   public delegate void IntelliSenseItemsCallback(string stAccessPath, out Icon[] icons, out string[] texts, out string[] descriptions, out bool bIncludeKeywordsIfAppropriate);
+
+   /// <summary>The items with display texts and the scopes they are offered in.</summary>
+   public delegate void IntelliSenseItemsCallback3(string stAccessPath, out Icon[] icons, out string[] texts, out string[] displayTexts, out string[] descriptions, out bool bIncludeKeywordsIfAppropriate, out PELTELOR.ElreVia.InputAssistant.IntellisenseScopeInfoFlags[] scopeFilters);
+
+   /// <summary>A one-line IEC text editor that a dialog embeds in place of a text box (the data sources provider's settings, 113).</summary>
+   [ReleasedInterface]
+   public interface ISingleLineIECTextEditor
+   {
+      System.Windows.Forms.Control Control { get; }
+
+      Rectangle Bounds { get; set; }
+
+      string Text { get; set; }
+
+      Font Font { get; set; }
+
+      Color ForeColor { get; set; }
+
+      Color BackColor { get; set; }
+
+      string ToolTip { get; set; }
+
+      bool AcceptsTab { get; set; }
+
+      event System.EventHandler TextChanged;
+   }
+
+   [ReleasedInterface]
+   public interface ISingleLineIECTextEditor12 : ISingleLineIECTextEditor
+   {
+      ISuppressStandardControlHandling SupppressStandardControlHandling { get; set; }
+
+      PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory[] InputAssistantCategories { get; set; }
+
+      void SetIntelliSenseItemsCallback(IntelliSenseItemsCallback callback);
+
+      void SetIntelliSenseItemsCallback(IntelliSenseItemsCallback3 callback);
+   }
 }

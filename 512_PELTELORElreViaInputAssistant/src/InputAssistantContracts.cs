@@ -354,4 +354,11 @@ namespace PELTELOR.ElreVia.InputAssistant
 	}
 
 	#endregion
+
+	/// <summary>The scopes an input assistant item is offered in (the IEC text editor's extended item callback, 506).</summary>
+	[System.Flags]
+	public enum IntellisenseScopeInfoFlags
+	{
+		None = 0
+	}
 }

@@ -6,6 +6,9 @@ using System.Diagnostics;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;
 using PELTELOR.ElreVia.DataSourcesProviderSymbolic.IecVarAccessBrowse;
+using IArrayDimension = PELTELOR.ElreVia.DataSourcesObject.Provider.IArrayDimension;
+using IArrayType = PELTELOR.ElreVia.DataSourcesObject.Provider.IArrayType;
+using IVariable = PELTELOR.ElreVia.DataSourcesObject.Provider.IVariable;
 
 namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic.DataModel
 {
@@ -234,6 +237,28 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic.DataModel
         public PlcHandlerScalarType(TypeClass tc)
         {
             _class = tc;
+        }
+
+        /// <summary>The IEC names of the scalar kinds the controller reports (its bit-or-byte kind is a BYTE).</summary>
+        private static readonly Dictionary<TypeClass, string> s_names = new Dictionary<TypeClass, string>
+        {
+            { TypeClass.Bool, "BOOL" }, { TypeClass.Bit, "BIT" }, { TypeClass.Biton, "BYTE" }, { TypeClass.Byte, "BYTE" },
+            { TypeClass.Word, "WORD" }, { TypeClass.Dword, "DWORD" }, { TypeClass.Lword, "LWORD" }, { TypeClass.Sint, "SINT" },
+            { TypeClass.Usint, "USINT" }, { TypeClass.Int, "INT" }, { TypeClass.Uint, "UINT" }, { TypeClass.Dint, "DINT" },
+            { TypeClass.Udint, "UDINT" }, { TypeClass.Lint, "LINT" }, { TypeClass.Ulint, "ULINT" }, { TypeClass.Real, "REAL" },
+            { TypeClass.Lreal, "LREAL" }, { TypeClass.String, "STRING" }, { TypeClass.Widestring, "WSTRING" }, { TypeClass.Time, "TIME" },
+            { TypeClass.Ltime, "LTIME" }, { TypeClass.Date, "DATE" }, { TypeClass.Tod, "TIME_OF_DAY" }, { TypeClass.Datetime, "DATE_AND_TIME" },
+            { TypeClass.Reference, "REFERENCE" }, { TypeClass.Void, "VOID" },
+        };
+
+        /// <summary>The IEC name of the scalar type, e.g. INT; a kind without one gives its enum name.</summary>
+        public override String Name
+        {
+            get
+            {
+                string stName;
+                return s_names.TryGetValue(_class, out stName) ? stName : _class.ToString();
+            }
         }
 
         public override TypeClass Class

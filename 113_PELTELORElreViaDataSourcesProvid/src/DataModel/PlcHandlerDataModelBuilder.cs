@@ -6,6 +6,8 @@ using PELTELOR.ElreVia.DataSourcesProviderSymbolic.IecVarAccessBrowse;
 using System.Diagnostics;
 using System.Text.RegularExpressions;
 using PELTELOR.ElreVia.Core.LanguageModel;
+using IArrayType = PELTELOR.ElreVia.DataSourcesObject.Provider.IArrayType;
+using IVariable = PELTELOR.ElreVia.DataSourcesObject.Provider.IVariable;
 
 namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic.DataModel
 {
@@ -284,7 +286,7 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic.DataModel
             switch (accessType)
             {
                 case IecVarAccessAccessType.None:
-                    return BrowseAccess.NotAccessible;
+                    return BrowseAccess.None;
                 case IecVarAccessAccessType.Read:
                     return BrowseAccess.Read;
                 case IecVarAccessAccessType.Write:
@@ -292,7 +294,7 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic.DataModel
                 case IecVarAccessAccessType.ReadWrite:
                     return BrowseAccess.ReadWrite;
                 default:
-                    return BrowseAccess.Unknown;
+                    return BrowseAccess.Void;
             }
         }
 

@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic.DataModel
     {
         private readonly String _name;
         private IDataType _type;
-        private BrowseAccess _access = BrowseAccess.All;
+        private BrowseAccess _access = BrowseAccess.ReadWrite;
 
         /// <summary>
         /// Variables that have estaddresses and are not in handler lists

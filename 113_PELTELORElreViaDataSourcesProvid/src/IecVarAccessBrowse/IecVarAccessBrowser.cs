@@ -12,6 +12,7 @@ using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.IECVarAccessCommon;
 
 namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic.IecVarAccessBrowse {
+	using PInvoke = PELTELOR.ElreVia.IECVarAccessCommon.PInvoke;
 	#region Browsing info submission interface and supporting classes
 
 	[DebuggerDisplay("IecVarAccessBrowsingSymbolInfo {_name} ({_typeName})")]

@@ -26,7 +26,7 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic.IecVarAccessBrowse
 
 		private IecVarAccessBrowsingProxy()
 		{
-			APEnvironment.Engine.Exiting += new EngineStateHandler(OnEngineExiting);
+			APEnvironment.Engine.Exiting += new ExitingEventHandler(OnEngineExiting);
 		}
 
 		internal bool IsShutdown

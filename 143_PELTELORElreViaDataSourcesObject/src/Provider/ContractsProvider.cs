@@ -23,6 +23,12 @@ namespace PELTELOR.ElreVia.DataSourcesObject.Provider
         /// <threadsafety static="true" instance="true"/>
         [ReleasedEnumMember]
         EtherCATFeatures,
+        /// <summary>Symbols are solved on the controller, waiting for the answer.</summary>
+        [ReleasedEnumMember]
+        SolveSymbolsBlocking,
+        /// <summary>Symbols are solved on the controller while the user works on.</summary>
+        [ReleasedEnumMember]
+        SolveSymbolsInteractive,
     }
     /// <summary>
     /// Selects which kind of check IProviderValidateSettings.Validate performs in a single call. A

@@ -13,7 +13,13 @@ namespace PELTELOR.ElreVia.DataSourcesObject.Provider
     {
         /// <summary>The data model provides structured names</summary>
         [ReleasedEnumMember]
-        ProvidesStructuredNames = 0x0001
+        ProvidesStructuredNames = 0x0001,
+        /// <summary>No information</summary>
+        [ReleasedEnumMember]
+        None = 0,
+        /// <summary>The types of the data model carry the names the controller gives them</summary>
+        [ReleasedEnumMember]
+        ContainsTypenames = 0x0002
     }
 
     /// <summary>

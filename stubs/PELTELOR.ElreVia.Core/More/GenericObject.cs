@@ -44,7 +44,9 @@ namespace PELTELOR.ElreVia.Core.Objects
       Content,
       Generic,
       // Named by the data sources object (299).
-      New, NewGuid, Reinitialize, GenerateNewOnDuplication
+      New, NewGuid, Reinitialize, GenerateNewOnDuplication,
+      // Named by the data sources provider (113).
+      Reset
    }
 
    /// <summary>

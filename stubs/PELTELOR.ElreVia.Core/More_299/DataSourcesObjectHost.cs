@@ -97,6 +97,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       ICompiledType ParseType(string stType);
 
       IExpression ParseExpression(string stExpression);
+
+      /// <summary>A structure value: its components assigned one by one.</summary>
+      IStructureInitialization CreateStructureInitialisation(ISourcePosition position, List<IAssignmentExpression> componentInits);
    }
 
    [ReleasedInterface]

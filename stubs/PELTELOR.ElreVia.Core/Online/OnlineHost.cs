@@ -75,7 +75,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the NWL object (595).
       Derivative = Userdef,
       // Read by the data sources object (299).
-      Dword = T_DWORD, Dint = DInt, Udint = UDInt, Void = T_VOID, Refstring = ItfTime + 1 }
+      Dword = T_DWORD, Dint = DInt, Udint = UDInt, Void = T_VOID, Refstring = ItfTime + 1,
+      // Read by the data sources provider (113); the bit-or-byte kind of its controllers is the 8 bit one.
+      Sint = T_SINT, Usint = T_USINT, Uint = T_UINT, Lint = T_LINT, Ulint = T_ULINT, Lword = T_LWORD, Lreal = T_LREAL, Ltime = LTIME,
+      Tod = T_TOD, Datetime = T_DATETIME, Widestring = T_WSTRING, Biton = T_BIT8, Structured = T_STRUCT, Unknown = T_UNKNOWN }
 }
 
 namespace PELTELOR.ElreVia.Core.Device

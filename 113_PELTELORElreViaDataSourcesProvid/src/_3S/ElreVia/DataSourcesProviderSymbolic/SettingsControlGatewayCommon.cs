@@ -1,11 +1,11 @@
-namespace _3S.ElreVia.DataSourcesProviderSymbolic
+namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
 {
 	using System;
 	using System.ComponentModel;
 	using System.Windows.Forms;
 
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.DataSourcesProviderSymbolic.UtilControls;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.DataSourcesProviderSymbolic.UtilControls;
 
 	/// <summary>
 	/// Edits the gateway address and port of the settings chosen by the provider. Every user edit
