@@ -95,7 +95,6 @@ namespace OnlineExpression.Tests
          public ILiteralValue Literal(IScope scope) { return this; }
          public KindOfLiteral KindOf { get { return KindOfLiteral.SignedLong; } }
          public long SignedLong { get { return _l; } }
-         public long LongValue { get { return _l; } }
          public ulong UnsignedLong { get { return 0; } }
          public double Float { get { return 0; } }
          public override string ToString() { return _l.ToString(); }

@@ -70,6 +70,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public class AddLanguageModelEventArgs : EventArgs
    {
+      public AddLanguageModelEventArgs(Guid applicationGuid)
+      {
+         ApplicationGuid = applicationGuid;
+      }
+
       public AddLanguageModelEventArgs(Guid applicationGuid, ILanguageModelList languageModelList)
       {
          ApplicationGuid = applicationGuid;

@@ -121,8 +121,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       new IScanner CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4);
    }
 
-   public delegate void AddLanguageModelEventHandler(object sender, AddLanguageModelEventArgs e);
-
    public partial interface ILanguageModel
    {
       /// <summary>The object that owns the language model (the messages of its code are reported on it).</summary>
@@ -145,17 +143,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    /// <summary>A structure initialisation: the component assignments of a structured value.</summary>
    [ReleasedInterface]
    public interface IStructureInitialization : IExpression
-   {
-   }
-
-   [ReleasedInterface]
-   public interface ISequenceStatement2 : ISequenceStatement
-   {
-   }
-
-   /// <summary>The position of an exprement in its source.</summary>
-   [ReleasedInterface]
-   public interface IExprementPosition : ISourcePosition
    {
    }
 
@@ -196,17 +183,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       int Size { get; }
    }
 
-   /// <summary>Arguments of the event that asks the language-model providers for additional language models of an application.</summary>
-   public class AddLanguageModelEventArgs : EventArgs
-   {
-      public AddLanguageModelEventArgs(Guid applicationGuid)
-      {
-         ApplicationGuid = applicationGuid;
-      }
-
-      public Guid ApplicationGuid { get; }
-   }
-
    /// <summary>The extended arguments: the builder to create the models with, and the list they are added to.</summary>
    public class AddLanguageModelEventArgs2 : AddLanguageModelEventArgs
    {
@@ -224,7 +200,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public static partial class CompileAttributes
    {
       // Read by the data sources object (299).
-      public const string ATTRIBUTE_GET = "get";
       public const string ATTRIBUTE_GLOBAL_INIT_SLOT = "global_init_slot";
       public const string ATTRIBUTE_MESSAGE_GUID = "message_guid";
       public const string ATTRIBUTE_SIGNATURE_OVERLOAD = "signature_overload";
@@ -398,13 +373,6 @@ namespace PELTELOR.ElreVia.Core.Online
 
 namespace PELTELOR.ElreVia.Core.Objects
 {
-   public partial class ObjectRenamedEventArgs
-   {
-      public string OldName { get; set; }
-
-      public string NewName { get; set; }
-   }
-
    public partial interface IStructuredView
    {
       int ProjectHandle { get; }
