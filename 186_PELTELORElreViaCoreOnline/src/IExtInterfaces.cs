@@ -49,6 +49,12 @@ namespace PELTELOR.ElreVia.Core.Online
     /// </summary>
     [ReleasedEnumMember]
     LoggingError = -1,
+    // The names the online manager (481) reads.
+    Warning = Warnings,
+    Info = Informations,
+    Error = Errors,
+    Exception = Exceptions,
+    Debug = DebugMessages
   }
 
   /// <summary>
@@ -67,6 +73,8 @@ namespace PELTELOR.ElreVia.Core.Online
     /// </summary>
     [ReleasedEnumMember]
     LogInfo = 1,
+    // The names the online manager (481) reads.
+    LogInfoCustomization = LogInfo
   }
   #endregion
 

@@ -36,7 +36,12 @@ namespace PELTELOR.ElreVia.Core.Online
     /// Password protection is enforced. If this policy is active anonymous access is permitted. In this case the standard values for the username and password are used for standard api calls.
     /// </summary>
     [ReleasedEnumMember]
-    EnforcedProtectionAllowAnonymousLogin
+    EnforcedProtectionAllowAnonymousLogin,
+    // The names the online manager (481) reads.
+    None = OptionalProtection,
+    Optional = OptionalProtectionAllowAnonymousLogin,
+    Mandatory = EnforcedProtectionAllowAnonymousLogin,
+    MandatoryWithoutAnonymous = EnforcedProtection
   }  
   /// <summary>
   /// Specifies the cause of an online event.
@@ -89,7 +94,14 @@ namespace PELTELOR.ElreVia.Core.Online
     /// User loaded the full download to the target.
     /// </summary>
     [ReleasedEnumMember]
-    FullDownload,    
+    FullDownload,
+    // The names the online manager (481) reads.
+    Force = ForceVariables,
+    Unforce = UnforceVariables,
+    Value = WriteVariables,
+    ListChanged,
+    Valid,
+    WritingFinished
   }
   
   /// <summary>
@@ -227,6 +239,12 @@ namespace PELTELOR.ElreVia.Core.Online
     /// </summary>
     [ReleasedEnumMember]
     DataBreakpoints = 21,
+    // The names the online manager (481) reads.
+    ConditionalBps = ConditionalBreakpoints,
+    OnlineChange = OnlineChangeActiveApplication,
+    TransferFiles = FileTransfer,
+    cycle_independent_monitoring = CycleIndependentMonitoring,
+    MaxApps = 22
   }; // OnlineFeatureEnum
 
   /// <summary>
@@ -249,6 +267,11 @@ namespace PELTELOR.ElreVia.Core.Online
       /// </summary>
       [ReleasedEnumMember]
       BootProject = 2,
+      // The names the online manager (481) reads.
+      CODE = Download,
+      ChangeDownload = OnlineChange,
+      BOOTPROJECT = BootProject,
+      SOURCE = 3
   }
 
   /// <summary>
@@ -277,6 +300,9 @@ namespace PELTELOR.ElreVia.Core.Online
       /// </summary>
       [ReleasedEnumMember]
       Blink = 4u,
+      // The names the online manager (481) reads.
+      KeyPress = PressKey,
+      SeggerFrameBuffer = EnterID
   }
 
   /// <summary>
@@ -294,6 +320,8 @@ namespace PELTELOR.ElreVia.Core.Online
       /// </summary>
       [ReleasedEnumMember]
       LastStatusCallback = 1,
+      // The names the online manager (481) reads.
+      LastAppStatusCallback = LastStatusCallback
   }
 
   /// <summary>
@@ -322,6 +350,13 @@ namespace PELTELOR.ElreVia.Core.Online
       /// </summary>
       [ReleasedEnumMember]
       Available = 4u,
+      // The names the online manager (481) reads.
+      Ok = Available,
+      SignStateRequired = 8u,
+      UserInputRequired = 16u,
+      Expired = 32u,
+      Missing = 64u,
+      New = 128u
   }
 
   /// <summary>
@@ -401,6 +436,8 @@ namespace PELTELOR.ElreVia.Core.Online
       /// </summary>
       [ReleasedEnumMember]
       Unknown = 5u,
+      // The names the online manager (481) reads.
+      DeviceTrustAnchor = 6u
   }
   #endregion
   
@@ -1249,6 +1286,18 @@ namespace PELTELOR.ElreVia.Core.Online
     /// </summary>
     /// <remarks>Receivers MAY preset this property and the corresponding updateProvider MUST initially set it to a <c>non-null</c> value.</remarks>
     CredentialOriginKind OriginKind { get; set; }
+    /// <summary>
+    /// The kinds of credentials the receiver may provide.
+    /// </summary>
+    CredentialsType SupportedCredentialTypes { get; }
+    /// <summary>
+    /// The credentials provided.
+    /// </summary>
+    Credentials Credentials { get; set; }
+    /// <summary>
+    /// Cancels the querying of credentials with the exception that aborts the request.
+    /// </summary>
+    void Cancel(Exception ex);
   }
 
   /// <summary>

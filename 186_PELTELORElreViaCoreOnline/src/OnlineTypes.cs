@@ -80,6 +80,16 @@ namespace PELTELOR.ElreVia.Core.Online {
     Bridge = MANAGERSEGMENT,
     VariableCode = MONITORINGSERVICE,
     VariableCode2 = MONITORING2BYTECODE,
+    // The names the online manager (481) reads.
+    AF_Address = SINGLEADDRESS,
+    AF_Area = SEGMENTRELATIVE,
+    AF_Offset = SEGMENTRELATIVE,
+    AF_AreaVariable = STLOCATIONADDRESS,
+    AF_ModuleInfo = APPLICATIONOBJECT_ADDRESS,
+    AF_ModuleOffset = APPLICATIONOBJECT_OFFSETADDRESS,
+    AF_MonitoringService = MONITORINGSERVICE,
+    AF_MonitorByteCode = MONITORING2BYTECODE,
+    AF_AreaExpression = MONITORINGSERVICE | MONITORING2BYTECODE
   }
 
   /// <summary>
@@ -147,6 +157,9 @@ namespace PELTELOR.ElreVia.Core.Online {
     /// <summary>The client logs in read only</summary>
     [ReleasedEnumMember]
     ReadOnly = 1,
+    // The names the online manager (481) reads.
+    ContinuousForceListRead = 2,
+    ParameterInActiveInterface = 4
   }
 
   /// <summary>
@@ -200,6 +213,13 @@ namespace PELTELOR.ElreVia.Core.Online {
     /// </summary>
     [ReleasedEnumMember]
     system_application = 255,
+    // The names the online manager (481) reads.
+    Unknown = unknown,
+    Running = run,
+    RUN = run,
+    Stopped = stop,
+    STOP = stop,
+    HaltOnBP = halt_on_bp
   }
 
   /// <summary>
@@ -287,6 +307,10 @@ namespace PELTELOR.ElreVia.Core.Online {
     /// </summary>
     [ReleasedEnumMember]
     ForceBootProjectTransfer = 2,
+    // The names the online manager (481) reads.
+    FromSerialisation = UseProjectSetting,
+    Kernel = ForceBootProjectTransfer,
+    AccordingToDeviceSetting = 3
   }
 
   /// <summary>
@@ -303,6 +327,11 @@ namespace PELTELOR.ElreVia.Core.Online {
     /// </summary>
     [ReleasedEnumMember]
     SignedOnly = 1,
+    // The names the online manager (481) reads.
+    None = Optional,
+    Disabled = Optional,
+    EncryptionEnforced = SignedOnly,
+    EnforcedDecryption = SignedOnly
   }
 
   /// <summary>
@@ -324,7 +353,10 @@ namespace PELTELOR.ElreVia.Core.Online {
     /// This is the highest value. Ordering comparisons on these numbers rely on that ordering.
     /// </summary>
     [ReleasedEnumMember]
-    EnforcedEncryption = 2
+    EnforcedEncryption = 2,
+    // The names the online manager (481) reads.
+    NoEncryptionAllowed = NoEncryption,
+    EncryptionEnforced = EnforcedEncryption
   }
 
   /// <summary>
@@ -357,6 +389,11 @@ namespace PELTELOR.ElreVia.Core.Online {
     /// </summary>
     [ReleasedEnumMember]
     All = -1,
+    // The names the online manager (481) reads.
+    UserInput = Interactive,
+    Cert = 0x08,
+    Attributes = 0x10,
+    TemporaryContextOnly = 0x20
   }
 
   /// <summary>
@@ -374,6 +411,8 @@ namespace PELTELOR.ElreVia.Core.Online {
     /// </summary>
     [ReleasedEnumMember]
     UserPassword = 0x01,
+    // The names the online manager (481) reads.
+    Authentication = UserPassword
   }
 
   /// <summary>
@@ -397,7 +436,11 @@ namespace PELTELOR.ElreVia.Core.Online {
     LOCKED = 2,
     /// <summary>Only monitoring is possible, no debugging</summary>
     [ReleasedEnumMember]
-    OPERATIONAL = 3
+    OPERATIONAL = 3,
+    // The names the online manager (481) reads.
+    Debug = DEBUG,
+    Locked = LOCKED,
+    Operational = OPERATIONAL
   }
 
   /// <summary>
@@ -514,6 +557,15 @@ namespace PELTELOR.ElreVia.Core.Online {
     /// </summary>
     [ReleasedEnumMember]
     All = ~Owner,
+    // The names the online manager (481) reads.
+    Undefined = 0,
+    CanEdit = Edit,
+    CanAddMember = AddMember,
+    CanRemoveMember = RemoveMember,
+    CanAdd = Create,
+    CanDelete = Delete,
+    CanRemoveAllUserMembers = RemoveAllMembers,
+    CanRename = NameEditable
   }
 
   /// <summary>
@@ -544,7 +596,12 @@ namespace PELTELOR.ElreVia.Core.Online {
     // The names that the symbol configuration object (114) reads.
     Init = Initialize,
     Transfer = Download,
-    End = Finish
+    End = Finish,
+    // The names the online manager (481) reads.
+    None = GetInfo,
+    Started = Initialize,
+    Running = Download,
+    Finished = Finish
   }
 
   /// <summary>
@@ -607,7 +664,12 @@ namespace PELTELOR.ElreVia.Core.Online {
     /// one earlier shifts every later value.
     /// </summary>
     [ReleasedEnumMember]
-    OemEnd
+    OemEnd,
+    // The names the online manager (481) reads.
+    PrepareApplicationForFiles = SyncFileApplicationBegin,
+    FinishedApplicationFiles = SyncFileApplicationEnd,
+    PrepareDeviceForFilesOnly = SyncFileDeviceBegin,
+    FinishedDeviceFilesOnly = SyncFileDeviceEnd
   }
 
   /// <summary>
@@ -646,6 +708,8 @@ namespace PELTELOR.ElreVia.Core.Online {
     /// <summary>Break when hit count >= nStartHitCount</summary>
     [ReleasedEnumMember]
     GreaterThanOrEqualTo = 3,
+    // The names the online manager (481) reads.
+    EqualGreater = GreaterThanOrEqualTo
   }
 
   /// <summary>

@@ -23,7 +23,9 @@ namespace PELTELOR.ElreVia.TaskConfig
       [ReleasedEnumMember]
       Status = 5,
       [ReleasedEnumMember]
-      ParentSynchron = 6
+      ParentSynchron = 6,
+      // The names the online manager (481) reads.
+      Cycle = Cyclic
    }
 
    [ReleasedInterface]

@@ -1323,6 +1323,10 @@ namespace PELTELOR.ElreVia.DeviceObject
 		Dummy,
 		[ReleasedEnumMember]
 		DNS,
+		// The names the online manager (481) reads.
+		ByName = Name,
+		ByIPAddress = IPAddressUdp,
+		ByDns = DNS
 	}
 
 	[TypeGuid("{55948f0f-941b-4544-a1c2-3169f7256355}")]

@@ -23,6 +23,7 @@ namespace PELTELOR.ElreVia.Utilities
       public LDictionary() { }
       public LDictionary(int capacity) : base(capacity) { }
       public LDictionary(IEqualityComparer<TKey> comparer) : base(comparer) { }
+      public LDictionary(int capacity, IEqualityComparer<TKey> comparer) : base(capacity, comparer) { }
       public LDictionary(IDictionary<TKey, TValue> dictionary) : base(dictionary) { }
    }
 

@@ -72,6 +72,12 @@ namespace PELTELOR.ElreVia.Utilities
          return this;
       }
 
+      public LStringBuilder Replace(string oldValue, string newValue)
+      {
+         _sb.Replace(oldValue, newValue);
+         return this;
+      }
+
       public LStringBuilder AppendFormat(string format, params object[] args)
       {
          _sb.AppendFormat(format, args);

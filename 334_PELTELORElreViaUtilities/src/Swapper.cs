@@ -29,6 +29,16 @@ namespace PELTELOR.ElreVia.Utilities
          return (value >> 24) | ((value >> 8) & 0x0000ff00) | ((value << 8) & 0x00ff0000) | (value << 24);
       }
 
+      public short Swap(short value)
+      {
+         return (short)Swap((ushort)value);
+      }
+
+      public int Swap(int value)
+      {
+         return (int)Swap((uint)value);
+      }
+
       public ulong Swap(ulong value)
       {
          if (!_bSwap)

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using PELTELOR.ELREVIA.GatewayService;
+using PELTELOR.ElreVia.GatewayService;
 using PELTELOR.ElreVia.Breakpoints;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Messages;
@@ -20,7 +20,7 @@ using PELTELOR.ElreVia.UserManagement;
 using PELTELOR.ElreVia.OnlineCommands;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using global::ELREVIA.Online.Services;
-using PELTELOR.ELREVIA.Environment;
+using _3S.ELREVIA.Environment;
 
 namespace PELTELOR.ElreVia.OnlineManager
 {

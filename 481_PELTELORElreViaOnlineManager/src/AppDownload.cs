@@ -11,6 +11,9 @@ namespace PELTELOR.ElreVia.OnlineManager
         Invalid = 0,
         XOR = 1,
         ASYMMETRIC = 2,
+        // The names the device login reads: the kinds of password encryption the online manager offers.
+        XorEncryption = XOR,
+        AsymmetricEncryption = ASYMMETRIC
     };
 
     /// <summary>

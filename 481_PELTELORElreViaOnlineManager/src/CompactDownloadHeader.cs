@@ -10,6 +10,12 @@ namespace PELTELOR.ElreVia.OnlineManager
     /// </summary>
     class CompactDownloadHeader
     {
+        /// <summary>The size of the header before each blob: its target constant, its reflected part and its length.</summary>
+        internal const int StructSize_BlobTLVHeader = 12;
+
+        /// <summary>The target constant of the blobs the blob providers give: the project's generic target parameters.</summary>
+        internal const uint ProjectGenericTargetParameter = 1;
+
         /// <summary>
         /// Contructor
         /// </summary>

@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 	/// Read-only wrapper around another online reference; it forwards value, state and suspension
 	/// but reports no raw, prepared or forced data.
 	/// </summary>
-	internal class ComplexOnlineVarRef : IOnlineVarRef5
+	internal class ComplexOnlineVarRef : IOnlineVarRef5, IMonitoringExpression
 	{
 		private readonly IOnlineVarRef _varref;
 

@@ -192,7 +192,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 		public ISingleInstanceProvider<PELTELOR.ElreVia.Core.Online.IOnlineUtility2> OnlineUtility2Provider { get; private set; }
 
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<PELTELOR.ELREVIA.GatewayService.IGatewayService> GatewayServiceProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.GatewayService.IGatewayService> GatewayServiceProvider { get; private set; }
 
 		[InjectMultipleInstances(Shared = true, Optional = true)]
 		public ISharedMultipleInstancesProvider<PELTELOR.ElreVia.Core.Online.ILoggerEntriesHandler> LoggerEntriesHandlerListProvider { get; private set; }
@@ -224,6 +224,6 @@ namespace PELTELOR.ElreVia.OnlineManager
 		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Messages.IMessageCategory> OnlineMessageCategoryProvider { get; private set; }
 
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<PELTELOR.ELREVIA.Environment.IInactivityService> InactivityServiceProvider { get; private set; }
+		public ISharedSingleInstanceProvider<_3S.ELREVIA.Environment.IInactivityService> InactivityServiceProvider { get; private set; }
 	}
 }

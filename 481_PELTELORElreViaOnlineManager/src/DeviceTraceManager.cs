@@ -12,7 +12,7 @@ using PELTELOR.ElreVia.Core.Engine;
 using PELTELOR.ElreVia.Core.ApplicationCommon;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.DeviceObject;
-using PELTELOR.ElreVia.Core.Online.TargetInformation;
+using TH = ELREVIA.TraceOnlineCommunication.TypeHelper;
 
 namespace PELTELOR.ElreVia.OnlineManager
 {

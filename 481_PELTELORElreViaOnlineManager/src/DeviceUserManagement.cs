@@ -517,7 +517,7 @@ namespace PELTELOR.ElreVia.OnlineManager
         {
           ERROR deviceError = ERROR.Failed;
 
-          FileInfo fInfo = new FileInfo(fileToImport);
+          System.IO.FileInfo fInfo = new System.IO.FileInfo(fileToImport);
           string fileDest = "$UserMgr$/" + fInfo.Name;
           using (Stream file = new AuthFileStream(fileToImport, FileMode.Open))
           {

@@ -802,7 +802,7 @@ namespace PELTELOR.ElreVia.OnlineManager {
 			if a bootproject should be written only one tag stream is assembled and written to the file however the cdtState will be closed.
 			If a bootproject will be written the tags will never need to be evaluated and will be written directly afterwards.
 			*/
-			System.IO.BinaryWriter swService = new System.IO.BinaryWriter(new PELTELOR.ElreVia.Utilities.ChunkedMemoryStream());
+			System.IO.BinaryWriter swService = new System.IO.BinaryWriter(new ChunkedMemoryStream());
 			if(cdtState !=null && cdtState.ExistingDownloadTagsRequested && cdtState.DownloadedTags != null)
 			{
 				// At the first write the whole service goes to the tag file. After that only bytes
@@ -1726,7 +1726,7 @@ namespace PELTELOR.ElreVia.OnlineManager {
 			DownloadCommand.AddDynamicModuleState ModState = (state.State as DownloadCommand.AddDynamicModuleState);
 
 			// Runtimes older than this version receive no dynamic-module tag at all.
-			if (_app.GetRuntimeVersion() < Constants.RTS_VERSION_3570)
+			if (_app.GetRuntimeVersion() < PELTELOR.ElreVia.Core.Online.Constants.RTS_VERSION_3570)
 			{
 				return true;
 			}
@@ -2392,7 +2392,7 @@ namespace PELTELOR.ElreVia.OnlineManager {
 						cdtState.SetExistingDownloadTagsToCurrentProvider();
 
 					// retrieve custom tag
-					cdtState.CurrentProvider.GetCustomDownloadTag(compnodecdts, cdtState.LastSuccessfulTagIndex, _app.ApplicationGuid, _bOnlineChange, ref bLastTagOfProvider);
+					cdtState.CurrentProvider.GetCustomDownloadTag(compnodecdts, cdtState.LastSuccessfulTagIndex, _app.ApplicationGuid, _bOnlineChange, out bLastTagOfProvider);
 					// switch to the next tag (in the current provider) from now on
 
 					cdtState.TagFinished();

@@ -147,5 +147,7 @@ namespace PELTELOR.ElreVia.OnlineManager
         ERR_P12_KEY_NOMATCH = 1878,
         ERR_P12_NO_KEY = 1879,
         ERR_P12_NO_CERT = 1880,
+        // The name the monitoring code reads.
+        ERR_OK = Ok
     }
 }

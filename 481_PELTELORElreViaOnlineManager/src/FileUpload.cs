@@ -269,7 +269,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 					{
 						foreach (IServiceTagReader tag in aTag)
 						{
-							switch (tag.TagId)
+							switch ((Int64)tag.TagId)
 							{
 								case (Int64)TCP_FileTransferService.eFileTransferService_FileName:
 									_dfi.Name = tag.ReadString(FileTransferHelper.GetFileEncoding(_device));
@@ -426,7 +426,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 					{
 						foreach (IServiceTagReader tag in aTag)
 						{
-							switch (tag.TagId)
+							switch ((Int64)tag.TagId)
 							{
 								case (Int64)TCP_FileTransferService.eFileTransferService_FileName:
 									_dfi.Name = tag.ReadString(FileTransferHelper.GetFileEncoding(_device));

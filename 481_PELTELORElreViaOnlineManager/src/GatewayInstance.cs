@@ -11,6 +11,7 @@ using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.Online.GwClient;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Tools;
+using ASYNCRESULT = PELTELOR.ElreVia.DefaultGatewayClient.ASYNCRESULT;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.OnlineManager

@@ -6,7 +6,7 @@ namespace PELTELOR.ElreVia.OnlineManager
     /// Lets a data node writer be reattached to a new parent and byte order instead of being
     /// recreated.
     /// </summary>
-    internal interface IReusableDataNodeWriter
+    internal interface IReusableDataNodeWriter : IDataNodeWriter
     {
         void Reuse(IComplexNodeWriter parent, TargetByteOrder byteOrder);
     }

@@ -44,5 +44,10 @@ namespace PELTELOR.ElreVia.OnlineManager
 		}
 
 		#endregion
+
+		private int _nArea;
+		private int _nOffset;
+		private byte _byBitOffset;
+		private int _nSize;
 	}
 }

@@ -38,3 +38,26 @@ namespace PELTELOR.ElreVia.OnlineManager
         bool WriteAddressInfo(IComplexNodeWriter tagList, Version RuntimeVersion, bool bByteSupport, IAddressInfo addrInfo, int? nVarId, byte[] rawDataToWrite, ushort? usForceFlags, out string stErrorMsg);
     }
 }
+
+namespace PELTELOR.ElreVia.OnlineManager
+{
+    /// <summary>
+    /// One value of a monitoring reply: the id of the expression it belongs to, the device's error code for it
+    /// and the raw value bytes (null where the device sent none).
+    /// </summary>
+    internal class MonitoringReadResult
+    {
+        public MonitoringReadResult(MonitoringErrorCode code, ushort usVarId, byte[] value)
+        {
+            Code = code;
+            VarId = usVarId;
+            Value = value;
+        }
+
+        public MonitoringErrorCode Code { get; }
+
+        public ushort VarId { get; }
+
+        public byte[] Value { get; }
+    }
+}

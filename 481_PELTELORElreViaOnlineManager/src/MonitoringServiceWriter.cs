@@ -227,9 +227,9 @@ namespace PELTELOR.ElreVia.OnlineManager
 			ushort iForceEntryIndex;
 			// Unforce and unforce-and-restore use their own entry index; any other value is a real
 			// force, marked by 0xFFFF.
-			if (var.PreparedValue == Online.PreparedValues.Unforce)
+			if (var.PreparedValue == PreparedValues.Unforce)
 				iForceEntryIndex = Constants.LafUnforce;
-			else if (var.PreparedValue == Online.PreparedValues.UnforceAndRestore)
+			else if (var.PreparedValue == PreparedValues.UnforceAndRestore)
 				iForceEntryIndex = Constants.LafUnforceAndRestoreOnline;
 			else
 				iForceEntryIndex = 0xFFFF; // LafForcedValue
@@ -605,8 +605,8 @@ namespace PELTELOR.ElreVia.OnlineManager
 				throw new InvalidOperationException ();
 
 			bool bWriteIt = bForce == false;
-			bool bForceIt = bForce && var.PreparedValue == Online.PreparedValues.Unforce;
-			bool bForceAndRestoreIt = bForce && var.PreparedValue == Online.PreparedValues.UnforceAndRestore;
+			bool bForceIt = bForce && var.PreparedValue == PreparedValues.Unforce;
+			bool bForceAndRestoreIt = bForce && var.PreparedValue == PreparedValues.UnforceAndRestore;
 
 			// Only the two unforce cases may arrive without a prepared raw value; write and force
 			// need one.

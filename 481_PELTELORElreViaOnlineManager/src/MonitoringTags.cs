@@ -62,6 +62,9 @@ namespace PELTELOR.ElreVia.OnlineManager
 
         // service error codes
         ForcePrevVals = ((1<<10)*3)+50,
+        // The tags of the older monitoring writers: an absolute address, and a bit of one.
+        MONITORING_ACCESS = AbsoluteRef,
+        BITMONITORING_ACCESS = Bit
     };
 
     /// <summary>
@@ -76,5 +79,12 @@ namespace PELTELOR.ElreVia.OnlineManager
         Division = 4,
         Modulo = 5,
         CastUnsignedToSigned = 6,
+        // The unary operators, array access and address-of that the operator mapping sends.
+        UnaryMinus = 7,
+        UnaryPlus = 8,
+        BinaryNot = 9,
+        LogicalNot = 10,
+        ArrayAccess = 11,
+        Address = 12
     };
 }

@@ -189,7 +189,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 					IDeviceCollection collDevices = APEnvironment.DeviceRepository.GetAllDevices();
 					if (collDevices != null)
 					{
-						foreach (IDeviceDescription dd in collDevices)
+						foreach (PELTELOR.ElreVia.DeviceObject.IDeviceDescription dd in collDevices)
 						{
 							System.Version version;
 							if (dd.DeviceIdentification.Id == di.Id && dd.DeviceIdentification.Type == di.Type

@@ -395,7 +395,7 @@ namespace PELTELOR.ElreVia.OnlineManager
             if (!IsLoggedIn)
                 throw new ApplicationNotLoggedInException(Strings.ApplicationNotLoggedIn);
 
-            ITaggedServiceWriter sw = _device.CreateService(SYSTEMSERVICEGROUP, (uint)eSysServICmd.START);
+            ITaggedServiceWriter sw = _device.CreateService(SYSTEMSERVICEGROUP, (int)eSysServICmd.START);
             sw.AddComplexTag((uint)SystemServTag.EInvokeId)
                 .AddDataTag((uint)SDSysICmdTag.EChannelId, ContentAlignment.Align40)
                 .Write(_dwSessionId);
@@ -467,7 +467,7 @@ namespace PELTELOR.ElreVia.OnlineManager
             if (!IsLoggedIn)
                 throw new ApplicationNotLoggedInException(Strings.ApplicationNotLoggedIn);
 
-            ITaggedServiceWriter sw = _device.CreateService(SYSTEMSERVICEGROUP, (uint)eSysServICmd.CLEAR_BP);
+            ITaggedServiceWriter sw = _device.CreateService(SYSTEMSERVICEGROUP, (int)eSysServICmd.CLEAR_BP);
 
             IComplexNodeWriter aw = sw.AddComplexTag((uint)SystemServTag.EInvokeId);
 
@@ -489,7 +489,7 @@ namespace PELTELOR.ElreVia.OnlineManager
             if (!IsLoggedIn)
                 throw new ApplicationNotLoggedInException(Strings.ApplicationNotLoggedIn);
 
-            ITaggedServiceWriter sw = _device.CreateService(SYSTEMSERVICEGROUP, (uint)eSysServICmd.CLEAR_BP);
+            ITaggedServiceWriter sw = _device.CreateService(SYSTEMSERVICEGROUP, (int)eSysServICmd.CLEAR_BP);
 
             IComplexNodeWriter aw = sw.AddComplexTag((uint)SystemServTag.EInvokeId);
 
@@ -526,7 +526,7 @@ namespace PELTELOR.ElreVia.OnlineManager
             var area = cpou.CompiledCode.Location.Area;
             var offset = cpou.CompiledCode.Location.Offset + breakpoint.Offset;
 
-            ITaggedServiceWriter sw = _device.CreateService(SYSTEMSERVICEGROUP, (uint)eSysServICmd.CLEAR_BP);
+            ITaggedServiceWriter sw = _device.CreateService(SYSTEMSERVICEGROUP, (int)eSysServICmd.CLEAR_BP);
 
             IComplexNodeWriter aw = sw.AddComplexTag((uint)SystemServTag.EInvokeId);
 
@@ -550,7 +550,7 @@ namespace PELTELOR.ElreVia.OnlineManager
             if (!IsLoggedIn)
                 throw new ApplicationNotLoggedInException(Strings.ApplicationNotLoggedIn);
 
-            ITaggedServiceWriter sw = _device.CreateService(SYSTEMSERVICEGROUP, (uint)eSysServICmd.SET_NEXT_STMT);
+            ITaggedServiceWriter sw = _device.CreateService(SYSTEMSERVICEGROUP, (int)eSysServICmd.SET_NEXT_STMT);
 
             IComplexNodeWriter aw = sw.AddComplexTag((uint)SystemServTag.EInvokeId);
 

@@ -26,7 +26,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 				IServiceReader serviceReader = this.GetDevice().EndExecuteService(asyncResult);
 				bool flag = MonH.UseCmpMonitor2(this._device);
 				MonH.TargetProps targetProps = MonH.DetermineTargetProps(this._device);
-				using (IEnumerator<IServiceTagReader> enumerator = serviceReader.GetEnumerator())
+				using (IEnumerator<IServiceTagReader> enumerator = ((IEnumerable<IServiceTagReader>)serviceReader).GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
@@ -228,7 +228,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 				// When no breakpoint determines the task, the first cyclic task is used instead.
 				if (num == -1)
 				{
-					num = this.GetFirstCyclicTask(referenceContextIfAvailable);
+					num = GetFirstCyclicTask(referenceContextIfAvailable);
 				}
 				if (this.FlowControlAutoSelectTask)
 				{
@@ -236,7 +236,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 					if (taskInfo.TaskGuid != this.FlowControlTaskObjectGuid)
 					{
 						this.FlowControlTaskObjectGuid = taskInfo.TaskGuid;
-						this.UpdateNavigator(this.FlowControlTaskObjectGuid);
+						UpdateNavigator(this.FlowControlTaskObjectGuid);
 					}
 				}
 				ITaggedServiceWriter taggedServiceWriter = this.OnlineDevice.CreateService(2L, 50);

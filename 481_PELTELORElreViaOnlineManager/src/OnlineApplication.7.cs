@@ -9,6 +9,7 @@ using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.TaskConfig;
 using PELTELOR.ElreVia.NavigatorControl;
+using _3S.ElreVia.NavigatorControl;
 using PELTELOR.ElreVia.OnlineManager.ApplicationDataLoader;
 using PELTELOR.ElreVia.Utilities;
 

@@ -10,7 +10,6 @@ using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.CodeMeter;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Core.Environment;
 using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.ApplicationObject;
 using System.Windows.Forms;
@@ -46,8 +45,6 @@ namespace PELTELOR.ElreVia.OnlineManager
 		private const int MAX_NUM_RECYCLED_TAGS = 1048575;
 		private readonly object _lockTagRecycling = new object();
 		public IList<IDataNodeWriter> _recycledDataTags;
-
-		public bool FlowControlEnabled { get; set; }
 
 		private readonly MonitoringHelper _monitoringHelper;
 		private readonly MonitoringHelper _flowHelper;
@@ -128,9 +125,25 @@ namespace PELTELOR.ElreVia.OnlineManager
 
 		private readonly BreakpointSorter _breakpointSorter;
 
+		/// <summary>
+		/// The online application of the application object: not logged in, with empty monitoring, flow and force
+		/// lists until a login.
+		/// </summary>
+		public OnlineApplication(Guid oapplObjectGuid)
+		{
+			_onlapplobjectguid = oapplObjectGuid;
+			_dicflows = new LDictionary<ushort, IMonitoringExpression>();
+			_dicdoreached = new LDictionary<ushort, bool>();
+			_monitoringHelper = new MonitoringHelper(TargetByteOrder.IntelByteOrder);
+			_flowHelper = new MonitoringHelper(TargetByteOrder.IntelByteOrder);
+			_forcingService = new ForcingService(this, _monitoringHelper);
+			_breakpointSorter = new BreakpointSorter(this);
+			_appState = ApplicationState.Unknown;
+		}
+
 		public IOnlineVarRef CreateWatch(IVarRef varRef)
 		{
-			return new OnlineVarRef(varRef, null, ApplicationGuid);
+			return APEnvironment.OnlineMgr.MonitoringInstance.CreateWatch(varRef);
 		}
 
 		/// see IOnlineApplication21
@@ -552,6 +565,15 @@ namespace PELTELOR.ElreVia.OnlineManager
 		public void Logout()
 		{
 			Logout(false);
+		}
+
+		/// <summary>
+		/// Logs out at once, as Logout does; like the asynchronous login, it hands out no asynchronous result.
+		/// </summary>
+		public IAsyncResult BeginLogout(AsyncCallback callback, object state)
+		{
+			Logout(false);
+			return null;
 		}
 
 		/// <inheritdoc cref="IOnlineApplication"/>

@@ -404,7 +404,7 @@ namespace PELTELOR.ElreVia.OnlineManager {
 			else if (mode == InteractiveLoginMode.SeggerFrameBuffer || mode == InteractiveLoginMode.KeyPress)
 			{
 				// Obtain the synthetic user id via the custom IInteractiveLoginHandler:
-				this._handler.BeginInteractiveLogin(mode, iTimeout, sPromptText, this._guidDeviceObject, ref stInteractiveLoginData);
+				this._handler.BeginInteractiveLogin(mode, iTimeout, sPromptText, this._guidDeviceObject, out stInteractiveLoginData);
 
 				if (this._handler.CancelledByUser)
 				{
@@ -602,15 +602,15 @@ namespace PELTELOR.ElreVia.OnlineManager {
 				// interactive login.
 				if (mode == InteractiveLoginMode.SeggerFrameBuffer)
 				{
-					((IDeviceObject6)this.DeviceObject).StringTable.ResolveString("security", "interactivelogin_id_string", "", ref stInteractiveLoginData);
+					((IDeviceObject6)this.DeviceObject).StringTable.ResolveString("security", "interactivelogin_id_string", "", out stInteractiveLoginData);
 				}
 				else if (mode == InteractiveLoginMode.KeyPress)
 				{
-					((IDeviceObject6)this.DeviceObject).StringTable.ResolveString("security", "interactivelogin_key_press", "", ref stInteractiveLoginData);
+					((IDeviceObject6)this.DeviceObject).StringTable.ResolveString("security", "interactivelogin_key_press", "", out stInteractiveLoginData);
 				}
 				else if (mode == InteractiveLoginMode.Blink)
 				{
-					((IDeviceObject6)this.DeviceObject).StringTable.ResolveString("security", "interactivelogin_blink", "", ref stInteractiveLoginData);
+					((IDeviceObject6)this.DeviceObject).StringTable.ResolveString("security", "interactivelogin_blink", "", out stInteractiveLoginData);
 				}
 
 				if (!String.IsNullOrEmpty(stInteractiveLoginData))

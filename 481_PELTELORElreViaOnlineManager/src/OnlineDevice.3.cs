@@ -77,7 +77,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 			// removes them.
 			MonitoringTimerController.DeviceMonitoringTimer.Tick += TimerElapsed;
 			_baseGenericInterfaceExtensionProvider = APEnvironment.TryCreateGenericInterfaceExtensionProviderImpl();
-			((LM.ILanguageModelManager21)APEnvironment.LanguageModelMgr).AfterSimulationModeChanged +=
+			((LM.ILanguageModelManager17)APEnvironment.LanguageModelMgr).AfterSimulationModeChanged +=
 				OnAfterSimulationModeChanged;
 			APEnvironment.DeviceMgr.DeviceUpdated += OnDeviceUpdated;
 		}
@@ -90,7 +90,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 			try
 			{
 				MonitoringTimerController.DeviceMonitoringTimer.Tick -= TimerElapsed;
-				((LM.ILanguageModelManager21)APEnvironment.LanguageModelMgr).AfterSimulationModeChanged -=
+				((LM.ILanguageModelManager17)APEnvironment.LanguageModelMgr).AfterSimulationModeChanged -=
 					OnAfterSimulationModeChanged;
 				APEnvironment.DeviceMgr.DeviceUpdated -= OnDeviceUpdated;
 				APEnvironment.OnlineMgr.RaiseOnlineDeviceDisposing(this,
@@ -507,7 +507,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 				throw new ObjectDisposedException(GetType().Name);
 			}
 
-			if (RuntimeSystemVersion < Constants.RTS_VERSION_351620)
+			if (RuntimeSystemVersion < PELTELOR.ElreVia.Core.Online.Constants.RTS_VERSION_351620)
 			{
 				throw new InvalidOperationException("Runtime version of at least 3.5.16.20 is needed!");
 			}
@@ -626,7 +626,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 				throw new ObjectDisposedException(GetType().Name);
 			}
 
-			if (RuntimeSystemVersion < Constants.RTS_VERSION_351620)
+			if (RuntimeSystemVersion < PELTELOR.ElreVia.Core.Online.Constants.RTS_VERSION_351620)
 			{
 				throw new InvalidOperationException("Runtime version of at least 3.5.16.20 is needed!");
 			}

@@ -128,7 +128,7 @@ namespace PELTELOR.ElreVia.OnlineManager
         {
             get
             {
-                this.CodeAccessSecurity.AssertCallerHasKeyFlag("LoggedOnPassword");
+                CodeAccessSecurity.AssertCallerHasKeyFlag("LoggedOnPassword");
                 return _stPassword;
             }
         }

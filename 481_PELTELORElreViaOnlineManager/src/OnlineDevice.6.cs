@@ -110,25 +110,25 @@ namespace PELTELOR.ElreVia.OnlineManager
                                 stError += string.Format(Strings.ErrAppHasActiveForces, appName) + Environment.NewLine;
                                 bError = true;
                             }
-                            if ((onlApp.OperatingState & OnlineApplicationState.FLOW_ENABLE) > 0)
+                            if ((onlApp.OperatingState & OperatingState.FLOW_ENABLE) > 0)
                             {
                                 stError += string.Format(Strings.ErrAppIsFlowEnabled, appName) + Environment.NewLine;
                                 bError = true;
                             }
                             // Any one of these state bits blocks the switch. FLOW_ENABLE is
                             // reported separately above.
-                            if ((onlApp.OperatingState & OnlineApplicationState.EXCEPTION) > 0 ||
-                                (onlApp.OperatingState & OnlineApplicationState.EXIT) > 0 ||
-                                (onlApp.OperatingState & OnlineApplicationState.DELETE) > 0 ||
-                                (onlApp.OperatingState & OnlineApplicationState.DOWNLOAD) > 0 ||
-                                (onlApp.OperatingState & OnlineApplicationState.LOAD_BOOTPROJECT) > 0 ||
-                                (onlApp.OperatingState & OnlineApplicationState.NONE) > 0 ||
-                                (onlApp.OperatingState & OnlineApplicationState.RETAIN_MISMATCH) > 0 ||
-                                (onlApp.OperatingState & OnlineApplicationState.ONLINE_CHANGE) > 0 ||
-                                (onlApp.OperatingState & OnlineApplicationState.RESET) > 0 ||
-                                (onlApp.OperatingState & OnlineApplicationState.RUN_AFTER_DOWNLOAD) > 0 ||
-                                (onlApp.OperatingState & OnlineApplicationState.STORE_BOOTPROJECT) > 0 ||
-                                (onlApp.OperatingState & OnlineApplicationState.RESET_ALL) > 0)
+                            if ((onlApp.OperatingState & OperatingState.EXCEPTION) > 0 ||
+                                (onlApp.OperatingState & OperatingState.EXIT) > 0 ||
+                                (onlApp.OperatingState & OperatingState.DELETE) > 0 ||
+                                (onlApp.OperatingState & OperatingState.DOWNLOAD) > 0 ||
+                                (onlApp.OperatingState & OperatingState.LOAD_BOOTPROJECT) > 0 ||
+                                (onlApp.OperatingState & OperatingState.NONE) > 0 ||
+                                (onlApp.OperatingState & OperatingState.RETAIN_MISMATCH) > 0 ||
+                                (onlApp.OperatingState & OperatingState.ONLINE_CHANGE) > 0 ||
+                                (onlApp.OperatingState & OperatingState.RESET) > 0 ||
+                                (onlApp.OperatingState & OperatingState.RUN_AFTER_DOWNLOAD) > 0 ||
+                                (onlApp.OperatingState & OperatingState.STORE_BOOTPROJECT) > 0 ||
+                                (onlApp.OperatingState & OperatingState.RESET_ALL) > 0)
                             {
                                 stError += string.Format(Strings.ErrAppIsInWrongOperatingState, appName) + Environment.NewLine;
                                 bError = true;
@@ -541,7 +541,7 @@ namespace PELTELOR.ElreVia.OnlineManager
                 if (activeViewType != null &&
                     Array.Exists(activeViewType.GetInterfaces(), x => x.FullName.Equals(securityScreenFullName)))
                 {
-                    object[] info = GetAdditionalCertificateInformation(AdditionalCertificateInformationUsage.SelectableKeyLengthList);
+                    object[] info = GetAdditionalCertificateInformation(AdditionalCertificateInformationUsage.SelectableKeyLengthList, null);
                     uint[] keyLengths = info.Select(x => (uint)x).ToArray();
                     // Stores the device's selectable key lengths in file options, where the
                     // security screen can read them.
@@ -796,6 +796,40 @@ namespace PELTELOR.ElreVia.OnlineManager
             return ucID;
         }
 
+        /// <summary>
+        /// Has the device create a key pair for the scenario and returns its certificate signing request, in the
+        /// way CreateSelfSignedCert has it create a self-signed certificate.
+        /// </summary>
+        public byte[] CreateCertSigningRequest(uint uiScenarioID, uint uiKeyLength, object backend = null)
+        {
+            ERROR error = ERROR.NotSupported;
+            byte[] csr = null;
+            if (uiKeyLength < 2048u)
+            { throw new ArgumentOutOfRangeException(nameof(uiKeyLength), uiKeyLength, "Key length must be at least 2048bit."); }
+            ITaggedServiceWriter srv = CreateService(34L, (int)X509CertCommands.SRV_X509_CREATE_REQUEST);
+            srv.AddDataTag((int)X509CertTags.TAG_X509_USECASE, ContentAlignment.Align40)
+                .Write(uiScenarioID);
+            srv.AddDataTag((int)X509CertTags.TAG_X509_KEY_LENGTH, ContentAlignment.Align40)
+                .Write(uiKeyLength);
+
+            IServiceReader response = ExecuteService(srv);
+            foreach (IServiceTagReader reader in (IEnumerable<IServiceTagReader>)response)
+            {
+                switch (reader.TagId)
+                {
+                    case (int)X509CertTags.TAG_X509_CSR:
+                        csr = reader.ReadBytes((int)reader.UnreadContentSize);
+                        error = ERROR.Ok;
+                        break;
+                    case (int)X509CertTags.TAG_X509_RESULT:
+                        error = (ERROR)reader.ReadUShort();
+                        break;
+                }
+            }
+            if (error != ERROR.Ok || csr == null)
+                OnlineUtility.ThrowResultException(error == ERROR.Ok ? ERROR.OperationDenied : error);
+            return csr;
+        }
 
         #endregion IOnlineX509CertificateAgent2 Members
         #endregion Methods

@@ -22,7 +22,6 @@ using PELTELOR.ElreVia.Security;
 using ElreVia.Online.CDSascii;
 using ELREVIA.Online.Services;
 
-using IExtProject = PELTELOR.ElreVia.OnlineCommands.IExtProject;
 using Res = PELTELOR.ElreVia.OnlineManager.Strings;
 
 
@@ -473,6 +472,53 @@ namespace PELTELOR.ElreVia.OnlineManager
             }
 
             public bool ContextQueried { get; set; }
+
+            #region the older members of the arguments, kept on the credentials
+
+            public string UserName
+            {
+                get { return (this._credentials as UserPasswordCredentials)?.Username; }
+                set { UserPasswordCredentialsToSet().Username = value; }
+            }
+
+            public string Password
+            {
+                get { return (this._credentials as UserPasswordCredentials)?.Password; }
+                set { UserPasswordCredentialsToSet().Password = value; }
+            }
+
+            private UserPasswordCredentials UserPasswordCredentialsToSet()
+            {
+                if (!(this._credentials is UserPasswordCredentials credentials))
+                    this._credentials = credentials = new UserPasswordCredentials();
+                return credentials;
+            }
+
+            public bool IsNeeded { get; set; } = true;
+
+            public bool UsedToLogin { get; set; }
+
+            public bool Cancelled
+            {
+                get { return this._ex != null; }
+                set
+                {
+                    if (value && this._ex == null)
+                        Cancel();
+                }
+            }
+
+            public InteractiveLoginMode InteractiveLoginMode => InteractiveLoginMode.None;
+
+            /// <summary>The user cancelled the query for credentials.</summary>
+            public void Cancel()
+            {
+                Cancel(new InteractiveLoginFailedException(Strings.InteractiveLoginCancelledbyUser, true));
+            }
+
+            public CredentialOriginKind OriginKind { get; set; }
+
+            #endregion
         }
         #endregion
 

@@ -2571,7 +2571,7 @@ namespace PELTELOR.ElreVia.OnlineManager
         private void OnGatewayRenamed(object sender, GatewayRenamedEventArgs e)
         {
             Gateways.Remove(e.OldName); 
-            Gateways[e.GatewayInstance.GatewayGuid] = e.GatewayInstance;
+            Gateways[e.Instance.GatewayGuid] = e.Instance;
         }
         
         /// <summary>

@@ -329,7 +329,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 			bool bFinished = false;
 			try
 			{
-				IServiceTagCollection responseReader = _onlineDevice.EndExecuteService(asRes);
+				IServiceReader responseReader = _onlineDevice.EndExecuteService(asRes);
 				foreach (IServiceTagReader tag in responseReader)
 				{
 					switch (tag.TagId)

@@ -26,7 +26,7 @@ namespace PELTELOR.ElreVia.OnlineManager {
             } else {
                 object oCanonical;
                 try {
-                    IConverterFromIEC cvt = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
+                    ILiteralConverter cvt = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
                     Debug.Assert(cvt != null);
                     cvt.GetLiteralValue(stIEC, out oCanonical, out _);
                 } catch (FormatException) {

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -16,7 +17,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 	/// reader enumerates top-level tags. It is its own enumerator, so GetEnumerator returns this
 	/// and only one enumeration can run.
 	/// </summary>
-	public class ServiceReader: IServiceReader
+	public class ServiceReader: IServiceReader, IServiceTagEnumerator, IEnumerable<IServiceTagReader>, IEnumerator<IServiceTagReader>
 	{
 		readonly Stream _reply;
 		readonly bool _bDoNotCloseBaseStream;
@@ -273,6 +274,18 @@ namespace PELTELOR.ElreVia.OnlineManager
 			if ( _reply.Read( _byTemp, 0, nCount ) < nCount )
 				throw new EndOfBufferException( "Cannot read beyond the end of the tag" );
 		}
+
+		#region The tags as an enumerable: the reader enumerates its tags itself
+
+		IEnumerator<IServiceTagReader> IEnumerable<IServiceTagReader>.GetEnumerator() => (IEnumerator<IServiceTagReader>)GetEnumerator();
+
+		IEnumerator IEnumerable.GetEnumerator() => (IEnumerator)GetEnumerator();
+
+		object IEnumerator.Current => Current;
+
+		void IEnumerator.Reset() => throw new NotSupportedException();
+
+		#endregion
 	}
 	/// <summary>
 	/// Exposes the raw header fields, widened or cast to int and long.
@@ -329,7 +342,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 	/// it is a data tag read with the Read methods. If the bit is set, it is a complex tag whose
 	/// content is a sequence of subtags, enumerated through this same object.
 	/// </summary>
-	public class ServiceTagReader: IServiceTagReader
+	public class ServiceTagReader: IServiceTagReader, IServiceTagEnumerator, IEnumerable<IServiceTagReader>, IEnumerator<IServiceTagReader>
 	{
 		public IServiceTagEnumerator GetEnumerator()
 		{
@@ -592,5 +605,22 @@ namespace PELTELOR.ElreVia.OnlineManager
 		}
 		#endregion	
 		
+
+		#region The tags as an enumerable: the reader enumerates its tags itself
+
+		IEnumerator<IServiceTagReader> IEnumerable<IServiceTagReader>.GetEnumerator() => (IEnumerator<IServiceTagReader>)GetEnumerator();
+
+		IEnumerator IEnumerable.GetEnumerator() => (IEnumerator)GetEnumerator();
+
+		object IEnumerator.Current => Current;
+
+		void IEnumerator.Reset() => throw new NotSupportedException();
+
+		/// <summary>A tag holds nothing to release; its reader owns the stream.</summary>
+		void IDisposable.Dispose()
+		{
+		}
+
+		#endregion
 	}
 }

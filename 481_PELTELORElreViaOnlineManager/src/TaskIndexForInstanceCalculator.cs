@@ -119,6 +119,15 @@ namespace PELTELOR.ElreVia.OnlineManager
 		}
 
 		/// <summary>
+		/// Parses the instance path as an expression and finds the declaration it names.
+		/// </summary>
+		private IScope FindDeclaration(string stInstancePath, out ISignature signdecl, out IVariable vardecl)
+		{
+			var builder = APEnvironment.LanguageModelMgr.CreateLanguageModelBuilder() as ILanguageModelBuilder4;
+			return this.FindDeclaration(out signdecl, out vardecl, builder.ParseExpression(null, stInstancePath, false));
+		}
+
+		/// <summary>
 		/// Recurses leftward through component access expressions until it reaches the expression
 		/// whose variable is declared.
 		/// </summary>

@@ -18,7 +18,9 @@ namespace PELTELOR.ElreVia.Core
       [ReleasedEnumMember]
       RetryCancel,
       [ReleasedEnumMember]
-      AbortRetryIgnore
+      AbortRetryIgnore,
+      // The names the online manager (481) reads.
+      YESNO = YesNo
    }
 
    public enum PromptResult
@@ -38,7 +40,9 @@ namespace PELTELOR.ElreVia.Core
       [ReleasedEnumMember]
       Ignore,
       [ReleasedEnumMember]
-      Unknown
+      Unknown,
+      // The names the online manager (481) reads.
+      YES = Yes
    }
 
    /// <summary>

@@ -170,6 +170,8 @@ namespace NavigatorControl.Tests
    {
       public TestCompiledPOU(long checksum) { Checksum = checksum; }
       public long Checksum { get; }
+      public int SignatureId => 0;
+      public IBreakpointList BreakpointList => null;
    }
 
    /// <summary>A program organisation unit (the object type the code indicators are shown for).</summary>

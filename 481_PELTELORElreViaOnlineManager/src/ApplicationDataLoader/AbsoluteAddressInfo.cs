@@ -16,6 +16,12 @@ namespace PELTELOR.ElreVia.OnlineManager.ApplicationDataLoader
 			Size = size;
 		}
 
+		private readonly ushort _area;
+
+		public int Offset { get; }
+
+		public int Size { get; }
+
 		#region IAbsoluteAddressInfo Members
 
 		public int Area

@@ -21,6 +21,8 @@ namespace PELTELOR.ElreVia.OnlineManager.ApplicationDataLoader
 		}
 		#region IExpression Members
 
+		public ICompiledType Type { get; private set; }
+
 		public ISignature GetSignatureEx( IScope scope )
 		{
 			return null;

@@ -10,6 +10,17 @@ namespace PELTELOR.ElreVia.OnlineManager.ApplicationDataLoader
         /// Reference used only to carry an address; it reports no flags, position or constant
         /// value.
         /// </summary>
+        /// <summary>A reference to the address of the application; its expression is an empty one of unknown type.</summary>
+        internal VarRef(Guid applicationGuid, IAddressInfo adrInfo)
+        {
+            ApplicationGuid = applicationGuid;
+            _adrInfo = adrInfo;
+        }
+
+        private static readonly Lazy<EmptyExpression> s_emptyExpression = new Lazy<EmptyExpression>(() => new EmptyExpression());
+
+        private IExpression _emptyExpression => s_emptyExpression.Value;
+
         public Guid ApplicationGuid { get; }
 
         internal byte[] RawData { get; set; }

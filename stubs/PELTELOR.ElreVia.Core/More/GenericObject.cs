@@ -46,7 +46,9 @@ namespace PELTELOR.ElreVia.Core.Objects
       // Named by the data sources object (299).
       New, NewGuid, Reinitialize, GenerateNewOnDuplication,
       // Named by the data sources provider (113).
-      Reset
+      Reset,
+      // Named by the online manager (481).
+      CreateCopy
    }
 
    /// <summary>

@@ -193,7 +193,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public partial interface ILanguageModelBuilder
    {
-      ISequenceStatement CreateSequenceStatement(ISourcePosition position);
+      ISequenceStatement2 CreateSequenceStatement(ISourcePosition position);
 
       /// <summary>The type a declaration text names; null with a message where it names none.</summary>
       ICompiledType CreateComplexType(string stText, out PELTELOR.ElreVia.Core.Messages.IMessage message);

@@ -26,6 +26,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       /// <summary>The signatures below the object (its methods, properties, actions).</summary>
       IEnumerable<ISignature> GetSubSignatureSet(Guid objectGuid);
+
+      /// <summary>The memory settings of the application (read by the online manager, 481).</summary>
+      object MemorySettings { get; }
    }
 
    /// <summary>The declaration of a POU in a language model.</summary>

@@ -38,6 +38,9 @@ namespace PELTELOR.ElreVia.Core.Online.GwClient
       IAsyncResult BeginResolveName(string stNodeName, uint uiTimeoutMs, bool bFinishWithFirstNode, EnumDevicesCallback deviceCallback, AsyncCallback asyncCallback, object state);
 
       void EndResolveName(IAsyncResult asyncResult);
+
+      /// <summary>Gives the pending request (a scan or resolution) the time that is left.</summary>
+      void AdjustTimeout(uint uiRemainingTimeoutMs, IAsyncResult result, AdjustTimeoutUseCase usage);
    }
 
    [ReleasedInterface]
@@ -53,6 +56,10 @@ namespace PELTELOR.ElreVia.Core.Online.GwClient
    public interface IChannel
    {
       IDeviceAddress Address { get; }
+
+      IAsyncResult BeginConnect(AsyncCallback asyncCallback, object state);
+
+      void EndConnect(IAsyncResult result);
 
       bool IsConnected { get; }
 

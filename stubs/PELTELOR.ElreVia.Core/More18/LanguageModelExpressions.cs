@@ -127,7 +127,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface IAddressExpression : IExpression { }
+   public interface IAddressExpression : IExpression
+   {
+      /// <summary>The direct address the expression names (read by the online manager, 481).</summary>
+      IDirectAddress DirectAddress { get; }
+   }
 
    [ReleasedInterface]
    public interface IThisExpression : IExpression { }
@@ -307,7 +311,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       String,
       // The names the symbol configuration object (114) reads.
       Signed = SignedLong,
-      Unsigned = UnsignedLong
+      Unsigned = UnsignedLong,
+      // The names the online manager (481) reads.
+      Float = FloatingPoint
    }
 
    /// <summary>A constant expression folded by the compiler.</summary>
@@ -324,7 +330,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public partial interface IScope { }
+   public partial interface IScope
+   {
+      /// <summary>The signature of the code unit with this code id; null where the scope holds none.</summary>
+      ISignature this[Guid guidCode] { get; }
+   }
 
    [ReleasedInterface]
    public partial interface ISourcePosition
@@ -385,7 +395,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       call = 348, demux = 349, functioncall = 350, jc = 351, jcn = 352, methodcall = 353, mux = 354, or = 355,
       xor = 356,
       // Operators the data sources object (299) builds code with.
-      Sizeof = 400, PointerReference = 401, RefAssign = 402, Add = 403, Offset = 404, __BITADR = 405
+      Sizeof = 400, PointerReference = 401, RefAssign = 402, Add = 403, Offset = 404, __BITADR = 405,
+      // The names the online manager (481) reads.
+      Var_Global = 271, IO_Config = 272, AccessOperator = 273, LogicalNot = 276, ArrayElement = 277, AddressOf = 278
    }
 
    public partial interface IScanner

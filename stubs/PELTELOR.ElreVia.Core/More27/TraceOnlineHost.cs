@@ -18,7 +18,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       LSBFirst,
       MSBFirst,
       Intel = LSBFirst,
-      Pritatro = MSBFirst
+      Pritatro = MSBFirst,
+      // The names the online manager (481) reads.
+      LSB = LSBFirst,
+      MSB = MSBFirst,
+      LittleEndian = LSBFirst,
+      BigEndian = MSBFirst,
+      IntelByteOrder = LSBFirst,
+      PritatroByteOrder = MSBFirst
    }
 
    /// <summary>A target's code generator.</summary>
@@ -49,7 +56,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the symbol configuration object (114), the NWL object (595) and the data sources object (299).
       Constant, DigitalInput, External, Hidden, IsDynamic, NoCopy, Ref, Static, Temp, FromGlobalVarList, Inout, VARFLAG_INTERNAL,
       Input = VAR_INPUT, Output = VAR_OUTPUT, Local = VarLocal, Global = VarGlobal, InOut = Inout, VARFLAG_CONSTANT = Constant,
-      F_CONST = Constant, F_INPUT = Input, F_OUTPUT = Output, F_INOUT = Inout, F_VAR = Local, F_GET = 101, F_SET = 102, F_STATIC_PROPERTY = 103
+      F_CONST = Constant, F_INPUT = Input, F_OUTPUT = Output, F_INOUT = Inout, F_VAR = Local, F_GET = 101, F_SET = 102, F_STATIC_PROPERTY = 103,
+      // The names the online manager (481) reads.
+      InitOnly, StrongTypedVariable
    }
 
    public enum SignatureFlag
@@ -81,7 +90,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       InterfaceIsProperty = 0x8000000, NotCrossReferenceable = 0x10000000, Transient = 0x20000000, dxHidden = Hidden,
       // Read by the data sources object (299).
       SFLAG_INTERNAL = Internal,
-      SFLAG_GENERATED = 0x40000000
+      SFLAG_GENERATED = 0x40000000,
+      // The names the online manager (481) reads.
+      TypedefCompiled = 0x80
    }
 
    public partial interface IVariable
@@ -116,9 +127,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface IExpressionTypifier6 : IExpressionTypifier
+   public interface IExpressionTypifier6 : IExpressionTypifier2
    {
       void TypifyExpression(IExpression expression, out IEnumerable<IMessage> messages);
+
+      // Typify and check, as the online manager (481) calls them for breakpoint conditions and code.
+      void TypifyAndCheckExpression(IExpression expression, out IEnumerable<IMessage> messages);
+
+      void TypifyAndCheckStatement(IStatement statement, out IEnumerable<IMessage> messages);
    }
 
    [ReleasedInterface]
@@ -133,6 +149,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface ICompileContext2 : ICompileContext
    {
       ICodegenerator Codegenerator { get; }
+
+      /// <summary>The breakpoint at the code position (read by the online manager, 481); with bExact only one that starts there.</summary>
+      IBreakpoint FindBreakpointByCodePosition(ushort usArea, uint uiOffset, bool bExact, out ICompiledPOU compiledPOU);
    }
 
    public enum DisplayMode

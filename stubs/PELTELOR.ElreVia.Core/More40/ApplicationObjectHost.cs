@@ -115,17 +115,29 @@ namespace PELTELOR.ElreVia.Core.Online
    /// <summary>Raised after an application download or online change.</summary>
    public class OnlineDownloadEventArgs : OnlineEventArgs
    {
+      public OnlineDownloadEventArgs() { }
+
+      public OnlineDownloadEventArgs(Guid guidObject, KindOfDownloadCommand kindOf) : base(guidObject) { KindOf = kindOf; }
+
       public KindOfDownloadCommand KindOf { get; set; }
    }
 
    public class OnlineDownloadEventArgs2 : OnlineDownloadEventArgs
    {
+      public OnlineDownloadEventArgs2() { }
+
+      public OnlineDownloadEventArgs2(Guid guidObject, KindOfDownloadCommand kindOf, Exception downloadException) : base(guidObject, kindOf) { DownloadException = downloadException; }
+
       /// <summary>Why the download failed; null when it completed.</summary>
       public Exception DownloadException { get; set; }
    }
 
    public class OnlineDownloadEventArgs3 : OnlineDownloadEventArgs2
    {
+      public OnlineDownloadEventArgs3() { }
+
+      public OnlineDownloadEventArgs3(Guid guidObject, KindOfDownloadCommand kindOf, Exception downloadException, BootProjectTransferMode transferMode) : base(guidObject, kindOf, downloadException) { TransferMode = transferMode; }
+
       public BootProjectTransferMode TransferMode { get; set; }
    }
 }
@@ -205,8 +217,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       IExpression UpperBorder { get; }
 
-      /// <summary>The number of elements of the dimension; bError where its borders are no constants.</summary>
-      int Range(out bool bError, IScope scope);
+      // Evaluated in the scope (read by the online manager, 481); bUndefined where a border is no constant.
+      int LowerBorderInt(out bool bUndefined, IScope scope);
+
+      int Range(out bool bUndefined, IScope scope);
    }
 
    [ReleasedInterface]

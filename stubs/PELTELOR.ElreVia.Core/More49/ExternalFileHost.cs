@@ -232,10 +232,10 @@ namespace PELTELOR.ElreVia.Core.Online
       extension(IOnlineManager onlineManager)
       {
          /// <summary>
-         /// The gateway of the given guid from the host's gateway configuration; this host configures
-         /// no gateways, so there is none.
+         /// The gateway of the given guid from the host's gateway configuration, as the online manager
+         /// (IOnlineManager3) gives it; null where the manager is not one that keeps gateways.
          /// </summary>
-         public IGateway GetGateway(Guid gatewayGuid) => null;
+         public IGateway GetGateway(Guid gatewayGuid) => (onlineManager as IOnlineManager3)?.GetGateway(gatewayGuid);
       }
    }
 }

@@ -30,26 +30,6 @@ namespace PELTELOR.ElreVia.Core.Online
       Last = 0x8000
    }
 
-   /// <summary>A memory area of the device that code is downloaded to.</summary>
-   [ReleasedInterface]
-   public interface IArea
-   {
-      int Index { get; }
-
-      int StartAddress { get; }
-
-      AreaFlags Flags { get; }
-   }
-
-   /// <summary>The code pieces and areas of a download.</summary>
-   [ReleasedInterface]
-   public interface IDownloadInfo2 : IDownloadInfo
-   {
-      LanguageModel.ICodePiece2[] CodePieces { get; }
-
-      IArea[] Areas { get; }
-   }
-
    /// <summary>The area and the offset in it.</summary>
    [ReleasedInterface]
    public interface IDataLocation2 : LanguageModel.IDataLocation
@@ -64,7 +44,7 @@ namespace PELTELOR.ElreVia.Core.Online
    {
       IOnlineApplication GetApplication(Guid guidApplication);
 
-      Guid[] GetLoggedInApplications(bool bIncludeSimulation);
+      IOnlineApplication[] GetLoggedInApplications(bool bIgnoreHidden);
 
       /// <summary>The gateways of the host's gateway configuration.</summary>
       IGateway[] GetGateways();
@@ -186,6 +166,60 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       ICodeLocation Location { get; }
    }
 
+   /// <summary>The flags of a memory area of the device.</summary>
+   [Flags]
+   public enum DataSegmentFlags
+   {
+      None = 0,
+      ReadWrite = 0x1,
+      RetainedData = 0x2,
+      Initialized = 0x4,
+      Code = 0x8,
+      Flat = 0x10,
+      /// <summary>The area that takes the boot project (as AreaFlags.Last).</summary>
+      Last = 0x8000
+   }
+
+   /// <summary>A memory area of the device that code is downloaded to.</summary>
+   [ReleasedInterface]
+   public interface IArea
+   {
+      int Index { get; }
+
+      int StartAddress { get; }
+
+      int Size { get; }
+
+      DataSegmentFlags Flags { get; }
+   }
+
+   /// <summary>The code pieces, areas and locations of a download.</summary>
+   [ReleasedInterface]
+   public interface IDownloadInfo2 : IDownloadInfo
+   {
+      Guid CodeId { get; }
+
+      Guid DataId { get; }
+
+      ICodePiece[] CodePieces { get; }
+
+      IArea[] Areas { get; }
+
+      IExternalReference[] ExternalReferences { get; }
+
+      IDataLocation CodeInitLocation { get; }
+
+      IDataLocation DownloadPOUPointerLocation { get; }
+
+      IDataLocation GlobalExitPointerLocation { get; }
+
+      IDataLocation GlobalInitPointerLocation { get; }
+
+      IDataLocation RelocCodeLocation { get; }
+
+      IDataLocation TargetInformationLocation { get; }
+   }
+
    [ReleasedInterface]
    public interface ICodeLocation
    {
@@ -202,11 +236,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    /// <summary>A piece of generated code and the place it is downloaded to.</summary>
    [ReleasedInterface]
-   public interface ICodePiece2
+   public interface ICodePiece2 : ICodePiece
    {
-      IDataLocation Destination { get; }
-
-      byte[] Code { get; }
+      /// <summary>The length of the code, kept so that it need not be counted again.</summary>
+      int Length { get; }
    }
 
    /// <summary>The language model's build jobs for an application.</summary>
@@ -219,7 +252,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       void ClearAll();
 
-      Online.IDownloadInfo GetDownloadInfo(Guid guidApplication, bool bOnlineChange, bool bCreateBootProject);
+      IDownloadInfo GetDownloadInfo(Guid guidApplication, bool bOnlineChange, bool bCreateBootProject);
 
       void CheckAllApplicationObjects(Guid guidApplication);
 
@@ -337,7 +370,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
          public void ClearAll() => ((ILanguageModelBuild)manager).ClearAll();
 
-         public Online.IDownloadInfo GetDownloadInfo(Guid guidApplication, bool bOnlineChange, bool bCreateBootProject) => ((ILanguageModelBuild)manager).GetDownloadInfo(guidApplication, bOnlineChange, bCreateBootProject);
+         public IDownloadInfo GetDownloadInfo(Guid guidApplication, bool bOnlineChange, bool bCreateBootProject) => ((ILanguageModelBuild)manager).GetDownloadInfo(guidApplication, bOnlineChange, bCreateBootProject);
 
          public void CheckAllApplicationObjects(Guid guidApplication) => ((ILanguageModelBuild)manager).CheckAllApplicationObjects(guidApplication);
 
@@ -368,11 +401,27 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
          public ILMConfigurationService ConfigurationService => ((ILMServiceProvider3)provider).ConfigurationService;
       }
 
-      extension(Online.IDownloadInfo info)
+      extension(IDownloadInfo info)
       {
-         public ICodePiece2[] CodePieces => ((Online.IDownloadInfo2)info).CodePieces;
+         public ICodePiece[] CodePieces => ((IDownloadInfo2)info).CodePieces;
 
-         public Online.IArea[] Areas => ((Online.IDownloadInfo2)info).Areas;
+         public IArea[] Areas => ((IDownloadInfo2)info).Areas;
+
+         public IExternalReference[] ExternalReferences => ((IDownloadInfo2)info).ExternalReferences;
+
+         public Guid CodeId => ((IDownloadInfo2)info).CodeId;
+
+         public Guid DataId => ((IDownloadInfo2)info).DataId;
+
+         public IDataLocation CodeInitLocation => ((IDownloadInfo2)info).CodeInitLocation;
+
+         public IDataLocation DownloadPOUPointerLocation => ((IDownloadInfo2)info).DownloadPOUPointerLocation;
+
+         public IDataLocation GlobalExitPointerLocation => ((IDownloadInfo2)info).GlobalExitPointerLocation;
+
+         public IDataLocation GlobalInitPointerLocation => ((IDownloadInfo2)info).GlobalInitPointerLocation;
+
+         public IDataLocation RelocCodeLocation => ((IDownloadInfo2)info).RelocCodeLocation;
       }
 
       extension(IDataLocation location)

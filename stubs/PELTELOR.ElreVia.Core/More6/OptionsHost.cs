@@ -24,7 +24,11 @@ namespace PELTELOR.ElreVia.Core.Options
       // The per-user options of a project, which the GVL object (413) keeps.
       ProjectUserSpecific,
       // The user options that the NWL object (595) keeps.
-      Users = User
+      Users = User,
+      // The names the online manager (481) reads.
+      ProjectUser = ProjectUserSpecific,
+      GlobalUserOptions = User,
+      File
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

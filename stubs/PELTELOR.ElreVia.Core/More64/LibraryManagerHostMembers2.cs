@@ -122,7 +122,18 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
 
       ITargetSectionCollection SubSections { get; }
 
-      ITargetSetting[] Settings { get; }
+      ITargetSettingCollection Settings { get; }
+   }
+
+   /// <summary>The settings of a section, by index and by name.</summary>
+   public interface ITargetSettingCollection : IEnumerable<ITargetSetting>
+   {
+      int Count { get; }
+
+      ITargetSetting this[int nIndex] { get; }
+
+      /// <summary>The setting of the name; null where the section has none.</summary>
+      ITargetSetting this[string stName] { get; }
    }
 
    /// <summary>One setting of a section.</summary>
@@ -134,6 +145,21 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
 
       /// <summary>The value, typed as the device description declares it.</summary>
       object DefaultValue { get; }
+
+      // The declared type (read by the online manager, 481).
+      SettingType Type { get; }
+
+      string TypeName { get; }
+   }
+
+   /// <summary>The types a device description declares its settings with.</summary>
+   public enum SettingType
+   {
+      Boolean,
+      Integer,
+      String,
+      Guid,
+      Other
    }
 
    /// <summary>The settings given for a device whose description is not installed (all values are defaults).</summary>

@@ -323,7 +323,7 @@ namespace PELTELOR.ElreVia.Core.Online
          ShouldBeHandledSilently = bShouldBeHandledSilently;
       }
 
-      public bool ShouldBeHandledSilently { get; }
+      public bool ShouldBeHandledSilently { get; set; }
    }
 
    /// <summary>The device reports that its user cancelled the operation.</summary>
@@ -346,6 +346,15 @@ namespace PELTELOR.ElreVia.Core.Online
    /// <summary>The device found is not the one the device object describes.</summary>
    public class TargetMismatchException : OnlineManagerException
    {
+      /// <summary>What differs, as the online manager (481) reports it; the same bits as TargetMismatchTypes.</summary>
+      [Flags]
+      public enum MismatchReason
+      {
+         TypeMismatch = TargetMismatchTypes.Type,
+         IdMismatch = TargetMismatchTypes.Id,
+         VersionMismatch = TargetMismatchTypes.Version
+      }
+
       public TargetMismatchException(string stMessage) : base(stMessage)
       {
       }
@@ -360,7 +369,20 @@ namespace PELTELOR.ElreVia.Core.Online
          DeviceId = deviceId;
       }
 
+      /// <summary>The mismatch as the online manager (481) raises it, with the name and vendor the device gave.</summary>
+      public TargetMismatchException2(string stMessage, Device.IDeviceIdentification deviceIdSettings, Device.IDeviceIdentification deviceId, string stDeviceName, string stVendorName, MismatchReason reason)
+         : this(stMessage, (TargetMismatchTypes)reason, deviceIdSettings, deviceId)
+      {
+         DeviceName = stDeviceName;
+         VendorName = stVendorName;
+      }
+
       public TargetMismatchTypes GetMismatchReason { get; }
+
+      /// <summary>The name of the device found; null where the device gave none.</summary>
+      public string DeviceName { get; }
+
+      public string VendorName { get; }
 
       /// <summary>The identification of the device object.</summary>
       public Device.IDeviceIdentification DeviceIdSettings { get; }
@@ -414,7 +436,7 @@ namespace PELTELOR.ElreVia.Core.Online
    {
       void BeginCompoundDeviceConnect();
 
-      void SetVolatileCredentials(IDeviceAddress address, object credentials);
+      void SetVolatileCredentials(IDeviceAddress address, Credentials credentials);
 
       void EndCompoundDeviceConnect();
    }
@@ -432,6 +454,9 @@ namespace PELTELOR.ElreVia.Core.Online
    [ReleasedInterface]
    public interface IGatewayConfigEditorFactory
    {
+      /// <summary>The driver whose settings the editor edits.</summary>
+      Guid DriverGuid { get; }
+
       IGatewayConfigEditor CreateEditor();
    }
 

@@ -199,6 +199,8 @@ namespace PELTELOR.ElreVia.Core.Objects
 
    public class ProjectClosedEventArgs : EventArgs
    {
+      /// <summary>The project that was closed (read by the online manager, 481).</summary>
+      public int ProjectHandle { get; set; }
    }
 
    [ReleasedDelegate]

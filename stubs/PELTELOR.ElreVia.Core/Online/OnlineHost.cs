@@ -27,25 +27,67 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-   public interface ICompiledPOU { }
+   public interface ICompiledPOU
+   {
+      // Read by the online manager (481).
+      int SignatureId { get; }
 
-   public interface IBreakpoint { }
+      IBreakpointList BreakpointList { get; }
+   }
+
+   /// <summary>The breakpoint positions of a compiled POU.</summary>
+   public interface IBreakpointList
+   {
+      int Count { get; }
+
+      IBreakpoint this[int nIndex] { get; }
+   }
+
+   public interface IBreakpoint
+   {
+      // Read by the online manager (481): the code offset of the position and the offsets of the instructions after it.
+      int Offset { get; }
+
+      int[] AssemblySuccessors { get; }
+   }
+
+   public interface IDownloadInfo { }
 
    public partial interface IExpression { }
 
-   public interface IAddressInfo { }
+   public interface IAddressInfo
+   {
+      /// <summary>The size of the addressed value (read by the online manager, 481).</summary>
+      int Size { get; }
+   }
 
    public interface ITypeItem { }
 
    public interface ILocalVariable { }
 
+   /// <summary>A variable reference of a compiled application, as the online manager (481) monitors it.</summary>
    public interface IVarRef
    {
-      /// <summary>Where the variable lies; null where it has no address.</summary>
+      Guid ApplicationGuid { get; }
+
+      IExpression WatchExpression { get; }
+
       IAddressInfo AddressInfo { get; }
+
+      ISourcePosition Position { get; }
+
+      object ConstantValue { get; }
+
+      bool GetFlag(VarRefFlag flag);
    }
 
-   public partial interface IDataLocation { }
+   /// <summary>Where a value lies in the device's memory (read by the online manager, 481).</summary>
+   public partial interface IDataLocation
+   {
+      bool IsRelativ { get; }
+
+      bool IsEqual(IDataLocation location);
+   }
 
    public interface IUniqueAddressRef { }
 
@@ -78,7 +120,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Dword = T_DWORD, Dint = DInt, Udint = UDInt, Void = T_VOID, Refstring = ItfTime + 1,
       // Read by the data sources provider (113); the bit-or-byte kind of its controllers is the 8 bit one.
       Sint = T_SINT, Usint = T_USINT, Uint = T_UINT, Lint = T_LINT, Ulint = T_ULINT, Lword = T_LWORD, Lreal = T_LREAL, Ltime = LTIME,
-      Tod = T_TOD, Datetime = T_DATETIME, Widestring = T_WSTRING, Biton = T_BIT8, Structured = T_STRUCT, Unknown = T_UNKNOWN }
+      Tod = T_TOD, Datetime = T_DATETIME, Widestring = T_WSTRING, Biton = T_BIT8, Structured = T_STRUCT, Unknown = T_UNKNOWN,
+      // The names the online manager (481) reads.
+      TC_STRING = T_STRING, TC_WSTRING = T_WSTRING, TC_NONE = T_UNKNOWN, None = T_UNKNOWN, PT_None = T_UNKNOWN, UserDef = Userdef,
+      PT_Real = T_REAL, PT_LReal = T_LREAL, PT_Date = T_DATE, PT_DT = T_DT, T_TYPEREF = 100, Method = 101 }
 }
 
 namespace PELTELOR.ElreVia.Core.Device
@@ -99,7 +144,27 @@ namespace PELTELOR.ElreVia.Core.Online.GwClient
 
    public enum AdjustTimeoutUseCase { EnumDevices, ResolveAddress, ResolveBlockDriverAddress, ResolveName, Undefined, Manual, Internal, EditEntityInNetworkSettings, EditDeviceSendingUpdateRequests, EditGateway, ElaboratePing, LxCommDeviceDriverScan, Nametable }
 
-   public interface IGatewayConnection { }
+   /// <summary>A connection to a gateway through one of its drivers (read by the online manager, 481).</summary>
+   public interface IGatewayConnection
+   {
+      IGatewayDriver Driver { get; }
+
+      bool IsConnected { get; }
+
+      IAsyncResult BeginConnect(AsyncCallback asyncCallback, object state);
+
+      void EndConnect(IAsyncResult result);
+
+      IAsyncResult BeginDisconnect(AsyncCallback asyncCallback, object state);
+
+      void EndDisconnect(IAsyncResult result);
+
+      IAsyncResult BeginEnumDevices(EnumDevicesCallback deviceCallback, AsyncCallback asyncCallback, object state);
+
+      void EndEnumDevices(IAsyncResult asyncResult);
+
+      IChannel CreateChannel(IDeviceAddress address);
+   }
 }
 
 namespace PELTELOR.ElreVia.DeviceIdentification
@@ -111,54 +176,163 @@ namespace PELTELOR.ElreVia.Core.Online
 {
    public enum ParamType { Int8, Int16, Int32, Int64, UInt8, UInt16, UInt32, UInt64, Bool, StringAnsi, StringUnicode, Char, Float, Double }
 
-   public partial class OnlineEventArgs : EventArgs { }
-
-   public class OnlineCancelEventArgs : OnlineEventArgs
+   public partial class OnlineEventArgs : EventArgs
    {
-      /// <summary>Why the operation is cancelled; null while it may go on.</summary>
-      public Exception CancelException { get; private set; }
+      public OnlineEventArgs() { }
 
-      public void Cancel(Exception exception)
-      {
-         CancelException = exception;
-      }
+      public OnlineEventArgs(Guid guidObject) { GuidObject = guidObject; }
+
+      /// <summary>The application or device the event is about, under the name the online manager (481) reads.</summary>
+      public Guid ObjectGuid => GuidObject;
    }
 
-   public class OnlineCancelEventArgs2 : OnlineCancelEventArgs { }
+   /// <summary>An online event a handler may veto by cancelling it with the exception that stops the operation.</summary>
+   public class OnlineCancelEventArgs : OnlineEventArgs
+   {
+      public OnlineCancelEventArgs() { }
 
-   public class OnlineResetEventArgs : OnlineCancelEventArgs { }
+      public OnlineCancelEventArgs(Guid guidObject) : base(guidObject) { }
 
-   public class DuringDeviceLoginEventArgs : EventArgs { }
+      /// <summary>The exception of the handler that cancelled the operation; null where none did.</summary>
+      public Exception Exception { get; private set; }
 
-   public delegate void OperatingStateChangedEventHandler(object sender, EventArgs e);
+      public void Cancel(Exception exception) { Exception = exception; }
+   }
 
-   public enum OperatingState { }
+   /// <summary>A cancellable event about the monitored expressions that are to be written or forced.</summary>
+   public class OnlineCancelEventArgs2 : OnlineCancelEventArgs
+   {
+      public OnlineCancelEventArgs2() { }
 
-   public enum ResetOption { }
+      public OnlineCancelEventArgs2(Guid guidObject, IMonitoringExpression[] expressions) : base(guidObject) { Expressions = expressions; }
 
-   [Flags] public enum ResetOriginConfigurations { UnloadAndEndAllApps = 0x1, ResetGlobalDataOfApps = 0x2 }
+      public IMonitoringExpression[] Expressions { get; }
+   }
 
-   public enum TargetProperties { }
+   public class OnlineResetEventArgs : OnlineCancelEventArgs
+   {
+      public OnlineResetEventArgs() { }
 
-   public enum TargetByteOrder { LeastSignificantByteFirst, MostSignificantByteFirst }
+      public OnlineResetEventArgs(Guid guidObject, ResetOption option) : base(guidObject) { ResetOption = option; }
+
+      public ResetOption ResetOption { get; }
+   }
+
+   /// <summary>Raised while a device logs in, with the online device that does.</summary>
+   public class DuringDeviceLoginEventArgs : EventArgs
+   {
+      public DuringDeviceLoginEventArgs() { }
+
+      public DuringDeviceLoginEventArgs(Guid guidDeviceObject, IOnlineDevice onlineDevice)
+      {
+         DeviceObjectGuid = guidDeviceObject;
+         OnlineDevice = onlineDevice;
+      }
+
+      public Guid DeviceObjectGuid { get; }
+
+      public IOnlineDevice OnlineDevice { get; }
+   }
+
+   public delegate void OperatingStateChangedEventHandler(object sender, OnlineEventArgs e);
+
+   public enum OperatingState {
+      // The operating state flags of an application that the online manager (481) reads (values this stand-in's own).
+      None = 0,
+      Breakpoint = 0x1,
+      EmergencyStopped = 0x2,
+      NONE = None,
+      RUN_AFTER_DOWNLOAD = 0x4,
+      DOWNLOAD = 0x8,
+      ONLINE_CHANGE = 0x10,
+      STORE_BOOTPROJECT = 0x20,
+      RESET = 0x40,
+      RESET_ALL = 0x80,
+      EXIT = 0x100,
+      DELETE = 0x200,
+      LOAD_BOOTPROJECT = 0x400,
+      FLOW_ENABLE = 0x800,
+      EXCEPTION = 0x1000,
+      RETAIN_MISMATCH = 0x2000
+   }
+
+   public enum ResetOption {
+      // The resets the online manager (481) sends.
+      Warm,
+      Cold,
+      Origin
+   }
+
+   [Flags] public enum ResetOriginConfigurations { UnloadAndEndAllApps = 0x1, ResetGlobalDataOfApps = 0x2,
+      // The names the online manager (481) reads.
+      None = 0
+   }
+
+   public enum TargetProperties {
+      // The device properties the online manager (481) reads.
+      None = 0,
+      MonitoringComplex = 0x1
+   }
+
+   public enum TargetByteOrder { LeastSignificantByteFirst, MostSignificantByteFirst,
+      // The other names the online manager (481) reads.
+      IntelByteOrder = LeastSignificantByteFirst, Intel = LeastSignificantByteFirst, LittleEndian = LeastSignificantByteFirst, Little = LeastSignificantByteFirst,
+      BigEndian = MostSignificantByteFirst, Big = MostSignificantByteFirst, HighLow = MostSignificantByteFirst, MsbFirst = MostSignificantByteFirst, Pritatro = MostSignificantByteFirst }
 
    public enum CoreDesiredAppMode { }
 
    public enum CredentialOriginKind { }
 
-   public enum RuntimeEncryptionSupport { Unknown, Supported, Required }
+   public enum RuntimeEncryptionSupport { Unknown, Supported, Required,
+      // The names the online manager (481) reads.
+      Mandatory = Required
+   }
 
-   public enum TimeFormat { Fast, Accurate, Nanosec, Microsec, Millisec }
+   public enum TimeFormat { Fast, Accurate, Nanosec, Microsec, Millisec,
+      // The logger time stamp formats the online manager (481) reads.
+      TimeFormatSeconds1970,
+      TimeFormatMilliseconds1970,
+      TimeFormatSeconds31,
+      TimeFormat31,
+      TimeFormat63
+   }
 
    [Flags] public enum AdditionalDirInfo { AdditionalDirInfoIsAccessible = 0x1, AdditionalDirInfoIsImplicit = 0x2 }
 
-   public enum ContentAlignment { Align40 = 0x40, Align42 = 0x42 }
+   /// <summary>Where the content of a data tag starts: at an offset of Remainder after a multiple of Modulus bytes.</summary>
+   public struct ContentAlignment
+   {
+      public static readonly ContentAlignment Align40 = new ContentAlignment(4, 0);
 
-   public enum AdditionalCertificateInformationUsage { KeylengthSelection }
+      public static readonly ContentAlignment Align42 = new ContentAlignment(4, 2);
+
+      public ContentAlignment(int nModulus) : this(nModulus, 0)
+      {
+      }
+
+      public ContentAlignment(int nModulus, int nRemainder)
+      {
+         Modulus = nModulus;
+         Remainder = nRemainder;
+      }
+
+      public int Modulus { get; }
+
+      public int Remainder { get; }
+   }
+
+   public enum AdditionalCertificateInformationUsage { KeylengthSelection,
+      // The names the online manager (481) reads.
+      KeyLengthList = KeylengthSelection,
+      SelectableKeyLengthList
+   }
 
    // Condition, Timestamp_MS/US and the trigger names below are the trace object's (654) names; the
    // trigger is active under TRIGGERED, which it names TriggerVariable and Enabled.
-   [Flags] public enum PacketFlags { None = 0, CONDITION = 0x8, Condition = CONDITION, Timestamp_MS = 0x10, Timestamp_US = 0x20 }
+   [Flags] public enum PacketFlags { None = 0, CONDITION = 0x8, Condition = CONDITION, Timestamp_MS = 0x10, Timestamp_US = 0x20,
+      // The names the online manager (481) reads.
+      PF_UseCondition = CONDITION
+   }
 
    public enum PacketState { }
 
@@ -166,19 +340,65 @@ namespace PELTELOR.ElreVia.Core.Online
    public enum TriggerEdge { None, Rising, Falling, OnChange }
 
    [Components.TypeGuid("{8C2F5D19-4A63-47E8-B1D0-7E95A3C64F08}")]
-   [Flags] public enum TriggerFlags { None = 0, TRIGGERED = 0x1, POSTPONED = 0x2, TriggerVariable = TRIGGERED, Enabled = TRIGGERED }
+   [Flags] public enum TriggerFlags { None = 0, TRIGGERED = 0x1, POSTPONED = 0x2, TriggerVariable = TRIGGERED, Enabled = TRIGGERED,
+      // The names the online manager (481) reads.
+      TF_Enabled = TRIGGERED,
+      TF_BlockTrigger = 0x4
+   }
 
    public enum TriggerState { }
 
    public enum VarRefState { Good, Ready, Bad, Suspend,
       // Read by the data sources object (299).
-      OK = Good }
+      OK = Good,
+      // The states the online manager (481) sets on monitored expressions.
+      Ok = Good, Initialized, NotMonitored, NotMonitoredYet, MonitoringSuspended, Suspended, Idle, Pending, CallPending, CallPendingOverMultipleCycles,
+      Invalid, Invalidated, InvalidRef, InvalidVarRef, BadState, NotConnected, NotLoggedIn, TimeOut, UnknownType, Forced, ForcedRunning,
+      AccessRightViolation, ArithmeticError, BufferSizeExceeded, ConsistencyError, DivisionByZero, Exception, IOParam, InvalidArea,
+      InvalidBranchOffset, InvalidIndex, InvalidPointer, NoApp, NoBreakpoint, OperationDenied, StackOverflow, StackUnderflow, TooComplex,
+      UnsupportedOperator, UnsupportedType, Void, WrongFunction }
 
-   public enum UploadProgress { GetInfo, Initialize, Upload, Finish }
+   public enum UploadProgress { GetInfo, Initialize, Upload, Finish,
+      // The states of a file upload that the online manager (481) reports.
+      UploadDisconnected, UploadActive, UploadComplete, UploadCancelled }
 
-   public enum SyncOnlineFileTiming { Unknown, RightAfterApplicationDownloaded, BeforeReplaceAfterStopApplicaton, BeforeApplicationDownload, OnDemand }
+   public enum SyncOnlineFileTiming { Unknown, RightAfterApplicationDownloaded, BeforeReplaceAfterStopApplicaton, BeforeApplicationDownload, OnDemand,
+      // The names the online manager (481) reads.
+      Beginning = BeforeApplicationDownload,
+      End = RightAfterApplicationDownloaded,
+      AfterApplicationDownload = RightAfterApplicationDownloaded,
+      PreDownload = BeforeReplaceAfterStopApplicaton
+   }
 
-   public class TargetInformation { }
+   /// <summary>What a device tells about itself when a connection to it is made.</summary>
+   public class TargetInformation
+   {
+      /// <summary>The device's answer to the identification check (16: it matches; 0: it did not check).</summary>
+      public int Result { get; set; }
+
+      public uint TargetType { get; set; }
+
+      public uint TargetId { get; set; }
+
+      public uint TargetVersion { get; set; }
+
+      public string DeviceName { get; set; }
+
+      public string VendorName { get; set; }
+
+      public string NodeName { get; set; }
+
+      public uint RtsVersion { get; set; }
+
+      public uint Flags { get; set; }
+
+      public int NumChannels { get; set; }
+
+      public string SerialNumber { get; set; }
+
+      /// <summary>The network adapters of the device: address and subnet mask.</summary>
+      public System.Collections.Generic.Dictionary<System.Net.IPAddress, System.Net.IPAddress> NetworkAdapters { get; set; }
+   }
 
    public class CustomDownloadInformation { }
 
@@ -212,17 +432,31 @@ namespace PELTELOR.ElreVia.Core.Online
       public bool PasswordNoUsername { get; set; }
    }
 
-   public class InitialDeviceUserCredentials { }
+   /// <summary>The first user of a device's user management, which a login that enforces one creates.</summary>
+   public class InitialDeviceUserCredentials
+   {
+      public string Username { get; set; }
 
-   public interface IDataLocationInformation { }
+      public string Password { get; set; }
+
+      public uint Flags { get; set; }
+   }
+
+   /// <summary>What a data location of a halted application belongs to (read by the online manager, 481).</summary>
+   public interface IDataLocationInformation
+   {
+      LanguageModel.IVarRef VarRef { get; }
+
+      string InstancePath { get; }
+
+      LanguageModel.ICompiledPOU CompiledPOU { get; }
+   }
 
    public partial interface ITaggedServiceWriter { }
 
    public interface ICustomServiceWriter { }
 
    public interface IDataTable { }
-
-   public interface IDownloadInfo { }
 
    public interface IApplicationContent { }
 

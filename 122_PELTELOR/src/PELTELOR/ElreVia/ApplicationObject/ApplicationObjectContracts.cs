@@ -39,30 +39,25 @@ namespace PELTELOR.ElreVia.ApplicationObject
 	[ReleasedInterface]
 	public interface IApplicationObject8 : IApplicationObject7 { }
 	[ReleasedInterface]
-	public interface IApplicationObject9 : IApplicationObject8 { }
+	public interface IApplicationObject9 : IApplicationObject8
+	{
+		// Whether an exception of the application stops its parent applications too (the online manager, 481, reads it).
+		bool StopParentAppsOnException { get; }
+	}
 
 	/// <summary>The memory areas of an application's code (the trace object, 654, adds its area).</summary>
 	[ReleasedInterface]
 	public interface IMemorySettings
 	{
 		// The memory areas a memory settings provider adds for the application.
-		PELTELOR.ElreVia.Core.Online.IArea CreateArea(DataSegmentFlags flags, KindOfArea kind, uint uiAlign, uint uiAreaNumber, uint uiMemoryNumber);
-		void AddArea(PELTELOR.ElreVia.Core.Online.IArea area);
+		IArea CreateArea(DataSegmentFlags flags, KindOfArea kind, uint uiAlign, uint uiAreaNumber, uint uiMemoryNumber);
+		void AddArea(IArea area);
 	}
 	[ReleasedInterface]
 	public interface IMemorySettings2 : IMemorySettings
 	{
 		// An area limited to the size one request of the device may take.
-		PELTELOR.ElreVia.Core.Online.IArea CreateArea(DataSegmentFlags flags, KindOfArea kind, uint uiAlign, uint uiAreaNumber, uint uiMemoryNumber, int nMaxAreaSize);
-	}
-	/// <summary>What a data segment of a memory area holds.</summary>
-	[System.Flags]
-	public enum DataSegmentFlags
-	{
-		None = 0,
-		Initialized = 0x1,
-		ReadWrite = 0x2,
-		RetainedData = 0x4
+		IArea CreateArea(DataSegmentFlags flags, KindOfArea kind, uint uiAlign, uint uiAreaNumber, uint uiMemoryNumber, int nMaxAreaSize);
 	}
 	/// <summary>The kind of a memory area.</summary>
 	public enum KindOfArea

@@ -1,5 +1,5 @@
 // The logger text contracts of the logging namespace that the device-communication editor (part 059) implements
-// and calls, and that no part declares; written from their callers.
+// and calls (and the online manager, part 481), and that no part declares; written from their callers.
 using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.Logging
@@ -21,7 +21,14 @@ namespace PELTELOR.ElreVia.Logging
 
    /// <summary>Creates the logger text translator of a device.</summary>
    [ReleasedInterface]
-   public interface ILoggerTextTranslatorFactory2
+   public interface ILoggerTextTranslatorFactory
+   {
+      /// <summary>The translator of the device's logger texts; null where there is no device.</summary>
+      ILoggerTextTranslator CreateLoggerTextTranslator(PELTELOR.ElreVia.DeviceObject.IDeviceObject3 device);
+   }
+
+   [ReleasedInterface]
+   public interface ILoggerTextTranslatorFactory2 : ILoggerTextTranslatorFactory
    {
    }
 

@@ -4,10 +4,10 @@ using System.Collections.Generic;
 using System.Text;
 using System.Xml;
 
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.OnlineManager
+namespace PELTELOR.ElreVia.OnlineManager
 {
     class DeviceUserList : IDeviceUserList
     {

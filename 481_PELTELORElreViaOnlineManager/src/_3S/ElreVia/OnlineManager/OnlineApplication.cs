@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.OnlineManager
+namespace PELTELOR.ElreVia.OnlineManager
 {
 	using System;
 	using System.Collections.Generic;
@@ -9,22 +9,22 @@ namespace _3S.ElreVia.OnlineManager
 	using System.Diagnostics;
 	using System.Linq;
 
-    using _3S.ElreVia;	
-	using _3S.ElreVia.Utilities;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.Core.Online;
-	using _3S.ElreVia.Core.LanguageModel;
-	using _3S.ElreVia.ComponentModel;
+    using PELTELOR.ElreVia;	
+	using PELTELOR.ElreVia.Utilities;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.Core.Online;
+	using PELTELOR.ElreVia.Core.LanguageModel;
+	using PELTELOR.ElreVia.Core.ComponentModel;
 
-	using _3S.ElreVia.PlcLogicObject;
-	using _3S.ElreVia.Compiler;	
-	using _3S.ElreVia.GatewayService;
-	using _3S.ElreVia.OnlineCommands;
-	using _3S.ElreVia.TargetSettings;
-	using _3S.ElreVia.DeviceObject;
-	using _3S.ElreVia.LanguageModelUtilities;
-	using _3S.ElreVia.Breakpoints;
+	using PELTELOR.ElreVia.PlcLogicObject;
+	using PELTELOR.ElreVia.Compiler;	
+	using PELTELOR.ElreVia.GatewayService;
+	using PELTELOR.ElreVia.OnlineCommands;
+	using PELTELOR.ElreVia.TargetSettings;
+	using PELTELOR.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.LanguageModelUtilities;
+	using PELTELOR.ElreVia.Breakpoints;
 	using IEnumerator = System.Collections.IEnumerator;
 
     public partial class OnlineApplication : IOnlineApplication24,
@@ -268,7 +268,7 @@ namespace _3S.ElreVia.OnlineManager
 					//Fire event after all monitoring Values are read
 					if (AfterMonitoringCycleFinished != null)
 					{
-						_3S.ElreVia.Core.Online.OnlineEventArgs args = new _3S.ElreVia.Core.Online.OnlineEventArgs(this.ApplicationGuid);
+						PELTELOR.ElreVia.Core.Online.OnlineEventArgs args = new PELTELOR.ElreVia.Core.Online.OnlineEventArgs(this.ApplicationGuid);
 						AfterMonitoringCycleFinished(this, args);
 					}
 				}

@@ -1,10 +1,10 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Security;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Security;
 
-namespace _3S.ElreVia.OnlineManager
+namespace PELTELOR.ElreVia.OnlineManager
 {
 	static class OnlineUtility
 	{
@@ -186,7 +186,7 @@ namespace _3S.ElreVia.OnlineManager
 				{
 					// Any exception from reading or converting the assembly version is swallowed,
 					// and _uiVersion keeps its previous value.
-					_uiVersion = _3S.ElreVia.OnlineManager.ConvertHelper.ConvertVersionToNumber(System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString());
+					_uiVersion = PELTELOR.ElreVia.OnlineManager.ConvertHelper.ConvertVersionToNumber(System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString());
 				}
 				catch {;}
 				_bVersionInitialised = true;
