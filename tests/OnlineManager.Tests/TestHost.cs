@@ -186,6 +186,17 @@ namespace OnlineManager.Tests
       public IExpressionTypifier CreateTypifier(Guid guidApplication, int nPosition) => default;
       public ILiteralConverter GetConverterFromIEC() => default;
       public ILiteralConverter GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => default;
+      IConverterToIEC ILanguageModelManager30.GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => default;
+      public event AddLanguageModelEventHandler AddLateLanguageModel { add { } remove { } }
+      public event CompileEventHandler AfterGenerateCode { add { } remove { } }
+      public bool IsUpToDate(Guid guidApplication) => true;
+      public bool Compile(Guid guidApplication) => true;
+      public bool GenerateCode(Guid guidApplication) => true;
+      public void GetCompiledIds(Guid guidApplication, out Guid codeId, out Guid dataId) => throw new NotSupportedException();
+      public Guid GetParentApplicationGuid(Guid guidApplication) => Guid.Empty;
+      public ISignature GetBaseSignature(ISignature2 signature) => null;
+      public ICompileContext[] ReferenceContexts => new ICompileContext[0];
+      public bool IsHiddenSignature(ISignature signature, GUIHidingFlags flags) => false;
       public byte[] ConvertToRaw(object value, IType type, Guid guidApplication, ByteOrder byteOrder) => default;
    }
 

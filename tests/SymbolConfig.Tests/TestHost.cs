@@ -228,6 +228,24 @@ namespace SymbolConfig.Tests
       public void PutLanguageModel(ILanguageModelProvider provider, bool bUpdate) => LanguageModels.Add(provider.GetLanguageModel());
       public bool IsUpToDate(Guid guidApplication) => true;
       public bool Compile(Guid guidApplication) => true;
+      public event CompileEventHandler AfterLocation { add { } remove { } }
+      public event EventHandler BeforeClearAll { add { } remove { } }
+      public void ProcessQueuedLibraryPreCompileContexts(bool bWait) { }
+      public IVarRef GetVarReference(Guid guidApplication, string stExpression) => null;
+      public IVarRef GetVarReference(string stQualifiedExpression) => null;
+      public IVarRef GetVarReference(Guid guidApplication, string stExpression, bool bAllowStackVariables) => null;
+      public IExpressionTypifier CreateTypifier(Guid guidApplication, IScope scope, bool b1, bool b2) => null;
+      public void UpdateDownloadContext(Guid guidApplication) { }
+      public void UpdateDownloadContext(Guid guidApplication, bool bKeep) { }
+      public void UpdateDownloadContextSynchWriteContext(Guid guidApplication) { }
+      public void UpdateDownloadContextSynchWriteContext(Guid guidApplication, bool bKeep) { }
+      public IVariable GetVariable(string stQualifiedName, bool bIncludeHidden) => null;
+      public void GetDownloadIds(Guid guidApplication, out Guid codeId, out Guid dataId) => throw new NotSupportedException();
+      public IDownloadInfo GetOnlineBootProjectInfo(Guid guidApplication) => null;
+      public void CreateBootDuplicate(Guid guidApplication) { }
+      public bool GenerateCodeForSystemApp(Guid guidApplication, string stLibraryId) => false;
+      public object ConvertRaw(byte[] raw, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
+      public IApplicationContent BuildApplicationContentFromUpload(byte[] data, bool bPritatroByteOrder, bool bByteSupport) => throw new NotSupportedException();
       public void GetCompiledIds(Guid guidApplication, out Guid codeId, out Guid dataId) { codeId = Guid.Empty; dataId = Guid.Empty; }
       public IConverterToIEC GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => throw new NotSupportedException();
       public bool IsHiddenSignature(ISignature signature, GUIHidingFlags flags) => false;

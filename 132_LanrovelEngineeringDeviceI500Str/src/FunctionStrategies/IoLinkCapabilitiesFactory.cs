@@ -639,7 +639,7 @@ namespace Lanrovel.Engineering.DeviceI500.Strategies.FunctionStrategies
                 int processDataInAddressWoTerminalOffset = 0xE0 + ((terminalNumber - 1) * 8 + (i - 1));
                 var inputSignalBlock = new InputSignalBlock(
                     i,
-                    Iodd.ApplicationConfiguration.SignalPoolType.Digital,
+                    Iodd.ApplicationConfiguration.SignalPoolType.Binary,
                     new IndexId(9808, offsetInParameterSubindex + 2),
                     new IndexId(9808, offsetInParameterSubindex + 1),
                     null,
@@ -721,7 +721,7 @@ namespace Lanrovel.Engineering.DeviceI500.Strategies.FunctionStrategies
                 int offsetInParameterSubindex = ((terminalNumber - 1) * 8 + (i - 1)) * 4;
                 var outputSignalBlock = new OutputSignalBlock(
                     i,
-                    Iodd.ApplicationConfiguration.SignalPoolType.Digital,
+                    Iodd.ApplicationConfiguration.SignalPoolType.Binary,
                     new IndexId(9809, offsetInParameterSubindex + 3),
                     null,
                     new IndexId(9809, offsetInParameterSubindex + 2),

@@ -615,12 +615,12 @@ namespace Lanrovel.Engineering.DeviceI500.Strategies.FunctionStrategies
             IIoLinkConfigurationManager ioLinkConfigurationManager = SystemManager.GetService<IIoLinkConfigurationManager>();
             IIoLinkDeviceDescriptionManager ioLinkDeviceDescriptionManager = SystemManager.GetService<IIoLinkDeviceDescriptionManager>();
 
-            IDictionary<int, IndexId> selectionValuesForMapping = (SignalPoolType.BinarySignalPool == signalPoolType) ? deviceCapabilities.SelectionValuesForBinaryInputMapping : deviceCapabilities.SelectionValuesForAnalogInputMapping;
+            IDictionary<int, IndexId> selectionValuesForMapping = (SignalPoolType.Binary == signalPoolType) ? deviceCapabilities.SelectionValuesForBinaryInputMapping : deviceCapabilities.SelectionValuesForAnalogInputMapping;
             // Mapping selection values span 224 to 255 for the binary pool and 210 to 217 for the
             // analog pool. A value in that range with no entry in selectionValuesForMapping is
             // dropped from the result.
-            int actualInOutSelectionValueMin = (SignalPoolType.BinarySignalPool == signalPoolType) ? 224 : 210;
-            int actualInOutSelectionValueMax = (SignalPoolType.BinarySignalPool == signalPoolType) ? 255 : 217;
+            int actualInOutSelectionValueMin = (SignalPoolType.Binary == signalPoolType) ? 224 : 210;
+            int actualInOutSelectionValueMax = (SignalPoolType.Binary == signalPoolType) ? 255 : 217;
 
             foreach (KeyValuePair<IParameterValue, string> keyValuePair in allowedValues.AllowedValues)
             {

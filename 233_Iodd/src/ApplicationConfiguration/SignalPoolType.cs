@@ -14,9 +14,5 @@ namespace Iodd.ApplicationConfiguration
         /// Analog signals, i.e. variables with multiple bits.
         /// </summary>
         Analog,
-
-        // The names the i500 IO-Link strategy (132) uses for the binary pool.
-        BinarySignalPool = Binary,
-        Digital = Binary,
     }
 }

@@ -217,9 +217,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       IExpression UpperBorder { get; }
 
-      // Evaluated in the scope (read by the online manager, 481); bUndefined where a border is no constant.
-      int LowerBorderInt(out bool bUndefined, IScope scope);
-
+      // Evaluated in the scope; bUndefined where a border is no constant.
       int Range(out bool bUndefined, IScope scope);
    }
 

@@ -43,8 +43,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [PELTELOR.ElreVia.Core.Components.ReleasedInterface]
    public partial interface IUserdefType : IType
    {
-      /// <summary>The signature of the type (read by the online manager, 481).</summary>
-      int SignatureId { get; }
    }
 }
 

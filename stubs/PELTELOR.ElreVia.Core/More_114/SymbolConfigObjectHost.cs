@@ -141,7 +141,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 namespace PELTELOR.ElreVia.Core.Online
 {
    [ReleasedInterface]
-   public interface IOnlineManager9 : IOnlineManager6
+   public interface IOnlineManager9 : IOnlineManager8
    {
       event DuringApplicationDownloadEventHandler DuringApplicationDownload;
 
@@ -214,18 +214,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
    }
 
-   /// <summary>A code piece that names a variable.</summary>
+   /// <summary>Where a variable is referenced: the code of the referencing POU.</summary>
    [ReleasedInterface]
    public interface ICrossReference
    {
-      int CodeId { get; }
-   }
-
-   /// <summary>A place in a code piece and how it accesses what it names.</summary>
-   [ReleasedInterface]
-   public interface IReferencePosition
-   {
-      AccessFlag Access { get; }
+      Guid CodeId { get; }
    }
 
    public partial interface IDirectVariable
@@ -319,7 +312,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public partial interface IDataLocation
    {
-      int Area { get; }
+      ushort Area { get; }
 
       int Offset { get; }
 
@@ -408,7 +401,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       ICompileContext17 ParentContext { get; }
 
-      IEnumerable<IReferencePosition> GetReferencePositionsOfPOUEx(int nCodeId, int nSignatureId, int nVariableId);
+      IEnumerable<ICodePosition> GetReferencePositionsOfPOUEx(Guid codeId, int nSignatureId, int nVariableId);
    }
 
    [ReleasedInterface]

@@ -133,54 +133,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       bool bFastOnlineChange { get; }
    }
 
-   /// <summary>The position of a bit within the byte its address names.</summary>
-   [ReleasedInterface]
-   public interface IBitAddressInfo : ICompoAddressInfo
-   {
-      int BitOffset { get; }
-   }
-
    /// <summary>A structure initialisation: the component assignments of a structured value.</summary>
    [ReleasedInterface]
    public interface IStructureInitialization : IExpression
    {
-   }
-
-   /// <summary>The absolute address of a variable: area, byte offset, bit offset and size.</summary>
-   [ReleasedInterface]
-   public interface IAbsoluteAddressInfo : IAddressInfo
-   {
-      int Area { get; }
-
-      int Offset { get; }
-
-      byte BitOffset { get; }
-
-      int Size { get; }
-   }
-
-   /// <summary>The address of a component relative to the address of its base.</summary>
-   [ReleasedInterface]
-   public interface ICompoAddressInfo : IAddressInfo
-   {
-      int Offset { get; }
-   }
-
-   /// <summary>The address of a property: its get and set accessors and its instance.</summary>
-   [ReleasedInterface]
-   public interface IPropertyAddressInfo : IAddressInfo
-   {
-      int AreaProperty { get; }
-
-      int OffsetGet { get; }
-
-      int OffsetSet { get; }
-
-      int AreaInstance { get; }
-
-      int OffsetInstance { get; }
-
-      int Size { get; }
    }
 
    /// <summary>The extended arguments: the builder to create the models with, and the list they are added to.</summary>
@@ -355,12 +311,6 @@ namespace PELTELOR.ElreVia.ImagePool
 namespace PELTELOR.ElreVia.Core.Online
 {
    using PELTELOR.ElreVia.Core.LanguageModel;
-
-   /// <summary>Raised before an application is downloaded; a handler that refuses cancels it.</summary>
-   public class OnlineCancelDownloadEventArgs : OnlineCancelEventArgs
-   {
-      public KindOfDownloadCommand KindOf { get; set; }
-   }
 
    public partial interface IOnlineManager2
    {

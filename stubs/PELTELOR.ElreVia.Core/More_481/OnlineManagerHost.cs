@@ -30,11 +30,6 @@ namespace PELTELOR.ElreVia.Core.Online
    }
 
    [ReleasedInterface]
-   public interface IOnlineManager9 : IOnlineManager8
-   {
-   }
-
-   [ReleasedInterface]
    public interface IOnlineManager10 : IOnlineManager9
    {
    }
@@ -251,8 +246,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    /// <summary>The language model manager's members of download, monitoring and upload that the online manager calls.</summary>
-   [ReleasedInterface]
-   public interface ILanguageModelManager30 : ILanguageModelManager25
+   public partial interface ILanguageModelManager30 : ILanguageModelManager25
    {
       IVarRef GetVarReference(Guid guidApplication, string stExpression);
 
@@ -313,13 +307,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       string Name { get; }
 
       IDataLocation PointerLocation { get; }
-   }
-
-   /// <summary>Where a variable is referenced: the code of the referencing POU.</summary>
-   [ReleasedInterface]
-   public interface ICrossReference
-   {
-      Guid CodeId { get; }
    }
 
    /// <summary>
@@ -777,7 +764,7 @@ namespace PELTELOR.ElreVia.Core.Online
          KindOf = kindOf;
       }
 
-      public KindOfDownloadCommand KindOf { get; }
+      public KindOfDownloadCommand KindOf { get; set; }
    }
 
    public class OnlineDownloadEventArgs4 : OnlineDownloadEventArgs3
@@ -824,12 +811,6 @@ namespace PELTELOR.ElreVia.Core.Components
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-   public static partial class CompileAttributes
-   {
-      /// <summary>The checksum of a signature, as the compiler stores it.</summary>
-      public const string ATTRIBUTE_SIGNATURE_CRC = "signaturecrc";
-   }
-
    /// <summary>A position in the code where a variable is accessed, and how.</summary>
    [ReleasedInterface]
    public interface ICodePosition
@@ -1030,23 +1011,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface IExprementPosition : ISourcePosition
-   {
-   }
-
-   [ReleasedInterface]
    public interface IQualifiedNameExpression : IExpression
    {
       int SignatureId { get; }
    }
 
-   [ReleasedInterface]
-   public interface ISequenceStatement2 : ISequenceStatement
-   {
-   }
-
-   [ReleasedInterface]
-   public interface ILanguageModelBuilder5 : ILanguageModelBuilder4
+   public partial interface ILanguageModelBuilder5 : ILanguageModelBuilder4
    {
       ICompiledType CreateSimpleType(TypeClass typeClass);
    }
@@ -1086,15 +1056,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       IDirectVariable FindDirectVariable(IAbsoluteAddressInfo addressInfo);
    }
 
-   [ReleasedInterface]
-   public interface ICompileContext19 : ICompileContext17
-   {
-      /// <summary>Whether the next online change is a fast one.</summary>
-      bool bFastOnlineChange { get; }
-   }
-
-   [ReleasedInterface]
-   public interface ICompileContext20 : ICompileContext19
+   public partial interface ICompileContext20 : ICompileContext19
    {
       IScope CreateOnlineExpressionScope(int nSignatureId);
    }
@@ -1147,8 +1109,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       }
    }
 
-   [ReleasedInterface]
-   public interface ICompiledType3 : ICompiledType
+   public partial interface ICompiledType3 : ICompiledType
    {
       ICompiledType DeRefType { get; }
    }
