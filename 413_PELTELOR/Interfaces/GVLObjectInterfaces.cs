@@ -84,6 +84,12 @@ namespace PELTELOR.ElreVia.GVLObject
 	[ReleasedInterface]
 	public interface IPersistentVariable
 	{
+		// The variable's name, declared type and type class (the recipe manager's persistent value storage, 634, sets them).
+		string Name { get; set; }
+
+		string Type { get; set; }
+
+		string TypeUserdef { get; set; }
 	}
 
 	/// <summary>

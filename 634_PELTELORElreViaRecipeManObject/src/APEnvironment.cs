@@ -390,7 +390,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 		}
 
 		[ComponentModel.InjectSingleInstance]
-		public ComponentModel.ISingleInstanceProvider<PELTELOR.ElreVia.Core.LanguageModel.IBuildProperty> BuildPropertyProvider
+		public ComponentModel.ISingleInstanceProvider<PELTELOR.ElreVia.Core.Objects.IBuildProperty> BuildPropertyProvider
 		{
 			get;
 			private set;

@@ -457,7 +457,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 
             // The message position points at the variable's declaration in the recipe definition.
             posInfo.Variable = var;
-            posInfo.VariableDetails = VariablePositionInfo.Declaration;
+            posInfo.VariableDetails = VariablePositionInfo.VariableName;
 
             IMessage msg = new RecipeMessage(sev, msgText, recipeDefinition, projectHandle, rdo.SourcePositionHelper.GetSourcePosition(posInfo));
 

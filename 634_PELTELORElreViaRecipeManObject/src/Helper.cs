@@ -6,7 +6,6 @@ using System.Diagnostics;
 
 using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.ObjectsUI;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ObjectManagement;
 using PELTELOR.ElreVia.Core;
@@ -15,16 +14,13 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Compiler;
 using PELTELOR.ElreVia.Engine;
 using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.ImageHandling;
 using PELTELOR.ElreVia.OnlineUI;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Core.CompilerErrors;
 using PELTELOR.ElreVia.Help;
 using PELTELOR.ElreVia.Core.Application;
 using PELTELOR.ElreVia.OptionStorage;
 using PELTELOR.ElreVia.GVLObject;
-using PELTELOR.ElreVia.Core.Refactoring;
 using PELTELOR.ElreVia.Refactoring;
 
 namespace PELTELOR.ElreVia.RecipeManObject
@@ -532,7 +528,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
                 }
 
                 // get parent guid
-                IMetaObject miApp = APEnvironment.ObjectMgr.GetMetaObjectStub(APEnvironment.Engine.Projects.PrimaryProject.Handle, guidApp);
+                IMetaObjectStub miApp = APEnvironment.ObjectMgr.GetMetaObjectStub(APEnvironment.Engine.Projects.PrimaryProject.Handle, guidApp);
                 guidParentObject = miApp.ParentObjectGuid;
 
                 // get comcon of parent object

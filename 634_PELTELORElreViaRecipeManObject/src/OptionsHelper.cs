@@ -31,7 +31,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
          {
             // A value stored with a different type counts as absent, and the default File is
             // returned.
-            return OptionKeyUser.HasValue( STORAGE_TYPE, typeof(System.UInt32)) ? (UInt32)OptionKeyUser[STORAGE_TYPE] : (UInt32)RecipeManagerStorageType.File;
+            return OptionKeyUser.HasValue( STORAGE_TYPE, typeof(System.UInt32)) ? (UInt32)OptionKeyUser[STORAGE_TYPE] : (UInt32)RecipeManagerStorageType.Textual;
          }
          set
          {

@@ -10,7 +10,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.LibraryManagement;
 using PELTELOR.ElreVia.Refactoring;
 using PELTELOR.ElreVia.Utilities;
 
@@ -499,10 +498,10 @@ namespace PELTELOR.ElreVia.RecipeManObject
 				// One text block holds the variable path, type and name; the position tool is
 				// reused and only its field marker changes between entries, so the order of the
 				// three entries matters.
-				SourcePositionTool spt = SourcePositionTool.CreateForVariable(var, VariablePositionInfo.VariableReadFB);
+				SourcePositionTool spt = SourcePositionTool.CreateForVariable(var, VariablePositionInfo.VariableName);
 				SearchableTextBlockHelper helper = new SearchableTextBlockHelper();
 				helper.AddText(var.VariableName, spt.Position);
-				spt.VariableInfo = VariablePositionInfo.Type;
+				spt.VariableInfo = VariablePositionInfo.VariableType;
 				helper.AddText(var.TypeAsString, spt.Position);
 				spt.VariableInfo = VariablePositionInfo.Name;
 				helper.AddText(var.Name, spt.Position);
@@ -513,9 +512,9 @@ namespace PELTELOR.ElreVia.RecipeManObject
 				if (var.Boundaries != null)
 				{
 					SearchableTextBlockHelper boundHelper = new SearchableTextBlockHelper();
-					spt.VariableInfo = VariablePositionInfo.LowerBound;
+					spt.VariableInfo = VariablePositionInfo.MinValue;
 					boundHelper.AddText(var.Boundaries.LowerBound, spt.Position);
-					spt.VariableInfo = VariablePositionInfo.UpperBound;
+					spt.VariableInfo = VariablePositionInfo.MaxValue;
 					boundHelper.AddText(var.Boundaries.UpperBound, spt.Position);
 					list.Add(boundHelper.GetTextBlock());
 				}
@@ -566,7 +565,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 				IRecipeVariable variable = obj.Variable;
 				switch (obj.VariableDetails)
 				{
-					case VariablePositionInfo.VariableReadFB:
+					case VariablePositionInfo.VariableName:
 						// Variable names changed by replace are remembered by id, so their types
 						// can be resolved again once the whole replace run is over.
 						if (this._changeRecipeVariableIds == null)
@@ -579,11 +578,11 @@ namespace PELTELOR.ElreVia.RecipeManObject
 						}
 						variable.VariableName = Common.GetReplacement(variable.VariableName, nSubPos, nLength, stReplacement);
 						break;
-					case VariablePositionInfo.LowerBound:
+					case VariablePositionInfo.MinValue:
 						Debug.Assert(variable.Boundaries != null);
 						variable.Boundaries.LowerBound = Common.GetReplacement(variable.Boundaries.LowerBound, nSubPos, nLength, stReplacement);
 						break;
-					case VariablePositionInfo.UpperBound:
+					case VariablePositionInfo.MaxValue:
 						Debug.Assert(variable.Boundaries != null);
 						variable.Boundaries.UpperBound = Common.GetReplacement(variable.Boundaries.UpperBound, nSubPos, nLength, stReplacement);
 						break;
@@ -649,7 +648,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 			{
 				signatureGuid = _metaObject.ObjectGuid;
 				stDescription = _metaObject.Name;
-				return RefactoringContextType.Object;
+				return RefactoringContextType.ObjectProvidingLanguageModel;
 			}
 			signatureGuid = Guid.Empty;
 			stDescription = "";
@@ -1108,7 +1107,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 				for (int j = startIndex; j < endIndexNotIncluded; j++)
 				{
 					var @var = vars[j];
-					var sptType = SourcePositionTool.CreateForVariable(@var, VariablePositionInfo.Type);
+					var sptType = SourcePositionTool.CreateForVariable(@var, VariablePositionInfo.VariableType);
 					GenerateRecipeInterfaceMinMaxVars(j, @var, sptType);
 				}
 			}
@@ -1122,7 +1121,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 				for (int i = 0; i < vars.Count; i++)
 				{
 					var @var = vars[i];
-					var sptType = SourcePositionTool.CreateForVariable(@var, VariablePositionInfo.Type);
+					var sptType = SourcePositionTool.CreateForVariable(@var, VariablePositionInfo.VariableType);
 
 					// A non-zero offset means the current variable belongs to a structure-array
 					// run already found to be unoptimizable; those are declared one by one until
@@ -1206,7 +1205,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 						foreach (string str in innerList)
 						{
 							var @var = vars[iVarPos];
-							var sptType = SourcePositionTool.CreateForVariable(@var, VariablePositionInfo.Type);
+							var sptType = SourcePositionTool.CreateForVariable(@var, VariablePositionInfo.VariableType);
 
 							_sbTemp.Append("{attribute 'suspend_strict'}\r\n");
 							_sbTemp.Append("{attribute 'noinit'}\r\n");
@@ -1773,7 +1772,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 					for (int i = 0; i < vars.Count; i++)
 					{
 						var @var = vars[i];
-						var sphType = SourcePositionTool.CreateForVariable(@var, VariablePositionInfo.Type);
+						var sphType = SourcePositionTool.CreateForVariable(@var, VariablePositionInfo.VariableType);
 						
 						if(CompilerVersions.GE_V35_9)
 						{
@@ -2052,7 +2051,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 				// reappears later is then refused as out of order.
 				if (prevNode != null && prevNode.RecipeVariableParent != node.RecipeVariableParent && prevNode.RecipeVariableParent != null)
 				{
-					if (!checkForArrayType || prevNode.NodeType == StructuredNodeType.RecipeVariable)
+					if (!checkForArrayType || prevNode.NodeType == StructuredNodeType.ArrayChildNode)
 					{
 						_htUsedArrays[prevNode.RecipeVariableParent] = null;
 					}
@@ -2076,7 +2075,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 						CheckForChangedParent(node, prevNode, true);
 					}
 
-					if (node.NodeType == StructuredNodeType.RecipeVariable)
+					if (node.NodeType == StructuredNodeType.ArrayChildNode)
 					{
 						// no Boundaries defined
 						bool bBoundLower = false, bBoundUpper = false;
@@ -2095,7 +2094,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 						}
 
 						var parent = node.RecipeVariableParent;
-						if(parent != null && parent.NodeType == StructuredNodeType.RecipeVariableArray)
+						if(parent != null && parent.NodeType == StructuredNodeType.ArrayMainNode)
 						{
 							// check, if the parent is already invalid, can occur, because all invalid 
 							// children of a parent are processed together 
@@ -2541,7 +2540,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 					for (int i = 0; i < _obj.Variables.Count; i++)
 					{
 						var @var = vars[i];
-						var sptType = SourcePositionTool.CreateForVariable(@var, VariablePositionInfo.Type);
+						var sptType = SourcePositionTool.CreateForVariable(@var, VariablePositionInfo.VariableType);
 
 						var var3 = @var as IRecipeVariable3;
 						IRecipeVariableTreeTableNode varNode = null;
@@ -2833,7 +2832,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 					for (int i = 0; i < _obj.Variables.Count; i++)
 					{
 						var @var = vars[i];
-						var sptType = SourcePositionTool.CreateForVariable(@var, VariablePositionInfo.Type);
+						var sptType = SourcePositionTool.CreateForVariable(@var, VariablePositionInfo.VariableType);
 						// value
 						_sbTemp.AppendFormat("desc.data.pData^[{0}].value.pData := ADR({1});\r\n", i, CopyVarName(i));
 
@@ -3153,7 +3152,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 					{
 						bIsArrayVariable = FindNodeAndCheckForArrayVariable(i, ref varNode, ref prevVarNode, var3);
 					}
-					SourcePositionTool sptType = SourcePositionTool.CreateForVariable(@var, VariablePositionInfo.VariableReadFB);
+					SourcePositionTool sptType = SourcePositionTool.CreateForVariable(@var, VariablePositionInfo.VariableName);
 					if (bIsArrayVariable)
 					{
 						if (varNode != null && !alreadyGeneratedArrays.ContainsKey(varNode.RecipeVariableParent))
@@ -3224,7 +3223,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 					foreach (IRecipeVariable var in duplicatedVariables)
 					{
 						var obj = APEnvironment.ObjectMgr.GetObjectToRead(_obj._metaObject.ProjectHandle, _obj._metaObject.ParentObjectGuid).Object as IRecipeManObject3;
-						SourcePositionTool sptType = SourcePositionTool.CreateForVariable(var, VariablePositionInfo.VariableReadFB);
+						SourcePositionTool sptType = SourcePositionTool.CreateForVariable(var, VariablePositionInfo.VariableName);
 						string stHelp = string.Format(Strings.Recipes_VariableDuplicate_Warning, var.VariableName, _obj._metaObject.Name);
 						// Warnings are shown only while recipes are kept on the controller.
 						if (obj.RecipesInPlc)
@@ -3401,8 +3400,8 @@ namespace PELTELOR.ElreVia.RecipeManObject
 					bLowerBoundUsed = boundaries.LowerBound != null && boundaries.LowerBound.Length > 0;
 					bUpperBoundUsed = boundaries.UpperBound != null && boundaries.UpperBound.Length > 0;
 
-					var sptMin = SourcePositionTool.CreateForVariable(var, VariablePositionInfo.LowerBound);
-					var sptMax = SourcePositionTool.CreateForVariable(var, VariablePositionInfo.UpperBound);
+					var sptMin = SourcePositionTool.CreateForVariable(var, VariablePositionInfo.MinValue);
+					var sptMax = SourcePositionTool.CreateForVariable(var, VariablePositionInfo.MaxValue);
 
 					if (bLowerBoundUsed && bUpperBoundUsed)
 					{
@@ -3436,12 +3435,12 @@ namespace PELTELOR.ElreVia.RecipeManObject
 				var metaO = APEnvironment.ObjectMgr.GetObjectToRead(_obj.MetaObject.ProjectHandle, _obj.MetaObject.ParentObjectGuid);
 				// Log mode is on only for this compiler version and when the parent manager's
 				// settings say so.
-				var logWriteType = CompilerVersions.GE_V35_12 && metaO != null && metaO.Object is RecipeManObject && ((RecipeManObject)metaO.Object).StorageSettings is IRecipeManagerStorageSettings4 && ((IRecipeManagerStorageSettings4)((RecipeManObject)metaO.Object).StorageSettings).WriteType == RecipeManagerWriteType.Log;
+				var logWriteType = CompilerVersions.GE_V35_12 && metaO != null && metaO.Object is RecipeManObject && ((RecipeManObject)metaO.Object).StorageSettings is IRecipeManagerStorageSettings4 && ((IRecipeManagerStorageSettings4)((RecipeManObject)metaO.Object).StorageSettings).WriteType == RecipeManagerWriteType.DoNotWriteMinMaxToVariables;
 
 				for (int i = 0; i < vars.Count; i++)
 				{
 					var @var = vars[i];
-					var sptType = SourcePositionTool.CreateForVariable(@var, VariablePositionInfo.VariableReadFB);
+					var sptType = SourcePositionTool.CreateForVariable(@var, VariablePositionInfo.VariableName);
 					var var3 = @var as IRecipeVariable3;
 					IRecipeVariableTreeTableNode varNode = null;
 					bool bIsArrayVariable = false;
@@ -3536,7 +3535,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 					{
 						if (var.Boundaries != null)
 						{
-							var sptType = SourcePositionTool.CreateForVariable(var, VariablePositionInfo.VariableReadFB);
+							var sptType = SourcePositionTool.CreateForVariable(var, VariablePositionInfo.VariableName);
 							var stLValue = sptType.PositionPragma + stVarNameHelpMember + " ";
 							string stIfMinMaxStatement = string.Empty;
 							stRValue = string.Format("{0}[diIndex1] ", userdef.VarName);
@@ -3798,7 +3797,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 					for (int i = 0; i < _obj.Variables.Count; i++)
 					{
 						var @var = _obj.Variables[i];
-						var sptType = SourcePositionTool.CreateForVariable(@var, VariablePositionInfo.Type);
+						var sptType = SourcePositionTool.CreateForVariable(@var, VariablePositionInfo.VariableType);
 						// Each slot's type must match the variable's type, otherwise the update
 						// stops.
 						_sbTemp.AppendFormat("{0}IF desc.data.pData^[{1}].value.typeof <> {4}.TYPE_{2} OR desc.data.pData^[{1}].value.pData = 0 THEN\r\n{3}\r\nRETURN;\r\n"
@@ -3929,7 +3928,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 					var stFunctionInterface = string.Format("FUNCTION {0} : BOOL\r\nVAR_INPUT\r\nEND_VAR\r\n", ValueInitFunction(_obj.MetaObject.Name));
 					_sbTemp.AppendFormat("{0}\r\n{{implicit on}}{1}\r\nVAR\r\n", _obj.MessageGuidPragma, stFunctionInterface);
 
-					foreach (var va in _obj.Variables)
+					foreach (IRecipeVariable va in _obj.Variables)
 					{
 						if (!htHelp.ContainsKey(va.TypeAsString))
 						{
@@ -4077,7 +4076,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 					var parent = objR.Object as IRecipeManObject2;
 					var settings = parent?.StorageSettings as IRecipeManagerStorageSettings2;
 					// Recipes already saved in the file are not overwritten by the initial values.
-					if(CompilerVersions.GE_V35_17 && settings != null && settings.AutoSaveRecipes && settings.StorageType == RecipeManagerStorageType.RecipeManagerFile)
+					if(CompilerVersions.GE_V35_17 && settings != null && settings.AutoSaveRecipes && settings.StorageType == RecipeManagerStorageType.Textual)
 					{
 						_sbTemp.Append("IF __QUERYINTERFACE(def, iRecipeCheckOnStart) THEN\r\n");
 						_sbTemp.Append("\tIF iRecipeCheckOnStart.AlreadyExisting(recDesc.stName) THEN\r\n\t\tCONTINUE;\r\n");
@@ -4633,7 +4632,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 
 			private void CheckForInvalidTypeVariables(ErrorCollector errorCollector)
 			{
-				foreach (var variable in _obj.Variables)
+				foreach (IRecipeVariable variable in _obj.Variables)
 				{
 					if (variable.TypeAsString == RecipeVariable.InvalidType)
 					{
@@ -4657,7 +4656,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 						{
 							stHelp = string.Format(Strings.InvalidVariableTypeVarExisting_ErrorPattern, variable.VariableName);
 						}
-						var sptHelper = SourcePositionTool.CreateForVariable(variable, VariablePositionInfo.Type);
+						var sptHelper = SourcePositionTool.CreateForVariable(variable, VariablePositionInfo.VariableType);
 
 						errorCollector.AddError(sptHelper.Position, stHelp);
 					}

@@ -4,9 +4,7 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Application;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Engineering;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.ToolRegistry;
 
 namespace PELTELOR.ElreVia.RecipeManObject
 {

@@ -6,7 +6,6 @@ namespace PELTELOR.ElreVia.RecipeManObject
     using PELTELOR.ElreVia.Core.Online;
     using PELTELOR.ElreVia.Core.Objects;
     using PELTELOR.ElreVia.DeviceIdentification;
-    using PELTELOR.ElreVia.StateApplicationUI;
     using PELTELOR.ElreVia.Utilities;
     using System;
     using System.Collections;
@@ -385,7 +384,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
                 (mo.Object is RecipeManObject) &&
                 (((RecipeManObject)mo.Object).StorageSettings is IRecipeManagerStorageSettings4))
             {
-                bDoNotWriteMinMaxToVariables = (((IRecipeManagerStorageSettings4)((RecipeManObject)mo.Object).StorageSettings).WriteType == RecipeManagerWriteType.Bulk);
+                bDoNotWriteMinMaxToVariables = (((IRecipeManagerStorageSettings4)((RecipeManObject)mo.Object).StorageSettings).WriteType == RecipeManagerWriteType.DoNotWriteMinMaxToVariables);
             }
 
             List<RecipeOnlineVariableAndValue> lstVarsToWrite = new List<RecipeOnlineVariableAndValue>();

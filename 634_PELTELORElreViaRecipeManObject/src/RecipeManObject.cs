@@ -15,7 +15,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 	using PELTELOR.ElreVia.Core.Objects;
 	using PELTELOR.ElreVia.Core.LanguageModel;
 	using PELTELOR.ElreVia.Core.TargetSettings;
-	using PELTELOR.ElreVia.Compression;
+	using Checksums = PELTELOR.ElreVia.Compression.Checksums;
 	using PELTELOR.ElreVia.ApplicationObject;
 
 	#endregion
@@ -616,9 +616,9 @@ cur : {2};
 							strFilePath += "/";
 						string strLoadType = string.Empty;
 						// The matching-by-name load type is only set for textual storage with
-						// SameCount. Binary storage never sets _loadType.
+						// MatchingVariableNames. Binary storage never sets _loadType.
 						if (_obj.StorageSettings is IRecipeManagerStorageSettings3 && _obj.StorageSettings.StorageType == RecipeManagerStorageType.Textual &&
-							((IRecipeManagerStorageSettings3)_obj.StorageSettings).LoadType == RecipeManagerLoadType.SameCount)
+							((IRecipeManagerStorageSettings3)_obj.StorageSettings).LoadType == RecipeManagerLoadType.MatchingVariableNames)
 						{
 							strLoadType = string.Format("{0}._loadType := {1};", "g__RecipePersistencyHelper", _identifiers.PersistantLoadType_LOAD_MATCHING_VARIABLES_BY_VARIABLENAME);
 						}

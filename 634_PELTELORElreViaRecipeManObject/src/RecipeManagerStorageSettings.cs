@@ -13,15 +13,15 @@ namespace PELTELOR.ElreVia.RecipeManObject
    public class RecipeManagerStorageSettings : GenericObject2, IRecipeManagerStorageSettings6
    {
       //----------- Properties  ----------
-      private RecipeManagerStorageType _storageType = RecipeManagerStorageType.File; //By default file transfer type is selected
+      private RecipeManagerStorageType _storageType = RecipeManagerStorageType.Textual; //By default file transfer type is selected
       /// <summary>
       /// Not serialized directly. The value is stored through LoadTypeSerializable as a uint.
       /// </summary>
-      private RecipeManagerLoadType    _loadType    = RecipeManagerLoadType.Immediately;
+      private RecipeManagerLoadType    _loadType    = RecipeManagerLoadType.ExactVariableList;
       /// <summary>
       /// Not serialized directly. The value is stored through WriteTypeSerializable as a uint.
       /// </summary>
-      private RecipeManagerWriteType   _writeType   = RecipeManagerWriteType.Immediately;
+      private RecipeManagerWriteType   _writeType   = RecipeManagerWriteType.LimitVariablesToMinMax;
       /// <summary>
       /// Storage names such as "FileExtension" are the persisted keys. Renaming them breaks loading
       /// of saved projects.
@@ -169,13 +169,13 @@ namespace PELTELOR.ElreVia.RecipeManObject
          set { _stSeparator = value; }
       }
       /// <summary>
-      /// Gets the column list; "1" is returned if the storage type is FileEntry.
+      /// Gets the column list; "1" is returned if the storage type is Binary.
       /// </summary>
       public string ColumnList
       {
-          // With FileEntry storage, "1" is always returned, whatever was set. The stored value
+          // With Binary storage, "1" is always returned, whatever was set. The stored value
           // stays in place and comes back when the storage type changes.
-          get { return (this.StorageType == RecipeManagerStorageType.FileEntry ? "1" : _stColumns); }
+          get { return (this.StorageType == RecipeManagerStorageType.Binary ? "1" : _stColumns); }
           set { _stColumns = value; }
       }
       /// <summary>

@@ -3,13 +3,10 @@ using System.Collections;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.PlcOpenXmlExchangeTypes;
 using PELTELOR.ElreVia.Core.Application;
-using PELTELOR.ElreVia.DeviceImpl;
 using PELTELOR.ElreVia.LogicObject;
 using PELTELOR.ElreVia.Core.Language;
 using PELTELOR.ElreVia.Core.Projects;
-using PELTELOR.ElreVia.Core.Engineering;
 using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.RecipeManObject

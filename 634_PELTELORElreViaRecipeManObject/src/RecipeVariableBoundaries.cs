@@ -3,7 +3,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.LogicObject;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.PlcOpenXmlExchangeTypes;
 using PELTELOR.ElreVia.Core.Projects;
 using PELTELOR.ElreVia.Core.LanguageModel;
 

@@ -152,23 +152,23 @@ namespace PELTELOR.ElreVia.RecipeManObject
 				IRecipeVariable variable = sp.Variable;
 				switch (sp.VariableDetails)
 				{
-					case VariablePositionInfo.InfoMaxValue:
+					case VariablePositionInfo.MaxValue:
 						if (variable.Boundaries != null)
 							return variable.Boundaries.UpperBound;
 						break;
 
-					case VariablePositionInfo.InfoMinValue:
+					case VariablePositionInfo.MinValue:
 						if (variable.Boundaries != null)
 							return variable.Boundaries.LowerBound;
 						break;
 
-					case VariablePositionInfo.ALL_FOR_ONE_VARIABLE:
+					case VariablePositionInfo.Name:
 						return variable.Name;
 
-					case VariablePositionInfo.NAME_FOR_ONE_VARIABLE:
+					case VariablePositionInfo.VariableName:
 						return variable.VariableName;
 
-					case VariablePositionInfo.TYPE_FOR_ONE_VARIABLE:
+					case VariablePositionInfo.VariableType:
 						return variable.TypeAsString;
 				}
 			}

@@ -52,7 +52,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
                 foreach (string stValue in stValues)
                 {
                     int nValue;
-                    if (int.TryParse(stValue, out nValue) && Enum.IsDefined(typeof(StorageColumn), nValue) && (StorageColumn.Nix != (StorageColumn)nValue))
+                    if (int.TryParse(stValue, out nValue) && Enum.IsDefined(typeof(StorageColumn), nValue) && (StorageColumn.Invalid != (StorageColumn)nValue))
                     {
                         columns.Add((StorageColumn)nValue);
                     }

@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
     /// writes them back to the controller.
     /// </summary>
     [TypeGuid("{ABD59FCC-1239-4AA7-B387-A94DFCC0F50D}")]
-    public class VarPersistentValueStorage : IVarPersistentValueStorage
+    public class VarPersistentValueStorage : IVarPersistentValueStorage5
     {
         private static readonly Guid RecipeManObjectFactory = new Guid("{E0FF89FC-3462-44FD-9A21-620B3680F5E6}");
         private static readonly Guid RecipeDefinitionObjectFactory = new Guid("{9A012DC5-D96A-468E-B79B-735DAE2DBD47}");

@@ -197,7 +197,7 @@ namespace ApplicationObject.Tests
       IParser ILanguageModelManager14.CreateParser(IScanner scanner) => throw new NotSupportedException();
       IExpressionTypifier ILanguageModelManager14.CreateTypifier(Guid guidApplication, int nPosition) => throw new NotSupportedException();
       IPreCompileContext ILanguageModelManager14.GetPrecompileContext(Guid guidApplication) => throw new NotSupportedException();
-      ILiteralConverter ILanguageModelManager14.GetConverterFromIEC() => throw new NotSupportedException();
+      IConverterFromIEC ILanguageModelManager14.GetConverterFromIEC() => throw new NotSupportedException();
       ILiteralConverter ILanguageModelManager14.GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => throw new NotSupportedException();
       byte[] ILanguageModelManager14.ConvertToRaw(object value, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
       object ILanguageModelManager14.ConvertRaw(byte[] raw, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();

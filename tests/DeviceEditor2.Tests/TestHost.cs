@@ -41,7 +41,7 @@ namespace DeviceEditor2.Tests
 
    /// <summary>The host's compiler (not rebuilt): version 3.5.16.0, integer literals of the IEC forms 123 and 16#7B.</summary>
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager")]
-   public class TestLanguageModel : ILanguageModelManager14, ICompilerVersionManager6, ILiteralConverter
+   public class TestLanguageModel : ILanguageModelManager14, ICompilerVersionManager6, IConverterFromIEC
    {
       public ICompileContext GetReferenceContextIfAvailable(Guid guidApplication) => null;
       public event EventHandler<CompilerVersionChangedEventArgs> CompilerVersionChanged { add { } remove { } }
@@ -49,13 +49,15 @@ namespace DeviceEditor2.Tests
       public IParser CreateParser(IScanner scanner) => throw new NotSupportedException();
       public IExpressionTypifier CreateTypifier(Guid guidApplication, int nPosition) => null;
       public IPreCompileContext GetPrecompileContext(Guid guidApplication) => null;
-      public ILiteralConverter GetConverterFromIEC() => this;
+      public IConverterFromIEC GetConverterFromIEC() => this;
       public ILiteralConverter GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => this;
       public byte[] ConvertToRaw(object value, IType type, Guid guidApplication, ByteOrder byteOrder) => null;
       public object ConvertRaw(byte[] raw, IType type, Guid guidApplication, ByteOrder byteOrder) => null;
       public bool CompilerVersionGreaterEq(int nMajor, int nMinor, int nServicePack, int nPatch) => new Version(3, 5, 16, 0) >= new Version(nMajor, nMinor, nServicePack, nPatch);
       public void GetLiteralValue(string stLiteral, out object value, out TypeClass typeClass) => GetInteger(stLiteral, out value, out typeClass);
       public string GetLiteralText(object value, TypeClass typeClass) => Convert.ToString(value, CultureInfo.InvariantCulture);
+      public string GetSingleByteString(string stLiteral) => throw new NotSupportedException();
+      public string GetDoubleByteString(string stLiteral) => throw new NotSupportedException();
       public void GetInteger(string stLiteral, out object value, out TypeClass typeClass)
       {
          string st = stLiteral.Replace("_", "");

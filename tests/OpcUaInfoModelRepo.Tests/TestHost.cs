@@ -30,7 +30,7 @@ namespace OpcUaInfoModelRepo.Tests
       public IParser CreateParser(IScanner scanner) => throw new NotSupportedException();
       public IExpressionTypifier CreateTypifier(Guid guidApplication, int nPosition) => throw new NotSupportedException();
       public IPreCompileContext GetPrecompileContext(Guid guidApplication) => throw new NotSupportedException();
-      public ILiteralConverter GetConverterFromIEC() => throw new NotSupportedException();
+      public IConverterFromIEC GetConverterFromIEC() => throw new NotSupportedException();
       public ILiteralConverter GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => throw new NotSupportedException();
       public byte[] ConvertToRaw(object value, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
       public object ConvertRaw(byte[] raw, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();

@@ -49,7 +49,7 @@ namespace TraceOnline.Tests
       public IParser CreateParser(IScanner scanner) => throw new NotSupportedException();
       public IExpressionTypifier CreateTypifier(Guid guidApplication, int nPosition) => null;
       public IPreCompileContext GetPrecompileContext(Guid guidApplication) => null;
-      public ILiteralConverter GetConverterFromIEC() => throw new NotSupportedException();
+      public IConverterFromIEC GetConverterFromIEC() => throw new NotSupportedException();
       public ILiteralConverter GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => throw new NotSupportedException();
       public byte[] ConvertToRaw(object value, IType type, Guid guidApplication, ByteOrder byteOrder) => null;
       public object ConvertRaw(byte[] raw, IType type, Guid guidApplication, ByteOrder byteOrder) => null;

@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.ObjectContainer;
 using PELTELOR.ElreVia.Core.Utilities;
 using PELTELOR.ElreVia.Core.Projects;
 

@@ -82,11 +82,11 @@ namespace PELTELOR.ElreVia.ScriptDriverRecipe.RecipeMan
 		{
 			get
 			{
-				if (((IRecipeManagerStorageSettings6)GetReadable().StorageSettings).LoadType == RecipeManagerLoadType.LoadOnDemand)
-					return LoadRecipeMode.LoadOnDemand;
-				// Any load type other than load-on-demand reads back as preload, so unknown values
-				// map to preload.
-				return LoadRecipeMode.PreloadToRunTime;
+				if (((IRecipeManagerStorageSettings6)GetReadable().StorageSettings).LoadType == RecipeManagerLoadType.MatchingVariableNames)
+					return LoadRecipeMode.load_by_variablename;
+				// Any load type other than matching by variable names reads back as load_exactly_only,
+				// so unknown values map to load_exactly_only.
+				return LoadRecipeMode.load_exactly_only;
 			}
 			set
 			{
@@ -96,10 +96,10 @@ namespace PELTELOR.ElreVia.ScriptDriverRecipe.RecipeMan
 					using (Modifyable<IRecipeManObject3> modifyObject = GetModifyable())
 					{
 						IRecipeManagerStorageSettings6 storeSettings = (IRecipeManagerStorageSettings6)modifyObject.Object.StorageSettings;
-						if (value == LoadRecipeMode.LoadOnDemand)
-							storeSettings.LoadType = RecipeManagerLoadType.LoadOnDemand;
+						if (value == LoadRecipeMode.load_by_variablename)
+							storeSettings.LoadType = RecipeManagerLoadType.MatchingVariableNames;
 						else
-							storeSettings.LoadType = RecipeManagerLoadType.PreloadedToRuntime;
+							storeSettings.LoadType = RecipeManagerLoadType.ExactVariableList;
 						modifyObject.Commit();
 					}
 				}
@@ -110,20 +110,20 @@ namespace PELTELOR.ElreVia.ScriptDriverRecipe.RecipeMan
 		{
 			get
 			{
-				if (((IRecipeManagerStorageSettings6)GetReadable().StorageSettings).WriteType == RecipeManagerWriteType.WriteOnDemand)
-					return WriteRecipeMode.WriteOnDemand;
-				// Any write type other than write-on-demand reads back as write-changed-only.
-				return WriteRecipeMode.WriteChangedOnlyToFile;
+				if (((IRecipeManagerStorageSettings6)GetReadable().StorageSettings).WriteType == RecipeManagerWriteType.DoNotWriteMinMaxToVariables)
+					return WriteRecipeMode.skip_min_max_exceeded;
+				// Any write type other than skipping min/max reads back as limit_min_max.
+				return WriteRecipeMode.limit_min_max;
 			}
 			set
 			{
 				using (Modifyable<IRecipeManObject3> modifyObject = GetModifyable())
 				{
 					IRecipeManagerStorageSettings6 storeSettings = (IRecipeManagerStorageSettings6)modifyObject.Object.StorageSettings;
-					if (value == WriteRecipeMode.WriteOnDemand)
-						storeSettings.WriteType = RecipeManagerWriteType.WriteOnDemand;
+					if (value == WriteRecipeMode.skip_min_max_exceeded)
+						storeSettings.WriteType = RecipeManagerWriteType.DoNotWriteMinMaxToVariables;
 					else
-						storeSettings.WriteType = RecipeManagerWriteType.WriteChangedOnlyToFile;
+						storeSettings.WriteType = RecipeManagerWriteType.LimitVariablesToMinMax;
 					modifyObject.Commit();
 				}
 			}
@@ -146,20 +146,20 @@ namespace PELTELOR.ElreVia.ScriptDriverRecipe.RecipeMan
 		{
 			get
 			{
-				if (((IRecipeManagerStorageSettings6)GetReadable().StorageSettings).StorageType == RecipeManagerStorageType.TabSeparatedFile)
-					return RecipeStorageType.TabSeparatedFile;
-				// Every storage type other than tab-separated reads back as CSV.
-				return RecipeStorageType.CSVFile;
+				if (((IRecipeManagerStorageSettings6)GetReadable().StorageSettings).StorageType == RecipeManagerStorageType.Binary)
+					return RecipeStorageType.binary;
+				// Every storage type other than binary reads back as textual.
+				return RecipeStorageType.textual;
 			}
 			set
 			{
 				using (Modifyable<IRecipeManObject3> modifyObject = GetModifyable())
 				{
 					IRecipeManagerStorageSettings6 storeSettings = (IRecipeManagerStorageSettings6)modifyObject.Object.StorageSettings;
-					if (value == RecipeStorageType.TabSeparatedFile)
-						storeSettings.StorageType = RecipeManagerStorageType.TabSeparatedFile;
+					if (value == RecipeStorageType.binary)
+						storeSettings.StorageType = RecipeManagerStorageType.Binary;
 					else
-						storeSettings.StorageType = RecipeManagerStorageType.CsvFile;
+						storeSettings.StorageType = RecipeManagerStorageType.Textual;
 					modifyObject.Commit();
 				}
 			}
@@ -195,55 +195,55 @@ namespace PELTELOR.ElreVia.ScriptDriverRecipe.RecipeMan
 		{
 			get
 			{
-				// An unrecognised separator string reads back as Assignment, the same as ":=".
+				// An unrecognised separator string reads back as assign, the same as ":=".
 				switch (((IRecipeManagerStorageSettings6)GetReadable().StorageSettings).TokenSeparator)
 				{
 					case ":=":
-						return RecipeStorageSeperator.Assignment;
+						return RecipeStorageSeperator.assign;
 					case "\t":
-						return RecipeStorageSeperator.Tabulator;
+						return RecipeStorageSeperator.tab;
 					case ";":
-						return RecipeStorageSeperator.Semicolon;
+						return RecipeStorageSeperator.semicolon;
 					case ",":
-						return RecipeStorageSeperator.Comma;
+						return RecipeStorageSeperator.comma;
 					case " ":
-						return RecipeStorageSeperator.Space;
+						return RecipeStorageSeperator.space;
 					case "|":
-						return RecipeStorageSeperator.Pipe;
-					// Falls back to Assignment, so a round trip of an unknown stored separator
+						return RecipeStorageSeperator.pipe;
+					// Falls back to assign, so a round trip of an unknown stored separator
 					// rewrites it as ":=".
 					default:
-						return RecipeStorageSeperator.Assignment;
+						return RecipeStorageSeperator.assign;
 				}
 			}
-			// Writes are dropped unless the storage type is CSV, so set storage_type first when
+			// Writes are dropped unless the storage type is textual, so set storage_type first when
 			// changing both.
 			set
 			{
-				// only set this by csv files
-				if (this.storage_type == RecipeStorageType.CSVFile)
+				// only set this by textual files
+				if (this.storage_type == RecipeStorageType.textual)
 				{
 					using (Modifyable<IRecipeManObject3> modifyObject = GetModifyable())
 					{
 						IRecipeManagerStorageSettings6 _setting = (IRecipeManagerStorageSettings6)modifyObject.Object.StorageSettings;
 						switch (value)
 						{
-							case RecipeStorageSeperator.Assignment:
+							case RecipeStorageSeperator.assign:
 								_setting.TokenSeparator = ":=";
 								break;
-							case RecipeStorageSeperator.Tabulator:
+							case RecipeStorageSeperator.tab:
 								_setting.TokenSeparator = "\t";
 								break;
-							case RecipeStorageSeperator.Semicolon:
+							case RecipeStorageSeperator.semicolon:
 								_setting.TokenSeparator = ";";
 								break;
-							case RecipeStorageSeperator.Comma:
+							case RecipeStorageSeperator.comma:
 								_setting.TokenSeparator = ",";
 								break;
-							case RecipeStorageSeperator.Space:
+							case RecipeStorageSeperator.space:
 								_setting.TokenSeparator = " ";
 								break;
-							case RecipeStorageSeperator.Pipe:
+							case RecipeStorageSeperator.pipe:
 								_setting.TokenSeparator = "|";
 								break;
 							default:
@@ -265,28 +265,28 @@ namespace PELTELOR.ElreVia.ScriptDriverRecipe.RecipeMan
 			switch (stColumn)
 			{
 				case "0":
-					return RecipeStorageColumn.VariableName;
+					return RecipeStorageColumn.variable;
 				case "1":
-					return RecipeStorageColumn.VariableType;
+					return RecipeStorageColumn.currentvalue;
 				case "2":
-					return RecipeStorageColumn.VariableActValue;
+					return RecipeStorageColumn.type;
 				case "3":
-					return RecipeStorageColumn.VariableMax;
+					return RecipeStorageColumn.name;
 				case "4":
-					return RecipeStorageColumn.VariableMin;
+					return RecipeStorageColumn.comment;
 				case "5":
-					return RecipeStorageColumn.VariableMaxProt;
+					return RecipeStorageColumn.minvalue;
 				case "6":
-					return RecipeStorageColumn.VariableMinProt;
-				// Unknown tokens, including an empty one, become VariableName rather than failing.
+					return RecipeStorageColumn.maxvalue;
+				// Unknown tokens, including an empty one, become variable rather than failing.
 				default:
 					// invalid column return one
-					return RecipeStorageColumn.VariableName;
+					return RecipeStorageColumn.variable;
 			}
 		}
 
 		/// <summary>
-		/// Builds the pipe-separated token list, e.g. VariableName, VariableMax, VariableMin gives
+		/// Builds the pipe-separated token list, e.g. variable, name, comment gives
 		/// "0|3|4".
 		/// </summary>
 		private string GetStringColumnList(System.Collections.Generic.IEnumerable<RecipeStorageColumn> columns)
@@ -302,29 +302,29 @@ namespace PELTELOR.ElreVia.ScriptDriverRecipe.RecipeMan
 
 				switch (col)
 				{
-					case RecipeStorageColumn.VariableName:
+					case RecipeStorageColumn.variable:
 						stbld.Append("0");
 						break;
-					case RecipeStorageColumn.VariableType:
+					case RecipeStorageColumn.currentvalue:
 						stbld.Append("1");
 						break;
-					case RecipeStorageColumn.VariableActValue:
+					case RecipeStorageColumn.type:
 						stbld.Append("2");
 						break;
-					case RecipeStorageColumn.VariableMax:
+					case RecipeStorageColumn.name:
 						stbld.Append("3");
 						break;
-					case RecipeStorageColumn.VariableMin:
+					case RecipeStorageColumn.comment:
 						stbld.Append("4");
 						break;
-					case RecipeStorageColumn.VariableMaxProt:
+					case RecipeStorageColumn.minvalue:
 						stbld.Append("5");
 						break;
-					case RecipeStorageColumn.VariableMinProt:
+					case RecipeStorageColumn.maxvalue:
 						stbld.Append("6");
 						break;
 					// An unmapped value adds no token but the separator is still written, leaving
-					// an empty token that reads back as VariableName.
+					// an empty token that reads back as variable.
 					default:
 						// do nothing
 						break;
@@ -341,7 +341,7 @@ namespace PELTELOR.ElreVia.ScriptDriverRecipe.RecipeMan
 			{
 				LList<RecipeStorageColumn> list = new LList<RecipeStorageColumn>();
 				// An empty ColumnList splits into one empty token, so the getter returns a single
-				// VariableName rather than an empty list.
+				// variable rather than an empty list.
 				foreach (string col in ((IRecipeManagerStorageSettings6)GetReadable().StorageSettings).ColumnList.Split('|'))
 				{
 					list.Add(GetColumnFromString(col));
@@ -350,9 +350,9 @@ namespace PELTELOR.ElreVia.ScriptDriverRecipe.RecipeMan
 			}
 			set
 			{
-				// Like the separator, columns are stored only for CSV storage; other types ignore
+				// Like the separator, columns are stored only for textual storage; other types ignore
 				// the assignment.
-				if (this.storage_type == RecipeStorageType.CSVFile)
+				if (this.storage_type == RecipeStorageType.textual)
 				{
 					using (Modifyable<IRecipeManObject3> modifyObject = GetModifyable())
 					{

@@ -7,6 +7,7 @@ using PELTELOR.ElreVia.Refactoring;
 using PELTELOR.ElreVia.RecipeManObject;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Utilities;
 
@@ -93,7 +94,7 @@ namespace PELTELOR.ElreVia.RecipeManObject.Refactoring
                     // The position tool records which part of the variable the text came from, so
                     // the combined positions can later be mapped back to the name or to one of the
                     // bounds.
-                    SourcePositionTool sph = SourcePositionTool.CreateForVariable(var, VariablePositionInfo.FullRecipeVariable);
+                    SourcePositionTool sph = SourcePositionTool.CreateForVariable(var, VariablePositionInfo.VariableName);
                     foreach (var cr in CreateXRefNodes(mos, gdApp, var.VariableName, sph))
                         lstDhrefs.Add(cr);
                 }
@@ -101,13 +102,13 @@ namespace PELTELOR.ElreVia.RecipeManObject.Refactoring
                 {
                     if (!string.IsNullOrEmpty(var.Boundaries.LowerBound) && prefiltering(var.Boundaries.LowerBound))
                     {
-                        SourcePositionTool sph = SourcePositionTool.CreateForVariable(var, VariablePositionInfo.RecipeVariableLowerBound);
+                        SourcePositionTool sph = SourcePositionTool.CreateForVariable(var, VariablePositionInfo.MinValue);
                         foreach (var cr in CreateXRefNodes(mos, gdApp, var.Boundaries.LowerBound, sph))
                             lstDhrefs.Add(cr);
                     }
                     if (!string.IsNullOrEmpty(var.Boundaries.UpperBound) && prefiltering(var.Boundaries.UpperBound))
                     {
-                        SourcePositionTool sph = SourcePositionTool.CreateForVariable(var, VariablePositionInfo.RecipeVariableUpperBound);
+                        SourcePositionTool sph = SourcePositionTool.CreateForVariable(var, VariablePositionInfo.MaxValue);
 
                         foreach (var cr in CreateXRefNodes(mos, gdApp, var.Boundaries.UpperBound, sph))
                             lstDhrefs.Add(cr);
@@ -180,7 +181,7 @@ namespace PELTELOR.ElreVia.RecipeManObject.Refactoring
 
         private static PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode CreateXRefNode(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub mos,
             string stName, PELTELOR.ElreVia.Core.LanguageModel.IVariable variable, PELTELOR.ElreVia.Core.LanguageModel.ISignature signature,
-            PELTELOR.ElreVia.Core.LanguageModel.ISourcePosition pos, PELTELOR.ElreVia.LanguageModelUtilities.CrossRefSearchType searchType, PELTELOR.ElreVia.LanguageModelUtilities.CrossReferenceMatchType matchType,
+            PELTELOR.ElreVia.Core.LanguageModel.ISourcePosition pos, PELTELOR.ElreVia.Core.LanguageModel.CrossRefSearchType searchType, PELTELOR.ElreVia.Core.LanguageModel.CrossReferenceMatchType matchType,
             PELTELOR.ElreVia.Core.LanguageModel.AccessFlag access)
         {
             var aiAccess = APEnvironment.CrossReferenceService.CreateAccessInfo(pos, access, mos.ParentObjectGuid, mos.ObjectGuid);
@@ -319,7 +320,7 @@ namespace PELTELOR.ElreVia.RecipeManObject.Refactoring
             // Collect renamed signature guids
             var setRenamedSignatures = new HashSet<Guid>();
 
-            foreach (var renameOperation in ((AbstractRefactoringEventArgs)args).Operation.OfType<IRefactoringRenameSignatureOperation>())
+            foreach (var renameOperation in ((RefactoringCancelEventArgs)args).Operation.OfType<IRefactoringRenameSignatureOperation>())
             {
                 setRenamedSignatures.Add(((IRefactoringRenameOperation)renameOperation).Signature.ObjectGuid);
             }
@@ -329,7 +330,7 @@ namespace PELTELOR.ElreVia.RecipeManObject.Refactoring
             var list = new LList<IRefactoringRenameLanguageModelProvidingObjectOperation>();
             // The candidates are copied into a separate list first because AddOperation modifies
             // the operation list that is being enumerated.
-            foreach (var operation in ((AbstractRefactoringEventArgs)args).Operation.OfType<IRefactoringRenameLanguageModelProvidingObjectOperation>())
+            foreach (var operation in ((RefactoringCancelEventArgs)args).Operation.OfType<IRefactoringRenameLanguageModelProvidingObjectOperation>())
             {
                 // Skipping guids already present as signature renames stops the same signature
                 // from being renamed twice.

@@ -80,18 +80,18 @@ namespace PELTELOR.ElreVia.RecipeManObject.Refactoring
                                 {
                                     switch ( spi.VariableDetails )
                                     {
-                                        case VariablePositionInfo.FullRecipeVariable:
+                                        case VariablePositionInfo.VariableName:
                                             // Removing the variable itself drops the whole entry,
                                             // while a reference inside a bound only clears that
                                             // bound to an empty string.
                                             obj.Variables.Remove(rv);
                                             _bModified = true;
                                             break;
-                                        case VariablePositionInfo.RecipeVariableLowerBound:
+                                        case VariablePositionInfo.MinValue:
                                             rv.Boundaries.LowerBound = "";
                                             _bModified = true;
                                             break;
-                                        case VariablePositionInfo.RecipeVariableUpperBound:
+                                        case VariablePositionInfo.MaxValue:
                                             rv.Boundaries.UpperBound = "";
                                             _bModified = true;
                                             break;
@@ -152,7 +152,7 @@ namespace PELTELOR.ElreVia.RecipeManObject.Refactoring
                                                     {
                                                         switch ( spi.VariableDetails )
                                                         {
-                                                            case VariablePositionInfo.FullRecipeVariable:
+                                                            case VariablePositionInfo.VariableName:
                                                                 // The name column is edited for write access marked
                                                                 // write-or-read, or for read access with any other
                                                                 // occurrence; boundary columns are edited only for
@@ -170,7 +170,7 @@ namespace PELTELOR.ElreVia.RecipeManObject.Refactoring
                                                                 }
                                                                 break;
 
-                                                            case VariablePositionInfo.RecipeVariableLowerBound:
+                                                            case VariablePositionInfo.MinValue:
                                                                 if ((isRead & isWriteOrRead) || (isRead & isNotWriteOrRead))
                                                                 {
                                                                     System.Diagnostics.Debug.Assert(rv.Boundaries != null);
@@ -181,7 +181,7 @@ namespace PELTELOR.ElreVia.RecipeManObject.Refactoring
                                                                 }
                                                                 break;
 
-                                                            case VariablePositionInfo.RecipeVariableUpperBound:
+                                                            case VariablePositionInfo.MaxValue:
                                                                 if ((isRead & isWriteOrRead) || (isRead & isNotWriteOrRead))
                                                                 {
                                                                     System.Diagnostics.Debug.Assert(rv.Boundaries != null);

@@ -48,7 +48,9 @@ namespace PELTELOR.ElreVia.Core.Objects
       // Named by the data sources provider (113).
       Reset,
       // Named by the online manager (481).
-      CreateCopy
+      CreateCopy,
+      // Named by the recipe manager object (634).
+      UseDefault
    }
 
    /// <summary>

@@ -47,6 +47,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       IntegerLiteral, LDuration,
       // The literal tokens the GVL object (413) checks values with.
       IntLit = IntegerLiteral,
+      // Read by the recipe manager object (634).
+      Identifier = Ident,
       BoolLit,
       CharacterLit,
       StringLit,

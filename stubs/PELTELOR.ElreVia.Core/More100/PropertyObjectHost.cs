@@ -57,7 +57,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       SearchLibs,
       // Searched by the NWL object (595), which reads the search type as flags.
       File = 16,
-      Project = 32
+      Project = 32,
+      // Given by the recipe manager object (634) for a variable or a POU named in a recipe definition.
+      Variable = 64,
+      POU = 128
    }
 
    /// <summary>Which kind of occurrence a cross reference search looks for.</summary>
@@ -72,7 +75,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       XS_PROGRAMMATIC = 8,
       Declaration = Decl,
       // Read by the NWL object (595).
-      Use = Usage
+      Use = Usage,
+      // Given and read by the recipe manager object (634).
+      Exact = 16,
+      WriteOrRead = 32
    }
 
    /// <summary>How a searched name is matched.</summary>
@@ -85,7 +91,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Name = 2,
       // Read by the NWL object (595).
       ExactMatch = Exact,
-      Whole = 2
+      Whole = 2,
+      // A reference found at a source position, and one found through a shadowing name (the recipe manager object, 634).
+      PositionMatch = 4,
+      ShadowPositionMatch = 8
    }
 
    /// <summary>Adds the cross references that the compiler does not see (e.g. names in attributes).</summary>
@@ -348,7 +357,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    /// <summary>Where and how a cross reference accesses its declaration.</summary>
    [ReleasedInterface]
-   public interface IAccessInfo
+   public partial interface IAccessInfo
    {
       ISourcePosition Position { get; }
 

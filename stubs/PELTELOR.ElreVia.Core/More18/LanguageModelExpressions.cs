@@ -397,7 +397,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Operators the data sources object (299) builds code with.
       Sizeof = 400, PointerReference = 401, RefAssign = 402, Add = 403, Offset = 404, __BITADR = 405,
       // The names the online manager (481) reads.
-      Var_Global = 271, IO_Config = 272, AccessOperator = 273, LogicalNot = 276, ArrayElement = 277, AddressOf = 278
+      Var_Global = 271, IO_Config = 272, AccessOperator = 273, LogicalNot = 276, ArrayElement = 277, AddressOf = 278,
+      // Read by the recipe manager object (634).
+      FUNCTION_BLOCK = function_block, FUNCTION = Function
    }
 
    public partial interface IScanner

@@ -61,7 +61,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       InitOnly, StrongTypedVariable
    }
 
-   public enum SignatureFlag
+   public enum SignatureFlag : long
    {
       Enum,
       typedef,
@@ -92,7 +92,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       SFLAG_INTERNAL = Internal,
       SFLAG_GENERATED = 0x40000000,
       // The names the online manager (481) reads.
-      TypedefCompiled = 0x80
+      TypedefCompiled = 0x100000000,
+      // Read by the recipe manager object (634).
+      Enummember = 0x4, Variable = 0x8, UsedInEnum = 0x10, Method = 0x20, Property = 0x40, Destructor = 0x80
    }
 
    public partial interface IVariable
@@ -157,7 +159,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public enum DisplayMode
    {
       Readable,
-      Decimal
+      Decimal,
+      // Read by the recipe manager object (634).
+      DisplayDec = Decimal,
+      Binary,
+      Hex,
+      FullText
    }
 
    /// <summary>Converts IEC literal text to values and values to IEC literal text.</summary>
@@ -186,7 +193,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       IPreCompileContext GetPrecompileContext(Guid guidApplication);
 
-      ILiteralConverter GetConverterFromIEC();
+      IConverterFromIEC GetConverterFromIEC();
 
       ILiteralConverter GetConverterToIEC(bool b1, bool b2, DisplayMode mode);
 
@@ -217,7 +224,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
          return ((ILanguageModelManager14)manager).GetPrecompileContext(guidApplication);
       }
 
-      public static ILiteralConverter GetConverterFromIEC(this ILanguageModelManager manager)
+      public static IConverterFromIEC GetConverterFromIEC(this ILanguageModelManager manager)
       {
          return ((ILanguageModelManager14)manager).GetConverterFromIEC();
       }

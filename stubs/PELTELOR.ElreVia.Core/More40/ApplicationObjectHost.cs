@@ -20,7 +20,7 @@ namespace PELTELOR.ElreVia.Core
    public static class EngineLanguageModelUpdate
    {
       /// <summary>Hands the current language model of each object of the project to the language model manager.</summary>
-      public static void UpdateLanguageModel(this IEngine3 engine, int nProjectHandle)
+      public static void UpdateLanguageModel(this IEngine engine, int nProjectHandle)
       {
          IObjectManager8 objectManager = ComponentManager.Singleton.TryGetSystemInstance<IObjectManager8>();
          if (objectManager == null)
@@ -30,7 +30,7 @@ namespace PELTELOR.ElreVia.Core
       }
 
       /// <summary>Hands the current language model of the object to the language model manager.</summary>
-      public static void UpdateLanguageModel(this IEngine3 engine, int nProjectHandle, Guid guidObject)
+      public static void UpdateLanguageModel(this IEngine engine, int nProjectHandle, Guid guidObject)
       {
          IObjectManager8 objectManager = ComponentManager.Singleton.TryGetSystemInstance<IObjectManager8>();
          ILanguageModelManager21 languageModelManager = ComponentManager.Singleton.TryGetSystemInstance<ILanguageModelManager21>();
@@ -230,7 +230,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface ISubrangeType2 : IType
+   public partial interface ISubrangeType2 : IType
    {
       IType BaseType { get; }
    }
@@ -254,7 +254,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface ITypeInfo { }
+   public partial interface ITypeInfo { }
 
    [ReleasedInterface]
    public interface ITypeInfo2 : ITypeInfo

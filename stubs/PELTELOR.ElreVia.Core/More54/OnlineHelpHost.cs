@@ -108,7 +108,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public partial interface IExpression6
    {
       /// <summary>What the typifier found the expression's identifier to be; null before typifying.</summary>
-      IIdentifierInfo IdentifierInfo { get; }
+      IIdentifierInfo2 IdentifierInfo { get; }
    }
 
    public partial interface ISignature

@@ -40,7 +40,7 @@ namespace PELTELOR.ElreVia.Core.Online
    }
 
    [ReleasedInterface]
-   public interface IOnlineManager3 : IOnlineManager
+   public partial interface IOnlineManager3 : IOnlineManager
    {
       IOnlineApplication GetApplication(Guid guidApplication);
 

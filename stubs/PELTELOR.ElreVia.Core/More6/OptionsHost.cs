@@ -10,6 +10,8 @@ namespace PELTELOR.ElreVia.Core.Options
    {
       HKCU,
       HKLM,
+      // The user's options, as the recipe manager object (634) names them.
+      Local = HKCU,
       User,
       Global,
       Project,

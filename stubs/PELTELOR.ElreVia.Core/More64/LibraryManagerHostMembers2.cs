@@ -88,7 +88,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
          SHA1 = Version5,
          NameBased_SHA1 = Version5,
          // Read by the data sources object (299).
-         Five = Version5
+         Five = Version5,
+         UUIDV5_NameBasedSHA1 = Version5
       }
 
       /// <summary>A name-based guid of the given version (version 5, SHA-1, the one CreateNameBasedGuid makes).</summary>
@@ -137,7 +138,7 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
    }
 
    /// <summary>One setting of a section.</summary>
-   public interface ITargetSetting
+   public partial interface ITargetSetting
    {
       string Name { get; }
 

@@ -66,7 +66,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface ILocalVariable { }
 
    /// <summary>A variable reference of a compiled application, as the online manager (481) monitors it.</summary>
-   public interface IVarRef
+   public partial interface IVarRef
    {
       Guid ApplicationGuid { get; }
 
@@ -123,7 +123,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Tod = T_TOD, Datetime = T_DATETIME, Widestring = T_WSTRING, Biton = T_BIT8, Structured = T_STRUCT, Unknown = T_UNKNOWN,
       // The names the online manager (481) reads.
       TC_STRING = T_STRING, TC_WSTRING = T_WSTRING, TC_NONE = T_UNKNOWN, None = T_UNKNOWN, PT_None = T_UNKNOWN, UserDef = Userdef,
-      PT_Real = T_REAL, PT_LReal = T_LREAL, PT_Date = T_DATE, PT_DT = T_DT, T_TYPEREF = 100, Method = 101 }
+      PT_Real = T_REAL, PT_LReal = T_LREAL, PT_Date = T_DATE, PT_DT = T_DT, T_TYPEREF = 100, Method = 101,
+      // Read by the recipe manager object (634): its names of the classes above, and the classes that have none.
+      Dinteger = DInt, Udinteger = UDInt, Linteger = LInt, Ulinteger = ULInt,
+      Longreal = LReal, Dateandtime = DateAndTime, Timeofday = TimeOfDay, Unicodestring = WString,
+      Xlint = XInt, Xudint = UXInt, Xdwrd = XWord, XINT = XInt, UXINT = UXInt, XWORD = XWord, __XINT = XInt, __UXINT = UXInt, __XWORD = XWord,
+      TIME_OF_DAY = TimeOfDay, LDATE = LDate, LTIME_OF_DAY = LTimeOfDay, INVALID = Invalid, Error = Invalid,
+      Utf8string = Property + 1, XString, __XSTRING = XString, Workingtype, Location, Implicitlocation, Onbit, Xlwrd, Xdint, ANYINT, ANYREAL, Object }
 }
 
 namespace PELTELOR.ElreVia.Core.Device
@@ -356,7 +362,9 @@ namespace PELTELOR.ElreVia.Core.Online
       Invalid, Invalidated, InvalidRef, InvalidVarRef, BadState, NotConnected, NotLoggedIn, TimeOut, UnknownType, Forced, ForcedRunning,
       AccessRightViolation, ArithmeticError, BufferSizeExceeded, ConsistencyError, DivisionByZero, Exception, IOParam, InvalidArea,
       InvalidBranchOffset, InvalidIndex, InvalidPointer, NoApp, NoBreakpoint, OperationDenied, StackOverflow, StackUnderflow, TooComplex,
-      UnsupportedOperator, UnsupportedType, Void, WrongFunction }
+      UnsupportedOperator, UnsupportedType, Void, WrongFunction,
+      // Read by the recipe manager object (634).
+      VarValid = Good, VarNoWatch, VarNotMonitored, MemberNotFound }
 
    public enum UploadProgress { GetInfo, Initialize, Upload, Finish,
       // The states of a file upload that the online manager (481) reports.

@@ -6,6 +6,9 @@ using PELTELOR.ElreVia.Core.Objects;
 // configuration, trace) and that no file declares. Only the members callers use.
 namespace PELTELOR.ElreVia.ApplicationObject
 {
+	// An object that belongs below an application (the recipe manager, 634, is one).
+	[ReleasedInterface]
+	public interface IApplicationChildObject : IObject { }
 	[ReleasedInterface]
 	public interface IApplicationObject2 : IApplicationObject
 	{

@@ -5,8 +5,8 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 
 // The GVL object's contracts that only this part calls, declared by no part: the network settings with their
 // protocol parameters (here, not with the other GVL contracts in Interfaces/, because it names the application
-// object's network variable parameter, 122) and the optional storage of the persistent variables' values, which no
-// part implements (the persistent list then saves and restores nothing).
+// object's network variable parameter, 122) and the optional storage of the persistent variables' values, which the
+// recipe manager (634) implements (without it the persistent list saves and restores nothing).
 namespace PELTELOR.ElreVia.GVLObject
 {
 	/// <summary>
