@@ -108,7 +108,7 @@ namespace NvlObject.Tests
       public event CompileEventHandler AfterLocation { add { } remove { } }
       public event EventHandler BeforeClearAll { add { } remove { } }
       public void ProcessQueuedLibraryPreCompileContexts(bool bWait) => throw new NotSupportedException();
-      public ILiteralConverter GetConverterFromIEC() => throw new NotSupportedException();
+      public IConverterFromIEC GetConverterFromIEC() => throw new NotSupportedException();
       public ILiteralConverter GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => throw new NotSupportedException();
       public byte[] ConvertToRaw(object value, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
       public object ConvertRaw(byte[] raw, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();

@@ -130,6 +130,7 @@ namespace OnlineManager.Tests
       public IVarRef GetVarReference(Guid guidApplication, string stExpression) => default;
       public IVarRef GetVarReference(string stQualifiedExpression) => default;
       public IVarRef GetVarReference(Guid guidApplication, string stExpression, bool bAllowStackVariables) => default;
+      public IVarRef GetVarReference(Guid guidApplication, string stSignature, string stExpression, int nPosition, Guid guidObject) => default;
       public IExpressionTypifier CreateTypifier(Guid guidApplication, IScope scope, bool b1, bool b2) => default;
       public void UpdateDownloadContext(Guid guidApplication) { }
       public IVariable GetVariable(string stQualifiedName, bool bIncludeHidden) => default;
@@ -184,7 +185,7 @@ namespace OnlineManager.Tests
       public void ProcessQueuedLibraryPreCompileContexts(bool bWait) { }
       public event SimulationModeChangedEventHandler AfterSimulationModeChanged;
       public IExpressionTypifier CreateTypifier(Guid guidApplication, int nPosition) => default;
-      public ILiteralConverter GetConverterFromIEC() => default;
+      public IConverterFromIEC GetConverterFromIEC() => default;
       public ILiteralConverter GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => default;
       IConverterToIEC ILanguageModelManager30.GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => default;
       public event AddLanguageModelEventHandler AddLateLanguageModel { add { } remove { } }

@@ -248,8 +248,6 @@ namespace SymbolConfig.Tests
       public IApplicationContent BuildApplicationContentFromUpload(byte[] data, bool bPritatroByteOrder, bool bByteSupport) => throw new NotSupportedException();
       public void GetCompiledIds(Guid guidApplication, out Guid codeId, out Guid dataId) { codeId = Guid.Empty; dataId = Guid.Empty; }
       public IConverterToIEC GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => throw new NotSupportedException();
-      public IVarRef GetVarReference(Guid guidApplication, string stExpression) => throw new NotSupportedException();
-      public IVarRef GetVarReference(Guid guidApplication, string stExpression, bool bAllowStackVariables) => throw new NotSupportedException();
       public IVarRef GetVarReference(Guid guidApplication, string stSignature, string stExpression, int nPosition, Guid guidObject) => throw new NotSupportedException();
       public bool CanConvertRaw(byte[] raw, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
       public bool IsHiddenSignature(ISignature signature, GUIHidingFlags flags) => false;

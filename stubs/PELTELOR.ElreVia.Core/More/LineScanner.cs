@@ -48,7 +48,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The literal tokens the GVL object (413) checks values with.
       IntLit = IntegerLiteral,
       // Read by the recipe manager object (634).
-      Identifier = Ident,
       BoolLit,
       CharacterLit,
       StringLit,

@@ -190,6 +190,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       PropertyByCall,
       // Further flags the online manager reads.
       None,
+      // Read by the recipe manager object (634).
+      WatchInaccessible,
+      MemberOfEnum,
       Init,
       NoAddressUpdate,
       StackAdrInfoUsed,
@@ -612,7 +615,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       StackGrowsDownward,
       CopyOnCall,
-      CG_PROP_STOP_TRY_BLOCKS_AND_CATCH_BLOCKS
+      CG_PROP_STOP_TRY_BLOCKS_AND_CATCH_BLOCKS,
+      // Asked by the recipe manager object (634).
+      Target64BitSupport
    }
 
    [ReleasedInterface]
@@ -1100,7 +1105,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
          public object ConvertRaw(byte[] raw, IType type, Guid guidApplication, ByteOrder byteOrder) => ((ILanguageModelManager14)manager).ConvertRaw(raw, type, guidApplication, byteOrder);
 
-         public ILiteralConverter GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => ((ILanguageModelManager14)manager).GetConverterToIEC(b1, b2, mode);
       }
 
       extension(ILMServiceProvider3 provider)

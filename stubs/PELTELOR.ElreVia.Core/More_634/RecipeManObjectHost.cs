@@ -18,16 +18,6 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
       Application
    }
 
-   /// <summary>The settings of a section, by index or by name (null for a name that no setting has).</summary>
-   public interface ITargetSettingCollection : IEnumerable<ITargetSetting>
-   {
-      int Count { get; }
-
-      ITargetSetting this[int nIndex] { get; }
-
-      ITargetSetting this[string stName] { get; }
-   }
-
    public partial interface ITargetSetting
    {
       TargetSettingAccess Access { get; }
@@ -77,18 +67,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       string GetDoubleByteString(string stValue, bool bQuoted);
    }
 
-   /// <summary>The properties a code generator can be asked for.</summary>
-   public enum CodegeneratorProperties
-   {
-      Target64BitSupport
-   }
-
-   [ReleasedInterface]
-   public interface ICodegenerator3 : ICodegenerator
-   {
-      bool GetProperty(CodegeneratorProperties property);
-   }
-
    /// <summary>The signature lookup that compile and pre-compile contexts have in common.</summary>
    [ReleasedInterface]
    public interface ICompileContextCommon
@@ -135,12 +113,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface IExpression3 : IExpression
-   {
-      IVariable GetVariable(IScope scope);
-   }
-
-   [ReleasedInterface]
    public interface IScope2 : IScope
    {
       /// <summary>The signatures the expression names.</summary>
@@ -167,32 +139,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       bool IsInteger(TypeClass typeClass);
    }
 
-   /// <summary>What a variable reference is.</summary>
-   public enum VarRefFlag
-   {
-      WatchInaccessible,
-      MemberOfEnum
-   }
-
-   public partial interface IVarRef
-   {
-      IExpression WatchExpression { get; }
-
-      /// <summary>The value of a constant expression; null where the expression is no constant.</summary>
-      object ConstantValue { get; }
-
-      bool GetFlag(VarRefFlag flag);
-   }
-
    public partial interface ILanguageModelManager30
    {
-      IVarRef GetVarReference(Guid guidApplication, string stExpression);
-
-      IVarRef GetVarReference(Guid guidApplication, string stExpression, bool bAllowStackVariables);
-
       IVarRef GetVarReference(Guid guidApplication, string stSignature, string stExpression, int nPosition, Guid guidObject);
-
-      bool CanConvertRaw(byte[] raw, IType type, Guid guidApplication, ByteOrder byteOrder);
    }
 
    [ReleasedInterface]
@@ -200,11 +149,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       /// <summary>As CreateNode, with the parsed expression of the name.</summary>
       PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode CreateNode(string stName, IAccessInfo accessInfo, IVariable variable, ISignature signature, IExprement parsedExpression, CrossRefSearchType searchType, CrossRefOccurence occurence, CrossReferenceMatchType matchType);
-   }
-
-   public partial interface IAccessInfo
-   {
-      AccessFlag Access { get; }
    }
 
    public static class RecipeManObjectLanguageModelExtensions
@@ -227,16 +171,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       public static IVarRef GetVarReference(this ILanguageModelManager manager, Guid guidApplication, string stSignature, string stExpression, int nPosition, Guid guidObject)
       {
          return ((ILanguageModelManager30)manager).GetVarReference(guidApplication, stSignature, stExpression, nPosition, guidObject);
-      }
-
-      public static bool CanConvertRaw(this ILanguageModelManager manager, byte[] raw, IType type, Guid guidApplication, ByteOrder byteOrder)
-      {
-         return ((ILanguageModelManager30)manager).CanConvertRaw(raw, type, guidApplication, byteOrder);
-      }
-
-      public static object ConvertRaw(this ILanguageModelManager manager, byte[] raw, IType type, Guid guidApplication, ByteOrder byteOrder)
-      {
-         return ((ILanguageModelManager14)manager).ConvertRaw(raw, type, guidApplication, byteOrder);
       }
 
       public static string[] SubElements(this ICompileContext context, string stSignatureName, string stExpression, out bool bDataType)
@@ -297,8 +231,6 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
 
    public partial interface ICrossReferenceNode
    {
-      CrossReferenceMatchType MatchType { get; }
-
       CrossRefOccurence Occurence { get; }
 
       CrossRefSearchType SearchType { get; }
