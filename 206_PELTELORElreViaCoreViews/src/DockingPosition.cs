@@ -35,6 +35,10 @@ namespace PELTELOR.ElreVia.Core.Views
 		/// clashing.
 		/// </summary>
 		[ReleasedEnumMember]
-		OpenInNewDockControlByDefault = 0x40
+		OpenInNewDockControlByDefault = 0x40,
+		/// <summary>
+		/// The editors' name for the document area (MDIChild).
+		/// </summary>
+		Document = MDIChild
 	}
 }

@@ -39,6 +39,9 @@ namespace PELTELOR.ElreVia.Refactoring
     {
         [ReleasedEnumMember] NotApplicable,
         [ReleasedEnumMember] Performed,
-        [ReleasedEnumMember] Aborted
+        [ReleasedEnumMember] Aborted,
+        // The names the unit conversion editor (658) gives Performed and NotApplicable.
+        Done = Performed,
+        OmittedOrSkipped = NotApplicable
     }
 }

@@ -6,7 +6,7 @@ namespace PELTELOR.ElreVia.Refactoring
 {
     /// <summary>
     /// The refactoring helper's standard operations on a plain text document (declared by no part;
-    /// members as 128, 595 and 663 call them and 254's RefactoringHelper implements them).
+    /// members as 128, 595, 659 and 663 call them and 254's RefactoringHelper implements them).
     /// </summary>
     [ReleasedInterface]
     public interface IRefactoringHelper3 : IRefactoringHelper
@@ -14,5 +14,8 @@ namespace PELTELOR.ElreVia.Refactoring
         bool SupportsStandardOperationForText(Type operation);
 
         bool PerformStandardOperationForTextDocument(RefactoringExecutionPerformerEventArgs refactoringEvent, ICrossRefCollection crossReferences, Guid objectGuid, ITextDocument textDocument);
+
+        /// <summary>Performs the operation on a text snippet at the position (659, 663); the changed snippet in stText; whether it changed.</summary>
+        bool PerformStandardOperationForTextSnippet(RefactoringExecutionPerformerEventArgs refactoringEvent, ICrossRefCollection crossReferences, Guid objectGuid, long nPosition, ref string stText);
     }
 }

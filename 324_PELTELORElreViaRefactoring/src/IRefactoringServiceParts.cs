@@ -65,4 +65,14 @@ namespace PELTELOR.ElreVia.Refactoring
     {
         AutomaticRefactoringQueryResult TryQueryAndPerformRenameOfObject(Guid contextGuid, int nProjectHandle, Guid objectGuid, string stNewName);
     }
+
+    /// <summary>
+    /// Also asks and performs the rename of a variable, for the operation kind of a context (the unit conversion
+    /// editor, 658, renames a conversion through it).
+    /// </summary>
+    [ReleasedInterface]
+    public interface IAutomaticRefactoringHelper2 : IAutomaticRefactoringHelper
+    {
+        AutomaticRefactoringQueryResult TryQueryAndPerformRenameOfVariable(Guid contextGuid, Guid operationGuid, int nProjectHandle, Guid objectGuid, Guid signatureGuid, string stVariable, string stNewName);
+    }
 }

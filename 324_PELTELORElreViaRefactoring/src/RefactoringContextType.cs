@@ -18,6 +18,9 @@ namespace PELTELOR.ElreVia.Refactoring
         [ReleasedEnumMember] Property = 0x4,
         [ReleasedEnumMember] ObjectProvidingLanguageModel = 0x8,
         [ReleasedEnumMember] DeclarationPart = 0x10,
-        [ReleasedEnumMember] Transition = 0x20
+        [ReleasedEnumMember] Transition = 0x20,
+        // The names the unit conversion editor (658) gives None and Signature.
+        Nothing = None,
+        RenameSignature = Signature
     }
 }

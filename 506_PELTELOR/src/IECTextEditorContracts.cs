@@ -47,13 +47,17 @@ namespace PELTELOR.ElreVia.IECTextEditor
    {
    }
 
+   /// <summary>Lets the caller handle a typed character; true when it did.</summary>
+   public delegate bool UserInputCallback(char ch);
+
    /// <summary>The items the input assistant offers after an access path: icons, texts and descriptions.</summary>
    public delegate void IntelliSenseItemsCallback(string stAccessPath, out Icon[] icons, out string[] texts, out string[] descriptions, out bool bIncludeKeywordsIfAppropriate);
 
    /// <summary>The items with display texts and the scopes they are offered in.</summary>
    public delegate void IntelliSenseItemsCallback3(string stAccessPath, out Icon[] icons, out string[] texts, out string[] displayTexts, out string[] descriptions, out bool bIncludeKeywordsIfAppropriate, out PELTELOR.ElreVia.InputAssistant.IntellisenseScopeInfoFlags[] scopeFilters);
 
-   /// <summary>A one-line IEC text editor that a dialog embeds in place of a text box (the data sources provider's settings, 113).</summary>
+   /// <summary>A one-line IEC text editor that a dialog embeds in place of a text box (the data sources provider's settings, 113;
+   /// the unit conversion editor's condition values, 658).</summary>
    [ReleasedInterface]
    public interface ISingleLineIECTextEditor
    {
@@ -74,17 +78,44 @@ namespace PELTELOR.ElreVia.IECTextEditor
       bool AcceptsTab { get; set; }
 
       event System.EventHandler TextChanged;
-   }
-
-   [ReleasedInterface]
-   public interface ISingleLineIECTextEditor12 : ISingleLineIECTextEditor
-   {
-      ISuppressStandardControlHandling SupppressStandardControlHandling { get; set; }
 
       PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory[] InputAssistantCategories { get; set; }
 
       void SetIntelliSenseItemsCallback(IntelliSenseItemsCallback callback);
 
+      int SelectionStart { get; }
+
+      int SelectionLength { get; }
+
+      void Select(int nStart, int nLength);
+
+      void SelectAll();
+
+      void SetUserInputCallback(UserInputCallback callback);
+   }
+
+   [ReleasedInterface]
+   public interface ISingleLineIECTextEditor3 : ISingleLineIECTextEditor
+   {
+   }
+
+   [ReleasedInterface]
+   public interface ISingleLineIECTextEditor6 : ISingleLineIECTextEditor3
+   {
+   }
+
+   [ReleasedInterface]
+   public interface ISingleLineIECTextEditor7 : ISingleLineIECTextEditor6
+   {
+      ISuppressStandardControlHandling SupppressStandardControlHandling { get; set; }
+
+      /// <summary>The grey text shown while the editor is empty.</summary>
+      string CueText { get; set; }
+   }
+
+   [ReleasedInterface]
+   public interface ISingleLineIECTextEditor12 : ISingleLineIECTextEditor7
+   {
       void SetIntelliSenseItemsCallback(IntelliSenseItemsCallback3 callback);
    }
 }

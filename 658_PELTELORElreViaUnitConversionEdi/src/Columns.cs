@@ -11,4 +11,19 @@ namespace PELTELOR.ElreVia.UnitConversionEditor
 		public const int COLIDX_CONDITION_BASE = 3;
 		public const int COLIDX_CONDITION_VALUE = 4;
 	}
+
+	/// <summary>
+	/// The same column order as an enumeration, as the conversion table names it.
+	/// </summary>
+	internal abstract class ConversionColumns
+	{
+		internal enum IdntColumns
+		{
+			ConversionName = Columns.COLIDX_NAME,
+			ConversionType = Columns.COLIDX_TYPE,
+			ConversionSetting = Columns.COLIDX_SETTING,
+			ConversionCondition = Columns.COLIDX_CONDITION_BASE,
+			ConditionValue = Columns.COLIDX_CONDITION_VALUE
+		}
+	}
 }

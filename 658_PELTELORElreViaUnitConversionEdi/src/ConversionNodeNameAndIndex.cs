@@ -30,4 +30,35 @@ namespace PELTELOR.ElreVia.UnitConversionEditor
 		private string _stName;
 		private int _iIndex;
 	}
+
+	/// <summary>
+	/// Snapshot of a switchable conversion entry's row: the entry's id and its row index, taken at construction
+	/// (written from its callers, the switchable type's delete command and its undo).
+	/// </summary>
+	public class RefConversionNodeNameAndIndex
+	{
+		public RefConversionNodeNameAndIndex(ConversionTypeControls.TypeSwitchable.SwitchableConversionNode node)
+		{
+			if (node == null)
+			{
+				throw new System.ArgumentNullException("node");
+			}
+
+			_iEntryId = node.GetCurrentIndex;
+			_iIndex = node.GetIndex(node);
+		}
+
+		public int EntryId
+		{
+			get { return _iEntryId; }
+		}
+
+		public int Index
+		{
+			get { return _iIndex; }
+		}
+
+		private int _iEntryId;
+		private int _iIndex;
+	}
 }

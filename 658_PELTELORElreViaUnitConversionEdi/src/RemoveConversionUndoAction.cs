@@ -34,7 +34,7 @@ namespace PELTELOR.ElreVia.UnitConversionEditor
         {
             //Undo the canged IUnitConversionObject and ListEntries in the TreeView:
             IUnitConversionObject ucObject = Editor.GetConversionObject(true);
-            IUnitConversionBase[] list = ucObject.ConversionList;
+            IUnitConversionBase[] list = ucObject.ConversionList.ToArray();
 
             for (int i = 0; i < _restoredConversions.Length; i++)
             {
@@ -55,7 +55,7 @@ namespace PELTELOR.ElreVia.UnitConversionEditor
         protected override object DoRedo()
         {
             IUnitConversionObject ucObject = Editor.GetConversionObject(true);
-            IUnitConversionBase[] list = ucObject.ConversionList;
+            IUnitConversionBase[] list = ucObject.ConversionList.ToArray();
 
             List<IUnitConversionBase> deleted = new List<IUnitConversionBase>();
             List<ConversionNodeNameAndIndex> deletedNameAndIndex = new List<ConversionNodeNameAndIndex>();

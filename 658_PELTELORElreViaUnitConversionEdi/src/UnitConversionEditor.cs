@@ -17,14 +17,13 @@ using PELTELOR.ElreVia.Controls.Collections;
 using PELTELOR.ElreVia.UnitConversionEditor.ConversionTypeControls;
 using PELTELOR.ElreVia.Refactoring;
 using PELTELOR.ElreVia.UnitConversionEditor.ConditionSettingControls;
-using PELTELOR.ElreVia.UnitConversionEditor.Conversion;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 
 namespace PELTELOR.ElreVia.UnitConversionEditor
 {
     [AssociatedOnlineHelpTopic("elrevia.chm::/_fenvavel_obj_unit_conversion.htm")]
     [AssociatedOnlineHelpTopic("ELREVIA.chm::/core_unitconversion_editor_home.htm")]
-    public class UnitConversionEditor : UserControl, IEditorView, IConversionTypeControlHost, IEditorBasedFindReplace, IRefactoringCommandContext
+    public class UnitConversionEditor : UserControl, IEditorView, IEditor, IConversionTypeControlHost, IEditorBasedFindReplace, IRefactoringCommandContext
     {
         /// <summary>
         /// This stays -1 until SetObject is called.

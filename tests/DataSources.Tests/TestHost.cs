@@ -105,6 +105,12 @@ namespace DataSources.Tests
       public IInputAssistantCategory[] InputAssistantCategories { get; set; }
       public void SetIntelliSenseItemsCallback(IntelliSenseItemsCallback callback) { }
       public void SetIntelliSenseItemsCallback(IntelliSenseItemsCallback3 callback) { }
+      public string CueText { get; set; }
+      public int SelectionStart => throw new NotSupportedException();
+      public int SelectionLength => throw new NotSupportedException();
+      public void Select(int nStart, int nLength) => throw new NotSupportedException();
+      public void SelectAll() => throw new NotSupportedException();
+      public void SetUserInputCallback(UserInputCallback callback) => throw new NotSupportedException();
    }
 
    /// <summary>The input assistant's item lookup (512's implementation is not built; not used by these jobs).</summary>

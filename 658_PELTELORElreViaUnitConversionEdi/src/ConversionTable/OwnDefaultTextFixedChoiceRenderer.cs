@@ -49,7 +49,7 @@ namespace PELTELOR.ElreVia.UnitConversionEditor.ConversionTable
                                         
                     // For switchable nodes a value of -1 means the current name is not one of the
                     // choices; it is then drawn in red instead of the default text.
-                    if (View.GetModelNode(node) is UnitConversionEditor.ConversionTypeControls.TypeSwitchable.SwitchableConversionNode)
+                    if (View.GetModelNode(node) is ConversionTypeControls.TypeSwitchable.SwitchableConversionNode)
                     {
                         if ((int)node.CellValues[nColumnIndex] >= 0)
                             str = this.ConvertToString(node.CellValues[nColumnIndex]);
@@ -57,7 +57,7 @@ namespace PELTELOR.ElreVia.UnitConversionEditor.ConversionTable
                         {
                             // A second GetModelNode call; both calls must return the same node for
                             // this cast to be non-null.
-                            str = (View.GetModelNode(node) as UnitConversionEditor.ConversionTypeControls.TypeSwitchable.SwitchableConversionNode).GetCurrentName;
+                            str = (View.GetModelNode(node) as ConversionTypeControls.TypeSwitchable.SwitchableConversionNode).GetCurrentName;
                             br = new SolidBrush(Color.Red);
                         }                            
                     }

@@ -82,9 +82,9 @@ namespace PELTELOR.ElreVia.UnitConversionEditor.ConversionTypeControls {
 			if(this._factorVar.Focused) {
 				// Returns the object's position ids, so these must stay in step with
 				// TypeOffsetAndFactorObject. Gives -1 when neither field has focus.
-				return TypeOffsetAndFactorObject._factorPos;
+				return TypeOffsetAndFactorObject._FactorPos;
 			} else if(this._OffsetVal.Focused) {
-				return TypeOffsetAndFactorObject._offsetPos;
+				return TypeOffsetAndFactorObject._OffsetPos;
 			} else {
 				return -1;
 			}

@@ -90,9 +90,9 @@ namespace PELTELOR.ElreVia.UnitConversionEditor.ConversionTypeControls
         /// ReplaceInGenCode acts only on 3 and 4. Changing a number changes the positions that
         /// GetConversionExpression and GetRevertExpression embed in the code they produce.
         /// </summary>
-        private static readonly int _FactorPos = 1;
+        internal static readonly int _FactorPos = 1;
 
-        private static readonly int _OffsetPos = 2;
+        internal static readonly int _OffsetPos = 2;
 
         private static readonly int _FactorRevertPos = 3;
 

@@ -50,7 +50,10 @@ namespace PELTELOR.ElreVia.Core.Objects
       // Named by the online manager (481).
       CreateCopy,
       // Named by the recipe manager object (634).
-      UseDefault
+      UseDefault,
+      // Named by the unit conversion object (659) and its editor (658).
+      Recursive,
+      ApplyValue
    }
 
    /// <summary>

@@ -94,7 +94,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Whole = 2,
       // A reference found at a source position, and one found through a shadowing name (the recipe manager object, 634).
       PositionMatch = 4,
-      ShadowPositionMatch = 8
+      ShadowPositionMatch = 8,
+      // Read by the unit conversion object (659): the renamed declaration itself, and a reference a nearer declaration hides.
+      Primary = 16,
+      Shadowed = 32
    }
 
    /// <summary>Adds the cross references that the compiler does not see (e.g. names in attributes).</summary>
@@ -436,7 +439,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       CAST = 8,
       THIS = 16,
       SUPER = 32,
-      AllNew = 64
+      AllNew = 64,
+      // Read by the unit conversion editor (658): hidden from the input assistant.
+      lmDontShowAsAssistant = 128
    }
 
    public partial interface ILanguageModelManager22

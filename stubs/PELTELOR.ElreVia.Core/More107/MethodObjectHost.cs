@@ -33,7 +33,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    /// <summary>The declaration of a POU in a language model.</summary>
    [ReleasedInterface]
-   public interface IPOUDeclarationStatement : IStatement
+   public partial interface IPOUDeclarationStatement : IStatement
    {
       string Name { get; }
    }

@@ -399,7 +399,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the online manager (481) reads.
       Var_Global = 271, IO_Config = 272, AccessOperator = 273, LogicalNot = 276, ArrayElement = 277, AddressOf = 278,
       // Read by the recipe manager object (634).
-      FUNCTION_BLOCK = function_block, FUNCTION = Function
+      FUNCTION_BLOCK = function_block, FUNCTION = Function,
+      // The POU declarations, the address operator and the rename kind the unit conversion object (659) names.
+      PrgDeclaration = 357, FbDeclaration = 358, MethodDeclaration = 359, DirectlyDerivedType = 361
    }
 
    public partial interface IScanner

@@ -41,7 +41,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
         TextContentBounds,
         Value,
         Text,
-        TextOnly
+        TextOnly,
+        // Read by the unit conversion editor (658).
+        Inner
     }
 
     /// <summary>Tells which view node is dragged.</summary>

@@ -58,7 +58,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Input = VAR_INPUT, Output = VAR_OUTPUT, Local = VarLocal, Global = VarGlobal, InOut = Inout, VARFLAG_CONSTANT = Constant,
       F_CONST = Constant, F_INPUT = Input, F_OUTPUT = Output, F_INOUT = Inout, F_VAR = Local, F_GET = 101, F_SET = 102, F_STATIC_PROPERTY = 103,
       // The names the online manager (481) reads.
-      InitOnly, StrongTypedVariable
+      InitOnly, StrongTypedVariable,
+      // Read by the unit conversion object (659).
+      Var = Local, VarInOut = Inout, VarOutput = Output
    }
 
    public enum SignatureFlag : long

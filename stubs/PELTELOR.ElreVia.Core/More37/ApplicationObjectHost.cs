@@ -53,7 +53,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       ILanguageModel CreateLanguageModelOfXml(string stXml, ILanguageModel baseModel);
    }
    [ReleasedInterface]
-   public interface IStructuredLanguageModelProvider { }
+   public interface IStructuredLanguageModelProvider
+   {
+      /// <summary>The object's language model, built with the host's builder (as the compiler asks it).</summary>
+      ILanguageModel GetStructuredLanguageModel(ILanguageModelBuilder lmbuilder);
+   }
    [ReleasedInterface]
    public interface ILanguageModelProviderBuildPropertiesControl2 { }
 }

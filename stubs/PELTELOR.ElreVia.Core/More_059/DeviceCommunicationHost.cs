@@ -526,9 +526,12 @@ namespace PELTELOR.ElreVia.Controls.Controls
       {
          ComboBox comboBox = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
          comboBox.Items.AddRange(_items);
-         comboBox.SelectedItem = System.Linq.Enumerable.FirstOrDefault(_items, item => object.Equals(item.Tag, node.CellValues[nColumnIndex]));
+         comboBox.SelectedIndex = GetIndexToSelect(node.CellValues[nColumnIndex]);
          return comboBox;
       }
+
+      /// <summary>The index of the entry the cell value selects; -1 for none.</summary>
+      public virtual int GetIndexToSelect(object value) => Array.FindIndex(_items, item => object.Equals(item.Tag, value));
 
       public object AcceptEdit(TreeTableViewNode node, Control control) => (((ComboBox)control).SelectedItem as IconComboBoxItem)?.Tag;
 

@@ -29,7 +29,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       None,
       /// <summary>Only in the compiler's message category.</summary>
-      ShowCompilerOnly
+      ShowCompilerOnly,
+      /// <summary>Always, whatever the category (the unit conversion object, 659).</summary>
+      AlwaysShow
    }
 
    [ReleasedInterface]
@@ -87,10 +89,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       /// <summary>A pragma that reports the following messages for the object with this guid.</summary>
       IStatement CreateMessageGuidPragmaStatement(Guid objectGuid);
-
-      IExprementPosition CreateExprementPosition(long lPosition);
-
-      void CreateCompilerMessage(IExprementPosition position, IStatement statement, string stMessage, Severity severity, ShowAttribute show);
 
       void CreateCompilerMessage(IExprementPosition position, IStatement statement, string stMessage, Severity severity, ShowAttribute show, uint uiMessageId, string stMessagePrefix);
 

@@ -54,10 +54,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public partial interface ILanguageModelBuilder5 : ILanguageModelBuilder3
    {
-      IExprementPosition CreateExprementPosition(long lPosition);
-
-      ISequenceStatement2 CreateSequenceStatement(IExprementPosition position);
-
       new ISequenceStatement2 ParseSTSnippet(string stSnippet, bool bBody);
 
       ICompiledType ParseType(string stType);
@@ -72,13 +68,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       IOperatorExpression CreateOperatorExpression(IExprementPosition position, Operator op, List<IExpression> operands);
 
-      IOperatorExpression CreateOperatorExpression(IExprementPosition position, Operator op, IExpression operand);
-
       IConversionExpression CreateConversionExpression(IExprementPosition position, TypeClass from, TypeClass to, IExpression expression);
-
-      IVariableExpression2 CreateVariableExpression(IExprementPosition position, string stName);
-
-      IExpression CreateCompoAccessExpression(IExprementPosition position, IExpression expression, IVariableExpression2 member);
 
       IAssignmentExpression CreateAssignmentExpression(IExprementPosition position, IExpression lhs, IExpression rhs, Operator op);
 
@@ -90,17 +80,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       IIfStatement CreateIfStatement(IExprementPosition position, IExpression condition, ISequenceStatement2 thenBlock);
 
-      IIfStatement CreateIfStatement(IExprementPosition position, IExpression condition, ISequenceStatement2 thenBlock, ISequenceStatement2 elseBlock);
-
       IStatement CreateVariableDeclarationStatement(IExprementPosition position, string stName, ICompiledType type, IExpression initValue, IDirectVariable address);
-
-      IVariableDeclarationListStatement CreateVariableDeclarationListStatement(IExprementPosition position, VarFlag flag, ISequenceStatement declarations);
 
       ICallExpression2 CreateCallExpression(IExprementPosition position, IExpression callee, IExpression instance, IExpression result, List<IAssignmentExpression> inputs, List<IAssignmentExpression> outputs);
 
       ICallExpression2 CreateNonFormalCallExpression(IExprementPosition position, IExpression callee, IExpression instance, IExpression result, IList<IExpression> inputs, List<IAssignmentExpression> outputs);
-
-      IVariableReference CreateVariableReference(IExprementPosition position, IExpression expression);
 
       IHasTypeExpression CreateHasTypeExpression(IExprementPosition position, IVariableReference reference, ICompiledType type);
 

@@ -129,7 +129,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Longreal = LReal, Dateandtime = DateAndTime, Timeofday = TimeOfDay, Unicodestring = WString,
       Xlint = XInt, Xudint = UXInt, Xdwrd = XWord, XINT = XInt, UXINT = UXInt, XWORD = XWord, __XINT = XInt, __UXINT = UXInt, __XWORD = XWord,
       TIME_OF_DAY = TimeOfDay, LDATE = LDate, LTIME_OF_DAY = LTimeOfDay, INVALID = Invalid, Error = Invalid,
-      Utf8string = Property + 1, XString, __XSTRING = XString, Workingtype, Location, Implicitlocation, Onbit, Xlwrd, Xdint, ANYINT, ANYREAL, Object }
+      Utf8string = Property + 1, XString, __XSTRING = XString, Workingtype, Location, Implicitlocation, Onbit, Xlwrd, Xdint, ANYINT, ANYREAL, Object,
+      // The type of a unit conversion's value (659), which the compiler takes from the conversion's use.
+      CustomTypeClass = 103 }
 }
 
 namespace PELTELOR.ElreVia.Core.Device

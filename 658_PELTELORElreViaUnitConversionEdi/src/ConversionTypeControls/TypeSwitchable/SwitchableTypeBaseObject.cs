@@ -2,7 +2,6 @@ using PELTELOR.ElreVia.UnitConversionObject;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.UnitConversionEditor.ConversionDialogs;
 
 namespace PELTELOR.ElreVia.UnitConversionEditor.ConversionTypeControls.TypeSwitchable
 {

@@ -1961,7 +1961,7 @@ namespace PELTELOR.ElreVia.UnitConversionObject
       // The type returns an expression over "rValue" and may fill listVariables with the variables
       // it reads. Those are collected for data-source activation. Only the Convert direction
       // collects them; Reverse does not.
-      string stExpression = ConvType.GetConversionExpression("rValue", conversion, _metaObject.ProjectHandle, _metaObject.ObjectGuid, ref message, ref listVariables);
+      string stExpression = ConvType.GetConversionExpression("rValue", conversion, _metaObject.ProjectHandle, _metaObject.ObjectGuid, out message, out listVariables);
       // A type may return an expression that does not parse; that error is not caught here.
       IExpression rRightValue = lmbuilder.ParseExpression(stExpression);
 
@@ -1994,7 +1994,7 @@ namespace PELTELOR.ElreVia.UnitConversionObject
 
       // message is set by the type; CreateMethodBody turns a non-null message into a compiler
       // message.
-      string stExpression = ConvType.GetRevertExpression("rValue", conversion, _metaObject.ProjectHandle, _metaObject.ObjectGuid, ref message);
+      string stExpression = ConvType.GetRevertExpression("rValue", conversion, _metaObject.ProjectHandle, _metaObject.ObjectGuid, out message);
       IExpression rRightValue = lmbuilder.ParseExpression(stExpression);
 
       return lmbuilder.CreateAssignmentStatement(null, LeftrValue, rRightValue);
@@ -2083,7 +2083,7 @@ namespace PELTELOR.ElreVia.UnitConversionObject
           UnitConversionPosition posConvPos = new UnitConversionPosition();
           posConvPos.SetConditionSettingPos(conversion.ConversionId, 1);
           
-          IMessage tempMessage = new UnitConversionMessage(PELTELOR.ElreVia.UnitConversionObject.Strings.Error_language, Severity.Error, _metaObject.ObjectGuid, _metaObject.ProjectHandle, posConvPos.Position);
+          IMessage tempMessage = new UnitConversionMessage(Strings.Error_language, Severity.Error, _metaObject.ObjectGuid, _metaObject.ProjectHandle, posConvPos.Position);
 
           IStatement ifThenEmpty = lmbuilder.CreateEmptyStatement(null);
 
@@ -2207,7 +2207,7 @@ namespace PELTELOR.ElreVia.UnitConversionObject
                 UnitConversionPosition posConvPos = new UnitConversionPosition();
                 posConvPos.SetConditionSettingPos(conversion.ConversionId, iParamSide);
 
-                IMessage tempMessage = new UnitConversionMessage(PELTELOR.ElreVia.UnitConversionObject.Strings.ConditionVal, Severity.Warning, _metaObject.ObjectGuid, _metaObject.ProjectHandle, posConvPos.Position);
+                IMessage tempMessage = new UnitConversionMessage(Strings.ConditionVal, Severity.Warning, _metaObject.ObjectGuid, _metaObject.ProjectHandle, posConvPos.Position);
 
                 IStatement ifThenEmpty = lmbuilder.CreateEmptyStatement(null);
 
@@ -2275,7 +2275,7 @@ namespace PELTELOR.ElreVia.UnitConversionObject
               UnitConversionPosition posConvPos = new UnitConversionPosition();
               posConvPos.SetConditionSettingPos(conversion.ConversionId, 1);
 
-              IMessage tempMessage = new UnitConversionMessage(PELTELOR.ElreVia.UnitConversionObject.Strings.ConditionVal, Severity.Warning, _metaObject.ObjectGuid, _metaObject.ProjectHandle, posConvPos.Position);
+              IMessage tempMessage = new UnitConversionMessage(Strings.ConditionVal, Severity.Warning, _metaObject.ObjectGuid, _metaObject.ProjectHandle, posConvPos.Position);
 
               IStatement ifThenEmpty = lmbuilder.CreateEmptyStatement(null);
 
@@ -2349,7 +2349,7 @@ namespace PELTELOR.ElreVia.UnitConversionObject
             UnitConversionPosition posConvPos = new UnitConversionPosition();
             posConvPos.SetConditionSettingPos(conversion.ConversionId, 1);
 
-            IMessage tempMessage = new UnitConversionMessage(PELTELOR.ElreVia.UnitConversionObject.Strings.Error_language, Severity.Error, _metaObject.ObjectGuid, _metaObject.ProjectHandle, posConvPos.Position);
+            IMessage tempMessage = new UnitConversionMessage(Strings.Error_language, Severity.Error, _metaObject.ObjectGuid, _metaObject.ProjectHandle, posConvPos.Position);
 
             IStatement ifThenEmpty = lmbuilder.CreateEmptyStatement(null);
 
@@ -2385,7 +2385,7 @@ namespace PELTELOR.ElreVia.UnitConversionObject
               UnitConversionPosition posConvPos = new UnitConversionPosition();
               posConvPos.SetConditionSettingPos(conversion.ConversionId, 1);
 
-              IMessage tempMessage = new UnitConversionMessage(PELTELOR.ElreVia.UnitConversionObject.Strings.ConditionVal, Severity.Warning, _metaObject.ObjectGuid, _metaObject.ProjectHandle, posConvPos.Position);
+              IMessage tempMessage = new UnitConversionMessage(Strings.ConditionVal, Severity.Warning, _metaObject.ObjectGuid, _metaObject.ProjectHandle, posConvPos.Position);
 
               IStatement ifThenEmpty = lmbuilder.CreateEmptyStatement(null);
 

@@ -1,12 +1,12 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Refactoring;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Refactoring;
+using PELTELOR.ElreVia.LibManObject;
 using System;
-using _3S.ElreVia.VisualElemRepository.Profiles;
+using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 
 namespace _3S.ElreVia.UnitConversionObject
 {
@@ -22,11 +22,11 @@ namespace _3S.ElreVia.UnitConversionObject
         /// </summary>
         static Lazy<DependencyBag> s_bag = new Lazy<DependencyBag>(() =>  new DependencyBag());
 
-        public static _3S.ElreVia.Core.Objects.IObjectManager ObjectMgr
+        public static PELTELOR.ElreVia.Core.Objects.IObjectManager ObjectMgr
         {
             get { return s_bag.Value.ObjectMgrProvider.Value; }
         }
-        public static _3S.ElreVia.Core.IEngine Engine
+        public static PELTELOR.ElreVia.Core.IEngine Engine
         {
             get { return s_bag.Value.EngineProvider.Value; }
         }

@@ -1,18 +1,18 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Devices;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Devices;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
 using _3S.ElreVia.UnitConversionObject;
 
 namespace _3S.ElreVia.UnitConversionObject
 {
     [SystemInterface("_3S.ElreVia.UnitConversionObject.EventListener")]
     [TypeGuid("{21286264-4C2E-454F-8505-99DACF44BE7F}")]    
-    class EventListener : _3S.ElreVia.Core.Components.ISystemInstanceRequiresInitialization
+    class EventListener : PELTELOR.ElreVia.Core.Components.ISystemInstanceRequiresInitialization
     {
         /// <summary>
         /// Subscribes only once all system instances exist, since both managers are resolved

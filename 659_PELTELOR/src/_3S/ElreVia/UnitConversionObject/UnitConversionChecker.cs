@@ -1,9 +1,9 @@
-using _3S.ElreVia.Core.Browsing;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.SourceCode;
-using _3S.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Browsing;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.SourceCode;
+using PELTELOR.ElreVia.ApplicationObject;
 
 namespace _3S.ElreVia.UnitConversionObject
 {

@@ -1,12 +1,12 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Refactoring;
-using _3S.ElreVia.Core.LanguageModel.ImplicitDeclarations;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Refactoring;
+using PELTELOR.ElreVia.Core.LanguageModel.ImplicitDeclarations;
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.SourceCode;
+using PELTELOR.ElreVia.Core.SourceCode;
 
 namespace _3S.ElreVia.UnitConversionObject
 {

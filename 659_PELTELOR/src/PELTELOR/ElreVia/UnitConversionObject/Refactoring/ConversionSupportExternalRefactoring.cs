@@ -36,6 +36,25 @@ namespace PELTELOR.ElreVia.UnitConversionObject.Refactoring
             return false;
         }
 
+        /// <summary>
+        /// Renames are written into the conversion texts at the referenced positions; the other operations are
+        /// handed, node by node, to the object's own refactoring. True when the object changed.
+        /// </summary>
+        public bool Perform(RefactoringExecutionPerformerEventArgs refactoringEvent, IMetaObject mo, ICrossRefCollection crossReferences)
+        {
+            IUnitConversionObject convObj = (IUnitConversionObject)mo.Object;
+            IDictionary<long, ICrossRefCollection> splittedByPosition = crossReferences.SplitByPositionId();
+            if (crossReferences.All(node => crossReferences[node] is IRefactoringRenameOperation))
+            {
+                RefactoringRenameVisitor renameVisitor = new RefactoringRenameVisitor(splittedByPosition, convObj);
+                renameVisitor.Visit(convObj);
+                return renameVisitor.Modified;
+            }
+            RefactoringRemoveOrAddVisitor visitor = new RefactoringRemoveOrAddVisitor(splittedByPosition, convObj, APEnvironment.RefactoringService.Helper as IRefactoringHelper3, refactoringEvent);
+            visitor.Visit(convObj);
+            return visitor.Modified;
+        }
+
         #endregion
 
         #region IProvideDependentRefactorings Members
