@@ -10,7 +10,7 @@ namespace ELREVIA.PLCopenXMLCommon
         /// breaks written as "&lt;br /&gt;" become CRLF. Note that this rewrites the input DOM in
         /// place.
         /// </summary>
-        public static string ReadPPXFormattedText( System.Xml.XmlElement element )
+        public static string ReadPPXFormattedText( this System.Xml.XmlElement element )
         {
             foreach ( System.Xml.XmlNode node in element.ChildNodes )
             {
@@ -40,7 +40,7 @@ namespace ELREVIA.PLCopenXMLCommon
         /// Yields the element children of every addData data entry whose name ends with the given
         /// text, so a short name may match several entries.
         /// </summary>
-        public static System.Collections.Generic.IEnumerable<System.Xml.XmlElement> GetPPXDataElements( System.Xml.XmlElement element, string name )
+        public static System.Collections.Generic.IEnumerable<System.Xml.XmlElement> GetPPXDataElements( this System.Xml.XmlElement element, string name )
         {
             System.Xml.XmlElement addDataElement = element[ "addData" ];
             if( addDataElement == null )

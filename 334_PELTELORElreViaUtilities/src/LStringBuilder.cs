@@ -66,6 +66,12 @@ namespace PELTELOR.ElreVia.Utilities
          return this;
       }
 
+      public LStringBuilder Insert(int nIndex, object value)
+      {
+         _sb.Insert(nIndex, value);
+         return this;
+      }
+
       public LStringBuilder AppendFormat(string format, params object[] args)
       {
          _sb.AppendFormat(format, args);

@@ -6,6 +6,7 @@ namespace PELTELOR.ElreVia.POUObject
 	[ReleasedInterface]
 	public interface IPOUObject3 : IPOUObject
 	{
+		CheckFunctionSelection KindOfCheckFunction { get; }
 	}
 
 	/// <summary>A check function POU whose implementation the wizard does not generate.</summary>

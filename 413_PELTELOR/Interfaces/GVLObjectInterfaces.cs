@@ -32,6 +32,9 @@ namespace PELTELOR.ElreVia.GVLObject
 	public interface IGVLObject3 : IGVLObject2
 	{
 		void UpdateFileLink();
+
+		/// <summary>Whether the list holds parameters (read by the PLCopenXML plug-in, 370).</summary>
+		bool ParameterList { get; set; }
 	}
 
 	[ReleasedInterface]
@@ -60,7 +63,7 @@ namespace PELTELOR.ElreVia.GVLObject
 	/// The list of retain-persistent variables of an application.
 	/// </summary>
 	[ReleasedInterface]
-	public interface IPersistentGVLObject : IObject
+	public interface IPersistentGVLObject : IGVLObject
 	{
 	}
 

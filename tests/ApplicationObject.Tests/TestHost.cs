@@ -52,6 +52,10 @@ namespace ApplicationObject.Tests
    [SystemInterface("PELTELOR.ElreVia.GVLObject.IPersistentGVLObject")]
    public class TestPersistentGVLObject : IPersistentGVLObject
    {
+      IEmbeddedObject[] IGVLObject.EmbeddedObjects { get => throw new NotSupportedException(); }
+      PELTELOR.ElreVia.VarDeclObject.IVarDeclObject IGVLObject.Interface { get => throw new NotSupportedException(); }
+      void IObject.HandleRenamed() => throw new NotSupportedException();
+      Guid IObject.Namespace => throw new NotSupportedException();
       string IObject.GetContentString(ref long nPosition, ref int nLength, bool bWord) => throw new NotSupportedException();
       IMetaObject IObject.MetaObject { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
       IUniqueIdGenerator IObject.UniqueIdGenerator { get => throw new NotSupportedException(); }
@@ -60,6 +64,8 @@ namespace ApplicationObject.Tests
    [SystemInterface("PELTELOR.ElreVia.GVLObject.IGVLObject")]
    public class TestGVLObject : IGVLObject
    {
+      void IObject.HandleRenamed() => throw new NotSupportedException();
+      Guid IObject.Namespace => throw new NotSupportedException();
       PELTELOR.ElreVia.VarDeclObject.IVarDeclObject IGVLObject.Interface { get => throw new NotSupportedException(); }
       IEmbeddedObject[] IGVLObject.EmbeddedObjects { get => throw new NotSupportedException(); }
       string IObject.GetContentString(ref long nPosition, ref int nLength, bool bWord) => throw new NotSupportedException();
@@ -82,6 +88,8 @@ namespace ApplicationObject.Tests
    [SystemInterface("PELTELOR.ElreVia.LibManObject.ILibManObject")]
    public class TestLibManObject : ILibManObject
    {
+      void IObject.HandleRenamed() => throw new NotSupportedException();
+      Guid IObject.Namespace => throw new NotSupportedException();
       ILibManItem ILibManObject.CreateUnmanagedLibManItem(string stPath) => throw new NotSupportedException();
       ILibManItem ILibManObject.CreateManagedLibManItem(IManagedLibrary managedLibrary) => throw new NotSupportedException();
       ILibManItem ILibManObject.CreateConvertedLibManItem(string stPath, Guid projectConverterFactoryGuid) => throw new NotSupportedException();
@@ -164,6 +172,8 @@ namespace ApplicationObject.Tests
    [SystemInterface("PELTELOR.ElreVia.TaskConfig.ITaskConfigObject")]
    public class TestTaskConfigObject : ITaskConfigObject
    {
+      void IObject.HandleRenamed() => throw new NotSupportedException();
+      Guid IObject.Namespace => throw new NotSupportedException();
       ISystemEvent ITaskConfigObject.CreateSystemEvent() => throw new NotSupportedException();
       TargetTaskInfo ITaskConfigObject.GetTargetTaskInfo() => throw new NotSupportedException();
       ISystemEventList ITaskConfigObject.SystemEvents { get => throw new NotSupportedException(); }

@@ -98,6 +98,8 @@ namespace DeviceEditor2.Tests
    [TypeGuid("{8b1e1c6e-6a43-4c1e-9f57-0c2f4de1a036}")]
    public class TestTaskConfig : PELTELOR.ElreVia.TaskConfig.ITaskConfigObject5
    {
+      public void HandleRenamed() { }
+      public Guid Namespace => Guid.Empty;
       public string GetLanguageModel() => null;
       public string GetContentString(ref long nPosition, ref int nLength, bool bWord) => string.Empty;
       public IMetaObject MetaObject { get; set; }

@@ -29,7 +29,7 @@ namespace GvlObject.Tests
       public PELTELOR.ElreVia.Core.Views.IFrame Frame => null;
       public IMessageService MessageService => null;
       public IResourceManager ResourceManager => this;
-      public IOEMCustomization OEMCustomization => null;
+      public IOEMCustomization OEMCustomization => Mock.Of<IOEMCustomization>();
       public object InvokeInPrimaryThread(Delegate dlgt, object[] args, bool bAsync) => dlgt.DynamicInvoke(args);
       public event ExitingEventHandler Exiting { add { } remove { } }
       public event EngineStateHandler UIReady { add { } remove { } }

@@ -77,6 +77,7 @@ namespace NavigatorControl.Tests
 
    public class TestProject : IProject
    {
+      public event ProjectSelectionChangedHandler SelectionChanged { add { } remove { } }
       public TestProject(int nHandle) { Handle = nHandle; }
       public int Handle { get; }
       public string Path => null;
@@ -170,11 +171,13 @@ namespace NavigatorControl.Tests
    [TypeGuid("{0E3C5A57-91B4-4E7A-A2B8-6C1F7D3E9A10}")]
    public class TestPou : PELTELOR.ElreVia.POUObject.IPOUObject
    {
+      public void HandleRenamed() { }
+      public Guid Namespace => Guid.Empty;
       public IMetaObject MetaObject { get; set; }
       public IUniqueIdGenerator UniqueIdGenerator => null;
       public string GetContentString(ref long nPosition, ref int nLength, bool bWord) => string.Empty;
       public PELTELOR.ElreVia.VarDeclObject.IVarDeclObject Interface => null;
-      public PELTELOR.ElreVia.ImplementationObject.IImplementationObject Implementation => null;
+      public PELTELOR.ElreVia.ImplementationObject.IImplementationObject Implementation { get; set; }
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.Messages.IMessageStorage2")]

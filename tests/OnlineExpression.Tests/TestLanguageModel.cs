@@ -76,6 +76,7 @@ namespace OnlineExpression.Tests
 
       private sealed class LiteralNode : ILiteralExpression, ILiteralValue, ICompiledType
       {
+         public ISourcePosition Position => null;
          private readonly long _l;
          public LiteralNode(long l) { _l = l; }
          public ICompiledType Type { get { return this; } }

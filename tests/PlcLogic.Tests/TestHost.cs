@@ -44,6 +44,8 @@ namespace PlcLogic.Tests
    [TypeGuid("{639B491C-5557-464c-AF91-1471BAC9F549}")]
    public class TestApplicationObject : IApplicationObject
    {
+      public void HandleRenamed() { }
+      public Guid Namespace => Guid.Empty;
       public IMetaObject MetaObject { get; set; }
       public IUniqueIdGenerator UniqueIdGenerator => null;
       public Guid DeviceGuid { get; set; }

@@ -14,6 +14,8 @@ namespace ProjectFormat.Tests
     [TypeGuid("{5B1E0F3A-7C42-4E8B-9D11-3A6F2C8E4B01}")]
     public class TestDeclarations : IObject, ILanguageModelProvider
     {
+       public void HandleRenamed() { }
+       public Guid Namespace => Guid.Empty;
         public IMetaObject MetaObject { get; set; }
         public IUniqueIdGenerator UniqueIdGenerator => null;
         public string GetContentString(ref long nPosition, ref int nLength, bool bWord) => string.Empty;

@@ -59,6 +59,8 @@ namespace TaskConfig.Tests
    [TypeGuid("{5f3c0a3e-9e41-4c55-8d7b-38b2a0c97a01}")]
    public class TestTaskConfig : ITaskConfigObject2
    {
+      public void HandleRenamed() { }
+      public Guid Namespace => Guid.Empty;
       public string GetLanguageModel() => null;
       public string GetContentString(ref long nPosition, ref int nLength, bool bWord) => string.Empty;
       public IMetaObject MetaObject { get; set; }
@@ -75,6 +77,8 @@ namespace TaskConfig.Tests
    [TypeGuid("{5f3c0a3e-9e41-4c55-8d7b-38b2a0c97a02}")]
    public class TestTask : ITaskObject
    {
+      public void HandleRenamed() { }
+      public Guid Namespace => Guid.Empty;
       private sealed class PouList : ArrayList, IPouObjectList
       {
          public int Add(IPouObject pou) => base.Add(pou);

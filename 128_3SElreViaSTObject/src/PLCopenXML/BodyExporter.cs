@@ -1,13 +1,14 @@
 using System;
 using System.Xml;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.STObject;
 
 namespace _3S.ElreVia.STObject.PLCopenXML
 {
 	[TypeGuid("{104F5711-64AE-4144-AD43-E8C23D463457}")]
-	public class BodyExporter : _3S.ElreVia.PLCopenXML.IPLCopenXMLBodyExporter
+	public class BodyExporter : PELTELOR.ElreVia.PLCopenXML.IPLCopenXMLBodyExporter
 	{
 		#region IPLCopenXMLBodyExporter
 		public bool CanExportBody(int projectHandle, Guid objectGuid, IImplementationObject implObj)
@@ -15,7 +16,7 @@ namespace _3S.ElreVia.STObject.PLCopenXML
 			return implObj is ISTImplementationObject;
 		}
 
-		public bool ExportBody(XmlWriter writer, int projectHandle, Guid objectGuid, IImplementationObject implObj, _3S.ElreVia.PLCopenXML.IPLCopenXMLExportReporter reporter)
+		public bool ExportBody(XmlWriter writer, int projectHandle, Guid objectGuid, IImplementationObject implObj, PELTELOR.ElreVia.PLCopenXML.IPLCopenXMLExportReporter reporter)
 		{
 			var stImplObj = (ISTImplementationObject)implObj;
 			ExportSTBody(writer, stImplObj);

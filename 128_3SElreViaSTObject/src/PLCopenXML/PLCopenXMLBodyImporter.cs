@@ -1,15 +1,16 @@
 using System;
 using System.Xml;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.STObject;
 
 namespace _3S.ElreVia.STObject.PLCopenXML
 {
 	[TypeGuid("{62923687-C016-4C30-8E89-D08D1B892C8A}")]
-	public class PLCopenXMLBodyImporter : _3S.ElreVia.PLCopenXML.IPLCopenXMLBodyImporter
+	public class PLCopenXMLBodyImporter : PELTELOR.ElreVia.PLCopenXML.IPLCopenXMLBodyImporter
 	{
 		public bool CanImportBody(XmlElement element, IObject owningObject)
 		{
@@ -17,7 +18,7 @@ namespace _3S.ElreVia.STObject.PLCopenXML
 			return element.Name == "ST";
 		}
 
-		public IImplementationObject ImportBody(XmlElement element, IObject owningObject, _3S.ElreVia.PLCopenXML.IPLCopenXMLImportReporter reporter)
+		public IImplementationObject ImportBody(XmlElement element, IObject owningObject, PELTELOR.ElreVia.PLCopenXML.IPLCopenXMLImportReporter reporter)
 		{
 			var stImplObj = new STImplementationObject();
 			// The generator must be set before the text, so new line ids come from the owner's

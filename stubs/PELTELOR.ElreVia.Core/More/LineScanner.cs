@@ -59,7 +59,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       EOF = EndOfFile,
       CDT_END = EndOfFile,
       // Read by the trace object (654).
-      Name
+      Name,
+      // Read by the PLCopenXML plug-in (370).
+      ASSIGN,
+      EOI = EndOfFile,
+      EofToken = EndOfFile,
+      Identifier = Ident,
+      Number = IntegerLiteral
    }
 
    /// <summary>

@@ -107,6 +107,8 @@ namespace PELTELOR.ElreVia.InterfaceObject
    [ReleasedInterface]
    public interface IInterfaceObject : IObject
    {
+      // Read by the PLCopenXML plug-in (370).
+      PELTELOR.ElreVia.VarDeclObject.IVarDeclObject Interface { get; }
    }
 }
 

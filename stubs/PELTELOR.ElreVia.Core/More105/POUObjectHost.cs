@@ -248,6 +248,6 @@ namespace PELTELOR.ElreVia.POUObject
 {
    public partial interface IPOUObject
    {
-      PELTELOR.ElreVia.ImplementationObject.IImplementationObject Implementation { get; }
+      PELTELOR.ElreVia.ImplementationObject.IImplementationObject Implementation { get; set; }
    }
 }

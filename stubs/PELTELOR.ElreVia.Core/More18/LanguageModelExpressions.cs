@@ -14,6 +14,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       void AcceptVisitor(IExprVisitor visitor);
 
       ILiteralValue Literal(IScope scope);
+
+      /// <summary>Where the node stands in the parsed text (read by the PLCopenXML plug-in, 370).</summary>
+      ISourcePosition Position { get; }
    }
 
    [ReleasedInterface]
@@ -353,7 +356,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the GVL object (413).
       FunctionBlock = function_block,
       // The integer type operator the text-list object (653) reads after an assignment.
-      IntOperator = 265
+      IntOperator = 265,
+      // Read by the PLCopenXML plug-in (370).
+      Task = 266, LeftSquare = 267
    }
 
    public partial interface IScanner

@@ -39,7 +39,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
         Data,
         TextArea,
         TextContentBounds,
-        Value
+        Value,
+        // The editable part of a cell, which the PLCopenXML plug-in (370) asks for.
+        EditableArea
     }
 
     /// <summary>Tells which view node is dragged.</summary>

@@ -25,9 +25,9 @@ namespace PELTELOR.ElreVia.Core.Objects
 
       public IDongleEncryption GetDongleEncryption(int nProjectHandle) => null;
 
-      public void RaiseObjectExporting(object sender, ObjectCancelEventArgs e) => throw NotHosted();
+      public void RaiseObjectExporting(object sender, ObjectCancelEventArgs e) => ObjectExporting?.Invoke(sender, e);
 
-      public void RaiseObjectExported(object sender, ObjectEventArgs e) => throw NotHosted();
+      public void RaiseObjectExported(object sender, ObjectEventArgs e) => ObjectExported?.Invoke(sender, e);
 
       public void ForceUpgradeStorageProfile(int projectHandle) => throw NotHosted();
 

@@ -45,7 +45,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the GVL object (413).
       AllowNIL,
       StaticMemberOfFb,
-      Retain
+      Retain,
+      // Read by the PLCopenXML plug-in (370): the scopes and kinds of a variable list.
+      Constant, External, InOut, Persistent, PersistentRetain, Temp, Access, GlobalToLocal, Final, Default, Disappeared,
+      Input = VAR_INPUT,
+      Output = VAR_OUTPUT,
+      Global = VarGlobal,
+      Local = VarLocal
    }
 
    public enum SignatureFlag
@@ -71,7 +77,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       PS_GeneratedPOUIsPrivate = 0x40000,
       // Read by the GVL object (413): the persistent variable list, and the list the online persistent values belong to.
       Custom1 = 0x80000,
-      OnlinePersistentMarker = 0x100000
+      OnlinePersistentMarker = 0x100000,
+      // Read by the PLCopenXML plug-in (370).
+      Private = 0x200000,
+      SignUnion = union
    }
 
    public partial interface IVariable

@@ -143,14 +143,14 @@ namespace PELTELOR.ElreVia.Core.Objects
    public partial interface IBuildProperty : IObjectProperty
    {
       /// <summary>Left out, by its own flag or a parent folder's.</summary>
-      bool ExcludeFromBuild { get; }
+      bool ExcludeFromBuild { get; set; }
    }
 
    [ReleasedInterface]
    public interface IBuildProperty3 : IBuildProperty
    {
       /// <summary>Left out by the object's own flag.</summary>
-      bool ExcludeFromBuildLocal { get; }
+      bool ExcludeFromBuildLocal { get; set; }
    }
 
    [ReleasedInterface]

@@ -22,7 +22,9 @@ namespace PELTELOR.ElreVia.Core.Options
       All,
       AskAlways,
       // The per-user options of a project, which the GVL object (413) keeps.
-      ProjectUserSpecific
+      ProjectUserSpecific,
+      // The tool options, which the PLCopenXML plug-in (370) keeps.
+      Tools
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

@@ -145,7 +145,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    public partial interface IBuildProperty
    {
       /// <summary>The object is implemented outside the project (external implementation), so it is not compiled.</summary>
-      bool External { get; }
+      bool External { get; set; }
    }
 
    /// <summary>An archive reader that reads data shared between archives.</summary>

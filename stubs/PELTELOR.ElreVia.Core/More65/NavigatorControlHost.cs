@@ -136,7 +136,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedInterface]
    public interface IDocumentationProperty : IObjectProperty
    {
-      string Documentation { get; }
+      string Documentation { get; set; }
    }
 
    public static class ObjectRenaming

@@ -13,7 +13,11 @@ namespace PELTELOR.ElreVia.POUObject
 namespace PELTELOR.ElreVia.ActionObject
 {
    [ReleasedInterface]
-   public interface IActionObject : IObject { }
+   public interface IActionObject : IObject
+   {
+      // Read by the PLCopenXML plug-in (370).
+      PELTELOR.ElreVia.ImplementationObject.IImplementationObject Implementation { get; }
+   }
 }
 
 namespace PELTELOR.ElreVia.MethodObject

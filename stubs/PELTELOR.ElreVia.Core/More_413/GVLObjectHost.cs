@@ -124,8 +124,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public partial interface ISignature2
    {
       IMessage[] Messages { get; }
-
-      string[] Attributes { get; }
    }
 
    [ReleasedInterface]

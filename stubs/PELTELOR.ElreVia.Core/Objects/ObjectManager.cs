@@ -220,7 +220,7 @@ namespace PELTELOR.ElreVia.Core.Objects
          return new NotSupportedException("The object manager stand-in does not host this member.");
       }
 
-      public IObjectFactoryManager ObjectFactoryManager => throw NotHosted();
+      public IObjectFactoryManager ObjectFactoryManager => HostObjectFactoryManager.Instance;
       public IProjectConverterFactoryManager ProjectConverterFactoryManager => throw NotHosted();
       public int ImportProject(IProjectConverter converter, Stream stream, string stStreamName, string stWorkingFolder) => throw NotHosted();
       public void FinishLoadProject(int nProjectHandle) => throw NotHosted();
@@ -230,8 +230,8 @@ namespace PELTELOR.ElreVia.Core.Objects
       public Guid AddObject(int nProjectHandle, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, int nIndex) => AddObjectToProject(nProjectHandle, parentObjectGuid, objectGuid, obj, stName, nIndex);
       public void ImportObject(byte[] metaObjectData, byte[] objectData, out Guid parentObjectGuid, out Guid objectGuid, out IObject obj, out string stName, out IObjectProperty[] properties) => throw NotHosted();
       public void ExportObject(int nProjectHandle, Guid objectGuid, out byte[] metaObjectData, out byte[] objectData) => throw NotHosted();
-      public void RemoveObject(int nProjectHandle, Guid objectGuid) => throw NotHosted();
-      public string GetUniqueName(int nProjectHandle, Guid parentObjectGuid, Guid namespaceGuid, string stBaseName, out Guid conflictingObjectGuid) => throw NotHosted();
+      public void RemoveObject(int nProjectHandle, Guid objectGuid) => RemoveObjectAndChildren(nProjectHandle, objectGuid);
+      public string GetUniqueName(int nProjectHandle, Guid parentObjectGuid, Guid namespaceGuid, string stBaseName, out Guid conflictingObjectGuid) => GetUniqueSiblingName(nProjectHandle, parentObjectGuid, namespaceGuid, stBaseName, out conflictingObjectGuid);
       public IMetaObjectStub GetMetaObjectStub(int nProjectHandle, int nIndex) => throw NotHosted();
       public IMetaObject GetObjectToRead(int nProjectHandle, int nIndex) => throw NotHosted();
       public IMetaObject GetObjectToModify(int nProjectHandle, int nIndex) => throw NotHosted();
@@ -261,7 +261,7 @@ namespace PELTELOR.ElreVia.Core.Objects
       public void SetProjectCompressionLevel(int nProjectHandle, ProjectCompressionLevel level) => throw NotHosted();
       public void SaveProject(int nProjectHandle, Stream stream, string stStreamName, Profile profile, string stProfileName, string stWorkingFolder) => throw NotHosted();
       public ISharedDataStorage GetSharedDataStorage(int nProjectHandle) => throw NotHosted();
-      public IProjectStructure GetProjectStructure(int nProjectHandle) => throw NotHosted();
+      public IProjectStructure GetProjectStructure(int nProjectHandle) => new HostProjectStructure(this, nProjectHandle);
 
       public event ProjectLoadingEventHandler ProjectLoading;
       public event ProjectLoadedEventHandler ProjectLoaded;

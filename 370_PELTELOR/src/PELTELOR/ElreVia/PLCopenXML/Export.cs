@@ -335,7 +335,7 @@ namespace PELTELOR.ElreVia.PLCopenXML
             // This cast assumes every POU object also implements IPOUObject3; otherwise it throws
             // a NullReferenceException.
             CheckFunctionSelection eKindOfCheckFunction = (_pouObject as IPOUObject3).KindOfCheckFunction;
-            if (eKindOfCheckFunction != CheckFunctionSelection.No)
+            if (eKindOfCheckFunction != CheckFunctionSelection.None)
                 ExportCheckFunction(writer, eKindOfCheckFunction, ref bPPXAddDataWritten);
 
             // export customer optional add data

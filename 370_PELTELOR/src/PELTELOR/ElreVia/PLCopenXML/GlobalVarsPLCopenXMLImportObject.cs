@@ -129,7 +129,7 @@ namespace PELTELOR.ElreVia.PLCopenXML
 				IGVLObject staticGvl = APEnvironment.CreateVarPersistentObject();
 				gvlObj = staticGvl;
 			}
-			gvlObj.Interface.TextDocument.Text = stVarList;
+			((ITextVarDeclObject)gvlObj.Interface).TextDocument.Text = stVarList;
 
 			string stValue;
 			// Only the presence of the attribute matters, not its value. The flag is set only on

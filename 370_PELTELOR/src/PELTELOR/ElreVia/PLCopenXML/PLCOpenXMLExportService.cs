@@ -18,6 +18,7 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.PLCopenXML;
 using PELTELOR.ElreVia.ProjectInfoObject;
 using PELTELOR.ElreVia.PlcLogicObject;
+using PELTELOR.ElreVia.LibManObject;
 
 namespace PELTELOR.ElreVia.PLCopenXML
 {

@@ -70,7 +70,7 @@ namespace PELTELOR.ElreVia.PLCopenXML
 
 			if (APEnvironment.ObjectMgr.ExistsObject(nProjectHandle, Common.GUID_PROJECTINFOOBJECT))
 			{
-				if (APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle, Common.GUID_PROJECTINFOOBJECT).Object is ProjectInfoObject.IProjectInfoObject3 projectInfoObject)
+				if (APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle, Common.GUID_PROJECTINFOOBJECT).Object is ProjectInfoObject.IProjectInfoObject4 projectInfoObject)
 				{
 					var guids = APEnvironment.ObjectMgr.GetAllObjects(nProjectHandle);
 					foreach (var guid in guids)

@@ -135,13 +135,13 @@ namespace PELTELOR.ElreVia.PLCopenXML
 			if (_bInterfaceProperty)
 			{
 				IInterfacePropertyObject ipoProp = APEnvironment.CreateInterfacePropertyObject();
-				ipoProp.Interface.TextDocument.Text = stInterface;
+				((ITextVarDeclObject)ipoProp.Interface).TextDocument.Text = stInterface;
 				obj = ipoProp;
 			}
 			else
 			{
 				IPropertyObject poProp = APEnvironment.CreatePropertyObject();
-				poProp.Interface.TextDocument.Text = stInterface;
+				((ITextVarDeclObject)poProp.Interface).TextDocument.Text = stInterface;
 				obj = poProp;
 			}
 
@@ -298,7 +298,7 @@ namespace PELTELOR.ElreVia.PLCopenXML
 
 				// The interface text is set after the body is read, whatever path produced the
 				// text.
-				poAccessor.Interface.TextDocument.Text = stInterface;
+				((ITextVarDeclObject)poAccessor.Interface).TextDocument.Text = stInterface;
 				poAccessor.IsGetAccessor = bGetAccessor;
 
 				return poAccessor;

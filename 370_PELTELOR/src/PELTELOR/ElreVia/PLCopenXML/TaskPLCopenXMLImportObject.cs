@@ -64,12 +64,12 @@ namespace PELTELOR.ElreVia.PLCopenXML
 			// "single" wins over "interval"; a task with neither attribute becomes freewheeling.
 			if (RootElement.HasAttribute("single"))
 			{
-				taskObject.KindOf = KindOfTask.EVENT;
+				taskObject.KindOf = KindOfTask.Event;
 				taskObject.Event = RootElement.GetAttribute("single");
 			}
 			else if (RootElement.HasAttribute("interval"))
 			{
-				taskObject.KindOf = KindOfTask.CYCLIC;
+				taskObject.KindOf = KindOfTask.Cyclic;
 				// TimeSpan ticks are 100 ns, so dividing by 10 gives microseconds; for example
 				// "PT0.01S" is 100000 ticks and becomes "10000" with unit "µs".
 				taskObject.Interval = (XmlConvert.ToTimeSpan(RootElement.GetAttribute("interval")).Ticks / 10).ToString();
@@ -77,7 +77,7 @@ namespace PELTELOR.ElreVia.PLCopenXML
 			}
 			else
 			{
-				taskObject.KindOf = KindOfTask.FREEWHEELING;
+				taskObject.KindOf = KindOfTask.Freewheeling;
 			}
 			if(RootElement.HasAttribute("priority"))
 			{
@@ -122,19 +122,19 @@ namespace PELTELOR.ElreVia.PLCopenXML
 					switch (extendedTaskObjectNode.GetAttribute("KindOfTask"))
 					{
 						case "Cyclic":
-							taskObject.KindOf = KindOfTask.CYCLIC;
+							taskObject.KindOf = KindOfTask.Cyclic;
 							break;
 						case "Freewheeling":
-							taskObject.KindOf = KindOfTask.FREEWHEELING;
+							taskObject.KindOf = KindOfTask.Freewheeling;
 							break;
 						case "Event":
-							taskObject.KindOf = KindOfTask.EVENT;
+							taskObject.KindOf = KindOfTask.Event;
 							break;
 						case "ExternalEvent":
-							taskObject.KindOf = KindOfTask.EXTERNAL_EVENT;
+							taskObject.KindOf = KindOfTask.ExternalEvent;
 							break;
 						case "Status":
-							taskObject.KindOf = KindOfTask.STATUS;
+							taskObject.KindOf = KindOfTask.Status;
 							break;
 						// An unknown KindOfTask value keeps the kind set earlier.
 						default:

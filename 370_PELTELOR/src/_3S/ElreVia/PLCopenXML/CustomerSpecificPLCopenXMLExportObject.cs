@@ -2,14 +2,14 @@ using System;
 using System.Xml;
 using System.Xml.Xsl;
 
-using _3S.ElreVia.PLCopenXML2;
+using PELTELOR.ElreVia.PLCopenXML2;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.ObjectsWin;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.ObjectsWin;
 
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 
 namespace _3S.ElreVia.PLCopenXML
 {

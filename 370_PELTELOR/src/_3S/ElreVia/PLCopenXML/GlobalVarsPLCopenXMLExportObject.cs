@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 
-using _3S.ElreVia.PLCopenXML2;
+using PELTELOR.ElreVia.PLCopenXML2;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.VarDeclObject;
-using _3S.ElreVia.GVLObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.GVLObject;
 
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 
 namespace _3S.ElreVia.PLCopenXML
 {

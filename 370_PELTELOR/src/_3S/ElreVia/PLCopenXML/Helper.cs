@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.TextDocument;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.TextDocument;
 
 namespace _3S.ElreVia.PLCopenXML
 {

@@ -1,14 +1,14 @@
 using System;
 using System.Runtime.InteropServices;
-using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Controls.Common;
-using _3S.ElreVia.PLCopenXML.Properties;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.PLCopenXML.Properties;
 using System.Windows.Forms;
 
 namespace _3S.ElreVia.PLCopenXML

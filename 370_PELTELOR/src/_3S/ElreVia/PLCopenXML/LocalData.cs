@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 using ELREVIA.PLCopenXMLCommon;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace _3S.ElreVia.PLCopenXML
 {

@@ -1,9 +1,9 @@
 using System;
-using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Controls.Common;
-using _3S.ElreVia.PLCopenXML.Properties;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.PLCopenXML.Properties;
 
 namespace _3S.ElreVia.PLCopenXML
 {
@@ -17,7 +17,7 @@ namespace _3S.ElreVia.PLCopenXML
 
         IProgressCallback _callback;
 
-        internal PLCopenXMLImportReporter(_3S.ElreVia.Core.IProgressCallback callback)
+        internal PLCopenXMLImportReporter(PELTELOR.ElreVia.Core.IProgressCallback callback)
         {
             _callback = callback;
             // Each import starts with an empty message list, because a reporter is created per
@@ -52,10 +52,10 @@ namespace _3S.ElreVia.PLCopenXML
 
             // Without a message service that supports multiple-choice prompts, conflicts default
             // to Copy.
-            if (APEnvironment.Engine.MessageService is _3S.ElreVia.Core.IMessageService4) {
+            if (APEnvironment.Engine.MessageService is PELTELOR.ElreVia.Core.IMessageService4) {
                 // The indices follow the array order: 0 Copy, 1 Copy all, 2 Replace, 3 Replace
                 // all, 4 Skip, 5 Skip all.
-                switch( ((_3S.ElreVia.Core.IMessageService4)(APEnvironment.Engine.MessageService)).MultipleChoicePrompt(String.Format( Resources.ResolveConflict_Text, APEnvironment.ObjectMgr.GetFullName(nProjectHandle, objectGuid)), 
+                switch( ((PELTELOR.ElreVia.Core.IMessageService4)(APEnvironment.Engine.MessageService)).MultipleChoicePrompt(String.Format( Resources.ResolveConflict_Text, APEnvironment.ObjectMgr.GetFullName(nProjectHandle, objectGuid)), 
                     new string[]{Resources.ResolveConflict_Copy, Resources.ResolveConflict_CopyAll, Resources.ResolveConflict_Replace, Resources.ResolveConflict_ReplaceAll, Resources.ResolveConflict_Skip, Resources.ResolveConflict_SkipAll}, 0, false, "PLCopenXMLImportReader_ResolveConflict", new object[] {nProjectHandle, objectGuid}) ) {
                     case 0: return ConflictResolve.Copy;
                     case 1: _conflictResolveForAll = ConflictResolve.Copy; return ConflictResolve.Copy;

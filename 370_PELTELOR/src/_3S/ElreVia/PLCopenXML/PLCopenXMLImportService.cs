@@ -1,17 +1,19 @@
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.PlcLogicObject;
-using _3S.ElreVia.PLCopenXML.Properties;
-using _3S.ElreVia.ProjectInfoObject;
-using _3S.ElreVia.TaskConfig;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.PlcLogicObject;
+using PELTELOR.ElreVia.PLCopenXML.Properties;
+using PELTELOR.ElreVia.ProjectInfoObject;
+using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Xml;
+using POUObject = PELTELOR.ElreVia.POUObject;
 
 namespace _3S.ElreVia.PLCopenXML
 {
@@ -168,7 +170,7 @@ namespace _3S.ElreVia.PLCopenXML
       // Children of a chosen parent are imported only through the recursion below the parent, so
       // each object is created at most once.
       foreach (AbstractPLCopenXMLImportObject obj in objectsToImport.Keys)
-        if (obj.Parent == null || (!objectsToImport.ContainsKey(obj.Parent)))
+        if (obj.Parent == null || (!objectsToImport.ContainsKey((AbstractPLCopenXMLImportObject)obj.Parent)))
           rootObjects.Add(obj);
 
       foreach (AbstractPLCopenXMLImportObject obj in rootObjects)
@@ -487,7 +489,7 @@ namespace _3S.ElreVia.PLCopenXML
   /// <summary>
   /// This class represents an imported PLCopenXM file.
   /// </summary>
-  sealed class PLCopenXMLFile : IPLCopenXMLFile2
+  sealed class PLCopenXMLFile : IPLCopenXMLFile3
   {
     PLCopenXMLFileHeader _fileHeader;
     PLCopenXMLContentHeader _contentHeader;
@@ -641,10 +643,9 @@ namespace _3S.ElreVia.PLCopenXML
                 throw new System.Xml.Schema.XmlSchemaException(Properties.Resources.ImportError_Data_HandleUnknownMissing);
 
               System.Xml.XmlDocument dataDoc = new System.Xml.XmlDocument();
-              doc.LoadXml(((System.Xml.XmlElement)n).InnerXml);
-              dataDoc = doc;
+              dataDoc.LoadXml(((System.Xml.XmlElement)n).InnerXml);
 
-              new LocalData(name, Enum.GetName(typeof(HandleUnknown), handleUnknown), dataDoc);
+              addData.Add(new LocalData(name, Enum.GetName(typeof(HandleUnknown), handleUnknown), dataDoc));
             }
 
           _addData = addData.ToArray();

@@ -1,13 +1,14 @@
 using System;
 using System.Xml;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.VarDeclObject;
 
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
+using TaskConfig = PELTELOR.ElreVia.TaskConfig;
 
 namespace _3S.ElreVia.PLCopenXML
 {

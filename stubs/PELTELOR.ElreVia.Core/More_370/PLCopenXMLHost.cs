@@ -1,0 +1,189 @@
+// Stand-in for the IDE platform's host members that the PLCopenXML plug-in (370) calls and the other
+// stand-in files do not give yet (the host is not rebuilt): build property flags, language model
+// initializations and attributes, project structure and message storage members. Called members only.
+using System;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+   public partial interface IBuildProperty
+   {
+      /// <summary>The object may call system functions.</summary>
+      bool EnableSystemCall { get; set; }
+
+      /// <summary>The compiler defines of the object, comma separated.</summary>
+      string CompilerDefines { get; set; }
+   }
+
+   [ReleasedInterface]
+   public interface IBuildProperty2 : IBuildProperty
+   {
+      /// <summary>The object is linked into the application even where nothing calls it.</summary>
+      bool LinkAlways { get; set; }
+   }
+
+   public partial interface IObject
+   {
+      /// <summary>The namespace in which the object's name must be unique.</summary>
+      Guid Namespace { get; }
+
+      /// <summary>Tells the object that it was given a new name.</summary>
+      void HandleRenamed();
+   }
+
+   public partial class FolderObject
+   {
+      public Guid Namespace => Guid.Empty;
+
+      public void HandleRenamed()
+      {
+      }
+   }
+
+   public partial class UnknownObject
+   {
+      public Guid Namespace => Guid.Empty;
+
+      public void HandleRenamed()
+      {
+      }
+   }
+
+   public partial interface IProjectStructure
+   {
+      /// <summary>Adds the object at the top of the project.</summary>
+      IPSNode AddNode(Guid objectGuid, IObject obj, string stName);
+   }
+
+   public partial class ObjectCancelEventArgs
+   {
+      public ObjectCancelEventArgs(int nProjectHandle, Guid objectGuid, int nIndex)
+      {
+         ProjectHandle = nProjectHandle;
+         ObjectGuid = objectGuid;
+         Index = nIndex;
+      }
+
+      /// <summary>The position of the object below its parent; -1 where it does not matter.</summary>
+      public int Index { get; }
+   }
+}
+
+namespace PELTELOR.ElreVia.Core
+{
+   [ReleasedDelegate]
+   public delegate void ProjectSelectionChangedHandler(IProject project);
+
+   public partial interface IProject
+   {
+      /// <summary>Raised when the selection in the project's navigators changes.</summary>
+      event ProjectSelectionChangedHandler SelectionChanged;
+   }
+
+   public static class MessageStorageMessages
+   {
+      extension(IMessageStorage storage)
+      {
+         /// <summary>The messages of the category.</summary>
+         public IMessage[] GetMessages(IMessageCategory category) => ((IMessageStorage3)storage).GetMessages(category);
+      }
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   public partial interface ISignature
+   {
+      /// <summary>The names of the attributes (pragmas) declared on the signature.</summary>
+      string[] Attributes { get; }
+   }
+
+   [ReleasedInterface]
+   public interface IVariable3 : IVariable
+   {
+      /// <summary>The inputs assigned in the variable's declaration (of a function block instance).</summary>
+      IAssignmentExpression[] InputAssignments { get; }
+   }
+
+   /// <summary>An empty operand, such as the missing side of an assignment.</summary>
+   [ReleasedInterface]
+   public interface INullExpression : IExpression
+   {
+   }
+
+   [ReleasedInterface]
+   public interface ISubrangeType : IType
+   {
+      IExpression LowerBorder { get; }
+
+      IExpression UpperBorder { get; }
+   }
+
+   /// <summary>An array initialization: [1, 2, 3(0)].</summary>
+   [ReleasedInterface]
+   public interface IArrayInitialization : IExpression
+   {
+      IExpression[] InitValues { get; }
+   }
+
+   /// <summary>A repeated value of an array initialization: 3(0).</summary>
+   [ReleasedInterface]
+   public interface IMultipleIndexInitialization : IExpression
+   {
+      int Number { get; }
+
+      IExpression Value { get; }
+   }
+
+   /// <summary>A structure initialization: (a := 1, b := 2).</summary>
+   [ReleasedInterface]
+   public interface IStructureInitialization : IExpression
+   {
+      IAssignmentExpression[] CompoInits { get; }
+   }
+
+   public static partial class CompileAttributes
+   {
+      // Internal attributes the PLCopenXML plug-in (370) leaves out of an export.
+      public const string ATTRIBUTE_IGNORE_DUPLICATE = "ignore_duplicate";
+      public const string ATTRIBUTE_IMPLICIT_CODE = "implicit_code";
+      public const string ATTRIBUTE_LINK_ID = "link_id";
+      public const string ATTRIBUTE_MESSAGE_GUID = "message_guid";
+      public const string ATTRIBUTE_SET = "set";
+      public const string ATTRIBUTE_GET = "get";
+   }
+
+   public static class LanguageModelManager17PreCompileContexts
+   {
+      extension(ILanguageModelManager17 manager)
+      {
+         /// <summary>The precompile contexts of the applications and/or libraries.</summary>
+         public IPreCompileContext[] AllPreCompileContexts(bool bApplications, bool bLibraries) => ((ILanguageModelManager21)manager).AllPreCompileContexts(bApplications, bLibraries);
+      }
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+   /// <summary>
+   /// The platform's build property of an object (created through the host by its interface): whether and how the
+   /// object takes part in the build of its application.
+   /// </summary>
+   [TypeGuid("{24568A24-C491-472c-A21F-EE5D33859FAB}")]
+   public class BuildProperty : IBuildProperty2, IBuildProperty3
+   {
+      public bool ExcludeFromBuild { get; set; }
+
+      public bool ExcludeFromBuildLocal { get; set; }
+
+      public bool External { get; set; }
+
+      public bool EnableSystemCall { get; set; }
+
+      public bool LinkAlways { get; set; }
+
+      public string CompilerDefines { get; set; }
+   }
+}

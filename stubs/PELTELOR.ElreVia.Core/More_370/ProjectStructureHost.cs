@@ -1,0 +1,102 @@
+// Stand-in for the IDE platform's project structure (the host's object storage is not rebuilt): the objects of
+// an open project of the object manager stand-in as a tree of nodes, each node the object of that guid. The
+// exchange plug-ins (370, 507) walk it and add objects through it. Copy and paste through streams are not hosted.
+using System;
+using System.IO;
+using System.Linq;
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+   /// <summary>The top of a project's tree.</summary>
+   public sealed class HostProjectStructure : IProjectStructure
+   {
+      private readonly ObjectManager _objectManager;
+
+      internal HostProjectStructure(ObjectManager objectManager, int nProjectHandle)
+      {
+         _objectManager = objectManager;
+         ProjectHandle = nProjectHandle;
+      }
+
+      public int ProjectHandle { get; }
+
+      public event PSChangedEventHandler Changed { add { } remove { } }
+
+      public IPSNode[] GetNodes() => HostPSNode.Children(_objectManager, ProjectHandle, Guid.Empty);
+
+      public IPSNode[] GetAllNodes() => _objectManager.GetAllObjects(ProjectHandle).Select(g => new HostPSNode(_objectManager, ProjectHandle, g)).ToArray<IPSNode>();
+
+      public IPSNode FindNode(Guid objectGuid, bool bRecursive)
+      {
+         if (!_objectManager.ExistsObject(ProjectHandle, objectGuid))
+            return null;
+         if (!bRecursive && _objectManager.GetMetaObjectStub(ProjectHandle, objectGuid).ParentObjectGuid != Guid.Empty)
+            return null;
+         return new HostPSNode(_objectManager, ProjectHandle, objectGuid);
+      }
+
+      public IPSNode AddNode(Guid objectGuid, IObject obj, string stName)
+      {
+         return new HostPSNode(_objectManager, ProjectHandle, _objectManager.AddObject(ProjectHandle, Guid.Empty, objectGuid, obj, stName, -1));
+      }
+
+      public void RemoveNodes(IPSNode[] nodes)
+      {
+         foreach (IPSNode node in nodes)
+            _objectManager.RemoveObject(ProjectHandle, node.ObjectGuid);
+      }
+
+      public void CopyToStream(IPSNode[] nodes, Stream stream, bool bRecursive) => throw new NotSupportedException("The project structure stand-in does not copy objects to streams.");
+
+      public void PasteFromStream(Stream stream, Guid archiveReaderGuid, object progressCallback, object userData, EventHandler objectSkipped) => throw new NotSupportedException("The project structure stand-in does not paste objects from streams.");
+   }
+
+   /// <summary>A node of a project's tree: the object of the guid, with the objects below it as its nodes.</summary>
+   public sealed class HostPSNode : IPSNode
+   {
+      private readonly ObjectManager _objectManager;
+
+      internal HostPSNode(ObjectManager objectManager, int nProjectHandle, Guid objectGuid)
+      {
+         _objectManager = objectManager;
+         ProjectHandle = nProjectHandle;
+         ObjectGuid = objectGuid;
+      }
+
+      internal static IPSNode[] Children(ObjectManager objectManager, int nProjectHandle, Guid parentObjectGuid)
+      {
+         return objectManager.GetSubObjectGuids(nProjectHandle, parentObjectGuid).Select(g => new HostPSNode(objectManager, nProjectHandle, g)).ToArray<IPSNode>();
+      }
+
+      public int ProjectHandle { get; }
+
+      public Guid ObjectGuid { get; }
+
+      public Type ObjectType => _objectManager.GetMetaObjectStub(ProjectHandle, ObjectGuid).ObjectType;
+
+      public bool IsFolder => typeof(IFolderObject).IsAssignableFrom(ObjectType);
+
+      public IPSNode ParentNode
+      {
+         get
+         {
+            Guid parentObjectGuid = _objectManager.GetMetaObjectStub(ProjectHandle, ObjectGuid).ParentObjectGuid;
+            return parentObjectGuid == Guid.Empty ? null : new HostPSNode(_objectManager, ProjectHandle, parentObjectGuid);
+         }
+      }
+
+      public IPSNode[] GetNodes() => Children(_objectManager, ProjectHandle, ObjectGuid);
+
+      public IPSNode AddNode(Guid objectGuid, IObject obj, string stName, int nIndex)
+      {
+         return new HostPSNode(_objectManager, ProjectHandle, _objectManager.AddObject(ProjectHandle, ObjectGuid, objectGuid, obj, stName, nIndex));
+      }
+
+      public string GetName(bool bWithExtension) => _objectManager.GetMetaObjectStub(ProjectHandle, ObjectGuid).Name;
+
+      public IObject GetObject(bool bLoad) => _objectManager.GetObjectToRead(ProjectHandle, ObjectGuid).Object;
+
+      public void Rename(string stNewName) => _objectManager.RenameObject(ProjectHandle, ObjectGuid, stNewName);
+   }
+}
