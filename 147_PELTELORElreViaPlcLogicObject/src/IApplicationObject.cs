@@ -10,5 +10,8 @@ namespace PELTELOR.ElreVia.ApplicationObject
 	{
 		// The device the application belongs to (630's utilities read it from any application object).
 		System.Guid DeviceGuid { get; }
+
+		// The application this one is a child of; Guid.Empty for a top-level application (read by 507).
+		System.Guid ParentApplicationGuid { get; }
 	}
 }

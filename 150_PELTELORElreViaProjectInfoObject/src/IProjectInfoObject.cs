@@ -18,6 +18,17 @@ namespace PELTELOR.ElreVia.ProjectInfoObject
         bool ContainsValue(string stKey);
 
         string[] Keys { get; }
+
+        // The well-known values, under the keys of their names (the IEC exchange plug-in, 507, reads the names).
+        string Title { get; }
+
+        IVersion Version { get; }
+
+        string Company { get; }
+
+        string Author { get; }
+
+        string Description { get; }
     }
 
     public interface IProjectInfoObject2 : IProjectInfoObject

@@ -23,7 +23,11 @@ namespace ELREVIA.IecXchange
         /// skips the object
         /// </summary>
         [ReleasedEnumMember]
-        Skip
+        Skip,
+        // The names of the IEC exchange plug-in (507): a copy is added as a new object; AskUser leaves the
+        // answer to the user.
+        AddAsNew = Copy,
+        AskUser
     }
 
     /// <summary>
@@ -46,7 +50,11 @@ namespace ELREVIA.IecXchange
         /// generation of the template element &lt;implementation&gt; inside an action or a transition
         /// </summary>
         [ReleasedEnumMember]
-        implementation
+        implementation,
+        // The names the IEC exchange plug-in (507) reads and sets.
+        Preserve = preserve,
+        Discard = discard,
+        Reject = implementation
     }
 
     /// <summary>
@@ -110,6 +118,29 @@ namespace ELREVIA.IecXchange
         /// Kind for any element that matches no other member.
         /// </summary>
         [ReleasedEnumMember]
-        UnknownObject
+        UnknownObject,
+        // The names the IEC exchange plug-in (507) gives the kinds: one value per kind, so that what its export
+        // and import objects set the service and the dialogs read.
+        ActionObject = Action,
+        Application = Resource,
+        CustomObject = Custom,
+        Device = Configuration,
+        ExternalFile = ExternalFileObject,
+        GlobalVariableList = GlobalVars,
+        Gvl = GlobalVars,
+        IecPou = POU,
+        IecPouMethod = Method,
+        InterfaceProperty = Property,
+        LibraryManager = Libraries,
+        NamespaceDeclaration = NameSpace,
+        NetworkVariableList = NetworkVariablesReceiver,
+        OT_Instances = Instances,
+        OT_Program = ProgramInstances,
+        ProgramInstance = ProgramInstances,
+        ProjectInfo = ProjectInformation,
+        TaskConfiguration = Task,
+        TaskObject = Task,
+        TransitionObject = Transition,
+        TypesGlobalNamespace = Types
     }
 }

@@ -1260,6 +1260,15 @@ namespace PELTELOR.ElreVia.DeviceObject {
    /// Represents a adapter 'Var' describing the maximum number of
    /// allowed slaves.
    /// </summary>
+   /// <summary>
+   /// Represents an adapter 'Fixed' whose modules are given (read by the IEC exchange plug-in, 507).
+   /// </summary>
+   [ReleasedInterface()]
+   public interface IFixedAdapter
+      : IAdapter
+      {
+      }
+
    [ReleasedInterface()]
    public interface IVarAdapter
       : IAdapter

@@ -6,31 +6,31 @@ using System.Drawing;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
-using _3S.ElreVia;
-using _3S.ElreVia.ActionObject;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DUTObject;
-using _3S.ElreVia.ExternalFileObject;
-using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.ImplementationObject;
-using _3S.ElreVia.InterfaceObject;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.MethodObject;
-using _3S.ElreVia.NVLObject;
-using _3S.ElreVia.Online;
-using _3S.ElreVia.PlcLogicObject;
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.ProjectInfoObject;
-using _3S.ElreVia.PropertyObject;
-using _3S.ElreVia.TaskConfig;
-using _3S.ElreVia.TransitionObject;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.VarDeclObject;
-using _3S.ElreVia.WorkspaceObject;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.ActionObject;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DUTObject;
+using PELTELOR.ElreVia.ExternalFileObject;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.InterfaceObject;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.MethodObject;
+using PELTELOR.ElreVia.NVLObject;
+using PELTELOR.ElreVia.Online;
+using PELTELOR.ElreVia.PlcLogicObject;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.ProjectInfoObject;
+using PELTELOR.ElreVia.PropertyObject;
+using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.TransitionObject;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.WorkspaceObject;
 
 namespace ELREVIA.IecXchange
 {
@@ -1734,7 +1734,7 @@ namespace ELREVIA.IecXchange
         {
             // The first precompile context that knows the GUID provides the signature. Contexts
             // are fetched if needed.
-            return APEnvironment.LanguageModelMgr.AllPreCompileContexts(fetchIfNecessary: true, blockCollect: false).Select(pcc => pcc.GetSignature(objectGuid)).FirstOrDefault(sign => sign != null);
+            return APEnvironment.LanguageModelMgr.AllPreCompileContexts(true, false).Select(pcc => pcc.GetSignature(objectGuid)).FirstOrDefault(sign => sign != null);
         }
 
         protected virtual Guid DuplicationModeProperty => Guid.Empty;

@@ -6,11 +6,11 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Schema;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ImplementationObject;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Utilities.Controls.CommonDialogs;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities.Controls.CommonDialogs;
 
 namespace ELREVIA.IecXchange
 {

@@ -1,8 +1,8 @@
-using _3S.ElreVia;
-using _3S.ElreVia.ActionObject;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.ActionObject;
 using System;
 using System.Xml.Linq;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace ELREVIA.IecXchange
 {

@@ -1,4 +1,4 @@
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.LibManObject;
 
 namespace ELREVIA.IecXchange
 {

@@ -1,9 +1,9 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.PlcLogicObject;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.PlcLogicObject;
+using PELTELOR.ElreVia.Utilities;
 using System;
 using System.Xml.Linq;
 
@@ -182,7 +182,7 @@ namespace ELREVIA.IecXchange
             {
                 // Only application nodes become resources; Descendents also walks nested
                 // applications.
-                if (!typeof(_3S.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(applNode.PSNode.ObjectType))
+                if (!typeof(PELTELOR.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(applNode.PSNode.ObjectType))
                     continue;
 
                 // only return resources
@@ -240,7 +240,7 @@ namespace ELREVIA.IecXchange
                 stDocumentation += $"{Environment.NewLine}{new string(' ', indent)}Ident.-Version: \"{stVersion}\",";
             }
 
-            var moduleIdent = deviceObject.DeviceIdentification as _3S.ElreVia.Core.Device.IModuleIdentification;
+            var moduleIdent = deviceObject.DeviceIdentification as PELTELOR.ElreVia.Core.Device.IModuleIdentification;
             if ((moduleIdent != null) && (string.IsNullOrEmpty(moduleIdent.ModuleId) == false))
             {
                 stDocumentation += $"{Environment.NewLine}{new string(' ', indent)}Module.-Id: \"{moduleIdent.ModuleId}\",";

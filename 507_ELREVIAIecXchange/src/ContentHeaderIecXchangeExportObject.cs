@@ -2,10 +2,10 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Xml;
 using System.Xml.Linq;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ProjectInfoObject;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ProjectInfoObject;
+using PELTELOR.ElreVia.Utilities;
 using System;
 using IOPath = System.IO.Path;
 
@@ -68,7 +68,7 @@ namespace ELREVIA.IecXchange
             string stDocumentation = string.Empty;
             string stCompany = string.Empty;
 
-            // '_3S.ElreVia.ProjectInfoObject.IProjectInfoObject' is a mixture of
+            // 'PELTELOR.ElreVia.ProjectInfoObject.IProjectInfoObject' is a mixture of
             // a normal getter-based class and a dynamic property-based extension.
             // So, we handle them here, dynamically.
             try

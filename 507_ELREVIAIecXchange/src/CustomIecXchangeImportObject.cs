@@ -1,5 +1,5 @@
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Objects;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -129,7 +129,7 @@ namespace ELREVIA.IecXchange
 
             // Unlike the other kinds, a custom object is added under the guid taken from the file,
             // or the one generated for it.
-            var guid = AddObject(nProjectHandle, parentObjectGuid: parentObjectGuid, objectGuid: _objectGuid, name: Name, importedObject, reporter);
+            var guid = AddObject(nProjectHandle, parentObjectGuid: parentObjectGuid, objectGuid: _objectGuid, stName: Name, importedObject, reporter);
             return guid;
         }
     }

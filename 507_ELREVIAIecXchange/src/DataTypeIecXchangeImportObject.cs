@@ -1,11 +1,11 @@
-using _3S.ElreVia;
-using _3S.ElreVia.DUTObject;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.DUTObject;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.VarDeclObject;
 using System;
 using System.Linq;
 using System.Xml.Linq;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace ELREVIA.IecXchange
 {

@@ -1,7 +1,7 @@
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.Engine;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Engine;
 using System;
 using System.Drawing;
 using System.Windows.Forms;

@@ -106,7 +106,7 @@ namespace ELREVIA.IecXchange
 		/// "Unknown" when no primary project path is available.
 		/// </summary>
 		readonly ExportTTNode _sentinel = new ExportTTNode(
-			Path.GetFileNameWithoutExtension(APEnvironment.Engine.Projects?.PrimaryProject?.Path ?? "Unknown"));
+			Path.GetFileNameWithoutExtension(APEnvironment.Engine.Projects?.PrimaryProject?.Path ?? "Unknown"), null);
 		/// <inheritdoc/>
 		public int ColumnCount => 1;
 		/// <inheritdoc/>
@@ -194,6 +194,11 @@ namespace ELREVIA.IecXchange
 #pragma warning disable 0067 // event never used
 		public event EventHandler ColumnsChanged;
 #pragma warning restore 0067
+		// The tree view asks the model for these under their names in the host's version of the interface.
+		public ITreeTableViewRenderer GetRenderer(int nColumnIndex) => GetColumnRenderer(nColumnIndex);
+		public int GetRootCount() => Sentinel.ChildCount;
+		public ITreeTableNode GetRoot(int nIndex) => Sentinel.GetChild(nIndex);
+		public event TreeTableModelEventHandler NodesChanged { add => Changed += value; remove => Changed -= value; }
 		#endregion
 
 		#region helper methods

@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Linq;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.ExternalFileObject;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.ExternalFileObject;
 
 namespace ELREVIA.IecXchange
 {

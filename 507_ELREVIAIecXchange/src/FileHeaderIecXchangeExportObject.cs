@@ -1,8 +1,10 @@
 using System;
 using System.Reflection;
 using System.Xml.Linq;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ProjectInfoObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ProjectInfoObject;
 
 namespace ELREVIA.IecXchange
 {

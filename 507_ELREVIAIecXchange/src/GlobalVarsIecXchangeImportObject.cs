@@ -1,13 +1,13 @@
-using _3S.ElreVia;
-using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.VarDeclObject;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using System.Xml.Schema;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace ELREVIA.IecXchange
 {

@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.TextDocument;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.TextDocument;
+using PELTELOR.ElreVia.Utilities;
 
 namespace ELREVIA.IecXchange
 {

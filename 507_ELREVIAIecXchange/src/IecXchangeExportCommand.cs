@@ -3,20 +3,20 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Common;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DUTObject;
-using _3S.ElreVia.ExternalFileObject;
-using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.NVLObject;
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.STObject;
-using _3S.ElreVia.TaskConfig;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DUTObject;
+using PELTELOR.ElreVia.ExternalFileObject;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.NVLObject;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.STObject;
+using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.VarDeclObject;
 
 namespace ELREVIA.IecXchange
 {

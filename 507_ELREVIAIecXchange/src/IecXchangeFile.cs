@@ -1,5 +1,5 @@
-using _3S.ElreVia.IecXchange;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.IecXchange;
+using PELTELOR.ElreVia.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

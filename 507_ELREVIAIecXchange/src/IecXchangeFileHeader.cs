@@ -1,4 +1,4 @@
-using _3S.ElreVia.IecXchange;
+using PELTELOR.ElreVia.IecXchange;
 using System;
 using System.Diagnostics;
 using System.Xml.Linq;

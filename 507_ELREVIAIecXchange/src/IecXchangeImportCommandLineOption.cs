@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace ELREVIA.IecXchange
 {

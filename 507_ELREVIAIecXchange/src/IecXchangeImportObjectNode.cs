@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Device;
 
 namespace ELREVIA.IecXchange
 {

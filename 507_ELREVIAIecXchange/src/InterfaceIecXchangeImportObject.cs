@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.VarDeclObject;
-using _3S.ElreVia.InterfaceObject;
-using _3S.ElreVia.MethodObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.InterfaceObject;
+using PELTELOR.ElreVia.MethodObject;
 
 namespace ELREVIA.IecXchange
 {
@@ -164,7 +164,7 @@ namespace ELREVIA.IecXchange
             {
                 IPOUMethodObject pMethodObj = APEnvironment.CreatePOUMethodObject();
                 (pMethodObj.Interface as ITextVarDeclObject).TextDocument.Text = sb.ToString();
-                _3S.ElreVia.ImplementationObject.IImplementationObject impl = APEnvironment.CreateSTImplementationObject();
+                PELTELOR.ElreVia.ImplementationObject.IImplementationObject impl = APEnvironment.CreateSTImplementationObject();
                 // An empty ST implementation is assigned first, so a method without a Body, or
                 // with a language that cannot be read, still gets a valid implementation.
                 pMethodObj.Implementation = impl;

@@ -1,6 +1,6 @@
 using System.Xml.Linq;
-using _3S.ElreVia;
-using _3S.ElreVia.NVLObject;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.NVLObject;
 
 namespace ELREVIA.IecXchange
 {

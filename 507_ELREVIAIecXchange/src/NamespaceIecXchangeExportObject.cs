@@ -2,14 +2,14 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Xml.Linq;
-using _3S.ElreVia;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.TaskConfig;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Utilities;
 
 namespace ELREVIA.IecXchange
 {
@@ -67,10 +67,10 @@ namespace ELREVIA.IecXchange
                         IMetaObject metaObjectApplication = APEnvironment.ObjectMgr.GetObjectToRead(child.ProjectHandle, child.ObjectGuid);
                         if (metaObjectApplication != null)
                         {
-                            IApplicationObject applicationObject = metaObjectApplication.Object as IApplicationObject;
-                            if (applicationObject != null)
+                            IApplicationObject childApplicationObject = metaObjectApplication.Object as IApplicationObject;
+                            if (childApplicationObject != null)
                             {
-                                childObject = new NamespaceIecXchangeExportObject(this, child, null, applicationObject);
+                                childObject = new NamespaceIecXchangeExportObject(this, child, null, childApplicationObject);
                             }
                         }
                     }

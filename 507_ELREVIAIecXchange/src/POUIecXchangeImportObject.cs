@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.VarDeclObject;
-using _3S.ElreVia.ImplementationObject;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.DUTObject;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.MethodObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.DUTObject;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.MethodObject;
 
 
 namespace ELREVIA.IecXchange
@@ -115,7 +115,7 @@ namespace ELREVIA.IecXchange
 
             Guid guid = AddObject(nProjectHandle, parentObjectGuid, Name, pouObj, new IObjectProperty[0], reporter);
             if (bUnsupportedImpl)
-                reporter.ReportWarning(nProjectHandle, guid, String.Format(Resources.ImportWarning_UnsupportedImplType, Name, unsupportedBodyLang));
+                reporter.ReportWarning(nProjectHandle, guid, String.Format(Resources.ImportWarning_UnsupportedImplType, unsupportedBodyLang, Type, Name));
             if (hasMultipleBodyContent)
                 reporter.ReportWarning(nProjectHandle, guid, Resources.ImportWarning_MultipleBodyContent);
             return guid;

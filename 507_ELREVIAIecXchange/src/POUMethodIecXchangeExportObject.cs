@@ -1,8 +1,8 @@
 using System.Xml.Linq;
 
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.MethodObject;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.MethodObject;
 
 namespace ELREVIA.IecXchange
 {

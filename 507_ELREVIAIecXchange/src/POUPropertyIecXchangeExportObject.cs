@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.PropertyObject;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.PropertyObject;
 using System;
 using System.Collections.Generic;
 using System.Linq;

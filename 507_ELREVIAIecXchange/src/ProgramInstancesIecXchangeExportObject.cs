@@ -1,4 +1,4 @@
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.TaskConfig;
 using System.Collections.Generic;
 using System.Xml.Linq;
 

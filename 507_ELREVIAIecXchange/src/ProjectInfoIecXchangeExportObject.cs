@@ -1,4 +1,4 @@
-using _3S.ElreVia.ProjectInfoObject;
+using PELTELOR.ElreVia.ProjectInfoObject;
 using System;
 using System.Xml.Linq;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Linq;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ProjectInfoObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ProjectInfoObject;
 
 namespace ELREVIA.IecXchange
 {

@@ -1,8 +1,8 @@
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.TaskConfig;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Utilities;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;

@@ -3,17 +3,17 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Linq;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.ImplementationObject;
-using _3S.ElreVia.VarDeclObject;
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.ProjectInfoObject;
-using _3S.ElreVia.DUTObject;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.TaskConfig;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.ProjectInfoObject;
+using PELTELOR.ElreVia.DUTObject;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace ELREVIA.IecXchange
 {
@@ -144,7 +144,7 @@ namespace ELREVIA.IecXchange
             }
             IMetaObjectStub deviceMetaObjectStub = APEnvironment.ObjectMgr.GetMetaObjectStub(projectHandle, parentObjectGuid);
             // If the parent is already a PLC Logic object, it is used directly.
-            if (typeof(_3S.ElreVia.PlcLogicObject.IPlcLogicObject).IsAssignableFrom(deviceMetaObjectStub.ObjectType))
+            if (typeof(PELTELOR.ElreVia.PlcLogicObject.IPlcLogicObject).IsAssignableFrom(deviceMetaObjectStub.ObjectType))
                 return parentObjectGuid;
             if (!typeof(IDeviceObject).IsAssignableFrom(deviceMetaObjectStub.ObjectType))
                 return Guid.Empty;
@@ -152,7 +152,7 @@ namespace ELREVIA.IecXchange
             foreach (Guid plcLogicCandidateGuid in deviceMetaObjectStub.SubObjectGuids.Where(x => APEnvironment.ObjectMgr.ExistsObject(projectHandle, x)))
             {
                 IMetaObjectStub plcLogicCandidateMetaObjectStub = APEnvironment.ObjectMgr.GetMetaObjectStub(projectHandle, plcLogicCandidateGuid);
-                if (typeof(_3S.ElreVia.PlcLogicObject.IPlcLogicObject).IsAssignableFrom(plcLogicCandidateMetaObjectStub.ObjectType))
+                if (typeof(PELTELOR.ElreVia.PlcLogicObject.IPlcLogicObject).IsAssignableFrom(plcLogicCandidateMetaObjectStub.ObjectType))
                 {
                     return plcLogicCandidateGuid;
                 }

@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.TaskConfig;
 using System;
 using System.Xml;
 using System.Xml.Linq;
@@ -65,14 +65,14 @@ namespace ELREVIA.IecXchange
             elem.Add(taskElem);
 
             // add task type
-            if (_taskObject.KindOf == KindOfTask.EventTask || _taskObject.KindOf == KindOfTask.ExtEventTask)
+            if (_taskObject.KindOf == KindOfTask.Event || _taskObject.KindOf == KindOfTask.ExternalEvent)
             {
                 if (!string.IsNullOrEmpty(_taskObject.Event))
                 {
                     taskElem.SetAttributeValue("single", _taskObject.Event);
                 }
             }
-            else if (_taskObject.KindOf == KindOfTask.CyclicTask)
+            else if (_taskObject.KindOf == KindOfTask.Cyclic)
             {
                 if (!string.IsNullOrEmpty(_taskObject.Interval))
                 {

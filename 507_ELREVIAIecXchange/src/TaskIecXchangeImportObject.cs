@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.TaskConfig;
 
 namespace ELREVIA.IecXchange
 {

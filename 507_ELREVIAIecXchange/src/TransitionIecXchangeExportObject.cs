@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.TransitionObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.TransitionObject;
 using System;
 using System.Linq;
 using System.Xml.Linq;

@@ -1,9 +1,9 @@
 using System;
 using System.Xml.Linq;
 
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ImplementationObject;
-using _3S.ElreVia.TransitionObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.TransitionObject;
 
 namespace ELREVIA.IecXchange
 {

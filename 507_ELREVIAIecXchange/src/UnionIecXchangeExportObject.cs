@@ -1,10 +1,10 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Xml.Linq;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DUTObject;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DUTObject;
+using PELTELOR.ElreVia.Utilities;
 
 namespace ELREVIA.IecXchange
 {

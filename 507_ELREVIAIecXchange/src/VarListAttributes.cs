@@ -1,6 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace ELREVIA.IecXchange
 {

@@ -1,6 +1,6 @@
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.IecXchange;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.IecXchange;
+using PELTELOR.ElreVia.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;

@@ -7,10 +7,11 @@ using System.Drawing;
 using System.Reflection;
 using System.Xml;
 using System.Xml.Linq;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Controls.Controls;
-using ActionObject = _3S.ElreVia.ActionObject;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Controls.Controls;
+using ActionObject = PELTELOR.ElreVia.ActionObject;
 
 namespace ELREVIA.IecXchange
 {

@@ -77,7 +77,7 @@ namespace NavigatorControl.Tests
 
    public class TestProject : IProject
    {
-      public event ProjectSelectionChangedHandler SelectionChanged { add { } remove { } }
+      public event ProjectChangedEventHandler SelectionChanged { add { } remove { } }
       public TestProject(int nHandle) { Handle = nHandle; }
       public int Handle { get; }
       public string Path => null;

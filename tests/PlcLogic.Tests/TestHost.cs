@@ -46,6 +46,7 @@ namespace PlcLogic.Tests
    {
       public void HandleRenamed() { }
       public Guid Namespace => Guid.Empty;
+      public Guid ParentApplicationGuid => Guid.Empty;
       public IMetaObject MetaObject { get; set; }
       public IUniqueIdGenerator UniqueIdGenerator => null;
       public Guid DeviceGuid { get; set; }

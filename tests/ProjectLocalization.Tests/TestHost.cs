@@ -108,7 +108,7 @@ namespace ProjectLocalization.Tests
 
    public class TestProject : IProject
    {
-      public event ProjectSelectionChangedHandler SelectionChanged { add { } remove { } }
+      public event ProjectChangedEventHandler SelectionChanged { add { } remove { } }
       public event ActiveApplicationChangedEventHandler ActiveApplicationChanged { add { } remove { } }
       public int Handle => 1;
       public string Path => TestProjectManager.ProjectPath;

@@ -70,6 +70,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
                property.GetSetMethod(true).Invoke(target, new object[] { Activator.CreateInstance(typeof(AnyInstanceProvider<>).MakeGenericType(property.PropertyType.GetGenericArguments()[0])) });
             InjectMultipleInstances(target, property);
             InjectActiveProfile(target, property);
+            InjectSpecificInstance(target, property);
             InjectSingleInstanceAttribute single = (InjectSingleInstanceAttribute)Attribute.GetCustomAttribute(property, typeof(InjectSingleInstanceAttribute));
             if (single != null)
             {

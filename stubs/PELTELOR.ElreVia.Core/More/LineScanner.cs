@@ -65,7 +65,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       EOI = EndOfFile,
       EofToken = EndOfFile,
       Identifier = Ident,
-      Number = IntegerLiteral
+      Number = IntegerLiteral,
+      // Read by the IEC exchange plug-in (507).
+      END,
+      IDENTIFIER = Ident,
+      Integer = IntegerLiteral
    }
 
    /// <summary>

@@ -16,6 +16,15 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public interface IDirectVariable
    {
+      // A direct address (AT %IX1.2): where, how large, its numbers, and whether it is left open (%I*); read by the
+      // IEC exchange plug-in (507).
+      DirectVariableLocation Location { get; }
+
+      DirectVariableSize Size { get; }
+
+      int[] Components { get; }
+
+      bool Incomplete { get; }
    }
 }
 

@@ -358,7 +358,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The integer type operator the text-list object (653) reads after an assignment.
       IntOperator = 265,
       // Read by the PLCopenXML plug-in (370).
-      Task = 266, LeftSquare = 267
+      Task = 266, LeftSquare = 267,
+      // Read by the IEC exchange plug-in (507).
+      AccessVar = 268, ConfigVar = 269, INVALID_SIGNATURE = 270,
+      DefinitionProgram = Program, DefinitionFunction = Function, DefinitionFunctionBlock = function_block,
+      DefinitionInterface = Interface, DefinitionClass = Class, FUNC = Function, ENUM = Enum, RECORD = Struct
    }
 
    public partial interface IScanner

@@ -41,7 +41,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
         TextContentBounds,
         Value,
         // The editable part of a cell, which the PLCopenXML plug-in (370) asks for.
-        EditableArea
+        EditableArea,
+        // The label being edited, which the IEC exchange plug-in (507) asks for.
+        LabelEdit
     }
 
     /// <summary>Tells which view node is dragged.</summary>

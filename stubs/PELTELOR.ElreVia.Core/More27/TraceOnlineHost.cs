@@ -51,7 +51,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Input = VAR_INPUT,
       Output = VAR_OUTPUT,
       Global = VarGlobal,
-      Local = VarLocal
+      Local = VarLocal,
+      // Read by the IEC exchange plug-in (507).
+      GlobalAlias, PROPERTY_ACCESSOR, Result, UndefinedAttribute, Volatile,
+      ExternalVar = External,
+      Temporary = Temp
    }
 
    public enum SignatureFlag
@@ -80,7 +84,19 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       OnlinePersistentMarker = 0x100000,
       // Read by the PLCopenXML plug-in (370).
       Private = 0x200000,
-      SignUnion = union
+      SignUnion = union,
+      // Read by the IEC exchange plug-in (507).
+      FlAccessPublic = 0x400000,
+      FlAccessProtectedInternal = 0x800000,
+      FlAccessPrivate = Private,
+      FlAccessProtected = Protected,
+      FlAccessInternal = Internal,
+      POU_Is_Private = Private,
+      POU_Is_Protected = Protected,
+      altf2Abstract = Abstract,
+      altf4Final = Final,
+      altf6Internal = Internal,
+      IsUnion = union
    }
 
    public partial interface IVariable

@@ -15,6 +15,9 @@ namespace PELTELOR.ElreVia.NVLObject
       PELTELOR.ElreVia.GVLObject.INetVarProperties NetVarProperties { get; }
       Guid guidTaskSlot { get; }
       Guid SenderGVLGuid { get; }
+      // Read by the IEC exchange plug-in (507).
+      string SenderGVLName { get; }
+      string TaskName { get; }
    }
    [ReleasedInterface]
    public interface INVLObject2 : INVLObject

@@ -13,6 +13,8 @@ namespace PELTELOR.ElreVia.GVLObject
       bool Acknowledge { get; set; }
       bool Checksum { get; set; }
       bool Enabled { get; }
+      // The file the receiver reads the sender's list from (read by the IEC exchange plug-in, 507).
+      string ImportFileName { get; }
       string EventVariable { get; set; }
       string Interval { get; set; }
       string ListIdentifier { get; set; }

@@ -148,7 +148,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       ISourcePosition SourcePosition { get; }
 
       /// <summary>The direct address (AT %...) of the variable; null if it has none.</summary>
-      object Address { get; }
+      IDirectVariable Address { get; }
 
       bool HasAttribute(string stAttribute);
 

@@ -1,4 +1,4 @@
-// Platform namespaces that part 370 (PLCopenXML plug-in) names in using lines, with no type of them used (the host
+// Platform namespaces that parts 370 (PLCopenXML plug-in) and 507 (IEC exchange plug-in) name in using lines, with no type of them used (the host
 // assemblies they belong to are not rebuilt). Placeholders only, so the using lines resolve.
 
 namespace PELTELOR.ElreVia.Core.Build
@@ -87,6 +87,21 @@ namespace PELTELOR.ElreVia.LinkedObjectsEngine
 }
 
 namespace PELTELOR.ElreVia.OnlineExtension
+{
+   public static class NamespaceDoc { }
+}
+
+namespace PELTELOR.ElreVia.Online
+{
+   public static class NamespaceDoc { }
+}
+
+namespace PELTELOR.ElreVia.Plugins
+{
+   public static class NamespaceDoc { }
+}
+
+namespace PELTELOR.ElreVia.Utilities.Controls.CommonDialogs
 {
    public static class NamespaceDoc { }
 }

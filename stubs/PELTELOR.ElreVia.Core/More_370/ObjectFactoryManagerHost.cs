@@ -3,16 +3,32 @@
 // among siblings, removing an object, and the exporting event.
 using System;
 using System.Linq;
+using System.Reflection;
 using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.Core.Objects
 {
-   /// <summary>The object factory plug-ins of the loaded parts, one shared instance of each.</summary>
+   /// <summary>
+   /// The object factory plug-ins of the loaded parts, one shared instance of each. A factory that cannot be created
+   /// here (its part asks the host for a service this stand-in does not serve) is left out.
+   /// </summary>
    public sealed class HostObjectFactoryManager : IObjectFactoryManager
    {
       public static readonly HostObjectFactoryManager Instance = new HostObjectFactoryManager();
 
-      public IObjectFactory[] Factories => ComponentManager.Singleton.GetSharedInstances(typeof(IObjectFactory)).Cast<IObjectFactory>().ToArray();
+      public IObjectFactory[] Factories => ComponentManager.Singleton.GetPlugInTypes(typeof(IObjectFactory)).Select(TryCreate).Where(f => f != null).ToArray();
+
+      private static IObjectFactory TryCreate(Type type)
+      {
+         try
+         {
+            return (IObjectFactory)ComponentManager.Singleton.GetSharedInstance(((TypeGuidAttribute)Attribute.GetCustomAttribute(type, typeof(TypeGuidAttribute))).Guid);
+         }
+         catch (TargetInvocationException)
+         {
+            return null;
+         }
+      }
 
       /// <summary>The factories whose objects implement the interface of that full name.</summary>
       public IObjectFactory[] GetFactories(string stObjectItf) => Factories.Where(f => f.ObjectType != null && f.ObjectType.GetInterface(stObjectItf) != null).ToArray();

@@ -24,6 +24,15 @@ namespace PELTELOR.ElreVia.Core.Objects
       bool LinkAlways { get; set; }
    }
 
+   public static class ObjectManagerAddObject
+   {
+      extension(IObjectManager objectManager)
+      {
+         /// <summary>Adds the object as the last one below its parent.</summary>
+         public Guid AddObject(int nProjectHandle, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName) => objectManager.AddObject(nProjectHandle, parentObjectGuid, objectGuid, obj, stName, -1);
+      }
+   }
+
    public partial interface IObject
    {
       /// <summary>The namespace in which the object's name must be unique.</summary>
@@ -74,12 +83,27 @@ namespace PELTELOR.ElreVia.Core.Objects
 namespace PELTELOR.ElreVia.Core
 {
    [ReleasedDelegate]
-   public delegate void ProjectSelectionChangedHandler(IProject project);
+   public delegate void ProjectChangedEventHandler(IProject project);
 
    public partial interface IProject
    {
       /// <summary>Raised when the selection in the project's navigators changes.</summary>
-      event ProjectSelectionChangedHandler SelectionChanged;
+      event ProjectChangedEventHandler SelectionChanged;
+   }
+
+   public static class EngineLanguageModelUpdates
+   {
+      extension(IEngine10 engine)
+      {
+         // The host's language model is not rebuilt, so there are no updates to hold back during an import.
+         public void BeginSuppressUpdateLanguageModel()
+         {
+         }
+
+         public void EndSuppressUpdateLanguageModel()
+         {
+         }
+      }
    }
 
    public static class MessageStorageMessages
@@ -98,6 +122,24 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       /// <summary>The names of the attributes (pragmas) declared on the signature.</summary>
       string[] Attributes { get; }
+
+      // The variables of each scope (read by the IEC exchange plug-in, 507).
+      IVariable[] Locals { get; }
+
+      IVariable[] Temps { get; }
+
+      IVariable[] InOuts { get; }
+
+      IVariable[] Externals { get; }
+   }
+
+   public enum DirectVariableSize
+   {
+      X,
+      B,
+      W,
+      D,
+      L
    }
 
    [ReleasedInterface]

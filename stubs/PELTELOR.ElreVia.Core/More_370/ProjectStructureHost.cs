@@ -1,6 +1,7 @@
 // Stand-in for the IDE platform's project structure (the host's object storage is not rebuilt): the objects of
 // an open project of the object manager stand-in as a tree of nodes, each node the object of that guid. The
-// exchange plug-ins (370, 507) walk it and add objects through it. Copy and paste through streams are not hosted.
+// exchange plug-ins (370, 507) walk it and add objects through it; so are its structured views. Copy and paste
+// through streams are not hosted.
 using System;
 using System.IO;
 using System.Linq;
@@ -96,6 +97,95 @@ namespace PELTELOR.ElreVia.Core.Objects
       public string GetName(bool bWithExtension) => _objectManager.GetMetaObjectStub(ProjectHandle, ObjectGuid).Name;
 
       public IObject GetObject(bool bLoad) => _objectManager.GetObjectToRead(ProjectHandle, ObjectGuid).Object;
+
+      public void Rename(string stNewName) => _objectManager.RenameObject(ProjectHandle, ObjectGuid, stNewName);
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+   /// <summary>
+   /// A structured view of a project: the stand-in keeps one tree of objects, which each view shows (its folders are
+   /// the folder objects in the tree). Copy and paste through streams are not hosted.
+   /// </summary>
+   public sealed class HostStructuredView : IStructuredView
+   {
+      private readonly ObjectManager _objectManager;
+      private readonly int _nProjectHandle;
+
+      internal HostStructuredView(ObjectManager objectManager, int nProjectHandle)
+      {
+         _objectManager = objectManager;
+         _nProjectHandle = nProjectHandle;
+      }
+
+      public ISVNode[] Children => HostSVNode.ChildrenOf(_objectManager, _nProjectHandle, Guid.Empty);
+
+      public ISVNode GetNode(Guid objectGuid) => _objectManager.ExistsObject(_nProjectHandle, objectGuid) ? new HostSVNode(_objectManager, _nProjectHandle, objectGuid) : null;
+
+      public void AddObject(Guid objectGuid, IObject obj, string stName) => _objectManager.AddObject(_nProjectHandle, Guid.Empty, objectGuid, obj, stName, -1);
+
+      public void CopyToStream(ISVNode[] nodes, Stream stream, bool bRecursive) => throw new NotSupportedException("The structured view stand-in does not copy objects to streams.");
+
+      public void PasteFromStream(ISVNode destination, Stream stream, object progressCallback, object userData) => throw new NotSupportedException("The structured view stand-in does not paste objects from streams.");
+
+      public event EventHandler<SVNodeEventArgs> NodeAdded { add { } remove { } }
+      public event EventHandler<SVNodeEventArgs> NodeRemoved { add { } remove { } }
+      public event EventHandler<SVNodeEventArgs> NodeLoaded { add { } remove { } }
+      public event EventHandler<SVNodeModifiedEventArgs> NodeModified { add { } remove { } }
+      public event EventHandler<SVNodeMovedEventArgs> NodeMoved { add { } remove { } }
+      public event EventHandler<SVNodeRenamedEventArgs> NodeRenamed { add { } remove { } }
+   }
+
+   /// <summary>A node of a structured view: the object of the guid, with the objects below it as its children.</summary>
+   public sealed class HostSVNode : ISVNode
+   {
+      private readonly ObjectManager _objectManager;
+
+      internal HostSVNode(ObjectManager objectManager, int nProjectHandle, Guid objectGuid)
+      {
+         _objectManager = objectManager;
+         ProjectHandle = nProjectHandle;
+         ObjectGuid = objectGuid;
+      }
+
+      internal static ISVNode[] ChildrenOf(ObjectManager objectManager, int nProjectHandle, Guid parentObjectGuid)
+      {
+         return objectManager.GetSubObjectGuids(nProjectHandle, parentObjectGuid).Select(g => new HostSVNode(objectManager, nProjectHandle, g)).ToArray<ISVNode>();
+      }
+
+      public int ProjectHandle { get; }
+
+      public Guid ObjectGuid { get; }
+
+      public IMetaObjectStub GetMetaObjectStub() => _objectManager.GetMetaObjectStub(ProjectHandle, ObjectGuid);
+
+      public IMetaObject GetObjectToRead() => _objectManager.GetObjectToRead(ProjectHandle, ObjectGuid);
+
+      public string Name => GetMetaObjectStub().Name;
+
+      public Type ObjectType => GetMetaObjectStub().ObjectType;
+
+      public bool IsFolder => typeof(IFolderObject).IsAssignableFrom(ObjectType);
+
+      public bool OrderedSubObjects => false;
+
+      public ISVNode Parent
+      {
+         get
+         {
+            Guid parentObjectGuid = GetMetaObjectStub().ParentObjectGuid;
+            return parentObjectGuid == Guid.Empty ? null : new HostSVNode(_objectManager, ProjectHandle, parentObjectGuid);
+         }
+      }
+
+      public ISVNode[] Children => ChildrenOf(_objectManager, ProjectHandle, ObjectGuid);
+
+      public int ChildCount => Children.Length;
+
+      public PELTELOR.ElreVia.Core.StructuredView.IStructuredView StructuredView => null;
+
+      public void AddObject(Guid objectGuid, IObject obj, string stName, int nIndex) => _objectManager.AddObject(ProjectHandle, ObjectGuid, objectGuid, obj, stName, nIndex);
 
       public void Rename(string stNewName) => _objectManager.RenameObject(ProjectHandle, ObjectGuid, stNewName);
    }

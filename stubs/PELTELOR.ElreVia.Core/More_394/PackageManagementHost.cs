@@ -121,7 +121,7 @@ namespace PELTELOR.ElreVia.Core.Components
          public string GetUserOptionFilePath(string stUser) => System.IO.Path.Combine(ComponentManager.Singleton.RootFolder, "Settings", "Options", (stUser ?? "Installation") + ".opt");
       }
 
-      extension(IEngine9 engine)
+      extension(IEngine engine)
       {
          /// <summary>The switches and options the program was started with.</summary>
          public ICommandLineManager CommandLineManager => new CommandLineManager(Environment.GetCommandLineArgs().Skip(1));

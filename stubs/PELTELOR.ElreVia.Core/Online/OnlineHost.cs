@@ -47,7 +47,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public interface IIecTypeForAddr { }
 
-   public enum TypeClass { T_BOOL, T_BIT, T_BYTE, T_WORD, T_DWORD, T_LWORD, T_SINT, T_INT, T_DINT, T_LINT, T_USINT, T_UINT, T_UDINT, T_ULINT, T_REAL, T_LREAL, T_STRING, T_WSTRING, T_TIME, T_DATE, T_DATETIME, T_DT, T_TOD, T_ENUM, T_UNKNOWN = 29, SINT, INT, DINT, LINT, TIME, LTIME, TOD, DT, t_real, t_lreal, t_ptr, t_funcptr, t_null, T_BIT8, T_BIT16, T_BIT32, T_BIT64, T_POINTER, T_REFERENCE, T_SUBRANGE, T_ARRAY, T_STRUCT, T_VOID, Userdef,
+   public enum TypeClass { T_BOOL, T_BIT, T_BYTE, T_WORD, T_DWORD, T_LWORD, T_SINT, T_INT, T_DINT, T_LINT, T_USINT, T_UINT, T_UDINT, T_ULINT, T_REAL, T_LREAL, T_STRING, T_WSTRING, T_TIME, T_DATE, T_DATETIME, T_DT, T_TOD, T_ENUM, T_UNKNOWN = 29, SINT = T_SINT, INT = T_INT, DINT = T_DINT, LINT = T_LINT, TIME = T_TIME, LTIME = 35, TOD = T_TOD, DT = T_DT, t_real = 38, t_lreal, t_ptr, t_funcptr, t_null, T_BIT8, T_BIT16, T_BIT32, T_BIT64, T_POINTER, T_REFERENCE, T_SUBRANGE, T_ARRAY, T_STRUCT, T_VOID, Userdef,
       // The names the GVL object (413) reads.
       CharTyp, BooleanTyp = T_BOOL, ByteTyp = T_BYTE, WordTyp = T_WORD, DwordTyp = T_DWORD, LwordTyp = T_LWORD, SintTyp = T_SINT, IntTyp = T_INT,
       DintTyp = T_DINT, LintTyp = T_LINT, UsintTyp = T_USINT, UintTyp = T_UINT, UdintTyp = T_UDINT, UlintTyp = T_ULINT, RealTyp = T_REAL,
@@ -55,7 +55,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       DateTimeTyp = T_DATETIME, Pointer = T_POINTER, Reference = T_REFERENCE, Subrange = T_SUBRANGE, Array = T_ARRAY, clsARRAY = T_ARRAY,
       UserDefined = Userdef,
       // Read by the trace object (654).
-      Bool = T_BOOL, ItfTime = CharTyp + 1, Invalid = -1 }
+      Bool = T_BOOL, ItfTime = CharTyp + 1, Invalid = -1,
+      // The names of the IEC exchange plug-in (507): the elementary types and the generic ones.
+      ANY = 200, ANY_BIT, ANY_DATE, ANY_INT, ANY_NUM, ANY_REAL, ANY_STRING, LDATE, LDT, LTOD,
+      BOOL = T_BOOL, BIT = T_BIT, BYTE = T_BYTE, WORD = T_WORD, DWORD = T_DWORD, LWORD = T_LWORD, USINT = T_USINT, UINT = T_UINT,
+      UDINT = T_UDINT, ULINT = T_ULINT, REAL = T_REAL, LREAL = T_LREAL, STRING = T_STRING, WSTRING = T_WSTRING, DATE = T_DATE,
+      POINTER = T_POINTER, REFERENCE = T_REFERENCE, SUBRANGE = T_SUBRANGE, ARRAY = T_ARRAY, DERIVED = Userdef }
 }
 
 namespace PELTELOR.ElreVia.Core.Device

@@ -19,6 +19,9 @@ namespace PELTELOR.ElreVia.ApplicationObject
 	{
 		// The device the application belongs to (the backplane bus plug-in, 613, reads it).
 		System.Guid DeviceGuid { get; }
+
+		// The name of the application (the IEC exchange plug-in, 507, reads it).
+		string ApplicationName { get; }
 	}
 	[ReleasedInterface]
 	public interface IApplicationObject5 : IApplicationObject4 { }

@@ -13,7 +13,7 @@ using PELTELOR.ElreVia.PLCopenXML;
 using PELTELOR.ElreVia.ProjectInfoObject;
 using PELTELOR.ElreVia.TransitionObject;
 
-namespace PLCopenXML.Tests
+namespace Exchange.Tests
 {
    /// <summary>The host's compiled language model (the compiler is not rebuilt): the signatures a test gives.</summary>
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager17")]
@@ -58,6 +58,10 @@ namespace PLCopenXML.Tests
       public IVariable[] Constant => new IVariable[0];
       public IVariable this[string stName] => All.FirstOrDefault(v => v.Name == stName);
       public string[] Attributes => new string[0];
+      public IVariable[] Locals => All.Where(v => v.HasFlag(VarFlag.Local)).ToArray();
+      public IVariable[] Temps => All.Where(v => v.HasFlag(VarFlag.Temp)).ToArray();
+      public IVariable[] InOuts => All.Where(v => v.HasFlag(VarFlag.InOut)).ToArray();
+      public IVariable[] Externals => All.Where(v => v.HasFlag(VarFlag.External)).ToArray();
       public bool HasAttribute(string stAttribute) => false;
       public string GetAttributeValue(string stAttribute) => null;
       public bool GetFlag(SignatureFlag flag) => false;
@@ -84,7 +88,7 @@ namespace PLCopenXML.Tests
       public bool HasFlag(VarFlag flag) => flag == _flag;
       public bool GetFlag(VarFlag flag) => flag == _flag;
       public IExpression6 Initial => null;
-      public object Address => null;
+      public IDirectVariable Address => null;
       public string Comment => null;
       public string[] Attributes => new string[0];
       public bool HasAttribute(string stAttribute) => false;
@@ -123,6 +127,24 @@ namespace PLCopenXML.Tests
       public readonly List<string> Errors = new List<string>();
       public void ReportError(int nProjectHandle, Guid objectGuid, string stMessage) => Errors.Add(stMessage);
       public void ReportWarning(int nProjectHandle, Guid objectGuid, string stMessage) { }
+   }
+
+   /// <summary>An exchange reporter that records the errors and warnings and answers clashes with Skip.</summary>
+   public class TestIecXchangeReporter : ELREVIA.IecXchange.IIecXchangeReporter
+   {
+      public readonly List<string> Messages = new List<string>();
+      public void ReportError(string stMessage) => Messages.Add(stMessage);
+      public void ReportError(int nProjectHandle, Guid objectGuid, string stMessage) => Messages.Add(stMessage);
+      public void ReportWarning(string stMessage) => Messages.Add(stMessage);
+      public void ReportWarning(int nProjectHandle, Guid objectGuid, string stMessage) => Messages.Add(stMessage);
+      public void ReportInformation(string stMessage) { }
+      public void ReportInformation(int nProjectHandle, Guid objectGuid, string stMessage) { }
+      public void ClearMessages() => Messages.Clear();
+      public bool Aborting => false;
+      public ELREVIA.IecXchange.ConflictResolve ResolveConflict(int nProjectHandle, Guid objectGuid) => ELREVIA.IecXchange.ConflictResolve.Skip;
+      public void ReportAdded(int nProjectHandle, Guid objectGuid) { }
+      public void ReportReplaced(int nProjectHandle, Guid objectGuid) { }
+      public void ReportSkipped(string stObjectName) { }
    }
 
    /// <summary>The host's message storage.</summary>
@@ -183,6 +205,11 @@ namespace PLCopenXML.Tests
       public void RemoveValue(string stKey) => throw new NotSupportedException();
       public bool ContainsValue(string stKey) => throw new NotSupportedException();
       public string[] Keys => throw new NotSupportedException();
+      public string Title => throw new NotSupportedException();
+      public IVersion Version => throw new NotSupportedException();
+      public string Company => throw new NotSupportedException();
+      public string Author => throw new NotSupportedException();
+      public string Description => throw new NotSupportedException();
       public bool GeneratePropertyAccessorFunctions { get; set; }
       public bool IsPropertyAccessor(Guid guid) => throw new NotSupportedException();
       public bool GenerateProjectInfoFunctions { get; set; }

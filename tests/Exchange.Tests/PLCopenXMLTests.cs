@@ -12,7 +12,7 @@ using PELTELOR.ElreVia.STObject;
 using PELTELOR.ElreVia.VarDeclObject;
 using Xunit;
 
-namespace PLCopenXML.Tests
+namespace Exchange.Tests
 {
    public class PLCopenXMLTests
    {
@@ -21,7 +21,7 @@ namespace PLCopenXML.Tests
       private static readonly Guid POUObjectFactoryTypeGuid = new Guid("{39C4ED2B-903C-464c-9041-7DF4ECEE9609}");
       private const string STImplementationObjectFactoryTypeGuid = "{CC393387-A21C-4f68-A3E3-84C36951965D}";
       private static readonly Guid GVLObjectTypeGuid = new Guid("{FFBFA93A-B94D-45fc-A329-229860183B1D}");
-      private const string Body = "n := n + 1;";
+      internal const string Body = "n := n + 1;";
 
       /// <summary>The plug-ins (this part, the parts it references) sit beside the tests.</summary>
       static PLCopenXMLTests()
@@ -30,12 +30,12 @@ namespace PLCopenXML.Tests
          ComponentManager.SetRelativePlugInsFolder(".");
       }
 
-      private static IObjectManager ObjectMgr => ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+      internal static IObjectManager ObjectMgr => ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
 
-      private static int NewProject() => ObjectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "Test.project", Path.GetTempPath());
+      internal static int NewProject() => ObjectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "Test.project", Path.GetTempPath());
 
       /// <summary>A project with the program PLC_PRG (ST) and the list GVL, compiled as the language model tells.</summary>
-      private static int CreateProject(out Guid pouGuid, out Guid gvlGuid)
+      internal static int CreateProject(out Guid pouGuid, out Guid gvlGuid)
       {
          int nHandle = NewProject();
          var factory = (IObjectFactory2)ComponentManager.Singleton.CreateInstance(POUObjectFactoryTypeGuid);
