@@ -13,5 +13,17 @@ namespace Lanrovel.Model.Device
         Active = Fault,
         NotPresent = NoFault,
         Inactive = NoFault,
+        // The names the i500 strategies (132) use.
+        FaultActive = Fault,
+        Yes = Fault,
+        NoFaultActive = NoFault,
+        No = NoFault,
+        // The i700 strategies' (440) names.
+        DriveFault = Fault,
+        NoDriveFault = NoFault,
+        // The I900 strategies' (327) names.
+        Undefined = Unknown,
+        Error = Fault,
+        NoError = NoFault,
     }
 }

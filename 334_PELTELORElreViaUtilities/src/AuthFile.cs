@@ -145,11 +145,7 @@ namespace PELTELOR.ElreVia.Utilities
 
       public static string[] ReadAllLines(string stPath)
       {
-         var lines = new System.Collections.Generic.List<string>();
-         using (StreamReader reader = new StreamReader(OpenRead(stPath)))
-            for (string stLine = reader.ReadLine(); stLine != null; stLine = reader.ReadLine())
-               lines.Add(stLine);
-         return lines.ToArray();
+         return ReadAllLines(stPath, System.Text.Encoding.UTF8);
       }
 
       public static string[] ReadAllLines(string stPath, System.Text.Encoding encoding)
@@ -166,7 +162,7 @@ namespace PELTELOR.ElreVia.Utilities
          File.WriteAllText(stPath, stContents);
       }
 
-      public static void WriteAllLines(string stPath, string[] contents)
+      public static void WriteAllLines(string stPath, System.Collections.Generic.IEnumerable<string> contents)
       {
          File.WriteAllLines(stPath, contents);
       }

@@ -36,6 +36,12 @@ namespace PELTELOR.ElreVia.Utilities
          set { _sb.Length = value; }
       }
 
+      public LStringBuilder Clear()
+      {
+         _sb.Clear();
+         return this;
+      }
+
       public LStringBuilder Append(string value)
       {
          _sb.Append(value);
@@ -69,6 +75,12 @@ namespace PELTELOR.ElreVia.Utilities
       public LStringBuilder Insert(int nIndex, object value)
       {
          _sb.Insert(nIndex, value);
+         return this;
+      }
+
+      public LStringBuilder Replace(string oldValue, string newValue)
+      {
+         _sb.Replace(oldValue, newValue);
          return this;
       }
 

@@ -23,6 +23,7 @@ namespace Exchange.Tests
 
       IPreCompileContext[] ILanguageModelManager21.AllPreCompileContexts(bool bApplications, bool bLibraries) => new IPreCompileContext[] { this };
       public ISignature GetSignature(Guid objectGuid) => Signatures.TryGetValue(objectGuid, out ISignature signature) ? signature : null;
+      public ISignature GetSignature(string stName) => Signatures.Values.FirstOrDefault(s => s.Name == stName);
       public bool IsExcludedFromBuild(int nProjectHandle, Guid objectGuid) => false;
       public IScanner CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4) => throw new NotSupportedException();
       public IParser CreateParser(IScanner scanner) => throw new NotSupportedException();
@@ -73,6 +74,16 @@ namespace Exchange.Tests
       public IExpression BaseExpression => null;
       public IExpression[] InterfaceExpressions => null;
       public IMessage[] Messages => new IMessage[0];
+      public IVariable[] AllInputs => Inputs;
+      public IVariable[] AllOutputs => Outputs;
+      public IVariable[] Statics => new IVariable[0];
+      public int BaseSignatureId => -1;
+      public string Comment => null;
+      public string DocuComment => null;
+      public IDataLocation FPDataLocation => null;
+      public int[] TaskReferenceList => new int[0];
+      public ISignature GetSubSignature(string stName) => null;
+      public IExpression NameExpression => null;
    }
 
    /// <summary>A declared variable of an elementary type.</summary>
@@ -84,7 +95,9 @@ namespace Exchange.Tests
       public string OrgName { get; }
       public IType Type { get; }
       public ICompiledType CompiledType => (ICompiledType)Type;
-      public IType OriginalType => Type;
+      public ICompiledType OriginalType => (ICompiledType)Type;
+      public int Id => 0;
+      public ICrossReference[] CrossReferences => new ICrossReference[0];
       public bool HasFlag(VarFlag flag) => flag == _flag;
       public bool GetFlag(VarFlag flag) => flag == _flag;
       public IExpression6 Initial => null;
@@ -101,7 +114,7 @@ namespace Exchange.Tests
    {
       public TestType(TypeClass typeClass) { Class = typeClass; }
       public TypeClass Class { get; }
-      public TypeClass BaseType => Class;
+      public ICompiledType BaseType => null;
       public bool IsInteger => false;
       public int Size(IScope scope) => throw new NotSupportedException();
    }

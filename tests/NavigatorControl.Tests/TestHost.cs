@@ -112,6 +112,8 @@ namespace NavigatorControl.Tests
       public IOnlineApplication GetApplication(Guid guidApplication) => null;
       public event AfterApplicationDownloadEventHandler AfterApplicationDownload { add { } remove { } }
       public event BeforeApplicationLogoutEventHandler BeforeApplicationLogout { add { } remove { } }
+      public event BeforeApplicationDownloadEventHandler BeforeApplicationDownload { add { } remove { } }
+      public IOnlineVarRef CreateWatch(IVarRef varRef) => throw new NotSupportedException();
    }
 
    /// <summary>The code of the application as compiled last and as downloaded last.</summary>
@@ -159,12 +161,18 @@ namespace NavigatorControl.Tests
       public ISignature GetSignatureById(int nSignatureId) => null;
       public IScope CreateGlobalIScope() => throw new NotSupportedException();
       public ISignature GetSignature(Guid objectGuid) => throw new NotSupportedException();
+      public Guid ApplicationGuid => Guid.Empty;
+      public ISignature GetSignature(string stName) => null;
+      public IScope CreateIScope(int nSignatureId) => throw new NotSupportedException();
+      public string[] InstancePaths(ISignature signature, out IVariable[] variables, out ISignature[] signatures) => throw new NotSupportedException();
    }
 
    public class TestCompiledPOU : ICompiledPOU3
    {
       public TestCompiledPOU(long checksum) { Checksum = checksum; }
       public long Checksum { get; }
+      public int SignatureId => 0;
+      public IBreakpointList BreakpointList => null;
    }
 
    /// <summary>A program organisation unit (the object type the code indicators are shown for).</summary>

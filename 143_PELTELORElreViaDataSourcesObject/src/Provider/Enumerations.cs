@@ -13,7 +13,13 @@ namespace PELTELOR.ElreVia.DataSourcesObject.Provider
     {
         /// <summary>The data model provides structured names</summary>
         [ReleasedEnumMember]
-        ProvidesStructuredNames = 0x0001
+        ProvidesStructuredNames = 0x0001,
+        /// <summary>No information</summary>
+        [ReleasedEnumMember]
+        None = 0,
+        /// <summary>The types of the data model carry the names the controller gives them</summary>
+        [ReleasedEnumMember]
+        ContainsTypenames = 0x0002
     }
 
     /// <summary>
@@ -78,6 +84,9 @@ namespace PELTELOR.ElreVia.DataSourcesObject.Provider
         Configured,
         /// <summary>At runtime of datasource operation.</summary>
         [ReleasedEnumMember]
-        AtRuntime
+        AtRuntime,
+        /// <summary>Not chosen yet.</summary>
+        [ReleasedEnumMember]
+        Unknown
     }
 }

@@ -88,7 +88,14 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
         ProprietaryMotor = LanrovelMotor,
 
         /// <summary>Neither a Lanrovel motor nor a user motor.</summary>
-        Otherwise = 3
+        Otherwise = 3,
+
+        /// <summary>The motor kinds the 9400 thermal sensor commissioning (362) tells apart.</summary>
+        ASynchronous,
+        ExcitedSynchronous,
+
+        /// <summary>The I900 thermal sensor commissioning's (327) motor kind.</summary>
+        StandardInductionMotor
     }
 
     /// <summary>

@@ -428,7 +428,24 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
             /// <summary>
             /// The motor implementation's name for the approximated linear (specific) characteristic.
             /// </summary>
-            LinearApproximation = Specific
+            LinearApproximation = Specific,
+
+            // The sensor characteristics the 9400 sensor parameter (C1190) selects (362): no
+            // sensor, the PTC and Pt1000 characteristics and the three NC sensors.
+            NoSensor,
+            Ptc3092,
+            Pt3916,
+            Ntc1,
+            Ntc2,
+            Ntc3,
+
+            // The characteristics the I900 sensor parameter selects (327): none available, KTY,
+            // 1.2 V plus two PTC, PTC and TKTY.
+            NotAvailable,
+            KTY,
+            TwelveVplusTwoPTC,
+            PTC,
+            TKTY
         }
     }
 }

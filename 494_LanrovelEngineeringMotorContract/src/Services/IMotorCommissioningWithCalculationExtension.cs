@@ -20,7 +20,16 @@ namespace Lanrovel.Engineering.Motor.Contracts.Services
         ProprietaryMotor = InitializeControllerSettingsOnly,
         // The name the ixxx motor setup uses for the full initialization.
         NormalInitialization = AssignMotor,
-        ControllerSettingsInitialization = InitializeControllerSettingsOnly
+        ControllerSettingsInitialization = InitializeControllerSettingsOnly,
+        // The i500 commissioning steps (132).
+        CoarseCommissioning,
+        FineCommissioning,
+        // The I900 use cases (327): a device of the project, and the connected device.
+        SelectedProjectDevice,
+        ConnectedDevice,
+        // The I750 use cases (155): a servo drive, and a motion pack.
+        ServoDriveInit,
+        MotionpackInit
     }
 
     /// <summary>

@@ -60,14 +60,28 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       CDT_END = EndOfFile,
       // Read by the trace object (654).
       Name,
+      // Read by the NVL object (336).
+      Identifier = Ident,
+      Eof = EndOfFile,
+      KeyWord,
+      // Read by the NWL object (595).
+      Id = Ident,
+      EOS = EndOfFile,
+      Space,
+      NewLine,
+      Literal,
+      Colon,
+      WideString,
+      MultilineString,
+      // Read by the data sources object (299): an identifier that may hold several underscores.
+      IdentifierExt,
       // Read by the PLCopenXML plug-in (370).
-      ASSIGN,
+      ASSIGN = 200,
       EOI = EndOfFile,
       EofToken = EndOfFile,
-      Identifier = Ident,
       Number = IntegerLiteral,
       // Read by the IEC exchange plug-in (507).
-      END,
+      END = 201,
       IDENTIFIER = Ident,
       Integer = IntegerLiteral
    }

@@ -51,7 +51,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Identifiers,
       // Read by the trace object (654).
       NSType_Symbol,
-      NSType_Variable
+      NSType_Variable,
+      // Read by the symbol configuration object (114).
+      SearchVars,
+      SearchLibs,
+      // Searched by the NWL object (595), which reads the search type as flags.
+      File = 16,
+      Project = 32
    }
 
    /// <summary>Which kind of occurrence a cross reference search looks for.</summary>
@@ -63,7 +69,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Searched by the GVL object (413).
       SameProject = 4,
       // A reference that a plug-in gives for a name outside the code (the trace object, 654).
-      XS_PROGRAMMATIC = 8
+      XS_PROGRAMMATIC = 8,
+      Declaration = Decl,
+      // Read by the NWL object (595).
+      Use = Usage
    }
 
    /// <summary>How a searched name is matched.</summary>
@@ -72,7 +81,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       Exact = 1,
       ExactName = Exact,
-      XM_EXACT_MATCH = Exact
+      XM_EXACT_MATCH = Exact,
+      Name = 2,
+      // Read by the NWL object (595).
+      ExactMatch = Exact,
+      Whole = 2
    }
 
    /// <summary>Adds the cross references that the compiler does not see (e.g. names in attributes).</summary>
@@ -306,9 +319,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public partial interface ICrossReferenceService2
    {
-      ISourcePosition CreateSourcePosition(int nProjectHandle, Guid objectGuid, long nLineId, short sColumn, short sLength);
+      ISourcePosition CreateSourcePosition(int nProjectHandle, Guid objectGuid, long nLineId, short? sColumn, short sLength);
 
-      IAccessInfo CreateAccessInfo(ISourcePosition position, AccessFlag flags, Guid applicationGuid, Guid contextGuid);
+      IAccessInfo2 CreateAccessInfo(ISourcePosition position, AccessFlag flags, Guid applicationGuid, Guid contextGuid);
 
       ICrossReferenceNode CreateNode(string stName, IAccessInfo accessInfo, IVariable variable, ISignature signature, CrossRefSearchType searchType, CrossRefOccurence occurence, CrossReferenceMatchType matchType);
    }
@@ -321,7 +334,18 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Attribute = 1,
       Verbatim = 2,
       // A reading access (the trace object, 654).
-      MA_READ = 4
+      MA_READ = 4,
+      // Read by the symbol configuration object (114).
+      Read = 4,
+      Write = 8,
+      ReadWrite = Read | Write,
+      Address = 16,
+      Size = 32,
+      Invoke = 64,
+      All = Read | Write | Address | Size | Invoke,
+      // The accesses the NWL object (595) gives and reads.
+      Ref = 128,
+      Label = 256
    }
 
    /// <summary>Where and how a cross reference accesses its declaration.</summary>
@@ -329,6 +353,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface IAccessInfo
    {
       ISourcePosition Position { get; }
+
+      AccessFlag Access { get; }
    }
 
    /// <summary>A signature related to another (a caller, a derived or overriding one) and why.</summary>
@@ -397,7 +423,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       None = 0,
       HideFromDiagnosis = 1,
-      AllDialogs = 2
+      AllDialogs = 2,
+      // Read by the symbol configuration object (114).
+      DOT = 4,
+      CAST = 8,
+      THIS = 16,
+      SUPER = 32,
+      AllNew = 64
    }
 
    public partial interface ILanguageModelManager22

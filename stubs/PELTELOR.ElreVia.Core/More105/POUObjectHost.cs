@@ -91,17 +91,11 @@ namespace PELTELOR.ElreVia.ImplementationObject
    {
    }
 
-   /// <summary>Where attributes an implementation adds to its POU apply.</summary>
-   public enum AttributeScope
-   {
-      POU,
-      LocalDeclaration
-   }
-
-   /// <summary>An implementation that adds attributes to the declaration of its POU.</summary>
+   /// <summary>An implementation that adds attributes to the declaration of its POU (the scope is the
+   /// compiler's attribute scope, PELTELOR.ElreVia.Core.LanguageModel.AttributeScope).</summary>
    public interface ICustomAttributeProvider
    {
-      string[] GetAttributes(AttributeScope scope);
+      string[] GetAttributes(PELTELOR.ElreVia.Core.LanguageModel.AttributeScope scope);
    }
 }
 
@@ -199,7 +193,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public partial interface ILanguageModelBuilder
    {
-      ISequenceStatement CreateSequenceStatement(ISourcePosition position);
+      ISequenceStatement2 CreateSequenceStatement(ISourcePosition position);
 
       /// <summary>The type a declaration text names; null with a message where it names none.</summary>
       ICompiledType CreateComplexType(string stText, out PELTELOR.ElreVia.Core.Messages.IMessage message);

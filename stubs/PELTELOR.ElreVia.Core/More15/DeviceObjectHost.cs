@@ -14,16 +14,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface IDirectVariable
+   public partial interface IDirectVariable
    {
-      // A direct address (AT %IX1.2): where, how large, its numbers, and whether it is left open (%I*); read by the
-      // IEC exchange plug-in (507).
-      DirectVariableLocation Location { get; }
-
-      DirectVariableSize Size { get; }
-
-      int[] Components { get; }
-
+      // Whether a direct address is left open (%I*); read by the IEC exchange plug-in (507).
       bool Incomplete { get; }
    }
 }

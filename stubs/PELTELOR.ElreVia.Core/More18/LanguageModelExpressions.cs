@@ -31,7 +31,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       TypeClass Class { get; }
 
-      TypeClass BaseType { get; }
+      /// <summary>The type an array, pointer or reference is made of, the base type of an enumeration.</summary>
+      ICompiledType BaseType { get; }
 
       bool IsInteger { get; }
    }
@@ -83,7 +84,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface ILiteralExpression : IExpression { }
+   public partial interface ILiteralExpression : IExpression { }
 
    [ReleasedInterface]
    public interface IVariableExpression : IExpression
@@ -129,7 +130,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface IAddressExpression : IExpression { }
+   public interface IAddressExpression : IExpression
+   {
+      /// <summary>The direct address the expression names (read by the online manager, 481).</summary>
+      IDirectAddress DirectAddress { get; }
+   }
 
    [ReleasedInterface]
    public interface IThisExpression : IExpression { }
@@ -170,10 +175,20 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface IIfStatement : IStatement { }
 
    [ReleasedInterface]
-   public interface IReturnStatement : IStatement { }
+   public interface IReturnStatement : IStatement
+   {
+      /// <summary>The condition of a conditional return; null where it returns always.</summary>
+      IExpression Condition { get; }
+   }
 
    [ReleasedInterface]
-   public interface IJumpStatement : IStatement { }
+   public interface IJumpStatement : IStatement
+   {
+      /// <summary>The condition of a conditional jump; null where it jumps always.</summary>
+      IExpression Condition { get; }
+
+      string Label { get; }
+   }
 
    [ReleasedInterface]
    public interface ILabelStatement : IStatement { }
@@ -233,7 +248,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface IHasValueExpression { }
 
    [ReleasedInterface]
-   public interface IPragmaAssertion { }
+   public interface IPragmaAssertion : IStatement { }
 
    /// <summary>Visits the nodes of an expression or statement tree.</summary>
    [ReleasedInterface]
@@ -297,13 +312,16 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Bool,
       [ReleasedEnumMember]
       String,
-      // Read by the GVL object (413).
-      Unsigned = UnsignedLong
+      // The names the symbol configuration object (114) reads.
+      Signed = SignedLong,
+      Unsigned = UnsignedLong,
+      // The names the online manager (481) reads.
+      Float = FloatingPoint
    }
 
    /// <summary>A constant expression folded by the compiler.</summary>
    [ReleasedInterface]
-   public interface ILiteralValue
+   public partial interface ILiteralValue
    {
       KindOfLiteral KindOf { get; }
 
@@ -315,7 +333,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface IScope { }
+   public partial interface IScope
+   {
+      /// <summary>The signature of the code unit with this code id; null where the scope holds none.</summary>
+      ISignature this[Guid guidCode] { get; }
+   }
 
    [ReleasedInterface]
    public partial interface ISourcePosition
@@ -356,11 +378,33 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the GVL object (413).
       FunctionBlock = function_block,
       // The integer type operator the text-list object (653) reads after an assignment.
-      IntOperator = 265,
+      IntOperator = 266,
+      // The POU kinds and variable kinds the symbol configuration object (114) reads; DUT is the
+      // kind of a global variable list's signature.
+      DUT = 261, GenericTypeAlias = 262, VAR = 263, VAR_EXTERNAL = 264, VAR_GLOBAL = 265,
+      POU_GLOBAL_VARIABLES = DUT, POU_PROGRAM = Program, Pou_Program = Program, FuncBlock = function_block,
+      POU_FUNCTION_BLOCK = function_block, Pou_FunctionBlock = function_block, POU_FUNCTION = Function, Pou_Function = Function,
+      Method = Methoddecl, POU_METHOD = Methoddecl, POU_ACTION = fbaction,
+      // The keyword of a direct address that the NVL object (336) drops from a sender's declaration.
+      At = 267,
+      // The operators, call kinds and keywords the NWL object (595) reads and sets.
+      none = None,
+      ASSIGNOUT = 300, ASSIGNRESET = 301, ASSIGNSET = 302, Action = 303, And = 304, AssignFB = 305, AssignInstance = 306, AssignMethod = 307,
+      BECOMES = 308, BIT_TO_BOOL = 309, BOOL_TO_BIT = 310, Call = 311, CallAction = 312, CallWithProperty = 313, Callcnd = 314, Compassign = 315,
+      Conversion = 316, Eq = 317, ExpressionCallNode = 318, Expt = 319, FBCall = 320, FunctionCallNode = 321, Function_Block = 322, Ge = 323,
+      Gt = 324, Index = 325, JMP = 326, JMPC = 327, Jmpc = 328, Jmpibc = 329, Le = 330, LogicAnd = 331,
+      Lt = 332, MemberRef = 333, MethodCall = 335, MethodCallNode = 336, Ne = 337, Negate = 338, Not = 339,
+      Numeric = 340, OperatorCallNode = 341, Or = 342, OutputWiring = 343, Plus = 344, ProgramPOU = 345, StatementCallNode = 346, and = 347,
+      call = 348, demux = 349, functioncall = 350, jc = 351, jcn = 352, methodcall = 353, mux = 354, or = 355,
+      xor = 356,
+      // Operators the data sources object (299) builds code with.
+      Sizeof = 400, PointerReference = 401, RefAssign = 402, Add = 403, Offset = 404, __BITADR = 405,
+      // The names the online manager (481) reads.
+      Var_Global = 271, IO_Config = 272, AccessOperator = 273, LogicalNot = 276, ArrayElement = 277, AddressOf = 278,
       // Read by the PLCopenXML plug-in (370).
-      Task = 266, LeftSquare = 267,
+      Task = 500, LeftSquare = 501,
       // Read by the IEC exchange plug-in (507).
-      AccessVar = 268, ConfigVar = 269, INVALID_SIGNATURE = 270,
+      AccessVar = 502, ConfigVar = 503, INVALID_SIGNATURE = 504,
       DefinitionProgram = Program, DefinitionFunction = Function, DefinitionFunctionBlock = function_block,
       DefinitionInterface = Interface, DefinitionClass = Class, FUNC = Function, ENUM = Enum, RECORD = Struct
    }

@@ -40,6 +40,8 @@ namespace PELTELOR.ElreVia.Controls.Controls
         TextArea,
         TextContentBounds,
         Value,
+        Text,
+        TextOnly,
         // The editable part of a cell, which the PLCopenXML plug-in (370) asks for.
         EditableArea,
         // The label being edited, which the IEC exchange plug-in (507) asks for.

@@ -18,7 +18,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       LSBFirst,
       MSBFirst,
       Intel = LSBFirst,
-      Pritatro = MSBFirst
+      Pritatro = MSBFirst,
+      // The names the online manager (481) reads.
+      LSB = LSBFirst,
+      MSB = MSBFirst,
+      LittleEndian = LSBFirst,
+      BigEndian = MSBFirst,
+      IntelByteOrder = LSBFirst,
+      PritatroByteOrder = MSBFirst
    }
 
    /// <summary>A target's code generator.</summary>
@@ -46,19 +53,21 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       AllowNIL,
       StaticMemberOfFb,
       Retain,
+      // Read by the symbol configuration object (114), the NWL object (595) and the data sources object (299).
+      Constant, DigitalInput, External, Hidden, IsDynamic, NoCopy, Ref, Static, Temp, FromGlobalVarList, Inout, VARFLAG_INTERNAL,
+      Input = VAR_INPUT, Output = VAR_OUTPUT, Local = VarLocal, Global = VarGlobal, InOut = Inout, VARFLAG_CONSTANT = Constant,
+      F_CONST = Constant, F_INPUT = Input, F_OUTPUT = Output, F_INOUT = Inout, F_VAR = Local, F_GET = 101, F_SET = 102, F_STATIC_PROPERTY = 103,
+      // The names the online manager (481) reads.
+      InitOnly, StrongTypedVariable,
       // Read by the PLCopenXML plug-in (370): the scopes and kinds of a variable list.
-      Constant, External, InOut, Persistent, PersistentRetain, Temp, Access, GlobalToLocal, Final, Default, Disappeared,
-      Input = VAR_INPUT,
-      Output = VAR_OUTPUT,
-      Global = VarGlobal,
-      Local = VarLocal,
+      Persistent, PersistentRetain, Access, GlobalToLocal, Final, Default, Disappeared,
       // Read by the IEC exchange plug-in (507).
       GlobalAlias, PROPERTY_ACCESSOR, Result, UndefinedAttribute, Volatile,
       ExternalVar = External,
       Temporary = Temp
    }
 
-   public enum SignatureFlag
+   public enum SignatureFlag : long
    {
       Enum,
       typedef,
@@ -82,12 +91,20 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the GVL object (413): the persistent variable list, and the list the online persistent values belong to.
       Custom1 = 0x80000,
       OnlinePersistentMarker = 0x100000,
+      // Read by the symbol configuration object (114).
+      Union = 0x200000, Alias = 0x400000, AnonymousUnion = 0x800000, Constructor = 0x1000000, DutUnion = 0x2000000, F_COMPACT_REF = 0x4000000,
+      InterfaceIsProperty = 0x8000000, NotCrossReferenceable = 0x10000000, Transient = 0x20000000, dxHidden = Hidden,
+      // Read by the data sources object (299).
+      SFLAG_INTERNAL = Internal,
+      SFLAG_GENERATED = 0x40000000,
+      // The names the online manager (481) reads.
+      TypedefCompiled = 0x80,
       // Read by the PLCopenXML plug-in (370).
-      Private = 0x200000,
+      Private = 0x200000000,
       SignUnion = union,
       // Read by the IEC exchange plug-in (507).
-      FlAccessPublic = 0x400000,
-      FlAccessProtectedInternal = 0x800000,
+      FlAccessPublic = 0x400000000,
+      FlAccessProtectedInternal = 0x800000000,
       FlAccessPrivate = Private,
       FlAccessProtected = Protected,
       FlAccessInternal = Internal,
@@ -131,9 +148,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface IExpressionTypifier6 : IExpressionTypifier
+   public interface IExpressionTypifier6 : IExpressionTypifier2
    {
       void TypifyExpression(IExpression expression, out IEnumerable<IMessage> messages);
+
+      // Typify and check, as the online manager (481) calls them for breakpoint conditions and code.
+      void TypifyAndCheckExpression(IExpression expression, out IEnumerable<IMessage> messages);
+
+      void TypifyAndCheckStatement(IStatement statement, out IEnumerable<IMessage> messages);
    }
 
    [ReleasedInterface]
@@ -148,6 +170,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface ICompileContext2 : ICompileContext
    {
       ICodegenerator Codegenerator { get; }
+
+      /// <summary>The breakpoint at the code position (read by the online manager, 481); with bExact only one that starts there.</summary>
+      IBreakpoint FindBreakpointByCodePosition(ushort usArea, uint uiOffset, bool bExact, out ICompiledPOU compiledPOU);
    }
 
    public enum DisplayMode

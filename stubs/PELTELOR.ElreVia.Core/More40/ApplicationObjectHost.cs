@@ -115,17 +115,29 @@ namespace PELTELOR.ElreVia.Core.Online
    /// <summary>Raised after an application download or online change.</summary>
    public class OnlineDownloadEventArgs : OnlineEventArgs
    {
+      public OnlineDownloadEventArgs() { }
+
+      public OnlineDownloadEventArgs(Guid guidObject, KindOfDownloadCommand kindOf) : base(guidObject) { KindOf = kindOf; }
+
       public KindOfDownloadCommand KindOf { get; set; }
    }
 
    public class OnlineDownloadEventArgs2 : OnlineDownloadEventArgs
    {
+      public OnlineDownloadEventArgs2() { }
+
+      public OnlineDownloadEventArgs2(Guid guidObject, KindOfDownloadCommand kindOf, Exception downloadException) : base(guidObject, kindOf) { DownloadException = downloadException; }
+
       /// <summary>Why the download failed; null when it completed.</summary>
       public Exception DownloadException { get; set; }
    }
 
    public class OnlineDownloadEventArgs3 : OnlineDownloadEventArgs2
    {
+      public OnlineDownloadEventArgs3() { }
+
+      public OnlineDownloadEventArgs3(Guid guidObject, KindOfDownloadCommand kindOf, Exception downloadException, BootProjectTransferMode transferMode) : base(guidObject, kindOf, downloadException) { TransferMode = transferMode; }
+
       public BootProjectTransferMode TransferMode { get; set; }
    }
 }
@@ -175,10 +187,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public partial interface ISignature2 : ISignature { }
 
    [ReleasedInterface]
-   public partial interface ISignature6 : ISignature2
+   public partial interface ISignature6 : ISignature5
    {
-      Guid ObjectGuid { get; }
-
       int PrecompileId { get; }
    }
 
@@ -195,17 +205,20 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface IExpression2 : IExpression { }
 
    [ReleasedInterface]
-   public interface IUserdefType2 : IType
+   public interface IUserdefType2 : IUserdefType
    {
       IExpression NameExpression { get; }
    }
 
    [ReleasedInterface]
-   public interface IArrayDimension
+   public partial interface IArrayDimension
    {
       IExpression LowerBorder { get; }
 
       IExpression UpperBorder { get; }
+
+      // Evaluated in the scope; bUndefined where a border is no constant.
+      int Range(out bool bUndefined, IScope scope);
    }
 
    [ReleasedInterface]

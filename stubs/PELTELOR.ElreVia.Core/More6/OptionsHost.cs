@@ -23,8 +23,14 @@ namespace PELTELOR.ElreVia.Core.Options
       AskAlways,
       // The per-user options of a project, which the GVL object (413) keeps.
       ProjectUserSpecific,
+      // The user options that the NWL object (595) keeps.
+      Users = User,
+      // The names the online manager (481) reads.
+      ProjectUser = ProjectUserSpecific,
+      GlobalUserOptions = User,
+      File,
       // The tool options, which the PLCopenXML plug-in (370) keeps.
-      Tools
+      Tools = 20
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

@@ -86,7 +86,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
          Version5 = 5,
          NameBasedSHA1 = Version5,
          SHA1 = Version5,
-         NameBased_SHA1 = Version5
+         NameBased_SHA1 = Version5,
+         // Read by the data sources object (299).
+         Five = Version5
       }
 
       /// <summary>A name-based guid of the given version (version 5, SHA-1, the one CreateNameBasedGuid makes).</summary>
@@ -120,7 +122,18 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
 
       ITargetSectionCollection SubSections { get; }
 
-      ITargetSetting[] Settings { get; }
+      ITargetSettingCollection Settings { get; }
+   }
+
+   /// <summary>The settings of a section, by index and by name.</summary>
+   public interface ITargetSettingCollection : IEnumerable<ITargetSetting>
+   {
+      int Count { get; }
+
+      ITargetSetting this[int nIndex] { get; }
+
+      /// <summary>The setting of the name; null where the section has none.</summary>
+      ITargetSetting this[string stName] { get; }
    }
 
    /// <summary>One setting of a section.</summary>
@@ -132,6 +145,21 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
 
       /// <summary>The value, typed as the device description declares it.</summary>
       object DefaultValue { get; }
+
+      // The declared type (read by the online manager, 481).
+      SettingType Type { get; }
+
+      string TypeName { get; }
+   }
+
+   /// <summary>The types a device description declares its settings with.</summary>
+   public enum SettingType
+   {
+      Boolean,
+      Integer,
+      String,
+      Guid,
+      Other
    }
 
    /// <summary>The settings given for a device whose description is not installed (all values are defaults).</summary>

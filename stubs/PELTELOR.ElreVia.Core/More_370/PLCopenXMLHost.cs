@@ -91,7 +91,7 @@ namespace PELTELOR.ElreVia.Core
       event ProjectChangedEventHandler SelectionChanged;
    }
 
-   public static class EngineLanguageModelUpdates
+   public static class EngineLanguageModelUpdateSuppression
    {
       extension(IEngine10 engine)
       {
@@ -106,44 +106,21 @@ namespace PELTELOR.ElreVia.Core
       }
    }
 
-   public static class MessageStorageMessages
-   {
-      extension(IMessageStorage storage)
-      {
-         /// <summary>The messages of the category.</summary>
-         public IMessage[] GetMessages(IMessageCategory category) => ((IMessageStorage3)storage).GetMessages(category);
-      }
-   }
 }
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    public partial interface ISignature
    {
-      /// <summary>The names of the attributes (pragmas) declared on the signature.</summary>
-      string[] Attributes { get; }
-
       // The variables of each scope (read by the IEC exchange plug-in, 507).
       IVariable[] Locals { get; }
 
       IVariable[] Temps { get; }
 
-      IVariable[] InOuts { get; }
-
       IVariable[] Externals { get; }
    }
 
-   public enum DirectVariableSize
-   {
-      X,
-      B,
-      W,
-      D,
-      L
-   }
-
-   [ReleasedInterface]
-   public interface IVariable3 : IVariable
+   public partial interface IVariable3
    {
       /// <summary>The inputs assigned in the variable's declaration (of a function block instance).</summary>
       IAssignmentExpression[] InputAssignments { get; }
@@ -153,14 +130,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public interface INullExpression : IExpression
    {
-   }
-
-   [ReleasedInterface]
-   public interface ISubrangeType : IType
-   {
-      IExpression LowerBorder { get; }
-
-      IExpression UpperBorder { get; }
    }
 
    /// <summary>An array initialization: [1, 2, 3(0)].</summary>
@@ -179,22 +148,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       IExpression Value { get; }
    }
 
-   /// <summary>A structure initialization: (a := 1, b := 2).</summary>
-   [ReleasedInterface]
-   public interface IStructureInitialization : IExpression
-   {
-      IAssignmentExpression[] CompoInits { get; }
-   }
-
    public static partial class CompileAttributes
    {
       // Internal attributes the PLCopenXML plug-in (370) leaves out of an export.
       public const string ATTRIBUTE_IGNORE_DUPLICATE = "ignore_duplicate";
       public const string ATTRIBUTE_IMPLICIT_CODE = "implicit_code";
       public const string ATTRIBUTE_LINK_ID = "link_id";
-      public const string ATTRIBUTE_MESSAGE_GUID = "message_guid";
-      public const string ATTRIBUTE_SET = "set";
-      public const string ATTRIBUTE_GET = "get";
    }
 
    public static class LanguageModelManager17PreCompileContexts

@@ -119,6 +119,8 @@ namespace PELTELOR.ElreVia.Core.Objects
          _nProjectHandle = nProjectHandle;
       }
 
+      public int ProjectHandle => _nProjectHandle;
+
       public ISVNode[] Children => HostSVNode.ChildrenOf(_objectManager, _nProjectHandle, Guid.Empty);
 
       public ISVNode GetNode(Guid objectGuid) => _objectManager.ExistsObject(_nProjectHandle, objectGuid) ? new HostSVNode(_objectManager, _nProjectHandle, objectGuid) : null;

@@ -77,16 +77,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public partial interface IVariable
    {
       string[] Attributes { get; }
-
-      IDataLocation DataLocation { get; }
-
-      ICompiledType CompiledType { get; }
-
-      IType OriginalType { get; }
    }
 
-   [ReleasedInterface]
-   public interface IVariable2 : IVariable
+   public partial interface IVariable2
    {
       void AddAttribute(string stName, string stValue);
    }
@@ -98,17 +91,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
          /// <summary>Whether the variable has the flag (the name another version gives HasFlag).</summary>
          public bool GetFlag(VarFlag flag) => variable.HasFlag(flag);
       }
-   }
-
-   public partial interface ICompiledType
-   {
-      int Size(IScope scope);
-   }
-
-   [ReleasedInterface]
-   public interface IReferenceType : IType
-   {
-      IType Base { get; }
    }
 
    public partial interface IScanner
@@ -153,6 +135,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       ILMCompiledApplicationQuery QueryCompiledApplicationSet(Guid applicationGuid);
 
       ILMCompiledApplicationSet GetCompiledApplicationSet(Guid applicationGuid);
+
+      bool IsUpToDate(Guid guidApplication);
    }
 
    [ReleasedInterface]
@@ -172,6 +156,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface ILMLanguageModelProviderService
    {
       void RemoveLanguageModelOfObject(int nProjectHandle, Guid guidObject);
+
+      bool DelayedLoaderWorking { get; }
    }
 
    public partial interface ICompilerVersionManager7
@@ -234,6 +220,9 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
       string ShadowedNewText { get; }
 
       string ShadowedOldText { get; }
+
+      /// <summary>True where a declaration of the same name nearer the reference hides the renamed one.</summary>
+      bool Shadowed { get; }
    }
 }
 

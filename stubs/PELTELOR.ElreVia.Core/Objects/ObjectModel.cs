@@ -199,12 +199,8 @@ namespace PELTELOR.ElreVia.Core.Objects
 
    public class ProjectClosedEventArgs : EventArgs
    {
-      public ProjectClosedEventArgs(int nProjectHandle)
-      {
-         ProjectHandle = nProjectHandle;
-      }
-
-      public int ProjectHandle { get; }
+      /// <summary>The project that was closed (read by the online manager, 481).</summary>
+      public int ProjectHandle { get; set; }
    }
 
    [ReleasedDelegate]
@@ -421,6 +417,9 @@ namespace PELTELOR.ElreVia.Core.Components
       }
 
       public string VersionRangeList { get; }
+
+      /// <summary>The storage version of the object's class; null where it has none.</summary>
+      public static StorageVersionAttribute FromObject(object obj) => (StorageVersionAttribute)GetCustomAttribute(obj.GetType(), typeof(StorageVersionAttribute));
 
       /// <summary>
       /// Whether the version lies in one of the list's ranges ("a-b" inclusive, "a" or "a-" from a on).

@@ -11,6 +11,9 @@ namespace PELTELOR.ElreVia.ApplicationObject
 	{
 		// Inserts the network variable library of the protocol (the GVL object's sender page, 413, calls it).
 		INetVarLibrary InsertLibrary(string stProtocolName);
+
+		// The network variable settings of the application's device (the NVL object, 336, reads its protocols).
+		INetVarTargetSettings NetVarTargetSettings { get; }
 	}
 	[ReleasedInterface]
 	public interface IApplicationObject3 : IApplicationObject2 { }
@@ -26,38 +29,48 @@ namespace PELTELOR.ElreVia.ApplicationObject
 	[ReleasedInterface]
 	public interface IApplicationObject5 : IApplicationObject4 { }
 	[ReleasedInterface]
-	public interface IApplicationObject6 : IApplicationObject5 { }
+	public interface IApplicationObject6 : IApplicationObject5
+	{
+		// The memory sizes the application sets instead of its target's (read by the symbol configuration, 114).
+		bool OverrideTargetMemorySizes { get; }
+		int TargetInputSize { get; }
+		int TargetOutputSize { get; }
+		int TargetMemorySize { get; }
+	}
 	[ReleasedInterface]
 	public interface IApplicationObject7 : IApplicationObject6 { }
 	[ReleasedInterface]
 	public interface IApplicationObject8 : IApplicationObject7 { }
 	[ReleasedInterface]
-	public interface IApplicationObject9 : IApplicationObject8 { }
+	public interface IApplicationObject9 : IApplicationObject8
+	{
+		// Whether an exception of the application stops its parent applications too (the online manager, 481, reads it).
+		bool StopParentAppsOnException { get; }
+	}
 
 	/// <summary>The memory areas of an application's code (the trace object, 654, adds its area).</summary>
 	[ReleasedInterface]
 	public interface IMemorySettings
 	{
-		PELTELOR.ElreVia.Core.Online.IArea CreateArea(DataSegmentFlags flags, KindOfArea kind, int nSize, int nStartAddress, int nAlignment);
-		void AddArea(PELTELOR.ElreVia.Core.Online.IArea area);
+		// The memory areas a memory settings provider adds for the application.
+		IArea CreateArea(DataSegmentFlags flags, KindOfArea kind, uint uiAlign, uint uiAreaNumber, uint uiMemoryNumber);
+		void AddArea(IArea area);
 	}
 	[ReleasedInterface]
 	public interface IMemorySettings2 : IMemorySettings
 	{
-		/// <summary>An area whose remote requests carry at most nMaxRequestSize bytes.</summary>
-		PELTELOR.ElreVia.Core.Online.IArea CreateArea(DataSegmentFlags flags, KindOfArea kind, int nSize, int nStartAddress, int nAlignment, int nMaxRequestSize);
+		// An area limited to the size one request of the device may take.
+		IArea CreateArea(DataSegmentFlags flags, KindOfArea kind, uint uiAlign, uint uiAreaNumber, uint uiMemoryNumber, int nMaxAreaSize);
 	}
-	[System.Flags]
-	public enum DataSegmentFlags
-	{
-		None = 0,
-		ReadWrite = 0x1,
-		RetainedData = 0x2
-	}
+	/// <summary>The kind of a memory area.</summary>
 	public enum KindOfArea
 	{
+		VarDefault,
 		Memory
 	}
+	/// <summary>An application below a device application (its own application on the device).</summary>
+	[ReleasedInterface]
+	public interface IDeviceApplication : IApplicationObject { }
 	[ReleasedInterface]
 	public interface IMemorySettingsProvider
 	{
@@ -99,12 +112,13 @@ namespace PELTELOR.ElreVia.ApplicationObject
 	{
 		string GetLibraryDisplayName(string stProtocol);
 		int GetPackageSize(string stProtocol);
+		int ProtocolCount { get; }
+		System.Collections.ArrayList GetProtocolNames();
 	}
 	[ReleasedInterface]
-	public interface INetVarTargetSetting2
+	public interface INetVarTargetSetting2 : INetVarTargetSettings
 	{
 		string GetLibrary(string stProtocol);
-		System.Collections.ArrayList GetProtocolNames();
 		int GetMaxGVLSize(string stProtocol);
 		string GetMaxInterval(string stProtocol);
 		int GetMaxNumReceiver(string stProtocol);
