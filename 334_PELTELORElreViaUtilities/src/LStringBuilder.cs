@@ -72,6 +72,12 @@ namespace PELTELOR.ElreVia.Utilities
          return this;
       }
 
+      public LStringBuilder Insert(int nIndex, object value)
+      {
+         _sb.Insert(nIndex, value);
+         return this;
+      }
+
       public LStringBuilder Replace(string oldValue, string newValue)
       {
          _sb.Replace(oldValue, newValue);

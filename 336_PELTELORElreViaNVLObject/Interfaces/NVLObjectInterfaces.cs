@@ -15,6 +15,8 @@ namespace PELTELOR.ElreVia.NVLObject
       INetVarProperties NetVarProperties { get; }
       Guid guidTaskSlot { get; }
       Guid SenderGVLGuid { get; }
+      // Read on this interface by the IEC exchange plug-in (507).
+      string SenderGVLName { get; }
       string TaskName { get; set; }
    }
 
@@ -31,7 +33,6 @@ namespace PELTELOR.ElreVia.NVLObject
    [ReleasedInterface]
    public interface INVLObject3 : INVLObject2
    {
-      string SenderGVLName { get; }
       long ImportFileTimeStamp { get; set; }
       void UpdateFileLink();
       string GetImportFromFile(out bool bImportFromFile);

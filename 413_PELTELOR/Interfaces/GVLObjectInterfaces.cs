@@ -32,6 +32,9 @@ namespace PELTELOR.ElreVia.GVLObject
 	public interface IGVLObject3 : IGVLObject2
 	{
 		void UpdateFileLink();
+
+		/// <summary>Whether the list holds parameters (read by the PLCopenXML plug-in, 370).</summary>
+		bool ParameterList { get; set; }
 	}
 
 	[ReleasedInterface]
@@ -60,7 +63,7 @@ namespace PELTELOR.ElreVia.GVLObject
 	/// The list of retain-persistent variables of an application.
 	/// </summary>
 	[ReleasedInterface]
-	public interface IPersistentGVLObject : IObject
+	public interface IPersistentGVLObject : IGVLObject
 	{
 	}
 
@@ -125,6 +128,8 @@ namespace PELTELOR.ElreVia.GVLObject
 		bool Acknowledge { get; set; }
 		bool Checksum { get; set; }
 		bool Enabled { get; }
+		// The file the receiver reads the sender's list from (read by the IEC exchange plug-in, 507).
+		string ImportFileName { get; }
 		string EventVariable { get; set; }
 		string Interval { get; set; }
 		string ListIdentifier { get; set; }

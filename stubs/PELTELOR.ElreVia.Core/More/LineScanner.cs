@@ -75,7 +75,16 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       WideString,
       MultilineString,
       // Read by the data sources object (299): an identifier that may hold several underscores.
-      IdentifierExt
+      IdentifierExt,
+      // Read by the PLCopenXML plug-in (370).
+      ASSIGN = 200,
+      EOI = EndOfFile,
+      EofToken = EndOfFile,
+      Number = IntegerLiteral,
+      // Read by the IEC exchange plug-in (507).
+      END = 201,
+      IDENTIFIER = Ident,
+      Integer = IntegerLiteral
    }
 
    /// <summary>

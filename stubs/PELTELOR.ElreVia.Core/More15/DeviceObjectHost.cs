@@ -16,6 +16,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public partial interface IDirectVariable
    {
+      // Whether a direct address is left open (%I*); read by the IEC exchange plug-in (507).
+      bool Incomplete { get; }
    }
 }
 

@@ -14,6 +14,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       void AcceptVisitor(IExprVisitor visitor);
 
       ILiteralValue Literal(IScope scope);
+
+      /// <summary>Where the node stands in the parsed text (read by the PLCopenXML plug-in, 370).</summary>
+      ISourcePosition Position { get; }
    }
 
    [ReleasedInterface]
@@ -401,7 +404,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the recipe manager object (634).
       FUNCTION_BLOCK = function_block, FUNCTION = Function,
       // The POU declarations, the address operator and the rename kind the unit conversion object (659) names.
-      PrgDeclaration = 357, FbDeclaration = 358, MethodDeclaration = 359, DirectlyDerivedType = 361
+      PrgDeclaration = 357, FbDeclaration = 358, MethodDeclaration = 359, DirectlyDerivedType = 361,
+      // Read by the PLCopenXML plug-in (370).
+      Task = 500, LeftSquare = 501,
+      // Read by the IEC exchange plug-in (507).
+      AccessVar = 502, ConfigVar = 503, INVALID_SIGNATURE = 504,
+      DefinitionProgram = Program, DefinitionFunction = Function, DefinitionFunctionBlock = function_block,
+      DefinitionInterface = Interface, DefinitionClass = Class, FUNC = Function, ENUM = Enum, RECORD = Struct
    }
 
    public partial interface IScanner

@@ -43,7 +43,11 @@ namespace PELTELOR.ElreVia.Controls.Controls
         Text,
         TextOnly,
         // Read by the unit conversion editor (658).
-        Inner
+        Inner,
+        // The editable part of a cell, which the PLCopenXML plug-in (370) asks for.
+        EditableArea,
+        // The label being edited, which the IEC exchange plug-in (507) asks for.
+        LabelEdit
     }
 
     /// <summary>Tells which view node is dragged.</summary>

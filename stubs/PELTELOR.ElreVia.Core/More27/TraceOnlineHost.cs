@@ -60,7 +60,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the online manager (481) reads.
       InitOnly, StrongTypedVariable,
       // Read by the unit conversion object (659).
-      Var = Local, VarInOut = Inout, VarOutput = Output
+      Var = Local, VarInOut = Inout, VarOutput = Output,
+      // Read by the PLCopenXML plug-in (370): the scopes and kinds of a variable list.
+      Persistent, PersistentRetain, Access, GlobalToLocal, Final, Default, Disappeared,
+      // Read by the IEC exchange plug-in (507).
+      GlobalAlias, PROPERTY_ACCESSOR, Result, UndefinedAttribute, Volatile,
+      ExternalVar = External,
+      Temporary = Temp
    }
 
    public enum SignatureFlag : long
@@ -96,7 +102,22 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the online manager (481) reads.
       TypedefCompiled = 0x100000000,
       // Read by the recipe manager object (634).
-      Enummember = 0x4, Variable = 0x8, UsedInEnum = 0x10, Method = 0x20, Property = 0x40, Destructor = 0x80
+      Enummember = 0x4, Variable = 0x8, UsedInEnum = 0x10, Method = 0x20, Property = 0x40, Destructor = 0x80,
+      // Read by the PLCopenXML plug-in (370).
+      Private = 0x200000000,
+      SignUnion = union,
+      // Read by the IEC exchange plug-in (507).
+      FlAccessPublic = 0x400000000,
+      FlAccessProtectedInternal = 0x800000000,
+      FlAccessPrivate = Private,
+      FlAccessProtected = Protected,
+      FlAccessInternal = Internal,
+      POU_Is_Private = Private,
+      POU_Is_Protected = Protected,
+      altf2Abstract = Abstract,
+      altf4Final = Final,
+      altf6Internal = Internal,
+      IsUnion = union
    }
 
    public partial interface IVariable

@@ -30,7 +30,9 @@ namespace PELTELOR.ElreVia.Core.Options
       // The names the online manager (481) reads.
       ProjectUser = ProjectUserSpecific,
       GlobalUserOptions = User,
-      File
+      File,
+      // The tool options, which the PLCopenXML plug-in (370) keeps.
+      Tools = 20
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

@@ -135,6 +135,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public interface IStructureInitialization : IExpression
    {
+      /// <summary>The component assignments (read by the PLCopenXML plug-in, 370).</summary>
+      IAssignmentExpression[] CompoInits { get; }
    }
 
    /// <summary>The extended arguments: the builder to create the models with, and the list they are added to.</summary>

@@ -106,8 +106,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public partial interface ISignature2
    {
       IMessage[] Messages { get; }
-
-      string[] Attributes { get; }
    }
 
    [ReleasedInterface]

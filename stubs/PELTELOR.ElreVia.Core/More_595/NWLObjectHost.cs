@@ -210,12 +210,3 @@ namespace PELTELOR.ElreVia.Core
       event ProjectImportedEventHandler ProjectImported;
    }
 }
-
-namespace PELTELOR.ElreVia.TransitionObject
-{
-   /// <summary>The object of an SFC transition (its plug-in is not among the parts).</summary>
-   [ReleasedInterface]
-   public interface ITransitionObject
-   {
-   }
-}

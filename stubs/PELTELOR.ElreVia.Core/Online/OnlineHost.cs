@@ -93,7 +93,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public interface IIecTypeForAddr { }
 
-   public enum TypeClass { T_BOOL, T_BIT, T_BYTE, T_WORD, T_DWORD, T_LWORD, T_SINT, T_INT, T_DINT, T_LINT, T_USINT, T_UINT, T_UDINT, T_ULINT, T_REAL, T_LREAL, T_STRING, T_WSTRING, T_TIME, T_DATE, T_DATETIME, T_DT, T_TOD, T_ENUM, T_UNKNOWN = 29, SINT, INT, DINT, LINT, TIME, LTIME, TOD, DT, t_real, t_lreal, t_ptr, t_funcptr, t_null, T_BIT8, T_BIT16, T_BIT32, T_BIT64, T_POINTER, T_REFERENCE, T_SUBRANGE, T_ARRAY, T_STRUCT, T_VOID, Userdef,
+   public enum TypeClass { T_BOOL, T_BIT, T_BYTE, T_WORD, T_DWORD, T_LWORD, T_SINT, T_INT, T_DINT, T_LINT, T_USINT, T_UINT, T_UDINT, T_ULINT, T_REAL, T_LREAL, T_STRING, T_WSTRING, T_TIME, T_DATE, T_DATETIME, T_DT, T_TOD, T_ENUM, T_UNKNOWN = 29, SINT = T_SINT, INT = T_INT, DINT = T_DINT, LINT = T_LINT, TIME = T_TIME, LTIME = 35, TOD = T_TOD, DT = T_DT, t_real = 38, t_lreal, t_ptr, t_funcptr, t_null, T_BIT8, T_BIT16, T_BIT32, T_BIT64, T_POINTER, T_REFERENCE, T_SUBRANGE, T_ARRAY, T_STRUCT, T_VOID, Userdef,
       // The names the GVL object (413) reads.
       CharTyp, BooleanTyp = T_BOOL, ByteTyp = T_BYTE, WordTyp = T_WORD, DwordTyp = T_DWORD, LwordTyp = T_LWORD, SintTyp = T_SINT, IntTyp = T_INT,
       DintTyp = T_DINT, LintTyp = T_LINT, UsintTyp = T_USINT, UintTyp = T_UINT, UdintTyp = T_UDINT, UlintTyp = T_ULINT, RealTyp = T_REAL,
@@ -131,7 +131,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       TIME_OF_DAY = TimeOfDay, LDATE = LDate, LTIME_OF_DAY = LTimeOfDay, INVALID = Invalid, Error = Invalid,
       Utf8string = Property + 1, XString, __XSTRING = XString, Workingtype, Location, Implicitlocation, Onbit, Xlwrd, Xdint, ANYINT, ANYREAL, Object,
       // The type of a unit conversion's value (659), which the compiler takes from the conversion's use.
-      CustomTypeClass = 103 }
+      CustomTypeClass = 103,
+      // The names of the IEC exchange plug-in (507): the generic types, and elementary ones the names above leave.
+      ANY = 200, ANY_BIT = 201, ANY_DATE = 202, ANY_INT = 203, ANY_NUM = 204, ANY_REAL = 205, ANY_STRING = 206,
+      LDT = LDateAndTime, REFERENCE = T_REFERENCE, DERIVED = Userdef }
 }
 
 namespace PELTELOR.ElreVia.Core.Device
