@@ -29,7 +29,8 @@ namespace Exchange.Tests
       public IParser CreateParser(IScanner scanner) => throw new NotSupportedException();
       public IExpressionTypifier CreateTypifier(Guid guidApplication, int nPosition) => throw new NotSupportedException();
       public IPreCompileContext GetPrecompileContext(Guid guidApplication) => throw new NotSupportedException();
-      public ILiteralConverter GetConverterFromIEC() => throw new NotSupportedException();
+      public IConverterFromIEC GetConverterFromIEC() => throw new NotSupportedException();
+      public IExpressionInfo GetExpressionInfo(Guid guidScope, string stExpression) => null;
       public ILiteralConverter GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => throw new NotSupportedException();
       public byte[] ConvertToRaw(object value, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
       public object ConvertRaw(byte[] raw, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
@@ -54,6 +55,7 @@ namespace Exchange.Tests
       public string Name { get; }
       public string OrgName { get; }
       public IVariable[] All { get; }
+      public IVariable GetVariableForPrecompileId(int nPrecompileId) => null;
       public IVariable[] Inputs => All.Where(v => v.HasFlag(VarFlag.Input)).ToArray();
       public IVariable[] Outputs => All.Where(v => v.HasFlag(VarFlag.Output)).ToArray();
       public IVariable[] Constant => new IVariable[0];
@@ -94,6 +96,7 @@ namespace Exchange.Tests
       public string Name { get; }
       public string OrgName { get; }
       public IType Type { get; }
+      public int PrecompileId => 0;
       public ICompiledType CompiledType => (ICompiledType)Type;
       public ICompiledType OriginalType => (ICompiledType)Type;
       public int Id => 0;

@@ -185,6 +185,6 @@ namespace PELTELOR.ElreVia.Core.Objects
 
       public bool LinkAlways { get; set; }
 
-      public string CompilerDefines { get; set; }
+      public string CompilerDefines { get; set; } = string.Empty;
    }
 }

@@ -180,26 +180,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 }
 
-namespace PELTELOR.ElreVia.Core.Objects
-{
-   public partial interface IBuildProperty
-   {
-      /// <summary>The compiler defines of the application, comma-separated.</summary>
-      string CompilerDefines { get; }
-   }
-
-   /// <summary>The host's build property of an object (plug-ins know it by its type guid); a project sets it on the object.</summary>
-   [TypeGuid("{3F6C2B1E-9D47-4A85-B0E2-7C5D1A9F3E68}")]
-   public class BuildProperty : IBuildProperty
-   {
-      public bool ExcludeFromBuild { get; set; }
-
-      public bool External { get; set; }
-
-      public string CompilerDefines { get; set; } = string.Empty;
-   }
-}
-
 namespace PELTELOR.ElreVia.Core.Online
 {
    public partial interface IOnlineManager3
