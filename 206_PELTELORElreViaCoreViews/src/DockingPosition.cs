@@ -36,9 +36,10 @@ namespace PELTELOR.ElreVia.Core.Views
 		/// </summary>
 		[ReleasedEnumMember]
 		OpenInNewDockControlByDefault = 0x40,
-		/// <summary>
-		/// The editors' name for the document area (MDIChild).
-		/// </summary>
-		Document = MDIChild
+		// The names the IEC text editor (506) gives: a view in the document area that may not float.
+		[ReleasedEnumMember]
+		Document			= MDIChild,
+		[ReleasedEnumMember]
+		NoFloating			= 0x80
 	}
 }

@@ -19,7 +19,9 @@ namespace PELTELOR.ElreVia.VarDeclObject
         // The access scopes the method objects (584) pass on to related methods.
         Protected,
         Public,
-        Localized
+        Localized,
+        // A global variable, as the auto-declare service (021) declares one for the IEC text editor (506).
+        VAR_GLOBAL
     }
 
     public static class VarDeclarationScopeExtensions

@@ -63,7 +63,18 @@ namespace _3S.ElreVia.ProjectCompare
 		/// <summary>
 		/// Outside AnyChange, so a skipped run of equal items never counts as a change.
 		/// </summary>
-		[ReleasedEnumMember]SkippedEqualItems = 1 << 7
+		[ReleasedEnumMember]SkippedEqualItems = 1 << 7,
+
+		/// <summary>
+		/// The names the IEC text editor's diff viewer (506) gives the state of a line.
+		/// </summary>
+		[ReleasedEnumMember]None = Equal,
+		[ReleasedEnumMember]NoDiff = Equal,
+		[ReleasedEnumMember]New = Added,
+		[ReleasedEnumMember]Inserted = Added,
+		[ReleasedEnumMember]Modified = ContentDifferent,
+		[ReleasedEnumMember]Replaced = ContentDifferent,
+		[ReleasedEnumMember]All = AnyChange
 	}
 
 	/// <summary>
@@ -114,6 +125,10 @@ namespace _3S.ElreVia.ProjectCompare
 		[ReleasedEnumMember]ThreeWay			= 0x0008,
 		[ReleasedEnumMember]Custom				= 0x0004,
 		[ReleasedEnumMember]Partial				= unchecked((int)0x80000000),
+		// The names the IEC text editor's diff viewer (506) gives its display modes.
+		[ReleasedEnumMember]SideBySide			= TwoColumn,
+		[ReleasedEnumMember]InlineDifference	= SingleColumn,
+		[ReleasedEnumMember]ThreeWayMerge		= ThreeWay,
 	}
 
 	#endregion

@@ -123,6 +123,20 @@ namespace _3S.ElreVia.ProjectCompare
 		[ReleasedEnumMember] ContentLeftSide          = 1 << 4, 
 		[ReleasedEnumMember] ContentRightSide         = 1 << 5,
 		[ReleasedEnumMember] ContentChanged           = 1 << 6,
-		[ReleasedEnumMember] ContentAdded             = 1 << 7
+		[ReleasedEnumMember] ContentAdded             = 1 << 7,
+		// The names the IEC text editor's diff viewer (506) gives a line's state: accepted or not, the side a
+		// two-way diff took, and in a three-way merge the pane a line came from; Unknown where no state is kept.
+		[ReleasedEnumMember] NotAccepted              = None,
+		[ReleasedEnumMember] Accepted                 = Content,
+		[ReleasedEnumMember] Left                     = ContentLeftSide,
+		[ReleasedEnumMember] Right                    = ContentRightSide,
+		[ReleasedEnumMember] LeftLine                 = ContentLeftSide,
+		[ReleasedEnumMember] RevisionLine             = ContentRightSide,
+		[ReleasedEnumMember] MergeLine                = ContentChanged,
+		[ReleasedEnumMember] AcceptLeft               = LeftLine,
+		[ReleasedEnumMember] AcceptRight              = RevisionLine,
+		[ReleasedEnumMember] AcceptNew                = MergeLine,
+		[ReleasedEnumMember] Matching                 = 0xFE,
+		[ReleasedEnumMember] Unknown                  = 0xFF
 	}
 }

@@ -70,6 +70,8 @@ namespace PELTELOR.ElreVia.InputAssistant
 	public enum Filter
 	{
 		None, Input, Output, InOut, Const, IOMapping, IOParameters, FB, Picture,
+		// The structure references the IEC text editor (506) offers after a dot.
+		StructureReferences,
 	}
 
 	public delegate bool AcceptSignatureEventHandler(IPreCompileContext pcc, ISignature signature, ISignature signParent, ISignature signCurrent);
@@ -291,11 +293,12 @@ namespace PELTELOR.ElreVia.InputAssistant
 	public interface IInputAssistantArgumentsFormatter2 : IInputAssistantArgumentsFormatter
 	{
 		string FormatString(ISignature signature, Guid appGuid);
+		// The IEC text editor (506) sets the flags through this version.
+		void SetFlag(FormatterFlags flag, bool bSetTrue);
 	}
 
 	public interface IInputAssistantArgumentsFormatter3 : IInputAssistantArgumentsFormatter2
 	{
-		void SetFlag(FormatterFlags flag, bool bSetTrue);
 		bool GetFlag(FormatterFlags flag);
 	}
 
@@ -351,14 +354,20 @@ namespace PELTELOR.ElreVia.InputAssistant
 	{
 		Icon GetIcon(IIdentifierInfo iii);
 		Icon GetIcon(VarFlag eVarFlag);
+		// The icon of a variable (506's FB_Init inputs); bInstance for an instance of it.
+		Icon GetIcon(IVariable variable, bool bInstance);
+	}
+
+	/// <summary>An entry of an editor's IntelliSense list, as the IEC text editor (506) hands it out.</summary>
+	public interface IIntellisenseItem
+	{
+		Icon Icon { get; }
+		string MainText { get; }
+		string DecorationText { get; }
+		string InsertionText { get; }
+		string Description { get; }
+		string[] FilterScopes { get; }
 	}
 
 	#endregion
-
-	/// <summary>The scopes an input assistant item is offered in (the IEC text editor's extended item callback, 506).</summary>
-	[System.Flags]
-	public enum IntellisenseScopeInfoFlags
-	{
-		None = 0
-	}
 }

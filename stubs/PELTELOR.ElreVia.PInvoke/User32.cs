@@ -15,6 +15,13 @@ namespace PELTELOR.ElreVia.PInvoke
         WM_UNDO = 0x0304,
     }
 
+    /// <summary>A point in screen coordinates, as the native window calls take it.</summary>
+    public struct POINT
+    {
+        public int X;
+        public int Y;
+    }
+
     public static partial class User32
     {
         /// <summary>Yields the thread until a message may be waiting; Mono's message queue is not reachable, so it waits a moment.</summary>

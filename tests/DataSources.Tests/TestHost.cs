@@ -88,31 +88,6 @@ namespace DataSources.Tests
       public AcceptVariableEventHandler CallbackVariable { set { } }
    }
 
-   /// <summary>The one-line IEC text editor (506's editor is not built; not used by these jobs).</summary>
-   [TypeGuid("{2E6B9D41-0C5A-4F37-8B1E-7A3C5D9E2F68}")]
-   public class TestSingleLineIECTextEditor : ISingleLineIECTextEditor12
-   {
-      public Control Control => throw new NotSupportedException();
-      public Rectangle Bounds { get; set; }
-      public string Text { get; set; }
-      public Font Font { get; set; }
-      public Color ForeColor { get; set; }
-      public Color BackColor { get; set; }
-      public string ToolTip { get; set; }
-      public bool AcceptsTab { get; set; }
-      public event EventHandler TextChanged { add { } remove { } }
-      public ISuppressStandardControlHandling SupppressStandardControlHandling { get; set; }
-      public IInputAssistantCategory[] InputAssistantCategories { get; set; }
-      public void SetIntelliSenseItemsCallback(IntelliSenseItemsCallback callback) { }
-      public void SetIntelliSenseItemsCallback(IntelliSenseItemsCallback3 callback) { }
-      public string CueText { get; set; }
-      public int SelectionStart => throw new NotSupportedException();
-      public int SelectionLength => throw new NotSupportedException();
-      public void Select(int nStart, int nLength) => throw new NotSupportedException();
-      public void SelectAll() => throw new NotSupportedException();
-      public void SetUserInputCallback(UserInputCallback callback) => throw new NotSupportedException();
-   }
-
    /// <summary>The input assistant's item lookup (512's implementation is not built; not used by these jobs).</summary>
    [TypeGuid("{4F0A8C27-9D3E-4B61-B5F2-1E7C3A9D6B84}")]
    public class TestIntelliSenseBuilder : IIntelliSenseBuilder

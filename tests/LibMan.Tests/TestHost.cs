@@ -69,6 +69,7 @@ namespace LibMan.Tests
       public ILMPreCompileService PreCompileService => throw new NotSupportedException();
       public ILMCompileService CompileService => throw new NotSupportedException();
       public ILMLanguageModelProviderService LanguageModelProviderService => throw new NotSupportedException();
+      public ILMPreCompileSmartCodingService PreCompileSmartCodingService => throw new NotSupportedException();
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.IMessageServiceWithKeys")]

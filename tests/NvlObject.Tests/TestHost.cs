@@ -259,6 +259,7 @@ namespace NvlObject.Tests
       ILMPreCompileService ILMServiceProvider.PreCompileService => throw new NotSupportedException();
       ILMCompileService ILMServiceProvider.CompileService => throw new NotSupportedException();
       ILMLanguageModelProviderService ILMServiceProvider.LanguageModelProviderService => throw new NotSupportedException();
+      ILMPreCompileSmartCodingService ILMServiceProvider.PreCompileSmartCodingService => throw new NotSupportedException();
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.TargetSettings.ITargetSettingsProvider")]

@@ -87,6 +87,8 @@ namespace OnlineExpression.Tests
          public ICompiledType Type { get { return this; } }
          public TypeClass Class { get { return TypeClass.T_LINT; } }
          public ICompiledType BaseType { get { return null; } }
+         public ICompiledType DeRefType { get { return null; } }
+         public ISourcePosition Position { get { return null; } }
          public int Size(IScope scope) { return 8; }
          public long LongValue { get { return _l; } }
          public bool Bool { get { return _l != 0; } }

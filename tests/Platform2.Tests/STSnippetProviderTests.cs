@@ -57,9 +57,9 @@ namespace Platform2.Tests
       [TypeGuid("{5D0A8C1E-7D33-4E0B-9C61-3A1F6B2E0C11}")]
       public sealed class CommentLineScanner : ILineScanner
       {
-         public ILineScannerContext ScanLine(IScanner scanner, string stLine, ILineScannerContext context, bool bCollectTokens, out IToken[] tokens)
+         public ILineScannerContext ScanLine(IScanner scanner, string stLine, ILineScannerContext context, bool bCollectTokens, out ILineScannerToken[] tokens)
          {
-            tokens = new IToken[0];
+            tokens = new ILineScannerToken[0];
             bool bOpen = context != null && context.IncompleteTokenType == TokenType.Comment;
             int nOpen = stLine.LastIndexOf("(*", StringComparison.Ordinal);
             int nClose = stLine.LastIndexOf("*)", StringComparison.Ordinal);

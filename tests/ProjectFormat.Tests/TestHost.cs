@@ -98,6 +98,7 @@ namespace ProjectFormat.Tests
       public ILMPreCompileService PreCompileService => throw new NotSupportedException();
       public ILMCompileService CompileService => throw new NotSupportedException();
       public ILMLanguageModelProviderService LanguageModelProviderService => throw new NotSupportedException();
+      public ILMPreCompileSmartCodingService PreCompileSmartCodingService => throw new NotSupportedException();
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.IMessageServiceWithKeys")]

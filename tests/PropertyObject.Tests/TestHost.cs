@@ -102,6 +102,7 @@ namespace PropertyObject.Tests
       ILMPreCompileService ILMServiceProvider.PreCompileService { get => throw new NotSupportedException(); }
       ILMCompileService ILMServiceProvider.CompileService { get => throw new NotSupportedException(); }
       ILMLanguageModelProviderService ILMServiceProvider.LanguageModelProviderService { get => throw new NotSupportedException(); }
+      ILMPreCompileSmartCodingService ILMServiceProvider.PreCompileSmartCodingService { get => null; }
    }
 
    /// <summary>The cross reference service (not used by these jobs).</summary>

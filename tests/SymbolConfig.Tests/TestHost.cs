@@ -181,6 +181,7 @@ namespace SymbolConfig.Tests
    {
       public ILMCompileService CompileService => Mock.Of<ILMCompileService>(s => s.IsUpToDate(It.IsAny<Guid>()) == true);
       public ILMLanguageModelProviderService LanguageModelProviderService => Mock.Of<ILMLanguageModelProviderService>();
+      public ILMPreCompileSmartCodingService PreCompileSmartCodingService => Mock.Of<ILMPreCompileSmartCodingService>();
       public ILMCachingService CachingService => null;
       public ILMDownloadedApplicationService DownloadedApplicationService => null;
       public ILMCreatorService CreatorService => null;

@@ -120,6 +120,7 @@ namespace TaskConfigObject.Tests
       ILMPreCompileService ILMServiceProvider.PreCompileService => throw new NotSupportedException();
       ILMCompileService ILMServiceProvider.CompileService => throw new NotSupportedException();
       ILMLanguageModelProviderService ILMServiceProvider.LanguageModelProviderService => throw new NotSupportedException();
+      ILMPreCompileSmartCodingService ILMServiceProvider.PreCompileSmartCodingService => throw new NotSupportedException();
       ILMConfigurationService ILMServiceProvider3.ConfigurationService => throw new NotSupportedException();
       ITaskLMService ILMServiceProvider3.TaskLMService => throw new NotSupportedException();
    }

@@ -84,7 +84,23 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the IEC exchange plug-in (507).
       END = 201,
       IDENTIFIER = Ident,
-      Integer = IntegerLiteral
+      Integer = IntegerLiteral,
+      // The line scanner's tokens that the IEC text editor (506) colours; CCNone where a line leaves no token open.
+      CCNone = None,
+      CCBoolean = 1000, CCDate, CCLDate, CCDateAndTime, CCLDateAndTime, CCDirectVariable, CCIncompleteDirectVariable, CCWString, CCTime,
+      CCLTime, CCIdentifier, CCInteger, CCKeyword, CCOperatorKeyword, CCReal, CCString, CCTypedString, CCTimeOfDay, CCLTimeOfDay,
+      CCWhiteSpace, CCLineTokenComment, CCLineTokenDocComment, CCLineTokenPragma, CCLineTokenUnused,
+      CCUnexpectedEndOfLineInPragmaOrComment, SFCACTION_QUALIFIER, PREPROCESS,
+      // The names the editor's printer (506) gives the same tokens.
+      BOOLEAN = CCBoolean, COMMENT = CCLineTokenComment, COMMENT_DOC = CCLineTokenDocComment, COMMENT_PRAGMA = CCLineTokenPragma,
+      DATE = CCDate, DATE_AND_TIME = CCDateAndTime, DIRECTVARIABLE = CCDirectVariable, DOUBLEBYTESTRING = CCWString, DURATION = CCTime,
+      LDURATION = CCLTime, INTEGER = CCInteger, KEYWORD = CCKeyword, REAL = CCReal, SINGLEBYTESTRING = CCString,
+      WIDE_SINGLEBYTESTRING = CCTypedString, TIME_OF_DAY = CCTimeOfDay, WHITESPACE = CCWhiteSpace,
+      ERROR = CCUnexpectedEndOfLineInPragmaOrComment, UNUSED = CCLineTokenUnused,
+      // The scanner's tokens that the editor (506) reads.
+      Keyword = 1100, KeywordDirect, Boolean, Date, DateAndTime, TimeOfDay, Real, DirectVariable, End, Error, EndScan,
+      FloatNumber, ValueDefault, VariableType, Identifier2,
+      OPERATOR = Operator
    }
 
    /// <summary>
@@ -110,6 +126,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public interface ILineScanner
    {
-      ILineScannerContext ScanLine(IScanner scanner, string stLine, ILineScannerContext context, bool bCollectTokens, out IToken[] tokens);
+      ILineScannerContext ScanLine(IScanner scanner, string stLine, ILineScannerContext context, bool bCollectTokens, out ILineScannerToken[] tokens);
    }
 }

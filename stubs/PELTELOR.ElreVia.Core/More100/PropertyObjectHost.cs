@@ -60,7 +60,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Project = 32,
       // Given by the recipe manager object (634) for a variable or a POU named in a recipe definition.
       Variable = 64,
-      POU = 128
+      POU = 128,
+      // Searched by the IEC text editor (506) for the symbols it highlights.
+      Precompile = 256
    }
 
    /// <summary>Which kind of occurrence a cross reference search looks for.</summary>
@@ -78,7 +80,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Use = Usage,
       // Given and read by the recipe manager object (634).
       Exact = 16,
-      WriteOrRead = 32
+      WriteOrRead = 32,
+      // Searched by the IEC text editor (506).
+      Read = 64,
+      Write = 128,
+      Address = 256
    }
 
    /// <summary>How a searched name is matched.</summary>
@@ -97,7 +103,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       ShadowPositionMatch = 8,
       // Read by the unit conversion object (659): the renamed declaration itself, and a reference a nearer declaration hides.
       Primary = 16,
-      Shadowed = 32
+      Shadowed = 32,
+      // Searched by the IEC text editor (506).
+      Text = 64
    }
 
    /// <summary>Adds the cross references that the compiler does not see (e.g. names in attributes).</summary>
@@ -466,5 +474,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       public const string ATTRIBUTE_MONITORING = "monitoring";
       public const string ATTRIBUTE_OBJECT_NAME = "object_name";
+      // Read by the IEC text editor's quick tips (506).
+      public const string ATTRIBUTE_IMPLICIT_INPUT = "implicit_input";
+      public const string ATTRIBUTE_VARIABLE_LENGTH_ARRAY = "variable_length_array";
    }
 }

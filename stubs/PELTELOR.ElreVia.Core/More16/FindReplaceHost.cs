@@ -157,7 +157,10 @@ namespace PELTELOR.ElreVia.Core.Views
    {
       None,
       Text,
-      FindReplace
+      FindReplace,
+      // Asked of the IEC text editor (506): the caret's position, or the focused part's selection.
+      Cursor,
+      Focused
    }
 
    [ReleasedInterface]

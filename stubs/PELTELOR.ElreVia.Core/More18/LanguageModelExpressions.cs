@@ -9,7 +9,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    /// <summary>A node of a parsed program: visited, and folded to a literal where it is constant.</summary>
    [ReleasedInterface]
-   public interface IExprement
+   public partial interface IExprement
    {
       void AcceptVisitor(IExprVisitor visitor);
 
@@ -410,7 +410,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the IEC exchange plug-in (507).
       AccessVar = 502, ConfigVar = 503, INVALID_SIGNATURE = 504,
       DefinitionProgram = Program, DefinitionFunction = Function, DefinitionFunctionBlock = function_block,
-      DefinitionInterface = Interface, DefinitionClass = Class, FUNC = Function, ENUM = Enum, RECORD = Struct
+      DefinitionInterface = Interface, DefinitionClass = Class, FUNC = Function, ENUM = Enum, RECORD = Struct,
+      // The POU kinds, data types and punctuation the IEC text editor (506) reads; some under two names.
+      Structure = 420, TypeDefinition = Structure, GlobalVariables = GlobalVariableList, GlobalVariabels = GlobalVariableList,
+      AccessVariables = 421, GlobalVar_Access = AccessVariables, ConfigVariables = 422, VariableConfiguration = ConfigVariables,
+      Transition = 423, AssignmentInit = 424, RightParanthesisAsterisk = 425, RightSquareBracket = 426,
+      BOOL = 430, INT = 431, DINT = 432, LINT = 433, UINT = 434, WORD = 435, REAL = 436, STRING = 437, TIME = 438,
+      BOOL_allowFormal = 439, STRING_allowFormal = 440
    }
 
    public partial interface IScanner

@@ -70,6 +70,9 @@ namespace PELTELOR.ElreVia.Core.Messages
       public IMessageCategory Category { get; }
 
       public IMessage[] Messages { get; }
+
+      /// <summary>Whether the message is one of those removed (all of the category where none are named).</summary>
+      public bool Match(IMessage message) => Messages == null || System.Array.IndexOf(Messages, message) >= 0;
    }
 
    public partial interface IMessageStorage
@@ -116,7 +119,7 @@ namespace PELTELOR.ElreVia.MessageStorage
    /// category is known by its type guid, so instances of one category class share its messages.
    /// </summary>
    [SystemInterface("PELTELOR.ElreVia.Core.Messages.IMessageStorage")]
-   public class MessageStorage : IMessageStorage3
+   public class MessageStorage : IMessageStorage3, IMessageStorage2
    {
       private readonly object _lock = new object();
       private readonly List<IMessageCategory> _categories = new List<IMessageCategory>();

@@ -66,7 +66,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the IEC exchange plug-in (507).
       GlobalAlias, PROPERTY_ACCESSOR, Result, UndefinedAttribute, Volatile,
       ExternalVar = External,
-      Temporary = Temp
+      Temporary = Temp,
+      // Read by the IEC text editor's quick tips (506).
+      VAR_IN_OUT = Inout
    }
 
    public enum SignatureFlag : long
@@ -117,7 +119,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       altf2Abstract = Abstract,
       altf4Final = Final,
       altf6Internal = Internal,
-      IsUnion = union
+      IsUnion = union,
+      // Read by the IEC text editor's watch boxes (506).
+      IsInterface = 0x1000000000, IsProperty = 0x2000000000
    }
 
    public partial interface IVariable
@@ -187,7 +191,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       DisplayDec = Decimal,
       Binary,
       Hex,
-      FullText
+      FullText,
+      Hexadecimal = Hex
    }
 
    /// <summary>Converts IEC literal text to values and values to IEC literal text.</summary>

@@ -32,7 +32,10 @@ namespace PELTELOR.ElreVia.Core.Options
       GlobalUserOptions = User,
       File,
       // The tool options, which the PLCopenXML plug-in (370) keeps.
-      Tools = 20
+      Tools = 20,
+      // The roots of the IEC text editor's (506) options and of its online display options.
+      COMMON,
+      SUPPORT_FEATURES
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.
@@ -62,7 +65,7 @@ namespace PELTELOR.ElreVia.Core.Options
          OptionKey key;
          if (!_roots.TryGetValue(root, out key))
          {
-            key = new OptionKey();
+            key = new OptionKey { Storage = this };
             _roots.Add(root, key);
          }
          return key;
@@ -79,7 +82,7 @@ namespace PELTELOR.ElreVia.Core.Options
          OptionKey key;
          if (!_subKeys.TryGetValue(stName, out key))
          {
-            key = new OptionKey();
+            key = new OptionKey { Storage = Storage, Name = stName };
             _subKeys.Add(stName, key);
          }
          return key;
@@ -94,7 +97,11 @@ namespace PELTELOR.ElreVia.Core.Options
       public object this[string stValueName]
       {
          get { return _values[stValueName]; }
-         set { _values[stValueName] = value; }
+         set
+         {
+            _values[stValueName] = value;
+            Storage?.OnOptionChanged(this);
+         }
       }
    }
 }

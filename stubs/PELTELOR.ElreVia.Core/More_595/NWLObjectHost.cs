@@ -44,7 +44,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public enum WhatToFind
    {
       [ReleasedEnumMember]
-      ExpressionDescriptor
+      ExpressionDescriptor,
+      Expression
    }
 
    /// <summary>

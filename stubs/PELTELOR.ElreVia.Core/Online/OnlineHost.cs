@@ -55,7 +55,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public partial interface IExpression { }
 
-   public interface IAddressInfo
+   public partial interface IAddressInfo
    {
       /// <summary>The size of the addressed value (read by the online manager, 481).</summary>
       int Size { get; }
@@ -134,7 +134,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       CustomTypeClass = 103,
       // The names of the IEC exchange plug-in (507): the generic types, and elementary ones the names above leave.
       ANY = 200, ANY_BIT = 201, ANY_DATE = 202, ANY_INT = 203, ANY_NUM = 204, ANY_REAL = 205, ANY_STRING = 206,
-      LDT = LDateAndTime, REFERENCE = T_REFERENCE, DERIVED = Userdef }
+      LDT = LDateAndTime, REFERENCE = T_REFERENCE, DERIVED = Userdef,
+      // Read by the IEC text editor (506); Elementary is the class of a variable of an elementary type.
+      VOID = T_VOID, Elementary = 102 }
 }
 
 namespace PELTELOR.ElreVia.Core.Device
@@ -369,7 +371,9 @@ namespace PELTELOR.ElreVia.Core.Online
       InvalidBranchOffset, InvalidIndex, InvalidPointer, NoApp, NoBreakpoint, OperationDenied, StackOverflow, StackUnderflow, TooComplex,
       UnsupportedOperator, UnsupportedType, Void, WrongFunction,
       // Read by the recipe manager object (634).
-      VarValid = Good, VarNoWatch, VarNotMonitored, MemberNotFound }
+      VarValid = Good, VarNoWatch, VarNotMonitored, MemberNotFound,
+      // The states the IEC text editor's watch boxes (506) tell apart.
+      NotFound, ReadOutOfDate, AUTO_UPDATE }
 
    public enum UploadProgress { GetInfo, Initialize, Upload, Finish,
       // The states of a file upload that the online manager (481) reports.

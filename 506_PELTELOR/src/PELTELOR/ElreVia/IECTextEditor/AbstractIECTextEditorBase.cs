@@ -8,12 +8,10 @@ using System.Text.RegularExpressions;
 using System.Threading;
 
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core.Base;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.IECTextEditor.Resources;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.TextDocument;
 

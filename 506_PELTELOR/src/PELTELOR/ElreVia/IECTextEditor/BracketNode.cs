@@ -4,7 +4,6 @@ using PELTELOR.ElreVia.TextDocument;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.LMUtilities;
 using PELTELOR.ElreVia.Controls;
 
 namespace PELTELOR.ElreVia.IECTextEditor

@@ -29,9 +29,7 @@ using PELTELOR.ElreVia.Engine;
 using PELTELOR.ElreVia.GVLObject;
 using PELTELOR.ElreVia.Help;
 using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.Objects;
 using PELTELOR.ElreVia.OnlineUI;
-using PELTELOR.ElreVia.Printing;
 using PELTELOR.ElreVia.PInvoke;
 using PELTELOR.ElreVia.POUEditor;
 using PELTELOR.ElreVia.ProjectLocalization;
@@ -78,12 +76,12 @@ namespace PELTELOR.ElreVia.IECTextEditor
                 IExpression6 expr = null;
                 guid = Guid.Empty;
                 IPreCompileContext dummy = null;
-                APEnvironment.BrowserCommandHelper.GetCurrentSelection(WhatToFind.Expression, ref expr, ref stExpr, ref guid, ref dummy);
+                APEnvironment.BrowserCommandHelper.GetCurrentSelection(WhatToFind.Expression, out expr, out stExpr, out guid, out dummy);
                 if (expr == null)
                 {
                     // When no parsed expression exists, the text overload is tried and resolved
                     // through the context it returns.
-                    APEnvironment.BrowserCommandHelper.GetCurrentSelection(WhatToFind.Expression, ref stExpr, ref guid, ref dummy);
+                    APEnvironment.BrowserCommandHelper.GetCurrentSelection(WhatToFind.Expression, out stExpr, out guid, out dummy);
                     if (stExpr == null)
                     {
                         stExpr = string.Empty;
@@ -1797,12 +1795,12 @@ namespace PELTELOR.ElreVia.IECTextEditor
                     }
                     IIntelliSenseBuilder isbuilder = APEnvironment.CreateIntelliSenseBuilder();
                     isbuilder.Categories = categories;
-                    IInputAssistantItem[] items = isbuilder.GetItems(string.Empty, ProjectHandle, ObjectGuid);
+                    IInputAssistantItem[] inputItems = isbuilder.GetItems(string.Empty, ProjectHandle, ObjectGuid);
                     if (stAccessPath == ".")
                     {
-                        items = GetSelectableItemsOnly(items);
+                        inputItems = GetSelectableItemsOnly(inputItems);
                     }
-                    return BuildIntellisenseItems(items);
+                    return BuildIntellisenseItems(inputItems);
                 }
             }
             // FB_init inputs take precedence over ordinary sub-element lookup for function blocks

@@ -177,7 +177,7 @@ internal class TextDiff {
 	/// </summary>
 	internal AcceptState GetAcceptState(Int32 nVirtualLine) {
 		if (_acceptStates == null || nVirtualLine >= _acceptStates.Length) {
-			return PELTELOR.ElreVia.ProjectCompare.AcceptState.Unknown;
+			return _3S.ElreVia.ProjectCompare.AcceptState.Unknown;
 		}
 		return _acceptStates[nVirtualLine];
 	}
@@ -195,7 +195,7 @@ internal class TextDiff {
 	/// The state is stored only when the index is in range. A non-null merge text replaces the left
 	/// text even when the index is out of range.
 	/// </summary>
-	internal void SetAcceptState(AcceptState state, Int32 virtualLine, String mergeText) {
+	internal void SetAcceptState(AcceptState state, Int32 virtualLine, String mergeText = null) {
 		if (_acceptStates == null) {
 			return;
 		}
@@ -312,6 +312,17 @@ internal class TextDiff {
 					return false;
 			}
 			return true;
+		}
+
+		/// <summary>
+		/// Lines that Equals finds equal hash alike: the hash is taken over the types and texts of
+		/// the tokens.
+		/// </summary>
+		public Int32 GetHashCode(Object item, Boolean bIgnoreWhitespace, Boolean bIgnoreComments, Boolean bIgnoreProperties) {
+			Int32 nHash = 17;
+			foreach (DiffToken token in ((DiffLine)item).Tokens)
+				nHash = unchecked(nHash * 31 + token.Type.GetHashCode() * 7 + (token.Text ?? String.Empty).GetHashCode());
+			return nHash;
 		}
 	}
 

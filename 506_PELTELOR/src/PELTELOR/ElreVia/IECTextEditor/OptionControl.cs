@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.DeviceObject.Monitoring;
 using ImageList = System.Windows.Forms.ImageList;
 
 namespace PELTELOR.ElreVia.IECTextEditor

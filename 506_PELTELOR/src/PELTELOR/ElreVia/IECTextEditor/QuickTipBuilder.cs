@@ -8,7 +8,6 @@ namespace PELTELOR.ElreVia.IECTextEditor
 
 	using PELTELOR.ElreVia.Controls.Controls;
 	using PELTELOR.ElreVia.Core.LanguageModel;
-	using PELTELOR.ElreVia.DeclarationEditor;
 	using PELTELOR.ElreVia.Utilities;
 
 

@@ -5,24 +5,14 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Text;
 using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.Breakpoints;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Printing;
-using PELTELOR.ElreVia.Core.UITypes;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.Core.Help;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.Options;
-using PELTELOR.ElreVia.GraphicalEditor;
-using PELTELOR.ElreVia.ActiproSoftware.UIStudio.TextEditor;
-using PELTELOR.ElreVia.ActiproSoftware.UIStudio.TextEditor.Gutter;
-using PELTELOR.ElreVia.ActiproSoftware.UIStudio.TextEditor.Indicators;
-using PELTELOR.ElreVia.ActiproSoftware.UIStudio.TextEditor.Highlighting;
-using PELTELOR.ElreVia.ActiproSoftware.UIStudio.TextEditor.Outlining;
-using PELTELOR.ElreVia.ActiproSoftware.UIStudio.TextEditor.Printing;
 using PELTELOR.ElreVia.TextDocument;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Utilities.Undo;
 using Newtonsoft.Json;
 
 namespace PELTELOR.ElreVia.IECTextEditor

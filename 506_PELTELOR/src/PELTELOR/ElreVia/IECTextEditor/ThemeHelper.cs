@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using IEC = PELTELOR.ElreVia.LanguageModelUtilities.IEC;
 
 using System.Drawing;
 using System.Linq;
 
-using CET = PELTELOR.ElreVia.LanguageModelUtilities.IEC.CompositeElementType;
 
 namespace PELTELOR.ElreVia.IECTextEditor
 {

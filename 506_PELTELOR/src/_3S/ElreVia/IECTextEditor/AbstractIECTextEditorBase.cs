@@ -1,12 +1,12 @@
-using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.TextDocument;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.TextDocument;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using System;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 
 namespace _3S.ElreVia.IECTextEditor
 {
@@ -14,7 +14,7 @@ namespace _3S.ElreVia.IECTextEditor
 	/// Base editor control whose members all return neutral defaults (null, zero, empty or true);
 	/// concrete editors override only what they support.
 	/// </summary>
-	public class AbstractIECTextEditorBase : System.Windows.Forms.UserControl, _3S.ElreVia.InputAssistant.IInputAssistantTarget4, _3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic, _3S.ElreVia.IECTextEditor.IIECTextEditorFacade
+	public class AbstractIECTextEditorBase : System.Windows.Forms.UserControl, PELTELOR.ElreVia.InputAssistant.IInputAssistantTarget4, PELTELOR.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic, PELTELOR.ElreVia.IECTextEditor.IIECTextEditorFacade
 	{
 		public AbstractIECTextEditorBase()
 		{
@@ -29,7 +29,7 @@ namespace _3S.ElreVia.IECTextEditor
 		// IIECTextEditorFacade
 		//
 
-		public virtual _3S.ElreVia.TextDocument.ITextDocument GetTextDocument(bool bToModify)
+		public virtual PELTELOR.ElreVia.TextDocument.ITextDocument GetTextDocument(bool bToModify)
 		{
 			// Returning null makes GetOnlineHelpKeyword return null, so help lookup is off until a
 			// subclass supplies a document.
@@ -43,7 +43,7 @@ namespace _3S.ElreVia.IECTextEditor
 			nLength = 0;
 		}
 
-		public virtual _3S.ElreVia.Controls.Controls.IntelliSenseItem[] GetIntelliSenseItems(string stAccessPath, bool bParameter, out bool bIncludeKeywordsIfAppropriate)
+		public virtual PELTELOR.ElreVia.Controls.Controls.IntelliSenseItem[] GetIntelliSenseItems(string stAccessPath, bool bParameter, out bool bIncludeKeywordsIfAppropriate)
 		{
 			bIncludeKeywordsIfAppropriate = false;
 			return null; // default implementation
@@ -53,7 +53,7 @@ namespace _3S.ElreVia.IECTextEditor
 		/// Overload taking a declaration snippet; by default the snippet is ignored and the call
 		/// goes to the public overload.
 		/// </summary>
-		internal virtual Controls.Controls.IntelliSenseItem[] GetIntelliSenseItems(string stAccessPath, bool bParameter, out bool bIncludeKeywordsIfAppropriate, string stDeclarationSnippet)
+		internal virtual IntelliSenseItem[] GetIntelliSenseItems(string stAccessPath, bool bParameter, out bool bIncludeKeywordsIfAppropriate, string stDeclarationSnippet)
 		{
 			return GetIntelliSenseItems(stAccessPath, bParameter, out bIncludeKeywordsIfAppropriate);
 		}
@@ -87,37 +87,37 @@ namespace _3S.ElreVia.IECTextEditor
 		// IInputAssistantTarget
 		//
 
-		public virtual _3S.ElreVia.InputAssistant.IInputAssistantCategory[] GetInputAssistantCategories()
+		public virtual PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory[] GetInputAssistantCategories()
 		{
 			// Returns an empty array rather than null, so callers can enumerate the categories
 			// without a null check.
-			return new _3S.ElreVia.InputAssistant.IInputAssistantCategory[0]; // default implementation
+			return new PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory[0]; // default implementation
 		}
 
-		public virtual _3S.ElreVia.InputAssistant.IInputAssistantArgumentsFormatter ActionArgumentsFormatter
+		public virtual PELTELOR.ElreVia.InputAssistant.IInputAssistantArgumentsFormatter ActionArgumentsFormatter
 		{
 			// A new formatter is created on every get; callers that need one instance should keep
 			// the result.
 			get { return APEnvironment.CreateSTActionArgumentsFormatter(); }
 		}
 
-		public virtual _3S.ElreVia.InputAssistant.IInputAssistantArgumentsFormatter FunctionArgumentsFormatter
+		public virtual PELTELOR.ElreVia.InputAssistant.IInputAssistantArgumentsFormatter FunctionArgumentsFormatter
 		{
 			get { return APEnvironment.CreateSTFunctionArgumentsFormatter(); }
 		}
 
-		public virtual _3S.ElreVia.InputAssistant.IInputAssistantArgumentsFormatter FunctionBlockArgumentsFormatter
+		public virtual PELTELOR.ElreVia.InputAssistant.IInputAssistantArgumentsFormatter FunctionBlockArgumentsFormatter
 		{
 			get { return APEnvironment.CreateSTFunctionBlockArgumentsFormatter(); }
 		}
 
-		public virtual _3S.ElreVia.InputAssistant.IInputAssistantArgumentsFormatter MethodArgumentsFormatter
+		public virtual PELTELOR.ElreVia.InputAssistant.IInputAssistantArgumentsFormatter MethodArgumentsFormatter
 		{
             get { return APEnvironment.CreateSTMethodArgumentsFormatter(); }
 		}
 
 
-        public virtual _3S.ElreVia.InputAssistant.IInputAssistantArgumentsFormatter ProgramArgumentsFormatter
+        public virtual PELTELOR.ElreVia.InputAssistant.IInputAssistantArgumentsFormatter ProgramArgumentsFormatter
         {
             get { return APEnvironment.CreateSTProgramArgumentsFormatter(); }
         }
@@ -210,13 +210,13 @@ namespace _3S.ElreVia.IECTextEditor
 		// other methods
 		//
 
-		public virtual _3S.ElreVia.Controls.Controls.QuickTipData GetQuickTipData(string accessPath, out _3S.ElreVia.Core.LanguageModel.ISignature sign)
+		public virtual PELTELOR.ElreVia.Controls.Controls.QuickTipData GetQuickTipData(string accessPath, out PELTELOR.ElreVia.Core.LanguageModel.ISignature sign)
 		{
 			sign = null;
 			return null;
 		}
 
-		internal virtual _3S.ElreVia.Controls.Controls.QuickTipData GetQuickTipDataFBInit(string stAccessPath)
+		internal virtual PELTELOR.ElreVia.Controls.Controls.QuickTipData GetQuickTipDataFBInit(string stAccessPath)
 		{
 			return null; // default implementation
 		}
@@ -231,12 +231,12 @@ namespace _3S.ElreVia.IECTextEditor
 			this.ResumeLayout(false);
         }
 
-        public virtual string LastSelectedComponent(string stInstancePath, _3S.ElreVia.Controls.Controls.IntelliSenseItem[] initRet)
+        public virtual string LastSelectedComponent(string stInstancePath, PELTELOR.ElreVia.Controls.Controls.IntelliSenseItem[] initRet)
         {
             return string.Empty;
         }
 
-        public virtual _3S.ElreVia.Controls.Controls.ThemeProperties GetThemeForIntellisense()
+        public virtual PELTELOR.ElreVia.Controls.Controls.ThemeProperties GetThemeForIntellisense()
         {
             return null;
         }

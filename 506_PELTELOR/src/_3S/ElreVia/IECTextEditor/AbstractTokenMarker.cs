@@ -1,8 +1,8 @@
 using System;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 
 namespace _3S.ElreVia.IECTextEditor
@@ -49,7 +49,7 @@ namespace _3S.ElreVia.IECTextEditor
 		/// adapter around the scanner classes that handles the context and divides the scanned tokens into
 		/// lines
 		/// </summary>
-		private readonly _3S.ElreVia.Core.LanguageModel.ILineScanner _lineScanner;
+		private readonly PELTELOR.ElreVia.Core.LanguageModel.ILineScanner _lineScanner;
 
 
 		/// <summary>
@@ -110,7 +110,7 @@ namespace _3S.ElreVia.IECTextEditor
 		/// <param name="nPosition"></param>
 		/// <param name="nLineToken"></param>
 		/// <returns></returns>
-		public abstract Token FindPreSelectionToken(_3S.ElreVia.Controls.Controls.SynEdControl syned, int nPosition, out int nLineToken);
+		public abstract Token FindPreSelectionToken(PELTELOR.ElreVia.Controls.Controls.SynEdControl syned, int nPosition, out int nLineToken);
 
 		public abstract int GetIndentForLine(SynEdControl control, int nLine);
 
@@ -138,14 +138,14 @@ namespace _3S.ElreVia.IECTextEditor
 		protected abstract void HandleToken( ITokenHandler tokenHandler, byte nId, int nLine, string stLine, int nLineOffset, int nLength, Graphics graphics );
 
 
-        public abstract bool QueryContinueQuickTip(_3S.ElreVia.Controls.Controls.SynEdControl syned, int position, ref _3S.ElreVia.Controls.Controls.QuickTipData quickTipData, ref int quickTipPosition);
+        public abstract bool QueryContinueQuickTip(PELTELOR.ElreVia.Controls.Controls.SynEdControl syned, int position, ref PELTELOR.ElreVia.Controls.Controls.QuickTipData quickTipData, ref int quickTipPosition);
 
 		/// <summary>
 		/// 
 		/// </summary>
 		/// <param name="syned"></param>
 		/// <param name="position"></param>
-        public abstract void QueryStartQuickTip( _3S.ElreVia.Controls.Controls.SynEdControl syned, int position);
+        public abstract void QueryStartQuickTip( PELTELOR.ElreVia.Controls.Controls.SynEdControl syned, int position);
 
 		/// <summary>
 		/// Scanner creation failures are swallowed so the marker can still be built; both fields
@@ -203,58 +203,58 @@ namespace _3S.ElreVia.IECTextEditor
 			{
 				switch (tok.Type)
 				{
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCBoolean:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCBoolean:
 						HandleToken(tokenHandler, BOOLEAN, nLine, stLine, tok.LineOffset, tok.Length, graphics);
 						break;
 
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCLineTokenComment:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCLineTokenComment:
 						HandleToken(tokenHandler, COMMENT, nLine, stLine, tok.LineOffset, tok.Length, graphics);
 						break;
 
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCLineTokenDocComment:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCLineTokenDocComment:
 						HandleToken(tokenHandler, DOC_COMMENT, nLine, stLine, tok.LineOffset, tok.Length, graphics);
 						break;
 
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCLineTokenPragma:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCLineTokenPragma:
 						if (IsRegionPragma(stLine))
 							HandleToken(tokenHandler, REGION_PRAGMA, nLine, stLine, tok.LineOffset, tok.Length, graphics);
 						else
 							HandleToken(tokenHandler, PRAGMA, nLine, stLine, tok.LineOffset, tok.Length, graphics);
 						break;
 
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCDate:
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCLDate:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCDate:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCLDate:
 						HandleToken(tokenHandler, DATE, nLine, stLine, tok.LineOffset, tok.Length, graphics);
 						break;
 
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCDateAndTime:
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCLDateAndTime:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCDateAndTime:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCLDateAndTime:
 						HandleToken(tokenHandler, DATE_AND_TIME, nLine, stLine, tok.LineOffset, tok.Length, graphics);
 						break;
 
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCDirectVariable:
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCIncompleteDirectVariable:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCDirectVariable:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCIncompleteDirectVariable:
 						HandleToken(tokenHandler, DIRECT_VARIABLE, nLine, stLine, tok.LineOffset, tok.Length, graphics);
 						break;
 
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCWString:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCWString:
 						HandleToken(tokenHandler, DOUBLE_BYTE_STRING, nLine, stLine, tok.LineOffset, tok.Length, graphics);
 						break;
 
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCTime:
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCLTime:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCTime:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCLTime:
 						HandleToken(tokenHandler, DURATION, nLine, stLine, tok.LineOffset, tok.Length, graphics);
 						break;
 
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCIdentifier:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCIdentifier:
 						HandleToken(tokenHandler, IDENTIFIER, nLine, stLine, tok.LineOffset, tok.Length, graphics);
 						break;
 
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCInteger:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCInteger:
 						HandleToken(tokenHandler, INTEGER, nLine, stLine, tok.LineOffset, tok.Length, graphics);
 						break;
 
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCKeyword:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCKeyword:
 						// Keywords beginning with a letter or underscore are coloured as keywords;
 						// symbolic keywords such as operators are coloured as OPERATOR. This
 						// assumes tok.LineOffset lies inside stLine.
@@ -264,34 +264,34 @@ namespace _3S.ElreVia.IECTextEditor
 							HandleToken(tokenHandler, OPERATOR, nLine, stLine, tok.LineOffset, tok.Length, graphics);
 						break;
 
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCReal:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCReal:
 						HandleToken(tokenHandler, REAL, nLine, stLine, tok.LineOffset, tok.Length, graphics);
 						break;
 
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCString:
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCTypedString:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCString:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCTypedString:
 						HandleToken(tokenHandler, SINGLE_BYTE_STRING, nLine, stLine, tok.LineOffset, tok.Length, graphics);
 						break;
 
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCTimeOfDay:
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCLTimeOfDay:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCTimeOfDay:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCLTimeOfDay:
 						HandleToken(tokenHandler, TIME_OF_DAY, nLine, stLine, tok.LineOffset, tok.Length, graphics);
 						break;
 
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCWhiteSpace:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCWhiteSpace:
 						// Whitespace uses Token.WHITESPACE, not this class's WHITESPACE constant.
 						HandleToken(tokenHandler, Token.WHITESPACE, nLine, stLine, tok.LineOffset, tok.Length, graphics);
 						break;
 
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCUnexpectedEndOfLineInPragmaOrComment:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCUnexpectedEndOfLineInPragmaOrComment:
 						HandleToken(tokenHandler, ERROR, nLine, stLine, tok.LineOffset, tok.Length, graphics);
 						break;
 
-					case _3S.ElreVia.Core.LanguageModel.TokenType.CCLineTokenUnused:
+					case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCLineTokenUnused:
 						HandleToken(tokenHandler, UNUSED, nLine, stLine, tok.LineOffset, tok.Length, graphics);
                         break;
 
-                    case _3S.ElreVia.Core.LanguageModel.TokenType.CCOperatorKeyword:
+                    case PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCOperatorKeyword:
                         HandleToken(tokenHandler, KEYWORD, nLine, stLine, tok.LineOffset, tok.Length, graphics);
                         break;
            
@@ -310,8 +310,8 @@ namespace _3S.ElreVia.IECTextEditor
             // More lines are requested while a token is still open at the end of this line or at
             // the end of the previous one, or when the resulting context differs from the stored
             // one, because later lines must then be rescanned.
-            bNextLineRequested = (newContext.IncompleteTokenType != _3S.ElreVia.Core.LanguageModel.TokenType.CCNone) ||
-                                              ((currentContext as ILineScannerContext) != null && ((ILineScannerContext)currentContext).IncompleteTokenType != _3S.ElreVia.Core.LanguageModel.TokenType.CCNone) ||
+            bNextLineRequested = (newContext.IncompleteTokenType != PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCNone) ||
+                                              ((currentContext as ILineScannerContext) != null && ((ILineScannerContext)currentContext).IncompleteTokenType != PELTELOR.ElreVia.Core.LanguageModel.TokenType.CCNone) ||
                                                (newContext.Equals(currentContext) == false);
 
 			return newContext;

@@ -1,18 +1,20 @@
 using System;
 using System.Linq;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Announcements;
+using PELTELOR.ElreVia.Core.Commands;
 
 
 using System.Windows.Forms;
 
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.POUEditor;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.POUEditor;
 
 
 
 namespace _3S.ElreVia.IECTextEditor
 {
+    // The editor class, not the namespace _3S.ElreVia.IECTextEditor names from here.
+    using IECTextEditor = PELTELOR.ElreVia.IECTextEditor.IECTextEditor;
+
     /// <summary>
     /// shared for all commands declared in this namespace, returns from UIHelper.GetFocusedUiElements<Control>().
     /// </summary>

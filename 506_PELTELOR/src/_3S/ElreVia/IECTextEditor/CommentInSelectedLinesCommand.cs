@@ -1,15 +1,18 @@
 using System;
 using System.Drawing;
 
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Controls;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Controls;
 
 namespace _3S.ElreVia.IECTextEditor
 {
+    // The editor class, not the namespace _3S.ElreVia.IECTextEditor names from here.
+    using IECTextEditor = PELTELOR.ElreVia.IECTextEditor.IECTextEditor;
+
     [TypeGuid("{012E6601-FC48-457F-8280-19F59B6C4A51}")]
     [AssociatedOnlineHelpTopic("elrevia.chm::/_fenvavel_cmd_uncomment.htm")]
     public class CommentInSelectedLinesCommand : IStandardCommand

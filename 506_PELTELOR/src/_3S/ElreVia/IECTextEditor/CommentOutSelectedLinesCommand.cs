@@ -1,14 +1,17 @@
 using System;
 using System.Drawing;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Controls;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Controls;
 
 namespace _3S.ElreVia.IECTextEditor
 {
+    // The editor class, not the namespace _3S.ElreVia.IECTextEditor names from here.
+    using IECTextEditor = PELTELOR.ElreVia.IECTextEditor.IECTextEditor;
+
     [TypeGuid("{5E0619DE-D6F4-4F62-A9A0-9C60D44A311D}")]
     [AssociatedOnlineHelpTopic("elrevia.chm::/_fenvavel_cmd_comment_out.htm")]
     public class CommentOutSelectedLinesCommand : IStandardCommand

@@ -2,10 +2,13 @@ using System;
 using System.Drawing;
 
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 
 namespace _3S.ElreVia.IECTextEditor
 {
+    // The editor class, not the namespace _3S.ElreVia.IECTextEditor names from here.
+    using IECTextEditor = PELTELOR.ElreVia.IECTextEditor.IECTextEditor;
+
     public partial class IncrementalSearchControl : UserControl
     {
         private IECTextEditor _textEditor;

@@ -1,8 +1,8 @@
 using System;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.OnlineUI;
-using _3S.ElreVia.TextDocument;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.OnlineUI;
+using PELTELOR.ElreVia.TextDocument;
 
 namespace _3S.ElreVia.IECTextEditor
 {

@@ -1,14 +1,17 @@
 using System;
 
 using System.Drawing;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 
 namespace _3S.ElreVia.IECTextEditor
 {
+    // The editor class, not the namespace _3S.ElreVia.IECTextEditor names from here.
+    using IECTextEditor = PELTELOR.ElreVia.IECTextEditor.IECTextEditor;
+
     [TypeGuid("{08C97F66-B323-4D64-A6EB-565B6B30FB7A}")]
     [AssociatedOnlineHelpTopic("elrevia.chm::/_fenvavel_cmd_toggle_incrementalsearch.htm")]
     public class ToggleIncrementalSearch : IToggleCommand

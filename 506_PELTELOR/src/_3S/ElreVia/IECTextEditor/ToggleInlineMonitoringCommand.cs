@@ -1,16 +1,19 @@
 using System;
 
 using System.Drawing;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.POUEditor;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.POUEditor;
 
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 
 namespace _3S.ElreVia.IECTextEditor
 {
+    // The editor class, not the namespace _3S.ElreVia.IECTextEditor names from here.
+    using IECTextEditor = PELTELOR.ElreVia.IECTextEditor.IECTextEditor;
+
     [TypeGuid("{35A166EE-6A30-44F3-A37A-94F7A096A080}")]
     [AssociatedOnlineHelpTopic("elrevia.chm::/_fenvavel_cmd_toggle_inline_monitoring.htm")]
     public class ToggleInlineMonitoringCommand : IToggleCommand
