@@ -117,6 +117,7 @@ namespace Exchange.Tests
    {
       public TestType(TypeClass typeClass) { Class = typeClass; }
       public TypeClass Class { get; }
+      public ICompiledType DeRefType => null;
       public ICompiledType BaseType => null;
       public bool IsInteger => false;
       public int Size(IScope scope) => throw new NotSupportedException();

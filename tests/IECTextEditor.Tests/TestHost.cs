@@ -34,7 +34,8 @@ namespace IECTextEditor.Tests
       event OnForcingVariablesEventHandler IOnlineManager5.OnForcingVariables { add { } remove { } }
       event OnChangingPreparedValuesEventHandler IOnlineManager5.OnChangingPreparedValues { add { } remove { } }
       IOnlineApplication IOnlineManager3.GetApplication(Guid guidApplication) => default;
-      Guid[] IOnlineManager3.GetLoggedInApplications(bool bIncludeSimulation) => default;
+      IOnlineApplication[] IOnlineManager3.GetLoggedInApplications(bool bIncludeSimulation) => default;
+      IOnlineVarRef IOnlineManager3.CreateWatch(IVarRef varRef) => default;
       IGateway[] IOnlineManager3.GetGateways() => default;
       IGateway IOnlineManager3.GetGateway(Guid gatewayGuid) => default;
       IGateway IOnlineManager3.GetGateway(string stGatewayName) => default;
@@ -189,6 +190,13 @@ namespace IECTextEditor.Tests
       event BPEventHandler IBPManager7.BreakpointCleared { add { } remove { } }
       event BPEventHandler IBPManager7.BreakpointChanged { add { } remove { } }
       event EventHandler IBPManager7.CurrentStatementChanged { add { } remove { } }
+      IBP[] IBPManager.GetBreakpoints(Guid applicationGuid) => default;
+      bool IBPManager.SetBreakpoint(IBP ibp) => default;
+      void IBPManager.ClearBreakpoint(IBP ibp) { }
+      void IBPManager4.UpdateBreakpointHitCount(Guid guidApplication, ushort usAreaBP, uint uiOffsetBP, bool bReached, bool bExecuted, int iCurrentHitCount) { }
+      uint IBPManager4.GetExecutionpointsCRC(Guid guidApplication) => default;
+      IBP5 IBPManager5.CreateDataBreakpoint(Guid applicationGuid, int nProjectHandle, string stData, int nDataLength, string[] tasks, HitCountCondition hitCountCondition, int nHitCount, bool bWatchpoint, string stCondition, string stCodeToExecute, string stLogMessageFormat) => default;
+      IBP6 IBPManager6.CreateBreakpoint(Guid applicationGuid, int nProjectHandle, Guid objectGuid, long nPosition, System.Collections.Generic.IEnumerable<string> instancePaths, string[] tasks, HitCountCondition hitCountCondition, int nHitCount, bool bWatchpoint, string stCondition, string stCodeToExecute, string stLogMessageFormat) => default;
    }
 
    [TypeGuid("{BB517090-8698-44E2-A311-16A5BF04DBA5}")]

@@ -88,7 +88,6 @@ namespace OnlineExpression.Tests
          public TypeClass Class { get { return TypeClass.T_LINT; } }
          public ICompiledType BaseType { get { return null; } }
          public ICompiledType DeRefType { get { return null; } }
-         public ISourcePosition Position { get { return null; } }
          public int Size(IScope scope) { return 8; }
          public long LongValue { get { return _l; } }
          public bool Bool { get { return _l != 0; } }

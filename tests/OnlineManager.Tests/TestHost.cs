@@ -101,6 +101,16 @@ namespace OnlineManager.Tests
       public IBP[] GetBreakpoints(Guid applicationGuid) => default;
       public bool SetBreakpoint(IBP ibp) => default;
       public void ClearBreakpoint(IBP ibp) { }
+      public IBP[] GetBreakpoints(Guid applicationGuid, int nProjectHandle, Guid objectGuid) => default;
+      public IBP[] GetBreakpoints(Guid applicationGuid, int nProjectHandle, Guid objectGuid, string stInstancePath) => default;
+      public bool GetBreakpointPositions(Guid guidApplication, int nProjectHandle, Guid objectGuid, out long[] positions, out int[] lengths) { positions = default; lengths = default; return default; }
+      public bool GetImplicitReturnPosition(int nProjectHandle, Guid objectGuid, out long nPosition, out int nLength) { nPosition = default; nLength = default; return default; }
+      public bool GetStatementOnCallstack(Guid applicationGuid, out int nProjectHandle, out Guid objectGuid, out long nPosition, out int nLength, out string stInstancePath, out string stTask, out int nCurrentHitCount, out bool bIsOnStackTop) { nProjectHandle = default; objectGuid = default; nPosition = default; nLength = default; stInstancePath = default; stTask = default; nCurrentHitCount = default; bIsOnStackTop = default; return default; }
+      public IBPHelper CreateBreakpointHelper() => default;
+      public event BPEventHandler BreakpointSet { add { } remove { } }
+      public event BPEventHandler BreakpointCleared { add { } remove { } }
+      public event BPEventHandler BreakpointChanged { add { } remove { } }
+      public event EventHandler CurrentStatementChanged { add { } remove { } }
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.IEngine")]
@@ -212,6 +222,7 @@ namespace OnlineManager.Tests
       public ILMPreCompileService PreCompileService => default;
       public ILMCompileService CompileService => default;
       public ILMLanguageModelProviderService LanguageModelProviderService => default;
+      public ILMPreCompileSmartCodingService PreCompileSmartCodingService => default;
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ICompilerVersionManager")]

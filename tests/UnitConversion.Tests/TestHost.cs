@@ -203,7 +203,7 @@ namespace UnitConversion.Tests
       public IInputAssistantItem[] GetItems(string stAccessPath, int nProjectHandle, Guid objectGuid) => new IInputAssistantItem[0];
    }
 
-   /// <summary>The single-line IEC editor (part 506 is not built yet): a text box.</summary>
+   /// <summary>The single-line IEC editor: a text box.</summary>
    [SystemInterface("PELTELOR.ElreVia.IECTextEditor.ISingleLineIECTextEditor")]
    public class TestSingleLineIECTextEditor : ISingleLineIECTextEditor
    {
@@ -224,6 +224,8 @@ namespace UnitConversion.Tests
       public string ToolTip { get; set; }
       public bool AcceptsTab { get => _textBox.AcceptsTab; set => _textBox.AcceptsTab = value; }
       public event EventHandler TextChanged { add => _textBox.TextChanged += value; remove => _textBox.TextChanged -= value; }
+      public event KeyPressEventHandler KeyPress { add => _textBox.KeyPress += value; remove => _textBox.KeyPress -= value; }
+      public event CaretUpdateCallback CaretUpdated { add { } remove { } }
    }
 
    /// <summary>The project compare's generic diff (part 632 is not built; the editor only names it).</summary>

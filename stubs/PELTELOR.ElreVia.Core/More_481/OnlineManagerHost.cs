@@ -15,7 +15,7 @@ namespace PELTELOR.ElreVia.Core.Online
    }
 
    [ReleasedInterface]
-   public interface IOnlineManager5 : IOnlineManager4
+   public partial interface IOnlineManager5 : IOnlineManager4
    {
    }
 
@@ -196,7 +196,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Init,
       NoAddressUpdate,
       StackAdrInfoUsed,
-      PropertyToMonitor
+      PropertyToMonitor,
+      // Read by the IEC text editor (506).
+      Static, CallbackPointer, Triggered, DoesNotFit, AssignmentLeftSide, Hidden, PropertyWrite
    }
 
    /// <summary>A piece of generated code and the place it is downloaded to.</summary>

@@ -55,7 +55,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       extension(ILanguageModelManager21 manager)
       {
-         public IConverterToIEC GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => ((ILanguageModelManager27)manager).GetConverterToIEC(b1, b2, mode);
+         public IConverterToIEC GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => manager is ILanguageModelManager27 manager27 ? manager27.GetConverterToIEC(b1, b2, mode) : ((ILanguageModelManager30)manager).GetConverterToIEC(b1, b2, mode);
       }
 
       extension(ILanguageModelManager24 manager)
@@ -142,7 +142,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Parameter = 8,
       EnumValue = 16,
       Scopes = 32,
-      ReturnActualOnly = 64
+      ReturnActualOnly = 64,
+      // Asked by the recipe manager object (634).
+      References = 128
    }
 
    [ReleasedInterface]
@@ -182,20 +184,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       int PrecompileVariableId { get; }
    }
 
-   [ReleasedInterface]
-   public partial interface IExpression3 : IExpression
-   {
-      IVariable GetVariable(IScope scope);
-   }
-
    public partial interface IVariable4
    {
       int PrecompileId { get; }
-   }
-
-   public partial interface IExprement
-   {
-      ISourcePosition Position { get; }
    }
 
    public partial interface ISourcePosition
@@ -257,56 +248,18 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       string GetLiteralTextForEnum(object value, TypeClass baseTypeClass);
    }
 
-   /// <summary>Flags of a variable reference in the code.</summary>
-   [Flags]
-   public enum VarRefFlag
-   {
-      None = 0,
-      Static = 1,
-      CallbackPointer = 2,
-      Triggered = 4,
-      DoesNotFit = 8,
-      AssignmentLeftSide = 16,
-      Hidden = 32,
-      PropertyWrite = 64
-   }
-
-   public partial interface IVarRef
-   {
-      ISourcePosition Position { get; }
-
-      Guid ApplicationGuid { get; }
-
-      IExpression WatchExpression { get; }
-
-      bool GetFlag(VarRefFlag flag);
-   }
-
    public partial interface ICompiledType
    {
       /// <summary>The type a pointer or reference type points to.</summary>
       ICompiledType DeRefType { get; }
    }
 
-   /// <summary>The address of a function's result.</summary>
-   [ReleasedInterface]
-   public partial interface IFunctionAddressInfo : IAddressInfo
-   {
-      ICompiledType ResultCompiledType { get; }
-   }
-
-   /// <summary>The address of a property's value.</summary>
-   [ReleasedInterface]
-   public partial interface IPropertyAddressInfoExtended : IAddressInfo
-   {
-   }
 }
 
 namespace PELTELOR.ElreVia.Core.Online
 {
    using PELTELOR.ElreVia.Core.LanguageModel;
 
-   [ReleasedInterface]
    public partial interface IOnlineManager5 : IOnlineManager3
    {
       IOnlineVarRef CreateWatch(IVarRef varRef);
@@ -318,13 +271,6 @@ namespace PELTELOR.ElreVia.Core.Online
       event OnChangingPreparedValuesEventHandler OnChangingPreparedValues;
    }
 
-   /// <summary>The values a prepared value stands for where it is no value to write.</summary>
-   public static class PreparedValues
-   {
-      public static readonly object Unforce = new object();
-
-      public static readonly object UnforceAndRestore = new object();
-   }
 }
 
 namespace PELTELOR.ElreVia.Core.Options

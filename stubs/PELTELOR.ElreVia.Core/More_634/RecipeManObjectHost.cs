@@ -89,27 +89,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       string[] SubElements(string stSignatureName, string stExpression, out bool bDataType);
    }
 
-   /// <summary>Which sub-elements of an expression are found.</summary>
-   [Flags]
-   public enum FindSubelementsFlags
-   {
-      None = 0,
-      References = 1
-   }
-
    public partial interface IPreCompileContext4
    {
       IIdentifierInfo[] FindSubelements(Guid guidScope, string stExpression, FindSubelementsFlags flags, out bool bSuccess);
-   }
-
-   public partial interface IIdentifierInfo
-   {
-      string Name { get; }
-   }
-
-   [ReleasedInterface]
-   public interface IIdentifierInfo2 : IIdentifierInfo
-   {
    }
 
    [ReleasedInterface]
