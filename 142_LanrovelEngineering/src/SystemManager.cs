@@ -140,6 +140,31 @@ namespace Lanrovel.Engineering
         }
 
         /// <summary>
+        /// Loads the named implementation assemblies from the program's folder: a file counts when its
+        /// name ends with the given name (e.g. "Engineering.GuiSupport.Implementations.dll").
+        /// </summary>
+        public static void LoadImplementations(IEnumerable<string> fileNames, Action<Exception> onError)
+        {
+            var path = AppDomain.CurrentDomain.BaseDirectory;
+            foreach (var file in Directory.GetFiles(path, "*.dll"))
+            {
+                if (!fileNames.Any(name => Path.GetFileName(file).EndsWith(name, StringComparison.OrdinalIgnoreCase)))
+                {
+                    continue;
+                }
+
+                try
+                {
+                    RegisterComponents(Assembly.LoadFrom(file));
+                }
+                catch (Exception ex)
+                {
+                    onError?.Invoke(ex);
+                }
+            }
+        }
+
+        /// <summary>
         /// Adds the engineering modules of the assembly and registers each [Component] class for
         /// the [Service] interfaces it implements.
         /// </summary>
