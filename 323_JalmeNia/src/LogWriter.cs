@@ -25,6 +25,16 @@ namespace JalmeNia {
             Info,
             LogInfo
         }
+
+        /// <summary>
+        /// The levels as the parser and the segments name them: Minimal is the Info level.
+        /// </summary>
+        public enum VerbosenessEnum {
+            Exception = Level.Fatal,
+            Error = Level.Error,
+            Warning = Level.Warning,
+            Minimal = Level.Info
+        }
         #endregion
 
         #region attributes
@@ -151,6 +161,17 @@ namespace JalmeNia {
             currentLogLine = (string) logLevels[level] + s + " | " + content;
             LogHelp( level );
         } // Log
+
+        /// <summary>
+        /// log an event at a level named by VerbosenessEnum or MessageType
+        /// </summary>
+        public void Log(Enum level, string content) {
+            Log(Convert.ToInt32(level), content);
+        }
+
+        public void Log(Enum level, int lineNumber, string content) {
+            Log(Convert.ToInt32(level), lineNumber, content);
+        }
 
         /// <summary>
         /// send a report about event numbers ever counted
@@ -282,4 +303,12 @@ namespace JalmeNia {
         } // StreamOpened (property)
         #endregion
    }
+
+    /// <summary>
+    /// The log levels as the segments name them.
+    /// </summary>
+    public enum MessageType {
+        Warning = LogWriter.Level.Warning,
+        Info = LogWriter.Level.Info
+    }
 }

@@ -411,7 +411,7 @@ namespace Lanrovel.PackageStrategy.ImportStrategyLibrary
 
 				// search in all available device description files
 				var pm = SystemManager.GetService<IModuleRepositoryAccess>();
-				foreach (var ldpFile in pm.GetModules("*.ldp", "DeviceDescription"))
+				foreach (var ldpFile in pm.GetModules(".ldp", "DeviceDescription", null))
 				{
 					var ldp = new LDP();
 					ldp.Open(ldpFile.FullName, FileAccess.Read);

@@ -14,6 +14,7 @@ namespace Lanrovel.PackageManagerCmd
     using Lanrovel.Engineering.Customization;
     using Lanrovel.Engineering.Customization.Contracts.Services;
     using Lanrovel.Engineering.Settings.Contracts;
+    using Command = Lanrovel.PackageManagerCmd.Commands.Command;
 
     class Program
     {
