@@ -8,6 +8,9 @@ namespace Lanrovel.Engineering.EasyLicense.Contracts.Model
         Invalid = 0,
         Standard = 1,
         Professional = 2,
+
+        // the level names of another version
+        L1 = Standard,
     }
 
     /// <summary>The kind of licence a licence number stands for.</summary>

@@ -46,6 +46,30 @@ namespace Lanrovel.Engineering
             return key?.GetValue(item);
         }
 
+        /// <summary>
+        /// Opens the key in the 64-bit view of HKLM (for a 32-bit node, name WOW6432Node in the path).
+        /// </summary>
+        public static RegistryKey GetKeyFromLocalMachineFor64Bit(string keyPath, bool suppressExceptions = true)
+        {
+            try
+            {
+                using (RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+                {
+                    return baseKey.OpenSubKey(PrepareKeyString(keyPath), false);
+                }
+            }
+            catch (Exception ex)
+            {
+                SystemManager.GetTracing(typeof(RegistryReader)).Exception("RegistryReader: " + ex.Message, ex);
+                if (suppressExceptions)
+                {
+                    return null;
+                }
+
+                throw;
+            }
+        }
+
         #region Methods
 
         /// <summary>
