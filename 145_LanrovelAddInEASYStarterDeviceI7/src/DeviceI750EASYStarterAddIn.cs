@@ -3,6 +3,7 @@ using Lanrovel.AddIn.EASYStarter.DeviceI900.Extras;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.AddInManagement.Contracts.Model;
 using Lanrovel.Engineering.AddInManagement.Contracts.Services;
+using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
 using Lanrovel.Engineering.DeviceI750.Strategies;
 using Lanrovel.Gui.Common;

@@ -10,7 +10,7 @@ namespace Lanrovel.Engineering.DeviceI750.Strategies
     /// matching fixed prefixes against its encoded type code. The checks are case-insensitive and
     /// look only at the start of the code.
     /// </summary>
-    public class I750EncodedTypeEquator
+    public static class I750EncodedTypeEquator
     {
         /// <summary>
         /// Filled on first use by the DescriptionManager property. It is static, so every caller
@@ -38,7 +38,7 @@ namespace Lanrovel.Engineering.DeviceI750.Strategies
         /// </summary>
         /// <param name="context">The context.</param>
         /// <returns><c>true</c> if [is] [the specified context] is i750; otherwise, <c>false</c>.</returns>
-        public static bool IsI750(object context)
+        public static bool IsI750(this object context)
         {
             string encodedType = GetEncodedType(context);
             if (string.IsNullOrEmpty(encodedType))
