@@ -62,7 +62,7 @@ namespace Lanrovel.EASYStarter.Commands
             }
 
             // The form is disposed when the modal dialog closes, whatever the result.
-            using (DeviceInsertion.DevicesInsertionForm scanningDlg = new DeviceInsertion.DevicesInsertionForm(new OpenLayout()))
+            using (DevicesInsertionForm scanningDlg = new DevicesInsertionForm(new OpenLayout()))
             {
                 scanningDlg.ShowDialog(MainForm);
             }

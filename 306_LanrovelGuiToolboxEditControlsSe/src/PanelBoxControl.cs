@@ -30,5 +30,13 @@ namespace Lanrovel.GuiToolbox
                 }
             }
         }
+
+        /// <summary>Gets or sets whether the panel is drawn flat, without its frame.</summary>
+        [DefaultValue(false)]
+        public bool FlatStyle
+        {
+            get => this.BorderStyle == BorderStyle.None;
+            set => this.BorderStyle = value ? BorderStyle.None : BorderStyle.FixedSingle;
+        }
     }
 }

@@ -9,6 +9,10 @@ using Lanrovel.EASYStarter.Gui;
 using Lanrovel.Engineering.ApplicationLogic.Contracts.Services;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Device.Contracts.Services;
+using Lanrovel.Gui.DeviceInsertion.Common;
+using Lanrovel.Gui.DeviceInsertionControls.DeviceInsertion;
+using Lanrovel.Gui.DeviceInsertionControls.Files;
+using Lanrovel.Gui.DeviceInsertionControls.Online;
 using Lanrovel.Model.Device;
 using Xunit;
 
@@ -84,6 +88,95 @@ namespace EASYStarter.Tests
             Click(form, typeof(SaveCommand));
             Assert.True(File.GetLastWriteTime(rightFile.FullName).Year > 2000);
             Assert.Equal("IPCSIM", facade.ReadDeviceFile(rightFile).EncodedType);
+        }
+
+        // Open from the menu: the file a device was saved to is chosen in the insertion dialog,
+        // read back and opened in place of the offline data open before, and its device listed.
+        [Fact]
+        public void OpenReadsBackTheSavedDeviceAndListsIt()
+        {
+            var form = Started();
+            var facade = SystemManager.GetService<IOfflineFrameFacade>();
+            var logic = SystemManager.GetService<IApplicationLogic>();
+            var description = SystemManager.GetService<IDescriptionManager>().GetDescription(form.Devices.First());
+            facade.CloseOfflineData();
+            IDevice saved = logic.AddDevices(description, "Opened").Single();
+            IDevice other = logic.AddDevices(description, "NotOpened").Single();
+            var target = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "EASYStarterOpen." + Path.GetRandomFileName()));
+            form.SelectElements(new[] { saved, other });
+            Answering(new List<string>(), target.FullName, () => Click(form, typeof(SaveAsCommand)));
+            var file = Path.Combine(target.FullName, facade.GetDefaultFilename(saved, ".lda"));
+            Assert.True(File.Exists(file));
+            facade.CloseOfflineData();
+
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (sender, e) =>
+            {
+                var dialog = Application.OpenForms.OfType<DevicesInsertionForm>().FirstOrDefault();
+                if (dialog != null && dialog.Visible)
+                {
+                    timer.Stop();
+                    dialog.InsertionControl.Control.Controls.OfType<TextBox>().Single().Text = file;
+                    dialog.AcceptButton.PerformClick();
+                }
+            };
+            timer.Start();
+            using (timer)
+            {
+                Click(form, typeof(OpenCommand));
+            }
+
+            IDevice opened = Assert.Single(form.Devices, device => facade.GetFile(device) != null);
+            Assert.Equal(file, facade.GetFile(opened).FullName);
+            Assert.Equal("IPCSIM", SystemManager.GetService<IDescriptionManager>().GetDescription(opened).Identity.EncodedType);
+        }
+
+        // A file that is no device file opens nothing: the page reports the error and the offline
+        // data open before stays.
+        [Fact]
+        public void OpenOfAFileThatIsNoDeviceFileKeepsTheOpenData()
+        {
+            var form = Started();
+            var description = SystemManager.GetService<IDescriptionManager>().GetDescription(form.Devices.First());
+            IDevice kept = SystemManager.GetService<IApplicationLogic>().AddDevices(description, "Kept").Single();
+            var file = Path.ChangeExtension(Path.GetTempFileName(), ".lda");
+            File.WriteAllText(file, "no device");
+            var page = new SelectFileControl();
+            page.Controls.OfType<TextBox>().Single().Text = file;
+            bool? hasError = null;
+            page.InsertionFinished += (sender, e) => hasError = e.HasError;
+
+            page.StartInsertDevices(false);
+
+            Assert.True(hasError);
+            Assert.Equal(InsertionState.InsertionError, page.CurrentState.InsertionState);
+            Assert.Contains(kept, form.Devices);
+        }
+
+        // The communication path of an offline device (its extras page) is one of the connections
+        // the online page offers, the simulated channel's here: the choice is stored with the
+        // device's offline data, selected again when loaded anew, and removed when cleared.
+        [Fact]
+        public void CommunicationPathChosenForAnOfflineDeviceIsStoredWithIt()
+        {
+            var form = Started();
+            var facade = SystemManager.GetService<IOfflineFrameFacade>();
+            var description = SystemManager.GetService<IDescriptionManager>().GetDescription(form.Devices.First());
+            IDevice device = SystemManager.GetService<IApplicationLogic>().AddDevices(description, "Path").Single();
+            var choice = new SelectConnectionViewModel(device);
+            choice.Load();
+            Assert.Contains("Simulation", choice.Connections);
+
+            choice.SelectedConnection = "Simulation";
+            choice.Unload();
+            var again = new SelectConnectionViewModel(device);
+            again.Load();
+
+            Assert.Equal("Simulation", again.SelectedConnection);
+            Assert.NotNull(facade.GetConnectionInformation(device));
+            again.SelectedConnection = null;
+            Assert.Null(facade.GetConnectionInformation(device));
+            again.Unload();
         }
 
         // The settings chosen in the Settings dialog name the files of devices saved the first

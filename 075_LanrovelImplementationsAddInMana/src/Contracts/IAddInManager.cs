@@ -24,7 +24,7 @@ namespace Lanrovel.Engineering.AddInManagement.Contracts.Services
 
         ICollection<IAddIn> AddIns { get; }
 
-        IAddInControlDescription CreateAddInControlDescription(IAddIn addIn, string systemName, string text, int displayOrder, Image image = null);
+        IAddInControlDescription CreateAddInControlDescription(IAddIn addIn, string addInId, string name, int sortIndex, Image image = null);
 
         IEnumerable<IAddInControlDescription> GetAddInControlDescriptions(object context);
 

@@ -22,5 +22,6 @@ namespace Lanrovel.Engineering.Configuration.Contracts.Model
         DeviceIndependent = ApplicationUser,
         /// <summary>The name the EASY Starter commands store the last chosen folder under.</summary>
         LocalStorage = ApplicationUser,
+        Global = GlobalUser,
     }
 }

@@ -117,7 +117,7 @@ namespace Lanrovel.Gui.DeviceInsertionControls.Online
 
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.Label lblBusServer;
-        private Lanrovel.Gui.GraphicsToolbox.PanelBoxControl panelBoxSlection;
+        private Lanrovel.GuiToolbox.PanelBoxControl panelBoxSlection;
         private System.Windows.Forms.ComboBox comboBoxPC;
         private System.Windows.Forms.ComboBox comboBoxDevice;
         private System.Windows.Forms.PictureBox pictureBoxDevice;
@@ -125,7 +125,7 @@ namespace Lanrovel.Gui.DeviceInsertionControls.Online
         private System.Windows.Forms.PictureBox pictureBoxLaptop;
         private System.Windows.Forms.DataGridView grid;
         private System.Windows.Forms.Label label1;
-        private Lanrovel.Gui.GraphicsToolbox.PanelBoxControl panelBoxDetails;
+        private Lanrovel.GuiToolbox.PanelBoxControl panelBoxDetails;
         private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn1;
         private System.Windows.Forms.DataGridViewTextBoxColumn cImage;
         private System.Windows.Forms.PictureBox pbTooltip;
@@ -133,7 +133,7 @@ namespace Lanrovel.Gui.DeviceInsertionControls.Online
         private System.Windows.Forms.Label lblChannel;
         private System.Windows.Forms.Label labelSoltanoInfo;
         private System.Windows.Forms.PictureBox pictureBox1;
-        private Lanrovel.Gui.GraphicsToolbox.PanelBoxControl panelSoltanoStatus;
+        private Lanrovel.GuiToolbox.PanelBoxControl panelSoltanoStatus;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="AddOnlineDevicePage"/> class.
@@ -884,7 +884,7 @@ namespace Lanrovel.Gui.DeviceInsertionControls.Online
             this.lblBusServer = new System.Windows.Forms.Label();
             this.label1 = new System.Windows.Forms.Label();
             this.dataGridViewTextBoxColumn1 = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            this.panelBoxSlection = new Lanrovel.Gui.GraphicsToolbox.PanelBoxControl();
+            this.panelBoxSlection = new Lanrovel.GuiToolbox.PanelBoxControl();
             this.comboBoxPC = new System.Windows.Forms.ComboBox();
             this.comboBoxDevice = new System.Windows.Forms.ComboBox();
             this.pictureBoxDevice = new System.Windows.Forms.PictureBox();
@@ -894,11 +894,11 @@ namespace Lanrovel.Gui.DeviceInsertionControls.Online
             this.cImage = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.labelSoltanoInfo = new System.Windows.Forms.Label();
             this.pictureBox1 = new System.Windows.Forms.PictureBox();
-            this.panelBoxDetails = new Lanrovel.Gui.GraphicsToolbox.PanelBoxControl();
+            this.panelBoxDetails = new Lanrovel.GuiToolbox.PanelBoxControl();
             this.pbTooltip = new System.Windows.Forms.PictureBox();
             this.toolTip = new System.Windows.Forms.ToolTip(this.components);
             this.lblChannel = new System.Windows.Forms.Label();
-            this.panelSoltanoStatus = new Lanrovel.Gui.GraphicsToolbox.PanelBoxControl();
+            this.panelSoltanoStatus = new Lanrovel.GuiToolbox.PanelBoxControl();
             this.panelBoxSlection.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBoxDevice)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBoxConverter)).BeginInit();

@@ -1,0 +1,14 @@
+using System.Resources;
+
+namespace Lanrovel.Gui.DeviceInsertionControls.Online
+{
+    /// <summary>The texts of the online insertion controls, in no part: from Resource.resx, written from their names.</summary>
+    internal static class Resource
+    {
+        private static readonly ResourceManager ResourceManager = new ResourceManager("Lanrovel.Gui.DeviceInsertionControls.Online.Resource", typeof(Resource).Assembly);
+
+        public static string OpcUaChannelIconTooltip => ResourceManager.GetString("OpcUaChannelIconTooltip");
+
+        public static string ADSChannelIconTooltip => ResourceManager.GetString("ADSChannelIconTooltip");
+    }
+}
