@@ -28,5 +28,8 @@ namespace Lanrovel.Engineering.Device.Contracts.Services
 
         /// <summary>Creates an application description from the first application document of a package; null when it holds none.</summary>
         IApplicationDescription CreateApplicationDescription(LDP ldp, bool suppressResolvePreview);
+
+        /// <summary>Exports the data files whose names match the regular expression from the description package of the device into the folder.</summary>
+        void ExportDataFilesFromRelatedLDP(IDevice device, string fileNamePattern, string targetDirectory);
     }
 }

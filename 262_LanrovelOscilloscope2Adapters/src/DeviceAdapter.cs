@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using ElviLia;
+using ElviLia.Model;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.ApplicationLogic.Contracts.Services;
 using Lanrovel.Engineering.Communication.Contracts.Model;
@@ -31,6 +32,9 @@ using Lanrovel.Model.Device;
 using Lanrovel.Model.Device.Identification;
 using Lanrovel.Model.ProjectManager;
 using Math = System.Math;
+using CommunicationException = Lanrovel.Engineering.Oscilloscope.Contracts.Exceptions.CommunicationException;
+using FileInformation = Lanrovel.Engineering.GciManager.Contracts.Model.IGetFileSizeResult;
+using ParameterCommunicationException = Lanrovel.Engineering.Oscilloscope.Contracts.Exceptions.ParameterReadException;
 
 namespace Lanrovel.Oscilloscope2.Adapters
 {

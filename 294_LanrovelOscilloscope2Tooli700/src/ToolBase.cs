@@ -56,7 +56,7 @@ namespace Lanrovel.Oscilloscope2.Tool.i700
                 "ULINT", "SINT", "UINT", "UDINT",
                 "DOUBLE", "FLOAT"
             };
-            foreach (var name in numbersetnames)
+            foreach (var name in numbersetnames.Concat(FamilyNumberSetNames))
             {
                 try
                 {
@@ -112,7 +112,18 @@ namespace Lanrovel.Oscilloscope2.Tool.i700
         /// <summary>
         /// Created lazily. After Cleanup the next access builds a new facade.
         /// </summary>
-        public IDeviceFacade DeviceFacade => _deviceFacade ?? (_deviceFacade = new DeviceFacadeI700(this, ContextObject));
+        public IDeviceFacade DeviceFacade => _deviceFacade ?? (_deviceFacade = CreateDeviceFacade());
+
+        /// <summary>
+        /// The facade of the device family; the i500 and i750 tools (290, 603) build on this tool
+        /// with their own.
+        /// </summary>
+        protected virtual IDeviceFacade CreateDeviceFacade() => new DeviceFacadeI700(this, ContextObject);
+
+        /// <summary>
+        /// The number sets a family adds to the common ones.
+        /// </summary>
+        protected virtual IEnumerable<string> FamilyNumberSetNames => Enumerable.Empty<string>();
 
         public bool IsSafetyValidationActive { get; set; }
 
@@ -179,7 +190,7 @@ namespace Lanrovel.Oscilloscope2.Tool.i700
         /// Matches the exact boxed type only, because "is" on a boxed value performs no numeric
         /// conversion. Any other type returns null.
         /// </summary>
-        public INumberSet GetFittingNumberSet(object number)
+        public virtual INumberSet GetFittingNumberSet(object number)
         {
             if(number is UInt64)
                 return _numbersets["ULINT"];
@@ -200,7 +211,7 @@ namespace Lanrovel.Oscilloscope2.Tool.i700
             if (number is Double)
                 return _numbersets["DOUBLE"];
             if (number is float)
-                return _numbersets["SINGLE"];
+                return _numbersets["FLOAT"];
             if (number is Boolean)
                 return _numbersets["BOOL"];
             return null;
@@ -296,7 +307,7 @@ namespace Lanrovel.Oscilloscope2.Tool.i700
 
         public bool IsSymbolicResolvingPreferred => false;
 
-        public string TargetPlatformName => "i700";
+        public virtual string TargetPlatformName => "i700";
 
         /// <summary>
         ///     Releases all resources.

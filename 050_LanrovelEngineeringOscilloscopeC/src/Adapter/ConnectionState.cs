@@ -14,6 +14,12 @@ namespace Lanrovel.Engineering.Oscilloscope.Contracts.Adapter
 		/// <summary>
 		/// ConnectionStateEventArgs built from an error number always reports this state.
 		/// </summary>
-		Error
+		Error,
+
+		// The names the tools (290, 294, 602) and the device adapter (262) use.
+		Online = Connected,
+		Open = Connected,
+		Offline = Disconnected,
+		Disconnecting = Error
 	}
 }

@@ -13,6 +13,10 @@ namespace Lanrovel.Engineering.Oscilloscope.Contracts.View
     /// <summary>
     /// Busy mouse cursor.
     /// </summary>
-    Busy
+    Busy,
+
+    // The tools' and views' names (290, 294, 448, 602, 603).
+    Wait = Busy,
+    WaitCursor = Busy
   }
 }

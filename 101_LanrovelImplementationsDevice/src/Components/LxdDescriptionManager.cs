@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using DorsaVo;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Device.Contracts.Services;
@@ -159,6 +161,35 @@ namespace Lanrovel.Implementations.Device.Components
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// Exports, from every document of the package the device is described in, the data files
+        /// whose names match the pattern; nothing for a device without a package description.
+        /// </summary>
+        public void ExportDataFilesFromRelatedLDP(IDevice device, string fileNamePattern, string targetDirectory)
+        {
+            var ldp = this.GetLdp(this.DescriptionManager.GetDescription(device));
+            if (ldp == null)
+            {
+                return;
+            }
+
+            try
+            {
+                foreach (string mainDocumentName in ldp.GetMainDocumentNames())
+                {
+                    var dataFileNames = ldp.GetDataFileNames(mainDocumentName).Where(name => Regex.IsMatch(name, fileNamePattern)).ToList();
+                    if (dataFileNames.Count > 0)
+                    {
+                        ldp.ExportDataFiles(mainDocumentName, dataFileNames, targetDirectory);
+                    }
+                }
+            }
+            finally
+            {
+                ldp.Close();
+            }
         }
 
         private static void Resolve(LxdDescription description)

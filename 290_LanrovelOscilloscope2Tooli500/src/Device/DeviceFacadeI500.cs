@@ -492,6 +492,130 @@ namespace Lanrovel.Oscilloscope2.Tool.i500.Device
             }
         }
 
+        /// <summary>
+        /// Writes the settings that UploadConfiguration reads back (index 9752): the sample rate
+        /// code (8), the sample counts (5, 6, 7) that give the time base and the trigger delay, per
+        /// channel its packed source (2 * number + 9) and the bit it takes of it (38, 39), the
+        /// auto scaling flags (32), and the trigger: its source (9), bit mask (2), condition (3)
+        /// and set point (4); address 0, condition 20 and set point 0 are the forced trigger.
+        /// </summary>
+        public void WriteOscillogramSettings(IOnlineOscillogram oscillogram)
+        {
+            if (oscillogram == null)
+            {
+                throw new ArgumentNullException("oscillogram");
+            }
+
+            var samples = (uint)(oscillogram.TimeBase * 10 / oscillogram.SampleRate) + 1;
+            var delay = oscillogram.Trigger?.Delay ?? 0;
+            uint negativeTriggerIndex = delay > 0 ? (uint)System.Math.Max(0, (delay * samples / 100) - 1) : 0u;
+            uint postTriggerValues = delay < 0 ? (uint)System.Math.Max(0, (-delay * samples / 100) - 1) : 0u;
+
+            WriteScopeValue(8, uint16NumberSet.CreateNumber((oscillogram.SampleRate / 125000) - 1));
+            WriteScopeValue(5, uint32NumberSet.CreateNumber(samples + negativeTriggerIndex - postTriggerValues));
+            WriteScopeValue(6, uint32NumberSet.CreateNumber(postTriggerValues));
+            WriteScopeValue(7, uint32NumberSet.CreateNumber(negativeTriggerIndex));
+
+            var forceTriggerAddress = toolBase.ModelFactory.CreateAddress<IIndexAddress>(9752, 38);
+            var forceTriggerAddress2 = toolBase.ModelFactory.CreateAddress<IIndexAddress>(9752, 39);
+            bool hasBitSelection = DeviceAdapter.HasParameter(forceTriggerAddress) && DeviceAdapter.HasParameter(forceTriggerAddress2);
+            int forceTriggerRef = 0;
+            int forceTriggerRef2 = 0;
+            uint autoScalingStatus = 0;
+
+            foreach (var channel in oscillogram.Channels)
+            {
+                var source = channel?.SignalSource != null && !(channel.SignalSource is IVirtualSignalSource) ? channel.SignalSource : null;
+                WriteScopeValue(((int)channel.Number * 2) + 9, int32NumberSet.CreateNumber(unchecked((int)PackSignalSource(source))));
+
+                // Bit 7 of the channel's byte flags the bit selection, bits 0-4 give the bit.
+                if (source?.Address is IIndexBitAddress bitAddress && channel.Number > 0)
+                {
+                    int no = (int)channel.Number - 1;
+                    int bits = (1 << 7) | (bitAddress.BitIndex & 0x1f);
+                    if (no <= 3)
+                    {
+                        forceTriggerRef |= bits << (8 * no);
+                    }
+                    else
+                    {
+                        forceTriggerRef2 |= bits << (8 * (no - 4));
+                    }
+                }
+
+                if (channel.SignalSource != null && channel.Number > 0 && channel.IsAutoScaled)
+                {
+                    autoScalingStatus |= 1u << (int)(channel.Number + 15);
+                }
+            }
+
+            if (hasBitSelection)
+            {
+                DeviceAdapter.WriteParameterValue(forceTriggerAddress, int32NumberSet.CreateNumber(forceTriggerRef));
+                DeviceAdapter.WriteParameterValue(forceTriggerAddress2, int32NumberSet.CreateNumber(forceTriggerRef2));
+            }
+
+            WriteScopeValue(32, uint32NumberSet.CreateNumber(autoScalingStatus));
+
+            if (oscillogram.Trigger is ISignalSourceTrigger trigger && trigger.SignalSource != null)
+            {
+                var bitAddress = trigger.SignalSource.Address as IIndexBitAddress;
+                WriteScopeValue(9, int32NumberSet.CreateNumber(unchecked((int)PackSignalSource(trigger.SignalSource))));
+                WriteScopeValue(2, int32NumberSet.CreateNumber(bitAddress != null ? 1 << bitAddress.BitIndex : -1));
+                WriteScopeValue(3, uint32NumberSet.CreateNumber(TranslateTriggerEdge(trigger.TriggerEdge)));
+                WriteScopeValue(4, int32NumberSet.ConvertBinary(trigger.TriggerValue));
+            }
+            else
+            {
+                WriteScopeValue(2, int32NumberSet.CreateNumber(0));
+                WriteScopeValue(3, uint32NumberSet.CreateNumber(20));
+                WriteScopeValue(4, int32NumberSet.CreateNumber(0));
+            }
+        }
+
+        private void WriteScopeValue(int subIndex, INumber value)
+        {
+            DeviceAdapter.WriteParameterValue(toolBase.ModelFactory.CreateAddress<IIndexAddress>(9752, subIndex), value);
+        }
+
+        /// <summary>
+        /// The descriptor the device keeps per source: index, subindex and bit width of the whole
+        /// parameter; 0 for none.
+        /// </summary>
+        private uint PackSignalSource(ISignalSource source)
+        {
+            if (!(source?.Address is IIndexAddress address))
+            {
+                return 0u;
+            }
+
+            var numberSet = address is IIndexBitAddress bitAddress ? GetWholeParameterSignalSource(bitAddress).NumberSet : source.NumberSet;
+            return (((uint)address.Index & 0xffff) << 16) | (((uint)address.SubIndex & 0xff) << 8) | (((uint)numberSet.ByteLength * 8) & 0xff);
+        }
+
+        /// <summary>
+        /// The condition code of an edge, one of those TranslateTriggerConditionCode reads; the
+        /// direction of a level crossing is the device's (subindex 35).
+        /// </summary>
+        private static uint TranslateTriggerEdge(TriggerEdge edge)
+        {
+            switch (edge)
+            {
+                case TriggerEdge.Bool:
+                    return 0x10;
+                case TriggerEdge.NotBool:
+                    return 0x11;
+                case TriggerEdge.Risen:
+                    return 0x14;
+                case TriggerEdge.Fall:
+                    return 0x15;
+                case TriggerEdge.Any:
+                    return 0x17;
+                default:
+                    return 0x16;
+            }
+        }
+
         public void UploadOscillogramSettings(IOnlineOscillogram oscillogram)
         {
             this.UploadOscillogramData(oscillogram);

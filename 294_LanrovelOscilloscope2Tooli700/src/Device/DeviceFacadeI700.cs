@@ -13,6 +13,9 @@ using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Device;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
 using Lanrovel.Engineering.Oscilloscope.Contracts.View;
 using Lanrovel.Oscilloscope2.Common;
+using Lanrovel.Oscilloscope2.Tool.D9400.Device;
+using Contracts = Lanrovel.Engineering.Oscilloscope.Contracts;
+using Properties = Lanrovel.Oscilloscope2.Tool.i700;
 
 namespace Lanrovel.Oscilloscope2.Tool.i700.Device
 {

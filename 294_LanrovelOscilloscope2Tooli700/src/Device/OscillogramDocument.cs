@@ -11,6 +11,7 @@ namespace Lanrovel.Oscilloscope2.Tool.i700.Device
     using System.Diagnostics.CodeAnalysis;
     using System.IO;
     using Lanrovel.Oscilloscope2.Common;
+    using Math = System.Math;
 
     #endregion
 
@@ -18,7 +19,7 @@ namespace Lanrovel.Oscilloscope2.Tool.i700.Device
     /// Parses one recording: checksum, signature, version-specific header, scale factors, channel
     /// types and per-channel samples. Any failure sets HasError instead of throwing.
     /// </summary>
-    internal class OscillogramDocument
+    public class OscillogramDocument
     {
         #region Fields
 

@@ -175,6 +175,20 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
     SinglePrecisionFloatingPoint = Float,
     DoublePrecisionFloatingPoint = Double,
     AsciiString = String,
+
+    // Names the oscilloscope device adapter (262) maps to number sets: INT8 unsigned and INT9
+    // signed bytes, INTn signed and INTn+1 unsigned words of n bits.
+    BOOL = Bool,
+    INT8 = Byte,
+    INT9 = SByte,
+    INT16 = Int16,
+    INT17 = UInt16,
+    INT32 = Int32,
+    INT33 = UInt32,
+    INT64 = Int64,
+    INT65 = UInt64,
+    REAL = Float,
+    LREAL = Double,
   }
 
   /// <summary>

@@ -53,6 +53,9 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
 
         ReadFromDevice = Device,
 
+        // The oscilloscope device adapter's (262) name for a read from the device.
+        Read = Device,
+
         // A read result whose source is not known; the datalogger adapters (027) count it as a failed read.
         Unknown = -1
     }

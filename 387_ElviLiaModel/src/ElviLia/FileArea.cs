@@ -16,6 +16,12 @@ namespace ElviLia
         Load,
 
         /// <summary>
+        /// The application a device loads lies in the 'Load' area (the oscilloscope device
+        /// adapter, 262, reads its symbol file from there)
+        /// </summary>
+        Application = Load,
+
+        /// <summary>
         /// 'Safety' file area
         /// </summary>
         Safety,

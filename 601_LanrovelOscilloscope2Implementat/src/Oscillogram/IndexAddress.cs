@@ -8,7 +8,8 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Oscillogram
     /// </summary>
     internal class IndexAddress : IIndexAddress
     {
-        internal IndexAddress(int index) : this(index, 0)
+        /// <summary>From the device's packed form, as Value gives it.</summary>
+        internal IndexAddress(int value) : this((value >> 16) & 0xFFFF, (value >> 8) & 0xFF)
         {
         }
 

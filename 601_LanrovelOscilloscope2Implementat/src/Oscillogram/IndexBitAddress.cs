@@ -8,7 +8,8 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Oscillogram
     /// </summary>
     internal sealed class IndexBitAddress : IndexAddress, IIndexBitAddress
     {
-        internal IndexBitAddress(int index, int bitIndex) : this(index, 0, bitIndex)
+        /// <summary>From the device's packed form of index and subindex, as Value gives it.</summary>
+        internal IndexBitAddress(int value, int bitIndex) : this((value >> 16) & 0xFFFF, (value >> 8) & 0xFF, bitIndex)
         {
         }
 

@@ -83,13 +83,16 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Oscillogram
         public ulong TimeBaseMax => ValueCountMax * SampleRate;
 
         /// <summary>
-        /// The number of values recorded in the longest channel.
+        /// The number of values recorded in the longest channel; before a recording, the number
+        /// the settings configure, as the tools count it: the time base spans that many values
+        /// less one, each a tenth of the sample rate long.
         /// </summary>
         public uint ValueCount
         {
             get
             {
-                return Channels == null ? 0u : (uint)Channels.Select(ch => ch.RecordedValues?.Count ?? 0).DefaultIfEmpty(0).Max();
+                var recorded = Channels == null ? 0u : (uint)Channels.Select(ch => ch.RecordedValues?.Count ?? 0).DefaultIfEmpty(0).Max();
+                return recorded > 0 || SampleRate == 0 ? recorded : (uint)(TimeBase * 10 / SampleRate) + 1;
             }
         }
 

@@ -14,6 +14,7 @@ using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Device;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
 using Lanrovel.Engineering.Oscilloscope.Contracts.View;
 using Lanrovel.Oscilloscope2.Common;
+using Lanrovel.Oscilloscope2.Tool.i700.Device;
 
 namespace Lanrovel.Oscilloscope2.Tool.D8400.Device
 {

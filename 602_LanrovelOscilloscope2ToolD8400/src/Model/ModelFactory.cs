@@ -5,7 +5,7 @@ using System.Collections.ObjectModel;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
 using System.Collections.Generic;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation;
-using Resources = Lanrovel.Oscilloscope2.Tool.D8400.Model.Properties.Resources;
+using Resources = Lanrovel.Oscilloscope2.Tool.D8400.Resources;
 
 namespace Lanrovel.Oscilloscope2.Tool.D8400.Model
 {

@@ -13,6 +13,8 @@ using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Device;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
 using Lanrovel.Engineering.Oscilloscope.Contracts.View;
 using Lanrovel.Oscilloscope2.Common;
+using Lanrovel.Oscilloscope2.Tool.i700.Device;
+using LzwReader = Lanrovel.Oscilloscope2.Tool.D9400.Device.LzwReader;
 using Action = System.Action;
 
 namespace Lanrovel.Oscilloscope2.Tool.i750.Device
@@ -358,6 +360,67 @@ namespace Lanrovel.Oscilloscope2.Tool.i750.Device
         #endregion
 
         #region Device configuration
+
+        /// <summary>
+        /// Writes the recording settings that UploadConfiguration reads back: sample rate (9733),
+        /// sample count (9734), per channel the source (9737), its kind (9747: 1 internal variable,
+        /// 3 parameter), its bit (9748, 9749), and the trigger kind (9744: 0 forced, 1 rising, 2
+        /// falling, 3 both), channel (9735), delay (9745) and set point (9746, low and high word).
+        /// The writes are sent to the device as one block.
+        /// </summary>
+        public void WriteOscillogramSettings(IOnlineOscillogram oscillogram)
+        {
+            if (oscillogram == null)
+            {
+                return;
+            }
+
+            try
+            {
+                DeviceAdapter.IsParameterBlockWritingActive = true;
+
+                DeviceAdapter.WriteParameterValue(_toolBase.ModelFactory.CreateAddress<IIndexAddress>(9733, 0), _uint32NumberSet.CreateNumber(oscillogram.SampleRate));
+                DeviceAdapter.WriteParameterValue(_toolBase.ModelFactory.CreateAddress<IIndexAddress>(9734, 0), _uint32NumberSet.CreateNumber((long)oscillogram.ValueCount));
+
+                foreach (var channel in oscillogram.Channels)
+                {
+                    var source = channel.SignalSource != null && !(channel.SignalSource is IVirtualSignalSource) ? channel.SignalSource : null;
+                    var bitAddress = source?.Address as IIndexBitAddress;
+                    DeviceAdapter.WriteParameterValue(_toolBase.ModelFactory.CreateAddress<IIndexAddress>(9737, (int)channel.Number + 1), _uint32NumberSet.CreateNumber(source?.Address.Value ?? 0));
+                    DeviceAdapter.WriteParameterValue(_toolBase.ModelFactory.CreateAddress<IIndexAddress>(9747, (int)channel.Number + 1), _uint32NumberSet.CreateNumber(source?.Address is IVariableAddress ? 1 : 3));
+                    DeviceAdapter.WriteParameterValue(_toolBase.ModelFactory.CreateAddress<IIndexAddress>(9748, ((int)channel.Number * 2) + 1), _toolBase.CreateNumber(bitAddress?.BitIndex ?? -1));
+                    DeviceAdapter.WriteParameterValue(_toolBase.ModelFactory.CreateAddress<IIndexAddress>(9748, ((int)channel.Number + 1) * 2), _toolBase.CreateNumber(-1));
+                    DeviceAdapter.WriteParameterValue(_toolBase.ModelFactory.CreateAddress<IIndexAddress>(9749, (int)channel.Number + 1), _uint32NumberSet.CreateNumber(bitAddress?.BitIndex ?? 0));
+                }
+
+                if (oscillogram.Trigger is IChannelTrigger trigger)
+                {
+                    byte triggerType = trigger.TriggerEdge == TriggerEdge.Rising ? (byte)1 : trigger.TriggerEdge == TriggerEdge.Falling ? (byte)2 : (byte)3;
+                    DeviceAdapter.WriteParameterValue(_toolBase.ModelFactory.CreateAddress<IIndexAddress>(9744, 0), _byteNumberSet.CreateNumber(triggerType));
+                    DeviceAdapter.WriteParameterValue(_toolBase.ModelFactory.CreateAddress<IIndexAddress>(9735, 0), _uint32NumberSet.CreateNumber(trigger.TriggerChannel.Number));
+
+                    // The set point's raw bits, as UploadConfiguration reads them per number set.
+                    var numberSet = trigger.TriggerChannel.SignalSource.NumberSet;
+                    ulong value = !numberSet.IsFloat ? unchecked((ulong)Convert.ToInt64(trigger.TriggerValue.ToDouble()))
+                        : numberSet.ByteLength == 8 ? unchecked((ulong)BitConverter.DoubleToInt64Bits(trigger.TriggerValue.ToDouble()))
+                        : BitConverter.ToUInt32(BitConverter.GetBytes((float)trigger.TriggerValue.ToDouble()), 0);
+                    DeviceAdapter.WriteParameterValue(_toolBase.ModelFactory.CreateAddress<IIndexAddress>(9746, 1), _uint32NumberSet.CreateNumber((uint)(value & 0xFFFFFFFF)));
+                    DeviceAdapter.WriteParameterValue(_toolBase.ModelFactory.CreateAddress<IIndexAddress>(9746, 2), _uint32NumberSet.CreateNumber((uint)(value >> 32)));
+                }
+                else
+                {
+                    DeviceAdapter.WriteParameterValue(_toolBase.ModelFactory.CreateAddress<IIndexAddress>(9744, 0), _byteNumberSet.CreateNumber(0));
+                }
+
+                DeviceAdapter.WriteParameterValue(_toolBase.ModelFactory.CreateAddress<IIndexAddress>(9745, 0), _int16NumberSet.CreateNumber(oscillogram.Trigger.Delay));
+
+                DeviceAdapter.CommitWritingParameterValues();
+            }
+            finally
+            {
+                DeviceAdapter.IsParameterBlockWritingActive = false;
+            }
+        }
 
         /// <summary>
         /// Writes command 2 to register 9732 subindex 0. StopRecording writes 3 to the same

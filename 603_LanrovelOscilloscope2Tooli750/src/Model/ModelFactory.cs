@@ -1,5 +1,4 @@
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model;
-using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Common;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation;
 using Lanrovel.Oscilloscope2.Tool.i750.Model;

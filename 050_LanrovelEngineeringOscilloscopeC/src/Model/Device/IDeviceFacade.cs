@@ -33,7 +33,24 @@ namespace Lanrovel.Engineering.Oscilloscope.Contracts.Model.Device
         /// The value 0x40 is not defined here, so a translated device value may still carry that
         /// bit.
         /// </summary>
-        Error = 0x80
+        Error = 0x80,
+
+        // The names the i500 (290), i700 (294), 8400 (602) and i750 (603) tools give these states,
+        // each read from its own status bits.
+        Idle = Ready, Free = Ready, IdleState = Ready, StatusUndefined = Ready, UnknownAvailability = Ready,
+        RecordingState = Recording, RecordRunning = Recording, AwaitingTrigger = Recording, ReadyToTrigger = Recording,
+        DataAvailable = RecordingFinished, AvailableState = RecordingFinished, RecordBusy = RecordingFinished,
+        DataPresent = RecordingFinished, DataStored = RecordingFinished, StoppedState = RecordingFinished,
+        OscTriggered = Triggered, Trigger = Triggered,
+        Stopped = Canceled, PausedState = Canceled,
+        ErrorIndicator = Error, ErrorState = Error, FinishedState = Error, DeviceNotAvailable = Error,
+        NoStatus = Error, IndeterminableState = Error, Offline = Error,
+
+        // Status bits of those tools that none of the states above stands for.
+        Enabled = 0x100,
+        CommandRequestsNotAllowed = 0x200,
+        PreparedState = 0x400,
+        SetRecord = 0x800
     }
 
     /// <summary>

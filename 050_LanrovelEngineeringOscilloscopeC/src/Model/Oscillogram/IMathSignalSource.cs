@@ -14,7 +14,17 @@ namespace Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram
         /// <summary>
         /// FFT uses WindowFunction; the other operators combine two inputs.
         /// </summary>
-        Fft
+        Fft,
+
+        // The bit operators of the i500 tool (290).
+        Or,
+        Xor,
+
+        // The names the tools (290, 294, 602) and the views (448) use.
+        Addition = Add, Plus = Add,
+        Subtraction = Sub, Minus = Sub, Substract = Sub,
+        Multiplication = Mul, Multiply = Mul,
+        Division = Div, Divide = Div
     }
 
     /// <summary>
@@ -30,7 +40,10 @@ namespace Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram
         Blackman,
         BlackmanHarris,
         BlackmanNuttall,
-        FlatTop
+        FlatTop,
+
+        // The views' (448) name.
+        Rectangle = None
     }
 
     /// <summary>

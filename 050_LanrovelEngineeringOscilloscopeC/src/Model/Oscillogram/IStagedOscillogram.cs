@@ -20,7 +20,13 @@ namespace Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram
         /// <summary>
         /// Current control stage.
         /// </summary>
-        CurrentControlStage
+        CurrentControlStage,
+
+        // The i750 tool's (603) stages: the device state a recording is taken in.
+        OperationEnabled,
+        NoFault,
+        FaultReactionActiveOrPassive,
+        FaultDetectedAndError
     }
 
     /// <summary>

@@ -17,6 +17,17 @@ namespace Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram
         LessThanValue,
         GreaterThanValue,
         EqualToValue,
-        NotEqualToValue
+        NotEqualToValue,
+
+        // The names the tools (294, 602, 603) and the views (448) use.
+        RiseEdge = Rising, RisingEdge = Rising,
+        FallEdge = Falling, FallingEdge = Falling,
+        BothEdges = Changing, Both = Changing,
+        Less = LessThanValue, Greater = GreaterThanValue, Equal = EqualToValue, NotEqual = NotEqualToValue,
+
+        // The i500 tool's (290) trigger conditions: a terminal state or its opposite, a value
+        // inside or outside the range, and a change either way.
+        Bool = EqualToValue, NotBool = NotEqualToValue, Risen = GreaterThanValue, Fall = LessThanValue,
+        Any = Changing, AscendingOrDescending = Changing
     }
 }
