@@ -95,7 +95,7 @@ namespace PELTELOR.ElreVia.SafetyESIConverter.SK1
         /// When the condition is false, this throws an application exception tagged with the stored
         /// identity and the given error ID and detail.
         /// </summary>
-        internal void Assert(bool bCondition, ErrorID errorID, ErrorDetail errorDetail)
+        internal void Assert(bool bCondition, ErrorID errorID, ErrorDetail errorDetail = ErrorDetail.None)
         {
             if (!bCondition)
             {

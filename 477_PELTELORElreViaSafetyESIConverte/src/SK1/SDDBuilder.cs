@@ -1699,7 +1699,7 @@ namespace PELTELOR.ElreVia.SafetyESIConverter.SK1
                 switch(Flags.ItemsElementName[iItem])
                 {
                     // Assuming value ess257e.dtd (the very old has its checks elsewhere)
-                    case EtherCATModule.ItemsChoiceType3.Access:
+                    case EtherCATModule.FlagsChoiceType.Access:
                         switch (((string)Flags.Items[iItem]).ToLowerInvariant())
                         {
                             case "ro": safetyParam.hide = false; safetyParam.read_only = true; break;
