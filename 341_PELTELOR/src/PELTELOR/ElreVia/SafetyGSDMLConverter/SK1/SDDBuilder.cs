@@ -523,7 +523,7 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
 				// Message trailers do not get a channel, but their bits still advance the offset.
 				// This keeps later channels at their true position; for example a 4-byte trailer
 				// in the middle adds 32 bits to the offset.
-				if ((item.DataType != IoDataType.F_MessageTrailer4Byte) && (item.DataType != IoDataType.F_MessageTrailer5Byte))
+				if ((item.DataType != IoDataType.FMessageTrailer4Byte) && (item.DataType != IoDataType.FMessageTrailer5Byte))
 				{
 					channelType ch = GetChannelType(item);
 					ch.bit_offset = bitLength;

@@ -6,9 +6,9 @@ using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using System.Xml.Serialization;
-using _3S.ElreVia.ProfinetIO.ExternalConverter;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.SafetyUtilities.SK1.Checksums;
+using PELTELOR.ElreVia.ProfinetIO.ExternalConverter;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.SafetyUtilities.SK1.Checksums;
 
 namespace _3S.ElreVia.SafetyGSDMLConverter.SK1
 {

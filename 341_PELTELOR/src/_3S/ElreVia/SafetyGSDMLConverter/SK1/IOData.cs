@@ -1,4 +1,4 @@
-using _3S.ElreVia.ProfinetIO.ExternalConverter;
+using PELTELOR.ElreVia.ProfinetIO.ExternalConverter;
 
 namespace _3S.ElreVia.SafetyGSDMLConverter.SK1
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using _3S.ElreVia.ProfinetIO.ExternalConverter;
+using PELTELOR.ElreVia.ProfinetIO.ExternalConverter;
 
 namespace _3S.ElreVia.SafetyGSDMLConverter.SK1
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.ProfinetIO.ExternalConverter;
+using PELTELOR.ElreVia.ProfinetIO.ExternalConverter;
 
 namespace _3S.ElreVia.SafetyGSDMLConverter.SK1
 {
