@@ -13,6 +13,7 @@ using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.NavigatorControl;
 using PELTELOR.ElreVia.PlcLogicObject;
 using PELTELOR.ElreVia.ExtensionSafetyOnline.Properties;
+using _3S.ElreVia.NavigatorControl;
 
 namespace PELTELOR.ElreVia.ExtensionSafetyOnline
 {
@@ -880,9 +881,9 @@ namespace PELTELOR.ElreVia.ExtensionSafetyOnline
         if (ex != null)
         {
           if (ex is GWNotConnectedException)
-            APEnvironment.Engine.MessageService.Error(Resources.ErrorGatewayNotConnected, "GatewayNotConnected", null);
+            APEnvironment.MessageService.Error(Resources.ErrorGatewayNotConnected, "GatewayNotConnected", null);
           else
-            APEnvironment.Engine.MessageService.Error(Resources.ErrorDeviceNotConnected, "DeviceNotConnected", null);
+            APEnvironment.MessageService.Error(Resources.ErrorDeviceNotConnected, "DeviceNotConnected", null);
 
         }
 
@@ -1255,6 +1256,23 @@ namespace PELTELOR.ElreVia.ExtensionSafetyOnline
           return true;
       }
       return false;
+    }
+
+    /// <summary>
+    /// The master of the object's child connector; null where the object is no device or has none.
+    /// </summary>
+    private static IConnector GetConnectorMaster(Guid guidObject, int nProjectHandle)
+    {
+      IDeviceObject device = APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle, guidObject).Object as IDeviceObject;
+      if (device != null)
+      {
+        foreach (IConnector con in device.Connectors)
+        {
+          if (con.ConnectorRole == ConnectorRole.Child)
+            return GetConnectorMaster(con);
+        }
+      }
+      return null;
     }
 
     /// <summary>

@@ -151,6 +151,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 		IConnector GetConnector(bool bToModify);
 
 		void Save(bool bCommit, object editor);
+
+		/// <summary>The object of the module's device.</summary>
+		System.Guid ObjectGuid { get; }
 	}
 
 	[ReleasedInterface]

@@ -114,7 +114,7 @@ namespace OnlineManager.Tests
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.IEngine")]
-   public class TestEngine : IEngine8
+   public class TestEngine : IEngine8, IEngine9
    {
       public event EngineStateHandler UIReady;
       public IFrame Frame => default;
@@ -126,6 +126,7 @@ namespace OnlineManager.Tests
       public object InvokeInPrimaryThread(Delegate dlgt, object[] args, bool bAsync) => dlgt.DynamicInvoke(args);
       public void SetMessageService(IMessageService messageService) { }
       public event EngineStateHandler ConsoleReady;
+      public event EngineStateHandler Initialized;
       public void ReportConsoleReady() { }
    }
 
@@ -233,7 +234,7 @@ namespace OnlineManager.Tests
    }
 
    [SystemInterface("PELTELOR.ElreVia.DeviceObject.IDeviceRepository")]
-   public class TestDeviceRepository : IDeviceRepository
+   public class TestDeviceRepository : IDeviceRepository4
    {
       public IRepositorySourceCollection Sources => default;
       public IDeviceIdentification CreateDeviceIdentification(int nType, string stId, string stVersion) => default;
@@ -262,6 +263,15 @@ namespace OnlineManager.Tests
       public IDeviceCategory GetDeviceCategory(Guid typeGuid) => default;
       public IDeviceCategory GetDeviceCategory(int nDeviceCategory) => default;
       public IDeviceFamily GetDeviceFamily(string stFamily) => default;
+      public PELTELOR.ElreVia.DeviceObject.IDeviceDescription LoadDevice(string stFile) => default;
+      public PELTELOR.ElreVia.DeviceObject.IDeviceDescription LoadDevice(Stream stream, string stSourcePath) => default;
+      public IVendorDescription LoadVendorDescription(string stFile) => default;
+      public IVendorDescription LoadVendorDescription(Stream stream, string stSourcePath) => default;
+      public event DescriptionEventHandler DescriptionInstalled, DescriptionUpdated, DescriptionUninstalled;
+      public void SaveDeviceCache() { }
+      public void RemoveDevice(IDeviceIdentification device, IRepositorySource src, bool bSaveDeviceCache) { }
+      public IDeviceIdentification ImportDevice(string stFile, IRepositorySource src, bool bSaveDeviceCache) => default;
+      public IDeviceIdentification ImportDevice(Stream stream, IRepositorySource src, string stSourcePath, bool bSaveDeviceCache) => default;
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.Security.ISecurityManager")]

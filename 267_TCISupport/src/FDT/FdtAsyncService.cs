@@ -85,8 +85,8 @@ namespace TCISupport.FDT
                         _bConnectionEstablished = true;
 
                         ITaggedServiceWriter w = _onlineDevice.CreateService(
-                                (ulong) FdtServiceConstants.CommandGroup.FDTService,
-                                (uint) FdtServiceConstants.FDTCommands.FDTCommand);
+                                (long) FdtServiceConstants.CommandGroup.FDTService,
+                                (int) FdtServiceConstants.FDTCommands.FDTCommand);
 
                         IComplexNodeWriter c = w.AddComplexTag(FdtServiceConstants.TAG_FDTSERVICE);
                         IDataNodeWriter d = c.AddDataTag(FdtServiceConstants.TAG_FDTSENDHEADER, ContentAlignment.Align40);
@@ -243,7 +243,7 @@ namespace TCISupport.FDT
                             {
                                 if (sub.IsDataTag)
                                 {
-                                    switch (sub.TagId)
+                                    switch ((uint)sub.TagId)
                                     {
                                         case FdtServiceConstants.TAG_FDTRECEIVEHEADER:
                                             var r = sub.ReadBytes();

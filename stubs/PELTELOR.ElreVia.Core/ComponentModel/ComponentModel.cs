@@ -69,6 +69,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
             if (Attribute.IsDefined(property, typeof(InjectAnyInstanceAttribute)))
                property.GetSetMethod(true).Invoke(target, new object[] { Activator.CreateInstance(typeof(AnyInstanceProvider<>).MakeGenericType(property.PropertyType.GetGenericArguments()[0])) });
             InjectMultipleInstances(target, property);
+            InjectSpecificInstance(target, property);
             InjectActiveProfile(target, property);
             InjectSpecificInstance(target, property);
             InjectSingleInstanceAttribute single = (InjectSingleInstanceAttribute)Attribute.GetCustomAttribute(property, typeof(InjectSingleInstanceAttribute));

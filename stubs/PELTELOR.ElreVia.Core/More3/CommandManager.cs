@@ -95,6 +95,11 @@ namespace PELTELOR.ElreVia.Core
          return _commands.Values.Where(c => c.Category == categoryGuid).ToArray();
       }
 
+      /// <summary>Raised by no command here: the stand-in runs no command from a menu.</summary>
+      public event EventHandler<CommandExecutingEventArgs> CommandExecuting;
+
+      public event EventHandler<CommandExceptionEventArgs> CommandRaisedException;
+
       public ICommand GetBatchCommand(string[] tokens)
       {
          Load();

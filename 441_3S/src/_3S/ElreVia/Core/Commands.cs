@@ -44,6 +44,17 @@ namespace PELTELOR.ElreVia.Core
 		/// </summary>
 		/// <param name="tokens">Arguments.</param>
 		ICommand GetBatchCommand(string[] tokens);
+
+		/// <summary>
+		/// CommandExecuting handlers may cancel through CommandExecutingEventArgs.Cancel.
+		/// CommandExecuted (ICommandManager3) then reports the outcome with the same guid, command and arguments.
+		/// </summary>
+		event System.EventHandler<CommandExecutingEventArgs> CommandExecuting;
+
+		/// <summary>
+		/// Carries a CommandExceptionEventArgs whose DisplayMessage handlers can clear.
+		/// </summary>
+		event System.EventHandler<CommandExceptionEventArgs> CommandRaisedException;
 	}
 
 	/// <summary>
@@ -124,10 +135,8 @@ namespace PELTELOR.ElreVia.Core
 		string[] CreateTextCommandBatchArguments(Guid commandGuid, string stText, bool bInvokedByContextMenu);
 
 		/// <summary>
-		/// CommandExecuting handlers may cancel through CommandExecutingEventArgs.Cancel.
-		/// CommandExecuted then reports the outcome with the same guid, command and arguments.
+		/// CommandExecuted reports the outcome with the guid, command and arguments of CommandExecuting.
 		/// </summary>
-		event System.EventHandler<CommandExecutingEventArgs> CommandExecuting;
 		event System.EventHandler<CommandExecutedEventArgs> CommandExecuted;
 	}
 
@@ -160,10 +169,6 @@ namespace PELTELOR.ElreVia.Core
 	[ReleasedInterface()]
 	public interface ICommandManager7 : ICommandManager6
 	{
-		/// <summary>
-		/// Carries a CommandExceptionEventArgs whose DisplayMessage handlers can clear.
-		/// </summary>
-		event System.EventHandler<CommandExceptionEventArgs> CommandRaisedException;
 	}
 
 	[ReleasedInterface()]
