@@ -1,25 +1,19 @@
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.GatewayOnline;
-using Lanrovel.PlcDesigner.Contracts;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.DeviceFamilyc4xx_c5xx.Contracts;
 using Lanrovel.PlcDesigner.EngineeringSystemProvider.Contracts;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
-using _3S.ElreVia.Core.Editor;
-using _3S.ElreVia.OnlineWin;
-using _3S.ElreVia.VisualObject;
-using DeviceIdentification;
+using PELTELOR.ElreVia.OnlineWin;
+using PELTELOR.ElreVia.VisualObject;
 using System;
 using System.IO;
 using System.Xml;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ObjectManagerUtilities;
-using _3S.ElreVia.Online;
-using _3S.ElreVia.TaskConfig;
-using Engineering.Device.Contracts;
-using Engineering.Device.Contracts.Application;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.Online;
+using PELTELOR.ElreVia.TaskConfig;
 using Lanrovel.PlcDesigner.DeviceFamilyc4xx_c5xx.Plugin.Properties;
 using Lanrovel.PlcDesigner.Essential.Contracts;
 using Lanrovel.PlcDesigner.Essential.Contracts.Loader;
@@ -187,7 +181,7 @@ namespace Lanrovel.PlcDesigner.DeviceFamilyc4xx_c5xx.Plugin
                         {
                             continue;
                         }
-                        if (iTaskObj.KindOf.Equals(KindOfTask.FreeWheeling))
+                        if (iTaskObj.KindOf.Equals(KindOfTask.Freewheeling))
                         {
                             // A priority that is not an integer is reported like a too-low one; a
                             // free-wheeling task passes only with priority 16 or higher.

@@ -1,13 +1,10 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Control;
-using _3S.ElreVia.Core.Editor;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.ObjectManagerUtilities;
-using Lanrovel.PlcDesigner.Contracts;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
 using Lanrovel.PlcDesigner.EngineeringSystemProvider.Contracts;
 using Lanrovel.PlcDesigner.Essential.Contracts;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
@@ -21,7 +18,7 @@ namespace Lanrovel.PlcDesigner.DeviceFamilyc4xx_c5xx.Plugin
   /// runtime, which is why APEnvironment callers of those services must expect null;
   /// Helper.AreAllReferencedPlugInsAvailable checks exactly the three optional Lanrovel ones.
   /// </summary>
-  internal class DependencyBag : _3S.ElreVia.Core.ComponentModel.IDependencyInjectable
+  internal class DependencyBag : PELTELOR.ElreVia.Core.ComponentModel.IDependencyInjectable
   {
     public DependencyBag()
     {

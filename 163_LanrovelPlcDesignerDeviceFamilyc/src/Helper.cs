@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Control;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Control;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Explorer;
-using _3S.ElreVia.ObjectManagerUtilities;
-using _3S.ElreVia.VisualObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.VisualObject;
 
 namespace Lanrovel.PlcDesigner.DeviceFamilyc4xx_c5xx.Plugin
 {

@@ -1,5 +1,5 @@
 using System;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online;
 using Lanrovel.PlcDesigner.Essential.Contracts;
 using Lanrovel.PlcDesigner.DeviceFamilyc4xx_c5xx.Plugin.Properties;
 

@@ -2,21 +2,18 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using Lanrovel.PlcDesigner.DeviceFamilyc4xx_c5xx.Contracts;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Log;
-using _3S.ElreVia.Utilities;
-using Lanrovel.PlcDesigner.Essential.Contracts.Prompt;
-using _3S.ElreVia.Core.Control;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.UI;
-using _3S.ElreVia.Devices;
-using _3S.ElreVia.Online;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.UI;
+using PELTELOR.ElreVia.Core.Online;
 using Lanrovel.AddIn.Devicec500;
 using Lanrovel.Engineering.AddInManagement.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Services;
+using Lanrovel.Engineering.DeviceC5x0.Strategies;
 using Lanrovel.Engineering.DeviceC5x0.Strategies.DeviceStrategies;
 using Lanrovel.Engineering.DeviceC5x0.Strategies.FunctionStrategies;
 using Lanrovel.PlcDesigner.EngineeringSystemProvider.Contracts;
@@ -24,8 +21,6 @@ using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
 using Lanrovel.PlcDesigner.Essential.Contracts.Loader;
 using Lanrovel.PlcDesigner.DeviceFamilyc4xx_c5xx.Plugin.Properties;
-using DeviceIdentification;
-using Lanrovel.PlcDesigner.Essential.Contracts.LESImportExport;
 
 namespace Lanrovel.PlcDesigner.DeviceFamilyc4xx_c5xx.Plugin
 {
@@ -79,7 +74,7 @@ namespace Lanrovel.PlcDesigner.DeviceFamilyc4xx_c5xx.Plugin
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void ObjectMgr_ObjectAdding(object sender, _3S.ElreVia.Core.Objects.ObjectAddingEventArgs e)
+        private void ObjectMgr_ObjectAdding(object sender, PELTELOR.ElreVia.Core.Objects.ObjectAddingEventArgs e)
         {
             try
             {
@@ -144,7 +139,7 @@ namespace Lanrovel.PlcDesigner.DeviceFamilyc4xx_c5xx.Plugin
         /// <summary>
         /// Perform check before compilation
         /// </summary>
-        private void LanguageModelMgr_BeforeCompile(object sender, _3S.ElreVia.Core.LanguageModel.CompileEventArgs e)
+        private void LanguageModelMgr_BeforeCompile(object sender, PELTELOR.ElreVia.Core.LanguageModel.CompileEventArgs e)
         {
             // Compiles without an application GUID are skipped; only application compiles are
             // checked.
@@ -261,7 +256,7 @@ namespace Lanrovel.PlcDesigner.DeviceFamilyc4xx_c5xx.Plugin
 
                 // Safety online devices are recognised by runtime type name and skip the hardware
                 // checks.
-                if (application?.OnlineDevice?.GetType().ToString() == "_3S.ElreVia.SafetyOnline.OnlineDevice.SafetyOnlineDevice")
+                if (application?.OnlineDevice?.GetType().ToString() == "PELTELOR.ElreVia.SafetyOnline.OnlineDevice.SafetyOnlineDevice")
                 {
                     //safety device
                     return;

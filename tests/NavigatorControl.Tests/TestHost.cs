@@ -113,6 +113,7 @@ namespace NavigatorControl.Tests
       public event AfterApplicationDownloadEventHandler AfterApplicationDownload { add { } remove { } }
       public event BeforeApplicationLogoutEventHandler BeforeApplicationLogout { add { } remove { } }
       public event BeforeApplicationDownloadEventHandler BeforeApplicationDownload { add { } remove { } }
+      public event BeforeApplicationLoginEventHandler BeforeApplicationLogin { add { } remove { } }
       public IOnlineVarRef CreateWatch(IVarRef varRef) => throw new NotSupportedException();
    }
 

@@ -10,6 +10,8 @@ namespace PELTELOR.ElreVia.Core.Components
 
       public ReleasedInterfaceAttribute(string stVersion) { Version = stVersion; }
 
+      public ReleasedInterfaceAttribute(string stComponent, string stVersion, string stRemark) { Version = stVersion; }
+
       public string Version { get; }
    }
 

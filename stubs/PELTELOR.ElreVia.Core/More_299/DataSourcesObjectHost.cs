@@ -316,6 +316,8 @@ namespace PELTELOR.ElreVia.Core.Online
    {
       event BeforeApplicationDownloadEventHandler BeforeApplicationDownload;
 
+      event BeforeApplicationLoginEventHandler BeforeApplicationLogin;
+
       /// <summary>A watch on the variable, its value read from the device while it is logged in.</summary>
       IOnlineVarRef CreateWatch(IVarRef varRef);
    }
