@@ -16,6 +16,12 @@ namespace ELREVIA.CommunicationManager
       bool SupportsObjectModified { get; }
    }
 
+   /// <summary>The communication manager, a shared host instance (the OPC UA data model (479) injects it).</summary>
+   [PELTELOR.ElreVia.Core.Components.ReleasedInterface]
+   public interface ICommunicationManager
+   {
+   }
+
    /// <summary>The communication licence group, a shared host instance.</summary>
    public interface ICommuncationLicensedSoftwareMetricsCategory
    {

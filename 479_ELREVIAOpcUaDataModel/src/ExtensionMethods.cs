@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using ELREVIA.OpcUaDataModel.UI.Model.PlcInformationModel;
 using Opc.Ua;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 
 namespace ELREVIA.OpcUaDataModel
 {

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace TD.SandBar
@@ -84,11 +85,23 @@ namespace TD.SandBar
       }
 
       /// <summary>
-      /// Shows the item's sub-items as a drop-down menu at the point of the control.
+      /// Shows the item's sub-items as a drop-down menu at the point of the control; answers the
+      /// item chosen before the menu closed, null for none.
       /// </summary>
-      public void Show(Control control, Point position)
+      public MenuButtonItem Show(Control control, Point position)
       {
+         MenuButtonItem chosen = null;
+         bool bClosed = false;
+         ToolStripItemClickedEventHandler clicked = (sender, e) => chosen = Items.OfType<MenuButtonItem>().FirstOrDefault(i => i.StripItem == e.ClickedItem);
+         ToolStripDropDownClosedEventHandler closed = (sender, e) => bClosed = true;
+         StripItem.DropDown.ItemClicked += clicked;
+         StripItem.DropDown.Closed += closed;
          StripItem.DropDown.Show(control, position);
+         while (!bClosed && StripItem.DropDown.Visible)
+            Application.DoEvents();
+         StripItem.DropDown.ItemClicked -= clicked;
+         StripItem.DropDown.Closed -= closed;
+         return chosen;
       }
    }
 
@@ -98,6 +111,11 @@ namespace TD.SandBar
    public class MenuButtonItem : MenuItemBase
    {
       public MenuButtonItem() { }
+
+      public MenuButtonItem(string text)
+      {
+         Text = text;
+      }
 
       /// <summary>An item of the text whose handler runs where it is chosen.</summary>
       public MenuButtonItem(string text, EventHandler activateHandler)

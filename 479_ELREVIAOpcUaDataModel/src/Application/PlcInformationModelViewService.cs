@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Utilities;
 using Opc.Ua;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
 using ELREVIA.OpcUaDataModel.Domain.PlcInformationModel;
@@ -24,7 +24,7 @@ namespace ELREVIA.OpcUaDataModel.Application
         /// The change tracker records which nodes the add touched; its result is read before it is
         /// disposed.
         /// </summary>
-        internal AffectedNodes AddTypeNode(PlcInformationModel.PlcInformationModel plcModel, InformationModel uaModel,
+        internal AffectedNodes AddTypeNode(Domain.PlcInformationModel.PlcInformationModel plcModel, InformationModel uaModel,
             AddressSpaceNode ofUaType)
         {
             using (RepositoryChangeTracker changeTracker = new RepositoryChangeTracker(plcModel))
@@ -35,7 +35,7 @@ namespace ELREVIA.OpcUaDataModel.Application
             }
         }
 
-        internal IEnumerable<PlcModelTypeNode> TopLevelTypes(PlcInformationModel.PlcInformationModel plcModel)
+        internal IEnumerable<PlcModelTypeNode> TopLevelTypes(Domain.PlcInformationModel.PlcInformationModel plcModel)
         {
             return plcModel.AllTypeNodes().Where(node => !node.ImplicitlyCreatedType);
         }
@@ -44,7 +44,7 @@ namespace ELREVIA.OpcUaDataModel.Application
         /// Only method nodes and method arguments are expanded here, by reusing the member ids of
         /// their PLC type; every other node returns an empty list.
         /// </summary>
-        internal IList<int> GetChildrenForExpansion(PlcModelTypeMemberNode node, PlcInformationModel.PlcInformationModel plcModel,
+        internal IList<int> GetChildrenForExpansion(PlcModelTypeMemberNode node, Domain.PlcInformationModel.PlcInformationModel plcModel,
             InformationModel uaModel)
         {
             IList<int> children;
@@ -65,13 +65,13 @@ namespace ELREVIA.OpcUaDataModel.Application
             return children;
         }
 
-        internal string IecTypeNameForUaType(PlcInformationModel.PlcInformationModel plcModel,
+        internal string IecTypeNameForUaType(Domain.PlcInformationModel.PlcInformationModel plcModel,
             InformationModel uaModel, PlcModelTypeMemberNode node)
         {
             return IecTypeNameForUaTypeEx(plcModel, uaModel, node, node.PlcModelTypeId, node.Dimensionality);
         }
         
-        internal string IecTypeNameForUaTypeEx(PlcInformationModel.PlcInformationModel plcModel,
+        internal string IecTypeNameForUaTypeEx(Domain.PlcInformationModel.PlcInformationModel plcModel,
             InformationModel uaModel, IPlcNodeTypeInformation baseType, int plcModelTypeId, OpcDimensionality dimensionality)
         {
             

@@ -1,7 +1,7 @@
 namespace ELREVIA.OpcUaDataModel.Infrastructure
 {
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.LanguageModel;
     using ELREVIA.OpcUaDataModel.Domain.IecTypeMapping;
     using System;
     using System.Collections.Generic;

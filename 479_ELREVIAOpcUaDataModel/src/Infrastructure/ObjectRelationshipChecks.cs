@@ -1,6 +1,6 @@
 namespace ELREVIA.OpcUaDataModel.Infrastructure
 {
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
     using ELREVIA.OpcUaDataModel.UI;
     using ELREVIA.OpcUaSymbolPublishing;
     using System;

@@ -1,9 +1,9 @@
 using System;
 using ELREVIA.OpcUaDataModel.Domain.PlcInformationModel;
 using ELREVIA.OpcUaInformationModelRepository;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace ELREVIA.OpcUaDataModel.Infrastructure
 {

@@ -3,8 +3,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using ELREVIA.OpcUaDataModel.UI.View;
 using ELREVIA.OpcUaSymbolPublishing;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace ELREVIA.OpcUaDataModel.Infrastructure
 {

@@ -1,8 +1,8 @@
 namespace ELREVIA.OpcUaDataModel.Infrastructure
 {
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Engine;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Engine;
 
     [TypeGuid("{22600C6A-B72D-483E-974E-757B3DDD4A59}")]
     public class SupportedFeatures : ISupportedFeatures

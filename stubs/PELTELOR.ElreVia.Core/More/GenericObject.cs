@@ -53,7 +53,12 @@ namespace PELTELOR.ElreVia.Core.Objects
       UseDefault,
       // Named by the unit conversion object (659) and its editor (658).
       Recursive,
-      ApplyValue
+      ApplyValue,
+      // Named by the OPC UA data model (479).
+      UseSameValue,
+      UseNewInstance,
+      DeepObject,
+      DoNothing
    }
 
    /// <summary>

@@ -416,7 +416,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       AccessVariables = 421, GlobalVar_Access = AccessVariables, ConfigVariables = 422, VariableConfiguration = ConfigVariables,
       Transition = 423, AssignmentInit = 424, RightParanthesisAsterisk = 425, RightSquareBracket = 426,
       BOOL = 430, INT = 431, DINT = 432, LINT = 433, UINT = 434, WORD = 435, REAL = 436, STRING = 437, TIME = 438,
-      BOOL_allowFormal = 439, STRING_allowFormal = 440
+      BOOL_allowFormal = 439, STRING_allowFormal = 440,
+      // Named by the OPC UA data model (479): the address operator and the internal POU kinds.
+      ADR = 601, POUTYPE_INTERNAL_STATIC = 600, NONE = None
    }
 
    public partial interface IScanner

@@ -47,7 +47,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
         // The editable part of a cell, which the PLCopenXML plug-in (370) asks for.
         EditableArea,
         // The label being edited, which the IEC exchange plug-in (507) asks for.
-        LabelEdit
+        LabelEdit,
+        // Named by the OPC UA data model (479).
+        IncludingTreeIcon, TransientContent, Rectangle
     }
 
     /// <summary>Tells which view node is dragged.</summary>

@@ -68,7 +68,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       ExternalVar = External,
       Temporary = Temp,
       // Read by the IEC text editor's quick tips (506).
-      VAR_IN_OUT = Inout
+      VAR_IN_OUT = Inout,
+      // Named by the OPC UA data model (479).
+      VAR = Local, VARFLAG_Global = Global, PERSISTENT = 200
    }
 
    public enum SignatureFlag : long

@@ -129,12 +129,27 @@ namespace PELTELOR.ElreVia.Controls.Controls
          _nLastColumnPercent = nLastColumnPercent;
       }
 
+      private readonly int[] _columnPercents;
+
+      /// <summary>Gives each column its percentage of the view's width (the OPC UA data model (479) passes them).</summary>
+      public ColumnWidthAdjuster(TreeTableView view, int[] columnPercents)
+      {
+         _view = view;
+         _columnPercents = columnPercents;
+      }
+
       public void SetColumnsWidths()
       {
          IList<ColumnHeader> columns = _view.Columns;
          if (columns.Count == 0)
             return;
          int nWidth = _view.ClientSize.Width;
+         if (_columnPercents != null)
+         {
+            for (int i = 0; i < columns.Count && i < _columnPercents.Length; i++)
+               columns[i].Width = nWidth * _columnPercents[i] / 100;
+            return;
+         }
          int nLast = nWidth * _nLastColumnPercent / 100;
          for (int i = 0; i < columns.Count - 1; i++)
             columns[i].Width = (nWidth - nLast) / Math.Max(1, columns.Count - 1);

@@ -35,7 +35,9 @@ namespace PELTELOR.ElreVia.Core.Options
       Tools = 20,
       // The roots of the IEC text editor's (506) options and of its online display options.
       COMMON,
-      SUPPORT_FEATURES
+      SUPPORT_FEATURES,
+      // Named by the OPC UA data model (479).
+      Machine = HKLM
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

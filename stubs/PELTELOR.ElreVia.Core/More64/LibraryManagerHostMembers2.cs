@@ -46,6 +46,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface ILMCreatorService
    {
       ILanguageModelBuilder CreateLanguageModelBuilder();
+
+      /// <summary>The compiler's type information (the OPC UA data model (479) asks it for IEC type names).</summary>
+      ITypeInfo TypeInfo { get; }
+
+      /// <summary>A scanner of IEC text (the OPC UA data model (479) checks identifiers with it).</summary>
+      IScanner CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4);
    }
 
    /// <summary>The pre-compile service.</summary>

@@ -82,6 +82,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
         public ITreeTableNode ParentNode { get; private set; }
         public int Index { get; private set; }
         public ITreeTableNode Node { get; private set; }
+
+        /// <summary>The node of the arguments, by the name the OPC UA data model (479) reads.</summary>
+        public ITreeTableNode Child { get { return Node; } }
     }
 
     public delegate void TreeTableModelEventHandler(object sender, TreeTableModelEventArgs e);

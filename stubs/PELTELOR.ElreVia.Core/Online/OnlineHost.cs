@@ -136,7 +136,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       ANY = 200, ANY_BIT = 201, ANY_DATE = 202, ANY_INT = 203, ANY_NUM = 204, ANY_REAL = 205, ANY_STRING = 206,
       LDT = LDateAndTime, REFERENCE = T_REFERENCE, DERIVED = Userdef,
       // Read by the IEC text editor (506); Elementary is the class of a variable of an elementary type.
-      VOID = T_VOID, Elementary = 102 }
+      VOID = T_VOID, Elementary = 102,
+      // Named by the OPC UA data model (479): a node that has no IEC type, and the names of other versions.
+      NOT_A_TYPE = -2, TYPE_CLASS_NONE = NOT_A_TYPE, ERROR_TYPE = Invalid, USERDEF = Userdef,
+      TYPE_CLASS_USERDEF = Userdef, Struct = Userdef, FB = Userdef, DATE_AND_TIME = DT }
 }
 
 namespace PELTELOR.ElreVia.Core.Device

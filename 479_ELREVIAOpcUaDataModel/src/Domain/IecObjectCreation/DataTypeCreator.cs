@@ -1,12 +1,12 @@
 using System;
 using System.Linq;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DUTObject;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DUTObject;
 using ELREVIA.OpcUaDataModel.Domain.IecTypeMapping;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
 using ELREVIA.OpcUaDataModel.Domain.PlcInformationModel;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 
 namespace ELREVIA.OpcUaDataModel.Domain.IecObjectCreation
 {

@@ -1,7 +1,8 @@
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
 using ELREVIA.OpcUaDataModel.Infrastructure.Messages;
 using System;
+using System.Linq;
 
 namespace ELREVIA.OpcUaDataModel.Domain.IecObjectCreation
 {
@@ -12,6 +13,20 @@ namespace ELREVIA.OpcUaDataModel.Domain.IecObjectCreation
     {
         IPSNode PSRootNode { get; set; }
         IMetaObject InfoModelMetaObject { get; set; }
+
+        /// <summary>
+        /// The folder that takes the generated objects: the one of that name beside the
+        /// information model object, created there where there is none.
+        /// </summary>
+        internal void FindOrCreateRootProjectFolder(IMetaObject infoModelMetaObject)
+        {
+            InfoModelMetaObject = infoModelMetaObject;
+            IPSNode parent = APEnvironment.ObjectMgr.GetProjectStructure(infoModelMetaObject.ProjectHandle)
+                .FindNode(infoModelMetaObject.ObjectGuid, true).ParentNode;
+            string stFolderName = Strings.GeneratedObjectProjectFolderName;
+            PSRootNode = parent.GetNodes().FirstOrDefault(node => node.IsFolder && node.GetName(false) == stFolderName)
+                ?? parent.AddNode(Guid.NewGuid(), APEnvironment.CreateFolderObject(), stFolderName, -1);
+        }
 
         internal IPSNode AddIecObjectToRoot(IObject typeObj, string iecNodeName)
         {

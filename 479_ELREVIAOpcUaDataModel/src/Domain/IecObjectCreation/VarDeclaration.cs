@@ -1,4 +1,4 @@
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
 using ELREVIA.OpcUaDataModel.Domain.PlcInformationModel;
 using Opc.Ua;

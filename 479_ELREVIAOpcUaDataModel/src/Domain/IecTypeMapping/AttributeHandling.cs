@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace ELREVIA.OpcUaDataModel.Domain.IecTypeMapping
 {

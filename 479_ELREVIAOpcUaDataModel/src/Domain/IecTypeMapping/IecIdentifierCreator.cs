@@ -1,9 +1,9 @@
-using ELREVIA.OpcUaDataModel.APEnvironment;
+using static ELREVIA.OpcUaDataModel.APEnvironment;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace ELREVIA.OpcUaDataModel.Domain.IecTypeMapping
 {

@@ -1,5 +1,5 @@
 using System.Linq;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using Opc.Ua;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
 using ELREVIA.OpcUaDataModel.Domain.PlcInformationModel;

@@ -1,10 +1,10 @@
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
 
 namespace ELREVIA.OpcUaDataModel.Domain.IecTypeMapping
 {

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using Opc.Ua;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace ELREVIA.OpcUaDataModel.Domain.IecTypeMapping
 {

@@ -1,11 +1,11 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
 using ELREVIA.OpcUaDataModel.Infrastructure;
 using ELREVIA.OpcUaInformationModelRepository;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 namespace ELREVIA.OpcUaDataModel.Domain.LanguageModelProvision
 {
     /// <summary>

@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using ELREVIA.OpcUaDataModel.Domain.InformationModelRepository;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaStandardNodeSets;
@@ -8,7 +8,7 @@ using Opc.Ua;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 
 namespace ELREVIA.OpcUaDataModel.Domain.LanguageModelProvision
 {
@@ -37,7 +37,7 @@ namespace ELREVIA.OpcUaDataModel.Domain.LanguageModelProvision
 		private readonly StringTable _lmStringTable;
 
 		public NodeSetToLmConverter(IEnumerable<WellKnownModelId> wellKnownModels, bool bSupportOnlineChange,
-			Guid messageGuid, ILanguageModelBuilder3 lmb, _3S.ElreVia.Core.LanguageModel.ILanguageModel lm)
+			Guid messageGuid, ILanguageModelBuilder3 lmb, PELTELOR.ElreVia.Core.LanguageModel.ILanguageModel lm)
 		{
 			_lmb = lmb;
 			_messageGuid = messageGuid;
@@ -127,7 +127,7 @@ namespace ELREVIA.OpcUaDataModel.Domain.LanguageModelProvision
 		{
 			try
 			{
-				return InformationModelService.Instance.LoadForUri(_modelId);
+				return (InformationModel)InformationModelService.Instance.LoadForUri(_modelId);
 			}
 			catch (InformationModelLoadingException ex)
 			{

@@ -1,17 +1,13 @@
 using System.Linq;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Utilities;
 
 namespace ELREVIA.OpcUaDataModel.Domain.LanguageModelProvision
 {
 	/// <summary>
-	/// Strings are referenced by their address in a shared array instead of being stored inline.
+	/// Strings are referenced by their address in a shared array instead of being stored inline
+	/// (IStringTable is 258's).
 	/// </summary>
-	public interface IStringTable
-	{
-		IExpression ReferenceToString(string value);
-	}
-
 	public class StringTable : IStringTable
 	{
 		private readonly IVariableDeclarationLm _lmGvl;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using Opc.Ua;
 
 namespace ELREVIA.OpcUaDataModel.Domain.LanguageModelProvision

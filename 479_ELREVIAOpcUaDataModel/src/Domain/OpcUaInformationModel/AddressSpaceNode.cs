@@ -1,6 +1,6 @@
 using System.Diagnostics;
 using Opc.Ua;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel
 {

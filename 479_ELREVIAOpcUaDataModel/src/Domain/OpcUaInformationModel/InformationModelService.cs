@@ -4,8 +4,9 @@ using System.Linq;
 using System.Runtime.Serialization;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel.Caching;
 using ELREVIA.OpcUaDataModel.Infrastructure;
+using ELREVIA.OpcUaDataModel.Domain.PlcInformationModel;
 using ELREVIA.OpcUaInformationModelRepository;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using Opc.Ua;
 
 namespace ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Opc.Ua;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel
 {

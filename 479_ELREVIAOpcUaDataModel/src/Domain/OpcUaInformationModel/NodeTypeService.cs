@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Opc.Ua;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using ELREVIA.OpcUaDataModel.Domain.IecTypeMapping;
 using ELREVIA.OpcUaDataModel.External.OpcFoundation;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using ELREVIA.OpcUaDataModel.Domain.IecTypeMapping;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
 using Opc.Ua;

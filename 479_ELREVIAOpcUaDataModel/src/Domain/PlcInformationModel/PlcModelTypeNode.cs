@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
 using ELREVIA.OpcUaDataModel.Domain.IecTypeMapping;
 using ELREVIA.OpcUaDataModel.Infrastructure;
 using Opc.Ua;

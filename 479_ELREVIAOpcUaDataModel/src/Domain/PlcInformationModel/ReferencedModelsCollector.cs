@@ -1,4 +1,5 @@
 using ELREVIA.OpcUaInformationModelRepository;
+using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
 using System.Collections.Generic;
 
 namespace ELREVIA.OpcUaDataModel.Domain.PlcInformationModel

@@ -1,5 +1,5 @@
 using System;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 
 namespace ELREVIA.OpcUaDataModel.Infrastructure.Caching
 {

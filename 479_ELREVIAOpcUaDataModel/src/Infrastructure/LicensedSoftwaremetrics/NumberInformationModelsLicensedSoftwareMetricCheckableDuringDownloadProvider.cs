@@ -1,10 +1,10 @@
 using System.Linq;
 using ELREVIA.OpcUaDataModel;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online.OnlineManager;
-using _3S.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online.OnlineManager;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
 
 namespace ELREVIA.OpcUaDataModel.Infrastructure.LicensedSoftwaremetrics
 {

@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online.OnlineManager;
-using _3S.ElreVia.LicenseManagement;
-using _3S.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online.OnlineManager;
+using PELTELOR.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
 
 namespace ELREVIA.OpcUaDataModel.Infrastructure.LicensedSoftwaremetrics
 {

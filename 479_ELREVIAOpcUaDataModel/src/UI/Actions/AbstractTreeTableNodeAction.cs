@@ -1,8 +1,8 @@
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using ELREVIA.OpcUaDataModel.UI.Model.PlcInformationModel;
 using Opc.Ua;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace ELREVIA.OpcUaDataModel.UI.Actions
 {

@@ -1,6 +1,6 @@
 namespace ELREVIA.OpcUaDataModel.UI.Actions
 {
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
     using ELREVIA.OpcUaDataModel.UI.Model.PlcInformationModel;
     using ELREVIA.OpcUaDataModel.UI.Presenter;
 
@@ -48,7 +48,7 @@ namespace ELREVIA.OpcUaDataModel.UI.Actions
         {
             // The row is located through dp each time, so the action still applies after the tree
             // has been rebuilt.
-            _presenter.ChangeIecTypeAssociation(dp, iTypeId);
+            _presenter.ChangeIecTypeAssociation(_iTypeMemberNodeId, iTypeId);
             return this;
         }
 

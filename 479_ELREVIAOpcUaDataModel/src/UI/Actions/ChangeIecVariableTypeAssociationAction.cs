@@ -1,6 +1,6 @@
 namespace ELREVIA.OpcUaDataModel.UI.Actions
 {
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
     using ELREVIA.OpcUaDataModel.UI.Model.PlcInformationModel;
     using ELREVIA.OpcUaDataModel.UI.Presenter;
 
@@ -49,7 +49,7 @@ namespace ELREVIA.OpcUaDataModel.UI.Actions
         {
             // dp comes from the base class and locates the affected row at the time of the call,
             // not at construction.
-            _presenter.ChangeIecVariableTypeAssociation(dp, iTypeId);
+            _presenter.ChangeIecVariableTypeAssociation(_iTypeMemberNodeId, iTypeId);
             return this;
         }
 

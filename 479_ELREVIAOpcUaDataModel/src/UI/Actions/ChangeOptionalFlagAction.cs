@@ -1,6 +1,6 @@
 namespace ELREVIA.OpcUaDataModel.UI.Actions
 {
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
     using ELREVIA.OpcUaDataModel.UI.Model.PlcInformationModel;
     using ELREVIA.OpcUaDataModel.UI.Presenter;
     using UI;
@@ -51,7 +51,7 @@ namespace ELREVIA.OpcUaDataModel.UI.Actions
         {
             // Undo and Redo pass the stored absolute value rather than flipping it, so repeating
             // either one gives the same result.
-            _presenter.ChangeOptionalFlag(dp, bFlag);
+            _presenter.ChangeOptionalFlag(_iTypeMemberNodeId, bFlag);
             return this;
         }
 

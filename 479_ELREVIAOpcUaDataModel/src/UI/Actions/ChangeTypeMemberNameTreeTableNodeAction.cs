@@ -1,7 +1,7 @@
 namespace ELREVIA.OpcUaDataModel.UI.Actions
 {
-    using _3S.ElreVia.Controls.Controls;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Controls.Controls;
+    using PELTELOR.ElreVia.Core.Objects;
     using ELREVIA.OpcUaDataModel.UI.Model.PlcInformationModel;
     using ELREVIA.OpcUaDataModel.UI.Presenter;
     using System;
@@ -62,7 +62,7 @@ namespace ELREVIA.OpcUaDataModel.UI.Actions
         {
             // Undo and Redo share this path, so the rename must be reversible by setting the old
             // name again.
-            _presenter.ChangePlaceholderInstanceName(dp, stName);
+            _presenter.ChangePlaceholderInstanceName(_iTypeMemberNodeId, stName);
             return this;
         }
 

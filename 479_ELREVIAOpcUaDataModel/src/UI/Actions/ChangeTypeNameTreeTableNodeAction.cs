@@ -1,7 +1,7 @@
 namespace ELREVIA.OpcUaDataModel.UI.Actions
 {
-    using _3S.ElreVia.Controls.Controls;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Controls.Controls;
+    using PELTELOR.ElreVia.Core.Objects;
     using ELREVIA.OpcUaDataModel.UI.Model.PlcInformationModel;
     using UI;
 

@@ -1,8 +1,8 @@
 namespace ELREVIA.OpcUaDataModel.UI.Actions
 {
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.Objects;
     using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
     using ELREVIA.OpcUaDataModel.UI.Presenter;
     using Opc.Ua;

@@ -1,6 +1,6 @@
 namespace ELREVIA.OpcUaDataModel.UI.Actions
 {
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
     using ELREVIA.OpcUaDataModel.Domain.PlcInformationModel;
     using ELREVIA.OpcUaDataModel.UI.Presenter;
     using System.Collections.Generic;

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Text;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 
 
 namespace ELREVIA.OpcUaDataModel.UI.Model

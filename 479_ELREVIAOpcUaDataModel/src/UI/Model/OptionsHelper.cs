@@ -1,7 +1,7 @@
 using System.Linq;
 
-using _3S.ElreVia.Core.Options;
-using static ELREVIA.OpcUaDataModel.UI.Model.PlcInformationModel;
+using PELTELOR.ElreVia.Core.Options;
+using ELREVIA.OpcUaDataModel.UI.Model.PlcInformationModel;
 
 namespace ELREVIA.OpcUaDataModel.UI.Model
 {

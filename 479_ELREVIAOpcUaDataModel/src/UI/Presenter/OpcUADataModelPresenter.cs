@@ -5,12 +5,12 @@ using System.Linq;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Collections;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Engine;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Controls.Collections;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Engine;
+using PELTELOR.ElreVia.Utilities;
 using ELREVIA.OpcUaDataModel.Application;
 using ELREVIA.OpcUaDataModel.Domain;
 using ELREVIA.OpcUaDataModel.UI.Actions;
@@ -41,7 +41,7 @@ namespace ELREVIA.OpcUaDataModel.UI.Presenter
             InformationModelTreeTableModel.AssignTableModel(View.InformationModelTreeTableView);
             PlcInformationModelTreeTableModel.AssignTableModel(View.PlcInformationModelTreeTableView, this);
             View.PlcInformationModelTreeTableView.KeyUp += PlcInformationModelViewKeyUp;
-            View.PlcInformationModelTreeTableView.Model.Changed += PlcInformationModelOnChanged;
+            ((AbstractTreeTableModel)View.PlcInformationModelTreeTableView.Model).Changed += PlcInformationModelOnChanged;
             View.PlcInformationModelTreeTableView.MouseUp += PlcInformationModelTreeTableViewMouseUp;
             // Add EventHandler for use case "InformationModel variables are initially inaccessible because of: The Alias value is not registered in the NamespaceUris table of the server"
             APEnvironment.OpcUaInformationModelRepository.AliasChanged += OpcUaInformationModelRepository_AliasChanged;
@@ -70,7 +70,7 @@ namespace ELREVIA.OpcUaDataModel.UI.Presenter
             _subscriptions?.Dispose();
             View.PlcInformationModelTreeTableView.KeyUp -= PlcInformationModelViewKeyUp;
             View.PlcInformationModelTreeTableView.MouseUp -=  PlcInformationModelTreeTableViewMouseUp;
-            View.PlcInformationModelTreeTableView.Model.Changed -= PlcInformationModelOnChanged;
+            ((AbstractTreeTableModel)View.PlcInformationModelTreeTableView.Model).Changed -= PlcInformationModelOnChanged;
             APEnvironment.OpcUaInformationModelRepository.AliasChanged -= OpcUaInformationModelRepository_AliasChanged;
             _undoMgr.ActionRedone -= OnActionUndoneOrRedone;
             _undoMgr.ActionUndone -= OnActionUndoneOrRedone;
@@ -675,7 +675,7 @@ namespace ELREVIA.OpcUaDataModel.UI.Presenter
             {
                 // Failures are reported and not rethrown; the full exception text appears only
                 // when the user asks for details.
-                APEnvironment.MessageService.ErrorWithDetails(Strings.GenerateIecObjectsFailed, delegate (object detailsSender, EventArgs detailsArgs) { APEnvironment.MessageService.Information(ex.ToString(), "GenerateIecObjectsFailed_Info"); }, null, "GenerateIecObjectsFailed");
+                ((PELTELOR.ElreVia.Core.IMessageServiceWithKeys2)APEnvironment.MessageService).ErrorWithDetails(Strings.GenerateIecObjectsFailed, delegate (object detailsSender, EventArgs detailsArgs) { APEnvironment.MessageService.Information(ex.ToString(), "GenerateIecObjectsFailed_Info"); }, null, "GenerateIecObjectsFailed");
             }
         }
 

@@ -5,8 +5,8 @@ using ELREVIA.OpcUaDataModel.UI.Model.UaInformationModel;
 using ELREVIA.OpcUaDataModel.UI.View;
 using ELREVIA.OpcUaInformationModelRepository;
 using System.Linq;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Utilities;
 using Opc.Ua;
 
 

@@ -2,9 +2,9 @@ using System;
 using System.Drawing;
 using ELREVIA.OpcUaDataModel.Infrastructure;
 using ELREVIA.OpcUaDataModel.Resources;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
 
 namespace ELREVIA.OpcUaDataModel.UI.View {
 

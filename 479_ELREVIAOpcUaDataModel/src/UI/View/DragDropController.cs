@@ -5,8 +5,8 @@ using ELREVIA.OpcUaDataModel.UI.Actions;
 using ELREVIA.OpcUaDataModel.UI.Model.PlcInformationModel;
 using ELREVIA.OpcUaDataModel.UI.Model.UaInformationModel;
 using ELREVIA.OpcUaDataModel.UI.Presenter;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace ELREVIA.OpcUaDataModel.UI.View {
 	/// <summary>

@@ -1,21 +1,23 @@
 using ELREVIA.OpcUaDataModel.UI.Identification;
 using ELREVIA.OpcUaDataModel.UI.Model;
 using ELREVIA.OpcUaDataModel.UI.Model.PlcInformationModel;
+using PlcInformationModel = ELREVIA.OpcUaDataModel.UI.Model.PlcInformationModel;
+using OptionsHelper = ELREVIA.OpcUaDataModel.UI.Model.OptionsHelper;
 using ELREVIA.OpcUaDataModel.UI.Model.UaInformationModel;
 using ELREVIA.OpcUaDataModel.UI.Presenter;
 using ELREVIA.OpcUaInformationModelRepository;
-using _3S.ElreVia;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Controls.Functions;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ObjectManagement;
-using _3S.ElreVia.OnlineCommand;
-using _3S.ElreVia.UndoManager;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Functions;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ObjectManagement;
+using PELTELOR.ElreVia.OnlineCommand;
+using PELTELOR.ElreVia.UndoManager;
+using PELTELOR.ElreVia.Utilities;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -126,7 +128,7 @@ namespace ELREVIA.OpcUaDataModel.UI.View
 
         private void _btnFilter_Click(object sender, EventArgs e)
         {
-            var popup = new _3S.ElreVia.ControlsContrib.Menus.PopupMenu();
+            var popup = new PELTELOR.ElreVia.ControlsContrib.Menus.PopupMenu();
 
             // Fill popup
             string[] textIds = { Strings.MenuCommandNone, Strings.MenuCommandName, Strings.MenuCommandUAType, Strings.MenuCommandAll };
@@ -343,9 +345,9 @@ namespace ELREVIA.OpcUaDataModel.UI.View
 
         public Control Control => this;
 
-        public DockingPosition DefaultDockingPosition => DockingPosition.Tabbed;
+        public DockingPosition DefaultDockingPosition => DockingPosition.MDIChild;
 
-        public DockingPosition PossibleDockingPositions => DockingPosition.Tabbed;
+        public DockingPosition PossibleDockingPositions => DockingPosition.MDIChild;
 
         public string Description => string.Empty;
 

@@ -1,7 +1,7 @@
 using ELREVIA.OpcUaDataModel.UI.Presenter;
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.UndoManager;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.UndoManager;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;

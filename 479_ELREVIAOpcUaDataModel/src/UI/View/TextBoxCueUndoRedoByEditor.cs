@@ -1,6 +1,6 @@
 using ELREVIA.OpcUaDataModel.UI.Presenter;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Views;
 using System;
 
 namespace ELREVIA.OpcUaDataModel.UI.View

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 
 
 namespace ELREVIA.OpcUaDataModel.UI.Model.PlcInformationModel
@@ -68,7 +68,7 @@ namespace ELREVIA.OpcUaDataModel.UI.Model.PlcInformationModel
 				}
 
 				// The error check comes after the optional check, so red wins over gray.
-				if(pimn.ErrorState != ValidationIssues.None)
+				if(pimn.ErrorState != EErrorState.None)
 				{
 					brush = new SolidBrush(Color.Red);
 				}

@@ -1,11 +1,11 @@
-using _3S.ElreVia.ControlsContrib.Menus;
+using PELTELOR.ElreVia.ControlsContrib.Menus;
 using System;
 using System.Windows.Forms;
 
 namespace ELREVIA.OpcUaDataModel.UI.Model.PlcInformationModel
 {
 	/// <summary>
-	/// FilterMenuCommand realises the connection between the _3S.ElreVia.ControlsContrib.Menus.MenuCommand and the <see cref="PlcInformationModelTreeTableModel"/>
+	/// FilterMenuCommand realises the connection between the PELTELOR.ElreVia.ControlsContrib.Menus.MenuCommand and the <see cref="PlcInformationModelTreeTableModel"/>
 	/// </summary>
 	internal class FilterMenuCommand : MenuCommand
 	{

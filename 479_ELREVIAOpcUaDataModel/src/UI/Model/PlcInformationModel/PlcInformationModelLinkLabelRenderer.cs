@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Linq;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 
 namespace ELREVIA.OpcUaDataModel.UI.Model.PlcInformationModel
 {

@@ -5,7 +5,7 @@ using ELREVIA.OpcUaDataModel.Application;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
 using ELREVIA.OpcUaDataModel.Domain.PlcInformationModel;
 using ELREVIA.OpcUaDataModel.UI.Presenter;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 
 namespace ELREVIA.OpcUaDataModel.UI.Model.PlcInformationModel
 {
@@ -213,7 +213,7 @@ namespace ELREVIA.OpcUaDataModel.UI.Model.PlcInformationModel
         {
             // Every edit goes through an undoable action so it can be reverted; other columns
             // leave the action null.
-            _3S.ElreVia.Core.Objects.IUndoableAction action = null;
+            PELTELOR.ElreVia.Core.Objects.IUndoableAction action = null;
             if (nColumnIndex == PlcInformationModelTreeTableModel.COLIDX_IECTYPE)
             {
                 IecTypeComboBoxItem item = (IecTypeComboBoxItem)value;
@@ -487,7 +487,7 @@ namespace ELREVIA.OpcUaDataModel.UI.Model.PlcInformationModel
         {
             if (nColumnIndex == PlcInformationModelTreeTableModel.COLIDX_NAME)
             {
-                _3S.ElreVia.Core.Objects.IUndoableAction action = Actions.ChangeTypeNameTreeTableNodeAction.CreateAction(this, (string)value, this.Model);
+                PELTELOR.ElreVia.Core.Objects.IUndoableAction action = Actions.ChangeTypeNameTreeTableNodeAction.CreateAction(this, (string)value, this.Model);
                 _presenter.ExecuteUndoableAction(action);
             }
         }

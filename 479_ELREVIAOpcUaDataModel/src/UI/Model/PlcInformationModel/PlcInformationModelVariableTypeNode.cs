@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Controls.Controls;
 using ELREVIA.OpcUaDataModel.UI.Presenter;
 using ELREVIA.OpcUaDataModel.UI.Actions;
 

@@ -4,7 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Opc.Ua;
 
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
 
 using ELREVIA.OpcUaDataModel.UI.Presenter;

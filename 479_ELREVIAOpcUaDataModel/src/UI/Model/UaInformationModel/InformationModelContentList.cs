@@ -3,9 +3,9 @@ using System.Windows.Forms;
 using System.Collections;
 using System.Collections.Generic;
 
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Controls;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls;
 
 using ELREVIA.OpcUaInformationModelRepository;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;

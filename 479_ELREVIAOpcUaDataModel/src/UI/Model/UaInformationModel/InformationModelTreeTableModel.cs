@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using Opc.Ua;
 using ELREVIA.OpcUaDataModel.UI.Presenter;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using System.Diagnostics;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
 

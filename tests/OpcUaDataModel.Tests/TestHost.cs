@@ -1,0 +1,42 @@
+// Test helper: the host services that the data model's dependency bag asks for beside those of the
+// repository's tests (the IDE host is not rebuilt); none of their members is reached by these jobs.
+using System;
+using System.Windows.Forms;
+using ELREVIA.CommunicationManager;
+using ELREVIA.OpcUaInformationModelRepository;
+using ELREVIA.OpcUaSymbolPublishing;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+
+namespace OpcUaDataModel.Tests
+{
+   [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILMServiceProvider")]
+   public class TestLMServiceProvider : ILMServiceProvider
+   {
+      ILMCachingService ILMServiceProvider.CachingService { get => throw new NotSupportedException(); }
+      ILMDownloadedApplicationService ILMServiceProvider.DownloadedApplicationService { get => throw new NotSupportedException(); }
+      ILMCreatorService ILMServiceProvider.CreatorService { get => throw new NotSupportedException(); }
+      ILMPreCompileService ILMServiceProvider.PreCompileService { get => throw new NotSupportedException(); }
+      ILMCompileService ILMServiceProvider.CompileService { get => throw new NotSupportedException(); }
+      ILMLanguageModelProviderService ILMServiceProvider.LanguageModelProviderService { get => throw new NotSupportedException(); }
+   }
+
+   [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.IBuildProperty2")]
+   public class TestBuildProperty : IBuildProperty2
+   {
+      public bool EnableSystemCall { get; set; }
+   }
+
+   [SystemInterface("ELREVIA.CommunicationManager.ICommunicationManager")]
+   public class TestCommunicationManager : ICommunicationManager
+   {
+   }
+
+   /// <summary>The symbol publishing's instance creator (part 487).</summary>
+   [SystemInterface("ELREVIA.OpcUaSymbolPublishing.IOpcUaInstanceCreator")]
+   public class TestOpcUaInstanceCreator : IOpcUaInstanceCreator
+   {
+      public void AddInstance(IWin32Window owner, int iProjectHandle, Guid gdOpcUaSymbolPublishingObject, IUndoManager undoManager, IOpcUaInformationModelIdentification informationModelId, string stNodeId) => throw new NotSupportedException();
+   }
+}
