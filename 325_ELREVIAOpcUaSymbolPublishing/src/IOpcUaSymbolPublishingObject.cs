@@ -4,7 +4,7 @@ using ELREVIA.OpcUaInformationModelRepository;
 namespace ELREVIA.OpcUaSymbolPublishing
 {
 	[ReleasedInterface]
-	public interface IOpcUaSymbolPublishingObject
+	public interface IOpcUaSymbolPublishingObject : PELTELOR.ElreVia.Core.Objects.IObject
 	{
 		/// <summary>
 		/// Names the information model this publishing object is bound to.

@@ -22,6 +22,12 @@ namespace ELREVIA.CommunicationManager
    {
    }
 
+   /// <summary>The communication manager's object in a project, below which the OPC UA symbol publishing (487) adds its objects.</summary>
+   [PELTELOR.ElreVia.Core.Components.ReleasedInterface]
+   public interface ICommunicationManagerObject : PELTELOR.ElreVia.Core.Objects.IObject
+   {
+   }
+
    /// <summary>The communication licence group, a shared host instance.</summary>
    public interface ICommuncationLicensedSoftwareMetricsCategory
    {

@@ -1,15 +1,15 @@
-using _3S.ElreVia.AlarmConfigurationObjects;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.MessageServiceLog;
-using _3S.ElreVia.ObjectManagerUtilities;
-using _3S.ElreVia.TextList;
-using _3S.ElreVia.Utilities.ErrorMessageService;
+using PELTELOR.ElreVia.AlarmConfigurationObjects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.MessageServiceLog;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.TextList;
+using PELTELOR.ElreVia.Utilities.ErrorMessageService;
 using ELREVIA.OpcUaDataModel;
 using ELREVIA.OpcUaDataModel.Domain.IecTypeMapping;
 using ELREVIA.OpcUaDataModel.Domain.LanguageModelProvision;
@@ -29,7 +29,7 @@ namespace ELREVIA.OpcUaSymbolPublishing
 		{
 			// Injection runs inside the constructor, so every provider property is set, or left
 			// null if optional, before the instance is returned.
-			_3S.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
+			PELTELOR.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
 	    }
 
 		/// <summary>

@@ -1,18 +1,18 @@
 using System.Windows.Forms;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using ELREVIA.OpcUaInformationModelRepository;
 using System;
-using _3S.ElreVia.POUObject;
+using PELTELOR.ElreVia.POUObject;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.LibManObject;
 using ELREVIA.OpcUaSymbolPublishing.Application.MapToNewInstance;
 using ELREVIA.OpcUaSymbolPublishing.Domain.SymbolMapping;
 using ELREVIA.OpcUaSymbolPublishing.Infrastructure;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 using ELREVIA.OpcUaSymbolPublishing.UI.Actions;
 
 namespace ELREVIA.OpcUaSymbolPublishing

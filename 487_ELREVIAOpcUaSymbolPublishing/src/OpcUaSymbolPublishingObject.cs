@@ -1,12 +1,12 @@
 namespace ELREVIA.OpcUaSymbolPublishing {
-	using _3S.ElreVia.ApplicationObject;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.LanguageModel;
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.DeviceObject;
-	using _3S.ElreVia.ObjectManagerUtilities;
-	using _3S.ElreVia.Utilities;
+	using PELTELOR.ElreVia.ApplicationObject;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.LanguageModel;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.ObjectManagerUtilities;
+	using PELTELOR.ElreVia.Utilities;
 	using ELREVIA.OpcUaInformationModelRepository;
 	using ELREVIA.OpcUaSymbolPublishing.Domain.Events;
 	using ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.PreCompile;

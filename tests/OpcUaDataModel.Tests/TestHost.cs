@@ -1,13 +1,9 @@
 // Test helper: the host services that the data model's dependency bag asks for beside those of the
 // repository's tests (the IDE host is not rebuilt); none of their members is reached by these jobs.
 using System;
-using System.Windows.Forms;
 using ELREVIA.CommunicationManager;
-using ELREVIA.OpcUaInformationModelRepository;
-using ELREVIA.OpcUaSymbolPublishing;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Objects;
 
 namespace OpcUaDataModel.Tests
 {
@@ -31,12 +27,5 @@ namespace OpcUaDataModel.Tests
    [SystemInterface("ELREVIA.CommunicationManager.ICommunicationManager")]
    public class TestCommunicationManager : ICommunicationManager
    {
-   }
-
-   /// <summary>The symbol publishing's instance creator (part 487).</summary>
-   [SystemInterface("ELREVIA.OpcUaSymbolPublishing.IOpcUaInstanceCreator")]
-   public class TestOpcUaInstanceCreator : IOpcUaInstanceCreator
-   {
-      public void AddInstance(IWin32Window owner, int iProjectHandle, Guid gdOpcUaSymbolPublishingObject, IUndoManager undoManager, IOpcUaInformationModelIdentification informationModelId, string stNodeId) => throw new NotSupportedException();
    }
 }

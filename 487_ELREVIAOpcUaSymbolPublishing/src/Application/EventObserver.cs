@@ -4,13 +4,13 @@ using ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision;
 using ELREVIA.OpcUaSymbolPublishing.Infrastructure;
 using ELREVIA.OpcUaSymbolPublishing.UI.Presenter;
 using ELREVIA.OpcUaSymbolPublishing.UI.View;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.DeviceObject;
 using ELREVIA.CommunicationManager;
 
 namespace ELREVIA.OpcUaSymbolPublishing.Application

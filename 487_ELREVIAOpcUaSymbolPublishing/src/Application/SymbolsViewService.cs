@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
 using ELREVIA.OpcUaSymbolPublishing.Domain.IecLanguageModel;
 using ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.PreCompile;

@@ -1,9 +1,9 @@
 namespace ELREVIA.OpcUaSymbolPublishing.Infrastructure {
-	using _3S.ElreVia.ApplicationObject;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.DeviceObject;
-	using _3S.ElreVia.ObjectManagerUtilities;
+	using PELTELOR.ElreVia.ApplicationObject;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.ObjectManagerUtilities;
 	using ELREVIA.CommunicationManager;
 	using System;
 	using System.Linq;

@@ -1,5 +1,5 @@
 namespace ELREVIA.OpcUaSymbolPublishing.Infrastructure {
-	using _3S.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.Core.Objects;
 	using ELREVIA.CommunicationManager;
 
 	/// <summary>

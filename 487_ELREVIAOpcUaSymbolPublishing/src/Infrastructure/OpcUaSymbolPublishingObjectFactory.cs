@@ -4,13 +4,13 @@ using System.Windows.Forms;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
 using ELREVIA.OpcUaInformationModelRepository;
 using ELREVIA.OpcUaSymbolPublishing.UI.View;
-using _3S.ElreVia;
-using _3S.ElreVia.Commands;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Commands;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Utilities;
 
 namespace ELREVIA.OpcUaSymbolPublishing.Infrastructure
 {

@@ -58,7 +58,9 @@ namespace PELTELOR.ElreVia.Core.Objects
       UseSameValue,
       UseNewInstance,
       DeepObject,
-      DoNothing
+      DoNothing,
+      // Named by the OPC UA symbol publishing (487).
+      MemberwiseClone, PointerClone, DuplicateNew
    }
 
    /// <summary>

@@ -20,7 +20,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    /// <summary>A pre-compiled set of signatures.</summary>
    [ReleasedInterface]
-   public interface ILMPouSet
+   public interface ILMPouSet : ILMPreCompileSet
    {
       ISignature GetSignature(Guid objectGuid);
 
@@ -36,6 +36,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public partial interface IPOUDeclarationStatement : IStatement
    {
       string Name { get; }
+
+      /// <summary>Declares a variable of a simple type in the POU's interface (the OPC UA symbol publishing (487) adds them).</summary>
+      void AddVariableDeclaration(VarFlag flags, string stName, TypeClass typeClass, IExpression initialValue = null);
    }
 
    public partial interface ILMPOU
@@ -48,7 +51,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public partial interface ILanguageModelBuilder3
    {
       /// <summary>An attribute pragma, {attribute 'name' := 'value'}.</summary>
-      IStatement CreatePragmaAttributeStatement(ISourcePosition position, string stAttribute, string stValue);
+      IPragmaStatement CreatePragmaAttributeStatement(ISourcePosition position, string stAttribute, string stValue);
    }
 }
 

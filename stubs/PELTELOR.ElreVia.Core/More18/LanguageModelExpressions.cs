@@ -316,7 +316,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Signed = SignedLong,
       Unsigned = UnsignedLong,
       // The names the online manager (481) reads.
-      Float = FloatingPoint
+      Float = FloatingPoint,
+      // The names the OPC UA symbol publishing (487) reads.
+      Integer = SignedLong, UnsignedInteger = UnsignedLong
    }
 
    /// <summary>A constant expression folded by the compiler.</summary>
@@ -418,7 +420,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       BOOL = 430, INT = 431, DINT = 432, LINT = 433, UINT = 434, WORD = 435, REAL = 436, STRING = 437, TIME = 438,
       BOOL_allowFormal = 439, STRING_allowFormal = 440,
       // Named by the OPC UA data model (479): the address operator and the internal POU kinds.
-      ADR = 601, POUTYPE_INTERNAL_STATIC = 600, NONE = None
+      ADR = 601, POUTYPE_INTERNAL_STATIC = 600, NONE = None,
+      // Read by the OPC UA symbol publishing (487).
+      STRUCT = Struct, INTERFACE = Interface, eFB = function_block, ePROGRAM = Program
    }
 
    public partial interface IScanner

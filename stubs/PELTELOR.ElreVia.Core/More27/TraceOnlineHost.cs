@@ -70,7 +70,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the IEC text editor's quick tips (506).
       VAR_IN_OUT = Inout,
       // Named by the OPC UA data model (479).
-      VAR = Local, VARFLAG_Global = Global, PERSISTENT = 200
+      VAR = Local, VARFLAG_Global = Global, PERSISTENT = 200,
+      // Read by the OPC UA symbol publishing (487).
+      NONE = 201, VAR_FLAG_INPUT = Input, VAR_FLAG_OUTPUT = Output, VAR_FLAG_IN_OUT = F_INOUT, VAR_FLAG_VAR = Local
    }
 
    public enum SignatureFlag : long
@@ -123,7 +125,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       altf6Internal = Internal,
       IsUnion = union,
       // Read by the IEC text editor's watch boxes (506).
-      IsInterface = 0x1000000000, IsProperty = 0x2000000000
+      IsInterface = 0x1000000000, IsProperty = 0x2000000000,
+      // Read by the OPC UA symbol publishing (487).
+      SIG_FLAG_TEMPLATE = 0x4000000000, SIG_FLAG_VIRTUAL = 0x8000000000, SIG_FLAG_S_PACK_UNION = Union
    }
 
    public partial interface IVariable

@@ -36,6 +36,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public interface ILMDownloadedApplicationService
    {
+      /// <summary>The typification of the application as it was downloaded.</summary>
+      ILMCompiledApplicationTypification GetTypificator(Guid applicationGuid);
+
+      ILMCompiledApplicationSet GetCompiledApplicationSet(Guid applicationGuid);
    }
 
    [ReleasedInterface]

@@ -138,6 +138,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       /// <summary>The signature of that id; null where the set holds none.</summary>
       ISignature GetSignatureById(int nSignatureId);
 
+      /// <summary>The signature of that name; null where the set holds none (read by the OPC UA symbol publishing, 487).</summary>
+      ISignature GetSignature(string stName);
+
       IEnumerable<ISignature> GVLSignatureSet { get; }
 
       uint CheckSumData { get; }

@@ -543,11 +543,11 @@ namespace PELTELOR.ElreVia.Controls.Controls
 {
    public partial class TreeTableViewNode
    {
-      /// <summary>Focuses the cell of the column; with bSelect the node is selected too.</summary>
-      public void Focus(int nColumnIndex, bool bSelect)
+      /// <summary>Focuses the cell of the column; with EditOn the node is selected too (the view edits no cell in place).</summary>
+      public void Focus(int nColumnIndex, bool EditOn)
       {
          Focus(nColumnIndex);
-         if (bSelect)
+         if (EditOn)
             Selected = true;
       }
 

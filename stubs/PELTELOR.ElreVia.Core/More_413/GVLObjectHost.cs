@@ -132,6 +132,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public interface ILMCompileService
    {
+      /// <summary>Raised where a compile collects the language models that providers add late (the OPC UA symbol publishing (487) adds its own).</summary>
+      event EventHandler<AddLanguageModelEventArgs> AddLateLanguageModel;
+
+      ILMCompiledApplicationTypification GetTypificator(Guid applicationGuid);
+
       ILMCompiledApplicationQuery QueryCompiledApplicationSet(Guid applicationGuid);
 
       ILMCompiledApplicationSet GetCompiledApplicationSet(Guid applicationGuid);
@@ -155,6 +160,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public interface ILMLanguageModelProviderService
    {
+      /// <summary>Raised after the libraries that load lazily are loaded.</summary>
+      event EventHandler AfterLazyLibraryLoad;
+
+      /// <summary>Hands a provider's language model to the compiler.</summary>
+      void PutLanguageModel(ILanguageModelProvider provider, bool bNotify);
+
       void RemoveLanguageModelOfObject(int nProjectHandle, Guid guidObject);
 
       bool DelayedLoaderWorking { get; }
@@ -189,14 +200,23 @@ namespace PELTELOR.ElreVia.LanguageModelManager.InternalInterfaces
 {
    /// <summary>A signature as the language model manager keeps it, with its variables.</summary>
    [ReleasedInterface]
-   public interface _ISignature : PELTELOR.ElreVia.Core.LanguageModel.ISignature
+   public interface _ISignature : PELTELOR.ElreVia.Core.LanguageModel.ISignature6
    {
+      /// <summary>The base (EXTENDS) expression of the signature; null where it has none (read by 487).</summary>
+      PELTELOR.ElreVia.Core.LanguageModel.IExpression BaseExpression { get; }
+
+      string GetSearchName(PELTELOR.ElreVia.Core.LanguageModel._ICompileContext context);
+
       _IVariable[] AllVariables { get; }
    }
 
    [ReleasedInterface]
    public interface _IVariable : PELTELOR.ElreVia.Core.LanguageModel.IVariable
    {
+      /// <summary>The id of the variable in its signature and its declaration flags (read by 487).</summary>
+      int Id { get; }
+
+      PELTELOR.ElreVia.Core.LanguageModel.VarFlag Flags { get; }
    }
 }
 

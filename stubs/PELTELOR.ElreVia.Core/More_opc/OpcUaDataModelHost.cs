@@ -132,11 +132,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       IExpression CreateOperatorExpression(ISourcePosition position, Operator op, IExpression operand);
 
-      IStatement CreatePOUDeclarationStatement(ISourcePosition position, Operator pouType, string stName);
+      IPOUDeclarationStatement CreatePOUDeclarationStatement(ISourcePosition position, Operator pouType, string stName);
 
       IStatement CreateVariableDeclarationListStatement(ISourcePosition position, VarFlag flags, ISequenceStatement declarations);
 
-      IStatement CreateVariableDeclarationStatement(ISourcePosition position, string stName, ICompiledType type, IExpression initialValue, IExpression address = null);
+      IVariableDeclarationStatement CreateVariableDeclarationStatement(ISourcePosition position, string stName, ICompiledType type, IExpression initialValue, IExpression address = null);
 
       IStatement CreateMessageGuidPragmaStatement(Guid messageGuid);
 

@@ -139,7 +139,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       VOID = T_VOID, Elementary = 102,
       // Named by the OPC UA data model (479): a node that has no IEC type, and the names of other versions.
       NOT_A_TYPE = -2, TYPE_CLASS_NONE = NOT_A_TYPE, ERROR_TYPE = Invalid, USERDEF = Userdef,
-      TYPE_CLASS_USERDEF = Userdef, Struct = Userdef, FB = Userdef, DATE_AND_TIME = DT }
+      TYPE_CLASS_USERDEF = Userdef, Struct = Userdef, FB = Userdef, DATE_AND_TIME = DT,
+      // Read by the OPC UA symbol publishing (487); variable-length arrays have no T_ name.
+      TYPE_USERDEF = Userdef, TcUser = Userdef, TcInt = INT, TcArr = T_ARRAY, TYPE_ARRAY = T_ARRAY,
+      TYPE_NONE = NOT_A_TYPE, TYPE_VLA = 110, VarArray = TYPE_VLA }
 }
 
 namespace PELTELOR.ElreVia.Core.Device

@@ -38,6 +38,8 @@ namespace ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel {
         NonatomicWrite = 0x200,
         /// <summary>Only full array writes are supported for this node value attribute.</summary>
         [ReleasedEnumMember()]
-        WriteFullArrayOnly = 0x400
-    }
+        WriteFullArrayOnly = 0x400,
+      // The names 487 reads (another version's).
+        Read = CurrentRead, Write = CurrentWrite
+   }
 }

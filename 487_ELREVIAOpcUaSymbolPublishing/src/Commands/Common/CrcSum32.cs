@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace ELREVIA.OpcUaSymbolPublishing.Commands.Common
 {
@@ -145,6 +145,14 @@ namespace ELREVIA.OpcUaSymbolPublishing.Commands.Common
 
         //update crc32
         //iValue..........64-bit-value to update
+        /// <summary>
+        /// Adds the value of an enumeration (as a long), as the callers pass type and access kinds.
+        /// </summary>
+        public void CRC32Update(System.Enum value)
+        {
+            CRC32Update(System.Convert.ToInt64(value));
+        }
+
         public void CRC32Update(long value)
         {
             CRC32Update((byte)((value >> 56) & 0xFF));

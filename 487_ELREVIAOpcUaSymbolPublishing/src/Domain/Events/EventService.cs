@@ -1,9 +1,9 @@
 using ELREVIA.OpcUaSymbolPublishing.Domain.SymbolMapping;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core;
 using ELREVIA.OpcUaSymbolPublishing.Domain.IecLanguageModel;
 
 namespace ELREVIA.OpcUaSymbolPublishing.Domain.Events

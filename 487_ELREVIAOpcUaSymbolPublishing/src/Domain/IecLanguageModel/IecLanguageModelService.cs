@@ -1,8 +1,8 @@
 namespace ELREVIA.OpcUaSymbolPublishing.Domain.IecLanguageModel
 {
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.LanguageModelManager.InternalInterfaces;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.LanguageModelManager.InternalInterfaces;
     using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
     using System;
     using System.Globalization;
@@ -13,7 +13,7 @@ namespace ELREVIA.OpcUaSymbolPublishing.Domain.IecLanguageModel
     public class IecLanguageModelService
     {
         /// <summary>Get the node id parsed from <see cref="ISignature"/> attribute value 'opcua.mapping.nodeid'</summary>
-        /// <param name="sign">a valid <see cref="_3S.ElreVia.Core.LanguageModel.ISignature"/></param>
+        /// <param name="sign">a valid <see cref="PELTELOR.ElreVia.Core.LanguageModel.ISignature"/></param>
         /// <param name="model"><see cref="IInformationModel"/></param>
         /// <returns>if the attribute is found the node id, otherwise string.empty</returns>
         public string OpcUaTypeIdFor(ISignature sign, IInformationModel model)

@@ -1,3 +1,4 @@
+using ELREVIA.OpcUaSymbolPublishing.Commands.Common;
 using System.Collections.Generic;
 using System.Linq;
 using ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccess.Nodes;

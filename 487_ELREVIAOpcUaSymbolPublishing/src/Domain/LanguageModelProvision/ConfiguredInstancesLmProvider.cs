@@ -4,7 +4,7 @@ using ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccess.N
 using ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccessInformationModelDecorator;
 using System;
 using System.Linq;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using ELREVIA.OpcUaSymbolPublishing.Domain.IecLanguageModel;
 using ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccessInformationModelDecorator.TypeMemberProvider;
 using Opc.Ua;

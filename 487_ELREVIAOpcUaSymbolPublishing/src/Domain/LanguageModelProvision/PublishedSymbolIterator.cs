@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using ELREVIA.OpcUaSymbolPublishing.Domain.IecLanguageModel;
 using ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.PreCompile;
 using ELREVIA.OpcUaSymbolPublishing.Domain.SymbolMapping;

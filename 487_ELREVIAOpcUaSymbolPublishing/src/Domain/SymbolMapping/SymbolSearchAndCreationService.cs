@@ -1,18 +1,19 @@
+using PELTELOR.ElreVia.Core;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Sys;
-using _3S.ElreVia.LanguageModelManager.InternalInterfaces;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Sys;
+using PELTELOR.ElreVia.LanguageModelManager.InternalInterfaces;
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
 using ELREVIA.OpcUaInformationModelRepository;
 using ELREVIA.OpcUaSymbolPublishing.Domain.IecLanguageModel;
 using Opc.Ua;
 using IInformationModel = ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel.IInformationModel;
 using IOpcUaInformationModelIdentification = ELREVIA.OpcUaInformationModelRepository.IOpcUaInformationModelIdentification;
-using ILMPouSet = _3S.ElreVia.Core.LanguageModel.ILMPouSet;
+using ILMPouSet = PELTELOR.ElreVia.Core.LanguageModel.ILMPouSet;
 
 namespace ELREVIA.OpcUaSymbolPublishing.Domain.SymbolMapping
 {
@@ -115,7 +116,7 @@ namespace ELREVIA.OpcUaSymbolPublishing.Domain.SymbolMapping
             return symbols;
         }
 
-        private static void AddSymbolToResult(ISignature signType, ILMPouSet appPrecompileSet, ISignature signVarDecl, 
+        private static void AddSymbolToResult(ISignature signType, ILMPreCompileSet appPrecompileSet, ISignature signVarDecl, 
             ICollection<IecSymbolSearchResult> symbols, IVariable userDefVar)
         {
             // The declaring GVL or program is the location; an empty library path marks it as part

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 using ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision;
 using ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.PreCompile;
 using APEnvironment = ELREVIA.OpcUaSymbolPublishing.APEnvironment;

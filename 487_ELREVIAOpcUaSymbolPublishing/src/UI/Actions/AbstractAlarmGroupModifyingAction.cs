@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.AlarmConfigurationObjects;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.AlarmConfigurationObjects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace ELREVIA.OpcUaSymbolPublishing.UI.Actions
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using ELREVIA.OpcUaSymbolPublishing.Domain.Events;
 using ELREVIA.OpcUaSymbolPublishing.Resources;
 using ELREVIA.OpcUaSymbolPublishing.UI.Model;

@@ -1,5 +1,5 @@
 using System;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using ELREVIA.OpcUaSymbolPublishing.Domain.SymbolMapping;
 using ELREVIA.OpcUaSymbolPublishing.Infrastructure;
 using ELREVIA.OpcUaSymbolPublishing.UI.Presenter;

@@ -1,6 +1,6 @@
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
 using ELREVIA.OpcUaSymbolPublishing.UI.Presenter;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using ELREVIA.OpcUaSymbolPublishing.Infrastructure;
 
 namespace ELREVIA.OpcUaSymbolPublishing.UI.Actions
@@ -58,13 +58,13 @@ namespace ELREVIA.OpcUaSymbolPublishing.UI.Actions
         {
             // The presenter is told the change comes from undo/redo, so that it does not record a
             // new action.
-            _presenter.SelectRootNode(_nodeOld, bFromUndoRedo: true);
+            _presenter.SelectRootNode(_nodeOld, bModifyObject: true);
             return EEditorPosition.RootNode;
         }
 
         public object Redo()
         {
-            _presenter.SelectRootNode(_nodeNew, bFromUndoRedo: true);
+            _presenter.SelectRootNode(_nodeNew, bModifyObject: true);
             return EEditorPosition.RootNode;
         }
 

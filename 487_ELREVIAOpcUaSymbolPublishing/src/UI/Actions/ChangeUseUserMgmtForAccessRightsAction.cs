@@ -1,5 +1,5 @@
 using ELREVIA.OpcUaSymbolPublishing.UI.Presenter;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using ELREVIA.OpcUaSymbolPublishing.Infrastructure;
 
 namespace ELREVIA.OpcUaSymbolPublishing.UI.Actions
@@ -53,14 +53,14 @@ namespace ELREVIA.OpcUaSymbolPublishing.UI.Actions
         /// </summary>
         public object Undo()
         {
-            _presenter.UseUserMgmtForAccessRights(!_bNewOption, bFromUndoRedo: true);
+            _presenter.UseUserMgmtForAccessRights(!_bNewOption, bModifyObject: true);
             // The returned position lets the editor bring the option control into view after undo.
             return EEditorPosition.UseUserMgmtForAccessRights;
         }
 
         public object Redo()
         {
-            _presenter.UseUserMgmtForAccessRights(_bNewOption, bFromUndoRedo: true);
+            _presenter.UseUserMgmtForAccessRights(_bNewOption, bModifyObject: true);
             return EEditorPosition.UseUserMgmtForAccessRights;
         }
 

@@ -1,5 +1,5 @@
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Objects;
 using ELREVIA.OpcUaSymbolPublishing.Domain.SymbolMapping;
 using ELREVIA.OpcUaSymbolPublishing.UI.Model;
 using ELREVIA.OpcUaSymbolPublishing.UI.Presenter;

@@ -1,5 +1,5 @@
 using System.Drawing;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using ELREVIA.OpcUaSymbolPublishing.Resources;
 
 namespace ELREVIA.OpcUaSymbolPublishing.UI.Model

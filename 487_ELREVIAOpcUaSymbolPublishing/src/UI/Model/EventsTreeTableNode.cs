@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Objects;
 using ELREVIA.OpcUaSymbolPublishing.Domain.Events;
 using ELREVIA.OpcUaSymbolPublishing.Resources;
 using ELREVIA.OpcUaSymbolPublishing.UI.Actions;
@@ -63,7 +63,7 @@ namespace ELREVIA.OpcUaSymbolPublishing.UI.Model
 						// a null entry.
 						actions.Add( ChangeEventIdTreeTableNodeAction.CreateAction( this, stNewEventId, Model, _presenter ) );
 
-						actions.AddRange( AlarmConfigurationCreatorService.Instance.ChangeEventId( _presenter.GetObjectToRead().Object as OpcUaSymbolPublishing.Infrastructure.OpcUaSymbolPublishingObject, Event, stNewEventId ) );
+						actions.AddRange( AlarmConfigurationCreatorService.Instance.ChangeEventId( _presenter.GetObjectToRead().Object as OpcUaSymbolPublishingObject, Event, stNewEventId ) );
 
 						_undoRepoSupportService.ExecuteUndoableActions( actions );
 					}

@@ -1,6 +1,6 @@
 using System.Drawing;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Objects;
 using ELREVIA.OpcUaSymbolPublishing.Application;
 using ELREVIA.OpcUaSymbolPublishing.Resources;
 using ELREVIA.OpcUaSymbolPublishing.UI.Actions;

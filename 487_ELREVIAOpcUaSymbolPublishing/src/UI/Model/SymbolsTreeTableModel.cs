@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using ELREVIA.OpcUaSymbolPublishing.Application;
 using ELREVIA.OpcUaSymbolPublishing.Resources;
 using ELREVIA.OpcUaSymbolPublishing.UI.Presenter;

@@ -4,11 +4,11 @@ using System.Linq;
 using ELREVIA.OpcUaSymbolPublishing.Domain.Events;
 using ELREVIA.OpcUaSymbolPublishing.Infrastructure;
 using ELREVIA.OpcUaSymbolPublishing.UI.Actions.AlarmConfig;
-using _3S.ElreVia.AlarmConfigurationObjects;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ObjectManagerUtilities;
-using _3S.ElreVia.TextList;
+using PELTELOR.ElreVia.AlarmConfigurationObjects;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.TextList;
 
 namespace ELREVIA.OpcUaSymbolPublishing.UI.Presenter
 {

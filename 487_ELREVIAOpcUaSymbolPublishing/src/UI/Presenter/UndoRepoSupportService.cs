@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using ELREVIA.OpcUaSymbolPublishing.Domain.Events;
 using ELREVIA.OpcUaSymbolPublishing.Infrastructure;
 using ELREVIA.OpcUaSymbolPublishing.UI.Actions.AlarmConfig;
-using _3S.ElreVia;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.AlarmConfigurationObjects;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ObjectManagerUtilities;
-using _3S.ElreVia.TextList;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.AlarmConfigurationObjects;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.TextList;
 
 namespace ELREVIA.OpcUaSymbolPublishing.UI.Presenter
 {

@@ -9,10 +9,10 @@ using ELREVIA.OpcUaInformationModelRepository;
 using ELREVIA.OpcUaSymbolPublishing.Infrastructure;
 using ELREVIA.OpcUaSymbolPublishing.UI.Model;
 using ELREVIA.OpcUaSymbolPublishing.UI.Presenter;
-using _3S.ElreVia;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
 
 namespace ELREVIA.OpcUaSymbolPublishing.UI.View
 {
@@ -226,8 +226,8 @@ namespace ELREVIA.OpcUaSymbolPublishing.UI.View
         public string Description => string.Empty;
         public Icon SmallIcon => Icons.Cloud;
         public Icon LargeIcon => SmallIcon;
-        public DockingPosition DefaultDockingPosition => DockingPosition.Document;
-        public DockingPosition PossibleDockingPositions => DockingPosition.Document;
+        public DockingPosition DefaultDockingPosition => DockingPosition.MDIChild;
+        public DockingPosition PossibleDockingPositions => DockingPosition.MDIChild;
 
         public bool CanExecuteStandardCommand(Guid commandGuid) => 
             Presenter.CanExecuteStandardCommand(commandGuid);

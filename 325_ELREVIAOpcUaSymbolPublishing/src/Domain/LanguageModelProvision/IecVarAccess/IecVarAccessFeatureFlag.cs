@@ -26,5 +26,9 @@ namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAcce
 		UserManagement,
 		[ReleasedEnumMember]
 		NodeIdAsString,
-	}
+      // The names 487 reads (another version's); C_StO, NodeSetFragment and UaInformationModelMetaData
+		// have no content flag of the IEC library.
+		ReadWriteOpcUa = SupportOPCUA, IncludeComment = IncludeComments, IncludeAttrs = IncludeAttributes, UaUserManagment = UserManagement,
+		C_StO = 100, NodeSetFragment, UaInformationModelMetaData
+   }
 }

@@ -14,5 +14,7 @@ namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAcce
 		SigTypeGvl = (1UL << (8 + 8)),
 		[ReleasedEnumMember]
 		SigTypeProgram = (1UL << (8 + 8 + 1)),
-	}
+      // The names 487 reads (another version's).
+		BP_BRANCH = NodeTypeBranchNode, BP_ROOT = BranchNodeImplicitRootNode
+   }
 }

@@ -27,5 +27,7 @@ namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAcce
 		ReadExecute = Read | Execute,
 		[ReleasedEnumMember]
 		WriteExecute = Write | Execute,
-	}
+      // The names 487 reads (another version's).
+		AccessRead = Read, Exec = Execute
+   }
 }

@@ -1,5 +1,5 @@
 using ELREVIA.OpcUaSymbolPublishing.Domain.IecLanguageModel;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccess
 {
@@ -8,7 +8,7 @@ namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAcce
     /// </summary>
     public class AllTypeMembersExportedProvider : IExportedTypeMemberProvider
     {
-        private readonly _3S.ElreVia.Core.LanguageModel.ISignature _typeSign;
+        private readonly PELTELOR.ElreVia.Core.LanguageModel.ISignature _typeSign;
         private readonly SymbolAccess _defaultSymbolAccess;
 
         /// <summary>
@@ -20,13 +20,13 @@ namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAcce
 
         public int ExportedTypeSize => _typeSign.Size;
 
-        public AllTypeMembersExportedProvider(_3S.ElreVia.Core.LanguageModel.ISignature typeSign, SymbolAccess defaultAccess)
+        public AllTypeMembersExportedProvider(PELTELOR.ElreVia.Core.LanguageModel.ISignature typeSign, SymbolAccess defaultAccess)
         {
             _typeSign = typeSign;
             _defaultSymbolAccess = defaultAccess;
         }
 
-        public bool IsExported(IVariable iecVar, _3S.ElreVia.Core.LanguageModel.IScope5 localVarScope, out IExportedTypeMemberProvider typeMemberProvider)
+        public bool IsExported(IVariable iecVar, PELTELOR.ElreVia.Core.LanguageModel.IScope5 localVarScope, out IExportedTypeMemberProvider typeMemberProvider)
         {
             ISignature theTypeSign = null;
 

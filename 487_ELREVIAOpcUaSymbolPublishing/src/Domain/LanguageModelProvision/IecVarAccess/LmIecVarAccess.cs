@@ -2,8 +2,8 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core.LanguageModel;
-using ELREVIA.OpcUaSymbolPublishing.APEnvironment.LMServiceProvider;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using static ELREVIA.OpcUaSymbolPublishing.APEnvironment;
 using ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccess.Nodes;
 
 namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccess
@@ -221,7 +221,7 @@ namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAcce
         private void CallFBExitForChangedOrDeletedNodesAndTypes(ISequenceStatement2 body, ILanguageModel lm)
         {
             var decls = GetReferenceSymbolsDeclarations(lm.ApplicationGuid);
-            var scopeRef = DownloadedApplicationService.GetTypificator(lm.ApplicationGuid).CreateScope(decls.Id);
+            var scopeRef = LMServiceProvider.DownloadedApplicationService.GetTypificator(lm.ApplicationGuid).CreateScope(decls.Id);
 
             foreach (var v in decls.All)
             {
@@ -300,7 +300,7 @@ namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAcce
 
         private ISignature GetReferenceSymbolsDeclarations(Guid app)
         {
-            var compiledApp = DownloadedApplicationService.GetCompiledApplicationSet(app);
+            var compiledApp = LMServiceProvider.DownloadedApplicationService.GetCompiledApplicationSet(app);
             if (compiledApp == null) return null;
             var sig = compiledApp.GetSignature(Declarations.Name);
             if (sig == null) return null;

@@ -1,7 +1,7 @@
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.LanguageModelManager.InternalInterfaces;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.LanguageModelManager.InternalInterfaces;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Utilities;
 using ELREVIA.OpcUaSymbolPublishing.Domain.IecLanguageModel;
 using ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccess.TypeDescription;
 using System;

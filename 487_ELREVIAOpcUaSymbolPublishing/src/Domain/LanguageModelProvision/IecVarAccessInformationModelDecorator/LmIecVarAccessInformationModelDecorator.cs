@@ -3,12 +3,12 @@ namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAcce
     using System.Collections.Generic;
     using System.Linq;
     using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
-    using ELREVIA.OpcUaSymbolPublishing.APEnvironment;
+    using static ELREVIA.OpcUaSymbolPublishing.APEnvironment;
     using ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccess;
     using ELREVIA.OpcUaInformationModelRepository;
     using Opc.Ua;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.Objects;
     
     /// <summary>
     /// Decorates an ILmIecVarAccess2 with the GVL declarations and init code that publish an OPC UA
@@ -179,7 +179,7 @@ namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAcce
         private void LmForNodeSetFragments()
         {
             var entries = new List<IExpression>();
-            var fragments = from id in InformationModelService.ReferencedModelsSortedByDepthDesc(_infoModel.Id)
+            var fragments = from id in APEnvironment.InformationModelService.ReferencedModelsSortedByDepthDesc(_infoModel.Id)
                 where !_preInstalledModels.Contains(id.ModelUri)
                 select id;
             

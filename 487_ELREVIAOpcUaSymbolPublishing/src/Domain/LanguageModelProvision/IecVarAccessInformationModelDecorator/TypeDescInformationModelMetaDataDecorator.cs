@@ -6,8 +6,8 @@ using Opc.Ua;
 
 using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
 
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Utilities;
 
 using ELREVIA.OpcUaSymbolPublishing.Domain.IecLanguageModel;
 using ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccess;

@@ -1,7 +1,7 @@
 using System;
 using ELREVIA.OpcUaSymbolPublishing.Domain.IecLanguageModel;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
 using ELREVIA.OpcUaSymbolPublishing.Infrastructure;
 
 namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.PreCompile

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.LibManObject;
 using ELREVIA.OpcUaSymbolPublishing.Infrastructure;
 
 namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.PreCompile

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using ELREVIA.OpcUaSymbolPublishing.Infrastructure;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.LibManObject;
 
 namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.PreCompile
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.TextList;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.TextList;
 using ELREVIA.OpcUaSymbolPublishing.Domain.Events;
 
 namespace ELREVIA.OpcUaSymbolPublishing.UI.Actions.AlarmConfig

@@ -1,5 +1,5 @@
 using System;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace ELREVIA.OpcUaSymbolPublishing.UI.Actions.AlarmConfig
 {
@@ -66,7 +66,7 @@ namespace ELREVIA.OpcUaSymbolPublishing.UI.Actions.AlarmConfig
         {
             // Single acknowledgement is set on every created class.
             var alarmclass = APEnvironment.TryCreateAlarmClassObject();
-            alarmclass.AcknowledgeMethod = _3S.ElreVia.AlarmConfigurationObjects.AcknowledgeMethod.Single;
+            alarmclass.AcknowledgeMethod = PELTELOR.ElreVia.AlarmConfigurationObjects.AcknowledgeMethod.ACK;
             // Every redo creates a fresh GUID, so the class gets a new identity after undo and
             // redo.
             _gdAlarmClass = AddObject(alarmclass, _gdAlarmConfig, _stObjectName, Guid.NewGuid());

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.AlarmConfigurationObjects;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.AlarmConfigurationObjects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace ELREVIA.OpcUaSymbolPublishing.UI.Actions.AlarmConfig
 {

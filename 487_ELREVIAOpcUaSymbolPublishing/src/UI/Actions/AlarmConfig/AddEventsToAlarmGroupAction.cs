@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.AlarmConfigurationObjects;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.AlarmConfigurationObjects;
+using PELTELOR.ElreVia.Core.Objects;
 using ELREVIA.OpcUaSymbolPublishing.Domain.Events;
 
 namespace ELREVIA.OpcUaSymbolPublishing.UI.Actions.AlarmConfig
@@ -63,7 +63,7 @@ namespace ELREVIA.OpcUaSymbolPublishing.UI.Actions.AlarmConfig
             {
                 // Each alarm gets the first Boolean observation type; it is null when none is
                 // supported.
-                var observationType = APEnvironment.TryCreateObservationTypeFactory().SupportedInstances.FirstOrDefault(ot => ObservationType.Boolean == ot.Type);
+                var observationType = APEnvironment.TryCreateObservationTypeFactory().SupportedInstances.FirstOrDefault(ot => ObservationType.Digital == ot.Type);
                 var added = new List<IAlarm>();
                 foreach (var @event in _publishedEventsToAdd)
                 {

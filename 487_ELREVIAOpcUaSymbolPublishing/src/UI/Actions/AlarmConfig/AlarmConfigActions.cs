@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia;
-using _3S.ElreVia.AlarmConfigurationObjects;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.TextList;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.AlarmConfigurationObjects;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.TextList;
 using ELREVIA.OpcUaSymbolPublishing.Domain.Events;
 
 namespace ELREVIA.OpcUaSymbolPublishing.UI.Actions.AlarmConfig

@@ -20,5 +20,9 @@ namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAcce
 		OpcUaBuiltIn,
 		[ReleasedEnumMember]
 		OpcUaVariableWithMetadata,
-	}
+      // The names 487 reads (another version's): the IEC built-in and user-defined kinds, and the
+		// function block kind of the tree traverser, which no type description of 487 has.
+		BuiltIn = Simple, SIMPLE = Simple, Struct = UserDef, STRUCT = UserDef, ENUM = Enum, ARRAY = Array, VLA = VarLenArray,
+		METHOD = Method, BUILTIN = OpcUaBuiltIn, VALUE_PROPERTIES = OpcUaVariableWithMetadata, FB = 100
+   }
 }

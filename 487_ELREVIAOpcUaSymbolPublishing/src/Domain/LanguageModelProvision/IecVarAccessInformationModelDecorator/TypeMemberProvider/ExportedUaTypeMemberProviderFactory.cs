@@ -1,11 +1,11 @@
 namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccessInformationModelDecorator.TypeMemberProvider
 {
     using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
-    using ELREVIA.OpcUaSymbolPublishing.APEnvironment;
+    using static ELREVIA.OpcUaSymbolPublishing.APEnvironment;
     using ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccess;
     using ELREVIA.OpcUaSymbolPublishing.Domain.IecLanguageModel;
     using Opc.Ua;
-    using _3S.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.LanguageModel;
     
     internal static class ExportedUaTypeMemberProviderFactory
     {
@@ -28,7 +28,7 @@ namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAcce
                 }
             }
 
-            if (NodeTypeService.IsFolder(infoModel, asn))
+            if (APEnvironment.NodeTypeService.IsFolder(infoModel, asn))
             {
                 return new FolderTypeMemberProvider(infoModel, asn, typeSign);
             }

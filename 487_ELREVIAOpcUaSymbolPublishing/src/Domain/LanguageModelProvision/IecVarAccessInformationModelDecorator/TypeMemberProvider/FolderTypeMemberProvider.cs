@@ -3,7 +3,7 @@ namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAcce
     using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
     using ELREVIA.OpcUaSymbolPublishing.Domain.IecLanguageModel;
     using ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccess;
-    using _3S.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.LanguageModel;
 
     /// <summary>
     /// Folder members are exported if the object rules accept them. A user-defined member whose

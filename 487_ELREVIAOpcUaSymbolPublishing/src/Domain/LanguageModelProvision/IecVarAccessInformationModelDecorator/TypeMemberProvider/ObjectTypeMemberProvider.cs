@@ -1,6 +1,6 @@
 namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccessInformationModelDecorator.TypeMemberProvider
 {
-    using _3S.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.LanguageModel;
     using ELREVIA.OpcUaDataModel.Domain.OpcUaInformationModel;
     using ELREVIA.OpcUaSymbolPublishing.Domain.IecLanguageModel;
     using ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAccess;
@@ -241,7 +241,7 @@ namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAcce
             // The method node's components are flattened first, and the arguments of each of them
             // are gathered into one dictionary.
             var methodNodes = ((INodeExpansionService)APEnvironment.NodeExpansionService).ComponentsOfTypeNodeFlat(this._infoModel, asn);
-            _3S.ElreVia.Utilities.LDictionary<string, IAddressSpaceNode> result = new _3S.ElreVia.Utilities.LDictionary<string, IAddressSpaceNode>(StringComparer.InvariantCultureIgnoreCase);
+            PELTELOR.ElreVia.Utilities.LDictionary<string, IAddressSpaceNode> result = new PELTELOR.ElreVia.Utilities.LDictionary<string, IAddressSpaceNode>(StringComparer.InvariantCultureIgnoreCase);
             foreach (IAddressSpaceNode methodNode in methodNodes)
             {
                 foreach (IMethodArgument argument in ((INodeExpansionService)APEnvironment.NodeExpansionService).ArgumentsOfMethod(this._infoModel, methodNode))
