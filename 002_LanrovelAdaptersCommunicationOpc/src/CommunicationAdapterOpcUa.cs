@@ -786,7 +786,7 @@ namespace Lanrovel.Adapters.Communication.OpcUa
         {
             switch (dataType)
             {
-                case ItemDataType.None:
+                case ItemDataType.Empty:
                     // None passes the value through unchanged, as do all types not listed below.
                     return value;
                 // Each signed type is converted to a wider type than its name says, Int8 to Int16,
@@ -794,7 +794,7 @@ namespace Lanrovel.Adapters.Communication.OpcUa
                 // declared size also fits the target. A non-convertible value throws
                 // InvalidCastException and one too large throws OverflowException from
                 // Convert.ChangeType.
-                case ItemDataType.Int8:
+                case ItemDataType.SByte:
                     Type t = Type.GetType("System.Int16", true, true);
                     return Convert.ChangeType(value, t);
                 case ItemDataType.Int16:
@@ -803,11 +803,11 @@ namespace Lanrovel.Adapters.Communication.OpcUa
                 case ItemDataType.Int32:
                     t = Type.GetType("System.Single", true, true);
                     return Convert.ChangeType(value, t);
-                case ItemDataType.Long:
+                case ItemDataType.Int64:
                     t = Type.GetType("System.Double", true, true);
                     return Convert.ChangeType(value, t);
                 // UInt8 is the only type converted to its own size; 300 throws OverflowException.
-                case ItemDataType.UInt8:
+                case ItemDataType.Byte:
                     t = Type.GetType("System.Byte", true, true);
                     return Convert.ChangeType(value, t);
                 case ItemDataType.UInt16:
@@ -816,19 +816,10 @@ namespace Lanrovel.Adapters.Communication.OpcUa
                 case ItemDataType.Single:
                 case ItemDataType.Double:
                 case ItemDataType.Boolean:
-                case ItemDataType.Char:
                 case ItemDataType.String:
                 case ItemDataType.DateTime:
-                case ItemDataType.Guid:
-                case ItemDataType.Bytestring:
-                case ItemDataType.XmlElement:
-                case ItemDataType.NodeId:
-                case ItemDataType.ExpandedNodeId:
-                case ItemDataType.StatusCode:
-                case ItemDataType.DiagnosticInfo:
-                case ItemDataType.LocalizedText:
-                case ItemDataType.Enumerate:
-                case ItemDataType.Structure:
+                // The OPC UA types (Guid, ByteString, XmlElement, NodeId, ExpandedNodeId, StatusCode,
+                // DiagnosticInfo, LocalizedText, enumerations, structures) have no item data type here.
                 default:
                     return value;
             }

@@ -50,6 +50,15 @@ namespace Lanrovel.Adapters.Communication.OpcUa
         public Engineering.Communication.Contracts.Model.Credentials Credentials { get; set; }
 
         /// <summary>
+        /// The user identity of the connection, kept as its <see cref="Credentials"/>.
+        /// </summary>
+        public UserIdentity UserIdentity
+        {
+            get => this.Credentials == null ? null : new UserIdentity(this.Credentials.Username, this.Credentials.Password);
+            set => this.Credentials = value == null ? null : new Engineering.Communication.Contracts.Model.Credentials(value.Username, value.Password);
+        }
+
+        /// <summary>
         /// Indicates whether credentials were stored successful in possbile persistent memory.
         /// </summary>
         public bool StoreCredentials => false;

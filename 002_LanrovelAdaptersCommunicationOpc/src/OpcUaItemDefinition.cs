@@ -165,7 +165,7 @@ namespace Lanrovel.Adapters.Communication.OpcUa
                     return typeof(double);              
                 case ItemDataType.DateTime:
                     return typeof(DateTime);             
-                case ItemDataType.ByteString:
+                case ItemDataType.Array:
                     return typeof(byte[]);
                 // Types not listed here yield null, so callers must handle a missing CLR type.
                 default:

@@ -1804,10 +1804,8 @@ namespace Lanrovel.ApplicationLoader
                 SystemManager.InjectServices(this);
 
                 this.CommunicationAdapterPool.Register(new Adapters.Communication.Opc.CommunicationAdapterOpc());
-#if ADAPTERS_OPCUA_SOLTANO // defined once 002 and 405 build
                 this.CommunicationAdapterPool.Register(new Adapters.Communication.OpcUa.CommunicationAdapterOpcUa(SystemManager.GetService<ICertificatesManager>()));
                 this.CommunicationAdapterPool.Register(new Lanrovel.Adapters.Communication.SOLTANO.CommunicationAdapterSoltano());
-#endif
                 this.CommunicationAdapterPool.Register(new Lanrovel.Adapters.Communication.Ld2.CommunicationAdapterLd2());
                 this.CommunicationAdapterPool.Register(new Lanrovel.Adapters.Communication.Simulation.CommunicationAdapterSimulation());
 

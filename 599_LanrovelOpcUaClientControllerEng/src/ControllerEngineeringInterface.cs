@@ -17,7 +17,7 @@ using Softing.Opc.Ua.Client.Types;
 
 namespace Lanrovel.OpcUaClient.ControllerEngineeringInterface
 {
-    public class ControllerEngineeringInterface : IOpcUaAdapterClient
+    public partial class ControllerEngineeringInterface : IOpcUaAdapterClient
     {
         // ReSharper disable once InconsistentNaming
         public static string SessionNameVersion = "01";

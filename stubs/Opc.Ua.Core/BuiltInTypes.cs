@@ -347,6 +347,8 @@ namespace Opc.Ua
         public const uint BadNoCommunication = 0x80310000;
         public const uint BadMaxConnectionsReached = 0x80B70000;
         public const uint BadInvalidArgument = 0x80AB0000;
+        public const uint BadTcpEndpointUrlInvalid = 0x80830000;
+        public const uint BadNotWritable = 0x803B0000;
 
         public static string GetName(uint code) =>
             typeof(StatusCodes).GetFields().FirstOrDefault(f => f.IsLiteral && (uint)f.GetRawConstantValue() == code)?.Name;
@@ -740,6 +742,18 @@ namespace Opc.Ua
         }
     }
 
+    /// <summary>The outcome of a service call: its status code.</summary>
+    public class ServiceResult
+    {
+        public ServiceResult(uint code) { Code = code; }
+
+        public uint Code { get; }
+
+        public StatusCode StatusCode => new StatusCode(Code);
+
+        public override string ToString() => StatusCode.ToString();
+    }
+
     /// <summary>An error of a service call, with its status code.</summary>
     public class ServiceResultException : Exception
     {
@@ -748,6 +762,8 @@ namespace Opc.Ua
         public ServiceResultException(uint statusCode, string message, Exception innerException) : base(message, innerException) { StatusCode = statusCode; }
 
         public uint StatusCode { get; }
+
+        public ServiceResult Result => new ServiceResult(StatusCode);
     }
 
     public static class Utils
