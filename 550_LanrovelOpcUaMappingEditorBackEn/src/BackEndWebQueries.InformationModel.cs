@@ -1,14 +1,11 @@
 using System;
 using System.Diagnostics; // Splitting up a NodeId
-using Lanrovel.OpcUaMappingEditor.BackEndQueries.Contracts.Additional.BaseModelDataWithDependencies;
-using Lanrovel.OpcUaMappingEditor.BackEndQueries.Contracts.Additional.MappingInfoExtensions;
+using static Lanrovel.OpcUaMappingEditor.BackEndQueries.Contracts.Additional.BaseModelDataWithDependencies;
 using OpcUaMappingEditor.Persistence.Contracts.SerializationModel; // For persistence part of mapping
 using Lanrovel.OpcUaModel.InformationModel.Project; // InformationModelProjectModel
 using Lanrovel.OpcUaModel.InformationModel.InformationModel; // For uaNodeModel
 using Lanrovel.OpcUaMappingEditor.WebUI.Contracts.Services; // Interface service
 using Lanrovel.OpcUaMappingEditor.WebUI.Contracts.ViewDataModel; // ViewData
-using Lanrovel.OpcUaModel.DataSources.Contracts.UaModelService; // UaAddressSpaceInformationModelType
-using Lanrovel.OpcUaMappingEditor.BackEndQueries.Utilities.AutoMapperAdditional;
 using Lanrovel.OpcUaMappingEditor.BackEndQueries.Utilities.BackEndWebQueries.InformationModelHelpers;
 using Newtonsoft.Json;
 using OpcUaMappingEditor.Persistence.Contracts; // Needs project: OpcUaMappingEditor.Persistence.Contracts

@@ -18,7 +18,6 @@ using Lanrovel.OpcUaModel.InformationModel.InformationModel;
 using Lanrovel.OpcUaModel.InformationModel.InputModels;
 using Lanrovel.OpcUaModel.InformationModel.Nodeset;
 using Lanrovel.OpcUaModel.InformationModel.Project;
-using Lanrovel.OpcUaModel.InformationModel.Serialization;
 using Lanrovel.OpcUaModel.Mapping.Contracts.Project;
 #endregion
 

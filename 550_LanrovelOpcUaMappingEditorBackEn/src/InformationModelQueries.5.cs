@@ -16,6 +16,7 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
     using Lanrovel.OpcUaModel.InformationModel.Nodeset;
     using Lanrovel.OpcUaModel.InformationModel.Project;
     using Lanrovel.OpcUaModel.Mapping.Contracts.Project;
+    using NodeClassType = Lanrovel.OpcUaMappingEditor.WebUI.Contracts.Models.NodeClassType;
 
     /// <summary>
     /// InformationModelQueries for the Lanrovel.OpcUaModel.InformationModel.
@@ -90,17 +91,17 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
                     };
 
                 result.SelectedNodeIdType = node.NodeId.Type.ToString();
-                result.AvailableNodeIdType = this.GetAvailableNodeIdType();
-                result.IsEditingNodeIdTypeAllowed = this.IsEditingNodeIdTypeAllowed();
+                result.AvailableNodeIdType = GetAvailableNodeIdType();
+                result.IsEditingNodeIdTypeAllowed = IsEditingNodeIdTypeAllowed();
                 result.NodeIdValue = node.NodeId.IdPart;
-                result.DisplayNameLocale = this.GetLocal(node.DisplayName);
+                result.DisplayNameLocale = GetLocal(node.DisplayName);
                 result.DisplayNameValue = node.DisplayName.Current;
 
                 result.DisplayNameValue = node.DisplayName.Current;
                 result.SelectedBrowseNameNsIndex = node.BrowseName.NamespaceIndex.ToString();
-                result.AvailableBrowseNameNsIndex = this.AvailableBrowseNameNsIndex();
+                result.AvailableBrowseNameNsIndex = AvailableBrowseNameNsIndex();
                 result.BrowseNameValue = node.BrowseName.Name;
-                result.DescriptionLocale = this.GetLocal(node.Description);
+                result.DescriptionLocale = GetLocal(node.Description);
                 result.DescriptionValue = node.Description.Current;
 
                 if (result.IsObjectNodeClassEnabled)
@@ -164,11 +165,11 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
                                 // edited as a static value, so the null toggle is locked.
                                 if (variableTypeFormData.ValueFieldMetadata.ValueFields.Length == 1)
                                 {
-                                    this.ReadStaticValue(uaVariableModel.Value, variableTypeFormData.ValueFieldMetadata.ValueFields);
+                                    ReadStaticValue(uaVariableModel.Value, variableTypeFormData.ValueFieldMetadata.ValueFields);
                                 }
                                 else if (variableTypeFormData.SelectedDatatypeNodeId == BaseNodesetInfo.BaseDataTypes.LocalizedText.ToString())
                                 {
-                                    this.ReadLocalizedTextStaticValue(uaVariableModel.Value, variableTypeFormData.ValueFieldMetadata.ValueFields);
+                                    ReadLocalizedTextStaticValue(uaVariableModel.Value, variableTypeFormData.ValueFieldMetadata.ValueFields);
                                 }
                                 else if (variableTypeFormData.ValueFieldMetadata.ValueFields.Length > 1)
                                 {
@@ -299,7 +300,7 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
                         }
                     }
 
-                    ((MappingQueries)this.CurrentBackEndQueries.MappingQueries).UpdateMappingUaNodeChanged(selectedNodeId);
+                    MappingQueries.UpdateMappingUaNodeChanged((MappingQueries)this.CurrentBackEndQueries.MappingQueries, selectedNodeId);
 
                     args.IsOperationSuccessful = true;
                     args.AffectedNodeAddresses = InformationModelHelper.GetNodeIdPaths(this.CurrentInformationModelProject, selectedNodeId);
@@ -378,7 +379,7 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
                         }
                     }
 
-                    ((MappingQueries)this.CurrentBackEndQueries.MappingQueries).UpdateMappingUaNodeChanged(selectedNodeId);
+                    MappingQueries.UpdateMappingUaNodeChanged((MappingQueries)this.CurrentBackEndQueries.MappingQueries, selectedNodeId);
 
                     args.IsOperationSuccessful = true;
                     args.AffectedNodeAddresses = InformationModelHelper.GetNodeIdPaths(this.CurrentInformationModelProject, selectedNodeId);

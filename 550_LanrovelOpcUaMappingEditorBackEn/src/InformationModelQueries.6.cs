@@ -28,7 +28,7 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
             {
                 // Grouping matters: the method check is outside the argument-node exclusion, so an
                 // argument node can still get "addinstance" when a method may be added.
-                if (((!isInputOrOutputArgumentNode && (this.IsAddObjectEnabled(uaNodeModel) || this.IsAddVariableEnabled(uaNodeModel)))) || this.IsAddMethodEnabled(uaNodeModel))
+                if (((!isInputOrOutputArgumentNode && (IsAddObjectEnabled(uaNodeModel) || IsAddVariableEnabled(uaNodeModel)))) || IsAddMethodEnabled(uaNodeModel))
                 {
                     contextMenuEntries.Add("addinstance");
 
@@ -124,7 +124,7 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
                     }
                 }
 
-                if ((!isLGeneratesEvent) && this.IsAddEventEnabled(uaNodeModel))
+                if ((!isLGeneratesEvent) && IsAddEventEnabled(uaNodeModel))
                 {
                     contextMenuEntries.Add("addeventnotifier");
                 }

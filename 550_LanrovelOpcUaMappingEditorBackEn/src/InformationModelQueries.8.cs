@@ -13,8 +13,8 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
   using Lanrovel.OpcUaModel.InformationModel.Nodeset;
   using Lanrovel.OpcUaModel.InformationModel.Project;
   using Lanrovel.OpcUaModel.Mapping.Contracts.Project;
-  using OpcUaMappingEditor.Persistence.Contracts.SerializationModel;
-  using OpcUaMapping = OpcUaMappingEditor.Persistence.Contracts.SerializationModel.MappingItem;
+  using global::OpcUaMappingEditor.Persistence.Contracts.SerializationModel;
+  using OpcUaMapping = global::OpcUaMappingEditor.Persistence.Contracts.SerializationModel.MappingItem;
   using UaDataTypeFieldModel = Lanrovel.OpcUaModel.InformationModel.InformationModel.UaDataTypeFieldModel;
   using UaDataTypeModel = Lanrovel.OpcUaModel.InformationModel.InformationModel.UaDataTypeModel;
   using UaMethodModel = Lanrovel.OpcUaModel.InformationModel.InformationModel.UaMethodModel;
@@ -89,7 +89,7 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
       {
         // The order of the checks must match GetNodeInfo, so that the same id is classified the
         // same way for info and for attributes.
-        if (this.IsNodeInfoIdMethodArgument(id))
+        if (IsNodeInfoIdMethodArgument(id))
         {
           attributes = this.GetMethodArgumentAttributes(id);
         }
@@ -212,7 +212,7 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
           return references.ToArray();
         }
 
-        List<UaReferenceDetail> uaReferences = this.CurrentInformationModelProject.GetUaReferenceDetails(uaNodeModel);
+        List<UaReferenceDetail> uaReferences = this.CurrentInformationModelProject.GetUaReferenceDetails(uaNodeModel).ToList();
         foreach (var reference in uaReferences)
         {
           string modelingRuleName = "";
@@ -251,7 +251,7 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
       try
       {
         InformationModelNodeInfo result;
-        if (this.IsNodeInfoIdMethodArgument(selectedId))
+        if (IsNodeInfoIdMethodArgument(selectedId))
         {
           result = this.GetNodeInfoMethodArgument(selectedId);
         }

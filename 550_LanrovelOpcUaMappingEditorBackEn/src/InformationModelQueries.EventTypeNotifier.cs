@@ -13,7 +13,7 @@ using Lanrovel.OpcUaModel.InformationModel.InformationModel;
 using Lanrovel.OpcUaModel.InformationModel.InputModels;
 using Lanrovel.OpcUaModel.InformationModel.Nodeset;
 using Lanrovel.OpcUaModel.Mapping.Contracts.Project;
-using Lanrovel.OpcUaModel.Mapping.InformationModel;
+using InformationModel = Lanrovel.OpcUaModel.InformationModel.InformationModel;
 using Newtonsoft.Json;
 using OpcUaMappingEditor.Persistence.Contracts.SerializationModel;
 

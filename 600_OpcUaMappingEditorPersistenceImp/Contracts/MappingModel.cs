@@ -37,7 +37,17 @@ namespace OpcUaMappingEditor.Persistence.Contracts.SerializationModel
 
         public MappingType MappingType { get; set; }
 
-        public string SymbolPath { get; set; }
+        private string _symbolPath;
+
+        /// <summary>
+        /// The data source names the symbol by its path and name (TargetPath, TargetName); read as one
+        /// path where none is set.
+        /// </summary>
+        public string SymbolPath
+        {
+            get => _symbolPath ?? (TargetPath == null && TargetName == null ? null : TargetPath + TargetName);
+            set => _symbolPath = value;
+        }
 
         public string TargetName { get; set; }
 

@@ -37,16 +37,19 @@ namespace OpcUaMapping.Tests
 
         private static string Data(string name) => File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", name));
 
-        [Fact]
-        public void MethodSymbolIsBrowsedOfferedAndMappedToTheModelMethodWithItsArguments()
-        {
-            const string xml = "<Symbolconfiguration>"
+        // A function block instance Main.fb whose type is a method call with one input and one output.
+        internal const string MethodSymbolConfiguration = "<Symbolconfiguration>"
                 + "<TypeList><TypeSimple name=\"T_DINT\" size=\"4\" typeclass=\"Int\" iecname=\"DINT\" /><TypeSimple name=\"T_BOOL\" size=\"1\" typeclass=\"Bool\" iecname=\"BOOL\" />"
                 + "<TypeUserDef name=\"T_L_IOSP_MethodCall\" pouclass=\"FUNCTION_BLOCK\" />"
                 + "<TypeUserDef name=\"T_START\" pouclass=\"FUNCTION_BLOCK\" basetype=\"T_L_IOSP_MethodCall\">"
                 + "<UserDefElement iecname=\"Speed\" type=\"T_DINT\" vartype=\"VAR\" /><UserDefElement iecname=\"Done\" type=\"T_BOOL\" vartype=\"VAR\" /></TypeUserDef></TypeList>"
                 + "<NodeList><Node name=\"Main\"><Node name=\"fb\" type=\"T_START\" /></Node></NodeList>"
                 + "</Symbolconfiguration>";
+
+        [Fact]
+        public void MethodSymbolIsBrowsedOfferedAndMappedToTheModelMethodWithItsArguments()
+        {
+            const string xml = MethodSymbolConfiguration;
             var persistence = new InformationModelPersistence();
             var model = new UaInformationModel { MainUaModel = persistence.ImportUaNodeSet(Data("Main.xml")) };
             model.RequiredUaModels.Add(new RequiredUaModel { FileName = "Core.xml", CanBeUsed = true, UaNodeSet = persistence.ImportUaNodeSet(Data("Core.xml")) });
@@ -67,7 +70,6 @@ namespace OpcUaMapping.Tests
             Assert.Equal("Speed", argument.TargetName);
             Assert.Equal("i=6", argument.UaModelDataTypeNodeId);
             Assert.Equal("Done", item.MethodOutputArguments.Single().TargetName);
-            item.SymbolPath = "Main.fb";
             Assert.True(dataSource.CheckIfSingleMappingItemIsValid(item, out string error), error);
         }
     }

@@ -7,6 +7,10 @@ namespace Lanrovel.OpcUaMappingEditor.WebUI.Contracts.Models
     {
         Object,
         Variable,
-        Method
+        Method,
+        // The names the mapping editor back end (550) uses.
+        UaObject = Object,
+        UaVariable = Variable,
+        UaMethod = Method
     }
 }

@@ -10,7 +10,11 @@ namespace Lanrovel.OpcUaMappingEditor.WebUI.Contracts.ViewDataModel
         public enum SourceBaseModelNodeSet
         {
             InternalOnController,
-            FromExternalFile
+            FromExternalFile,
+            // The names the mapping editor back end (550) uses: a model the controller offers, a file.
+            NodeSet = InternalOnController,
+            NodeSetFile = FromExternalFile,
+            ExternalFile = FromExternalFile
         }
         public enum UsingSource
         {
@@ -19,7 +23,12 @@ namespace Lanrovel.OpcUaMappingEditor.WebUI.Contracts.ViewDataModel
             /// </summary>
             NotInserted,
             InsertedButNotUsed,
-            InsertedAndUsedInMainNodeSet
+            InsertedAndUsedInMainNodeSet,
+            // The names the mapping editor back end (550) uses; a required model is always used.
+            NotUsed = NotInserted,
+            InProject = InsertedButNotUsed,
+            Always = InsertedAndUsedInMainNodeSet,
+            AsRequiredModel = InsertedAndUsedInMainNodeSet
         }
 
         public string ModelId { get; set; }

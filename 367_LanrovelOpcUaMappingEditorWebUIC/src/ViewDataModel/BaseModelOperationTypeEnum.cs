@@ -8,5 +8,9 @@ namespace Lanrovel.OpcUaMappingEditor.WebUI.Contracts.ViewDataModel
         AddedBaseModel,
         DeletedBaseModel,
         UpdatedBaseModelVersion,
+        // The names the mapping editor back end (550) reports.
+        ModelAdded = AddedBaseModel,
+        ModelRemoved = DeletedBaseModel,
+        Unknown
     }
 }

@@ -12,6 +12,11 @@ namespace Lanrovel.OpcUaMappingEditor.WebUI.Contracts.ViewDataModel
         MethodInputArguments,
         MethodOutputArguments,
         MethodArgument,
-        ObjectContainingEventTypeNotifiers
+        ObjectContainingEventTypeNotifiers,
+        // The names the mapping editor back end (550) gives the tree nodes.
+        ExtensionObjectInput = MethodInputArguments,
+        ExtensionObjectOutput = MethodOutputArguments,
+        EventTypeNotifier = ObjectContainingEventTypeNotifiers,
+        Normal
     }
 }

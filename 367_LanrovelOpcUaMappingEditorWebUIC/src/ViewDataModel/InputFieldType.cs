@@ -8,5 +8,11 @@ namespace Lanrovel.OpcUaMappingEditor.WebUI.Contracts.ViewDataModel
         Input,
         Dropdown,
         NumberInput,
+        // The names the mapping editor back end (550) gives its fields.
+        Text = Input,
+        TextField = Input,
+        ComboBox = Dropdown,
+        TextArea,
+        CheckBox
     }
 }

@@ -23,6 +23,11 @@ namespace Lanrovel.OpcUaModel.InformationModel.InformationModel
         /// <summary>
         ///     An array of bytes.
         /// </summary>
-        Opaque
+        Opaque,
+
+        /// <summary>
+        ///     The id the user types (the one type the mapping editor back end, 550, offers).
+        /// </summary>
+        Manual
     }
 }

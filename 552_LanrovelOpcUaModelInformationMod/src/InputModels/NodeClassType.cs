@@ -10,6 +10,9 @@ namespace Lanrovel.OpcUaModel.InformationModel.InputModels
         /// </summary>
         Object,
         Variable,
-        Method
+        Method,
+        // The names the mapping editor back end (550) gives an object and a variable instance.
+        UaObject = Object,
+        VariableType = Variable
     }
 }

@@ -1090,7 +1090,7 @@ namespace Lanrovel.OpcUaModel.InformationModel.Project
         }
 
         /// <inheritdoc />
-        public AddRequiredModelResult AddRequiredModel(string modelFileFullName, IEnumerable<string> allXmlFilesInDirectory)
+        public AddRequiredModelResult AddRequiredModel(string modelFileFullName, IEnumerable<string> allXmlFilesInDirectory = null)
         {
             if (string.IsNullOrWhiteSpace(modelFileFullName))
             {

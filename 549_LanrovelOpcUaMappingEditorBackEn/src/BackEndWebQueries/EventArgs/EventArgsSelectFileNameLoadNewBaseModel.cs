@@ -8,7 +8,10 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Contracts.BackEndWebQueries
         {
             Ok,
             Cancel,
-            Error
+            Error,
+            // The names the back end (550) uses: no one handles the selection, a file was chosen.
+            FileSelectDialogNotHandled,
+            SuccessfulInserted = Ok
         }
 
         /// <summary>

@@ -10,6 +10,13 @@ namespace Lanrovel.OpcUaModel.InformationModel.Project.RequiredModels
         /// Returned when the same model, or a newer version of it, is already present.
         /// </summary>
         SomeOrNewerVersionAlreadyExists,
-        FailedToAdd
+        FailedToAdd,
+        // The names the mapping editor back end (550) handles.
+        Added = Succeeded,
+        AlreadyAdded = SomeOrNewerVersionAlreadyExists,
+        MainUriNotExists,
+        RequiredModelUriAddedTwiceButWithDifferentUris,
+        RequiredModelAlreadyAddedInProject,
+        NoModelOwnerHasBeenAddedSuccessful
     }
 }
