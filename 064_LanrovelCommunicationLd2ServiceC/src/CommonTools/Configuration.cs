@@ -21,6 +21,15 @@ namespace Lanrovel.Common.Tools.Contracts.Configuration
         T Read();
     }
 
+    /// <summary>
+    /// Makes a folder of the settings an absolute path below the system's folders (the Ld2 server's
+    /// log factory, 515, asks it for the log output folder); the host hands it in.
+    /// </summary>
+    public interface ISystemFolderPathExtender
+    {
+        string ExtendSystemFolder(string folder);
+    }
+
     public class ConfigChangedEventArguments<T> : EventArgs
     {
         public ConfigChangedEventArguments(T configuration) => Configuration = configuration;

@@ -10,5 +10,9 @@ public enum ChannelStateChangeEventType
 
     StateChanged = 0x01,
     
-    ConfigurationChanged = 0x02
+    ConfigurationChanged = 0x02,
+
+    // The names the Ld2 server (515) reads.
+    State = StateChanged,
+    Config = ConfigurationChanged
 }
