@@ -56,6 +56,7 @@ namespace Exchange.Tests
       public string OrgName { get; }
       public IVariable[] All { get; }
       public IVariable GetVariableForPrecompileId(int nPrecompileId) => null;
+      public int Size => 0;
       public IVariable[] Inputs => All.Where(v => v.HasFlag(VarFlag.Input)).ToArray();
       public IVariable[] Outputs => All.Where(v => v.HasFlag(VarFlag.Output)).ToArray();
       public IVariable[] Constant => new IVariable[0];

@@ -10,6 +10,7 @@ namespace OnlineExpression.Tests
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager22")]
    public class TestLanguageModel : ILanguageModelManager22, IScanner, IParser2, IExpressionTypifier2, ICompileContext
    {
+      public Guid ApplicationGuid => Guid.Empty;
       event EventHandler<SignatureChangedEventArgs> ILanguageModelManager21.SignatureInserted { add { } remove { } }
       event EventHandler<SignatureChangedEventArgs> ILanguageModelManager21.SignatureChanged { add { } remove { } }
       ILanguageModelBuilder ILanguageModelManager21.CreateLanguageModelBuilder() => throw new NotSupportedException();

@@ -16,12 +16,17 @@ namespace OpcUaDataModel.Tests
       ILMPreCompileService ILMServiceProvider.PreCompileService { get => throw new NotSupportedException(); }
       ILMCompileService ILMServiceProvider.CompileService { get => throw new NotSupportedException(); }
       ILMLanguageModelProviderService ILMServiceProvider.LanguageModelProviderService { get => throw new NotSupportedException(); }
+      ILMPreCompileSmartCodingService ILMServiceProvider.PreCompileSmartCodingService { get => throw new NotSupportedException(); }
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.IBuildProperty2")]
    public class TestBuildProperty : IBuildProperty2
    {
       public bool EnableSystemCall { get; set; }
+      public bool LinkAlways { get; set; }
+      public bool ExcludeFromBuild { get; set; }
+      public bool External { get; set; }
+      public string CompilerDefines { get; set; }
    }
 
    [SystemInterface("ELREVIA.CommunicationManager.ICommunicationManager")]

@@ -80,11 +80,6 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
                   property.GetSetMethod(true).Invoke(target, new object[] { provider });
                }
             }
-            InjectSpecificInstanceAttribute specific = (InjectSpecificInstanceAttribute)Attribute.GetCustomAttribute(property, typeof(InjectSpecificInstanceAttribute));
-            if (specific != null)
-            {
-               property.GetSetMethod(true).Invoke(target, new object[] { CreateSpecificInstanceProvider(property, specific) });
-            }
          }
          IDependencyInjectable injectable = target as IDependencyInjectable;
          if (injectable != null)

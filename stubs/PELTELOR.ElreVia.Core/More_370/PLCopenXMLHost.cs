@@ -6,6 +6,17 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Messages;
 
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   /// <summary>The build property of an object in its newer version (the OPC UA data model, 479, names it in this namespace).</summary>
+   [ReleasedInterface]
+   public interface IBuildProperty2 : PELTELOR.ElreVia.Core.Objects.IBuildProperty
+   {
+      /// <summary>The object is linked into the application even where nothing calls it.</summary>
+      bool LinkAlways { get; set; }
+   }
+}
+
 namespace PELTELOR.ElreVia.Core.Objects
 {
    public partial interface IBuildProperty
@@ -15,13 +26,6 @@ namespace PELTELOR.ElreVia.Core.Objects
 
       /// <summary>The compiler defines of the object, comma separated.</summary>
       string CompilerDefines { get; set; }
-   }
-
-   [ReleasedInterface]
-   public interface IBuildProperty2 : IBuildProperty
-   {
-      /// <summary>The object is linked into the application even where nothing calls it.</summary>
-      bool LinkAlways { get; set; }
    }
 
    public static class ObjectManagerAddObject

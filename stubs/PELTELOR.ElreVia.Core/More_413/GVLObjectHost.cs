@@ -205,7 +205,7 @@ namespace PELTELOR.ElreVia.LanguageModelManager.InternalInterfaces
       /// <summary>The base (EXTENDS) expression of the signature; null where it has none (read by 487).</summary>
       PELTELOR.ElreVia.Core.LanguageModel.IExpression BaseExpression { get; }
 
-      string GetSearchName(PELTELOR.ElreVia.Core.LanguageModel._ICompileContext context);
+      string GetSearchName(_ICompileContext context);
 
       _IVariable[] AllVariables { get; }
    }

@@ -1144,7 +1144,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public partial interface ILMPreCompileService
    {
       /// <summary>The pre-compiled POUs of the application (an ILMPouSet).</summary>
-      object GetPreCompileSet(Guid applicationGuid);
+      ILMPreCompileSet GetPreCompileSet(Guid applicationGuid);
    }
 
    public partial interface ISignature

@@ -72,6 +72,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface ICompileContextCommon
    {
       ISignature GetSignature(Guid objectGuid);
+
+      /// <summary>The application of the context (read by the OPC UA symbol publishing, 487).</summary>
+      Guid ApplicationGuid { get; }
    }
 
    public partial interface IPreCompileContext : ICompileContextCommon

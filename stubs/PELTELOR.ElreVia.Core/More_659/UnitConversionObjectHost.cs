@@ -44,6 +44,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public interface IVariableDeclarationStatement : IStatement
    {
+      IExpression[] VariableNames { get; }
    }
 
    /// <summary>The declaration of one variable of a given type.</summary>

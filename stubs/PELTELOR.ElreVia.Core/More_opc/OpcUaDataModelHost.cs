@@ -103,15 +103,6 @@ namespace PELTELOR.ElreVia.ControlsContrib.Menus
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-   public interface ISequenceStatement2 : ISequenceStatement
-   {
-   }
-
-   /// <summary>The build properties of an object: whether its code may call system functions.</summary>
-   public interface IBuildProperty2 : PELTELOR.ElreVia.Core.Objects.IObjectProperty
-   {
-      bool EnableSystemCall { get; set; }
-   }
 
    /// <summary>The statements and expressions the OPC UA parts build their generated code from.</summary>
    public partial interface ILanguageModelBuilder
@@ -142,7 +133,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       ICompiledType ParseType(string stType);
 
-      ISequenceStatement2 ParseSTSnippet(string stSnippet);
    }
 
    /// <summary>The operator constants of the compiler, by the names of its other version.</summary>
@@ -164,7 +154,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public partial interface ILMPOU
    {
-      bool InhibitOnlineChange { get; set; }
    }
 
    /// <summary>The compiler's type information with the IEC name of each type class.</summary>
@@ -175,8 +164,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public partial interface ILanguageModel
    {
-      /// <summary>The guid of the object the language model belongs to.</summary>
-      Guid LanguageModelObject { get; }
    }
 }
 
@@ -191,46 +178,6 @@ namespace PELTELOR.ElreVia.Core.Objects
    public interface IArchivable3 : IArchivable2
    {
       void SetSerializableValue(string stValueName, object value, IArchiveReporter reporter);
-   }
-}
-
-namespace PELTELOR.ElreVia.Core.ComponentModel
-{
-   /// <summary>Injects a provider of the plug-in class with this type guid (not just any implementation of the interface).</summary>
-   [AttributeUsage(AttributeTargets.Property)]
-   public sealed class InjectSpecificInstanceAttribute : Attribute
-   {
-      public InjectSpecificInstanceAttribute(string stTypeGuid) { TypeGuid = new Guid(stTypeGuid); }
-
-      public Guid TypeGuid { get; }
-
-      public bool Optional { get; set; }
-   }
-}
-
-namespace PELTELOR.ElreVia.Core.ComponentModel
-{
-   public sealed partial class ComponentModel
-   {
-      /// <summary>A provider of the plug-in class with the attribute's type guid; where no plug-in has it, an optional one answers null.</summary>
-      private static object CreateSpecificInstanceProvider(PropertyInfo property, InjectSpecificInstanceAttribute specific)
-      {
-         Type instanceType = property.PropertyType.GetGenericArguments()[0];
-         if (specific.Optional && ComponentManager.Singleton.TryCreateInstance(specific.TypeGuid) == null)
-         {
-            return Activator.CreateInstance(typeof(NoInstanceProvider<>).MakeGenericType(instanceType));
-         }
-         return Activator.CreateInstance(typeof(SpecificInstanceProvider<>).MakeGenericType(instanceType), specific.TypeGuid);
-      }
-
-      private sealed class SpecificInstanceProvider<T> : ISingleInstanceProvider<T>
-      {
-         public SpecificInstanceProvider(Guid typeGuid) { TypeGuid = typeGuid; }
-
-         public Guid TypeGuid { get; }
-
-         public T Create() => (T)ComponentManager.Singleton.CreateInstance(TypeGuid);
-      }
    }
 }
 

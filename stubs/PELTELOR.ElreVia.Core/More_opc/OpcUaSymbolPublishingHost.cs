@@ -36,7 +36,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public partial interface ILMPreCompileService
    {
-      ILMPreCompileSet GetPreCompileSet(Guid guidApplication);
 
       ILMPreCompileSet GetLibraryPrecompileSet(string stLibraryId);
 
@@ -51,16 +50,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       IScope CreateGlobalScope();
 
       IScope CreateScope(int nSignatureId);
-   }
-
-   /// <summary>The compile context of an application.</summary>
-   public interface ICompileContextCommon
-   {
-      Guid ApplicationGuid { get; }
-   }
-
-   public interface _ICompileContext : ICompileContextCommon
-   {
    }
 
    public partial interface IScope5
@@ -86,15 +75,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       ICompiledType _Base { get; }
    }
 
-   /// <summary>A global variable list of a language model.</summary>
-   public interface ILMGlobVarlist
-   {
-      ISequenceStatement Interface { get; set; }
-   }
-
    public partial interface ILanguageModelBuilder
    {
-      ILMGlobVarlist CreateGlobVarlist(string stName, Guid guidObject);
 
       /// <summary>A source position that ties a generated declaration to an id of its provider.</summary>
       ISourcePosition CreateExprementPosition(int nId);
@@ -104,27 +86,22 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       Guid ApplicationGuid { get; }
 
-      void AddGlobalVariableList(ILMGlobVarlist globalVariableList);
    }
 
    public partial interface ISignature
    {
       int Size { get; }
 
-      ISignature GetSubSignature(string stName);
    }
 
    public partial interface ILMPOU
    {
       bool EnableSystemCall { get; set; }
 
-      Guid MessageGuid { get; set; }
    }
 
    public partial interface IArrayDimension
    {
-      /// <summary>The number of elements, the bounds resolved in the scope.</summary>
-      int Range(out bool bConstant, IScope scope);
    }
 
    /// <summary>The late language models of an application, as the compile hands them to the providers.</summary>
@@ -155,7 +132,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public static partial class CompileAttributes
    {
-      public const string ATTRIBUTE_VARIABLE_LENGTH_ARRAY = "variable_length_array";
    }
 
    /// <summary>The dimensions of a variable-length array parameter and the variable that holds its bounds.</summary>
@@ -164,11 +140,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       int GetDimensions(IVariable variable);
 
       IVariable GetDimensionInfoVariable(ISignature function, IVariable variable);
-   }
-
-   public interface IVariableDeclarationStatement : IStatement
-   {
-      IExpression[] VariableNames { get; }
    }
 
    /// <summary>A compiled array type: its dimensions and element type.</summary>

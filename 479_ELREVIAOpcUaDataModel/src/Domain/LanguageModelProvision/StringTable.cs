@@ -47,7 +47,7 @@ namespace ELREVIA.OpcUaDataModel.Domain.LanguageModelProvision
 
 		internal void CreateLm()
 		{
-			_lmGvl.AddArrayTypeVariableWithInitialValues(_varName, "STRING", _list.Select(v => _lmb.CreateLiteralExpression(null, v)).ToList());
+			_lmGvl.AddArrayTypeVariableWithInitialValues(_varName, "STRING", _list.Select(v => (IExpression)_lmb.CreateLiteralExpression(null, v)).ToList());
 		}
 	}
 }
