@@ -476,6 +476,8 @@ namespace PELTELOR.ElreVia.Core.Online {
     /// </summary>
     [ReleasedEnumMember]
     AddRemoveChildren = 0x08,
+    // View and modify, as the symbol configuration editor (234) grants them to a symbol set.
+    ReadAndWrite = View | Modify,
   }
 
   /// <summary>

@@ -375,7 +375,7 @@ namespace PELTELOR.ElreVia.SymbolConfigEditor
 			// checkbox free to change.
 			SymbolConfigObject.SymbolConfigOpcUaTargetSetting settingopcUA = SymbolConfigObject.SymbolConfigOpcUaTargetSetting.Automatic;
 			SymbolConfigObject.SymbolConfigOpcUaTargetSetting settingRuntimePersistence = default;
-			symbolConfigObject?.GetOpcUaTargetSettings(ref settingopcUA, ref settingRuntimePersistence, null);
+			symbolConfigObject?.GetOpcUaTargetSettings(out settingopcUA, out settingRuntimePersistence, null);
 			switch (settingopcUA)
 			{
 				// A forced target setting fixes the check state and disables the box so the user

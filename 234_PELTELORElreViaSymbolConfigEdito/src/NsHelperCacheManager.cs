@@ -15,8 +15,8 @@ namespace PELTELOR.ElreVia.SymbolConfigEditor
 
 		static NsHelperCacheManager()
 		{
-			((ILanguageModelManager21)APEnvironment.LanguageModelMgr).AfterClearAll += Clear;
-			((ICompilerVersionManager2)APEnvironment.CompilerVersionMgr).CompilerVersionChanged += Clear;
+			((ILanguageModelManager22)APEnvironment.LanguageModelMgr).AfterClearAll += Clear;
+			((ICompilerVersionManager6)APEnvironment.CompilerVersionMgr).CompilerVersionChanged += Clear;
 
 			APEnvironment.ObjectMgr.ProjectLoaded += Clear;
 			APEnvironment.ObjectMgr.ProjectCreated += Clear;

@@ -280,7 +280,7 @@ namespace PELTELOR.ElreVia.SymbolConfigEditor
             SymbolConfigOpcUaTargetSetting targetSetting = SymbolConfigOpcUaTargetSetting.Unknown;
             SymbolConfigOpcUaTargetSetting v5variant = SymbolConfigOpcUaTargetSetting.DoNotSupport;
             if (symbolConfigObject8 != null)
-                symbolConfigObject8.GetOpcUaTargetSettings(ref targetSetting, ref v5variant, null);
+                symbolConfigObject8.GetOpcUaTargetSettings(out targetSetting, out v5variant, null);
 
             //settings about exporting comments in XML or not
             _includeCommentsDuringExportToolStripMenuItem.Visible = symbolConfigObject != null;
@@ -795,7 +795,7 @@ namespace PELTELOR.ElreVia.SymbolConfigEditor
         /// active set. Nothing happens without a cached object, without ISymbolConfigObject14, with
         /// an empty active name, or with a name that is not in SymbolSetNames.
         /// </summary>
-        public void UpdateSymbolSets(string symbolSetName, bool newSet = false)
+        public void UpdateSymbolSets(string symbolSetName = null, bool newSet = false)
         {
             if (_metaObject == null)
                 return;

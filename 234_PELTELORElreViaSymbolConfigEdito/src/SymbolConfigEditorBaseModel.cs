@@ -275,7 +275,7 @@ namespace PELTELOR.ElreVia.SymbolConfigEditor {
             using (TreeTableUpdate()) {
                 try {
                     // Do this before early returning, so we at least get default values of the OpcUa settings
-                    ((ISymbolConfigObject13)Symbols).GetOpcUaTargetSettings(ref SymbolConfigOpcUaTargetSetting, ref SymbolConfigOpcUaCallTargetSetting, null);
+                    ((ISymbolConfigObject13)Symbols).GetOpcUaTargetSettings(out SymbolConfigOpcUaTargetSetting, out SymbolConfigOpcUaCallTargetSetting, null);
 
                     // This check comes after the OPC UA read, which already dereferenced
                     // MetaObject through Symbols. It only guards the steps that follow.
@@ -757,6 +757,12 @@ namespace PELTELOR.ElreVia.SymbolConfigEditor {
                 _ehColumnsChanged = WeakMulticastDelegate.Remove(_ehColumnsChanged, value);
             }
         }
+
+        // The tree view asks the model for these under their names in the host's version of the interface.
+        public ITreeTableViewRenderer GetRenderer(int nColumnIndex) => GetColumnRenderer(nColumnIndex);
+        public int GetRootCount() => _root.ChildCount;
+        public ITreeTableNode GetRoot(int nIndex) => _root.GetChild(nIndex);
+        public event TreeTableModelEventHandler NodesChanged { add => Changed += value; remove => Changed -= value; }
 
         #endregion
 

@@ -32,7 +32,7 @@ namespace PELTELOR.ElreVia.SymbolConfigEditor {
                             if (symbolConfigObject10 == null) {
                                 return Symbols.GetAvailableTopLevelSignatures(bForceCompile);
                             } else {
-                                return symbolConfigObject10.GetAvailableTopLevelSignatures(bForceCompile, ref comCon);
+                                return symbolConfigObject10.GetAvailableTopLevelSignatures(bForceCompile, out comCon);
                             }
                         } finally {
                             _bDuringForcedCompile = false;

@@ -35,6 +35,7 @@ namespace PELTELOR.ElreVia.Utilities
       public LHashSet() { }
       public LHashSet(IEnumerable<T> collection) : base(collection) { }
       public LHashSet(IEqualityComparer<T> comparer) : base(comparer) { }
+      public LHashSet(IEnumerable<T> collection, IEqualityComparer<T> comparer) : base(collection, comparer) { }
    }
 
    /// <summary>

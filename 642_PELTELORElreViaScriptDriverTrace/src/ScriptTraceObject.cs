@@ -114,8 +114,8 @@ namespace PELTELOR.ElreVia.ScriptDriverTraceObject
 
         public ScriptTriggerEdge trigger_edge
         {
-            get { return GetReadable().Record.teTriggerEdge; }
-            set { PerformWithWriteableCopy(to7 => to7.Record.teTriggerEdge = value); }
+            get { return (ScriptTriggerEdge)GetReadable().Record.teTriggerEdge; }
+            set { PerformWithWriteableCopy(to7 => to7.Record.teTriggerEdge = (TriggerEdge)value); }
         }
 
         public object trigger_level

@@ -87,9 +87,9 @@ namespace PELTELOR.ElreVia.TraceObject
     [ReleasedInterface]
     public interface IFontDesc : IGenericObject, IArchivable, ICloneable, IComparable
     {
-        string Name { get; }
+        string Name { get; set; }
 
-        float Size { get; }
+        float Size { get; set; }
     }
 
     [ReleasedInterface]
@@ -135,9 +135,9 @@ namespace PELTELOR.ElreVia.TraceObject
     [ReleasedInterface]
     public interface IDiagramSettings : IGenericObject, IArchivable, ICloneable, IComparable
     {
-        Color BgColor { get; }
+        Color BgColor { get; set; }
 
-        Color BgColorSel { get; }
+        Color BgColorSel { get; set; }
     }
 
     [ReleasedInterface]
@@ -189,12 +189,13 @@ namespace PELTELOR.ElreVia.TraceObject
     [ReleasedInterface]
     public interface ITraceVariable4 : ITraceVariable3
     {
+        bool Enabled { get; set; }
     }
 
     [ReleasedInterface]
     public interface ITraceVariableList : IGenericObject, IArchivable, ICloneable, IComparable, IEnumerable
     {
-        ITraceVariable this[int nIndex] { get; }
+        ITraceVariable this[int nIndex] { get; set; }
 
         int Count { get; }
 
@@ -210,10 +211,11 @@ namespace PELTELOR.ElreVia.TraceObject
     [ReleasedInterface]
     public interface ITraceVariableList2 : ITraceVariableList
     {
+        int IndexOf(Guid guid);
     }
 
     [ReleasedInterface]
-    public interface ITraceRecord : ITraceMgrPacket, IGenericObject, IArchivable, ICloneable, IComparable
+    public interface ITraceRecord : ITraceMgrPacket3, IGenericObject, IArchivable, ICloneable, IComparable
     {
         string stRecordName { get; set; }
 
@@ -231,6 +233,8 @@ namespace PELTELOR.ElreVia.TraceObject
 
         /// <summary>The old plotting configuration, converted into the appearance settings on load.</summary>
         Hashtable htPlotLib { get; set; }
+
+        bool bAutostart { get; set; }
     }
 
     [ReleasedInterface]
@@ -258,11 +262,17 @@ namespace PELTELOR.ElreVia.TraceObject
     [ReleasedInterface]
     public interface ITraceRecord6 : ITraceRecord5
     {
+        ITraceDiagramCollection Diagrams { get; }
+
+        IAxisSettings2 TimeAxis { get; }
     }
 
     [ReleasedInterface]
     public interface ITraceRecord7 : ITraceRecord6
     {
+        EResolution Resolution { get; set; }
+
+        string RecordCondition { get; set; }
     }
 
     [ReleasedInterface]
@@ -288,11 +298,13 @@ namespace PELTELOR.ElreVia.TraceObject
     [ReleasedInterface]
     public interface ITraceDiagramVariable2 : ITraceDiagramVariable
     {
+        bool Visible { get; set; }
     }
 
     [ReleasedInterface]
     public interface ITraceDiagramVariableCollection : IList<ITraceDiagramVariable>, IGenericObject, IArchivable, ICloneable, IComparable
     {
+        ITraceDiagramVariable CreateVar(ITraceVariable referencedVar);
     }
 
     [ReleasedInterface]
@@ -311,11 +323,14 @@ namespace PELTELOR.ElreVia.TraceObject
         ITraceDiagramAppearance Appearance { get; }
 
         ITraceDiagramVariableCollection Variables { get; }
+
+        bool CanRename { get; }
     }
 
     [ReleasedInterface]
     public interface ITraceDiagram2 : ITraceDiagram
     {
+        bool Visible { get; set; }
     }
 
     [ReleasedInterface]
@@ -405,5 +420,7 @@ namespace PELTELOR.ElreVia.TraceObject
     [ReleasedInterface]
     public interface ITraceObject8 : ITraceObject7
     {
+        /// <summary>The text a configuration value is stored as (variable names resolved to their storage form).</summary>
+        string GetInternalRepresentationForStorage(string stConfigurationValue);
     }
 }

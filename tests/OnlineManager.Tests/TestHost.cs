@@ -169,6 +169,9 @@ namespace OnlineManager.Tests
       public void SetLibraryPreCompileContextFromArchive(IArchiveReader2 reader, string stProjectId, ISharedDataStorage sharedDataStorage) { }
       public event EventHandler<SignatureChangedEventArgs> SignatureInserted;
       public event EventHandler<SignatureChangedEventArgs> SignatureChanged;
+      public event EventHandler<SignatureChangedEventArgs> SignatureDeleted { add { } remove { } }
+      public event EventHandler<LibraryContextDeletedEventArgs> LibraryContextDeleted { add { } remove { } }
+      public event CompileEventHandler AfterCompile { add { } remove { } }
       public event CompileEventHandler BeforeCompile;
       public event EventHandler AfterLazyLibraryLoad;
       public int PendingLibrariesInLoadQueue => default;

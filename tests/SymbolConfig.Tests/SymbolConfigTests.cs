@@ -19,7 +19,7 @@ using Xunit;
 
 namespace SymbolConfig.Tests
 {
-   public class SymbolConfigTests
+   public partial class SymbolConfigTests
    {
       private static readonly Guid SymbolConfigTypeGuid = new Guid("{21D4FE94-4123-4e23-9091-EAD220AFBD1F}");
 

@@ -42,8 +42,18 @@ namespace SymbolConfig.Tests
 
    /// <summary>The message service: prompts answer their default.</summary>
    [SystemInterface("PELTELOR.ElreVia.Core.IMessageServiceWithKeys")]
-   public class TestMessageService : IMessageServiceWithKeys
+   public class TestMessageService : IMessageServiceWithKeys2
    {
+      public bool SupportsMultipleChoicePrompt => true;
+      public int MultipleChoicePrompt(string stMessage, string[] options, int defaultChoiceIndex, bool withCancel, string key, params object[] messageArguments) => defaultChoiceIndex;
+      public void ErrorWithDetails(string stMessage, EventHandler detailsClickHandler, EventArgs detailsClickArgs, string stMessageKey, params object[] messageArguments) { }
+      public void WarningWithDetails(string stMessage, EventHandler detailsClickHandler, EventArgs detailsClickArgs, string stMessageKey, params object[] messageArguments) { }
+      public void InformationWithDetails(string stMessage, EventHandler detailsClickHandler, EventArgs detailsClickArgs, string stMessageKey, params object[] messageArguments) { }
+      public PromptResult PromptWithDetails(string stMessage, PromptChoice choice, PromptResult defaultResult, EventHandler detailsClickHandler, EventArgs detailsClickArgs, string stMessageKey, params object[] messageArguments) => defaultResult;
+      public PromptResult PromptWithDetails(string stMessage, object[] items, PromptChoice choice, PromptResult defaultResult, out bool[] selection, EventHandler detailsClickHandler, EventArgs detailsClickArgs, string stMessageKey, params object[] messageArguments) { selection = new bool[items.Length]; return defaultResult; }
+      public PromptResult PromptWithDetails(string stMessage, PromptChoice choice, PromptResult defaultResult, string stStoreResultText, string stStoredResultKey, EventHandler detailsClickHandler, EventArgs detailsClickArgs, string stMessageKey, params object[] messageArguments) => defaultResult;
+      public int MultipleChoicePromptWithDetails(string stMessage, string[] options, int nInitialSelection, bool bCancellable, EventHandler detailsClickHandler, EventArgs detailsClickArgs, string stMessageKey, params object[] messageArguments) => nInitialSelection;
+      public PromptResult PromptWithCustomControls(string stMessage, ICustomControlProvider controlProvider, PromptChoice choice, PromptResult defaultResult, EventHandler detailsClickHandler, EventArgs detailsClickArgs, string stMessageKey, params object[] messageArguments) => defaultResult;
       public void Error(string stMessage, string stMessageKey, params object[] messageArguments) { }
       public void Warning(string stMessage, string stMessageKey, params object[] messageArguments) { }
       public void Information(string stMessage, string stMessageKey, params object[] messageArguments) { }
@@ -71,10 +81,28 @@ namespace SymbolConfig.Tests
       public event BeforeApplicationLogoutEventHandler BeforeApplicationLogout { add { } remove { } }
    }
 
-   /// <summary>The device manager: no device is updated while the tests run.</summary>
+   /// <summary>The device manager: no device is updated while the tests run; the PLC device of an object is the device above it.</summary>
    [SystemInterface("PELTELOR.ElreVia.DeviceObject.IDeviceManager")]
-   public class TestDeviceManager : IDeviceManager
+   public class TestDeviceManager : IDeviceManager10
    {
+      public IMetaObjectStub GetPlcDevice(int nProjectHandle, Guid objectGuid)
+      {
+         IObjectManager objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+         for (IMetaObjectStub mos = objectMgr.GetMetaObjectStub(nProjectHandle, objectGuid); mos != null; mos = mos.ParentObjectGuid == Guid.Empty ? null : objectMgr.GetMetaObjectStub(nProjectHandle, mos.ParentObjectGuid))
+            if (typeof(IDeviceObject).IsAssignableFrom(mos.ObjectType))
+               return mos;
+         return null;
+      }
+      public ICreateDeviceDialog GetCreateDeviceDialog(IMetaObject target, IDeviceCatalogueFilter customFilter) => throw new NotSupportedException();
+      public void ChangeActiveChildConnector(int projectHandle, Guid deviceGuid, int connectorID) => throw new NotSupportedException();
+      public bool CheckIOChannelIsUpdated(int nProjectHandle, Guid appGuid, string stChannelVariable) => true;
+      public event DeviceShowExeptionHandler DeviceShowException { add { } remove { } }
+      public bool IsPLCOpenXMLImport => false;
+      public event DeviceAddressChangingEventHandler DeviceAddressChanging { add { } remove { } }
+      public ICollection<uint> GetLogicalIdentifications(int nProjectHandle, Guid guidToIgnore) => new uint[0];
+      public event EventHandler<DeviceCancelEventArgs> UpdateDeviceRemoving { add { } remove { } }
+      public bool SkipObjectEventsForNonPrimaryProjects { get; set; }
+      public event EventHandler<LogicalDeviceCancelEventArgs> LogicalDeviceRenaming { add { } remove { } }
       public event DeviceCancelEventHandler DeviceUpdating { add { } remove { } }
       public event DeviceEventHandler DeviceUpdated { add { } remove { } }
       public event DeviceCancelEventHandler DevicePlugging { add { } remove { } }
@@ -199,11 +227,11 @@ namespace SymbolConfig.Tests
       public string MapFromInternalToOEMTextSave(Version version) => version.ToString();
    }
 
-   /// <summary>The language model utilities of the host.</summary>
+   /// <summary>The language model utilities of the host: all compile contexts of the test are present.</summary>
    [SystemInterface("PELTELOR.ElreVia.LanguageModelUtilities.ILanguageModelUtilities")]
    public class TestLanguageModelUtilities : PELTELOR.ElreVia.LanguageModelUtilities.ILanguageModelUtilities
    {
-      public PELTELOR.ElreVia.LanguageModelUtilities.IPreCompileUtilities PreCompileUtils => throw new NotSupportedException();
+      public PELTELOR.ElreVia.LanguageModelUtilities.IPreCompileUtilities PreCompileUtils => Mock.Of<PELTELOR.ElreVia.LanguageModelUtilities.IPreCompileUtilities6>();
    }
 
    /// <summary>
@@ -259,6 +287,9 @@ namespace SymbolConfig.Tests
       public event SimulationModeChangedEventHandler AfterSimulationModeChanged { add { } remove { } }
       public event EventHandler<SignatureChangedEventArgs> SignatureInserted { add { } remove { } }
       public event EventHandler<SignatureChangedEventArgs> SignatureChanged { add { } remove { } }
+      public event EventHandler<SignatureChangedEventArgs> SignatureDeleted { add { } remove { } }
+      public event EventHandler<LibraryContextDeletedEventArgs> LibraryContextDeleted { add { } remove { } }
+      public event CompileEventHandler AfterCompile { add { } remove { } }
       public event CompileEventHandler BeforeCompile { add { } remove { } }
       public event EventHandler AfterLazyLibraryLoad { add { } remove { } }
       public event EventHandler AfterClearAll { add { } remove { } }

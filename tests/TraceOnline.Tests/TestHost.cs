@@ -13,8 +13,9 @@ namespace TraceOnline.Tests
 {
    /// <summary>The host engine that the platform hands to its plug-ins: no frame.</summary>
    [SystemInterface("PELTELOR.ElreVia.Core.IEngine")]
-   public class TestEngine : IEngine3, IOEMCustomization
+   public class TestEngine : IEngine9, IOEMCustomization
    {
+      public event EngineStateHandler Initialized;
       public PELTELOR.ElreVia.Core.Views.IFrame Frame => null;
       public IMessageService MessageService => null;
       public IResourceManager ResourceManager => null;

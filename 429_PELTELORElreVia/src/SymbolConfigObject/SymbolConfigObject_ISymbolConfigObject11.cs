@@ -234,6 +234,25 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
         SimulationModeWritesOutputs = 0x1000,
         ExportCallables = XmlIncludeExecutables,
         IncludeSymbolCount = 0x00200000,
+
+        // The names the symbol configuration editor (234) uses: the runtime and XML features
+        // under their other names, and the valid text details, which have no flag above.
+        RuntimeEnableOpcUa = SupportOPCUA,
+        RuntimeEnableOpcUaComments = IncludeComments,
+        RuntimeEnableOpcUaAttributes = IncludeAttributes,
+        RuntimeInterfaceForTypesEnableExtentionFields = IncludeTypeNodeAttributes,
+        IncludeCallablesWithCompilerVersion35110 = IncludeExecutables,
+        DumpExecutable = IncludeExecutables,
+        EmptyNamespaceIsDefault = UseEmptyNamespaceByDefault,
+        EmptyNamesSpacedAsDefaultWithCompilerVersion3512 = UseEmptyNamespaceByDefault,
+        EnableValidTextDetails = 0x2000,
+        DumpNodeFlags = XmlIncludeNodeFlags,
+        WriteCompilerInfoNodeFlagsOnlyWithInterfaceVersion3583 = XmlIncludeNodeFlags,
+        XmlIncludeOpcUaComments = XmlIncludeComments,
+        XmlIncludeOpcUaAttributes = XmlIncludeAttributes,
+        XmlInterfaceForTypesEnableExtentionFields = XmlIncludeTypeNodeAttributes,
+        DumpExecutableParams = XmlIncludeExecutables,
+        WriteCompilerInfoChecksumIncludeCallablesWithCompilerVersion35110 = XmlIncludeExecutables,
     }
 
     /// <summary>

@@ -42,6 +42,15 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
         Force = Forced,
         On = Enabled,
         Off = Forbidden,
+
+        // The names the symbol configuration editor (234) shows them under: not fixed by the target
+        // (its choice is free), fixed on, fixed off.
+        Automatic = None,
+        Unknown = None,
+        AlwaysEnabled = Forced,
+        MustSupport = Forced,
+        AlwaysDisabled = Forbidden,
+        DoNotSupport = Forbidden,
     }
 
     /// <summary>

@@ -72,7 +72,9 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
 		KeepVarWrite = Write,
 		KeepVarExecute = Execute,
 		Undefined = 0x100,
-		Unspecified = Undefined
+		Unspecified = Undefined,
+		// The editor's (234) name of a variable's access that is not configured.
+		Valid = Undefined
 	}
 
 

@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.ScriptDriverTraceObject.Utilities
     [HideFromScriptDocu]
     public static class ColorUtilities
     {
-        public static int FromColor(Color color)
+        public static int FromColor(this Color color)
         {
             return color.ToArgb();
         }
@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.ScriptDriverTraceObject.Utilities
             return Color.FromArgb(argb);
         }
 
-        public static Color FromBigIntArgb(Int64 bigIntArgb)
+        public static Color FromBigIntArgb(this Int64 bigIntArgb)
         {
             return Color.FromArgb((int)bigIntArgb);
         }

@@ -71,6 +71,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
             InjectMultipleInstances(target, property);
             InjectSpecificInstance(target, property);
             InjectActiveProfile(target, property);
+            InjectSpecificInstance(target, property);
             InjectSingleInstanceAttribute single = (InjectSingleInstanceAttribute)Attribute.GetCustomAttribute(property, typeof(InjectSingleInstanceAttribute));
             if (single != null)
             {

@@ -23,6 +23,19 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       }
 
       public ISignature NewSignature { get; private set; }
+
+      /// <summary>A signature of an application that changed from the old one to the new one.</summary>
+      public SignatureChangedEventArgs(Guid applicationGuid, ISignature oldSignature, ISignature newSignature)
+         : this(newSignature)
+      {
+         ApplicationGuid = applicationGuid;
+         OldSignature = oldSignature;
+      }
+
+      /// <summary>The application of the signature; empty for a library's.</summary>
+      public Guid ApplicationGuid { get; private set; }
+
+      public ISignature OldSignature { get; private set; }
    }
 
    /// <summary>The attribute names that the POU object (377) writes and looks for.</summary>

@@ -370,5 +370,15 @@ namespace PELTELOR.ElreVia.Controls.Common
          }
          comboBox.DropDownWidth = nWidth;
       }
+
+      /// <summary>Widens (or no longer widens) the box's drop-down list to its widest item each time it opens.</summary>
+      public static void SetDropdownWithAutoAdjustment(System.Windows.Forms.ComboBox comboBox, bool bAutoAdjust)
+      {
+         comboBox.DropDown -= AdjustComboBoxDropDownWidth;
+         if (bAutoAdjust)
+         {
+            comboBox.DropDown += AdjustComboBoxDropDownWidth;
+         }
+      }
    }
 }

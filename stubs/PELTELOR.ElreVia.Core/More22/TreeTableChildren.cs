@@ -23,6 +23,8 @@ namespace PELTELOR.ElreVia.Controls.Controls
     public enum CellBoundsPortion
     {
         Entire,
+        // The whole cell, which the symbol configuration editor (234) asks for.
+        All = Entire,
         Label,
         Cell,
         Icon,

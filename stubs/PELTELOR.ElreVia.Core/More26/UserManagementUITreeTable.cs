@@ -27,6 +27,8 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
         public ITreeTableNode GetRoot(int nIndex) { return Sentinel.GetChild(nIndex); }
 
+        ITreeTableNode ITreeTableModel.Sentinel { get { return Sentinel; } }
+
         string ITreeTableModel.GetColumnName(int nColumnIndex) { return GetColumnName(nColumnIndex); }
 
         ITreeTableViewRenderer ITreeTableModel.GetRenderer(int nColumnIndex) { return GetRenderer(nColumnIndex); }
@@ -48,9 +50,6 @@ namespace PELTELOR.ElreVia.Controls.Controls
     {
         extension(ITreeTableModel model)
         {
-            /// <summary>The root of the model's nodes.</summary>
-            public ITreeTableNode Sentinel => model is AbstractTreeTableModel abstractModel ? abstractModel.Sentinel : ((DefaultTreeTableModel)model).Sentinel;
-
             /// <summary>Tells the views that the values of a node changed.</summary>
             public void RaiseChanged(TreeTableModelEventArgs e)
             {

@@ -129,9 +129,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface ICompileContext12 : ICompileContext6
+   public interface ICompileContext12 : ICompileContext6, ICompileContext10
    {
       object Codegenerator { get; }
+
+      /// <summary>The objects changed since the last compile, null where the context does not know.</summary>
+      System.Collections.Generic.IList<string> FindChangedObjects();
    }
 
    [ReleasedInterface]

@@ -103,7 +103,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
       {
       }
 
-      public virtual int GetPreferredWidth(TreeTableViewNode node, int nColumnIndex, System.Drawing.Graphics g)
+      public override int GetPreferredWidth(TreeTableViewNode node, int nColumnIndex, System.Drawing.Graphics g)
       {
          string stText = GetStringForPreferredWidth(node, nColumnIndex) ?? string.Empty;
          return (int)System.Math.Ceiling(g.MeasureString(stText, node.View.Font).Width) + 2;

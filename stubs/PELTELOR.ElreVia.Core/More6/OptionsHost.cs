@@ -37,7 +37,9 @@ namespace PELTELOR.ElreVia.Core.Options
       COMMON,
       SUPPORT_FEATURES,
       // Named by the OPC UA data model (479).
-      Machine = HKLM
+      Machine = HKLM,
+      // The current user's options that the symbol configuration editor (234) keeps.
+      CuKu = HKCU
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.
@@ -102,7 +104,7 @@ namespace PELTELOR.ElreVia.Core.Options
          set
          {
             _values[stValueName] = value;
-            Storage?.OnOptionChanged(this);
+            Storage?.RaiseOptionChanged(this, stValueName);
          }
       }
    }

@@ -83,6 +83,8 @@ namespace PELTELOR.ElreVia.Controls.Controls
         public int Index { get; private set; }
         public ITreeTableNode Node { get; private set; }
 
+        // The names the symbol configuration editor (234) reads them under.
+        public ITreeTableNode Parent { get { return ParentNode; } }
         /// <summary>The node of the arguments, by the name the OPC UA data model (479) reads.</summary>
         public ITreeTableNode Child { get { return Node; } }
     }
@@ -92,6 +94,8 @@ namespace PELTELOR.ElreVia.Controls.Controls
     /// <summary>A model as the view sees it.</summary>
     public interface ITreeTableModel
     {
+        /// <summary>The root of the model's nodes: its children are the root nodes.</summary>
+        ITreeTableNode Sentinel { get; }
         int ColumnCount { get; }
         string GetColumnName(int nColumnIndex);
         ITreeTableViewRenderer GetRenderer(int nColumnIndex);

@@ -275,25 +275,6 @@ namespace PELTELOR.ElreVia.Core.Online
 
 namespace PELTELOR.ElreVia.Core.Options
 {
-   /// <summary>The option key whose value changed.</summary>
-   public class OptionEventArgs : EventArgs
-   {
-      public OptionEventArgs(IOptionKey optionKey)
-      {
-         OptionKey = optionKey;
-      }
-
-      public IOptionKey OptionKey { get; }
-   }
-
-   public delegate void OptionEventHandler(object sender, OptionEventArgs e);
-
-   public partial interface IOptionStorage
-   {
-      /// <summary>Raised when a value of one of the storage's keys is set.</summary>
-      event OptionEventHandler OptionChanged;
-   }
-
    public partial interface IOptionKey
    {
       /// <summary>The name the key was created under (empty for a root key).</summary>
@@ -304,20 +285,8 @@ namespace PELTELOR.ElreVia.Core.Options
       void DeleteSubKey(string stName);
    }
 
-   public partial class OptionStorage
-   {
-      public event OptionEventHandler OptionChanged;
-
-      internal void OnOptionChanged(OptionKey key)
-      {
-         OptionChanged?.Invoke(this, new OptionEventArgs(key));
-      }
-   }
-
    public partial class OptionKey
    {
-      internal OptionStorage Storage { get; set; }
-
       public string Name { get; internal set; } = string.Empty;
 
       public string[] SubKeyNames => new List<string>(_subKeys.Keys).ToArray();

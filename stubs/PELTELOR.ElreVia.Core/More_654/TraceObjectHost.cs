@@ -62,7 +62,7 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
    }
 
    [ReleasedInterface]
-   public interface IPreCompileUtilities6 : IPreCompileUtilities
+   public partial interface IPreCompileUtilities6 : IPreCompileUtilities
    {
       void VisitAllVariables(IVariableVisitor visitor, ISignature4 signature, IPreCompileContext9 context, IExprement expression);
    }

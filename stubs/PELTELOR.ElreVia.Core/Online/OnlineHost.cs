@@ -362,7 +362,9 @@ namespace PELTELOR.ElreVia.Core.Online
    [Flags] public enum TriggerFlags { None = 0, TRIGGERED = 0x1, POSTPONED = 0x2, TriggerVariable = TRIGGERED, Enabled = TRIGGERED,
       // The names the online manager (481) reads.
       TF_Enabled = TRIGGERED,
-      TF_BlockTrigger = 0x4
+      TF_BlockTrigger = 0x4,
+      // The trace script driver's (642) name of the active trigger.
+      TF_Trigger = TRIGGERED
    }
 
    public enum TriggerState { }
