@@ -2,7 +2,6 @@ namespace Lanrovel.AddIn.Datalogger
 {
     #region Using directives
     using Lanrovel.Engineering;
-    using Lanrovel.Engineering.AddInManagement.Contracts.Controls;
     using Lanrovel.Engineering.AddInManagement.Contracts.Model;
     using Lanrovel.Engineering.AddInManagement.Contracts.Services;
     using Lanrovel.Engineering.ConnectionManager.Contracts.Model;

@@ -67,12 +67,12 @@ namespace Lanrovel.AddIn.Datalogger
         private static void ConfigureContainer(IUnityContainer container, string configurationFile, string containerName)
         {
             //get the directory path of DLL
-            string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase);
+            string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
             //check for invalid parsing of DLL path parent directories
             if (String.IsNullOrEmpty(path))
             {
-                // CodeBase is a file URI. The Uri conversion below turns it into a local path.
+                // Location is a local path; the Uri conversion below keeps it one.
                 return;
             }
 

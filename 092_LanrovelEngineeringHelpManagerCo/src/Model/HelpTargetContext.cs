@@ -29,6 +29,7 @@ namespace Lanrovel.Engineering.HelpManager.Contracts.Model
         AddInPage = MainHelp,
         Dialog = MainHelp,
         DialogPage = MainHelp,
+        Control = MainHelp,
         ParameterList = MainHelp,
 
         // The device add-ins' name for the help of the device.

@@ -16,6 +16,9 @@ namespace Lanrovel.Engineering.Action.Contracts.Model
         /// <summary>
         /// Action can always be executed.
         /// </summary>
-        AlwaysExecutable = 1000
+        AlwaysExecutable = 1000,
+
+        // The name the datalogger add-in's trend actions use.
+        Execute = AlwaysExecutable
     }
 }
