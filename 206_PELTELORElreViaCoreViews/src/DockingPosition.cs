@@ -40,6 +40,9 @@ namespace PELTELOR.ElreVia.Core.Views
 		[ReleasedEnumMember]
 		Document			= MDIChild,
 		[ReleasedEnumMember]
-		NoFloating			= 0x80
+		NoFloating			= 0x80,
+		// The name the action editor (461) gives the document area.
+		[ReleasedEnumMember]
+		Center				= MDIChild
 	}
 }

@@ -489,7 +489,7 @@ namespace PELTELOR.ElreVia.TransitionEditor
 				    // Only the combined caption is localized. The plain name in the else branch is
 				    // returned unchanged.
 				    if (APEnvironment.LocalizationManagerOrNull != null && _bLocalizationActive)
-				        return APEnvironment.LocalizationManagerOrNull.GetLocalizedExpression(caption, LocalizationContent.Name);
+				        return APEnvironment.LocalizationManagerOrNull.GetLocalizedExpression(caption, LocalizationContent.Names);
 
                     return caption;
 				}
@@ -632,7 +632,7 @@ namespace PELTELOR.ElreVia.TransitionEditor
                 throw new ArgumentNullException("uiServices");
 
             onlineState = default(OnlineState);
-            return uiServices.SelectOnlineState(Editor.ProjectHandle, Editor.ObjectGuid, ref onlineState);
+            return uiServices.SelectOnlineState(Editor.ProjectHandle, Editor.ObjectGuid, out onlineState);
         }
 
 		OnlineState _onlineState;

@@ -272,9 +272,9 @@ namespace PELTELOR.ElreVia.ActionEditor
                     // When localization is active and a manager exists, the whole qualified
                     // caption is localized as one expression.
                     if (APEnvironment.LocalizationManagerOrNull != null && _bLocalizationActive)
-                         return APEnvironment.LocalizationManagerOrNull.GetLocalizedExpression(stQualifiedCaption, LocalizationContent.Name);
+                         return APEnvironment.LocalizationManagerOrNull.GetLocalizedExpression(stQualifiedCaption, LocalizationContent.Names);
                     else if (APEnvironment.LocalizationManagerOrNull != null && _bLocalizationActive)
-                        return APEnvironment.LocalizationManagerOrNull.GetLocalization(mosAction.Name, LocalizationContent.Name);
+                        return APEnvironment.LocalizationManagerOrNull.GetLocalization(mosAction.Name, LocalizationContent.Names);
                     return stQualifiedCaption;
                 }
 

@@ -160,7 +160,11 @@ namespace PELTELOR.ElreVia.Core.Views
       FindReplace,
       // Asked of the IEC text editor (506): the caret's position, or the focused part's selection.
       Cursor,
-      Focused
+      Focused,
+      // Named by the transition and action editors (340, 461): no context, a caret move, an undo or redo.
+      Invalid,
+      CaretUpdated,
+      UndoRedo
    }
 
    [ReleasedInterface]

@@ -1,0 +1,18 @@
+// The action editor's contract (namespace PELTELOR.ElreVia.ActionEditor), declared by no part: written from
+// the ActionEditor that implements it and from the ladder editor's factory (587) that creates it through its
+// dependency bag and hands it the inner editor view.
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+
+namespace PELTELOR.ElreVia.ActionEditor
+{
+   /// <summary>The editor of an action: a frame around the editor view of the action's implementation.</summary>
+   [ReleasedInterface]
+   public interface IActionEditor : IEditorView, IEditor
+   {
+      void Initialize(IEditorView implementationEditorView);
+
+      IEditorView ImplementationEditorView { get; }
+   }
+}
