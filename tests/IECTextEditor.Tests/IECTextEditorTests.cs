@@ -74,7 +74,7 @@ namespace IECTextEditor.Tests
       private static IObjectManager ObjectMgr => ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
 
       /// <summary>A project holding a POU that the host's factory created with the declaration.</summary>
-      private static TestPouDeclarationEditor CreatePouInProject(string stDeclaration)
+      internal static TestPouDeclarationEditor CreatePouInProject(string stDeclaration)
       {
          var factory = (IObjectFactory2)ComponentManager.Singleton.CreateInstance(POUObjectFactoryTypeGuid);
          IObject pou = factory.Create(new[] { "", TestImplementationObjectFactoryTypeGuid, "", stDeclaration, ((int)POULevel.Application).ToString() });

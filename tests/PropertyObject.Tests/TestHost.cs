@@ -20,12 +20,24 @@ namespace PropertyObject.Tests
    {
       PELTELOR.ElreVia.Core.Views.IFrame IEngine.Frame { get => throw new NotSupportedException(); }
       IMessageService IEngine.MessageService { get => throw new NotSupportedException(); }
-      IResourceManager IEngine.ResourceManager { get => throw new NotSupportedException(); }
+      IResourceManager IEngine.ResourceManager { get => new TestResourceManager(); }
       event EngineStateHandler IEngine.UIReady { add { } remove { } }
       IOEMCustomization IEngine3.OEMCustomization { get => throw new NotSupportedException(); }
       event ExitingEventHandler IEngine3.Exiting { add { } remove { } }
       object IEngine3.InvokeInPrimaryThread(Delegate dlgt, object[] args, bool bAsync) { throw new NotSupportedException(); }
       event EngineStateHandler IEngine9.Initialized { add { } remove { } }
+   }
+
+   /// <summary>The host resource manager: the icons a plug-in keeps in its assembly (views ask for them when they open).</summary>
+   public class TestResourceManager : IResourceManager
+   {
+      public System.Drawing.Icon GetIcon(Type type, string stResourceName) => new System.Drawing.Icon(type.Assembly.GetManifestResourceStream(stResourceName));
+      public System.Drawing.Bitmap GetBitmap(Type type, string stResourceName) { throw new NotSupportedException(); }
+      public Cursor GetCursor(Type type, string stResourceName) { throw new NotSupportedException(); }
+      public object GetObject(Type type, string stName) { throw new NotSupportedException(); }
+      public object GetObject(Type type, string stName, System.Globalization.CultureInfo culture) { throw new NotSupportedException(); }
+      public string GetString(Type type, string stName) { throw new NotSupportedException(); }
+      public string GetString(Type type, string stName, System.Globalization.CultureInfo culture) { throw new NotSupportedException(); }
    }
 
    /// <summary>The host message service (not used by these jobs).</summary>

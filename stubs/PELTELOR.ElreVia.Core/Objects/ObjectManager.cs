@@ -324,7 +324,9 @@ namespace PELTELOR.ElreVia.Core.Objects
 
       internal MetaObject Clone()
       {
-         return new MetaObject(ProjectHandle, ObjectGuid, ParentObjectGuid, Name, Object, Properties);
+         // The properties an editor added to this copy go with it.
+         return new MetaObject(ProjectHandle, ObjectGuid, ParentObjectGuid, Name, Object,
+            _addedProperties.Count == 0 ? Properties : (Properties ?? new IObjectProperty[0]).Concat(_addedProperties).ToArray());
       }
    }
 
