@@ -39,7 +39,9 @@ namespace PELTELOR.ElreVia.Core.Options
       // Named by the OPC UA data model (479).
       Machine = HKLM,
       // The current user's options that the symbol configuration editor (234) keeps.
-      CuKu = HKCU
+      CuKu = HKCU,
+      // The user's options, as the smart coding options (471) name them.
+      CurrentUser = User
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.
