@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.CommonUtility
 		{
 			// Fills the injectable properties below before the bag is used; both providers are
 			// null until this call returns.
-			ComponentModel.ComponentModel.Singleton.InjectDependencies(this, this.GetType());
+			PELTELOR.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, this.GetType());
 		}
 
 		#region IDependencyInjectable Members
