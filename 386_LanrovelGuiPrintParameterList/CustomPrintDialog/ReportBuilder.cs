@@ -55,7 +55,12 @@ namespace Lanrovel.Gui.CustomPrintDialog
 
         public void AddText(string text)
         {
-            CurrentDocument.Body.Add(new SectionText(text, TextStyle.Normal));
+            AddText(text, TextStyle.Normal);
+        }
+
+        public void AddText(string text, TextStyle style)
+        {
+            CurrentDocument.Body.Add(new SectionText(text, style));
         }
 
         public void AddPageBreak()

@@ -38,6 +38,16 @@ namespace Lanrovel.Gui.CustomPrintDialog
         /// </summary>
         public float PercentWidth { get; set; }
 
+        /// <summary>
+        /// The table takes the page's whole width, whatever PercentWidth says.
+        /// </summary>
+        public bool UseFullWidth { get; set; }
+
+        /// <summary>
+        /// Rows keep their measured height; a table is never stretched to the page's height.
+        /// </summary>
+        public bool UseFullHeight { get; set; }
+
         internal IEnumerable<Row> GetRows()
         {
             if (!SuppressHeaderRow)
@@ -69,7 +79,7 @@ namespace Lanrovel.Gui.CustomPrintDialog
 
         private float[] GetColumnWidths(float width)
         {
-            float tableWidth = width * PercentWidth / 100;
+            float tableWidth = UseFullWidth ? width : width * PercentWidth / 100;
             float sum = Columns.Sum(column => column.RelativeWidth);
             return Columns.Select(column => sum <= 0 ? 0 : tableWidth * column.RelativeWidth / sum).ToArray();
         }

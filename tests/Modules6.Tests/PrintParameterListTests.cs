@@ -65,7 +65,7 @@ namespace Modules6.Tests
         /// <summary>
         /// Prints each page on a page-sized bitmap instead of sending it to the printer.
         /// </summary>
-        private class BitmapPrintController : PrintController
+        internal class BitmapPrintController : PrintController
         {
             private Bitmap page;
 
