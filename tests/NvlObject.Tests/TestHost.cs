@@ -29,7 +29,8 @@ namespace NvlObject.Tests
    [SystemInterface("PELTELOR.ElreVia.Core.IEngine")]
    public class TestEngine : IEngine3, IResourceManager
    {
-      public PELTELOR.ElreVia.Core.Views.IFrame Frame => null;
+      public static PELTELOR.ElreVia.Core.Views.IFrame TestFrame { get; set; }
+      public PELTELOR.ElreVia.Core.Views.IFrame Frame => TestFrame;
       public IMessageService MessageService => null;
       public IResourceManager ResourceManager => this;
       public IOEMCustomization OEMCustomization => null;

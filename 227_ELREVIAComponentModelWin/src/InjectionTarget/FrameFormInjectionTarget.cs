@@ -1,9 +1,9 @@
 using System;
 using System.Globalization;
 using System.Reflection;
-using ELREVIA.ComponentModel.ComponentModel.Internal;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.ComponentModel.Internal;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Components;
 using ELREVIA.ComponentModelWin.InjectionValue;
 
 namespace ELREVIA.ComponentModelWin.InjectionTarget

@@ -1,7 +1,7 @@
 using ELREVIA.ComponentModelWin.LegacyHacks;
-using ELREVIA.ComponentModel.ComponentModel.Internal;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.ComponentModel.Internal;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Views;
 
 namespace ELREVIA.ComponentModelWin.InjectionValue
 {

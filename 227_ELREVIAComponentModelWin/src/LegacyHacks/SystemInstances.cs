@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Views;
 
 namespace ELREVIA.ComponentModelWin.LegacyHacks
 {
@@ -19,7 +19,7 @@ namespace ELREVIA.ComponentModelWin.LegacyHacks
 		/// The engine is matched by interface full name through reflection, so no compile-time
 		/// reference to IEngine is needed. The search runs once; a null result is cached too.
 		/// </summary>
-		private static readonly Lazy<object> s_engine = new Lazy<object>(() => AllSystemInstances.FirstOrDefault(si => si.GetType().GetInterfaces().FirstOrDefault(itf => itf.FullName == "_3S.ElreVia.Core.IEngine") != null));
+		private static readonly Lazy<object> s_engine = new Lazy<object>(() => AllSystemInstances.FirstOrDefault(si => si.GetType().GetInterfaces().FirstOrDefault(itf => itf.FullName == "PELTELOR.ElreVia.Core.IEngine") != null));
 
 		public static object Frame { get { return Engine?.GetType()?.GetProperty("Frame")?.GetMethod?.Invoke(Engine, null); } }
 

@@ -71,7 +71,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
             InjectMultipleInstances(target, property);
             InjectSpecificInstance(target, property);
             InjectActiveProfile(target, property);
-            InjectSpecificInstance(target, property);
+            InjectFrameForm(target, property);
             InjectSingleInstanceAttribute single = (InjectSingleInstanceAttribute)Attribute.GetCustomAttribute(property, typeof(InjectSingleInstanceAttribute));
             if (single != null)
             {
