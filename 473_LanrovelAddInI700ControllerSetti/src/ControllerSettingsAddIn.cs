@@ -1,13 +1,9 @@
 using System;
 using System.Windows.Forms;
-using Lanrovel.AddIn.I700ControllerSettings.Interfaces;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.AddInManagement.Contracts.Model;
 using Lanrovel.Engineering.AddInManagement.Contracts.Services;
-using Lanrovel.Engineering.ConnectionManager.Contracts;
-using Lanrovel.Engineering.ConnectionManager.Contracts.Models;
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.HelpManager.ContentManagment.Contracts;
 using Lanrovel.Model.Device;
 
 namespace Lanrovel.AddIn.I700ControllerSettings
