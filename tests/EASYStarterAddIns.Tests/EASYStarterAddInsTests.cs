@@ -28,7 +28,7 @@ namespace EASYStarterAddIns.Tests
 
         /// <summary>
         /// The add-in manager as the program starts it, registering the add-in files beside the
-        /// tests. Under Mono the types of the i700 and i500 add-in files cannot all be loaded (their
+        /// tests. Under Mono the types of the i700, i500 and i750 add-in files cannot all be loaded (their
         /// WPF views need PresentationFramework), so the scan skips those files; their add-ins are
         /// then registered by instance.
         /// </summary>
@@ -40,6 +40,10 @@ namespace EASYStarterAddIns.Tests
                 if (!manager.AddIns.OfType<DeviceI700EASYStarterAddIn>().Any())
                 {
                     manager.RegisterAddIn(new DeviceI700EASYStarterAddIn()).RegisterAddIn(new DeviceI500EASYStarterAddIn());
+                }
+                if (!manager.AddIns.OfType<DeviceI750EASYStarterAddIn>().Any())
+                {
+                    manager.RegisterAddIn(new DeviceI750EASYStarterAddIn());
                 }
             }));
             SystemManager.RegisterInstance(Descriptions.Object);
