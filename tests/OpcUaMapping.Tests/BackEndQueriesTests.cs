@@ -56,6 +56,17 @@ namespace OpcUaMapping.Tests
             return result;
         }
 
+        // The back end tells the result before it ends the transaction and reports the model change, on its own thread.
+        private static void WaitUntil(Func<bool> condition)
+        {
+            var timeout = DateTime.UtcNow.AddSeconds(30);
+            while (!condition())
+            {
+                Assert.True(DateTime.UtcNow < timeout);
+                Thread.Sleep(10);
+            }
+        }
+
         [Fact]
         public void SymbolMappedThroughTheWebQueriesIsStoredCheckedAndReported()
         {
@@ -74,6 +85,7 @@ namespace OpcUaMapping.Tests
             var item = backendData.ProjectService.MappingModelProject.MappingItems.Single();
             Assert.Equal(MappingType.Method, item.MappingType);
             Assert.Equal("fb", item.TargetName);
+            WaitUntil(() => mappingModelChanged > 0);
             Assert.Equal(new[] { true }, commits);
             Assert.Equal(1, mappingModelChanged);
             Assert.True(hostQueries.CompilerCheckIfMappingIsValid(backendData.ProjectService.MappingModelProject.MappingModel, backendData.ProjectService.InformationModelProject,
@@ -101,6 +113,7 @@ namespace OpcUaMapping.Tests
             Assert.False(Map(backendData, "ns=1;i=7002", "Main.fb").IsOperationSuccessful);
             Assert.False(backendData.BackEndQueries.MappingQueries.IsMapped("ns=1;i=7002"));
             Assert.Empty(backendData.ProjectService.MappingModelProject.MappingItems);
+            WaitUntil(() => commits.Count > 0);
             Assert.Equal(new[] { false }, commits);
 
             Assert.Contains(backendData.BackEndQueries.MappingQueries.GetEligibleInformationModelNodesForMapping("Main.fb"), n => n.NodeId == "ns=1;i=7002");
