@@ -53,11 +53,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public static class IECTextEditorLanguageModelExtensions
    {
-      extension(ILanguageModelManager21 manager)
-      {
-         public IConverterToIEC GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => manager is ILanguageModelManager27 manager27 ? manager27.GetConverterToIEC(b1, b2, mode) : ((ILanguageModelManager30)manager).GetConverterToIEC(b1, b2, mode);
-      }
-
       extension(ILanguageModelManager24 manager)
       {
          public bool PrecompileInformationUpToDate => ((ILanguageModelManager27)manager).PrecompileInformationUpToDate;

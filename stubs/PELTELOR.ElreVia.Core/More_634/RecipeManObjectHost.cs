@@ -140,7 +140,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       public static IConverterToIEC GetConverterToIEC(this ILanguageModelManager manager, bool b1, bool b2, DisplayMode mode)
       {
-         return ((ILanguageModelManager30)manager).GetConverterToIEC(b1, b2, mode);
+         return manager is ILanguageModelManager27 manager27 ? manager27.GetConverterToIEC(b1, b2, mode) : ((ILanguageModelManager30)manager).GetConverterToIEC(b1, b2, mode);
       }
 
       public static IVarRef GetVarReference(this ILanguageModelManager manager, Guid guidApplication, string stExpression)
