@@ -45,6 +45,7 @@ namespace SymbolConfig.Tests
          public int Handle;
          public Guid Application;
          public SymbolConfigObject SymbolConfig;
+         public Guid SymbolConfigGuid;
       }
 
       private static readonly IObjectManager ObjectMgr;
@@ -53,6 +54,7 @@ namespace SymbolConfig.Tests
       static SymbolConfigTests()
       {
          System.Reflection.Assembly.Load("_3S.ElreVia.TargetSettings");   // the plug-in that keeps the known target settings
+         System.Reflection.Assembly.Load("PELTELOR.ElreVia.ScriptDriverSymbolConfigObject");   // the script driver that extends script objects
          ComponentManager.Singleton.CreateSystemInstances();
          ObjectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
       }
@@ -88,7 +90,7 @@ namespace SymbolConfig.Tests
          TestLanguageModelManager.Contexts[plant.Application] = plant.Context.Object;
 
          plant.SymbolConfig = (SymbolConfigObject)ComponentManager.Singleton.CreateInstance(SymbolConfigTypeGuid);
-         ObjectMgr.AddObject(plant.Handle, plant.Application, Guid.NewGuid(), plant.SymbolConfig, "Symbol Configuration", -1);
+         plant.SymbolConfigGuid = ObjectMgr.AddObject(plant.Handle, plant.Application, Guid.NewGuid(), plant.SymbolConfig, "Symbol Configuration", -1);
          return plant;
       }
 

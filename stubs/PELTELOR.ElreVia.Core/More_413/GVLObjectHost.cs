@@ -262,10 +262,14 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedInterface]
    public interface IMetaObject3 : IMetaObject
    {
+      /// <summary>When this copy of the object was made: local ticks.</summary>
+      long TimeStamp { get; }
    }
 
    public partial class MetaObject : IMetaObject3
    {
+      public long TimeStamp { get; } = DateTime.Now.Ticks;
+
       public void RemoveProperty(Guid propertyTypeGuid)
       {
          Func<IObjectProperty, bool> isRemoved = property => ObjectProperties.Find(new[] { property }, propertyTypeGuid) != null;

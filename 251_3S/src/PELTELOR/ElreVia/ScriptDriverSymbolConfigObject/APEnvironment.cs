@@ -98,7 +98,7 @@ namespace PELTELOR.ElreVia.ScriptDriverSymbolConfigObject {
             string objectName = factory.ObjectBaseName ?? factory.Name ?? "Symbols";
             Guid objectGuid = Guid.Empty;
             string uniqueName = APEnvironment.ObjectMgr.GetUniqueName(
-                _baseObject.handle, metaApp.ObjectGuid, factory.Namespace, objectName, ref objectGuid
+                _baseObject.handle, metaApp.ObjectGuid, factory.Namespace, objectName, out objectGuid
             );
 
             // The settings are written on the new object before AddObject, so the stored object

@@ -1,12 +1,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.ScriptEngine.BasicFunctionality;
-using _3S.ElreVia.SymbolConfigObject;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.ScriptEngine.BasicFunctionality;
+using PELTELOR.ElreVia.SymbolConfigObject;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.ScriptDriverSymbolConfigObject
+namespace PELTELOR.ElreVia.ScriptDriverSymbolConfigObject
 {
 	/// <summary>
 	/// Script-facing wrapper around one signature or data type; every public member throws once

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.SymbolConfigObject;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.SymbolConfigObject;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.ScriptDriverSymbolConfigObject
+namespace PELTELOR.ElreVia.ScriptDriverSymbolConfigObject
 {
 	/// <summary>
 	/// Helpers that resolve library namespaces and build full qualified names.

@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.ScriptEngine.BasicFunctionality;
-using _3S.ElreVia.SymbolConfigObject;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.ScriptEngine.BasicFunctionality;
+using PELTELOR.ElreVia.SymbolConfigObject;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.ScriptDriverSymbolConfigObject
+namespace PELTELOR.ElreVia.ScriptDriverSymbolConfigObject
 {
 	/// <summary>
 	/// List of signatures or data types; with bFromCompiler it holds everything the compiler offers

@@ -1,10 +1,10 @@
 using System;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.ScriptEngine.BasicFunctionality;
-using _3S.ElreVia.SymbolConfigObject;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.ScriptEngine.BasicFunctionality;
+using PELTELOR.ElreVia.SymbolConfigObject;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.ScriptDriverSymbolConfigObject
+namespace PELTELOR.ElreVia.ScriptDriverSymbolConfigObject
 {
 	/// <summary>
 	/// Script-facing view of one variable of a signature. Its values are copied when it is created,

@@ -1,10 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using _3S.ElreVia.ScriptEngine.BasicFunctionality;
-using _3S.ElreVia.SymbolConfigObject;
+using PELTELOR.ElreVia.ScriptEngine.BasicFunctionality;
+using PELTELOR.ElreVia.SymbolConfigObject;
 
-namespace _3S.ElreVia.ScriptDriverSymbolConfigObject
+namespace PELTELOR.ElreVia.ScriptDriverSymbolConfigObject
 {
 	/// <summary>
 	/// Variables of one signature; built from the signature's variables in their order.
