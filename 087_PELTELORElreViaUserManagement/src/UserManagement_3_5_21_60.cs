@@ -85,6 +85,13 @@ namespace PELTELOR.ElreVia.UserManagement
 		Denied = 1,
 		[ReleasedEnumMember]
 		Default = 2,
+		// The names the project compare (632) gives these states.
+		[ReleasedEnumMember]
+		Grant = Granted,
+		[ReleasedEnumMember]
+		Deny = Denied,
+		[ReleasedEnumMember]
+		Unspecified = Default,
 	}
 	[ReleasedInterface]
 	public interface IUserManagement

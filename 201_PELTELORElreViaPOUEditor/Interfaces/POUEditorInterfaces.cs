@@ -1,6 +1,7 @@
 // The POU editor's contract (namespace PELTELOR.ElreVia.POUEditor), declared by no part: written from the POU
 // editor of 201 (POUEditor) that implements it and from the IEC text editor (506) that calls it. Only the members
-// that 506 calls.
+// that 506 calls; IPOUEmbeddedDiffViewer, which 201's POUEmbeddedDiffViewer implements, with the members the project
+// compare (632) calls.
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Views;
 
@@ -11,5 +12,14 @@ namespace PELTELOR.ElreVia.POUEditor
    public interface IPOUEditor
    {
       IEditorView ImplementationEditorView { get; }
+   }
+
+   /// <summary>The diff viewer of a POU: the diff viewers of its declaration and of its implementation.</summary>
+   [ReleasedInterface]
+   public interface IPOUEmbeddedDiffViewer : _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer
+   {
+      _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer InterfaceDiffViewer { get; }
+
+      _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer ImplementationDiffViewer { get; }
    }
 }

@@ -39,6 +39,9 @@ namespace PELTELOR.ElreVia.Core.Views
 		// The names the IEC text editor (506) gives: a view in the document area that may not float.
 		[ReleasedEnumMember]
 		Document			= MDIChild,
+		// The name the project compare (632) gives it: its views are windows of the document area.
+		[ReleasedEnumMember]
+		Windowed			= MDIChild,
 		[ReleasedEnumMember]
 		NoFloating			= 0x80,
 		// The name the action editor (461) gives the document area.

@@ -198,6 +198,14 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		string GetValueForEnumeration(IEnumerationValue enumValue);
 	}
+
+	/// <summary>
+	/// A GVL for logical exchange; the project compare (632) tells such objects apart by this type.
+	/// </summary>
+	[ReleasedInterface]
+	public interface ILogicalGVLObject : PELTELOR.ElreVia.Core.Objects.IObject
+	{
+	}
 }
 
 // The communication editor's list settings that ICommunicationSettings3 stores; no part declares them.

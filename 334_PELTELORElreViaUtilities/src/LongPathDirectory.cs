@@ -106,6 +106,35 @@ namespace PELTELOR.ElreVia.Utilities
       }
 
       /// <summary>
+      /// Deletes the directory like Delete, trying up to nTries times a tenth of a second apart while files in it are
+      /// still held; with bIgnoreMissing a directory that is not there is no failure, and the last failure is thrown
+      /// only with bThrowOnFailure.
+      /// </summary>
+      public static bool DeleteStubbornly(string stPath, bool bRecursive, bool bChangePermissions, bool bIgnoreMissing, bool bThrowOnFailure, int nTries)
+      {
+         for (int nTry = 1; ; ++nTry)
+         {
+            try
+            {
+               if (bIgnoreMissing && !Exists(stPath))
+               {
+                  return true;
+               }
+               Delete(stPath, bRecursive, bChangePermissions);
+               return true;
+            }
+            catch (System.Exception) when (nTry < nTries)
+            {
+               System.Threading.Thread.Sleep(100);
+            }
+            catch (System.Exception) when (!bThrowOnFailure)
+            {
+               return false;
+            }
+         }
+      }
+
+      /// <summary>
       /// Lists the subdirectories matching the pattern (null: all).
       /// </summary>
       public static System.Collections.Generic.IEnumerable<string> EnumerateDirectories(string stPath, string stSearchPattern, SearchOption searchOption)

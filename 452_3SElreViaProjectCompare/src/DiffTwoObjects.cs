@@ -74,7 +74,38 @@ namespace _3S.ElreVia.ProjectCompare
 		[ReleasedEnumMember]Inserted = Added,
 		[ReleasedEnumMember]Modified = ContentDifferent,
 		[ReleasedEnumMember]Replaced = ContentDifferent,
-		[ReleasedEnumMember]All = AnyChange
+		[ReleasedEnumMember]All = AnyChange,
+
+		/// <summary>
+		/// The names the project compare (632) gives these states: its diff engine marks an item of the
+		/// left list only as Left (added), of the right list only as Right (deleted), an equal one as Unchanged.
+		/// </summary>
+		[ReleasedEnumMember]Unchanged = Equal,
+		[ReleasedEnumMember]Identical = Equal,
+		[ReleasedEnumMember]eNothingDifferent = Equal,
+		[ReleasedEnumMember]Null = Equal,
+		[ReleasedEnumMember]Left = Added,
+		[ReleasedEnumMember]LeftOnly = Added,
+		[ReleasedEnumMember]Addition = Added,
+		[ReleasedEnumMember]Right = Deleted,
+		[ReleasedEnumMember]RightOnly = Deleted,
+		[ReleasedEnumMember]Deletion = Deleted,
+		[ReleasedEnumMember]InsideRightList = Deleted,
+		[ReleasedEnumMember]Content = ContentDifferent,
+		[ReleasedEnumMember]eContentsDifferent = ContentDifferent,
+		[ReleasedEnumMember]Change = ContentDifferent,
+		[ReleasedEnumMember]Replace = ContentDifferent,
+		[ReleasedEnumMember]Moved = FolderDifferent,
+		[ReleasedEnumMember]PositionDifferent = FolderDifferent,
+		[ReleasedEnumMember]AccessRights = AccessRightsDifferent,
+		[ReleasedEnumMember]Property = PropertiesDifferent,
+		[ReleasedEnumMember]UnequalAttributes = PropertiesDifferent,
+		[ReleasedEnumMember]Renamed = NameChanged,
+		[ReleasedEnumMember]NameDifferent = NameChanged,
+		[ReleasedEnumMember]Different = AnythingDifferent,
+		[ReleasedEnumMember]Structural = AnythingDifferent,
+		[ReleasedEnumMember]AnyChanged = AnyChange,
+		[ReleasedEnumMember]Skip = SkippedEqualItems
 	}
 
 	/// <summary>
@@ -93,7 +124,11 @@ namespace _3S.ElreVia.ProjectCompare
 		[ReleasedEnumMember]RightDeleted = 5,
 		[ReleasedEnumMember]BothAdded = 6,
 		[ReleasedEnumMember]BothDeleted = 7,
-		[ReleasedEnumMember]Skipped = 8
+		[ReleasedEnumMember]Skipped = 8,
+		// The names the project compare (632) gives these states.
+		[ReleasedEnumMember]NoChanges = BothEqual,
+		[ReleasedEnumMember]LeftAndRightMatch = BothAdded,
+		[ReleasedEnumMember]Skip = Skipped
 	}
 
 	/// <summary>
@@ -109,7 +144,14 @@ namespace _3S.ElreVia.ProjectCompare
 		/// Conflict is 3, the union of Equal and Mergeable, so testing for Mergeable also matches
 		/// Conflict.
 		/// </summary>
-		[ReleasedEnumMember]Conflict = 3 << 0
+		[ReleasedEnumMember]Conflict = 3 << 0,
+		/// <summary>
+		/// The names the project compare (632) gives these states; Skipped marks a collapsed run of equal rows.
+		/// </summary>
+		[ReleasedEnumMember]Undefined = None,
+		[ReleasedEnumMember]Same = Equal,
+		[ReleasedEnumMember]NonMergeableConflict = Conflict,
+		[ReleasedEnumMember]Skipped = 1 << 2
 	}
 
 	/// <summary>
@@ -129,6 +171,23 @@ namespace _3S.ElreVia.ProjectCompare
 		[ReleasedEnumMember]SideBySide			= TwoColumn,
 		[ReleasedEnumMember]InlineDifference	= SingleColumn,
 		[ReleasedEnumMember]ThreeWayMerge		= ThreeWay,
+		// The names the project compare (632) gives them; All masks the bare modes, NoChangesOnLeft and
+		// PerCombinedStream modify one.
+		[ReleasedEnumMember]All					= TwoColumn | SingleColumn | Custom | ThreeWay,
+		[ReleasedEnumMember]NoChangesOnLeft		= 0x0010,
+		[ReleasedEnumMember]PerCombinedStream	= Partial,
+		[ReleasedEnumMember]Normal				= TwoColumn,
+		[ReleasedEnumMember]TwoColumnDisplay	= TwoColumn,
+		[ReleasedEnumMember]LeftToRight			= TwoColumn,
+		[ReleasedEnumMember]ObjectRelated		= TwoColumn,
+		[ReleasedEnumMember]SingleColumnDisplay	= SingleColumn,
+		[ReleasedEnumMember]CombinedStream		= SingleColumn,
+		[ReleasedEnumMember]BinaryExact			= SingleColumn,
+		[ReleasedEnumMember]BinaryTextOnly		= SingleColumn,
+		[ReleasedEnumMember]ThreeColumn			= ThreeWay,
+		[ReleasedEnumMember]ProjectRelated		= Custom,
+		[ReleasedEnumMember]Raw					= Custom,
+		[ReleasedEnumMember]ObjectEqualOAll		= None,
 	}
 
 	#endregion

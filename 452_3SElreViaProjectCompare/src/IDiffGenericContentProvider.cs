@@ -43,6 +43,14 @@ namespace _3S.ElreVia.ProjectCompare
 		System.Collections.Generic.KeyValuePair<IDiffGenericNode, IDiffGenericNode> GetTrees(IObject objLeft, IDiffGenericSnippetContext ctxLeft, IObject objRight, IDiffGenericSnippetContext ctxRight);
 	}
 
+	/// <summary>
+	/// A content provider whose differences are only shown: the generic diff view (632) accepts nothing from it.
+	/// </summary>
+	[ReleasedInterface]
+	public interface IDiffGenericReadOnlyContentProvider : IDiffGenericContentProvider
+	{
+	}
+
 	[ReleasedInterface]
 	public interface IDiffGenericContentProvider2 : IDiffGenericContentProvider, IDiffGenericContentProviderBase
 	{

@@ -17,4 +17,20 @@ namespace _3S.ElreVia.ProjectCompare
 	public interface IDiffGenericListComparisonDisableOpposeChanges
 	{
 	}
+
+	/// <summary>
+	/// A node whose children the generic diff view (632) compares as a list, like those of a list node.
+	/// </summary>
+	[ReleasedInterface]
+	public interface IDiffGenericListComparisonChildrenNode
+	{
+	}
+
+	/// <summary>
+	/// A node that the generic diff view (632) leaves out, with its subtree, where it equals its counterpart.
+	/// </summary>
+	[ReleasedInterface]
+	public interface IDiffGenericNodeShowOnlyIfDifferent
+	{
+	}
 }

@@ -136,6 +136,15 @@ namespace _3S.ElreVia.ProjectCompare
 		[ReleasedEnumMember] AcceptLeft               = LeftLine,
 		[ReleasedEnumMember] AcceptRight              = RevisionLine,
 		[ReleasedEnumMember] AcceptNew                = MergeLine,
+		// The names the project compare (632) gives them: Forward takes the left side, Backward the right.
+		[ReleasedEnumMember] Rejected                 = None,
+		[ReleasedEnumMember] eNothingAccepted         = None,
+		[ReleasedEnumMember] Unspecified              = None,
+		[ReleasedEnumMember] Name                     = Properties,
+		[ReleasedEnumMember] All                      = Anything,
+		[ReleasedEnumMember] Forward                  = ContentLeftSide,
+		[ReleasedEnumMember] Backward                 = ContentRightSide,
+		[ReleasedEnumMember] Forced                   = ContentChanged,
 		[ReleasedEnumMember] Matching                 = 0xFE,
 		[ReleasedEnumMember] Unknown                  = 0xFF
 	}

@@ -9,7 +9,6 @@ using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Profile.Compatibility;
 using PELTELOR.ElreVia.Core.Views;
 
 namespace PELTELOR.ElreVia.ProjectCompare

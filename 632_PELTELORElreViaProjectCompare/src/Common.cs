@@ -14,7 +14,6 @@ using PELTELOR.ElreVia.POUEditor;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Utilities;
-using Convenience = PELTELOR.ElreVia.Utilities.Convenience;
 // FENVAVEL-82170
 using PELTELOR.ElreVia.ProjectCompare.Properties;
 
@@ -107,17 +106,17 @@ namespace PELTELOR.ElreVia.ProjectCompare
         /// Added together with another flag is not IsAdded, though
         /// IsAddedDeletedContentOrNameDifferent tests Added as a flag.
         /// </summary>
-        internal static bool IsEqual(DiffState diffState)
+        internal static bool IsEqual(this DiffState diffState)
         {
             return diffState == DiffState.Equal;
         }
 
-        internal static bool IsAdded(DiffState diffState)
+        internal static bool IsAdded(this DiffState diffState)
         {
             return diffState == DiffState.Added;
         }
 
-        internal static bool IsDeleted(DiffState diffState)
+        internal static bool IsDeleted(this DiffState diffState)
         {
             return diffState == DiffState.Deleted;
         }
@@ -136,7 +135,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
         /// True when the content or the name differs. Position, access rights and properties are
         /// ignored.
         /// </summary>
-        internal static bool IsContentOrNameDifferent(DiffState diffState)
+        internal static bool IsContentOrNameDifferent(this DiffState diffState)
         {
             if ((diffState & DiffState.ContentDifferent) != 0)
             {
@@ -207,17 +206,17 @@ namespace PELTELOR.ElreVia.ProjectCompare
             return (diffState & (DiffState.PositionDifferent | DiffState.AccessRightsDifferent | DiffState.PropertiesDifferent)) != 0;
         }
 
-        internal static bool IsContentAccepted(AcceptState acceptState)
+        internal static bool IsContentAccepted(this AcceptState acceptState)
         {
             return (acceptState & AcceptState.Content) != AcceptState.None;
         }
 
-        internal static bool IsAccessRightsAccepted(AcceptState acceptState)
+        internal static bool IsAccessRightsAccepted(this AcceptState acceptState)
         {
             return (acceptState & AcceptState.AccessRights) != AcceptState.None;
         }
 
-        internal static bool IsPropertiesAccepted(AcceptState acceptState)
+        internal static bool IsPropertiesAccepted(this AcceptState acceptState)
         {
             return (acceptState & AcceptState.Properties) != AcceptState.None;
         }

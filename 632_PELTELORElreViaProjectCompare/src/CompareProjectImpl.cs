@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Profile.Compatibility;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.MessageService;
 using PELTELOR.ElreVia.UserManagement;

@@ -735,6 +735,123 @@ namespace PELTELOR.ElreVia.ProjectCompare
             return results;
         }
 
+        /// <summary>
+        /// Applies a difference onto another list, as a patch: the diff turns its right side into its left
+        /// side (Right items are deleted, Left items inserted, a Modified item replaces its right item by its
+        /// left one). Each hunk, its changes with up to minimumContext unchanged items around them, is looked
+        /// for in destinationObject from where the previous hunk ended; where its old items stand, its new
+        /// items take their place, the context keeping the destination's items. A hunk found nowhere is
+        /// rejected; the rejected hunks and the merged list go to rejectformatter, where one is given.
+        /// </summary>
+        public IList Apply(IList<IDiffItem> diffList, IList destinationObject, IDiffComparer comparer, DiffFlags diffFlags,
+            ConflictFormatter conflictFormatter, RejectedHunkFormatter rejectformatter,
+            int minimumContext = 3, bool bMergeMergeableRanges = true)
+        {
+            var equality = new EqualityComparer(comparer, diffFlags);
+
+            // Elementary steps; null stands for a skipped run, which no hunk's context crosses.
+            var steps = new LList<IDiffItem>();
+            foreach (var item in diffList)
+            {
+                switch (item.DiffState)
+                {
+                    case DiffState.Unchanged:
+                    case DiffState.Left:
+                    case DiffState.Right:
+                        steps.Add(item);
+                        break;
+                    case DiffState.Modified:
+                        if (item.RightItem != null)
+                            steps.Add(new DiffItem(null, item.RightItem, DiffState.Right));
+                        if (item.LeftItem != null)
+                            steps.Add(new DiffItem(item.LeftItem, null, DiffState.Left));
+                        break;
+                    case DiffState.Skip:
+                        steps.Add(null);
+                        break;
+                    default:
+                        throw new ArgumentException("Invalid DiffState for this operation: " + item.DiffState.ToString(), "diffList");
+                }
+            }
+
+            var hunks = new LList<LList<IDiffItem>>();
+            int iPos = 0;
+            while (iPos < steps.Count)
+            {
+                if (steps[iPos] == null || steps[iPos].DiffState == DiffState.Unchanged)
+                {
+                    ++iPos;
+                    continue;
+                }
+                int iStart = iPos;
+                while (iStart > 0 && iPos - iStart < minimumContext && steps[iStart - 1] != null && steps[iStart - 1].DiffState == DiffState.Unchanged)
+                    --iStart;
+                // The hunk takes the changes that follow one another with fewer than twice minimumContext
+                // unchanged items between them.
+                int iEnd = iPos;
+                while (true)
+                {
+                    while (iEnd < steps.Count && steps[iEnd] != null && steps[iEnd].DiffState != DiffState.Unchanged)
+                        ++iEnd;
+                    int iNext = iEnd;
+                    while (iNext < steps.Count && steps[iNext] != null && steps[iNext].DiffState == DiffState.Unchanged && iNext - iEnd < 2 * minimumContext)
+                        ++iNext;
+                    if (iNext < steps.Count && steps[iNext] != null && steps[iNext].DiffState != DiffState.Unchanged)
+                        iEnd = iNext;
+                    else
+                    {
+                        iEnd = Math.Min(iNext, iEnd + minimumContext);
+                        break;
+                    }
+                }
+                hunks.Add(new LList<IDiffItem>(steps.Skip(iStart).Take(iEnd - iStart)));
+                iPos = iEnd;
+            }
+
+            var merged = new LList<object>();
+            var rejected = new LList<IEnumerable<IDiffItem>>();
+            int iDest = 0;
+            foreach (var hunk in hunks)
+            {
+                var oldItems = hunk.Where(i => i.DiffState != DiffState.Left).Select(i => i.RightItem).ToList();
+                int iFound = -1;
+                for (int iCandidate = iDest; iCandidate + oldItems.Count <= destinationObject.Count && iFound < 0; ++iCandidate)
+                {
+                    int i = 0;
+                    while (i < oldItems.Count && equality.Equals(destinationObject[iCandidate + i], oldItems[i]))
+                        ++i;
+                    if (i == oldItems.Count)
+                        iFound = iCandidate;
+                }
+                if (iFound < 0)
+                {
+                    rejected.Add(hunk);
+                    continue;
+                }
+                for (; iDest < iFound; ++iDest)
+                    merged.Add(destinationObject[iDest]);
+                foreach (var step in hunk)
+                {
+                    if (step.DiffState == DiffState.Left)
+                        merged.Add(step.LeftItem);
+                    else
+                    {
+                        if (step.DiffState == DiffState.Unchanged)
+                            merged.Add(destinationObject[iDest]);
+                        ++iDest;
+                    }
+                }
+            }
+            for (; iDest < destinationObject.Count; ++iDest)
+                merged.Add(destinationObject[iDest]);
+
+            if (rejected.Count == 0 || rejectformatter == null)
+                return merged;
+            var result = new LList<object>();
+            result.AddRange(rejectformatter(merged.Select(o => (IDiffItem)new DiffItem(o, o, DiffState.Unchanged)), rejected));
+            return result;
+        }
+
         private static IEnumerable<object> EnumerateConflictRange(IList<IDiff3Item> list, int offset, Func<IDiff3Item, object> selector)
         {
             return list.Skip(offset).TakeWhile(i => i.SequenceState == Diff3SequenceState.NonMergeableConflict).Select(selector).Where(x => x != null);

@@ -5,7 +5,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Core.Security;
 using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.UndoMgr;
 using PELTELOR.ElreVia.Utilities;
 using System;
 using System.Collections.Generic;
@@ -13,7 +12,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Windows.Forms;
 using TD.SandBar;
-using PELTELOR.ElreVia.Core.WorkspaceObject;
 using System.Linq;
 using System.Drawing;
 
@@ -418,7 +416,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
             }
         }
 
-        private void OnObjectPropertyModifying(object sender, ObjectPropertyCancelEventArgs e)
+        private void OnObjectPropertyModifying(object sender, ObjectPropertyModifyingEventArgs e)
         {
             Exception ex = MaybeCancelStructuralChange(e.ProjectHandle);
             if (ex != null)

@@ -7,7 +7,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Engine;
-using PELTELOR.ElreVia.ProjectCompare.V3510;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.WorkspaceObject;
 

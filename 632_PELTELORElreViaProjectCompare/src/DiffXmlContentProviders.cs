@@ -218,7 +218,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
       // The stream is written as UTF-16; XmlDocument.Load detects the encoding from the byte order
       // mark written with it.
       writer.Initialize(stream, System.Text.Encoding.Unicode);
-      writer.Save(mo.Object);
+      writer.Save((IArchivable)mo.Object);
 
       // The writer leaves the position at the end of the data, so it must be rewound before the
       // document can be read back.
@@ -299,7 +299,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
       ChunkedMemoryStream stream = new ChunkedMemoryStream();
       IArchiveWriter writer = new PrettyXmlArchiveWriter();
       writer.Initialize(stream, System.Text.Encoding.Unicode);
-      writer.Save(property);
+      writer.Save((IArchivable)property);
 
       // Rewind after writing, as in the object variant; reading from the end would give an empty
       // document and a load error.

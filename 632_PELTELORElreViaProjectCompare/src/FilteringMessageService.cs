@@ -21,13 +21,13 @@ namespace PELTELOR.ElreVia.ProjectCompare
 		/// The keys are copied into a set when the object is built, so later changes to the
 		/// caller's sequence have no effect on what is suppressed.
 		/// </summary>
-		private readonly Set<string> m_filteredKeys;
+		private readonly LHashSet<string> m_filteredKeys;
 
 		public FilteringMessageService(IMessageService msOrig, IEnumerable<string> filteredKeys)
 		{
 			Debug.Assert(msOrig != null && filteredKeys != null);
 			m_msOrig = msOrig;
-			m_filteredKeys = new Set<string>(filteredKeys);
+			m_filteredKeys = new LHashSet<string>(filteredKeys);
 		}
 
 		/// <summary>

@@ -3,8 +3,6 @@ using PELTELOR.ElreVia.Core.Help;
 using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.Core.UI;
-using PELTELOR.ElreVia.Core.WorkspaceObjects;
-using PELTELOR.ElreVia.Controls.Options;
 using PELTELOR.ElreVia.ProjectCompare.Properties;
 
 namespace PELTELOR.ElreVia.ProjectCompare

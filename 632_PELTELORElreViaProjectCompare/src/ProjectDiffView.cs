@@ -1285,6 +1285,40 @@ namespace PELTELOR.ElreVia.ProjectCompare
 			}
 		}
 
+		/// <summary>
+		/// The object pair of the single selected project difference that can be forwarded to
+		/// (see <see cref="CanForwardToObject"/>), with the projects' handles and its accept state.
+		/// </summary>
+		internal bool GetForwardToObjectTarget(out int nLeftProjectHandle, out Guid leftObjectGuid,
+			out int nRightProjectHandle, out Guid rightObjectGuid, out AcceptState acceptState)
+		{
+			var node = this.CanForwardToObject ? this.SingleSelectedNode : null;
+			return GetObjectPair(node, node, out nLeftProjectHandle, out leftObjectGuid, out nRightProjectHandle, out rightObjectGuid, out acceptState);
+		}
+
+		/// <summary>
+		/// The objects picked for an object compare: the left object of the node picked in the left
+		/// column and the right object of the node picked in the right column.
+		/// </summary>
+		internal bool GetSelectedObjects(out int nLeftProjectHandle, out Guid leftObjectGuid,
+			out int nRightProjectHandle, out Guid rightObjectGuid, out AcceptState acceptState)
+		{
+			var bReady = this.ReadyToObjectCompare;
+			return GetObjectPair(bReady ? ProjectDiffViewNodeLeft : null, bReady ? ProjectDiffViewNodeRight : null,
+				out nLeftProjectHandle, out leftObjectGuid, out nRightProjectHandle, out rightObjectGuid, out acceptState);
+		}
+
+		private bool GetObjectPair(ProjectDiffViewNode leftNode, ProjectDiffViewNode rightNode, out int nLeftProjectHandle, out Guid leftObjectGuid,
+			out int nRightProjectHandle, out Guid rightObjectGuid, out AcceptState acceptState)
+		{
+			nLeftProjectHandle = this._model.LeftProject.ProjectHandle;
+			nRightProjectHandle = this._model.RightProject.ProjectHandle;
+			leftObjectGuid = leftNode?.LeftObjectGuid ?? Guid.Empty;
+			rightObjectGuid = rightNode?.RightObjectGuid ?? Guid.Empty;
+			acceptState = leftNode == rightNode && leftNode != null ? leftNode.AcceptState : AcceptState.None;
+			return leftNode != null && rightNode != null;
+		}
+
 		internal bool ReadyToObjectCompare
 		{
 			get

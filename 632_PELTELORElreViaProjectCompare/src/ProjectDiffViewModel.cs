@@ -628,14 +628,14 @@ namespace PELTELOR.ElreVia.ProjectCompare
 							if (null != oapRight)
 							{
 								var name2IdLeft = new Dictionary<string, Guid>();
-								foreach (var group in groupsLeft)
+								foreach (IGroup group in groupsLeft)
 								{
 									// Dictionary.Add throws on duplicate group names, which ends
 									// in the error branch below.
 									name2IdLeft.Add(group.Name, group.Id);
 								}
 
-								foreach (var groupRight in groupsRight)
+								foreach (IGroup groupRight in groupsRight)
 								{
 									if (name2IdLeft.TryGetValue(groupRight.Name, out var groupIdLeft))
 									{
@@ -709,13 +709,13 @@ namespace PELTELOR.ElreVia.ProjectCompare
 							else
 							{
 								var hsGroupNamesRight = new HashSet<string>();
-								foreach (var group in groupsRight)
+								foreach (IGroup group in groupsRight)
 								{
 									hsGroupNamesRight.Add(group.Name);
 								}
 
 								// Remove all rights (entries) which are not present at the right. No additions in detail view.
-								foreach (var group in groupsLeft)
+								foreach (IGroup group in groupsLeft)
 								{
 									if (hsGroupNamesRight.Contains(group.Name))
 									{
@@ -1375,7 +1375,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
 		{
 			var groups = new LDictionary<string, UserManagementGroupDiff>();
 
-			foreach (var group in APEnvironment.UserManagement.GetGroups(_leftProject.ProjectHandle))
+			foreach (IGroup group in APEnvironment.UserManagement.GetGroups(_leftProject.ProjectHandle))
 			{
 				var groupDiff = new UserManagementGroupDiff
 				{
@@ -1384,7 +1384,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
 				groups[group.Name] = groupDiff;
 			}
 
-			foreach (var group in APEnvironment.UserManagement.GetGroups(_rightProject.ProjectHandle))
+			foreach (IGroup group in APEnvironment.UserManagement.GetGroups(_rightProject.ProjectHandle))
 			{
 				if (!groups.TryGetValue(group.Name, out var groupDiff))
 				{
@@ -1486,14 +1486,14 @@ namespace PELTELOR.ElreVia.ProjectCompare
 
 			var groupsLeft = APEnvironment.UserManagement.GetGroups(_leftProject.ProjectHandle);
 			var name2IdLeft = new Dictionary<string, Guid>();
-			foreach (var group in groupsLeft)
+			foreach (IGroup group in groupsLeft)
 			{
 				name2IdLeft.Add(group.Name, group.Id);
 			}
 
 			var groupsRight = APEnvironment.UserManagement.GetGroups(_rightProject.ProjectHandle);
 			var grpNamesRight = new HashSet<string>();
-			foreach (var group in groupsRight)
+			foreach (IGroup group in groupsRight)
 			{
 				grpNamesRight.Add(group.Name);
 			}
@@ -1519,7 +1519,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
 
 		private void GetAccessRightsGroupListsProcessRight(IGroupList groupsRight, Dictionary<string, Guid> name2IdLeft, ISet<string> groupsInBoth, ISet<string> groupsOnlyOne, IObjectAccessProperty oapLeft, IObjectAccessProperty oapRight)
 		{
-			foreach (var groupRight in groupsRight)
+			foreach (IGroup groupRight in groupsRight)
 			{
 				var groupNameRight = groupRight.Name;
 				if (!groupsInBoth.Contains(groupNameRight) && !groupsOnlyOne.Contains(groupNameRight))
@@ -1579,7 +1579,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
 		private void GetAccessRightsGroupListsProcessLeft(IGroupList groupsLeft, HashSet<string> grpNamesRight, ISet<string> groupsInBoth,
 			ISet<string> groupsOnlyOne, IObjectAccessProperty oapLeft)
 		{
-			foreach (var groupLeft in groupsLeft)
+			foreach (IGroup groupLeft in groupsLeft)
 			{
 				var groupNameLeft = groupLeft.Name;
 				if (!groupsInBoth.Contains(groupNameLeft) && !groupsOnlyOne.Contains(groupNameLeft))

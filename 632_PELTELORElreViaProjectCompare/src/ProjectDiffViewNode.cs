@@ -708,7 +708,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
 				_failures.UnionWith(failures);
 				// Top-level nodes have no parent, so their index is taken from the model's
 				// Sentinel instead.
-				_model.RaiseChanged(new TreeTableModelEventArgs(_parent, (_parent ?? _model.Sentinel).GetIndex(this), this));
+				_model.RaiseChanged(new TreeTableModelEventArgs(_parent, ((ITreeTableNode)_parent ?? _model.Sentinel).GetIndex(this), this));
 				return true;
 			}
 			else
@@ -767,6 +767,28 @@ namespace PELTELOR.ElreVia.ProjectCompare
 				}
 				return false;
 			}
+		}
+
+		/// <summary>
+		/// Finds the node of the object pair in this subtree and tells its accept state.
+		/// </summary>
+		internal bool GetAcceptState(Guid leftObjectGuid, Guid rightObjectGuid, out AcceptState state)
+		{
+			if (LeftObjectGuid == leftObjectGuid &&
+				RightObjectGuid == rightObjectGuid)
+			{
+				state = this.AcceptState;
+				return true;
+			}
+			foreach (ProjectDiffViewNode child in _childNodes)
+			{
+				if (child.GetAcceptState(leftObjectGuid, rightObjectGuid, out state))
+				{
+					return true;
+				}
+			}
+			state = AcceptState.None;
+			return false;
 		}
 
 		/// <summary>

@@ -209,7 +209,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
             }
         }
 
-        private void ObjectMgr_ObjectPropertyModifying(object sender, ObjectPropertyCancelEventArgs e)
+        private void ObjectMgr_ObjectPropertyModifying(object sender, ObjectPropertyModifyingEventArgs e)
         {
             if (e.ProjectHandle == _sourceHandle)
             {

@@ -229,7 +229,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
 			}
 		}
 
-		void OnObjectPropertyModifying(object sender, ObjectPropertyCancelEventArgs e)
+		void OnObjectPropertyModifying(object sender, ObjectPropertyModifyingEventArgs e)
 		{
 			Exception exception = MaybeCancelStructuralChange(e.ProjectHandle);
 			if (exception != null)
@@ -1060,7 +1060,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
 				{
 					((IFrame4) APEnvironment.Engine.Frame).ViewClosing -= OnViewClosing;
 				}
-				Set<Guid> commitedGuids = new Set<Guid>();
+				LHashSet<Guid> commitedGuids = new LHashSet<Guid>();
 				// While committing, the change guards are lifted so writes to the compared
 				// projects pass.
 				_bDuringAccept = bCommit;

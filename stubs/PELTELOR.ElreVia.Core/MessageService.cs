@@ -100,6 +100,19 @@ namespace PELTELOR.ElreVia.Core
    [ReleasedInterface]
    public interface IMessageService5 : IMessageService4
    {
+      // The overloads without a message key, which the project compare (632) calls and the console message service (612) gives.
+      void ErrorWithDetails(string stMessage, EventHandler detailsClickHandler, EventArgs detailsClickArgs);
+
+      void WarningWithDetails(string stMessage, EventHandler detailsClickHandler, EventArgs detailsClickArgs);
+
+      void InformationWithDetails(string stMessage, EventHandler detailsClickHandler, EventArgs detailsClickArgs);
+
+      PromptResult PromptWithDetails(string stMessage, PromptChoice choice, PromptResult defaultResult, EventHandler detailsClickHandler, EventArgs detailsClickArgs);
+
+      PromptResult PromptWithDetails(string stMessage, object[] items, PromptChoice choice, PromptResult defaultResult, out bool[] selection, EventHandler detailsClickHandler, EventArgs detailsClickArgs);
+
+      PromptResult PromptWithDetails(string stMessage, PromptChoice choice, PromptResult defaultResult, string stStoreResultText, string stStoredResultKey, EventHandler detailsClickHandler, EventArgs detailsClickArgs);
+
       void ErrorWithDetails(string stMessage, EventHandler detailsClickHandler, EventArgs detailsClickArgs, string stMessageKey, params object[] messageArguments);
 
       void WarningWithDetails(string stMessage, EventHandler detailsClickHandler, EventArgs detailsClickArgs, string stMessageKey, params object[] messageArguments);

@@ -82,6 +82,27 @@ namespace TD.SandBar
       /// A separator is drawn before an item that begins a group.
       /// </summary>
       public bool BeginGroup { get; set; }
+
+      public object Tag
+      {
+         get { return StripItem.Tag; }
+         set { StripItem.Tag = value; }
+      }
+
+      public Color ForeColor
+      {
+         get { return StripItem.ForeColor; }
+         set { StripItem.ForeColor = value; }
+      }
+   }
+
+   /// <summary>
+   /// Whether a click on a button toggles its checked state.
+   /// </summary>
+   public enum AutoToggleType
+   {
+      None,
+      Toggle
    }
 
    /// <summary>
@@ -113,6 +134,18 @@ namespace TD.SandBar
          }
       }
 
+      public bool Checked
+      {
+         get { return _button.Checked; }
+         set { _button.Checked = value; }
+      }
+
+      public AutoToggleType AutoToggle
+      {
+         get { return _button.CheckOnClick ? AutoToggleType.Toggle : AutoToggleType.None; }
+         set { _button.CheckOnClick = value == AutoToggleType.Toggle; }
+      }
+
       public event EventHandler Activate;
    }
 
@@ -132,6 +165,15 @@ namespace TD.SandBar
       {
          get { return _label.Spring; }
          set { _label.Spring = value; }
+      }
+
+      /// <summary>
+      /// The least width of the field, in pixels.
+      /// </summary>
+      public int MinimumSize
+      {
+         get { return _label.Width; }
+         set { _label.Width = value; }
       }
    }
 

@@ -51,7 +51,11 @@ namespace PELTELOR.ElreVia.Controls.Controls
         // The label being edited, which the IEC exchange plug-in (507) asks for.
         LabelEdit,
         // Named by the OPC UA data model (479).
-        IncludingTreeIcon, TransientContent, Rectangle
+        IncludingTreeIcon, TransientContent, Rectangle,
+        // The names the project compare (632) gives them.
+        Total = Entire,
+        EntirePortion = Entire,
+        ContentPadding = ContentsWithPadding
     }
 
     /// <summary>Tells which view node is dragged.</summary>

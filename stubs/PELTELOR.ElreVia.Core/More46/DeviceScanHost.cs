@@ -318,7 +318,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
    public partial class TreeTableViewNode
    {
       /// <summary>The view nodes of the node's children.</summary>
-      public IList<TreeTableViewNode> Nodes { get { return _children.AsReadOnly(); } }
+      public PELTELOR.ElreVia.Controls.Collections.TreeTableViewNodeCollection Nodes { get { return new PELTELOR.ElreVia.Controls.Collections.TreeTableViewNodeCollection(_children); } }
 
       /// <summary>Whether the node has the focus, and in which column.</summary>
       public bool IsFocused(out int nColumnIndex)

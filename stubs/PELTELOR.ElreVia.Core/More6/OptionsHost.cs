@@ -41,7 +41,9 @@ namespace PELTELOR.ElreVia.Core.Options
       // The current user's options that the symbol configuration editor (234) keeps.
       CuKu = HKCU,
       // The user's options, as the smart coding options (471) name them.
-      CurrentUser = User
+      CurrentUser = User,
+      // The options kept with the project, as the project compare (632) names them.
+      Workspace = Project
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

@@ -198,16 +198,14 @@ namespace PELTELOR.ElreVia.Core.Objects
    }
 
    /// <summary>A root object of a project source.</summary>
-   public interface IProjectSourceNode
+   public interface IProjectSourceNode : IVirtualPSNode
    {
-      Type ObjectType { get; }
-
       IObject GetObject();
    }
 
    public partial interface IProjectSource
    {
-      IProjectSourceNode[] RootObjects { get; }
+      System.Collections.Generic.ICollection<IProjectSourceNode> RootObjects { get; }
    }
 
    public partial class PromptEncryptionPasswordEventArgs

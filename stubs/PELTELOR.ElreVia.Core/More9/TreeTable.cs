@@ -313,7 +313,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
         }
 
         /// <summary>The view nodes of the root nodes, in the model's order.</summary>
-        public IList<TreeTableViewNode> Nodes { get { return _nodes.AsReadOnly(); } }
+        public PELTELOR.ElreVia.Controls.Collections.TreeTableViewNodeCollection Nodes { get { return new PELTELOR.ElreVia.Controls.Collections.TreeTableViewNodeCollection(_nodes); } }
 
         public PELTELOR.ElreVia.Controls.Collections.SelectedTreeTableViewNodeCollection SelectedNodes { get { return new PELTELOR.ElreVia.Controls.Collections.SelectedTreeTableViewNodeCollection(AllNodes().FindAll(n => n.Selected)); } }
 

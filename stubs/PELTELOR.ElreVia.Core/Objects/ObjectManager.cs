@@ -318,7 +318,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 
       public string Name { get; }
 
-      public IObject Object { get; }
+      public IObject Object { get; private set; }
 
       public IObjectProperty[] Properties { get; private set; }
 

@@ -276,7 +276,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedDelegate]
    public delegate void ObjectRenamedEventHandler(object sender, ObjectRenamedEventArgs e);
 
-   public class ObjectMovingEventArgs : EventArgs
+   public partial class ObjectMovingEventArgs : EventArgs
    {
    }
 
@@ -290,7 +290,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedDelegate]
    public delegate void ObjectMovedEventHandler(object sender, ObjectMovedEventArgs e);
 
-   public class ObjectPropertyModifyingEventArgs : EventArgs
+   public partial class ObjectPropertyModifyingEventArgs : EventArgs
    {
    }
 

@@ -402,6 +402,14 @@ namespace PELTELOR.ElreVia.ProjectCompare
 
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
 		UseConsolidatedConflictMarkers = 4,
+
+		// The names the project compare's mergers (632) give these flags.
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		NoStrictCheck = AllowFuzz,
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		MakeTextual = UseConflictMarkers,
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		MinimalOutput = UseConsolidatedConflictMarkers,
 	}
 
 	/// <summary>
@@ -419,6 +427,16 @@ namespace PELTELOR.ElreVia.ProjectCompare
 
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
 		Conflict = 3,
+
+		// The names the project compare's mergers (632) give these results.
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		NoChange = Equal,
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		Success = Merged,
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		HadConflict = Conflict,
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		NonSuccess = Conflict,
 	}
 
 	/// <summary>
