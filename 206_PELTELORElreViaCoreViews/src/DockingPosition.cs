@@ -46,6 +46,9 @@ namespace PELTELOR.ElreVia.Core.Views
 		NoFloating			= 0x80,
 		// The name the action editor (461) gives the document area.
 		[ReleasedEnumMember]
-		Center				= MDIChild
+		Center				= MDIChild,
+		// The name the security manager (644) gives the document area.
+		[ReleasedEnumMember]
+		Fill				= MDIChild
 	}
 }

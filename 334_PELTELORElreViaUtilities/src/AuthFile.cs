@@ -71,6 +71,12 @@ namespace PELTELOR.ElreVia.Utilities
             stream.Write(bytes, 0, bytes.Length);
       }
 
+      /// <summary>Writes a signature file; the signature itself is not signed again.</summary>
+      public static void WriteAllSignatureBytes(string stPath, byte[] bytes)
+      {
+         File.WriteAllBytes(stPath, bytes);
+      }
+
       public static DateTime GetLastWriteTime(string stPath)
       {
          return File.GetLastWriteTime(stPath);

@@ -16,6 +16,9 @@ namespace PELTELOR.ElreVia.Utilities
       /// <summary>Verifies a file's bytes against its signature bytes; throws when they don't match.</summary>
       public static Action<string, byte[], byte[]> ActionVerifyBytes;
 
+      /// <summary>Signs the bytes of a source; gives the signature bytes, null when nothing is signed.</summary>
+      public static Func<string, byte[], byte[]> FuncSignBytes;
+
       private readonly string _stPath;
       private bool _bWritten;
 

@@ -69,43 +69,43 @@ namespace PELTELOR.ElreVia.SecurityManager
       // rather than a copy.
       switch (usage)
       {
-        case SecurityBitmapUsage.ADD_USER:
+        case SecurityBitmapUsage.Add:
           return UIHelper.BITMAP_SECURITY_ADD;
 
-        case SecurityBitmapUsage.APP:
+        case SecurityBitmapUsage.Application:
           return UIHelper.BITMAP_GENERIC_APP;
 
-        case SecurityBitmapUsage.ARROW_UP:
+        case SecurityBitmapUsage.ArrowUp:
           return UIHelper.BITMAP_GENERIC_ARROW_UP;
 
-        case SecurityBitmapUsage.CERTIFICATE:
+        case SecurityBitmapUsage.Certificate:
           return UIHelper.BITMAP_CERT;
 
-        case SecurityBitmapUsage.CERT_STORE:
+        case SecurityBitmapUsage.CertificateStore:
           return UIHelper.BITMAP_CERT_STORE;
 
-        case SecurityBitmapUsage.CERT_UNTRUSTED:
+        case SecurityBitmapUsage.CertificateUntrusted:
           return UIHelper.BITMAP_CERT_UNTRUSTED;
 
-        case SecurityBitmapUsage.CERT_WITH_PRIVATE_KEY:
+        case SecurityBitmapUsage.CertificateWithPrivKey:
           return UIHelper.BITMAP_CERT_PRIV_KEY;
 
-        case SecurityBitmapUsage.DELETE_USER_ENABLED:
+        case SecurityBitmapUsage.Delete:
           return UIHelper.BITMAP_GENERIC_DELETE;
 
-        case SecurityBitmapUsage.DELETE_USER_DISABLED:
+        case SecurityBitmapUsage.DeleteDisabled:
           return UIHelper.BITMAP_GENERIC_DELETE_GREY;
 
-        case SecurityBitmapUsage.GENERIC_DEVICE:
+        case SecurityBitmapUsage.Device:
           return UIHelper.BITMAP_GENERIC_DEVICE;
 
-        case SecurityBitmapUsage.NO_SIGNED_OBJECTS:
+        case SecurityBitmapUsage.EmptyBitmap:
           return UIHelper.BITMAP_EMPTY;
 
-        case SecurityBitmapUsage.OPEN_CERT_STORE:
+        case SecurityBitmapUsage.OpenCertificateStore:
           return UIHelper.BITMAP_CERT_STORE_OPEN;
 
-        case SecurityBitmapUsage.SAVE:
+        case SecurityBitmapUsage.Save:
           return UIHelper.BITMAP_GENERIC_SAVE;
 
         // Usage values without a case here, including any added to the enum later, give null, so

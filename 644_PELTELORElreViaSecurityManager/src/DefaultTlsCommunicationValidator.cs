@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.Security;
 using System.Linq;
 using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.SecurityManager;
 
 namespace PELTELOR.ElreVia.SecurityManager
 {
@@ -57,8 +58,8 @@ namespace PELTELOR.ElreVia.SecurityManager
 
     public ValidationSupport CheckValidationSupport(string stNodeName, IDeviceIdentification ident, Guid objectGuid)
     {
-      // Always NotSupported, whatever node or device is passed.
-      return ValidationSupport.NotSupported;
+      // Always None, whatever node or device is passed.
+      return ValidationSupport.None;
     }
 
     public bool IsTlsCommunicationEnforced(string stNodeName, IDeviceIdentification ident, Guid objectGuid)

@@ -1,9 +1,11 @@
+using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml;
+using _3S.ElreVia.SecurityManager;
 
 namespace PELTELOR.ElreVia.SecurityManager
 {

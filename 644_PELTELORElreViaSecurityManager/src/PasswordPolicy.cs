@@ -27,10 +27,10 @@ namespace PELTELOR.ElreVia.SecurityManager
     internal static PasswordScore CheckPasswordStrength(string password)
     {
       // Scoring starts at Blank and each satisfied rule moves it up one step, ending at
-      // VeryStrong.
+      // VeryGood.
       PasswordScore score = PasswordScore.Blank;
       // From 8 characters on, each rule adds a step. Example: "Abcdefg1!" (9 chars) gives VeryWeak
-      // for length, then Weak, Medium and Strong for mixed case, digit and special character.
+      // for length, then Weak, Medium and Good for mixed case, digit and special character.
       if (password.Length >= 8) // at least 8 characters
       {
         score = EnhanceScore(score);
@@ -69,7 +69,7 @@ namespace PELTELOR.ElreVia.SecurityManager
         }
       }
       // Applied to every length. Example: a 12-character password with all three character classes
-      // goes from Strong to VeryStrong; a further step would stay at VeryStrong.
+      // goes from Good to VeryGood; a further step would stay at VeryGood.
       if (password.Length >= 12) // at least 12 characters
       {
         score = EnhanceScore(score);
@@ -88,7 +88,7 @@ namespace PELTELOR.ElreVia.SecurityManager
     /// <returns>Password score with an enhanced value.</returns>
     private static PasswordScore EnhanceScore(PasswordScore score)
     {
-      // Steps are capped at VeryStrong, so extra rules never go past the top.
+      // Steps are capped at VeryGood, so extra rules never go past the top.
       switch (score)
       {
         case PasswordScore.Blank:
@@ -98,10 +98,10 @@ namespace PELTELOR.ElreVia.SecurityManager
         case PasswordScore.Weak:
           return PasswordScore.Medium;
         case PasswordScore.Medium:
-          return PasswordScore.Strong;
-        case PasswordScore.Strong:
-        case PasswordScore.VeryStrong:
-          return PasswordScore.VeryStrong;
+          return PasswordScore.Good;
+        case PasswordScore.Good:
+        case PasswordScore.VeryGood:
+          return PasswordScore.VeryGood;
         // Values not listed here fall back to Blank.
         default:
           return PasswordScore.Blank;

@@ -23,6 +23,8 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.Security;
 using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.SecurityManager;
+using ChunkedMemoryStream = ELREVIA.AuthZipArchive.ChunkedMemoryStream;
 
 namespace PELTELOR.ElreVia.SecurityManager
 {
@@ -211,7 +213,7 @@ namespace PELTELOR.ElreVia.SecurityManager
 					var tempSupport = validator.CheckValidationSupport(stNodeName, ident, objectGuid);
 
 					// lock mode! multiple validators in secure mode not allowed
-					if (tempSupport == currentSupport && currentSupport == ValidationSupport.RequiresMatch)
+					if (tempSupport == currentSupport && currentSupport == ValidationSupport.Exlusive)
 					{
 						throw new TlsCommunicationException(
 						                                    "Aborting communication: Multiple exclusive TLS Validators found! Check your profile!");
@@ -789,6 +791,19 @@ namespace PELTELOR.ElreVia.SecurityManager
 			}
 
 			return bytes;
+		}
+
+		// The file forms are obsolete in the contract (callers use the byte forms below).
+		void ISecurityManager2.SignFilePkcs7(X509UseCase useCase, X509Certificate2 certWithPrivateKey, string stFileToSign,
+		                                     out DateTime signingTime)
+		{
+			throw new NotSupportedException("Use SignBytesPkcs7 instead!");
+		}
+
+		void ISecurityManager2.VerifySignedFilePkcs7(X509UseCase useCase, string stFileToVerify, out string stSigningInformation,
+		                                             out X509Certificate2Collection certs, out DateTime signingTime)
+		{
+			throw new NotSupportedException("Use VerifySignedBytesPkcs7 instead!");
 		}
 
 		public byte[] SignBytesPkcs7(X509UseCase useCase, X509Certificate2 certWithPrivateKey, byte[] bytesToSign,

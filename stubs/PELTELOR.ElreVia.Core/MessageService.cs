@@ -20,7 +20,9 @@ namespace PELTELOR.ElreVia.Core
       [ReleasedEnumMember]
       AbortRetryIgnore,
       // The names the online manager (481) reads.
-      YESNO = YesNo
+      YESNO = YesNo,
+      // The name the security manager (644) reads.
+      YES_NO = YesNo
    }
 
    public enum PromptResult
@@ -42,7 +44,9 @@ namespace PELTELOR.ElreVia.Core
       [ReleasedEnumMember]
       Unknown,
       // The names the online manager (481) reads.
-      YES = Yes
+      YES = Yes,
+      // The name the security manager (644) reads.
+      NO = No
    }
 
    /// <summary>

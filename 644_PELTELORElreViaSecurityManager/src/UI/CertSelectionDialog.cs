@@ -5,6 +5,7 @@ namespace PELTELOR.ElreVia.SecurityManager.UI {
         using PELTELOR.ElreVia.Controls.Controls;
         using PELTELOR.ElreVia.Core.OnlineHelp;
         using PELTELOR.ElreVia.Core.Security;
+        using _3S.ElreVia.SecurityManager;
 
 	[AssociatedOnlineHelpTopic("elrevia.chm::/_fenvavel_dlg_certificate_selection.htm")]
 	public class CertSelectionDialog : Form {

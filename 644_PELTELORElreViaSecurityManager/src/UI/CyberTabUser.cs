@@ -8,6 +8,7 @@ namespace PELTELOR.ElreVia.SecurityManager.UI
     using PELTELOR.ElreVia.Core.Security;
     using PELTELOR.ElreVia.Controls.Controls;
     using PELTELOR.ElreVia.Utilities;
+    using _3S.ElreVia.SecurityManager;
     using System.Security.Cryptography.X509Certificates;
     using System.Security.Cryptography.Pkcs;
 
@@ -93,7 +94,7 @@ namespace PELTELOR.ElreVia.SecurityManager.UI
 
             // Signature and security level are hidden only when the OEM value exists and reads
             // true. An unreadable value is swallowed, so both stay visible.
-            OEMCustomization oemCustomization = ((IEngine3)APEnvironment.Engine).OEMCustomization;
+            IOEMCustomization oemCustomization = ((IEngine3)APEnvironment.Engine).OEMCustomization;
             if (oemCustomization.HasValue("SecurityManager", "HideSignatureAndLevel"))
             {
                 try

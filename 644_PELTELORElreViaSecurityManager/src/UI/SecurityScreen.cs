@@ -13,6 +13,7 @@ using PELTELOR.ElreVia.Core.Security;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.UserManagement;
 using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.SecurityManager;
 
 namespace PELTELOR.ElreVia.SecurityManager.UI
 {
@@ -131,8 +132,8 @@ namespace PELTELOR.ElreVia.SecurityManager.UI
         { }
 
         /// <summary>
-        /// Built-in tabs are reloaded before provider tabs hear Shown, and the user tab is saved
-        /// before Hidden. The flag is updated last and gates the login, logout and transaction
+        /// Built-in tabs are reloaded before provider tabs hear Visible, and the user tab is saved
+        /// before Invisible. The flag is updated last and gates the login, logout and transaction
         /// handlers.
         /// </summary>
         public void OnVisibilityChanged(bool bVisible)
@@ -141,12 +142,12 @@ namespace PELTELOR.ElreVia.SecurityManager.UI
             {
                 this._cyberTabUser.Reload();
                 this._cyberTabProject.Reload();
-                NotifyTabs(SecurityScreenNotification.Shown);
+                NotifyTabs(SecurityScreenNotification.Visible);
             }
             else
             {
                 this._cyberTabUser.Save();
-                this.NotifyTabs(SecurityScreenNotification.Hidden);
+                this.NotifyTabs(SecurityScreenNotification.Invisible);
             }
             this._bVisible = bVisible;
         }
@@ -163,7 +164,7 @@ namespace PELTELOR.ElreVia.SecurityManager.UI
             base.OnHandleCreated(e);
             APEnvironment.Engine.Projects.PrimaryProjectSwitched += new PrimaryProjectSwitchedEventHandler(this.Projects_PrimaryProjectSwitched);
             APEnvironment.ObjectMgr.ProjectLoadFinished += new ProjectLoadFinishedEventHandler(this.ObjectMgr_ProjectLoadFinished);
-            this.NotifyTabs(SecurityScreenNotification.VisibilityChanged);
+            this.NotifyTabs(SecurityScreenNotification.ParentHandleCreated);
             int? id = APEnvironment.Engine.Projects.PrimaryProject?.Handle;
             if (id != null)
             {
@@ -203,14 +204,14 @@ namespace PELTELOR.ElreVia.SecurityManager.UI
         }
 
         /// <summary>
-        /// The user tab is saved and provider tabs told Closed before any unsubscribing. Session
+        /// The user tab is saved and provider tabs told ParentHandleDestroyed before any unsubscribing. Session
         /// handlers are removed from the current primary project's session, the one attached on
         /// creation or at the last switch.
         /// </summary>
         protected override void OnHandleDestroyed(EventArgs e)
         {
             this._cyberTabUser.Save();
-            this.NotifyTabs(SecurityScreenNotification.Closed);
+            this.NotifyTabs(SecurityScreenNotification.ParentHandleDestroyed);
             if (this._projectStructure != null)
             {
                 this._projectStructure.TransactionCompleted -= new EventHandler<PSChangedEventArgs>(this._projectStructure_TransactionCompleted);
@@ -233,7 +234,7 @@ namespace PELTELOR.ElreVia.SecurityManager.UI
             if (APEnvironment.Engine.Projects.PrimaryProject != null && APEnvironment.Engine.Projects.PrimaryProject.Handle == e.ProjectHandle)
             {
                 this._cyberTabProject.Reload();
-                this.NotifyTabs(SecurityScreenNotification.ProjectLoaded);
+                this.NotifyTabs(SecurityScreenNotification.PrimaryProjectLoadFinished);
             }
         }
 
@@ -251,7 +252,7 @@ namespace PELTELOR.ElreVia.SecurityManager.UI
                     this._projectStructure.TransactionCompleted -= new EventHandler<PSChangedEventArgs>(this._projectStructure_TransactionCompleted);
                 }
                 this._cyberTabProject.Clear();
-                this.NotifyTabs(SecurityScreenNotification.DataInvalidated);
+                this.NotifyTabs(SecurityScreenNotification.PrimaryProjectSwitchedOff);
                 APEnvironment.UserManagement.GetSession(oldProject.Handle).LoggedOut -= SecurityScreen_LoggedOut;
                 APEnvironment.UserManagement.GetSession(oldProject.Handle).LoggedIn -= SecurityScreen_LoggedIn;
                 if (APEnvironment.Engine.Frame != null)
@@ -272,7 +273,7 @@ namespace PELTELOR.ElreVia.SecurityManager.UI
                 APEnvironment.UserManagement.GetSession(newProject.Handle).LoggedOut += SecurityScreen_LoggedOut;
                 APEnvironment.UserManagement.GetSession(newProject.Handle).LoggedIn += SecurityScreen_LoggedIn;
 
-                NotifyTabs(SecurityScreenNotification.ProjectSwitched);
+                NotifyTabs(SecurityScreenNotification.PrimaryProjectSwitchedOn);
             }
         }
 
@@ -303,7 +304,7 @@ namespace PELTELOR.ElreVia.SecurityManager.UI
             if (bReload)
             {
                 _cyberTabProject.Reload();
-                NotifyTabs(SecurityScreenNotification.ProjectChanged);
+                NotifyTabs(SecurityScreenNotification.WorkspaceObjectChanged);
             }
         }
 

@@ -3,6 +3,7 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Views;
+using _3S.ElreVia.SecurityManager;
 
 namespace PELTELOR.ElreVia.SecurityManager.UI
 {
@@ -95,11 +96,11 @@ namespace PELTELOR.ElreVia.SecurityManager.UI
 		{
             if (_bUserAuthenticated)
             { 
-			  g.DrawIconUnstretched(PELTELOR.ElreVia.SecurityManager.UIHelper.ICON_SECURITY_SCREEN, new Rectangle(rect.X, rect.Y, 16, 16));
+			  g.DrawIconUnstretched(UIHelper.ICON_SECURITY_SCREEN, new Rectangle(rect.X, rect.Y, 16, 16));
             }
             else
             {
-              g.DrawIconUnstretched(PELTELOR.ElreVia.SecurityManager.UIHelper.ICON_SECURITY_SCREEN_GREY, new Rectangle(rect.X, rect.Y, 16, 16));
+              g.DrawIconUnstretched(UIHelper.ICON_SECURITY_SCREEN_GREY, new Rectangle(rect.X, rect.Y, 16, 16));
             }
             // Cleared after painting. UpdateState sets the flag again so that NeedsRedraw reports
             // a pending change.

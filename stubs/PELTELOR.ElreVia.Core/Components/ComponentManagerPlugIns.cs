@@ -516,10 +516,7 @@ namespace PELTELOR.ElreVia.Core.Components
       }
    }
 
-   /// <summary>
-   /// The component manager with profile checks.
-   /// </summary>
-   public class ComponentManager3 : ComponentManager
+   public partial class ComponentManager
    {
       /// <summary>
       /// Tells the reporter of each plug-in of the profile that has no installed version that its
@@ -539,6 +536,13 @@ namespace PELTELOR.ElreVia.Core.Components
             }
          }
       }
+   }
+
+   /// <summary>
+   /// The component manager with profile checks (the security manager, 644, calls them on ComponentManager).
+   /// </summary>
+   public class ComponentManager3 : ComponentManager
+   {
    }
 
    /// <summary>

@@ -195,6 +195,14 @@ namespace PELTELOR.ElreVia.Core.Components
 
       public TypeInformation[] TypeInfosFast { get; internal set; }
 
+      /// <summary>
+      /// The flags of the plug-in's licence key: none, the stand-in keeps no plug-in keys.
+      /// </summary>
+      public string[] PlugInKeyFlagsFast
+      {
+         get { return new string[0]; }
+      }
+
       public TypeInformation[] TypeInfos
       {
          get { return TypeInfosFast; }

@@ -19,7 +19,12 @@ namespace PELTELOR.ElreVia.ApplicationObject
 		INetVarTargetSettings NetVarTargetSettings { get; }
 	}
 	[ReleasedInterface]
-	public interface IApplicationObject3 : IApplicationObject2 { }
+	public interface IApplicationObject3 : IApplicationObject2
+	{
+		// Whether the application is downloaded encrypted, and whether with the default firm code (the security manager, 644, reads them).
+		bool EncryptedDownload { get; }
+		bool SimpleEncryption { get; }
+	}
 	[ReleasedInterface]
 	public interface IApplicationObject4 : IApplicationObject3
 	{
@@ -43,7 +48,12 @@ namespace PELTELOR.ElreVia.ApplicationObject
 	[ReleasedInterface]
 	public interface IApplicationObject7 : IApplicationObject6 { }
 	[ReleasedInterface]
-	public interface IApplicationObject8 : IApplicationObject7 { }
+	public interface IApplicationObject8 : IApplicationObject7
+	{
+		// Whether the application is downloaded encrypted with X509 certificates, and their thumbprints (the security manager, 644, reads them).
+		bool EncryptedDownloadWithX509Certificates { get; }
+		System.Collections.Generic.IList<string> EncryptedDownloadX509Thumbprints { get; }
+	}
 	[ReleasedInterface]
 	public interface IApplicationObject9 : IApplicationObject8
 	{

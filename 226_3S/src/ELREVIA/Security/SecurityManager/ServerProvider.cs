@@ -41,6 +41,9 @@ namespace ELREVIA.Security.SecurityManager
 	[ReleasedEnum]
 	public enum PasswordScore
 	{
+		// No score yet: where the security manager (644) starts a password's scoring.
+		[ReleasedEnumMember]
+		Blank = 0,
 		[ReleasedEnumMember]
 		VeryWeak = 10,
 		[ReleasedEnumMember]

@@ -1,16 +1,16 @@
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Security;
-using _3S.ElreVia.SecurityManager.UI;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Security;
+using PELTELOR.ElreVia.SecurityManager.UI;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Runtime.InteropServices;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.MessageService;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.MessageService;
 using System.Windows.Forms;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
@@ -18,6 +18,8 @@ using System.Security.Cryptography;
 
 namespace _3S.ElreVia.SecurityManager
 {
+	using PELTELOR.ElreVia.SecurityManager;
+
 	#region Class ShowSecurityScreenCommand
 
 	/// <summary>
@@ -445,7 +447,7 @@ namespace _3S.ElreVia.SecurityManager
 		/// <param name="useCase">The use case.</param>
 		/// <returns>true, if the specified x509 use case is enforced, false otherwise.</returns>
 		/// <remarks>The result is taken from the enforcement flags of the current X509 user.</remarks>
-		public bool IsUseCaseEnforced(_3S.ElreVia.Core.Security.X509UseCase useCase)
+		public bool IsUseCaseEnforced(PELTELOR.ElreVia.Core.Security.X509UseCase useCase)
 		{
 			X509User currentUser = SecurityManager.Singleton.CurrentUser as X509User;
 			if (currentUser != null)
@@ -524,7 +526,7 @@ namespace _3S.ElreVia.SecurityManager
 							X509Certificate2 cert = enumerator.Current;
 							if (timeOfUse < cert.NotBefore || timeOfUse > cert.NotAfter)
 							{
-								throw new X509UsageVerificationException(useCase, EVerificationFailureReason.EXPIRED, Resources.Error_CertificateExpired + " (" + cert.SubjectName.Name + ")");
+								throw new X509UsageVerificationException(useCase, EVerificationFailureReason.CertificateExpired, Resources.Error_CertificateExpired + " (" + cert.SubjectName.Name + ")");
 							}
 						}
 						break;
@@ -537,17 +539,17 @@ namespace _3S.ElreVia.SecurityManager
 							X509Certificate2 cert = enumerator.Current;
 							if (timeOfUse < cert.NotBefore || timeOfUse > cert.NotAfter)
 							{
-								throw new X509UsageVerificationException(useCase, EVerificationFailureReason.EXPIRED, Resources.Error_CertificateExpired + " (" + cert.SubjectName.Name + ")");
+								throw new X509UsageVerificationException(useCase, EVerificationFailureReason.CertificateExpired, Resources.Error_CertificateExpired + " (" + cert.SubjectName.Name + ")");
 							}
 							if (!HasEnhancedUsage(cert, ENHANCED_KEY_USAGE_CODE_SIGNING_OID))
 							{
-								throw new X509UsageVerificationException(useCase, EVerificationFailureReason.WRONG_KEY_USAGE, String.Format(Resources.Error_CertificateNotCodeSigning, cert.SubjectName.Name));
+								throw new X509UsageVerificationException(useCase, EVerificationFailureReason.CertificateCantUsedForCodeSigning, String.Format(Resources.Error_CertificateNotCodeSigning, cert.SubjectName.Name));
 							}
 							if (useCase == X509UseCase.COMPILED_LIBRARY_SIGN || useCase == X509UseCase.COMPILED_LIBRARY_SIGN_ENCRYPTION_RESTRICTED)
 							{
 								if (!cert.HasPrivateKey)
 								{
-									throw new X509UsageVerificationException(useCase, EVerificationFailureReason.NO_PRIVATE_KEY, Resources.Error_CertificateNoPrivateKey);
+									throw new X509UsageVerificationException(useCase, EVerificationFailureReason.CertificateContainsNoPrivateKey, Resources.Error_CertificateNoPrivateKey);
 								}
 							}
 						}
@@ -591,7 +593,7 @@ namespace _3S.ElreVia.SecurityManager
 						}
 						if (timeOfUse < referenceCert.NotBefore || timeOfUse > referenceCert.NotAfter)
 						{
-							throw new X509UsageVerificationException(useCase, EVerificationFailureReason.UNDEFINED, string.Format(Resources.Error_SignatureNotInValidityPeriod, referenceCert.Subject));
+							throw new X509UsageVerificationException(useCase, EVerificationFailureReason.SignatureNotInValidityPeriod, string.Format(Resources.Error_SignatureNotInValidityPeriod, referenceCert.Subject));
 						}
 						break;
 				}

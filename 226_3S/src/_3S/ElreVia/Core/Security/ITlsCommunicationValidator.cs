@@ -13,6 +13,9 @@ namespace PELTELOR.ElreVia.Core.Security
 	[ReleasedEnum]
 	public enum ValidationSupport
 	{
+		// Below every support level: where the security manager (644) starts its search for a validator.
+		[ReleasedEnumMember]
+		Invalid = -1,
 		[ReleasedEnumMember]
 		None = 0,
 		[ReleasedEnumMember]

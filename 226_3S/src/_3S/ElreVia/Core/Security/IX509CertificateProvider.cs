@@ -397,6 +397,97 @@ namespace PELTELOR.ElreVia.Core.Security
 		[ReleasedEnumMember]
 		Usb = 24,
 		[ReleasedEnumMember]
-		RepositorySignatureValidation = 25
+		RepositorySignatureValidation = 25,
+		// The use cases the security manager (644) names, appended with values of their own.
+		[ReleasedEnumMember]
+		SignProjectFile = 26,
+		[ReleasedEnumMember]
+		VerifyBytesSilent = 27,
+		[ReleasedEnumMember]
+		EncryptProjectFiles = 28,
+		[ReleasedEnumMember]
+		DecryptProjectFiles = 29,
+		[ReleasedEnumMember]
+		ProtectProjectFiles = 30,
+		[ReleasedEnumMember]
+		ProjectEncryption = 31,
+		[ReleasedEnumMember]
+		ApplicationDownloadEncryption = 32,
+		[ReleasedEnumMember]
+		VerifySelfSignedTrustedCert = 33,
+		[ReleasedEnumMember]
+		DigitalSignature = 34,
+		[ReleasedEnumMember]
+		Signing = 35,
+		[ReleasedEnumMember]
+		SignApplication = 36,
+		[ReleasedEnumMember]
+		Encryption = 37,
+		[ReleasedEnumMember]
+		Decryption = 38,
+		[ReleasedEnumMember]
+		X509encryption = 39,
+		[ReleasedEnumMember]
+		EncryptedDownload = 40,
+		[ReleasedEnumMember]
+		SourceOnlyTransferEncryption = 41,
+		[ReleasedEnumMember]
+		TlsAuthentication = 42,
+		[ReleasedEnumMember]
+		Authentication = 43,
+		[ReleasedEnumMember]
+		AuthenticationKeepPrivateKeyIntact = 44,
+		[ReleasedEnumMember]
+		ClientAuthentication = 45,
+		[ReleasedEnumMember]
+		SecuredLogin = 46,
+		[ReleasedEnumMember]
+		EncryptedCommunication = 47,
+		[ReleasedEnumMember]
+		TLsComminicationValidation = 48,
+		[ReleasedEnumMember]
+		ValidationContainingChain = 49,
+		[ReleasedEnumMember]
+		UNPROTECTED = 50,
+		[ReleasedEnumMember]
+		PROJECT_UNPROTECTED = 51,
+		[ReleasedEnumMember]
+		PROJECT_ENCRYPTION = 52,
+		[ReleasedEnumMember]
+		PROJECT_DECRYPTION = 53,
+		[ReleasedEnumMember]
+		PROJECT_MAC = 54,
+		[ReleasedEnumMember]
+		PROJECT_ENCRYPTION_SIGN = 55,
+		[ReleasedEnumMember]
+		BOOT_APPLICATION_ENCRYPTION = 56,
+		[ReleasedEnumMember]
+		BOOT_APPLICATION_SIGN = 57,
+		[ReleasedEnumMember]
+		BOOT_APPLICATION_CHECK = 58,
+		[ReleasedEnumMember]
+		COMPILED_LIBRARY_SIGN = 59,
+		[ReleasedEnumMember]
+		COMPILED_LIBRARY_VERIFICATION = 60,
+		[ReleasedEnumMember]
+		COMPILED_LIBRARY_SIGN_ENCRYPTION = 61,
+		[ReleasedEnumMember]
+		COMPILED_LIBRARY_SIGN_ENCRYPTION_RESTRICTED = 62,
+		[ReleasedEnumMember]
+		COMPILED_LIBRARY_ENCRYPTION_LEGACY = 63,
+		[ReleasedEnumMember]
+		COMPILED_LIBRARY_ENCRYPTION_RESTRICTED = 64,
+		[ReleasedEnumMember]
+		COMPILED_LIBRARY_ENCRYPTION_RESTRICTED_KEYAGREEMENT = 65,
+		[ReleasedEnumMember]
+		COMPILED_LIBRARY_DECRYPTION = 66,
+		[ReleasedEnumMember]
+		COMPILED_LIBRARY_DECRYPTION_RESTRICTED = 67,
+		[ReleasedEnumMember]
+		AUTHENTICODE_VERIFICATION = 68,
+		[ReleasedEnumMember]
+		USE_TIMESTAMP = 69,
+		[ReleasedEnumMember]
+		IPSEC_CERTIFICATE = 70
 	};
 }
