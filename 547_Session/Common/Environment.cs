@@ -11,5 +11,14 @@ namespace Lanrovel.Motion.Common
         {
             get { return System.IO.Path.GetTempPath(); }
         }
+
+        /// <summary>
+        /// The folder of the motion editor's configuration files (the property box's property
+        /// dictionary): the application's own folder.
+        /// </summary>
+        public static string MotionConfigurationPath
+        {
+            get { return System.AppDomain.CurrentDomain.BaseDirectory; }
+        }
     }
 }

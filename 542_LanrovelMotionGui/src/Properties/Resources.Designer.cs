@@ -689,4 +689,25 @@ internal class Resources
             return ResourceManager.GetString(EncryptedStringTable.GetString(17884), resourceCulture);
         }
     }
+    /// <summary>
+    ///   The format of the segment's position label, with the unit as its argument (named by
+    ///   the segment property; not among the hidden names above).
+    /// </summary>
+    internal static string PositionIdentifier
+    {
+        get
+        {
+            return ResourceManager.GetString("PositionIdentifier", resourceCulture);
+        }
+    }
+    /// <summary>
+    ///   The text a table cell shows for a value that does not apply (named by the table).
+    /// </summary>
+    internal static string NotApplicable
+    {
+        get
+        {
+            return ResourceManager.GetString("NotApplicable", resourceCulture);
+        }
+    }
 }

@@ -26,5 +26,6 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
         Flip = 7,
         ChangeColor = 8,
         Crop = 9,
+        Slidable = 16,
     }
 }

@@ -20,6 +20,21 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
         /// <summary>
         /// Clip to the object's Region, which can follow shapes a rectangle cannot.
         /// </summary>
-        Region
+        Region,
+        // The names the graphical objects of another version of this control use: Bound is the
+        // rectangle; the others match neither case of the clip region, which is then left to the
+        // whole control.
+        Bound = Rectangle,
+        Outline,
+        Area,
+        Boundary,
+        ClipAreaBoundary,
+        ClipAreaOutline,
+        FromPoints,
+        OnlyEndPoints,
+        SameAsObjectArea,
+        UseInflatedObjectArea,
+        LastInvalidatedArea,
+        CurveLineArea,
     }
 }

@@ -19,6 +19,17 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
         Selected,
         Editing,
         Static,
-        Moving
+        Moving,
+        // The names of another version's curve states.
+        Undefined,
+        Editable = Editing,
+        Loaded,
+        Full,
+        Tail,
+        Nozzle,
+        BeingDrawn,
+        Forbidden,
+        Curve,
+        KneeIsLocked,
     }
 }

@@ -25,5 +25,10 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
         /// Bit 1, value 2. It can be set together with HorizontallyFliped.
         /// </summary>
         VerticallyFliped = 1 << 1,
+        /// <summary>
+        /// The names the control point manager gives the two bits: the start tail and the end tail.
+        /// </summary>
+        Start = HorizontallyFliped,
+        End = VerticallyFliped,
     }
 }

@@ -4,7 +4,6 @@ using System;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
 using Lanrovel.Motion.Gui.GraphControl.Implementation;
-using Lanrovel.Motion.ControlLib;
 using System.Windows.Forms.Design;
 
 #endregion

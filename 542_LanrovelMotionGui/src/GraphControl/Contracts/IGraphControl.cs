@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel.Design;
 using System.Drawing;
 using System.Windows.Forms;
-using Lanrovel.Motion.ControlLib;
 using System.Windows.Forms.Design;
 using System.Collections.ObjectModel;
 

@@ -12,6 +12,11 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
     public interface ISegment : IGraphicalElement
     {
         /// <summary>
+        /// True when the paper point lies within the segment.
+        /// </summary>
+        bool IsHit(float x, float y, System.Drawing.Graphics graphics, Implementation.NativeTransform transform);
+
+        /// <summary>
         /// Position of a segment that to be dragged on the Y-Axis
         /// It is the Actual position value
         /// not GraphicalPosition value

@@ -24,6 +24,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
         private object _locker;
         private IGraphControlState _parentGraph;
         private string _graphName;
+        private bool _refreshRequired;
         #endregion
 
         #region Properties
@@ -51,6 +52,20 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
         protected int NoOfVerticalLines => _noOfVerticalLines;
 
         public string GraphName { get => _graphName; set => _graphName = value; }
+
+        /// <summary>
+        /// Set when the settings change: the grid is drawn anew on the next paint.
+        /// </summary>
+        public bool RefreshRequired
+        {
+            get => _refreshRequired;
+            set
+            {
+                _refreshRequired = value;
+                if (value)
+                    Invalidate();
+            }
+        }
         #endregion
 
         #region Constructor
@@ -144,10 +159,33 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
         /// Derived panels build the brush from these values and store it through GridBrush. The
         /// client size is the size at the time of the scale event.
         /// </summary>
-        public abstract void CreateGridBrush(int clientWidth, int clientHeight,
+        public virtual void CreateGridBrush(int clientWidth, int clientHeight,
             int noOfVerticalLines, int noOfHorizontalLines,
             float horizontalLineSpace, float verticalLineSpace,
-            float firstTickVerticalOffset, float firstTickHorizontalOffset);
+            float firstTickVerticalOffset, float firstTickHorizontalOffset)
+        {
+            // The grid is drawn once into a bitmap of the client size: a vertical line at each
+            // horizontal tick and a horizontal line at each vertical tick.
+            if (clientWidth <= 0 || clientHeight <= 0)
+                return;
+            Bitmap grid = new Bitmap(clientWidth, clientHeight);
+            using (Graphics graphics = Graphics.FromImage(grid))
+            using (Pen pen = new Pen(Color.LightGray))
+            {
+                graphics.Clear(BackColor);
+                for (int i = 0; i < noOfVerticalLines; i++)
+                {
+                    float x = firstTickHorizontalOffset + i * horizontalLineSpace;
+                    graphics.DrawLine(pen, x, 0, x, clientHeight);
+                }
+                for (int i = 0; i < noOfHorizontalLines; i++)
+                {
+                    float y = firstTickVerticalOffset + i * verticalLineSpace;
+                    graphics.DrawLine(pen, 0, y, clientWidth, y);
+                }
+            }
+            GridBrush = new TextureBrush(grid);
+        }
         #endregion
 
         #region Overrides

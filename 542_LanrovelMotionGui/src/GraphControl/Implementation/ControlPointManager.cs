@@ -439,6 +439,33 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
 		}
 
 		/// <summary>
+		/// Sets the control points; the locations set before are kept as the last ones of the
+		/// element, and with reuseVisibility each point keeps the visibility of the point it
+		/// replaces.
+		/// </summary>
+		public void SetControlPoints(IGraphicalElement graphicalElement, PointF[] controlPoints, bool reuseVisibility)
+		{
+			List<PointF?> last = this.controlPoints.ConvertAll(cp => (PointF?)cp.Location);
+			if (operatable.LastControlPointLocations.ContainsKey(graphicalElement.Id))
+			{
+				operatable.LastControlPointLocations[graphicalElement.Id] = last;
+			}
+			else
+			{
+				operatable.LastControlPointLocations.Add(graphicalElement.Id, last);
+			}
+			List<ControlPoint> old = this.controlPoints;
+			this.controlPoints = new List<ControlPoint>();
+			updationState.Clear();
+			for (int i = 0; i < controlPoints.Length; i++)
+			{
+				bool visible = !reuseVisibility || i >= old.Count || old[i].Visible;
+				this.controlPoints.Add(new ControlPoint() { Index = i, Location = controlPoints[i], Visible = visible });
+				updationState.Add(i, UpdationState.End);
+			}
+		}
+
+		/// <summary>
 		/// Sets the control point visibility.
 		/// </summary>
 		/// <param name="controlPointIndex">Index of the control point.</param>

@@ -215,6 +215,39 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
             get { return EmbeddedAssemblyLoader.GetFloat(1); }
         }
 
+        /// <summary>
+        /// The number of the track: the id it was added with.
+        /// </summary>
+        public int TrackID
+        {
+            get { return _id.Id; }
+        }
+
+        /// <summary>
+        /// The tracks are listed in the order they were added, which their ids keep.
+        /// </summary>
+        public int Order
+        {
+            get { return _id.Id; }
+        }
+
+        /// <summary>
+        /// The vertical centre of the track's bar.
+        /// </summary>
+        public float YCentre
+        {
+            get { return YPositionCurrent + Height / 2f; }
+        }
+
+        /// <summary>
+        /// True when the screen point lies at the height of the track's bar.
+        /// </summary>
+        public bool IsTrackNearPoint(Point point)
+        {
+            PointF real = NativeTransform.ConvertScreenToReal(new PointF(point.X, point.Y));
+            return real.Y >= YPositionCurrent && real.Y <= YPositionCurrent + Height;
+        }
+
         internal RectangleF HitBounds
         {
             get

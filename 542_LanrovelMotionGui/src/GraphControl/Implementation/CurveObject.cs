@@ -270,7 +270,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
 
             // A selected instance is drawn thin only while function points are highlighted. In
             // every other case the pen is 15 wide, matching the width it is created with.
-            if (this.CurveState == CurveState.CurveState.SelectedInstance)
+            if (this.CurveState == Lanrovel.Motion.Gui.GraphControl.Implementation.CurveState.CurveState.SelectedInstance)
             {
                 if (highlightFunctionPoints)
                 {
@@ -320,7 +320,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
             var curveStatus = this.CurveState.CurveStatus;
 
             // Handles are drawn only when the state is neither a plain curve nor a locked knee.
-            if (curveStatus != CurveStateType.Curve && curveStatus != CurveStateType.KneeIsLocked)
+            if (curveStatus != CurveStatus.Curve && curveStatus != CurveStatus.KneeIsLocked)
             {
                 IControlPointContainer controler = this.GetCapabilityModule<IControlPointContainer>();
 

@@ -324,6 +324,16 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
         }
 
         /// <summary>
+        /// True when the paper point lies within the segment: between its start and end and
+        /// within the vertical scale's visible range.
+        /// </summary>
+        public bool IsHit(float x, float y, Graphics graphics, NativeTransform transform)
+        {
+            return x >= this.startPosition && x <= this.startPosition + this.width
+                && y >= this.YScale.ActualRangeMin && y <= this.YScale.ActualRangeMax;
+        }
+
+        /// <summary>
         /// To check wheather the location is within the Segment's area space of existence
         /// </summary>
         /// <param name="targetArea">Enumeration to describe the area to be searched.</param>

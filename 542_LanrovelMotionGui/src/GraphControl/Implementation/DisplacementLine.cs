@@ -17,6 +17,11 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
     {
         #region privates
 
+        // The width a segment that is not selected is drawn with, and the share the title's
+        // height is padded by.
+        private const float LineWidth = 1f;
+        private const float ACurveTitlePaddingFactor = 1.2f;
+
         private PointF _startPoint;
         private PointF _endPoint;
         private GraphicsPath _aPath;

@@ -192,7 +192,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
                 // Find index of track, index is required for tappets
                 int trackIndex = ((System.Collections.Generic.IEnumerable<ITrack>)Tracks)
                     .Where(track => track.IsTrackNearPoint(clickedPointInButtonRange))
-                    .Select(track => track.TrackNo)
+                    .Select(track => track.TrackID)
                     .FirstOrDefault();
                 // We have to forward the event as tappet creation event type
                 argsToSend = new TappetCreationStateUpdatedEventArgs(e.CreationState, e.ClickedPoint, trackIndex);

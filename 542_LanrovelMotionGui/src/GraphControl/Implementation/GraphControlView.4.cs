@@ -117,7 +117,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
                 {
                     if (removedGraphicalObjects.ContainsKey(uniqueId))
                         removedGraphicalObjects.Remove(uniqueId);
-                    if (grphObj.CurveState.CurveStatus != StatusType.Forbidden)
+                    if (grphObj.CurveState.CurveStatus != CurveStatus.Forbidden)
                     {
                         if (LastSelectedGraphicalObjects.ContainsKey(uniqueId))
                             LastSelectedGraphicalObjects[uniqueId] = grphObj;
@@ -563,7 +563,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
             {
                 if (selectedSegments.ContainsKey(uniqueId))
                     selectedSegments.Remove(uniqueId);
-                if (iSegment.CurveState.CurveStatus != StatusType.Forbidden)
+                if (iSegment.CurveState.CurveStatus != CurveStatus.Forbidden)
                 {
                     LastSegments[uniqueId] = iSegment;
                     iSegment.CurveState.SwitchToStatic(iSegment);

@@ -32,7 +32,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
                 // the finally block guarantees.
                 var hitSegmentIds = from segment in segments.Values
                                     where segment.IsHit(realPoint.X, realPoint.Y, graphics, graphPanel.NativeTransform)
-                                    select segment.ID.EncodedNumber;
+                                    select segment.Id.Id;
 
                 if (hitSegmentIds.Count() > 0)
                 {
@@ -151,7 +151,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
             {
                 var hitSegmentIds = from segment in segments.Values
                                     where segment.IsHit(realPoint.X, realPoint.Y, graphics, graphPanel.NativeTransform)
-                                    select segment.ID.EncodedNumber;
+                                    select segment.Id.Id;
 
                 if (hitSegmentIds.Count() > 0)
                 {

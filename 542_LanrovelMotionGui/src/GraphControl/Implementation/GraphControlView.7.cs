@@ -9,6 +9,13 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
     {
         private sealed partial class DropState
         {
+            // Where a dragged item is dropped: the pointer in paper and screen coordinates, the
+            // graphics to test on and the control it is dropped on.
+            internal PointF PointerLocation;
+            internal PointF ClientPoint;
+            internal Graphics Canvas;
+            internal GraphControlView OwnerControl;
+
             internal bool IsHitByObject(ITrack track)
             {
                 return track.Search(SearchAreas.ObjectArea, PointerLocation, ClientPoint, Canvas, OwnerControl.ScalingStrategy);

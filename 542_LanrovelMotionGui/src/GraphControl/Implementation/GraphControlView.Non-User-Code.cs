@@ -11,72 +11,6 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
 {
     partial class GraphControlView : UserControl, IGraphControl, IControl, IGraphControlState, IGraphControlEvents, ITappetControl
     {
-        #region Declarations
-
-        /// <summary>
-        /// Every collection below is handed out by reference through the properties further down,
-        /// so callers edit the live state, not a copy.
-        /// </summary>
-        GraphPanel graphPanel;
-        BackgroundPanel backgroundPanel;
-        GraphScale xScale;
-        GraphScale yScale;
-        CreationState creationState;
-        Dictionary<UniqueId, IGraphicalObject> graphicalObjects;
-        Dictionary<UniqueId, IGraphicalObject> removedGraphicalObjects;
-        Dictionary<UniqueId, ISegment> selectedSegments;
-        Dictionary<UniqueId, IGraphicalObject> lastDeletedGraphicalObjects;
-        Dictionary<UniqueId, IGraphicalObject> lastSelectedGraphicalObjects;
-        Dictionary<UniqueId, ISegment> lastSegments;
-        Dictionary<UniqueId, List<PointF?>> lastControlPointLocations;
-        GraphDrawMode drawMode;
-        ContextMenuStrip contextMenu;
-        bool isMouseDown, autoReferenceMode;
-        PointF lastMousePosition;
-        byte horizontalDivisions, verticalDivisions;
-        List<bool> gridLineVisibility;
-        Dictionary<UniqueId, ISegment> segments;
-        int activeTrack;
-        Dictionary<int, CurveElement> channelsByIndex;
-        Color gridColor;
-        Type accessType;
-        bool isCreating;
-        EventHandler<SelectionRectangleChangedEventArgs> selectionRectangleChanged;
-        EventHandler genericChangeHandler;
-        EventHandler<GraphicalObjectsUpdatingEventArgs> graphicalObjectsUpdatingHandler;
-        EventHandler<ScalePropertiesChangedEventArgs> scalePropertiesChangedHandler;
-        EventHandler<ActionNameEventArgs> actionNameHandler;
-        EventHandler<ReferenceLinePositionEventArgs> referenceLinePositionChanged;
-        EventHandler<ControlEditingEventArgs> controlEditingHandler;
-        EventHandler controlActivated;
-        EventHandler<MousePositionChangeEventArgs> mousePositionChanged;
-        EventHandler<SegmentSelectionChangedEventArgs> segmentSelected;
-        EventHandler invalidatedHandler;
-        EventHandler<AspectRatioChangeEventArgs> aspectRatioChanged;
-        EventHandler paintHandler;
-        EventHandler clickHandler;
-        EventHandler resetHandler;
-        EventHandler<MergeEventArgs> mergeHandler;
-        EventHandler<TrackSelectionChangedEventArgs> trackSelectionChanged;
-        EventHandler<AspectRatioChangeEventArgs> aspectRatioChangingHandler;
-        bool isUpdating;
-        bool isLoaded;
-        IControlPointLocation displayOptions;
-        bool isExecuting;
-        bool executingDifferentVersion;
-        bool isSnapping;
-        bool isMouseOnControl;
-        bool isSelectable;
-        Color displacementCurveIntermediateControlPointsColor, hoverColor, accelerationCurveColor, foregroundColor, axisColor, highlightColor, errorColor, clockColor;
-        System.Drawing.Font tooltipFont;
-        ToolTipPriority minimumAllowedPriority;
-        ICoordinateEncoder layoutMode;
-        IGraphicalElement hoveredElement;
-        IGraphicalElement focusedElement;
-        bool editable;
-        bool isUpdationSuspended;
-        #endregion Declarations
-
         #region Methods
 
         #region Events Fircing
@@ -619,6 +553,15 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
             {
                 isSnapping = value;
             }
+        }
+
+        /// <summary>
+        /// True once the graph holds a curve: on a displacement scale that is the displacement
+        /// curve, and the panel can be edited.
+        /// </summary>
+        private bool DisplacementCurveAvailable
+        {
+            get { return graphicalObjects.Values.OfType<CurveObject>().Any(); }
         }
 
         public bool IsMouseOnControl

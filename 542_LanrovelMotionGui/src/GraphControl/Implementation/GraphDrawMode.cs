@@ -24,6 +24,25 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
             get { return selectionMode; }
         }
 
+        private static GraphDrawMode noneMode = new GraphDrawMode(-1);
+        private static GraphDrawMode moveMode = new GraphDrawMode(1);
+
+        /// <summary>
+        /// No drawing mode: the table's view data starts in it.
+        /// </summary>
+        public static GraphDrawMode None
+        {
+            get { return noneMode; }
+        }
+
+        /// <summary>
+        /// The mode in which the scales may be moved.
+        /// </summary>
+        public static GraphDrawMode MoveMode
+        {
+            get { return moveMode; }
+        }
+
         /// <summary>See Contract definition for details. </summary>
         public GraphDrawMode(int modeId)
         {

@@ -1234,6 +1234,11 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
             get { return graphPaneManager; }
         }
 
+        internal IGraphControlState GraphControlState
+        {
+            get { return graphPaneManager; }
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))

@@ -251,7 +251,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
 
 					// As the region updating method does not do the scaling, we scale the selection area here
 					// before we save it to the class.
-					this.NativeTransform.ApplyTransformationToRegion(ssobj);
+					this.NativeTransform.TransformRegion(ssobj);
 				}
 			}
 			else
@@ -544,7 +544,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
 					// The stored points are unscaled, so encoding and then the native transform
 					// give screen coordinates to compare with screenPoint.
 					points = scalingStrategy.EncodeInternalPoints(points2).ToArray();
-					this.NativeTransform.TransformPointsToSurfaceCoordinates(false, points);
+					this.NativeTransform.TransformPointArray(false, points);
 				}
 				finally
 				{

@@ -574,6 +574,21 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
 		}
 
 		/// <summary>
+		/// A tappet has no tails to flip: it is never flipped.
+		/// </summary>
+		public FlipStates FlipState
+		{
+			get { return FlipStates.None; }
+		}
+
+		/// <summary>
+		/// A tappet has no tails to flip, so the flip state stays None.
+		/// </summary>
+		public void ToggleFlipState(FlipStates flipState)
+		{
+		}
+
+		/// <summary>
 		/// Sets the visibility of the control point at the given index.
 		/// </summary>
 		/// <param name="index">Index of the control point.</param>

@@ -122,6 +122,18 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
         #region Virtual
 
         /// <summary>
+        /// A tool tip stands at one point: the first given point becomes its top-left corner.
+        /// </summary>
+        public override void SetInternalPoints(PointF[] points)
+        {
+            if (points != null && points.Length > 0)
+            {
+                _leftTopPoint = points[0];
+                CalculateArea();
+            }
+        }
+
+        /// <summary>
         /// Builds the outline rectangle from the top-left corner and the measured size, converted
         /// to paper units, then sets Bound and the clip Region. Returns early with no data, leaving
         /// the previous path in place.

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Lanrovel.Motion.Gui.PropertyControl.Utilities;
 
 namespace Lanrovel.Motion.Gui.PropertyControl.Properties
 {

@@ -1,5 +1,5 @@
 using System;
-using static Lanrovel.Motion.Gui.PropertyControl.Properties.MarginProperty;
+using static Lanrovel.Motion.Gui.PropertyControl.MarginProperty;
 
 namespace Lanrovel.Motion.Gui.PropertyControl.Properties
 {

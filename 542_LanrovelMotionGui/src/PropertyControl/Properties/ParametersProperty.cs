@@ -671,7 +671,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
             this._toolTip = new ToolTip(this._components);
             (this._trackBarLambda).BeginInit();
             (this._trackBarSection).BeginInit();
-            (this._errorProvider).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)this._errorProvider).BeginInit();
             this.SuspendLayout();
             // _labelLambda
             resources.ApplyResources(this._labelLambda, "_labelLambda");
@@ -723,7 +723,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
             this.Name = "ParametersProperty";
             (this._trackBarLambda).EndInit();
             (this._trackBarSection).EndInit();
-            (this._errorProvider).EndInit();
+            ((System.ComponentModel.ISupportInitialize)this._errorProvider).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
         }

@@ -6,7 +6,6 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
     using System.Drawing;
     using System.IO;
     using System.Windows.Forms;
-    using Model.PointTables;
     using GuiResources = Lanrovel.Motion.Gui.Properties.Resources;
 
     public partial class PointTableProperty : UserControl, IPropertyControl
@@ -412,6 +411,21 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 this.textBoxPointTable.BackColor = SystemColors.Control;
                 this.textBoxPointTable.ForeColor = enable ? SystemColors.WindowText : Color.Gray;
             }
+        }
+
+        public void EnableDisableImportButton(bool enable)
+        {
+            lock (this.@lock)
+            {
+                this.buttonImport.Enabled = enable;
+            }
+        }
+
+        /// <summary>
+        /// The path shown is set by this control itself; a change of it needs no further work.
+        /// </summary>
+        private void TextBoxPointTable_TextChanged(object sender, EventArgs e)
+        {
         }
 
         public void EnableDisableOneToOneButton(bool enable)

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Lanrovel.Motion.Gui.Internationalization;
 
 namespace Lanrovel.Motion.Gui.PropertyControl.Properties
 {

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Lanrovel.Motion.Gui.GraphControl.Implementation;
 using Lanrovel.Motion.Gui.OtherControls;
-using Lanrovel.Motion.Gui.Internationalization;
 
 
 namespace Lanrovel.Motion.Gui.PropertyControl.Properties

@@ -578,6 +578,36 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation
         /// </summary>
         /// <param name="sender">Parameter not used</param>
         /// <param name="e">Arguments of the event.</param>
+        /// <summary>
+        /// An edited left, right or length cell is reported with the contactor's component id.
+        /// </summary>
+        private void ContactorDataGrid_CellEndEdit(object sender, DataGridViewCellEventArgs e)
+        {
+            if (e.RowIndex < 0 || e.RowIndex >= this.contactorDataList.Count)
+            {
+                return;
+            }
+
+            ContactorProperty property;
+            switch ((CellsEnum)e.ColumnIndex)
+            {
+                case CellsEnum.Left:
+                    property = ContactorProperty.Left;
+                    break;
+                case CellsEnum.Right:
+                    property = ContactorProperty.Right;
+                    break;
+                case CellsEnum.Line:
+                    property = ContactorProperty.Length;
+                    break;
+                default:
+                    return;
+            }
+
+            var value = Convert.ToString(this.dgvTable.Rows[e.RowIndex].Cells[e.ColumnIndex].Value, System.Globalization.CultureInfo.CurrentCulture);
+            this.OnContactorUpdateProperty(property, value, this.contactorDataList[e.RowIndex].CompId);
+        }
+
         private void ContactorDataGrid_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
         {
             var cell = this.dgvTable.Rows[e.RowIndex].Cells[e.ColumnIndex];

@@ -647,7 +647,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation
             switch (e.ColumnIndex)
             {
                 case 3:// X0
-                    value = this.tableObjectList[e.RowIndex].X0;
+                    value = this.tableObjectList[e.RowIndex].StartX;
                     if (!this.ignore_change)
                     {
                         positionChanged = true;
@@ -656,7 +656,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation
 
                     break;
                 case 4:// Y0
-                    value = this.tableObjectList[e.RowIndex].Y0;
+                    value = this.tableObjectList[e.RowIndex].StartY;
                     if (!this.ignore_change)
                     {
                         positionChanged = true;
@@ -665,7 +665,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation
 
                     break;
                 case 5:// X1
-                    value = this.tableObjectList[e.RowIndex].X1;
+                    value = this.tableObjectList[e.RowIndex].EndX;
                     if (!this.ignore_change)
                     {
                         positionChanged = true;
@@ -674,7 +674,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation
 
                     break;
                 case 6:// Y1
-                    value = this.tableObjectList[e.RowIndex].Y1;
+                    value = this.tableObjectList[e.RowIndex].EndY;
                     if (!this.ignore_change)
                     {
                         positionChanged = true;
@@ -684,7 +684,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation
                     break;
                 case 7:// V0
                 {
-                    value = this.tableObjectList[e.RowIndex].V0;
+                    value = this.tableObjectList[e.RowIndex].StartVelocity;
                     if (!this.ignore_change)
                     {
                         marginPropertyChanged = true;
@@ -696,7 +696,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation
 
                 case 8:// A0
                 {
-                    value = this.tableObjectList[e.RowIndex].A0;
+                    value = this.tableObjectList[e.RowIndex].StartAcceleration;
                     if (!this.ignore_change)
                     {
                         marginPropertyChanged = true;
@@ -708,7 +708,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation
 
                 case 9:// J0
                 {
-                    value = this.tableObjectList[e.RowIndex].J0;
+                    value = this.tableObjectList[e.RowIndex].StartJerk;
                     if (!this.ignore_change)
                     {
                         marginPropertyChanged = true;
@@ -720,7 +720,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation
 
                 case 10:// V1
                 {
-                    value = this.tableObjectList[e.RowIndex].V1;
+                    value = this.tableObjectList[e.RowIndex].EndVelocity;
                     if (!this.ignore_change)
                     {
                         marginPropertyChanged = true;
@@ -732,7 +732,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation
 
                 case 11:// A1
                 {
-                    value = this.tableObjectList[e.RowIndex].A1;
+                    value = this.tableObjectList[e.RowIndex].EndAcceleration;
                     if (!this.ignore_change)
                     {
                         marginPropertyChanged = true;
@@ -744,7 +744,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation
 
                 case 12:// J1
                 {
-                    value = this.tableObjectList[e.RowIndex].J1;
+                    value = this.tableObjectList[e.RowIndex].EndJerk;
                     if (!this.ignore_change)
                     {
                         marginPropertyChanged = true;
@@ -797,16 +797,16 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation
                 Properties.Resources.ImageResource06,
                 Properties.Resources.Add,
                 tableViewData.DrawMode.ModeName,
-                tableViewData.X0.Val,
-                tableViewData.Y0.Val,
-                tableViewData.X1.Val,
-                tableViewData.Y1.Val,
-                GetVal(tableViewData.V0),
-                GetVal(tableViewData.A0),
-                GetVal(tableViewData.J0),
-                GetVal(tableViewData.V1),
-                GetVal(tableViewData.A1),
-                GetVal(tableViewData.J1),
+                tableViewData.StartX.Val,
+                tableViewData.StartY.Val,
+                tableViewData.EndX.Val,
+                tableViewData.EndY.Val,
+                GetVal(tableViewData.StartVelocity),
+                GetVal(tableViewData.StartAcceleration),
+                GetVal(tableViewData.StartJerk),
+                GetVal(tableViewData.EndVelocity),
+                GetVal(tableViewData.EndAcceleration),
+                GetVal(tableViewData.EndJerk),
                 tableViewData.YMin.Val,
                 tableViewData.YMax.Val,
                 tableViewData.VMin.Val,
@@ -847,52 +847,52 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation
         {
             TableViewData t = this.tableObjectList[rowIndex];
             var color = Color.Gray;
-            if (t.X0.ReadOnly)
+            if (t.StartX.ReadOnly)
             {
                 this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["X0"].Index].Style.ForeColor = color;
             }
 
-            if (t.Y0.ReadOnly)
+            if (t.StartY.ReadOnly)
             {
                 this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["Y0"].Index].Style.ForeColor = color;
             }
 
-            if (t.X1.ReadOnly)
+            if (t.EndX.ReadOnly)
             {
                 this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["X1"].Index].Style.ForeColor = color;
             }
 
-            if (t.Y1.ReadOnly)
+            if (t.EndY.ReadOnly)
             {
                 this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["Y1"].Index].Style.ForeColor = color;
             }
 
-            if (t.V0.ReadOnly)
+            if (t.StartVelocity.ReadOnly)
             {
                 this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["V0"].Index].Style.ForeColor = color;
             }
 
-            if (t.A0.ReadOnly)
+            if (t.StartAcceleration.ReadOnly)
             {
                 this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["A0"].Index].Style.ForeColor = color;
             }
 
-            if (t.J0.ReadOnly)
+            if (t.StartJerk.ReadOnly)
             {
                 this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["J0"].Index].Style.ForeColor = color;
             }
 
-            if (t.V1.ReadOnly)
+            if (t.EndVelocity.ReadOnly)
             {
                 this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["V1"].Index].Style.ForeColor = color;
             }
 
-            if (t.A1.ReadOnly)
+            if (t.EndAcceleration.ReadOnly)
             {
                 this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["A1"].Index].Style.ForeColor = color;
             }
 
-            if (t.J1.ReadOnly)
+            if (t.EndJerk.ReadOnly)
             {
                 this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["J1"].Index].Style.ForeColor = color;
             }
@@ -1010,34 +1010,34 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation
             switch (columnIndex)
             {
                 case 3:
-                    readOnly = t.X0.ReadOnly;
+                    readOnly = t.StartX.ReadOnly;
                     break;
                 case 4:
-                    readOnly = t.Y0.ReadOnly;
+                    readOnly = t.StartY.ReadOnly;
                     break;
                 case 5:
-                    readOnly = t.X1.ReadOnly;
+                    readOnly = t.EndX.ReadOnly;
                     break;
                 case 6:
-                    readOnly = t.Y1.ReadOnly;
+                    readOnly = t.EndY.ReadOnly;
                     break;
                 case 7:
-                    readOnly = t.V0.ReadOnly;
+                    readOnly = t.StartVelocity.ReadOnly;
                     break;
                 case 8:
-                    readOnly = t.A0.ReadOnly;
+                    readOnly = t.StartAcceleration.ReadOnly;
                     break;
                 case 9:
-                    readOnly = t.J0.ReadOnly;
+                    readOnly = t.StartJerk.ReadOnly;
                     break;
                 case 10:
-                    readOnly = t.V1.ReadOnly;
+                    readOnly = t.EndVelocity.ReadOnly;
                     break;
                 case 11:
-                    readOnly = t.A1.ReadOnly;
+                    readOnly = t.EndAcceleration.ReadOnly;
                     break;
                 case 12:
-                    readOnly = t.J1.ReadOnly;
+                    readOnly = t.EndJerk.ReadOnly;
                     break;
                 case 13:
                     readOnly = t.YMin.ReadOnly;
@@ -1279,16 +1279,16 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation
             // Non-applicable values are written as their raw value here, unlike in AddNewRow,
             // which shows the NotApplicable text.
             int rowIndex = this.GetRowIndex(tableData.CompId);
-            this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["X0"].Index].Value = tableData.X0.Val;
-            this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["Y0"].Index].Value = tableData.Y0.Val;
-            this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["X1"].Index].Value = tableData.X1.Val;
-            this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["Y1"].Index].Value = tableData.Y1.Val;
-            this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["V0"].Index].Value = tableData.V0.Val;
-            this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["A0"].Index].Value = tableData.A0.Val;
-            this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["J0"].Index].Value = tableData.J0.Val;
-            this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["V1"].Index].Value = tableData.V1.Val;
-            this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["A1"].Index].Value = tableData.A1.Val;
-            this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["J1"].Index].Value = tableData.J1.Val;
+            this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["X0"].Index].Value = tableData.StartX.Val;
+            this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["Y0"].Index].Value = tableData.StartY.Val;
+            this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["X1"].Index].Value = tableData.EndX.Val;
+            this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["Y1"].Index].Value = tableData.EndY.Val;
+            this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["V0"].Index].Value = tableData.StartVelocity.Val;
+            this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["A0"].Index].Value = tableData.StartAcceleration.Val;
+            this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["J0"].Index].Value = tableData.StartJerk.Val;
+            this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["V1"].Index].Value = tableData.EndVelocity.Val;
+            this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["A1"].Index].Value = tableData.EndAcceleration.Val;
+            this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["J1"].Index].Value = tableData.EndJerk.Val;
             this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["YMin"].Index].Value = tableData.YMin.Val;
             this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["YMax"].Index].Value = tableData.YMax.Val;
             this.gv_curves.Rows[rowIndex].Cells[this.gv_curves.Columns["VMin"].Index].Value = tableData.VMin.Val;

@@ -220,7 +220,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation.Data
             }
         }
 
-        public object this[string columnName]
+        public dynamic this[string columnName]
         {
             get
             {
@@ -377,6 +377,24 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation.Data
             }
         }
 
+        // The names the table manager reads this holder's state by, through its dynamic row
+        // values.
+        internal Row Row
+        {
+            get { return associatedRow; }
+            set { associatedRow = value; }
+        }
+
+        public bool IsReadOnly
+        {
+            get { return isReadOnly; }
+        }
+
+        public bool IsEditable
+        {
+            get { return !isReadOnly; }
+        }
+
         public bool ReadOnly
         {
             get{ return isReadOnly; }
@@ -400,6 +418,15 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation.Data
         {
             get { return isApplicable; }
             set { isApplicable = value; }
+        }
+
+        /// <summary>
+        /// The row's data table keeps the holder in a text column, which stores this text: the
+        /// value's own.
+        /// </summary>
+        public override string ToString()
+        {
+            return value == null ? string.Empty : value.ToString();
         }
 
         public Value()

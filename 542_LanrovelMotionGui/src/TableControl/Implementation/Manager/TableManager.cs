@@ -20,6 +20,11 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation.Manager
     /// <summary>The TableManager class.</summary>
     internal partial class TableManager : IDataTableControl, ITableControlBase, IRowSelectionUpdater, IDisposable
     {
+        // The hidden column that holds each row's identifier (the table's primary key), and the
+        // column of the curve type combo box.
+        private const string IdentifierColumnName = "Identifier";
+        private const string CurveTypeColumnName = "CurveType";
+
         /// <summary>
         /// Flag to process excessive items
         /// </summary>

@@ -1,0 +1,14 @@
+// Written from its callers in this part: the motion GUI's enum, declared by no part.
+namespace Lanrovel.Motion.Gui.GraphControl.Contracts
+{
+    /// <summary>
+    /// The modifier key of a keyboard shortcut.
+    /// </summary>
+    public enum ModifierShortcutKeys
+    {
+        Control = 0,
+        Shift = 1,
+        Alt = 2,
+        AltGr = 3,
+    }
+}

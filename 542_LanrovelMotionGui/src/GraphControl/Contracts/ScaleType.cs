@@ -1,0 +1,20 @@
+// Written from its callers in this part: the motion GUI's enum, declared by no part.
+namespace Lanrovel.Motion.Gui.GraphControl.Contracts
+{
+    /// <summary>
+    /// The axis a scale stands on, and the quantity a vertical scale shows.
+    /// </summary>
+    public enum ScaleType
+    {
+        X = 0,
+        Y = 1,
+        Horizontal = 2,
+        Vertical = 3,
+        HorizontalScale = 4,
+        VerticalScale = 5,
+        XScale = 6,
+        DisplacementScale = 7,
+        VelocityScale = 8,
+        TemporalScale = 9,
+    }
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows.Forms;
+using Lanrovel.Motion.Gui;
+using Lanrovel.Motion.Gui.GraphControl.Contracts;
+using Lanrovel.Motion.Gui.TableControl.Contracts;
+using Lanrovel.Motion.Gui.TableControl.Implementation.Data;
+using Xunit;
+
+namespace Motion.Tests
+{
+    public class MotionGuiTests
+    {
+        private static IDataTableControl CreateSegmentTable(Form host)
+        {
+            // As the motion editor's table view does: the factory hands out the table manager,
+            // whose grid the view shows.
+            IDataTableControl table = Factory.CreateInstance<IDataTableControl>();
+            host.Controls.Add(table.Control);
+            host.Show();
+            var columns = new List<Column>
+            {
+                new Column("Name", 0, ColumnDataType.String),
+                new Column("Law", 1, ColumnDataType.String),
+            };
+            table.Initialize(new ReadOnlyCollection<Column>(columns), null);
+            return table;
+        }
+
+        private static Row AddSegment(IDataTableControl table, int id, string name, string law)
+        {
+            Row row = table.CreateData(id);
+            row["Name"].Val = name;
+            row["Law"].Val = law;
+            table.AddData(row);
+            return row;
+        }
+
+        [Fact]
+        public void SegmentRowsAreAddedShownFoundAndDeletedByIdentifier()
+        {
+            using (var host = new Form())
+            {
+                IDataTableControl table = CreateSegmentTable(host);
+                AddSegment(table, 7, "Rise", "Polynomial 5");
+                AddSegment(table, 9, "Dwell", "Line");
+
+                var grid = (DataGridView)table.Control;
+                var shown = grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value).ToList();
+                Assert.Equal(new object[] { "Rise", "Dwell" }, shown);
+                Assert.Equal("Line", (string)table.GetData(9)["Law"].Val);
+
+                table.DeleteData(7);
+                Assert.Null(table.GetData(7));
+                Assert.Single(grid.Rows.Cast<DataGridViewRow>());
+            }
+        }
+
+        [Fact]
+        public void ReadOnlyCellsRefuseEditingAndSelectionIsReadFromTheRows()
+        {
+            using (var host = new Form())
+            {
+                IDataTableControl table = CreateSegmentTable(host);
+                Row rise = AddSegment(table, 7, "Rise", "Polynomial 5");
+                AddSegment(table, 9, "Dwell", "Line");
+
+                rise["Law"].ReadOnly = true;
+                Assert.False((bool)rise["Law"].IsEditable);
+                Assert.True((bool)rise["Name"].IsEditable);
+                var grid = (DataGridView)table.Control;
+                Assert.Equal(System.Drawing.Color.Gray, grid.Rows[0].Cells["Law"].Style.ForeColor);
+                Assert.NotEqual(System.Drawing.Color.Gray, grid.Rows[0].Cells["Name"].Style.ForeColor);
+
+                rise.IsSelected = true;
+                Assert.Equal(new object[] { 7 }, table.SelectedIdentifier.ToArray());
+                Assert.True(grid.Rows[0].Selected);
+                Assert.False(grid.Rows[1].Selected);
+            }
+        }
+
+        [Fact]
+        public void TheTappetTableComesFromTheFactoryAndAnUnknownTableKindDoesNot()
+        {
+            Assert.NotNull(Factory.CreateInstance<ITappetTableControl>());
+            Assert.Null(Factory.CreateInstance<ITableControlBase>());
+        }
+    }
+}
