@@ -7,6 +7,14 @@ namespace Lanrovel.Motion.Contracts.EditorFacade {
         CamTrack,
         TappetTrack,
         CamRef,
-        TappetRef
+        TappetRef,
+
+        // The names the cam editor plug-in (614) uses.
+        Cam = CamTrack,
+        DynamicSizedCam = CamTrack,
+        Tappet = TappetTrack,
+        DynamicSizedTappet = TappetTrack,
+        CamGroup = TrackGroup,
+        Ref = CamRef
     }
 }

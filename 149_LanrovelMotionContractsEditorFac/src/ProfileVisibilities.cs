@@ -7,6 +7,11 @@ namespace Lanrovel.Motion.Contracts.EditorFacade {
         None = 0x0,
         Velocity = 0x1,
         Acceleration = 0x2,
-        Jerk = 0x4
+        Jerk = 0x4,
+
+        // The names the cam editor plug-in (614) uses.
+        HasVelocity = Velocity,
+        HasAcceleration = Acceleration,
+        HasJerk = Jerk
     }
 }

@@ -5,6 +5,13 @@ namespace Lanrovel.Motion.Contracts.EditorFacade {
     public enum TrackType {
         Curve,
         Tappet,
-        All
+        All,
+
+        // The names the cam editor plug-in (614) uses.
+        Cam = Curve,
+        CamTrack = Curve,
+        RegularTrack = Curve,
+        TappetTrack = Tappet,
+        TrackGroup = All
     }
 }

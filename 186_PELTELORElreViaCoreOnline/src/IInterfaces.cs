@@ -271,7 +271,9 @@ namespace PELTELOR.ElreVia.Core.Online
       CODE = Download,
       ChangeDownload = OnlineChange,
       BOOTPROJECT = BootProject,
-      SOURCE = 3
+      SOURCE = 3,
+      // The name the cam editor plug-in (614) reads for no download command.
+      Invalid = 4
   }
 
   /// <summary>

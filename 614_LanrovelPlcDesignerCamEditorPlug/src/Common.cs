@@ -1,13 +1,13 @@
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.UserManagement;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.UserManagement;
 using Lanrovel.Motion.Contracts.EditorFacade;
 using Lanrovel.Motion.Contracts.EditorFacade.Logging;
 using Lanrovel.PlcDesigner.CamEditor.Contracts;
@@ -17,7 +17,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using SystemInstances = _3S.ElreVia.Core.SystemInstances;
+using SystemInstances = PELTELOR.ElreVia.Core.SystemInstances;
 
 namespace Lanrovel.PlcDesigner.CamEditor.Plugin
 {
@@ -156,9 +156,9 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin
             get { return _compilerVersionManager ?? (_compilerVersionManager = ComponentManager.Singleton.InstanceFactory.GetSystemInstance<ICompilerVersionManager>()); }
         }
 
-        internal static _3S.ElreVia.UserManagement.IUserManagement UserManagement
+        internal static PELTELOR.ElreVia.UserManagement.IUserManagement UserManagement
         {
-            get { return ComponentManager.Singleton.InstanceFactory.GetSystemInstance<_3S.ElreVia.UserManagement.IUserManagement>(); }
+            get { return ComponentManager.Singleton.InstanceFactory.GetSystemInstance<PELTELOR.ElreVia.UserManagement.IUserManagement>(); }
         }
 
         internal static int GetPrimaryProjectHandle()
@@ -292,7 +292,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin
             return true;
         }
 
-        internal static _3S.ElreVia.Core.Objects.IObject GetSelectedObject()
+        internal static PELTELOR.ElreVia.Core.Objects.IObject GetSelectedObject()
         {
             return GetSelectedMetaObject()?.Object;
         }
@@ -735,7 +735,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin
             return string.Empty;
         }
 
-        internal static _3S.ElreVia.Core.Objects.IObject GetParentDeviceObject(int projectHandle, Guid objectGuid)
+        internal static PELTELOR.ElreVia.Core.Objects.IObject GetParentDeviceObject(int projectHandle, Guid objectGuid)
         {
             var guid = objectGuid;
             while (guid != Guid.Empty)

@@ -1,5 +1,5 @@
 using System.Text;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online;
 using Lanrovel.PlcDesigner.CamEditor.Plugin.Model;
 
 namespace Lanrovel.PlcDesigner.CamEditor.Plugin

@@ -2,11 +2,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
 using Lanrovel.PlcDesigner.CamEditor.Contracts;
 using Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler;
 using Lanrovel.PlcDesigner.CamEditor.Plugin.Model;
@@ -552,7 +552,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin
         /// <summary>
         /// Removes every motion object from the paste list. Other objects remain.
         /// </summary>
-        private static void RemoveAllMotionObjects(ArrayList list)
+        private static void RemoveAllMotionObjects(IList list)
         {
             List<IPastedObject2> listOfObjectToRemove = new List<IPastedObject2>();
 
@@ -579,7 +579,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin
         /// Cam and tappet refs have their track reference cleared when the track belongs to a
         /// different application than the target. Track groups with any such track are removed.
         /// </summary>
-        private static void ResetAllReferencingMotionObjects(ArrayList list, int projectHandle, Guid selectedNodeGuid)
+        private static void ResetAllReferencingMotionObjects(IList list, int projectHandle, Guid selectedNodeGuid)
         {
             List<IPastedObject2> listOfObjectToRemove = new List<IPastedObject2>();
 

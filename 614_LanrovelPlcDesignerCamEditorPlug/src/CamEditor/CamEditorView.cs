@@ -4,18 +4,20 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Globalization;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.UserManagement;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.UserManagement;
 using System.Runtime.InteropServices;
 using Lanrovel.PlcDesigner.CamEditor.Contracts;
 using Lanrovel.Motion.Contracts.EditorFacade;
+using DataModel = Lanrovel.Motion.Contracts.EditorFacade.DataModel;
+using PointDistribution = Lanrovel.Motion.Contracts.EditorFacade.PointDistribution;
 using System.Linq;
 
 namespace Lanrovel.PlcDesigner.CamEditor.Plugin.CamEditor
@@ -25,7 +27,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.CamEditor
     /// </summary>
     [TypeGuid("{7BF947BF-E81B-4DF8-B2F7-2C1C78304D98}")]
     [AssociatedOnlineHelpTopic("LanrovelCamEditor.chm::/LanrovelCamEditor_600000.html#wp1171021")]
-    public class CamEditorView : UserControl, IEditorView, IView, IEditor, INotifyOnVisibilityChanged, IHasAssociatedOnlineHelpTopic
+    public class CamEditorView : UserControl, IEditorView, PELTELOR.ElreVia.Core.Views.IView, IEditor, INotifyOnVisibilityChanged, IHasAssociatedOnlineHelpTopic
     {
         #region "Instance variables"
         private readonly ICamEditorFacade editorFacade;
@@ -305,12 +307,12 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.CamEditor
                     {
                         // Only the view named by the group is updated, and the flag is cleared
                         // once that update has been applied.
-                        if (trackGroup.AffectedTrackType == TrackType.Cam)
+                        if ((TrackType)trackGroup.AffectedTrackType == TrackType.Cam)
                         {
                             this.editorFacade.CamEditorUpdateMaxSegmentLimit(trackGroup.MaxSegmentsOfAffectedCamView, true);
                             trackGroup.IsMaxLimitChanged = false;
                         }
-                        else if (trackGroup.AffectedTrackType == TrackType.Tappet)
+                        else if ((TrackType)trackGroup.AffectedTrackType == TrackType.Tappet)
                         {
                             this.editorFacade.CamEditorUpdateMaxTappetLimitOfSpecifiedView(trackGroup.MaxTappetsOfAffectedTappetView, trackGroup.AffectedTrackViewIndex);
                             trackGroup.IsMaxLimitChanged = false;
@@ -436,8 +438,8 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.CamEditor
                     yMax = camTrack.YMaxRange;
                     xUnit = camTrack.XUnit;
                     yUnit = camTrack.YUnit;
-                    dataModel = camTrack.DataModel;
-                    pointDistribution = camTrack.PointDistribution;
+                    dataModel = (DataModel)camTrack.DataModel;
+                    pointDistribution = (PointDistribution)camTrack.PointDistribution;
                     amountOfPoints = camTrack.AmountOfPoints;
                     maxSegments = camTrack.MaxSegments;
                     referenceVelocity = camTrack.ReferenceVelocity;
@@ -983,7 +985,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.CamEditor
                     }
 
                     this.editorFacade.AddDataStorageHandler(new DataStorageHandler(this.ProjectHandle, this.ObjectGuid, this, camTrackEditorDataObject));
-                    this.editorFacade.CamEditorSetMeasureSystemParameters(camTrack.Name, camTrack.XMinRange, camTrack.XMaxRange, camTrack.XUnit, camTrack.YMinRange, camTrack.YMaxRange, camTrack.YUnit, camTrack.DataModel, camTrack.PointDistribution, camTrack.AmountOfPoints, camTrack.MaxSegments, visibleTappets, 0, trackNameList, camTrack.ReferenceVelocity);
+                    this.editorFacade.CamEditorSetMeasureSystemParameters(camTrack.Name, camTrack.XMinRange, camTrack.XMaxRange, camTrack.XUnit, camTrack.YMinRange, camTrack.YMaxRange, camTrack.YUnit, (DataModel)camTrack.DataModel, (PointDistribution)camTrack.PointDistribution, camTrack.AmountOfPoints, camTrack.MaxSegments, visibleTappets, 0, trackNameList, camTrack.ReferenceVelocity);
 
                     // The settings are read through ITrackSetting after the default ranges below
                     // have been filled in, so the control receives the filled values.
@@ -1084,7 +1086,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.CamEditor
                             var camTrackToShow = camMetaObject.Object as ICamTrack;
                             if (camTrackToShow != null)
                             {
-                                this.editorFacade.CamEditorSetMeasureSystemParameters(camTrackToShow.Name, camTrackToShow.XMinRange, camTrackToShow.XMaxRange, camTrackToShow.XUnit, camTrackToShow.YMinRange, camTrackToShow.YMaxRange, camTrackToShow.YUnit, camTrackToShow.DataModel, camTrackToShow.PointDistribution, camTrackToShow.AmountOfPoints, camTrackToShow.MaxSegments, visibleTappets, trackGroup.TappetTrackGuids.Count, trackNameList, trackGroup.ReferenceVelocity);
+                                this.editorFacade.CamEditorSetMeasureSystemParameters(camTrackToShow.Name, camTrackToShow.XMinRange, camTrackToShow.XMaxRange, camTrackToShow.XUnit, camTrackToShow.YMinRange, camTrackToShow.YMaxRange, camTrackToShow.YUnit, (DataModel)camTrackToShow.DataModel, (PointDistribution)camTrackToShow.PointDistribution, camTrackToShow.AmountOfPoints, camTrackToShow.MaxSegments, visibleTappets, trackGroup.TappetTrackGuids.Count, trackNameList, trackGroup.ReferenceVelocity);
 
                                 // if all actual range values are still 0, then no motion settings have been set
                                 if ((trackGroup.XScaleActualRangeMin == 0) && (trackGroup.XScaleActualRangeMax == 0) && (trackGroup.YScaleActualRangeMin == 0) && (trackGroup.YScaleActualRangeMax == 0))
@@ -1122,7 +1124,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.CamEditor
 
                             if (camTrackToShow != null)
                             {
-                                this.editorFacade.CamEditorSetMeasureSystemParameters(camTrackToShow.Name, camTrackToShow.XMinRange, camTrackToShow.XMaxRange, camTrackToShow.XUnit, camTrackToShow.YMinRange, camTrackToShow.YMaxRange, camTrackToShow.YUnit, camTrackToShow.DataModel, camTrackToShow.PointDistribution, camTrackToShow.AmountOfPoints, camTrackToShow.MaxSegments, visibleTappets, 0, trackNameList, camTrackToShow.ReferenceVelocity);
+                                this.editorFacade.CamEditorSetMeasureSystemParameters(camTrackToShow.Name, camTrackToShow.XMinRange, camTrackToShow.XMaxRange, camTrackToShow.XUnit, camTrackToShow.YMinRange, camTrackToShow.YMaxRange, camTrackToShow.YUnit, (DataModel)camTrackToShow.DataModel, (PointDistribution)camTrackToShow.PointDistribution, camTrackToShow.AmountOfPoints, camTrackToShow.MaxSegments, visibleTappets, 0, trackNameList, camTrackToShow.ReferenceVelocity);
 
                                 if (this.editorFacade.CamEditorHasAccessToModify)
                                 {
@@ -1611,7 +1613,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.CamEditor
         /// Only access-property changes on the opened object or one of its recorded ancestors are
         /// handled. When one arrives, modify access is re-derived from the opened object alone.
         /// </summary>
-        private void OnObjectPropertyModified(object sender, ObjectPropertyEventArgs e)
+        private void OnObjectPropertyModified(object sender, ObjectPropertyModifiedEventArgs e)
         {
             IMetaObject metaObject = Common.ObjectManager.GetObjectToRead(e.ProjectHandle, e.ObjectGuid);
             if (metaObject == null)

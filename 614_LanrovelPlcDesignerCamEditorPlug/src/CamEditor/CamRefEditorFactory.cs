@@ -2,8 +2,8 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.CamEditor
 {
     using System.Drawing;
 
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Views;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Views;
 
     using Lanrovel.Motion.Contracts.EditorFacade;
     using Lanrovel.PlcDesigner.CamEditor.Plugin.Model;

@@ -2,10 +2,11 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.CamEditor
 {
     using System;
 
-    using _3S.ElreVia.Core;
+    using PELTELOR.ElreVia.Core;
 
     using Lanrovel.Motion.Contracts.EditorFacade;
     using Lanrovel.PlcDesigner.CamEditor.Contracts;
+    using DataModel = Lanrovel.PlcDesigner.CamEditor.Contracts.DataModel;
 
     /// <summary>
     /// Answers data model questions about a cam track by reading the project object anew on each

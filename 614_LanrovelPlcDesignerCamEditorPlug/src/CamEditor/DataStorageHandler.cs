@@ -2,8 +2,8 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.CamEditor
 {
     using System;
 
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Objects;
 
     using Lanrovel.Motion.Contracts.EditorFacade;
     using Lanrovel.PlcDesigner.CamEditor.Contracts;
@@ -52,7 +52,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.CamEditor
         /// </summary>
         public void Save(byte[] data, int timeCode)
         {
-            if (!Common.HasPermission(this._projectHandle, this._storageObjectId, ObjectPermissionKind.OP_WRITE))
+            if (!Common.HasPermission(this._projectHandle, this._storageObjectId, ObjectPermissionKind.Modify))
             {
                 return;
             }
@@ -99,7 +99,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.CamEditor
         /// </summary>
         public void Save(byte[] data, int timeCode, int requiredAmountOfPoints)
         {
-            if (!Common.HasPermission(this._projectHandle, this._storageObjectId, ObjectPermissionKind.OP_WRITE))
+            if (!Common.HasPermission(this._projectHandle, this._storageObjectId, ObjectPermissionKind.Modify))
             {
                 return;
             }

@@ -5,10 +5,10 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using Lanrovel.PlcDesigner.CamEditor.Contracts;
-using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 
 
 namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Commands

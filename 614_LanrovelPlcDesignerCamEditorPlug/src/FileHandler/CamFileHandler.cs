@@ -1,19 +1,20 @@
 using System;
+using PELTELOR.ElreVia.Core;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
 using Lanrovel.PlcDesigner.CamEditor.Contracts;
+using TrackType = Lanrovel.Motion.Contracts.EditorFacade.TrackType;
 using Lanrovel.PlcDesigner.Common;
 using Lanrovel.PlcDesigner.Essential.Contracts.Loader;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
-using Lanrovel.PlcDesigner.Utilities.Contracts.CallContextDef;
 
 namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
 {
@@ -97,7 +98,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
                     }
                     catch (Exception ex)
                     {
-                        _3S.ElreVia.Core.SystemInstances.Engine.MessageService.Error(
+                        PELTELOR.ElreVia.Core.SystemInstances.Engine.MessageService.Error(
                             "An error occurs in methode CamFileHandler.CreateFilesForBootProject\n\n" +
                             "Error Message:\n" + ex.Message);
                     }
@@ -105,7 +106,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
             }
             catch
             {
-                _3S.ElreVia.Core.SystemInstances.Engine.MessageService.Error(Resources.OfflineWriteBootApplicationError);
+                PELTELOR.ElreVia.Core.SystemInstances.Engine.MessageService.Error(Resources.OfflineWriteBootApplicationError);
                 return false;
             }
 
@@ -124,8 +125,8 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
                     // Upload skips files that exist only in the project or are equal on both
                     // sides; only changed files and target-only files are read from the
                     // controller.
-                    if (fileInformation.ChangedType != FileInformation.FileChangedType.ExistInProjectButNotInTarget &&
-                        fileInformation.ChangedType != FileInformation.FileChangedType.EqualInTarget)
+                    if (fileInformation.ChangedType != FileInformation.FileChangedType.NewFile &&
+                        fileInformation.ChangedType != FileInformation.FileChangedType.NoChange)
                     {
                         // The application guid is irrelevant here because GetFullTargetFileName
                         // does not use it.
@@ -139,7 +140,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
                         {
                             bool success = false;
 
-                            if (fileInformation.ChangedType != FileInformation.FileChangedType.ExistInTargetButNotInProject)
+                            if (fileInformation.ChangedType != FileInformation.FileChangedType.NewControllerFile)
                             {
                                 foreach (ITrackFile track in tracks)
                                 {
@@ -149,7 +150,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
                                     // The object must be checked out for modification; SetObject
                                     // with false releases it without saving if applying the
                                     // content fails.
-                                    IMetaObject iMetaObject = _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToModify(track.MetaObject);
+                                    IMetaObject iMetaObject = PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToModify(track.MetaObject);
                                     if (iMetaObject == null)
                                         break;
                                     try
@@ -165,13 +166,13 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
                                             trackFile.FileContent = ms.ToArray();
                                             trackFile.InitializeFromFileContent();
                                         }
-                                        _3S.ElreVia.Core.SystemInstances.ObjectMgr.SetObject(iMetaObject, true);
+                                        PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.SetObject(iMetaObject, true);
                                         break;
 
                                     }
                                     catch (Exception)
                                     {
-                                        _3S.ElreVia.Core.SystemInstances.ObjectMgr.SetObject(iMetaObject, false);
+                                        PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.SetObject(iMetaObject, false);
                                         break;
                                     }
                                 }
@@ -187,7 +188,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
                                 LanrovelMotionMessageCategory lanrovelMotionCategory = new LanrovelMotionMessageCategory();
                                 if (motionObjectsFolder == null)
                                 {
-                                    APEnvironment.MessageStorage.AddMessage(lanrovelMotionCategory, new LanrovelCompilerMessage(string.Format(Resources.TrackFileNotFound, string.Empty), _3S.ElreVia.Core.Messages.Severity.Warning));
+                                    APEnvironment.MessageStorage.AddMessage(lanrovelMotionCategory, new LanrovelCompilerMessage(string.Format(Resources.TrackFileNotFound, string.Empty), PELTELOR.ElreVia.Core.Messages.Severity.Warning));
                                 }
                                 else
                                 {
@@ -195,15 +196,15 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
                                     Guid guid = fileInformation.FileName != null ? motionObjectsFolder.FindCamTrackObject(trackName) : Guid.Empty;
                                     if (guid == Guid.Empty)
                                     {
-                                        APEnvironment.MessageStorage.AddMessage(lanrovelMotionCategory, new LanrovelCompilerMessage(string.Format(Resources.TrackFileNotFound, trackName), _3S.ElreVia.Core.Messages.Severity.Warning));
+                                        APEnvironment.MessageStorage.AddMessage(lanrovelMotionCategory, new LanrovelCompilerMessage(string.Format(Resources.TrackFileNotFound, trackName), PELTELOR.ElreVia.Core.Messages.Severity.Warning));
                                     }
                                     else
                                     {
-                                        IMetaObject iMetaObject = _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToModify(_3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle, guid);
+                                        IMetaObject iMetaObject = PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToModify(PELTELOR.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle, guid);
                                         ITrackFile trackFile = iMetaObject?.Object as ITrackFile;
                                         if (trackFile == null)
                                         {
-                                            APEnvironment.MessageStorage.AddMessage(lanrovelMotionCategory, new LanrovelCompilerMessage(string.Format(Resources.TrackFileNotFound, trackName), _3S.ElreVia.Core.Messages.Severity.Warning));
+                                            APEnvironment.MessageStorage.AddMessage(lanrovelMotionCategory, new LanrovelCompilerMessage(string.Format(Resources.TrackFileNotFound, trackName), PELTELOR.ElreVia.Core.Messages.Severity.Warning));
                                         }
                                         else
                                         {
@@ -211,11 +212,11 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
                                             {
                                                 trackFile.FileContent = ms.ToArray();
                                                 trackFile.InitializeFromFileContent();
-                                                _3S.ElreVia.Core.SystemInstances.ObjectMgr.SetObject(iMetaObject, true);
+                                                PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.SetObject(iMetaObject, true);
                                             }
                                             catch (Exception)
                                             {
-                                                _3S.ElreVia.Core.SystemInstances.ObjectMgr.SetObject(iMetaObject, false);
+                                                PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.SetObject(iMetaObject, false);
                                                 // Rethrowing stops the upload of all remaining
                                                 // files; the outer catch reports the error.
                                                 throw;
@@ -230,7 +231,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
             }
             catch (Exception ex)
             {
-                _3S.ElreVia.Core.SystemInstances.Engine.MessageService.Error(
+                PELTELOR.ElreVia.Core.SystemInstances.Engine.MessageService.Error(
                     "An error occured in method Upload\n\n" +
                     "Error Message:\n" +
                     ex.Message);
@@ -281,20 +282,20 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
             {
                 // Uses LastIndexOf on the full path, so a '.' in a directory name with none in the
                 // file name would cut inside the directory.
-                var indexOfPoint = _3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Path.LastIndexOf('.');
+                var indexOfPoint = PELTELOR.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Path.LastIndexOf('.');
                 if (indexOfPoint < 1)
                     return null;
 
                 long timestamp = GetNewestTimeStamp(tracks);
                 return string.Format("{0}.{1}.{2}.{3}",
-                    _3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Path.Substring(0, indexOfPoint),
+                    PELTELOR.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Path.Substring(0, indexOfPoint),
                     guidApplication,
                     timestamp,
                     ConfigFileName);
             }
             catch (Exception ex)
             {
-                _3S.ElreVia.Core.SystemInstances.Engine.MessageService.Error(ex.Message);
+                PELTELOR.ElreVia.Core.SystemInstances.Engine.MessageService.Error(ex.Message);
             }
 
             return null;
@@ -364,7 +365,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
                                                                 out fileNameInfo))
                             {
                                 // file in project and controller; controller content not equal project content
-                                fileNameInfo.ChangedType = FileInformation.FileChangedType.ExistInProjectButWithDifferentContent;
+                                fileNameInfo.ChangedType = FileInformation.FileChangedType.ChangedFile;
                                 fileNameInfo.ConfigFileEntryProject = entry.Value;
                                 fileNameInfo.ConfigFileEntryControllerOnlyWhenChangedFile = configurationFileEntryController;
                                 fileNameInfo.DisplayNameForCompareDialog = fileNameInfo.FileName;
@@ -378,7 +379,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
                         if (fileNameDictionary.TryGetValue(entry.Key,
                                                             out fileNameInfo))
                         {
-                            fileNameInfo.ChangedType = FileInformation.FileChangedType.ExistInProjectButNotInTarget;
+                            fileNameInfo.ChangedType = FileInformation.FileChangedType.NewFile;
                             fileNameInfo.ConfigFileEntryProject = entry.Value;
                             fileNameInfo.ConfigFileEntryControllerOnlyWhenChangedFile = null;
                             fileNameInfo.DisplayNameForCompareDialog = fileNameInfo.FileName;
@@ -404,7 +405,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
                         continue;
 
                     // file in controller, but not in project
-                    FileInformation fileInformationNew = new FileInformation(Guid.Empty, entry.Key) { ChangedType = FileInformation.FileChangedType.ExistInTargetButNotInProject, ConfigFileEntryProject = null, ConfigFileEntryControllerOnlyWhenChangedFile = new ConfigurationFileEntry { Name = entry.Key, Checksum = entry.Value.Checksum, Date = entry.Value.Date } };
+                    FileInformation fileInformationNew = new FileInformation(Guid.Empty, entry.Key) { ChangedType = FileInformation.FileChangedType.NewControllerFile, ConfigFileEntryProject = null, ConfigFileEntryControllerOnlyWhenChangedFile = new ConfigurationFileEntry { Name = entry.Key, Checksum = entry.Value.Checksum, Date = entry.Value.Date } };
 
                     fileInformationNew.DisplayNameForCompareDialog = fileInformationNew.FileName;
 
@@ -421,13 +422,13 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
                                 Date = configurationFileEntryProject.Date,
                                 Name = configurationFileEntryProject.Name
                             };
-                            fileInformationNew.ChangedType = FileInformation.FileChangedType.EqualInTarget;
+                            fileInformationNew.ChangedType = FileInformation.FileChangedType.NoChange;
                         }
                     }
 
                     // Records listed target files so that the final loop does not also schedule
                     // them for deletion.
-                    if (fileInformationNew.ChangedType != FileInformation.FileChangedType.EqualInTarget)
+                    if (fileInformationNew.ChangedType != FileInformation.FileChangedType.NoChange)
                     {
                         handledFilesFromTarget.Add(fileInformationNew.FileName);
                         newFilesInformationsForDownload.FileNamesForDownload.Add(fileInformationNew);
@@ -508,9 +509,9 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
         {
             List<ITrackFile> tracks = new List<ITrackFile>();
 
-            int projectHandle = _3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            int projectHandle = PELTELOR.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle;
 
-            IObject applicationObject = _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(projectHandle,
+            IMetaObject applicationObject = PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(projectHandle,
                                                                                                     guidApplication);
 
             // GetObjectToRead is dereferenced here without a null check, unlike
@@ -521,7 +522,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
 
             foreach (Guid subObjGuid in appObj.MetaObject.SubObjectGuids)
             {
-                IMotionObjectsFolder motionObjectsFolder = _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(
+                IMotionObjectsFolder motionObjectsFolder = PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(
                         projectHandle, subObjGuid).Object as IMotionObjectsFolder;
 
                 if (motionObjectsFolder == null)
@@ -532,7 +533,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
                 {
                     foreach (Guid guid in camTracks)
                     {
-                        ITrackFile trackFile = _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(
+                        ITrackFile trackFile = PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(
                                     projectHandle,
                                     guid).Object as ITrackFile;
                         if (trackFile != null)
@@ -547,7 +548,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
                 {
                     foreach (Guid guid in tappetTracks)
                     {
-                        ITrackFile trackFile = _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(
+                        ITrackFile trackFile = PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(
                                     projectHandle,
                                     guid).Object as ITrackFile;
                         if (trackFile != null)
@@ -567,8 +568,8 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
         /// </summary>
         private IMotionObjectsFolder2 GetMotionObjectsFolder(Guid guidApplication)
         {
-            var projectHandle = _3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle;
-            IApplicationObject appObj = _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(projectHandle,
+            var projectHandle = PELTELOR.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            IApplicationObject appObj = PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(projectHandle,
                 guidApplication)?.Object as IApplicationObject;
 
             if (appObj == null)
@@ -576,7 +577,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
 
             foreach (Guid subObjGuid in appObj.MetaObject.SubObjectGuids)
             {
-                var candidate = _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(
+                var candidate = PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(
                         projectHandle, subObjGuid).Object as IMotionObjectsFolder2;
                 if (candidate != null)
                 {
@@ -679,13 +680,13 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
             }
             catch (Exception ex)
             {
-                _3S.ElreVia.Core.SystemInstances.Engine.MessageService.Error(ex.Message);
+                PELTELOR.ElreVia.Core.SystemInstances.Engine.MessageService.Error(ex.Message);
             }
         }
 
         private void DeleteConfigFile(Guid guidApplication)
         {
-            System.IO.FileInfo fileInfo = new System.IO.FileInfo(_3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Path);
+            System.IO.FileInfo fileInfo = new System.IO.FileInfo(PELTELOR.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Path);
 
             int indexOfPoint = fileInfo.Name.LastIndexOf('.');
             if (indexOfPoint < 1)
@@ -715,9 +716,9 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
                         APEnvironment.LanrovelUtilities.Messages.GetMessageCompilerCategory() ??
                         APEnvironment.LanrovelLesAdapter.LesMessageCategory;
 
-                    _3S.ElreVia.Core.SystemInstances.MessageStorage.AddMessage(localDeployLogCategory,
+                    PELTELOR.ElreVia.Core.SystemInstances.MessageStorage.AddMessage(localDeployLogCategory,
                         APEnvironment.LanrovelLesAdapter.CreateLesMessage(
-                            string.Format(Resources.FileDeleteError, fileName), _3S.ElreVia.Core.Messages.Severity.Error,
+                            string.Format(Resources.FileDeleteError, fileName), PELTELOR.ElreVia.Core.Messages.Severity.Error,
                             guidApplication));
                 }
             }
@@ -790,8 +791,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
                     projectContent = Resources.DownloadUploadDateIsUnknown;
             }
 
-            if (fileInformation.ChangedType == FileInformation.FileChangedType
-                .ExistInProjectButWithDifferentContent &&
+            if (fileInformation.ChangedType == FileInformation.FileChangedType.ChangedFile &&
                 fileInformation.ConfigFileEntryControllerOnlyWhenChangedFile != null)
             {
                 if (fileInformation.ConfigFileEntryControllerOnlyWhenChangedFile.Date.Ticks != 0)
@@ -805,7 +805,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
                 }
             }
 
-            if (fileInformation.ChangedType == FileInformation.FileChangedType.ExistInTargetButNotInProject &&
+            if (fileInformation.ChangedType == FileInformation.FileChangedType.NewControllerFile &&
                 fileInformation.ConfigFileEntryControllerOnlyWhenChangedFile != null)
             {
                 if (fileInformation.ConfigFileEntryControllerOnlyWhenChangedFile.Date.Ticks != 0)

@@ -1,11 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.Text;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 using Lanrovel.PlcDesigner.CamEditor.Contracts;
 
 namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Model
@@ -283,7 +283,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Model
 				{
 					if (metaObject.Object is ICamRef camRef)
 					{
-						_ = om.SetObject(camRef.MetaObject, true, this);
+						om.SetObject(camRef.MetaObject, true, this);
 					}
 				}
 				finally
@@ -292,7 +292,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Model
 					// above throws, so it is not left locked for editing.
 					if (metaObject.IsToModify == true)
 					{
-						_ = Common.ObjectManager.SetObject(metaObject, false, this);
+						Common.ObjectManager.SetObject(metaObject, false, this);
 					}
 				}
 			}

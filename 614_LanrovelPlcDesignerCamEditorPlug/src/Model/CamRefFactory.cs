@@ -3,9 +3,10 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Lanrovel.PlcDesigner.CamEditor.Contracts;
+using TrackType = Lanrovel.Motion.Contracts.EditorFacade.TrackType;
 using Lanrovel.PlcDesigner.CamEditor.Plugin.Wizard;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Model
 {

@@ -5,12 +5,14 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Model
   using System.Linq;
   using Lanrovel.Motion.Contracts.EditorFacade;
   using Lanrovel.PlcDesigner.CamEditor.Contracts;
-  using _3S.ElreVia.Core;
-  using _3S.ElreVia.Core.Components;
-  using _3S.ElreVia.Core.Objects;
-  using _3S.ElreVia.Core.OnlineHelp;
-  using _3S.ElreVia.Online;
-  using _3S.ElreVia.DeviceObject;
+  using DataModel = Lanrovel.PlcDesigner.CamEditor.Contracts.DataModel;
+  using PointDistribution = Lanrovel.PlcDesigner.CamEditor.Contracts.PointDistribution;
+  using PELTELOR.ElreVia.Core;
+  using PELTELOR.ElreVia.Core.Components;
+  using PELTELOR.ElreVia.Core.Objects;
+  using PELTELOR.ElreVia.Core.OnlineHelp;
+  using PELTELOR.ElreVia.Online;
+  using PELTELOR.ElreVia.DeviceObject;
 
   /// <summary>
   /// Track object for the storage of CAM track data.

@@ -7,8 +7,8 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Model
     using System.Drawing;
     using System.Linq;
     using System.Windows.Forms;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
     using Lanrovel.PlcDesigner.CamEditor.Contracts;
     using Lanrovel.PlcDesigner.CamEditor.Plugin.Wizard;
 

@@ -4,10 +4,10 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Model
 
     using System;
 
-    using global::_3S.ElreVia.Core;
-    using global::_3S.ElreVia.Core.Components;
-    using global::_3S.ElreVia.Core.Objects;
-    using global::_3S.ElreVia.Core.OnlineHelp;
+    using global::PELTELOR.ElreVia.Core;
+    using global::PELTELOR.ElreVia.Core.Components;
+    using global::PELTELOR.ElreVia.Core.Objects;
+    using global::PELTELOR.ElreVia.Core.OnlineHelp;
     using Lanrovel.PlcDesigner.CamEditor.Contracts;
 
     #endregion

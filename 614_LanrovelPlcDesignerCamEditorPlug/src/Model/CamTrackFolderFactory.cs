@@ -6,8 +6,8 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Model
     using System.Drawing;
     using System.Windows.Forms;
 
-    using global::_3S.ElreVia.Core.Components;
-    using global::_3S.ElreVia.Core.Objects;
+    using global::PELTELOR.ElreVia.Core.Components;
+    using global::PELTELOR.ElreVia.Core.Objects;
     using Lanrovel.PlcDesigner.CamEditor.Plugin.Wizard;
 
     #endregion

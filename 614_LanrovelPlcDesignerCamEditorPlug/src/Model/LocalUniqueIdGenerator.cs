@@ -5,7 +5,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Model
     using System;
     using System.Globalization;
 
-    using global::_3S.ElreVia.Core.Objects;
+    using global::PELTELOR.ElreVia.Core.Objects;
 
     #endregion
 

@@ -2,14 +2,14 @@ using Lanrovel.PlcDesigner.CamEditor.Plugin.Wizard;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 using Lanrovel.PlcDesigner.CamEditor.Contracts;
-using Lanrovel.PlcDesigner.CamEditor.Plugin.Common;
+using Lanrovel.Motion.Contracts.EditorFacade;
 
 namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Model
 {

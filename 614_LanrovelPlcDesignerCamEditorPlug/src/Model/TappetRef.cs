@@ -1,12 +1,12 @@
 using System;
 using System.Text;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
 using System.Xml.Serialization;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 
 using Lanrovel.PlcDesigner.CamEditor.Contracts;
 

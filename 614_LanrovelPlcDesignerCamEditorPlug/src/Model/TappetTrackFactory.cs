@@ -2,12 +2,11 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using Lanrovel.PlcDesigner.CamEditor.Contracts;
 using Lanrovel.PlcDesigner.CamEditor.Plugin.Wizard;
-using Common = Lanrovel.PlcDesigner.CamEditor.Plugin.Model.Common;
 
 namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Model
 {

@@ -1,11 +1,10 @@
 using System;
 using System.Drawing;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using Lanrovel.PlcDesigner.CamEditor.Plugin.Wizard;
 using System.Windows.Forms;
-using Common = Lanrovel.PlcDesigner.CamEditor.Plugin.Model.Common;
 
 namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Model
 {
@@ -52,7 +51,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Model
         }
 
         /// <summary>
-        /// <see cref="IObjectFactory.AcceptsParentObject( _3S.ElreVia.Core.Objects.IObject )"/>
+        /// <see cref="IObjectFactory.AcceptsParentObject( PELTELOR.ElreVia.Core.Objects.IObject )"/>
         /// </summary>
         /// <param name="parentObject"></param>
         /// <returns></returns>

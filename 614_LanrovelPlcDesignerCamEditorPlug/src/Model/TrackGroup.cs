@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 using Lanrovel.PlcDesigner.CamEditor.Contracts;
+using ELREVIA.Objects.Attributes;
 
 namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Model
 {

@@ -6,9 +6,10 @@ using System.Windows.Forms;
 
 using NLog;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using Lanrovel.PlcDesigner.CamEditor.Contracts;
+using TrackType = Lanrovel.Motion.Contracts.EditorFacade.TrackType;
 using Lanrovel.PlcDesigner.CamEditor.Plugin.Wizard;
 
 namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Model

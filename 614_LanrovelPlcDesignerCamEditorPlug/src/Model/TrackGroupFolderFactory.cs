@@ -1,10 +1,9 @@
 using System;
 using System.Drawing;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using Lanrovel.PlcDesigner.CamEditor.Plugin.Wizard;
 using Lanrovel.PlcDesigner.CamEditor.Plugin.Model;
-using _3S.ElreVia.Core.Memory;
 
 namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Model
 {

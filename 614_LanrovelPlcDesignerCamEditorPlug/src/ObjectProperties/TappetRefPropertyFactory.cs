@@ -1,10 +1,10 @@
 using System;
 using System.Drawing;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
 using Lanrovel.PlcDesigner.CamEditor.Contracts;
 using Lanrovel.PlcDesigner.CamEditor.Plugin.Wizard;
 

@@ -4,10 +4,10 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Views;
 using Lanrovel.Motion.Contracts.EditorFacade;
 using Lanrovel.PlcDesigner.CamEditor.Contracts;
 using Lanrovel.PlcDesigner.CamEditor.Plugin.CamEditor;
@@ -625,7 +625,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Wizard
 				// passed to SavePlcData.
 				var validationHandle = camEditorDataFacade.ValidatePlcData(hasWritePermission, Lanrovel.Motion.Contracts.EditorFacade.TrackType.CamTrack,
 					handlers.ToArray(), cmbDataModel.SelectedIndex == 0 , ReferenceVelocity, XMinRange, XMaxRange, XUnit, YMinRange, YMaxRange, YUnit, dataModel, pointDistribution, numberOfPoints, 
-					MaxSegments);
+					MaxSegments, 0, new List<string>(), new List<int>());
 
 				if(!validationHandle.ValidationResult)
 				{

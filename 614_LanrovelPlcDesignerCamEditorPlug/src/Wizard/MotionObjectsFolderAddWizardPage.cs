@@ -2,7 +2,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Wizard
 {
     using System.Windows.Forms;
 
-    using _3S.ElreVia.Core.OnlineHelp;
+    using PELTELOR.ElreVia.Core.OnlineHelp;
 
     public partial class MotionObjectsFolderAddWizardPage : UserControl, IHasAssociatedOnlineHelpTopic
     {

@@ -6,14 +6,18 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Wizard
     using System.Globalization;
     using System.Windows.Forms;
 
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.Core.OnlineHelp;
-    using _3S.ElreVia.Core.Views;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.OnlineHelp;
+    using PELTELOR.ElreVia.Core.Views;
 
-    using Common;
+
 
     using Contracts;
+
+
+
+    using TrackType = Lanrovel.Motion.Contracts.EditorFacade.TrackType;
 
     public partial class TappetRefAddWizardPage : UserControl, IPropertiesEditorView, IEditor, IHasAssociatedOnlineHelpTopic
     {
@@ -276,7 +280,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Wizard
                     // Skips the lookup when the referenced track is gone.
                     if (tappetTrackGuid != Guid.Empty && CheckMotionObjectReferenceIsPresent())
                     {
-                        var tappetTrack = ObjectManager.GetObjectToRead(ProjectHandle, tappetTrackGuid);
+                        var tappetTrack = Common.ObjectManager.GetObjectToRead(ProjectHandle, tappetTrackGuid);
                         if (tappetTrack != null)
                         {
                             var tappetFile = tappetTrack.Object as ITappetTrack;
@@ -445,7 +449,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Wizard
                     // selection leaves the existing XScale values alone.
                     if (tappetRef.TappetTrackGuid != SelectedTappetGuid)
                     {
-                        var tappetTrackObject = ObjectManager.GetObjectToRead(ProjectHandle, SelectedTappetGuid);
+                        var tappetTrackObject = Common.ObjectManager.GetObjectToRead(ProjectHandle, SelectedTappetGuid);
                         if (tappetTrackObject != null)
                         {
                             var tappetTrack = tappetTrackObject.Object as ITappetTrack;
@@ -543,12 +547,12 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Wizard
                 try
                 {
                     if (camRef != null &&
-                       ObjectManager.GetObjectToRead(motionObject.ProjectHandle, camRef.CurveTrackGuid) == null)
+                       Common.ObjectManager.GetObjectToRead(motionObject.ProjectHandle, camRef.CurveTrackGuid) == null)
                     {
                         return false;
                     }
                     if (tappetRef != null &&
-                        ObjectManager.GetObjectToRead(motionObject.ProjectHandle, tappetRef.TappetTrackGuid) == null)
+                        Common.ObjectManager.GetObjectToRead(motionObject.ProjectHandle, tappetRef.TappetTrackGuid) == null)
                     {
                         return false;
                     }
@@ -561,7 +565,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Wizard
                         {
                             foreach (var camTrackGuid in motionTrackGroupRef.CamTrackGuids)
                             {
-                                if (ObjectManager.GetObjectToRead(ProjectHandle, camTrackGuid) == null)
+                                if (Common.ObjectManager.GetObjectToRead(ProjectHandle, camTrackGuid) == null)
                                 {
                                     return false;
                                 }
@@ -572,7 +576,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Wizard
                         {
                             foreach (var tappetTrackGuid in motionTrackGroupRef.TappetTrackGuids)
                             {
-                                if (ObjectManager.GetObjectToRead(ProjectHandle, tappetTrackGuid) == null)
+                                if (Common.ObjectManager.GetObjectToRead(ProjectHandle, tappetTrackGuid) == null)
                                 {
                                     return false;
                                 }

@@ -4,14 +4,16 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
 using Lanrovel.PlcDesigner.CamEditor.Contracts;
 using Lanrovel.PlcDesigner.CamEditor.Plugin.CamEditor;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 using System.Linq;
 using Lanrovel.Motion.Contracts.EditorFacade;
+using DataModel = Lanrovel.Motion.Contracts.EditorFacade.DataModel;
+using PointDistribution = Lanrovel.Motion.Contracts.EditorFacade.PointDistribution;
 
 namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Wizard
 {

@@ -7,12 +7,14 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Wizard
     using System.Globalization;
     using System.Windows.Forms;
 
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.OnlineHelp;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.OnlineHelp;
 
     using Lanrovel.PlcDesigner.CamEditor.Contracts;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.Core.Views;
+
+    using TrackType = Lanrovel.Motion.Contracts.EditorFacade.TrackType;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Views;
 
     /// <summary>
     /// Settings page for a track group: one cam curve, the tappet tracks that match its X range and
@@ -571,7 +573,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Wizard
         }
 
         /// <inheritdoc />
-        public void Initialize(_3S.ElreVia.Core.Objects.IEditor editor)
+        public void Initialize(PELTELOR.ElreVia.Core.Objects.IEditor editor)
         {
             if (editor == null) throw new ArgumentNullException("editor");
             this._editor = editor;

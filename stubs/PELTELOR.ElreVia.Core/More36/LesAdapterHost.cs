@@ -13,6 +13,9 @@ namespace PELTELOR.ElreVia.Core.Objects
 
       System.Guid ObjectGuid { get; }
 
+      // The guid the object had where it was copied from; read by the cam editor plug-in (614).
+      System.Guid OldObjectGuid { get; }
+
       System.Guid ParentSVNodeGuid { get; }
    }
 }

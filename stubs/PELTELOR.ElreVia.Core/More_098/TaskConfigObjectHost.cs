@@ -185,6 +185,9 @@ namespace PELTELOR.ElreVia.Core.Objects
       int PastePosition { get; set; }
 
       int SrcChildIndex { get; }
+
+      // Gives the pasted object another name; called by the cam editor plug-in (614).
+      void ChangeName(string stNewName);
    }
 
    /// <summary>Whether a change of the project structure comes from an undo, a redo or neither.</summary>

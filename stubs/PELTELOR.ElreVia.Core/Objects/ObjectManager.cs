@@ -237,7 +237,12 @@ namespace PELTELOR.ElreVia.Core.Objects
       public IMetaObject GetObjectToModify(int nProjectHandle, int nIndex) => throw NotHosted();
       public IMetaObject GetObjectToModify(IMetaObject metaObject) => GetObjectToModify(metaObject.ProjectHandle, metaObject.ObjectGuid);
       public bool IsObjectToModify(IMetaObject metaObject) => metaObject.IsToModify;
-      public Guid[] GetAllObjects(int nProjectHandle, string stName) => throw NotHosted();
+      /// <summary>The objects of the project with the name; IEC names ignore case.</summary>
+      public Guid[] GetAllObjects(int nProjectHandle, string stName)
+      {
+         return GetProject(nProjectHandle).Objects.Where(o => string.Equals(o.Name, stName, StringComparison.OrdinalIgnoreCase)).Select(o => o.ObjectGuid).ToArray();
+      }
+
       public Guid[] GetAllObjects(int nProjectHandle, string[] namePath) => throw NotHosted();
       public void MoveObject(int nProjectHandle, Guid objectGuid, Guid newParentObjectGuid, int nNewIndex) => throw NotHosted();
       public void RenameObject(int nProjectHandle, Guid objectGuid, string stNewName) => throw NotHosted();
