@@ -156,7 +156,7 @@ namespace Lanrovel.AddIn.Datalogger
             
             // The tool type is loaded by name through reflection from the "Type, Assembly" string.
             // A null result makes the Initialize call on the next line throw.
-            this.tool = GetControlFromType("Lanrovel.Datalogger.Core.DataloggerControl, Datalogger.Core.EasyStarter");
+            this.tool = GetControlFromType("Lanrovel.Engineering.Trend.DataloggerControl, Lanrovel.Engineering.Trend");
             this.tool.Initialize(this.session);
             this.tool.IsDeviceSpecific = isDeviceSpecific;
 

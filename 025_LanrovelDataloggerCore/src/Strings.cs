@@ -25,6 +25,35 @@ namespace Lanrovel.Datalogger.Core
 
         internal static CultureInfo Culture { get; set; }
 
+        internal static string AddOnlineChannel => ResourceManager.GetString("AddOnlineChannel", Culture);
+        internal static string AllChannelsOfServiceType => ResourceManager.GetString("AllChannelsOfServiceType", Culture);
+        internal static string ButtonTextCancel => ResourceManager.GetString("ButtonTextCancel", Culture);
+        internal static string ClipboardCurveData => ResourceManager.GetString("ClipboardCurveData", Culture);
+        internal static string ClipboardGraphic => ResourceManager.GetString("ClipboardGraphic", Culture);
+        internal static string ClipboardText => ResourceManager.GetString("ClipboardText", Culture);
+        internal static string Comment => ResourceManager.GetString("Comment", Culture);
+        internal static string CouldNotShowVariableSelection => ResourceManager.GetString("CouldNotShowVariableSelection", Culture);
+        internal static string Date => ResourceManager.GetString("Date", Culture);
+        internal static string DevNotExists => ResourceManager.GetString("DevNotExists", Culture);
+        internal static string ErrorSavingDataset => ResourceManager.GetString("ErrorSavingDataset", Culture);
+        internal static string ErrorShowingDatalogger => ResourceManager.GetString("ErrorShowingDatalogger", Culture);
+        internal static string ErrorUpdatingGUI => ResourceManager.GetString("ErrorUpdatingGUI", Culture);
+        internal static string Failure => ResourceManager.GetString("Failure", Culture);
+        internal static string GlobalTrendDisabled => ResourceManager.GetString("GlobalTrendDisabled", Culture);
+        internal static string GoOnline => ResourceManager.GetString("GoOnline", Culture);
+        internal static string GoOnline2 => ResourceManager.GetString("GoOnline2", Culture);
+        internal static string MergeChannel => ResourceManager.GetString("MergeChannel", Culture);
+        internal static string MissingChannel => ResourceManager.GetString("MissingChannel", Culture);
+        internal static string NoChannelAvailable => ResourceManager.GetString("NoChannelAvailable", Culture);
+        internal static string None => ResourceManager.GetString("None", Culture);
+        internal static string OsciInitError => ResourceManager.GetString("OsciInitError", Culture);
+        internal static string PrintTimeConfiguration => ResourceManager.GetString("PrintTimeConfiguration", Culture);
+        internal static string PrintTriggerConfiguration => ResourceManager.GetString("PrintTriggerConfiguration", Culture);
+        internal static string SetPrintSlot => ResourceManager.GetString("SetPrintSlot", Culture);
+        internal static string XScaleTextTime => ResourceManager.GetString("XScaleTextTime", Culture);
+        internal static string Zoom => ResourceManager.GetString("Zoom", Culture);
+        internal static string tsAuto_Tooltip => ResourceManager.GetString("tsAuto_Tooltip", Culture);
+        internal static string tsManual_Tooltip => ResourceManager.GetString("tsManual_Tooltip", Culture);
         internal static string ActiveDataSetError => ResourceManager.GetString("ActiveDataSetError", Culture);
         internal static string Address => ResourceManager.GetString("Address", Culture);
         internal static string AllFiles => ResourceManager.GetString("AllFiles", Culture);

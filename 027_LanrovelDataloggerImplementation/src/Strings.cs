@@ -26,6 +26,8 @@ namespace Lanrovel.Datalogger.Implementations.Adapters
 
         internal static string ErrorInReadingParameter { get { return ResourceManager.GetString("ErrorInReadingParameter", Culture); } }
 
+        internal static string Node { get { return ResourceManager.GetString("Node", Culture); } }
+
         internal static string InvalidParameter { get { return ResourceManager.GetString("InvalidParameter", Culture); } }
 
         internal static string InvalidUserLimits { get { return ResourceManager.GetString("InvalidUserLimits", Culture); } }

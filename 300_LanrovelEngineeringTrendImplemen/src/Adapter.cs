@@ -1,5 +1,5 @@
 using System;
-using Lanrovel.Engineering.Trend.Contracts.Session;
+using Lanrovel.Engineering.DataLogger.Contracts.Session;
 using Microsoft.Practices.Unity;
 
 namespace Lanrovel.Engineering.Trend.Implementations.Adapters

@@ -15,22 +15,23 @@ using Lanrovel.Engineering.ParameterMenu.Contracts.Model;
 using Lanrovel.Engineering.ParameterMenu.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
-using Lanrovel.Engineering.Trend.Contracts.Adapters;
-using Lanrovel.Engineering.Trend.Contracts.Model;
-using Lanrovel.Engineering.Trend.Contracts.Model.DomainModel;
-using Lanrovel.Engineering.Trend.Contracts.Session;
-using Lanrovel.Engineering.Trend.Implementations.Adapters.Datalogger;
-using Lanrovel.Engineering.Trend.Implementations.Adapters.DomainModel;
-using Lanrovel.Engineering.Trend.Implementations.Adapters.FormControls;
-using Lanrovel.Engineering.Trend.Implementations.Adapters.HelperClasses;
+using Lanrovel.Engineering.DataLogger.Contracts.Adapters;
+using Lanrovel.Engineering.DataLogger.Contracts.Model;
+using Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel;
+using Lanrovel.Engineering.DataLogger.Contracts.Session;
+using Lanrovel.Datalogger.Implementations.Adapters;
+using Lanrovel.Datalogger.Implementations.Adapters.DomainModel;
+using Lanrovel.Datalogger.Implementations.Adapters.ViewAdapters;
+using Lanrovel.Datalogger.Implementations.Adapters.HelperClasses;
 using Lanrovel.Model.Device;
 
-using ScopeDataType = Lanrovel.Engineering.Trend.Contracts.Model.DomainModel.ScopeDataType;
-using Lanrovel.Engineering.Communication.ModbusRtu.Common.Handler.Variable;
 using Lanrovel.Model.ProjectManager;
 using System.Reflection;
-using Engineering.Trend.gui.Communication;
 using Lanrovel.Engineering.ParameterFileManager.Contracts.Services;
+using IParameter = Lanrovel.Engineering.Parameter.Contracts.Model.IParameter;
+using DeviceEventArgs = Lanrovel.Engineering.DataLogger.Contracts.Model.DeviceEventArgs;
+using ConnectionState = Lanrovel.Engineering.ConnectionManager.Contracts.Model.ConnectionState;
+using ParameterAttributes = Lanrovel.Engineering.Parameter.Contracts.Model.ParameterAttributes;
 using System.Linq;
 using System.Drawing;
 #endregion
@@ -263,7 +264,7 @@ namespace Lanrovel.Engineering.Trend.Implementations.Adapters
 
                 if (device != null && LxdDescriptionManager != null)
                 {
-                    Lanrovel.Engineering.Lxd.Common.LXDDevice lxdDevice = LxdDescriptionManager.GetLxd(device);
+                    DorsaVo.LXDDevice lxdDevice = LxdDescriptionManager.GetLxd(device);
 
                     if (lxdDevice != null)
                     {
@@ -500,7 +501,7 @@ namespace Lanrovel.Engineering.Trend.Implementations.Adapters
         /// </summary>
         /// <param name="variable">The variable.</param>
         /// <returns>The associated parameter.</returns>
-        public IParameter GetAssociatedParameter(IVariable variable)
+        public Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel.IParameter GetAssociatedParameter(IVariable variable)
         {
             if (variable == null)
             {
@@ -513,13 +514,13 @@ namespace Lanrovel.Engineering.Trend.Implementations.Adapters
             {
                 // The code and subcode are narrowed to int. The trailing true marks this as a code
                 // parameter.
-                return new Parameter((int)((AddressTypeCodeIndex)variable.VariableAddress).Code, (int)((AddressTypeCodeIndex)variable.VariableAddress).SubCode, true);
+                return new Lanrovel.Datalogger.Implementations.Adapters.DomainModel.Parameter((int)((AddressTypeCodeIndex)variable.VariableAddress).Code, (int)((AddressTypeCodeIndex)variable.VariableAddress).SubCode, true);
             }
             else if (variable.VariableAddress is AddressTypeIndex)
             {
                 // For index addresses, the module id takes the code slot and the element number
                 // takes the subcode slot. The trailing false marks this as an index parameter.
-                return new Parameter(((AddressTypeIndex)variable.VariableAddress).ModuleId, (int)((AddressTypeIndex)variable.VariableAddress).ElementNumber, false);
+                return new Lanrovel.Datalogger.Implementations.Adapters.DomainModel.Parameter(((AddressTypeIndex)variable.VariableAddress).ModuleId, (int)((AddressTypeIndex)variable.VariableAddress).ElementNumber, false);
             }
 
             return null;
@@ -541,11 +542,11 @@ namespace Lanrovel.Engineering.Trend.Implementations.Adapters
             }
 
             List<IVariable> parameterList = new List<IVariable>();
-            Lanrovel.Engineering.Lxd.Common.LXDDevice lxdDevice = LxdDescriptionManager.GetLxd(selectedDevice);
+            DorsaVo.LXDDevice lxdDevice = LxdDescriptionManager.GetLxd(selectedDevice);
 
             if (lxdDevice != null)
             {
-                Lanrovel.Engineering.Lxd.Common.LXDMonitorWindowsConfiguration monitorWindowsConfiguration =
+                DorsaVo.LXDMonitorWindowsConfiguration monitorWindowsConfiguration =
                 lxdDevice.MonitorWindowsConfiguration;
 
                 if (monitorWindowsConfiguration != null)
@@ -556,7 +557,7 @@ namespace Lanrovel.Engineering.Trend.Implementations.Adapters
                     if (monitorWindowsConfiguration.CodeMonitors.Count > 0)
                         dataSet.Channels.RemoveAll();
 
-                    foreach (Lanrovel.Engineering.Lxd.Code.LXDCodeMonitor codeMonitor in monitorWindowsConfiguration.CodeMonitors)
+                    foreach (DorsaVo.LXDCodeMonitor codeMonitor in monitorWindowsConfiguration.CodeMonitors)
                     {
                         // Defaults are looked up against the exact selected device, with no bit
                         // meaning and bit 0.
@@ -568,7 +569,7 @@ namespace Lanrovel.Engineering.Trend.Implementations.Adapters
                         }
                     }
 
-                    foreach (Lanrovel.Engineering.Lxd.Object.LXDObjectMonitor objectMonitor in monitorWindowsConfiguration.ObjectMonitors)
+                    foreach (DorsaVo.LXDObjectMonitor objectMonitor in monitorWindowsConfiguration.ObjectMonitors)
                     {
                         IVariable var = GetCodeIndexedVariable(objectMonitor.Index, objectMonitor.SubIndex, false, 0, false, Utility.GetDeviceIdentityFromDevice(selectedDevice), false);
 
@@ -772,7 +773,7 @@ namespace Lanrovel.Engineering.Trend.Implementations.Adapters
         /// <param name="dataSet">The data set.</param>
         /// <param name="isOnline">if set to <c>true</c> [is online].</param>
         /// <returns></returns>
-        public ReadOnlyCollection<XmlVariable> LoadChannelsFromVariableXml(ReadOnlyCollection<XmlVariable> xmlVariables, IDataSet dataSet, bool isOnline)
+        public System.Collections.ObjectModel.ReadOnlyCollection<XmlVariable> LoadChannelsFromVariableXml(System.Collections.ObjectModel.ReadOnlyCollection<XmlVariable> xmlVariables, IDataSet dataSet, bool isOnline)
         {
             // get the device details
             DeviceDetails details = this.DeviceDetails;
@@ -1114,7 +1115,7 @@ namespace Lanrovel.Engineering.Trend.Implementations.Adapters
             CurvePoints curve = new CurvePoints(xmlVariable.SystemMappedDataType);
             
             // If incoming array is not null and not empty
-            if ((xmlVariable.CurveYValues != null ) && (xmlVariable.CurveYValues.Length > 0))
+            if ((xmlVariable.CurveYValues != null ) && (xmlVariable.CurveYValues.Count > 0))
             {
                 object[] yValues = null;
                 object[] xValues = null;

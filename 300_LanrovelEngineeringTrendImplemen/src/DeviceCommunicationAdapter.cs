@@ -8,9 +8,11 @@ using Lanrovel.Engineering.Communication.Contracts.Services;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
-using Lanrovel.Engineering.Trend.Contracts.Adapters;
-using Lanrovel.Engineering.Trend.Contracts.Model.DomainModel;
+using Lanrovel.Engineering.DataLogger.Contracts.Adapters;
+using Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel;
 using Lanrovel.Model.Device;
+using Lanrovel.Datalogger.Implementations.Adapters;
+using IParameter = Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel.IParameter;
 
 namespace Lanrovel.Engineering.Trend.Implementations.Adapters
 {
@@ -255,7 +257,7 @@ namespace Lanrovel.Engineering.Trend.Implementations.Adapters
           Dictionary<IParameter, bool> readResult = new Dictionary<IParameter, bool>();
           // Parameters that fail lookup keep their error and are left out of itemDefinitions and
           // readResult; only the rest are sent in a single Read call.
-          foreach(Lanrovel.Engineering.Trend.Contracts.Model.DomainModel.IParameter param in parameters)
+          foreach(Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel.IParameter param in parameters)
           {
             result[param].DeviceName = Utility.GetDeviceFullName(device);
             if(param.IsCodeParameter)

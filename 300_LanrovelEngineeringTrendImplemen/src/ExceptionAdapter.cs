@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
-using Lanrovel.Engineering.Trend.Contracts.Adapters;
-using Lanrovel.Engineering.Trend.Contracts.Exceptions;
+using Lanrovel.Engineering.DataLogger.Contracts.Adapters;
+using Lanrovel.Datalogger.Implementations.Adapters;
 
 namespace Lanrovel.Engineering.Trend.Implementations.Adapters
 {

@@ -4,19 +4,19 @@ namespace Lanrovel.Engineering.Trend.Implementations.Adapters {
     using System.Diagnostics.CodeAnalysis;
     using System.Globalization;
     using System.Linq;
-    using Lanrovel.Engineering.ApplicationLogic.Contracts.Services.CommandHandling;
     using Lanrovel.Engineering.Communication.Contracts.Model;
     using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
     using Lanrovel.Engineering.Device.Contracts.Services;
-    using Lanrovel.Engineering.Lxd.Common;
+    using DorsaVo;
     using Lanrovel.Engineering.Navigator.Contracts.Services;
     using Lanrovel.Engineering.ParameterFileManager.Contracts.Services;
-    using Lanrovel.Engineering.Trend.Contracts.Model;
-    using Lanrovel.Engineering.Trend.Contracts.Model.Application;
-    using Lanrovel.Engineering.Trend.Contracts.Model.DomainModel;
-    using Lanrovel.Engineering.Trend.Contracts.Session;
-    using Lanrovel.Engineering.Trend.Implementations.Adapters.Datalogger;
-    using Lanrovel.Engineering.Trend.Implementations.Adapters.HelperClasses;
+    using Lanrovel.Engineering.DataLogger.Contracts.Model;
+    using Lanrovel.Engineering.DataLogger.Contracts.Model.Application;
+    using Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel;
+    using Lanrovel.Engineering.DataLogger.Contracts.Session;
+    using Lanrovel.Datalogger.Implementations.Adapters;
+    using Lanrovel.Datalogger.Implementations.Adapters.HelperClasses;
+    using Lanrovel.Datalogger.Implementations.Adapters.DomainModel;
     using Lanrovel.Model.Device;
     using Lanrovel.Model.ProjectManager;
     using Microsoft.Practices.Unity;
@@ -225,7 +225,7 @@ namespace Lanrovel.Engineering.Trend.Implementations.Adapters {
             get {
                 // The navigator's selection is wrapped in a read-only collection; the result is
                 // not a snapshot copy.
-                return new ReadOnlyCollection<IProjectElement>(Navigator.SelectedDevices);
+                return new ReadOnlyCollection<IProjectElement>(Navigator.SelectedDevices.Cast<IProjectElement>().ToList());
             }
         }
 
@@ -476,7 +476,7 @@ namespace Lanrovel.Engineering.Trend.Implementations.Adapters {
         private static IDeviceIdentity GetDeviceFromPdb(string pdb) {
             DeviceIdentity deviceIdentity = null;
             if (DescriptionManager != null && LxdDescriptionManager != null) {
-                ReadOnlyCollection<IDeviceDescription> deviceDescriptions = DescriptionManager.DeviceDescriptions;
+                Engineering.ReadOnlyCollection<IDeviceDescription> deviceDescriptions = DescriptionManager.DeviceDescriptions;
                 if (deviceDescriptions != null) {
                     // The PDB string is read as back-to-back 17-character ids. For example a
                     // 40-character string gives 40 / 17 = 2 ids, at offsets 0 and 17, and the
@@ -540,7 +540,7 @@ namespace Lanrovel.Engineering.Trend.Implementations.Adapters {
                         deviceIdentity.PdbId = lxdDevice.EnclosingLXD.DescriptionInformation.PDBID;
 
                         if (DeviceModuleManager != null) {
-                            ReadOnlyCollection<IDeviceModule> deviceModules = DeviceModuleManager.GetDeviceModules(device);
+                            ReadOnlyCollection<IDeviceModule> deviceModules = DeviceModuleManager.GetDeviceModules(device).ToList().AsReadOnly();
                             if (deviceModules != null && deviceModules.Count > 0 && DescriptionManager != null) {
                                 foreach (IDeviceModule module in deviceModules) {
                                     moduleIdentity = new ModuleIdentity();

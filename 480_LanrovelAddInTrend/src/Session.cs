@@ -1,13 +1,14 @@
 using System;
 
-using Lanrovel.Engineering.Trend.Contracts.Adapters;
-using Lanrovel.Engineering.Trend.Contracts.Services;
-using Lanrovel.Engineering.Trend.Contracts.Session;
-using Lanrovel.Engineering.Trend.Contracts.Strategies;
+using Lanrovel.Engineering.DataLogger.Contracts.Adapters;
+using Lanrovel.Engineering.DataLogger.Contracts.Services;
+using Lanrovel.Engineering.DataLogger.Contracts.Session;
+using Lanrovel.Engineering.DataLogger.Contracts.Strategies;
 using Lanrovel.Engineering.Trend.Implementation.Services;
 using Lanrovel.Engineering.Trend.Implementation.Strategies;
 using Lanrovel.Engineering.Trend.Implementations.Adapters;
 using Microsoft.Practices.Unity;
+using HostToolAdapter = Lanrovel.Datalogger.Implementations.Adapters.HostToolAdapter;
 
 namespace Lanrovel.AddIn.Trend
 {

@@ -6,20 +6,24 @@ using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Text;
-using Lanrovel.Engineering.Trend.Contracts.Model;
-using Lanrovel.Engineering.Trend.Contracts.Model.DomainModel;
-using Lanrovel.Engineering.Trend.Contracts.Model.Application;
-using Lanrovel.Engineering.Trend.Contracts.Session;
+using Lanrovel.Engineering.DataLogger.Contracts.Model;
+using Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel;
+using Lanrovel.Engineering.DataLogger.Contracts.Model.Application;
+using Lanrovel.Engineering.DataLogger.Contracts.Session;
 using Lanrovel.Engineering.Trend.Dialogs;
 using Lanrovel.Engineering.Trend.HelperClasses;
 using Lanrovel.Engineering.Trend.Controls;
-using Lanrovel.Engineering.Trend.View;
+using Lanrovel.Datalogger.Core.View;
+using Lanrovel.Datalogger.Core;
+using Lanrovel.Datalogger.Core.Dialogs;
+using Lanrovel.Datalogger.Core.HelperClasses;
+using Lanrovel.Datalogger.Core.Controls;
 using System.Collections.ObjectModel;
-using Lanrovel.Engineering.Trend.Contracts.Services;
+using Lanrovel.Engineering.DataLogger.Contracts.Services;
 using System.Windows.Forms;
 using EventHandler = System.EventHandler;
-using PropertyChangedEventArgs = Lanrovel.Engineering.Trend.Contracts.Model.PropertyChangedEventArgs;
-using Lanrovel.Engineering.Trend.Contracts.Adapters;
+using PropertyChangedEventArgs = Lanrovel.Engineering.DataLogger.Contracts.Model.PropertyChangedEventArgs;
+using Lanrovel.Engineering.DataLogger.Contracts.Adapters;
 
 
 namespace Lanrovel.Engineering.Trend
@@ -258,7 +262,7 @@ namespace Lanrovel.Engineering.Trend
         /// </summary>
         private void Channels_ChannelsUpdated(object sender, EventArgs e)
         {
-            var engineerService = this.session.GetSystemService<Lanrovel.Engineering.Trend.Contracts.Services.IEngineerService>();
+            var engineerService = this.session.GetSystemService<Lanrovel.Engineering.DataLogger.Contracts.Services.IEngineerService>();
             if (this.dataSetCollection.ActiveDataSet.Channels.Count > 0)
             {
                 // The first channel's device decides whether Play is enabled.
@@ -425,7 +429,7 @@ namespace Lanrovel.Engineering.Trend
         private bool CheckOfflineChannels(OnlineDataSet onlineDataSet)
         {
             int offlineCount = 0;
-            var engineerService = this.session.GetSystemService<Lanrovel.Engineering.Trend.Contracts.Services.IEngineerService>();
+            var engineerService = this.session.GetSystemService<Lanrovel.Engineering.DataLogger.Contracts.Services.IEngineerService>();
             foreach (var channel in onlineDataSet.Channels.ToList())
             {
                 if (engineerService.GetDeviceConnectionState(channel.Variable.DeviceReferenceId) == DLConnectionState.Disconnected)
@@ -1027,7 +1031,7 @@ namespace Lanrovel.Engineering.Trend
                 this.channelControl.InitializeControl(this.dataSetCollection.ActiveDataSet, this.IsDeviceSpecific);
             }
 
-            if ((DataSetOperation.Removed == e.Operation) && (this.dataSetCollection.ActiveDataSet != null) && this.dataSetCollection.ActiveDataSet.IsZoomingActive)
+            if ((DataSetCollectionOperation.Removed == e.Operation) && (this.dataSetCollection.ActiveDataSet != null) && this.dataSetCollection.ActiveDataSet.IsZoomingActive)
             {
                 this.OnZoomClick(this, null);
             }
@@ -1047,12 +1051,12 @@ namespace Lanrovel.Engineering.Trend
 
             switch (e.Property)
             {
-                case Contracts.Model.Property.YAxis:
+                case DataLogger.Contracts.Model.Property.YAxis:
                     this.RedrawTrend();
                     this.SetZoomScaleLimits(this.dataSetCollection.ActiveDataSet);
                     break;
 
-                case Contracts.Model.Property.ChannelsUpdated: // channells Add & delete
+                case DataLogger.Contracts.Model.Property.ChannelsUpdated: // channells Add & delete
                     if (this.dataSetCollection.ActiveDataSet.IsScaleTypeTime)
                     {
                         this.SetTrendViewerTimeBase(this.dataSetCollection.ActiveDataSet);
@@ -1140,12 +1144,12 @@ namespace Lanrovel.Engineering.Trend
                     break;
 
                 // LBSIVPIP-853 - Redraw when the channel collapsible/expandable state changes
-                case Contracts.Model.Property.ChannelCollapsibleExpandable:
+                case DataLogger.Contracts.Model.Property.ChannelCollapsibleExpandable:
                     this.View(this.viewCompressedScale);
                     break;                
 
                 // Poll Manager Channel Status Change
-                case Contracts.Model.Property.ChannelsStatus:
+                case DataLogger.Contracts.Model.Property.ChannelsStatus:
                     var statusInfo = e.Value as ChannelStatusEventArgs;
                     if (statusInfo == null)
                     {
@@ -2155,12 +2159,12 @@ namespace Lanrovel.Engineering.Trend
         {
             if (show)
             {
-                this.tsPlay.Image = Properties.Resources.ic_enable_start_32x32;
+                this.tsPlay.Image = global::Lanrovel.Datalogger.Core.Properties.Resources.ic_enable_start_32x32;
                 this.tsPlay.ToolTipText = (string)this.resources.GetString("tsPlay.ToolTipText");
             }
             else
             {
-                this.tsPlay.Image = Properties.Resources.ic_hold_32x32;
+                this.tsPlay.Image = global::Lanrovel.Datalogger.Core.Properties.Resources.ic_hold_32x32;
                 this.tsPlay.ToolTipText = (string)this.resources.GetString("tsPlay.ToolTipText_Pause");
             }
         }
@@ -2724,16 +2728,16 @@ namespace Lanrovel.Engineering.Trend
         #endregion
         private void DataloggerControl_Load(object sender, EventArgs e)
         {
-            this.tsLoad.Image = Properties.Resources.ic_file_open_32x32;
-            this.tsSave.Image = Properties.Resources.ic_save_32x32;
-            this.tsPrint.Image = Properties.Resources.ic_print_32x32;
-            this.tsCopy.Image = Properties.Resources.ic_copy_32x32;
-            this.tsZoom.Image = Properties.Resources.ic_search_32x32;
-            tsPlay.Image = Properties.Resources.ic_enable_start_32x32;
-            tsStop.Image = Properties.Resources.ic_inhibit_stop_32x32;
-            tsAutoScale.Image = Properties.Resources.ic_manual_scale_32x32;
-            tsView.Image = Properties.Resources.ic_toggle_view_32x32;
-            tsYScaleLabel.Image = Properties.Resources.ic_lable_y_scale_32x32;
+            this.tsLoad.Image = global::Lanrovel.Datalogger.Core.Properties.Resources.ic_file_open_32x32;
+            this.tsSave.Image = global::Lanrovel.Datalogger.Core.Properties.Resources.ic_save_32x32;
+            this.tsPrint.Image = global::Lanrovel.Datalogger.Core.Properties.Resources.ic_print_32x32;
+            this.tsCopy.Image = global::Lanrovel.Datalogger.Core.Properties.Resources.ic_copy_32x32;
+            this.tsZoom.Image = global::Lanrovel.Datalogger.Core.Properties.Resources.ic_search_32x32;
+            tsPlay.Image = global::Lanrovel.Datalogger.Core.Properties.Resources.ic_enable_start_32x32;
+            tsStop.Image = global::Lanrovel.Datalogger.Core.Properties.Resources.ic_inhibit_stop_32x32;
+            tsAutoScale.Image = global::Lanrovel.Datalogger.Core.Properties.Resources.ic_manual_scale_32x32;
+            tsView.Image = global::Lanrovel.Datalogger.Core.Properties.Resources.ic_toggle_view_32x32;
+            tsYScaleLabel.Image = global::Lanrovel.Datalogger.Core.Properties.Resources.ic_lable_y_scale_32x32;
         }
 
         protected override void Dispose(bool disposing)
@@ -2811,7 +2815,7 @@ namespace Lanrovel.Engineering.Trend
         {
             ComponentResourceManager resources = new ComponentResourceManager(typeof(DataloggerControl));
             this.trendAndGridSplitContainer = new System.Windows.Forms.SplitContainer();
-            this.channelControl = new Lanrovel.Engineering.Trend.Controls.WinChannelControl();
+            this.channelControl = new Lanrovel.Datalogger.Core.Controls.WinChannelControl();
             this.osciToolbar = new System.Windows.Forms.ToolStrip();
             this.tsLoad = new System.Windows.Forms.ToolStripButton();
             this.tsSave = new System.Windows.Forms.ToolStripButton();
@@ -2932,7 +2936,7 @@ namespace Lanrovel.Engineering.Trend
             // 
             this.tsZoom.CheckOnClick = true;
             this.tsZoom.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            this.tsZoom.Image = global::Lanrovel.Engineering.Trend.Properties.Resources.zoom_32x32;
+            this.tsZoom.Image = global::Lanrovel.Datalogger.Core.Properties.Resources.zoom_32x32;
             resources.ApplyResources(this.tsZoom, "tsZoom");
             this.tsZoom.Name = "tsZoom";
             this.tsZoom.Click += new System.EventHandler(this.tsZoom_Click);
@@ -2970,7 +2974,7 @@ namespace Lanrovel.Engineering.Trend
             // 
             this.tsView.Alignment = System.Windows.Forms.ToolStripItemAlignment.Right;
             this.tsView.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            this.tsView.Image = global::Lanrovel.Engineering.Trend.Properties.Resources.View2;
+            this.tsView.Image = global::Lanrovel.Datalogger.Core.Properties.Resources.View2;
             resources.ApplyResources(this.tsView, "tsView");
             this.tsView.Name = "tsView";
             this.tsView.Click += new System.EventHandler(this.OnAutoscaleClick);
@@ -2979,7 +2983,7 @@ namespace Lanrovel.Engineering.Trend
             // 
             this.tsAutoScale.Alignment = System.Windows.Forms.ToolStripItemAlignment.Right;
             this.tsAutoScale.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            this.tsAutoScale.Image = global::Lanrovel.Engineering.Trend.Properties.Resources.AutoScale;
+            this.tsAutoScale.Image = global::Lanrovel.Datalogger.Core.Properties.Resources.AutoScale;
             resources.ApplyResources(this.tsAutoScale, "tsAutoScale");
             this.tsAutoScale.Name = "tsAutoScale";
             this.tsAutoScale.ToolTipText = Strings.tsAuto_Tooltip;

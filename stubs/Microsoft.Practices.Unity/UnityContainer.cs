@@ -21,6 +21,11 @@ namespace Microsoft.Practices.Unity
         {
             return (T)container.Resolve(typeof(T), null);
         }
+
+        public static IUnityContainer RegisterType<TFrom, TTo>(this IUnityContainer container) where TTo : TFrom
+        {
+            return container.RegisterType(typeof(TFrom), typeof(TTo), null);
+        }
     }
 
     public class UnityContainer : IUnityContainer

@@ -16,6 +16,8 @@ namespace Lanrovel.Engineering.DataLogger.Contracts.Model
         Update = Updated,
         Reset = RemovedAll,
         DeleteAll = RemovedAll,
-        Disable
+        Disable,
+        ColorChanged,
+        ChannelColorChanged
     }
 }

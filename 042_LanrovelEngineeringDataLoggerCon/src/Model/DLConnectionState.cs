@@ -10,6 +10,8 @@ namespace Lanrovel.Engineering.DataLogger.Contracts.Model
         Error,
         None,
         Disconnected = NotConnected,
-        UnKnown = None
+        UnKnown = None,
+        Uninitialized = None,
+        Connected = Ok
     }
 }

@@ -17,6 +17,18 @@ namespace Lanrovel.Engineering.DataLogger.Contracts.Model
         UDInt = 9,
         Real = 10,
         Bit = 11,
-        TypeNotDefined = 12
+        TypeNotDefined = 12,
+        COUNTER = 13,
+        BOOL = Bool,
+        BYTE = Byte,
+        WORD = Word,
+        DWORD = DWord,
+        SINT = SInt,
+        USINT = USInt,
+        INT = Int,
+        UINT = UInt,
+        DINT = Dint,
+        UDINT = UDInt,
+        REAL = Real
     }
 }

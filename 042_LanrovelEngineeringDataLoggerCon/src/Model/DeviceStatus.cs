@@ -15,6 +15,9 @@ namespace Lanrovel.Engineering.DataLogger.Contracts.Model
         DeviceConnectionLost = Offline,
         DoesNotExist = Deleted,
         ErrorInReading = ReadError,
-        ChannelDataAre0OrConstantlychanging = ReadError
+        ChannelDataAre0OrConstantlychanging = ReadError,
+        ValidDevice = None,
+        DeviceOffline = Offline,
+        DeviceDeleted = Deleted
     }
 }

@@ -8,6 +8,10 @@ namespace Lanrovel.Engineering.DataLogger.Contracts.Model
         IODevice = 0,
         NonIODevice = 1,
         HybridDevice = 2,
-        NonDeterminable = 3
+        NonDeterminable = 3,
+        Flash = NonDeterminable,
+        CodeParameter = NonIODevice,
+        IndexParameter = IODevice,
+        Automation = HybridDevice
     }
 }

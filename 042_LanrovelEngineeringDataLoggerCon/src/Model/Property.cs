@@ -48,6 +48,8 @@ namespace Lanrovel.Engineering.DataLogger.Contracts.Model
 
         PropertyTriggerPropertiesChanged = TriggerProperties,
 
+        TriggerProperty = TriggerProperties,
+
         PropertyUserMinMaxValuesChanged = ChannelUserLimit,
 
         PropertyXPosition = XScalePosition,
@@ -64,6 +66,12 @@ namespace Lanrovel.Engineering.DataLogger.Contracts.Model
 
         CurveInverseType,
 
-        XScale
+        XScale,
+
+        YAxis,
+
+        ChannelCollapsibleExpandable,
+
+        ChannelsStatus = ChannelStatus
     }
 }

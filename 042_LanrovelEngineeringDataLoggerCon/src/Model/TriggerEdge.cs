@@ -19,6 +19,7 @@ namespace Lanrovel.Engineering.DataLogger.Contracts.Model
         Falling = HighLow,
         RisingOrFalling = Changing,
         None = ForceTrig,
+        Both = Changing,
         Off = 255
     }
 }

@@ -31,6 +31,7 @@ namespace Lanrovel.Engineering.HelpManager.Contracts.Model
         DialogPage = MainHelp,
         Control = MainHelp,
         ParameterList = MainHelp,
+        None = MainHelp,
 
         // The device add-ins' name for the help of the device.
         Device = DeviceHelp

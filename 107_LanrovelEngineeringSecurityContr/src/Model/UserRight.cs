@@ -27,6 +27,8 @@ namespace Lanrovel.Engineering.Security.Contracts.Model
         ActivityUserManagment = 0x0800u,
         // The names the EtherCAT logbook control (380) asks for the same two activities under.
         ModifyDevice = ActivityParameterEditor,
-        ControlDevice = ActivityUserManagment
+        ControlDevice = ActivityUserManagment,
+        // The trend add-in's name for the right its tab asks for.
+        Execute = BasicDiagnosis
     }
 }

@@ -19,6 +19,9 @@ namespace Lanrovel.Engineering.Action.Contracts.Model
         AlwaysExecutable = 1000,
 
         // The name the datalogger add-in's trend actions use.
-        Execute = AlwaysExecutable
+        Execute = AlwaysExecutable,
+
+        // The trend add-in's name for the middle level.
+        Medium = NotExecutableInViewOnlyMode
     }
 }

@@ -1,4 +1,4 @@
-using Lanrovel.Engineering.Trend.Contracts.Model.Application;
+using Lanrovel.Engineering.DataLogger.Contracts.Model.Application;
 
 namespace Lanrovel.Engineering.Trend.Implementation.DomainModel
 {

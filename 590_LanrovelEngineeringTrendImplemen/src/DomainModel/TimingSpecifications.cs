@@ -1,11 +1,11 @@
-using Lanrovel.Engineering.Trend.Contracts.Model;
-using Lanrovel.Engineering.Trend.Contracts.Model.Application;
-using Lanrovel.Engineering.Trend.Contracts.Model.Specification;
+using Lanrovel.Engineering.DataLogger.Contracts.Model;
+using Lanrovel.Engineering.DataLogger.Contracts.Model.Application;
+using Lanrovel.Engineering.DataLogger.Contracts.Model.Specification;
 using System;
 using System.Globalization;
 using System.Text;
-using Lanrovel.Engineering.Trend.Contracts.Services;
-using Lanrovel.Engineering.Trend.Contracts.Session;
+using Lanrovel.Engineering.DataLogger.Contracts.Services;
+using Lanrovel.Engineering.DataLogger.Contracts.Session;
 using Lanrovel.Engineering.Trend.Implementation.Strategies;
 
 namespace Lanrovel.Engineering.Trend.Implementation.DomainModel

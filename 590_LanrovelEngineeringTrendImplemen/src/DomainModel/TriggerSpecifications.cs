@@ -1,6 +1,6 @@
-using Lanrovel.Engineering.Trend.Contracts.Model;
-using Lanrovel.Engineering.Trend.Contracts.Model.Application;
-using Lanrovel.Engineering.Trend.Contracts.Model.Specification;
+using Lanrovel.Engineering.DataLogger.Contracts.Model;
+using Lanrovel.Engineering.DataLogger.Contracts.Model.Application;
+using Lanrovel.Engineering.DataLogger.Contracts.Model.Specification;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,9 +1,9 @@
 namespace Lanrovel.Engineering.Trend.Implementation.Services
 {
     using System.Collections.ObjectModel;
-    using Lanrovel.Engineering.Trend.Contracts.Adapters;
-    using Lanrovel.Engineering.Trend.Contracts.Model.DomainModel;
-    using Lanrovel.Engineering.Trend.Contracts.Services;
+    using Lanrovel.Engineering.DataLogger.Contracts.Adapters;
+    using Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel;
+    using Lanrovel.Engineering.DataLogger.Contracts.Services;
 
     /// <summary>
     /// This service is used to handle datalogger code  

@@ -1,10 +1,10 @@
 namespace Lanrovel.Engineering.Trend.Implementation.Services
 {
     using System.Collections.ObjectModel;
-    using Lanrovel.Engineering.Trend.Contracts.Adapters;
-    using Lanrovel.Engineering.Trend.Contracts.Model.DomainModel;
-    using Lanrovel.Engineering.Trend.Contracts.Services;
-    using Lanrovel.Engineering.Trend.Contracts.Strategies;
+    using Lanrovel.Engineering.DataLogger.Contracts.Adapters;
+    using Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel;
+    using Lanrovel.Engineering.DataLogger.Contracts.Services;
+    using Lanrovel.Engineering.DataLogger.Contracts.Strategies;
 
     /// <summary>
     /// Provides the datalogger configuration service.

@@ -1,10 +1,10 @@
 using System.Xml;
-using Lanrovel.Engineering.Trend.Contracts.Adapters;
-using Lanrovel.Engineering.Trend.Contracts.Model.DomainModel;
-using Lanrovel.Engineering.Trend.Contracts.Model.Specification;
-using Lanrovel.Engineering.Trend.Contracts.Model;
-using Lanrovel.Engineering.Trend.Contracts.Services;
-using Lanrovel.Engineering.Trend.Contracts.Strategies;
+using Lanrovel.Engineering.DataLogger.Contracts.Adapters;
+using Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel;
+using Lanrovel.Engineering.DataLogger.Contracts.Model.Specification;
+using Lanrovel.Engineering.DataLogger.Contracts.Model;
+using Lanrovel.Engineering.DataLogger.Contracts.Services;
+using Lanrovel.Engineering.DataLogger.Contracts.Strategies;
 
 namespace Lanrovel.Engineering.Trend.Implementation.Services
 {

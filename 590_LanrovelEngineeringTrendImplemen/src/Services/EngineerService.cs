@@ -3,12 +3,12 @@ using System.Drawing;
 using System.Windows.Forms;
 using System;
 using System.Xml;
-using Lanrovel.Engineering.Trend.Contracts.Adapters;
-using Lanrovel.Engineering.Trend.Contracts.Model.Application;
-using Lanrovel.Engineering.Trend.Contracts.Model.DomainModel;
-using Lanrovel.Engineering.Trend.Contracts.Model;
-using Lanrovel.Engineering.Trend.Contracts.Services;
-using Lanrovel.Engineering.Trend.Contracts.Strategies;
+using Lanrovel.Engineering.DataLogger.Contracts.Adapters;
+using Lanrovel.Engineering.DataLogger.Contracts.Model.Application;
+using Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel;
+using Lanrovel.Engineering.DataLogger.Contracts.Model;
+using Lanrovel.Engineering.DataLogger.Contracts.Services;
+using Lanrovel.Engineering.DataLogger.Contracts.Strategies;
 
 namespace Lanrovel.Engineering.Trend.Implementation.Services
 {
@@ -27,7 +27,7 @@ namespace Lanrovel.Engineering.Trend.Implementation.Services
         /// Returns null, not an empty collection, when the host tool does not support projects;
         /// callers must check for null.
         /// </summary>
-        public ReadOnlyCollection<DataLoggerFileInfo> GetDataLoggerFileNamesFromProject
+        public System.Collections.ObjectModel.ReadOnlyCollection<DataLoggerFileInfo> GetDataLoggerFileNamesFromProject
         { 
             get
             {

@@ -1,6 +1,6 @@
 using System;
-using Lanrovel.Engineering.Trend.Contracts.Adapters;
-using Lanrovel.Engineering.Trend.Contracts.Services;
+using Lanrovel.Engineering.DataLogger.Contracts.Adapters;
+using Lanrovel.Engineering.DataLogger.Contracts.Services;
 
 namespace Lanrovel.Engineering.Trend.Implementation.Services
 {

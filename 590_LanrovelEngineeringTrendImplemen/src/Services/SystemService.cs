@@ -1,4 +1,4 @@
-using Lanrovel.Engineering.Trend.Contracts.Session;
+using Lanrovel.Engineering.DataLogger.Contracts.Session;
 
 namespace Lanrovel.Engineering.Trend.Implementation.Services
 {

@@ -1,5 +1,5 @@
-using Lanrovel.Engineering.Trend.Contracts.Model.DomainModel;
-using Lanrovel.Engineering.Trend.Contracts.Strategies;
+using Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel;
+using Lanrovel.Engineering.DataLogger.Contracts.Strategies;
 using System.Xml;
 
 namespace Lanrovel.Engineering.Trend.Implementation.Strategies
@@ -7,6 +7,14 @@ namespace Lanrovel.Engineering.Trend.Implementation.Strategies
     public class ConfigurationStrategy : IConfigurationStrategy
     {
         public string Name => Strings.ConfigurationStrategy;
+
+        /// <summary>
+        /// This strategy reads comments only; the datalogger strategy writes a data set with the device identity.
+        /// </summary>
+        public virtual string CreateDataSetConfiguration(IDataSet onlineDataSet, string deviceName, string devicePrefix, bool deviceConnectionStatus, bool saveCurveData)
+        {
+            throw new System.NotSupportedException();
+        }
 
         public string GetComment(string filePath)
         {

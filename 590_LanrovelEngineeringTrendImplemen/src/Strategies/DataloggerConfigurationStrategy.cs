@@ -1,9 +1,9 @@
 namespace Lanrovel.Engineering.Trend.Implementation.Strategies
 {
-    using Lanrovel.Engineering.Trend.Contracts.Model;
-    using Lanrovel.Engineering.Trend.Contracts.Model.DomainModel;
-    using Lanrovel.Engineering.Trend.Contracts.Model.Specification;
-    using Lanrovel.Engineering.Trend.Contracts.Strategies;
+    using Lanrovel.Engineering.DataLogger.Contracts.Model;
+    using Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel;
+    using Lanrovel.Engineering.DataLogger.Contracts.Model.Specification;
+    using Lanrovel.Engineering.DataLogger.Contracts.Strategies;
     using System;
     using System.Collections;
     using System.Collections.Generic;
@@ -486,7 +486,7 @@ namespace Lanrovel.Engineering.Trend.Implementation.Strategies
         /// <param name="configurationFilePath">
         /// contain the current recorded curve data
         /// </param>
-        /// <param name="dataSet">Lanrovel.Engineering.Trend.Contracts.Model.DataModel.IDataSet</param>
+        /// <param name="dataSet">Lanrovel.Engineering.DataLogger.Contracts.Model.DataModel.IDataSet</param>
         /// <returns>List of XML triggers variables</returns>
         public ReadOnlyCollection<XmlVariable> GetXmlVariableFromConfiguration(string configurationFilePath,
             IDataSet dataSet)
@@ -1321,7 +1321,7 @@ namespace Lanrovel.Engineering.Trend.Implementation.Strategies
         /// <param name="dataSet">data set to save in xml format</param>
         private static void WriteXmlChannelSection(XmlTextWriter xmlTextWriter, IDataSet dataSet)
         {
-            IChannel[] channels = dataSet.Channels.ToList();
+            ReadOnlyCollection<IChannel> channels = dataSet.Channels.ToList();
             foreach (IChannel channel in channels)
             {
                 WriteXmlChannel(xmlTextWriter, channel);
@@ -1384,13 +1384,13 @@ namespace Lanrovel.Engineering.Trend.Implementation.Strategies
         /// <param name="xmlTextWriter">mainly the stream of data to 
         /// append the content</param>
         /// <param name="dataSet">
-        /// Lanrovel.Engineering.Trend.Contracts.Model.DataModel.IDataSet
+        /// Lanrovel.Engineering.DataLogger.Contracts.Model.DataModel.IDataSet
         /// </param>
         private static void WriteXmlVariableSection(XmlTextWriter xmlTextWriter, IDataSet dataSet)
         {
             // This walks the same channel list, in the same order, as WriteXmlChannelSection. One
             // Variable per Channel keeps the loader's count check and positional pairing intact.
-            IChannel[] channels = dataSet.Channels.ToList();
+            ReadOnlyCollection<IChannel> channels = dataSet.Channels.ToList();
 
             // For every channel, write its variablevalue
             foreach (var channel in channels)
@@ -1402,8 +1402,8 @@ namespace Lanrovel.Engineering.Trend.Implementation.Strategies
         /// <summary>
         /// WriteXmlVariable
         /// </summary>
-        /// <param name="xmlTextWriter">Lanrovel.Engineering.Trend.Contracts.Model.DataModel.IDataSet</param>
-        /// <param name="variable">Lanrovel.Engineering.Trend.Contracts.Model.DataModel.IVariable </param>
+        /// <param name="xmlTextWriter">Lanrovel.Engineering.DataLogger.Contracts.Model.DataModel.IDataSet</param>
+        /// <param name="variable">Lanrovel.Engineering.DataLogger.Contracts.Model.DataModel.IVariable </param>
         private static void WriteXmlVariable(XmlWriter xmlTextWriter, IVariable variable)
         {
             xmlTextWriter.WriteStartElement(VARIABLE);
@@ -1435,7 +1435,7 @@ namespace Lanrovel.Engineering.Trend.Implementation.Strategies
         /// <param name="xmlTextWriter">
         /// contain the xml content
         /// </param>
-        /// <param name="dataSet">Lanrovel.Engineering.Trend.Contracts.Model.DataModel.IDataSet</param>
+        /// <param name="dataSet">Lanrovel.Engineering.DataLogger.Contracts.Model.DataModel.IDataSet</param>
         private static void WriteXmlTriggersSection(XmlTextWriter xmlTextWriter, IDataSet dataSet)
         {
             ITriggerSource triggerSource = null;
@@ -1512,7 +1512,7 @@ namespace Lanrovel.Engineering.Trend.Implementation.Strategies
         /// <param name="xmlTextWriter">mainly the stream of data to 
         /// append the content</param>
         /// <param name="dataSet">
-        /// Lanrovel.Engineering.Trend.Contracts.Model.DataModel.IDataSet
+        /// Lanrovel.Engineering.DataLogger.Contracts.Model.DataModel.IDataSet
         /// </param>
         private static void WriteXmlZoomSection(XmlTextWriter xmlTextWriter, IDataSet dataSet)
         {
@@ -1534,7 +1534,7 @@ namespace Lanrovel.Engineering.Trend.Implementation.Strategies
         /// XmlTextWriter object
         /// </param>
         /// <param name="dataSet">
-        /// Lanrovel.Engineering.Trend.Contracts.Model.DataModel.IDataSet
+        /// Lanrovel.Engineering.DataLogger.Contracts.Model.DataModel.IDataSet
         /// </param>
         /// <param name="deviceName">device name</param>
         /// <param name="devicePrefix">device prefix</param>
@@ -1554,7 +1554,7 @@ namespace Lanrovel.Engineering.Trend.Implementation.Strategies
 
             if (writeCurveValues)
             {
-                IChannel[] channels = dataSet.Channels.ToList();
+                ReadOnlyCollection<IChannel> channels = dataSet.Channels.ToList();
                 foreach (IChannel channel in channels)
                 {
                     GetXmlCurveValues(xmlTextWriter, channel, dataSet);
@@ -1577,7 +1577,7 @@ namespace Lanrovel.Engineering.Trend.Implementation.Strategies
         /// channel object
         /// </param>
         /// <param name="dataSet">
-        /// Lanrovel.Engineering.Trend.Contracts.Model.DataModel.IDataSet
+        /// Lanrovel.Engineering.DataLogger.Contracts.Model.DataModel.IDataSet
         /// </param>
         /// <returns>true or false</returns>
         private static bool GetXmlCurveValues(XmlTextWriter xmlTextWriter, IChannel channel, IDataSet dataSet)
@@ -1638,7 +1638,7 @@ namespace Lanrovel.Engineering.Trend.Implementation.Strategies
         /// channel object
         /// </param>
         /// <param name="dataSet">
-        /// Lanrovel.Engineering.Trend.Contracts.Model.DataModel.IDataSet
+        /// Lanrovel.Engineering.DataLogger.Contracts.Model.DataModel.IDataSet
         /// </param>
         /// <returns>
         /// returns byte[]
@@ -1836,7 +1836,7 @@ namespace Lanrovel.Engineering.Trend.Implementation.Strategies
         /// XmlTextWriter object
         /// </param>
         /// <param name="dataSet">
-        /// Lanrovel.Engineering.Trend.Contracts.Model.DataModel.IDataSet
+        /// Lanrovel.Engineering.DataLogger.Contracts.Model.DataModel.IDataSet
         /// </param>
         private static void WriteXmlCommentSection(XmlTextWriter xmlTextWriter, IDataSet dataSet)
         {

@@ -1,9 +1,9 @@
 using System;
-using Lanrovel.Engineering.Trend.Contracts.Model.Specification;
-using Lanrovel.Engineering.Trend.Contracts.Model.DomainModel;
-using Lanrovel.Engineering.Trend.Contracts.Strategies;
-using Lanrovel.Engineering.Trend.Contracts.Model;
-using Lanrovel.Engineering.Trend.Contracts.Session;
+using Lanrovel.Engineering.DataLogger.Contracts.Model.Specification;
+using Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel;
+using Lanrovel.Engineering.DataLogger.Contracts.Strategies;
+using Lanrovel.Engineering.DataLogger.Contracts.Model;
+using Lanrovel.Engineering.DataLogger.Contracts.Session;
 using Lanrovel.Engineering.Trend.Implementation.Strategies.TriggerSource;
 using Lanrovel.Engineering.Trend.Implementation.DomainModel;
 

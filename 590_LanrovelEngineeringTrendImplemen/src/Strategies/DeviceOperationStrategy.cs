@@ -1,4 +1,4 @@
-using Lanrovel.Engineering.Trend.Contracts.Strategies;
+using Lanrovel.Engineering.DataLogger.Contracts.Strategies;
 
 namespace Lanrovel.Engineering.Trend.Implementation.Strategies
 {

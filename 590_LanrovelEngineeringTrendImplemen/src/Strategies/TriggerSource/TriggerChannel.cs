@@ -1,7 +1,7 @@
 using System;
-using Lanrovel.Engineering.Trend.Contracts.Model;
-using Lanrovel.Engineering.Trend.Contracts.Model.Specification;
-using Lanrovel.Engineering.Trend.Contracts.Model.DomainModel;
+using Lanrovel.Engineering.DataLogger.Contracts.Model;
+using Lanrovel.Engineering.DataLogger.Contracts.Model.Specification;
+using Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel;
 using System.Globalization;
 
 namespace Lanrovel.Engineering.Trend.Implementation.Strategies.TriggerSource

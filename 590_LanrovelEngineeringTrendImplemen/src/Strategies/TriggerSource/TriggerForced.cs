@@ -1,6 +1,6 @@
 using System;
-using Lanrovel.Engineering.Trend.Contracts.Model;
-using Lanrovel.Engineering.Trend.Contracts.Model.Specification;
+using Lanrovel.Engineering.DataLogger.Contracts.Model;
+using Lanrovel.Engineering.DataLogger.Contracts.Model.Specification;
 
 namespace Lanrovel.Engineering.Trend.Implementation.Strategies.TriggerSource
 {
@@ -102,7 +102,7 @@ namespace Lanrovel.Engineering.Trend.Implementation.Strategies.TriggerSource
         /// <summary>
         /// Gets Variable.
         /// </summary>
-        public Lanrovel.Engineering.Trend.Contracts.Model.DomainModel.IVariable Variable
+        public Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel.IVariable Variable
         {
             get
             {
