@@ -33,15 +33,6 @@ namespace Lanrovel.Engineering.Trend.Dialogs
 
         public static bool IsGraphicSelected { get; private set; }
 
-        /// <summary>
-        /// Gets or sets whether the text choice is checked.
-        /// </summary>
-        public bool TextChecked
-        {
-            get { return this.textOption.Checked; }
-            set { this.textOption.Checked = value; this.graphicOption.Checked = !value; }
-        }
-
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             if (this.DialogResult == DialogResult.OK)

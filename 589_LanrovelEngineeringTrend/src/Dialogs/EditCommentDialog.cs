@@ -30,12 +30,6 @@ namespace Lanrovel.Engineering.Trend.Dialogs
             this.CancelButton = cancel;
         }
 
-        public string Comment
-        {
-            get { return this.commentBox.Text; }
-            set { this.commentBox.Text = value; }
-        }
-
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             if (this.DialogResult == DialogResult.OK)

@@ -40,7 +40,7 @@ namespace Lanrovel.Engineering.Trend.Dialogs
         /// <summary>
         /// Gets the channels offered: every channel of every data set but the merge data set itself.
         /// </summary>
-        public static List<DataSetItem> GetChannels(DataSets dataSets)
+        private static List<DataSetItem> GetChannels(DataSets dataSets)
         {
             var items = new List<DataSetItem>();
             var all = dataSets.ToList();
@@ -61,13 +61,9 @@ namespace Lanrovel.Engineering.Trend.Dialogs
         }
 
         /// <summary>
-        /// Gets or sets the chosen channel; null for "none".
+        /// Gets the chosen channel; null for "none".
         /// </summary>
-        public DataSetItem SelectedChannel
-        {
-            get { return this.channelList.SelectedItem as DataSetItem; }
-            set { this.channelList.SelectedItem = (object)value ?? Strings.None; }
-        }
+        public DataSetItem SelectedChannel => this.channelList.SelectedItem as DataSetItem;
 
         /// <summary>
         /// A channel of a data set, with the data set's place in the data set collection.
