@@ -506,7 +506,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View
                     {
                         // Use "time = index multiplied by sample rate in nsec converted to seconds" instead of
                         // timestamp recorded in device to avoid gliches caused by time frames.
-                        sb.Append(Convert.ToString(recordedValue * recordSetup.SampleRate / 1000000000.0, culture));
+                        sb.Append(Convert.ToString((ulong)recordedValue * recordSetup.SampleRate / 1000000000.0, culture));
                         sb.Append(";");
 
                         INumber rawValue = channel.RecordedValues[recordedValue].Value;

@@ -169,7 +169,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View
           }
 
           // Text layout continues 20 pixels below the taller of the record and trigger blocks.
-          long position = height + 20 + Math.Max(rs_height, tg_height) + 20;
+          long position = height + 20 + System.Math.Max(rs_height, tg_height) + 20;
           // Any failure while reading cursor data is swallowed so the channel table is still
           // drawn; position then stays where the failure happened.
           try
@@ -237,7 +237,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View
             sb.Append(" ");
             // Summary column title follows the global summarization setting so it matches what
             // SummarizeChannel returns.
-            sb.Append((GlobalToolSettings.Instance.CursorValuesSummarizationSelection == SummarizationMethod.ArithmeticMean ? ViewResources.CursorDiff  : ViewResources.RootMeanSquare).SizeToFit(12));
+            sb.Append((GlobalToolSettings.Instance.CursorValuesSummarizationSelection == SummarizationMethod.DeltaY ? ViewResources.CursorDiff  : ViewResources.RootMeanSquare).SizeToFit(12));
             sb.Append(" ");
             sb.Append(ViewResources.DivColumn.SizeToFit(12));
             sb.Append(" ");

@@ -396,7 +396,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View
                 LineStyle = LineStyle.Solid,
                 Text = "  |",
                 TextOrientation = AnnotationTextOrientation.Horizontal,
-                TextHorizontalAlignment = HorizontalAlignment.Left,
+                TextHorizontalAlignment = OxyPlot.HorizontalAlignment.Left,
                 TextColor = OxyColors.Red,
                 XAxisKey = this.horizontalAxis.Key,
                 YAxisKey = this.verticalAxis.Key
@@ -412,7 +412,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View
                 LineStyle = LineStyle.Dash,
                 Text = "  ||",
                 TextOrientation = AnnotationTextOrientation.Horizontal,
-                TextHorizontalAlignment = HorizontalAlignment.Left,
+                TextHorizontalAlignment = OxyPlot.HorizontalAlignment.Left,
                 TextColor = OxyColors.Red,
                 XAxisKey = this.horizontalAxis.Key,
                 YAxisKey = this.verticalAxis.Key
@@ -445,7 +445,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View
                 TextColor = OxyColors.Red,
                 XAxisKey = this.horizontalAxis.Key,
                 YAxisKey = this.verticalAxis.Key,
-                LineJoin = LineJoin.Bevel
+                LineJoin = OxyPlot.LineJoin.Bevel
             };
 
             this.hLineAnnotation2 = new CustomHorizontalAnnotation
@@ -459,7 +459,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View
                 TextColor = OxyColors.Red,
                 XAxisKey = this.horizontalAxis.Key,
                 YAxisKey = this.verticalAxis.Key,
-                LineJoin = LineJoin.Bevel
+                LineJoin = OxyPlot.LineJoin.Bevel
             };
         }
 

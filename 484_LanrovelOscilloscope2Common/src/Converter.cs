@@ -217,7 +217,7 @@ namespace Lanrovel.Oscilloscope2.Common
         /// </summary>
         /// <param name="number">The number to convert.</param>
         /// <returns>The number as string with the suffix.</returns>
-        public static string ToStringExt(INumber number)
+        public static string ToStringExt(this INumber number)
         {
             if (number == null)
             {

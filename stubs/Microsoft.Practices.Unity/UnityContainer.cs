@@ -10,7 +10,7 @@ namespace Microsoft.Practices.Unity
     {
         IUnityContainer RegisterType(Type from, Type to, string name);
 
-        object Resolve(Type type, string name);
+        object Resolve(Type type, string name, params ResolverOverride[] overrides);
 
         IUnityContainer CreateChildContainer();
     }
@@ -22,9 +22,19 @@ namespace Microsoft.Practices.Unity
             return (T)container.Resolve(typeof(T), null);
         }
 
-        public static IUnityContainer RegisterType<TFrom, TTo>(this IUnityContainer container) where TTo : TFrom
+        public static T Resolve<T>(this IUnityContainer container, string name)
         {
-            return container.RegisterType(typeof(TFrom), typeof(TTo), null);
+            return (T)container.Resolve(typeof(T), name);
+        }
+
+        public static T Resolve<T>(this IUnityContainer container, params ResolverOverride[] overrides)
+        {
+            return (T)container.Resolve(typeof(T), null, overrides);
+        }
+
+        public static IUnityContainer RegisterType<TFrom, TTo>(this IUnityContainer container, string name = null) where TTo : TFrom
+        {
+            return container.RegisterType(typeof(TFrom), typeof(TTo), name);
         }
     }
 
@@ -54,7 +64,7 @@ namespace Microsoft.Practices.Unity
             return new UnityContainer(this);
         }
 
-        public object Resolve(Type type, string name)
+        public object Resolve(Type type, string name, params ResolverOverride[] overrides)
         {
             Type target = Lookup(type, name) ?? type;
             if (target.IsInterface || target.IsAbstract)
@@ -64,7 +74,8 @@ namespace Microsoft.Practices.Unity
 
             var constructor = target.GetConstructors().OrderByDescending(c => c.GetParameters().Length).FirstOrDefault()
                 ?? throw new ResolutionFailedException(type, name);
-            return constructor.Invoke(constructor.GetParameters().Select(p => Resolve(p.ParameterType, null)).ToArray());
+            return constructor.Invoke(constructor.GetParameters().Select(p =>
+                overrides.OfType<ParameterOverride>().FirstOrDefault(o => o.Name == p.Name) is ParameterOverride given ? given.Value : Resolve(p.ParameterType, null)).ToArray());
         }
 
         private Type Lookup(Type type, string name)

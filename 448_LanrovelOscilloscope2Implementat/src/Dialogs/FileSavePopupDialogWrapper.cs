@@ -3,7 +3,6 @@
 using System.Windows.Forms;
 using Lanrovel.Engineering.Oscilloscope.Contracts;
 using Lanrovel.Engineering.Oscilloscope.Contracts.View;
-using Lanrovel.Oscilloscope2.Implementations.View.Controls;
 
 #endregion
 

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Lanrovel.Engineering.Oscilloscope.Contracts;
 using Lanrovel.Engineering.Oscilloscope.Contracts.View;
-using Lanrovel.Oscilloscope2.Implementations.Tool.Logic;
 
 #endregion
 

@@ -50,8 +50,8 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
 			IsReadOnly = false;
 			InitializeComponent();
 			ToolBase = toolBase;
-			DeltaYPosColumn.HeaderText = GlobalToolSettings.Instance.CursorValuesSummarizationSelection == SummarizationMethod.Arithmetic ? ViewResources.DeltaY : ViewResources.RootMeanSquare;
-			DeltaYPosColumn.ToolTipText = GlobalToolSettings.Instance.CursorValuesSummarizationSelection == SummarizationMethod.Arithmetic ? ViewResources.DeltaYToolTipText : ViewResources.RootMeanSquareToolTipText;
+			DeltaYPosColumn.HeaderText = GlobalToolSettings.Instance.CursorValuesSummarizationSelection == SummarizationMethod.DeltaY ? ViewResources.DeltaY : ViewResources.RootMeanSquare;
+			DeltaYPosColumn.ToolTipText = GlobalToolSettings.Instance.CursorValuesSummarizationSelection == SummarizationMethod.DeltaY ? ViewResources.DeltaYToolTipText : ViewResources.RootMeanSquareToolTipText;
 			GlobalToolSettings.Instance.CursorValuesSummarizationSelectionChanged += ToolBase_CursorValuesSummarizationSelectionChanged;
 
 			dataGridView.ShowEditingIcon = false;
@@ -391,8 +391,8 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
 			// Refreshing rebuilds all rows by assigning the current oscillogram again;
 			// _isRefreshViewSuppressed blocks this during bulk removals.
 			Oscillogram = _oscillogram;
-			DeltaYPosColumn.HeaderText = GlobalToolSettings.Instance.CursorValuesSummarizationSelection == SummarizationMethod.Arithmetic ? ViewResources.DeltaY : ViewResources.RootMeanSquare;
-			DeltaYPosColumn.ToolTipText = GlobalToolSettings.Instance.CursorValuesSummarizationSelection == SummarizationMethod.Arithmetic ? ViewResources.DeltaYToolTipText : ViewResources.RootMeanSquareToolTipText;
+			DeltaYPosColumn.HeaderText = GlobalToolSettings.Instance.CursorValuesSummarizationSelection == SummarizationMethod.DeltaY ? ViewResources.DeltaY : ViewResources.RootMeanSquare;
+			DeltaYPosColumn.ToolTipText = GlobalToolSettings.Instance.CursorValuesSummarizationSelection == SummarizationMethod.DeltaY ? ViewResources.DeltaYToolTipText : ViewResources.RootMeanSquareToolTipText;
 		}
 
 		private void UnregisterAllChannelPropertyChangedEvents()
@@ -1117,7 +1117,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
 					{
 						args.Channel.Position = ToolBase.CreateNumber(0d);
 						args.Channel.Offset =
-							args.Channel.SignalSource?.NumberSet?.CreateNumber(NumberSymbol.Blank)
+							args.Channel.SignalSource?.NumberSet?.CreateNumber(NumberSymbol.Zero)
 								?? ToolBase.CreateNumber(0);
 					}
 				}

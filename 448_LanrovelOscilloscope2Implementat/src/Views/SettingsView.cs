@@ -1798,7 +1798,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
                         INumber val = scaled != null ? scaled.UnScale(value) : numberSet.CreateNumber(value);
                         // From 15 nines upward the value is too long to keep every digit, so the
                         // info icon warns about rounding.
-                        if (Math.Abs(dummyTriggerValue) >= 999999999999999)
+                        if (System.Math.Abs(dummyTriggerValue) >= 999999999999999)
                         { // Warning of rounding precision
                             this.pictureBox_Info.Visible = true;
                             this.toolTip_Info.SetToolTip(this.pictureBox_Info, ViewResources.PrecisionLossWarning);
@@ -1883,7 +1883,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
                 {
                     // In boolean case we don´t allow a scaling that makes the trigger invalid (and false send to device)
                     triggerValue.TriggerValue = scaled != null ? scaled.UnScale(value) : numberSet.CreateNumber(value);
-                    if (Math.Abs(dummyTriggerValue) >= 999999999999999)
+                    if (System.Math.Abs(dummyTriggerValue) >= 999999999999999)
                     { // Warning of rounding precision
                         this.pictureBox_Info.Visible = true;
                         this.toolTip_Info.SetToolTip(this.pictureBox_Info, ViewResources.PrecisionLossWarning);

@@ -79,7 +79,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
             // 
             resources.ApplyResources(this.SearchStatePictureBox, "SearchStatePictureBox");
             this.SearchStatePictureBox.Cursor = System.Windows.Forms.Cursors.Hand;
-            this.SearchStatePictureBox.Image = global::Lanrovel.Oscilloscope2.Implementations.View.Views.ViewResources.Search_16x16;
+            this.SearchStatePictureBox.Image = global::Lanrovel.Oscilloscope2.Implementations.View.ViewResources.Search_16x16;
             this.SearchStatePictureBox.Name = "SearchStatePictureBox";
             this.SearchStatePictureBox.TabStop = false;
             this.SearchStatePictureBox.Click += new System.EventHandler(this.SearchStatePictureBox_Click);

@@ -137,7 +137,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
                 // example, 5000 ms gives a 500 ms interval and about 4.5 s to fill. Values from 1
                 // to 9 divide to 0, and Math.Max keeps the interval at the 1 ms minimum that the
                 // timer accepts.
-                RecordingProgressPredictionTimer.Interval = Math.Max(1, milliSeconds / 10);
+                RecordingProgressPredictionTimer.Interval = System.Math.Max(1, milliSeconds / 10);
                 RecordingProgressPredictionTimer.Start();
             }
         }
