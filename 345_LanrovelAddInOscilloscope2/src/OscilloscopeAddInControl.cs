@@ -9,7 +9,8 @@ namespace Lanrovel.AddIn.Oscilloscope2
     /// <summary>
     /// The oscilloscope tab of one device: the tool of the device's family, made by the tool implementations
     /// container, the device's online recording (one channel for each of the device's channels, numbered from 1, at
-    /// the device's first sample rate and first time base, on a forced trigger) selected in the tool's list, and the tool's oscilloscope control filling the tab.
+    /// the device's first default sample rate, else its minimum, and first time base, on a forced trigger) selected
+    /// in the tool's list, and the tool's oscilloscope control filling the tab.
     /// </summary>
     internal class OscilloscopeAddInControl : UserControl, IAddInControl
     {
@@ -23,7 +24,7 @@ namespace Lanrovel.AddIn.Oscilloscope2
             Tool = toolImplementationsContainer.GetToolBaseImplementation(context);
             var channels = Enumerable.Range(1, Tool.DeviceFacade.ChannelCount).Select(number => Tool.ModelFactory.CreateChannel<IChannel>((uint)number));
             var onlineOscillogram = Tool.ModelFactory.CreateOscillogram<IOnlineOscillogram>(Tool.ModelFactory.CreateChannelList(channels));
-            onlineOscillogram.SampleRate = Tool.DeviceFacade.DefaultSampleRates.First();
+            onlineOscillogram.SampleRate = Tool.DeviceFacade.DefaultSampleRates.DefaultIfEmpty(Tool.DeviceFacade.MinimumSampleRate).First();
             onlineOscillogram.TimeBase = Tool.DeviceFacade.CalculateAllowedTimeBaseValues(onlineOscillogram).First();
             onlineOscillogram.Trigger = Tool.ModelFactory.CreateTrigger<IForcedTrigger>();
             onlineOscillogram.BackupSetup();

@@ -106,7 +106,7 @@ namespace OscilloscopeAddIn.Tests
         }
 
         // Each family gets its own tool with its own number sets: the i950 the i900 tool, the 9400 no FLOAT, only
-        // the i500 BYTEARRAY. Other devices and other add-ins' tabs get nothing.
+        // the i500 BYTEARRAY, the 8400 its own names (INT16). Other devices and other add-ins' tabs get nothing.
         [Fact]
         public void EachFamilyGetsItsToolAndOthersGetNone()
         {
@@ -120,6 +120,9 @@ namespace OscilloscopeAddIn.Tests
             Assert.Equal("D9400", d9400.TargetPlatformName);
             Assert.Null(d9400.GetNumberSet("FLOAT"));
             Assert.NotNull(OpenOscilloscope(addInManager, DeviceOfType("IOFW51AC")).ToolBase.GetNumberSet("BYTEARRAY"));
+            var d8400 = OpenOscilloscope(addInManager, DeviceOfType("E84AVSCE1534")).ToolBase;
+            Assert.Equal("D8400", d8400.TargetPlatformName);
+            Assert.NotNull(d8400.GetNumberSet("INT16"));
             Assert.Null(i950.GetNumberSet("BYTEARRAY"));
 
             var other = DeviceOfType("C520");
