@@ -95,7 +95,7 @@ internal class SignatureVerificationInfo
             Timestamp = zipArchive.Timestamp;
 
             // The verification state may be null, so the pattern match guards the flag test.
-            if (zipArchive.VerificationState is { } verificationState && verificationState.State.HasFlag(AuthZipArchiveVerificationStates.HasTimeStamp))
+            if (zipArchive.VerificationState is { } verificationState && verificationState.State.HasFlag(EAuthZipArchiveVerificationState.Timestamped))
             {
                 SupportsTimestamping = true; // verify application signatures only when they support the timestamping
             }
@@ -109,18 +109,18 @@ internal class SignatureVerificationInfo
                 // Validation uses the certificate's own NotAfter as the check time, so a lapsed
                 // lifetime alone does not make it fail; any exception here drops IsVerified to
                 // false.
-                SecurityManager.ValidateCertificates(X509UseCase.CodeSigning, certificateCollection, certificateCollection[0].NotAfter);
+                SecurityManager.ValidateCertificates(X509UseCase.VerifySignedPackage, certificateCollection, certificateCollection[0].NotAfter);
 
                 IsVerified = zipArchive.IsVerified;
                 if (IsVerified)
                 {
                     // Only a verified archive can be marked expired.
-                    if (zipArchive.VerificationState.State.HasFlag(AuthZipArchiveVerificationStates.IsInvalidExpired))
+                    if (zipArchive.VerificationState.State.HasFlag(EAuthZipArchiveVerificationState.Expired))
                     {
                         IsExpired = true;
                     }
 
-                    // any self signed certificates are marked as elrevia certs by setting the calculatedUseCase to X509UseCase.CodeSigning, also check TSA
+                    // any self signed certificates are marked as elrevia certs by setting the calculatedUseCase to X509UseCase.VerifySignedPackage, also check TSA
                     if (IsExpired == false && SupportsTimestamping && SecurityManager.IsUntrustedSelfSignedCertificate(zipArchive.TSACertificate))
                     {
                         // check lifetime on self-signed cert (NotBefore and NotAfter)

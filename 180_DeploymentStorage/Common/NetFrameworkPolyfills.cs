@@ -15,6 +15,30 @@ public static class NetFrameworkPolyfills
     extension(string text)
     {
         public bool Contains(char value) => text.IndexOf(value) >= 0;
+
+        public bool StartsWith(char value) => text.Length > 0 && text[0] == value;
+
+        public string[] Split(char separator, StringSplitOptions options)
+        {
+            var parts = text.Split(new[] { separator }, options & StringSplitOptions.RemoveEmptyEntries);
+            if ((options & StringSplitOptions.TrimEntries) == 0)
+                return parts;
+            var trimmed = parts.Select(p => p.Trim());
+            return ((options & StringSplitOptions.RemoveEmptyEntries) != 0 ? trimmed.Where(p => p.Length > 0) : trimmed).ToArray();
+        }
+    }
+
+    extension(StringSplitOptions)
+    {
+        /// <summary>Trims each part; newer .NET has it as the enum's value 2.</summary>
+        public static StringSplitOptions TrimEntries => (StringSplitOptions)2;
+    }
+
+    extension(BitConverter)
+    {
+        public static ushort ToUInt16(byte[] value) => BitConverter.ToUInt16(value, 0);
+
+        public static uint ToUInt32(byte[] value) => BitConverter.ToUInt32(value, 0);
     }
 
     extension(ValueTask)
@@ -33,6 +57,8 @@ public static class NetFrameworkPolyfills
             array.AsMemory(0, read).CopyTo(buffer);
             return read;
         }
+
+        public Task CopyToAsync(Stream destination, CancellationToken cancellationToken) => stream.CopyToAsync(destination, 81920, cancellationToken);
 
         public void Write(ReadOnlySpan<byte> buffer) => stream.Write(buffer.ToArray(), 0, buffer.Length);
     }

@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Deployment.Repository;
 using Deployment.Repository.Package;
+using Deployment.Repository.Package.Metadata;
 using Deployment.Repository.Versioning;
 using Deployment.Search.Package.Internal;
 using Deployment.Search.Package.SearchCriteria;
@@ -101,9 +102,9 @@ namespace Deployment.Search.Package
 
                 var plugInFiles = fileSystem.Directory.GetFiles(tempPath, "*.plugin.dll", SearchOption.AllDirectories);
 
-                // Both flags make any failed analysis throw, so one bad plug-in yields a null
-                // bundle for the whole package rather than a partial result.
-                return analyzer.AnalyzePlugInBundle(plugInFiles, throwIfAnyPlugInAnalysisFailed: true, throwIfApp4CAnalysisFailed: true);
+                // A failed analysis throws, so one bad plug-in yields a null bundle for the whole
+                // package rather than a partial result.
+                return analyzer.AnalyzePlugInBundle(plugInFiles, throwIfAnyPlugInAnalysisFailed: true);
             }
             catch (Exception ex)
             {

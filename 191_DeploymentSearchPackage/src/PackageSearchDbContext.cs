@@ -372,6 +372,14 @@ public class PackageSearchDbContext : SearchDbContextBase<PackageKey, SemanticVe
         //references
         modelBuilder.Entity<PReference>().Property(v => v.MaximumVersion).HasConversion<string>(SemanticVersionValueConverter.Instance);
         modelBuilder.Entity<PReference>().Property(v => v.MinimumVersion).HasConversion<string>(SemanticVersionValueConverter.Instance);
+
+        // Entity Framework Core 3.1, the last for .NET Framework, maps no many-to-many relation
+        // without a join entity: tags and references are mapped from the package's side alone,
+        // and outlive a removed package to be taken up again.
+        modelBuilder.Entity<PPackage>().HasMany(p => p.Tags).WithOne().OnDelete(DeleteBehavior.SetNull);
+        modelBuilder.Entity<PTag>().Ignore(t => t.Packages);
+        modelBuilder.Entity<PPackage>().HasMany(p => p.References).WithOne().OnDelete(DeleteBehavior.SetNull);
+        modelBuilder.Entity<PReference>().Ignore(r => r.Packages);
     }
 
     /// <summary>

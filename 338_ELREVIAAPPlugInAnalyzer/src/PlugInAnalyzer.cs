@@ -102,8 +102,9 @@ namespace ELREVIA.APPlugInAnalyzer
         /// <param name="disableReferenceChecks">Whether to disable reference checks for AssemblyVersionReferences to APNetInterfaces.
         /// if <c>true</c>, APNetInterfaces as 'AssemblyReferences are completely ignored.</param>
         /// <param name="includeTypeInfos">if <c>true</c>, includes type infos into the results; otherwise type infos are skipped, which can be quite an optimization.</param>
+        /// <param name="throwIfAnyPlugInAnalysisFailed">if <c>true</c>, a plug-in file that cannot be analyzed fails the whole bundle; otherwise it is left out.</param>
         /// <returns>A PlugInBundle including an ICollection of FailedDependency items, a list of PlugInComponents and a list of Interface components.</returns>
-        public PlugInBundle AnalyzePlugInBundle(IEnumerable<string> plugInFiles, bool disableReferenceChecks = false, bool includeTypeInfos = true)
+        public PlugInBundle AnalyzePlugInBundle(IEnumerable<string> plugInFiles, bool disableReferenceChecks = false, bool includeTypeInfos = true, bool throwIfAnyPlugInAnalysisFailed = false)
         {
             // Null is rejected, while an empty sequence gets an empty bundle with every collection
             // set rather than null.
@@ -148,6 +149,9 @@ namespace ELREVIA.APPlugInAnalyzer
                     failedAssemblies[plugIn] = ex;
                 }
             }
+
+            if (throwIfAnyPlugInAnalysisFailed && failedAssemblies.Count > 0)
+                throw new AggregateException("Plug-in analysis failed: " + string.Join(", ", failedAssemblies.Keys), failedAssemblies.Values);
 
             // Resolution must finish before the bundle is built, because type infos and checksums
             // rely on resolved base types.

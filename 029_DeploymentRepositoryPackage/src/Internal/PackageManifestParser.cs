@@ -6,6 +6,7 @@ using System.Xml;
 using Deployment.Repository.Metadata;
 using Deployment.Repository.Package.Metadata;
 using Deployment.Repository.Versioning;
+using File = Deployment.Repository.Package.Metadata.File;
 
 namespace Deployment.Repository.Package.Internal;
 

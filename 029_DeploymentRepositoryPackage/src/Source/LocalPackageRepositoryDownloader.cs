@@ -1,7 +1,7 @@
 using Deployment.Common;
 using Deployment.Repository.Internal;
 using Deployment.Repository.Package.Metadata;
-using Deployment.Repository.Package.Source.IO;
+using Deployment.Repository.Versioning;
 using Deployment.Storage;
 using System;
 using System.IO;
@@ -43,7 +43,7 @@ namespace Deployment.Repository.Package.Source
             string storageKey = await GetStorageKeyOrThrowAsync(packageId);
             try
             {
-                using (var soc = await _storage.GetObjectContentAsync(storageKey, etag: etag, cancellationToken: ctx.CancellationToken))
+                using (var soc = await _storage.GetObjectContentAsync(storageKey, ifETagMismatch: etag, cancellationToken: ctx.CancellationToken))
                 {
                     // A null stream means storage matched the etag, so the caller keeps its copy.
                     if (soc.Stream == null) return null; // not modified

@@ -3,7 +3,6 @@ using ConcurrentCollections;
 using Deployment.Common;
 using Deployment.Repository.Package.Internal;
 using Deployment.Repository.Package.Metadata;
-using Deployment.Repository.Package.Source.IO;
 using Deployment.Repository.Versioning;
 using Deployment.Storage;
 using System;

@@ -144,7 +144,7 @@ class RelatedFilesCollector
 
             try
             {
-                using var stream = _fileSystem.FileStream.Create(absoluteResourcePath, FileMode.Open, System.IO.FileAccess.Read);
+                using var stream = _fileSystem.FileStream.New(absoluteResourcePath, FileMode.Open, System.IO.FileAccess.Read);
                 using var reader = new PEReader(stream);
                 MetadataReader metaReader = reader.GetMetadataReader();
                 // Only files whose metadata has an assembly definition count as satellite

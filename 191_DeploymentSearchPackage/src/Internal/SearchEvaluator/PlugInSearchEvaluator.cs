@@ -49,7 +49,7 @@ internal class PlugInSearchEvaluator : ISearchEvaluator<PackageSearchCriteria, P
     var plugInPackages = _dbContext.PlugIns
       .Include(p => p.Package)
       .Where(p => plugInCriteria.AssemblyName == null || EF.Functions.Like(p.AssemblyNameLower, plugInCriteria.AssemblyName.ConvertToSqlLikeString()))
-      .Where(p => plugInCriteria.ProcessorArchitecture == null || p.ProcessorArchitecture == (int?)plugInCriteria.ProcessorArchitecture)
+      .Where(p => plugInCriteria.ProcessorArchitecture == null || p.ProcessorArchitecture == plugInCriteria.ProcessorArchitecture)
       .Where(p => plugInCriteria.Title == null || EF.Functions.Like(p.TitleLower, plugInCriteria.Title.ConvertToSqlLikeString()))
       .Where(p => plugInCriteria.Description == null || EF.Functions.Like(p.DescriptionLower, plugInCriteria.Description.ConvertToSqlLikeString()))
       .Where(p => plugInCriteria.Company == null || EF.Functions.Like(p.CompanyLower, plugInCriteria.Company.ConvertToSqlLikeString()))

@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Deployment.Search.Internal;
+using Deployment.Search.Package.Internal.Entity;
+using Deployment.Search.Package.SearchCriteria;
+using Microsoft.EntityFrameworkCore;
+
+namespace Deployment.Search.Package.Internal.SearchEvaluator
+{
+    /// <summary>
+    /// Packages whose language model version lies in the range; both bounds count.
+    /// </summary>
+    internal class LanguageModelVersionEvaluator : ISearchEvaluator<PackageSearchCriteria, PPackage>
+    {
+        private readonly PackageSearchDbContext _dbContext;
+
+        public LanguageModelVersionEvaluator(PackageSearchDbContext dbContext)
+        {
+            _dbContext = dbContext ?? throw new ArgumentNullException(nameof(dbContext));
+        }
+
+        public bool IsRelevant(PackageSearchCriteria searchCriteria) => searchCriteria.LanguageModelVersionRange != null;
+
+        public IEnumerable<PPackage> Search(PackageSearchCriteria searchCriteria)
+        {
+            // Versions are compared in memory, as the database holds them as text.
+            var range = searchCriteria.LanguageModelVersionRange!;
+            return _dbContext.Packages.ToList().Where(p => p.LanguageModelVersion != null && range.Contains(p.LanguageModelVersion));
+        }
+    }
+}
