@@ -49,6 +49,9 @@ namespace PELTELOR.ElreVia.Core.Views
 		Center				= MDIChild,
 		// The name the security manager (644) gives the document area.
 		[ReleasedEnumMember]
-		Fill				= MDIChild
+		Fill				= MDIChild,
+		// The name the static analysis metrics view (649) gives the positions of a docked view.
+		[ReleasedEnumMember]
+		ViewDockingPositions	= Left | Top | Right | Bottom
 	}
 }

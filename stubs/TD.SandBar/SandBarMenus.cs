@@ -25,6 +25,9 @@ namespace TD.SandBar
 
       internal ToolStripMenuItem StripItem { get { return _item; } }
 
+      /// <summary>What the caller keeps with the item.</summary>
+      public object Tag { get; set; }
+
       public MenuItemCollection Items { get; }
 
       public string Text

@@ -61,6 +61,7 @@ namespace Exchange.Tests
       public IVariable[] Outputs => All.Where(v => v.HasFlag(VarFlag.Output)).ToArray();
       public IVariable[] Constant => new IVariable[0];
       public IVariable this[string stName] => All.FirstOrDefault(v => v.Name == stName);
+      public IVariable this[int nVariableId] => All.FirstOrDefault(v => v.Id == nVariableId);
       public string[] Attributes => new string[0];
       public IVariable[] Locals => All.Where(v => v.HasFlag(VarFlag.Local)).ToArray();
       public IVariable[] Temps => All.Where(v => v.HasFlag(VarFlag.Temp)).ToArray();

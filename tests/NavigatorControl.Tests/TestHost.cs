@@ -174,6 +174,8 @@ namespace NavigatorControl.Tests
       public long Checksum { get; }
       public int SignatureId => 0;
       public IBreakpointList BreakpointList => null;
+      public string Name => null;
+      public IStatement ParseTree => null;
    }
 
    /// <summary>A program organisation unit (the object type the code indicators are shown for).</summary>

@@ -185,6 +185,9 @@ namespace NwlObject.Tests
          public void AddStatement(IStatement statement) => Add(statement);
          public void InsertStatement(int nIndex, IStatement statement) => Insert(nIndex, statement);
          public void AcceptVisitor(IExprVisitor visitor) => throw new NotSupportedException();
+         public ILiteralValue Literal(IScope scope) => null;
+         public ISourcePosition Position => null;
+         public bool GetFlag(StatementFlag flag) => false;
       }
 
       private static T Statement<T>(string stText) where T : class, IStatement

@@ -69,6 +69,9 @@ namespace UnitConversion.Tests
             public void AddStatement(IStatement statement) => Add(statement);
             public void InsertStatement(int nIndex, IStatement statement) => Insert(nIndex, statement);
             public void AcceptVisitor(IExprVisitor visitor) => throw new NotSupportedException();
+            public ILiteralValue Literal(IScope scope) => null;
+            public ISourcePosition Position => null;
+            public bool GetFlag(StatementFlag flag) => false;
          }
 
          public readonly List<ILMPOU> Pous = new List<ILMPOU>();

@@ -365,7 +365,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       All = Read | Write | Address | Size | Invoke,
       // The accesses the NWL object (595) gives and reads.
       Ref = 128,
-      Label = 256
+      Label = 256,
+      // Read by the static analysis (649): no known access, the target of an assignment, an argument to a VAR_IN_OUT.
+      Undefined = None,
+      AssignmentDest = 512,
+      InOutVarAssignment = 1024
    }
 
    /// <summary>Where and how a cross reference accesses its declaration.</summary>

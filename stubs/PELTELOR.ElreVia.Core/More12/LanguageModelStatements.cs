@@ -5,9 +5,9 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    [ReleasedInterface]
-   public interface IStatement
+   /// <summary>A statement of a parsed program: a node like an expression (visited through IExprement).</summary>
+   public partial interface IStatement : IExprement
    {
-      void AcceptVisitor(IExprVisitor visitor);
    }
 
    [ReleasedInterface]

@@ -89,6 +89,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public interface IVariableExpression : IExpression
    {
+      /// <summary>The id of the variable in its signature; negative while unresolved (read by the static analysis, 649).</summary>
+      int VariableId { get; }
+
       int SignatureId { get; }
 
       string Name { get; }
@@ -172,7 +175,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface IContinueStatement : IStatement { }
 
    [ReleasedInterface]
-   public interface IIfStatement : IStatement { }
+   public partial interface IIfStatement : IStatement { }
 
    [ReleasedInterface]
    public interface IReturnStatement : IStatement
@@ -209,7 +212,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface ICaseStatement : IStatement { }
+   public partial interface ICaseStatement : IStatement { }
 
    [ReleasedInterface]
    public interface IBreakPointStatement : IStatement { }
@@ -422,7 +425,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Named by the OPC UA data model (479): the address operator and the internal POU kinds.
       ADR = 601, POUTYPE_INTERNAL_STATIC = 600, NONE = None,
       // Read by the OPC UA symbol publishing (487).
-      STRUCT = Struct, INTERFACE = Interface, eFB = function_block, ePROGRAM = Program
+      STRUCT = Struct, INTERFACE = Interface, eFB = function_block, ePROGRAM = Program,
+      // Read by the static analysis (649): POU kinds, the kinds of a top-level declaration and two tokens of a pragma.
+      FBAction = fbaction, PROGRAM = Program, PrgDecl = Program, FB = function_block, ActionContainer = 650, InterfaceMethod = 651,
+      CONSTANT_VARIABLE = 652, GLOBAL_VARIABLE = 653, LOCAL_VARIABLE = 654, PROGRAM_CONFIGURATION = 655, RETAIN_VARIABLE = 656,
+      BraceLeft = 657, Asterisk = 658
    }
 
    public partial interface IScanner

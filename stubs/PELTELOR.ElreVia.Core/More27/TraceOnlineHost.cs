@@ -72,7 +72,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Named by the OPC UA data model (479).
       VAR = Local, VARFLAG_Global = Global, PERSISTENT = 200,
       // Read by the OPC UA symbol publishing (487).
-      NONE = 201, VAR_FLAG_INPUT = Input, VAR_FLAG_OUTPUT = Output, VAR_FLAG_IN_OUT = F_INOUT, VAR_FLAG_VAR = Local
+      NONE = 201, VAR_FLAG_INPUT = Input, VAR_FLAG_OUTPUT = Output, VAR_FLAG_IN_OUT = F_INOUT, VAR_FLAG_VAR = Local,
+      // Read by the static analysis (649).
+      Reserved = 210, PartialRef, ImplicitInit, HideVariable, SemTemp = Temp, local = Local
    }
 
    public enum SignatureFlag : long
@@ -127,7 +129,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the IEC text editor's watch boxes (506).
       IsInterface = 0x1000000000, IsProperty = 0x2000000000,
       // Read by the OPC UA symbol publishing (487).
-      SIG_FLAG_TEMPLATE = 0x4000000000, SIG_FLAG_VIRTUAL = 0x8000000000, SIG_FLAG_S_PACK_UNION = Union
+      SIG_FLAG_TEMPLATE = 0x4000000000, SIG_FLAG_VIRTUAL = 0x8000000000, SIG_FLAG_S_PACK_UNION = Union,
+      // Read by the static analysis (649).
+      POU_ACTIONIMPLEMENTATION = 0x10000000000, enumeration = 0x20000000000, TaskGlobalBlank = 0x40000000000,
+      IsDummy = 0x80000000000, ImplicitFB = 0x100000000000, Implicit = 0x200000000000, HasInstancePath = 0x400000000000,
+      Function = 0x800000000000, AlreadyInSVN = 0x1000000000000
    }
 
    public partial interface IVariable

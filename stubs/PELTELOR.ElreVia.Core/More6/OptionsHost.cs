@@ -43,7 +43,10 @@ namespace PELTELOR.ElreVia.Core.Options
       // The user's options, as the smart coding options (471) name them.
       CurrentUser = User,
       // The options kept with the project, as the project compare (632) names them.
-      Workspace = Project
+      Workspace = Project,
+      // The user's and the application's options, as the static analysis (649) names them.
+      UserKey = User,
+      APPLICATION = Project
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.
@@ -57,6 +60,9 @@ namespace PELTELOR.ElreVia.Core.Options
       IOptionKey CreateSubKey(string stName);
       bool HasValue(string stValueName, Type type);
       object this[string stValueName] { get; set; }
+
+      /// <summary>The key this key is a sub key of; null for a root key.</summary>
+      IOptionKey ParentKey { get; }
    }
 
    /// <summary>
@@ -90,11 +96,13 @@ namespace PELTELOR.ElreVia.Core.Options
          OptionKey key;
          if (!_subKeys.TryGetValue(stName, out key))
          {
-            key = new OptionKey { Storage = Storage, Name = stName };
+            key = new OptionKey { Storage = Storage, Name = stName, ParentKey = this };
             _subKeys.Add(stName, key);
          }
          return key;
       }
+
+      public IOptionKey ParentKey { get; private set; }
 
       public bool HasValue(string stValueName, Type type)
       {
@@ -107,7 +115,10 @@ namespace PELTELOR.ElreVia.Core.Options
          get { return _values[stValueName]; }
          set
          {
+            bool bCreated = !_values.ContainsKey(stValueName);
             _values[stValueName] = value;
+            if (bCreated)
+               Storage?.RaiseOptionCreated(this, stValueName);
             Storage?.RaiseOptionChanged(this, stValueName);
          }
       }

@@ -134,8 +134,10 @@ namespace PELTELOR.ElreVia.Controls.Controls
     /// <summary>Holds the columns and the root nodes of a model.</summary>
     public partial class DefaultTreeTableModel
     {
-        private class Column
+        /// <summary>A column of the model; Tag is what the model keeps with it.</summary>
+        public class Column
         {
+            public object Tag { get; set; }
             internal string Name;
             internal HorizontalAlignment Alignment;
             internal ITreeTableViewRenderer Renderer;
@@ -156,10 +158,14 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
         internal ITreeTableViewRenderer GetRenderer(int nColumnIndex) { return _columns[nColumnIndex].Renderer; }
 
-        public void AddColumn(string stName, HorizontalAlignment alignment, ITreeTableViewRenderer renderer, ITreeTableViewEditor editor, bool bEditable)
+        /// <summary>Adds the column at the end and answers its index.</summary>
+        public int AddColumn(string stName, HorizontalAlignment alignment, ITreeTableViewRenderer renderer, ITreeTableViewEditor editor, bool bEditable)
         {
             InsertColumn(_columns.Count, stName, alignment, renderer, editor, bEditable);
+            return _columns.Count - 1;
         }
+
+        public Column GetColumn(int nColumnIndex) { return _columns[nColumnIndex]; }
 
         public void InsertColumn(int nIndex, string stName, HorizontalAlignment alignment, ITreeTableViewRenderer renderer, ITreeTableViewEditor editor, bool bEditable)
         {

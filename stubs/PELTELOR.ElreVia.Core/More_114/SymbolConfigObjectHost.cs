@@ -218,7 +218,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public interface ICrossReference
    {
-      Guid CodeId { get; }
+      /// <summary>The id of the signature whose code holds the reference (the static analysis, 649, looks it up by this id).</summary>
+      int CodeId { get; }
    }
 
    public partial interface IDirectVariable
@@ -401,7 +402,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       ICompileContext17 ParentContext { get; }
 
-      IEnumerable<ICodePosition> GetReferencePositionsOfPOUEx(Guid codeId, int nSignatureId, int nVariableId);
+      IEnumerable<ICodePosition> GetReferencePositionsOfPOUEx(int nCodeId, int nSignatureId, int nVariableId);
    }
 
    [ReleasedInterface]

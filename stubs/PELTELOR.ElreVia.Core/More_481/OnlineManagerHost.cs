@@ -239,7 +239,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    /// <summary>A direct address of the IEC language (such as %MW4).</summary>
    [ReleasedInterface]
-   public interface IDirectAddress
+   public interface IDirectAddress : IDirectVariable
    {
    }
 
@@ -485,8 +485,11 @@ namespace PELTELOR.ElreVia.LanguageModelManager.InternalInterfaces
    [ReleasedInterface]
    public interface _ICompileContext : ICompileContext
    {
+      /// <summary>Whether the context was compiled from the objects as they are now (read by the static analysis, 649).</summary>
+      bool IsUpToDate();
+
       /// <summary>The positions in the code (of the code id) where the variable of the signature is referenced.</summary>
-      IEnumerable<ICodePosition> GetReferencePositionsOfPOUEx(Guid codeId, int nSignatureId, int nVariableId);
+      IEnumerable<ICodePosition> GetReferencePositionsOfPOUEx(int nCodeId, int nSignatureId, int nVariableId);
    }
 }
 
@@ -823,6 +826,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface ICodePosition
    {
       AccessFlag Access { get; }
+
+      // Where the access stands in the editor's text (read by the static analysis, 649).
+      long EditorPosition { get; }
+
+      short PositionOffset { get; }
    }
 }
 
@@ -1015,6 +1023,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public interface IExpression4 : IExpression3
    {
+      /// <summary>Whether the expression folds to a constant in the scope (read by the static analysis, 649).</summary>
+      bool IsConstant(IScope scope, bool bStrict);
    }
 
    [ReleasedInterface]

@@ -85,18 +85,25 @@ namespace PELTELOR.ElreVia.ControlsContrib.Menus
    {
       public List<MenuCommand> MenuCommands { get; } = new List<MenuCommand>();
 
-      /// <summary>Shows the commands as a context menu; the command clicked runs.</summary>
-      public void TrackPopup(Point screenPos)
+      /// <summary>
+      /// Shows the commands as a context menu until it closes; the command clicked runs and is returned
+      /// (null where the menu closed without a choice).
+      /// </summary>
+      public MenuCommand TrackPopup(Point screenPos)
       {
+         MenuCommand chosen = null;
          var menu = new ContextMenuStrip();
          foreach (MenuCommand command in MenuCommands)
          {
             MenuCommand current = command;
             var item = new ToolStripMenuItem(command.Text) { Checked = command.Checked, Enabled = command.Enabled };
-            item.Click += (sender, e) => current.PerformClick();
+            item.Click += (sender, e) => { chosen = current; current.PerformClick(); };
             menu.Items.Add(item);
          }
          menu.Show(screenPos);
+         while (menu.Visible)
+            Application.DoEvents();
+         return chosen;
       }
    }
 }

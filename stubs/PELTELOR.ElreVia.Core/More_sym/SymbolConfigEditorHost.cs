@@ -33,6 +33,9 @@ namespace PELTELOR.ElreVia.Core.Options
       event OptionEventHandler OptionChanged;
 
       event OptionEventHandler OptionDeleted;
+
+      /// <summary>Raised when a value is set that the key did not hold before (read by the static analysis, 649).</summary>
+      event OptionEventHandler OptionCreated;
    }
 
    public partial class OptionStorage
@@ -40,6 +43,14 @@ namespace PELTELOR.ElreVia.Core.Options
       public event OptionEventHandler OptionChanged;
 
       public event OptionEventHandler OptionDeleted;
+
+      public event OptionEventHandler OptionCreated;
+
+      /// <summary>Tells the listeners that a value new to one of this storage's keys was set.</summary>
+      internal void RaiseOptionCreated(IOptionKey key, string stValueName)
+      {
+         OptionCreated?.Invoke(this, new OptionEventArgs(key, stValueName));
+      }
 
       /// <summary>Tells the listeners that a value of one of this storage's keys was set.</summary>
       internal void RaiseOptionChanged(IOptionKey key, string stValueName)

@@ -27,7 +27,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-   public interface ICompiledPOU
+   public partial interface ICompiledPOU
    {
       // Read by the online manager (481).
       int SignatureId { get; }

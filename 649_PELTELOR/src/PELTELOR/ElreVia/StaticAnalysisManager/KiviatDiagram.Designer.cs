@@ -11,12 +11,10 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Core.Printing;
 using PELTELOR.ElreVia.Core.Project;
 using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.ObjectsUI;
 using TD.SandBar;
 
 #endregion

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Utilities.IEC61131;
 using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.Core.Components;
 
@@ -125,7 +124,7 @@ namespace PELTELOR.ElreVia.StaticAnalysisManager
 		/// </summary>
 		List<string> _stlPrintLines = null;
 		int _iCurrentPrintLine = -1;
-		public bool PrintPage(Graphics g, Rectangle pageRect, out int nConsumedHeight)
+		public bool PrintPage(Graphics g, Rectangle pageRect, ref int nConsumedHeight)
 		{
 			nConsumedHeight = 0;
 

@@ -5,10 +5,8 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Metrics;
-using PELTELOR.ElreVia.StaticAnalysisManager.Metrics;
 using PELTELOR.ElreVia.Core.Messages;
-using ResourceHelper = PELTELOR.ElreVia.Core.ResourceHelper;
+using ResourceHelper = PELTELOR.ElreVia.UtilitiesContrib.ResourceHelper;
 // --------------------------------------------------------------------
 namespace PELTELOR.ElreVia.StaticAnalysisManager
 {

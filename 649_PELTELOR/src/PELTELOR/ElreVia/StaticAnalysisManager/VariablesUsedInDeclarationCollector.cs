@@ -22,7 +22,7 @@ namespace PELTELOR.ElreVia.StaticAnalysisManager
 				}
 				if (variable.CompiledType != null)
 				{
-					_usedVarsCollector.CollectUsedVariables(variable.CompiledType, scope, hsUsedVariables);
+					_usedVarsCollector.CollectUsedVariables((IExpression)variable.CompiledType, scope, hsUsedVariables);
 				}
 			}
 		}

@@ -5,14 +5,15 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.Engine;
-using _3S.ElreVia.Core.MessageStorage;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.WorkspaceObject;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Engine;
+using PELTELOR.ElreVia.MessageStorage;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.WorkspaceObject;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 
 namespace _3S.ElreVia.StaticAnalysisManager
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 
-using _3S.ElreVia.Compiler;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Compiler;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace _3S.ElreVia.StaticAnalysisManager
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Printing;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Printing;
 
 namespace _3S.ElreVia.StaticAnalysisManager
 {

@@ -6,8 +6,8 @@ namespace _3S.ElreVia.StaticAnalysisManager
     using System.CodeDom;
 	using System.Windows.Forms;
 	using System.Collections.Generic;
-    using _3S.ElreVia.Core.Options;
-	using _3S.ElreVia.Controls.Controls;
+    using PELTELOR.ElreVia.Core.Options;
+	using PELTELOR.ElreVia.Controls.Controls;
 	#endregion
 
 	#region NamingNode

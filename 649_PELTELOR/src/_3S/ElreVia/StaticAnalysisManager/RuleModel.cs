@@ -7,10 +7,10 @@ namespace _3S.ElreVia.StaticAnalysisManager
 	using System.Drawing.Design;
 	using System.Windows.Forms;
 	using System.Collections.Generic;
-    using _3S.ElreVia.Core.Options;
-	using _3S.ElreVia.Controls.Controls;
-	using _3S.ElreVia.UtilitiesContrib;
-	using _3S.ElreVia.StaticAnalysisTreeModel;
+    using PELTELOR.ElreVia.Core.Options;
+	using PELTELOR.ElreVia.Controls.Controls;
+	using PELTELOR.ElreVia.UtilitiesContrib;
+	using PELTELOR.ElreVia.StaticAnalysisTreeModel;
 	#endregion
 
     #region RuleNode
@@ -835,7 +835,7 @@ namespace _3S.ElreVia.StaticAnalysisManager
         /// <param name="cImmediate"></param>
         /// <param name="bEditComplete"></param>
         /// <returns></returns>
-        public Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, out bool bEditComplete)
+        public Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
         {
             // The text box has empty bounds, so it is never seen; it only carries the old cell
             // value to AcceptEdit, and bEditComplete makes the edit finish at once.
@@ -927,7 +927,7 @@ namespace _3S.ElreVia.StaticAnalysisManager
         /// <param name="cImmediate"></param>
         /// <param name="bEditComplete"></param>
         /// <returns></returns>
-        public Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, out bool bEditComplete)
+        public Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
         {
             // The text box has empty bounds, so it is never seen; it only carries the old cell
             // value to AcceptEdit, and bEditComplete makes the edit finish at once.

@@ -7,17 +7,17 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Collections;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Printing;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.PInvoke;
-using _3S.ElreVia.StaticAnalysisManager.Commands;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Controls.Collections;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Printing;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.PInvoke;
+using PELTELOR.ElreVia.StaticAnalysisManager.Commands;
+using PELTELOR.ElreVia.Utilities;
 using TD.SandBar;
 
 namespace _3S.ElreVia.StaticAnalysisManager
@@ -54,17 +54,17 @@ namespace _3S.ElreVia.StaticAnalysisManager
 		/// <summary>
 		/// The Icon of this view which will be shown in the task bar.
 		/// </summary>
-		private static readonly Icon CALCULATE_ICON = APEnvironment.Engine.ResourceManager.GetIcon(typeof(StaticAnalysisManager), "_3S.ElreVia.StaticAnalysisManager.Resources.MetricsSmall.ico");
+		private static readonly Icon CALCULATE_ICON = APEnvironment.Engine.ResourceManager.GetIcon(typeof(PELTELOR.ElreVia.StaticAnalysisManager.StaticAnalysisManager), "_3S.ElreVia.StaticAnalysisManager.Resources.MetricsSmall.ico");
 
 		/// <summary>
 		/// The icon of the context menu entry that copies the table to the clipboard.
 		/// </summary>
-		private static readonly Icon COPYTABLE_ICON = APEnvironment.Engine.ResourceManager.GetIcon(typeof(StaticAnalysisManager), "_3S.ElreVia.StaticAnalysisManager.Resources.Copy.ico");
+		private static readonly Icon COPYTABLE_ICON = APEnvironment.Engine.ResourceManager.GetIcon(typeof(PELTELOR.ElreVia.StaticAnalysisManager.StaticAnalysisManager), "_3S.ElreVia.StaticAnalysisManager.Resources.Copy.ico");
 
 		/// <summary>
 		/// The icon of the context menu entry that prints the table.
 		/// </summary>
-		private static readonly Icon PRINTTABLE_ICON = APEnvironment.Engine.ResourceManager.GetIcon(typeof(StaticAnalysisManager), "_3S.ElreVia.StaticAnalysisManager.Resources.Print.ico");
+		private static readonly Icon PRINTTABLE_ICON = APEnvironment.Engine.ResourceManager.GetIcon(typeof(PELTELOR.ElreVia.StaticAnalysisManager.StaticAnalysisManager), "_3S.ElreVia.StaticAnalysisManager.Resources.Print.ico");
 
 		/// <summary>
 		/// Variable needed to avoid context menu actions if LeftMouse Up
@@ -891,8 +891,8 @@ namespace _3S.ElreVia.StaticAnalysisManager
 				LVHITTESTINFO lvhi;
 				lvhi = new LVHITTESTINFO();
 				lvhi.pt = new POINT();
-				lvhi.pt.x = x;
-				lvhi.pt.y = y;
+				lvhi.pt.X = x;
+				lvhi.pt.Y = y;
 				// The hit test runs on the list view, not on the header. iSubItem is the column
 				// index, and the caller rejects values outside the column range.
 				User32.SendMessage(this._listView.Handle, 0x1039, 0u, ref lvhi);

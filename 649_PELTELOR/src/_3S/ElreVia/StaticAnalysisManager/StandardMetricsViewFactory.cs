@@ -3,15 +3,15 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Core.Engine;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Engine;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Controls.Controls;
 
 namespace _3S.ElreVia.StaticAnalysisManager
 {

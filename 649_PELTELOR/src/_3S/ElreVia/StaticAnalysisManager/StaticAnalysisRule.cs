@@ -1,10 +1,10 @@
 using System.Windows.Forms;
 using System.Xml;
 
-using _3S.ElreVia.Compiler;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core.Engine;
+using PELTELOR.ElreVia.Compiler;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.Engine;
 
 namespace _3S.ElreVia.StaticAnalysisManager
 {

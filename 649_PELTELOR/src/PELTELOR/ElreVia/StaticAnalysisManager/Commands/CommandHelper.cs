@@ -4,6 +4,7 @@ using System.Collections;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 
 namespace PELTELOR.ElreVia.StaticAnalysisManager.Commands

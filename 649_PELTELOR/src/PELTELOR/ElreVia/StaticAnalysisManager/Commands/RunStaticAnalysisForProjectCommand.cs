@@ -4,6 +4,7 @@ using System;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 
 using PELTELOR.ElreVia.LanguageModelManager.InternalInterfaces;
