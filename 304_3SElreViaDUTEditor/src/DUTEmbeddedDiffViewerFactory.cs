@@ -1,14 +1,12 @@
 using System;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Object;
-using _3S.ElreVia.DeclarationEditor;
-using _3S.ElreVia.DUTObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DUTObject;
 using _3S.ElreVia.ProjectCompare;
-using _3S.ElreVia.Utilities.Compare;
-using _3S.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.VarDeclObject;
 
 namespace _3S.ElreVia.DUTEditor
 {

@@ -205,12 +205,6 @@ namespace IECTextEditor.Tests
       IAutoDeclare IAutoDeclareService3.Invoke(IEditorView editorView, string stPreselectedType, string stPreselectedVariable) => default;
    }
 
-   [TypeGuid("{B24C41D6-8D87-4ED4-87EC-857A8CD4B074}")]
-   public class TestDiffEngine : IDiffEngine
-   {
-      IDiffItem[] IDiffEngine.Compare(System.Collections.IList leftList, System.Collections.IList rightList, IDiffComparer comparer, bool bIgnoreWhitespace, bool bIgnoreComments, bool bIgnoreProperties, bool bOpposeChanges) => default;
-   }
-
    [TypeGuid("{2844AC88-548B-4228-98A0-22D668FBAAFD}")]
    public class TestLanguageModelManager27 : ILanguageModelManager27
    {
