@@ -205,6 +205,56 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface ILogicalGVLObject : PELTELOR.ElreVia.Core.Objects.IObject
 	{
+		/// <summary>The list's declaration (its text, which the logical exchange GVL editor (576) shows).</summary>
+		PELTELOR.ElreVia.VarDeclObject.IVarDeclObject Interface { get; }
+	}
+
+	/// <summary>A logical GVL whose variables may be exchanged as one combined type.</summary>
+	[ReleasedInterface]
+	public interface ILogicalGVLObject2 : ILogicalGVLObject
+	{
+		bool CanUseCombinedType { get; }
+
+		bool UseCombinedType { get; set; }
+	}
+
+	/// <summary>A logical GVL whose variables may be reached by their qualified names only.</summary>
+	[ReleasedInterface]
+	public interface ILogicalGVLObject3 : ILogicalGVLObject2
+	{
+		bool QualifiedOnly { get; set; }
+	}
+
+	/// <summary>
+	/// A device (or logical GVL) of the logical exchange: a physical one is mapped to logical ones, a logical one to
+	/// physical ones, each link one entry of MappedDevices (called by 576 and 639).
+	/// </summary>
+	[ReleasedInterface]
+	public interface ILogicalDevice
+	{
+		bool IsPhysical { get; }
+
+		bool IsLogical { get; }
+
+		System.Collections.Generic.IList<IMappedDevice> MappedDevices { get; }
+	}
+
+	/// <summary>One link of a logical device: the partner's name and guid, and the devices it may be linked to.</summary>
+	[ReleasedInterface]
+	public interface IMappedDevice
+	{
+		int Index { get; }
+
+		bool IsMapped { get; }
+
+		/// <summary>The guid of the partner the link points to.</summary>
+		System.Guid GetMappedDevice { get; }
+
+		/// <summary>The partner's name; empty where the link is cleared.</summary>
+		string MappedDevice { get; set; }
+
+		/// <summary>The names and guids of the devices this link may point to.</summary>
+		System.Collections.Generic.SortedList<string, System.Guid> MatchingDevices { get; }
 	}
 }
 

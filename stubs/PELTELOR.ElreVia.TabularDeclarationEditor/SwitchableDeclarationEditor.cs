@@ -16,7 +16,8 @@ namespace PELTELOR.ElreVia.TabularDeclarationEditor
    public enum UnresolvedDeclarationContext
    {
       InPOUAllowed = 1,
-      InGlobalVarListAllowed = 2
+      InGlobalVarListAllowed = 2,
+      LogicalVariable = 4
    }
 
    [ReleasedInterface]

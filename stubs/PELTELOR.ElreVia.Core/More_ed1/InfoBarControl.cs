@@ -25,6 +25,13 @@ namespace PELTELOR.ElreVia.Controls.Controls
          set { _header.Visible = value; }
       }
 
+      /// <summary>Whether the header shows that it can be clicked (a hand cursor over it).</summary>
+      public bool HeaderClickable
+      {
+         get { return _header.Cursor == Cursors.Hand; }
+         set { _header.Cursor = value ? Cursors.Hand : Cursors.Default; }
+      }
+
       public string HeaderText
       {
          get { return _header.Text; }
