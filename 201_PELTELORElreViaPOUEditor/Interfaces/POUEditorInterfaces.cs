@@ -1,6 +1,7 @@
 // The POU editor's contract (namespace PELTELOR.ElreVia.POUEditor), declared by no part: written from the POU
 // editor of 201 (POUEditor) that implements it and from the IEC text editor (506) that calls it. Only the members
-// that 506 calls; IPOUEmbeddedDiffViewer, which 201's POUEmbeddedDiffViewer implements, with the members the project
+// that 506 calls; IPOUEditor2 (called by 021's auto declare) and IPOUEditor3 with the members 201 implements for them;
+// IPOUEmbeddedDiffViewer, which 201's POUEmbeddedDiffViewer implements, with the members the project
 // compare (632) calls.
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Views;
@@ -12,6 +13,26 @@ namespace PELTELOR.ElreVia.POUEditor
    public interface IPOUEditor
    {
       IEditorView ImplementationEditorView { get; }
+   }
+
+   /// <summary>A POU editor that replaces text in its panes as one undoable step.</summary>
+   [ReleasedInterface]
+   public interface IPOUEditor2 : IPOUEditor
+   {
+      bool UndoableReplace(long nPosition, int nLength, string stReplacement);
+   }
+
+   /// <summary>A POU editor with an instance path in its header and an active pane (0 declaration, 1 implementation).</summary>
+   [ReleasedInterface]
+   public interface IPOUEditor3 : IPOUEditor2
+   {
+      bool InterfaceActive { get; }
+
+      void SetInstancePath(string stInstancePath, bool bClickable);
+
+      int ActivePaneIndex { get; set; }
+
+      bool CollapseByDefault { get; }
    }
 
    /// <summary>The diff viewer of a POU: the diff viewers of its declaration and of its implementation.</summary>

@@ -43,7 +43,7 @@ namespace PELTELOR.ElreVia.POUEditor
             // Passes 0.3, the same default share the fallback path uses when nothing is stored.
             if(APEnvironment.Engine.Frame is IFrame14)
             {
-                ((IFrame14)APEnvironment.Engine.Frame).MovableSplitterStorage.RestoreSplitterParameters(view, OptionKey, persistenceGuid, MovableSplitterPosition.MoveToBorder, 0.3f);
+                ((IFrame14)APEnvironment.Engine.Frame).MovableSplitterStorage.RestoreSplitterParameters(view, OptionKey, persistenceGuid, MovableSplitterPosition.Restored, 0.3f);
             }
             else
             {

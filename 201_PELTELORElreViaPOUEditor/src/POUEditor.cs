@@ -607,7 +607,7 @@ namespace PELTELOR.ElreVia.POUEditor
 				string stCaption = APEnvironment.ObjectMgr.GetMetaObjectStub(_nProjectHandle, _objectGuid).Name;
 				if (APEnvironment.LocalizationManagerOrNull != null && _bLocalizationActive)
 				{
-					stCaption = APEnvironment.LocalizationManagerOrNull.GetLocalization(stCaption, LocalizationContent.Plaintext);
+					stCaption = APEnvironment.LocalizationManagerOrNull.GetLocalization(stCaption, LocalizationContent.Names);
 				}
 				return stCaption;
 			}
@@ -628,7 +628,7 @@ namespace PELTELOR.ElreVia.POUEditor
 		{
 			get
 			{
-				return DockingPosition.Float;
+				return DockingPosition.Floating;
 			}
 		}
 
@@ -672,7 +672,7 @@ namespace PELTELOR.ElreVia.POUEditor
 		{
 			get
 			{
-				return DockingPosition.Float;
+				return DockingPosition.Floating;
 			}
 		}
 	#endregion
@@ -958,7 +958,7 @@ namespace PELTELOR.ElreVia.POUEditor
 				if ((codeIndicatorService != null) && (_metaObject != null))
 				{
 					IMetaObjectStub stub = APEnvironment.ObjectMgr.GetMetaObjectStub(_metaObject.ProjectHandle, _metaObject.ObjectGuid);
-					if (codeIndicatorService.GetState(stub) == CodeIndicatorState.IntendedRemoval)
+					if (codeIndicatorService.GetState(stub) == CodeIndicatorState.Unused)
 					{
 						value.InstancePath = null;
 						value.OnlineApplication = Guid.Empty;
@@ -1402,15 +1402,15 @@ namespace PELTELOR.ElreVia.POUEditor
 			{
 				if (_splitContainer.Panel1Minimized)
 				{
-					return MovableSplitterPosition.FirstPanelInvisible;
+					return MovableSplitterPosition.Pane1Minimized;
 				}
 				else if (_splitContainer.Panel2Minimized)
 				{
-					return MovableSplitterPosition.SecondPanelInvisible;
+					return MovableSplitterPosition.Pane2Minimized;
 				}
 				else
 				{
-					return MovableSplitterPosition.Normal;
+					return MovableSplitterPosition.Restored;
 				}
 			}
 
@@ -1419,13 +1419,13 @@ namespace PELTELOR.ElreVia.POUEditor
 				// Values not listed are ignored.
 				switch (value)
 				{
-					case MovableSplitterPosition.FirstPanelInvisible:
+					case MovableSplitterPosition.Pane1Minimized:
 						_splitContainer.MinimizePanel1();
 						break;
-					case MovableSplitterPosition.SecondPanelInvisible:
+					case MovableSplitterPosition.Pane2Minimized:
 						_splitContainer.MinimizePanel2();
 						break;
-					case MovableSplitterPosition.Normal:
+					case MovableSplitterPosition.Restored:
 						_splitContainer.RestorePanels();
 						break;
 				}

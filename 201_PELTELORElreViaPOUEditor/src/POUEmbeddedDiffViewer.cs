@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.MultipleProjects;
 using PELTELOR.ElreVia.Core.Components;
 using System.Diagnostics;
 using PELTELOR.ElreVia.Controls.Controls;
@@ -359,7 +358,7 @@ namespace PELTELOR.ElreVia.POUEditor
             get
             {
                 // Merging the modes of both parts is left to the shared helper.
-                return POUEditor.APEnvironment.MultiEmbeddedDiffViewerHelper.GetCombinedCurrentDisplayMode(this._interfaceDiffViewer, this._implementationDiffViewer);
+                return APEnvironment.MultiEmbeddedDiffViewerHelper.GetCombinedCurrentDisplayMode(this._interfaceDiffViewer, this._implementationDiffViewer);
             }
         }
 
@@ -367,18 +366,18 @@ namespace PELTELOR.ElreVia.POUEditor
         {
             get
             {
-                return POUEditor.APEnvironment.MultiEmbeddedDiffViewerHelper.GetCombinedSupportedDisplayModes(this._interfaceDiffViewer, this._implementationDiffViewer);
+                return APEnvironment.MultiEmbeddedDiffViewerHelper.GetCombinedSupportedDisplayModes(this._interfaceDiffViewer, this._implementationDiffViewer);
             }
         }
 
         public void SetDisplayMode(DiffDisplayMode mode)
         {
-            POUEditor.APEnvironment.MultiEmbeddedDiffViewerHelper.SetDisplayModes(mode, this._interfaceDiffViewer, this._implementationDiffViewer);
+            APEnvironment.MultiEmbeddedDiffViewerHelper.SetDisplayModes(mode, this._interfaceDiffViewer, this._implementationDiffViewer);
         }
 
         public int? GetAcceptionCount(DiffState state = DiffState.All)
         {
-            return POUEditor.APEnvironment.MultiEmbeddedDiffViewerHelper.GetAcceptionCount(state, this._interfaceDiffViewer, this._implementationDiffViewer);
+            return APEnvironment.MultiEmbeddedDiffViewerHelper.GetAcceptionCount(state, this._interfaceDiffViewer, this._implementationDiffViewer);
         }
 
         #endregion

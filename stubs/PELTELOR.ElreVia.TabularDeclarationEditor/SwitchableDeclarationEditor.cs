@@ -17,7 +17,9 @@ namespace PELTELOR.ElreVia.TabularDeclarationEditor
    {
       InPOUAllowed = 1,
       InGlobalVarListAllowed = 2,
-      LogicalVariable = 4
+      LogicalVariable = 4,
+      // The POU editor's (201) context: the declaration part of a POU, where both may be declared.
+      Pou2 = InPOUAllowed | InGlobalVarListAllowed
    }
 
    [ReleasedInterface]
@@ -44,7 +46,7 @@ namespace PELTELOR.ElreVia.TabularDeclarationEditor
    }
 
    [TypeGuid("{6B0E4C1D-7F2A-4E8B-9C3D-2A5F1E7B8D40}")]
-   public class SwitchableDeclarationEditor : UserControl, ISwitchableDeclarationEditor3
+   public class SwitchableDeclarationEditor : UserControl, ISwitchableDeclarationEditor3, IEditor
    {
       private static readonly Guid IECTextEditorTypeGuid = new Guid("{92EABB95-1C9A-4b26-9012-3D9E8A470BE5}");
 
@@ -67,6 +69,15 @@ namespace PELTELOR.ElreVia.TabularDeclarationEditor
       public void Save(bool bCommit) => _textEditor.Save(bCommit);
 
       public IEditor Editor => _textEditor.Editor;
+
+      // As an editor (the POU editor, 201, reloads and saves its panes as editors): the object of the editor it serves.
+      public int ProjectHandle => Editor.ProjectHandle;
+
+      public Guid ObjectGuid => Editor.ObjectGuid;
+
+      public IMetaObject GetObjectToRead() => Editor.GetObjectToRead();
+
+      public IMetaObject GetObjectToModify() => Editor.GetObjectToModify();
 
       public void Mark(long nPosition, int nLength, object tag) => _textEditor.Mark(nPosition, nLength, tag);
 

@@ -164,7 +164,10 @@ namespace PELTELOR.ElreVia.Core.Views
       // Named by the transition and action editors (340, 461): no context, a caret move, an undo or redo.
       Invalid,
       CaretUpdated,
-      UndoRedo
+      UndoRedo,
+      // Named by the POU editor (201): no special context, and a selection the user made.
+      Default,
+      UserAction
    }
 
    [ReleasedInterface]

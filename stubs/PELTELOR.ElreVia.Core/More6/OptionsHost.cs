@@ -46,7 +46,9 @@ namespace PELTELOR.ElreVia.Core.Options
       Workspace = Project,
       // The user's and the application's options, as the static analysis (649) names them.
       UserKey = User,
-      APPLICATION = Project
+      APPLICATION = Project,
+      // The name the POU editor (201) gives the workspace, where it keeps its splitter states.
+      EngineeringWorkspace = Workspace
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

@@ -25,7 +25,8 @@ namespace PELTELOR.ElreVia.Core.Printing
    public interface IPrintContext
    {
       Graphics Graphics { get; }
-      Rectangle ThisPageRect { get; }
+      // Set by a painter that shrinks the page for what it prints next (201); the print engine (451) implements it.
+      Rectangle ThisPageRect { get; set; }
       Rectangle FullPageRect { get; }
       int CurrentPage { get; }
       bool AddCaption(string stCaption, int nRelativeCaptionLevel, int nStartPosition, out int nConsumedHeight);
