@@ -1,6 +1,6 @@
 // The POU editor's contract (namespace PELTELOR.ElreVia.POUEditor), declared by no part: written from the POU
 // editor of 201 (POUEditor) that implements it and from the IEC text editor (506) that calls it. Only the members
-// that 506 calls; IPOUEditor2 (called by 021's auto declare) and IPOUEditor3 with the members 201 implements for them;
+// that 506 and 331 call; IPOUEditor2 (called by 021's auto declare) and IPOUEditor3 with the members 201 implements for them;
 // IPOUEmbeddedDiffViewer, which 201's POUEmbeddedDiffViewer implements, with the members the project
 // compare (632) calls.
 using PELTELOR.ElreVia.Core.Components;
@@ -13,6 +13,9 @@ namespace PELTELOR.ElreVia.POUEditor
    public interface IPOUEditor
    {
       IEditorView ImplementationEditorView { get; }
+
+      /// <summary>Sets the editor view of the implementation part (331's editor factories call it).</summary>
+      void Initialize(IEditorView implementationEditorView);
    }
 
    /// <summary>A POU editor that replaces text in its panes as one undoable step.</summary>
@@ -42,5 +45,8 @@ namespace PELTELOR.ElreVia.POUEditor
       _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer InterfaceDiffViewer { get; }
 
       _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer ImplementationDiffViewer { get; }
+
+      /// <summary>Compares the two POUs: their declarations itself, their implementations in the given viewer (331 calls it).</summary>
+      void Initialize(int nLeftProjectHandle, System.Guid leftObjectGuid, int nRightProjectHandle, System.Guid rightObjectGuid, bool bIgnoreWhitespace, bool bIgnoreComments, bool bIgnoreProperties, string stLeftLabel, string stRightLabel, _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer implementationDiffViewer);
    }
 }

@@ -67,6 +67,8 @@ namespace IECTextEditor.Tests
    public class POUEditorTests
    {
       private static readonly Guid POUEditorTypeGuid = new Guid("{2901B2C5-E7FE-4c1d-942A-14B41ED5B3F3}");
+      private static readonly Guid POUEmbeddedDiffViewerTypeGuid = new Guid("{5D7540D9-C9D7-42bb-839D-2F5572EB9889}");
+      private static readonly Guid IECEmbeddedDiffViewerTypeGuid = new Guid("{CFE9061F-18DB-4df0-AE74-B876E42E3108}");
       private static readonly Guid IECTextEditorTypeGuid = new Guid("{92EABB95-1C9A-4b26-9012-3D9E8A470BE5}");
       private static readonly Guid POUObjectFactoryTypeGuid = new Guid("{39C4ED2B-903C-464c-9041-7DF4ECEE9609}");
       private const string STImplementationObjectFactoryTypeGuid = "{CC393387-A21C-4f68-A3E3-84C36951965D}";
@@ -84,9 +86,14 @@ namespace IECTextEditor.Tests
       /// <summary>A project with a POU in structured text that the host's factories created.</summary>
       internal static Guid CreatePouInProject(string stName, string stBody, out int nHandle)
       {
+         nHandle = ObjectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "Test.project", Path.GetTempPath());
+         return AddPou(nHandle, stName, stBody);
+      }
+
+      private static Guid AddPou(int nHandle, string stName, string stBody)
+      {
          var factory = (IObjectFactory2)ComponentManager.Singleton.CreateInstance(POUObjectFactoryTypeGuid);
          var pou = (IPOUObject)factory.Create(new[] { "", STImplementationObjectFactoryTypeGuid, "", Declaration.Replace("FB_Drive", stName), ((int)POULevel.Application).ToString() });
-         nHandle = ObjectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "Test.project", Path.GetTempPath());
          Guid objectGuid = ObjectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), pou, stName, -1);
          IMetaObject metaObject = ObjectMgr.GetObjectToModify(nHandle, objectGuid);
          ((ISTImplementationObject)((IPOUObject)metaObject.Object).Implementation).TextDocument.Text = stBody;
@@ -104,7 +111,7 @@ namespace IECTextEditor.Tests
          var bodyEditor = (IIECTextEditor)ComponentManager.Singleton.CreateInstance(IECTextEditorTypeGuid);
          var stEditor = new TestSTBodyEditor((IEditor)pouEditor, bodyEditor);
          bodyEditor.Initialize(stEditor, null, null, stEditor, MonitoringMode.NoMonitoring, true);
-         ((POUEditor)pouEditor).Initialize(bodyEditor);
+         pouEditor.Initialize(bodyEditor);
          var view = (IEditorView)pouEditor;
          ((IEditor)view).SetObject(nHandle, objectGuid);
          view.Control.Dock = DockStyle.Fill;
@@ -145,6 +152,30 @@ namespace IECTextEditor.Tests
          var pouEditor = (POUEditor)ComponentManager.Singleton.CreateInstance(POUEditorTypeGuid);
          Assert.Throws<ApplicationException>(() => pouEditor.SetObject(1, Guid.NewGuid()));
          Assert.Throws<ArgumentNullException>(() => pouEditor.Initialize(null));
+      }
+   
+      /// <summary>
+      /// As the project compare does for two POUs: the POU's diff viewer from the component manager, with the IEC diff
+      /// viewer on the bodies; it compares the declarations itself, and the project compare's helper wraps the body viewer.
+      /// </summary>
+      [Fact]
+      public void TheDiffViewerComparesDeclarationsAndBodiesOfTwoPous()
+      {
+         Guid leftGuid = CreatePouInProject("FB_Drive", Body, out int nHandle);
+         Guid rightGuid = AddPou(nHandle, "FB_Drive", Body + "\nbDone := TRUE;");
+         var viewer = (IPOUEmbeddedDiffViewer)ComponentManager.Singleton.CreateInstance(POUEmbeddedDiffViewerTypeGuid);
+         var bodyViewer = (IIECEmbeddedDiffViewer)ComponentManager.Singleton.CreateInstance(IECEmbeddedDiffViewerTypeGuid);
+         bodyViewer.Initialize(nHandle, leftGuid, nHandle, rightGuid, false, false, false, "Left", "Right", new TestSTBodyEditor(null, null));
+
+         Assert.Throws<ArgumentNullException>(() => viewer.Initialize(nHandle, leftGuid, nHandle, rightGuid, false, false, false, "Left", "Right", null));
+         viewer.Initialize(nHandle, leftGuid, nHandle, rightGuid, false, false, false, "Left", "Right", (_3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer)bodyViewer);
+         viewer.UpdateContents(false);
+
+         Assert.False(viewer.InterfaceDiffViewer.CanNextDiff);
+         Assert.True(viewer.ImplementationDiffViewer.CanNextDiff);
+         // Until the declaration pane has had the focus, the commands go to the body.
+         Assert.True(viewer.CanNextDiff);
+         Assert.Equal(viewer.InterfaceDiffViewer.Panes.Length + viewer.ImplementationDiffViewer.Panes.Length, viewer.Panes.Length);
       }
    }
 }
