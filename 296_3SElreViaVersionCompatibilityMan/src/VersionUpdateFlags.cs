@@ -63,6 +63,9 @@ namespace PELTELOR.ElreVia.VersionCompatibilityManager
         /// Replaces placeholder reference that do not exist in the project with unbound placeholders
         /// </summary>
         [ReleasedEnumMember]
-        UpdateUnresolvedUnboundPlaceholders = 0x0000000000000100
+        UpdateUnresolvedUnboundPlaceholders = 0x0000000000000100,
+        // The flags the file commands (270) set: a project made by a wizard, and a project told that it was updated.
+        Wizard = 0x0000000000000200,
+        NotifyProjectIsUpdated = 0x0000000000000400
     }
 }

@@ -80,7 +80,7 @@ namespace NavigatorControl.Tests
       public event ProjectChangedEventHandler SelectionChanged { add { } remove { } }
       public TestProject(int nHandle) { Handle = nHandle; }
       public int Handle { get; }
-      public string Path => null;
+      public string Path { get => null; set { } }
       public string Id { get; set; } = "Test";
       public Guid ActiveApplication { get; set; }
       public bool Library => false;

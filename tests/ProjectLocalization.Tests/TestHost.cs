@@ -102,6 +102,7 @@ namespace ProjectLocalization.Tests
       public IProject[] Projects => new IProject[] { PrimaryProject };
       public IProject GetProjectByHandle(int nProjectHandle) => PrimaryProject;
       public event PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched { add { } remove { } }
+      public event QueryProjectConcurrentlyUsedEventHandler QueryProjectConcurrentlyUsed { add { } remove { } }
       public event PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched { add { } remove { } }
       public event PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched { add { } remove { } }
    }
@@ -111,7 +112,7 @@ namespace ProjectLocalization.Tests
       public event ProjectChangedEventHandler SelectionChanged { add { } remove { } }
       public event ActiveApplicationChangedEventHandler ActiveApplicationChanged { add { } remove { } }
       public int Handle => 1;
-      public string Path => TestProjectManager.ProjectPath;
+      public string Path { get => TestProjectManager.ProjectPath; set => TestProjectManager.ProjectPath = value; }
       public string Id { get; set; } = "Test";
       public Guid ActiveApplication => Guid.Empty;
       public bool Library => false;

@@ -49,6 +49,36 @@ namespace PELTELOR.ElreVia.BasicOperatingMode
         void RequestNewObjectLayout();
     }
 
+
+    /// <summary>
+    /// The browser's UI callbacks to its host; the order follows the vtable after IUnknown.
+    /// </summary>
+    [ComImport]
+    [Guid("bd3f23c0-d43e-11cf-893b-00aa00bdce1a")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    interface IDocHostUIHandler
+    {
+        [PreserveSig]
+        uint ShowContextMenu(uint dwID, ref tagPOINT ppt, [MarshalAs(UnmanagedType.IUnknown)] object pcmdtReserved, [MarshalAs(UnmanagedType.IDispatch)] object pdispReserved);
+        void GetHostInfo(ref DOCHOSTUIINFO pInfo);
+        void ShowUI(uint dwID, ref object pActiveObject, ref object pCommandTarget, ref object pFrame, ref object pDoc);
+        void HideUI();
+        void UpdateUI();
+        void EnableModeless(int fEnable);
+        void OnDocWindowActivate(int fActivate);
+        void OnFrameWindowActivate(int fActivate);
+        void ResizeBorder(ref tagRECT prcBorder, int pUIWindow, int fFrameWindow);
+        [PreserveSig]
+        uint TranslateAccelerator(ref tagMSG lpMsg, ref Guid pguidCmdGroup, uint nCmdID);
+        void GetOptionKeyPath([MarshalAs(UnmanagedType.BStr)] ref string pchKey, uint dw);
+        [PreserveSig]
+        uint GetDropTarget(int pDropTarget, ref int ppDropTarget);
+        void GetExternal([MarshalAs(UnmanagedType.IDispatch)] out object ppDispatch);
+        [PreserveSig]
+        uint TranslateUrl(uint dwTranslate, [MarshalAs(UnmanagedType.BStr)] string pchURLIn, [MarshalAs(UnmanagedType.BStr)] ref string ppchURLOut);
+        System.Windows.Forms.IDataObject FilterDataObject(System.Windows.Forms.IDataObject pDO);
+    }
+
     #endregion
 
     #region structures

@@ -479,7 +479,7 @@ namespace PELTELOR.ElreVia.BasicOperatingMode
 
 		private void OnShowPageOnStartupCheckBoxCheckedChanged(object sender, EventArgs e)
 		{
-			OptionsHelper.AtStartup = _showPageOnStartupCheckBox.Checked ? AtStartup2.ShowStartPage : AtStartup2.ShowEmptyEditor;
+			OptionsHelper.AtStartup = _showPageOnStartupCheckBox.Checked ? AtStartup2.ShowStartPage : AtStartup2.ShowEmptyEnvironment;
         }
 
 		private void OnClosePageAfterProjectLoadCheckBoxCheckedChanged(object sender, EventArgs e)

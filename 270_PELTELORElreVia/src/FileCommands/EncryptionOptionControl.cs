@@ -40,7 +40,7 @@ namespace PELTELOR.ElreVia.FileCommands
 			// The certificate option exists only when a primary project is open and the security
 			// manager supports project encryption; otherwise _x509Control stays null and
 			// UpdateControlStates keeps its radio button hidden.
-			if (APEnvironment.Engine.Projects.PrimaryProject != null && APEnvironment.SecurityMgrOrNull != null && APEnvironment.SecurityMgrOrNull.X509CertificateProvider.IsUseCaseSupported(Core.Security.X509UseCase.EncryptProject))
+			if (APEnvironment.Engine.Projects.PrimaryProject != null && APEnvironment.SecurityMgrOrNull != null && APEnvironment.SecurityMgrOrNull.X509CertificateProvider.IsUseCaseSupported(Core.Security.X509UseCase.EncryptPrimaryProject))
 			{
 				_x509Control = APEnvironment.SecurityMgrOrNull.X509UIProvider.ServeProjectEncryptionControl();
 				_x509Control.Initialize(APEnvironment.Engine.Projects.PrimaryProject.Handle);

@@ -48,7 +48,7 @@ namespace PELTELOR.ElreVia.FileCommands
 			{
 				throw new BatchTooManyArgumentsException(BatchCommand, arguments.Length, 0);
 			}
-			FileCommandHelper.CloseProject(bCheckLibraryManager: true);
+			FileCommandHelper.CloseProject(true);
 		}
 
 		public Icon LargeIcon => null;

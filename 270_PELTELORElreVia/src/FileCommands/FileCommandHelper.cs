@@ -31,6 +31,8 @@ namespace PELTELOR.ElreVia.FileCommands
     internal abstract class FileCommandHelper
     {
         #region Constants
+        /// <summary>The section of the OEM customization that the file commands read (the other parts read "FileCommands" too).</summary>
+        public const string OEM_CUST_AREA = "FileCommands";
         public const string CMDLINE_OPTION_PROJECT = "project";
         public const string CMDLINE_OPTION_PROJECTARCHIVE = "projectarchive";
 
@@ -121,7 +123,7 @@ namespace PELTELOR.ElreVia.FileCommands
             APEnvironment.Engine.Projects.PrimaryProjectSwitched += OnPrimaryProjectSwitched;
             if(APEnvironment.Engine.Projects is IProjects5 projects5)
                 projects5.QueryProjectConcurrentlyUsed += OnQueryProjectConcurrentlyUsed;
-            APEnvironment.LanguageModelMgr.BeforeCompile += OnBeforeCompile;
+            ((ILanguageModelManager21)APEnvironment.LanguageModelMgr).BeforeCompile += OnBeforeCompile;
             APEnvironment.OnlineMgr.BeforeApplicationDownload += OnBeforeApplicationDownload;
 
             ILoginService2 loginService = APEnvironment.CreateLoginServiceWrapper();
@@ -631,6 +633,12 @@ namespace PELTELOR.ElreVia.FileCommands
             {
                 return true;
             }
+        }
+
+        /// <summary>Saves the primary project under its own profile.</summary>
+        public static bool SaveProject()
+        {
+            return SaveProject(null, null);
         }
 
         public static bool SaveProject(Profile profile, string stProfileName)

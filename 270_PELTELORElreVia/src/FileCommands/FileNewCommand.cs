@@ -121,7 +121,7 @@ namespace PELTELOR.ElreVia.FileCommands
 			VersionUpdateFlags? versionUpdateFlags = null;
 			if (arguments.Length == 5 && !string.IsNullOrEmpty(arguments[4]))
 			{
-				VersionUpdateFlags flags = VersionUpdateFlags.None;
+				VersionUpdateFlags flags = VersionUpdateFlags.Regular;
 				foreach (string value in arguments[4].Split(';'))
 				{
 					if (Enum.TryParse<VersionUpdateFlags>(value, ignoreCase: true, out var result))
@@ -129,7 +129,7 @@ namespace PELTELOR.ElreVia.FileCommands
 						flags |= result;
 					}
 				}
-				if (flags == VersionUpdateFlags.None)
+				if (flags == VersionUpdateFlags.Regular)
 				{
 					flags = VersionUpdateFlags.Wizard;
 				}

@@ -192,7 +192,7 @@ namespace PELTELOR.ElreVia.FileCommands
                 {
                     // YES keeps read-only, NO opens the project writable, and CANCEL aborts
                     // without opening anything.
-                    PromptResult result = APEnvironment.MessageService.Prompt(Properties.Resources.PromptOpenReadOnly, PromptChoice.YESNOCANCEL, PromptResult.YES, "PromptOpenReadOnly");
+                    PromptResult result = APEnvironment.MessageService.Prompt(Properties.Resources.PromptOpenReadOnly, PromptChoice.YesNoCancel, PromptResult.YES, "PromptOpenReadOnly");
                     switch (result)
                     {
                         case PromptResult.NO:
@@ -200,7 +200,7 @@ namespace PELTELOR.ElreVia.FileCommands
                             break;
                         case PromptResult.YES:
                             break;
-                        case PromptResult.CANCEL:
+                        case PromptResult.Cancel:
                             return;
                     }
                 }
@@ -250,11 +250,11 @@ namespace PELTELOR.ElreVia.FileCommands
             // ***** Open the most recent project according to the "At start-up" setting
             if (APEnvironment.Engine.Frame != null)
             {
-                PickListStatup atStartup = FileCommandHelper.GetEffectiveAtStartup();
+                AtStartup2 atStartup = FileCommandHelper.GetEffectiveAtStartup();
 
                 // Index 0 is the most recent entry; the Count check keeps an empty list from being
                 // indexed.
-                if (    atStartup == PickListStatup.Open_project_from_recent_projects
+                if (    atStartup == AtStartup2.LoadLastLoadedProject
                      && OptionsHelper.PickList.Count > 0)
                 {
                     string[] arguments = this.CreateBatchArguments(0);

@@ -8,7 +8,6 @@ using System.IO;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.Variables;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 
@@ -17,7 +16,7 @@ using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.ProjectInfoObject;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.InstallerIntegration;
+using ELREVIA.InstallerIntegration;
 
 #endregion
 
@@ -184,6 +183,23 @@ namespace PELTELOR.ElreVia.FileCommands
                 }
             }
             return false;
+        }
+
+        /// <summary>
+        /// The profile of the batch arguments: path alone keeps the project's profile, path and
+        /// profile, or path, an empty string and profile (legacy content installed). dialogProfile
+        /// is that profile's informational profile, null where it is unknown.
+        /// </summary>
+        private string GetProfileForSave(string[] arguments, out Profile dialogProfile, ref string osecProfile)
+        {
+            string stProfile = arguments.Length > 1 ? arguments[arguments.Length - 1] : null;
+            if (string.IsNullOrEmpty(stProfile))
+            {
+                dialogProfile = null;
+                return null;
+            }
+            dialogProfile = GetProfileSafe(stProfile, GetInformationalProfile);
+            return stProfile;
         }
 
         /// <summary>

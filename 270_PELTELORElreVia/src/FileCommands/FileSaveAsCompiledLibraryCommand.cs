@@ -10,7 +10,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.ProjectInfo;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.ProjectInfoObject;
 using PELTELOR.ElreVia.LibManObject;

@@ -8,8 +8,6 @@ using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Core.ProjectInfo;
-using PELTELOR.ElreVia.Core.Utils;
 
 namespace PELTELOR.ElreVia.FileCommands
 {

@@ -777,13 +777,13 @@ namespace PELTELOR.ElreVia.FileCommands {
          switch (ProjectCompressionLevel)
          {
             case FileCommands.ProjectCompressionLevel.Medium:
-               ((IObjectManager5) APEnvironment.ObjectMgr).SetProjectCompressionLevel(nProjectHandle, PELTELOR.ElreVia.Core.Objects.ProjectCompressionLevel.Medium);
+               ((IObjectManager5) APEnvironment.ObjectMgr).SetProjectCompressionLevel(nProjectHandle, PELTELOR.ElreVia.Core.Objects.ProjectCompressionLevel.MediumCompression_MediumSpeed);
                break;
             case FileCommands.ProjectCompressionLevel.Most:
-               ((IObjectManager5) APEnvironment.ObjectMgr).SetProjectCompressionLevel(nProjectHandle, PELTELOR.ElreVia.Core.Objects.ProjectCompressionLevel.High);
+               ((IObjectManager5) APEnvironment.ObjectMgr).SetProjectCompressionLevel(nProjectHandle, PELTELOR.ElreVia.Core.Objects.ProjectCompressionLevel.MostCompression_WorstSpeed);
                break;
             default:
-               ((IObjectManager5) APEnvironment.ObjectMgr).SetProjectCompressionLevel(nProjectHandle, PELTELOR.ElreVia.Core.Objects.ProjectCompressionLevel.Fast);
+               ((IObjectManager5) APEnvironment.ObjectMgr).SetProjectCompressionLevel(nProjectHandle, PELTELOR.ElreVia.Core.Objects.ProjectCompressionLevel.LeastCompression_BestSpeed);
                break;
          }
       }

@@ -12,7 +12,7 @@ namespace PELTELOR.ElreVia.Core
       string Id { get; set; }
 
       /// <summary>The full path of the project file.</summary>
-      string Path { get; }
+      string Path { get; set; }
    }
 
    /// <summary>

@@ -55,6 +55,10 @@ namespace PELTELOR.ElreVia.Core.Objects
       public int ProjectHandle { get; protected set; }
 
       public Guid ObjectGuid { get; protected set; }
+
+      public bool UpgradeProfile { get; set; }
+
+      public void SetUpgradeProfile() { UpgradeProfile = true; }
    }
 
    /// <summary>
@@ -74,7 +78,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 
       public bool UndoOperation { get; set; }
 
-      public bool UpgradeProfile { get; set; }
+      public void SetUndoOperation() { UndoOperation = true; }
    }
 }
 

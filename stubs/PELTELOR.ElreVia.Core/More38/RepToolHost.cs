@@ -93,7 +93,7 @@ namespace PELTELOR.ElreVia.Core
          /// <summary>Whether the project has unsaved changes.</summary>
          public bool Dirty => false;
 
-         public void Save() => throw NotHosted();
+         public bool Save() => throw NotHosted();
 
          /// <summary>Closes the project in the object manager.</summary>
          public bool Close() { SystemInstances.ObjectMgr.CloseProject(project.Handle); return true; }

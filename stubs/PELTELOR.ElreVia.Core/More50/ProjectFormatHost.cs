@@ -24,5 +24,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedClass]
    public class MissingTypeInformation2
    {
+      /// <summary>The package that holds the type; Guid.Empty where none does.</summary>
+      public Guid OwningPackageId { get; set; }
    }
 }

@@ -48,7 +48,10 @@ namespace PELTELOR.ElreVia.Core.Options
       UserKey = User,
       APPLICATION = Project,
       // The name the POU editor (201) gives the workspace, where it keeps its splitter states.
-      EngineeringWorkspace = Workspace
+      EngineeringWorkspace = Workspace,
+      // The framework's options that a new project's workspace takes, and the options kept per machine, as the file commands (270) name them.
+      Framework = SUPPORT_FEATURES + 1,
+      InstallationSettingsPerMachine = CurrentMachine
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

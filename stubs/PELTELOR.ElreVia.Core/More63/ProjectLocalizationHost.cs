@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Core
 {
    [ReleasedInterface]
-   public interface IProjects5 : IProjectManager
+   public partial interface IProjects5 : IProjectManager
    {
    }
 
@@ -15,13 +15,18 @@ namespace PELTELOR.ElreVia.Core
    public enum ProjectWriteProtectionMode
    {
       WP_None,
-      WP_WholeProject
+      WP_WholeProject,
+      // The names and release levels the file commands (270) read (flags: a project may be released and released for installation).
+      None = WP_None,
+      Unprotected = WP_None,
+      Released = 2,
+      ReleasedForInstallation = 4
    }
 
    public delegate void WriteProtectionModeChangedHandler(IProject project);
 
    [ReleasedInterface]
-   public interface IProject6 : IProject
+   public partial interface IProject6 : IProject
    {
       ProjectWriteProtectionMode GetWriteProtectionMode();
 

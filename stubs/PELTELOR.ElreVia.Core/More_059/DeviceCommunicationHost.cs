@@ -238,6 +238,13 @@ namespace PELTELOR.ElreVia.Controls.Controls
    /// <summary>A combo box that completes what is typed from its items.</summary>
    public class AutoCompleteComboBox : ComboBox
    {
+      /// <summary>Offers the text in the drop-down list, once.</summary>
+      public void AddToPickList(string stText)
+      {
+         if (!Items.Contains(stText))
+            Items.Add(stText);
+      }
+
       public AutoCompleteComboBox()
       {
          AutoCompleteMode = System.Windows.Forms.AutoCompleteMode.SuggestAppend;

@@ -102,7 +102,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    }
 
    [ReleasedInterface]
-   public interface IProjectConverterFactoryManager
+   public partial interface IProjectConverterFactoryManager
    {
    }
 
@@ -153,7 +153,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedDelegate]
    public delegate void ProjectLoadingEventHandler(object sender, ProjectLoadingEventArgs e);
 
-   public class ProjectLoadedEventArgs : EventArgs
+   public partial class ProjectLoadedEventArgs : EventArgs
    {
    }
 
@@ -181,7 +181,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedDelegate]
    public delegate void ProjectCreatingEventHandler(object sender, ProjectCreatingEventArgs e);
 
-   public class ProjectCreatedEventArgs : EventArgs
+   public partial class ProjectCreatedEventArgs : EventArgs
    {
    }
 
@@ -322,11 +322,11 @@ namespace PELTELOR.ElreVia.Core.Objects
    {
    }
 
-   public class UnserializableDataErrorEventArgs : EventArgs
+   public partial class UnserializableDataErrorEventArgs : EventArgs
    {
    }
 
-   public class UnknownDataWarningEventArgs : EventArgs
+   public partial class UnknownDataWarningEventArgs : EventArgs
    {
    }
 

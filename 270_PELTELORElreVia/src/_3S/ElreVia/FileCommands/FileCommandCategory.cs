@@ -1,10 +1,10 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.FileCommands.Properties;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.FileCommands.Properties;
 
-namespace _3S.ElreVia.FileCommands
+namespace PELTELOR.ElreVia.FileCommands
 {
     [TypeGuid("{933FD0D8-81EA-4955-B480-24146F7DDD40}")]
     public class FileCommandCategory : ICommandCategory

@@ -1,12 +1,12 @@
 using System;
 using System.Drawing;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.FileCommands.Properties;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.FileCommands.Properties;
 
-namespace _3S.ElreVia.FileCommands
+namespace PELTELOR.ElreVia.FileCommands
 {
     #region ViewStartPageCommand
 

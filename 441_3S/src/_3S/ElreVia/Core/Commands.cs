@@ -98,7 +98,7 @@ namespace PELTELOR.ElreVia.Core
 		/// Executes the command specified by the batch arguments.
 		/// </summary>
 		/// <param name="batchArguments">Batch arguments.</param>
-		void ExecuteCommand(Guid commandGuid, string[] batchArguments);
+		void ExecuteCommand(Guid commandGuid, params string[] batchArguments);
 	}
 
 	/// <summary>
@@ -311,7 +311,7 @@ namespace PELTELOR.ElreVia.Core
 			/// </summary>
 			/// <param name="arguments">The entire batch command. At arguments[0] is the
 			/// name of the command.</param>
-			void ExecuteBatch(string[] arguments);
+			void ExecuteBatch(params string[] arguments);
 		}
 
 		[ReleasedInterface]
