@@ -1,5 +1,5 @@
 // Stand-in for the IDE platform's host interfaces that the project archive (parts 165 and 631)
-// reads: the engine's later level, the feature groups, the file-open filters of the file commands
+// reads: the engine's later level, the feature groups
 // and the project update configurator (the host that loads the plug-in parts is not rebuilt).
 // Called members only.
 using System;
@@ -93,21 +93,6 @@ namespace PELTELOR.ElreVia.Core.Options
       string Name { get; }
 
       string Description { get; }
-   }
-}
-
-namespace PELTELOR.ElreVia.FileCommands
-{
-   /// <summary>A file type that the file-open dialog of the file commands offers, and its opening.</summary>
-   [ReleasedInterface]
-   public interface IAdditionalFileOpenDialogFilter
-   {
-      bool Enabled { get; }
-
-      /// <summary>"Name|pattern" as the file dialog takes it.</summary>
-      string FileFilter { get; }
-
-      void Open(string fileName);
    }
 }
 
