@@ -1,8 +1,8 @@
 using System;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ImplementationObject;
-using _3S.ElreVia.TransitionObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.TransitionObject;
 
 namespace _3S.ElreVia.SFCObject
 {

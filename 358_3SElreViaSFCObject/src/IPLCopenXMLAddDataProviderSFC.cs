@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Serialization;
-using _3S.ElreVia.PLCopenXML;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.PLCopenXML;
+using PELTELOR.ElreVia.Core.Components;
 using _3S.ElreVia.SFCObject;
 
 namespace _3S.ElreVia.SFCObject

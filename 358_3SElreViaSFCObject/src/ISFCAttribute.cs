@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.CommonUtility.GenericValue;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.CommonUtility.GenericValue;
 
 namespace _3S.ElreVia.SFCObject
 {

@@ -1,10 +1,10 @@
 using System;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ImplementationObject;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.PLCopenXML;
-using _3S.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.PLCopenXML;
+using PELTELOR.ElreVia.InputAssistant;
 
 namespace _3S.ElreVia.SFCObject
 {
