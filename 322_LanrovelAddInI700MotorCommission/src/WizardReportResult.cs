@@ -12,5 +12,6 @@ namespace Lanrovel.AddIn.I700MotorCommissioning
         Finished,
         AbortedAfterErrors,
         AbortedByUserRequest,
+        FinishedWithErrors,
     }
 }

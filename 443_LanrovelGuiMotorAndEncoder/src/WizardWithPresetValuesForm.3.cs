@@ -16,11 +16,10 @@ using Lanrovel.Engineering.Encoder.Contracts.Model;
 using Lanrovel.Engineering.Encoder.Contracts.Services;
 using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
-using Lanrovel.Engineering.Gms.FwStd.Resources;
+using Lanrovel.AddIn.I700MotorCommissioning;
 using Lanrovel.Engineering.Customization;
 using Lanrovel.Engineering.Device.Contracts;
 using Lanrovel.Engineering.Motor.Contracts.Model;
-using Lanrovel.Engineering.Parameter.Contracts.Common;
 using Lanrovel.Model.Device;
 
 namespace Lanrovel.Gui.MotorAndEncoder
@@ -321,7 +320,7 @@ namespace Lanrovel.Gui.MotorAndEncoder
             // the end of this method instead.
             switch (feedbackConfigurationData.DefaultFeedbackType)
             {
-                case FeedbackType.NoFeedbackSystem:
+                case FeedbackType.NoFeedback:
                     radioButtonNoFeedback.Checked = true;
                     break;
                 case FeedbackType.Resolver:
@@ -807,7 +806,7 @@ namespace Lanrovel.Gui.MotorAndEncoder
                 this.cbUseMotorFeedbackForPositionControl.Checked = false;
                 this.cbUseMotorFeedbackForPositionControl.Enabled = false;
                 this.EnableEncoderSelection(false);
-                feedbackConfigurationData.SelectedFeedbackType = FeedbackType.NoFeedbackSystem;
+                feedbackConfigurationData.SelectedFeedbackType = FeedbackType.NoFeedback;
             }
             else if (sender == radioButtonResolver)
             {

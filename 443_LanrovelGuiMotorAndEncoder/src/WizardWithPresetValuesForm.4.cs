@@ -10,6 +10,7 @@ namespace Lanrovel.Gui.MotorAndEncoder
     using Lanrovel.Engineering.Device.Contracts.Services;
     using Lanrovel.Engineering.Motor.Contracts.Model;
     using Lanrovel.Engineering.Parameter.Contracts.Model;
+    using Lanrovel.AddIn.I700MotorCommissioning;
     using Lanrovel.Gui.Common;
     using Lanrovel.Model.Device;
 

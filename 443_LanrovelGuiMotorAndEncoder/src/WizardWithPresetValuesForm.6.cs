@@ -48,16 +48,4 @@ namespace Lanrovel.Gui.MotorAndEncoder
             internal DataGridViewRow DataGridViewRow;
         }
     }
-
-    internal enum WizardReportResult
-    {
-        /// <summary>
-        /// Zero is the default value of the enum, so a report that was never set reads as Undefined
-        /// rather than as a real outcome.
-        /// </summary>
-        Undefined = 0,
-        Finished = 1,
-        AbortedAfterErrors = 2,
-        AbortedByUserRequest = 3
-    }
 }

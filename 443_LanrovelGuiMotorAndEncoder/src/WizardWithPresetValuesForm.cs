@@ -6,6 +6,7 @@ namespace Lanrovel.Gui.MotorAndEncoder
   using Engineering.Encoder.Contracts.Services;
   using Engineering.Motor.Contracts.Model;
   using Engineering.Motor.Contracts.Services;
+  using Lanrovel.AddIn.I700MotorCommissioning;
   using System;
   using System.Collections.Generic;
   using System.ComponentModel;
@@ -132,7 +133,6 @@ namespace Lanrovel.Gui.MotorAndEncoder
 
     #region Controls
 
-    private IContainer components;
     private BackgroundWorker bgwLoad;
     private StatusStrip statusStrip;
     private Panel panelStepList;
@@ -317,7 +317,7 @@ namespace Lanrovel.Gui.MotorAndEncoder
     public WizardWithPresetValuesForm()
     {
       InitializeComponent();
-      Lanrovel.Engineering.Gui.Common.FormLayout.InitializeCommonDialog(this, false);
+      Lanrovel.Gui.Common.FormLayout.InitializeCommonDialog(this, false);
 
       this.lblPleaseWait = new Label
       {
@@ -387,7 +387,7 @@ namespace Lanrovel.Gui.MotorAndEncoder
 
       this.InitializeStepList();
 
-      pbxPresetValues.Image = Lanrovel.Gui.Common.CommonResources.ImageRequest;
+      pbxPresetValues.Image = Lanrovel.Gui.Common.CommonResources.ImageQuestion;
 
       // report at start
       wizardReport.ReportNewStep(Resource.StepTextSelectMotor);
@@ -470,7 +470,7 @@ namespace Lanrovel.Gui.MotorAndEncoder
       this.AddToStepList(Resource.StepTextFinish);
       this.stepIndexFinish = index;
 
-      this.pbxPresetValues.Image = Lanrovel.Gui.Common.CommonResources.ImageRequest;
+      this.pbxPresetValues.Image = Lanrovel.Gui.Common.CommonResources.ImageQuestion;
     }
 
     private void RefreshRtfBox()

@@ -95,7 +95,10 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
         ExcitedSynchronous,
 
         /// <summary>The I900 thermal sensor commissioning's (327) motor kind.</summary>
-        StandardInductionMotor
+        StandardInductionMotor,
+
+        /// <summary>A motor whose thermal sensor settings are only partly given (the motor wizard, 443).</summary>
+        MotorWithPartiallyKnownSettings
     }
 
     /// <summary>
@@ -124,9 +127,21 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
         /// </summary>
         Unknown,
 
+        /// <summary>
+        /// The firmware offers the Pt1000 plus two PTC sensor with a characteristic the user selects
+        /// (the motor wizard, 443).
+        /// </summary>
+        FirmwareSupportsPt1000And2XPtcWithSelectableCharacteristic,
+
         /// <summary>The names the motor implementation uses for True and False.</summary>
         Yes = True,
-        No = False
+        No = False,
+
+        /// <summary>
+        /// The motor wizard's (443) name for False: the inverter evaluates the sensor but has no
+        /// predefined characteristic for it, so an approximated one is used.
+        /// </summary>
+        SupportsEvaluationButNoSpecificCharacteristics = False
     }
 
     /// <summary>
@@ -191,6 +206,9 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
         /// <summary>Thermal monitoring in the system (inrush), no sensor in the motor.</summary>
         ThermalInSystemInrush,
 
+        /// <summary>A thermal sensor the inverter knows by its own parameter value (the motor wizard, 443).</summary>
+        KnownThermalSensor,
+
         /// <summary>The names the motor implementation and the drive commissioning data use.</summary>
         NoThermalSensorExists = NoSensorExists,
         None = NoSensorExists,
@@ -200,7 +218,12 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
         Kty84_130 = Kty84130,
         KTTY = Kty84130,
         PT1000 = Pt1000,
-        Pt1000_Ptc = Pt1000And2XPtc
+        Pt1000_Ptc = Pt1000And2XPtc,
+
+        /// <summary>The motor wizard's (443) names.</summary>
+        Pt1000Sensor = Pt1000,
+        Pt1000And2PtcSensor = Pt1000And2XPtc,
+        UnknownSensor = UnknownType
     }
 
     /// <summary>

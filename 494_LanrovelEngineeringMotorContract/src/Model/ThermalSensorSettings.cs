@@ -445,7 +445,11 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
             KTY,
             TwelveVplusTwoPTC,
             PTC,
-            TKTY
+            TKTY,
+
+            // The two characteristics the motor wizard (443) offers for a Pt1000 plus two PTC sensor.
+            Ptc1,
+            Ptc2
         }
     }
 }
