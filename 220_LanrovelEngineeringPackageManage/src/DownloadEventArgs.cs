@@ -5,6 +5,11 @@ namespace Lanrovel.Engineering.PackageManagement.Contracts.Services
 
     public class DownloadEventArgs : EventArgs
     {
+        public DownloadEventArgs(string serverAddress, string packageName, int progressPercentage, long bytesReceived)
+            : this(serverAddress, packageName, progressPercentage, bytesReceived, null, null)
+        {
+        }
+
         public DownloadEventArgs(string serverAddress, string packageName, int progressPercentage, long bytesReceived, FileInfo downloadedFile, Exception error)
         {
             ServerAddress = serverAddress;

@@ -11,6 +11,7 @@ namespace Lanrovel.Engineering.PackageManagement.Contracts.Services
         NewToolsAvailable,
         ToolsInstalled,
         Maintenance,
-        None
+        None,
+        LibrariesAvailable
     }
 }

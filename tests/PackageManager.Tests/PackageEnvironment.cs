@@ -6,8 +6,10 @@ namespace PackageManager.Tests
     using Lanrovel.Engineering;
     using Lanrovel.Engineering.Customization.Contracts.Services;
     using Lanrovel.Engineering.Lpk;
+    using Lanrovel.Engineering.ZenmeTo.Contracts.Services;
     using Lanrovel.Engineering.PackageManagement.Contracts.Services;
     using Lanrovel.Engineering.PackageManagement.Contracts.Services.Strategies;
+    using Lanrovel.Implementations.DownloadManagement;
     using Lanrovel.Implementations.Packages;
     using Lanrovel.PackageStrategy.ImportStrategyLibrary;
     using Lanrovel.PackageStrategy.StrategyLibrary;
@@ -38,7 +40,10 @@ namespace PackageManager.Tests
                 var customization = new Mock<ICustomization>();
                 customization.Setup(c => c.GetPackageRepositoryDirectory()).Returns(() => Repository);
                 SystemManager.RegisterInstance<ICustomization>(customization.Object);
+                // The tools hint manager of the download management module asks for the installed tools.
+                SystemManager.RegisterInstance<IZenmeTo>(new Mock<IZenmeTo>().Object);
                 SystemManager.Initialize()
+                    .Add(new DownloadManagementModule())
                     .Add(new PackagesModule(strategies => strategies
                         .RegisterStrategy<IInstallPackageStrategy>(new StandardInstallStrategy())
                         .RegisterStrategy<IInstallPackageStrategy>(new MotorWithUserPackageIdInstallStrategy())
