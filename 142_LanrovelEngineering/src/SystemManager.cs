@@ -313,6 +313,16 @@ namespace Lanrovel.Engineering
             }
         }
 
+        /// <summary>
+        /// Connects to the service that another process of this machine hosts for the contract on
+        /// the named pipe of the contract's name, and registers the client channel as the service.
+        /// </summary>
+        public static void ConnectService<TService>() where TService : class
+        {
+            var address = new System.ServiceModel.EndpointAddress("net.pipe://localhost/" + typeof(TService).Name);
+            RegisterInstance(System.ServiceModel.ChannelFactory<TService>.CreateChannel(new System.ServiceModel.NetNamedPipeBinding(), address));
+        }
+
         /// <summary>True when a service of the type is registered (a component or an instance).</summary>
         public static bool IsServiceRunning(Type serviceType)
         {

@@ -12,5 +12,11 @@ namespace Lanrovel.Engineering.CommonResources
         private static readonly ResourceManager ResourceManager = new ResourceManager("Lanrovel.Engineering.CommonResources.Icons", typeof(Icons).Assembly);
 
         public static Icon PackageManager => (Icon)ResourceManager.GetObject(nameof(PackageManager));
+
+        /// <summary>The tray's icon for new packages (a placeholder: the package manager's icon).</summary>
+        public static Icon PackageManagerNewPackages => (Icon)ResourceManager.GetObject(nameof(PackageManagerNewPackages));
+
+        /// <summary>The tray's icon for no connection (a placeholder: the package manager's icon).</summary>
+        public static Icon PackageManagerNoConnection => (Icon)ResourceManager.GetObject(nameof(PackageManagerNoConnection));
     }
 }
