@@ -92,5 +92,24 @@ namespace PackageManager.Tests
             downloadManager.DownloadPackageDictionaryAsync((d, groups, success) => result = success);
             Assert.False(result);
         }
+        [Fact]
+        public void AToolHintFileWithAnotherChecksumThanTheOneTakenTellsNewTools()
+        {
+            PackageEnvironment.Start();
+            var feed = Directory.CreateDirectory(Path.Combine(PackageEnvironment.Root.FullName, "ToolFeed"));
+            File.WriteAllText(Path.Combine(feed.FullName, "ToolHintFile.xml"), "<LanrovelToolHints SchemaVersion=\"1\" Checksum=\"4711\"><Tool name=\"Motor Tool\" Version=\"2.0\" /></LanrovelToolHints>");
+            Directory.CreateDirectory(PackageEnvironment.Repository.FullName);
+            var downloadManager = SystemManager.GetService<IDownloadManager>();
+            downloadManager.ServerAddress = new Uri(feed.FullName).AbsoluteUri;
+
+            downloadManager.DownloadToolHintFile();
+            Assert.Equal(ToolsState.LibrariesAvailable, downloadManager.ToolState);
+            Assert.Equal("Motor Tool", Assert.Single(SystemManager.GetService<IToolsHintManager>().ReadServerHintFile()).name);
+
+            // Once the server's checksum is taken, the same hint file tells no new tools.
+            SystemManager.GetService<IToolsHintManager>().SaveServerChecksum();
+            downloadManager.DownloadToolHintFile();
+            Assert.Equal(ToolsState.ToolsInstalled, downloadManager.ToolState);
+        }
     }
 }
