@@ -1,10 +1,10 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
-using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.CAN.PlugIn;
 using Lanrovel.PlcDesigner.CAN.PlugIn.Properties;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
@@ -182,7 +182,7 @@ namespace Lanrovel.PlcDesigner.CAN.PlugIn.EasyExportImport
                 // TA number are taken from it.
                 uint productCode = APEnvironment.LanrovelLesAdapter.TaIdentification.GetProductCode(devObjPlc) | CAN_SLAVE_INTERFACE_TO_FIELD_BUS_MASK;
                 var version = new Version(lesPlcDevice.DevDescCustomItems.FirmwareVersion);
-                string productCodeEditor = lesPlcDevice.DevDescCustomItems.ProductCodeTAEditor;
+                var productCodeEditor = lesPlcDevice.DevDescCustomItems.ProductCodeTAEditor;
                 string fileName = lesPlcDevice.DevDescCustomItems.LpkFile.PrefixLpkFileName;
                 uint mask = 0x8000;
 

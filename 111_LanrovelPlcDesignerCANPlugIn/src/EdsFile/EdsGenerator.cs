@@ -1,7 +1,8 @@
-using _3S.ElreVia.DeviceObject;
-using Lanrovel.Engineering.Lxd;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Object;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.DeviceObject;
+using DorsaVo;
+using DorsaVo.Common;
+using DorsaVo;
 using Lanrovel.Model.Device;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using System;
@@ -530,7 +531,7 @@ namespace Lanrovel.PlcDesigner.CAN.PlugIn.EdsFile
 
         /// <summary>
         /// Checks only the first character for a hex digit, so "1018sub2" also counts as an index,
-        /// while names such as "FileInfo" and "DeviceInfo" do not.
+        /// and so do names such as "FileInfo" and "DeviceInfo"; "ManufacturerObjects" does not.
         /// </summary>
         public static bool IsIndex(string sectionName)
         {

@@ -135,6 +135,21 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
     /// </summary>
     Offset8 = 1000,
 
+    /// <summary>
+    /// A signed 24-bit integer (the CAN plug-in's EDS data type 0x0010); no adapter sends it.
+    /// </summary>
+    SignedInteger24bit = 1001,
+
+    // Names of the CAN plug-in's EDS generator.
+    SignedInteger8bit = SByte,
+    SignedInteger16bit = Int16,
+    SignedInteger32bit = Int32,
+    UnsignedInteger8bit = Byte,
+    UnsignedInteger16bit = UInt16,
+    UnsignedInteger32bit = UInt32,
+    Real32bit = Float,
+    Real64bit = Double,
+
     // Names of the device object dictionary types as the parameter file formats write them.
     Integer8 = SByte,
     Integer16 = Int16,
