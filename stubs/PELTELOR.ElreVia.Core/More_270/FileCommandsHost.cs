@@ -198,13 +198,6 @@ namespace PELTELOR.ElreVia.Core
          public void SetCompilerVersion(Version version)
          {
          }
-
-         /// <summary>The compiler version the primary project is set to use; null where no project is open.</summary>
-         public Version CompilerVersionToUse()
-         {
-            IProject project = ComponentManager.Singleton.GetSystemInstance<IProjectManager>().PrimaryProject;
-            return project != null && manager is LanguageModel.ICompilerVersionManager4 manager4 ? manager4.CompilerVersionToUse(project.Handle) : null;
-         }
       }
    }
 

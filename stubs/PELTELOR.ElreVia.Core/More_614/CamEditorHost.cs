@@ -89,12 +89,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
          return ((ILanguageModelManager30)manager).GetVarReference(stQualifiedExpression);
       }
 
-      /// <summary>The compiler version the primary project uses; null where the manager cannot tell.</summary>
-      public static Version CompilerVersionToUse(this ICompilerVersionManager manager)
-      {
-         return manager is ICompilerVersionManager7 manager7 ? manager7.CompilerVersionToUse() : null;
-      }
-
       /// <summary>An integer as an IEC literal in decimal (the type's prefix left out).</summary>
       public static string GetInteger(this IConverterToIEC converter, long value, TypeClass typeClass)
       {

@@ -107,7 +107,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public static class TraceLanguageModelManager
    {
       /// <summary>The compiler version the primary project is set to use; null where no project is open.</summary>
-      public static Version CompilerVersionToUse(this ICompilerVersionManager6 manager)
+      public static Version CompilerVersionToUse(this ICompilerVersionManager manager)
       {
          IProject project = ComponentManager.Singleton.GetSystemInstance<IProjectManager>().PrimaryProject;
          return project != null && manager is ICompilerVersionManager4 manager4 ? manager4.CompilerVersionToUse(project.Handle) : null;
