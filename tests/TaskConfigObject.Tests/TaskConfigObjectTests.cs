@@ -27,7 +27,7 @@ namespace TaskConfigObject.Tests
       }
 
       /// <summary>The device's target settings as its description sets them: values by path, and its sections.</summary>
-      private sealed class DeviceSettings : ITargetSettings
+      internal sealed class DeviceSettings : ITargetSettings
       {
          public readonly Dictionary<string, object> Values = new Dictionary<string, object>();
          public ITargetSectionCollection Sections { get; } = new SectionList();
@@ -37,19 +37,19 @@ namespace TaskConfigObject.Tests
          public string GetCDATAValue(string stPath) => string.Empty;
       }
 
-      private static readonly IObjectManager ObjectMgr;
+      internal static readonly IObjectManager ObjectMgr;
 
       static TaskConfigObjectTests()
       {
          // the plug-ins the host loads from its plug-in folder
-         foreach (string stPlugIn in new[] { "PELTELOR.ElreVia.TaskConfigObject", "PELTELOR.ElreVia.TaskObject", "_3S.ElreVia.TargetSettings", "PELTELOR.ElreVia.ObjectManagerUtilities" })
+         foreach (string stPlugIn in new[] { "PELTELOR.ElreVia.TaskConfigObject", "PELTELOR.ElreVia.TaskObject", "PELTELOR.ElreVia.TaskEditor", "PELTELOR.ElreVia.UndoManager", "PELTELOR.ElreVia.ProjectCompare", "_3S.ElreVia.TargetSettings", "PELTELOR.ElreVia.ObjectManagerUtilities" })
             System.Reflection.Assembly.Load(stPlugIn);
          ComponentManager.Singleton.CreateSystemInstances();
          ObjectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
       }
 
       /// <summary>A project with a device of these target settings and an application on it; returns the application.</summary>
-      private static Guid NewApplication(DeviceSettings ts, out int nHandle)
+      internal static Guid NewApplication(DeviceSettings ts, out int nHandle)
       {
          nHandle = ObjectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", Path.GetTempPath());
          TestProjectManager.PrimaryHandle = nHandle;
@@ -60,7 +60,7 @@ namespace TaskConfigObject.Tests
       }
 
       /// <summary>Adds the task configuration below the application, as the host creates it by its type guid.</summary>
-      private static ITaskConfigObject7 AddTaskConfiguration(int nHandle, Guid application)
+      internal static ITaskConfigObject7 AddTaskConfiguration(int nHandle, Guid application)
       {
          IObject tco = (IObject)ComponentManager.Singleton.CreateInstance(TaskConfigObjectTypeGuid);
          Guid guid = ObjectMgr.AddObject(nHandle, application, Guid.NewGuid(), tco, "Task Configuration", -1);
@@ -68,7 +68,7 @@ namespace TaskConfigObject.Tests
       }
 
       /// <summary>Adds a task as the host's add-object command does: the factory accepts the parent, creates, is told.</summary>
-      private static void AddTask(int nHandle, ITaskConfigObject7 tco, string stName)
+      internal static void AddTask(int nHandle, ITaskConfigObject7 tco, string stName)
       {
          var factory = (IObjectFactory)ComponentManager.Singleton.CreateInstance(TaskObjectFactoryTypeGuid);
          Assert.True(factory.AcceptsParentObject(tco));

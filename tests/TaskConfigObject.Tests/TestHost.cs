@@ -57,7 +57,7 @@ namespace TaskConfigObject.Tests
       public void PutLanguageModel(ILanguageModelProvider provider, bool bUpdate) => throw new NotSupportedException();
       public void RemoveLanguageModelOfObject(int nProjectHandle, Guid guidObject) => throw new NotSupportedException();
       public event SimulationModeChangedEventHandler AfterSimulationModeChanged;
-      public IParser CreateParser(IScanner scanner) => throw new NotSupportedException();
+      public IParser CreateParser(IScanner scanner) => Mock.Of<IParser>();   // finds no operand (the editor checks a task's event)
       public IExpressionTypifier CreateTypifier(Guid guidApplication, int nPosition) => throw new NotSupportedException();
       public IPreCompileContext GetPrecompileContext(Guid guidApplication) => throw new NotSupportedException();
       public IConverterFromIEC GetConverterFromIEC() => throw new NotSupportedException();
@@ -67,11 +67,13 @@ namespace TaskConfigObject.Tests
       public ICompileContext GetReferenceContextIfAvailable(Guid guidApplication) => throw new NotSupportedException();
    }
 
-   /// <summary>The host's IEC scanner, for identifiers only.</summary>
+   /// <summary>The host's IEC scanner, for identifiers and integer literals only.</summary>
    public class TestScanner : IScanner, IToken
    {
       private string _stText;
       private string _stIdentifier;
+      private TokenType _type = TokenType.Ident;
+      private string _stToken;
       public TestScanner(string stText) { _stText = stText; }
       public void Initialize(string stText) { _stText = stText; }
       public int Match(TokenType type, bool bConsume, out IToken token)
@@ -81,11 +83,19 @@ namespace TaskConfigObject.Tests
          return _stIdentifier.Length;
       }
       public string GetIdentifier(IToken token) => _stIdentifier;
-      public TokenType Type => TokenType.Ident;
+      public TokenType Type => _type;
       public int Length => _stIdentifier.Length;
       public int SourceLine => 0;
       public int SourceOffset => 0;
-      public TokenType GetNext(out IToken token) => throw new NotSupportedException();
+      public TokenType GetNext(out IToken token)
+      {
+         var m = Regex.Match(_stText, @"^(?:(?<i>(?:[A-Z]+#)?[0-9]+)|(?<n>[A-Za-z_][A-Za-z0-9_]*)|(?<s>\s+)|.)");
+         _stToken = m.Value;
+         _stText = _stText.Substring(_stToken.Length);
+         _type = _stToken.Length == 0 ? TokenType.EndOfFile : m.Groups["i"].Success ? TokenType.IntegerLiteral : m.Groups["n"].Success ? TokenType.Ident : m.Groups["s"].Success ? TokenType.Space : TokenType.Operator;
+         token = this;
+         return _type;
+      }
       public string GetTokenText(IToken token) => throw new NotSupportedException();
       public void GetDuration(IToken token, out uint nMilliseconds, out bool bOverflow) => throw new NotSupportedException();
       public bool AllowMultipleUnderlines { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
@@ -96,8 +106,13 @@ namespace TaskConfigObject.Tests
       public string GetSingleByteString(IToken token) => throw new NotSupportedException();
       public string GetPragma(IToken token) => throw new NotSupportedException();
       public IToken CurrentToken => throw new NotSupportedException();
-      public bool IncludeWhitespaces { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
-      public void GetInteger(IToken token, out ulong ulValue, out bool bHasBrackets, out Operator typePrefix, out bool bHasSign) => throw new NotSupportedException();
+      public bool IncludeWhitespaces { get; set; }
+      public void GetInteger(IToken token, out ulong ulValue, out bool bHasBrackets, out Operator typePrefix, out bool bHasSign)
+      {
+         ulValue = ulong.Parse(_stToken.Substring(_stToken.IndexOf('#') + 1));
+         bHasBrackets = bHasSign = false;
+         typePrefix = Operator.None;
+      }
       public void GetLDuration(IToken token, out ulong ulNanoseconds, out bool bOverflow) => throw new NotSupportedException();
       public void GetReal(IToken token, out double value, out Operator typeOperator, out bool bOutOfRange) => throw new NotSupportedException();
    }
@@ -154,13 +169,6 @@ namespace TaskConfigObject.Tests
       string ILibraryLoader8.LoadTemporaryLibrary(IManagedLibrary library, string stPath, out PELTELOR.ElreVia.Core.External.IFileReference fr) => throw new NotSupportedException();
       void ILibraryLoader8.UnloadTemporaryLibrary(string stTemporaryLibraryId) => throw new NotSupportedException();
       string ILibraryLoader9.LoadSystemPlaceholderLibrary(string stPlaceholderName, string stDefaultResolution, int nProjectHandle, Guid applicationObjectGuid, Guid resolverGuid, bool bLinkAll) => throw new NotSupportedException();
-   }
-
-   /// <summary>The profiler manager (part 407 is not built; not used by these jobs).</summary>
-   [SystemInterface("PELTELOR.ElreVia.TaskConfig.IProfilerManager")]
-   public class TestProfilerManager : IProfilerManager
-   {
-      IProfiler IProfilerManager.GetProfiler(Guid AppGuid, int ProjectHandle) => throw new NotSupportedException();
    }
 
    /// <summary>The host message service (not used by these jobs).</summary>

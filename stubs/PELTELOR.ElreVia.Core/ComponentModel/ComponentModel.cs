@@ -72,6 +72,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
             InjectSpecificInstance(target, property);
             InjectActiveProfile(target, property);
             InjectFrameForm(target, property);
+            InjectSingleTypeInformation(target, property);
             InjectSingleInstanceAttribute single = (InjectSingleInstanceAttribute)Attribute.GetCustomAttribute(property, typeof(InjectSingleInstanceAttribute));
             if (single != null)
             {

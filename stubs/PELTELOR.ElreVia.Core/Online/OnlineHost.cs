@@ -142,7 +142,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       TYPE_CLASS_USERDEF = Userdef, Struct = Userdef, FB = Userdef, DATE_AND_TIME = DT,
       // Read by the OPC UA symbol publishing (487); variable-length arrays have no T_ name.
       TYPE_USERDEF = Userdef, TcUser = Userdef, TcInt = INT, TcArr = T_ARRAY, TYPE_ARRAY = T_ARRAY,
-      TYPE_NONE = NOT_A_TYPE, TYPE_VLA = 110, VarArray = TYPE_VLA }
+      TYPE_NONE = NOT_A_TYPE, TYPE_VLA = 110, VarArray = TYPE_VLA,
+      // The class the task editor (407) offers event variables of: an event task starts on a BOOL's rising edge.
+      Event = T_BOOL }
 }
 
 namespace PELTELOR.ElreVia.Core.Device

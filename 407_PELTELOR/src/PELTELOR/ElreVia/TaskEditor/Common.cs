@@ -37,7 +37,7 @@ namespace PELTELOR.ElreVia.TaskEditor
 				case KindOfTask.Event : 
 					return Strings.TaskTypeEvent;
 
-				case KindOfTask.External :
+				case KindOfTask.ExternalEvent :
 					return Strings.TaskTypeExternal;
 
 				case KindOfTask.Freewheeling :
@@ -46,7 +46,7 @@ namespace PELTELOR.ElreVia.TaskEditor
 				case KindOfTask.Status :
 					return Strings.TaskTypeStatus;
 
-				case KindOfTask.Parent:
+				case KindOfTask.ParentSynchron:
 					return Strings.TaskTypeParentTask;
 
 				// Reached only for a KindOfTask value with no case above, for example one added to

@@ -283,7 +283,7 @@ namespace PELTELOR.ElreVia.TaskEditor
                         if (checker5 != null)
                         {
                             UInt64 iCycletimeUs = 0;
-                            if (!checker5.CheckInterval(Time.Trim(), Unit.Trim(), _uiMin, _uiMax, _uiModulo, ref iCycletimeUs))
+                            if (!checker5.CheckInterval(Time.Trim(), Unit.Trim(), _uiMin, _uiMax, _uiModulo, out iCycletimeUs))
                             {
                                 // set error message
                                 if (_bWatchDog)

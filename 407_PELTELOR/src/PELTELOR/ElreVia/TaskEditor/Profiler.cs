@@ -30,7 +30,7 @@ namespace PELTELOR.ElreVia.TaskEditor
 		{
 			this._appGuid = appGuid;
 			this._projectHandle = projectHandle;
-			APEnvironment.LanguageModelMgr.AfterCompile += new CompileEventHandler(this.OnAfterCompile);
+			((ILanguageModelManager23)APEnvironment.LanguageModelMgr).AfterCompile += new CompileEventHandler(this.OnAfterCompile);
 			if (APEnvironment.Engine.Frame != null)
 				APEnvironment.Engine.Frame.ViewOpened += new ViewEventHandler(this.OnViewOpened);
 		}
@@ -70,7 +70,7 @@ namespace PELTELOR.ElreVia.TaskEditor
 		{
 			// This must mirror the constructor's subscriptions so the engine no longer holds this
 			// instance after clean-up.
-			APEnvironment.LanguageModelMgr.AfterCompile -= new CompileEventHandler(this.OnAfterCompile);
+			((ILanguageModelManager23)APEnvironment.LanguageModelMgr).AfterCompile -= new CompileEventHandler(this.OnAfterCompile);
 			if (APEnvironment.Engine.Frame != null)
 				APEnvironment.Engine.Frame.ViewOpened -= new ViewEventHandler(this.OnViewOpened);
 

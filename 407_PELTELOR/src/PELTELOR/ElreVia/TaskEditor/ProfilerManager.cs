@@ -3,7 +3,6 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.Lib.Utilities;
 using PELTELOR.ElreVia.Online;
 using PELTELOR.ElreVia.TaskConfig;
 using System;

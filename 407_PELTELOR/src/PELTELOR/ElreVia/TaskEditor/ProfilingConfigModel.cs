@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core.PlugIns;
 using PELTELOR.ElreVia.TaskConfig;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Core;

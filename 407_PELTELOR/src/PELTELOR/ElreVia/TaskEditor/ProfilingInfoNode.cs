@@ -2,16 +2,10 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.Core.Controls.UndoRedo;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.StandardObjects;
-using PELTELOR.ElreVia.Core.StandardObjects.Interfaces;
-using PELTELOR.ElreVia.Core.Controls.Graphics;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Online;
-using PELTELOR.ElreVia.Core.Tasks;
-using PELTELOR.ElreVia.Core.Controls.Widgets;
 using PELTELOR.ElreVia.TaskConfig;
 
 namespace PELTELOR.ElreVia.TaskEditor {

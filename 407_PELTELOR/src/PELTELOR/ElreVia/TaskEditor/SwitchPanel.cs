@@ -4,12 +4,6 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.StandardObjects;
-using PELTELOR.ElreVia.Core.StandardObjects.Interfaces;
-using PELTELOR.ElreVia.Core.Controls.Graphics;
-using PELTELOR.ElreVia.Core.Controls.UndoRedo;
-using PELTELOR.ElreVia.Core.Tasks;
-using PELTELOR.ElreVia.Core.InputAssistant;
 
 namespace PELTELOR.ElreVia.TaskEditor {
 	/// <summary>

@@ -203,7 +203,7 @@ namespace PELTELOR.ElreVia.TaskEditor
                             alLines.Add(new TaskPrintLine(stEvent));
                         }
                         break;
-                    case KindOfTask.External:
+                    case KindOfTask.ExternalEvent:
                         {
                             alLines.Add(new TaskPrintLine(I18N("Type") + ": " + I18N("TaskTypeExternal")));
                             string stExternalEvent = "External Event: " + taskObject.ExternalEvent;
@@ -215,7 +215,7 @@ namespace PELTELOR.ElreVia.TaskEditor
                             alLines.Add(new TaskPrintLine(I18N("Type") + ": " + I18N("TaskTypeFreewheeling")));
                         }
                         break;
-                    case KindOfTask.ParentTask:
+                    case KindOfTask.ParentSynchron:
                         {
                             alLines.Add(new TaskPrintLine(I18N("Type") + ": " + I18N("TaskTypeParentTask")));
                         }
@@ -859,7 +859,7 @@ namespace PELTELOR.ElreVia.TaskEditor
                     }
                     return false;
 
-                case KindOfTask.External:
+                case KindOfTask.ExternalEvent:
                     if (count >= _targetTaskInfo.MaxExternalEvents)
                     {
                         stError = APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "MaxExternalEventTasksReached");
@@ -876,7 +876,7 @@ namespace PELTELOR.ElreVia.TaskEditor
                     return false;
 
                 // Parent tasks have no limit here.
-                case KindOfTask.ParentTask:
+                case KindOfTask.ParentSynchron:
                     return false;
 
                 default:

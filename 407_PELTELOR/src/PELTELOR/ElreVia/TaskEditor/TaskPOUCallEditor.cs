@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Compatibility;
 using PELTELOR.ElreVia.Compiler;
 using PELTELOR.ElreVia.Core.Views; 
 
@@ -113,7 +112,7 @@ public class  TaskPOUCallEditor : System.Windows.Forms.Form ,
          IMetaObjectStub taskParentStub = APEnvironment.ObjectMgr.GetMetaObjectStub(_projectHandle, taskStub.ParentObjectGuid);
 
          //only precompile context possible from which one could get the metaobjectstub
-         IPrecompileContext precompileContext = APEnvironment.LanguageModelMgr.GetPrecompileContext(taskParentStub.ObjectGuid);
+         IPreCompileContext precompileContext = APEnvironment.LanguageModelMgr.GetPrecompileContext(taskParentStub.ObjectGuid);
          // The program is looked up by the call entry's name, so a name with no global signature
          // opens nothing.
          ISignature signature = precompileContext.CreatePrecompileScope(Guid.Empty).FindSignatureGlobal(metaObjectStub.Name);

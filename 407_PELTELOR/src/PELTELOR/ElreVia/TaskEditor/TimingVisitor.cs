@@ -259,7 +259,7 @@ namespace PELTELOR.ElreVia.TaskEditor {
 			ISequenceStatement callSeq = parser.ParseStatement() as ISequenceStatement;
 			// The parsed call is typified in the application and signature context of the compiled
 			// POU before it is inserted.
-			ITypifier typifier = APEnvironment.LanguageModelMgr.CreateTypifier(_appGuid, _compiledPOU.SignatureId);
+			IExpressionTypifier typifier = APEnvironment.LanguageModelMgr.CreateTypifier(_appGuid, _compiledPOU.SignatureId);
 			typifier.TypifyStatement(callSeq);
 
 		    if (callSeq != null)

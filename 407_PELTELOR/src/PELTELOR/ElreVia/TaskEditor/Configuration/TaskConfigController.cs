@@ -12,7 +12,7 @@ using PELTELOR.ElreVia.NavigatorControl;
 using PELTELOR.ElreVia.PInvoke;
 using PELTELOR.ElreVia.POUObject;
 using PELTELOR.ElreVia.TaskConfig;
-using PELTELOR.ElreVia.TaskEditor.Configuration.Actions;
+using _3S.ElreVia.TaskEditor.Configuration.Actions;
 
 namespace PELTELOR.ElreVia.TaskEditor.Configuration
 {
@@ -59,32 +59,32 @@ namespace PELTELOR.ElreVia.TaskEditor.Configuration
 
             if (_targetTaskInfo.SupportInterval)
             {
-                tt.Add(new CBTypeItem(KindOfTask.eCyclic));
+                tt.Add(new CBTypeItem(KindOfTask.Cyclic));
             }
             if (_targetTaskInfo.SupportEvent)
             {
-                tt.Add(new CBTypeItem(KindOfTask.eEvent));
+                tt.Add(new CBTypeItem(KindOfTask.Event));
             }
             // External events can also come from the task configuration itself. If that list is
             // non-empty, the external type is offered even when the target does not report support
             // for it.
             if (_targetTaskInfo.SupportExternal || (sl != null && 0 < sl.Count))
             {
-                tt.Add(new CBTypeItem(KindOfTask.eExternalEvent));
+                tt.Add(new CBTypeItem(KindOfTask.ExternalEvent));
             }
             if (_targetTaskInfo.SupportFreewheeling)
             {
-                tt.Add(new CBTypeItem(KindOfTask.eMotion));
+                tt.Add(new CBTypeItem(KindOfTask.Freewheeling));
             }
             if (_targetTaskInfo.SupportStatus)
             {
-                tt.Add(new CBTypeItem(KindOfTask.eStatus));
+                tt.Add(new CBTypeItem(KindOfTask.Status));
             }
             // Parent execution is offered only when the configuration has at least one parent task
             // to synchronise with.
             if (0 < _tco.ParentTasks.Count)
             {
-                tt.Add(new CBTypeItem(KindOfTask.eParentExecution));
+                tt.Add(new CBTypeItem(KindOfTask.ParentSynchron));
             }
 
             _taskConfigModelListener.SetTaskTypes(tt);
@@ -192,7 +192,7 @@ namespace PELTELOR.ElreVia.TaskEditor.Configuration
         /// </summary>
         internal void CheckEvent(bool bPreferEditableObject)
         {
-            ITaskConfigObject2 tco = _editor.GetTaskConfigObjectToRead();
+            ITaskConfigObject2 tco = _editor.GetTaskConfigObjectToRead() as ITaskConfigObject2;
             string stError = null;
 
             ITaskObject task = GetTaskObject(bPreferEditableObject);
@@ -523,7 +523,7 @@ namespace PELTELOR.ElreVia.TaskEditor.Configuration
                 IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(snippet, false, false, false, false);
                 Debug.Assert(scanner != null);
                 IToken token;
-                Operator op = Operator.Bad;
+                Operator op = Operator.None;
                 while (scanner.GetNext(out token) != TokenType.Eof)
                 {
                     if (token.Type == TokenType.Operator)
@@ -660,7 +660,7 @@ namespace PELTELOR.ElreVia.TaskEditor.Configuration
             string stInterval = _targetTaskInfo.SystemTick;
             if (!string.IsNullOrEmpty(stInterval))
             {
-                taskChecker.ScanDurationUs(stInterval, ref uiSystemTick);
+                taskChecker.ScanDurationUs(stInterval, out uiSystemTick);
             }
             _taskConfigModelListener.SetSystemTickMicroseconds(uiSystemTick);
 
@@ -693,16 +693,16 @@ namespace PELTELOR.ElreVia.TaskEditor.Configuration
 
             switch (task.KindOf)
             {
-                case KindOfTask.eCyclic:
+                case KindOfTask.Cyclic:
                     // interval
                     ShowCyclicTaskIntervalAndUnit(task, true);
                     break;
-                case KindOfTask.eEvent:
-                case KindOfTask.eStatus:
+                case KindOfTask.Event:
+                case KindOfTask.Status:
                     // Events
                     _taskConfigModelListener.ShowEvent(task.Event);
                     break;
-                case KindOfTask.eExternalEvent:
+                case KindOfTask.ExternalEvent:
                     // external events
                     _taskConfigModelListener.ShowExternalEvent(task.ExternalEvent);
                     // External-event tasks show the interval without converting it, unlike cyclic
@@ -717,7 +717,7 @@ namespace PELTELOR.ElreVia.TaskEditor.Configuration
                             task.IntervalUnit == "µs");
                     }
                     break;
-                case KindOfTask.eParentExecution:
+                case KindOfTask.ParentSynchron:
                     // This assumes that a task of parent-execution kind also implements
                     // ITaskObject4.
                     _taskConfigModelListener.ShowParentApplicationTask((task as ITaskObject4).ParentSynchronTask);

@@ -134,25 +134,25 @@ namespace PELTELOR.ElreVia.TaskEditor.Configuration
                 PositionInfo position = (PositionInfo)(short)lPos;
                 switch (position)
                 {
-                    case PositionInfo.EventVar:
+                    case PositionInfo.Event:
                         this.SelectTextbox(this._tbEvent);
                         return true;
-                    case PositionInfo.TaskPriority:
+                    case PositionInfo.Priority:
                         this.SelectTextbox(this._tbPriority);
                         return true;
-                    case PositionInfo.TaskType:
+                    case PositionInfo.KindOf:
                         this.SelectCombobox(this._cbType);
                         return true;
-                    case PositionInfo.CyclicTimeUnit:
+                    case PositionInfo.IntervalUnit:
                         this._iecInterval.Select();
                         return true;
-                    case PositionInfo.CyclicTimeVal:
+                    case PositionInfo.Interval:
                         this.SelectTextbox(this._iecInterval.textBox);
                         return true;
-                    case PositionInfo.WatchdogTimeVal:
+                    case PositionInfo.WatchdogTime:
                         this.SelectTextbox(this._iecWatchdogTime.textBox);
                         return true;
-                    case PositionInfo.WatchdogTimeUnit:
+                    case PositionInfo.WatchdogIntervalUnit:
                         this.SelectCombobox(this._iecWatchdogTime.comboBox);
                         return true;
                     case PositionInfo.WatchdogSensitivity:
@@ -161,19 +161,18 @@ namespace PELTELOR.ElreVia.TaskEditor.Configuration
                     case PositionInfo.ExternalEvent:
                         this.SelectCombobox(this._cbExternalEvent);
                         return true;
-                    case PositionInfo.TaskGroupName:
                     case PositionInfo.TaskGroup:
                         this.SelectCombobox(this._comboBoxTaskGroup);
                         return true;
-                    case PositionInfo.ParentApplicationTask:
+                    case PositionInfo.ParentSynchronTask:
                         this.SelectCombobox(this._cbParentApplicationTask);
                         return true;
-                    case PositionInfo.EnableWatchdog:
+                    case PositionInfo.Watchdog:
                         this._chkEnableWatchdog.Select();
                         return true;
                     // Nothing is selected, yet this counts as success. SetFocus ends up here for
                     // every position it does not map.
-                    case PositionInfo.NoPosition:
+                    case PositionInfo.None:
                         return true;
                     default:
                         for (int i = 0; i < this._treeTableView.Nodes.Count; i++)
@@ -228,25 +227,25 @@ namespace PELTELOR.ElreVia.TaskEditor.Configuration
             }
             if (this.ActiveControl == this._tbPriority)
             {
-                lPosition = (long)PositionInfo.TaskPriority;
+                lPosition = (long)PositionInfo.Priority;
                 nLength = this._tbPriority.Text.Length;
                 return true;
             }
             if (this.ActiveControl == this._cbType)
             {
-                lPosition = (long)PositionInfo.TaskType;
+                lPosition = (long)PositionInfo.KindOf;
                 nLength = this._cbType.Text.Length;
                 return true;
             }
             if (this.ActiveControl == this._iecInterval)
             {
-                lPosition = (long)PositionInfo.CyclicTimeVal;
+                lPosition = (long)PositionInfo.Interval;
                 nLength = this._iecInterval.Time.Length;
                 return true;
             }
             if (this.ActiveControl == this._iecWatchdogTime)
             {
-                lPosition = (long)PositionInfo.WatchdogTimeVal;
+                lPosition = (long)PositionInfo.WatchdogTime;
                 nLength = this._iecWatchdogTime.Time.Length;
                 return true;
             }
@@ -264,7 +263,7 @@ namespace PELTELOR.ElreVia.TaskEditor.Configuration
             }
             if (this.ActiveControl == this._tbEvent)
             {
-                lPosition = (long)PositionInfo.EventVar;
+                lPosition = (long)PositionInfo.Event;
                 nLength = this._tbEvent.Text.Length;
                 return true;
             }
@@ -414,7 +413,7 @@ namespace PELTELOR.ElreVia.TaskEditor.Configuration
 			this._cbParentApplicationTask = new System.Windows.Forms.ComboBox();
 			this._labelParentTask = new System.Windows.Forms.Label();
 			this._typeIntervalPanel = new System.Windows.Forms.Panel();
-			this._iecInterval = new PELTELOR.ElreVia.TaskEditor.Configuration.IECTimeInput();
+			this._iecInterval = new PELTELOR.ElreVia.TaskEditor.IECTimeInput();
 			this._lblIecInterval = new System.Windows.Forms.Label();
 			this._typeExternalEventPanel = new System.Windows.Forms.Panel();
 			this._panel10 = new System.Windows.Forms.Panel();
@@ -438,7 +437,7 @@ namespace PELTELOR.ElreVia.TaskEditor.Configuration
 			this._label5 = new System.Windows.Forms.Label();
 			this._panel8 = new System.Windows.Forms.Panel();
 			this._panel2 = new System.Windows.Forms.Panel();
-			this._iecWatchdogTime = new PELTELOR.ElreVia.TaskEditor.Configuration.IECTimeInput();
+			this._iecWatchdogTime = new PELTELOR.ElreVia.TaskEditor.IECTimeInput();
 			this._label4 = new System.Windows.Forms.Label();
 			this._panel1 = new System.Windows.Forms.Panel();
 			this._chkEnableWatchdog = new System.Windows.Forms.CheckBox();
@@ -603,7 +602,7 @@ namespace PELTELOR.ElreVia.TaskEditor.Configuration
 			this._iecInterval.Time = "Time";
 			this._iecInterval.Unit = "";
 			this._iecInterval.WatchDog = false;
-			this._iecInterval.TimeChangedEvent += new PELTELOR.ElreVia.TaskEditor.Configuration.IECTimeInput.TimeChangedHandler(this.OnIECIntervalTimeChanged);
+			this._iecInterval.TimeChangedEvent += new PELTELOR.ElreVia.TaskEditor.IECTimeInput.TimeChangedHandler(this.OnIECIntervalTimeChanged);
 			// 
 			// _lblIecInterval
 			// 
@@ -767,7 +766,7 @@ namespace PELTELOR.ElreVia.TaskEditor.Configuration
 			this._iecWatchdogTime.Time = "Time";
 			this._iecWatchdogTime.Unit = "";
 			this._iecWatchdogTime.WatchDog = false;
-			this._iecWatchdogTime.TimeChangedEvent += new PELTELOR.ElreVia.TaskEditor.Configuration.IECTimeInput.TimeChangedHandler(this.OnWatchdogTime_TimeChanged);
+			this._iecWatchdogTime.TimeChangedEvent += new PELTELOR.ElreVia.TaskEditor.IECTimeInput.TimeChangedHandler(this.OnWatchdogTime_TimeChanged);
 			// 
 			// _label4
 			// 
@@ -1165,22 +1164,22 @@ namespace PELTELOR.ElreVia.TaskEditor.Configuration
             string iconKey = null;
             switch (typeItem.Type)
             {
-                case KindOfTask.cyclic:
+                case KindOfTask.Cyclic:
                     iconKey = "PELTELOR.ElreVia.TaskEditor.Resources.TaskPeriodic.ico";
                     break;
-                case KindOfTask.Event_StatusBit:
+                case KindOfTask.Status:
                     iconKey = "PELTELOR.ElreVia.TaskEditor.Resources.TaskEventStatus.ico";
                     break;
                 case KindOfTask.Freewheeling:
                     iconKey = "PELTELOR.ElreVia.TaskEditor.Resources.TaskFree.ico";
                     break;
-                case KindOfTask.Event_InternalEvt:
+                case KindOfTask.Event:
                     iconKey = "PELTELOR.ElreVia.TaskEditor.Resources.TaskEventInternal.ico";
                     break;
-                case KindOfTask.Event_ExternalEvt:
+                case KindOfTask.ExternalEvent:
                     iconKey = "PELTELOR.ElreVia.TaskEditor.Resources.TaskEventExternal.ico";
                     break;
-                case KindOfTask.SynchronTask:
+                case KindOfTask.ParentSynchron:
                     iconKey = "PELTELOR.ElreVia.TaskEditor.Resources.TaskParentTask.ico";
                     break;
                 default:
@@ -1303,41 +1302,41 @@ namespace PELTELOR.ElreVia.TaskEditor.Configuration
 
         public void SetFocus(EEditorPosition position)
         {
-            PositionInfo pi = PositionInfo.NoPosition;
+            PositionInfo pi = PositionInfo.None;
             switch (position)
             {
                 case EEditorPosition.Priority:
-                    pi = PositionInfo.TaskPriority;
+                    pi = PositionInfo.Priority;
                     break;
                 case EEditorPosition.TaskGroup:
                     pi = PositionInfo.TaskGroup;
                     break;
                 case EEditorPosition.TaskType:
-                    pi = PositionInfo.TaskType;
+                    pi = PositionInfo.KindOf;
                     break;
                 case EEditorPosition.Interval:
-                    pi = PositionInfo.CyclicTimeVal;
+                    pi = PositionInfo.Interval;
                     break;
                 case EEditorPosition.IntervalUnit:
-                    pi = PositionInfo.CyclicTimeUnit;
+                    pi = PositionInfo.IntervalUnit;
                     break;
                 case EEditorPosition.Event:
-                    pi = PositionInfo.EventVar;
+                    pi = PositionInfo.Event;
                     break;
                 case EEditorPosition.ExternalEvent:
                     pi = PositionInfo.ExternalEvent;
                     break;
                 case EEditorPosition.ParentSynchronTask:
-                    pi = PositionInfo.ParentApplicationTask;
+                    pi = PositionInfo.ParentSynchronTask;
                     break;
                 case EEditorPosition.Watchdog:
-                    pi = PositionInfo.EnableWatchdog;
+                    pi = PositionInfo.Watchdog;
                     break;
                 case EEditorPosition.WatchdogTime:
-                    pi = PositionInfo.WatchdogTimeVal;
+                    pi = PositionInfo.WatchdogTime;
                     break;
                 case EEditorPosition.WatchdogTimeUnit:
-                    pi = PositionInfo.WatchdogTimeUnit;
+                    pi = PositionInfo.WatchdogIntervalUnit;
                     break;
                 case EEditorPosition.WatchdogSensitivity:
                     pi = PositionInfo.WatchdogSensitivity;
@@ -1580,18 +1579,18 @@ namespace PELTELOR.ElreVia.TaskEditor.Configuration
                 this._typePropPanel.KindOf = eKindOfTask;
                 switch (eKindOfTask)
                 {
-                    case KindOfTask.cyclic:
+                    case KindOfTask.Cyclic:
                         this._typePropPanel.Controls.Add(this._typeIntervalPanel);
                         this._typeIntervalPanel.Dock = DockStyle.Fill;
                         this._typeIntervalPanel.Visible = true;
                         break;
-                    case KindOfTask.Event_InternalEvt:
-                    case KindOfTask.Event_StatusBit:
+                    case KindOfTask.Event:
+                    case KindOfTask.Status:
                         this._typePropPanel.Controls.Add(this._typeEventPanel);
                         this._typeEventPanel.Dock = DockStyle.Fill;
                         this._typeEventPanel.Visible = true;
                         break;
-                    case KindOfTask.Event_ExternalEvt:
+                    case KindOfTask.ExternalEvent:
                         // With an interval, the external event and the interval share the row: the
                         // event is docked left and the interval right. Without one, the event
                         // fills the row.
@@ -1612,7 +1611,7 @@ namespace PELTELOR.ElreVia.TaskEditor.Configuration
                             this._typeExternalEventPanel.Visible = true;
                         }
                         break;
-                    case KindOfTask.SynchronTask:
+                    case KindOfTask.ParentSynchron:
                         this._typePropPanel.Controls.Add(this._parentTaskPanel);
                         this._parentTaskPanel.Dock = DockStyle.Fill;
                         this._parentTaskPanel.Visible = true;
@@ -1625,7 +1624,7 @@ namespace PELTELOR.ElreVia.TaskEditor.Configuration
                         this._parentTaskInfo.SetError(this._cbParentApplicationTask, Strings.Info_ParentSynchronTask);
                         break;
                     default:
-                        this._typeControlsSwitch.Enable();
+                        this._typeControlsSwitch.Enable(new Control[0]);
                         break;
                 }
 

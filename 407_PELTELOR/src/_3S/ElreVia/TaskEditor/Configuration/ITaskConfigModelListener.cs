@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.TaskConfig;
 
 namespace _3S.ElreVia.TaskEditor.Configuration
 {

@@ -1,4 +1,4 @@
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.TaskConfig;
 
 namespace _3S.ElreVia.TaskEditor.Configuration
 {

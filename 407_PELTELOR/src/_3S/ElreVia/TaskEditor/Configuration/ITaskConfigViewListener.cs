@@ -1,6 +1,6 @@
-using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.TaskConfig;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Utilities;
 using System;
 using System.Windows.Forms;
 
@@ -16,7 +16,7 @@ namespace _3S.ElreVia.TaskEditor.Configuration
 		/// <summary>
 		/// Called after the view is placed in the GUI (after a view has been created it get's displayed and then this method is called).</summary>
 		/// <param name="editor">The task editor.</param>
-		void Initialize(TaskEditor editor);
+		void Initialize(PELTELOR.ElreVia.TaskEditor.TaskEditor editor);
 
 		/// <summary>
 		/// Applies the task configuration constraints to all views - called after the task model has been initialized.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace _3S.ElreVia.TaskEditor.Configuration.Actions
 {

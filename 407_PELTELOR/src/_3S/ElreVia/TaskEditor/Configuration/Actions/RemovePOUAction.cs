@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.TaskConfig;
 
 namespace _3S.ElreVia.TaskEditor.Configuration.Actions
 {
