@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core;
@@ -64,10 +65,13 @@ namespace TaskConfigObject.Tests
    {
       private static readonly Guid TaskEditorFactoryTypeGuid = new Guid("{B87A9D29-C3C6-45af-BB46-0E848D4F33C9}");
 
+      private static readonly Guid EditUndo = new Guid("{9ECCAF22-3293-4165-943E-88C2C40B4A58}");
+
       /// <summary>A task "Main" with the device's defaults, and the editor the host's factory made for it.</summary>
-      private static (IEditorView view, int nHandle, Guid task) OpenEditorOnNewTask()
+      private static (IEditorView view, int nHandle, Guid task) OpenEditorOnNewTask(int nMaxPriority = 31)
       {
          var ts = new TaskConfigObjectTests.DeviceSettings();
+         ts.Values[@"taskconfiguration\maxtaskpriority"] = nMaxPriority;
          ts.Values[@"taskconfiguration\cycletimedefault"] = "t#10ms";
          ts.Values[@"taskconfiguration\defaulttaskpriority"] = 3;
          Guid application = TaskConfigObjectTests.NewApplication(ts, out int nHandle);
@@ -81,6 +85,8 @@ namespace TaskConfigObject.Tests
          view.Editor.SetObject(nHandle, task);
          return (view, nHandle, task);
       }
+
+      private static ITaskObject Task(int nHandle, Guid task) => (ITaskObject)TaskConfigObjectTests.ObjectMgr.GetObjectToRead(nHandle, task).Object;
 
       private static T Find<T>(Control root, string stName) where T : Control
          => (T)root.Controls.Find(stName, true).Single();
@@ -102,8 +108,58 @@ namespace TaskConfigObject.Tests
             Find<TextBox>(view, "_tbPriority").Text = "7";
             editor.Save(true);
 
-            Assert.Equal("7", ((ITaskObject)TaskConfigObjectTests.ObjectMgr.GetObjectToRead(nHandle, task).Object).Priority);
+            Assert.Equal("7", Task(nHandle, task).Priority);
          }
+      }
+   
+      [Fact]
+      public void AnUndonePriorityEditLeavesTheTaskWithItsFormerPriority()
+      {
+         var (editorView, nHandle, task) = OpenEditorOnNewTask();
+         Control view = editorView.Control;
+         using (var form = new Form())
+         {
+            form.Controls.Add(view);
+            form.Show();
+            Find<TextBox>(view, "_tbPriority").Text = "7";
+            Assert.True(editorView.CanExecuteStandardCommand(EditUndo));
+
+            editorView.ExecuteStandardCommand(EditUndo);
+            editorView.Editor.Save(true);
+
+            Assert.Equal("3", Find<TextBox>(view, "_tbPriority").Text);
+            Assert.Equal("3", Task(nHandle, task).Priority);
+            Assert.False(editorView.CanExecuteStandardCommand(EditUndo));
+         }
+      }
+
+      [Fact]
+      public void APriorityAboveTheDevicesHighestIsMarkedAsOutOfRange()
+      {
+         var (editorView, nHandle, task) = OpenEditorOnNewTask(nMaxPriority: 15);
+         Control view = editorView.Control;
+         using (var form = new Form())
+         {
+            form.Controls.Add(view);
+            form.Show();
+            var tbPriority = Find<TextBox>(view, "_tbPriority");
+            Control window = FindTaskWindow(tbPriority);
+            var errors = (ErrorProvider)window.GetType().GetField("_errorProvider", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
+
+            tbPriority.Text = "16";
+            Assert.Equal("ErrPriorityOutOfRange", errors.GetError(tbPriority));
+
+            tbPriority.Text = "15";
+            Assert.Equal(string.Empty, errors.GetError(tbPriority));
+         }
+      }
+
+      /// <summary>The task window the control sits in (it holds the error provider of its boxes).</summary>
+      private static Control FindTaskWindow(Control c)
+      {
+         while (c.GetType().Name != "TaskConfigWindow")
+            c = c.Parent;
+         return c;
       }
    }
 }
