@@ -219,7 +219,10 @@ namespace PELTELOR.ElreVia.Core.Online {
     RUN = run,
     Stopped = stop,
     STOP = stop,
-    HaltOnBP = halt_on_bp
+    HaltOnBP = halt_on_bp,
+    // The names the task-configuration editor (652) reads.
+    Undefined = none,
+    Singlecycle = single_cycle
   }
 
   /// <summary>

@@ -12,7 +12,7 @@ namespace TD.SandBar
    /// <summary>
    /// Base of the menu items: each is shown by one tool strip menu item and holds its sub-items.
    /// </summary>
-   public abstract class MenuItemBase : Component
+   public abstract class MenuItemBase : ToolbarItemBase
    {
       private readonly ToolStripMenuItem _item = new ToolStripMenuItem();
       private Icon _icon;
@@ -23,30 +23,11 @@ namespace TD.SandBar
          _item.Click += (sender, e) => Activate?.Invoke(this, e);
       }
 
-      internal ToolStripMenuItem StripItem { get { return _item; } }
+      internal override ToolStripItem StripItem { get { return _item; } }
 
-      /// <summary>What the caller keeps with the item.</summary>
-      public object Tag { get; set; }
+      internal ToolStripMenuItem MenuItem { get { return _item; } }
 
       public MenuItemCollection Items { get; }
-
-      public string Text
-      {
-         get { return _item.Text; }
-         set { _item.Text = value; }
-      }
-
-      public string ToolTipText
-      {
-         get { return _item.ToolTipText; }
-         set { _item.ToolTipText = value; }
-      }
-
-      public bool Enabled
-      {
-         get { return _item.Enabled; }
-         set { _item.Enabled = value; }
-      }
 
       public Icon Icon
       {
@@ -63,11 +44,6 @@ namespace TD.SandBar
          get { return (Shortcut)_item.ShortcutKeys; }
          set { _item.ShortcutKeys = (Keys)value; }
       }
-
-      /// <summary>
-      /// A separator is drawn before an item that begins a group.
-      /// </summary>
-      public bool BeginGroup { get; set; }
 
       /// <summary>
       /// Raised when the item is clicked.
@@ -97,13 +73,13 @@ namespace TD.SandBar
          bool bClosed = false;
          ToolStripItemClickedEventHandler clicked = (sender, e) => chosen = Items.OfType<MenuButtonItem>().FirstOrDefault(i => i.StripItem == e.ClickedItem);
          ToolStripDropDownClosedEventHandler closed = (sender, e) => bClosed = true;
-         StripItem.DropDown.ItemClicked += clicked;
-         StripItem.DropDown.Closed += closed;
-         StripItem.DropDown.Show(control, position);
-         while (!bClosed && StripItem.DropDown.Visible)
+         MenuItem.DropDown.ItemClicked += clicked;
+         MenuItem.DropDown.Closed += closed;
+         MenuItem.DropDown.Show(control, position);
+         while (!bClosed && MenuItem.DropDown.Visible)
             Application.DoEvents();
-         StripItem.DropDown.ItemClicked -= clicked;
-         StripItem.DropDown.Closed -= closed;
+         MenuItem.DropDown.ItemClicked -= clicked;
+         MenuItem.DropDown.Closed -= closed;
          return chosen;
       }
    }
@@ -129,8 +105,8 @@ namespace TD.SandBar
 
       public bool Checked
       {
-         get { return StripItem.Checked; }
-         set { StripItem.Checked = value; }
+         get { return MenuItem.Checked; }
+         set { MenuItem.Checked = value; }
       }
    }
 
@@ -152,6 +128,13 @@ namespace TD.SandBar
          if (item.BeginGroup && _stripItems.Count > 0)
             _stripItems.Add(new ToolStripSeparator());
          _stripItems.Add(item.StripItem);
+      }
+
+      /// <summary>Adds the menu items of a toolbar item list (as the menu bar's designer code hands them).</summary>
+      public void AddRange(IEnumerable<ToolbarItemBase> items)
+      {
+         foreach (ToolbarItemBase item in items)
+            Add((MenuItemBase)item);
       }
 
       public new void Clear()
@@ -188,6 +171,26 @@ namespace TD.SandBar
       public bool Resizable { get; set; }
 
       public bool ShowMdiSystemMenu { get; set; }
+
+      /// <summary>Which buttons of a child window the bar shows.</summary>
+      public enum MdiButtonDisplayMode
+      {
+         None,
+         MinimizeAndClose,
+         All
+      }
+
+      public MdiButtonDisplayMode MdiButtonDisplay { get; set; }
+
+      /// <summary>Makes the menu the context menu of the control: a right click shows it there.</summary>
+      public void SetSandBarMenu(Control control, MenuBarItem menu)
+      {
+         control.MouseUp += (sender, e) =>
+         {
+            if (e.Button == MouseButtons.Right)
+               menu.Show(control, e.Location);
+         };
+      }
 
       public bool Tearable { get; set; }
    }

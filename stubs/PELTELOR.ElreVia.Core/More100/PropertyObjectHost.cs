@@ -369,7 +369,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the static analysis (649): no known access, the target of an assignment, an argument to a VAR_IN_OUT.
       Undefined = None,
       AssignmentDest = 512,
-      InOutVarAssignment = 1024
+      InOutVarAssignment = 1024,
+      // Read by the task-configuration editor (652).
+      AF_READ = Read, AF_WRITE = Write, AF_READ_WRITE = ReadWrite
    }
 
    /// <summary>Where and how a cross reference accesses its declaration.</summary>
@@ -455,7 +457,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       SUPER = 32,
       AllNew = 64,
       // Read by the unit conversion editor (658): hidden from the input assistant.
-      lmDontShowAsAssistant = 128
+      lmDontShowAsAssistant = 128,
+      // Read by the task-configuration editor (652).
+      HF_CAN_ENTER_VAR = 256, HF_VISIBLE_IN_DECLARATION = 512, HF_PROPERTY = 1024
    }
 
    public partial interface ILanguageModelManager22

@@ -55,7 +55,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
         // The names the project compare (632) gives them.
         Total = Entire,
         EntirePortion = Entire,
-        ContentPadding = ContentsWithPadding
+        ContentPadding = ContentsWithPadding,
+        // Named by the task-configuration editor (652): the part of a cell after its label, and the cell without label and plus-minus.
+        AfterLabel = 300, MinusLabelAndPM
     }
 
     /// <summary>Tells which view node is dragged.</summary>

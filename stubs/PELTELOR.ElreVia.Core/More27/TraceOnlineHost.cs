@@ -74,7 +74,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the OPC UA symbol publishing (487).
       NONE = 201, VAR_FLAG_INPUT = Input, VAR_FLAG_OUTPUT = Output, VAR_FLAG_IN_OUT = F_INOUT, VAR_FLAG_VAR = Local,
       // Read by the static analysis (649).
-      Reserved = 210, PartialRef, ImplicitInit, HideVariable, SemTemp = Temp, local = Local
+      Reserved = 210, PartialRef, ImplicitInit, HideVariable, SemTemp = Temp, local = Local,
+      // Read by the task-configuration editor (652).
+      VFLG_LOCAL = Local, VFLG_CONSTANT = Constant, VFLG_HARDWARE = 220
    }
 
    public enum SignatureFlag : long

@@ -20,7 +20,12 @@ namespace PELTELOR.ElreVia.Core.Objects
       // Other names of the actions (the trace object 654, the installer integration 513).
       Add = Insert,
       Change = DataModify,
-      Remove = Delete
+      Remove = Delete,
+      // The names the task-configuration editor (652) reads.
+      NodeCreated = Insert,
+      NodeChanged = DataModify,
+      NodeDeleted = Delete,
+      NodeDeleted2 = TreeRemove
    }
 
    public partial interface IProjectStructure

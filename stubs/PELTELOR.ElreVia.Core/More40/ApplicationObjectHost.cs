@@ -387,6 +387,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    /// <summary>The names the compiler gives the implicit init and exit programs of a global variable list.</summary>
    public static class IdentifierConstants
    {
+      /// <summary>The name of the signature the compiler makes for a program's main body (read by the task-configuration editor, 652).</summary>
+      public const string MainSignatureName = "__MAIN";
+
       public static string GetExplicitInitPOUName(string stGvlName) => "__init_" + stGvlName;
 
       public static string GetExplicitExitPOUName(string stGvlName) => "__exit_" + stGvlName;

@@ -51,7 +51,9 @@ namespace PELTELOR.ElreVia.Core.Options
       EngineeringWorkspace = Workspace,
       // The framework's options that a new project's workspace takes, and the options kept per machine, as the file commands (270) name them.
       Framework = SUPPORT_FEATURES + 1,
-      InstallationSettingsPerMachine = CurrentMachine
+      InstallationSettingsPerMachine = CurrentMachine,
+      // The task-configuration editor's (652) column widths, kept with the project.
+      LIBRARY_CONTEXT_SENSITIVE = Project
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

@@ -135,9 +135,8 @@ namespace PELTELOR.ElreVia.Controls.Controls
     public partial class DefaultTreeTableModel
     {
         /// <summary>A column of the model; Tag is what the model keeps with it.</summary>
-        public class Column
+        public class Column : TreeTableViewColumn
         {
-            public object Tag { get; set; }
             internal string Name;
             internal HorizontalAlignment Alignment;
             internal ITreeTableViewRenderer Renderer;

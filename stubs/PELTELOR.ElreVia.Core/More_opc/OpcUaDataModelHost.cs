@@ -75,6 +75,9 @@ namespace PELTELOR.ElreVia.ControlsContrib.Menus
 
       public bool Enabled { get; set; } = true;
 
+      /// <summary>What the caller keeps with the command (the task-configuration editor, 652).</summary>
+      public object Tag { get; set; }
+
       public event EventHandler Click;
 
       public void PerformClick() => Click?.Invoke(this, EventArgs.Empty);

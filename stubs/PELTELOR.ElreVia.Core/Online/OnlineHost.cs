@@ -383,7 +383,10 @@ namespace PELTELOR.ElreVia.Core.Online
       // Read by the recipe manager object (634).
       VarValid = Good, VarNoWatch, VarNotMonitored, MemberNotFound,
       // The states the IEC text editor's watch boxes (506) tell apart.
-      NotFound, ReadOutOfDate, AUTO_UPDATE }
+      NotFound, ReadOutOfDate, AUTO_UPDATE,
+      // Read by the task-configuration editor (652).
+      Valid = Good, Error = Bad
+   }
 
    public enum UploadProgress { GetInfo, Initialize, Upload, Finish,
       // The states of a file upload that the online manager (481) reports.

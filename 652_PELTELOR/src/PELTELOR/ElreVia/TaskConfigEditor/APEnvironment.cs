@@ -49,7 +49,7 @@ namespace PELTELOR.ElreVia.TaskConfigEditor
 		public static IDiffGenericViewer CreateGenericDiffView() => s_bag.Value.GenericDiffViewProvider.Create();
 		public static IDiffGenericModificationsTable CreateDiffModificationsTable() => s_bag.Value.DiffModificationsTableProvider.Create();
 		public static IDiffGenericListModificationAlgorithm CreateDiffGenericListModification() => s_bag.Value.DiffGenericListModificationProvider.Create();
-		public static ILanguageModelManager21 LanguageModelMgr => s_bag.Value.LanguageModelMgrProvider.Value;
+		public static ILanguageModelManager30 LanguageModelMgr => s_bag.Value.LanguageModelMgrProvider.Value;
 		public static ILanguageModelUtilities2 LanguageModelUtilities => s_bag.Value.LanguageModelUtilitiesProvider.Value;
 		public static IEnumerable<IImplementationObjectFactory> CreateImplementationObjectFactories() => s_bag.Value.ImplementationObjectFactoriesProvider.Create();
 		public static IUndoManager CreateUndoMgr() => s_bag.Value.UndoMgrProvider.Create();

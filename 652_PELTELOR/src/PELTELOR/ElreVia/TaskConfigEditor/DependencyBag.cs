@@ -94,7 +94,7 @@ namespace PELTELOR.ElreVia.TaskConfigEditor
         public ISingleInstanceProvider<IDiffGenericListModificationAlgorithm> DiffGenericListModificationProvider { get; private set; }
 
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<ILanguageModelManager21> LanguageModelMgrProvider { get; private set; }
+        public ISharedSingleInstanceProvider<ILanguageModelManager30> LanguageModelMgrProvider { get; private set; }
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<ILanguageModelUtilities2> LanguageModelUtilitiesProvider { get; private set; }

@@ -507,7 +507,7 @@ namespace PELTELOR.ElreVia.TaskConfigEditor
 		/// <summary>
 		/// The position packs two fields: the low 16 bits select the PositionInfo kind and bits 16
 		/// to 31 carry an item index, while bits above 32 are ignored. For example, lPosition = (3
-		/// &lt;&lt; 16) | (long)PositionInfo.TypeSystemEvents selects the system events tab and
+		/// &lt;&lt; 16) | (long)PositionInfo.SystemEvents selects the system events tab and
 		/// event 3. An index above 32767 comes out negative after the cast to short.
 		/// </summary>
 		public void Select(long lPosition, int nLength)
@@ -517,26 +517,26 @@ namespace PELTELOR.ElreVia.TaskConfigEditor
 			
 			switch (pos)
 			{
-				case PositionInfo.TypeSystemEvents:
+				case PositionInfo.SystemEvents:
 					if ((_syseventsWindow != null) && (_tabControl.TabPages.Contains(_syseventsTab)))
 					{
 						_tabControl.SelectedTab = _syseventsTab;
 						_syseventsWindow.SelectEvent(nIndex);
 					}
 					break;
-				case PositionInfo.TypeTaskGroups:
+				case PositionInfo.TaskGroups:
 					if ((_taskGroupsTab != null) && (_tabControl.TabPages.Contains(_taskGroupsTab)))
 					{
 						_tabControl.SelectedTab = _taskGroupsTab;
 					}
 					break;
-				case PositionInfo.TypeVariableUsage:
+				case PositionInfo.VariableUsage:
 					if ((_variableUsageWindow != null) && (_tabControl.TabPages.Contains(_variableUsageTab)))
 					{
 						_tabControl.SelectedTab = _variableUsageTab;
 					}
 					break;
-				case PositionInfo.TypeStackUsage:
+				case PositionInfo.StackUsage:
 					if ((_stackUsageTab != null) && (_tabControl.TabPages.Contains(_stackUsageTab)))
 					{
 						_tabControl.SelectedTab = _stackUsageTab;
@@ -606,8 +606,8 @@ namespace PELTELOR.ElreVia.TaskConfigEditor
 				compileService.AfterUnsuccessfullGenerateCode += OnAfterUnsuccessfullGenerateCode;
 			APEnvironment.OnlineUIMgr.AfterLogin += new AfterLoginEventHandler(OnAfterLogin);
 			APEnvironment.OnlineUIMgr.AfterLogout += new AfterLogoutEventHandler(OnAfterLogout);
-			APEnvironment.OnlineMgr.BeforeApplicationDownload += OnBeforeApplicationDownload;
-			APEnvironment.OnlineMgr.AfterApplicationDownload += OnAfterApplicationDownload;
+			((IOnlineManager2)APEnvironment.OnlineMgr).BeforeApplicationDownload += OnBeforeApplicationDownload;
+			((IOnlineManager2)APEnvironment.OnlineMgr).AfterApplicationDownload += OnAfterApplicationDownload;
 		}
 
 		/// <summary>
@@ -628,8 +628,8 @@ namespace PELTELOR.ElreVia.TaskConfigEditor
 			APEnvironment.OnlineUIMgr.AfterLogin -= new AfterLoginEventHandler(OnAfterLogin);
 			APEnvironment.OnlineUIMgr.AfterLogout -= new AfterLogoutEventHandler(OnAfterLogout);
 
-			APEnvironment.OnlineMgr.BeforeApplicationDownload -= OnBeforeApplicationDownload;
-			APEnvironment.OnlineMgr.AfterApplicationDownload -= OnAfterApplicationDownload;
+			((IOnlineManager2)APEnvironment.OnlineMgr).BeforeApplicationDownload -= OnBeforeApplicationDownload;
+			((IOnlineManager2)APEnvironment.OnlineMgr).AfterApplicationDownload -= OnAfterApplicationDownload;
 
 			if (APEnvironment.DeviceMgrOrNull != null)
 				APEnvironment.DeviceMgrOrNull.DeviceUpdated -= OnDeviceUpdated;

@@ -156,13 +156,13 @@ namespace PELTELOR.ElreVia.TaskConfigEditor
 		}
 
 
-		private IEnumerable<NavigatorControl.INavigatorControl> FindNavigators()
+		private IEnumerable<INavigatorControl> FindNavigators()
 		{
 			// With no frame there are no views, so no navigators are returned.
 			Core.Views.IView[] views = APEnvironment.Engine.Frame?.GetViews();
 			if (views == null)
-				return Array.Empty<NavigatorControl.INavigatorControl>();
-			return views.OfType<NavigatorControl.INavigatorControl>();
+				return Array.Empty<INavigatorControl>();
+			return views.OfType<INavigatorControl>();
 		}
 
 		/// <summary>
@@ -179,7 +179,7 @@ namespace PELTELOR.ElreVia.TaskConfigEditor
 					Guid gd = (Guid)o;
 					Guid[] taskGuids = new Guid[] { gd };
 
-					IEnumerable<NavigatorControl.INavigatorControl> navigators = FindNavigators();
+					IEnumerable<INavigatorControl> navigators = FindNavigators();
 					foreach (var nav in navigators)
 						nav?.UpdateNodes(taskGuids);
 				}

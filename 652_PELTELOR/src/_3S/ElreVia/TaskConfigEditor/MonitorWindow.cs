@@ -3,14 +3,14 @@ using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.ControlsContrib.Menus;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.ControlsContrib.Menus;
+using PELTELOR.ElreVia.TaskConfig;
 
-namespace _3S.ElreVia.TaskConfigEditor
+namespace PELTELOR.ElreVia.TaskConfigEditor
 {
 	public class MonitorWindow: UserControl
 	{
@@ -304,7 +304,7 @@ namespace _3S.ElreVia.TaskConfigEditor
 			// name for a monitoring task.
 			ListViewItem lli = new ListViewItem(strTaskName);
 			KindOfTask kot = task.KindOf;
-			if (task.KindOf == KindOfTask.Monitoring)
+			if (task.KindOf == KindOfTask.ParentSynchron)
 			{
 				// monitoring is based on its parent task, so we should display its actual information instead
 				strTaskName = ((ITaskObject4)task).ParentSynchronTask;
@@ -331,32 +331,32 @@ namespace _3S.ElreVia.TaskConfigEditor
 					// the image list; the two lists must be changed together.
 					lli.ImageIndex = 0;
 					break;
-				case KindOfTask.Interrupt:
+				case KindOfTask.Freewheeling:
 					lli.ImageIndex = 1;
 					break;
-				case KindOfTask.EventOnInternalEvent:
+				case KindOfTask.Event:
 					lli.ImageIndex = 2;
 					break;
-				case KindOfTask.EventOnExternalInterrupt:
+				case KindOfTask.ExternalEvent:
 					lli.ImageIndex = 3;
 					break;
-				case KindOfTask.ExittaskOnStop:
+				case KindOfTask.Status:
 					lli.ImageIndex = 4;
 					break;
 			}
 
 			lli.SubItems.Add("");
-			TaskVariable tv = new TaskVariable(VAR_TASKSTATUS, VarType.UShort, strTaskName, lli.SubItems[lli.SubItems.Count - 1], false);
+			TaskVariable tv = new TaskVariable(VAR_TASKSTATUS, VarType.VT_STATE, strTaskName, lli.SubItems[lli.SubItems.Count - 1], false);
 			// Every row adds its entries in the same order, so this index is 0 for every row;
 			// Reset relies on it to skip the status entry in any selected row.
 			_iIndexStatus = subItemList.Add(tv);
 
 			lli.SubItems.Add("");
-			tv = new TaskVariable(VAR_IECCYCLECOUNT, VarType.ULong, strTaskName, lli.SubItems[lli.SubItems.Count - 1], false);
+			tv = new TaskVariable(VAR_IECCYCLECOUNT, VarType.VT_DWORD, strTaskName, lli.SubItems[lli.SubItems.Count - 1], false);
 			subItemList.Add(tv);
 
 			lli.SubItems.Add("");
-			tv = new TaskVariable(VAR_CYCLECOUNT, VarType.ULong, strTaskName, lli.SubItems[lli.SubItems.Count - 1], false);
+			tv = new TaskVariable(VAR_CYCLECOUNT, VarType.VT_DWORD, strTaskName, lli.SubItems[lli.SubItems.Count - 1], false);
 			subItemList.Add(tv);
 			
 			lli.SubItems.Add("");
@@ -367,31 +367,31 @@ namespace _3S.ElreVia.TaskConfigEditor
             _iIndexCycleTimePeriod = subItemList.Add(tv);			
 
             lli.SubItems.Add("");
-			tv = new TaskVariable(VAR_LASTCYCLETIME, VarType.UInt, strTaskName, lli.SubItems[lli.SubItems.Count - 1],false); 
+			tv = new TaskVariable(VAR_LASTCYCLETIME, VarType.VT_DWORD, strTaskName, lli.SubItems[lli.SubItems.Count - 1],false); 
 			subItemList.Add(tv);
 
 			lli.SubItems.Add("");
-			tv = new TaskVariable(VAR_AVERAGECYCLETIME, VarType.UInt, strTaskName, lli.SubItems[lli.SubItems.Count - 1],false);
+			tv = new TaskVariable(VAR_AVERAGECYCLETIME, VarType.VT_DWORD, strTaskName, lli.SubItems[lli.SubItems.Count - 1],false);
 			subItemList.Add(tv);
 
 			lli.SubItems.Add("");
-			tv = new TaskVariable(VAR_MAXCYCLETIME, VarType.UInt, strTaskName, lli.SubItems[lli.SubItems.Count - 1],false);
+			tv = new TaskVariable(VAR_MAXCYCLETIME, VarType.VT_DWORD, strTaskName, lli.SubItems[lli.SubItems.Count - 1],false);
 			subItemList.Add(tv);
 
 			lli.SubItems.Add("");
-			tv = new TaskVariable(VAR_MINCYCLETIME, VarType.UInt, strTaskName, lli.SubItems[lli.SubItems.Count - 1],false);
+			tv = new TaskVariable(VAR_MINCYCLETIME, VarType.VT_DWORD, strTaskName, lli.SubItems[lli.SubItems.Count - 1],false);
 			subItemList.Add(tv);
 
 			lli.SubItems.Add("");
-			tv = new TaskVariable(VAR_JITTER, VarType.Int, strTaskName, lli.SubItems[lli.SubItems.Count - 1],true);
+			tv = new TaskVariable(VAR_JITTER, VarType.VT_DINT, strTaskName, lli.SubItems[lli.SubItems.Count - 1],true);
 			subItemList.Add(tv);
 
 			lli.SubItems.Add("");
-			tv = new TaskVariable(VAR_JITTERMIN, VarType.Int, strTaskName, lli.SubItems[lli.SubItems.Count - 1], true);
+			tv = new TaskVariable(VAR_JITTERMIN, VarType.VT_DINT, strTaskName, lli.SubItems[lli.SubItems.Count - 1], true);
 			subItemList.Add(tv);
 			 
 			lli.SubItems.Add("");
-			tv = new TaskVariable(VAR_JITTERMAX, VarType.Int, strTaskName, lli.SubItems[lli.SubItems.Count - 1], true);
+			tv = new TaskVariable(VAR_JITTERMAX, VarType.VT_DINT, strTaskName, lli.SubItems[lli.SubItems.Count - 1], true);
 			subItemList.Add(tv);
 
 			// The core cell is added only for multi-core targets, matching SetEditor, which
@@ -399,7 +399,7 @@ namespace _3S.ElreVia.TaskConfigEditor
 			if (_editor.TargetTaskInfo.MultiCore)
 			{
 				lli.SubItems.Add("");
-				tv = new TaskVariable(VAR_CURRENTCORE, VarType.Byte, strTaskName, lli.SubItems[lli.SubItems.Count - 1], false);
+				tv = new TaskVariable(VAR_CURRENTCORE, VarType.VT_INT, strTaskName, lli.SubItems[lli.SubItems.Count - 1], false);
 				subItemList.Add(tv);
 			}
 

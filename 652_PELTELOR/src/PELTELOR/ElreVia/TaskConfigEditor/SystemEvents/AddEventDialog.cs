@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.TaskConfig;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.ImplementationObject;
-using SandBar;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ObjectManager;
 using PELTELOR.ElreVia.Controls;

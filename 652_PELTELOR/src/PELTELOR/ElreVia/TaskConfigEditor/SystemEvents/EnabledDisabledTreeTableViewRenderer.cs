@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Objects;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 

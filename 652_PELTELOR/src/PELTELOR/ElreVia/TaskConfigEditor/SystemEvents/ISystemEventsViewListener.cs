@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using PELTELOR.ElreVia.TaskConfig;
 using PELTELOR.ElreVia.TaskConfigEditor.Common;
-using UIDialogs;
 
 namespace PELTELOR.ElreVia.TaskConfigEditor.SystemEvents
 {

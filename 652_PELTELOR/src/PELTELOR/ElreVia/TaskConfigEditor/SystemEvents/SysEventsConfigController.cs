@@ -12,6 +12,7 @@ namespace PELTELOR.ElreVia.TaskConfigEditor.SystemEvents
 	using PELTELOR.ElreVia.LibManObject;
 	using PELTELOR.ElreVia.POUObject;
 	using PELTELOR.ElreVia.TaskConfigEditor.Common;
+	using EEditorPosition = PELTELOR.ElreVia.TaskConfigEditor.Common.EEditorPosition;
 	using PELTELOR.ElreVia.TaskConfig;
 	using PELTELOR.ElreVia.VarDeclObject;
 	using System;
@@ -582,9 +583,9 @@ namespace PELTELOR.ElreVia.TaskConfigEditor.SystemEvents
 			this._eventModel.UpdateColumnWidths(true);
 
 			// Signatures are used to check the consistency of event function parameters
-			APEnvironment.LanguageModelMgr.SignatureChanged += new SignatureChangedEventHandler(OnSignatureChanged);
-			APEnvironment.LanguageModelMgr.SignatureInserted += new SignatureChangedEventHandler(OnSignatureChanged);
-			APEnvironment.LanguageModelMgr.SignatureDeleted += new SignatureChangedEventHandler(OnSignatureChanged);
+			APEnvironment.LanguageModelMgr.SignatureChanged += OnSignatureChanged;
+			APEnvironment.LanguageModelMgr.SignatureInserted += OnSignatureChanged;
+			APEnvironment.LanguageModelMgr.SignatureDeleted += OnSignatureChanged;
 		}
 
 		/// <summary>
@@ -596,9 +597,9 @@ namespace PELTELOR.ElreVia.TaskConfigEditor.SystemEvents
 
 			// Removing a new delegate instance works because delegate removal matches by target
 			// and method; without it a closed view would keep receiving events.
-			APEnvironment.LanguageModelMgr.SignatureChanged -= new SignatureChangedEventHandler(OnSignatureChanged);
-			APEnvironment.LanguageModelMgr.SignatureInserted -= new SignatureChangedEventHandler(OnSignatureChanged);
-			APEnvironment.LanguageModelMgr.SignatureDeleted -= new SignatureChangedEventHandler(OnSignatureChanged);
+			APEnvironment.LanguageModelMgr.SignatureChanged -= OnSignatureChanged;
+			APEnvironment.LanguageModelMgr.SignatureInserted -= OnSignatureChanged;
+			APEnvironment.LanguageModelMgr.SignatureDeleted -= OnSignatureChanged;
 		}
 		/// <summary>
 		/// Checks if a particular event function exists.

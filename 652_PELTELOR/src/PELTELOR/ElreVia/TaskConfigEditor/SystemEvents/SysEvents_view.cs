@@ -4,8 +4,6 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
-using PELTELOR.ElreVia.ObjectManagerUtilities.SimpleObjectEditor;
-using PELTELOR.ElreVia.ObjectManagerUtilities.Utilities;
 using PELTELOR.ElreVia.ObjectManager;
 using PELTELOR.ElreVia.TaskConfig;
 using System;

@@ -219,9 +219,9 @@ namespace PELTELOR.ElreVia.TaskConfigEditor.TaskGroups
 		{
 			// 1) Create a set of all existing task group names
 			HashSet<string> existingGroupNames = new HashSet<string>();
-			foreach (ITaskGroup taskGroup in _taskGroups)
+			foreach (ITaskGroup existingGroup in _taskGroups)
 			{
-				existingGroupNames.Add(taskGroup.Groupname);
+				existingGroupNames.Add(existingGroup.Groupname);
 			}
 			
 			// 2) Create a new Groupname by simply trying out "NewGroup", "NewGroup_1", "NewGroup_2", ...

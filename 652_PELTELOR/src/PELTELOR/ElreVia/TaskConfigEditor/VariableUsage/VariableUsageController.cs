@@ -109,7 +109,7 @@ namespace PELTELOR.ElreVia.TaskConfigEditor.VariableUsage
                     {
                         // Tasks that call this POU; every variable it accesses is credited to each
                         // of these tasks.
-                        byte[] abyTaskIds = signature.TaskReferenceList;
+                        byte[] abyTaskIds = Array.ConvertAll(signature.TaskReferenceList, nTaskId => (byte)nTaskId);
 
                         IScope scope = ctx.CreateIScope(signature.Id);
 

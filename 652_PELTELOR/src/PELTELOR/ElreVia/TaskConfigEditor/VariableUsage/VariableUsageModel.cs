@@ -11,7 +11,6 @@ using PELTELOR.ElreVia.Controls.Collections;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.TaskConfigEditor.Properties;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.TaskConfigEditor.VariableUsage

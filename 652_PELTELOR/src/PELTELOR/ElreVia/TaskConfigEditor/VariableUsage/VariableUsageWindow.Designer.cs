@@ -89,14 +89,14 @@ namespace PELTELOR.ElreVia.TaskConfigEditor.VariableUsage
             // 
             // _buttonShowCrossReferences
             // 
-            _buttonShowCrossReferences.Image = Properties.Resources.CrossRefSmall;
+            _buttonShowCrossReferences.Image = Resources.CrossRefSmall;
             _buttonShowCrossReferences.Name = "_buttonShowCrossReferences";
             resources.ApplyResources(_buttonShowCrossReferences, "_buttonShowCrossReferences");
             _buttonShowCrossReferences.Click += OnButtonShowCrossReferences_Click;
             // 
             // _buttonCopy
             // 
-            _buttonCopy.Image = Properties.Resources.Copy;
+            _buttonCopy.Image = Resources.Copy;
             _buttonCopy.Name = "_buttonCopy";
             resources.ApplyResources(_buttonCopy, "_buttonCopy");
             _buttonCopy.Click += OnButtonCopy_Click;

@@ -4,13 +4,10 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.WinForms;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.TaskConfigEditor.Properties;
 using PELTELOR.ElreVia.TaskConfigEditor.VariableUsage.TestAutomation;
-using PELTELOR.ElreVia.VarConfigEditor;
 
 namespace PELTELOR.ElreVia.TaskConfigEditor.VariableUsage
 {

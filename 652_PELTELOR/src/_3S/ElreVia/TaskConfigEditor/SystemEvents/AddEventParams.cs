@@ -1,8 +1,8 @@
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ImplementationObject;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.TaskConfig;
 
-namespace _3S.ElreVia.TaskConfigEditor.SystemEvents
+namespace PELTELOR.ElreVia.TaskConfigEditor.SystemEvents
 {
 
     /// <summary>

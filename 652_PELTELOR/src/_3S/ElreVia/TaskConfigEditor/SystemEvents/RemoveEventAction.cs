@@ -1,10 +1,10 @@
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.TaskConfig;
-using _3S.ElreVia.TaskConfigEditor.Common;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.TaskConfigEditor.Common;
 using System;
 using System.Text;
 
-namespace _3S.ElreVia.TaskConfigEditor.SystemEvents
+namespace PELTELOR.ElreVia.TaskConfigEditor.SystemEvents
 {
     /// <summary>
     /// Undoable removal of a system event. Redo removes the event and Undo inserts it again, both

@@ -1,7 +1,7 @@
 using _3S.ElreVia.ProjectCompare;
 using System.Collections.Generic;
 
-namespace _3S.ElreVia.TaskConfigEditor.TaskConfigDiffViewer
+namespace PELTELOR.ElreVia.TaskConfigEditor.TaskConfigDiffViewer
 {
     /// <summary>
     /// A plain text node; two labels pair up in the compare view when their texts are equal.

@@ -3,14 +3,14 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
 
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using _3S.ElreVia.ProjectCompare;
-using _3S.ElreVia.TaskConfig;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.TaskConfigEditor.SystemEvents;
+using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.TaskConfigEditor.SystemEvents;
 
 
-namespace _3S.ElreVia.TaskConfigEditor.TaskConfigDiffViewer
+namespace PELTELOR.ElreVia.TaskConfigEditor.TaskConfigDiffViewer
 {
     /// <summary>
     /// A list node whose children are list members that can be inserted or deleted one at a time.

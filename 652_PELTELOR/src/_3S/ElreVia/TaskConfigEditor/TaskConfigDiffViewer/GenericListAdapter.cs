@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using _3S.ElreVia.ProjectCompare;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 using System.Diagnostics;
 
-namespace _3S.ElreVia.TaskConfigEditor.TaskConfigDiffViewer
+namespace PELTELOR.ElreVia.TaskConfigEditor.TaskConfigDiffViewer
 {
     /// <summary>
     /// Rebuilds the whole list from the resulting assignments and hands it to the owner through a

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace _3S.ElreVia.TaskConfigEditor.TaskConfigDiffViewer
+namespace PELTELOR.ElreVia.TaskConfigEditor.TaskConfigDiffViewer
 {
     static class ReflectionUtils
     {

@@ -2,14 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using _3S.ElreVia.ProjectCompare;
-using _3S.ElreVia.TaskConfig;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.TaskConfig.Codegen;
+using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Utilities;
 using System.Diagnostics;
 
-namespace _3S.ElreVia.TaskConfigEditor.TaskConfigDiffViewer
+namespace PELTELOR.ElreVia.TaskConfigEditor.TaskConfigDiffViewer
 {
     /// <summary>
     /// Supplies the left and right trees for the generic diff view of one task configuration and

@@ -1,9 +1,9 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using _3S.ElreVia.ProjectCompare;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.TaskConfig;
 using System;
 
-namespace _3S.ElreVia.TaskConfigEditor.TaskConfigDiffViewer
+namespace PELTELOR.ElreVia.TaskConfigEditor.TaskConfigDiffViewer
 {
     /// <summary>
     /// Registers the embedded compare view for task configuration objects.

@@ -102,7 +102,7 @@ namespace PELTELOR.ElreVia.TaskConfigEditor.VariableUsage.TestAutomation
 
 			engine.Frame.ActiveView = taskConfigEditor;
 			// Selecting the caption position is what brings the variable usage page to the front.
-			taskConfigEditor.Select((long)EEditorPosition.Caption, 0);
+			taskConfigEditor.Select((long)TaskConfig.PositionInfo.VariableUsage, 0);
 			return true;
 		} // EnsureVariableUsagePageVisible
 
