@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Moq;
 using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Objects;
@@ -29,12 +30,12 @@ namespace TaskConfigEditor.Tests
          public ITargetSection this[string stName] => Find(s => s.Name == stName);
       }
 
-      /// <summary>The device's target settings as its description sets them: a multicore runtime with task groups.</summary>
+      /// <summary>The device's target settings as its description sets them: a multicore runtime with task groups and a configurable stack size.</summary>
       private sealed class DeviceSettings : ITargetSettings
       {
          public readonly Dictionary<string, object> Values = new Dictionary<string, object>
          {
-            [@"runtime_identification\version"] = "3.5.12.0",
+            [@"runtime_identification\version"] = "3.5.21.0",
             [@"runtime_features\support-multicore"] = true,
             [@"taskconfiguration\taskgroups\taskgroups-editable"] = true,
          };
@@ -87,6 +88,7 @@ namespace TaskConfigEditor.Tests
          view.Control.Dock = DockStyle.Fill;
          frame.Controls.Add(view.Control);
          frame.Show();
+         ((IEditor)view).Reload();   // as the frame does once the editor has its object
          Application.DoEvents();
          return view;
       }
@@ -94,6 +96,12 @@ namespace TaskConfigEditor.Tests
       private static IEnumerable<Control> AllControls(Control control) => control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c)));
 
       private static TreeTableView TaskGroupsTable(IEditorView view) => AllControls(view.Control).OfType<PELTELOR.ElreVia.TaskConfigEditor.TaskGroups.TaskGroupsWindow>().Single().Controls.OfType<TreeTableView>().Single();
+
+      private static (uint, bool) SavedStackSize(int nHandle, ITaskConfigObject7 tco)
+      {
+         var saved = (ITaskConfigObject8)ObjectMgr.GetObjectToRead(nHandle, tco.MetaObject.ObjectGuid).Object;
+         return (saved.StackSize, saved.UseConfigurableStackSize);
+      }
 
       private static ITreeTableNode GroupNode(TreeTableView table, string stName)
       {
@@ -152,6 +160,35 @@ namespace TaskConfigEditor.Tests
             Assert.Equal(new[] { "Duplicate group name" }, TestMessageService.Errors);
             var saved = (ITaskConfigObject7)ObjectMgr.GetObjectToRead(nHandle, tco.MetaObject.ObjectGuid).Object;
             Assert.Equal(new[] { "IEC-Tasks", "NewGroup" }, saved.GetTaskGroups().Select(g => g.Groupname));
+         }
+      }
+
+      [Fact]
+      public void AStackSizeOfItsOwnIsResetToTheTargetsAndComesBackOnUndo()
+      {
+         ITaskConfigObject7 tco = NewTaskConfiguration(out int nHandle);
+         using (var frame = new Form())
+         {
+            IEditorView view = OpenEditor(nHandle, tco, frame);
+            // the user opens the stack usage page
+            Control page = AllControls(view.Control).OfType<PELTELOR.ElreVia.TaskConfigEditor.StackUsage.StackUsageWindow>().Single();
+            AllControls(view.Control).OfType<TabControl>().Single().SelectedTab = (TabPage)page.Parent;
+            Application.DoEvents();
+
+            // the user overrides the target's stack size, confirms the prompt and types the size
+            TestMessageService.Answer = PromptResult.Yes;
+            AllControls(page).OfType<CheckBox>().Single().Checked = true;
+            AllControls(page).Single(c => c.Name == "_tbStackSize").Text = "8192";
+            ((IEditor)view).Save(true);
+            Assert.Equal((8192u, true), SavedStackSize(nHandle, tco));
+
+            AllControls(page).OfType<Button>().Single(b => b.Name == "_btnReset").PerformClick();
+            ((IEditor)view).Save(true);
+            Assert.Equal((0u, false), SavedStackSize(nHandle, tco));
+
+            view.ExecuteStandardCommand(new Guid("{9ECCAF22-3293-4165-943E-88C2C40B4A58}"));   // undo
+            ((IEditor)view).Save(true);
+            Assert.Equal((8192u, true), SavedStackSize(nHandle, tco));
          }
       }
    }

@@ -277,10 +277,12 @@ namespace TaskConfigEditor.Tests
    public class TestMessageService : IMessageServiceWithKeys
    {
       public static readonly System.Collections.Generic.List<string> Errors = new System.Collections.Generic.List<string>();
+      /// <summary>What the user answers a yes/no prompt.</summary>
+      public static PromptResult Answer = PromptResult.No;
       void IMessageServiceWithKeys.Error(String stMessage, String stMessageKey, Object[] messageArguments) => Errors.Add(stMessage);
       void IMessageServiceWithKeys.Warning(String stMessage, String stMessageKey, Object[] messageArguments) => throw new NotSupportedException();
       void IMessageServiceWithKeys.Information(String stMessage, String stMessageKey, Object[] messageArguments) => throw new NotSupportedException();
-      PromptResult IMessageServiceWithKeys.Prompt(String stMessage, PromptChoice choice, PromptResult defaultResult, String stMessageKey, Object[] messageArguments) => throw new NotSupportedException();
+      PromptResult IMessageServiceWithKeys.Prompt(String stMessage, PromptChoice choice, PromptResult defaultResult, String stMessageKey, Object[] messageArguments) => Answer;
       PromptResult IMessageServiceWithKeys.Prompt(String stMessage, Object[] items, PromptChoice choice, PromptResult defaultResult, out Boolean[] selection, String stMessageKey, Object[] messageArguments) => throw new NotSupportedException();
       PromptResult IMessageServiceWithKeys.Prompt(String stMessage, PromptChoice choice, PromptResult defaultResult, String stStoreResultText, String stStoredResultKey, String stMessageKey, Object[] messageArguments) => throw new NotSupportedException();
       void IMessageServiceWithKeys.ResetStoredResult(String stStoredResultKey) => throw new NotSupportedException();
