@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.OptionStorage

@@ -10,6 +10,11 @@ namespace Options.Tests
 {
    public class SmartCodingOptionsTests
    {
+      public SmartCodingOptionsTests()
+      {
+         OptionStorageTests.LoadPlugIns();
+      }
+
       private const string SUB_KEY = "{24F0D403-55B9-41af-A07F-8C46BDAEEF8E}";
 
       private static IEnumerable<Control> AllControls(Control control) => control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c)));

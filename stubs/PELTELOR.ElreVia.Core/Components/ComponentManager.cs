@@ -103,7 +103,13 @@ namespace PELTELOR.ElreVia.Core.Components
                SystemInterfaceAttribute systemInterface = (SystemInterfaceAttribute)Attribute.GetCustomAttribute(type, typeof(SystemInterfaceAttribute), false);
                if (systemInterface != null)
                {
-                  _systemTypes[NormalizeName(systemInterface.InterfaceName)] = type;
+                  // The stand-in's own system classes serve only where no part brings its own.
+                  string stInterfaceName = NormalizeName(systemInterface.InterfaceName);
+                  Type registered;
+                  if (!_systemTypes.TryGetValue(stInterfaceName, out registered) || IsStandIn(registered))
+                  {
+                     _systemTypes[stInterfaceName] = type;
+                  }
                }
             }
          }
@@ -166,6 +172,11 @@ namespace PELTELOR.ElreVia.Core.Components
             LoadPlugInsFolder();
          }
          return null;
+      }
+
+      private static bool IsStandIn(Type type)
+      {
+         return type.Assembly == typeof(ComponentManager).Assembly;
       }
 
       /// <summary>

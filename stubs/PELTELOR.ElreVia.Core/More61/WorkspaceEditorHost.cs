@@ -39,13 +39,33 @@ namespace PELTELOR.ElreVia.Core.Options
          /// <summary>Writes the values of the root (all its keys) into the stream.</summary>
          public void Save(OptionRoot root, Stream stream)
          {
-            new BinaryFormatter().Serialize(stream, ((OptionKey)storage.GetRootKey(root)).Snapshot());
+            ((IOptionStorage2)storage).Save(storage.GetRootKey(root), stream);
          }
 
          /// <summary>Puts back the values that Save wrote; keys and values not in the stream are dropped.</summary>
          public void Load(OptionRoot root, Stream stream)
          {
-            ((OptionKey)storage.GetRootKey(root)).Restore((Hashtable)new BinaryFormatter().Deserialize(stream));
+            Replace(storage.GetRootKey(root), ((IOptionStorage2)storage).Load(stream));
+         }
+      }
+
+      private static void Replace(IOptionKey key, IOptionKey written)
+      {
+         foreach (string stName in key.ValueNames.Except(written.ValueNames).ToList())
+         {
+            key.DeleteValue(stName);
+         }
+         foreach (string stName in key.SubKeyNames.Except(written.SubKeyNames).ToList())
+         {
+            key.DeleteSubKey(stName);
+         }
+         foreach (string stName in written.ValueNames)
+         {
+            key[stName] = written[stName];
+         }
+         foreach (string stName in written.SubKeyNames)
+         {
+            Replace(key.CreateSubKey(stName), written.OpenSubKey(stName));
          }
       }
    }
