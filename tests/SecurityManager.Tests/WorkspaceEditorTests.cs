@@ -16,6 +16,13 @@ namespace SecurityManager.Tests
 {
    public class WorkspaceEditorTests
    {
+      public WorkspaceEditorTests()
+      {
+         // the host loads the option storage and the XML archive from its plug-ins
+         System.Reflection.Assembly.Load("PELTELOR.ElreVia.OptionStorage");
+         System.Reflection.Assembly.Load("PELTELOR.ElreVia.XmlArchive");
+      }
+
       [TypeGuid("{8753FE6F-4A22-4320-8103-E553C4FC8E04}")]
       private class WorkspaceObjectType { }
 
@@ -53,6 +60,7 @@ namespace SecurityManager.Tests
          ComponentManager.Singleton.GetSystemInstance<IOptionStorage>().GetRootKey(0)["Setting"] = 8;
          ComponentManager.Singleton.GetSystemInstance<IOptionStorage>().Load(0, new MemoryStream(data));
          Assert.Equal(7, ComponentManager.Singleton.GetSystemInstance<IOptionStorage>().GetRootKey(0)["Setting"]);
+         Assert.Equal("PELTELOR.ElreVia.OptionStorage", ComponentManager.Singleton.GetSystemInstance<IOptionStorage>().GetType().Assembly.GetName().Name);
       }
    }
 }

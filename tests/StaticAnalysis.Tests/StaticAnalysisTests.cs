@@ -44,6 +44,8 @@ namespace StaticAnalysis.Tests
          s_compileContext.Setup(c => c.GetReferencePositionsOfPOUEx(It.IsAny<int>(), It.IsAny<int>(), It.IsAny<int>())).Returns(new List<ICodePosition>());
          // The host's system instances that these jobs call: given to the component manager as it holds them,
          // once it has read the loaded plug-ins (so that the stand-in's own do not replace them).
+         System.Reflection.Assembly.Load("PELTELOR.ElreVia.OptionStorage");
+         System.Reflection.Assembly.Load("PELTELOR.ElreVia.XmlArchive");
          ComponentManager.Singleton.HasImplementation(typeof(IEngine));
          AddSystemInstance(projects.Object);
          AddSystemInstance(s_lmm.Object);
