@@ -7,16 +7,13 @@ using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.OnlineUI;
-using PELTELOR.ElreVia.ObjectCommands;
-using PELTELOR.ElreVia.ObjectSetupUI;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.ObjectCommands;
 using PELTELOR.ElreVia.Refactoring;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
-using Action = PELTELOR.ElreVia.Core.Action;
-using Compiler;
 
 namespace PELTELOR.ElreVia.AutoDeclare
 {
@@ -65,7 +62,7 @@ namespace PELTELOR.ElreVia.AutoDeclare
 
         public static IEngine3 Engine => s_bag.Value.EngineProvider.Value;
 
-        public static ILanguageModelManager29 LanguageModelMgr => s_bag.Value.LanguageModelMgrProvider.Value;
+        public static ILanguageModelManager22 LanguageModelMgr => s_bag.Value.LanguageModelMgrProvider.Value;
 
         /// <summary>
         /// The choice of implementation is delegated to the any-instance provider by type guid.
@@ -131,7 +128,7 @@ namespace PELTELOR.ElreVia.AutoDeclare
         public ISharedSingleInstanceProvider<IEngine3> EngineProvider { get; private set; }
 
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<ILanguageModelManager29> LanguageModelMgrProvider { get; private set; }
+        public ISharedSingleInstanceProvider<ILanguageModelManager22> LanguageModelMgrProvider { get; private set; }
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IMessageServiceWithKeys> MessageServiceProvider { get; private set; }

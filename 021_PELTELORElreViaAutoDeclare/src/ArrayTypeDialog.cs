@@ -75,7 +75,7 @@ namespace PELTELOR.ElreVia.AutoDeclare
 
 				IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(stType, false, false, false, false);
 				IParser parser = APEnvironment.LanguageModelMgr.CreateParser(scanner);
-				ITypeDeclaration typeDecl = parser.ParseTypeDeclaration();
+				ICompiledType typeDecl = parser.ParseTypeDeclaration();
 
 				IArrayType arrayTypeDecl = typeDecl as IArrayType;
 				// A type that is not an array leaves every field untouched.

@@ -607,7 +607,7 @@ namespace PELTELOR.ElreVia.AutoDeclare
         {
             if (SelectedObject != null)
             {
-                IVarDeclObject varDeclObj = OpenVarDeclObject(SelectedObject.ObjectGuid, false, out _);
+                IVarDeclObject2 varDeclObj = OpenVarDeclObject(SelectedObject.ObjectGuid, false, out _) as IVarDeclObject2;
                 if (varDeclObj != null)
                 {
                     VarDeclaration decl = new VarDeclaration(this);

@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Controls;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
@@ -50,6 +49,39 @@ namespace PELTELOR.ElreVia.AutoDeclare
 			{
 				return Array.Empty<ISmartTag>();
 			}
+		}
+
+		/// <summary>
+		/// The smart tags for the identifier at the caret: none where the caret stands on no identifier.
+		/// </summary>
+		private ISmartTag[] GetSmartTags_Unsafe(ISmartTagContext context, Control control)
+		{
+			if (context == null || !TryGetSelectedIdentifierRange(context, control, out int nBefore, out int nLineStartOffset, out int nWordEnd, out int nWordStart))
+			{
+				return Array.Empty<ISmartTag>();
+			}
+
+			IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(context.ProjectHandle, context.ObjectGuid);
+			Guid appGuid = Common.GetAncestorApplicationGuid(mos);
+			if (appGuid == Guid.Empty)
+			{
+				appGuid = Common.GetAncestorPlcLogicGuid(mos);
+			}
+
+			// The tag stands after the word where the caret does.
+			var smartTagCreationParameters = new SmartTagCreationParameters
+			{
+				Context = context,
+				Position = (nBefore == 0) ? SmartTagPosition.AfterWord : SmartTagPosition.OnWord,
+				Offset = nLineStartOffset + nWordStart,
+				Length = nWordEnd - nWordStart
+			};
+
+			// The position of the word: the id of its line and its offset within the line.
+			ITextDocument textDocument = context.TextDocument;
+			long lPosition = (textDocument != null) ? textDocument.GetLineId(textDocument.FindLineByOffset(nLineStartOffset)) : 0;
+			var result = new LList<ISmartTag>();
+			return DetermineSmartTags(context, appGuid, smartTagCreationParameters, result, lPosition, (short)nWordStart).ToArray();
 		}
 
 		/// <summary>
@@ -105,7 +137,7 @@ namespace PELTELOR.ElreVia.AutoDeclare
 			}
 
 			// Check if we are inside a structure declaration, as no smart tag shall be preseneted then.
-			if ((ulong)VarFlags.StructMember == declarationInfo.VarFlag)
+			if (VarFlag.StructMember == declarationInfo.VarFlag)
 				return false;
 
 			// Otherwise the smart tag shall be presented

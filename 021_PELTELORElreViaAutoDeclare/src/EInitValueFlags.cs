@@ -12,4 +12,6 @@ internal enum EInitValueFlags
    ReturnStringEvenIfDefaultValue = 0x00001,
    ArrayInit = 0x00002,
    ArrayOfArray = 0x00004,
+   // An FB_Init parameter list: written even where it is empty.
+   ParameterList = 0x00008,
 }

@@ -1,6 +1,5 @@
 using System.Drawing;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core.Generation;
 
 namespace PELTELOR.ElreVia.AutoDeclare
 {

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.ObjectSetup;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.ObjectSetupUI;
 
 namespace PELTELOR.ElreVia.AutoDeclare
 {

@@ -280,6 +280,9 @@ namespace PELTELOR.ElreVia.AutoDeclare
 		internal IInitValueViewListener Controller { get; private set; }
 		internal EEditorPosition ForWhichTable { get; private set; }
 
+		/// <summary>The kind of declaration the model gives init values to: its table (initial values or FB_Init parameters).</summary>
+		internal EEditorPosition DeclType => ForWhichTable;
+
 		private readonly IPreCompileContext _pcc;
 		private readonly IPrecompileScope _scope;
 		private Guid _signatureGuid;

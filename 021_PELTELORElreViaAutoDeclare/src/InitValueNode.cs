@@ -11,7 +11,6 @@ namespace PELTELOR.ElreVia.AutoDeclare
 	using PELTELOR.ElreVia.Controls.Controls;
 	using PELTELOR.ElreVia.Core.LanguageModel;
 	using PELTELOR.ElreVia.LanguageModelUtilities;
-	using PELTELOR.ElreVia.AutoDeclare.NonAddiInitParamTable;
 
 	#endregion Using Directives
 
@@ -746,16 +745,8 @@ namespace PELTELOR.ElreVia.AutoDeclare
 			}
 
 			InitValueNodeCreateParameters childNodeParam = new InitValueNodeCreateParameters(
-				Index: i,
-				Expression: stChildExpression,
-				InitValue: childInitExpression,
-				DefaultInitValue: defaultChildInitValue,
-				Type: iiis[i].Type,
-				IsStructMember: bStructMember,
-				EnumIdentifierInfos: enumIdentifierInfos,
-				Comment: stComment,
-				InheritedNamespace: stNamespace,
-				InheritedNamespaceParent: stInheritedNamespace);
+				i, stChildExpression, childInitExpression, defaultChildInitValue, iiis[i].Type, bStructMember,
+				enumIdentifierInfos, stComment, stNamespace, stInheritedNamespace);
 
 			return new InitValueNode(_model, this, childNodeParam);
 		}

@@ -55,7 +55,7 @@ namespace PELTELOR.ElreVia.AutoDeclare
 			bool bCanDeclareInstanceVar = false;
 
 			// Struct members are declared in the object of the declaration.
-			if ((int)VarFlags.StructMember == (int)declarationInfo.VarFlag)
+			if (VarFlag.StructMember == declarationInfo.VarFlag)
 				gdObject = declarationInfo.ObjectGuid;
 			else if (Guid.Empty != declarationInfo.ObjectGuid)
 			{
@@ -235,7 +235,7 @@ namespace PELTELOR.ElreVia.AutoDeclare
 			bool bMethodFound = false;
 			if (!(sign is ISignature6 sign6)) return;
 
-			ISignature2 sgnParent = APEnvironment.LMServiceProvider.PreCompileService.GetSignatureForPrecompileID(sign6.PrecompileParentId);
+			ISignature2 sgnParent = APEnvironment.LMServiceProvider.PreCompileService.GetSignatureForPrecompileID(sign6.PrecompileParentId) as ISignature2;
 			ISignature2 baseSign = APEnvironment.LMServiceProvider.PreCompileService.GetBaseSignature(sgnParent);
 
 			// Walks up the base chain until a method with the same name is found or there is no
@@ -333,7 +333,7 @@ namespace PELTELOR.ElreVia.AutoDeclare
 		{
 			// This is offered only when the target is a structure and the name was found as a
 			// structure member. declarationInfo must be non-null here, or the check throws.
-			if (Operator.Structure != sign.POUType || (int)VarFlags.StructMember != (int)declarationInfo.VarFlag)
+			if (Operator.Structure != sign.POUType || VarFlag.StructMember != declarationInfo.VarFlag)
 				return null;
 
 			EDeclareInfo eDeclareInfo = EDeclareInfo.StructureMember;

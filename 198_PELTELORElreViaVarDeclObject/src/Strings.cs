@@ -10,5 +10,8 @@ namespace PELTELOR.ElreVia.VarDeclObject
 	/// </summary>
 	internal class Strings
 	{
+		// The texts of the declaration check (CheckVarDeclaration).
+		internal const string InvalidIdentifier = "'{0}' is no valid identifier";
+		internal const string NoType = "No data type given";
 	}
 }

@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.VarDeclObject
 	/// </summary>
 	[TypeGuid("{c20b2cc6-4b3a-4c5c-b3d1-7e6b6f1d2a10}")]
 	[StorageVersion("3.3.0.0")]
-	public class VarDeclObject : GenericObject2, ITextVarDeclObject
+	public class VarDeclObject : GenericObject2, ITextVarDeclObject, IVarDeclObject2
 	{
 		/// <summary>
 		/// The header keyword, its modifiers and then the name that HandleRenamed replaces.
@@ -142,5 +142,165 @@ namespace PELTELOR.ElreVia.VarDeclObject
 			nLength = nWordEnd - nWordStart;
 			return stLine.Substring(nWordStart, nLength);
 		}
-	}
+	
+		#region IVarDeclObject2
+
+		/// <summary>An IEC identifier: a letter or an underscore, then letters, digits and single underscores.</summary>
+		private static readonly Regex s_identifier = new Regex(@"^[A-Za-z_](?:_?[A-Za-z0-9])*_?$");
+
+		public string CheckVarDeclaration(IVarDeclaration declaration, string stProperty)
+		{
+			IVarDeclaration4 declaration4 = declaration as IVarDeclaration4;
+			switch (stProperty)
+			{
+				case "Name":
+					string stName = declaration4?.Name ?? string.Empty;
+					return s_identifier.IsMatch(stName) ? null : string.Format(Strings.InvalidIdentifier, stName);
+				case "Type":
+					return string.IsNullOrWhiteSpace(declaration.Type) ? Strings.NoType : null;
+				default:
+					return null;
+			}
+		}
+
+		/// <summary>
+		/// Adds the declaration at the end of the first VAR section of its scope and attributes; where there is
+		/// none, a new section at the end of the declaration (a structure member before END_STRUCT).
+		/// </summary>
+		public void Declare(IVarDeclaration declaration)
+		{
+			string stLine = "\t" + GetDeclarationText(declaration) + "\n";
+			IVarDeclaration4 declaration4 = declaration as IVarDeclaration4;
+			if (declaration4 != null && (declaration4.Scope2 == VarDeclarationScope2.Struct_Member || declaration4.Scope2 == VarDeclarationScope2.Union_Member))
+			{
+				int nEnd = FindLine(0, stText => stText.StartsWith("END_STRUCT") || stText.StartsWith("END_UNION"));
+				if (nEnd >= 0)
+				{
+					_textDocument.Insert(_textDocument.GetLineStartOffset(nEnd), stLine);
+					return;
+				}
+			}
+
+			string stSection = GetSectionHeader(declaration);
+			int nSection = FindLine(0, stText => string.Equals(NormalizeSpaces(stText), stSection, StringComparison.OrdinalIgnoreCase));
+			int nEndVar = nSection >= 0 ? FindLine(nSection + 1, stText => stText.StartsWith("END_VAR")) : -1;
+			if (nEndVar >= 0)
+			{
+				_textDocument.Insert(_textDocument.GetLineStartOffset(nEndVar), stLine);
+				return;
+			}
+
+			string stText = _textDocument.Text;
+			string stNewSection = stSection + "\n" + stLine + "END_VAR\n";
+			_textDocument.Insert(stText.Length, (stText.Length == 0 || stText.EndsWith("\n")) ? stNewSection : "\n" + stNewSection);
+		}
+
+		/// <summary>Replaces the line that declares the name; false where no line declares it.</summary>
+		public bool ReplaceDeclaration(string stName, IVarDeclaration declaration)
+		{
+			int nLine = FindDeclarationLine(stName);
+			if (nLine < 0)
+				return false;
+			string stLine = _textDocument.GetLineText(nLine);
+			string stIndent = stLine.Substring(0, stLine.Length - stLine.TrimStart().Length);
+			_textDocument.Remove(_textDocument.GetLineStartOffset(nLine), stLine.Length);
+			_textDocument.Insert(_textDocument.GetLineStartOffset(nLine), stIndent + GetDeclarationText(declaration));
+			return true;
+		}
+
+		/// <summary>Removes the line that declares the name; false where no line declares it.</summary>
+		public bool RemoveDeclaration(string stName)
+		{
+			int nLine = FindDeclarationLine(stName);
+			if (nLine < 0)
+				return false;
+			int nStart = _textDocument.GetLineStartOffset(nLine);
+			int nLength = _textDocument.GetLineLength(nLine);
+			if (nLine + 1 < _textDocument.LineCount)
+				nLength = _textDocument.GetLineStartOffset(nLine + 1) - nStart;
+			_textDocument.Remove(nStart, nLength);
+			return true;
+		}
+
+		/// <summary>name AT address : type := init value; // comment</summary>
+		private static string GetDeclarationText(IVarDeclaration declaration)
+		{
+			IVarDeclaration4 declaration4 = declaration as IVarDeclaration4;
+			var sb = new System.Text.StringBuilder(declaration4?.Name ?? string.Empty);
+			if (!string.IsNullOrEmpty(declaration4?.Address))
+				sb.Append(" AT ").Append(declaration4.Address);
+			sb.Append(" : ").Append(declaration.Type);
+			if (!string.IsNullOrEmpty(declaration4?.InitValue))
+				sb.Append(" := ").Append(declaration4.InitValue);
+			sb.Append(';');
+			if (!string.IsNullOrEmpty(declaration4?.Comment))
+				sb.Append(" // ").Append(declaration4.Comment);
+			return sb.ToString();
+		}
+
+		/// <summary>The keyword of the scope's section and the attribute keywords of the flags.</summary>
+		private static string GetSectionHeader(IVarDeclaration declaration)
+		{
+			IVarDeclaration4 declaration4 = declaration as IVarDeclaration4;
+			string stKeyword;
+			switch (declaration4 != null ? declaration4.Scope2 : VarDeclarationScope2.None)
+			{
+				case VarDeclarationScope2.Input: stKeyword = "VAR_INPUT"; break;
+				case VarDeclarationScope2.Output: stKeyword = "VAR_OUTPUT"; break;
+				case VarDeclarationScope2.InOut: stKeyword = "VAR_IN_OUT"; break;
+				case VarDeclarationScope2.External: stKeyword = "VAR_EXTERNAL"; break;
+				case VarDeclarationScope2.Temp: stKeyword = "VAR_TEMP"; break;
+				case VarDeclarationScope2.Instance: stKeyword = "VAR_INST"; break;
+				case VarDeclarationScope2.Access: stKeyword = "VAR_ACCESS"; break;
+				case VarDeclarationScope2.Global:
+				case VarDeclarationScope2.GlobalConstants:
+				case VarDeclarationScope2.GlobalPersistent: stKeyword = "VAR_GLOBAL"; break;
+				default: stKeyword = declaration.Scope == VarDeclarationScope.Global ? "VAR_GLOBAL" : "VAR"; break;
+			}
+			VarDeclarationFlags flags = declaration4 != null ? declaration4.Flags : VarDeclarationFlags.None;
+			if ((flags & VarDeclarationFlags.Constant) != 0)
+				stKeyword += " CONSTANT";
+			if ((flags & VarDeclarationFlags.Retain) != 0)
+				stKeyword += " RETAIN";
+			if ((flags & VarDeclarationFlags.Persistent) != 0)
+				stKeyword += " PERSISTENT";
+			return stKeyword;
+		}
+
+		private static string NormalizeSpaces(string stText)
+		{
+			return Regex.Replace(stText.Trim(), @"\s+", " ");
+		}
+
+		/// <summary>The first line from nStart whose trimmed upper-case text matches; -1 where none does.</summary>
+		private int FindLine(int nStart, Func<string, bool> match)
+		{
+			for (int nLine = nStart; nLine < _textDocument.LineCount; nLine++)
+			{
+				if (match(_textDocument.GetLineText(nLine).Trim().ToUpperInvariant()))
+					return nLine;
+			}
+			return -1;
+		}
+
+		/// <summary>The line within a VAR section that declares the name; -1 where none does.</summary>
+		private int FindDeclarationLine(string stName)
+		{
+			Regex declaration = new Regex(@"^\s*" + Regex.Escape(stName) + @"\s*(?:,|:|\bAT\b)", RegexOptions.IgnoreCase);
+			bool bInSection = false;
+			for (int nLine = 0; nLine < _textDocument.LineCount; nLine++)
+			{
+				string stText = _textDocument.GetLineText(nLine).Trim().ToUpperInvariant();
+				if (stText.StartsWith("END_VAR") || stText.StartsWith("END_STRUCT") || stText.StartsWith("END_UNION"))
+					bInSection = false;
+				else if (stText.StartsWith("VAR") || stText == "STRUCT" || stText == "UNION")
+					bInSection = true;
+				else if (bInSection && declaration.IsMatch(_textDocument.GetLineText(nLine)))
+					return nLine;
+			}
+			return -1;
+		}
+
+		#endregion
+}
 }

@@ -23,14 +23,17 @@ namespace PELTELOR.ElreVia.POUEditor
    public interface IPOUEditor2 : IPOUEditor
    {
       bool UndoableReplace(long nPosition, int nLength, string stReplacement);
+
+      /// <summary>Whether the declaration pane is the active one (021's auto declare reworks its text then).</summary>
+      bool InterfaceActive { get; }
+
+      IEditorView InterfaceEditorView { get; }
    }
 
    /// <summary>A POU editor with an instance path in its header and an active pane (0 declaration, 1 implementation).</summary>
    [ReleasedInterface]
    public interface IPOUEditor3 : IPOUEditor2
    {
-      bool InterfaceActive { get; }
-
       void SetInstancePath(string stInstancePath, bool bClickable);
 
       int ActivePaneIndex { get; set; }

@@ -42,6 +42,8 @@ namespace PELTELOR.ElreVia.Refactoring
         [ReleasedEnumMember] Aborted,
         // The names the unit conversion editor (658) gives Performed and NotApplicable.
         Done = Performed,
-        OmittedOrSkipped = NotApplicable
+        OmittedOrSkipped = NotApplicable,
+        // The name the auto-declare service (021) gives NotApplicable: nothing was refactored, it edits itself.
+        DontRefactor = NotApplicable
     }
 }

@@ -15,6 +15,9 @@ namespace PELTELOR.ElreVia.Refactoring
         IAutomaticRefactoringOperationContext ContextByGuid(Guid guid);
         IAutomaticRefactoringOperationInfo OperationByGuid(Guid guid);
         bool IsEnabled(IAutomaticRefactoringOperationContext context, IAutomaticRefactoringOperationInfo operation);
+
+        /// <summary>Switches the operation on or off in the context (the auto-declare dialog's refactoring check box, 021).</summary>
+        void SetEnabled(IAutomaticRefactoringOperationContext context, IAutomaticRefactoringOperationInfo operation, bool bEnabled);
     }
 
     /// <summary>
@@ -74,5 +77,19 @@ namespace PELTELOR.ElreVia.Refactoring
     public interface IAutomaticRefactoringHelper2 : IAutomaticRefactoringHelper
     {
         AutomaticRefactoringQueryResult TryQueryAndPerformRenameOfVariable(Guid contextGuid, Guid operationGuid, int nProjectHandle, Guid objectGuid, Guid signatureGuid, string stVariable, string stNewName);
+    }
+
+    /// <summary>
+    /// Also the addition and the move of a variable, as the auto-declare service (021) asks for them; bAlreadyAsked
+    /// where the caller's dialog asked the user already.
+    /// </summary>
+    [ReleasedInterface]
+    public interface IAutomaticRefactoringHelper3 : IAutomaticRefactoringHelper2
+    {
+        AutomaticRefactoringQueryResult TryQueryAndPerformRenameOfVariable(Guid contextGuid, Guid operationGuid, int nProjectHandle, Guid objectGuid, Guid signatureGuid, string stVariable, string stNewName, bool bAlreadyAsked);
+
+        AutomaticRefactoringQueryResult TryQueryAndPerformAdditionOfVariable(Guid contextGuid, Guid operationGuid, int nProjectHandle, Guid objectGuid, Guid signatureGuid, VarDeclObject.IVarDeclaration declaration, bool bAlreadyAsked);
+
+        AutomaticRefactoringQueryResult TryQueryAndPerformMoveOfVariable(Guid contextGuid, Guid operationGuid, int nProjectHandle, Guid oldObjectGuid, Guid oldSignatureGuid, string stVariable, Guid newObjectGuid, Guid newSignatureGuid, VarDeclObject.IVarDeclaration declaration, bool bAlreadyAsked);
     }
 }

@@ -21,7 +21,45 @@ namespace PELTELOR.ElreVia.VarDeclObject
         Public,
         Localized,
         // A global variable, as the auto-declare service (021) declares one for the IEC text editor (506).
-        VAR_GLOBAL
+        VAR_GLOBAL,
+        // The scopes the auto-declare service (021) maps its own (VarDeclarationScope2) to; Global is the one
+        // the IEC text editor (506) reads as VAR_GLOBAL.
+        None,
+        External,
+        Temp,
+        Access,
+        Global = VAR_GLOBAL
+    }
+
+    /// <summary>Where the auto-declare service (021) declares a variable: the VAR sections and the global lists.</summary>
+    public enum VarDeclarationScope2
+    {
+        None,
+        Local,
+        Input,
+        Output,
+        InOut,
+        External,
+        Temp,
+        Global,
+        Access,
+        Instance,
+        GlobalConstants,
+        GlobalPersistent,
+        Library,
+        INode,
+        Struct_Member,
+        Union_Member
+    }
+
+    /// <summary>The attributes of a declared variable (its VAR section's keywords).</summary>
+    [System.Flags]
+    public enum VarDeclarationFlags
+    {
+        None = 0,
+        Constant = 1,
+        Retain = 2,
+        Persistent = 4
     }
 
     public static class VarDeclarationScopeExtensions
@@ -40,6 +78,22 @@ namespace PELTELOR.ElreVia.VarDeclObject
 
         /// <summary>The declared type, as text (the NWL object, 595, gives it to the new box pin).</summary>
         string Type { get; }
+    }
+
+    /// <summary>The whole declaration of one variable, as the auto-declare service (021) hands it to its object.</summary>
+    public interface IVarDeclaration4 : IVarDeclaration
+    {
+        string Name { get; }
+
+        string InitValue { get; }
+
+        string Address { get; }
+
+        string Comment { get; }
+
+        VarDeclarationFlags Flags { get; }
+
+        VarDeclarationScope2 Scope2 { get; }
     }
 }
 

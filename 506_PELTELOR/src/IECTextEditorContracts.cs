@@ -299,6 +299,13 @@ namespace PELTELOR.ElreVia.IECTextEditor
       void ExecuteAction();
    }
 
+   /// <summary>Where a smart tag stands against the word it is for (the auto-declare smart tags of 021).</summary>
+   public enum SmartTagPosition
+   {
+      OnWord,
+      AfterWord
+   }
+
    /// <summary>Offers the smart tags for a place of an editor's text.</summary>
    [ReleasedInterface]
    public interface ISmartTagsProvider

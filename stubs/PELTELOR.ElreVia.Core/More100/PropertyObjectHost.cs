@@ -330,6 +330,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       ISignature ParseInterface();
 
       ISignature ParseGlobalVarlist(string stName);
+
+      /// <summary>A VAR ... END_VAR list (the auto-declare init value dialog, 021, parses a declaration with it).</summary>
+      IStatement ParseVariableDeclarationList();
    }
 
    public partial interface ICrossReferenceService

@@ -429,7 +429,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the static analysis (649): POU kinds, the kinds of a top-level declaration and two tokens of a pragma.
       FBAction = fbaction, PROGRAM = Program, PrgDecl = Program, FB = function_block, ActionContainer = 650, InterfaceMethod = 651,
       CONSTANT_VARIABLE = 652, GLOBAL_VARIABLE = 653, LOCAL_VARIABLE = 654, PROGRAM_CONFIGURATION = 655, RETAIN_VARIABLE = 656,
-      BraceLeft = 657, Asterisk = 658
+      BraceLeft = 657, Asterisk = 658,
+      // Read by the auto-declare service (021): the 64 bit data type operators and the POU kinds of actions.
+      LInt = 700, LReal = 701, LWord = 702, LTime = 703, ULInt = 704, Prog = Program, POU_KIND_ACTION = 705, POU_KIND_FBACTION = 706
    }
 
    public partial interface IScanner

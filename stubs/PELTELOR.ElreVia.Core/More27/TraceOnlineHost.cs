@@ -76,7 +76,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the static analysis (649).
       Reserved = 210, PartialRef, ImplicitInit, HideVariable, SemTemp = Temp, local = Local,
       // Read by the task-configuration editor (652).
-      VFLG_LOCAL = Local, VFLG_CONSTANT = Constant, VFLG_HARDWARE = 220
+      VFLG_LOCAL = Local, VFLG_CONSTANT = Constant, VFLG_HARDWARE = 223,
+      // Read by the auto-declare service (021).
+      Instance = VAR_INST, CONFIG = 220, RETAIN = Retain, RetainPersistent = PersistentRetain, RetainInstance = 221, StructMember = 222
    }
 
    public enum SignatureFlag : long
@@ -135,7 +137,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the static analysis (649).
       POU_ACTIONIMPLEMENTATION = 0x10000000000, enumeration = 0x20000000000, TaskGlobalBlank = 0x40000000000,
       IsDummy = 0x80000000000, ImplicitFB = 0x100000000000, Implicit = 0x200000000000, HasInstancePath = 0x400000000000,
-      Function = 0x800000000000, AlreadyInSVN = 0x1000000000000
+      Function = 0x800000000000, AlreadyInSVN = 0x1000000000000,
+      // Read by the auto-declare service (021).
+      TypeAlias = Alias, Read = 0x2000000000000, IsMethodCollection = 0x4000000000000, IsIEC1131Interface = 0x8000000000000,
+      Constant = 0x10000000000000, Const = Constant
    }
 
    public partial interface IVariable

@@ -21,7 +21,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 
    public partial class MetaObjectStub
    {
-      /// <summary>The stand-in's objects embed no objects.</summary>
-      public Type[] EmbeddedObjectTypes => null;
+      /// <summary>The types of the objects the object embeds (a POU its declaration and body), taken with the stub; null where it embeds none.</summary>
+      public Type[] EmbeddedObjectTypes { get; private set; }
    }
 }

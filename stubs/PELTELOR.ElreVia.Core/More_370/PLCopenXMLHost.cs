@@ -150,6 +150,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       int Number { get; }
 
       IExpression Value { get; }
+
+      /// <summary>The repeat count evaluated in a scope (the auto-declare init values, 021); bGood false where it is no constant.</summary>
+      int NumberInt(out bool bGood, IScope scope);
    }
 
    public static partial class CompileAttributes

@@ -45,7 +45,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       [ReleasedEnumMember]
       ExpressionDescriptor,
-      Expression
+      Expression,
+      // Read by the auto-declare service (021).
+      FW_ANY, FW_ARGUMENTS, FW_DECLARATION_SHORT
    }
 
    /// <summary>

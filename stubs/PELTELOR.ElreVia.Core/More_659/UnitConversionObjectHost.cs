@@ -45,6 +45,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface IVariableDeclarationStatement : IStatement
    {
       IExpression[] VariableNames { get; }
+
+      // Read by the auto-declare service's init value dialog (021).
+      IExpression InitializationExpression { get; }
+
+      IType DeclaredType { get; }
    }
 
    /// <summary>The declaration of one variable of a given type.</summary>

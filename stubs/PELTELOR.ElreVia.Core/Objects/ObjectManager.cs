@@ -348,6 +348,8 @@ namespace PELTELOR.ElreVia.Core.Objects
          Name = metaObject.Name;
          ObjectType = metaObject.Object.GetType();
          Properties = metaObject.Properties;
+         IEmbeddedObject[] embeddedObjects = metaObject.Object.EmbeddedObjects;
+         EmbeddedObjectTypes = embeddedObjects != null && embeddedObjects.Length > 0 ? embeddedObjects.Select(embedded => embedded.GetType()).ToArray() : null;
       }
 
       public int ProjectHandle { get; }

@@ -144,7 +144,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       TYPE_USERDEF = Userdef, TcUser = Userdef, TcInt = INT, TcArr = T_ARRAY, TYPE_ARRAY = T_ARRAY,
       TYPE_NONE = NOT_A_TYPE, TYPE_VLA = 110, VarArray = TYPE_VLA,
       // The class the task editor (407) offers event variables of: an event task starts on a BOOL's rising edge.
-      Event = T_BOOL }
+      Event = T_BOOL,
+      // Read by the auto-declare service (021): the classes it offers no declaration for.
+      UnsupportedType = 120, TransConnector = 121, T_OWNER_DEFINED = 122, STransition = 123, Ltod = LTimeOfDay, Ldt = LDateAndTime }
 }
 
 namespace PELTELOR.ElreVia.Core.Device

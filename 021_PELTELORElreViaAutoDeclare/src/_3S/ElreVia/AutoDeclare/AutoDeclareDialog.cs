@@ -6,19 +6,22 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Layout;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.ObjectCommands;
-using _3S.ElreVia.VarDeclObject;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.ObjectCommands;
+using PELTELOR.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.AutoDeclare;
 
 namespace _3S.ElreVia.AutoDeclare
 {
+    using AutoDeclare = PELTELOR.ElreVia.AutoDeclare.AutoDeclare;
+
     [AssociatedOnlineHelpTopic("elrevia.chm::/_fenvavel_cmd_declare_variable.htm")]
     [AssociatedOnlineHelpTopic("core.AutoDeclare.SmartCoding.chm::/autodeclare.htm")]
     public class AutoDeclareDialog : Form
