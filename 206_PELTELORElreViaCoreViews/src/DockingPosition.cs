@@ -52,6 +52,8 @@ namespace PELTELOR.ElreVia.Core.Views
 		Fill				= MDIChild,
 		// The name the static analysis metrics view (649) gives the positions of a docked view.
 		[ReleasedEnumMember]
-		ViewDockingPositions	= Left | Top | Right | Bottom
+		ViewDockingPositions	= Left | Top | Right | Bottom,
+		// The name the cross-reference view (404) gives it.
+		Float				= Floating
 	}
 }

@@ -126,7 +126,10 @@ namespace PELTELOR.ElreVia.Core.Messages
       [ReleasedEnumMember]
       OptionalError,
       // The detail lines the GVL object (413) adds below a message.
-      DetailedInfo
+      DetailedInfo,
+      // Read by the cross-reference view (404).
+      Informational = Information,
+      CustomSeverity
    }
 }
 

@@ -207,7 +207,7 @@ namespace TD.SandBar
    /// <summary>
    /// A toolbar, shown as a tool strip in its container.
    /// </summary>
-   public class ToolBar : ToolStrip
+   public partial class ToolBar : ToolStrip
    {
       public ToolBar()
       {

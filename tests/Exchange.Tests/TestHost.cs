@@ -40,6 +40,7 @@ namespace Exchange.Tests
       public event SimulationModeChangedEventHandler AfterSimulationModeChanged { add { } remove { } }
       public Guid ApplicationGuid => Guid.Empty;
       public string LibraryPath => null;
+      public string Namespace => string.Empty;
       public ISignature[] AllSignatures => Signatures.Values.ToArray();
       public IMessage[] Messages => new IMessage[0];
       public IPrecompileScope CreatePrecompileScope(Guid guidObject) => throw new NotSupportedException();

@@ -274,8 +274,9 @@ namespace IECTextEditor.Tests
    [TypeGuid("{9E9B9DA7-77D5-4090-A399-7F1CF38CDB6A}")]
    public class TestBrowserCommandHelper4 : IBrowserCommandHelper4
    {
-      void IBrowserCommandHelper4.GetCurrentSelection(WhatToFind expressionTypeToFind, out string stExpression, out Guid objectGuid, out IPreCompileContext pcc) { stExpression = default; objectGuid = default; pcc = default; }
-      void IBrowserCommandHelper4.GetCurrentSelection(WhatToFind expressionTypeToFind, out IExpression6 expFound, out string stExpression, out Guid objectGuid, out IPreCompileContext pcc) { expFound = default; stExpression = default; objectGuid = default; pcc = default; }
+      void IBrowserCommandHelper3.GetCurrentSelection(WhatToFind expressionTypeToFind, out string stExpression, out Guid objectGuid, out IPreCompileContext pcc) { stExpression = default; objectGuid = default; pcc = default; }
+      void IBrowserCommandHelper3.GetCurrentSelection(WhatToFind expressionTypeToFind, out IExpression6 expFound, out string stExpression, out Guid objectGuid, out IPreCompileContext pcc) { expFound = default; stExpression = default; objectGuid = default; pcc = default; }
+      void IBrowserCommandHelper3.GetSelectionFromSelectionString(string selectionString, out string expression, out int projectHandle, out Guid objectGuid, out IPreCompileContext pcc) { expression = default; projectHandle = -1; objectGuid = default; pcc = default; }
       string IBrowserCommandHelper4.GetSelectedInstancePath(ISourcePosition sourcePosition, OnlineState onlineState) => default;
       string IBrowserCommandHelper4.GetSelectedType(ISourcePosition sourcePosition, OnlineState onlineState) => default;
    }
@@ -285,6 +286,7 @@ namespace IECTextEditor.Tests
    {
       IList<ICrossReferenceNode> IPrecompileCrossReferenceService2.GetSignatureCrossReferences(int nSignatureId) => default;
       IList<ICrossReferenceNode> IPrecompileCrossReferenceService2.GetVariableCrossReferences(int nSignatureId, int nVariableId) => default;
+      IList<ICrossReferenceNode> IPrecompileCrossReferenceService2.GetDirectSignatureCrossReferences(int nSignatureId) => default;
    }
 
    [TypeGuid("{C7D79779-CD40-4677-AEF9-F4975072BBE0}")]

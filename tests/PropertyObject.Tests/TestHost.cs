@@ -28,7 +28,7 @@ namespace PropertyObject.Tests
       event EngineStateHandler IEngine9.Initialized { add { } remove { } }
    }
 
-   /// <summary>The host resource manager: the icons a plug-in keeps in its assembly (views ask for them when they open).</summary>
+   /// <summary>The host resource manager: the icons a plug-in keeps in its assembly (views ask for them when they open), and the texts a type keeps in its resources (else the text's name).</summary>
    public class TestResourceManager : IResourceManager
    {
       public System.Drawing.Icon GetIcon(Type type, string stResourceName) => new System.Drawing.Icon(type.Assembly.GetManifestResourceStream(stResourceName));
@@ -36,8 +36,18 @@ namespace PropertyObject.Tests
       public Cursor GetCursor(Type type, string stResourceName) { throw new NotSupportedException(); }
       public object GetObject(Type type, string stName) { throw new NotSupportedException(); }
       public object GetObject(Type type, string stName, System.Globalization.CultureInfo culture) { throw new NotSupportedException(); }
-      public string GetString(Type type, string stName) { throw new NotSupportedException(); }
-      public string GetString(Type type, string stName, System.Globalization.CultureInfo culture) { throw new NotSupportedException(); }
+      public string GetString(Type type, string stName) => GetString(type, stName, null);
+      public string GetString(Type type, string stName, System.Globalization.CultureInfo culture)
+      {
+         try
+         {
+            return new System.Resources.ResourceManager(type.FullName, type.Assembly).GetString(stName, culture) ?? stName;
+         }
+         catch (System.Resources.MissingManifestResourceException)
+         {
+            return stName;
+         }
+      }
    }
 
    /// <summary>The host message service (not used by these jobs).</summary>

@@ -100,7 +100,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The scanner's tokens that the editor (506) reads.
       Keyword = 1100, KeywordDirect, Boolean, Date, DateAndTime, TimeOfDay, Real, DirectVariable, End, Error, EndScan,
       FloatNumber, ValueDefault, VariableType, Identifier2,
-      OPERATOR = Operator
+      OPERATOR = Operator,
+      // Read by the cross-reference view (404).
+      Unknown = 300
    }
 
    /// <summary>

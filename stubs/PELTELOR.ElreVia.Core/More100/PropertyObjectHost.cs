@@ -62,7 +62,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Variable = 64,
       POU = 128,
       // Searched by the IEC text editor (506) for the symbols it highlights.
-      Precompile = 256
+      Precompile = 256,
+      // Searched by the legacy cross-reference view (404).
+      Occurence = 512,
+      // Read by the cross-reference view (404).
+      Address = 1024
    }
 
    /// <summary>Which kind of occurrence a cross reference search looks for.</summary>
@@ -84,7 +88,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Searched by the IEC text editor (506).
       Read = 64,
       Write = 128,
-      Address = 256
+      Address = 256,
+      // Searched by the legacy cross-reference view (404).
+      Load = 512,
+      Store = 1024,
+      LoadAndStore = Load | Store,
+      // Read by the cross-reference view (404).
+      AllOccurences = Decl | Usage | Read | Write | Address
    }
 
    /// <summary>How a searched name is matched.</summary>
@@ -105,7 +115,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Primary = 16,
       Shadowed = 32,
       // Searched by the IEC text editor (506).
-      Text = 64
+      Text = 64,
+      // Searched by the legacy cross-reference view (404).
+      CaseInsensitive = 128,
+      // Read by the cross-reference view (404).
+      NameEquals = Exact
    }
 
    /// <summary>Adds the cross references that the compiler does not see (e.g. names in attributes).</summary>
@@ -374,7 +388,16 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       AssignmentDest = 512,
       InOutVarAssignment = 1024,
       // Read by the task-configuration editor (652).
-      AF_READ = Read, AF_WRITE = Write, AF_READ_WRITE = ReadWrite
+      AF_READ = Read, AF_WRITE = Write, AF_READ_WRITE = ReadWrite,
+      // Read by the cross-reference view (404).
+      Input = 2048,
+      FunctionBlockInstanceUsage = 4096,
+      Declaration = 8192,
+      OtherLanguagelib = 16384,
+      Library = 32768,
+      Parameter = 65536,
+      Localization = 131072,
+      AF_Write = Write
    }
 
    /// <summary>Where and how a cross reference accesses its declaration.</summary>
@@ -462,7 +485,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the unit conversion editor (658): hidden from the input assistant.
       lmDontShowAsAssistant = 128,
       // Read by the task-configuration editor (652).
-      HF_CAN_ENTER_VAR = 256, HF_VISIBLE_IN_DECLARATION = 512, HF_PROPERTY = 1024
+      HF_CAN_ENTER_VAR = 256, HF_VISIBLE_IN_DECLARATION = 512, HF_PROPERTY = 1024,
+      // Read by the cross-reference view (404).
+      All = HideFromDiagnosis | AllDialogs | DOT | CAST | THIS | SUPER | AllNew | lmDontShowAsAssistant,
+      ALL_HIDDEN = All
    }
 
    public partial interface ILanguageModelManager22

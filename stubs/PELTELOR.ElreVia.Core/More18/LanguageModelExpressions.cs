@@ -431,7 +431,29 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       CONSTANT_VARIABLE = 652, GLOBAL_VARIABLE = 653, LOCAL_VARIABLE = 654, PROGRAM_CONFIGURATION = 655, RETAIN_VARIABLE = 656,
       BraceLeft = 657, Asterisk = 658,
       // Read by the auto-declare service (021): the 64 bit data type operators and the POU kinds of actions.
-      LInt = 700, LReal = 701, LWord = 702, LTime = 703, ULInt = 704, Prog = Program, POU_KIND_ACTION = 705, POU_KIND_FBACTION = 706
+      LInt = 700, LReal = 701, LWord = 702, LTime = 703, ULInt = 704, Prog = Program, POU_KIND_ACTION = 705, POU_KIND_FBACTION = 706,
+      // Read by the cross-reference view (404).
+      ACTION = fbaction,
+      ActionScope = 720,
+      TransitionScope = 721,
+      PropertyScope = 722,
+      PropertyGet = 723,
+      Implementation = 724,
+      Attribute = 725,
+      Namespace = 726,
+      METHOD = Methoddecl,
+      Prg = Program,
+      TRANSITION = Transition,
+      Assignment = 727,
+      AssignmentWithFormalCall = 728,
+      SAssignment = 729,
+      RAssignment = 730,
+      ReferenceAssignment = 731,
+      ReverseAssignment = 732,
+      Deref = 733,
+      BeginParenthesis = 734,
+      EndParenthesis = 735,
+      UnkownOperator = 736
    }
 
    public partial interface IScanner
@@ -446,6 +468,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public interface IParser
    {
+      // Parsed by the cross-reference view (404): a selected text as a statement.
+      ISequenceStatement ParseStatement();
+
       ICompiledType ParseTypeDeclaration();
 
       /// <summary>Parses one operand (a variable, a component or an index access, a literal); null where the text starts with none.</summary>

@@ -57,7 +57,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
         EntirePortion = Entire,
         ContentPadding = ContentsWithPadding,
         // Named by the task-configuration editor (652): the part of a cell after its label, and the cell without label and plus-minus.
-        AfterLabel = 300, MinusLabelAndPM
+        AfterLabel = 300, MinusLabelAndPM,
+       // Read by the cross-reference view (404).
+       ValueOnly = Label
     }
 
     /// <summary>Tells which view node is dragged.</summary>
@@ -109,7 +111,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
             }
         }
 
-        public void Expand() { Expanded = true; }
+        public void Expand() { if (_view.OnBeforeExpand(this)) Expanded = true; }
 
         public void Collapse() { Expanded = false; }
 

@@ -53,7 +53,9 @@ namespace PELTELOR.ElreVia.Core.Options
       Framework = SUPPORT_FEATURES + 1,
       InstallationSettingsPerMachine = CurrentMachine,
       // The task-configuration editor's (652) column widths, kept with the project.
-      LIBRARY_CONTEXT_SENSITIVE = Project
+      LIBRARY_CONTEXT_SENSITIVE = Project,
+      // Read by the cross-reference view (404).
+      CurrUsrSettings = User
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

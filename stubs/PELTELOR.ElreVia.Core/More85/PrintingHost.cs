@@ -60,7 +60,6 @@ namespace PELTELOR.ElreVia.Core.Printing
    public interface IPrintableObject
    {
       string Caption { get; }
-      void Print();
       IPrintPainter CreatePrintPainter(bool bSelectionOnly);
       bool AllowSelection();
    }

@@ -502,5 +502,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public interface IAccessInfo2 : IAccessInfo
    {
+      // Read by the cross-reference view (404).
+      Guid ApplicationGuid { get; }
+
+      Guid MessageGuid { get; }
    }
 }

@@ -139,7 +139,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Scopes = 32,
       ReturnActualOnly = 64,
       // Asked by the recipe manager object (634).
-      References = 128
+      References = 128,
+      // Read by the cross-reference view (404).
+      IgnoreImplicitArrayDereference = 256
    }
 
    [ReleasedInterface]

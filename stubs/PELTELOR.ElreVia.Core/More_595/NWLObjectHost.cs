@@ -47,7 +47,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       ExpressionDescriptor,
       Expression,
       // Read by the auto-declare service (021).
-      FW_ANY, FW_ARGUMENTS, FW_DECLARATION_SHORT
+      FW_ANY, FW_ARGUMENTS, FW_DECLARATION_SHORT,
+      // Read by the cross-reference view (404).
+      FindDataReferences,
+      IdentifierOrPragmaEventCall
    }
 
    /// <summary>

@@ -69,6 +69,8 @@ namespace PELTELOR.ElreVia.ControlsContrib.Menus
    {
       public MenuCommand(string stText) { Text = stText; }
 
+      public MenuCommand(string stText, EventHandler click) : this(stText) { Click += click; }
+
       public string Text { get; set; }
 
       public bool Checked { get; set; }

@@ -146,7 +146,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The class the task editor (407) offers event variables of: an event task starts on a BOOL's rising edge.
       Event = T_BOOL,
       // Read by the auto-declare service (021): the classes it offers no declaration for.
-      UnsupportedType = 120, TransConnector = 121, T_OWNER_DEFINED = 122, STransition = 123, Ltod = LTimeOfDay, Ldt = LDateAndTime }
+      UnsupportedType = 120, TransConnector = 121, T_OWNER_DEFINED = 122, STransition = 123, Ltod = LTimeOfDay, Ldt = LDateAndTime,
+      // Read by the cross-reference view (404).
+      Typedef = 900, MethodPointer = 901 }
 }
 
 namespace PELTELOR.ElreVia.Core.Device

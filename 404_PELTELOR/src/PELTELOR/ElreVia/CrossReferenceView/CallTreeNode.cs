@@ -5,7 +5,6 @@ namespace PELTELOR.ElreVia.CrossReferenceView
 	using System.Drawing.Printing;
 	using System.Linq;
 	using PELTELOR.ElreVia.Controls.Controls;
-	using PELTELOR.ElreVia.CrossReferenceView.Controls;
 	using PELTELOR.ElreVia.LanguageModelUtilities;
 	using PELTELOR.ElreVia.Objects.UIObject;
 	using PELTELOR.ElreVia.Utilities;

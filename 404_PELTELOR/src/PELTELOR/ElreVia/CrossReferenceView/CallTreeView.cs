@@ -450,7 +450,7 @@ namespace PELTELOR.ElreVia.CrossReferenceView
                 var bytes = e.Data.GetData("NavigatorDragData") as byte[];
                 if (bytes != null && bytes.Length != 0)
                 {
-                    using (var stream = new Utilities.ChunkedMemoryStream(bytes))
+                    using (var stream = new ELREVIA.AuthZipArchive.ChunkedMemoryStream(bytes))
                     {
                         var reader = APEnvironment.CreateBinaryArchiveReader();
                         reader.Initialize(stream);

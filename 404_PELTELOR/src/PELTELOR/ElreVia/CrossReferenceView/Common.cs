@@ -175,8 +175,8 @@ namespace PELTELOR.ElreVia.CrossReferenceView
                 }
 
                 // in project included library precom contexts:
-                ILMPreCompileSet[] libraryArray = APEnvironment.LanguageModelMgr.LibraryContexts;
-                foreach (ILMPreCompileSet library in libraryArray)
+                IPreCompileContext[] libraryArray = APEnvironment.LanguageModelMgr.LibraryContexts;
+                foreach (IPreCompileContext library in libraryArray)
                 {
                     ISignature[] signatures = library.AllSignatures;
                     if (null != signatures && signatures.Length > 0)

@@ -16,7 +16,6 @@ using PELTELOR.ElreVia.Core.Printing;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.CrossReferenceView.Properties;
 
 namespace PELTELOR.ElreVia.CrossReferenceView
 {

@@ -576,7 +576,7 @@ namespace PELTELOR.ElreVia.CrossReferenceView
             Guid selectedSignature = Guid.Empty;
             string symbol = APEnvironment.CreateInputAssistantService().Invoke(
               InputAssistantCategories, null, null, null, null, null, 
-              proj.Handle, Guid.Empty, null, this, ref selectedSignature);
+              proj.Handle, Guid.Empty, null, this, out selectedSignature);
             // A cancelled or blank pick leaves the current results as they are.
             if (string.IsNullOrWhiteSpace(symbol))
             {

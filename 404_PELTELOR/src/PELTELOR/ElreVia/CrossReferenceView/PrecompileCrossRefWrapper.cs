@@ -24,7 +24,7 @@ namespace PELTELOR.ElreVia.CrossReferenceView
 		/// <summary>
 		/// Gets the SignatureCrossReferences.
 		/// </summary>
-		internal static IList<ICrossReferenceNode> GetSignatureCrossReferences(int signaturePrecompileId, SignatureCrossReferenceFlags flags)
+		internal static IList<ICrossReferenceNode> GetSignatureCrossReferences(int signaturePrecompileId, SignatureCrossReferenceFlags flags = SignatureCrossReferenceFlags.None)
 		{
 			if (APEnvironment.EarlyPrecompileCrossReferenceServiceOrNull != null)
 				return APEnvironment.EarlyPrecompileCrossReferenceServiceOrNull.GetEarlySignatureCrossReferences(signaturePrecompileId, flags);

@@ -5,9 +5,9 @@ namespace _3S.ElreVia.CrossReferenceView
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.LanguageModelUtilities;
-    using _3S.ElreVia.Utilities;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.LanguageModelUtilities;
+    using PELTELOR.ElreVia.Utilities;
 
     #endregion
 
@@ -84,7 +84,7 @@ namespace _3S.ElreVia.CrossReferenceView
         #endregion
         #region Events
 
-        public event Cancelled Cancelled
+        public event PELTELOR.ElreVia.CrossReferenceView.Cancelled Cancelled
         {
             add
             {
@@ -98,7 +98,7 @@ namespace _3S.ElreVia.CrossReferenceView
             }
         }
 
-        public event ConstructionDone Done
+        public event PELTELOR.ElreVia.CrossReferenceView.ConstructionDone Done
         {
             add
             {
@@ -313,12 +313,12 @@ namespace _3S.ElreVia.CrossReferenceView
                 // Root captions come from the Callers and Callees format strings filled with the
                 // qualified name.
                 callers.IsRootNode = true;
-                callers.SetValue((int)CallTreeColumn.MetaObjectName,string.Format(Strings.Callers, callers.GetQualifiedName()));
+                callers.SetValue((int)Common.CALLTREE_COLUMN_INDICES.NAME,string.Format(Strings.Callers, callers.GetQualifiedName()));
                 this._rootNodes.Add(callers);
 
                 CallTreeNode callee = new CallTreeNode(paramReference[0], false);
                 callee.IsRootNode = true;
-                callee.SetValue((int)CallTreeColumn.MetaObjectName,string.Format(Strings.Callees, callee.GetQualifiedName()));
+                callee.SetValue((int)Common.CALLTREE_COLUMN_INDICES.NAME,string.Format(Strings.Callees, callee.GetQualifiedName()));
                 // Index 1 is always the callee root. The plain-signature branch below reads
                 // _rootNodes[1] directly.
                 this._rootNodes.Add(callee);
@@ -358,11 +358,11 @@ namespace _3S.ElreVia.CrossReferenceView
                             {
                                 string libName = node.Signature.LibraryPath;
                                 libName = libName.Substring(0, libName.IndexOf(','));
-                                nodeTmp.SetValue((int)CallTreeColumn.MetaObjectName, string.Format("{0} ({1}.{2})", node.MetaObject.Name, libName.ToUpperInvariant(), node.MetaObject.Name));
+                                nodeTmp.SetValue((int)Common.CALLTREE_COLUMN_INDICES.NAME, string.Format("{0} ({1}.{2})", node.MetaObject.Name, libName.ToUpperInvariant(), node.MetaObject.Name));
                             }
                             else
                             {
-                                nodeTmp.SetValue((int)CallTreeColumn.MetaObjectName, node.MetaObject.Name);
+                                nodeTmp.SetValue((int)Common.CALLTREE_COLUMN_INDICES.NAME, node.MetaObject.Name);
                             }
 
                             // Finds the CallTreeNode to add the CallTreeNode.
@@ -489,11 +489,11 @@ namespace _3S.ElreVia.CrossReferenceView
                                     {
                                         string libName = node.Signature.LibraryPath;
                                         libName = libName.Substring(0, libName.IndexOf(','));
-                                        nodeTmp.SetValue((int)CallTreeColumn.MetaObjectName, string.Format("{0} ({1}.{2})", node.MetaObject.Name, libName.ToUpperInvariant(), node.MetaObject.Name));
+                                        nodeTmp.SetValue((int)Common.CALLTREE_COLUMN_INDICES.NAME, string.Format("{0} ({1}.{2})", node.MetaObject.Name, libName.ToUpperInvariant(), node.MetaObject.Name));
                                     }
                                     else
                                     {
-                                        nodeTmp.SetValue((int)CallTreeColumn.MetaObjectName, node.MetaObject.Name);
+                                        nodeTmp.SetValue((int)Common.CALLTREE_COLUMN_INDICES.NAME, node.MetaObject.Name);
                                     }
 
                                     childNode.AddChildNode(nodeTmp);
@@ -571,11 +571,11 @@ namespace _3S.ElreVia.CrossReferenceView
                                     {
                                         string libName = node.Signature.LibraryPath;
                                         libName = libName.Substring(0, libName.IndexOf(','));
-                                        nodeTmp.SetValue((int)CallTreeColumn.MetaObjectName, string.Format("{0} ({1}.{2})", node.MetaObject.Name, libName.ToUpperInvariant(), node.MetaObject.Name));
+                                        nodeTmp.SetValue((int)Common.CALLTREE_COLUMN_INDICES.NAME, string.Format("{0} ({1}.{2})", node.MetaObject.Name, libName.ToUpperInvariant(), node.MetaObject.Name));
                                     }
                                     else
                                     {
-                                        nodeTmp.SetValue((int)CallTreeColumn.MetaObjectName, node.MetaObject.Name);
+                                        nodeTmp.SetValue((int)Common.CALLTREE_COLUMN_INDICES.NAME, node.MetaObject.Name);
                                     }
 
                                     childNode.AddChildNode(nodeTmp);

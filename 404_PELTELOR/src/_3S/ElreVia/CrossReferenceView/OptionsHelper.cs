@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Utilities;
 using System.Linq;
 
 namespace _3S.ElreVia.CrossReferenceView
