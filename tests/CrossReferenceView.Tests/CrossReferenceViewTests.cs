@@ -6,6 +6,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Messages;
@@ -365,6 +366,40 @@ namespace CrossReferenceView.Tests
          Assert.Equal(4, listed.Length);
          Assert.Equal(new[] { "FB_Counter", "PLC_PRG", "PLC_PRG" }, listed.Take(3).Select(m => ((ITreeTableNode)m).GetValue(6)).ToArray());
          Assert.Equal("3 cross references found for nCount", listed[3].Text);
+      }
+
+      [Fact]
+      public void ANameUsedNowhereOrATextThatIsNoNameListsOnlyANoughtCount()
+      {
+         CreateProject();
+         LegacyView view = OpenLegacyView();
+
+         view.BrowseCrossReference("nUnknown", Guid.Empty);
+         Assert.Equal(new[] { "0 cross references found for nUnknown" }, Listed().Select(m => m.Text).ToArray());
+
+         // an operator outside parentheses: not searched at all
+         view.BrowseCrossReference("nCount + 1", Guid.Empty);
+         Assert.Equal(new[] { "0 cross references found for nCount + 1" }, Listed().Select(m => m.Text).ToArray());
+      }
+
+      [Fact]
+      public void ALineNumberAfterTheNameIsCutOffBeforeTheSearch()
+      {
+         CreateProject();
+         LegacyView view = OpenLegacyView();
+
+         view.BrowseCrossReference("nCount.12", Guid.Empty);
+
+         Assert.Equal("3 cross references found for nCount", Listed().Last().Text);
+      }
+
+      [Fact]
+      public void TheViewCommandTakesNoArguments()
+      {
+         var command = (IStandardCommand)ComponentManager.Singleton.CreateInstance(new Guid("{5ED0375D-1278-4af6-B4C8-29BEAFF95F43}"));
+
+         Assert.Throws<ArgumentNullException>(() => command.ExecuteBatch(null));
+         Assert.Throws<BatchTooManyArgumentsException>(() => command.ExecuteBatch(new[] { "nCount" }));
       }
    }
 }
