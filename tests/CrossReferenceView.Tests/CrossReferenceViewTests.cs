@@ -116,7 +116,6 @@ namespace CrossReferenceView.Tests
    {
       public IExpression ParseOperand() => null;
       public ICompiledType ParseTypeDeclaration() => throw new NotSupportedException();
-      public ISequenceStatement ParseStatement() => throw new NotSupportedException();
    }
 
    /// <summary>The host's projects: the project the test opened is the primary one.</summary>

@@ -347,6 +347,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       /// <summary>A VAR ... END_VAR list (the auto-declare init value dialog, 021, parses a declaration with it).</summary>
       IStatement ParseVariableDeclarationList();
+      // Parsed by the cross-reference view (404), through the extension on IParser: a selected text as a statement.
+      ISequenceStatement ParseStatement();
    }
 
    public partial interface ICrossReferenceService

@@ -468,9 +468,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public interface IParser
    {
-      // Parsed by the cross-reference view (404): a selected text as a statement.
-      ISequenceStatement ParseStatement();
-
       ICompiledType ParseTypeDeclaration();
 
       /// <summary>Parses one operand (a variable, a component or an index access, a literal); null where the text starts with none.</summary>

@@ -130,6 +130,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
          /// <summary>The manager as the interface version asked for.</summary>
          public T I<T>() where T : class => (T)(object)manager;
       }
+
+      extension(IParser parser)
+      {
+         public ISequenceStatement ParseStatement() => ((IParser3)parser).ParseStatement();
+      }
    }
 }
 

@@ -10,7 +10,6 @@ using PELTELOR.ElreVia.Core.Printing;
 using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.OnlineUI;
-using PELTELOR.ElreVia.WatchValues;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.BrowserCommands;
 using PELTELOR.ElreVia.IECTextEditor;

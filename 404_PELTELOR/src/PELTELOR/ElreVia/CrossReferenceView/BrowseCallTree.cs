@@ -7,7 +7,6 @@ namespace PELTELOR.ElreVia.CrossReferenceView
     using PELTELOR.ElreVia.Core.Components;
     using PELTELOR.ElreVia.Core.Commands;
     using PELTELOR.ElreVia.Core.OnlineHelp;
-    using PELTELOR.ElreVia.Objects;
 
     /// <summary>
     /// Menu and batch command "browse calltree". Running it only refreshes context information for

@@ -6,7 +6,6 @@ namespace PELTELOR.ElreVia.CrossReferenceView
 	using System.Linq;
 	using PELTELOR.ElreVia.Controls.Controls;
 	using PELTELOR.ElreVia.LanguageModelUtilities;
-	using PELTELOR.ElreVia.Objects.UIObject;
 	using PELTELOR.ElreVia.Utilities;
 	
    //-------------------------------------------------------------------------

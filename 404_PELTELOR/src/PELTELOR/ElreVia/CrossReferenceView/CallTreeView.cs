@@ -9,15 +9,12 @@ namespace PELTELOR.ElreVia.CrossReferenceView
     using System.Windows.Forms;
 
     using PELTELOR.ElreVia.Compiler;
-    using PELTELOR.ElreVia.Controls.Printing;
-    using PELTELOR.ElreVia.Controls.TreeList;
     using PELTELOR.ElreVia.Core.LanguageModel;
     using PELTELOR.ElreVia.Core.OnlineHelp;
     using PELTELOR.ElreVia.Core.Printing;
     using PELTELOR.ElreVia.Core.Views;
     using PELTELOR.ElreVia.InputAssistant;
     using PELTELOR.ElreVia.NavigatorControl;
-    using PELTELOR.ElreVia.Objects;
     using PELTELOR.ElreVia.ControlsContrib.Menus;
 
     [AssociatedOnlineHelpTopicAttribute("elrevia.chm::/_fenvavel_cmd_view_call_tree.htm")]

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Debug;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Options;
@@ -19,7 +18,6 @@ using PELTELOR.ElreVia.ControlsContrib.Menus;
 using PELTELOR.ElreVia.ObjectManager;
 using PELTELOR.ElreVia.NavigatorControl;
 using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.InputAssistant.Commands;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.IECTextEditor;
 

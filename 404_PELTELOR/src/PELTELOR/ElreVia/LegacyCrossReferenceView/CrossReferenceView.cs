@@ -1,5 +1,4 @@
 using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.ResourceManager;
 using System.Threading;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Utilities;
@@ -30,7 +29,6 @@ namespace PELTELOR.ElreVia.LegacyCrossReferenceView
     using TD.SandBar;
     using PELTELOR.ElreVia.WatchList;
     using PELTELOR.ElreVia.Utilities;
-    using PELTELOR.ElreVia.Core.LanguageModel.Utilities;
     #endregion
 
     /// <summary>
