@@ -347,7 +347,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       /// <summary>A VAR ... END_VAR list (the auto-declare init value dialog, 021, parses a declaration with it).</summary>
       IStatement ParseVariableDeclarationList();
-      // Parsed by the cross-reference view (404), through the extension on IParser: a selected text as a statement.
+      // Parsed by the cross-reference view (404) and the task editor (407), through the extension on IParser: a text as a statement list.
       ISequenceStatement ParseStatement();
    }
 

@@ -41,12 +41,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface IPreCompileContext12 : IPreCompileContext
-   {
-      ILibraryTable LibraryTable { get; }
-   }
-
-   [ReleasedInterface]
    public interface ILibraryTable3 : ILibraryTable
    {
       /// <summary>Whether the library's names must be qualified with its namespace in the context.</summary>
@@ -69,8 +63,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
          /// parser (the compiler is not rebuilt): it finds none.
          /// </summary>
          public IDeclarationInfo[] ParseForUnknownIdentifiers(string stContent, string stPOU, string stAction) => new IDeclarationInfo[0];
-
-         public ISignature[] FindSignature(string stName) => ((IPreCompileContext13)pcc).FindSignature(stName);
 
          /// <summary>The signatures of the global variable lists of the context.</summary>
          public ISignature[] GVLSignatures => ((ICompileContextCommon)pcc).AllSignatures.Where(signature => signature.POUType == Operator.POU_GLOBAL_VARIABLES).ToArray();

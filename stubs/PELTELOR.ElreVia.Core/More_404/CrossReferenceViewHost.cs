@@ -67,6 +67,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       /// <summary>The declarations the identifier names, seen from the object (Guid.Empty: from the context).</summary>
       IIdentifierInfo[] GetIdentifierInfoFast(Guid objectGuid, string stIdentifier);
+
+      /// <summary>The libraries of the context (the auto-declare service, 021, reads their namespaces).</summary>
+      ILibraryTable LibraryTable { get; }
    }
 
    public partial interface IPreCompileContext

@@ -1,20 +1,13 @@
 // Stand-in for the IDE platform's members that the task editor (part 407) and its profiler call and that no part
 // declares: the statement parser and typifier the profiler instruments code with, the loop bodies and comment text
-// its visitors read, the compile context's time stamps and the signature's callees its call tree is built from, the
-// duration of an IEC time literal, and the value-bar renderer of its watch view. The host's compiler is not
+// its visitors read, the compile context's time stamps and the signature's callees its call tree is built from, and the
+// value-bar renderer of its watch view. The host's compiler is not
 // rebuilt: the versions below are the contracts a language model implements. Called members only.
 using System;
 using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-   [ReleasedInterface]
-   public interface IParser5 : IParser4
-   {
-      /// <summary>Parses the text as a statement list; null where it holds none.</summary>
-      ISequenceStatement ParseStatement();
-   }
-
    [ReleasedInterface]
    public interface IExpressionTypifier7 : IExpressionTypifier2
    {
@@ -64,20 +57,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       long TimeStampPool { get; }
    }
 
-   [ReleasedInterface]
-   public interface IConverterFromIEC3 : IConverterFromIEC
-   {
-      /// <summary>The duration of an IEC time literal (T#...), in nanoseconds.</summary>
-      long GetDuration(string stLiteral);
-   }
-
    public static class TaskEditorLanguageModelExtensions
    {
-      extension(IParser parser)
-      {
-         public ISequenceStatement ParseStatement() => ((IParser5)parser).ParseStatement();
-      }
-
       extension(IExpressionTypifier typifier)
       {
          public void TypifyStatement(IStatement statement) => ((IExpressionTypifier7)typifier).TypifyStatement(statement);
@@ -123,11 +104,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       extension(ILanguageModelManager manager)
       {
          public ICompileContext GetCompileContext(Guid guidApplication) => ((ILanguageModelManager21)manager).GetCompileContext(guidApplication);
-      }
-
-      extension(IConverterFromIEC converter)
-      {
-         public long GetDuration(string stLiteral) => ((IConverterFromIEC3)converter).GetDuration(stLiteral);
       }
    }
 }
