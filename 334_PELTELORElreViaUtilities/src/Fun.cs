@@ -13,6 +13,9 @@ namespace PELTELOR.ElreVia.Utilities
     {
         public static int Count<T>(IEnumerable<T> seq) { return seq.Count(); }
 
+        /// <summary>Sorts the array in place by its elements' own order; equal elements keep their order.</summary>
+        public static void StableSort<T>(T[] array) { Array.Copy(array.OrderBy(x => x, Comparer<T>.Default).ToArray(), array, array.Length); }
+
         public static IEnumerable<TResult> Map<T, TResult>(Fun1<T, TResult> func, IEnumerable<T> seq) { return seq.Select(x => func(x)).ToList(); }
 
         /// <summary>The first element that matches, or the default.</summary>

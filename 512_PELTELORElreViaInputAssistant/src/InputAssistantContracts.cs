@@ -34,6 +34,10 @@ namespace PELTELOR.ElreVia.InputAssistant
 		UserOperator = 1L << 16,
 		UserType = 1L << 17,
 		FullQualifiedNameNeeded = 1L << 18,
+		// The names of the parameter editor's input assistant (628).
+		NONE = None, ConversionOperator = Conversion, Datatype = Type, IAIF_QUALIFIED_ONLY = QualifiedOnly, GVLVariables = IsGVLItem,
+		Container = 1L << 19, FbNameAutoPrefixed = 1L << 20, FbNameAutoQualified = 1L << 21, IAIF_USE_GLOBAL_PREFIX_IN_QUALIFIED_ACCESS = 1L << 22,
+		IS_TOP_LEVEL = 1L << 23, IsTextList = 1L << 24, VALID_WITH_ENUM_PREFIX = 1L << 25,
 	}
 
 	/// <summary>Flags that change what a category offers and how the dialog shows it.</summary>
@@ -55,6 +59,12 @@ namespace PELTELOR.ElreVia.InputAssistant
 		UseExternalDeclarationsOnly = 1L << 47, VARIABLES = 1L << 48, VARIABLES_FILTER_EX = 1L << 49, WriteAccess = 1L << 50,
 		cfQualifiedNameAddOn = 1L << 51, showConstants = 1L << 52, showFunctions = 1L << 53, showReadOnlyVariables = 1L << 54,
 		useAdditionalString = 1L << 55,
+		// The names of the parameter editor's input assistant (628).
+		Address = ADDRESS_COLUMN, Origin = ORIGIN_COLUMN, Structured = DisplayStructured, Namespace = ShowNamespaces, DisplayVariables = VARIABLES,
+		DisplayGlobalVariableListConstants = ShowConstants, FunctionCategory = showFunctions, OrignalOrderForFlatItems = NoSortedList,
+		ArgumentsCheckbox = 1L << 56, ForceStructuredView = 1L << 57, HPType = 1L << 58, HardwareAssistant = 1L << 59, StructuredTypesCategory = 1L << 60,
+		Type = 1L << 61, TypesCategory = 1L << 62, UseStructuringNames = 1L << 63,
+		cfNotCaseSensitive = useAdditionalString, cfOnlyDataSources = IOConfigFlatList, cfWithMultiElementItems = AllItems,
 	}
 
 	/// <summary>Flags of an arguments formatter.</summary>
@@ -72,6 +82,8 @@ namespace PELTELOR.ElreVia.InputAssistant
 		None, Input, Output, InOut, Const, IOMapping, IOParameters, FB, Picture,
 		// The structure references the IEC text editor (506) offers after a dot.
 		StructureReferences,
+		// The names of the parameter editor's input assistant (628): its filter list's entries.
+		FilterNone = None, Constant = Const, Mapping = IOMapping, Parameter = IOParameters, Local, Global, Address,
 	}
 
 	public delegate bool AcceptSignatureEventHandler(IPreCompileContext pcc, ISignature signature, ISignature signParent, ISignature signCurrent);
@@ -108,13 +120,19 @@ namespace PELTELOR.ElreVia.InputAssistant
 	{
 		IPreCompileContext PreCompileContext { get; }
 		bool GetFlag(ItemFlags itemFlag);
+		string Namespace { get; }
 	}
 
 	public interface IInputAssistantItem5 : IInputAssistantItem4
 	{
-		string Namespace { get; }
 		string GVLPrefix { get; }
 		IDirectVariable Address { get; }
+	}
+
+	/// <summary>An item that shows an image (the image pool's items); 628's input-assistant dialog reads it.</summary>
+	public interface IInputAssistantItem6 : IInputAssistantItem5
+	{
+		System.Drawing.Image Image { get; }
 	}
 
 	public interface ISignatureInputAssistantItem : IInputAssistantItem5
@@ -181,6 +199,40 @@ namespace PELTELOR.ElreVia.InputAssistant
 	public interface IAdditionalInputAssistantItemsProvider
 	{
 		IInputAssistantItem[] GetItems(bool bStructuredView, int nProjectHandle, Guid objectGuid);
+
+		/// <summary>The items the provider adds to a category (628's categories ask for them; 663's provider gives them).</summary>
+		IInputAssistantItem[] GetAdditionalItems();
+	}
+
+	/// <summary>The categories of the image pool, its default image, the text lists and the certificates, as 628's input-assistant dialog tells them apart.</summary>
+	public interface IInputAssistantImageListCategory : IInputAssistantCategory
+	{
+	}
+
+	public interface IInputAssistantImageDefaultCategory : IInputAssistantCategory
+	{
+	}
+
+	public interface IInputAssistantTextListCategory : IInputAssistantCategory
+	{
+	}
+
+	public interface IInputAssistantCertificateCategory : IInputAssistantCategory
+	{
+		/// <summary>The images of the certificates' list, by the items' image index.</summary>
+		Bitmap[] GetCertImg();
+	}
+
+	/// <summary>A certificate item of the certificate category.</summary>
+	public interface IInputAssistantItemCert : IInputAssistantItem
+	{
+		string CertID { get; }
+
+		string CertInfo { get; }
+
+		System.Security.Cryptography.X509Certificates.X509Certificate2 Cert { get; }
+
+		int CertImageIndex { get; }
 	}
 
 	public interface IRegisterAdditionalInputAssistantItemsProvider

@@ -1,14 +1,14 @@
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.ObjectManagerUtilities;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.IECTextEditor;
-using _3S.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.IECTextEditor;
+using PELTELOR.ElreVia.LanguageModelUtilities;
 using System;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
 

@@ -28,6 +28,6 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor
   {
     void UpdateAll();
 
-    _3S.ElreVia.Controls.Controls.AbstractTreeTableModel BaseModel { get; }
+    PELTELOR.ElreVia.Controls.Controls.AbstractTreeTableModel BaseModel { get; }
   }
 }

@@ -1,5 +1,5 @@
 using System.Diagnostics;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using Lanrovel.PlcDesigner.ParameterEditor.Contracts;
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin;

@@ -1,12 +1,17 @@
-using _3S.ElreVia;
-using _3S.ElreVia.Controls.Collections;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.GVLObject;
+using System;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Controls.Collections;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.DUTObject;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.InputAssistant;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant;
+using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputDialog;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeInstance;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeType;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.Resources;
@@ -51,6 +56,91 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Commands
       catch
       {
       }
+    }
+
+    /// <summary>
+    /// Lets the user pick a function block or structure of the device's application in the input
+    /// assistant, marks it with the LanrovelParamExist pragma and adds it to the type table. A name
+    /// that is no function block or structure of the application adds nothing.
+    /// </summary>
+    internal static void CommandAddNewFbOrStruct(TreeTableView treeTableView, IDeviceObject devPlcDeviceObject)
+    {
+      Guid guidAppl = GetApplicationGuid(devPlcDeviceObject);
+      int projectHandle = APEnvironment.Engine.Projects.PrimaryProject.Handle;
+      string name = APEnvironment.CreateInputAssistantService().Invoke(
+        new IInputAssistantCategory[] { APEnvironment.CreateStructureTypeInputAssistantCategory() },
+        null, null, null, null, null, projectHandle, guidAppl, null);
+      if (string.IsNullOrEmpty(name))
+      {
+        return;
+      }
+
+      IMetaObject moFbOrStruct = Helper.FindObject(projectHandle, guidAppl, typeof(IPOUObject), name.Trim())
+        ?? Helper.FindObject(projectHandle, guidAppl, typeof(IDUTObject), name.Trim());
+      if (moFbOrStruct == null)
+      {
+        APEnvironment.Engine.MessageService.Error(string.Format(ResourcesEditor.ErrorPOUNotExist, name));
+        return;
+      }
+
+      var paramExist = new LanrovelParamExist(moFbOrStruct.Name, moFbOrStruct.ObjectGuid);
+      if (((PeTypeModel)treeTableView.Model).GetNodeFbDutWithObjectGuid(moFbOrStruct.ObjectGuid) == null && paramExist.WriteNewParamExistPragma(moFbOrStruct))
+      {
+        ((PeTypeModel)treeTableView.Model).AddNewFbOrDutNode(moFbOrStruct, paramExist);
+      }
+    }
+
+    /// <summary>
+    /// Lets the user pick an instance ("POU.instance") of a user-defined type in a program or
+    /// function block of the device's application, marks it with the LanrovelParamInst pragma
+    /// and reads the instance table again.
+    /// </summary>
+    internal static void CommandAddNewFbOrStructInstance(TreeTableView treeTableView, IDeviceObject devPlcDeviceObject)
+    {
+      Guid guidAppl = GetApplicationGuid(devPlcDeviceObject);
+      string selection = InputAssistentHelper.SelectFbOrDutInstanceFromInputAssistant(guidAppl);
+      int dot = selection?.LastIndexOf('.') ?? -1;
+      if (dot <= 0)
+      {
+        return;
+      }
+
+      string pouName = selection.Substring(0, dot).Trim();
+      string variableName = selection.Substring(dot + 1).Trim();
+      int projectHandle = APEnvironment.Engine.Projects.PrimaryProject.Handle;
+      IMetaObject moPou = Helper.FindObject(projectHandle, guidAppl, typeof(IPOUObject), pouName);
+      ISignature signature = moPou == null ? null : APEnvironment.LanguageModelMgr.GetPrecompileContext(guidAppl)?.GetSignature(moPou.ObjectGuid);
+      IVariable variable = null;
+      foreach (IVariable candidate in signature?.All ?? new IVariable[0])
+      {
+        if (string.Equals(candidate.OrgName, variableName, StringComparison.OrdinalIgnoreCase))
+        {
+          variable = candidate;
+        }
+      }
+      if (variable == null)
+      {
+        APEnvironment.Engine.MessageService.Error(string.Format(ResourcesEditor.ErrorPOUNotExist, selection));
+        return;
+      }
+
+      new LanrovelParamInst(moPou.ObjectGuid, signature.OrgName, variable.OrgName, variable.OriginalType.ToString()).WriteNewPragma();
+      ((PeInstModel)treeTableView.Model).InsertAllExitingPragmas(devPlcDeviceObject);
+    }
+
+    /// <summary>The application below the device (the first one), or Guid.Empty when it has none.</summary>
+    private static Guid GetApplicationGuid(IDeviceObject devPlcDeviceObject)
+    {
+      int projectHandle = APEnvironment.Engine.Projects.PrimaryProject.Handle;
+      Guid deviceGuid = devPlcDeviceObject?.MetaObject?.ObjectGuid ?? Guid.Empty;
+      foreach (IMetaObjectStub appMos in APEnvironment.ObjectManagerUtilities.GetAllMetaObjectStubs(projectHandle, typeof(PELTELOR.ElreVia.ApplicationObject.IApplicationObject)))
+      {
+        if (Helper.GetHostStub(projectHandle, appMos.ObjectGuid)?.ObjectGuid == deviceGuid)
+        {
+          return appMos.ObjectGuid;
+        }
+      }
+      return Guid.Empty;
     }
 
     internal static void Delete(TreeTableView treeTableView)

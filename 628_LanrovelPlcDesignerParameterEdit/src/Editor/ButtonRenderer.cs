@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeType;
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor;

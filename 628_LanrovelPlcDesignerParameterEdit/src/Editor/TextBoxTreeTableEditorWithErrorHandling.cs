@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using Lanrovel.PlcDesigner.Common.Gui;
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor;

@@ -1,15 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.VarDeclObject;
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.DUTObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.DUTObject;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.Resources;
-using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Helper;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor;
-using Lanrovel.PlcDesigner.Common.Services.Contracts;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeType;
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model

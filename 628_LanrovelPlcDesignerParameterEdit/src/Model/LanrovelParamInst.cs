@@ -2,15 +2,15 @@
 
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Commands;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.Commands;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.LanguageModelUtilities;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.Resources;
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.VarDeclObject;
 
 #endregion
 
@@ -61,7 +61,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model
         /// <param name="list">  List of paraminstances which will searched too </param>
         /// <param name="guidApp"> Guid of current Application </param>
         /// <param name="mosDutPou"> Object reference of PLC-DUT or PLC-POU (implements IMetaObjectStub)</param>
-        public static void GetLanrovelParamInstFromFromPouVariables(ILanguageModelUtilities langModelUtil,
+        public static void GetLanrovelParamInstFromFromPouVariables(ILanguageModelUtilities2 langModelUtil,
             IPreCompileContext preCompileContext, List<LanrovelParamInst> list, Guid guidApp, IMetaObjectStub mosDutPou)
         {
             // A null list means the caller wants nothing collected, so no signature lookup is

@@ -1,19 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeType;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor;
-using _3S.ElreVia.UserManagement;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.UserManagement;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.VarDeclObject;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.Resources;
-using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.DevDescReader;
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model
 {
@@ -270,7 +269,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model
 		/// <param name="guidDutPou"></param>
 		/// <param name="dutPouName"></param>
 		/// <param name="includeBaseType"></param>
-		public static void GetLanrovelParamTemplates(DevDescCustomItemsPlc devDescCustomItemsPlc, ILanguageModelUtilities langModelUtil, IPreCompileContext preCompileContext, IPreCompileContext[] allPreCompileContexts,
+		public static void GetLanrovelParamTemplates(DevDescCustomItemsPlc devDescCustomItemsPlc, ILanguageModelUtilities2 langModelUtil, IPreCompileContext preCompileContext, IPreCompileContext[] allPreCompileContexts,
 			List<LanrovelParamTemplateExt> list, Guid guidApp, Guid guidDutPou, string dutPouName,
 			bool includeBaseType)
 		{
@@ -300,14 +299,14 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model
 				// list. A cycle in the base types would not end here.
 				if (((ISignature2)dutPou).BaseExpression != null)
 				{
-					IMetaObject baseMo = Helper.FindObject(APEnvironment.Engine.Projects.PrimaryProject.Handle, preCompileContext.ApplicationGuid, typeof(_3S.ElreVia.POUObject.IPOUObject), ((ISignature2)dutPou).BaseExpression.ToString());
+					IMetaObject baseMo = Helper.FindObject(APEnvironment.Engine.Projects.PrimaryProject.Handle, preCompileContext.ApplicationGuid, typeof(PELTELOR.ElreVia.POUObject.IPOUObject), ((ISignature2)dutPou).BaseExpression.ToString());
 					if (baseMo != null)
 						GetLanrovelParamTemplates(devDescCustomItemsPlc, langModelUtil, preCompileContext, allPreCompileContexts, list, guidApp, baseMo.ObjectGuid, baseMo.Name, includeBaseType);
 				}
 			}
 		}
 
-		public static LanrovelParamTemplateExt GetLanrovelParamTemplate(DevDescCustomItemsPlc devDescCustomItemsPlc, ILanguageModelUtilities langModelUtil, IPreCompileContext preCompileContext, IPreCompileContext[] allPreCompileContexts, Guid guidApp, Guid guidDutPou, string dutPouName, ISignature sigDutPou, string attr, string attrValue)
+		public static LanrovelParamTemplateExt GetLanrovelParamTemplate(DevDescCustomItemsPlc devDescCustomItemsPlc, ILanguageModelUtilities2 langModelUtil, IPreCompileContext preCompileContext, IPreCompileContext[] allPreCompileContexts, Guid guidApp, Guid guidDutPou, string dutPouName, ISignature sigDutPou, string attr, string attrValue)
 		{
 			// A null attribute name gets through this check and then fails in Parse.
 			if (attr != null && attr.IndexOf("LanrovelParamTemplateExt_", StringComparison.Ordinal) == -1)
@@ -336,7 +335,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model
 			return obj;
 		}
 
-		public static TypeClass GetDataTypeFromVariable(ILanguageModelUtilities langModelUtil, IPreCompileContext preCompileContext, IPreCompileContext[] allPreCompileContexts, Guid guidApp, Guid guidDutPou, string dutPouName, string variableName)
+		public static TypeClass GetDataTypeFromVariable(ILanguageModelUtilities2 langModelUtil, IPreCompileContext preCompileContext, IPreCompileContext[] allPreCompileContexts, Guid guidApp, Guid guidDutPou, string dutPouName, string variableName)
 		{
 			try
 			{
@@ -539,11 +538,11 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model
 			bool success = true;
 
 			// get a destination for the new attribute xxxx
-			if (moDutOrFb.Object is _3S.ElreVia.DUTObject.IDUTObject dut && dut.Interface is ITextVarDeclObject)
+			if (moDutOrFb.Object is PELTELOR.ElreVia.DUTObject.IDUTObject dut && dut.Interface is ITextVarDeclObject)
 			{
 				tvdo = dut.Interface as ITextVarDeclObject;
 			}
-			else if (moDutOrFb.Object is _3S.ElreVia.POUObject.IPOUObject pou && pou.Interface is ITextVarDeclObject)
+			else if (moDutOrFb.Object is PELTELOR.ElreVia.POUObject.IPOUObject pou && pou.Interface is ITextVarDeclObject)
 			{
 				tvdo = pou.Interface as ITextVarDeclObject;
 				isPOU = true;
@@ -655,11 +654,11 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model
 				{
 					string text = inputText.Insert(index, $"{{attribute '{pragmaName}' := {pragmaValue}}}\n");
 					moModified = APEnvironment.ObjectMgr.GetObjectToModify(projectHandle, moDutOrFb.ObjectGuid);
-					if (moModified.Object is _3S.ElreVia.POUObject.IPOUObject pou1)
+					if (moModified.Object is PELTELOR.ElreVia.POUObject.IPOUObject pou1)
 					{
 						((ITextVarDeclObject)pou1.Interface).TextDocument.Text = text;
 					}
-					else if (moModified.Object is _3S.ElreVia.DUTObject.IDUTObject dut1)
+					else if (moModified.Object is PELTELOR.ElreVia.DUTObject.IDUTObject dut1)
 					{
 						((ITextVarDeclObject)dut1.Interface).TextDocument.Text = text;
 					}
@@ -733,11 +732,11 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model
 
 				// get the source of the new attribute xxxx
 				ITextVarDeclObject tvdo = null;
-				if (moDutOrFb.Object is _3S.ElreVia.DUTObject.IDUTObject dut && dut.Interface is ITextVarDeclObject)
+				if (moDutOrFb.Object is PELTELOR.ElreVia.DUTObject.IDUTObject dut && dut.Interface is ITextVarDeclObject)
 				{
 					tvdo = dut.Interface as ITextVarDeclObject;
 				}
-				else if (moDutOrFb.Object is _3S.ElreVia.POUObject.IPOUObject pou && pou.Interface is ITextVarDeclObject)
+				else if (moDutOrFb.Object is PELTELOR.ElreVia.POUObject.IPOUObject pou && pou.Interface is ITextVarDeclObject)
 				{
 					tvdo = pou.Interface as ITextVarDeclObject;
 				}
@@ -786,11 +785,11 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model
 					textAfterModification = textAfterModification.Insert(startIndex, pragma);
 
 					moModified = APEnvironment.ObjectMgr.GetObjectToModify(projectHandle, ObjectGuid);
-					if (moModified.Object is _3S.ElreVia.POUObject.IPOUObject pou2)
+					if (moModified.Object is PELTELOR.ElreVia.POUObject.IPOUObject pou2)
 					{
 						((ITextVarDeclObject)pou2.Interface).TextDocument.Text = textAfterModification;
 					}
-					else if (moModified.Object is _3S.ElreVia.DUTObject.IDUTObject dut2)
+					else if (moModified.Object is PELTELOR.ElreVia.DUTObject.IDUTObject dut2)
 					{
 						((ITextVarDeclObject)dut2.Interface).TextDocument.Text = textAfterModification;
 					}
@@ -833,11 +832,11 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model
 
 				// get the source of the new attribute xxxx
 				ITextVarDeclObject tvdo = null;
-				if (mo.Object is _3S.ElreVia.DUTObject.IDUTObject dut && dut.Interface is ITextVarDeclObject)
+				if (mo.Object is PELTELOR.ElreVia.DUTObject.IDUTObject dut && dut.Interface is ITextVarDeclObject)
 				{
 					tvdo = dut.Interface as ITextVarDeclObject;
 				}
-				else if (mo.Object is _3S.ElreVia.POUObject.IPOUObject pou && pou.Interface is ITextVarDeclObject)
+				else if (mo.Object is PELTELOR.ElreVia.POUObject.IPOUObject pou && pou.Interface is ITextVarDeclObject)
 				{
 					tvdo = pou.Interface as ITextVarDeclObject;
 				}
@@ -917,11 +916,11 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model
 					// A passed-in object is edited in place, and the caller stores it. Otherwise
 					// the object is taken for modification here and stored in the finally block.
 					moDutOrFb = moModified ?? APEnvironment.ObjectMgr.GetObjectToModify(projectHandle, ObjectGuid);
-					if (moDutOrFb.Object is _3S.ElreVia.POUObject.IPOUObject pou2)
+					if (moDutOrFb.Object is PELTELOR.ElreVia.POUObject.IPOUObject pou2)
 					{
 						((ITextVarDeclObject)pou2.Interface).TextDocument.Text = textAfterModification;
 					}
-					else if (moDutOrFb.Object is _3S.ElreVia.DUTObject.IDUTObject dut2)
+					else if (moDutOrFb.Object is PELTELOR.ElreVia.DUTObject.IDUTObject dut2)
 					{
 						((ITextVarDeclObject)dut2.Interface).TextDocument.Text = textAfterModification;
 					}

@@ -473,7 +473,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    /// <summary>From where a hidden signature is hidden.</summary>
    [Flags]
-   public enum GUIHidingFlags
+   public enum GUIHidingFlags : long
    {
       None = 0,
       HideFromDiagnosis = 1,
@@ -490,7 +490,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       HF_CAN_ENTER_VAR = 256, HF_VISIBLE_IN_DECLARATION = 512, HF_PROPERTY = 1024,
       // Read by the cross-reference view (404).
       All = HideFromDiagnosis | AllDialogs | DOT | CAST | THIS | SUPER | AllNew | lmDontShowAsAssistant,
-      ALL_HIDDEN = All
+      ALL_HIDDEN = All,
+      // Read by the parameter editor's input assistant (628); its hiding masks fill the upper 16 bits.
+      ACCESSOR = 2048, HideInInputAssistant = lmDontShowAsAssistant, AllCommon = HideFromDiagnosis | AllDialogs | lmDontShowAsAssistant
    }
 
    public partial interface ILanguageModelManager22

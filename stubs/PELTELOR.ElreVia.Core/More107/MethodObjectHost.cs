@@ -67,6 +67,9 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
       IEvaluationContext CreateContext(System.Guid guidApplication, System.Guid guidObject);
 
       IConstantEvaluator CreateConstantEvaluator(IEvaluationContext context);
+
+      /// <summary>The signature that declares the named POU, or the POU's variable ("POU.variable"), in the scope (628).</summary>
+      System.Guid GetDeclaringSignature(IEvaluationContext context, string stName);
    }
 
    [ReleasedInterface]

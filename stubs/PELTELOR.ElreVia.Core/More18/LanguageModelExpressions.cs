@@ -453,7 +453,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Deref = 733,
       BeginParenthesis = 734,
       EndParenthesis = 735,
-      UnkownOperator = 736
+      UnkownOperator = 736,
+      // The names of the parameter editor (628): its comparison and call operators, POU kinds, and keywords no name above has.
+      AND = And, EQ = Eq, NE = Ne, GE = Ge, GT = Gt, GreaterEqual = Ge, LessEqual = Le, LessThan = Lt, FB_ACTION = fbaction, ActionImplementation = fbaction, FB_METHOD = Methoddecl,
+      Funcblock = function_block, FunctionBlockDeclaration = FbDeclaration, FunctionDeclaration = FUNCTION, ProgramDeclaration = PrgDeclaration, InterfaceDeclaration = Interface,
+      OP_FUNCTIONCALL = functioncall, OP_METHODCALL = methodcall, OP_GVL = GlobalVariableList, OP_STRUCT = Struct, PROPERTY = Property,
+      Star = Asterisk, Unknown = 740, ArrayCoord = 741, AspectDeclaration = 742, CurrentLocation = 743, DataType = 744, Declaration = 745, Extends = 746,
+      Implements = 747, Object = 748, SUBPROGRAM = 749, Super = 750, This = 751, W = 752, Z = 753
    }
 
    public partial interface IScanner

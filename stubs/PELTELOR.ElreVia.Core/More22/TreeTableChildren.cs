@@ -59,7 +59,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
         // Named by the task-configuration editor (652): the part of a cell after its label, and the cell without label and plus-minus.
         AfterLabel = 300, MinusLabelAndPM,
        // Read by the cross-reference view (404).
-       ValueOnly = Label
+       ValueOnly = Label,
+        // Read by the parameter editor (628): the whole cell of a column.
+        Column = Entire
     }
 
     /// <summary>Tells which view node is dragged.</summary>

@@ -78,7 +78,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the task-configuration editor (652).
       VFLG_LOCAL = Local, VFLG_CONSTANT = Constant, VFLG_HARDWARE = 223,
       // Read by the auto-declare service (021).
-      Instance = VAR_INST, CONFIG = 220, RETAIN = Retain, RetainPersistent = PersistentRetain, RetainInstance = 221, StructMember = 222
+      Instance = VAR_INST, CONFIG = 220, RETAIN = Retain, RetainPersistent = PersistentRetain, RetainInstance = 221, StructMember = 222,
+      // The names of the parameter editor's input assistant (628).
+      GLOBAL = Global, IN = Input, InputVar = Input, OUT = Output, OutputVar = Output, INOUT = Inout, InOutVar = Inout, STAT = Static, TEMP = Temp,
+      Internal = VARFLAG_INTERNAL, ALIAS = 230, Alias = ALIAS, InputAssistantInternal, Private, Qualified, UNION
    }
 
    public enum SignatureFlag : long
@@ -138,9 +141,16 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       POU_ACTIONIMPLEMENTATION = 0x10000000000, enumeration = 0x20000000000, TaskGlobalBlank = 0x40000000000,
       IsDummy = 0x80000000000, ImplicitFB = 0x100000000000, Implicit = 0x200000000000, HasInstancePath = 0x400000000000,
       Function = 0x800000000000, AlreadyInSVN = 0x1000000000000,
-      // Read by the auto-declare service (021).
-      TypeAlias = Alias, Read = 0x2000000000000, IsMethodCollection = 0x4000000000000, IsIEC1131Interface = 0x8000000000000,
-      Constant = 0x10000000000000, Const = Constant
+      // Read by the auto-declare service (021). It asks for an interface or a method collection only together, so both
+      // are the interface flag; the bits above AlreadyInSVN are the parameter editor's (628).
+      TypeAlias = Alias, IsIEC1131Interface = IsInterface, IsMethodCollection = IsInterface, Constant = 0x80000000, Const = Constant,
+      Read = unchecked((long)0x8000000000000000),
+      // The names of the parameter editor's input assistant (628).
+      ITF = IsInterface, IsPrivate = Private, LIBRARY_MANAGED = IsFromLibrary, METHOD = Method, TYPE_DEFINITION = typedef, CompilerInternal = SFLAG_INTERNAL,
+      AliasOfAlias = 0x2000000000000, DisableIntellisense = 0x4000000000000, EXTERN_DEFINITION = 0x8000000000000, EXTERNAL = EXTERN_DEFINITION,
+      Equiv = 0x10000000000000, HP = 0x20000000000000, INTERFACE_METHOD = 0x40000000000000, ImplicitGeneratedVariable = 0x80000000000000,
+      IsPointedTo = 0x100000000000000, NoArgumentsInInputAsssistant = 0x200000000000000, NoInputAssistant = 0x400000000000000, HideInInputAssistant = NoInputAssistant,
+      PROGRAM_CALL = 0x800000000000000, STRUCT = 0x1000000000000000, Struct = STRUCT, SecondaryScope = 0x2000000000000000, VTABLE = 0x4000000000000000
    }
 
    public partial interface IVariable

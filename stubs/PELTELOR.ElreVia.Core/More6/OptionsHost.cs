@@ -55,7 +55,9 @@ namespace PELTELOR.ElreVia.Core.Options
       // The task-configuration editor's (652) column widths, kept with the project.
       LIBRARY_CONTEXT_SENSITIVE = Project,
       // Read by the cross-reference view (404).
-      CurrUsrSettings = User
+      CurrUsrSettings = User,
+      // Read by the parameter editor's input assistant (628): the user's settings of external features.
+      HKCU_EXTERNAL = HKCU
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

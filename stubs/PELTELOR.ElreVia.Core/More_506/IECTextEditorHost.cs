@@ -141,7 +141,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Asked by the recipe manager object (634).
       References = 128,
       // Read by the cross-reference view (404).
-      IgnoreImplicitArrayDereference = 256
+      IgnoreImplicitArrayDereference = 256,
+      // Read by the parameter editor (628).
+      valueNoMultielement = 1024, MEOnlyDataSources = 2048
    }
 
    [ReleasedInterface]

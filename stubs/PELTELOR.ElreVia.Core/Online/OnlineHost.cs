@@ -148,7 +148,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the auto-declare service (021): the classes it offers no declaration for.
       UnsupportedType = 120, TransConnector = 121, T_OWNER_DEFINED = 122, STransition = 123, Ltod = LTimeOfDay, Ldt = LDateAndTime,
       // Read by the cross-reference view (404).
-      Typedef = 900, MethodPointer = 901 }
+      Typedef = 900, MethodPointer = 901,
+      // The names of the parameter editor (628); the kinds of an input-assistant item's type have no other name.
+      TypePointer = T_POINTER, TypeArray = T_ARRAY, TypeReference = T_REFERENCE, Ref = T_REFERENCE, UserdefType = Userdef, UserType = Userdef, UDT = Userdef, TypeUserdef = Userdef,
+      T_ERROR = Invalid, T_NONE = None, UNKNWON = T_UNKNOWN, INTERFACE = Interface, DEREFERENCING = Deref, CONSTANT = 130, VARIABLE = 131, METHODPOINTER = 132, POUInstance = 133
+   }
 }
 
 namespace PELTELOR.ElreVia.Core.Device

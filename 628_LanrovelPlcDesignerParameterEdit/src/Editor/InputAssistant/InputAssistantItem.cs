@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.Utilities;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia;
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant
@@ -309,7 +309,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant
         /// <summary>
         /// The Precompile Context
         /// </summary>
-        public _3S.ElreVia.Core.LanguageModel.IPreCompileContext PreCompileContext { get; }
+        public PELTELOR.ElreVia.Core.LanguageModel.IPreCompileContext PreCompileContext { get; }
 
         /// <summary>
         /// The namespace this item is in
@@ -503,7 +503,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant
                     break;
                 case TypeClass.ARRAY:
                     IArrayType _array = type as IArrayType;
-                    if ((_array != null) && (_array.Base != null) && _array.Base.IsStructured())
+                    if ((_array != null) && (_array.Base != null) && IsStructured(_array.Base))
                     {
                         string name = item.Name + "[]";
                         string qualifiedName = item.QualifiedName + "[]";
@@ -756,7 +756,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant
 						return false;
 					}
 					// A null array base is not guarded here.
-					return array.Base.IsStructured();
+					return IsStructured(array.Base);
 
 				default:
 					return false;

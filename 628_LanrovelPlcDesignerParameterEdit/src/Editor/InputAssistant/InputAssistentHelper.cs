@@ -6,14 +6,13 @@ using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Common.Enumerations;
-using _3S.ElreVia.Compiler;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.IECTextEditor;
-using _3S.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.Compiler;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.IECTextEditor;
+using PELTELOR.ElreVia.InputAssistant;
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant
 {
@@ -55,13 +54,12 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant
         }
 
         /// <summary>
-        /// Variant of InputDutVariableCategoryProvider that uses
-        /// InputAssistantDut.DutVariablesInputAssistantCategory with the same flags, callback and
-        /// type classes.
+        /// Variant of InputDutVariableCategoryProvider: the DUT variables category with the same
+        /// flags, callback and type classes.
         /// </summary>
         static public IInputAssistantCategory[] InputDutVariableCategoryProvider2()
         {
-            var category = new InputAssistantDut.DutVariablesInputAssistantCategory();            
+            var category = new LanrovelDutVariableInputAssistantCategory();
             category.SetFlag(CategoryFlags.cfWithMultiElementItems, false);
             category.CallbackVariable = AcceptEventHandlerBaseVariableMethod;
             category.typeClasses = arrayTypeClassesBaseVariable;
@@ -99,6 +97,20 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant
 
                 return inputAssistantService.Invoke(new IInputAssistantCategory[] { cat1 }, null, null, null, null, null, handle, guidAppl, null);
         }
+
+        /// <summary>
+        /// Offers a variable as a parameter's base variable when its type is one of the elementary
+        /// type classes a parameter can have (arrayTypeClassesBaseVariable).
+        /// </summary>
+        static private bool AcceptEventHandlerBaseVariableMethod(IPreCompileContext pcc, ISignature signature, IVariable variable, ISignature signTopLevel, ISignature signCurrent)
+            => variable?.Type != null && Array.IndexOf(arrayTypeClassesBaseVariable, variable.Type.Class) >= 0;
+
+        /// <summary>
+        /// Only programs and function blocks are offered, the places where an instance of a
+        /// function block or structure can be declared.
+        /// </summary>
+        static private bool AcceptSignatureEventHandlerSelectDbOrDutInstance(IPreCompileContext pcc, ISignature signature, ISignature signParent, ISignature signCurrent)
+            => signature != null && (signature.POUType == Operator.Program || signature.POUType == Operator.FunctionBlock);
 
         static private bool AcceptVariableEventHandlerSelectDbOrDutInstance(IPreCompileContext pcc, ISignature signature, IVariable variable, ISignature signTopLevel, ISignature signCurrent)
         {

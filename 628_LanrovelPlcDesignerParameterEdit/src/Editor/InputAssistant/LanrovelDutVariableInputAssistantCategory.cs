@@ -1,10 +1,9 @@
-using _3S.ElreVia;
-using _3S.ElreVia.Common.Enumerations;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.LanguageModelUtilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,7 +51,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant
 
             try
             {
-                ILanguageModelUtilities lmu = APEnvironment.LanguageModelUtilities;
+                ILanguageModelUtilities2 lmu = APEnvironment.LanguageModelUtilities;
                 IEvaluationContext vc = lmu.PreCompileUtils.CreateContext(applGuid, objectGuid);
                 IObjectManager om = APEnvironment.ObjectMgr;
                 IMetaObjectStub mos = om.GetMetaObjectStub(nProjectHandle, objectGuid);
@@ -142,7 +141,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant
 
         private VonElreVia.InputAssistantScope assistantScope;
 
-        private Filter filter = null;
+        private Filter? filter = null;
         /// <summary>
         /// Only a different filter instance discards the cache.
         /// </summary>

@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.IECTextEditor;
-using _3S.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.IECTextEditor;
+using PELTELOR.ElreVia.InputAssistant;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.Resources;
 using System;
 using System.Collections.Generic;
@@ -63,7 +63,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant
             }
 
             //Each editor instance needs its own collection of categories, because those categories may be enriched by specific ones.
-            categories = moDutFb.Object is _3S.ElreVia.DUTObject.IDUTObject ? InputAssistentHelper.InputDutVariableCategoryProvider() : InputAssistentHelper.InputBaseVariableCategoryProvider();
+            categories = moDutFb.Object is PELTELOR.ElreVia.DUTObject.IDUTObject ? InputAssistentHelper.InputDutVariableCategoryProvider() : InputAssistentHelper.InputBaseVariableCategoryProvider();
 
             this.iecEditor = InputAssistentHelper.CreateIECEditor(moDutFb, pnVariable, Variable_TextChanged, true, categories);
 

@@ -30,7 +30,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputDialog
         internal void Init(string title, string[] enumMenus)
         {
             Text = title;
-            tabMenu.Init(_3S.ElreVia.Core.LanguageModel.TypeClass.DInt, enumMenus);
+            tabMenu.Init(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.DInt, enumMenus);
             // Subscribed after tabMenu.Init, so errors raised while the entries load never reach
             // the handler. Calling Init again adds a second subscription.
             tabMenu.InputError += new EventHandler(TabMenu_InputError);

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Lanrovel.PlcDesigner.Common.Gui;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputDialog
 {

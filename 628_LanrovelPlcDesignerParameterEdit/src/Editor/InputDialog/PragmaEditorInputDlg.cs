@@ -6,9 +6,9 @@ using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.Resources;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Properties;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.CompilerInterface;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputDialog
 {

@@ -1,12 +1,10 @@
-using _3S.ElreVia.Controls.Collections;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Objects.PropertySheet;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Utilities.Environment;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Controls.Collections;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Commands;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputDialog;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeType;
@@ -56,6 +54,8 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeInstance
             InitializeComponent();
 
             this.editor = editor;
+            model = new PeInstModel();
+            model.Init();
 
             AddPragmaEditorTable();
 
@@ -91,7 +91,46 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeInstance
         }
         #endregion
 
+        /// <summary>
+        /// Reads the pragmas of the device that holds the edited connector into the table again,
+        /// keeping the expanded nodes.
+        /// </summary>
+        public void UpdateAll()
+        {
+            if( !( editor.ConnectorEditorFrame?.GetConnector( editor.ConnectorId, false ) is IConnector3 connector ) )
+                return;
+            bool isFirst = treeTableView.Model == null;
+            if( !isFirst )
+                model.StoreExpandedNodes( treeTableView );
+            model.InsertAllExitingPragmas( connector.GetHost() );
+            treeTableView.Model = model;
+            if( isFirst )
+                model.SetColumnDefaultWidth( treeTableView );
+            else
+                model.RestoreExpandedNodes( treeTableView );
+            EnableDisableMenus( model.IsOnline );
+        }
+
         #region overridings
+        /// <summary>
+        /// The counterpart of OnHandleDestroyed: attaches the handlers to the table and to the
+        /// object and online managers, and fills the table.
+        /// </summary>
+        protected override void OnHandleCreated( EventArgs e )
+        {
+            base.OnHandleCreated( e );
+            treeTableView.SelectionChanged += TreeTableView_SelectionChanged;
+            treeTableView.MouseUp += TreeTableView_MouseUp;
+            treeTableView.BeforeEdit += TreeTableView_BeforeEdit;
+            treeTableView.ColumnClick += OnColumnClicked;
+            APEnvironment.ObjectMgr.ObjectRemoved += new ObjectRemovedEventHandler( ObjectMgr_ObjectRemoved );
+            APEnvironment.ObjectMgr.ObjectRenamed += new ObjectRenamedEventHandler( ObjectMgr_ObjectRenamed );
+            APEnvironment.OnlineMgr.AfterApplicationLogin += new AfterApplicationLoginEventHandler( OnlineMgr_AfterApplicationLogin );
+            APEnvironment.OnlineMgr.AfterApplicationLogout += new AfterApplicationLogoutEventHandler( OnlineMgr_AfterApplicationLogout );
+            APEnvironment.OnlineMgr.AfterDeviceLogout += new AfterDeviceLogoutEventHandler( OnlineMgr_AfterDeviceLogout );
+            UpdateAll();
+        }
+
         protected override void OnHandleDestroyed( EventArgs e )
         {
             model.Destroy();
@@ -534,6 +573,29 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeInstance
                 model.IsOnline = true;
                 EnableDisableMenus( model.IsOnline );
             }
+        }
+
+        /// <summary>The device that holds the edited connector, or null while the editor frame has none.</summary>
+        private IDeviceObject GetMyDevice()
+            => (editor.ConnectorEditorFrame?.GetConnector( editor.ConnectorId, false ) as IConnector3)?.GetHost();
+
+        /// <summary>
+        /// Whether the application lies under this page's device: its topmost host is that device.
+        /// </summary>
+        private bool CheckIsMyOnlineApplication( Guid guidApplication )
+        {
+            IDeviceObject device = GetMyDevice();
+            if ( device?.MetaObject == null )
+                return false;
+            IMetaObjectStub host = Helper.GetHostStub( device.MetaObject.ProjectHandle, guidApplication );
+            return host != null && host.ObjectGuid == device.MetaObject.ObjectGuid;
+        }
+
+        /// <summary>The logout of this page's own device ends its online state.</summary>
+        private void OnlineMgr_AfterDeviceLogout( object sender, OnlineEventArgs e )
+        {
+            if ( GetMyDevice()?.MetaObject?.ObjectGuid == e.GuidObject )
+                SetOffline();
         }
 
         private void SetOffline()

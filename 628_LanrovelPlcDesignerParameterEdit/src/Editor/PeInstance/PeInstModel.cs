@@ -1,8 +1,9 @@
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.LanguageModelUtilities;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeType;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.Resources;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model;
@@ -99,10 +100,10 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeInstance
             var devDescCustomItems = Helper.GetDevDescCustomItemsForPlc(devObjPlc);
 
             // Get all application objects
-            APEnvironment.ObjectManagerUtilities.GetAllMetaObjectStubs(prjHandle, typeof(global::_3S.ElreVia.ApplicationObject.IApplicationObject));
+            APEnvironment.ObjectManagerUtilities.GetAllMetaObjectStubs(prjHandle, typeof(global::PELTELOR.ElreVia.ApplicationObject.IApplicationObject));
 
             var applicationGuids = new List<Guid>();
-            foreach (var appModelStub in APEnvironment.ObjectManagerUtilities.GetAllMetaObjectStubs(prjHandle, typeof(global::_3S.ElreVia.ApplicationObject.IApplicationObject)))
+            foreach (var appModelStub in APEnvironment.ObjectManagerUtilities.GetAllMetaObjectStubs(prjHandle, typeof(global::PELTELOR.ElreVia.ApplicationObject.IApplicationObject)))
             {
                 applicationGuids.Add(appModelStub.ObjectGuid);
             }
@@ -123,7 +124,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeInstance
                 var aGvlAndPouList = new Dictionary<Guid, PousAndGvlListEntry>();
 
                 // Find all GVL objects
-                foreach (var gvlObjectStub in APEnvironment.ObjectManagerUtilities.GetAllMetaObjectStubs(prjHandle, typeof(global::_3S.ElreVia.GVLObject.IGVLObject), applicationGuid))
+                foreach (var gvlObjectStub in APEnvironment.ObjectManagerUtilities.GetAllMetaObjectStubs(prjHandle, typeof(global::PELTELOR.ElreVia.GVLObject.IGVLObject), applicationGuid))
                 {
                     if (!aGvlAndPouList.ContainsKey(gvlObjectStub.ObjectGuid))
                     {
@@ -133,7 +134,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeInstance
                 }
 
                 // Find all POU objects
-                foreach (var pouObjectStub in APEnvironment.ObjectManagerUtilities.GetAllMetaObjectStubs(prjHandle, typeof(global::_3S.ElreVia.POUObject.IPOUObject), applicationGuid))
+                foreach (var pouObjectStub in APEnvironment.ObjectManagerUtilities.GetAllMetaObjectStubs(prjHandle, typeof(global::PELTELOR.ElreVia.POUObject.IPOUObject), applicationGuid))
                 {
                     if (!aGvlAndPouList.ContainsKey(pouObjectStub.ObjectGuid))
                     {
@@ -316,7 +317,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeInstance
                         {
                             // POU/GVL rows sort by name with ordinal comparison, so upper case
                             // comes before lower case.
-                            if (iColumn == ColIndexVar)
+                            if (iColumn == (int)ColTypeIndex.Var)
                             {
                                 return String.CompareOrdinal(o1PouGvl.PouOrGvlName, o2PouGvl.PouOrGvlName);
                             }

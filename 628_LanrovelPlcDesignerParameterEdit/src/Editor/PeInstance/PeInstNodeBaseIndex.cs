@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeType;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.Resources;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model;

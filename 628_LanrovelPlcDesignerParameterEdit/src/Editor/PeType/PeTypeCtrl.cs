@@ -1,16 +1,15 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Collections;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Controls.EventArgs;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.IO;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Controls.Collections;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.IO;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Commands;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputDialog;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.Resources;
@@ -54,6 +53,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeType
             InitializeComponent();
             this.editor = editor;
             Model = new PeTypeModel();
+            Model.Init();
             AddPragmaEditorTable();
             miContextAddFbDutItem = new MenuItem(tsbAddFbOrDut.Text, AddFbOrDut_Click);
             miContextAddVarItem = new MenuItem(tsbAddVariable.Text, AddVariable_Click);
@@ -69,6 +69,45 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeType
         }
 
         public AbstractTreeTableModel BaseModel => Model;
+
+        /// <summary>
+        /// Reads the pragmas of the device that holds the edited connector into the table again,
+        /// keeping the expanded nodes.
+        /// </summary>
+        public void UpdateAll()
+        {
+            if (!(editor.ConnectorEditorFrame?.GetConnector(editor.ConnectorId, false) is IConnector3 connector))
+                return;
+            bool isFirst = treeTableView.Model == null;
+            if (!isFirst)
+                Model.StoreExpandedNodes(treeTableView);
+            Model.InsertAllExitingPragmas(connector.GetHost());
+            treeTableView.Model = Model;
+            if (isFirst)
+                Model.SetColumnDefaultWidth(treeTableView);
+            else
+                Model.RestoreExpandedNodes(treeTableView);
+            EnableDisableMenus(Model.IsOnline);
+        }
+
+        /// <summary>
+        /// The counterpart of OnHandleDestroyed: attaches the handlers to the table and to the
+        /// object and online managers, and fills the table.
+        /// </summary>
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            treeTableView.SelectionChanged += TreeTableView_SelectionChanged;
+            treeTableView.MouseUp += TreeTableView_MouseUp;
+            treeTableView.BeforeEdit += TreeTableView_BeforeEdit;
+            treeTableView.ColumnClick += OnColumnClicked;
+            APEnvironment.ObjectMgr.ObjectRemoved += ObjectMgr_ObjectRemoved;
+            APEnvironment.ObjectMgr.ObjectRenamed += ObjectMgr_ObjectRenamed;
+            APEnvironment.OnlineMgr.AfterApplicationLogin += OnlineMgr_AfterApplicationLogin;
+            APEnvironment.OnlineMgr.AfterApplicationLogout += OnlineMgr_AfterApplicationLogout;
+            APEnvironment.OnlineMgr.AfterDeviceLogout += OnlineMgr_AfterDeviceLogout;
+            UpdateAll();
+        }
 
         public PeTypeModel Model { get; private set; }
 
@@ -376,6 +415,29 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeType
                 Model.IsOnline = true;
                 EnableDisableMenus(Model.IsOnline);
             }
+        }
+
+        /// <summary>The device that holds the edited connector, or null while the editor frame has none.</summary>
+        private IDeviceObject GetMyDevice()
+            => (editor.ConnectorEditorFrame?.GetConnector(editor.ConnectorId, false) as IConnector3)?.GetHost();
+
+        /// <summary>
+        /// Whether the application lies under this page's device: its topmost host is that device.
+        /// </summary>
+        private bool CheckIsMyOnlineApplication(Guid guidApplication)
+        {
+            IDeviceObject device = GetMyDevice();
+            if (device?.MetaObject == null)
+                return false;
+            IMetaObjectStub host = Helper.GetHostStub(device.MetaObject.ProjectHandle, guidApplication);
+            return host != null && host.ObjectGuid == device.MetaObject.ObjectGuid;
+        }
+
+        /// <summary>The logout of this page's own device ends its online state.</summary>
+        private void OnlineMgr_AfterDeviceLogout(object sender, OnlineEventArgs e)
+        {
+            if (GetMyDevice()?.MetaObject?.ObjectGuid == e.GuidObject)
+                SetOffline();
         }
 
         private void SetOffline()

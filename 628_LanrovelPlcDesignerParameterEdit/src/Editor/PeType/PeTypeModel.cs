@@ -1,10 +1,11 @@
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeType
 {
-	using _3S.ElreVia.Controls.Collections;
-	using _3S.ElreVia.Controls.Controls;
-	using _3S.ElreVia.Core.LanguageModel;
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.Controls.Collections;
+	using PELTELOR.ElreVia.Controls.Controls;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.LanguageModel;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.DeviceObject;
 	using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.Resources;
 	using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model;
 	using System;
@@ -12,9 +13,10 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeType
 	using System.Collections.Generic;
 	using System.Windows.Forms;
 
-	using ApplicationObject = _3S.ElreVia.ApplicationObject.IApplicationObject;
-	using DUTObject         = _3S.ElreVia.DUTObject.IDUTObject;
-	using POUObject         = _3S.ElreVia.POUObject.IPOUObject;
+	using ApplicationObject = PELTELOR.ElreVia.ApplicationObject.IApplicationObject;
+	using DUTObject         = PELTELOR.ElreVia.DUTObject.IDUTObject;
+	using POUObject         = PELTELOR.ElreVia.POUObject.IPOUObject;
+	using ButtonRenderer    = Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.ButtonRenderer;
 
 	internal class PeTypeModel : AbstractTreeTableModel
 	{

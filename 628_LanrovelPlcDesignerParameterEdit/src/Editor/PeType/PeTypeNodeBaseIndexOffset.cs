@@ -1,7 +1,7 @@
-using _3S.ElreVia;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.Resources;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model;
 
@@ -284,7 +284,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeType
             // The used offsets come from the model on each call. Whether they include this block's
             // own current offset depends on the model, but an unchanged value has already returned
             // earlier.
-            List<int> usedIndexOffsetList = model.GetIndexOffsetList();
+            int[] usedIndexOffsetList = model.GetIndexOffsetList();
             foreach (int usedIndexOffset in usedIndexOffsetList)
             {
                 if (newIndexOffset == usedIndexOffset)

@@ -1,8 +1,8 @@
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.ObjectManagement;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.ObjectManagement;
+using PELTELOR.ElreVia.Utilities;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.Resources;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model;
 

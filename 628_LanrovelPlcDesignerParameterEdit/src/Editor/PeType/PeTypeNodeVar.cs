@@ -1,7 +1,7 @@
-using _3S.ElreVia;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.Resources;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model;
 

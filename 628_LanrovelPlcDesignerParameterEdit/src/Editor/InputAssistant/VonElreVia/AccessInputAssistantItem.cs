@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using _3S.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.InputAssistant;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.TextDocument;
-using _3S.ElreVia;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.TextDocument;
+using PELTELOR.ElreVia;
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia
 {
@@ -80,7 +80,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
                 }
                 else
                 {
-                    _icon = APEnvironment.Engine.ResourceManager.GetIcon(this.GetType(), "_3S.ElreVia.InputAssistant.Resources.VarSmall.ico");
+                    _icon = APEnvironment.Engine.ResourceManager.GetIcon(this.GetType(), "PELTELOR.ElreVia.InputAssistant.Resources.VarSmall.ico");
                 }
             }
             else if (_baseType.Class == TypeClass.DEREFERENCING)

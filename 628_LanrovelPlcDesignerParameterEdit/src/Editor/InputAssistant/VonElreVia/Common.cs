@@ -5,25 +5,22 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Text;
 using System.Windows.Forms;
-using _3S.ElreVia;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ExtendedVarDeclEditorObject;
-using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.OnlineWin;
-using _3S.ElreVia.PlcLogicObject;
-using _3S.ElreVia.PouObject;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.OnlineWin;
+using PELTELOR.ElreVia.PlcLogicObject;
+using PELTELOR.ElreVia.Utilities;
 using System.Linq;
-using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.Common;
-using VarFlag = _3S.ElreVia.Core.LanguageModel.VarFlag;
+using VarFlag = PELTELOR.ElreVia.Core.LanguageModel.VarFlag;
 
 #endregion
 
@@ -1019,7 +1016,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
                                     IManagedLibrary lib = APEnvironment.ManagedLibraryMgr.FindLibrary(stPath, out rep);
                                     if (lib != null)
                                     {
-                                        IProjectInfo projectInfo = lib.ProjectInfo;
+                                        PELTELOR.ElreVia.ProjectInfoObject.IProjectInfoObject projectInfo = lib.ProjectInfo;
                                         object oObtainedValue = null;
                                         if (projectInfo != null)
                                         {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.InputAssistant;
 using System.Windows.Forms;
 
 

@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.InputAssistant;
 
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia

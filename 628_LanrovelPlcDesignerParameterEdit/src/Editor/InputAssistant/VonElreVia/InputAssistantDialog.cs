@@ -8,24 +8,21 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
 
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Err;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Settings;
-using _3S.ElreVia.ControlsContrib.Drawing;
-using _3S.ElreVia.ControlsContrib.Menus;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Controls.Collections;
-using _3S.ElreVia.Engine;
-using _3S.ElreVia.Core.Workflow;
-using _3S.ElreVia.ToolTip;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Settings;
+using PELTELOR.ElreVia.ControlsContrib.Menus;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Collections;
+using PELTELOR.ElreVia.Engine;
 using System.Diagnostics;
 using System.IO;
-using VarFlag = _3S.ElreVia.Core.LanguageModel.VarFlag;
+using VarFlag = PELTELOR.ElreVia.Core.LanguageModel.VarFlag;
 using System.Windows.Forms.Layout;
 using System.Threading;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin;
@@ -1314,7 +1311,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
 							IVariable[] vars = signature.All;
 							if (vars != null && vars.Length == 1 && vars[0].Type != null && vars[0].Type.Class == TypeClass.UserdefType)
 							{
-								ISignature[] signatures = pcc.FindSignature(vars[0].Type.ToString());
+								ISignature[] signatures = (pcc as IPreCompileContext13)?.FindSignature(vars[0].Type.ToString());
 								if (signatures != null && signatures.Length == 1)
 								{
 									if (signatures[0].POUType == Operator.FunctionBlock)
@@ -1366,7 +1363,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
 					if (pcs == null)
 						return null;
 					// FB_INIT is looked up in the local scope of the function block's own object.
-					return pcs.FindSignatureLocal("FB_INIT");
+					return pcs.FindDeclaration("FB_INIT", out IVariable _, out ISignature signFbInit, out IPrecompileScope _) ? signFbInit : null;
 				}
 			return null;
 		}
@@ -1421,7 +1418,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
 								IVariable[] vars = theSignature.All;
 								if (vars != null && vars.Length == 1 && vars[0].Type != null && vars[0].Type.Class == TypeClass.UserdefType)
 								{
-									ISignature[] signatures = pcc.FindSignature(vars[0].Type.ToString());
+									ISignature[] signatures = (pcc as IPreCompileContext13)?.FindSignature(vars[0].Type.ToString());
 									if (signatures != null && signatures.Length == 1)
 									{
 										// Our signature is the function block in this case
@@ -1611,7 +1608,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
 			this._tabPageTextSearch = new System.Windows.Forms.TabPage();
 			this._labelFilterTextSearch = new System.Windows.Forms.Label();
 			this._comboBoxFilterTextSearch = new System.Windows.Forms.ComboBox();
-			this._textSearchView = new _3S.ElreVia.Controls.Controls.TreeTableView();
+			this._textSearchView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
 			this._resultLabelTextSearch = new System.Windows.Forms.Label();
 			this._findWhatTextBox = new System.Windows.Forms.TextBox();
 			this._tabPageCategories = new System.Windows.Forms.TabPage();
@@ -1621,8 +1618,8 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
 			this._labelFilterCategories = new System.Windows.Forms.Label();
 			this._comboBoxFilterCategories = new System.Windows.Forms.ComboBox();
 			this._structuredViewCheckBox = new System.Windows.Forms.CheckBox();
-			this._itemsView = new _3S.ElreVia.Controls.Controls.TreeTableView();
-			this._categoryView = new _3S.ElreVia.Controls.Controls.TreeTableView();
+			this._itemsView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
+			this._categoryView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
 			this._itemsViewImages = new System.Windows.Forms.ListView();
 			this._checkBoxInsertWithNamespace = new System.Windows.Forms.CheckBox();
 			this._argumentsCheckBox = new System.Windows.Forms.CheckBox();
@@ -1633,7 +1630,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
 			this._errorProvider = new System.Windows.Forms.ErrorProvider(this.components);
 			this._documentationSplitContainer = new System.Windows.Forms.SplitContainer();
 			this._commentTextBox = new Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia.ReadonlyTextBox();
-			this._documentationView = new _3S.ElreVia.Controls.Controls.TreeTableView();
+			this._documentationView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
 			this._contextMenuStrip1.SuspendLayout();
 			this._tabPanel.SuspendLayout();
 			this._tabControl.SuspendLayout();

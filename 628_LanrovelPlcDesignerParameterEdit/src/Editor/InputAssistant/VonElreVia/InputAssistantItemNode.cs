@@ -1,15 +1,14 @@
 using System;
 
-using _3S.ElreVia;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.UI;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.WindowsForms;
-using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.UI;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.Utilities;
 
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin;
 
 

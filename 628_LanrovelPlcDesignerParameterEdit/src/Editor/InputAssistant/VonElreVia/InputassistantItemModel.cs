@@ -5,18 +5,16 @@ using System.Resources;
 using System.Diagnostics;
 using System.Linq;
 
-using _3S.ElreVia;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.UI;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.WindowsForms;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.PersistentValues;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.InputAssistant;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.UI;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.InputAssistant;
 
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin;
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia
@@ -82,8 +80,8 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
 			ImageList imageList1 = new ImageList();				
 			// Image index 0 must be the ascending icon and 1 the descending icon, because
 			// SetHeaderIcons relies on that order.
-			imageList1.Images.Add(resourceManager.GetIcon(GetType(), "_3S.ElreVia.InputAssistant.Resources.Ascending.ico"));
-			imageList1.Images.Add(resourceManager.GetIcon(GetType(), "_3S.ElreVia.InputAssistant.Resources.Descending.ico"));
+			imageList1.Images.Add(resourceManager.GetIcon(GetType(), "PELTELOR.ElreVia.InputAssistant.Resources.Ascending.ico"));
+			imageList1.Images.Add(resourceManager.GetIcon(GetType(), "PELTELOR.ElreVia.InputAssistant.Resources.Descending.ico"));
 			view.SmallImageList = imageList1;
 		}
 		#endregion

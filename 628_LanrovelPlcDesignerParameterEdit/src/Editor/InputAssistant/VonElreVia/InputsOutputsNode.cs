@@ -1,10 +1,10 @@
 using System;
-using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Controls.Controls;
 using System.Drawing;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia
@@ -87,7 +87,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
 			IMAGE_VAR_STAT = System.Drawing.Bitmap.FromHicon(VariableInputAssistantItem.s_iconStatic.Handle);
 			IMAGE_VAR_TEMP = System.Drawing.Bitmap.FromHicon(VariableInputAssistantItem.s_iconTemp.Handle);
 			IMAGE_VAR_LOCAL = System.Drawing.Bitmap.FromHicon(VariableInputAssistantItem.s_iconVar.Handle);
-			IMAGE_VAR_GLOBAL = System.Drawing.Bitmap.FromHicon(((IEngine)APEnvironment.Engine).ResourceManager.GetIcon(typeof(InputsOutputsNode), "_3S.ElreVia.InputAssistant.Resources.GVLSmall.ico").Handle);
+			IMAGE_VAR_GLOBAL = System.Drawing.Bitmap.FromHicon(((IEngine)APEnvironment.Engine).ResourceManager.GetIcon(typeof(InputsOutputsNode), "PELTELOR.ElreVia.InputAssistant.Resources.GVLSmall.ico").Handle);
 		}
 
 		internal InputsOutputsNode(IDocumentationItem documentationItem, bool bHasOptionalInputs)

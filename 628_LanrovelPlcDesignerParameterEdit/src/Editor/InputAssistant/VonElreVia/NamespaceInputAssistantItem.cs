@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.Core.Objects;
 using System.Drawing;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.Resources;
 

@@ -4,15 +4,15 @@ using System.Text;
 
 using System.Drawing;
    
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.MessageService;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.MessageService;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.InputAssistant;
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia
 {
@@ -105,7 +105,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
                 _stType = bSelectable ? APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "Transition") : null;
             }
             else
-                _stType = bSelectable ? Common.GetOperatorText(_3S.ElreVia.Core.LanguageModel.Operator.FB_METHOD) : null;
+                _stType = bSelectable ? Common.GetOperatorText(PELTELOR.ElreVia.Core.LanguageModel.Operator.FB_METHOD) : null;
 
             _icon = assistantScope.GetIcon(svNode);
             _bSelectable = bSelectable;

@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using _3S.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls;
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia
 {

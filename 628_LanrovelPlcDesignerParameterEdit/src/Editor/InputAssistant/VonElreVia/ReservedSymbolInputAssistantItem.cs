@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core;
 
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia
@@ -69,7 +69,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
         /// The icon is loaded once in the static initializer and shared by every reserved-symbol
         /// entry.
         /// </summary>
-        private static Icon s_icon = APEnvironment.Engine.ResourceManager.GetIcon(typeof(ReservedSymbolInputAssistantItem), "_3S.ElreVia.InputAssistant.Resources.KeywordSmall.ico");
+        private static Icon s_icon = APEnvironment.Engine.ResourceManager.GetIcon(typeof(ReservedSymbolInputAssistantItem), "PELTELOR.ElreVia.InputAssistant.Resources.KeywordSmall.ico");
 		/// <inheritdoc/>
 		public Icon Icon
 		{

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia
 {
@@ -15,7 +15,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
     /// </summary>
     public ISVNode[] Children => null;
     public int ChildCount => -1;
-    public IStructuredView StructuredView => null;
+    public PELTELOR.ElreVia.Core.StructuredView.IStructuredView StructuredView => null;
     /// <summary>
     /// Always -1, so keys built from these nodes differ from real project handles.
     /// </summary>

@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.InputAssistant;
 
-using _3S.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls;
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia
 {
@@ -201,7 +201,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
             }
             if (bError)
             {
-                signatureItemTmp.SetIcon(APEnvironment.Engine.ResourceManager.GetIcon(this.GetType(), "_3S.ElreVia.InputAssistant.Resources.UnknownItemSmall.ico"));
+                signatureItemTmp.SetIcon(APEnvironment.Engine.ResourceManager.GetIcon(this.GetType(), "PELTELOR.ElreVia.InputAssistant.Resources.UnknownItemSmall.ico"));
             }
             return signatureItemTmp;
         }

@@ -5,14 +5,14 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
     using System.Drawing;
     using System.Linq;
 
-    using _3S.ElreVia;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
-    using _3S.ElreVia.InputAssistant;
-    using _3S.ElreVia.PlcLogicObject;
-    using _3S.ElreVia.Utilities;
+    using PELTELOR.ElreVia;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.InputAssistant;
+    using PELTELOR.ElreVia.PlcLogicObject;
+    using PELTELOR.ElreVia.Utilities;
 
     /// <summary>
     /// Collects signatures into a tree of input assistant items, keyed by project handle plus

@@ -1,10 +1,10 @@
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia
 {
     using System;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.InputAssistant;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.InputAssistant;
 
     [TypeGuid("{4AB2883E-BB1C-481b-99D3-6358597AE9CF}")]
     public class StructuredTypesInputAssistantCategory : IStructuredTypesInputAssistantCategory, IInputAssistantCategory2, IInputAssistantCategory, IBuidInInputAssistantCategory

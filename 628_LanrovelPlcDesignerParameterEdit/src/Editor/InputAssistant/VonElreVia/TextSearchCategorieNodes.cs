@@ -1,5 +1,5 @@
-using _3S.ElreVia.InputAssistant;
-using Common = Lanrovel.PlcDesigner.ParameterEditor.Plugin.Common;
+using PELTELOR.ElreVia.InputAssistant;
+using Common = Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia.Common;
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia
 {

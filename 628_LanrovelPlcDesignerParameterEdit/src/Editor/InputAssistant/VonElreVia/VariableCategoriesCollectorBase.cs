@@ -1,6 +1,6 @@
 using System.Collections;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.InputAssistant;
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia
 {

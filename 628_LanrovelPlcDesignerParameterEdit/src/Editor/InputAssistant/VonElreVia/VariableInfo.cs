@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia
 {
@@ -10,7 +10,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
     public readonly IVariable Variable;
     public readonly string InheritedFrom;
     
-    internal VariableInfo(IVariable variable, string stInheritedFrom)
+    internal VariableInfo(IVariable variable, string stInheritedFrom = null)
     {
       Variable = variable;
       InheritedFrom = stInheritedFrom;

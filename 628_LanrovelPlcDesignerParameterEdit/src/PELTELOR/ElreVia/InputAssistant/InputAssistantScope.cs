@@ -14,7 +14,7 @@ using PELTELOR.ElreVia.Utilities;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin;
 
 
-namespace PELTELOR.ElreVia.InputAssistant
+namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia
 {
 	public class InputAssistantScope
 	{
@@ -340,7 +340,7 @@ namespace PELTELOR.ElreVia.InputAssistant
 
 						// The first base lookup is bound to the application of the given context;
 						// later steps use the overload without it.
-						for (ISignature2 signParent = APEnvironment.LanguageModelMgr.GetBaseSignature(signCurrent, pcc.ApplicationGuid); signParent != null; signParent = APEnvironment.LanguageModelMgr.GetBaseSignature(signParent))
+						for (ISignature2 signParent = APEnvironment.LMServiceProvider.PreCompileService.GetBaseSignature(signCurrent, pcc.ApplicationGuid); signParent != null; signParent = APEnvironment.LanguageModelMgr.GetBaseSignature(signParent) as ISignature2)
 						{
 							if (signParent.ObjectGuid == signParam.ObjectGuid)
 							{
@@ -736,7 +736,7 @@ namespace PELTELOR.ElreVia.InputAssistant
 			{
 				return llSignatures;
 			}
-			ISignature[] aallMethodsfromLM = APEnvironment.LanguageModelMgr.GetAllMethods(signature, applicationGuid);
+			ISignature[] aallMethodsfromLM = APEnvironment.LanguageModelMgr.GetAllMethods(signature as ISignature7, applicationGuid);
 			ISignature[] aallMethods = aallMethodsfromLM;
 			ISignature[] aPCC = pcc.GetSubSignatures(sign.ObjectGuid);
 

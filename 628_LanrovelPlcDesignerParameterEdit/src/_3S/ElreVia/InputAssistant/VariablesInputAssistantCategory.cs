@@ -483,33 +483,4 @@ namespace _3S.ElreVia.InputAssistant
         #endregion private Members ---------------------------------------------------------
     }
 
-    #region VisibilityUtil
-
-    static class VisibilityUtil
-    {
-        internal static bool IsHiddenSignature(ISignature signature, GUIHidingFlags flags)
-        {
-            return ((ILanguageModelManager21)APEnvironment.LanguageModelMgr).IsHiddenSignature(signature, flags);
-        }
-        internal static bool IsHiddenVariable(ISignature signature, IVariable var, GUIHidingFlags flags)
-        {
-            if (signature != null)
-            {
-                // A signature is cast to ISignature6 for the overload that takes it into account.
-                return APEnvironment.LanguageModelMgr.IsHiddenVariable((ISignature6)signature, var, flags);
-            }
-            // Without a signature, visibility is decided on the variable alone.
-            return (APEnvironment.LanguageModelMgr as ILanguageModelManager21).IsHiddenVariable(var, flags);
-        }
-        internal static bool IsHiddenVariable(ISignature signature, IVariable var, GUIHidingFlags flags, ISignature signCurrent)
-        {
-            if (signature != null)
-            {
-                // Uses the overload that also takes the current signature into account.
-                return (APEnvironment.LanguageModelMgr as ILanguageModelManager24).IsHiddenVariable((ISignature6)signature, var, flags, signCurrent);
-            }
-            return (APEnvironment.LanguageModelMgr as ILanguageModelManager21).IsHiddenVariable(var, flags);
-        }
-    }
-    #endregion
 }
