@@ -3,8 +3,8 @@ using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using System;
 using System.IO;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace Lanrovel.PlcDesigner.Fast.Plugin.EasyExportImport
 {

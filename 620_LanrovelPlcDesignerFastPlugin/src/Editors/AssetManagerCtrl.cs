@@ -1,8 +1,8 @@
 using System;
 using System.Windows.Forms;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
 using Lanrovel.PlcDesigner.Fast.Plugin.Properties;
 using Lanrovel.PlcDesigner.Common;
 using System.Drawing;

@@ -1,5 +1,5 @@
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.Engineering.Device.ControllerPlatform.Gui.Wpf.View;
 using Lanrovel.Model.Device;
 using Lanrovel.PlcDesigner.Common;
@@ -8,7 +8,7 @@ using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace Lanrovel.PlcDesigner.Fast.Plugin.Editors
 {

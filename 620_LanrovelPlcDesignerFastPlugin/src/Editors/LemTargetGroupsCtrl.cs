@@ -1,9 +1,9 @@
 #region Using directives
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.Fast.Plugin.Lem;
 using Lanrovel.PlcDesigner.Fast.Plugin.Properties;
 using System;
@@ -206,6 +206,14 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.Editors
         }
 
         #endregion
+
+        /// <summary>
+        /// Takes the connector from the model, so that the device editor marks the device changed.
+        /// </summary>
+        private void ShowEditorAChange()
+        {
+            editor.ConnectorEditorFrame.GetConnector(editor.ConnectorId, true);
+        }
 
         #region IEditorPage
         public void Save(bool bCommit)

@@ -4,11 +4,11 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Diagnostics;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online;
 using Lanrovel.PlcDesigner.Fast.Plugin.Properties;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditor;
 
 #endregion
 
@@ -23,6 +23,41 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.Editors
         private readonly Guid plcObjectGuid;
         private IOnlineDevice onlineDevice;
         private const string URL_DIAGNOSIS_VIEW = "/diagnosis/diagnosis/";
+
+        /// <summary>
+        /// The page of the connector's controller: it follows the controller's logins and logouts
+        /// and shows the address it is connected through.
+        /// </summary>
+        public LmhStartWebVisuCtrl(IConnectorEditor editor, PELTELOR.ElreVia.DeviceObject.IConnector connector)
+        {
+            InitializeComponent();
+            this.editor = editor;
+            this.plcObjectGuid = ((PELTELOR.ElreVia.DeviceObject.IConnector3)connector).GetHost().MetaObject.ObjectGuid;
+            string tcpIpAddress = GetTcpIpAddress();
+            SetTcpIpText(tcpIpAddress);
+            EnableStartButtons(tcpIpAddress != null);
+            if (APEnvironment.OnlineMgr != null)
+            {
+                APEnvironment.OnlineMgr.AfterDeviceLogin += LmhStartWebVisuCtrl_AfterDeviceLogin;
+                APEnvironment.OnlineMgr.AfterDeviceLogout += LmhStartWebVisuCtrl_AfterDeviceLogout;
+            }
+            APEnvironment.ObjectMgr.ObjectModified += ObjectMgr_ObjectModified;
+        }
+
+        /// <summary>
+        /// The address of the controller's communication settings while it is connected; else null.
+        /// </summary>
+        private string GetTcpIpAddress()
+        {
+            this.onlineDevice = APEnvironment.OnlineMgr?.GetOnlineDevice(this.plcObjectGuid);
+            if (this.onlineDevice == null || !this.onlineDevice.IsConnected)
+            {
+                return null;
+            }
+            var device = APEnvironment.ObjectMgr.GetObjectToRead(APEnvironment.Engine.Projects.PrimaryProject.Handle, this.plcObjectGuid)?.Object as PELTELOR.ElreVia.DeviceObject.IDeviceObject;
+            string address = device?.CommunicationSettings?.Address?.ToString();
+            return string.IsNullOrEmpty(address) ? null : address;
+        }
 
         /// <summary>
         /// Disposes internal components.

@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using _3S.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Commands;
 
 namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
 {

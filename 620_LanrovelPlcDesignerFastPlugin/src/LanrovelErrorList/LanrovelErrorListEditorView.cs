@@ -3,13 +3,13 @@ using System.Windows.Forms;
 using System.IO;
 using System.Drawing;
 using System.Collections.Generic;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.GVLObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.GVLObject;
 using System.Collections;
 using Lanrovel.PlcDesigner.Common;
 using Lanrovel.PlcDesigner.Common.Gui;
@@ -20,7 +20,7 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
   /// Editor view for an error list text object.
   /// </summary>
   [TypeGuid("{FE2B209B-2A54-49A1-8079-F61039B9692C}")]
-  public partial class LanrovelErrorListEditorView : UserControl, IEditorView
+  public partial class LanrovelErrorListEditorView : UserControl, IEditorView, IEditor
   {
     private static readonly Guid GUID_EDITUNDO = new Guid("{9ECCAF22-3293-4165-943E-88C2C40B4A58}");
     private static readonly Guid GUID_EDITREDO = new Guid("{871B29A1-9E9F-47f9-A5CE-D56C40976743}");
@@ -499,7 +499,7 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
 
     private void OnColumnWidthChanged( object sender, EventArgs e)
     {
-      ListView.ColumnHeaderCollection columns = this.treeTableView.Columns;
+      var columns = this.treeTableView.Columns;
       int[] widths = new int[columns.Count];
       for (int i = 0; i < widths.Length; ++i)
       {

@@ -1,8 +1,8 @@
 using System;
 using System.Drawing;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
 
 namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
 {

@@ -2,10 +2,10 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.GVLObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.GVLObject;
 
 namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
 {
@@ -114,7 +114,7 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
                         metaProj.AddProperty(prop);
                     }
 
-                    var buildProperty = (_3S.ElreVia.Core.LanguageModel.IBuildProperty2)prop;
+                    var buildProperty = (PELTELOR.ElreVia.Core.LanguageModel.IBuildProperty2)prop;
                     buildProperty.LinkAlways = true;
                 }
                 finally

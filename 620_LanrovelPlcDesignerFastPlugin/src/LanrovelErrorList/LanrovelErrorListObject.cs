@@ -3,18 +3,18 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using System.Xml;
-using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.DeviceObject;
 using System.IO;
 using System.Linq;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Messages;
 
 namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
 {
@@ -689,7 +689,7 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
 		/// </summary>
 		/// <param name="parentObject">The parent object under which this object resides in the project structure.</param>
 		/// <returns>A boolean value whether parenting is allowed or not.</returns>
-		public bool AcceptsParentObject(_3S.ElreVia.Core.Objects.IObject parentObject)
+		public bool AcceptsParentObject(PELTELOR.ElreVia.Core.Objects.IObject parentObject)
 		{
 			return IsParentAllowed(parentObject);
 		}
@@ -717,7 +717,7 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
 		/// -1 = ParentInsertDenied (this object is not allowed in this parent object)
 		/// -2 = ChildCutDenied (this object doesn't allow cut command)
 		/// -3 = ChildDeleteDenied (this object doesn't allow delete command)</returns>
-		public int CheckRelationships(_3S.ElreVia.Core.Objects.IObject parentObject, _3S.ElreVia.Core.Objects.IObject[] childObjects)
+		public int CheckRelationships(PELTELOR.ElreVia.Core.Objects.IObject parentObject, PELTELOR.ElreVia.Core.Objects.IObject[] childObjects)
 		{
 			if (!IsParentAllowed(parentObject))
 			{
@@ -731,7 +731,7 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
 		/// Property MetaObject returns mandatory informations about each object in the system. Mandatory information means, everything you have to know about an object to decide which action within an object manager is allowed.
 		/// </summary>
 		/// <value>The meta object.</value>
-		public _3S.ElreVia.Core.Objects.IMetaObject MetaObject { get; set; }
+		public PELTELOR.ElreVia.Core.Objects.IMetaObject MetaObject { get; set; }
 		/// <summary>
 		/// Gets the namespace.
 		/// </summary>
@@ -744,13 +744,13 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
 		/// Gets all EmbeddedObjects which are included by this object
 		/// </summary>
 		/// <value>the list of embedded objects</value>
-		public _3S.ElreVia.Core.Objects.IEmbeddedObject[] EmbeddedObjects => null;
+		public PELTELOR.ElreVia.Core.Objects.IEmbeddedObject[] EmbeddedObjects => null;
 
 		/// <summary>
 		/// Gets or sets the UniqueIdGenerator to be used by the language editor.
 		/// </summary>
 		/// <seealso cref="IUniqueIdGenerator"/>
-		public _3S.ElreVia.Core.Objects.IUniqueIdGenerator UniqueIdGenerator => idGen;
+		public PELTELOR.ElreVia.Core.Objects.IUniqueIdGenerator UniqueIdGenerator => idGen;
 
 		/// <summary>
 		/// The GetStructuredLanguageModel method is used with a structured language model builder instance (ILanguageModelBuilder).
@@ -846,7 +846,7 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
 			// supports SoftPLC parameters. A null parent is allowed as well.
 			if (parentObject is IApplicationObject applicationObject)
 			{
-				var device = APEnvironment.LanrovelUtilities.DeviceObjects.GetPlcDeviceFromApplication(applicationObject.ApplicationGuid);
+				var device = APEnvironment.LanrovelUtilities.DeviceObjects.GetPlcDeviceFromApplication(applicationObject.MetaObject.ObjectGuid);
 				if (device != null)
 				{
 					// no device -> e.g. LegacyApplication

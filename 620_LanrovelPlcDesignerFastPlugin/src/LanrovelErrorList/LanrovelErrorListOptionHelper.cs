@@ -1,5 +1,5 @@
 using System;
-using _3S.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.Options;
 
 namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
 {

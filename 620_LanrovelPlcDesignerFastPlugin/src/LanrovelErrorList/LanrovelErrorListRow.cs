@@ -1,8 +1,8 @@
 using System;
 using System.Collections;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
 {

@@ -1,11 +1,11 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Object = _3S.ElreVia.Core.Objects.IObject;
+using Object = PELTELOR.ElreVia.Core.Objects.IObject;
 
 namespace Lanrovel.PlcDesigner.Fast.Plugin.Lem
 {

@@ -87,6 +87,8 @@ namespace PELTELOR.ElreVia.Controls.Controls
         public ITreeTableNode Parent { get { return ParentNode; } }
         /// <summary>The node of the arguments, by the name the OPC UA data model (479) reads.</summary>
         public ITreeTableNode Child { get { return Node; } }
+        /// <summary>The index of the node, by the name the FAST plug-in's target group page (620) reads.</summary>
+        public int ChildIndex { get { return Index; } }
     }
 
     public delegate void TreeTableModelEventHandler(object sender, TreeTableModelEventArgs e);

@@ -236,6 +236,10 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Contracts.SortedLesTabPages
             BeforeLes = 1,
             IamLes = 2,
             AfterLes = 3,
+            /// <summary>
+            /// With the general settings (620's product code page); the next free value.
+            /// </summary>
+            GeneralSettings = 4,
         }
     }
 }

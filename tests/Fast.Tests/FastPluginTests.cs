@@ -1,0 +1,145 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using Lanrovel.PlcDesigner.Fast.Plugin;
+using Lanrovel.PlcDesigner.Fast.Plugin.EasyExportImport;
+using Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList;
+using Lanrovel.PlcDesigner.Fast.Plugin.UiDesigner;
+using Moq;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.VarDeclObject;
+using GvlObject.Tests;
+using Xunit;
+
+namespace Fast.Tests
+{
+   public class FastPluginTests
+   {
+      private static readonly Guid ErrorListFactoryGuid = new Guid("{2F3054B9-80DA-4256-B558-46D09C2846D8}");
+
+      /// <summary>
+      /// The plug-ins (this part, the parts it uses) sit beside the tests. The host creates the FAST
+      /// plug-in as its system instance and, once all are there, tells it so (the other plug-ins
+      /// beside the tests are not started: they ask for host managers these jobs do not use).
+      /// </summary>
+      static FastPluginTests()
+      {
+         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(FastPluginTests).Assembly.Location));
+         ComponentManager.SetRelativePlugInsFolder(".");
+         Directory.CreateDirectory(TestProjectManager.Folder);
+         ((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<ILanrovelFast>()).OnAllSystemInstancesAvailable();
+         application = OpenProjectWithApplication();
+      }
+
+      private static IObjectManager ObjectMgr => ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+
+      private const int nHandle = 0;
+
+      /// <summary>The application of the primary project (the first one opened).</summary>
+      private static readonly Guid application;
+
+      private static Guid OpenProjectWithApplication()
+      {
+         Assert.Equal(nHandle, ObjectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "Test.project", TestProjectManager.Folder));
+         return ObjectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), Mock.Of<IApplicationObject>(), "App", -1);
+      }
+
+      /// <summary>The user adds an error list that the factory created: the host adds it, then tells its listeners.</summary>
+      private static Guid AddErrorList(IObject errorList, string stName)
+      {
+         Guid guid = ObjectMgr.AddObject(nHandle, application, Guid.NewGuid(), errorList, stName, -1);
+         Host.Raise(ObjectMgr, "ObjectAdded", new ObjectEventArgs(nHandle, guid, -1));
+         return guid;
+      }
+
+      private static string GvlText()
+      {
+         IGVLObject gvl = GvlErrorListHelper.GetGvL();
+         Assert.NotNull(gvl);
+         return ((ITextVarDeclObject)gvl.Interface).TextDocument.Text;
+      }
+
+      // The host creates the plug-in and the error list factory; an error list added below the
+      // application gets a free text reference ID from 15360 on, and the plug-in gives the
+      // application a GVL with the list's constant (marked with the list's guid).
+      [Fact]
+      public void AnErrorListTheHostAddsGetsItsConstantInTheErrorListsGvl()
+      {
+         Assert.IsType<Plugin>(ComponentManager.Singleton.GetSystemInstance<ILanrovelFast>());
+         var factory = (IObjectFactory)ComponentManager.Singleton.CreateInstance(ErrorListFactoryGuid);
+
+         var errorList = (ILanrovelErrorListObject)factory.Create();
+         Guid guid = AddErrorList(errorList, "DriveErrors");
+
+         Assert.InRange(errorList.TextRefId, 15360, 16382);
+         Assert.Equal(new object[] { "de-DE" }, errorList.Languages.ToArray());
+         IMetaObjectStub gvlStub = ObjectMgr.GetMetaObjectStub(nHandle, GvlErrorListHelper.GetGvL().MetaObject.ObjectGuid);
+         Assert.Equal(application, gvlStub.ParentObjectGuid);
+         Assert.Contains("// #" + guid + "#\n\tDriveErrors : WORD := " + errorList.TextRefId + ";", GvlText());
+      }
+
+      // A copy keeps its source's ID: when it is added it gets the next free one (IDs are given
+      // lowest first), and both lists have their constants. Once a list is removed, its marker and constant leave the GVL.
+      [Fact]
+      public void ACopiedListGetsTheNextFreeIdAndARemovedListLeavesTheGvl()
+      {
+         var factory = (IObjectFactory)ComponentManager.Singleton.CreateInstance(ErrorListFactoryGuid);
+         var original = (LanrovelErrorListObject)factory.Create();
+         Guid originalGuid = AddErrorList(original, "AxisErrors");
+         var copy = (LanrovelErrorListObject)original.Clone();
+         Guid copyGuid = AddErrorList(copy, "AxisErrorsCopy");
+
+         int nOriginalId = original.TextRefId;
+         int nCopyId = ((LanrovelErrorListObject)ObjectMgr.GetObjectToRead(nHandle, copyGuid).Object).TextRefId;
+         Assert.Equal(nOriginalId + 1, nCopyId);
+         Assert.Contains("AxisErrors : WORD := " + nOriginalId + ";", GvlText());
+         Assert.Contains("AxisErrorsCopy : WORD := " + nCopyId + ";", GvlText());
+
+         IMetaObject removed = ObjectMgr.GetObjectToRead(nHandle, originalGuid);
+         ObjectMgr.RemoveObject(nHandle, originalGuid);
+         Host.Raise(ObjectMgr, "ObjectRemoved", new ObjectRemovedEventArgs(removed));
+
+         Assert.DoesNotContain("#" + originalGuid + "#", GvlText());
+         Assert.DoesNotContain("AxisErrors : WORD", GvlText());
+         Assert.Contains("#" + copyGuid + "#", GvlText());
+      }
+
+      // Import: the separator is the header's third character, a masked separator stays in the
+      // text, and a file without the ID header leaves the list as it was.
+      [Fact]
+      public void ImportReadsTheHeadersLanguagesAndKeepsMaskedSeparators()
+      {
+         var errorList = new LanrovelErrorListObject();
+         errorList.Import("Id;Default;de-DE;en-US\n20;Overheated;Zu hei$;ss\n;no id\n", LanrovelErrorListFileType.Csv);
+
+         Assert.Equal(new object[] { "de-DE", "en-US" }, errorList.Languages.ToArray());
+         LanrovelErrorListRow row = errorList.GetTextListRowAt(0);
+         Assert.Equal("20", row.ID);
+         Assert.Equal("Overheated", row.Default);
+         Assert.Equal(new object[] { "Zu hei;ss", "" }, row.LanguageTexts.ToArray());
+         Assert.Equal(2, errorList.Count);
+
+         errorList.Import("Name;Default\n30;Other\n", LanrovelErrorListFileType.Csv);
+         Assert.Equal("20", errorList.GetTextListRowAt(0).ID);
+      }
+
+      // The user-interface design export answers only its function on exactly one object, before it
+      // asks the LES adapter; its package lies beside the project file, named after the device.
+      [Fact]
+      public void TheDesignExportIsOfferedOnlyForItsFunctionOnOneObject()
+      {
+         var service = new EasyExportImportService();
+         Guid device = Guid.NewGuid();
+         Assert.False(service.IsFunctionEnabled("ExportEds", new[] { device }));
+         Assert.False(service.IsFunctionEnabled("ExportEUI", null));
+         Assert.False(service.IsFunctionEnabled("ExportEUI", new[] { device, Guid.NewGuid() }));
+         Assert.False(service.ExecuteFunction("ExportLpk", new[] { device }, new[] { "CalledByUi" }));
+         Assert.Equal(Path.Combine(TestProjectManager.Folder, "Test." + device + ".easyuilpk"), UiDesignLpkGenerator.GetPlcProjectEasyUiLpkFileName(device));
+      }
+   }
+}
