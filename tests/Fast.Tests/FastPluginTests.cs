@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Text;
 using Lanrovel.PlcDesigner.Fast.Plugin;
 using Lanrovel.PlcDesigner.Fast.Plugin.EasyExportImport;
+using Lanrovel.PlcDesigner.Fast.Plugin.Editors;
 using Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList;
 using Lanrovel.PlcDesigner.Fast.Plugin.UiDesigner;
 using Moq;
@@ -11,6 +12,8 @@ using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.GVLObject;
 using PELTELOR.ElreVia.VarDeclObject;
 using GvlObject.Tests;
@@ -21,6 +24,7 @@ namespace Fast.Tests
    public class FastPluginTests
    {
       private static readonly Guid ErrorListFactoryGuid = new Guid("{2F3054B9-80DA-4256-B558-46D09C2846D8}");
+      private static readonly Guid FastEditorFactoryGuid = new Guid("{310004AE-7CEE-46D1-B858-200BDE59C894}");
 
       /// <summary>
       /// The plug-ins (this part, the parts it uses) sit beside the tests. The host creates the FAST
@@ -107,6 +111,28 @@ namespace Fast.Tests
          Assert.DoesNotContain("#" + originalGuid + "#", GvlText());
          Assert.DoesNotContain("AxisErrors : WORD", GvlText());
          Assert.Contains("#" + copyGuid + "#", GvlText());
+      }
+
+      // The host creates the connector editor factory by its type guid: the LEM and LHM connectors
+      // match it, and the LHM connector gets the web visualization page, which, while its controller
+      // is not connected, shows that there is no address and keeps its start button off.
+      [Fact]
+      public void TheLhmConnectorGetsTheWebVisuPageFromTheFactoryTheHostCreates()
+      {
+         var factory = (IConnectorEditorFactory)ComponentManager.Singleton.CreateInstance(FastEditorFactoryGuid);
+         IDeviceObject controller = Mock.Of<IDeviceObject>(d => d.MetaObject.ObjectGuid == Guid.NewGuid());
+         IConnector lem = Mock.Of<IConnector3>(c => c.ModuleType == 33301 && c.GetHost() == controller);
+         IConnector lhm = Mock.Of<IConnector3>(c => c.ModuleType == 33321 && c.GetHost() == controller);
+
+         Assert.Equal(100, factory.GetMatch(controller, lem));
+         Assert.Equal(100, factory.GetMatch(controller, lhm));
+         IConnectorEditor editor = factory.Create(controller, lhm, null);
+
+         Assert.True(editor.HideGenericEditor);
+         var page = Assert.IsType<LmhStartWebVisuCtrl>(Assert.Single(editor.Pages));
+         Assert.Equal("Web visualization", page.PageName);
+         Assert.Equal("The controller has no valid TCP/IP address.", page.Controls["lbTcpIp"].Text);
+         Assert.False(page.Controls["btStartApplView"].Enabled);
       }
 
       // Import: the separator is the header's third character, a masked separator stays in the
