@@ -6,7 +6,12 @@ namespace Lanrovel.Engineering.Firmware.Contracts.Model
     public enum CheckType
     {
         None = 0, StringEqual = 1, IntEqual = 2, BitAnd = 3, Contains = 4,
-        NotBitAnd = 5
+        NotBitAnd = 5,
+
+        // Names the firmware implementation (508) uses.
+        NotChecked = None,
+        IgnoreErrors = 6,
+        ReadBootStatus = 7
     }
 
 }

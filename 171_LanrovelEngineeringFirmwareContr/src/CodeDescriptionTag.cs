@@ -13,7 +13,24 @@ namespace Lanrovel.Engineering.Firmware.Contracts.Model
         CheckPlcStop = 11,
         OpticalTrackingTime = 12,
         OpticalTrackingStart = 13,
-        Lock = 14
+        Lock = 14,
+
+        // Names the firmware implementation (508) uses.
+        Div0 = None,
+        LockState = Lock,
+        TextBoxFwDisplayVers = 15,
+        TextBoxFwDisplayVersI300,
+        CheckBoxFw,
+        TextBoxFwBuild,
+        SubDrvWholeComb,
+        TextBox13900,
+        TextBox13902,
+        TextBox13902FpgaVersion,
+        TextBoxMciNodenumber,
+        NetworkNodeNumber,
+        OpticalTrackingState,
+        OpticalTrackingControlFlags,
+        ControllerInhibitReg
     }
 
 }

@@ -16,5 +16,15 @@ namespace Lanrovel.Engineering.Firmware.Contracts.Model
         /// </summary>
         CHwVersion9400Err1 = 128,
         CHwVersion9400Err2,
+
+        // Names the firmware implementation (508) uses.
+        Undefined = CHwVersion9400Undefined,
+        Old = CHwVersion9400Old,
+        HW_A = 10,
+        HW_B,
+        HW_E,
+        HW_MCI,
+        HW_P,
+        HW_S,
     }
 }

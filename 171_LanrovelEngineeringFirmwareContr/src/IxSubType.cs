@@ -8,6 +8,14 @@ namespace Lanrovel.Engineering.Firmware.Contracts.Model
         None = 0,
         I700,
         I900,
-        I750
+        I750,
+
+        // Names the firmware implementation (508) uses.
+        I70 = I700,
+        I90 = I900,
+        I75 = I750,
+        Standalone,
+        CoreMc,
+        Limited
     }
 }

@@ -7,7 +7,7 @@ using System.Text;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Firmware.Contracts.Model;
 using Lanrovel.Engineering.Strings;
-using Xceed.FileSystem;
+using Lanrovel.Engineering.Compression.FileSystem.File;
 using Xceed.GZip;
 using Xceed.Tar;
 

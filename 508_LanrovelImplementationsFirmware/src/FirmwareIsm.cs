@@ -4,7 +4,7 @@ using System.IO;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Firmware.Contracts;
 using Lanrovel.Engineering.Firmware.Contracts.Model;
-using Xceed.FileSystem;
+using Lanrovel.Engineering.Compression.FileSystem.File;
 using Xceed.GZip;
 using Xceed.Tar;
 
@@ -103,6 +103,11 @@ namespace Lanrovel.Implementations.Firmware
         }
 
         public string BootLoaderTag => "BOOTLOADER";
+
+        /// <summary>
+        /// The encoded type its description identifies (LanrovelSoftwareIdentification), null without one.
+        /// </summary>
+        public string EncodedType => File.Exists(FullConfigFileName) ? FirmwareConfigReader.GetFormerSectionString(FullConfigFileName) : null;
 
         private bool IsFileInArchive(string fileName)
         {

@@ -2114,6 +2114,16 @@ namespace Lanrovel.Implementations.Firmware
         }
 
         /// <summary>
+        ///     Gets the communication options the download function can support; the firmware definition
+        ///     used is the firmware's product family.
+        /// </summary>
+        public ReadOnlyCollection<string> GetDownloadCommunication(IFirmware firmware, out string fwDefinition)
+        {
+            fwDefinition = firmware?.ProductFamily;
+            return GetDownloadCommunication(firmware);
+        }
+
+        /// <summary>
         ///     Gets the communication options the download function can support.
         /// </summary>
         /// <param name="firmware">The firmware.</param>

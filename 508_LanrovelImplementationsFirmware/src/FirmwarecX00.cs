@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Firmware.Contracts.Model;
-using Xceed.FileSystem;
+using Lanrovel.Engineering.Compression.FileSystem.File;
 using Xceed.GZip;
 using Xceed.Tar;
 
@@ -66,6 +66,7 @@ namespace Lanrovel.Implementations.Firmware
             }
         }
         public string RelativeStorePath => "firmware/active";
+        public string RelativeStorePathUsb => RelativeStorePath;
         public bool UseArchive => true;
 
         /// <summary>

@@ -7,11 +7,11 @@ using System.Linq;
 using System.Text;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Firmware.Contracts.Model;
-using Lanrovel.Engineering.Firmware.Contracts.Provider;
-using Lanrovel.Engineering.Firmware.Contracts.System;
-using Lanrovel.Engineering.Packages.Contracts.Model;
-using Lz.Engineering.LPK;
-using Xceed.FileSystem;
+using Lanrovel.Engineering.Firmware.Contracts.Services;
+using Lanrovel.Engineering.Firmware.Contracts.Strategies;
+using Lanrovel.Engineering.PackageManagement.Contracts.Model;
+using Lanrovel.Engineering.Lpk;
+using Lanrovel.Engineering.Compression.FileSystem.File;
 using Xceed.GZip;
 using Xceed.Tar;
 
@@ -87,6 +87,8 @@ namespace Lanrovel.Implementations.Firmware
                 }
             }
         }
+
+        public string RelativeStorePathUsb => RelativeStorePath;
 
         public bool UseArchive => false;
 

@@ -68,6 +68,8 @@ namespace Lanrovel.Implementations.Firmware
 
     public bool HexadecimalDisplay { get; set; }
 
+    public bool AllowedToFail { get; set; }
+
     #endregion
 
     public RawCodeDescription()

@@ -204,6 +204,9 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
     INT65 = UInt64,
     REAL = Float,
     LREAL = Double,
+    // Names the firmware provider (508) reads codes under: a string of up to 50 characters, a wide string.
+    String50 = String,
+    WString = String,
   }
 
   /// <summary>
