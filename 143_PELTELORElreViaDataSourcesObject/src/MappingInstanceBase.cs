@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
     /// Base mapping instance
     /// </summary>
     [ReleasedInterface]
-    public interface IMappingInstanceBase
+    public interface IMappingInstanceBase : System.ICloneable
     {
         /// <summary>The name of the mapping type</summary>
         string MappingTypeName

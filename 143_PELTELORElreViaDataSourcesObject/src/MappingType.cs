@@ -8,7 +8,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
     /// Base mapping type interface
     /// </summary>
     [ReleasedInterface]
-    public interface IMappingTypeBase
+    public interface IMappingTypeBase : System.ICloneable
     {
         /// <summary>The name of the mapping type</summary>
         string Name

@@ -64,12 +64,12 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
             get { return s_bag.Value.EngineProvider.Value; }
         }
 
-        public static ProjectCompare.IDiffGenericViewer CreateGenericDiffView()
+        public static _3S.ElreVia.ProjectCompare.IDiffGenericViewer CreateGenericDiffView()
         {
             return s_bag.Value.GenericDiffViewProvider.Create();
         }
 
-        public static ProjectCompare.IDiffGenericModificationsTable CreateDiffModificationsTable()
+        public static _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable CreateDiffModificationsTable()
         {
             return s_bag.Value.DiffModificationsTableProvider.Create();
         }

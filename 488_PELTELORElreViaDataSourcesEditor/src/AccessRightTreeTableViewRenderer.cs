@@ -33,7 +33,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 							ico = CommonIcons.SmallReadWriteIcon;		
 						}
 						break;
-					case BrowseAccess.ReadOnly:	
+					case BrowseAccess.Read:	
 						if (data.Readonly)
 						{
 							ico = CommonIcons.SmallReadOnlyDisabledIcon;
@@ -43,7 +43,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 							ico = CommonIcons.SmallReadOnlyIcon;		
 						}
 						break;
-					case BrowseAccess.WriteOnly:	
+					case BrowseAccess.Write:	
 						if (data.Readonly)
 						{
 							ico = CommonIcons.SmallWriteOnlyDisabledIcon;

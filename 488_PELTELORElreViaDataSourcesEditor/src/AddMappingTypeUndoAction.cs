@@ -68,11 +68,11 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 					if (dataSourceObject.Factory is IMappingFactory2)
 					{
 						mappingType = (dataSourceObject.Factory as IMappingFactory2).
-							CreateMappingTypeStructuredWithBaseType(_stMappingTypeName, _stLocalName, _stRemoteName, _stOriginalRemoteName, MapCreateType.SET, true, _stBaseTypeName);
+							CreateMappingTypeStructuredWithBaseType(_stMappingTypeName, _stLocalName, _stRemoteName, _stOriginalRemoteName, MapCreateType.CreateNew, true, _stBaseTypeName);
 					}
 					else
 					{
-						mappingType = dataSourceObject.Factory.CreateMappingTypeStructured(_stMappingTypeName, _stLocalName, _stRemoteName, _stOriginalRemoteName, MapCreateType.SET, true);
+						mappingType = dataSourceObject.Factory.CreateMappingTypeStructured(_stMappingTypeName, _stLocalName, _stRemoteName, _stOriginalRemoteName, MapCreateType.CreateNew, true);
 					}
 				}
 				_newMappingType = mappingType;

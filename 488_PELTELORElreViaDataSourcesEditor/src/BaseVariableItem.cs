@@ -10,6 +10,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DataSourcesObject;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;
+using IVariable = PELTELOR.ElreVia.DataSourcesObject.Provider.IVariable;
 
 
 namespace PELTELOR.ElreVia.DataSourcesEditor

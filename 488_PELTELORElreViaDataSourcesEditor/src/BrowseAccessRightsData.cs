@@ -18,21 +18,21 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 				return this;
 			switch(_sa)
 			{
-				case BrowseAccess.ReadOnly:
-					if (_saMax.HasFlag(BrowseAccess.WriteOnly))
+				case BrowseAccess.Read:
+					if (_saMax.HasFlag(BrowseAccess.Write))
 						return new BrowseAccessRightsData(BrowseAccess.ReadWrite, _saMax);
 					else
-						return new BrowseAccessRightsData(BrowseAccess.ReadOnly, _saMax);
+						return new BrowseAccessRightsData(BrowseAccess.Read, _saMax);
 						
 				case BrowseAccess.ReadWrite:
-					if (_saMax.HasFlag(BrowseAccess.ReadOnly))
-						return new BrowseAccessRightsData(BrowseAccess.ReadOnly, _saMax);
+					if (_saMax.HasFlag(BrowseAccess.Read))
+						return new BrowseAccessRightsData(BrowseAccess.Read, _saMax);
 					else
 						return new BrowseAccessRightsData(_saMax, _saMax);
 
-				case BrowseAccess.WriteOnly:
+				case BrowseAccess.Write:
 				default:
-					return new BrowseAccessRightsData(BrowseAccess.NoAccess, _saMax);
+					return new BrowseAccessRightsData(BrowseAccess.None, _saMax);
 			}
 		}
 		
@@ -49,7 +49,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 		public BrowseAccessRightsData(BrowseAccess acc)
 		{
 			_sa = acc;
-			_saMax = BrowseAccess.NoAccess;
+			_saMax = BrowseAccess.None;
 			Readonly = true;
 		}
 

@@ -40,7 +40,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
         /// Defaults to MappingToplevel when the parameterless constructor is used and no stored
         /// page type is read.
         /// </summary>
-        private DataSourceEditorPageType _pageType = DataSourceEditorPageType.MappingToplevel;
+        private DataSourceEditorPageType _pageType = DataSourceEditorPageType.TopLevelInstances;
 
         #endregion
 

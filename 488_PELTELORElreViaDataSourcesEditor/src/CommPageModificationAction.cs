@@ -1,7 +1,6 @@
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DataSourcesObject;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core.ProjectCompare;
 
 namespace PELTELOR.ElreVia.DataSourcesEditor
 {
@@ -52,7 +51,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 			/// </summary>
 			internal override DataSourceEditorPageType AffectedPage
 			{
-				get { return DataSourceEditorPageType.BROWSE; }
+				get { return DataSourceEditorPageType.Communication; }
 			}
 		}
 }

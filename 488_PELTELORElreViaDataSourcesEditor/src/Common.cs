@@ -1,5 +1,6 @@
 using System;
 using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
@@ -323,19 +324,19 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 			// Other literal kinds leave ok false and yield null.
 			switch(litval.KindOf)
 			{
-				case KindOfLiteral.CK_BOOLV:
+				case KindOfLiteral.Bool:
 					v = litval.GetBoolV(out ok);
 					break;
-				case KindOfLiteral.CK_FLOAT:
+				case KindOfLiteral.FloatingPoint:
 					v = litval.GetFloat(out ok);
 					break;
-				case KindOfLiteral.CK_SLONG:
+				case KindOfLiteral.SignedLong:
 					v = litval.GetSignedLong(out ok);
 					break;
-				case KindOfLiteral.CK_ULONG:
+				case KindOfLiteral.UnsignedLong:
 					v = litval.GetUnsignedLong(out ok);
 					break;
-				case KindOfLiteral.CK_STRING:
+				case KindOfLiteral.String:
 					v = litval.GetString(out ok);
 					break;
 			}
@@ -413,7 +414,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 			if (v == null)
 				return null;
 			// The value is printed in IEC syntax for the expression's type class, in decimal form.
-			return APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.ComplexDecimal).GetLiteralText(v, expr.Type.Class);
+			return APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal).GetLiteralText(v, expr.Type.Class);
 		}
 
 		public static IProviderFactory FindProviderFactoryBySettings(IProviderSettings settings)

@@ -11,7 +11,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
     /// Base content provider for the data source comparison. Accepted changes are recorded in
     /// _modifications and only written to the left object in Finish, so nothing changes until then.
     /// </summary>
-    internal abstract class DataSourceBaseDiffContentProvider : IDiffGenericContentProviderBlockAccept
+    internal abstract class DataSourceBaseDiffContentProvider : IDiffGenericContentProvider, IDiffGenericContentProviderBlockAccept
     {
         protected readonly int _nLeftProjectHandle;
 

@@ -284,7 +284,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
         protected abstract void AssignValue(IMappingInstanceBase mappingInstance, object value);
                
-        protected DataSourceEditorPageType _pageType = DataSourceEditorPageType.Scanner;
+        protected DataSourceEditorPageType _pageType = DataSourceEditorPageType.None;
 
         internal MappingInstanceModifiableNode(IDiffGenericContentProviderBase provider, IDiffGenericModificationsTable modificationsTable, IMappingInstanceBase mappingInstance)
             : base(provider)
@@ -349,7 +349,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
         protected abstract void AssignValue(IMappingTypeBase mappingType, object value);
 
-        protected DataSourceEditorPageType _pageType = DataSourceEditorPageType.Scanner;
+        protected DataSourceEditorPageType _pageType = DataSourceEditorPageType.None;
 
         internal MappingTypeModifiableNode(IDiffGenericContentProviderBase provider, IDiffGenericModificationsTable modificationsTable, IMappingTypeBase mappingType)
             : base(provider)

@@ -21,7 +21,6 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.DataSourcesEditor.UtilityControls;
 using PELTELOR.ElreVia.DataSourcesEditor.Browse;
 using PELTELOR.ElreVia.Controls.Common;
-using PELTELOR.ElreVia.Core.Board;
 using System.Threading;
 using PELTELOR.ElreVia.Utilities;
 
@@ -82,7 +81,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 		/// SelectedDataSourceEditorPageType, SelectDataSourceEditorPageType and Select, so it must
 		/// be current before a search runs.
 		/// </summary>
-		private DataSourceEditorPageType _pageType = DataSourceEditorPageType.Instances;
+		private DataSourceEditorPageType _pageType = DataSourceEditorPageType.TopLevelInstances;
 		#endregion
 
 		#region Ctors
@@ -97,8 +96,8 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
 		internal void UpdateMappingTypesEditor()
 		{
-			(this.TreeTableModel(DataSourceEditorPageType.Instances) as MappingInstancesModel).UpdateMappingTypesEditor();
-			(this.TreeTableModel(DataSourceEditorPageType.Mappings) as MappingInstancesModel).UpdateMappingTypesEditor();
+			(this.TreeTableModel(DataSourceEditorPageType.TopLevelInstances) as MappingInstancesModel).UpdateMappingTypesEditor();
+			(this.TreeTableModel(DataSourceEditorPageType.MappingTypeMembers) as MappingInstancesModel).UpdateMappingTypesEditor();
 		}
 
 		internal void OnTreeTableViewMouseDown(object sender, MouseEventArgs e)
@@ -127,7 +126,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 			Reload();
 			_typeMappingControl.Initialize(this);
 			_typeMappingControl.Reload();
-			TreeTableView ttv = this.TreeTableView(DataSourceEditorPageType.DataStructures);
+			TreeTableView ttv = this.TreeTableView(DataSourceEditorPageType.MappingTypes);
 			// Scans the rows of the data structures tree. The first row that cannot be resolved
 			// ends the scan, and only the first non-empty node with this exact type name is
 			// changed.
@@ -176,7 +175,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 			string stMappingTypeName = String.Empty;
 			ISourcePositionInfo spiCurrent = GetSourcePositionInfo(out focusedTVV, out focusedTVN, out iFocusedColumn, out bSetLength, out stMappingTypeName);
 
-			if (spiCurrent != null && (spiCurrent.DataSourceEditorPageType == DataSourceEditorPageType.Instances || spiCurrent.DataSourceEditorPageType == DataSourceEditorPageType.Mappings) && (spiCurrent.MappingDetails == MappingPositionInfo.MappingTypeState || spiCurrent.MappingDetails == MappingPositionInfo.LocalState || spiCurrent.MappingDetails == MappingPositionInfo.RemoteState))
+			if (spiCurrent != null && (spiCurrent.DataSourceEditorPageType == DataSourceEditorPageType.TopLevelInstances || spiCurrent.DataSourceEditorPageType == DataSourceEditorPageType.MappingTypeMembers) && (spiCurrent.MappingDetails == MappingPositionInfo.MappingName || spiCurrent.MappingDetails == MappingPositionInfo.LocalName || spiCurrent.MappingDetails == MappingPositionInfo.RemoteName))
 			{
 				MappingNode mn = focusedTVV.GetModelNode(focusedTVN) as MappingNode;
 				IMappingTypeBase mtb = dso.Mapping.GetMappingTypeByName(mn.MappingType);
@@ -187,10 +186,10 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 					// replaces it with the type id.
 					spiCurrent.MappingId = mn.MappingId;
 
-					if (spiCurrent.MappingDetails == MappingPositionInfo.MappingTypeState)
+					if (spiCurrent.MappingDetails == MappingPositionInfo.MappingName)
 					{
 						// go to mapping type editor
-						spiCurrent.DataSourceEditorPageType = DataSourceEditorPageType.DataStructures;
+						spiCurrent.DataSourceEditorPageType = DataSourceEditorPageType.MappingTypes;
 						spiCurrent.MappingId = mtb.Id;
 						// The length covers the whole text, so the target cell is fully selected;
 						// for example, a type name "MyStruct" selects 8 characters.
@@ -199,12 +198,12 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 					else
 					{
 						// go to mapping instance editor
-						spiCurrent.DataSourceEditorPageType = DataSourceEditorPageType.Mappings;
-						if (spiCurrent.MappingDetails == MappingPositionInfo.LocalState)
+						spiCurrent.DataSourceEditorPageType = DataSourceEditorPageType.MappingTypeMembers;
+						if (spiCurrent.MappingDetails == MappingPositionInfo.LocalName)
 						{
 							iLength = mn.LocalName.Length;
 						}
-						else if (spiCurrent.MappingDetails == MappingPositionInfo.RemoteState)
+						else if (spiCurrent.MappingDetails == MappingPositionInfo.RemoteName)
 						{
 							iLength = mn.RemoteName.Length;
 						}
@@ -231,9 +230,9 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 				string stMappingTypeName = String.Empty;
 				ISourcePositionInfo spiCurrent = GetSourcePositionInfo(out focusedTVV, out focusedTVN, out iFocusedColumn, out bSetLength, out stMappingTypeName);
 
-				if (spiCurrent != null && (spiCurrent.DataSourceEditorPageType == DataSourceEditorPageType.Instances || spiCurrent.DataSourceEditorPageType == DataSourceEditorPageType.Mappings) && (spiCurrent.MappingDetails == MappingPositionInfo.MappingTypeState || spiCurrent.MappingDetails == MappingPositionInfo.LocalState || spiCurrent.MappingDetails == MappingPositionInfo.RemoteState))
+				if (spiCurrent != null && (spiCurrent.DataSourceEditorPageType == DataSourceEditorPageType.TopLevelInstances || spiCurrent.DataSourceEditorPageType == DataSourceEditorPageType.MappingTypeMembers) && (spiCurrent.MappingDetails == MappingPositionInfo.MappingName || spiCurrent.MappingDetails == MappingPositionInfo.LocalName || spiCurrent.MappingDetails == MappingPositionInfo.RemoteName))
 				{
-					if (spiCurrent.MappingDetails == MappingPositionInfo.MappingTypeState)
+					if (spiCurrent.MappingDetails == MappingPositionInfo.MappingName)
 					{
 						if (!String.IsNullOrEmpty(stMappingTypeName) && !ScalarClass.IsScalarType(stMappingTypeName))
 						{
@@ -256,7 +255,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 		{
 			// Raises a change event for every non-empty row so the views redraw the node text. The
 			// scan stops at the first row that cannot be resolved.
-			TreeTableView ttv = this.TreeTableView(DataSourceEditorPageType.DataStructures);
+			TreeTableView ttv = this.TreeTableView(DataSourceEditorPageType.MappingTypes);
 			for (Int32 i = 0, j = ttv.GetNodeCount(true); i < j; ++i)
 			{
 				TreeTableViewNode ttn = null;
@@ -287,7 +286,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 		/// </summary>
 		private MappingTypesNodeBase GetMappingTypeNode(Int64 mappingId, String stMappingName)
 		{
-			TreeTableView ttv = this.TreeTableView(DataSourceEditorPageType.DataStructures);
+			TreeTableView ttv = this.TreeTableView(DataSourceEditorPageType.MappingTypes);
 			for (Int32 i = 0, j = ttv.GetNodeCount(true); i < j; ++i)
 			{
 				TreeTableViewNode ttn = null;
@@ -320,7 +319,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 		/// </summary>
 		internal void UpdateTopLevelNodes(IMappingInstanceBase mappingInstance, Boolean bUpdateThis, Boolean bUpdateChilds, String stNewTypeName)
 		{
-			TreeTableView ttv = this.TreeTableView(DataSourceEditorPageType.Instances);
+			TreeTableView ttv = this.TreeTableView(DataSourceEditorPageType.TopLevelInstances);
 			try
 			{
 				ttv.BeginUpdate();
@@ -470,7 +469,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 				}
 			}
 
-			TreeTableView ttv = TreeTableView(DataSourceEditorPageType.DataStructures);
+			TreeTableView ttv = TreeTableView(DataSourceEditorPageType.MappingTypes);
 			// also replace names of all structured mapping types
 			foreach (IMappingTypeBase mappingType in dso.Mapping.MappingTypes)
 			{
@@ -772,33 +771,33 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 			if (mo != null && mo.Object is IDataSourceObject)
 			{
 				DataSourceDiffContentProvider contentProvider = new DataSourceDiffContentProvider(mo.Object as IDataSourceObject);
-				PELTELOR.ElreVia.ProjectCompare.IDiffGenericNode rootNode = contentProvider.GetTree();
+				_3S.ElreVia.ProjectCompare.IDiffGenericNode rootNode = contentProvider.GetTree();
 
 				Int32 nIndentLevel = 0;
 				DumpDiffNodes(rootNode, rootNode, sb, ref nIndentLevel);
 			}
 		}
 
-		private Boolean HasValue(PELTELOR.ElreVia.ProjectCompare.IDiffGenericNode node)
+		private Boolean HasValue(_3S.ElreVia.ProjectCompare.IDiffGenericNode node)
 		{
 			if (node is MappingEnumerationTypeDiffNode || node is MappingEnumerationBaseDiffNode || node is MappingEnumerationValueDiffNode)
 			{
 				return true;
 			}
-			IList<PELTELOR.ElreVia.ProjectCompare.IDiffGenericNode> childs = node.ChildNodes;
+			IList<_3S.ElreVia.ProjectCompare.IDiffGenericNode> childs = node.ChildNodes;
 			if (childs.Count == 1 && childs[0].ChildNodes.Count == 0)
 			{
 				return !String.IsNullOrEmpty(childs[0].GetString());
 			}
 			Boolean hasValue = false;
-			foreach (PELTELOR.ElreVia.ProjectCompare.IDiffGenericNode childNode in node.ChildNodes)
+			foreach (_3S.ElreVia.ProjectCompare.IDiffGenericNode childNode in node.ChildNodes)
 			{
 				hasValue = hasValue || HasValue(childNode);
 			}
 			return hasValue;
 		}
 
-		private Boolean DumpDiffNodes(PELTELOR.ElreVia.ProjectCompare.IDiffGenericNode sentinel, PELTELOR.ElreVia.ProjectCompare.IDiffGenericNode node, System.Text.StringBuilder sb, ref Int32 iLevel)
+		private Boolean DumpDiffNodes(_3S.ElreVia.ProjectCompare.IDiffGenericNode sentinel, _3S.ElreVia.ProjectCompare.IDiffGenericNode node, System.Text.StringBuilder sb, ref Int32 iLevel)
 		{
 			Boolean bDump = HasValue(node);
 			if (node != sentinel && bDump)
@@ -820,7 +819,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 			++iLevel;
 			if (bDump)
 			{
-				foreach (PELTELOR.ElreVia.ProjectCompare.IDiffGenericNode cnode in node.ChildNodes)
+				foreach (_3S.ElreVia.ProjectCompare.IDiffGenericNode cnode in node.ChildNodes)
 				{
 					DumpDiffNodes(sentinel, cnode, sb, ref iLevel);
 				}
@@ -878,20 +877,20 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 			// the result in _pageType, and FindNodeByPredicate depends on that.
 			get
 			{
-				DataSourceEditorPageType dsept = DataSourceEditorPageType.Nothing;
+				DataSourceEditorPageType dsept = DataSourceEditorPageType.None;
 				if (_tab.SelectedIndex == 0)
 				{
-					dsept = DataSourceEditorPageType.Instances;
+					dsept = DataSourceEditorPageType.TopLevelInstances;
 				}
 				else if (_tab.SelectedIndex == 1)
 				{
-					if (_typeMappingControl.LastFocusedEditorPage == DataSourceEditorPageType.DataStructures)
+					if (_typeMappingControl.LastFocusedEditorPage == DataSourceEditorPageType.MappingTypes)
 					{
-						dsept = DataSourceEditorPageType.DataStructures;
+						dsept = DataSourceEditorPageType.MappingTypes;
 					}
 					else
 					{
-						dsept = DataSourceEditorPageType.Mappings;
+						dsept = DataSourceEditorPageType.MappingTypeMembers;
 					}
 				}
 				_pageType = dsept;
@@ -904,28 +903,28 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 			_pageType = pageType;
 			switch (pageType)
 			{
-				case DataSourceEditorPageType.Instances:
+				case DataSourceEditorPageType.TopLevelInstances:
 					_tab.SelectedIndex = 0;
 					break;
-				case DataSourceEditorPageType.General:
+				case DataSourceEditorPageType.GeneralAndDiagnosis:
 					_tab.SelectedIndex = 3;
 					break;
-				case DataSourceEditorPageType.DataStructures:
-				case DataSourceEditorPageType.Mappings:
-					if (pageType == DataSourceEditorPageType.DataStructures)
+				case DataSourceEditorPageType.MappingTypes:
+				case DataSourceEditorPageType.MappingTypeMembers:
+					if (pageType == DataSourceEditorPageType.MappingTypes)
 					{
-						if (_typeMappingControl.LastFocusedEditorPage != DataSourceEditorPageType.DataStructures)
+						if (_typeMappingControl.LastFocusedEditorPage != DataSourceEditorPageType.MappingTypes)
 						{
 							_typeMappingControl.TypesTreeTableView.Focus();
-							_typeMappingControl.LastFocusedEditorPage = DataSourceEditorPageType.DataStructures;
+							_typeMappingControl.LastFocusedEditorPage = DataSourceEditorPageType.MappingTypes;
 						}
 					}
-					else if (pageType == DataSourceEditorPageType.Mappings)
+					else if (pageType == DataSourceEditorPageType.MappingTypeMembers)
 					{
-						if (_typeMappingControl.LastFocusedEditorPage != DataSourceEditorPageType.Mappings)
+						if (_typeMappingControl.LastFocusedEditorPage != DataSourceEditorPageType.MappingTypeMembers)
 						{
 							_typeMappingControl.MappingsTreeTableView.Focus();
-							_typeMappingControl.LastFocusedEditorPage = DataSourceEditorPageType.Mappings;
+							_typeMappingControl.LastFocusedEditorPage = DataSourceEditorPageType.MappingTypeMembers;
 						}
 					}
 					_tab.SelectedIndex = 1;
@@ -952,11 +951,11 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 		{
 			switch (type)
 			{
-				case DataSourceEditorPageType.Instances:
+				case DataSourceEditorPageType.TopLevelInstances:
 					return this._toplevelMappingInstances.TreeTableView;
-				case DataSourceEditorPageType.DataStructures:
+				case DataSourceEditorPageType.MappingTypes:
 					return this._typeMappingControl.TypesTreeTableView;
-				case DataSourceEditorPageType.Mappings:
+				case DataSourceEditorPageType.MappingTypeMembers:
 					return this._typeMappingControl.MappingsTreeTableView;
 			}
 			return null;
@@ -966,11 +965,11 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 		{
 			switch (type)
 			{
-				case DataSourceEditorPageType.Instances:
+				case DataSourceEditorPageType.TopLevelInstances:
 					return this._toplevelMappingInstances.Model;
-				case DataSourceEditorPageType.DataStructures:
+				case DataSourceEditorPageType.MappingTypes:
 					return this._typeMappingControl.TypesModel;
-				case DataSourceEditorPageType.Mappings:
+				case DataSourceEditorPageType.MappingTypeMembers:
 					return this._typeMappingControl.MappingsModel;
 			}
 			return null;
@@ -1229,7 +1228,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 				AbstractTreeTableModel att = this.TreeTableModel(pageType);
 				switch (pageType)
 				{
-					case DataSourceEditorPageType.Instances:
+					case DataSourceEditorPageType.TopLevelInstances:
 						List<DataSourceMappingInstanceInformation> miList = new List<DataSourceMappingInstanceInformation>();
 						foreach (MappingIdentificationAndLocation mil in mi)
 						{
@@ -1250,9 +1249,9 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 							}
 							miList.Add(new DataSourceMappingInstanceInformation(mib, stUpdateByDefault, bUpdateByDefault));
 						}
-						cd = new ClipboardDataMappingInstance(miList, DataSourceEditorPageType.Instances);
+						cd = new ClipboardDataMappingInstance(miList, DataSourceEditorPageType.TopLevelInstances);
 						break;
-					case DataSourceEditorPageType.DataStructures:
+					case DataSourceEditorPageType.MappingTypes:
 						List<DataSourceMappingTypeInformation> mtList = new List<DataSourceMappingTypeInformation>();
 						foreach (MappingIdentificationAndLocation mil in mi)
 						{
@@ -1260,14 +1259,14 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 						}
 						cd = new ClipboardDataMappingType(mtList);
 						break;
-					case DataSourceEditorPageType.Mappings:
+					case DataSourceEditorPageType.MappingTypeMembers:
 						List<DataSourceMappingInstanceInformation> list = new List<DataSourceMappingInstanceInformation>();
 						foreach (MappingIdentificationAndLocation mil in mi)
 						{
 							IMappingInstanceBase mib = ((MappingInstancesModel)att).Provider.Mapping.GetMappingById(mil.MappingId);
 							list.Add(new DataSourceMappingInstanceInformation(mib, String.Empty, false));
 						}
-						cd = new ClipboardDataMappingInstance(list, DataSourceEditorPageType.Mappings);
+						cd = new ClipboardDataMappingInstance(list, DataSourceEditorPageType.MappingTypeMembers);
 						break;
 				}
 				// GetBuffer still works after Close, but it returns the whole internal array,
@@ -1354,16 +1353,16 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 			AbstractTreeTableModel att = this.TreeTableModel(pageType);
 			switch (pageType)
 			{
-				case DataSourceEditorPageType.Instances:
-				case DataSourceEditorPageType.Mappings:
+				case DataSourceEditorPageType.TopLevelInstances:
+				case DataSourceEditorPageType.MappingTypeMembers:
 					IMappingInstanceBase mapping = null;
 					MappingInstancesModel mim = (MappingInstancesModel)att;
 					IMappingInstancesProvider mtc = mim.Provider;
 					if (words.Length != 0)
 					{
-						if (pageType == DataSourceEditorPageType.Instances)
+						if (pageType == DataSourceEditorPageType.TopLevelInstances)
 						{
-							MapCreateType mct = MapCreateType.MapExisting;
+							MapCreateType mct = MapCreateType.MapToExisting;
 							mapping = dso.Factory.CreateMappingInstanceToplevel(words.Length > 1 ? words[1] : "", words[0], words.Length > 2 ? words[2] : "", mct, BrowseAccess.ReadWrite, BrowseAccess.ReadWrite);
 						}
 						else
@@ -1373,7 +1372,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 						PerformUndoAction(new InsertMappingInstanceUndoAction(this, mtc, mapping, iInsertIndex));
 					}
 					break;
-				case DataSourceEditorPageType.DataStructures:
+				case DataSourceEditorPageType.MappingTypes:
 					IMappingTypeBase mappingType = null;
 					if (words.Length != 0)
 					{
@@ -1390,7 +1389,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
 						if (!bScalar)
 						{
-							mappingType = dso.Factory.CreateMappingTypeStructured(words.Length > 1 ? words[1] : "", words[0], words.Length > 2 ? words[2] : "", words.Length > 3 ? words[3] : "", MapCreateType.MapExisting, false);
+							mappingType = dso.Factory.CreateMappingTypeStructured(words.Length > 1 ? words[1] : "", words[0], words.Length > 2 ? words[2] : "", words.Length > 3 ? words[3] : "", MapCreateType.MapToExisting, false);
 						}
 						else
 						{
@@ -1424,13 +1423,13 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 			String stKeyWord = String.Empty;
 			switch (pageType)
 			{
-				case DataSourceEditorPageType.Instances:
+				case DataSourceEditorPageType.TopLevelInstances:
 					stKeyWord = "DataSourceDataMappingInstance";
 					break;
-				case DataSourceEditorPageType.DataStructures:
+				case DataSourceEditorPageType.MappingTypes:
 					stKeyWord = "DataSourceDataMappingType";
 					break;
-				case DataSourceEditorPageType.Mappings:
+				case DataSourceEditorPageType.MappingTypeMembers:
 					stKeyWord = "DataSourceDataMappingInstance";
 					break;
 			}
@@ -1444,8 +1443,8 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
 				switch (pageType)
 				{
-					case DataSourceEditorPageType.Instances:
-					case DataSourceEditorPageType.Mappings:
+					case DataSourceEditorPageType.TopLevelInstances:
+					case DataSourceEditorPageType.MappingTypeMembers:
 						ClipboardDataMappingInstance cdmi = ar.Load() as ClipboardDataMappingInstance;
 						if (cdmi != null && cdmi.StoredInfo != null && cdmi.PageType == pageType)
 						{
@@ -1486,7 +1485,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 						}
 
 						break;
-					case DataSourceEditorPageType.DataStructures:
+					case DataSourceEditorPageType.MappingTypes:
 						ClipboardDataMappingType cdmt = ar.Load() as ClipboardDataMappingType;
 						if (cdmt != null && cdmt.StoredInfo != null)
 						{
@@ -1618,13 +1617,13 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 				MappingIdentificationAndLocation[] mi = this.SelectedMappings(ttv);
 				switch (pageType)
 				{
-					case DataSourceEditorPageType.Instances:
+					case DataSourceEditorPageType.TopLevelInstances:
 						PerformUndoAction(new RemoveMappingInstancesUndoAction(this, ((MappingInstancesModel)att).Provider, mi));
 						break;
-					case DataSourceEditorPageType.DataStructures:
+					case DataSourceEditorPageType.MappingTypes:
 						PerformUndoAction(new RemoveMappingTypesUndoAction(this, mi));
 						break;
-					case DataSourceEditorPageType.Mappings:
+					case DataSourceEditorPageType.MappingTypeMembers:
 						PerformUndoAction(new RemoveMappingInstancesUndoAction(this, ((MappingInstancesModel)att).Provider, mi));
 						break;
 
@@ -1654,7 +1653,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 			get
 			{
 				DataSourceEditorPageType pageType = this.SelectedDataSourceEditorPageType;
-				if (pageType == DataSourceEditorPageType.Instances || pageType == DataSourceEditorPageType.Mappings)
+				if (pageType == DataSourceEditorPageType.TopLevelInstances || pageType == DataSourceEditorPageType.MappingTypeMembers)
 				{
 					TreeTableView ttv = this.TreeTableView(pageType);
 					if (ttv != null)
@@ -1961,7 +1960,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 		{
 			IProviderSettings settings = ObjectToRead.ProviderSettings;
 			IEnumerable<IProviderSettingError> settingsErrors;
-			if (!((providerObject as IProvider) as IProviderValidateSettings).Validate(settings, _metaObject.ProjectHandle, _metaObject.ObjectGuid, ProviderValidationType.Static, out settingsErrors))
+			if (!((providerObject as IProvider) as IProviderValidateSettings).Validate(settings, _metaObject.ProjectHandle, _metaObject.ObjectGuid, ProviderValidationType.FirstTime, out settingsErrors))
 			{
 				foreach (IProviderSettingError settingsError in settingsErrors)
 				{
@@ -1983,7 +1982,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 				if (provider is IProviderValidateSettings)
 				{
 					IEnumerable<IProviderSettingError> settingsErrors;
-					if (!(provider as IProviderValidateSettings).Validate(settings, _metaObject.ProjectHandle, _metaObject.ObjectGuid, ProviderValidationType.WithProject, out settingsErrors))
+					if (!(provider as IProviderValidateSettings).Validate(settings, _metaObject.ProjectHandle, _metaObject.ObjectGuid, ProviderValidationType.CompileContext, out settingsErrors))
 					{
 						Boolean bAskForUpdate = true;
 						foreach (IProviderSettingError settingsError in settingsErrors)
@@ -2106,20 +2105,20 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 		private Int32 GetColumnPosition(MappingPositionInfo posInfo, DataSourceEditorPageType pageType)
 		{
 			Int32 iResult = 0;
-			if (pageType == DataSourceEditorPageType.DataStructures)
+			if (pageType == DataSourceEditorPageType.MappingTypes)
 			{
 				switch (posInfo)
 				{
-					case MappingPositionInfo.LocalState:
+					case MappingPositionInfo.LocalName:
 						iResult = (int)MappingTypesModel.Column.LocalName;
 						break;
-					case MappingPositionInfo.MapCreateType:
+					case MappingPositionInfo.CreateType:
 						iResult = (int)MappingTypesModel.Column.MapCreateType;
 						break;
-					case MappingPositionInfo.MappingTypeState:
+					case MappingPositionInfo.MappingName:
 						iResult = (int)MappingTypesModel.Column.Name;
 						break;
-					case MappingPositionInfo.RemoteState:
+					case MappingPositionInfo.RemoteName:
 						iResult = (int)MappingTypesModel.Column.RemoteName;
 						break;
 					default:
@@ -2131,29 +2130,29 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 			{
 				switch (posInfo)
 				{
-					case MappingPositionInfo.LocalState:
+					case MappingPositionInfo.LocalName:
 						iResult = (int)MappingInstancesModel.Column.LocalName;
 						break;
 					case MappingPositionInfo.AccessRight:
 						iResult = (int)MappingInstancesModel.Column.AccessRight;
 						break;
-					case MappingPositionInfo.UpdateByDefaultState:
+					case MappingPositionInfo.UpdateByDefault:
 						iResult = (int)MappingInstancesModel.Column.UpdateByDefault;
 						break;
-					case MappingPositionInfo.MapCreateType:
+					case MappingPositionInfo.CreateType:
 						iResult = (int)MappingInstancesModel.Column.MapCreateType;
 						break;
-					case MappingPositionInfo.MappingTypeState:
+					case MappingPositionInfo.MappingName:
 						iResult = (int)MappingInstancesModel.Column.MappingType;
 						break;
-					case MappingPositionInfo.RemoteState:
+					case MappingPositionInfo.RemoteName:
 						iResult = (int)MappingInstancesModel.Column.RemoteName;
 						break;
 					default:
 						iResult = 0;
 						break;
 				}
-				if (pageType == DataSourceEditorPageType.Mappings && iResult > 0)
+				if (pageType == DataSourceEditorPageType.MappingTypeMembers && iResult > 0)
 				{
 					// skip Lock column and Access rights
 					iResult = iResult - 2;
@@ -2168,22 +2167,22 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 		/// </summary>
 		private MappingPositionInfo SetColumnPosition(int iColumn, DataSourceEditorPageType pageType)
 		{
-			MappingPositionInfo mpi = MappingPositionInfo.LocalState;
-			if (pageType == DataSourceEditorPageType.DataStructures)
+			MappingPositionInfo mpi = MappingPositionInfo.LocalName;
+			if (pageType == DataSourceEditorPageType.MappingTypes)
 			{
 				switch ((MappingTypesModel.Column)iColumn)
 				{
 					case MappingTypesModel.Column.LocalName:
-						mpi = MappingPositionInfo.LocalState;
+						mpi = MappingPositionInfo.LocalName;
 						break;
 					case MappingTypesModel.Column.MapCreateType:
-						mpi = MappingPositionInfo.MapCreateType;
+						mpi = MappingPositionInfo.CreateType;
 						break;
 					case MappingTypesModel.Column.Name:
-						mpi = MappingPositionInfo.MappingTypeState;
+						mpi = MappingPositionInfo.MappingName;
 						break;
 					case MappingTypesModel.Column.RemoteName:
-						mpi = MappingPositionInfo.RemoteState;
+						mpi = MappingPositionInfo.RemoteName;
 						break;
 					default:
 						throw new ArgumentException("The mapping type editor has not this column");
@@ -2192,7 +2191,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 			else
 			{
 				MappingInstancesModel.Column col = (MappingInstancesModel.Column)iColumn;
-				if (pageType == DataSourceEditorPageType.Mappings && iColumn > 1)
+				if (pageType == DataSourceEditorPageType.MappingTypeMembers && iColumn > 1)
 				{
 					// skip Lock column and Access rights
 					col = (MappingInstancesModel.Column)(iColumn + 2);
@@ -2200,22 +2199,22 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 				switch ((MappingInstancesModel.Column)col)
 				{
 					case MappingInstancesModel.Column.LocalName:
-						mpi = MappingPositionInfo.LocalState;
+						mpi = MappingPositionInfo.LocalName;
 						break;
 					case MappingInstancesModel.Column.AccessRight:
 						mpi = MappingPositionInfo.AccessRight;
 						break;
 					case MappingInstancesModel.Column.UpdateByDefault:
-						mpi = MappingPositionInfo.UpdateByDefaultState;
+						mpi = MappingPositionInfo.UpdateByDefault;
 						break;
 					case MappingInstancesModel.Column.MapCreateType:
-						mpi = MappingPositionInfo.MapCreateType;
+						mpi = MappingPositionInfo.CreateType;
 						break;
 					case MappingInstancesModel.Column.MappingType:
-						mpi = MappingPositionInfo.MappingTypeState;
+						mpi = MappingPositionInfo.MappingName;
 						break;
 					case MappingInstancesModel.Column.RemoteName:
-						mpi = MappingPositionInfo.RemoteState;
+						mpi = MappingPositionInfo.RemoteName;
 						break;
 					default:
 						throw new ArgumentException("The mapping instances editor has not this column");
@@ -2313,8 +2312,8 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 					}
 					switch (dsept)
 					{
-						case DataSourceEditorPageType.Instances:
-						case DataSourceEditorPageType.Mappings:
+						case DataSourceEditorPageType.TopLevelInstances:
+						case DataSourceEditorPageType.MappingTypeMembers:
 							MappingNode node = ttv.GetModelNode(ttn) as MappingNode;
 							if (node != null)
 							{
@@ -2324,7 +2323,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 								bSetLength = true;
 							}
 							break;
-						case DataSourceEditorPageType.DataStructures:
+						case DataSourceEditorPageType.MappingTypes:
 							IMappingTypeNode mtn = ttv.GetModelNode(ttn) as IMappingTypeNode;
 							if (mtn != null)
 							{
@@ -2384,11 +2383,11 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 			AbstractUndoAction action = null;
 			DataSourceEditorPageType dsept = this.SelectedDataSourceEditorPageType;
 
-			if (spi.DataSourceEditorPageType == DataSourceEditorPageType.Instances || spi.DataSourceEditorPageType == DataSourceEditorPageType.Mappings)
+			if (spi.DataSourceEditorPageType == DataSourceEditorPageType.TopLevelInstances || spi.DataSourceEditorPageType == DataSourceEditorPageType.MappingTypeMembers)
 			{
 				// search for the mapping instance
 				IMappingInstanceBase mapInst = null;
-				if (spi.DataSourceEditorPageType == DataSourceEditorPageType.Instances)
+				if (spi.DataSourceEditorPageType == DataSourceEditorPageType.TopLevelInstances)
 				{
 					mapInst = dso.Mapping.ToplevelMappings.GetMappingById(spi.MappingId);
 				}
@@ -2405,13 +2404,13 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 					// get string to modify
 					switch (spi.MappingDetails)
 					{
-						case MappingPositionInfo.LocalState:
+						case MappingPositionInfo.LocalName:
 							stTemp = mapInst.LocalVariableName;
 							break;
-						case MappingPositionInfo.MappingTypeState:
+						case MappingPositionInfo.MappingName:
 							stTemp = mapInst.MappingTypeName;
 							break;
-						case MappingPositionInfo.RemoteState:
+						case MappingPositionInfo.RemoteName:
 							stTemp = mapInst.RemoteVariableName;
 							break;
 					}
@@ -2422,13 +2421,13 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 					// set the string to the mapping instance
 					switch (spi.MappingDetails)
 					{
-						case MappingPositionInfo.LocalState:
+						case MappingPositionInfo.LocalName:
 							mapInst.LocalVariableName = stTemp;
 							break;
-						case MappingPositionInfo.MappingTypeState:
+						case MappingPositionInfo.MappingName:
 							mapInst.MappingTypeName = stTemp;
 							break;
-						case MappingPositionInfo.RemoteState:
+						case MappingPositionInfo.RemoteName:
 							mapInst.RemoteVariableName = stTemp;
 							break;
 					}
@@ -2448,7 +2447,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 					}
 				}
 			}
-			else if (spi.DataSourceEditorPageType == DataSourceEditorPageType.DataStructures)
+			else if (spi.DataSourceEditorPageType == DataSourceEditorPageType.MappingTypes)
 			{
 				// search for the mapping type
 				IMappingTypeBase mapType = dso.Mapping.GetMappingTypeById(spi.MappingId);
@@ -2461,13 +2460,13 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 					// get string to modify
 					switch (spi.MappingDetails)
 					{
-						case MappingPositionInfo.LocalState:
+						case MappingPositionInfo.LocalName:
 							stTemp = mapType.LocalType;
 							break;
-						case MappingPositionInfo.MappingTypeState:
+						case MappingPositionInfo.MappingName:
 							stTemp = mapType.Name;
 							break;
-						case MappingPositionInfo.RemoteState:
+						case MappingPositionInfo.RemoteName:
 							stTemp = mapType.RemoteType;
 							break;
 					}
@@ -2478,13 +2477,13 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 					// set the string to the mapping type
 					switch (spi.MappingDetails)
 					{
-						case MappingPositionInfo.LocalState:
+						case MappingPositionInfo.LocalName:
 							mapType.LocalType = stTemp;
 							break;
-						case MappingPositionInfo.MappingTypeState:
+						case MappingPositionInfo.MappingName:
 							mapType.Name = stTemp;
 							break;
-						case MappingPositionInfo.RemoteState:
+						case MappingPositionInfo.RemoteName:
 							mapType.RemoteType = stTemp;
 							break;
 					}
@@ -2624,17 +2623,17 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 				}
 				this.browse11ToolStripMenuItem.Enabled = !bIsOnline;
 
-				MappingInstancesModel mpim = this.TreeTableModel(DataSourceEditorPageType.Instances) as MappingInstancesModel;
+				MappingInstancesModel mpim = this.TreeTableModel(DataSourceEditorPageType.TopLevelInstances) as MappingInstancesModel;
 				if (mpim != null)
 				{
 					mpim.ReadOnly = bIsOnline;
 				}
-				MappingTypesModel mtm = this.TreeTableModel(DataSourceEditorPageType.DataStructures) as MappingTypesModel;
+				MappingTypesModel mtm = this.TreeTableModel(DataSourceEditorPageType.MappingTypes) as MappingTypesModel;
 				if (mtm != null)
 				{
 					mtm.ReadOnly = bIsOnline;
 				}
-				MappingInstancesModel mphm = this.TreeTableModel(DataSourceEditorPageType.Mappings) as MappingInstancesModel;
+				MappingInstancesModel mphm = this.TreeTableModel(DataSourceEditorPageType.MappingTypeMembers) as MappingInstancesModel;
 				if (mphm != null)
 				{
 					mphm.ReadOnly = bIsOnline;
@@ -2652,8 +2651,8 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 			DataSourceEditorPageType dsept = spi.DataSourceEditorPageType;
 			switch (dsept)
 			{
-				case DataSourceEditorPageType.Instances:
-				case DataSourceEditorPageType.Mappings:
+				case DataSourceEditorPageType.TopLevelInstances:
+				case DataSourceEditorPageType.MappingTypeMembers:
 					ITreeTableNode node = this.FindNodeByPredicate((MappingNode currentNode) =>
 					{
 						return currentNode.MappingId == spi.MappingId;
@@ -2662,7 +2661,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 					{
 						return node;
 					}
-					else if (dsept == DataSourceEditorPageType.Mappings)
+					else if (dsept == DataSourceEditorPageType.MappingTypeMembers)
 					{
 						// mapping type may available but not at top level, so search in mapping types
 						IDataSourceObject dso = this.GetImplementationObject(false);
@@ -2677,7 +2676,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 						}
 						if (nodetype != null)
 						{
-							TreeTableView ttv = this.TreeTableView(DataSourceEditorPageType.DataStructures);
+							TreeTableView ttv = this.TreeTableView(DataSourceEditorPageType.MappingTypes);
 							// deselect all selected nodes, because only one can be expanded and some tree-supervising is done when one node is selected
 							ttv.DeselectAll();
 							TreeTableViewNode ttvn = ttv.GetViewNode(nodetype);
@@ -2699,7 +2698,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 						}
 					}
 					break;
-				case DataSourceEditorPageType.DataStructures:
+				case DataSourceEditorPageType.MappingTypes:
 					ITreeTableNode node2 = this.FindNodeByPredicate((IMappingTypeNode currentNode) =>
 					{
 						return spi.MappingId == currentNode.MappingId;
@@ -2734,7 +2733,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
 		private ITreeTableNode FindNodeByPredicate(Predicate<IMappingTypeNode> predicate)
 		{
-			AbstractTreeTableModel treeTableModel = this.TreeTableModel(DataSourceEditorPageType.DataStructures);
+			AbstractTreeTableModel treeTableModel = this.TreeTableModel(DataSourceEditorPageType.MappingTypes);
 			for (Int32 index = 0; index < treeTableModel.Sentinel.ChildCount; ++index)
 			{
 				IMappingTypeNode child = treeTableModel.Sentinel.GetChild(index) as IMappingTypeNode;

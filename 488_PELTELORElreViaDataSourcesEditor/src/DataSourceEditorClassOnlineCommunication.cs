@@ -229,7 +229,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 						String stProviderError = String.Empty;
 						// A provider-specific text replaces the default one only when the provider
 						// reports success.
-						if (_errorInfoProvider.GetErrorInformation(uiTemp, ref stProviderError))
+						if (_errorInfoProvider.GetErrorInformation(uiTemp, out stProviderError))
 						{
 							stErrorText = stProviderError;
 						}

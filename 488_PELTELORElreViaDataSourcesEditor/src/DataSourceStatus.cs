@@ -4,12 +4,9 @@ using System;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.Helper;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.PropertyPages;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.DeviceObject.ProjectArchive;
-using PELTELOR.ElreVia.DeviceObject.Properties;
 using PELTELOR.ElreVia.DataSourcesObject;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;
 

@@ -435,7 +435,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
             foreach (IMetaObjectStub metaObj in Utilities.GetAllObjectStubsOfTypeBelow<ITaskObject>(_projectHandle, _appGuid))
             {
                 ITaskObject task = APEnvironment.ObjectMgr.GetObjectToRead(metaObj.ProjectHandle, metaObj.ObjectGuid).Object as ITaskObject;
-                if (task.KindOf == KindOfTask.TASK_TYPE_CYCLIC)
+                if (task.KindOf == KindOfTask.Cyclic)
                 {
                     foreach (IPouObject pou in task.POUs)
                     {

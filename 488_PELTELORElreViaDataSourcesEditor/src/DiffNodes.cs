@@ -122,7 +122,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
     internal sealed class MappingTypesDiffNode : IconStringDiffNode, IDiffGenericListNode
     {
         internal MappingTypesDiffNode(IDiffGenericContentProviderBase provider)
-            : base(provider, PELTELOR.ElreVia.DataSourcesObject.Strings.MappingTypes_Name, Icons.DataSourceSmall) { }
+            : base(provider, Strings.MappingTypes_Name, Icons.DataSourceSmall) { }
 
         public override bool EqualsFlat(IDiffGenericNode other)
         {
@@ -131,7 +131,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
         public override string GetString()
         {
-            return PELTELOR.ElreVia.DataSourcesObject.Strings.MappingTypes_Name;
+            return Strings.MappingTypes_Name;
         }
 
         public void InsertAndDeleteFromList(Core.Objects.IObject obj, IEnumerable<IDiffGenericListMemberNode> insertions, IEnumerable<IDiffGenericListMemberNode> deletions)
@@ -160,10 +160,10 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
             _modificationsTable = modificationsTable;
             _mappingType = mappingType;
 
-            string headerLocalType = DataSourcesObject.Strings.MappingTypesModel_LocalType;
-            string headerCreateOrMap = DataSourcesObject.Strings.MappingTypesModel_CreateOrMap;
-            string headerMappingName = DataSourcesObject.Strings.MappingTypesModel_MappingName;
-            string headerRemoteType = DataSourcesObject.Strings.MappingTypesModel_RemoteType;
+            string headerLocalType = Strings.MappingTypesModel_LocalType;
+            string headerCreateOrMap = Strings.MappingTypesModel_CreateOrMap;
+            string headerMappingName = Strings.MappingTypesModel_MappingName;
+            string headerRemoteType = Strings.MappingTypesModel_RemoteType;
 
             // Child order here decides the order of the settings in the compare tree:
             // create-or-map, mapping name, remote type.
@@ -451,7 +451,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
     internal sealed class MappingInstancesDiffNode : IconStringDiffNode, IDiffGenericListNode
     {
         internal MappingInstancesDiffNode(IDiffGenericContentProviderBase provider)
-            : base(provider, PELTELOR.ElreVia.DataSourcesObject.Strings.MappingInstances_Name, Icons.DataSourceSmall) { }
+            : base(provider, Strings.MappingInstances_Name, Icons.DataSourceSmall) { }
 
         public override bool EqualsFlat(IDiffGenericNode other)
         {
@@ -460,7 +460,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
         public override string GetString()
         {
-            return PELTELOR.ElreVia.DataSourcesObject.Strings.MappingInstances_Name;
+            return Strings.MappingInstances_Name;
         }
 
         public void InsertAndDeleteFromList(PELTELOR.ElreVia.Core.Objects.IObject obj, IEnumerable<IDiffGenericListMemberNode> insertions, IEnumerable<IDiffGenericListMemberNode> deletions)
@@ -489,11 +489,11 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
             _modificationsTable = modificationsTable;
             _mappingInstance = mappingInstance;
 
-            string headerLocalVariable = DataSourcesObject.Strings.MappingInstancesModel_LocalVariable;
-            string headerCreateOrMap = DataSourcesObject.Strings.MappingInstancesModel_CreateOrMap;
-            string headerAccessRight = DataSourcesObject.Strings.Column_AccessRight;
-            string headerMappingType = DataSourcesObject.Strings.MappingInstancesModel_MappingType;
-            string headerRemoteVariable = DataSourcesObject.Strings.MappingInstancesModel_RemoteVariable;
+            string headerLocalVariable = Strings.MappingInstancesModel_LocalVariable;
+            string headerCreateOrMap = Strings.MappingInstancesModel_CreateOrMap;
+            string headerAccessRight = Strings.Column_AccessRight;
+            string headerMappingType = Strings.MappingInstancesModel_MappingType;
+            string headerRemoteVariable = Strings.MappingInstancesModel_RemoteVariable;
 
             // Only toplevel instances have a create-or-map setting, so nested instances show only
             // access right, mapping type and remote variable.
@@ -586,6 +586,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
         #endregion
     }
 
+#if OTHER_VERSION // another version of the class DataSourceDiffNodeTypes.cs holds as the contracts name it
     internal sealed class MappingInstanceCreateOrMapNode : MappingInstanceModifiableNode, IDiffGenericNodeWithSimpleValue
     {
         internal MappingInstanceCreateOrMapNode(IDiffGenericContentProviderBase provider,
@@ -627,6 +628,8 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
         #endregion
     }
+#endif
+
     
     internal sealed class MappingInstanceAccessRightNode : MappingInstanceModifiableNode, IDiffGenericNodeWithSimpleValue
     {
@@ -712,6 +715,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
         #endregion
     }
 
+#if OTHER_VERSION // another version of the class DataSourceDiffNodeTypes.cs holds as the contracts name it
     internal sealed class MappingInstanceMappingTypeNameNode : MappingInstanceModifiableNode, IDiffGenericNodeWithSimpleValue
     {
         internal MappingInstanceMappingTypeNameNode(IDiffGenericContentProviderBase provider,
@@ -765,7 +769,10 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
         }
         #endregion
     }
+#endif
 
+
+#if OTHER_VERSION // another version of the class DataSourceDiffNodeTypes.cs holds as the contracts name it
     internal sealed class MappingInstanceRemoteVariableNameNode : MappingInstanceModifiableNode, IDiffGenericNodeWithSimpleValue
     {
         internal MappingInstanceRemoteVariableNameNode(IDiffGenericContentProviderBase provider,
@@ -815,6 +822,8 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
         #endregion
     }
+#endif
+
 
     internal sealed class MappingEnumerationTypeDiffNode : IconStringDiffNode, IDiffGenericListNode
     {
@@ -823,7 +832,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
         /// MappingEnumerationBaseDiffNode.
         /// </summary>
         internal MappingEnumerationTypeDiffNode(IDiffGenericContentProviderBase provider, string stBaseTypeName)
-            : base(provider, PELTELOR.ElreVia.DataSourcesObject.Strings.MappingEnumerationValues_Name, Icons.DataSourceSmall) { }
+            : base(provider, Strings.MappingEnumerationValues_Name, Icons.DataSourceSmall) { }
 
         public override bool EqualsFlat(IDiffGenericNode other_)
         {
@@ -832,7 +841,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
         public override string GetString()
         {
-            return PELTELOR.ElreVia.DataSourcesObject.Strings.MappingEnumerationValues_Name;
+            return Strings.MappingEnumerationValues_Name;
         }
 
         public void InsertAndDeleteFromList(PELTELOR.ElreVia.Core.Objects.IObject obj, IEnumerable<IDiffGenericListMemberNode> insertions, IEnumerable<IDiffGenericListMemberNode> deletions)
@@ -848,7 +857,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
     internal sealed class MappingEnumerationValueDiffNode : IconStringDiffNode, IDiffGenericListNode
     {
         internal MappingEnumerationValueDiffNode(IDiffGenericContentProviderBase provider, string stName, string stValue)
-            : base(provider, PELTELOR.ElreVia.DataSourcesObject.Strings.MappingEnumerationValues_Name, Icons.DataSourceSmall)
+            : base(provider, Strings.MappingEnumerationValues_Name, Icons.DataSourceSmall)
         {
             Name = stName;
             Value = stValue;
@@ -893,7 +902,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
     internal sealed class MappingEnumerationBaseDiffNode : IconStringDiffNode, IDiffGenericListNode
     {
         internal MappingEnumerationBaseDiffNode(IDiffGenericContentProviderBase provider, string stBaseName)
-            : base(provider, PELTELOR.ElreVia.DataSourcesObject.Strings.MappingEnumerationValues_Name, Icons.DataSourceSmall)
+            : base(provider, Strings.MappingEnumerationValues_Name, Icons.DataSourceSmall)
         {
             BaseName = stBaseName;
         }
@@ -912,7 +921,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
         public override string GetString()
         {
-            return PELTELOR.ElreVia.DataSourcesObject.Strings.EnumerationBaseType + " : " + BaseName;
+            return Strings.EnumerationBaseType + " : " + BaseName;
         }
 
         #endregion

@@ -2,6 +2,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DataSourcesObject;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;
+using IVariable = PELTELOR.ElreVia.DataSourcesObject.Provider.IVariable;
 using PELTELOR.ElreVia.InputAssistant;
 using System;
 using System.Collections.Generic;
@@ -138,7 +139,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
             // Remote items are offered for the remote side, and also for the local side of a
             // structured mapping unless that mapping creates a new variable.
-            if (bLocal == false || ((structuredMapping != null) && (structuredMapping.MapCreateType != MapCreateType.NewVariable)))
+            if (bLocal == false || ((structuredMapping != null) && (structuredMapping.MapCreateType != MapCreateType.CreateNew)))
             {
                 // In mapping-type mode the remote data types are listed instead of variables.
                 if (bMappingType == true)

@@ -22,19 +22,19 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 			textBox.Bounds = Rectangle.Empty;
 
 			MapCreateType createType = (MapCreateType)node.CellValues[nColumnIndex];
-			// One click cycles Read → Write → ReadWrite → Read; other values leave Tag null.
+			// One click cycles CreateNew → MapToExisting → CreateToExisting → CreateNew; other values leave Tag null.
 			switch (createType)
 			{
-				case MapCreateType.Read:
-					textBox.Tag = MapCreateType.Write;
+				case MapCreateType.CreateNew:
+					textBox.Tag = MapCreateType.MapToExisting;
 					break;
 
-				case MapCreateType.Write:
-					textBox.Tag = MapCreateType.ReadWrite;
+				case MapCreateType.MapToExisting:
+					textBox.Tag = MapCreateType.CreateToExisting;
 					break;
 
-				case MapCreateType.ReadWrite:
-					textBox.Tag = MapCreateType.Read;
+				case MapCreateType.CreateToExisting:
+					textBox.Tag = MapCreateType.CreateNew;
 					break;
 			}
             bEditComplete = true;	// Edit is complete
@@ -49,7 +49,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
         public bool OneClickEdit(TreeTableViewNode node, int nColumnIndex)
         {
             // Disabled cells cannot be toggled.
-            return (MapCreateType)node.CellValues[nColumnIndex] != MapCreateType.Disabled;
+            return (MapCreateType)node.CellValues[nColumnIndex] != MapCreateType.None;
         }
 
 		#endregion

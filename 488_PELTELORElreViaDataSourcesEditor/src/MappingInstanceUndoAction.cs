@@ -34,9 +34,9 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 			get
 			{
 				if (_provider != null && _provider is MappingInstancesProviderToplevel)
-					return DataSourceEditorPageType.InstancesMapped;
+					return DataSourceEditorPageType.TopLevelInstances;
 				else
-					return DataSourceEditorPageType.MappingType;
+					return DataSourceEditorPageType.MappingTypeMembers;
 			}
 		}
 	}

@@ -165,7 +165,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
             if (treeTableView != null)
             {
-                ListView.ColumnHeaderCollection columns = treeTableView.Columns;
+                var columns = treeTableView.Columns;
 
                 int[] iOldWidths = new int[columns.Count];
 

@@ -3,13 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.Document;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.DataSourcesObject;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;
-using PELTELOR.ElreVia.UndoManagerObject;
-using PELTELOR.ElreVia.LanguageModelUtilitiesObject;
 
 namespace PELTELOR.ElreVia.DataSourcesEditor
 {
@@ -142,7 +139,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
             // flags in the tree are rebuilt. Path mode only toggles the stored entry and returns
             // null. Undo inverts _bValue: a true action removes the entry, a false one adds it
             // back.
-            MappingInstancesModel model = Editor.TreeTableModel(DataSourceEditorPageType.MappingInstancesEditor) as MappingInstancesModel;
+            MappingInstancesModel model = Editor.TreeTableModel(DataSourceEditorPageType.MappingTypeMembers) as MappingInstancesModel;
             string path = string.Empty;
             if (_node != null)
             {
@@ -242,7 +239,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
             // In node mode, redo sets the node's entry, then its subtree, then (for false only)
             // clears the ancestors, and finally rebuilds the tree flags. _bFirstTimeCalled is set
             // only at the very end, so every list below is recorded during the first DoRedo only.
-            MappingInstancesModel model = Editor.TreeTableModel(DataSourceEditorPageType.MappingInstancesEditor) as MappingInstancesModel;
+            MappingInstancesModel model = Editor.TreeTableModel(DataSourceEditorPageType.MappingTypeMembers) as MappingInstancesModel;
             string path = string.Empty;
             if (_node != null)
             {
@@ -1547,7 +1544,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
                     _stMappingTypeName,
                     _stLocalName,
                     _stRemoteName,
-                    MapCreateType.ToplevelByTypeName,
+                    MapCreateType.CreateNew,
                     _accessRight,
                     _maximalAccessRight);
             }

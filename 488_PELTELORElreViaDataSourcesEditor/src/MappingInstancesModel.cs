@@ -191,7 +191,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
             // Index of the MappingType column. With 6 columns it is 4; with 4 columns (no
             // create/map columns) it is 4 - 2 = 2.
             int columnToSkip = 4; // the position of the maximum width string
-            ListView.ColumnHeaderCollection columns = _ttv.Columns;
+            var columns = _ttv.Columns;
 
             if (columns.Count == 4)
             {
@@ -432,7 +432,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
                                 mappingNode.LocalName = localName;
                                 mappingNode.MappingType = mappingType.Name;
-                                mappingNode.MapCreateType = MapCreateType.Map;
+                                mappingNode.MapCreateType = MapCreateType.MapToExisting;
                                 break;
                             }
                         }

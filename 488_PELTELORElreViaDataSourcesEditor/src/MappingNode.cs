@@ -33,8 +33,8 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
         private MapCreateType _mapCreateType;
 
-        private BrowseAccess _accessRight = BrowseAccess.ReadWriteAccess;
-        private BrowseAccess _maximalAccessRight = BrowseAccess.ReadWriteAccess;
+        private BrowseAccess _accessRight = BrowseAccess.ReadWrite;
+        private BrowseAccess _maximalAccessRight = BrowseAccess.ReadWrite;
 
         private bool _bTypeSet;
 
@@ -161,7 +161,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
                 var mti = mt as IMappingTypeStructured;
                 foreach (var mi in mti.Mappings.Mappings)
                 {
-                    if ((mi.Flags & EMappingInstanceFlags.NoVariableCreated) != EMappingInstanceFlags.NoVariableCreated)
+                    if ((mi.Flags & EMappingInstanceFlags.Implicit) != EMappingInstanceFlags.Implicit)
                     {
                         if (!HasOnlyInvisibleChildren(buildingInfo, mi))
                         {
@@ -305,7 +305,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
             _parent = null;
             _localName = string.Empty;
-            _accessRight = BrowseAccess.ReadWriteAccess;
+            _accessRight = BrowseAccess.ReadWrite;
             _maximalAccessRight = BrowseAccess.None;
             _bUpdateByDefault = false;
             _mapType = string.Empty;

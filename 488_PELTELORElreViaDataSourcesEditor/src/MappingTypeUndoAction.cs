@@ -27,7 +27,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 		/// </summary>
 		internal override DataSourceEditorPageType AffectedPage
 		{
-			get { return DataSourceEditorPageType.TypesMapped; }
+			get { return DataSourceEditorPageType.MappingTypes; }
 		}
 
 		#region helper methods
@@ -102,13 +102,13 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 				if (vars.Factory is IMappingFactory2 && newMappingType is IMappingTypeStructured2)
 				{
 					tmpNewMappingType = ((IMappingFactory2)vars.Factory).CreateMappingTypeStructuredWithBaseType(newMappingType.Name,
-						newMappingType.LocalType, newMappingType.RemoteType, newMappingType.OriginalRemoteType, MapCreateType.UserDefined,
+						newMappingType.LocalType, newMappingType.RemoteType, newMappingType.OriginalRemoteType, MapCreateType.CreateNew,
 						mappingTypeNameSet, ((IMappingTypeStructured2)newMappingType).BaseType);
 				}
 				else // V1 compatible implementation.
 				{
 					tmpNewMappingType = vars.Factory.CreateMappingTypeStructured(newMappingType.Name,
-						newMappingType.LocalType, newMappingType.RemoteType, newMappingType.OriginalRemoteType, MapCreateType.UserDefined, mappingTypeNameSet);
+						newMappingType.LocalType, newMappingType.RemoteType, newMappingType.OriginalRemoteType, MapCreateType.CreateNew, mappingTypeNameSet);
 				}
 			}
 

@@ -59,11 +59,11 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
                 {
                     // Only the background colour changes here; editing is not blocked by this
                     // setter.
-                    _editor.TreeTableView(DataSourceEditorPageType.View).BackColor = Color.FromArgb(240, 240, 240);
+                    _editor.TreeTableView(DataSourceEditorPageType.MappingTypes).BackColor = Color.FromArgb(240, 240, 240);
                 }
                 else
                 {
-                    _editor.TreeTableView(DataSourceEditorPageType.View).BackColor = Color.White;
+                    _editor.TreeTableView(DataSourceEditorPageType.MappingTypes).BackColor = Color.White;
                 }
             }
         }
@@ -98,7 +98,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
         /// </summary>
         private bool HasInvisibleChildren(IDataSourceObject dso, IMappingInstanceBase mappingInstance, Hashtable checkedTypes)
         {
-          if ((mappingInstance.Flags & MappingFlags.Invisible) == MappingFlags.Invisible)
+          if ((mappingInstance.Flags & EMappingInstanceFlags.Invisible) == EMappingInstanceFlags.Invisible)
             return true;
 
           bool retVal = false;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Utilities.Hex;
 using PELTELOR.ElreVia.Utilities;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.DataSourcesObject;

@@ -7,7 +7,6 @@ using System.Linq;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.LanguageModelUtilities.Subelements;
 using System.Collections;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
@@ -312,7 +311,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 								{
 									// Check LocalVariableName if SDT- (RemoteNameOrLocalName = LocalType) otherwise check RemoteVariableName if RDT
 									string stFoudVariableName = mappingInstanceBase.LocalVariableName;
-									if (mapCreateType == MapCreateType.RDT)
+									if (mapCreateType == MapCreateType.CreateToExisting)
 									{
 										stFoudVariableName = mappingInstanceBase.RemoteVariableName;
 									}
@@ -434,7 +433,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 				}
 			}
 
-			if (mapCreateType == MapCreateType.SDT)
+			if (mapCreateType == MapCreateType.CreateNew)
 			{
 				if (!((IMappingTypeBase)newMappingType).LocalType.Equals(stType))
 				{
@@ -442,7 +441,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 					bModified = true;
 				}
 			}
-			else if (mapCreateType == MapCreateType.RDT)
+			else if (mapCreateType == MapCreateType.CreateToExisting)
 			{
 				if (!((IMappingTypeBase)newMappingType).RemoteType.Equals(stType))
 				{
@@ -466,13 +465,13 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
 				// The comparison uses the same ARRAY normalisation as above, so a difference only
 				// in that space does not queue a rename in all instances.
-				if (mapCreateType == MapCreateType.SDT
+				if (mapCreateType == MapCreateType.CreateNew
 					&& !stType.Replace("ARRAY [", "ARRAY[").Equals(((IMappingTypeBase)structuredTypeChild).LocalType))
 				{
 					undoActionsForTheEnd.Add(new ModifyMappingTypeNameInAllInstancesUndoAction(this._editor, mtns,
 						((IMappingTypeBase)structuredTypeChild).LocalType, true, false, false));
 				}
-				else if (mapCreateType == MapCreateType.RDT
+				else if (mapCreateType == MapCreateType.CreateToExisting
 					&& !stType.Replace("ARRAY [", "ARRAY[").Equals(((IMappingTypeBase)structuredTypeChild).RemoteType))
 				{
 					undoActionsForTheEnd.Add(new ModifyMappingTypeNameInAllInstancesUndoAction(this._editor, mtns,
@@ -563,17 +562,17 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
 				case MappingTypesModel.Column.MapCreateType:
 					// A null value counts as Map.
-					MapCreateType stNewMapCreateType = value == null ? MapCreateType.Map : (MapCreateType)value;
+					MapCreateType stNewMapCreateType = value == null ? MapCreateType.MapToExisting : (MapCreateType)value;
 					List<IUndoableAction> subActions = new List<IUndoableAction>();
 					List<IUndoableAction> subActionsForTheEnd = new List<IUndoableAction>();
-					if (MapCreateTypeInternal != (value == null ? MapCreateType.Map : (MapCreateType)value))
+					if (MapCreateTypeInternal != (value == null ? MapCreateType.MapToExisting : (MapCreateType)value))
 					{
 						if (value != null)
 						{
 							Guid appGuid = Common.GetApplicationGuid(dsoToModify.MetaObject.ProjectHandle, dsoToModify.MetaObject.ObjectGuid);
 
 							string stTypeName = _localName;
-							if ((MapCreateType)value == MapCreateType.RDT)
+							if ((MapCreateType)value == MapCreateType.CreateToExisting)
 							{
 								stTypeName = _remoteName;
 							}
@@ -635,7 +634,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 						Modify(
 						   delegate
 						   {
-							   MapCreateTypeInternal = value == null ? MapCreateType.Map : (MapCreateType)value;
+							   MapCreateTypeInternal = value == null ? MapCreateType.MapToExisting : (MapCreateType)value;
 						   },
 						   false, false, false, subActions.ToArray());
 
@@ -753,7 +752,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 						// For types created locally (SDT) or remotely (RDT), renaming on that side
 						// also moves the dependent subtypes to the new name.
 						if (this is MappingTypesNodeStructured
-							&& ((MappingTypesNodeStructured)this).MapCreateType == MapCreateType.SDT)
+							&& ((MappingTypesNodeStructured)this).MapCreateType == MapCreateType.CreateNew)
 						{
 							stMessage = string.Format(Strings.RenameLocalMappingTypeNameMessage2, oldValue,
 								newValue);
@@ -767,7 +766,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 						stMessage = string.Format(Strings.RenameRemoteMappingTypeNameMessage,
 							oldValue, newValue);
 						if (this is MappingTypesNodeStructured
-							&& ((MappingTypesNodeStructured)this).MapCreateType == MapCreateType.RDT)
+							&& ((MappingTypesNodeStructured)this).MapCreateType == MapCreateType.CreateToExisting)
 						{
 							stMessage = string.Format(Strings.RenameRemoteMappingTypeNameMessage2, oldValue,
 								newValue);
@@ -808,7 +807,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 						Guid appGuid = Common.GetApplicationGuid(dsoToModify.MetaObject.ProjectHandle, dsoToModify.MetaObject.ObjectGuid);
 
 						string stTypeName = _localName;
-						if (mapCreateType == MapCreateType.RDT)
+						if (mapCreateType == MapCreateType.CreateToExisting)
 						{
 							stTypeName = _remoteName;
 						}

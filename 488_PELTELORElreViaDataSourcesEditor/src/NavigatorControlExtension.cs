@@ -81,15 +81,15 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
                     // Flags can be combined, so the order of these checks sets precedence: error
                     // beats loaded, and loaded beats no licence. A state holding both
                     // ConnectionError and ImageLoaded shows the error icon.
-                    if ((dataSourceState & DataSourceState.ConnectionError) == DataSourceState.ConnectionError)
+                    if ((dataSourceState & DataSourceState.Error) == DataSourceState.Error)
                     {
                         iconToAdd = ICON_MODULEERROR;
                     }
-                    else if ((dataSourceState & DataSourceState.ImageLoaded) == DataSourceState.ImageLoaded)
+                    else if ((dataSourceState & DataSourceState.Running) == DataSourceState.Running)
                     {
                         iconToAdd = ICON_MODULEOK;
                     }
-                    else if ((dataSourceState & DataSourceState.NoDeviceLicense) == DataSourceState.NoDeviceLicense)
+                    else if ((dataSourceState & DataSourceState.NoLicense) == DataSourceState.NoLicense)
                     {
                         iconToAdd = ICON_MODULENOLICENSE;
                     }

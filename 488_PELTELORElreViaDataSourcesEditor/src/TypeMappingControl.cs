@@ -55,18 +55,18 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
     	{
     		if (_mappingTypes.ContainsFocus && !_typesMappingInstances.ContainsFocus)
     		{
-    			if (LastFocusedEditorPage != DataSourceEditorPageType.TypesMapped)
+    			if (LastFocusedEditorPage != DataSourceEditorPageType.MappingTypes)
     			{
-    				LastFocusedEditorPage = DataSourceEditorPageType.TypesMapped;
+    				LastFocusedEditorPage = DataSourceEditorPageType.MappingTypes;
     			}
     		}
     		else
     		{
     			if (!_mappingTypes.ContainsFocus && _typesMappingInstances.ContainsFocus)
     			{
-    				if (LastFocusedEditorPage != DataSourceEditorPageType.MappingType)
+    				if (LastFocusedEditorPage != DataSourceEditorPageType.MappingTypeMembers)
     				{
-    					LastFocusedEditorPage = DataSourceEditorPageType.MappingType;
+    					LastFocusedEditorPage = DataSourceEditorPageType.MappingTypeMembers;
     				}
     			}
     		}

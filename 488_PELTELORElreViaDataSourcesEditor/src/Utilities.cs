@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.DataSourcesObject;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;
 using System.Collections;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.LibraryManager;
 
 namespace PELTELOR.ElreVia.DataSourcesEditor
 {
@@ -205,13 +204,13 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 				{
 					mappingType = (dso.Factory as IMappingFactory2).
 						CreateMappingTypeStructuredWithBaseType(mappingName, stTypeToGenerate.Replace('#', '_'), stTypeToGenerate,
-															stRemoteType, MapCreateType.SET, browseVar.IsTypeSet, 
+															stRemoteType, MapCreateType.CreateNew, browseVar.IsTypeSet, 
 															stBaseDataType);
 				}
 				else
 				{
 					mappingType = dso.Factory.CreateMappingTypeStructured(mappingName, stTypeToGenerate.Replace('#', '_'), stTypeToGenerate,
-												stRemoteType, MapCreateType.SET, browseVar.IsTypeSet);
+												stRemoteType, MapCreateType.CreateNew, browseVar.IsTypeSet);
 				}
 			}
 			else

@@ -27,7 +27,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
             // The base DrawCell is not called, so cells of rows without a local name stay blank.
             if((mn!=null) && (!string.IsNullOrEmpty(mn.LocalName)) /* create checkbox only for variables*/)
             {
-                var cellBounds = node.GetBounds(nColumnIndex, CellBoundsPortion.ValueOnly);
+                var cellBounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Cell);
                 var checkBox = Common.ImageForCheckState(mn.UpdateByDefaultCheckedState, true);
 
                 // Centers the image, for example a 16-pixel image in a 100-pixel cell starts 42

@@ -6,8 +6,6 @@ using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DataSourcesObject;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;
-using PELTELOR.ElreVia.DataSourcesObject.Obvizo;
-using PELTELOR.ElreVia.DataSourcesObject.Oblerio;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.DataSourcesEditor.Browse

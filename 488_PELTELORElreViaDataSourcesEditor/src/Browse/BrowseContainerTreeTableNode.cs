@@ -464,7 +464,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
                                 {
                                     if (mappingType is IMappingTypeStructured)
                                     {
-                                        IMappingInstanceToplevel mappingInstance = dso.Factory.CreateMappingInstanceToplevel(mappingType.Name, browseVariable.Name, browseVariable.Name, MapCreateType.LOCAL_VAR, browseVariable.MaximalAccessRight, browseVariable.MaximalAccessRight);
+                                        IMappingInstanceToplevel mappingInstance = dso.Factory.CreateMappingInstanceToplevel(mappingType.Name, browseVariable.Name, browseVariable.Name, MapCreateType.CreateNew, browseVariable.MaximalAccessRight, browseVariable.MaximalAccessRight);
                                         newTopLevelMappings.Add(mappingInstance);
                                     }
                                 }
@@ -582,13 +582,13 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
                     // An old local-variable mapping with the same remote and local name as a new
                     // one, but a different type, is removed so that only the new type's mapping
                     // remains.
-                    if ((newMapping.RemoteVariableName.Equals(toplevel.RemoteVariableName)) && (newMapping.LocalVariableName.Equals(toplevel.LocalVariableName)) && ((toplevel.MapCreateType == MapCreateType.LOCAL_VAR) && (newMapping.MapCreateType== MapCreateType.LOCAL_VAR)) && !newMapping.MappingTypeName.Equals(toplevel.MappingTypeName))
+                    if ((newMapping.RemoteVariableName.Equals(toplevel.RemoteVariableName)) && (newMapping.LocalVariableName.Equals(toplevel.LocalVariableName)) && ((toplevel.MapCreateType == MapCreateType.CreateNew) && (newMapping.MapCreateType== MapCreateType.CreateNew)) && !newMapping.MappingTypeName.Equals(toplevel.MappingTypeName))
                     {
                             duplicateMapping = true;
                     }
                 }
                 
-                if (!hasSameVariable && toplevel.LocalVariableName == toplevel.RemoteVariableName && toplevel.MappingTypeName == toplevel.LocalVariableName && toplevel.MapCreateType == MapCreateType.LOCAL_VAR)
+                if (!hasSameVariable && toplevel.LocalVariableName == toplevel.RemoteVariableName && toplevel.MappingTypeName == toplevel.LocalVariableName && toplevel.MapCreateType == MapCreateType.CreateNew)
                 {
                     dso.Mapping.ToplevelMappings.RemoveMappingById(toplevel.Id);
                 }

@@ -190,7 +190,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
             }
             if (abstrNode.CheckBoxEnabled)
             {
-                Rectangle rect = node.GetBounds(0, CellBoundsPortion.Textbox);
+                Rectangle rect = node.GetBounds(0, CellBoundsPortion.Edit);
                 // The check box is taken as the first 20 pixels of the node's text box.
                 Rectangle checkBoxRect = new Rectangle(rect.X, rect.Y, 20, rect.Height);
                 if (checkBoxRect.Contains(e.X, e.Y))
@@ -473,7 +473,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
     /// AccessRight can be overridden by setters, and each falls back to the wrapped source when the
     /// override is empty or Unknown.
     /// </summary>
-    public class BrowseSignature : IBrowseSignature
+    public class BrowseSignature : IBrowseSignature, IBrowseVariable
     {
         #region Members
 
@@ -490,7 +490,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
         private string _stType = string.Empty;
         private string _stDerivedType = string.Empty;
         private string _stName = string.Empty;
-        private BrowseAccess _changedAccess = BrowseAccess.Unknown;
+        private BrowseAccess _changedAccess = BrowseAccess.Void;
         #endregion
         #region Construction
 
@@ -502,7 +502,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
         {
             _providerVariable = variable;
             // Both bits of VariableAndType must be set. Variable alone leaves the type unset.
-            _bTypeSet = ((flags & DataModelInformationFlags.VariableAndType) == DataModelInformationFlags.VariableAndType);
+            _bTypeSet = ((flags & DataModelInformationFlags.ContainsTypenames) == DataModelInformationFlags.ContainsTypenames);
             _providerDataTypes = dataTypes;
             // Captured while _stType is still empty, so this is the normalized provider type. A
             // later Type setter does not change it. A null variable makes this line throw
@@ -624,7 +624,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
                             }
                             // Element signatures inherit the type flag and the data type list of
                             // this signature.
-                            _variables.Add(new BrowseSignature(var, _bTypeSet ? DataModelInformationFlags.VariableAndType : DataModelInformationFlags.Variable, _providerDataTypes));
+                            _variables.Add(new BrowseSignature(var, _bTypeSet ? DataModelInformationFlags.ContainsTypenames : DataModelInformationFlags.None, _providerDataTypes));
                         }
                     }
                 }
@@ -634,7 +634,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
                     _variables = new List<IBrowseVariable>();
                     foreach (IVariable var in structType.Members)
                     {
-                        _variables.Add(new BrowseSignature(var, _bTypeSet ? DataModelInformationFlags.VariableAndType : DataModelInformationFlags.Variable, _providerDataTypes));
+                        _variables.Add(new BrowseSignature(var, _bTypeSet ? DataModelInformationFlags.ContainsTypenames : DataModelInformationFlags.None, _providerDataTypes));
                     }
                 }
                 return _variables;
@@ -792,7 +792,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
             {
                 // Unknown means no override, so setting Unknown restores the computed right.
                 // Without any source the result is Constant.
-                if (_changedAccess != BrowseAccess.Unknown)
+                if (_changedAccess != BrowseAccess.Void)
                 {
                     return _changedAccess;
                 }
@@ -807,7 +807,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
                     return _mappingInstance.AccessRight;
                 }
 
-                return BrowseAccess.Constant;
+                return BrowseAccess.None;
             }
             set
             {
@@ -830,7 +830,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
                     return _mappingInstance.MaximalAccessRight;
                 }
 
-                return BrowseAccess.Constant;
+                return BrowseAccess.None;
             }
         }
 

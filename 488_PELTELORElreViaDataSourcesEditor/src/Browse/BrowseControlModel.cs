@@ -3,17 +3,12 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core.GUID;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DataSourcesObject;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;
-using PELTELOR.ElreVia.DataSourcesObject.Scalar;
-using PELTELOR.ElreVia.DataSourcesObject.Obvizo;
-using PELTELOR.ElreVia.DataSourcesObject.Oblerio;
 using PELTELOR.ElreVia.POUObject;
 using PELTELOR.ElreVia.GVLObject;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Core.Reference;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.DUTObject;
 

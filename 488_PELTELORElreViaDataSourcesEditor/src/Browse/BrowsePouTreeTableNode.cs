@@ -1003,7 +1003,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
                             retType = oldMappingType;
                             retType.Name = stLocalType;
                             //special case for Runtime structures
-                            if(retType is IMappingTypeStructured && (retType as IMappingTypeStructured).MapCreateType == MapCreateType.Runtime)
+                            if(retType is IMappingTypeStructured && (retType as IMappingTypeStructured).MapCreateType == MapCreateType.CreateToExisting)
                             {
                                 retType.LocalType = oldMappingType.LocalType;
                             }
@@ -1157,7 +1157,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
                     }
                     child = bptn;
                 }
-                else if(variable.MaximalAccessRight == BrowseAccess.FullRead|| variable.MaximalAccessRight == BrowseAccess.Read)
+                else if(variable.MaximalAccessRight == BrowseAccess.Read|| variable.MaximalAccessRight == BrowseAccess.Read)
                 {
                     child = new BrowseVariableTreeTableNode(this, variable, htTypesReferencedByNode);
                     ((BrowseVariableTreeTableNode)child).UpdateSig(variable, sigType);

@@ -35,7 +35,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
         /// NONE means the variable is not selected: it is unchecked and neither written to the list
         /// nor mapped.
         /// </summary>
-        private BrowseAccess CurrentValue = BrowseAccess.NONE;
+        private BrowseAccess CurrentValue = BrowseAccess.None;
         private string _type = string.Empty;
 
         internal string TypeId { get; private set; }
@@ -306,12 +306,12 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
         /// </summary>
         private void UpdateCheckStateAndColor()
         {
-            bool bConfigured = CurrentValue != BrowseAccess.NONE;
+            bool bConfigured = CurrentValue != BrowseAccess.None;
 
             if (ImplicitlyAdded)
             {
                 CheckState = CheckState.Checked;
-                CurrentValue = BrowseAccess.READ;
+                CurrentValue = BrowseAccess.Read;
             }
             else if (bConfigured)
             {
@@ -369,13 +369,13 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
                 }
                 else
                 {
-                    desiredAccess = BrowseAccess.READ_INITIALVALUE;
+                    desiredAccess = BrowseAccess.Read;
                 }
                 desiredAccess &= MaximalAccess;
             }
             else
             {
-                desiredAccess = BrowseAccess.NONE;
+                desiredAccess = BrowseAccess.None;
             }
 
             if (desiredAccess == CurrentValue)
@@ -392,7 +392,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
         internal void WriteToListIfConfigured(IList<IBrowseVariable> destList, IBrowseSignature sig)
         {
            // is this part of a signature which shall be added to dso?
-            if (CurrentValue == BrowseAccess.NONE)
+            if (CurrentValue == BrowseAccess.None)
                 return;
             destList.Add(_variable);
 
@@ -410,7 +410,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
         internal void WriteToObjectIfConfigured(IDataSourceObject dso, TypeGenerationInfo typeGenerationInfo)
         {
             // is this part of a signature which shall be added to dso?
-            if (CurrentValue == BrowseAccess.NONE)
+            if (CurrentValue == BrowseAccess.None)
                 return;
             // Pointer and reference variables are never mapped, even when selected.
             if (_variable.Type == "POINTER" || _variable.Type == "REFERENCE")
@@ -443,7 +443,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
             }
             var mapping = dso.Factory.CreateMappingInstanceToplevel(
                 mappingTypeToCheck, MakeIdentifierString(localName), remoteName,
-                MapCreateType.FromProvider, _variable.MaximalAccessRight, _variable.MaximalAccessRight);
+                MapCreateType.CreateNew, _variable.MaximalAccessRight, _variable.MaximalAccessRight);
 
             IMappingInstanceBase existing;
             // An equal mapping that already exists is kept, so repeated writes add no duplicates.

@@ -90,7 +90,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
                 throw new ArgumentNullException("node");
 
             var symbolData = (BrowseSymbolData)node.CellValues[nColumnIndex];
-            Rectangle r = node.GetBounds(nColumnIndex, CellBoundsPortion.CellValue);
+            Rectangle r = node.GetBounds(nColumnIndex, CellBoundsPortion.Cell);
             r.X += symbolData.Icon.Width + 4;
             r.Width -= symbolData.Icon.Width + 4;
             if (symbolData.CheckBoxPresent)
@@ -113,7 +113,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
                 throw new ArgumentException("The node is not associated with a view.");
 
             var symbolData = node.CellValues[nColumnIndex] as BrowseSymbolData;
-            Rectangle boundsToDrawIn = node.GetBounds(nColumnIndex, CellBoundsPortion.CellValue);
+            Rectangle boundsToDrawIn = node.GetBounds(nColumnIndex, CellBoundsPortion.Cell);
 
             if (symbolData != null)
             {

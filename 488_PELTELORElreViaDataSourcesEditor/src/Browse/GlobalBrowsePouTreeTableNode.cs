@@ -140,7 +140,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
 						strType,
 						variable.Name,					// Local
 						GetToplevelRemoteVariableName(dso, variable),   // Remote
-						MapCreateType.Explicit, variable.AccessRight, variable.MaximalAccessRight);
+						MapCreateType.MapToExisting, variable.AccessRight, variable.MaximalAccessRight);
 
 					IMappingInstanceBase resultMapping = null;
 					if (bRemove)

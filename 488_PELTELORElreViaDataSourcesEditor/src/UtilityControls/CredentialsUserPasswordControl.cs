@@ -89,7 +89,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.UtilityControls
         {
             _cbType.SelectedIndex = (int)Credentials.CredentialsProvision;
             // Username and password are editable only for UserDefined provision.
-            _tbPassword.Enabled = _tbUsername.Enabled = Credentials.CredentialsProvision == CredentialsUserPasswordProvision.UserDefined;
+            _tbPassword.Enabled = _tbUsername.Enabled = Credentials.CredentialsProvision == CredentialsUserPasswordProvision.Configured;
         }
 
         internal void RefreshUsername()

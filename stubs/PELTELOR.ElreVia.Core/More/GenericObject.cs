@@ -47,6 +47,8 @@ namespace PELTELOR.ElreVia.Core.Objects
       New, NewGuid, Reinitialize, GenerateNewOnDuplication,
       // Named by the data sources provider (113).
       Reset,
+      // Named by the data sources editor (488).
+      Duplicate,
       // Named by the online manager (481).
       CreateCopy,
       // Named by the recipe manager object (634).

@@ -81,7 +81,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Instance = VAR_INST, CONFIG = 220, RETAIN = Retain, RetainPersistent = PersistentRetain, RetainInstance = 221, StructMember = 222,
       // The names of the parameter editor's input assistant (628).
       GLOBAL = Global, IN = Input, InputVar = Input, OUT = Output, OutputVar = Output, INOUT = Inout, InOutVar = Inout, STAT = Static, TEMP = Temp,
-      Internal = VARFLAG_INTERNAL, ALIAS = 230, Alias = ALIAS, InputAssistantInternal, Private, Qualified, UNION
+      Internal = VARFLAG_INTERNAL, ALIAS = 230, Alias = ALIAS, InputAssistantInternal, Private, Qualified, UNION,
+      // Read by the data sources editor (488).
+      PresetLocked
    }
 
    public enum SignatureFlag : long

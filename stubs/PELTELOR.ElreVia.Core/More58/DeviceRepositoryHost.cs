@@ -198,6 +198,14 @@ namespace PELTELOR.ElreVia.Controls.Controls
          }
          return image;
       }
+
+      /// <summary>Draws the image of the cell's value, where the value is one it shows.</summary>
+      public virtual void DrawCell(TreeTableViewNode node, int nColumnIndex, System.Drawing.Graphics g)
+      {
+         object value = node.CellValues[nColumnIndex];
+         if (IsValidValue(value))
+            g.DrawImage(GetImageByValue(value), node.GetBounds(nColumnIndex, CellBoundsPortion.Cell).Location);
+      }
    }
 
    /// <summary>Edits a boolean cell with a check box: one click toggles it.</summary>

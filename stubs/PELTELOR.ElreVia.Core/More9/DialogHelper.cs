@@ -12,13 +12,13 @@ namespace PELTELOR.ElreVia.Controls.Common
     {
         private static readonly Dictionary<Guid, Rectangle> s_states = new Dictionary<Guid, Rectangle>();
 
-        public static void StoreState(Form form, Guid guid)
+        public static void StoreState(this Form form, Guid guid)
         {
             s_states[guid] = form.Bounds;
         }
 
         /// <summary>Puts the dialog where it was last stored; a dialog never stored keeps its place.</summary>
-        public static void RestoreStateWithPosition(Form form, Guid guid)
+        public static void RestoreStateWithPosition(this Form form, Guid guid)
         {
             Rectangle bounds;
             if (s_states.TryGetValue(guid, out bounds))

@@ -79,6 +79,12 @@ namespace PELTELOR.ElreVia.Controls.Controls
             Node = node;
         }
 
+        /// <summary>The data sources editor (488) tells whether only the node's cells changed; the view redraws it either way.</summary>
+        public TreeTableModelEventArgs(ITreeTableNode parentNode, int nIndex, ITreeTableNode node, bool bCellsOnly)
+            : this(parentNode, nIndex, node)
+        {
+        }
+
         public ITreeTableNode ParentNode { get; private set; }
         public int Index { get; private set; }
         public ITreeTableNode Node { get; private set; }

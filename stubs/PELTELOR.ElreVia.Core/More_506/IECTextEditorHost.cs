@@ -143,7 +143,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the cross-reference view (404).
       IgnoreImplicitArrayDereference = 256,
       // Read by the parameter editor (628).
-      valueNoMultielement = 1024, MEOnlyDataSources = 2048
+      valueNoMultielement = 1024, MEOnlyDataSources = 2048,
+      // Asked by the data sources editor (488).
+      ExpandStructures = 4096,
+      ExpandArrays = 8192,
+      ExpandPointers = 16384,
+      FilterPrefix = 32768,
+      IgnoreCase = 65536
    }
 
    [ReleasedInterface]

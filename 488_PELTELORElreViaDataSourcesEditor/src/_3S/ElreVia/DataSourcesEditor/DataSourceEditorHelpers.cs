@@ -8,27 +8,25 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Resources;
 using Windows = System.Windows;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Settings;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Menu;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.XmlStorage;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.DataSourcesObject;
-using _3S.ElreVia.ObjectsWin;
-using _3S.ElreVia.Views;
-using _3S.ElreVia.IECTextEditor;
-using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.OptionStorage;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Settings;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.DataSourcesObject;
+using PELTELOR.ElreVia.ObjectsWin;
+using PELTELOR.ElreVia.Views;
+using PELTELOR.ElreVia.IECTextEditor;
+using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.OptionStorage;
 
-namespace _3S.ElreVia.DataSourcesEditor
+namespace PELTELOR.ElreVia.DataSourcesEditor
 {
     #region Helpers
 
@@ -128,7 +126,7 @@ namespace _3S.ElreVia.DataSourcesEditor
         {
             // Only defined MapCreateType values count as valid, so Undefined and values of other
             // types show no image.
-            if (value is MapCreateType && (MapCreateType)value != MapCreateType.Undefined)
+            if (value is MapCreateType && (MapCreateType)value != MapCreateType.None)
                 return true;
 
             return false;
@@ -142,7 +140,7 @@ namespace _3S.ElreVia.DataSourcesEditor
                 {
                     case MapCreateType.CreateNew:
                         return s_CreateNew.Value;
-                    case MapCreateType.MapExisting:
+                    case MapCreateType.MapToExisting:
                         return s_MapExisting.Value;
                     case MapCreateType.CreateToExisting:
                         return s_CreateToExisting.Value;
@@ -159,19 +157,19 @@ namespace _3S.ElreVia.DataSourcesEditor
         static readonly Lazy<System.Drawing.Image> s_CreateNew = new Lazy<System.Drawing.Image>(() =>
         {
             return System.Drawing.Bitmap.FromHicon((APEnvironment.Engine.ResourceManager.GetIcon(
-                typeof(CreateOrMapTTVRenderer), "_3S.ElreVia.DataSourcesEditor.Resources.CreateNewVariable.ico")).Handle);
+                typeof(CreateOrMapTTVRenderer), "PELTELOR.ElreVia.DataSourcesEditor.Resources.CreateNewVariable.ico")).Handle);
         });
 
         static readonly Lazy<System.Drawing.Image> s_MapExisting = new Lazy<System.Drawing.Image>(() =>
         {
             return System.Drawing.Bitmap.FromHicon((APEnvironment.Engine.ResourceManager.GetIcon(
-                 typeof(CreateOrMapTTVRenderer), "_3S.ElreVia.DataSourcesEditor.Resources.MapToExistingVariable.ico")).Handle);
+                 typeof(CreateOrMapTTVRenderer), "PELTELOR.ElreVia.DataSourcesEditor.Resources.MapToExistingVariable.ico")).Handle);
         });
 
         static readonly Lazy<System.Drawing.Image> s_CreateToExisting = new Lazy<System.Drawing.Image>(() =>
         {
             return System.Drawing.Bitmap.FromHicon((APEnvironment.Engine.ResourceManager.GetIcon(
-                  typeof(CreateOrMapTTVRenderer), "_3S.ElreVia.DataSourcesEditor.Resources.CreateToExistingVariable.ico")).Handle);
+                  typeof(CreateOrMapTTVRenderer), "PELTELOR.ElreVia.DataSourcesEditor.Resources.CreateToExistingVariable.ico")).Handle);
         });
     }
 
@@ -250,7 +248,7 @@ namespace _3S.ElreVia.DataSourcesEditor
 
     class OptionallyDisplayContentRenderer : ITreeTableViewRenderer
     {
-        internal delegate bool VisibilityCallbackDelegate(_3S.ElreVia.Controls.Controls.ITreeTableNode node, int column);
+        internal delegate bool VisibilityCallbackDelegate(PELTELOR.ElreVia.Controls.Controls.ITreeTableNode node, int column);
 
         private ITreeTableViewRenderer _baseRenderer; 
         private VisibilityCallbackDelegate _callback;
@@ -325,7 +323,7 @@ namespace _3S.ElreVia.DataSourcesEditor
                 throw new ArgumentException("Node is not associated with a view", "node");
             }
 
-            _3S.ElreVia.Controls.Controls.ITreeTableNode modelNode = node.View.GetModelNode(node);
+            PELTELOR.ElreVia.Controls.Controls.ITreeTableNode modelNode = node.View.GetModelNode(node);
 
             if (modelNode == null)
             {
@@ -398,7 +396,7 @@ namespace _3S.ElreVia.DataSourcesEditor
             ComboBox comboBox = new ComboBox();
 
             comboBox.BackColor = view.BackColor;
-            comboBox.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Editor);
+            comboBox.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Editable);
             comboBox.DropDownStyle = ComboBoxStyle.DropDown;
             comboBox.Font = view.Font;
             comboBox.ForeColor = view.ForeColor;
@@ -518,7 +516,7 @@ namespace _3S.ElreVia.DataSourcesEditor
             object value = node.CellValues[nColumnIndex];
 
             Panel panel = new Panel();
-            panel.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Editor);
+            panel.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Editable);
             // The panel forwards focus to the inner text editor so that keyboard input goes
             // straight into the editor.
             panel.GotFocus += new EventHandler(OnPanelGotFocus);
@@ -599,7 +597,7 @@ namespace _3S.ElreVia.DataSourcesEditor
             // A local editor whose mapping is not MapExisting counts as function block instance
             // mapping. Such an editor is offered provider variables in the same way as a remote
             // editor.
-            var bIsFBInstanceMapping = _bLocal && _structuredMapping != null && _structuredMapping.MapCreateType != MapCreateType.MapExisting;
+            var bIsFBInstanceMapping = _bLocal && _structuredMapping != null && _structuredMapping.MapCreateType != MapCreateType.MapToExisting;
 
             // Local editors that are not function block instance mappings use provider variables
             // when a mapping context is set, and otherwise fall back to general expression

@@ -2,19 +2,17 @@ using System;
 using System.Resources;
 using System.Drawing;
 using Windows = System.Windows;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.UndoManager;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Menu;
-using _3S.ElreVia.Core.XmlStorage;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.OptionStorage;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.UndoManager;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.OptionStorage;
 
-namespace _3S.ElreVia.DataSourcesEditor
+namespace PELTELOR.ElreVia.DataSourcesEditor
 {
     [AssociatedOnlineHelpTopic("elrevia.chm::/_fenvavel_obj_data_source.htm")]
     [TypeGuid("{CB7C20D0-19B8-45F5-AE50-0F2F806EFEAB}")]
@@ -75,7 +73,7 @@ namespace _3S.ElreVia.DataSourcesEditor
             get
             {
                 return APEnvironment.Engine.ResourceManager.GetIcon(
-                    this.GetType(), "_3S.ElreVia.DataSourcesEditor.Resources.GoToDefinitionSmall.ico");
+                    this.GetType(), "PELTELOR.ElreVia.DataSourcesEditor.Resources.GoToDefinitionSmall.ico");
             }
         }
 

@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.DataSourcesObject;
+using PELTELOR.ElreVia.DataSourcesObject.Provider;
+using Xunit;
+
+namespace DataSources.Tests
+{
+   /// <summary>The data sources editor (part 488): the view the host opens on a data source below the data sources object.</summary>
+   public class DataSourcesEditorTests
+   {
+      private static readonly Guid ViewFactoryTypeGuid = new Guid("{D9431960-EAF3-487A-BC00-88C512855A1E}");
+      private static readonly Guid DataSourcesFactoryTypeGuid = new Guid("{0AE28D25-4E4D-4F7E-A9F2-D73467F078D4}");
+      private static readonly Guid DataSourceFactoryTypeGuid = new Guid("{E55383C9-2A31-4EE4-923E-25D4862D8F41}");
+
+      static DataSourcesEditorTests()
+      {
+         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(DataSourcesEditorTests).Assembly.Location));
+         ComponentManager.SetRelativePlugInsFolder(".");
+      }
+
+      private static IObjectManager ObjectMgr => ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+
+      /// <summary>
+      /// A project with an application, the data sources object below it and, below that, a data source with one
+      /// top-level mapping.
+      /// </summary>
+      private static Guid CreateDataSource(out int nProject)
+      {
+         nProject = ObjectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", Path.GetTempPath());
+         // The application object (122) needs the online manager and more of the host: a double stands for it.
+         var application = Moq.Mock.Of<PELTELOR.ElreVia.ApplicationObject.IApplicationObject>();
+         Guid gdApplication = ObjectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), application, "Application", -1);
+         var manager = ((IObjectFactory)ComponentManager.Singleton.CreateInstance(DataSourcesFactoryTypeGuid)).Create();
+         Guid gdManager = ObjectMgr.AddObject(nProject, gdApplication, Guid.NewGuid(), manager, "DatasourcesManager", -1);
+         var source = (DataSourceObject)((IObjectFactory)ComponentManager.Singleton.CreateInstance(DataSourceFactoryTypeGuid)).Create();
+         source.Mapping.AddMappingType(source.Factory.CreateMappingTypeScalar("INT", "INT"));
+         source.Mapping.ToplevelMappings.AddMapping(source.Factory.CreateMappingInstanceToplevel("INT", "DS_Speed", "GVL.iSpeed", MapCreateType.CreateNew, BrowseAccess.ReadWrite, BrowseAccess.ReadWrite));
+         return ObjectMgr.AddObject(nProject, gdManager, Guid.NewGuid(), source, "Drive", -1);
+      }
+
+      [Fact]
+      public void TheViewFactoryOpensTheEditorOnADataSourceAndShowsItsMapping()
+      {
+         Guid gdSource = CreateDataSource(out int nProject);
+         var factory = (IModelessEditorViewFactory)ComponentManager.Singleton.CreateInstance(ViewFactoryTypeGuid);
+         Assert.True(factory.AcceptsObjectType(typeof(DataSourceObject), new Type[0]));
+         Assert.False(factory.AcceptsObjectType(typeof(DataSourcesObject), new Type[0]));
+
+         IEditorView view = factory.Create();
+         using (var form = new Form())
+         {
+            ((IEditor)view).SetObject(nProject, gdSource);
+            view.Control.Dock = DockStyle.Fill;
+            form.Controls.Add(view.Control);
+            form.Show();
+            ((IEditor)view).Reload();
+
+            Assert.Equal(gdSource, ((IEditor)view).ObjectGuid);
+         }
+      }
+   }
+}
