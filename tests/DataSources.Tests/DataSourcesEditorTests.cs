@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
@@ -45,24 +46,76 @@ namespace DataSources.Tests
          return ObjectMgr.AddObject(nProject, gdManager, Guid.NewGuid(), source, "Drive", -1);
       }
 
+      /// <summary>As the host opens an editor: the view factory from the component manager, the view on the object.</summary>
+      private static IEditorView OpenEditor(int nProject, Guid gdSource, Form form)
+      {
+         var factory = (IModelessEditorViewFactory)ComponentManager.Singleton.CreateInstance(ViewFactoryTypeGuid);
+         Assert.True(factory.AcceptsObjectType(typeof(DataSourceObject), new Type[0]));
+         Assert.False(factory.AcceptsObjectType(typeof(DataSourcesObject), new Type[0]));
+         IEditorView view = factory.Create();
+         ((IEditor)view).SetObject(nProject, gdSource);
+         view.Control.Dock = DockStyle.Fill;
+         form.Controls.Add(view.Control);
+         form.Show();
+         ((IEditor)view).Reload();
+         return view;
+      }
+
+      private static T Find<T>(Control control, string stName) where T : Control => Assert.IsAssignableFrom<T>(Assert.Single(control.Controls.Find(stName, true)));
+
+      /// <summary>The top-level mappings as the instances page shows them: the model of its tree table.</summary>
+      private static ITreeTableModel InstancesPage(IEditorView view) => Find<TreeTableView>(Find<Control>(view.Control, "_toplevelMappingInstances"), "_ttvInstances").Model;
+
+      private static IDataSourceObject Read(int nProject, Guid gdSource) => (IDataSourceObject)ObjectMgr.GetObjectToRead(nProject, gdSource).Object;
+
       [Fact]
       public void TheViewFactoryOpensTheEditorOnADataSourceAndShowsItsMapping()
       {
          Guid gdSource = CreateDataSource(out int nProject);
-         var factory = (IModelessEditorViewFactory)ComponentManager.Singleton.CreateInstance(ViewFactoryTypeGuid);
-         Assert.True(factory.AcceptsObjectType(typeof(DataSourceObject), new Type[0]));
-         Assert.False(factory.AcceptsObjectType(typeof(DataSourcesObject), new Type[0]));
-
-         IEditorView view = factory.Create();
          using (var form = new Form())
          {
-            ((IEditor)view).SetObject(nProject, gdSource);
-            view.Control.Dock = DockStyle.Fill;
-            form.Controls.Add(view.Control);
-            form.Show();
-            ((IEditor)view).Reload();
+            IEditorView view = OpenEditor(nProject, gdSource, form);
 
-            Assert.Equal(gdSource, ((IEditor)view).ObjectGuid);
+            ITreeTableNode row = InstancesPage(view).GetRoot(0);
+            Assert.Equal("DS_Speed", row.GetValue(0));
+            Assert.Contains("GVL.iSpeed", Enumerable.Range(0, InstancesPage(view).ColumnCount).Select(row.GetValue));
+         }
+      }
+
+      [Fact]
+      public void AMappingRenamedInTheEditorReachesTheDataSourceWhenSaved()
+      {
+         Guid gdSource = CreateDataSource(out int nProject);
+         using (var form = new Form())
+         {
+            IEditorView view = OpenEditor(nProject, gdSource, form);
+
+            InstancesPage(view).GetRoot(0).SetValue(0, "DS_Velocity");
+            ((IEditor)view).Save(true);
+
+            IMappingInstanceBase mapping = Assert.Single(Read(nProject, gdSource).Mapping.ToplevelMappings.Mappings);
+            Assert.Equal("DS_Velocity", mapping.LocalVariableName);
+            Assert.Equal("GVL.iSpeed", mapping.RemoteVariableName);
+         }
+      }
+
+      [Fact]
+      public void TheUpdateRateTypedInTheEditorReachesTheDataSourceAndAnInvalidOneIsRefused()
+      {
+         Guid gdSource = CreateDataSource(out int nProject);
+         using (var form = new Form())
+         {
+            IEditorView view = OpenEditor(nProject, gdSource, form);
+            var rate = Find<TextBox>(view.Control, "_tbUpdateRateMs");
+
+            rate.Text = "250";
+            ((IEditor)view).Save(true);
+            Assert.Equal(250u, Read(nProject, gdSource).UpdateRate);
+
+            // Not a number: the text box shows the error and the data source keeps its rate.
+            rate.Text = "fast";
+            ((IEditor)view).Save(true);
+            Assert.Equal(250u, Read(nProject, gdSource).UpdateRate);
          }
       }
    }
