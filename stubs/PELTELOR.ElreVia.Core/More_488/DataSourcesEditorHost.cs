@@ -72,12 +72,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       {
          return ((ILanguageModelManager21)manager).CreateTypifier(guidApplication, nPosition, b1, b2);
       }
-
-      /// <summary>The signatures of a name in the context; none where the context cannot look names up.</summary>
-      public static ISignature[] FindSignature(this IPreCompileContext context, string stName)
-      {
-         return (context as IPreCompileContext13)?.FindSignature(stName);
-      }
    }
 }
 
