@@ -1,6 +1,7 @@
-// The browser-command helper's contract (namespace PELTELOR.ElreVia.BrowserCommands), declared by no part: written
-// from 434's GetEditorSelectionHelper that implements it and from the IEC text editor (506) and the cross-reference
-// view (404) that call it. Only the members that they call.
+// The browser commands' contracts (namespace PELTELOR.ElreVia.BrowserCommands), declared by no part: written
+// from 434's GetEditorSelectionHelper that implements the helper, from the views that 434 asks for their selection
+// and from the IEC text editor (506) and the cross-reference view (404) that call the helper. Only the members that
+// their callers use.
 using System;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
@@ -27,5 +28,53 @@ namespace PELTELOR.ElreVia.BrowserCommands
       string GetSelectedInstancePath(ISourcePosition sourcePosition, OnlineState onlineState);
 
       string GetSelectedType(ISourcePosition sourcePosition, OnlineState onlineState);
+   }
+
+   /// <summary>How complete the instance path of a selection is.</summary>
+   public enum EInstancePathDescription
+   {
+      None,
+      Full
+   }
+
+   /// <summary>A selection that a view hands to the browser commands.</summary>
+   [ReleasedInterface]
+   public interface ISelectionDescription
+   {
+      string Expression { get; set; }
+
+      string InstancePath { get; set; }
+
+      EInstancePathDescription InstancePathDescription { get; set; }
+
+      Guid ObjectGuid { get; set; }
+
+      IPreCompileContext PreCompileContext { get; set; }
+   }
+
+   /// <summary>A selection with the project that holds it.</summary>
+   [ReleasedInterface]
+   public interface ISelectionDescription2 : ISelectionDescription
+   {
+      int ProjectHandle { get; set; }
+   }
+
+   /// <summary>A view that tells the browser commands what is selected in it.</summary>
+   [ReleasedInterface]
+   public interface IBrowserCommandsTarget
+   {
+      bool GetSelectionForBrowserCommands(out string stExpression, out Guid objectGuid, out IPreCompileContext pcc);
+   }
+
+   [ReleasedInterface]
+   public interface IBrowserCommandsTarget2 : IBrowserCommandsTarget
+   {
+      bool GetSelectionForBrowserCommands(Guid onlineApplication, out ISelectionDescription selectionDescription);
+   }
+
+   [ReleasedInterface]
+   public interface IBrowserCommandsTarget3 : IBrowserCommandsTarget
+   {
+      bool GetSelectionForBrowserCommands(out string stExpression, out int nProjectHandle, out Guid objectGuid, out IPreCompileContext pcc);
    }
 }

@@ -1,7 +1,6 @@
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.Core.ResourceManager;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using System;
 using PELTELOR.ElreVia.Core.LanguageModel;

@@ -1,15 +1,15 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.OnlineUI;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.OnlineUI;
+using PELTELOR.ElreVia.Utilities;
 using System;
 using System.Linq;
 using System.Text;
 
-namespace _3S.ElreVia.BrowserCommands
+namespace PELTELOR.ElreVia.BrowserCommands
 {
 	static partial class Helper
 	{

@@ -1,16 +1,16 @@
-namespace _3S.ElreVia.BrowserCommands {
+namespace PELTELOR.ElreVia.BrowserCommands {
 	using System;
 	using System.CodeDom.Compiler;
 	using System.Diagnostics;
 	using System.Diagnostics.CodeAnalysis;
-	using _3S.ElreVia.Core.Commands;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.LanguageModel;
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.Core.Views;
+	using PELTELOR.ElreVia.Core.Commands;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.LanguageModel;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.Core.Views;
 	using _3S.ElreVia.NavigatorControl;
-	using _3S.ElreVia.OnlineUI;
-	using _3S.ElreVia.Utilities;
+	using PELTELOR.ElreVia.OnlineUI;
+	using PELTELOR.ElreVia.Utilities;
 
 	/// <summary>
 	/// Helper class that represents the given selection as source position and expression.

@@ -1,13 +1,13 @@
-namespace _3S.ElreVia.BrowserCommands {
-	using _3S.ElreVia.Core.LanguageModel;
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.PropertyObject;
-	using _3S.ElreVia.OnlineUI;
+namespace PELTELOR.ElreVia.BrowserCommands {
+	using PELTELOR.ElreVia.Core.LanguageModel;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.PropertyObject;
+	using PELTELOR.ElreVia.OnlineUI;
 	using System;
-	using _3S.ElreVia.POUObject;
-	using _3S.ElreVia.GVLObject;
-	using _3S.ElreVia.Core.Commands;
-	using _3S.ElreVia.ObjectManager;
+	using PELTELOR.ElreVia.POUObject;
+	using PELTELOR.ElreVia.GVLObject;
+	using PELTELOR.ElreVia.Core.Commands;
+	using PELTELOR.ElreVia.ObjectManager;
 
 	/// <summary>
 	/// Turns an expression in an editor into the instance path of the running variable, using the

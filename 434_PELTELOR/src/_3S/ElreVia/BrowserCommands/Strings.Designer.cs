@@ -1,6 +1,6 @@
 #pragma warning disable 1591
 
-namespace _3S.ElreVia.BrowserCommands {
+namespace PELTELOR.ElreVia.BrowserCommands {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>

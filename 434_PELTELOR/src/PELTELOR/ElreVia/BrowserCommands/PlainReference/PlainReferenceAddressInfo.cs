@@ -3,8 +3,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.ApplicationObject;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.LanguageModelUtilitiesInterfaces;
-using PELTELOR.ElreVia.MessageObject;
 using PELTELOR.ElreVia.Online;
 using PELTELOR.ElreVia.POUObject;
 

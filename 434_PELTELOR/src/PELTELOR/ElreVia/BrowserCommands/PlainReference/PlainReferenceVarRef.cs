@@ -3,11 +3,8 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.ApplicationObject;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.LanguageModelUtilitiesInterfaces;
-using PELTELOR.ElreVia.MessageObject;
 using PELTELOR.ElreVia.Online;
 using PELTELOR.ElreVia.POUObject;
-using Declarations = PELTELOR.ElreVia.Declarations;
 
 namespace PELTELOR.ElreVia.BrowserCommands.PlainReference
 {
