@@ -64,6 +64,9 @@ namespace PELTELOR.ElreVia.BrowserCommands
    public interface IBrowserCommandsTarget
    {
       bool GetSelectionForBrowserCommands(out string stExpression, out Guid objectGuid, out IPreCompileContext pcc);
+
+      /// <summary>The name and object under the view's selection (the cross-reference view, 404, asks for them).</summary>
+      bool GetSelectionForCrossReferenceCommand(ref string stSelection, ref Guid objectGuid);
    }
 
    [ReleasedInterface]

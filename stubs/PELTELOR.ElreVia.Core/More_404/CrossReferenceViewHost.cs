@@ -197,16 +197,6 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
    }
 }
 
-namespace PELTELOR.ElreVia.Core.Views
-{
-   /// <summary>A view that tells the name and object under its selection to the browse commands.</summary>
-   [ReleasedInterface]
-   public interface IBrowserCommandsTarget
-   {
-      bool GetSelectionForCrossReferenceCommand(ref string stSelection, ref Guid objectGuid);
-   }
-}
-
 namespace PELTELOR.ElreVia.Core.Components
 {
    using PELTELOR.ElreVia.Core.Views;
