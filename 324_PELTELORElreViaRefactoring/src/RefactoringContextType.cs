@@ -21,6 +21,11 @@ namespace PELTELOR.ElreVia.Refactoring
         [ReleasedEnumMember] Transition = 0x20,
         // The names the unit conversion editor (658) gives None and Signature.
         Nothing = None,
-        RenameSignature = Signature
+        RenameSignature = Signature,
+        // The names the property editor (437) gives None, Signature and Variable, and the plain text that is no name.
+        Empty = None,
+        PouName = Signature,
+        VariableName = Variable,
+        [ReleasedEnumMember] OrdinaryText = 0x40
     }
 }

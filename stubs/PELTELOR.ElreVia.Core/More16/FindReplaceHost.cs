@@ -167,7 +167,11 @@ namespace PELTELOR.ElreVia.Core.Views
       UndoRedo,
       // Named by the POU editor (201): no special context, and a selection the user made.
       Default,
-      UserAction
+      UserAction,
+      // Named by the property editor (437): its own context, a selection the user made, the end of an update.
+      Editor,
+      FromUser,
+      UpdateFinished
    }
 
    [ReleasedInterface]

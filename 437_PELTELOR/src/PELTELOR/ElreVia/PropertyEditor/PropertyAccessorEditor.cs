@@ -759,7 +759,7 @@ namespace PELTELOR.ElreVia.PropertyEditor
             return uiServices.SelectOnlineState(
                 Editor.ProjectHandle,
                 Editor.ObjectGuid,							
-                ref onlineState);
+                out onlineState);
         }
 
         void UpdateInfoBarControl()
@@ -1065,23 +1065,23 @@ namespace PELTELOR.ElreVia.PropertyEditor
             get
             {
                 if (_splitContainer.Panel1Minimized)
-                    return MovableSplitterPosition.Minimized_Interface;
+                    return MovableSplitterPosition.Pane1Minimized;
                 else if (_splitContainer.Panel2Minimized)
-                    return MovableSplitterPosition.Minimized_Impl;
+                    return MovableSplitterPosition.Pane2Minimized;
                 else
-                    return MovableSplitterPosition.Standard;
+                    return MovableSplitterPosition.Restored;
             }
             set
             {
                 switch (value)
                 {
-                    case MovableSplitterPosition.Minimized_Interface:
+                    case MovableSplitterPosition.Pane1Minimized:
                         _splitContainer.MinimizePanel1();
                         break;
-                    case MovableSplitterPosition.Minimized_Impl:
+                    case MovableSplitterPosition.Pane2Minimized:
                         _splitContainer.MinimizePanel2();
                         break;
-                    case MovableSplitterPosition.Standard:    
+                    case MovableSplitterPosition.Restored:    
                         _splitContainer.RestorePanels();
                         break;
                 }

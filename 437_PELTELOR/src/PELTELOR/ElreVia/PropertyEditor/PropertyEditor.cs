@@ -407,7 +407,7 @@ namespace PELTELOR.ElreVia.PropertyEditor
 					// or a method of an interface, e.g. MyFB.MethodOfMyFB or MyInterface.MethodOfMyInterface. Do not localize.]
 					string name = string.Format("{0}.{1}",par.Name,st.Name); 
 					if(APEnvironment.LocalizationManagerOrNull != null && _bLocalizationActive)
-						return APEnvironment.LocalizationManagerOrNull.GetLocalizedExpression(name, LocalizationContent.Name);
+						return APEnvironment.LocalizationManagerOrNull.GetLocalizedExpression(name, LocalizationContent.Names);
 					else
 						return name;
 				}
@@ -426,7 +426,7 @@ namespace PELTELOR.ElreVia.PropertyEditor
 
 		public DockingPosition DefaultDockingPosition
 		{
-			get {return DockingPosition.Client;}
+			get {return DockingPosition.MDIChild;}
 		}
 
 		public void ExecuteStandardCommand(Guid commandGuid)
@@ -450,7 +450,7 @@ namespace PELTELOR.ElreVia.PropertyEditor
 
 		public DockingPosition PossibleDockingPositions
 		{
-			get { return DockingPosition.Client; }
+			get { return DockingPosition.MDIChild; }
 		}
 
 		#endregion

@@ -24,7 +24,7 @@ namespace PELTELOR.ElreVia.PropertyEditor
         /// <summary>
         /// Static, so every viewer shares one provider instance.
         /// </summary>
-        private static readonly IECTextEditor.ITextDocumentProvider TEXT_DOCUMENT_PROVIDER = new PropertyTextDocumentProvider();
+        private static readonly ITextDocumentProvider TEXT_DOCUMENT_PROVIDER = new PropertyTextDocumentProvider();
         #endregion
 
 
@@ -46,7 +46,7 @@ namespace PELTELOR.ElreVia.PropertyEditor
                                string leftLabel, string rightLabel)
         {
             // create our internal embedded diffviewer for IEC files
-            IECTextEditor.IIECEmbeddedDiffViewer interfaceDiffControl = APEnvironment.CreateIECEmbeddedDiffViewer();
+            IIECEmbeddedDiffViewer interfaceDiffControl = APEnvironment.CreateIECEmbeddedDiffViewer();
             // The cast throws InvalidCastException if the created viewer lacks
             // IEmbeddedDiffViewer2; the assert only catches a null result.
             _interfaceDiffViewer = (IEmbeddedDiffViewer2)interfaceDiffControl;
@@ -69,15 +69,15 @@ namespace PELTELOR.ElreVia.PropertyEditor
 
         }
 
-        public void SetAllAcceptStates(ProjectCompare.AcceptState state)
+        public void SetAllAcceptStates(AcceptState state)
         {
             _interfaceDiffViewer.SetAllAcceptStates(state);
         }
-        public void SetBlockAcceptState(ProjectCompare.AcceptState state)
+        public void SetBlockAcceptState(AcceptState state)
         {
             _interfaceDiffViewer.SetBlockAcceptState(state);
         }
-        public void SetSingleAcceptState(ProjectCompare.AcceptState state)
+        public void SetSingleAcceptState(AcceptState state)
         {
             _interfaceDiffViewer.SetSingleAcceptState(state);
         }

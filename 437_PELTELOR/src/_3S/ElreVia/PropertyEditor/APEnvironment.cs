@@ -1,18 +1,18 @@
 using System;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.ProjectCompare;
-using _3S.ElreVia.OnlineUI;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.ProjectCompare;
+using PELTELOR.ElreVia.OnlineUI;
 using _3S.ElreVia.IECTextEditor;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Engine;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.ProjectLocalization;
-using _3S.ElreVia.Breakpoints;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Engine;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.ProjectLocalization;
+using PELTELOR.ElreVia.Breakpoints;
 
 namespace _3S.ElreVia.PropertyEditor
 {

@@ -1,18 +1,17 @@
 using System;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Parameter;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.PropertyObject;
-using _3S.ElreVia.VarDeclObject;
-using _3S.ElreVia.TextDocument;
-using _3S.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.PropertyObject;
+using PELTELOR.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.TextDocument;
+using PELTELOR.ElreVia.Core.Options;
 using _3S.ElreVia.IECTextEditor;
-using _3S.ElreVia.ImplementationObject;
-using _3S.ElreVia.Core.Document;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.Core.Document;
+using PELTELOR.ElreVia.Controls.Controls;
 using _3S.ElreVia.ProjectCompare;
 
 
@@ -47,7 +46,7 @@ namespace _3S.ElreVia.PropertyEditor
         public static void RestoreSplitContainerExState(Guid persistenceGuid, IViewHasMovableSplitter view, SplitContainerEx splitContainer)
         {
             if (APEnvironment.Engine.Frame is IFrame14)
-                ((IFrame14)APEnvironment.Engine.Frame).MovableSplitterStorage.RestoreSplitterParameters(view, OptionKey, persistenceGuid, MovableSplitterPosition.Static, 0.3f);
+                ((IFrame14)APEnvironment.Engine.Frame).MovableSplitterStorage.RestoreSplitterParameters(view, OptionKey, persistenceGuid, MovableSplitterPosition.Restored, 0.3f);
             else 
             {
                 IOptionKey option = OptionKey;
@@ -93,6 +92,6 @@ namespace _3S.ElreVia.PropertyEditor
         /// <summary>
         /// Evaluated on each access, against the option root that is current at that moment.
         /// </summary>
-        static IOptionKey OptionKey { get { return APEnvironment.OptionStorage.GetRootKey(OptionRoot.Current).CreateSubKey(SUB_KEY); } }
+        static IOptionKey OptionKey { get { return APEnvironment.OptionStorage.GetRootKey(OptionRoot.Workspace).CreateSubKey(SUB_KEY); } }
     }
 }

@@ -1,13 +1,12 @@
 using System;
-using _3S.ElreVia.Core.Printing;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Parameter;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Printing;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core;
 using _3S.ElreVia.IECTextEditor;
-using _3S.ElreVia.TextDocument;
-using _3S.ElreVia.PropertyObject;
-using _3S.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.TextDocument;
+using PELTELOR.ElreVia.PropertyObject;
+using PELTELOR.ElreVia.VarDeclObject;
 
 namespace _3S.ElreVia.PropertyEditor
 {

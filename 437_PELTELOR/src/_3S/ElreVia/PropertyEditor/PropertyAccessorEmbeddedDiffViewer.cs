@@ -1,12 +1,12 @@
 using System;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.PropertyObject;
-using _3S.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.PropertyObject;
+using PELTELOR.ElreVia.VarDeclObject;
 using _3S.ElreVia.IECTextEditor;
-using _3S.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.ImplementationObject;
 using _3S.ElreVia.ProjectCompare;
 
 namespace _3S.ElreVia.PropertyEditor
@@ -49,7 +49,7 @@ namespace _3S.ElreVia.PropertyEditor
             {
                 // Transferring the implementation replaces the whole implementation object through
                 // TransferImplementationEmbeddedObject.
-                _implementationDiffViewer = APEnvironment.MultiEmbeddedDiffViewerHelper.WrapEmbeddedToVersion2IfNeeded(implementationDiffViewer, nLeftProjectHandle, leftObjectGuid, nRightProjectHandle, rightObjectGuid, new TransferEmbeddedObjectCallback(TransferImplementationEmbeddedObject));
+                _implementationDiffViewer = APEnvironment.MultiEmbeddedDiffViewerHelper.WrapEmbeddedToVersion2IfNeeded(implementationDiffViewer, nLeftProjectHandle, leftObjectGuid, nRightProjectHandle, rightObjectGuid, new PELTELOR.ElreVia.ProjectCompare.TransferEmbeddedObjectCallback(TransferImplementationEmbeddedObject));
                 ImplementationDiffViewer.EmbeddedControl.Dock = DockStyle.Fill;
                 this._splitContainer.Panel1.Controls.Add(InterfaceDiffViewer.EmbeddedControl);
                 this._splitContainer.Panel2.Controls.Add(ImplementationDiffViewer.EmbeddedControl);
@@ -426,7 +426,7 @@ namespace _3S.ElreVia.PropertyEditor
         /// <summary>
         /// The provider holds no state, so one instance serves every viewer.
         /// </summary>
-        private static readonly IECTextEditor.ITextDocumentProvider TEXT_DOCUMENT_PROVIDER = new AccessorTextDocumentProvider();
+        private static readonly ITextDocumentProvider TEXT_DOCUMENT_PROVIDER = new AccessorTextDocumentProvider();
         private string _stLeftLabel, _stRightLabel;
         /// <summary>
         /// False until the declaration viewer is entered.
