@@ -18,7 +18,10 @@ namespace IECTextEditor.Tests
    {
       private static readonly Guid PropertyEditorFactoryTypeGuid = new Guid("{c307936f-666e-4c4a-bea1-b50f0313cb34}");
       private static readonly Guid PropertyObjectTypeGuid = new Guid("{5a3b8626-d3e9-4f37-98b5-66420063d91e}");
+      private static readonly Guid PropertyAccessorEditorTypeGuid = new Guid("{b6fb6fda-a458-444f-90cb-87b48fe9bade}");
+      private static readonly Guid PropertyAccessorObjectTypeGuid = new Guid("{792f2eb6-721e-4e64-ba20-bc98351056db}");
       private const string Declaration = "PROPERTY PUBLIC Speed : INT\nVAR\nEND_VAR";
+      private const string AccessorDeclaration = "VAR\nEND_VAR";
 
       static PropertyEditorTests()
       {
@@ -64,6 +67,40 @@ namespace IECTextEditor.Tests
 
          var stored = (IPropertyObject)ObjectMgr.GetObjectToRead(nHandle, objectGuid).Object;
          Assert.Equal("PROPERTY PUBLIC Speed : INT\nVAR\n  nLimit : INT;\nEND_VAR", ((ITextVarDeclObject)stored.Interface).TextDocument.Text.Replace("\r\n", "\n"));
+      }
+
+      /// <summary>
+      /// The accessor editor, as the ST editor's factory (331) has it created by the component manager; given no body
+      /// view it shows the declaration alone, and a line typed there reaches the accessor.
+      /// </summary>
+      [Fact]
+      public void TheAccessorEditorShowsTheAccessorsDeclarationAndALineTypedReachesTheAccessor()
+      {
+         var accessor = (IPropertyAccessorObject)ComponentManager.Singleton.CreateInstance(PropertyAccessorObjectTypeGuid);
+         ((ITextVarDeclObject)accessor.Interface).TextDocument.Text = AccessorDeclaration;
+         int nHandle = ObjectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "Test.project", Path.GetTempPath());
+         Guid objectGuid = ObjectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), accessor, "Get", -1);
+         using (var form = new Form())
+         {
+            var editor = (PELTELOR.ElreVia.PropertyEditor.IPropertyAccessorEditor)ComponentManager.Singleton.CreateInstance(PropertyAccessorEditorTypeGuid);
+            editor.Initialize(null);
+            editor.SetObject(nHandle, objectGuid);
+            editor.Control.Dock = DockStyle.Fill;
+            form.Controls.Add(editor.Control);
+            form.Show();
+            editor.Reload();
+            Assert.Null(editor.ImplementationEditorView);
+            Assert.Single(editor.Panes);
+            SynEdTextArea area = TextArea(editor.InterfaceEditorView.Control);
+            Assert.Equal(AccessorDeclaration, area.Text.Replace("\r\n", "\n"));
+
+            area.Select(AccessorDeclaration.IndexOf("END_VAR"), 0);
+            area.SelectedText = "  nTemp : INT;\n";
+            editor.Save(true);
+         }
+
+         var stored = (IPropertyAccessorObject)ObjectMgr.GetObjectToRead(nHandle, objectGuid).Object;
+         Assert.Equal("VAR\n  nTemp : INT;\nEND_VAR", ((ITextVarDeclObject)stored.Interface).TextDocument.Text.Replace("\r\n", "\n"));
       }
 
       [Fact]
