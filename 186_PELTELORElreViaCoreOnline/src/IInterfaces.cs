@@ -101,7 +101,9 @@ namespace PELTELOR.ElreVia.Core.Online
     Value = WriteVariables,
     ListChanged,
     Valid,
-    WritingFinished
+    WritingFinished,
+    // The cause the Essential plug-in (618) reads for an offline boot application written to a file.
+    File = 1200
   }
   
   /// <summary>
@@ -272,6 +274,11 @@ namespace PELTELOR.ElreVia.Core.Online
       ChangeDownload = OnlineChange,
       BOOTPROJECT = BootProject,
       SOURCE = 3,
+      // The names the Essential plug-in (618) reads.
+      CompleteDownload = Download,
+      Login = 1200,
+      Sysinit = 1201,
+      START2020 = 1202,
       // The name the cam editor plug-in (614) reads for no download command.
       Invalid = 4
   }

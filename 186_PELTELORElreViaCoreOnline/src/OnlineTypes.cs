@@ -313,7 +313,12 @@ namespace PELTELOR.ElreVia.Core.Online {
     // The names the online manager (481) reads.
     FromSerialisation = UseProjectSetting,
     Kernel = ForceBootProjectTransfer,
-    AccordingToDeviceSetting = 3
+    AccordingToDeviceSetting = 3,
+    // The names the Essential plug-in (618) reads.
+    Default = UseProjectSetting,
+    DEFAULT = UseProjectSetting,
+    FULL = ForceBootProjectTransfer,
+    CreateNewBootProject = ForceBootProjectTransfer
   }
 
   /// <summary>
@@ -598,6 +603,10 @@ namespace PELTELOR.ElreVia.Core.Online {
     /// </summary>
     [ReleasedEnumMember]
     Finish,
+    // The stages the Essential plug-in (618) reports.
+    Connect = 1200,
+    CopyUserDataToBuffer = 1201,
+    CopyControllerDataToPlc = 1202,
     // The names that the symbol configuration object (114) reads.
     Init = Initialize,
     Transfer = Download,

@@ -20,6 +20,13 @@ namespace Lanrovel.PlcDesigner.Utilities.Contracts
       OnAfterApplicationDownload = 5,
       OnCreateOfflineBootProject = 6,
       CreateBootProject = 7,
+      // The names the Essential plug-in (618) uses.
+      ESBuild = OnAfterCompile,
+      Login = OnAfterApplicationLogin,
+      AfterApplicationDownloads = OnAfterApplicationDownload,
+      OfflineBootApplication = OnCreateOfflineBootProject,
+      Offline = 1200,
+      AfterApplicationDownloadsOnLogin = 1201,
     }
   }
 }

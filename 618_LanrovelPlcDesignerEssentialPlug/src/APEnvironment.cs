@@ -1,17 +1,19 @@
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.ObjectManagerUtilities;
-using _3S.ElreVia.ProjectInfoObject;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.ProjectInfoObject;
 using Lanrovel.PlcDesigner.Essential.Contracts;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
+using Lanrovel.PlcDesigner.LESAdapter.Contracts;
+using PELTELOR.ElreVia.ScriptEngine;
 using System;
 
 namespace Lanrovel.PlcDesigner.Essential.Plugin
@@ -30,7 +32,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin
         /// </summary>
         public static IObjectManager13 ObjectMgr => s_bag.Value.ObjectMgrProvider.Value;
         public static IEngine5 Engine => s_bag.Value.EngineProvider.Value;
-        public static ILanguageModelManager12 LanguageModelMgr => s_bag.Value.LanguageModelMgrProvider.Value;
+        public static ILanguageModelManager30 LanguageModelMgr => s_bag.Value.LanguageModelMgrProvider.Value;
         public static IMessageStorage2 MessageStorage => s_bag.Value.MessageStorageProvider.Value;
         public static IProjectInfoServices ProjectInfoServices => s_bag.Value.ProjectInfoServices.Value;
         /// <summary>
@@ -42,5 +44,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin
         public static IDeviceManager11 DeviceMgr => s_bag.Value.DeviceMgrProvider.Value;
         public static IWinFormWrapper FrameForm => s_bag.Value.FrameFormProxy.FrameForm;
         public static IObjectManagerUtilities ObjectManagerUtilities => s_bag.Value.ObjectManagerUtilities.Value;
+        public static IScriptEngine ScriptEngine => s_bag.Value.ScriptEngineProvider.Value;
+        public static ILanrovelLesAdapter LanrovelLesAdapter => s_bag.Value.LanrovelLesAdapter.Value;
     }
 }

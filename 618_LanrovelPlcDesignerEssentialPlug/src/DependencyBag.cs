@@ -1,16 +1,18 @@
 using System.ComponentModel.Design;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.ObjectManagerUtilities;
-using _3S.ElreVia.ProjectInfoObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.ProjectInfoObject;
 using Lanrovel.PlcDesigner.Essential.Contracts;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
+using Lanrovel.PlcDesigner.LESAdapter.Contracts;
+using PELTELOR.ElreVia.ScriptEngine;
 
 namespace Lanrovel.PlcDesigner.Essential.Plugin
 {
@@ -39,7 +41,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin
         public ISharedSingleInstanceProvider<IObjectManager13> ObjectMgrProvider { get; private set; }
 
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<ILanguageModelManager12> LanguageModelMgrProvider { get; private set; }
+        public ISharedSingleInstanceProvider<ILanguageModelManager30> LanguageModelMgrProvider { get; private set; }
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IMessageStorage2> MessageStorageProvider { get; private set; }
@@ -72,6 +74,12 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IObjectManagerUtilities> ObjectManagerUtilities { get; private set; }
+
+        [InjectSingleInstance(Shared = true, Optional = true)]
+        public ISharedSingleInstanceProvider<IScriptEngine> ScriptEngineProvider { get; private set; }
+
+        [InjectSingleInstance(Shared = true, Optional = true)]
+        public ISharedSingleInstanceProvider<ILanrovelLesAdapter> LanrovelLesAdapter { get; private set; }
 
     }
 }

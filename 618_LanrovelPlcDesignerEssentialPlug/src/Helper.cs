@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Views;
 using System.Windows.Forms;
 
 namespace Lanrovel.PlcDesigner.Essential.Plugin;

@@ -1,15 +1,16 @@
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.Essential.Contracts;
 using Lanrovel.PlcDesigner.Essential.Contracts.Gateway;
 using Lanrovel.PlcDesigner.Essential.Contracts.Loader;
 using Lanrovel.PlcDesigner.Essential.Contracts.MonitoringService;
 using Lanrovel.PlcDesigner.Essential.Plugin.CommunicationAdapter;
+using Lanrovel.PlcDesigner.Essential.Plugin.EasyExportImport;
 using Lanrovel.PlcDesigner.Essential.Plugin.Gateway;
 using Lanrovel.PlcDesigner.Essential.Plugin.Loader;
 using Lanrovel.PlcDesigner.Essential.Plugin.LicensePoints;
@@ -43,6 +44,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin
         private readonly DownUploadManager downUploadManager = new DownUploadManager();
         private readonly LanrovelMonitoringService lanrovelMonitoringService = new LanrovelMonitoringService();
         internal readonly NavigatorControlIconManager NavigatorControlIconManager = new NavigatorControlIconManager();
+        internal readonly EasyExportImportService EasyExportImportService = new EasyExportImportService();
 
         private void Init()
         {
@@ -168,7 +170,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin
 
         #endregion ISystemInstanceRequiresInitialization
 
-        private void Projects_BeforePrimaryProjectSwitched(_3S.ElreVia.Core.IProject oldProject, _3S.ElreVia.Core.IProject newProject)
+        private void Projects_BeforePrimaryProjectSwitched(PELTELOR.ElreVia.Core.IProject oldProject, PELTELOR.ElreVia.Core.IProject newProject)
         {
             // Monitoring entries belong to the old project and are cleared when switching to a new
             // one; closing to no project keeps them.

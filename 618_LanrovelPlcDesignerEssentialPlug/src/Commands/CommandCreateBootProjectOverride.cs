@@ -3,18 +3,14 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
 using System.Collections.Generic;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.Running;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Dialogs;
-using _3S.ElreVia.Core.DeviceDescription;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.Parameter;
-using _3S.ElreVia.Core.Platform;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Platform;
 using Lanrovel.PlcDesigner.Essential.Plugin.PhytonScriptInterface;
 namespace Lanrovel.PlcDesigner.Essential.Plugin.Commands
 {
@@ -200,7 +196,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Commands
                                 // directory "out" and application "App" give "out\App.app".
                                 string fullApplName = Path.Combine(path, bootApp.MetaObject.Name + ".app");
                                 // Errors are shown on this path.
-                                this.CreateOfflineBootApplicationWithPythonScript(fullApplName, bootApp.ApplicationGuid, false);
+                                this.CreateOfflineBootApplicationWithPythonScript(fullApplName, bootApp.MetaObject.ObjectGuid, false);
                             }
                         }
                         return;
@@ -229,7 +225,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Commands
 
             try
             {
-                using (_3S.ElreVia.ScriptEngine.IScriptExecutor4 scriptExecutor = (_3S.ElreVia.ScriptEngine.IScriptExecutor4)APEnvironment.ScriptEngine.CreateScriptExecutor())
+                using (PELTELOR.ElreVia.ScriptEngine.IScriptExecutor4 scriptExecutor = (PELTELOR.ElreVia.ScriptEngine.IScriptExecutor4)APEnvironment.ScriptEngine.CreateScriptExecutor())
                 {
 
                     // Single quotes are escaped because the path sits inside a single-quoted

@@ -2,8 +2,8 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.Globalization;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
 using Lanrovel.PlcDesigner.Essential.Plugin.Properties;
 
 namespace Lanrovel.PlcDesigner.Essential.Plugin.Commands

@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace Lanrovel.PlcDesigner.Essential.Plugin.Commands
 {

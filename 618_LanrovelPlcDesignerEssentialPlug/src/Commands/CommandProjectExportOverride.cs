@@ -1,12 +1,11 @@
 using System;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.ProjectObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Commands;
 using System.IO;
-using _3S.ElreVia;
+using PELTELOR.ElreVia;
 using System.Windows.Forms;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 
 namespace Lanrovel.PlcDesigner.Essential.Plugin.Commands
 {

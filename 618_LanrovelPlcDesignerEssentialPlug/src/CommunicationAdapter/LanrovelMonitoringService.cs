@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online;
 using Lanrovel.PlcDesigner.Essential.Contracts.MonitoringService;
-using Utilities;
 
 namespace Lanrovel.PlcDesigner.Essential.Plugin.CommunicationAdapter
 {

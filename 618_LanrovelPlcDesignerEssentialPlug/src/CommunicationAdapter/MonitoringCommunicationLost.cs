@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online;
 using Lanrovel.PlcDesigner.Essential.Contracts.MonitoringService;
 
 namespace Lanrovel.PlcDesigner.Essential.Plugin.CommunicationAdapter
@@ -23,7 +23,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.CommunicationAdapter
     public MonitoringCommunicationLost()
     {
       APEnvironment.OnlineMgr.AfterDeviceLogout += OnlineMgr_AfterDeviceLogout;
-      APEnvironment.OnlineMgr.BeforeDeviceLogin += OnlineMgr_BeforeDeviceLogin;
+      ((IOnlineManager15)APEnvironment.OnlineMgr).BeforeDeviceLogin += OnlineMgr_BeforeDeviceLogin;
     }
 
     /// <summary>

@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.LibraryManagement;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Online;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.LibraryManagement;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Online;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core;
 using Lanrovel.PlcDesigner.Essential.Contracts;
 
 namespace Lanrovel.PlcDesigner.Essential.Plugin.EasyExportImport

@@ -1,8 +1,7 @@
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Util;
 
 namespace Lanrovel.PlcDesigner.Essential.Plugin.Gateway
 {
@@ -374,7 +373,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Gateway
         private IGateway _gw;
         #endregion
 
-        internal IDeviceAddress GetDeviceAddressForIPAddress(System.Net.IPAddress ip, UInt16 usPort, IGateway gateway, _3S.ElreVia.Core.Online.GwClient.BlockDriverType type, BlockDriverFlags flags)
+        internal IDeviceAddress GetDeviceAddressForIPAddress(System.Net.IPAddress ip, UInt16 usPort, IGateway gateway, PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType type, BlockDriverFlags flags)
         {
             IGateway2 gw = gateway as IGateway2;
 
@@ -437,16 +436,16 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Gateway
 
                 if (desc != null)
                 {
-                    if (_nodeInfo.BlockDriver == _3S.ElreVia.Core.Online.GwClient.BlockDriverType.BlkDrvTCP)
+                    if (_nodeInfo.BlockDriver == PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.BlkDrvTCP)
                     {
                         _address = (IDeviceAddress)desc.Address;
                     }
-                    if (_nodeInfo.BlockDriver == _3S.ElreVia.Core.Online.GwClient.BlockDriverType.BlkDrvSerial)
+                    if (_nodeInfo.BlockDriver == PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.BlkDrvSerial)
                     {
                         _address = (IDeviceAddress)desc.Address;
                         return;
                     }
-                    if (_nodeInfo.BlockDriver == _3S.ElreVia.Core.Online.GwClient.BlockDriverType.BlkDrvEmpty && _nodeInfo.BlockDriverFlags == BlockDriverFlags.ResolveBlkDrvAddressDirectly)
+                    if (_nodeInfo.BlockDriver == PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.BlkDrvEmpty && _nodeInfo.BlockDriverFlags == BlockDriverFlags.ResolveBlkDrvAddressDirectly)
                     {
                         _address = (IDeviceAddress)desc.Address;
                     }
@@ -748,9 +747,9 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Gateway
                                            addressInformation.Address,
                                            usConfigurationPort,
                                            gateway,
-                                           _3S.ElreVia.Core.Online.GwClient.BlockDriverType.BlkDrvEmpty,
+                                           PELTELOR.ElreVia.Core.Online.GwClient.BlockDriverType.BlkDrvEmpty,
                                            BlockDriverFlags.ResolveBlkDrvAddressDirectly);
-                                    IOnlineDevice device = APEnvironment.OnlineMgr.CreateOnlineDevice(gateway.Name, deviceAddress);
+                                    IOnlineDevice device = ((IOnlineManager3)APEnvironment.OnlineMgr).CreateOnlineDevice(gateway.Name, deviceAddress);
                                     // Only the first matching address is tried; the method returns
                                     // after it whether or not a device address was found.
                                     return device as IOnlineDevice5;

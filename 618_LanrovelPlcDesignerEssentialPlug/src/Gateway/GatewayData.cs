@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Online.GwClient;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online.GwClient;
 using Lanrovel.PlcDesigner.Essential.Contracts.Gateway;
 
 namespace Lanrovel.PlcDesigner.Essential.Plugin.Gateway
@@ -43,7 +43,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Gateway
 		internal List<ComPort> LoadComPorts()
 		{
 			List<ComPort> comPorts = new List<ComPort>();
-			ConfigAccess configAccess = new ConfigComponent( _configHandler, "CmpBlkDrvCom" );
+			ConfigItem configAccess = new ConfigComponent( _configHandler, "CmpBlkDrvCom" );
 			ConfigItem configItem = configAccess["Com"];
 			int i = 0;
 			while( configItem[i]["Port"].Load() != null )
@@ -57,7 +57,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Gateway
 
 		private ComPort LoadComPort( int instanceNr )
 		{
-			ConfigAccess configAccess = new ConfigComponent( _configHandler, "CmpBlkDrvCom" );
+			ConfigItem configAccess = new ConfigComponent( _configHandler, "CmpBlkDrvCom" );
 			ConfigItem configItem = configAccess["Com"];
 			ComPort comPort = new ComPort();
 			comPort.Name = configItem[instanceNr]["Name"].Load();
@@ -81,7 +81,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Gateway
 		internal List<CmpRouterInstance> LoadRouters()
 		{
 			List<CmpRouterInstance> routers = new List<CmpRouterInstance>();
-			ConfigAccess configAccess = new ConfigComponent( _configHandler, "CmpRouter" );
+			ConfigItem configAccess = new ConfigComponent( _configHandler, "CmpRouter" );
 
 			int instanceNr = 0;
 			while( true )

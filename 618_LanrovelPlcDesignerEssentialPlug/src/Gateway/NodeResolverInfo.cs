@@ -1,7 +1,7 @@
 using System;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online;
 using System.Net;
-using _3S.ElreVia.Core.Online.GwClient;
+using PELTELOR.ElreVia.Core.Online.GwClient;
 
 namespace Lanrovel.PlcDesigner.Essential.Plugin.Gateway
 {

@@ -1,11 +1,11 @@
 using Lanrovel.PlcDesigner.Essential.Plugin.Properties;
-using _3S.ElreVia;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -413,7 +413,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.LicensePoints
 
 		private void FindStartSignatures()
 		{
-			ISignature[] allSignatures = ((ICompileContextCommon)this.compileContext).AllSignatures;
+			IEnumerable<ISignature> allSignatures = ((ICompileContextCommon)this.compileContext).AllSignatures;
 			this.startSignatures.Clear();
 			foreach (ISignature signature in allSignatures)
 			{

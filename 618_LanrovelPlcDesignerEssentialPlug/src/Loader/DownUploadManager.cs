@@ -7,16 +7,15 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Loader
   using System.Windows.Forms;
   using global::Lanrovel.PlcDesigner.Essential.Contracts.Loader;
   using global::Lanrovel.PlcDesigner.Essential.Plugin.CommunicationAdapter;
-  using global::Lanrovel.PlcDesigner.Essential.Plugin.Helpers;
   using global::Lanrovel.PlcDesigner.Essential.Plugin.Properties;
   using global::Lanrovel.PlcDesigner.Utilities.Contracts;
-  using _3S.ElreVia;
-  using _3S.ElreVia.ApplicationObject;
-  using _3S.ElreVia.Core;
-  using _3S.ElreVia.Core.Device;
-  using _3S.ElreVia.Core.Objects;
-  using _3S.ElreVia.Core.Online;
-  using _3S.ElreVia.DeviceObject;
+  using PELTELOR.ElreVia;
+  using PELTELOR.ElreVia.ApplicationObject;
+  using PELTELOR.ElreVia.Core;
+  using PELTELOR.ElreVia.Core.Device;
+  using PELTELOR.ElreVia.Core.Objects;
+  using PELTELOR.ElreVia.Core.Online;
+  using PELTELOR.ElreVia.DeviceObject;
 
   class DownUploadManager : IDownUploadManager
   {
@@ -58,9 +57,9 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Loader
     public void Init()
     {
       APEnvironment.OnlineMgr.AfterApplicationLogin += this.OnAfterApplicationLogin;
-      APEnvironment.OnlineMgr.BeforeApplicationDownload += this.OnBeforeApplicationDownload;
-      APEnvironment.OnlineMgr.AfterApplicationDownload += DownUploadManager_AfterApplicationDownload;
-      APEnvironment.OnlineMgr.AfterApplicationDownload2 += DownUploadManager_AfterApplicationDownload2;
+      ((IOnlineManager2)APEnvironment.OnlineMgr).BeforeApplicationDownload += this.OnBeforeApplicationDownload;
+      ((IOnlineManager2)APEnvironment.OnlineMgr).AfterApplicationDownload += DownUploadManager_AfterApplicationDownload;
+      ((IOnlineManager9)APEnvironment.OnlineMgr).AfterApplicationDownload2 += DownUploadManager_AfterApplicationDownload2;
     }
 
     //------------------------------------------------------------------------------
@@ -103,7 +102,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Loader
 
         // A build that is not up to date could produce files from stale data, so no files are
         // created or compared.
-        if (!APEnvironment.LanguageModelMgr.IsUpToDate(guidApplication, out _))
+        if (!APEnvironment.LanguageModelMgr.IsUpToDate(guidApplication))
         {
           //Application is not up-to-date, don't check files (e.g. InitialisationSize)
           return;
@@ -117,7 +116,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Loader
 
         Guid codeID = Guid.Empty;
         Guid dataID = Guid.Empty;
-        APEnvironment.LanguageModelMgr.GetDownloadIds(application.ApplicationGuid, ref codeID, ref dataID);
+        APEnvironment.LanguageModelMgr.GetDownloadIds(application.ApplicationGuid, out codeID, out dataID);
         // If the controller's code or data id differs from the compiled ids, login ends here. The
         // after-download handler then compares and downloads the files.
         if (application.CodeId != codeID || application.DataId != dataID)
@@ -949,6 +948,17 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Loader
     }
 
     //------------------------------------------------------------------------------
+    // Get file with the correct download information for the application's PLC
+    // (a boot project goes to the device description's target directory).
+    //------------------------------------------------------------------------------
+    public FilesDownloadInformation GetFilesForDownloading(IFilesHandler fileHandler, IOnlineDevice onlineDevice, Guid guidApplication, bool downloadBootProject)
+    {
+      IDeviceObject devicePlc = APEnvironment.LanrovelUtilities.DeviceObjects.GetPlcDeviceFromApplication(guidApplication);
+      IDevDescCustomItemsPlc devDescCustomItemsPLC = (devicePlc == null) ? null : APEnvironment.LanrovelUtilities.DevDesc.ReadDevDescCustomItemsPlc(devicePlc);
+      return GetFilesForDownloading(fileHandler, devicePlc, onlineDevice, devDescCustomItemsPLC, guidApplication, devDescCustomItemsPLC?.TargetDirectory, downloadBootProject);
+    }
+
+    //------------------------------------------------------------------------------
     // Get file with the correct download information.
     //------------------------------------------------------------------------------
     public FilesDownloadInformation GetFilesForDownloading(IFilesHandler fileHandler, IDeviceObject devicePlc, IOnlineDevice onlineDevice, IDevDescCustomItemsPlc devDescCustomItemsPLC, Guid guidApplication, string targetDirectoryBootProject, bool downloadBootproject)
@@ -972,7 +982,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Loader
       bool safetyFileWasInserted = false;
       // A safety variant of the configuration file, when present, replaces the normal one for the
       // download.
-      string safetyFileName = fileHandler.GetNewSafetyFileName(result.ConfigFileName, ref safetyFileWasInserted);
+      string safetyFileName = fileHandler.GetNewSafetyFileName(result.ConfigFileName, out safetyFileWasInserted);
       if (safetyFileWasInserted)
       {
         result.ConfigFileName = safetyFileName;
@@ -1009,7 +1019,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Loader
 
         foreach (var fileInformation in configFileNames)
         {
-          safetyFileName = fileHandler.GetNewSafetyFileName(fileInformation.FileName, ref safetyFileWasInserted);
+          safetyFileName = fileHandler.GetNewSafetyFileName(fileInformation.FileName, out safetyFileWasInserted);
           if (safetyFileWasInserted)
           {
             fileInformation.FileName = safetyFileName;
@@ -1073,7 +1083,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Loader
         string targetFile = fileHandler.GetFullTargetFileName(baseDirectoryPath, configFileName, guidApplication);
         // The safety variant is copied in place of the original when it exists. Existing target
         // files are overwritten.
-        string safetyFileName = fileHandler.GetNewSafetyFileName(configFileName, ref safetyFileWasInserted);
+        string safetyFileName = fileHandler.GetNewSafetyFileName(configFileName, out safetyFileWasInserted);
         if (safetyFileWasInserted)
         {
           File.Copy(safetyFileName, targetFile, true);
@@ -1086,7 +1096,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Loader
         foreach (var file in configFileNames)
         {
           targetFile = fileHandler.GetFullTargetFileName(baseDirectoryPath, file.FileName, guidApplication);
-          safetyFileName = fileHandler.GetNewSafetyFileName(file.FileName, ref safetyFileWasInserted);
+          safetyFileName = fileHandler.GetNewSafetyFileName(file.FileName, out safetyFileWasInserted);
           if (safetyFileWasInserted)
           {
             File.Copy(safetyFileName, targetFile, true);

@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Device;
 using System;
 
 namespace Lanrovel.PlcDesigner.Essential.Plugin.Loader
@@ -35,8 +35,8 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Loader
         /// <param name="guidApplication">The guid of application to check the support for functions.</param>
         public OnlineTargetSupportedFunctions(Guid guidApplication)
         {
-            PlcDesigner.Essential.Contracts.ILanrovelUtilities utilities = APEnvironment.LanrovelUtilities;
-            _3S.ElreVia.DeviceObject.IDeviceObject deviceObject = utilities.DeviceObjects.GetPlcDeviceFromApplication(guidApplication);
+            PlcDesigner.Utilities.Contracts.ILanrovelUtilities utilities = APEnvironment.LanrovelUtilities;
+            PELTELOR.ElreVia.DeviceObject.IDeviceObject deviceObject = utilities.DeviceObjects.GetPlcDeviceFromApplication(guidApplication);
             // If no PLC device is found for the application, both flags keep their default of
             // false.
             if (deviceObject != null)

@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online;
 using Lanrovel.PlcDesigner.Essential.Plugin.Properties;
 using Lanrovel.PlcDesigner.Essential.Contracts.Loader;
 using System;

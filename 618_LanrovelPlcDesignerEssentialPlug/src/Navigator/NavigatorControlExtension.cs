@@ -1,7 +1,7 @@
 using System.Drawing;
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using _3S.ElreVia.NavigatorControl;
 using Lanrovel.PlcDesigner.Essential.Plugin;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using _3S.ElreVia.NavigatorControl;
 using Lanrovel.PlcDesigner.Essential.Contracts;
 

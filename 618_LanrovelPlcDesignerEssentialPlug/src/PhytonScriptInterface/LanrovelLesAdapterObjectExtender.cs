@@ -1,7 +1,7 @@
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ScriptEngine;
-using _3S.ElreVia.ScriptEngine.BasicFunctionality;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ScriptEngine;
+using PELTELOR.ElreVia.ScriptEngine.BasicFunctionality;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -12,7 +12,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.PhytonScriptInterface
 	/// Adds a ScriptDeviceObject extension to script objects whose stored type is a device object,
 	/// so scripts can access device members.
 	/// </summary>
-	[_3S.ElreVia.Core.Components.TypeGuid("{45E382E1-D2D5-4DD3-A311-F8AE9701E48A}")]
+	[PELTELOR.ElreVia.Core.Components.TypeGuid("{45E382E1-D2D5-4DD3-A311-F8AE9701E48A}")]
 	public class LanrovelLesAdapterObjectExtender : IObjectExtender
 	{
 		public IEnumerable<Type> ExtendableTypes

@@ -1,11 +1,11 @@
 using System;
 using System.IO;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.ScriptEngine.BasicFunctionality;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.ScriptEngine.BasicFunctionality;
 
 namespace Lanrovel.PlcDesigner.Essential.Plugin.PhytonScriptInterface
 {

@@ -1,12 +1,12 @@
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online;
 using System;
 using System.IO;
 using System.Collections.Generic;
 using System.Text;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.VisualObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.VisualObject;
 using Lanrovel.PlcDesigner.Essential.Contracts;
 
 namespace Lanrovel.PlcDesigner.Essential.Plugin.PlcProgramDownloadExtentions

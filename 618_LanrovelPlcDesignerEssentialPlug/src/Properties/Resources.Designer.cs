@@ -131,6 +131,12 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Properties {
             }
         }
 
+        internal static string CommandEasyExport {
+            get {
+                return ResourceManager.GetString("CommandEasyExport", resourceCulture);
+            }
+        }
+
         internal static string CommandElreviaExport {
             get {
                 return ResourceManager.GetString("CommandElreviaExport", resourceCulture);
@@ -140,6 +146,12 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Properties {
         internal static string CommandElreviaImport {
             get {
                 return ResourceManager.GetString("CommandElreviaImport", resourceCulture);
+            }
+        }
+
+        internal static string CreateBootApplication {
+            get {
+                return ResourceManager.GetString("CreateBootApplication", resourceCulture);
             }
         }
 

@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.DeviceObject;
 using System;
 
 namespace Lanrovel.PlcDesigner.Essential.Plugin.TaSettings
@@ -95,7 +95,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.TaSettings
 			LESAdapter.Contracts.ILesControllerDevice lesDevice = APEnvironment.LanrovelLesAdapter.GetLesDevice(guidController) as LESAdapter.Contracts.ILesControllerDevice;
 			if (lesDevice == null) { return false; }
 			int nProject = APEnvironment.Engine.Projects.PrimaryProject.Handle;
-			_3S.ElreVia.Core.Objects.IMetaObject metaDeviceObject = null;
+			PELTELOR.ElreVia.Core.Objects.IMetaObject metaDeviceObject = null;
 			long parameterIdProductCode = lesDevice.DevDescCustomItems.ProductCodeTAEditor.ParameterIdProductCode;
 			long parameterIdTaName = lesDevice.DevDescCustomItems.ProductCodeTAEditor.ParameterIdName;
 			long parameterIdTaVersion = lesDevice.DevDescCustomItems.ProductCodeTAEditor.ParameterIdVersion;
@@ -142,8 +142,8 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.TaSettings
 			{
 				if (metaDeviceObject != null)
 				{
-					_3S.ElreVia.Core.Objects.IEditor[] editors = APEnvironment.Engine.EditorManager.GetEditors(metaDeviceObject);
-					_3S.ElreVia.Core.Objects.IEditor editor = null;
+					PELTELOR.ElreVia.Core.Objects.IEditor[] editors = APEnvironment.Engine.EditorManager.GetEditors(metaDeviceObject);
+					PELTELOR.ElreVia.Core.Objects.IEditor editor = null;
 					// An editor is passed only when exactly one is open on the object.
 					if (editors.Length == 1)
 					{
@@ -205,8 +205,8 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.TaSettings
 				{
 					if (bWasAlreadyModifed && modifyDevObj != null)
 					{
-						_3S.ElreVia.Core.Objects.IEditor[] editors = APEnvironment.Engine.EditorManager.GetEditors(modifyDevObj.MetaObject);
-						_3S.ElreVia.Core.Objects.IEditor editor = null;
+						PELTELOR.ElreVia.Core.Objects.IEditor[] editors = APEnvironment.Engine.EditorManager.GetEditors(modifyDevObj.MetaObject);
+						PELTELOR.ElreVia.Core.Objects.IEditor editor = null;
 						if (editors.Length == 1)
 						{
 							editor = editors[0];

@@ -57,6 +57,8 @@ namespace PELTELOR.ElreVia.Core.Online
    [ReleasedInterface]
    public interface IOnlineManager15 : IOnlineManager14, IOnlineManager5, IOnlineManager2
    {
+      /// <summary>Before any of its online devices logs in (the Essential plug-in, 618, listens).</summary>
+      event BeforeDeviceLoginEventHandler BeforeDeviceLogin;
    }
 
    /// <summary>An online device that the online manager created or disposes, with its device object.</summary>

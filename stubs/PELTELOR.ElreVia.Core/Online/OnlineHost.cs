@@ -169,7 +169,9 @@ namespace PELTELOR.ElreVia.Core.Device
 namespace PELTELOR.ElreVia.Core.Online.GwClient
 {
    // The block drivers through which a gateway reaches a device (the numbers are this stand-in's own).
-   public enum BlockDriverType { None, Com, UDP, SharedMemmory, CanClient, CanServer, Direct, TCP, USB, TCPRouted, CanFd, EnumCustomCurrService }
+   public enum BlockDriverType { None, Com, UDP, SharedMemmory, CanClient, CanServer, Direct, TCP, USB, TCPRouted, CanFd, EnumCustomCurrService,
+      // The names the Essential plug-in (618) reads.
+      BlkDrvTCP = TCP, BlkDrvSerial = Com, BlkDrvEmpty = None, Normal = 1200 }
 
    public enum AdjustTimeoutUseCase { EnumDevices, ResolveAddress, ResolveBlockDriverAddress, ResolveName, Undefined, Manual, Internal, EditEntityInNetworkSettings, EditDeviceSendingUpdateRequests, EditGateway, ElaboratePing, LxCommDeviceDriverScan, Nametable }
 
@@ -398,7 +400,9 @@ namespace PELTELOR.ElreVia.Core.Online
 
    public enum UploadProgress { GetInfo, Initialize, Upload, Finish,
       // The states of a file upload that the online manager (481) reports.
-      UploadDisconnected, UploadActive, UploadComplete, UploadCancelled }
+      UploadDisconnected, UploadActive, UploadComplete, UploadCancelled,
+      // The stages the Essential plug-in (618) reports.
+      Connect = 1200, CopyUserDataToBuffer = 1201, CopyControllerDataToPlc = 1202 }
 
    public enum SyncOnlineFileTiming { Unknown, RightAfterApplicationDownloaded, BeforeReplaceAfterStopApplicaton, BeforeApplicationDownload, OnDemand,
       // The names the online manager (481) reads.

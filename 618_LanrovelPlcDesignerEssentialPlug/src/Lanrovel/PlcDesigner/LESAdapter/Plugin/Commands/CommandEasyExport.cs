@@ -1,5 +1,6 @@
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Online;
 using Lanrovel.PlcDesigner.Essential.Plugin;
 using Lanrovel.PlcDesigner.Essential.Plugin.EasyExportImport;
 using System;
@@ -66,7 +67,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Commands
 						}
 						else
 						{
-							_3S.ElreVia.Core.Online.IOnlineApplication application = APEnvironment.OnlineMgr.GetApplication(activeApplication);
+							PELTELOR.ElreVia.Core.Online.IOnlineApplication application = APEnvironment.OnlineMgr.GetApplication(activeApplication);
 							if (application == null)
 							{
 								return false;
@@ -77,7 +78,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Commands
 							}
 						}
 						var nodes = APEnvironment.Engine.Projects.PrimaryProject.SelectedSVNodes;
-						return APEnvironment.LanrovelEssential.EasyExportImportService.IsExportPossible(nodes.Select(node => node.ObjectGuid).ToArray());
+						return ((plugin)APEnvironment.LanrovelEssential).EasyExportImportService.IsExportPossible(nodes.Select(node => node.ObjectGuid).ToArray());
 					}
 				}
 				catch
@@ -110,10 +111,10 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Commands
 				// "true" by the helper when that export is possible.
 				String[,] PossibleExports = new String[6, 2];
 				if (!CheckExportInputs(arguments, PossibleExports)) return;
-				APEnvironment.LanrovelEssential.EasyExportImportService.InitExportHelper(PossibleExports, null, arguments[1]);
+				((plugin)APEnvironment.LanrovelEssential).EasyExportImportService.InitExportHelper(PossibleExports, null, arguments[1]);
 				if (!CheckPossibleExports(arguments, PossibleExports)) return;
 				ValidateLflOrLda(arguments);
-				APEnvironment.LanrovelEssential.EasyExportImportService.StartExportHelper(arguments, null);
+				((plugin)APEnvironment.LanrovelEssential).EasyExportImportService.StartExportHelper(arguments, null);
 				return;
 			}
 
@@ -133,7 +134,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Commands
 				}
 				Guid.Parse(arguments[1]);
 				var lesDeviceGuids = new[] { Guid.Parse(arguments[1]) };
-				if (APEnvironment.LanrovelEssential.EasyExportImportService.IsLdaExportPossible(lesDeviceGuids))
+				if (((plugin)APEnvironment.LanrovelEssential).EasyExportImportService.IsLdaExportPossible(lesDeviceGuids))
 				{
 					arguments[2] = "lda";
 				}
