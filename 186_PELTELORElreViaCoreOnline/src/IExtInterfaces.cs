@@ -54,7 +54,12 @@ namespace PELTELOR.ElreVia.Core.Online
     Info = Informations,
     Error = Errors,
     Exception = Exceptions,
-    Debug = DebugMessages
+    Debug = DebugMessages,
+    // The names the EtherCAT plug-in's log view (619) reads.
+    Log_Information = Informations,
+    Log_Warning = Warnings,
+    Log_Error = Errors,
+    Log_ExceptionError = Exceptions,
   }
 
   /// <summary>

@@ -103,7 +103,9 @@ namespace PELTELOR.ElreVia.Core.Online
     Valid,
     WritingFinished,
     // The cause the Essential plug-in (618) reads for an offline boot application written to a file.
-    File = 1200
+    File = 1200,
+    // The same cause as the EtherCAT plug-in (619) names it: it copies its master files beside the boot application.
+    BootApplicationCreation = File,
   }
   
   /// <summary>
@@ -280,7 +282,9 @@ namespace PELTELOR.ElreVia.Core.Online
       Sysinit = 1201,
       START2020 = 1202,
       // The name the cam editor plug-in (614) reads for no download command.
-      Invalid = 4
+      Invalid = 4,
+      // The login to the controller that the EtherCAT plug-in (619) reacts on.
+      LoginToTarget = 1306,
   }
 
   /// <summary>

@@ -615,7 +615,12 @@ namespace PELTELOR.ElreVia.Core.Online {
     None = GetInfo,
     Started = Initialize,
     Running = Download,
-    Finished = Finish
+    Finished = Finish,
+    // The stages that the EtherCAT plug-in (619) shows while its files go to the controller.
+    WaitForRemoteResult = 1300,
+    CompressingSource = 1301,
+    DownloadingSource = 1302,
+    UnpackingDestination = 1303,
   }
 
   /// <summary>

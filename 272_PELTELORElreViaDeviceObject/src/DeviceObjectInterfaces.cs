@@ -8,6 +8,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 	public interface IParameter : IDataElement6
 	{
 		long Id { get; }
+
+		/// <summary>Whether the parameter is an input, output or plain parameter (the EtherCAT plug-in, 619, reads it).</summary>
+		ChannelType ChannelType { get; }
 	}
 
 	[ReleasedInterface]
@@ -141,6 +144,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 	{
 		bool IsConnector { get; }
 
+		/// <summary>The project and object of the module's device (read by the EtherCAT plug-in, 619).</summary>
+		int ProjectHandle { get; }
+
+		System.Guid ObjectGuid { get; }
+
 		IIoModuleEditorHelper CreateEditorHelper();
 	}
 
@@ -159,6 +167,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IIoMapping
 	{
+		/// <summary>The variables mapped to the channel (the EtherCAT plug-in, 619, renames them).</summary>
+		IVariableMappingCollection VariableMappings { get; }
 	}
 
 	[ReleasedInterface]

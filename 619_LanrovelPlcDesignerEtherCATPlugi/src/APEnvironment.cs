@@ -1,11 +1,11 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ObjectCommands;
-using _3S.ElreVia.PLCopenXML;
-using _3S.ElreVia.ScriptEngine;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ObjectCommands;
+using PELTELOR.ElreVia.PLCopenXML;
+using PELTELOR.ElreVia.ScriptEngine;
 using Lanrovel.PlcDesigner.EngineeringSystemProvider.Contracts;
 using Lanrovel.PlcDesigner.EtherCAT.Contracts;
 using Lanrovel.PlcDesigner.Essential.Contracts;
@@ -13,10 +13,10 @@ using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using Lanrovel.PlcDesigner.Parameter.Contracts;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
 using System;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
 
 namespace Lanrovel.PlcDesigner.EtherCAT.Plugin
 {
@@ -29,7 +29,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin
         public static IMessageServiceWithKeys MessageService { get { return s_bag.Value.MessageServiceProvider.Value; } }
         public static IWinFormWrapper FrameForm { get { return s_bag.Value.FrameFormProxy.FrameForm; } }
         public static IMessageStorage2 MessageStorage { get { return s_bag.Value.MessageStorageProvider.Value; } }
-        public static IOnlineManager OnlineMgr { get { return s_bag.Value.OnlineMgrProvider.Value; } }
+        public static IOnlineManager2 OnlineMgr { get { return (IOnlineManager2)s_bag.Value.OnlineMgrProvider.Value; } }
         public static IObjectManagerUtilities ObjectManagerUtilities { get { return s_bag.Value.ObjectManagerUtilities.Value; } }
         public static IArchiveWriter CreateNewBinaryArchiveWriter()
         {
@@ -42,10 +42,6 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin
 
         public static IEngine5 Engine { get { return s_bag.Value.EngineProvider.Value; } }
         public static IDeviceManager11 DeviceMgr { get { return s_bag.Value.DeviceMgrProvider.Value; } }
-        public static INativeXmlImportService2 CreateNativeXmlImportService()
-        {
-            return s_bag.Value.NativeXmlImportServiceProvider.Create();
-        }
 
         public static IPLCopenXMLImportService CreatePLCopenXMLImportService()
         {

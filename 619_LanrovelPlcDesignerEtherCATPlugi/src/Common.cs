@@ -1,7 +1,7 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
 using Lanrovel.PlcDesigner.EtherCAT.Plugin;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using System.Diagnostics.CodeAnalysis;

@@ -1,21 +1,21 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ObjectCommands;
-using _3S.ElreVia.ObjectManagerUtilities;
-using _3S.ElreVia.PLCopenXML;
-using _3S.ElreVia.ScriptEngine;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ObjectCommands;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.PLCopenXML;
+using PELTELOR.ElreVia.ScriptEngine;
 using Lanrovel.PlcDesigner.EngineeringSystemProvider.Contracts;
 using Lanrovel.PlcDesigner.EtherCAT.Contracts;
 using Lanrovel.PlcDesigner.Essential.Contracts;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using Lanrovel.PlcDesigner.Parameter.Contracts;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Views;
 
 namespace Lanrovel.PlcDesigner.EtherCAT.Plugin
 {
@@ -23,7 +23,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin
     {
         public DependencyBag()
         {
-            _3S.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
+            PELTELOR.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
         }
 
         public void InjectionComplete()
@@ -56,9 +56,6 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin
 
         [InjectFrameForm]
         public IWinFormWrapperProxy FrameFormProxy { get; private set; }
-
-        [InjectSpecificInstance("{c8a8dddb-a7e9-45e9-8bbf-512970c98725}")]
-        public ISingleInstanceProvider<INativeXmlImportService2> NativeXmlImportServiceProvider { get; private set; }
 
         [InjectSingleInstance]
         public ISingleInstanceProvider<IPLCopenXMLImportService> PLCopenXMLImportServiceProvider { get; private set; }

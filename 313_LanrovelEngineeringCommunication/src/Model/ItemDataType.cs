@@ -207,6 +207,10 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
     // Names the firmware provider (508) reads codes under: a string of up to 50 characters, a wide string.
     String50 = String,
     WString = String,
+    // Names the EtherCAT plug-in's ESI generator (619) reads: an unsigned byte, a single bit, a byte of eight bits.
+    Usint = Byte,
+    Binary = Bool,
+    BitString8 = Byte,
   }
 
   /// <summary>

@@ -3,9 +3,9 @@ using System.IO;
 using System.Threading;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Online;
 
 namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.Commands
 {
@@ -67,13 +67,13 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.Commands
         {
             get
             {
-                if (_3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject != null)
+                if (PELTELOR.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject != null)
                 {
-                    Guid CurrentAppID = _3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.ActiveApplication;
+                    Guid CurrentAppID = PELTELOR.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.ActiveApplication;
                     if (CurrentAppID == Guid.Empty)
                         return false;
 
-                    _3S.ElreVia.Core.Online.IOnlineApplication oa = _3S.ElreVia.Core.SystemInstances.OnlineMgr.GetApplication(CurrentAppID);
+                    PELTELOR.ElreVia.Core.Online.IOnlineApplication oa = PELTELOR.ElreVia.Core.SystemInstances.OnlineMgr.GetApplication(CurrentAppID);
                     if (oa == null)
                         return false;
 
@@ -144,7 +144,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.Commands
         private bool GetAccess(out IOnlineDevice3 online)
         {
 
-            Guid CurrentAppID = _3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.ActiveApplication;
+            Guid CurrentAppID = PELTELOR.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.ActiveApplication;
             if (CurrentAppID == Guid.Empty)
             {
                 frm.Message("(E) no active application");
@@ -160,7 +160,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.Commands
                 return false;
             }
 
-            _3S.ElreVia.Core.Online.IOnlineApplication oa = _3S.ElreVia.Core.SystemInstances.OnlineMgr.GetApplication(CurrentAppID);
+            PELTELOR.ElreVia.Core.Online.IOnlineApplication oa = PELTELOR.ElreVia.Core.SystemInstances.OnlineMgr.GetApplication(CurrentAppID);
             if (oa == null || oa.IsLoggedIn == false)
             {
                 frm.Message("(E) no login into device");
@@ -364,7 +364,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.Commands
 
             IAsyncResult r = upload.BeginUpload(true, null, null);
 
-            _3S.ElreVia.Core.Online.UploadProgress state;
+            PELTELOR.ElreVia.Core.Online.UploadProgress state;
             long fileSize = -1;
             long charsTransferred = 0;
 
@@ -374,7 +374,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.Commands
                 System.Windows.Forms.Application.DoEvents();
                 upload.GetProgress(r, out state, out charsTransferred, out fileSize);
 
-                if (state == _3S.ElreVia.Core.Online.UploadProgress.WaitForRemoteResult)
+                if (state == PELTELOR.ElreVia.Core.Online.UploadProgress.WaitForRemoteResult)
                     break;
             }
 

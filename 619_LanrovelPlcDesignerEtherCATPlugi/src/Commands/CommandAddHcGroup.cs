@@ -2,12 +2,12 @@ using System;
 using static System.Array;
 using Lanrovel.PlcDesigner.EtherCAT.Plugin.HotConnect;
 using Lanrovel.PlcDesigner.EtherCAT.Plugin.Properties;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.Commands;
 

@@ -1,7 +1,7 @@
 using System;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.EtherCAT.Plugin.DeveloperPicture;
 
 

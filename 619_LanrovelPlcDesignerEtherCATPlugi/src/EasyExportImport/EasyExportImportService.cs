@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.EtherCAT.Plugin.Properties;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using System.IO;
@@ -80,7 +80,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EasyExportImport
                                 selectPathDialog.SelectedPath = _stLastPathEsiFiles;
                             }
 
-                            if (selectPathDialog.ShowDialog(_3S.ElreVia.Core.SystemInstances.FrameForm) != DialogResult.OK)
+                            if (selectPathDialog.ShowDialog(PELTELOR.ElreVia.Core.SystemInstances.FrameForm) != DialogResult.OK)
                             {
                                 // Cancelling the dialog ends the whole export, so later devices in
                                 // the list are also skipped.
@@ -93,7 +93,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EasyExportImport
                         }
                         else
                         {
-                            _3S.ElreVia.Core.SystemInstances.Engine.MessageService.Information(Resources.CommandEsiFileNotCreatedYet);
+                            PELTELOR.ElreVia.Core.SystemInstances.Engine.MessageService.Information(Resources.CommandEsiFileNotCreatedYet);
                         }
                     }
                 }
@@ -125,7 +125,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EasyExportImport
                 else
                 {
                     arguments[4] = "EtherCat device description export failed: " + Resources.CommandEsiFileNotCreatedYet;
-                    _3S.ElreVia.Core.SystemInstances.Engine.MessageService.Information(Resources.CommandEsiFileNotCreatedYet);
+                    PELTELOR.ElreVia.Core.SystemInstances.Engine.MessageService.Information(Resources.CommandEsiFileNotCreatedYet);
                 }
             }
         }
@@ -139,7 +139,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EasyExportImport
         {
             // determine all base esi files for the containing project
             string[] baseProjectFileName = null;
-            FileInfo fiProject = new FileInfo(_3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Path);
+            FileInfo fiProject = new FileInfo(PELTELOR.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Path);
 
             int pos = fiProject.Name.LastIndexOf('.');
             // pos < 1 also rejects names that start with their only dot, which would leave an
@@ -187,7 +187,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EasyExportImport
                     catch (Exception ex)
                     {
                         // A failure is reported per file and the loop goes on with the rest.
-                        _3S.ElreVia.Core.SystemInstances.Engine.MessageService.Error(string.Format(Properties.Resources.ErrorCopyFile, fullpath, ex.Message));
+                        PELTELOR.ElreVia.Core.SystemInstances.Engine.MessageService.Error(string.Format(Properties.Resources.ErrorCopyFile, fullpath, ex.Message));
                     }
                 }
             }

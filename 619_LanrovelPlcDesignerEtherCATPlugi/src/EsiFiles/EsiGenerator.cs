@@ -6,12 +6,10 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 using Lanrovel.Engineering.Communication.Contracts.Model;
-using Lanrovel.Engineering.Lxd;
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Controller;
-using Lanrovel.Engineering.Lxd.Object;
+using DorsaVo;
+using DorsaVo.Common;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 
@@ -801,7 +799,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EsiFiles
                     bitSize = 8;
                     esiParameterDataType = "SINT";
                     break;
-                case ItemDataType.Int:
+                case ItemDataType.Short:
                     bitSize = 16;
                     esiParameterDataType = "INT";
                     break;
@@ -822,7 +820,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EsiFiles
                     bitSize = 1;
                     esiParameterDataType = "BOOL";
                     break;
-                case ItemDataType.Uint:
+                case ItemDataType.Ushort:
                     bitSize = 16;
                     esiParameterDataType = "UINT";
                     break;

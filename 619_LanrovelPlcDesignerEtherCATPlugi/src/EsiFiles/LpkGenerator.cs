@@ -1,8 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 
 namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EsiFiles
@@ -124,7 +124,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EsiFiles
                 }
 
                 Version firmwareVersion = new Version(lesCtrlDevice.DevDescCustomItems.FirmwareVersion);
-                string productCodeTaEditor = lesCtrlDevice.DevDescCustomItems.ProductCodeTAEditor;
+                var productCodeTaEditor = lesCtrlDevice.DevDescCustomItems.ProductCodeTAEditor;
 
                 string esiFileName = lesCtrlDevice.DevDescCustomItems.LpkFile.PrefixLpkFileName;
 
@@ -159,7 +159,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EsiFiles
             }
             catch (Exception ex)
             {
-                _3S.ElreVia.Core.SystemInstances.Engine.MessageService.Error(string.Format("An error occured in method LpkGenerator.GetPlcProjectLpkFileName\n\nError Message:\n{0}", ex.Message));
+                PELTELOR.ElreVia.Core.SystemInstances.Engine.MessageService.Error(string.Format("An error occured in method LpkGenerator.GetPlcProjectLpkFileName\n\nError Message:\n{0}", ex.Message));
             }
             return null;
         }

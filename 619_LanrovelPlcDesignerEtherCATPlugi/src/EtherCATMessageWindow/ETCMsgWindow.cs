@@ -4,17 +4,17 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
 
 using Lanrovel.PlcDesigner.EtherCAT.Plugin.Properties;
 
 namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCATMessageWindow
 {
-  [_3S.ElreVia.Core.Components.TypeGuid("{9B67429D-31D5-49d0-8592-A4EEE1B1C4DB}")]
+  [PELTELOR.ElreVia.Core.Components.TypeGuid("{9B67429D-31D5-49d0-8592-A4EEE1B1C4DB}")]
   public class ETCMsgWindow : UserControl, IView
   {
     private static readonly Guid GUID_EDITCOPYCOMMAND = new Guid("{E76B8E0B-9247-41e7-93D5-80FE36AF9449}");

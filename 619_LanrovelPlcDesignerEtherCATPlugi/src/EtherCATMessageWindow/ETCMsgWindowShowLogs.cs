@@ -1,10 +1,9 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
 using System;
 using System.Drawing;
-using Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCATDeviceWindow;
 using System.Windows.Forms;
 using System.Globalization;
 
@@ -266,8 +265,8 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCATMessageWindow
          currentLogDevice = null;
          if (initOnlineEventsDone)
          {
-            APEnvironment.OnlineMgr.AfterApplicationLogin -= new _3S.ElreVia.Core.Online.AfterApplicationLoginEventHandler(OnlineMgr_AfterApplicationLogin);
-            APEnvironment.OnlineMgr.BeforeApplicationLogout -= new _3S.ElreVia.Core.Online.BeforeApplicationLogoutEventHandler(OnlineMgr_BeforeApplicationLogout);
+            APEnvironment.OnlineMgr.AfterApplicationLogin -= new PELTELOR.ElreVia.Core.Online.AfterApplicationLoginEventHandler(OnlineMgr_AfterApplicationLogin);
+            APEnvironment.OnlineMgr.BeforeApplicationLogout -= new PELTELOR.ElreVia.Core.Online.BeforeApplicationLogoutEventHandler(OnlineMgr_BeforeApplicationLogout);
             initOnlineEventsDone = false;
          }
          return;

@@ -1,7 +1,7 @@
 using System;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using Properties = Lanrovel.PlcDesigner.EtherCAT.Plugin.Properties;
 
 namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCATMessageWindow

@@ -1,14 +1,13 @@
 using System;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using _3S.ElreVia;
-using _3S.ElreVia.Control;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCATTabPages
 {
-    [_3S.ElreVia.Core.Components.TypeGuid("{3EF5D670-9078-45c0-A61E-7B4C03695064}")]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid("{3EF5D670-9078-45c0-A61E-7B4C03695064}")]
     public class EtherCATTabPageDiagnosticFactory : IConnectorEditorFactory
     {
         /// <summary>

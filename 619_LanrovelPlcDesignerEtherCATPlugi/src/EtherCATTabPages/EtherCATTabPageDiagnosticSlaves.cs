@@ -5,12 +5,12 @@ using System.Linq;
 using System.Windows.Forms;
 using Lanrovel.PlcDesigner.EtherCAT.Plugin.Properties;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 using System.ComponentModel;
 using System.Collections;
 
@@ -825,7 +825,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCATTabPages
 			this.panel1 = new System.Windows.Forms.Panel();
 			this.lbVisibleRows = new System.Windows.Forms.Label();
 			this.label3 = new System.Windows.Forms.Label();
-			this.Grid = new _3S.ElreVia.Controls.Controls.TableView();
+			this.Grid = new PELTELOR.ElreVia.Controls.Controls.TableView();
 			this.pnlSetState.SuspendLayout();
 			this.panel1.SuspendLayout();
 			this.SuspendLayout();

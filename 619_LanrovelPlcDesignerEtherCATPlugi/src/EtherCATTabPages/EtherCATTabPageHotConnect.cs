@@ -4,12 +4,13 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Controls.Controls;
 
 using Lanrovel.PlcDesigner.EtherCAT.Plugin.Properties;
 using Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCATTabPages.HotConnect;
@@ -99,7 +100,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCATTabPages
 
     private void EtherCATTabPageHotConnect_AfterApplicationLogin(object sender, OnlineEventArgs e)
     {
-      var appObject = SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, e.GuidObject).Object as _3S.ElreVia.ApplicationObject.IApplicationObject;
+      var appObject = SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, e.GuidObject).Object as PELTELOR.ElreVia.ApplicationObject.IApplicationObject;
       if (appObject == null)
       {
         return;
@@ -117,7 +118,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCATTabPages
 
     private void OnlineMgr_AfterDeviceLogout(object sender, OnlineEventArgs e)
     {
-      var appObject = SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, e.GuidObject).Object as _3S.ElreVia.ApplicationObject.IApplicationObject;
+      var appObject = SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, e.GuidObject).Object as PELTELOR.ElreVia.ApplicationObject.IApplicationObject;
       if (appObject == null)
       {
         return;
@@ -133,7 +134,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCATTabPages
 
     private void EtherCATTabPageHotConnect_AfterApplicationLogout(object sender, OnlineEventArgs e)
     {
-      var appObject = SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, e.GuidObject).Object as _3S.ElreVia.ApplicationObject.IApplicationObject;
+      var appObject = SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, e.GuidObject).Object as PELTELOR.ElreVia.ApplicationObject.IApplicationObject;
       if (appObject == null)
       {
         return;
@@ -316,7 +317,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCATTabPages
     /// </summary>
     bool ModelBuilderPre(IIoModuleIterator iterator, uint level, ICollection<HotConnectDeviceTreeItem> deviceTreeItems)
     {
-      var moduleReference = iterator.Current as IIoModuleReference;
+      var moduleReference = iterator.Current as IIoModule;
       IConnector connector = null;
 
       if (moduleReference.IsConnector)

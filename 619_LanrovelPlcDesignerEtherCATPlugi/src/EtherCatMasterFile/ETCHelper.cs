@@ -1,7 +1,4 @@
-using APEnvironment.OnlineHelper;
-using EngineeringCommon.Gui;
 using Lanrovel.PlcDesigner.EtherCAT.Plugin.Properties;
-using ObjectManagerUtilities.ElreViaUtilities;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,12 +6,11 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Utilities;
-using APEnvironment.LanrovelUtilities;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Utilities;
 
 namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCatMasterFile
 {
@@ -57,10 +53,10 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCatMasterFile
             {
                 // Slaves are searched only below connectors of the EtherCAT master module type;
                 // other connectors of the device are ignored.
-                if (item.ModuleType == DeviceTypeNumbers.EtherCatMaster)
+                if (item.ModuleType == APEnvironment.LanrovelUtilities.DeviceTypeNumbers.EtherCatMaster)
                 {
                     IIoModuleIterator ioModuleIterator = item.CreateModuleIterator();
-                    APEnvironment.LanrovelUtilities.DeviceObjects.FindConnector(ioModuleIterator, DeviceTypeNumbers.EtherCatSlave, etherCATSlaves);
+                    APEnvironment.LanrovelUtilities.DeviceObjects.FindConnector(ioModuleIterator, APEnvironment.LanrovelUtilities.DeviceTypeNumbers.EtherCatSlave, etherCATSlaves);
                 }
             }
             // Each found slave connector contributes its owning device, in the order FindConnector

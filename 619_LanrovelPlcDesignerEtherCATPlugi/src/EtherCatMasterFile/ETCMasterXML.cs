@@ -3,15 +3,15 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
-using _3S.ElreVia;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.ApplicationObject;
 
 using Lanrovel.PlcDesigner.EtherCAT.Plugin.Properties;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Xml;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Messages;
 
 namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCatMasterFile
 {

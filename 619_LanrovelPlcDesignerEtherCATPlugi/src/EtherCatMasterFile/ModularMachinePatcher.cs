@@ -1,6 +1,6 @@
 using System;
 using System.Xml;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Messages;
 
 namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCatMasterFile
 {
@@ -83,7 +83,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCatMasterFile
             if (categoryCompiler != null)
             {
                 string msgText = "Modular Machine Configuration: L_ETC_MMCCONTROLLER found - ENI file updated";
-                _3S.ElreVia.Core.SystemInstances.MessageStorage.AddMessage(categoryCompiler, APEnvironment.LanrovelUtilities.Messages.CreateCompilerMessage(msgText, Severity.Information, Guid.Empty));
+                PELTELOR.ElreVia.Core.SystemInstances.MessageStorage.AddMessage(categoryCompiler, APEnvironment.LanrovelUtilities.Messages.CreateCompilerMessage(msgText, Severity.Information, Guid.Empty));
             }
         }
 

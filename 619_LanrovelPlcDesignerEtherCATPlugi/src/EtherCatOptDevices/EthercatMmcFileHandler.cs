@@ -1,13 +1,14 @@
 using System;
 using System.Linq;
 using System.IO;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.ExternalFileObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.External;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.ExternalFileObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.External;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.EtherCAT.Plugin.Properties;
 
 namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCatOptDevices

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core.External;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ExternalFileObject;
+using PELTELOR.ElreVia.Core.External;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ExternalFileObject;
 
 namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCatOptDevices
 {
@@ -37,7 +37,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCatOptDevices
         /// </summary>
         public bool IsSameCsvFile(Guid objectGuid, int projectHandle)
         {
-            IEmbeddedFileObject objectToCheck = APEnvironment.ObjectMgr.GetObjectToRead(projectHandle, objectGuid)?.Object as IEmbeddedFileObject;
+            IExternalFileObject objectToCheck = APEnvironment.ObjectMgr.GetObjectToRead(projectHandle, objectGuid)?.Object as IExternalFileObject;
 
             if (objectToCheck == null)
             {
@@ -56,7 +56,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCatOptDevices
                                 .Where(e => e.Name == this.NameInTree)
                                 .Select(stub => APEnvironment.ObjectMgr.GetObjectToRead(stub.ProjectHandle, stub.ObjectGuid)?.Object)
                                 .OfType<IExternalFileObject>()
-                                .Select(e => e.FileReference?.FileId)
+                                .Select(e => (e.FileReference as IFileReference4)?.FileId)
                                 .Where(e => !string.IsNullOrWhiteSpace(e))
                                 .ToList()
                                 .Any(e => e == otherName);

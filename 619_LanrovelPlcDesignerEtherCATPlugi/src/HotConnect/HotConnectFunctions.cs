@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml;
-using _3S.ElreVia;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.HotConnect
 {
@@ -297,7 +297,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.HotConnect
 		{
 			try
 			{
-				_3S.ElreVia.Utilities.CommandLine cmdLine = new _3S.ElreVia.Utilities.CommandLine();
+				PELTELOR.ElreVia.Utilities.CommandLine cmdLine = new PELTELOR.ElreVia.Utilities.CommandLine();
 				string value = cmdLine.GetOptionValue("EtcExpert");
 				return (value != null && value.ToLower() == "on");
 			}

@@ -4,10 +4,10 @@ using System.Drawing;
 using System.Linq;
 using Lanrovel.PlcDesigner.EtherCAT.Plugin.Properties;
 using Lanrovel.PlcDesigner.Essential.Contracts;
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Utilities;
 
 namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.HotConnect
 {
@@ -49,7 +49,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.HotConnect
             return Array.Empty<Icon>();
         }
 
-        private List<IDeviceObject> GetDeviceList(_3S.ElreVia.DeviceObject.IDeviceObject dev, out int index)
+        private List<IDeviceObject> GetDeviceList(PELTELOR.ElreVia.DeviceObject.IDeviceObject dev, out int index)
         {
             Guid projectGuid = APEnvironment.Engine.Projects.PrimaryProject.ActiveApplication;
             // Searches masters of the active application in turn and returns the first one whose

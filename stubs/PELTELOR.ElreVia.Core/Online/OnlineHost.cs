@@ -402,7 +402,9 @@ namespace PELTELOR.ElreVia.Core.Online
       // The states of a file upload that the online manager (481) reports.
       UploadDisconnected, UploadActive, UploadComplete, UploadCancelled,
       // The stages the Essential plug-in (618) reports.
-      Connect = 1200, CopyUserDataToBuffer = 1201, CopyControllerDataToPlc = 1202 }
+      Connect = 1200, CopyUserDataToBuffer = 1201, CopyControllerDataToPlc = 1202,
+      // The stage the EtherCAT plug-in's FoE command (619) shows while the controller answers.
+      WaitForRemoteResult = 1304 }
 
    public enum SyncOnlineFileTiming { Unknown, RightAfterApplicationDownloaded, BeforeReplaceAfterStopApplicaton, BeforeApplicationDownload, OnDemand,
       // The names the online manager (481) reads.

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditor;
 
 namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCATTabPages.HotConnect
 {
@@ -252,7 +252,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCATTabPages.HotConnect
             imi.MoveToParent();
 
             //retrieve parent
-            IIoModuleReference imr = imi.Current;
+            IIoModule imr = imi.Current;
             IConnector con = null;
             using (IIoModuleEditorHelper imeh = imr.CreateEditorHelper())
             {
