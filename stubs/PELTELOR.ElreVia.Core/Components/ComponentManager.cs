@@ -103,10 +103,11 @@ namespace PELTELOR.ElreVia.Core.Components
                SystemInterfaceAttribute systemInterface = (SystemInterfaceAttribute)Attribute.GetCustomAttribute(type, typeof(SystemInterfaceAttribute), false);
                if (systemInterface != null)
                {
-                  // The stand-in's own system classes serve only where no part brings its own.
+                  // The stand-in's own system classes serve only where no part brings its own; among the
+                  // others the last one scanned serves.
                   string stInterfaceName = NormalizeName(systemInterface.InterfaceName);
                   Type registered;
-                  if (!_systemTypes.TryGetValue(stInterfaceName, out registered) || IsStandIn(registered))
+                  if (!_systemTypes.TryGetValue(stInterfaceName, out registered) || IsStandIn(registered) || !IsStandIn(type))
                   {
                      _systemTypes[stInterfaceName] = type;
                   }
