@@ -80,9 +80,10 @@ namespace PELTELOR.ElreVia.Core.Objects
    }
 
    /// <summary>
-   /// The base of the host's archivable objects; its Clone is what the plug-ins call to duplicate one.
+   /// The base of the host's archivable objects; its Clone is what the plug-ins call to duplicate one
+   /// (also as ICloneable, as the NWL object's PLCopenXML import does).
    /// </summary>
-   public abstract partial class GenericObject
+   public abstract partial class GenericObject : ICloneable
    {
       public abstract object Clone();
    }
@@ -161,7 +162,8 @@ namespace PELTELOR.ElreVia.Core.Objects
 
       /// <summary>
       /// A copy with the same field values (arrays and objects are shared, except that an object of a field marked
-      /// DuplicationMethod.Clone is cloned with it); AfterClone runs on the copy.
+      /// DuplicationMethod.Clone is cloned with it, and a list of a field marked DuplicationMethod.Generic is copied
+      /// with its objects cloned); AfterClone runs on the copy.
       /// </summary>
       public override object Clone()
       {
@@ -171,8 +173,17 @@ namespace PELTELOR.ElreVia.Core.Objects
          {
             foreach (FieldInfo field in type.GetFields(flags))
             {
-               if (field.GetValue(this) is GenericObject value && (Attribute.GetCustomAttribute(field, typeof(DefaultDuplicationAttribute)) as DefaultDuplicationAttribute)?.Method == DuplicationMethod.Clone)
+               DuplicationMethod? method = (Attribute.GetCustomAttribute(field, typeof(DefaultDuplicationAttribute)) as DefaultDuplicationAttribute)?.Method;
+               if (field.GetValue(this) is GenericObject value && method == DuplicationMethod.Clone)
                   field.SetValue(copy, value.Clone());
+               else if (field.GetValue(this) is System.Collections.IList list && !(list is Array) && method == DuplicationMethod.Generic)
+               {
+                  // A list duplicated generically: the copy has its own list, holding copies of the items that are objects.
+                  var listCopy = (System.Collections.IList)Activator.CreateInstance(list.GetType(), true);
+                  foreach (object item in list)
+                     listCopy.Add(item is GenericObject itemObject ? itemObject.Clone() : item);
+                  field.SetValue(copy, listCopy);
+               }
             }
          }
          copy.AfterClone();

@@ -459,7 +459,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Funcblock = function_block, FunctionBlockDeclaration = FbDeclaration, FunctionDeclaration = FUNCTION, ProgramDeclaration = PrgDeclaration, InterfaceDeclaration = Interface,
       OP_FUNCTIONCALL = functioncall, OP_METHODCALL = methodcall, OP_GVL = GlobalVariableList, OP_STRUCT = Struct, PROPERTY = Property,
       Star = Asterisk, Unknown = 740, ArrayCoord = 741, AspectDeclaration = 742, CurrentLocation = 743, DataType = 744, Declaration = 745, Extends = 746,
-      Implements = 747, Object = 748, SUBPROGRAM = 749, Super = 750, This = 751, W = 752, Z = 753
+      Implements = 747, Object = 748, SUBPROGRAM = 749, Super = 750, This = 751, W = 752, Z = 753,
+      // The IEC standard function blocks that the NWL object's PLCopenXML export (595) writes as blocks.
+      ConFunctionBlock = 1600, SubFunctionBlock = 1601, AddFunctionBlock = 1602, MulFunctionBlock = 1603, DivFunctionBlock = 1604, ModFunctionBlock = 1605
    }
 
    public partial interface IScanner

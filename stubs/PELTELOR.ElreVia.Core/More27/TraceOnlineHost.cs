@@ -265,7 +265,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       public static IScanner CreateScanner(this ILanguageModelManager manager, string stText, bool b1, bool b2, bool b3, bool b4)
       {
-         return ((ILanguageModelManager14)manager).CreateScanner(stText, b1, b2, b3, b4);
+         // The host's manager serves the scanner under each of its versions.
+         return manager is ILanguageModelManager21 manager21 && !(manager is ILanguageModelManager14)
+            ? manager21.CreateScanner(stText, b1, b2, b3, b4)
+            : ((ILanguageModelManager14)manager).CreateScanner(stText, b1, b2, b3, b4);
       }
 
       public static IParser CreateParser(this ILanguageModelManager manager, IScanner scanner)

@@ -1,5 +1,4 @@
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Storage;
 
 namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 {

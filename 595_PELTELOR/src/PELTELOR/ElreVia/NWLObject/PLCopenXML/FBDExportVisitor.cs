@@ -5,6 +5,7 @@ using PELTELOR.ElreVia.Utilities;
 using ELREVIA.PLCopenXMLCommon;
 namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 {
+    using _3S.ElreVia.NWLObject.PLCopenXML;
 	/// <summary>
 	/// Walks a box tree and adds one diagram element per node to the FBD body. Children are visited
 	/// before their parent, so every connection can refer to a local id that already exists.
@@ -51,7 +52,7 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 		{
 			// The id is drawn from the FBD counter before the element exists, so ids follow visit
 			// order.
-			ulong nextLocalId = base.GetNextLocalId();
+			ulong nextLocalId = GetNextLocalId();
 			ConnectionPointOut connectionPointOut = new ConnectionPointOut(null, null, null, null, null, false);
 			string text = (ibto.Operand != null) ? ibto.Operand.OperandExpr : null;
 			bool negated;
@@ -73,7 +74,7 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 					ibtb2.Visit(this);
 				}
 			}
-			ulong nextLocalId = base.GetNextLocalId();
+			ulong nextLocalId = GetNextLocalId();
 			IBoxTreeBox6 boxTreeBox = ibtb as IBoxTreeBox6;
 			bool isOperator;
 			string text = NWLExportVisitor.IdentifyBox(ibtb, out isOperator);
@@ -191,7 +192,7 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 				for (int i = 0; i < list.Length; i++)
 				{
 					IOperand operand = list[i];
-					ulong nextLocalId = base.GetNextLocalId();
+					ulong nextLocalId = GetNextLocalId();
 					string expression = operand.OperandExpr;
 					bool negated;
 					EdgeModifier edgeModifier;

@@ -12,6 +12,7 @@ using Action = ELREVIA.PLCopenXMLCommon.Action;
 
 namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 {
+    using _3S.ElreVia.NWLObject.PLCopenXML;
     /// <summary>
     /// This factory creates box trees for one network of an FBD body and shares the pending,
     /// results and networks collections with its caller. Every handler takes its element off the
@@ -260,8 +261,8 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
             return CreateBoxTreeAssign (jump.LocalId,
                 jump.Label,
                 jump.Negated,
-                EdgeModifier.none,
-                StorageModifier.none,
+                EdgeModifier.None,
+                StorageModifier.None,
                 jump.ConnectionPointIn,
                 true, false, jump.AddData);
         }
@@ -278,8 +279,8 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 
                 ret.Negated,
 
-                EdgeModifier.none,
-                StorageModifier.none,
+                EdgeModifier.None,
+                StorageModifier.None,
                 ret.ConnectionPointIn,
                 false, true, ret.AddData);
         }
@@ -298,7 +299,7 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 
                 coil.Negated,
 
-                EdgeModifier.none,
+                EdgeModifier.None,
                 coil.Storage,
                 coil.ConnectionPointIn,
                 false, false, coil.AddData);
@@ -371,29 +372,29 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
                 switch (stCallType)
                 {
                     case "program":
-                        boxTree.CallType = Operator.ProgramCall;
+                        boxTree.CallType = Operator.Program;
                         break;
                     case "functionblock":
                         boxTree.CallType = Operator.FBCall;
                         break;
                     case "function":
-                        boxTree.CallType = Operator.FunctionCall;
+                        boxTree.CallType = Operator.Function;
                         break;
                     case "action":
-                        boxTree.CallType = Operator.ActionCall;
+                        boxTree.CallType = Operator.CallAction;
                         break;
                     case "method":
                         boxTree.CallType = Operator.MethodCall;
                         break;
                     case "super":
-                        boxTree.CallType = Operator.SuperCall;
+                        boxTree.CallType = Operator.Super;
                         break;
                     case "operator":
                         // Only a binary operator token maps to an operator call type. Any other
                         // operator text falls back to None.
                         var scanner = APEnvironment.LanguageModelMgr.CreateScanner (stTypeName, false, false, false, false);
                         IToken operatorToken;
-                        if (scanner.GetNext (out operatorToken) == TokenType.binop)
+                        if (scanner.GetNext (out operatorToken) == TokenType.Operator)
                             boxTree.CallType = scanner.GetOperator (operatorToken);
                         else
                             boxTree.CallType = Operator.None;
@@ -429,16 +430,16 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
                     IToken scannedType;
                     // Without a call type, an identifier type name is guessed to be an FB call
                     // when an instance name exists and a function call otherwise.
-                    if (scanner.Match (TokenType.ident, false, out scannedType) > 0)
+                    if (scanner.Match (TokenType.Ident, false, out scannedType) > 0)
                     {
                         if (stInstanceName != null)
                             boxTree.CallType = Operator.FBCall;
                         else
-                            boxTree.CallType = Operator.FunctionCall;
+                            boxTree.CallType = Operator.Function;
                     }
                     else
                     {
-                        if (scannedType.Type == TokenType.binop)
+                        if (scannedType.Type == TokenType.Operator)
                             boxTree.CallType = scanner.GetOperator (scannedType);
                         else
                             boxTree.CallType = Operator.None;
@@ -603,8 +604,8 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
                                                 op.OperandExpr = outVariable.Expression;
 
                                                 bool jn = false;
-                                                EdgeModifier ee = EdgeModifier.none;
-                                                StorageModifier es = StorageModifier.none;
+                                                EdgeModifier ee = EdgeModifier.None;
+                                                StorageModifier es = StorageModifier.None;
                                                 // The two negations combine like XOR. Negation on
                                                 // both sides cancels out.
                                                 if ((outVariable.Negated && outputVariable.Negated == false) || (outVariable.Negated == false && outputVariable.Negated))
@@ -612,24 +613,24 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
                                                 // Edge or storage modifiers are taken from whichever
                                                 // side has one. When both sides have one, a warning
                                                 // is reported and none is kept.
-                                                if (outVariable.Edge != EdgeModifier.none && outputVariable.Edge == EdgeModifier.none)
+                                                if (outVariable.Edge != EdgeModifier.None && outputVariable.Edge == EdgeModifier.None)
                                                     ee = outVariable.Edge;
-                                                else if (outVariable.Edge == EdgeModifier.none && outputVariable.Edge != EdgeModifier.none)
+                                                else if (outVariable.Edge == EdgeModifier.None && outputVariable.Edge != EdgeModifier.None)
                                                     ee = outputVariable.Edge;
-                                                else if (outVariable.Edge != EdgeModifier.none && outputVariable.Edge != EdgeModifier.none)
+                                                else if (outVariable.Edge != EdgeModifier.None && outputVariable.Edge != EdgeModifier.None)
                                                     _reporter.ReportWarning(Strings.ImportWarning_FBD_DoubleEdgeModifierNotSupported);
-                                                if (outVariable.Storage != StorageModifier.none && outputVariable.Storage == StorageModifier.none)
+                                                if (outVariable.Storage != StorageModifier.None && outputVariable.Storage == StorageModifier.None)
                                                     es = outVariable.Storage;
-                                                else if (outVariable.Storage == StorageModifier.none && outputVariable.Storage != StorageModifier.none)
+                                                else if (outVariable.Storage == StorageModifier.None && outputVariable.Storage != StorageModifier.None)
                                                     es = outputVariable.Storage;
-                                                else if (outVariable.Storage != StorageModifier.none && outputVariable.Storage != StorageModifier.none)
+                                                else if (outVariable.Storage != StorageModifier.None && outputVariable.Storage != StorageModifier.None)
                                                     _reporter.ReportWarning(Strings.ImportWarning_FBD_DoubleStorageModifierNotSupported);
                                                 
                                                 // Box output operands cannot carry an edge modifier,
                                                 // so any combined edge is dropped with a warning.
-                                                if(ee != EdgeModifier.none)
+                                                if(ee != EdgeModifier.None)
                                                 {
-                                                    ee = EdgeModifier.none; // Ignore edge modifier
+                                                    ee = EdgeModifier.None; // Ignore edge modifier
                                                     _reporter.ReportWarning(Strings.ImportWarning_FBD_EdgeModifierNotSupportedForBoxOutput);
                                                 }
                                                 // A negated set becomes reset, and a negated reset
@@ -637,15 +638,15 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
                                                 // the output cannot hold both.
                                                 if(jn)
                                                 {
-                                                    if(es == StorageModifier.set)
+                                                    if(es == StorageModifier.Set)
                                                     {
-                                                        es = StorageModifier.reset;
+                                                        es = StorageModifier.Reset;
                                                         jn = false;
                                                         _reporter.ReportWarning(Strings.ImportWarning_FBD_ConcurrentNegationStorageModifier);
                                                     }
-                                                    else if(es == StorageModifier.reset)
+                                                    else if(es == StorageModifier.Reset)
                                                     {
-                                                        es = StorageModifier.set;
+                                                        es = StorageModifier.Set;
                                                         jn = false;
                                                         _reporter.ReportWarning(Strings.ImportWarning_FBD_ConcurrentNegationStorageModifier);
                                                     }
@@ -978,13 +979,13 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
                                     op.OperandExpr = ((Jump)destinationObject).Label;
                                     op.Flags.Jump = true;
                                     op.Flags.Return = false;
-                                    Common.SetFlags(op.Flags, ((Jump)destinationObject).Negated, EdgeModifier.none, StorageModifier.none);
+                                    Common.SetFlags(op.Flags, ((Jump)destinationObject).Negated, EdgeModifier.None, StorageModifier.None);
                                 }
                                 else if(destinationObject is ELREVIA.PLCopenXMLCommon.Return)
                                 {
                                     op.Flags.Jump = false;
                                     op.Flags.Return = true;
-                                    Common.SetFlags(op.Flags, ((ELREVIA.PLCopenXMLCommon.Return)destinationObject).Negated, EdgeModifier.none, StorageModifier.none);
+                                    Common.SetFlags(op.Flags, ((ELREVIA.PLCopenXMLCommon.Return)destinationObject).Negated, EdgeModifier.None, StorageModifier.None);
                                 }
 
                                 if(((IBoxTreeAssign)existingDestination).Outputs != null)

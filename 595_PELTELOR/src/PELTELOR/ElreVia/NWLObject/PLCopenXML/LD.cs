@@ -10,10 +10,10 @@ using System.Diagnostics;
 using PELTELOR.ElreVia.Core;
 using System.Globalization;
 using System.Linq;
-using ELREVIA.PLCopenXMLCommon.TC6;
 
 namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 {
+    using _3S.ElreVia.NWLObject.PLCopenXML;
 	/// <summary>
 	/// Holds the graphical objects of one ladder-diagram body; one constructor reads them from
 	/// PLCopen XML, the other produces them from networks for export.
@@ -612,7 +612,7 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
             {
                 if (_typeProvider != null)
                 {
-                    res = _typeProvider.Wired(ibtb, NWLDisplayMode.Off, mode, true, null);
+                    res = _typeProvider.Wired(ibtb, NWLDisplayMode.LD, mode, true, null);
                 }
                 if ((ibtb.Id) != -1) _booleanOrWired[ibtb.Id] = res;
                 

@@ -217,7 +217,7 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
                 // Ordinary is cleared only for AND and OR boxes that the type provider reports as
                 // wired in LD style; every other box, and every box when there is no provider, is
                 // marked ordinary.
-                isAndOr = _typeProvider.Wired(ibtb, NWLDisplayMode.LD, TypeHandlingMode.SafeworXStyle, true, null);
+                isAndOr = _typeProvider.Wired(ibtb, NWLDisplayMode.LD, TypeHandlingMode.PreferEmbedded, true, null);
             }
             var boxType = ibtb.BoxType.ToUpperInvariant().Trim();
             if (isAndOr
@@ -286,7 +286,7 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
                             {
                                 string[] defbl;
                                 string[] deftypes;
-                                Common.GetBoxTypes(ibtbox, System.Guid.Empty, out defbl, out deftypes);
+                                NWLObject.Common.GetBoxTypes(ibtbox, System.Guid.Empty, out defbl, out deftypes);
                                 if (deftypes.Length > 0)
                                     _stGuessType = deftypes[deftypes.Length - 1];
                             }
@@ -315,7 +315,7 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
         {
             // Built-in operators have no user signature, so they return null and callers take the
             // operator path.
-            if (Common.GetOperator(stBoxType) != Operator.None)
+            if (NWLObject.Common.GetOperator(stBoxType) != Operator.None)
                 return null;
 
             // Only the first signature that matches by name is used.

@@ -207,22 +207,22 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 				switch (stCallType)
 				{
 					case "program":
-						boxTreeBox.CallType = Operator.opProgCall;
+						boxTreeBox.CallType = Operator.Program;
 						break;
 					case "functionblock":
-						boxTreeBox.CallType = Operator.opFBCall;
+						boxTreeBox.CallType = Operator.FBCall;
 						break;
 					case "function":
-						boxTreeBox.CallType = Operator.opFuncCall;
+						boxTreeBox.CallType = Operator.Function;
 						break;
 					case "action":
-						boxTreeBox.CallType = Operator.opActCall;
+						boxTreeBox.CallType = Operator.CallAction;
 						break;
 					case "method":
-						boxTreeBox.CallType = Operator.opMethodCall;
+						boxTreeBox.CallType = Operator.MethodCall;
 						break;
 					case "super":
-						boxTreeBox.CallType = Operator.opObjectSuper;
+						boxTreeBox.CallType = Operator.Super;
 						break;
 					case "operator":
 						{
@@ -236,13 +236,13 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 							}
 							else
 							{
-								boxTreeBox.CallType = Operator.opUnknown;
+								boxTreeBox.CallType = Operator.Unknown;
 							}
 						}
 						break;
 					default:
 						_reporter.ReportError(string.Format(Strings.ImportError_CallTypeMalformed, stCallType));
-						boxTreeBox.CallType = Operator.opUnknown;
+						boxTreeBox.CallType = Operator.Unknown;
 						break;
 				}
 			}
@@ -256,15 +256,15 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 				{
 					IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(stTypeName, false, false, false, false);
 					IToken token;
-					if (scanner.Match(TokenType.NON_RESERVED_ID, false, out token) > 0)
+					if (scanner.Match(TokenType.Ident, false, out token) > 0)
 					{
 						if (stInstanceName != null)
 						{
-							boxTreeBox.CallType = Operator.opFBCall;
+							boxTreeBox.CallType = Operator.FBCall;
 						}
 						else
 						{
-							boxTreeBox.CallType = Operator.opFuncCall;
+							boxTreeBox.CallType = Operator.Function;
 						}
 					}
 					else if (token.Type == TokenType.OPERATOR)
@@ -273,12 +273,12 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 					}
 					else
 					{
-						boxTreeBox.CallType = Operator.opUnknown;
+						boxTreeBox.CallType = Operator.Unknown;
 					}
 				}
 				else
 				{
-					boxTreeBox.CallType = Operator.opUnknown;
+					boxTreeBox.CallType = Operator.Unknown;
 				}
 			}
 

@@ -60,15 +60,15 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
             string stFunctionName;
             switch (ibtb.CallType)
             {
-                case Operator.CallProgram:
+                case Operator.Program:
                     stFunctionName = "program";
                     bSynthesizeOutput = false;
                     break;
-                case Operator.CallFB:
+                case Operator.FBCall:
                     stFunctionName = "functionblock";
                     bSynthesizeOutput = false;
                     break;
-                case Operator.CallFunction:
+                case Operator.Function:
                     stFunctionName = "function";
                     bSynthesizeOutput = true;
                     break;
@@ -76,11 +76,11 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
                     stFunctionName = "action";
                     bSynthesizeOutput = false;
                     break;
-                case Operator.CallMethod:
+                case Operator.MethodCall:
                     stFunctionName = "method";
                     bSynthesizeOutput = true;
                     break;
-                case Operator.CallSuper:
+                case Operator.Super:
                     stFunctionName = "super";
                     bSynthesizeOutput = true;
                     break;
@@ -127,26 +127,13 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
                 ConnectionPointIn conPointIn = CreateConnectionPointIn(ibta.RValue);
 
                 LList<BoxInputVariable> inputVarList = new LList<BoxInputVariable>();
-                BoxInputVariable inputVar = new BoxInputVariable(
-                    stFormalParameter: null,
-                    stParameterName: "In0",
-                    bNegated: false,
-                    edge: edge,
-                    storage: StorageModifier.None,
-                    bExecute: false,
-                    conPointIn: conPointIn);
+                BoxInputVariable inputVar = new BoxInputVariable(null, "In0", false, edge, StorageModifier.None, false, conPointIn);
 
                 inputVarList.Add(inputVar);
 
                 LList<BoxOutputVariable> outputVarList = new LList<BoxOutputVariable>();
-                BoxOutputVariable outputVar = new BoxOutputVariable(
-                    stFormalParameter: null,
-                    stParameterName: "Out1",
-                    bNegated: !bNegated && edge != EdgeModifier.None,
-                    edge: EdgeModifier.None,
-                    storage: StorageModifier.None,
-                    bExecute: false,
-                    conPointOut: null);
+                BoxOutputVariable outputVar = new BoxOutputVariable(null, "Out1", !bNegated && edge != EdgeModifier.None, EdgeModifier.None,
+                    StorageModifier.None, false, null);
                 outputVarList.Add(outputVar);
 
                 LDictionary<string, XmlDocument> addDat = new LDictionary<string, XmlDocument>();
@@ -162,20 +149,8 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
                 addDat["http://www.3s-software.com/plcopenxml/fbdinlinemodifier"] = InlineNegationDoc;
 
                 AddData ad = new AddData(addDat);
-                Block negatedBlock = new Block(
-                    position: null, 
-                    addData: ad,
-                    stComment: null,
-                    localId: iLocalId,
-                    width: 0,
-                    height: 0,
-                    execBefore: null,
-                    execOrderId: 0,
-                    inputVariables: inputVarList,
-                    inOutVariables: null,
-                    outputVariables: outputVarList,
-                    typeName: "NOT",
-                    instanceName: null); //not used
+                Block negatedBlock = new Block(null, ad, null, iLocalId, 0, 0, null, 0, inputVarList, null, outputVarList, "NOT",
+                    null); //not used
 
                 AddObject(negatedBlock);
 
@@ -183,22 +158,10 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
             }
 
             // Every caller gets a fresh connection to Out1 of the shared block.
-            Connection con = new Connection(
-                    position: null, 
-                    addData: null,
-                    stFormalParameter: null, 
-                    refLocalId: iLocalId, 
-                    stParameterName: "Out1");
-            Connections cons = new Connections(
-                    conList: new LList<Connection>() { con }
-                );
+            Connection con = new Connection(null, null, null, iLocalId, "Out1");
+            Connections cons = new Connections(new LList<Connection>() { con });
 
-            ConnectionPointIn conPointRecursive = new ConnectionPointIn(
-                    position: null,
-                    conContent: cons,
-                    addData: null,
-                    name: null
-                );
+            ConnectionPointIn conPointRecursive = new ConnectionPointIn(null, cons, null, null);
             return conPointRecursive;
         }
 

@@ -4,6 +4,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 {
+    using _3S.ElreVia.NWLObject.PLCopenXML;
     /// <summary>
     /// Visitor run before export that drops parameter names from function-style boxes so they are
     /// written positionally.

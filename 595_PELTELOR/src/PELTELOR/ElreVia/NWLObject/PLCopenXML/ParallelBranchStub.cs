@@ -41,7 +41,7 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
             Id = id;
             // Any mode other than "sce" (compared case-insensitively) falls back to ILL, so an
             // unknown value never fails here; a null string throws.
-            Mode = (stMode.ToLowerInvariant() == "sce" ? OperationMode.SCE : OperationMode.ILL);
+            Mode = (stMode.ToLowerInvariant() == "sce" ? OperationMode.BoxShortCircuit : OperationMode.Sequential);
             Input = cpiInput;
             // Trees is stored as given, not copied, and stays settable so that a builder can
             // refill the subtree list after construction.

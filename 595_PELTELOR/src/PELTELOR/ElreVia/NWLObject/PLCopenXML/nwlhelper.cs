@@ -89,26 +89,26 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 				bNegated = flags.Negation && !flags.Set;
 				// When both triggers are set, falling wins.
 				if (flags.Ftrig)
-					edge = EdgeModifier.falling;
+					edge = EdgeModifier.Falling;
 				else if (flags.Rtrig)
-					edge = EdgeModifier.rising;
+					edge = EdgeModifier.Rising;
 				else
-					edge = EdgeModifier.none;
+					edge = EdgeModifier.None;
 				if (flags.Set)
 				{
 					if (flags.Negation)
-						storage = StorageModifier.reset;
+						storage = StorageModifier.Reset;
 					else
-						storage = StorageModifier.set;
+						storage = StorageModifier.Set;
 				}
 				else
-					storage = StorageModifier.none;
+					storage = StorageModifier.None;
 			}
 			else
 			{
 				bNegated = false;
-				edge = EdgeModifier.none;
-				storage = StorageModifier.none;
+				edge = EdgeModifier.None;
+				storage = StorageModifier.None;
 			}
 		}
 
@@ -122,23 +122,23 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 			flags.Ftrig = flags.Rtrig = false;
 			switch (edge)
 			{
-				case EdgeModifier.rising:
+				case EdgeModifier.Rising:
 					flags.Rtrig = true;
 					break;
-				case EdgeModifier.falling:
+				case EdgeModifier.Falling:
 					flags.Ftrig = true;
 					break;
 			}
 			flags.Set = false;
 			switch (storage)
 			{
-				case StorageModifier.set:
+				case StorageModifier.Set:
 					flags.Set = true;
 					// Set and reset are stored as Set plus Negation, so they override bNegated
 					// given above.
 					flags.Negation = false;
 					break;
-				case StorageModifier.reset:
+				case StorageModifier.Reset:
 					flags.Set = true;
 					flags.Negation = true;
 					break;
@@ -157,22 +157,22 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 				flags.Negation = true;
 			switch (edge)
 			{
-				case EdgeModifier.rising:
+				case EdgeModifier.Rising:
 					flags.Rtrig = true;
 					flags.Ftrig = false;
 					break;
-				case EdgeModifier.falling:
+				case EdgeModifier.Falling:
 					flags.Ftrig = true;
 					flags.Rtrig = false;
 					break;
 			}
 			switch (storage)
 			{
-				case StorageModifier.set:
+				case StorageModifier.Set:
 					flags.Set = true;
 					flags.Negation = false;
 					break;
-				case StorageModifier.reset:
+				case StorageModifier.Reset:
 					flags.Set = true;
 					flags.Negation = true;
 					break;

@@ -5,13 +5,13 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Xml;
 using ELREVIA.PLCopenXMLCommon;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Object;
-using _3S.ElreVia.PLCopenXML;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.PLCopenXML;
+using PELTELOR.ElreVia.Utilities;
 
 namespace _3S.ElreVia.NWLObject.PLCopenXML
 {
+	using PELTELOR.ElreVia.NWLObject.PLCopenXML;
 	internal class Builder
 	{
 		private LD _ld;
@@ -549,7 +549,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 							// In a wired AND, inputs up to the selection end are moved into a new
 							// AND carried by the head demux, and the rest of the AND is fed by the
 							// second demux.
-							if (_ld.IsWiredAnd(treeBox, TypeHandlingMode.Silent))
+							if (_ld.IsWiredAnd(treeBox, TypeHandlingMode.PreferEmbedded))
 							{
 								IBoxTreeBox ibtb = new BoxTreeBox();
 								ibtb.BoxType = "AND";
@@ -769,7 +769,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 				var ibtbRvalue = ibta.RValue as IBoxTreeBox;
 				// An assignment whose right side is an empty wired box would have no input at all,
 				// so it is given a constant TRUE instead.
-				if (ibtbRvalue != null && _ld.IsWired(ibtbRvalue, TypeHandlingMode.Silent)
+				if (ibtbRvalue != null && _ld.IsWired(ibtbRvalue, TypeHandlingMode.PreferEmbedded)
 					&& ibtbRvalue.InputItemList.Length == 0)
 				{
 					IBoxTreeOperand true_ibto = new BoxTreeOperand();
@@ -801,7 +801,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 				}
 
 
-				if (_ld.IsWired(ibtb, TypeHandlingMode.Silent))
+				if (_ld.IsWired(ibtb, TypeHandlingMode.PreferEmbedded))
 				{
 					// remove any Parameter names referring to wired variables
 					// e. g. IN1 / IN2 not allowed for wired AND.
@@ -850,7 +850,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 					{
 						IBoxTreeBox ibt_tmpAnd = input[i] as IBoxTreeBox;
 
-						if (ibt_tmpAnd != null && _ld.IsWired(ibt_tmpAnd, TypeHandlingMode.Silent) &&
+						if (ibt_tmpAnd != null && _ld.IsWired(ibt_tmpAnd, TypeHandlingMode.PreferEmbedded) &&
 							ibt_tmpAnd.InputItemList.Length == 0)
 
 						{
@@ -1328,7 +1328,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 				if (brs.RangeParent != null)
 				{
 					IBoxTreeBox ibtbRange = brs.RangeParent as IBoxTreeBox;
-					if (ibtbRange != null && _ld.IsWired(ibtbRange, TypeHandlingMode.Silent))
+					if (ibtbRange != null && _ld.IsWired(ibtbRange, TypeHandlingMode.PreferEmbedded))
 					{
 						IBoxTreeBox ibtbLeft = new BoxTreeBox();
 						ibtbLeft.BoxType = ibtbRange.BoxType.ToUpperInvariant().Trim();
@@ -1869,7 +1869,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 					// If box type and call kind match, inputs and outputs are moved across by
 					// parameter name; otherwise they are moved by position below.
 					if (parentParaBox.BoxType.ToUpperInvariant().Trim() == ibtb.BoxType.ToUpperInvariant().Trim() && input1 != null && input2 != null
-						&& (parentParaBox.CallType == Operator.Call || parentParaBox.CallType == Operator.Call_R || parentParaBox.CallType == Operator.Call_M))
+						&& (parentParaBox.CallType == Operator.Call || parentParaBox.CallType == Operator.FBCall || parentParaBox.CallType == Operator.Function))
 					{
 						// set input vars via parameter names
 						// if the type matches the object, then apply input vars as many as needed
@@ -2172,7 +2172,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 							ces.CurrentNetwork.InsertTree(ces.IndexNetworkItem, ibtb);
 						}
 						else if (ces.WorkObject is IBoxTreeOperand && ces.TypeOfFocusedElement == (long)ApplicationTypes.BoxTreeOperandInput
-							&& parentParaBox == null && _ld.IsWiredAnd(parentBox, TypeHandlingMode.Silent))
+							&& parentParaBox == null && _ld.IsWiredAnd(parentBox, TypeHandlingMode.PreferEmbedded))
 						{
 							// A box inserted at an input of a wired AND splits the AND: the inputs
 							// before the insertion point become a new AND that feeds the box.
@@ -2311,31 +2311,31 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 						ibtb.CallType = Operator.Call;
 						break;
 					case "functionblock":
-						ibtb.CallType = Operator.Call_R;
+						ibtb.CallType = Operator.FBCall;
 						break;
 					case "function":
-						ibtb.CallType = Operator.Call_M;
+						ibtb.CallType = Operator.Function;
 						break;
 					case "action":
-						ibtb.CallType = Operator.Call_Act;
+						ibtb.CallType = Operator.CallAction;
 						break;
 					case "method":
-						ibtb.CallType = Operator.Call_Meth;
+						ibtb.CallType = Operator.MethodCall;
 						break;
 					case "super":
-						ibtb.CallType = Operator.Call_MetS;
+						ibtb.CallType = Operator.Super;
 						break;
 					case "operator":
 						IScanner scanner =
 							APEnvironment.LanguageModelMgr.CreateScanner(boxType, false, false, false, false);
 						IToken token;
-						if (scanner.GetNext(out token) == TokenType.OperatorID)
+						if (scanner.GetNext(out token) == TokenType.Operator)
 							ibtb.CallType = scanner.GetOperator(token);
 						else
-							ibtb.CallType = Operator.Invalid;
+							ibtb.CallType = Operator.Unknown;
 						break;
 					case "execute":
-						ibtb.CallType = Operator.Invalid;
+						ibtb.CallType = Operator.Unknown;
 						ibtb.BoxType = "EXECUTE";
 
 						ibtb.ProvidesSTSnippet = true;
@@ -2349,7 +2349,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 
 						break;
 					default:
-						ibtb.CallType = Operator.Invalid;
+						ibtb.CallType = Operator.Unknown;
 						break;
 				}
 			}
@@ -2360,19 +2360,19 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 				if (scanner.Match(TokenType.Identifier, false, out tok) > 0)
 				{
 					if (instanceName != null)
-						ibtb.CallType = Operator.Call_R;
+						ibtb.CallType = Operator.FBCall;
 					else
-						ibtb.CallType = Operator.Call_M;
+						ibtb.CallType = Operator.Function;
 				}
-				else if (tok.Type == TokenType.OperatorID)
+				else if (tok.Type == TokenType.Operator)
 				{
 					ibtb.CallType = scanner.GetOperator(tok);
 				}
 				else
-					ibtb.CallType = Operator.Invalid;
+					ibtb.CallType = Operator.Unknown;
 			}
 			else
-				ibtb.CallType = Operator.Invalid;
+				ibtb.CallType = Operator.Unknown;
 
 			if (boxType != null)
 			{

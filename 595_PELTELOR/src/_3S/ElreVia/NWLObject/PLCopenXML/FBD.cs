@@ -1,5 +1,6 @@
 namespace _3S.ElreVia.NWLObject.PLCopenXML
 {
+	using PELTELOR.ElreVia.NWLObject.PLCopenXML;
 	using System;
 	using System.Collections.Generic;
 	using System.Diagnostics;
@@ -7,9 +8,9 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 	using System.Linq;
 	using System.Xml;
 
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.PLCopenXML;
-	using _3S.ElreVia.Utilities;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.PLCopenXML;
+	using PELTELOR.ElreVia.Utilities;
 
 	using ELREVIA.PLCopenXMLCommon;
 

@@ -6,12 +6,13 @@ using System.Xml;
 using System.Diagnostics.CodeAnalysis;
 
 using ELREVIA.PLCopenXMLCommon;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.PLCopenXML;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.PLCopenXML;
+using PELTELOR.ElreVia.Utilities;
 
 namespace _3S.ElreVia.NWLObject.PLCopenXML
 {
+	using PELTELOR.ElreVia.NWLObject.PLCopenXML;
   /// <summary>
   /// LD NWL box tree support
   /// </summary>
@@ -41,7 +42,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 
     #region IBoxTreeVisitor Members
     
-    public void VisitDemux(_3S.ElreVia.NWLObject.IBoxTreeDemux ibtdm)
+    public void VisitDemux(PELTELOR.ElreVia.NWLObject.IBoxTreeDemux ibtdm)
     {
       if (ibtdm.Input != null)
       {
@@ -58,11 +59,11 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
       }
     }
 
-    public void VisitMux(_3S.ElreVia.NWLObject.IBoxTreeMux ibtm)
+    public void VisitMux(PELTELOR.ElreVia.NWLObject.IBoxTreeMux ibtm)
     {
     }
 
-    public void VisitOperand(_3S.ElreVia.NWLObject.IBoxTreeOperand ibto)
+    public void VisitOperand(PELTELOR.ElreVia.NWLObject.IBoxTreeOperand ibto)
     {
       ulong lId = GetNextLocalId();
       _bTopLevel = false;
@@ -87,7 +88,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
       bool b = false;
 
       bool isEmpty = string.IsNullOrEmpty(ibto.Operand.OperandExpr);
-      bool isBoolean = _ld.IsBoolean(ibto.Operand, TypeHandlingMode.None);
+      bool isBoolean = _ld.IsBoolean(ibto.Operand, TypeHandlingMode.PreferEmbedded);
       if (_bStraightConnections)
       {
         // 1
@@ -114,7 +115,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
     }
 
     [SuppressMessage("Critical Code Smell", "S3776:Cognitive Complexity of methods should not be too high", Justification = "Will be resolved at a later date")]
-    public void VisitBox(_3S.ElreVia.NWLObject.IBoxTreeBox ibtb)
+    public void VisitBox(PELTELOR.ElreVia.NWLObject.IBoxTreeBox ibtb)
     {
       _bTopLevel = false;
       bool bInLadder = _bInLadder;
@@ -122,8 +123,8 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
       bool bMayBeConnectedToParallelBranch = _bMayBeConnectedToParallelBranch;
 
       // check for AND, OR with EN
-      bool isAnd = _ld.IsWiredAnd(ibtb);
-      bool isOr = _ld.IsWiredOr(ibtb);
+      bool isAnd = _ld.IsWiredAnd(ibtb, TypeHandlingMode.PreferEmbedded);
+      bool isOr = _ld.IsWiredOr(ibtb, TypeHandlingMode.PreferEmbedded);
 
       // Copy of the incoming wires taken before any input is visited. Each input tree overwrites
       // _connections, so OR legs and box inputs are reset to this copy to start from the same
@@ -273,7 +274,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
     }
 
     [SuppressMessage("Critical Code Smell", "S3776:Cognitive Complexity of methods should not be too high", Justification = "Will be resolved at a later date")]
-    public void VisitAssign(_3S.ElreVia.NWLObject.IBoxTreeAssign ibta)
+    public void VisitAssign(PELTELOR.ElreVia.NWLObject.IBoxTreeAssign ibta)
     {
       // Only the outermost assign is top level, and it is captured before the right value is
       // visited. Nested assigns get the intermediate marker so more blocks can follow to their
@@ -366,7 +367,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
             {
               comment = ioOutput.Comment;
             }
-            if (_ld.IsBoolean(ioOutput, TypeHandlingMode.None))
+            if (_ld.IsBoolean(ioOutput, TypeHandlingMode.PreferEmbedded))
             {
               AddData addData = GetAddData(ioOutput, addDataData, "coil");
               var coil = new Coil(null, addData, comment, lId, 0, 0, null, connectionPointIn, connectionPointOut, stVariable, storage2, bNegated2);
@@ -666,7 +667,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
           mode = "seq";
           break;
 
-        case OperationMode.Simultaneous:
+        case OperationMode.BoxShortCircuit:
           mode = "sce";
           break;
       }

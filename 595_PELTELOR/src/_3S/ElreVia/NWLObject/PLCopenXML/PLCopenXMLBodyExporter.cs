@@ -1,13 +1,14 @@
 namespace _3S.ElreVia.NWLObject.PLCopenXML
 {
+	using PELTELOR.ElreVia.NWLObject.PLCopenXML;
     using System;
     using System.Xml;
     using System.Resources;
 
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.ImplementationObject;
-    using _3S.ElreVia.PLCopenXML;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.ImplementationObject;
+    using PELTELOR.ElreVia.PLCopenXML;
 
     [TypeGuid("{99BCF1B2-0574-4221-ACD8-48CCE3E34107}")]
     public class PLCopenXMLBodyExporter : IPLCopenXMLBodyExporter
@@ -52,7 +53,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 
         private static void ExportLDBody(XmlWriter writer, INWLImplementationObject implObj, IPLCopenXMLExportReporter reporter)
         {
-            NWLObject.PLCopenXML.LD ld = new NWLObject.PLCopenXML.LD(implObj, reporter);
+            LD ld = new LD(implObj, reporter);
             ld.Dump(writer);
         }
     }

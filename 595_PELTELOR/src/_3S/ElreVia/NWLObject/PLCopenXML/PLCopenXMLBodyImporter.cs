@@ -1,13 +1,14 @@
 namespace _3S.ElreVia.NWLObject.PLCopenXML
 {
+	using PELTELOR.ElreVia.NWLObject.PLCopenXML;
     using System;
     using System.Xml;
     using System.Resources;
 
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.ImplementationObject;
-    using _3S.ElreVia.PLCopenXML;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.ImplementationObject;
+    using PELTELOR.ElreVia.PLCopenXML;
 
     [TypeGuid("{6551B71A-58E6-4E9F-8669-AB8D80CAB98A}")]
     public class PLCopenXMLBodyImporter : IPLCopenXMLBodyImporter
@@ -90,7 +91,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
                 // IL bodies are built by the same LD reader as ladder bodies.
                 case "LD":
                     NWLImplementationObject ldImplObj = new NWLImplementationObject();
-                    NWLObject.PLCopenXML.LD ld = new NWLObject.PLCopenXML.LD(element, owningObject, reporter);
+                    LD ld = new LD(element, owningObject, reporter);
                     ld.Build(ldImplObj, reporter);
                     return ldImplObj;
 
