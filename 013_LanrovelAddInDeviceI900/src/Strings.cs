@@ -15,7 +15,5 @@ namespace Lanrovel.AddIn.EASYStarter.DeviceI900
         public static string ErrorReadSafetyFirmwareVersion => ResourceManager.GetString("ErrorReadSafetyFirmwareVersion");
 
         public static string ErrorSafetyParameterOptionInvalid => ResourceManager.GetString("ErrorSafetyParameterOptionInvalid");
-
-        public static string NoConnection => ResourceManager.GetString("NoConnection");
     }
 }

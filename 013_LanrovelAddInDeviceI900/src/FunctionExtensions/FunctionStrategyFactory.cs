@@ -1,5 +1,7 @@
 using Engineering.ComponentModel.FunctionStrategies;
 using Lanrovel.AddIn.DeviceI900Base;
+using Lanrovel.AddIn.Devicei900.FunctionExtensions.FactorySettings;
+using Lanrovel.Engineering.FactorySettings.Contracts.FunctionExtensions;
 using Lanrovel.Engineering.DeviceApplication.Contracts.FunctionStrategies;
 
 namespace Lanrovel.AddIn.DeviceI900.FunctionExtensions
@@ -16,6 +18,11 @@ namespace Lanrovel.AddIn.DeviceI900.FunctionExtensions
             if (I900EncodedTypeEquator.IsI900(context) && typeof(TStrategyType) == typeof(IDeviceApplicationTransfer))
             {
                 return new DeviceApplicationTransfer { Context = context } as TStrategyType;
+            }
+
+            if (I900EncodedTypeEquator.IsI900(context) && typeof(TStrategyType) == typeof(IFactorySettingsFunctionExtension))
+            {
+                return new FactorySettingsFunctionExtensioni900 { Context = context } as TStrategyType;
             }
 
             return null;

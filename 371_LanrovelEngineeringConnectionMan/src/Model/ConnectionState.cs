@@ -35,6 +35,8 @@ namespace Lanrovel.Engineering.ConnectionManager.Contracts.Model
         Faulted = Error,
         CommunicationError = Error,
         OnlineCommunicationError = Error,
-        OnlineReadError = Error
+        OnlineReadError = Error,
+        /// <summary>The i900 add-in's name (009) for a connected device.</summary>
+        Active = Ok
     }
 }

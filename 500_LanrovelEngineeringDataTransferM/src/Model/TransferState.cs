@@ -41,6 +41,10 @@ namespace Lanrovel.Engineering.DataTransferManager.Contracts.Model
         /// <summary>The names the i500 factory settings transfer (132) sets.</summary>
         RUNNING = Running,
         FINISHED = Successful,
-        ERROR = Failed
+        ERROR = Failed,
+
+        // The i900 add-in's factory settings transfer (009) names these.
+        Active = Running,
+        Finished = Successful
     }
 }

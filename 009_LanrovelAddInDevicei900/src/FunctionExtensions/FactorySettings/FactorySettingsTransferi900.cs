@@ -1,7 +1,5 @@
 using Engineering.ComponentModel.FunctionStrategies;
 using Lanrovel.AddIn.DeviceI900;
-using Lanrovel.Engineering.CodeContracts;
-using Lanrovel.Engineering.Controls;
 using Lanrovel.Engineering.DataTransferManager.Contracts.Model;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.FactorySettings.Contracts.Model;
@@ -23,7 +21,6 @@ namespace Lanrovel.AddIn.Devicei900.FunctionExtensions.FactorySettings
 {
     using Microsoft.Practices.Unity;
     using Lanrovel.Engineering;
-    using Lanrovel.Engineering.Controls;
     using Lanrovel.Engineering.DataTransferManager.Contracts.Model;
     using Lanrovel.Engineering.FactorySettings.Contracts.Model;
     using Lanrovel.Engineering.FactorySettings.Contracts.SystemFacade;
@@ -43,7 +40,7 @@ namespace Lanrovel.AddIn.Devicei900.FunctionExtensions.FactorySettings
     /// <summary>
     /// Factory settings transfer
     /// </summary>
-    public class FactorySettingsTransferi900 : IFactorySettingsTransfer, IFactorySettingsNotification,IParameterSetTransferNotification
+    public class FactorySettingsTransferi900 : IFactorySettingsTransfer, ITransfer, IFactorySettingsNotification,IParameterSetTransferNotification
     {
         #region Private fields
 
