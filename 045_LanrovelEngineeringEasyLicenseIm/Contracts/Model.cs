@@ -8,6 +8,8 @@ namespace Lanrovel.Engineering.EasyLicense.Contracts.Model
         Invalid = 0,
         Standard = 1,
         Professional = 2,
+        // the level 625's plug-in asks for before the designer may run
+        Engineering = 3,
 
         // the level names of another version
         L1 = Standard,
@@ -22,6 +24,9 @@ namespace Lanrovel.Engineering.EasyLicense.Contracts.Model
         Manufacturer = 2,
         Test = 3,
         TestLicense = 4,
+        // the licence types 625's templates and survey tell apart
+        Educational = 5,
+        Internal = 6,
     }
 
     /// <summary>The data every licence holds, also the whole of an incomplete or missing one.</summary>

@@ -16,6 +16,8 @@ namespace Lanrovel.Engineering.EasyLicense.Contracts.Services
         string GetLicenseLevelName(LicenseLevel licenseLevel);
 
         string GetLicenseTypeName(ILicenseBase license);
+
+        bool AreLicenseBlockingPackageFilesValid();
     }
 
     /// <summary>Tells whether the installed licence, or an active trial, grants a level.</summary>

@@ -24,5 +24,10 @@ namespace Lanrovel.Engineering.Strings
         /// The licence key of the Xceed archive libraries, hidden by the product as well: none is written here.
         /// </summary>
         public static string XceedZip70 => null;
+
+        /// <summary>
+        /// The default password of the ESD import archives, hidden by the product as well: none is written here.
+        /// </summary>
+        public static string EsdImport => null;
     }
 }

@@ -10,6 +10,12 @@ namespace Lanrovel.Engineering.PackageManagement.Contracts.Services
     public interface IModuleRepositoryServer
     {
         [OperationContract]
+        void RegisterProcess(int processId);
+
+        [OperationContract]
+        void UnregisterProcess(int processId);
+
+        [OperationContract]
         bool IsClientRegistered();
 
         [OperationContract(IsOneWay = true)]

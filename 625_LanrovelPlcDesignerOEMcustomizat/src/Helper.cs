@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Projects;
-using _3S.ElreVia.Core.Utilities;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Projects;
+using PELTELOR.ElreVia.Core.Utilities;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;

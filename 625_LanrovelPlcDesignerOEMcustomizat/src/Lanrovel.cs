@@ -1,4 +1,4 @@
-using EngineWin;
+using PELTELOR.ElreVia.EngineWin;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.EasyLicense.Contracts.Model;
 using Lanrovel.Engineering.EasyLicense.Contracts.Services;
@@ -8,13 +8,13 @@ using Lanrovel.PlcDesigner.OEMcustomization.Plugin.Commands;
 using Lanrovel.PlcDesigner.OEMcustomization.Plugin.Dialogs;
 using Lanrovel.PlcDesigner.OEMcustomization.Plugin.Survey;
 using Lanrovel.SignatureVerification;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.VersionCompatibilityManager;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.VersionCompatibilityManager;
 using Microsoft.Win32;
 using System;
 using System.Diagnostics;
@@ -503,8 +503,8 @@ namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin
 			isInitialized = true;
 
 			SystemInstances.Engine.UIReady += new EngineStateHandler(EngineUIReady);
-            SystemInstances.Engine.Exiting += new EngineStateHandler(Engine_Exiting);
-            SystemInstances.LanguageModelMgr.AfterCompile += new CompileEventHandler(LanguageModelMgr_AfterCompile);
+            ((IEngine3)SystemInstances.Engine).Exiting += new ExitingEventHandler(Engine_Exiting);
+            ((ILanguageModelManager23)SystemInstances.LanguageModelMgr).AfterCompile += new CompileEventHandler(LanguageModelMgr_AfterCompile);
 			PackageManagerServiceConnect();
 
 			// Init culture settings

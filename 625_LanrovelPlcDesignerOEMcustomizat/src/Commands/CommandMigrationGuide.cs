@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core;
 
 using System;
 using System.IO;

@@ -1,14 +1,14 @@
 using System;
 
 using System.Drawing;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core;
 using Lanrovel.PlcDesigner.OEMcustomization.Plugin.Survey;
 
 namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.Commands
 {
 
-    [_3S.ElreVia.Core.Components.TypeGuid("{FE00A13E-DDB4-407E-A9D3-5813B35080A5}")]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid("{FE00A13E-DDB4-407E-A9D3-5813B35080A5}")]
     public class CommandWebSatisfactionSurvey : IStandardCommand
     {
         public string[] CreateBatchArguments()

@@ -1,4 +1,4 @@
-using _3S.ElreVia.ScriptEngine;
+using PELTELOR.ElreVia.ScriptEngine;
 using Lanrovel.PlcDesigner.OEMcustomization.Plugin.StandardWizard;
 
 namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.PhytonScriptInterface
@@ -19,7 +19,7 @@ namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.PhytonScriptInterface
         /// Scripts call these members by name, so renaming a method or reordering its parameters
         /// breaks existing scripts.
         /// </summary>
-        public _3S.ElreVia.Core.IProject createNewProject(string projectName, string pathProject, string targetIdController, string versionControllerOptional, string templateName)
+        public PELTELOR.ElreVia.Core.IProject createNewProject(string projectName, string pathProject, string targetIdController, string versionControllerOptional, string templateName)
         {
             // A fresh wizard per call, so no state carries over between scripted project
             // creations.
@@ -28,7 +28,7 @@ namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.PhytonScriptInterface
         }
 
 
-        public _3S.ElreVia.Core.IProject createNewProjectFromEsd(string projectName, string pathProject, string fullNameEsdImportFile, string versionControllerOptional, string templateName)
+        public PELTELOR.ElreVia.Core.IProject createNewProjectFromEsd(string projectName, string pathProject, string fullNameEsdImportFile, string versionControllerOptional, string templateName)
         {
             ProjectWizard projectWizard = new ProjectWizard();
             return projectWizard.ExecuteNewEsdProjectFromScript(projectName, pathProject, fullNameEsdImportFile, versionControllerOptional, templateName);

@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.ScriptEngine;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.ScriptEngine;
 
 namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.PhytonScriptInterface
 {

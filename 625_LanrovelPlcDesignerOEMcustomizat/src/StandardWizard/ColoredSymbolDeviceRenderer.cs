@@ -1,6 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 
 namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.StandardWizard
 {

@@ -1,4 +1,4 @@
-using _3S.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.ImplementationObject;
 using System;
 
 namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.StandardWizard

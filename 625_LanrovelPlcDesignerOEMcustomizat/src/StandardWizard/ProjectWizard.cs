@@ -5,25 +5,25 @@ using System.Xml;
 using System.Windows.Forms;
 using System.IO;
 
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ImplementationObject;
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.TaskConfig;
-using _3S.ElreVia.VarDeclObject;
-using _3S.ElreVia.PlcLogicObject;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core.SystemInstances;
-using _3S.ElreVia.WorkspaceObject;
-using _3S.ElreVia.ObjectCommands;
-using _3S.ElreVia.PLCopenXML;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.ScriptEngine;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.PlcLogicObject;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.SystemInstances;
+using PELTELOR.ElreVia.WorkspaceObject;
+using PELTELOR.ElreVia.ObjectCommands;
+using PELTELOR.ElreVia.PLCopenXML;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.ScriptEngine;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.StandardWizard
 {

@@ -1,9 +1,9 @@
 using System;
 using System.Xml;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Device;
 using System.IO;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 using System.Windows.Forms;
 
 namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.StandardWizard

@@ -1,10 +1,10 @@
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Controls.Controls.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls.Forms;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ImplementationObject;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -203,11 +203,11 @@ namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.StandardWizard
             ImplObjectFactoryEntry defaultImplementationObjectFactory=null;
             // Lists every registered implementation object factory. A factory that fails to
             // instantiate is skipped.
-            foreach (Guid implFactoryGuid in _3S.ElreVia.Core.Components.ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IImplementationObjectFactory).FullName, null))
+            foreach (Guid implFactoryGuid in PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IImplementationObjectFactory).FullName, null))
             {
                 try
                 {
-                    IImplementationObjectFactory factory = _3S.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance<IImplementationObjectFactory>(implFactoryGuid);
+                    IImplementationObjectFactory factory = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance<IImplementationObjectFactory>(implFactoryGuid);
                     ImplObjectFactoryEntry comboboxEntry = new ImplObjectFactoryEntry(implFactoryGuid, factory);
                     _languageComboBox.Items.Add(comboboxEntry);
 
@@ -734,12 +734,12 @@ namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.StandardWizard
 
             if (error == EsdContainer.ESDimportErrorResult.wrongPassword)
             {
-                ((_3S.ElreVia.Core.IEngine)APEnvironment.Engine).MessageService.Error(Resources.WrongPasswordForEsdFile);
+                ((PELTELOR.ElreVia.Core.IEngine)APEnvironment.Engine).MessageService.Error(Resources.WrongPasswordForEsdFile);
                 return;
             }
             else if (error == EsdContainer.ESDimportErrorResult.corrupted)
             {
-                ((_3S.ElreVia.Core.IEngine)APEnvironment.Engine).MessageService.Error(Resources.CorruptedEsdFile);
+                ((PELTELOR.ElreVia.Core.IEngine)APEnvironment.Engine).MessageService.Error(Resources.CorruptedEsdFile);
                 return;
             }
 

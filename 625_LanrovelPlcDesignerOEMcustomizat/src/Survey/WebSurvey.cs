@@ -4,12 +4,12 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Options;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.EasyLicense.Contracts.Model;
-using Resources = Lanrovel.PlcDesigner.OEMcustomization.Plugin.Properties.Resources;
+using Resources = Lanrovel.PlcDesigner.OEMcustomization.Plugin.Resources;
 
 namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.Survey
 {

@@ -1,4 +1,3 @@
-using _3S.ElreVia.EngineInterfaces.Contracts;
 using System;
 using System.Collections.Generic;
 using System.IO;
