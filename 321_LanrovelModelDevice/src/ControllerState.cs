@@ -22,7 +22,5 @@ namespace Lanrovel.Model.Device
         Inhibited = Inhibit,
         EnableInhibited = Enabled,
         Offline = Static + 1,
-        // The i900 add-in's factory settings transfer (009) enables the controller under this name.
-        Enable = Enabled,
     }
 }

@@ -337,7 +337,7 @@ namespace Lanrovel.AddIn.Devicei900.FunctionExtensions.FactorySettings
                     messageHandler.NotifyMessage(this, Strings.Enable, false);
                     messageHandler.NotifyProgress(this, percentage, 100, Strings.Enable);
                     percentage += percentIncrement;
-                    controllerStateService.SetControllerState(this.Device, Lanrovel.Model.Device.ControllerState.Enable);
+                    controllerStateService.SetControllerState(this.Device, Lanrovel.Model.Device.ControllerState.Enabled);
                 }
             }
 
