@@ -63,8 +63,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       public static string GetString(this ILiteralValue literal, out bool ok)
       {
-         ok = literal.KindOf == KindOfLiteral.String && literal is ILiteralValue2;
-         return ok ? ((ILiteralValue2)literal).String : null;
+         ok = false;
+         return literal.GetString(ref ok);
       }
 
       /// <summary>The typifier of an application's scope, as the language model manager (version 21) creates it.</summary>

@@ -55,7 +55,7 @@ namespace PELTELOR.ElreVia.TaskEditor
 
         protected string _stTime = "";
         private bool _bWatchDog;
-        private TextBoxUndoRedoByEditor _tbTime;
+        private Configuration.TextBoxUndoRedoByEditor _tbTime;
         private System.Windows.Forms.ErrorProvider errorProvider1;
         private TaskEditor _editor;
         public TaskEditor Editor
@@ -490,7 +490,7 @@ namespace PELTELOR.ElreVia.TaskEditor
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(IECTimeInput));
             this._cbUnit = new System.Windows.Forms.ComboBox();
             this.panel1 = new System.Windows.Forms.Panel();
-            this._tbTime = new PELTELOR.ElreVia.TaskEditor.TextBoxUndoRedoByEditor();
+            this._tbTime = new PELTELOR.ElreVia.TaskEditor.Configuration.TextBoxUndoRedoByEditor();
             this.errorProvider1 = new System.Windows.Forms.ErrorProvider(this.components);
             this._nudTime = new PELTELOR.ElreVia.TaskEditor.StepSupportingNumericUpDown();
             ((System.ComponentModel.ISupportInitialize)(this.errorProvider1)).BeginInit();
