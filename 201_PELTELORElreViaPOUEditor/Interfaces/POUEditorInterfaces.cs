@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.POUEditor
 {
    /// <summary>The editor of a POU: its declaration part above its implementation part.</summary>
    [ReleasedInterface]
-   public interface IPOUEditor
+   public interface IPOUEditor : IEditorView, PELTELOR.ElreVia.Core.Objects.IEditor
    {
       IEditorView ImplementationEditorView { get; }
 

@@ -1,5 +1,5 @@
 using System;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace _3S.ElreVia.CFCEditor
 {
@@ -38,5 +38,20 @@ namespace _3S.ElreVia.CFCEditor
         }
 
         public int ProjectHandle { get; private set; }
+    }
+
+    /// <summary>
+    /// Carries the id of the item that the editor added or removed (ICFCEditor.ItemAdded, ItemRemoved); written from
+    /// those events, as no part held it.
+    /// </summary>
+    [ReleasedClass]
+    public class CFCItemEventArgs : EventArgs
+    {
+        public CFCItemEventArgs(long itemId)
+        {
+            ItemId = itemId;
+        }
+
+        public long ItemId { get; private set; }
     }
 }

@@ -1,6 +1,6 @@
-using _3S.ElreVia.CFCObject;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.CFCObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Online;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -168,7 +168,7 @@ namespace _3S.ElreVia.CFCEditor
 
         bool IsInputAssistantEnabled { get; }
 
-        IEnumerable<_3S.ElreVia.InputAssistant.IInputAssistantCategory> InputAssistantCategories { get; }
+        IEnumerable<PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory> InputAssistantCategories { get; }
 
         void InputAssistantCompleted(string text);
 
@@ -354,9 +354,9 @@ namespace _3S.ElreVia.CFCEditor
 
         bool Negated { get; }
 
-        CFCObject.SetReset SetReset { get; }
+        PELTELOR.ElreVia.CFCObject.SetReset SetReset { get; }
 
-        CFCObject.SetResetRef SetResetRef { get; }
+        PELTELOR.ElreVia.CFCObject.SetResetRef SetResetRef { get; }
     }
 
     [ReleasedInterface]

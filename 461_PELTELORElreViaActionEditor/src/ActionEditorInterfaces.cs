@@ -16,3 +16,16 @@ namespace PELTELOR.ElreVia.ActionEditor
       IEditorView ImplementationEditorView { get; }
    }
 }
+
+namespace PELTELOR.ElreVia.ActionEditor
+{
+   /// <summary>
+   /// The diff viewer of an action: a frame around the diff viewer of the actions' implementations (written from the
+   /// ST (331) and ladder (587) diff viewer factories that create it through their dependency bags).
+   /// </summary>
+   [ReleasedInterface]
+   public interface IActionEmbeddedDiffViewer : _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer
+   {
+      void Initialize(int nLeftProjectHandle, System.Guid leftObjectGuid, int nRightProjectHandle, System.Guid rightObjectGuid, bool bIgnoreWhitespace, bool bIgnoreComments, bool bIgnoreProperties, string stLeftLabel, string stRightLabel, _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer implementationDiffViewer);
+   }
+}

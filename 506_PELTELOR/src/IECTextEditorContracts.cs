@@ -248,9 +248,10 @@ namespace PELTELOR.ElreVia.IECTextEditor
       public ITextDocumentProvider TextDocumentProvider { get; set; }
    }
 
-   /// <summary>The IEC text editor's diff viewer, embedded by the diff views of textual objects.</summary>
+   /// <summary>The IEC text editor's diff viewer, embedded by the diff views of textual objects (331's factories hand it to them as
+   /// the diff viewer of the body).</summary>
    [ReleasedInterface]
-   public interface IIECEmbeddedDiffViewer
+   public interface IIECEmbeddedDiffViewer : _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer
    {
       void Initialize(int nLeftProjectHandle, Guid leftObjectGuid, int nRightProjectHandle, Guid rightObjectGuid, bool bIgnoreWhitespace, bool bIgnoreComments, bool bIgnoreProperties, string stLeftLabel, string stRightLabel, ITextDocumentProvider textDocumentProvider);
    }

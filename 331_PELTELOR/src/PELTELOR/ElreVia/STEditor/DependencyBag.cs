@@ -19,7 +19,7 @@ namespace PELTELOR.ElreVia.STEditor
         {
             // Injection runs inside the constructor, so every property is set once the object
             // exists and no caller sees a half-filled bag.
-            ComponentModel.ComponentModel.Singleton.InjectDependencies (this, GetType());
+            Core.ComponentModel.ComponentModel.Singleton.InjectDependencies (this, GetType());
         }
 
         #region IDependencyInjectable Members

@@ -1,18 +1,21 @@
 using System;
 using System.Diagnostics;
 
-using _3S.ElreVia.ActionObject;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.ActionObject;
+using PELTELOR.ElreVia.Core.Components;
 using _3S.ElreVia.IECTextEditor;
+using PELTELOR.ElreVia.IECTextEditor;
 using _3S.ElreVia.MethodObject;
+using PELTELOR.ElreVia.MethodObject;
 using _3S.ElreVia.ProjectCompare;
-using _3S.ElreVia.PropertyObject;
+using PELTELOR.ElreVia.PropertyObject;
 using _3S.ElreVia.STObject;
-using _3S.ElreVia.TextDocument;
-using _3S.ElreVia.TransitionObject;
-using _3S.ElreVia.VarDeclObject;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.POUObject;
+using PELTELOR.ElreVia.STObject;
+using PELTELOR.ElreVia.TextDocument;
+using PELTELOR.ElreVia.TransitionObject;
+using PELTELOR.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.POUObject;
 
 namespace _3S.ElreVia.STEditor
 {
