@@ -8,6 +8,7 @@ using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ActionObject;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.MethodObject;
 using PELTELOR.ElreVia.POUEditor;
@@ -21,6 +22,13 @@ using Xunit;
 
 namespace IECTextEditor.Tests
 {
+   /// <summary>The host's language model utilities, which the action object's dependency bag asks for (not used here).</summary>
+   [SystemInterface("PELTELOR.ElreVia.LanguageModelUtilities.ILanguageModelUtilities")]
+   public class TestActionLanguageModelUtilities : PELTELOR.ElreVia.LanguageModelUtilities.ILanguageModelUtilities
+   {
+      PELTELOR.ElreVia.LanguageModelUtilities.IPreCompileUtilities PELTELOR.ElreVia.LanguageModelUtilities.ILanguageModelUtilities.PreCompileUtils => throw new NotSupportedException();
+   }
+
    /// <summary>
    /// The ST editor (part 331): its factories, created by the component manager, put the IEC text editor on the body of
    /// a POU or method inside the editor (or diff viewer) of that kind, which the component manager serves.
@@ -31,6 +39,9 @@ namespace IECTextEditor.Tests
       private static readonly Guid STMethodEditorFactoryTypeGuid = new Guid("{5E45E233-9A5B-4a16-BAED-3F44A770577E}");
       private static readonly Guid STTransitionEditorFactoryTypeGuid = new Guid("{1ECD5773-907C-4994-83F3-4DB1C6D6301E}");
       private static readonly Guid STMethodEmbeddedDiffViewerFactoryTypeGuid = new Guid("{FEC55DAA-6198-4e2c-8D38-118FA811F2E9}");
+      private static readonly Guid STActionEditorFactoryTypeGuid = new Guid("{4A5A6239-D146-4962-A6F8-47285E083FDB}");
+      private static readonly Guid STActionEmbeddedDiffViewerFactoryTypeGuid = new Guid("{86300A0D-8A73-40b6-8EAF-97BEE1767347}");
+      private static readonly Guid ActionObjectFactoryTypeGuid = new Guid("{00393DE5-D8B3-4ff3-845F-37AAB59A22C5}");
       private static readonly Guid MethodObjectFactoryTypeGuid = new Guid("{FE026DD4-7A8C-4957-8914-469AC267B966}");
       private const string STImplementationObjectFactoryTypeGuid = "{CC393387-A21C-4f68-A3E3-84C36951965D}";
       private const string Body = "IF bEnable THEN\n  nCount := nCount + 1;\nEND_IF";
@@ -49,6 +60,14 @@ namespace IECTextEditor.Tests
          var method = (IPOUMethodObject)factory.Create(new[] { "", "METHOD M_Run : BOOL\nVAR_INPUT\n  bEnable : BOOL;\nEND_VAR", STImplementationObjectFactoryTypeGuid });
          ((ISTImplementationObject)method.Implementation).TextDocument.Text = stBody;
          return ObjectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), method, "M_Run", -1);
+      }
+
+      private static Guid AddAction(int nHandle, string stBody)
+      {
+         var factory = (IObjectFactory2)ComponentManager.Singleton.CreateInstance(ActionObjectFactoryTypeGuid);
+         var action = (IActionObject)factory.Create(new[] { STImplementationObjectFactoryTypeGuid });
+         ((ISTImplementationObject)action.Implementation).TextDocument.Text = stBody;
+         return ObjectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), action, "A_Step", -1);
       }
 
       /// <summary>As the host opens an object: the factory's view, its object set, shown in a form, loaded.</summary>
@@ -107,6 +126,25 @@ namespace IECTextEditor.Tests
 
          var method = (IPOUMethodObject)ObjectMgr.GetObjectToRead(nHandle, objectGuid).Object;
          Assert.Equal("nCalls := nCalls + 1;\nM_Run := bEnable;", Text((ISTImplementationObject)method.Implementation));
+      }
+
+      [Fact]
+      public void TheSTEditorOpensAnActionInTheActionEditorAndSavesALineTypedInItsBody()
+      {
+         POUEditorTests.CreatePouInProject("FB_Drive", Body, out int nHandle);
+         Guid objectGuid = AddAction(nHandle, "nStep := 1;");
+         using (var form = new Form())
+         {
+            IEditorView view = Open(STActionEditorFactoryTypeGuid, nHandle, objectGuid, form);
+            SynEdTextArea bodyArea = TextAreas(view.Control).Single();
+            Assert.Equal("nStep := 1;", bodyArea.Text);
+            bodyArea.Select(bodyArea.Text.Length, 0);
+            bodyArea.SelectedText = "\nnStep := 2;";
+            view.Editor.Save(true);
+         }
+
+         var action = (IActionObject)ObjectMgr.GetObjectToRead(nHandle, objectGuid).Object;
+         Assert.Equal("nStep := 1;\nnStep := 2;", Text((ISTImplementationObject)action.Implementation));
       }
 
       /// <summary>
@@ -171,6 +209,21 @@ namespace IECTextEditor.Tests
          viewer.UpdateContents(false);
          Assert.True(viewer.CanNextDiff);
          Assert.Equal("Right", viewer.RightLabel);
+      }
+
+      /// <summary>As the project compare does for two actions: the action editor's viewer around the bodies' diff.</summary>
+      [Fact]
+      public void TheActionDiffViewerComparesTheBodiesOfTwoActions()
+      {
+         POUEditorTests.CreatePouInProject("FB_Drive", Body, out int nHandle);
+         Guid leftGuid = AddAction(nHandle, "nStep := 1;\nbDone := FALSE;");
+         Guid rightGuid = AddAction(nHandle, "nStep := 1;\nbDone := FALSE;\nnStep := 2;");
+         var factory = (IEmbeddedDiffViewerFactory)ComponentManager.Singleton.CreateInstance(STActionEmbeddedDiffViewerFactoryTypeGuid);
+         IEmbeddedDiffViewer viewer = factory.Create(nHandle, leftGuid, nHandle, rightGuid, false, false, false, "Left", "Right");
+         Assert.IsAssignableFrom<PELTELOR.ElreVia.ActionEditor.IActionEmbeddedDiffViewer>(viewer);
+         viewer.UpdateContents(false);
+         Assert.True(viewer.CanNextDiff);
+         Assert.Equal("Left", viewer.LeftLabel);
       }
    }
 }
