@@ -19,7 +19,8 @@ using Xunit;
 namespace IECTextEditor.Tests
 {
    /// <summary>
-   /// The ST editor (part 331, not built) between the POU editor and the IEC text editor on the POU's body: it reads and
+   /// As the ST editor (part 331, whose own tests go through its factories) sits between the POU editor and the IEC text
+   /// editor on the POU's body: it reads and
    /// modifies the POU editor's object, and reloads, sets and saves the text editor.
    /// </summary>
    public class TestSTBodyEditor : IEditor, ITextDocumentProvider

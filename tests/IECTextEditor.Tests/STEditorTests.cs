@@ -13,6 +13,7 @@ using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.MethodObject;
 using PELTELOR.ElreVia.POUEditor;
 using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.PropertyObject;
 using PELTELOR.ElreVia.STObject;
 using PELTELOR.ElreVia.TransitionObject;
 using PELTELOR.ElreVia.Utilities;
@@ -42,6 +43,9 @@ namespace IECTextEditor.Tests
       private static readonly Guid STActionEditorFactoryTypeGuid = new Guid("{4A5A6239-D146-4962-A6F8-47285E083FDB}");
       private static readonly Guid STActionEmbeddedDiffViewerFactoryTypeGuid = new Guid("{86300A0D-8A73-40b6-8EAF-97BEE1767347}");
       private static readonly Guid ActionObjectFactoryTypeGuid = new Guid("{00393DE5-D8B3-4ff3-845F-37AAB59A22C5}");
+      private static readonly Guid STPropertyAccessorEditorFactoryTypeGuid = new Guid("{f8cec5ba-df4b-47c9-bf62-6f3692abd2e0}");
+      private static readonly Guid PropertyAccessorObjectTypeGuid = new Guid("{792f2eb6-721e-4e64-ba20-bc98351056db}");
+      private static readonly Guid STImplementationObjectTypeGuid = new Guid("{3B83B776-FB25-43b8-99F2-3C507C9143FC}");
       private static readonly Guid MethodObjectFactoryTypeGuid = new Guid("{FE026DD4-7A8C-4957-8914-469AC267B966}");
       private const string STImplementationObjectFactoryTypeGuid = "{CC393387-A21C-4f68-A3E3-84C36951965D}";
       private const string Body = "IF bEnable THEN\n  nCount := nCount + 1;\nEND_IF";
@@ -145,6 +149,31 @@ namespace IECTextEditor.Tests
 
          var action = (IActionObject)ObjectMgr.GetObjectToRead(nHandle, objectGuid).Object;
          Assert.Equal("nStep := 1;\nnStep := 2;", Text((ISTImplementationObject)action.Implementation));
+      }
+
+      /// <summary>The accessor of a property in ST: 437's accessor editor, its declaration above the IEC text editor on the body.</summary>
+      [Fact]
+      public void TheSTEditorOpensAPropertyAccessorWithItsDeclarationAndBody()
+      {
+         var accessor = (IPropertyAccessorObject)ComponentManager.Singleton.CreateInstance(PropertyAccessorObjectTypeGuid);
+         ((ITextVarDeclObject)accessor.Interface).TextDocument.Text = "VAR\nEND_VAR";
+         accessor.Implementation = (ISTImplementationObject)ComponentManager.Singleton.CreateInstance(STImplementationObjectTypeGuid);
+         ((ISTImplementationObject)accessor.Implementation).TextDocument.Text = "Get := nSpeed;";
+         POUEditorTests.CreatePouInProject("FB_Drive", Body, out int nHandle);
+         Guid objectGuid = ObjectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), accessor, "Get", -1);
+         using (var form = new Form())
+         {
+            var view = (PELTELOR.ElreVia.PropertyEditor.IPropertyAccessorEditor)Open(STPropertyAccessorEditorFactoryTypeGuid, nHandle, objectGuid, form);
+            SynEdTextArea bodyArea = TextAreas(view.ImplementationEditorView.Control).Single();
+            Assert.Equal("Get := nSpeed;", bodyArea.Text);
+            Assert.Equal("VAR\nEND_VAR", TextAreas(view.InterfaceEditorView.Control).Single().Text.Replace("\r\n", "\n"));
+            bodyArea.Select(bodyArea.Text.Length, 0);
+            bodyArea.SelectedText = "\nnReads := nReads + 1;";
+            view.Save(true);
+         }
+
+         var stored = (IPropertyAccessorObject)ObjectMgr.GetObjectToRead(nHandle, objectGuid).Object;
+         Assert.Equal("Get := nSpeed;\nnReads := nReads + 1;", Text((ISTImplementationObject)stored.Implementation));
       }
 
       /// <summary>
