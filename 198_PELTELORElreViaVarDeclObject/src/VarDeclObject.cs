@@ -150,11 +150,10 @@ namespace PELTELOR.ElreVia.VarDeclObject
 
 		public string CheckVarDeclaration(IVarDeclaration declaration, string stProperty)
 		{
-			IVarDeclaration4 declaration4 = declaration as IVarDeclaration4;
 			switch (stProperty)
 			{
 				case "Name":
-					string stName = declaration4?.Name ?? string.Empty;
+					string stName = declaration.Name ?? string.Empty;
 					return s_identifier.IsMatch(stName) ? null : string.Format(Strings.InvalidIdentifier, stName);
 				case "Type":
 					return string.IsNullOrWhiteSpace(declaration.Type) ? Strings.NoType : null;
@@ -225,16 +224,15 @@ namespace PELTELOR.ElreVia.VarDeclObject
 		/// <summary>name AT address : type := init value; // comment</summary>
 		private static string GetDeclarationText(IVarDeclaration declaration)
 		{
-			IVarDeclaration4 declaration4 = declaration as IVarDeclaration4;
-			var sb = new System.Text.StringBuilder(declaration4?.Name ?? string.Empty);
-			if (!string.IsNullOrEmpty(declaration4?.Address))
-				sb.Append(" AT ").Append(declaration4.Address);
+			var sb = new System.Text.StringBuilder(declaration.Name ?? string.Empty);
+			if (!string.IsNullOrEmpty(declaration.Address))
+				sb.Append(" AT ").Append(declaration.Address);
 			sb.Append(" : ").Append(declaration.Type);
-			if (!string.IsNullOrEmpty(declaration4?.InitValue))
-				sb.Append(" := ").Append(declaration4.InitValue);
+			if (!string.IsNullOrEmpty(declaration.InitValue))
+				sb.Append(" := ").Append(declaration.InitValue);
 			sb.Append(';');
-			if (!string.IsNullOrEmpty(declaration4?.Comment))
-				sb.Append(" // ").Append(declaration4.Comment);
+			if (!string.IsNullOrEmpty(declaration.Comment))
+				sb.Append(" // ").Append(declaration.Comment);
 			return sb.ToString();
 		}
 
@@ -257,7 +255,7 @@ namespace PELTELOR.ElreVia.VarDeclObject
 				case VarDeclarationScope2.GlobalPersistent: stKeyword = "VAR_GLOBAL"; break;
 				default: stKeyword = declaration.Scope == VarDeclarationScope.Global ? "VAR_GLOBAL" : "VAR"; break;
 			}
-			VarDeclarationFlags flags = declaration4 != null ? declaration4.Flags : VarDeclarationFlags.None;
+			VarDeclarationFlags flags = declaration.Flags;
 			if ((flags & VarDeclarationFlags.Constant) != 0)
 				stKeyword += " CONSTANT";
 			if ((flags & VarDeclarationFlags.Retain) != 0)

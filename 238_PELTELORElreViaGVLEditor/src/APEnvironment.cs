@@ -53,7 +53,7 @@ namespace PELTELOR.ElreVia.GVLEditor
         /// <summary>
         /// May return null because the provider is injected as optional.
         /// </summary>
-        public static IVarPersistentValueStorage VarPersistentValueStorageOrNull { get { return s_bag.Value.VarPersistentValueStorageProvider.Value; } }
+        public static IVarPersistentValueStorage5 VarPersistentValueStorageOrNull { get { return s_bag.Value.VarPersistentValueStorageProvider.Value; } }
         public static IObjectManagerUtilities3 ObjectManagerUtiltities { get { return s_bag.Value.ObjectManagerUtiltitiesProvider.Value; } }
         
         /// <summary>

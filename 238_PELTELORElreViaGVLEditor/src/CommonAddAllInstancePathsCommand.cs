@@ -110,7 +110,7 @@ namespace PELTELOR.ElreVia.GVLEditor
 
             try
             {
-                IVarDeclObject vdo = ((IGVLObject)(metaObject.Object)).Interface;
+                IVarDeclObject2 vdo = ((IGVLObject)(metaObject.Object)).Interface as IVarDeclObject2;
                 if (vdo != null)
                 {
                     foreach (IVarDeclaration item in list)

@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.GVLEditor
     /// </summary>
     class DependencyBag : IDependencyInjectable
     {
-        public DependencyBag() { ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType()); }
+        public DependencyBag() { Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType()); }
 
         // do not remove! - internal use
         public void InjectionComplete() { }
@@ -75,7 +75,7 @@ namespace PELTELOR.ElreVia.GVLEditor
         /// Optional; the facade property is named OrNull for that reason.
         /// </summary>
         [InjectSingleInstance(Shared = true, Optional = true)]
-        public ISharedSingleInstanceProvider<IVarPersistentValueStorage> VarPersistentValueStorageProvider { get; private set; }
+        public ISharedSingleInstanceProvider<IVarPersistentValueStorage5> VarPersistentValueStorageProvider { get; private set; }
 
         [InjectSingleInstance(Shared =true)]
         public ISharedSingleInstanceProvider<IObjectManagerUtilities3> ObjectManagerUtiltitiesProvider { get; private set; }

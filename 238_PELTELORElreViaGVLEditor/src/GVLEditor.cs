@@ -376,7 +376,7 @@ namespace PELTELOR.ElreVia.GVLEditor
 				if (APEnvironment.LocalizationManagerOrNull != null && _bLocalizationActive)
 				{
 					return APEnvironment.LocalizationManagerOrNull.GetLocalization(
-						stName, LocalizationContent.Declaration);
+						stName, LocalizationContent.Names);
 				}
 				return stName;
 			}

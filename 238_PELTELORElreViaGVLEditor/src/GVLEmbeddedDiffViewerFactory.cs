@@ -29,7 +29,7 @@ namespace PELTELOR.ElreVia.GVLEditor
     /// Returns a viewer that is already initialized, since Initialize must run before any other
     /// call on it.
     /// </summary>
-    public PELTELOR.ElreVia.ProjectCompare.IEmbeddedDiffViewer Create(int nLeftProjectHandle, Guid leftObjectGuid, int nRightProjectHandle, Guid rightObjectGuid, bool bIgnoreWhitespace, bool bIgnoreComments, bool bIgnoreProperties, string stLeftLabel, string stRightLabel)
+    public _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewer Create(int nLeftProjectHandle, Guid leftObjectGuid, int nRightProjectHandle, Guid rightObjectGuid, bool bIgnoreWhitespace, bool bIgnoreComments, bool bIgnoreProperties, string stLeftLabel, string stRightLabel)
     {
       GVLEmbeddedDiffViewer res = new GVLEmbeddedDiffViewer();
       res.Initialize(nLeftProjectHandle, leftObjectGuid, nRightProjectHandle, rightObjectGuid, bIgnoreWhitespace, bIgnoreComments, bIgnoreProperties, stLeftLabel, stRightLabel);

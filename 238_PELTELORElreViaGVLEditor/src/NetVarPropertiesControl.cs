@@ -597,7 +597,7 @@ namespace PELTELOR.ElreVia.GVLEditor
 			foreach(INetVarParameter param in parameters)
 			{
 				string s = String.Empty;
-				if(iGvl.NetVarProperties.GetParameterValue(param.Name, ref s))
+				if(iGvl.NetVarProperties.GetParameterValue(param.Name, out s))
 				{
 					param.Value = s;
 				}
@@ -611,7 +611,7 @@ namespace PELTELOR.ElreVia.GVLEditor
 				if(mo != null)
 				{
 					iGvl = mo.Object as IGVLObject2;
-					iGvl.NetVarProperties.Parameter	= parameters;
+					((INetVarProperties4)iGvl.NetVarProperties).Parameter	= parameters;
 				}
 			}
 		}

@@ -389,7 +389,7 @@ namespace PELTELOR.ElreVia.GVLEditor
                 // on for this editor.
                 if (null != APEnvironment.LocalizationManagerOrNull && _bLocalizationActive)
                 {
-                    return APEnvironment.LocalizationManagerOrNull.GetLocalization(objectName, LocalizationContent.Project);
+                    return APEnvironment.LocalizationManagerOrNull.GetLocalization(objectName, LocalizationContent.Names);
                 }
                 return objectName;
             }

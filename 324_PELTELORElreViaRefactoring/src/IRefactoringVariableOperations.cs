@@ -59,7 +59,10 @@ namespace PELTELOR.ElreVia.VarDeclObject
         None = 0,
         Constant = 1,
         Retain = 2,
-        Persistent = 4
+        Persistent = 4,
+        // The access of a declared instance path (the GVL editor's add-all-instance-paths commands, 238).
+        WriteAccess = 8,
+        ReadAccess = 16
     }
 
     public static class VarDeclarationScopeExtensions
@@ -71,18 +74,14 @@ namespace PELTELOR.ElreVia.VarDeclObject
         }
     }
 
-    /// <summary>The declaration of one variable, as a refactoring adds it.</summary>
+    /// <summary>The declaration of one variable, as a refactoring adds it (254 reads its name, address, comment and flags here).</summary>
     public interface IVarDeclaration
     {
         VarDeclarationScope Scope { get; }
 
         /// <summary>The declared type, as text (the NWL object, 595, gives it to the new box pin).</summary>
         string Type { get; }
-    }
 
-    /// <summary>The whole declaration of one variable, as the auto-declare service (021) hands it to its object.</summary>
-    public interface IVarDeclaration4 : IVarDeclaration
-    {
         string Name { get; }
 
         string InitValue { get; }
@@ -92,7 +91,25 @@ namespace PELTELOR.ElreVia.VarDeclObject
         string Comment { get; }
 
         VarDeclarationFlags Flags { get; }
+    }
 
+    /// <summary>A declaration with pragmas (254, 095, 587).</summary>
+    public interface IVarDeclaration2 : IVarDeclaration
+    {
+        string[] Pragmas { get; }
+    }
+
+    /// <summary>A declaration that may be implicit or an instance path (the GVL editor's instance paths, 238; 254, 587).</summary>
+    public interface IVarDeclaration3 : IVarDeclaration2
+    {
+        bool Implicit { get; }
+
+        bool InstancePath { get; }
+    }
+
+    /// <summary>The whole declaration of one variable, as the auto-declare service (021) hands it to its object.</summary>
+    public interface IVarDeclaration4 : IVarDeclaration3
+    {
         VarDeclarationScope2 Scope2 { get; }
     }
 }

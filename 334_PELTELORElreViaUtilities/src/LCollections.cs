@@ -83,6 +83,17 @@ namespace PELTELOR.ElreVia.Utilities
       }
 
       /// <summary>
+      /// Returns a read-only list of the items as their base type (the GVL editor's compare nodes, 238).
+      /// </summary>
+      public static IList<TResult> ToReadonlyList<TResult, TSource>(this IEnumerable<TSource> items) where TSource : TResult
+      {
+         var result = new List<TResult>();
+         foreach (TSource item in items)
+            result.Add(item);
+         return result.AsReadOnly();
+      }
+
+      /// <summary>
       /// Copies the items into a new platform list.
       /// </summary>
       public static LList<T> ToLList<T>(this IEnumerable<T> items)

@@ -23,6 +23,9 @@ namespace PELTELOR.ElreVia.GVLObject
 	public interface IGVLObject2 : IGVLObject
 	{
 		INetVarProperties NetVarProperties { get; set; }
+
+		/// <summary>New settings with their own task slots, not yet given to the list (the GVL editor, 238).</summary>
+		INetVarProperties CreateNetVarProperties();
 	}
 
 	/// <summary>
@@ -40,6 +43,8 @@ namespace PELTELOR.ElreVia.GVLObject
 	[ReleasedInterface]
 	public interface IGVLObject4 : IGVLObject3
 	{
+		/// <summary>Whether the list's attributes apply to the variables that follow them (the GVL editor's compare, 238).</summary>
+		bool AddAttributeSubsequent { get; set; }
 	}
 
 	/// <summary>
@@ -48,7 +53,7 @@ namespace PELTELOR.ElreVia.GVLObject
 	[ReleasedInterface]
 	public interface ITasklocalGVLObject : IGVLObject
 	{
-		Guid GuidTaskForWriteAccess { get; }
+		Guid GuidTaskForWriteAccess { get; set; }
 	}
 
 	/// <summary>
@@ -72,6 +77,14 @@ namespace PELTELOR.ElreVia.GVLObject
 	{
 		/// <summary>Drops the stored variable order, so that the list is built again from the declaration.</summary>
 		void CleanList();
+
+		// The persistent list's commands of the GVL editor (238): store the online values, write them back, and
+		// whether the device keeps the list as extended persistent data.
+		int SaveActualValues();
+
+		bool RestoreValues();
+
+		bool ExtendedPersistent();
 	}
 
 	[ReleasedInterface]
@@ -101,7 +114,9 @@ namespace PELTELOR.ElreVia.GVLObject
 	public enum LinkType
 	{
 		Export,
-		Import
+		Import,
+		// The list is the file's whole content (the task-local GVL editor, 238, does not edit such a list).
+		Complete = 2
 	}
 
 	/// <summary>
@@ -129,7 +144,7 @@ namespace PELTELOR.ElreVia.GVLObject
 		bool Checksum { get; set; }
 		bool Enabled { get; }
 		// The file the receiver reads the sender's list from (read by the IEC exchange plug-in, 507).
-		string ImportFileName { get; }
+		string ImportFileName { get; set; }
 		string EventVariable { get; set; }
 		string Interval { get; set; }
 		string ListIdentifier { get; set; }

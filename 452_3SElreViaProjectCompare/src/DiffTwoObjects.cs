@@ -175,6 +175,8 @@ namespace _3S.ElreVia.ProjectCompare
 		// PerCombinedStream modify one.
 		[ReleasedEnumMember]All					= TwoColumn | SingleColumn | Custom | ThreeWay,
 		[ReleasedEnumMember]NoChangesOnLeft		= 0x0010,
+		// The numeric format choice of the GVL editor's settings viewer (238), which the combined viewer does not offer.
+		[ReleasedEnumMember]NumericFormat		= 0x0100,
 		[ReleasedEnumMember]PerCombinedStream	= Partial,
 		[ReleasedEnumMember]Normal				= TwoColumn,
 		[ReleasedEnumMember]TwoColumnDisplay	= TwoColumn,

@@ -19,7 +19,10 @@ namespace PELTELOR.ElreVia.TabularDeclarationEditor
       InGlobalVarListAllowed = 2,
       LogicalVariable = 4,
       // The POU editor's (201) context: the declaration part of a POU, where both may be declared.
-      Pou2 = InPOUAllowed | InGlobalVarListAllowed
+      Pou2 = InPOUAllowed | InGlobalVarListAllowed,
+      // The GVL editors' (238) contexts: nothing declared elsewhere, and a task-local list (a bit of its own).
+      None = 0,
+      GlobalVariableTasklocal = 0x2000
    }
 
    [ReleasedInterface]
@@ -32,6 +35,9 @@ namespace PELTELOR.ElreVia.TabularDeclarationEditor
       void Reload();
 
       void Save(bool bCommit);
+
+      /// <summary>The view shown (the GVL editor, 238, freezes a selection in the table only).</summary>
+      SwitchableDeclarationEditorMode Mode { get; }
    }
 
    [ReleasedInterface]
@@ -46,7 +52,7 @@ namespace PELTELOR.ElreVia.TabularDeclarationEditor
    }
 
    [TypeGuid("{6B0E4C1D-7F2A-4E8B-9C3D-2A5F1E7B8D40}")]
-   public class SwitchableDeclarationEditor : UserControl, ISwitchableDeclarationEditor3, IEditor
+   public class SwitchableDeclarationEditor : UserControl, ISwitchableDeclarationEditor4, IEditor
    {
       private static readonly Guid IECTextEditorTypeGuid = new Guid("{92EABB95-1C9A-4b26-9012-3D9E8A470BE5}");
 
@@ -61,6 +67,11 @@ namespace PELTELOR.ElreVia.TabularDeclarationEditor
       }
 
       public bool EnableThemes { get; set; }
+
+      // Only the textual view is shown; the context flags are kept, as the textual view declares nothing itself.
+      public SwitchableDeclarationEditorMode Mode => SwitchableDeclarationEditorMode.Textual;
+
+      public UnresolvedDeclarationContextFlags UnresolvedDeclarationContextFlags { get; set; }
 
       public void SetObject(int nProjectHandle, Guid objectGuid) => _textEditor.SetObject(nProjectHandle, objectGuid);
 

@@ -102,7 +102,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       FloatNumber, ValueDefault, VariableType, Identifier2,
       OPERATOR = Operator,
       // Read by the cross-reference view (404).
-      Unknown = 300
+      Unknown = 300,
+      // The literals the GVL editor's network settings (238) check values with.
+      BooleanLiteral = BoolLit, SingleByteCharacterString = StringLit, DoubleByteCharacterString = WideString, RealLiteral = FloatLit,
+      DurationLiteral = Duration, LongDurationLiteral = LDuration, DateAndTimeLiteral = DateAndTimeLit, TimeOfDayLiteral = TimeOfDay
    }
 
    /// <summary>

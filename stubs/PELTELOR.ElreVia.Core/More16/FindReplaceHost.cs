@@ -168,6 +168,8 @@ namespace PELTELOR.ElreVia.Core.Views
       // Named by the POU editor (201): no special context, and a selection the user made.
       Default,
       UserAction,
+      // Named by the GVL editor (238): whatever the context.
+      Any = 2100,
       // Named by the property editor (437): its own context, a selection the user made, the end of an update.
       Editor,
       FromUser,

@@ -382,6 +382,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       NoInstanceMethod = 260,
       // Read by the GVL object (413).
       FunctionBlock = function_block,
+      // The program kind the GVL editor (238) reads.
+      PRG = Program,
       // The integer type operator the text-list object (653) reads after an assignment.
       IntOperator = 266,
       // The POU kinds and variable kinds the symbol configuration object (114) reads; DUT is the
