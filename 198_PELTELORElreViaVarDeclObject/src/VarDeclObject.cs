@@ -253,7 +253,7 @@ namespace PELTELOR.ElreVia.VarDeclObject
 				case VarDeclarationScope2.Global:
 				case VarDeclarationScope2.GlobalConstants:
 				case VarDeclarationScope2.GlobalPersistent: stKeyword = "VAR_GLOBAL"; break;
-				default: stKeyword = declaration.Scope == VarDeclarationScope.Global ? "VAR_GLOBAL" : "VAR"; break;
+				default: stKeyword = declaration.Scope == VarDeclarationScope.Global ? "VAR_GLOBAL" : declaration.Scope == VarDeclarationScope.VarConfig ? "VAR_CONFIG" : "VAR"; break;
 			}
 			VarDeclarationFlags flags = declaration.Flags;
 			if ((flags & VarDeclarationFlags.Constant) != 0)
