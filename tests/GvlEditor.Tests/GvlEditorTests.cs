@@ -12,6 +12,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.GVLEditor;
 using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.TaskConfig;
 using PELTELOR.ElreVia.VarDeclObject;
 using Xunit;
 
@@ -23,6 +24,8 @@ namespace GvlEditor.Tests
       private static readonly Guid GVLEditorFactoryTypeGuid = new Guid("{3CBD6D6E-5E95-49f4-9EE1-58BD286F4FBC}");
       private static readonly Guid GVLEmbeddedDiffViewerFactoryTypeGuid = new Guid("{61109596-8067-46c5-86F2-1DC589F52770}");
       private static readonly Guid NetVarPropertiesDiffViewerHelperTypeGuid = new Guid("{d703aa5b-7108-456e-8efd-07676102fa99}");
+      private static readonly Guid TasklocalGVLEditorFactoryTypeGuid = new Guid("{853AB908-1E81-465A-A4CA-BB461E9678AC}");
+      private static readonly Guid TasklocalGVLObjectFactoryTypeGuid = new Guid("{0FEC7831-5426-4F7D-98E2-36DD92E28ADF}");
       private static readonly Guid GVLObjectTypeGuid = new Guid("{FFBFA93A-B94D-45fc-A329-229860183B1D}");
       private const string Declaration = "VAR_GLOBAL\n  nCount : INT;\nEND_VAR";
 
@@ -174,6 +177,46 @@ namespace GvlEditor.Tests
 
          ((IVarDeclObject2)list.Interface).Declare(declarations.Single());
          Assert.StartsWith("VAR_CONFIG\n  PLC_PRG.fb2.x AT %I* : BOOL;\n\tPLC_PRG.fb1.x AT %I* : BOOL;", ((ITextVarDeclObject)list.Interface).TextDocument.Text.Replace("\r\n", "\n"));
+      }
+   
+      /// <summary>
+      /// The task-local list's editor, in the primary project: it offers the tasks of the task configuration beside the
+      /// list, and the task the user chooses becomes the list's write task.
+      /// </summary>
+      [Fact]
+      public void TheTasklocalEditorOffersTheTasksBesideTheListAndTheChosenOneWritesIt()
+      {
+         int nHandle = ObjectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "Test.project", Path.GetTempPath());
+         GvlObject.Tests.TestProjectManager.PrimaryHandle = nHandle;
+         Guid deviceGuid = ObjectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), Mock.Of<IObject>(), "Device", -1);
+         var taskConfig = new Mock<ITaskConfigObject>();
+         Guid configGuid = ObjectMgr.AddObject(nHandle, deviceGuid, Guid.NewGuid(), taskConfig.Object, "Tasks", -1);
+         var task = new Mock<ITaskObject>();
+         task.Setup(t => t.Name).Returns("MainTask");
+         Guid taskGuid = ObjectMgr.AddObject(nHandle, configGuid, Guid.NewGuid(), task.Object, "MainTask", -1);
+         task.Setup(t => t.MetaObject).Returns(ObjectMgr.GetObjectToRead(nHandle, taskGuid));
+         taskConfig.Setup(c => c.Tasks).Returns(new[] { task.Object });
+         var list = (IGVLObject)((IObjectFactory)ComponentManager.Singleton.CreateInstance(TasklocalGVLObjectFactoryTypeGuid)).Create(new string[0]);
+         ((ITextVarDeclObject)list.Interface).TextDocument.Text = Declaration;
+         Guid listGuid = ObjectMgr.AddObject(nHandle, deviceGuid, Guid.NewGuid(), list, "GVL_Local", -1);
+         var factory = (IModelessEditorViewFactory)ComponentManager.Singleton.CreateInstance(TasklocalGVLEditorFactoryTypeGuid);
+         Assert.True(factory.AcceptsObjectType(typeof(ITasklocalGVLObject), new[] { typeof(IVarDeclObject) }));
+
+         using (var form = new Form())
+         {
+            IEditorView view = factory.Create();
+            ((IEditor)view).SetObject(nHandle, listGuid);
+            form.Controls.Add(view.Control);
+            form.Show();
+            ((IEditor)view).Reload();
+            Assert.Equal(Declaration, Find<SynEdTextArea>(view.Control).Text.Replace("\r\n", "\n"));
+            ComboBox tasks = Find<IconComboBox>(view.Control);
+            Assert.Equal(new[] { "MainTask" }, tasks.Items.Cast<IconComboBoxItem>().Skip(1).Select(item => item.Text));
+
+            tasks.SelectedIndex = 1;
+            typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(tasks, new object[] { EventArgs.Empty });
+         }
+         Assert.Equal(taskGuid, ((ITasklocalGVLObject)ObjectMgr.GetObjectToRead(nHandle, listGuid).Object).GuidTaskForWriteAccess);
       }
    }
 }

@@ -47,7 +47,9 @@ namespace GvlObject.Tests
    public class TestProjectManager : IProjectManager
    {
       public static readonly string Folder = Path.Combine(Path.GetTempPath(), "GvlTests" + Guid.NewGuid().ToString("N"));
-      public IProject PrimaryProject => Mock.Of<IProject>(p => p.Handle == 0 && p.Path == Path.Combine(Folder, "Test.project") && p.Library == false);
+      /// <summary>The handle of the primary project (a test that opens its project as the primary one sets it).</summary>
+      public static int PrimaryHandle;
+      public IProject PrimaryProject => Mock.Of<IProject>(p => p.Handle == PrimaryHandle && p.Path == Path.Combine(Folder, "Test.project") && p.Library == false);
       public IProject[] Projects => new[] { PrimaryProject };
       public IProject GetProjectByHandle(int nProjectHandle) => Mock.Of<IProject>(p => p.Handle == nProjectHandle && p.Library == false);
       public bool IsFunctionAvailable(string stFunction) => false;
