@@ -5,6 +5,7 @@ using System.Text;
 using System.Windows.Forms;
 using _3S.ElreVia.ProjectCompare;
 using Moq;
+using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
@@ -26,6 +27,7 @@ namespace GvlEditor.Tests
       private static readonly Guid NetVarPropertiesDiffViewerHelperTypeGuid = new Guid("{d703aa5b-7108-456e-8efd-07676102fa99}");
       private static readonly Guid TasklocalGVLEditorFactoryTypeGuid = new Guid("{853AB908-1E81-465A-A4CA-BB461E9678AC}");
       private static readonly Guid TasklocalGVLObjectFactoryTypeGuid = new Guid("{0FEC7831-5426-4F7D-98E2-36DD92E28ADF}");
+      private static readonly Guid NetVarPropertiesControlFactoryTypeGuid = new Guid("{5E681329-858F-4b28-8F8B-9E57F2E0541B}");
       private static readonly Guid GVLObjectTypeGuid = new Guid("{FFBFA93A-B94D-45fc-A329-229860183B1D}");
       private const string Declaration = "VAR_GLOBAL\n  nCount : INT;\nEND_VAR";
 
@@ -217,6 +219,43 @@ namespace GvlEditor.Tests
             typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(tasks, new object[] { EventArgs.Empty });
          }
          Assert.Equal(taskGuid, ((ITasklocalGVLObject)ObjectMgr.GetObjectToRead(nHandle, listGuid).Object).GuidTaskForWriteAccess);
+      }
+   
+      /// <summary>
+      /// The network settings page that the host's properties dialog asks the factory for: none for a list that is not in an
+      /// application; for a list in an application it offers the target's protocols, and an identifier typed reaches the list.
+      /// </summary>
+      [Fact]
+      public void TheNetworkPageIsOfferedInAnApplicationAndAnIdentifierTypedReachesTheList()
+      {
+         int nHandle = ObjectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "Test.project", Path.GetTempPath());
+         var target = Mock.Of<INetVarTargetSettings>(t => t.ProtocolCount == 1 && t.GetProtocolNames() == new System.Collections.ArrayList { "UDP" });
+         Guid applicationGuid = ObjectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), Mock.Of<IApplicationObject2>(a => a.NetVarTargetSettings == target), "App", -1);
+         var gvl = (IGVLObject)ComponentManager.Singleton.CreateInstance(GVLObjectTypeGuid);
+         ((ITextVarDeclObject)gvl.Interface).TextDocument.Text = Declaration;
+         Guid objectGuid = ObjectMgr.AddObject(nHandle, applicationGuid, Guid.NewGuid(), gvl, "GVL", -1);
+         Guid deviceGuid = ObjectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), Mock.Of<IObject>(), "Device", -1);
+         Guid looseGuid = ObjectMgr.AddObject(nHandle, deviceGuid, Guid.NewGuid(), (IObject)ComponentManager.Singleton.CreateInstance(GVLObjectTypeGuid), "GVL_Device", -1);
+         var factory = (IPropertiesEditorViewFactory)ComponentManager.Singleton.CreateInstance(NetVarPropertiesControlFactoryTypeGuid);
+         Assert.Null(factory.Create(ObjectMgr.GetMetaObjectStub(nHandle, looseGuid)));
+
+         IMetaObject toModify = null;
+         var editor = new Mock<IEditor>();
+         editor.Setup(e => e.GetObjectToRead()).Returns(() => ObjectMgr.GetObjectToRead(nHandle, objectGuid));
+         editor.Setup(e => e.GetObjectToModify()).Returns(() => toModify = toModify ?? ObjectMgr.GetObjectToModify(nHandle, objectGuid));
+         using (var form = new Form())
+         {
+            IPropertiesEditorView page = factory.Create(ObjectMgr.GetMetaObjectStub(nHandle, objectGuid));
+            ((IPropertiesEditorView2)page).Initialize(editor.Object, new Button(), new Button());
+            form.Controls.Add(page.Control);
+            form.Show();
+            ((IEditor)page).Reload();
+            Control Field(string stName) => (Control)page.Control.GetType().GetField(stName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(page.Control);
+            Assert.Contains("UDP", ((ComboBox)Field("_comboBoxNetworktype")).Items.Cast<object>());
+            Field("_textBoxListIdentifier").Text = "7";
+         }
+         ObjectMgr.SetObject(toModify, true, null);
+         Assert.Equal("7", ((IGVLObject2)ObjectMgr.GetObjectToRead(nHandle, objectGuid).Object).NetVarProperties.ListIdentifier);
       }
    }
 }
