@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.FdtIntegration;
+using _3S.ElreVia.FdtIntegration;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 
 using FENVAVEL_INTEG = ELREVIA.InstallerIntegration;

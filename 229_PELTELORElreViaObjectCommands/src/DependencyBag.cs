@@ -1,5 +1,6 @@
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Options;
@@ -7,7 +8,7 @@ using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
-using PELTELOR.ElreVia.FdtIntegration;
+using _3S.ElreVia.FdtIntegration;
 using PELTELOR.ElreVia.DeviceObject;
 using ELREVIA.InstallerIntegration;
 using ELREVIA.InstallerIntegration.RequiredAddOns;

@@ -10,7 +10,7 @@ using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.FdtIntegration;
+using _3S.ElreVia.FdtIntegration;
 using PELTELOR.ElreVia.Utilities;
 using System.Diagnostics.CodeAnalysis;
 

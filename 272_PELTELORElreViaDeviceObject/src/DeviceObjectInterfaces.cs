@@ -285,3 +285,12 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 		SortDescending
 	}
 }
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	/// <summary>An object of the logical device tree (a logical device or domain), below which the object commands (229)
+	/// import devices without matching them, and which the safety application (639) tells apart.</summary>
+	public interface ILogicalObject : PELTELOR.ElreVia.Core.Objects.IObject
+	{
+	}
+}

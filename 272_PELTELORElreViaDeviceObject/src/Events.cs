@@ -1159,7 +1159,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 		[ReleasedEnumMember]
 		Parent = 0,
 		[ReleasedEnumMember]
-		Child = 1
+		Child = 1,
+		/// <summary>The object commands' (229) name for Parent: the connector a device's children plug into.</summary>
+		Master = Parent
 	}
 
 	/// <summary>

@@ -10,7 +10,10 @@ namespace PELTELOR.ElreVia.ObjectManagerUtilities
     {
         Cancel,
         InstallLegacyContent,
-        InstallPackages
+        InstallPackages,
+        /// <summary>The object commands' (229) names: export under the extended profile file, or under the informational profile.</summary>
+        ExtendProfile = InstallLegacyContent,
+        DoNotExtend = InstallPackages
     }
 
     /// <summary>Finds the packages that hold the types a profile cannot save.</summary>

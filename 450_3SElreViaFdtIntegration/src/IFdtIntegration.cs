@@ -108,6 +108,8 @@ namespace _3S.ElreVia.FdtIntegration
         EXPORT_DTM,
         [ReleasedEnumMember]
         IMPORT_DTM,
+        /// <summary>The object commands' (229) name for EXPORT_DTM.</summary>
+        Export = EXPORT_DTM,
     }
     #endregion
 
@@ -256,7 +258,7 @@ namespace _3S.ElreVia.FdtIntegration
         /// bShowError decides whether a failure is shown to the user as well as returned in the
         /// string.
         /// </summary>
-        string CheckFdtFeatureSupport(FdtFeature feature, Guid ObjectGuid, bool bShowError, string[] arguments);
+        string CheckFdtFeatureSupport(FdtFeature feature, Guid ObjectGuid, bool bShowError = false, string[] arguments = null);
     }
 
     [ReleasedInterface]

@@ -91,7 +91,7 @@ namespace AutoDeclare.Tests
       public int Handle { get; }
       public string Path { get; set; }
       public string Id { get; set; }
-      public Guid ActiveApplication => Guid.Empty;
+      public Guid ActiveApplication { get; set; }
       public bool Library => false;
       public ISVNode[] SelectedSVNodes { get => new ISVNode[0]; set { } }
       public bool HasAttribute(Guid attribute) => false;

@@ -114,7 +114,7 @@ namespace ProjectLocalization.Tests
       public int Handle => 1;
       public string Path { get => TestProjectManager.ProjectPath; set => TestProjectManager.ProjectPath = value; }
       public string Id { get; set; } = "Test";
-      public Guid ActiveApplication => Guid.Empty;
+      public Guid ActiveApplication { get; set; }
       public bool Library => false;
       public ISVNode[] SelectedSVNodes { get => new ISVNode[0]; set { } }
       public bool HasAttribute(Guid attribute) => false;

@@ -85,7 +85,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 namespace PELTELOR.ElreVia.Core.Objects
 {
    [ReleasedInterface]
-   public interface IProjectStructure6 : IProjectStructure2
+   public partial interface IProjectStructure6 : IProjectStructure2
    {
    }
 

@@ -94,9 +94,10 @@ namespace PELTELOR.ElreVia.Core
 namespace PELTELOR.ElreVia.Core.StructuredView
 {
    [ReleasedInterface]
-   public interface IStructuredView
+   /// <summary>The structured view as a node names it: the view of PELTELOR.ElreVia.Core.Objects (one interface).</summary>
+   public interface IStructuredView : PELTELOR.ElreVia.Core.Objects.IStructuredView
    {
-      ISVNode GetNode(Guid objectGuid);
+      new ISVNode GetNode(Guid objectGuid);
    }
 }
 

@@ -61,7 +61,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
        // Read by the cross-reference view (404).
        ValueOnly = Label,
         // Read by the parameter editor (628): the whole cell of a column.
-        Column = Entire
+        Column = Entire,
+        // Named by the object commands (229): the visible part of a cell, the cell with its room, the cell without its indent.
+        Viewport = 2300, RealEstate = 2301, BoundsWithoutIndent = 2302
     }
 
     /// <summary>Tells which view node is dragged.</summary>

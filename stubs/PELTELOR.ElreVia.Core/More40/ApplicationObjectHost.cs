@@ -55,7 +55,7 @@ namespace PELTELOR.ElreVia.Core
    public partial interface IProject
    {
       /// <summary>The application that online commands and the build act on.</summary>
-      Guid ActiveApplication { get; }
+      Guid ActiveApplication { get; set; }
    }
 
    public partial interface IGenericInterfaceExtensionProvider

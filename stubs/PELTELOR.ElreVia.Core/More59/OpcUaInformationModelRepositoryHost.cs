@@ -101,7 +101,10 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
       public Icon Icon { get; private set; }
 
-      public override string ToString() { return Convert.ToString(Tag); }
+      /// <summary>The text the list box shows (the object's, where a derived item does not say otherwise).</summary>
+      public virtual string TextToDisplay => Convert.ToString(Tag);
+
+      public override string ToString() { return TextToDisplay; }
    }
 
    /// <summary>A list box of <see cref="IconListboxItem"/>s.</summary>

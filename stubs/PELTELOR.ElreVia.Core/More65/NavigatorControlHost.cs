@@ -59,7 +59,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedInterface]
    public interface IStructuredView2 : IStructuredView
    {
-      void PasteFromStream(ISVNode destination, Stream stream, Guid archiveReaderGuid, object progressCallback, object userData, EventHandler objectSkipped);
+      void PasteFromStream(ISVNode destination, Stream stream, Guid archiveReaderGuid, EventHandler<StructuredViewPasteNodeEventArgs> pasteHandler, EventHandler<StructuredViewPasteConflictEventArgs> conflictHandler, EventHandler<StructuredViewPasteSkipEventArgs> objectSkipped);
    }
 
    /// <summary>A structured view that also takes the folder handling of a paste.</summary>

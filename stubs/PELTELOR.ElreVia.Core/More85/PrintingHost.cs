@@ -292,5 +292,8 @@ namespace PELTELOR.ElreVia.Core.Objects
       bool ShouldBeHidden(IMetaObjectStub mos);
 
       bool ShouldBeHidden(IObject obj);
+
+      /// <summary>Whether the object of the project is hidden (the object commands' export asks it by guid).</summary>
+      bool ShouldBeHidden(int nProjectHandle, Guid objectGuid);
    }
 }

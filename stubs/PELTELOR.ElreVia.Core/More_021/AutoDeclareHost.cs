@@ -147,9 +147,12 @@ namespace PELTELOR.ElreVia.Core.Messages
 
 namespace PELTELOR.ElreVia.ObjectCommands
 {
+   /// <summary>Whether the add-object dialog offers objects of the type.</summary>
+   public delegate bool ValidObjectTypeDelegate(Type type);
+
    /// <summary>The add-object dialog: adds an object of a type the filter accepts below a parent.</summary>
    public interface IAddObjectService
    {
-      DialogResult Invoke(string stTitle, Guid parentObjectGuid, string stDefaultName, Predicate<Type> typeFilter, bool bOpenEditor);
+      DialogResult Invoke(string stTitle, Guid parentObjectGuid, string stDefaultName, ValidObjectTypeDelegate typeFilter, bool bOpenEditor);
    }
 }

@@ -43,7 +43,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    }
 
    /// <summary>One object pasted while a project is merged.</summary>
-   public class StructuredViewPasteNodeEventArgs : EventArgs
+   public partial class StructuredViewPasteNodeEventArgs : EventArgs
    {
       public StructuredViewPasteNodeEventArgs(Guid objectGuid, string name, Exception exception)
       {

@@ -10,7 +10,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Core.Objects
 {
    /// <summary>The top of a project's tree.</summary>
-   public sealed class HostProjectStructure : IProjectStructure
+   public sealed partial class HostProjectStructure : IProjectStructure
    {
       private readonly ObjectManager _objectManager;
 
@@ -54,7 +54,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    }
 
    /// <summary>A node of a project's tree: the object of the guid, with the objects below it as its nodes.</summary>
-   public sealed class HostPSNode : IPSNode
+   public sealed partial class HostPSNode : IPSNode
    {
       private readonly ObjectManager _objectManager;
 
@@ -108,22 +108,23 @@ namespace PELTELOR.ElreVia.Core.Objects
    /// A structured view of a project: the stand-in keeps one tree of objects, which each view shows (its folders are
    /// the folder objects in the tree). Copy and paste through streams are not hosted.
    /// </summary>
-   public sealed class HostStructuredView : IStructuredView
+   public sealed partial class HostStructuredView : IStructuredView
    {
       private readonly ObjectManager _objectManager;
       private readonly int _nProjectHandle;
 
-      internal HostStructuredView(ObjectManager objectManager, int nProjectHandle)
+      internal HostStructuredView(ObjectManager objectManager, int nProjectHandle, Guid structuredViewGuid)
       {
          _objectManager = objectManager;
          _nProjectHandle = nProjectHandle;
+         StructuredViewGuid = structuredViewGuid;
       }
 
       public int ProjectHandle => _nProjectHandle;
 
-      public ISVNode[] Children => HostSVNode.ChildrenOf(_objectManager, _nProjectHandle, Guid.Empty);
+      public ISVNode[] Children => HostSVNode.ChildrenOf(_objectManager, _nProjectHandle, Guid.Empty, StructuredViewGuid);
 
-      public ISVNode GetNode(Guid objectGuid) => _objectManager.ExistsObject(_nProjectHandle, objectGuid) ? new HostSVNode(_objectManager, _nProjectHandle, objectGuid) : null;
+      public ISVNode GetNode(Guid objectGuid) => _objectManager.ExistsObject(_nProjectHandle, objectGuid) ? new HostSVNode(_objectManager, _nProjectHandle, objectGuid, StructuredViewGuid) : null;
 
       public void AddObject(Guid objectGuid, IObject obj, string stName) => _objectManager.AddObject(_nProjectHandle, Guid.Empty, objectGuid, obj, stName, -1);
 
@@ -144,16 +145,19 @@ namespace PELTELOR.ElreVia.Core.Objects
    {
       private readonly ObjectManager _objectManager;
 
-      internal HostSVNode(ObjectManager objectManager, int nProjectHandle, Guid objectGuid)
+      private readonly Guid _structuredViewGuid;
+
+      internal HostSVNode(ObjectManager objectManager, int nProjectHandle, Guid objectGuid, Guid structuredViewGuid = default(Guid))
       {
          _objectManager = objectManager;
          ProjectHandle = nProjectHandle;
          ObjectGuid = objectGuid;
+         _structuredViewGuid = structuredViewGuid;
       }
 
-      internal static ISVNode[] ChildrenOf(ObjectManager objectManager, int nProjectHandle, Guid parentObjectGuid)
+      internal static ISVNode[] ChildrenOf(ObjectManager objectManager, int nProjectHandle, Guid parentObjectGuid, Guid structuredViewGuid = default(Guid))
       {
-         return objectManager.GetSubObjectGuids(nProjectHandle, parentObjectGuid).Select(g => new HostSVNode(objectManager, nProjectHandle, g)).ToArray<ISVNode>();
+         return objectManager.GetSubObjectGuids(nProjectHandle, parentObjectGuid).Select(g => new HostSVNode(objectManager, nProjectHandle, g, structuredViewGuid)).ToArray<ISVNode>();
       }
 
       public int ProjectHandle { get; }
@@ -177,15 +181,15 @@ namespace PELTELOR.ElreVia.Core.Objects
          get
          {
             Guid parentObjectGuid = GetMetaObjectStub().ParentObjectGuid;
-            return parentObjectGuid == Guid.Empty ? null : new HostSVNode(_objectManager, ProjectHandle, parentObjectGuid);
+            return parentObjectGuid == Guid.Empty ? null : new HostSVNode(_objectManager, ProjectHandle, parentObjectGuid, _structuredViewGuid);
          }
       }
 
-      public ISVNode[] Children => ChildrenOf(_objectManager, ProjectHandle, ObjectGuid);
+      public ISVNode[] Children => ChildrenOf(_objectManager, ProjectHandle, ObjectGuid, _structuredViewGuid);
 
       public int ChildCount => Children.Length;
 
-      public PELTELOR.ElreVia.Core.StructuredView.IStructuredView StructuredView => null;
+      public PELTELOR.ElreVia.Core.StructuredView.IStructuredView StructuredView => _objectManager.GetHostStructuredView(ProjectHandle, _structuredViewGuid);
 
       public void AddObject(Guid objectGuid, IObject obj, string stName, int nIndex) => _objectManager.AddObject(ProjectHandle, ObjectGuid, objectGuid, obj, stName, nIndex);
 

@@ -250,7 +250,7 @@ namespace PELTELOR.ElreVia.Core.Objects
       public bool ExistsAuxiliaryFileEntry(int nProjectHandle, string stName) => throw NotHosted();
       public void GetAuxiliaryFileEntry(int nProjectHandle, string stName, Stream writableStream) => throw NotHosted();
       public void PutAuxiliaryFileEntry(int nProjectHandle, string stName, Stream readableStream) => throw NotHosted();
-      public IStructuredView GetStructuredView(int nProjectHandle, Guid structuredViewGuid) => new HostStructuredView(this, nProjectHandle);
+      public IStructuredView GetStructuredView(int nProjectHandle, Guid structuredViewGuid) => GetHostStructuredView(nProjectHandle, structuredViewGuid);
       public bool IsObjectLoaded(int nProjectHandle, Guid objectGuid) => throw NotHosted();
       public void RemoveObjectWithoutParentCheck(int nProjectHandle, Guid objectGuid) => throw NotHosted();
       public void EnableEncryption(int nProjectHandle, string stPassword) => throw NotHosted();

@@ -8,17 +8,17 @@ using System.Diagnostics;
 using System.Collections.Generic;
 using System.Linq;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
 using _3S.ElreVia.FdtIntegration;
 
-namespace _3S.ElreVia.ObjectCommands
+namespace PELTELOR.ElreVia.ObjectCommands
 {
 	/// <summary>
 	/// This command will export the selected objects into a file or a folder.
