@@ -402,6 +402,17 @@ namespace PELTELOR.ElreVia.Core.Objects
    public partial class ObjectManager
    {
       private readonly Dictionary<string, HostStructuredView> _structuredViews = new Dictionary<string, HostStructuredView>();
+      private readonly Dictionary<string, HostSVNode> _svNodes = new Dictionary<string, HostSVNode>();
+
+      /// <summary>One node object per project, view and object, so that nodes compare equal as the views' nodes do.</summary>
+      internal HostSVNode GetHostSVNode(int nProjectHandle, Guid objectGuid, Guid structuredViewGuid)
+      {
+         string stKey = nProjectHandle + structuredViewGuid.ToString("B") + objectGuid.ToString("B");
+         HostSVNode node;
+         if (!_svNodes.TryGetValue(stKey, out node))
+            _svNodes[stKey] = node = new HostSVNode(this, nProjectHandle, objectGuid, structuredViewGuid);
+         return node;
+      }
 
       /// <summary>One view object per project and view guid, so that nodes of one view compare equal by their view.</summary>
       internal HostStructuredView GetHostStructuredView(int nProjectHandle, Guid structuredViewGuid)

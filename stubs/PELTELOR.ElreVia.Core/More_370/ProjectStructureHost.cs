@@ -124,7 +124,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 
       public ISVNode[] Children => HostSVNode.ChildrenOf(_objectManager, _nProjectHandle, Guid.Empty, StructuredViewGuid);
 
-      public ISVNode GetNode(Guid objectGuid) => _objectManager.ExistsObject(_nProjectHandle, objectGuid) ? new HostSVNode(_objectManager, _nProjectHandle, objectGuid, StructuredViewGuid) : null;
+      public ISVNode GetNode(Guid objectGuid) => _objectManager.ExistsObject(_nProjectHandle, objectGuid) ? _objectManager.GetHostSVNode(_nProjectHandle, objectGuid, StructuredViewGuid) : null;
 
       public void AddObject(Guid objectGuid, IObject obj, string stName) => _objectManager.AddObject(_nProjectHandle, Guid.Empty, objectGuid, obj, stName, -1);
 
@@ -157,7 +157,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 
       internal static ISVNode[] ChildrenOf(ObjectManager objectManager, int nProjectHandle, Guid parentObjectGuid, Guid structuredViewGuid = default(Guid))
       {
-         return objectManager.GetSubObjectGuids(nProjectHandle, parentObjectGuid).Select(g => new HostSVNode(objectManager, nProjectHandle, g, structuredViewGuid)).ToArray<ISVNode>();
+         return objectManager.GetSubObjectGuids(nProjectHandle, parentObjectGuid).Select(g => objectManager.GetHostSVNode(nProjectHandle, g, structuredViewGuid)).ToArray<ISVNode>();
       }
 
       public int ProjectHandle { get; }
@@ -181,7 +181,7 @@ namespace PELTELOR.ElreVia.Core.Objects
          get
          {
             Guid parentObjectGuid = GetMetaObjectStub().ParentObjectGuid;
-            return parentObjectGuid == Guid.Empty ? null : new HostSVNode(_objectManager, ProjectHandle, parentObjectGuid, _structuredViewGuid);
+            return parentObjectGuid == Guid.Empty ? null : _objectManager.GetHostSVNode(ProjectHandle, parentObjectGuid, _structuredViewGuid);
          }
       }
 
