@@ -47,6 +47,12 @@ namespace ObjectCommands.Tests
          return _objectManager.AddObject(_nHandle, parentGuid, Guid.NewGuid(), (IObject)ComponentManager.Singleton.CreateInstance(FolderTypeGuid), stName, -1);
       }
 
+      private NativeXmlImportResult Import(string stFile, INativeImportProgressReporter reporter = null, EntryFilter filter = null)
+      {
+         var import = (NativeXmlImportService)ComponentManager.Singleton.CreateInstance(ImportServiceTypeGuid);
+         return import.Import(_nHandle, new[] { stFile }, filter ?? (entries => entries), reporter);
+      }
+
       private string Export(params Guid[] objectGuids)
       {
          var export = (INativeXmlExportService2)ComponentManager.Singleton.CreateInstance(ExportServiceTypeGuid);
@@ -78,15 +84,88 @@ namespace ObjectCommands.Tests
          _objectManager.RemoveObject(_nHandle, folderGuid);
          Assert.False(_objectManager.ExistsObject(_nHandle, childGuid));
 
-         var import = (INativeXmlImportService2)ComponentManager.Singleton.CreateInstance(ImportServiceTypeGuid);
-         NativeXmlImportResult result = ((NativeXmlImportService)import).Import(_nHandle, new[] { stFile }, entries => entries, null);
-
-         Assert.Equal(NativeXmlImportResult.Ok, result);
+         Assert.Equal(NativeXmlImportResult.Ok, Import(stFile));
          IMetaObjectStub child = _objectManager.GetMetaObjectStub(_nHandle, childGuid);
          Assert.Equal("Axes", child.Name);
          Assert.Equal(folderGuid, child.ParentObjectGuid);
          Assert.Equal(typeof(FolderObject), child.ObjectType);
          Assert.Equal("Motion", _objectManager.GetMetaObjectStub(_nHandle, folderGuid).Name);
+      }
+
+      [Fact]
+      public void TheExportCommandTakesOneBoolArgumentAndNeedsAFrame()
+      {
+         var export = new ExportCommand();
+
+         Assert.Throws<BatchTooFewArgumentsException>(() => export.ExecuteBatch(new string[0]));
+         Assert.Throws<BatchTooManyArgumentsException>(() => export.ExecuteBatch(new[] { "true", "x" }));
+         Assert.Throws<BatchInteractiveException>(() => export.ExecuteBatch(new[] { "true" }));
+      }
+
+      [Fact]
+      public void TheObjectsBetweenTwoSelectedOnesAreExportedWithThem()
+      {
+         Guid folderGuid = AddFolder(Guid.Empty, "Motion");
+         Guid axesGuid = AddFolder(folderGuid, "Axes");
+         Guid driveGuid = AddFolder(axesGuid, "Drive");
+         string stFile = Export(folderGuid, driveGuid);
+         _objectManager.RemoveObject(_nHandle, folderGuid);
+
+         Assert.Equal(NativeXmlImportResult.Ok, Import(stFile));
+         Assert.Equal(axesGuid, _objectManager.GetMetaObjectStub(_nHandle, driveGuid).ParentObjectGuid);
+         Assert.Equal("Axes", _objectManager.GetMetaObjectStub(_nHandle, axesGuid).Name);
+      }
+
+      [Fact]
+      public void AnExistingExportFileIsOverwrittenOnlyWhenTheUserSaysYes()
+      {
+         Guid motionGuid = AddFolder(Guid.Empty, "Motion");
+         Guid axesGuid = AddFolder(Guid.Empty, "Axes");
+         string stFile = Export(motionGuid);
+
+         TestMessageService.Answer = PromptResult.No;
+         Export(axesGuid);
+         Assert.DoesNotContain("Axes", File.ReadAllText(stFile));
+
+         TestMessageService.Answer = PromptResult.Yes;
+         Export(axesGuid);
+         Assert.DoesNotContain("Motion", File.ReadAllText(stFile));
+      }
+
+      private class ConflictReporter : INativeImportProgressReporter
+      {
+         public bool Cancel;
+         public string[] Conflicts;
+         public void HandleProgress(object sender, StructuredViewPasteNodeEventArgs e) { }
+         public void HandleSkip(object sender, StructuredViewPasteSkipEventArgs e) { }
+
+         public void HandleConflict(object sender, StructuredViewPasteConflictEventArgs e)
+         {
+            Conflicts = e.Conflicts.Select(c => c.Name).ToArray();
+            e.Cancel = Cancel;
+            for (int i = 0; i < e.Conflicts.Length; i++)
+               e.SetOverwriteFlag(i, true);
+         }
+      }
+
+      [Fact]
+      public void TheReportersAnswerToAConflictDecidesTheImport()
+      {
+         Guid folderGuid = AddFolder(Guid.Empty, "Motion");
+         string stFile = Export(folderGuid);
+
+         // Cancelled: nothing changes, so nothing could be imported.
+         var reporter = new ConflictReporter { Cancel = true };
+         Assert.Equal(NativeXmlImportResult.CouldNotImport, Import(stFile, reporter));
+         Assert.Equal(new[] { "Motion" }, reporter.Conflicts);
+
+         // Overwritten: the object is replaced by the imported one, not added beside it.
+         reporter.Cancel = false;
+         Assert.Equal(NativeXmlImportResult.Ok, Import(stFile, reporter));
+         Assert.Equal(1, _objectManager.GetObjectCount(_nHandle));
+
+         // A filter that keeps no entry imports nothing.
+         Assert.Equal(NativeXmlImportResult.NoFilesToImport, Import(stFile, reporter, entries => new ISVObjectStreamEntry[0]));
       }
    }
 }

@@ -68,10 +68,13 @@ namespace ObjectCommands.Tests
    [SystemInterface("PELTELOR.ElreVia.Core.IMessageServiceWithKeys")]
    public class TestMessageService : IMessageServiceWithKeys
    {
+      /// <summary>The user's answer to the next prompt.</summary>
+      public static PromptResult Answer;
+
       public void Error(string stMessage, string stMessageKey, params object[] messageArguments) => throw new InvalidOperationException(stMessage);
       public void Warning(string stMessage, string stMessageKey, params object[] messageArguments) => throw new NotSupportedException();
       public void Information(string stMessage, string stMessageKey, params object[] messageArguments) => throw new NotSupportedException();
-      public PromptResult Prompt(string stMessage, PromptChoice choice, PromptResult defaultResult, string stMessageKey, params object[] messageArguments) => throw new NotSupportedException();
+      public PromptResult Prompt(string stMessage, PromptChoice choice, PromptResult defaultResult, string stMessageKey, params object[] messageArguments) => Answer;
       public PromptResult Prompt(string stMessage, object[] items, PromptChoice choice, PromptResult defaultResult, out bool[] selection, string stMessageKey, params object[] messageArguments) => throw new NotSupportedException();
       public PromptResult Prompt(string stMessage, PromptChoice choice, PromptResult defaultResult, string stStoreResultText, string stStoredResultKey, string stMessageKey, params object[] messageArguments) => throw new NotSupportedException();
       public void ResetStoredResult(string stStoredResultKey) => throw new NotSupportedException();

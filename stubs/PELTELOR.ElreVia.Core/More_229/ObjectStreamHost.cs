@@ -444,6 +444,17 @@ namespace PELTELOR.ElreVia.Core.Objects
             else
                toPaste.Add(entry);
          }
+         // Parents go before their children, whatever the order of the stream.
+         Dictionary<Guid, IPSObjectStreamEntry> byGuid = new Dictionary<Guid, IPSObjectStreamEntry>();
+         foreach (IPSObjectStreamEntry entry in toPaste)
+            byGuid[entry.MetaObject.ObjectGuid] = entry;
+         Func<IPSObjectStreamEntry, int> depthOf = entry =>
+         {
+            int nDepth = 0;
+            for (IPSObjectStreamEntry e = entry; !e.IsRoot && byGuid.TryGetValue(e.MetaObject.ParentObjectGuid, out e) && nDepth < byGuid.Count; nDepth++) { }
+            return nDepth;
+         };
+         toPaste = toPaste.OrderBy(depthOf).ToList();
          Func<IPSObjectStreamEntry, Guid> parentOf = entry => entry.IsRoot ? parentObjectGuid : entry.MetaObject.ParentObjectGuid;
          List<IPSObjectStreamEntry> conflicting = toPaste.Where(entry => entry.IsRoot && FindConflict(nProjectHandle, parentOf(entry), entry.MetaObject) != Guid.Empty).ToList();
          HashSet<IPSObjectStreamEntry> overwrite = new HashSet<IPSObjectStreamEntry>();

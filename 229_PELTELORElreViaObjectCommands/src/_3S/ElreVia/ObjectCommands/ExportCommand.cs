@@ -629,8 +629,8 @@ namespace PELTELOR.ElreVia.ObjectCommands
 					choice = PromptChoice.YesNo;
 				switch (APEnvironment.MessageService.Prompt(string.Format(Strings.ExportFileAlreadyExisting, stFileName), choice, PromptResult.No, "ExportFileAlreadyExisting", stFileName))
 				{
-					case PromptResult.No: break;
-					case PromptResult.Yes: AuthFile.Copy(stFileName, stFileName, false); return;
+					case PromptResult.Yes: break;
+					case PromptResult.No: return;
 					case PromptResult.Cancel:
 					default: throw new CancelledByUserException();
 				}
