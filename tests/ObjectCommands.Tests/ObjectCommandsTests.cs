@@ -167,5 +167,15 @@ namespace ObjectCommands.Tests
          // A filter that keeps no entry imports nothing.
          Assert.Equal(NativeXmlImportResult.NoFilesToImport, Import(stFile, reporter, entries => new ISVObjectStreamEntry[0]));
       }
+
+      [Fact]
+      public void TheAddObjectDialogIsNotShownForAParentThatNoViewHolds()
+      {
+         // The service the auto-declare dialog (021) asks the host for.
+         var service = (IAddObjectService)ComponentManager.Singleton.CreateInstanceOf(typeof(IAddObjectService));
+
+         Assert.Equal(System.Windows.Forms.DialogResult.Cancel, service.Invoke("Add", Guid.NewGuid(), "GVL", type => true, false));
+         Assert.Equal(Guid.Empty, ((IAddObjectService2)service).ObjectGuid);
+      }
    }
 }
