@@ -4,6 +4,8 @@ using System.Linq;
 using System.Text;
 using System.Xml.Linq;
 using ELREVIA.IecXchange;
+// The host names an object-stream ConflictResolve in Core.Objects too.
+using ConflictResolve = ELREVIA.IecXchange.ConflictResolve;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.POUObject;

@@ -7,6 +7,8 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.GVLObject;
 using PELTELOR.ElreVia.PLCopenXML;
+// The host names an object-stream ConflictResolve in Core.Objects too.
+using ConflictResolve = PELTELOR.ElreVia.PLCopenXML.ConflictResolve;
 using PELTELOR.ElreVia.POUObject;
 using PELTELOR.ElreVia.STObject;
 using PELTELOR.ElreVia.VarDeclObject;

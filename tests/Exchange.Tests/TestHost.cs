@@ -10,6 +10,8 @@ using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.PLCopenXML;
+// The host names an object-stream ConflictResolve in Core.Objects too.
+using ConflictResolve = PELTELOR.ElreVia.PLCopenXML.ConflictResolve;
 using PELTELOR.ElreVia.ProjectInfoObject;
 using PELTELOR.ElreVia.TransitionObject;
 
