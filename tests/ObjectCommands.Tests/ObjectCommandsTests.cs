@@ -177,5 +177,33 @@ namespace ObjectCommands.Tests
          Assert.Equal(System.Windows.Forms.DialogResult.Cancel, service.Invoke("Add", Guid.NewGuid(), "GVL", type => true, false));
          Assert.Equal(Guid.Empty, ((IAddObjectService2)service).ObjectGuid);
       }
+
+      private class Item : IMultipleSelectionItem, ISelectionConfiguration
+      {
+         public string Name { get; set; }
+         public SelectionCardinality SelectionCardinality => SelectionCardinality.exactly;
+         public int Count => 2;
+         public bool AllowAll => false;
+         public bool AllowEmptySelection => false;
+      }
+
+      private class Items : IMultipleSelectionProvider
+      {
+         public System.Collections.Generic.ICollection<IMultipleSelectionItem> GetSelectableItems() => new[] { new Item { Name = "B" }, new Item { Name = "A" } };
+      }
+
+      [Fact]
+      public void TheMultipleSelectionDialogAllowsOkOnlyForTheConfiguredNumberOfItems()
+      {
+         // The dialog plug-in the visual elements (663) ask the host for.
+         var dialog = (IMultipleSelectionDialog3)ComponentManager.Singleton.CreateInstanceOf(typeof(IMultipleSelectionDialog3));
+         var ok = ((System.Windows.Forms.Form)dialog).Controls.Find("_btnOk", true).Single();
+
+         dialog.Initialize(new Items(), null, null, "Axes", new[] { "A" }, false, new Item(), null);
+         Assert.False(ok.Enabled);
+
+         dialog.Initialize(new Items(), null, null, "Axes", new[] { "A", "B" }, false, new Item(), null);
+         Assert.True(ok.Enabled);
+      }
    }
 }
