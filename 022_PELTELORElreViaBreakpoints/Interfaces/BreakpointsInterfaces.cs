@@ -28,6 +28,11 @@ namespace PELTELOR.ElreVia.Breakpoints
         int HitCount { get; }
 
         bool IsEnabled { get; }
+
+        HitCountCondition HitCountCondition { get; }
+
+        /// <summary>The application halts at the breakpoint.</summary>
+        bool IsHit { get; }
     }
 
     [ReleasedInterface]
@@ -40,6 +45,7 @@ namespace PELTELOR.ElreVia.Breakpoints
     [ReleasedInterface]
     public interface IBP3 : IBP2
     {
+        string Condition { get; }
     }
 
     [ReleasedInterface]
@@ -50,6 +56,16 @@ namespace PELTELOR.ElreVia.Breakpoints
 
         /// <summary>The message the runtime logs where the breakpoint is hit.</summary>
         string LogMessageFormat { get; }
+
+        /// <summary>When the runtime last executed the breakpoint's code; DateTime.MinValue where it never did.</summary>
+        DateTime LastExecuted { get; }
+
+        /// <summary>The breakpoint is set on the device.</summary>
+        bool IsSet { get; }
+
+        PELTELOR.ElreVia.Core.LanguageModel.IVarRef AddWatchVariable(string stExpression);
+
+        void RemoveWatchVariable(string stExpression);
     }
 
     [ReleasedInterface]
@@ -60,7 +76,14 @@ namespace PELTELOR.ElreVia.Breakpoints
 
         int DataLength { get; }
 
-        string Condition { get; }
+        bool IsDataBreakpoint();
+
+        /// <summary>The breakpoint is listed in the breakpoints view.</summary>
+        bool Visible { get; }
+
+        int CurrentHitCount { get; }
+
+        Image BPImage { get; }
     }
 
     [ReleasedInterface]
@@ -68,7 +91,22 @@ namespace PELTELOR.ElreVia.Breakpoints
     {
         IEnumerable<string> InstancePaths { get; }
 
-        bool IsDataBreakpoint();
+        /// <summary>A locked breakpoint is not cleared, enabled or disabled.</summary>
+        bool Locked { get; }
+
+        bool IsEnabledForInstance(string stInstancePath);
+    }
+
+    [ReleasedInterface]
+    public interface IBP7 : IBP6
+    {
+    }
+
+    [ReleasedInterface]
+    public interface IBP8 : IBP7
+    {
+        /// <summary>The object of the compiled POU the breakpoint stands in (an implementation's own where it differs from ObjectGuid).</summary>
+        Guid CompiledPOUGuid { get; }
     }
 
     /// <summary>The breakpoint manager: the breakpoints of the applications, set and cleared on the devices.</summary>
@@ -179,5 +217,20 @@ namespace PELTELOR.ElreVia.Breakpoints
         long ModifyPositionForBreakpoint(long nPosition);
 
         void SelectPositionForBreakpoint(long nPosition, int nLength);
+    }
+
+    /// <summary>The call stack view as the test automation drives it.</summary>
+    [ReleasedInterface]
+    public interface ICallstackViewProcessingLogicTestAutomationSupport
+    {
+        /// <summary>Selects the entry at the line, which must belong to the POU, and shows its position.</summary>
+        bool ShowCallStackPosition(int nInWhichLine, string stWhichPOU);
+    }
+
+    /// <summary>Finds the open call stack view for the test automation.</summary>
+    [ReleasedInterface]
+    public interface ICallstackViewTestAutomationSupport
+    {
+        ICallstackViewProcessingLogicTestAutomationSupport GetProcessingLogicTestAutomationSupport();
     }
 }

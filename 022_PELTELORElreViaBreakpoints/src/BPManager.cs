@@ -106,7 +106,7 @@ namespace PELTELOR.ElreVia.Breakpoints
                             // skipped.
                             if (appObj.ParentApplicationGuid == Guid.Empty)
                             {
-                                InsertBPLoggingLibIfRequired(appObj.ApplicationGuid);
+                                InsertBPLoggingLibIfRequired(((IOnlineApplicationObject)appObj).ApplicationGuid);
                                 pcallback.TaskProgress(Strings.LOBPLoggingTaskText);
                             }
                         }

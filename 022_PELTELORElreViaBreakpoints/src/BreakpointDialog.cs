@@ -562,7 +562,7 @@ namespace PELTELOR.ElreVia.Breakpoints
 				// Check intellisense input for valid variable
 				IVarRef varRef = APEnvironment.LanguageModelMgr.GetVarReference(_application.ObjectGuid, _dataIntellisense.Text);
 
-                IWatchExpression watchExpr = varRef?.WatchExpression;
+                IExpression watchExpr = varRef?.WatchExpression;
 				if (watchExpr?.Type == null)
 				{
 					_errorProvider.SetError(_panelData, Strings.Err_DataBpVariableNotDefined);

@@ -708,7 +708,7 @@ namespace PELTELOR.ElreVia.Breakpoints
 			}
 		}
 
-		private Views.IEditorView _editorView;
+		private Core.Views.IEditorView _editorView;
 		private IHasOnlineMode _hom;
 
 		private BP _theBp;

@@ -115,7 +115,7 @@ namespace PELTELOR.ElreVia.Breakpoints
 							bFirst = false;
 						else
 							builder.Append("; ");  // no localization here, because instance paths are in ST project language
-						builder.Append(InstancePathHelper.StripResourceFromInstancePath(s));
+						builder.Append(InstancePathHelper.StripResourceFromInstancePathString(s));
 					}
 					_stInstancePath = builder.ToString();
 				}

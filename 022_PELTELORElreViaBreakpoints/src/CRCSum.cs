@@ -82,6 +82,8 @@ namespace PELTELOR.ElreVia.Breakpoints
         /// <param name="bBuffer">buffer which should be updated</param>
         /// <param name="iSize">size of the data</param>
         /// <returns></returns>
+        public uint CRC32Finish() => CRC32Finish(null, 0);
+
         public uint CRC32Finish(byte[] bBuffer, int iSize)
         {
             CRC32Update(bBuffer, iSize);

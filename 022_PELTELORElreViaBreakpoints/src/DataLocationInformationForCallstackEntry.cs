@@ -1,5 +1,7 @@
 using System;
 using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Breakpoints;
 
 namespace PELTELOR.ElreVia.Breakpoints
 {
@@ -31,6 +33,8 @@ namespace PELTELOR.ElreVia.Breakpoints
         public IVarRef VarRef => BaseInformation.VarRef;
 
         public int CallStackEntryIndex { get; }
+
+        int? ICallStackEntryInformation.CallStackEntryIndex => CallStackEntryIndex;
 
         public Guid ApplicationGuid => BaseInformation.ApplicationGuid;
 

@@ -47,6 +47,15 @@ namespace PELTELOR.ElreVia.Breakpoints
       }
 
       /// <summary>
+      /// The global instance path without its resource path, parsed as an expression; null for an empty path.
+      /// </summary>
+      internal static IExpression StripResourceFromInstancePath(string instancePath)
+      {
+         string stPath = StripResourceFromInstancePathString(instancePath);
+         return stPath == null ? null : APEnvironment.LanguageModelMgr.CreateLanguageModelBuilder().ParseExpression(stPath);
+      }
+
+      /// <summary>
       /// Formats "Title, Version (Company)" from the project's info object, or returns an empty
       /// string when that object is not a project info object.
       /// </summary>

@@ -74,6 +74,24 @@ namespace PELTELOR.ElreVia.Breakpoints
 		}
 
 		/// <summary>
+		/// The signature of the object in the instance the path names: the type of that instance (a derived function block's
+		/// own, or its method of the same name); the object's signature where no path is given or none matches.
+		/// </summary>
+		internal static ISignature FindSignatureForInstancePath(ICompileContext comcon, int nProjectHandle, Guid objectGuid, string stInstancePath)
+		{
+			ISignature sign = FindSignatureForObjectGuid(comcon, nProjectHandle, objectGuid);
+			if (sign == null || string.IsNullOrEmpty(stInstancePath))
+				return sign;
+			ISignature signInstances = sign.POUType == PELTELOR.ElreVia.Core.LanguageModel.Operator.OP_METHOD ? comcon.GetSignatureById(sign.ParentSignatureId) : sign;
+			if (signInstances == null)
+				return sign;
+			string[] stInstancePaths = comcon.InstancePaths(signInstances, out IVariable[] vardecls, out ISignature[] signatures);
+			if (stInstancePaths != null && vardecls != null)
+				FindMatchingSignatureForInstancePath(comcon, stInstancePaths, stInstancePath, vardecls, ref sign);
+			return sign;
+		}
+
+		/// <summary>
 		/// Every index whose path equals stInstancePath is applied in turn, so with duplicates the
 		/// last match decides. vardecls must be at least as long as stInstancePaths.
 		/// </summary>

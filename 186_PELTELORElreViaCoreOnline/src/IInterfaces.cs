@@ -248,7 +248,13 @@ namespace PELTELOR.ElreVia.Core.Online
     OnlineChange = OnlineChangeActiveApplication,
     TransferFiles = FileTransfer,
     cycle_independent_monitoring = CycleIndependentMonitoring,
-    MaxApps = 22
+    MaxApps = 22,
+    // The names the breakpoints (022) read.
+    Debugging = Breakpoints,
+    SetBreakpoints = Breakpoints,
+    HardwareBreakpoint = DataBreakpoints,
+    SetImplicitBreakpoints = 2400,
+    EmbeddedTargets = 2401
   }; // OnlineFeatureEnum
 
   /// <summary>
@@ -285,6 +291,9 @@ namespace PELTELOR.ElreVia.Core.Online
       Invalid = 4,
       // The login to the controller that the EtherCAT plug-in (619) reacts on.
       LoginToTarget = 1306,
+      // The names the breakpoints (022) read.
+      ProjectSource = SOURCE,
+      Full = Download,
   }
 
   /// <summary>

@@ -222,7 +222,9 @@ namespace PELTELOR.ElreVia.Core.Online {
     HaltOnBP = halt_on_bp,
     // The names the task-configuration editor (652) reads.
     Undefined = none,
-    Singlecycle = single_cycle
+    Singlecycle = single_cycle,
+    // Read by the breakpoints (022).
+    Resetting = 2400
   }
 
   /// <summary>
@@ -728,7 +730,9 @@ namespace PELTELOR.ElreVia.Core.Online {
     [ReleasedEnumMember]
     GreaterThanOrEqualTo = 3,
     // The names the online manager (481) reads.
-    EqualGreater = GreaterThanOrEqualTo
+    EqualGreater = GreaterThanOrEqualTo,
+    // The names the breakpoints (022) read.
+    None = Always, HitCountIsAlwaysTrue = Always, HitCountIsEqual = EqualTo, HitCountIsMultiple = MultipleOf, HitCountIsGreater = GreaterThanOrEqualTo
   }
 
   /// <summary>

@@ -58,6 +58,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       TimeLit = Duration,
       CDT_DURATION = Duration,
       EOF = EndOfFile,
+      // Read by the breakpoints (022).
+      Period = 2400,
       CDT_END = EndOfFile,
       // Read by the trace object (654).
       Name,

@@ -56,7 +56,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface ICallExpression : IExpression
+   public partial interface ICallExpression : IExpression
    {
       IExpression Callee { get; }
 
@@ -87,7 +87,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public partial interface ILiteralExpression : IExpression { }
 
    [ReleasedInterface]
-   public interface IVariableExpression : IExpression
+   public partial interface IVariableExpression : IExpression
    {
       /// <summary>The id of the variable in its signature; negative while unresolved (read by the static analysis, 649).</summary>
       int VariableId { get; }
@@ -160,13 +160,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface IWhileStatement : IStatement { }
+   public partial interface IWhileStatement : IStatement { }
 
    [ReleasedInterface]
-   public interface IRepeatStatement : IStatement { }
+   public partial interface IRepeatStatement : IStatement { }
 
    [ReleasedInterface]
-   public interface IForStatement : IStatement { }
+   public partial interface IForStatement : IStatement { }
 
    [ReleasedInterface]
    public interface IExitStatement : IStatement { }
@@ -215,7 +215,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public partial interface ICaseStatement : IStatement { }
 
    [ReleasedInterface]
-   public interface IBreakPointStatement : IStatement { }
+   public partial interface IBreakPointStatement : IStatement { }
 
    [ReleasedInterface]
    public interface IDefineReference { }
@@ -236,7 +236,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface IPragmaOperatorExpression { }
 
    [ReleasedInterface]
-   public interface IPragmaIfStatement { }
+   public partial interface IPragmaIfStatement { }
 
    [ReleasedInterface]
    public interface IDefineStatement { }
@@ -410,6 +410,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Var_Global = 271, IO_Config = 272, AccessOperator = 273, LogicalNot = 276, ArrayElement = 277, AddressOf = 278,
       // Read by the recipe manager object (634).
       FUNCTION_BLOCK = function_block, FUNCTION = Function,
+      // The POU kinds of compiled signatures and the operators the breakpoints (022) read.
+      CMPPROGRAM = Program, CMPFBINST = function_block, CMPMETHODINST = Methoddecl, CMPITFINST = Interface, CMPGLOBALINST = GlobalVariableList,
+      OP_PROGRAM = Program, OP_METHOD = Methoddecl, ProgramInstance = Program, PropertyInstance = Property, kPOU_BLOCK = function_block, Compare = Eq,
+      CMPCONFIGPOU = 2400, HelpInstance = 2401, RefOperator = 2402, kBitAnd = 2403, kBitOr = 2404, kBitXor = 2405, kNeg = 2406, kPostDec = 2407, kPostInc = 2408,
       // The POU declarations, the address operator and the rename kind the unit conversion object (659) names.
       PrgDeclaration = 357, FbDeclaration = 358, MethodDeclaration = 359, DirectlyDerivedType = 361,
       // Read by the PLCopenXML plug-in (370).

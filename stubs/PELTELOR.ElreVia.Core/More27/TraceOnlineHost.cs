@@ -73,6 +73,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       VAR = Local, VARFLAG_Global = Global, PERSISTENT = 200,
       // Read by the OPC UA symbol publishing (487).
       NONE = 201, VAR_FLAG_INPUT = Input, VAR_FLAG_OUTPUT = Output, VAR_FLAG_IN_OUT = F_INOUT, VAR_FLAG_VAR = Local,
+      // Read by the breakpoints (022): a variable of a program.
+      Plc = 2400,
       // Read by the static analysis (649).
       Reserved = 210, PartialRef, ImplicitInit, HideVariable, SemTemp = Temp, local = Local,
       // Read by the task-configuration editor (652).

@@ -200,7 +200,7 @@ namespace PELTELOR.ElreVia.LanguageModelManager.InternalInterfaces
 {
    /// <summary>A signature as the language model manager keeps it, with its variables.</summary>
    [ReleasedInterface]
-   public interface _ISignature : PELTELOR.ElreVia.Core.LanguageModel.ISignature6
+   public partial interface _ISignature : PELTELOR.ElreVia.Core.LanguageModel.ISignature6
    {
       /// <summary>The base (EXTENDS) expression of the signature; null where it has none (read by 487).</summary>
       PELTELOR.ElreVia.Core.LanguageModel.IExpression BaseExpression { get; }

@@ -45,7 +45,7 @@ namespace PELTELOR.ElreVia.Core.Online
    }
 
    [ReleasedInterface]
-   public interface IOnlineManager13 : IOnlineManager12
+   public partial interface IOnlineManager13 : IOnlineManager12
    {
    }
 

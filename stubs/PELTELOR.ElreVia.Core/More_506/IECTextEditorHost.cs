@@ -149,7 +149,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       ExpandArrays = 8192,
       ExpandPointers = 16384,
       FilterPrefix = 32768,
-      IgnoreCase = 65536
+      IgnoreCase = 65536,
+      // Asked by the breakpoints' dialog (022): the variables a completion list of the local scope offers, and all
+      // subelements (flags, so bits of their own rather than the 2400 range).
+      LocalCompletionList = 0x1000000,
+      All = 0x2000000
    }
 
    [ReleasedInterface]

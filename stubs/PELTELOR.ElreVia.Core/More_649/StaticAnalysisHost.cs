@@ -192,7 +192,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       None = 0,
       /// <summary>The expressions of the statement have no types yet.</summary>
-      ExprNotTypified = 1
+      ExprNotTypified = 1,
+      /// <summary>A breakpoint can be set at the statement (read by the breakpoints, 022).</summary>
+      BreakpointPosition = 2400
    }
 
    public partial interface IStatement

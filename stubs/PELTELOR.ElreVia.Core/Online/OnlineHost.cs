@@ -36,14 +36,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    /// <summary>The breakpoint positions of a compiled POU.</summary>
-   public interface IBreakpointList
+   public partial interface IBreakpointList
    {
       int Count { get; }
 
       IBreakpoint this[int nIndex] { get; }
    }
 
-   public interface IBreakpoint
+   public partial interface IBreakpoint
    {
       // Read by the online manager (481): the code offset of the position and the offsets of the instructions after it.
       int Offset { get; }
@@ -100,6 +100,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       LrealTyp = T_LREAL, String = T_STRING, Strings = T_STRING, WString = T_WSTRING, TimeTyp = T_TIME, LtimeTyp = LTIME, DateTyp = T_DATE,
       DateTimeTyp = T_DATETIME, Pointer = T_POINTER, Reference = T_REFERENCE, Subrange = T_SUBRANGE, Array = T_ARRAY, clsARRAY = T_ARRAY,
       UserDefined = Userdef,
+      // Read by the breakpoints (022).
+      FunctionBlock = 2400,
       // Read by the trace object (654).
       Bool = T_BOOL, ItfTime = CharTyp + 1, Invalid = -1,
       // The names the symbol configuration object (114) reads: the IEC names, their older C-style
@@ -284,7 +286,9 @@ namespace PELTELOR.ElreVia.Core.Online
       LOAD_BOOTPROJECT = 0x400,
       FLOW_ENABLE = 0x800,
       EXCEPTION = 0x1000,
-      RETAIN_MISMATCH = 0x2000
+      RETAIN_MISMATCH = 0x2000,
+      // The states the breakpoints (022) read (flags, so bits of their own rather than the 2400 range).
+      Unknown = None, Reset = RESET, Running = 0x1000000, SimulationActive = 0x2000000
    }
 
    public enum ResetOption {
@@ -302,7 +306,9 @@ namespace PELTELOR.ElreVia.Core.Online
    public enum TargetProperties {
       // The device properties the online manager (481) reads.
       None = 0,
-      MonitoringComplex = 0x1
+      MonitoringComplex = 0x1,
+      // The device can monitor (read by the breakpoints, 022).
+      Monitor = 2400
    }
 
    public enum TargetByteOrder { LeastSignificantByteFirst, MostSignificantByteFirst,
@@ -487,7 +493,7 @@ namespace PELTELOR.ElreVia.Core.Online
    }
 
    /// <summary>What a data location of a halted application belongs to (read by the online manager, 481).</summary>
-   public interface IDataLocationInformation
+   public partial interface IDataLocationInformation
    {
       LanguageModel.IVarRef VarRef { get; }
 

@@ -2,7 +2,8 @@ namespace _3S.ElreVia.Breakpoints
 {
 	using System;
 	using System.Collections;
-	using _3S.ElreVia.Core.Views;
+	using PELTELOR.ElreVia.Core.Views;
+	using PELTELOR.ElreVia.Breakpoints;
 
 	internal class PositionDataComparer : IComparer
 	{
