@@ -201,6 +201,7 @@ namespace OnlineManager.Tests
       public IExpressionTypifier CreateTypifier(Guid guidApplication, int nPosition) => default;
       public IConverterFromIEC GetConverterFromIEC() => default;
       public ILiteralConverter GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => default;
+      event EventHandler<CompiledPOUChangedEventArgs> ILanguageModelManager30.CompiledPOUChanged { add { } remove { } }
       IConverterToIEC ILanguageModelManager30.GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => default;
       public event AddLanguageModelEventHandler AddLateLanguageModel { add { } remove { } }
       public event CompileEventHandler AfterGenerateCode { add { } remove { } }

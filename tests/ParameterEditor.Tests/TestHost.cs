@@ -204,6 +204,7 @@ namespace ParameterEditor.Tests
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager")]
    public class TestLanguageModelManager : ILanguageModelManager30
    {
+      event EventHandler<CompiledPOUChangedEventArgs> ILanguageModelManager30.CompiledPOUChanged { add { } remove { } }
       public static IPreCompileContext Context;
 
       public bool GenerateCode(Guid guidApplication) => true;

@@ -241,6 +241,7 @@ namespace SymbolConfig.Tests
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager")]
    public class TestLanguageModelManager : ILanguageModelManager30
    {
+      event EventHandler<CompiledPOUChangedEventArgs> ILanguageModelManager30.CompiledPOUChanged { add { } remove { } }
       public static readonly Dictionary<Guid, ICompileContext> Contexts = new Dictionary<Guid, ICompileContext>();
       public static readonly List<string> LanguageModels = new List<string>();
       private CompileEventHandler _afterGenerateCode;

@@ -45,6 +45,7 @@ namespace TaskConfigEditor.Tests
       string IConverterFromIEC.GetDoubleByteString(string stLiteral) => throw new NotSupportedException();
       string ILiteralConverter.GetLiteralText(object value, TypeClass typeClass) => throw new NotSupportedException();
       void ILiteralConverter.GetInteger(string stLiteral, out object value, out TypeClass typeClass) => throw new NotSupportedException();
+      event EventHandler<CompiledPOUChangedEventArgs> ILanguageModelManager30.CompiledPOUChanged { add { } remove { } }
       IConverterToIEC ILanguageModelManager30.GetConverterToIEC(Boolean b1, Boolean b2, DisplayMode mode) => null;
       Boolean ILanguageModelManager30.IsUpToDate(Guid guidApplication) => throw new NotSupportedException();
       Boolean ILanguageModelManager30.Compile(Guid guidApplication) => throw new NotSupportedException();
