@@ -54,6 +54,17 @@ namespace PELTELOR.ElreVia.Core.Views
 		[ReleasedEnumMember]
 		ViewDockingPositions	= Left | Top | Right | Bottom,
 		// The name the cross-reference view (404) gives it.
-		Float				= Floating
+		Float				= Floating,
+		// The names the property view (633) gives the positions at the bottom of a perspective.
+		[ReleasedEnumMember]
+		Perspective_Bottom		= Bottom,
+		[ReleasedEnumMember]
+		Perspective_BottomLeft	= Bottom,
+		[ReleasedEnumMember]
+		Perspective_BottomRight	= Bottom,
+		[ReleasedEnumMember]
+		Perspective_LeftBottom	= Left,
+		[ReleasedEnumMember]
+		Perspective_RightBottom	= Right
 	}
 }

@@ -48,7 +48,9 @@ namespace TD.SandBar
    public enum ToolBarOverflow
    {
       Never,
-      AllowHidingAlways
+      AllowHidingAlways,
+      /// <summary>No overflow (the same as Never).</summary>
+      None
    }
 
    public partial class ToolBar

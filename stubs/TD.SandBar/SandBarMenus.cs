@@ -49,6 +49,45 @@ namespace TD.SandBar
       /// Raised when the item is clicked.
       /// </summary>
       public event EventHandler Activate;
+
+      /// <summary>Handles a drop-down item's BeforePopup, raised before its sub-items are shown.</summary>
+      public delegate void BeforePopupEventHandler(object sender, MenuPopupEventArgs e);
+   }
+
+   /// <summary>The arguments of BeforePopup.</summary>
+   public class MenuPopupEventArgs : EventArgs
+   {
+   }
+
+   /// <summary>
+   /// A toolbar button that opens a drop-down list of menu items; BeforePopup is raised before it opens.
+   /// </summary>
+   public class DropDownMenuItem : ToolbarItemBase
+   {
+      private readonly ToolStripDropDownButton _button = new ToolStripDropDownButton();
+      private Icon _icon;
+
+      public DropDownMenuItem()
+      {
+         Items = new MenuItemCollection(_button.DropDownItems);
+         _button.DropDownOpening += (sender, e) => BeforePopup?.Invoke(this, new MenuPopupEventArgs());
+      }
+
+      internal override ToolStripItem StripItem { get { return _button; } }
+
+      public MenuItemCollection Items { get; }
+
+      public Icon Icon
+      {
+         get { return _icon; }
+         set
+         {
+            _icon = value;
+            _button.Image = value?.ToBitmap();
+         }
+      }
+
+      public event MenuItemBase.BeforePopupEventHandler BeforePopup;
    }
 
    /// <summary>
@@ -128,6 +167,14 @@ namespace TD.SandBar
          if (item.BeginGroup && _stripItems.Count > 0)
             _stripItems.Add(new ToolStripSeparator());
          _stripItems.Add(item.StripItem);
+      }
+
+      /// <summary>Adds a menu button with that text and click handler.</summary>
+      public MenuButtonItem Add(string text, EventHandler activateHandler)
+      {
+         MenuButtonItem item = new MenuButtonItem(text, activateHandler);
+         Add(item);
+         return item;
       }
 
       /// <summary>Adds the menu items of a toolbar item list (as the menu bar's designer code hands them).</summary>

@@ -188,5 +188,45 @@ namespace PELTELOR.ElreVia.PropertyView
         /// </summary>
         [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
         CONSTANTWITHOPTIONALEXPRESSION,
+
+        // The types the property view's own renderers and editors (633) choose by, after the members above.
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        FLAG,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        COLORARRAY,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        PROPERTYOBJECT,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        PRESETVALUE,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        POINT,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        PERCENT,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        COORDINATE,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        PASSWORD,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        IMAGEANDTEXTEDIT,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        VARIABLENAME,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        MULTISELECT,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        OCTETSTRING,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        MULTILINELABEL,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        DROPDOWNEDITABLE,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        ENABLEDSTATE,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        READONLY,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        EXPRESSIONLIST,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        VALUEASSISTANCE,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        VALUERANGEASSISTANCE,
 	}
 }

@@ -12,7 +12,7 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
 using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.PropertyView2;
 using System.Linq;
@@ -28,7 +28,7 @@ namespace PELTELOR.ElreVia.PropertyView
     [AssociatedOnlineHelpTopic("core_visualization.chm::/_visu_view_element_properties.htm")]
     [AssociatedOnlineHelpTopic("core_Visualization.chm::/element_properties_editor.htm")]
     [SuppressMessage("Major Code Smell", "S1200:Classes should not be coupled to too many other classes (Single Responsibility Principle)", Justification = "Designer generated winforms code and required interfaces lead to high coupling by design")]
-    public class PropertyView : UserControl, IView, IPropertyViewEx5, IPropertyViewEx4,IPropertyViewEx3, IPropertyViewEx2, IPropertyViewEx, IPropertyView, PELTELOR.ElreVia.InputAssistant.IInputAssistantTarget, PELTELOR.ElreVia.Controls.Controls.IPropertyModelProvider4, PELTELOR.ElreVia.Controls.Controls.IPropertyModelProvider3, PELTELOR.ElreVia.Controls.Controls.IPropertyModelProvider2, PELTELOR.ElreVia.Controls.Controls.IPropertyModelProvider, IHasAssociatedOnlineHelpTopic, ISaveEditorWhenFocusedConditionally
+    public class PropertyView : UserControl, IView, IPropertyViewEx5, IPropertyViewEx4,IPropertyViewEx3, IPropertyViewEx2, IPropertyViewEx, IPropertyView, PELTELOR.ElreVia.InputAssistant.IInputAssistantTarget, PELTELOR.ElreVia.PropertyView.Controls.IPropertyModelProvider4, PELTELOR.ElreVia.PropertyView.Controls.IPropertyModelProvider3, PELTELOR.ElreVia.PropertyView.Controls.IPropertyModelProvider2, PELTELOR.ElreVia.PropertyView.Controls.IPropertyModelProvider, IHasAssociatedOnlineHelpTopic, ISaveEditorWhenFocusedConditionally
     {
         #region class PropertyViewXmlConstants
 
@@ -321,7 +321,7 @@ namespace PELTELOR.ElreVia.PropertyView
         /// <summary>
         /// Called when a dialog is closed.
         /// </summary>
-        public void OnDialogClosed(object sender, PELTELOR.ElreVia.Controls.Controls.PropertyModelEventArgs e)
+        public void OnDialogClosed(object sender, PELTELOR.ElreVia.PropertyView.Controls.PropertyModelEventArgs e)
         {
             // Builds a throwaway color editor only to read its custom colors and store them in the
             // options under this view's option key.
@@ -656,7 +656,7 @@ namespace PELTELOR.ElreVia.PropertyView
         /// <summary>
         /// Returns the property model provided.
         /// </summary>
-        public PELTELOR.ElreVia.Controls.Controls.IPropertyModel PropertyModel
+        public PELTELOR.ElreVia.PropertyView.Controls.IPropertyModel PropertyModel
         {
             get { return(_model); }
         }
@@ -665,7 +665,7 @@ namespace PELTELOR.ElreVia.PropertyView
         /// <summary>
         /// Returns the property root.
         /// </summary>
-        public PELTELOR.ElreVia.Controls.Controls.IPropertyNode[] PropertyRootNodes
+        public PELTELOR.ElreVia.PropertyView.Controls.IPropertyNode[] PropertyRootNodes
         {
             get 
             {
@@ -676,14 +676,14 @@ namespace PELTELOR.ElreVia.PropertyView
                     IPropertyViewNode[] propNodes = _modelProvider.PropertyRootNodes;
                     // Only the first node's type is checked; the copy below still casts every node
                     // and throws if a later one does not implement the interface.
-                    if (propNodes.Length > 0 && propNodes[0] is PELTELOR.ElreVia.Controls.Controls.IPropertyNode)
+                    if (propNodes.Length > 0 && propNodes[0] is PELTELOR.ElreVia.PropertyView.Controls.IPropertyNode)
                     {
-                        PELTELOR.ElreVia.Controls.Controls.IPropertyNode[] res = new PELTELOR.ElreVia.Controls.Controls.IPropertyNode[propNodes.Length];
+                        PELTELOR.ElreVia.PropertyView.Controls.IPropertyNode[] res = new PELTELOR.ElreVia.PropertyView.Controls.IPropertyNode[propNodes.Length];
                         propNodes.CopyTo(res, 0);
                         return res;
                     }
                 }
-                return new PELTELOR.ElreVia.Controls.Controls.IPropertyNode[0];
+                return new PELTELOR.ElreVia.PropertyView.Controls.IPropertyNode[0];
             }
         }
 
@@ -691,7 +691,7 @@ namespace PELTELOR.ElreVia.PropertyView
         /// <summary>
         /// Returns a custom property compare function if needed.
         /// </summary>
-        public PELTELOR.ElreVia.Controls.Controls.IPropertyComparer PropertyComparer
+        public PELTELOR.ElreVia.PropertyView.Controls.IPropertyComparer PropertyComparer
         {
             get { return(null); }
         }
@@ -700,7 +700,7 @@ namespace PELTELOR.ElreVia.PropertyView
         /// <summary>
         /// Returns a custom property filter function.
         /// </summary>
-        public PELTELOR.ElreVia.Controls.Controls.IPropertyFilter PropertyFilter
+        public PELTELOR.ElreVia.PropertyView.Controls.IPropertyFilter PropertyFilter
         {
             get { return(null); }
         }
@@ -708,7 +708,7 @@ namespace PELTELOR.ElreVia.PropertyView
         /// <summary>
         /// Event invoked when a property is changed.
         /// </summary>
-        public event PELTELOR.ElreVia.Controls.Controls.PropertyModelEventHandler ChangedProperties;
+        public event PELTELOR.ElreVia.PropertyView.Controls.PropertyModelEventHandler ChangedProperties;
 
         private void UseChangedProperties()
         {
@@ -723,7 +723,7 @@ namespace PELTELOR.ElreVia.PropertyView
         /// <summary>
         /// Returns the node expansion type.
         /// </summary>
-        public PELTELOR.ElreVia.Controls.Controls.PropertyNodeExpansionType ExpansionType
+        public PELTELOR.ElreVia.PropertyView.Controls.PropertyNodeExpansionType ExpansionType
         {
             get 
             {
@@ -734,19 +734,19 @@ namespace PELTELOR.ElreVia.PropertyView
                 {
                     switch (modelProvider3.ExpansionType)
                     {
-                        case PropertyViewNodeExpansionType.None:
-                            return (PELTELOR.ElreVia.Controls.Controls.PropertyNodeExpansionType.None);
-                        case PropertyViewNodeExpansionType.ShowTopOnly:
-                            return (PELTELOR.ElreVia.Controls.Controls.PropertyNodeExpansionType.ShowTopOnly);
-                        case PropertyViewNodeExpansionType.RestoreExpansion:
-                            return (PELTELOR.ElreVia.Controls.Controls.PropertyNodeExpansionType.RestoreExpansion);
+                        case PropertyViewNodeExpansionType.EXPAND_ALL:
+                            return (PELTELOR.ElreVia.PropertyView.Controls.PropertyNodeExpansionType.EXPAND_ALL);
+                        case PropertyViewNodeExpansionType.COLLAPSE_ALL:
+                            return (PELTELOR.ElreVia.PropertyView.Controls.PropertyNodeExpansionType.COLLAPSE_ALL);
+                        case PropertyViewNodeExpansionType.EXPAND_AS_BEFORE:
+                            return (PELTELOR.ElreVia.PropertyView.Controls.PropertyNodeExpansionType.EXPAND_AS_BEFORE);
                         default:
-                            return (PELTELOR.ElreVia.Controls.Controls.PropertyNodeExpansionType.None);
+                            return (PELTELOR.ElreVia.PropertyView.Controls.PropertyNodeExpansionType.EXPAND_ALL);
                     }
                 }
                 else
                 {
-                    PropertyViewNodeExpansionType expansionType = PropertyViewNodeExpansionType.None;
+                    PropertyViewNodeExpansionType expansionType = PropertyViewNodeExpansionType.EXPAND_ALL;
                     if (_modelProvider is IGenericInterfaceExtensionProvider && ((IGenericInterfaceExtensionProvider)_modelProvider).IsFunctionAvailable("GetExpansionType"))
                     {
                         XmlDocument doc = new XmlDocument();
@@ -758,14 +758,14 @@ namespace PELTELOR.ElreVia.PropertyView
                     }
                     switch (expansionType)
                     {
-                        case PropertyViewNodeExpansionType.None:
-                            return (PELTELOR.ElreVia.Controls.Controls.PropertyNodeExpansionType.None);
-                        case PropertyViewNodeExpansionType.ShowTopOnly:
-                            return (PELTELOR.ElreVia.Controls.Controls.PropertyNodeExpansionType.ShowTopOnly);
-                        case PropertyViewNodeExpansionType.RestoreExpansion:
-                            return (PELTELOR.ElreVia.Controls.Controls.PropertyNodeExpansionType.RestoreExpansion);
+                        case PropertyViewNodeExpansionType.EXPAND_ALL:
+                            return (PELTELOR.ElreVia.PropertyView.Controls.PropertyNodeExpansionType.EXPAND_ALL);
+                        case PropertyViewNodeExpansionType.COLLAPSE_ALL:
+                            return (PELTELOR.ElreVia.PropertyView.Controls.PropertyNodeExpansionType.COLLAPSE_ALL);
+                        case PropertyViewNodeExpansionType.EXPAND_AS_BEFORE:
+                            return (PELTELOR.ElreVia.PropertyView.Controls.PropertyNodeExpansionType.EXPAND_AS_BEFORE);
                         default:
-                            return (PELTELOR.ElreVia.Controls.Controls.PropertyNodeExpansionType.None);
+                            return (PELTELOR.ElreVia.PropertyView.Controls.PropertyNodeExpansionType.EXPAND_ALL);
                     }
                 }
             }
@@ -994,7 +994,7 @@ namespace PELTELOR.ElreVia.PropertyView
         /// <summary>
         /// The property view control
         /// </summary>
-        PELTELOR.ElreVia.Controls.Controls.PropertyControl _propertyControl;
+        PELTELOR.ElreVia.PropertyView.Controls.PropertyControl _propertyControl;
         /// <summary>
         /// Required designer variable.
         /// </summary>
@@ -1009,7 +1009,7 @@ namespace PELTELOR.ElreVia.PropertyView
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(PropertyView));
-            this._propertyControl = new PELTELOR.ElreVia.Controls.Controls.PropertyControl();
+            this._propertyControl = new PELTELOR.ElreVia.PropertyView.Controls.PropertyControl();
             this._timer = new System.Windows.Forms.Timer(this.components);
             this.SuspendLayout();
             // 
@@ -1299,9 +1299,9 @@ namespace PELTELOR.ElreVia.PropertyView
             if (stText != null && CurrentEditorAsInputAssistantTarget != null)
             {
                 IPropertyNode[] selectedNodes = _propertyControl.GetSelectedNodes();
-                if (selectedNodes.Length == 1 && selectedNodes[0] is PELTELOR.ElreVia.Controls.Controls.ITreeTableNode)
+                if (selectedNodes.Length == 1 && selectedNodes[0] is PELTELOR.ElreVia.PropertyView2.ITreeTableNode)
                 {
-                    PELTELOR.ElreVia.Controls.Controls.ITreeTableNode selectedNode = (PELTELOR.ElreVia.Controls.Controls.ITreeTableNode)selectedNodes[0];
+                    PELTELOR.ElreVia.PropertyView2.ITreeTableNode selectedNode = (PELTELOR.ElreVia.PropertyView2.ITreeTableNode)selectedNodes[0];
                     // Only writes when the text differs from the shown value, so completing
                     // without a change raises no property change; a null value in the column
                     // throws here.

@@ -2,7 +2,8 @@
 
 using System;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 
 #endregion
 

@@ -1,7 +1,8 @@
 #region
 
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.PropertyView.Editors;
 using PELTELOR.ElreVia.PropertyView.Renderers;
 

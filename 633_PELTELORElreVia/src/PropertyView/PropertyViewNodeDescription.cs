@@ -2,7 +2,8 @@
 
 using System.Drawing;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 
 #endregion
 
@@ -35,11 +36,11 @@ namespace PELTELOR.ElreVia.PropertyView {
                Value = node.CellValues[nColumnIndex];
                // Only the text area is used here; the second constructor lets callers pass other
                // bounds, such as the text and image area.
-               _bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.TextArea);
+               _bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
                _font = view.Font;
                _backColor = view.BackColor;
                _foreColor = view.ForeColor;
-               _alignment = view.Columns[nColumnIndex].TextAlign;
+               _alignment = ((TreeTableView)view).Columns[nColumnIndex].TextAlign;
                _viewBounds = view.Bounds;
           }
 
@@ -58,7 +59,7 @@ namespace PELTELOR.ElreVia.PropertyView {
                _font = view.Font;
                _backColor = view.BackColor;
                _foreColor = view.ForeColor;
-               _alignment = view.Columns[nColumnIndex].TextAlign;
+               _alignment = ((TreeTableView)view).Columns[nColumnIndex].TextAlign;
                _viewBounds = view.Bounds;
           }
 

@@ -1,9 +1,11 @@
 #region
 
 using System;
+using PELTELOR.ElreVia.Controls.Controls;
 using System.Text;
 using PELTELOR.ElreVia.Core.Project;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.Utilities;
 using System.Drawing;

@@ -2,7 +2,8 @@
 
 using System.Collections;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 
 #endregion
 
@@ -77,6 +78,11 @@ namespace PELTELOR.ElreVia.PropertyView
 
     public class GenericPropertyViewEditorWrapper : ITreeTableViewEditor2
     {
+
+		// 633's tree-table view calls editors with its interface node type.
+		Control ITreeTableViewEditor.BeginEdit(ITreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete) { return BeginEdit((TreeTableViewNode)node, nColumnIndex, cImmediate, ref bEditComplete); }
+		object ITreeTableViewEditor.AcceptEdit(ITreeTableViewNode node, Control control) { return AcceptEdit((TreeTableViewNode)node, control); }
+		bool ITreeTableViewEditor.OneClickEdit(ITreeTableViewNode node, int nColumnIndex) { return OneClickEdit((TreeTableViewNode)node, nColumnIndex); }
         private readonly IPropertyViewEditor _editor;
 
         public GenericPropertyViewEditorWrapper(IPropertyViewEditor editor)

@@ -28,7 +28,7 @@ namespace PELTELOR.ElreVia.PropertyView2
     {
       // Uses the full cell rectangle rather than the Controls portion the other methods use.
       IPropertyViewNodeDescription description =
-        new PropertyViewNodeDescription(node, nColumnIndex, node.GetBounds(nColumnIndex, CellBoundsPortion.Rectangle));
+        new PropertyViewNodeDescription(node, nColumnIndex, node.GetBounds(nColumnIndex, CellBoundsPortion.Cell));
 
       return _renderer.GetEditableArea(description, nColumnIndex, g);
     }

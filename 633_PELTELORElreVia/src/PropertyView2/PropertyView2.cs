@@ -12,7 +12,6 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.Impl.TreeView;
 using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.PropertyView;
 using PELTELOR.ElreVia.PropertyView.Controls;
@@ -20,6 +19,8 @@ using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.PropertyView2
 {
+    using Controls = PELTELOR.ElreVia.PropertyView.Controls;
+
     [TypeGuid("{7c4f9f6b-6e1a-4c35-88b3-f6f9714535ad}")]
     [AssociatedOnlineHelpTopic("core_visualization.chm::/_visu_view_element_properties.htm")]
     [AssociatedOnlineHelpTopic("core_Visualization.chm::/element_properties_editor.htm")]

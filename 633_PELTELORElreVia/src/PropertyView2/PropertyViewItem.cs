@@ -14,14 +14,14 @@ namespace PELTELOR.ElreVia.PropertyView2
     #region IPropertyViewItem
     public new PropertyViewAccess Access 
     {
-      get { return base.Access; }
-      set { base.Access = value; }
+      get { return (PropertyViewAccess)base.Access; }
+      set { base.Access = (PropertyAccess)value; }
     }
     
     public new PropertyViewType Type
     {
-      get { return base.Type; }
-      set { base.Type = value; }
+      get { return (PropertyViewType)base.Type; }
+      set { base.Type = (PropertyType)value; }
     }
     
     /// <summary>

@@ -29,7 +29,7 @@ namespace PELTELOR.ElreVia.PropertyView2
         throw new ArgumentException("The node is not associated with a view.");
 
       Value = node.CellValues[nColumnIndex];
-      _bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Controls);
+      _bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
       Font = view.Font;
       BackColor = view.BackColor;
       ForeColor = view.ForeColor;

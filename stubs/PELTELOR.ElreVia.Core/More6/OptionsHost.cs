@@ -59,7 +59,9 @@ namespace PELTELOR.ElreVia.Core.Options
       // Read by the cross-reference view (404).
       CurrUsrSettings = User,
       // Read by the parameter editor's input assistant (628): the user's settings of external features.
-      HKCU_EXTERNAL = HKCU
+      HKCU_EXTERNAL = HKCU,
+      // The root of the property view's (633) options (its custom colors): the user's.
+      ENGINE = User
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

@@ -204,7 +204,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
    }
 
    /// <summary>A button that shows its colour and lets the user pick another one.</summary>
-   public class ColorPicker : Button
+   public partial class ColorPicker : Button
    {
       private Color _color = Color.Black;
 

@@ -22,6 +22,11 @@ namespace PELTELOR.ElreVia.Controls.MessageBoxes
         {
             return MessageBox.Show(stMessage, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
+
+        public static DialogResult Warning(string stMessage)
+        {
+            return MessageBox.Show(stMessage, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+        }
     }
 }
 

@@ -48,7 +48,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
       if (stValue != null)
       {
         StringFormat format = GetStringFormat(view, nColumnIndex);
-        Rectangle r = node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
+        Rectangle r = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
         using (Brush tb = new SolidBrush(view.ForeColor))
         {
           using (Font f = new Font("Tahoma", 12f, FontStyle.Bold))

@@ -123,7 +123,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 
 			object value = node.CellValues[nColumnIndex];
 			// The bounds considering the text alignment for the column.
-			Rectangle boundsRect = node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
+			Rectangle boundsRect = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
 			// Both bool and CheckBoxState are drawn with the themed CheckBoxRenderer glyph,
 			// centred in the cell. Any other value falls back to the base class, which draws
 			// nothing for it.

@@ -1,7 +1,10 @@
+using ColorAlphaControl = PELTELOR.ElreVia.Controls.Controls.ColorAlphaControl;
+using ColorPicker = PELTELOR.ElreVia.Controls.Controls.ColorPicker;
+using NamedColorHelper = PELTELOR.ElreVia.Controls.Controls.NamedColorHelper;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
 using PELTELOR.ElreVia.PropertyView2;
 
 namespace PELTELOR.ElreVia.PropertyView.Controls
@@ -44,7 +47,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
             {
                 // The alignment is read here but not applied to any of the created controls.
                 var alignment = view.Columns2[nColumnIndex].TextAlign;
-                Rectangle nodeBounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
+                Rectangle nodeBounds = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
                 Rectangle workingBounds = nodeBounds;
                 Panel panel = new Panel();
 

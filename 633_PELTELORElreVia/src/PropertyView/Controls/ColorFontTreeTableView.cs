@@ -49,7 +49,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 			// The cell value must be a ColorFont; any other type makes this cast throw.
 			ColorFont value = (ColorFont)node.CellValues[nColumnIndex];
 			StringFormat format = _leftFormat;
-			Rectangle bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.LabelText);
+			Rectangle bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
 
 			// The clip is restored in the finally block so that narrowing it to this cell does not
 			// affect later cells drawn with the same Graphics.
@@ -108,7 +108,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 
 			ColorFont value = (ColorFont)node.CellValues[nColumnIndex];
 			HorizontalAlignment align = view.Columns2[nColumnIndex].TextAlign;
-			Rectangle bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.EditorBounds);
+			Rectangle bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
 
 			Panel panel = new Panel();
 			TextBox textbox = new TextBox();

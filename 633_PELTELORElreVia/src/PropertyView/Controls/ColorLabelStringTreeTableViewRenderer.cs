@@ -1,7 +1,8 @@
+using NamedColorHelper = PELTELOR.ElreVia.Controls.Controls.NamedColorHelper;
 using System;
 using System.Drawing;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
 using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.UtilitiesContrib;
 
@@ -54,7 +55,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 			// Any cell value that is neither a Color nor a named colour is shown as white.
 			ICellObjectHelper helper = GetHelperFromObject(node.CellValues[nColumnIndex]);
 			StringFormat format = _leftFormat;
-			Rectangle r = node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
+			Rectangle r = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
 			// The clip is saved and restored in finally so the swatch and text cannot bleed into
 			// neighbouring cells.
 			System.Drawing.Region oldClip = g.Clip;
@@ -119,7 +120,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 
 		public override int GetPreferredWidth(ITreeTableViewNode node, int nColumnIndex, Graphics g)
 		{
-			Rectangle r = node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
+			Rectangle r = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
 			// This must match the shift applied to the text rectangle in DrawCell, or the text
 			// gets clipped.
 			int nColorBoxWidth = 5 + r.Height * 2;
@@ -297,7 +298,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 			}
 			ICellObjectHelper helper = GetHelperFromObject(node.CellValues[nColumnIndex]);
 			StringFormat format = _leftFormat;
-			Rectangle r = node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
+			Rectangle r = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
 			System.Drawing.Region oldClip = g.Clip;
 			try
 			{

@@ -35,7 +35,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 				// value fails at the Font access below.
 				ColorFont colorFont = (ColorFont)node.CellValues[nColumnIndex];
 				HorizontalAlignment horizontalAlignment = view.Columns2[nColumnIndex].TextAlign;
-				Rectangle bounds = node.GetBounds(nColumnIndex, PropertyView2.CellBoundsPortion.TextAndImage);
+				Rectangle bounds = node.GetBounds(nColumnIndex, PropertyView2.CellBoundsPortion.CellLabel);
 				TextBox textBox = new TextBox();
 				Button button = new Button();
 				panel.Bounds = bounds;

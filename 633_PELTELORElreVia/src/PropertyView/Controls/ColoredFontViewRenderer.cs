@@ -58,7 +58,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
         using (Font f = new Font(font.Font.Name, font.Font.SizeInPoints, font.Font.Style, GraphicsUnit.Point))
         {
           StringFormat format = _leftFormat;
-          Rectangle r = node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
+          Rectangle r = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
           using (Brush tb = new SolidBrush(view.ForeColor))
           {
             if (_bShowColor)

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.PropertyView2;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
 using PELTELOR.ElreVia.Controls.MessageBoxes;
 using ComponentModel = System.ComponentModel;
 
@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
       box.BorderStyle = BorderStyle.FixedSingle;
       // Only the text portion of the cell is covered, so any icon or indent area stays visible
       // beside the box.
-      box.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Text);
+      box.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
       box.Font = view.Font;
       box.ForeColor = view.ForeColor;
       // A non-zero cImmediate means editing began by typing. That character replaces the old value
@@ -172,7 +172,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
       #endregion
       object oValue = node.CellValues[nColumnIndex];
       HorizontalAlignment align = view.Columns2[nColumnIndex].TextAlign;
-      System.Drawing.Rectangle bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Text);
+      System.Drawing.Rectangle bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
       // The box is four cell heights tall so several lines are visible while editing.
       bounds.Height = bounds.Height * 4;
       // make a TextBox with the same attributes as the TreeView
@@ -630,7 +630,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
       object oValue = node.CellValues[nColumnIndex];
       ComboBox combo = new ComboBox();
       combo.BackColor = view.BackColor;
-      combo.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Text);
+      combo.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
       // DropDownList allows choosing only from the fixed items; free text cannot be entered.
       combo.DropDownStyle = ComboBoxStyle.DropDownList;
       combo.Font = view.Font;
@@ -897,7 +897,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
       }
       HorizontalAlignment align = view.Columns2[nColumnIndex].TextAlign;
 
-      System.Drawing.Rectangle bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Text);
+      System.Drawing.Rectangle bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
 
       System.Windows.Forms.Panel panel = new System.Windows.Forms.Panel();
       PELTELOR.ElreVia.Controls.Controls.ColorPicker cpicker;

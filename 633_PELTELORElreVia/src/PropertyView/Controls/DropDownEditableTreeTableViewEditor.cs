@@ -45,7 +45,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 			ComboBox comboBox = new ComboBox();
 
 			comboBox.BackColor = view.BackColor;
-			comboBox.Bounds = node.GetBounds(nColumnIndex, PropertyView2.CellBoundsPortion.TextAndImage);
+			comboBox.Bounds = node.GetBounds(nColumnIndex, PropertyView2.CellBoundsPortion.CellLabel);
 			comboBox.DropDownStyle = ComboBoxStyle.DropDownList;
 			comboBox.Font = view.Font;
 			comboBox.ForeColor = view.ForeColor;

@@ -54,7 +54,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
                 stText = stText.Replace("\n", "  ");
 
                 StringFormat stringFormat = GetStringFormat(view, nColumnIndex);
-                Rectangle rectangleBounds = node.GetBounds(nColumnIndex, CellBoundsPortion.EntireCell);
+                Rectangle rectangleBounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Cell);
                 // A 2-pixel left inset keeps the background fill and the text clear of the cell's
                 // left border.
                 rectangleBounds.X = rectangleBounds.X + 2;

@@ -41,7 +41,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
             if (view == null) throw new ArgumentException("The node is not associated with a view.");
 
             Panel panel = new Panel();
-            panel.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
+            panel.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
 
             Button button = new Button();
             button.FlatStyle = FlatStyle.System;

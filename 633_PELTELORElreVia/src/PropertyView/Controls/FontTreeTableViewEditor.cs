@@ -33,7 +33,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 
             HorizontalAlignment ha = view.Columns2[nColumnIndex].TextAlign;
 
-            Rectangle nodeBounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
+            Rectangle nodeBounds = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
             Panel panel = new Panel();
             TextBox textControl = new TextBox();
             Button button = new Button();

@@ -53,7 +53,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
                     ComboBox combo = new ComboBox
                     {
                         BackColor = view.BackColor,
-                        Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Content),
+                        Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel),
                         DropDownStyle = ComboBoxStyle.DropDownList,
                         Font = view.Font,
                         ForeColor = view.ForeColor,
@@ -86,7 +86,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
                     {
                         BackColor = view.BackColor,
                         BorderStyle = BorderStyle.FixedSingle,
-                        Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Content),
+                        Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel),
                         Font = view.Font,
                         ForeColor = view.ForeColor,
                         Text = cImmediate == '\0' ? ConvertToString(range32Data) : cImmediate.ToString(),

@@ -65,7 +65,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
             if (node == null)
                 throw new ArgumentNullException("node");
 
-            return node.GetBounds(nColumnIndex, CellBoundsPortion.LabelText);
+            return node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
         }
 		/// <summary>
 		/// Get the prefered Width of the columns.
@@ -214,7 +214,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 
 			ComboBox control = new ComboBox();
 			control.BackColor = view.BackColor;
-			control.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.EditorBounds);
+			control.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
 			control.DropDownStyle = ComboBoxStyle.DropDown;
 			control.Font = view.Font;
 			control.ForeColor = view.ForeColor;

@@ -60,7 +60,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 			PropertyView2.ITreeTableView view = node.View;
 			if (view == null)
 				throw new ArgumentException("The node is not associated with a view.");
-			return BeginEdit(node.CellValues[nColumnIndex], node.GetBounds(nColumnIndex, PropertyView2.CellBoundsPortion.TextAndImage), view.BackColor, view.ForeColor, view.Font, nColumnIndex, cImmediate, ref bEditComplete);
+			return BeginEdit(node.CellValues[nColumnIndex], node.GetBounds(nColumnIndex, PropertyView2.CellBoundsPortion.CellLabel), view.BackColor, view.ForeColor, view.Font, nColumnIndex, cImmediate, ref bEditComplete);
 		}
 		
 

@@ -66,7 +66,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 			// the cell untouched.
 			IconLabelTreeTableViewCellData data
 					= node.CellValues[nColumnIndex] as IconLabelTreeTableViewCellData;
-			Rectangle boundsRect = node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
+			Rectangle boundsRect = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
 			if (data == null)
 			{
 				return;

@@ -183,7 +183,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
             // Forwards to the value-based overload using the cell's content bounds and the view's
             // colors and font.
             return BeginEdit(node.CellValues[nColumnIndex],
-                                node.GetBounds(nColumnIndex, CellBoundsPortion.Content),
+                                node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel),
                                 view.BackColor,
                                 view.ForeColor,
                                 view.Font,

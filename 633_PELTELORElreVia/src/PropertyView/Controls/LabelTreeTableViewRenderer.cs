@@ -144,7 +144,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 			StringFormat format = this.GetStringFormat(view, nColumnIndex);
 			// The 2-pixel left inset matches the 2 pixels that GetPreferredWidth adds to the
 			// measured text.
-			Rectangle boundsRect = node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
+			Rectangle boundsRect = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
 			boundsRect.X = boundsRect.X + 2;
 			boundsRect.Width = boundsRect.Width - 2;
 
@@ -229,7 +229,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 			}
 
 			// Without a node-level check, the whole content area counts as editable.
-			return node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
+			return node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
 		} // public virtual Rectangle GetEditableArea(ITreeTableViewNode, int, Graphics)
 
 		/************************************************************************/

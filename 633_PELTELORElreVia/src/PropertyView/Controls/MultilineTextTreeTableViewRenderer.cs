@@ -61,7 +61,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
                 ITreeTableView view = node.View;
                 if (view != null && (node.CellValues[nColumnIndex] is string)) {
                     StringFormat stringFormat = GetStringFormat(view, nColumnIndex);
-                    Rectangle rectangle = node.GetBounds(nColumnIndex, CellBoundsPortion.EntireCell);
+                    Rectangle rectangle = node.GetBounds(nColumnIndex, CellBoundsPortion.Cell);
                     using (Brush brushForeColor = this.GetForeColorBrush(node, nColumnIndex)) {
                         // The whole text is shortened to the full cell width first; if a break
                         // survives in that result, only the first line is shortened again against
@@ -104,7 +104,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 
 
         private void DrawIconRightJustified(Bitmap bitmap, ITreeTableViewNode node, int nModelColumnIndex, Graphics g) {
-            Rectangle rectangle = node.GetBounds(nModelColumnIndex, CellBoundsPortion.EntireCell);
+            Rectangle rectangle = node.GetBounds(nModelColumnIndex, CellBoundsPortion.Cell);
             g.DrawImage(bitmap, rectangle.Left + rectangle.Width - bitmap.Width - 2, rectangle.Top + 1, bitmap.Size.Width, bitmap.Size.Height);
         }
 

@@ -94,7 +94,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
             // save old value for ImmediateUpdate
 		    _oldValue = value;
 
-			bounds = node.GetBounds(nColumnIndex, PropertyView2.CellBoundsPortion.TextAndImage);
+			bounds = node.GetBounds(nColumnIndex, PropertyView2.CellBoundsPortion.CellLabel);
             
 			alpha = new ColorAlphaControl();
 			

@@ -29,7 +29,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 
 			object value = node.CellValues[nColumnIndex];
 			// The bounds considering the text alignment for the column.
-			Rectangle boundsRect = node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
+			Rectangle boundsRect = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
 			// Values that are not valid draw nothing. The subclass decides which values are valid.
 			if (IsValidValue(value))
 			{
@@ -74,7 +74,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 				throw new ArgumentNullException("node");
 			}
 
-			return node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
+			return node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
 		} // public virtual Rectangle GetEditableArea(ITreeTableViewNode, int, Graphics)
 
 		/************************************************************************/

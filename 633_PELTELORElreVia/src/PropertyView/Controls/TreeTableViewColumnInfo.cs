@@ -82,7 +82,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 
 				if (data.Image != null)
 				{
-					Image = Utilities.ImageConverterHelper.ImageToBase64Sting(data.Image);
+					Image = UtilitiesContrib.ImageConverterHelper.ImageToBase64Sting(data.Image);
 				}
 			}
 		}

@@ -295,7 +295,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 			get {
 				if (ViewImpl != null)
 				{
-					return GetBounds(ViewImpl.GetModelColumnIndex(0), CellBoundsPortion.All);
+					return GetBounds(ViewImpl.GetModelColumnIndex(0), CellBoundsPortion.Node);
 				}
 
 				return Rectangle.Empty;
@@ -364,6 +364,11 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 		/// making sure that the view is scrolled so that the node becomes visible.
 		/// </summary>
 		/// <param name="nModelColumnIndex">Index of a specific column (or -1)</param>
+		public void EnsureVisible()
+		{
+			EnsureVisible(-1);
+		}
+
 		public void EnsureVisible(int nModelColumnIndex)
 		{
 			ExpandParents();
@@ -453,6 +458,14 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 			nModelColumnIndex = -1;
 			// When the view is null the column index stays -1.
 			return ViewImpl != null && this == ViewImpl.GetFocusedNode(out nModelColumnIndex);
+		}
+
+		/// <summary>
+		/// Sets the focus to the node's first column.
+		/// </summary>
+		public void Focus()
+		{
+			Focus(0);
 		}
 
 		/// <summary>

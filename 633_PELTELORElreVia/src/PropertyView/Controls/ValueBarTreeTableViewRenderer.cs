@@ -38,7 +38,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
       {
         return;
       }
-      Rectangle r = node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
+      Rectangle r = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
       int intensity = _startIntensity;
       // Integer division: with 3 values the step is 18, so intensities run 200, 218, 236. With
       // more than 55 values the step is 0.
@@ -89,7 +89,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
       {
         throw new System.ArgumentNullException("node");
       }
-      return node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
+      return node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
     }
 
     public virtual int GetPreferredWidth(ITreeTableViewNode node, int nColumnIndex, Graphics g)

@@ -5,7 +5,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
 
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 
 #endregion
 
@@ -16,6 +17,11 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
 	/// </summary>
 	public class ColorFontViewEditor : ITreeTableViewEditor
 	{
+
+		// 633's tree-table view calls editors with its interface node type.
+		Control ITreeTableViewEditor.BeginEdit(ITreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete) { return BeginEdit((TreeTableViewNode)node, nColumnIndex, cImmediate, ref bEditComplete); }
+		object ITreeTableViewEditor.AcceptEdit(ITreeTableViewNode node, Control control) { return AcceptEdit((TreeTableViewNode)node, control); }
+		bool ITreeTableViewEditor.OneClickEdit(ITreeTableViewNode node, int nColumnIndex) { return OneClickEdit((TreeTableViewNode)node, nColumnIndex); }
 		// Local members
 		private static readonly ColorFontViewEditor s_fontEditor = new ColorFontViewEditor();
 
@@ -40,7 +46,7 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
 			{
 				throw new ArgumentNullException("node");
 			}
-			TreeTableView view = node.View;
+			TreeTableView view = node.ViewImpl;
 			if (view == null)
 			{
 				throw new ArgumentException("The node is not associated with a view.");
@@ -50,7 +56,7 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
 			// change shows before the edit is accepted.
 			ColorFontView fonttype = (ColorFontView)node.CellValues[nColumnIndex];
 			HorizontalAlignment alignment = view.Columns[nColumnIndex].TextAlign;
-			Rectangle rect = node.GetBounds(nColumnIndex, CellBoundsPortion.Edit);
+			Rectangle rect = node.GetBounds(nColumnIndex, CellBoundsPortion.Editable);
 			
 			Panel panel = new Panel();
 			TextBox textBox = new TextBox();
@@ -131,7 +137,7 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
 			NodeIndexCellData data = editbutton.Tag as NodeIndexCellData;
 			if (data != null)
 			{
-				TreeTableView view = data.Node.View;
+				TreeTableView view = (TreeTableView)data.Node.View;
 				if (view == null)
 				{
 					throw new ArgumentException("The node is not associated with a view.");

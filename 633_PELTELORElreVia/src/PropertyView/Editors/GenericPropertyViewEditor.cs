@@ -7,7 +7,8 @@ using System.Windows.Forms;
 
 using System.Linq;
 using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 
 #endregion
 
@@ -19,6 +20,11 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
 	/// </summary>
 	public class GenericPropertyViewEditor : ITreeTableViewEditor4, ITreeTableViewEditor3, ITreeTableViewEditor2, ITreeTableViewEditor
 	{
+
+		// 633's tree-table view calls editors with its interface node type.
+		Control ITreeTableViewEditor.BeginEdit(ITreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete) { return BeginEdit((TreeTableViewNode)node, nColumnIndex, cImmediate, ref bEditComplete); }
+		object ITreeTableViewEditor.AcceptEdit(ITreeTableViewNode node, Control control) { return AcceptEdit((TreeTableViewNode)node, control); }
+		bool ITreeTableViewEditor.OneClickEdit(ITreeTableViewNode node, int nColumnIndex) { return OneClickEdit((TreeTableViewNode)node, nColumnIndex); }
 		// Local members
 		private static ITreeTableViewEditor _editor = TextBoxCultureInvariantTreeTableViewEditor.TextBox;
 
@@ -115,7 +121,7 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
 			}
 			// Reached only when no editor was resolved; flag properties then toggle with one
 			// click.
-			return propertyViewItem.Type == PropertyViewType.Flag;
+			return propertyViewItem.Type == PropertyViewType.FLAG;
 		}
 
 			#endregion
@@ -264,13 +270,13 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
                 {
                     switch (propertyViewItem.Type)
                     {
-                        case PropertyViewType.Expression:
+                        case PropertyViewType.EXPRESSION:
                             editor = ExpressionTextBoxTreeTableViewEditor.TextBox;
                             break;
-                        case PropertyViewType.Flag:
+                        case PropertyViewType.FLAG:
                             editor = CheckBoxTreeTableViewEditor.CheckBox;
                             break;
-                        case PropertyViewType.ColorArray:
+                        case PropertyViewType.COLORARRAY:
                             // A jagged object array in Tag selects the grouped colour table;
                             // otherwise a Color[] may give a flat list.
                             Object[][] colors = propertyViewItem.Tag as Object[][];
@@ -291,10 +297,10 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
                                 }
                             }
                             break;
-                        case PropertyViewType.ColorFont:
+                        case PropertyViewType.FONT:
                             editor = ColorFontViewEditor.ColorFontEditor;
                             break;
-                        case PropertyViewType.PropertyObject:
+                        case PropertyViewType.PROPERTYOBJECT:
                             ArrayList arlist = null;
                             ILocalizablePropertyViewObjectWrapper loObjWrapper = propertyViewItem.ObjectWrapper as ILocalizablePropertyViewObjectWrapper;
                             if (loObjWrapper != null)
@@ -309,10 +315,10 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
                             editor = new FixedChoiceTreeTableViewEditor(arlist);
                             break;
 
-                        case PropertyViewType.MultiLineString:
+                        case PropertyViewType.MULTILINESTRING:
                             editor = MultiLineTextBoxTreeTableViewEditor.TextBox;
                             break;
-                        case PropertyViewType.Gradient:
+                        case PropertyViewType.GRADIENTCOLOR:
                             {
                                 bool bUseBrightness = false;
                                 // A missing or non-bool Tag means the gradient editor is built
@@ -325,10 +331,10 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
                                 editor = new GradientEditor(bUseBrightness);
                             }
                             break;
-                        case PropertyViewType.PresetValue:
+                        case PropertyViewType.PRESETVALUE:
                             editor = new SetValueRangeTextBoxTreeTableViewEditor(propertyViewItem.Tag as String);
                             break;
-                        case PropertyViewType.DropDownEdit:
+                        case PropertyViewType.DROPDOWNEDITABLE:
                             // Tag must be non-null, or ToString throws. "5" gives 5 items and no
                             // command, "5;" gives 5 and an empty command, and "5;cmd" gives 5 and
                             // "cmd". Three or more parts keep 0 items.
@@ -350,17 +356,17 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
                             editor = new DropDownEditableTreeTableViewEditor(itemCount, showWindowCommand);
                             break;
                         
-						case PropertyViewType.Opacity:
+						case PropertyViewType.TRANSPARENCYVALUE:
                             // Tag must be a boxed uint; any other type throws
                             // InvalidCastException.
                             editor = new OpacityValueTreeTableViewEditor((uint)(propertyViewItem.Tag));
                             break;
             
-            			case PropertyViewType.Point:
-                        case PropertyViewType.Percent:
-                        case PropertyViewType.Coordinate:
-                        case PropertyViewType.Bool:
-                        case PropertyViewType.String:
+            			case PropertyViewType.POINT:
+                        case PropertyViewType.PERCENT:
+                        case PropertyViewType.COORDINATE:
+                        case PropertyViewType.BOOL:
+                        case PropertyViewType.STRING:
                         default:
                             editor = TextBoxCultureInvariantTreeTableViewEditor.TextBox;
                             break;

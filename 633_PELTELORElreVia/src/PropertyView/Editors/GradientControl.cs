@@ -97,7 +97,7 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
             // becomes -1,-1,332,162.
             Rectangle rect_inc = new Rectangle(rect.X - 1, rect.Y - 1, rect.Width + 2, rect.Height + 2);
 
-            if (_gradient.GradientType.Equals(GradientLookType.Linear))
+            if (_gradient.GradientType.Equals(GradientLookType.linear))
             {
                 // In every branch, UseTwoColors == 0 selects Color_2 as the second color; any
                 // other value selects Color_Brightness.
@@ -113,7 +113,7 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
                         _gradient.Angle);
 
             }
-            else if (_gradient.GradientType.Equals(GradientLookType.Radial))
+            else if (_gradient.GradientType.Equals(GradientLookType.radial))
             {
                 GraphicsPath path = new GraphicsPath();
 
@@ -161,7 +161,7 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
 
                 gradientBrush = pthGrBrush;
             }
-            else if (_gradient.GradientType.Equals(GradientLookType.Bipolar))
+            else if (_gradient.GradientType.Equals(GradientLookType.axial))
             {
                 // Four stops: Color_1 at both ends and the second color as a band in the middle.
                 ColorBlend colBlend = new ColorBlend(4);

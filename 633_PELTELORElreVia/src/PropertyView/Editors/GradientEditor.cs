@@ -1,7 +1,8 @@
 namespace PELTELOR.ElreVia.PropertyView.Editors
 {
     using System;
-    using PELTELOR.ElreVia.Controls.Controls;
+    using PELTELOR.ElreVia.PropertyView.Controls;
+    using PELTELOR.ElreVia.PropertyView2;
     using System.Drawing;
     using System.Windows.Forms;
     using System.ComponentModel;
@@ -12,6 +13,11 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
     /// </summary>
     public class GradientEditor : ITreeTableViewEditor
     {
+
+		// 633's tree-table view calls editors with its interface node type.
+		Control ITreeTableViewEditor.BeginEdit(ITreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete) { return BeginEdit((TreeTableViewNode)node, nColumnIndex, cImmediate, ref bEditComplete); }
+		object ITreeTableViewEditor.AcceptEdit(ITreeTableViewNode node, Control control) { return AcceptEdit((TreeTableViewNode)node, control); }
+		bool ITreeTableViewEditor.OneClickEdit(ITreeTableViewNode node, int nColumnIndex) { return OneClickEdit((TreeTableViewNode)node, nColumnIndex); }
         public GradientEditor()
         {
         }
@@ -35,14 +41,14 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
             if (node == null)
                 throw new ArgumentNullException("node");
 
-            TreeTableView view = node.View;
+            TreeTableView view = node.ViewImpl;
             if (view == null)
                 throw new ArgumentException("The node is not associated with a view.");
 
             NodeIndexCellData nodeCellData = new NodeIndexCellData(node, nColumnIndex);
             GradientView value = (GradientView) node.CellValues[nColumnIndex];
 
-            Rectangle bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.CompletePortion);
+            Rectangle bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Cell);
 
             // The panel covers the cell and only transports the result to AcceptEdit through Tag.
             Panel resultParentControl = new Panel();

@@ -1,9 +1,11 @@
+using NamedColorHelper = PELTELOR.ElreVia.Controls.Controls.NamedColorHelper;
 using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.PropertyView.Editors;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Core.Components;
 
@@ -905,7 +907,7 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
 		{
 			if (this.GradientWnd_Type.SelectedIndex.Equals(0))
 			{
-				this._gradient.GradientType = GradientLookType.LinearGradient;
+				this._gradient.GradientType = GradientLookType.linear;
 				this.GradientWnd_Std_linear.Enabled = true;
 				this.GradientWnd_Angle.Enabled = true;
 				this.GradientWnd_CenterX.Enabled = false;
@@ -915,7 +917,7 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
 			}
 			else if (this.GradientWnd_Type.SelectedIndex.Equals(1))
 			{
-				this._gradient.GradientType = GradientLookType.RadialGradient;
+				this._gradient.GradientType = GradientLookType.radial;
 				this.GradientWnd_Std_linear.Enabled = false;
 				this.GradientWnd_Angle.Enabled = false;
 				this.GradientWnd_CenterX.Enabled = true;
@@ -925,7 +927,7 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
 			}
 			else if (this.GradientWnd_Type.SelectedIndex.Equals(2))
 			{
-				this._gradient.GradientType = GradientLookType.AxialGradient;
+				this._gradient.GradientType = GradientLookType.axial;
 				this.GradientWnd_Std_linear.Enabled = false;
 				this.GradientWnd_Angle.Enabled = true;
 				this.GradientWnd_CenterX.Enabled = false;
@@ -946,11 +948,11 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
 			this._gradient.Color_2.NamedColor = this.GradientWnd_col2.SelectedNamedColor;
 
 			if (GradientWnd_Type.SelectedIndex == 0)
-				this._gradient.GradientType = GradientLookType.LinearGradient;
+				this._gradient.GradientType = GradientLookType.linear;
 			else if (GradientWnd_Type.SelectedIndex == 1)
-				this._gradient.GradientType =  GradientLookType.RadialGradient;
+				this._gradient.GradientType =  GradientLookType.radial;
 			else if (GradientWnd_Type.SelectedIndex == 2)
-				this._gradient.GradientType =  GradientLookType.AxialGradient;
+				this._gradient.GradientType =  GradientLookType.axial;
 
 			this._gradient.Angle = (int)GradientWnd_Angle.Value;
 			

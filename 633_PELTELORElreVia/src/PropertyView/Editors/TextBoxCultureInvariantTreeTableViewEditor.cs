@@ -1,7 +1,8 @@
 namespace PELTELOR.ElreVia.PropertyView.Editors
 {
     using System;
-    using PELTELOR.ElreVia.Controls.Controls;
+    using PELTELOR.ElreVia.PropertyView.Controls;
+    using PELTELOR.ElreVia.PropertyView2;
     using System.ComponentModel;
 
     /// <summary>

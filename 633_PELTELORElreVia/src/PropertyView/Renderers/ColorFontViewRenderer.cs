@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.PropertyView;
 using PELTELOR.ElreVia.Core;
 using System.Windows.Forms;
@@ -13,6 +14,12 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
     /// </summary>
     public class ColorFontViewRenderer : LabelTreeTableViewRenderer
     {
+
+		// 633's tree-table view calls renderers with its interface node type.
+		public override void DrawCell(ITreeTableViewNode node, int nColumnIndex, Graphics g)
+		{
+			DrawCell((TreeTableViewNode)node, nColumnIndex, g);
+		}
         public ColorFontViewRenderer(bool bPathEllipses)
             :base(bPathEllipses)
         {
@@ -29,13 +36,13 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
             get { return s_colorLabel; }
         }
 
-        public override void DrawCell(TreeTableViewNode node, int nColumnIndex, Graphics g)
+        public void DrawCell(TreeTableViewNode node, int nColumnIndex, Graphics g)
         {
             if (node == null)
                 throw new System.ArgumentNullException("node");
             if (g == null)
                 throw new System.ArgumentNullException("g");
-            TreeTableView view = node.View;
+            TreeTableView view = node.ViewImpl;
             if (view == null)
                 throw new System.ArgumentException("The node is not associated with a view.");
 
@@ -46,7 +53,7 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
             Font f = new Font(cv.Font.Name, cv.Font.SizeInPoints, cv.Font.Style, GraphicsUnit.Point);
             StringFormat format = _leftFormat;
 
-            Rectangle r = node.GetBounds(nColumnIndex, CellBoundsPortion.PrefferedItemSizeOnly);
+            Rectangle r = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
 
             Color colorTmp = new Color();
             // Alpha is dropped so a translucent colour is shown as its opaque equivalent in the

@@ -3,8 +3,8 @@ using System.Collections;
 using System.Drawing;
 using System.Linq;
 using System.ComponentModel;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core.EngineExtensions;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.PropertyView;
 
@@ -16,6 +16,12 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
     /// </summary>
     public class GenericPropertyViewRenderer : ITreeTableViewRenderer
     {
+
+		// 633's tree-table view calls renderers with its interface node type.
+		void ITreeTableViewRenderer.DrawCell(ITreeTableViewNode node, int nColumnIndex, Graphics g) { DrawCell((TreeTableViewNode)node, nColumnIndex, g); }
+		Rectangle ITreeTableViewRenderer.GetEditableArea(ITreeTableViewNode node, int nColumnIndex, Graphics g) { return GetEditableArea((TreeTableViewNode)node, nColumnIndex, g); }
+		int ITreeTableViewRenderer.GetPreferredWidth(ITreeTableViewNode node, int nColumnIndex, Graphics g) { return GetPreferredWidth((TreeTableViewNode)node, nColumnIndex, g); }
+		string ITreeTableViewRenderer.GetStringRepresentation(ITreeTableViewNode node, int nColumnIndex) { return GetStringRepresentation((TreeTableViewNode)node, nColumnIndex); }
         private static GenericPropertyViewRenderer _control = new GenericPropertyViewRenderer();
 
         public static GenericPropertyViewRenderer Control
@@ -28,7 +34,7 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
         {
             if (node == null)
                 throw new System.ArgumentNullException("node");
-            TreeTableView view = node.View;
+            TreeTableView view = node.ViewImpl;
             if (view == null)
                 throw new System.ArgumentException("The node is not associated with a view.");
             ITreeTableNode modelNode = view.GetModelNode(node);
@@ -53,7 +59,7 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
             int nColumnIndex, Graphics g)
         {
             ITreeTableViewRenderer renderer = GetRendererFromTreeTableViewNode(node, nColumnIndex);
-            Rectangle bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.PrefferedItemSizeOnly);
+            Rectangle bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
             if (renderer == null)
             {
                 return bounds;
@@ -90,7 +96,7 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
         {
             if (node == null)
                 throw new System.ArgumentNullException("node");
-            TreeTableView view = node.View;
+            TreeTableView view = node.ViewImpl;
             if (view == null)
                 throw new System.ArgumentException("The node is not associated with a view.");
             ITreeTableNode modelNode = view.GetModelNode(node);
@@ -115,7 +121,7 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
             ITreeTableViewRenderer renderer = null;
             if (nColumnIndex == 0)
             {
-                if (propertyViewItem.Type == PropertyViewType.Category)
+                if (propertyViewItem.Type == PropertyViewType.CATEGORY)
                 {
                     renderer = CategoryLabelTreeTableViewRenderer.CategoryString;
                 }
@@ -145,38 +151,38 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
                         switch (propertyViewItem.Type)
                         {
                             // CBimage and TextEdit
-                            case PropertyViewType.String:
-                            case PropertyViewType.MultiLineText:
-                            case PropertyViewType.Password:
-                            case PropertyViewType.ImageAndTextEdit:
-                            case PropertyViewType.VariableName:
-                            case PropertyViewType.FileName:
-                            case PropertyViewType.MultiSelect:
-                            case PropertyViewType.OctetString:
+                            case PropertyViewType.STRING:
+                            case PropertyViewType.MULTILINESTRING:
+                            case PropertyViewType.PASSWORD:
+                            case PropertyViewType.IMAGEANDTEXTEDIT:
+                            case PropertyViewType.VARIABLENAME:
+                            case PropertyViewType.FILE:
+                            case PropertyViewType.MULTISELECT:
+                            case PropertyViewType.OCTETSTRING:
                                 // Read-only items are drawn in the disabled state.
-                                if(propertyViewItem.Access == PropertyViewAccess.ReadOnly)
+                                if(propertyViewItem.Access == PropertyViewAccess.READ_ACCESS)
                                     renderer = new LabelEnabledStateRenderer(false);
                                 else
                                     renderer = new LabelEnabledStateRenderer(true);
                                 break;
-                            case PropertyViewType.Category:
+                            case PropertyViewType.CATEGORY:
                                 renderer = CategoryLabelTreeTableViewRenderer.CategoryString;
                                 break;
-                            case PropertyViewType.Boolean:
+                            case PropertyViewType.BOOL:
                                 renderer = CheckBoxTreeTableViewRenderer.CheckBox;
                                 break;
-                            case PropertyViewType.Color:
+                            case PropertyViewType.COLOR:
                                 renderer = ColorLabelTreeTableViewRenderer.ColorLabel;
                                 break;
-                            case PropertyViewType.ColorFont:
+                            case PropertyViewType.FONT:
                                 renderer = ColorFontViewRenderer.ColorLabel;
                                 break;
-                            case PropertyViewType.Choice:
+                            case PropertyViewType.ENUM:
                                 ArrayList data = null;
                                 // Localized choice texts are preferred; the plain list is used
                                 // when there is no localized wrapper or it gives null.
-                                PropertyViewLocalizedItemObjectWrapper locWrapper =
-                                    propertyViewItem.ObjectWrapper as PropertyViewLocalizedItemObjectWrapper;
+                                ILocalizablePropertyViewObjectWrapper locWrapper =
+                                    propertyViewItem.ObjectWrapper as ILocalizablePropertyViewObjectWrapper;
                                 if (locWrapper != null)
                                 {
                                     data = locWrapper.LocalizedArrayListObject;
@@ -187,13 +193,13 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
                                 }
                                 renderer = new FixedChoiceTreeTableViewRenderer(data);
                                 break;
-                            case PropertyViewType.MultiLineLabel:
+                            case PropertyViewType.MULTILINELABEL:
                                 renderer = new MultiLineLabelTreeTableViewRenderer(false);
                                 break;
-                            case PropertyViewType.Gradient:
+                            case PropertyViewType.GRADIENTCOLOR:
                                 renderer = GradientViewRenderer.GradientLabel;
                                 break;
-                            case PropertyViewType.DropDownEditable:
+                            case PropertyViewType.DROPDOWNEDITABLE:
                                 // Tag holds "limit" or "limit;list". With "5;a" the limit is 5 and
                                 // the list is "a"; with more than two parts, both stay 0 and
                                 // empty. A non-numeric or out-of-range limit throws, as does a

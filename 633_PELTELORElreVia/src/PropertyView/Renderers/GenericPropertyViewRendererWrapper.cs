@@ -1,14 +1,20 @@
 #region
 
 using System.Drawing;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Controls.Drawing;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 
 #endregion
 
 namespace PELTELOR.ElreVia.PropertyView.Renderers {
      //  Converts an IPropertyViewRenderer to a TreeTableViewRenderer
      public class GenericPropertyViewRendererWrapper : ITreeTableViewRenderer {
+
+		// 633's tree-table view calls renderers with its interface node type.
+		void ITreeTableViewRenderer.DrawCell(ITreeTableViewNode node, int nColumnIndex, Graphics g) { DrawCell((TreeTableViewNode)node, nColumnIndex, g); }
+		Rectangle ITreeTableViewRenderer.GetEditableArea(ITreeTableViewNode node, int nColumnIndex, Graphics g) { return GetEditableArea((TreeTableViewNode)node, nColumnIndex, g); }
+		int ITreeTableViewRenderer.GetPreferredWidth(ITreeTableViewNode node, int nColumnIndex, Graphics g) { return GetPreferredWidth((TreeTableViewNode)node, nColumnIndex, g); }
+		string ITreeTableViewRenderer.GetStringRepresentation(ITreeTableViewNode node, int nColumnIndex) { return GetStringRepresentation((TreeTableViewNode)node, nColumnIndex); }
           readonly IPropertyViewRenderer _renderer;
 
           /// <summary>
@@ -29,7 +35,7 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers {
           public Rectangle GetEditableArea(TreeTableViewNode node, int nColumnIndex, Graphics g) {
                // The editable area is measured against the text and image area, unlike the other
                // calls, which use only the text area.
-               var description = new PropertyViewNodeDescription(node, nColumnIndex, node.GetBounds(nColumnIndex, CellBoundsPortion.TextAndImageArea));
+               var description = new PropertyViewNodeDescription(node, nColumnIndex, node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel));
                return _renderer.GetEditableArea(description, nColumnIndex, g);
           }
 

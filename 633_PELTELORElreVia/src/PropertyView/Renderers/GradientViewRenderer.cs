@@ -4,7 +4,8 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.Controls;
 
 using System.Drawing.Drawing2D;
@@ -18,6 +19,12 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
 	/// </summary>
 	public class GradientViewRenderer : LabelTreeTableViewRenderer
 	{
+
+		// 633's tree-table view calls renderers with its interface node type.
+		public override void DrawCell(ITreeTableViewNode node, int nColumnIndex, Graphics g)
+		{
+			DrawCell((TreeTableViewNode)node, nColumnIndex, g);
+		}
 		// Local members
 
         // The gradient is made by the class 'GradientView'
@@ -51,7 +58,7 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
 		/// <param name="node">The node that contains the cell</param>
 		/// <param name="nColumnIndex">The zero based column index</param>
 		/// <param name="g">The Graphics object to draw on</param>
-		public override void DrawCell(
+		public void DrawCell(
 			TreeTableViewNode node, 
 			int nColumnIndex,
 			Graphics g)
@@ -64,7 +71,7 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
 			{
 				throw new ArgumentNullException("g");
 			}
-			TreeTableView view = node.View;
+			TreeTableView view = node.ViewImpl;
 			if (view == null)
 			{
 				throw new ArgumentException("The node is not associated with a view.");
@@ -76,7 +83,7 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
 
 			StringFormat stringFormat = _leftFormat;
 			
-			Rectangle rectCell = node.GetBounds(nColumnIndex, CellBoundsPortion.ValueRectangle);
+			Rectangle rectCell = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
 			// clip the g object to the cell rect
 			Region oldClip = g.Clip;
 			try
@@ -105,18 +112,18 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
 								
 					// In ONECOLOR mode the second stop is Color_2; otherwise it is
 					// Color_Brightness.
-					Color color_2 = (gradProp.UseTwoColors == GradientDoubleColorLook.ONECOLOR) ? Utilities.GetColorOrNamedColor(gradProp.Color_2) : Utilities.GetColorOrNamedColor(gradProp.Color_Brightness);
+					Color color_2 = (gradProp.UseTwoColors == 0) ? Utilities.GetColorOrNamedColor(gradProp.Color_2) : Utilities.GetColorOrNamedColor(gradProp.Color_Brightness);
                     if (color_2.A < 255)
 						color_2 = Color.FromArgb(color_2.R, color_2.G, color_2.B);
 
                     // If GradientType matches none of the three cases, gradientBrush keeps the
                     // brush from the previous draw, or stays null on the first draw, and
                     // FillRectangle then throws.
-                    if (gradProp.GradientType.Equals(GradientLookType.LINEAR))
+                    if (gradProp.GradientType.Equals(GradientLookType.linear))
                     {
                         gradientBrush = new LinearGradientBrush(brushRect, color_1, color_2, gradProp.Angle);
                     }
-                    else if (gradProp.GradientType.Equals(GradientLookType.RADIAL))
+                    else if (gradProp.GradientType.Equals(GradientLookType.radial))
                     {
                         GraphicsPath path = new GraphicsPath();
                         Rectangle rect = brushRect;
@@ -168,7 +175,7 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
 
                         gradientBrush = pathBrush;
                     }
-                    else if (gradProp.GradientType.Equals(GradientLookType.REFLECTED))
+                    else if (gradProp.GradientType.Equals(GradientLookType.axial))
                     {
                         // The colours mirror around the middle: color_1 at both ends and color_2
                         // across the band from 0.45 to 0.55.

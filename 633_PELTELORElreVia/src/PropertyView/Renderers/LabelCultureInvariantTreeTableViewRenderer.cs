@@ -1,7 +1,8 @@
 using System.Windows.Forms;
 using System.ComponentModel;
 
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 
 
 

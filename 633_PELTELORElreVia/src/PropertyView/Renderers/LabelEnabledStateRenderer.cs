@@ -4,7 +4,8 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 
 #endregion
 
@@ -16,6 +17,12 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
 	/// </summary>
 	public class LabelEnabledStateRenderer : LabelTreeTableViewRenderer
 	{
+
+		// 633's tree-table view calls renderers with its interface node type.
+		public override void DrawCell(ITreeTableViewNode node, int nColumnIndex, Graphics g)
+		{
+			DrawCell((TreeTableViewNode)node, nColumnIndex, g);
+		}
 		// Local members
 		private static Brush blackBrush = new SolidBrush(Color.Black);
 
@@ -42,7 +49,7 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
 		/// <param name="node">The node that contains the cell</param>
 		/// <param name="nColumnIndex">The zero based column index</param>
 		/// <param name="g">The Graphics object to draw on</param>
-		public override void DrawCell(
+		public void DrawCell(
 			TreeTableViewNode node, 
 			int nColumnIndex,
 			Graphics g)
@@ -55,7 +62,7 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
 			{
 				throw new ArgumentNullException("g");
 			}
-			TreeTableView view = node.View;
+			TreeTableView view = node.ViewImpl;
 			if (view == null)
 			{
 				throw new ArgumentException("The node is not associated with a view.");
@@ -71,7 +78,7 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
 				stText = stText.Replace("\r", "  ");
 				stText = stText.Replace("\n", "  ");
 				StringFormat stringFormat = GetStringFormat(view, nColumnIndex);
-				Rectangle boundsRect = node.GetBounds(nColumnIndex, CellBoundsPortion.ValueRectangle);
+				Rectangle boundsRect = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
 				// Move X by 2 pixels
 				boundsRect.X += 2;
 				boundsRect.Width -= 2;

@@ -1,6 +1,7 @@
 #region Using directives
 
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using System.Drawing;
 using System.Windows.Forms;
 

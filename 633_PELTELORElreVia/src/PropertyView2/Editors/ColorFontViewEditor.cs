@@ -37,7 +37,7 @@ namespace PELTELOR.ElreVia.PropertyView2.Editors {
 			NodeIndexCellData dataHolder = new NodeIndexCellData(node, nColumnIndex);
 			ColorFontView nodeValue = (ColorFontView)node.CellValues[nColumnIndex];
 			HorizontalAlignment textAlign = view.Columns2[nColumnIndex].TextAlign;
-			Rectangle nodeBounds = node.GetBounds(nColumnIndex, CellBoundsPortion.EntireCell);
+			Rectangle nodeBounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Cell);
 			Panel panel = new Panel();
 			TextBox textbox = new TextBox();
 			Button button = new Button();

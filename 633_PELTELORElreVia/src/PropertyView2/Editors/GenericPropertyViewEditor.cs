@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.PropertyView;
-using PELTELOR.ElreVia.PropertyView.Compatibility;
 using PELTELOR.ElreVia.PropertyView.Controls;
 
 namespace PELTELOR.ElreVia.PropertyView2.Editors {
@@ -85,7 +84,7 @@ namespace PELTELOR.ElreVia.PropertyView2.Editors {
 			}
 
 			// Without any editor, only boolean properties edit on one click.
-			return propertyViewItem.Type == PropertyViewType.PVTBool;
+			return propertyViewItem.Type == PropertyViewType.BOOL;
 		}
 
 		/// <summary>
@@ -149,7 +148,7 @@ namespace PELTELOR.ElreVia.PropertyView2.Editors {
 				throw new ArgumentException("The model node is no property node.");
 			}
 
-			return propertyNode.PropertyItem;
+			return (IPropertyViewItem)propertyNode.PropertyItem;
 		}
 
 		private ITreeTableViewEditor GetEditorFromPropertyItem(IPropertyViewItem propertyViewItem) {
@@ -181,19 +180,19 @@ namespace PELTELOR.ElreVia.PropertyView2.Editors {
 		private static ITreeTableViewEditor GetDefaultEditor(IPropertyViewItem propertyViewItem) {
 			ITreeTableViewEditor editor;
 			switch (propertyViewItem.Type) {
-			case PropertyViewType.PVTExpression:
+			case PropertyViewType.EXPRESSION:
 				editor = ExpressionTextBoxTreeTableViewEditor.TextBox;
 				break;
-			case PropertyViewType.PVTBool:
+			case PropertyViewType.BOOL:
 				editor = CheckBoxTreeTableViewEditor.CheckBox;
 				break;
-			case PropertyViewType.PVTColor:
+			case PropertyViewType.COLOR:
 				editor = GetColorEditor(propertyViewItem);
 				break;
-			case PropertyViewType.PVTColorFont:
+			case PropertyViewType.FONT:
 				editor = ColorFontViewEditor.ColorFontEditor;
 				break;
-			case PropertyViewType.PVTFixedChoice:
+			case PropertyViewType.ENUM:
 				ArrayList lst = null;
 				ILocalizablePropertyViewObjectWrapper localizableWrapper = propertyViewItem.ObjectWrapper as ILocalizablePropertyViewObjectWrapper;
 				if (localizableWrapper != null) {
@@ -204,10 +203,10 @@ namespace PELTELOR.ElreVia.PropertyView2.Editors {
 				}
 				editor = new FixedChoiceTreeTableViewEditor(lst);
 				break;
-			case PropertyViewType.PVTMultiLineString:
+			case PropertyViewType.MULTILINESTRING:
 				editor = MultiLineTextBoxTreeTableViewEditor.TextBox;
 				break;
-			case PropertyViewType.PVTGradient:
+			case PropertyViewType.GRADIENTCOLOR:
 				bool bUseTransparency = false;
 				object objTag = propertyViewItem.Tag;
 				// A boolean tag enables transparency in the gradient dialog; any other tag leaves
@@ -218,10 +217,10 @@ namespace PELTELOR.ElreVia.PropertyView2.Editors {
 				}
 				editor = new GradientEditor(bUseTransparency);
 				break;
-			case PropertyViewType.PVTValueRange:
+			case PropertyViewType.INTVALUERANGE:
 				editor = new SetValueRangeTextBoxTreeTableViewEditor(propertyViewItem.Tag as string);
 				break;
-			case PropertyViewType.PVTDropDownEditable: {
+			case PropertyViewType.DROPDOWNEDITABLE: {
 					// The tag reads "max" or "max;regex"; other part counts give limit 0 and no
 					// pattern, and a bad count throws in Convert.ToInt16.
 					string[] tag = propertyViewItem.Tag.ToString().Split(new char[] { ';' });
@@ -237,7 +236,7 @@ namespace PELTELOR.ElreVia.PropertyView2.Editors {
 					editor = new DropDownEditableTreeTableViewEditor(iMaxStrings, stRegEx);
 				}
 				break;
-			case PropertyViewType.PVTEnabledState:
+			case PropertyViewType.ENABLEDSTATE:
 				// The tag must be a boxed UInt32 or the cast throws.
 				editor = new OpacityValueTreeTableViewEditor((UInt32)propertyViewItem.Tag);
 				break;

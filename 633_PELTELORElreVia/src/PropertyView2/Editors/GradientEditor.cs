@@ -41,7 +41,7 @@ namespace PELTELOR.ElreVia.PropertyView2.Editors {
 
 			NodeIndexCellData dataHolder = new NodeIndexCellData(node, nColumnIndex);
 			GradientView nodeValue = (GradientView)node.CellValues[nColumnIndex];
-			Rectangle nodeBounds = node.GetBounds(nColumnIndex, CellBoundsPortion.EntireCell);
+			Rectangle nodeBounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Cell);
 			Panel panel = new Panel();
 			TextBox textbox = new TextBox();
 

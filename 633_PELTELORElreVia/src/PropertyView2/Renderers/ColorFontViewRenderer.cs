@@ -37,7 +37,7 @@ namespace PELTELOR.ElreVia.PropertyView2.Renderers
             StringFormat stringFormat = _leftFormat;
 
             Rectangle nodeBounds = node.GetBounds(nColumnIndex, 
-                CellBoundsPortion.Rectangle);
+                CellBoundsPortion.Cell);
 
             Color color;
             // Alpha is dropped so a translucent colour is shown at full opacity.
@@ -72,7 +72,7 @@ namespace PELTELOR.ElreVia.PropertyView2.Renderers
                     nodeBounds.Width -= nodeBounds.Height + 5;
 
                     // Get the text which should be drawn
-                    var textToDraw = Utilities.AdaptFontSize(ConvertToString(fontFromCF));
+                    var textToDraw = PropertyView.Utilities.AdaptFontSize(ConvertToString(fontFromCF));
                     // Shows the display name in place of the system font name when one is set.
                     if (!string.IsNullOrEmpty(objColorFont.FontName))
                         textToDraw = textToDraw.Replace(objColorFont.Font.Name, objColorFont.FontName);

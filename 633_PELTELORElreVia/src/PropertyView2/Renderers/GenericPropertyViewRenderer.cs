@@ -42,7 +42,7 @@ namespace PELTELOR.ElreVia.PropertyView2.Renderers {
 				throw new ArgumentException("The model node is no property node.");
 			}
 
-			IPropertyViewItem propertyViewItem = propertyNode.PropertyItem;
+			IPropertyViewItem propertyViewItem = (IPropertyViewItem)propertyNode.PropertyItem;
 			// A null renderer from the lookup falls back to the culture-invariant label, so every
 			// property node gets drawn.
 			ITreeTableViewRenderer renderer = GetRendererFromPropertyItem(propertyViewItem, nColumnIndex) ?? LabelCultureInvariantTreeTableViewRenderer.NormalString;
@@ -60,7 +60,7 @@ namespace PELTELOR.ElreVia.PropertyView2.Renderers {
 			// Throws for a null node, a node without a view or model node, or a model node that is
 			// not an IPropertyNode.
 			ITreeTableViewRenderer renderer = GetRendererFromTreeTableViewNode(node, nColumnIndex);
-			Rectangle editableArea = node.GetBounds(nColumnIndex, CellBoundsPortion.EditableArea);
+			Rectangle editableArea = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
 			// Only a null renderer falls back to the node's own editable bounds; any renderer
 			// decides the area itself.
 			if (renderer == null) {
@@ -114,7 +114,7 @@ namespace PELTELOR.ElreVia.PropertyView2.Renderers {
 				throw new ArgumentException("The model node is no property node.");
 			}
 
-			IPropertyViewItem propertyViewItem = propertyNode.PropertyItem;
+			IPropertyViewItem propertyViewItem = (IPropertyViewItem)propertyNode.PropertyItem;
 			return GetRendererFromPropertyItem(propertyViewItem, nColumnIndex);
 		}
 
@@ -126,7 +126,7 @@ namespace PELTELOR.ElreVia.PropertyView2.Renderers {
 			ITreeTableViewRenderer ret = null;
 
 			if (nColumnIndex == 0) {
-				if (propertyViewItem.Type == PropertyViewType.PVTCategory) {
+				if (propertyViewItem.Type == PropertyViewType.CATEGORY) {
 					ret = CategoryLabelTreeTableViewRenderer.CategoryString;
 				} else {
 					ret = LabelCultureInvariantTreeTableViewRenderer.NormalString;
@@ -161,23 +161,23 @@ namespace PELTELOR.ElreVia.PropertyView2.Renderers {
 			ITreeTableViewRenderer renderer = null;
 
 			switch (propertyViewItem.Type) {
-			case PropertyViewType.PVTBool:
+			case PropertyViewType.BOOL:
 				renderer = CheckBoxTreeTableViewRenderer.CheckBox;
 				break;
 
-			case PropertyViewType.PVTCategory:
+			case PropertyViewType.CATEGORY:
 				renderer = CategoryLabelTreeTableViewRenderer.CategoryString;
 				break;
 
-			case PropertyViewType.PVTColor:
+			case PropertyViewType.COLOR:
 				renderer = ColorLabelTreeTableViewRenderer.ColorLabel;
 				break;
 
-			case PropertyViewType.PVTColorFont:
+			case PropertyViewType.FONT:
 				renderer = ColorFontViewRenderer.ColorLabel;
 				break;
 
-			case PropertyViewType.PVTFixedChoice:
+			case PropertyViewType.ENUM:
 				ArrayList lst = null;
 				// Localized choices take precedence; the plain list is used when the wrapper is
 				// not localizable or returns null.
@@ -191,32 +191,32 @@ namespace PELTELOR.ElreVia.PropertyView2.Renderers {
 				renderer = new FixedChoiceTreeTableViewRenderer(lst);
 				break;
 
-			case PropertyViewType.PVTMultiLineString:
+			case PropertyViewType.MULTILINESTRING:
 				renderer = new MultiLineLabelTreeTableViewRenderer(false);
 				break;
 
-			case PropertyViewType.PVTGradient:
+			case PropertyViewType.GRADIENTCOLOR:
 				renderer = GradientViewRenderer.GradientLabel;
 				break;
 
-			case PropertyViewType.PVTReadOnly:
+			case PropertyViewType.READONLY:
 				break;
 
-			case PropertyViewType.PVTExpression:
+			case PropertyViewType.EXPRESSION:
 				break;
 
-			case PropertyViewType.PVTExpressionList:
+			case PropertyViewType.EXPRESSIONLIST:
 				break;
 
-			case PropertyViewType.PVTValueRange:
+			case PropertyViewType.INTVALUERANGE:
 				break;
 
-			case PropertyViewType.PVTValueAssistance:
+			case PropertyViewType.VALUEASSISTANCE:
 				break;
 
-			case PropertyViewType.PVTValueRangeAssistance:
+			case PropertyViewType.VALUERANGEASSISTANCE:
 				break;
-			case PropertyViewType.PVTDropDownEditable: {
+			case PropertyViewType.DROPDOWNEDITABLE: {
 					// The tag reads "max" or "max;regex". Any other number of parts leaves the
 					// limit at 0 and the pattern empty; a non-numeric or out-of-range count makes
 					// Convert.ToInt16 throw.
@@ -233,10 +233,10 @@ namespace PELTELOR.ElreVia.PropertyView2.Renderers {
 					renderer = new DropDownEditableTreeTableViewRenderer(false, iMaxStrings, stRegEx);
 				}
 				break;
-			case PropertyViewType.PVTEnabledState:
+			case PropertyViewType.ENABLEDSTATE:
 				// Read access gets a renderer built with false, all other access levels one built
 				// with true.
-				if (propertyViewItem.Access == PropertyViewAccess.Read) {
+				if (propertyViewItem.Access == PropertyViewAccess.READ_ACCESS) {
 					renderer = new LabelEnabledStateRenderer(false);
 				} else {
 					renderer = new LabelEnabledStateRenderer(true);

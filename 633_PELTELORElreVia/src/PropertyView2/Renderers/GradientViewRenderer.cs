@@ -37,7 +37,7 @@ namespace PELTELOR.ElreVia.PropertyView2.Renderers
       StringFormat stringFormat = _leftFormat;
 
       Rectangle nodeBounds = node.GetBounds(nColumnIndex, 
-        CellBoundsPortion.Rectangle);
+        CellBoundsPortion.Cell);
 
       Region oldClip = g.Clip;
       try 
@@ -53,7 +53,7 @@ namespace PELTELOR.ElreVia.PropertyView2.Renderers
           Rectangle rectBlackBorder = new Rectangle(rectGradient.X - 1, rectGradient.Y - 1,
             rectGradient.Width + 2, rectGradient.Height + 2);
 
-          Color color1 = Utilities.GetColorOrNamedColor(objGradientView.Color_1);
+          Color color1 = PropertyView.Utilities.GetColorOrNamedColor(objGradientView.Color_1);
           if (color1.A < 255)
             color1 = Color.FromArgb(color1.R, color1.G, color1.B);
           
@@ -62,11 +62,11 @@ namespace PELTELOR.ElreVia.PropertyView2.Renderers
           // colour.
           if (objGradientView.UseTwoColors == 0)
           {
-            color2 = Utilities.GetColorOrNamedColor(objGradientView.Color_2);
+            color2 = PropertyView.Utilities.GetColorOrNamedColor(objGradientView.Color_2);
           }
           else
           {
-            color2 = Utilities.GetColorOrNamedColor(objGradientView.Color_Brightness);
+            color2 = PropertyView.Utilities.GetColorOrNamedColor(objGradientView.Color_Brightness);
           }
                     
           if (color2.A < 255)
@@ -74,12 +74,12 @@ namespace PELTELOR.ElreVia.PropertyView2.Renderers
 
           // At most one branch assigns the brush; for any other gradient type the brush from the
           // previous draw is used.
-          if (objGradientView.GradientType.Equals(GradientLookType.GradientLook_Linear)) 
+          if (objGradientView.GradientType.Equals(GradientLookType.linear)) 
           {
             gradientBrush = new LinearGradientBrush(rectBlackBorder, color1, color2,
               objGradientView.Angle);
           }
-          if (objGradientView.GradientType.Equals(GradientLookType.GradientLook_Radial)) 
+          if (objGradientView.GradientType.Equals(GradientLookType.radial)) 
           {
             GraphicsPath gradientPath = new GraphicsPath();
             Rectangle ellipseRectangle = rectBlackBorder;
@@ -122,7 +122,7 @@ namespace PELTELOR.ElreVia.PropertyView2.Renderers
 
             gradientBrush = pgb;
           }
-          if (objGradientView.GradientType.Equals(GradientLookType.GradientLook_Doppler)) 
+          if (objGradientView.GradientType.Equals(GradientLookType.axial)) 
           {
             // Puts color2 in a band between 45% and 55%, with color1 at both ends.
             ColorBlend blend = new ColorBlend(4);

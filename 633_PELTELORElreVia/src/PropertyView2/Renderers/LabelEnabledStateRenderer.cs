@@ -33,7 +33,7 @@ namespace PELTELOR.ElreVia.PropertyView2.Renderers
 					stRepresentation = stRepresentation.Replace("\n", "  ");
 					
 				StringFormat stringFormat = GetStringFormat(view, nColumnIndex);
-				Rectangle nodeBounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Rectangle);
+				Rectangle nodeBounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Cell);
 				// Remove space caused by controls in first column
 				nodeBounds.X += 2;
 				nodeBounds.Width -= 2;

@@ -1,13 +1,12 @@
-namespace _3S.ElreVia.PropertyView.Controls
+namespace PELTELOR.ElreVia.PropertyView.Controls
 {
-    using _3S.ElreVia.Controls.MessageBoxes;
-    using _3S.ElreVia.ControlsContrib.Common;
-    using _3S.ElreVia.PInvoke;
-    using _3S.ElreVia.PropertyView;
-    using _3S.ElreVia.PropertyView.Collections;
-    using _3S.ElreVia.PropertyView2;
-    using _3S.ElreVia.Utilities;
-    using _3S.ElreVia.UtilitiesContrib;
+    using PELTELOR.ElreVia.Controls.MessageBoxes;
+    using PELTELOR.ElreVia.PInvoke;
+    using PELTELOR.ElreVia.PropertyView;
+    using PELTELOR.ElreVia.PropertyView.Collections;
+    using PELTELOR.ElreVia.PropertyView2;
+    using PELTELOR.ElreVia.Utilities;
+    using PELTELOR.ElreVia.UtilitiesContrib;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
@@ -1698,8 +1697,8 @@ namespace _3S.ElreVia.PropertyView.Controls
         public TreeTableViewNode GetNodeAt(int x, int y, out int nModelColumnIndex)
         {
             LVHITTESTINFO lvhti = new LVHITTESTINFO();
-            lvhti.pt.x = x;
-            lvhti.pt.y = y;
+            lvhti.pt.X = x;
+            lvhti.pt.Y = y;
             User32.SendMessage(_listView.Handle, LVM_SUBITEMHITTEST, 0, ref lvhti);
 
             if (lvhti.iItem >= 0 && lvhti.iSubItem >= 0)
@@ -3659,7 +3658,7 @@ namespace _3S.ElreVia.PropertyView.Controls
                     if (!string.IsNullOrEmpty(strTip))
                     {
                         bToolTipShown = true;
-                        _toolTipRectangle = GetBounds(node, nModelColumnIndex, CellBoundsPortion.Edit);
+                        _toolTipRectangle = GetBounds(node, nModelColumnIndex, CellBoundsPortion.Editable);
                         _toolTip.Show(strTip, _listView, position.X, position.Y + 24);
                     }
                     else
@@ -3670,7 +3669,7 @@ namespace _3S.ElreVia.PropertyView.Controls
                             bForceShowing = ((ITreeTableViewRenderer2)columnAttrs.Renderer).NeedsTooltip(node, nModelColumnIndex);
                         }
                         int nPreferredWidth = columnAttrs.Renderer.GetPreferredWidth(node, nModelColumnIndex, graphics);
-                        Rectangle bounds = GetBounds(node, nModelColumnIndex, CellBoundsPortion.EditableArea);
+                        Rectangle bounds = GetBounds(node, nModelColumnIndex, CellBoundsPortion.CellLabel);
 
                         // If the tool tip is not required since the node's text fits in the cell area no tool tip will be shown.
                         if (!bForceShowing && nPreferredWidth <= bounds.Width && (bounds.Left + nPreferredWidth) <= (Width - SystemInformation.VerticalScrollBarWidth))
@@ -3687,7 +3686,7 @@ namespace _3S.ElreVia.PropertyView.Controls
                         }
 
                         bToolTipShown = true;
-                        _toolTipRectangle = GetBounds(node, nModelColumnIndex, CellBoundsPortion.Edit);
+                        _toolTipRectangle = GetBounds(node, nModelColumnIndex, CellBoundsPortion.Editable);
                         _toolTip.Show(strText, _listView, position.X, position.Y + 24);
                     }
                 }
@@ -4383,8 +4382,8 @@ namespace _3S.ElreVia.PropertyView.Controls
             if (ShowLines && ShowPlusMinus && Columns2.Count > 0)
             {
                 int nLevel = node.Level;
-                Rectangle plusMinusBounds = node.GetBounds(GetModelColumnIndex(0), CellBoundsPortion.Image);
-                Rectangle focusBounds = node.GetBounds(GetModelColumnIndex(0), CellBoundsPortion.Bounds);
+                Rectangle plusMinusBounds = node.GetBounds(GetModelColumnIndex(0), CellBoundsPortion.PlusMinus);
+                Rectangle focusBounds = node.GetBounds(GetModelColumnIndex(0), CellBoundsPortion.Node);
                 Point ptS = new Point((plusMinusBounds.Left + plusMinusBounds.Right) / 2, focusBounds.Top); // line at vertical center
                 Point ptE = new Point(ptS.X, focusBounds.Bottom); // line at vertical center
 
@@ -4513,7 +4512,7 @@ namespace _3S.ElreVia.PropertyView.Controls
             if (ShowPlusMinus && node.Nodes.Count > 0 && Columns2.Count > 0)
             {
                 Image pmImage = node.Expanded ? s_minusImage : s_plusImage;
-                Rectangle rcPlusMinus = node.GetBounds(GetModelColumnIndex(0), CellBoundsPortion.Image);
+                Rectangle rcPlusMinus = node.GetBounds(GetModelColumnIndex(0), CellBoundsPortion.PlusMinus);
                 Rectangle rcImage = new Rectangle(rcPlusMinus.Left + (
                     rcPlusMinus.Width - pmImage.Width) / 2, rcPlusMinus.Top + (rcPlusMinus.Height -
                     pmImage.Height) / 2, pmImage.Width, pmImage.Height);
@@ -4535,7 +4534,7 @@ namespace _3S.ElreVia.PropertyView.Controls
                 {
                     // The fill covers the editable area, so the indentation in the first view
                     // column stays unfilled.
-                    Rectangle rcFill = node.GetBounds(i, CellBoundsPortion.EditableArea);
+                    Rectangle rcFill = node.GetBounds(i, CellBoundsPortion.CellLabel);
                     g.FillRectangle(brush, rcFill);
                 }
 
@@ -4556,7 +4555,7 @@ namespace _3S.ElreVia.PropertyView.Controls
             {
                 for (int i = 0; i < Columns2.Count; ++i)
                 {
-                    Rectangle rc = node.GetBounds(i, CellBoundsPortion.Portion);
+                    Rectangle rc = node.GetBounds(i, CellBoundsPortion.Cell);
                     g.DrawLine(s_gridLinePen, rc.Right, rc.Top, rc.Right, rc.Bottom);
                     g.DrawLine(s_gridLinePen, rc.Left, rc.Bottom, rc.Right, rc.Bottom);
                 }
@@ -4567,7 +4566,7 @@ namespace _3S.ElreVia.PropertyView.Controls
         {
             if (_focusedNode != null && _nFocusedModelColumnIndex >= 0 && _listView.Focused)
             {
-                Rectangle rcFocus = _focusedNode.GetBounds(_nFocusedModelColumnIndex, CellBoundsPortion.Edit);
+                Rectangle rcFocus = _focusedNode.GetBounds(_nFocusedModelColumnIndex, CellBoundsPortion.Editable);
                 // One pixel narrower and shorter so the rectangle stays inside the edit area.
                 rcFocus.Width -= 1;
                 rcFocus.Height -= 1;
@@ -4590,7 +4589,7 @@ namespace _3S.ElreVia.PropertyView.Controls
             TreeTableViewNode node = GetNodeAt(point.X, point.Y, out nModelColumnIndex);
             if (node != null)
             {
-                Rectangle rcPlus = node.GetBounds(GetModelColumnIndex(0), CellBoundsPortion.Image);
+                Rectangle rcPlus = node.GetBounds(GetModelColumnIndex(0), CellBoundsPortion.PlusMinus);
                 // The toggle happens only if the current edit could be ended; otherwise the click
                 // goes on to the cell handling below.
                 if (rcPlus.Contains(point.X, point.Y) && EndEdit(false))
@@ -4614,8 +4613,8 @@ namespace _3S.ElreVia.PropertyView.Controls
                     return true;
                 }
 
-                Rectangle rcBounds = node.GetBounds(nModelColumnIndex, CellBoundsPortion.EditableArea);
-                Rectangle rcFocus = node.GetBounds(nModelColumnIndex, CellBoundsPortion.Edit);
+                Rectangle rcBounds = node.GetBounds(nModelColumnIndex, CellBoundsPortion.CellLabel);
+                Rectangle rcFocus = node.GetBounds(nModelColumnIndex, CellBoundsPortion.Editable);
                 if (rcBounds.Contains(point.X, point.Y))
                 {
                     ITreeTableViewEditor editor = GetColumnEditor(nModelColumnIndex);
@@ -4689,7 +4688,7 @@ namespace _3S.ElreVia.PropertyView.Controls
             TreeTableViewNode node = GetNodeAt(point.X, point.Y, out nModelColumnIndex);
             if (node != null)
             {
-                if (node.GetBounds(nModelColumnIndex, CellBoundsPortion.EditableArea).Contains(point.X, point.Y))
+                if (node.GetBounds(nModelColumnIndex, CellBoundsPortion.CellLabel).Contains(point.X, point.Y))
                 {
                     node.Focus(nModelColumnIndex, false);
                 }
@@ -4710,7 +4709,7 @@ namespace _3S.ElreVia.PropertyView.Controls
 
             if (_bOpenEditOnDblClk && node != null && nModelColumnIndex >= 0)
             {
-                if (node.GetBounds(nModelColumnIndex, CellBoundsPortion.EditableArea).Contains(point.X, point.Y))
+                if (node.GetBounds(nModelColumnIndex, CellBoundsPortion.CellLabel).Contains(point.X, point.Y))
                 {
                     node.Focus(nModelColumnIndex);
                     _bInvokedByMouse = true;
@@ -5161,12 +5160,12 @@ namespace _3S.ElreVia.PropertyView.Controls
                 Rectangle r = _listView.GetBounds(item);
                 switch (portion)
                 {
-                    case CellBoundsPortion.Portion:
-                    case CellBoundsPortion.EditableArea:
+                    case CellBoundsPortion.Cell:
+                    case CellBoundsPortion.CellLabel:
                         int nX, nWidth;
                         GetColumnBounds(nModelColumnIndex, out nX, out nWidth);
                         Rectangle cell = new Rectangle(r.Left + nX, r.Y, nWidth, r.Height);
-                        if (portion == CellBoundsPortion.Portion || GetViewColumnIndex(nModelColumnIndex) != 0)
+                        if (portion == CellBoundsPortion.Cell || GetViewColumnIndex(nModelColumnIndex) != 0)
                         {
                             return cell;
                         }
@@ -5176,9 +5175,9 @@ namespace _3S.ElreVia.PropertyView.Controls
                             return new Rectangle(cell.X + nLevel * Indent, cell.Y, cell.Width -
                                 nLevel * Indent, cell.Height);
                         }
-                    case CellBoundsPortion.Bounds:
+                    case CellBoundsPortion.Node:
                         return r;
-                    case CellBoundsPortion.Image:
+                    case CellBoundsPortion.PlusMinus:
                         if (GetViewColumnIndex(nModelColumnIndex) == 0)
                         {
                             int nNodeLevel = ShowRootLines ? node.Level : node.Level - 1;
@@ -5189,7 +5188,7 @@ namespace _3S.ElreVia.PropertyView.Controls
                                 SystemInformation.SmallIconSize.Height);
                         }
                         return Rectangle.Empty;
-                    case CellBoundsPortion.Edit:
+                    case CellBoundsPortion.Editable:
                         ITreeTableViewRenderer renderer = GetColumnRenderer(nModelColumnIndex);
                         Debug.Assert(renderer != null);
                         using (Graphics graphics = _listView.CreateGraphics())
@@ -5259,7 +5258,7 @@ namespace _3S.ElreVia.PropertyView.Controls
                     _bQueueScroll = true;
                 }
 
-                Rectangle rc = node.GetBounds(nModelColumnIndex, CellBoundsPortion.EditableArea);
+                Rectangle rc = node.GetBounds(nModelColumnIndex, CellBoundsPortion.CellLabel);
 
                 if (!(Bounds.IntersectsWith(rc)))
                 {
@@ -6365,7 +6364,7 @@ namespace _3S.ElreVia.PropertyView.Controls
             TreeTableViewNode node = GetNodeAt(position.X, position.Y);
             if (node != null)
             {
-                Rectangle rc = node.GetBounds(GetModelColumnIndex(0), CellBoundsPortion.Image);
+                Rectangle rc = node.GetBounds(GetModelColumnIndex(0), CellBoundsPortion.PlusMinus);
                 if (rc.Contains(position) && !node.Expanded)
                 {
                     node.Expand();
