@@ -366,7 +366,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 		/// <param name="nModelColumnIndex">Index of a specific column (or -1)</param>
 		public void EnsureVisible()
 		{
-			EnsureVisible(-1);
+			EnsureVisible(0);
 		}
 
 		public void EnsureVisible(int nModelColumnIndex)
