@@ -26,6 +26,21 @@ namespace PELTELOR.ElreVia.DeviceObject
 	}
 
 	[ReleasedInterface]
+	public interface IParameterSet2 : IParameterSet
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IParameter15 : IParameter
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IParameter16 : IParameter15
+	{
+	}
+
+	[ReleasedInterface]
 	public interface IParameterSet5 : IParameterSet
 	{
 	}

@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
     /// i * 0x01000000. Its input entry sits at base + 0x10000, input path at + 0x20000, output
     /// entry at + 0x30000 and output path at + 0x40000.
     /// </summary>
-    public class DeviceNetDevice : CIP.CIPDeviceBase
+    public class DeviceNetDevice : CIPDeviceBase
     {
         /// <summary>
         /// Working copy of the configuration assembly bytes, one byte per assembly byte. It stays

@@ -1,4 +1,4 @@
-using _3S.ElreVia.DeviceEditorCIP.Ctrl;
+using PELTELOR.ElreVia.DeviceEditorCIP.Ctrl;
 
 namespace _3S.ElreVia.DeviceEditorCIP
 {

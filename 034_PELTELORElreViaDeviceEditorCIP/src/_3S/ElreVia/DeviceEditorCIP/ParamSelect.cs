@@ -7,12 +7,12 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.DeviceEditorCIP.Controls;
-using _3S.ElreVia.DeviceEditorCIP.Ctrl;
-using _3S.ElreVia.DeviceEditorCIP.Extensions;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.DeviceEditorCIP.Controls;
+using PELTELOR.ElreVia.DeviceEditorCIP.Ctrl;
+using PELTELOR.ElreVia.DeviceEditorCIP.Extensions;
 
 namespace _3S.ElreVia.DeviceEditorCIP
 {
