@@ -81,7 +81,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
                     {
                         configparam.Value = tmpParam.Value;
                         configparam.Datatype = tmpParam.GetTypeString().ParseCIPDataType();
-                        if (tmpParam.GetAccessRight(false) == AccessRight.read)
+                        if (tmpParam.GetAccessRight(false) == AccessRight.Read)
                         {
                             configparam.IsReadOnly = true;
                         }
@@ -283,7 +283,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 
                     //if the Readonly changed, remove and recreate the parameter
                     if (tmpParam2.GetTypeString() != currentParam.Datatype.ToDataTypeString()
-                        || (tmpParam2.GetAccessRight(false) == AccessRight.read) != currentParam.IsReadOnly
+                        || (tmpParam2.GetAccessRight(false) == AccessRight.Read) != currentParam.IsReadOnly
                         || bEdsParmaChanged)
                     {
                         hostparameterset.RemoveParameter(0x20002001 + i);
@@ -329,10 +329,10 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
                     {
                         parametername = table.CreateStringRef("", "", currentParam.ParameterName);
                         comment = table.CreateStringRef("", "", currentParam.Comment);
-                        AccessRight access = AccessRight.all;
+                        AccessRight access = AccessRight.ReadWrite;
                         if (currentParam.IsReadOnly)
                         {
-                            access = AccessRight.read;
+                            access = AccessRight.Read;
                         }
 
                         tmpParam2 = hostparameterset.AddParameter(0x20002001 + i, parametername, comment,
@@ -360,7 +360,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
                         comment = table.CreateStringRef("", "", "");
 
                         tmpParam3 = hostparameterset.AddParameter(0x20001001 + i, parametername, comment,
-                            AccessRight.read, AccessRight.read, ChannelType.None, type, tmpSection);
+                            AccessRight.Read, AccessRight.Read, ChannelType.None, type, tmpSection);
                     }
                     catch { }
                 }
@@ -379,7 +379,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
                         comment = table.CreateStringRef("", "", "");
 
                         tmpParam1 = hostparameterset.AddParameter(0x20000001 + i, parametername, comment,
-                            AccessRight.read, AccessRight.read, ChannelType.None, "localTypes:StructCIPParameter", tmpSection);
+                            AccessRight.Read, AccessRight.Read, ChannelType.None, "localTypes:StructCIPParameter", tmpSection);
                     }
                     catch { }
                 }

@@ -12,7 +12,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
     /// </summary>
     public class CIPTargetEditorBase : IConnectorEditor
     {
-        private ConnectionEditorPage _connectionPage;
+        private AssemblyEditorPage _assemblyPage;
 
         public IConnectorEditorFrame ConnectorEditorFrame { get; set; }
 
@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 
         public bool HideGenericEditor => false;
 
-        public IEditorPage[] Pages => new IEditorPage[] { _connectionPage };
+        public IEditorPage[] Pages => new IEditorPage[] { _assemblyPage };
 
         /// <summary>Builds the device of the connector, then the pages, each reloaded from the connector.</summary>
         public void Reload()
@@ -34,13 +34,13 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
             Device = connector.ModuleType == CIPConstants.DEVICENETTARGET_TYPE
                 ? (CIPDeviceBase)new DeviceNetDevice(connector)
                 : new EthernetIPDevice(connector);
-            _connectionPage = new ConnectionEditorPage { Editor = this, ConnectorEditorFrame = ConnectorEditorFrame, ConnectorId = ConnectorId };
-            _connectionPage.Reload();
+            _assemblyPage = new AssemblyEditorPage { Editor = this, ConnectorEditorFrame = ConnectorEditorFrame, ConnectorId = ConnectorId };
+            _assemblyPage.Reload();
         }
 
         public void Save(bool bCommit)
         {
-            _connectionPage?.Save(bCommit);
+            _assemblyPage?.Save(bCommit);
         }
     }
 

@@ -28,6 +28,25 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IParameterSet2 : IParameterSet
 	{
+		// The members the CIP editor (034) calls: named sections and parameters with string-table names.
+		IStringTable StringTable { get; }
+
+		IParameterSection[] GetTopLevelSections();
+
+		IParameterSection2 AddParameterSection(IStringRef name, IStringRef description, int nIndex);
+
+		IParameter AddParameter(long lId, IStringRef name, IStringRef description, AccessRight onlineaccess, AccessRight offlineaccess, ChannelType channeltype, string stType, IParameterSection section);
+	}
+
+	[ReleasedInterface]
+	public interface IParameter3 : IParameter
+	{
+		IParameterSection Section { get; }
+	}
+
+	[ReleasedInterface]
+	public interface IParameter4 : IParameter3
+	{
 	}
 
 	[ReleasedInterface]
@@ -61,11 +80,19 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IParameterSection
 	{
+		string Name { get; }
+
+		string Description { get; }
 	}
 
 	[ReleasedInterface]
 	public interface IParameterSection2 : IParameterSection
 	{
+		IParameterSection[] SubSections { get; }
+
+		IParameterSection2 AddSubSection(IStringRef name, IStringRef description, int nIndex);
+
+		void RemoveSubSection(IParameterSection2 section);
 	}
 
 	[ReleasedInterface]

@@ -397,7 +397,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
                         // The structure type supplies the RPI, timer, type, timeout action and
                         // output bit sub-elements filled in below. Failures are swallowed, which
                         // leaves param null, so the settings are skipped for this connection.
-                        param = (IParameter4)(hostparams.AddParameter(connID, sref, dref, AccessRight.read, AccessRight.read, ChannelType.none, "localTypes:StructDeviceNetConnection", ownsection));
+                        param = (IParameter4)(hostparams.AddParameter(connID, sref, dref, AccessRight.Read, AccessRight.Read, ChannelType.None, "localTypes:StructDeviceNetConnection", ownsection));
                     }
                     catch { }
                 }
@@ -440,7 +440,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
                         hostparams.RemoveParameter(inobjid);
                     sref = stringtable.CreateStringRef(string.Empty, string.Empty, conn.InputObject.Name);
                     dref = stringtable.CreateStringRef(string.Empty, string.Empty, conn.InputObject.Help);
-                    param = (IParameter4)(hostparams.AddParameter(inobjid, sref, dref, AccessRight.read, AccessRight.read, ChannelType.none, "localTypes:StructDeviceNetConnectionEntry", subsection));
+                    param = (IParameter4)(hostparams.AddParameter(inobjid, sref, dref, AccessRight.Read, AccessRight.Read, ChannelType.None, "localTypes:StructDeviceNetConnectionEntry", subsection));
                     // The entry is only downloaded while the input is enabled. The same flag is
                     // applied to the path parameter below.
                     param.SetDownload(conn.InputEnabled);
@@ -479,7 +479,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
                             arrType = "std:" + arrType;
                             sref = stringtable.CreateStringRef(string.Empty, string.Empty, "Input Path");
                             dref = stringtable.CreateStringRef(string.Empty, string.Empty, string.Empty);
-                            param = (IParameter4)(hostparams.AddParameter(parpathid, sref, dref, AccessRight.read, AccessRight.read, ChannelType.none, arrType, subsection));
+                            param = (IParameter4)(hostparams.AddParameter(parpathid, sref, dref, AccessRight.Read, AccessRight.Read, ChannelType.None, arrType, subsection));
                         }
                         param.SetDownload(conn.InputEnabled);
                         param.Value = pathStr;
@@ -502,7 +502,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
                         hostparams.RemoveParameter(outobjid);
                     sref = stringtable.CreateStringRef(string.Empty, string.Empty, conn.OutputObject.Name);
                     dref = stringtable.CreateStringRef(string.Empty, string.Empty, conn.OutputObject.Help);
-                    param = (IParameter4)(hostparams.AddParameter(outobjid, sref, dref, AccessRight.read, AccessRight.read, ChannelType.none, "localTypes:StructDeviceNetConnectionEntry", subsection));
+                    param = (IParameter4)(hostparams.AddParameter(outobjid, sref, dref, AccessRight.Read, AccessRight.Read, ChannelType.None, "localTypes:StructDeviceNetConnectionEntry", subsection));
                     param.SetDownload(conn.OutputEnabled);
 
                     if (param.SubElements.Contains("Enable"))
@@ -532,7 +532,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
                             arrType = "std:" + arrType;
                             sref = stringtable.CreateStringRef(string.Empty, string.Empty, "Output Path");
                             dref = stringtable.CreateStringRef(string.Empty, string.Empty, string.Empty);
-                            param = (IParameter4)(hostparams.AddParameter(parpathid, sref, dref, AccessRight.read, AccessRight.read, ChannelType.none, arrType, subsection));
+                            param = (IParameter4)(hostparams.AddParameter(parpathid, sref, dref, AccessRight.Read, AccessRight.Read, ChannelType.None, arrType, subsection));
                         }
                         param.SetDownload(conn.OutputEnabled);
                         param.Value = pathStr;
@@ -654,7 +654,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
                         {
                             IStringRef sr = stringtable.CreateStringRef(string.Empty, string.Empty, "Config Info");
                             IStringRef sr2 = stringtable.CreateStringRef(string.Empty, string.Empty, string.Empty);
-                            param = hostparams.AddParameter(ConfInfoID, sr, sr2, AccessRight.read, AccessRight.read, ChannelType.none, "localTypes:StructDeviceNetConfigAssemblyInfo", topsection);
+                            param = hostparams.AddParameter(ConfInfoID, sr, sr2, AccessRight.Read, AccessRight.Read, ChannelType.None, "localTypes:StructDeviceNetConfigAssemblyInfo", topsection);
                         }
 
                         if ((param != null))
@@ -687,7 +687,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
                         {
                             IStringRef sr = stringtable.CreateStringRef(string.Empty, string.Empty, "Config Path");
                             IStringRef sr2 = stringtable.CreateStringRef(string.Empty, string.Empty, string.Empty);
-                            param = hostparams.AddParameter(ConfInfoID, sr, sr2, AccessRight.read, AccessRight.read, ChannelType.none,
+                            param = hostparams.AddParameter(ConfInfoID, sr, sr2, AccessRight.Read, AccessRight.Read, ChannelType.None,
                                                             "std:" + arrType, topsection);
                         }
                         if (param != null)
@@ -714,7 +714,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
                         {
                             IStringRef sr = stringtable.CreateStringRef(string.Empty, string.Empty, "Config Data");
                             IStringRef sr2 = stringtable.CreateStringRef(string.Empty, string.Empty, string.Empty);
-                            param = hostparams.AddParameter(ConfInfoID, sr, sr2, AccessRight.read, AccessRight.read, ChannelType.none, 
+                            param = hostparams.AddParameter(ConfInfoID, sr, sr2, AccessRight.Read, AccessRight.Read, ChannelType.None, 
                                                             "std:" + arrType, topsection);
                         }
                         if (param != null)
@@ -838,7 +838,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
                             }
                             if (param == null)
                             {
-                                con.HostParameterSet.AddParameter((int)lConnInputParID, txt, AccessRight.readwrite, AccessRight.readwrite, ChannelType.read, ArrType);
+                                con.HostParameterSet.AddParameter((int)lConnInputParID, txt, AccessRight.ReadWrite, AccessRight.ReadWrite, ChannelType.Input, ArrType);
                             }
                             else
                             {
@@ -924,7 +924,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
                             }
                             if (param == null)
                             {
-                                con.HostParameterSet.AddParameter((int)lConnOutputParID, txt, AccessRight.readwrite, AccessRight.readwrite, ChannelType.write, ArrType);
+                                con.HostParameterSet.AddParameter((int)lConnOutputParID, txt, AccessRight.ReadWrite, AccessRight.ReadWrite, ChannelType.Output, ArrType);
                             }
                             else
                             {
@@ -950,7 +950,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
                     else
                     {
                         // A strobed connection that uses the output bit gets one BIT channel at
-                        // the first output ID. It is created with ChannelType.read, unlike the
+                        // the first output ID. It is created with ChannelType.Input, unlike the
                         // byte outputs.
                         if ((cfg.Type == DeviceNetConnection.ConnectionTypes.STROBED) && cfg.UseOutputBit)
                         {
@@ -968,7 +968,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
                             }
                             if (param == null)
                             {
-                                con.HostParameterSet.AddParameter((int)lConnOutputParID, txt, AccessRight.readwrite, AccessRight.readwrite, ChannelType.read, "std:" + bitsArrTypeByte);
+                                con.HostParameterSet.AddParameter((int)lConnOutputParID, txt, AccessRight.ReadWrite, AccessRight.ReadWrite, ChannelType.Input, "std:" + bitsArrTypeByte);
                             }
                             else
                             {

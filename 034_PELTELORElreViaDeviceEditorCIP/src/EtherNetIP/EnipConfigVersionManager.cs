@@ -185,7 +185,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
                     {
                         // If the parameter is absent, it is created as a read-only UDINT before
                         // the value is set.
-                        vParam = connector.HostParameterSet.AddParameter(RequiredConfigVersionParameterId, "RequiredConfigVersion", AccessRight.read, AccessRight.read, ChannelType.None, "std:UDINT");
+                        vParam = connector.HostParameterSet.AddParameter(RequiredConfigVersionParameterId, "RequiredConfigVersion", AccessRight.Read, AccessRight.Read, ChannelType.None, "std:UDINT");
                     }
 
                     if (vParam != null)
@@ -248,7 +248,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
                 IParameter vParam = connector.HostParameterSet.GetParameter(ConfigurationVersionParameterId);
                 if (vParam == null)
                 {
-                    vParam = connector.HostParameterSet.AddParameter(ConfigurationVersionParameterId, "ConfigVersion", AccessRight.read, AccessRight.read, ChannelType.None, "std:UDINT");
+                    vParam = connector.HostParameterSet.AddParameter(ConfigurationVersionParameterId, "ConfigVersion", AccessRight.Read, AccessRight.Read, ChannelType.None, "std:UDINT");
                 }
 
                 if (vParam != null)

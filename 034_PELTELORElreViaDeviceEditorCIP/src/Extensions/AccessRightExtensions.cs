@@ -13,11 +13,11 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Extensions
         {
             switch (accessRight)
             {
-                case AccessRight.READ:
-                case AccessRight.NOACCESS:
+                case AccessRight.Read:
+                case AccessRight.None:
                     return false;
-                case AccessRight.READWRITE:
-                case AccessRight.UNKNOWN:
+                case AccessRight.ReadWrite:
+                case AccessRight.Write:
                     return true;
             }
 
