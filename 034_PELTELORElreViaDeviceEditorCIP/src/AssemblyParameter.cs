@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using PELTELOR.ElreVia.DeviceEditorCIP.Extensions;
 using PELTELOR.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.DeviceEditorCIP
@@ -29,7 +31,12 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
             var assemblyParameter = param as AssemblyParameter;
             AssemblyBitSize = assemblyParameter != null ? assemblyParameter.AssemblyBitSize : param.DataSize * 8;
             if (assemblyParameter != null)
+            {
                 SkippedByIndirectParameter = assemblyParameter.SkippedByIndirectParameter;
+                IsIndirectParameterPadding = assemblyParameter.IsIndirectParameterPadding;
+                IoMapping = assemblyParameter.IoMapping;
+                ChannelParamId = assemblyParameter.ChannelParamId;
+            }
         }
 
         /// <summary>The bits the parameter takes in the assembly.</summary>
@@ -38,7 +45,58 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
         /// <summary>Set when an indirect parameter reference stands for this member.</summary>
         public bool SkippedByIndirectParameter { get; set; }
 
+        /// <summary>The padding that stands for an indirect parameter that could not be resolved.</summary>
+        public bool IsIndirectParameterPadding { get; set; }
+
+        /// <summary>The I/O channel of the member in the connector's host parameters, and its mapping.</summary>
+        public long ChannelParamId { get; set; }
+        public IIoMapping IoMapping { get; set; }
+
+        /// <summary>The mappings of the filler-byte channels that follow the member's channel.</summary>
+        public List<IIoMapping> FillingByteIoMappings { get; } = new List<IIoMapping>();
+
         public override object Clone() => new AssemblyParameter(this);
+
+        /// <summary>
+        /// The offline parameter that describes the member of an I/O channel: the input channels from
+        /// 16#10010000 and the output channels from 16#10020000 have their parameters 16#20000 above.
+        /// </summary>
+        public static long CalculateOfflineParamIdByChannelId(long channelId) =>
+            channelId + (CIPConstants.ETHERNETIP_FIRSTINPUTPARAM - CIPConstants.ETHERNETIP_FIRSTINPUTCHANNEL);
+
+        /// <summary>
+        /// Builds the member of an I/O channel from the connector: name, type and value from its offline
+        /// parameter, the mapping from the channel (bMapping false leaves the mapping to ReadIoMapping).
+        /// </summary>
+        public static AssemblyParameter ReadFromConfig(IConnector connector, long channelId, bool bMapping)
+        {
+            IParameter channel = connector.HostParameterSet.GetParameter(channelId);
+            IParameter param = connector.HostParameterSet.GetParameter(CalculateOfflineParamIdByChannelId(channelId));
+            string stType = param.BaseType ?? string.Empty;
+            int nColon = stType.IndexOf(':');
+            var assemblyParameter = new AssemblyParameter(param.VisibleName, stType.Substring(nColon + 1).ParseCIPDataType(), (int)channel.GetBitSize())
+            {
+                Value = param.Value ?? string.Empty,
+                ChannelParamId = channelId,
+            };
+            assemblyParameter.ReadIoMapping(connector);
+            return assemblyParameter;
+        }
+
+        /// <summary>Takes the mapping of the member's I/O channel from the connector.</summary>
+        public void ReadIoMapping(IConnector con)
+        {
+            if (ChannelParamId != 0 && con.HostParameterSet.Contains(ChannelParamId))
+                IoMapping = con.HostParameterSet.GetParameter(ChannelParamId).IoMapping;
+        }
+
+        /// <summary>Takes the mapping of the nIndex-th filler-byte channel after the member.</summary>
+        public void ReadFillingByteIoMapping(IConnector con, long channelId, int nIndex)
+        {
+            while (FillingByteIoMappings.Count <= nIndex)
+                FillingByteIoMappings.Add(null);
+            FillingByteIoMappings[nIndex] = con.HostParameterSet.Contains(channelId) ? con.HostParameterSet.GetParameter(channelId).IoMapping : null;
+        }
     }
 
     /// <summary>An assembly parameter with its bit offset in the assembly.</summary>
@@ -48,9 +106,35 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
         public int BitOffset { get; set; }
     }
 
-    /// <summary>A parameter group of an EDS file ([Groups] section).</summary>
+    /// <summary>A parameter group of an EDS file's [Groups] section: name and member parameters.</summary>
     public class CIPParameterGroup
     {
+        public string GroupName { get; set; } = string.Empty;
+
+        public List<CIPParameter> ParameterList { get; } = new List<CIPParameter>();
+
+        /// <summary>
+        /// Reads "name, number of members, ParamN, ..." of a GroupN entry; the members are the EDS
+        /// file's parameters, each of which gets the group. False when the entry has no name.
+        /// </summary>
+        public bool ParseGroupLine(string stLine, CIPEDSFile eds)
+        {
+            string[] fields = CIPHelper.SplitLine(stLine);
+            if (fields.Length < 1)
+                return false;
+            GroupName = fields[0].NormalizeEdsString() ?? string.Empty;
+            for (int i = 2; i < fields.Length; i++)
+            {
+                string stParam = fields[i].Trim();
+                CIPParameter param = eds.GetParam(stParam.StartsWith("param", StringComparison.OrdinalIgnoreCase) ? stParam : "param" + stParam);
+                if (param != null)
+                {
+                    ParameterList.Add(param);
+                    param.Groups.Add(this);
+                }
+            }
+            return GroupName.Length != 0;
+        }
     }
 
     /// <summary>The options of a generic device.</summary>

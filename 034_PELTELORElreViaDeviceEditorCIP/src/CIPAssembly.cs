@@ -726,7 +726,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
                         }
                         break;
                     case MemberType.UDINT:
-                        this.ResolveUdintMember(allParameters, memberReference, ref currentBitOffset);
+                        ResolveUdintMember(allParameters, memberReference, ref currentBitOffset);
                         break;
                     case MemberType.PackedPath:
                         success = ResolveEpathMember(memberReference, allParameters, ref currentBitOffset);

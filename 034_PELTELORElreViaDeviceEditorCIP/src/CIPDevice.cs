@@ -495,9 +495,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
         /// attribute segment. The attribute segment is left out when the attribute is 3, unless
         /// bForceAttributeID is set.
         /// </summary>
-        public EPath GetEPath(bool bPadded, bool bWithAssemblyClass, bool bForceAttributeID)
+        public EPath GetEPath(bool bPadded, bool bWithAssemblyClass, bool bForceAttributeID = false)
         {
-            EPath ePath = new EPath(bPadded ? EPath.EPathType.PACKED : EPath.EPathType.PACKED_NOT_PADDED);
+            EPath ePath = new EPath(bPadded ? EPath.EPathType.PADDED : EPath.EPathType.PACKED);
 
             if (bWithAssemblyClass)
             {

@@ -8,11 +8,12 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 {
     /// <summary>
     /// The connector editor of a CIP target (an EtherNet/IP adapter or a DeviceNet target): it holds
-    /// the CIP device read from the connector and its pages (written from the pages that call it).
+    /// the CIP device read from the connector and the pages the editor of the device kind adds
+    /// (written from the pages that call it).
     /// </summary>
-    public class CIPTargetEditorBase : IConnectorEditor
+    public abstract class CIPTargetEditorBase : IConnectorEditor
     {
-        private AssemblyEditorPage _assemblyPage;
+        private IEditorPage[] _pages = new IEditorPage[0];
 
         public IConnectorEditorFrame ConnectorEditorFrame { get; set; }
 
@@ -25,7 +26,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 
         public bool HideGenericEditor => false;
 
-        public IEditorPage[] Pages => new IEditorPage[] { _assemblyPage };
+        public IEditorPage[] Pages => _pages;
 
         /// <summary>Builds the device of the connector, then the pages, each reloaded from the connector.</summary>
         public void Reload()
@@ -34,26 +35,12 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
             Device = connector.ModuleType == CIPConstants.DEVICENETTARGET_TYPE
                 ? (CIPDeviceBase)new DeviceNetDevice(connector)
                 : new EthernetIPDevice(connector);
-            _assemblyPage = new AssemblyEditorPage { Editor = this, ConnectorEditorFrame = ConnectorEditorFrame, ConnectorId = ConnectorId };
-            _assemblyPage.Reload();
+            _pages = CreatePages();
         }
 
-        public void Save(bool bCommit)
-        {
-            _assemblyPage?.Save(bCommit);
-        }
-    }
+        public abstract void Save(bool bCommit);
 
-    /// <summary>Creates the target editor for the connectors of EtherNet/IP adapters and DeviceNet targets.</summary>
-    [TypeGuid("{7B1E5A43-2C7D-4E0B-9C1A-34D2A6F0C034}")]
-    public class CIPTargetEditorFactory : IConnectorEditorFactory
-    {
-        private static bool IsTarget(IConnector connector) =>
-            connector != null && (connector.ModuleType == CIPConstants.ETHERNETIPTARGET_TYPE || connector.ModuleType == CIPConstants.DEVICENETTARGET_TYPE);
-
-        public int GetMatch(IDeviceObject deviceObject, IConnector connector) => IsTarget(connector) ? 100 : -1;
-
-        public IConnectorEditor Create(IDeviceObject deviceObject, IConnector connector, HideParameterDelegate paramFilter) =>
-            IsTarget(connector) ? new CIPTargetEditorBase() : null;
+        /// <summary>Creates and reloads the pages of this editor.</summary>
+        protected abstract IEditorPage[] CreatePages();
     }
 }

@@ -296,7 +296,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
             // Produces the bracketed decimal form, e.g. {192,168,0,1} gives "[192,168,0,1]", which
             // ConvertStringToByteArray reads back.
             System.Text.StringBuilder stbAddress = new System.Text.StringBuilder("[");
-            IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
+            IConverterToIEC conv = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
 
             for (int i = 0; i < byAddress.Length; ++i)
             {

@@ -115,6 +115,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
         WSTRING = 0xD5,
         SSTRING = 0xDA,
         ENGUNIT = 0xDD,
+        /// <summary>The IEC bit types GetIecType gives a BOOL member of one and of more bits; no CIP type code.</summary>
+        BIT = 0x1C1,
+        BITS = 0x2C1,
     }
 
 

@@ -13,6 +13,13 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 		/// Returns the element count of the first dimension only. For ARRAY[0..9] this is 10. It
 		/// returns 0 for an empty string or a type that is not an array.
 		/// </summary>
+		/// <summary>The language model's type of an IEC type declaration (ARRAY [..] OF .., DINT, ..).</summary>
+		internal static ICompiledType GetCompiledType(string stType)
+		{
+			IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(stType, false, false, false, false);
+			return APEnvironment.LanguageModelMgr.CreateParser(scanner).ParseTypeDeclaration();
+		}
+
 		public static int GetIECArrayLength(string stArray)
 		{
 			int iLength = 0;

@@ -28,7 +28,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
         /// subsection's children. The string refs use an empty namespace and key, so the name text
         /// itself is stored.
         /// </summary>
-        public static IParameterSection2 GetOrCreateSection(IParameterSet2 param, IParameterSection2 subsection, string stName, string stDescription)
+        public static IParameterSection2 GetOrCreateSection(this IParameterSet2 param, IParameterSection2 subsection, string stName, string stDescription)
         {
             IParameterSection2 section = null;
             if( subsection == null)

@@ -11,6 +11,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		/// <summary>Whether the parameter is an input, output or plain parameter (the EtherCAT plug-in, 619, reads it).</summary>
 		ChannelType ChannelType { get; }
+
+		/// <summary>The section the parameter stands in, null at the top (the CIP editor, 034, reads it).</summary>
+		IParameterSection Section { get; }
 	}
 
 	[ReleasedInterface]
@@ -31,7 +34,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		// The members the CIP editor (034) calls: named sections and parameters with string-table names.
 		IStringTable StringTable { get; }
 
-		IParameterSection[] GetTopLevelSections();
+		IParameterSection2[] GetTopLevelSections();
 
 		IParameterSection2 AddParameterSection(IStringRef name, IStringRef description, int nIndex);
 
@@ -41,7 +44,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IParameter3 : IParameter
 	{
-		IParameterSection Section { get; }
 	}
 
 	[ReleasedInterface]
@@ -50,8 +52,22 @@ namespace PELTELOR.ElreVia.DeviceObject
 	}
 
 	[ReleasedInterface]
-	public interface IParameter15 : IParameter
+	public interface IParameter13 : IParameter
 	{
+		/// <summary>Text a driver keeps with the parameter (the CIP editor, 034, keeps the connection number).</summary>
+		string DriverSpecific { get; set; }
+	}
+
+	[ReleasedInterface]
+	public interface IParameter15 : IParameter13
+	{
+	}
+
+	/// <summary>The object property of an explicit connector: its module type (the CIP editor, 034, reads it).</summary>
+	[ReleasedInterface]
+	public interface IExplicitConProperty : PELTELOR.ElreVia.Core.Objects.IObjectProperty
+	{
+		int ModuleType { get; }
 	}
 
 	[ReleasedInterface]
@@ -88,11 +104,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IParameterSection2 : IParameterSection
 	{
-		IParameterSection[] SubSections { get; }
+		IParameterSection2[] SubSections { get; }
 
 		IParameterSection2 AddSubSection(IStringRef name, IStringRef description, int nIndex);
 
-		void RemoveSubSection(IParameterSection2 section);
+		void RemoveSubSection(IParameterSection section);
 	}
 
 	[ReleasedInterface]

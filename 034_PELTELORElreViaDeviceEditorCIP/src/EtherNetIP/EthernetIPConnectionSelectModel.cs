@@ -15,12 +15,12 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
         {
             View = view;
             _bShowConnectionNumber = bShowConnectionNumber;
-            UnderlyingModel.AddColumn(Strings.TreeTableMessageTypeColumn, HorizontalAlignment.Left, TextBoxTreeTableViewRenderer.TextBox, TextBoxTreeTableViewEditor.TextBox, false);
+            UnderlyingModel.AddColumn(Strings.TreeTableMessageTypeColumn, HorizontalAlignment.Left, LabelTreeTableViewRenderer.NormalString, TextBoxTreeTableViewEditor.TextBox, false);
             if (bShowSizes)
             {
-                UnderlyingModel.AddColumn("RPI (ms)", HorizontalAlignment.Left, TextBoxTreeTableViewRenderer.TextBox, TextBoxTreeTableViewEditor.TextBox, false);
-                UnderlyingModel.AddColumn("O -> T", HorizontalAlignment.Left, TextBoxTreeTableViewRenderer.TextBox, TextBoxTreeTableViewEditor.TextBox, false);
-                UnderlyingModel.AddColumn("T -> O", HorizontalAlignment.Left, TextBoxTreeTableViewRenderer.TextBox, TextBoxTreeTableViewEditor.TextBox, false);
+                UnderlyingModel.AddColumn("RPI (ms)", HorizontalAlignment.Left, LabelTreeTableViewRenderer.NormalString, TextBoxTreeTableViewEditor.TextBox, false);
+                UnderlyingModel.AddColumn("O -> T", HorizontalAlignment.Left, LabelTreeTableViewRenderer.NormalString, TextBoxTreeTableViewEditor.TextBox, false);
+                UnderlyingModel.AddColumn("T -> O", HorizontalAlignment.Left, LabelTreeTableViewRenderer.NormalString, TextBoxTreeTableViewEditor.TextBox, false);
             }
         }
 

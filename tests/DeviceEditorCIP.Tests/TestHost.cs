@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.DeviceObject;
+
+namespace DeviceEditorCIP.Tests
+{
+   /// <summary>The host engine: no frame, no projects in these tests.</summary>
+   [SystemInterface("PELTELOR.ElreVia.Core.IEngine")]
+   public class TestEngine : IEngine3, IOEMCustomization
+   {
+      public PELTELOR.ElreVia.Core.Views.IFrame Frame => null;
+      public IMessageService MessageService => null;
+      public IResourceManager ResourceManager => null;
+      public IOEMCustomization OEMCustomization => this;
+      public bool HasValue(string stSection, string stKey) => false;
+      public object GetValue(string stSection, string stKey) => null;
+      public object InvokeInPrimaryThread(Delegate dlgt, object[] args, bool bAsync) => dlgt.DynamicInvoke(args);
+      public event ExitingEventHandler Exiting { add { } remove { } }
+      public event EngineStateHandler UIReady { add { } remove { } }
+   }
+
+   /// <summary>The host's compiler (not rebuilt): the jobs tested here convert no values.</summary>
+   [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager")]
+   public class TestLanguageModel : ILanguageModelManager14, ICompilerVersionManager6
+   {
+      public ICompileContext GetReferenceContextIfAvailable(Guid guidApplication) => null;
+      public event EventHandler<CompilerVersionChangedEventArgs> CompilerVersionChanged { add { } remove { } }
+      public IScanner CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4) => throw new NotSupportedException();
+      public IParser CreateParser(IScanner scanner) => throw new NotSupportedException();
+      public IExpressionTypifier CreateTypifier(Guid guidApplication, int nPosition) => null;
+      public IPreCompileContext GetPrecompileContext(Guid guidApplication) => null;
+      public IConverterFromIEC GetConverterFromIEC() => throw new NotSupportedException();
+      public ILiteralConverter GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => throw new NotSupportedException();
+      public byte[] ConvertToRaw(object value, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
+      public object ConvertRaw(byte[] raw, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
+      public bool CompilerVersionGreaterEq(int nMajor, int nMinor, int nServicePack, int nPatch) => true;
+   }
+
+   /// <summary>The host's device manager (not rebuilt): no devices in these tests.</summary>
+   [SystemInterface("PELTELOR.ElreVia.DeviceObject.IDeviceManager")]
+   public class TestDeviceManager : IDeviceManager
+   {
+      public IDeviceManagerBuffer CreateDeviceBuffer(Predicate<IDeviceManagerInfo> match) => throw new NotSupportedException();
+      public IEnumerable<IDeviceManagerInfo> GetChildDevices(IConnector parentCon) => new IDeviceManagerInfo[0];
+      public IDeviceManagerInfo GetParent(IConnector iConnector) => null;
+      public IDeviceManagerInfo CreateInfo(PELTELOR.ElreVia.Core.Objects.IObject iObject) => null;
+      public IDeviceManagerInfo CreateInfo(int projectHandle, Guid guid) => null;
+      public event DeviceCancelEventHandler DeviceUpdating { add { } remove { } }
+      public event DeviceEventHandler DeviceUpdated { add { } remove { } }
+      public event DeviceCancelEventHandler DevicePlugging { add { } remove { } }
+      public event DeviceEventHandler DevicePlugged { add { } remove { } }
+   }
+
+   /// <summary>The device repository (not rebuilt: 037's raises no description events); nothing is installed.</summary>
+   [SystemInterface("PELTELOR.ElreVia.DeviceObject.IDeviceRepository")]
+   public class TestDeviceRepository : IDeviceRepository3
+   {
+      IRepositorySourceCollection IDeviceRepository.Sources { get => throw new NotSupportedException(); }
+      IDeviceIdentification IDeviceRepository.CreateDeviceIdentification(int nType, string stId, string stVersion) => throw new NotSupportedException();
+      IModuleIdentification IDeviceRepository.CreateModuleIdentification(int nType, string stId, string stVersion, string stModuleId) => throw new NotSupportedException();
+      IDeviceIdentification IDeviceRepository.ImportDevice(string stFile, IRepositorySource src) => throw new NotSupportedException();
+      IDeviceIdentification IDeviceRepository.ImportDevice(Stream stream, IRepositorySource src, string stSourcePath) => throw new NotSupportedException();
+      IVendorDescription IDeviceRepository.ImportVendorDescription(string stFile, IRepositorySource src) => throw new NotSupportedException();
+      IVendorDescription IDeviceRepository.ImportVendorDescription(Stream stream, IRepositorySource src, string stSourcePath) => throw new NotSupportedException();
+      void IDeviceRepository.RemoveDevice(IDeviceIdentification device, IRepositorySource src) => throw new NotSupportedException();
+      void IDeviceRepository.RemoveVendorDescription(int nVendorId, IRepositorySource src) => throw new NotSupportedException();
+      void IDeviceRepository.AddReference(IDeviceIdentification device, Guid guidObject) => throw new NotSupportedException();
+      void IDeviceRepository.RemoveReference(IDeviceIdentification device, Guid guidObject) => throw new NotSupportedException();
+      IDeviceDescription IDeviceRepository.GetDevice(IDeviceIdentification device) => throw new NotSupportedException();
+      IDeviceDescription IDeviceRepository.GetDevice(IDeviceIdentification device, out IRepositorySource source) => throw new NotSupportedException();
+      IVendorDescription IDeviceRepository.GetVendorDescription(int nVendorId) => throw new NotSupportedException();
+      IVendorDescription IDeviceRepository.GetVendorDescription(int nVendorId, out IRepositorySource source) => throw new NotSupportedException();
+      IDeviceCollection IDeviceRepository.GetAllDevices() => throw new NotSupportedException();
+      IDeviceCollection IDeviceRepository.GetAllDevices(IDeviceIdentification contextDeviceId) => throw new NotSupportedException();
+      IDeviceCollection IDeviceRepository.GetAllDevices(IRepositorySource source) => throw new NotSupportedException();
+      IDeviceCollection IDeviceRepository.GetAllDevices(IDeviceIdentification contextDeviceId, IRepositorySource source) => throw new NotSupportedException();
+      IVendorDescription[] IDeviceRepository.GetAllVendorDescriptions() => throw new NotSupportedException();
+      IVendorDescription[] IDeviceRepository.GetAllVendorDescriptions(IRepositorySource source) => throw new NotSupportedException();
+      XmlReader IDeviceRepository.GetXmlDeviceDescription(IDeviceIdentification device) => throw new NotSupportedException();
+      XmlNode IDeviceRepository.GetXmlDeviceNode(IDeviceIdentification device) => throw new NotSupportedException();
+      XmlNode IDeviceRepository.GetXmlGlobalNode(IDeviceIdentification device, string stNodeName) => throw new NotSupportedException();
+      IDeviceCategory IDeviceRepository.GetDeviceCategory(Guid typeGuid) => throw new NotSupportedException();
+      IDeviceCategory IDeviceRepository.GetDeviceCategory(int nDeviceCategory) => throw new NotSupportedException();
+      IDeviceFamily IDeviceRepository.GetDeviceFamily(string stFamily) => throw new NotSupportedException();
+      IDeviceDescription IDeviceRepository2.LoadDevice(string stFile) => throw new NotSupportedException();
+      IDeviceDescription IDeviceRepository2.LoadDevice(Stream stream, string stSourcePath) => throw new NotSupportedException();
+      IVendorDescription IDeviceRepository2.LoadVendorDescription(string stFile) => throw new NotSupportedException();
+      IVendorDescription IDeviceRepository2.LoadVendorDescription(Stream stream, string stSourcePath) => throw new NotSupportedException();
+      event DescriptionEventHandler IDeviceRepository3.DescriptionInstalled { add { } remove { } }
+      event DescriptionEventHandler IDeviceRepository3.DescriptionUpdated { add { } remove { } }
+      event DescriptionEventHandler IDeviceRepository3.DescriptionUninstalled { add { } remove { } }
+   }
+}
