@@ -1,13 +1,12 @@
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet;
 using PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP;
 using PELTELOR.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.DeviceEditorCIP
 {
     /// <summary>
-    /// The connector editor of a CIP target (an EtherNet/IP adapter or a DeviceNet target): it holds
+    /// The connector editor of a CIP target (an EtherNet/IP adapter): it holds
     /// the CIP device read from the connector and the pages the editor of the device kind adds
     /// (written from the pages that call it).
     /// </summary>
@@ -32,9 +31,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
         public void Reload()
         {
             IConnector connector = ConnectorEditorFrame.GetConnector(ConnectorId, false);
-            Device = connector.ModuleType == CIPConstants.DEVICENETTARGET_TYPE
-                ? (CIPDeviceBase)new DeviceNetDevice(connector)
-                : new EthernetIPDevice(connector);
+            Device = new EthernetIPDevice(connector);
             _pages = CreatePages();
         }
 

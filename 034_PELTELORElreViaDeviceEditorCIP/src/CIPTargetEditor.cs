@@ -4,27 +4,27 @@ using PELTELOR.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.DeviceEditorCIP
 {
-    /// <summary>The target editor's pages: the assemblies of the device's connections.</summary>
+    /// <summary>The target editor's pages: the target's address and identity check.</summary>
     public class CIPTargetEditor : CIPTargetEditorBase
     {
-        private AssemblyEditorPage _assemblyPage;
+        private TargetEditorPage _targetPage;
 
         protected override IEditorPage[] CreatePages()
         {
-            _assemblyPage = new AssemblyEditorPage { Editor = this, ConnectorEditorFrame = ConnectorEditorFrame, ConnectorId = ConnectorId };
-            _assemblyPage.Reload();
-            return new IEditorPage[] { _assemblyPage };
+            _targetPage = new TargetEditorPage { Editor = this, ConnectorEditorFrame = ConnectorEditorFrame, ConnectorId = ConnectorId };
+            _targetPage.Reload();
+            return new IEditorPage[] { _targetPage };
         }
 
-        public override void Save(bool bCommit) => _assemblyPage?.Save(bCommit);
+        public override void Save(bool bCommit) => _targetPage?.Save(bCommit);
     }
 
-    /// <summary>Creates the target editor for the connectors of EtherNet/IP adapters and DeviceNet targets.</summary>
+    /// <summary>Creates the target editor for the connectors of EtherNet/IP adapters.</summary>
     [TypeGuid("{7B1E5A43-2C7D-4E0B-9C1A-34D2A6F0C034}")]
     public class CIPTargetEditorFactory : IConnectorEditorFactory
     {
         private static bool IsTarget(IConnector connector) =>
-            connector != null && (connector.ModuleType == CIPConstants.ETHERNETIPTARGET_TYPE || connector.ModuleType == CIPConstants.DEVICENETTARGET_TYPE);
+            connector != null && connector.ModuleType == CIPConstants.ETHERNETIPTARGET_TYPE;
 
         public int GetMatch(IDeviceObject deviceObject, IConnector connector) => IsTarget(connector) ? 100 : -1;
 

@@ -246,7 +246,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 					if (Editor.Device.IsGenericDevice)
 					{
 						if (_ckbVendorCode.Checked)
-							_tbVendorCode.ReadOnly = (ppar.GetAccessRight(false) == AccessRight.ReadOnly);
+							_tbVendorCode.ReadOnly = (ppar.GetAccessRight(false) == AccessRight.Read);
 					}
 					else
 					{
@@ -277,7 +277,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 					if (Editor.Device.IsGenericDevice)
 					{
 						if (_ckbProductCode.Checked)
-							_tbProductCode.ReadOnly = (ppar.GetAccessRight(false) == AccessRight.ReadOnly);
+							_tbProductCode.ReadOnly = (ppar.GetAccessRight(false) == AccessRight.Read);
 					}
 					else
 					{
@@ -305,7 +305,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 					if (Editor.Device.IsGenericDevice)
 					{
 						if (_ckbDeviceType.Checked)
-							_tbDeviceType.ReadOnly = (ppar.GetAccessRight(false) == AccessRight.ReadOnly);
+							_tbDeviceType.ReadOnly = (ppar.GetAccessRight(false) == AccessRight.Read);
 					}
 					else
 					{
@@ -333,7 +333,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 					if (Editor.Device.IsGenericDevice)
 					{
 						if (_ckbMajorRev.Checked)
-							_tbMajorRevision.ReadOnly = (ppar.GetAccessRight(false) == AccessRight.ReadOnly);
+							_tbMajorRevision.ReadOnly = (ppar.GetAccessRight(false) == AccessRight.Read);
 					}
 					else
 					{
@@ -361,7 +361,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 					if (Editor.Device.IsGenericDevice)
 					{
 						if (_ckbMinorRev.Checked)
-							_tbMinorRevision.ReadOnly = (ppar.GetAccessRight(false) == AccessRight.ReadOnly);
+							_tbMinorRevision.ReadOnly = (ppar.GetAccessRight(false) == AccessRight.Read);
 					}
 					else
 					{

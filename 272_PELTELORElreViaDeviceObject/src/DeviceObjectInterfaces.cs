@@ -185,7 +185,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 	}
 
 	[ReleasedInterface]
-	public interface IIoModuleIterator
+	public interface IIoModuleIterator : System.IDisposable
 	{
 		IIoModule Current { get; }
 

@@ -171,14 +171,14 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
             // BitConverter uses machine byte order, so the array is reversed to make the first
             // byte the most significant on a little-endian machine, e.g. {192,168,0,1} becomes
             // 0xC0A80001.
-            return BitConverter.ToUInt32(byArray.Reverse().ToArray(), 0);
+            return BitConverter.ToUInt32(Enumerable.Reverse(byArray).ToArray(), 0);
 		}
 
 		public static byte[] UintToIpArray(uint ip)
 		{
             // This is the inverse of IpArrayToUint, e.g. 0xC0A80001 becomes {192,168,0,1} on a
             // little-endian machine.
-            return BitConverter.GetBytes(ip).Reverse().ToArray();
+            return Enumerable.Reverse(BitConverter.GetBytes(ip)).ToArray();
 		}
 
 		public static bool IsDeviceTypeOf(IMetaObjectStub mosdevice, int DeviceType)

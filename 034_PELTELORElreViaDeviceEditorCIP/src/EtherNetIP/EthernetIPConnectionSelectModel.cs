@@ -33,7 +33,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
             return node;
         }
 
-        public void RaiseChanged(EthernetIPConnectionSelectNode node)
+        public void RaiseChanged(ITreeTableNode node)
         {
             RaiseChanged(new TreeTableModelEventArgs(null, UnderlyingModel.Sentinel.GetIndex(node), node));
         }

@@ -268,7 +268,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
    }
 
    /// <summary>An edit control for an IPv4 address.</summary>
-   public class IPAddressControl : UserControl
+   public partial class IPAddressControl : UserControl
    {
       private readonly TextBox _textBox = new TextBox { Dock = DockStyle.Fill };
 
