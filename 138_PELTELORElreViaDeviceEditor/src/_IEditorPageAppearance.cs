@@ -35,3 +35,18 @@ namespace PELTELOR.ElreVia.DeviceEditor
     bool IsOnline { set;}
   }
 }
+
+namespace PELTELOR.ElreVia.DeviceEditor
+{
+  /// <summary>
+  /// The colours of a page's tab when the editor shows its pages as vertical tabs (the CIP editor's
+  /// pages, 034, implement it).
+  /// </summary>
+  [ReleasedInterface]
+  public interface IVerticalTabPageAppearance
+  {
+    System.Drawing.Color BackgroundColor { get; set; }
+
+    System.Drawing.Color MarkerColor { get; set; }
+  }
+}

@@ -16,7 +16,7 @@ using PELTELOR.ElreVia.Controls;
 
 namespace PELTELOR.ElreVia.DeviceEditorCIP.EditorPages
 {
-    [AssociatedOnlineHelpTopicAttribute(newTopic: @"core_EthernetIP_Configuration_Editor.chm::/_enic_edt_adapter_connection_tag.htm")]
+    [AssociatedOnlineHelpTopicAttribute(@"core_EthernetIP_Configuration_Editor.chm::/_enic_edt_adapter_connection_tag.htm")]
     public partial class ConnectionTagEditorPage : UserControl, IEditorPage, IEditorPageAppearance3, IVerticalTabPageAppearance
     {
         /// <summary>

@@ -8,7 +8,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EditorPages
     using LocalAdapter;
     using DeviceEditor;
 
-    [AssociatedOnlineHelpTopicAttribute(newTopic: @"core_EthernetIP_Configuration_Editor.chm::/_enic_edt_module_assemblies.htm")]
+    [AssociatedOnlineHelpTopicAttribute(@"core_EthernetIP_Configuration_Editor.chm::/_enic_edt_module_assemblies.htm")]
     public partial class ModuleAssemblyEditorPage : EditorPageBase, IEditorPageAppearance3
     {
         /// <summary>

@@ -11,22 +11,22 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
     private System.Windows.Forms.ComboBox _comboConfig;
     private System.Windows.Forms.Label _lblConfig;
     private System.Windows.Forms.Label _lblGateway;
-    private Controls.Controls.IPAddressControl _ipGatewayCtrl;
+    private PELTELOR.ElreVia.Controls.Controls.IPAddressControl _ipGatewayCtrl;
     private System.Windows.Forms.Label _lblSubnetMask;
-    private Controls.Controls.IPAddressControl _ipSubnetCtrl;
+    private PELTELOR.ElreVia.Controls.Controls.IPAddressControl _ipSubnetCtrl;
     private System.Windows.Forms.Label _lblIPAddress;
-    private Controls.Controls.IPAddressControl _ipAddressCtrl;
+    private PELTELOR.ElreVia.Controls.Controls.IPAddressControl _ipAddressCtrl;
     private System.Windows.Forms.RadioButton _rbFixedIP;
     private System.Windows.Forms.GroupBox _grpFixedIP;
     private System.Windows.Forms.RadioButton _rbAutomaticIP;
     private System.Windows.Forms.GroupBox _grpAutomaticIP;
     private System.Windows.Forms.RadioButton _rbBootP;
     private System.Windows.Forms.RadioButton _rbDHCP;
-    private Controls.Controls.ExpandableGroupBox _grpEthSettings;
-    private Controls.Controls.ExpandableGroupBox _grbGeneral;
+    private PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox _grpEthSettings;
+    private PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox _grbGeneral;
     private System.Windows.Forms.Panel _pnAutomaticIP;
     private System.Windows.Forms.Panel _pnFixedIP;
-    private Controls.Controls.ExpandableGroupBox _grpOptions;
+    private PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox _grpOptions;
     private System.Windows.Forms.CheckBox _cbAutoReestablishConnections;
     private System.Windows.Forms.Panel _panelAddressSettings;
     private System.Windows.Forms.Panel _panelEthernetSettings;
@@ -34,7 +34,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
     private System.Windows.Forms.CheckBox _cbEnableQoS;
     private System.Windows.Forms.Label _lbWatchdogDatatype;
     private System.Windows.Forms.NumericUpDown _numWatchdog;
-    private Controls.Controls.ExpandableGroupBox _grpWatchdog;
+    private PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox _grpWatchdog;
     private System.Windows.Forms.CheckBox _cbWatchdogEnable;
 
     /// <summary> 

@@ -432,7 +432,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
         /// <summary>
         /// Changes made while LoadParameter fills the controls are not reported as edits.
         /// </summary>
-        private void _ipSubnetCtrl_FieldChangedEvent(object sender, Controls.Controls.FieldChangedEventArgs e)
+        private void _ipSubnetCtrl_FieldChangedEvent(object sender, PELTELOR.ElreVia.Controls.Controls.FieldChangedEventArgs e)
         {
             if (!_bReloadActive)
             {
@@ -442,7 +442,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
         }
 
 
-        private void _ipGatewayCtrl_FieldChangedEvent(object sender, Controls.Controls.FieldChangedEventArgs e)
+        private void _ipGatewayCtrl_FieldChangedEvent(object sender, PELTELOR.ElreVia.Controls.Controls.FieldChangedEventArgs e)
         {
             if (!_bReloadActive)
             {
@@ -451,7 +451,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
             }
         }
 
-        private void _ipAddressCtrl_FieldChangedEvent(object sender, Controls.Controls.FieldChangedEventArgs e)
+        private void _ipAddressCtrl_FieldChangedEvent(object sender, PELTELOR.ElreVia.Controls.Controls.FieldChangedEventArgs e)
         {
             if (!_bReloadActive)
             {

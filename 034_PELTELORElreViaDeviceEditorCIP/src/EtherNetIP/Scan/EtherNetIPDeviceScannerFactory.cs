@@ -6,6 +6,8 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceScan;
+using _3S.ElreVia.DeviceScan;
+using IDeviceDescription = PELTELOR.ElreVia.DeviceObject.IDeviceDescription;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,6 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditorCIP;
+using PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP;
+using PELTELOR.ElreVia.DeviceEditorCIP.Mapping;
 
 namespace _3S.ElreVia.DeviceEditorCIP.Mapping
 {

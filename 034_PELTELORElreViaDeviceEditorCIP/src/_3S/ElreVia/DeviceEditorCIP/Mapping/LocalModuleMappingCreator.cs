@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditorCIP;
+using PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP;
+using PELTELOR.ElreVia.DeviceEditorCIP.Mapping;
 
 namespace _3S.ElreVia.DeviceEditorCIP.Mapping
 {
