@@ -33,6 +33,11 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.Compare {
         None,
 
         [ElreVia.Core.Components.ReleasedEnumMemberAttribute]
-        Content
+        Content,
+
+        // The sides the ladder object's diff (588) takes a difference from.
+        TakeLeft,
+
+        TakeRight
     }
 }

@@ -467,7 +467,22 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Star = Asterisk, Unknown = 740, ArrayCoord = 741, AspectDeclaration = 742, CurrentLocation = 743, DataType = 744, Declaration = 745, Extends = 746,
       Implements = 747, Object = 748, SUBPROGRAM = 749, Super = 750, This = 751, W = 752, Z = 753,
       // The IEC standard function blocks that the NWL object's PLCopenXML export (595) writes as blocks.
-      ConFunctionBlock = 1600, SubFunctionBlock = 1601, AddFunctionBlock = 1602, MulFunctionBlock = 1603, DivFunctionBlock = 1604, ModFunctionBlock = 1605
+      ConFunctionBlock = 1600, SubFunctionBlock = 1601, AddFunctionBlock = 1602, MulFunctionBlock = 1603, DivFunctionBlock = 1604, ModFunctionBlock = 1605,
+      // The operators, types and call kinds the ladder object (588) reads (own values: names that print stay as they are).
+      Abs = 2500, Acos = 2501, Adr = 2502, AdrInst = 2503, AndThen = 2504, Any = 2505, AnyBit = 2506, AnyDate = 2507,
+      AnyInt = 2508, AnyNum = 2509, AnyReal = 2510, AnyString = 2511, Array = 2512, Asin = 2513, Atan = 2514,
+      Bit = 2515, BitAdr = 2516, Bool = 2517, Byte = 2518, Char = 2519, Cos = 2520, CurrentTask = 2521, DInt = 2522,
+      Date = 2523, DoubleWord = 2524, Dt = 2525, Equal = 2526, Exp = 2527, FBCallWithEmpty = 2528,
+      GreaterOrEqual = 2529, IndexOf = 2530, Ini = 2531, Int = 2532, Limit = 2533, Ln = 2534, Log = 2535,
+      LongWord = 2536, Lower = 2537, LowerOrEqual = 2538, Lwb = 2539, Max = 2540, Min = 2541, Mod = 2542, Mov = 2543,
+      Move = 2544, MoveInternal = 2545, Mux = 2546, MuxInternal = 2547, NamespaceAccess = 2548, OperatorMove = 2549,
+      OrElse = 2550, POUFunction = 2551, POUFunctionBlock = 2552, POUName = 2553, ParamsList = 2554, Pointer = 2555,
+      PoolAccess = 2556, QIP = 2557, QPP = 2558, Real = 2559, Rol = 2560, Ror = 2561, SInt = 2562, Sel = 2563,
+      SelectInternal = 2564, Shl = 2565, Shr = 2566, Sin = 2567, SizeOf = 2568, Sqrt = 2569, String = 2570,
+      Sub = 2571, Subrange = 2572, Tan = 2573, TaskAccess = 2574, TestSetAndTest = 2575, Time = 2576, Tod = 2577,
+      Trunc = 2578, TruncInt = 2579, UDInt = 2580, UInt = 2581, USInt = 2582, UXInt = 2583, Unequal = 2584,
+      Upb = 2585, Void = 2586, WString = 2587, Wchar = 2588, Word = 2589, XInt = 2590, XSizeOf = 2591, XWord = 2592,
+      Xor = 2593
    }
 
    public partial interface IScanner

@@ -25,7 +25,10 @@ namespace PELTELOR.ElreVia.Core.Objects
       NodeCreated = Insert,
       NodeChanged = DataModify,
       NodeDeleted = Delete,
-      NodeDeleted2 = TreeRemove
+      NodeDeleted2 = TreeRemove,
+      // The changes the ladder object's analysis (588) follows.
+      EmbeddedObjectChanged = 2500,
+      MessagesChanged = 2501
    }
 
    public partial interface IProjectStructure

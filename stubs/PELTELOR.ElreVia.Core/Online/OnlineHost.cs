@@ -153,7 +153,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Typedef = 900, MethodPointer = 901,
       // The names of the parameter editor (628); the kinds of an input-assistant item's type have no other name.
       TypePointer = T_POINTER, TypeArray = T_ARRAY, TypeReference = T_REFERENCE, Ref = T_REFERENCE, UserdefType = Userdef, UserType = Userdef, UDT = Userdef, TypeUserdef = Userdef,
-      T_ERROR = Invalid, T_NONE = None, UNKNWON = T_UNKNOWN, INTERFACE = Interface, DEREFERENCING = Deref, CONSTANT = 130, VARIABLE = 131, METHODPOINTER = 132, POUInstance = 133
+      T_ERROR = Invalid, T_NONE = None, UNKNWON = T_UNKNOWN, INTERFACE = Interface, DEREFERENCING = Deref, CONSTANT = 130, VARIABLE = 131, METHODPOINTER = 132, POUInstance = 133,
+      // The generic classes the ladder object's ST code generator (588) writes literals of.
+      AnyInt = 2500, AnyReal = 2501
    }
 }
 

@@ -9,7 +9,7 @@ using PELTELOR.ELREVIA.LadderObject.LanguageModel;
 using PELTELOR.ELREVIA.LadderObjectAP.LanguageModel;
 using PELTELOR.ELREVIA.LadderObjectAP.Properties;
 using PELTELOR.ELREVIA.LadderObjectAP.Refactoring;
-using PELTELOR.ELREVIA.LadderObjectAP.Util;
+using _3S.ELREVIA.LadderObjectAP.Util;
 using PELTELOR.ElreVia.ActionObject;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;

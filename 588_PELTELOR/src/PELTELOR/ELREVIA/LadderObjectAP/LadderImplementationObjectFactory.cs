@@ -18,6 +18,8 @@ namespace PELTELOR.ELREVIA.LadderObjectAP
 
 		public Icon LargeIcon => SmallIcon;
 
+		public EEmbeddedObjectTypeSelector EmbeddedObjectType => EEmbeddedObjectTypeSelector.Standard;
+
 		/// <summary>
 		/// A new body starts with one empty network so the program is never without a network.
 		/// </summary>

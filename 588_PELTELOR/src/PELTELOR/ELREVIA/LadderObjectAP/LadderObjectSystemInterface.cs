@@ -39,7 +39,7 @@ namespace PELTELOR.ELREVIA.LadderObjectAP
 
 			// Subscribes the static handler without ever unsubscribing, so analysis follows
 			// primary project switches for the lifetime of the host.
-			APEnvironment.Engine.Projects.PrimaryProjectSwitched += AnalysisController.OnPrimaryProjectSwitched;
+			APEnvironment.Engine.Projects.AfterPrimaryProjectSwitched += AnalysisController.OnPrimaryProjectSwitched;
 		}
 	}
 }

@@ -1,3 +1,5 @@
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ELREVIA.LadderObject.Identification;
 using System;

@@ -1,7 +1,7 @@
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ELREVIA.LadderObject;
 using PELTELOR.ELREVIA.LadderObject.Diff;
-using PELTELOR.ELREVIA.LadderObjectAP.Util;
+using _3S.ELREVIA.LadderObjectAP.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -55,9 +55,9 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.Compare
       _diffItems = GetDiffItems(_implObjLeft.DataModel.Networks, _implObjRight.DataModel.Networks, diffItems);
       // Every accept state starts at the enum default until SetAcceptState is called.
       _acceptStates = new LadderAcceptState[_diffItems.Length];
-      _nAdditions = _diffItems.Count(item => item.DiffState == LadderDiffState.Addition);
-      _nDeletions = _diffItems.Count(item => item.DiffState == LadderDiffState.Deletion);
-      _nChanges = _diffItems.Count(item => item.DiffState == LadderDiffState.Change);
+      _nAdditions = _diffItems.Count(item => item.DiffState == LadderDiffState.Added);
+      _nDeletions = _diffItems.Count(item => item.DiffState == LadderDiffState.Deleted);
+      _nChanges = _diffItems.Count(item => item.DiffState == LadderDiffState.ContentDifferent);
     }
 
     private ILadderDiffItem[] GetDiffItems(Network[] networksLeft, Network[] networksRight, IDiffItem[] diffItems)
@@ -132,19 +132,19 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.Compare
         // these checks come before the change lookup.
         if (leftNetwork == null)
         {
-          diffState = LadderDiffState.Deletion;
+          diffState = LadderDiffState.Deleted;
         }
         else if (rightNetwork == null)
         {
-          diffState = LadderDiffState.Addition;
+          diffState = LadderDiffState.Added;
         }
         else if (paddedDiffStateChange.Contains(index))
         {
-          diffState = LadderDiffState.Change;
+          diffState = LadderDiffState.ContentDifferent;
         }
         else
         {
-          diffState = LadderDiffState.NoChange;
+          diffState = LadderDiffState.Equal;
         }
 
         result.Add(new LadderDiffItem(leftNetwork, rightNetwork, diffState));
@@ -204,13 +204,13 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.Compare
       // null when no side has been chosen, except for unchanged rows.
       switch (diffItem.DiffState)
       {
-        case LadderDiffState.Addition:
+        case LadderDiffState.Added:
           if (acceptState != LadderAcceptState.TakeLeft) {
             return null;
           }
           return diffItem.LeftItem;
 
-        case LadderDiffState.Change:
+        case LadderDiffState.ContentDifferent:
           if (acceptState == LadderAcceptState.TakeLeft)
           {
             return diffItem.LeftItem;
@@ -221,7 +221,7 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.Compare
           }
           return null;
 
-        case LadderDiffState.Deletion:
+        case LadderDiffState.Deleted:
           if (acceptState == LadderAcceptState.TakeLeft)
           {
             return null;
@@ -232,7 +232,7 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.Compare
           }
           return null;
 
-        case LadderDiffState.NoChange:
+        case LadderDiffState.Equal:
           return diffItem.LeftItem;
       }
 
@@ -277,7 +277,7 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.Compare
         bool addNetworkToTheList = true;
         switch (item.DiffState)
         {
-          case LadderDiffState.Addition:
+          case LadderDiffState.Added:
             if (mod == LadderAcceptState.TakeLeft) {
               _modsLeft.Set(network, LadderObject.Diff.Mod.Add);
             }
@@ -288,7 +288,7 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.Compare
             }
             break;
 
-          case LadderDiffState.Change:
+          case LadderDiffState.ContentDifferent:
             if (mod == LadderAcceptState.TakeLeft)
             {
               _modsLeft.Set(network, LadderObject.Diff.Mod.Change);
@@ -299,7 +299,7 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.Compare
             }
             break;
 
-          case LadderDiffState.Deletion:
+          case LadderDiffState.Deleted:
             if (mod == LadderAcceptState.TakeLeft)
             {
               _modsLeft.Set(network, LadderObject.Diff.Mod.Delete);
@@ -315,7 +315,7 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.Compare
             }
             break;
 
-          case LadderDiffState.NoChange:
+          case LadderDiffState.Equal:
             break;
         }
 
@@ -359,7 +359,7 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.Compare
 
         switch (diffItem.DiffState)
         {
-          case LadderDiffState.Addition:
+          case LadderDiffState.Added:
             if (acceptState == LadderAcceptState.TakeLeft)
             {
               _modsRight.Set(network, LadderObject.Diff.Mod.Add);
@@ -370,7 +370,7 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.Compare
             }
             break;
 
-          case LadderDiffState.Deletion:
+          case LadderDiffState.Deleted:
             if (acceptState == LadderAcceptState.TakeLeft)
             {
               _modsRight.Set(network, LadderObject.Diff.Mod.Delete);
@@ -381,7 +381,7 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.Compare
             }
             break;
 
-          case LadderDiffState.Change:
+          case LadderDiffState.ContentDifferent:
             if (acceptState == LadderAcceptState.TakeLeft)
             {
               _modsRight.Set(network, LadderObject.Diff.Mod.Change);
@@ -392,7 +392,7 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.Compare
             }
             break;
 
-          case LadderDiffState.NoChange:
+          case LadderDiffState.Equal:
             break;
 
           default:

@@ -1,5 +1,5 @@
 using PELTELOR.ELREVIA.LadderObject.Diff;
-using PELTELOR.ELREVIA.LadderObjectAP.Util;
+using _3S.ELREVIA.LadderObjectAP.Util;
 using System.Collections.Generic;
 
 namespace PELTELOR.ELREVIA.LadderObjectAP.Compare

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using PELTELOR.ELREVIA.LadderObject;
 using PELTELOR.ELREVIA.LadderObject.LanguageModel;
-using PELTELOR.ELREVIA.LadderObjectAP.Util;
+using _3S.ELREVIA.LadderObjectAP.Util;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using Operator = PELTELOR.ElreVia.Core.LanguageModel.Operator;
 

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using PELTELOR.ELREVIA.LadderObject.LanguageModel;
-using PELTELOR.ELREVIA.LadderObjectAP.Util;
+using _3S.ELREVIA.LadderObjectAP.Util;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.POUImage;
 

@@ -2,7 +2,7 @@ using System.Linq;
 using PELTELOR.ELREVIA.LadderObject;
 using PELTELOR.ELREVIA.LadderObject.Identification;
 using PELTELOR.ELREVIA.LadderObject.LanguageModel;
-using PELTELOR.ELREVIA.LadderObjectAP.Util;
+using _3S.ELREVIA.LadderObjectAP.Util;
 using PELTELOR.ElreVia.Breakpoints;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
@@ -15,13 +15,15 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.LanguageModel
 	{
 		/// <summary>
 		/// The application comes from the online locus, while project and object come from locus.
-		/// The extra outputs are discarded.
+		/// The lengths of the positions are not used.
 		/// </summary>
 		public bool IsBreakpointPosition(ILocus onlineAppLocus, ILocus locus, long positionId)
 		{
-			long unusedLong;
-			int unusedInt;
-			return APEnvironment.BPMgr.IsBreakpointPosition(onlineAppLocus.ObjectGuid(), locus.ProjectHandle(), locus.ObjectGuid(), positionId, out unusedLong, out unusedInt);
+			long[] positions;
+			int[] unusedLengths;
+			// The breakpoint manager's contract (022) lists the breakpoint positions of the object.
+			return APEnvironment.BPMgr.GetBreakpointPositions(onlineAppLocus.ObjectGuid(), locus.ProjectHandle(), locus.ObjectGuid(), out positions, out unusedLengths)
+				&& positions != null && positions.Contains(positionId);
 		}
 	}
 	

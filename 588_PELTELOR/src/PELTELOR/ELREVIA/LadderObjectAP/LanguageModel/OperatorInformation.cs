@@ -1,5 +1,5 @@
 using PELTELOR.ELREVIA.LadderObject.LanguageModel;
-using PELTELOR.ELREVIA.LadderObjectAP.Util;
+using _3S.ELREVIA.LadderObjectAP.Util;
 using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ELREVIA.LadderObjectAP.LanguageModel

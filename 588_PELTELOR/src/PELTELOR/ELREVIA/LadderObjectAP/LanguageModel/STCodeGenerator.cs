@@ -8,7 +8,6 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Utilities;
 
-using PELTELOR.ElreVia.LadderObjectAP.ComponentModel;
 
 namespace PELTELOR.ELREVIA.LadderObjectAP.LanguageModel
 {

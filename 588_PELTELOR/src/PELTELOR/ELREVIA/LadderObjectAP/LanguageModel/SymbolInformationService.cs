@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.POUImage;
 using PELTELOR.ELREVIA.LadderObject;
 using PELTELOR.ELREVIA.LadderObject.Identification;
 using PELTELOR.ELREVIA.LadderObject.LanguageModel;
-using PELTELOR.ELREVIA.LadderObjectAP.Util;
+using _3S.ELREVIA.LadderObjectAP.Util;
 
 namespace PELTELOR.ELREVIA.LadderObjectAP.LanguageModel
 {
@@ -246,7 +246,7 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.LanguageModel
     { 
       ExceptionUtil.VerifyNotNull(locus, "locus");
       //like ADD in ELREVIA AP.lib, must be project independent
-      ISignature2 sign = LanguageModelUtil.FindSignatureByName(blockType, locus);
+      ISignature2 sign = LanguageModelUtil.FindSignatureByName(blockType, locus, false);
       //object may be excluded from build, try that also
      if (sign == null && LanguageModelUtil.IsExcludedFromBuild(locus))
        sign = LanguageModelUtil.FindSignatureByName(blockType, locus, true);

@@ -3,7 +3,7 @@ using PELTELOR.ELREVIA.LadderObject;
 using PELTELOR.ELREVIA.LadderObject.Identification;
 using PELTELOR.ELREVIA.LadderObject.LanguageModel;
 using PELTELOR.ELREVIA.LadderObjectAP.Properties;
-using PELTELOR.ELREVIA.LadderObjectAP.Util;
+using _3S.ELREVIA.LadderObjectAP.Util;
 using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;

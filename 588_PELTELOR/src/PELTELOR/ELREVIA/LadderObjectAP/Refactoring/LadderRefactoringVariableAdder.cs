@@ -4,10 +4,7 @@ using System.Linq;
 
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Expressions;
-using PELTELOR.ElreVia.Messages;
 using PELTELOR.ElreVia.Refactoring;
-using PELTELOR.ElreVia.ExpressionEditor;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.VarDeclObject;
 
@@ -15,8 +12,7 @@ using PELTELOR.ELREVIA.LadderObject;
 using PELTELOR.ELREVIA.LadderObject.Identification;
 using PELTELOR.ELREVIA.LadderObject.Modification;
 
-using PELTELOR.ELREVIA.LadderObjectAP.Util;
-using PELTELOR.ELREVIA.LadderObjectAP.ViewModels;
+using _3S.ELREVIA.LadderObjectAP.Util;
 
 namespace PELTELOR.ELREVIA.LadderObjectAP.Refactoring
 {
@@ -49,7 +45,7 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.Refactoring
 			string stDefaultValue;
 			// In ArgumentSymbol mode the new pin gets the marker "_REFACTOR_" instead of the
 			// declared default value.
-			if (refAdd.CallParameterMode == AddCallParameterMode.ArgumentSymbol)
+			if (refAdd.CallParameterMode == AddCallParameterMode.UseStRefactor)
 				stDefaultValue = "_REFACTOR_";
 			else
 				stDefaultValue = refAdd.DefaultParameterValue;							// hinter die überschriebene Variable im Programm setzen

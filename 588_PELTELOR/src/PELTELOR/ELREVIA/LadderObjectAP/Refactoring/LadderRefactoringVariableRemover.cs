@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using PELTELOR.ElreVia.CompilerCommon;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Messages;
 using PELTELOR.ElreVia.Refactoring;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.VarDeclObject;
@@ -14,7 +12,7 @@ using PELTELOR.ELREVIA.LadderObject;
 using PELTELOR.ELREVIA.LadderObject.Identification;
 using PELTELOR.ELREVIA.LadderObject.Modification;
 
-using PELTELOR.ELREVIA.LadderObjectAP.Util;
+using _3S.ELREVIA.LadderObjectAP.Util;
 
 namespace PELTELOR.ELREVIA.LadderObjectAP.Refactoring
 {

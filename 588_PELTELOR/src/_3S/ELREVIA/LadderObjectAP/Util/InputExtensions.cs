@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using _3S.ELREVIA.LadderObject;
+using PELTELOR.ELREVIA.LadderObject;
 
 namespace _3S.ELREVIA.LadderObjectAP.Util
 {

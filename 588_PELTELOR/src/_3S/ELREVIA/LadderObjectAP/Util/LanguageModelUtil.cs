@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ELREVIA.LadderObject;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ELREVIA.LadderObject;
 
 namespace _3S.ELREVIA.LadderObjectAP.Util
 {
@@ -42,7 +42,7 @@ namespace _3S.ELREVIA.LadderObjectAP.Util
             // Without an application the search is not scoped to one.
             if (guidApplication == Guid.Empty)
             {
-                variables = APEnvironment.LanguageModelMgr.GetAllVariables(sign);
+                variables = APEnvironment.LanguageModelMgr.GetAllVariables(sign).OfType<IVariable2>().ToArray();
             }
             else
             {

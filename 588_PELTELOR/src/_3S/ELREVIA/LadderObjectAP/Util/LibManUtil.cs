@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ELREVIA.LadderObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ELREVIA.LadderObject;
 
 namespace _3S.ELREVIA.LadderObjectAP.Util
 {

@@ -1,5 +1,5 @@
 using System;
-using _3S.ELREVIA.LadderObject;
+using PELTELOR.ELREVIA.LadderObject;
 
 namespace _3S.ELREVIA.LadderObjectAP.Util
 {

@@ -1,10 +1,8 @@
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ImplementationObject;
-using _3S.ElreVia.LanguageModel;
-using _3S.ElreVia.ObjectsWin;
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.PLCopenXML;
-using _3S.ELREVIA.LadderObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.PLCopenXML;
+using PELTELOR.ELREVIA.LadderObject;
 using System;
 using System.Xml;
 
@@ -25,7 +23,7 @@ namespace _3S.ELREVIA.LadderObjectAP.LegacyConversion.Converters
 
         public override IPLCopenXMLExportObject CreateExportObject(Int32 projectHandle, Guid objectGuid)
         {
-            return this.CreateExportObject<IPOUObject, IPOUObject>(projectHandle, objectGuid);
+            return CreateExportObject1(projectHandle, objectGuid);
         }
 
         public override void Inject(Int32 projectHandle, Guid objectGuid, LadderDataModel[] dataModels)

@@ -1,13 +1,11 @@
 using System;
 using System.Linq;
 using System.Xml;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ImplementationObject;
-using _3S.ElreVia.LanguageModel;
-using _3S.ElreVia.ObjectsWin;
-using _3S.ElreVia.PLCopenXML;
-using _3S.ElreVia.PropertyObject;
-using _3S.ELREVIA.LadderObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.PLCopenXML;
+using PELTELOR.ElreVia.PropertyObject;
+using PELTELOR.ELREVIA.LadderObject;
 
 namespace _3S.ELREVIA.LadderObjectAP.LegacyConversion.Converters
 {
@@ -28,7 +26,7 @@ namespace _3S.ELREVIA.LadderObjectAP.LegacyConversion.Converters
 
         public override IPLCopenXMLExportObject CreateExportObject(Int32 projectHandle, Guid objectGuid)
         {
-            return base.CreateExportObject<IPropertyObject, IPropertyAccessorObject>(projectHandle, objectGuid);
+            return CreateExportObject1(projectHandle, objectGuid);
         }
 
         public override void Inject(Int32 projectHandle, Guid objectGuid, LadderDataModel[] dataModels)

@@ -1,12 +1,10 @@
 using System;
 using System.Xml;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ImplementationObject;
-using _3S.ElreVia.LanguageModel;
-using _3S.ElreVia.ObjectsWin;
-using _3S.ElreVia.PLCopenXML;
-using _3S.ElreVia.TransitionObject;
-using _3S.ELREVIA.LadderObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.PLCopenXML;
+using PELTELOR.ElreVia.TransitionObject;
+using PELTELOR.ELREVIA.LadderObject;
 
 namespace _3S.ELREVIA.LadderObjectAP.LegacyConversion.Converters
 {
@@ -22,7 +20,7 @@ namespace _3S.ELREVIA.LadderObjectAP.LegacyConversion.Converters
 
         public override IPLCopenXMLExportObject CreateExportObject(Int32 projectHandle, Guid objectGuid)
         {
-            return this.CreateExportObject<ITransitionObject2, ITransitionObject2>(projectHandle, objectGuid);
+            return CreateExportObject2(projectHandle, objectGuid);
         }
 
         public override void Inject(Int32 projectHandle, Guid objectGuid, LadderDataModel[] dataModels)
