@@ -11,7 +11,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    /// <summary>An expression naming a system scope (e.g. __SYSTEM.x).</summary>
    [PELTELOR.ElreVia.Core.Components.ReleasedInterface]
-   public interface ISystemScopeExpression : IExpression
+   public partial interface ISystemScopeExpression : IExpression
    {
    }
 

@@ -194,13 +194,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface ILabelStatement : IStatement { }
+   public partial interface ILabelStatement : IStatement { }
 
    [ReleasedInterface]
    public interface ICommentStatement : IStatement { }
 
    [ReleasedInterface]
-   public interface IPragmaStatement : IStatement { }
+   public partial interface IPragmaStatement : IStatement { }
 
    [ReleasedInterface]
    public interface IEmptyStatement : IStatement { }
@@ -218,40 +218,40 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public partial interface IBreakPointStatement : IStatement { }
 
    [ReleasedInterface]
-   public interface IDefineReference { }
+   public partial interface IDefineReference { }
 
    [ReleasedInterface]
-   public interface IVariableReference { }
+   public partial interface IVariableReference { }
 
    [ReleasedInterface]
-   public interface ITypeReference { }
+   public partial interface ITypeReference { }
 
    [ReleasedInterface]
-   public interface IPouReference { }
+   public partial interface IPouReference { }
 
    [ReleasedInterface]
-   public interface IDefinedExpression { }
+   public partial interface IDefinedExpression { }
 
    [ReleasedInterface]
-   public interface IPragmaOperatorExpression { }
+   public partial interface IPragmaOperatorExpression { }
 
    [ReleasedInterface]
    public partial interface IPragmaIfStatement { }
 
    [ReleasedInterface]
-   public interface IDefineStatement { }
+   public partial interface IDefineStatement { }
 
    [ReleasedInterface]
    public interface IHasTypeExpression { }
 
    [ReleasedInterface]
-   public interface IHasAttributeExpression { }
+   public partial interface IHasAttributeExpression { }
 
    [ReleasedInterface]
-   public interface IHasValueExpression { }
+   public partial interface IHasValueExpression { }
 
    [ReleasedInterface]
-   public interface IPragmaAssertion : IStatement { }
+   public partial interface IPragmaAssertion : IStatement { }
 
    /// <summary>Visits the nodes of an expression or statement tree.</summary>
    [ReleasedInterface]

@@ -1030,7 +1030,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface IQualifiedNameExpression : IExpression
+   public partial interface IQualifiedNameExpression : IExpression
    {
       int SignatureId { get; }
    }

@@ -194,7 +194,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       /// <summary>The expressions of the statement have no types yet.</summary>
       ExprNotTypified = 1,
       /// <summary>A breakpoint can be set at the statement (read by the breakpoints, 022).</summary>
-      BreakpointPosition = 2400
+      BreakpointPosition = 2,
+      /// <summary>The compiler added the statement; the ladder object's code generator (588) writes none for it.</summary>
+      IsImplicit = 4
    }
 
    public partial interface IStatement
@@ -215,31 +217,31 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface ICastExpression : IExpression { }
+   public partial interface ICastExpression : IExpression { }
 
    [ReleasedInterface]
-   public interface INewExpression : IExpression { }
+   public partial interface INewExpression : IExpression { }
 
    [ReleasedInterface]
    public interface ITypeExpression : IExpression { }
 
    [ReleasedInterface]
-   public interface IIsEnumTypeExpression : IExpression { }
+   public partial interface IIsEnumTypeExpression : IExpression { }
 
    [ReleasedInterface]
-   public interface ICompilerVersionExpression : IExpression { }
+   public partial interface ICompilerVersionExpression : IExpression { }
 
    [ReleasedInterface]
-   public interface IHasConstantValueExpression : IExpression { }
+   public partial interface IHasConstantValueExpression : IExpression { }
 
    [ReleasedInterface]
-   public interface ITypeDeclarationStatement : IStatement { }
+   public partial interface ITypeDeclarationStatement : IStatement { }
 
    [ReleasedInterface]
-   public interface IEnumDeclarationStatement : IStatement { }
+   public partial interface IEnumDeclarationStatement : IStatement { }
 
    [ReleasedInterface]
-   public interface IEnumDeclarationListStatement : IStatement { }
+   public partial interface IEnumDeclarationListStatement : IStatement { }
 
    public partial interface ISignature
    {

@@ -42,7 +42,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel.ImplicitDeclarations { public stat
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    [ReleasedInterface]
-   public interface IVariableDeclarationStatement : IStatement
+   public partial interface IVariableDeclarationStatement : IStatement
    {
       IExpression[] VariableNames { get; }
 

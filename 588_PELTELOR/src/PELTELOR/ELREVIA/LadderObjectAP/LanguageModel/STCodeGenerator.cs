@@ -1375,7 +1375,8 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.LanguageModel
 		public void visit(IMultipleIndexInitialization multiindex)
 		{
 			this.SetVisited();
-			this.VisitExpression(multiindex.Number);
+			// The host's stand-in gives the repeat count as a number.
+			STWriter.AddToken(multiindex.Number.ToString());
 			STWriter.AddToken("(");
 			this.VisitExpression(multiindex.Value);
 			STWriter.AddToken(")");
@@ -1873,8 +1874,6 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.LanguageModel
 					return scanner.GetOperatorText(Operator.WString);
 				case TypeClass.XInt:
 					return scanner.GetOperatorText(Operator.XInt);
-				case TypeClass.Char:
-					return scanner.GetOperatorText(Operator.Char);
 				case TypeClass.XWord:
 					return scanner.GetOperatorText(Operator.XWord);
 				default:
