@@ -156,4 +156,59 @@ namespace LadderObject.Tests
          Assert.Null(diff.GetVirtualLeftItem(1));
       }
    }
+
+   public class LadderLanguageModelTests
+   {
+      static LadderLanguageModelTests()
+      {
+         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(LadderLanguageModelTests).Assembly.Location));
+         ComponentManager.SetRelativePlugInsFolder(".");
+      }
+
+      private static T Text<T>(string stText) where T : class, IExpression
+      {
+         var expression = new Mock<T>();
+         expression.Setup(e => e.ToString()).Returns(stText);
+         return expression.Object;
+      }
+
+      private static IExpression Text(string stText) => Text<IExpression>(stText);
+
+      /// <summary>A builder that writes each expression as text, and each assignment as "target := value".</summary>
+      private static ILanguageModelBuilder6 TextBuilder(List<string> assignments)
+      {
+         var builder = new Mock<ILanguageModelBuilder6>();
+         builder.Setup(b => b.CreateVariableExpression(null, It.IsAny<string>())).Returns((ISourcePosition p, string name) => Text<IVariableExpression>(name));
+         builder.Setup(b => b.CreateOperatorExpression(null, It.IsAny<Operator>(), It.IsAny<IExpression>(), It.IsAny<IExpression>()))
+            .Returns((ISourcePosition p, Operator op, IExpression l, IExpression r) => Text("(" + l + " " + op + " " + r + ")"));
+         builder.Setup(b => b.CreateOperatorExpression(null, Operator.Not, It.IsAny<IExpression>())).Returns((ISourcePosition p, Operator op, IExpression e) => Text("NOT " + e));
+         builder.Setup(b => b.CreateAssignmentStatement(null, It.IsAny<IExpression>(), It.IsAny<IExpression>()))
+            .Callback((ISourcePosition p, IExpression l, IExpression r) => assignments.Add(l + " := " + r)).Returns(Mock.Of<IExpressionStatement>());
+         builder.Setup(b => b.CreateSequenceStatement(null, It.IsAny<IEnumerable<IStatement>>())).Returns(Mock.Of<ISequenceStatement2>());
+         return builder.Object;
+      }
+
+      [Fact]
+      public void TheBodyAssignsThePowerFlowOfContactsInSeriesAndBranchesToEachCoil()
+      {
+         var body = new LadderImplementationObject();
+         Operand Op(string stExpression, Modifier modifier = Modifier.None) => new Operand(stExpression, "", modifier);
+         var branches = new ParallelClosed(new[] { Sequence.Single(new Contact(Op("b"))), Sequence.Single(new Contact(Op("c", Modifier.Negated))) });
+         var outputs = new ParallelOpen(new[] { Sequence.Single(new Coil(Op("q"))), Sequence.Single(new Coil(Op("r", Modifier.Reset))) });
+         body.SetModels(new LadderDataModel(new[] { new Network("", "", "", "", false, new Sequence(new ILadderElement[] { new Contact(Op("a")), branches, outputs })) }), null);
+         var assignments = new List<string>();
+
+         Assert.NotNull(((IStructuredLanguageModelSnippetProvider)body).GetStructuredImplementationSnippet(TextBuilder(assignments)));
+
+         Assert.Equal(new[] { "q := (a And (b Or NOT c))", "r := (r And NOT (a And (b Or NOT c)))" }, assignments);
+      }
+
+      [Fact]
+      public void ABuilderOfAnOlderVersionIsRefused()
+      {
+         var body = new LadderImplementationObject();
+
+         Assert.Throws<ArgumentException>(() => body.GetStructuredImplementationSnippet(Mock.Of<ILanguageModelBuilder3>()));
+      }
+   }
 }
