@@ -180,7 +180,7 @@ namespace LadderObject.Tests
          var builder = new Mock<ILanguageModelBuilder6>();
          builder.Setup(b => b.CreateVariableExpression(null, It.IsAny<string>())).Returns((ISourcePosition p, string name) => Text<IVariableExpression>(name));
          builder.Setup(b => b.CreateOperatorExpression(null, It.IsAny<Operator>(), It.IsAny<IExpression>(), It.IsAny<IExpression>()))
-            .Returns((ISourcePosition p, Operator op, IExpression l, IExpression r) => Text("(" + l + " " + op + " " + r + ")"));
+            .Returns((ISourcePosition p, Operator op, IExpression l, IExpression r) => Text("(" + l + (op == Operator.And ? " AND " : op == Operator.Or ? " OR " : " ? ") + r + ")"));
          builder.Setup(b => b.CreateOperatorExpression(null, Operator.Not, It.IsAny<IExpression>())).Returns((ISourcePosition p, Operator op, IExpression e) => Text("NOT " + e));
          builder.Setup(b => b.CreateAssignmentStatement(null, It.IsAny<IExpression>(), It.IsAny<IExpression>()))
             .Callback((ISourcePosition p, IExpression l, IExpression r) => assignments.Add(l + " := " + r)).Returns(Mock.Of<IExpressionStatement>());
@@ -200,7 +200,7 @@ namespace LadderObject.Tests
 
          Assert.NotNull(((IStructuredLanguageModelSnippetProvider)body).GetStructuredImplementationSnippet(TextBuilder(assignments)));
 
-         Assert.Equal(new[] { "q := (a And (b Or NOT c))", "r := (r And NOT (a And (b Or NOT c)))" }, assignments);
+         Assert.Equal(new[] { "q := (a AND (b OR NOT c))", "r := (r AND NOT (a AND (b OR NOT c)))" }, assignments);
       }
 
       [Fact]
