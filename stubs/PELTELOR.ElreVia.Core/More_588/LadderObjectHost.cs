@@ -39,8 +39,8 @@ namespace PELTELOR.ElreVia.Core
       extension(PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21 manager)
       {
          /// <summary>The signature the signature extends; null where it extends none.</summary>
-         public PELTELOR.ElreVia.Core.LanguageModel.ISignature GetBaseSignature(PELTELOR.ElreVia.Core.LanguageModel.ISignature2 signature) =>
-            signature == null ? null : ((PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager30)manager).GetBaseSignature(signature);
+         public PELTELOR.ElreVia.Core.LanguageModel.ISignature GetBaseSignature(PELTELOR.ElreVia.Core.LanguageModel.ISignature signature) =>
+            signature is PELTELOR.ElreVia.Core.LanguageModel.ISignature2 signature2 ? ((PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager30)manager).GetBaseSignature(signature2) : null;
       }
    }
 }
