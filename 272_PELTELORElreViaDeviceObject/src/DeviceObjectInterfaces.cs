@@ -78,6 +78,12 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IParameterSet5 : IParameterSet
 	{
+		// The members the soft plc parameter devices (627) call: the named sections of the set.
+		IStringTable StringTable { get; }
+
+		IParameterSection2[] GetTopLevelSections();
+
+		IParameterSection2 AddParameterSection(IStringRef name, IStringRef description, int nIndex);
 	}
 
 	[ReleasedInterface]

@@ -25,6 +25,8 @@ namespace Lanrovel.PlcDesigner.Utilities.Contracts
       Login = OnAfterApplicationLogin,
       AfterApplicationDownloads = OnAfterApplicationDownload,
       OfflineBootApplication = OnCreateOfflineBootProject,
+      // The parameter plug-in's (627) name for the compile.
+      Compile = OnAfterCompile,
       Offline = 1200,
       AfterApplicationDownloadsOnLogin = 1201,
     }

@@ -8,7 +8,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin
 	/// </summary>
 	public static class APEnvironment
 	{
-		public static _3S.ElreVia.Core.Objects.IObjectManager13 ObjectMgr
+		public static PELTELOR.ElreVia.Core.Objects.IObjectManager13 ObjectMgr
 		{
 			get
 			{
@@ -18,7 +18,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin
 			}
 		}
 
-		public static _3S.ElreVia.Core.IEngine5 Engine
+		public static PELTELOR.ElreVia.Core.IEngine5 Engine
 		{
 			get
 			{
@@ -26,7 +26,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin
 			}
 		}
 		
-		public static _3S.ElreVia.Core.Views.IWinFormWrapper FrameForm
+		public static PELTELOR.ElreVia.Core.Views.IWinFormWrapper FrameForm
 		{
 			get
 			{
@@ -77,25 +77,25 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin
 			}
 		}
 
-		public static _3S.ElreVia.Core.Messages.IMessageStorage2 MessageStorage {
+		public static PELTELOR.ElreVia.Core.Messages.IMessageStorage2 MessageStorage {
 			get {
 				return s_bag.Value.MessageStorageProvider.Value;
 			}
 		}
 
-		public static _3S.ElreVia.ObjectManagerUtilities.IObjectManagerUtilities ObjectManagerUtilities {
+		public static PELTELOR.ElreVia.ObjectManagerUtilities.IObjectManagerUtilities ObjectManagerUtilities {
 			get {
 				return s_bag.Value.ObjectManagerUtilities.Value;
 			}
 		}
 
-		public static _3S.ElreVia.Core.LanguageModel.ILanguageModelManager12 LanguageModelMgr {
+		public static PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager12 LanguageModelMgr {
 			get {
 				return s_bag.Value.LanguageModelMgrProvider.Value;
 			}
 		}
 
-		public static _3S.ElreVia.Core.Online.IOnlineManager OnlineMgr {
+		public static PELTELOR.ElreVia.Core.Online.IOnlineManager OnlineMgr {
 			get {
 				return s_bag.Value.OnlineMgrProvider.Value;
 			}
@@ -118,12 +118,12 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin
 	/// Holds the host-injected providers. Properties have private setters because only the
 	/// component model fills them.
 	/// </summary>
-	class DependencyBag : _3S.ElreVia.Core.ComponentModel.IDependencyInjectable
+	class DependencyBag : PELTELOR.ElreVia.Core.ComponentModel.IDependencyInjectable
 	{
 		public DependencyBag() {
 			// Injection runs inside the constructor, so every property is populated (or left empty
 			// when optional) before the Lazy hands out the bag.
-			_3S.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
+			PELTELOR.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
 		}
 		
 		/// <summary>
@@ -133,64 +133,64 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin
 			
 		}
 		
-		[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true)]
-		public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<_3S.ElreVia.Core.IEngine5> EngineProvider
+		[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true)]
+		public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.IEngine5> EngineProvider
 		{
 			get;
 			private set;
 		}
 		
-		[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true)]
-		public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<_3S.ElreVia.Core.Objects.IObjectManager13> ObjectMgrProvider
+		[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true)]
+		public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Objects.IObjectManager13> ObjectMgrProvider
 		{
 			get;
 			private set;
 		}
 
-		[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true)]
-		public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<_3S.ElreVia.Core.Messages.IMessageStorage2> MessageStorageProvider
+		[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true)]
+		public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Messages.IMessageStorage2> MessageStorageProvider
 		{
 			get;
 			private set;
 		}
 		
-		[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true)]
-		public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<_3S.ElreVia.Core.LanguageModel.ILanguageModelManager12> LanguageModelMgrProvider
+		[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true)]
+		public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager12> LanguageModelMgrProvider
 		{
 			get;
 			private set;
 		}
 
-		[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = true)]
-		public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<Lanrovel.PlcDesigner.Utilities.Contracts.ILanrovelUtilities> LanrovelUtilities
+		[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = true)]
+		public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<Lanrovel.PlcDesigner.Utilities.Contracts.ILanrovelUtilities> LanrovelUtilities
 		{
 			get;
 			private set;
 		}
 
-		[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = true)]
-		public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<Lanrovel.PlcDesigner.LESAdapter.Contracts.ILanrovelLesAdapter> LanrovelLesAdapter
+		[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = true)]
+		public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<Lanrovel.PlcDesigner.LESAdapter.Contracts.ILanrovelLesAdapter> LanrovelLesAdapter
 		{
 			get;
 			private set;
 		}
 
-		[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = true)]
-		public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<Lanrovel.PlcDesigner.Essential.Contracts.ILanrovelEssential> LanrovelEssential
+		[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = true)]
+		public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<Lanrovel.PlcDesigner.Essential.Contracts.ILanrovelEssential> LanrovelEssential
 		{
 			get;
 			private set;
 		}
 
-		[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true)]
-		public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<Lanrovel.PlcDesigner.Parameter.Contracts.ILanrovelParameter> LanrovelParameter
+		[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true)]
+		public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<Lanrovel.PlcDesigner.Parameter.Contracts.ILanrovelParameter> LanrovelParameter
 		{
 			get;
 			private set;
 		}
 
-		[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true)]
-		public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<_3S.ElreVia.ObjectManagerUtilities.IObjectManagerUtilities> ObjectManagerUtilities
+		[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true)]
+		public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<PELTELOR.ElreVia.ObjectManagerUtilities.IObjectManagerUtilities> ObjectManagerUtilities
 		{
 			get;
 			private set;
@@ -200,22 +200,22 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin
 		/// The frame form comes through a proxy rather than a shared provider, so FrameForm is read
 		/// from the proxy at call time.
 		/// </summary>
-		[_3S.ElreVia.Core.ComponentModel.InjectFrameForm]
-		public _3S.ElreVia.Core.ComponentModel.IWinFormWrapperProxy FrameFormProxy
+		[PELTELOR.ElreVia.Core.ComponentModel.InjectFrameForm]
+		public PELTELOR.ElreVia.Core.ComponentModel.IWinFormWrapperProxy FrameFormProxy
 		{
 			get;
 			private set;
 		}
 
-		[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true)]
-		public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<_3S.ElreVia.Core.Online.IOnlineManager> OnlineMgrProvider
+		[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true)]
+		public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Online.IOnlineManager> OnlineMgrProvider
 		{
 			get;
 			private set;
 		}
 
-		[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true)]
-		public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<Lanrovel.PlcDesigner.EngineeringSystemProvider.Contracts.IEngineeringSystemProvider> EngineeringSystemProvider
+		[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true)]
+		public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<Lanrovel.PlcDesigner.EngineeringSystemProvider.Contracts.IEngineeringSystemProvider> EngineeringSystemProvider
 		{
 			get;
 			private set;

@@ -34,7 +34,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin
 			LxdGeneratorHelpFunctions.DeleteTempFolder(tempDirectory);
 		}
 
-		public IList<SlaveLdpData> GetSlaveLdpList(_3S.ElreVia.DeviceObject.IDeviceObject devicePlc)
+		public IList<SlaveLdpData> GetSlaveLdpList(PELTELOR.ElreVia.DeviceObject.IDeviceObject devicePlc)
 		{
 			return LxdGeneratorHelpFunctions.GetSlaveLdpList(devicePlc);
 		}
@@ -104,7 +104,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin
 		/// Handlers write application data into both writers; a throwing handler is ignored and may
 		/// leave partial output already written.
 		/// </summary>
-		internal void FireOnAddToLxdApplication(_3S.ElreVia.DeviceObject.IDeviceObject devicePlc,
+		internal void FireOnAddToLxdApplication(PELTELOR.ElreVia.DeviceObject.IDeviceObject devicePlc,
 												XmlTextWriter xmlWriter, XmlTextWriter xmlWriterDe)
 		{
 			if (this.OnAddToLxdApplication != null)
@@ -121,7 +121,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin
 		/// Handlers add entries to the passed list in place; the caller sees whatever was added
 		/// before any exception.
 		/// </summary>
-		internal void FireOnAddDefaultValues(_3S.ElreVia.DeviceObject.IDeviceObject devicePlc,
+		internal void FireOnAddDefaultValues(PELTELOR.ElreVia.DeviceObject.IDeviceObject devicePlc,
 			List<LxdGeneratorAddTaDefaultsEventArgs.DefaultValueEntry> defaultValues)
 		{
 			if (this.OnAddTaDefaults != null)

@@ -1,12 +1,13 @@
 namespace Lanrovel.PlcDesigner.Parameter.Plugin
 {
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.DeviceObject;
     using Lanrovel.Engineering.Parameter.Contracts.Model;
     using Lanrovel.PlcDesigner.LESAdapter.Contracts;
     using Lanrovel.PlcDesigner.Parameter.Contracts;
     using Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter;
     using System;
     using System.Collections.Generic;
+    using IParameter = Lanrovel.Engineering.Parameter.Contracts.Model.IParameter;
 
     internal class InterfaceImplSoftPlcParamDeviceManager : ISoftPlcParamDeviceManager
     {
@@ -118,7 +119,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin
         {
             bool isParameterTransferOk = true;
 
-            _3S.ElreVia.Core.Objects.IMetaObjectStub metaObjectStub = null;
+            PELTELOR.ElreVia.Core.Objects.IMetaObjectStub metaObjectStub = null;
 
             Lanrovel.Model.Device.IDevice lesDevice = null;
             if (lesControllerDevice != null)
@@ -174,9 +175,9 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin
                                         // is added, so after the loop only the most recent write
                                         // error remains in the message view.
                                         APEnvironment.MessageStorage.ClearMessages(APEnvironment.LanrovelLesAdapter.LesMessageCategory);
-                                        _3S.ElreVia.Core.Messages.IMessage msg = null;
+                                        PELTELOR.ElreVia.Core.Messages.IMessage msg = null;
                                         msg = APEnvironment.LanrovelLesAdapter.CreateLesMessage(string.Format(Lanrovel.PlcDesigner.Parameter.Plugin.Properties.Resources.DeviceWriteParameterError, softPlcParameterValue.Parameter.ToString(), metaObjectStub.Name),
-                                        _3S.ElreVia.Core.Messages.Severity.Information, lesControllerDevice.DeviceObjectGuid);
+                                        PELTELOR.ElreVia.Core.Messages.Severity.Information, lesControllerDevice.DeviceObjectGuid);
                                         APEnvironment.MessageStorage.AddMessage(APEnvironment.LanrovelLesAdapter.LesMessageCategory, msg);
                                     }
                                 }

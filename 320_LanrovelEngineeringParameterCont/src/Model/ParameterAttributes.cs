@@ -96,6 +96,11 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
 
         CommunicationParameterGroup = ReferencedByCommunicationParameterGroup,
 
-        MotorParameterGroup = ReferencedByMotorParameterGroup
+        MotorParameterGroup = ReferencedByMotorParameterGroup,
+
+        // Names the soft plc parameters (627) use: read and write access, written online.
+        ReadWrite = AccessRead | AccessWrite,
+
+        WriteOnline = AccessWrite
     }
 }

@@ -56,6 +56,11 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
         // The oscilloscope device adapter's (262) name for a read from the device.
         Read = Device,
 
+        // The soft plc parameters' (627) names for the offline value of the device model.
+        DataSourceOffline = Offline,
+
+        Object = Offline,
+
         // A read result whose source is not known; the datalogger adapters (027) count it as a failed read.
         Unknown = -1
     }

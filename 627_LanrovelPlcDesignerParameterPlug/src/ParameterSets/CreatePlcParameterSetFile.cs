@@ -1,15 +1,11 @@
-using _3S.ElreVia;
-using _3S.ElreVia.Engine;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.FieldbusSupport;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.ObjectManagerInterface;
-using _3S.ElreVia.OnlineInterface;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Engine;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
-using DeviceIdentification;
-using _3S.ElreVia.Compiler;
-using _3S.ElreVia.Core.PluginCommandInterface;
+using PELTELOR.ElreVia.Compiler;
+using PELTELOR.ElreVia.Core.Messages;
 
 namespace Lanrovel.PlcDesigner.Parameter.Plugin.ParameterSets
 {
@@ -32,11 +28,11 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.ParameterSets
             bool parameterSetFileOk = false;
 
             // access compiler category
-            CompilerMessageCategory compiler = APEnvironment.LanrovelUtilities.Messages.GetMessageCompilerCategory() ?? APEnvironment.LanrovelLesAdapter.LesMessageCategory;
+            IMessageCategory compiler = APEnvironment.LanrovelUtilities.Messages.GetMessageCompilerCategory() ?? APEnvironment.LanrovelLesAdapter.LesMessageCategory;
 
             // The device is resolved through the LES adapter before its parameters are requested;
             // the getter and compiler category are not used further in this method.
-            IParameterGetter getter = APEnvironment.EngineeringSystemProvider.ParameterManager.GetParameters(lesDevice.GetDeviceFromLes());
+            var getter = APEnvironment.EngineeringSystemProvider.ParameterManager.GetParameters(lesDevice.GetDeviceFromLes());
 
             return parameterSetFileOk;
         }

@@ -4,7 +4,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.ParameterSets
     using System.Collections.Generic;
     using System.IO;
     using System.Windows.Forms;
-    using Lanrovel.PlcDesigner.LESAdapter.Contracts.DevDescCustomItems.DevDescCustomItemsLesDeviceTypes;
+    using static Lanrovel.PlcDesigner.LESAdapter.Contracts.DevDescCustomItems.DevDescCustomItemsLesDeviceTypes;
 
     public class ParameterSetFileReverseConverter
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.Parameter.Contracts;
 
 namespace Lanrovel.PlcDesigner.Parameter.Plugin.SelectedParameterSets

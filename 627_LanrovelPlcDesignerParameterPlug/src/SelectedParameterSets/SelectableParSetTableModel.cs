@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using Lanrovel.PlcDesigner.Parameter.Contracts;
 using System.Windows.Forms;
 

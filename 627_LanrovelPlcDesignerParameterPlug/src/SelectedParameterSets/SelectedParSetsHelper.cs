@@ -2,10 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Lanrovel.PlcDesigner.Parameter.Contracts;
-using MessageService;
 using System.CodeDom;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Compiler;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Compiler;
 
 namespace Lanrovel.PlcDesigner.Parameter.Plugin.SelectedParameterSets
 {

@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts.DevDescCustomItems;
 using Lanrovel.PlcDesigner.Parameter.Contracts;
-using Lanrovel.PlcDesigner.Parameter.Plugin.FileHandler.ParameterSetFiles;
 using Lanrovel.Engineering.Communication.Contracts.Model;
+using IParameter = PELTELOR.ElreVia.DeviceObject.IParameter;
 
 namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter
 {
@@ -325,7 +325,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter
         /// </summary>
         private static bool FindSoftMotionNode(IIoModuleIterator iterator, List<IConnector> connectors)
         {
-            IIoModuleReference moduleRef = iterator.Current;
+            IIoModule moduleRef = iterator.Current;
             IConnector conn5 = null;
 
             if (moduleRef.IsConnector)

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
 using _3S.ElreVia.ProjectCompare;
-using DeviceObject = _3S.ElreVia.DeviceObject;
-using LanguageModel = _3S.ElreVia.Core.LanguageModel;
+using DeviceObject = PELTELOR.ElreVia.DeviceObject;
+using LanguageModel = PELTELOR.ElreVia.Core.LanguageModel;
 
 /// <summary>
 /// Implements the concrete SoftPlc parameter devices.
@@ -190,7 +190,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter
 				return null;
 			}
 
-			Lanrovel.Engineering.Lxd.Object.LXDObjectList oList = APEnvironment.EngineeringSystemProvider.LxdDescriptionManager.GetLxd(device).ObjectList;
+			DorsaVo.LXDObjectList oList = APEnvironment.EngineeringSystemProvider.LxdDescriptionManager.GetLxd(device).ObjectList;
 
 			// Falls back to the object list of the application description when the device
 			// description has none.
@@ -199,7 +199,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter
 				Model.Device.IApplication app = APEnvironment.EngineeringSystemProvider.ApplicationManager.GetApplication(device);
 				if (app != null)
 				{
-					Lanrovel.Engineering.Lxd.Application.LXDApplication lxd = APEnvironment.EngineeringSystemProvider.LxdDescriptionManager.GetLxd(app);
+					DorsaVo.LXDApplication lxd = APEnvironment.EngineeringSystemProvider.LxdDescriptionManager.GetLxd(APEnvironment.EngineeringSystemProvider.DescriptionManager.GetDescription(app))?.Application;
 					if (lxd != null)
 					{
 						oList = lxd.ObjectList;
@@ -218,11 +218,11 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter
 			for (int i = BaseIndex; i < (BaseIndex + MaxCountParameters); i++)
 			{
 				iPManager.GetIndexParameter(device, i, 0);
-				Lanrovel.Engineering.Lxd.Object.LXDObject lxdObj = oList.GetObject(i);
+				DorsaVo.LXDObject lxdObj = oList.GetObject(i);
 
 				if (lxdObj != null && lxdObj.IsRecordObject)
 				{
-					foreach (Lanrovel.Engineering.Lxd.Object.LXDSingleRecordSubObject subObj in lxdObj.SubObjectRecord.SubObjects)
+					foreach (DorsaVo.LXDSingleRecordSubObject subObj in lxdObj.SubObjectRecord.SubObjects)
 					{
 						Engineering.Parameter.Contracts.Model.IIndexParameter indexPar = iPManager.GetIndexParameter(device, i, subObj.SubIndex);
 

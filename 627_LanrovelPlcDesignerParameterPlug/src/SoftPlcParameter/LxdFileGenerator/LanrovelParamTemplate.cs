@@ -5,7 +5,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter.LxdFileGenerato
     using System.Globalization;
     using System.IO;
     using Lanrovel.PlcDesigner.Utilities.Contracts;
-    using _3S.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.LanguageModel;
 
     internal partial class LanrovelParamTemplate
     {
