@@ -46,13 +46,14 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter.LxdFileGenerato
             IDeviceObject devPlc = APEnvironment.ObjectMgr.GetObjectToRead(primaryProjectHandle, guidPlcDevice).Object as IDeviceObject;
             if (devPlc == null)
                 return;
+            Guid[] subObjectGuids = APEnvironment.ObjectMgr.GetMetaObjectStub(primaryProjectHandle, guidPlcDevice).SubObjectGuids;
 
             IMessageCategory msgCategory = APEnvironment.LanrovelUtilities.Messages.GetMessageCompilerCategory();
             ILesControllerDevice lesControllerDevice = APEnvironment.LanrovelLesAdapter.GetLesDevice(guidPlcDevice) as ILesControllerDevice;
             IDevDescCustomItemsPlc devDescCustomItemsPlc = APEnvironment.LanrovelUtilities.DevDesc.ReadDevDescCustomItemsPlc(devPlc);
             ICompilerVersionManager7 compilerVersionManager = (ICompilerVersionManager7)ComponentManager.Singleton.InstanceFactory.GetSystemInstance<ICompilerVersionManager>();
 
-            Guid guidApplication = FindApplication(primaryProjectHandle, devPlc.MetaObject.SubObjectGuids);
+            Guid guidApplication = FindApplication(primaryProjectHandle, subObjectGuids);
             ICompileContext13 compileContext = guidApplication == Guid.Empty ? null : ((ILanguageModelManager21)APEnvironment.LanguageModelMgr).GetCompileContext(guidApplication) as ICompileContext13;
             if (compileContext == null)
                 return;
@@ -75,7 +76,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter.LxdFileGenerato
             // configuration, each with the base index of its device.
             Dictionary<string, SoftPlcParameterDevice> softPlcParameterDevices = new Dictionary<string, SoftPlcParameterDevice>(StringComparer.OrdinalIgnoreCase);
             if (lesControllerDevice != null)
-                CollectSoftPlcParameterDevices(primaryProjectHandle, lesControllerDevice, devPlc.MetaObject.SubObjectGuids, softPlcParameterDevices);
+                CollectSoftPlcParameterDevices(primaryProjectHandle, lesControllerDevice, subObjectGuids, softPlcParameterDevices);
 
             // The instances and single parameter variables, of the programs and variable lists.
             foreach (ISignature signature in signatures)
