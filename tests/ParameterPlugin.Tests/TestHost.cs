@@ -96,6 +96,23 @@ namespace ParameterPlugin.Tests
          return guidPlc;
       }
 
+      /// <summary>A device of the project whose connector carries the soft plc parameter device item given.</summary>
+      public static IDeviceObject AddDevice(string softPlcParameterDeviceItem)
+      {
+         ProjectHandle = ObjectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "Test.project", Folder);
+         Guid guid = Guid.NewGuid();
+         var items = new Mock<ICustomItemList>();
+         items.Setup(i => i.GetEnumerator()).Returns(() => new[] { Mock.Of<ICustomItem>(c => c.Name == "SoftPlcParameterDevice" && c.Data == softPlcParameterDeviceItem) }.GetEnumerator());
+         var connector = Mock.Of<IConnector>(c => c.CustomItems == items.Object && c.HostParameterSet == Mock.Of<IParameterSet>());
+         var connectors = new Mock<IConnectorCollection>();
+         connectors.Setup(c => c.GetEnumerator()).Returns(() => new[] { connector }.GetEnumerator());
+         var device = new Mock<IDeviceObject> { DefaultValue = DefaultValue.Mock };
+         device.SetupGet(d => d.Connectors).Returns(connectors.Object);
+         device.SetupGet(d => d.MetaObject).Returns(Mock.Of<IMetaObject>(m => m.ProjectHandle == ProjectHandle && m.ObjectGuid == guid));
+         ObjectMgr.AddObject(ProjectHandle, Guid.Empty, guid, device.As<IObject>().Object, "AxisGroup", -1);
+         return device.Object;
+      }
+
       public static Mock<ISignature> Signature(int id, string name, IDictionary<string, string> attributes, params IVariable[] variables)
       {
          var sign = new Mock<ISignature>();

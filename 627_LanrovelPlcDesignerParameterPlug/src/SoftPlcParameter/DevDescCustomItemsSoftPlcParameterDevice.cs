@@ -20,8 +20,8 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter
         public SoftPlcParameterDevice.DeviceTypeDef DeviceType { get; private set; } = SoftPlcParameterDevice.DeviceTypeDef.AxisRef;
 
         /// <summary>
-        /// Base index the device description gives; without one, the first index of the range of
-        /// the device type.
+        /// Base index the device description gives; -1 without one (the controller then hands out
+        /// the next free one of the device type's range).
         /// </summary>
         public int DefaultBaseIndex { get; private set; } = -1;
 
@@ -49,12 +49,6 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter
                             DefaultBaseIndex = value;
                     }
                 }
-            }
-            if (DefaultBaseIndex == -1)
-            {
-                DefaultBaseIndex = DeviceType == SoftPlcParameterDevice.DeviceTypeDef.AxisGroup
-                    ? APEnvironment.LanrovelParameter.SoftPlcParamDeviceManager.SoftplcParameterAxisGroupStartIndex
-                    : APEnvironment.LanrovelParameter.SoftPlcParamDeviceManager.SoftplcParameterAxisRefStartIndex;
             }
         }
 

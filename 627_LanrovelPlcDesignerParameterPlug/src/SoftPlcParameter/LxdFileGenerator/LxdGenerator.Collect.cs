@@ -117,7 +117,8 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter.LxdFileGenerato
                         string errorMessage;
                         if (paramVar.Parse(compileContext, variable.GetAttributeValue(attribute), devDescCustomItemsPlc, compilerVersionManager, out errorMessage))
                         {
-                            paramVar.Variable = variable;
+                            if (paramVar.Variable == null)
+                                paramVar.Variable = variable;
                             paramVarTable.Add(paramVar);
                         }
                         else
