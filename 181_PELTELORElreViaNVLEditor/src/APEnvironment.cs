@@ -42,7 +42,7 @@ namespace PELTELOR.ElreVia.NVLEditor
 			return s_bag.Value.GenericInterfaceExtensionProviderImplProvider.Create();
 		}
 	
-		public static ProjectCompare.IDiffGenericViewer CreateGenericDiffView()
+		public static IDiffGenericViewer CreateGenericDiffView()
 		{
 			return s_bag.Value.GenericDiffViewProvider.Create();
 		}

@@ -14,7 +14,7 @@ namespace PELTELOR.ElreVia.NVLEditor
 		{
 			// The runtime type is passed so injection sees the attributed properties declared
 			// below.
-			ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
+			Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
 		}
 
 		public void InjectionComplete() { }
@@ -45,6 +45,6 @@ namespace PELTELOR.ElreVia.NVLEditor
 		public ISingleInstanceProvider<Core.IGenericInterfaceExtensionProvider> GenericInterfaceExtensionProviderImplProvider { get; private set; }
 		
 		[InjectSingleInstanceAttribute()]
-		public ISingleInstanceProvider<ProjectCompare.IDiffGenericViewer> GenericDiffViewProvider { get; private set; }
+		public ISingleInstanceProvider<IDiffGenericViewer> GenericDiffViewProvider { get; private set; }
 	}
 }

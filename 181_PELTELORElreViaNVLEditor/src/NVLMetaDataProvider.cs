@@ -41,7 +41,7 @@ namespace PELTELOR.ElreVia.NVLEditor
 			string time = "";
 			if (nvlObj3 != null)
 			{
-			    stFilePath = nvlObj3.GetImportFromFile(ref bIsImportedFromFile);
+			    stFilePath = nvlObj3.GetImportFromFile(out bIsImportedFromFile);
 			    // The stamp is read as DateTime ticks. The invariant culture gives both sides the
 			    // same text format whatever the UI culture.
 			    time = new DateTime(nvlObj3.ImportFileTimeStamp).ToString(CultureInfo.InvariantCulture);

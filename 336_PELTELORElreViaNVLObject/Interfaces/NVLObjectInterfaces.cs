@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.VarDeclObject;
 
 namespace PELTELOR.ElreVia.NVLObject
 {
@@ -12,6 +13,8 @@ namespace PELTELOR.ElreVia.NVLObject
    [ReleasedInterface]
    public interface INVLObject : IObject
    {
+      // The embedded declaration, read by the NVL diff viewer's text-document provider (181).
+      IVarDeclObject Interface { get; }
       INetVarProperties NetVarProperties { get; }
       Guid guidTaskSlot { get; }
       Guid SenderGVLGuid { get; }

@@ -145,6 +145,8 @@ namespace _3S.ElreVia.ProjectCompare
 		[ReleasedEnumMember] Forward                  = ContentLeftSide,
 		[ReleasedEnumMember] Backward                 = ContentRightSide,
 		[ReleasedEnumMember] Forced                   = ContentChanged,
+		// The name the NVL diff viewer (181) gives a state on which nothing is decided: nothing accepted.
+		[ReleasedEnumMember] DecisionPending          = None,
 		[ReleasedEnumMember] Matching                 = 0xFE,
 		[ReleasedEnumMember] Unknown                  = 0xFF
 	}
