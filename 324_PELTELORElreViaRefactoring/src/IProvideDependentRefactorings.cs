@@ -20,7 +20,7 @@ namespace PELTELOR.ElreVia.Refactoring
     /// directly or follows from an overridden one.
     /// </summary>
     [ReleasedInterface]
-    public interface IRefactoringFactories7 : IRefactoringFactories
+    public interface IRefactoringFactories7 : IRefactoringFactories, IRefactoringFactories5, IRefactoringFactories6
     {
         IRefactoringRenamePropertyOperation CreateRenamePropertyOperation(System.Guid pouSignatureGuid, string stProperty, string stReason, string newName, bool bIsDirectRefactoring);
     }

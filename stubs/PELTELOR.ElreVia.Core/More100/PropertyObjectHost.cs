@@ -94,7 +94,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Store = 1024,
       LoadAndStore = Load | Store,
       // Read by the cross-reference view (404).
-      AllOccurences = Decl | Usage | Read | Write | Address
+      AllOccurences = Decl | Usage | Read | Write | Address,
+      // Searched by the refactoring (254): the language model's references, the ST parts' and those in comments.
+      LanguageModel = 3000,
+      StPart = 3001,
+      WithComments = 3002
    }
 
    /// <summary>How a searched name is matched.</summary>
@@ -119,7 +123,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Searched by the legacy cross-reference view (404).
       CaseInsensitive = 128,
       // Read by the cross-reference view (404).
-      NameEquals = Exact
+      NameEquals = Exact,
+      // Searched by the refactoring (254).
+      IgnoreCase = 3000
    }
 
    /// <summary>Adds the cross references that the compiler does not see (e.g. names in attributes).</summary>
@@ -144,7 +150,11 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
       HierarchicalUp = 32,
       Lineage = 64,
       UnclarifedLineage = 128,
-      UnclarifiedStructuralReference = 256
+      UnclarifiedStructuralReference = 256,
+      // Followed by the refactoring's add-variable operation (254).
+      HasImplementation = 3000,
+      ImplementationReference = 3001,
+      Invoke = 3002
    }
 }
 

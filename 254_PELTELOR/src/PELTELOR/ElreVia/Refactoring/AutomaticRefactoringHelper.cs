@@ -5,7 +5,6 @@ namespace PELTELOR.ElreVia.Refactoring
 	using System.Windows.Forms;
 	using System.Diagnostics;
 
-	using PELTELOR.ElreVia.Controls.PropertyView;
 	using PELTELOR.ElreVia.Core;
 	using PELTELOR.ElreVia.Core.Commands;
 	using PELTELOR.ElreVia.Core.LanguageModel;
@@ -18,9 +17,6 @@ namespace PELTELOR.ElreVia.Refactoring
 	using PELTELOR.ElreVia.Utilities;
 	using PELTELOR.ElreVia.VarDeclObject;
 
-	using _IEditorDocument = IECTextEditor.IEditorDocument;
-	using _IEditorManager = IECTextEditor.IEditorManager;
-	using _IEditorView = IECTextEditor.IEditorView;
 
 	/// <summary>
 	/// Implementation of interface <see cref="IAutomaticRefactoringHelper"/>.

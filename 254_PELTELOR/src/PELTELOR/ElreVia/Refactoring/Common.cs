@@ -11,7 +11,6 @@ using PELTELOR.ElreVia.ProjectCompare;
 using System.Collections.ObjectModel;
 using System.Linq;
 using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.Core.Types;
 using PELTELOR.ElreVia.Refactoring.Properties;
 using PELTELOR.ElreVia.UserManagement;
 using System.Windows.Forms;

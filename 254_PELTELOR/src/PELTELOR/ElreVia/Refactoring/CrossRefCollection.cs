@@ -15,7 +15,7 @@ namespace PELTELOR.ElreVia.Refactoring
     /// </summary>
     /// <param name="node">Cross reference node</param>
     /// <returns>Refactoring operation or <span class="keyword">null</span> if no suitable refactoring operation does exist</returns>
-    internal delegate IRefactoringOperation CrossRefNodeMapper(ICrossReferenceNode node);
+    public delegate IRefactoringOperation CrossRefNodeMapper(ICrossReferenceNode node);
 
     /// <summary>
     /// A collection of cross references that are <span class="cs">ReadOnlyCollection&lt;ICrossReferenceNode&gt;

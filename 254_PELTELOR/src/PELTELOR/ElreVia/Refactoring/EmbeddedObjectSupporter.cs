@@ -31,7 +31,7 @@ namespace PELTELOR.ElreVia.Refactoring
             return false;
         }
 
-        public bool Perform(RefactoringExecutionPerformerEventArgs refactoringEvent, IMetaObject mo, ElreVia.Compiler.ICrossRefCollection crossReferences)
+        public bool Perform(RefactoringExecutionPerformerEventArgs refactoringEvent, IMetaObject mo, ICrossRefCollection crossReferences)
         {
             return false;
         }

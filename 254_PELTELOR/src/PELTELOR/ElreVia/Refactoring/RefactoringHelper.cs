@@ -149,6 +149,21 @@ namespace PELTELOR.ElreVia.Refactoring
         }
 
         /// <summary>
+        /// For a text that an object hands in itself (the task object's text provider): each node is renamed
+        /// under the guid of the object it was found in.
+        /// </summary>
+        public bool PerformRenameInText(ICrossRefCollection crossReferences, ITextDocument searchedText, ITextDocument textDocument)
+        {
+            bool result = false;
+            foreach (ICrossReferenceNode crossRef in crossReferences)
+            {
+                if (crossReferences[crossRef] is IRefactoringRenameOperation refOp)
+                    result |= PerformRenameInText(crossRef.ObjectGuid, textDocument, refOp, crossRef);
+            }
+            return result;
+        }
+
+        /// <summary>
         /// Like the overload that takes an embedded object, but the caller passes the object guid
         /// directly.
         /// </summary>

@@ -78,7 +78,7 @@ namespace PELTELOR.ElreVia.Refactoring
             CheckForConcurrentModificationInternal(e.ProjectHandle, e);
         }
 
-        private void CheckForConcurrentModification(object sender, ObjectPropertyCancelEventArgs e)
+        private void CheckForConcurrentModification(object sender, ObjectPropertyModifyingEventArgs e)
         {
             CheckForConcurrentModificationInternal(e.ProjectHandle, e);
         }

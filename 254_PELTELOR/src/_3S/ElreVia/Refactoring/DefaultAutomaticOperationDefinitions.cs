@@ -1,6 +1,6 @@
 namespace _3S.ElreVia.Refactoring {
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Refactoring.Properties;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Refactoring.Properties;
 
 	using System;
 	using System.Collections.Generic;

@@ -1,8 +1,8 @@
 namespace _3S.ElreVia.Refactoring {
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.Options;
-	using _3S.ElreVia.ImplementationObject;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Options;
+	using PELTELOR.ElreVia.ImplementationObject;
 	using System;
 	using System.Linq;
 
@@ -13,7 +13,7 @@ namespace _3S.ElreVia.Refactoring {
 		/// <summary>
 		/// The forced placement of option keys for this plugin.
 		/// </summary>
-		internal const _3S.ElreVia.Core.Options.OptionRoot OptionRoot = OptionRoot.User;
+		internal const PELTELOR.ElreVia.Core.Options.OptionRoot OptionRoot = OptionRoot.User;
 
 		/// <summary>
 		/// The sub key below the option root for all option-values specific to this plugin.
@@ -41,7 +41,7 @@ namespace _3S.ElreVia.Refactoring {
 		/// <summary>
 		/// The root-directory of the plugin's options in the options registry.
 		/// </summary>
-		private static _3S.ElreVia.Core.Options.IOptionKey OptionKey {
+		private static PELTELOR.ElreVia.Core.Options.IOptionKey OptionKey {
 			// Recomputed on every access, going through GetRootKey and CreateSubKey each time.
 			// Nothing is cached, so callers that need the key twice hold it in a local.
 			get { return APEnvironment.OptionStorage.GetRootKey(OptionRoot).CreateSubKey(SUB_KEY); }

@@ -1,11 +1,11 @@
 namespace _3S.ElreVia.Refactoring {
-	using _3S.ElreVia.ImplementationObject;
+	using PELTELOR.ElreVia.ImplementationObject;
 	using System;
 	using System.Collections.Generic;
 	using System.Diagnostics;
 	using System.Linq;
 	using System.Windows.Forms;
-	using _3S.ElreVia.Core;
+	using PELTELOR.ElreVia.Core;
 
 	/// <summary>
 	/// The options editor of the refactoring plugin.

@@ -1,10 +1,10 @@
 namespace _3S.ElreVia.Refactoring {
 	using System;
 	using System.Collections.Generic;
-	using _3S.ElreVia.Core.Commands;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.ImplementationObject;
-	using _3S.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Commands;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.ImplementationObject;
+	using PELTELOR.ElreVia.Core;
 
 	/// <summary>
 	/// Acces the refactoring plugin's runtime information

@@ -1,6 +1,6 @@
 namespace _3S.ElreVia.Refactoring {
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.Options;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Options;
 	using System.Collections.Generic;
 
 	/// <summary>

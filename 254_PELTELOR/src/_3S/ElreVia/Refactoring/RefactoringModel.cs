@@ -1,5 +1,5 @@
 namespace _3S.ElreVia.Refactoring {
-	using _3S.ElreVia.Utilities;
+	using PELTELOR.ElreVia.Utilities;
 	using System;
 	using System.Collections.Generic;
 

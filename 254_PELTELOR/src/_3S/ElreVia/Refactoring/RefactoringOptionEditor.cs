@@ -1,8 +1,8 @@
 namespace _3S.ElreVia.Refactoring {
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.Options;
-	using _3S.ElreVia.Refactoring.Properties;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Options;
+	using PELTELOR.ElreVia.Refactoring.Properties;
 	using System.Windows.Forms;
 
 	/// <summary>

@@ -4,7 +4,6 @@ using System;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.Refactoring.CrissCross;
 
 namespace PELTELOR.ElreVia.Refactoring.Messages
 {

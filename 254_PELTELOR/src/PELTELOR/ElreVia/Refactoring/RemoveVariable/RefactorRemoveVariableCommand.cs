@@ -3,8 +3,6 @@ using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Engine;
 using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Refactoring.RenameVariable;
-using PELTELOR.ElreVia.Refactoring.ShadowedVariable;
 
 namespace PELTELOR.ElreVia.Refactoring.RemoveVariable
 {

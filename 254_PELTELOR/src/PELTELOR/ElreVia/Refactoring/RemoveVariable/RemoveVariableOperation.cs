@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.SourcePosition;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Utilities;
 

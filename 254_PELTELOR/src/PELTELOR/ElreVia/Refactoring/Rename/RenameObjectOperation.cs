@@ -5,7 +5,6 @@ using PELTELOR.ElreVia.Core.Engine;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Core.NodeProvider;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 
 namespace PELTELOR.ElreVia.Refactoring.Rename

@@ -1,12 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.ProjectDatabase;
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.Refactoring.Properties;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.Refactoring.Properties;
+using PELTELOR.ElreVia.Utilities;
 
 namespace _3S.ElreVia.Refactoring.Rename
 {

@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.ProjectDatabase;
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.PropertyObject;
-using _3S.ElreVia.Refactoring.Properties;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.PropertyObject;
+using PELTELOR.ElreVia.Refactoring.Properties;
 
 namespace _3S.ElreVia.Refactoring.Rename
 {

@@ -1,9 +1,8 @@
 using System;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.ProjectDatabase;
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.Refactoring.Properties;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.Refactoring.Properties;
+using PELTELOR.ElreVia.Utilities;
 
 namespace _3S.ElreVia.Refactoring.Rename
 {

@@ -214,14 +214,14 @@ namespace _3S.ElreVia.Refactoring.Reorder
       // _implicitReturnWarningPictureBox
       // 
       resources.ApplyResources(this._implicitReturnWarningPictureBox, "_implicitReturnWarningPictureBox");
-      this._implicitReturnWarningPictureBox.Image = global::_3S.ElreVia.Refactoring.Properties.Resources.Warning;
+      this._implicitReturnWarningPictureBox.Image = global::PELTELOR.ElreVia.Refactoring.Properties.Resources.Warning;
       this._implicitReturnWarningPictureBox.Name = "_implicitReturnWarningPictureBox";
       this._implicitReturnWarningPictureBox.TabStop = false;
       // 
       // _implicitParamsWarningPictureBox
       // 
       resources.ApplyResources(this._implicitParamsWarningPictureBox, "_implicitParamsWarningPictureBox");
-      this._implicitParamsWarningPictureBox.Image = global::_3S.ElreVia.Refactoring.Properties.Resources.Warning;
+      this._implicitParamsWarningPictureBox.Image = global::PELTELOR.ElreVia.Refactoring.Properties.Resources.Warning;
       this._implicitParamsWarningPictureBox.Name = "_implicitParamsWarningPictureBox";
       this._implicitParamsWarningPictureBox.TabStop = false;
       // 

@@ -6,9 +6,9 @@ namespace _3S.ElreVia.Refactoring.Reorder
   using System.Text;
   using System.Windows.Forms;
 
-  using _3S.ElreVia.Controls.Common;
-  using _3S.ElreVia.Core.LanguageModel;
-  using _3S.ElreVia.Core.OnlineHelp;
+  using PELTELOR.ElreVia.Controls.Common;
+  using PELTELOR.ElreVia.Core.LanguageModel;
+  using PELTELOR.ElreVia.Core.OnlineHelp;
 
   /// <summary>
   /// Dialog to specificy the desired variable order in variable lists
@@ -26,7 +26,7 @@ namespace _3S.ElreVia.Refactoring.Reorder
       // warning texts on the labels.
       InitializeComponent();
 
-      _3S.ElreVia.Controls.Common.ComboBoxHelper.AdjustComboBoxDropDownWidth(_scopeComboBox, EventArgs.Empty);
+      PELTELOR.ElreVia.Controls.Common.ComboBoxHelper.AdjustComboBoxDropDownWidth(_scopeComboBox, EventArgs.Empty);
     }
 
     /// <summary>

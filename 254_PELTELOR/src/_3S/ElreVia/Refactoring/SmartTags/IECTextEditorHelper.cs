@@ -4,11 +4,11 @@ namespace _3S.ElreVia.Refactoring.SmartTags
   using System.Reflection;
   using System.Windows.Forms;
 
-  using _3S.ElreVia.Core.Messages;
-  using _3S.ElreVia.Core.LanguageModel;
+  using PELTELOR.ElreVia.Core.Messages;
+  using PELTELOR.ElreVia.Core.LanguageModel;
   using _3S.ElreVia.Refactoring.SmartTags;
-  using _3S.ElreVia.TextDocument;
-  using _3S.ElreVia.Utilities;
+  using PELTELOR.ElreVia.TextDocument;
+  using PELTELOR.ElreVia.Utilities;
   using _3S.ElreVia.IECTextEditor;
 
   /// <summary>
@@ -25,7 +25,7 @@ namespace _3S.ElreVia.Refactoring.SmartTags
 
     #region IECTextEditor Properties
 
-    internal _3S.ElreVia.IECTextEditor.SmartTagPosition SmartTagPosition { get; set; }
+    internal PELTELOR.ElreVia.IECTextEditor.SmartTagPosition SmartTagPosition { get; set; }
 
     internal int Offset { get; set; }
 
@@ -178,7 +178,7 @@ namespace _3S.ElreVia.Refactoring.SmartTags
       {
         // Retrieve the token object. It contains the reflection handles we need
         var oGetToken = miGetToken.Invoke(control, new object[] {caretPos});
-        if (oGetToken != null && oGetToken.GetType().FullName == "_3S.ElreVia.Controls.Controls.Chunk")
+        if (oGetToken != null && oGetToken.GetType().FullName == "PELTELOR.ElreVia.Controls.Controls.Chunk")
         {
           // Token identifier
           PropertyInfo piClass = oGetToken.GetType().GetProperty("Id", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
