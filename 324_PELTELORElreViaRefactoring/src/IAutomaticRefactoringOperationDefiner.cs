@@ -10,6 +10,10 @@ namespace PELTELOR.ElreVia.Refactoring
     [ReleasedInterface]
     public interface IAutomaticRefactoringOperationContext
     {
+        // Read by the refactoring plug-in's configuration (254), which implements it.
+        Guid Id { get; }
+        string Description { get; }
+        ICollection<Guid> AvailableOperations { get; }
     }
 
     /// <summary>
@@ -18,6 +22,8 @@ namespace PELTELOR.ElreVia.Refactoring
     [ReleasedInterface]
     public interface IAutomaticRefactoringOperationInfo
     {
+        Guid Id { get; }
+        string Description { get; }
     }
 
     /// <summary>
@@ -44,6 +50,8 @@ namespace PELTELOR.ElreVia.Refactoring
         Done = Performed,
         OmittedOrSkipped = NotApplicable,
         // The name the auto-declare service (021) gives NotApplicable: nothing was refactored, it edits itself.
-        DontRefactor = NotApplicable
+        DontRefactor = NotApplicable,
+        // The refactoring (254) failed: nothing was changed.
+        [ReleasedEnumMember] Error = 3
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.TextDocument;
@@ -17,5 +18,10 @@ namespace PELTELOR.ElreVia.Refactoring
 
         /// <summary>Performs the operation on a text snippet at the position (659, 663); the changed snippet in stText; whether it changed.</summary>
         bool PerformStandardOperationForTextSnippet(RefactoringExecutionPerformerEventArgs refactoringEvent, ICrossRefCollection crossReferences, Guid objectGuid, long nPosition, ref string stText);
+
+        /// <summary>One line number mapper that applies the given ones in turn (254's embedded objects).</summary>
+        LineNumberMapper Combine(LineNumberMapper first, LineNumberMapper second);
+        LineNumberMapper Combine(params LineNumberMapper[] mappers);
+        LineNumberMapper Combine<T>(T mappers) where T : IEnumerable<LineNumberMapper>;
     }
 }

@@ -18,6 +18,9 @@ namespace PELTELOR.ElreVia.Refactoring
 
         /// <summary>Switches the operation on or off in the context (the auto-declare dialog's refactoring check box, 021).</summary>
         void SetEnabled(IAutomaticRefactoringOperationContext context, IAutomaticRefactoringOperationInfo operation, bool bEnabled);
+
+        /// <summary>The language of the implementations a refactoring creates (254's add-variable operation).</summary>
+        PELTELOR.ElreVia.ImplementationObject.IImplementationObjectFactory LanguageForCreatedImplementations { get; set; }
     }
 
     /// <summary>

@@ -130,6 +130,9 @@ namespace PELTELOR.ElreVia.Refactoring
     [ReleasedInterface]
     public interface IRefactoringAddVariableOperation : IRefactoringOperation
     {
+        /// <summary>The parameter assignment the operation inserts into the calls (254's helper).</summary>
+        string ParameterAssignmentDeclaration { get; }
+
         ISignature Signature { get; }
 
         string Name { get; }

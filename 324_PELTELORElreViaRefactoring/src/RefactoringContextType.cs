@@ -26,6 +26,13 @@ namespace PELTELOR.ElreVia.Refactoring
         Empty = None,
         PouName = Signature,
         VariableName = Variable,
-        [ReleasedEnumMember] OrdinaryText = 0x40
+        [ReleasedEnumMember] OrdinaryText = 0x40,
+        // The names the refactoring plug-in (254) gives the contexts.
+        UNDEF = None,
+        SIGNATURE = Signature,
+        VARIABLE = Variable,
+        PROPERTY = Property,
+        LANGUAGEMODELPROVIDINGOBJECT = ObjectProvidingLanguageModel,
+        TRANSITION = Transition
     }
 }
