@@ -28,7 +28,11 @@ namespace PELTELOR.ElreVia.VarDeclObject
         External,
         Temp,
         Access,
-        Global = VAR_GLOBAL
+        Global = VAR_GLOBAL,
+        // The names the refactoring (254) uses.
+        VAR = Local,
+        VAR_INPUT = Input,
+        VAR_OUTPUT = Output
     }
 
     /// <summary>Where the auto-declare service (021) declares a variable: the VAR sections and the global lists.</summary>

@@ -33,6 +33,14 @@ namespace PELTELOR.ElreVia.Refactoring
         VARIABLE = Variable,
         PROPERTY = Property,
         LANGUAGEMODELPROVIDINGOBJECT = ObjectProvidingLanguageModel,
-        TRANSITION = Transition
+        TRANSITION = Transition,
+        // The names the refactoring (254) uses.
+        Undefined = None,
+        POU = Signature,
+        Object = ObjectProvidingLanguageModel,
+        LanguageModelObject = ObjectProvidingLanguageModel,
+        LocalVariable = 0x80,
+        TextualEditor = 0x100,
+        EDIT = 0x200
     }
 }

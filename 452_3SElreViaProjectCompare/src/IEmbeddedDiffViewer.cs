@@ -128,6 +128,8 @@ namespace _3S.ElreVia.ProjectCompare
 		// two-way diff took, and in a three-way merge the pane a line came from; Unknown where no state is kept.
 		[ReleasedEnumMember] NotAccepted              = None,
 		[ReleasedEnumMember] Accepted                 = Content,
+		// The name the refactoring's dialog (254) gives accepting everything.
+		Yes                                           = Anything,
 		[ReleasedEnumMember] Left                     = ContentLeftSide,
 		[ReleasedEnumMember] Right                    = ContentRightSide,
 		[ReleasedEnumMember] LeftLine                 = ContentLeftSide,

@@ -107,7 +107,20 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Unknown = 300,
       // The literals the GVL editor's network settings (238) check values with.
       BooleanLiteral = BoolLit, SingleByteCharacterString = StringLit, DoubleByteCharacterString = WideString, RealLiteral = FloatLit,
-      DurationLiteral = Duration, LongDurationLiteral = LDuration, DateAndTimeLiteral = DateAndTimeLit, TimeOfDayLiteral = TimeOfDay
+      DurationLiteral = Duration, LongDurationLiteral = LDuration, DateAndTimeLiteral = DateAndTimeLit, TimeOfDayLiteral = TimeOfDay,
+      // The names the refactoring (254) uses.
+      ttEOF = EndOfFile,
+      EndOfInput = EndOfFile,
+      ttWhiteSpace = Space,
+      WhiteSpace = Space,
+      ttLineFeed = NewLine,
+      EndOfLine = NewLine,
+      ttOperatorSymbol = Operator,
+      ttLineComment = Comment,
+      SingleLineComment = Comment,
+      MultiLineComment = 3000,
+      ttBlockComment = MultiLineComment,
+      ttPragmaStart = 3001
    }
 
    /// <summary>

@@ -66,7 +66,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Searched by the legacy cross-reference view (404).
       Occurence = 512,
       // Read by the cross-reference view (404).
-      Address = 1024
+      Address = 1024,
+      // The names the refactoring (254) uses.
+      AllSearch = 3000,
+      ForwardSearch = 3001,
+      FindPropertyIdentifierAccesslies = 3002,
+      Objects = 3003,
+      Identifier = Identifiers,
+      FindPropertyNameReferences = 3004
    }
 
    /// <summary>Which kind of occurrence a cross reference search looks for.</summary>
@@ -98,7 +105,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Searched by the refactoring (254): the language model's references, the ST parts' and those in comments.
       LanguageModel = 3000,
       StPart = 3001,
-      WithComments = 3002
+      WithComments = 3002,
+      // The names the refactoring (254) uses.
+      AllOccurrences = AllOccurences
    }
 
    /// <summary>How a searched name is matched.</summary>
@@ -125,7 +134,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the cross-reference view (404).
       NameEquals = Exact,
       // Searched by the refactoring (254).
-      IgnoreCase = 3000
+      IgnoreCase = 3000,
+      // The names the refactoring (254) uses.
+      Both = 3001,
+      TextContentMatch = 3002,
+      Shadow = Shadowed,
+      Sensitive = 3003,
+      NameMatch = Name
    }
 
    /// <summary>Adds the cross references that the compiler does not see (e.g. names in attributes).</summary>
@@ -409,7 +424,19 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Library = 32768,
       Parameter = 65536,
       Localization = 131072,
-      AF_Write = Write
+      AF_Write = Write,
+      // The names the refactoring (254) uses.
+      READ = Read,
+      WRITE = Write,
+      DECL = Declaration,
+      Declarative = Declaration,
+      CALL = Invoke,
+      Execute = Invoke,
+      ASIGN = AssignmentDest,
+      ParameterAssignment = InOutVarAssignment,
+      Callee = 3000,
+      Revoke = 3001,
+      Constant = 3002
    }
 
    /// <summary>Where and how a cross reference accesses its declaration.</summary>

@@ -482,7 +482,15 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Sub = 2571, Subrange = 2572, Tan = 2573, TaskAccess = 2574, TestSetAndTest = 2575, Time = 2576, Tod = 2577,
       Trunc = 2578, TruncInt = 2579, UDInt = 2580, UInt = 2581, USInt = 2582, UXInt = 2583, Unequal = 2584,
       Upb = 2585, Void = 2586, WString = 2587, Wchar = 2588, Word = 2589, XInt = 2590, XSizeOf = 2591, XWord = 2592,
-      Xor = 2593
+      Xor = 2593,
+      // The names the refactoring (254) uses.
+      Comma = Separator,
+      LeftParanthesis = LeftParen,
+      RightParanthesis = 3000,
+      Network = 3001,
+      IECMethod = Methoddecl,
+      IECFunction = Function,
+      FUNCTIONBLOCK = function_block
    }
 
    public partial interface IScanner

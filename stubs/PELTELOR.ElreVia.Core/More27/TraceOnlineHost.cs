@@ -85,7 +85,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       GLOBAL = Global, IN = Input, InputVar = Input, OUT = Output, OutputVar = Output, INOUT = Inout, InOutVar = Inout, STAT = Static, TEMP = Temp,
       Internal = VARFLAG_INTERNAL, ALIAS = 230, Alias = ALIAS, InputAssistantInternal, Private, Qualified, UNION,
       // Read by the data sources editor (488).
-      PresetLocked
+      PresetLocked,
+      // The names the refactoring (254) uses.
+      VarInput = VAR_INPUT,
+      Parameter = 3000,
+      None = NONE,
+      Type = 3001,
+      Implicit = ImplicitInit
    }
 
    public enum SignatureFlag : long

@@ -50,7 +50,15 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       FW_ANY, FW_ARGUMENTS, FW_DECLARATION_SHORT,
       // Read by the cross-reference view (404).
       FindDataReferences,
-      IdentifierOrPragmaEventCall
+      IdentifierOrPragmaEventCall,
+      // The names the refactoring (254) uses.
+      LASTVARIABLE = 3000,
+      CALLEXPRESSION = 3001,
+      WantLowervalue = 3002,
+      W2F_IdentifierOnly = 3003,
+      Precontext_DocMode = 3004,
+      EXPRESSION = Expression,
+      CONTROLSTATEMENT = 3005
    }
 
    /// <summary>
