@@ -23,5 +23,9 @@ namespace PELTELOR.ElreVia.Refactoring
         LineNumberMapper Combine(LineNumberMapper first, LineNumberMapper second);
         LineNumberMapper Combine(params LineNumberMapper[] mappers);
         LineNumberMapper Combine<T>(T mappers) where T : IEnumerable<LineNumberMapper>;
+
+        /// <summary>The line number mapper of the object (or of its embedded object), and the supporter that gives it (null where the object maps itself).</summary>
+        LineNumberMapper FindLineNumberMapper(PELTELOR.ElreVia.Core.Objects.IMetaObject mo, out ISupportExternalLineNumberMapping supporter);
+        LineNumberMapper FindLineNumberMapper(PELTELOR.ElreVia.Core.Objects.IMetaObject mo, PELTELOR.ElreVia.Core.Objects.IEmbeddedObject embeddedObject, out ISupportEmbeddedExternalLineNumberMapping supporter);
     }
 }

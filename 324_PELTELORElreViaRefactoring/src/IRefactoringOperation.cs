@@ -33,6 +33,12 @@ namespace PELTELOR.ElreVia.Refactoring
     {
         // The sub-operations the user chose to carry out (the symbol configuration, 114, applies them).
         IEnumerable<IRefactoringOperation> SelectedSubOperations { get; }
+
+        // Told by the refactoring service (254) before its own subscribers.
+        void OnRefactoringPerforming(object sender, RefactoringExecutionEventArgs args);
+        void OnRefactoringPerformed(object sender, RefactoringExecutionEventArgs args);
+        void OnRefactoringCommitted(object sender, RefactoringCommittedEventArgs args);
+        void OnRefactoringAborted(object sender, RefactoringAbortedEventArgs args);
     }
 
     /// <summary>

@@ -21,6 +21,11 @@ namespace PELTELOR.ElreVia.Refactoring
 
         /// <summary>The language of the implementations a refactoring creates (254's add-variable operation).</summary>
         PELTELOR.ElreVia.ImplementationObject.IImplementationObjectFactory LanguageForCreatedImplementations { get; set; }
+
+        // Read by 254's configuration page and the automatic refactoring query.
+        ICollection<PELTELOR.ElreVia.ImplementationObject.IImplementationObjectFactory> AvailableImplementationFactories { get; }
+        ICollection<IAutomaticRefactoringOperationContext> DefinedAutomaticRefactoringContexts { get; }
+        void ShowConfigurationDialog();
     }
 
     /// <summary>

@@ -172,6 +172,30 @@ namespace PELTELOR.ElreVia.Refactoring.MultiRefactoringOp
             }
         }
 
+        public void OnRefactoringPerforming(object sender, RefactoringExecutionEventArgs args)
+        {
+            foreach (var op in _operations.OfType<IRefactoringOperationEvents>())
+                op.OnRefactoringPerforming(sender, args);
+        }
+
+        public void OnRefactoringPerformed(object sender, RefactoringExecutionEventArgs args)
+        {
+            foreach (var op in _operations.OfType<IRefactoringOperationEvents>())
+                op.OnRefactoringPerformed(sender, args);
+        }
+
+        public void OnRefactoringCommitted(object sender, RefactoringCommittedEventArgs args)
+        {
+            foreach (var op in _operations.OfType<IRefactoringOperationEvents>())
+                op.OnRefactoringCommitted(sender, args);
+        }
+
+        public void OnRefactoringAborted(object sender, RefactoringAbortedEventArgs args)
+        {
+            foreach (var op in _operations.OfType<IRefactoringOperationEvents>())
+                op.OnRefactoringAborted(sender, args);
+        }
+
         private void SubOperationConfigurationUpdated(object sender, EventArgs e)
         {
             ConfigurationUpdated?.Invoke(this, e);
@@ -185,5 +209,14 @@ namespace PELTELOR.ElreVia.Refactoring.MultiRefactoringOp
                 op.Dispose();
             }
         }
+    }
+
+    /// <summary>The operations that follow the service's events (add and reorder variables); the multi-operation hands them on.</summary>
+    internal interface IRefactoringOperationEvents
+    {
+        void OnRefactoringPerforming(object sender, RefactoringExecutionEventArgs args);
+        void OnRefactoringPerformed(object sender, RefactoringExecutionEventArgs args);
+        void OnRefactoringCommitted(object sender, RefactoringCommittedEventArgs args);
+        void OnRefactoringAborted(object sender, RefactoringAbortedEventArgs args);
     }
 }

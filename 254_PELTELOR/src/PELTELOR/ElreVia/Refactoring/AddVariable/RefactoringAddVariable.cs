@@ -16,7 +16,7 @@ using Iface = PELTELOR.ElreVia.Refactoring.IRefactoringAddVariableOperation;
 
 namespace PELTELOR.ElreVia.Refactoring.AddVariable {
     [System.Diagnostics.DebuggerDisplay("{ToolTip}")]
-    internal sealed class AddVariableOperation : Iface {
+    internal sealed class AddVariableOperation : Iface, MultiRefactoringOp.IRefactoringOperationEvents {
         private string _objectPath;
         private string _reason;
         private string _defaultParameterValue;

@@ -12,7 +12,7 @@ namespace PELTELOR.ElreVia.Refactoring.Reorder
 {
 
   [System.Diagnostics.DebuggerDisplay("{ToolTip}")]
-  internal sealed class ReorderVariablesOperation : IRefactoringReorderVariablesOperation2
+  internal sealed class ReorderVariablesOperation : IRefactoringReorderVariablesOperation2, MultiRefactoringOp.IRefactoringOperationEvents
   {
     private string _reason;
     private readonly VarFlag _preselectedScopeHint;
