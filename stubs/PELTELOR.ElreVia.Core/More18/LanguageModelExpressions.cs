@@ -242,7 +242,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public partial interface IDefineStatement { }
 
    [ReleasedInterface]
-   public interface IHasTypeExpression { }
+   public partial interface IHasTypeExpression { }
 
    [ReleasedInterface]
    public partial interface IHasAttributeExpression { }

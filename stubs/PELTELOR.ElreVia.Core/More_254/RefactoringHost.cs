@@ -136,3 +136,77 @@ namespace PELTELOR.ElreVia.Core.Objects
 
    public delegate void PSQueryRollbackEventHandler(object sender, PSQueryRollbackEventArgs e);
 }
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   // The parts of the statements and expressions that the refactoring's visitors register (254).
+   public partial interface IForStatement
+   {
+      IExpression Counter { get; }
+      IExpression CounterStart { get; }
+      IExpression UpperBound { get; }
+      IExpression By { get; }
+      IExpression Condition { get; }
+   }
+
+   public partial interface IWhileStatement
+   {
+      IExpression Condition { get; }
+   }
+
+   public partial interface IRepeatStatement
+   {
+      IExpression Condition { get; }
+   }
+
+   public partial interface ICallExpression
+   {
+      IExpression Condition { get; }
+   }
+
+   public partial interface IPragmaIfStatement : IStatement
+   {
+      IExpression ConditionExpression { get; }
+      IStatement IfThenStatement { get; }
+      IStatement IfElseStatement { get; }
+      IElseIf[] ElseIfs { get; }
+   }
+
+   public partial interface IPragmaAssertion
+   {
+      IExpression ConditionExpression { get; }
+   }
+
+   public partial interface ICastExpression
+   {
+      IExpression ExprWithType { get; }
+      IExpression Base { get; }
+   }
+
+   public partial interface INewExpression
+   {
+      IExpression Count { get; }
+   }
+
+   public partial interface IVariableDeclarationListStatement
+   {
+      VarFlag Flags { get; }
+   }
+
+   public partial interface IPOUDeclarationStatement
+   {
+      IVariableDeclarationListStatement[] DeclarationLists { get; }
+   }
+
+   // Nodes of the tree like the others: they stand at a source position.
+   public partial interface IVariableReference : IExprement { }
+   public partial interface ITypeReference : IExprement { }
+   public partial interface IPouReference : IExprement { }
+   public partial interface IDefineReference : IExprement { }
+   public partial interface IDefineStatement : IExprement { }
+   public partial interface IDefinedExpression : IExprement { }
+   public partial interface IHasTypeExpression : IExprement { }
+   public partial interface IHasValueExpression : IExprement { }
+   public partial interface IHasAttributeExpression : IExprement { }
+   public partial interface IPragmaOperatorExpression : IExprement { }
+}
