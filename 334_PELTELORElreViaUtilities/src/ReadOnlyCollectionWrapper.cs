@@ -36,6 +36,43 @@ namespace PELTELOR.ElreVia.Utilities
       public bool Remove(T item) => throw new NotSupportedException();
    }
 
+   /// <summary>A read-only view of a collection of items as their base type (254's configuration lists its contexts and operations so).</summary>
+   public class ReadOnlyCollectionWrapper<TBase, TItem> : ICollection<TBase>, IReadOnlyCollection<TBase> where TItem : TBase
+   {
+      private readonly ICollection<TItem> _inner;
+
+      public ReadOnlyCollectionWrapper(ICollection<TItem> inner)
+      {
+         _inner = inner ?? throw new ArgumentNullException(nameof(inner));
+      }
+
+      public int Count => _inner.Count;
+
+      public bool IsReadOnly => true;
+
+      public bool Contains(TBase item) => item is TItem t && _inner.Contains(t);
+
+      public void CopyTo(TBase[] array, int arrayIndex)
+      {
+         foreach (TItem item in _inner)
+            array[arrayIndex++] = item;
+      }
+
+      public IEnumerator<TBase> GetEnumerator()
+      {
+         foreach (TItem item in _inner)
+            yield return item;
+      }
+
+      IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+      public void Add(TBase item) => throw new NotSupportedException();
+
+      public void Clear() => throw new NotSupportedException();
+
+      public bool Remove(TBase item) => throw new NotSupportedException();
+   }
+
    public static class ReadOnlyCollectionWrapperExtensions
    {
       public static ReadOnlyCollectionWrapper<T> ToReadOnlyCollectionWrapper<T>(this ICollection<T> items)

@@ -605,7 +605,7 @@ namespace PELTELOR.ElreVia.Compiler
 {
    /// <summary>The compiler's cross reference service.</summary>
    [ReleasedInterface]
-   public interface ICrossReferenceService4 { }
+   public partial interface ICrossReferenceService4 { }
 }
 
 namespace PELTELOR.ElreVia.LanguageModelUtilities

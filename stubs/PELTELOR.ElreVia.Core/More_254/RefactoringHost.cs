@@ -210,3 +210,18 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public partial interface IHasAttributeExpression : IExprement { }
    public partial interface IPragmaOperatorExpression : IExprement { }
 }
+
+namespace PELTELOR.ElreVia.Compiler
+{
+   /// <summary>The cross-reference service as the refactoring (254) asks it: the references of a variable (or of the
+   /// signature) under a new name within an application, a signature's qualified name, and a node made by hand.</summary>
+   public partial interface ICrossReferenceService4 : ICrossReferenceService3
+   {
+      System.Collections.Generic.IList<PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode> GetCrossReferenceNodesWithinApplication(ISignature signature, IVariable variable, string stNewName,
+         CrossRefSearchType searchType, CrossRefOccurence occurence, CrossReferenceMatchType matchType, Guid guidApplication);
+
+      string GetQualifiedNameOfSignature(ISignature signature);
+
+      PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode CreateNode(string stName, IAccessInfo accessInfo, CrossRefSearchType searchType, CrossRefOccurence occurence, CrossReferenceMatchType matchType);
+   }
+}
