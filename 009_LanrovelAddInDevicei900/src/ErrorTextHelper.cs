@@ -8,11 +8,9 @@ using System.Windows.Controls;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Device.ControllerPlatform.Contracts.Model;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo; // the LXD document classes stand in 318
 using Lanrovel.Engineering.Ldp;
-using Lanrovel.Engineering.Lxd.Common.Shared;
 using Lanrovel.Model.Device;
-using Lanrovel.Model.Device.Common;
 using Lanrovel.Engineering.Device.ControllerPlatform.Contracts.Services;
 
 namespace Lanrovel.AddIn.DeviceI900

@@ -7,7 +7,7 @@ namespace Lanrovel.AddIn.DeviceI900
     using Lanrovel.Engineering.AddInManagement.Contracts.Model;
     using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
     using Lanrovel.Engineering.Device.ControllerPlatform.Gui;
-    using Lanrovel.Engineering.DeviceI750.Strategies;
+    using Lanrovel.AddIn.DeviceI900Base; // its I750EncodedTypeEquator; 155's copy would make an assembly cycle (155 -> 327 -> 132 -> this one)
     using Lanrovel.Engineering.Parameter.Contracts.Model;
     using Lanrovel.Engineering.Parameter.Contracts.Services;
     using Lanrovel.Engineering.WriteAccessProtection.Contracts.Services;

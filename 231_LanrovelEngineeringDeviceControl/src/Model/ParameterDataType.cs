@@ -98,6 +98,29 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.Contracts.Model
         /// <summary>
         /// Instance path
         /// </summary>
-        InstancePath
+        InstancePath,
+
+        /// <summary>
+        /// Event number: the high word names the details, the low word the event
+        /// </summary>
+        UIntegerB_HDetails_LLetter = 3100,
+
+        /// <summary>
+        /// Event number: the whole value is the low word; the high word is the event's own
+        /// </summary>
+        UIntegerW_HDetails_LLetter = 3101,
+
+        // The names the i900 add-in's event texts use for the types above.
+        Boolean = Bool,
+        Byte = Signed8,
+        Int16 = Signed16,
+        Int32 = Signed32,
+        Int64 = Signed64,
+        UByte = Unsigned8,
+        UInt16 = Unsigned16,
+        UInt32 = Unsigned32,
+        UInt64 = Unsigned64,
+        String = AsciiString,
+        UTF16String = UnicodeString
     }
 }

@@ -1,0 +1,24 @@
+using Lanrovel.Engineering;
+using Lanrovel.Engineering.Parameter.Contracts.Model;
+using Lanrovel.Engineering.Parameter.Contracts.Services;
+using Lanrovel.Model.Device;
+
+namespace Lanrovel.AddIn.DeviceI900
+{
+    /// <summary>
+    /// Declared by no part, written from its callers (ErrorTextHelper, the diagnosis controls): tells
+    /// whether a device fills the "%s" placeholders of its event texts itself.
+    /// </summary>
+    public class SubstituteEventTextPlaceholder
+    {
+        /// <summary>
+        /// A device fills the placeholders when it has 0x2010:7, the event number whose parameters
+        /// the data event monitor holds.
+        /// </summary>
+        public static bool CheckPlaceholderFeature(IDevice device)
+        {
+            var parameterManager = SystemManager.GetService<IParameterManager>();
+            return device != null && parameterManager != null && parameterManager.GetParameter(device, new IndexId(0x2010, 7)) != null;
+        }
+    }
+}
