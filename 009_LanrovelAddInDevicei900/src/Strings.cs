@@ -25,5 +25,15 @@ namespace Lanrovel.AddIn.DeviceI900
         public static string SaveParameterSet => ResourceManager.GetString("SaveParameterSet");
 
         public static string SetInhibit => ResourceManager.GetString("SetInhibit");
+
+        public static string MotorSide => ResourceManager.GetString("MotorSide");
+
+        public static string LoadSide => ResourceManager.GetString("LoadSide");
+
+        public static string ToolTipDataExchange => ResourceManager.GetString("ToolTipDataExchange");
+
+        public static string ToolTipNoDataExchange => ResourceManager.GetString("ToolTipNoDataExchange");
+
+        public static string ToolTipStatusUnknown => ResourceManager.GetString("ToolTipStatusUnknown");
     }
 }

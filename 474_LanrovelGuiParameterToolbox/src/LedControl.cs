@@ -23,6 +23,15 @@ namespace Lanrovel.Gui.ParameterToolbox
 
 		public LedColorStyle LedColorStyle { get; set; }
 
+		private ToolTip toolTip;
+
+		/// <summary>The text shown while the mouse rests on the LED.</summary>
+		public string TooltipText
+		{
+			get { return this.toolTip?.GetToolTip(this); }
+			set { (this.toolTip ?? (this.toolTip = new ToolTip())).SetToolTip(this, value); }
+		}
+
 		/// <summary>The dialogs' name for <see cref="LedColorStyle"/>.</summary>
 		public LedColorStyle LedColor
 		{

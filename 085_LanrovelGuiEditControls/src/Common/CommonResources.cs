@@ -23,6 +23,8 @@ namespace Lanrovel.Gui.Common
 
         public static string TabPageNameExtras => ResourceManager.GetString("TabPageNameExtras");
 
+        public static string TabPageNameSafetyDiagnosis => ResourceManager.GetString("TabPageNameSafetyDiagnosis");
+
         public static Image ImageWarning => SystemIcons.Warning.ToBitmap();
 
         public static Image ImageInfo => SystemIcons.Information.ToBitmap();

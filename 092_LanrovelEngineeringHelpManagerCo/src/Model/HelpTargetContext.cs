@@ -34,6 +34,9 @@ namespace Lanrovel.Engineering.HelpManager.Contracts.Model
         None = MainHelp,
 
         // The device add-ins' name for the help of the device.
-        Device = DeviceHelp
+        Device = DeviceHelp,
+
+        // The i900 diagnosis page's name for the help of a parameter dialog's state.
+        ParameterDialogState = MainHelp
     }
 }
