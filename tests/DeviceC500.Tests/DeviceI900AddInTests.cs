@@ -5,6 +5,7 @@ using Lanrovel.AddIn.DeviceI900;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.AddInManagement.Contracts.Services;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
+using Lanrovel.Engineering.Device.ControllerPlatform.Contracts.Model;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Moq;
@@ -57,6 +58,22 @@ namespace DeviceC500.Tests
             Assert.Equal("Err_5.18", helper.GetErrorCode(0x00050012));
             Assert.Equal(4711, helper.GetErrorTermStoreId(0x00050012));
             Assert.Equal(0, helper.GetErrorTermStoreId(0x00050013));
+        }
+
+        [Fact]
+        public void ErrorTextHelperFillsThePlaceholdersInOrderAndKeepsThoseOfAnotherTypeOrWithoutValue()
+        {
+            var monitor = new DataEventMonitor
+            {
+                Parameters = new[]
+                {
+                    new Parameter { DataType = ParameterDataType.Signed16, Value = System.BitConverter.GetBytes((short)-5) },
+                    new Parameter { DataType = ParameterDataType.Signed8, Value = new byte[] { 3 } },
+                },
+            };
+
+            // %u does not fit a signed value; %s has no value left; a lone % at the end stays.
+            Assert.Equal("Fault -5 on %u, %s at 100%", new ErrorTextHelper(null).ReplaceParameters("Fault %d on %u, %s at 100%", monitor));
         }
     }
 }

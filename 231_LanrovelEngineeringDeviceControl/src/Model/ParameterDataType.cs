@@ -100,17 +100,8 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.Contracts.Model
         /// </summary>
         InstancePath,
 
-        /// <summary>
-        /// Event number: the high word names the details, the low word the event
-        /// </summary>
-        UIntegerB_HDetails_LLetter = 3100,
-
-        /// <summary>
-        /// Event number: the whole value is the low word; the high word is the event's own
-        /// </summary>
-        UIntegerW_HDetails_LLetter = 3101,
-
-        // The names the i900 add-in's event texts use for the types above.
+        // The names the i900 add-in's event texts use for the types above (decoded as 129's
+        // logbook resolver decodes them).
         Boolean = Bool,
         Byte = Signed8,
         Int16 = Signed16,
@@ -120,7 +111,9 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.Contracts.Model
         UInt16 = Unsigned16,
         UInt32 = Unsigned32,
         UInt64 = Unsigned64,
-        String = AsciiString,
-        UTF16String = UnicodeString
+        String = UnicodeString,
+        UTF16String = AsciiString,
+        UIntegerB_HDetails_LLetter = TextListId,
+        UIntegerW_HDetails_LLetter = TextRefId
     }
 }
