@@ -55,7 +55,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
       }
       catch (Exception ex)
       {
-        APEnvironment.MessageService.Error("Your object cannot be serialized. The reason is: " + ex.ToString());
+        APEnvironment.MessageService.Error("Your object cannot be serialized. The reason is: " + ex.ToString(), "ErrorSerializeObject");
         return false;
       }
       return true;

@@ -89,7 +89,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 			this._userParameterTree.ShowPlusMinus = true;
 			this._userParameterTree.ShowRootLines = true;
 			this._userParameterTree.ToggleOnDblClk = false;
-			this._userParameterTree.AfterEditAccepted += new PELTELOR.ElreVia.Controls.Controls.TreeTableViewEditEventHandler(this._userParameterTree_AfterEditAccepted);
+			this._userParameterTree.AfterEditAccepted += new PELTELOR.ElreVia.PropertyView.Controls.TreeTableViewEditEventHandler(this._userParameterTree_AfterEditAccepted);
 			this._userParameterTree.Leave += new System.EventHandler(this._userParameterTree_Leave);
 			// 
 			// _chkShowRawValues

@@ -1,7 +1,8 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceEditorCIP.Controls;
 using PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP;

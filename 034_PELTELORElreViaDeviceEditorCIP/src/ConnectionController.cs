@@ -2,7 +2,8 @@ using System;
 using System.Windows.Forms;
 
 using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.DeviceObject;

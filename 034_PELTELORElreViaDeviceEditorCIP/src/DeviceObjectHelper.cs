@@ -81,5 +81,24 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 			}
 			return bRet;
 		}
+
+		/// <summary>
+		/// A parameter counts as changed when its value or any of its sub-elements' values differ.
+		/// </summary>
+		public static bool CheckChanged(IDataElement oldElement, IDataElement newElement)
+		{
+			if (oldElement.Value != newElement.Value || oldElement.HasSubElements != newElement.HasSubElements)
+				return true;
+			if (!oldElement.HasSubElements)
+				return false;
+			if (oldElement.SubElements.Count != newElement.SubElements.Count)
+				return true;
+			for (int i = 0; i < oldElement.SubElements.Count; i++)
+			{
+				if (CheckChanged(oldElement.SubElements[i], newElement.SubElements[i]))
+					return true;
+			}
+			return false;
+		}
 	}
 }

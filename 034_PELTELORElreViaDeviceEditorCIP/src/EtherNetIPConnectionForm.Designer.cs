@@ -1,4 +1,5 @@
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.DeviceEditorCIP.Ctrl;
 using PELTELOR.ElreVia.ControlsContrib.Controls;
@@ -80,7 +81,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
             this._comboTypeTarget = new PELTELOR.ElreVia.ControlsContrib.Controls.ExtendedComboBox();
             this._lblModeTarget = new System.Windows.Forms.Label();
             this._lblTypeTarget = new System.Windows.Forms.Label();
-            this._parametersTree = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
+            this._parametersTree = new PELTELOR.ElreVia.PropertyView.Controls.TreeTableView();
             this._rbGenericConnection = new System.Windows.Forms.RadioButton();
             this._rbDefaultConnection = new System.Windows.Forms.RadioButton();
             this._pnMainPanel = new System.Windows.Forms.Panel();

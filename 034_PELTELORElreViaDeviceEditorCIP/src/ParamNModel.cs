@@ -1,5 +1,6 @@
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.DeviceEditorCIP.Controls;
 
 namespace PELTELOR.ElreVia.DeviceEditorCIP
@@ -11,11 +12,11 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 			View=view;
 			// The column order here defines the ParamNColumnIndex positions that ParamNNode
 			// switches on.
-			UnderlyingModel.AddColumn(Strings.TreetableColumnName,HorizontalAlignment.Left,MyLabelTreeTableViewRenderer.NormalString,TextBoxTreeTableViewEditor.TextBox,true);
+			UnderlyingModel.AddColumn(Strings.TreetableColumnName,HorizontalAlignment.Left,ParamSelectRenderer.NormalString,TextBoxTreeTableViewEditor.TextBox,true);
 			UnderlyingModel.AddColumn(Strings.TreetableColumnDataType,HorizontalAlignment.Left,GenericCellTreeTableViewRenderer.Generic,CIPParameterValueEditor.DataTypeEditor,true);
-			UnderlyingModel.AddColumn(Strings.TreetableColumnBitLength,HorizontalAlignment.Left,MyLabelTreeTableViewRenderer.NormalString,TextBoxTreeTableViewEditor.TextBox,true);
-			UnderlyingModel.AddColumn(Strings.TreetableColumnUnitString,HorizontalAlignment.Left,MyLabelTreeTableViewRenderer.NormalString,TextBoxTreeTableViewEditor.TextBox,true);
-			UnderlyingModel.AddColumn(Strings.TreetableColumnHelpString,HorizontalAlignment.Left,MyLabelTreeTableViewRenderer.NormalString,TextBoxTreeTableViewEditor.TextBox,true);
+			UnderlyingModel.AddColumn(Strings.TreetableColumnBitLength,HorizontalAlignment.Left,ParamSelectRenderer.NormalString,TextBoxTreeTableViewEditor.TextBox,true);
+			UnderlyingModel.AddColumn(Strings.TreetableColumnUnitString,HorizontalAlignment.Left,ParamSelectRenderer.NormalString,TextBoxTreeTableViewEditor.TextBox,true);
+			UnderlyingModel.AddColumn(Strings.TreetableColumnHelpString,HorizontalAlignment.Left,ParamSelectRenderer.NormalString,TextBoxTreeTableViewEditor.TextBox,true);
 		}
 
 		#endregion

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.DeviceEditorCIP.Controls;
 using PELTELOR.ElreVia.DeviceEditorCIP.Extensions;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 
 namespace PELTELOR.ElreVia.DeviceEditorCIP
 {

@@ -1,5 +1,6 @@
 using System.Drawing;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 
 namespace PELTELOR.ElreVia.DeviceEditorCIP
 {
@@ -21,7 +22,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 
 		public static ITreeTableViewRenderer NormalString { get; } = new ParamSelectRenderer(false);
 
-		protected override FontStyle GetFontStyle(TreeTableViewNode node, int nColumnIndex){
+		protected override FontStyle GetFontStyle(ITreeTableViewNode viewNode, int nColumnIndex){
+			TreeTableViewNode node = viewNode as TreeTableViewNode;
 			// Any model node with children is drawn bold. Groups without children look like
 			// parameters.
 			bool isParamGroup = node!=null && node.View.GetModelNode(node).HasChildren;

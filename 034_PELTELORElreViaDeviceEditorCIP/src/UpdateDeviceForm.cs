@@ -1,4 +1,5 @@
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.DeviceEditorCIP.UpdateDevice;
 using PELTELOR.ElreVia.Utilities;
 using System.Windows.Forms;
@@ -37,7 +38,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
         #region Windows Form Designer generated code
 
         private System.ComponentModel.IContainer components = null;
-        private PELTELOR.ElreVia.Controls.Controls.TreeTableView _UpdateDeviceView;
+        private PELTELOR.ElreVia.PropertyView.Controls.TreeTableView _UpdateDeviceView;
         private Button _btUpdate;
         private Button _btCancel;
         private Label label1;
@@ -68,7 +69,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
             this._btUpdate = new System.Windows.Forms.Button();
             this._btCancel = new System.Windows.Forms.Button();
             this.label1 = new System.Windows.Forms.Label();
-            this._UpdateDeviceView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
+            this._UpdateDeviceView = new PELTELOR.ElreVia.PropertyView.Controls.TreeTableView();
             this.SuspendLayout();
             // 
             // _btUpdate

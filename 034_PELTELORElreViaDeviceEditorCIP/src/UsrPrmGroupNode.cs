@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 
 using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Forms;

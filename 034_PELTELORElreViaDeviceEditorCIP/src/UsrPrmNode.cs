@@ -5,7 +5,8 @@ using System.Linq;
 using System.ComponentModel;
 
 using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Forms;

@@ -1,4 +1,5 @@
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;

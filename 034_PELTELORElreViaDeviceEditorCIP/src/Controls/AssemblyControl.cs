@@ -1,7 +1,8 @@
 using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Controls.Collections;
+using PELTELOR.ElreVia.PropertyView.Collections;
 using PELTELOR.ElreVia.Controls.Common;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceObject;
 using System;

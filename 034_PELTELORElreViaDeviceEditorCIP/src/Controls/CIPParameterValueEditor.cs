@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 
 
 namespace PELTELOR.ElreVia.DeviceEditorCIP.Controls
@@ -12,6 +13,12 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Controls
     /// </summary>
     class CIPParameterValueEditor : ITreeTableViewEditor
     {
+        // 469's editor contract names the view node by its interface; the view hands in its TreeTableViewNode.
+        Control ITreeTableViewEditor.BeginEdit(ITreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
+            => BeginEdit((TreeTableViewNode)node, nColumnIndex, cImmediate, ref bEditComplete);
+        object ITreeTableViewEditor.AcceptEdit(ITreeTableViewNode node, Control control) => AcceptEdit((TreeTableViewNode)node, control);
+        bool ITreeTableViewEditor.OneClickEdit(ITreeTableViewNode node, int nColumnIndex) => OneClickEdit((TreeTableViewNode)node, nColumnIndex);
+
         /// <summary>
         /// Both editors are shared static instances, so the edit state below belongs to whichever
         /// cell is being edited; only one edit per instance can be in progress at a time.
@@ -47,7 +54,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Controls
             _currentColumnIndex = nColumnIndex;
             
 
-            TreeTableView view = node.View;
+            TreeTableView view = node.View as TreeTableView;
             if (view == null)
             {
                 throw new System.ArgumentException("The node is not associated with a view.");
@@ -65,7 +72,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Controls
                 // falls through to return null and the grid gets no inline control.
                 CreateCheckboxForm(itemProvider, modelNode, view);
             }
-            else if (cellData.Type == GenericCellDataType.FixedChoiceCell)
+            else if (cellData.Type == GenericCellDataType.FixedChoice)
             {
                 FixedChoiceCellTreeTableViewCellData choiceData = cellData as FixedChoiceCellTreeTableViewCellData;
                 if (choiceData != null)
@@ -77,7 +84,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Controls
                     return _currentComboBox;
                 }
             }
-            else if (cellData.Type == GenericCellDataType.Range32Cell)
+            else if (cellData.Type == GenericCellDataType.Range32)
             {
                 Range32CellTreeTableViewCellData rangeData = cellData as Range32CellTreeTableViewCellData;
                 if (rangeData != null)
@@ -131,7 +138,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Controls
 
             textBox.BackColor = view.BackColor;
             textBox.BorderStyle = BorderStyle.FixedSingle;
-            textBox.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
+            textBox.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
             textBox.Font = view.Font;
             textBox.ForeColor = view.ForeColor;
             // If editing began by typing a character, that character replaces the cell text;
@@ -169,7 +176,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Controls
             // This sets up the field rather than the currentComboBox parameter; both refer to the
             // same box only because BeginEdit assigns the field first.
             _currentComboBox.BackColor = view.BackColor;
-            _currentComboBox.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
+            _currentComboBox.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
             // DropDownList only allows one of the listed choices, never free text.
             _currentComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             _currentComboBox.Font = view.Font;
@@ -220,7 +227,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Controls
 
                 if (cellData != null)
                 {
-                    if (cellData.Type == GenericCellDataType.FixedChoiceCell)
+                    if (cellData.Type == GenericCellDataType.FixedChoice)
                     {
                         FixedChoiceCellTreeTableViewCellData choiceData = cellData as FixedChoiceCellTreeTableViewCellData;
                         if (choiceData != null)
@@ -279,7 +286,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Controls
                     }
 
 
-                    if (cellData.Type == GenericCellDataType.Range32Cell)
+                    if (cellData.Type == GenericCellDataType.Range32)
                     {
                         Range32CellTreeTableViewCellData rangeData = cellData as Range32CellTreeTableViewCellData;
                         if (rangeData != null)

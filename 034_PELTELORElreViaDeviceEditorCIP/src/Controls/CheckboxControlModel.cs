@@ -1,7 +1,8 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 
 namespace PELTELOR.ElreVia.DeviceEditorCIP.Controls
 {

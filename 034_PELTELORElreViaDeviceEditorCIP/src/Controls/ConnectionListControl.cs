@@ -1,4 +1,5 @@
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP;
 using System;
 using System.Collections;
@@ -167,7 +168,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Controls
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ConnectionListControl));
             this._gBConnections = new System.Windows.Forms.GroupBox();
-            this._ttVConnections = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
+            this._ttVConnections = new PELTELOR.ElreVia.PropertyView.Controls.TreeTableView();
             this._gBConnections.SuspendLayout();
             this.SuspendLayout();
             // 

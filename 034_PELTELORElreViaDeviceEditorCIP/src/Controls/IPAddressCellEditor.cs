@@ -1,4 +1,5 @@
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.DeviceEditorCIP.Scanner;
 using System.Net;
 using System.Windows.Forms;
@@ -7,6 +8,12 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Controls
 {
     class IPAddressCellEditor : ITreeTableViewEditor
     {
+        // 469's editor contract names the view node by its interface; the view hands in its TreeTableViewNode.
+        Control ITreeTableViewEditor.BeginEdit(ITreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
+            => BeginEdit((TreeTableViewNode)node, nColumnIndex, cImmediate, ref bEditComplete);
+        object ITreeTableViewEditor.AcceptEdit(ITreeTableViewNode node, Control control) => AcceptEdit((TreeTableViewNode)node, control);
+        bool ITreeTableViewEditor.OneClickEdit(ITreeTableViewNode node, int nColumnIndex) => OneClickEdit((TreeTableViewNode)node, nColumnIndex);
+
         public object AcceptEdit(TreeTableViewNode node, Control control)
         {
             NOAdapterNode noAdapterNode = node.View.GetModelNode(node) as NOAdapterNode;

@@ -1,5 +1,6 @@
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 
 
 namespace PELTELOR.ElreVia.DeviceEditorCIP.Ctrl

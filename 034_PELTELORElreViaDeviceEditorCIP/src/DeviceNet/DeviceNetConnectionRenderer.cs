@@ -1,4 +1,5 @@
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 
 namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
 {
@@ -14,8 +15,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
         {
         }
 
-        protected override System.Drawing.FontStyle GetFontStyle(TreeTableViewNode node, int nColumnIndex)
+        protected override System.Drawing.FontStyle GetFontStyle(ITreeTableViewNode viewNode, int nColumnIndex)
         {
+			TreeTableViewNode node = viewNode as TreeTableViewNode;
             if (node != null)
             {
                 if (node.Parent == null)

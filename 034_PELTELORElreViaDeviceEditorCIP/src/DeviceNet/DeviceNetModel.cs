@@ -1,4 +1,5 @@
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using System.Collections;
 using System.Windows.Forms;
 

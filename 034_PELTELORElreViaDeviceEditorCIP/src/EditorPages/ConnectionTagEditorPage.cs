@@ -10,7 +10,8 @@ using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP;
 using PELTELOR.ElreVia.ObjectsWin;
 using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using System.Linq;
 using PELTELOR.ElreVia.Controls;
 

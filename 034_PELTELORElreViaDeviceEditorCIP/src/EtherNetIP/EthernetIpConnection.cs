@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
@@ -43,6 +44,24 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
 
         public EPath ConnectionPath { get; set; } = new EPath();
 
+        /// <summary>The path as the EDS entry gives it, with its parameter placeholders.</summary>
+        public EPath DefaultEdsPath { get; private set; } = new EPath();
+
+        /// <summary>A connection whose path the user gives, not taken from the EDS file.</summary>
+        public bool IsGenericConnection { get; private set; }
+
+        public void GenericConnection() => IsGenericConnection = true;
+
+        /// <summary>Sets the connection path back to the EDS file's one.</summary>
+        public void ResetPath()
+        {
+            ConnectionPath = new EPath();
+            ConnectionPath.Clone(DefaultEdsPath);
+        }
+
+        /// <summary>The parameters that the EDS path names, with their values in the current path.</summary>
+        public List<Tuple<CIPParameter, bool>> GetPathParameters() => ConnectionPath.ExtractParameters(_eds, DefaultEdsPath);
+
         /// <summary>The connection's values of configuration parameters, by parameter instance.</summary>
         public List<CIPParameter> ConfigParameters { get; } = new List<CIPParameter>();
 
@@ -76,6 +95,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
             HelpString = fields[13].NormalizeEdsString() ?? string.Empty;
             ConnectionPath = new EPath();
             ConnectionPath.SetEPath(fields[14].NormalizeEdsString() ?? string.Empty, true);
+            DefaultEdsPath = new EPath();
+            DefaultEdsPath.SetEPath(fields[14].NormalizeEdsString() ?? string.Empty, true);
             return true;
         }
 

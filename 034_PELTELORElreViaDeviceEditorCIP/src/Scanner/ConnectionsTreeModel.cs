@@ -1,7 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP;
 using PELTELOR.ElreVia.DeviceEditorCIP.Parameters;

@@ -1,5 +1,6 @@
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP;
 using PELTELOR.ElreVia.DeviceObject;
 using System.Collections.Generic;

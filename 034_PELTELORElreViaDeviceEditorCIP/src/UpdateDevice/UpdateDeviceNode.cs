@@ -1,6 +1,7 @@
 using System;
 using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Objects;

@@ -7,7 +7,8 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.DeviceEditorCIP.Controls;
