@@ -11,6 +11,7 @@ using PELTELOR.ElreVia.PropertyView.Controls;
 using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.DeviceEditorCIP;
 using PELTELOR.ElreVia.DeviceEditorCIP.Controls;
 using PELTELOR.ElreVia.DeviceEditorCIP.Ctrl;
 using PELTELOR.ElreVia.DeviceEditorCIP.Extensions;
@@ -336,7 +337,7 @@ namespace _3S.ElreVia.DeviceEditorCIP
 
                 // A known type with size 0 cannot be represented, so the inputs are left as they
                 // were.
-                if (selectedParam.DataSize == 0 && selectedParam.Datatype != CipDataType.Unknown)
+                if (selectedParam.DataSize == 0 && selectedParam.Datatype != CipDataType.NONE)
                 {
                     APEnvironment.Engine.MessageService.Error(Strings.UnsupportedDatatype);
                 }
@@ -403,7 +404,7 @@ namespace _3S.ElreVia.DeviceEditorCIP
                 _bEditLock = false;
             }
 
-            uint bitSize = _itemholder.DataSize * 8;
+            uint bitSize = (uint)(_itemholder.DataSize * 8);
             // The value is only assigned when it lies within 8 to 64, so no exception is raised
             // for other sizes.
             if (bitSize >= _numLength.Minimum && bitSize <= _numLength.Maximum)
