@@ -3,4 +3,3 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.CANopen { internal static class Names
 namespace PELTELOR.ElreVia.DeviceEditorCIP.Devices { internal static class NamespaceDoc { } }
 namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP.GenericModule { internal static class NamespaceDoc { } }
 namespace PELTELOR.ElreVia.DeviceEditorCIP.Resources { internal static class NamespaceDoc { } }
-namespace PELTELOR.ElreVia.DeviceEditorCIP.Scanner { internal static class NamespaceDoc { } } // its model files are not in yet
