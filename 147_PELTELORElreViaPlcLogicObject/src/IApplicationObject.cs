@@ -13,5 +13,8 @@ namespace PELTELOR.ElreVia.ApplicationObject
 
 		// The application this one is a child of; Guid.Empty for a top-level application (read by 507).
 		System.Guid ParentApplicationGuid { get; }
+
+		// The application's own guid, its object guid (617's LDA export and easy export read it).
+		System.Guid ApplicationGuid { get; }
 	}
 }

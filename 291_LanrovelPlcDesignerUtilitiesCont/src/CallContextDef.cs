@@ -23,6 +23,8 @@ namespace Lanrovel.PlcDesigner.Utilities.Contracts
       // The names the Essential plug-in (618) uses.
       ESBuild = OnAfterCompile,
       Login = OnAfterApplicationLogin,
+      // The name the i5xx device family plug-in (617) uses for a project build.
+      Projectbuild = OnAfterCompile,
       AfterApplicationDownloads = OnAfterApplicationDownload,
       OfflineBootApplication = OnCreateOfflineBootProject,
       // The parameter plug-in's (627) name for the compile.

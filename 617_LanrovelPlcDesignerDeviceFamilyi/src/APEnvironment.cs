@@ -1,9 +1,9 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Views;
 using Lanrovel.PlcDesigner.Essential.Contracts;
 using Lanrovel.PlcDesigner.EngineeringSystemProvider.Contracts;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;

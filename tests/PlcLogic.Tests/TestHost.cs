@@ -47,6 +47,7 @@ namespace PlcLogic.Tests
       public void HandleRenamed() { }
       public Guid Namespace => Guid.Empty;
       public Guid ParentApplicationGuid => Guid.Empty;
+      public Guid ApplicationGuid => MetaObject?.ObjectGuid ?? Guid.Empty;
       public IMetaObject MetaObject { get; set; }
       public IUniqueIdGenerator UniqueIdGenerator => null;
       public Guid DeviceGuid { get; set; }

@@ -10,6 +10,8 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Model
         /// <summary>Symbolic code addressing is code addressing.</summary>
         SymCode = Code,
         /// <summary>Object addressing is index addressing.</summary>
-        Object = Index
+        Object = Index,
+        /// <summary>Extended addressing (617's LDA parameter sets).</summary>
+        Extended = 2
     }
 }

@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
 using Lanrovel.PlcDesigner.DeviceFamilyi5xx.Plugin.CommunicationConfig;
 using Lanrovel.PlcDesigner.Essential.Contracts;
 using System;

@@ -1,6 +1,6 @@
 namespace Lanrovel.PlcDesigner.DeviceFamilyi5xx.Plugin.CommunicationConfig
 {
-    using _3S.ElreVia.Core;
+    using PELTELOR.ElreVia.Core;
     using System.Collections.Generic;
     using System.Management;
     using Lanrovel.PlcDesigner.Essential.Contracts.Gateway;

@@ -2,10 +2,10 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.DeviceFamilyi5xx.Plugin.LdaGenerator;
 using Lanrovel.PlcDesigner.DeviceFamilyi5xx.Plugin.Properties;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;

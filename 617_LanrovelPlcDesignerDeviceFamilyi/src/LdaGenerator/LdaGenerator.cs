@@ -2,13 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.Engineering.DeviceApplication.Contracts.Model;
 using Lanrovel.PlcDesigner.Essential.Contracts.Loader;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
-using Lanrovel.PlcDesigner.Utilities.Contracts.CallContextDef;
+using static Lanrovel.PlcDesigner.Utilities.Contracts.CallContextDef;
 
 namespace Lanrovel.PlcDesigner.DeviceFamilyi5xx.Plugin.LdaGenerator
 {

@@ -762,6 +762,10 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Contracts
         NotAvailable = 0,
         Created = 1,
         Cancelled = 2,
+        // The names the i5xx device family plug-in (617) reads: safety data went into the archive, or the
+        // safety project is not valid and the export stops.
+        SafetyDataIncluded = Created,
+        InvalidSafetyProject = 3,
     }
 }
 namespace Lanrovel.PlcDesigner.LESAdapter.Contracts.DevDescCustomItems

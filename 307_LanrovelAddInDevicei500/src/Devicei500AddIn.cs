@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Lanrovel.Engineering;
+using Lanrovel.Engineering.AddInManagement.Contracts.Model;
+using Lanrovel.Engineering.AddInManagement.Contracts.Services;
+using Lanrovel.Gui.Common;
+using Lanrovel.Gui.ServiceDataUpload;
+using Lanrovel.Model.Device;
+
+namespace Lanrovel.AddIn.Devicei500
+{
+    /// <summary>
+    /// The i500 add-in (in no part; written from the i5xx device family plug-in that registers it, as
+    /// its i700 and c500 siblings are): the logbook page of an i500 device.
+    /// </summary>
+    public class Devicei500AddIn : IAddIn
+    {
+        /// <summary>
+        /// Created once and reused, because GetControl matches the description by reference.
+        /// </summary>
+        private IAddInControlDescription logbookControlDescription;
+
+        public void StartUpAddIn()
+        {
+        }
+
+        public void ShutDownAddIn()
+        {
+        }
+
+        public ReadOnlyCollection<IAddInControlDescription> GetControlDescriptions(object context)
+        {
+            if (!IsI500(context))
+            {
+                return null;
+            }
+
+            if (this.logbookControlDescription == null)
+            {
+                this.logbookControlDescription = SystemManager.GetService<IAddInManager>().CreateAddInControlDescription(
+                    this, "Lanrovel.i500.Logbook", CommonResources.TabPageNameLogbook, 1100, null);
+            }
+
+            return new ReadOnlyCollection<IAddInControlDescription>(new List<IAddInControlDescription> { this.logbookControlDescription });
+        }
+
+        public IAddInControl GetControl(IAddInControlDescription controlDescription, object context)
+        {
+            if (controlDescription == null || controlDescription.AddIn != this || controlDescription != this.logbookControlDescription || !IsI500(context))
+            {
+                return null;
+            }
+
+            return new LogbookEtherCATControl { Device = context as IDevice };
+        }
+
+        public void ReleaseAddInControl(IAddInControl addInControl)
+        {
+            (addInControl as System.Windows.Forms.UserControl)?.Dispose();
+        }
+
+        /// <summary>
+        /// Whether the context is an i500 device, as the i500 strategies' I500EncodedTypeEquator tells.
+        /// That assembly references this one (its factory-settings extension creates the reset panels
+        /// here), so the classifier is reached by name; where it is not there, nothing is an i500.
+        /// </summary>
+        private static bool IsI500(object context)
+        {
+            MethodInfo isI500 = Type.GetType("Lanrovel.Engineering.DeviceI500.Strategies.I500EncodedTypeEquator, Lanrovel.Engineering.DeviceI500.Strategies")?.GetMethod("Isi500");
+            return isI500 != null && (bool)isI500.Invoke(null, new[] { context });
+        }
+    }
+}
