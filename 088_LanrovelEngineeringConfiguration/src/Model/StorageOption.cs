@@ -23,5 +23,7 @@ namespace Lanrovel.Engineering.Configuration.Contracts.Model
         /// <summary>The name the EASY Starter commands store the last chosen folder under.</summary>
         LocalStorage = ApplicationUser,
         Global = GlobalUser,
+        /// <summary>The name the welcome dialog stores its size under, for every user of the machine.</summary>
+        Machine = ApplicationAllUsers,
     }
 }

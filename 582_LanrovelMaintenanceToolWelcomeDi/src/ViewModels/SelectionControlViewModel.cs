@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Lanrovel.Engineering.WpfInfrastructure;
+using Lanrovel.Gui.DeviceInsertion.Common;
 using Lanrovel.Gui.DeviceInsertionControls;
 using Lanrovel.Gui.DeviceInsertionControls.Files;
 using Resources = Lanrovel.MaintenanceTool.WelcomeDialog.Properties.Resources;
