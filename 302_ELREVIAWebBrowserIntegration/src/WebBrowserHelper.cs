@@ -14,7 +14,7 @@ namespace ELREVIA.WebBrowserIntegration
         }
 
         private static readonly Guid OPTION_FOLDER = new Guid("{0CEF0CEF-ED6E-ED6E-ED6E-123456789ABC}");
-        internal static bool LocalFileBrowsingAllowed = CodeAccessSecurity.AssertCallerHasKeyFlag("LocalFileBrowsing");
+        internal static bool LocalFileBrowsingAllowed = CodeAccessSecurity.CheckKeyFlagForType(new Guid("{40F797E6-7C26-4C30-B0B4-3AD538FBEDD8}"), "LocalFileBrowsing");
 
         /// <summary>
         /// Decides whether the embedded browser may open a URL. Null or empty is allowed, and any

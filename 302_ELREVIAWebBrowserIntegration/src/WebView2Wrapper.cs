@@ -7,7 +7,7 @@ using System.IO;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using ELREVIA.WebView2Wrapper;
 using Microsoft.Web.WebView2.WinForms;
 using Microsoft.Web.WebView2.Core;
@@ -141,7 +141,7 @@ namespace ELREVIA.WebBrowserIntegration
 					_webview2.CoreWebView2.Settings.AreDefaultScriptDialogsEnabled = _defaultScriptDialogsEnabled;
 					_webview2.CoreWebView2.Settings.AreDevToolsEnabled = _devToolsEnabled;
 					_webview2.CoreWebView2.Settings.IsGeneralAutofillEnabled = _generalAutofillEnabled;
-					_webview2.CoreWebView2.Settings.HiddenPdfToolbarItems = _hiddenPdfToolbarItems;
+					_webview2.CoreWebView2.Settings.HiddenPdfToolbarItems = (CoreWebView2PdfToolbarItems)_hiddenPdfToolbarItems;
 					_webview2.CoreWebView2.Settings.AreHostObjectsAllowed = _hostObjectsAllowed;
 					_webview2.CoreWebView2.Settings.IsPasswordAutosaveEnabled = _passwordAutosaveEnabled;
 					_webview2.CoreWebView2.Settings.IsPinchZoomEnabled = _pinchZoomEnabled;
@@ -586,7 +586,7 @@ namespace ELREVIA.WebBrowserIntegration
 						_webview2.CoreWebView2.Settings.AreDefaultScriptDialogsEnabled = _defaultScriptDialogsEnabled;
 						_webview2.CoreWebView2.Settings.AreDevToolsEnabled = _devToolsEnabled;
 						_webview2.CoreWebView2.Settings.IsGeneralAutofillEnabled = _generalAutofillEnabled;
-						_webview2.CoreWebView2.Settings.HiddenPdfToolbarItems = _hiddenPdfToolbarItems;
+						_webview2.CoreWebView2.Settings.HiddenPdfToolbarItems = (CoreWebView2PdfToolbarItems)_hiddenPdfToolbarItems;
 						_webview2.CoreWebView2.Settings.AreHostObjectsAllowed = _hostObjectsAllowed;
 						_webview2.CoreWebView2.Settings.IsPasswordAutosaveEnabled = _passwordAutosaveEnabled;
 						_webview2.CoreWebView2.Settings.IsPinchZoomEnabled = _pinchZoomEnabled;
@@ -685,7 +685,7 @@ namespace ELREVIA.WebBrowserIntegration
 		{
 			// Requires an initialised core. Only requests matching a filter added here raise
 			// WebResourceRequested.
-			_webview2.CoreWebView2.AddWebResourceRequestedFilter(uri, context);
+			_webview2.CoreWebView2.AddWebResourceRequestedFilter(uri, (CoreWebView2WebResourceContext)context);
 		}
 		#endregion
 		// --------------------------------------------------------------
@@ -697,7 +697,7 @@ namespace ELREVIA.WebBrowserIntegration
 			{
 				WebView2WrapperWebResourceRequestedEventArgs eventArgs = new WebView2WrapperWebResourceRequestedEventArgs()
 				{
-					ResourceContext = e.ResourceContext,
+					ResourceContext = (WebView2WrapperWebResourceContext)e.ResourceContext,
 					Request = new WebView2WrapperWebResourceRequest()
 					{
 						Content = e.Request.Content,

@@ -38,6 +38,8 @@ namespace PELTELOR.ElreVia.Core.Options
       // The roots of the IEC text editor's (506) options and of its online display options.
       COMMON,
       SUPPORT_FEATURES,
+      // The options of the running instance (not its project), which the browser integration (302) keeps.
+      AbstractInstance = 3200,
       // Named by the OPC UA data model (479).
       Machine = HKLM,
       // The current user's options that the symbol configuration editor (234) keeps.

@@ -28,7 +28,7 @@ namespace PELTELOR.ElreVia.Core.Options
 
    /// <summary>An engine that keeps the options of each user in an option file of the user's.</summary>
    [ReleasedInterface]
-   public interface IOptionFileHandler
+   public partial interface IOptionFileHandler
    {
    }
 
