@@ -174,10 +174,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       IExpression Condition { get; }
    }
 
-   public partial interface IBreakPointStatement
-   {
-      ISourcePosition BPPosition { get; }
-   }
 
    public partial interface IVariableExpression
    {
@@ -195,12 +191,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       ISignature GetSignature(IScope scope);
    }
 
-   /// <summary>The pool scope of an expression (a library namespace).</summary>
-   [ReleasedInterface]
-   public interface IPoolScopeExpression : IExpression
-   {
-      IExpression Base { get; }
-   }
 
    /// <summary>The signature members the breakpoints read (on ISignature they are extension members).</summary>
    [ReleasedInterface]

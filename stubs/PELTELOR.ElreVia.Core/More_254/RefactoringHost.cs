@@ -143,34 +143,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public partial interface IForStatement
    {
       IExpression Counter { get; }
-      IExpression CounterStart { get; }
-      IExpression UpperBound { get; }
-      IExpression By { get; }
       IExpression Condition { get; }
    }
 
-   public partial interface IWhileStatement
-   {
-      IExpression Condition { get; }
-   }
-
-   public partial interface IRepeatStatement
-   {
-      IExpression Condition { get; }
-   }
-
-   public partial interface ICallExpression
-   {
-      IExpression Condition { get; }
-   }
-
-   public partial interface IPragmaIfStatement : IStatement
-   {
-      IExpression ConditionExpression { get; }
-      IStatement IfThenStatement { get; }
-      IStatement IfElseStatement { get; }
-      IElseIf[] ElseIfs { get; }
-   }
+   public partial interface IPragmaIfStatement : IStatement { }
 
    public partial interface IPragmaAssertion
    {

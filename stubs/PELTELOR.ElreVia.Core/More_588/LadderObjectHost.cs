@@ -84,17 +84,6 @@ namespace PELTELOR.ElreVia.Core.Components
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    // The members of the language model's nodes that the ladder object's ST code generator (588) writes out.
-   public partial interface IWhileStatement { IExpression Condition { get; } }
-
-   public partial interface IRepeatStatement { IExpression Condition { get; } }
-
-   public partial interface IForStatement
-   {
-      IExpression CounterStart { get; }
-      IExpression UpperBound { get; }
-      IExpression By { get; }
-   }
-
    public partial interface ILabelStatement { string Text { get; } }
 
    public partial interface IPragmaStatement { string Text { get; } }
@@ -104,7 +93,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public partial interface IPOUDeclarationStatement
    {
       Operator Class { get; }
-      IStatement[] DeclarationLists { get; }
    }
 
    public partial interface ITypeDeclarationStatement
@@ -124,16 +112,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public partial interface IEnumDeclarationListStatement { System.Collections.Generic.IList<IStatement> Enumerations { get; } }
 
-   public partial interface ICallExpression { IExpression Condition { get; } }
-
    public partial interface ICastExpression
    {
-      IExpression Base { get; }
-      IExpression ExprWithType { get; }
       object ExplicitelySpecifiedType { get; }
    }
-
-   public partial interface INewExpression { IExpression Count { get; } }
 
    [ReleasedInterface]
    public interface INewExpression2 : INewExpression { System.Collections.Generic.IList<IExpression> FBInitParams { get; } }
@@ -172,7 +154,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public partial interface IPragmaAssertion
    {
-      IExpression ConditionExpression { get; }
       string ErrorOutput { get; }
    }
 
@@ -186,14 +167,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       Operator OpComparison { get; }
       System.Version VersionToTest { get; }
-   }
-
-   public partial interface IPragmaIfStatement
-   {
-      IExpression ConditionExpression { get; }
-      IStatement IfThenStatement { get; }
-      System.Collections.Generic.IList<IElseIf> ElseIfs { get; }
-      IStatement IfElseStatement { get; }
    }
 
    public partial interface IBreakPointStatement
