@@ -28,6 +28,11 @@ namespace Lanrovel.Model.ProjectManager
         /// <summary>
         /// Device has not been identified yet (the status view's name for it)
         /// </summary>
-        NotYetIdentified = 4
+        NotYetIdentified = 4,
+
+        /// <summary>
+        /// Device is unidentified because its identification was aborted
+        /// </summary>
+        Aborted = 5
     }
 }

@@ -34,6 +34,24 @@ namespace Lanrovel.EASYStarter.Commands.Properties {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Add device.
+        /// </summary>
+        internal static string AddDevice {
+            get {
+                return ResourceManager.GetString("AddDevice", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add devices to the project.
+        /// </summary>
+        internal static string AddDeviceTooltip {
+            get {
+                return ResourceManager.GetString("AddDeviceTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Axis A.
         /// </summary>
         internal static string AxisA {

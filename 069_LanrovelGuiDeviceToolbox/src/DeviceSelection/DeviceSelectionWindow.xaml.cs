@@ -32,6 +32,15 @@ namespace Lanrovel.Gui.DeviceToolbox.DeviceSelection
             viewModel.SetDisabledElements(activeDevice, disabledElements, hideDisabled);
         }
 
+        /// <summary>
+        /// The same without an active device (287's toolbar names it, to choose an online device to link).
+        /// </summary>
+        public DeviceSelectionWindow(IOnlineFolder onlineFolder, IOfflineFolder offlineFolder,
+            IDictionary<IProjectElement, string> disabledElements, bool hideDisabled, bool showCurrentDeviceName = false, bool recursive = true)
+            : this(null, onlineFolder, offlineFolder, disabledElements, hideDisabled, showCurrentDeviceName, recursive)
+        {
+        }
+
         public IDevice SelectedDevice => viewModel.SelectedDevice;
 
         /// <summary>

@@ -21,6 +21,8 @@ namespace Lanrovel.Gui.DeviceInsertionControls.Properties
 
         public static string Cancel => ResourceManager.GetString("Cancel");
 
+        public static string Identification => ResourceManager.GetString("Identification");
+
         public static Bitmap DeviceIcon => new Bitmap(64, 64);
 
         public static Bitmap GatewayIcon => new Bitmap(64, 64);

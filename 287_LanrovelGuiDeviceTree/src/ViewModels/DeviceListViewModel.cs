@@ -334,7 +334,7 @@ namespace Lanrovel.Gui.DeviceTree.ViewModels
                     // then marshalled through SystemManager.Main.
                     if (SystemManager.Main.InvokeRequired)
                     {
-                        SystemManager.Main.Invoke((Action<Element>)this.DetailsViewModel.Update, deviceElement);
+                        SystemManager.Main.Invoke((Action<Element>)this.DetailsViewModel.Update, new object[] { deviceElement });
                     }
                     else
                     {
