@@ -35,26 +35,21 @@ namespace Lanrovel.Gui.DeviceTree.Rename
             }
 
             var element = this.Navigator.SelectedElements.First(e => e != null);
-            var name = parameter as string;
-            if (name == null)
-            {
-                var window = new RenameWindow(element.DisplayName);
-                WindowInteropProvider.SetOwnerFromMainForm(window);
-                if (window.ShowDialog() != true)
-                {
-                    return;
-                }
-
-                name = window.NewName;
-            }
-
-            name = name?.Trim();
+            var name = (parameter as string ?? AskName(element.DisplayName))?.Trim();
             if (string.IsNullOrEmpty(name) || name == element.DisplayName)
             {
                 return;
             }
 
             this.ProjectManager.SetDisplayName(element, name);
+        }
+
+        /// <summary>Returns the name entered in the rename window, or null when it was cancelled.</summary>
+        private static string AskName(string name)
+        {
+            var window = new RenameWindow(name);
+            WindowInteropProvider.SetOwnerFromMainForm(window);
+            return window.ShowDialog() == true ? window.NewName : null;
         }
     }
 }
