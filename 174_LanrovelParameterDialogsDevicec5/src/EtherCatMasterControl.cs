@@ -23,6 +23,7 @@ using Lanrovel.Gui.Common;
 using Lanrovel.Gui.ParameterDialogs;
 using Lanrovel.Gui.ParameterToolbox;
 using Lanrovel.Model.Device;
+using global::ParameterDialogs.Devicec500.Properties;
 
 #endregion
 

@@ -8,7 +8,7 @@ namespace Lanrovel.ParameterDialogs.Devicec500.Communication
     using Lanrovel.Gui.ParameterDialogs;
     using Lanrovel.Gui.ParameterToolbox;
     using Lanrovel.GuiToolbox;
-    using Properties;
+    using global::ParameterDialogs.Devicec500.Properties;
 
     public partial class FirewallControl : ParameterDialogBase
     {

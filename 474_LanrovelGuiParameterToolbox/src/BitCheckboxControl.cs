@@ -35,6 +35,9 @@ namespace Lanrovel.Gui.ParameterToolbox
 
 		public Alignment TextAlignment { get; set; }
 
+		/// <summary>Whether the bit's name is shown beside the box; this control shows the box alone.</summary>
+		public bool TextRequired { get; set; }
+
 		public IParameterMonitor ParameterMonitor
 		{
 			get { return this.parameterMonitor; }

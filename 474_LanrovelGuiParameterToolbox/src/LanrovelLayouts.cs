@@ -34,6 +34,9 @@ namespace Lanrovel.Gui.ParameterToolbox
 	{
 		public const int Hexadecimal = LanrovelLayouts.TextAndUnit;
 		public const int ShortControl = LanrovelLayouts.TextUnitAndSmallValue;
+		public const int ModuleDiag = LanrovelLayouts.TextUnitAndSmallValue;
+		public const int ModuleDiagBitPattern = LanrovelLayouts.TextUnitAndSmallValue;
+		public const int Ether = LanrovelLayouts.TextAndUnit;
 	}
 
 	/// <summary>Holds the layouts of the fields whose value the plausibility check marks.</summary>

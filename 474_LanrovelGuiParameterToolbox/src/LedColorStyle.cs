@@ -8,6 +8,8 @@ namespace Lanrovel.Gui.ParameterToolbox
 		Green,
 		Yellow,
 		Red,
-		Orange
+		Orange,
+		/// <summary>The c5xx EtherCAT page's name for <see cref="Yellow"/>.</summary>
+		Warning = Yellow
 	}
 }

@@ -36,6 +36,11 @@ namespace Lanrovel.Engineering.Action.Contracts.Services
         /// <summary>
         /// The EtherCAT logbook control's (380) name for <see cref="AllActionsExecutable"/>: the logbook may be deleted and errors reset.
         /// </summary>
-        Editing = AllActionsExecutable
+        Editing = AllActionsExecutable,
+        /// <summary>
+        /// The c5xx EtherCAT master page's (174) names for <see cref="AllActionsExecutable"/>: its commands may be sent.
+        /// </summary>
+        Execute = AllActionsExecutable,
+        Update = AllActionsExecutable
     }
 }
