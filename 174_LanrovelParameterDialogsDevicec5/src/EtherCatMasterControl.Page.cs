@@ -44,6 +44,7 @@ namespace Lanrovel.ParameterDialogs.Devicec500.Communication
             this.parameterMonitorComponentDetailedDiagnosis.Initialize(device);
             this.AssignParameterNamesForSlaveParameters();
             this.ActionManager.ExecutionLevelChanged += this.ActionManager_ExecutionLevelChanged;
+            this.expandablePanelSlaveDetailedDiagnosis_ExpandedChanged(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -82,14 +83,12 @@ namespace Lanrovel.ParameterDialogs.Devicec500.Communication
             this.tooltipShown2 = false;
         }
 
-        private readonly System.Windows.Forms.ToolTip toolTipIndex = new System.Windows.Forms.ToolTip();
-
         /// <summary>The index icon beside a slave's diagnosis value names the object it shows, e.g. 0x585C:12.</summary>
         private void ShowIndex(object sender)
         {
             Control icon = (Control)sender;
             string name = icon.Name.Substring("pbIcon".Length);
-            this.toolTipIndex.SetToolTip(icon, name.Replace("Sub", ":"));
+            this.pbIconToolTip.SetToolTip(icon, name.Replace("Sub", ":"));
         }
 
         private void pbIcon585CSub12_MouseEnter(object sender, System.EventArgs e)
@@ -264,7 +263,6 @@ namespace Lanrovel.ParameterDialogs.Devicec500.Communication
                 }
 
                 this.components?.Dispose();
-                this.toolTipIndex.Dispose();
             }
 
             base.Dispose(disposing);
