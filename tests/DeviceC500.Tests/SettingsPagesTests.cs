@@ -43,7 +43,7 @@ namespace DeviceC500.Tests
         }
 
         [Fact]
-        public void SettingsTabShowsTheFirewallSectionsAndMarksAReversedIpRange()
+        public void SettingsTabShowsTheFirewallSectionsAndMarksReversedRanges()
         {
             var c550 = DeviceSystem.Device("2550000010");
             this.values[DeviceSystem.Parameter(c550, 0x5910, 1)] = 1;
@@ -51,6 +51,10 @@ namespace DeviceC500.Tests
             this.values[DeviceSystem.Parameter(c550, 0x5910, 3)] = "192.168.1.10";
             this.values[DeviceSystem.Parameter(c550, 0x5910, 4)] = "10.0.0.1";
             this.values[DeviceSystem.Parameter(c550, 0x5910, 5)] = "10.0.1.0";
+            this.values[DeviceSystem.Parameter(c550, 0x5913, 18)] = 600;
+            this.values[DeviceSystem.Parameter(c550, 0x5913, 19)] = 500;
+            this.values[DeviceSystem.Parameter(c550, 0x5911, 3)] = 0;
+            this.values[DeviceSystem.Parameter(c550, 0x5911, 33)] = 6;
 
             using (var container = SettingsTab(c550))
             {
@@ -61,6 +65,11 @@ namespace DeviceC500.Tests
                 Assert.True(Named(page, "panelHeader").Visible);
                 Assert.True(Named(page, "pictureBoxIPrange1").Visible);
                 Assert.False(Named(page, "pictureBoxIPrange2").Visible);
+                Assert.True(Named(page, "pictureBoxPortRange2").Visible);
+
+                // A rule block shows while its protocol entry is set.
+                Assert.False(Named(page, "panel0x5911n0").Visible);
+                Assert.True(Named(page, "panel0x5911n3").Visible);
             }
         }
 
