@@ -64,4 +64,10 @@ namespace PELTELOR.ElreVia.Refactoring
         bool ReorderVariablesIsPossible(ISignature signature, out string stReason);
         IRefactoringReorderVariablesOperation CreateReorderVariablesOperation(Guid signatureObjectGuid, IList<string> newOrder = null, string scopeHint = null, string stReason = null);
     }
+
+    /// <summary>Marks an editor whose call pins the refactoring's update-pins command updates (254 looks for it
+    /// among the embedded object types).</summary>
+    public interface IEditorSupportsUpdatePins
+    {
+    }
 }

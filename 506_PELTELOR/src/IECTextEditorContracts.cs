@@ -304,7 +304,9 @@ namespace PELTELOR.ElreVia.IECTextEditor
    public enum SmartTagPosition
    {
       OnWord,
-      AfterWord
+      AfterWord,
+      // After a keyword and the identifier that follows it (the refactoring's rename tag, 254).
+      AfterKeywordAndIdentifier
    }
 
    /// <summary>Offers the smart tags for a place of an editor's text.</summary>

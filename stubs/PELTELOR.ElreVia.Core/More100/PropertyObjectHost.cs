@@ -434,9 +434,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Execute = Invoke,
       ASIGN = AssignmentDest,
       ParameterAssignment = InOutVarAssignment,
-      Callee = 3000,
-      Revoke = 3001,
-      Constant = 3002
+      Callee = 0x40000,
+      Revoke = 0x80000,
+      Constant = 0x100000
    }
 
    /// <summary>Where and how a cross reference accesses its declaration.</summary>

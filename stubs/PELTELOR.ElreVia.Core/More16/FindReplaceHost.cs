@@ -344,7 +344,7 @@ namespace PELTELOR.ElreVia.Core.Objects
       IPSNode AffectedNode { get; }
    }
 
-   public class PSChangedEventArgs : EventArgs
+   public partial class PSChangedEventArgs : EventArgs
    {
       public PSChangedEventArgs(IPSChange[] changes)
       {

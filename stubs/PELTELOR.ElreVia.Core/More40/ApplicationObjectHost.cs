@@ -392,6 +392,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       public static string GetExplicitInitPOUName(string stGvlName) => "__init_" + stGvlName;
 
+      /// <summary>The property's name of one of its accessor signatures (__get/__set + name), else the name itself (254).</summary>
+      public static string GetPropertyName(string stAccessorName)
+      {
+         if (stAccessorName != null && (stAccessorName.StartsWith("__get", System.StringComparison.OrdinalIgnoreCase) || stAccessorName.StartsWith("__set", System.StringComparison.OrdinalIgnoreCase)))
+            return stAccessorName.Substring(5);
+         return stAccessorName;
+      }
+
       public static string GetExplicitExitPOUName(string stGvlName) => "__exit_" + stGvlName;
    }
 

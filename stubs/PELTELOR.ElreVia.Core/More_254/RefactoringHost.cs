@@ -140,38 +140,17 @@ namespace PELTELOR.ElreVia.Core.Objects
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    // The parts of the statements and expressions that the refactoring's visitors register (254).
+   public partial interface IPragmaIfStatement : IStatement { }
+
    public partial interface IForStatement
    {
       IExpression Counter { get; }
       IExpression Condition { get; }
    }
 
-   public partial interface IPragmaIfStatement : IStatement { }
-
-   public partial interface IPragmaAssertion
-   {
-      IExpression ConditionExpression { get; }
-   }
-
-   public partial interface ICastExpression
-   {
-      IExpression ExprWithType { get; }
-      IExpression Base { get; }
-   }
-
-   public partial interface INewExpression
-   {
-      IExpression Count { get; }
-   }
-
    public partial interface IVariableDeclarationListStatement
    {
       VarFlag Flags { get; }
-   }
-
-   public partial interface IPOUDeclarationStatement
-   {
-      IVariableDeclarationListStatement[] DeclarationLists { get; }
    }
 
    // Nodes of the tree like the others: they stand at a source position.
@@ -199,5 +178,199 @@ namespace PELTELOR.ElreVia.Compiler
       string GetQualifiedNameOfSignature(ISignature signature);
 
       PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode CreateNode(string stName, IAccessInfo accessInfo, CrossRefSearchType searchType, CrossRefOccurence occurence, CrossReferenceMatchType matchType);
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   /// <summary>The scanner's switches for comments, pragmas and line ends as their own tokens (254); a scanner that
+   /// does not implement this version returns none of them.</summary>
+   [ReleasedInterface]
+   public interface IScanner6 : IScanner
+   {
+      bool IncludeComments { get; set; }
+      bool IncludePragmas { get; set; }
+      bool IncludeEndOfLines { get; set; }
+   }
+
+   public static class ScannerSwitches
+   {
+      extension(IScanner scanner)
+      {
+         public bool IncludeComments
+         {
+            get => (scanner as IScanner6)?.IncludeComments ?? false;
+            set { if (scanner is IScanner6 s6) s6.IncludeComments = value; }
+         }
+
+         public bool IncludePragmas
+         {
+            get => (scanner as IScanner6)?.IncludePragmas ?? false;
+            set { if (scanner is IScanner6 s6) s6.IncludePragmas = value; }
+         }
+
+         public bool IncludeEndOfLines
+         {
+            get => (scanner as IScanner6)?.IncludeEndOfLines ?? false;
+            set { if (scanner is IScanner6 s6) s6.IncludeEndOfLines = value; }
+         }
+      }
+   }
+
+   /// <summary>The identifier flags the refactoring tests (names of IdFlags).</summary>
+   public static class IdentifierInfoFlag
+   {
+      public const IdFlags POUCall = (IdFlags)0x40000;
+   }
+
+   /// <summary>The scope of an identifier within its flags (254).</summary>
+   public static class AccessInfoFlags
+   {
+      public const IdFlags ScopeMask = (IdFlags)0x0F00;
+      public const IdFlags Global = (IdFlags)0x0100;
+   }
+
+   /// <summary>The names the refactoring gives accesses of a cross reference.</summary>
+   public static class AccessType
+   {
+      public const AccessFlag ValueWrite = AccessFlag.Write;
+      public const AccessFlag NameSpaceAccess = (AccessFlag)0x200000;
+   }
+
+   [ReleasedInterface]
+   public interface ISequenceStatement3 : ISequenceStatement2
+   {
+      System.Collections.Generic.IEnumerable<IStatement> StatementList { get; }
+   }
+
+   public static class CaseLabelCases
+   {
+      extension(IStatement label)
+      {
+         /// <summary>The values of a case label.</summary>
+         public IExpression[] cases => (label as ICaseLabelStatement)?.cases ?? Array.Empty<IExpression>();
+      }
+   }
+
+   public delegate void SignatureChangedEventHandler(object sender, SignatureChangedEventArgs e);
+
+   public enum ELMPreCompileSetType
+   {
+      lmpstGeneric = 3500
+   }
+
+   /// <summary>The pre-compile service that finds a signature in a kind of pre-compile set.</summary>
+   [ReleasedInterface]
+   public interface ILMPreCompileService2 : ILMPreCompileService
+   {
+      ISignature FindSignature(ELMPreCompileSetType setType, Guid objectGuid, out ILMPreCompileSet precompileSet);
+   }
+
+   /// <summary>The pre-compile service that tells when its checks are done.</summary>
+   [ReleasedInterface]
+   public interface ILMPreCompileCheckerService
+   {
+      event CompileEventHandler AfterPrecompileChecksDone;
+   }
+
+   public static class RefactoringManagerMembers
+   {
+      extension(ILanguageModelManager22 manager)
+      {
+         /// <summary>Ends the pending pre-compile checks; the stand-in checks at once, so nothing is pending.</summary>
+         public void FinishPrecompileChecks() { }
+      }
+
+      extension(PELTELOR.ElreVia.LanguageModelUtilities.IPreCompileUtilities7 utilities)
+      {
+         /// <summary>The keyword of the declaration section of a variable (VAR, VAR_INPUT, ...), from its flags.</summary>
+         public string GetScopeDeclarationIdentifier(IVariable variable)
+         {
+            if (variable == null) return null;
+            if (variable.HasFlag(VarFlag.Inout)) return "VAR_IN_OUT";
+            if (variable.HasFlag(VarFlag.Input)) return "VAR_INPUT";
+            if (variable.HasFlag(VarFlag.Output)) return "VAR_OUTPUT";
+            if (variable.HasFlag(VarFlag.Global)) return "VAR_GLOBAL";
+            if (variable.HasFlag(VarFlag.External)) return "VAR_EXTERNAL";
+            if (variable.HasFlag(VarFlag.Temp)) return "VAR_TEMP";
+            if (variable.HasFlag(VarFlag.Static)) return "VAR_STAT";
+            return "VAR";
+         }
+      }
+
+      extension(ICrossReferenceService service)
+      {
+         public System.Collections.Generic.IList<PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode> GetCrossReferenceNodesWithinApplication(string stSignature, string stVariable, Guid objectGuid,
+            CrossRefSearchType searchType, CrossRefOccurence occurence, CrossReferenceMatchType matchType, Guid guidApplication)
+            => (service as PELTELOR.ElreVia.Compiler.ICrossReferenceService4)?.GetCrossReferenceNodesWithinApplication(null, null, stVariable, searchType, occurence, matchType, guidApplication)
+               ?? new System.Collections.Generic.List<PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode>();
+      }
+   }
+}
+
+namespace PELTELOR.ElreVia.LanguageModelUtilities
+{
+   /// <summary>A cross reference with the nodes that belong to it and the object of its position (254).</summary>
+   [ReleasedInterface]
+   public interface ICrossReferenceNode3 : ICrossReferenceNode2
+   {
+      System.Collections.Generic.IEnumerable<ICrossReferenceNode> AdditionalNodes { get; }
+      Guid PositionGuid { get; }
+   }
+
+   public static class CrossReferenceNodeMembers
+   {
+      extension(ICrossReferenceNode2 node)
+      {
+         public System.Collections.Generic.IEnumerable<ICrossReferenceNode> AdditionalNodes
+            => (node as ICrossReferenceNode3)?.AdditionalNodes ?? Array.Empty<ICrossReferenceNode>();
+
+         public Guid PositionGuid => (node as ICrossReferenceNode3)?.PositionGuid ?? node.ObjectGuid;
+      }
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+   public partial class ObjectSetEventArgs
+   {
+      public ObjectSetEventArgs() { }
+
+      public ObjectSetEventArgs(IMetaObject metaObject, bool bCommit)
+      {
+         MetaObject = metaObject;
+         Commit = bCommit;
+      }
+
+      public IMetaObject MetaObject { get; }
+
+      /// <summary>True where the object was set for good (not during a transaction's try).</summary>
+      public bool Commit { get; }
+   }
+
+   public partial class PSChangedEventArgs
+   {
+      public int ProjectHandle { get; set; }
+   }
+
+   public partial interface IProjectStructure6
+   {
+      event EventHandler<PSQueryRollbackEventArgs> QueryRollback;
+   }
+
+   public sealed partial class HostProjectStructure
+   {
+      public event EventHandler<PSQueryRollbackEventArgs> QueryRollback;
+
+      internal void OnQueryRollback(PSQueryRollbackEventArgs e) => QueryRollback?.Invoke(this, e);
+   }
+
+   public static class MetaObjectNamespace
+   {
+      extension(IMetaObject metaObject)
+      {
+         /// <summary>The namespace in which the object's name must be unique.</summary>
+         public Guid Namespace => metaObject.Object?.Namespace ?? Guid.Empty;
+      }
    }
 }

@@ -9,9 +9,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public partial interface ICallInstanceExpression : IExpression { }
 
    [ReleasedInterface]
-   public partial interface IPoolScopeExpression : IExpression { }
-
-   [ReleasedInterface]
    public partial interface ICurrentTaskExpression : IExpression { }
 
    [ReleasedInterface]
@@ -93,6 +90,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public partial interface IPOUDeclarationStatement
    {
       Operator Class { get; }
+      IVariableDeclarationListStatement[] DeclarationLists { get; }
    }
 
    public partial interface ITypeDeclarationStatement
@@ -114,8 +112,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public partial interface ICastExpression
    {
+      IExpression Base { get; }
+      IExpression ExprWithType { get; }
       object ExplicitelySpecifiedType { get; }
    }
+
+   public partial interface INewExpression { IExpression Count { get; } }
 
    [ReleasedInterface]
    public interface INewExpression2 : INewExpression { System.Collections.Generic.IList<IExpression> FBInitParams { get; } }
@@ -129,8 +131,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public partial interface IScope { IScope GlobalScope { get; } }
 
    public partial interface ISystemScopeExpression { IExpression Base { get; } }
-
-   public partial interface IPoolScopeExpression { IExpression Base { get; } }
 
    public partial interface ICurrentTaskExpression { IExpression Base { get; } }
 
@@ -154,6 +154,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public partial interface IPragmaAssertion
    {
+      IExpression ConditionExpression { get; }
       string ErrorOutput { get; }
    }
 
@@ -171,7 +172,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public partial interface IBreakPointStatement
    {
-      long BPPosition { get; }
       long SuccessorPosition { get; }
    }
 

@@ -304,7 +304,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedDelegate]
    public delegate void ObjectPropertyModifiedEventHandler(object sender, ObjectPropertyModifiedEventArgs e);
 
-   public class ObjectSetEventArgs : EventArgs
+   public partial class ObjectSetEventArgs : EventArgs
    {
    }
 

@@ -120,7 +120,7 @@ namespace PELTELOR.ElreVia.Refactoring
 				// GetRefactoringContext may replace guidVar and stSignatureName. The branches
 				// below use the replaced values, not objectGuid.
 				if (optarg != null)
-					rct = optarg.GetRefactoringContext( ref guidVar, ref stSignatureName );
+					rct = optarg.GetRefactoringContext( out guidVar, out stSignatureName );
 
 				IRefactoringRenameOperation op = null;
 				try

@@ -111,7 +111,7 @@ namespace PELTELOR.ElreVia.Refactoring
         /// </summary>
         internal static ITreeDiffView CreateTreeDiffView()
         {
-            return APEnvironment.TreeDiffViewFactory.Create();
+            return (ITreeDiffView)APEnvironment.TreeDiffViewFactory.Create();
         }
 
         #endregion
@@ -608,7 +608,7 @@ namespace PELTELOR.ElreVia.Refactoring
             return variableDeclaration.Scope.ToString();
         }
 
-        internal static ISignature FindSignature(Guid guidObject, out IPreCompileContext precom)
+        internal static ISignature FindSignature(this Guid guidObject, out IPreCompileContext precom)
         {
             // The generic precompile set is preferred when the service supports
             // ILMPreCompileService2. Otherwise the language model manager is used.
@@ -633,7 +633,7 @@ namespace PELTELOR.ElreVia.Refactoring
                 string name;
                 Guid currSelectedGuid;
                 IPreCompileContext precom;
-                IExpression nodeSelected_;
+                IExpression6 nodeSelected_;
                 APEnvironment.BrowserCommandHelper.GetCurrentSelection(WhatToFind.W2F_IdentifierOnly, out nodeSelected_, out name, out currSelectedGuid, out precom);
                 IExpression6 nodeSelected = nodeSelected_ as IExpression6;
                 if (!String.IsNullOrEmpty(name) && currSelectedGuid != Guid.Empty && precom != null)

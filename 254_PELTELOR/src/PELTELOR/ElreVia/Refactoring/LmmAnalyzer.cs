@@ -646,7 +646,7 @@ namespace PELTELOR.ElreVia.Refactoring
 					INewExpression2 newExpression2 = newExpression as INewExpression2;
 					if (newExpression2 != null)
 					{
-						IEnumerable<IAssignmentExpression> fBInitParams = newExpression2.FBInitParams;
+						IEnumerable<IAssignmentExpression> fBInitParams = newExpression2.FBInitParams?.OfType<IAssignmentExpression>();
 						if (fBInitParams != null)
 						{
 							foreach (IAssignmentExpression assignmentExpression in fBInitParams)

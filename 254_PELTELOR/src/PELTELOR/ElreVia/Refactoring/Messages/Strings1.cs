@@ -21,6 +21,12 @@ namespace PELTELOR.ElreVia.Refactoring.Messages
         /// Places the message at the given source position. pos must not be null, for the same
         /// reason.
         /// </summary>
+        /// <summary>Places the message at the position of a cross reference.</summary>
+        public Message(PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode node, string text, Severity severity)
+            : this(node.AccessInfo.Position, text, severity)
+        {
+        }
+
         public Message(ISourcePosition pos, string text, Severity severity)
             : this(pos.ProjectHandle, pos.ObjectGuid, pos.Position, pos.PositionOffset, pos.Length, text, severity)
         {

@@ -42,7 +42,7 @@ namespace PELTELOR.ElreVia.Refactoring.RemoveVariable
             // exists.
             var ownerGuid = Guid.Parse(arguments[0]);
             var stVariableName = arguments[1];
-            var operation = ((IRefactoringFactories3)Common.Factories).CreateRemoveVariableOperation(ownerGuid, stVariableName, null, false);
+            var operation = Common.Factories.CreateRemoveVariableOperation(ownerGuid, stVariableName, null, false);
 
             try
             {

@@ -243,7 +243,7 @@ namespace PELTELOR.ElreVia.Refactoring.Rename
             // Editors are saved before the operation is built, so unsaved edits are part of what
             // gets renamed. This happens before the guid is parsed, so a bad guid still leaves the
             // editors saved.
-            APEnvironment.Engine.EditorManager.SaveAllEditors(noerrors: true);
+            APEnvironment.Engine.EditorManager.SaveAllEditors(true);
 
             Guid objectGuid = Guid.Parse(arguments[1]);
             IRefactoringRenameOperation iRefRenameOperation;

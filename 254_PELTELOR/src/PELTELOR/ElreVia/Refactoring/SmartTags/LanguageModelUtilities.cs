@@ -214,6 +214,39 @@ namespace PELTELOR.ElreVia.Refactoring.SmartTags
             }
         }
 
+        /// <summary>
+        /// A rename tag where the identifier at the helper's place stands where a variable of the last
+        /// pre-compiled signature was declared, under another name: it renames the declared name to the typed one.
+        /// </summary>
+        private static ISmartTag CreateRenameSmartTag(ISmartTagContext context, IECTextEditorHelper helper)
+        {
+            ISignature signature = LanguageModelListener.Singleton.LastSavedActiveCompiledPOU?.Signature;
+            if (signature == null || context.TextDocument == null)
+                return null;
+            int nColumn = helper.Offset - context.LineStart;
+            if (nColumn < 0 || nColumn + helper.Length > context.Line.Length)
+                return null;
+            string stNewName = context.Line.Substring(nColumn, helper.Length);
+            foreach (IVariable variable in signature.All ?? new IVariable[0])
+            {
+                ISourcePosition pos = variable.SourcePosition;
+                if (pos == null || pos.PositionOffset != nColumn)
+                    continue;
+                int nLine = context.TextDocument.FindLineById(pos.Position);
+                if (context.TextDocument.GetLineStartOffset(nLine) != context.LineStart)
+                    continue;
+                if (string.Equals(variable.OrgName, stNewName, StringComparison.OrdinalIgnoreCase))
+                    return null;
+                return new RenameSmartTag(context, helper.SmartTagPosition, helper.Offset, helper.Length, RefactoringContextType.VARIABLE)
+                {
+                    OrgName = variable.OrgName,
+                    NewName = stNewName,
+                    SignatureObjectGuid = signature.ObjectGuid
+                };
+            }
+            return null;
+        }
+
         private ISmartTag[] GetSmartTags_Unsafe(ISmartTagContext context, Control control)
         {
             // Matches by full type name, not by type identity. A null control yields no tags.

@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.Refactoring.UpdatePins {
         public RefactorUpdatePinsCommand() {
             this.OldSignature = null;
             this.NewSignature = null;
-            ((ILanguageModelManager21)(APEnvironment.LanguageModelMgr)).SignatureChanged += new SignatureChangedEventHandler(this.OnSignatureChanged);
+            ((ILanguageModelManager21)(APEnvironment.LanguageModelMgr)).SignatureChanged += this.OnSignatureChanged;
             ((IEngine)(APEnvironment.Engine)).Projects.PrimaryProjectSwitched += new PrimaryProjectSwitchedEventHandler(this.OnPrimaryProjectSwitched);
         }
         
@@ -50,7 +50,7 @@ namespace PELTELOR.ElreVia.Refactoring.UpdatePins {
         }
         
         ~RefactorUpdatePinsCommand() {
-            ((ILanguageModelManager21)(APEnvironment.LanguageModelMgr)).SignatureChanged -= new SignatureChangedEventHandler(this.OnSignatureChanged);
+            ((ILanguageModelManager21)(APEnvironment.LanguageModelMgr)).SignatureChanged -= this.OnSignatureChanged;
             ((IEngine)(APEnvironment.Engine)).Projects.PrimaryProjectSwitched -= new PrimaryProjectSwitchedEventHandler(this.OnPrimaryProjectSwitched);
         }
         
@@ -446,7 +446,7 @@ namespace PELTELOR.ElreVia.Refactoring.MultiRefactoringOp {
                 ListViewItem lvi = new ListViewItem(operation.Description, group);
                 // Items start checked only if the operation is already among the selected
                 // sub-operations.
-                lvi.Checked = operations.SelectedSubOperations.Contains(operation);
+                lvi.Checked = System.Linq.Enumerable.Contains(operations.SelectedSubOperations, operation);
                 lvi.Tag = operation;
                 lvi.ToolTipText = (operation.ToolTip ?? "");
                 this._selectRefactoringListView.Items.Add(lvi);

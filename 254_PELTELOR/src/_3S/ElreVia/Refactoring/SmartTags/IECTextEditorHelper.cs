@@ -62,6 +62,27 @@ namespace _3S.ElreVia.Refactoring.SmartTags
 
     #endregion
 
+    /// <summary>
+    /// Finds the identifier at the caret (TryGetSelectedIdentifierRange) and keeps its place in Offset and Length.
+    /// False where there is none, or where the editor's messages say the identifier at that place is not defined
+    /// (no rename is offered for a name the compiler does not know).
+    /// </summary>
+    internal bool CheckMessagesAtPosition(ISmartTagContext context, Control control)
+    {
+      int nBefore, nLineStartOffset, nWordEnd, nWordStart;
+      if (!TryGetSelectedIdentifierRange(context, control, out nBefore, out nLineStartOffset, out nWordEnd, out nWordStart) || nWordEnd <= nWordStart)
+        return false;
+      Offset = nLineStartOffset + nWordStart;
+      Length = nWordEnd - nWordStart;
+      foreach (IMessage message in PELTELOR.ElreVia.Refactoring.APEnvironment.MessageStorage.GetMessages(new PreCompileMessageCategory()) ?? new IMessage[0])
+      {
+        IMessage4 msg = message as IMessage4;
+        if (msg != null && msg.ObjectGuid == context.ObjectGuid && IsIdentNotDefinedMessage(msg) && IsMessageInRange(msg, context.TextDocument, nLineStartOffset, nWordStart))
+          return false;
+      }
+      return true;
+    }
+
     #region Get selection from declaration editor
 
     /// <summary>
