@@ -105,7 +105,25 @@ namespace OnlineExpression.Tests
    }
 
    [SystemInterface("PELTELOR.ElreVia.Compiler.ICrossReferenceService4")]
-   public class TestCrossReferenceService : ICrossReferenceService4 { }
+   /// <summary>Present for the parts that inject it; no test here asks it anything.</summary>
+   public class TestCrossReferenceService : ICrossReferenceService4
+   {
+      System.Collections.Generic.IEnumerable<IRelatedSignature> ICrossReferenceService.GetRelatedSignatures(ISignature s, PELTELOR.ElreVia.LanguageModelUtilities.SignatureRelationFlags f) => throw new NotSupportedException();
+      IAccessInfo2 ICrossReferenceService2.CreateAccessInfo(ISourcePosition p, AccessFlag f, Guid a, Guid c) => throw new NotSupportedException();
+      PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode ICrossReferenceService2.CreateNode(string n, IAccessInfo a, IVariable v, ISignature s, CrossRefSearchType t, CrossRefOccurence o, CrossReferenceMatchType m) => throw new NotSupportedException();
+      ISourcePosition ICrossReferenceService2.CreateSourcePosition(int h, Guid g, long l, short? c, short n) => throw new NotSupportedException();
+      System.Collections.Generic.IList<PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode> ICrossReferenceService3.GetCrossReferenceNodesWithinApplication(System.Text.RegularExpressions.Regex r, Guid g, CrossRefSearchType t, CrossRefOccurence o, CrossReferenceMatchType m, Guid a) => throw new NotSupportedException();
+      System.Collections.Generic.IList<PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode> ICrossReferenceService3.GetCrossReferenceNodesWithinApplication(string n, string sc, Guid g, CrossRefSearchType t, CrossRefOccurence o, CrossReferenceMatchType m, Guid a) => throw new NotSupportedException();
+      System.Collections.Generic.IList<PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode> ICrossReferenceService3.GetCrossReferenceNodesWithinProject(System.Text.RegularExpressions.Regex r, Guid g, CrossRefSearchType t, CrossRefOccurence o, CrossReferenceMatchType m) => throw new NotSupportedException();
+      System.Collections.Generic.IList<PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode> ICrossReferenceService3.GetCrossReferenceNodesWithinProject(string n, string sc, Guid g, CrossRefSearchType t, CrossRefOccurence o, CrossReferenceMatchType m) => throw new NotSupportedException();
+      System.Collections.Generic.IList<PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode> ICrossReferenceService3.GetCrossReferenceNodesWithinProjectAndSourceLibraries(System.Text.RegularExpressions.Regex r, Guid g, CrossRefSearchType t, CrossRefOccurence o, CrossReferenceMatchType m) => throw new NotSupportedException();
+      System.Collections.Generic.IList<PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode> ICrossReferenceService3.GetCrossReferenceNodesWithinProjectAndSourceLibraries(string n, string sc, Guid g, CrossRefSearchType t, CrossRefOccurence o, CrossReferenceMatchType m) => throw new NotSupportedException();
+      System.Collections.Generic.IList<PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode> ICrossReferenceService3.GetCrossReferenceNodesWithinSignature(System.Text.RegularExpressions.Regex r, Guid g, CrossRefSearchType t, CrossRefOccurence o, CrossReferenceMatchType m, Guid sg) => throw new NotSupportedException();
+      System.Collections.Generic.IList<PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode> ICrossReferenceService3.GetCrossReferenceNodesWithinSignature(string n, string sc, Guid g, CrossRefSearchType t, CrossRefOccurence o, CrossReferenceMatchType m, Guid sg) => throw new NotSupportedException();
+      PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode ICrossReferenceService4.CreateNode(string n, IAccessInfo a, CrossRefSearchType t, CrossRefOccurence o, CrossReferenceMatchType m) => throw new NotSupportedException();
+      System.Collections.Generic.IList<PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode> ICrossReferenceService4.GetCrossReferenceNodesWithinApplication(ISignature s, IVariable v, string n, CrossRefSearchType t, CrossRefOccurence o, CrossReferenceMatchType m, Guid a) => throw new NotSupportedException();
+      string ICrossReferenceService4.GetQualifiedNameOfSignature(ISignature s) => throw new NotSupportedException();
+   }
 
    [SystemInterface("PELTELOR.ElreVia.Core.Online.IOnlineManager")]
    public class TestOnlineManager : IOnlineManager { public IOnlineDevice GetOnlineDevice(Guid objectGuid) { return null; } public event AfterApplicationLoginEventHandler AfterApplicationLogin { add { } remove { } } public event AfterApplicationLogoutEventHandler AfterApplicationLogout { add { } remove { } } public event AfterDeviceLoginEventHandler AfterDeviceLogin { add { } remove { } } public event AfterDeviceLogoutEventHandler AfterDeviceLogout { add { } remove { } } public event ApplicationStateChangedEventHandler ApplicationStateChanged { add { } remove { } } }

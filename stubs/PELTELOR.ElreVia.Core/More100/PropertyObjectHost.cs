@@ -67,13 +67,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Occurence = 512,
       // Read by the cross-reference view (404).
       Address = 1024,
-      // The names the refactoring (254) uses.
-      AllSearch = 3000,
-      ForwardSearch = 3001,
-      FindPropertyIdentifierAccesslies = 3002,
-      Objects = 3003,
+      // The names the refactoring (254) uses (bits of their own: the search type is read as flags).
+      AllSearch = 2048,
+      ForwardSearch = 4096,
+      FindPropertyIdentifierAccesslies = 8192,
+      Objects = 16384,
       Identifier = Identifiers,
-      FindPropertyNameReferences = 3004
+      FindPropertyNameReferences = 32768
    }
 
    /// <summary>Which kind of occurrence a cross reference search looks for.</summary>
@@ -103,9 +103,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the cross-reference view (404).
       AllOccurences = Decl | Usage | Read | Write | Address,
       // Searched by the refactoring (254): the language model's references, the ST parts' and those in comments.
-      LanguageModel = 3000,
-      StPart = 3001,
-      WithComments = 3002,
+      LanguageModel = 2048,
+      StPart = 4096,
+      WithComments = 8192,
       // The names the refactoring (254) uses.
       AllOccurrences = AllOccurences
    }
@@ -134,12 +134,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the cross-reference view (404).
       NameEquals = Exact,
       // Searched by the refactoring (254).
-      IgnoreCase = 3000,
+      IgnoreCase = 256,
       // The names the refactoring (254) uses.
-      Both = 3001,
-      TextContentMatch = 3002,
+      Both = 512,
+      TextContentMatch = 1024,
       Shadow = Shadowed,
-      Sensitive = 3003,
+      Sensitive = 2048,
       NameMatch = Name
    }
 
@@ -167,9 +167,9 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
       UnclarifedLineage = 128,
       UnclarifiedStructuralReference = 256,
       // Followed by the refactoring's add-variable operation (254).
-      HasImplementation = 3000,
-      ImplementationReference = 3001,
-      Invoke = 3002
+      HasImplementation = 512,
+      ImplementationReference = 1024,
+      Invoke = 2048
    }
 }
 
