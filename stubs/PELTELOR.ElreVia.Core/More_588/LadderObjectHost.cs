@@ -132,6 +132,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public partial interface ISystemScopeExpression { IExpression Base { get; } }
 
+   [ReleasedInterface]
+   public partial interface IPoolScopeExpression : IExpression { IExpression Base { get; } }
+
    public partial interface ICurrentTaskExpression { IExpression Base { get; } }
 
    public partial interface IDefineReference { string Define { get; } }
@@ -172,6 +175,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public partial interface IBreakPointStatement
    {
+      long BPPosition { get; }
       long SuccessorPosition { get; }
    }
 
