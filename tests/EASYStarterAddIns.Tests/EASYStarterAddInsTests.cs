@@ -130,12 +130,12 @@ namespace EASYStarterAddIns.Tests
             var i500 = DeviceOfType("IOFW51A");
             var other = DeviceOfType("69075003AB");
 
-            var extras = Assert.Single(addInManager.GetAddInControlDescriptions(i500));
-            Assert.IsType<DeviceI500EASYStarterAddIn>(extras.AddIn);
+            // 307's i500 add-in (its logbook page) lies in the same folder; the Extras tab is this add-in's one.
+            var extras = Assert.Single(addInManager.GetAddInControlDescriptions(i500), description => description.AddIn is DeviceI500EASYStarterAddIn);
             Assert.Equal("Lanrovel.i500.Extras", extras.SystemName);
             Assert.DoesNotContain(addInManager.GetAddInControlDescriptions(other), description => description.AddIn is DeviceI500EASYStarterAddIn);
             connections.Setup(c => c.GetConnectionState(i500)).Returns(ConnectionState.Online);
-            Assert.Empty(addInManager.GetAddInControlDescriptions(i500));
+            Assert.DoesNotContain(addInManager.GetAddInControlDescriptions(i500), description => description.AddIn is DeviceI500EASYStarterAddIn);
         }
     }
 }
