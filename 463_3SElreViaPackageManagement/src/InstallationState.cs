@@ -29,7 +29,12 @@ namespace _3S.ElreVia.PackageManagement
 		/// Plug-in has not been changed.
 		/// </summary>		
 		[ReleasedEnumMember("3.5.0.0")]
-		None
+		None,
+
+		/// <summary>
+		/// Item already exists in the target and was left as it is (the visual styles' log text, 668).
+		/// </summary>
+		AlreadyExists = 3803
 
 	}
 }

@@ -37,7 +37,9 @@ namespace PELTELOR.ElreVia.Core.Objects
       Dictionary0,
       Dictionary1,
       Dictionary2,
-      Legacy
+      Legacy,
+      // The visual styles' (668) repository sources: stored one after the other.
+      Flat = 3801
    }
 
    [ReleasedInterface]

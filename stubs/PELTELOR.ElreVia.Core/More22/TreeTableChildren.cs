@@ -48,6 +48,8 @@ namespace PELTELOR.ElreVia.Controls.Controls
         Inner,
         // The editable part of a cell, which the PLCopenXML plug-in (370) asks for.
         EditableArea,
+        // The editable part of a cell, which the visual styles browser (668) asks for.
+        EditArea = EditableArea,
         // The label being edited, which the IEC exchange plug-in (507) asks for.
         LabelEdit,
         // Named by the OPC UA data model (479).

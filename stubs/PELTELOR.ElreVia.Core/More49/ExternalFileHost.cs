@@ -109,7 +109,9 @@ namespace PELTELOR.ElreVia.Core.Options
       System,
       ReadWrite,
       // The NVL object's (336) feature setting.
-      Default
+      Default,
+      // The visual styles' (668) repository and style settings.
+      Writable = 3800
    }
 
    /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Options;
@@ -8,9 +9,6 @@ using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.ImagePool;
 using PELTELOR.ElreVia.VersionCompatibilityManager;
-using PELTELOR.ElreVia.VisualEditor;
-using PELTELOR.ElreVia.VisualElemRepository;
-using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 
 namespace PELTELOR.ElreVia.VisualStyles
 {
@@ -18,7 +16,7 @@ namespace PELTELOR.ElreVia.VisualStyles
     /// Holds the injected service providers. The constructor injects into the bag's own properties,
     /// so constructing it is what wires everything up.
     /// </summary>
-    class DependencyBag : IDependencyInjectable
+    partial class DependencyBag : IDependencyInjectable
     {
         public DependencyBag()
         {
@@ -57,21 +55,13 @@ namespace PELTELOR.ElreVia.VisualStyles
         [InjectSingleInstance]
         public ISingleInstanceProvider<IArchiveWriter> BinaryArchiveWriterProvider { get; private set; }
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<IStyleImagePoolUtils> StyleImagePoolUtilsProvider { get; private set; }
-        [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IVersionCompatibilityManager2> VersionCompatibilityMgrProvider { get; private set; }
-        [InjectSingleInstance]
-        public ISingleInstanceProvider<IVisualizationRenderer> OfflineVisualizationRendererProvider { get; private set; }
         /// <summary>
         /// Injected as a value rather than a provider, so it keeps whatever was injected when the
         /// bag was built.
         /// </summary>
         [InjectActiveProfile]
         public IProfileInformation ProfileInformation { get; private set; }
-        [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<IVisualizationProfileManager4> VisualizationProfileMgrProvider { get; private set; }
-        [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<IVisualElementRepository> VisualElementRepositoryProvider { get; private set; }
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IVectorbasedImageConversionService> VectorbasedImageConversionServiceProvider { get; private set; }
         [InjectSingleInstance(Shared = true)]
@@ -84,7 +74,7 @@ namespace PELTELOR.ElreVia.VisualStyles
     /// Static access point for the injected services. Each accessor asks its provider at call time
     /// and caches nothing itself.
     /// </summary>
-    internal static class APEnvironment
+    internal static partial class APEnvironment
     {
         public static IEngine9 Engine
         {
@@ -136,35 +126,13 @@ namespace PELTELOR.ElreVia.VisualStyles
         {
             return s_bag.Value.BinaryArchiveWriterProvider.Create();
         }
-        public static IStyleImagePoolUtils StyleImagePoolUtils
-        {
-            get { return s_bag.Value.StyleImagePoolUtilsProvider.Value; }
-        }
         public static IVersionCompatibilityManager2 VersionCompatibilityMgr
         {
             get { return s_bag.Value.VersionCompatibilityMgrProvider.Value; }
         }
-        public static IVisualizationRenderer CreateOfflineVisualizationRenderer()
-        {
-            return s_bag.Value.OfflineVisualizationRendererProvider.Create();
-        }
         public static IProfileInformation ProfileInformation
         {
             get { return s_bag.Value.ProfileInformation; }
-        }
-        /// <summary>
-        /// Global instance
-        /// </summary>
-        public static IVisualizationProfileManager4 VisualizationProfileMgr
-        {
-            get { return s_bag.Value.VisualizationProfileMgrProvider.Value; }
-        }
-        /// <summary>
-        /// Global instance
-        /// </summary>
-        public static IVisualElementRepository VisualElementRepository
-        {
-            get { return s_bag.Value.VisualElementRepositoryProvider.Value; }
         }
         public static IVectorbasedImageConversionService VectorbasedImageConversionService
         {

@@ -69,7 +69,7 @@ namespace PELTELOR.ElreVia.VisualStyles
             if (stFile == null)
                 throw new ArgumentNullException(nameof(stFile));
 
-            return StylesParser.ParseFile(stFile, checkBaseStyles: true);
+            return StylesParser.ParseFile(stFile, checkImages: true);
         }
 
         public IVisualizationStyle CreateVisualizationStyle(Stream stream, string stLocation)

@@ -5,8 +5,6 @@ namespace PELTELOR.ElreVia.VisualStyles {
     using System.Xml.Linq;
     using System.IO;
 	using PELTELOR.ElreVia.Core.Objects;
-	using PELTELOR.ElreVia.VisualElements;
-	using PELTELOR.ElreVia.VisualElementRepository;
 	using PELTELOR.ElreVia.Core;
 	using PELTELOR.ElreVia.Core.Components;
     using PELTELOR.ElreVia.VisualStyles.Resources;
@@ -199,7 +197,7 @@ namespace PELTELOR.ElreVia.VisualStyles {
                 strRedirect.Seek(0, SeekOrigin.Begin);
                 using (var f = new PELTELOR.ElreVia.Utilities.AuthFileStream(System.IO.Path.Combine(stFolder, RepositorySource.StyleFileName),
                     System.IO.FileMode.Create, System.IO.FileAccess.Write)) {
-                        PELTELOR.ElreVia.VisualElementRepository.Utilities.CopyStream(strRedirect, f);
+                        Utilities.CopyStream(strRedirect, f);
                 }                
             }
             catch (Exception e) {

@@ -4,7 +4,7 @@ using PELTELOR.ElreVia.Core;
 
 namespace PELTELOR.ElreVia.VisualStyles
 {
-    class StylesPreview : IVisualizationStylesPreview
+    partial class StylesPreview : IVisualizationStylesPreview
     {
         private Repository _repos;
 
@@ -36,29 +36,6 @@ namespace PELTELOR.ElreVia.VisualStyles
         {
             PreviewStyleInfo previewStyleInfo = new PreviewStyleInfo(_repos, displayName);
             return previewStyleInfo.TryLoadImageFromRepository();
-        }
-
-        public Image LoadOrCreatePreviewImage(string displayName)
-        {
-            Image image = TryLoadPreviewImage(displayName);
-            if (image != null)
-            {
-                return image;
-            }
-
-            // Rendering writes the image into the repository cache; the image is then read back
-            // from the cache, so this can still return null if rendering stored nothing.
-            using (IVisualizationStylesPreviewRenderer creator = this.CreatePreviewCreator())
-            {
-                creator.RenderPreviewImage(displayName);
-            }
-            image = TryLoadPreviewImage(displayName);
-            return image;
-        }
-
-        public IVisualizationStylesPreviewRenderer CreatePreviewCreator()
-        {
-            return new StylesPreviewRenderer(_repos);
         }
 
         #endregion

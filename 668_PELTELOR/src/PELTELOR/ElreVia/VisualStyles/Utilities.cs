@@ -12,8 +12,6 @@ using System.Runtime.InteropServices;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.VisualObject.XmlSerializable;
-using PELTELOR.ElreVia.VisualStyles.LibraryProvider;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualStyles.Editor;
 using PELTELOR.ElreVia.VisualStyles.Resources;
@@ -23,7 +21,7 @@ namespace PELTELOR.ElreVia.VisualStyles
     /// <summary>
     /// Static helpers for style entry types, names, paths, files and profile lookups.
     /// </summary>
-    public static class Utilities
+    public static partial class Utilities
     {
         public static bool IsValidIdentifier(string st)
         {
@@ -393,42 +391,7 @@ namespace PELTELOR.ElreVia.VisualStyles
 
 
 
-        /// <summary>
-        /// Searches the sub-objects of the application for a visual manager object
-        /// and returns its <see cref="Guid"/>.
-        /// </summary>
-        internal static Guid FindVisualManager(int nProjectHandle, Guid gdApplication)
-        {
-            // Only direct sub-objects of the application are searched; the first visual manager
-            // wins, and Guid.Empty means there is none.
-            foreach (Guid sub in APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, gdApplication).SubObjectGuids)
-            {
-                IMetaObjectStub stub = APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, sub);
-                if (typeof(IVisualManagerObject).IsAssignableFrom(stub.ObjectType))
-                {
-                    return sub;
-                }
-            }
-            return Guid.Empty;
-        }
 
-        internal static VisualElemRepository.IRepositoryProfile FindVisuProfileByName(string profileName)
-        {
-            // Profiles not implementing IVisualizationProfile2 are skipped; names match
-            // case-sensitively, the first match wins, and null is returned when none matches.
-            foreach (VisualElemRepository.Profiles.IVisualizationProfile profile in APEnvironment.VisualizationProfileMgr.AvailableProfiles)
-            {
-                VisualElemRepository.Profiles.IVisualizationProfile2 profile2 = (profile as VisualElemRepository.Profiles.IVisualizationProfile2);
-                if (profile2 != null)
-                {
-                    if (profile2.Name == profileName)
-                    {
-                        return profile2.RepositoryProfile;
-                    }
-                }
-            }
-            return null;
-        }
 
         /// <summary>
         /// Decided by the ".svg" extension alone, ignoring case.
@@ -454,31 +417,7 @@ namespace PELTELOR.ElreVia.VisualStyles
             }
         }
 
-        public static Version GetCurrentVisuElemsVersion()
-        {
-            return GetCurrentVisuLibVersion("System", "VisuElems");
-        }
 
-        /// <summary>
-        /// Looks only in the active profile and matches company and title ignoring case; returns
-        /// null when there is no active profile or no such library.
-        /// </summary>
-        private static Version GetCurrentVisuLibVersion(string company, string title)
-        {
-            VisualElemRepository.Profiles.IVisualizationProfile profile = APEnvironment.VisualizationProfileMgr.ActiveProfile;
-            if (profile == null)
-                return null;
-                
-            foreach (VisualElemRepository.Profiles.IVisualizationLibrary lib in profile.Libraries)
-            {
-                if (lib.Company.Equals(company, StringComparison.OrdinalIgnoreCase)
-                 && lib.Title.Equals(title, StringComparison.OrdinalIgnoreCase))
-                {
-                    return lib.Version;
-                }
-            }
-            return null;
-        }
 
         #endregion
     }

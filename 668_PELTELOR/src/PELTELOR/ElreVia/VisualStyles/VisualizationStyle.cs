@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Utilities;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.Objects;

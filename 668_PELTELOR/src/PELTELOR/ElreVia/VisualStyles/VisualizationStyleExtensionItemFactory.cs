@@ -1,4 +1,5 @@
 using PELTELOR.ElreVia.PackageManagement;
+using _3S.ElreVia.PackageManagement;
 using System.Xml;
 using PELTELOR.ElreVia.Core.Components;
 

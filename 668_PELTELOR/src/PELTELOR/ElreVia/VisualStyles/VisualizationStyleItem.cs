@@ -7,6 +7,7 @@ using System.IO;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.PackageManagement;
+using _3S.ElreVia.PackageManagement;
 
 namespace PELTELOR.ElreVia.VisualStyles
 {

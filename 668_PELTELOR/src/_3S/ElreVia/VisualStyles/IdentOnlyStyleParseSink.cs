@@ -1,6 +1,6 @@
-using _3S.ElreVia.VisualToolsUtilities.Localization;
+using PELTELOR.ElreVia.VisualToolsUtilities.Localization;
 
-namespace _3S.ElreVia.VisualStyles
+namespace PELTELOR.ElreVia.VisualStyles
 {
 	/// <summary>
 	/// Parse sink that keeps only the style identification; entries and localization are ignored,

@@ -1,6 +1,6 @@
-using _3S.ElreVia.VisualToolsUtilities.Localization;
+using PELTELOR.ElreVia.VisualToolsUtilities.Localization;
 
-namespace _3S.ElreVia.VisualStyles
+namespace PELTELOR.ElreVia.VisualStyles
 {
 	/// <summary>
 	/// Parse sink that records only identification, base display name and the partial flag into a

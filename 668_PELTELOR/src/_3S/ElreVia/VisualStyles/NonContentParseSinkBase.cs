@@ -1,9 +1,9 @@
 using System.Text;
 
-using _3S.ElreVia.VisualToolsUtilities.Localization;
+using PELTELOR.ElreVia.VisualToolsUtilities.Localization;
 using System.Collections.Generic;
 
-namespace _3S.ElreVia.VisualStyles
+namespace PELTELOR.ElreVia.VisualStyles
 {
 	/// <summary>
 	/// Shared base for sinks that need no style content: every Include flag is false, and the

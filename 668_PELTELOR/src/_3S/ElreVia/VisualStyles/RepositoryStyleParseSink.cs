@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using _3S.ElreVia.VisualToolsUtilities.Localization;
+using PELTELOR.ElreVia.VisualToolsUtilities.Localization;
 
-namespace _3S.ElreVia.VisualStyles
+namespace PELTELOR.ElreVia.VisualStyles
 {
 	/// <summary>
 	/// Parse sink that builds a full VisualizationStyle, localizing each entry name for the current

@@ -1,12 +1,12 @@
-using _3S.ElreVia.VisualStyles.Editor;
-using _3S.ElreVia.VisualToolsUtilities.Localization;
+using PELTELOR.ElreVia.VisualStyles.Editor;
+using PELTELOR.ElreVia.VisualToolsUtilities.Localization;
 using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 
 
-namespace _3S.ElreVia.VisualStyles
+namespace PELTELOR.ElreVia.VisualStyles
 {
 	/// <summary>
 	/// Parse sink for the editor's data model: keeps comments, encoding and integral values as

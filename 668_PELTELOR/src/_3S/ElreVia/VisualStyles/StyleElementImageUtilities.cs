@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 
-namespace _3S.ElreVia.VisualStyles
+namespace PELTELOR.ElreVia.VisualStyles
 {
 	/// <summary>
 	/// Utilities to get additional infos.

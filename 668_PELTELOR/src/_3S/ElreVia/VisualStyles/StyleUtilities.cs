@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics; //for debug
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.VisualObject;
-using _3S.ElreVia.VisualObject.LAFInterfaces;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.VisualObject;
+using PELTELOR.ElreVia.VisualObject.LAFInterfaces;
 
 
-namespace _3S.ElreVia.VisualStyles
+namespace PELTELOR.ElreVia.VisualStyles
 {
 	/// <summary>
 	/// Expose informationen about styles.
@@ -50,7 +50,7 @@ namespace _3S.ElreVia.VisualStyles
 			if (objStub.ParentObjectGuid == Guid.Empty)
 				return DerivePoolOrLibStyle(nProjectHandle, out stStyleNotInstalled);
 
-			Guid visuMgr = _3S.ElreVia.VisualObject.Utilities.FindVisualManager(nProjectHandle, objStub.ParentObjectGuid);
+			Guid visuMgr = PELTELOR.ElreVia.VisualObject.Utilities.FindVisualManager(nProjectHandle, objStub.ParentObjectGuid);
 			if (visuMgr != Guid.Empty)
 			{
 				return StyleFromVisuMgr(nProjectHandle, visuMgr, out stStyleNotInstalled);
@@ -74,7 +74,7 @@ namespace _3S.ElreVia.VisualStyles
 				throw new System.ArgumentNullException("stCompany");
 
 			IVisualizationStyleIdentification foundStyle = null;
-			foreach (IVisualizationStyleIdentification candidateStyle in _3S.ElreVia.VisualStyles.Repository.Singleton.GetAllStyles(stCompany, stName, null))
+			foreach (IVisualizationStyleIdentification candidateStyle in PELTELOR.ElreVia.VisualStyles.Repository.Singleton.GetAllStyles(stCompany, stName, null))
 			{
 				// The highest version wins; with equal versions the first one enumerated is kept.
 				if (foundStyle == null || candidateStyle.Version > foundStyle.Version)
@@ -84,7 +84,7 @@ namespace _3S.ElreVia.VisualStyles
 			}
 			if (foundStyle != null)
 			{
-				return _3S.ElreVia.VisualStyles.Repository.Singleton.FindStyle(foundStyle);
+				return PELTELOR.ElreVia.VisualStyles.Repository.Singleton.FindStyle(foundStyle);
 			}
 			return null; //not found
 		}

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.VisualObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VisualObject;
 
 
-namespace _3S.ElreVia.VisualStyles
+namespace PELTELOR.ElreVia.VisualStyles
 {
 	/// <summary>
 	/// Caches, per project and object, the derived style and its not-installed name, including null
@@ -93,7 +93,7 @@ namespace _3S.ElreVia.VisualStyles
 			}
 		}
 
-		private void OnOptionsChanged(object sender, _3S.ElreVia.Core.Options.OptionEventArgs e)
+		private void OnOptionsChanged(object sender, PELTELOR.ElreVia.Core.Options.OptionEventArgs e)
 		{
 			if (OptionsHelper.IsPOULibStyleKey(e.OptionKey))
 			{

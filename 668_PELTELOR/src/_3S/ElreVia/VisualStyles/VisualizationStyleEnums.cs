@@ -1,9 +1,9 @@
-using _3S.ElreVia.Core.Object;
-using _3S.ElreVia.VisualToolsUtilities.Localization;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VisualToolsUtilities.Localization;
 using System.Xml.Schema;
 
 
-namespace _3S.ElreVia.VisualStyles
+namespace PELTELOR.ElreVia.VisualStyles
 {
     /// <summary>
     /// Which style a new visualization starts with.

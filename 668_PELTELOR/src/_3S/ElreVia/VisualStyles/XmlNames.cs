@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using PELTELOR.ElreVia.VisualToolsUtilities.Localization;
 
 
-namespace _3S.ElreVia.VisualStyles
+namespace PELTELOR.ElreVia.VisualStyles
 {
     /// <summary>
     /// Receives the content found while parsing a visualization style.

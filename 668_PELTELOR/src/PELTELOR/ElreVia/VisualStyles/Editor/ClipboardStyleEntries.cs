@@ -1,12 +1,13 @@
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.VisualStyles.Editor
 {
     /// <summary>Represents the style data of style entries on the clipboard.</summary>
     [PELTELOR.ElreVia.Core.Components.TypeGuid("{490D8601-C294-4D32-AFBE-C5F0BFCBF6DF}")]
-    [PELTELOR.ElreVia.Core.StorageVersion("3.5.0.0")]
+    [PELTELOR.ElreVia.Core.Components.StorageVersion("3.5.0.0")]
     public class ClipboardStyleEntries : GenericObject2
     {
         /// <summary>The entries.</summary>

@@ -4,6 +4,7 @@ namespace PELTELOR.ElreVia.VisualStyles.Editor
     using PELTELOR.ElreVia.Core;
     using PELTELOR.ElreVia.Core.Objects;
     using PELTELOR.ElreVia.Core.Components;
+    using ELREVIA.Objects.Attributes;
     using System.Drawing;
 
     /// <summary>

@@ -3,12 +3,10 @@ namespace PELTELOR.ElreVia.VisualStyles.Editor
     using System;
     using System.Collections.Generic;
     using PELTELOR.ElreVia.Core.Options;
-    using PELTELOR.ElreVia.VisualElemRepository;
-    using PELTELOR.ElreVia.VisualElemRepository.Profiles;
     using NullGuard;
     using PELTELOR.ElreVia.VisualToolsUtilities.Localization;
 
-    internal static class EditorOptions
+    internal static partial class EditorOptions
     {
         /// <summary>
         /// A new subkey handle is fetched on each access; values stay under the fixed GUID subkey
@@ -202,29 +200,6 @@ namespace PELTELOR.ElreVia.VisualStyles.Editor
                 {
                     return FocusLocalization.TryParse(stEntry);
                 }
-            }
-            return null;
-        }
-
-        internal static IRepositoryProfile GetLastUsedVisualizationProfile(String path)
-        {
-            String name;
-            if (UserRootKey.HasValue(LAST_USED_VISUPROFILE, typeof (Dictionary<String, String>)))
-            {
-                Dictionary<String, String> dict = UserRootKey[LAST_USED_VISUPROFILE] as Dictionary<String, String>;
-                // A stored name the lookup cannot find is returned as is, without falling back to
-                // the newest profile.
-                if (dict.TryGetValue(path, out name))
-                {
-                    return Utilities.FindVisuProfileByName(name);
-                }
-            }
-            //return the newset profile if there is no last profile name
-            IVisualizationProfile2 stdProfile = APEnvironment.VisualizationProfileMgr.FindNewestProfile() 
-                as IVisualizationProfile2;
-            if (stdProfile != null)
-            {
-                return stdProfile.RepositoryProfile;
             }
             return null;
         }

@@ -2,8 +2,8 @@ namespace PELTELOR.ElreVia.VisualStyles.Editor
 {
     using NullGuard;
     using System.Collections.Generic;
-    using VisualToolsUtilities.Interfaces;
-    using VisualToolsUtilities.Localization;
+    using PELTELOR.ElreVia.VisualToolsUtilities.Interfaces;
+    using PELTELOR.ElreVia.VisualToolsUtilities.Localization;
 
     /// <summary>
     /// The class <see cref="LocalizationOptions"/> implements <see cref="IHostLocalizationOptions"/>.

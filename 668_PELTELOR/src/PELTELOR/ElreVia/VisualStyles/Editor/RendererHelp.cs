@@ -1,7 +1,7 @@
 namespace PELTELOR.ElreVia.VisualStyles.Editor
 {
     using PELTELOR.ElreVia.Controls.Controls;
-    using VisualToolsUtilities.Localization;
+    using PELTELOR.ElreVia.VisualToolsUtilities.Localization;
     using System;
     using System.Drawing;
 

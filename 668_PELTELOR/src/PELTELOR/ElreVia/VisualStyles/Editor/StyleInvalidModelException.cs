@@ -6,7 +6,7 @@ namespace PELTELOR.ElreVia.VisualStyles.Editor
     /// <summary>
     /// Position description for a single style entry.
     /// </summary>
-    internal class SingleStyleEntryMsgPosition
+    internal class SingleStyleEntryMsgPosition : IValidationMsgPosition
     {
         #region construction
         /// <summary>
@@ -43,7 +43,7 @@ namespace PELTELOR.ElreVia.VisualStyles.Editor
     /// and use e.g. <see cref="SingleStyleEntryMsgPosition"/>.
     /// The only downside is that in the hierarchical view we have performance issues with controls having thousands of entries.
     /// </summary>
-    internal class SeveralStyleEntriesMsgPosition
+    internal class SeveralStyleEntriesMsgPosition : IValidationMsgPosition
     {
 
         #region construction

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.PropertyBrowser;
-using _3S.ElreVia.Core.Object;
-using _3S.ElreVia.VisualStyles;
+using PELTELOR.ElreVia.Controls.PropertyBrowser;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VisualStyles;
 using VisuUtilities;
 
-namespace _3S.ElreVia.VisualStyles.Editor
+namespace PELTELOR.ElreVia.VisualStyles.Editor
 {
     /// <summary>
     /// A node of the style entries tree. Either represents a single style entry or a virtual node

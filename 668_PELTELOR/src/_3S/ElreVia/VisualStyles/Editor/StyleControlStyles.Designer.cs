@@ -1,7 +1,7 @@
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using System.Windows.Forms;
 
-namespace _3S.ElreVia.VisualStyles.Editor
+namespace PELTELOR.ElreVia.VisualStyles.Editor
 {
     partial class StyleControlStyles
     {
@@ -33,7 +33,7 @@ namespace _3S.ElreVia.VisualStyles.Editor
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(StyleControlStyles));
-            this._ttv = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._ttv = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this._baseResoutionFailedHint = new System.Windows.Forms.Button();
             this.SuspendLayout();
             this._ttv.AllowColumnReorder = false;

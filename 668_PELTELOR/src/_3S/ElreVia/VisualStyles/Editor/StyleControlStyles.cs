@@ -2,18 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows.Forms;
-using _3S.ElreVia.VisualToolsUtilities.Interfaces;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.VisualStyles.Resources;
+using PELTELOR.ElreVia.VisualToolsUtilities.Interfaces;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.VisualStyles.Resources;
 using IWin32Window = System.Windows.Forms.IWin32Window;
 using System.Linq;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.VisualElemRepository;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.VisualElemRepository;
 using System.Text;
 
-namespace _3S.ElreVia.VisualStyles.Editor
+namespace PELTELOR.ElreVia.VisualStyles.Editor
 {
     public partial class StyleControlStyles : UserControl, IStyleModelDisplayControl, IStyleModelDisplayControlNotifyInformationalProfileChange
     {

@@ -1,11 +1,11 @@
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.VisualStyles;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.VisualStyles;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 
-namespace _3S.ElreVia.VisualStyles.Editor
+namespace PELTELOR.ElreVia.VisualStyles.Editor
 {
     /// <summary>
     /// A generic Undo-Action that inserts a virtual node into the model.
@@ -31,9 +31,9 @@ namespace _3S.ElreVia.VisualStyles.Editor
             this._name = name;
         }
 
-        protected override _3S.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType AffectedPage
+        protected override PELTELOR.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType AffectedPage
         {
-            get { return _3S.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType.StyleEntries; }
+            get { return PELTELOR.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType.StyleEntries; }
         }
 
         /// <summary>
@@ -113,9 +113,9 @@ namespace _3S.ElreVia.VisualStyles.Editor
         /// <summary>
         /// Styles entry data is always displayed on th StyleEntries page.
         /// </summary>
-        protected override _3S.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType AffectedPage
+        protected override PELTELOR.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType AffectedPage
         {
-            get { return _3S.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType.StyleEntries; }
+            get { return PELTELOR.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType.StyleEntries; }
         }
 
         protected override void DoUndo()
@@ -214,9 +214,9 @@ namespace _3S.ElreVia.VisualStyles.Editor
         /// <summary>
         /// Styles entry data is always displayed on th StyleEntries page.
         /// </summary>
-        protected override _3S.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType AffectedPage
+        protected override PELTELOR.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType AffectedPage
         {
-            get { return _3S.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType.StyleEntries; }
+            get { return PELTELOR.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType.StyleEntries; }
         }
 
         /// <summary>
@@ -386,7 +386,7 @@ namespace _3S.ElreVia.VisualStyles.Editor
             // one. Example: with the value "X", any current displayAfter value is replaced by
             // "displayAfter=X".
             attr = this.RemoveDisplayAfterAttribute(attr);
-            return _3S.ElreVia.VisualStyles.StyleAttributesHelper.AddAttribute(attr, Constants.DisplayAfterAttributePrefix + newDisplayAfterAttributeValue);
+            return PELTELOR.ElreVia.VisualStyles.StyleAttributesHelper.AddAttribute(attr, Constants.DisplayAfterAttributePrefix + newDisplayAfterAttributeValue);
         }
 
         private string RemoveDisplayAfterAttribute(string attr)
@@ -417,9 +417,9 @@ namespace _3S.ElreVia.VisualStyles.Editor
         {
         }
 
-        protected override _3S.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType AffectedPage
+        protected override PELTELOR.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType AffectedPage
         {
-            get { return _3S.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType.StyleEntries; }
+            get { return PELTELOR.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType.StyleEntries; }
         }
 
 
@@ -472,9 +472,9 @@ namespace _3S.ElreVia.VisualStyles.Editor
         /// <summary>
         /// Styles entry data is always displayed on th StyleEntries page.
         /// </summary>
-        protected override _3S.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType AffectedPage
+        protected override PELTELOR.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType AffectedPage
         {
-            get { return _3S.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType.StyleEntries; }
+            get { return PELTELOR.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType.StyleEntries; }
         }
 
         protected override void DoUndo()
@@ -586,9 +586,9 @@ namespace _3S.ElreVia.VisualStyles.Editor
             this._entryIdToAssignBase = entryIdToAssignBase;
         }
 
-        protected override _3S.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType AffectedPage
+        protected override PELTELOR.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType AffectedPage
         {
-            get { return _3S.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType.StyleEntries; }
+            get { return PELTELOR.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType.StyleEntries; }
         }
 
         protected override void DoUndo()
@@ -627,9 +627,9 @@ namespace _3S.ElreVia.VisualStyles.Editor
             this._entryId = entryId;
         }
 
-        protected override _3S.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType AffectedPage
+        protected override PELTELOR.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType AffectedPage
         {
-            get { return _3S.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType.StyleEntries; }
+            get { return PELTELOR.ElreVia.VisualToolsUtilities.Interfaces.ControlPageType.StyleEntries; }
         }
 
         protected override void DoUndo()
