@@ -11,6 +11,9 @@ namespace PELTELOR.ElreVia.Core
       OK,
       [ReleasedEnumMember]
       OKCancel,
+      // The names the visual styles editor (669) gives them.
+      Ok = OK,
+      OkCancel = OKCancel,
       [ReleasedEnumMember]
       YesNo,
       [ReleasedEnumMember]
@@ -29,6 +32,8 @@ namespace PELTELOR.ElreVia.Core
    {
       [ReleasedEnumMember]
       OK,
+      // The name the visual styles editor (669) gives it.
+      Ok = OK,
       [ReleasedEnumMember]
       Cancel,
       [ReleasedEnumMember]

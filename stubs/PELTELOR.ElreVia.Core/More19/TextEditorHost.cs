@@ -43,7 +43,7 @@ namespace PELTELOR.ElreVia.Controls.Common
    /// <summary>
    /// Keeps a file dialog's folder and filter per caller guid for the session.
    /// </summary>
-   public static class FileDialogHelper
+   public static partial class FileDialogHelper
    {
       private static readonly Dictionary<Guid, Tuple<string, int>> s_states = new Dictionary<Guid, Tuple<string, int>>();
 

@@ -1,0 +1,36 @@
+using System;
+using System.Drawing;
+using System.IO;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.VisualStyles;
+using Xunit;
+
+namespace VisualStyles.Tests
+{
+   public class VisualStylesTests
+   {
+      /// <summary>The plug-ins (668 and the parts it references) sit beside the tests.</summary>
+      static VisualStylesTests()
+      {
+         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(VisualStylesTests).Assembly.Location));
+         ComponentManager.SetRelativePlugInsFolder(".");
+      }
+
+      internal static string StyleFile => Path.Combine(Path.GetDirectoryName(typeof(VisualStylesTests).Assembly.Location), "Blue.visustyle.xml");
+
+      [Fact]
+      public void TheHostsStylesRepositoryReadsAStyleFileWhoseColourIsLookedUp()
+      {
+         var repository = ComponentManager.Singleton.GetSystemInstance<IVisualizationStylesRepository>();
+
+         IVisualizationStyle style = repository.CreateVisualizationStyle(StyleFile);
+
+         Assert.Equal("Blue", style.Identification.Name);
+         IVisualizationStyleEntry entry;
+         Assert.True(style.TryGetEntry("element-frame-color", out entry));
+         Assert.Equal(VisualizationStyleEntryType.Color, entry.Type);
+         Assert.Equal(Color.FromArgb(255, 0, 0, 255).ToArgb(), ((Color)entry.Value).ToArgb());
+         Assert.False(style.TryGetEntry("Element-Missing-Color", out entry));
+      }
+   }
+}
