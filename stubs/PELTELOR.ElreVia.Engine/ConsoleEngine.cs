@@ -29,7 +29,10 @@ namespace PELTELOR.ElreVia.Engine
 
       public void Initialize()
       {
+         OnInitialized();
       }
+
+      partial void OnInitialized();
 
       public void Shutdown()
       {

@@ -31,6 +31,22 @@ namespace VisualStyles.Tests
          Assert.Equal(VisualizationStyleEntryType.Color, entry.Type);
          Assert.Equal(Color.FromArgb(255, 0, 0, 255).ToArgb(), ((Color)entry.Value).ToArgb());
          Assert.False(style.TryGetEntry("Element-Missing-Color", out entry));
+         Assert.True(style.TryGetEntry("Border-Width", out entry));
+         Assert.Equal(VisualizationStyleEntryType.Integer, entry.Type);
+      }
+
+      /// <summary>A file whose root is no style, or whose colour is no number, is refused with the line it fails at.</summary>
+      [Theory]
+      [InlineData("<Other/>")]
+      [InlineData("<VisualizationStyle><General><StyleInfo><Name>N</Name><Company>C</Company><Version>1.0</Version></StyleInfo></General>"
+         + "<StyleDefinition><Colors><Color name='c'>blue</Color></Colors></StyleDefinition></VisualizationStyle>")]
+      public void AFileThatIsNoValidStyleIsRefused(string stXml)
+      {
+         var repository = ComponentManager.Singleton.GetSystemInstance<IVisualizationStylesRepository>();
+         using (var stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(stXml)))
+         {
+            Assert.Throws<VisualStylesInvalidStyleDefinitionRepositoryException>(() => repository.CreateVisualizationStyle(stream, "test"));
+         }
       }
    }
 }

@@ -1,0 +1,21 @@
+using System.Windows.Forms;
+using PELTELOR.VisualStylesEditor;
+using Xunit;
+
+namespace VisualStyles.Tests
+{
+   public class EditorTests
+   {
+      [Fact]
+      public void TheEditorsMainFormStartsWithItsCommands()
+      {
+         using (var form = new MainForm())
+         {
+            form.Show();
+            Application.DoEvents();
+            Assert.Equal("Visual Styles Editor", form.Text);
+            Assert.NotEmpty(form.MenuBar.Items);
+         }
+      }
+   }
+}
