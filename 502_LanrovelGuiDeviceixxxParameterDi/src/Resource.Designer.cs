@@ -883,5 +883,41 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs {
                 return (System.Drawing.Bitmap)ResourceManager.GetObject("stop_ramp2_300x225", resourceCulture);
             }
         }
+    
+        internal static string TransferModeSynchonousACyclic {
+            get {
+                return ResourceManager.GetString("TransferModeSynchonousACyclic", resourceCulture);
+            }
+        }
+    
+        internal static string TransferModeSynchronousCyclic {
+            get {
+                return ResourceManager.GetString("TransferModeSynchronousCyclic", resourceCulture);
+            }
+        }
+    
+        internal static string TransferModeEventDrivenManufacturer {
+            get {
+                return ResourceManager.GetString("TransferModeEventDrivenManufacturer", resourceCulture);
+            }
+        }
+    
+        internal static string TransferModeEventDrivenProfile {
+            get {
+                return ResourceManager.GetString("TransferModeEventDrivenProfile", resourceCulture);
+            }
+        }
+    
+        internal static string TransferModeRtrOnlySynchronous {
+            get {
+                return ResourceManager.GetString("TransferModeRtrOnlySynchronous", resourceCulture);
+            }
+        }
+    
+        internal static string TransferModeRtrOnlyEventDriven {
+            get {
+                return ResourceManager.GetString("TransferModeRtrOnlyEventDriven", resourceCulture);
+            }
+        }
     }
 }
