@@ -28,7 +28,14 @@ namespace Lanrovel.Engineering.IoLink.Contracts.Model
             // an extension box.
             IoLinkDescription = EmbeddedIoddAndRelatedConfig,
             PreInstalled = ParameterDescriptionInLxd,
-            ExtensionBox = 6
+            ExtensionBox = 6,
+            // The terminal configuration assistant's (502) names: a function coded by the device, one
+            // of an IODD embedded in the device, one identified from an IODD of the repository, and one
+            // of the selection values the parameter description lists.
+            Device = LesCoded,
+            Ediag = EmbeddedIoddAndRelatedConfig,
+            Identified = IoddKVDB,
+            ManualSelection = ParameterDescriptionInLxd
         }
         #region constructors incl. dependent methods
         /// <summary>

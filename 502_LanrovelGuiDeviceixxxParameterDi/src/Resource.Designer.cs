@@ -919,5 +919,89 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs {
                 return ResourceManager.GetString("TransferModeRtrOnlyEventDriven", resourceCulture);
             }
         }
+
+        internal static System.Drawing.Bitmap X3_1_terminal_750x150 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("X3_1_terminal_750x150", resourceCulture);
+            }
+        }
+
+        internal static System.Drawing.Bitmap X3_1_touch_terminal_750x150 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("X3_1_touch_terminal_750x150", resourceCulture);
+            }
+        }
+
+        internal static System.Drawing.Bitmap X3_2_DI_terminal_750x150 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("X3_2_DI_terminal_750x150", resourceCulture);
+            }
+        }
+
+        internal static System.Drawing.Bitmap X3_2_Pulse_in_terminal_750x150 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("X3_2_Pulse_in_terminal_750x150", resourceCulture);
+            }
+        }
+
+        internal static System.Drawing.Bitmap X3_3_DI_terminal_750x150 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("X3_3_DI_terminal_750x150", resourceCulture);
+            }
+        }
+
+        internal static System.Drawing.Bitmap X3_3_Pulse_in_terminal_750x150 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("X3_3_Pulse_in_terminal_750x150", resourceCulture);
+            }
+        }
+
+        internal static System.Drawing.Bitmap X3_4_terminal_750x150 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("X3_4_terminal_750x150", resourceCulture);
+            }
+        }
+
+        internal static string unknown {
+            get {
+                return ResourceManager.GetString("unknown", resourceCulture);
+            }
+        }
+
+        internal static string ChangeTerminalModeInDeviceInstantlyTitle {
+            get {
+                return ResourceManager.GetString("ChangeTerminalModeInDeviceInstantlyTitle", resourceCulture);
+            }
+        }
+
+        internal static string SelectParameterFormAsSignalSourceTitle {
+            get {
+                return ResourceManager.GetString("SelectParameterFormAsSignalSourceTitle", resourceCulture);
+            }
+        }
+
+        internal static string SelectParameterFormAsSignalDestinationTitle {
+            get {
+                return ResourceManager.GetString("SelectParameterFormAsSignalDestinationTitle", resourceCulture);
+            }
+        }
+
+        internal static string NoScalingBecauseMappingNotFeasible {
+            get {
+                return ResourceManager.GetString("NoScalingBecauseMappingNotFeasible", resourceCulture);
+            }
+        }
+
+        internal static string ChangeTerminalModeAndDeactivateIoLink {
+            get {
+                return ResourceManager.GetString("ChangeTerminalModeAndDeactivateIoLink", resourceCulture);
+            }
+        }
+
+        internal static string ChangeTerminalModeAndActivateIoLink {
+            get {
+                return ResourceManager.GetString("ChangeTerminalModeAndActivateIoLink", resourceCulture);
+            }
+        }
     }
 }

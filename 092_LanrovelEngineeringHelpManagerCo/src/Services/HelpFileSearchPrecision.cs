@@ -23,6 +23,9 @@ namespace Lanrovel.Engineering.HelpManager.Contracts.Services
         MainHelp = DownToMainHelp,
 
         // The parameter list's name for help of the parameter's own device only.
-        ExactMatch = DownToDeviceHelp
+        ExactMatch = DownToDeviceHelp,
+
+        // The terminal configuration assistant's (502) name for help down to the device's own help.
+        Moderate = DownToDeviceHelp
     }
 }

@@ -11,6 +11,10 @@ namespace Lanrovel.Engineering.IoLink.Contracts.Services
         /// </summary>
         DirectInputMapping,
         DirectOutputMapping,
-        SourceParameterForOutputSav
+        SourceParameterForOutputSav,
+
+        // The terminal configuration assistant's (502) names for the direct mappings.
+        Input = DirectInputMapping,
+        Output = DirectOutputMapping
     }
 }

@@ -24,6 +24,26 @@ public class TerminalFunctionIdentificationOptions
         this.SkipIdentificationOfApplicationConfiguration = skipIdentificationOfApplicationConfiguration;
         this.FallbackIoLinkDeviceDescriptions = fallbackIoLinkDeviceDescriptions;
     }
+    /// <summary>
+    /// The terminal configuration assistant's (502) switches: reading the backup entries from the
+    /// device makes the identification complete, and the current process data id is read from the
+    /// device when asked. Signal flows are not identified without a device description: the
+    /// assistant asks for one instead.
+    /// </summary>
+    public TerminalFunctionIdentificationOptions(bool determineIdentifierFromDevice, bool determineProductIdFromDevice, bool determineCurrentProcessDataIdFromDevice, bool determineBackupEntriesFromDevice, bool loadDeviceDescriptionsFromFilesystem)
+        : this(determineBackupEntriesFromDevice, false, determineCurrentProcessDataIdFromDevice)
+    {
+        this.DetermineIdentifierFromDevice = determineIdentifierFromDevice;
+        this.DetermineProductIdFromDevice = determineProductIdFromDevice;
+        this.LoadDeviceDescriptionsFromFilesystem = loadDeviceDescriptionsFromFilesystem;
+    }
+
+    public bool DetermineIdentifierFromDevice { get; }
+
+    public bool DetermineProductIdFromDevice { get; }
+
+    public bool LoadDeviceDescriptionsFromFilesystem { get; }
+
     public bool Complete
     {
         get;

@@ -13,6 +13,8 @@ namespace Iodd.Abstractions
 			OneDotOne,
 			// The i500 identification's (132) name for a revision it does not know.
 			None = Unknown,
+			// The terminal configuration assistant's (502) name.
+			V1_1 = OneDotOne,
 		}
 
 		public IoddIdentifier(uint vendorId, uint deviceId, ProfileRevision revision, string documentVersion)

@@ -27,6 +27,9 @@ namespace Iodd.Abstractions
             /// Output signal, process data that are transmitted from the IO-Link Master to the IO-Link Device
             /// </summary>
             Out,
+            // The terminal configuration assistant's (502) names.
+            Input = In,
+            Output = Out,
         }
         /// <summary>
         /// Unique Id

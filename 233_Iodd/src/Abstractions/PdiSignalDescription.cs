@@ -71,6 +71,12 @@ namespace Iodd.Abstractions
             /// Time span, elapsed microseconds since last received process data frame
             /// </summary>
             TimeSpan,
+            // The terminal configuration assistant's (502) names for the 16-bit integer signals
+            // it uses as analog signals.
+            Integer16 = Integer,
+            Int16 = Integer,
+            Unisgned16 = UInteger,
+            UInt16 = UInteger,
         };
     }
 }

@@ -27,7 +27,8 @@ namespace Iodd.ApplicationConfiguration
 
 		public event EventHandler ValueChanged;
 
-		public long DefaultDeviceValue { get; }
+		// Nullable for the terminal configuration assistant (502), which shows "?" where no default is known.
+		public long? DefaultDeviceValue { get; }
 		public long LowerLimit { get; }
 		public long UpperLimit { get; }
 		public int Numerator { get; }
@@ -58,6 +59,12 @@ namespace Iodd.ApplicationConfiguration
 		/// </summary>
 		public double Value => Denominator == 0 ? DeviceValue : (double)DeviceValue * Numerator / Denominator;
 
+		// The terminal configuration assistant's (502) names for the limits: as device values and scaled.
+		public long LowLimitDeviceValue => LowerLimit;
+		public long HighLimitDeviceValue => UpperLimit;
+		public double LowLimit => Denominator == 0 ? LowerLimit : (double)LowerLimit * Numerator / Denominator;
+		public double HighLimit => Denominator == 0 ? UpperLimit : (double)UpperLimit * Numerator / Denominator;
+
 		public long CalculateDeviceValue(double value)
 		{
 			return Numerator == 0 ? (long)Math.Round(value) : (long)Math.Round(value * Denominator / Numerator);
@@ -70,7 +77,7 @@ namespace Iodd.ApplicationConfiguration
 
 		public override ConfigurationSetting GetClone(string role)
 		{
-			return new ConfigurationSettingLinearValue(SubIndexOffset, Id, DeviceValue, DefaultDeviceValue, LowerLimit, UpperLimit, Numerator, Denominator, Unit, DeviceDataTypeOfRelatedParameter) { Role = role };
+			return new ConfigurationSettingLinearValue(SubIndexOffset, Id, DeviceValue, DefaultDeviceValue ?? 0, LowerLimit, UpperLimit, Numerator, Denominator, Unit, DeviceDataTypeOfRelatedParameter) { Role = role };
 		}
 
 		public override string Validate()

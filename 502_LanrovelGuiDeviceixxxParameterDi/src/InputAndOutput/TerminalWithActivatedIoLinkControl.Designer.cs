@@ -21,7 +21,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.InputAndOutput
     using CultureInfo = System.Globalization.CultureInfo;
     using Gui.ParameterDialogs;
     using Iodd.Abstractions;
-    using IoLink.Gui.Connect;
+    using IoLFlows;
     using System.Linq;
 
     public class TerminalWithActivatedIoLinkControl : UserControl

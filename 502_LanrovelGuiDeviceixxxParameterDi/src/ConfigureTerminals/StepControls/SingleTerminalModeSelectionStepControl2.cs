@@ -2,7 +2,7 @@ using Iodd.Abstractions;
 using Iodd.ApplicationConfiguration;
 using Iodd.Repository;
 using Lanrovel.Engineering;
-using Lanrovel.Engineering.CommonDialogs;
+using Lanrovel.Gui.CommonDialogs;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
 using Lanrovel.Engineering.IoLink.Contracts.Model;
 using Lanrovel.Engineering.IoLink.Contracts.Model.NonIoLFlows;

@@ -18,8 +18,6 @@ using Iodd.ApplicationConfiguration;
 using Iodd.Repository;
 using static Iodd.Abstractions.PdiDescription;
 
-using Lanrovel.Gui.Wizard.StepComponentLibrary.Step;
-using Lanrovel.Gui.Wizard.Contracts.Model.Step;
 
 
 namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.ConfigureTerminals.Steps
@@ -840,7 +838,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.ConfigureTerminals.Steps
         /// Identifies the actual terminal function, if it has not been done yet or the actual identification has been failed.
         /// Updates this.Status in the run.
         /// </summary>
-        internal void IdentifyActualTerminalFunction(TerminalFunctionIdentificationOptions terminalFunctionIdentificationOptions)
+        internal void IdentifyActualTerminalFunction(TerminalFunctionIdentificationOptions terminalFunctionIdentificationOptions = null)
         {
             // Passing null uses the same defaults as the Activate path: ids, product id and backup
             // entries are read from the device, and the current process data id is not.
