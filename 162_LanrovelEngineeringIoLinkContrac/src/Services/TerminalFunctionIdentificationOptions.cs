@@ -28,14 +28,15 @@ public class TerminalFunctionIdentificationOptions
     /// The terminal configuration assistant's (502) switches: reading the backup entries from the
     /// device makes the identification complete, and the current process data id is read from the
     /// device when asked. Signal flows are not identified without a device description: the
-    /// assistant asks for one instead.
+    /// assistant asks for one instead. The last switch is nullable so that calls with five plain
+    /// flags keep the constructor above.
     /// </summary>
-    public TerminalFunctionIdentificationOptions(bool determineIdentifierFromDevice, bool determineProductIdFromDevice, bool determineCurrentProcessDataIdFromDevice, bool determineBackupEntriesFromDevice, bool loadDeviceDescriptionsFromFilesystem)
+    public TerminalFunctionIdentificationOptions(bool determineIdentifierFromDevice, bool determineProductIdFromDevice, bool determineCurrentProcessDataIdFromDevice, bool determineBackupEntriesFromDevice, bool? loadDeviceDescriptionsFromFilesystem)
         : this(determineBackupEntriesFromDevice, false, determineCurrentProcessDataIdFromDevice)
     {
         this.DetermineIdentifierFromDevice = determineIdentifierFromDevice;
         this.DetermineProductIdFromDevice = determineProductIdFromDevice;
-        this.LoadDeviceDescriptionsFromFilesystem = loadDeviceDescriptionsFromFilesystem;
+        this.LoadDeviceDescriptionsFromFilesystem = loadDeviceDescriptionsFromFilesystem == true;
     }
 
     public bool DetermineIdentifierFromDevice { get; }
