@@ -8,7 +8,10 @@ using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.WriteAccessProtection.Contracts.Model;
 using Lanrovel.Engineering.WriteAccessProtection.Contracts.Services;
+using Lanrovel.Engineering.ApplicationController.Contracts.Services;
+using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
 using Lanrovel.Gui.Deviceixxx.ParameterDialogs;
+using Lanrovel.Gui.Deviceixxx.ParameterDialogs.CanOpen;
 using Lanrovel.Gui.Deviceixxx.ParameterDialogs.EtherCat;
 using Lanrovel.Gui.Deviceixxx.ParameterDialogs.LossOfLoadDetection;
 using Lanrovel.Gui.Deviceixxx.ParameterDialogs.Profibus;
@@ -103,6 +106,56 @@ namespace ParameterDialogs2.Tests
                 var field = AllControls(page).OfType<ParameterControl>().Single(c => c.ParameterId == "I4006:001");
                 Assert.Equal("12.5", field.Controls.OfType<TextBox>().Single().Text);
                 Assert.Equal("Lost load", AllControls(page).OfType<Label>().Single(l => l.Name == "labelLossOfLoad").Text);
+            }
+        }
+
+        [Fact]
+        public void CanOpenPageShowsTheCobIdOfEachPdo()
+        {
+            this.RegisterEncodedType("IOFW51AC0000");
+            this.formatter.SetReturnsDefault("COB-ID");
+            var parameters = new Dictionary<IndexId, IIndexParameter>();
+            IIndexParameter Get(int index, int subIndex)
+            {
+                var id = new IndexId(index, subIndex);
+                if (!parameters.TryGetValue(id, out IIndexParameter parameter))
+                {
+                    var mock = new Mock<IIndexParameter>();
+                    mock.Setup(p => p.Id).Returns(id);
+                    parameters[id] = parameter = mock.Object;
+                }
+
+                return parameter;
+            }
+
+            var parameterManager = new Mock<IIndexParameterManager>();
+            parameterManager.Setup(m => m.GetIndexParameter(this.device, It.IsAny<int>(), It.IsAny<int>())).Returns((IDevice d, int i, int s) => Get(i, s));
+            parameterManager.Setup(m => m.GetParameter(this.device, It.IsAny<ParameterId>())).Returns((IDevice d, ParameterId id) => Get(((IndexId)id).Index, ((IndexId)id).SubIndex));
+            parameterManager.Setup(m => m.Subscribe(It.IsAny<IParameterSubscriber>(), It.IsAny<IEnumerable<IParameter>>()))
+                .Callback<IParameterSubscriber, IEnumerable<IParameter>>((subscriber, subscribed) =>
+                {
+                    if (subscribed.Contains(Get(0x1400, 1)))
+                    {
+                        subscriber.Notify(Result(Get(0x1400, 1), "0x201"));
+                    }
+                });
+            SystemManager.RegisterInstance<IParameterManager>(parameterManager.Object);
+            SystemManager.RegisterInstance<IIndexParameterManager>(parameterManager.Object);
+            SystemManager.RegisterInstance(new Mock<IApplicationController>().Object);
+            SystemManager.RegisterInstance(new Mock<IConnectionManager>().Object);
+            SystemManager.RegisterInstance(new Mock<IWriteAccessProtectionManager>().Object);
+
+            var canOpen = Find(Defines.ActuatingSpeedOverview(this.device), Defines.PdIdFieldbusSetup);
+            Assert.Equal(typeof(CanOpenControl), canOpen.ParameterDialogType);
+            using (var container = new ParameterDialogContainer())
+            {
+                container.Initialize(this.device, null, new[] { (ParameterDialogDescription)canOpen });
+                container.OnShowAddInControl();
+
+                var page = AllControls(container).OfType<CanOpenControl>().Single();
+                Assert.Equal(new[] { "RPDO1", "RPDO2", "RPDO3", "TPDO1", "TPDO2", "TPDO3" }, AllControls(page).OfType<TabPage>().Select(t => t.Text));
+                var field = AllControls(page).OfType<ParameterControl>().First(c => c.ParameterId == "I1400:1");
+                Assert.Equal("0x201", field.Controls.OfType<TextBox>().Single().Text);
             }
         }
 
