@@ -68,6 +68,33 @@ namespace ParameterDialogs2.Tests
         }
 
         [Fact]
+        public void InputAndOutputPageShowsTheIoLinkTerminalWithItsActiveProcessData()
+        {
+            var capabilities = new Mock<IDeviceCapabilities>();
+            capabilities.Setup(c => c.CountOfTerminals).Returns(2);
+            capabilities.Setup(c => c.GetTerminalCapabilities(It.IsAny<int>())).Returns(new Mock<ITerminalCapabilities>().Object);
+            this.strategy.Setup(s => s.GetDeviceCapabilities(this.device)).Returns(capabilities.Object);
+            this.strategy.Setup(s => s.GetTerminalNamePrefix(this.device, 2)).Returns("X3.2");
+            var identification = new Mock<ITerminalFunctionIdentification>();
+            identification.Setup(i => i.IdentifyTerminalFunction(this.device, 1, It.IsAny<TerminalFunctionIdentificationOptions>()))
+                .Returns(new TerminalFunction(1, TerminalFunction.FunctionSource.IoddKVDB, 3, true, true, "310_1", true, "Sensor") { IdOfCurrentProcessData = "PD_In_2" });
+            identification.Setup(i => i.IdentifyTerminalFunction(this.device, 2, It.IsAny<TerminalFunctionIdentificationOptions>()))
+                .Returns(new TerminalFunction(2, TerminalFunction.FunctionSource.PredefinedSimple, 1, true, true, null, false, "DI & DI"));
+            SystemManager.RegisterInstance(identification.Object);
+
+            using (var page = new InputAndOutputControl())
+            {
+                page.Initialize(this.device, null, null);
+                page.OnShow();
+
+                var terminal = Assert.Single(AllControls(page).OfType<TerminalWithActivatedIoLinkControl>());
+                Assert.EndsWith("PD_In_2", AllControls(terminal).Single(c => c.Name == "labelActivePdo").Text);
+                Assert.Contains(AllControls(page).OfType<Label>(), l => l.Text == "X3.2 DI & DI");
+                page.OnHide();
+            }
+        }
+
+        [Fact]
         public void ConsumersChosenForOnePinAreTakenFromTheOtherPin()
         {
             IParameter start = this.Parameter(0x2631, 6, 0), stop = this.Parameter(0x2631, 9, 0);
