@@ -1,14 +1,11 @@
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Action.Contracts.Model;
 using Lanrovel.Engineering.ApplicationController.Contracts.Services;
-using Lanrovel.Engineering.Common.Resources;
 using Lanrovel.Engineering.Communication.Contracts.Services;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
 using Lanrovel.Engineering.Configuration.Contracts.Services;
 using Lanrovel.Engineering.Device.ControllerPlatform.Gui;
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.Gui.Common.Controls;
-using Lanrovel.Engineering.Gui.Common.Controls.Containers;
 using Lanrovel.Engineering.Motor.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
@@ -19,6 +16,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using Strings = Lanrovel.ParameterDialogs.Devicei900.Resource;
 
 namespace Lanrovel.ParameterDialogs.Devicei900
 {

@@ -13,6 +13,7 @@ namespace Lanrovel.Gui.ParameterToolbox
 		Left,
 		Right,
 		Top,
-		TopLeft
+		TopLeft,
+		RightTop
 	}
 }

@@ -7,6 +7,7 @@ namespace Lanrovel.Gui.ParameterToolbox
 	{
 		Invert,
 		Not,
-		Button01
+		Button01,
+		Vertically
 	}
 }

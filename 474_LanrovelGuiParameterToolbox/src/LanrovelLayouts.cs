@@ -53,6 +53,15 @@ namespace Lanrovel.Gui.ParameterToolbox
 		}
 	}
 
+	/// <summary>Layouts by the kind of value field (the i900 pages' designers).</summary>
+	public static class LanrovelLayout
+	{
+		public const int Checkbox = LanrovelLayouts.TextAndUnit;
+		public const int Combo = LanrovelLayouts.TextAndUnit;
+		public const int Selection = LanrovelLayouts.TextAndUnit;
+		public const int UnitText = LanrovelLayouts.TextAndUnit;
+	}
+
 	internal static class LanrovelLayouts
 	{
 		internal const int TextAndUnit = (1 << (int)LanrovelLayoutOption.TextVisible) | (1 << (int)LanrovelLayoutOption.UnitVisible);

@@ -33,6 +33,12 @@ namespace Lanrovel.Gui.ParameterToolbox
 		}
 
 		/// <summary>The dialogs' name for <see cref="LedColorStyle"/>.</summary>
+		/// <summary>Sets the text the LED shows as its tooltip.</summary>
+		public void SetToolTipText(string text)
+		{
+			this.TooltipText = text;
+		}
+
 		public LedColorStyle LedColor
 		{
 			get { return this.LedColorStyle; }

@@ -43,6 +43,14 @@ namespace Lanrovel.Gui.ParameterDialogs
             }
         }
 
+        /// <summary>
+        /// A page without sub-pages, as the i900 dialog tree (351) describes most of its pages.
+        /// </summary>
+        public ParameterDialogDescription(string id, string displayName, Type parameterDialogType)
+            : this(id, displayName, parameterDialogType, null)
+        {
+        }
+
         public string Id { get; private set; }
 
         public string DisplayName { get; protected set; }

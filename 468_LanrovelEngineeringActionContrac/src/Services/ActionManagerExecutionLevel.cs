@@ -41,6 +41,12 @@ namespace Lanrovel.Engineering.Action.Contracts.Services
         /// The c5xx EtherCAT master page's (174) names for <see cref="AllActionsExecutable"/>: its commands may be sent.
         /// </summary>
         Execute = AllActionsExecutable,
-        Update = AllActionsExecutable
+        Update = AllActionsExecutable,
+        /// <summary>
+        /// The i900 pages' (351) names for <see cref="AllActionsExecutable"/>: no action blocks them, so their commands may be sent.
+        /// </summary>
+        Idle = AllActionsExecutable,
+        IdleOpen = AllActionsExecutable,
+        Ready = AllActionsExecutable
     }
 }

@@ -7,7 +7,6 @@ using Lanrovel.Engineering;
 using Lanrovel.Engineering.ProjectManager.Contracts.Services;
 using Lanrovel.Engineering.WriteAccessProtection.Contracts.Services;
 using Lanrovel.GuiToolbox;
-using Lanrovel.GuiToolbox.Messaging;
 using Lanrovel.ParameterDialogs.Devicei900.Basic.MotorFeedback.DataStructure;
 using Lanrovel.Engineering.Communication.Contracts.Services;
 using Lanrovel.Engineering.Device.ControllerPlatform.Gui;
@@ -25,7 +24,6 @@ using Lanrovel.Engineering.Encoder.Contracts.Services;
 using Lanrovel.Engineering.ParameterGuiManager.Contracts.Services;
 using Lanrovel.Engineering.WriteAccessProtection.Contracts.Model;
 using Lanrovel.Gui.Common;
-using Lanrovel.Engineering.Device.Contracts.Model;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Gui.ParameterDialogs;
 using Lanrovel.Model.Device;
@@ -49,12 +47,9 @@ using static Lanrovel.ParameterDialogs.Devicei900.Basic.MotorFeedback.DataStruct
 using BoolFunctionalBlockDataXmlViewModel = Lanrovel.Engineering.Gui.Common.BoolFunctionalBlockDataXmlViewModel;
 using Lanrovel.Engineering.ApplicationLogic.Contracts.Services;
 using Lanrovel.Devicei900Strategies.DataGridHelpers;
-using Lanrovel.Engineering.ComponentModel;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts;
-using Lanrovel.Engineering.Parameter.Contracts.Collections;
 using Lanrovel.Engineering.ParameterGuiManager.Contracts.Model;
-using Lanrovel.Engineering.WriteAccessProtection.Contracts.Model.ProtectionLevel;
 using Lanrovel.Gui.ApplicationDialogs;
 
 namespace Lanrovel.ParameterDialogs.Devicei900.Basic.MotorFeedback

@@ -1,7 +1,6 @@
 namespace Lanrovel.ParameterDialogs.Devicei900.Basic.MotorFeedback
 {
     using System.Collections.Generic;
-    using Lanrovel.Common.Resources.Icons16;
     using Lanrovel.Gui.ParameterDialogs;
 
     public partial class MotorFeedbackControl : ParameterDialogBase

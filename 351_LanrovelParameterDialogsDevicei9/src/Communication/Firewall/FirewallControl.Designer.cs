@@ -6,7 +6,7 @@ using Lanrovel.Gui.ParameterDialogs;
 using Lanrovel.Gui.ParameterToolbox;
 using Lanrovel.GuiToolbox;
 using Lanrovel.ParameterDialogs.Devicei900.Common;
-using Resource = Lanrovel.ParameterDialogs.Devicei900.Resources.CommunicationParameters.Resource;
+using Resource = Lanrovel.ParameterDialogs.Devicei900.Resource;
 
 namespace Lanrovel.ParameterDialogs.Devicei900.Communication.Firewall
 {

@@ -1,0 +1,55 @@
+// Written for the build: pages that the dialog tree (Defines.SettingsOverview) registers under these
+// names. No part holds their controls, so they are plain pages: the container shows each under its
+// title, and the base class runs its (empty) parameter monitoring.
+using Lanrovel.Gui.ParameterDialogs;
+
+namespace Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.WinderTension
+{
+    public class DiameterCalculationTension : ParameterDialogBase
+    {
+    }
+
+    public class FlexibleControl : ParameterDialogBase
+    {
+    }
+
+    public class FrictionCompensation : ParameterDialogBase
+    {
+    }
+
+    public class FrictionIdentification : ParameterDialogBase
+    {
+    }
+
+    public class InterfaceControl : ParameterDialogBase
+    {
+    }
+
+    public class LengthCounterAndLandingCalculator : ParameterDialogBase
+    {
+    }
+
+    public class MonitoringConfigurationTension : ParameterDialogBase
+    {
+    }
+
+    public class ProfileVelocityMaster : ParameterDialogBase
+    {
+    }
+
+    public class SignalFlow : ParameterDialogBase
+    {
+    }
+
+    public class TensionCharacteristic : ParameterDialogBase
+    {
+    }
+
+    public class TensionControlLoop : ParameterDialogBase
+    {
+    }
+
+    public class WinderTensionControl : ParameterDialogBase
+    {
+    }
+}
