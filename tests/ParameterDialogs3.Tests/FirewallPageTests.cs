@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Lanrovel.Engineering;
+using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
+using Lanrovel.Engineering.Parameter.Contracts.Model;
+using Lanrovel.Engineering.Parameter.Contracts.Services;
+using Lanrovel.Engineering.WriteAccessProtection.Contracts.Model;
+using Lanrovel.Engineering.WriteAccessProtection.Contracts.Services;
+using Lanrovel.Gui.ParameterDialogs;
+using Lanrovel.Gui.ParameterToolbox;
+using Lanrovel.Model.Device;
+using Lanrovel.ParameterDialogs.Devicei900;
+using Lanrovel.ParameterDialogs.Devicei900.Communication.Firewall;
+using Moq;
+using Xunit;
+
+namespace ParameterDialogs3.Tests
+{
+    /// <summary>
+    /// The i900 firewall page in the parameter dialog container, under the id and title the dialog tree gives it:
+    /// the device's values in its fields, its rule blocks and the marks of reversed ranges.
+    /// </summary>
+    public class FirewallPageTests
+    {
+        private readonly IDevice device = new Mock<IDevice>().Object;
+        private readonly Mock<IIndexParameterManager> parameterManager = new Mock<IIndexParameterManager>();
+        private readonly Dictionary<IndexId, IIndexParameter> parameters = new Dictionary<IndexId, IIndexParameter>();
+        private readonly Dictionary<IndexId, object> values = new Dictionary<IndexId, object>();
+
+        public FirewallPageTests()
+        {
+            SystemManager.Initialize();
+            this.parameterManager.Setup(m => m.GetParameter(this.device, It.IsAny<IndexId>())).Returns<IDevice, IndexId>((d, id) => this.Parameter(id));
+            this.parameterManager.Setup(m => m.GetIndexParameter(this.device, It.IsAny<int>(), It.IsAny<int>())).Returns<IDevice, int, int>((d, i, s) => this.Parameter(new IndexId(i, s)));
+            this.parameterManager.Setup(m => m.Subscribe(It.IsAny<IParameterSubscriber>(), It.IsAny<IEnumerable<IParameter>>()))
+                .Callback<IParameterSubscriber, IEnumerable<IParameter>>((subscriber, subscribed) =>
+                {
+                    foreach (IParameter parameter in subscribed.Where(p => this.values.ContainsKey((IndexId)p.Id)))
+                    {
+                        object value = this.values[(IndexId)parameter.Id];
+                        subscriber.Notify(Mock.Of<IParameterResult>(r => r.Parameter == parameter && r.ParameterValue.Value == value
+                            && r.ParameterValue.ValueText == value.ToString() && r.ParameterValue.IsVerified));
+                    }
+                });
+            SystemManager.RegisterInstance(this.parameterManager.Object);
+            SystemManager.RegisterInstance<IParameterManager>(this.parameterManager.Object);
+            SystemManager.RegisterInstance(Mock.Of<IConnectionManager>());
+            SystemManager.RegisterInstance(Mock.Of<IWriteAccessProtectionManager>(w => w.GetWriteAccessProtectionState(this.device) == WriteProtectionState.Inactive));
+        }
+
+        [Fact]
+        public void ActiveFirewallShowsThePortValuesAndMarksReversedRanges()
+        {
+            this.values[new IndexId(0x5910, 1)] = 1;
+            this.values[new IndexId(0x5910, 2)] = "192.168.1.20";
+            this.values[new IndexId(0x5910, 3)] = "192.168.1.10";
+            this.values[new IndexId(0x5913, 18)] = 600;
+            this.values[new IndexId(0x5913, 19)] = 500;
+            this.values[new IndexId(0x5912, 3)] = 0;
+            this.values[new IndexId(0x5912, 13)] = 6;
+
+            using (var container = this.ShowPage())
+            {
+                var page = All(container).OfType<FirewallControl>().Single();
+
+                Assert.Equal("600", All(Named(page, "parameterControl0x5913Sub18")).OfType<TextBox>().Single().Text);
+                Assert.True(Named(page, "panelHeader").Visible);
+                Assert.True(Named(page, "pictureBoxIPrange1").Visible);
+                Assert.True(Named(page, "pictureBoxPortRange2").Visible);
+
+                // A rule block shows while its port or protocol entry is set.
+                Assert.False(Named(page, "panel0x5912n0").Visible);
+                Assert.True(Named(page, "panel0x5912n1").Visible);
+            }
+        }
+
+        private IIndexParameter Parameter(IndexId id)
+        {
+            if (!this.parameters.TryGetValue(id, out IIndexParameter parameter))
+            {
+                parameter = Mock.Of<IIndexParameter>(p => p.Id == id && p.Index == id.Index && p.SubIndex == id.SubIndex);
+                this.parameters[id] = parameter;
+            }
+
+            return parameter;
+        }
+
+        private ParameterDialogContainer ShowPage()
+        {
+            var container = new ParameterDialogContainer();
+            container.Initialize(this.device, null, new[] { new ParameterDialogDescription(Defines.PdIdFirewall, Resource.PdIdFirewall, typeof(FirewallControl)) });
+            container.OnShowAddInControl();
+            return container;
+        }
+
+        private static Control Named(Control root, string name) => All(root).Single(c => c.Name == name);
+
+        private static IEnumerable<Control> All(Control root)
+        {
+            foreach (Control child in root.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in All(child))
+                {
+                    yield return grandChild;
+                }
+            }
+        }
+    }
+}
