@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
+using Lanrovel.Engineering.Navigator.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.WriteAccessProtection.Contracts.Model;
@@ -13,22 +14,23 @@ using Lanrovel.Model.Device;
 using Lanrovel.ParameterDialogs.Devicei900;
 using Lanrovel.ParameterDialogs.Devicei900.Communication.Firewall;
 using Moq;
+using MotorBrakeControl = Lanrovel.ParameterDialogs.Devicei900.Basic.MotorBrake.MotorBrakeControl;
 using Xunit;
 
 namespace ParameterDialogs3.Tests
 {
     /// <summary>
-    /// The i900 firewall page in the parameter dialog container, under the id and title the dialog tree gives it:
-    /// the device's values in its fields, its rule blocks and the marks of reversed ranges.
+    /// i900 settings pages in the parameter dialog container, under the ids and titles the dialog tree gives them:
+    /// the firewall with its rule blocks and the marks of reversed ranges, the motor brake on the device's motion object.
     /// </summary>
-    public class FirewallPageTests
+    public class SettingsPagesTests
     {
         private readonly IDevice device = new Mock<IDevice>().Object;
         private readonly Mock<IIndexParameterManager> parameterManager = new Mock<IIndexParameterManager>();
         private readonly Dictionary<IndexId, IIndexParameter> parameters = new Dictionary<IndexId, IIndexParameter>();
         private readonly Dictionary<IndexId, object> values = new Dictionary<IndexId, object>();
 
-        public FirewallPageTests()
+        public SettingsPagesTests()
         {
             SystemManager.Initialize();
             this.parameterManager.Setup(m => m.GetParameter(this.device, It.IsAny<IndexId>())).Returns<IDevice, IndexId>((d, id) => this.Parameter(id));
@@ -46,6 +48,9 @@ namespace ParameterDialogs3.Tests
             SystemManager.RegisterInstance(this.parameterManager.Object);
             SystemManager.RegisterInstance<IParameterManager>(this.parameterManager.Object);
             SystemManager.RegisterInstance(Mock.Of<IConnectionManager>());
+            var navigator = new Mock<INavigator>();
+            navigator.Setup(n => n.SelectedOfflineDevices).Returns(new ReadOnlyCollection<IDevice>(new IDevice[0]));
+            SystemManager.RegisterInstance(navigator.Object);
             SystemManager.RegisterInstance(Mock.Of<IWriteAccessProtectionManager>(w => w.GetWriteAccessProtectionState(this.device) == WriteProtectionState.Inactive));
         }
 
@@ -75,6 +80,24 @@ namespace ParameterDialogs3.Tests
             }
         }
 
+        [Fact]
+        public void MotorBrakePageShowsTheMotionObjectOfTheCiA402AdvancedApplication()
+        {
+            var formater = new Mock<IParameterFormater>();
+            formater.Setup(f => f.ExistsParameter(this.device, new IndexId(0x500D, 5))).Returns(true);
+            SystemManager.RegisterInstance(formater.Object);
+            this.values[new IndexId(0x500A, 127)] = 10;
+            this.values[new IndexId(0x500D, 127)] = 20;
+
+            using (var container = this.ShowPage(new ParameterDialogDescription(Defines.PdIdMotorBrake, Resource.PdIdMotorBrake, typeof(MotorBrakeControl))))
+            {
+                var page = All(container).OfType<MotorBrakeControl>().Single();
+
+                // The designer part names 0x500A; a device with 0x500D:5 shows 0x500D instead.
+                Assert.Equal("20", All(Named(page, "parameterControl0x500xSub127")).OfType<TextBox>().Single().Text);
+            }
+        }
+
         private IIndexParameter Parameter(IndexId id)
         {
             if (!this.parameters.TryGetValue(id, out IIndexParameter parameter))
@@ -86,10 +109,10 @@ namespace ParameterDialogs3.Tests
             return parameter;
         }
 
-        private ParameterDialogContainer ShowPage()
+        private ParameterDialogContainer ShowPage(ParameterDialogDescription page = null)
         {
             var container = new ParameterDialogContainer();
-            container.Initialize(this.device, null, new[] { new ParameterDialogDescription(Defines.PdIdFirewall, Resource.PdIdFirewall, typeof(FirewallControl)) });
+            container.Initialize(this.device, null, new[] { page ?? new ParameterDialogDescription(Defines.PdIdFirewall, Resource.PdIdFirewall, typeof(FirewallControl)) });
             container.OnShowAddInControl();
             return container;
         }
