@@ -1,6 +1,6 @@
 namespace Lanrovel.ParameterDialogs.Devicei900 {
-    // Written for the build: texts the pages read that no designer part of Resource holds; their values in
-    // Resource.resx are their own names.
+    // Written for the build: texts and images the pages read that no designer part of Resource holds; in
+    // Resource.resx the texts' values are their own names, the images the blank placeholder.
     public partial class Resource {
         
         internal static string DetailDiagnose {
@@ -12,6 +12,84 @@ namespace Lanrovel.ParameterDialogs.Devicei900 {
         internal static string DetailDiagnoseReadRow {
             get {
                 return ResourceManager.GetString("DetailDiagnoseReadRow", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap AI2_force_50x60 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("AI2_force_50x60", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap AI2_no_force_50x60 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("AI2_no_force_50x60", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Configuration_0_100__200x200 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("Configuration_0_100__200x200", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Configuration_0_AIx_0__10V_200x200 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("Configuration_0_AIx_0__10V_200x200", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Configuration_3_AIx__10__10V_200x200 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("Configuration_3_AIx__10__10V_200x200", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Configuration_4_AIx_4__20mA_200x200 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("Configuration_4_AIx_4__20mA_200x200", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Configuration_5_AIx_0__20mA_200x200 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("Configuration_5_AIx_0__20mA_200x200", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Configuration__100_100__200x200 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("Configuration__100_100__200x200", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Convert_A_to___70x40 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("Convert_A_to___70x40", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Convert_V_to___70x40 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("Convert_V_to___70x40", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Convert_to___70x40 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("Convert_to___70x40", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap fb_debounce_time_70x40 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("fb_debounce_time_70x40", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap fb_no_function_70x40 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("fb_no_function_70x40", resourceCulture);
             }
         }
     }
