@@ -12,6 +12,7 @@ using Lanrovel.Gui.ParameterDialogs;
 using Lanrovel.Gui.ParameterToolbox;
 using Lanrovel.Model.Device;
 using Lanrovel.ParameterDialogs.Devicei900;
+using Lanrovel.ParameterDialogs.Devicei900.Basic.IoTerminals;
 using Lanrovel.ParameterDialogs.Devicei900.Communication.Firewall;
 using Moq;
 using MotorBrakeControl = Lanrovel.ParameterDialogs.Devicei900.Basic.MotorBrake.MotorBrakeControl;
@@ -21,7 +22,8 @@ namespace ParameterDialogs3.Tests
 {
     /// <summary>
     /// i900 settings pages in the parameter dialog container, under the ids and titles the dialog tree gives them:
-    /// the firewall with its rule blocks and the marks of reversed ranges, the motor brake on the device's motion object.
+    /// the firewall with its rule blocks and the marks of reversed ranges, the motor brake on the device's motion object,
+    /// the IO terminals with the functions their inputs drive.
     /// </summary>
     public class SettingsPagesTests
     {
@@ -35,6 +37,8 @@ namespace ParameterDialogs3.Tests
             SystemManager.Initialize();
             this.parameterManager.Setup(m => m.GetParameter(this.device, It.IsAny<IndexId>())).Returns<IDevice, IndexId>((d, id) => this.Parameter(id));
             this.parameterManager.Setup(m => m.GetIndexParameter(this.device, It.IsAny<int>(), It.IsAny<int>())).Returns<IDevice, int, int>((d, i, s) => this.Parameter(new IndexId(i, s)));
+            this.parameterManager.Setup(m => m.Read(It.IsAny<IParameter>())).Returns<IParameter>(p => this.values.TryGetValue((IndexId)p.Id, out object value)
+                ? Mock.Of<IParameterResult>(r => r.Parameter == p && r.ParameterValue.Value == value && r.ParameterValue.ValueText == value.ToString()) : null);
             this.parameterManager.Setup(m => m.Subscribe(It.IsAny<IParameterSubscriber>(), It.IsAny<IEnumerable<IParameter>>()))
                 .Callback<IParameterSubscriber, IEnumerable<IParameter>>((subscriber, subscribed) =>
                 {
@@ -95,6 +99,32 @@ namespace ParameterDialogs3.Tests
 
                 // The designer part names 0x500A; a device with 0x500D:5 shows 0x500D instead.
                 Assert.Equal("20", All(Named(page, "parameterControl0x500xSub127")).OfType<TextBox>().Single().Text);
+            }
+        }
+
+        [Fact]
+        public void IoTerminalsPageNamesTheFunctionsEachDigitalInputDrives()
+        {
+            var formater = new Mock<IParameterFormater>();
+            formater.Setup(f => f.GetParameterFullName(this.device, It.IsAny<ParameterId>())).Returns<IDevice, ParameterId>((d, id) => "2631/" + ((IndexId)id).SubIndex);
+            SystemManager.RegisterInstance(formater.Object);
+
+            // The function list 0x2631 names each function's source: 2 is DI1, 3 is DI2.
+            this.values[new IndexId(0x2631, 6)] = 2;
+            this.values[new IndexId(0x2631, 1)] = 3;
+            this.values[new IndexId(0x2631, 2)] = 3;
+
+            using (var container = this.ShowPage(new ParameterDialogDescription(Defines.PdIdIoTerminals, Resource.PdIdIoTerminals, typeof(IoTerminalsControl))))
+            {
+                var page = All(container).OfType<IoTerminalsControl>().Single();
+
+                Assert.Equal("2631/6", Named(page, "parameterDialogLabelDI1").Text);
+                Assert.False(Named(page, "buttonDI1").Visible);
+
+                // Several functions: the first is named, the button offers the list.
+                Assert.Equal("2631/1", Named(page, "parameterDialogLabelDI2").Text);
+                Assert.True(Named(page, "buttonDI2").Visible);
+                Assert.Equal(string.Empty, Named(page, "parameterDialogLabelDI3").Text);
             }
         }
 
