@@ -92,5 +92,65 @@ namespace Lanrovel.ParameterDialogs.Devicei900 {
                 return (System.Drawing.Bitmap)ResourceManager.GetObject("fb_no_function_70x40", resourceCulture);
             }
         }
+        
+        internal static string ToolTipBtnCalculate {
+            get {
+                return ResourceManager.GetString("ToolTipBtnCalculate", resourceCulture);
+            }
+        }
+        
+        internal static string ToolTipBtnSelectEncoder {
+            get {
+                return ResourceManager.GetString("ToolTipBtnSelectEncoder", resourceCulture);
+            }
+        }
+        
+        internal static string ToolTipButtonStartPPI {
+            get {
+                return ResourceManager.GetString("ToolTipButtonStartPPI", resourceCulture);
+            }
+        }
+        
+        internal static string ToolTipButtonExecuteCableCheck {
+            get {
+                return ResourceManager.GetString("ToolTipButtonExecuteCableCheck", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap X4_0 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("X4_0", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap X4_1 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("X4_1", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap X4_2 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("X4_2", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap TTL_EncoderSubD15_175x150 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("TTL_EncoderSubD15_175x150", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap EnDat_2_x_SinCos_absolute_encoderSubD15_175x150 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("EnDat_2_x_SinCos_absolute_encoderSubD15_175x150", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap EnDat_2_2_absolute_encoderSubD15_175x150 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("EnDat_2_2_absolute_encoderSubD15_175x150", resourceCulture);
+            }
+        }
     }
 }

@@ -62,6 +62,16 @@ namespace Lanrovel.Gui.ParameterToolbox
 		public const int UnitText = LanrovelLayouts.TextAndUnit;
 	}
 
+	/// <summary>Layouts by where the name stands beside the value (the i900 motor feedback page's designer).</summary>
+	public static class LabelPosition
+	{
+		public const int Left = LanrovelLayouts.TextAndUnit;
+		public const int LeftWide = LanrovelLayouts.TextAndUnit;
+		public const int Above = LanrovelLayouts.TextAndUnit;
+		public const int Top = LanrovelLayouts.TextAndUnit;
+		public const int Hidden = 1 << (int)LanrovelLayoutOption.UnitVisible;
+	}
+
 	internal static class LanrovelLayouts
 	{
 		internal const int TextAndUnit = (1 << (int)LanrovelLayoutOption.TextVisible) | (1 << (int)LanrovelLayoutOption.UnitVisible);

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Model.Device;
@@ -26,6 +27,13 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.Gui
         public static string GetParameterValueName(IDevice device, ParameterId parameterId, int value)
         {
             return SystemManager.GetService<IParameterFormater>().GetParameterValueName(device, parameterId, value);
+        }
+
+        /// <summary>A value with its name, as "10: name"; the value alone where it has no name.</summary>
+        public static string GetParameterFullValueName(IDevice device, ParameterId parameterId, int value)
+        {
+            string name = GetParameterValueName(device, parameterId, value);
+            return string.IsNullOrEmpty(name) ? value.ToString(CultureInfo.InvariantCulture) : value.ToString(CultureInfo.InvariantCulture) + ": " + name;
         }
 
         public static string GetParameterDisplayNameInFrontOfColon(IDevice device, ParameterId parameterId)

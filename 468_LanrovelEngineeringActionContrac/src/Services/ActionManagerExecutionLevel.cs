@@ -47,6 +47,7 @@ namespace Lanrovel.Engineering.Action.Contracts.Services
         /// </summary>
         Idle = AllActionsExecutable,
         IdleOpen = AllActionsExecutable,
-        Ready = AllActionsExecutable
+        Ready = AllActionsExecutable,
+        EnabledByAllowedRoles = AllActionsExecutable
     }
 }
