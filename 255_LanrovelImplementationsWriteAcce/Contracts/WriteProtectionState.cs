@@ -30,6 +30,7 @@ namespace Lanrovel.Engineering.WriteAccessProtection.Contracts.Model
         NotActive = Unprotected,
         Off = Unprotected,
         NoProtection = Unprotected,
+        NoWriteProtection = Unprotected,
         // The I900 observation's (327) names for the 0x2040 bits: locked by the parameter, and
         // write access only with the password.
         ProtectedByParameter = PermanentlyLocked,

@@ -152,5 +152,47 @@ namespace Lanrovel.ParameterDialogs.Devicei900 {
                 return (System.Drawing.Bitmap)ResourceManager.GetObject("EnDat_2_2_absolute_encoderSubD15_175x150", resourceCulture);
             }
         }
+        
+        internal static string DisabledBecause {
+            get {
+                return ResourceManager.GetString("DisabledBecause", resourceCulture);
+            }
+        }
+        
+        internal static string ControllerMustBeInhibited {
+            get {
+                return ResourceManager.GetString("ControllerMustBeInhibited", resourceCulture);
+            }
+        }
+        
+        internal static string CurrentlyParameterizationCanNotBeDone {
+            get {
+                return ResourceManager.GetString("CurrentlyParameterizationCanNotBeDone", resourceCulture);
+            }
+        }
+        
+        internal static string AbortReasonIdentificationRunning {
+            get {
+                return ResourceManager.GetString("AbortReasonIdentificationRunning", resourceCulture);
+            }
+        }
+        
+        internal static string AbortReasonDriveStatus {
+            get {
+                return ResourceManager.GetString("AbortReasonDriveStatus", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Digital_frequency_out_SubD9_175x100 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("Digital_frequency_out_SubD9_175x100", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Digital_frequency_in_SubD9_175x100 {
+            get {
+                return (System.Drawing.Bitmap)ResourceManager.GetObject("Digital_frequency_in_SubD9_175x100", resourceCulture);
+            }
+        }
     }
 }

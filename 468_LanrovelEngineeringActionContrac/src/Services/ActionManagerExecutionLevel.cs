@@ -48,6 +48,7 @@ namespace Lanrovel.Engineering.Action.Contracts.Services
         Idle = AllActionsExecutable,
         IdleOpen = AllActionsExecutable,
         Ready = AllActionsExecutable,
-        EnabledByAllowedRoles = AllActionsExecutable
+        EnabledByAllowedRoles = AllActionsExecutable,
+        Normal = AllActionsExecutable
     }
 }

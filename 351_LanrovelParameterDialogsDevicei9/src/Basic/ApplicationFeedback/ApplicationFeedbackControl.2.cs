@@ -1,5 +1,4 @@
 #region Using directives
-using Common.Resources;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Action.Contracts.Services;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
@@ -8,6 +7,7 @@ using Lanrovel.Engineering.Encoder.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.WriteAccessProtection.Contracts.Model;
+using Lanrovel.Gui.Common;
 using Lanrovel.Gui.ParameterDialogs;
 using Lanrovel.Model.Device;
 using Lanrovel.ParameterDialogs.Devicei900.Basic.Motor;

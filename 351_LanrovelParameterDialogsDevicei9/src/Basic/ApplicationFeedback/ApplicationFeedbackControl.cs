@@ -4,7 +4,6 @@ using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
 using Lanrovel.Engineering.Device.ControllerPlatform.Gui;
 using Lanrovel.Engineering.Encoder.Contracts.Services;
-using Lanrovel.Engineering.Gui.Common;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Model.Device;
