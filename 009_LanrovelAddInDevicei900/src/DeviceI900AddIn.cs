@@ -5,19 +5,23 @@ using Lanrovel.Engineering;
 using Lanrovel.Engineering.AddInManagement.Contracts.Model;
 using Lanrovel.Engineering.AddInManagement.Contracts.Services;
 using Lanrovel.Gui.Common;
+using Lanrovel.Gui.ParameterDialogs;
 using Lanrovel.Model.Device;
+using Lanrovel.ParameterDialogs.Devicei900;
 
 namespace Lanrovel.AddIn.DeviceI900
 {
     /// <summary>
     /// Declared by no part, written from its callers (the i9xx device family plug-in registers it with the
     /// add-in manager) and its siblings: the tabs of an i900 (diagnosis and, for extended safety devices,
-    /// the safety diagnosis) and, at start-up, the add-in's function strategy factory.
+    /// the safety diagnosis, and the settings: 351's dialog tree in a parameter dialog container, as the i750 add-in
+    /// shows its own) and, at start-up, the add-in's function strategy factory.
     /// </summary>
     public class DeviceI900AddIn : IAddIn
     {
         private IAddInControlDescription diagnosisControlDescription;
         private IAddInControlDescription safetyDiagnosisControlDescription;
+        private IAddInControlDescription settingsControlDescription;
 
         public void StartUpAddIn()
         {
@@ -48,12 +52,18 @@ namespace Lanrovel.AddIn.DeviceI900
                 safetyDiagnosisControlDescription = addInManager.CreateAddInControlDescription(this, "Lanrovel.i900.SafetyDiagnosis", CommonResources.TabPageNameSafetyDiagnosis, 1200, null);
             }
 
+            if (settingsControlDescription == null)
+            {
+                settingsControlDescription = addInManager.CreateAddInControlDescription(this, "Lanrovel.i900.Settings", CommonResources.TabPageNameSettings, 1400, null);
+            }
+
             var list = new List<IAddInControlDescription> { diagnosisControlDescription };
             if (I900EncodedTypeEquator.IsI900ExtendedSafety(context))
             {
                 list.Add(safetyDiagnosisControlDescription);
             }
 
+            list.Add(settingsControlDescription);
             return new ReadOnlyCollection<IAddInControlDescription>(list);
         }
 
@@ -80,6 +90,13 @@ namespace Lanrovel.AddIn.DeviceI900
                 var safetyControl = new SafetyDiagnosis();
                 safetyControl.Initialize(device, controlDescription);
                 return safetyControl;
+            }
+
+            if (controlDescription == settingsControlDescription)
+            {
+                var control = new ParameterDialogContainer();
+                control.Initialize(device, controlDescription, new Defines().SettingsOverview(device));
+                return control;
             }
 
             return null;

@@ -39,9 +39,9 @@ namespace DeviceC500.Tests
                 control.OnHideAddInControl();
             }
 
-            Assert.Equal(new[] { "Diagnosis", "Safety diagnosis" }, descriptions.Select(d => d.Text));
+            Assert.Equal(new[] { "Diagnosis", "Safety diagnosis", "Settings" }, descriptions.Select(d => d.Text));
             Assert.IsType<SafetyDiagnosis>(control);
-            Assert.Equal(new[] { "Lanrovel.i900.Diagnosis" }, addInManager.GetAddInControlDescriptions(i900).Select(d => d.SystemName));
+            Assert.Equal(new[] { "Lanrovel.i900.Diagnosis", "Lanrovel.i900.Settings" }, addInManager.GetAddInControlDescriptions(i900).Select(d => d.SystemName));
             Assert.Null(safetyTab.AddIn.GetControl(safetyTab, i900));
         }
 
