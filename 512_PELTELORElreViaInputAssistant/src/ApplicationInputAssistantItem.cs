@@ -12,7 +12,6 @@ using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.PlcLogicObject;
 using Object = System.Object;
-using PELTELOR.ElreVia.InputAssistant.Properties;
 using System;
 
 namespace PELTELOR.ElreVia.InputAssistant

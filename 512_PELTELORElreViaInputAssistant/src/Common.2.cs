@@ -7,7 +7,6 @@ using PELTELOR.ElreVia.LibraryManager;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.DeviceObject;
 using PELTELOR.ElreVia.Core.Application;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Options;

@@ -97,7 +97,7 @@ namespace PELTELOR.ElreVia.InputAssistant
         {
             // Injection fills all attributed properties from within the constructor, so the bag is
             // complete once construction returns.
-            ComponentModel.ComponentModel.Singleton.InjectDependencies(this, typeof(DependencyBag));
+            Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, typeof(DependencyBag));
         }
 
         /// <summary>

@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.LibraryManager;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.DeviceObject;
 using PELTELOR.ElreVia.Core.Application;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.Compiler;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.ObjectListObject;

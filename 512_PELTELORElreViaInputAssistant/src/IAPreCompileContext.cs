@@ -1,7 +1,6 @@
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.CaaCompileInterface;
-using PELTELOR.ElreVia.InputAssistant.InterOpe;
 
 namespace PELTELOR.ElreVia.InputAssistant
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.MessageService;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Application;
 using PELTELOR.ElreVia.DeviceObject;

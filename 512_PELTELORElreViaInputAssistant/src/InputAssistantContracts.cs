@@ -84,6 +84,9 @@ namespace PELTELOR.ElreVia.InputAssistant
 		StructureReferences,
 		// The names of the parameter editor's input assistant (628): its filter list's entries.
 		FilterNone = None, Constant = Const, Mapping = IOMapping, Parameter = IOParameters, Local, Global, Address,
+		// The names the input assistant's dialog and option helper use (All: no filter).
+		NONE = None, All = None, VAR_INPUT = Input, VAR_OUTPUT = Output, VAR_IN_OUT = InOut, VAR_CONSTANT = Const, VAR_LOCAL = Local,
+		VAR_GLOBAL = Global, VAR_ADDRESS = Address, PARAMETER = IOParameters,
 	}
 
 	public delegate bool AcceptSignatureEventHandler(IPreCompileContext pcc, ISignature signature, ISignature signParent, ISignature signCurrent);
@@ -419,6 +422,11 @@ namespace PELTELOR.ElreVia.InputAssistant
 		string InsertionText { get; }
 		string Description { get; }
 		string[] FilterScopes { get; }
+	}
+
+	/// <summary>An item for a parameter of the device's parameter list (implemented by ParameterInputAssistantItem).</summary>
+	public interface IParameterInputAssistantItem : IInputAssistantItem
+	{
 	}
 
 	#endregion

@@ -1956,7 +1956,7 @@ namespace PELTELOR.ElreVia.InputAssistant
 				int newColumnWidth = (_itemsView.Width - dif) / _itemsView.Columns.Count;
 				for (int i = 0; i < _itemModel.ColumnCount; i++)
 				{
-					TreeTableColumn column = _itemsView.Columns[i];
+					ColumnHeader column = _itemsView.Columns[i];
 					column.Width = newColumnWidth;
 				}
 			}

@@ -71,8 +71,8 @@ namespace PELTELOR.ElreVia.InputAssistant
 		{
 			IIntelliSenseBuilder builder = APEnvironment.CreateIntelliSenseBuilder();
 			builder.Categories = new IInputAssistantCategory[] {
-					new DeclarationKeywordsInputAssistantCategory(),
-					new STImplementationKeywordsInputAssistantCategory()
+					new DeclarationKeywordsInputAssistantCategoryOld(),
+					new STKeywordsInputAssistantCategory()
 				};
 			// Offers keyword items whose name equals the operator's text, ignoring case.
 			return builder.GetItems("", projectHandle, objectGuid).Where(item => item.Name.Equals(_tokenText, StringComparison.InvariantCultureIgnoreCase));
@@ -169,8 +169,8 @@ namespace PELTELOR.ElreVia.InputAssistant
 		{
 			IIntelliSenseBuilder builder = APEnvironment.CreateIntelliSenseBuilder();
 			builder.Categories = new IInputAssistantCategory[] {
-					new DeclarationKeywordsInputAssistantCategory(),
-					new STImplementationKeywordsInputAssistantCategory()
+					new DeclarationKeywordsInputAssistantCategoryOld(),
+					new STKeywordsInputAssistantCategory()
 				};
 			return builder.GetItems("", projectHandle, objectGuid);
 		}
@@ -254,7 +254,7 @@ namespace PELTELOR.ElreVia.InputAssistant
 	{
 		private IEnumerable<IInputAssistantCategory> _categories;
 
-		public ExpectedIdentifierType(IEnumerable<IInputAssistantCategory> categories)
+		public ExpectedIdentifierType(params IInputAssistantCategory[] categories)
 		{
 			_categories = categories;
 		}

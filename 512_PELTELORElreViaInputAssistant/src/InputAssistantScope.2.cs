@@ -702,7 +702,7 @@ namespace PELTELOR.ElreVia.InputAssistant
             return _objectGuid.GetHashCode();
         }
 
-        public IStructuredView StructuredView
+        public PELTELOR.ElreVia.Core.StructuredView.IStructuredView StructuredView
         {
             get
             {

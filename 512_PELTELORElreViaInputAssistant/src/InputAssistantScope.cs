@@ -187,7 +187,7 @@ namespace PELTELOR.ElreVia.InputAssistant
         /// Gets the svnode for the given signature in the given context.
         /// </summary>
         /// <returns></returns>
-        public ISVNode GetSVNode(ISignature signature, ISignature signParent)
+        public ISVNode GetSVNode(ISignature signature, ISignature signParent = null)
         {
             Debug.Assert(signature != null);
 
@@ -443,7 +443,7 @@ namespace PELTELOR.ElreVia.InputAssistant
             // Only the first base lookup is bound to the application of pcc. Each further step up
             // the chain uses the overload without an application guid, and the walk ends when no
             // base is returned.
-            for (ISignature2 b = ((ILanguageModelManager21) APEnvironment.LanguageModelMgr).GetBaseSignature(signCurrent, pcc.ApplicationGuid); b != null; b = ((ILanguageModelManager21) APEnvironment.LanguageModelMgr).GetBaseSignature(b))
+            for (ISignature2 b = ((ILanguageModelManager21) APEnvironment.LanguageModelMgr).GetBaseSignature(signCurrent, pcc.ApplicationGuid); b != null; b = (ISignature2)((ILanguageModelManager21) APEnvironment.LanguageModelMgr).GetBaseSignature(b))
             {
                 if (Common.ReferToSameObject(b,signature))
                 {
@@ -458,7 +458,7 @@ namespace PELTELOR.ElreVia.InputAssistant
         /// Returns true if sign and current sign got same parent, false otherwise.
         /// </summary>
         /// <returns></returns>
-        public bool IsTopLevel(IPreCompileContext pcc, ISignature signature, ISignature signCurrent, bool bWithChilds)
+        public bool IsTopLevel(IPreCompileContext pcc, ISignature signature, ISignature signCurrent, bool bWithChilds = false)
         {
             if (signature == null || signCurrent == null) { return false; }
 

@@ -11,10 +11,7 @@ using PELTELOR.ElreVia.IECPropertyObject;
 using PELTELOR.ElreVia.Internal.DeclarationEditor;
 using PELTELOR.ElreVia.Paths;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.ObjectManagerInterface;
-using PELTELOR.ElreVia.InputAssistant.Expr;
-using PELTELOR.ElreVia.InputAssistant.InterOpe;
 
 namespace PELTELOR.ElreVia.InputAssistant
 {

@@ -57,12 +57,12 @@ namespace PELTELOR.ElreVia.InputAssistant
 
             // Variable is checked before signature, so an identifier flagged as both gets the
             // variable icon.
-            if ((iii.Flags & IdentifierInfoFlags.Variable) != 0)
+            if ((iii.Flags & IdFlags.Variable) != 0)
             {
                 return GetIcon(iii.Variable);
             }
 
-            if ((iii.Flags & IdentifierInfoFlags.Signature) != 0)
+            if ((iii.Flags & IdFlags.Signature) != 0)
             {
                 return GetIcon(iii.Signature);
             }

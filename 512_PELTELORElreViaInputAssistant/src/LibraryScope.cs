@@ -4,7 +4,6 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.CompileControllerInterface;
-using PELTELOR.ElreVia.Core.Object;
 
 namespace PELTELOR.ElreVia.InputAssistant
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Object;
 
 namespace PELTELOR.ElreVia.InputAssistant
 {

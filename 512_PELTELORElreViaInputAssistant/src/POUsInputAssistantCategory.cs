@@ -101,11 +101,11 @@ namespace PELTELOR.ElreVia.InputAssistant
             set { _callback = value; }
         }
 
-        private LanguageModel.Operator[] _opPOUTypes;
+        private Operator[] _opPOUTypes;
         /// <summary>
         /// Set POU types that have to be shown
         /// </summary>
-        public LanguageModel.Operator[] POUTypes
+        public Operator[] POUTypes
         {
             set
             {
@@ -115,11 +115,11 @@ namespace PELTELOR.ElreVia.InputAssistant
                 _siacBase.SetFlag(SelectorFlags.TopLevelSignaturesOnly, true);
                 // Any action, method or property in the list turns the top-level restriction off
                 // again, because these sit below other units.
-                foreach (LanguageModel.Operator op in _opPOUTypes)
+                foreach (Operator op in _opPOUTypes)
                 {
-                    if (op == LanguageModel.Operator.action ||
-                        op == LanguageModel.Operator.method ||
-                        op == LanguageModel.Operator.property)
+                    if (op == Operator.action ||
+                        op == Operator.method ||
+                        op == Operator.property)
                         _siacBase.SetFlag(SelectorFlags.TopLevelSignaturesOnly, false);
                 }
             }
@@ -142,7 +142,7 @@ namespace PELTELOR.ElreVia.InputAssistant
             {
                 // With POUTypes set, only an exact POUType match passes, with no alias resolution
                 // and no property check.
-                foreach (LanguageModel.Operator opType in _opPOUTypes)
+                foreach (Operator opType in _opPOUTypes)
                     if (opType == signature.POUType)
                         return _callback == null || _callback(pcc, signature, signParent, _siacBase.SignCurrent);
             }
@@ -150,8 +150,8 @@ namespace PELTELOR.ElreVia.InputAssistant
             {
                 switch (signature.POUType)
                 {
-                    case LanguageModel.Operator.action:
-                    case LanguageModel.Operator.method:
+                    case Operator.action:
+                    case Operator.method:
                         // Property accessors are methods with the property attribute and are left
                         // out.
                         if (signature.HasAttribute(CompileAttributes.ATTRIBUTE_PROPERTY))	// no properties!
@@ -162,19 +162,19 @@ namespace PELTELOR.ElreVia.InputAssistant
                         {
                             // exclude inherited methods or actions that are marked as private
                             if (!signature.GetFlag(SignatureFlag.IsPrivate) || !AssistantScope.IsInherited(pcc, signature, _siacBase.SignCurrent))
-                                goto case LanguageModel.Operator.function;
+                                goto case Operator.function;
                         }
                         else
                         {
                             // Actions and methods that are not top-level are still callable when
                             // their parent is a program.
-                            if (signParent != null && signParent.POUType == LanguageModel.Operator.program)
-                                goto case LanguageModel.Operator.function;
+                            if (signParent != null && signParent.POUType == Operator.program)
+                                goto case Operator.function;
                         }
                         // Falls out of the switch, so the method rejects the signature.
                         break;
-                    case LanguageModel.Operator.function:
-                    case LanguageModel.Operator.program:
+                    case Operator.function:
+                    case Operator.program:
                         return _callback == null || _callback(pcc, signature, signParent, _siacBase.SignCurrent);
                 }
             }

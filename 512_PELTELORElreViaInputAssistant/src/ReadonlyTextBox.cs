@@ -1,6 +1,5 @@
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.CompilerIntegration;
 using PELTELOR.ElreVia.Core.ProjectView;
 using PELTELOR.ElreVia.Core.Attributes;

@@ -90,30 +90,30 @@ namespace PELTELOR.ElreVia.InputAssistant
             return _siacBase.GetItems(bStructuredView, nProjectHandle, objectGuid);
         }
 
-        private LanguageModel.Operator[] _opPOUTypes;
+        private Operator[] _opPOUTypes;
         bool _bWithProperties;
         /// <summary>
         /// Set POU types that have to be shown
         /// </summary>
-        public LanguageModel.Operator[] POUTypes
+        public Operator[] POUTypes
         {
             set
             {
                 _opPOUTypes = value;
                 // A null array throws here, and a non-null array (even an empty one) switches
                 // CollectorCallback into list mode.
-                foreach (LanguageModel.Operator op in _opPOUTypes)
+                foreach (Operator op in _opPOUTypes)
                 {
                     // Actions, methods and properties are children of other units, so asking for
                     // any of them turns off the top-level restriction for good; the setter never
                     // turns it back on.
-                    if (op == LanguageModel.Operator.action ||
-                        op == LanguageModel.Operator.method ||
-                        op == LanguageModel.Operator.property)
+                    if (op == Operator.action ||
+                        op == Operator.method ||
+                        op == Operator.property)
                         _siacBase.SetFlag(SelectorFlags.TopLevelSignaturesOnly, false);
                     // Properties are rejected in CollectorCallback unless one of the requested
                     // types is a property.
-                    if (op == LanguageModel.Operator.property)
+                    if (op == Operator.property)
                         _bWithProperties = true;
                 }
             }
@@ -138,9 +138,9 @@ namespace PELTELOR.ElreVia.InputAssistant
             {
                 if (!_bWithProperties && signature.HasAttribute(CompileAttributes.ATTRIBUTE_PROPERTY))	// no properties!
                     return false;
-                foreach (LanguageModel.Operator opType in _opPOUTypes)
+                foreach (Operator opType in _opPOUTypes)
                 {
-                    LanguageModel.Operator opTypeToCheck = signature.POUType;
+                    Operator opTypeToCheck = signature.POUType;
                     // An alias is matched by the kind it resolves to, not by its own POUType.
                     if (signature.GetFlag(SignatureFlag.IsAlias))
                         opTypeToCheck = Common.ResolveAliasType(AssistantScope, pcc, signature);
@@ -155,11 +155,11 @@ namespace PELTELOR.ElreVia.InputAssistant
                     return false;
                 switch (signature.POUType)
                 {
-                    case LanguageModel.Operator.functionBlock:
-                    case LanguageModel.Operator.structure:
-                    case LanguageModel.Operator._interface:
+                    case Operator.functionBlock:
+                    case Operator.structure:
+                    case Operator._interface:
                         return _callback == null || _callback(pcc, signature, signParent, _siacBase.SignCurrent);
-                    case LanguageModel.Operator.type:
+                    case Operator.type:
                         return signature.GetFlag(SignatureFlag.IsPragma) && (_callback == null || _callback(pcc, signature, signParent, _siacBase.SignCurrent));
                     default:
                         return false;

@@ -271,7 +271,7 @@ namespace PELTELOR.ElreVia.InputAssistant
 	/// </summary>
 	internal class TextSearchCategorieNodes
 	{
-		public TextSearchCategorieNodes(PELTELOR.ElreVia.Core.Engine.IInputAssistantCategory category, int nProjectHandle, System.Guid objectGuid)
+		public TextSearchCategorieNodes(IInputAssistantCategory category, int nProjectHandle, System.Guid objectGuid)
 		{
 			/*
 			 * Categories like the 'Properties' category can be very slow. This category iterates

@@ -104,7 +104,7 @@ namespace PELTELOR.ElreVia.InputAssistant
         /// <summary>
         /// Type classes
         /// </summary>
-        public LanguageModel.TypeClass[] typeClasses
+        public TypeClass[] typeClasses
         {
             set
             {
@@ -133,12 +133,12 @@ namespace PELTELOR.ElreVia.InputAssistant
                 return false;
             switch (signature.POUType)
             {
-                case LanguageModel.Operator.program:
-                case LanguageModel.Operator.type:
+                case Operator.program:
+                case Operator.type:
                     return _callbackSignature == null || _callbackSignature(pcc, signature, signParent, _siacBase.SignCurrent);
-                case LanguageModel.Operator.function:
-                case LanguageModel.Operator.functionBlock:
-                case LanguageModel.Operator._interface:
+                case Operator.function:
+                case Operator.functionBlock:
+                case Operator._interface:
                     {
                         // A function, function block or interface is listed only when it is the
                         // unit being edited or that unit's parent; without a current unit none is
@@ -150,8 +150,8 @@ namespace PELTELOR.ElreVia.InputAssistant
                         }
                         return false;
                     }
-                case LanguageModel.Operator.action:
-                case LanguageModel.Operator.method:
+                case Operator.action:
+                case Operator.method:
                     {
                         // Siblings of the current signature are excluded before the top-level
                         // check.
@@ -182,7 +182,7 @@ namespace PELTELOR.ElreVia.InputAssistant
             }
             // Global type members and top-level variables skip the access check; other variables
             // go through the callback when one is set, and otherwise only through CheckAccess.
-            if ((signature.POUType == LanguageModel.Operator.type) || AssistantScope.IsTopLevel(pcc, signature, _siacBase.SignCurrent, false))
+            if ((signature.POUType == Operator.type) || AssistantScope.IsTopLevel(pcc, signature, _siacBase.SignCurrent, false))
                 return (_callbackVariable == null || _callbackVariable(pcc, signature, variable, signTopLevel, _siacBase.SignCurrent));
 
             if (_callbackVariable != null)
@@ -216,7 +216,7 @@ namespace PELTELOR.ElreVia.InputAssistant
                     }
                 case Filter.Const:
                     {
-                        if (signature.POUType == LanguageModel.Operator.type)
+                        if (signature.POUType == Operator.type)
                             return true;
                         return false;
                     }

@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.InputAssistant
     /// Built-in input assistant category for watch variables
     /// </summary>
     [TypeGuid("{5E0439CE-2CCA-4606-ABDD-05A9527695A2}")]
-    public class WatchVariablesInputAssistantCategory : IWatchVariablesInputAssistantCategory2
+    public class WatchVariablesInputAssistantCategory : IWatchVariablesInputAssistantCategory2, ISelector
     {
         public WatchVariablesInputAssistantCategory()
         {
@@ -190,8 +190,8 @@ namespace PELTELOR.ElreVia.InputAssistant
 
             switch (signature.POUType)
             {
-                case LanguageModel.Operator.program:
-                case LanguageModel.Operator.type:
+                case Operator.program:
+                case Operator.type:
                     {
                         if (signature.GetFlag(SignatureFlag.IsPragma)) // pragmas
                             return false;
@@ -218,7 +218,7 @@ namespace PELTELOR.ElreVia.InputAssistant
             if (variable.GetFlag(VarFlag.IsProperty))
                 return false;
             // Variables of a function are listed only when they are internal.
-            if ((signature.POUType == LanguageModel.Operator.function) && !variable.GetFlag(VarFlag.IsInternal))
+            if ((signature.POUType == Operator.function) && !variable.GetFlag(VarFlag.IsInternal))
                 return false;
             // Property variables are dropped unless they also carry the monitoring attribute.
             if (variable.HasAttribute(CompileAttributes.ATTRIBUTE_PROPERTY) && !(variable.HasAttribute(CompileAttributes.ATTRIBUTE_MONITORING)))

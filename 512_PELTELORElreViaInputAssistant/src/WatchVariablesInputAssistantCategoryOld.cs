@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Collections;
 using System.Diagnostics;
 
@@ -170,7 +171,7 @@ namespace PELTELOR.ElreVia.InputAssistant
 							diai.AddItem(aiai);
 						}
 
-						ISignature[]	arSignatures = ((ICompileContextCommon)cc).AllSignatures;
+						ISignature[]	arSignatures = ((ICompileContextCommon)cc).AllSignatures?.ToArray();
 						if(arSignatures != null) {
 							foreach(ISignature signature in arSignatures) {
 								try {

@@ -120,7 +120,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       SingleLineComment = Comment,
       MultiLineComment = 3000,
       ttBlockComment = MultiLineComment,
-      ttPragmaStart = 3001
+      ttPragmaStart = 3001,
+      // Read by the input assistant (512): names of other versions pointed at the existing members, the rest its own.
+      BoolType = BoolLit, FloatLiteral = FloatLit, StringLiteral = StringLit, WStringLiteral = WideString,
+      L_Duration = LDuration, L_TimeOfDay = TimeOfDay, Ending = End, VariableOpenParenthesis = 4000,
+      VariableCloseParenthesis = 4001
    }
 
    /// <summary>

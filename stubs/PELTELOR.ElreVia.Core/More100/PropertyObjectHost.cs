@@ -529,7 +529,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       All = HideFromDiagnosis | AllDialogs | DOT | CAST | THIS | SUPER | AllNew | lmDontShowAsAssistant,
       ALL_HIDDEN = All,
       // Read by the parameter editor's input assistant (628); its hiding masks fill the upper 16 bits.
-      ACCESSOR = 2048, HideInInputAssistant = lmDontShowAsAssistant, AllCommon = HideFromDiagnosis | AllDialogs | lmDontShowAsAssistant
+      ACCESSOR = 2048, HideInInputAssistant = lmDontShowAsAssistant, AllCommon = HideFromDiagnosis | AllDialogs | lmDontShowAsAssistant,
+      // Read by the input assistant (512): names of other versions pointed at the existing members, the rest its own.
+      Intellisense = lmDontShowAsAssistant, Argument = 4000, IA_SHOW_ALL_PROPERTY_ACESSOR = 4001,
+      InAILibraryPool = 4002, InAIVariableList = 4003, Parameter = 4004, PropertiesAsVariables = 4005, TopLevel = 4006
    }
 
    public partial interface ILanguageModelManager22

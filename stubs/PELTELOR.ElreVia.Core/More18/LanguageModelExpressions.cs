@@ -490,7 +490,26 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Network = 3001,
       IECMethod = Methoddecl,
       IECFunction = Function,
-      FUNCTIONBLOCK = function_block
+      FUNCTIONBLOCK = function_block,
+      // Read by the input assistant (512): names of other versions pointed at the existing members, the rest its own.
+      ABSTRACT = Abstract, ALIAS = 4000, Addition = Add, Becomes = BECOMES, BinaryAnd = kBitAnd, BinaryOr = kBitOr,
+      CLASS = Class, COMMA = Separator, CONTENTS = 4001, CloseBracket = RightSquareBracket,
+      CloseParen = RightParanthesis, Configuration = 4002, Constant = CONSTANT_VARIABLE, DOUBLE_COLON = 4003, DT = Dt,
+      Division = Div, EXTENDS = Extends, EndStruct = 4004, EndType = 4005, EndUnion = 4006, EndVariables = 4007,
+      FBType = function_block, FINAL = Final, Flag = 4008, GET = PropertyGet,
+      GlobalVariableListType = GlobalVariableList, IMPLEMENTS = Implements, INTERNAL_CMP_EQUAL = Eq,
+      INTERNAL_CMP_GREATEREQ = Ge, INTERNAL_SIZEOF = XSizeOf, LPARANTHESIS = LeftParen, LogicalAnd = And,
+      LogicalAndThen = AndThen, LogicalBackslash = 4009, LogicalExclusiveOr = Xor, LogicalNegation = Not,
+      LogicalOr = Or, LogicalOrElse = OrElse, LogicalSubtraction = 4010, LogicalSymetricDifference = 4011,
+      Modulo = Mod, Multiplication = Mul, OVERRIDE = 4012, Of = 4013, OpenBracket = LBracket, OpenParen = LeftParen,
+      POINT = Dot, PROPERTY_REFERENCE = 4014, Persistent = 4015, Power = Expt, RPARANTHESIS = RightParanthesis,
+      RSQUAREBRACKET = RightSquareBracket, Range = 4016, Retain = RETAIN_VARIABLE, SET = 4017, SIZEOF = Sizeof,
+      SimpleCall = 4018, SimpleCallVarargs = 4019, State = 4020, Subtraction = Sub, TYPE_GVL = GlobalVariableList,
+      TYPE_TRANSACTION = 4021, To = 4022, UNKNOWN = Unknown, Variables = VAR, VariablesGlobal = VAR_GLOBAL,
+      VariablesIdentifier = 4023, VariablesInput = 4024, VariablesInput_Output = 4025, VariablesOutput = 4026,
+      WideString = WString, _interface = Interface, action = fbaction, function = Function,
+      functionBlock = function_block, method = Methoddecl, program = Program, property = Property,
+      structure = Structure, type = Type
    }
 
    public partial interface IScanner

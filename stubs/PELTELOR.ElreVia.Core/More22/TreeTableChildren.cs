@@ -65,7 +65,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
         // Read by the parameter editor (628): the whole cell of a column.
         Column = Entire,
         // Named by the object commands (229): the visible part of a cell, the cell with its room, the cell without its indent.
-        Viewport = 2300, RealEstate = 2301, BoundsWithoutIndent = 2302
+        Viewport = 2300, RealEstate = 2301, BoundsWithoutIndent = 2302,
+       // Read by the input assistant (512): names of other versions pointed at the existing members, the rest its own.
+       CELL_VALUE = 4000
     }
 
     /// <summary>Tells which view node is dragged.</summary>

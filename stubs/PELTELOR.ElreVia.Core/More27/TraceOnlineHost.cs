@@ -91,7 +91,15 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Parameter = 3000,
       None = NONE,
       Type = 3001,
-      Implicit = ImplicitInit
+      Implicit = ImplicitInit,
+      // Read by the input assistant (512): names of other versions pointed at the existing members, the rest its own.
+      ATTRIBUTE = 4000, COMM_GLOBAL = 4001, CloneAlias = 4002, ENUM_TYPE = 4003, Enum = 4004, GENERIC = 4005,
+      GENERIC_ARG_PLACEHOLDER = 4006, INPUT = Input, INPUT_VAR = Input, IN_OUT = Inout, IN_OUT_VAR = Inout,
+      IsConnection = 4007, IsInput = Input, IsInternal = VARFLAG_INTERNAL, IsOutput = Output, IsPragma = 4008,
+      IsProperty = PROPERTY_ACCESSOR, IsReference = Ref, LOCAL_TEMP = Temp, OUTPUT = Output, OUTPUT_VAR = Output,
+      PUTFLAG = 4009, RETURN = Result, STATIC = Static, SignatureImage = 4010, VFConstant = Constant, VFEnum = Enum,
+      VFGlobal = Global, VFInOut = Inout, VFInput = Input, VFOutput = Output, VFPersistent = Persistent,
+      VFRetain = Retain, VFStatic = Static, VFTemp = Temp, VarStatic = Static
    }
 
    public enum SignatureFlag : long
@@ -163,7 +171,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       AliasOfAlias = 0x2000000000000, DisableIntellisense = 0x4000000000000, EXTERN_DEFINITION = 0x8000000000000, EXTERNAL = EXTERN_DEFINITION,
       Equiv = 0x10000000000000, HP = 0x20000000000000, INTERFACE_METHOD = 0x40000000000000, ImplicitGeneratedVariable = 0x80000000000000,
       IsPointedTo = 0x100000000000000, NoArgumentsInInputAsssistant = 0x200000000000000, NoInputAssistant = 0x400000000000000, HideInInputAssistant = NoInputAssistant,
-      PROGRAM_CALL = 0x800000000000000, STRUCT = 0x1000000000000000, Struct = STRUCT, SecondaryScope = 0x2000000000000000, VTABLE = 0x4000000000000000
+      PROGRAM_CALL = 0x800000000000000, STRUCT = 0x1000000000000000, Struct = STRUCT, SecondaryScope = 0x2000000000000000, VTABLE = 0x4000000000000000,
+      // Read by the input assistant (512): names of other versions pointed at the existing members, the rest its own. (Its bits are all taken: the new members have values of their own.)
+      ALIAS = Alias, IsAlias = Alias, AliasType = Alias, FromLibrary = IsFromLibrary, HiddenMemeber = Hidden,
+      FB_IsMethod = Method, FB_IsProperty = Property, AccessPuBl = FlAccessPublic, Enumeration = 4000,
+      EnumeratedTypeAlias = 4001, IsInterfaceType = 4002, IsPragma = 4003, LibOverride = 4004, NotDownloadable = 4005,
+      PROPERTY_SETTER = 4006, Structure = 4007, AccessPuEb = 4008, AtToken = 4009, Deprecated = 4010, Hardware = 4011,
+      FB_HasPropSet = 4012, ARGUMENTS_LISTED = 4013, ALLINONE = 4014
    }
 
    public partial interface IVariable

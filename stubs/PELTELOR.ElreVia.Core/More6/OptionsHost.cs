@@ -63,7 +63,9 @@ namespace PELTELOR.ElreVia.Core.Options
       // Read by the parameter editor's input assistant (628): the user's settings of external features.
       HKCU_EXTERNAL = HKCU,
       // The root of the property view's (633) options (its custom colors): the user's.
-      ENGINE = User
+      ENGINE = User,
+      // Read by the input assistant (512): names of other versions pointed at the existing members, the rest its own.
+      CurrentUserInCurrentSystem = 4000
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

@@ -99,7 +99,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       IL,
       FBD,
       LD,
-      SFC
+      SFC,
+      // Read by the input assistant (512): names of other versions pointed at the existing members, the rest its own.
+      DECLARATION = 4000
    }
 
    /// <summary>A scanner that also lists the keywords, operators and types it knows and tells where it stands.</summary>
@@ -153,7 +155,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Asked by the breakpoints' dialog (022): the variables a completion list of the local scope offers, and all
       // subelements (flags, so bits of their own rather than the 2400 range).
       LocalCompletionList = 0x1000000,
-      All = 0x2000000
+      All = 0x2000000,
+      // Read by the input assistant (512): names of other versions pointed at the existing members, the rest its own.
+      FindOnlyVisbile = IecCheckVisibility
    }
 
    [ReleasedInterface]
@@ -168,7 +172,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public enum IdFlags
    {
       None = 0,
-      IsParameter = 1
+      IsParameter = 1,
+      // Read by the input assistant (512): what the identifier is.
+      Variable = 0x4000, Signature = 0x8000
    }
 
    public partial interface IIdentifierInfo

@@ -157,7 +157,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       TypePointer = T_POINTER, TypeArray = T_ARRAY, TypeReference = T_REFERENCE, Ref = T_REFERENCE, UserdefType = Userdef, UserType = Userdef, UDT = Userdef, TypeUserdef = Userdef,
       T_ERROR = Invalid, T_NONE = None, UNKNWON = T_UNKNOWN, INTERFACE = Interface, DEREFERENCING = Deref, CONSTANT = 130, VARIABLE = 131, METHODPOINTER = 132, POUInstance = 133,
       // The generic classes the ladder object's ST code generator (588) writes literals of.
-      AnyInt = 2500, AnyReal = 2501, AnyBit = 2502, AnyDate = 2503, AnyNum = 2504, AnyString = 2505, VariableLengthArray = 2506
+      AnyInt = 2500, AnyReal = 2501, AnyBit = 2502, AnyDate = 2503, AnyNum = 2504, AnyString = 2505, VariableLengthArray = 2506,
+      // Read by the input assistant (512): names of other versions pointed at the existing members, the rest its own.
+      ArrayType = T_ARRAY, PointerType = T_POINTER, ReferenceType = T_REFERENCE, USERDEFINED = Userdef,
+      CompareReference = 4000, Custom = 4001, FunctionOrFBOrClassOrActionOrMethodOrProg = 4002, INSTANCE = 4003
    }
 }
 

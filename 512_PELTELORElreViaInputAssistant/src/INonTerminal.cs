@@ -1,0 +1,6 @@
+namespace PELTELOR.ElreVia.InputAssistant
+{
+	interface INonTerminal : ILexicalElement
+	{
+	}
+}
