@@ -24,4 +24,15 @@ public class IntelliSenseBuilderTests
         builder.Categories = new IInputAssistantCategory[0];
         Assert.Null(builder.GetItems(null, 0, System.Guid.Empty));
     }
+
+    // The editors' input assistant command asks the host for an input assistant service: it is 512's service, which
+    // opens the dialog on the categories given, and refuses to open it on none.
+    [Fact]
+    public void TheHostCreatesTheInputAssistantService()
+    {
+        var service = (IInputAssistantService)ComponentManager.Singleton.CreateInstanceOf(typeof(IInputAssistantService));
+
+        Assert.Equal("PELTELOR.ElreVia.InputAssistant.InputAssistantService", service.GetType().FullName);
+        Assert.Throws<System.ArgumentNullException>(() => service.Invoke(null, null, null, null, null, null, 0, System.Guid.Empty, null));
+    }
 }

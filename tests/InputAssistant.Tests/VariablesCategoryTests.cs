@@ -1,0 +1,86 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Moq;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.InputAssistant;
+using Xunit;
+
+namespace InputAssistant.Tests
+{
+   public class VariablesCategoryTests
+   {
+      static VariablesCategoryTests()
+      {
+         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(VariablesCategoryTests).Assembly.Location));
+         ComponentManager.SetRelativePlugInsFolder(".");
+      }
+
+      private static IObjectManager ObjectMgr => ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+
+      private static IVariable2 Variable(string stName, VarFlag flag)
+      {
+         var variable = new Mock<IVariable2> { DefaultValue = DefaultValue.Mock };
+         variable.SetupGet(v => v.Name).Returns(stName.ToUpperInvariant());
+         variable.SetupGet(v => v.OrgName).Returns(stName);
+         variable.Setup(v => v.HasFlag(flag)).Returns(true);
+         return variable.Object;
+      }
+
+      /// <summary>A project with an application and a program below it, whose pre-compiled signature declares the variables.</summary>
+      private static Guid MakeProgram(out int nHandle, params IVariable2[] variables)
+      {
+         nHandle = ObjectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "Test.project", Path.GetTempPath());
+         Guid applicationGuid = ObjectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), Mock.Of<PELTELOR.ElreVia.ApplicationObject.IApplicationObject>(), "App", -1);
+         Guid programGuid = ObjectMgr.AddObject(nHandle, applicationGuid, Guid.NewGuid(), Mock.Of<IObject>(), "PLC_PRG", -1);
+         var signature = new Mock<ISignature2>();
+         signature.As<ISignature8>();
+         signature.SetupGet(s => s.Name).Returns("PLC_PRG");
+         signature.SetupGet(s => s.OrgName).Returns("PLC_PRG");
+         signature.SetupGet(s => s.POUType).Returns(Operator.Program);
+         signature.SetupGet(s => s.ObjectGuid).Returns(programGuid);
+         signature.SetupGet(s => s.LibraryPath).Returns(string.Empty);
+         var pcc = new Mock<IPreCompileContext>();
+         pcc.SetupGet(p => p.ApplicationGuid).Returns(applicationGuid);
+         pcc.SetupGet(p => p.LibraryPath).Returns(string.Empty);
+         pcc.As<ICompileContextCommon>().Setup(p => p.GetSignature(programGuid)).Returns(signature.Object);
+         pcc.SetupGet(p => p.AllSignatures).Returns(new[] { signature.Object });
+         // The compiler's pre-compile set of the program tells which members are visible through THIS^.
+         bool bComplete = true;
+         pcc.As<IPreCompileContext11>().Setup(p => p.FindSubelements(programGuid, "THIS^", It.IsAny<FindSubelementsFlags>(), out bComplete))
+            .Returns(variables.Select(v => Mock.Of<IIdentifierInfo>(i => i.Name == v.Name)).ToArray());
+         TestHost.Mock<ILMServiceProvider>().Setup(s => s.PreCompileService.GetPrecompileSetOfSignature(signature.Object)).Returns(pcc.As<ILMPouSet>().Object);
+         TestHost.Mock<PELTELOR.ElreVia.Core.IProjectManager>().Setup(p => p.PrimaryProject.Handle).Returns(nHandle);
+         TestHost.Mock<ILanguageModelManager22>().Setup(m => m.AllPreCompileContexts(true, true)).Returns(new[] { pcc.Object });
+         TestHost.Mock<ILanguageModelManager22>().Setup(m => m.GetAllVariables(signature.Object)).Returns(variables);
+         return programGuid;
+      }
+
+      // The editors ask the host for a variables category and list its items for the object being edited: the
+      // variables the program declares.
+      [Fact]
+      public void TheVariablesCategoryListsTheProgramsVariables()
+      {
+         Guid programGuid = MakeProgram(out int nHandle, Variable("nCount", VarFlag.Local), Variable("bStart", VarFlag.Input));
+         var category = (IVariablesInputAssistantCategory)ComponentManager.Singleton.CreateInstanceOf(typeof(IVariablesInputAssistantCategory));
+
+         IInputAssistantItem[] items = category.GetItems(false, nHandle, programGuid);
+
+         Assert.Equal(new[] { "bStart", "nCount" }, items.Select(item => item.Name).OrderBy(s => s));
+      }
+
+      // The dialog's filter box narrows the category to one kind of variable: with the inputs filter only the inputs stay.
+      [Fact]
+      public void TheInputsFilterKeepsOnlyTheInputs()
+      {
+         Guid programGuid = MakeProgram(out int nHandle, Variable("nCount", VarFlag.Local), Variable("bStart", VarFlag.Input));
+         var category = (IVariablesInputAssistantCategory)ComponentManager.Singleton.CreateInstanceOf(typeof(IVariablesInputAssistantCategory));
+         ((IVariablesInputAssistantCategory2)category).SetFilter(Filter.VAR_INPUT);
+
+         Assert.Equal(new[] { "bStart" }, category.GetItems(false, nHandle, programGuid).Select(item => item.Name));
+      }
+   }
+}
