@@ -41,7 +41,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       extension(ILanguageModelManager21 manager)
       {
-         public bool IsHiddenSignature(ISignature6 signature, GUIHidingFlags flags) => PreCompileService.IsHiddenSignature(signature, flags);
+         public bool IsHiddenSignature(ISignature signature, GUIHidingFlags flags) => PreCompileService.IsHiddenSignature(signature, flags);
 
          /// <summary>Whether the variable is hidden, with no signature to look in.</summary>
          public bool IsHiddenVariable(IVariable variable, GUIHidingFlags flags) => PreCompileService.IsHiddenVariable(null, variable, flags);
