@@ -358,3 +358,17 @@ namespace PELTELOR.ElreVia.DeviceObject
 	{
 	}
 }
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+    using PELTELOR.ElreVia.Core.Objects;
+
+    /// <summary>A plug-in that tells whether the "disable device" choice is hidden for a device object
+    /// (035's DisableDeviceFactory hides it for EtherCAT modules); the best GetMatch answers.</summary>
+    public interface IHideDeviceDisableFactory
+    {
+        int GetMatch(IMetaObject mo);
+
+        bool HideDisableDevice(IMetaObject mo);
+    }
+}

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.Ethercat
+namespace PELTELOR.ElreVia.Ethercat
 {
     /// <summary>
     /// Describes a byte range to copy from one FSoE instance and offset to another.

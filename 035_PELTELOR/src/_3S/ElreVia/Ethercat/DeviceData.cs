@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 
-namespace _3S.ElreVia.Ethercat
+namespace PELTELOR.ElreVia.Ethercat
 {
 	/// <summary>
 	/// One object dictionary entry or startup parameter line. IsEqual compares only the index,

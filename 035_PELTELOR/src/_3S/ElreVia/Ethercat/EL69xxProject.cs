@@ -1,17 +1,17 @@
-namespace _3S.ElreVia.Ethercat {
+namespace PELTELOR.ElreVia.Ethercat {
 	using System;
 	using System.Windows.Forms;
-    using _3S.ElreVia.DeviceEditorEthercat;
-    using _3S.ElreVia.Ethercat.Safety;
-    using _3S.ElreVia.DeviceObject;
-    using _3S.ElreVia.Core.Online;
+    using PELTELOR.ElreVia.DeviceEditorEthercat;
+    using PELTELOR.ElreVia.Ethercat.Safety;
+    using PELTELOR.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Online;
     using System.Collections.Generic;
-    using _3S.ElreVia.DeviceEditor;
+    using PELTELOR.ElreVia.DeviceEditor;
     using Core;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.ApplicationObject;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.ApplicationObject;
     using System.IO;
-    using _3S.ElreVia.Utilities;
+    using PELTELOR.ElreVia.Utilities;
     using System.Security.Cryptography;
 
     public partial class EL69xxProject

@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 
-namespace _3S.ElreVia.Ethercat
+namespace PELTELOR.ElreVia.Ethercat
 {
     /// <summary>
     /// Reads the OEM customization section "ETHERCAT" and turns each key into a typed switch. Most

@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.DeviceObject;
 
-using IParameter = _3S.ElreVia.DeviceObject.IParameter;
-using IMetaObject = _3S.ElreVia.Core.Objects.IMetaObject;
+using IParameter = PELTELOR.ElreVia.DeviceObject.IParameter;
+using IMetaObject = PELTELOR.ElreVia.Core.Objects.IMetaObject;
 
-namespace _3S.ElreVia.Ethercat
+namespace PELTELOR.ElreVia.Ethercat
 {
     #region class EtherCATExportXML
     public partial class EtherCATExportXML
@@ -16,7 +16,7 @@ namespace _3S.ElreVia.Ethercat
         /// Returns the running bit position after this unit, whether or not the variable matched.
         /// </summary>
         private static uint AddMessagePerTask(EthercatSlaveData slavedata, int iBitOffset, int iBitSize, 
-            _3S.ElreVia.DeviceObject.IIOTaskUsage taskusage, uint uiFmmuStartBit, ETCStructMMUChannel fmmu)
+            PELTELOR.ElreVia.DeviceObject.IIOTaskUsage taskusage, uint uiFmmuStartBit, ETCStructMMUChannel fmmu)
         {
             uint uiFmmuBitStart = uiFmmuStartBit + fmmu.byStartBit;
             // Bit length of the unit spans whole bytes minus the unused bits at both ends, e.g.

@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Linq;
 
 
-namespace _3S.ElreVia.Ethercat
+namespace PELTELOR.ElreVia.Ethercat
 {
     public partial class EthercatDeviceDescriptionConverter : DeviceEditorEthercat.IAdditionalEtherCATDevDescConverter, DeviceObject.IDeviceDescriptionConverter, DeviceObject.IDeviceDescriptionConverter4, DeviceObject.IDeviceDescriptionConverter3, DeviceObject.IDeviceDescriptionConverter2, DeviceObject.IDeviceDescriptionConverterMessages
     {

@@ -1,8 +1,8 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 
-namespace _3S.ElreVia.Ethercat
+namespace PELTELOR.ElreVia.Ethercat
 {
     [TypeGuid("{A1ADFFA9-28CB-44d1-9528-C0F208F82EF3}")]
     public class EthercatEditorFactory : IConnectorEditorFactory

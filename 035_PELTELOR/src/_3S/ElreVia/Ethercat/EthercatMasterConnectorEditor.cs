@@ -1,13 +1,13 @@
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Ethercat.EditorPages;
-using _3S.ElreVia.Ethercat.Safety;
-using _3S.ElreVia.OnlineUI;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Ethercat.EditorPages;
+using PELTELOR.ElreVia.Ethercat.Safety;
+using PELTELOR.ElreVia.OnlineUI;
 using System;
 using System.Collections.Generic;
 
-namespace _3S.ElreVia.Ethercat
+namespace PELTELOR.ElreVia.Ethercat
 {
     /// <summary>
     /// Editor for the master connector. The page list depends on flags in the host parameter set

@@ -6,21 +6,21 @@ using System.Drawing;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Controls.Common;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceEditorEthercat;
-using _3S.ElreVia.Ethercat;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceEditorEthercat;
+using PELTELOR.ElreVia.Ethercat;
+using PELTELOR.ElreVia.Utilities;
 
 
-namespace _3S.ElreVia.Ethercat
+namespace PELTELOR.ElreVia.Ethercat
 {
 	/// <summary>
 	/// Provides the PDO Mapping page
@@ -1257,7 +1257,7 @@ namespace _3S.ElreVia.Ethercat
 			this._clbPDO.BeginUpdate();
 			this._clbPDO.Items.Clear();
 			this.liDisplayedPDO.Clear();
-				_3S.ElreVia.Core.LanguageModel.IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, _3S.ElreVia.Core.LanguageModel.DisplayMode.Hexadecimal);
+				PELTELOR.ElreVia.Core.LanguageModel.IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, PELTELOR.ElreVia.Core.LanguageModel.DisplayMode.Hexadecimal);
 				int iCounter = 0;
 				LList<int> liPossibleSMs = new LList<int>();
 				if (this._iSelectedSync >= 0)
@@ -2488,7 +2488,7 @@ namespace _3S.ElreVia.Ethercat
 			}
 		}
 		
-  		internal _3S.ElreVia.Core.IProgressCallback _cb;
+  		internal PELTELOR.ElreVia.Core.IProgressCallback _cb;
 		private PDOUpload pdoUpload;
 		private int _iRetry;
 

@@ -1,16 +1,16 @@
 using System;
 using System.Collections.Generic;
 
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.OnlineUI;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.OnlineUI;
 
-using _3S.ElreVia.Ethercat.Safety;
-using _3S.ElreVia.Ethercat.ModularDevice;
-using _3S.ElreVia.Ethercat.EditorPages;
+using PELTELOR.ElreVia.Ethercat.Safety;
+using PELTELOR.ElreVia.Ethercat.ModularDevice;
+using PELTELOR.ElreVia.Ethercat.EditorPages;
 
-namespace _3S.ElreVia.Ethercat
+namespace PELTELOR.ElreVia.Ethercat
 {
     /// <summary>
     /// Editor for one fieldbus slave connector. It builds all of its pages in Reload, and the Pages

@@ -1,11 +1,11 @@
-namespace _3S.ElreVia.Ethercat
+namespace PELTELOR.ElreVia.Ethercat
 {
 	using System;
 	using System.Collections;
 	using System.Windows.Forms;
-	using _3S.ElreVia.Controls;
-	using _3S.ElreVia.Controls.Controls;
-	using _3S.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.Controls;
+	using PELTELOR.ElreVia.Controls.Controls;
+	using PELTELOR.ElreVia.DeviceObject;
 	using System.Collections.Generic;
 
 	internal class IdnSourceComparer : IComparer

@@ -1,6 +1,6 @@
 using System;
 
-namespace _3S.ElreVia.Ethercat
+namespace PELTELOR.ElreVia.Ethercat
 {
 	/// <summary>
 	/// Six-byte hardware address with a validity flag. The getters return 0 or null for an address

@@ -1,13 +1,13 @@
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.EthercatModularDevice;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.EthercatModularDevice;
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Ethercat.ModularDevice;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Ethercat.ModularDevice;
+using PELTELOR.ElreVia.DeviceObject;
 using System.Diagnostics;
 
-namespace _3S.ElreVia.Ethercat.ModularDevice
+namespace PELTELOR.ElreVia.Ethercat.ModularDevice
 {
 	internal class DictionaryObject : IDictionaryObject2, IDictionaryObject, IComparable
 	{

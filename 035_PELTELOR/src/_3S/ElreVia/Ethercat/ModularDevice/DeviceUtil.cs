@@ -1,9 +1,9 @@
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using System.Collections.Generic;
 using System;
 
-namespace _3S.ElreVia.Ethercat.ModularDevice
+namespace PELTELOR.ElreVia.Ethercat.ModularDevice
 {
 	/// <summary>
 	/// Helpers that resolve project objects into device objects.

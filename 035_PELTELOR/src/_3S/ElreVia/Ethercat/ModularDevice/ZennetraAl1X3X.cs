@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.EthercatModularDevice;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.EthercatModularDevice;
 
-namespace _3S.ElreVia.Ethercat.ModularDevice
+namespace PELTELOR.ElreVia.Ethercat.ModularDevice
 {
 	[TypeGuid("{A08D4123-C7F3-4938-BFE0-86DDF3283539}")]
 	internal class ZennetraAl1X3X : IModularDeviceProfileFactory, IModularDeviceProfile
