@@ -1105,7 +1105,14 @@ namespace PELTELOR.ElreVia.DeviceObject
 		/// Evaluates to 3, the value right after Output.
 		/// </summary>
 		[ReleasedEnumMember]
-		OutputReadOnly	= Output + 1
+		OutputReadOnly	= Output + 1,
+		/// <summary>The EtherCAT editor's (035) names of other versions: Undefined for None; Receive and FromEndDevice
+		/// (data the master receives from the device) for Input; Transmit and ToEndDevice for Output.</summary>
+		Undefined = None,
+		Receive = Input,
+		FromEndDevice = Input,
+		Transmit = Output,
+		ToEndDevice = Output
 	}
 
 	/// <summary>
@@ -1161,7 +1168,10 @@ namespace PELTELOR.ElreVia.DeviceObject
 		[ReleasedEnumMember]
 		Child = 1,
 		/// <summary>The object commands' (229) name for Parent: the connector a device's children plug into.</summary>
-		Master = Parent
+		Master = Parent,
+		/// <summary>The EtherCAT editor's (035) name for Child: the connector on the side towards the PC (its modules
+		/// hang on the other connectors).</summary>
+		PC_SIDE = Child
 	}
 
 	/// <summary>

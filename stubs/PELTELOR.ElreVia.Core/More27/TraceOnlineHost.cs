@@ -248,7 +248,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Binary,
       Hex,
       FullText,
-      Hexadecimal = Hex
+      Hexadecimal = Hex,
+      // The EtherCAT editor's (035) mode for byte lists written as decimal literals.
+      Type_DecimalPrefix3S = 3950
    }
 
    /// <summary>Converts IEC literal text to values and values to IEC literal text.</summary>

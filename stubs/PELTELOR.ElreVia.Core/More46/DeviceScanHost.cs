@@ -14,7 +14,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
    /// Creates new instances of every plug-in class that implements T.
    /// </summary>
    [ReleasedInterface]
-   public interface IMultipleInstancesProvider<T>
+   public partial interface IMultipleInstancesProvider<T>
    {
       IEnumerable<T> Create();
 
@@ -57,7 +57,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
          }
       }
 
-      private sealed class MultipleInstancesProvider<T> : IMultipleInstancesProvider<T>
+      private sealed partial class MultipleInstancesProvider<T> : IMultipleInstancesProvider<T>
       {
          public IEnumerable<T> Create()
          {

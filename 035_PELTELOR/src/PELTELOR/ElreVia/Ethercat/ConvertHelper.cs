@@ -225,7 +225,7 @@ namespace PELTELOR.ElreVia.Ethercat
 				string stResult = string.Empty;
 				// Every byte is written with the fixed DisplayMode.Type_DecimalPrefix3S,
 				// regardless of any caller setting, and joined with commas without brackets.
-				IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Type_DecimalPrefix3S);
+				IConverterToIEC conv = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Type_DecimalPrefix3S);
 				for (int i = 0; i < byAddress.Length; i++)
 				{
 					stResult += conv.GetInteger(byAddress[i], TypeClass.Byte);
@@ -281,7 +281,7 @@ namespace PELTELOR.ElreVia.Ethercat
 				// The result is bracketed, matching the form ConvertStringArray reads back. A null
 				// array gives an empty string, not "[]".
 				string stResult = "[";
-				IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, displaymode);
+				IConverterToIEC conv = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, displaymode);
 				for (int i = 0; i < uiData.Length; i++)
 				{
 					stResult += conv.GetInteger(uiData[i], TypeClass.UInt);

@@ -257,7 +257,7 @@ namespace PELTELOR.ElreVia.Ethercat.ModularDevice
                         if (uiModuleType != uiType)
                         {
                             IConverterToIEC convVisu =
-                                APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
+                                (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
                             deviceParam.Value = convVisu.GetInteger(uiModuleType,
                                 TypeClass.DWord);
                             bDone = true;
