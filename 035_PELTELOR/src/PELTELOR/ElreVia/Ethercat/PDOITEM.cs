@@ -190,7 +190,7 @@ namespace PELTELOR.ElreVia.Ethercat
         /// <summary>Interface implementation.</summary>
         public DeviceEditorEthercat.ECATPdoType PdoType
         {
-            get { return this.Type; }
+            get { return (DeviceEditorEthercat.ECATPdoType)this.Type; }
         }
 
         /// <summary>Interface implementation.</summary>
