@@ -3,6 +3,8 @@
 using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core.Device;
+using IDataNodeWriter = PELTELOR.ElreVia.Core.Online.IDataNodeWriter;
+using IServiceTagReader = PELTELOR.ElreVia.Core.Online.IServiceTagReader;
 using PELTELOR.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.DeviceEditorEthercat
@@ -60,4 +62,41 @@ namespace PELTELOR.ElreVia.DeviceEditorEthercat
 
     /// <summary>A customization hook: true keeps the modular-device update from running for the device.</summary>
     public delegate bool SuppressCallModularChange(int nProjectHandle, Guid objectGuid, IDeviceIdentification deviceIdentification);
+
+    /// <summary>The kinds of online request to a slave; the second names of a kind are those of other versions.</summary>
+    public enum ETCOnlineServiceType
+    {
+        CoE = 0,
+        Mailbox = 1,
+        CoEServiceRequest = CoE,
+        etcCOMMU_COE = CoE,
+        AcyclicExplicitMailboxSend = Mailbox
+    }
+
+    /// <summary>Writes the request of an online service into the service's data node.</summary>
+    public delegate void EtcWriterCallback(IDataNodeWriter writer, IETCOnlineService etcService);
+
+    /// <summary>Reads the answer of an online service; false while the request is not finished.</summary>
+    public delegate bool EtcReaderCallback(IServiceTagReader reader, IETCOnlineService etcService);
+
+    /// <summary>One online request to a slave (ETCOnlineService); Service is its payload.</summary>
+    public interface IETCOnlineService
+    {
+        object Service { get; set; }
+    }
+
+    /// <summary>The online services of one slave under its master, found through the component manager.</summary>
+    public interface IETCServices
+    {
+        Guid SlaveGuid { get; set; }
+        Guid MasterGuid { get; set; }
+        ushort SlaveAddress { get; set; }
+
+        bool SendETCService(ETCOnlineServiceType serviceType, object service, EtcWriterCallback writer, EtcReaderCallback reader, AsyncCallback serviceEndCallback);
+
+        /// <summary>Sends the service again, for the next packet of a request.</summary>
+        void SendAsyncService(IETCOnlineService etcService);
+
+        void CloseService();
+    }
 }
