@@ -99,4 +99,22 @@ namespace PELTELOR.ElreVia.DeviceEditorEthercat
 
         void CloseService();
     }
+
+    /// <summary>The EtherCAT editor's notification system instance (ETCNotification), in its interface versions.
+    /// No caller calls it through these interfaces, so they hold no members.</summary>
+    public interface IETCNotification
+    {
+    }
+
+    public interface IETCNotification2 : IETCNotification
+    {
+    }
+
+    public interface IETCNotification3 : IETCNotification2
+    {
+    }
+
+    public interface IETCNotification4 : IETCNotification3
+    {
+    }
 }
