@@ -9,7 +9,7 @@ namespace PELTELOR.ElreVia.LibManEditor.GenericDiffNodes {
     using System.Drawing;
 
     [System.Diagnostics.DebuggerDisplay("Libraries {ChildNodes.Length}")]
-    public class LibraryItemListDiffGenericNode : PELTELOR.ElreVia.ProjectCompare.IDiffGenericListNode {
+    public class LibraryItemListDiffGenericNode : _3S.ElreVia.ProjectCompare.IDiffGenericListNode {
         /// <summary>
         /// The array is kept as given, so callers must set each child's Parent to this node
         /// afterwards, as Create does.
@@ -70,7 +70,7 @@ namespace PELTELOR.ElreVia.LibManEditor.GenericDiffNodes {
 		}
     }
 
-    public class LibManDiffGenericNode : PELTELOR.ElreVia.ProjectCompare.IDiffGenericNode {
+    public class LibManDiffGenericNode : _3S.ElreVia.ProjectCompare.IDiffGenericNode {
         private LibManDiffGenericNode(params IDiffGenericNode[] childNodes) {
             ChildNodes = childNodes ?? throw new System.ArgumentNullException(nameof(childNodes));
         }

@@ -135,3 +135,14 @@ namespace PELTELOR.ElreVia.LibManObject
 		IEnumerable<INamespaceConflictIssue> CheckConflictingNamespace(string stNamespace);
 	}
 }
+
+namespace PELTELOR.ElreVia.LibManObject
+{
+	/// <summary>
+	/// A placeholder resolver that also names the placeholders it knows (665's and 666's resolvers, 573's editor).
+	/// </summary>
+	public interface ILibraryPlaceholderResolution2 : ILibraryPlaceholderResolution
+	{
+		string[] GetPlaceholderNames(PELTELOR.ElreVia.Core.TargetSettings.ITargetSettings tarset);
+	}
+}

@@ -14,22 +14,22 @@ using System.Xml.Serialization;
 using System.Security.Cryptography.X509Certificates;
 
 using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.LanguageModelUtilities;
 using _3S.ElreVia.ObjectManagerUtilities;
-using _3S.ElreVia.ProjectInfoObject;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.ProjectInfoObject;
+using PELTELOR.ElreVia.Utilities;
 #endregion
 
-namespace _3S.ElreVia.LibManEditor
+namespace PELTELOR.ElreVia.LibManEditor
 {
 	/// <summary>
 	/// Summary description for Common. 
@@ -315,7 +315,7 @@ namespace _3S.ElreVia.LibManEditor
 			Guid libmanApp = APEnvironment.Engine.Projects.PrimaryProject.ActiveApplication;
 			if (owner != null)
 			{
-				IMetaObjectStub objectStub = APEnvironment.ObjectMgrUtilities.FindOwningObject(owner.ProjectHandle, owner.ObjectGuid, typeof(_3S.ElreVia.ApplicationObject.IApplicationObject));
+				IMetaObjectStub objectStub = APEnvironment.ObjectMgrUtilities.FindOwningObject(owner.ProjectHandle, owner.ObjectGuid, typeof(PELTELOR.ElreVia.ApplicationObject.IApplicationObject));
 				if (objectStub != null)
 					libmanApp = objectStub.ObjectGuid;
 			}

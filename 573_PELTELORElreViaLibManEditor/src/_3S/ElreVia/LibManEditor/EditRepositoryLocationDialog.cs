@@ -3,15 +3,15 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.Controls.PropertyCollectionControls;
-using _3S.ElreVia.LibManEditor.TestAutomation.RepositoryLocation;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Controls.PropertyCollectionControls;
+using PELTELOR.ElreVia.LibManEditor.TestAutomation.RepositoryLocation;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 
-namespace _3S.ElreVia.LibManEditor
+namespace PELTELOR.ElreVia.LibManEditor
 {
     [AssociatedOnlineHelpTopic("elrevia.chm::/_fenvavel_cmd_library_repository.htm")]
     [AssociatedOnlineHelpTopic("core.LibManObject.Installation.chm::/library_repository.htm")]

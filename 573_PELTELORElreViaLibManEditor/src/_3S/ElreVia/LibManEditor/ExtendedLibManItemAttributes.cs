@@ -1,7 +1,7 @@
 using System;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.LibManObject;
 
-namespace _3S.ElreVia.LibManEditor
+namespace PELTELOR.ElreVia.LibManEditor
 {
     /// <summary>
     /// extended item attributes that are available in later versions of the library manager.

@@ -2,16 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.LibManObject;
 using System.Diagnostics;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.LibManEditor.AddManagedLibrary;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.LibManEditor.AddManagedLibrary;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.LibManEditor
+namespace PELTELOR.ElreVia.LibManEditor
 {
     [AssociatedOnlineHelpTopic("elrevia.chm::/_fenvavel_obj_library_manager.htm")]
     [AssociatedOnlineHelpTopic("core.libmaneditor.editor.chm::/editor_window.htm")]
@@ -495,7 +495,7 @@ namespace _3S.ElreVia.LibManEditor
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(PlaceholderDialog));
             this._resolutionInfoLabel = new System.Windows.Forms.Label();
-            this._view = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._view = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this._cancelButton = new System.Windows.Forms.Button();
             this._okButton = new System.Windows.Forms.Button();
             this._resolutionLabel = new System.Windows.Forms.Label();
@@ -641,7 +641,7 @@ namespace _3S.ElreVia.LibManEditor
         private bool _bAnythingChanged;
 
         private System.ComponentModel.IContainer components;
-        private _3S.ElreVia.Controls.Controls.TreeTableView _view;
+        private PELTELOR.ElreVia.Controls.Controls.TreeTableView _view;
         private System.Windows.Forms.Button _cancelButton;
         private System.Windows.Forms.Button _okButton;
         private System.Windows.Forms.Label _resolutionLabel;

@@ -1,11 +1,11 @@
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.LibManObject;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.LibManEditor
+namespace PELTELOR.ElreVia.LibManEditor
 {
     internal class PlaceholderModel : AbstractTreeTableModel
     {

@@ -1,8 +1,8 @@
 using System;
 
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 
-namespace _3S.ElreVia.LibManEditor
+namespace PELTELOR.ElreVia.LibManEditor
 {
     /// <summary>
     /// Leaf row. A null resolution means no redirection. The resolution given to the constructor is

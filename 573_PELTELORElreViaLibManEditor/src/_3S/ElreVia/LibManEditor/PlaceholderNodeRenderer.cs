@@ -1,9 +1,9 @@
 using System;
 using System.Drawing;
 
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 
-namespace _3S.ElreVia.LibManEditor
+namespace PELTELOR.ElreVia.LibManEditor
 {
     /// <summary>
     /// A placeholder is bold when redirected. A group is italic, and also bold when any child is

@@ -1,12 +1,12 @@
 using System.Windows.Forms;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.MessageService;
-using _3S.ElreVia.Controls.Common;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.MessageService;
+using PELTELOR.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.LibManEditor
+namespace PELTELOR.ElreVia.LibManEditor
 {
     [TypeGuid("{212B4095-A090-4DBF-A3AD-1CBCDABDD25C}")]
     public class SelectLibraryFileHelper : ISelectLibraryToInstallProvider

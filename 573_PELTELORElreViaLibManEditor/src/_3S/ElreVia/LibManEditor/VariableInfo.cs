@@ -1,11 +1,11 @@
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.LanguageModelManager.InternalInterfaces;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.LanguageModelManager.InternalInterfaces;
+using PELTELOR.ElreVia.LibManObject;
 using System;
 using System.Diagnostics;
 using System.Linq;
 
-namespace _3S.ElreVia.LibManEditor
+namespace PELTELOR.ElreVia.LibManEditor
 {
 	[DebuggerDisplay("{Variable}")]
 	internal partial class VariableInfo
@@ -175,7 +175,7 @@ namespace _3S.ElreVia.LibManEditor
 			IProject prj = GetProject(signature);
 			if(prj != null)
 			{
-				_3S.ElreVia.Core.Objects.IMetaObjectStub stub = 
+				PELTELOR.ElreVia.Core.Objects.IMetaObjectStub stub = 
 					APEnvironment.ObjectMgr.GetMetaObjectStub(prj.Handle, signature.ObjectGuid);
 				// The stub's type is checked before the object is loaded, so objects without the
 				// interface are never read.

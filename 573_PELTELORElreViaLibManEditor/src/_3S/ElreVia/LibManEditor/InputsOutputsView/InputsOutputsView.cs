@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.LibManObject;
 
-namespace _3S.ElreVia.LibManEditor.InputsOutputsView
+namespace PELTELOR.ElreVia.LibManEditor.InputsOutputsView
 {
     /// <summary>
     /// A text piece that carries the signature a click on it should lead to.

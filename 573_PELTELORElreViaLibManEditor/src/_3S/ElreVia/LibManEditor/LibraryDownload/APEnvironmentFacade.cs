@@ -1,7 +1,7 @@
 using System.Drawing;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 
-namespace _3S.ElreVia.LibManEditor.LibraryDownload {
+namespace PELTELOR.ElreVia.LibManEditor.LibraryDownload {
 
 	/// <summary>
 	/// Wraps resource lookups behind an interface; Instance is settable so callers can swap in

@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.LibManObject.Properties;
-using _3S.ElreVia.LibManObject.TypeConverters;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.LibManObject.Properties;
+using PELTELOR.ElreVia.LibManObject.TypeConverters;
 
-namespace _3S.ElreVia.LibManEditor.LibraryDownload {
+namespace PELTELOR.ElreVia.LibManEditor.LibraryDownload {
 
 	/// <summary>
 	/// Drives the download dialog: it fills the tree model, switches the dialog controls and runs

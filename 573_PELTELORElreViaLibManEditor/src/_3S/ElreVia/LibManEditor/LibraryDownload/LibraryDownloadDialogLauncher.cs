@@ -1,14 +1,14 @@
-using _3S.ElreVia.Controls.Common;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.LibManObject.TypeConverters;
+using PELTELOR.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.LibManObject.TypeConverters;
 using MenuItem = System.Windows.Forms.MenuItem;
 
 
-namespace _3S.ElreVia.LibManEditor.LibraryDownload {
+namespace PELTELOR.ElreVia.LibManEditor.LibraryDownload {
 	/// <summary>
 	/// Opens a context menu from a library download message that leads to the missing-libraries
 	/// dialog.

@@ -1,8 +1,8 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Messages;
 
-namespace _3S.ElreVia.LibManEditor.LibraryDownload {
+namespace PELTELOR.ElreVia.LibManEditor.LibraryDownload {
 
 	[TypeGuid("{ED4C7A89-FAE3-43D1-9DA3-D5C37D139D0A}")]
 	public class LibraryDownloadMessageCategory : IMessageCategory {

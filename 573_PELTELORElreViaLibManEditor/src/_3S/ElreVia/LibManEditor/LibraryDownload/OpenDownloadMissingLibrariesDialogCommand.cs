@@ -2,16 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Common;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.LibManObject.TypeConverters;
+using PELTELOR.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.LibManObject.TypeConverters;
 
-namespace _3S.ElreVia.LibManEditor.LibraryDownload {
+namespace PELTELOR.ElreVia.LibManEditor.LibraryDownload {
 	[TypeGuid("{0AE00F1A-9483-402B-96BD-54B568FD2520}")]
 	internal sealed class OpenDownloadMissingLibrariesDialogCommand : IStandardCommand,
 		IOpenDownloadMissingLibrariesDialogCommand {

@@ -4,13 +4,13 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.LibManEditor.LibraryRepository;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.LibManEditor.LibraryRepository;
+using PELTELOR.ElreVia.LibManObject;
 
-namespace _3S.ElreVia.LibManEditor.LibraryFinder
+namespace PELTELOR.ElreVia.LibManEditor.LibraryFinder
 {
     /// <summary>
     /// Groups every node that references one library, keyed by display name. The name and icon come
@@ -252,7 +252,7 @@ namespace _3S.ElreVia.LibManEditor.LibraryFinder
             components = new System.ComponentModel.Container();
             var resources = new System.ComponentModel.ComponentResourceManager(typeof(LibraryFinderDialog));
             this._closeButton = new System.Windows.Forms.Button();
-            this._ttvLibraries = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._ttvLibraries = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this.toolStrip1 = new System.Windows.Forms.ToolStrip();
             this._btnFind = new System.Windows.Forms.ToolStripButton();
             this.toolStrip1.SuspendLayout();

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.LibManObject;
 
-namespace _3S.ElreVia.LibManEditor.LibraryStateInfo
+namespace PELTELOR.ElreVia.LibManEditor.LibraryStateInfo
 {
     [AssociatedOnlineHelpTopic("elrevia.chm::/_fenvavel_cmd_library_states.htm")]
     [AssociatedOnlineHelpTopic("core.LibManEditor.LibraryManager.chm::/LibraryStates.htm")]
@@ -139,7 +139,7 @@ namespace _3S.ElreVia.LibManEditor.LibraryStateInfo
             components = new System.ComponentModel.Container();
             var resources = new System.ComponentModel.ComponentResourceManager(typeof(LibraryStateInfoDialog));
             this._okButton = new System.Windows.Forms.Button();
-            this._ttvLibraryStates = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._ttvLibraryStates = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this._lblExplanation = new System.Windows.Forms.Label();
             this.SuspendLayout();
             //

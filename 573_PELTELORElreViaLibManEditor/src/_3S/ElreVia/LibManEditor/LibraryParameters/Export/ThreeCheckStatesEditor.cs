@@ -1,6 +1,6 @@
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
-namespace _3S.ElreVia.LibManEditor.LibraryParameters.Export {
+using PELTELOR.ElreVia.Controls.Controls;
+namespace PELTELOR.ElreVia.LibManEditor.LibraryParameters.Export {
 	
 	/// <summary>
 	/// Toggles a three-state cell on a single click, with no visible editing control.

@@ -1,7 +1,7 @@
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using System.Drawing;
 
-namespace _3S.ElreVia.LibManEditor.LibraryParameters.Export {
+namespace PELTELOR.ElreVia.LibManEditor.LibraryParameters.Export {
 	/// <summary>
 	/// Draws a cell holding an EThreeCheckedStates value as one of three check box images.
 	/// </summary>
