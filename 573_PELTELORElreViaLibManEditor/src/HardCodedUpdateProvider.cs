@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using PELTELOR.ElreVia.Core.Utilities;
-using PELTELOR.ElreVia.Core.Database;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.LibManEditor;

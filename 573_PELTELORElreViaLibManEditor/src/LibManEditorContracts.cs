@@ -17,6 +17,6 @@ namespace PELTELOR.ElreVia.LibManEditor
     public interface IOpenDownloadMissingLibrariesDialogCommand
     {
         void ExecuteBatch(string[] arguments);
-        void OpenDownloadMissingLibrariesDialog(ILibManObjectSupportsLibraryDownload libManObject, bool bNoUI);
+        void OpenDownloadMissingLibrariesDialog(int iProjectHandle, Guid gdObject);
     }
 }

@@ -11,7 +11,6 @@ using System.Windows.Forms;
 using System.Xml;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.ExtendedStrings;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;

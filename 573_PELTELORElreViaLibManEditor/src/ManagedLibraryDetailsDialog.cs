@@ -9,12 +9,10 @@ using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Core.Security;
-using PELTELOR.ElreVia.Core.Storage;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.LibManEditor.TestAutomation.Details;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.EngineWin;
-using PELTELOR.ElreVia.LibManObject.Impl;
 using PELTELOR.ElreVia.ProjectInfoObject;
 
 namespace PELTELOR.ElreVia.LibManEditor

@@ -4,7 +4,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.LibManEditor;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core.Database;
 
 namespace PELTELOR.ElreVia.LibManEditor
 {

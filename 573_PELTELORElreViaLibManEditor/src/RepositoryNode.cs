@@ -5,7 +5,7 @@ using PELTELOR.ElreVia.LibManObject;
 
 namespace PELTELOR.ElreVia.LibManEditor
 {
-    internal class RepositoryNode : Controls.ITreeTableNode
+    internal class RepositoryNode : Controls.Controls.ITreeTableNode
     {
         public RepositoryNode(IManagedLibraryRepository6 repository, RepositoryModel model)
         {
@@ -78,7 +78,7 @@ namespace PELTELOR.ElreVia.LibManEditor
         /// <summary>
         /// Nodes are leaves, so the child members return empty results, and GetChild always throws.
         /// </summary>
-        public int GetIndex(Controls.ITreeTableNode node)
+        public int GetIndex(Controls.Controls.ITreeTableNode node)
         {
             return -1;
         }
@@ -87,7 +87,7 @@ namespace PELTELOR.ElreVia.LibManEditor
         {
         }
 
-        public Controls.ITreeTableNode GetChild(int nIndex)
+        public Controls.Controls.ITreeTableNode GetChild(int nIndex)
         {
             throw new ArgumentOutOfRangeException("nIndex");
         }
@@ -101,7 +101,7 @@ namespace PELTELOR.ElreVia.LibManEditor
             return ((nColumnIndex == 0) && this.Repository.Editable);
         }
 
-        public Controls.ITreeTableNode Parent
+        public Controls.Controls.ITreeTableNode Parent
         {
             get { return null; }
         }

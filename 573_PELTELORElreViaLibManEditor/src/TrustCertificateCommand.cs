@@ -8,18 +8,15 @@ namespace PELTELOR.ElreVia.LibManEditor
 
 	using PELTELOR.ElreVia;
 	using PELTELOR.ElreVia.Commands;
-	using PELTELOR.ElreVia.Components;
 	using PELTELOR.ElreVia.Controls;
 	using PELTELOR.ElreVia.Core;
 	using PELTELOR.ElreVia.Core.Commands;
 	using PELTELOR.ElreVia.Core.Components;
 	using PELTELOR.ElreVia.Core.OnlineHelp;
-	using PELTELOR.ElreVia.Objects;
-	using PELTELOR.ElreVia.ObjectsWin;
-	using PELTELOR.ElreVia.Views;
 
 	using ObjectsStrings = PELTELOR.ElreVia.PELTELORStrings;
 
+	using PELTELOR.ElreVia.Views;
 	#endregion
 	/// <summary>
 	/// Offers a context menu entry for trusting a library, which has an untrusted self-signed certificate

@@ -11,11 +11,9 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Objects;
-using PELTELOR.ElreVia.ObjectsWin;
-using PELTELOR.ElreVia.Views;
 
 using TestLibManCtrl = PELTELOR.ElreVia.LibManEditor.TestAutomation.LibManCtrl;
+using PELTELOR.ElreVia.Views;
 
 #endregion
 

@@ -24,3 +24,16 @@ namespace PELTELOR.ElreVia.LibManEditor.BrowserControl
         void RepositoryFilterChanged(IManagedLibraryRepository repositoryFilter);
     }
 }
+
+namespace PELTELOR.ElreVia.LibManEditor.BrowserControl
+{
+    /// <summary>
+    /// Tells whether the library browser shows a library (the add-library dialogs' filters).
+    /// </summary>
+    public delegate bool LibraryBrowserFilterCallback(IManagedLibrary library, IManagedLibraryManager libraryManager, bool bExpertMode);
+
+    /// <summary>
+    /// Tells whether a library, by its display name, is kept out of the library browser.
+    /// </summary>
+    public delegate bool LibraryBrowserBlacklistCallback(string stDisplayName);
+}

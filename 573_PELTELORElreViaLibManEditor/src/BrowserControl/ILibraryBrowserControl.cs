@@ -21,6 +21,17 @@ namespace PELTELOR.ElreVia.LibManEditor.BrowserControl
         /// </summary>
         string[] SelectedDisplayNames { get; }
 
+        /// <summary>
+        /// Takes separate callbacks for filtering libraries and for blacklisting display names.
+        /// </summary>
+        void Initialize(bool bInsertMode, bool bEnableSimpleMode, System.Guid persistencyKey, LibraryBrowserFilterCallback filterCallback, LibraryBrowserBlacklistCallback blacklistCallback);
+        void GetDisplayedLibraries(out IManagedLibrary[] libraries, out IManagedLibraryRepository[] repositories);
+        /// <summary>
+        /// Sets the search text and the library filter in a single call.
+        /// </summary>
+        void SetFulltextSearchString(string findWhat, string[] libraryFilter);
+        void Cancel();
+
         #region Modification
         void ShowGroupByCategory(bool bGroupByCategory);
 

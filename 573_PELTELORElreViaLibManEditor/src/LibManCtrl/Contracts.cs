@@ -47,7 +47,7 @@ namespace PELTELOR.ElreVia.LibManEditor.LibManCtrl
         bool HasLibraryCertificate { get; }
         bool HasLibraryUntrustedSelfSignedCertificate { get; }
         bool InCompoundAction { get; }
-        bool IsEnabled(TestAutomation.LibManCtrl.EEditorPosition eEditorPosition);
+        bool IsEnabled(EEditorPosition eEditorPosition);
         bool IsLibManUnderDevice(LibManObject.ILibManObject lmo);
         void NodeSelectionChanged(IEnumerable<LibraryTreeNode> selectedTopLevelNodes, IEnumerable<LibraryTreeNode> selectedNodes);
         void PresentationLayerCreated();

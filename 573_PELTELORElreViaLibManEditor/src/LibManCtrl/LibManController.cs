@@ -986,7 +986,7 @@ namespace PELTELOR.ElreVia.LibManEditor.LibManCtrl
         /// Only the positions listed here are answered; any other position asserts in debug builds
         /// and reports false.
         /// </summary>
-        public bool IsEnabled(TestAutomation.LibManCtrl.EEditorPosition eEditorPosition)
+        public bool IsEnabled(LibManCtrl.EEditorPosition eEditorPosition)
         {
             switch (eEditorPosition)
             {

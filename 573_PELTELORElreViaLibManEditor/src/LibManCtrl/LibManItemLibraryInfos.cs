@@ -3,13 +3,10 @@ using System.Drawing.Printing;
 using System.Drawing.Imaging;
 
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.UndoManagement;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.ObjectsInterface;
 using PELTELOR.ElreVia.LibManObject;
-using PELTELOR.ElreVia.UserManagementInterface;
 using PELTELOR.ElreVia.Security;
 using PELTELOR.ElreVia.Core.UserManagement;
 using PELTELOR.ElreVia.LibraryManagerEditor.Images;
@@ -17,12 +14,7 @@ using PELTELOR.ElreVia.Online;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core.Printing;
 using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.CompilerInterface;
-using PELTELOR.ElreVia.UtilitiesInterface;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.EngineInterface;
-using PELTELOR.ElreVia.CommandsInterface;
-using PELTELOR.ElreVia.PlcLogicTypedObjectInterface;
 
 namespace PELTELOR.ElreVia.LibManEditor.LibManCtrl
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.UndoManagement;
-using PELTELOR.ElreVia.EngineInterface;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.Utilities;
 

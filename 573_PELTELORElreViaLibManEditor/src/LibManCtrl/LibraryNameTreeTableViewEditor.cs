@@ -1,13 +1,9 @@
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Controls.TableGridControl;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.UndoManagement;
-using PELTELOR.ElreVia.Controls.PasswordDialog;
-using PELTELOR.ElreVia.Controls.Dialogs;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.LibManObject;
 

@@ -27,14 +27,14 @@ namespace PELTELOR.ElreVia.LibManEditor.LibraryParameters
     }
 
     /// <summary>Implemented by LibraryParameterController.</summary>
-    public interface ILibraryParameterViewListener
+    internal interface ILibraryParameterViewListener
     {
         bool ApplyChanges();
         bool CanCloseDialog();
         void Export();
         void Import(IEnumerable<string> filenames);
         void Initialize(Core.IProgressCallback progressCallback, ILibManViewListener listener, ILibManObject9 libManObject);
-        bool LibraryParametersExist { get; set; }
+        bool LibraryParametersExist { get; }
         void NodeSelected(AbstractTreeTableNode node);
         void Reset(AbstractTreeTableNode node);
     }

@@ -16,8 +16,8 @@ namespace PELTELOR.ElreVia.LibManEditor.TestAutomation.LibManCtrl
     /// <summary>Implemented by LibManControl.</summary>
     public interface ILibManCtrlPresentationLayerTestAutomationSupport
     {
-        void SetEnabled(EEditorPosition eEditorPosition, bool bEnable);
-        void SetVisible(EEditorPosition eEditorPosition, bool bVisible);
+        void SetEnabled(PELTELOR.ElreVia.LibManEditor.LibManCtrl.EEditorPosition eEditorPosition, bool bEnable);
+        void SetVisible(PELTELOR.ElreVia.LibManEditor.LibManCtrl.EEditorPosition eEditorPosition, bool bVisible);
     }
 
     /// <summary>Implemented by LibManController.</summary>

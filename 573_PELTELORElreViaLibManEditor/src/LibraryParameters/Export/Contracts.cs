@@ -21,7 +21,7 @@ namespace PELTELOR.ElreVia.LibManEditor.LibraryParameters.Export
     }
 
     /// <summary>Implemented by LibraryParameterExportController.</summary>
-    public interface ILibraryParameterExportViewListener
+    internal interface ILibraryParameterExportViewListener
     {
         void Initialize(IEnumerable<AbstractTreeTableNode> rootNodes);
     }

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.LibManObject;
-using PELTELOR.ElreVia.Controls.PropertyCollectionControls;
 using PELTELOR.ElreVia.LibManEditor.TestAutomation.RepositoryLocation;
 using System.Collections.Generic;
 using System.Linq;

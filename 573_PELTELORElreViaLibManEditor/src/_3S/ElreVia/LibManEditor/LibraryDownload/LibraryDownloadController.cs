@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.LibManObject.Properties;
-using PELTELOR.ElreVia.LibManObject.TypeConverters;
 
 namespace PELTELOR.ElreVia.LibManEditor.LibraryDownload {
 

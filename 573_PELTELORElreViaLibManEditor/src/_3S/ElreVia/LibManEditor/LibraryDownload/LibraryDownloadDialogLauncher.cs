@@ -4,7 +4,6 @@ using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.LibManObject;
-using PELTELOR.ElreVia.LibManObject.TypeConverters;
 using MenuItem = System.Windows.Forms.MenuItem;
 
 

@@ -9,7 +9,6 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.LibManObject;
-using PELTELOR.ElreVia.LibManObject.TypeConverters;
 
 namespace PELTELOR.ElreVia.LibManEditor.LibraryDownload {
 	[TypeGuid("{0AE00F1A-9483-402B-96BD-54B568FD2520}")]

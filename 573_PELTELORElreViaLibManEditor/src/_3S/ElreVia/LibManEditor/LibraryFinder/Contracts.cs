@@ -28,7 +28,7 @@ namespace PELTELOR.ElreVia.LibManEditor.LibraryFinder
     }
 
     /// <summary>Implemented by LibraryFinderController.</summary>
-    public interface ILibraryFinderViewListener
+    internal interface ILibraryFinderViewListener
     {
         void Initialize(IEnumerable<ILibManNode> rootNodes, ILibraryFinderConsumer consumer);
         void NodeSelected(LibraryFinderTreeTableNode node);
