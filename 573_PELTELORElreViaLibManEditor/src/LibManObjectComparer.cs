@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.LibManEditor
 	/// IObjectComparer implementation for the compare object manager.
 	/// </summary>
 	[Core.Components.TypeGuid("{17EA3C00-15DB-4df1-9632-381427672BAB}")]
-	public class LibManObjectComparer : _3S.ElreVia.ProjectCompare.IObjectComparer
+	public class LibManObjectComparer : PELTELOR.ElreVia.ProjectCompare.IObjectComparer
 	{
 		#region IObjectComparer Members
 

@@ -1,4 +1,5 @@
 using PELTELOR.ElreVia.Controls.Controls;
+using FixedChoiceCellTreeTableViewCellData = PELTELOR.ElreVia.PropertyView.Controls.FixedChoiceCellTreeTableViewCellData;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.Utilities;
 using System;

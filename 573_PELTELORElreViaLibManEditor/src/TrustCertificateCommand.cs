@@ -14,7 +14,6 @@ namespace PELTELOR.ElreVia.LibManEditor
 	using PELTELOR.ElreVia.Core.Components;
 	using PELTELOR.ElreVia.Core.OnlineHelp;
 
-	using ObjectsStrings = PELTELOR.ElreVia.PELTELORStrings;
 
 	using PELTELOR.ElreVia.Views;
 	#endregion

@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.LibManEditor.Documentation
 	using PELTELOR.ElreVia.Core.LanguageModel;
 	using PELTELOR.ElreVia.Utilities;
 
-	using PrecompileInterface = PELTELOR.ElreVia.Core.LanguageModel.PrecompileData.IPrecompileService;
+	using PrecompileInterface = PELTELOR.ElreVia.Core.LanguageModel.ILMPreCompileService;
 	
 	
 	

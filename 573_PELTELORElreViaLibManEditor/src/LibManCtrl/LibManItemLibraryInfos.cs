@@ -9,7 +9,6 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.Security;
 using PELTELOR.ElreVia.Core.UserManagement;
-using PELTELOR.ElreVia.LibraryManagerEditor.Images;
 using PELTELOR.ElreVia.Online;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core.Printing;

@@ -1,5 +1,4 @@
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.LibManEditor.Utilities;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.LibManObject;
@@ -13,7 +12,7 @@ namespace PELTELOR.ElreVia.LibManEditor.LibraryParameters
     /// Undo/redo step for library parameter edits. Redo writes the edited values, and Undo writes
     /// back the saved old values, keyed per library.
     /// </summary>
-    class ChangeLibraryParameterAction : LibManCtrl.AbstractLibManAction
+    class ChangeLibraryParameterAction : AbstractLibManAction
     {
         readonly IEnumerable<LibraryWithParameterList> _allParameterLists;
         readonly IDictionary<string, Dictionary<string, IExpression>> _oldValues;

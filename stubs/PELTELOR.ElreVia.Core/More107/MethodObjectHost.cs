@@ -73,7 +73,7 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
    }
 
    [ReleasedInterface]
-   public interface IPreCompileUtilities11 : IPreCompileUtilities
+   public partial interface IPreCompileUtilities11 : IPreCompileUtilities
    {
       ILocalCodeWriter CreateLocalCodeWriter(IPreCompileContext context);
    }

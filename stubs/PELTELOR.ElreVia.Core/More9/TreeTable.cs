@@ -253,7 +253,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
         public event TreeTableModelEventHandler Changed;
 
         /// <summary>Tells the views, then the other listeners, that the values of a node changed.</summary>
-        public void RaiseChanged(TreeTableModelEventArgs e)
+        public virtual void RaiseChanged(TreeTableModelEventArgs e)
         {
             NodesChanged?.Invoke(this, e);
             Changed?.Invoke(this, e);

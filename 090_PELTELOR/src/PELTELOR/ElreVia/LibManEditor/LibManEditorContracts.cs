@@ -144,3 +144,22 @@ namespace PELTELOR.ElreVia.LibManEditor
 		void Select(long nLibraryId, int nLength);
 	}
 }
+
+namespace PELTELOR.ElreVia.LibManEditor
+{
+	/// <summary>
+	/// An object that paints its own preview (666's visual object), shown by the editor's graphical view and 661's print.
+	/// </summary>
+	public interface IGraphicalPreviewProvider
+	{
+		void Paint(Graphics g, Rectangle rect);
+	}
+
+	/// <summary>
+	/// A plug-in that edits the list of views the editor offers for a library item (661's customization).
+	/// </summary>
+	public interface ICustomizedLibManEditorViewFactorySelector
+	{
+		void EditEditorViewFactoryList(IList<ILibManEditorViewFactory> matchingFactories, ILibManItem lmi, int projectHandle, Guid objectGuid);
+	}
+}

@@ -29,7 +29,21 @@ namespace PELTELOR.ElreVia.LibManObject
 		Installed,
 		InstallFailed,
 		Cancelled,
-		Error
+		Error,
+		// The names the library manager editor's download dialog (573) gives these states.
+		DownloadFailed = Error,
+		InstallationFailed = InstallFailed,
+		STATE_NONE = Undefined,
+		STATE_PENDING = Pending,
+		STATE_DOWNLOADING = Downloading,
+		STATE_DOWNLOADED = Downloaded,
+		STATE_DOWNLOADERROR = Error,
+		STATE_INSTALLING = Extracting,
+		STATE_INSTALLED = Installed,
+		STATE_INSTALLERROR = InstallFailed,
+		STATE_CANCELED = Cancelled,
+		/// <summary>The library gives no address to download it from.</summary>
+		DownloadNotSupported = 4150
 	}
 
 	/// <summary>

@@ -19,6 +19,7 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
+using ELREVIA.Objects.Attributes;
 using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.DeviceObject;

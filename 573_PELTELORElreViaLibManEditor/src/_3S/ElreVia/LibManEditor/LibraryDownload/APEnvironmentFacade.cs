@@ -16,3 +16,13 @@ namespace PELTELOR.ElreVia.LibManEditor.LibraryDownload {
 		}
 	}
 }
+
+namespace PELTELOR.ElreVia.LibManEditor.LibraryDownload {
+
+	/// <summary>
+	/// The resource lookups of the download dialog; declared by no part, written from its implementer.
+	/// </summary>
+	public interface IAPEnvironmentFacade {
+		Icon GetIcon(string stResourceName);
+	}
+}
