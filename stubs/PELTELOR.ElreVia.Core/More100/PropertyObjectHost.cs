@@ -531,8 +531,18 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the parameter editor's input assistant (628); its hiding masks fill the upper 16 bits.
       ACCESSOR = 2048, HideInInputAssistant = lmDontShowAsAssistant, AllCommon = HideFromDiagnosis | AllDialogs | lmDontShowAsAssistant,
       // Read by the input assistant (512): names of other versions pointed at the existing members, the rest its own.
-      Intellisense = lmDontShowAsAssistant, Argument = 4000, IA_SHOW_ALL_PROPERTY_ACESSOR = 4001,
-      InAILibraryPool = 4002, InAIVariableList = 4003, Parameter = 4004, PropertiesAsVariables = 4005, TopLevel = 4006
+      // (single bits of their own: a flag value that shares bits with others would match them too)
+      Intellisense = lmDontShowAsAssistant, Argument = 1L << 32, IA_SHOW_ALL_PROPERTY_ACESSOR = 1L << 33,
+      InAILibraryPool = 1L << 34, InAIVariableList = 1L << 35, Parameter = 1L << 36, PropertiesAsVariables = 1L << 37, TopLevel = 1L << 38,
+      // Read by the library manager editor (573): what its documentation, contents and graphical views leave out
+      // (bits of their own, above the ones the parts read so far).
+      EnumNames = 1L << 40, EnumElements = 1L << 41, EnumIdx = 1L << 42, EnumValue = 1L << 43, InDisplay = 1L << 44,
+      OutDislpay = 1L << 45, InOutDisplay = 1L << 46, InstalledLibDecls = 1L << 47, EmbeddedLibDecls = 1L << 48,
+      ExtendedLocalVariables = 1L << 49, PropertyAccessors = 1L << 50, IgnorePouName = 1L << 51,
+      HIDE_OBJECT_IN_ATTRIBUTE_DIALOG = 1L << 52, HIDE_OBJECT_IN_OBJECTORGANIZER = 1L << 53,
+      HIDE_OBJECT_EVERYWHERE = HIDE_OBJECT_IN_ATTRIBUTE_DIALOG | HIDE_OBJECT_IN_OBJECTORGANIZER | AllDialogs,
+      HIDE_REFERENCE_TO_USEDLIBS = 1L << 54, ignoreCompiledLibraryFlag = 1L << 55, ignoreCompiledLibraryPropertyFlag = 1L << 56,
+      GUIHidingFlags_AllExceptTabsRef = All
    }
 
    public partial interface ILanguageModelManager22

@@ -509,7 +509,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       VariablesIdentifier = 4023, VariablesInput = 4024, VariablesInput_Output = 4025, VariablesOutput = 4026,
       WideString = WString, _interface = Interface, action = fbaction, function = Function,
       functionBlock = function_block, method = Methoddecl, program = Program, property = Property,
-      structure = Structure, type = Type
+      structure = Structure, type = Type,
+      // Read by the library manager editor (573): namespaces, parameter lists, extension functions, the safety types.
+      NAMESPACE = Namespace, ParameterList = 4150, FunExtension = 4151, SafeAny = 4152, SafeUsint = 4153, SafeTime = 4154, SafeLtime = 4155
    }
 
    public partial interface IScanner

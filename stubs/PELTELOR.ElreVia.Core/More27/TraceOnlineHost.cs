@@ -99,7 +99,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       IsProperty = PROPERTY_ACCESSOR, IsReference = Ref, LOCAL_TEMP = Temp, OUTPUT = Output, OUTPUT_VAR = Output,
       PUTFLAG = 4009, RETURN = Result, STATIC = Static, SignatureImage = 4010, VFConstant = Constant, VFEnum = Enum,
       VFGlobal = Global, VFInOut = Inout, VFInput = Input, VFOutput = Output, VFPersistent = Persistent,
-      VFRetain = Retain, VFStatic = Static, VFTemp = Temp, VarStatic = Static
+      VFRetain = Retain, VFStatic = Static, VFTemp = Temp, VarStatic = Static,
+      // Read by the library manager editor (573).
+      VAR_GLOBAL = Global, AUTOMATIC = 4156, GetAddress = 4159,
+      InOutParameter = 4160, InOutValueRef = 4161, InputValue = 4162, InternalValue = 4163, OutParameter = 4164, OutputValue = 4165
    }
 
    public enum SignatureFlag : long
@@ -177,7 +180,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       FB_IsMethod = Method, FB_IsProperty = Property, AccessPuBl = FlAccessPublic, Enumeration = 4000,
       EnumeratedTypeAlias = 4001, IsInterfaceType = 4002, IsPragma = 4003, LibOverride = 4004, NotDownloadable = 4005,
       PROPERTY_SETTER = 4006, Structure = 4007, AccessPuEb = 4008, AtToken = 4009, Deprecated = 4010, Hardware = 4011,
-      FB_HasPropSet = 4012, ARGUMENTS_LISTED = 4013, ALLINONE = 4014
+      FB_HasPropSet = 4012, ARGUMENTS_LISTED = 4013, ALLINONE = 4014,
+      // Read by the library manager editor (573) (bits of their own).
+      ENUM = Enum, CheckBounds = 0x100000000000, VarConfig = 0x200000000000
    }
 
    public partial interface IVariable
