@@ -16,5 +16,13 @@ namespace PELTELOR.ElreVia.LibManEditor
         Uninstall,
         ProgressIndicator,
         Close,
+        // The positions the repository and repository-locations dialogs of this namespace enable.
+        Details,
+        Export,
+        Add,
+        Edit,
+        Remove,
+        MoveUp,
+        MoveDown,
     }
 }

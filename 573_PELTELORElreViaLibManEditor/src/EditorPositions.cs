@@ -40,27 +40,3 @@ namespace PELTELOR.ElreVia.LibManEditor.PlaceholdersDialog
         Update
     }
 }
-
-namespace PELTELOR.ElreVia.LibManEditor.TestAutomation.Repository
-{
-    public enum EEditorPosition
-    {
-        Undefined,
-        Details,
-        Export,
-        Uninstall
-    }
-}
-
-namespace PELTELOR.ElreVia.LibManEditor.TestAutomation.RepositoryLocations
-{
-    public enum EEditorPosition
-    {
-        Undefined,
-        Add,
-        Edit,
-        Remove,
-        MoveUp,
-        MoveDown
-    }
-}

@@ -67,7 +67,7 @@ namespace PELTELOR.ElreVia.LibManEditor
                 // The null-conditional keeps this safe to evaluate when there is no frame. The
                 // listener decides whether export is possible.
                 LibManControl libManView = APEnvironment.Engine.Frame?.EditorViewInFront as LibManControl;
-                return (null != libManView && libManView.LibManViewListener.IsEnabled(TestAutomation.LibManCtrl.EEditorPosition.Export));
+                return (null != libManView && libManView.LibManViewListener.IsEnabled(LibManCtrl.EEditorPosition.Export));
             }
         }
 

@@ -55,7 +55,7 @@ namespace PELTELOR.ElreVia.LibManEditor
             {
                 // Null-conditional, so evaluating this does not throw when there is no frame.
                 LibManControl libManView = APEnvironment.Engine.Frame?.EditorViewInFront as LibManControl;
-                return (null != libManView && libManView.LibManViewListener.IsEnabled(TestAutomation.LibManCtrl.EEditorPosition.Placeholders));
+                return (null != libManView && libManView.LibManViewListener.IsEnabled(LibManCtrl.EEditorPosition.Placeholders));
             }
         }
 

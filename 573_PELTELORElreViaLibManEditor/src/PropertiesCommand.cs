@@ -59,7 +59,7 @@ namespace PELTELOR.ElreVia.LibManEditor
             {
                 LibManControl libManView = APEnvironment.Engine.Frame?.EditorViewInFront as LibManControl;
                 // The listener decides whether properties are available for the current selection.
-                return null != libManView && libManView.LibManViewListener.IsEnabled(TestAutomation.LibManCtrl.EEditorPosition.Properties);
+                return null != libManView && libManView.LibManViewListener.IsEnabled(LibManCtrl.EEditorPosition.Properties);
             }
         }
 

@@ -67,7 +67,7 @@ namespace PELTELOR.ElreVia.LibManEditor
                 // The value must be a bool; any other type makes the cast throw.
                 this.Model.WasChanged |= (this.Repository.Enabled != (bool)value);
                 this.Repository.Enabled = (bool)value;
-                this.Model.RaiseChanged(new Controls.TreeTableModelEventArgs(null, -1, this));
+                this.Model.RaiseChanged(new Controls.Controls.TreeTableModelEventArgs(null, -1, this));
             }
             else
             {

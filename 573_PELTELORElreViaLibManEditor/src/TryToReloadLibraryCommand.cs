@@ -12,7 +12,7 @@ using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 
-using TestLibManCtrl = PELTELOR.ElreVia.LibManEditor.TestAutomation.LibManCtrl;
+using TestLibManCtrl = PELTELOR.ElreVia.LibManEditor.LibManCtrl;
 using PELTELOR.ElreVia.Views;
 
 #endregion

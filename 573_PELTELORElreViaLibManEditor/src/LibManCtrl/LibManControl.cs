@@ -230,8 +230,8 @@ namespace PELTELOR.ElreVia.LibManEditor.LibManCtrl
             this._NavigateBackButton = new System.Windows.Forms.ToolStripButton();
             this._summaryButton = new System.Windows.Forms.ToolStripButton();
             this._horzSplitter = new System.Windows.Forms.Splitter();
-            this._contentsControl = new PELTELOR.ElreVia.LibManEditor.LibManCtrl.LibraryContentsControl(true);
-            this._hintPanel = new PELTELOR.ElreVia.LibManEditor.LibManCtrl.CaptionStyleHintPanel();
+            this._contentsControl = new PELTELOR.ElreVia.LibManEditor.LibraryContentsControl(true);
+            this._hintPanel = new PELTELOR.ElreVia.LibManEditor.CaptionStyleHintPanel();
             this._topPanel.SuspendLayout();
             this._toolStrip.SuspendLayout();
             this.SuspendLayout();

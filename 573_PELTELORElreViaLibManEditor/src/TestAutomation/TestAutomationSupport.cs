@@ -39,16 +39,16 @@ namespace PELTELOR.ElreVia.LibManEditor.TestAutomation
     using PELTELOR.ElreVia.LibManEditor.TestAutomation.RepositoryLocations;
 
     /// <summary>The action a test runs on an open library repository dialog.</summary>
-    public delegate void ManagedLibraryRepositoryDialogDelegate(ILibraryRepositoryUserInteractions dialog);
+    public delegate void ManagedLibraryRepositoryDialogDelegate(LibraryRepositoryDialog dialog);
 
     /// <summary>The action a test runs on an open library details dialog.</summary>
-    public delegate void ManagedLibraryDetailsDialogDelegate(ILibraryDetailsUserInteractions dialog);
+    public delegate void ManagedLibraryDetailsDialogDelegate(ManagedLibraryDetailsDialog dialog);
 
     /// <summary>The action a test runs on an open repository locations dialog.</summary>
-    public delegate void ManagedEditRepositoryLocationsDialogDelegate(ILibraryRepositoryLocationsUserInteractions dialog);
+    public delegate void ManagedEditRepositoryLocationsDialogDelegate(EditRepositoryLocationsDialog dialog);
 
     /// <summary>The action a test runs on an open repository location dialog.</summary>
-    public delegate void ManagedEditRepositoryLocationDialogDelegate(ILibraryRepositoryLocationUserInteractions dialog);
+    public delegate void ManagedEditRepositoryLocationDialogDelegate(EditRepositoryLocationDialog dialog);
 
     /// <summary>
     /// Holds the library manager dialog that is open for a test, under its test-automation interfaces; null when

@@ -31,6 +31,22 @@ namespace PELTELOR.ElreVia.LibManObject
         /// <summary>The signing certificate is self-signed and not trusted (set by the library manager, 574).</summary>
         [ReleasedEnumMember]
 		IsUntrustedSelfSignedCertificate = 0x0008,
+
+        /// <summary>The signer's certificate chain could not be verified (read by the library manager editor, 573).</summary>
+		SignerCertificateVerificationFailed = 0x0010,
+
+        /// <summary>The signing time lies outside the certificate's validity (573).</summary>
+		TimeInvalid = 0x0020,
+
+        /// <summary>The time-stamping certificate has expired (573 resets it once a library is signed again).</summary>
+		StClassExpired = 0x0040,
+
+		// The names the library manager editor (573) gives the states above.
+		CertificateIsExpired = CertificateExpired,
+		CertifcateExpired = CertificateExpired,
+		ExpiredCertificate = CertificateExpired,
+		ESLVS_CERT_EXPIRED = CertificateExpired,
+		ESLVS_REVOCATION_STATUS_UNKNOWN_OFFLINE = RevocationStatusUnknownOffline,
 	}
 	#endregion
 }

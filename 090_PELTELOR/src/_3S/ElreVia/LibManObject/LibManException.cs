@@ -142,7 +142,12 @@ namespace PELTELOR.ElreVia.LibManObject
         /// There is no certificate installed to sign the library.
         /// </summary>
         [ReleasedEnumMember]
-        NoCertificateToSignLibrary
+        NoCertificateToSignLibrary,
+
+        // Read by the library manager editor (573): a library that cannot be had, a repository service or location
+        // that does not answer.
+		LibraryUnavailable,
+		RepositoryServiceOrLocationNotAvailable
 	}
 	#endregion
 	#region Exception definitions

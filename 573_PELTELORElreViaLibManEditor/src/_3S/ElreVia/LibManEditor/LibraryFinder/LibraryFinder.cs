@@ -454,7 +454,7 @@ namespace PELTELOR.ElreVia.LibManEditor.LibraryFinder
                 case COLIDX_LIBRARY:
                     // A new image is created from the icon on every call.
                     return new IconLabelTreeTableViewCellData(
-                        Image.FromHicon(LibraryReferences.Icon.Handle),
+                        Bitmap.FromHicon(LibraryReferences.Icon.Handle),
                         LibraryReferences.DisplayName);
 
                 case COLIDX_COUNT_REFERENCES:
