@@ -5,7 +5,7 @@ namespace PELTELOR.ElreVia.LibManEditor
 	/// <summary>
 	/// The editor view of a library manager object, as the frame opens it.
 	/// </summary>
-	public interface ILibManEditor
+	public interface ILibManEditor : PELTELOR.ElreVia.Core.Views.IEditorView, PELTELOR.ElreVia.Core.Objects.IEditor
 	{
 	}
 
