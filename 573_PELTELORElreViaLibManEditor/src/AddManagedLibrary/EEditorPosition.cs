@@ -8,6 +8,7 @@ namespace PELTELOR.ElreVia.LibManEditor.AddManagedLibrary
 		Undefined,
 		Ok,
 		LibrarySelectionFixedVersion,
+		LibrarySelectionDefaultVersion,
 		LibrarySelectionByPlaceholder,
 		LibraryRepository,
 		ShowDetails

@@ -1,4 +1,5 @@
 using System;
+using ImageConverterHelper = PELTELOR.ElreVia.Core.Objects.ImageConverterHelper;
 using System.Collections.Generic;
 using System.Drawing;
 using PELTELOR.ElreVia.Controls.Controls;

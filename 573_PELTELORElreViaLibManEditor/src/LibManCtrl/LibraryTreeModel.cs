@@ -1,4 +1,5 @@
 using PELTELOR.ElreVia.Controls.Controls;
+using ImageConverterHelper = PELTELOR.ElreVia.Core.Objects.ImageConverterHelper;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.Utilities;
 using System.Collections.Generic;

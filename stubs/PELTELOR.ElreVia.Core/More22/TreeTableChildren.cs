@@ -67,7 +67,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
         // Named by the object commands (229): the visible part of a cell, the cell with its room, the cell without its indent.
         Viewport = 2300, RealEstate = 2301, BoundsWithoutIndent = 2302,
        // Read by the input assistant (512): names of other versions pointed at the existing members, the rest its own.
-       CELL_VALUE = 4000
+       CELL_VALUE = 4000,
+        // Named by the library manager editor (573): the whole cell, the value part, the content without padding, no part.
+        FullContent = Entire, ValueArea = Value, WithoutPadding = Content, None = 4166
     }
 
     /// <summary>Tells which view node is dragged.</summary>

@@ -20,7 +20,10 @@ namespace PELTELOR.ElreVia.Core.Objects
    public enum ProjectType
    {
       PROJECT,
-      LIBRARY
+      LIBRARY,
+      // The names the library manager editor (573) gives them.
+      eProject = PROJECT,
+      eLibrary = LIBRARY
    }
 
    /// <summary>A converter that turns a foreign project file into a project or a library.</summary>

@@ -1,4 +1,5 @@
 using System;
+using ImageConverterHelper = PELTELOR.ElreVia.Core.Objects.ImageConverterHelper;
 using PELTELOR.ElreVia.LibManObject;
 using System.Drawing;
 using System.Windows.Forms;
