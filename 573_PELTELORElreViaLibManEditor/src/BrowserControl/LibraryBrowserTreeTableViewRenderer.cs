@@ -1,5 +1,5 @@
 using System;
-using ImageConverterHelper = PELTELOR.ElreVia.Core.Objects.ImageConverterHelper;
+using ImageConverterHelper = PELTELOR.ElreVia.UtilitiesContrib.ImageConverterHelper;
 using System.Collections.Generic;
 using System.Drawing;
 using PELTELOR.ElreVia.Controls.Controls;

@@ -1,5 +1,5 @@
 using PELTELOR.ElreVia.Controls.Controls;
-using ImageConverterHelper = PELTELOR.ElreVia.Core.Objects.ImageConverterHelper;
+using ImageConverterHelper = PELTELOR.ElreVia.UtilitiesContrib.ImageConverterHelper;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.Utilities;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using System;
-using ImageConverterHelper = PELTELOR.ElreVia.Core.Objects.ImageConverterHelper;
+using ImageConverterHelper = PELTELOR.ElreVia.UtilitiesContrib.ImageConverterHelper;
 using PELTELOR.ElreVia.LibManObject;
 using System.Drawing;
 using System.Windows.Forms;
