@@ -35,6 +35,7 @@ namespace PELTELOR.ElreVia.LibManEditor
 	public interface ILibraryUIServices
 	{
 		bool ExportLibrary(IWin32Window owner, IManagedLibrary managedLibrary);
+		IManagedLibrary ConvertAndInstallLibrary(IWin32Window owner, IManagedLibraryRepository repos, string stPath, Guid converterFactoryGuid);
 	}
 
 	public interface ILibraryUIServices2 : ILibraryUIServices

@@ -77,6 +77,9 @@ namespace PELTELOR.ElreVia.LibManObject
 	public interface ILibManObjectSupportsLibraryDownload
 	{
 		bool LibraryDownloadSupported { get; }
+
+		/// <summary>The libraries the library manager references and the repositories lack (573's download dialog; 574 implements it).</summary>
+		System.Collections.Generic.IEnumerable<ILibraryDownloadItem> CollectUnavailableLibraries();
 	}
 
 	/// <summary>
