@@ -49,6 +49,7 @@ namespace PELTELOR.ElreVia.LibManEditor.LibManCtrl
         bool InCompoundAction { get; }
         bool IsEnabled(EEditorPosition eEditorPosition);
         bool IsLibManUnderDevice(LibManObject.ILibManObject lmo);
+        bool IsLibManUnderDevice();
         void NodeSelectionChanged(IEnumerable<LibraryTreeNode> selectedTopLevelNodes, IEnumerable<LibraryTreeNode> selectedNodes);
         void PresentationLayerCreated();
         void PresentationLayerDestroyed();
