@@ -17,6 +17,8 @@ using PELTELOR.ElreVia.ObjectCommands;
 using PELTELOR.ElreVia.VarDeclObject;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.AutoDeclare;
+// Since 512's implementation is built, its Common is visible here too: the one meant is the auto-declare's own.
+using Common = PELTELOR.ElreVia.AutoDeclare.Common;
 
 namespace _3S.ElreVia.AutoDeclare
 {
