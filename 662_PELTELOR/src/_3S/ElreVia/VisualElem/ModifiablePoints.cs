@@ -1,8 +1,8 @@
 using System;
 
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.VisualElem
+namespace PELTELOR.ElreVia.VisualElem
 {
 	/// <summary>
 	/// Each handle is its own bit so any set of resize handles can be combined; Rotated sits far

@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.VisualElem
+namespace PELTELOR.ElreVia.VisualElem
 {
 	/// <summary>
 	/// Directions are single bits, so Top and Left may be combined, e.g. 1 | 2 = 3, even without

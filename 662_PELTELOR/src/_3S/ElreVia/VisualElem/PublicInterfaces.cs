@@ -1,10 +1,10 @@
-namespace _3S.ElreVia.VisualElem
+namespace PELTELOR.ElreVia.VisualElem
 {
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.LanguageModel;
-	using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.PropertyView;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.LanguageModel;
+	using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.PropertyView;
 	using _3S.ElreVia.TraceObject;
 	using _3S.ElreVia.VisualPaintCommands;
 	using System;
@@ -1669,7 +1669,7 @@ namespace _3S.ElreVia.VisualElem
 		/// Gets or sets the access right.
 		/// </summary>
 		/// <value>The access right.</value>
-		/// <see cref="_3S.ElreVia.VisualElem.VisuAccessRightType"/>
+		/// <see cref="PELTELOR.ElreVia.VisualElem.VisuAccessRightType"/>
 		VisuAccessRightType AccessRight { get; set; }
 	}
 	#endregion

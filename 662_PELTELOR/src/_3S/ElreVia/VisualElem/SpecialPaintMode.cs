@@ -1,8 +1,8 @@
 using System;
 
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.VisualElem
+namespace PELTELOR.ElreVia.VisualElem
 {
 	/// <summary>
 	/// Normal is zero, so a mode with no bits set paints only the regular commands; the others are

@@ -1,13 +1,13 @@
 using System.Reflection.Emit;
 using System.Security.Permissions;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Colleague.LanguageModelUtility;
-using _3S.ElreVia.Colleague.Refactoring;
-using _3S.ElreVia.Colleague.Objects;
-using _3S.ElreVia.Trace.TargetIndependent;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Colleague.LanguageModelUtility;
+using PELTELOR.ElreVia.Colleague.Refactoring;
+using PELTELOR.ElreVia.Colleague.Objects;
+using PELTELOR.ElreVia.Trace.TargetIndependent;
 
-namespace _3S.ElreVia.VisualElem
+namespace PELTELOR.ElreVia.VisualElem
 {
 	/// <summary>
 	/// An XYChart visu element definition (name only).

@@ -21,13 +21,6 @@ using PELTELOR.ElreVia.LanguageModelUtilities;
 
 namespace PELTELOR.ElreVia.VisualElem
 {
-	public enum ChangeVisuType
-	{
-		Assignment,
-		Next,
-		Previous,
-		AssignExpression
-	}
 	#pragma warning disable 612,618
 	[TypeGuid("{B4C3A27B-74E5-4A67-BFA9-12F8C8CDA31F}")]
 	[StorageVersion("3.3.0.0")]

@@ -3,7 +3,7 @@ namespace PELTELOR.ElreVia.VisualElem
 	/// <summary>
 	/// Constants used by the visual elements.
 	/// </summary>
-	public abstract class Constants
+	public abstract partial class Constants
 	{
 		// these constants will be also used in visuCompiler.
 		public static string VISU_FB_EXTENSION = "__vis";

@@ -21,7 +21,7 @@ namespace PELTELOR.ElreVia.VisualElem
     /// <summary>
     /// part of <see cref="Constants"/>
     /// </summary>
-    public static partial class Constants
+    public partial class Constants
     {
         /// <summary>
         /// Name of the attribute that the "_stVisu" field is serialized for.

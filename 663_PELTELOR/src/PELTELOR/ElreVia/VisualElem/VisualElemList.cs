@@ -21,12 +21,12 @@ namespace PELTELOR.ElreVia.VisualElem
     /// </summary>
 #pragma warning disable BC013 // This API is used by other components and can not be removed
     [TypeGuid("{F285C9A3-7019-446b-B98C-CCEC3A0AF8FA}")]
-    [PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+    [StorageVersion("3.3.0.0")]
     public class VisualElemList : GenericObject2, IVisualElemList7, IVisualElemList6, IVisualElemList5, IVisualElemList4, IVisualElemList3, IVisualElemList2, IVisualElemList, IEnumerable
     {
         private IObject _ownerObject = null;
         [DefaultSerialization("VisualElementList")]
-        [PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+        [StorageVersion("3.3.0.0")]
         [DefaultDuplication(DuplicationMethod.Deep)]
         private VisualElemCollection _vecElemList = null;
         /// <summary>
@@ -45,23 +45,23 @@ namespace PELTELOR.ElreVia.VisualElem
         internal const int InitBgColor = 0xffffff;
         [DefaultDuplication(DuplicationMethod.Shallow)]
         [DefaultSerialization("AllElementsHaveDynamicVisibility")]
-        [PELTELOR.ElreVia.Core.StorageVersion("4.7.0.0")]
+        [StorageVersion("4.7.0.0")]
         [PELTELOR.ElreVia.Core.StorageDefaultValue(false)]
         private bool _bAllElementsHaveDynamicVisibility = false;
 
         //old background settings, no longer used
         [DefaultSerialization("BackgroundBitmapId")]
-        [PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+        [StorageVersion("3.3.0.0")]
         [DefaultDuplication(DuplicationMethod.Deep)]
         private string _stBgBitmapID_OBSOLETE = string.Empty;
 
         [DefaultSerialization("BackgroundColor")]
-        [PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+        [StorageVersion("3.3.0.0")]
         [DefaultDuplication(DuplicationMethod.Deep)]
         private int _bgColor_OBSOLETE = InitBgColor;
 
         [DefaultSerialization("Background")]
-        [PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+        [StorageVersion("3.3.0.0")]
         [DefaultDuplication(DuplicationMethod.Deep)]
         private BackgroundSettings _bgSettings = new BackgroundSettings();
 

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.VisualElemRepository;
+using PELTELOR.ElreVia.VisualElemRepository;
 
-namespace _3S.ElreVia.VisualElem
+namespace PELTELOR.ElreVia.VisualElem
 {
 	/// <summary>
 	/// helper class to read attributes AnimationInitValue1,

@@ -1,13 +1,13 @@
 using System;
 using System.Collections;
 using System.Drawing;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.PropertyView;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.PropertyView;
 using _3S.ElreVia.VisuGenerated;
 
-namespace _3S.ElreVia.VisualElem
+namespace PELTELOR.ElreVia.VisualElem
 {
   [TypeGuid("{1038F12C-DD4B-4F96-87A3-A350FE8F3552}")]
   [StorageVersion("3.3.0.0")]

@@ -1,16 +1,16 @@
 using System;
-using _3S.ElreVia.PropertyView;
+using PELTELOR.ElreVia.PropertyView;
 using System.Collections;
 using FENVAVEL3 = _3S.ElreVia;
-using FENVAVEL = _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.VisualElemRepository;
+using FENVAVEL = PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VisualElemRepository;
 using System.Xml;
-using _3S.ElreVia.Core.Platform;
+using PELTELOR.ElreVia.Core.Platform;
 using System.Diagnostics;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.VisualElem {
+namespace PELTELOR.ElreVia.VisualElem {
 
 	[TypeGuid("{1DE566F6-72A7-494C-9353-9A418172C96E}")]
 	[StorageVersion("3.3.0.0")]
@@ -192,7 +192,7 @@ namespace _3S.ElreVia.VisualElem {
 			}
 		}
 
-		public _3S.ElreVia.VisualElemRepository.ITypeNodeTree DescriptionTree
+		public PELTELOR.ElreVia.VisualElemRepository.ITypeNodeTree DescriptionTree
 		{
 			get
 			{
@@ -450,7 +450,7 @@ namespace _3S.ElreVia.VisualElem {
 		/// True only when at least one basic value is set and no node marked RequiredConfiguration
 		/// is empty.
 		/// </summary>
-		public bool IsConfigured(_3S.ElreVia.VisualElemRepository.ITypeNodeTree tnt)
+		public bool IsConfigured(PELTELOR.ElreVia.VisualElemRepository.ITypeNodeTree tnt)
 		{
 			_isConfigured = false;
 			_bAllRequiredConfigured = true;

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.VisualElem;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.VisualElemRepository;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VisualElemRepository;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.VisualElem
+namespace PELTELOR.ElreVia.VisualElem
 {
 	/// <summary>
 	/// Resolves which variable or expression a basic type node stands for, using the owning

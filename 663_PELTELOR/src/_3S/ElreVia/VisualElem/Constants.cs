@@ -1,6 +1,6 @@
 using System;
 
-namespace _3S.ElreVia.VisualElem
+namespace PELTELOR.ElreVia.VisualElem
 {
 	#region Enumerations
 	/// <summary>
@@ -362,7 +362,7 @@ namespace _3S.ElreVia.VisualElem
             if(node.Name != null && node.Name.Length > 0)
                 m_writer.WriteAttributeString("name", node.Name);
             WriteAttributes(node);
-            foreach(_3S.ElreVia.VisualElem.TypeNode.ITypeNode subNode in node)
+            foreach(PELTELOR.ElreVia.VisualElem.TypeNode.ITypeNode subNode in node)
             {
                 subNode.Accept(this);
             }
@@ -380,7 +380,7 @@ namespace _3S.ElreVia.VisualElem
             m_writer.WriteAttributeString("lowerbound", node.LowerBound.ToString());
             m_writer.WriteAttributeString("upperbound", node.UpperBound.ToString());
             WriteAttributes(node);
-            foreach(_3S.ElreVia.VisualElem.TypeNode.ITypeNode subNode in node)
+            foreach(PELTELOR.ElreVia.VisualElem.TypeNode.ITypeNode subNode in node)
             {
                 subNode.Accept(this);
             }
@@ -395,7 +395,7 @@ namespace _3S.ElreVia.VisualElem
             if(node.Name != null && node.Name.Length > 0)
                 m_writer.WriteAttributeString("name", node.Name);
             WriteAttributes(node);
-            foreach(_3S.ElreVia.VisualElem.TypeNode.ITypeNode subNode in node)
+            foreach(PELTELOR.ElreVia.VisualElem.TypeNode.ITypeNode subNode in node)
             {
                 subNode.Accept(this);
             }
@@ -414,7 +414,7 @@ namespace _3S.ElreVia.VisualElem
             if(node.Type != null)
                 m_writer.WriteAttributeString("type", node.Type.Name);
             WriteAttributes(node);
-            foreach(_3S.ElreVia.VisualElem.TypeNode.ITypeNode subNode in node)
+            foreach(PELTELOR.ElreVia.VisualElem.TypeNode.ITypeNode subNode in node)
             {
                 subNode.Accept(this);
             }
@@ -433,7 +433,7 @@ namespace _3S.ElreVia.VisualElem
             // dump.
             try
             {
-                _3S.ElreVia.Core.Objects.IMetaObjectStub stubVisu;
+                PELTELOR.ElreVia.Core.Objects.IMetaObjectStub stubVisu;
                 // This is written before the lookup so it is emitted even when the lookup throws;
                 // if this write itself throws, neither this nor "ReferencedVisuName" is written.
                 m_writer.WriteAttributeString("ReferencedVisu", node.ReferencedVisualization);
@@ -450,7 +450,7 @@ namespace _3S.ElreVia.VisualElem
                 m_writer.WriteAttributeString("ErrorInReference", "");
             }
             WriteAttributes(node);
-            foreach(_3S.ElreVia.VisualElem.TypeNode.ITypeNode subNode in node)
+            foreach(PELTELOR.ElreVia.VisualElem.TypeNode.ITypeNode subNode in node)
             {
                 subNode.Accept(this);
             }
@@ -465,7 +465,7 @@ namespace _3S.ElreVia.VisualElem
         /// <summary>
         /// write attributes to xml file
         /// </summary>
-        private void WriteAttributes(_3S.ElreVia.VisualElem.TypeNode.ITypeNode node)
+        private void WriteAttributes(PELTELOR.ElreVia.VisualElem.TypeNode.ITypeNode node)
         {
             // Only the concrete TypeNodeAttributes type is dumped; any other implementation leaves
             // the node without an attribute block.

@@ -1,19 +1,19 @@
 using System;
 using System.Diagnostics;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.InputAssistant;
 using _3S.ElreVia.VisualObject;
 using _3S.ElreVia.VisualStyles;
 
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.LibManObject;
 using _3S.ElreVia.TargetSettings;
 
-namespace _3S.ElreVia.VisualElem
+namespace PELTELOR.ElreVia.VisualElem
 {
 	[TypeGuid("{B1C40643-6DCB-4CE6-9473-3FA8185F25F3}")]
 	public class CommonInputAssistantCategories : ICommonInputAssistantCategories2
@@ -80,7 +80,7 @@ namespace _3S.ElreVia.VisualElem
 				_targetVisuPropertiesEnabled = OptionHelper.GeneralPropertySupport;
 			}
 
-			public bool OnVariableInputAssistantCallback(_3S.ElreVia.Core.LanguageModel.IPreCompileContext pcc, _3S.ElreVia.Core.LanguageModel.ISignature signature, _3S.ElreVia.Core.LanguageModel.IVariable variable, _3S.ElreVia.Core.LanguageModel.ISignature signTopLevel, _3S.ElreVia.Core.LanguageModel.ISignature signCurrent)
+			public bool OnVariableInputAssistantCallback(PELTELOR.ElreVia.Core.LanguageModel.IPreCompileContext pcc, PELTELOR.ElreVia.Core.LanguageModel.ISignature signature, PELTELOR.ElreVia.Core.LanguageModel.IVariable variable, PELTELOR.ElreVia.Core.LanguageModel.ISignature signTopLevel, PELTELOR.ElreVia.Core.LanguageModel.ISignature signCurrent)
 			{
 				// Temporary variables are never offered, before any context lookup is done.
 				if (variable.GetFlag(VarFlag.DECLARATION_TEMP))
@@ -229,26 +229,26 @@ namespace _3S.ElreVia.VisualElem
 			if (variable == null)
 				return null;
 			if (variable.GetFlag(VarFlag.DECLARATION_INPUT))
-				return APEnvironment.Engine.ResourceManager.GetIcon(typeof (IconHelper), "_3S.ElreVia.VisualElem.Resources.VarInputSmall.ico");
+				return APEnvironment.Engine.ResourceManager.GetIcon(typeof (IconHelper), "PELTELOR.ElreVia.VisualElem.Resources.VarInputSmall.ico");
 			else if (variable.GetFlag(VarFlag.DECLARATION_OUTPUT))
-				return APEnvironment.Engine.ResourceManager.GetIcon(typeof (IconHelper), "_3S.ElreVia.VisualElem.Resources.VarOutputSmall.ico");
+				return APEnvironment.Engine.ResourceManager.GetIcon(typeof (IconHelper), "PELTELOR.ElreVia.VisualElem.Resources.VarOutputSmall.ico");
 			else if (variable.GetFlag(VarFlag.DECLARATION_IN_OUT))
-				return APEnvironment.Engine.ResourceManager.GetIcon(typeof (IconHelper), "_3S.ElreVia.VisualElem.Resources.VarInOutSmall.ico");
+				return APEnvironment.Engine.ResourceManager.GetIcon(typeof (IconHelper), "PELTELOR.ElreVia.VisualElem.Resources.VarInOutSmall.ico");
 			else if (variable.GetFlag(VarFlag.DECLARATION_STATIC))
-				return APEnvironment.Engine.ResourceManager.GetIcon(typeof (IconHelper), "_3S.ElreVia.VisualElem.Resources.VarStatSmall.ico");
+				return APEnvironment.Engine.ResourceManager.GetIcon(typeof (IconHelper), "PELTELOR.ElreVia.VisualElem.Resources.VarStatSmall.ico");
 			else if (variable.GetFlag(VarFlag.DECLARATION_TEMP))
-				return APEnvironment.Engine.ResourceManager.GetIcon(typeof (IconHelper), "_3S.ElreVia.VisualElem.Resources.VarTempSmall.ico");
+				return APEnvironment.Engine.ResourceManager.GetIcon(typeof (IconHelper), "PELTELOR.ElreVia.VisualElem.Resources.VarTempSmall.ico");
 			else if (variable.GetFlag(VarFlag.DESCRIBES_ENUM_VALUE))
-				return APEnvironment.Engine.ResourceManager.GetIcon(typeof (IconHelper), "_3S.ElreVia.VisualElem.Resources.EnumSmall.ico");
+				return APEnvironment.Engine.ResourceManager.GetIcon(typeof (IconHelper), "PELTELOR.ElreVia.VisualElem.Resources.EnumSmall.ico");
 			else if (variable.HasAttribute(CompileAttributes.ATTRIBUTE_PROPERTY))
 			{
 				if (variable.HasAttribute(CompileAttributes.ATTRIBUTE_TRANSITION))
-					return APEnvironment.Engine.ResourceManager.GetIcon(typeof (IconHelper), "_3S.ElreVia.VisualElem.Resources.TransitionSmall.ico");
+					return APEnvironment.Engine.ResourceManager.GetIcon(typeof (IconHelper), "PELTELOR.ElreVia.VisualElem.Resources.TransitionSmall.ico");
 				else
-					return APEnvironment.Engine.ResourceManager.GetIcon(typeof (IconHelper), "_3S.ElreVia.VisualElem.Resources.PropertySmall.ico");
+					return APEnvironment.Engine.ResourceManager.GetIcon(typeof (IconHelper), "PELTELOR.ElreVia.VisualElem.Resources.PropertySmall.ico");
 			}
 			else
-				return APEnvironment.Engine.ResourceManager.GetIcon(typeof (IconHelper), "_3S.ElreVia.VisualElem.Resources.VarSmall.ico");
+				return APEnvironment.Engine.ResourceManager.GetIcon(typeof (IconHelper), "PELTELOR.ElreVia.VisualElem.Resources.VarSmall.ico");
 		}
 	}
 

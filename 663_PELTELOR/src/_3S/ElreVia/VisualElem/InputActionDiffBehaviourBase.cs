@@ -9,7 +9,7 @@ using System.Collections.Generic;
 
 #endregion
 
-namespace _3S.ElreVia.VisualElem
+namespace PELTELOR.ElreVia.VisualElem
 {
     internal interface IInputActionDiffBehaviourOverrideNode
     {

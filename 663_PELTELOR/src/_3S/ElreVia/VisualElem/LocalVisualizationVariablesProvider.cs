@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
 using _3S.ElreVia.InputAssistant;
 using _3S.ElreVia.VisualEditor;
 using _3S.ElreVia.VisualObject;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using _3S.ElreVia.VisualStyles;
 
-namespace _3S.ElreVia.VisualElem
+namespace PELTELOR.ElreVia.VisualElem
 {
 	internal class LocalVisualizationVariablesProvider : IAdditionalInputAssistantItemsProvider
 	{

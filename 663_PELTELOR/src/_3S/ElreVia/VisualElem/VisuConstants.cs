@@ -8,13 +8,13 @@ using System.Collections;
 using System.Windows.Forms;
 #endregion
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 
 #endregion
 
-namespace _3S.ElreVia.VisualElem
+namespace PELTELOR.ElreVia.VisualElem
 {
     public static class Heuristics
     {
@@ -216,7 +216,7 @@ namespace _3S.ElreVia.VisualElem
     }
 }
 
-namespace _3S.ElreVia.VisualElem.ElementVersion
+namespace PELTELOR.ElreVia.VisualElem.ElementVersion
 {
     /// <summary>
     ///		Common interface for classes which are responsible for updating the element description in case the element version has changed

@@ -2,12 +2,12 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.PropertyView;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.PropertyView;
 using _3S.ElreVia.VisualStyles;
 
-namespace _3S.ElreVia.VisualElem {
+namespace PELTELOR.ElreVia.VisualElem {
 
 	#region class GenericVisualElem
 
@@ -618,7 +618,7 @@ internal abstract partial class VisualElem {
 		get {
 			// The cursor is loaded once and shared by all instances.
 			if (s_RotatedCrossCursor == null) {
-				s_RotatedCrossCursor = ((IEngine)APEnvironment.Engine).ResourceManager.GetCursor(typeof(VisualElem), "_3S.ElreVia.VisualElem.Resources.MovePt.cur");
+				s_RotatedCrossCursor = ((IEngine)APEnvironment.Engine).ResourceManager.GetCursor(typeof(VisualElem), "PELTELOR.ElreVia.VisualElem.Resources.MovePt.cur");
 			}
 			return s_RotatedCrossCursor;
 		}

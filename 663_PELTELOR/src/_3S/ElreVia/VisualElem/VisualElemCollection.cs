@@ -1,9 +1,9 @@
-namespace _3S.ElreVia.VisualElem
+namespace PELTELOR.ElreVia.VisualElem
 {
 	using System;
 	using System.Collections;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Components;
 
 	/// <summary>
 	/// Holds elements in insertion order. Each element is stored once per Add or Insert call, so

@@ -1,10 +1,10 @@
 using System;
-using _3S.ElreVia.ConvertedIECCode;
+using PELTELOR.ElreVia.ConvertedIECCode;
 using _3S.ElreVia.VisuGenerated;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Application;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Application;
 
-namespace _3S.ElreVia.VisualElem
+namespace PELTELOR.ElreVia.VisualElem
 {
   #region Class VisualisationFactoryCreateArguments
   /// <summary>

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.VisualElem
+namespace PELTELOR.ElreVia.VisualElem
 {
   /// <summary>
   /// Checks whether the active visualization profile is at least a given version. Each property

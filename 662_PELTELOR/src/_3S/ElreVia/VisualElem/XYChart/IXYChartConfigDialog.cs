@@ -1,15 +1,15 @@
 using System;
 
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.VisualElem;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VisualElem;
 
-using XYChartCreation = _3S.ElreVia.VisualElem.ElementCreation.XYChart;
+using XYChartCreation = PELTELOR.ElreVia.VisualElem.ElementCreation.XYChart;
 
 using System.Windows.Forms;
 
-namespace _3S.ElreVia.VisualElem.XYChart
+namespace PELTELOR.ElreVia.VisualElem.XYChart
 {
 	/// <summary>
 	/// This dialog interface let you edit a packet of CreateSettingsPacket type.

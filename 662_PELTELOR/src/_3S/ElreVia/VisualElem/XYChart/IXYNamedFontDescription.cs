@@ -1,7 +1,7 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.VisualElem.XYChart;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.VisualElem.XYChart;
 
-namespace _3S.ElreVia.VisualElem.XYChart
+namespace PELTELOR.ElreVia.VisualElem.XYChart
 {
 	/// <summary>
 	/// XY-Chart named Font description with unique functionalities - screw different behaviors in case of target and elrevia visualization.

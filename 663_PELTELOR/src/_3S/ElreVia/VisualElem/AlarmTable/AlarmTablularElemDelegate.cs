@@ -1,7 +1,7 @@
 using System;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
-namespace _3S.ElreVia.VisualElem.AlarmTable
+namespace PELTELOR.ElreVia.VisualElem.AlarmTable
 {
     /// <summary>
     /// Base for the alarm table and alarm banner delegates; subclasses differ only in the default

@@ -1,14 +1,14 @@
 using System;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using _3S.ElreVia.AlarmConfigurationObjects;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using _3S.ElreVia.ObjectManagerUtilities;
-using _3S.ElreVia.DataSourcesObject;
+using PELTELOR.ElreVia.DataSourcesObject;
 using System.Linq;
 using System.Collections.Generic;
-using _3S.ElreVia.DataSourcesObject.Provider;
+using PELTELOR.ElreVia.DataSourcesObject.Provider;
 
-namespace _3S.ElreVia.VisualElem.AlarmTable
+namespace PELTELOR.ElreVia.VisualElem.AlarmTable
 {
     /// <summary>
     /// Hides choices of the alarm data type enum whose column needs more messages or latch
@@ -31,7 +31,7 @@ namespace _3S.ElreVia.VisualElem.AlarmTable
         /// Prepare attributes for visibility checks:
         /// Determine number of configured messages for corresponding AlarmGroupFB template
         /// </summary>
-        public void Initialize(int iProjectHandle, Guid gdVisu, IVisualElem visualElem, _3S.ElreVia.Core.Objects.ITypeNodeTree typeNodeTree)
+        public void Initialize(int iProjectHandle, Guid gdVisu, IVisualElem visualElem, PELTELOR.ElreVia.Core.Objects.ITypeNodeTree typeNodeTree)
         {
             IVisualElemMember visualElemMember;
             IMetaObject visuObj;

@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.VisualElem.AlarmTable
+namespace PELTELOR.ElreVia.VisualElem.AlarmTable
 {
     [TypeGuid("{07F4BD45-60EC-4376-8CD1-D24D8BCD655E}")]
     internal sealed class VisualAlarmBannerElemDelegate : AlarmTablularElemDelegate

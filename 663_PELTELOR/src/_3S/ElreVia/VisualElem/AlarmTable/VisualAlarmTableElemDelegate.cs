@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.VisualElem.AlarmTable
+namespace PELTELOR.ElreVia.VisualElem.AlarmTable
 {
     [TypeGuid("{0B9363A7-9A1A-4838-B320-C4948A5839D2}")]
     internal sealed class VisualAlarmTableElemDelegate : AlarmTablularElemDelegate

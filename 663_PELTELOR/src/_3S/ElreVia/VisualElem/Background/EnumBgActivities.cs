@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.VisualElem.Background
+namespace PELTELOR.ElreVia.VisualElem.Background
 {
     /// <summary>
     /// Kinds of background drawing.

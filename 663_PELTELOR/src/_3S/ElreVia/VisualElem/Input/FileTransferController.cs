@@ -6,16 +6,16 @@ using System;
 using System.IO;
 using System.Xml.Serialization;
 
-using _3S.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElem;
 
 using _3S.ElreVia.STObject;
 using System.Linq;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 #endregion
 
 #endregion
 
-namespace _3S.ElreVia.VisualElem.Input
+namespace PELTELOR.ElreVia.VisualElem.Input
 {
     /// <summary>
     /// Position ids for program parameters of the file transfer core function ('FTActionParams' input structure)

@@ -3,13 +3,13 @@
 #region Visu standard namespaces
 
 using _3S.ElreVia.STObject;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 
 #endregion
 
 #endregion
 
-namespace _3S.ElreVia.VisualElem.Input
+namespace PELTELOR.ElreVia.VisualElem.Input
 {
     /// <summary>
     /// Interface to define or provide the language model addition to element fb for file transfer input events.

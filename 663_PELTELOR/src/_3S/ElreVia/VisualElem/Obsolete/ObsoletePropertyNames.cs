@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace _3S.ElreVia.VisualElem.Obsolete
+namespace PELTELOR.ElreVia.VisualElem.Obsolete
 {
   /// <summary>
   /// Maps old element property names to their current display labels. Names not found in the table

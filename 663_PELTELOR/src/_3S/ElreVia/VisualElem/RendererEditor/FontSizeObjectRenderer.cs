@@ -1,8 +1,8 @@
 using System;
 
-using _3S.ElreVia.PropertyView;
+using PELTELOR.ElreVia.PropertyView;
 
-namespace _3S.ElreVia.VisualElem.RendererEditor
+namespace PELTELOR.ElreVia.VisualElem.RendererEditor
 {
     /// <summary>
     /// Draws font size values in the Visual Element's property grid,

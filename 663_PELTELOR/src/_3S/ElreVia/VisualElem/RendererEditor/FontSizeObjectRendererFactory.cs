@@ -1,6 +1,6 @@
-using _3S.ElreVia.PropertyView;
+using PELTELOR.ElreVia.PropertyView;
 
-namespace _3S.ElreVia.VisualElem.RendererEditor
+namespace PELTELOR.ElreVia.VisualElem.RendererEditor
 {
     /// <summary>
     /// When a PropertyViewNode (row) in the Visual Element's properties is displayed (drawn), 

@@ -2,10 +2,10 @@ using System;
 using System.Diagnostics;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.PropertyView;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.PropertyView;
 
-namespace _3S.ElreVia.VisualElem.RendererEditor
+namespace PELTELOR.ElreVia.VisualElem.RendererEditor
 {
     /// <summary>
     /// A ITreeTableViewEditor implementation that provides a button as editor for the cell

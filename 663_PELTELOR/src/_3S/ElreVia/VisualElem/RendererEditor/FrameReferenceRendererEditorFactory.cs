@@ -1,6 +1,6 @@
-using _3S.ElreVia.PropertyView;
+using PELTELOR.ElreVia.PropertyView;
 
-namespace _3S.ElreVia.VisualElem.RendererEditor
+namespace PELTELOR.ElreVia.VisualElem.RendererEditor
 {
     /// <summary>
     /// Factory for the renderer and editor of the Visual Element's frame reference property

@@ -2,10 +2,10 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using _3S.ElreVia.PropertyView;
+using PELTELOR.ElreVia.PropertyView;
 
 
-namespace _3S.ElreVia.VisualElem.RendererEditor
+namespace PELTELOR.ElreVia.VisualElem.RendererEditor
 {
     /// <summary>
     /// Draws a row in the Visual Element's properties view.
@@ -92,7 +92,7 @@ namespace _3S.ElreVia.VisualElem.RendererEditor
         /// <summary>
         /// Method used by DrawCell.
         /// You should override it if the value of the node needs special formatting.
-        /// Instead of checking the type of the input parameters (e.g. _3S.ElreVia.Elements.IFontSizeObject as a unity
+        /// Instead of checking the type of the input parameters (e.g. PELTELOR.ElreVia.Elements.IFontSizeObject as a unity
         /// for font size columns may need special formating like "Font Size Object <Unity>" ) one should override the method.
         /// </summary>
         /// <param name="nodeDescription">Description of the node that contains the method.</param>

@@ -4,28 +4,28 @@ using System.Diagnostics;
 using System;
 using System.Drawing;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Debugging;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceObject.DebugEngineIntern;
-using _3S.ElreVia.VisualElem.EditorComponents;
-using _3S.ElreVia.VisualElem.VisualObjectCompileParts;
-using _3S.ElreVia.VisualElem.TreeBuilders;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Debugging;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject.DebugEngineIntern;
+using PELTELOR.ElreVia.VisualElem.EditorComponents;
+using PELTELOR.ElreVia.VisualElem.VisualObjectCompileParts;
+using PELTELOR.ElreVia.VisualElem.TreeBuilders;
 using _3S.ElreVia.ObjectManagerUtilities;
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.Online;
-using _3S.ElreVia.TextDocument;
-using _3S.ElreVia.LanguageModel;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.ComponentModel;
-using _3S.ElreVia.VisualElem.Table.RendererEditor;
-using _3S.ElreVia.VisualElem.Table.VisualEditActions;
-using _3S.ElreVia.VisualElem.Table.ComplexPropertyChangeListener;
-using _3S.ElreVia.VisualElem.Table.Merge;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.Online;
+using PELTELOR.ElreVia.TextDocument;
+using PELTELOR.ElreVia.LanguageModel;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.ComponentModel;
+using PELTELOR.ElreVia.VisualElem.Table.RendererEditor;
+using PELTELOR.ElreVia.VisualElem.Table.VisualEditActions;
+using PELTELOR.ElreVia.VisualElem.Table.ComplexPropertyChangeListener;
+using PELTELOR.ElreVia.VisualElem.Table.Merge;
 
-namespace _3S.ElreVia.VisualElem.Table
+namespace PELTELOR.ElreVia.VisualElem.Table
 {
 	/// <summary>
 	/// Defines the delegate code for a table object.

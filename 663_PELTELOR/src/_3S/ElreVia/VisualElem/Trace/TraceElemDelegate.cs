@@ -1,9 +1,9 @@
 using System;
 using System.Collections;
 
-namespace _3S.ElreVia.VisualElem.Trace
+namespace PELTELOR.ElreVia.VisualElem.Trace
 {
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Components;
 
 	[TypeGuid("{CDDEB3E8-A32F-4999-8EED-29B0187EA19D}")]
 	public sealed class TraceElemDelegate : IVisualElemDelegate3

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.VisualElem.Trace
+namespace PELTELOR.ElreVia.VisualElem.Trace
 {
 	using System.Drawing;
 

@@ -1,49 +1,49 @@
-using _3S.ElreVia.ComponentModel;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Controls.DataInput;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ApplicationConfiguration;
-using _3S.ElreVia.Core.AssemblyLoader;
-using _3S.ElreVia.Core.Configuration;
-using _3S.ElreVia.Core.Document;
-using _3S.ElreVia.Core.EquipmentEditor;
-using _3S.ElreVia.Core.ErrorService;
-using _3S.ElreVia.Core.GuiApplication;
-using _3S.ElreVia.Core.ImageStore;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Outputs;
-using _3S.ElreVia.Core.PlugInSupport;
-using _3S.ElreVia.Core.Structure;
-using _3S.ElreVia.Core.SyntaxAssistant;
-using _3S.ElreVia.Core.VisualElement;
-using _3S.ElreVia.Core.VisualEquipmentEditor;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DevImageManager;
-using _3S.ElreVia.DrawingTool.FlatStyle;
-using _3S.ElreVia.EngineWin;
-using _3S.ElreVia.FPlot;
+using PELTELOR.ElreVia.ComponentModel;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.DataInput;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ApplicationConfiguration;
+using PELTELOR.ElreVia.Core.AssemblyLoader;
+using PELTELOR.ElreVia.Core.Configuration;
+using PELTELOR.ElreVia.Core.Document;
+using PELTELOR.ElreVia.Core.EquipmentEditor;
+using PELTELOR.ElreVia.Core.ErrorService;
+using PELTELOR.ElreVia.Core.GuiApplication;
+using PELTELOR.ElreVia.Core.ImageStore;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Outputs;
+using PELTELOR.ElreVia.Core.PlugInSupport;
+using PELTELOR.ElreVia.Core.Structure;
+using PELTELOR.ElreVia.Core.SyntaxAssistant;
+using PELTELOR.ElreVia.Core.VisualElement;
+using PELTELOR.ElreVia.Core.VisualEquipmentEditor;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DevImageManager;
+using PELTELOR.ElreVia.DrawingTool.FlatStyle;
+using PELTELOR.ElreVia.EngineWin;
+using PELTELOR.ElreVia.FPlot;
 using _3S.ElreVia.IECTextEditor;
-using _3S.ElreVia.ImagePool;
+using PELTELOR.ElreVia.ImagePool;
 using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.LanguageModelUtilities.Conversions;
-using _3S.ElreVia.LibraryManager;
-using _3S.ElreVia.ObjectCommands;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.LanguageModelUtilities.Conversions;
+using PELTELOR.ElreVia.LibraryManager;
+using PELTELOR.ElreVia.ObjectCommands;
 using _3S.ElreVia.ObjectManagerUtilities;
-using _3S.ElreVia.OnlineExpressionInterpreter;
-using _3S.ElreVia.OptionStorage;
-using _3S.ElreVia.OptionStorage.Writer;
-using _3S.ElreVia.PropertyView;
+using PELTELOR.ElreVia.OnlineExpressionInterpreter;
+using PELTELOR.ElreVia.OptionStorage;
+using PELTELOR.ElreVia.OptionStorage.Writer;
+using PELTELOR.ElreVia.PropertyView;
 using _3S.ElreVia.STObject;
 using _3S.ElreVia.TargetSettings;
-using _3S.ElreVia.TaskConfig;
-using _3S.ElreVia.TracePlugIn;
-using _3S.ElreVia.VisualElem;
-using _3S.ElreVia.VisualElem.Configuration;
-using _3S.ElreVia.VisualElemRepository;
+using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.TracePlugIn;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElem.Configuration;
+using PELTELOR.ElreVia.VisualElemRepository;
 using _3S.ElreVia.VisualObject;
 using _3S.ElreVia.VisuGenerated.Elements;
 using System;
@@ -59,14 +59,14 @@ using System.Runtime.Versioning;
 using System.Text;
 using System.Windows.Forms;
 
-namespace _3S.ElreVia.VisualElem.Trend
+namespace PELTELOR.ElreVia.VisualElem.Trend
 {
     #region --- Trend Settings -----------------------------------------------------------------
     #region TrendAdditionalYAxesProvider
     /// <summary>
     /// Provides the additional Y-axes and the default Y-axis description of all trends of an application.
     /// </summary>
-    internal sealed class TrendAdditionalYAxesProvider : _3S.ElreVia.VisualElem.Trace.IAdditionalYAxesProvider
+    internal sealed class TrendAdditionalYAxesProvider : PELTELOR.ElreVia.VisualElem.Trace.IAdditionalYAxesProvider
     {
         #region --- data members ----------------------------------------------------------------
 
@@ -90,7 +90,7 @@ namespace _3S.ElreVia.VisualElem.Trend
         /// <summary>
         /// This controller is notified about changes of the additional Y-axes.
         /// </summary>
-        private _3S.ElreVia.VisualElem.Trace.Variable.VariableSettingsControlController _variableSettingsControlController;
+        private PELTELOR.ElreVia.VisualElem.Trace.Variable.VariableSettingsControlController _variableSettingsControlController;
 
         #endregion
 
@@ -103,7 +103,7 @@ namespace _3S.ElreVia.VisualElem.Trend
 		/// <param name="iProjectHandle">Handle of my project.</param>
 		/// <param name="gdApplication">GUID of my application.</param>
         /// <param name="variableSettingsControlController">This controller will be notified about changes of the provided data.</param>
-		internal TrendAdditionalYAxesProvider(ITraceMgrPacket packet, int iProjectHandle, Guid gdApplication, _3S.ElreVia.VisualElem.Trace.Variable.VariableSettingsControlController variableSettingsControlController)
+		internal TrendAdditionalYAxesProvider(ITraceMgrPacket packet, int iProjectHandle, Guid gdApplication, PELTELOR.ElreVia.VisualElem.Trace.Variable.VariableSettingsControlController variableSettingsControlController)
         {
             _variableSettingsControlController = variableSettingsControlController;
             _iProjectHandle = iProjectHandle;
@@ -265,7 +265,7 @@ namespace _3S.ElreVia.VisualElem.Trend
     #region InitialValueProviders
 	namespace InitialValueProvider
 	{
-		using _3S.ElreVia.Core.Components;
+		using PELTELOR.ElreVia.Core.Components;
 		using System.Globalization;
 
 		#region TimeFormatPatternInitialValueProviderTypeGuidAttribute
@@ -383,12 +383,12 @@ namespace _3S.ElreVia.VisualElem.Trend
                 System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AdvancedSettingsDialog));
                 this.m_btCancel = new System.Windows.Forms.Button();
                 this.m_btOK = new System.Windows.Forms.Button();
-                this.m_tbAdditionalMilliseconds = new _3S.ElreVia.VisualElem.Trace.Common.IntegerTextBox();
+                this.m_tbAdditionalMilliseconds = new PELTELOR.ElreVia.VisualElem.Trace.Common.IntegerTextBox();
                 this.m_lbAdditionalMilliseconds = new System.Windows.Forms.Label();
                 this.m_tt = new System.Windows.Forms.ToolTip(this.components);
                 this.m_errorProvider = new System.Windows.Forms.ErrorProvider(this.components);
                 this.m_lbEveryNth = new System.Windows.Forms.Label();
-                this.m_cmbEveryNth = new _3S.ElreVia.VisualElem.Trend.Advanced.EditableIntegerComboBox();
+                this.m_cmbEveryNth = new PELTELOR.ElreVia.VisualElem.Trend.Advanced.EditableIntegerComboBox();
                 this.m_lbMilliseconds = new System.Windows.Forms.Label();
                 this.m_lbTimeBetweenSamples = new System.Windows.Forms.Label();
 			    ((System.ComponentModel.ISupportInitialize)(this.m_errorProvider)).BeginInit();
@@ -476,7 +476,7 @@ namespace _3S.ElreVia.VisualElem.Trend
 			private System.ComponentModel.IContainer components;
 			private System.Windows.Forms.Button m_btCancel;
 			private System.Windows.Forms.Button m_btOK;
-			private _3S.ElreVia.VisualElem.Trace.Common.IntegerTextBox m_tbAdditionalMilliseconds;
+			private PELTELOR.ElreVia.VisualElem.Trace.Common.IntegerTextBox m_tbAdditionalMilliseconds;
 			private System.Windows.Forms.Label m_lbAdditionalMilliseconds;
 			private System.Windows.Forms.ToolTip m_tt;
 			private System.Windows.Forms.ErrorProvider m_errorProvider;
@@ -666,7 +666,7 @@ namespace _3S.ElreVia.VisualElem.Trend
 		/// The controller of the advanced setting dialog works on a copy of the supplied trace packet.
 		/// The changes are written back to the original data via SaveChanges().
 		/// </summary>
-		internal sealed class AdvancedSettingsDialogController : IAdvancedSettingsDialogViewListener, _3S.ElreVia.VisualElem.Trace.Advanced.IAdvancedSettingsDialogViewListener
+		internal sealed class AdvancedSettingsDialogController : IAdvancedSettingsDialogViewListener, PELTELOR.ElreVia.VisualElem.Trace.Advanced.IAdvancedSettingsDialogViewListener
 		{
 			/// <summary>
 			/// The view which is notified about changes of the working copy.
@@ -699,8 +699,8 @@ namespace _3S.ElreVia.VisualElem.Trend
 
                 // Edits go to this copy only; the original packet changes only in SaveChanges, so
                 // Cancel leaves it untouched.
-                _traceMgrPacketWorkingCopy = _3S.ElreVia.VisualElem.Trace.Objects.TraceMgrPacket.CreateInstance();
-                _3S.ElreVia.VisualElem.Trace.TraceConfigDialogController.CopyTo(_traceMgrPacketOriginal, _traceMgrPacketWorkingCopy);
+                _traceMgrPacketWorkingCopy = PELTELOR.ElreVia.VisualElem.Trace.Objects.TraceMgrPacket.CreateInstance();
+                PELTELOR.ElreVia.VisualElem.Trace.TraceConfigDialogController.CopyTo(_traceMgrPacketOriginal, _traceMgrPacketWorkingCopy);
 			}
 
 			/// <summary>
@@ -749,7 +749,7 @@ namespace _3S.ElreVia.VisualElem.Trend
 			public void SaveChanges()
 			{
 				// The whole working copy is copied back, including fields this dialog never edits.
-				_3S.ElreVia.VisualElem.Trace.TraceConfigDialogController.CopyTo(_traceMgrPacketWorkingCopy, _traceMgrPacketOriginal);
+				PELTELOR.ElreVia.VisualElem.Trace.TraceConfigDialogController.CopyTo(_traceMgrPacketWorkingCopy, _traceMgrPacketOriginal);
 			}
 
             public void CycleStepChanged(ulong ulCycleStep)
@@ -834,21 +834,21 @@ namespace _3S.ElreVia.VisualElem.Trend
 		using InputAssistant;
 		using IECTextEditor;
 		using _3S.ElreVia.IECTextEditor;
-		using _3S.ElreVia.VisualElem.Trace;
-		using _3S.ElreVia.VisualElem.Trace.Common;
-		using _3S.ElreVia.VisualElem.Trace.Common.Task;
+		using PELTELOR.ElreVia.VisualElem.Trace;
+		using PELTELOR.ElreVia.VisualElem.Trace.Common;
+		using PELTELOR.ElreVia.VisualElem.Trace.Common.Task;
 
 		#region RecordSettingsControl *UserControl*
 		/// <summary>
 		/// Base class whose model-listener methods do nothing; derived controls override the ones
 		/// they show. ShowRecordCondition is not virtual and always writes to the shared editor.
 		/// </summary>
-		public class BaseClassRecordSettingsControl : UserControl, _3S.ElreVia.VisualElem.Trace.Record.IRecordSettingsControlModelListener
+		public class BaseClassRecordSettingsControl : UserControl, PELTELOR.ElreVia.VisualElem.Trace.Record.IRecordSettingsControlModelListener
 		{
 			/// <summary>
 			/// My one and only (UserControl) listener.
 			/// </summary>
-			internal _3S.ElreVia.VisualElem.Trace.Record.IRecordSettingsControlViewListener ControlViewListener { get; set; }
+			internal PELTELOR.ElreVia.VisualElem.Trace.Record.IRecordSettingsControlViewListener ControlViewListener { get; set; }
 
 			/// <summary>
 			/// Selects the given range of the record condition, doesn't set the focus.
@@ -902,11 +902,11 @@ namespace _3S.ElreVia.VisualElem.Trend
 			{
 			}
 
-			public virtual void SetEnabled(_3S.ElreVia.VisualElem.Trace.Record.EditorPosition editorPosition, bool bEnable)
+			public virtual void SetEnabled(PELTELOR.ElreVia.VisualElem.Trace.Record.EditorPosition editorPosition, bool bEnable)
 			{
 			}
 
-            public virtual void SetVisible(_3S.ElreVia.VisualElem.Trace.Record.EditorPosition editorPosition, bool bVisible)
+            public virtual void SetVisible(PELTELOR.ElreVia.VisualElem.Trace.Record.EditorPosition editorPosition, bool bVisible)
             {
             }
 			
@@ -922,7 +922,7 @@ namespace _3S.ElreVia.VisualElem.Trend
 			{
 			}
 
-			public virtual void ShowError(_3S.ElreVia.VisualElem.Trace.Record.EditorPosition editorPosition, string stErrorMsg)
+			public virtual void ShowError(PELTELOR.ElreVia.VisualElem.Trace.Record.EditorPosition editorPosition, string stErrorMsg)
 			{
 			}
 
@@ -945,19 +945,19 @@ namespace _3S.ElreVia.VisualElem.Trend
 				}
 			}
 
-			public virtual void ShowResolution(_3S.ElreVia.VisualElem.Trace.Resolution eResolution)
+			public virtual void ShowResolution(PELTELOR.ElreVia.VisualElem.Trace.Resolution eResolution)
 			{
 			}
 
-			public virtual void ShowSignal(_3S.ElreVia.VisualElem.Trace.Common.ESignal eSignal)
+			public virtual void ShowSignal(PELTELOR.ElreVia.VisualElem.Trace.Common.ESignal eSignal)
 			{
 			}
 
-			public virtual void ShowTask(_3S.ElreVia.VisualElem.Trace.Common.Task.ITaskWrapper task)
+			public virtual void ShowTask(PELTELOR.ElreVia.VisualElem.Trace.Common.Task.ITaskWrapper task)
 			{
 			}
 
-			public virtual void ShowTasks(ICollection<_3S.ElreVia.VisualElem.Trace.Common.Task.ITaskWrapper> allTasks)
+			public virtual void ShowTasks(ICollection<PELTELOR.ElreVia.VisualElem.Trace.Common.Task.ITaskWrapper> allTasks)
 			{
 			}
 
@@ -1057,7 +1057,7 @@ namespace _3S.ElreVia.VisualElem.Trend
 					if (allTasks != null)
 					{
 						// One icon is loaded and shared by all items.
-						Icon iconTask = APEnvironment.Engine.ResourceManager.GetIcon(this.GetType(), "_3S.ElreVia.VisualElem.Resources.TaskSmall.ico");
+						Icon iconTask = APEnvironment.Engine.ResourceManager.GetIcon(this.GetType(), "PELTELOR.ElreVia.VisualElem.Resources.TaskSmall.ico");
 						foreach (ITaskWrapper task in allTasks)
 						{
 							IconComboBoxItem item = new IconComboBoxItem(task.Name, iconTask, task);

@@ -1,10 +1,10 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using _3S.ElreVia.Core.Application;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Application;
+using PELTELOR.ElreVia.Core.Objects;
 
-namespace _3S.ElreVia.VisualElem.VisualEditActions
+namespace PELTELOR.ElreVia.VisualElem.VisualEditActions
 {
   /// <summary>
   /// Dispatches calls on an <see cref="IVisualElemEditHandler"/> to several <see cref="IVisualElemEditHandler"/>.
@@ -17,7 +17,7 @@ namespace _3S.ElreVia.VisualElem.VisualEditActions
     #region IVisualElemEditHandler Members
     /// <summary>
     /// Calls in the order of the array returned from <see cref="VisualElemEditHandlerDispatcher.GetVisualElemEditHandler()"/>
-    /// the method <see cref="_3S.ElreVia.VisualElem.VisualEditActions.IVisualElemEditHandler.IsClickedToModify(Int32,Int32)"/>
+    /// the method <see cref="PELTELOR.ElreVia.VisualElem.VisualEditActions.IVisualElemEditHandler.IsClickedToModify(Int32,Int32)"/>
     /// until a handler returns <see langword="true"/>.
     /// </summary>
     /// <remarks>
@@ -54,7 +54,7 @@ namespace _3S.ElreVia.VisualElem.VisualEditActions
 
     /// <summary>
     /// Calls in the order of the array returned from <see cref="VisualElemEditHandlerDispatcher.GetVisualElemEditHandler()"/>
-    /// the method <see cref="_3S.ElreVia.VisualElem.VisualEditActions.IVisualElemEditHandler.GetCursor(Int32,Int32,_3S.ElreVia.VisualElem.VisualEditActions.CursorState)"/>
+    /// the method <see cref="PELTELOR.ElreVia.VisualElem.VisualEditActions.IVisualElemEditHandler.GetCursor(Int32,Int32,PELTELOR.ElreVia.VisualElem.VisualEditActions.CursorState)"/>
     /// until a handler returns a cursor not empty.
     /// </summary>
     /// <remarks>
@@ -97,7 +97,7 @@ namespace _3S.ElreVia.VisualElem.VisualEditActions
     }
 
     /// <summary>
-    /// See <see cref="_3S.ElreVia.VisualElem.VisualEditActions.IVisualElemEditHandler.HandleMouseDown(Int32,Int32,System.Boolean@)"/> for the functionality.
+    /// See <see cref="PELTELOR.ElreVia.VisualElem.VisualEditActions.IVisualElemEditHandler.HandleMouseDown(Int32,Int32,System.Boolean@)"/> for the functionality.
     /// </summary>
     public IUndoableAction[] HandleMouseDown(int x, int y, ref bool bProcessed)
     {
@@ -120,7 +120,7 @@ namespace _3S.ElreVia.VisualElem.VisualEditActions
     }
 
     /// <summary>
-    /// See <see cref="_3S.ElreVia.VisualElem.VisualEditActions.IVisualElemEditHandler.HandleMouseMove(Int32,Int32,System.Boolean@)"/> for the functionality.
+    /// See <see cref="PELTELOR.ElreVia.VisualElem.VisualEditActions.IVisualElemEditHandler.HandleMouseMove(Int32,Int32,System.Boolean@)"/> for the functionality.
     /// </summary>
     public IUndoableAction[] HandleMouseMove(int x, int y, ref bool bProcessed)
     {
@@ -142,7 +142,7 @@ namespace _3S.ElreVia.VisualElem.VisualEditActions
     }
 
     /// <summary>
-    /// See <see cref="_3S.ElreVia.VisualElem.VisualEditActions.IVisualElemEditHandler.HandleMouseUp(Int32,Int32,System.Boolean@)"/> for the functionality.
+    /// See <see cref="PELTELOR.ElreVia.VisualElem.VisualEditActions.IVisualElemEditHandler.HandleMouseUp(Int32,Int32,System.Boolean@)"/> for the functionality.
     /// </summary>
     public IUndoableAction[] HandleMouseUp(int x, int y, ref bool bProcessed)
     {
@@ -164,7 +164,7 @@ namespace _3S.ElreVia.VisualElem.VisualEditActions
     }
 
     /// <summary>
-    /// See <see cref="_3S.ElreVia.VisualElem.VisualEditActions.IVisualElemEditHandler.HandleKeyDown(System.Windows.Forms.Keys,System.Windows.Forms.Keys,System.Int32,System.Int32)"/> for the functionality.
+    /// See <see cref="PELTELOR.ElreVia.VisualElem.VisualEditActions.IVisualElemEditHandler.HandleKeyDown(System.Windows.Forms.Keys,System.Windows.Forms.Keys,System.Int32,System.Int32)"/> for the functionality.
     /// </summary>
     public bool HandleKeyDown(Keys key, Keys modifiers,int iMouseX,int iMouseY)
     {
@@ -188,7 +188,7 @@ namespace _3S.ElreVia.VisualElem.VisualEditActions
     }
 
     /// <summary>
-    /// See <see cref="_3S.ElreVia.VisualElem.VisualEditActions.IVisualElemEditHandler.HandleKeyUp(System.Windows.Forms.Keys,System.Windows.Forms.Keys,System.Int32,System.Int32)"/> for the functionality.
+    /// See <see cref="PELTELOR.ElreVia.VisualElem.VisualEditActions.IVisualElemEditHandler.HandleKeyUp(System.Windows.Forms.Keys,System.Windows.Forms.Keys,System.Int32,System.Int32)"/> for the functionality.
     /// </summary>
     public bool HandleKeyUp(Keys key, Keys modifiers,int iMouseX,int iMouseY)
     {
@@ -213,7 +213,7 @@ namespace _3S.ElreVia.VisualElem.VisualEditActions
 
     /// <summary>
     /// Calls in the order of the array returned from <see cref="VisualElemEditHandlerDispatcher.GetVisualElemEditHandler()"/>
-    /// the method <see cref="_3S.ElreVia.VisualElem.VisualEditActions.IVisualElemEditHandler.DoAdditionalPainting(System.Drawing.Graphics)"/>
+    /// the method <see cref="PELTELOR.ElreVia.VisualElem.VisualEditActions.IVisualElemEditHandler.DoAdditionalPainting(System.Drawing.Graphics)"/>
     /// </summary>
     /// <remarks>
     /// <para>

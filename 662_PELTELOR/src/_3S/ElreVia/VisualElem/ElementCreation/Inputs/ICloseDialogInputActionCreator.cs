@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.VisualElem.ElementCreation.Inputs
+namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Inputs
 {
 	/// <summary>
 	/// Creator for close dialog input action settings.

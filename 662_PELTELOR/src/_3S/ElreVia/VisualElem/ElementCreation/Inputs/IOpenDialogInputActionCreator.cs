@@ -1,7 +1,7 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using System.Collections.Generic;
 
-namespace _3S.ElreVia.VisualElem.ElementCreation.Inputs
+namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Inputs
 {
 	/// <summary>
 	/// Creator for open dialog input action settings.

@@ -1,7 +1,7 @@
 using System;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.VisualElem.ElementCreation.Inputs
+namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Inputs
 {
 	/// <summary>
 	/// Creator for write variable input action settings.

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
-using _3S.ElreVia.VisualElem.ElementCreation.Elements.Common;
-using _3S.ElreVia.VisualElem.ElementCreation.Elements.Common.Static;
+using PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common;
+using PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Static;
 
-namespace _3S.ElreVia.VisualElem.ElementCreation.Elements
+namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements
 {
     /// <summary>
     /// Creates an integer combo box. Each optional member is written only after its setter has run,

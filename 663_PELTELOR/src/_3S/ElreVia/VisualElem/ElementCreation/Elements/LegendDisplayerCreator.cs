@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Drawing;
-using _3S.ElreVia.VisualElem.ElementCreation.Elements.Common;
-using _3S.ElreVia.VisualElem.ElementCreation.Elements.Common.Static;
+using PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common;
+using PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Static;
 
-namespace _3S.ElreVia.VisualElem.ElementCreation.Elements{
+namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements{
     /// <summary>
     /// Creates a legend display that is tied to another element through its instance name. Its
     /// layout caps rows and columns.

@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
-using _3S.ElreVia.VisualElem.ElementCreation.Elements.Common;
-using _3S.ElreVia.VisualElem.ElementCreation.Elements.Common.Animation;
-using _3S.ElreVia.VisualElem.ElementCreation.Elements.Common.Static;
+using PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common;
+using PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Animation;
+using PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Static;
 
-namespace _3S.ElreVia.VisualElem.ElementCreation.Elements{
+namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements{
     /// <summary>
     /// Builds a pie element by writing its settings into a generic visual element and reading them
     /// back through Fill. Most properties only forward to the helper that owns that group of

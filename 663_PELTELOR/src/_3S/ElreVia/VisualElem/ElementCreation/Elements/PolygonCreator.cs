@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using _3S.ElreVia.VisualElem.ElementCreation.Elements.Common.Animation;
-using _3S.ElreVia.VisualElem.ElementCreation.Elements.Common.Static;
-using _3S.ElreVia.VisualElem.GenericVisualElem;
-using _3S.ElreVia.VisualElem.ElementCreation.Elements.Common;
+using PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Animation;
+using PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Static;
+using PELTELOR.ElreVia.VisualElem.GenericVisualElem;
+using PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common;
 
-namespace _3S.ElreVia.VisualElem.ElementCreation.Elements
+namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements
 {
 	internal sealed class PolygonCreator : TextElementCreator, IPolygonCreator3
 	{

@@ -1,8 +1,8 @@
 using System;
 
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.VisualElem.RendererEditor.Time
+namespace PELTELOR.ElreVia.VisualElem.RendererEditor.Time
 {
     /// <summary>
     /// Listens to changes of the resolution of all times of the VisuTimeScheduler. When the Visual Element's Resolution 
@@ -22,7 +22,7 @@ namespace _3S.ElreVia.VisualElem.RendererEditor.Time
         /// <param name="typeNodeTree">Information about the data type used from serialization.</param>
         /// <param name="currentValue">Reference to the new value to be displayed and serialized.</param>
         /// <returns>Returns true if the visulization is regenerated otherwise false.</returns>
-        public bool PropertyChanged(IVisualElemMemberProvider visualElemMemberProvider, Guid guidOwningObject, _3S.ElreVia.PropertyView.IPropertyViewNode propertyViewNode, ITypeNode typeNode, long lTypeNodeId, ITypeNodeTree typeNodeTree, ref object currentValue)
+        public bool PropertyChanged(IVisualElemMemberProvider visualElemMemberProvider, Guid guidOwningObject, PELTELOR.ElreVia.PropertyView.IPropertyViewNode propertyViewNode, ITypeNode typeNode, long lTypeNodeId, ITypeNodeTree typeNodeTree, ref object currentValue)
         {
             // Resolution value 1 means microseconds; any other value, or a non-int, means
             // milliseconds.

@@ -1,6 +1,6 @@
 using System;
 
-namespace _3S.ElreVia.VisualElem.RendererEditor.Time
+namespace PELTELOR.ElreVia.VisualElem.RendererEditor.Time
 {
     /// <summary>
     /// Time constants used for (un)formatting time values when displaying the Visual Element's Time properties.

@@ -1,8 +1,8 @@
 using System;
 
-using _3S.ElreVia.PropertyView;
+using PELTELOR.ElreVia.PropertyView;
 
-namespace _3S.ElreVia.VisualElem.RendererEditor.Time
+namespace PELTELOR.ElreVia.VisualElem.RendererEditor.Time
 {
     /// <summary>
     /// When a PropertyViewNode (row) in the Visual Element's properties is edited, the corresponding

@@ -1,6 +1,6 @@
 using _3S.ElreVia.VisuGenerated;
 
-namespace _3S.ElreVia.VisualElem.RendererEditor.Time
+namespace PELTELOR.ElreVia.VisualElem.RendererEditor.Time
 {
     /// <summary>
     /// Helper class for formatting time values into string.

@@ -2,9 +2,9 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using _3S.ElreVia.PropertyView;
+using PELTELOR.ElreVia.PropertyView;
 
-namespace _3S.ElreVia.VisualElem.RendererEditor.Time
+namespace PELTELOR.ElreVia.VisualElem.RendererEditor.Time
 {
     /// <summary>
     /// Draws a row in the Visual Element's properties view.
@@ -25,7 +25,7 @@ namespace _3S.ElreVia.VisualElem.RendererEditor.Time
         {
             _timeFormatter = new TimeFormatter(bMicroseconds);
             // The icon may be null, and then the text is drawn from the cell's left edge.
-            _icon = APEnvironment.Engine.ResourceManager.GetIcon(GetType(), "_3S.ElreVia.VisualElem.Resources.TimeSmall.ico");
+            _icon = APEnvironment.Engine.ResourceManager.GetIcon(GetType(), "PELTELOR.ElreVia.VisualElem.Resources.TimeSmall.ico");
         }
 
         #region IPropertyViewRenderer Members

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using _3S.ElreVia.PropertyView;
+using PELTELOR.ElreVia.PropertyView;
 
-namespace _3S.ElreVia.VisualElem.RendererEditor.Time
+namespace PELTELOR.ElreVia.VisualElem.RendererEditor.Time
 {
     /// <summary>
     /// A ITreeTableViewEditor implementation that provide a TextBox as editor field. The TestBox content must be

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
-using _3S.ElreVia.PropertyView;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.PropertyView;
+using PELTELOR.ElreVia.Core;
 
-namespace _3S.ElreVia.VisualElem.RendererEditor.Trace
+namespace PELTELOR.ElreVia.VisualElem.RendererEditor.Trace
 {
     /// <summary>
     /// Draws a row in the Visual Element's properties view for Trace VElem Apperance properties
@@ -21,7 +21,7 @@ namespace _3S.ElreVia.VisualElem.RendererEditor.Trace
         internal TraceAppearanceRenderer()
         {
 			// The icon may be null, and then only text is drawn from the left edge.
-			_icon = APEnvironment.Engine.ResourceManager.GetIcon(GetType(), "_3S.ElreVia.VisualElem.Resources.AppearanceSettings.ico");
+			_icon = APEnvironment.Engine.ResourceManager.GetIcon(GetType(), "PELTELOR.ElreVia.VisualElem.Resources.AppearanceSettings.ico");
         }
 
         #region IPropertyViewRenderer Members

@@ -1,8 +1,8 @@
 using System;
 
-using _3S.ElreVia.PropertyView;
+using PELTELOR.ElreVia.PropertyView;
 
-namespace _3S.ElreVia.VisualElem.RendererEditor.Trace
+namespace PELTELOR.ElreVia.VisualElem.RendererEditor.Trace
 {
     /// <summary>
     /// When a property is displayed (drawn), the corresponding IPropertyViewRendererFactory is asked for the renderer.

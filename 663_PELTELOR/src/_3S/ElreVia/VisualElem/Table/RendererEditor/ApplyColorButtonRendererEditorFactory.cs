@@ -1,8 +1,8 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.VisualElem.Table;
-using _3S.ElreVia.VisualElem.Table.RendererEditor;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.VisualElem.Table;
+using PELTELOR.ElreVia.VisualElem.Table.RendererEditor;
 
-namespace _3S.ElreVia.VisualElem.Table.RendererEditor
+namespace PELTELOR.ElreVia.VisualElem.Table.RendererEditor
 {
     /// <summary>
     /// the editor which calles the method for applying the style from the column templates' to the visu element.

@@ -3,9 +3,9 @@ using System.Collections;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
-namespace _3S.ElreVia.VisualElem.Table.VisualEditActions
+namespace PELTELOR.ElreVia.VisualElem.Table.VisualEditActions
 {
     /// <summary>
     /// The base class for column actions
@@ -308,7 +308,7 @@ namespace _3S.ElreVia.VisualElem.Table.VisualEditActions
     /// <summary>
     /// The base class for edit actions with the table visual element
     /// </summary>
-    internal abstract class AbstractTableEditHandler : _3S.ElreVia.VisualElem.VisualEditActions.IVisualElemEditHandler
+    internal abstract class AbstractTableEditHandler : PELTELOR.ElreVia.VisualElem.VisualEditActions.IVisualElemEditHandler
     {
         /// <summary>
         /// The owning generic visual element

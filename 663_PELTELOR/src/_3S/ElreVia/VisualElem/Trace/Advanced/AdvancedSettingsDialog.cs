@@ -4,10 +4,10 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 using _3S.ElreVia.TraceObject;
-namespace _3S.ElreVia.VisualElem.Trace.Advanced
+namespace PELTELOR.ElreVia.VisualElem.Trace.Advanced
 {
     /// <summary>
     /// The advanced settings dialog is used for the manipulation of the trace settings that cannot be 

@@ -2,18 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.Common;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.DataSourcesObject;
-using _3S.ElreVia.FPlot;
-using _3S.ElreVia.VisualElem.Trace;
-using _3S.ElreVia.VisualElem.Trace.Appearance.Axis;
-using _3S.ElreVia.VisualElem.Trace.Common;
-using _3S.ElreVia.VisualElem.Trend.Appearance.Variable_settings;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.DataSourcesObject;
+using PELTELOR.ElreVia.FPlot;
+using PELTELOR.ElreVia.VisualElem.Trace;
+using PELTELOR.ElreVia.VisualElem.Trace.Appearance.Axis;
+using PELTELOR.ElreVia.VisualElem.Trace.Common;
+using PELTELOR.ElreVia.VisualElem.Trend.Appearance.Variable_settings;
 using _3S.ElreVia.VisualStyles;
 
-namespace _3S.ElreVia.VisualElem.Trace.Appearance
+namespace PELTELOR.ElreVia.VisualElem.Trace.Appearance
 {
 	[TypeGuid("{C24AF6D3-A66D-4CE1-B5C3-14980AC4F4B9}")]
 	internal sealed class AppearanceSettingsDialog 
@@ -248,12 +248,12 @@ namespace _3S.ElreVia.VisualElem.Trace.Appearance
         private System.Windows.Forms.TabPage _yAxisTabPage;
         private System.Windows.Forms.TabPage _xaxisTabPage;
         private System.Windows.Forms.TabControl _axisTabControl;
-        private _3S.ElreVia.FPlot.FPlotControl _fplotPreview;
+        private PELTELOR.ElreVia.FPlot.FPlotControl _fplotPreview;
         private System.Windows.Forms.Panel m_panelPreview;
-        private _3S.ElreVia.VisualElem.Trace.Appearance.Axis.AxisSettingsControl _avsT;
-        private _3S.ElreVia.VisualElem.Trace.Appearance.Axis.AxisSettingsControl _avsY;
-        private _3S.ElreVia.VisualElem.Trace.Common.StyleColorSelectionControl _backColorSelectionControl;
-        private _3S.ElreVia.VisualElem.Trace.Common.StyleColorSelectionControl _cmbAxisColorSelectionControl;
+        private PELTELOR.ElreVia.VisualElem.Trace.Appearance.Axis.AxisSettingsControl _avsT;
+        private PELTELOR.ElreVia.VisualElem.Trace.Appearance.Axis.AxisSettingsControl _avsY;
+        private PELTELOR.ElreVia.VisualElem.Trace.Common.StyleColorSelectionControl _backColorSelectionControl;
+        private PELTELOR.ElreVia.VisualElem.Trace.Common.StyleColorSelectionControl _cmbAxisColorSelectionControl;
         private System.Windows.Forms.Label _lbAxisColorSelectionControl;
         private System.Windows.Forms.Label _lbBackColorSelectionControl;
         private System.Windows.Forms.LinkLabel _linkAddYAxis;
@@ -263,7 +263,7 @@ namespace _3S.ElreVia.VisualElem.Trace.Appearance
         private System.Windows.Forms.ComboBox _cmbBackground;
         private System.Windows.Forms.SplitContainer _splitContainer;
         private System.Windows.Forms.TabPage _VariablesTabPage;
-        private _3S.ElreVia.VisualElem.Trend.Appearance.Variable_settings.TrendVariableSettingsControl _trendVariableSettingsControl;
+        private PELTELOR.ElreVia.VisualElem.Trend.Appearance.Variable_settings.TrendVariableSettingsControl _trendVariableSettingsControl;
 
         /// <summary>
         /// Required method for Designer support - do not modify
@@ -282,20 +282,20 @@ namespace _3S.ElreVia.VisualElem.Trace.Appearance
 			this._splitContainer = new System.Windows.Forms.SplitContainer();
 			this._axisTabControl = new System.Windows.Forms.TabControl();
 			this._xaxisTabPage = new System.Windows.Forms.TabPage();
-			this._avsT = new _3S.ElreVia.VisualElem.Trace.Appearance.Axis.AxisSettingsControl();
+			this._avsT = new PELTELOR.ElreVia.VisualElem.Trace.Appearance.Axis.AxisSettingsControl();
 			this._yAxisTabPage = new System.Windows.Forms.TabPage();
-			this._avsY = new _3S.ElreVia.VisualElem.Trace.Appearance.Axis.AxisSettingsControl();
+			this._avsY = new PELTELOR.ElreVia.VisualElem.Trace.Appearance.Axis.AxisSettingsControl();
 			this._VariablesTabPage = new System.Windows.Forms.TabPage();
-			this._trendVariableSettingsControl = new _3S.ElreVia.VisualElem.Trend.Appearance.Variable_settings.TrendVariableSettingsControl();
+			this._trendVariableSettingsControl = new PELTELOR.ElreVia.VisualElem.Trend.Appearance.Variable_settings.TrendVariableSettingsControl();
 			this._gbBackground = new System.Windows.Forms.GroupBox();
 			this._lbAxisColorSelectionControl = new System.Windows.Forms.Label();
 			this._lbBackColorSelectionControl = new System.Windows.Forms.Label();
-			this._cmbAxisColorSelectionControl = new _3S.ElreVia.VisualElem.Trace.Common.StyleColorSelectionControl();
+			this._cmbAxisColorSelectionControl = new PELTELOR.ElreVia.VisualElem.Trace.Common.StyleColorSelectionControl();
 			this._cmbBackground = new System.Windows.Forms.ComboBox();
-			this._backColorSelectionControl = new _3S.ElreVia.VisualElem.Trace.Common.StyleColorSelectionControl();
+			this._backColorSelectionControl = new PELTELOR.ElreVia.VisualElem.Trace.Common.StyleColorSelectionControl();
 			this._btUseAsDefault = new System.Windows.Forms.Button();
 			this.m_panelPreview = new System.Windows.Forms.Panel();
-			this._fplotPreview = new _3S.ElreVia.FPlot.FPlotControl();
+			this._fplotPreview = new PELTELOR.ElreVia.FPlot.FPlotControl();
 			this._buttonReset = new System.Windows.Forms.Button();
 			((System.ComponentModel.ISupportInitialize)(this._errorProvider)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this._splitContainer)).BeginInit();

@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-using _3S.ElreVia.FPlot;
+using PELTELOR.ElreVia.FPlot;
 using _3S.ElreVia.VisualStyles;
 using System.Drawing;
 
 using _3S.ElreVia.TraceObject;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.VisualElem.Trace.Common;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.VisualElem.Trace.Common;
 
-namespace _3S.ElreVia.VisualElem.Trace.Appearance
+namespace PELTELOR.ElreVia.VisualElem.Trace.Appearance
 {
 	internal static partial class CnfH
 	{

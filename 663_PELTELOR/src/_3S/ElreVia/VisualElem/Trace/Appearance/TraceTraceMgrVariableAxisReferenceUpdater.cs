@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.VisualElem.Trace.Appearance
+namespace PELTELOR.ElreVia.VisualElem.Trace.Appearance
 {
     sealed class TraceTraceMgrVariableAxisReferenceUpdater : ITraceMgrVariableAxisReferenceUpdater
 	{

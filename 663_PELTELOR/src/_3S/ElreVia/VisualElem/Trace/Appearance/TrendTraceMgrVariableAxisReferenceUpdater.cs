@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Objects;
 using _3S.ElreVia.ObjectManagerUtilities;
 using _3S.ElreVia.TrendRecordingObjects;
 
-namespace _3S.ElreVia.VisualElem.Trace.Appearance
+namespace PELTELOR.ElreVia.VisualElem.Trace.Appearance
 {
     sealed class TrendTraceMgrVariableAxisReferenceUpdater : ITraceMgrVariableAxisReferenceUpdater
     {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
-namespace _3S.ElreVia.VisualElem.Trace.Common
+namespace PELTELOR.ElreVia.VisualElem.Trace.Common
 {
     /// <summary>
     /// This class is used to retrieve the known color info.

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace _3S.ElreVia.VisualElem.Trace.Common
+namespace PELTELOR.ElreVia.VisualElem.Trace.Common
 {
     /// <summary>
     /// This form should be kept in any language that should be supported by visualization.

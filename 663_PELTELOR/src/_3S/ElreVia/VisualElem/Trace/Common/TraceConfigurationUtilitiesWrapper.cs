@@ -1,6 +1,6 @@
 using _3S.ElreVia.TraceObject;
 
-namespace _3S.ElreVia.VisualElem.Trace.Common
+namespace PELTELOR.ElreVia.VisualElem.Trace.Common
 {
     /// <summary>
     /// Wrapper class for <see cref="ITraceConfigurationUtilities"/> used for some conversion 

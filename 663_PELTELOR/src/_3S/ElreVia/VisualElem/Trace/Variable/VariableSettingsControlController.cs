@@ -1,19 +1,19 @@
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Object;
-using _3S.ElreVia.Core.Utilities;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Object;
+using PELTELOR.ElreVia.Core.Utilities;
 using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.PropertyView;
-using _3S.ElreVia.VisualElem.Trace.Common;
-using _3S.ElreVia.VisualElem.Trace.TableModel;
-using _3S.ElreVia.VisualElem.Trend;
-using _3S.ElreVia.VisualElem.XYChart;
+using PELTELOR.ElreVia.PropertyView;
+using PELTELOR.ElreVia.VisualElem.Trace.Common;
+using PELTELOR.ElreVia.VisualElem.Trace.TableModel;
+using PELTELOR.ElreVia.VisualElem.Trend;
+using PELTELOR.ElreVia.VisualElem.XYChart;
 using _3S.ElreVia.VisualStyles;
 using System;
 using System.Collections.Generic;
 
-namespace _3S.ElreVia.VisualElem.Trace.Variable
+namespace PELTELOR.ElreVia.VisualElem.Trace.Variable
 {
     // controller for configuration of Trace variable settings
     internal sealed class VariableSettingsControlController : AbstractTraceConfigController, IVariableSettingsControlViewListener

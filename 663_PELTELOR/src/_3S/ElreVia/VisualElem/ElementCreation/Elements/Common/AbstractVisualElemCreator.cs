@@ -1,21 +1,21 @@
 #region Using directives
 
-using _3S.ElreVia.ActionObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Application;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.MultiText;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.UndoManager;
-using _3S.ElreVia.Element;
-using _3S.ElreVia.PropertyView;
+using PELTELOR.ElreVia.ActionObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Application;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.MultiText;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.UndoManager;
+using PELTELOR.ElreVia.Element;
+using PELTELOR.ElreVia.PropertyView;
 using _3S.ElreVia.VisuGenerated;
-using _3S.ElreVia.VisuGenerated2;
-using _3S.ElreVia.VisualElem;
-using _3S.ElreVia.VisualElem.ElementCreation;
-using _3S.ElreVia.VisualElem.ElementCreation.ComplexInputs;
-using _3S.ElreVia.VisualElem.ElementCreation.Inputs;
+using PELTELOR.ElreVia.VisuGenerated2;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElem.ElementCreation;
+using PELTELOR.ElreVia.VisualElem.ElementCreation.ComplexInputs;
+using PELTELOR.ElreVia.VisualElem.ElementCreation.Inputs;
 using _3S.ElreVia.VisualEditor;
 using _3S.ElreVia.VisualPaintCommands;
 using System;
@@ -28,7 +28,7 @@ using System.Text;
 
 #endregion
 
-namespace _3S.ElreVia.VisualElem.ElementCreation.Elements.Common
+namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common
 {
 	/// <summary>
 	/// Base for element creators. Settings are collected first and only applied to a new element in

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.VisualElem.ElementCreation.Elements.Common
+namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common
 {
     /// <summary>
     /// This interface defines a creator that can be filled from an element.

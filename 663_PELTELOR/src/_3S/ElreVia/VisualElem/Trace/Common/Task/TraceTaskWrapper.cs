@@ -1,13 +1,13 @@
 using System;
-using _3S.ElreVia.DataSourcesObject.Provider;
-using _3S.ElreVia.TaskConfig;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.VisualModel;
-using _3S.ElreVia.OnlineExpressionInterpreter;
-using _3S.ElreVia.OnlineExpressionInterpreter.Utilities;
+using PELTELOR.ElreVia.DataSourcesObject.Provider;
+using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.VisualModel;
+using PELTELOR.ElreVia.OnlineExpressionInterpreter;
+using PELTELOR.ElreVia.OnlineExpressionInterpreter.Utilities;
 
-namespace _3S.ElreVia.VisualElem.Trace.Common.Task
+namespace PELTELOR.ElreVia.VisualElem.Trace.Common.Task
 {
 	/// <summary>
 	/// A Task

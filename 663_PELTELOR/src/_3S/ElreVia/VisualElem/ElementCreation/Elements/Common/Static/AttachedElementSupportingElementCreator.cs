@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
+namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
 {
 	/// <summary>
 	/// Reads and writes the name of the attached element instance at a path given by the owning

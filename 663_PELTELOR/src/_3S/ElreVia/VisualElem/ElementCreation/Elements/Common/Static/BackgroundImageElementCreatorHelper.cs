@@ -1,6 +1,6 @@
 using System;
 
-namespace _3S.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
+namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
 {
     /// <summary>
     /// Stores the background image as the prefix followed by the enum name. For example, the prefix

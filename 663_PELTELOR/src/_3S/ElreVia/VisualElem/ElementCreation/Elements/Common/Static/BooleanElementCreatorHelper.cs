@@ -1,6 +1,6 @@
 using System.Drawing;
 
-namespace _3S.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
+namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
 {
 	/// <summary>
 	/// This helper class can be used by all visualelements which expose a single boolean member variable.

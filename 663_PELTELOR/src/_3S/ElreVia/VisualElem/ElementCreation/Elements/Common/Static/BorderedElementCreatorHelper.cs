@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Collections;
 
-namespace _3S.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
+namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
 {
 	/// <summary>
 	/// Writes the frame colours, line width and pen style only when they were assigned.

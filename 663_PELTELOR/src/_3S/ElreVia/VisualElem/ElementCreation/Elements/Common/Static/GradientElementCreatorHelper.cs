@@ -1,9 +1,9 @@
 using System;
-using _3S.ElreVia.PropertyView;
+using PELTELOR.ElreVia.PropertyView;
 using _3S.ElreVia.VisualPaintCommands;
 using System.Collections;
 
-namespace _3S.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
+namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
 {
 	/// <summary>
 	/// UseGradient and Gradient are written independently, each only if it was assigned.

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-namespace _3S.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
+namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
 {
 	/// <summary>
 	/// Writes the position only after Position was assigned or Fill was called. Derived creators

@@ -1,13 +1,13 @@
 using System;
 
-namespace _3S.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
+namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
 {
 	/// <summary>
 	/// This helper class can be used by all visualelements which behave like a switch.
 	/// It is used to implement the <see cref="ISwitchElementCreator"/> interface for these kind of elements.
 	/// It will set the <see cref="SwitchBehaviour"/> and the <see cref="DeactivateInputs"/> variable.
 	/// </summary>
-	class SwitchElementCreatorHelper : _3S.ElreVia.VisualElem.ISwitchElementCreator, ICreatorFillingFromElement
+	class SwitchElementCreatorHelper : PELTELOR.ElreVia.VisualElem.ISwitchElementCreator, ICreatorFillingFromElement
 	{
 		#region ISwitchElementCreator Members
 

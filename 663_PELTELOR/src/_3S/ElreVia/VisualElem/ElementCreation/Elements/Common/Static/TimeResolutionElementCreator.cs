@@ -1,6 +1,6 @@
 using System;
 
-namespace _3S.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
+namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
 {
 	sealed class TimeResolutionElementCreator : ITimeResolutionElementCreator
 	{
