@@ -62,7 +62,14 @@ namespace PELTELOR.ElreVia.Core.Objects
       DeepObject,
       DoNothing,
       // Named by the OPC UA symbol publishing (487).
-      MemberwiseClone, PointerClone, DuplicateNew
+      MemberwiseClone, PointerClone, DuplicateNew,
+      // Named by the visual element model (662/663).
+      CreateClone = 3850,
+      MakeNew = 3851,
+      CopyContent = 3852,
+      CloneReference = 3853,
+      DependsOnRuntimeType = 3854,
+      ReferenceCounter = 3855,
    }
 
    /// <summary>

@@ -254,7 +254,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			return s_bag.Value.VisualSourcePositionProvider.Create();
 		}
 
-		public static PELTELOR.ElreVia.ProjectCompare.IDiffGenericModificationsTable CreateDiffModificationsTable()
+		public static _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable CreateDiffModificationsTable()
 		{
 			return s_bag.Value.DiffModificationsTableProvider.Create();
 		}
@@ -518,7 +518,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			return s_bag.Value.XYChartElementInitializationProvider.Create();
 		}
 
-		public static PELTELOR.ElreVia.ProjectCompare.IDiffGenericListModificationAlgorithm CreateDiffGenericListModificationAlgorithm()
+		public static _3S.ElreVia.ProjectCompare.IDiffGenericListModificationAlgorithm CreateDiffGenericListModificationAlgorithm()
 		{
 			return s_bag.Value.DiffGenericListModificationAlgorithmProvider.Create();
 		}

@@ -256,9 +256,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
         #region IPropertyViewObjectWrapperGenericDiffTree member   
 
-        public PELTELOR.ElreVia.ProjectCompare.IDiffGenericNode GetTree (
-            PELTELOR.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider,
-            PELTELOR.ElreVia.ProjectCompare.IDiffGenericNode parent)
+        public _3S.ElreVia.ProjectCompare.IDiffGenericNode GetTree (
+            _3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider,
+            _3S.ElreVia.ProjectCompare.IDiffGenericNode parent)
         {
             ConfigurationEntry entryType = ConfigurationEntry.Undefined;
             // A named color leaves _color null; black then stands in as the plain color, and the
@@ -348,9 +348,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
         #region IPropertyViewObjectWrapperGenericDiffTree member   
 
-        public PELTELOR.ElreVia.ProjectCompare.IDiffGenericNode GetTree (
-            PELTELOR.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider,
-            PELTELOR.ElreVia.ProjectCompare.IDiffGenericNode parent)
+        public _3S.ElreVia.ProjectCompare.IDiffGenericNode GetTree (
+            _3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider,
+            _3S.ElreVia.ProjectCompare.IDiffGenericNode parent)
         {
             ConfigurationEntry entryType = ConfigurationEntry.Undefined;
             return new ColorEditableDiffNode (provider, _color, entryType, (INamedStyleColor) null, entryType, (IAssignmentDescription) null );
@@ -549,9 +549,9 @@ namespace PELTELOR.ElreVia.VisualElem
 		#endregion
 		#region IPropertyViewObjectWrapperGenericDiffTree member   
 
-		public PELTELOR.ElreVia.ProjectCompare.IDiffGenericNode GetTree (
-			PELTELOR.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider,
-			PELTELOR.ElreVia.ProjectCompare.IDiffGenericNode parent)
+		public _3S.ElreVia.ProjectCompare.IDiffGenericNode GetTree (
+			_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider,
+			_3S.ElreVia.ProjectCompare.IDiffGenericNode parent)
 		{
 			TitledDiffNode root = new TitledDiffNode (provider, "Not implemented yet" , null);
 			return root;
@@ -837,9 +837,9 @@ namespace PELTELOR.ElreVia.VisualElem
 		#endregion
 		#region IPropertyViewObjectWrapperGenericDiffTree member   
 
-		public PELTELOR.ElreVia.ProjectCompare.IDiffGenericNode GetTree (
-			PELTELOR.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider,
-			PELTELOR.ElreVia.ProjectCompare.IDiffGenericNode parent)
+		public _3S.ElreVia.ProjectCompare.IDiffGenericNode GetTree (
+			_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider,
+			_3S.ElreVia.ProjectCompare.IDiffGenericNode parent)
 		{
 			INamedStyleColor namedColor_1 = NamedColorPropertyWrapper.GetNamedStyleColor(_gradient.Color_1.NamedColor);
 			INamedStyleColor namedColor_2 = NamedColorPropertyWrapper.GetNamedStyleColor(_gradient.Color_2.NamedColor);
@@ -952,9 +952,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		#region IPropertyViewObjectWrapperGenericDiffTree member   
 
-		public PELTELOR.ElreVia.ProjectCompare.IDiffGenericNode GetTree (
-			PELTELOR.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider,
-			PELTELOR.ElreVia.ProjectCompare.IDiffGenericNode parent)
+		public _3S.ElreVia.ProjectCompare.IDiffGenericNode GetTree (
+			_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider,
+			_3S.ElreVia.ProjectCompare.IDiffGenericNode parent)
 		{
 			// An empty list means no access rights are set, and the node reports full rights.
 			if (_groupAndInfoList.Count == 0 && _objectList.Count == 0)

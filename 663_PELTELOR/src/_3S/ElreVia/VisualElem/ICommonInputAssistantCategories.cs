@@ -3,8 +3,8 @@ using System.Diagnostics;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.VisualObject;
+using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.VisualObject;
 using _3S.ElreVia.VisualStyles;
 
 using PELTELOR.ElreVia.Core.Objects;

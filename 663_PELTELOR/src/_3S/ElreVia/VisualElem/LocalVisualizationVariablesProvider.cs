@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
-using _3S.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.InputAssistant;
 using _3S.ElreVia.VisualEditor;
-using _3S.ElreVia.VisualObject;
+using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.Core.Components;
 using _3S.ElreVia.VisualStyles;
 

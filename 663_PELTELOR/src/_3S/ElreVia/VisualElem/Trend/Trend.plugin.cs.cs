@@ -27,7 +27,7 @@ using PELTELOR.ElreVia.EngineWin;
 using PELTELOR.ElreVia.FPlot;
 using _3S.ElreVia.IECTextEditor;
 using PELTELOR.ElreVia.ImagePool;
-using _3S.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.LanguageModelUtilities.Conversions;
 using PELTELOR.ElreVia.LibraryManager;
@@ -44,7 +44,7 @@ using PELTELOR.ElreVia.TracePlugIn;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElem.Configuration;
 using PELTELOR.ElreVia.VisualElemRepository;
-using _3S.ElreVia.VisualObject;
+using PELTELOR.ElreVia.VisualObject;
 using _3S.ElreVia.VisuGenerated.Elements;
 using System;
 using System.Collections.Generic;
@@ -894,11 +894,11 @@ namespace PELTELOR.ElreVia.VisualElem.Trend
 				nLength = ed.SelectionLength;
 			}
 
-			public virtual void InitializeRecordConditionSelection(_3S.ElreVia.InputAssistant.IInputAssistantCategory[] inputAssistantCategories, IntelliSenseItemsCallback callback)
+			public virtual void InitializeRecordConditionSelection(PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory[] inputAssistantCategories, IntelliSenseItemsCallback callback)
 			{
 			}
 
-			public virtual void InitializeTriggerVariableSelection(_3S.ElreVia.InputAssistant.IInputAssistantCategory[] inputAssistantCategories, IntelliSenseItemsCallback callback)
+			public virtual void InitializeTriggerVariableSelection(PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory[] inputAssistantCategories, IntelliSenseItemsCallback callback)
 			{
 			}
 
@@ -987,12 +987,12 @@ namespace PELTELOR.ElreVia.VisualElem.Trend
 
 			#region ---- Common helper -------------------------------------------------------------
 
-			protected void HelperInitializeRecordConditionSelection(Panel panel, bool bEnableIntelliSense, _3S.ElreVia.InputAssistant.IInputAssistantCategory[] inputAssistantCategories, IntelliSenseItemsCallback callback, KeyEventHandler OnKeyDown)
+			protected void HelperInitializeRecordConditionSelection(Panel panel, bool bEnableIntelliSense, PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory[] inputAssistantCategories, IntelliSenseItemsCallback callback, KeyEventHandler OnKeyDown)
 			{
 				HelperInitializeIntellisenseControl(panel, bEnableIntelliSense, inputAssistantCategories, callback, OnKeyDown, RecordCondition_TextChanged, ref _editorRecordCondition);
 			}
 
-			protected void HelperInitializeIntellisenseControl(Panel panel, bool bEnableIntelliSense, _3S.ElreVia.InputAssistant.IInputAssistantCategory[] inputAssistantCategories, 
+			protected void HelperInitializeIntellisenseControl(Panel panel, bool bEnableIntelliSense, PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory[] inputAssistantCategories, 
 																IntelliSenseItemsCallback callback, KeyEventHandler OnKeyDown, EventHandler onTextChanged, ref ISingleLineIECTextEditor3 result)
 			{
 				// The editor is created only once. Later calls keep the existing editor and do not

@@ -3,7 +3,7 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.Utilities;
-using _3S.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.PropertyView;
 using PELTELOR.ElreVia.VisualElem.Trace.Common;
 using PELTELOR.ElreVia.VisualElem.Trace.TableModel;

@@ -1,0 +1,764 @@
+// Contracts of the visual element model that the element classes implement and their callers use,
+// declared by no part: written from their implementing classes and callers.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.PropertyView;
+using PELTELOR.ElreVia.ProjectCompare;
+
+namespace PELTELOR.ElreVia.VisualElem
+{
+    public enum EXYCurveChartType
+    {
+        Area = 0,
+        Bar = 1,
+        Bars = 2,
+        Line = 3,
+        Off = 4,
+        XY_CURVE_CHART_TYPE_BAR = 5,
+        XY_CURVE_CHART_TYPE_LINE = 6,
+    }
+
+    public enum EXYCurveFillingType
+    {
+        Draw = 0,
+        Gradient = 1,
+        None = 2,
+        WithReference_FT = 3,
+    }
+
+    public enum EXYCurveLineType
+    {
+        Line = 0,
+        None = 1,
+        Point = 2,
+        StepH = 3,
+        StepL = 4,
+    }
+
+    public enum EXYLvLLabelPosition
+    {
+        Above = 0,
+        Below = 1,
+        Inline = 2,
+        Left = 3,
+        Right = 4,
+    }
+
+    public enum EXYPointType
+    {
+        BigO = 0,
+        Cross = 1,
+        Dot = 2,
+        None = 3,
+        SmallO = 4,
+    }
+
+    public enum EXYUpdateType
+    {
+        AutoUpdate = 0,
+        Automatic = 1,
+        Cyclic = 2,
+        PlcTask = 3,
+        Standard = 4,
+        Step = 5,
+        Variable = 6,
+    }
+
+    public enum EXYVariableAttrib
+    {
+        Array = 0,
+        CONST = 1,
+        CURVE = 2,
+        Default = 3,
+        IMAGEINDEX_CONST = 4,
+        IsCAN = 5,
+        IsDynamic = 6,
+        IsStruct = 7,
+        Konstant = 8,
+        Literal = 9,
+        NotReferenced_ATTR = 10,
+        Unknown = 11,
+        UserDefinied = 12,
+    }
+
+    public enum EZeroLineTypes
+    {
+        Both = 0,
+        No = 1,
+        X = 2,
+        Y = 3,
+    }
+
+    public interface IAlarmTableComplexElementDelegate
+    {
+    }
+
+    public interface IAlarmTableComplexElementDelegate2 : IAlarmTableComplexElementDelegate
+    {
+    }
+
+    public interface IAlarmTableComplexElementDelegate3 : IAlarmTableComplexElementDelegate2
+    {
+    }
+
+    public interface IAnimatedBitmapElementCreator
+    {
+    }
+
+    public interface IAnimatedBorderedElementCreator
+    {
+    }
+
+    public interface IAnimatedColoredElementCreator
+    {
+    }
+
+    public interface IAnimatedColoredElementCreatorEx
+    {
+    }
+
+    public interface IAnimatedElementCreator
+    {
+    }
+
+    public interface IAnimatedFilledElementCreator
+    {
+    }
+
+    public interface IAnimatedRectangularElementCreator
+    {
+    }
+
+    public interface IAnimatedTextElementCreator
+    {
+    }
+
+    public interface IApplicationConfigurationEvaluator
+    {
+    }
+
+    public interface IArrayBoundDescription
+    {
+    }
+
+    public interface IArrayDeclaration
+    {
+    }
+
+    public interface IArrayInfoUpdater
+    {
+    }
+
+    public interface IArrayTypeNode
+    {
+    }
+
+    public interface IArrayVariableDescription
+    {
+    }
+
+    public interface IAssignmentDescription
+    {
+    }
+
+    public interface IAttachedElementSupportingElementCreator
+    {
+    }
+
+    public interface IAvailableInputEvent
+    {
+    }
+
+    public interface IAxisSettings
+    {
+    }
+
+    public interface IAxisSettings2 : IAxisSettings
+    {
+    }
+
+    public interface IAxisSettings3 : IAxisSettings2
+    {
+    }
+
+    public interface IAxisSettings4 : IAxisSettings3
+    {
+    }
+
+    public interface IAxisSettings5 : IAxisSettings4
+    {
+    }
+
+    public interface IBackgroundSettings
+    {
+    }
+
+    public interface IBackgroundSettings2 : IBackgroundSettings
+    {
+    }
+
+    public interface IBasicTypeNode
+    {
+    }
+
+    public interface IBasicTypeNode2 : IBasicTypeNode
+    {
+    }
+
+    public interface IBasicTypeNode3 : IBasicTypeNode2
+    {
+    }
+
+    public interface IBasicTypeNode4 : IBasicTypeNode3
+    {
+    }
+
+    public interface IBitmapElementCreator
+    {
+    }
+
+    public interface IBooleanElementCreator
+    {
+    }
+
+    public interface IBorderedElementCreator
+    {
+    }
+
+    public interface IBorderedElementCreator2 : IBorderedElementCreator
+    {
+    }
+
+    public interface IButtonActionExecuterBase
+    {
+    }
+
+    public interface IButtonCreator
+    {
+    }
+
+    public interface IButtonCreator2 : IButtonCreator
+    {
+    }
+
+    public interface ICheckboxCreator
+    {
+    }
+
+    public interface ICheckboxCreator2 : ICheckboxCreator
+    {
+    }
+
+    public interface IClientObjectConfiguration
+    {
+    }
+
+    public interface IClientObjectConfiguration2 : IClientObjectConfiguration
+    {
+    }
+
+    public interface IClippingElementCreator
+    {
+    }
+
+    public interface ICodeGenContext
+    {
+    }
+
+    public interface IColoredElementCreator
+    {
+    }
+
+    public interface IColoredElementCreator2 : IColoredElementCreator
+    {
+    }
+
+    public interface IComboboxArrayCreator
+    {
+    }
+
+    public interface IComboboxIntegerCreator
+    {
+    }
+
+    public interface ICommonInputAssistantCategories
+    {
+    }
+
+    public interface ICommonInputAssistantCategories2 : ICommonInputAssistantCategories
+    {
+    }
+
+    public interface IComplexInput
+    {
+    }
+
+    public interface IComplexInput2 : IComplexInput
+    {
+    }
+
+    public interface IComplexInput3 : IComplexInput2
+    {
+    }
+
+    public interface IComplexInput4 : IComplexInput3
+    {
+    }
+
+    public interface IComplexInputCreator
+    {
+    }
+
+    public interface IComplexInputCreatorFactory
+    {
+    }
+
+    public interface IComplexInputsProvider
+    {
+    }
+
+    public interface IComplexInputsVariableSearcher
+    {
+    }
+
+    public interface IComplexPropertyChangeListener
+    {
+    }
+
+    public interface IConfigurationDialog
+    {
+    }
+
+    public interface IConstantWithOptionalExpression
+    {
+    }
+
+    public interface IConversionForVariableEditorFactory
+    {
+    }
+
+    public interface IDialogInterface
+    {
+    }
+
+    public interface IFrameCreator3
+    {
+    }
+
+    public interface IGlobalImagePoolSearcher
+    {
+    }
+
+    public interface IGroupBoxCreator
+    {
+    }
+
+    public interface IHierarchicalPropertyNode
+    {
+    }
+
+    public interface IHtml5ElementCreator
+    {
+    }
+
+    public interface IImageCreator2
+    {
+    }
+
+    public interface IImagePoolSearcher
+    {
+    }
+
+    public interface IImagePoolSearcher2 : IImagePoolSearcher
+    {
+    }
+
+    public interface IImagePoolUtilities
+    {
+    }
+
+    public interface IInputActionControlHasVariableSize
+    {
+    }
+
+    public interface IInputActionVisuUserMgmt
+    {
+    }
+
+    public interface ILineCreator2
+    {
+    }
+
+    public interface IOfflinePaintCommandStream
+    {
+    }
+
+    public interface IOnlineVarRefCreateArgumentsFactory
+    {
+    }
+
+    public interface IPieCreator2
+    {
+    }
+
+    public interface IPolygonCreator2
+    {
+    }
+
+    public interface IPolygonCreator3 : IPolygonCreator2
+    {
+    }
+
+    public interface ISimpleElemCreator2
+    {
+    }
+
+    public interface ISimpleElemCreator3 : ISimpleElemCreator2
+    {
+    }
+
+    public interface ISingleFontAndRangeInfo
+    {
+    }
+
+    public interface ITextfieldCreator2
+    {
+    }
+
+    public interface ITokenBasedReplacer
+    {
+    }
+
+    public interface ITraceConfigDialog4
+    {
+    }
+
+    public interface ITraceConfigurationUtilities
+    {
+    }
+
+    public interface ITraceConfigurationUtilities2 : ITraceConfigurationUtilities
+    {
+    }
+
+    public interface ITrendVariableSettingsControl
+    {
+    }
+
+    public interface IUnitConversionInputAssistantCategory
+    {
+    }
+
+    public interface IVisuUserMgmtUtilities
+    {
+    }
+
+    public interface IVisualElemDelegate2
+    {
+    }
+
+    public interface IVisualElemDelegate3 : IVisualElemDelegate2
+    {
+    }
+
+    public interface IVisualElemDelegateNotifySubElements
+    {
+    }
+
+    public interface IVisualElemEditState
+    {
+    }
+
+    public interface IVisualElemEditiorContext
+    {
+    }
+
+    public interface IVisualElemEditiorContext2 : IVisualElemEditiorContext
+    {
+    }
+
+    public interface IVisualElemInitData
+    {
+    }
+
+    public interface IVisualElemInitData2 : IVisualElemInitData
+    {
+    }
+
+    public interface IVisualElemInitData3 : IVisualElemInitData2
+    {
+    }
+
+    public interface IVisualElemInitData4 : IVisualElemInitData3
+    {
+    }
+
+    public interface IVisualElemInitData5 : IVisualElemInitData4
+    {
+    }
+
+    public interface IVisualElemList
+    {
+    }
+
+    public interface IVisualElemList2 : IVisualElemList
+    {
+    }
+
+    public interface IVisualElemList3 : IVisualElemList2
+    {
+    }
+
+    public interface IVisualElemList4 : IVisualElemList3
+    {
+    }
+
+    public interface IVisualElemList5 : IVisualElemList4
+    {
+    }
+
+    public interface IVisualElemList6 : IVisualElemList5
+    {
+    }
+
+    public interface IVisualElemList7 : IVisualElemList6
+    {
+    }
+
+    public interface IVisualElemMember
+    {
+        object Value { get; set; }
+    }
+
+    public interface IVisualElemMemberList
+    {
+    }
+
+    public interface IVisualElemMemberProvider
+    {
+    }
+
+    public interface IVisualElemSpecialPainting
+    {
+    }
+
+    public interface IVisualElemTargetConstraint
+    {
+    }
+
+    public interface IVisualElemTransformation
+    {
+    }
+
+    public interface IVisualElemUndoRedo
+    {
+    }
+
+    public interface IVisualFrameInfo
+    {
+    }
+
+    public interface IVisualFrameInfo2 : IVisualFrameInfo
+    {
+    }
+
+    public interface IVisualFrameInfo3 : IVisualFrameInfo2
+    {
+    }
+
+    public interface IVisualFrameInfo4 : IVisualFrameInfo3
+    {
+    }
+
+    public interface IVisualFrameInfo5 : IVisualFrameInfo4
+    {
+    }
+
+    public interface IVisualFrameReference
+    {
+    }
+
+    public interface IVisualFrameReferenceParameters
+    {
+    }
+
+    public interface IVisualFrameReferenceParameters2 : IVisualFrameReferenceParameters
+    {
+    }
+
+    public interface IVisualFrameReferenceParameters3 : IVisualFrameReferenceParameters2
+    {
+    }
+
+    public interface IVisualInformationService
+    {
+    }
+
+    public interface IVisualInformationService2 : IVisualInformationService
+    {
+    }
+
+    public interface IVisualInterfaceService
+    {
+    }
+
+    public interface IVisualInterfaceService2 : IVisualInterfaceService
+    {
+    }
+
+    public interface IVisualInterfaceVariable
+    {
+    }
+
+    public interface IVisualizationNode
+    {
+    }
+
+    public interface IVisualizationNode2 : IVisualizationNode
+    {
+    }
+
+    public interface IVisualizationNode3 : IVisualizationNode2
+    {
+    }
+
+    public interface IVisualizationNode4 : IVisualizationNode3
+    {
+    }
+
+    public interface IVisualizationNode5 : IVisualizationNode4
+    {
+    }
+
+    public interface IWebVisualizationXmlGenerator
+    {
+    }
+
+    public interface IXYChartConfigurator
+    {
+    }
+
+    public interface IXYChartConfigurator2 : IXYChartConfigurator
+    {
+    }
+
+    public interface IXYChartElementInitialization
+    {
+    }
+
+    public interface IXYChartPacketDiffContentProvider
+    {
+    }
+
+    public interface IXYChartPacketDiffGenericContentProvider
+    {
+    }
+
+    public interface IXYChartPacketDiffGenericSnippetContext
+    {
+    }
+
+    public interface IXYChartPropertiesArrayDesc
+    {
+        string LowerBorderLit { get; set; }
+        string UpperBorderLit { get; set; }
+        int LowerBorder { get; set; }
+        int UpperBorder { get; set; }
+    }
+
+    public interface IXYChartPropertiesAxis
+    {
+        int NodeIndex { get; set; }
+    }
+
+    public interface IXYChartPropertiesAxis2 : IXYChartPropertiesAxis
+    {
+    }
+
+    public interface IXYChartPropertiesAxis3 : IXYChartPropertiesAxis2
+    {
+    }
+
+    public interface IXYChartPropertiesAxis4 : IXYChartPropertiesAxis3
+    {
+    }
+
+    public interface IXYChartPropertiesCurve
+    {
+        int NodeIndex { get; set; }
+    }
+
+    public interface IXYChartPropertiesLevelLine
+    {
+    }
+
+    public interface IXYChartPropertiesPacket
+    {
+        string PacketName { get; set; }
+    }
+
+    public interface IXYChartPropertiesPacket2 : IXYChartPropertiesPacket
+    {
+    }
+
+    public interface IXYChartPropertiesPacketContainer
+    {
+    }
+
+    public interface IXYGradientViewEx
+    {
+        int Color1 { get; }
+        object[] NamedColor1 { get; }
+        int Color2 { get; }
+        object[] NamedColor2 { get; }
+        int ColorBrightness { get; }
+        object[] NamedColorBrightness { get; }
+        int Angle { get; }
+        int CenterX { get; }
+        int CenterY { get; }
+        int GradientType { get; }
+        int UseTwoColors { get; }
+        int Brightness { get; }
+        object[][] NamedColors { get; }
+    }
+
+    public enum InputActionCondition
+    {
+        Context = 0,
+        ExplicitSelection = 1,
+        MouseEntered = 2,
+        MouseLeft = 3,
+    }
+
+    public interface InputActionDiffNode
+    {
+    }
+
+    public interface Interval
+    {
+    }
+
+    public enum MessageType
+    {
+        DOWN = 0,
+        DoubleClick = 1,
+        FINAL = 2,
+        MOVE = 3,
+        MSG_DOWN = 4,
+        MSG_ESC = 5,
+        MSG_MOVE = 6,
+        MSG_RIGHT = 7,
+        MSG_UP = 8,
+        MouseDown = 9,
+        MouseMove = 10,
+        MouseUp = 11,
+        Remove = 12,
+        UP = 13,
+    }
+
+}
