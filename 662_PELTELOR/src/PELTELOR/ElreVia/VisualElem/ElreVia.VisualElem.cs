@@ -8,20 +8,17 @@ using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.DialogEditors;
 using PELTELOR.ElreVia.TraceConfigInterface;
 using PELTELOR.ElreVia.VisualStyles;
 
 using PELTELOR.ElreVia.Compiler;
 
-using PELTELOR.ElreVia.Core.PropertyView;
 using PELTELOR.ElreVia.VisualPaintCommands;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.ProjectCompare;
 using System.Windows.Forms;
 using System.ComponentModel.Design.Serialization;
 using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.Core.FindReferences;
 using PELTELOR.ElreVia.OnlineExpressionInterpreter;
 
 

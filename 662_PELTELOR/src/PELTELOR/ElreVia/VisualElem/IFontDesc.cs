@@ -1,6 +1,5 @@
 using System;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Compression;
 using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.VisualElem

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Extension;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -204,6 +204,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IBasicTypeNode
     {
+        object Value { get; set; }
+        void CreateValueContent();
     }
 
     public interface IBasicTypeNode2 : IBasicTypeNode
@@ -613,6 +615,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualInterfaceVariable
     {
+        string Name { get; set; }
+        /// VariableType { get; }
     }
 
     public interface IVisualizationNode

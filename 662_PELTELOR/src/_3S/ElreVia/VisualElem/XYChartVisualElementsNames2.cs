@@ -2,10 +2,6 @@ using System.Reflection.Emit;
 using System.Security.Permissions;
 
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Colleague.LanguageModelUtility;
-using PELTELOR.ElreVia.Colleague.Refactoring;
-using PELTELOR.ElreVia.Colleague.Objects;
-using PELTELOR.ElreVia.Trace.TargetIndependent;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -5,7 +5,6 @@ using System.Security.Permissions;
 using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Serialization;
 using PELTELOR.ElreVia.OnlineExpressionInterpreter;
 using PELTELOR.ElreVia.Utilities;
 using VisuUtilities = PELTELOR.ElreVia.VisuUtilities.VisuUtilities;

@@ -4,8 +4,6 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.UnitConversionObject;
-using PELTELOR.ElreVia.VisuGenerated;
-using PELTELOR.ElreVia.VisualElem.Properties;
 using PELTELOR.ElreVia.VisualObject;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing.Design;

@@ -8,12 +8,10 @@ using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Utilities.DocumentTypes;
 using PELTELOR.ElreVia.IECTextEditor;
 using PELTELOR.ElreVia.InputAssistant;
 

@@ -15,14 +15,10 @@ using PELTELOR.ElreVia.ObjectManager;
 using PELTELOR.ElreVia.OnlineExpressionInterpreter;
 using PELTELOR.ElreVia.Online;
 using PELTELOR.ElreVia.PropertyView;
-using PELTELOR.ElreVia.Settings;
 using PELTELOR.ElreVia.TargetSettings;
 using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.TrendRecordingObjects;
-using PELTELOR.ElreVia.UpdateFramework;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.VisualExecution;
-using PELTELOR.ElreVia.VisualExecution.EventHandling;
 using PELTELOR.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualElem

@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.DeviceObject.Visu;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.PropertyView;
 using System.ComponentModel;
 using PELTELOR.ElreVia.VisualElem.ComplexPropertyChangeListener;
-using PELTELOR.ElreVia.DeviceObject.Visu;
 using PELTELOR.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.VisualElem

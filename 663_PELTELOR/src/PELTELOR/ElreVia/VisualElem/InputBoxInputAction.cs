@@ -11,8 +11,6 @@ using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Utilities.Resources;
-using PELTELOR.ElreVia.Utilities.Web;
 using PELTELOR.ElreVia.Core.Projects;
 using PELTELOR.ElreVia.ConvertedIECCode;
 using PELTELOR.ElreVia.LanguageModelUtilities;
@@ -30,7 +28,6 @@ using ILanguageModelManager31 = PELTELOR.ElreVia.Core.LanguageModel.ILanguageMod
 using IScanner = PELTELOR.ElreVia.Core.LanguageModel.IScanner;
 using IStatementList = PELTELOR.ElreVia.Core.LanguageModel.IStatementList;
 using ITypeDeclaration = PELTELOR.ElreVia.Core.LanguageModel.ITypeDeclaration;
-using PELTELOR.ElreVia.Core.Projects.LibraryManager;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using PELTELOR.ElreVia.VisualObject;
 using ISymbol = PELTELOR.ElreVia.Core.LanguageModel.ISymbol;

@@ -9,7 +9,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.VisualElem.ElementCreation.Inputs;
-using PELTELOR.ElreVia.COSlimmingResourceUtility;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

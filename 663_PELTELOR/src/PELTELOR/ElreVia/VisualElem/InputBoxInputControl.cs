@@ -4,15 +4,12 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 
-using PELTELOR.ElreVia.CoreObject;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.IECTextEditor;
 using PELTELOR.ElreVia.InputAssistant;
 
-using PELTELOR.ElreVia.VisualElem.Properties;
 
 using PELTELOR.ElreVia.UnitConversionObject;
-using PELTELOR.ElreVia.Core.TargetSystem;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.LanguageModelUtilities;

@@ -4,7 +4,6 @@ using PELTELOR.ElreVia.Core;
 using System.Diagnostics;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.VisuGenerated;
-using PELTELOR.ElreVia.VisualElem.Properties;
 
 
 namespace PELTELOR.ElreVia.VisualElem

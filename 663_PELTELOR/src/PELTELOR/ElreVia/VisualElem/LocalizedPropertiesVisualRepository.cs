@@ -6,13 +6,10 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.DeviceAccess;
-using PELTELOR.ElreVia.Core.DataExchange;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core.UndoManager;
 using PELTELOR.ElreVia.ActionObject;
-using PELTELOR.ElreVia.VisualElem.Commands;
 using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.VisualElemRepository.BasicLibraryManager;
 

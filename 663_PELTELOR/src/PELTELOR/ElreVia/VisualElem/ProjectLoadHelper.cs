@@ -2,7 +2,6 @@ using System;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.Modules.Common;
 using PELTELOR.ElreVia.DeviceIdentification;
 using System.Collections;
 using PELTELOR.ElreVia.VisualObject;

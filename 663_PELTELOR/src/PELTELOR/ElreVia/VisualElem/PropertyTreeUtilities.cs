@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.PropertyView;
-using PELTELOR.ElreVia.VisualElemRepository;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -1,6 +1,5 @@
 using System;
 using PELTELOR.ElreVia.VisualElem.ElementCreation;
-using PELTELOR.ElreVia.Core.Exceptions;
 using PELTELOR.ElreVia.Core.Reflection;
 using System.Windows.Forms;
 using System.Drawing;
@@ -11,7 +10,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.Utilities;
 using System.Diagnostics;
-using PELTELOR.ElreVia.COSlimmingResourceUtility;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

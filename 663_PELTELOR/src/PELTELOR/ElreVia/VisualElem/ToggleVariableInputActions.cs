@@ -13,11 +13,9 @@ namespace PELTELOR.ElreVia.VisualElem
 	using PELTELOR.ElreVia.Core.Components;
 	using PELTELOR.ElreVia.Controls;
 	using PELTELOR.ElreVia.Controls.Controls;
-	using PELTELOR.ElreVia.Controls.PropertyGrid;
 	using PELTELOR.ElreVia.Core.LanguageModel;
 	using PELTELOR.ElreVia.Core.Objects;
 	using PELTELOR.ElreVia.Core.Online;
-	using PELTELOR.ElreVia.Core.SettingsInterface;
 	using PELTELOR.ElreVia.DeviceObject;
 	using PELTELOR.ElreVia.IECTextEditor;
 	using PELTELOR.ElreVia.LanguageModelUtilities;

@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Controls.Editor;
-using PELTELOR.ElreVia.Controls.Renderer;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.PropertyView;

@@ -7,7 +7,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Editors;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualEditors;

@@ -1,6 +1,5 @@
 using System;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.LanguageModel.TypeSystem;
 using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.VisualElem

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.VisualElem

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Linq;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.StKernel;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Help;
 namespace PELTELOR.ElreVia.VisualElem

@@ -46,7 +46,7 @@ namespace PELTELOR.ElreVia.VisualElem
         [DefaultDuplication(DuplicationMethod.Shallow)]
         [DefaultSerialization("AllElementsHaveDynamicVisibility")]
         [StorageVersion("4.7.0.0")]
-        [PELTELOR.ElreVia.Core.StorageDefaultValue(false)]
+        [StorageDefaultValue(false)]
         private bool _bAllElementsHaveDynamicVisibility = false;
 
         //old background settings, no longer used

@@ -5,14 +5,9 @@ using System.Text;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Components.Converter;
-using PELTELOR.ElreVia.Core.Versions;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.PropertyView;
 
-using PELTELOR.GenericDesktopEngine.ComponentModel;
-using PELTELOR.GenericDesktopEngine.ComponentModel.Targetsettings;
-using PELTELOR.GenericDesktopEngine.ComponentModel.DeviceIdentification;
 
 using PELTELOR.ElreVia.Controls;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
-using PELTELOR.ElreVia.VisualElemInterface;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -12,11 +12,9 @@ using PELTELOR.ElreVia.VisualElem.Table;
 using PELTELOR.ElreVia.VisualElem.Table.ComplexPropertyChangeListener;
 using PELTELOR.ElreVia.VisualElem.Table.Exceptions;
 using PELTELOR.ElreVia.VisualElem.Table.Merge;
-using PELTELOR.ElreVia.VisualElem.Table.Parser;
 using PELTELOR.ElreVia.VisualElem.Table.TableModel;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.VisualElem.Commands;
 
 namespace PELTELOR.ElreVia.VisualElem.ComplexPropertyChangeListener
 {

@@ -1,6 +1,5 @@
 using System;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.VisualElem.ElementCreation.InputActions;
 
 namespace PELTELOR.ElreVia.VisualElem.ElementCreation
 {

@@ -11,10 +11,7 @@ namespace PELTELOR.ElreVia.VisualElem.Meter
 	using PELTELOR.ElreVia.Core.Components;
 	using PELTELOR.ElreVia.Core.Device;
 	using PELTELOR.ElreVia.DeviceObject;
-	using PELTELOR.ElreVia.StorageProvider;
 	using PELTELOR.ElreVia.Engine;
-	using PELTELOR.ElreVia.Core.Extensions;
-	using PELTELOR.ElreVia.VisualElementPlugin;
 	using PELTELOR.ElreVia.VisualObject;
 	using PELTELOR.ElreVia.VisualElem;
 	using PELTELOR.ElreVia.Core.Engine;

@@ -10,7 +10,6 @@ using PELTELOR.ElreVia.ObjectManager;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElem.Table.TableModel;
-using PELTELOR.ElreVia.VisualElem.Table.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualElem.Table
 {

@@ -10,7 +10,6 @@ using PELTELOR.ElreVia.Online;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElem.Table.TableModel;
-using PELTELOR.ElreVia.VisualElem.Table.VisualObject;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisuGenerated;
 

@@ -9,7 +9,6 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.VisualElem.Trace.TableModel;
-using PELTELOR.ElreVia.VisualElem.Trace.BinaryConfiguration;
 using PELTELOR.ElreVia.VisualElem.Trace.Common;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Globalization;
-using PELTELOR.ElreVia.VisualElem.Trace.BinaryConfiguration;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Options;

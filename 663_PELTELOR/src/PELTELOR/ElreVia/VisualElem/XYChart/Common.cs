@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 
 using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Message;
 using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.PropertyView;

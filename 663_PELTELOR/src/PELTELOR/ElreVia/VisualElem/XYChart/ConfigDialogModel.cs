@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using System.Collections;
-using PELTELOR.ElreVia.Core.CompilerObject;
-using PELTELOR.ElreVia.Core.ObjectUtilities;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElem.XYChart.Axis;
 using PELTELOR.ElreVia.VisualElem.XYChart.Curve;

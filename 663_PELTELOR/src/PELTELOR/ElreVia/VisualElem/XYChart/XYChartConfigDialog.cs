@@ -20,7 +20,6 @@ using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.VisualElem.XYChart.Background;
 using PELTELOR.ElreVia.VisualElem.XYChart.Axis;
 using PELTELOR.ElreVia.VisualElem.XYChart.Curve;
-using PELTELOR.ElreVia.VisualElem.XYChart.AxisSettings;
 using PELTELOR.ElreVia.VisualElem.XYChart.AxisSettings.Axis;
 using PELTELOR.ElreVia.VisualElem.XYChart.TreeView;
 using PELTELOR.ElreVia.VisualElem.XYChart.Packet;

@@ -12,7 +12,6 @@ using PELTELOR.ElreVia.VisualElem.XYChart;
 using PELTELOR.ElreVia.VisualElem.XYChart.TreeView;
 using PELTELOR.ElreVia.VisualElem.XYChart.Curve;
 using PELTELOR.ElreVia.VisualElem.XYChart.Axis;
-using PELTELOR.ElreVia.VisualElem.XYChart.Option;
 using PELTELOR.ElreVia.VisualElem.XYChart.Background;
 using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.VisualElem.Trace.Common;

@@ -1,48 +1,25 @@
-using PELTELOR.ElreVia.ComponentModel;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Controls.DataInput;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.ApplicationConfiguration;
-using PELTELOR.ElreVia.Core.AssemblyLoader;
-using PELTELOR.ElreVia.Core.Configuration;
 using PELTELOR.ElreVia.Core.Document;
-using PELTELOR.ElreVia.Core.EquipmentEditor;
-using PELTELOR.ElreVia.Core.ErrorService;
-using PELTELOR.ElreVia.Core.GuiApplication;
-using PELTELOR.ElreVia.Core.ImageStore;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Core.Outputs;
-using PELTELOR.ElreVia.Core.PlugInSupport;
-using PELTELOR.ElreVia.Core.Structure;
-using PELTELOR.ElreVia.Core.SyntaxAssistant;
-using PELTELOR.ElreVia.Core.VisualElement;
-using PELTELOR.ElreVia.Core.VisualEquipmentEditor;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.DevImageManager;
-using PELTELOR.ElreVia.DrawingTool.FlatStyle;
 using PELTELOR.ElreVia.EngineWin;
-using PELTELOR.ElreVia.FPlot;
 using _3S.ElreVia.IECTextEditor;
 using PELTELOR.ElreVia.ImagePool;
 using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.LanguageModelUtilities.Conversions;
-using PELTELOR.ElreVia.LibraryManager;
 using PELTELOR.ElreVia.ObjectCommands;
 using _3S.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.OnlineExpressionInterpreter;
 using PELTELOR.ElreVia.OptionStorage;
-using PELTELOR.ElreVia.OptionStorage.Writer;
 using PELTELOR.ElreVia.PropertyView;
 using _3S.ElreVia.STObject;
 using _3S.ElreVia.TargetSettings;
 using PELTELOR.ElreVia.TaskConfig;
-using PELTELOR.ElreVia.TracePlugIn;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.VisualElem.Configuration;
 using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.VisualObject;
 using _3S.ElreVia.VisuGenerated.Elements;
@@ -831,8 +808,6 @@ namespace PELTELOR.ElreVia.VisualElem.Trend
     #region RecordSettingsControl...
     namespace Record
 	{
-		using InputAssistant;
-		using IECTextEditor;
 		using _3S.ElreVia.IECTextEditor;
 		using PELTELOR.ElreVia.VisualElem.Trace;
 		using PELTELOR.ElreVia.VisualElem.Trace.Common;

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Collections;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.Core.Property;
 using PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common;
 using PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Static;
 using PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Animation;

@@ -5,9 +5,7 @@ using PELTELOR.ElreVia.PropertyView;
 using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.VisualElem.Table.Exceptions;
 using PELTELOR.ElreVia.VisualElem.Table.Merge;
-using PELTELOR.ElreVia.VisualElem.Table.ConnectModel;
 using PELTELOR.ElreVia.VisualElem.Table.TableModel;
-using PELTELOR.ElreVia.VisualElem.Table.TypeNodeModel;
 
 namespace PELTELOR.ElreVia.VisualElem.Table.ComplexPropertyChangeListener
 {

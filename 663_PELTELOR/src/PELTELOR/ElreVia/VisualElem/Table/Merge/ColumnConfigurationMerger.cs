@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.VisualElem.Table.ConfigExtension;
 using PELTELOR.ElreVia.VisualElem.Table.VisualEditActions;
 
 namespace PELTELOR.ElreVia.VisualElem.Table.Merge

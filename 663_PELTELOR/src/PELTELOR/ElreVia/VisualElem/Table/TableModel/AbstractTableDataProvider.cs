@@ -1,7 +1,6 @@
 using System;
 
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Element;
 
 namespace PELTELOR.ElreVia.VisualElem.Table.TableModel
 {

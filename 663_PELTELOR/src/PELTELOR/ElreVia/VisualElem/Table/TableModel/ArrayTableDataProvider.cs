@@ -3,7 +3,6 @@ using System.Text;
 using System.Reflection;
 using System.Diagnostics;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Element;
 using PELTELOR.ElreVia.VisualElem.Table.Exceptions;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.VisualElem.Table.Obsolete;

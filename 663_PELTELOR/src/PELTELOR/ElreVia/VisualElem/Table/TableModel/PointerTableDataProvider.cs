@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Element;
 
 namespace PELTELOR.ElreVia.VisualElem.Table.TableModel
 {

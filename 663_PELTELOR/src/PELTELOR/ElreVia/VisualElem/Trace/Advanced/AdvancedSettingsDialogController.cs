@@ -4,7 +4,6 @@ using PELTELOR.ElreVia.VisualElem.Trace.Objects;
 using System;
 using System.Collections.Generic;
 
-using PELTELOR.ElreVia.Control;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Advanced
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using PELTELOR.ElreVia.FPlot;
 using PELTELOR.ElreVia.VisualElem.Trace.Appearance.Axis;
 using PELTELOR.ElreVia.VisualElem.Trace.Common;
 using PELTELOR.ElreVia.VisualElem.Trace.Objects;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PELTELOR.ElreVia.FPlot;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Appearance
 {

@@ -1,7 +1,6 @@
 namespace PELTELOR.ElreVia.VisualElem.Trace.Appearance
 {
 	using PELTELOR.ElreVia.Core.Options;
-	using PELTELOR.ElreVia.FPlot;
 
 	/// <summary>Traceplot options saved in system.</summary>
 	internal static class UserOptions

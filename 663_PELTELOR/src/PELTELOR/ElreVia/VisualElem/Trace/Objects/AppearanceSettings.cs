@@ -1,4 +1,3 @@
-using ElreVia.Controls;
 
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;

@@ -5,8 +5,6 @@ using System.Windows.Forms;
 
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Version;
-using PELTELOR.ElreVia.Core.Storage;
 using PELTELOR.ElreVia.Core.Application;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Device;
@@ -14,7 +12,6 @@ using PELTELOR.ElreVia.TaskConfig;
 using PELTELOR.ElreVia.PropertyView;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Compiler;
-using PELTELOR.ElreVia.Log;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Objects

@@ -8,11 +8,8 @@ using PELTELOR.ElreVia.Core.Messaging;
 using PELTELOR.ElreVia.Core.Objects;
 
 using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.LanguageModelUtilities.ObjectCommands;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.VisualElem.Resources;
-using PELTELOR.ElreVia.Core.StandardMessage.Commands;
 using PELTELOR.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Objects

@@ -4,7 +4,6 @@ using System.Drawing;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Messaging;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.VisualElem.Resources;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Objects
 {

@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using System.Windows.Forms;
 
-using ElreVia.Controls;
 
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;

@@ -8,7 +8,6 @@ using PELTELOR.ElreVia.VisualElem.Trace.Common;
 using PELTELOR.ElreVia.VisualElem.Trace.Common.Task;
 using PELTELOR.ElreVia.VisualElem.Trace.Record;
 
-using PELTELOR.ElreVia.TrendRecordingObjects;
 using PELTELOR.ElreVia.VisualElem.Trend.Record;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Record

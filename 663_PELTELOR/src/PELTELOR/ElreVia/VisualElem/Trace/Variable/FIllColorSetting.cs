@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.VisualElem.VisualElement;
 using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.VisualElem.Trace.Common;
 

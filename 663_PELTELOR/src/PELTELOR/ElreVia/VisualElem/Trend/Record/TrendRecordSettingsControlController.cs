@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Object;
-using PELTELOR.ElreVia.Core.PropertyStore;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.DataSourcesObject;
@@ -17,7 +15,6 @@ using PELTELOR.ElreVia.TrendRecordingObjects;
 using PELTELOR.ElreVia.VisualElem.Trace.Common;
 using PELTELOR.ElreVia.VisualElem.Trace.Common.Task;
 using PELTELOR.ElreVia.VisualElem.Trace.Record;
-using PELTELOR.ElreVia.VisualElem.Trace.Common.AlarmConfiguration;
 
 namespace PELTELOR.ElreVia.VisualElem.Trend.Record
 {

@@ -13,7 +13,6 @@ using PELTELOR.ElreVia.TraceObject;
 using PELTELOR.ElreVia.VisualElem.XYChart.Packet;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using VisuUtilities;
-using VisuUtilities.Enums;
 using PELTELOR.ElreVia.VisualElem.XYChart.TreeView;
 
 namespace PELTELOR.ElreVia.VisualElem.XYChart.Axis

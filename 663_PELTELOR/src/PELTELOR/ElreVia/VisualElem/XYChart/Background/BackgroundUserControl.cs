@@ -10,7 +10,6 @@ using PELTELOR.ElreVia.IECTextEditor;
 using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.PropertyView;
-using PELTELOR.ElreVia.VisualElem.CommonLib;
 using PELTELOR.ElreVia.VisualStyles;
 
 

@@ -1,10 +1,8 @@
 using System;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Utilities.Wizard;
 using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.PropertyView;
-using PELTELOR.ElreVia.DrawingTools;
 using PELTELOR.ElreVia.VisualElem.XYChart.TreeView;
 using PELTELOR.ElreVia.IECTextEditor;
 using PELTELOR.ElreVia.TextList;

@@ -4,9 +4,7 @@ using System;
 
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Automation;
 using PELTELOR.ElreVia.Core.Engine;
-using PELTELOR.ElreVia.Core.Automation.Types;
 using PELTELOR.ElreVia.Core.Application;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Animation;
 using PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Static;
-using PELTELOR.ElreVia.VisualElem.GenericVisualElem;
 using PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common;
 
 namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements

@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Controls.Common;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.DataSourcesObject;
-using PELTELOR.ElreVia.FPlot;
 using PELTELOR.ElreVia.VisualElem.Trace;
 using PELTELOR.ElreVia.VisualElem.Trace.Appearance.Axis;
 using PELTELOR.ElreVia.VisualElem.Trace.Common;

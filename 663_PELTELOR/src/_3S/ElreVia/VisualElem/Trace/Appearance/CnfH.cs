@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-using PELTELOR.ElreVia.FPlot;
 using _3S.ElreVia.VisualStyles;
 using System.Drawing;
 

@@ -1,7 +1,6 @@
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.Utilities;
 using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.PropertyView;

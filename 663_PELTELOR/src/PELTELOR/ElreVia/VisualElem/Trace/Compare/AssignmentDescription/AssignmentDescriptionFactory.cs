@@ -2,7 +2,6 @@ using PELTELOR.ElreVia.VisualElem.Trace.Compare.AssignmentDescription.Implementa
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ProjectCompare;
-using PELTELOR.ElreVia.Core.PhysicalView;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 

@@ -7,7 +7,6 @@ using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualElem.Trace.Compare.AssignmentDescription;
 using PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes;
-using PELTELOR.ElreVia.ProjectCompare.Utilities;
 using PELTELOR.ElreVia.VisualElem.Trace.Common;
 using PELTELOR.ElreVia.Core.Components;
 

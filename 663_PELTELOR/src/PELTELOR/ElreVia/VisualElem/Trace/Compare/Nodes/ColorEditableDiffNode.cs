@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Globalization;
 using PELTELOR.ElreVia.VisualElem.Trace.Objects;
-using PELTELOR.ElreVia.CommonObjects;
 using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.VisualEditor;
 using PELTELOR.ElreVia.VisualStyles;

@@ -4,7 +4,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElem.Trace.Objects;
-using PELTELOR.ElreVia.CommonObjects;
 using System.Drawing;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes

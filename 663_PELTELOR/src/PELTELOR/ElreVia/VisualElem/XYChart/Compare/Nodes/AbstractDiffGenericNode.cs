@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.ApplicationSpecificData;
 using System.Collections;
 using PELTELOR.ElreVia.VisualElem.CommonObjects;
 

@@ -1,10 +1,8 @@
 using System;
 
-using PELTELOR.ElreVia.DiffGenericControl;
 using PELTELOR.ElreVia.Command;
 using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.ApplicationSpecificData;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElem.Trace.Common;
 

@@ -1,14 +1,11 @@
 using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.PropertyView;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Actions;
 using PELTELOR.ElreVia.VisualElem.XYChart.Axis;
 using PELTELOR.ElreVia.VisualElem.XYChart.Background;
 using PELTELOR.ElreVia.VisualElem.XYChart.Curve;
 using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.VisualElem.XYChart.TreeView;
-using PELTELOR.ElreVia.Controls.XYChartView;
-using PELTELOR.ElreVia.VisualElem.XYChart.Remarshal;
 
 namespace PELTELOR.ElreVia.VisualElem.XYChart.Compare.Nodes
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 
-using PELTELOR.ElreVia.DiffGenericControl;
 using PELTELOR.ElreVia.Command;
 using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.VisualElem;

@@ -1,6 +1,5 @@
 using System.Drawing;
 
-using PELTELOR.ElreVia.DiffGenericControl;
 using PELTELOR.ElreVia.Command;
 using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.VisualElem;

@@ -3,9 +3,7 @@ using PELTELOR.ElreVia.DataSourcesObject.Provider;
 using PELTELOR.ElreVia.TaskConfig;
 using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.VisualModel;
 using PELTELOR.ElreVia.OnlineExpressionInterpreter;
-using PELTELOR.ElreVia.OnlineExpressionInterpreter.Utilities;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Common.Task
 {
