@@ -94,6 +94,18 @@ namespace PELTELOR.ElreVia.VisualElem
         Y = 3,
     }
 
+    public enum FrameSelectionType
+    {
+    }
+
+    public enum GlobalAssignType
+    {
+    }
+
+    public enum HotkeyRaiseEvents
+    {
+    }
+
     public interface IAlarmTableComplexElementDelegate
     {
     }

@@ -6,7 +6,7 @@ namespace PELTELOR.ElreVia.VisualElem
 	/// method hands off to one provider on the bag, and lifetime, caching and null results are
 	/// decided there.
 	/// </summary>
-	internal static partial class APEnvironment
+	internal static class APEnvironment
 	{
 		/// <summary>
 		/// Default Lazy mode is ExecutionAndPublication, so the first member touched on any thread
@@ -94,6 +94,20 @@ namespace PELTELOR.ElreVia.VisualElem
 			return s_bag.Value.VisualizationAlgorithmHelperProvider.Create();
 		}
 
+		public static PELTELOR.ElreVia.VisualObject.IVisualInterfaceService2 CreateVisualInterfaceService()
+		{
+			return s_bag.Value.VisualInterfaceServiceProvider.Create();
+		}
+
+		/// <summary>
+		/// Named Try, but it calls a plain Create. Any handling of an absent service belongs to
+		/// TargetVisuLightProvider.
+		/// </summary>
+		public static PELTELOR.ElreVia.VisualObject.ITargetVisuLight TryCreateTargetVisuLight()
+		{
+			return s_bag.Value.TargetVisuLightProvider.Create();
+		}
+
 		public static PELTELOR.ElreVia.TextList.IGlobalTextListSearcher CreateGlobalTextListSearcher()
 		{
 			return s_bag.Value.GlobalTextListSearcherProvider.Create();
@@ -108,6 +122,11 @@ namespace PELTELOR.ElreVia.VisualElem
 			get { return s_bag.Value.VisualMessageCategoryProvider.Value; }
 		}
 
+		public static PELTELOR.ElreVia.ImagePool.IGlobalImagePoolSearcher CreateGlobalImagePoolSearcher()
+		{
+			return s_bag.Value.GlobalImagePoolSearcherProvider.Create();
+		}
+
 		public static PELTELOR.ElreVia.PropertyView.IPropertyViewNodeItemFactory CreatePropertyViewNodeItemFactory()
 		{
 			return s_bag.Value.PropertyViewNodeItemFactoryProvider.Create();
@@ -119,6 +138,11 @@ namespace PELTELOR.ElreVia.VisualElem
 		public static PELTELOR.ElreVia.PropertyView2.IPropertyView2NodeItemFactory TryCreatePropertyView2NodeItemFactory()
 		{
 			return s_bag.Value.PropertyView2NodeItemFactoryProvider.Create();
+		}
+
+		public static PELTELOR.ElreVia.VisualObject.IVisuUserMgmtUtilities CreateUtilitiesVisuUserMgmt()
+		{
+			return s_bag.Value.UtilitiesVisuUserMgmtProvider.Create();
 		}
 
 		public static PELTELOR.ElreVia.Core.Objects.IArchiveWriter CreateBinaryArchiveWriter()
@@ -154,6 +178,11 @@ namespace PELTELOR.ElreVia.VisualElem
 			return s_bag.Value.InputActionFactoriesProvider.Create();
 		}
 
+		public static PELTELOR.ElreVia.VisualStyles.IStyleEntriesVisualElementAttributesEvaluator CreateStyleEntriesVisualElementAttributesEvaluator()
+		{
+			return s_bag.Value.StyleEntriesVisualElementAttributesEvaluatorProvider.Create();
+		}
+
 		public static IVisualElemDelegate TryCreateVisualElemDelegate(System.Guid typeGuid)
 		{
 			// The Try prefix and the Guid key mirror the other Any…Provider members. Whether an
@@ -167,6 +196,11 @@ namespace PELTELOR.ElreVia.VisualElem
 			return s_bag.Value.AnyComplexPropertyChangeListenerProvider.TryCreate(typeGuid);
 		}
 
+		public static PELTELOR.ElreVia.ImagePool.IImagePoolSearcher2 CreateImagePoolSearcher()
+		{
+			return s_bag.Value.ImagePoolSearcherProvider.Create();
+		}
+
 		public static PELTELOR.ElreVia.VisualObject.IAvailableHotkeysProvider CreateAllStandardKeysHotkeyProvider()
 		{
 			return s_bag.Value.AllStandardKeysHotkeyProviderProvider.Create();
@@ -178,6 +212,16 @@ namespace PELTELOR.ElreVia.VisualElem
 			// renderer factory members below. Do not assume an unknown Guid behaves the same way
 			// in both.
 			return s_bag.Value.AnyPropertyViewEditorProvider.Create(typeGuid);
+		}
+
+		public static PELTELOR.ElreVia.VisualStyles.IStyleUtilities StyleUtilities
+		{
+			get { return s_bag.Value.StyleUtilitiesProvider.Value; }
+		}
+
+		public static PELTELOR.ElreVia.VisualElemRepository.IVisualElementRepository VisualElementRepository
+		{
+			get { return s_bag.Value.VisualElementRepositoryProvider.Value; }
 		}
 
 		public static PELTELOR.ElreVia.VisualObject.IHotkeysNameChecker CreateHotkeysNameChecker()
@@ -215,6 +259,11 @@ namespace PELTELOR.ElreVia.VisualElem
 			return s_bag.Value.DiffModificationsTableProvider.Create();
 		}
 
+		public static PELTELOR.ElreVia.VisualObject.IFlatVisualElementList CreateFlatVisualElementWrapper()
+		{
+			return s_bag.Value.FlatVisualElementWrapperProvider.Create();
+		}
+
 		public static PELTELOR.ElreVia.IECTextEditor.IIECTextEditor CreateIECTextEditor()
 		{
 			return s_bag.Value.IECTextEditorProvider.Create();
@@ -240,6 +289,11 @@ namespace PELTELOR.ElreVia.VisualElem
 			return s_bag.Value.STImplementationObjectProvider.Create();
 		}
 
+		public static PELTELOR.ElreVia.VisualElemRepository.IVisualizationTextsLocalization CreateActiveProfileLocalizationHelper()
+		{
+			return s_bag.Value.ActiveProfileLocalizationHelperProvider.Create();
+		}
+
 		public static PELTELOR.ElreVia.Core.TargetSettings.ITargetSettingsProvider TargetSettingsProvider
 		{
 			get { return s_bag.Value.TargetSettingsProviderProvider.Value; }
@@ -255,6 +309,11 @@ namespace PELTELOR.ElreVia.VisualElem
 			return s_bag.Value.AvailableActiveXInputAssistantCategoryProvider.Create();
 		}
 
+		public static PELTELOR.ElreVia.ImagePool.IImagePoolUtilities CreateImagePoolUtilitiesExternAccess()
+		{
+			return s_bag.Value.ImagePoolUtilitiesExternAccessProvider.Create();
+		}
+
 		public static PELTELOR.ElreVia.PropertyView.IPropertyViewEditorFactory TryCreatePropertyViewEditorFactory(System.Guid typeGuid)
 		{
 			return s_bag.Value.AnyPropertyViewEditorFactoryProvider.TryCreate(typeGuid);
@@ -263,6 +322,16 @@ namespace PELTELOR.ElreVia.VisualElem
 		public static PELTELOR.ElreVia.PropertyView.IPropertyViewRendererFactory TryCreatePropertyViewRendererFactory(System.Guid typeGuid)
 		{
 			return s_bag.Value.AnyPropertyViewRendererFactoryProvider.TryCreate(typeGuid);
+		}
+
+		/// <summary>
+		/// Same return type as CreateVisualInformationService further down, but backed by
+		/// VisualizationInformationServiceProvider. Switching a caller between the two changes
+		/// which provider serves it.
+		/// </summary>
+		public static PELTELOR.ElreVia.VisualObject.IVisualInformationService2 CreateVisualizationInformationService()
+		{
+			return s_bag.Value.VisualizationInformationServiceProvider.Create();
 		}
 
 		public static PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory CreateApplicationInputAssistantCategory()
@@ -289,6 +358,16 @@ namespace PELTELOR.ElreVia.VisualElem
 			return s_bag.Value.AnyProvider.Create(typeGuid);
 		}
 
+		public static PELTELOR.ElreVia.VisuGenerated.IRequiredExternalMethods8 CreateRequiredExternalMethods()
+		{
+			return s_bag.Value.RequiredExternalMethodsProvider.Create();
+		}
+
+		public static PELTELOR.ElreVia.LanguageModelUtilities.ITokenBasedReplacer TokenBasedReplacer
+		{
+			get { return s_bag.Value.TokenBasedReplacerProvider.Value; }
+		}
+
 		public static PELTELOR.ElreVia.LanguageModelUtilities.ILanguageModelUtilities LanguageModelUtilities
 		{
 			get { return s_bag.Value.LanguageModelUtilitiesProvider.Value; }
@@ -304,6 +383,11 @@ namespace PELTELOR.ElreVia.VisualElem
 			return s_bag.Value.IntelliSenseBuilderProvider.Create();
 		}
 
+		public static PELTELOR.ElreVia.DeviceObject.IParamHelper ParamHelper
+		{
+			get { return s_bag.Value.ParamHelperProvider.Value; }
+		}
+
 		public static IFontPicker2 CreateFontPicker()
 		{
 			return s_bag.Value.FontPickerProvider.Create();
@@ -312,6 +396,11 @@ namespace PELTELOR.ElreVia.VisualElem
 		public static PELTELOR.ElreVia.LanguageModelUtilities.ITypeHelper TypeHelper
 		{
 			get { return s_bag.Value.TypeHelperProvider.Value; }
+		}
+
+		public static PELTELOR.ElreVia.TraceObject.ITraceConfigurationUtilities2 TraceConfigurationUtilities
+		{
+			get { return s_bag.Value.TraceConfigurationUtilitiesProvider.Value; }
 		}
 
 		public static IElementReplacementAction CreateElementReplacementAction()
@@ -327,6 +416,11 @@ namespace PELTELOR.ElreVia.VisualElem
 		public static IVisualElem CreateGenericVisualElem()
 		{
 			return s_bag.Value.GenericVisualElemProvider.Create();
+		}
+
+		public static PELTELOR.ElreVia.InputAssistant.IUnitConversionInputAssistantCategory CreateAvailableUnitConversionsInputAssistantCategory()
+		{
+			return s_bag.Value.AvailableUnitConversionsInputAssistantCategoryProvider.Create();
 		}
 
 		public static PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory CreateAvailableDateTimeInputAssistantCategory()
@@ -354,6 +448,11 @@ namespace PELTELOR.ElreVia.VisualElem
 			get { return s_bag.Value.DpiAdapterProvider.Value; }
 		}
 
+		public static PELTELOR.ElreVia.VisualStyles.IStyleElementImageUtilities CreateStyleElemImageUtil()
+		{
+			return s_bag.Value.StyleElemImageUtilProvider.Create();
+		}
+
 		public static IDynamicEnumMemberVisibilityChecker TryCreateDynamicEnumMemberVisibilityChecker(System.Guid typeGuid)
 		{
 			return s_bag.Value.AnyDynamicEnumMemberVisibilityCheckerProvider.TryCreate(typeGuid);
@@ -367,6 +466,15 @@ namespace PELTELOR.ElreVia.VisualElem
 		public static PELTELOR.ElreVia.TextList.ITextListEnumerationInfo CreateTextListEnumerationInfo()
 		{
 			return s_bag.Value.TextListEnumerationInfoProvider.Create();
+		}
+
+		/// <summary>
+		/// Backed by VisualInformationServiceProvider, not the provider used by
+		/// CreateVisualizationInformationService.
+		/// </summary>
+		public static PELTELOR.ElreVia.VisualObject.IVisualInformationService2 CreateVisualInformationService()
+		{
+			return s_bag.Value.VisualInformationServiceProvider.Create();
 		}
 
 		/// <summary>
@@ -420,6 +528,16 @@ namespace PELTELOR.ElreVia.VisualElem
 			get { return s_bag.Value.XYChartConfiguratorProvider.Value; }
 		}
 
+		public static PELTELOR.ElreVia.VisualObject.ISingleFontAndRangeInfo CreateSingleFontAndRangeInfo()
+		{
+			return s_bag.Value.SingleFontAndRangeInfoProvider.Create();
+		}
+
+		public static PELTELOR.ElreVia.VisualObject.IVisualManagerObject11 VisualManagerObject
+		{
+			get { return s_bag.Value.VisualManagerObjectProvider.Value; }
+		}
+
 		public static System.Collections.Generic.IEnumerable<PELTELOR.ElreVia.VisualElem.ElementVersion.IElementVersionUpdater> ElementVersionUpdaters
 		{
 			// Passed through unchanged from the provider's Value. The order of updaters is the one
@@ -435,6 +553,25 @@ namespace PELTELOR.ElreVia.VisualElem
 		public static IEditorPositionCalculator EditorPositionCalculator
 		{
 			get { return s_bag.Value.EditorPositionCalculatorProvider.Value; }
+		}
+
+		/// <summary>
+		/// The three limit factories return different interfaces. A caller chooses the limit kind
+		/// by which method it calls, not by a parameter.
+		/// </summary>
+		public static PELTELOR.ElreVia.RuntimeStorage.IFileLimit CreateNoLimit()
+		{
+			return s_bag.Value.NoLimitProvider.Create();
+		}
+
+		public static PELTELOR.ElreVia.RuntimeStorage.ICountRecordsLimit CreateCountRecordsLimit()
+		{
+			return s_bag.Value.CountRecordsLimitProvider.Create();
+		}
+
+		public static PELTELOR.ElreVia.RuntimeStorage.IStorageSizeLimit CreateStorageSizeLimit()
+		{
+			return s_bag.Value.StorageSizeLimitProvider.Create();
 		}
 
 		public static PELTELOR.ElreVia.VisualObject.IInputAssistantCategoryVisuInProjectSelect CreateVisualizationsInProjectInputAssCategorySelect()
@@ -465,6 +602,11 @@ namespace PELTELOR.ElreVia.VisualElem
 		public static ICommonInputAssistantCategories2 CreateCommonInputAssistantCategories()
 		{
 			return s_bag.Value.CommonInputAssistantCategoriesProvider.Create();
+		}
+
+		public static PELTELOR.ElreVia.VisualEditor.ICallbackHelper CreateCallbackHelper()
+		{
+			return s_bag.Value.CallbackHelperProvider.Create();
 		}
 	}
 }

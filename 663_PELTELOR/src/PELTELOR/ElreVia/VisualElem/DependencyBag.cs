@@ -14,6 +14,7 @@ using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
@@ -21,10 +22,12 @@ using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.ObjectCommands;
 using PELTELOR.ElreVia.IECTextEditor;
+using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisualElem.ElementVersion;
 using PELTELOR.ElreVia.ActionObject;
 using PELTELOR.ElreVia.STObject;
 using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.VisualEditor;
 using PELTELOR.ElreVia.TraceObject;
 using PELTELOR.ElreVia.RuntimeStorage;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
@@ -37,7 +40,7 @@ namespace PELTELOR.ElreVia.VisualElem
 	/// providers are set once by the component model in the constructor and are read-only
 	/// afterwards, because every setter is private.
 	/// </summary>
-	internal partial class DependencyBag : IDependencyInjectable
+	internal class DependencyBag : IDependencyInjectable
 	{
 		public DependencyBag()
 		{
@@ -116,6 +119,13 @@ namespace PELTELOR.ElreVia.VisualElem
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<IVisualInterfaceService2> VisualInterfaceServiceProvider { get; private set; }
 
+		/// <summary>
+		/// Optional = true allows this provider to stay null when no implementation is registered.
+		/// Callers must check it for null before use.
+		/// </summary>
+		[InjectSingleInstance(Optional = true)]
+		public ISingleInstanceProvider<ITargetVisuLight> TargetVisuLightProvider { get; private set; }
+
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<IGlobalTextListSearcher> GlobalTextListSearcherProvider { get; private set; }
 
@@ -162,6 +172,9 @@ namespace PELTELOR.ElreVia.VisualElem
 		[InjectMultipleInstances(Optional=true)]
 		public IMultipleInstancesProvider<IInputActionFactory> InputActionFactoriesProvider { get; private set; }
 
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<IStyleEntriesVisualElementAttributesEvaluator> StyleEntriesVisualElementAttributesEvaluatorProvider { get; private set; }
+
 		/// <summary>
 		/// InjectAnyInstance gives an IAnyInstanceProvider for the interface instead of one fixed
 		/// instance.
@@ -177,6 +190,12 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<IAvailableHotkeysProvider> AllStandardKeysHotkeyProviderProvider { get; private set; }
+
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<IStyleUtilities> StyleUtilitiesProvider { get; private set; }
+
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<IVisualElementRepository> VisualElementRepositoryProvider { get; private set; }
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<IHotkeysNameChecker> HotkeysNameCheckerProvider { get; private set; }
@@ -200,6 +219,9 @@ namespace PELTELOR.ElreVia.VisualElem
 		public ISingleInstanceProvider<IDiffGenericModificationsTable> DiffModificationsTableProvider { get; private set; }
 
 		[InjectSingleInstance]
+		public ISingleInstanceProvider<IFlatVisualElementList> FlatVisualElementWrapperProvider { get; private set; }
+
+		[InjectSingleInstance]
 		public ISingleInstanceProvider<IIECTextEditor> IECTextEditorProvider { get; private set; }
 
 		[InjectSingleInstance]
@@ -213,6 +235,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<ISingleLineIECTextEditor10> SingleLineIECTextEditorProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<IVisualizationTextsLocalization> ActiveProfileLocalizationHelperProvider { get; private set; }
 
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<ITargetSettingsProvider> TargetSettingsProviderProvider { get; private set; }
@@ -258,6 +283,9 @@ namespace PELTELOR.ElreVia.VisualElem
 		[InjectAnyInstance]
 		public IAnyInstanceProvider<object> AnyProvider { get; private set; }
 
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<IRequiredExternalMethods8> RequiredExternalMethodsProvider { get; private set; }
+
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<ITokenBasedReplacer> TokenBasedReplacerProvider { get; private set; }
 
@@ -299,6 +327,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<ILibraryLoader6> LibraryLoaderProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<IStyleElementImageUtilities> StyleElemImageUtilProvider { get; private set; }
 
 		[InjectAnyInstance]
 		public IAnyInstanceProvider<IDynamicEnumMemberVisibilityChecker> AnyDynamicEnumMemberVisibilityCheckerProvider { get; private set; }
@@ -349,6 +380,9 @@ namespace PELTELOR.ElreVia.VisualElem
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<ISingleFontAndRangeInfo> SingleFontAndRangeInfoProvider { get; private set; }
 
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<IVisualManagerObject11> VisualManagerObjectProvider { get; private set; }
+
 		/// <summary>
 		/// This is the only multiple-instances provider marked Shared, so its type is
 		/// ISharedMultipleInstancesProvider.
@@ -361,6 +395,19 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IEditorPositionCalculator> EditorPositionCalculatorProvider { get; private set; }
+
+		/// <summary>
+		/// The name NoLimitProvider does not follow the type IFileLimit. Callers should not take
+		/// the name as describing the behaviour of the instance.
+		/// </summary>
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<IFileLimit> NoLimitProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<ICountRecordsLimit> CountRecordsLimitProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<IStorageSizeLimit> StorageSizeLimitProvider { get; private set; }
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<IInputAssistantCategoryVisuInProjectSelect> VisualizationsInProjectInputAssCategorySelectProvider { get; private set; }
@@ -379,5 +426,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<ICommonInputAssistantCategories2> CommonInputAssistantCategoriesProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<ICallbackHelper> CallbackHelperProvider { get; private set; }
 	}
 }
