@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElem.XYChart.Packet;
 using Xunit;
 
 namespace VisualElem.Tests
@@ -25,7 +26,7 @@ namespace VisualElem.Tests
          desc.LowerBorderLit = "nLow";
          desc.UpperBorder = 9;
 
-         IXYChartPropertiesArrayDesc copy = desc.CloneInterface();
+         IXYChartPropertiesArrayDesc copy = ((XYChartPropertiesArrayDesc)desc).CloneInterface();
 
          Assert.NotSame(desc, copy);
          Assert.Equal("nLow", copy.LowerBorderLit);
