@@ -1,0 +1,32 @@
+// The safety NWL object's contracts that its other files name and no part declares in this namespace:
+// the second item visitor and the network event arguments, shaped as the NWL object's own (091) are.
+using System;
+
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Safety.NWLObject
+{
+   /// <summary>Visits the items of a network and the newer box tree items.</summary>
+   [ReleasedInterface]
+   public interface INWLItemVisitor2 : INWLItemVisitor, IBoxTreeVisitor4
+   {
+   }
+
+   /// <summary>Tells which network was inserted, removed or changed, at which index.</summary>
+   [ReleasedClass]
+   public class NetworkEventArgs : EventArgs
+   {
+      public NetworkEventArgs(INetwork network, int nIndex, NetworkOperation nwop)
+      {
+         Network = network;
+         Index = nIndex;
+         Operation = nwop;
+      }
+
+      public INetwork Network { get; }
+
+      public int Index { get; }
+
+      public NetworkOperation Operation { get; }
+   }
+}

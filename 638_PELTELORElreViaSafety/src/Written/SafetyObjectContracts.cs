@@ -1,0 +1,106 @@
+// Safety contracts that the first commit names and no part declares, written from their callers in
+// 637, 639 and 638 itself: the code, implementation and application objects, the declaration table
+// entry, the safety auto-declare service, and the event arguments and handlers of the safety objects.
+using System;
+
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ImplementationObject;
+
+namespace PELTELOR.ElreVia.Safety
+{
+   /// <summary>An object of a safety application that carries code (POUs, GVLs, tasks, NVLs, the application).</summary>
+   [ReleasedInterface]
+   public interface ISafetyCodeObject : IObject
+   {
+   }
+
+   /// <summary>The implementation (body) of a safety POU.</summary>
+   [ReleasedInterface]
+   public interface ISafetyImplementationObject : IImplementationObject
+   {
+   }
+
+   /// <summary>The safety application: the object below which the safety POUs, GVLs, tasks and NVLs live.</summary>
+   [ReleasedInterface]
+   public interface ISafetyApplicationObject : ISafetyCodeObject
+   {
+   }
+
+   /// <summary>One line of a safety declaration table.</summary>
+   [ReleasedInterface]
+   public interface ISafetyDeclarationTableEntry
+   {
+   }
+
+   /// <summary>Declares the unknown identifiers of a safety editor.</summary>
+   [ReleasedInterface]
+   public interface ISafetyAutoDeclareService
+   {
+   }
+
+   /// <summary>Tells that the interface or implementation of a safety POU changed, with its old state.</summary>
+   [ReleasedClass]
+   public class EmbeddedObjectChangedEventArgs : EventArgs
+   {
+      public EmbeddedObjectChangedEventArgs(object oldEmbeddedObject, bool bErrorOccured)
+      {
+         OldEmbeddedObject = oldEmbeddedObject;
+         ErrorOccured = bErrorOccured;
+      }
+
+      /// <summary>The embedded object as it was before the change.</summary>
+      public object OldEmbeddedObject { get; }
+
+      /// <summary>Set when the change could not be applied in full.</summary>
+      public bool ErrorOccured { get; }
+   }
+
+   [ReleasedDelegate]
+   public delegate void EmbeddedObjectChangedEventHandler(object sender, EmbeddedObjectChangedEventArgs e);
+
+   /// <summary>Tells that a safety NVL sender changed.</summary>
+   [ReleasedClass]
+   public class SafetyNVLSenderChangedEventArgs : EmbeddedObjectChangedEventArgs
+   {
+      public SafetyNVLSenderChangedEventArgs(object oldEmbeddedObject, bool bErrorOccured, ISafetyNVLSenderObject oldSender)
+         : base(oldEmbeddedObject, bErrorOccured)
+      {
+         OldSender = oldSender;
+      }
+
+      public ISafetyNVLSenderObject OldSender { get; }
+   }
+
+   /// <summary>Tells that a safety NVL receiver changed.</summary>
+   [ReleasedClass]
+   public class SafetyNVLReceiverChangedEventArgs : EmbeddedObjectChangedEventArgs
+   {
+      public SafetyNVLReceiverChangedEventArgs(object oldEmbeddedObject, bool bErrorOccured, ISafetyNVLReceiverObject oldReceiver)
+         : base(oldEmbeddedObject, bErrorOccured)
+      {
+         OldReceiver = oldReceiver;
+      }
+
+      public ISafetyNVLReceiverObject OldReceiver { get; }
+   }
+
+   /// <summary>Tells that the task list of a safety task changed.</summary>
+   [ReleasedClass]
+   public class TaskListChangedEventArgs : EventArgs
+   {
+   }
+
+   /// <summary>Tells that a monitoring cycle completed.</summary>
+   [ReleasedClass]
+   public class MonitoringCycleCompletedEventArgs : EventArgs
+   {
+      public MonitoringCycleCompletedEventArgs(ulong ulCurrentCycle)
+      {
+         CurrentCycle = ulCurrentCycle;
+      }
+
+      /// <summary>The number of the cycle that completed.</summary>
+      public ulong CurrentCycle { get; }
+   }
+}
