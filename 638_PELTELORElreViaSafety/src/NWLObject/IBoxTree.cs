@@ -326,7 +326,10 @@ namespace PELTELOR.ElreVia.Safety.NWLObject
     Set = 2,
 
     [ReleasedEnumMember()]
-    Reset = 3
+    Reset = 3,
+
+    /// <summary>The name the safety network (639) gives the state with neither set nor reset.</summary>
+    Normal = None
   }
 
 }

@@ -55,7 +55,10 @@ namespace PELTELOR.ElreVia.Safety.NWLObject
 		IgnoreNegativeOnesIds = 1 << 0,
 
 		[ReleasedEnumMember()]
-		None = 0
+		None = 0,
+
+		/// <summary>The name the safety network checker (639) reads the same flag under: items with id -1 are not checked.</summary>
+		CheckDummyIds = IgnoreNegativeOnesIds
 	};
 
 	/// <summary>

@@ -29,4 +29,13 @@ namespace PELTELOR.ElreVia.Safety.NWLObject
 
       public NetworkOperation Operation { get; }
    }
+
+   /// <summary>A network that counts the networks deleted just before and after it (for the diff view).</summary>
+   [ReleasedInterface]
+   public interface IDeletedBeforeAfter
+   {
+      int DeletedNWsBefore { get; set; }
+
+      int DeletedNWsAfter { get; set; }
+   }
 }

@@ -70,6 +70,8 @@ namespace PELTELOR.ElreVia.Core.Objects
       CloneReference = 3853,
       DependsOnRuntimeType = 3854,
       ReferenceCounter = 3855,
+      // Named by the safety network operands (639).
+      TypeDuplication = 3900,
    }
 
    /// <summary>

@@ -74,6 +74,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       NewLine,
       Literal,
       Colon,
+      // Read by the safety network (639).
+      identifier = Ident,
+      colon = Colon,
+      Delimiter = 3900,
+      Declaration = 3901,
       WideString,
       MultilineString,
       // Read by the data sources object (299): an identifier that may hold several underscores.

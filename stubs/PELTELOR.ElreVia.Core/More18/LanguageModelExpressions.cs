@@ -511,7 +511,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       functionBlock = function_block, method = Methoddecl, program = Program, property = Property,
       structure = Structure, type = Type,
       // Read by the library manager editor (573): namespaces, parameter lists, extension functions, the safety types.
-      NAMESPACE = Namespace, ParameterList = 4150, FunExtension = 4151, SafeAny = 4152, SafeUsint = 4153, SafeTime = 4154, SafeLtime = 4155
+      NAMESPACE = Namespace, ParameterList = 4150, FunExtension = 4151, SafeAny = 4152, SafeUsint = 4153, SafeTime = 4154, SafeLtime = 4155,
+      // The box calls and the conditional return the safety network (639) reads.
+      FBInvocation = 3900, RET_BOOL = 3901, OpCallFuncEn = 3902,
+      Expand = 3903, BracketEx = 3904, Address = 3905, Indirection = 3906, CompoAccess = 3907, Calln = 3908, Dummy2 = 3909,
+      Cal = 3910, FunctionBlockCall = 3911, Pow = 3912, LtEq = Le, GtEq = Ge, NEq = Ne, Neg = Negate
    }
 
    public partial interface IScanner

@@ -6,3 +6,12 @@ namespace PELTELOR.ElreVia.Core.Expressions
    {
    }
 }
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   /// <summary>The language model manager version the safety implementation (639) asks the component manager for.</summary>
+   [PELTELOR.ElreVia.Core.Components.ReleasedInterface]
+   public interface ILanguageModelManager19 : ILanguageModelManager17
+   {
+   }
+}

@@ -4,7 +4,7 @@ using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.SafetyEditor;
-using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
+using _3S.ElreVia.SafetyChecker.CodeChecker;
 
 namespace PELTELOR.ElreVia.SafetyChecker
 {

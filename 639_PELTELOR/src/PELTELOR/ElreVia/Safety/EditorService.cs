@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Components;
-using APEnv = PELTELOR.ElreVia.SafetyEditor.APEnvironment;
+using APEnv = _3S.ElreVia.SafetyEditor.APEnvironment;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.Safety.Application;
 using PELTELOR.ElreVia.Safety.LogicalIO;

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
-using APEnv = PELTELOR.ElreVia.SafetyEditor.APEnvironment;
+using APEnv = _3S.ElreVia.SafetyEditor.APEnvironment;
 using PELTELOR.ElreVia.Safety.NWLImplementation;
 
 namespace PELTELOR.ElreVia.Safety

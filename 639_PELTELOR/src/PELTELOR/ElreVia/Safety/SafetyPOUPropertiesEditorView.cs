@@ -65,7 +65,7 @@ namespace PELTELOR.ElreVia.Safety
         {
             InitializeComponent();
 
-            BackColor = PELTELOR.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Colors.SafetyColorLight;
+            BackColor = _3S.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Colors.SafetyColorLight;
         }
 
         protected override void Dispose(bool disposing)

@@ -1,8 +1,8 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Utilities;
 using _3S.ElreVia.SafetyEditor;
 
 namespace _3S.ElreVia.Safety
@@ -32,7 +32,7 @@ namespace _3S.ElreVia.Safety
         {
             // Requires the concrete type to carry TypeGuidAttribute. Without it, indexing [0]
             // throws.
-            get { return ((_3S.ElreVia.Core.Components.TypeGuidAttribute)(GetType().GetCustomAttributes(typeof(_3S.ElreVia.Core.Components.TypeGuidAttribute), false)[0])).Guid; }
+            get { return ((PELTELOR.ElreVia.Core.Components.TypeGuidAttribute)(GetType().GetCustomAttributes(typeof(PELTELOR.ElreVia.Core.Components.TypeGuidAttribute), false)[0])).Guid; }
         }
         [SuppressMessage("AP.Patterns", "AvoidNonPrivateInstanceFields")]
         protected IMetaObject? _metaObject = null;

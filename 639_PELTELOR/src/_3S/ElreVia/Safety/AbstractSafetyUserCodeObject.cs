@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
 using _3S.ElreVia.Safety.Application;
-using _3S.ElreVia.Safety.POU;
+using PELTELOR.ElreVia.Safety.POU;
 using _3S.ElreVia.SafetyChecker.CodeChecker;
 using _3S.ElreVia.SafetyEditor;
 

@@ -1,7 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Core.Documents;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Documents;
 
 namespace _3S.ElreVia.Safety
 {

@@ -1,12 +1,12 @@
 using System.Collections;
 using System.Collections.Generic;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.UndoManager;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.UndoManager;
+using PELTELOR.ElreVia.DeviceEditor;
 
 using _3S.ElreVia.SafetyChecker.CodeChecker;
 using _3S.ElreVia.SafetyChecker.InputAssistant;

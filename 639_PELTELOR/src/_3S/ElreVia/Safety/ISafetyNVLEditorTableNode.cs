@@ -1,7 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Controls.Controls;
 
 namespace _3S.ElreVia.Safety
 {

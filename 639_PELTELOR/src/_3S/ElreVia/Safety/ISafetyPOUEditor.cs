@@ -1,12 +1,12 @@
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Documents;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.UndoManager;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Documents;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.UndoManager;
 
 using _3S.ElreVia.SafetyChecker.CodeChecker;
 
-using _3S.ElreVia.Safety.POU;
+using PELTELOR.ElreVia.Safety.POU;
 
 namespace _3S.ElreVia.Safety
 {

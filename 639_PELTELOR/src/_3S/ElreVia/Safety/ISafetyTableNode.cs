@@ -1,8 +1,8 @@
 using System.Diagnostics.CodeAnalysis;
 
-using _3S.ElreVia.Core.Documents;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Documents;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Controls.Controls;
 
 namespace _3S.ElreVia.Safety
 {

@@ -7,8 +7,8 @@ namespace _3S.ElreVia.Safety
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
 
-    using _3S.ElreVia.Controls;
-    using _3S.ElreVia.Controls.Collections;
+    using PELTELOR.ElreVia.Controls;
+    using PELTELOR.ElreVia.Controls.Collections;
 	using _3S.ElreVia.Safety.Application;
 	using _3S.ElreVia.Safety.Compiler;
 	using _3S.ElreVia.Safety.Device;
@@ -17,8 +17,8 @@ namespace _3S.ElreVia.Safety
 	using _3S.ElreVia.Safety.Favorites;
 	using _3S.ElreVia.Safety.Library;
 	using _3S.ElreVia.Safety.Local;
-	using _3S.ElreVia.Safety.LogicalIO;
-	using _3S.ElreVia.Safety.POU;
+	using PELTELOR.ElreVia.Safety.LogicalIO;
+	using PELTELOR.ElreVia.Safety.POU;
 	using _3S.ElreVia.Safety.Sections;
 	using _3S.ElreVia.Safety.TaskConfig;
     using _3S.ElreVia.Safety.VarDecl;
@@ -26,43 +26,43 @@ namespace _3S.ElreVia.Safety
 
 	using _3S.ElreVia;
 	using _3S.ElreVia.AutoDeclare;
-	using _3S.ElreVia.Automation;
-	using _3S.ElreVia.Automation.DeviceEditor;
-	using _3S.ElreVia.Command;
-	using _3S.ElreVia.ComponentModel;
-	using _3S.ElreVia.ComponentModelCommon;
-	using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.Core.Engineering;
-	using _3S.ElreVia.Core.FileSystem;
-	using _3S.ElreVia.Core.InputAssistant;
-	using _3S.ElreVia.Core.LanguageModel;
-	using _3S.ElreVia.Core.MessageStore;
-	using _3S.ElreVia.Core.Options;
-	using _3S.ElreVia.Core.Project;
-	using _3S.ElreVia.Core.OnlineHelp;
-	using _3S.ElreVia.Core.Printing;
-	using _3S.ElreVia.Core.UndoManagement;
-	using _3S.ElreVia.Core.Views;
-	using _3S.ElreVia.Core.Online;
+	using PELTELOR.ElreVia.Automation;
+	using PELTELOR.ElreVia.Automation.DeviceEditor;
+	using PELTELOR.ElreVia.Command;
+	using PELTELOR.ElreVia.Core.ComponentModel;
+	using PELTELOR.ElreVia.ComponentModelCommon;
+	using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.Core.Engineering;
+	using PELTELOR.ElreVia.Core.FileSystem;
+	using PELTELOR.ElreVia.Core.InputAssistant;
+	using PELTELOR.ElreVia.Core.LanguageModel;
+	using PELTELOR.ElreVia.Core.MessageStore;
+	using PELTELOR.ElreVia.Core.Options;
+	using PELTELOR.ElreVia.Core.Project;
+	using PELTELOR.ElreVia.Core.OnlineHelp;
+	using PELTELOR.ElreVia.Core.Printing;
+	using PELTELOR.ElreVia.Core.UndoManagement;
+	using PELTELOR.ElreVia.Core.Views;
+	using PELTELOR.ElreVia.Core.Online;
 	using _3S.ElreVia.CrossReferenceView;
-	using _3S.ElreVia.DeviceObject;
-	using _3S.ElreVia.LicenseManagementObject;
-	using _3S.ElreVia.LibManObject;
-	using _3S.ElreVia.OnlineControl;
-	using _3S.ElreVia.OnlineUI;
-	using _3S.ElreVia.OnlineUICommon;
-    using _3S.ElreVia.OptionStorage;
-    using _3S.ElreVia.OptionStorageExtensionMethods;
-	using _3S.ElreVia.PlcLogicObject;
-	using _3S.ElreVia.NetworkVariablesObject;
-	using _3S.ElreVia.DeviceIdentification;
-    using _3S.ElreVia.MessageService;
-    using _3S.ElreVia.MessageStoreWin;
-    using _3S.ElreVia.MessageStoreUtilities;
+	using PELTELOR.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.LicenseManagementObject;
+	using PELTELOR.ElreVia.LibManObject;
+	using PELTELOR.ElreVia.OnlineControl;
+	using PELTELOR.ElreVia.OnlineUI;
+	using PELTELOR.ElreVia.OnlineUICommon;
+    using PELTELOR.ElreVia.OptionStorage;
+    using PELTELOR.ElreVia.OptionStorageExtensionMethods;
+	using PELTELOR.ElreVia.PlcLogicObject;
+	using PELTELOR.ElreVia.NetworkVariablesObject;
+	using PELTELOR.ElreVia.DeviceIdentification;
+    using PELTELOR.ElreVia.MessageService;
+    using PELTELOR.ElreVia.MessageStoreWin;
+    using PELTELOR.ElreVia.MessageStoreUtilities;
     using _3S.ElreVia.SafetyChecker;
-    using _3S.ElreVia.Utilities.Controls;
+    using PELTELOR.ElreVia.Utilities.Controls;
     using APEnvironment = _3S.ElreVia.SafetyEditor.APEnvironment;
 
 	#region class SafetyAutoDeclareService
@@ -635,7 +635,7 @@ namespace _3S.ElreVia.Safety
 		/// Forwards a view to the editor-based Invoke with no expression. A non-command call
 		/// therefore only declares something through the selection path and otherwise returns null.
 		/// </summary>
-		public void	Invoke(_3S.ElreVia.Core.Views.IEditorView editorView, long nPosition, int nLength, bool bInvokedByCommand, string stPreselectedType)
+		public void	Invoke(PELTELOR.ElreVia.Core.Views.IEditorView editorView, long nPosition, int nLength, bool bInvokedByCommand, string stPreselectedType)
 		{
                 if (editorView is ISafetyPOUEditorExtension)
                 {

@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.Core.Application;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Storages;
 using PELTELOR.ElreVia.SafetyChecker;
-using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
+using _3S.ElreVia.SafetyChecker.CodeChecker;
 
 namespace PELTELOR.ElreVia.SafetyChecker.MessageOutput {
 

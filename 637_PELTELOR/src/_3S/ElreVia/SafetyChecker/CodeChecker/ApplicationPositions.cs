@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Messages;
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 
 

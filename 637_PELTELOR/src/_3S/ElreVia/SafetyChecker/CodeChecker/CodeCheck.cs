@@ -6,7 +6,7 @@ using _3S.ElreVia.SafetyChecker.SK1.SCCInternal;
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Parser;
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Declarations;
-using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Instructions;
+using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Instructions;
 using _3S.ElreVia.SafetyEditor;
 using _3S.ElreVia.SafetyChecker.Test;
 

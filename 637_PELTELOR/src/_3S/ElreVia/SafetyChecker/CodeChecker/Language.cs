@@ -558,4 +558,4 @@ namespace _3S.ElreVia.SafetyChecker.CodeChecker
 
         private const string SAFELINT = "SAFELINT";
     }//Language
-}//PELTELOR.ElreVia.SafetyChecker.CodeChecker
+}//_3S.ElreVia.SafetyChecker.CodeChecker

@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Project;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.SafetyEditor.APEnvironment;
+using static _3S.ElreVia.SafetyEditor.APEnvironment;
 
 namespace PELTELOR.ElreVia.Safety.Application
 {

@@ -51,7 +51,7 @@ namespace PELTELOR.ElreVia.Safety.GVL
 			get
 			{
 				// Both icon sizes return the same safety GVL icon.
-				return PELTELOR.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Icons.SafetyIconGvl;
+				return _3S.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Icons.SafetyIconGvl;
 			}
 		}
 		
@@ -59,7 +59,7 @@ namespace PELTELOR.ElreVia.Safety.GVL
 		{
 			get
 			{
-				return PELTELOR.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Icons.SafetyIconGvl;
+				return _3S.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Icons.SafetyIconGvl;
 			}
 		}
 		

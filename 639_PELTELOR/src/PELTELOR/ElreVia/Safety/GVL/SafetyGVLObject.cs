@@ -12,7 +12,7 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Safety.VarDecl;
-using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
+using _3S.ElreVia.SafetyChecker.CodeChecker;
 using PELTELOR.ElreVia.SafetyEditor;
 using PELTELOR.ElreVia.SafetyEditor.CodeFormat;
 using PELTELOR.ElreVia.Safety.IL;

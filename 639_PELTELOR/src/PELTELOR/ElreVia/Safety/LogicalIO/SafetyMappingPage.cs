@@ -46,7 +46,7 @@ public class SafetyMappingPage : AbstractSafetyLogicalIOPage,
 
   private ISafetyMappingObject        _objAtStartOfTransaction;
 
-  private PELTELOR.ElreVia.Core.Objects.IUndoManager  _undoMgr = PELTELOR.ElreVia.SafetyEditor.APEnvironment.CreateUndoMgrObject();
+  private PELTELOR.ElreVia.Core.Objects.IUndoManager  _undoMgr = _3S.ElreVia.SafetyEditor.APEnvironment.CreateUndoMgrObject();
 
   private bool                       _propertiesChanged = false;
 
@@ -110,8 +110,8 @@ public class SafetyMappingPage : AbstractSafetyLogicalIOPage,
     // necessary for visual designer
     InitializeComponent();
 
-    _treeTableMapping.BackColor = PELTELOR.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Colors.SafetyColorLight;
-    _treeTableStack.BackColor = PELTELOR.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Colors.SafetyColorLight;
+    _treeTableMapping.BackColor = _3S.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Colors.SafetyColorLight;
+    _treeTableStack.BackColor = _3S.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Colors.SafetyColorLight;
 
     _mapObjectCurrent.ConnEditor = connEditor;
 
@@ -233,7 +233,7 @@ public class SafetyMappingPage : AbstractSafetyLogicalIOPage,
   private void _resetMappingButton_Click(object sender, System.EventArgs e) {
     // Any exception from the command is swallowed.
     try {
-      ((PELTELOR.ElreVia.Core.ICommandManager2) PELTELOR.ElreVia.SafetyEditor.APEnvironment.Engine.CommandManager).ExecuteCommand(GUIDRESETMAPPING, new string[0]);
+      ((PELTELOR.ElreVia.Core.ICommandManager2) _3S.ElreVia.SafetyEditor.APEnvironment.Engine.CommandManager).ExecuteCommand(GUIDRESETMAPPING, new string[0]);
     }
     catch (System.Exception){
     }
@@ -261,10 +261,10 @@ public class SafetyMappingPage : AbstractSafetyLogicalIOPage,
       mappObj.CommitObjectChange(mappOld);
     }
     catch(PELTELOR.ElreVia.SafetyEditor.CodeFormat.CodeFormatException) {
-      PELTELOR.ElreVia.SafetyEditor.APEnvironment.Engine.MessageService.Error(StringsSafety.ObjMappingFormatError);
+      _3S.ElreVia.SafetyEditor.APEnvironment.Engine.MessageService.Error(StringsSafety.ObjMappingFormatError);
     }
     catch(System.Exception ex) {
-      PELTELOR.ElreVia.SafetyEditor.APEnvironment.Engine.MessageService.Error(ex.Message
+      _3S.ElreVia.SafetyEditor.APEnvironment.Engine.MessageService.Error(ex.Message
         + StringsSafety.ObjOtherCheckManually);
     }
   }
@@ -352,7 +352,7 @@ public class SafetyMappingPage : AbstractSafetyLogicalIOPage,
   [System.Diagnostics.CodeAnalysis.SuppressMessage("AP.Naming", "MethodName")]
   private void ObjectMgr_ObjectModified(object sender, PELTELOR.ElreVia.Core.Objects.ObjectModifiedEventArgs e) {
     // Pin info is refreshed only when the modified object is a safety application object.
-    PELTELOR.ElreVia.Core.Objects.IMetaObjectStub metaObj = PELTELOR.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.GetMetaObjectStub(e.ProjectHandle, e.ObjectGuid);
+    PELTELOR.ElreVia.Core.Objects.IMetaObjectStub metaObj = _3S.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.GetMetaObjectStub(e.ProjectHandle, e.ObjectGuid);
     if (typeof(PELTELOR.ElreVia.Safety.Application.SafetyApplicationObject).IsAssignableFrom(metaObj.ObjectType)) {
       UpdatePinInfo(false);
     }
@@ -373,7 +373,7 @@ public class SafetyMappingPage : AbstractSafetyLogicalIOPage,
   /// attached. On a name failure all child controls are removed and the page stays empty.
   /// </summary>
   protected override void OnHandleCreated(System.EventArgs e) {
-    if (PELTELOR.ElreVia.SafetyEditor.APEnvironment.Engine.Projects.PrimaryProject == null) {
+    if (_3S.ElreVia.SafetyEditor.APEnvironment.Engine.Projects.PrimaryProject == null) {
       return;
     }
 
@@ -423,9 +423,9 @@ public class SafetyMappingPage : AbstractSafetyLogicalIOPage,
     _treeTableMapping.MouseUp   += new System.Windows.Forms.MouseEventHandler(OnMappingTableViewMouseUp);
     _treeTableMapping.FocusedColumnChanged += new System.EventHandler(OnMappingTableSelectionChanged);
     _treeTableMapping.SelectionChanged += new System.EventHandler(OnMappingTableSelectionChanged);
-    PELTELOR.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.ObjectModified += new PELTELOR.ElreVia.Core.Objects.ObjectModifiedEventHandler(this.ObjectMgr_ObjectModified);
-    PELTELOR.ElreVia.SafetyEditor.APEnvironment.OnlineMgr.AfterApplicationLogin += new PELTELOR.ElreVia.Core.Online.AfterApplicationLoginEventHandler(this.OnlineMgr_AfterApplicationLogin);
-    PELTELOR.ElreVia.SafetyEditor.APEnvironment.OnlineMgr.AfterApplicationLogout += new PELTELOR.ElreVia.Core.Online.AfterApplicationLogoutEventHandler(this.OnlineMgr_AfterApplicationLogout);
+    _3S.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.ObjectModified += new PELTELOR.ElreVia.Core.Objects.ObjectModifiedEventHandler(this.ObjectMgr_ObjectModified);
+    _3S.ElreVia.SafetyEditor.APEnvironment.OnlineMgr.AfterApplicationLogin += new PELTELOR.ElreVia.Core.Online.AfterApplicationLoginEventHandler(this.OnlineMgr_AfterApplicationLogin);
+    _3S.ElreVia.SafetyEditor.APEnvironment.OnlineMgr.AfterApplicationLogout += new PELTELOR.ElreVia.Core.Online.AfterApplicationLogoutEventHandler(this.OnlineMgr_AfterApplicationLogout);
   }
   /// <summary>
   /// InvalidProjectHandleException is swallowed, so destroying the handle never raises it.
@@ -434,9 +434,9 @@ public class SafetyMappingPage : AbstractSafetyLogicalIOPage,
     try {
       base.OnHandleDestroyed(e);
     
-      if(PELTELOR.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.ExistsObject (_nProjectHandle, _devObjGuid) && 
+      if(_3S.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.ExistsObject (_nProjectHandle, _devObjGuid) && 
         !this.IsDevObjectRenamed() && !_bRenamingStillInProgress) {
-        if (PELTELOR.ElreVia.SafetyEditor.APEnvironment.Engine.Projects.GetProjectByHandle(_nProjectHandle) != null) {
+        if (_3S.ElreVia.SafetyEditor.APEnvironment.Engine.Projects.GetProjectByHandle(_nProjectHandle) != null) {
           IOHelpers.CheckObjNameOnOpenAndCloseEditor(_connEditor, _mapObjectCurrent.ObjectName);
 
         }
@@ -444,7 +444,7 @@ public class SafetyMappingPage : AbstractSafetyLogicalIOPage,
         // The corruption message is suppressed when PropertiesChanged is set, and the flag is
         // reset here.
         if (!_mapObjectCurrent.CheckPresentationBaseConsistency() && !PropertiesChanged) {
-          PELTELOR.ElreVia.Core.IMessageService msg = PELTELOR.ElreVia.SafetyEditor.APEnvironment.Engine.MessageService;
+          PELTELOR.ElreVia.Core.IMessageService msg = _3S.ElreVia.SafetyEditor.APEnvironment.Engine.MessageService;
           msg.Error(string.Format(StringsSafety.ObjectDataCorruptedNoDisplay, _mapObjectCurrent.ObjectName));
         }
         else if (PropertiesChanged)
@@ -458,9 +458,9 @@ public class SafetyMappingPage : AbstractSafetyLogicalIOPage,
       _treeTableMapping.MouseUp   -= new System.Windows.Forms.MouseEventHandler(OnMappingTableViewMouseUp);
       _treeTableMapping.FocusedColumnChanged -= new System.EventHandler(OnMappingTableSelectionChanged);
       _treeTableMapping.SelectionChanged -= new System.EventHandler(OnMappingTableSelectionChanged);
-      PELTELOR.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.ObjectModified -= new PELTELOR.ElreVia.Core.Objects.ObjectModifiedEventHandler(this.ObjectMgr_ObjectModified);
-      PELTELOR.ElreVia.SafetyEditor.APEnvironment.OnlineMgr.AfterApplicationLogin -= new PELTELOR.ElreVia.Core.Online.AfterApplicationLoginEventHandler(this.OnlineMgr_AfterApplicationLogin);
-      PELTELOR.ElreVia.SafetyEditor.APEnvironment.OnlineMgr.AfterApplicationLogout -= new PELTELOR.ElreVia.Core.Online.AfterApplicationLogoutEventHandler(this.OnlineMgr_AfterApplicationLogout);
+      _3S.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.ObjectModified -= new PELTELOR.ElreVia.Core.Objects.ObjectModifiedEventHandler(this.ObjectMgr_ObjectModified);
+      _3S.ElreVia.SafetyEditor.APEnvironment.OnlineMgr.AfterApplicationLogin -= new PELTELOR.ElreVia.Core.Online.AfterApplicationLoginEventHandler(this.OnlineMgr_AfterApplicationLogin);
+      _3S.ElreVia.SafetyEditor.APEnvironment.OnlineMgr.AfterApplicationLogout -= new PELTELOR.ElreVia.Core.Online.AfterApplicationLogoutEventHandler(this.OnlineMgr_AfterApplicationLogout);
     } 
     catch(PELTELOR.ElreVia.Core.Objects.InvalidProjectHandleException){
     }
@@ -549,7 +549,7 @@ public class SafetyMappingPage : AbstractSafetyLogicalIOPage,
     }
   }
   protected override void OnLoad(System.EventArgs e) {
-    if (PELTELOR.ElreVia.SafetyEditor.APEnvironment.Engine.Projects.PrimaryProject == null) {
+    if (_3S.ElreVia.SafetyEditor.APEnvironment.Engine.Projects.PrimaryProject == null) {
       return;
     }
     base.OnLoad(e);
@@ -673,11 +673,11 @@ public class SafetyMappingPage : AbstractSafetyLogicalIOPage,
     _modelInstances = new InstancesModel(this);
     _treeTableStack.Model = _modelInstances;
 
-    string stMetaObjectName = PELTELOR.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.GetMetaObjectStub(_nProjectHandle, _devObjGuid).Name;
+    string stMetaObjectName = _3S.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.GetMetaObjectStub(_nProjectHandle, _devObjGuid).Name;
     string stError;
     if(!IsDevObjectRenamed() && !_bRenamingStillInProgress && 
       !AbstractSafetyCodeObject.CheckObjNamePreOpenEditor(stMetaObjectName, _mapObjectCurrent.ObjectName, out stError)) {
-      PELTELOR.ElreVia.SafetyEditor.APEnvironment.Engine.MessageService.Error(stError);
+      _3S.ElreVia.SafetyEditor.APEnvironment.Engine.MessageService.Error(stError);
       throw new SafetyException(stError);
     }
     _modelInstances.Refill();
@@ -1078,7 +1078,7 @@ public class SafetyMappingPage : AbstractSafetyLogicalIOPage,
       PELTELOR.ElreVia.DeviceObject.IDeviceObject devObj =
         IOHelpers.GetDeviceObjectReference (
         objMapping.DeviceObjectGuid,
-        PELTELOR.ElreVia.SafetyEditor.APEnvironment.Engine.Projects.PrimaryProject.Handle, false);
+        _3S.ElreVia.SafetyEditor.APEnvironment.Engine.Projects.PrimaryProject.Handle, false);
 
       ISafetyApplicationObject mainSit =
         ObjectsCommon.FindParentSafetyAppObject (devObj);
@@ -1738,7 +1738,7 @@ public class SafetyMappingPage : AbstractSafetyLogicalIOPage,
     } else if (e.Button == System.Windows.Forms.MouseButtons.Right) {
 
       // A right click shows the frame's context menu at the mouse position.
-      PELTELOR.ElreVia.SafetyEditor.APEnvironment.Engine.Frame.DisplayContextMenu(
+      _3S.ElreVia.SafetyEditor.APEnvironment.Engine.Frame.DisplayContextMenu(
         System.Guid.Empty,
         (System.Guid[]) null,
         (PELTELOR.ElreVia.Core.Views.ContextMenuFilterCallback) null,
@@ -1839,7 +1839,7 @@ public class SafetyMappingPage : AbstractSafetyLogicalIOPage,
           viewNode.GetBounds (nColumnIndex, PELTELOR.ElreVia.Controls.Controls.CellBoundsPortion.Cell);
 
         cms.Renderer   = new System.Windows.Forms.ToolStripProfessionalRenderer( new PELTELOR.ElreVia.Controls.Common.SandBarColorTable());
-        cms.BackColor  = PELTELOR.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Colors.SafetyColorLight;
+        cms.BackColor  = _3S.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Colors.SafetyColorLight;
         // The menu opens one pixel below the bottom edge of the cell.
         cms.Show(_treeTableMapping, new System.Drawing.Point(bounds.Left, bounds.Bottom + 1));
       }

@@ -528,7 +528,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
 
 			seqInput = _switchStatements;
 
-			if (PELTELOR.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 6, 0))
+			if (_3S.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 6, 0))
 			{
 				if (ibtp.Input != null)
 				{
@@ -842,7 +842,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
 
 			string boxType	=	stBoxType;
 
-			if (PELTELOR.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 1, 10))
+			if (_3S.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 1, 10))
 			{
 				if (dotPos >= 0)
 				{
@@ -863,7 +863,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
 				{
 					string	stParamName	=	names[n].Trim();
 
-					if (PELTELOR.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 1, 10))
+					if (_3S.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 1, 10))
 					{
 						stParamName	=	stParamName.ToUpperInvariant();
 					}

@@ -1,5 +1,5 @@
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.SafetyEditor.APEnvironment;
+using static _3S.ElreVia.SafetyEditor.APEnvironment;
 
 namespace PELTELOR.ElreVia.Safety.NWLImplementation
 {
@@ -31,9 +31,9 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
         /// <summary>
         /// Adding the same triple twice keeps the first entry and still returns its name.
         /// </summary>
-        public string Add(string stActionName, long lIdMajor, int nIdMinor)
+        public string Add(string stActionName, long lIdMajor, int iIndex)
         {
-            string stImplVarName = GetImplicitVariableName(stActionName, lIdMajor, nIdMinor);
+            string stImplVarName = GetImplicitVariableName(stActionName, lIdMajor, iIndex);
             if (!_implVariables.ContainsKey(stImplVarName))
             {
                 _implVariables.Add(stImplVarName, new ImplicitVariable(stImplVarName));

@@ -24,9 +24,9 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
 				IBoxTreeBox box = inwlItem as IBoxTreeBox;
 				// Operator.None means the box type still names a callable block, so the box is
 				// left as it is.
-				LanguageModel.Operator op = Common.GetOperator( box.BoxType );
+				Core.LanguageModel.Operator op = Common.GetOperator( box.BoxType );
 
-				if( op != LanguageModel.Operator.None )
+				if( op != Core.LanguageModel.Operator.None )
 				{
 					// repair source code because a lib update has changed a function block to a function
 					box.CallType = op;

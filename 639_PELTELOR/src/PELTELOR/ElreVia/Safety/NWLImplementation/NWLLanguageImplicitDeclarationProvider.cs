@@ -73,13 +73,13 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
                 {
                     if (_bPouMethod)
                     {
-                        if (PELTELOR.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 2, 0))
+                        if (_3S.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 2, 0))
                         {
                             stAttribute += "{attribute 'instancevar'} ";
                             _bInstanceVarAttributeDeclared = true;
                         }
                     }
-                    else if (PELTELOR.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 3, 30))
+                    else if (_3S.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 3, 30))
                     {
                         if(_bFunction)
                         {
@@ -106,7 +106,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
                     stR_F_TRIG = "F_TRIG";
                 }
 
-                if (PELTELOR.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 1, 0))
+                if (_3S.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 1, 0))
                 {
                     if (string.IsNullOrEmpty(_stActionName))
                     {
@@ -124,7 +124,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
                 {
                     string stActionPart = string.IsNullOrEmpty(_stActionName) ? string.Empty : "_" + _stActionName;
 
-                    if (PELTELOR.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 4, 0))
+                    if (_3S.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 4, 0))
                     {
                         stRT_FT = "_" + stRT_FT;
                     }
@@ -171,7 +171,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
                             stAttribute += "{attribute 'instancevar'} ";
                             _bInstanceVarAttributeDeclared = true;
                         }
-                        else if (PELTELOR.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 3, 30))
+                        else if (_3S.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 3, 30))
                         {
                             if(_bFunction)
                             {
@@ -198,7 +198,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
                         stR_F_TRIG = "F_TRIG";
                     }
 
-                    if (PELTELOR.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 1, 0))
+                    if (_3S.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 1, 0))
                     {
                         if (string.IsNullOrEmpty(_stActionName))
                         {
@@ -215,7 +215,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
                     {
                         string stActionPart = string.IsNullOrEmpty(_stActionName) ? string.Empty : "_" + _stActionName;
 
-                        if (PELTELOR.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 4, 0))
+                        if (_3S.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 4, 0))
                         {
                             stRT_FT = "_" + stRT_FT;
                         }
@@ -281,7 +281,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
 	                {
 		                _stringbuilder.Append("VAR\r\n\t{implicit on}\r\n");
 	                }
-                if (PELTELOR.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 1, 0))
+                if (_3S.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 1, 0))
                 {
                     if (_stActionName != null)
                         _stringbuilder.Append("\t{attribute 'hide'} __" + _stActionName + Common.EnEno + ibtb.Id.ToString() + " : BOOL;\r\n");
@@ -308,8 +308,8 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
             // at most one box per tree takes the top-level path.
             _bTopLevelElement = false;
 
-            if (PELTELOR.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 2, 0) ||
-                PELTELOR.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 5, 40) && !PELTELOR.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 0, 0))
+            if (_3S.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 2, 0) ||
+                _3S.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 5, 40) && !_3S.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 0, 0))
             {
                 // support for operators
                 IBoxTreeBox6 ibtb6 = ibtb as IBoxTreeBox6;
@@ -368,7 +368,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
 	            {
 		            _stringbuilder.Append("VAR\r\n\t{implicit on}\r\n");
 	            }
-                if (PELTELOR.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 1, 0))
+                if (_3S.ElreVia.SafetyEditor.APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 1, 0))
                 {
                     if (string.IsNullOrEmpty(_stActionName))
                         _stringbuilder.Append("\t{attribute 'hide'} __B" + ibtdm.VarId.ToString() + " : __LAZY;\r\n");

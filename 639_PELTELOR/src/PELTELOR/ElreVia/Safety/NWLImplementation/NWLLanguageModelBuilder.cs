@@ -5,7 +5,7 @@ using PELTELOR.ElreVia.Core.Engine;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Engine;
 using PELTELOR.ElreVia.Safety.NWLObject;
-using PELTELOR.ElreVia.SafetyEditor.APEnvironment;
+using static _3S.ElreVia.SafetyEditor.APEnvironment;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.Safety.NWLImplementation

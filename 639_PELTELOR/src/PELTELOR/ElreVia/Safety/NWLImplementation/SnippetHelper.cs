@@ -22,7 +22,7 @@ using PELTELOR.ElreVia.Safety.NWLObject;
 using PELTELOR.ElreVia.Safety.ProjectSafetyAPI;
 using PELTELOR.ElreVia.Refactoring;
 using PELTELOR.ElreVia.SafetyEditor;
-using PELTELOR.ElreVia.ComponentModel;
+using PELTELOR.ElreVia.Core.ComponentModel;
 
 namespace PELTELOR.ElreVia.Safety.NWLImplementation
 {

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.SafetyEditor.APEnvironment;
+using static _3S.ElreVia.SafetyEditor.APEnvironment;
 
 namespace PELTELOR.ElreVia.Safety.NetVar
 {

@@ -36,51 +36,51 @@ namespace PELTELOR.ElreVia.Safety.NetVar
             {
                 // Without a primary project there is no handle to look up objects, so the default
                 // label is kept.
-                if (PELTELOR.ElreVia.SafetyEditor.APEnvironment.Engine.Projects.PrimaryProject != null)
+                if (_3S.ElreVia.SafetyEditor.APEnvironment.Engine.Projects.PrimaryProject != null)
                 {
-                    int nHandle = PELTELOR.ElreVia.SafetyEditor.APEnvironment.Engine.Projects.PrimaryProject.Handle;
+                    int nHandle = _3S.ElreVia.SafetyEditor.APEnvironment.Engine.Projects.PrimaryProject.Handle;
                     // The cast assumes objects implementing ISafetyNVLReceiverObject are
                     // SafetyNVLReceiverObject instances. Any other implementation would throw
                     // here.
-                    SafetyNVLReceiverObject receiverObj = (SafetyNVLReceiverObject)PELTELOR.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.GetObjectToRead(nHandle, metaObjectStub.ObjectGuid).Object;
+                    SafetyNVLReceiverObject receiverObj = (SafetyNVLReceiverObject)_3S.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.GetObjectToRead(nHandle, metaObjectStub.ObjectGuid).Object;
                     if (receiverObj != null)
                     {
                         Guid senderGuid = receiverObj.AssociatedSender;
                         // display appropriate name of the corresponding sender
 					    if (senderGuid != Guid.Empty && SafetyNVLHelper.IsAssociatedSenderValid(senderGuid))
                         {
-                            IMetaObjectStub senderObj = PELTELOR.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.GetMetaObjectStub(nHandle, senderGuid);
-                            IMetaObjectStub senderParentObj = PELTELOR.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.GetMetaObjectStub(nHandle, senderObj.ParentObjectGuid);
+                            IMetaObjectStub senderObj = _3S.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.GetMetaObjectStub(nHandle, senderGuid);
+                            IMetaObjectStub senderParentObj = _3S.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.GetMetaObjectStub(nHandle, senderObj.ParentObjectGuid);
                             // For example, a receiver "R1" linked to sender "S1" under "App" shows
                             // as "R1 [->App.S1]".
                             stText = metaObjectStub.Name + " [->" + senderParentObj.Name + "." + senderObj.Name + "]";
 						    // Asks the primary thread to redraw the sender node so its "[<-...]"
 						    // label picks up this link. The request is posted from inside
 						    // rendering.
-						    PELTELOR.ElreVia.SafetyEditor.APEnvironment.Engine.InvokeInPrimaryThread(new Action(delegate { control.UpdateNodes(new Guid[] { senderGuid }); }), (object[])null, true);
+						    _3S.ElreVia.SafetyEditor.APEnvironment.Engine.InvokeInPrimaryThread(new Action(delegate { control.UpdateNodes(new Guid[] { senderGuid }); }), (object[])null, true);
                         }
                     }
                 }
 			}
 			else if (typeof(ISafetyNVLSenderObject).IsAssignableFrom(metaObjectStub.ObjectType))
 			{
-                if (PELTELOR.ElreVia.SafetyEditor.APEnvironment.Engine.Projects.PrimaryProject != null)
+                if (_3S.ElreVia.SafetyEditor.APEnvironment.Engine.Projects.PrimaryProject != null)
                 {
-                    int nHandle = PELTELOR.ElreVia.SafetyEditor.APEnvironment.Engine.Projects.PrimaryProject.Handle;
+                    int nHandle = _3S.ElreVia.SafetyEditor.APEnvironment.Engine.Projects.PrimaryProject.Handle;
                     // Every object in the project is scanned for each sender rendered, so the cost
                     // grows with project size.
-                    Guid[] guidObjectSystemObjects = PELTELOR.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.GetAllObjects(nHandle);
+                    Guid[] guidObjectSystemObjects = _3S.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.GetAllObjects(nHandle);
 
                     int nCounter = 0;
                     // run throw all other objects to detect the assigned receivers
                     for (int counter = 0; counter < guidObjectSystemObjects.Length; counter++)
                     {
-                        IMetaObjectStub sysObjMetaStub = PELTELOR.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.GetMetaObjectStub(nHandle, guidObjectSystemObjects[counter]);
+                        IMetaObjectStub sysObjMetaStub = _3S.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.GetMetaObjectStub(nHandle, guidObjectSystemObjects[counter]);
                         // we are only interessted in SafetyNVLReceiver(s)
                         if (sysObjMetaStub != null && typeof(ISafetyNVLReceiverObject).IsAssignableFrom(sysObjMetaStub.ObjectType))
                         {
                             // get assigned sender
-                            SafetyNVLReceiverObject receiverObj = (SafetyNVLReceiverObject)PELTELOR.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.GetObjectToRead(nHandle, guidObjectSystemObjects[counter]).Object;
+                            SafetyNVLReceiverObject receiverObj = (SafetyNVLReceiverObject)_3S.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.GetObjectToRead(nHandle, guidObjectSystemObjects[counter]).Object;
                             if (receiverObj != null && metaObjectStub.ObjectGuid == receiverObj.AssociatedSender)
                             {
                                 // The first matching receiver is named, as in "S1 [<-App.R1]". A
@@ -90,7 +90,7 @@ namespace PELTELOR.ElreVia.Safety.NetVar
                                 // display the name of the first one including a extra "..." if more then 1 currently assigned
                                 if (nCounter == 1)
                                 {
-                                    IMetaObjectStub receiverParentObj = PELTELOR.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.GetMetaObjectStub(nHandle, sysObjMetaStub.ParentObjectGuid);
+                                    IMetaObjectStub receiverParentObj = _3S.ElreVia.SafetyEditor.APEnvironment.ObjectMgr.GetMetaObjectStub(nHandle, sysObjMetaStub.ParentObjectGuid);
                                     stText = metaObjectStub.Name + " [<-" + receiverParentObj.Name + "." + receiverObj.ObjectName + "]";
                                 }
                                 else

@@ -1,7 +1,7 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Online;
 using _3S.ElreVia.SafetyEditor;
 
 namespace _3S.ElreVia.ProfinetIO.ConfigControls

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 
-using _3S.ElreVia.Safety.POU;
+using PELTELOR.ElreVia.Safety.POU;
 
 namespace _3S.ElreVia.Safety.Application
 {

@@ -4,21 +4,21 @@ using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Diagnostics.CodeAnalysis;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.ApplicationObject;
 using _3S.ElreVia.SafetyEditor;
-using _3S.ElreVia.Safety.LogicalIO;
-using _3S.ElreVia.Safety.POU;
-using _3S.ElreVia.Safety.GVL;
+using PELTELOR.ElreVia.Safety.LogicalIO;
+using PELTELOR.ElreVia.Safety.POU;
+using PELTELOR.ElreVia.Safety.GVL;
 using _3S.ElreVia.Safety.NetVar;
 using _3S.ElreVia.SafetyEditor.PinUtil;
 using _3S.ElreVia.Safety.Compiler;
 using _3S.ElreVia.Safety.Wrapper;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.DeviceObject;
 using _3S.ElreVia.SafetyChecker;
 using _3S.ElreVia.SafetyChecker.CodeChecker;
 using _3S.ElreVia.Safety.Test;
@@ -30,7 +30,7 @@ namespace _3S.ElreVia.Safety.Application
     /// implements SAFETY application object in SAFETY database plugin
     /// </summary>
     public partial class SafetyApplicationObject : AbstractSafetyCodeObject, ISafetyApplicationObject4, ISafetyApplicationObject3
-    , _3S.ElreVia.Core.Online.IOnlineApplicationObject3
+    , PELTELOR.ElreVia.Core.Online.IOnlineApplicationObject3
     #region include interface ISafetyCodeProvider
     // 2006/06/29: added interface ISafetyCodeProvider for implementation of new dependancy
     // resolution mechanism in SafeChecker PlugIn

@@ -3,10 +3,10 @@ namespace _3S.ElreVia.Safety.Application
   using System;
   using System.Collections.Generic;
 
-  using _3S.ElreVia.Core.LanguageModel;
-  using _3S.ElreVia.DeviceObject;
+  using PELTELOR.ElreVia.Core.LanguageModel;
+  using PELTELOR.ElreVia.DeviceObject;
   using _3S.ElreVia.SafetyEditor;
-  using _3S.ElreVia.SafetyEditor.MonUtil;
+  using PELTELOR.ElreVia.SafetyEditor.MonUtil;
 
   /// <summary>
   /// Monitoring of an opened Safety Application

@@ -2,17 +2,17 @@ using System;
 using System.Drawing;
 
 using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Storage;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.FileManagement;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.Templates;
-using _3S.ElreVia.Core.Dialogs;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Storage;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.FileManagement;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Templates;
+using PELTELOR.ElreVia.Core.Dialogs;
+using PELTELOR.ElreVia.Core.Views;
 using _3S.ElreVia.SafetyEditor;
 
 namespace _3S.ElreVia.Safety.Application

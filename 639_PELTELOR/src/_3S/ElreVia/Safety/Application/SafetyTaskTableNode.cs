@@ -1,15 +1,15 @@
 using System;
 
 using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Storage;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Collections;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Storage;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Collections;
 using _3S.ElreVia.ProjectCompare;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 
 namespace _3S.ElreVia.Safety.Application
 {

@@ -5,10 +5,10 @@ using System.Drawing;
 using _3S.ElreVia;
 using _3S.ElreVia.Safety;
 
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Actions;
-using _3S.ElreVia.Commands;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Actions;
+using PELTELOR.ElreVia.Commands;
 
 namespace _3S.ElreVia.Safety.Application
 {

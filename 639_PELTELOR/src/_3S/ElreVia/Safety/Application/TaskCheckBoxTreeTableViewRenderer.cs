@@ -2,11 +2,11 @@ using System;
 using System.Drawing;
 
 using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.DeviceObject;
 using _3S.ElreVia.SafetyEditor;
 
 namespace _3S.ElreVia.Safety.Application

@@ -1,14 +1,14 @@
 using System.Windows.Forms;
 
 using _3S.ElreVia;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Dialogs;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Templates;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Dialogs;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Templates;
+using PELTELOR.ElreVia.DeviceObject;
 using _3S.ElreVia.ProjectCompare;
 
 namespace _3S.ElreVia.Safety.Application

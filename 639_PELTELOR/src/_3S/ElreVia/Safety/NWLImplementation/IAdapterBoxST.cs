@@ -1,4 +1,4 @@
-using _3S.ElreVia.Safety.NWLObject;
+using PELTELOR.ElreVia.Safety.NWLObject;
 
 namespace _3S.ElreVia.Safety.NWLImplementation
 {

@@ -1,5 +1,5 @@
 using System;
-using _3S.ElreVia.Safety.NWLObject;
+using PELTELOR.ElreVia.Safety.NWLObject;
 
 #pragma warning disable 1591
 

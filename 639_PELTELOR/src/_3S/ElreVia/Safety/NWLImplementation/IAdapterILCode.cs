@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using _3S.ElreVia.Safety.NWLObject;
+using PELTELOR.ElreVia.Safety.NWLObject;
 
 namespace _3S.ElreVia.Safety.NWLImplementation
 {

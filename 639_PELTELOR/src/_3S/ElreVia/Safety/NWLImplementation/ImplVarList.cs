@@ -1,5 +1,5 @@
 using System;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 
 namespace _3S.ElreVia.Safety.NWLImplementation
 {

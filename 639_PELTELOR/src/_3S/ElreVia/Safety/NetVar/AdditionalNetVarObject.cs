@@ -1,5 +1,5 @@
 using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.NVLObject;
+using PELTELOR.ElreVia.NVLObject;
 using System;
 
 namespace _3S.ElreVia.Safety.NetVar
@@ -14,7 +14,7 @@ namespace _3S.ElreVia.Safety.NetVar
 		private INetVarProperties _nvpProperties;
 		private String _stGVLInstance = String.Empty;
 		private String _stGVLParameterInstance = String.Empty;
-		private System.Collections.Generic.List<_3S.ElreVia.DeviceObject.IAdditionalModuleParameter> _liParameters = new System.Collections.Generic.List<_3S.ElreVia.DeviceObject.IAdditionalModuleParameter>();
+		private System.Collections.Generic.List<PELTELOR.ElreVia.DeviceObject.IAdditionalModuleParameter> _liParameters = new System.Collections.Generic.List<PELTELOR.ElreVia.DeviceObject.IAdditionalModuleParameter>();
 
 		public AdditionalNetVarObject(Guid guidObjGuid, Guid guidMsgGuid, INetVarProperties nvpProperties)
 		{

@@ -3,9 +3,9 @@ namespace _3S.ElreVia.Safety.NetVar
 	using System;
 	using System.Collections.Generic;
 
-	using _3S.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.Core.Objects;
 	using _3S.ElreVia.SafetyEditor;
-	using _3S.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.DeviceObject;
 
 	public class ModuleIdManager
 	{

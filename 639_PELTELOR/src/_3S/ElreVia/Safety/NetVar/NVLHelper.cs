@@ -6,25 +6,25 @@ namespace _3S.ElreVia.Safety.NetVar
 	using System.Linq;
 	using System.Text;
 
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.Core.LanguageModel;
-	using _3S.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.Core.LanguageModel;
+	using PELTELOR.ElreVia.Core;
 	using _3S.ElreVia.SafetyEditor.CodeFormat;
 	using _3S.ElreVia.SafetyEditor;
-	using _3S.ElreVia.Core.Compile;
-	using _3S.ElreVia.ApplicationObject;
-	using _3S.ElreVia.CommandObject;
+	using PELTELOR.ElreVia.Core.Compile;
+	using PELTELOR.ElreVia.ApplicationObject;
+	using PELTELOR.ElreVia.CommandObject;
 
-	using _3S.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.DeviceObject;
 	using System.Diagnostics;
 	using System.Security.Cryptography;
 
-	using _3S.ElreVia.PlcLogicObject;
+	using PELTELOR.ElreVia.PlcLogicObject;
 	using _3S.ElreVia.SafetyEditor.UI;
-	using _3S.ElreVia.CoreSafety;
+	using PELTELOR.ElreVia.CoreSafety;
 	using _3S.ElreVia.GVLObject;
-	using _3S.ElreVia.Core.TargetSettings;
-	using _3S.ElreVia.SafetyEditor.TargetSettings;
+	using PELTELOR.ElreVia.Core.TargetSettings;
+	using PELTELOR.ElreVia.SafetyEditor.TargetSettings;
 
 	public static class NVLHelper
 	{

@@ -2,18 +2,18 @@ namespace _3S.ElreVia.Safety.NetVar
 {
 	using System;
 
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.LanguageModel;
-	using _3S.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.LanguageModel;
+	using PELTELOR.ElreVia.Core.Objects;
 	using _3S.ElreVia.SafetyEditor.CodeFormat;
 	using _3S.ElreVia.SafetyEditor;
-	using _3S.ElreVia.ApplicationObject;
+	using PELTELOR.ElreVia.ApplicationObject;
 
-	using _3S.ElreVia.DeviceObject;
-	using _3S.ElreVia.Core.TargetSettings;
-	using _3S.ElreVia.SafetyEditor.TargetSettings;
+	using PELTELOR.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.Core.TargetSettings;
+	using PELTELOR.ElreVia.SafetyEditor.TargetSettings;
 
-	using _3S.ElreVia.PlcLogicObject;
+	using PELTELOR.ElreVia.PlcLogicObject;
 
 
 	/// <summary>

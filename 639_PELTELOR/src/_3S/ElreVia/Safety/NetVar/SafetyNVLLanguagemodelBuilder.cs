@@ -3,15 +3,15 @@ namespace _3S.ElreVia.Safety.NetVar
 	using System;
 	using System.Text;
 
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.LanguageModel;
-	using _3S.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.LanguageModel;
+	using PELTELOR.ElreVia.Core.Objects;
 	using _3S.ElreVia.SafetyEditor.CodeFormat;
 	using _3S.ElreVia.SafetyEditor;
 	using System.Diagnostics;
 	using System.Xml;
 	using System.IO;
-	using _3S.ElreVia.ApplicationObject;
+	using PELTELOR.ElreVia.ApplicationObject;
 
 	/// <summary>
 	/// This class builds the complete language model for either a SafeSender or a SafeReceiver

@@ -1,8 +1,8 @@
 using System;
 using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Core.Object;
-using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
-using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
+using _3S.ElreVia.SafetyChecker.CodeChecker;
+using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Semantic;
 

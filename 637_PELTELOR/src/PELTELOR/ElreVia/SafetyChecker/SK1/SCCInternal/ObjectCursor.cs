@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Core.FormatLibKeelAsn;
 using PELTELOR.ElreVia.Core.Object;
-using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
-using PELTELOR.ElreVia.SafetyChecker.CodeChecker.Finding;
-using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
+using _3S.ElreVia.SafetyChecker.CodeChecker;
+using _3S.ElreVia.SafetyChecker.CodeChecker.Finding;
+using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Semantic;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Syntax;
@@ -21,7 +21,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal
 		// In   Application   Out aggregate
 		private List<ICodeObject> _appObjects;
 
-		private PELTELOR.ElreVia.SafetyChecker.CodeChecker.ApplicationPositions _appPositions;
+		private _3S.ElreVia.SafetyChecker.CodeChecker.ApplicationPositions _appPositions;
 
 		// In   ApplicationPositions _appPositions           Out aggregate
 		private List<ObjectAttributes> _appObjectAttributes;
@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal
 
 
 		// In   _appObjects    Out   _pEnumCob, _nEnd
-		internal static ObjectCursor NewCursorAndAttributes(List<ICodeObject> lcoApp/*or a range*/, PELTELOR.ElreVia.SafetyChecker.CodeChecker.ApplicationPositions appPositions, int nSignificantCharacters)
+		internal static ObjectCursor NewCursorAndAttributes(List<ICodeObject> lcoApp/*or a range*/, _3S.ElreVia.SafetyChecker.CodeChecker.ApplicationPositions appPositions, int nSignificantCharacters)
 		{
 			ObjectCursor ocur = new ObjectCursor(lcoApp, appPositions, nSignificantCharacters);
 			return ocur;

@@ -15,11 +15,11 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal
     using PELTELOR.ElreVia.Core.Services;
     using System.Xml.Serialization;
     using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Analysis;
-    using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
+    using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
     using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Execution;
     using PELTELOR.ElreVia.SafetyEditor;
     using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Common;
-    using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
+    using _3S.ElreVia.SafetyChecker.CodeChecker;
     using PELTELOR.ElreVia.Core.Objects;
 
     [ConditionalActivateMessagesAttribute("AP.Safety")]
@@ -30,7 +30,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal
 
         internal abstract int SignificantCharacters { get; }
         internal abstract ICodeObject PObject { get; }
-        internal abstract PELTELOR.ElreVia.SafetyChecker.CodeChecker.CodeObjectPositions PPositions { get; }
+        internal abstract _3S.ElreVia.SafetyChecker.CodeChecker.CodeObjectPositions PPositions { get; }
         internal abstract ObjectAttributes PAttribs { get; }
         internal abstract bool PIsLibraryElement { get; }
 

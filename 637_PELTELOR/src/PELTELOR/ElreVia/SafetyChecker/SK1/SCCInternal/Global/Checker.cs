@@ -1,6 +1,6 @@
 using System;
-using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Declarations;
-using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
+using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Declarations;
+using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
 
 namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Global;
@@ -221,7 +221,7 @@ internal static class Checker
 			return true;
 		}
 		FullScope pDecl = vardeclattr.PDecl;
-		if (!PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Declarations.Rules.IsConflictingWithObject(pDecl, vIdent, varcontextinfo, bVarInLibrary))
+		if (!_3S.ElreVia.SafetyChecker.SK1.SCCInternal.Declarations.Rules.IsConflictingWithObject(pDecl, vIdent, varcontextinfo, bVarInLibrary))
 		{
 			return true;
 		}

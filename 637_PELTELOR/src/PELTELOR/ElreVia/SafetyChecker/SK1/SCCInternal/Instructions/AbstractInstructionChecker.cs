@@ -1,10 +1,10 @@
 using System;
 using MD = PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.MetaData;
-using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
+using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.StaticChecking;
-using IDBC = PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis.IDetailsBearerContainer;
+using IDBC = _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis.IDetailsBearerContainer;
 
 namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Instructions
 {

@@ -1,7 +1,7 @@
 using System.Text;
 
-using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
-using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
+using _3S.ElreVia.SafetyChecker.CodeChecker;
+using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Plcopen;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions;
@@ -261,7 +261,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Instructions
 			}
 			if (!bSeenForwardLabel) {
 				string stLabelName = strtab.GetString(nLabelID);
-				PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis.Helper.ErrorMissingForwardLabel(nLabelID, stLabelName, icurAhead.GetNewAll(), rep, InstructionPosition);
+				_3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis.Helper.ErrorMissingForwardLabel(nLabelID, stLabelName, icurAhead.GetNewAll(), rep, InstructionPosition);
 			} else {
 				// OK;
 			}

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
-using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
+using _3S.ElreVia.SafetyChecker.CodeChecker;
+using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 
 namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Instructions;
 

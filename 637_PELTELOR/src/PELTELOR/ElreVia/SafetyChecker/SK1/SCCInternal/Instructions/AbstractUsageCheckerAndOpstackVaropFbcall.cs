@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
+using _3S.ElreVia.SafetyChecker.CodeChecker;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
-using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
+using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Plcopen;
 

@@ -1,5 +1,5 @@
 using System;
-using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
+using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 
 namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical
 {

@@ -1,5 +1,5 @@
-using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
-using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
+using _3S.ElreVia.SafetyChecker.CodeChecker;
+using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 
 using AP.Util;
 

@@ -1,7 +1,7 @@
 using System.IO;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.CrcHandling;
-using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
-using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
+using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
+using _3S.ElreVia.SafetyChecker.CodeChecker;
 
 using AP.Util;
 

@@ -3,8 +3,8 @@ using System.Text;
 using System.Collections.Generic;
 
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.CrcHandling;
-using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
-using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
+using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
+using _3S.ElreVia.SafetyChecker.CodeChecker;
 
 using AP.Util;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
+using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
 
 namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Parser

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
+using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
 
 namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Parser
@@ -43,7 +43,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Parser
 				if (_valueTable.ContainsKey(valID))
 				{
 					ReportSpecificMalformatAndContinue(
-						PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis.Encode.ParseDupIdTableEntry, valID.ToString());
+						_3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis.Encode.ParseDupIdTableEntry, valID.ToString());
 					// Removing first lets Add below succeed, so the last duplicate wins and
 					// parsing continues after the diagnostic.
 					_valueTable.Remove(valID);
@@ -72,7 +72,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Parser
 		{
 			if (!_valueTable.ContainsKey(nValueId))
 				throw new ObjectEncodingException(
-					PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis.Encode.UndefinedValueId, nValueId);
+					_3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis.Encode.UndefinedValueId, nValueId);
 
 			return _valueTable[nValueId].BinaryVal;
 		}

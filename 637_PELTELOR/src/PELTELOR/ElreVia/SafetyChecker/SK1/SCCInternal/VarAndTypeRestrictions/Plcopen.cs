@@ -2,7 +2,7 @@ using System;
 
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;       // ReservedNames.ClassifyReservedFbName()
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.SubsetDeltas;  // delta checks
-using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;     // InternalLogicErrorException
+using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;     // InternalLogicErrorException
 
 namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions {    /*ExactNamespace*/
 

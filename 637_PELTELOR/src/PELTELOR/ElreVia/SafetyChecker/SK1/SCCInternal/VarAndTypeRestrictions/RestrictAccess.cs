@@ -1,6 +1,6 @@
 using System;
 
-using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;     // InternalLogicErrorException
+using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;     // InternalLogicErrorException
 
 namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions {    /*ExactNamespace*/
 [ConditionalActivateMessages("AP.Safety")]      // logging and assertions not needed in checker

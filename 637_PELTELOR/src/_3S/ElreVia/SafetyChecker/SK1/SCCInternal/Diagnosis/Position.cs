@@ -1,4 +1,4 @@
-using CM = _3S.ElreVia.Core.Messages;
+using CM = PELTELOR.ElreVia.Core.Messages;
 using CS = _3S.ElreVia.Safety;
 using _3S.ElreVia.SafetyChecker.CodeChecker;
 

@@ -2,7 +2,7 @@ namespace _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical
 {
 	using System;
 
-	using _3S.ElreVia.ActiveMessageStorage;
+	using PELTELOR.ElreVia.ActiveMessageStorage;
     using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 
 	

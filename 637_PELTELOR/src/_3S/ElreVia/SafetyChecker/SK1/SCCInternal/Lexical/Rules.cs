@@ -5,7 +5,7 @@ namespace _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical
 	using System.Linq;
 	using System.Text;
 
-	using _3S.ElreVia.ActiveMessageStorage;
+	using PELTELOR.ElreVia.ActiveMessageStorage;
     using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 	using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
 	using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions;

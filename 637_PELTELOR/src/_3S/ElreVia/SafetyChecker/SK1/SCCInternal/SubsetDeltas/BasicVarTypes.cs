@@ -1,6 +1,6 @@
 namespace _3S.ElreVia.SafetyChecker.SK1.SCCInternal.SubsetDeltas
 {
-	using _3S.ElreVia.ActiveMessageStorage;
+	using PELTELOR.ElreVia.ActiveMessageStorage;
     using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Database;
 	using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Helpers;
 	using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
