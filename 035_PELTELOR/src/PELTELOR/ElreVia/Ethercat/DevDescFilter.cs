@@ -67,9 +67,7 @@ namespace PELTELOR.ElreVia.Ethercat
 							IDeviceIdentification di2 = _liList[j].DeviceIdentification;
 							if (di2.Type == di.Type && di2.Id == di.Id && di2.Version == r)
 							{
-								// Removes the hash of an identification, while the set was filled
-								// from description hashes.
-								_liDevDescHashes.Remove(di2.GetHashCode());
+								_liDevDescHashes.Remove(_liList[i].GetHashCode());
 								// Removing at i shifts later entries down, so i is decremented to
 								// revisit that index.
 								_liList.RemoveAt(i);
