@@ -6,7 +6,6 @@ namespace PELTELOR.ElreVia.Core.I18n { internal static class NamespacePlaceholde
 namespace PELTELOR.ElreVia.Core.IECUnit { internal static class NamespacePlaceholder { } }
 namespace PELTELOR.ElreVia.Core.ObjectManage { internal static class NamespacePlaceholder { } }
 namespace PELTELOR.ElreVia.DeviceObject.WizInternals { internal static class NamespacePlaceholder { } }
-namespace PELTELOR.ElreVia.Objects { internal static class NamespacePlaceholder { } }
 namespace PELTELOR.ElreVia.Search { internal static class NamespacePlaceholder { } }
 namespace PELTELOR.ElreVia.SearchEngine { internal static class NamespacePlaceholder { } }
 namespace PELTELOR.ElreVia.Targetsettings { internal static class NamespacePlaceholder { } }

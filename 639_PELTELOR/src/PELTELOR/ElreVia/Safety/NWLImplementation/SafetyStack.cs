@@ -6,7 +6,7 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.SafetyEditor;
-using PELTELOR.ElreVia.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Safety.NWLObject;
 using PELTELOR.ElreVia.SafetyEditor.CodeFormat;
 using PELTELOR.ElreVia.Safety;

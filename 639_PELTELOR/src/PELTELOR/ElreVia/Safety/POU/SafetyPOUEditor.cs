@@ -24,7 +24,7 @@ using PELTELOR.ElreVia.EngineWin;
 using PELTELOR.ElreVia.GVLObject;
 using PELTELOR.ElreVia.ImplementationObject;
 using PELTELOR.ElreVia.ImplementationObject.Views;
-using PELTELOR.ElreVia.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.OnlineUI;
 using PELTELOR.ElreVia.OptionStorageWin;
 using PELTELOR.ElreVia.PlcLogicObject;

@@ -6,7 +6,7 @@ namespace PELTELOR.ElreVia.SafetyEditor.PinUtil
 	using PELTELOR.ElreVia;
 	using PELTELOR.ElreVia.Core;
 	using PELTELOR.ElreVia.Core.Components;
-	using PELTELOR.ElreVia.Objects;
+	using PELTELOR.ElreVia.Core.Objects;
 	using PELTELOR.ElreVia.Engine;
 	using PELTELOR.ElreVia.Core.Application;
 	using PELTELOR.ElreVia.Controls;
