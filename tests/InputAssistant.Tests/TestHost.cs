@@ -130,6 +130,8 @@ namespace InputAssistant.Tests
    {
       private static ILibraryUIServices3 T => TestHost.Mock<ILibraryUIServices3>().Object;
       IEnumerable<String> ILibraryUIServices3.DisplayAddLibraryDialog(IWin32Window p0, Int32 p1, Guid p2) => T.DisplayAddLibraryDialog(p0, p1, p2);
+      Boolean ILibraryUIServices.ExportLibrary(IWin32Window p0, PELTELOR.ElreVia.LibManObject.IManagedLibrary p1) => T.ExportLibrary(p0, p1);
+      PELTELOR.ElreVia.LibManObject.IManagedLibrary ILibraryUIServices.ConvertAndInstallLibrary(IWin32Window p0, PELTELOR.ElreVia.LibManObject.IManagedLibraryRepository p1, String p2, Guid p3) => T.ConvertAndInstallLibrary(p0, p1, p2, p3);
    }
 
    [SystemInterface("PELTELOR.ElreVia.ObjectManagerUtilities.IObjectManagerUtilities3")]

@@ -5,6 +5,11 @@ using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Utilities;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia;
+// 512's input assistant is built now and names the same classes: these are 628's own copies.
+using IAPreCompileContext = Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia.IAPreCompileContext;
+using InputAssistantScope = Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia.InputAssistantScope;
+using ISelector = Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia.ISelector;
+using SelectorFlags = Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonElreVia.SelectorFlags;
 
 namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant
 {
