@@ -117,4 +117,49 @@ namespace PELTELOR.ElreVia.DeviceEditorEthercat
     public interface IETCNotification4 : IETCNotification3
     {
     }
+    /// <summary>The EtherCAT state transition an init command runs in (the ENI Transition names:
+    /// I(nit), P(reop), S(afeop), O(p), B(ootstrap)).</summary>
+    public enum ECatCmdTransition
+    {
+        II, IP, PP, PO, PS, PI, SS, SP, SO, SI, OS, OP, OI, IB, BI
+    }
+
+    /// <summary>What an init command waits for before it is sent.</summary>
+    public enum ECatCmdRequires
+    {
+        DCU,
+        Cycle
+    }
+
+    /// <summary>The validation of an init command's answer.</summary>
+    public interface IECatCmdValidate
+    {
+        IList<byte> Data { get; }
+        IList<byte> DataMask { get; }
+        int Timeout { get; }
+    }
+
+    /// <summary>A read-only init command of a slave's configuration (ECatCmd).</summary>
+    public interface IECatCmd
+    {
+        IList<ECatCmdTransition> Transitions { get; }
+        bool BeforeSlaveSpecified { get; }
+        bool BeforeSlave { get; }
+        string Comment { get; }
+        int Cmd { get; }
+        bool RequiresSpecified { get; }
+        ECatCmdRequires Requires { get; }
+        bool LogicalAddressing { get; }
+        int Addr { get; }
+        bool AdpSpecified { get; }
+        int Adp { get; }
+        int Ado { get; }
+        bool CntSpecified { get; }
+        int Cnt { get; }
+        bool RetriesSpecified { get; }
+        int Retries { get; }
+        int DataLength { get; }
+        IList<byte> Data { get; }
+        IECatCmdValidate Validate { get; }
+    }
 }

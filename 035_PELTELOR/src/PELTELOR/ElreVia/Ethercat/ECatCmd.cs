@@ -34,7 +34,7 @@ namespace PELTELOR.ElreVia.Ethercat
 						list.Add(ECatCmdTransition.BI);
 						break;
 					case TransitionType.IB:
-						list.Add(ECatCmdTransition.BI);
+						list.Add(ECatCmdTransition.IB);
 						break;
 					case TransitionType.II:
 						list.Add(ECatCmdTransition.II);
