@@ -1037,6 +1037,10 @@ namespace PELTELOR.ElreVia.DeviceObject
 		/// </summary>
 		[ReleasedEnumMember]
 		ReadWrite		= Read | Write,
+		/// <summary>The EtherCAT editor's (035) names of other versions.</summary>
+		AR_READ = Read,
+		AR_WRITE = Write,
+		AR_READ_WRITE = ReadWrite,
 	}
 
 	/// <summary>
@@ -1112,7 +1116,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 		Receive = Input,
 		FromEndDevice = Input,
 		Transmit = Output,
-		ToEndDevice = Output
+		ToEndDevice = Output,
+		/// <summary>The EtherCAT editor's (035) name for a parameter that is no I/O channel.</summary>
+		ANY = None
 	}
 
 	/// <summary>

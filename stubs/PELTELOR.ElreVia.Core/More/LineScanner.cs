@@ -108,6 +108,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Keyword = 1100, KeywordDirect, Boolean, Date, DateAndTime, TimeOfDay, Real, DirectVariable, End, Error, EndScan,
       FloatNumber, ValueDefault, VariableType, Identifier2,
       OPERATOR = Operator,
+      // Read by the EtherCAT editor (035) when it checks an SDO's default value list.
+      BOOL = CCBoolean, STRING = CCString, COMMA = 4250,
       // Read by the cross-reference view (404).
       Unknown = 300,
       // The literals the GVL editor's network settings (238) check values with.

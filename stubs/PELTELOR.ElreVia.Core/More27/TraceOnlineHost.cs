@@ -255,7 +255,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       FullText,
       Hexadecimal = Hex,
       // The EtherCAT editor's (035) mode for byte lists written as decimal literals.
-      Type_DecimalPrefix3S = 3950
+      Type_DecimalPrefix3S = 3950,
+      // The EtherCAT editor's (035) name of the plain display.
+      NORMAL = Readable
    }
 
    /// <summary>Converts IEC literal text to values and values to IEC literal text.</summary>

@@ -251,7 +251,7 @@ namespace PELTELOR.ElreVia.Ethercat
 			this._bIsSercos = bIsSercos;
 			// iIndex must be a valid position in allpdos, and every element must be a PDOITEM.
 			_pdo = (PDOITEM) allpdos[iIndex];
-			ElreVia.Core.LanguageModel.IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, ElreVia.Core.LanguageModel.DisplayMode.IECSyntax);
+			ElreVia.Core.LanguageModel.IConverterToIEC conv = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, ElreVia.Core.LanguageModel.DisplayMode.IECSyntax);
 			this._tbName.Text = _pdo.sName;
 			if (this._bIsSercos)
 			{

@@ -1701,7 +1701,7 @@ namespace PELTELOR.ElreVia.Ethercat
                             // 16#6000 becomes 16#6000, 16#6010 and 16#6020.
                             if (nPdoLoop > 0)
                             {
-                                IConverterToIEC converterToIEC = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
+                                IConverterToIEC converterToIEC = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
 
                                 for (int q = 0; q < nPdoLoop; q++)
                                 {
@@ -1951,7 +1951,7 @@ namespace PELTELOR.ElreVia.Ethercat
 
                             if (nPdoLoop > 0)
                             {
-                                IConverterToIEC converterToIEC = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
+                                IConverterToIEC converterToIEC = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
                                 for (int q = 0; q < nPdoLoop; q++)
                                 {
                                     RXTXPDO txpdoCopy = new RXTXPDO();

@@ -542,7 +542,7 @@ namespace PELTELOR.ElreVia.Ethercat
 		static internal string CreatePDONameSection(RXTXPDO pdo, bool bSercos = false)
 		{
 			string stHex = string.Empty;
-			IConverterToIEC converter = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.onlyIecFormat);
+			IConverterToIEC converter = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.onlyIecFormat);
 			if (bSercos)
 			{
 				// Sercos PDOs show their index as an IDN; other PDOs show it as an IEC unsigned

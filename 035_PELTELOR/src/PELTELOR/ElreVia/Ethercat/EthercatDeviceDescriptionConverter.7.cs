@@ -255,7 +255,7 @@ namespace PELTELOR.ElreVia.Ethercat
             //SDO configuration commands
             if (module.Module.Mailbox != null && module.Module.Mailbox.CoE != null && module.Module.Mailbox.CoE.InitCmd != null && module.Module.Mailbox.CoE.InitCmd.Length > 0)
             {
-                IConverterToIEC converter = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
+                IConverterToIEC converter = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
                 CreateSdoStructs(builder, true);
                 IBuilderStringRef SdoName = builder.AddStringRef(ETCConstants.LANG_E, ETCConstants.ETC_PARAMETERSECTION_SDO, ETCConstants.ETC_PARAMETERSECTION_SDO);
                 IBuilderParameterSection parameterSectionSDO = (slotConnector as IBuilderAddParameter).AddParameterSection(SdoName);

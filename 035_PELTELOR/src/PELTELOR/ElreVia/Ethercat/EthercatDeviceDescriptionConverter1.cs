@@ -2566,7 +2566,7 @@ namespace PELTELOR.ElreVia.Ethercat
                     if (mlbx.CoeInitcomand != null && mlbx.CoeInitcomand.Length > 0)
                     {
                         IConverterFromIEC fc = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
-                        IConverterToIEC tc = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.NoLibraryFB);
+                        IConverterToIEC tc = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.NoLibraryFB);
 
                         IBuilderStringRef siDisplayedSDOSection = builder.AddStringRef(ETCConstants.LANG_E, ETCConstants.ETC_PARAMETERSECTION_SDO, ETCConstants.ETC_PARAMETERSECTION_SDO);
                         IBuilderParameterSection secSDO = builderConnector.AddParameterSection(siDisplayedSDOSection);
@@ -2713,7 +2713,7 @@ namespace PELTELOR.ElreVia.Ethercat
                     if (mlbx.SoeInitcomand != null && mlbx.SoeInitcomand.Length > 0)
                     {
                         IConverterFromIEC fc = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
-                        IConverterToIEC tc = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.NoLibraryFB);
+                        IConverterToIEC tc = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.NoLibraryFB);
 
                         IBuilderStringRef siDisplayedIDNSection = builder.AddStringRef(ETCConstants.LANG_E, ETCConstants.ETC_PARAMETERSECTION_IDN, ETCConstants.ETC_PARAMETERSECTION_IDN);
                         IBuilderParameterSection secSDO = builderConnector.AddParameterSection(siDisplayedIDNSection);

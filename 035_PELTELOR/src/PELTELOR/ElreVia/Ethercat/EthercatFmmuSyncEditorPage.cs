@@ -461,8 +461,8 @@ namespace PELTELOR.ElreVia.Ethercat
         private string[] BuildFMMUString(ETCStructMMUChannel mmu)
         {
                       
-            IConverterToIEC del = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
-            IConverterToIEC num = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
+            IConverterToIEC del = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
+            IConverterToIEC num = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
 
             // Bit 0 of byAccess adds "R" and bit 1 adds "W". Any nonzero dwFlags adds "E". So
             // byAccess 3 with dwFlags 0 gives "RW".
@@ -594,8 +594,8 @@ namespace PELTELOR.ElreVia.Ethercat
             int nSyncNumber = SyncManager.GetNumberofSyncManagers(con);
             if (nSyncNumber >= 0x10) return false;
 
-            IConverterToIEC del = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
-            IConverterToIEC num = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
+            IConverterToIEC del = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
+            IConverterToIEC num = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
 
             IParameterSection2 pS = null;
             IParameterSet2 ps = null;
@@ -661,8 +661,8 @@ namespace PELTELOR.ElreVia.Ethercat
                 Debug.Assert(false);
                 return false;
             }
-            IConverterToIEC del = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
-            IConverterToIEC num = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
+            IConverterToIEC del = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
+            IConverterToIEC num = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
 
             IParameter syncpara = con.HostParameterSet.GetParameter(ETCConstants.ETC_SYNCMANPARAADR + (uint)nPos + 1);
 
@@ -735,8 +735,8 @@ namespace PELTELOR.ElreVia.Ethercat
 
         private string[] BuildSyncString(ETCStructSyncChannel sync)
         {
-            IConverterToIEC del = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
-            IConverterToIEC num = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
+            IConverterToIEC del = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
+            IConverterToIEC num = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
 
             string use = "";
             // byType codes map to display names; any unlisted code is shown as unknown.

@@ -385,7 +385,7 @@ namespace PELTELOR.ElreVia.Ethercat
         {            
             // The index column always uses hex-suffix formatting here, regardless of the user's
             // number-format option.
-            IConverterToIEC converter = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.HexSuffix);
+            IConverterToIEC converter = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.HexSuffix);
 
             switch (nColumnIndex)
             {

@@ -112,8 +112,8 @@ namespace PELTELOR.ElreVia.Ethercat
 
             // Addresses are written in hexadecimal and the length, bit positions, access and flags
             // in decimal, matching what GetFMMUsFromDevice converts back.
-            IConverterToIEC cnv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
-            IConverterToIEC cnvLength = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
+            IConverterToIEC cnv = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
+            IConverterToIEC cnvLength = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
 
             //-----add to devices list
             IParameterSet2 psPara = null;
@@ -181,8 +181,8 @@ namespace PELTELOR.ElreVia.Ethercat
                 return false;
             }
 
-            IConverterToIEC cnv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
-            IConverterToIEC cnvLength = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
+            IConverterToIEC cnv = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
+            IConverterToIEC cnvLength = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
             //-----get parameter from devices list
             IParameter par = con.HostParameterSet.GetParameter(ETCConstants.ETC_FMMUPARAADR + (uint)nPos + 1);
             ((IDataElement)par).SubElements[ETCConstants.ETC_PARAMETER_MMU_GLOBSTARTADR].Value = cnv.GetInteger(mmu.dwGlobStartAdr, TypeClass.DWORD);

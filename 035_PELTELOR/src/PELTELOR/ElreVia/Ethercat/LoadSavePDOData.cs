@@ -1929,7 +1929,7 @@ namespace PELTELOR.ElreVia.Ethercat
 				return;
 			}
 
-			IConverterToIEC deviceconvertertoIEC = APEnvironment.LanguageModelMgr.GetConverterToIEC(true,true, DisplayMode.Std);
+			IConverterToIEC deviceconvertertoIEC = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true,true, DisplayMode.Std);
 
 			DeleteExcludes(item.Type, item.iConfigIndex, con);
 
@@ -2079,7 +2079,7 @@ namespace PELTELOR.ElreVia.Ethercat
 				return;
 			}
 
-			IConverterToIEC deviceconvertertoIEC = APEnvironment.LanguageModelMgr.GetConverterToIEC(true,true, DisplayMode.Std);
+			IConverterToIEC deviceconvertertoIEC = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true,true, DisplayMode.Std);
 			IParameter infoParam, parampdo;
 			IParameterSet2 paramset = null;
 			IStringTable stringtable = null;
@@ -2433,7 +2433,7 @@ namespace PELTELOR.ElreVia.Ethercat
 			{
 				return;
 			}
-			IConverterToIEC deviceconvertertoIEC = APEnvironment.LanguageModelMgr.GetConverterToIEC(true,true, DisplayMode.Std);
+			IConverterToIEC deviceconvertertoIEC = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true,true, DisplayMode.Std);
 			rxtxpdo.SubElements[ETCConstants.ETC_PARAMETER_PDO_NUMBEROFEXCLUDES].Value = item.Exclude.Count.ToString();
 			rxtxpdo.SubElements[ETCConstants.ETC_PARAMETER_PDO_NUMBEROFENTRIES].Value = item.iPdoEntryCount.ToString();
 

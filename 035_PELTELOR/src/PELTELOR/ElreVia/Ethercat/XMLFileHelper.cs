@@ -2273,15 +2273,15 @@ namespace PELTELOR.ElreVia.Ethercat
                                                             {
                                                                 foreach (object eType1 in subType1.Items)
                                                                 {
-                                                                    EtherCATInfo.EnumInfoType enumType = eType1 as EtherCATInfo.EnumInfoType;
-                                                                    if (enumType != null)
+                                                                    EtherCATInfo.EnumInfoType enumType1 = eType1 as EtherCATInfo.EnumInfoType;
+                                                                    if (enumType1 != null)
                                                                     {
                                                                         int iEnum;
-                                                                        if (int.TryParse(enumType.Enum, out iEnum))
+                                                                        if (int.TryParse(enumType1.Enum, out iEnum))
                                                                         {
                                                                             if (!subItem.htEnumTexts.ContainsKey(iEnum))
                                                                             {
-                                                                                string stText = enumType.Text[0].Value;
+                                                                                string stText = enumType1.Text[0].Value;
                                                                                 subItem.htEnumTexts.Add(iEnum, stText);
                                                                             }
                                                                         }
@@ -2925,7 +2925,7 @@ namespace PELTELOR.ElreVia.Ethercat
 
         private void SaveSDOItem(SDOITEM item, int iAddress, IParameterSet2 paramset, IParameterSection2 section)
         {
-            IConverterToIEC converter = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.NORMAL);
+            IConverterToIEC converter = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.NORMAL);
             IStringTable stringtable = paramset.StringTable;
             string stName = item.sName;
             if (stName == string.Empty)
@@ -3249,7 +3249,7 @@ namespace PELTELOR.ElreVia.Ethercat
 
         private void SaveIDNItem(SDOITEM item, int iAddress, IParameterSet2 paramset, IParameterSection2 section)
         {
-            IConverterToIEC converter = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.NORMAL);
+            IConverterToIEC converter = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.NORMAL);
             IStringTable stringtable = paramset.StringTable;
             string stName = item.sName;
             if (stName == string.Empty)

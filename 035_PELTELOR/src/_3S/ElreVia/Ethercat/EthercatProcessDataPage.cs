@@ -1257,7 +1257,7 @@ namespace PELTELOR.ElreVia.Ethercat
 			this._clbPDO.BeginUpdate();
 			this._clbPDO.Items.Clear();
 			this.liDisplayedPDO.Clear();
-				PELTELOR.ElreVia.Core.LanguageModel.IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, PELTELOR.ElreVia.Core.LanguageModel.DisplayMode.Hexadecimal);
+				PELTELOR.ElreVia.Core.LanguageModel.IConverterToIEC conv = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, PELTELOR.ElreVia.Core.LanguageModel.DisplayMode.Hexadecimal);
 				int iCounter = 0;
 				LList<int> liPossibleSMs = new LList<int>();
 				if (this._iSelectedSync >= 0)
@@ -1437,7 +1437,7 @@ namespace PELTELOR.ElreVia.Ethercat
 			uint uiSize = this.PDOSize(iCounter);
 			// Bit sizes are shown as byte.bit. For example, 20 bits is shown as "2.4".
 			string strLength = ((uint)(uiSize / 8)).ToString() + "." +((uint)(uiSize & 7)).ToString();
-			IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
+			IConverterToIEC conv = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
 			if (this._bIsSercos)
 			{
 				IDN idn = new IDN();
@@ -1787,7 +1787,7 @@ namespace PELTELOR.ElreVia.Ethercat
 			// The trailing row shows the total length of all entries in byte.bit form.
 			if (this._PDOItems.Count > 0)
 			{
-				IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
+				IConverterToIEC conv = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
 
 				uint uiOffs = 0;
 

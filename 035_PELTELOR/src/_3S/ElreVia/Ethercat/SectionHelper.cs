@@ -66,7 +66,7 @@ namespace PELTELOR.ElreVia.Ethercat
         {
             string stNewName = string.Empty;
 
-            IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
+            IConverterToIEC conv = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
             if (bSercos)
             {
                 IDN idn = new IDN();
