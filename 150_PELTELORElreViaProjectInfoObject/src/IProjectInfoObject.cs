@@ -11,6 +11,9 @@ namespace PELTELOR.ElreVia.ProjectInfoObject
     {
         object GetValue(string stKey);
 
+        /// <summary>The value of the key, or the default where the key has none.</summary>
+        object GetValue(string stKey, object defaultValue);
+
         void PutValue(string stKey, object value);
 
         void RemoveValue(string stKey);

@@ -19,6 +19,8 @@ namespace PELTELOR.ElreVia.Core.Views
         [ReleasedEnumMember]
         Closed,
         [ReleasedEnumMember]
-        Hidden
+        Hidden,
+        // Read by the library manager editor (573): a view docked in the frame.
+        Docked = 4200
     }
 }

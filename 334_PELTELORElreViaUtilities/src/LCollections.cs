@@ -102,6 +102,17 @@ namespace PELTELOR.ElreVia.Utilities
       }
 
       /// <summary>
+      /// Copies the items into a new platform dictionary, keyed and valued by the given selectors.
+      /// </summary>
+      public static LDictionary<TKey, TValue> ToLDictionary<T, TKey, TValue>(this IEnumerable<T> items, Func<T, TKey> keySelector, Func<T, TValue> valueSelector)
+      {
+         var dictionary = new LDictionary<TKey, TValue>();
+         foreach (T item in items)
+            dictionary.Add(keySelector(item), valueSelector(item));
+         return dictionary;
+      }
+
+      /// <summary>
       /// Adds the items to the collection (a list, or a dictionary taking the entries of another).
       /// </summary>
       public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)

@@ -230,7 +230,7 @@ namespace PELTELOR.ElreVia.LibManEditor
 			int nWidth = 0;
 			int nHeight = 0;
 
-			ISignature psignature = APEnvironment.LMServiceProvider.PreCompileService.GetPrecompileSetOfSignature(_signature);
+			ILMPreCompileSet psignature = APEnvironment.LMServiceProvider.PreCompileService.GetPrecompileSetOfSignature(_signature);
 			IList<VariableInfo> returnList, safetyList, nonSafetyList, allList;
 			Common.GetAllVariables(psignature, _signature, _appGuid, out returnList, out safetyList, out nonSafetyList, out allList);
 

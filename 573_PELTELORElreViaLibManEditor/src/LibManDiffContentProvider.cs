@@ -143,7 +143,7 @@ namespace PELTELOR.ElreVia.LibManEditor
 
         public IDiffGenericNode GetTree(int projectHandle, Guid objectGuid)
         {
-            IMetaObjectStub objectToRead = APEnvironment.ObjectMgr.GetObjectToRead(projectHandle, objectGuid);
+            IMetaObject objectToRead = APEnvironment.ObjectMgr.GetObjectToRead(projectHandle, objectGuid);
             // The cast throws if the object under this guid is not a library manager object.
             LibManObject.ILibManObject libManObject = (LibManObject.ILibManObject)objectToRead.Object;
             return LibManDiffGenericNode.Create(libManObject);

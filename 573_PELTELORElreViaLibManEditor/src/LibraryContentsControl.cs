@@ -14,6 +14,7 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.LibManEditor.InputsOutputsView;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.NavigatorControl;

@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Messages;
 

@@ -569,7 +569,7 @@ namespace PELTELOR.ElreVia.LibManEditor
 			{
 				libraries.Add(lib);
 				repositories.Add(this.SelectedRepository);
-				LibTreeNode node = _browser.FindNode(lib);
+				AbstractLibraryNode node = _browser.FindNode(lib);
 				if (node != null)
 				{
 					// The icon of an existing tree node is invalidated so it reflects the newly

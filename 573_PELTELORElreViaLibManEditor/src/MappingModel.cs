@@ -38,7 +38,7 @@ namespace PELTELOR.ElreVia.LibManEditor
 			String target = null;
 			foreach (String source in souces)
 			{
-				APEnvironment.ManagedLibraryMgr.GetLibraryMappingTarget(source, ref target);
+				APEnvironment.ManagedLibraryMgr.GetLibraryMappingTarget(source, out target);
 				MappingNode node = new MappingNode(this, source, target);
 				UnderlyingModel.AddRootNode(node);
 			}

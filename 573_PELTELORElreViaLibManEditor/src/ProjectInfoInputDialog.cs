@@ -259,10 +259,9 @@ namespace PELTELOR.ElreVia.LibManEditor
 				// come back as -1 and are clamped to 0, so "1.2" becomes 1.2.0.0.
 				Version version = new Version(this._versionTextBox.Text);
 				this._version = APEnvironment.CreateVersionImpl();
-				this._version.Major = Math.Max(0, version.Major);
-				this._version.Minor = Math.Max(0, version.Minor);
-				this._version.Build = Math.Max(0, version.Build);
-				this._version.Revision = Math.Max(0, version.Revision);
+				// The project information's version is set whole; missing parts (-1) count as 0.
+				this._version.FromVersion(new Version(Math.Max(0, version.Major), Math.Max(0, version.Minor),
+					Math.Max(0, version.Build), Math.Max(0, version.Revision)));
 			}
 			catch
 			{

@@ -1203,6 +1203,36 @@ namespace PELTELOR.ElreVia.LibManEditor {
             }
         }
         
+        internal static string SelectLibrary {
+            get {
+                return ResourceManager.GetString("SelectLibrary", resourceCulture);
+            }
+        }
+        
+        internal static string SelectLibraryDescription {
+            get {
+                return ResourceManager.GetString("SelectLibraryDescription", resourceCulture);
+            }
+        }
+        
+        internal static string LibrarySelectionFilter2 {
+            get {
+                return ResourceManager.GetString("LibrarySelectionFilter2", resourceCulture);
+            }
+        }
+        
+        internal static string EnterNewMappingHere {
+            get {
+                return ResourceManager.GetString("EnterNewMappingHere", resourceCulture);
+            }
+        }
+        
+        internal static string Ignore {
+            get {
+                return ResourceManager.GetString("Ignore", resourceCulture);
+            }
+        }
+        
         internal static string LibrarySelectionFilter {
             get {
                 return ResourceManager.GetString("LibrarySelectionFilter", resourceCulture);

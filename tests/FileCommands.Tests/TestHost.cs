@@ -181,5 +181,14 @@ namespace FileCommands.Tests
       public Control Control => throw new NotSupportedException();
       public string PageLoadErrorHtml { get; set; }
       public void OpenUrl(string url) => throw new NotSupportedException();
+      public WebView2WrapperSettings Settings { get; set; }
+      public bool CanGoBack => false;
+      public bool CanGoForward => false;
+      public event EventHandler<EventArgs> HistoryChanged { add { } remove { } }
+      public System.Threading.Tasks.Task LoadBrowserAsync() => throw new NotSupportedException();
+      public void LoadHtml(string htmlContent) => throw new NotSupportedException();
+      public void ResetBrowser() { }
+      public void Back() { }
+      public void Forward() { }
    }
 }

@@ -50,7 +50,7 @@ namespace PELTELOR.ElreVia.LibManEditor.AddManagedLibrary
 			string stTarget;
 			string stPlaceholderDefinition;
 			
-			Common.ParseDisplayName(selectionInfo.LibraryDisplayName, out stName, out _ , out stNamespace);
+			Common.ParseDisplayName(selectionInfo.LibraryDisplayName, out stName, out ILibraryVersion _ , out stNamespace);
 			string stPlaceholderLibraryName = string.Format("{0}, * ({1})", stName, stNamespace);
 
             IProjectInfoObject pio = selectionInfo.Library.ProjectInfo;

@@ -21,15 +21,17 @@ namespace PELTELOR.ElreVia.LibManEditor.AddManagedLibrary
                 throw new ArgumentNullException("section");
             }
             LList<FilterEntry> filterEntries = new LList<FilterEntry>();
-            for (int i = 0; i < section.SubSections.Count; i++)
+            // The subsections are a sequence (no count or index): walked in order.
+            ITargetSection[] subSections = section.SubSections.ToArray();
+            for (int i = 0; i < subSections.Length; i++)
             {
-                if (section.SubSections[i].Name == "filter-entry")
+                if (subSections[i].Name == "filter-entry")
                 {
                     // Any exception from one malformed entry drops just that entry; the remaining
                     // entries still apply.
                     try
                     {
-                        filterEntries.Add(new FilterEntry(section.SubSections[i]));
+                        filterEntries.Add(new FilterEntry(subSections[i]));
                     }
                     catch
                     {

@@ -244,6 +244,15 @@ namespace PELTELOR.ElreVia.LibManEditor.Documentation
 				throw new ArgumentNullException("signOrPropInfo");
 		}
 
+		/// <summary>
+		/// As below, for a library that is a compiled one (the id is the factory's; the documentation is asked for by
+		/// display name and version all the same).
+		/// </summary>
+		internal void InitializeOnDemand(Version versionExisting, string displayName, Guid objectGuid, ILibraryDocumentationProvider libDocProvider, bool bActivateJs, bool forceCreation, CompiledLibId compiledLibId)
+		{
+			InitializeOnDemand(versionExisting, displayName, objectGuid, libDocProvider, bActivateJs, forceCreation);
+		}
+
 		internal void InitializeOnDemand(Version versionExisting, string displayName, Guid objectGuid, ILibraryDocumentationProvider libDocProvider, bool bActivateJs, bool forceCreation)
 		{
 			AddWebBrowser(bActivateJs);

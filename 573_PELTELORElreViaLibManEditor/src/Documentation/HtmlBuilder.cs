@@ -11,6 +11,7 @@ namespace PELTELOR.ElreVia.LibManEditor.Documentation
 	using PELTELOR.ElreVia.Utilities;
 
 	using PrecompileInterface = PELTELOR.ElreVia.Core.LanguageModel.ILMPreCompileService;
+	using PrecompileSet = PELTELOR.ElreVia.Core.LanguageModel.ILMPreCompileSet;
 	
 	
 	

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core;
@@ -51,7 +52,7 @@ namespace PELTELOR.ElreVia.LibManEditor.InputsOutputsView
             // Parameters are shown in graphical pin order rather than declaration order; the
             // local, static and inherited lists are fetched but not shown.
             IList<VariableInfo> parameterVariablesOrdered =
-                GraphicalLanguagePinOrdering.OrderVariables(signature, parameterVariables);
+                GraphicalLanguagePinOrdering.OrderVariables(signature, parameterVariables).ToList();
 
             foreach (VariableInfo varInfo in parameterVariablesOrdered)
             {

@@ -1190,7 +1190,7 @@ namespace PELTELOR.ElreVia.LibManEditor.LibManCtrl
         {
             if (stDisplayName == null)
                 throw new ArgumentNullException(nameof(stDisplayName));
-            ReadOnlyCollection<LibraryTreeNode> nodes = this._libraryTreeModel.GetRootNodes();
+            IEnumerable<LibraryTreeNode> nodes = this._libraryTreeModel.GetRootNodes();
             foreach (LibraryTreeNode node in nodes)
             {
                 // Only root nodes are compared, so libraries nested below another library are

@@ -435,7 +435,7 @@ namespace PELTELOR.ElreVia.LibManEditor.LibManCtrl
 			// Unassigned libraries are included only when the library manager does not belong to a
 			// device.
 			var includeUnassigned = !_viewListener.IsLibManUnderDevice(libManObject);
-			var infos = libManObject.GetAllLibraries(false);
+			IEnumerable<ILibManItem> infos = libManObject.GetAllLibraries(false);
 
 			var deviceLibManObject = libManObject as ILibManObject10;
 			// Device-resolved items are added only for an object that supports them and when

@@ -343,7 +343,7 @@ namespace PELTELOR.ElreVia.LibManEditor.LibManCtrl
 					{
 						try
 						{
-							return Common.ParseDisplayName(displayName, out _, out var version, out _)
+							return Common.ParseDisplayName(displayName, out _, out ILibraryVersion version, out _)
 								? version.ToString()
 								: string.Empty;
 						}

@@ -37,5 +37,6 @@ namespace PELTELOR.ElreVia.LibManEditor.LibraryParameters
         bool LibraryParametersExist { get; }
         void NodeSelected(AbstractTreeTableNode node);
         void Reset(AbstractTreeTableNode node);
+        void Reset();
     }
 }

@@ -666,6 +666,14 @@ namespace PELTELOR.ElreVia.LibManObject {
 
 		#region IManagedLibraryManager16
 
+		/// <summary>
+		/// A compiled library is known by its file name; any other file has no valid id.
+		/// </summary>
+		public CompiledLibId GetCompiledLibId(string path)
+		{
+			return StaticIsCompiledLibraryPath(path) ? new CompiledLibId(System.IO.Path.GetFileNameWithoutExtension(path)) : default(CompiledLibId);
+		}
+
 		public bool IsCompiledLibraryPath(string path)
 		{
 			return StaticIsCompiledLibraryPath(path);

@@ -91,6 +91,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the IEC exchange plug-in (507).
       END = 201,
       IDENTIFIER = Ident,
+      // As the library manager editor (573) names it.
+      eIdentifier = Ident,
       Integer = IntegerLiteral,
       // The line scanner's tokens that the IEC text editor (506) colours; CCNone where a line leaves no token open.
       CCNone = None,

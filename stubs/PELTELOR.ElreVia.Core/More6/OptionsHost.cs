@@ -65,7 +65,10 @@ namespace PELTELOR.ElreVia.Core.Options
       // The root of the property view's (633) options (its custom colors): the user's.
       ENGINE = User,
       // Read by the input assistant (512): names of other versions pointed at the existing members, the rest its own.
-      CurrentUserInCurrentSystem = 4000
+      CurrentUserInCurrentSystem = 4000,
+      // Read by the library manager editor (573): its own options and the per-user options of the project.
+      Current = 4200,
+      UserProject = 4201
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

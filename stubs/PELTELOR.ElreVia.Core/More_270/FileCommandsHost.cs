@@ -139,7 +139,7 @@ namespace ELREVIA.WebView2Wrapper
 {
    /// <summary>The embedded browser control (not rebuilt: no browser runs here).</summary>
    [ReleasedInterface]
-   public interface IWebView2Wrapper
+   public partial interface IWebView2Wrapper
    {
       Control Control { get; }
 

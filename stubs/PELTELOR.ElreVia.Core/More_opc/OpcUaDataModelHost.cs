@@ -13,9 +13,9 @@ using PELTELOR.ElreVia.Core.Objects;
 namespace PELTELOR.ElreVia.Controls.Controls
 {
    /// <summary>A piece of a cell's text, drawn as a link label or as plain text.</summary>
-   public class AttributedString
+   public partial class AttributedString
    {
-      private AttributedString(string stText, bool bDrawAsLinkLabel)
+      protected AttributedString(string stText, bool bDrawAsLinkLabel)
       {
          Text = stText;
          DrawAsLinkLabel = bDrawAsLinkLabel;

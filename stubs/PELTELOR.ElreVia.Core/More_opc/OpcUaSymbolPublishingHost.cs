@@ -143,7 +143,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    /// <summary>A compiled array type: its dimensions and element type.</summary>
-   public interface _IArrayType : ICompiledType
+   public partial interface _IArrayType : ICompiledType
    {
       IArrayDimension[] Dimensions { get; }
 

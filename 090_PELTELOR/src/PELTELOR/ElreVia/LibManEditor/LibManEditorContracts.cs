@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.LibManEditor
 	/// </summary>
 	public interface IPlaceholderDialogConsumer
 	{
-		ILibManObject9 GetLibManObject(bool bToModify);
+		ILibManObject9 GetLibManObject(bool bCached);
 		void PlaceholdersChanged(IEnumerable<string> changedPlaceholders);
 	}
 

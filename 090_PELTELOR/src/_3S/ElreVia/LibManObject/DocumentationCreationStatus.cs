@@ -33,6 +33,10 @@ namespace PELTELOR.ElreVia.LibManObject
 		/// </summary>
         [ReleasedEnumMember]
 		Failed,
+		/// <summary>
+		/// The name the library manager editor (573) reads for Failed.
+		/// </summary>
+		CreationError = Failed,
 	}
 	#endregion
 }

@@ -52,6 +52,25 @@ namespace PELTELOR.ElreVia.LibManObject
 		/// <returns><see langword="true"/> if path is a filesystem path which has the compiled library file extension (.compiled-library) or is
 		/// a library in the project format (<c>*.library</c> directory).</returns>
 		Boolean IsLibraryPath(String path);
+
+		/// <summary>The id of the compiled library at the path; not valid where the file is no compiled library.</summary>
+		CompiledLibId GetCompiledLibId(String path);
+	}
+
+	/// <summary>
+	/// The id a compiled library carries (declared by no part; written from the library manager editor, which asks
+	/// whether a library file is a compiled one).
+	/// </summary>
+	public struct CompiledLibId
+	{
+		public CompiledLibId(String stId)
+		{
+			Id = stId;
+		}
+
+		public String Id { get; }
+
+		public Boolean Valid => !String.IsNullOrEmpty(Id);
 	}
 
     /// <summary>

@@ -420,6 +420,18 @@ namespace PELTELOR.ElreVia.LibManEditor
 		/// <param name="version">Returns the version.</param>
 		/// <param name="stCompany">Returns the company.</param>
 		/// <returns>True if it was possible to split the display name, otherwise false.</returns>
+		/// <summary>
+		/// As above, with the version as the part's own AbstractVersion (exact, newest or same as container).
+		/// </summary>
+		internal static bool ParseDisplayName(string stDisplayName, out string stTitle, out AbstractVersion version, out string stCompany)
+		{
+			version = null;
+			if (!APEnvironment.DisplayNameParser.ParseDisplayName(stDisplayName, out stTitle, out string stVersion, out stCompany))
+				return false;
+			version = AbstractVersion.Parse(stVersion);
+			return true;
+		}
+
 		public static bool ParseDisplayName(string stDisplayName, out string stTitle, out ILibraryVersion version, out string stCompany)
 		{
 			string stVersion;

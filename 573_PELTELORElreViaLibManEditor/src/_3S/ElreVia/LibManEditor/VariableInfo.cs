@@ -25,6 +25,14 @@ namespace PELTELOR.ElreVia.LibManEditor
 			return new VariableInfo(variable, displayType, inheritedFromSignature, inheritedFrom);
 		}
 
+		/// <summary>
+		/// The name of the signature the variable was inherited from; empty for a variable declared in the signature itself.
+		/// </summary>
+		private static string GetInheritedFrom(Guid gdApplication, ILMPreCompileSet precom, ISignature inheritedFromSignature)
+		{
+			return inheritedFromSignature?.OrgName ?? string.Empty;
+		}
+
 		public readonly IVariable          Variable;
 		public readonly IType              DisplayType;
 		public readonly string			   InheritedFrom;
