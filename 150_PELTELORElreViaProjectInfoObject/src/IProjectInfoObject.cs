@@ -11,9 +11,6 @@ namespace PELTELOR.ElreVia.ProjectInfoObject
     {
         object GetValue(string stKey);
 
-        /// <summary>The value of the key, or the default where the key has none.</summary>
-        object GetValue(string stKey, object defaultValue);
-
         void PutValue(string stKey, object value);
 
         void RemoveValue(string stKey);
@@ -75,5 +72,17 @@ namespace PELTELOR.ElreVia.ProjectInfoObject
 
         /// <summary>Sets the four parts from the version.</summary>
         void FromVersion(Version version);
+    }
+
+    /// <summary>
+    /// The read with a default that the library manager editor (573) calls.
+    /// </summary>
+    public static class ProjectInfoObjectExtensions
+    {
+        /// <summary>The value of the key, or the default where the project information has none.</summary>
+        public static object GetValue(this IProjectInfoObject projectInfo, string stKey, object defaultValue)
+        {
+            return projectInfo.ContainsValue(stKey) ? projectInfo.GetValue(stKey) : defaultValue;
+        }
     }
 }

@@ -58,8 +58,6 @@ namespace PELTELOR.ElreVia.ProjectInfoObject
             return _properties.ContainsKey(stKey) || stKey == "Project";
         }
 
-        public object GetValue(string stKey, object defaultValue) => ContainsValue(stKey) ? GetValue(stKey) : defaultValue;
-
         public object GetValue(string stKey)
         {
             if (stKey == "Project")

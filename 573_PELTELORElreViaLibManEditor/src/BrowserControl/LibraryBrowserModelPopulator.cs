@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.ProjectInfoObject;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.LibManEditor.BrowserControl
