@@ -9,15 +9,12 @@ using Lanrovel.Model.Device;
 namespace Lanrovel.ParameterDialogs.Devicei900.Basic.IoTerminals
 {
     /// <summary>
-    /// Written for the build: finds the device functions an input drives, which no part holds for the i900; written
-    /// as its sibling for the ixxx pages (502's DigitalInput.ConnectionHelper): the function list 0x2631/1 to /55
-    /// names for each function the source that triggers it, here the input's value in DigitalIn or AnalogIn.
+    /// Written for the build: finds the device functions an input drives, which no part holds for the i900; the
+    /// function list 0x2631/1 to /55 is read by the ixxx pages' helper (502's DigitalInput.ConnectionHelper), the
+    /// source here being the input's value in DigitalIn or AnalogIn.
     /// </summary>
     public class ConnectionHelper
     {
-        private const int FunctionListIndex = 0x2631;
-        private const int FunctionCount = 55;
-
         private readonly IDevice device;
 
         public ConnectionHelper(IDevice device)
@@ -43,20 +40,13 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.IoTerminals
 
         private ConnectionResult GetConnection(int source)
         {
-            var connections = new List<string>();
-            var parameterManager = SystemManager.GetService<IParameterManager>();
-            for (int subIndex = 1; subIndex <= FunctionCount && source != 0; subIndex++)
+            // No source, or no parameter service to read the list with, gives no connection.
+            if (source == 0 || SystemManager.GetService<IParameterManager>() == null)
             {
-                var id = new IndexId(FunctionListIndex, subIndex);
-                IParameter parameter = parameterManager?.GetParameter(this.device, id);
-                IParameterResult result = parameter == null ? null : parameterManager.Read(parameter);
-                if (result != null && !result.HasError && result.ParameterValue?.Value != null && Convert.ToInt32(result.ParameterValue.Value) == source)
-                {
-                    connections.Add(SystemManager.GetService<IParameterFormater>().GetParameterFullName(this.device, id));
-                }
+                return new ConnectionResult(new List<string>());
             }
 
-            return new ConnectionResult(connections);
+            return new ConnectionResult(new Lanrovel.Gui.Deviceixxx.ParameterDialogs.DigitalInput.ConnectionHelper(this.device).GetConnectionsI2631(source));
         }
     }
 
