@@ -58,6 +58,13 @@ namespace PELTELOR.ElreVia.ProjectInfoObject
             return _properties.ContainsKey(stKey) || stKey == "Project";
         }
 
+        // The well-known values, read under the keys of their names.
+        string IProjectInfoObject.Title { get { return GetValue("Title") as string; } }
+        IVersion IProjectInfoObject.Version { get { return GetValue("Version") as IVersion; } }
+        string IProjectInfoObject.Company { get { return GetValue("Company") as string; } }
+        string IProjectInfoObject.Author { get { return GetValue("Author") as string; } }
+        string IProjectInfoObject.Description { get { return GetValue("Description") as string; } }
+
         public object GetValue(string stKey)
         {
             if (stKey == "Project")

@@ -96,6 +96,22 @@ namespace Exchange.Tests
          Assert.Contains(stImportedName, PLCopenXMLTests.ObjectMgr.GetAllObjects(nHandle).Select(g => PLCopenXMLTests.ObjectMgr.GetMetaObjectStub(nHandle, g).Name));
       }
 
+      /// <summary>The file's content header becomes the project information (150's object).</summary>
+      [Fact]
+      public void TheContentHeaderIsImportedAsTheProjectInformation()
+      {
+         IIecXchangeFile file = ImportService.Open(File(), Reporter);
+         file.Objects[0].MarkedForImport = true;
+         int nHandle = PLCopenXMLTests.NewProject();
+
+         ImportService.Import(new ImportServiceConfiguration { ProjectHandle = nHandle, File = file, Reporter = new TestIecXchangeReporter() });
+
+         var info = (PELTELOR.ElreVia.ProjectInfoObject.IProjectInfoObject)PLCopenXMLTests.ObjectMgr.GetObjectToRead(nHandle, PLCopenXMLTests.ObjectMgr.GetAllObjects(nHandle).Single()).Object;
+         Assert.IsType<PELTELOR.ElreVia.ProjectInfoObject.ProjectInfoObject>(info);
+         Assert.Equal("x", info.Title);
+         Assert.Equal("c", info.Company);
+      }
+
       /// <summary>A file is checked against the IEC 61131-10 schema before it is read.</summary>
       [Fact]
       public void AFileThatBreaksTheSchemaIsRefused()

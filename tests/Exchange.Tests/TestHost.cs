@@ -214,30 +214,6 @@ namespace Exchange.Tests
       public string Documentation { get; set; }
    }
 
-   [TypeGuid("{3E7B9D21-6A48-4C5F-B0E3-8D1F4A7C2B95}")]
-   public class TestProjectInfo : IProjectInfoObject3
-   {
-      public IMetaObject MetaObject { get; set; }
-      public IUniqueIdGenerator UniqueIdGenerator => null;
-      public Guid Namespace => Guid.Empty;
-      public void HandleRenamed() { }
-      public string GetContentString(ref long nPosition, ref int nLength, bool bWord) => string.Empty;
-      public object GetValue(string stKey) => throw new NotSupportedException();
-      public void PutValue(string stKey, object value) => throw new NotSupportedException();
-      public void RemoveValue(string stKey) => throw new NotSupportedException();
-      public bool ContainsValue(string stKey) => throw new NotSupportedException();
-      public string[] Keys => throw new NotSupportedException();
-      public string Title => throw new NotSupportedException();
-      public IVersion Version => throw new NotSupportedException();
-      public string Company => throw new NotSupportedException();
-      public string Author => throw new NotSupportedException();
-      public string Description => throw new NotSupportedException();
-      public bool GeneratePropertyAccessorFunctions { get; set; }
-      public bool IsPropertyAccessor(Guid guid) => throw new NotSupportedException();
-      public bool GenerateProjectInfoFunctions { get; set; }
-      public bool GenerateLibraryInfoFunctions { get; set; }
-   }
-
    [TypeGuid("{E1A4C6B8-3D27-4F59-9E0B-7C2D5A8F1E36}")]
    public class TestVersion : IVersion
    {

@@ -96,7 +96,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
          // Read by the data sources object (299).
          Five = Version5,
          UUIDV5_NameBasedSHA1 = Version5,
-         UUID_VERSION_5 = Version5
+         UUID_VERSION_5 = Version5,
+         // Read by the project-info object (150).
+         FivePerSHA1 = Version5
       }
 
       /// <summary>A name-based guid of the given version (version 5, SHA-1, the one CreateNameBasedGuid makes).</summary>
