@@ -26,6 +26,8 @@ namespace PELTELOR.ElreVia.Core.Objects
          public DateTime LastChange = DateTime.Now;
          public readonly List<MetaObject> Objects = new List<MetaObject>();
          public IUndoManager UndoManager;
+         /// <summary>The project's auxiliary files (plug-in data stored beside its objects), by name.</summary>
+         public readonly Dictionary<string, byte[]> AuxiliaryFiles = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
 
          public MetaObject Find(Guid objectGuid)
          {
@@ -246,10 +248,29 @@ namespace PELTELOR.ElreVia.Core.Objects
       public Guid[] GetAllObjects(int nProjectHandle, string[] namePath) => throw NotHosted();
       public void MoveObject(int nProjectHandle, Guid objectGuid, Guid newParentObjectGuid, int nNewIndex) => throw NotHosted();
       public void RenameObject(int nProjectHandle, Guid objectGuid, string stNewName) => throw NotHosted();
-      public string[] GetAuxiliaryFileEntries(int nProjectHandle) => throw NotHosted();
-      public bool ExistsAuxiliaryFileEntry(int nProjectHandle, string stName) => throw NotHosted();
-      public void GetAuxiliaryFileEntry(int nProjectHandle, string stName, Stream writableStream) => throw NotHosted();
-      public void PutAuxiliaryFileEntry(int nProjectHandle, string stName, Stream readableStream) => throw NotHosted();
+      public string[] GetAuxiliaryFileEntries(int nProjectHandle) => GetProject(nProjectHandle).AuxiliaryFiles.Keys.ToArray();
+      public bool ExistsAuxiliaryFileEntry(int nProjectHandle, string stName) => GetProject(nProjectHandle).AuxiliaryFiles.ContainsKey(stName);
+      public void GetAuxiliaryFileEntry(int nProjectHandle, string stName, Stream writableStream)
+      {
+         byte[] content;
+         if (!GetProject(nProjectHandle).AuxiliaryFiles.TryGetValue(stName, out content))
+            throw new ArgumentException("The project holds no auxiliary file " + stName + ".", "stName");
+         writableStream.Write(content, 0, content.Length);
+      }
+
+      /// <summary>Stores the stream's content under the name; a null stream removes the file.</summary>
+      public void PutAuxiliaryFileEntry(int nProjectHandle, string stName, Stream readableStream)
+      {
+         Project project = GetProject(nProjectHandle);
+         if (readableStream == null)
+         {
+            project.AuxiliaryFiles.Remove(stName);
+            return;
+         }
+         MemoryStream content = new MemoryStream();
+         readableStream.CopyTo(content);
+         project.AuxiliaryFiles[stName] = content.ToArray();
+      }
       public IStructuredView GetStructuredView(int nProjectHandle, Guid structuredViewGuid) => GetHostStructuredView(nProjectHandle, structuredViewGuid);
       public bool IsObjectLoaded(int nProjectHandle, Guid objectGuid) => throw NotHosted();
       public void RemoveObjectWithoutParentCheck(int nProjectHandle, Guid objectGuid) => throw NotHosted();
