@@ -3,37 +3,40 @@ using System;
 namespace PELTELOR.ElreVia.ProjectInfoObject
 {
 	// The reasons with which ProjectInfoObject's object manager handlers cancel a change (no part
-	// held them: written from its calls, their texts in Strings.resx).
+	// held them: written from its calls, their texts in Strings.resx under the names below).
 
-	class CannotRemoveProjectInfoObjectException : ApplicationException
+	abstract class ProjectInfoChangeCancelledException : ApplicationException
 	{
+		private readonly string _stTextKey;
+
+		protected ProjectInfoChangeCancelledException(string stTextKey)
+		{
+			_stTextKey = stTextKey;
+		}
+
 		public override string Message
 		{
-			get { return APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "CannotRemoveProjectInfoObject"); }
+			get { return APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), _stTextKey); }
 		}
 	}
 
-	class CannotRemovePropertyAccessorFunctionException : ApplicationException
+	class CannotRemoveProjectInfoObjectException : ProjectInfoChangeCancelledException
 	{
-		public override string Message
-		{
-			get { return APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "CannotRemovePropertyAccessorFunction"); }
-		}
+		public CannotRemoveProjectInfoObjectException() : base("CannotRemoveProjectInfoObject") { }
 	}
 
-	class CannotRenamePropertyAccessorFunctionException : ApplicationException
+	class CannotRemovePropertyAccessorFunctionException : ProjectInfoChangeCancelledException
 	{
-		public override string Message
-		{
-			get { return APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "CannotRenamePropertyAccessorFunction"); }
-		}
+		public CannotRemovePropertyAccessorFunctionException() : base("CannotRemovePropertyAccessorFunction") { }
 	}
 
-	class CannotModifyPropertyAccessorFunctionException : ApplicationException
+	class CannotRenamePropertyAccessorFunctionException : ProjectInfoChangeCancelledException
 	{
-		public override string Message
-		{
-			get { return APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "CannotModifyPropertyAccessorFunction"); }
-		}
+		public CannotRenamePropertyAccessorFunctionException() : base("CannotRenamePropertyAccessorFunction") { }
+	}
+
+	class CannotModifyPropertyAccessorFunctionException : ProjectInfoChangeCancelledException
+	{
+		public CannotModifyPropertyAccessorFunctionException() : base("CannotModifyPropertyAccessorFunction") { }
 	}
 }
