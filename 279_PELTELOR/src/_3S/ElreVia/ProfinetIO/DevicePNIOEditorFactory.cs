@@ -1,10 +1,10 @@
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.DeviceEditor;
 using _3S.ElreVia.ProfinetIO;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ProfinetIO.Util;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ProfinetIO.Util;
 
 namespace _3S.ElreVia.ProfinetIO
 {

@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder;
 using System;
 
 namespace _3S.ElreVia.ProfinetIO

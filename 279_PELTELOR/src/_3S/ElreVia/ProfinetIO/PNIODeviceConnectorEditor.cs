@@ -1,10 +1,10 @@
 using System;
 using System.Windows.Forms;
 
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceEditor.Util;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceEditor.Util;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace _3S.ElreVia.ProfinetIO
 {

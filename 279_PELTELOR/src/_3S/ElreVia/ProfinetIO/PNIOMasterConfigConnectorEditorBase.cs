@@ -5,12 +5,12 @@ using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditor;
 using _3S.ElreVia.ProfinetIO;
-using _3S.ElreVia.ProfinetIO.ExternalConverter.Config;
+using PELTELOR.ElreVia.ProfinetIO.ExternalConverter.Config;
 
 namespace _3S.ElreVia.ProfinetIO
 {

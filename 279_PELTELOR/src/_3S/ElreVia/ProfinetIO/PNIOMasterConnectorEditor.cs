@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceEditor.Util;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ProfinetIO.Config;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceEditor.Util;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ProfinetIO.Config;
 
 namespace _3S.ElreVia.ProfinetIO
 {

@@ -1,10 +1,10 @@
 using System;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ProfinetIO.Config;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ProfinetIO.Config;
 using _3S.ElreVia.ProfinetIO.ConfigControls;
 
 namespace _3S.ElreVia.ProfinetIO

@@ -1,11 +1,11 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceEditor.Util;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ProfinetIO.Data;
-using _3S.ElreVia.ProfinetIO.Import;
-using _3S.ElreVia.ProfinetIO.IOxS;
-using _3S.ElreVia.ProfinetIO.Util;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceEditor.Util;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ProfinetIO.Data;
+using PELTELOR.ElreVia.ProfinetIO.Import;
+using PELTELOR.ElreVia.ProfinetIO.IOxS;
+using PELTELOR.ElreVia.ProfinetIO.Util;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -18,8 +18,8 @@ namespace _3S.ElreVia.ProfinetIO
 	/// </summary>
 	class PNIOSlaveConnectorEditor : PNIOMasterConfigConnectorEditorBase, IConnectorEditor, IDisposable, IBaseDeviceEditor2
 	{
-		private readonly _3S.ElreVia.ProfinetIO.ConfigControls.SlaveConfigControl slaveConfigPage;
-		private readonly _3S.ElreVia.ProfinetIO.ConfigControls.SlaveOptionsConfigControl slaveOptionsConfigPage;
+		private readonly PELTELOR.ElreVia.ProfinetIO.ConfigControls.SlaveConfigControl slaveConfigPage;
+		private readonly PELTELOR.ElreVia.ProfinetIO.ConfigControls.SlaveOptionsConfigControl slaveOptionsConfigPage;
 		private readonly IOxSControl ioxsPage;
 
 		private readonly IEditorPage[] _pages;
@@ -61,7 +61,7 @@ namespace _3S.ElreVia.ProfinetIO
             List<IEditorPage> pages = new List<IEditorPage>();
 
 			// Create pages
-			slaveConfigPage = new _3S.ElreVia.ProfinetIO.ConfigControls.SlaveConfigControl();
+			slaveConfigPage = new PELTELOR.ElreVia.ProfinetIO.ConfigControls.SlaveConfigControl();
             pages.Add(slaveConfigPage);
 
             // check if topology page is to be shown
@@ -92,7 +92,7 @@ namespace _3S.ElreVia.ProfinetIO
                 // The options page is created only when at least one port submodule is found.
                 if (nNumOfPortSubModules > 0)
                 {
-                    slaveOptionsConfigPage = new _3S.ElreVia.ProfinetIO.ConfigControls.SlaveOptionsConfigControl();
+                    slaveOptionsConfigPage = new PELTELOR.ElreVia.ProfinetIO.ConfigControls.SlaveOptionsConfigControl();
                     pages.Add(slaveOptionsConfigPage);
                 }
             }

@@ -1,9 +1,9 @@
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 using _3S.ElreVia.ProfinetIO.ConfigControls;
-using _3S.ElreVia.ProfinetIO.Data;
-using _3S.ElreVia.ProfinetIO.Import;
-using _3S.ElreVia.ProfinetIO.Util;
+using PELTELOR.ElreVia.ProfinetIO.Data;
+using PELTELOR.ElreVia.ProfinetIO.Import;
+using PELTELOR.ElreVia.ProfinetIO.Util;
 using System;
 using System.Collections.Generic;
 

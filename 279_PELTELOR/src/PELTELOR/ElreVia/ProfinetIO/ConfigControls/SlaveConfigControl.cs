@@ -11,7 +11,6 @@ using PELTELOR.ElreVia.ProfinetIO.Data;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ProfinetIO.GSDML;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.ProfinetIO.Core;
 using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceEditor.Util;
 using PELTELOR.ElreVia.ProfinetIO.PNStructures;

@@ -13,7 +13,6 @@ using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder;
 using PELTELOR.ElreVia.DeviceObject.VendorParameterService;
 using PELTELOR.ElreVia.ProfinetIO;
-using PELTELOR.ElreVia.ProfinetIO.Control;
 using PELTELOR.ElreVia.ProfinetIO.Config;
 using PELTELOR.ElreVia.ProfinetIO.Data;
 using PELTELOR.ElreVia.ProfinetIO.GSDML;

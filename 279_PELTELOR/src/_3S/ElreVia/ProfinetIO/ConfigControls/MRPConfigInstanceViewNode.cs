@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.ProfinetIO.Data;
-using _3S.ElreVia.ProfinetIO.Util;
-using _3S.ElreVia.ProfinetIO.Config;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.ProfinetIO.Data;
+using PELTELOR.ElreVia.ProfinetIO.Util;
+using PELTELOR.ElreVia.ProfinetIO.Config;
 
 namespace _3S.ElreVia.ProfinetIO.ConfigControls
 {

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.ProfinetIO.Data;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.ProfinetIO.Data;
 
 namespace _3S.ElreVia.ProfinetIO.ConfigControls
 {

@@ -30,7 +30,7 @@ namespace _3S.ElreVia.ProfinetIO.ConfigControls
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(TopologyConfigControl));
-            this._treeTable = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._treeTable = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this._onlineToolStrip = new System.Windows.Forms.ToolStrip();
             this.refreshButton = new System.Windows.Forms.ToolStripButton();
             this.getIMButton = new System.Windows.Forms.ToolStripButton();
@@ -39,7 +39,7 @@ namespace _3S.ElreVia.ProfinetIO.ConfigControls
             this.resetButton = new System.Windows.Forms.ToolStripButton();
             this.signalButton = new System.Windows.Forms.ToolStripButton();
             this.nominateButton = new System.Windows.Forms.ToolStripButton();
-            this._onlineTreeTable = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._onlineTreeTable = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this.splitContainer1 = new System.Windows.Forms.SplitContainer();
             this._configToolStrip = new System.Windows.Forms.ToolStrip();
             this._treeViewButton = new System.Windows.Forms.ToolStripButton();
@@ -82,8 +82,8 @@ namespace _3S.ElreVia.ProfinetIO.ConfigControls
             this._treeTable.ShowRootLines = true;
             this._treeTable.ToggleOnDblClk = false;
             this._treeTable.SelectionChanged += new System.EventHandler(this._configTreeTable_SelectionChanged);
-            this._treeTable.AfterCollapse += new _3S.ElreVia.Controls.Controls.TreeTableViewEventHandler(this._treeTable_AfterCollapse);
-            this._treeTable.AfterExpand += new _3S.ElreVia.Controls.Controls.TreeTableViewEventHandler(this._treeTable_AfterExpand);
+            this._treeTable.AfterCollapse += new PELTELOR.ElreVia.Controls.Controls.TreeTableViewEventHandler(this._treeTable_AfterCollapse);
+            this._treeTable.AfterExpand += new PELTELOR.ElreVia.Controls.Controls.TreeTableViewEventHandler(this._treeTable_AfterExpand);
             this._treeTable.KeyDown += new System.Windows.Forms.KeyEventHandler(this._configTreeTable_KeyDown);
             // 
             // _onlineToolStrip
@@ -267,12 +267,12 @@ namespace _3S.ElreVia.ProfinetIO.ConfigControls
 
         #endregion
 
-        public _3S.ElreVia.Controls.Controls.TreeTableView _treeTable;
+        public PELTELOR.ElreVia.Controls.Controls.TreeTableView _treeTable;
         private System.Windows.Forms.ToolStrip _onlineToolStrip;
         private System.Windows.Forms.ToolStripButton refreshButton;
         private System.Windows.Forms.ToolStripButton getIMButton;
         private System.Windows.Forms.ToolStripButton setIPButton;
-        public _3S.ElreVia.Controls.Controls.TreeTableView _onlineTreeTable;
+        public PELTELOR.ElreVia.Controls.Controls.TreeTableView _onlineTreeTable;
         private System.Windows.Forms.SplitContainer splitContainer1;
         private System.Windows.Forms.ToolStripButton _ImportButton;
         private System.Windows.Forms.ToolStripButton resetButton;

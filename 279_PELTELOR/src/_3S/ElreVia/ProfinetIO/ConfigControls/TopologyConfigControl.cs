@@ -1,20 +1,20 @@
 namespace _3S.ElreVia.ProfinetIO.ConfigControls
 {
     using System;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.Controls.Controls;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Controls.Controls;
     using System.Collections.Generic;
-    using _3S.ElreVia.Core.OnlineHelp;
+    using PELTELOR.ElreVia.Core.OnlineHelp;
     using System.Windows.Forms;
-    using _3S.ElreVia.Controls.Collections;
-    using _3S.ElreVia.ProfinetIO.Util;
-    using _3S.ElreVia.Core.Online;
-    using _3S.ElreVia.Core.Views;
-    using _3S.ElreVia.DeviceEditor;
-    using _3S.ElreVia.ProfinetIO.Data;
+    using PELTELOR.ElreVia.Controls.Collections;
+    using PELTELOR.ElreVia.ProfinetIO.Util;
+    using PELTELOR.ElreVia.Core.Online;
+    using PELTELOR.ElreVia.Core.Views;
+    using PELTELOR.ElreVia.DeviceEditor;
+    using PELTELOR.ElreVia.ProfinetIO.Data;
     using _3S.ElreVia.ProfinetIO.Topology;
     using _3S.ElreVia.ProfinetIO.Online;
-    using _3S.ElreVia.ProfinetIO.Config;
+    using PELTELOR.ElreVia.ProfinetIO.Config;
     using System.ComponentModel;
     using System.Drawing;
 

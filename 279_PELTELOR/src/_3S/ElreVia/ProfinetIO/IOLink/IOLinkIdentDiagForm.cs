@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.ProfinetIO.IM;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.ProfinetIO.IM;
 using _3S.ElreVia.ProfinetIO.Scan;
 
 namespace _3S.ElreVia.ProfinetIO.IOLink

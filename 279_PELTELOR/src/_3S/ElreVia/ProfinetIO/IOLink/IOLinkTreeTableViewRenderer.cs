@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 
 namespace _3S.ElreVia.ProfinetIO.IOLink
 {

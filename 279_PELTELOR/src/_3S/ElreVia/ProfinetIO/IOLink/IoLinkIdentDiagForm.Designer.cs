@@ -1,4 +1,4 @@
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 
 namespace _3S.ElreVia.ProfinetIO.IOLink
 {
@@ -34,7 +34,7 @@ namespace _3S.ElreVia.ProfinetIO.IOLink
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(IOLinkIdentDiagForm));
             this.WriteButton = new System.Windows.Forms.Button();
             this.CloseButton = new System.Windows.Forms.Button();
-            this._treeTable = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._treeTable = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this.panel1 = new System.Windows.Forms.Panel();
             this.ioddFinderLinkLabel = new System.Windows.Forms.LinkLabel();
             this.panel1.SuspendLayout();

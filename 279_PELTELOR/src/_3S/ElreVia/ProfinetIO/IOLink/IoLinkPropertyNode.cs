@@ -1,6 +1,6 @@
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using _3S.ElreVia.ProfinetIO.ConfigControls;
-using _3S.ElreVia.ProfinetIO.IM;
+using PELTELOR.ElreVia.ProfinetIO.IM;
 using _3S.ElreVia.ProfinetIO.Scan;
 
 namespace _3S.ElreVia.ProfinetIO.IOLink

@@ -4,20 +4,20 @@ namespace _3S.ElreVia.ProfinetIO.ImportDevice
 	using System.Resources;
 	using System.CodeDom.Compiler;
 
-	using _3S.ElreVia;
-	using _3S.ElreVia.Core.Control;
-	using _3S.ElreVia.Core;
+	using PELTELOR.ElreVia;
+	using PELTELOR.ElreVia.Core.Control;
+	using PELTELOR.ElreVia.Core;
 	
-	using _3S.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.DeviceObject;
 	
-	using _3S.ElreVia.Core.Online;
+	using PELTELOR.ElreVia.Core.Online;
 
-    using _3S.ElreVia.LibraryManagement;
+    using PELTELOR.ElreVia.LibraryManagement;
 
-    using _3S.ElreVia.EtherCATModularDevice;
-	using _3S.ElreVia.BasicEtherCATController;
-    using _3S.ElreVia.BasicEtherCATController.Controls;
-	using _3S.ElreVia.TargetSettingsInterfaces.TCE;
+    using PELTELOR.ElreVia.EtherCATModularDevice;
+	using PELTELOR.ElreVia.BasicEtherCATController;
+    using PELTELOR.ElreVia.BasicEtherCATController.Controls;
+	using PELTELOR.ElreVia.TargetSettingsInterfaces.TCE;
 
     using _3S.ElreVia.ProfinetIO.OnlineServices;
     using _3S.ElreVia.ProfinetIO.Scan;

@@ -1,6 +1,6 @@
 namespace _3S.ElreVia.ProfinetIO.OnlineServices
 {
-    using _3S.ElreVia.Core.Online;
+    using PELTELOR.ElreVia.Core.Online;
 
     /// <summary>
     /// Return value of the reader callback tells the caller whether the reply was handled; the

@@ -1,7 +1,7 @@
 namespace _3S.ElreVia.ProfinetIO.OnlineStatus
 {
     using System.Collections.Generic;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.DeviceObject;
     using _3S.ElreVia.ProfinetIO.Online;
     using _3S.ElreVia.ProfinetIO.OnlineServices;
     using _3S.ElreVia.ProfinetIO.PNStructures;

@@ -3,7 +3,7 @@ namespace _3S.ElreVia.ProfinetIO.RecordDataEditor
     using System;
     using _3S.ElreVia.ProfinetIO.OnlineServices;
     using _3S.ElreVia.ProfinetIO.PNStructures;
-    using _3S.ElreVia.Utilities;
+    using PELTELOR.ElreVia.Utilities;
 
     /// <summary>
     /// Returns the next value after input, so one stepping routine can serve every numeric type.

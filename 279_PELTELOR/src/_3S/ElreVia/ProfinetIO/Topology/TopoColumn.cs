@@ -3,10 +3,10 @@ namespace _3S.ElreVia.ProfinetIO.Topology
     using System.Timers;
     using System.Windows.Forms;
 
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Object;
-    using _3S.ElreVia.DeviceObject;
-    using _3S.ElreVia.LibraryManagement;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Object;
+    using PELTELOR.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.LibraryManagement;
     using _3S.ElreVia.ProfinetIO.ImportDevice;
     using _3S.ElreVia.ProfinetIO.Online;
     using Timer = System.Timers.Timer;     
