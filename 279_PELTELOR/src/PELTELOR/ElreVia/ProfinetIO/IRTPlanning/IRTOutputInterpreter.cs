@@ -328,7 +328,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.IRTPlanning
                     // Turns the phase list into a bitmap where phase n sets bit n - 1, e.g. phases
                     // 1 and 3 give 0x5. Values of 0 or above 16 are dropped, and a list that
                     // cannot be parsed gives 0.
-                    ushort[] phases = Util.ParamUtil.CreateNumericArray<ushort>(rxPeriodGroup.Phase, out bool isErrorcase);
+                    ushort[] phases = ParamUtil.CreateNumericArray<ushort>(rxPeriodGroup.Phase, out bool isErrorcase);
 
                     // set bitmap
                     uint rxPhasesBitmap = 0;
@@ -369,7 +369,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.IRTPlanning
                     txBeginEnd.RedOrangePeriodBegin = txPeriodGroup.Start;
                     txBeginEnd.OrangePeriodBegin = txPeriodGroup.End;
                     txBeginEnd.GreenPeriodBegin = txPeriodGroup.End;
-                    ushort[] phases = Util.ParamUtil.CreateNumericArray<ushort>(txPeriodGroup.Phase, out bool isErrorcase);
+                    ushort[] phases = ParamUtil.CreateNumericArray<ushort>(txPeriodGroup.Phase, out bool isErrorcase);
                     uint txPhasesBitMap = 0;
                     if (!isErrorcase)
                     {
@@ -422,7 +422,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.IRTPlanning
 
             foreach (IRT_PlanningOutputSwitchPortRxPeriodGroup rxPeriodGroups in port.RxPeriodGroup)
             {
-                ushort[] phaseNrs = Util.ParamUtil.CreateNumericArray<ushort>(rxPeriodGroups.Phase, out bool isErrorCase);
+                ushort[] phaseNrs = ParamUtil.CreateNumericArray<ushort>(rxPeriodGroups.Phase, out bool isErrorCase);
                 ushort maxPhaseNr = phaseNrs.Max(); 
                 if (maxPhaseNr > maxPhase)
                 {
