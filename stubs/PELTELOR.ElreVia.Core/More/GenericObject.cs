@@ -72,6 +72,8 @@ namespace PELTELOR.ElreVia.Core.Objects
       ReferenceCounter = 3855,
       // Named by the safety network operands (639).
       TypeDuplication = 3900,
+      // Named by the PROFINET IO configuration (279).
+      ByReference = 4300,
    }
 
    /// <summary>

@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Tci.Pid {
 	public class ConformanceClass {
 		[XmlAttributeAttribute(AttributeName = "Name", Form = System.Xml.Schema.XmlSchemaForm.Unqualified, Namespace = "http://www.profibus.com/TCI/2006/03/PID")]
 		[EditorBrowsable(EditorBrowsableState.Advanced)]
-		public PELTELOR.ElreVia.ProfinetIO.Tci.Prim.ConformanceClassEnumT __Name;
+		public _3S.ElreVia.ProfinetIO.Tci.Prim.ConformanceClassEnumT __Name;
 		/// <summary>
 		/// XmlSerializer reads the NameSpecified pattern: while false, the Name attribute is left
 		/// out of the output, so a default enum value is never written unless it was assigned
@@ -80,7 +80,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Tci.Pid {
 		#region Wrapper properties
 
 		[XmlIgnore()]
-		public PELTELOR.ElreVia.ProfinetIO.Tci.Prim.ConformanceClassEnumT Name {
+		public _3S.ElreVia.ProfinetIO.Tci.Prim.ConformanceClassEnumT Name {
 			get { return this.__Name; }
 			// Setting Name through this wrapper always marks it as specified; assigning __Name
 			// directly leaves the flag unchanged and the attribute stays unwritten.

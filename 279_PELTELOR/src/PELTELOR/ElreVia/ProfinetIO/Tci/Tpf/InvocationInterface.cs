@@ -85,7 +85,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Tci.Tpf {
         
         [System.Xml.Serialization.XmlAttributeAttribute(AttributeName="Name", Form=System.Xml.Schema.XmlSchemaForm.Unqualified, Namespace="http://www.profibus.com/TCI/2006/03/TPF")]
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Advanced)]
-        public PELTELOR.ElreVia.ProfinetIO.Tci.Prim.ConformanceClassEnumT __Name;
+        public _3S.ElreVia.ProfinetIO.Tci.Prim.ConformanceClassEnumT __Name;
         
         /// <summary>
         /// XmlSerializer writes the Name attribute only when this flag is true. Without the flag,
@@ -165,7 +165,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Tci.Tpf {
         /// writes the attribute. No setter clears the flag, so only the raw field can.
         /// </summary>
         [System.Xml.Serialization.XmlIgnore()]
-        public PELTELOR.ElreVia.ProfinetIO.Tci.Prim.ConformanceClassEnumT Name {
+        public _3S.ElreVia.ProfinetIO.Tci.Prim.ConformanceClassEnumT Name {
             get {
                 return this.__Name;
             }
