@@ -1,0 +1,122 @@
+using System;
+using System.Linq;
+using System.Text;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.ProfinetIO;
+using PELTELOR.ElreVia.ProfinetIO.PNStructures;
+using PELTELOR.ElreVia.ProfinetIO.Scan;
+using Xunit;
+
+namespace ProfinetIO.Tests
+{
+    /// <summary>279: the PROFINET IO configuration's plug-ins as the host creates them, and the jobs its built classes do.</summary>
+    public class ProfinetIOTests
+    {
+        private static readonly Guid ProfinetCategoryGuid = new Guid("{D4860961-E044-44FF-B694-A5B0B83771A6}");
+        private static readonly Guid IrtCategoryGuid = new Guid("{991245D0-90DD-4147-BF53-4E41A5827018}");
+
+        private static void LoadPart()
+        {
+            System.Reflection.Assembly.Load("PELTELOR.ElreVia.ProfinetIO");
+        }
+
+        private static MetaObject CreateDevice()
+        {
+            return new MetaObject(1, Guid.NewGuid(), Guid.Empty, "PN_Device", null, new IObjectProperty[0]);
+        }
+
+        [Fact]
+        public void ComponentManagerCreatesTheMessageCategoriesByTypeGuid()
+        {
+            LoadPart();
+            var categories = new[] { ProfinetCategoryGuid, new Guid("{0C199FC5-F976-42E5-A469-39015E014E8D}"), IrtCategoryGuid }
+                .Select(guid => (IMessageCategory)ComponentManager.Singleton.CreateInstance(guid)).ToArray();
+            Assert.Equal(new[] { "PROFINET", "PROFINET Device", "PROFINET IRT Planning" }, categories.Select(c => c.Text));
+        }
+
+        [Fact]
+        public void DeviceMarkedInitializedCarriesThePropertyTheComponentManagerCreates()
+        {
+            LoadPart();
+            MetaObject device = CreateDevice();
+            Assert.False(DeviceInitStatus.CheckInitialized(device));
+
+            DeviceInitStatus.MarkInitialized(device);
+
+            Assert.True(DeviceInitStatus.CheckInitialized(device));
+            object created = ComponentManager.Singleton.CreateInstance(ProfiNetMarkInitializedProperty.TypeGuid);
+            Assert.IsType(device.GetProperty(ProfiNetMarkInitializedProperty.TypeGuid).GetType(), created);
+        }
+
+        /// <summary>The I&amp;M0 record as a device answers it: block header, vendor, order id, serial, revisions, profile, version.</summary>
+        private static byte[] IM0Record()
+        {
+            var data = new ByteData(new byte[64], TargetByteOrder.Pritatro);
+            BlockHeader.Write(data, new BlockHeader { BlockType = 0x0020, BlockLength = 56, BlockVersionHigh = 1, BlockVersionLow = 0 });
+            data.WriteByte(0x01);
+            data.WriteByte(0x2A);
+            data.WriteString("6ES7 151-3BA23-0AB0", 20);
+            data.WriteString("S C-X4U421122010", 16);
+            data.WriteUInt16(3);
+            data.WriteBytes(new byte[] { (byte)'V', 2, 7, 1 });
+            data.WriteUInt16(5);
+            data.WriteUInt16(0xF600);
+            data.WriteUInt16(0x0003);
+            data.WriteBytes(new byte[] { 1, 1 });
+            data.WriteUInt16(0x001E);
+            return data.Bytes;
+        }
+
+        [Fact]
+        public void IM0RecordIsDecodedInNetworkByteOrder()
+        {
+            IM0 im0 = IM0.Read(new ByteData(IM0Record(), TargetByteOrder.Pritatro));
+
+            Assert.Equal(0x0020, im0.BlockHeader.BlockType);
+            Assert.Equal(0x012A, (im0.VendorIDHigh << 8) | im0.VendorIDLow);
+            Assert.Equal("6ES7 151-3BA23-0AB0 ", im0.OrderID);
+            Assert.Equal("S C-X4U421122010", im0.IM_Serial_Number);
+            Assert.Equal(3, im0.IM_Hardware_Revision);
+            Assert.Equal('V', im0.IM_Software_Revision.SWRevisionPrefix);
+            Assert.Equal(7, im0.IM_Software_Revision.IM_SWRevision_Bug_Fix);
+            Assert.Equal(0xF600, im0.IM_Profile_ID);
+            Assert.Equal(0x001E, im0.IM_Supported);
+        }
+
+        [Fact]
+        public void IM0SerialNumberLosesOnlyItsTrailingBlanks()
+        {
+            byte[] record = IM0Record();
+            Encoding.ASCII.GetBytes(" SN-1".PadRight(16)).CopyTo(record, 6 + 2 + 20);
+
+            IM0 im0 = IM0.Read(new ByteData(record, TargetByteOrder.Pritatro));
+
+            Assert.Equal(" SN-1", im0.IM_Serial_Number);
+        }
+
+        [Fact]
+        public void IM1WrittenForTheDeviceReadsBackWithItsTagsPadded()
+        {
+            byte[] record = IM1.Write("Conveyor", "Hall 2");
+
+            Assert.Equal(60, record.Length);
+            IM1 im1 = IM1.Read(new ByteData(record, TargetByteOrder.Pritatro));
+            Assert.Equal(0x0021, im1.BlockHeader.BlockType);
+            Assert.Equal(56, im1.BlockHeader.BlockLength);
+            Assert.Equal("Conveyor".PadRight(32), im1.IM_Tag_Function);
+            Assert.Equal("Hall 2".PadRight(22), im1.IM_Tag_Location);
+        }
+
+        [Fact]
+        public void IM1ShorterThanItsRecordGivesEmptyTags()
+        {
+            IM1 im1 = IM1.Read(new ByteData(new byte[59], TargetByteOrder.Pritatro));
+
+            Assert.Null(im1.BlockHeader);
+            Assert.Equal(string.Empty, im1.IM_Tag_Function);
+        }
+    }
+}
