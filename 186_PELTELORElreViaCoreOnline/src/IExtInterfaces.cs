@@ -60,6 +60,8 @@ namespace PELTELOR.ElreVia.Core.Online
     Log_Warning = Warnings,
     Log_Error = Errors,
     Log_ExceptionError = Exceptions,
+    // The safety controller's error entries, one above Error, as the safety online part (641) maps them (a value of its own).
+    Fatal = 4450,
   }
 
   /// <summary>

@@ -9,13 +9,11 @@ using System.Reflection;
 
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Compression;
 using PELTELOR.ElreVia.Core.Editors;
 using PELTELOR.ElreVia.Core.Help;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Windows;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.UserManagement;
 using PELTELOR.ElreVia.UserManagement;
@@ -23,7 +21,6 @@ using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Utilities;
 
 using System.Runtime.InteropServices;
-using SK1_CrcCalculator = PELTELOR.ElreVia.SafetyOnline.SK1.SosHelper.CrcCalculator;
 using PELTELOR.ElreVia.SafetyOnline.SK1;
 
 
@@ -238,7 +235,7 @@ namespace PELTELOR.ElreVia.SafetyOnline
             {
                 for (int a = 0; a < listMonSVars[i].GetVariablePath().Length; a++)
                 {
-                    uiReturn = SK1_CrcCalculator.CalculateEther32Crc(uiReturn, listMonSVars[i].GetVariablePath()[a]);
+                    uiReturn = SosHelper.CrcCalculator.CalculateEther32Crc(uiReturn, listMonSVars[i].GetVariablePath()[a]);
                 }
             }
             return uiReturn;
@@ -254,7 +251,7 @@ namespace PELTELOR.ElreVia.SafetyOnline
             sData.Position = 0;
             byte[] buffer = new byte[sData.Length];
             sData.Read(buffer, 0, (int)sData.Length);
-            return SK1_CrcCalculator.CalculateEther32Crc(uiStartVal, buffer);
+            return SosHelper.CrcCalculator.CalculateEther32Crc(uiStartVal, buffer);
         }
 
         /// <summary>
@@ -270,7 +267,7 @@ namespace PELTELOR.ElreVia.SafetyOnline
             buffer[1] = (byte)((uiFileCRC32 & 0xFF00) >> 8);
             buffer[0] = (byte)(uiFileCRC32 & 0xFF);
 
-            return SK1_CrcCalculator.CalculateEther32Crc(uiStartValue, buffer);
+            return SosHelper.CrcCalculator.CalculateEther32Crc(uiStartValue, buffer);
         }
 
         /// <summary>

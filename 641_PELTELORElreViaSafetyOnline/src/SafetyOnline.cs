@@ -15,7 +15,6 @@ using PELTELOR.ElreVia.Core.IecVisitors;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.PropertyEditor;
 using PELTELOR.ElreVia.Compiler;
 
 using PELTELOR.ElreVia.Utilities;

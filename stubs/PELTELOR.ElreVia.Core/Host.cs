@@ -129,7 +129,9 @@ namespace PELTELOR.ElreVia.Core.Messages
       DetailedInfo,
       // Read by the cross-reference view (404).
       Informational = Information,
-      CustomSeverity
+      CustomSeverity,
+      // The plain debug message of the safety online part (641).
+      Mesg = Text
    }
 }
 

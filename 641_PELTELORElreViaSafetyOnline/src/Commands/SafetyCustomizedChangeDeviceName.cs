@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Async;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.DeviceIdentification;

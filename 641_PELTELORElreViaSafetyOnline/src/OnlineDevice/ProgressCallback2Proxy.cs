@@ -59,6 +59,9 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineDevice
 			}
 		}
 
+		// The host's IProgressCallback2 names the task without a unit.
+		public void NextTask(string stTask, int nItemsTotal) { NextTask(stTask, nItemsTotal, null); }
+
 		public void NextTask(string stTask, int nItemsTotal, string stItemsUnit)
 		{
 			// The total is stored for the percentage fallback in TaskProgressAbsolute, and it

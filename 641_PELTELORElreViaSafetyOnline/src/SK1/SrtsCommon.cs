@@ -10,7 +10,6 @@ using PELTELOR.ElreVia.Core.Outline;
 using PELTELOR.ElreVia.Core.Application;
 using PELTELOR.ElreVia.Core.LibraryManagement;
 using PELTELOR.ElreVia.UserAdministrationControl;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.SafetyOnline.SK1.Internal;
 using PELTELOR.ElreVia.Core.IntegratedHelp;

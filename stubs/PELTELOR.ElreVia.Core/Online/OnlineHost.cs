@@ -410,7 +410,9 @@ namespace PELTELOR.ElreVia.Core.Online
       // The states the IEC text editor's watch boxes (506) tell apart.
       NotFound, ReadOutOfDate, AUTO_UPDATE,
       // Read by the task-configuration editor (652).
-      Valid = Good, Error = Bad
+      Valid = Good, Error = Bad,
+      // Read by the safety online part (641): a faulty expression, and one that has no value yet after a login.
+      Faulty = Bad, NoInformations = NotMonitoredYet
    }
 
    public enum UploadProgress { GetInfo, Initialize, Upload, Finish,

@@ -2,14 +2,14 @@ namespace _3S.ElreVia.SafetyOnline.OnlineCommands
 {
 	#region usings
 
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Online;
-	using _3S.ElreVia.DeviceObject;
-	using _3S.ElreVia.OnlineWin;
-	using _3S.ElreVia.Core.Commands;
-	using _3S.ElreVia.Core.OnlineHelp;
-	using _3S.ElreVia.SafetyOnline.Commands;
-	using _3S.ElreVia.SafetyOnline.CommandsAndDialogs;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Online;
+	using PELTELOR.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.OnlineWin;
+	using PELTELOR.ElreVia.Core.Commands;
+	using PELTELOR.ElreVia.Core.OnlineHelp;
+	using PELTELOR.ElreVia.SafetyOnline.Commands;
+	using PELTELOR.ElreVia.SafetyOnline.CommandsAndDialogs;
 
     #endregion // usings
 

@@ -1,11 +1,11 @@
 namespace _3S.ElreVia.SafetyOnline.OnlineCommands
 {
-    using _3S.ElreVia.SafetyOnline.OnlineDevice;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Online;
-    using _3S.ElreVia.Core.Commands;
-    using _3S.ElreVia.Core.OnlineHelp;
-    using _3S.ElreVia.SafetyOnline.Commands;
+    using PELTELOR.ElreVia.SafetyOnline.OnlineDevice;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Online;
+    using PELTELOR.ElreVia.Core.Commands;
+    using PELTELOR.ElreVia.Core.OnlineHelp;
+    using PELTELOR.ElreVia.SafetyOnline.Commands;
 
     /// <summary>
     /// Restarts the boot application on the device.

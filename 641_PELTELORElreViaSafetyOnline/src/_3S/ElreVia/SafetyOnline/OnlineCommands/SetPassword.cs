@@ -1,15 +1,15 @@
 using System;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.UserManagement;
-using _3S.ElreVia.SafetyOnline.Commands;
-using _3S.ElreVia.SafetyOnline.OnlineDevice;
-using _3S.ElreVia.SafetyOnline.SK1;
-using _3S.ElreVia.SafetyOnline.CommandsAndDialogs;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.UserManagement;
+using PELTELOR.ElreVia.SafetyOnline.Commands;
+using PELTELOR.ElreVia.SafetyOnline.OnlineDevice;
+using PELTELOR.ElreVia.SafetyOnline.SK1;
+using PELTELOR.ElreVia.SafetyOnline.CommandsAndDialogs;
 using System.Windows.Forms;
 
 namespace _3S.ElreVia.SafetyOnline.OnlineCommands
