@@ -17,7 +17,6 @@ using PELTELOR.ElreVia.SafetyOnline.Commands;
 
 using System.ComponentModel;
 using PELTELOR.ElreVia.Safety;
-using PELTELOR.ElreVia.SafetyOnline.SK1.Convert;
 using PELTELOR.ElreVia.SafetyEditor;
 
 
