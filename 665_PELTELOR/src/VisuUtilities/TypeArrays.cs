@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 
 namespace VisuUtilities

@@ -1,7 +1,7 @@
 using System.Linq;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.VisualElemRepository
+namespace PELTELOR.ElreVia.VisualElemRepository
 {
 	#region Interface IVisualInstallationContext
 	/// <summary>Provides settings for URepository install functions that install to or read from a visualization profile</summary>

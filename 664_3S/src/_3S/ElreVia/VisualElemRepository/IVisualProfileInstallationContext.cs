@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.VisualElemRepository
+namespace PELTELOR.ElreVia.VisualElemRepository
 {
 	#region Interface IVisualProfileInstallationContext
 	/// <summary>Provides settings for URepository install functions that install to or read from a visualization profile</summary>

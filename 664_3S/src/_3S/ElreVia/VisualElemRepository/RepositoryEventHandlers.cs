@@ -1,9 +1,9 @@
 #region Using directives
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.VisualElemRepository.Profiles;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 #endregion
 
-namespace _3S.ElreVia.VisualElemRepository
+namespace PELTELOR.ElreVia.VisualElemRepository
 {
 	#region Repository element delegates
 	/// <summary>Handler for events concerning a repository element.</summary>

@@ -2,14 +2,14 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.VisualElem;
-using _3S.ElreVia.VisualStyles;
-using _3S.ElreVia.LibraryManagement;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualStyles;
+using PELTELOR.ElreVia.LibraryManagement;
 #endregion
 
-namespace _3S.ElreVia.VisualElemRepository
+namespace PELTELOR.ElreVia.VisualElemRepository
 {
 	#region Interface IVisualElementIdentification
 	/// <summary>Data structure containing an identification for a visualization element 

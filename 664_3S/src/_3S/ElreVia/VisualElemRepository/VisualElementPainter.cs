@@ -1,14 +1,14 @@
 #region Using directives
 using System;
-using _3S.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElem;
 using _3S.ElreVia.VisualPaintCommands;
 using System.Drawing;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using _3S.ElreVia.VisuGenerated;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 #endregion
 
-namespace _3S.ElreVia.VisualElemRepository
+namespace PELTELOR.ElreVia.VisualElemRepository
 {
 	#region Interface IVisualElementPainter
 

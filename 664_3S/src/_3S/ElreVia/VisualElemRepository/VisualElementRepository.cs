@@ -2,17 +2,17 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.VisualStyles;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.LibraryManagement;
-using _3S.ElreVia.VisualElemRepository.Profiles;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.VisualStyles;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.LibraryManagement;
+using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using Ci = System.Globalization.CultureInfo;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.VisualElemRepository.Html5Controls;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.VisualElemRepository.Html5Controls;
 #endregion
 
-namespace _3S.ElreVia.VisualElemRepository
+namespace PELTELOR.ElreVia.VisualElemRepository
 {
 	#region Delegate PercentageLongRunningCallback
 	/// <summary>Callback called to indicate percentage, which was finished.</summary>

@@ -1,8 +1,8 @@
 #region Using directives
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 #endregion
 
-namespace _3S.ElreVia.VisualElemRepository
+namespace PELTELOR.ElreVia.VisualElemRepository
 {
 	#region Enum VisualElementType
 	/// <summary>Basic kinds of visual elements.</summary>

@@ -1,10 +1,10 @@
 #region Using directives
 using System;
 using _3S.ElreVia.TextList;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 #endregion
 
-namespace _3S.ElreVia.VisualElemRepository
+namespace PELTELOR.ElreVia.VisualElemRepository
 {
 #region Relevant Interface IVisualizationTextsLocalization
 	/// <summary>

@@ -1,5 +1,6 @@
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Application;
+using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.ImagePool;
 using System;
@@ -12,7 +13,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
     /// Central static access to shared environment services, all resolved through one lazily built
     /// DependencyBag.
     /// </summary>
-    static class APEnvironment
+    static partial class APEnvironment
     {
         public static IEngine8 Engine
         {
@@ -128,27 +129,12 @@ namespace PELTELOR.ElreVia.VisualElemRepository
             }
         }
 
-        public static PELTELOR.ElreVia.VisualStyles.IStyleImagePoolUtils CreateStylesImagePoolUtils()
-        {
-            return s_bag.Value.StylesImagePoolUtilsProvider.Create();
-        }
-
         public static PELTELOR.ElreVia.VersionCompatibilityManager.IVersionCompatibilityManager2 VersionCompatibilityMgr
         {
             get
             {
                 return s_bag.Value.VersionCompatibilityMgrProvider.Value;
             }
-        }
-
-        public static PELTELOR.ElreVia.VisualEditor.IVisualizationRenderer CreateOfflineRenderer()
-        {
-            return s_bag.Value.OfflineRendererProvider.Create();
-        }
-
-        public static PELTELOR.ElreVia.VisualElem.INamedStyleColor2 CreateNamedStyleColor()
-        {
-            return s_bag.Value.NamedStyleColorProvider.Create();
         }
 
         public static PELTELOR.ElreVia.VisualElem.IFontDescription2 CreateFontDescription()
@@ -170,11 +156,6 @@ namespace PELTELOR.ElreVia.VisualElemRepository
             return s_bag.Value.ArrayInfoUpdaterProvider.Create();
         }
 
-        public static PELTELOR.ElreVia.VisualObject.IFlatVisualElementList CreateFlatVisualElementWrapper()
-        {
-            return s_bag.Value.FlatVisualElementWrapperProvider.Create();
-        }
-
         public static PELTELOR.ElreVia.VisualElem.IElementConverter CreateElementConverterRuntimeTraceToTrace()
         {
             return s_bag.Value.ElementConverterRuntimeTraceToTraceProvider.Create();
@@ -183,11 +164,6 @@ namespace PELTELOR.ElreVia.VisualElemRepository
         public static PELTELOR.ElreVia.VisualElem.IElementConverter CreateElementConverterTraceToRuntimeTrace()
         {
             return s_bag.Value.ElementConverterTraceToRuntimeTraceProvider.Create();
-        }
-
-        public static PELTELOR.ElreVia.VisualObject.IVisualInformationService TryCreateVisualizationInformationService()
-        {
-            return s_bag.Value.VisualizationInformationServiceProvider.Create();
         }
 
         public static PELTELOR.ElreVia.DeviceObject.IDeviceManager DeviceMgr
@@ -283,11 +259,6 @@ namespace PELTELOR.ElreVia.VisualElemRepository
             }
         }
 
-        public static PELTELOR.ElreVia.VisualElem.IVisualElem CreateGenericVisualElem()
-        {
-            return s_bag.Value.GenericVisualElemProvider.Create();
-        }
-
         public static PELTELOR.ElreVia.Core.Objects.IArchiveReader CreateNewEncryptedBinaryArchiveReader()
         {
             return s_bag.Value.NewEncryptedBinaryArchiveReaderProvider.Create();
@@ -298,12 +269,12 @@ namespace PELTELOR.ElreVia.VisualElemRepository
             return s_bag.Value.EncryptedBinaryArchiveReaderProvider.Create();
         }
 
-        public static PELTELOR.ElreVia.Core.LanguageModel.ILibraryPlaceholderResolution3 CreatePlaceholderResolution()
+        public static PELTELOR.ElreVia.LibManObject.ILibraryPlaceholderResolution3 CreatePlaceholderResolution()
         {
             return s_bag.Value.PlaceholderResolutionProvider.Create();
         }
 
-        public static PELTELOR.ElreVia.Core.LanguageModel.ILibraryPlaceholderResolution TryCreatePlaceholderResolution(Guid typeGuid)
+        public static PELTELOR.ElreVia.LibManObject.ILibraryPlaceholderResolution TryCreatePlaceholderResolution(Guid typeGuid)
         {
             return s_bag.Value.AnyPlaceholderResolutionProvider.TryCreate(typeGuid);
         }
@@ -318,30 +289,6 @@ namespace PELTELOR.ElreVia.VisualElemRepository
             get
             {
                 return s_bag.Value.CompilerMessageCategoryProvider.Value;
-            }
-        }
-
-        public static VisualElementRepository VisualElementRepository
-        {
-            get
-            {
-                return s_bag.Value.VisualElementRepositoryProvider.Value;
-            }
-        }
-
-        public static PELTELOR.ElreVia.VisualElem.ITypeNodeTreeGenerator3 TypeNodeTreeGenerator
-        {
-            get
-            {
-                return s_bag.Value.TypeNodeTreeGeneratorProvider.Value;
-            }
-        }
-
-        public static PELTELOR.ElreVia.VisualStyles.IStyleUtilities3 StyleUtilities
-        {
-            get
-            {
-                return s_bag.Value.StyleUtilitiesProvider.Value;
             }
         }
 
@@ -361,27 +308,12 @@ namespace PELTELOR.ElreVia.VisualElemRepository
             return s_bag.Value.STImplementationObjectProvider.Create();
         }
 
-        public static PELTELOR.ElreVia.VisuElementToolkit.IVisuElementToolkit TryCreateVisuElementToolkit()
-        {
-            return s_bag.Value.VisuElementToolkitProvider.Create();
-        }
-
-        public static IImagePoolSearcher2 CreateImagePoolSearcher()
-        {
-            return s_bag.Value.ImagePoolSearcherProvider.Create();
-        }
-
         public static PELTELOR.ElreVia.Core.Views.IDpiAdapter DpiAdapter
         {
             get
             {
                 return s_bag.Value.DpiAdapterProvider.Value;
             }
-        }
-
-        public static IVisualElementPainter3 CreateGeneratedAssemblyBasedOfflinePainter()
-        {
-            return s_bag.Value.GeneratedAssemblyBasedOfflinePainterProvider.Create();
         }
 
         public static PELTELOR.ElreVia.ApplicationObject.IApplicationObject CreateApplicationObject()
@@ -425,11 +357,6 @@ namespace PELTELOR.ElreVia.VisualElemRepository
         public static PELTELOR.ElreVia.VisualObject.IHierarchicalProperties CreateHierarchicalPropertiesObject()
         {
             return s_bag.Value.HierarchicalPropertiesObjectProvider.Create();
-        }
-
-        public static PELTELOR.ElreVia.VisualElem.ILocalizedPropertiesHelper CreateLocalizedPropertiesHelper()
-        {
-            return s_bag.Value.LocalizedPropertiesHelperProvider.Create();
         }
 
         public static PELTELOR.ElreVia.VisualElem.IElementVersionUpdaterService ElementVersionUpdaterService

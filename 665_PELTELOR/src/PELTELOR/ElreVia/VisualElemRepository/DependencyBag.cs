@@ -1,11 +1,10 @@
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.IECCodeConverter;
 using PELTELOR.ElreVia.VersionCompatibilityManager;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
-using PELTELOR.ElreVia.VisuElementToolkit;
-using PELTELOR.ElreVia.Core.Valuebase;
 using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.Core.Objects;
@@ -28,7 +27,6 @@ using PELTELOR.ElreVia.RepositoryElementsResolver;
 using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.LanguageModel;
-using PELTELOR.ElreVia.VisualEditor;
 using PELTELOR.ElreVia.ApplicationObject;
 
 namespace PELTELOR.ElreVia.VisualElemRepository
@@ -38,7 +36,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
     /// only by the injection call in the constructor, so a property added here needs an injection
     /// attribute or it stays unset.
     /// </summary>
-    internal class DependencyBag : IDependencyInjectable
+    internal partial class DependencyBag : IDependencyInjectable
     {
 
         /// <summary>
@@ -110,17 +108,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<ITargetSettingsProvider> TargetSettingsProviderProvider { get; private set; }
 
-        [InjectSingleInstance]
-        public ISingleInstanceProvider<IStyleImagePoolUtils> StylesImagePoolUtilsProvider { get; private set; }
-
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IVersionCompatibilityManager2> VersionCompatibilityMgrProvider { get; private set; }
-
-        [InjectSingleInstance]
-        public ISingleInstanceProvider<IVisualizationRenderer> OfflineRendererProvider { get; private set; }
-
-        [InjectSingleInstance]
-        public ISingleInstanceProvider<INamedStyleColor2> NamedStyleColorProvider { get; private set; }
 
         [InjectSingleInstance]
         public ISingleInstanceProvider<IFontDescription2> FontDescriptionProvider { get; private set; }
@@ -135,9 +124,6 @@ namespace PELTELOR.ElreVia.VisualElemRepository
         [InjectSingleInstance(Optional = true)]
         public ISingleInstanceProvider<IArrayInfoUpdater> ArrayInfoUpdaterProvider { get; private set; }
 
-        [InjectSingleInstance]
-        public ISingleInstanceProvider<IFlatVisualElementList> FlatVisualElementWrapperProvider { get; private set; }
-
         /// <summary>
         /// This and the next property request the same interface, IElementConverter. Only the
         /// property name tells the two conversion directions apart, so do not swap their uses.
@@ -147,12 +133,6 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
         [InjectSingleInstance]
         public ISingleInstanceProvider<IElementConverter> ElementConverterTraceToRuntimeTraceProvider { get; private set; }
-
-        /// <summary>
-        /// Optional; the visualization information service may be absent in some hosts.
-        /// </summary>
-        [InjectSingleInstance(Optional = true)]
-        public ISingleInstanceProvider<IVisualInformationService> VisualizationInformationServiceProvider { get; private set; }
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IDeviceManager> DeviceMgrProvider { get; private set; }
@@ -212,9 +192,6 @@ namespace PELTELOR.ElreVia.VisualElemRepository
         public ISharedSingleInstanceProvider<IManagedLibraryManager> ManagedLibraryMgrProvider { get; private set; }
 
         [InjectSingleInstance]
-        public ISingleInstanceProvider<IVisualElem> GenericVisualElemProvider { get; private set; }
-
-        [InjectSingleInstance]
         public ISingleInstanceProvider<IArchiveReader> NewEncryptedBinaryArchiveReaderProvider { get; private set; }
 
         [InjectSingleInstance]
@@ -241,19 +218,6 @@ namespace PELTELOR.ElreVia.VisualElemRepository
         public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Messages.IMessageCategory> CompilerMessageCategoryProvider { get; private set; }
 
         /// <summary>
-        /// Provides the repository itself through the shared component model. Use this instead of
-        /// constructing a new VisualElementRepository.
-        /// </summary>
-        [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<VisualElementRepository> VisualElementRepositoryProvider { get; private set; }
-
-        [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<ITypeNodeTreeGenerator3> TypeNodeTreeGeneratorProvider { get; private set; }
-
-        [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<IStyleUtilities3> StyleUtilitiesProvider { get; private set; }
-
-        /// <summary>
         /// A second IObjectFactory request, alongside the library manager object factory. The two
         /// are distinguished by property name only.
         /// </summary>
@@ -267,24 +231,11 @@ namespace PELTELOR.ElreVia.VisualElemRepository
         public ISingleInstanceProvider<ISTImplementationObject> STImplementationObjectProvider { get; private set; }
 
         /// <summary>
-        /// Optional; the element toolkit may be missing from the host.
-        /// </summary>
-        [InjectSingleInstance(Optional = true)]
-        public ISingleInstanceProvider<IVisuElementToolkit> VisuElementToolkitProvider { get; private set; }
-
-        // access of individual ImagePool
-        [InjectSingleInstance]
-        public ISingleInstanceProvider<IImagePoolSearcher2> ImagePoolSearcherProvider { get; private set; }
-
-        /// <summary>
         /// Shared DPI adapter, so every user gets the same scaling instance.
         /// </summary>
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IDpiAdapter> DpiAdapterProvider { get; private set; }
 
-
-        [InjectSingleInstance]
-        public ISingleInstanceProvider<IVisualElementPainter3> GeneratedAssemblyBasedOfflinePainterProvider { get; private set; }
 
         [InjectSingleInstance]
         public ISingleInstanceProvider<IApplicationObject> ApplicationObjectProvider { get; private set; }
@@ -323,9 +274,6 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IDeviceRepository> DeviceRepositoryProvider { get; private set; }
-
-        [InjectSingleInstance]
-        public ISingleInstanceProvider<ILocalizedPropertiesHelper> LocalizedPropertiesHelperProvider { get; private set; }
 
         /// <summary>
         /// Shared security manager. The X509 UI service that follows is requested separately.

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.VisualElemRepository
+namespace PELTELOR.ElreVia.VisualElemRepository
 {
     /// <summary>
     /// Implemented by messages that can put an object name in front of their text.

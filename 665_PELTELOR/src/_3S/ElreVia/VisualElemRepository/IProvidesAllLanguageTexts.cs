@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
-namespace _3S.ElreVia.VisualElemRepository
+namespace PELTELOR.ElreVia.VisualElemRepository
 {
     /// <summary>
     /// Resolves a combined text id to its text per language plus the default text.

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.VisualElemRepository
+namespace PELTELOR.ElreVia.VisualElemRepository
 {
     /// <summary>
     /// Undo and Redo return an object whose meaning is up to the implementer; Finish closes the

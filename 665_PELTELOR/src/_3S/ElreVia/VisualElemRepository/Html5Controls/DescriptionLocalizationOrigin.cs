@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.VisualElemRepository.Html5Controls
+namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
 {
 	/// <summary>
 	/// Where a description text came from.

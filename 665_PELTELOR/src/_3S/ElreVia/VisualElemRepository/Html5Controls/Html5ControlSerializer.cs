@@ -1,7 +1,7 @@
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using _3S.ElreVia.TextList;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.VisualElemRepository;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.VisualElemRepository;
 using _3S.ElreVia.VisualObject;
 using System;
 using System.Collections.Generic;
@@ -9,7 +9,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 
-namespace _3S.ElreVia.VisualElemRepository.Html5Controls
+namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
 {
 	internal class Html5ControlSerializer
 	{

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace _3S.ElreVia.VisualElemRepository.Html5Controls
+namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
 {
 	/// <summary>
 	/// General data written to the General section of the control XML.

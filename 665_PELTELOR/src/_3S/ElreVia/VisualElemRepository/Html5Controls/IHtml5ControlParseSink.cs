@@ -1,7 +1,7 @@
 using _3S.ElreVia.VisualObject;
 using System.Text;
 
-namespace _3S.ElreVia.VisualElemRepository.Html5Controls
+namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
 {
 	/// <summary>
 	/// Receives the parts read from a control file; the flags tell the parser what to keep.

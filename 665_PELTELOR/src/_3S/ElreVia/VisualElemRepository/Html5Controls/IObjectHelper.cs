@@ -1,8 +1,8 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
 using System;
 
-namespace _3S.ElreVia.VisualElemRepository.Html5Controls
+namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
 {
 	/// <summary>
 	/// Project and text list access needed to load a control.

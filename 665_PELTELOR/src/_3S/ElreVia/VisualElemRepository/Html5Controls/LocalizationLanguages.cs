@@ -1,7 +1,7 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.VisualToolsUtilities.Interfaces;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.VisualToolsUtilities.Interfaces;
 using System;
-namespace _3S.ElreVia.VisualElemRepository.Html5Controls
+namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
 {
 	/// <summary>
 	/// Reads the culture lazily and keeps it current through EffectiveCultureChanged.

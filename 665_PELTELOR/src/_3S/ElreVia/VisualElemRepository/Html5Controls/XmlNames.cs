@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.VisualElemRepository.Html5Controls
+namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
 {
 	/// <summary>
 	/// Element and attribute names of the control XML; changing one breaks reading files already

@@ -1,6 +1,6 @@
 using System.Xml;
 
-namespace _3S.ElreVia.VisualElemRepository.Localization
+namespace PELTELOR.ElreVia.VisualElemRepository.Localization
 {
     /// <summary>
     /// Exports texts for one language, or appends them as text list rows to a shared writer.

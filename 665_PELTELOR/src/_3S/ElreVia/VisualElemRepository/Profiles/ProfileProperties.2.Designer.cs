@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.VisualElemRepository.Profiles
+namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 {
     partial class ProfileProperties
     {

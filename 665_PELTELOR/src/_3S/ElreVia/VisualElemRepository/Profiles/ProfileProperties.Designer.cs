@@ -4,13 +4,13 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Logging;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Logging;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Options;
 
-namespace _3S.ElreVia.VisualElemRepository.Profiles
+namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 {
     // Visualization
     [AssociatedOnlineHelpTopicAttribute("core_visualization.chm::/_visu_dlg_project_settings_visualzation_profile.htm")] //Visualization profile dialog

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.VisualElemRepository.Profiles
+namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 {
     /// <summary>
     /// Which part of the project a profile switch updater handles.

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.VisualElemRepository.Profiles
+namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 {
     /// <summary>
     /// How a library is used by a visualization; None means not used.

@@ -1,22 +1,22 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.TargetSettings;
 using _3S.ElreVia.VisualObject;
 using System.Collections;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
-using _3S.ElreVia.Core.Application;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ImplementationObject;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Application;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.VisualElemRepository.Profiles
+namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 {
     /// <summary>
     /// Use this interface to handle visualization profiles.

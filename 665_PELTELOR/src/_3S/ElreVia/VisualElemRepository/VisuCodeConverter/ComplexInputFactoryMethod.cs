@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using _3S.ElreVia.IECCodeConverter;
+using PELTELOR.ElreVia.IECCodeConverter;
 
-namespace _3S.ElreVia.VisualElemRepository.VisuCodeConverter
+namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 {
     /// <summary>
     /// Factory method description that lists the collected complex input entries; the list is

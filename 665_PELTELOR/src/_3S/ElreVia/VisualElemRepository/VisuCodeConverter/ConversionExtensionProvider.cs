@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Text;
 
-namespace _3S.ElreVia.VisualElemRepository.VisuCodeConverter
+namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 {
     /// <summary>
     /// Conversion extension for visualizations: adds error fields, setter and factory methods and

@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 
-namespace _3S.ElreVia.VisualElemRepository.VisuCodeConverter
+namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 {
 	/// <summary>
 	/// Identity depends only on the identifier and case sensitivity; the using element is ignored

@@ -1,10 +1,10 @@
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.VisualElemRepository.Profiles;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using _3S.ElreVia.VisualObject;
 using System;
 
-namespace _3S.ElreVia.VisualElemRepository.VisuCodeConverter
+namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 {
 	/// <summary>
 	/// Flag bits over a long; values above 32 bits need the long base type.

@@ -1,6 +1,6 @@
 using _3S.ElreVia.VisualObject;
 
-namespace _3S.ElreVia.VisualElemRepository.Profiles.FixingUpdates
+namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
 {
     /// <summary>
     /// Runs once per profile switch; Ordinal orders it among other updaters.

@@ -1,0 +1,90 @@
+// APEnvironment members moved here unchanged from APEnvironment.cs: they name the visual editor (274/661), the visual
+// element class and type node tree generator (663, out there), the visual styles utilities (668, out there), the visual
+// object's element list and information service (164/666) or the element repository class, none built yet; out for now.
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Application;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.ImagePool;
+using System;
+using System.IO;
+using System.Windows.Forms;
+
+namespace PELTELOR.ElreVia.VisualElemRepository
+{
+    static partial class APEnvironment
+    {
+        public static PELTELOR.ElreVia.VisualStyles.IStyleImagePoolUtils CreateStylesImagePoolUtils()
+        {
+            return s_bag.Value.StylesImagePoolUtilsProvider.Create();
+        }
+
+        public static PELTELOR.ElreVia.VisualEditor.IVisualizationRenderer CreateOfflineRenderer()
+        {
+            return s_bag.Value.OfflineRendererProvider.Create();
+        }
+
+        public static PELTELOR.ElreVia.VisualElem.INamedStyleColor2 CreateNamedStyleColor()
+        {
+            return s_bag.Value.NamedStyleColorProvider.Create();
+        }
+
+        public static PELTELOR.ElreVia.VisualObject.IFlatVisualElementList CreateFlatVisualElementWrapper()
+        {
+            return s_bag.Value.FlatVisualElementWrapperProvider.Create();
+        }
+
+        public static PELTELOR.ElreVia.VisualObject.IVisualInformationService TryCreateVisualizationInformationService()
+        {
+            return s_bag.Value.VisualizationInformationServiceProvider.Create();
+        }
+
+        public static PELTELOR.ElreVia.VisualElem.IVisualElem CreateGenericVisualElem()
+        {
+            return s_bag.Value.GenericVisualElemProvider.Create();
+        }
+
+        public static VisualElementRepository VisualElementRepository
+        {
+            get
+            {
+                return s_bag.Value.VisualElementRepositoryProvider.Value;
+            }
+        }
+
+        public static PELTELOR.ElreVia.VisualElem.ITypeNodeTreeGenerator3 TypeNodeTreeGenerator
+        {
+            get
+            {
+                return s_bag.Value.TypeNodeTreeGeneratorProvider.Value;
+            }
+        }
+
+        public static PELTELOR.ElreVia.VisualStyles.IStyleUtilities3 StyleUtilities
+        {
+            get
+            {
+                return s_bag.Value.StyleUtilitiesProvider.Value;
+            }
+        }
+
+        public static PELTELOR.ElreVia.VisuElementToolkit.IVisuElementToolkit TryCreateVisuElementToolkit()
+        {
+            return s_bag.Value.VisuElementToolkitProvider.Create();
+        }
+
+        public static IImagePoolSearcher2 CreateImagePoolSearcher()
+        {
+            return s_bag.Value.ImagePoolSearcherProvider.Create();
+        }
+
+        public static IVisualElementPainter3 CreateGeneratedAssemblyBasedOfflinePainter()
+        {
+            return s_bag.Value.GeneratedAssemblyBasedOfflinePainterProvider.Create();
+        }
+
+        public static PELTELOR.ElreVia.VisualElem.ILocalizedPropertiesHelper CreateLocalizedPropertiesHelper()
+        {
+            return s_bag.Value.LocalizedPropertiesHelperProvider.Create();
+        }
+    }
+}

@@ -1,0 +1,92 @@
+// DependencyBag members moved here unchanged from DependencyBag.cs, with the using lines they need: they name the
+// visual editor (274/661), the visual element class and type node tree generator (663, out there), the visual styles
+// utilities (668, out there), the visual object's element list and information service (164/666), the element toolkit
+// or the element repository class, none built yet; out for now.
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.IECCodeConverter;
+using PELTELOR.ElreVia.VersionCompatibilityManager;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.VisuElementToolkit;
+using PELTELOR.ElreVia.Core.Valuebase;
+using PELTELOR.ElreVia.TextList;
+using PELTELOR.ElreVia.VisualStyles;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.ImagePool;
+using PELTELOR.ElreVia.Core.Security;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.STObject;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.PlcLogicObject;
+using PELTELOR.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualObject;
+using PELTELOR.ElreVia.RepositoryElementsResolver;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.LanguageModel;
+using PELTELOR.ElreVia.VisualEditor;
+using PELTELOR.ElreVia.ApplicationObject;
+
+namespace PELTELOR.ElreVia.VisualElemRepository
+{
+    internal partial class DependencyBag
+    {
+        [InjectSingleInstance]
+        public ISingleInstanceProvider<IStyleImagePoolUtils> StylesImagePoolUtilsProvider { get; private set; }
+
+        [InjectSingleInstance]
+        public ISingleInstanceProvider<IVisualizationRenderer> OfflineRendererProvider { get; private set; }
+
+        [InjectSingleInstance]
+        public ISingleInstanceProvider<INamedStyleColor2> NamedStyleColorProvider { get; private set; }
+
+        [InjectSingleInstance]
+        public ISingleInstanceProvider<IFlatVisualElementList> FlatVisualElementWrapperProvider { get; private set; }
+
+        /// <summary>
+        /// Optional; the visualization information service may be absent in some hosts.
+        /// </summary>
+        [InjectSingleInstance(Optional = true)]
+        public ISingleInstanceProvider<IVisualInformationService> VisualizationInformationServiceProvider { get; private set; }
+
+        [InjectSingleInstance]
+        public ISingleInstanceProvider<IVisualElem> GenericVisualElemProvider { get; private set; }
+
+        /// <summary>
+        /// Provides the repository itself through the shared component model. Use this instead of
+        /// constructing a new VisualElementRepository.
+        /// </summary>
+        [InjectSingleInstance(Shared = true)]
+        public ISharedSingleInstanceProvider<VisualElementRepository> VisualElementRepositoryProvider { get; private set; }
+
+        [InjectSingleInstance(Shared = true)]
+        public ISharedSingleInstanceProvider<ITypeNodeTreeGenerator3> TypeNodeTreeGeneratorProvider { get; private set; }
+
+        [InjectSingleInstance(Shared = true)]
+        public ISharedSingleInstanceProvider<IStyleUtilities3> StyleUtilitiesProvider { get; private set; }
+
+        /// <summary>
+        /// Optional; the element toolkit may be missing from the host.
+        /// </summary>
+        [InjectSingleInstance(Optional = true)]
+        public ISingleInstanceProvider<IVisuElementToolkit> VisuElementToolkitProvider { get; private set; }
+
+        // access of individual ImagePool
+        [InjectSingleInstance]
+        public ISingleInstanceProvider<IImagePoolSearcher2> ImagePoolSearcherProvider { get; private set; }
+
+        [InjectSingleInstance]
+        public ISingleInstanceProvider<IVisualElementPainter3> GeneratedAssemblyBasedOfflinePainterProvider { get; private set; }
+
+        [InjectSingleInstance]
+        public ISingleInstanceProvider<ILocalizedPropertiesHelper> LocalizedPropertiesHelperProvider { get; private set; }
+    }
+}
