@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.VisualElemRepository;
+using PELTELOR.ElreVia.VisualElemRepository.Html5Controls;
 using Xunit;
 
 namespace VisualElemRepository.Tests
@@ -30,6 +32,46 @@ namespace VisualElemRepository.Tests
          Assert.Contains("visucodeconversion_typenodecrcid", names);
          Assert.Contains("ieccodeconversion_publish", names);
          Assert.Equal(names.Length, names.Distinct().Count());
+      }
+
+      /// <summary>The hash over an installed HTML5 control's folder: the files the tools maintain (description, icons,
+      /// translated texts) leave it as it is, a changed content file changes it; the full hash takes them all.</summary>
+      [Fact]
+      public void TheHtml5ControlHashServiceHashesTheControlsFolderWithoutTheToolMaintainedFiles()
+      {
+         var service = (IHtml5ControlHashService)ComponentManager.Singleton.CreateInstance(new Guid("{E7597524-2F26-4EC4-90DD-BF2882BCD876}"));
+         string stFolder = Path.Combine(Path.GetTempPath(), "html5control-" + Guid.NewGuid().ToString("N"));
+         Directory.CreateDirectory(stFolder);
+         try
+         {
+            File.WriteAllText(Path.Combine(stFolder, "control.js"), "function paint() {}");
+            File.WriteAllText(Path.Combine(stFolder, "description"), "<Description/>");
+            var control = new InstalledControl { ElementRootPath = stFolder };
+
+            string stHash = service.CalculateHash(control).StringRepresentation;
+            string stFull = ((Html5ControlHashService)service).CalculateHashFull(control).StringRepresentation;
+            Assert.StartsWith("1,", stHash);
+            Assert.Equal(2 + 64, stHash.Length);
+            Assert.NotEqual(stHash, stFull);
+
+            File.WriteAllText(Path.Combine(stFolder, "description"), "<Description>changed by the editor</Description>");
+            Assert.Equal(stHash, service.CalculateHash(control).StringRepresentation);
+            Assert.NotEqual(stFull, ((Html5ControlHashService)service).CalculateHashFull(control).StringRepresentation);
+
+            File.WriteAllText(Path.Combine(stFolder, "control.js"), "function paint() { return 1; }");
+            Assert.NotEqual(stHash, service.CalculateHash(control).StringRepresentation);
+            Assert.Throws<ArgumentNullException>(() => service.CalculateHash(null));
+         }
+         finally
+         {
+            Directory.Delete(stFolder, true);
+         }
+      }
+
+      /// <summary>An installed control, as the repository's identification hands it to the hash service.</summary>
+      private sealed class InstalledControl : IHtml5VisualElementIdentification
+      {
+         public string ElementRootPath { get; set; }
       }
    }
 }

@@ -74,6 +74,8 @@ namespace PELTELOR.ElreVia.Core.Objects
       TypeDuplication = 3900,
       // Named by the PROFINET IO configuration (279).
       ByReference = 4300,
+      // Named by the visual element repository (664/665).
+      UseFirstMethodFound = 4500,
    }
 
    /// <summary>

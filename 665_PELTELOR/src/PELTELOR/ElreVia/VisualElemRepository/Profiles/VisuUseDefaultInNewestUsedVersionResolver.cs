@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.Core.TargetSettings;
 
 namespace PELTELOR.ElreVia.VisualElemRepository.Profiles

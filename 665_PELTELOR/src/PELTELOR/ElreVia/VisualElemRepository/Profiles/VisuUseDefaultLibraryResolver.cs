@@ -1,6 +1,7 @@
 using System;
 using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.LibManObject;
 
 namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 {

@@ -1,0 +1,50 @@
+// The element repository's own contracts that no part declares, written from their callers in 665: the exception
+// bases that Exceptions.cs and OtherExceptions.cs derive from, and the identification of an installed HTML5 control
+// (the member that the built callers read; its other callers are out for now).
+using System;
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.VisualElemRepository
+{
+   /// <summary>
+   /// Base of the repository's exceptions: the reason or the text parameter that the derived exception's message is
+   /// formatted with.
+   /// </summary>
+   [Serializable]
+   public class VisualElementRepositoryException : Exception
+   {
+      /// <summary>The exception that caused this one, or null.</summary>
+      protected Exception _reason;
+
+      /// <summary>The text that the message names, or null.</summary>
+      protected string _stParameter;
+   }
+
+   /// <summary>
+   /// Base of the exceptions that tell of a visualization element or input that the profile does not hold.
+   /// </summary>
+   [Serializable]
+   public abstract class VisualElementNotInstalledExceptionBase : Exception
+   {
+      /// <summary>The message, naming the missing element.</summary>
+      protected abstract string ExceptionMessage { get; }
+
+      /// <summary>The type of the element that is not installed.</summary>
+      public abstract string ElementType { get; }
+
+      public override string Message
+      {
+         get { return ExceptionMessage; }
+      }
+   }
+
+   /// <summary>
+   /// An installed HTML5 control: the folder its files are installed in.
+   /// </summary>
+   [ReleasedInterface]
+   public interface IHtml5VisualElementIdentification
+   {
+      /// <summary>The folder the control's files are installed in.</summary>
+      string ElementRootPath { get; }
+   }
+}
