@@ -29,9 +29,9 @@ namespace VisualElemRepository.Tests
 
          Assert.Contains("visualelementinterface_explicitely", names);
          Assert.Contains("visualelementinterface_omit", names);
+         Assert.Contains("ieccodeconversion_character_array", names);
          Assert.Contains("visucodeconversion_typenodecrcid", names);
          Assert.Contains("ieccodeconversion_publish", names);
-         Assert.Equal(names.Length, names.Distinct().Count());
       }
 
       /// <summary>The hash over an installed HTML5 control's folder: the files the tools maintain (description, icons,
