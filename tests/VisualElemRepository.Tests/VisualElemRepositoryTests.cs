@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using PELTELOR.ElreVia.Core.Components;
@@ -66,6 +67,59 @@ namespace VisualElemRepository.Tests
          {
             Directory.Delete(stFolder, true);
          }
+      }
+
+      /// <summary>The check of an HTML5 control's description, as the control editor runs it before saving: a valid
+      /// description passes; the first failing part is reported, with what it fails on.</summary>
+      [Fact]
+      public void TheHtml5ControlCheckerRefusesTheFirstInvalidPartOfADescription()
+      {
+         var checker = (IHtml5ControlDataModelChecker2)ComponentManager.Singleton.CreateInstance(new Guid("{DAB3BAB3-3464-49C4-BD95-578E375A42F9}"));
+         var description = new ControlDescription();
+         checker.Validate(description);
+         Assert.Null(checker.DisplayNameError(description));
+
+         description.Image = "images/icon.png";
+         Assert.Contains("images/icon.png", Assert.Throws<Html5ControlDataModelCheckerException>(() => checker.Validate(description)).Message);
+         description.Image = "icon.png";
+
+         description.Name = "a/b";
+         description.VersionString = "one";
+         Assert.Contains("/", Assert.Throws<Html5ControlDataModelCheckerException>(() => checker.Validate(description)).Message);
+         description.Name = "__LEGACY__";
+         Assert.NotNull(checker.NameError(description));
+         description.Name = "Gauge";
+         Assert.NotNull(checker.VersionError(description));
+         description.VersionString = "1.0.0.0";
+
+         description.Category.SelectedItem = " ";
+         Assert.NotNull(checker.CategoryError(description));
+         description.DisplayName = "";
+         Assert.NotNull(checker.DisplayNameError(description));
+      }
+
+      /// <summary>A control's description, as the control editor's data model holds it.</summary>
+      private sealed class ControlDescription : IHtml5ControlDataModel2
+      {
+         public string Name { get; set; } = "Gauge";
+         public string Company { get; set; } = "Maker";
+         public string Description { get; set; } = "A round gauge";
+         public string VersionString { get; set; } = "1.0.0.0";
+         public string Image { get; set; } = "icon.png";
+         public IToolboxCategoryItems Category { get; set; } = new ToolboxCategoryItems();
+         public string ControlTextlist { get; set; }
+         public string ControlTextlistFile => ControlTextlist;
+         public IEnumerable<string> AdditionalFiles { get; set; } = new[] { "gauge.js" };
+         public bool GenericInput { get; set; }
+         public string DisplayName { get; set; } = "Gauge";
+         public bool ReadOnly => false;
+         public bool Modified => false;
+         public event EventHandler ModifiedChanged { add { } remove { } }
+         public void Initialize(bool bReadOnly) { }
+         public void Load(string stPath) { }
+         public bool Save(string stPath) => false;
+         public void SetModified(bool bNewModifiedValue) { }
+         public void UpdateLocalizationTableKey(string stOldKey, string stNewKey) { }
       }
 
       /// <summary>An installed control, as the repository's identification hands it to the hash service.</summary>

@@ -3,6 +3,7 @@
 // (the member that the built callers read; its other callers are out for now).
 using System;
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 
 namespace PELTELOR.ElreVia.VisualElemRepository
 {
@@ -73,6 +74,59 @@ namespace PELTELOR.ElreVia.VisualElemRepository
                default: return string.Format(Strings.ValueNotAllowed, Strings.Name);
             }
          }
+      }
+   }
+
+   /// <summary>
+   /// A repository source: a folder that visualization elements, profiles and extensions are installed from.
+   /// </summary>
+   [ReleasedInterface]
+   public interface IRepositorySource
+   {
+   }
+
+   /// <summary>
+   /// The elements and inputs installed in a repository for one profile.
+   /// </summary>
+   [ReleasedInterface]
+   public interface IRepositoryContent
+   {
+   }
+
+   [ReleasedInterface]
+   public interface IRepositoryContent2 : IRepositoryContent
+   {
+   }
+
+   /// <summary>
+   /// A visualization profile with the repository content installed for it.
+   /// </summary>
+   [ReleasedInterface]
+   public interface IRepositoryProfile
+   {
+      IVisualizationProfile Profile { get; }
+
+      IRepositoryContent2 Content { get; }
+   }
+
+   /// <summary>
+   /// An instance of an installed visualization element, as its identification hands it out.
+   /// </summary>
+   [ReleasedInterface]
+   public interface IVisualElement
+   {
+   }
+
+   /// <summary>
+   /// The first check that an HTML5 control's description fails (Html5ControlDataModelChecker.Validate); the message
+   /// says which.
+   /// </summary>
+   [Serializable]
+   public class Html5ControlDataModelCheckerException : Exception
+   {
+      public Html5ControlDataModelCheckerException(string stMessage)
+         : base(stMessage)
+      {
       }
    }
 }

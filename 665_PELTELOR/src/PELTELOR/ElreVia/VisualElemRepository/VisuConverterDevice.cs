@@ -214,7 +214,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
         internal static void UninstallDevice()
         {
             IDeviceRepository repository = APEnvironment.DeviceRepository;
-            IRepositorySource source = null;
+            PELTELOR.ElreVia.DeviceObject.IRepositorySource source = null;
             if(null != repository.GetDevice(DeviceIdentification))
             {
                 repository.RemoveDevice(DeviceIdentification, source);

@@ -1,8 +1,6 @@
 using System;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualElemRepository.Html5Controls;
-using PELTELOR.ElreVia.TextListEx;
-using PELTELOR.ElreVia.CompilerEx;
 using PELTELOR.ElreVia.MessageStorage;
 using PELTELOR.ElreVia.Core.Components;
 

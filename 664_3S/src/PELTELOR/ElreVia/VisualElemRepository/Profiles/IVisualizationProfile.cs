@@ -1,8 +1,6 @@
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.MessageStorage;
-using PELTELOR.ElreVia.CompilerEx;
-using PELTELOR.ElreVia.TextListEx;
 using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
