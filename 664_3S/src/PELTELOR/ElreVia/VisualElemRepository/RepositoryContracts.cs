@@ -2,6 +2,7 @@
 // bases that Exceptions.cs and OtherExceptions.cs derive from, the exception of a refused profile name, and the identification of an installed HTML5 control
 // (the member that the built callers read; its other callers are out for now).
 using System;
+using System.Security.Cryptography.X509Certificates;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 
@@ -128,5 +129,23 @@ namespace PELTELOR.ElreVia.VisualElemRepository
          : base(stMessage)
       {
       }
+   }
+
+   /// <summary>
+   /// What the verification of an HTML5 control's signature found: the signer's certificate, the time stamp and the
+   /// signed hash.
+   /// </summary>
+   [ReleasedInterface]
+   public interface ISignatureInfo
+   {
+      X509Certificate2 Certificate { get; }
+
+      X509Certificate2 TSACertificate { get; }
+
+      bool IsTimeStamped { get; }
+
+      DateTime SigningTime { get; }
+
+      string SignatureHash { get; }
    }
 }
