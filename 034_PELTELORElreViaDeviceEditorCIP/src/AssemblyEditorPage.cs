@@ -143,7 +143,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
         }
         // Connections are re-read only for EthernetIp devices. For other device types the previous
         // list is shown again.
-        if (Editor.Device.DeviceType == CIPDeviceType.EthernetIp)
+        if (Editor.Device.DeviceType == CipEditorType.ETHERNETIP)
           _connections = ((EthernetIPDevice)Editor.Device).ReadAllConnectionsFromConfig(connector);
         // The checkbox keeps its previous state when parameter 546 is absent. The stored text is
         // compared to "true" ignoring case.
@@ -173,7 +173,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
         if(connector == null)
           return;
 
-        if(Editor.Device.DeviceType == CIPDeviceType.EthernetIp)
+        if(Editor.Device.DeviceType == CipEditorType.ETHERNETIP)
         {
           EthernetIPDevice enip = (EthernetIPDevice)Editor.Device;
           if(enip != null)

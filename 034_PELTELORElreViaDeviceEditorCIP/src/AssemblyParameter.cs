@@ -52,8 +52,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
         public long ChannelParamId { get; set; }
         public IIoMapping IoMapping { get; set; }
 
-        /// <summary>The mappings of the filler-byte channels that follow the member's channel.</summary>
-        public List<IIoMapping> FillingByteIoMappings { get; } = new List<IIoMapping>();
+        /// <summary>The mappings of the filler-byte channels that follow the member's channel, by their position after it.</summary>
+        public Dictionary<int, IIoMapping> FillingBytesIoMapping { get; } = new Dictionary<int, IIoMapping>();
 
         public override object Clone() => new AssemblyParameter(this);
 
@@ -61,6 +61,14 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
         /// The offline parameter that describes the member of an I/O channel: the input channels from
         /// 16#10010000 and the output channels from 16#10020000 have their parameters 16#20000 above.
         /// </summary>
+        /// <summary>
+        /// The online parameter (CIPBaseParamN) of an I/O channel: 16#40000 above the channels from
+        /// 16#10010000, as CIPConstants' ranges give it; a module's channels (inputs from 10000, outputs
+        /// from 20000) have theirs 40000 above.
+        /// </summary>
+        public static long CalculateOnlineParamIdByChannelId(long channelId, bool module) =>
+            channelId + (module ? 40000L : CIPConstants.ETHERNETIP_FIRSTINPUTCIPBASEPARAMN - CIPConstants.ETHERNETIP_FIRSTINPUTCHANNEL);
+
         public static long CalculateOfflineParamIdByChannelId(long channelId) =>
             channelId + (CIPConstants.ETHERNETIP_FIRSTINPUTPARAM - CIPConstants.ETHERNETIP_FIRSTINPUTCHANNEL);
 
@@ -93,9 +101,10 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
         /// <summary>Takes the mapping of the nIndex-th filler-byte channel after the member.</summary>
         public void ReadFillingByteIoMapping(IConnector con, long channelId, int nIndex)
         {
-            while (FillingByteIoMappings.Count <= nIndex)
-                FillingByteIoMappings.Add(null);
-            FillingByteIoMappings[nIndex] = con.HostParameterSet.Contains(channelId) ? con.HostParameterSet.GetParameter(channelId).IoMapping : null;
+            if (con.HostParameterSet.Contains(channelId))
+                FillingBytesIoMapping[nIndex] = con.HostParameterSet.GetParameter(channelId).IoMapping;
+            else
+                FillingBytesIoMapping.Remove(nIndex);
         }
     }
 
@@ -137,8 +146,29 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
         }
     }
 
-    /// <summary>The options of a generic device.</summary>
+    /// <summary>
+    /// The options of a generic device (one without EDS file): how many connections it takes, the
+    /// connection a new one starts from, and whether its I/O channels are bytes only. The files give
+    /// no description entry for them, so a connector holds the defaults.
+    /// </summary>
     public class GenericDeviceOptions
     {
+        public GenericDeviceOptions()
+        {
+            GenericConnection.GenericConnection();
+        }
+
+        public uint MaxConnection { get; private set; } = 1;
+
+        public bool OnlyByteChannels { get; private set; }
+
+        public EtherNetIP.EthernetIpConnection GenericConnection { get; } = new EtherNetIP.EthernetIpConnection(null);
+
+        /// <summary>Takes the options of the connector's device: the defaults, whose description gives none.</summary>
+        public void ReadGenericeDeviceOptions(IConnector con)
+        {
+            MaxConnection = 1;
+            OnlyByteChannels = false;
+        }
     }
 }

@@ -31,7 +31,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
         public void Reload()
         {
             IConnector connector = ConnectorEditorFrame.GetConnector(ConnectorId, false);
-            Device = new EthernetIPDevice(connector);
+            Device = connector.ModuleType == CIPConstants.DEVICENETTARGET_TYPE
+                ? (CIPDeviceBase)new DeviceNet.DeviceNetDevice(connector)
+                : new EthernetIPDevice(connector);
             _pages = CreatePages();
         }
 
@@ -39,5 +41,13 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 
         /// <summary>Creates and reloads the pages of this editor.</summary>
         protected abstract IEditorPage[] CreatePages();
+    }
+
+    /// <summary>
+    /// The connector editor of an EtherNet/IP scanner (written from its pages): the pages of the
+    /// scanner's settings and of the network overview of its remote adapters.
+    /// </summary>
+    public abstract class CIPScannerEditorBase : CIPTargetEditorBase
+    {
     }
 }

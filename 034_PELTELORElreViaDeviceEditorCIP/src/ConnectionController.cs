@@ -50,7 +50,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
             // Without a connector nothing is saved and the page is not marked changed.
             if (connector == null)
                 return;
-            if (_editorPage.Editor.Device.DeviceType == DeviceTypes.ethernetIPScanner)
+            if (_editorPage.Editor.Device.DeviceType == CipEditorType.ETHERNETIP)
             {
                 (_editorPage.Editor.Device as EthernetIPDevice).SaveAllConnectionsToConfig(connector, _editorPage.Connections);
 

@@ -183,6 +183,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
         LISTENONLY,
         INPUTONLY,
         REDUNDANTOWNER,
+        /// <summary>A connection without I/O data (the connection form lets its O->T size be edited).</summary>
+        NULL,
     }
 
     public enum TransmissionType

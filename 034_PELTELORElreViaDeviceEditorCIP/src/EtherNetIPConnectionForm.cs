@@ -9,6 +9,7 @@ using PELTELOR.ElreVia.PropertyView.Controls;
 using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.ControlsContrib.Controls;
 using PELTELOR.ElreVia.DeviceEditorCIP.Ctrl;
 using PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP;
 using PELTELOR.ElreVia.DeviceEditorCIP.Extensions;

@@ -39,7 +39,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
         {
             _deviceType = deviceObject.DeviceIdentification.Type;
             // Only an EtherNet/IP adapter client connector gets a rebuilt connection set.
-            if (connector.ConnectorRole == ConnectorRole.client && connector.ModuleType == 101)
+            if (connector.ConnectorRole == ConnectorRole.Child && connector.ModuleType == 101)
             {
                 try
                 {
@@ -97,7 +97,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 
             // Any other parameter keeps its value only when it can be set by the user; all others
             // take the new device's value.
-            return (oldparam.GetAccessRight(false) & AccessRight.Setable) == AccessRight.Setable;
+            return (oldparam.GetAccessRight(false) & AccessRight.Write) == AccessRight.Write;
             // update all Setable (and equal) parameters so that e.g. Enums also get updated
         }
 

@@ -49,6 +49,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IParameter4 : IParameter3
 	{
+		/// <summary>Whether the parameter goes to the device with the configuration (the CIP editor, 034, clears it for its metadata).</summary>
+		void SetDownload(bool bDownload);
 	}
 
 	[ReleasedInterface]
@@ -61,6 +63,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IParameter15 : IParameter13
 	{
+		/// <summary>The type of the parameter as it was added ("std:BYTE", "localTypes:...").</summary>
+		string ParamType { get; }
+
+		/// <summary>Whether the channel is always mapped, also when no variable is.</summary>
+		bool AlwaysMapping { get; set; }
 	}
 
 	/// <summary>The object property of an explicit connector: its module type (the CIP editor, 034, reads it).</summary>
@@ -71,19 +78,30 @@ namespace PELTELOR.ElreVia.DeviceObject
 	}
 
 	[ReleasedInterface]
-	public interface IParameter16 : IParameter15
+	public interface IParameter16 : IParameter15, IParameter4, IDataElement8
 	{
 	}
 
 	[ReleasedInterface]
 	public interface IParameterSet5 : IParameterSet
 	{
+		/// <summary>Brackets a batch of changes (the CIP editor's mapping creators, 034).</summary>
+		void BeginUpdate();
+
+		void EndUpdate();
+
 		// The members the soft plc parameter devices (627) call: the named sections of the set.
 		IStringTable StringTable { get; }
 
 		IParameterSection2[] GetTopLevelSections();
 
 		IParameterSection2 AddParameterSection(IStringRef name, IStringRef description, int nIndex);
+	}
+
+	/// <summary>The parameter set as the CIP editor's mapping creators (034) ask for it.</summary>
+	[ReleasedInterface]
+	public interface IParameterSet6 : IParameterSet5
+	{
 	}
 
 	[ReleasedInterface]
@@ -190,6 +208,13 @@ namespace PELTELOR.ElreVia.DeviceObject
 		void GetModuleAddress(out uint uiModuleType, out uint uiInstance);
 	}
 
+	/// <summary>An I/O provider with its driver information (the CIP editor, 034, walks a scanner's adapters' required libraries).</summary>
+	[ReleasedInterface]
+	public interface IIoProvider2 : IIoProvider
+	{
+		IDriverInfo DriverInfo { get; }
+	}
+
 	[ReleasedInterface]
 	public interface IIoModuleIterator : System.IDisposable
 	{
@@ -231,6 +256,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IIoMapping
 	{
+		/// <summary>Whether the IEC address of the channel is given by the host (the CIP editor, 034, keeps a manual one).</summary>
+		bool AutomaticIecAddress { get; set; }
+
+		string IecAddress { get; set; }
+
 		/// <summary>The variables mapped to the channel (the EtherCAT plug-in, 619, renames them).</summary>
 		IVariableMappingCollection VariableMappings { get; }
 	}
@@ -255,14 +285,48 @@ namespace PELTELOR.ElreVia.DeviceObject
 	}
 
 	[ReleasedInterface]
-	public interface IFbInstanceList
+	public interface IFbInstanceList : System.Collections.IEnumerable
 	{
+		// The members the CIP editor (034) calls: its remote adapters' instances of the scanner's driver FB.
+		int Count { get; }
+
+		IFbInstance this[int nIndex] { get; }
+	}
+
+	[ReleasedInterface]
+	public interface IFbInstanceList2 : IFbInstanceList
+	{
+		/// <summary>Adds an instance of the function block under the variable name.</summary>
+		IFbInstance AddFbInstance(string stFbName, string stVariable);
+
+		void RemoveFbInstance(IFbInstance instance);
+	}
+
+	/// <summary>An instance of a driver function block that a required library brings.</summary>
+	[ReleasedInterface]
+	public interface IFbInstance
+	{
+		string FbName { get; }
+
+		IFbInstanceVariable Instance { get; }
+	}
+
+	/// <summary>The variable an FB instance is declared as.</summary>
+	[ReleasedInterface]
+	public interface IFbInstanceVariable
+	{
+		string Variable { get; }
 	}
 
 	[ReleasedInterface]
 	public interface IEnumerationValue
 	{
 		string VisibleName { get; }
+
+		// The CIP editor's (034) enumeration values copy these.
+		string Identifier { get; }
+
+		string Description { get; }
 	}
 
 	[ReleasedInterface]

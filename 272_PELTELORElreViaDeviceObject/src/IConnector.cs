@@ -208,6 +208,9 @@ namespace PELTELOR.ElreVia.DeviceObject
     public interface IConnector10 : IConnector9
     {
         bool UseBlobInitConst { get; set; }
+
+        /// <summary>The I/O providers plugged into the connector (the CIP editor, 034, walks a scanner's adapters).</summary>
+        IIoProvider[] Children { get; }
     }
 
     [ReleasedInterfaceAttribute]

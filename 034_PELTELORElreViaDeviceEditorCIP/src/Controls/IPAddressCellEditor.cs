@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Controls
 
         public Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
         {
-            TreeTableView view = node.View;
+            TreeTableView view = (TreeTableView)node.View;
 
             NOAdapterNode noAdapterNode = view.GetModelNode(node) as NOAdapterNode;
             if (noAdapterNode != null)
@@ -48,20 +48,20 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Controls
                 textbox.Text = "255.255.255.255";
 
 
-                ColumnHeader header = node.View.Columns[nColumnIndex];
+                ColumnHeader header = view.Columns[nColumnIndex];
                 // Widens the column so the control fits, plus 16 px for a checkbox.
                 if (header.Width < textbox.Width + 16)        //apply column width + 16= the size of a checkbox
                 {
                     header.Width = textbox.Width + 16;
                 }
 
-                textbox.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
+                textbox.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);
 
                 // Columns other than 1 start at 0.0.0.0.
                 byte[] ipBytes = new byte[4];
                 if (nColumnIndex == 1)
                 {
-                    ipBytes = noAdapterNode.IPAddress.ConvertStringToByteArray();
+                    ipBytes = CIPHelper.ConvertStringToByteArray(noAdapterNode.IPAddress);
                 }
 
                 // IPAddress(byte[]) accepts only 4 or 16 bytes and throws ArgumentException

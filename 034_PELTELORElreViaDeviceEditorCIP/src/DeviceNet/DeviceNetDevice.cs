@@ -1038,5 +1038,18 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
         {
             PrmDataUtil.SetLongValue(byDefData, iBitOffset, param.DefaultSignedValue, param.AssemblyBitSize);
         }
+
+        /// <summary>
+        /// Removes the configuration info, path and data (IDs 0x2000 to 0x2002), so the buffer
+        /// keeps its EDS defaults.
+        /// </summary>
+        private static void DeleteConfigurationParameters(IParameterSet2 hostparams)
+        {
+            for (long lId = 0x2000L; lId <= 0x2002L; lId++)
+            {
+                if (hostparams.Contains(lId))
+                    hostparams.RemoveParameter(lId);
+            }
+        }
     }
 }

@@ -23,13 +23,13 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
             IMetaObjectStub metaObjectStub =
                 ((IObjectManager)APEnvironment.ObjectMgr).GetMetaObjectStub(nProjectHandle, guidDevice);
 
-            if (EtherNetIPHelper.IsDeviceTypeOf(metaObjectStub, DeviceCategory.EthernetDevice))
+            if (EtherNetIPHelper.IsDeviceTypeOf(metaObjectStub, CIPConstants.ETHERNET_TYPE))
             {
                 metaObjectStub = ((IObjectManager)APEnvironment.ObjectMgr).GetMetaObjectStub(metaObjectStub.ProjectHandle,
                     metaObjectStub.ParentObjectGuid);
             }
 
-            if (!EtherNetIPHelper.IsDeviceTypeOf(metaObjectStub, DeviceCategory.DeviceNET))
+            if (!EtherNetIPHelper.IsDeviceTypeOf(metaObjectStub, CIPConstants.DEVICENETSCANNER_TYPE))
                 return null;
 
             return CIPHelper.GetDeviceObject(metaObjectStub.ProjectHandle, metaObjectStub.ObjectGuid);

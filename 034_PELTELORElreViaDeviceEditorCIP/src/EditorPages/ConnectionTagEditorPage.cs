@@ -57,7 +57,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EditorPages
         public void Register(CIPAdapterEditorBase editor, LocalAdapter.LocalAdapterModel configModel)
         {
            
-           this._deviceInfoBindingSource.BeginInit();
+           ((System.ComponentModel.ISupportInitialize)this._deviceInfoBindingSource).BeginInit();
            Editor = editor;
            this._adaptermodel = configModel;
             _updateHandler = new Parameters.UpdateHandler(editor, this._adaptermodel);
@@ -65,7 +65,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EditorPages
 
             this._deviceInfoBindingSource.DataSource = this._adaptermodel;
            
-            this._deviceInfoBindingSource.EndInit();
+            ((System.ComponentModel.ISupportInitialize)this._deviceInfoBindingSource).EndInit();
 
             // The tree model and the Connections list are built only on the first Register. Refill
             // still runs on every call and adds every connection again as new root nodes.

@@ -195,11 +195,11 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EditorPages
 			this.ttvConnection.Model = this._configModel.ConnectionModel;
 			// The data source is set and the model reloaded between BeginInit and EndInit, so
 			// bindings see the model once, already filled.
-			this._bindingSource.BeginInit();
+			((System.ComponentModel.ISupportInitialize)this._bindingSource).BeginInit();
 			this._bindingSource.DataSource = this._configModel;
 			this._updateHandler = new UpdateHandler(editor, this._configModel);
 			this._updateHandler.Reload();
-			this._bindingSource.EndInit();
+			((System.ComponentModel.ISupportInitialize)this._bindingSource).EndInit();
 			// Editor is assigned after the reload and before UpdateButtons, so this cast fails if
 			// the editor is not a CIPScannerEditorBase.
 			this.Editor = (CIPScannerEditorBase)editor;

@@ -401,7 +401,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
                         {
                           // A read-only QoS element disables the checkbox, but its value is still
                           // loaded.
-                          if (el.GetAccessRight(false) == AccessRight.Readonly)
+                          if (el.GetAccessRight(false) == AccessRight.Read)
                             _cbEnableQoS.Enabled = false;
                         }
                         

@@ -19,7 +19,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Parameters
 		private static readonly IConverterFromIEC fromIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
 
 		private static readonly IConverterToIEC toIEC =
-			APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
+			(IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
 
 
 		/// <summary>
@@ -195,7 +195,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Parameters
 		{
 			TypeClass typ = IECHelper.GetClass(param.BaseType);
 			if (typ == TypeClass.String)
-				return toIEC.GetSingleByteString(propertyValue.ToString());
+				return toIEC.GetSingleByteString(propertyValue.ToString(), true);
 
 			if (typ == TypeClass.Bool)
 				return toIEC.GetBoolean((bool)propertyValue);

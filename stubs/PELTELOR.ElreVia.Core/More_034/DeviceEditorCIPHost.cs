@@ -131,3 +131,39 @@ namespace MACAddressControlLib
         }
     }
 }
+
+namespace PELTELOR.ElreVia.ControlsContrib.Controls
+{
+    using System.Windows.Forms;
+
+    /// <summary>The platform's combo box of the connection forms: a WinForms combo box that a
+    /// read-only state keeps from being edited or dropped down.</summary>
+    public class ExtendedComboBox : ComboBox
+    {
+        public bool ReadOnly { get; set; }
+
+        protected override void OnKeyPress(KeyPressEventArgs e)
+        {
+            e.Handled = ReadOnly;
+            base.OnKeyPress(e);
+        }
+
+        protected override void OnDropDown(System.EventArgs e)
+        {
+            if (ReadOnly)
+                DroppedDown = false;
+            base.OnDropDown(e);
+        }
+    }
+}
+
+namespace PELTELOR.ElreVia.UndoManager.Contrib { public static class NamespaceDoc { } }
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+    public partial interface ILiteralConverter
+    {
+        /// <summary>The BOOL literal of the value (the CIP editor's parameter values, 034).</summary>
+        string GetBoolean(bool bValue);
+    }
+}
