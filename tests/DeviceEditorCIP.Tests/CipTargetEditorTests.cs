@@ -43,7 +43,7 @@ namespace DeviceEditorCIP.Tests
 
          var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
          int nProject = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", Path.GetTempPath());
-         var device = new Mock<IDeviceObject>();
+         var device = new Mock<IDeviceObject14>();
          Guid guid = objectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), device.Object, "Adapter", -1);
          device.SetupGet(d => d.MetaObject).Returns(Mock.Of<IMetaObject>(m => m.ProjectHandle == nProject && m.ObjectGuid == guid));
 
@@ -74,7 +74,7 @@ namespace DeviceEditorCIP.Tests
          editor.ConnectorId = 3;
          editor.Reload();
 
-         IEditorPage page = editor.Pages.Single();
+         IEditorPage page = editor.Pages.First();
          var tbVendor = (TextBox)page.Control.Controls.Find("_tbVendorCode", true).Single();
          Assert.Equal("999", tbVendor.Text);
          Assert.True(((CheckBox)page.Control.Controls.Find("_ckbVendorCode", true).Single()).Checked);
