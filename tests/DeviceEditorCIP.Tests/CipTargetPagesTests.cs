@@ -29,7 +29,7 @@ namespace DeviceEditorCIP.Tests
       }
 
       /// <summary>An EtherNet/IP adapter whose description brings Drive.eds, with the parameters its description gives.</summary>
-      private static IConnector Adapter(HostParameters host)
+      internal static IConnector Adapter(HostParameters host)
       {
          host.Add(ConnectionCount, "Connections", "std:UDINT", ChannelType.None, null, "0");
          host.Add(PaddingBits, "Padding bits", "std:BOOL", ChannelType.None, null, "FALSE");
