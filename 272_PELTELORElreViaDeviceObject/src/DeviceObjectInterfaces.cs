@@ -54,6 +54,13 @@ namespace PELTELOR.ElreVia.DeviceObject
 	}
 
 	[ReleasedInterface]
+	public interface IParameter12 : IParameter
+	{
+		/// <summary>Sets the unit of the parameter (the CIP editor's I/O channel data, 034, restores it).</summary>
+		void SetUnit(IStringRef unit);
+	}
+
+	[ReleasedInterface]
 	public interface IParameter13 : IParameter
 	{
 		/// <summary>Text a driver keeps with the parameter (the CIP editor, 034, keeps the connection number).</summary>

@@ -183,7 +183,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Gateways
                                         // classic byte IO size
                                         foreach (IParameter parameter in iolinkConnector.HostParameterSet)
                                         {
-                                            if (parameter.ChannelType != ChannelType.INFO)
+                                            if (parameter.ChannelType != ChannelType.None)
                                             {
                                                 uint bitLength = 0;
                                                 var secondParameter = iolinkConnector.HostParameterSet.GetParameter(parameter.Id + 1);
@@ -196,11 +196,11 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Gateways
                                                     }
                                                 }
                                                 
-                                                if (parameter.ChannelType == ChannelType.INPUT)
+                                                if (parameter.ChannelType == ChannelType.Input)
                                                 {
                                                     inElemSize += bitLength;
                                                 }
-                                                else if (parameter.ChannelType == ChannelType.OUTPUT)
+                                                else if (parameter.ChannelType == ChannelType.Output)
                                                 {
                                                     outElemSize += bitLength;
                                                 }

@@ -7,12 +7,15 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Mapping
     public partial class CipParameterMappingCreator
     {
         /// <summary>
-        /// Adds or reuses the I/O channel of the member, records it on the member, and gives a new
-        /// channel the mapping the member brings (from the device description or the configuration).
+        /// Adds or reuses the I/O channel of the member (of the connection, or of a local module
+        /// without one), records it on the member, and gives a new channel the mapping the member
+        /// brings (from the device description or the configuration).
         /// </summary>
         protected void AddChannelMappingParameter(long channelId, string stType, EthernetIpConnection connection, AssemblyParameter param)
         {
-            AddParameter(channelId, stType, param.ParameterName, GetChannelType(channelId), AccessRight.ReadWrite, connection);
+            // A local module's channels (from 10000) belong to no connection: they are numbered 0.
+            bool bModule = channelId < CIPConstants.ETHERNETIP_FIRSTINPUTCHANNEL;
+            AddParameter(channelId, stType, param.ParameterName, GetChannelType(channelId, bModule), AccessRight.ReadWrite, connection ?? new EthernetIpConnection(null));
             param.ChannelParamId = channelId;
             IIoMapping target = Connector.HostParameterSet.Contains(channelId) ? Connector.HostParameterSet.GetParameter(channelId).IoMapping : null;
             IIoMapping source = param.IoMapping;

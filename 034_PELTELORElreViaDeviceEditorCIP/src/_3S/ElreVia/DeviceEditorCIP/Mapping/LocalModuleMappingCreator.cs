@@ -119,9 +119,9 @@ namespace _3S.ElreVia.DeviceEditorCIP.Mapping
             // The online id is computed before channelId is incremented, so it belongs to the same
             // channel as the mapping parameter.
             long paramId = AssemblyParameter.CalculateOnlineParamIdByChannelId((long) channelId, true);
-            this.AddChannelMappingParameter((long) channelId, iecType, (string) null, assemblyParameter);
+            this.AddChannelMappingParameter((long) channelId, iecType, (EthernetIpConnection) null, assemblyParameter);
             ++channelId;
-            this.AddOnlineParameter(paramId, (string) null, assemblyParameter);
+            this.AddOnlineParameter(paramId, (EthernetIpConnection) null, assemblyParameter);
           }
           this.CreateAssemblyReferenceParam((long) referenceParameterId, channelType, adapterAssem);
         }
@@ -175,7 +175,7 @@ namespace _3S.ElreVia.DeviceEditorCIP.Mapping
       {
         if (assem != null && assem.AssemblyInstance.HasValue)
         {
-          IConverterToIEC converterToIec = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
+          IConverterToIEC converterToIec = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
           string name = channelType == ChannelType.Input ? "ConsumingAssemblyID" : "ProducingAssemblyID";
           // The parameter is removed first so AddParameter always creates it fresh, then its value
           // is set to the adapter assembly instance as a decimal UDINT literal.
