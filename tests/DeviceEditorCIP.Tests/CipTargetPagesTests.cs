@@ -48,8 +48,14 @@ namespace DeviceEditorCIP.Tests
          var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
          int nProject = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", Path.GetTempPath());
          Guid guid = objectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), device.Object, "Adapter", -1);
-         device.SetupGet(d => d.MetaObject).Returns(Mock.Of<IMetaObject>(m => m.ProjectHandle == nProject && m.ObjectGuid == guid && m.Name == "Adapter"));
-         return Mock.Of<IConnector>(c => c.GetDeviceObject() == device.Object && c.ModuleType == 101 && c.HostParameterSet == host.Set);
+         var meta = Mock.Of<IMetaObject>(m => m.ProjectHandle == nProject && m.ObjectGuid == guid && m.Name == "Adapter");
+         device.SetupGet(d => d.MetaObject).Returns(meta);
+         var connector = new Mock<IConnector10>();
+         connector.Setup(c => c.GetDeviceObject()).Returns(device.Object);
+         connector.SetupGet(c => c.ModuleType).Returns(101);
+         connector.SetupGet(c => c.HostParameterSet).Returns(host.Set);
+         connector.As<IIoProvider>().Setup(p => p.GetMetaObject()).Returns(meta);
+         return connector.Object;
       }
 
       private static IConnectorEditor Editor(IConnector adapter)
