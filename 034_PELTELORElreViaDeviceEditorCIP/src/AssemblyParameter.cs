@@ -63,11 +63,12 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
         /// </summary>
         /// <summary>
         /// The online parameter (CIPBaseParamN) of an I/O channel: 16#40000 above the channels from
-        /// 16#10010000, as CIPConstants' ranges give it; a module's channels (inputs from 10000, outputs
-        /// from 20000) have theirs 40000 above.
+        /// 16#10010000, as CIPConstants' ranges give it; a local module's channels (inputs from 10000,
+        /// outputs from 20000) have theirs the distance LocalAdapterConstants gives above.
         /// </summary>
         public static long CalculateOnlineParamIdByChannelId(long channelId, bool module) =>
-            channelId + (module ? 40000L : CIPConstants.ETHERNETIP_FIRSTINPUTCIPBASEPARAMN - CIPConstants.ETHERNETIP_FIRSTINPUTCHANNEL);
+            channelId + (module ? LocalAdapter.LocalAdapterConstants.PARAMETERID_MODULE_CHANNEL_PARAMN_DISTANCE
+                : CIPConstants.ETHERNETIP_FIRSTINPUTCIPBASEPARAMN - CIPConstants.ETHERNETIP_FIRSTINPUTCHANNEL);
 
         public static long CalculateOfflineParamIdByChannelId(long channelId) =>
             channelId + (CIPConstants.ETHERNETIP_FIRSTINPUTPARAM - CIPConstants.ETHERNETIP_FIRSTINPUTCHANNEL);

@@ -50,4 +50,12 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
     public abstract class CIPScannerEditorBase : CIPTargetEditorBase
     {
     }
+
+    /// <summary>
+    /// The connector editor of the local EtherNet/IP adapter (written from its pages): the pages of
+    /// the adapter's identity, connections and their tags.
+    /// </summary>
+    public abstract class CIPAdapterEditorBase : CIPTargetEditorBase
+    {
+    }
 }

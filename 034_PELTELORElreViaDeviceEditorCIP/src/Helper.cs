@@ -68,5 +68,15 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
                 return ulMagnitude == 0;
             return nBits == 64 || ulMagnitude <= (1UL << nBits) - 1;
         }
+
+        /// <summary>
+        /// Whether an RPI in milliseconds is a multiple of the scanner's bus task cycle time (in
+        /// microseconds), as the DeviceNet connection form checks it; true without a cycle time.
+        /// </summary>
+        public static bool CheckRPI(uint uiRpi, PELTELOR.ElreVia.DeviceObject.IDeviceObject2 scanner)
+        {
+            long lCycleTime = CIPHelper.GetBusTaskCycleTime(scanner);
+            return lCycleTime <= 0 || (uiRpi * 1000L) % lCycleTime == 0;
+        }
     }
 }

@@ -20,7 +20,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
         private LocalModuleModelBase _configModel = null;
         public void Register(IConnectorEditor editor, LocalModuleModelBase model)
         {
-            _bindingSourceDeviceInfo.BeginInit(); // beginInit: for improved performence
+            ((System.ComponentModel.ISupportInitialize)_bindingSourceDeviceInfo).BeginInit(); // beginInit: for improved performence
             try
             {
                 _configModel = model; // model has to be initialized before calling Reload()
@@ -58,7 +58,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
                 // EndInit runs in finally so the binding source leaves init mode even when setup
                 // throws, and _bLoading is cleared first so later user picks in the ComboBox reach
                 // the model again.
-                _bindingSourceDeviceInfo.EndInit();
+                ((System.ComponentModel.ISupportInitialize)_bindingSourceDeviceInfo).EndInit();
             }
         }
         

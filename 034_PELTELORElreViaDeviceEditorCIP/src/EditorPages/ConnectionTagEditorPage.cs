@@ -314,9 +314,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EditorPages
         {
             this._control = control;
             this.View = view;
-            this.UnderlyingModel.AddColumn(Strings.TreetableColumnConnectionName, HorizontalAlignment.Left, MyLabelTreeTableViewRenderer.NormalString, TextBoxTreeTableViewEditor.TextBox, readOnly: false);
-            this.UnderlyingModel.AddColumn(Strings.TreetableColumnTransportType, HorizontalAlignment.Left, MyLabelTreeTableViewRenderer.NormalString, TextBoxTreeTableViewEditor.TextBox, readOnly: false);
-            this.UnderlyingModel.AddColumn(Strings.TreetableColumnPath, HorizontalAlignment.Left, MyLabelTreeTableViewRenderer.NormalString, TextBoxTreeTableViewEditor.TextBox, readOnly: false);            
+            this.UnderlyingModel.AddColumn(Strings.TreetableColumnConnectionName, HorizontalAlignment.Left, MyLabelTreeTableViewRenderer.NormalString, TextBoxTreeTableViewEditor.TextBox, false);
+            this.UnderlyingModel.AddColumn(Strings.TreetableColumnTransportType, HorizontalAlignment.Left, MyLabelTreeTableViewRenderer.NormalString, TextBoxTreeTableViewEditor.TextBox, false);
+            this.UnderlyingModel.AddColumn(Strings.TreetableColumnPath, HorizontalAlignment.Left, MyLabelTreeTableViewRenderer.NormalString, TextBoxTreeTableViewEditor.TextBox, false);            
             // Only the connection-tag column is added with true as its last argument; the node's
             // IsEditable still allows edits only in the tag column.
             this.UnderlyingModel.AddColumn(Strings.TreeTableColumnConnectionTag, HorizontalAlignment.Left, MyLabelTreeTableViewRenderer.NormalString, TextBoxTreeTableViewEditor.TextBox, true);

@@ -40,7 +40,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EditorPages
                 // BeginInit on the binding source holds back list-change notifications while the
                 // data source is swapped; the finally block always pairs it with EndInit, even
                 // when a step throws.
-                this._bindingSource.BeginInit();
+                ((System.ComponentModel.ISupportInitialize)this._bindingSource).BeginInit();
 
                 //instantiate the component responsible for updating both the model and 
                 //the parameter sets (therefore the passing of editor as a parameter)
@@ -64,7 +64,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EditorPages
             }
             finally
             {
-                this._bindingSource.EndInit();
+                ((System.ComponentModel.ISupportInitialize)this._bindingSource).EndInit();
             }
         }
 

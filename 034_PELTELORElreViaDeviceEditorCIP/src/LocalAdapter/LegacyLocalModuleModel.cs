@@ -108,11 +108,11 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.LocalAdapter
         {
             switch (type)
             {
-                case ChannelType.INPUT:
+                case ChannelType.Input:
                     return AdapterModel.CommunicationModule.EDSFile?.ConnectionManager?.Connections
                         .FirstOrDefault(connection => connection.ConsumingAssembly != null)
                         ?.ConsumingAssembly.AssemblyInstance;
-                case ChannelType.OUTPUT:
+                case ChannelType.Output:
                     return AdapterModel.CommunicationModule.EDSFile?.ConnectionManager?.Connections
                         .FirstOrDefault(connection => connection.ProducingAssembly != null)?.ProducingAssembly
                         .AssemblyInstance;

@@ -464,7 +464,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.LocalAdapter
             if (_con != null)
             {
                 modules = new List<LocalModuleModelBase>();
-                foreach (IIoProvider child in _con.Children)
+                foreach (IIoProvider child in ((IIoProvider)_con).Children)
                 {
                     IConnector connector = child as IConnector;
                     if (connector != null)

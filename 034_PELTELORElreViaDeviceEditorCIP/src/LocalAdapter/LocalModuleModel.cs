@@ -104,7 +104,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.LocalAdapter
 
             // A proxy base assembly is named after the instance number of its first member that
             // parses as a proxy assembly; with no such member the result is null.
-            if (assembly.Type == AssemblyType.ProxyBaseAssem)
+            if (assembly.Type == AssemblyType.ProxyAssem)
             {
                 if (assembly.MemberReferenceList != null && assembly.MemberReferenceList.Count > 0)
                 {

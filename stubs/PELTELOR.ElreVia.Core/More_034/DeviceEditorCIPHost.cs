@@ -24,6 +24,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
     {
         public int ExpandedHeight { get; set; }
         public string HeaderTooltip { get; set; }
+        public System.Drawing.Font HeaderFont { get; set; }
     }
 }
 
