@@ -36,9 +36,10 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
         protected override IEditorPage[] CreatePages()
         {
             IConnector connector = ConnectorEditorFrame.GetConnector(ConnectorId, false);
-            IConnector adapter = EtherNetIP.EtherNetIPHelper.GetLocalAdapterConnector(connector.GetDeviceObject());
+            // The module is plugged into the local adapter's connector.
+            IConnector adapter = (connector as IIoProvider)?.Parent as IConnector;
             LocalAdapterModel adapterModel = new LocalAdapterModel();
-            if (adapter != null)
+            if (adapter != null && adapter.ModuleType == CIPConstants.ETHERNETIPADAPTER_TYPE)
                 adapterModel.LoadData(adapter);
             _modulePage = new ModuleEditorPage();
             if (LocalAdapterHelper.IsLegacyModule(connector))

@@ -33,13 +33,16 @@ namespace DeviceEditorCIP.Tests
          var host = new HostParameters();
          var device = new EthernetIPDevice(CipTargetPagesTests.Adapter(host));
          var eds = device.EDSFile.ConnectionManager.Connections;
-         eds[0].Rpi = 20;
-         eds[0].TimeoutMultiplier = 2;
-         eds[0].ToNetworkConnectionParameters.ConnectionType = ConnectionType.POINT2POINT;
+         // The editors change copies of the EDS file's connections.
+         var owner = new EthernetIpConnection(null);
+         owner.Clone(eds[0]);
+         owner.Rpi = 20;
+         owner.TimeoutMultiplier = 2;
+         owner.ToNetworkConnectionParameters.ConnectionType = ConnectionType.POINT2POINT;
          var generic = new EthernetIpConnection(null);
          generic.GenericConnection();
          generic.OtSize = 6;
-         device.SaveAllConnectionsToConfig(device.Connector, new ArrayList { eds[0], eds[1], generic });
+         device.SaveAllConnectionsToConfig(device.Connector, new ArrayList { owner, eds[1], generic });
 
          var read = device.ReadAllConnectionsFromConfig(device.Connector).Cast<EthernetIpConnection>().ToList();
          Assert.Equal(new[] { "Exclusive Owner", "Input Only", "Generic connection" }, read.Select(c => c.ConnectionName));

@@ -19,6 +19,7 @@ namespace DeviceEditorCIP.Tests
             "TransmissionInhibitTimeTarget", "ConnectionFlags", "ConnectionPathSize", "Config1Size", "Config2Size" },
          ["localTypes:CIPBaseParamN"] = new[] { "ReadOnly", "BitSize", "DataSize" },
          ["localTypes:CIPParamN"] = new[] { "Name", "HelpString", "ReadOnly", "BitSize", "DataSize", "DataType" },
+         ["localTypes:ModuleIdentity"] = new[] { "VendorName", "VendorID", "ProductName", "ProductCode", "MajorRevision", "MinorRevision" },
       };
 
       private readonly SortedDictionary<long, IParameter16> _parameters = new SortedDictionary<long, IParameter16>();
@@ -83,9 +84,10 @@ namespace DeviceEditorCIP.Tests
          s_structMembers.TryGetValue(stType, out string[] members);
          var elements = (members ?? new string[0]).ToDictionary(st => st, st =>
          {
-            var element = new Mock<IDataElement>();
+            var element = new Mock<IDataElement6>();
             element.SetupProperty(e => e.Value, "0");
-            return element.Object;
+            element.Setup(e => e.GetAccessRight(It.IsAny<bool>())).Returns(AccessRight.ReadWrite);
+            return (IDataElement)element.Object;
          });
          var subElements = new Mock<IDataElementCollection>();
          subElements.Setup(c => c.Contains(It.IsAny<string>())).Returns<string>(st => elements.ContainsKey(st));
@@ -93,6 +95,7 @@ namespace DeviceEditorCIP.Tests
          subElements.SetupGet(c => c.Count).Returns(elements.Count);
          param.SetupGet(p => p.HasSubElements).Returns(elements.Count > 0);
          param.SetupGet(p => p.SubElements).Returns(subElements.Object);
+         param.Setup(p => p[It.IsAny<string>()]).Returns<string>(st => elements.TryGetValue(st, out IDataElement element) ? element : null);
          _parameters[id] = param.Object;
          return param.Object;
       }

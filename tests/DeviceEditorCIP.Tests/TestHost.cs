@@ -35,8 +35,33 @@ namespace DeviceEditorCIP.Tests
       public IParser CreateParser(IScanner scanner) => throw new NotSupportedException();
       public IExpressionTypifier CreateTypifier(Guid guidApplication, int nPosition) => null;
       public IPreCompileContext GetPrecompileContext(Guid guidApplication) => null;
-      public IConverterFromIEC GetConverterFromIEC() => throw new NotSupportedException();
-      public ILiteralConverter GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => throw new NotSupportedException();
+      public IConverterFromIEC GetConverterFromIEC() => s_fromIec.Value;
+      public ILiteralConverter GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => s_toIec.Value;
+
+      private delegate void GetIntegerCall(string stLiteral, out object value, out TypeClass typeClass);
+
+      /// <summary>The compiler's literal reading (not rebuilt): decimal and 16# integers, BOOL.</summary>
+      private static readonly Lazy<IConverterFromIEC> s_fromIec = new Lazy<IConverterFromIEC>(() =>
+      {
+         var converter = new Moq.Mock<IConverterFromIEC2>();
+         converter.Setup(c => c.GetInteger(Moq.It.IsAny<string>(), out Moq.It.Ref<object>.IsAny, out Moq.It.Ref<TypeClass>.IsAny))
+            .Callback(new GetIntegerCall((string st, out object value, out TypeClass typeClass) =>
+            {
+               string stDigits = st.Substring(st.LastIndexOf('#') + 1).Replace("_", "");
+               value = st.Contains("16#") ? Convert.ToUInt64(stDigits, 16) : ulong.Parse(stDigits);
+               typeClass = TypeClass.ULInt;
+            }));
+         return converter.Object;
+      });
+
+      /// <summary>The compiler's literal writing (not rebuilt): quoted STRING literals, TRUE/FALSE.</summary>
+      private static readonly Lazy<IConverterToIEC> s_toIec = new Lazy<IConverterToIEC>(() =>
+      {
+         var converter = new Moq.Mock<IConverterToIEC>();
+         converter.Setup(c => c.GetSingleByteString(Moq.It.IsAny<string>(), true)).Returns<string, bool>((st, b) => "'" + st + "'");
+         converter.Setup(c => c.GetBoolean(Moq.It.IsAny<bool>())).Returns<bool>(b => b ? "TRUE" : "FALSE");
+         return converter.Object;
+      });
       public byte[] ConvertToRaw(object value, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
       public object ConvertRaw(byte[] raw, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
       public bool CompilerVersionGreaterEq(int nMajor, int nMinor, int nServicePack, int nPatch) => true;

@@ -67,7 +67,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
             if (edsConnection == null)
                 return false;
             ArrayList connections = ReadAllConnectionsFromConfig(_con);
-            connections.Add(edsConnection);
+            var connection = new EthernetIpConnection(null);
+            connection.Clone(edsConnection);
+            connections.Add(connection);
             SaveAllConnectionsToConfig(_con, connections);
             return true;
         }

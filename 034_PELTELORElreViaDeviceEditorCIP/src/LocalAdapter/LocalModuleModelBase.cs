@@ -55,6 +55,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.LocalAdapter
 
         public abstract bool ModuleSelectionVisible { get; }
 
+        /// <summary>Whether the module page lets the module be chosen (a legacy module sets it).</summary>
+        public bool ModuleSelectionEnabled { get; set; }
+
         public string VendorName
         {
             get => DeviceInformation.VendorName;
