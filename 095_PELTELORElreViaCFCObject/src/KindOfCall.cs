@@ -35,6 +35,14 @@ namespace PELTELOR.ElreVia.CFCObject
         [Core.Components.ReleasedEnumMember]
         LocalMethod = 9,
         [Core.Components.ReleasedEnumMember]
-        Base = 10
+        Base = 10,
+        // Kinds that the machine-module tool (572) compares a CFC element's call with, declared by no part:
+        // a call of a POU or action, a plain call, and a machine-module instance of the module tree.
+        [Core.Components.ReleasedEnumMember]
+        POUorActionCall = 4600,
+        [Core.Components.ReleasedEnumMember]
+        Call = 4601,
+        [Core.Components.ReleasedEnumMember]
+        MMTInstance = 4602
     }
 }

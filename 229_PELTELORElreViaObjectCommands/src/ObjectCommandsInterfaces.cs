@@ -29,7 +29,10 @@ namespace PELTELOR.ElreVia.ObjectCommands
 		Throw = ThrowErrors,
 		/// <summary>The interactive way: errors logged and summed up to the user.</summary>
 		AskUser = ReportErrors | ReportAtEnd,
-		Default = AskUser
+		Default = AskUser,
+		/// <summary>The names the machine-module tool (572) gives them: errors logged; the last error thrown.</summary>
+		ShowErrors = ReportErrors,
+		ThrowMask = ThrowErrors
 	}
 
 	/// <summary>The outcome of an import.</summary>
@@ -39,7 +42,12 @@ namespace PELTELOR.ElreVia.ObjectCommands
 		OKButSkippedObjects,
 		ExceptionDuringImport,
 		CouldNotImport,
-		NoFilesToImport
+		NoFilesToImport,
+		/// <summary>The names the machine-module tool (572) gives the outcomes; SuccessOutdated: imported from an older format.</summary>
+		SuccessComplete = Ok,
+		SuccessSomeObjectsSkipped = OKButSkippedObjects,
+		FailureErrorsOccured = ExceptionDuringImport,
+		SuccessOutdated = 4610
 	}
 
 	/// <summary>Chooses the entries of the read files to import.</summary>

@@ -73,6 +73,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
             InjectActiveProfile(target, property);
             InjectFrameForm(target, property);
             InjectSingleTypeInformation(target, property);
+            InjectSpecificTypeInformation(target, property);
             InjectSingleInstanceAttribute single = (InjectSingleInstanceAttribute)Attribute.GetCustomAttribute(property, typeof(InjectSingleInstanceAttribute));
             if (single != null)
             {

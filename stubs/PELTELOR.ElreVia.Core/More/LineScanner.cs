@@ -133,7 +133,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the input assistant (512): names of other versions pointed at the existing members, the rest its own.
       BoolType = BoolLit, FloatLiteral = FloatLit, StringLiteral = StringLit, WStringLiteral = WideString,
       L_Duration = LDuration, L_TimeOfDay = TimeOfDay, Ending = End, VariableOpenParenthesis = 4000,
-      VariableCloseParenthesis = 4001
+      VariableCloseParenthesis = 4001,
+      // Read by the machine-module tool (572): names of other versions pointed at the existing members.
+      UserIdentifier = Ident, Int = IntegerLiteral
    }
 
    /// <summary>

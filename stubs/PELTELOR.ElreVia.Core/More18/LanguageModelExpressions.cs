@@ -515,7 +515,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The box calls and the conditional return the safety network (639) reads.
       FBInvocation = 3900, RET_BOOL = 3901, OpCallFuncEn = 3902,
       Expand = 3903, BracketEx = 3904, Address = 3905, Indirection = 3906, CompoAccess = 3907, Calln = 3908, Dummy2 = 3909,
-      Cal = 3910, FunctionBlockCall = 3911, Pow = 3912, LtEq = Le, GtEq = Ge, NEq = Ne, Neg = Negate
+      Cal = 3910, FunctionBlockCall = 3911, Pow = 3912, LtEq = Le, GtEq = Ge, NEq = Ne, Neg = Negate,
+      // The calls the machine-module tool (572) tells apart: function block, indirect, method, function and state calls.
+      CALLFB = 4603, IndirectCall = 4604, MethodIndirect = 4605, Indirect = 4606, FunctionCall = 4607, StateCall = 4608
    }
 
    public partial interface IScanner

@@ -102,7 +102,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       VFRetain = Retain, VFStatic = Static, VFTemp = Temp, VarStatic = Static,
       // Read by the library manager editor (573).
       VAR_GLOBAL = Global, AUTOMATIC = 4156, GetAddress = 4159,
-      InOutParameter = 4160, InOutValueRef = 4161, InputValue = 4162, InternalValue = 4163, OutParameter = 4164, OutputValue = 4165
+      InOutParameter = 4160, InOutValueRef = 4161, InputValue = 4162, InternalValue = 4163, OutParameter = 4164, OutputValue = 4165,
+      // Read by the machine-module tool (572): a function block variable that a device (machine module) may hold.
+      Deviceable = 4609
    }
 
    public enum SignatureFlag : long

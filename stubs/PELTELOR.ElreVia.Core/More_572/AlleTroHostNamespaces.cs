@@ -1,0 +1,34 @@
+// Stand-ins for host namespaces that the machine-module tool (572, AlleTro) names only in using lines and no part
+// declares: empty placeholders so the namespaces exist.
+namespace PELTELOR.ElreVia.CertProc.File { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.Core.Abstractions { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.Core.Controller { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.Core.Factory { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.Core.Gateway { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.Core.Meta { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.Core.PLCopenXML { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.Core.Remoting { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.Core.Scripting { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.Core.Selection { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.Core.Services { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.DeviceObject.ObjectPropertyPages.DeviceIdent { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.DeviceObject.Scripting { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.DeviceObjectView { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.Devicecontrol { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.EditorBase { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.ExportEditor { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.FlowControlEditor { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.ImplementationEditor { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.ImportEditor { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.ImportFormat { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.LanguageModelObject { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.Lib.LibraryServiceMan { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.OnlineProperties { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.POU.STObject { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.ProjectOrganizer { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.Utilities.Clipboard { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.UtilitiesObject { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.UtilitiesObject.Scripting { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.XmlDataAccess.XXSD { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.Utilities.Dialogs { internal static class NamespacePlaceholder572 { } }
+namespace PELTELOR.ElreVia.VisualObject.Scripting { internal static class NamespacePlaceholder572 { } }
