@@ -2,25 +2,25 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows.Forms;
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Services;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.ObjectCommands;
-using _3S.ElreVia.CFCObject;
-using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.STObject;
-using _3S.ElreVia.VisualObject;
-using _3S.ElreVia.VisualElem;
-using _3S.ElreVia.ImplementationObject;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.NWLObject;
-using _3S.ElreVia.ScriptEngine;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Services;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.ObjectCommands;
+using PELTELOR.ElreVia.CFCObject;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.STObject;
+using PELTELOR.ElreVia.VisualObject;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.NWLObject;
+using PELTELOR.ElreVia.ScriptEngine;
 
 
 
@@ -37,11 +37,11 @@ namespace AlleTro
 		{
 			return s_bag.Value.CFCTextProvider.Create();
 		}
-		static public _3S.ElreVia.PLCopenXML.IPLCopenXMLExportService CreatePLCopenXMLExportService()
+		static public PELTELOR.ElreVia.PLCopenXML.IPLCopenXMLExportService CreatePLCopenXMLExportService()
 		{
 			return s_bag.Value.PLCopenXMLExportServiceProvider.Create();
 		}
-		static public _3S.ElreVia.ScriptEngine.IScriptDriverProjects ScriptDriverProjects
+		static public PELTELOR.ElreVia.ScriptEngine.IScriptDriverProjects ScriptDriverProjects
 		{
 			get
 			{
@@ -50,7 +50,7 @@ namespace AlleTro
 				return s_bag.Value.ScriptDriverProjectsProvider.Value.First();
 			}
 		}
-		static public _3S.ElreVia.PLCopenXML.IPLCopenXMLImportService CreatePLCopenXMLImportService()
+		static public PELTELOR.ElreVia.PLCopenXML.IPLCopenXMLImportService CreatePLCopenXMLImportService()
 		{
 			return s_bag.Value.PLCopenXMLImportServiceProvider.Create();
 		}
@@ -58,25 +58,25 @@ namespace AlleTro
 		{
 			return s_bag.Value.BinaryArchiveWriterProvider.Create();
 		}
-		static public _3S.ElreVia.Core.Views.IWinFormWrapper FrameForm
+		static public PELTELOR.ElreVia.Core.Views.IWinFormWrapper FrameForm
 		{
 			get
 			{
 				return s_bag.Value.FrameFormProxy.FrameForm;
 			}
 		}
-		static public _3S.ElreVia.ScriptEngine.IScriptEngine ScriptEngine
+		static public PELTELOR.ElreVia.ScriptEngine.IScriptEngine ScriptEngine
 		{
 			get
 			{
 				return s_bag.Value.ScriptEngineProvider.Value;
 			}
 		}
-		static public _3S.ElreVia.ObjectCommands.INativeXmlImportService2 CreateNativeXmlImportService()
+		static public PELTELOR.ElreVia.ObjectCommands.INativeXmlImportService2 CreateNativeXmlImportService()
 		{
 			return s_bag.Value.NativeXmlImportServiceProvider.Create();
 		}
-		static public _3S.ElreVia.ObjectCommands.INativeXmlExportService2 CreateNativeXmlExportService()
+		static public PELTELOR.ElreVia.ObjectCommands.INativeXmlExportService2 CreateNativeXmlExportService()
 		{
 			return s_bag.Value.NativeXmlExportServiceProvider.Create();
 		}
@@ -87,7 +87,7 @@ namespace AlleTro
 				return s_bag.Value.ProfileInformation.ProfileName;
 			}
 		}
-		static public _3S.ElreVia.Core.Components.Profile Profile
+		static public PELTELOR.ElreVia.Core.Components.Profile Profile
 		{
 			get
 			{
@@ -115,42 +115,42 @@ namespace AlleTro
 				return s_bag.Value.MessageStorageProvider.Value;
 			}
 		}
-		static public _3S.ElreVia.CFCObject.ICFCPin CreateCFCInOutPin()
+		static public PELTELOR.ElreVia.CFCObject.ICFCPin CreateCFCInOutPin()
 		{
 			return s_bag.Value.CFCInOutPinProvider.Create();
 		}
-		static public _3S.ElreVia.CFCObject.ICFCPin CreateCFCInputPin()
+		static public PELTELOR.ElreVia.CFCObject.ICFCPin CreateCFCInputPin()
 		{
 			return s_bag.Value.CFCInputPinProvider.Create();
 		}
-		static public _3S.ElreVia.Core.Online.IOnlineManager OnlineMgr
+		static public PELTELOR.ElreVia.Core.Online.IOnlineManager OnlineMgr
 		{
 			get
 			{
 				return s_bag.Value.OnlineMgrProvider.Value;
 			}
 		}
-		static public _3S.ElreVia.CFCObject.ICFCElement CreateCFCCommentElement()
+		static public PELTELOR.ElreVia.CFCObject.ICFCElement CreateCFCCommentElement()
 		{
 			return s_bag.Value.CFCCommentElementProvider.Create();
 		}
-		static public _3S.ElreVia.CFCObject.ICFCConnection CreateCFCConnection()
+		static public PELTELOR.ElreVia.CFCObject.ICFCConnection CreateCFCConnection()
 		{
 			return s_bag.Value.CFCConnectionProvider.Create();
 		}
-		static public _3S.ElreVia.CFCObject.ICFCElement CreateCFCInputElement()
+		static public PELTELOR.ElreVia.CFCObject.ICFCElement CreateCFCInputElement()
 		{
 			return s_bag.Value.CFCInputElementProvider.Create();
 		}
-		static public _3S.ElreVia.CFCObject.ICFCPin CreateCFCOutputPin()
+		static public PELTELOR.ElreVia.CFCObject.ICFCPin CreateCFCOutputPin()
 		{
 			return s_bag.Value.CFCOutputPinProvider.Create();
 		}
-		static public _3S.ElreVia.CFCObject.ICFCElement CreateCFCBoxElement()
+		static public PELTELOR.ElreVia.CFCObject.ICFCElement CreateCFCBoxElement()
 		{
 			return s_bag.Value.CFCBoxElementProvider.Create();
 		}
-		static public _3S.ElreVia.GVLObject.IGVLObject CreateGVLObject()
+		static public PELTELOR.ElreVia.GVLObject.IGVLObject CreateGVLObject()
 		{
 			return s_bag.Value.GVLObjectProvider.Create();
 		}
@@ -178,7 +178,7 @@ namespace AlleTro
 			return s_bag.Value.NewBinaryArchiveReaderProvider.Create();
 		}
 	
-		static public _3S.ElreVia.POUObject.IPOUObject CreatePOUObject()
+		static public PELTELOR.ElreVia.POUObject.IPOUObject CreatePOUObject()
 		{
 			return s_bag.Value.POUObjectProvider.Create();
 		}
@@ -186,12 +186,12 @@ namespace AlleTro
 		{
 			return s_bag.Value.FolderObjectProvider.Create();
 		}
-		static public _3S.ElreVia.STObject.ISTImplementationObject CreateSTImplementationObject()
+		static public PELTELOR.ElreVia.STObject.ISTImplementationObject CreateSTImplementationObject()
 		{
 			return s_bag.Value.STImplementationObjectProvider.Create();
 		}
 
-		static public _3S.ElreVia.VisualObject.IVisualObjectSearchAlgorithms2 CreateVisualizationAlgorithmHelper()
+		static public PELTELOR.ElreVia.VisualObject.IVisualObjectSearchAlgorithms2 CreateVisualizationAlgorithmHelper()
 		{
 			return s_bag.Value.VisualizationAlgorithmHelperProvider.Create();
 		}
@@ -200,11 +200,13 @@ static public IAvailableHotkeysProvider CreateUnifiingHotkeysProvider()
 		{
 			return s_bag.Value.UnifiingHotkeysProviderProvider.Create();
 		}
-		static public _3S.ElreVia.VisualElem.IVisualElem15 CreateGenericVisualElem()
+#if ALLETRO_VISU // IVisualElem15 (662, 164/666 being joined) is in no built project yet
+		static public PELTELOR.ElreVia.VisualElem.IVisualElem15 CreateGenericVisualElem()
 		{
 			return s_bag.Value.GenericVisualElemProvider.Create();
 		}
-		static public _3S.ElreVia.Core.IEngine5 Engine
+#endif
+		static public PELTELOR.ElreVia.Core.IEngine5 Engine
 		{
 			get
 			{
@@ -215,7 +217,7 @@ static public IAvailableHotkeysProvider CreateUnifiingHotkeysProvider()
 		{
 			return s_bag.Value.AutoGenPropertyProvider.Create();
 		}
-		static public _3S.ElreVia.Core.LanguageModel.ILanguageModelManager12 LanguageModelMgr
+		static public PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21 LanguageModelMgr
 		{
 			get
 			{
@@ -230,7 +232,7 @@ static public IAvailableHotkeysProvider CreateUnifiingHotkeysProvider()
 				return s_bag.Value.STImplementationObjectFactoryTypeInfo.Type;
 			}
 		}
-		static public _3S.ElreVia.ImplementationObject.IImplementationObjectFactory CreateImplementationObjectFactory(Guid typeGuid)
+		static public PELTELOR.ElreVia.ImplementationObject.IImplementationObjectFactory CreateImplementationObjectFactory(Guid typeGuid)
 		{
 			return s_bag.Value.AnyImplementationObjectFactoryProvider.Create(typeGuid);
 		}
@@ -238,19 +240,19 @@ static public IAvailableHotkeysProvider CreateUnifiingHotkeysProvider()
 		{
 			return s_bag.Value.BinaryArchiveReaderProvider.Create();
 		}
-		static public _3S.ElreVia.NWLObject.IBoxTreeBox2 CreateBoxTreeBox()
+		static public PELTELOR.ElreVia.NWLObject.IBoxTreeBox2 CreateBoxTreeBox()
 		{
 			return s_bag.Value.BoxTreeBoxProvider.Create();
 		}
-		static public _3S.ElreVia.NWLObject.IBoxTreeOperand CreateBoxTreeOperand()
+		static public PELTELOR.ElreVia.NWLObject.IBoxTreeOperand CreateBoxTreeOperand()
 		{
 			return s_bag.Value.BoxTreeOperandProvider.Create();
 		}
-		static public _3S.ElreVia.NWLObject.INetwork CreateNetwork()
+		static public PELTELOR.ElreVia.NWLObject.INetwork CreateNetwork()
 		{
 			return s_bag.Value.NetworkProvider.Create();
 		}
-		static public _3S.ElreVia.NWLObject.IOperand CreateOperand()
+		static public PELTELOR.ElreVia.NWLObject.IOperand CreateOperand()
 		{
 			return s_bag.Value.OperandProvider.Create();
 		}

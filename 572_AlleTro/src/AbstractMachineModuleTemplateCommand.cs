@@ -1,5 +1,5 @@
 using System;
-using _3S.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Commands;
 using System.Drawing;
 
 

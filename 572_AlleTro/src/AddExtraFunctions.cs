@@ -1,14 +1,14 @@
 namespace AlleTro
 {
     using System.Collections.Generic;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Messages;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.Objects;
     using _3S.ElreVia.NavigatorControl;
     using AlleTro.Extra_Functions;
     using AlleTro.Properties;
-    using Message = _3S.ElreVia.Core.Messages.Message;
+    using Message = PELTELOR.ElreVia.Core.Messages.Message;
 
 
     /// <summary>

@@ -1,4 +1,4 @@
-using _3S.ElreVia.POUObject;
+using PELTELOR.ElreVia.POUObject;
 
 namespace AlleTro
 {

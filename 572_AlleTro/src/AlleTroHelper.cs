@@ -1,27 +1,27 @@
-using _3S.ElreVia.ActionObject;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.CFCObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.DUTObject;
-using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.ImplementationObject;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.MethodObject;
+using PELTELOR.ElreVia.ActionObject;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.CFCObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.DUTObject;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.MethodObject;
 using _3S.ElreVia.NavigatorControl;
-using _3S.ElreVia.NWLObject;
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.ProjectInfoObject;
-using _3S.ElreVia.STObject;
-using _3S.ElreVia.TextDocument;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.VarDeclObject;
-using _3S.ElreVia.VisualElem;
-using _3S.ElreVia.VisualObject;
+using PELTELOR.ElreVia.NWLObject;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.ProjectInfoObject;
+using PELTELOR.ElreVia.STObject;
+using PELTELOR.ElreVia.TextDocument;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualObject;
 using AlleTro.ACD;
 using AlleTro.Scripting;
 using AlleTro.Visu_Adaption;
@@ -31,6 +31,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using KindOfCall = PELTELOR.ElreVia.CFCObject.KindOfCall;
 
 namespace AlleTro
 {
@@ -148,11 +149,11 @@ namespace AlleTro
             }
             catch (System.Exception ex)
             {
-                APEnvironment.MessageStorage.AddMessage(new RefactoringCategory(), new CommandDoneMessage(_3S.ElreVia.Core.Messages.Severity.Information, "ACD Slave Access creation failed!"));
+                APEnvironment.MessageStorage.AddMessage(new RefactoringCategory(), new CommandDoneMessage(PELTELOR.ElreVia.Core.Messages.Severity.Information, "ACD Slave Access creation failed!"));
                 // Rethrowing with "throw ex" resets the stack trace to this line.
                 throw ex;
             }
-            APEnvironment.MessageStorage.AddMessage(new RefactoringCategory(), new CommandDoneMessage(_3S.ElreVia.Core.Messages.Severity.Information, "ACD Slave Access created!"));
+            APEnvironment.MessageStorage.AddMessage(new RefactoringCategory(), new CommandDoneMessage(PELTELOR.ElreVia.Core.Messages.Severity.Information, "ACD Slave Access created!"));
         }
 
         internal static void CreateACDSlave(IMetaObjectStub applicationObject)
@@ -213,13 +214,17 @@ namespace AlleTro
                 }
 
                 // Read MVIS name from MMT Visu element
+#if ALLETRO_VISU // the visual object (IVisualObject, 164) and the element model it holds are in no built project yet
                 GetReferencedVisualizationOfMain(mainVisu);
                 IVisualObject mVisuMain = mainVisu.Object as IVisualObject;
+#endif
 
                 // Visu elements are added to VISU_Main for every function block in the MMT.
                 List<VisualFrameReference> visualizations = GetVisualizations(GetMMTObject(application), application);
 
+#if ALLETRO_VISU // the visual object (IVisualObject, 164) and the element model it holds are in no built project yet
                 Visu_Adaption.VisuHandler.AddElementToVisu(mVisuMain, visualizations);
+#endif
             }
         }
 
@@ -693,7 +698,7 @@ namespace AlleTro
         }
 
 
-        private void ObjectMgr_ObjectRemoving(object sender, _3S.ElreVia.Core.Objects.ObjectCancelEventArgs e)
+        private void ObjectMgr_ObjectRemoving(object sender, PELTELOR.ElreVia.Core.Objects.ObjectCancelEventArgs e)
         {
             if (e == null)
             {
@@ -735,11 +740,13 @@ namespace AlleTro
             {
                 IMetaObjectStub subObj = APEnvironment.ObjectMgr.GetMetaObjectStub(applicatioin.ProjectHandle, objGuid);
 
+#if ALLETRO_VISU // the visual object (IVisualObject, 164) and the element model it holds are in no built project yet
                 if (typeof(IVisualObject).IsAssignableFrom(subObj.ObjectType)
                     && subObj.Name == RefactoringConstants.VISU_OBJECTS_Main)
                 {
                     return APEnvironment.ObjectMgr.GetObjectToRead(applicatioin.ProjectHandle, objGuid);
                 }
+#endif
             }
             return null;
         }
@@ -2421,6 +2428,7 @@ namespace AlleTro
             // iterate through the visualisation folder and search for the VISU_Main object
             foreach (ISVNode visu in visuFolder.Children)
             {
+#if ALLETRO_VISU // the visual object (IVisualObject, 164) and the element model it holds are in no built project yet
                 if (visu.Name == RefactoringConstants.VISU_OBJECTS_Main && typeof(IVisualObject).IsAssignableFrom(visu.ObjectType))
                 {
                     IMetaObject metaObjectVISU = null;
@@ -2437,6 +2445,7 @@ namespace AlleTro
                         }
                     }
                 }
+#endif
             }
 
         }
@@ -2460,6 +2469,26 @@ namespace AlleTro
             text.Modifiable = bModifiable;
             text.Text = stText;
             return text;
+        }
+
+        /// <summary>
+        /// Declares an instance of the machine module type in the application's list of machine module instances
+        /// (MM_Dcl), the list that GetMachineModuleInstances reads back. Declared by no part: written from the script
+        /// object's insert_machine_module_instance; the address is the one the script asks for, given back.
+        /// </summary>
+        internal static long InsertMachineModuleInstance(IMetaObjectStub applicationObject, string stName, string stType, int nAddress)
+        {
+            if (applicationObject == null)
+            {
+                throw new ArgumentNullException("applicationObject");
+            }
+            if (string.IsNullOrEmpty(stName) || string.IsNullOrEmpty(stType))
+            {
+                throw new ArgumentException("stName, stType");
+            }
+            ISVNode vl = GetGVLNode(RefactoringConstants.VARLIST_MM_Dcl);
+            AddDeclarationToGVL(GetObjectManager2(), vl.ProjectHandle, vl.ObjectGuid, stName + " : " + stType + ";");
+            return nAddress;
         }
 
         internal static List<MachineModuleInstanceStorageWrapper> GetMachineModuleInstances()
@@ -2920,6 +2949,22 @@ namespace AlleTro
             return null;
         }
 
+        /// <summary>
+        /// The CFC implementation of the application's machine module tree (the POU named MMT), read only; null where
+        /// the application has no MMT or it is no CFC POU. Declared by no part: written from its callers, which walk the
+        /// tree's items and read its visualizations.
+        /// </summary>
+        internal static ICFCImplementationObject GetMMTObject(IMetaObjectStub applicationObject)
+        {
+            IMetaObjectStub mmtStub = GetMMTMOS(applicationObject);
+            if (mmtStub == null)
+            {
+                return null;
+            }
+            IPOUObject mmtObject = GetObjectManager2().GetObjectToRead(mmtStub.ProjectHandle, mmtStub.ObjectGuid).Object as IPOUObject;
+            return mmtObject == null ? null : mmtObject.Implementation as ICFCImplementationObject;
+        }
+
         internal static IPOUObject GetMMTObjectToModify(IMetaObjectStub applicationObject)
         {
             #region parameter check
@@ -3158,6 +3203,7 @@ namespace AlleTro
         /// Update the visualization object and replaces all refrenced strings from the Template with the new machine module base name inputes by the user.
         /// </summary>
         /// <param name="svNode">sv node</param>
+#if ALLETRO_VISU // the visual object (IVisualObject, 164) and the element model it holds are in no built project yet
         private static void UpdateVisuObject(IVisualObject visualObject, string stOldBaseName,
             string stNewBaseName, ISVNode svNode)
         {
@@ -3234,6 +3280,7 @@ namespace AlleTro
                 }
             }
         }
+#endif
 
         internal static bool IsMachineModuleTemplateAlreadyExisting(string stIdentifier, Guid selectedObject)
         {
@@ -3645,7 +3692,9 @@ namespace AlleTro
         {
             if (typeof(IPOUObject).IsAssignableFrom(svNode.ObjectType) ||
                 typeof(IDUTObject).IsAssignableFrom(svNode.ObjectType) ||
+#if ALLETRO_VISU // the visual object (IVisualObject, 164) and the element model it holds are in no built project yet
                 typeof(IVisualObject).IsAssignableFrom(svNode.ObjectType) ||
+#endif
                 typeof(IPOUMethodObject).IsAssignableFrom(svNode.ObjectType) ||
                 typeof(IActionObject).IsAssignableFrom(svNode.ObjectType))
             {
@@ -3661,6 +3710,7 @@ namespace AlleTro
                     {
                         UpdatePOUMethodObject(metaObject.Object as IPOUMethodObject, stOldBaseName, stNewBaseName);
                     }
+#if ALLETRO_VISU // the visual object (IVisualObject, 164) and the element model it holds are in no built project yet
                     else if (typeof(IVisualObject).IsAssignableFrom(svNode.ObjectType))
                     {
                         // Visualizations are renamed only when no MAP object is found, as
@@ -3678,6 +3728,7 @@ namespace AlleTro
                             }
                         }
                     }
+#endif
                     else if (typeof(IActionObject).IsAssignableFrom(svNode.ObjectType))
                     {
                         UpdateActionObject(metaObject.Object as IActionObject, stOldBaseName, stNewBaseName);

@@ -1,9 +1,9 @@
 namespace AlleTro
 {
     using System;
-    using _3S.ElreVia;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Objects;
 
     public static class CommandHelper
     {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.NWLObject;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.NWLObject;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace AlleTro
 {

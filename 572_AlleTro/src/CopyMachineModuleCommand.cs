@@ -2,16 +2,16 @@ namespace AlleTro
 {
     using System;
     using System.Windows.Forms;
-    using _3S.ElreVia;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.Core.Messages;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.Objects;
     using _3S.ElreVia.NavigatorControl;
-    using _3S.ElreVia.Utilities.Clipboard;
+    using PELTELOR.ElreVia.Utilities.Clipboard;
     using AlleTro.Properties;
-    using Message = _3S.ElreVia.Core.Messages.Message;
+    using Message = PELTELOR.ElreVia.Core.Messages.Message;
 
     /// <summary>
     /// Puts the selected machine module template on the clipboard under the "Lanrovel_CopiedModule"

@@ -1,15 +1,15 @@
 namespace AlleTro
 {
     using System;
-    using _3S.ElreVia;
-    using _3S.ElreVia.CFCObject;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Messages;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia;
+    using PELTELOR.ElreVia.CFCObject;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.Objects;
     using _3S.ElreVia.NavigatorControl;
     using AlleTro.ACD;
-    using Message = _3S.ElreVia.Core.Messages.Message;
+    using Message = PELTELOR.ElreVia.Core.Messages.Message;
 
     /// <summary>
     /// Command that writes ACD slave access code into the applications of every machine module

@@ -1,18 +1,18 @@
 using System;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Objects;
 using System.Drawing;
 using AlleTro.Properties;
 using _3S.ElreVia.NavigatorControl;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.Controller;
-using _3S.ElreVia.Core.Project;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Controller;
+using PELTELOR.ElreVia.Core.Project;
 using System.Collections.Generic;
-using _3S.ElreVia.PLCopenXML;
+using PELTELOR.ElreVia.PLCopenXML;
 using System.Windows.Forms;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
 
 
 namespace AlleTro

@@ -1,8 +1,8 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using System;
 using System.Drawing;
 using AlleTro.Properties;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using _3S.ElreVia.NavigatorControl;
 using System.Windows.Forms;
 using AlleTro.UserModes;
@@ -121,17 +121,17 @@ namespace AlleTro
                 {
                     // A failure message is logged before rethrowing, so the message view shows a
                     // failure even though the exception goes up.
-                    APEnvironment.MessageStorage.AddMessage(new RefactoringCategory(), new CommandDoneMessage(_3S.ElreVia.Core.Messages.Severity.Information, "User mode creation failed!"));
+                    APEnvironment.MessageStorage.AddMessage(new RefactoringCategory(), new CommandDoneMessage(PELTELOR.ElreVia.Core.Messages.Severity.Information, "User mode creation failed!"));
                     throw new InitializeCreateTaskDialogueException(Resources.ErrorInitCreateTaskDialogue + " " + it.Message);
                 }
                 catch (Exception ex)
                 {
-                    APEnvironment.MessageStorage.AddMessage(new RefactoringCategory(), new CommandDoneMessage(_3S.ElreVia.Core.Messages.Severity.Information, "User mode creation failed!")); 
+                    APEnvironment.MessageStorage.AddMessage(new RefactoringCategory(), new CommandDoneMessage(PELTELOR.ElreVia.Core.Messages.Severity.Information, "User mode creation failed!")); 
                     // Rethrowing with throw ex resets the stack trace.
                     throw ex;
                 }
                 // Also logged when the dialog is cancelled, although nothing changed.
-                APEnvironment.MessageStorage.AddMessage(new RefactoringCategory(), new CommandDoneMessage(_3S.ElreVia.Core.Messages.Severity.Information, "User modes created!"));
+                APEnvironment.MessageStorage.AddMessage(new RefactoringCategory(), new CommandDoneMessage(PELTELOR.ElreVia.Core.Messages.Severity.Information, "User modes created!"));
             }
         }
 

@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using System.Drawing;
 using AlleTro.Properties;
 using System.Windows.Forms;

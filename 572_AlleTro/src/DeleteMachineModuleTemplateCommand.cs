@@ -1,13 +1,13 @@
 using System;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Factory;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Factory;
 using System.Drawing;
 using AlleTro.Properties;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.NavigatorControl;
 
 namespace AlleTro

@@ -1,21 +1,21 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Factory;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Factory;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using POUObject;
 using AlleTro.CopyMachineModule;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.Abstractions;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Abstractions;
 using System.Drawing;
 using AlleTro.Properties;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.PLCopenXML;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.PLCopenXML;
 
 namespace AlleTro
 {

@@ -40,9 +40,9 @@ namespace AlleTro
 			this._tbRootName = new System.Windows.Forms.TextBox();
 			this._bcMaschineModule = new System.Windows.Forms.TabControl();
 			this._tabPageMMProject = new System.Windows.Forms.TabPage();
-			this._treeViewMMProject = new _3S.ElreVia.Controls.Controls.TreeTableView();
+			this._treeViewMMProject = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
 			this._tabPageLibrary = new System.Windows.Forms.TabPage();
-			this._treeViewMMLibrary = new _3S.ElreVia.Controls.Controls.TreeTableView();
+			this._treeViewMMLibrary = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
 			this._tbName = new System.Windows.Forms.TextBox();
 			this._labelBaseName = new System.Windows.Forms.Label();
 			panel1 = new System.Windows.Forms.Panel();
@@ -233,9 +233,9 @@ namespace AlleTro
 		private System.Windows.Forms.TextBox _tbRootName;
 		private System.Windows.Forms.TabControl _bcMaschineModule;
 		private System.Windows.Forms.TabPage _tabPageMMProject;
-		private _3S.ElreVia.Controls.Controls.TreeTableView _treeViewMMProject;
+		private PELTELOR.ElreVia.Controls.Controls.TreeTableView _treeViewMMProject;
 		private System.Windows.Forms.TabPage _tabPageLibrary;
-		private _3S.ElreVia.Controls.Controls.TreeTableView _treeViewMMLibrary;
+		private PELTELOR.ElreVia.Controls.Controls.TreeTableView _treeViewMMLibrary;
 		private System.Windows.Forms.TextBox _tbName;
 		private System.Windows.Forms.Label _labelBaseName;
 	}

@@ -1,19 +1,19 @@
 using AlleTro.Properties;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceObjectView;
-using _3S.ElreVia.DUTObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.CertProc.File;
-using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.ProjectInfoObject;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObjectView;
+using PELTELOR.ElreVia.DUTObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.CertProc.File;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.ProjectInfoObject;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.VarDeclObject;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,7 +25,7 @@ using System.Xml.XPath;
 using System.Xml.Schema;
 using System.IO;
 using MachineService;
-using _3S.ElreVia.DeviceObject.ObjectPropertyPages.DeviceIdent;
+using PELTELOR.ElreVia.DeviceObject.ObjectPropertyPages.DeviceIdent;
 
 namespace AlleTro
 {
@@ -118,7 +118,7 @@ namespace AlleTro
             // to allList twice.
             foreach (IVariable variableInfo in signature.All)
             {
-                if (variableInfo.GetFlag(_3S.ElreVia.Core.LanguageModel.VarFlag.Constant) == true)
+                if (variableInfo.GetFlag(PELTELOR.ElreVia.Core.LanguageModel.VarFlag.Constant) == true)
                 {
                     VariableInfo variable = new VariableInfo(variableInfo, null); // InheritedFrom ist bei Funktionsbausteinen nicht gesetzt.
                     allList.Add(variable);
@@ -525,8 +525,8 @@ namespace AlleTro
     /// Message category for refactoring messages. Its messages are deleted when the primary project
     /// switches.
     /// </summary>
-    [_3S.ElreVia.Core.Components.TypeGuid("{56FC6A10-E2F0-465B-A5BD-707912180F3B}")]
-    class RefactoringCategory : _3S.ElreVia.Core.Messages.IMessageCategory2
+    [PELTELOR.ElreVia.Core.Components.TypeGuid("{56FC6A10-E2F0-465B-A5BD-707912180F3B}")]
+    class RefactoringCategory : PELTELOR.ElreVia.Core.Messages.IMessageCategory2
     {
         #region ISessionCategory Members
 
@@ -555,8 +555,8 @@ namespace AlleTro
     /// Message that carries only a severity and a text. It refers to no object, so the GUID is
     /// empty, the position and length are 0, and the project handle is -1.
     /// </summary>
-    [_3S.ElreVia.Core.Components.TypeGuid("{CA4BC163-7D8E-462B-BE0C-0C6AFD724723}")]
-    class CommandDoneMessage : _3S.ElreVia.Core.Messages.IMessage
+    [PELTELOR.ElreVia.Core.Components.TypeGuid("{CA4BC163-7D8E-462B-BE0C-0C6AFD724723}")]
+    class CommandDoneMessage : PELTELOR.ElreVia.Core.Messages.IMessage
     {
         private Severity _severity;
         private string _sText;
@@ -673,11 +673,11 @@ namespace AlleTro
         /// <param name="instance">bleibt standart außer FB und State überschrieben</param>
         /// <param name="bForceLoadLibraries"></param>
         /// <returns></returns>
-        public static ISignature2 FindSignatureByBoxName(int ProjectHandle, Guid ObjectGuid, string stType, out _3S.ElreVia.Core.LanguageModel.Operator opCallType, out _3S.ElreVia.Core.LanguageModel.Operator opCallTypePOU, out Instance instance, bool bForceLoadLibraries, bool bUseAppGuid)
+        public static ISignature2 FindSignatureByBoxName(int ProjectHandle, Guid ObjectGuid, string stType, out PELTELOR.ElreVia.Core.LanguageModel.Operator opCallType, out PELTELOR.ElreVia.Core.LanguageModel.Operator opCallTypePOU, out Instance instance, bool bForceLoadLibraries, bool bUseAppGuid)
         {
             ISignature sig = null;
-            opCallType = _3S.ElreVia.Core.LanguageModel.Operator.None;
-            opCallTypePOU = _3S.ElreVia.Core.LanguageModel.Operator.None;
+            opCallType = PELTELOR.ElreVia.Core.LanguageModel.Operator.None;
+            opCallTypePOU = PELTELOR.ElreVia.Core.LanguageModel.Operator.None;
             instance = Instance.NotRequired;
             if (ObjectGuid != Guid.Empty)
             {
@@ -700,7 +700,7 @@ namespace AlleTro
                     {
                         //2. Funktion
                         case Operator.FunctionCall:
-                            _3S.ElreVia.Core.LanguageModel.IPreCompileContext precom;
+                            PELTELOR.ElreVia.Core.LanguageModel.IPreCompileContext precom;
                             // For a function, this looks up its parent. If the parent is the
                             // calling object, it is a plain call. Otherwise the parent's kind
                             // decides whether an FB instance is required.
@@ -764,12 +764,12 @@ namespace AlleTro
                         ISignature sigOfStateFB = null;
                         ISignature baseSignature = null;
 
-                        _3S.ElreVia.Core.LanguageModel.IPreCompileContext tempPrecom;
+                        PELTELOR.ElreVia.Core.LanguageModel.IPreCompileContext tempPrecom;
                         sigOfParentOfState = SigHelper.FindSignature(curSig.ParentObjectGuid, out tempPrecom, false);
                         sigOfStateFB = SigHelper.FindSignature(ObjectGuid, out tempPrecom, false);
 
                         // use this to check if one is already existent in innermost FB
-                        if (sigOfStateFB.POUType == _3S.ElreVia.Core.LanguageModel.Operator.FunctionBlock)
+                        if (sigOfStateFB.POUType == PELTELOR.ElreVia.Core.LanguageModel.Operator.FunctionBlock)
                         {
                             // search if method exists in current (innermost) FB
                             if (stTypeUpper.Contains(sigOfStateFB.Name + "."))
@@ -872,7 +872,7 @@ namespace AlleTro
             ISignature[] asGlobal = null;
             if (bUseAppGuid == true)
             {
-                ILanguageModelManager12 lmm = APEnvironment.LanguageModelMgr;
+                ILanguageModelManager21 lmm = APEnvironment.LanguageModelMgr;
                 if (lmm != null)
                 {
                     asGlobal = lmm.FindSignaturesByName(nProjectHandle, Guid.Empty, callingObjectGuid, stName);
@@ -910,11 +910,11 @@ namespace AlleTro
 
         internal static IVariable2[] LMM4_GetAllVariables (ISignature2 sign, bool bForceLoadLibraries)
         {
-            IVariable2[] variablen = APEnvironment.LanguageModelMgr.GetAllVariables(sign);
+            IVariable2[] variablen = APEnvironment.LanguageModelMgr.GetAllVariables(sign, Guid.Empty);
             if ((variablen == null || variablen.Length == 0) && bForceLoadLibraries == true)
             {
                 ForceLoad();
-                variablen = APEnvironment.LanguageModelMgr.GetAllVariables(sign);
+                variablen = APEnvironment.LanguageModelMgr.GetAllVariables(sign, Guid.Empty);
             }
             return variablen;
         }
@@ -939,10 +939,10 @@ namespace AlleTro
         /// A device counts as the safety online device only when its TypeGuid attribute equals the
         /// constant below. A null device, or one with no attribute, returns false.
         /// </summary>
-        internal static bool IsSafetyOnlineDevice(_3S.ElreVia.Core.Online.IOnlineDevice onlineDevice)
+        internal static bool IsSafetyOnlineDevice(PELTELOR.ElreVia.Core.Online.IOnlineDevice onlineDevice)
         {
             if (onlineDevice == null) return false;
-            _3S.ElreVia.Core.Components.TypeGuidAttribute attrib = _3S.ElreVia.Core.Components.TypeGuidAttribute.FromObject(onlineDevice);
+            PELTELOR.ElreVia.Core.Components.TypeGuidAttribute attrib = PELTELOR.ElreVia.Core.Components.TypeGuidAttribute.FromObject(onlineDevice);
             if (attrib == null) return false;
 
             return attrib.Guid == SigHelper.SafetyOnlineDeviceTypeGuid;
@@ -979,11 +979,11 @@ namespace AlleTro
                 IMetaObject deviceMeta = APEnvironment.ObjectMgr.GetObjectToRead(projectHandle, parentDeviceGuid);
 
                 // ist es ein device?
-                if (deviceMeta.Object is _3S.ElreVia.DeviceObject.IDeviceObject)
+                if (deviceMeta.Object is PELTELOR.ElreVia.DeviceObject.IDeviceObject)
                     return deviceMeta.ObjectGuid;
 
                 // ist es ein ordner ?
-                if (deviceMeta.Object is _3S.ElreVia.Core.Objects.IFolderObject)
+                if (deviceMeta.Object is PELTELOR.ElreVia.Core.Objects.IFolderObject)
                 {
                     // A folder that the project structure does not report as a folder falls
                     // through to ParentObjectGuid below.

@@ -1,8 +1,8 @@
 using System;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Commands;
 using System.Drawing;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using _3S.ElreVia.NavigatorControl;
 
 
@@ -85,9 +85,9 @@ namespace AlleTro
                     {
                         // The selection may be null. In that case treeViewParentNode stays null
                         // and Paste receives null as the parent.
-                        _3S.ElreVia.Core.Objects.IMetaObjectStub parentNode = AlleTroHelper.GetSelectedObject();
-                        _3S.ElreVia.Core.Objects.IMetaObjectStub applicationObject = AlleTroHelper.GetApplication(parentNode);
-                        _3S.ElreVia.Core.Objects.ISVNode treeViewParentNode = null;
+                        PELTELOR.ElreVia.Core.Objects.IMetaObjectStub parentNode = AlleTroHelper.GetSelectedObject();
+                        PELTELOR.ElreVia.Core.Objects.IMetaObjectStub applicationObject = AlleTroHelper.GetApplication(parentNode);
+                        PELTELOR.ElreVia.Core.Objects.ISVNode treeViewParentNode = null;
                         if (parentNode != null)
                         {
                             treeViewParentNode = AlleTroHelper.GetSVNode(parentNode.ObjectGuid, nProjectHandle);
@@ -134,7 +134,7 @@ namespace AlleTro
         /// InvalidOperationException when no MFB_ plus base name object exists under the
         /// application.
         /// </summary>
-        internal void AddActions(string[] arguments, int nProjectHandle, _3S.ElreVia.Core.Objects.IMetaObjectStub applicationObject)
+        internal void AddActions(string[] arguments, int nProjectHandle, PELTELOR.ElreVia.Core.Objects.IMetaObjectStub applicationObject)
         {
             //assume length of 5 
             if (arguments == null || arguments.Length != 5)
@@ -154,7 +154,7 @@ namespace AlleTro
                 throw new InvalidOperationException("parentGuid == Guid.Emtpy");
             }
 
-            _3S.ElreVia.Core.Objects.IProjectStructure ps = APEnvironment.ObjectMgr.GetProjectStructure(nProjectHandle);
+            PELTELOR.ElreVia.Core.Objects.IProjectStructure ps = APEnvironment.ObjectMgr.GetProjectStructure(nProjectHandle);
 
             // Each flag adds its action into the matching folder name. These names must exist in
             // the pasted template.
@@ -213,7 +213,7 @@ namespace AlleTro
                 return false;
             }
 
-            _3S.ElreVia.Core.Objects.IMetaObjectStub selectedObject = AlleTroHelper.GetSelectedObject();
+            PELTELOR.ElreVia.Core.Objects.IMetaObjectStub selectedObject = AlleTroHelper.GetSelectedObject();
 
             if (selectedObject == null)
             {
@@ -221,7 +221,7 @@ namespace AlleTro
             }
 
             //Check if there is a DeviceView
-            _3S.ElreVia.Core.Objects.IStructuredView deviceView = AlleTroHelper.GetStructuredDeviceView(selectedObject.ProjectHandle);
+            PELTELOR.ElreVia.Core.Objects.IStructuredView deviceView = AlleTroHelper.GetStructuredDeviceView(selectedObject.ProjectHandle);
             if (deviceView == null)
             {
                 return false;

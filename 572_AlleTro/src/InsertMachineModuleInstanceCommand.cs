@@ -1,16 +1,16 @@
 namespace AlleTro
 {
     using System;
-    using _3S.ElreVia;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.Core.Messages;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.Objects;
     using _3S.ElreVia.NavigatorControl;
-    using _3S.ElreVia.Utilities.Clipboard;
+    using PELTELOR.ElreVia.Utilities.Clipboard;
     using AlleTro.Properties;
-    using Message = _3S.ElreVia.Core.Messages.Message;
+    using Message = PELTELOR.ElreVia.Core.Messages.Message;
 
     /// <summary>
     /// Opens the insert-instance dialog from the A10 machine module tree. The MMT is updated only

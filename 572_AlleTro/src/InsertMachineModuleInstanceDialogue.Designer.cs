@@ -6,15 +6,15 @@ namespace AlleTro
     using System.Linq;
     using System.Windows.Forms;
 
-    using _3S.ElreVia.Controls.Controls;
-    using _3S.ElreVia.LibManObject;
-    using _3S.ElreVia.CFCObject;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.GVLObject;
-    using _3S.ElreVia.POUObject;
-    using _3S.ElreVia.TextDocument;
-    using _3S.ElreVia.Utilities;
+    using PELTELOR.ElreVia.Controls.Controls;
+    using PELTELOR.ElreVia.LibManObject;
+    using PELTELOR.ElreVia.CFCObject;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.GVLObject;
+    using PELTELOR.ElreVia.POUObject;
+    using PELTELOR.ElreVia.TextDocument;
+    using PELTELOR.ElreVia.Utilities;
 
 public partial class InsertMachineModuleInstanceDialogue : Form
 {

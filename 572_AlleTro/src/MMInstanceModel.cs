@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Controls.Controls;
 using System.Windows.Forms;
 using System.Drawing;
 

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.Core;
 
 namespace AlleTro
 {
@@ -60,7 +60,7 @@ namespace AlleTro
 				ISVNode[] svNodes = AlleTroHelper.GetSVNode(mos.ObjectGuid, mos.ProjectHandle).Children;
 				foreach (ISVNode svNode in svNodes)
 				{
-					IMetaObjectStub metaObjectStub = ((_3S.ElreVia.Core.Objects.IObjectManager)AlleTroHelper.GetObjectManager2()).GetMetaObjectStub (svNode.ProjectHandle, svNode.ObjectGuid);
+					IMetaObjectStub metaObjectStub = ((PELTELOR.ElreVia.Core.Objects.IObjectManager)AlleTroHelper.GetObjectManager2()).GetMetaObjectStub (svNode.ProjectHandle, svNode.ObjectGuid);
 					initializePOUList (metaObjectStub);
 				}
 			}

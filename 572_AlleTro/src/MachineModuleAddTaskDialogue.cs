@@ -5,11 +5,11 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
 
 
 namespace AlleTro
@@ -336,9 +336,9 @@ namespace AlleTro
             this._descriptionLabel = new System.Windows.Forms.Label();
             this._divider = new System.Windows.Forms.Label();
             this._groupBoxPOU = new System.Windows.Forms.GroupBox();
-            this._treeTableViewPOUList = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._treeTableViewPOUList = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this._groupBoxTasks = new System.Windows.Forms.GroupBox();
-            this._treeTableViewPRG = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._treeTableViewPRG = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this._buttonPaste = new System.Windows.Forms.Button();
             this._buttonRemove = new System.Windows.Forms.Button();
             this._buttonOK = new System.Windows.Forms.Button();

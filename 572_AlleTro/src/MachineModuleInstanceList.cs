@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
 
 namespace AlleTro
 {	
@@ -62,10 +62,10 @@ namespace AlleTro
 						// other lists in the folder are ignored.
 						if((typeof(IGVLObject).IsAssignableFrom(svNode.ObjectType)) && (svNode.Name == RefactoringConstants.VARLIST_MM_Dcl))
 						{
-							_3S.ElreVia.Core.Objects.IMetaObjectStub gvlMetaObject = om.GetObjectToRead(svNode.ProjectHandle,svNode.ObjectGuid);
+							PELTELOR.ElreVia.Core.Objects.IMetaObjectStub gvlMetaObject = om.GetMetaObjectStub(svNode.ProjectHandle,svNode.ObjectGuid);
 							IPreCompileContext preCompileContext;
 						
-							IVariable[] variables = ((ISignature)((APEnvironment.LanguageModelMgr.FindSignature(svNode.ObjectGuid,out preCompileContext)) as _3S.ElreVia.Core.LanguageModel.ISignature3)).All;
+							IVariable[] variables = ((ISignature)((APEnvironment.LanguageModelMgr.FindSignature(svNode.ObjectGuid,out preCompileContext)) as PELTELOR.ElreVia.Core.LanguageModel.ISignature3)).All;
 							foreach (IVariable variable in variables)
 							{
 								// An instance matches when its declared type equals the module

@@ -1,7 +1,7 @@
 namespace AlleTro
 {
     using System;
-    using _3S.ElreVia.NWLObject;
+    using PELTELOR.ElreVia.NWLObject;
 
     /// <summary>
     /// Visitor over network-language implementations that replaces every occurrence of the old base

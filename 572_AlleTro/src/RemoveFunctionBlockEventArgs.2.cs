@@ -1,7 +1,7 @@
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.CFCObject;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.CFCObject;
 using _3S.ElreVia.NavigatorControl;
-using _3S.ElreVia.Core.Selection;
+using PELTELOR.ElreVia.Core.Selection;
 
 namespace AlleTro
 {

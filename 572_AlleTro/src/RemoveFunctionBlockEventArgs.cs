@@ -1,4 +1,4 @@
-using _3S.ElreVia;
+using PELTELOR.ElreVia;
 using System;
 namespace AlleTro
 {

@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using _3S.ElreVia.NavigatorControl;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 using AlleTro.Properties;
 using AlleTro.RenameMachineModule;
 

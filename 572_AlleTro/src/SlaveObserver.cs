@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using _3S.ElreVia;
-using _3S.ElreVia.CFCObject;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.CFCObject;
+using PELTELOR.ElreVia.Core.Components;
 using System.Linq.Expressions;
 using System.Diagnostics.Contracts;
 
@@ -55,7 +55,7 @@ namespace AlleTro
 
         private MasterModule _curMasterModule = null;
 
-        private _3S.ElreVia.Core.Objects.IMetaObjectStub _mosMachineModuleSources = null;
+        private PELTELOR.ElreVia.Core.Objects.IMetaObjectStub _mosMachineModuleSources = null;
 
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace AlleTro
         /// </summary>
         /// <param name="mosMachineModuleSources">metaobject of kind ParaConfigContainer</param>
         public
-        SlaveObserver(_3S.ElreVia.Core.Objects.IMetaObjectStub mosMachineModuleSources)
+        SlaveObserver(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub mosMachineModuleSources)
         {
             // This constructor leaves _implObj null, so Visit(ICFCImplementationObject) must run
             // before any CFC query.
@@ -106,7 +106,7 @@ namespace AlleTro
             get { return _masterModules; }
         }
 
-        internal _3S.ElreVia.Core.Objects.IMetaObjectStub MachineModuleSources
+        internal PELTELOR.ElreVia.Core.Objects.IMetaObjectStub MachineModuleSources
         {
             get { return _mosMachineModuleSources; }
         }

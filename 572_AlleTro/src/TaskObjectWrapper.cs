@@ -2,10 +2,10 @@ namespace AlleTro
 {
 	using System;
 	using System.Collections;
-	using _3S.ElreVia.NWLObject;
-	using _3S.ElreVia.POUObject;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.NWLObject;
+	using PELTELOR.ElreVia.POUObject;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Objects;
 
 	/// <summary>
 	/// Wrapper class. Liest alle in einem Task vorhandenen Task-Objekte ein.
@@ -97,7 +97,7 @@ namespace AlleTro
 				}
 			}
 
-			if (ibtb.CallType == _3S.ElreVia.Core.LanguageModel.Operator.FunctionBlockCall) 
+			if (ibtb.CallType == PELTELOR.ElreVia.Core.LanguageModel.Operator.FunctionBlockCall) 
 			{
 				string stFBName = ibtb.BoxType;
 				string stInstanceName = ibtb.Instance.OperandExpr;

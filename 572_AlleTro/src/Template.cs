@@ -7,7 +7,9 @@ namespace AlleTro
 	{
 		NotRequired = 0,
 		CanBeEmpty = 1,
-		Required = 2
+		Required = 2,
+		// The name FunctionBlockWrapper gives an indirect call whose instance stays empty.
+		MustBeEmpty = 3
 	}
 
 	/// <summary>
@@ -17,7 +19,9 @@ namespace AlleTro
 	{
 		MM,
 		PACK,
-		FAST
+		FAST,
+		// The name AddMachineModuleDialog gives the PackML template.
+		PackML = PACK
 	}
 
 	internal enum TemplateType

@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.CFCObject;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.CFCObject;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace AlleTro.ACD
 {

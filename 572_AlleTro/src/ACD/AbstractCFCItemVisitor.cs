@@ -1,5 +1,5 @@
 using System;
-using _3S.ElreVia.CFCObject;
+using PELTELOR.ElreVia.CFCObject;
 
 namespace AlleTro.ACD
 {

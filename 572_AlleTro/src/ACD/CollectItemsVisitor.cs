@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.CFCObject;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.CFCObject;
+using PELTELOR.ElreVia.Utilities;
 
 namespace AlleTro.ACD
 {

@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.GVLObject;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.GVLObject;
 using _3S.ElreVia.NavigatorControl;
-using _3S.ElreVia.POU.STObject;
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.POU.STObject;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.Utilities;
 using AlleTro.ACD;
 
 namespace AlleTro.CopyMachineModule

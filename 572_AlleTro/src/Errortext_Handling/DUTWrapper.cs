@@ -5,11 +5,11 @@ using System.Collections.Generic;
 using System.Text;
 
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Remoting;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DUTObject;
-using _3S.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Remoting;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DUTObject;
+using PELTELOR.ElreVia.VarDeclObject;
 
 
 namespace AlleTro.Errortext_Handling

@@ -3,14 +3,14 @@ using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 
-using _3S.ElreVia.VarDeclObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DUTObject;
-using _3S.ElreVia.Utilities;
-using _3S.Utilities.Dialogs;
+using PELTELOR.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DUTObject;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.Utilities.Dialogs;
 
 namespace AlleTro.Errortext_Handling
 {

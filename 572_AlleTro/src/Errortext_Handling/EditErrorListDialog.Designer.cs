@@ -9,7 +9,7 @@ namespace AlleTro.Errortext_Handling
         private System.Windows.Forms.Button button1;
         private System.Windows.Forms.Button button2;
         private System.Windows.Forms.GroupBox _groupBoxErrorList;
-        private _3S.ElreVia.Controls.Controls.TreeTableView _treeTableViewErrorList;
+        private PELTELOR.ElreVia.Controls.Controls.TreeTableView _treeTableViewErrorList;
         private System.Windows.Forms.ToolStrip toolStrip1;
         private System.Windows.Forms.ToolStripButton toolStripButton1;
         private System.Windows.Forms.ToolStripButton _removeButton;
@@ -52,7 +52,7 @@ namespace AlleTro.Errortext_Handling
             this.button1 = new System.Windows.Forms.Button();
             this.button2 = new System.Windows.Forms.Button();
             this._groupBoxErrorList = new System.Windows.Forms.GroupBox();
-            this._treeTableViewErrorList = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._treeTableViewErrorList = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this._contextMenuErrorList = new System.Windows.Forms.ContextMenuStrip(this.components);
             this._addErrorEntryToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this._removeErrorEntryToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();

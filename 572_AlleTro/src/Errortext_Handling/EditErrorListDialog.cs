@@ -3,13 +3,13 @@ using System.Linq;
 using System.Windows;
 using System.ComponentModel;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Controls.Collections;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Collections;
 using Clipboard = System.Windows.Forms.Clipboard;
 using DataObject = System.Windows.Forms.DataObject;
 using System.Xml.Serialization;
 using System.IO;
-using _3S.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls;
 
 namespace AlleTro.Errortext_Handling
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 
 namespace AlleTro.Errortext_Handling
 {

@@ -1,8 +1,8 @@
 using System;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using AlleTro.Properties;
 
 namespace AlleTro.Errortext_Handling

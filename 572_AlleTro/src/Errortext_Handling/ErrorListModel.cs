@@ -1,8 +1,8 @@
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using System;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 
 namespace AlleTro.Errortext_Handling
 {

@@ -1,6 +1,6 @@
 using System;
 
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 
 namespace AlleTro.Errortext_Handling
 {

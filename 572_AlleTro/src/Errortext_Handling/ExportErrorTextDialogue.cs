@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using _3S.ElreVia;
+using PELTELOR.ElreVia;
 using System.IO;
 using AlleTro.Properties;
 

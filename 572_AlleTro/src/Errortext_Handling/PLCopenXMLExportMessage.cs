@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Messages;
 using System;
 
 namespace AlleTro.Errortext_Handling

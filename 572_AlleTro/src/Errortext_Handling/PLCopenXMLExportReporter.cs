@@ -1,13 +1,13 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.PLCopenXML;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.PLCopenXML;
 using AlleTro.Properties;
 using System;
 
 namespace AlleTro.Errortext_Handling
 {
 	/// <summary>
-	/// This class implements the _3S.ElreVia.PLCopenXML.IPLCopenXMLExportReporter interface.
+	/// This class implements the PELTELOR.ElreVia.PLCopenXML.IPLCopenXMLExportReporter interface.
 	/// It is used to report error and warning messages during export.
 	/// </summary>
 	internal class PLCopenXMLExportReporter : IPLCopenXMLExportReporter

@@ -1,14 +1,15 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.PLCopenXML;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.PLCopenXML;
+using ConflictResolve = PELTELOR.ElreVia.PLCopenXML.ConflictResolve;
 using AlleTro.Properties;
 using System;
 
 namespace AlleTro.Errortext_Handling
 {
 	/// <summary>
-	/// This class implements the _3S.ElreVia.PLCopenXML.IPLCopenXMLImportReporter interface.
+	/// This class implements the PELTELOR.ElreVia.PLCopenXML.IPLCopenXMLImportReporter interface.
 	/// It is used to report error and warning messages during import.
 	/// </summary>
 	internal class PLCopenXMLImportReporter : IPLCopenXMLImportReporter

@@ -1,4 +1,4 @@
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 
 using AlleTro.Import_Export_MM;
 using AlleTro.Properties;

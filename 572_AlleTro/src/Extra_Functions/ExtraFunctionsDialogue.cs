@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 
 namespace AlleTro.Extra_Functions
 {
@@ -105,7 +105,7 @@ namespace AlleTro.Extra_Functions
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ExtraFunctionsDialogue));
             this._descriptionLabel = new System.Windows.Forms.Label();
             this._gbMachineModules = new System.Windows.Forms.GroupBox();
-            this._treeTableViewMachineModules = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._treeTableViewMachineModules = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this._okButton = new System.Windows.Forms.Button();
             this._cancelButton = new System.Windows.Forms.Button();
             System.Windows.Forms.Panel descriptionPanel = new System.Windows.Forms.Panel();
@@ -213,7 +213,7 @@ namespace AlleTro.Extra_Functions
         /// <param name="_machineModules">list of machine modules selected by the user</param>
         /// <param name="nProjectHandle">handle of the project</param>
         /// <param name="applicationObject">the interface selected in the object manager</param>
-        internal void AddMachinModules(List<string> _machineModules, int nProjectHandle, _3S.ElreVia.Core.Objects.IMetaObjectStub applicationObject)
+        internal void AddMachinModules(List<string> _machineModules, int nProjectHandle, PELTELOR.ElreVia.Core.Objects.IMetaObjectStub applicationObject)
         {
             // The check comes before the loop, so a null list adds nothing to the dialog.
             if (_machineModules == null)

@@ -3,10 +3,10 @@ namespace AlleTro.Import_Export_MM {
   using System.Collections;
   using System.Collections.Generic;
   using System.Drawing;
-  using _3S.ElreVia;
-  using _3S.ElreVia.Controls.Controls;
-  using _3S.ElreVia.Core.Objects;
-  using _3S.ElreVia.Utilities;
+  using PELTELOR.ElreVia;
+  using PELTELOR.ElreVia.Controls.Controls;
+  using PELTELOR.ElreVia.Core.Objects;
+  using PELTELOR.ElreVia.Utilities;
   using AlleTro.Properties;
   /// <summary>
   /// Base tree model for the import dialog: one column whose cells show an icon, a name and,

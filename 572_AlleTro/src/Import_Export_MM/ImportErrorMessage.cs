@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Messages;
 
 namespace AlleTro.Import_Export_MM
 {

@@ -35,7 +35,7 @@ namespace AlleTro.Import_Export_MM
             this._targetObjectLabel = new System.Windows.Forms.Label();
             this.groupBox1 = new System.Windows.Forms.GroupBox();
             this._nothingToInsertLabel = new System.Windows.Forms.Label();
-            this._treeTableView = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._treeTableView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this._showContentsButton = new System.Windows.Forms.Button();
             this._cancelButton = new System.Windows.Forms.Button();
             this._okButton = new System.Windows.Forms.Button();
@@ -173,7 +173,7 @@ namespace AlleTro.Import_Export_MM
         private System.Windows.Forms.Label _labelTargetMMName;
         private System.Windows.Forms.Label _targetObjectLabel;
         private System.Windows.Forms.GroupBox groupBox1;
-        private _3S.ElreVia.Controls.Controls.TreeTableView _treeTableView;
+        private PELTELOR.ElreVia.Controls.Controls.TreeTableView _treeTableView;
         private System.Windows.Forms.Button _showContentsButton;
         private System.Windows.Forms.Button _cancelButton;
         private System.Windows.Forms.Button _okButton;

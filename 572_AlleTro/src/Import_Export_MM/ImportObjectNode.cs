@@ -1,9 +1,9 @@
 namespace AlleTro.Import_Export_MM {
   using System;
   using System.Drawing;
-  using _3S.ElreVia.Controls.Controls;
-  using _3S.ElreVia.Core.Objects;
-  using _3S.ElreVia.Utilities;
+  using PELTELOR.ElreVia.Controls.Controls;
+  using PELTELOR.ElreVia.Core.Objects;
+  using PELTELOR.ElreVia.Utilities;
   using AlleTro.Properties;
 
   /// <summary>

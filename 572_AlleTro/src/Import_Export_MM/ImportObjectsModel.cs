@@ -1,10 +1,10 @@
 namespace AlleTro.Import_Export_MM {
   using System;
   using System.Collections.Generic;
-  using _3S.ElreVia;
-  using _3S.ElreVia.Controls.Controls;
-  using _3S.ElreVia.Core.Objects;
-  using _3S.ElreVia.Utilities;
+  using PELTELOR.ElreVia;
+  using PELTELOR.ElreVia.Controls.Controls;
+  using PELTELOR.ElreVia.Core.Objects;
+  using PELTELOR.ElreVia.Utilities;
 
   /// <summary>
   /// A general purpose tree table model which represents a list of objects.

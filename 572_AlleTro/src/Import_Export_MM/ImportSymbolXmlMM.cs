@@ -1,20 +1,20 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using System.Drawing;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.ProjectOrganizer;
-using _3S.ElreVia.GVLEditor;
-using _3S.ElreVia.ImplementationEditor;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.ProjectOrganizer;
+using PELTELOR.ElreVia.GVLEditor;
+using PELTELOR.ElreVia.ImplementationEditor;
 using System.IO.Compression;
 using System.Security.Cryptography;
 using System.Drawing.Drawing2D;
-using _3S.ElreVia.EditorBase;
+using PELTELOR.ElreVia.EditorBase;
 using System.Security;
-using _3S.ElreVia.UserManagement;
+using PELTELOR.ElreVia.UserManagement;
 
 namespace AlleTro.Import_Export_MM {
     internal class ImportObjectNodeRenderer : ITreeTableViewRenderer {

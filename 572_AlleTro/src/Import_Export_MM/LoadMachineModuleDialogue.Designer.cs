@@ -13,9 +13,9 @@ namespace AlleTro.Import_Export_MM
         private System.Windows.Forms.Label label2;
         private System.Windows.Forms.TabControl _bcMaschineModule;
         private System.Windows.Forms.TabPage _tabPageLanrovelMM;
-        private _3S.ElreVia.Controls.Controls.TreeTableView _treeViewMMLanrovel;
+        private PELTELOR.ElreVia.Controls.Controls.TreeTableView _treeViewMMLanrovel;
         private System.Windows.Forms.TabPage _tabPageUserMM;
-        private _3S.ElreVia.Controls.Controls.TreeTableView _treeViewMMUser;
+        private PELTELOR.ElreVia.Controls.Controls.TreeTableView _treeViewMMUser;
         private System.Windows.Forms.ErrorProvider _errorProvider;
         private System.Windows.Forms.Label _divider;
         private System.Windows.Forms.Label _descriptionLabel;
@@ -48,9 +48,9 @@ namespace AlleTro.Import_Export_MM
             this.label2 = new System.Windows.Forms.Label();
             this._bcMaschineModule = new System.Windows.Forms.TabControl();
             this._tabPageLanrovelMM = new System.Windows.Forms.TabPage();
-            this._treeViewMMLanrovel = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._treeViewMMLanrovel = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this._tabPageUserMM = new System.Windows.Forms.TabPage();
-            this._treeViewMMUser = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._treeViewMMUser = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this._errorProvider = new System.Windows.Forms.ErrorProvider(this.components);
             System.Windows.Forms.Panel panel1 = new System.Windows.Forms.Panel();
             panel1.SuspendLayout();

@@ -1,9 +1,9 @@
 using System;
 using System.IO;
 using System.Collections;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
 
 using AlleTro.Properties;
 using System.Windows.Forms;

@@ -3,8 +3,8 @@ using System.ComponentModel;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using AlleTro.Properties;
-using _3S.ElreVia;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace AlleTro.RenameMachineModule
 {

@@ -1,16 +1,16 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.CFCObject;
-using _3S.ElreVia.GVLObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.CFCObject;
+using PELTELOR.ElreVia.GVLObject;
 using System.Windows.Forms;
-using _3S.ElreVia.Devicecontrol;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Devicecontrol;
+using PELTELOR.ElreVia.Core;
 using AlleTro.Visu_Adaption;
-using _3S.ElreVia.VisualObject;
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.MethodObject;
-using _3S.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualObject;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.MethodObject;
+using PELTELOR.ElreVia.VisualElem;
 
 
 namespace AlleTro.RenameMachineModule
@@ -65,9 +65,13 @@ namespace AlleTro.RenameMachineModule
 
             // visu anpassen - mittels Klasse 'VisuHandler'
             IMetaObjectStub appDevice = AlleTroHelper.GetApplication(machineModule.ProjectHandle, machineModule.ObjectGuid);
+#if ALLETRO_VISU // the visual object (IVisualObject, 164) and the element model it holds are in no built project yet
             IVisualObject mainVisu = AlleTroHelper.GetMainVisu(appDevice).Object as IVisualObject;
+#endif
             List<VisualFrameReference> lstMMTVisuEntardGruppenRahmen = AlleTroHelper.GetVisualizations(AlleTroHelper.GetMMTObject(appDevice), appDevice);
+#if ALLETRO_VISU // the visual object (IVisualObject, 164) and the element model it holds are in no built project yet
             VisuHandler.AddElementToVisu(mainVisu, lstMMTVisuEntardGruppenRahmen);
+#endif
             
             AlleTroHelper.CreateACDSlave(appDevice);
         }

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ScriptEngine;
-using _3S.ElreVia.ScriptEngine.BasicFunctionality;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ScriptEngine;
+using PELTELOR.ElreVia.ScriptEngine.BasicFunctionality;
 
 namespace AlleTro.Scripting
 {

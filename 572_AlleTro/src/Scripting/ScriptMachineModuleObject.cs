@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.CFCObject;
-using _3S.ElreVia.POUObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.CFCObject;
+using PELTELOR.ElreVia.POUObject;
 using AlleTro.Import_Export_MM;
-using _3S.ElreVia.ScriptEngine.BasicFunctionality;
+using PELTELOR.ElreVia.ScriptEngine.BasicFunctionality;
 
 namespace AlleTro.Scripting
 {
@@ -389,7 +389,7 @@ namespace AlleTro.Scripting
             // Only the first editor view of the module is closed.
             if (APEnvironment.Engine.EditorManager.GetEditors(mos.ProjectHandle, mos.ObjectGuid).Length != 0)
             {
-                _3S.ElreVia.Core.Views.IEditorView view = APEnvironment.Engine.Frame.GetEditorViews(mos)[0];
+                PELTELOR.ElreVia.Core.Views.IEditorView view = APEnvironment.Engine.Frame.GetEditorViews(mos)[0];
                 if (view != null)
                     APEnvironment.Engine.Frame.CloseView(view);
             }

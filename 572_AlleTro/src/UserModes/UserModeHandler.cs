@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using System.IO;
-using _3S.ElreVia.VarDeclObject;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.STObject;
-using _3S.ElreVia.DUTObject;
-using _3S.ElreVia.NWLObject;
-using _3S.ElreVia.MethodObject;
-using _3S.ElreVia.POUObject;
+using PELTELOR.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.STObject;
+using PELTELOR.ElreVia.DUTObject;
+using PELTELOR.ElreVia.NWLObject;
+using PELTELOR.ElreVia.MethodObject;
+using PELTELOR.ElreVia.POUObject;
 
 namespace AlleTro.UserModes
 {

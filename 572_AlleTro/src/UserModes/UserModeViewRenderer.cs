@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Controls.Controls;
 
 namespace AlleTro.UserModes
 {

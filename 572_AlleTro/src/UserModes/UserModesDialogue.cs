@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Controls.Controls;
 using System.Drawing;
-using _3S.ElreVia.Controls.Collections;
+using PELTELOR.ElreVia.Controls.Collections;
 using System.Linq;
 
 namespace AlleTro.UserModes

@@ -1,11 +1,11 @@
 namespace AlleTro.Visu_Adaption
 {
-    using _3S.ElreVia.VisualElem;
-    using _3S.ElreVia.VisualObject;
+    using PELTELOR.ElreVia.VisualElem;
+    using PELTELOR.ElreVia.VisualObject;
     using System.Collections.Generic;
-    using _3S.ElreVia;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Objects;
     using System;
     using System.Linq;
 
@@ -44,6 +44,7 @@ namespace AlleTro.Visu_Adaption
         /// <summary>
         /// Equality compares only ReferencedVisualization, and the comparison is case-sensitive.
         /// </summary>
+#if ALLETRO_VISU // IVisualFrameReference's members are the element model's (662), being joined with 164
         public bool Equals(IVisualFrameReference other)
         {
             if (other == null)
@@ -69,12 +70,14 @@ namespace AlleTro.Visu_Adaption
                 return false;
             }
         }
+#endif
 
         #endregion
 
     }
 
 
+#if ALLETRO_VISU // the visual object (IVisualObject, 164) and the element model it holds are in no built project yet
     static class VisuHandler
     {
         #region Methods
@@ -159,4 +162,5 @@ namespace AlleTro.Visu_Adaption
 
         #endregion
     }
+#endif
 }
