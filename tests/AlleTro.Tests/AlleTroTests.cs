@@ -61,10 +61,12 @@ namespace AlleTro.Tests
       }
 
       /// <summary>A device's application with the machine module sources, a machine module folder and its error list.</summary>
-      private Guid AddErrorList(string stMachineModule, string stDeclaration)
+      private Guid AddErrorList(string stMachineModule, string stDeclaration, params string[] applicationObjects)
       {
          Guid device = Add(Guid.Empty, FolderTypeGuid, "Device");
          Guid application = Add(device, ApplicationTypeGuid, "Application");
+         foreach (string stName in applicationObjects)
+            Add(application, FolderTypeGuid, stName);
          Guid sources = Add(application, FolderTypeGuid, "A70_MachineModuleSources");
          Guid module = Add(sources, FolderTypeGuid, stMachineModule);
          var factory = (IObjectFactory)ComponentManager.Singleton.CreateInstance(DUTObjectFactoryTypeGuid);
@@ -117,6 +119,51 @@ namespace AlleTro.Tests
          Assert.Contains("ErrorHandling\t : \t ARRAY[0..1] OF L_EATP_FAST_scErrorHandling := ", stWritten);
          Assert.Contains("(wErrorCode := 10, eType := L_EATP.L_EATP_FAST_ErrorType.Warning, dwPriority := 2, xAckNeeded := True, sText := 'Belt slips', dwErrorDetail := 0, dwCategory := 1),", stWritten);
          Assert.Contains("(wErrorCode := 11, eType := L_EATP.L_EATP_FAST_ErrorType.Error, dwPriority := 1, xAckNeeded := False, sText := 'Belt stopped', dwErrorDetail := 3, dwCategory := 2)" + Environment.NewLine + "\t];", stWritten);
+      }
+
+      [Fact]
+      public void TheMachineModulesTemplateChoosesTheFormOfItsErrorList()
+      {
+         // A PackML module (its name's postfix) keeps alarms; a module with a realtime timeline (MAP_<name>_App1 in the
+         // application) keeps machine-module errors; the lines are read and written in that template's form.
+         Guid alarms = AddErrorList("MM_Press_PackML",
+            "TYPE MEL_Conveyor EXTENDS L_EATP_scMEL_Base:\nSTRUCT\n" +
+            "\t(wAlarmID := 7,dwAlarmValue := 4, sAlarmMessage := 'Jam', dwAlarmCategory := 2, eAlarmReaction := L_EATP.L_EATP_AlarmReactionType.Stop, dwAlarmPriority := 3, xAlarmAckNeeded := TRUE)\n" +
+            "END_STRUCT\nEND_TYPE\n");
+         Select(alarms);
+         RunConfirmingTheEditor((IStandardCommand)ComponentManager.Singleton.CreateInstance(EditErrorListCommandTypeGuid));
+
+         string stAlarms = Declaration(alarms);
+         Assert.Contains("AlarmHandling\t : \t ARRAY[0..0] OF L_EATP_scAlarmHandling := ", stAlarms);
+         Assert.Contains("(wAlarmID := 7,dwAlarmValue := 4, sAlarmMessage := 'Jam', dwAlarmCategory := 2, eAlarmReaction := L_EATP.L_EATP_AlarmReactionType.Stop, dwAlarmPriority := 3, xAlarmAckNeeded := True)" + Environment.NewLine, stAlarms);
+
+         Guid errors = AddErrorList("MM_Lift",
+            "TYPE MEL_Conveyor EXTENDS L_EATP_scMEL_Base:\nSTRUCT\n" +
+            "\t(wErrorCode := 3, eReaction := L_EATP.L_EATP_ErrorType.Quickstop, dwPriority := 1, xAckNeeded := True, sText := 'Overload', dwErrorDetail := 5, dwCategory := 4)\n" +
+            "END_STRUCT\nEND_TYPE\n", "MAP_Lift_App1");
+         Select(errors);
+         RunConfirmingTheEditor((IStandardCommand)ComponentManager.Singleton.CreateInstance(EditErrorListCommandTypeGuid));
+
+         string stErrors = Declaration(errors);
+         Assert.Contains("ErrorHandling\t : \t ARRAY[0..0] OF L_EATP_scErrorHandling := ", stErrors);
+         Assert.Contains("(wErrorCode := 3, eReaction := L_EATP.L_EATP_ErrorType.Quickstop, dwPriority := 1, xAckNeeded := True, sText := 'Overload', dwErrorDetail := 5, dwCategory := 4)" + Environment.NewLine, stErrors);
+      }
+
+      [Fact]
+      public void AnErrorListOfMoreThanAThousandEntriesIsRefusedAndLeftAsItWas()
+      {
+         var lines = new System.Text.StringBuilder("TYPE MEL_Conveyor EXTENDS L_EATP_scMEL_Base:\nSTRUCT\n");
+         for (int i = 0; i <= 1000; i++)
+            lines.Append("\t(wErrorCode := " + i + ", eType := L_EATP.L_EATP_FAST_ErrorType.Warning, dwPriority := 1, xAckNeeded := False, sText := 'E" + i + "', dwErrorDetail := 0, dwCategory := 1),\n");
+         string stDeclaration = lines.Append("END_STRUCT\nEND_TYPE\n").ToString();
+         Guid dut = AddErrorList("MM_Conveyor", stDeclaration);
+         Select(dut);
+         var command = (IStandardCommand)ComponentManager.Singleton.CreateInstance(EditErrorListCommandTypeGuid);
+
+         var refused = Assert.Throws<MaxNumberOfErrorEntriesException>(() => RunConfirmingTheEditor(command));
+
+         Assert.Equal("MaximumNumberOfErrorEntriesReache", refused.Message);
+         Assert.Equal(stDeclaration, Declaration(dut));
       }
    }
 }
