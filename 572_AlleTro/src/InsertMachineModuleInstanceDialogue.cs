@@ -1,14 +1,62 @@
 namespace AlleTro
 {
     using System;
+    using System.Drawing;
 
+    using PELTELOR.ElreVia.CFCObject;
     using PELTELOR.ElreVia.Core;
     using PELTELOR.ElreVia.Core.Objects;
     using PELTELOR.ElreVia.LibManObject;
+    using PELTELOR.ElreVia.POUObject;
 
     // The rest of the dialog, declared by no part: written from the callers in its designer file.
     public partial class InsertMachineModuleInstanceDialogue
     {
+        /// <summary>
+        /// Writes the machine module tree the user put together into the application's MMT: the instance boxes that
+        /// are no longer in the tree are removed with their connections, each instance of the tree that has no box
+        /// yet gets one (its type and instance name as its last two texts, as the tool reads them), placed below the
+        /// boxes there are.
+        /// </summary>
+        internal void UpdateMMT()
+        {
+            IMetaObjectStub application = AlleTroHelper.GetApplication(AlleTroHelper.GetSelectedObject());
+            IPOUObject mmt = AlleTroHelper.GetMMTObjectToModify(application);
+            ICFCImplementationObject cfcImpl = mmt.Implementation as ICFCImplementationObject;
+            try
+            {
+                DeleteNoLongerExistingElements(_mmtModel, cfcImpl);
+                int nY = 0;
+                foreach (ICFCItem item in cfcImpl.Items)
+                {
+                    nY = Math.Max(nY, item.Bounds.Bottom);
+                }
+                for (int i = 0; i < _mmtModel.Sentinel.ChildCount; i++)
+                {
+                    MachineModuleInstanceTreeNode node = _mmtModel.Sentinel.GetChild(i) as MachineModuleInstanceTreeNode;
+                    int nYPosition;
+                    if (node == null || CFCBoxAlreadyExists(node.Name, node.Type, cfcImpl, out nYPosition))
+                    {
+                        continue;
+                    }
+                    ICFCElement box = APEnvironment.CreateCFCBoxElement();
+                    box.KindOfCall = KindOfCall.POUorActionCall;
+                    box.Texts.Add(AlleTroHelper.CreateCFCText(false, node.Type));
+                    box.Texts.Add(AlleTroHelper.CreateCFCText(true, node.Name));
+                    box.Bounds = new Rectangle(0, nY + 2, 0, 0);
+                    nY = box.Bounds.Bottom + 2;
+                    cfcImpl.Items.Add(box);
+                }
+            }
+            finally
+            {
+                if (mmt.MetaObject != null && mmt.MetaObject.IsToModify)
+                {
+                    APEnvironment.ObjectMgr.SetObject(mmt.MetaObject, true, null);
+                }
+            }
+        }
+
         /// <summary>
         /// The namespace path under which the project reaches the library project: the namespace of the library
         /// manager entry that names the library (the application's library manager first, then the others of the

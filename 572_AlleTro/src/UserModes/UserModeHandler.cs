@@ -982,7 +982,7 @@ namespace AlleTro.UserModes
 
             List<KeyValuePair<int, string>> userModes = new List<KeyValuePair<int, string>>();
             IScanner _scanner = APEnvironment.LanguageModelMgr.CreateScanner(dutInterface.TextDocument.Text, true, true, true, true);
-            IToken _token = new IToken();
+            IToken _token = null;
             bool bIsInUserModesEnum = false;
             // Scans tokens until it finds the type name. After that, each identifier is taken as a
             // mode name and paired with the next integer token. Values outside 16 to 31 are

@@ -137,3 +137,26 @@ namespace PELTELOR.ElreVia.Core.Objects
       }
    }
 }
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   public static class AlleTroScannerMembers
+   {
+      /// <summary>The scanner's next token, in the form of another version that passes the token by reference.</summary>
+      public static TokenType GetNext(this IScanner scanner, ref IToken token)
+      {
+         return scanner.GetNext(out token);
+      }
+   }
+}
+
+namespace PELTELOR.ElreVia.Controls.Controls
+{
+   public partial class TreeTableView
+   {
+      private System.Windows.Forms.HScrollProperties _horizontalScroll;
+
+      /// <summary>The horizontal scroll bar's settings (kept; the stand-in draws no scroll bar).</summary>
+      public System.Windows.Forms.HScrollProperties HorizontalScroll => _horizontalScroll ?? (_horizontalScroll = new System.Windows.Forms.HScrollProperties(new System.Windows.Forms.ScrollableControl()));
+   }
+}
