@@ -1041,6 +1041,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		AR_READ = Read,
 		AR_WRITE = Write,
 		AR_READ_WRITE = ReadWrite,
+		ReadOnly = Read,
 	}
 
 	/// <summary>

@@ -5,6 +5,7 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.DeviceEditorEthercat;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Ethercat;
 using PELTELOR.ElreVia.Ethercat.ModularDevice;

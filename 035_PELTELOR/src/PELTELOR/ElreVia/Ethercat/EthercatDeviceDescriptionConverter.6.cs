@@ -329,7 +329,7 @@ namespace PELTELOR.ElreVia.Ethercat
 
         #region Utilities
 
-        private IBuilderStringRef CreateNameType(DeviceDescriptionBuilder.IBuilder3 builder, string stIdentifier, EtherCATModuleClass.NameType[] names)
+        private IBuilderStringRef CreateNameType(DeviceObject.DeviceDescriptionBuilder.IBuilder3 builder, string stIdentifier, EtherCATModuleClass.NameType[] names)
         {
             return CreateNameType(builder, stIdentifier, string.Empty, names);
         }

@@ -19,7 +19,6 @@ using PELTELOR.ElreVia.DeviceEditorEthercat;
 
 namespace PELTELOR.ElreVia.Ethercat
 {
-    [TypeGuid("{7FCAC9A3-5A17-46B3-8519-BC2F1B0DA25E}")]
     public partial class EthercatDeviceDescriptionConverter : IAdditionalEtherCATDevDescConverter
     {
         #region Variables

@@ -36,8 +36,8 @@ namespace PELTELOR.ElreVia.Ethercat
 		IConnectorEditorFrame _ParentFrame;
 		 
 		#region designer stuff
-		private Controls.Controls.ExpandableGroupBox groupBox1;
-		private Controls.Controls.ExpandableGroupBox groupBox2;
+		private PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox groupBox1;
+		private PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox groupBox2;
 		private System.Windows.Forms.ColumnHeader columnHeader1;
 		private System.Windows.Forms.ColumnHeader columnHeader2;
 		private System.Windows.Forms.ColumnHeader columnHeader3;

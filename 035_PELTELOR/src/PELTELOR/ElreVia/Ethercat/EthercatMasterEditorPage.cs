@@ -16,7 +16,7 @@ using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.DeviceScan;
 using PELTELOR.ElreVia.Ethercat.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.CanEdsFile;
+using PELTELOR.ElreVia.EdsFiles;
 using PELTELOR.ElreVia.Core.Extensions;
 
 namespace PELTELOR.ElreVia.Ethercat

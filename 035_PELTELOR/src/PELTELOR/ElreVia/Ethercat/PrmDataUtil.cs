@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.Diagnostics;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.Ethercat
 {
@@ -288,7 +289,7 @@ namespace PELTELOR.ElreVia.Ethercat
                 StringBuilder bldr = new StringBuilder();
                 bldr.Append("[");
                 PELTELOR.ElreVia.Core.LanguageModel.IConverterToIEC convert
-                    = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, displaymode);
+                    = (PELTELOR.ElreVia.Core.LanguageModel.IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, displaymode);
                 for (int i = 0; i < byAddress.Length; i++)
                 {
                     String a = convert.GetInteger(byAddress[i], Core.LanguageModel.TypeClass.BYTE);
