@@ -159,7 +159,9 @@ namespace DeviceEditorEthercat.Tests
       PELTELOR.ElreVia.Core.LanguageModel.IParser PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager14.CreateParser(PELTELOR.ElreVia.Core.LanguageModel.IScanner @scanner) => throw NotHosted;
       PELTELOR.ElreVia.Core.LanguageModel.IExpressionTypifier PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager14.CreateTypifier(System.Guid @guidApplication, System.Int32 @nPosition) => throw NotHosted;
       PELTELOR.ElreVia.Core.LanguageModel.IPreCompileContext PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager14.GetPrecompileContext(System.Guid @guidApplication) => throw NotHosted;
-      PELTELOR.ElreVia.Core.LanguageModel.IConverterFromIEC PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager14.GetConverterFromIEC() => throw NotHosted;
+      // The literal converter a test hands in (the host's is not rebuilt).
+      public static PELTELOR.ElreVia.Core.LanguageModel.IConverterFromIEC ConverterFromIEC;
+      PELTELOR.ElreVia.Core.LanguageModel.IConverterFromIEC PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager14.GetConverterFromIEC() => ConverterFromIEC ?? throw NotHosted;
       PELTELOR.ElreVia.Core.LanguageModel.ILiteralConverter PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager14.GetConverterToIEC(System.Boolean @b1, System.Boolean @b2, PELTELOR.ElreVia.Core.LanguageModel.DisplayMode @mode) => throw NotHosted;
       System.Byte[] PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager14.ConvertToRaw(System.Object @value, PELTELOR.ElreVia.Core.LanguageModel.IType @type, System.Guid @guidApplication, PELTELOR.ElreVia.Core.LanguageModel.ByteOrder @byteOrder) => throw NotHosted;
       System.Object PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager14.ConvertRaw(System.Byte[] @raw, PELTELOR.ElreVia.Core.LanguageModel.IType @type, System.Guid @guidApplication, PELTELOR.ElreVia.Core.LanguageModel.ByteOrder @byteOrder) => throw NotHosted;

@@ -3,7 +3,6 @@
 
 namespace PELTELOR.ElreVia.LinqAdditionals { public static class NamespaceDoc { } }
 namespace PELTELOR.ElreVia.LinqAdditionals.DeviceObject { public static class NamespaceDoc { } }
-namespace PELTELOR.ElreVia.ComponentModel { public static class NamespaceDoc { } }
 namespace PELTELOR.ElreVia.ConstConversionHelper { public static class NamespaceDoc { } }
 namespace PELTELOR.ElreVia.ControlsContrib.Common { public static class NamespaceDoc { } }
 namespace PELTELOR.ElreVia.ControlsContributions { public static class NamespaceDoc { } }
