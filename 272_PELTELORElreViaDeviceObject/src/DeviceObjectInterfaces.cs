@@ -384,6 +384,14 @@ namespace PELTELOR.ElreVia.DeviceObject
 		System.Collections.Generic.IList<IMappedDevice> MappedDevices { get; }
 	}
 
+	/// <summary>A logical device whose mapping to partners may be switched on (the EtherCAT editor (035) sets it on a
+	/// physical device that has links but may not map yet).</summary>
+	[ReleasedInterface]
+	public interface ILogicalDevice2 : ILogicalDevice
+	{
+		bool MappingPossible { get; set; }
+	}
+
 	/// <summary>One link of a logical device: the partner's name and guid, and the devices it may be linked to.</summary>
 	[ReleasedInterface]
 	public interface IMappedDevice

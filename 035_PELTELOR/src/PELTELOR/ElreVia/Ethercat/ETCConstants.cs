@@ -22,6 +22,18 @@ namespace PELTELOR.ElreVia.Ethercat
 		public const int MODULE_TYPE_PARENT = 67;
 		public const int MODULE_TYPE = 68;
 		public const int LOGICAL_TYPE = 151;
+
+		/// <summary>The connector module types of master and slave under the names ETCHelper compares with.</summary>
+		public const int ETC_MODULETYPE_MASTER = MASTER_TYPE;
+		public const int ETC_MODULETYPE_SLAVE = SLAVE_TYPE;
+
+		/// <summary>An FMMU's access: 1 reads the slave's inputs, 2 writes its outputs (the FMMU dialog's read and write flags).</summary>
+		public const byte ETC_FMMUINPUT = 1;
+		public const byte ETC_FMMUOUTPUT = 2;
+
+		/// <summary>A sync manager's type for process data: 0 carries TxPDOs (inputs), 1 RxPDOs (outputs), as the PDO assignment reads it.</summary>
+		public const byte ETC_SMINPUT = 0;
+		public const byte ETC_SMOUTPUT = 1;
 		
 		/// <summary>Special start node for IEC mapping, virtual component</summary>
 		public const int ETHERCAT_COMPONENT = 4101;
