@@ -49,6 +49,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IParameter4 : IParameter3
 	{
+		// Whether the parameter is written to the device at download (the EtherCAT editor, 035).
+		bool Download { get; }
+
 		/// <summary>Whether the parameter goes to the device with the configuration (the CIP editor, 034, clears it for its metadata).</summary>
 		void SetDownload(bool bDownload);
 	}
@@ -87,6 +90,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IParameter16 : IParameter15, IParameter4, IDataElement8
 	{
+		// When the parameter's channel is mapped (the EtherCAT editor, 035).
+		AlwaysMappingMode AlwaysMappingMode { get; }
 	}
 
 	[ReleasedInterface]
@@ -99,6 +104,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		// The members the soft plc parameter devices (627) call: the named sections of the set.
 		IStringTable StringTable { get; }
+
+		// Changes between these two calls are told as one (the EtherCAT editor, 035).
+		void BeginUpdate();
+
+		void EndUpdate();
 
 		IParameterSection2[] GetTopLevelSections();
 
@@ -121,7 +131,41 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IParameter5 : IParameter
 	{
-		bool AlwaysMapping { get; }
+		bool AlwaysMapping { get; set; }
+
+		void SetDownload(bool bDownload);
+	}
+
+	// The parameter versions the EtherCAT editor (035) casts to, with the members it calls.
+	[ReleasedInterface]
+	public interface IParameter6 : IParameter5
+	{
+		/// <summary>The parameter's index in its device description, negative where the description has none.</summary>
+		int IndexInDevDesc { get; }
+	}
+
+	[ReleasedInterface]
+	public interface IParameter8 : IParameter6
+	{
+		void SetAccessRight(bool bOnline, AccessRight accessRight);
+	}
+
+	[ReleasedInterface]
+	public interface IParameter9 : IParameter8
+	{
+		/// <summary>Whether the parameter stands for a channel of the logical exchange.</summary>
+		bool LogicalParameter { get; }
+	}
+
+	[ReleasedInterface]
+	public interface IParameter10 : IParameter9
+	{
+	}
+
+	[ReleasedInterface]
+	public interface IParameter14 : IParameter10
+	{
+		void SetLogicalParameter(bool bLogical);
 	}
 
 	[ReleasedInterface]
@@ -206,6 +250,15 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IIoProvider
 	{
+		// The module type, parameters and state of the provider's connector (the EtherCAT editor, 035).
+		int TypeId { get; }
+
+		IParameterSet ParameterSet { get; }
+
+		bool Disabled { get; }
+
+		bool Excluded { get; }
+
 		IIoProvider Parent { get; }
 
 		IIoProvider[] Children { get; }
@@ -270,6 +323,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		/// <summary>The variables mapped to the channel (the EtherCAT plug-in, 619, renames them).</summary>
 		IVariableMappingCollection VariableMappings { get; }
+
+		// The channel's IEC address and whether the address is given automatically (the EtherCAT editor, 035).
+		string IecAddress { get; set; }
+
+		bool AutomaticIecAddress { get; set; }
 	}
 
 	[ReleasedInterface]

@@ -1042,6 +1042,13 @@ namespace PELTELOR.ElreVia.DeviceObject
 		AR_WRITE = Write,
 		AR_READ_WRITE = ReadWrite,
 		ReadOnly = Read,
+		none = None,
+		NoAccess = None,
+		readonlyaccess = Read,
+		Show = Read,
+		Write_Parameter = Write,
+		readWrite = ReadWrite,
+		ReadWriteAccess = ReadWrite,
 	}
 
 	/// <summary>
@@ -1119,7 +1126,15 @@ namespace PELTELOR.ElreVia.DeviceObject
 		Transmit = Output,
 		ToEndDevice = Output,
 		/// <summary>The EtherCAT editor's (035) name for a parameter that is no I/O channel.</summary>
-		ANY = None
+		ANY = None,
+		/// <summary>The EtherCAT editor's (035) names of other versions.</summary>
+		notset = None,
+		Standard = None,
+		LocalData = None,
+		input = Input,
+		INPUT = Input,
+		output = Output,
+		OUTPUT = Output
 	}
 
 	/// <summary>
@@ -1178,7 +1193,14 @@ namespace PELTELOR.ElreVia.DeviceObject
 		Master = Parent,
 		/// <summary>The EtherCAT editor's (035) name for Child: the connector on the side towards the PC (its modules
 		/// hang on the other connectors).</summary>
-		PC_SIDE = Child
+		PC_SIDE = Child,
+		/// <summary>The EtherCAT editor's (035) names of other versions: the connector children plug into, and the one towards the parent.</summary>
+		Host = Parent,
+		ForChilds = Parent,
+		mastership = Parent,
+		parent = Parent,
+		Slave = Child,
+		eChild = Child
 	}
 
 	/// <summary>

@@ -25,7 +25,8 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 	}
 
 	[ReleasedInterface]
-	public interface IBuilderDevice2 : IBuilderDevice
+	// The EtherCAT editor (035) builds its devices' connectors, modules and adapters through it (037's DeviceBuilder).
+	public interface IBuilderDevice2 : IBuilderDevice, IBuilderDeviceModuleElements2, IBuilderSetExtendedDriverInfo
 	{
 	}
 
@@ -65,7 +66,7 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 	}
 
 	[ReleasedInterface]
-	public interface IBuilderConnector2 : IBuilderConnector
+	public interface IBuilderConnector2 : IBuilderConnector, IBuilderSetExtendedDriverInfo
 	{
 	}
 
@@ -80,17 +81,19 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 	}
 
 	[ReleasedInterface]
-	public interface IBuilderComponent
+	// A struct component's description (037's ComponentBuilder; the EtherCAT editor, 035, sets it).
+	public interface IBuilderComponent : IBuilderSetDescription
 	{
 	}
 
 	[ReleasedInterface]
-	public interface IBuilderParameterSection
+	// Parameters and sub-sections in a section (037's ParameterSectionBuilder; the EtherCAT editor, 035).
+	public interface IBuilderParameterSection : IBuilderAddParameter
 	{
 	}
 
 	[ReleasedInterface]
-	public interface IBuilderStructType
+	public interface IBuilderStructType : IBuilderAddComponent
 	{
 	}
 

@@ -259,7 +259,15 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The EtherCAT editor's (035) mode for byte lists written as decimal literals.
       Type_DecimalPrefix3S = 3950,
       // The EtherCAT editor's (035) name of the plain display.
-      NORMAL = Readable
+      NORMAL = Readable,
+      // The EtherCAT editor's (035) names of other versions, and its modes the stand-in's converters show as plain text.
+      Std = Readable,
+      DecimalUnsigned = Decimal,
+      Export = 4400,
+      HexSuffix = 4401,
+      IECSyntax = 4402,
+      NoLibraryFB = 4403,
+      onlyIecFormat = 4404
    }
 
    /// <summary>Converts IEC literal text to values and values to IEC literal text.</summary>

@@ -28,7 +28,20 @@ namespace PELTELOR.ElreVia.Core.Objects
       NodeDeleted2 = TreeRemove,
       // The changes the ladder object's analysis (588) follows.
       EmbeddedObjectChanged = 2500,
-      MessagesChanged = 2501
+      MessagesChanged = 2501,
+      // The EtherCAT editor's (035) names of the actions, and a change that only follows from another one.
+      Inserted = Insert,
+      Deleted = Delete,
+      MovedIn = NodeMove,
+      Modify = DataModify,
+      NodesInserted = TreeAdd,
+      NodesRemoved = TreeRemove,
+      NodesMoved = NodeMove,
+      ObjectAdded = Insert,
+      ObjectChanged = DataModify,
+      ObjectDeleted = Delete,
+      ObjectMoved = NodeMove,
+      SideEffectChanged = 4407
    }
 
    public partial interface IProjectStructure

@@ -195,7 +195,12 @@ namespace PELTELOR.ElreVia.Core.Objects
    {
       None,
       Undo,
-      Redo
+      Redo,
+      // The EtherCAT editor's (035) names: undo and redo steps, changes while a project is opened or saved, and a copy.
+      Step_Undo = Undo,
+      Step_Redo = Redo,
+      OpenSave = 4405,
+      Copy = 4406
    }
 
    /// <summary>Change event arguments that also tell the transaction the change comes from.</summary>

@@ -134,6 +134,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Xlint = XInt, Xudint = UXInt, Xdwrd = XWord, XINT = XInt, UXINT = UXInt, XWORD = XWord, __XINT = XInt, __UXINT = UXInt, __XWORD = XWord,
       TIME_OF_DAY = TimeOfDay, LDATE = LDate, LTIME_OF_DAY = LTimeOfDay, INVALID = Invalid, Error = Invalid,
       Utf8string = Property + 1, XString, __XSTRING = XString, Workingtype, Location, Implicitlocation, Onbit, Xlwrd, Xdint, ANYINT, ANYREAL, Object,
+      // The EtherCAT editor's (035) names of UINT (an object index, an excluded PDO's index).
+      TC_UINT = T_UINT, UNSIGNED_INT = T_UINT, Unsigned = T_UINT,
       // The type of a unit conversion's value (659), which the compiler takes from the conversion's use.
       CustomTypeClass = 103,
       // The names of the IEC exchange plug-in (507): the generic types, and elementary ones the names above leave.

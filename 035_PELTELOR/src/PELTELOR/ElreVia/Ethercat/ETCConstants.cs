@@ -34,6 +34,26 @@ namespace PELTELOR.ElreVia.Ethercat
 		/// <summary>A sync manager's type for process data: 0 carries TxPDOs (inputs), 1 RxPDOs (outputs), as the PDO assignment reads it.</summary>
 		public const byte ETC_SMINPUT = 0;
 		public const byte ETC_SMOUTPUT = 1;
+		/// <summary>A sync manager type no dialog choice gives; an output FMMU on it is placed at the last input address.</summary>
+		public const byte ETC_SMCC = 4;
+
+		/// <summary>FMMUs whose physical start lies in [ETC_PDOIN, ETC_PDOOUT), the sync manager registers (0x0800..0x087F,
+		/// where the master polls the mailbox state), carry no process data.</summary>
+		public const uint ETC_PDOIN = 0x0800;
+		public const uint ETC_PDOOUT = 0x0880;
+
+		/// <summary>Device and module types from these on are user-defined, no EtherCAT devices.</summary>
+		public const int ETC_NOTVALID_DEVICE = 0x8000;
+		public const int ETC_NOTVALID_MODULE = 0x8000;
+
+		/// <summary>The device types of the master and of the modular devices' kinds that the notification code tells
+		/// apart (numbers of this part: the converter gives them to the descriptions it builds).</summary>
+		public const int Master_Device = MASTER_TYPE;
+		public const int mod_AddOn_Device = 4422;
+		public const int hs_mod_Coupler_Device = 4423;
+		public const int mod_Coupler_Device = 4424;
+		public const int mod_Coupler_V2_Device = 4425;
+		public const int SafetyController = 4426;
 		
 		/// <summary>Special start node for IEC mapping, virtual component</summary>
 		public const int ETHERCAT_COMPONENT = 4101;
