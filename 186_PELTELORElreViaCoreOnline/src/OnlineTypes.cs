@@ -213,6 +213,9 @@ namespace PELTELOR.ElreVia.Core.Online {
     /// </summary>
     [ReleasedEnumMember]
     system_application = 255,
+    // The EtherCAT editor's (035) states of an application not loaded on, or not installed in, the device.
+    NotLoaded = 4430,
+    NotInstalled = 4431,
     // The names the online manager (481) reads.
     Unknown = unknown,
     Running = run,

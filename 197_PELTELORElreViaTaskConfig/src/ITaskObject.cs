@@ -25,7 +25,9 @@ namespace PELTELOR.ElreVia.TaskConfig
       [ReleasedEnumMember]
       ParentSynchron = 6,
       // The names the online manager (481) reads.
-      Cycle = Cyclic
+      Cycle = Cyclic,
+      // The EtherCAT editor's (035) name of an externally triggered task.
+      External = ExternalEvent
    }
 
    [ReleasedInterface]

@@ -160,6 +160,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IParameter10 : IParameter9
 	{
+		/// <summary>The parameter's IEC type as its description names it.</summary>
+		string ParamType { get; }
 	}
 
 	[ReleasedInterface]

@@ -25,6 +25,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
         public int ExpandedHeight { get; set; }
         public string HeaderTooltip { get; set; }
         public System.Drawing.Font HeaderFont { get; set; }
+        // Whether the box may be collapsed, and whether it is (the EtherCAT editor, 035).
+        public bool Collapsible { get; set; }
+        public bool Collapsed { get; set; }
     }
 }
 

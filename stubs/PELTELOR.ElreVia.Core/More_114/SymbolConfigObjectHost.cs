@@ -108,7 +108,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       B = Byte,
       W = Word,
       D = DWord,
-      L = LWord
+      L = LWord,
+      // The EtherCAT editor's (035) names.
+      BitSize = Bit,
+      ByteSize = Byte,
+      WordSize = Word,
+      DWordSize = DWord,
+      LWordSize = LWord
    }
 
    [ReleasedInterface]

@@ -139,6 +139,13 @@ namespace PELTELOR.ElreVia.DeviceEditorEthercat
         int Timeout { get; }
     }
 
+    /// <summary>A PLC's EtherCAT safety application: the logical I/Os of the safety devices it configures (ETCNotification
+    /// takes their mapping into the slaves' FSoE configuration).</summary>
+    public interface IEtherCATSafetyApplication
+    {
+        Guid[] GetLogicalIOs();
+    }
+
     /// <summary>A read-only init command of a slave's configuration (ECatCmd).</summary>
     public interface IECatCmd
     {

@@ -250,6 +250,26 @@ namespace PELTELOR.ElreVia.Ethercat
             return null;
         }
 
+        /// <summary>The master connector (module type 64) of a master device's meta object; null for none.</summary>
+        internal static IConnector GetConnectorMaster(IMetaObject moMaster)
+        {
+            IDeviceObject device = moMaster?.Object as IDeviceObject;
+            if (device == null)
+                return null;
+            foreach (IConnector con in device.Connectors)
+            {
+                if (con.ModuleType == ETCConstants.ETC_MODULETYPE_MASTER)
+                    return con;
+            }
+            return null;
+        }
+
+		/// <summary>The check below for a type given as a bus type number.</summary>
+		public static bool CheckDeviceProperties(IMetaObjectStub mos, ref bool bIsType, uint uiType)
+		{
+			return CheckDeviceProperties(mos, ref bIsType, (int)uiType);
+		}
+
 		/// <summary>
 		/// Ueberprueft, ob es sich um ein gueltiges EtherCAT-Geraet handelt über die Geräteparameter.
 		/// </summary>

@@ -105,7 +105,7 @@ namespace PELTELOR.ElreVia.Ethercat
                                         {
                                             try
                                             {
-                                                ((connector.HostParameterSet as IParameterSet5).BeginUpdate());
+                                                (connector.HostParameterSet as IParameterSet5).BeginUpdate();
                                                 //set PDOList Data
                                                 ArrayList alPDOs = new ArrayList();
                                                 LoadSavePDOData loadPDO = new LoadSavePDOData();
@@ -124,7 +124,7 @@ namespace PELTELOR.ElreVia.Ethercat
                                             }
                                             finally
                                             {
-                                                ((connector.HostParameterSet as IParameterSet5).EndUpdate());
+                                                (connector.HostParameterSet as IParameterSet5).EndUpdate();
                                             }
                                         }
                                     }

@@ -485,14 +485,14 @@ namespace PELTELOR.ElreVia.Ethercat
             // OnProjectStructureChanged.
             if (oldProject != null && _projectStructure != null && oldProject.Handle == _projectStructure.ProjectHandle)
             {
-                _projectStructure.Changed -= new EventHandler<PSChangedEventArgs>(OnProjectStructureChanged);
+                _projectStructure.Changed -= new PSChangedEventHandler(OnProjectStructureChanged);
                 _projectStructure = null;
             }
 
             if (newProject != null)
             {
                 _projectStructure = APEnvironment.ObjectMgr.GetProjectStructure(newProject.Handle);
-                _projectStructure.Changed += new EventHandler<PSChangedEventArgs>(OnProjectStructureChanged);
+                _projectStructure.Changed += new PSChangedEventHandler(OnProjectStructureChanged);
             }
 
             // The cached undo manager belongs to the old project. SetEndCompound fetches it again

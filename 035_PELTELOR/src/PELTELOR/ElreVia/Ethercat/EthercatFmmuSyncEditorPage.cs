@@ -10,6 +10,7 @@ using System.Drawing;
 using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
+using DisplayMode = PELTELOR.ElreVia.Core.LanguageModel.DisplayMode;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Controls.Common;
 using PELTELOR.ElreVia.ObjectsWin;

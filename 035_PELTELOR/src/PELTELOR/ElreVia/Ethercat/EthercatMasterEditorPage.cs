@@ -1677,7 +1677,7 @@ namespace PELTELOR.ElreVia.Ethercat
                 try
                 {
                     _projectStructure = APEnvironment.ObjectMgr.GetProjectStructure(projectHandle.Value);
-                    _projectStructure.Changed += new EventHandler<PSChangedEventArgs>(OnProjectStructureChanged);
+                    _projectStructure.Changed += new PSChangedEventHandler(OnProjectStructureChanged);
                 }
                 catch (Exception ex)
                 {
@@ -1702,7 +1702,7 @@ namespace PELTELOR.ElreVia.Ethercat
 
             if (_projectStructure != null)
             {
-                _projectStructure.Changed -= new EventHandler<PSChangedEventArgs>(OnProjectStructureChanged);
+                _projectStructure.Changed -= new PSChangedEventHandler(OnProjectStructureChanged);
                 _projectStructure = null;
             }
 

@@ -14,7 +14,9 @@ namespace PELTELOR.ElreVia.Ethercat
     {
         EL6900 = 0,
         EL6910 = 1,
-        EK1960 = 2
+        EK1960 = 2,
+        // The EP6910 takes the EL6910's CRC layout (EL69xxProject).
+        EP6910 = 3
     }
 
     /// <summary>

@@ -88,6 +88,10 @@ namespace PELTELOR.ElreVia.Ethercat
 		private long _lPosition;
 		public EtherCATMessage()
 		{ }
+		/// <summary>A message at no position of its object.</summary>
+		public EtherCATMessage(string stMessage, Severity severity, Guid objectGuid)
+			: this(stMessage, severity, objectGuid, -1)
+		{ }
 		public EtherCATMessage(string stMessage, Severity severity, Guid objectGuid, long lPosition)
 		{
 			_stMessage = stMessage;

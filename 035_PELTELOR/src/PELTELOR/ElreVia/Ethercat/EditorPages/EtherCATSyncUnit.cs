@@ -81,7 +81,7 @@ namespace PELTELOR.ElreVia.Ethercat.EditorPages
             if (_projectStructure == null && APEnvironment.Engine.Projects.PrimaryProject != null)
             {
                 _projectStructure = APEnvironment.ObjectMgr.GetProjectStructure(APEnvironment.Engine.Projects.PrimaryProject.Handle);
-                _projectStructure.Changed += new EventHandler<PSChangedEventArgs>(OnProjectStructureChanged);
+                _projectStructure.Changed += new PSChangedEventHandler(OnProjectStructureChanged);
             }
         }
 
@@ -91,7 +91,7 @@ namespace PELTELOR.ElreVia.Ethercat.EditorPages
             {
                 // Removing with a new delegate instance works because delegate equality compares
                 // target and method, not instance identity.
-                _projectStructure.Changed -= new EventHandler<PSChangedEventArgs>(OnProjectStructureChanged);
+                _projectStructure.Changed -= new PSChangedEventHandler(OnProjectStructureChanged);
                 _projectStructure = null;
             }
         }

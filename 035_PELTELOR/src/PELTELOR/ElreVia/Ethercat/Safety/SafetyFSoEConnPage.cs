@@ -119,7 +119,7 @@ namespace PELTELOR.ElreVia.Ethercat.Safety
             if (_projectStructure == null && APEnvironment.Engine.Projects.PrimaryProject != null)
             {
                 _projectStructure = APEnvironment.ObjectMgr.GetProjectStructure(APEnvironment.Engine.Projects.PrimaryProject.Handle);
-                _projectStructure.Changed += new EventHandler<PSChangedEventArgs>(OnProjectStructureChanged);
+                _projectStructure.Changed += new PSChangedEventHandler(OnProjectStructureChanged);
             }
         }
 
@@ -129,7 +129,7 @@ namespace PELTELOR.ElreVia.Ethercat.Safety
             {
                 // Removing a new delegate instance works because delegates compare equal by target
                 // and method.
-                _projectStructure.Changed -= new EventHandler<PSChangedEventArgs>(OnProjectStructureChanged);
+                _projectStructure.Changed -= new PSChangedEventHandler(OnProjectStructureChanged);
                 _projectStructure = null;
             }
         }
