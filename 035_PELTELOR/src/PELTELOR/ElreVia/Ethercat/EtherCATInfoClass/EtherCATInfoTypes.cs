@@ -30,6 +30,12 @@ namespace PELTELOR.ElreVia.Ethercat.EtherCATInfoClass
         public string Id;
         [XmlElement("Name")]
         public NameType[] Name;
+        // The converter's vendor texts.
+        [XmlElement("Comment")]
+        public NameType[] Comment;
+        [XmlElement("URL")]
+        public NameType[] URL;
+        public string DescriptionURL;
     }
 
     [Serializable]
@@ -39,6 +45,19 @@ namespace PELTELOR.ElreVia.Ethercat.EtherCATInfoClass
         public EtherCATInfoDescriptionsDevice[] Devices;
         [XmlArrayItem("Module", IsNullable = false)]
         public EtherCATInfoDescriptionsModule[] Modules;
+        // The catalogue groups the converter files the devices under.
+        [XmlArrayItem("Group", IsNullable = false)]
+        public EtherCATInfoDescriptionsGroup[] Groups;
+    }
+
+    /// <summary>A catalogue group: its type name, texts and the group it stands in.</summary>
+    [Serializable]
+    public class EtherCATInfoDescriptionsGroup
+    {
+        public string Type;
+        [XmlElement("Name")]
+        public NameType[] Name;
+        public string ParentGroup;
     }
 
     [Serializable]
@@ -48,6 +67,11 @@ namespace PELTELOR.ElreVia.Ethercat.EtherCATInfoClass
         public string ProductCode;
         [XmlAttribute]
         public string RevisionNo;
+        /// <summary>The module PDO group of a device that takes modules (the converter's module property).</summary>
+        [XmlAttribute]
+        public int ModulePdoGroup;
+        [XmlIgnore]
+        public bool ModulePdoGroupSpecified;
         [XmlText]
         public string Value;
     }
@@ -77,6 +101,52 @@ namespace PELTELOR.ElreVia.Ethercat.EtherCATInfoClass
         public DeviceTypeDC Dc;
         public DeviceTypeSlots Slots;
         public DeviceTypeEeprom Eeprom;
+        // The members the device description converter reads: group, texts, sub-devices and the
+        // slave compatibility identification.
+        public string GroupType;
+        [XmlElement("Comment")]
+        public NameType[] Comment;
+        [XmlElement("URL")]
+        public NameType[] URL;
+        [XmlElement("SubDevice")]
+        public DeviceTypeSubDevice[] SubDevice;
+        public DeviceTypeSci Sci;
+    }
+
+    /// <summary>A device inside the device (its identity).</summary>
+    [Serializable]
+    public class DeviceTypeSubDevice
+    {
+        [XmlAttribute]
+        public string ProductCode;
+        [XmlAttribute]
+        public string RevisionNo;
+        [XmlText]
+        public string Value;
+    }
+
+    /// <summary>The slave compatibility identification: its guid, names and creator.</summary>
+    [Serializable]
+    public class DeviceTypeSci
+    {
+        [XmlElement("Name")]
+        public NameType[] Name;
+        public string Guid;
+        public DeviceTypeSciCreatedBy CreatedBy;
+    }
+
+    [Serializable]
+    public class DeviceTypeSciCreatedBy
+    {
+        public string Company;
+        public DeviceTypeSciCreatedByTool Tool;
+    }
+
+    [Serializable]
+    public class DeviceTypeSciCreatedByTool
+    {
+        [XmlText]
+        public string Value;
     }
 
     [Serializable]
@@ -96,6 +166,18 @@ namespace PELTELOR.ElreVia.Ethercat.EtherCATInfoClass
         [XmlIgnore]
         public bool IdentificationReg134Specified;
         public InfoTypeVendorSpecific VendorSpecific;
+        [XmlElement("Port")]
+        public InfoTypePort[] Port;
+    }
+
+    /// <summary>A physical port of the device: its kind, connector texts and label.</summary>
+    [Serializable]
+    public class InfoTypePort
+    {
+        public InfoTypePortType Type;
+        [XmlElement("Connector")]
+        public NameType[] Connector;
+        public string Label;
     }
 
     [Serializable]
@@ -108,6 +190,11 @@ namespace PELTELOR.ElreVia.Ethercat.EtherCATInfoClass
     [Serializable]
     public class DeviceTypeFmmu
     {
+        /// <summary>The sync manager the FMMU serves.</summary>
+        [XmlAttribute]
+        public int Sm;
+        [XmlIgnore]
+        public bool SmSpecified;
         [XmlText]
         public string Value;
     }
@@ -370,6 +457,8 @@ namespace PELTELOR.ElreVia.Ethercat.EtherCATInfoClass
         [XmlElement("SafetyParaMapping")]
         public PdoType[] SafetyParaMapping;
         public DeviceTypeProfile Profile;
+        /// <summary>The module's safety CRC (hex text).</summary>
+        public string Crc32;
     }
 
     [Serializable]
