@@ -9,7 +9,13 @@ namespace PELTELOR.ElreVia.Ethercat
         {
             MASTER = 64,
             SLAVE = 65,
-            SLOT = 68
+            SLOT = 68,
+            // UpdateParameterFactory's names: the slave node, the parent connector of a modular
+            // device's modules (ETCConstants.MODULE_TYPE_PARENT) and the mailbox gateway, the number
+            // between them.
+            eSlaveNode = SLAVE,
+            eMailGateway = 66,
+            eHead = 67
         }
     }
 }

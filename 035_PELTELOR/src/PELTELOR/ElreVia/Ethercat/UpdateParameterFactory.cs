@@ -7,6 +7,7 @@ using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Utilities;
+using ModuleType = PELTELOR.ElreVia.Ethercat.ModulePluginInfo.ModuleType;
 
 namespace PELTELOR.ElreVia.Ethercat
 {

@@ -115,7 +115,10 @@ namespace PELTELOR.ElreVia.Ethercat.EtherCATInfoClass
         HW_EQ = 5,
         HW_EQ_LW_EQ_OR_G = 6,
         L24_EQ = 7,
-        L24_EQ_H8_EQ_OR_G = 8
+        L24_EQ_H8_EQ_OR_G = 8,
+        /// <summary>The converter's name for a device that gives no check (its ETCDevice starts with NONE).</summary>
+        [XmlIgnore]
+        Default = NONE
     }
 
     [Serializable]
