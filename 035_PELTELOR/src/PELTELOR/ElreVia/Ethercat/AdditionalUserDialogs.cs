@@ -7,6 +7,7 @@ namespace PELTELOR.ElreVia.Ethercat
 	using PELTELOR.ElreVia;
 	using PELTELOR.ElreVia.Core.OnlineHelp;
 	using PELTELOR.ElreVia.Ethercat.Controls;
+	using PELTELOR.ElreVia.Core.LanguageModel;
 
 	#region FormPDOList
 
@@ -251,7 +252,7 @@ namespace PELTELOR.ElreVia.Ethercat
 			this._bIsSercos = bIsSercos;
 			// iIndex must be a valid position in allpdos, and every element must be a PDOITEM.
 			_pdo = (PDOITEM) allpdos[iIndex];
-			ElreVia.Core.LanguageModel.IConverterToIEC conv = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, ElreVia.Core.LanguageModel.DisplayMode.IECSyntax);
+			ElreVia.Core.LanguageModel.IConverterToIEC conv = (ElreVia.Core.LanguageModel.IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, ElreVia.Core.LanguageModel.DisplayMode.IECSyntax);
 			this._tbName.Text = _pdo.sName;
 			if (this._bIsSercos)
 			{

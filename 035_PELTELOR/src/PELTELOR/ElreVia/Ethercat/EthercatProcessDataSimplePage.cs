@@ -13,6 +13,7 @@ using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.ControlsContrib.Common;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.Ethercat
 {
@@ -836,7 +837,7 @@ namespace PELTELOR.ElreVia.Ethercat
         {
         if ((int)pdo.Type == (int)PDOTYPE.RX)
           {
-          var conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true,true,ElreVia.Core.LanguageModel.DisplayMode.Hexadecimal);
+          var conv = (ElreVia.Core.LanguageModel.IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true,true,ElreVia.Core.LanguageModel.DisplayMode.Hexadecimal);
           string pdoName = SectionHelper.CreatePDONameFolder(pdo, bSercos);
           
           _lvOutputs.Items.Add(new ListViewItem(pdoName));
@@ -886,7 +887,7 @@ namespace PELTELOR.ElreVia.Ethercat
           {
           if (!_iOutputSync.Contains(pdo.iSm))
             {
-            var conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, ElreVia.Core.LanguageModel.DisplayMode.Hexadecimal);
+            var conv = (ElreVia.Core.LanguageModel.IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, ElreVia.Core.LanguageModel.DisplayMode.Hexadecimal);
             bool bExcluded;
             uint uiExcluded;
             bExcluded = PDODisableState(pdo, out uiExcluded);
@@ -983,7 +984,7 @@ namespace PELTELOR.ElreVia.Ethercat
         {
         if (pdo.Type == PDOTYPE.TX)
           {
-          var conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, ElreVia.Core.LanguageModel.DisplayMode.Hexadecimal);
+          var conv = (ElreVia.Core.LanguageModel.IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, ElreVia.Core.LanguageModel.DisplayMode.Hexadecimal);
           string pdoName = SectionHelper.CreatePDONameFolder(pdo, bSercos);
           _lvInputs.Items.Add(new ListViewItem(pdoName));
           int pdoEntryCount = 0;
@@ -1024,7 +1025,7 @@ namespace PELTELOR.ElreVia.Ethercat
           {
           if (!_iInputSync.Contains(pdo.iSm))
             {
-            var conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, ElreVia.Core.LanguageModel.DisplayMode.Hexadecimal);
+            var conv = (ElreVia.Core.LanguageModel.IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, ElreVia.Core.LanguageModel.DisplayMode.Hexadecimal);
             bool bExcluded;
             uint uiExcluded;
             bExcluded = PDODisableState(pdo, out uiExcluded);

@@ -67,7 +67,7 @@ namespace PELTELOR.ElreVia.Ethercat.Safety
                 //Version number
                 case 2: return _versiondata.uiVersion.ToString();
                 //Project CRC
-                case 3: return APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal).GetInteger(_versiondata.uiCRC, TypeClass.Word);
+                case 3: return ((IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal)).GetInteger(_versiondata.uiCRC, TypeClass.Word);
                 default:
                     break;
             }
