@@ -90,8 +90,10 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IParameter16 : IParameter15, IParameter4, IDataElement8
 	{
-		// When the parameter's channel is mapped (the EtherCAT editor, 035).
-		AlwaysMappingMode AlwaysMappingMode { get; }
+		// Whether and when the parameter's channel is mapped (the EtherCAT editor, 035, sets both).
+		bool AlwaysMapping { get; set; }
+
+		AlwaysMappingMode AlwaysMappingMode { get; set; }
 	}
 
 	[ReleasedInterface]

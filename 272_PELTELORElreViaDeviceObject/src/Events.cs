@@ -1378,7 +1378,10 @@ namespace PELTELOR.ElreVia.DeviceObject
 		[ReleasedEnumMember]
 		Diagnosis	= 1,
 		[ReleasedEnumMember]
-		Acknowledge	= 2
+		Acknowledge	= 2,
+		/// <summary>The EtherCAT editor's (035) names: the open diagnosis text and its acknowledge flag.</summary>
+		DiagOpen = Diagnosis,
+		DiagAcknowledge = Acknowledge
 	}
 
 	[TypeGuid("{96A7290C-B036-44E1-A965-C279CDDF134B}")]

@@ -29,6 +29,8 @@ namespace PELTELOR.ElreVia.Controls.Controls
         Cell,
         Icon,
         Edit,
+        // The EtherCAT editor's (035) name of the editing area.
+        Editor = Edit,
         Editable,
         TextAndImage,
         EntireCell,

@@ -57,7 +57,9 @@ namespace PELTELOR.ElreVia.DeviceEditorEthercat
         PreOperational = 2,
         Bootstrap = 3,
         SafeOperational = 4,
-        Operational = 8
+        Operational = 8,
+        // The process data page's name.
+        PreOp = PreOperational
     }
 
     /// <summary>A customization hook: true keeps the modular-device update from running for the device.</summary>

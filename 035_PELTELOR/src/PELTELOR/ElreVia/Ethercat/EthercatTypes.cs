@@ -122,6 +122,8 @@ namespace PELTELOR.ElreVia.Ethercat
     internal enum PDOTYPE
     {
         RX = 0,
-        TX = 1
+        TX = 1,
+        // UpdateParameterFactory's name of the slave's input PDOs (those the slave transmits).
+        PDO_TYPE_INPUT = TX
     }
 }

@@ -269,7 +269,7 @@ namespace PELTELOR.ElreVia.Ethercat.Safety
                 uiCalcedDataSize += entry.uiSize;
             }
             // calc connection sizes
-            if (item.Type == EPdoItemType.eRxPdo)
+            if (item.Type == PDOTYPE.RX)
             {
                 safeCon.RxSize += uiCalcedDataSize;
             }
