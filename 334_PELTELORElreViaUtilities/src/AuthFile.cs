@@ -45,6 +45,12 @@ namespace PELTELOR.ElreVia.Utilities
          return new AuthFileStream(stPath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None, 4096, FileOptions.None, false);
       }
 
+      /// <summary>Opened as FileStream opens with mode and access only: others may read it meanwhile (035's converter).</summary>
+      public static AuthFileStream Open(string stPath, FileMode mode, FileAccess access)
+      {
+         return Open(stPath, mode, access, FileShare.Read);
+      }
+
       public static AuthFileStream Open(string stPath, FileMode mode, FileAccess access, FileShare share)
       {
          return new AuthFileStream(stPath, mode, access, share, 4096, FileOptions.None, false);

@@ -47,6 +47,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       IntegerLiteral, LDuration,
       // The literal tokens the GVL object (413) checks values with.
       IntLit = IntegerLiteral,
+      // The EtherCAT editor's (035) name.
+      INT_LITERAL = IntegerLiteral,
       // Read by the recipe manager object (634).
       BoolLit,
       CharacterLit,
