@@ -150,6 +150,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 	public interface IParameter8 : IParameter6
 	{
 		void SetAccessRight(bool bOnline, AccessRight accessRight);
+
+		/// <summary>The connector the parameter belongs to.</summary>
+		IConnector GetAssociatedConnector { get; }
 	}
 
 	[ReleasedInterface]
@@ -337,6 +340,10 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IIOTaskUsage
 	{
+		// The mapped parameter and the tasks that use it (the EtherCAT editor's export, 035).
+		IParameter Parameter { get; }
+
+		PELTELOR.ElreVia.Core.LanguageModel.ITaskInfo[] UsedTasks { get; }
 	}
 
 	[ReleasedInterface]
