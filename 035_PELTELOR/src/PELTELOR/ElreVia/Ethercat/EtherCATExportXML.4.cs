@@ -96,7 +96,7 @@ namespace PELTELOR.ElreVia.Ethercat
 							TaskConfig.KindOfTask kindOfTask;
 							long lCycleTime;
 							uint uiPriority;
-							if (this.GetTaskCycleTime(taskGuid, out kindOfTask, out lCycleTime, out uiPriority))
+							if (EtherCATExportXML.GetTaskCycleTime(taskGuid, out kindOfTask, out lCycleTime, out uiPriority))
 							{
 								config.Cyclic[iCyclicIndex].PrioritySpecified = true;
 								// The priority is written one above the value returned for the

@@ -101,7 +101,8 @@ namespace PELTELOR.ElreVia.Ethercat.EtherCATModuleClass
         [XmlElement("Transition")]
         public ModuleTypeMailboxCoEInitCmdTransition[] Transition;
         public IndexType Index;
-        public int SubIndex;
+        /// <summary>The sub-index as the file writes it (hex text such as #x01).</summary>
+        public string SubIndex;
         public ModuleTypeMailboxCoEInitCmdData Data;
         public string Comment;
         [XmlAttribute]
@@ -113,8 +114,9 @@ namespace PELTELOR.ElreVia.Ethercat.EtherCATModuleClass
     [Serializable]
     public class ModuleTypeMailboxCoEInitCmdData
     {
-        [XmlText]
-        public string Value;
+        /// <summary>The bytes written (hex text in the file).</summary>
+        [XmlText(DataType = "hexBinary")]
+        public byte[] Value;
     }
 
     [Serializable]
