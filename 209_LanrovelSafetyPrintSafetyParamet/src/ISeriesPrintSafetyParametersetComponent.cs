@@ -21,7 +21,7 @@ namespace Lanrovel.Safety.PrintSafetyParameterset
     /// <summary>
     /// To generate the Safety Parameter 
     /// </summary>
-    internal class ISeriesPrintSafetyParametersetComponent
+    public class ISeriesPrintSafetyParametersetComponent : IPrintSafetyParameterset
     {
         /// <summary>
         ///  For Logging

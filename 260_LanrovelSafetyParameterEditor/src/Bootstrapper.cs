@@ -3,7 +3,6 @@ using System.IO;
 using System.Windows;
 using DryIoc;
 using Lanrovel.Safety.Integration.Adapters;
-using Lanrovel.SafetyParameterEditor.Adapters;
 using Lanrovel.SafetyParameterEditor.Views;
 using Prism.DryIoc;
 using Prism.Ioc;

@@ -308,7 +308,7 @@ namespace Lanrovel.SafetyParameterEditor
 
             #region Lanrovel.Safety.Print
 
-            containerRegistry.RegisterSingleton<IPrintSafetyParameterset, PrintSafetyParametersetComponent>();
+            containerRegistry.RegisterSingleton<IPrintSafetyParameterset, ISeriesPrintSafetyParametersetComponent>();
             #endregion Lanrovel.Safety.Print
 
             #region Lanrovel.Safety.FirmwareVersion

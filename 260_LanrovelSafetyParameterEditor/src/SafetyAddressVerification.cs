@@ -1,6 +1,7 @@
 using Lanrovel.Safety.Services;
 using Lanrovel.Safety.View;
 using Lanrovel.Safety.Integration.Adapters;
+using Lanrovel.Safety.DeviceFunctions;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

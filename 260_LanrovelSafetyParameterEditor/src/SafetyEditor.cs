@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using IntegrationResult = Lanrovel.Safety.Integration.Adapters.Result;
+using Adapters = Lanrovel.Safety.Integration.Adapters;
 using Lanrovel.Safety.Common;
 using Lanrovel.Safety.Events;
 using Lanrovel.Safety.Integration;

@@ -17,6 +17,11 @@ namespace Lanrovel.Safety.DeviceFunctions
 
         bool HasSafetyAddressValidation { get; }
 
+        /// <summary>
+        /// Gets a value indicating whether the device keeps a downloaded set only after a save command.
+        /// </summary>
+        bool IsSavingParameterSetEnabled { get; }
+
         OperationResult<Checksum> DownloadParameterset(Stream stream);
 
         OperationResult UploadParameterset(Stream stream);

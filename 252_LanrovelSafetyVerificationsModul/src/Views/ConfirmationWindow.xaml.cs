@@ -16,7 +16,7 @@ namespace Lanrovel.Safety.VerificationsModule.Views
     /// Interaktionslogik für ConfirmationWindow.xaml
     /// </summary>
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    public partial class ConfirmationWindow : SafetyWindowBase, IVerificationWindow, IWindow
+    public partial class ConfirmationWindow : SafetyWindowBase, IVerificationWindow, IWindow, IConfirmationWindow
     {
         /// <summary>
         /// The set created for the one device shown here. While it is null, tab changes do nothing.

@@ -23,6 +23,14 @@ namespace Lanrovel.Safety.Model
             }
         }
 
+        /// <summary>
+        /// A hash kept from earlier, such as the one a host stored with the editor state.
+        /// </summary>
+        public PasswordHash(byte[] data)
+        {
+            Data = data;
+        }
+
         public byte[] Data { get; private set; }
     }
 }

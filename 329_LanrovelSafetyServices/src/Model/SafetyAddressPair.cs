@@ -8,14 +8,14 @@ namespace Lanrovel.Safety.Model
     /// </summary>
     public class SafetyAddressPair
     {
-        public SafetyAddressPair(uint deviceSafetyAddress, uint parametersetSafetyAddress)
+        public SafetyAddressPair(ushort deviceSafetyAddress, ushort parametersetSafetyAddress)
         {
             DeviceSafetyAddress = deviceSafetyAddress;
             ParametersetSafetyAddress = parametersetSafetyAddress;
         }
 
-        public uint DeviceSafetyAddress { get; private set; }
+        public ushort DeviceSafetyAddress { get; private set; }
 
-        public uint ParametersetSafetyAddress { get; private set; }
+        public ushort ParametersetSafetyAddress { get; private set; }
     }
 }

@@ -22,5 +22,10 @@ namespace Lanrovel.Safety.Model
         public TransferOperation OperationType { get; private set; }
 
         public bool IsParametersetError { get; private set; }
+
+        /// <summary>
+        /// Set when the device asks the user whether to repeat the download.
+        /// </summary>
+        public bool AskForDownloadRetry { get; set; }
     }
 }
