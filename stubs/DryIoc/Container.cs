@@ -10,20 +10,15 @@ using System.Reflection;
 
 namespace DryIoc
 {
-    public interface IResolver : IServiceProvider
+    public interface IContainer : IServiceProvider, IDisposable
     {
         object Resolve(Type serviceType);
 
         TService Resolve<TService>();
-    }
 
-    public interface IContainer : IResolver, IDisposable
-    {
         void Register(Type serviceType, Type implementationType, bool singleton);
 
         void RegisterInstance(Type serviceType, object instance);
-
-        bool IsRegistered(Type serviceType);
 
         /// <summary>Removes the last registration of the service type.</summary>
         void Unregister(Type serviceType);
@@ -47,7 +42,7 @@ namespace DryIoc
         public void RegisterInstance(Type serviceType, object instance) =>
             Add(serviceType, new Registration { Instance = instance, Singleton = true, HasInstance = true });
 
-        public bool IsRegistered(Type serviceType) => registrations.TryGetValue(serviceType, out var list) && list.Count > 0;
+        private bool IsRegistered(Type serviceType) => registrations.TryGetValue(serviceType, out var list) && list.Count > 0;
 
         public void Unregister(Type serviceType)
         {
@@ -102,7 +97,7 @@ namespace DryIoc
         private bool TryResolve(Type serviceType, out object service)
         {
             service = null;
-            if (serviceType == typeof(IContainer) || serviceType == typeof(IResolver) || serviceType == typeof(IServiceProvider))
+            if (serviceType == typeof(IContainer) || serviceType == typeof(IServiceProvider))
             {
                 service = this;
                 return true;
@@ -191,7 +186,7 @@ namespace DryIoc
 
         private bool IsResolvable(Type type)
         {
-            if (type == typeof(IContainer) || type == typeof(IResolver) || type == typeof(IServiceProvider) || IsRegistered(type)
+            if (type == typeof(IContainer) || type == typeof(IServiceProvider) || IsRegistered(type)
                 || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IEnumerable<>)))
             {
                 return true;
