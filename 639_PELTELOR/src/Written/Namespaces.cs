@@ -10,3 +10,15 @@ namespace PELTELOR.ElreVia.Safety.SafetyChecker { internal static class Namespac
 namespace PELTELOR.ElreVia.Safety.SafetyToolboxObject { internal static class NamespacePlaceholder { } }
 namespace PELTELOR.ElreVia.SafetyEditor.Controls { internal static class NamespacePlaceholder { } }
 namespace PELTELOR.ElreVia.SafetyEditor.DialogFramework { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.CoreSafety { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.Safety.FBNetwork.DropObject { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.SafetyAPI { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.SafetyChecker.InputAssistant { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.SafetyChecker.SafetyViews { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.SafetyCheckerInterface.Service { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.SafetyEditor.OnlineDownload { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.SafetyEditor.PLCHandling { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.SafetyEditor.SafetyChecker.Diagnostics { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.SafetyVersionPlugin { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.Safety.POU { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.Safety.VarDecl { internal static class NamespacePlaceholder { } }

@@ -76,6 +76,9 @@ namespace PELTELOR.ElreVia.Core.Objects
       ByReference = 4300,
       // Named by the visual element repository (664/665).
       UseFirstMethodFound = 4500,
+      // Named by the safety POU and application objects (639).
+      UseClone = 4350,
+      SharedRef = 4351,
    }
 
    /// <summary>

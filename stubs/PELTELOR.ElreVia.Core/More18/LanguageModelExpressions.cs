@@ -428,6 +428,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Transition = 423, AssignmentInit = 424, RightParanthesisAsterisk = 425, RightSquareBracket = 426,
       BOOL = 430, INT = 431, DINT = 432, LINT = 433, UINT = 434, WORD = 435, REAL = 436, STRING = 437, TIME = 438,
       BOOL_allowFormal = 439, STRING_allowFormal = 440,
+      // The bit-string types of an integer literal the safety value checker (639) reads.
+      BYTE = 4352, DWORD = 4353,
       // Named by the OPC UA data model (479): the address operator and the internal POU kinds.
       ADR = 601, POUTYPE_INTERNAL_STATIC = 600, NONE = None,
       // Read by the OPC UA symbol publishing (487).

@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.Safety
         private const string USEAGE_SYSINTERFACE = "IOAPI";
 
         private string _stObjectname = String.Empty;
-        private PELTELOR.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType _type = PELTELOR.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.None;
+        private _3S.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType _type = _3S.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.None;
         private SafetyUseage _usage = SafetyUseage.NoCall;
         private SafetyCodeLevel _level = SafetyCodeLevel.None;
         private UInt32 _uContentCRC = 0;
@@ -74,7 +74,7 @@ namespace PELTELOR.ElreVia.Safety
             // the getter rebuilds them from Level and a constant.
             set
             {
-                Type = (PELTELOR.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType)((value >> 16) & 0xFF);
+                Type = (_3S.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType)((value >> 16) & 0xFF);
                 Useage = (SafetyUseage)((value >> 12) & 0xF);
                 Level = (SafetyCodeLevel)((value >> 8) & 0xF);
             }
@@ -105,7 +105,7 @@ namespace PELTELOR.ElreVia.Safety
             set { _stFormatDisplay = value; }
         }
 
-        public PELTELOR.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType Type
+        public _3S.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType Type
         {
             get { return _type; }
             set { _type = value; }
@@ -129,24 +129,24 @@ namespace PELTELOR.ElreVia.Safety
         /// Matches exact upper-case names only. Any other text, null included, throws a
         /// SafetyException.
         /// </summary>
-        public static PELTELOR.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType StringToType(string stType)
+        public static _3S.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType StringToType(string stType)
         {
             switch (stType)
             {
                 case "PROGRAM":
-                    return PELTELOR.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.Program;
+                    return _3S.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.Program;
                 case "FUNCTION_BLOCK":
-                    return PELTELOR.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.FunctionBlock;
+                    return _3S.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.FunctionBlock;
                 case "TASK":
-                    return PELTELOR.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.Task;
+                    return _3S.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.Task;
                 case "APPLICATION":
-                    return PELTELOR.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.App;
+                    return _3S.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.App;
                 case "GVL":
-                    return PELTELOR.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.GVL;
+                    return _3S.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.GVL;
                 case "MAPPING":
-                    return PELTELOR.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.Mapping;
+                    return _3S.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.Mapping;
                 case "CONFIG":
-                    return PELTELOR.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.Config;
+                    return _3S.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.Config;
                 default:
                     throw new SafetyException(String.Format(StringsSafety.ErrorUnknownObjectType0, stType));
             }
@@ -156,23 +156,23 @@ namespace PELTELOR.ElreVia.Safety
         /// The initial None has no text form and throws, so the type must be set before this is
         /// called.
         /// </summary>
-        public static string TypeToString(PELTELOR.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType type)
+        public static string TypeToString(_3S.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType type)
         {
             switch (type)
             {
-                case PELTELOR.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.Program:
+                case _3S.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.Program:
                     return "PROGRAM";
-                case PELTELOR.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.FunctionBlock:
+                case _3S.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.FunctionBlock:
                     return "FUNCTION_BLOCK";
-                case PELTELOR.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.Task:
+                case _3S.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.Task:
                     return "TASK";
-                case PELTELOR.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.App:
+                case _3S.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.App:
                     return "APPLICATION";
-                case PELTELOR.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.GVL:
+                case _3S.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.GVL:
                     return "GVL";
-                case PELTELOR.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.Mapping:
+                case _3S.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.Mapping:
                     return "MAPPING";
-                case PELTELOR.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.Config:
+                case _3S.ElreVia.SafetyEditor.CodeFormat.CodeFormatObjectType.Config:
                     return "CONFIG";
                 default:
                     throw new SafetyException(String.Format(StringsSafety.ErrorUnknownObjectType0, type));

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Printing;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Font;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Engine;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.Commands;

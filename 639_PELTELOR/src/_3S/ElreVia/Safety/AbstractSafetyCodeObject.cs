@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.OnlineUI;
 using _3S.ElreVia.SafetyEditor;
 using _3S.ElreVia.SafetyEditor.CodeFormat;
-using _3S.ElreVia.SafetyEditor.InternalCrc;
+using PELTELOR.ElreVia.SafetyEditor.InternalCrc;
 
 namespace _3S.ElreVia.Safety
 {

@@ -4,7 +4,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using _3S.ElreVia.Safety.Application;
 using PELTELOR.ElreVia.Safety.POU;
-using _3S.ElreVia.SafetyChecker.CodeChecker;
+using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
 using _3S.ElreVia.SafetyEditor;
 
 namespace _3S.ElreVia.Safety

@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
 
-using _3S.ElreVia.SafetyChecker.CodeChecker;
+using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
 
 using _3S.ElreVia.Safety.NetVar;
 

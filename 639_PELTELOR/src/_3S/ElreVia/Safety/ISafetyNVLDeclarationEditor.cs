@@ -8,8 +8,8 @@ using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.UndoManager;
 using PELTELOR.ElreVia.DeviceEditor;
 
-using _3S.ElreVia.SafetyChecker.CodeChecker;
-using _3S.ElreVia.SafetyChecker.InputAssistant;
+using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
+using PELTELOR.ElreVia.SafetyChecker.InputAssistant;
 
 using _3S.ElreVia.Safety.NetVar;
 

@@ -4,7 +4,7 @@ using PELTELOR.ElreVia.Core.Documents;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.UndoManager;
 
-using _3S.ElreVia.SafetyChecker.CodeChecker;
+using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
 
 using PELTELOR.ElreVia.Safety.POU;
 

@@ -11,7 +11,7 @@ using System.IO.Compression;
 using System.Diagnostics;
 using _3S.ElreVia.SafetyEditor;
 using _3S.ElreVia.SafetyEditor.CodeFormat;
-using _3S.ElreVia.SafetyEditor.InternalCrc;
+using PELTELOR.ElreVia.SafetyEditor.InternalCrc;
 
 namespace _3S.ElreVia.Safety
 {

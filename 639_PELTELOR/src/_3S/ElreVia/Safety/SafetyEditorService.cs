@@ -10,23 +10,23 @@ namespace _3S.ElreVia.Safety
     using PELTELOR.ElreVia.Controls;
     using PELTELOR.ElreVia.Controls.Collections;
 	using _3S.ElreVia.Safety.Application;
-	using _3S.ElreVia.Safety.Compiler;
-	using _3S.ElreVia.Safety.Device;
-	using _3S.ElreVia.Safety.Enumeration;
-	using _3S.ElreVia.Safety.Exceptions;
-	using _3S.ElreVia.Safety.Favorites;
-	using _3S.ElreVia.Safety.Library;
-	using _3S.ElreVia.Safety.Local;
+	using PELTELOR.ElreVia.Safety;
+	using PELTELOR.ElreVia.Safety;
+	using PELTELOR.ElreVia.Safety;
+	using PELTELOR.ElreVia.Safety;
+	using PELTELOR.ElreVia.Safety;
+	using PELTELOR.ElreVia.Safety;
+	using PELTELOR.ElreVia.Safety;
 	using PELTELOR.ElreVia.Safety.LogicalIO;
 	using PELTELOR.ElreVia.Safety.POU;
-	using _3S.ElreVia.Safety.Sections;
-	using _3S.ElreVia.Safety.TaskConfig;
+	using PELTELOR.ElreVia.Safety;
+	using PELTELOR.ElreVia.Safety;
     using _3S.ElreVia.Safety.VarDecl;
-	using _3S.ElreVia.Safety.Views;
+	using PELTELOR.ElreVia.Safety;
 
 	using _3S.ElreVia;
 	using _3S.ElreVia.AutoDeclare;
-	using PELTELOR.ElreVia.Automation;
+	using PELTELOR.ElreVia;
 	using PELTELOR.ElreVia.Automation.DeviceEditor;
 	using PELTELOR.ElreVia.Command;
 	using PELTELOR.ElreVia.Core.ComponentModel;
@@ -35,7 +35,7 @@ namespace _3S.ElreVia.Safety
     using PELTELOR.ElreVia.Core;
 	using PELTELOR.ElreVia.Core.Objects;
 	using PELTELOR.ElreVia.Core.Engineering;
-	using PELTELOR.ElreVia.Core.FileSystem;
+	using PELTELOR.ElreVia.Core;
 	using PELTELOR.ElreVia.Core.InputAssistant;
 	using PELTELOR.ElreVia.Core.LanguageModel;
 	using PELTELOR.ElreVia.Core.MessageStore;
@@ -61,7 +61,7 @@ namespace _3S.ElreVia.Safety
     using PELTELOR.ElreVia.MessageService;
     using PELTELOR.ElreVia.MessageStoreWin;
     using PELTELOR.ElreVia.MessageStoreUtilities;
-    using _3S.ElreVia.SafetyChecker;
+    using PELTELOR.ElreVia.SafetyChecker;
     using PELTELOR.ElreVia.Utilities.Controls;
     using APEnvironment = _3S.ElreVia.SafetyEditor.APEnvironment;
 
@@ -864,12 +864,4 @@ namespace _3S.ElreVia.Safety
     }
 
     #endregion class SafetyTreeTableComparer
-
-    internal static class SafetyInstances
-    {
-        internal static ICheckerService CheckerService
-        {
-            get { return SafetyEditor.APEnvironment.SafetyCheckerService; }
-        }
-    }
 }

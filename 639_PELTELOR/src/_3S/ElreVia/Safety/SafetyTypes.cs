@@ -153,7 +153,11 @@ namespace _3S.ElreVia.Safety
         /// <summary>
         /// Basic mode for tasks and function blocks calling tasks, applies to POUs without declaration tables
         /// </summary>
-        InFirmware = 16
+        InFirmware = 16,
+
+        // The names ObjectMetaInfo gives the two modes.
+        Internal = InObject,
+        External = InFirmware
     }
 
     /// <summary>

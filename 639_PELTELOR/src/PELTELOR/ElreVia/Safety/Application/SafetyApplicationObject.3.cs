@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.Safety.Application
     using PELTELOR.ElreVia.Core.Views;
     using PELTELOR.ElreVia.DeviceObject;
     using PELTELOR.ElreVia.SafetyChecker;
-    using _3S.ElreVia.SafetyChecker.CodeChecker;
+    using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
     using PELTELOR.ElreVia.SafetyEditor;
     using PELTELOR.ElreVia.SafetyEditor.PinUtil;
     using PELTELOR.ElreVia.Safety.GVL;

@@ -14,7 +14,7 @@ using PELTELOR.ElreVia.SafetyEditor;
 using PELTELOR.ElreVia.SafetyVersion;
 using PELTELOR.ElreVia.TargetSettings;
 using PELTELOR.ElreVia.PLCLogicObject;
-using PELTELOR.ElreVia.Core.Sign;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.SafetyChecker;
 using PELTELOR.ElreVia.Utilities;
 using System.Diagnostics.CodeAnalysis;

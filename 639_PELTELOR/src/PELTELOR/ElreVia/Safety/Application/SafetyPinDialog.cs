@@ -1,6 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Core.MessageStorage;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using System.ComponentModel;

@@ -5,7 +5,7 @@ using System.Diagnostics.CodeAnalysis;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Safety.Test;
-using _3S.ElreVia.SafetyChecker.CodeChecker;
+using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
 using PELTELOR.ElreVia.SafetyEditor.InternalCrc;
 
 namespace PELTELOR.ElreVia.Safety.Application

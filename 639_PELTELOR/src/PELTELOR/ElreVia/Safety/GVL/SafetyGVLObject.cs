@@ -12,10 +12,10 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Safety.VarDecl;
-using _3S.ElreVia.SafetyChecker.CodeChecker;
+using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
 using PELTELOR.ElreVia.SafetyEditor;
 using PELTELOR.ElreVia.SafetyEditor.CodeFormat;
-using PELTELOR.ElreVia.Safety.IL;
+using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.Safety.Test;
 using PELTELOR.ElreVia.Utilities;
 

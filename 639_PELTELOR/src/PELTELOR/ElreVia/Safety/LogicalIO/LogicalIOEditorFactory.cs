@@ -8,8 +8,8 @@ namespace PELTELOR.ElreVia.Safety.LogicalIO
   using PELTELOR.ElreVia.Core.Components;
   using PELTELOR.ElreVia.Core.Commands;
   using PELTELOR.ElreVia.Core.Forms;
-  using PELTELOR.ElreVia.Core.Appearance;
-  using PELTELOR.ElreVia.Core.Workspace;
+  using PELTELOR.ElreVia.Core;
+  using PELTELOR.ElreVia.Core;
   using PELTELOR.ElreVia.Core.Settings;
   using PELTELOR.ElreVia.Core.UndoManager;
   using PELTELOR.ElreVia.Core.Help;

@@ -5,7 +5,7 @@ using System.Drawing.Printing;
 
 namespace PELTELOR.ElreVia.Safety.LogicalIO
 {
-  using PELTELOR.ElreVia.Printing;
+  using PELTELOR.ElreVia;
 
   /// <summary>
   /// Summary description for LogicalIOPrintPainter.

@@ -26,9 +26,9 @@ using PELTELOR.ElreVia.Utilities;
 
 using PELTELOR.ElreVia.SafetyEditor;
 using PELTELOR.ElreVia.SafetyEditor.CodeFormat;
-using PELTELOR.ElreVia.SafetyEditor.CrossReference;
+using PELTELOR.ElreVia.SafetyEditor;
 using PELTELOR.ElreVia.SafetyEditor.PLCHandling;
-using PELTELOR.ElreVia.SafetyEditor.GVL;
+using PELTELOR.ElreVia.SafetyEditor;
 using PELTELOR.ElreVia.SafetyEditor.TargetSettings;
 using PELTELOR.ElreVia.Safety.Test;
 

@@ -6,7 +6,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
     using PELTELOR.ElreVia.Core.LanguageModel;
     using PELTELOR.ElreVia.Core.Objects;
     using PELTELOR.ElreVia.Safety.NWLObject;
-    using _3S.ElreVia.SafetyEditor.APEnvironment;
+    using PELTELOR.ElreVia.SafetyEditor;
     using PELTELOR.ElreVia.Utilities;
 
     // Creates implicite variable declarations for expression

@@ -11,7 +11,7 @@ using PELTELOR.ElreVia.Safety.NWLObject;
 using PELTELOR.ElreVia.SafetyEditor.CodeFormat;
 using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.Safety.VarDecl;
-using PELTELOR.ElreVia.Safety.VarDecl.VarDeclObject;
+using PELTELOR.ElreVia.Safety.VarDecl;
 using PELTELOR.ElreVia.Safety.CppCodeObject;
 using PELTELOR.ElreVia.Engine;
 using PELTELOR.ElreVia.Targetsettings;

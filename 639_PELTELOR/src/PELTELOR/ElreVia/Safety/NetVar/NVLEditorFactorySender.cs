@@ -6,7 +6,7 @@ using PELTELOR.ElreVia.NavigatorControl;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.Editor;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.StandardCommands;
 using PELTELOR.ElreVia.Core.Messaging;

@@ -5,7 +5,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.ObjectsUtilities.Components;
 using PELTELOR.ElreVia.ObjectsWin;
-using PELTELOR.ElreVia.Safety.BaseClasses.Strings;
+using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.SafetyEditor;
 
 namespace PELTELOR.ElreVia.Safety.NetVar

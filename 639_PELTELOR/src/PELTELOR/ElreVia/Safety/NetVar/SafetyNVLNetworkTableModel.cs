@@ -1,6 +1,6 @@
 using PELTELOR.ElreVia.Controls.Controls;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Safety.BaseClasses.Strings;
+using PELTELOR.ElreVia.Safety;
 
 namespace PELTELOR.ElreVia.Safety.NetVar
 {

@@ -1,7 +1,7 @@
 using System;
 using PELTELOR.ElreVia.Controls.Controls;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Safety.BaseClasses.Strings;
+using PELTELOR.ElreVia.Safety;
 
 namespace PELTELOR.ElreVia.Safety.NetVar
 {

@@ -23,7 +23,7 @@ using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.OnlineUI;
 using PELTELOR.ElreVia.ProjectCompare;
-using _3S.ElreVia.SafetyChecker.CodeChecker;
+using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
 using PELTELOR.ElreVia.SafetyEditor;
 using PELTELOR.ElreVia.SafetyEditor.MonUtil;
 using PELTELOR.ElreVia.Utilities;

@@ -19,12 +19,12 @@ using PELTELOR.ElreVia.OnlineUI;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.SafetyEditor;
-using PELTELOR.ElreVia.SafetyEditor.Printing;
+using PELTELOR.ElreVia.SafetyEditor;
 using PELTELOR.ElreVia.SafetyEditor.TargetSettings;
 using PELTELOR.ElreVia.SafetyVersion;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Safety.Application;
-using PELTELOR.ElreVia.Safety.ForcingPanel;
+using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.Safety.VarDecl;
 
 namespace PELTELOR.ElreVia.Safety.NetVar

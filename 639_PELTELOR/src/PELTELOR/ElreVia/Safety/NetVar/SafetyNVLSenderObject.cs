@@ -18,7 +18,7 @@ using PELTELOR.ElreVia.Safety.LogicalIO;
 using PELTELOR.ElreVia.Safety.Test;
 using PELTELOR.ElreVia.Safety.VarDecl;
 using PELTELOR.ElreVia.SafetyChecker;
-using _3S.ElreVia.SafetyChecker.CodeChecker;
+using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
 using PELTELOR.ElreVia.SafetyEditor;
 using PELTELOR.ElreVia.SafetyEditor.CodeFormat;
 using PELTELOR.ElreVia.Utilities;

@@ -10,7 +10,7 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.SafetyEditor;
-using _3S.ElreVia.SafetyChecker.CodeChecker;
+using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
 using PELTELOR.ElreVia.Safety.VarDecl;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Safety.NWLImplementation;

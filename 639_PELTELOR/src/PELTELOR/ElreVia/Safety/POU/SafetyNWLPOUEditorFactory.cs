@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Printing;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core.Undo;
-using PELTELOR.ElreVia.Core.Undo.Extensions;
+using PELTELOR.ElreVia.Core.Undo;
 using PELTELOR.ElreVia.Core.UndoExtensions;
 using PELTELOR.ElreVia.OnlineUI;
 using PELTELOR.ElreVia.Core.Engine;

@@ -13,9 +13,9 @@ using PELTELOR.ElreVia.OptionStorage;
 using PELTELOR.ElreVia.ObjectsWin;
 using PELTELOR.ElreVia.Safety.POU;
 using PELTELOR.ElreVia.Safety.VarDecl;
-using PELTELOR.ElreVia.Safety.ParCom;
-using PELTELOR.ElreVia.Safety.Spy;
-using PELTELOR.ElreVia.Safety.ObjectMgmt;
+using PELTELOR.ElreVia.Safety;
+using PELTELOR.ElreVia.Safety;
+using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.Controls;
 
 namespace PELTELOR.ElreVia.Safety.Test

@@ -18,7 +18,7 @@ using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Controls.Collections;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Engine;
-using _3S.ElreVia.SafetyChecker.CodeChecker;
+using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
 using PELTELOR.ElreVia.Core.Printing;
 using PELTELOR.ElreVia.Controls.Common;
 

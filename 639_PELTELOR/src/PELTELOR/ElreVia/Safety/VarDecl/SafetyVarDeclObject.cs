@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using System.Diagnostics;
-using PELTELOR.ElreVia.Core.Development;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 

@@ -14,7 +14,7 @@ namespace PELTELOR.ElreVia.SafetyEditor.CodeFormat
 
 	[TypeGuid("{E41087E6-C3AF-46CC-88B9-F886F483B5C8}")]
 	[ConditionalActivateMessages("AP.Safety")]
-	internal class SafetyCodeReader : ISafetyCodeReader 
+	internal class SafetyCodeReader : _3S.ElreVia.SafetyEditor.CodeFormat.ISafetyCodeReader 
 	{
 		private const int SIZE_OF_DWORD = 4;
 		private const int BY_ONE_BYTE = 8;

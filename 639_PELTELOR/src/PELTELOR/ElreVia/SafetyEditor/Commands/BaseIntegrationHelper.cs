@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Navigator;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.DeviceObject;

@@ -29,9 +29,9 @@ namespace PELTELOR.ElreVia.SafetyEditor.PinUtil
         /// The section tag is kept in the top byte of the Int32. Example: 0x05000010 yields tag 5,
         /// and the low 24 bits are ignored.
         /// </summary>
-        protected static bool CheckSectionTag(CodeFormat.CodeFormatSectionTags tagExpected, Int32 nTagFromCode)
+        protected static bool CheckSectionTag(CodeFormatSectionTags tagExpected, Int32 nTagFromCode)
         {
-            CodeFormat.CodeFormatSectionTags tagFromCode = (CodeFormat.CodeFormatSectionTags)(255 & (nTagFromCode >> 24));
+            CodeFormatSectionTags tagFromCode = (CodeFormatSectionTags)(255 & (nTagFromCode >> 24));
             bool result = (tagExpected == tagFromCode);
             return result;
         }

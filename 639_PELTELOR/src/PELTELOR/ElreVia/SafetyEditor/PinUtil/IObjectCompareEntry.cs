@@ -1,11 +1,11 @@
 using System;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.EngineWin.View;
+using PELTELOR.ElreVia.EngineWin;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.ObjectsWin;
 using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.SafetyChecker;
-using PELTELOR.ElreVia.SafetyEditor.Checker;
+using PELTELOR.ElreVia.SafetyEditor;
 
 namespace PELTELOR.ElreVia.SafetyEditor.PinUtil
 {

@@ -4,7 +4,7 @@ using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.SafetyChecker;
-using PELTELOR.ElreVia.SafetyEditor.Checker;
+using PELTELOR.ElreVia.SafetyEditor;
 
 namespace PELTELOR.ElreVia.SafetyEditor.PinUtil
 {

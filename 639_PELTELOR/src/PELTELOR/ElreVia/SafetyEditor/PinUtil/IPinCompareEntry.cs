@@ -1,10 +1,10 @@
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.EngineWin.View;
+using PELTELOR.ElreVia.EngineWin;
 using PELTELOR.ElreVia.ObjectsWin;
 using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.SafetyChecker;
 using PELTELOR.ElreVia.SafetyCheckerInterface.Service;
-using PELTELOR.ElreVia.SafetyEditor.Checker;
+using PELTELOR.ElreVia.SafetyEditor;
 
 namespace PELTELOR.ElreVia.SafetyEditor.PinUtil
 {

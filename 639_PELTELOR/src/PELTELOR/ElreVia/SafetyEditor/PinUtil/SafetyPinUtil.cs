@@ -616,11 +616,11 @@ namespace PELTELOR.ElreVia.SafetyEditor.PinUtil
 		public bool CompareObjectLists(byte[] listProject, byte[] listTarget)
 		{
 			// Objektlisten in den neuen internen Compliance-Objektlisteformat konvertieren
-			System.Collections.Generic.List<IObjectEntry> objectListProject =
+			byte[] objectListProject =
 				PinUtilTargetDownload.FromTargetFormat(listProject, "listProject");
 			// The device-side list is read through the compatibility reader, so it can accept a
 			// different format than the project list.
-			System.Collections.Generic.List<IObjectEntry> objectListTarget =
+			byte[] objectListTarget =
 				PinUtilTargetDownload.FromTargetFormatWithCompatibility(listTarget, "listTarget");
 			return EditorPinUtil.CompareObjectLists(objectListProject, objectListTarget);
 		}

@@ -15,12 +15,12 @@ using PELTELOR.ElreVia.Safety.POU;
 using PELTELOR.ElreVia.Safety.GVL;
 using _3S.ElreVia.Safety.NetVar;
 using _3S.ElreVia.SafetyEditor.PinUtil;
-using _3S.ElreVia.Safety.Compiler;
-using _3S.ElreVia.Safety.Wrapper;
+using PELTELOR.ElreVia.Safety;
+using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.DeviceObject;
-using _3S.ElreVia.SafetyChecker;
-using _3S.ElreVia.SafetyChecker.CodeChecker;
+using PELTELOR.ElreVia.SafetyChecker;
+using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
 using _3S.ElreVia.Safety.Test;
 
 

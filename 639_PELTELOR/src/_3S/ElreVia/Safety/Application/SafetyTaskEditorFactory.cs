@@ -4,14 +4,14 @@ using System.Drawing;
 using _3S.ElreVia;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.Storage;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.FileManagement;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Core.Templates;
-using PELTELOR.ElreVia.Core.Dialogs;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Views;
 using _3S.ElreVia.SafetyEditor;
 

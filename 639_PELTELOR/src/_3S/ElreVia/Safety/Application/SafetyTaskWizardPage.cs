@@ -7,7 +7,7 @@ using _3S.ElreVia.Safety;
 
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Actions;
+using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Commands;
 
 namespace _3S.ElreVia.Safety.Application

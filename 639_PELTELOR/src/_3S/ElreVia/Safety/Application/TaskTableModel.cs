@@ -5,9 +5,9 @@ using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Dialogs;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.Templates;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.DeviceObject;
 using _3S.ElreVia.ProjectCompare;
 

@@ -20,7 +20,7 @@ namespace _3S.ElreVia.Safety.NetVar
 	using System.Security.Cryptography;
 
 	using PELTELOR.ElreVia.PlcLogicObject;
-	using _3S.ElreVia.SafetyEditor.UI;
+	using PELTELOR.ElreVia.SafetyEditor;
 	using PELTELOR.ElreVia.CoreSafety;
 	using _3S.ElreVia.GVLObject;
 	using PELTELOR.ElreVia.Core.TargetSettings;
