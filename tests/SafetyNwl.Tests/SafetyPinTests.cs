@@ -12,6 +12,7 @@ namespace SafetyNwl.Tests
    public class SafetyPinTests
    {
       private static readonly Guid SafetyPinUtilTypeGuid = new Guid("{4C18A431-4B02-4E4A-8CCA-6BF8861FAB5F}");
+      private static readonly Guid SafetyCrcCalculatorTypeGuid = new Guid("{20A6DD3D-FC94-471f-829D-DC1210906ACB}");
 
       static SafetyPinTests()
       {
@@ -59,6 +60,23 @@ namespace SafetyNwl.Tests
 
          var pinUtil = (ISafetyPinUtil)ComponentManager.Singleton.CreateInstance(SafetyPinUtilTypeGuid);
          Assert.Throws<ArgumentOutOfRangeException>(() => pinUtil.CompareObjectLists(pin, changed));
+      }
+
+      /// <summary>The checker folds an object's code into the host's CRC calculator dword by dword; the result must be
+      /// the CRC the code writer put behind the pin, which the code reader computes over the bytes.</summary>
+      [Fact]
+      public void TheCheckersDwordByDwordCrcIsThePinsOwn()
+      {
+         byte[] pin = EditorPinUtil.CreatePin("Pin1", null, Objects(), 1u);
+         var calculator = (ISafetyCrcCalculator)ComponentManager.Singleton.CreateInstance(SafetyCrcCalculatorTypeGuid);
+
+         uint uCrc = 0u;
+         for (int i = 0; i < pin.Length - 4; i += 4)
+         {
+            uCrc = calculator.CalculateEther32Crc(uCrc, BitConverter.ToInt32(pin, i));
+         }
+
+         Assert.Equal(BitConverter.ToUInt32(pin, pin.Length - 4), uCrc);
       }
    }
 }
