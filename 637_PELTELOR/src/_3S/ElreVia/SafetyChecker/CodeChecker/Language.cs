@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal;
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions;
-using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.XlsMessages;
+using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.XlsMessages;
 
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
 

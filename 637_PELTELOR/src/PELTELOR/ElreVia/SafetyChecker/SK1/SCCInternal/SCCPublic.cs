@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal
     using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
     using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Execution;
     using PELTELOR.ElreVia.SafetyEditor;
-    using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Common;
+    using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal;
     using _3S.ElreVia.SafetyChecker.CodeChecker;
     using PELTELOR.ElreVia.Core.Objects;
 

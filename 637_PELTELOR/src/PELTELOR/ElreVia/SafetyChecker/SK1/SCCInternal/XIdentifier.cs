@@ -1,7 +1,7 @@
 using System;
 using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Core.FormatLibKeelAsn;
-using PELTELOR.ElreVia.Core.Object;
+using PELTELOR.ElreVia.Core;
 using _3S.ElreVia.SafetyChecker.CodeChecker;
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;

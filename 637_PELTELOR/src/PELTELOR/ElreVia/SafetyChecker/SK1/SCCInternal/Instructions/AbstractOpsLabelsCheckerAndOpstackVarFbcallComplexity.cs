@@ -3,7 +3,7 @@ using System.Text;
 using _3S.ElreVia.SafetyChecker.CodeChecker;
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
-using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Plcopen;
+using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions;
 
 namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Instructions

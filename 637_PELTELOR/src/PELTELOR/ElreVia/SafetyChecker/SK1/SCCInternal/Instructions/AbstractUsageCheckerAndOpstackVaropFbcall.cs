@@ -5,7 +5,7 @@ using _3S.ElreVia.SafetyChecker.CodeChecker;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions;
-using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Plcopen;
+using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal;
 
 namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Instructions
 {

@@ -1,4 +1,4 @@
-using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.CrcHandling;
+using static PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.CrcHandling;
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 using _3S.ElreVia.SafetyChecker.CodeChecker;
 

@@ -1,5 +1,5 @@
 using System.IO;
-using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.CrcHandling;
+using static PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.CrcHandling;
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 using _3S.ElreVia.SafetyChecker.CodeChecker;
 
@@ -20,7 +20,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Parser
 		private long _lCurObjectBeginPos = 0;
 		private long _lCurObjectEndPos = NO_POS;
 
-		internal ObjectStreamReader(byte[] code, long lObjBegin, CrcHandling.CrcHandling crcHandler, Reporter rep, CodeObjectPositions cop)
+		internal ObjectStreamReader(byte[] code, long lObjBegin, CrcHandling crcHandler, Reporter rep, CodeObjectPositions cop)
 		{
 			_formatcheck = new ObjectFormatChecker(rep, cop);
 

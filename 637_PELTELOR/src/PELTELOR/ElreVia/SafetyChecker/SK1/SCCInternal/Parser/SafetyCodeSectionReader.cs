@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 
-using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.CrcHandling;
+using static PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.CrcHandling;
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 using _3S.ElreVia.SafetyChecker.CodeChecker;
 

@@ -9,7 +9,7 @@ namespace _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical
     using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 	using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
 	using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions;
-	using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions.Restrictions;
+	using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions.Restrictions;
 
 	
 	[ConditionalActivateMessages("AP.Safety")]

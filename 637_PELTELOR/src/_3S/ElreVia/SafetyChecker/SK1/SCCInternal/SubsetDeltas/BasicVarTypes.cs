@@ -1,10 +1,10 @@
 namespace _3S.ElreVia.SafetyChecker.SK1.SCCInternal.SubsetDeltas
 {
 	using PELTELOR.ElreVia.ActiveMessageStorage;
-    using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Database;
-	using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Helpers;
+    using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Database;
+	using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal;
 	using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
-	using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Semantics;
+	using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Semantics;
 	using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions;
 
 	using VarMods = _3S.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions.Restrictions;
