@@ -10,3 +10,5 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.StaticChecking { intern
 namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Syntax { internal static class NamespacePlaceholder { } }
 namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions.Restrictions { internal static class NamespacePlaceholder { } }
 namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.XlsMessages { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.MetaData { internal static class NamespacePlaceholder { } }
+namespace AP.Util { internal static class NamespacePlaceholder { } }

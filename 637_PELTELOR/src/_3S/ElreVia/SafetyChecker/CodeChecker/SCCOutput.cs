@@ -57,11 +57,11 @@ namespace _3S.ElreVia.SafetyChecker.CodeChecker
             // but not counted.
             switch (mesg.Severity)
             {
-                case Core.Messages.Severity.ERROR:
-                case Core.Messages.Severity.FATAL:
+                case PELTELOR.ElreVia.Core.Messages.Severity.ERROR:
+                case PELTELOR.ElreVia.Core.Messages.Severity.FATAL:
                     _nNumErrors++;
                     break;
-                case Core.Messages.Severity.WARNING:
+                case PELTELOR.ElreVia.Core.Messages.Severity.WARNING:
                     _nNumWarnings++;
                     break;
                 default:
@@ -96,7 +96,7 @@ namespace _3S.ElreVia.SafetyChecker.CodeChecker
     [ConditionalActivateMessages("AP.Safety")]
     internal class SCCOutputPreparedMessage : IPreparedMessage
     {
-        private     Core.Messages.Severity     _severity;
+        private     PELTELOR.ElreVia.Core.Messages.Severity     _severity;
         private     string                  _stKey;
         private     object[]                _astArgs;
         /// <summary>
@@ -105,7 +105,7 @@ namespace _3S.ElreVia.SafetyChecker.CodeChecker
         /// </summary>
         private     IMessagePosition        _pos;       // we extract it from passed IPositionProvider arg
     
-        public  Core.Messages.Severity Severity
+        public  PELTELOR.ElreVia.Core.Messages.Severity Severity
         {
             get
             {
@@ -131,7 +131,7 @@ namespace _3S.ElreVia.SafetyChecker.CodeChecker
             return _astArgs;
         }
 
-        internal SCCOutputPreparedMessage (Core.Messages.Severity sev, IPositionProvider pp, string stKey, object[] astArgs)
+        internal SCCOutputPreparedMessage (PELTELOR.ElreVia.Core.Messages.Severity sev, IPositionProvider pp, string stKey, object[] astArgs)
         {
             _severity   = sev;
             _stKey      = stKey;

@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal
 		private XIdentifier _identVarname;
 
 		// NOTE:CDaF253 Should be set-once, however such a statement implies sequential programming and might invalidate a miguided lazy-call implementation.
-		private CodeChecker.SCCOutputPosition _declpos;
+		private _3S.ElreVia.SafetyChecker.CodeChecker.SCCOutputPosition _declpos;
 		// NOTE:CDaF253 Should be set-once, however such a statement implies sequential programming and might invalidate a miguided lazy-call implementation.
 		private FullScope _scopeInDeclEntry;
 		// NOTE:CDaF253 Should be set-once, however such a statement implies sequential programming and might invalidate a miguided lazy-call implementation.
@@ -39,13 +39,13 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal
 		private int _nCalls;
 
 		// This is an element of the trace: There exists a prior instruction that jumps to it. (2a) is satisfied.
-		private CodeChecker.SCCOutputPosition _posFirstReadUse;
+		private _3S.ElreVia.SafetyChecker.CodeChecker.SCCOutputPosition _posFirstReadUse;
 		// This is an element of the trace: There exists a prior instruction that jumps to it. (2b) is satisfied.
-		private CodeChecker.SCCOutputPosition _posFirstLValueUse;
+		private _3S.ElreVia.SafetyChecker.CodeChecker.SCCOutputPosition _posFirstLValueUse;
 		// This is an element of the trace: There exists a prior instruction that jumps to it. (2c) is satisfied.
-		private CodeChecker.SCCOutputPosition _posFirstCalleeUse;
+		private _3S.ElreVia.SafetyChecker.CodeChecker.SCCOutputPosition _posFirstCalleeUse;
 		// This is an element of the trace: There exists a prior instruction that jumps to it. (2c) is satisfied and the call is not implicit.
-		private CodeChecker.SCCOutputPosition _posFirstCalleeUseInUserCode;
+		private _3S.ElreVia.SafetyChecker.CodeChecker.SCCOutputPosition _posFirstCalleeUseInUserCode;
 
 		internal XIdentifier VarIdent
 		{
@@ -165,7 +165,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal
 		}
 
 
-		public CodeChecker.SCCOutputPosition PPosition
+		public _3S.ElreVia.SafetyChecker.CodeChecker.SCCOutputPosition PPosition
 		{
 			get => _declpos;
 		}
@@ -263,22 +263,22 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal
 			get => _nImported > 0;
 		}
 
-		internal CodeChecker.SCCOutputPosition FirstReadUse
+		internal _3S.ElreVia.SafetyChecker.CodeChecker.SCCOutputPosition FirstReadUse
 		{
 			get => _posFirstReadUse;
 		}
 
-		internal CodeChecker.SCCOutputPosition FirstLValueUse
+		internal _3S.ElreVia.SafetyChecker.CodeChecker.SCCOutputPosition FirstLValueUse
 		{
 			get => _posFirstLValueUse;
 		}
 
-		internal CodeChecker.SCCOutputPosition FirstCalleeUse
+		internal _3S.ElreVia.SafetyChecker.CodeChecker.SCCOutputPosition FirstCalleeUse
 		{
 			get => _posFirstCalleeUse;
 		}
 
-		internal CodeChecker.SCCOutputPosition FirstCalleeUseInUserCode
+		internal _3S.ElreVia.SafetyChecker.CodeChecker.SCCOutputPosition FirstCalleeUseInUserCode
 		{
 			get => _posFirstCalleeUseInUserCode;
 		}

@@ -8,7 +8,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Instructions
 	/// Counts networks per section and calls per network, and warns about empty, commented-out or
 	/// oversized networks and sections against the configured limits.
 	/// </summary>
-	[PELTELOR.ElreVia.Core.IL4Check.ConditionalActivateMessages("AP.Safety")]
+	[ConditionalActivateMessages("AP.Safety")]
 	internal abstract class AbstractComplexityCheckerAndOpstackVarFbcall : AbstractUsageCheckerAndOpstackVaropFbcall
 	{
 		#region constructor

@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Instructions{
 /// <summary>
 /// Implements FB-call handler and nested stack for operands on VAROP.
 /// </summary>
-[PELTELOR.Code.ConditionalActivateMessages("AP.Safety")]
+[ConditionalActivateMessages("AP.Safety")]
 abstract internal class AbstractFbcallCheckerAndOpstackVarop
   : AbstractAccessChecker{
   /// <summary>
@@ -19,7 +19,7 @@ abstract internal class AbstractFbcallCheckerAndOpstackVarop
   ///   use outer nesting level.
   /// Additionally, we need call nesting level info.
   /// </summary>
-  [PELTELOR.Code.ConditionalActivateMessages("AP.Safety")]
+  [ConditionalActivateMessages("AP.Safety")]
   private class CallNestingEntry{
     /// <summary>
     /// member nesting level: available call input assigns, mapped by input decl. variable
@@ -432,7 +432,7 @@ protected void FbcallAddInput(AbstractDeclarationProvider dproTgt, IOperand opSr
     /// Checker for variable access instructions operations. 
     /// operations outside initialization do not point into locations, only reads and writes values.
     /// </summary>
-    [PELTELOR.Code.ConditionalActivateMessages("AP.Safety")]
+    [ConditionalActivateMessages("AP.Safety")]
     abstract internal class AbstractAccessChecker:AbstractOpstackChecker{
       protected AbstractDeclarationProvider GetDeclarationInObject(int nVarRef,IStringTable strtab,Reporter rep,DeclarationCursor dcurLocal){
 // there was a free variable reference. handle error:

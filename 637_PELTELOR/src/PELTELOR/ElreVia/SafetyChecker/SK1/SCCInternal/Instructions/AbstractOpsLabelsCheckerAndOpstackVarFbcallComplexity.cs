@@ -12,7 +12,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Instructions
 	/// Base for instruction checkers that adds conversion, multiplexer and jump-label checks on top
 	/// of the complexity and usage checks inherited from the base classes.
 	/// </summary>
-	[PELTELOR.ElreVia.Core.IL4Check.ConditionalActivateMessages("AP.Safety")]
+	[ConditionalActivateMessages("AP.Safety")]
 	internal abstract class AbstractOpsLabelsCheckerAndOpstackVarFbcallComplexity : AbstractComplexityCheckerAndOpstackVarFbcall
 	{
 		#region constructor

@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Instructions
 	/// Tracks jumps, labels and FB calls within a section. It reports FBs called twice or after a
 	/// jump, FB outputs read before their call, and feedback writes within a network.
 	/// </summary>
-	[PELTELOR.ElreVia.Core.IL4Check.ConditionalActivateMessages("AP.Safety")]
+	[ConditionalActivateMessages("AP.Safety")]
 	internal abstract class AbstractUsageCheckerAndOpstackVaropFbcall : AbstractFbcallCheckerAndOpstackVarop
 	{
 		#region constructor

@@ -101,7 +101,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions 
             return bAllowed;
         }
         
-        private static bool MyPredeftypeAllowsVar (SubsetDeltas.ISubsetVarTypes subset, VarUse use, ScopeBase scopeDecl, FullScope scopeDefn, TypeClass tcEffective, out string outErrkeyVarXTypeT)
+        private static bool MyPredeftypeAllowsVar (_3S.ElreVia.SafetyChecker.SK1.SCCInternal.SubsetDeltas.ISubsetVarTypes subset, VarUse use, ScopeBase scopeDecl, FullScope scopeDefn, TypeClass tcEffective, out string outErrkeyVarXTypeT)
         {
             bool                    bAllowed;
 
@@ -145,7 +145,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions 
 
             return bAllowed;
         }
-        private static void MyIntDintAllowsVar (SubsetDeltas.ISubsetVarTypes subset, ScopeBase scopeDecl, ScopeModifier modDefn, out string outErrkeyVarXTypeT)
+        private static void MyIntDintAllowsVar (_3S.ElreVia.SafetyChecker.SK1.SCCInternal.SubsetDeltas.ISubsetVarTypes subset, ScopeBase scopeDecl, ScopeModifier modDefn, out string outErrkeyVarXTypeT)
         {
             bool                    bReadonly;
 
@@ -155,7 +155,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions 
             else
                 outErrkeyVarXTypeT = subset.ChkNumericVarNonsubDecl(bReadonly);
         }
-        private static void MyTimeAllowsVar (SubsetDeltas.ISubsetVarTypes subset, VarUse use, ScopeBase scopeDecl, ScopeBase scopeDefn, ScopeModifier modDefn, out string outErrkeyVarXTypeT)
+        private static void MyTimeAllowsVar (_3S.ElreVia.SafetyChecker.SK1.SCCInternal.SubsetDeltas.ISubsetVarTypes subset, VarUse use, ScopeBase scopeDecl, ScopeBase scopeDefn, ScopeModifier modDefn, out string outErrkeyVarXTypeT)
         {
             bool                    bReadonly;
             bool                    bSubAccess;
@@ -207,7 +207,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions 
                 throw new InternalLogicErrorException(CodesClass.Scopes);
             }
         }
-        private static void MyWordAllowsVar (SubsetDeltas.ISubsetVarTypes subset, ScopeBase scopeDecl, ScopeBase scopeDefn, ScopeModifier modDefn, out string outErrkeyVarXTypeT)
+        private static void MyWordAllowsVar (_3S.ElreVia.SafetyChecker.SK1.SCCInternal.SubsetDeltas.ISubsetVarTypes subset, ScopeBase scopeDecl, ScopeBase scopeDefn, ScopeModifier modDefn, out string outErrkeyVarXTypeT)
         {
             bool                    bReadonly;
 
@@ -253,7 +253,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions 
                 throw new InternalLogicErrorException(CodesClass.Scopes);
             }
         }
-        private static void MyByteDwordAllowsVar (SubsetDeltas.ISubsetVarTypes subset, ScopeBase scopeDecl, ScopeBase scopeDefn, ScopeModifier modDefn, out string outErrkeyVarXTypeT)
+        private static void MyByteDwordAllowsVar (_3S.ElreVia.SafetyChecker.SK1.SCCInternal.SubsetDeltas.ISubsetVarTypes subset, ScopeBase scopeDecl, ScopeBase scopeDefn, ScopeModifier modDefn, out string outErrkeyVarXTypeT)
         {
             bool                    bAtIO;
 

@@ -7,7 +7,7 @@ namespace _3S.ElreVia.SafetyChecker.SK1.SCCInternal.SubsetDeltas
 	using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Semantics;
 	using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions;
 
-	using VarMods = _3S.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions.Restrictions;
+	using VarMods = PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions.Restrictions;
 
 
 	[ConditionalActivateMessages("AP.Safety")]
