@@ -3,49 +3,6 @@
 // its rules ask about.
 namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal
 {
-   /// <summary>A fault of the code's encoding; its number goes into the report.</summary>
-   internal enum Encode
-   {
-      None,
-      AutoCorrectExtendNonExtendableOpI42,
-      FbcallAmbigVal,
-      FbcallCalleeNotVar,
-      FbcallInputAssignToOtherVars,
-      FbcallInvokeWithoutCallBegin,
-      FbcallNoOutValI68a,
-      FbcallNonOutAsVal,
-      FbcallOutputReadFromOtherVars,
-      FbcallUnconnectedI34b,
-      FbcallUniquePinsI65,
-      FbcallUnterminated,
-      ImplicitAdrUsedAsValue,
-      ImplicitCodeLMMInOutParamNotEqual,
-      ImplicitCodeLMMInOutXNotAssigned,
-      ImplicitCodeLMMLValueForVarinout,
-      ImplicitCodeSubInitValTypeMismatch,
-      ImplicitDeclLMMStructInitXOnlyInput,
-      ImplicitDeclSubvarNameMustBePath,
-      ImplicitDeclSubvarNotNestedL55,
-      InputFilterObjectNameL01bc,
-      MuxCaseOrder,
-      MuxInitval,
-      MuxSizeMismatchLastCase,
-      MuxStartCase,
-      MuxTooFewCasesI42,
-      MuxUnterminated,
-      ParseDupIdTableEntry,
-      ParseMissesSection,
-      ParseSectfmtverForbidsAppendix,
-      ParseSectfmtverForbidsNewCode,
-      ParseSectionUnexpected,
-      PopWithoutPushI35xI41,
-      UndefinedStringId,
-      UndefinedValueId,
-      UnproduceableInternalFlagsCombination,
-      UnproduceableScopeCombinationV21xV22xV25xV27,
-      UnproduceableUserScopeV19,
-   }
-
    /// <summary>A warning; the checker parameters switch all but NoEffect and UserLimit.</summary>
    internal enum Warn
    {
@@ -96,5 +53,51 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal
       TwoAppObjInBuildA00b,
       TwoTaskInBuildA02b,
       NonFBInLibA03,
+   }
+}
+
+namespace _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis
+{
+   /// <summary>A fault of the code's encoding; its number goes into the report.</summary>
+   internal enum Encode
+   {
+      None,
+      AutoCorrectExtendNonExtendableOpI42,
+      FbcallAmbigVal,
+      FbcallCalleeNotVar,
+      FbcallInputAssignToOtherVars,
+      FbcallInvokeWithoutCallBegin,
+      FbcallNoOutValI68a,
+      FbcallNonOutAsVal,
+      FbcallOutputReadFromOtherVars,
+      FbcallUnconnectedI34b,
+      FbcallUniquePinsI65,
+      FbcallUnterminated,
+      ImplicitAdrUsedAsValue,
+      ImplicitCodeLMMInOutParamNotEqual,
+      ImplicitCodeLMMInOutXNotAssigned,
+      ImplicitCodeLMMLValueForVarinout,
+      ImplicitCodeSubInitValTypeMismatch,
+      ImplicitDeclLMMStructInitXOnlyInput,
+      ImplicitDeclSubvarNameMustBePath,
+      ImplicitDeclSubvarNotNestedL55,
+      InputFilterObjectNameL01bc,
+      MuxCaseOrder,
+      MuxInitval,
+      MuxSizeMismatchLastCase,
+      MuxStartCase,
+      MuxTooFewCasesI42,
+      MuxUnterminated,
+      ParseDupIdTableEntry,
+      ParseMissesSection,
+      ParseSectfmtverForbidsAppendix,
+      ParseSectfmtverForbidsNewCode,
+      ParseSectionUnexpected,
+      PopWithoutPushI35xI41,
+      UndefinedStringId,
+      UndefinedValueId,
+      UnproduceableInternalFlagsCombination,
+      UnproduceableScopeCombinationV21xV22xV25xV27,
+      UnproduceableUserScopeV19,
    }
 }

@@ -9,6 +9,7 @@ using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Declarations;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Instructions;
 using _3S.ElreVia.SafetyEditor;
 using _3S.ElreVia.SafetyChecker.Test;
+using Global = PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Global;
 
 
 namespace _3S.ElreVia.SafetyChecker.CodeChecker

@@ -401,6 +401,8 @@ namespace _3S.ElreVia.SafetyEditor.CodeFormat
     [ConditionalActivateMessages( "AP.Safety" )]
     public enum SafetyOpCodes : uint
     {
+        // Bit 31: the line is commented out (the checker reads such lines but does not check them).
+        Commented   = 0x80000000,
         /// <summary>
         /// CRC
         /// </summary>

@@ -7,6 +7,7 @@ using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Semantic;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Syntax;
+using Rules = _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical.Rules;
 
 namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal
 {

@@ -2,6 +2,7 @@ using System;
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Declarations;
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
+using Rules = _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Global.Rules;
 
 namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Global;
 

@@ -5,6 +5,7 @@ using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions;
+using Rules = _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical.Rules;
 
 namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Instructions
 {

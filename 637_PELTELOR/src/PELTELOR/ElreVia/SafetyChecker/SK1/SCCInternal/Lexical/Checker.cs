@@ -1,5 +1,6 @@
 using System;
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
+using Rules = _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical.Rules;
 
 namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical
 {

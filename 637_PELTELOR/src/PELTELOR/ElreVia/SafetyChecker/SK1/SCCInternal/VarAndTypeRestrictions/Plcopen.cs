@@ -1,4 +1,5 @@
 using System;
+using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
 
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;       // ReservedNames.ClassifyReservedFbName()
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.SubsetDeltas;  // delta checks
