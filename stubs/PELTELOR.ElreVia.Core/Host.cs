@@ -129,6 +129,8 @@ namespace PELTELOR.ElreVia.Core.Messages
       DetailedInfo,
       // Read by the cross-reference view (404).
       Informational = Information,
+      // The names the safety checker (637) reports under: the same severities.
+      FATAL = FatalError, Fatal = FatalError, ERROR = Error, WARNING = Warning,
       CustomSeverity,
       // The plain debug message of the safety online part (641).
       Mesg = Text

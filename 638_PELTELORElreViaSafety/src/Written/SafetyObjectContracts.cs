@@ -25,6 +25,8 @@ namespace PELTELOR.ElreVia.Safety
    [ReleasedInterface]
    public interface ISafetyApplicationObject : ISafetyCodeObject
    {
+      /// <summary>The parameters the application's code is checked with (the checker's NVL checks read them).</summary>
+      ICheckerParams CheckerParams { get; }
    }
 
    /// <summary>One line of a safety declaration table.</summary>

@@ -18,7 +18,14 @@ namespace PELTELOR.ElreVia.SafetyChecker.CodeChecker
       SafetyFunctionBlockImplementationLd,
       SafetyFunctionImplementationSdt,
       SafetyProgram,
-      SafetyInformalProgram
+      SafetyInformalProgram,
+      // The classes the checker's language service (637) tells apart.
+      GVL,
+      PRG,
+      PRGSUB,
+      FBSUB,
+      FBSUB5X,
+      FBAR
    }
 
    /// <summary>Where an application's code objects stand in its code stream.</summary>

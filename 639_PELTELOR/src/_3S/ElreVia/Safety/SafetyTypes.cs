@@ -27,7 +27,10 @@ namespace _3S.ElreVia.Safety
         /// <summary>
         /// External code level: contains no info, CRCs are provided by system (library functions)
         /// </summary>
-        External
+        External,
+        // The names the safety checker (637) gives: the PLCopen basic level, and no level read yet.
+        PlcopenXml = Basic,
+        MASK = 0x0F
     };
 
     /// <summary>
@@ -50,7 +53,10 @@ namespace _3S.ElreVia.Safety
         /// <summary>
         /// May be called only by IO driver modules (task API)
         /// </summary>
-        Ioapi
+        Ioapi,
+        // The names the safety checker (637) gives: a POU for the I/O API only, and no usage read yet.
+        IoapiOnly = Ioapi,
+        MASK = 0x0F
     };
 
     /// <summary>

@@ -56,7 +56,7 @@ namespace _3S.ElreVia.SafetyChecker.CodeChecker
             Reporter                    rep         = new Reporter();
             // Position provider with no object, used for messages that belong to the whole
             // application rather than to one object.
-            IPositionProvider           ppGlobEnv   = new PositionProvider(null);
+            IPositionProvider           ppGlobEnv   = new PositionProvider((SCCOutputPosition)null);
     
             /*  check CRC, parse binary  */
             try

@@ -7,6 +7,7 @@ using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.XlsMessages;
 
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
+using Rules = _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical.Rules;
 
 namespace _3S.ElreVia.SafetyChecker.CodeChecker
 {

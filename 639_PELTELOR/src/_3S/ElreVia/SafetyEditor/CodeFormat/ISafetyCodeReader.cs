@@ -554,7 +554,10 @@ namespace _3S.ElreVia.SafetyEditor.CodeFormat
         /// <summary>
         /// Check value
         /// </summary>
-        ChkVal      = 0x3A000000
+        ChkVal      = 0x3A000000,
+        // The names the safety checker (637) gives the IEC operators.
+        IecNot = NotOpCode, IecAnd = AndOpCode, IecOr = OrOpCode, IecXor = XorOpCode,
+        IecAdd = Add, IecSub = SubOpCode, IecMul = Mul, IecDiv = Div, IecSel = Sel
     }
 
     /// <summary>

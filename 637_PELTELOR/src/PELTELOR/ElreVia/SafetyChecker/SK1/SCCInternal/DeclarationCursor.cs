@@ -157,7 +157,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal
 		}
 
 		// Out   PEntry, PAttribs
-		internal bool MoveNext(bool bAlsoOutcommented)
+		internal bool MoveNext(bool bAlsoOutcommented = false)
 		{
 			// ANALOGOUS: Ampel80 NextNameCache1Entry(), NextNameCache0Entry()
 			MyRawMoveNext();

@@ -175,7 +175,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal
 			}
 		}
 
-		internal bool MoveNext(bool bAlsoOutcommented)
+		internal bool MoveNext(bool bAlsoOutcommented = false)
 		{
 			MyRawMoveNext();
 

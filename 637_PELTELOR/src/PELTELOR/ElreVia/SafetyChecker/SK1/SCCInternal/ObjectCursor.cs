@@ -205,7 +205,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal
 		}
 
 		// In   iterate each object          Out   pObject, pPositions, pAttribs
-		internal bool MoveNext(bool bAlsoMalformatted)
+		internal bool MoveNext(bool bAlsoMalformatted = false)
 		{
 			// ANALOGOUS: Ampel80 AccessMemberInformation(pObjMgr->GetNextObjPosition());
 			MyRawMoveNext();

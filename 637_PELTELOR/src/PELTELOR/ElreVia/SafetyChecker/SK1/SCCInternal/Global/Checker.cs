@@ -67,7 +67,7 @@ internal static class Checker
 		// similar name clash.
 		bool flag = false;
 		bool flag2 = Rules.WarnObjectLimits(objectMetaInfo.Level, opro.PIsLibraryElement);
-		for (ocurBack.MoveNext(bSkipLocalScope: false); ocurBack.Valid; ocurBack.MoveNext(bSkipLocalScope: false))
+		for (ocurBack.MoveNext(false); ocurBack.Valid; ocurBack.MoveNext(false))
 		{
 			IObjectMetaInfo objectMetaInfo2 = ocurBack.PObject.ObjectMetaInfo;
 			if (bCheckNameConflicts)
@@ -148,7 +148,7 @@ internal static class Checker
 		bool flag2 = false;
 		bool flag3 = false;
 		ObjectCursor allObjects = appcontext.AllObjects;
-		for (allObjects.MoveNext(bSkipLocalScope: false); allObjects.Valid; allObjects.MoveNext(bSkipLocalScope: false))
+		for (allObjects.MoveNext(false); allObjects.Valid; allObjects.MoveNext(false))
 		{
 			num++;
 			string cultRest;

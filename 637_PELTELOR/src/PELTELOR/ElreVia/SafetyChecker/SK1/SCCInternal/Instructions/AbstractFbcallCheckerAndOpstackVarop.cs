@@ -245,7 +245,7 @@ protected override void OnCalling(SafetyCodeLevel level, VarOperand opCallee,
         string stErrCategory;
         // Only declarations that scope rules allow as inputs at this level are required; others
         // are skipped whether assigned or not.
-        if(ScopeViewCheck.Input==RestrictAccess.InputAssignableByDefnScope(level,cursorCallee.PDecl.BaseScope, out stErrCategory)){// type state check
+        if(Access.WRequired==RestrictAccess.InputAssignableByDefnScope(level,cursorCallee.PDecl.BaseScope, out stErrCategory)){// type state check
           if(!arErrnameFoundInput.Contains(cursorCallee.PVarnameKey)){
             string descErrCtxt; 
             Encode obkey;

@@ -67,7 +67,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions
     internal static bool ReadRequiresCallItsAggregate(DeclarationAttributes attr) 
     {
       string s;
-      return (RestrictAccess.ReadableByScope(ReadType.CallOutPin, attr, out s) != ReadSpecificAccess.Denied &&
+      return (RestrictAccess.ReadableByScope(ReadType.CallOutPin, attr, out s) != Access.EForbidden &&
               attr.VarSubAggregateRef != null &&
               attr.VarSubAggregateRef.PDefn.Modifier != ScopeModifier.IOAPI);
     }

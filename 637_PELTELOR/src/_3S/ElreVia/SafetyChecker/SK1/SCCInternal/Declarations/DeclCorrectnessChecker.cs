@@ -233,17 +233,17 @@ namespace _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Declarations
 						string st = declattr.VarIdent.VisibleName;
 						st = st.Replace (CONFIGBYTE_INFIX,CONFIGBYTE_INFIX_SUBST_FOR_CHECK);
 						
-						SCCInternal.Lexical.Checker.CheckObjnameIdentifier (contextlevel,st,_rep,_pp,Encode.InputFilterObjectNameL01bc);
+						PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical.Checker.CheckObjnameIdentifier (contextlevel,st,_rep,_pp,Encode.InputFilterObjectNameL01bc);
 					}
 					else
 					{
-						SCCInternal.Lexical.Checker.CheckVarOrLabelIdentifier (stDeclVarname, _rep, _pp, "L01aef_I35_I41_LMMIdentifierExpectedX");
+						PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical.Checker.CheckVarOrLabelIdentifier (stDeclVarname, _rep, _pp, "L01aef_I35_I41_LMMIdentifierExpectedX");
 					}
 					break;
 				case ScopeBase.VAR_INPUT:
 				case ScopeBase.VAR_OUTPUT:
 				case ScopeBase.VAR_IN_OUT:
-					SCCInternal.Lexical.Checker.CheckVarOrLabelIdentifier (stDeclVarname, _rep, _pp, "L01aef_I35_I41_LMMIdentifierExpectedX");
+					PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical.Checker.CheckVarOrLabelIdentifier (stDeclVarname, _rep, _pp, "L01aef_I35_I41_LMMIdentifierExpectedX");
 					break;
 				// Sub-variables must be written as a single-level component path such as
 				// "inst.elem"; a path like "inst.a.b" is rejected because the element reference
@@ -388,7 +388,7 @@ namespace _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Declarations
 				bContextPossiblyLatest = bContextIsLatest | _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Global.Rules.WarnObjectLimits (objanother.ObjectMetaInfo.Level,ocurBack.PIsLibraryElement);
 				
 				
-				if (!bDeclConflictingWithObject || _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Global.Checker.CheckVarToObjectConflict (dpro,declattr,contextinfo,bContextIsLibraryElement,attObjOther.ObjectIdent,ocurBack,_rep)) 
+				if (!bDeclConflictingWithObject || PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Global.Checker.CheckVarToObjectConflict (dpro,declattr,contextinfo,bContextIsLibraryElement,attObjOther.ObjectIdent,ocurBack,_rep)) 
 				{
 					
 				}
@@ -546,7 +546,7 @@ namespace _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Declarations
 			
 			// An illegal type identifier ends the check before any reference count or
 			// type-reference link is recorded.
-			if (!SCCInternal.Lexical.Checker.CheckFbrefIdentifier (contextinfo.Level, stThisFbtype, _rep, _pp, "L01d_LMMTypeExpectedX"))
+			if (!PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical.Checker.CheckFbrefIdentifier (contextinfo.Level, stThisFbtype, _rep, _pp, "L01d_LMMTypeExpectedX"))
 			{
 				return null;
 			}
@@ -709,12 +709,12 @@ namespace _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Declarations
 					{
 						// The value is checked even when the declared type was rejected;
 						// bDeclTypeIsOk tells the value check that the type is unreliable.
-						SCCInternal.Lexical.Checker.CheckValueLegalAndAllowed (true,bDeclTypeIsOk,contextlevel,nInitValID,valtab,_rep,_pp);
+						PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical.Checker.CheckValueLegalAndAllowed (true,bDeclTypeIsOk,contextlevel,nInitValID,valtab,_rep,_pp);
 						
 						TypeClass tyclassInit = valtab.GetValueType (nInitValID);
 						// A mismatch here can only come from generated code, so it is thrown as an
 						// encoding fault rather than reported to the user.
-						if (!SCCInternal.Instructions.FlowRules.IsValueAssignableTo(tyclassInit,btpEffectiveVarType.PTypeclass))
+						if (!PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Instructions.FlowRules.IsValueAssignableTo(tyclassInit,btpEffectiveVarType.PTypeclass))
 						{
 							throw new ObjectEncodingException (_pp,Encode.ImplicitCodeSubInitValTypeMismatch,(Object)btpEffectiveVarType.PTypeclass);
 						}

@@ -28,7 +28,7 @@ namespace _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Declarations
             // A missing section is judged by the total, so an object with only commented-out
             // declarations lands in the else branch and gets the commented-out warning.
             if (nEffectiveUserDeclarations + nOutcommentedDeclarations == 0
-                && Rules.WarnNoUserDeclarationsAtAll(opro, out msg))
+                && Global.Rules.WarnNoUserDeclarationsAtAll(opro, out msg))
             {
                 // A task with no declarations at all is an error; every other object type only
                 // gets a NoEffect warning.
@@ -42,7 +42,7 @@ namespace _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Declarations
                 string msg2;
 
                 if (nOutcommentedDeclarations > 0
-                    && Rules.WarnOutcommentedDeclarations(mi.Type, out msg2))
+                    && Global.Rules.WarnOutcommentedDeclarations(mi.Type, out msg2))
                 {
                     rep.UserWarning(Warn.Outcommented, p, msg2, nOutcommentedDeclarations);
                 }
@@ -50,7 +50,7 @@ namespace _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Declarations
 
             // A limit of zero or less turns the count check off. Only effective declarations count
             // toward it, so commented-out ones never push an object over the limit.
-            if (Rules.WarnObjectLimits(mi.Level, opro.PIsLibraryElement)
+            if (Global.Rules.WarnObjectLimits(mi.Level, opro.PIsLibraryElement)
                 && chkparms.MaxNumUserDeclarations > 0
                 && nEffectiveUserDeclarations > chkparms.MaxNumUserDeclarations) 
             {
@@ -76,7 +76,7 @@ namespace _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Declarations
 
             // The cursor must be advanced before Valid is first checked; MoveNext with empty false
             // steps past empty declaration entries.
-            dcur.MoveNext(empty: false);
+            dcur.MoveNext(false);
             while (dcur.Valid) {
                 // Exported globals are left to CheckUselessGlobalDeclarations, which keeps any
                 // declaration from being checked by both methods.
@@ -85,7 +85,7 @@ namespace _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Declarations
                 } else {
                     MyCheckUseless(dcur, rep);
                 }
-                dcur.MoveNext(empty: false);
+                dcur.MoveNext(false);
             }
         }
 
@@ -96,7 +96,7 @@ namespace _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Declarations
             if (dcur == null) throw new ArgumentNullException("dcur");
             if (rep == null) throw new ArgumentNullException("rep");
 
-            dcur.MoveNext(empty: false);
+            dcur.MoveNext(false);
             while (dcur.Valid) {
                 if (!Rules.IecIsExportedGlobal(dcur.PDecl)) {
                     // local or retain non CFC program => false positive
@@ -109,7 +109,7 @@ namespace _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Declarations
                         MyCheckUseless(dcur, rep);
                     }
                 }
-                dcur.MoveNext(empty: false);
+                dcur.MoveNext(false);
             }
         }
 

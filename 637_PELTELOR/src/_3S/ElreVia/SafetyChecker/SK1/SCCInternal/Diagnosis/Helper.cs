@@ -1,6 +1,8 @@
 using System;
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Declarations;
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
+using Rules = _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Declarations.Rules;
+using Checker = PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical.Checker;
 
 namespace _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis
 {

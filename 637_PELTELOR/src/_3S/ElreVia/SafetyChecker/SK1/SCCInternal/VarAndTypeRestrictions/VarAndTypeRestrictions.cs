@@ -25,7 +25,8 @@ namespace _3S.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions
     internal enum ReadType
     {
         OperandTree,
-        CallOutPin
+        CallOutPin,
+        CopyVarOutputPin
     }
 
     /// <summary>
@@ -36,6 +37,7 @@ namespace _3S.ElreVia.SafetyChecker.SK1.SCCInternal.VarAndTypeRestrictions
     {
         Decl,
         ConstInputAssign,
-        OtherReadWrite
+        OtherReadWrite,
+        CallInPinAssignDefaultInit
     }
 }
