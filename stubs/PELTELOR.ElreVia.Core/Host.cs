@@ -127,11 +127,11 @@ namespace PELTELOR.ElreVia.Core.Messages
       OptionalError,
       // The detail lines the GVL object (413) adds below a message.
       DetailedInfo,
+      CustomSeverity,
       // Read by the cross-reference view (404).
       Informational = Information,
       // The names the safety checker (637) reports under: the same severities.
       FATAL = FatalError, Fatal = FatalError, ERROR = Error, WARNING = Warning,
-      CustomSeverity,
       // The plain debug message of the safety online part (641).
       Mesg = Text
    }
