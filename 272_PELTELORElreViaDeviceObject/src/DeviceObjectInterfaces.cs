@@ -90,27 +90,20 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IParameter16 : IParameter15, IParameter4, IDataElement8
 	{
-		// Whether and when the parameter's channel is mapped (the EtherCAT editor, 035, sets both).
-		bool AlwaysMapping { get; set; }
-
+		// When the parameter's channel is mapped (the EtherCAT editor, 035, sets it and IParameter15's AlwaysMapping).
 		AlwaysMappingMode AlwaysMappingMode { get; set; }
 	}
 
 	[ReleasedInterface]
 	public interface IParameterSet5 : IParameterSet
 	{
-		/// <summary>Brackets a batch of changes (the CIP editor's mapping creators, 034).</summary>
+		/// <summary>Brackets a batch of changes, told as one (the CIP editor's mapping creators, 034; the EtherCAT editor, 035).</summary>
 		void BeginUpdate();
 
 		void EndUpdate();
 
 		// The members the soft plc parameter devices (627) call: the named sections of the set.
 		IStringTable StringTable { get; }
-
-		// Changes between these two calls are told as one (the EtherCAT editor, 035).
-		void BeginUpdate();
-
-		void EndUpdate();
 
 		IParameterSection2[] GetTopLevelSections();
 
@@ -323,18 +316,13 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[ReleasedInterface]
 	public interface IIoMapping
 	{
-		/// <summary>Whether the IEC address of the channel is given by the host (the CIP editor, 034, keeps a manual one).</summary>
+		/// <summary>Whether the IEC address of the channel is given by the host (the CIP editor, 034, keeps a manual one; the EtherCAT editor, 035, sets both).</summary>
 		bool AutomaticIecAddress { get; set; }
 
 		string IecAddress { get; set; }
 
 		/// <summary>The variables mapped to the channel (the EtherCAT plug-in, 619, renames them).</summary>
 		IVariableMappingCollection VariableMappings { get; }
-
-		// The channel's IEC address and whether the address is given automatically (the EtherCAT editor, 035).
-		string IecAddress { get; set; }
-
-		bool AutomaticIecAddress { get; set; }
 	}
 
 	[ReleasedInterface]

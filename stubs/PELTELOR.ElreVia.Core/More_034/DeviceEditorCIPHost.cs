@@ -165,9 +165,13 @@ namespace PELTELOR.ElreVia.UndoManager.Contrib { public static class NamespaceDo
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-    public partial interface ILiteralConverter
+    public static class LiteralConverterBoolean
     {
-        /// <summary>The BOOL literal of the value (the CIP editor's parameter values, 034).</summary>
-        string GetBoolean(bool bValue);
+        /// <summary>The BOOL literal of the value (the CIP editor's parameter values, 034); an extension, so the host's
+        /// converters and the tests' doubles need no member of their own.</summary>
+        public static string GetBoolean(this ILiteralConverter converter, bool bValue)
+        {
+            return bValue ? "TRUE" : "FALSE";
+        }
     }
 }
