@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ApplicationObject;
 using System.Linq;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.TaskConfig;
 
-namespace APExtensionMethods {
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects.APExtensionMethods {
     static class ObjectMgrExtensions {
         #region Members
 

@@ -1,9 +1,9 @@
 using System.IO;
 using System.Text;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Compression.Checksums;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Compression.Checksums;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace ChecksumTools {
     /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using _3S.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElem;
 
 namespace VisuUtilities {
     public class FontParameterStructure {

@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace VisuUtilities {
     class IECValueChecker {

@@ -1,6 +1,6 @@
 namespace VisuUtilities
 {
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     internal static class VisualObjectConstants
     {

@@ -79,6 +79,10 @@ namespace PELTELOR.ElreVia.Core.Objects
       // Named by the safety POU and application objects (639).
       UseClone = 4350,
       SharedRef = 4351,
+      // Named by the alarm configuration objects (019).
+      Asign = 4700,
+      duplicateByReference = 4701,
+      Recreate = 4702,
    }
 
    /// <summary>
@@ -87,6 +91,11 @@ namespace PELTELOR.ElreVia.Core.Objects
    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
    public sealed class DefaultDuplicationAttribute : Attribute
    {
+      // Without a method, as the alarm configuration objects (019) name it: the default one.
+      public DefaultDuplicationAttribute()
+      {
+      }
+
       public DefaultDuplicationAttribute(DuplicationMethod method)
       {
          Method = method;

@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Messages;
 
-using PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils;
+using static PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {

@@ -18,7 +18,7 @@ using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Core.CodeGeneration;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration;
-using PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils;
+using static PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils;
 
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.Refactoring;

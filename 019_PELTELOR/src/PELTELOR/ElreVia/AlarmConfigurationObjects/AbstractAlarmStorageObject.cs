@@ -3,7 +3,7 @@
 using System;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.RuntimeStorage;
-using Attrib = PELTELOR.ElreVia.Core;
+using Attrib = PELTELOR.ElreVia.Core.Components;
 
 #endregion
 
@@ -28,7 +28,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         /// <see cref="IDatabaseFileAlarmStorageObject"/>
         [DefaultSerialization("SubDirectory")]
         [Attrib.StorageVersion("3.4.3.0")]
-        [Attrib.StorageDefaultValue(null)]
+        [StorageDefaultValue(null)]
         [DefaultDuplication(DuplicationMethod.Copy)]
         protected string _stSubDirectory;
         /// <see cref="IDatabaseFileAlarmStorageObject"/>
@@ -57,7 +57,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         /// <see cref="IDatabaseFileAlarmStorageObject"/>
         [DefaultSerialization("CircularBuffer")]
         [Attrib.StorageVersion("3.4.3.0")]
-        [Attrib.StorageDefaultValue(false)]
+        [StorageDefaultValue(false)]
         [DefaultDuplication(DuplicationMethod.Copy)]
         protected bool _bCircularBuffer = false;
         /// <see cref="IDatabaseFileAlarmStorageObject"/>

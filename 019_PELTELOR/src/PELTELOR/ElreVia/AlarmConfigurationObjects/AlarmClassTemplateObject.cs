@@ -17,14 +17,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 	/// <summary>
 	/// Interface of the <see cref="AlarmClassTemplateObject"/>.
 	/// </summary>
-	public interface IAlarmClassTemplateObject : IAlarmClassObject
-	{
-		/// <summary>
-		/// Create an instance of the alarm class, based on this template.
-		/// </summary>
-		/// <returns>Instance of an <see cref="AlarmClassObject"/>.</returns>
-		IAlarmClassObject CreateAlarmClass();
-	}
+	// The contract IAlarmClassTemplateObject is 116's (the same members); this copy is not built twice.
 
 	/// <summary>
 	/// This class stores the data for the object "alarm class template".

@@ -1,10 +1,10 @@
-using _3S.ElreVia;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.AlarmConfigurationObjects
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {
     /// <summary>
     /// Placement rules for an alarm configuration, shared by the object and its factory.

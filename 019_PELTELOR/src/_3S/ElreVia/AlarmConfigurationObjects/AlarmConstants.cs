@@ -1,6 +1,6 @@
 using System;
 
-namespace _3S.ElreVia.AlarmConfigurationObjects
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {
     ///  <summary>
     ///  Enumeration of versions of the alarm archive database in which an incompatible change was performed.

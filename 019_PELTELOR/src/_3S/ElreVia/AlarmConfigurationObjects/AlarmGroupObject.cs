@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia;
-using _3S.ElreVia.AlarmConfigurationObjects.CodeGeneration;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.AlarmConfigurationObjects
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {
     [TypeGuid("{21F4ED1D-EC95-4666-820E-4ABF64D93D6B}")]
     [StorageVersion("3.4.3.0")]

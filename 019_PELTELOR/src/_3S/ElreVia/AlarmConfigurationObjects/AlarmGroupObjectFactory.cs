@@ -1,11 +1,11 @@
 using System;
 using System.Drawing;
-using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 
-namespace _3S.ElreVia.AlarmConfigurationObjects
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {
     [TypeGuid("{060F8799-F661-4043-8D59-FE05CD42AB6A}")]
     internal sealed class AlarmGroupObjectFactory : AlarmConfigurationChildObjectFactory, IObjectFactory
@@ -33,7 +33,7 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
         public override Icon SmallIcon
         {
             // The resource name must match the embedded icon path exactly, or no icon is found.
-            get { return APEnvironment.Engine.ResourceManager.GetIcon(GetType(), "_3S.ElreVia.AlarmConfigurationObjects.Resources.AlarmGroupSmall.ico"); }
+            get { return APEnvironment.Engine.ResourceManager.GetIcon(GetType(), "PELTELOR.ElreVia.AlarmConfigurationObjects.Resources.AlarmGroupSmall.ico"); }
         }
 
         public string ObjectBaseName

@@ -1,6 +1,6 @@
 using System;
 
-namespace _3S.ElreVia.AlarmConfigurationObjects
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {
     /// <summary>
     /// Zentrale Verwaltung der Guids im Alarm-Configuration-Plug-In.

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using _3S.ElreVia.AlarmConfigurationObjects.CodeGeneration;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
 
-namespace _3S.ElreVia.AlarmConfigurationObjects
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {
 	/// <summary>
 	/// Base for observations whose alarm threshold can be widened or narrowed by a percentage

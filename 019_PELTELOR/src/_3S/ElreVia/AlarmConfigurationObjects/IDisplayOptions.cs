@@ -1,8 +1,8 @@
 using System;
 using System.Drawing;
-using _3S.ElreVia.Core.Storage;
+using PELTELOR.ElreVia.Core.Storage;
 
-namespace _3S.ElreVia.AlarmConfigurationObjects
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {
 	#region interface
 
@@ -10,19 +10,7 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 	/// Font, colour and bitmap settings for an alarm's display; the two INullableColor members may
 	/// be null where no colour is set.
 	/// </summary>
-	public interface IDisplayOptions
-	{
-		string FontName { get; set; }
-		float FontSize { get; set; }
-		FontStyleFlags Style { get; set; }
-
-		Color FontColor { get; set; }
-		INullableColor BackgroundColor { get; set; }
-
-		string BitmapID { get; set; }
-		bool Transparent { get; set; }
-		INullableColor TransparentColor { get; set; }
-	}
+	// The contract IDisplayOptions is 116's (the same members); this copy is not built twice.
 
 	#endregion
 
@@ -31,52 +19,52 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 	/// <summary>
 	/// Colours are persisted as Int32 ARGB values rather than Color structures.
 	/// </summary>
-	[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-	[_3S.ElreVia.Core.Components.TypeGuidAttribute("{74597755-018F-4257-A457-2C597F62CF72}")]
-	internal sealed class DisplayOptions : _3S.ElreVia.Core.Objects.GenericObject2, IDisplayOptions
+	[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+	[PELTELOR.ElreVia.Core.Components.TypeGuidAttribute("{74597755-018F-4257-A457-2C597F62CF72}")]
+	internal sealed class DisplayOptions : PELTELOR.ElreVia.Core.Objects.GenericObject2, IDisplayOptions
 	{
 		#region Fields
 
-		[_3S.ElreVia.Core.Objects.DefaultSerializationAttribute("FontName")]
-		[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-		[_3S.ElreVia.Core.Objects.DefaultDuplication(_3S.ElreVia.Core.Objects.DuplicationMethod.Asign)]
+		[PELTELOR.ElreVia.Core.Objects.DefaultSerializationAttribute("FontName")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Asign)]
 		private string _stFontName;
-		[_3S.ElreVia.Core.Objects.DefaultSerializationAttribute("FontSize")]
-		[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-		[_3S.ElreVia.Core.Objects.DefaultDuplication(_3S.ElreVia.Core.Objects.DuplicationMethod.Asign)]
+		[PELTELOR.ElreVia.Core.Objects.DefaultSerializationAttribute("FontSize")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Asign)]
 		private float _fFontSize;
 
 		//Converted from System.FontStyle to _3S_ElreVia_Core.FontStyleFlags
-		[_3S.ElreVia.Core.Objects.DefaultSerializationAttribute("FontStyleFlags")]
-		[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-		[_3S.ElreVia.Core.Objects.DefaultDuplication(_3S.ElreVia.Core.Objects.DuplicationMethod.Asign)]
+		[PELTELOR.ElreVia.Core.Objects.DefaultSerializationAttribute("FontStyleFlags")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Asign)]
 		private FontStyleFlags _fontStyleFlags;//Converted from System.FontStyle to _3S_ElreVia_Core.FontStyleFlags
 
 		//Converted from Color Structure to Int32
-		[_3S.ElreVia.Core.Objects.DefaultSerializationAttribute("FontColor")]
-		[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-		[_3S.ElreVia.Core.Objects.DefaultDuplication(_3S.ElreVia.Core.Objects.DuplicationMethod.Asign)]
+		[PELTELOR.ElreVia.Core.Objects.DefaultSerializationAttribute("FontColor")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Asign)]
 		private Int32 _iFontColor = System.Drawing.Color.Black.ToArgb();
 
 		/// <summary>
 		/// Stays null until assigned; callers must check before reading Color.
 		/// </summary>
-		[_3S.ElreVia.Core.Objects.DefaultSerializationAttribute("BackgroundColor")]
-		[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-		[_3S.ElreVia.Core.Objects.DefaultDuplication(_3S.ElreVia.Core.Objects.DuplicationMethod.Asign)]
+		[PELTELOR.ElreVia.Core.Objects.DefaultSerializationAttribute("BackgroundColor")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Asign)]
 		private INullableColor _backgroundColor;
 
-		[_3S.ElreVia.Core.Objects.DefaultSerializationAttribute("Bitmap")]
-		[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-		[_3S.ElreVia.Core.Objects.DefaultDuplication(_3S.ElreVia.Core.Objects.DuplicationMethod.Clone)]
+		[PELTELOR.ElreVia.Core.Objects.DefaultSerializationAttribute("Bitmap")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Clone)]
 		private string _stBitmapID;
-		[_3S.ElreVia.Core.Objects.DefaultSerializationAttribute("Transparent")]
-		[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-		[_3S.ElreVia.Core.Objects.DefaultDuplication(_3S.ElreVia.Core.Objects.DuplicationMethod.Asign)]
+		[PELTELOR.ElreVia.Core.Objects.DefaultSerializationAttribute("Transparent")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Asign)]
 		private Boolean _bTransparent;
-		[_3S.ElreVia.Core.Objects.DefaultSerializationAttribute("TransparentColor")]
-		[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-		[_3S.ElreVia.Core.Objects.DefaultDuplication(_3S.ElreVia.Core.Objects.DuplicationMethod.Asign)]
+		[PELTELOR.ElreVia.Core.Objects.DefaultSerializationAttribute("TransparentColor")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Asign)]
 		private INullableColor _transparentColor;
 
 		#endregion

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-namespace _3S.ElreVia.AlarmConfigurationObjects
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {
 	#region Interface
 
@@ -9,10 +9,7 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 	/// Colour wrapper stored as a packed ARGB integer so a colour can be held as an optional object
 	/// reference.
 	/// </summary>
-	public interface INullableColor
-	{
-		Color Color { get; set; }
-	}
+	// The contract INullableColor is 116's (the same members); this copy is not built twice.
 
 	#endregion
 
@@ -21,16 +18,16 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 	/// <summary>
 	/// Implements a nullable color
 	/// </summary>
-	[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-	[_3S.ElreVia.Core.Components.TypeGuidAttribute("{84255286-54EC-4629-81D9-97CE65442B29}")]
-	internal sealed class NullableColor : _3S.ElreVia.Core.Objects.GenericObject2, INullableColor
+	[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+	[PELTELOR.ElreVia.Core.Components.TypeGuidAttribute("{84255286-54EC-4629-81D9-97CE65442B29}")]
+	internal sealed class NullableColor : PELTELOR.ElreVia.Core.Objects.GenericObject2, INullableColor
 	{
 		#region Fields
 
 		//Converted from Color Structure to Int32
-		[_3S.ElreVia.Core.Objects.DefaultSerializationAttribute("FontName")]
-		[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-		[_3S.ElreVia.Core.Objects.DefaultDuplication(_3S.ElreVia.Core.Objects.DuplicationMethod.Asign)]
+		[PELTELOR.ElreVia.Core.Objects.DefaultSerializationAttribute("FontName")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Asign)]
 		private Int32 _iColor;
 
 		#endregion

@@ -2,35 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-namespace _3S.ElreVia.AlarmConfigurationObjects
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {
 	#region Interface
 
 	/// <summary>
 	/// Represents a single assignment between a call parameter and the structure component used for the call
 	/// </summary>
-	public interface IStructureComponentAssignment
-	{
-		/// <summary>
-		/// Gets or sets the name of the called Function/FunctionBlock parameter
-		/// </summary>
-		string LValue { get; set; }
-
-		/// <summary>
-		/// Gets or sets the expression to be used as the parameter value
-		/// </summary>
-		string RValue { get; set; }
-
-		/// <summary>
-		/// An identifier for the underlying value type of the structure member
-		/// </summary>
-		_3S.ElreVia.Core.LanguageModel.TypeClass Type { get; set; }
-
-		/// <summary>
-		/// Specifies if the environment should force a definition of this parameter,
-		/// </summary>
-		bool Mandatory { get; set; }
-	}
+	// The contract IStructureComponentAssignment is 116's (the same members); this copy is not built twice.
 
 	#endregion
 
@@ -40,30 +19,30 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 	/// One row of the additional parameter structure table, mapping a parameter name (LValue) to an
 	/// expression (RValue).
 	/// </summary>
-	[_3S.ElreVia.Core.Components.TypeGuidAttribute("{38C7A059-8D24-4913-ADDD-2907D6EFBE6F}")]
-	[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-	internal sealed class StructureComponentAssignment : _3S.ElreVia.Core.Objects.GenericObject2, IStructureComponentAssignment, ICloneable
+	[PELTELOR.ElreVia.Core.Components.TypeGuidAttribute("{38C7A059-8D24-4913-ADDD-2907D6EFBE6F}")]
+	[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+	internal sealed class StructureComponentAssignment : PELTELOR.ElreVia.Core.Objects.GenericObject2, IStructureComponentAssignment, ICloneable
 	{
 		#region Fields
 
-		[_3S.ElreVia.Core.Objects.DefaultSerializationAttribute("LValue")]
-		[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-		[_3S.ElreVia.Core.Objects.DefaultDuplication(_3S.ElreVia.Core.Objects.DuplicationMethod.Asign)]
+		[PELTELOR.ElreVia.Core.Objects.DefaultSerializationAttribute("LValue")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Asign)]
 		private string _stLValue;
 
-		[_3S.ElreVia.Core.Objects.DefaultSerializationAttribute("RValue")]
-		[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-		[_3S.ElreVia.Core.Objects.DefaultDuplication(_3S.ElreVia.Core.Objects.DuplicationMethod.Asign)]
+		[PELTELOR.ElreVia.Core.Objects.DefaultSerializationAttribute("RValue")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Asign)]
 		private string _stRValue;
 
-		[_3S.ElreVia.Core.Objects.DefaultSerializationAttribute("Type")]
-		[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-		[_3S.ElreVia.Core.Objects.DefaultDuplication(_3S.ElreVia.Core.Objects.DuplicationMethod.Asign)]
-		private _3S.ElreVia.Core.LanguageModel.TypeClass _type;
+		[PELTELOR.ElreVia.Core.Objects.DefaultSerializationAttribute("Type")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Asign)]
+		private PELTELOR.ElreVia.Core.LanguageModel.TypeClass _type;
 
-		[_3S.ElreVia.Core.Objects.DefaultSerializationAttribute("Mandatory")]
-		[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-		[_3S.ElreVia.Core.Objects.DefaultDuplication(_3S.ElreVia.Core.Objects.DuplicationMethod.Asign)]
+		[PELTELOR.ElreVia.Core.Objects.DefaultSerializationAttribute("Mandatory")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Asign)]
 		private Boolean _bMandatory;
 
 		#endregion
@@ -82,7 +61,7 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 			set { this._stRValue = value; }
 		}
 
-		public _3S.ElreVia.Core.LanguageModel.TypeClass Type
+		public PELTELOR.ElreVia.Core.LanguageModel.TypeClass Type
 		{
 			get { return this._type; }
 			set { _type = value; }
@@ -102,9 +81,9 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 		/// Only RValue is searchable; LValue comes from the called signature and is not user text.
 		/// Returns an empty array when RValue is null or empty.
 		/// </summary>
-		public _3S.ElreVia.Core.Objects.SearchableTextBlock[] GetSearchableTextBlocks(EditorPosition tablePosition)
+		public PELTELOR.ElreVia.Core.Objects.SearchableTextBlock[] GetSearchableTextBlocks(EditorPosition tablePosition)
 		{
-			List<_3S.ElreVia.Core.Objects.SearchableTextBlock> blocks = new List<_3S.ElreVia.Core.Objects.SearchableTextBlock>();
+			List<PELTELOR.ElreVia.Core.Objects.SearchableTextBlock> blocks = new List<PELTELOR.ElreVia.Core.Objects.SearchableTextBlock>();
 
 			if (!string.IsNullOrEmpty(this._stRValue))
 			{

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 
-namespace _3S.ElreVia.AlarmConfigurationObjects
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {
 	#region class IAlarmNotifiableFactory
 
@@ -11,7 +11,7 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 	/// Returns fresh prototypes on every read, so callers may configure the returned instances
 	/// without sharing state.
 	/// </summary>
-	[_3S.ElreVia.Core.Components.TypeGuidAttribute("{9A525753-9044-4495-96C0-D18F11279AE1}")]
+	[PELTELOR.ElreVia.Core.Components.TypeGuidAttribute("{9A525753-9044-4495-96C0-D18F11279AE1}")]
 	internal sealed class AlarmNotifiableFactory : IAlarmNotifiableFactory
 	{
 		public IAlarmNotifiable[] SupportedInstances
@@ -27,20 +27,20 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 	/// Notification that starts a program; Executable and Parameters are edited and searched as one
 	/// space-separated command line.
 	/// </summary>
-	[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-	[_3S.ElreVia.Core.Components.TypeGuidAttribute("{084D18AD-0BBB-4941-AC36-893CB95A791E}")]
-	internal sealed class ExecuteNotifiable : _3S.ElreVia.AlarmConfigurationObjects.AbstractNotifiable, IExecuteNotifiable, IAlarmNotifiable2
+	[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+	[PELTELOR.ElreVia.Core.Components.TypeGuidAttribute("{084D18AD-0BBB-4941-AC36-893CB95A791E}")]
+	internal sealed class ExecuteNotifiable : PELTELOR.ElreVia.AlarmConfigurationObjects.AbstractNotifiable, IExecuteNotifiable, IAlarmNotifiable2
 	{
 		#region Fields
 
-		[_3S.ElreVia.Core.Objects.DefaultSerializationAttribute("Executable")]
-		[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-		[_3S.ElreVia.Core.Objects.DefaultDuplication(_3S.ElreVia.Core.Objects.DuplicationMethod.Asign)]
+		[PELTELOR.ElreVia.Core.Objects.DefaultSerializationAttribute("Executable")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Asign)]
 		private string _stExecutable;
 
-		[_3S.ElreVia.Core.Objects.DefaultSerializationAttribute("Parameters")]
-		[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-		[_3S.ElreVia.Core.Objects.DefaultDuplication(_3S.ElreVia.Core.Objects.DuplicationMethod.Clone)]
+		[PELTELOR.ElreVia.Core.Objects.DefaultSerializationAttribute("Parameters")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Clone)]
 		private string[] _stParameters;
 
 		#endregion
@@ -49,7 +49,7 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 
 		public string Name
 		{
-			get { return _3S.ElreVia.AlarmConfigurationObjects.Strings.ExecuteNotifiable_Name; }
+			get { return PELTELOR.ElreVia.AlarmConfigurationObjects.Strings.ExecuteNotifiable_Name; }
 		}
 
 		/// <summary>
@@ -102,9 +102,9 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 
 		#region IAlarmNotifiable2
 
-		public _3S.ElreVia.Core.Objects.SearchableTextBlock[] GetSearchableTextBlocks(EditorPosition tablePosition, int iIndex)
+		public PELTELOR.ElreVia.Core.Objects.SearchableTextBlock[] GetSearchableTextBlocks(EditorPosition tablePosition, int iIndex)
 		{
-			List<_3S.ElreVia.Core.Objects.SearchableTextBlock> blocks = new List<_3S.ElreVia.Core.Objects.SearchableTextBlock>();
+			List<PELTELOR.ElreVia.Core.Objects.SearchableTextBlock> blocks = new List<PELTELOR.ElreVia.Core.Objects.SearchableTextBlock>();
 
 			if (!string.IsNullOrEmpty(this._stExecutable))
 			{
@@ -139,7 +139,7 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 			return docContent;
 		}
 
-		public _3S.ElreVia.Core.Messages.IMessage Replace(_3S.ElreVia.AlarmConfigurationObjects.EditorPosition position, short nPositionOffset, int nLength, string stReplacement)
+		public PELTELOR.ElreVia.Core.Messages.IMessage Replace(PELTELOR.ElreVia.AlarmConfigurationObjects.EditorPosition position, short nPositionOffset, int nLength, string stReplacement)
 		{
 			switch (position)
 			{
@@ -159,7 +159,7 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 			return null;
 		}
 
-		public bool IsSupportedExpression(_3S.ElreVia.Core.LanguageModel.IExpression expression)
+		public bool IsSupportedExpression(PELTELOR.ElreVia.Core.LanguageModel.IExpression expression)
 		{
 			/*
 			 * Strings are supported by global construct.
@@ -212,31 +212,31 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 	/// Notification that calls a function block instance, with parameter values filled from the
 	/// structure component assignment rows.
 	/// </summary>
-	[_3S.ElreVia.Core.Components.TypeGuidAttribute("{9EE2FB53-BA71-45d8-B2AD-EDFD743D1513}")]
-	[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
+	[PELTELOR.ElreVia.Core.Components.TypeGuidAttribute("{9EE2FB53-BA71-45d8-B2AD-EDFD743D1513}")]
+	[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
 	internal sealed class CallNotifiable
-		: _3S.ElreVia.AlarmConfigurationObjects.AbstractNotifiable,
+		: PELTELOR.ElreVia.AlarmConfigurationObjects.AbstractNotifiable,
 		ICallNotifiable,
-		_3S.ElreVia.AlarmConfigurationObjects.Refactoring.ISupportsRefactoringRenameOperation,
-		_3S.ElreVia.AlarmConfigurationObjects.Refactoring.ISupportsRefactoringRemoveOperation,
-		_3S.ElreVia.AlarmConfigurationObjects.Refactoring.ISupportsGenericRefactoringOperation,
+		PELTELOR.ElreVia.AlarmConfigurationObjects.Refactoring.ISupportsRefactoringRenameOperation,
+		PELTELOR.ElreVia.AlarmConfigurationObjects.Refactoring.ISupportsRefactoringRemoveOperation,
+		PELTELOR.ElreVia.AlarmConfigurationObjects.Refactoring.ISupportsGenericRefactoringOperation,
 		IAlarmNotifiable2, IHasExpression
 	{
 		#region Fields
 
-		[_3S.ElreVia.Core.Objects.DefaultSerializationAttribute("FunctionblockInstance")]
-		[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-		[_3S.ElreVia.Core.Objects.DefaultDuplication(_3S.ElreVia.Core.Objects.DuplicationMethod.Asign)]
+		[PELTELOR.ElreVia.Core.Objects.DefaultSerializationAttribute("FunctionblockInstance")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Asign)]
 		private string _stFunctionblockInstance;
 
-		[_3S.ElreVia.Core.Objects.DefaultSerializationAttribute("AdditionalParameterStructure")]
-		[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-		[_3S.ElreVia.Core.Objects.DefaultDuplication(_3S.ElreVia.Core.Objects.DuplicationMethod.Asign)]
+		[PELTELOR.ElreVia.Core.Objects.DefaultSerializationAttribute("AdditionalParameterStructure")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Asign)]
 		private string _stAdditionalParameterStructure;
 
-		[_3S.ElreVia.Core.Objects.DefaultSerializationAttribute("StructureComponentAssignments")]
-		[_3S.ElreVia.Core.StorageVersion("3.4.3.0")]
-		[_3S.ElreVia.Core.Objects.DefaultDuplication(_3S.ElreVia.Core.Objects.DuplicationMethod.Clone)]
+		[PELTELOR.ElreVia.Core.Objects.DefaultSerializationAttribute("StructureComponentAssignments")]
+		[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.3.0")]
+		[PELTELOR.ElreVia.Core.Objects.DefaultDuplication(PELTELOR.ElreVia.Core.Objects.DuplicationMethod.Clone)]
 		private ArrayList _structureComponentAssignments = new ArrayList();
 
 		#endregion
@@ -253,35 +253,35 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 			CallNotifiable.s_SupportedTypes = new Hashtable();
 
 			//Bool..LReal
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.Bool, null);
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.Byte, null);
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.Word, null);
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.DWord, null);
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.LWord, null);
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.SInt, null);
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.Int, null);
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.DInt, null);
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.LInt, null);
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.USInt, null);
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.UInt, null);
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.UDInt, null);
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.ULInt, null);
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.Real, null);
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.LReal, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.Bool, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.Byte, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.Word, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.DWord, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.LWord, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.SInt, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.Int, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.DInt, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.LInt, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.USInt, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.UInt, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.UDInt, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.ULInt, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.Real, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.LReal, null);
 
 			//String..WString
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.String, null);
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.WString, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.String, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.WString, null);
 
 			//Time..Time of Day
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.Time, null);
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.Date, null);
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.DateAndTime, null);
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.TimeOfDay, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.Time, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.Date, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.DateAndTime, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.TimeOfDay, null);
 
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.Pointer, null);
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.Enum, null);
-			CallNotifiable.s_SupportedTypes.Add(_3S.ElreVia.Core.LanguageModel.TypeClass.LTime, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.Pointer, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.Enum, null);
+			CallNotifiable.s_SupportedTypes.Add(PELTELOR.ElreVia.Core.LanguageModel.TypeClass.LTime, null);
 		}
 
 		#endregion
@@ -290,7 +290,7 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 
 		public string Name
 		{
-			get { return _3S.ElreVia.AlarmConfigurationObjects.Strings.CallNotifiable_Name; }
+			get { return PELTELOR.ElreVia.AlarmConfigurationObjects.Strings.CallNotifiable_Name; }
 		}
 
 		public string Details
@@ -349,7 +349,7 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 			}
 		}
 
-		public bool IsSupportedType(_3S.ElreVia.Core.LanguageModel.TypeClass type)
+		public bool IsSupportedType(PELTELOR.ElreVia.Core.LanguageModel.TypeClass type)
 		{
 			return CallNotifiable.s_SupportedTypes.ContainsKey(type);
 		}
@@ -358,10 +358,10 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 		/// One row per parameter of the signature, in signature order, with empty RValue. Only
 		/// signatures with POUType FunctionCall are accepted; others throw InvalidPOUException.
 		/// </summary>
-		public IStructureComponentAssignment[] CreateStructureComponentAssignments(_3S.ElreVia.Core.LanguageModel.ISignature signature)
+		public IStructureComponentAssignment[] CreateStructureComponentAssignments(PELTELOR.ElreVia.Core.LanguageModel.ISignature signature)
 		{
 			int parameterCount = 0;
-			if (signature.POUType == _3S.ElreVia.Core.LanguageModel.Operator.FunctionCall)
+			if (signature.POUType == PELTELOR.ElreVia.Core.LanguageModel.Operator.FunctionCall)
 			{
 				parameterCount = signature.All.Length;
 			}
@@ -404,9 +404,9 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 
 		#region IAlarmNotifiable2
 
-		public _3S.ElreVia.Core.Objects.SearchableTextBlock[] GetSearchableTextBlocks(EditorPosition tablePosition, int iIndex)
+		public PELTELOR.ElreVia.Core.Objects.SearchableTextBlock[] GetSearchableTextBlocks(EditorPosition tablePosition, int iIndex)
 		{
-			List<_3S.ElreVia.Core.Objects.SearchableTextBlock> blocks = new List<_3S.ElreVia.Core.Objects.SearchableTextBlock>();
+			List<PELTELOR.ElreVia.Core.Objects.SearchableTextBlock> blocks = new List<PELTELOR.ElreVia.Core.Objects.SearchableTextBlock>();
 
 			if (!string.IsNullOrEmpty(this._stFunctionblockInstance))
 			{
@@ -423,8 +423,8 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 					{
 						// Each row with a value gets its own position encoding its row index and
 						// the RValue column; this overwrites the incoming tablePosition.
-						int columnIndex = _3S.ElreVia.AlarmConfigurationObjects.APEnvironment.AdditionalParameterStructureTableColumns.GetColumnIndex(AdditionalParameterStructureProperty.RValue);
-						tablePosition = _3S.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils.EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.AdditionalParameterStructureTable, i, (byte)columnIndex);
+						int columnIndex = PELTELOR.ElreVia.AlarmConfigurationObjects.APEnvironment.AdditionalParameterStructureTableColumns.GetColumnIndex(AdditionalParameterStructureProperty.RValue);
+						tablePosition = PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils.EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.AdditionalParameterStructureTable, i, (byte)columnIndex);
 						// iIndex is reinterpreted as the EditorPosition kind of the block.
 						AlarmConfigurationChildObject.AddSearchableTextBlock(blocks, structureComponent.RValue, (EditorPosition)iIndex, tablePosition);
 					}
@@ -449,11 +449,11 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 				// Positions other than CallInstance are decoded into table, row and column; only
 				// the RValue column of an existing row yields content, otherwise empty.
 				byte nCol = byte.MaxValue;
-				if (_3S.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils.EditorPositionCalculator.DetermineEditorPosition(position, out subElement, out nIndex, out nCol))
+				if (PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils.EditorPositionCalculator.DetermineEditorPosition(position, out subElement, out nIndex, out nCol))
 				{
 					if (subElement == EmbeddedSubelement.AdditionalParameterStructureTable && null != this._structureComponentAssignments && 0 <= nIndex && nIndex < this._structureComponentAssignments.Count)
 					{
-						if (AdditionalParameterStructureProperty.RValue == _3S.ElreVia.AlarmConfigurationObjects.APEnvironment.AdditionalParameterStructureTableColumns.GetProperty(nCol))
+						if (AdditionalParameterStructureProperty.RValue == PELTELOR.ElreVia.AlarmConfigurationObjects.APEnvironment.AdditionalParameterStructureTableColumns.GetProperty(nCol))
 						{
 							docContent = ((IStructureComponentAssignment)this._structureComponentAssignments[nIndex]).RValue;
 						}
@@ -464,7 +464,7 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 			return docContent;
 		}
 
-		public _3S.ElreVia.Core.Messages.IMessage Replace(EditorPosition position, short nPositionOffset, int nLength, string stReplacement)
+		public PELTELOR.ElreVia.Core.Messages.IMessage Replace(EditorPosition position, short nPositionOffset, int nLength, string stReplacement)
 		{
 			if (position == EditorPosition.CallInstance)
 			{
@@ -477,11 +477,11 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 				EmbeddedSubelement subElement = EmbeddedSubelement.None;
 				int nIndex;
 				byte nCol = byte.MaxValue;
-				if (_3S.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils.EditorPositionCalculator.DetermineEditorPosition(position, out subElement, out nIndex, out nCol))
+				if (PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils.EditorPositionCalculator.DetermineEditorPosition(position, out subElement, out nIndex, out nCol))
 				{
 					if (subElement == EmbeddedSubelement.AdditionalParameterStructureTable && null != this._structureComponentAssignments && 0 <= nIndex && nIndex < this._structureComponentAssignments.Count)
 					{
-						if (AdditionalParameterStructureProperty.RValue == _3S.ElreVia.AlarmConfigurationObjects.APEnvironment.AdditionalParameterStructureTableColumns.GetProperty(nCol))
+						if (AdditionalParameterStructureProperty.RValue == PELTELOR.ElreVia.AlarmConfigurationObjects.APEnvironment.AdditionalParameterStructureTableColumns.GetProperty(nCol))
 						{
 							IStructureComponentAssignment structureComponent = (IStructureComponentAssignment)this._structureComponentAssignments[nIndex];
 							string docContent = structureComponent.RValue;
@@ -495,7 +495,7 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 			return null;
 		}
 
-		internal bool UsesAdditionalParameterStructure(_3S.ElreVia.Core.LanguageModel.ISignature signature)
+		internal bool UsesAdditionalParameterStructure(PELTELOR.ElreVia.Core.LanguageModel.ISignature signature)
 		{
 			if (string.IsNullOrEmpty(this._stAdditionalParameterStructure))
 			{
@@ -511,7 +511,7 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 		/// still exists (case-insensitive). Values of removed parameters are dropped, and new
 		/// parameters start empty.
 		/// </summary>
-		internal void UpdateAdditionalParameterStructure(_3S.ElreVia.Core.LanguageModel.ISignature oldSignature, _3S.ElreVia.Core.LanguageModel.ISignature newSignature)
+		internal void UpdateAdditionalParameterStructure(PELTELOR.ElreVia.Core.LanguageModel.ISignature oldSignature, PELTELOR.ElreVia.Core.LanguageModel.ISignature newSignature)
 		{
 			Dictionary<string, string> dicOldAssignments = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
@@ -547,9 +547,9 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 			StructureComponents = newComponents;
 		}
 
-		public bool IsSupportedExpression(_3S.ElreVia.Core.LanguageModel.IExpression expression)
+		public bool IsSupportedExpression(PELTELOR.ElreVia.Core.LanguageModel.IExpression expression)
 		{
-			return expression is _3S.ElreVia.Core.LanguageModel.ICompoAccessExpression;
+			return expression is PELTELOR.ElreVia.Core.LanguageModel.ICompoAccessExpression;
 		}
 
 		/// <summary>
@@ -558,8 +558,8 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 		/// </summary>
 		public bool DeriveConfiguration(string stDetail)
 		{
-			_3S.ElreVia.Core.LanguageModel.IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(stDetail, false, false, false, false);
-			_3S.ElreVia.Core.LanguageModel.ICompoAccessExpression instance = (APEnvironment.LanguageModelMgr.CreateParser(scanner) as _3S.ElreVia.Core.LanguageModel.IParser2).ParseExpression() as _3S.ElreVia.Core.LanguageModel.ICompoAccessExpression;
+			PELTELOR.ElreVia.Core.LanguageModel.IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(stDetail, false, false, false, false);
+			PELTELOR.ElreVia.Core.LanguageModel.ICompoAccessExpression instance = (APEnvironment.LanguageModelMgr.CreateParser(scanner) as PELTELOR.ElreVia.Core.LanguageModel.IParser2).ParseExpression() as PELTELOR.ElreVia.Core.LanguageModel.ICompoAccessExpression;
 			bool bValid = null != instance;
 
 			if (null != instance)
@@ -574,7 +574,7 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 
 		#region ISupportsRefactoringRenameOperation Members
 
-		public bool Rename(_3S.ElreVia.Refactoring.IRefactoringRenameOperation renameOperation, _3S.ElreVia.LanguageModelUtilities.ICrossReferenceNode node)
+		public bool Rename(PELTELOR.ElreVia.Refactoring.IRefactoringRenameOperation renameOperation, PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode node)
 		{
 			bool bReplaced = false;
 			// The low byte of the node position holds the EditorPosition kind; the full value also
@@ -594,7 +594,7 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 				byte byCol = byte.MaxValue;
 				// Table positions are decoded from the full position value, not just the low byte.
 				position = (EditorPosition)node.Position;
-				_3S.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils.EditorPositionCalculator.DetermineEditorPosition(position, out enSubelement, out nIndex, out byCol);
+				PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils.EditorPositionCalculator.DetermineEditorPosition(position, out enSubelement, out nIndex, out byCol);
 				//From AdditionalParameterStructure encoded editor position
 				if (EmbeddedSubelement.AdditionalParameterStructureTable == enSubelement)
 				{
@@ -607,7 +607,7 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 			return bReplaced;
 		}
 
-		public bool Rename(_3S.ElreVia.Refactoring.IRefactoringRenameOperation renameOperation, _3S.ElreVia.LanguageModelUtilities.ICrossReferenceNode node, byte byCol)
+		public bool Rename(PELTELOR.ElreVia.Refactoring.IRefactoringRenameOperation renameOperation, PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode node, byte byCol)
 		{
 			return false;
 		}
@@ -616,7 +616,7 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 
 		#region ISupportsRefactoringRemoveOperation Members
 
-		public bool Remove(_3S.ElreVia.Refactoring.IRefactoringHelper3 refactoringHelper3, _3S.ElreVia.Refactoring.RefactoringExecutionPerformerEventArgs refactoringEvent, _3S.ElreVia.Refactoring.ICrossRefCollection crossReferences, Guid objectGuid, _3S.ElreVia.LanguageModelUtilities.ICrossReferenceNode node, out bool bDeleteObject)
+		public bool Remove(PELTELOR.ElreVia.Refactoring.IRefactoringHelper3 refactoringHelper3, PELTELOR.ElreVia.Refactoring.RefactoringExecutionPerformerEventArgs refactoringEvent, PELTELOR.ElreVia.Refactoring.ICrossRefCollection crossReferences, Guid objectGuid, PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode node, out bool bDeleteObject)
 		{
 			bDeleteObject = false;
 			return Refactor(refactoringHelper3, refactoringEvent, crossReferences, objectGuid, node);
@@ -630,14 +630,14 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 		/// Only the RValue of a table row is refactored; the text is written back only when the
 		/// helper reports a change.
 		/// </summary>
-		public bool Refactor(_3S.ElreVia.Refactoring.IRefactoringHelper3 refactoringHelper3, _3S.ElreVia.Refactoring.RefactoringExecutionPerformerEventArgs refactoringEvent, _3S.ElreVia.Refactoring.ICrossRefCollection crossReferences, Guid objectGuid, _3S.ElreVia.LanguageModelUtilities.ICrossReferenceNode node)
+		public bool Refactor(PELTELOR.ElreVia.Refactoring.IRefactoringHelper3 refactoringHelper3, PELTELOR.ElreVia.Refactoring.RefactoringExecutionPerformerEventArgs refactoringEvent, PELTELOR.ElreVia.Refactoring.ICrossRefCollection crossReferences, Guid objectGuid, PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode node)
 		{
 			bool bModified = false;
 			EmbeddedSubelement subElement = EmbeddedSubelement.None;
 			int nIndex;
 			byte byCol = byte.MaxValue;
 			EditorPosition position = (EditorPosition)node.Position;
-			_3S.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils.EditorPositionCalculator.DetermineEditorPosition(position, out subElement, out nIndex, out byCol);
+			PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils.EditorPositionCalculator.DetermineEditorPosition(position, out subElement, out nIndex, out byCol);
 			if (EmbeddedSubelement.AdditionalParameterStructureTable == subElement && this._structureComponentAssignments != null && nIndex < this._structureComponentAssignments.Count)
 			{
 				IStructureComponentAssignment structureComponent = this._structureComponentAssignments[nIndex] as IStructureComponentAssignment;

@@ -1,17 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using _3S.ElreVia.AlarmConfigurationObjects.CodeGeneration;
-using _3S.ElreVia.AlarmConfigurationObjects.Refactoring;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.Refactoring;
+using PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration;
+using PELTELOR.ElreVia.AlarmConfigurationObjects.Refactoring;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.Refactoring;
 
-namespace _3S.ElreVia.AlarmConfigurationObjects
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {
 	/// <summary>
 	/// Alarm condition "Expression &gt; / &gt;= ExpressionToCompare", with an optional percentage
@@ -290,8 +290,8 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 			return false;
 		}
 
-		public bool Remove(IRefactoringHelper3 refactoringHelper3, RefactoringExecutionPerformerEventArgs refactoringEvent, _3S.ElreVia.Refactoring.ICrossRefCollection crossReferences,
-			Guid objectGuid, _3S.ElreVia.LanguageModelUtilities.ICrossReferenceNode node,
+		public bool Remove(IRefactoringHelper3 refactoringHelper3, RefactoringExecutionPerformerEventArgs refactoringEvent, PELTELOR.ElreVia.Refactoring.ICrossRefCollection crossReferences,
+			Guid objectGuid, PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode node,
 			out bool bDeleteObject)
 		{
 			bDeleteObject = false;
@@ -300,7 +300,7 @@ namespace _3S.ElreVia.AlarmConfigurationObjects
 			return Refactor(refactoringHelper3, refactoringEvent, crossReferences, objectGuid, node);
 		}
 
-		public bool Refactor(IRefactoringHelper3 refactoringHelper3, RefactoringExecutionPerformerEventArgs refactoringEvent, _3S.ElreVia.Refactoring.ICrossRefCollection crossReferences, Guid objectGuid, _3S.ElreVia.LanguageModelUtilities.ICrossReferenceNode node)
+		public bool Refactor(IRefactoringHelper3 refactoringHelper3, RefactoringExecutionPerformerEventArgs refactoringEvent, PELTELOR.ElreVia.Refactoring.ICrossRefCollection crossReferences, Guid objectGuid, PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode node)
 		{
 			bool bRefactoringPerformed = false;
 

@@ -10,7 +10,7 @@ using PELTELOR.ElreVia.Core.ConflictManagement;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Refactoring;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.VisuUtilities;
+using VisuUtilities;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 {

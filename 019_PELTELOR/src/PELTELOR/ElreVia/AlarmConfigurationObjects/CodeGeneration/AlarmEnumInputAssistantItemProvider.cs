@@ -5,7 +5,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.InputAssistant;
 
-using PELTELOR.ElreVia.AlarmConfigurationObjects.Control;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 {

@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using System.Xml;
 
-using PELTELOR.ElreVia.AlarmConfigurationObjects.Control;
 using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration

@@ -1,7 +1,6 @@
 using PELTELOR.ElreVia.AlarmConfigurationObjects.Properties;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.RemoteAlarms;
 using PELTELOR.ElreVia.ApplicationObject;
-using PELTELOR.ElreVia.Control;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.ImplementationMetadata;
 using PELTELOR.ElreVia.Core.LanguageModel;

@@ -3,6 +3,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Utilities;
 #endregion

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.AlarmConfigurationObjects.CodeGeneration
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 {
     /// <summary>
     /// Constants for dynamic alarm variables, considered as code generation constants.

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.AlarmConfigurationObjects.CodeGeneration
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 {
     /// <summary>
     /// Contains compilation attribute names that must have unique values between an old and a new plugin for compatibility
@@ -6,7 +6,7 @@ namespace _3S.ElreVia.AlarmConfigurationObjects.CodeGeneration
     internal static class CompileAttributesCompatibility
     {
         /// <summary>
-        /// See <see cref="_3S.ElreVia.AlarmConfigurationObjects.AlarmClass.AlarmClassCodeGenerator.ATTRIBUTE_ALLOW_ADD_OR_REMOVE_SIGNATURE"/>.
+        /// See <see cref="PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmClass.AlarmClassCodeGenerator.ATTRIBUTE_ALLOW_ADD_OR_REMOVE_SIGNATURE"/>.
         /// </summary>
         internal const string ATTRIBUTE_ALLOW_ADD_OR_REMOVE_SIGNATURE = "allow_add_or_remove_signature";
     }

@@ -1,8 +1,8 @@
 using System.IO;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Online;
 
-namespace _3S.ElreVia.AlarmConfigurationObjects.Download
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Download
 {
     /// <summary>
     /// Downloader for Alarm Storage Database ("lib/plc_filename/alarmConfiguration.db")

@@ -1,8 +1,8 @@
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.Refactoring;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.Refactoring;
 using System;
 
-namespace _3S.ElreVia.AlarmConfigurationObjects.Refactoring
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Refactoring
 {
     /// <summary>
     /// interface to enable the refactoring remove ( for variables).

@@ -1,7 +1,7 @@
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.Refactoring;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.Refactoring;
 
-namespace _3S.ElreVia.AlarmConfigurationObjects.Refactoring
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Refactoring
 {
     /// <summary>
     /// interface to enable the refactoring rename ( for variables).

@@ -1,6 +1,6 @@
-namespace _3S.ElreVia.AlarmConfigurationObjects.StorageUpdater
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects.StorageUpdater
 {
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     internal interface IAlarmStorageUpdater
     {

@@ -1,6 +1,6 @@
-namespace _3S.ElreVia.AlarmConfigurationObjects.Utilities
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Utilities
 {
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     #region enums
 

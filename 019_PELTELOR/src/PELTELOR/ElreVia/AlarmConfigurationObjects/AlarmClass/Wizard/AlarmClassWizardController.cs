@@ -1,4 +1,4 @@
-using PELTELOR.ElreVia.APExtensionMethods;
+using PELTELOR.ElreVia.AlarmConfigurationObjects.APExtensionMethods;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

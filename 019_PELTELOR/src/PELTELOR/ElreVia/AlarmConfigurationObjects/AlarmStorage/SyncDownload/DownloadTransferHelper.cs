@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmStorage.SyncDownload
     using PELTELOR.ElreVia.AlarmConfigurationObjects.Download;
     using PELTELOR.ElreVia.RuntimeStorage;
 
-    using Utils = PELTELOR.ElreVia.AlarmConfigurationObjects.Utils;
+    using Utils = PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils;
     #endregion
 
     /// <summary>

@@ -30,7 +30,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmStorage.SyncDownload
     using PELTELOR.ElreVia.RuntimeStorage;
     using PELTELOR.ElreVia.Utilities;
 
-    using Utils = PELTELOR.ElreVia.AlarmConfigurationObjects.Utils;
+    using Utils = PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils;
     #endregion
 
     /// <summary>

@@ -1,7 +1,7 @@
-namespace _3S.ElreVia.AlarmConfigurationObjects.AlarmClass.Wizard
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmClass.Wizard
 {
     using System.Collections.Generic;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// All listeners for an alarm class wizard.

@@ -1,6 +1,6 @@
 using System.Linq;
 
-namespace _3S.ElreVia.AlarmConfigurationObjects.CodeGeneration.LibraryIdentifiers
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.LibraryIdentifiers
 {
     /// <summary>
     /// Set of library identifiers, from which an implementation as struct or class can be created

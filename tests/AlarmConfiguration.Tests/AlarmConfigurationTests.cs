@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using PELTELOR.ElreVia.AlarmConfigurationObjects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Messages;
+using Xunit;
+
+namespace AlarmConfiguration.Tests
+{
+   public class AlarmConfigurationTests
+   {
+      private static readonly Guid AlarmManagementMessageCategoryTypeGuid = new Guid("{41DB65B7-AAA7-484F-BB34-E7631996A6BB}");
+
+      /// <summary>The plug-ins (this part and the parts it references) sit beside the tests.</summary>
+      static AlarmConfigurationTests()
+      {
+         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(AlarmConfigurationTests).Assembly.Location));
+         ComponentManager.SetRelativePlugInsFolder(".");
+      }
+
+      private static IEditorPositionCalculator2 CreateCalculator()
+      {
+         // The alarm editors and the objects' refactoring ask the component manager for the calculator by its contract.
+         return (IEditorPositionCalculator2)ComponentManager.Singleton.CreateInstanceOf(typeof(IEditorPositionCalculator2));
+      }
+
+      /// <summary>
+      /// A message on a cell of an alarm table carries an editor position that leads back to that cell: the table
+      /// (subelement), its row (major and minor row, as a notification action's parameter rows are numbered) and
+      /// its column.
+      /// </summary>
+      [Fact]
+      public void EditorPositionOfATableCellLeadsBackToTheCell()
+      {
+         IEditorPositionCalculator2 calculator = CreateCalculator();
+         int row = calculator.CombineRows(5, 3);
+
+         EditorPosition position = calculator.CalculateEditorPosition(EmbeddedSubelement.AlarmNotificationActions, row, 7);
+
+         Assert.True(calculator.DetermineEditorPosition(position, out EmbeddedSubelement table, out int major, out int minor, out byte column));
+         Assert.Equal(EmbeddedSubelement.AlarmNotificationActions, table);
+         Assert.Equal(5, major);
+         Assert.Equal(3, minor);
+         Assert.Equal(7, column);
+         Assert.True(calculator.DetermineEditorPosition(position, out table, out int combined, out column));
+         Assert.Equal(row, combined);
+      }
+
+      /// <summary>
+      /// Rules the positions rest on: a row has at most 31 columns (the column has five bits), a position without a
+      /// table (one of the object's own fields) names no cell, and the last column stays apart from the next row.
+      /// </summary>
+      [Fact]
+      public void ColumnsBeyondTheRowAndPositionsWithoutATableNameNoCell()
+      {
+         IEditorPositionCalculator2 calculator = CreateCalculator();
+
+         Assert.Throws<ArgumentException>(() => calculator.CalculateEditorPosition(EmbeddedSubelement.Alarms, 1, 32));
+
+         Assert.False(calculator.DetermineEditorPosition(EditorPosition.AlarmClassPriority, out EmbeddedSubelement table, out int row, out byte column));
+         Assert.Equal(0xFF, column);
+
+         EditorPosition last = calculator.CalculateEditorPosition(EmbeddedSubelement.Alarms, 1, 31);
+         EditorPosition next = calculator.CalculateEditorPosition(EmbeddedSubelement.Alarms, 2, 0);
+         Assert.NotEqual(last, next);
+         Assert.True(calculator.DetermineEditorPosition(last, out table, out row, out column));
+         Assert.Equal(1, row);
+         Assert.Equal(31, column);
+      }
+
+      /// <summary>The message view lists the alarm configuration's checks under the category's own text.</summary>
+      [Fact]
+      public void AlarmManagementCategoryShowsItsText()
+      {
+         var category = (IMessageCategory)ComponentManager.Singleton.CreateInstance(AlarmManagementMessageCategoryTypeGuid);
+
+         Assert.Equal("Alarm management", category.Text);
+      }
+   }
+}
