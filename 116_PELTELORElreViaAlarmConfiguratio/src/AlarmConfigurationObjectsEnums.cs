@@ -34,6 +34,12 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		/// </summary>
 		[Core.Components.ReleasedEnumMember]		ActiveAcknowledged = ( 1 << 2 ), //3.4.0.7
 
+		// The names 019's state graphs give these states: idle, in alarm, acknowledged while still in alarm, gone and
+		// waiting to be returned.
+		Idle = Normal,
+		Alarm = Active,
+		SafeAlarm = ActiveAcknowledged,
+		SafeIdle = WaitingForConfirmation,
 
 	}
 
@@ -64,6 +70,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		/// CONFIRM: Transition to state NORMAL
 		/// </summary>
 		[Core.Components.ReleasedEnumMember]		Confirm = 4,
+		// The names 019's state graphs give these transitions: the alarm condition comes and goes, the alarm is
+		// returned (confirmed).
+		TriggerOn = Activate,
+		TriggerOff = Deactivate,
+		Return = Confirm,
 	}
 	
 	//**********************************************************************************************

@@ -9,6 +9,7 @@ namespace AlarmConfiguration.Tests
 {
    public class AlarmConfigurationTests
    {
+      private static readonly Guid AlarmStateGraphFactoryTypeGuid = new Guid("{C36504B4-199A-4042-B83A-0B400253C98A}");
       private static readonly Guid AlarmManagementMessageCategoryTypeGuid = new Guid("{41DB65B7-AAA7-484F-BB34-E7631996A6BB}");
 
       /// <summary>The plug-ins (this part and the parts it references) sit beside the tests.</summary>
@@ -66,6 +67,29 @@ namespace AlarmConfiguration.Tests
          Assert.True(calculator.DetermineEditorPosition(last, out table, out row, out column));
          Assert.Equal(1, row);
          Assert.Equal(31, column);
+      }
+
+      /// <summary>
+      /// An alarm class's acknowledge method picks the state graph its alarms run through: with acknowledge, return
+      /// and acknowledge an alarm goes idle, in alarm, acknowledged and gone-but-not-returned, and is acknowledged
+      /// and returned; with acknowledge once it only comes and is acknowledged.
+      /// </summary>
+      [Fact]
+      public void AcknowledgeMethodOfAnAlarmClassPicksItsStateGraph()
+      {
+         var factory = (IAlarmStateGraphFactory)ComponentManager.Singleton.CreateInstance(AlarmStateGraphFactoryTypeGuid);
+
+         IAlarmStateGraph ackReturnAck = factory.CreateInstance(AcknowledgeMethod.AckAndReturnAndAck);
+         Assert.Equal(new[] { AlarmState.Idle, AlarmState.Alarm, AlarmState.SafeAlarm, AlarmState.SafeIdle }, ackReturnAck.States);
+         Assert.Equal(new[] { AlarmStateTransition.TriggerOn, AlarmStateTransition.TriggerOff, AlarmStateTransition.Acknowledge, AlarmStateTransition.Return },
+            ackReturnAck.Transitions);
+
+         IAlarmStateGraph ackOnce = factory.CreateInstance(AcknowledgeMethod.AckOnce);
+         Assert.DoesNotContain(AlarmStateTransition.Return, ackOnce.Transitions);
+         Assert.Contains(AlarmStateTransition.Acknowledge, ackOnce.Transitions);
+
+         // The acknowledge kinds of the other version have no graph of their own.
+         Assert.Null(factory.CreateInstance(AcknowledgeMethod.Normal));
       }
 
       /// <summary>The message view lists the alarm configuration's checks under the category's own text.</summary>
