@@ -53,6 +53,11 @@ namespace PELTELOR.ElreVia.VisualEditor
     /// Gets the number of currently selected visual elements.
     /// </summary>
     int SelectionCount {get;}
+
+    // The object the editor shows and its project, which the paint commands (667) report messages for.
+    Guid ObjectGuid {get;}
+
+    int ProjectHandle {get;}
     #endregion
 
   }
@@ -786,7 +791,10 @@ namespace PELTELOR.ElreVia.VisualEditor
     /// The cursor location
     /// </summary>
     [ReleasedEnumMemberAttribute]
-    Cursor = 4
+    Cursor = 4,
+    // Named by the paint commands' render location command (667).
+    Default = 4800,
+    LedOverlay = 4801
   }
   #endregion
 

@@ -47,6 +47,15 @@ namespace PELTELOR.ElreVia.Utilities
 		{
 			uiValue = (uiValue << 24) | ((uiValue & 0xFF00) << 8) | ((uiValue >> 8) & 0xFF00) | (uiValue >> 24);
 		}
+
+		// Named by the paint commands' reader (667) for 64-bit values.
+		public static void Swap(ref ulong ulValue)
+		{
+			uint lo = (uint)ulValue, hi = (uint)(ulValue >> 32);
+			Swap(ref lo);
+			Swap(ref hi);
+			ulValue = ((ulong)lo << 32) | hi;
+		}
 	}
 
 	/// <summary>

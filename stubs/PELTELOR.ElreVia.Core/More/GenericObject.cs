@@ -83,6 +83,9 @@ namespace PELTELOR.ElreVia.Core.Objects
       Asign = 4700,
       duplicateByReference = 4701,
       Recreate = 4702,
+      // Named by the visual paint commands (667).
+      Dup = 4800,
+      CopyValue = 4801,
    }
 
    /// <summary>

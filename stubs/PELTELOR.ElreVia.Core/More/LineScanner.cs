@@ -60,6 +60,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       TimeLit = Duration,
       CDT_DURATION = Duration,
       EOF = EndOfFile,
+      // Read by the paint commands (667): the single- and double-byte string literals.
+      SingleByteString = StrConstS, DoubleByteString = StrConstD,
       // Read by the breakpoints (022).
       Period = 2400,
       CDT_END = EndOfFile,

@@ -12,7 +12,7 @@ namespace PELTELOR.ElreVia.ImagePool
       string FileID { get; set; }
    }
 
-   public interface IImagePoolObject : PELTELOR.ElreVia.Core.Objects.IObject
+   public partial interface IImagePoolObject : PELTELOR.ElreVia.Core.Objects.IObject
    {
    }
 }

@@ -22,7 +22,10 @@ namespace PELTELOR.ElreVia.ImagePool
    public enum ImageScalingMode
    {
       // The largest size with the image's aspect ratio that fits into the size.
-      SearchLargestContainedAxis
+      SearchLargestContainedAxis,
+      // Named by the paint commands (667): the exact size, and the size with the image's aspect ratio.
+      Discrete = 4802,
+      Isotropic = 4803
    }
 }
 

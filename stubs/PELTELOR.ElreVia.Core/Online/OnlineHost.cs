@@ -164,7 +164,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       ArrayType = T_ARRAY, PointerType = T_POINTER, ReferenceType = T_REFERENCE, USERDEFINED = Userdef,
       CompareReference = 4000, FunctionOrFBOrClassOrActionOrMethodOrProg = 4002, INSTANCE = 4003,
       // The names the safety network builder (639) reads.
-      DateTime = T_DATETIME, DateTimeOfDay = T_TOD, Custom = Userdef
+      DateTime = T_DATETIME, DateTimeOfDay = T_TOD, Custom = Userdef,
+      // The names the paint commands' native control commands (667) read: other versions' names pointed at the existing members, the rest their own.
+      T_DATEANDTIME = T_DATETIME, T_TIMEOFDAY = T_TOD, T_LTIME = LTIME, T_USERDEF = Userdef,
+      T_ANYBIT = AnyBit, T_ANYDATE = AnyDate, T_ANYINT = AnyInt, T_ANYNUM = AnyNum, T_ANYREAL = AnyReal,
+      T_ANY = 4804, T_PARAMS = 4805, T_LAZY = 4806
    }
 }
 

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using PELTELOR.ElreVia.VisualEditor;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.VisualPaintCommands
 {

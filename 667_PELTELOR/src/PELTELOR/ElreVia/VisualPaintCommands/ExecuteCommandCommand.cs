@@ -48,7 +48,7 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
 
 			switch(m_wCommand)
 			{
-				case (ushort)Constants.EXT_CMD_EXECUTE.EXT_EXECUTE:
+				case (ushort)ExecuteCommandType.EC_START_PROCESS:
 					System.Diagnostics.Process printProcess = new System.Diagnostics.Process();
 					try
 					{

@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.Core.Document;
 using PELTELOR.ElreVia.Core.ImportExport;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.Project;
-using PELTELOR.ElreVia.Core.Version;
 using PELTELOR.ElreVia.Visu;
 using PELTELOR.ElreVia.VisualEditor;
 using System.ComponentModel.Design;
@@ -17,7 +16,6 @@ using System.Runtime.InteropServices;
 using PELTELOR.ElreVia.Core.ObjectManager;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.PouPackage;
-using PELTELOR.ElreVia.Core.Object;
 
 namespace PELTELOR.ElreVia.VisualPaintCommands
 {

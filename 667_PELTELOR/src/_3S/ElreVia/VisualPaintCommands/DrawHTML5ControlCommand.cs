@@ -1,13 +1,13 @@
 using System.Drawing;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.StorageObjects;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.VisualEditor;
-using _3S.ElreVia.ImagePool;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.StorageObjects;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VisualEditor;
+using PELTELOR.ElreVia.ImagePool;
 
-namespace _3S.ElreVia.VisualPaintCommands
+namespace PELTELOR.ElreVia.VisualPaintCommands
 {
   /// <summary>
   /// Implements the Offline and Online HTML5Control command used by visualizations.

@@ -2,18 +2,18 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.StorageObjects;
-using _3S.ElreVia.VisualEditor;
-using _3S.ElreVia.VisualPaintCommands.Shapes;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.StorageObjects;
+using PELTELOR.ElreVia.VisualEditor;
+using PELTELOR.ElreVia.VisualPaintCommands.Shapes;
 
 using System.Text;
 
 
 
-namespace _3S.ElreVia.VisualPaintCommands
+namespace PELTELOR.ElreVia.VisualPaintCommands
 {
   /// <summary>
   /// Implements the paint operation DrawPie used by Visualization

@@ -3,11 +3,11 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-using _3S.ElreVia.VisualPaintCommands;
+using PELTELOR.ElreVia.VisualPaintCommands;
 
 // ReSharper disable once CheckNamespace
 
-namespace _3S.ElreVia.VisualPaintCommands
+namespace PELTELOR.ElreVia.VisualPaintCommands
 {
   /// <summary>
   /// Implements helper class to restore graphics context state on scope exit.

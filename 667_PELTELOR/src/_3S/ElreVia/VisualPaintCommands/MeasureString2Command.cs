@@ -2,14 +2,14 @@ using System;
 using System.Drawing;
 using System.Diagnostics;
 
-using _3S.ElreVia.VisualPaintCommands;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.StorageObjects;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.VisualEditor;
+using PELTELOR.ElreVia.VisualPaintCommands;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.StorageObjects;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VisualEditor;
 
-namespace _3S.ElreVia.VisualPaintCommands
+namespace PELTELOR.ElreVia.VisualPaintCommands
 {
 	/// <summary>
 	/// Implements the Offline and Online MeasureString2 paint command

@@ -1,10 +1,10 @@
 using System.Drawing;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 
-namespace _3S.ElreVia.VisualPaintCommands
+namespace PELTELOR.ElreVia.VisualPaintCommands
 {
   /// <summary>
   /// Implements the offline variant of the paint operation DrawPie which can be positioned and scaled.

@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-namespace _3S.ElreVia.VisualPaintCommands
+namespace PELTELOR.ElreVia.VisualPaintCommands
 {
 	/// <summary>
 	/// Helper class for generating round rects.

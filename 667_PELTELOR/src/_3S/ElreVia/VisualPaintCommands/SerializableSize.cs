@@ -1,12 +1,12 @@
 using System;
 using System.Drawing;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.StorageObjects;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.StorageObjects;
+using PELTELOR.ElreVia.Core.Objects;
 
-namespace _3S.ElreVia.VisualPaintCommands
+namespace PELTELOR.ElreVia.VisualPaintCommands
 {
   /// <summary>
   /// Serializable class to save and load Size Objects. This is neccessary because

@@ -1,11 +1,11 @@
 using System;
 using System.Drawing;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.VisualEditor;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VisualEditor;
 
-namespace _3S.ElreVia.VisualPaintCommands
+namespace PELTELOR.ElreVia.VisualPaintCommands
 {
 	/// <summary>
 	/// Implements the paint operation SetVisualizationName used by visualization
