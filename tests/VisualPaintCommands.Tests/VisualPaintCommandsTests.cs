@@ -43,6 +43,29 @@ namespace VisualPaintCommands.Tests
          }
       }
 
+      /// <summary>An element resized about a reference point: its rectangle grows from that point, a negative factor
+      /// mirrors it at the point (its left edge here), and a tiny factor leaves it one pixel wide instead of none.</summary>
+      [Fact]
+      public void AResizedElementScalesAboutTheReferencePointMirrorsAndKeepsAPixel()
+      {
+         var factory = (IVisualPaintCommandFactoryEx)ComponentManager.Singleton.CreateInstance(OfflineFactoryTypeGuid);
+         IOfflinePositionablePaintCommand Element()
+         {
+            byte[] data = DrawRectRecord(new Rectangle(10, 10, 20, 20));
+            return (IOfflinePositionablePaintCommand)factory.CreateCommand(data, true, (uint)data.Length);
+         }
+
+         IOfflinePositionablePaintCommand grown = Element(), mirrored = Element(), tiny = Element();
+         mirrored.Offset(20, 0);
+         grown.Scale(new Point(10, 10), 2, 1.5);
+         mirrored.Scale(new Point(30, 10), -1, 1);
+         tiny.Scale(new Point(0, 0), 0.01, 1);
+
+         Assert.Equal(new Rectangle(10, 10, 40, 30), grown.SurroundingRectangle);
+         Assert.Equal(new Rectangle(10, 10, 20, 20), mirrored.SurroundingRectangle);
+         Assert.Equal(new Rectangle(0, 10, 1, 20), tiny.SurroundingRectangle);
+      }
+
       /// <summary>The host creates the command reader by its type guid; it reads the runtime's buffer of online
       /// commands: a rectangle, then a command of a tag it does not know, which becomes a command that draws nothing,
       /// so the rest of the stream is still read.</summary>
