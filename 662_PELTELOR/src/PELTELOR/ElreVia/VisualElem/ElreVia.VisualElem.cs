@@ -9,11 +9,9 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.TraceConfigInterface;
-using PELTELOR.ElreVia.VisualStyles;
 
 using PELTELOR.ElreVia.Compiler;
 
-using PELTELOR.ElreVia.VisualPaintCommands;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.ProjectCompare;
 using System.Windows.Forms;
@@ -153,15 +151,8 @@ namespace PELTELOR.ElreVia.VisualElem
 	/// Represents a named Fontdescription.
 	/// </summary>
 	[ReleasedInterfaceAttribute()]
-	public interface INamedFontDescription2 : INamedFontDescription
+	public partial interface INamedFontDescription2 : INamedFontDescription
 	{
-		/// <summary>
-		/// Initializes the font using a font entry from the visualization manager font / color table.
-		/// </summary>
-		/// <param name="fontEntry"></param>
-		/// <param name="color"></param>
-		void Initialize(IVisualizationStyleEntry fontEntry, object color = null);
-
 		/// <summary>Set the identifier of the font.</summary>
 		/// <param name="stIdentifier">identifier of the font</param>
 		void SetIdentifier(string stIdentifier);
@@ -649,19 +640,13 @@ namespace PELTELOR.ElreVia.VisualElem
 	/// Set OwningWindow and the style colours first, before a selection is read or set.
 	/// </summary>
 	[ReleasedInterfaceAttribute()]
-	public interface IStyleColorSelectionControl
+	public partial interface IStyleColorSelectionControl
 	{
 		/// <summary>
 		/// Sets the owning window.
 		/// </summary>
 		/// <value>The owning window.</value>
 		IWin32Window OwningWindow { set; }
-
-		/// <summary>
-		/// Sets the style colors to be listed.
-		/// </summary>
-		/// <param name="styleColors">The style colors.</param>
-		void SetStyleColors(ICollection<IVisualizationStyleEntry> styleColors);
 
 		/// <summary>
 		/// Gets the selected named color.
@@ -777,7 +762,7 @@ namespace PELTELOR.ElreVia.VisualElem
 	/// Extended version of ITableComplexElementDelegate
 	/// </summary>
 	[ReleasedInterfaceAttribute()]
-	public interface ITableComplexElementDelegate2 : ITableComplexElementDelegate
+	public partial interface ITableComplexElementDelegate2 : ITableComplexElementDelegate
 	{
 
 		bool IsTemplateSelected(Int32 iColIndex);
@@ -793,17 +778,6 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// </summary>
 		bool ContainsTokenInString(string stOrg, string stToken, Object visualObject);
 
-		/// <summary>
-		/// Resolves the index expression for the row given as text in stCurrRowIndex and returns
-		/// the result as a string.
-		/// </summary>
-		string GetResolvedIndexExpression(IOnlineVarRefCreateArguments expression, string stCurrRowIndex, Object visualObject);
-		/// <summary>
-		/// This overload can be told apart from the string overload above only by its extra factory
-		/// and out parameters. bReplacementPerformed lets the caller see whether the row index was
-		/// substituted or the expression came back unchanged.
-		/// </summary>
-		IOnlineVarRefCreateArguments GetResolvedIndexExpression(IOnlineVarRefCreateArguments expression, string stCurrRowIndex, IOnlineVarRefCreateArgumentsFactory onlineVarRefCreateArgumentsFactory, Object visualObject, out bool bReplacementPerformed);
 	}
 	/// <summary>
 	/// Adds a condition query to ITableComplexElementDelegate2.

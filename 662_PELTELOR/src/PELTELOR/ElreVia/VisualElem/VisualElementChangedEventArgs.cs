@@ -324,7 +324,7 @@ namespace PELTELOR.ElreVia.VisualElem
 					hotAcc.GroupName  = info.GroupName;
 					// Only the Readwrite state makes the hotkey operable. Every other access-right
 					// state maps to false.
-					hotAcc.IsOperable = info.AccessRight == VisuAccessRightInfo.VisuAccRightState.Readwrite ? true : false;
+					hotAcc.IsOperable = info.AccessRight == VisuAccessRightType.Operable ? true : false;
 					_HotkeyAccessRights.Add( hotAcc );
 				}
 				catch{}

@@ -6,7 +6,6 @@ namespace PELTELOR.ElreVia.VisualElem
 	using PELTELOR.ElreVia.Core.Objects;
     using PELTELOR.ElreVia.PropertyView;
 	using _3S.ElreVia.TraceObject;
-	using _3S.ElreVia.VisualPaintCommands;
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;
