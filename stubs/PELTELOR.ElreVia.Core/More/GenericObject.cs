@@ -86,6 +86,10 @@ namespace PELTELOR.ElreVia.Core.Objects
       // Named by the visual paint commands (667).
       Dup = 4800,
       CopyValue = 4801,
+      // Named by the visual object (164/666).
+      Minimal = 4550,
+      CopyByValue = 4551,
+      CloneByValue = 4552,
    }
 
    /// <summary>

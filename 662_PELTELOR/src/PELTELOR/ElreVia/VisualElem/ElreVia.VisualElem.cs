@@ -9,6 +9,7 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.TraceConfigInterface;
+using PELTELOR.ElreVia.TraceObject;
 
 using PELTELOR.ElreVia.Compiler;
 

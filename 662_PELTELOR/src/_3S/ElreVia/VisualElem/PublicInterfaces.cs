@@ -6,6 +6,7 @@ namespace PELTELOR.ElreVia.VisualElem
 	using PELTELOR.ElreVia.Core.Objects;
     using PELTELOR.ElreVia.PropertyView;
 	using _3S.ElreVia.TraceObject;
+	using PELTELOR.ElreVia.TraceObject;
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;
