@@ -90,6 +90,7 @@ namespace PELTELOR.ElreVia.Core.Objects
       Minimal = 4550,
       CopyByValue = 4551,
       CloneByValue = 4552,
+      Make = 4553,
    }
 
    /// <summary>

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.VisualObject
+namespace PELTELOR.ElreVia.VisualObject
 {
 	#region Using directives
 	using System;
@@ -6,15 +6,15 @@ namespace _3S.ElreVia.VisualObject
 	using System.IO;
 	using System.Text;
 	using System.Xml;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.AP;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.Commands;
-	using _3S.ElreVia.Core.Engine;
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.VisualElem;
-	using _3S.ElreVia.Utilities;
-	using _3S.ElreVia.VisualObject.CodeGeneration;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.AP;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Commands;
+	using PELTELOR.ElreVia.Core.Engine;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.VisualElem;
+	using PELTELOR.ElreVia.Utilities;
+	using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 	#endregion
 
 	/// <summary>

@@ -1,17 +1,17 @@
-namespace _3S.ElreVia.VisualObject
+namespace PELTELOR.ElreVia.VisualObject
 {
 	#region Using directives
 	using System;
 	using System.Collections.Generic;
 	using System.Text;
-	using _3S.ElreVia.Compression.Checksums;
-	using _3S.ElreVia.VisualObject.CodeGeneration;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.LanguageModel;
-	using _3S.ElreVia.Core.LanguageModel.SharedAPI;
-	using _3S.ElreVia.Core.Messages;
-	using _3S.ElreVia.Core.Commands;
-	using _3S.ElreVia.LibManObject;
+	using PELTELOR.ElreVia.Compression.Checksums;
+	using PELTELOR.ElreVia.VisualObject.CodeGeneration;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.LanguageModel;
+	using PELTELOR.ElreVia.Core.LanguageModel.SharedAPI;
+	using PELTELOR.ElreVia.Core.Messages;
+	using PELTELOR.ElreVia.Core.Commands;
+	using PELTELOR.ElreVia.LibManObject;
 	#endregion
 
 	/// <summary>

@@ -1,18 +1,18 @@
-namespace _3S.ElreVia.VisualObject
+namespace PELTELOR.ElreVia.VisualObject
 {
 	using System;
 	using System.Collections.Generic;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.AP;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.LibManObject;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.AP;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.LibManObject;
 
 	/// <summary>
 	/// This class retrieves (@ssm, after full compile) the mapping of app guids to array of library guids which are referenced by the app directly or indirectly.
 	/// </summary>
 	[TypeGuidAttribute("{8DD10C92-3DAB-4d26-98B6-B9152B8E43E9}")]
-	[_3S.ElreVia.Core.Components.SystemInterface("_3S.ElreVia.VisualObject.LibraryReferencesCache")]
+	[PELTELOR.ElreVia.Core.Components.SystemInterface("PELTELOR.ElreVia.VisualObject.LibraryReferencesCache")]
 	public class LibraryReferencesCache : ISystemInstanceRequiresInitialization
 	{
 		/// <summary>

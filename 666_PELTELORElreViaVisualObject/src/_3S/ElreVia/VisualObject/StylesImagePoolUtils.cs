@@ -5,20 +5,20 @@ using System.IO;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.External;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Objects.Serialization;
-using _3S.ElreVia.ImagePool;
-using _3S.ElreVia.VisualStyles;
-using _3S.ElreVia.UserManagement;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.VisualObject.CodeGeneration;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.External;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects.Serialization;
+using PELTELOR.ElreVia.ImagePool;
+using PELTELOR.ElreVia.VisualStyles;
+using PELTELOR.ElreVia.UserManagement;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.VisualObject.CodeGeneration;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using System.Text.RegularExpressions;
 
-namespace _3S.ElreVia.VisualObject
+namespace PELTELOR.ElreVia.VisualObject
 {
     /// <exclude/>
     /// <summary>

@@ -4,14 +4,14 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Compression.Zip;
-using _3S.ElreVia.VisualStyles;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Compression.Zip;
+using PELTELOR.ElreVia.VisualStyles;
 
-namespace _3S.ElreVia.VisualObject
+namespace PELTELOR.ElreVia.VisualObject
 {
     /// <summary>
     /// Pairs an image key (the zip entry name without extension) with the full path of the
@@ -49,7 +49,7 @@ namespace _3S.ElreVia.VisualObject
     /// </summary>
     /// <exclude />
     [TypeGuid("{3F8A2307-91FE-4EA8-8A4D-3661F9E1EAD3}")]
-    [SystemInterface("_3S.ElreVia.VisualObject.StylesInitialization")]
+    [SystemInterface("PELTELOR.ElreVia.VisualObject.StylesInitialization")]
     public class StylesInitialization : ISystemInstanceRequiresInitialization
     {
         /// <summary>
@@ -158,7 +158,7 @@ namespace _3S.ElreVia.VisualObject
         private void ExtractStyleDefaultImages(object df)
         {
             String directory = (String)df;
-            const String resourceName = "_3S.ElreVia.VisualObject.Resources.StyleDefaultImages.StyleDefaultImages.zip";
+            const String resourceName = "PELTELOR.ElreVia.VisualObject.Resources.StyleDefaultImages.StyleDefaultImages.zip";
             using(System.IO.Stream stm = typeof(StylesHelper).Assembly.GetManifestResourceStream(resourceName))
             {
                 ZipFile zip = new ZipFile(stm);

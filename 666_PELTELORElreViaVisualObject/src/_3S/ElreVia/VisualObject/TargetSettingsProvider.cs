@@ -1,16 +1,16 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.TargetSettings;
 using System;
 using System.Linq;
 using System.Reflection;
 
-namespace _3S.ElreVia.VisualObject
+namespace PELTELOR.ElreVia.VisualObject
 {
     /// <summary>
     /// The interface name and type GUID identify this provider to the component system. Changing
     /// either one makes it a different component.
     /// </summary>
-    [SystemInterface("_3S.ElreVia.VisualObject.TargetSettingsProvider")]
+    [SystemInterface("PELTELOR.ElreVia.VisualObject.TargetSettingsProvider")]
     [TypeGuid("{FC393BAB-600B-4F48-A56E-F50A7B47ED14}")]
     internal class TargetSettingsProvider : ISystemInstanceRequiresInitialization
     {

@@ -1,9 +1,9 @@
-namespace _3S.ElreVia.VisualObject
+namespace PELTELOR.ElreVia.VisualObject
 {
 	#region Using directives
 	using System.Diagnostics;
 	using System.Collections;
-	using _3S.ElreVia.VisualElem;
+	using PELTELOR.ElreVia.VisualElem;
 	#endregion
 
 	/// <summary>

@@ -1,11 +1,11 @@
-namespace _3S.ElreVia.VisualObject
+namespace PELTELOR.ElreVia.VisualObject
 {
 	#region Using directives
 	using System.Xml;
 	using System.Windows.Forms;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.AP;
-	using _3S.ElreVia.VisualElem;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.AP;
+	using PELTELOR.ElreVia.VisualElem;
 	#endregion
 
 	/// <summary>

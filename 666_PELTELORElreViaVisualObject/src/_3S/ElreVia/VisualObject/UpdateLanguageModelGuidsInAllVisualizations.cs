@@ -1,18 +1,18 @@
-namespace _3S.ElreVia.VisualObject
+namespace PELTELOR.ElreVia.VisualObject
 {
 	#region Using directives
 	using System;
 	using System.Collections.Generic;
 	using System.Diagnostics.CodeAnalysis;
 	using System.Text;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.AP;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.Engine;
-	using _3S.ElreVia.Core.Commands;
-	using _3S.ElreVia.Core.Messages;
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.VisualObject.CodeGeneration;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.AP;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Engine;
+	using PELTELOR.ElreVia.Core.Commands;
+	using PELTELOR.ElreVia.Core.Messages;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 	#endregion
 
 	/// <summary>

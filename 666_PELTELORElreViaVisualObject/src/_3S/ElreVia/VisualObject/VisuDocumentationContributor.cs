@@ -6,19 +6,19 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using System.IO;
 using System.Text;
-using _3S.ElreVia.Core.External;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.DocExport;
-using _3S.ElreVia.ImagePool;
+using PELTELOR.ElreVia.Core.External;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.DocExport;
+using PELTELOR.ElreVia.ImagePool;
 using _3S.ElreVia.TextList;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 using _3S.ElreVia.VisualEditor;
 using _3S.ElreVia.VisuGenerated;
 using Newtonsoft.Json;
 
-namespace _3S.ElreVia.VisualObject
+namespace PELTELOR.ElreVia.VisualObject
 {
 	[TypeGuid("{0BE9FBC7-87F8-412F-9C24-804E6B8B3919}")]
 	public class VisuDocumentationContributor : IDocumentationContributor

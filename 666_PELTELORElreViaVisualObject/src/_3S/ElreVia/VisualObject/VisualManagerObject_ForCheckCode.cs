@@ -1,17 +1,17 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ImagePool;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ImagePool;
 using _3S.ElreVia.TextList;
-using _3S.ElreVia.VisualObject.CodeGeneration;
-using _3S.ElreVia.VisualObject.CodeGeneration.Obsolete;
+using PELTELOR.ElreVia.VisualObject.CodeGeneration;
+using PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Text;
 using System.Xml;
 
-namespace _3S.ElreVia.VisualObject
+namespace PELTELOR.ElreVia.VisualObject
 {
 
     public partial class VisualManagerObject : Core.Objects.GenericObject2 ,

@@ -1,12 +1,12 @@
-namespace _3S.ElreVia.VisualObject
+namespace PELTELOR.ElreVia.VisualObject
 {
   using System;
   using System.Collections.Generic;
   using System.Diagnostics;
-  using _3S.ElreVia.ApplicationObject;
-  using _3S.ElreVia.Core.LanguageModel;
-  using _3S.ElreVia.Core.Objects;
-  using _3S.ElreVia.LibManObject;
+  using PELTELOR.ElreVia.ApplicationObject;
+  using PELTELOR.ElreVia.Core.LanguageModel;
+  using PELTELOR.ElreVia.Core.Objects;
+  using PELTELOR.ElreVia.LibManObject;
   using _3S.ElreVia.VisualElemRepository.Profiles;
 
 

@@ -1,10 +1,10 @@
-namespace _3S.ElreVia.VisualObject
+namespace PELTELOR.ElreVia.VisualObject
 {
   using System;
   using System.Diagnostics;
 
-  using _3S.ElreVia.Core.Objects;
-  using _3S.ElreVia.ApplicationObject;
+  using PELTELOR.ElreVia.Core.Objects;
+  using PELTELOR.ElreVia.ApplicationObject;
 
 
   /// <summary>

@@ -1,9 +1,9 @@
-namespace _3S.ElreVia.VisualObject.CodeGeneration
+namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
   {
-  using _3S.ElreVia.Core.LanguageModel;
-  using _3S.ElreVia.Core.Messages;
-  using _3S.ElreVia.Core.ObjectStorage;
-  using _3S.ElreVia.VisualElem;
+  using PELTELOR.ElreVia.Core.LanguageModel;
+  using PELTELOR.ElreVia.Core.Messages;
+  using PELTELOR.ElreVia.Core.ObjectStorage;
+  using PELTELOR.ElreVia.VisualElem;
   using _3S.ElreVia.VisualElemRepository;
   using System;
   using System.Collections.Generic;

@@ -1,9 +1,9 @@
-namespace _3S.ElreVia.VisualObject.CodeGeneration
+namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {
   using System.Collections.Generic;
   using System.Diagnostics;
-  using _3S.ElreVia.Core.LanguageModel;
-  using _3S.ElreVia.VisualElem;
+  using PELTELOR.ElreVia.Core.LanguageModel;
+  using PELTELOR.ElreVia.VisualElem;
 
 
   internal class ComplexInputInstances

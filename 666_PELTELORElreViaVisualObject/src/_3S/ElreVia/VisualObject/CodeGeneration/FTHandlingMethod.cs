@@ -1,9 +1,9 @@
-using _3S.ElreVia.Core.EditorLib;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.VisualElem;
+using PELTELOR.ElreVia.Core.EditorLib;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.VisualElem;
 using System.Collections.Generic;
 
-namespace _3S.ElreVia.VisualObject.CodeGeneration
+namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {
   /// <summary>
   /// Collects one CASE branch per element from ST source text; each branch also stores the address

@@ -1,12 +1,12 @@
-namespace _3S.ElreVia.VisualObject.CodeGeneration
+namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {
   using System;
   using System.Collections.Generic;
   using System.Diagnostics;
-  using _3S.ElreVia.Core.LanguageModel;
-  using _3S.ElreVia.Core.EditorLib;
-  using _3S.ElreVia.Online.Inputs;
-  using _3S.ElreVia.VisualElem;
+  using PELTELOR.ElreVia.Core.LanguageModel;
+  using PELTELOR.ElreVia.Core.EditorLib;
+  using PELTELOR.ElreVia.Online.Inputs;
+  using PELTELOR.ElreVia.VisualElem;
 
   /// <summary>
   /// <remarks>Sie muss eine eigene Klasse sein, weil über den Aufruf der Methode

@@ -1,12 +1,12 @@
-namespace _3S.ElreVia.VisualObject.CodeGeneration
+namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {
   using System;
   using System.Collections.Generic;
   using System.Linq;
   using System.Diagnostics;
-  using _3S.ElreVia.Core.LanguageModel;
-  using _3S.ElreVia.Core.EditorLib;
-  using _3S.ElreVia.VisualElem;
+  using PELTELOR.ElreVia.Core.LanguageModel;
+  using PELTELOR.ElreVia.Core.EditorLib;
+  using PELTELOR.ElreVia.VisualElem;
 
   [DebuggerDisplay("InputHandlingFBMethod: {_baseMethod.Name}")]
   internal class InputHandlingFBMethod

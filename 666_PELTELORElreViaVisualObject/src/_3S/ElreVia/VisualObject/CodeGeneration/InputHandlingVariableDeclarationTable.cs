@@ -1,7 +1,7 @@
-namespace _3S.ElreVia.VisualObject.CodeGeneration
+namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {
   using System.Collections.Generic;
-  using _3S.ElreVia.VisualElem;
+  using PELTELOR.ElreVia.VisualElem;
 
   internal class InputHandlingVariableDeclarationTable : InputHandlingVariableDeclarationTable_Base
   {

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.VisualObject.CodeGeneration
+namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {
   using System;
   using System.Collections.Generic;

@@ -1,9 +1,9 @@
 using System.Collections;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.VisualObject.VisualUserManagement
+namespace PELTELOR.ElreVia.VisualObject.VisualUserManagement
 {
    [	TypeGuid("{CBDFD22D-3118-4CD3-9DE0-6AD5F85C196B}"),
 	StorageVersion("3.5.2.0")]

@@ -1,17 +1,17 @@
 using System;
 using System.Collections;
-using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Message;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Message;
 using _3S.ElreVia.VisuGenerated;
-using _3S.ElreVia.VisualElem;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Tools;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Tools;
 
-namespace _3S.ElreVia.VisualObject.VisualUserManagement
+namespace PELTELOR.ElreVia.VisualObject.VisualUserManagement
 {
     /// <summary>
     /// A list of all defined groups in a visualization

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.VisualObject.VisualUserManagement
+namespace PELTELOR.ElreVia.VisualObject.VisualUserManagement
 {
 	[	TypeGuid("{050E44ED-396F-4DE1-93AF-4790D44C8A3C}"),
 	StorageVersion("3.5.2.0")]

@@ -1,14 +1,14 @@
 using System;
 using System.Collections;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
 using System.IO;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Messages;
 using System.Collections.Generic;
-using _3S.ElreVia.ObjectManagerInternal.VisualMessages;
+using PELTELOR.ElreVia.ObjectManagerInternal.VisualMessages;
 
-namespace _3S.ElreVia.VisualObject.VisualUserManagement
+namespace PELTELOR.ElreVia.VisualObject.VisualUserManagement
 {
     [TypeGuid("{63F1C5CC-68C6-498D-A3F4-1430AF57D0EE}"),
 	StorageVersion("3.5.2.0")]

@@ -1,18 +1,18 @@
 using System.Text;
 using System.Security.Cryptography;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.VisualObject.VisualUserManagement
+namespace PELTELOR.ElreVia.VisualObject.VisualUserManagement
 {
    /// <summary>
    /// Implementation of IVisuUserManagement
    /// </summary>
    [	TypeGuid("{F1A7C401-B0C5-42EC-993A-FE48F4235864}"),
 	StorageVersion("3.5.2.0"),
-	SystemInterface("_3S.ElreVia.VisualObject.IVisuUserManagement")]
+	SystemInterface("PELTELOR.ElreVia.VisualObject.IVisuUserManagement")]
    public class VisuUserManagement : GenericObject2, IVisuUserManagement4
    {
       /// <summary>

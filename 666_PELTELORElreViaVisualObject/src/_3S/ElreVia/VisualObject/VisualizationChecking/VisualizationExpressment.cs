@@ -1,16 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using _3S.ElreVia.VisualElem;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Message;
-using _3S.ElreVia.Core.Tools;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.MessageStorage;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Message;
+using PELTELOR.ElreVia.Core.Tools;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.MessageStorage;
 using _3S.ElreVia.VisuGenerated;
 
 
-namespace _3S.ElreVia.VisualObject.VisualizationChecking
+namespace PELTELOR.ElreVia.VisualObject.VisualizationChecking
 {
     /// <summary>
     /// Common base for an expression found on a screen element: holds the expression text, while

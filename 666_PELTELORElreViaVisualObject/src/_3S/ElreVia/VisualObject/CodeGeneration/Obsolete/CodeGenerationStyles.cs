@@ -5,15 +5,15 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Text;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.VisualElem;
-using _3S.ElreVia.VisualStyles;
-using _3S.ElreVia.Utilities;
-using VisualObjectStrings = _3S.ElreVia.VisualObject.Strings;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualStyles;
+using PELTELOR.ElreVia.Utilities;
+using VisualObjectStrings = PELTELOR.ElreVia.VisualObject.Strings;
 
-namespace _3S.ElreVia.VisualObject.CodeGeneration.Obsolete
+namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 {
 	/// <summary>
 	/// Compilecode-Styles-Generierungsklasse.

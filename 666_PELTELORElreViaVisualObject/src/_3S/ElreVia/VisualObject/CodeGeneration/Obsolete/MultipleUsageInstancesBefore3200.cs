@@ -1,10 +1,10 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.VisualElem;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.VisualObject.CodeGeneration.Obsolete
+namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 {
 	/// <summary>
 	/// Represents a structure for instances of multiple usage, which don't have local dynamictexts or references in

@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.VisualObject;
-using VisualObjectStrings = _3S.ElreVia.VisualObject.Strings;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.VisualObject;
+using VisualObjectStrings = PELTELOR.ElreVia.VisualObject.Strings;
 
-namespace _3S.ElreVia.VisualObject.CodeGeneration.Obsolete
+namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 {
 	/// <summary>
 	/// Builds dotted visualization names from the device and application objects above them.
