@@ -4,17 +4,13 @@ namespace PELTELOR.ElreVia.VisualObject
 	using PELTELOR.ElreVia.ApplicationObject;
 	using PELTELOR.ElreVia.ObjectManagerUtilities;
 	using PELTELOR.ElreVia.VisualElem;
-	using PELTELOR.ElreVia.VisualStyles;
 	using PELTELOR.ElreVia.DeviceObject;
 	using PELTELOR.ElreVia.OnlineCommands;
 	using PELTELOR.ElreVia.UserManagement;
-	using PELTELOR.ElreVia.Simulation;
 	using PELTELOR.ElreVia.AlarmConfigurationObjects;
 	using PELTELOR.ElreVia.LanguageModelUtilities;
 	using PELTELOR.ElreVia.Core;
 	using PELTELOR.ElreVia.Core.Commands;
-	using PELTELOR.ElreVia.TrendRecordingObjects;
-	using PELTELOR.ElreVia.VisualPaintCommands;
 	using PELTELOR.ElreVia.Core.Objects;
 	using PELTELOR.ElreVia.POUObject;
 	using PELTELOR.ElreVia.Core.Options;
@@ -26,20 +22,16 @@ namespace PELTELOR.ElreVia.VisualObject
 	using PELTELOR.ElreVia.Core.LanguageModel;
 	using PELTELOR.ElreVia.Core.Components;
 	using PELTELOR.ElreVia.Utilities;
-	using PELTELOR.ElreVia.VisuGenerated;
 	using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 	using PELTELOR.ElreVia.TaskConfig;
 	using PELTELOR.ElreVia.TaskConfigUtilities;
 	using PELTELOR.ElreVia.OnlineExpressionInterpreter;
 	using PELTELOR.ElreVia.ImagePool;
-	using PELTELOR.ElreVia.VisualEditor;
 	using PELTELOR.ElreVia.LibManObject;
 	using PELTELOR.ElreVia.DataSourcesObject;
 	using PELTELOR.ElreVia.Core.Messages;
-	using PELTELOR.ElreVia.OnlineAccess;
 	using PELTELOR.ElreVia.RepositoryElementsResolver;
 	using PELTELOR.ElreVia.DataSourcesObject.Provider;
-	using PELTELOR.ElreVia.VisualElemRepository.Html5Controls;
 	using System.Collections.Generic;
 
 	/// <summary>
@@ -47,7 +39,7 @@ namespace PELTELOR.ElreVia.VisualObject
 	/// Every member goes through s_bag, so the DependencyBag is built on the first access to any
 	/// member, not when the type is loaded.
 	/// </summary>
-	internal static class APEnvironment
+	internal static partial class APEnvironment
 	{
 		/// <summary>
 		/// Lazy&lt;T&gt; with the default mode is thread-safe: if several threads touch
@@ -98,7 +90,6 @@ namespace PELTELOR.ElreVia.VisualObject
 		public static IVisualProjectSettingsProvider3 CreateVisualProjectSettings() { return s_bag.Value.VisualProjectSettingsProvider.Create(); }
 
 		public static IVisualizationProfileManager6 VisualizationProfileMgr { get { return s_bag.Value.VisualizationProfileMgrProvider.Value; } }
-		public static IVisualElementRepository VisualElementRepository { get { return s_bag.Value.VisualElementRepositoryProvider.Value; } }
 		public static PELTELOR.ElreVia.Core.LanguageModel.ICompilerVersionManager6 CompilerVersionMgr { get { return s_bag.Value.CompilerVersionMgrProvider.Value; } }
 		public static PELTELOR.ElreVia.Core.Messages.IMessageCategory VisualMessageCategory { get { return s_bag.Value.VisualMessageCategoryProvider.Value; } }
 
@@ -110,16 +101,9 @@ namespace PELTELOR.ElreVia.VisualObject
 		public static IAlarmManagerToolkit4 TryCreateAlarmManagerToolkit() { return s_bag.Value.AlarmManagerToolkitProvider.Create(); }
 		public static IObjectManagerUtilities3 ObjectManagerUtilities { get { return s_bag.Value.ObjectManagerUtilitiesProvider.Value; } }
 		public static ILibraryPlaceholderResolution3 PlaceholderResolution { get { return s_bag.Value.PlaceholderResolutionProvider.Value; } }
-		/// <summary>
-		/// The typeGuid picks which implementation the Any... provider creates, so the concrete
-		/// type of the returned check depends on the Guid passed in.
-		/// </summary>
-		public static IVisualElemAdditionalCheck CreateVisualElemAdditionalCheck(Guid typeGuid) { return s_bag.Value.AnyVisualElemAdditionalCheckProvider.Create(typeGuid); }
 		public static IVisualSourcePosition2 CreateVisualSourcePosition() { return s_bag.Value.VisualSourcePositionProvider.Create(); }
 		public static ITypeNodeExpressionGenerator CreateExpressionGenerator() { return s_bag.Value.ExpressionGeneratorProvider.Create(); }
 		public static PELTELOR.ElreVia.OnlineExpressionInterpreter.IOnlineExpressionInterpreter2 OnlineExpressionInterpreter { get { return s_bag.Value.OnlineExpressionInterpreterProvider.Value; } }
-		public static IVisualisationFactory CreateVisualisationFactory() { return s_bag.Value.VisualisationFactoryProvider.Create(); }
-		public static IComplexElementInitializationProvider CreateComplexElementInitializationProvider(Guid typeGuid) { return s_bag.Value.AnyComplexElementInitializationProviderProvider.Create(typeGuid); }
 		public static ITableComplexElementDelegate6 TryCreateTableComplexElementDelegate() { return s_bag.Value.TableComplexElementDelegateProvider.Create(); }
 		/// <summary>
 		/// Shared instance, unlike TryCreateTableComplexElementDelegate above, which builds a new
@@ -127,8 +111,6 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// </summary>
 		public static ITableComplexElementDelegate SharedTableComplexElementDelegate { get { return s_bag.Value.SharedTableComplexElementDelegateProvider.Value; } }
 		public static IApplicationConfigurationEvaluator ApplicationConfigurationEvaluator { get { return s_bag.Value.ApplicationConfigurationEvaluatorProvider.Value; } }
-		public static PELTELOR.ElreVia.DeviceObject.IParamHelper ParamHelper { get { return s_bag.Value.ParamHelperProvider.Value; } }
-		public static IEditorPositionCalculator EditorPositionCalculator { get { return s_bag.Value.EditorPositionCalculatorProvider.Value; } }
 		public static IVisuUsageChecker VisuUsageChecker { get { return s_bag.Value.VisuUsageCheckerProvider.Value; } }
 		/// <summary>
 		/// One cached instance kept for the life of the bag. The two Create... members below return
@@ -139,7 +121,6 @@ namespace PELTELOR.ElreVia.VisualObject
 		public static IVisualObjectSearchAlgorithms2 CreateCachingVisualizationAlgorithmHelper() { return s_bag.Value.CachingVisualizationAlgorithmHelperProvider.Create(); }
 		public static IVisualObjectSearchAlgorithms2 CreateCompatibilityCachingVisualizationAlgorithmHelper() { return s_bag.Value.CompatibilityCachingVisualizationAlgorithmHelperProvider.Create(); }
 		public static IImagePoolSearcher2 CreateImagePoolSearcher() { return s_bag.Value.ImagePoolSearcherProvider.Create(); }
-		public static PELTELOR.ElreVia.VisualStyles.IStyleEntriesVisualElementAttributesEvaluator CreateStyleEntriesVisualElementAttributesEvaluator() { return s_bag.Value.StyleEntriesVisualElementAttributesEvaluatorProvider.Create(); }
 		public static IVisualInformationService2 CreateVisualInformationService() { return s_bag.Value.VisualInformationServiceProvider.Create(); }
 		
 		/// <summary>
@@ -147,7 +128,6 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// visualization changes through undo/redo. Otherwise, e.g. VisualObjectIdentifiers in visual elements might be wrong.
 		/// </summary>
 		internal static IVisualInformationService2 CreateVisualizationInformationService() { return s_bag.Value.VisualizationInformationServiceProvider.Create(); }
-		public static PELTELOR.ElreVia.VisualElemRepository.IVisualElementPainter7 CreateVisualElementPainter() { return s_bag.Value.VisualElementPainterProvider.Create(); }
 		public static IFlatVisualElementList CreateFlatVisualElementList() { return s_bag.Value.FlatVisualElementListProvider.Create(); }
 		public static PELTELOR.ElreVia.VisualElem.IVisualElemList CreateVisualElemList() { return s_bag.Value.VisualElemListProvider.Create(); }
 
@@ -160,10 +140,6 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// comes from the same provider and is read separately from Value.
 		/// </summary>
 		public static PELTELOR.ElreVia.Core.Commands.IStandardCommand UpdateFrameParametersInAllVisualizationsCommandOrNull { get { return s_bag.Value.UpdateFrameParametersInAllVisualizationsCommandProvider.Value; } }
-		/// <summary>
-		/// Reads only the provider's TypeGuid and does not touch Value.
-		/// </summary>
-		public static Guid UpdateFrameParametersInAllVisualizationsCommandTypeGuid { get { return s_bag.Value.UpdateFrameParametersInAllVisualizationsCommandProvider.TypeGuid; } }
 		public static PELTELOR.ElreVia.Core.Messages.IMessageCategory BuildMessageCategory { get { return s_bag.Value.BuildMessageCategoryProvider.Value; } }
 
 		public static PELTELOR.ElreVia.Core.Objects.IObjectFactory CreateDataServerObjectFactory() { return s_bag.Value.DataServerObjectFactoryProvider.Create(); }
@@ -172,7 +148,6 @@ namespace PELTELOR.ElreVia.VisualObject
 		public static ILanguageModelBuilderHelper CreateLanguageModelBuilderHelper() { return s_bag.Value.LanguageModelBuilderHelperProvider.Create(); }
 
 
-		public static PELTELOR.ElreVia.Core.LanguageModel.IBuildProperty3 CreateBuildProperty() { return s_bag.Value.BuildPropertyProvider.Create(); }
 		/// <summary>
 		/// Comes from the same provider as CreateBuildProperty, so the Guid matches the type of the
 		/// objects it creates.
@@ -200,54 +175,29 @@ namespace PELTELOR.ElreVia.VisualObject
 		public static IAvailableHotkeysProvider CreateAvailableHotkeysProvider(Guid typeGuid) { return s_bag.Value.AnyAvailableHotkeysProviderProvider.Create(typeGuid); }
 
 		public static ISingleLanguageFont CreateSingleLanguageFont() { return s_bag.Value.SingleLanguageFontProvider.Create(); }
-		public static PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceService2 CrossReferenceService { get { return s_bag.Value.CrossReferenceServiceProvider.Value; } }
 		public static PELTELOR.ElreVia.Core.Objects.IObjectFactory CreateImagePoolFactory() { return s_bag.Value.ImagePoolFactoryProvider.Create(); }
 		
 		public static PELTELOR.ElreVia.UserManagement.IUserManagement UserManagement { get { return s_bag.Value.UserManagementProvider.Value; } }
 		
-		public static PELTELOR.ElreVia.ImagePool.IImagePoolObjectProperty CreateImagePoolObjectProperty() { return s_bag.Value.ImagePoolObjectPropertyProvider.Create(); }
-		/// <summary>
-		/// Same provider as CreateImagePoolObjectProperty, so this Guid identifies the objects it
-		/// creates.
-		/// </summary>
-		public static Guid ImagePoolObjectPropertyTypeGuid { get { return s_bag.Value.ImagePoolObjectPropertyProvider.TypeGuid; } }
-		public static PELTELOR.ElreVia.VisualStyles.IVisualizationStylesRepository VisualizationStylesRepository { get { return s_bag.Value.VisualizationStylesRepositoryProvider.Value; } }
-		public static PELTELOR.ElreVia.VisualStyles.IStyleUtilities3 StyleUtilities { get { return s_bag.Value.StyleUtilitiesProvider.Value; } }
 		public static PELTELOR.ElreVia.DeviceObject.IDeviceRepository DeviceRepository { get { return s_bag.Value.DeviceRepositoryProvider.Value; } }
-		public static PELTELOR.ElreVia.Simulation.ISimulationManager SimulationMgr { get { return s_bag.Value.SimulationMgrProvider.Value; } }
 		public static PELTELOR.ElreVia.LibManObject.ILibraryLoader8 LibraryLoader { get { return s_bag.Value.LibraryLoaderProvider.Value; } }
 		public static PELTELOR.ElreVia.LibManObject.IManagedLibraryManager ManagedLibraryMgr { get { return s_bag.Value.ManagedLibraryMgrProvider.Value; } }
-		public static PELTELOR.ElreVia.ImagePool.ISVGFileInfoCache SVGFileInfoCache { get { return s_bag.Value.SVGFileInfoCacheProvider.Value; } }
 		/// <summary>
 		/// Unlike the Create(typeGuid) members, this calls TryCreate, so the result may be null
 		/// when nothing matches typeGuid.
 		/// </summary>
 		public static ILibraryPlaceholderResolution TryCreateLibraryPlaceholderResolution(Guid typeGuid) { return s_bag.Value.AnyLibraryPlaceholderResolutionProvider.TryCreate(typeGuid); }
-		public static ITypeNodeCollector3 CreateTypeNodeCollectorChecksOnly() { return s_bag.Value.TypeNodeCollectorChecksOnlyProvider.Create(); }
-		public static ITypeNodeCollector3 CreateTypeNodeCollectorComplete() { return s_bag.Value.TypeNodeCollectorCompleteProvider.Create(); }
-		public static IVisualisationFactoryCreateArgumentsBuilder2 CreateVisualisationFactoryCreateArgumentsBuilder() { return s_bag.Value.VisualisationFactoryCreateArgumentsBuilderProvider.Create(); }
 		
-		public static PELTELOR.ElreVia.VisuGenerated.IDynamicArrayProcessorDelegate CreateDynamicArrayProcessorDelegate() { return s_bag.Value.DynamicArrayProcessorDelegateProvider.Create(); }
 		public static PELTELOR.ElreVia.OnlineCommands.ILoginService CreateLoginService() { return s_bag.Value.LoginServiceProvider.Create(); }
 		public static ITextDocument3 CreateTextDocument() { return s_bag.Value.TextDocumentProvider.Create(); }
 		/// <summary>
 		/// TryCreate by Guid: returns null when the Guid gives no listener, so callers must check.
 		/// </summary>
 		public static PELTELOR.ElreVia.VisualElem.IComplexPropertyChangeListener TryCreateComplexPropertyChangeListener(Guid typeGuid) { return s_bag.Value.AnyComplexPropertyChangeListenerProvider.TryCreate(typeGuid); }
-		public static PELTELOR.ElreVia.VisualEditor.IVisualizationRenderer CreateOfflineVisualizationRenderer() { return s_bag.Value.OfflineVisualizationRendererProvider.Create(); }
-		/// <summary>
-		/// Value is computed once, and the same sequence object is handed to every caller.
-		/// </summary>
-		public static IEnumerable<ILanguageModelConverter> LanguageModelConverters { get { return s_bag.Value.LanguageModelConvertersProvider.Value; } }
 		public static IVisuUserManagement CreateVisuUserManagement() { return s_bag.Value.VisuUserManagementProvider.Create(); }
-		/// <summary>
-		/// Try prefix: the helper may be null and callers must check for that.
-		/// </summary>
-		public static IWebVisuXmlGeneratorHelper TryCreateWebVisuXmlGeneratorHelper() { return s_bag.Value.WebVisuXmlGeneratorHelperProvider.Create(); }
 
 		public static IVisualInterfaceService VisualInterfaceService { get { return s_bag.Value.VisualInterfaceServiceProvider.Value; } }
 
-		public static PELTELOR.ElreVia.VisuGenerated.ITextlistCollector CreateTextlistCollector() { return s_bag.Value.TextlistCollectorProvider.Create(); }
 
 		public static IVisualObjectWrapper CreateVisualObjectWrapper() { return s_bag.Value.VisualObjectWrapperProvider.Create(); }
 
@@ -265,32 +215,17 @@ namespace PELTELOR.ElreVia.VisualObject
 
 		public static PELTELOR.ElreVia.VisualElem.IComplexInputsVariableSearcher CreateComplexInputsVariableSearcher() { return s_bag.Value.ComplexInputsVariableSearcherProvider.Create(); }
 		public static IEnumerable<IHiddenObjectAdorner> HiddenObjectAdorners { get { return s_bag.Value.HiddenObjectAdornersProvider.Value; } }
-		/// <summary>
-		/// Try prefix: callers must handle a null trend recording object.
-		/// </summary>
-		public static ITrendRecordingObject2 TryCreateTrendRecordingObject() { return s_bag.Value.TrendRecordingObjectProvider.Create(); }
-		public static PELTELOR.ElreVia.VisualPaintCommands.ICommandReaderUtility CommandReaderUtility { get { return s_bag.Value.CommandReaderUtilityProvider.Value; } }
-		public static IRectangularShape CreateRectangularShape() { return s_bag.Value.RectangularShapeProvider.Create(); }
 
 		public static IApplicationObject CreateApplicationObject() { return s_bag.Value.ApplicationObjectProvider.Create(); }
 
-		public static IVisuUsageCheckerCached CreateVisuUsageCheckerCached() { return s_bag.Value.VisuUsageCheckerCachedProvider.Create(); }
 
 		public static ITokenBasedReplacer TokenBasedReplacer { get { return s_bag.Value.TokenBasedReplacerProvider.Value; } }
-		public static PELTELOR.ElreVia.LanguageModelUtilities.IExpressionFinder CreateExpressionFinder() { return s_bag.Value.ExpressionFinderProvider.Create(); }
-		public static PELTELOR.ElreVia.VisualStyles.IStyleElementImageUtilities CreateStyleElemImageUtil() { return s_bag.Value.StyleElemImageUtilProvider.Create(); }
 
 		public static PELTELOR.ElreVia.VisualElem.IXYChartConfigurator2 XYChartConfigurator { get { return s_bag.Value.XYChartConfiguratorProvider.Value; } }
 		
 		public static PELTELOR.ElreVia.ObjectManagerUtilities.IObjectManagerUtilities3 ObjectMgrUtilities { get { return s_bag.Value.ObjectMgrUtilitiesProvider.Value; } }
 
-		public static PELTELOR.ElreVia.VisualElemRepository.IVisualElementPainter3 CreateGeneratedAssemblyBasedOfflinePainter() { return s_bag.Value.GeneratedAssemblyBasedOfflinePainterProvider.Create(); }
 		
-		/// <summary>
-		/// Despite the Create name, this returns a sequence of restriction providers, not a single
-		/// object.
-		/// </summary>
-		public static IEnumerable<IVisualEditorRestrictionProvider> CreateVisualEditorRestriction() { return s_bag.Value.VisualEditorRestrictionProvider.Create(); }
 		public static PELTELOR.ElreVia.Core.Online.IFileContentService CreateFileContentService() { return s_bag.Value.FileContentServiceProvider.Create(); }
 		
 		/// <summary>
@@ -310,31 +245,13 @@ namespace PELTELOR.ElreVia.VisualObject
 		public static PELTELOR.ElreVia.LanguageModelUtilities.IProgramBuilder CreateProgramBuilder() { return s_bag.Value.ProgramBuilderProvider.Create(); }
 		public static PELTELOR.ElreVia.LanguageModelUtilities.IGVLBuilder CreateGVLBuilder() { return s_bag.Value.GVLBuilderProvider.Create(); }
 		public static PELTELOR.ElreVia.VisualElem.INamedFontDescription2 CreateNamedFontDescription() { return s_bag.Value.NamedFontDescriptionProvider.Create(); }
-		/// <summary>
-		/// Try prefix: the converter may be null.
-		/// </summary>
-		public static PELTELOR.ElreVia.VisualEditor.IHierarchicalEditorColumnTitleConverter TryCreateHierarchicalEditorColumnTitleConverter() { return s_bag.Value.HierarchicalEditorColumnTitleConverterProvider.Create(); }
-		public static PELTELOR.ElreVia.VisualEditor.IVisualizationRenderer CreateOfflineRenderer() { return s_bag.Value.OfflineRendererProvider.Create(); }
 		public static PELTELOR.ElreVia.LanguageModelUtilities.IMethodImplementationService MethodImplementationService { get { return s_bag.Value.MethodImplementationServiceProvider.Value; } }
-		public static PELTELOR.ElreVia.VisualStyles.IStyleListHelper3 StyleListHelper { get { return s_bag.Value.StyleListHelperProvider.Value; } }
 		public static PELTELOR.ElreVia.VisualElem.ITextListHelper CreateTextListHelper() { return s_bag.Value.TextListHelperProvider.Create(); }
 		public static PELTELOR.ElreVia.VisualElem.IFontDescription2 CreateFontDescription() { return s_bag.Value.FontDescriptionProvider.Create(); }
 		public static PELTELOR.ElreVia.VisualElem.INamedStyleColor2 CreateNamedStyleColor() { return s_bag.Value.NamedStyleColorProvider.Create(); }
 
-		public static IHtml5ControlHashService CreateHtml5ControlHashService()
-		{
-			return s_bag.Value.Html5ControlHashServiceProvider.Create();
-		}
 
-		public static IHtml5ControlReferencesProvider CreateHtml5ControlReferencesProvider()
-		{
-			return s_bag.Value.Html5ControlReferencesProviderProvider.Create();
-		}
 
-	    public static IVisualElementSigning CreateVisualElementSigning()
-	    {
-	        return s_bag.Value.VisualElementSigningProvider.Create();
-	    }
 
 		public static PELTELOR.ElreVia.VisualElem.IInputAssistantImagePoolEditor CreateInputAssistantImagePoolEditor()
 		{

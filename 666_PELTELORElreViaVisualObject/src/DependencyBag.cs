@@ -10,7 +10,6 @@ using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.VisualEditor;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.Core.TargetSettings;
@@ -18,16 +17,12 @@ using PELTELOR.ElreVia.Refactoring;
 using PELTELOR.ElreVia.RepositoryElementsResolver;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.TaskConfig;
-using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.OnlineCommands;
 using PELTELOR.ElreVia.TextDocument;
-using PELTELOR.ElreVia.VisualPaintCommands;
 using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.ImplementationObject;
 using PELTELOR.ElreVia.POUObject;
 using PELTELOR.ElreVia.VisualElemRepository;
-using PELTELOR.ElreVia.VisualElemRepository.Html5Controls;
-using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using PELTELOR.ElreVia.DataSourcesObject;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;
@@ -36,20 +31,14 @@ using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.STObject;
 using PELTELOR.ElreVia.UserManagement;
-using PELTELOR.ElreVia.TrendRecordingObjects;
-using PELTELOR.ElreVia.Simulation;
 using PELTELOR.ElreVia.ImagePool;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.UnitConversionObject;
-using PELTELOR.ElreVia.UnitConversion;
 using PELTELOR.ElreVia.TaskConfigUtilities;
 using Newtonsoft.Json;
 using PELTELOR.ElreVia.Core.Compiler;
-using PELTELOR.ElreVia.External;
-using PELTELOR.ElreVia.VariableDeclarationObject;
 using PELTELOR.ElreVia.ProjectInfoObject;
 using PELTELOR.ElreVia.VersionCompatibilityManager;
-using PELTELOR.ElreVia.VisualEditor.XmlEditor;
 
 namespace PELTELOR.ElreVia.VisualObject
 {
@@ -58,7 +47,7 @@ namespace PELTELOR.ElreVia.VisualObject
 	/// fills every property marked with an injection attribute, so the properties are never set by
 	/// this class itself.
 	/// </summary>
-	class DependencyBag : IDependencyInjectable
+	partial class DependencyBag : IDependencyInjectable
 	{
 		/// <summary>
 		/// Injection runs inside the constructor, so every non-optional provider is assigned by the
@@ -69,7 +58,7 @@ namespace PELTELOR.ElreVia.VisualObject
 		{
 			// Passes this.GetType() rather than typeof(DependencyBag), so a derived type would
 			// have its own injection attributes honored as well.
-			ComponentModel.ComponentModel.Singleton.InjectDependencies(this, this.GetType());
+			Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, this.GetType());
 		}
 
 		/// <summary>
@@ -140,12 +129,6 @@ namespace PELTELOR.ElreVia.VisualObject
 		public ISingleInstanceProvider<IVisualProjectSettingsProvider3> VisualProjectSettingsProvider { get; private set; }
 
 		/// <summary>
-		/// This provider and OfflineRendererProvider below share the same interface and attribute;
-		/// both are filled independently, so either name gives a working provider.
-		/// </summary>
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<IVisualizationRenderer> OfflineVisualizationRendererProvider { get; private set; }
-		/// <summary>
 		/// Unlike the others this receives the active profile object itself, not a provider, so its
 		/// value reflects the profile active at the time of injection.
 		/// </summary>
@@ -153,8 +136,6 @@ namespace PELTELOR.ElreVia.VisualObject
 		public IProfileInformation ProfileInformation { get; private set; }
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IVisualizationProfileManager6> VisualizationProfileMgrProvider { get; private set; }
-		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<IVisualElementRepository> VisualElementRepositoryProvider { get; private set; }
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<ICompilerVersionManager6> CompilerVersionMgrProvider { get; private set; }
 		/// <summary>
@@ -176,22 +157,12 @@ namespace PELTELOR.ElreVia.VisualObject
 		public ISharedSingleInstanceProvider<IObjectManagerUtilities3> ObjectManagerUtilitiesProvider { get; private set; }
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<ILibraryPlaceholderResolution3> PlaceholderResolutionProvider { get; private set; }
-		/// <summary>
-		/// Any-instance providers can yield several implementations; consumers should expect zero,
-		/// one or many, not exactly one.
-		/// </summary>
-		[InjectAnyInstance]
-		public IAnyInstanceProvider<IVisualElemAdditionalCheck> AnyVisualElemAdditionalCheckProvider { get; private set; }
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<IVisualSourcePosition2> VisualSourcePositionProvider { get; private set; }
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<ITypeNodeExpressionGenerator> ExpressionGeneratorProvider { get; private set; }
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IOnlineExpressionInterpreter2> OnlineExpressionInterpreterProvider { get; private set; }
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<IVisualisationFactory> VisualisationFactoryProvider { get; private set; }
-		[InjectAnyInstance]
-		public IAnyInstanceProvider<IComplexElementInitializationProvider> AnyComplexElementInitializationProviderProvider { get; private set; }
 		/// <summary>
 		/// Optional and non-shared, while the property after it is a required shared provider of an
 		/// older delegate interface; they are separate providers and one being null says nothing of
@@ -205,8 +176,6 @@ namespace PELTELOR.ElreVia.VisualObject
 		public ISharedSingleInstanceProvider<IApplicationConfigurationEvaluator> ApplicationConfigurationEvaluatorProvider { get; private set; }
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IParamHelper> ParamHelperProvider { get; private set; }
-		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<IEditorPositionCalculator> EditorPositionCalculatorProvider { get; private set; }
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IVisuUsageChecker> VisuUsageCheckerProvider { get; private set; }
 		/// <summary>
@@ -223,11 +192,7 @@ namespace PELTELOR.ElreVia.VisualObject
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<IImagePoolSearcher2> ImagePoolSearcherProvider { get; private set; }
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<IStyleEntriesVisualElementAttributesEvaluator> StyleEntriesVisualElementAttributesEvaluatorProvider { get; private set; }
-		[InjectSingleInstance]
 		public ISingleInstanceProvider<IVisualInformationService2> VisualInformationServiceProvider { get; private set; }
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<IVisualElementPainter7> VisualElementPainterProvider { get; private set; }
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<IFlatVisualElementList> FlatVisualElementListProvider { get; private set; }
 		[InjectSingleInstance]
@@ -286,36 +251,14 @@ namespace PELTELOR.ElreVia.VisualObject
 		public ISingleInstanceProvider<IObjectFactory> ImagePoolFactoryProvider { get; private set; }
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IUserManagement> UserManagementProvider { get; private set; }
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<IImagePoolObjectProperty> ImagePoolObjectPropertyProvider { get; private set; }
-		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<IVisualizationStylesRepository> VisualizationStylesRepositoryProvider { get; private set; }
-		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<IStyleUtilities3> StyleUtilitiesProvider { get; private set; }
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IDeviceRepository> DeviceRepositoryProvider { get; private set; }
-		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<ISimulationManager> SimulationMgrProvider { get; private set; }
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<ILibraryLoader8> LibraryLoaderProvider { get; private set; }
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IManagedLibraryManager> ManagedLibraryMgrProvider { get; private set; }
-		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<ISVGFileInfoCache> SVGFileInfoCacheProvider { get; private set; }
 		[InjectAnyInstance]
 		public IAnyInstanceProvider<ILibraryPlaceholderResolution> AnyLibraryPlaceholderResolutionProvider { get; private set; }
-		/// <summary>
-		/// Two collectors of the same interface; the names mark which variant a caller gets, so
-		/// pick by property, not by type.
-		/// </summary>
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<ITypeNodeCollector3> TypeNodeCollectorChecksOnlyProvider { get; private set; }
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<ITypeNodeCollector3> TypeNodeCollectorCompleteProvider { get; private set; }
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<IVisualisationFactoryCreateArgumentsBuilder2> VisualisationFactoryCreateArgumentsBuilderProvider { get; private set; }
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<IDynamicArrayProcessorDelegate> DynamicArrayProcessorDelegateProvider { get; private set; }
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<ILoginService> LoginServiceProvider { get; private set; }
@@ -324,23 +267,10 @@ namespace PELTELOR.ElreVia.VisualObject
 		[InjectAnyInstance]
 		public IAnyInstanceProvider<IComplexPropertyChangeListener> AnyComplexPropertyChangeListenerProvider { get; private set; }
 
-		/// <summary>
-		/// Multiple-instances providers return a set that may be empty; being also optional, the
-		/// provider itself can be null.
-		/// </summary>
-		[InjectMultipleInstances(Shared = true, Optional = true)]
-		public ISharedMultipleInstancesProvider<ILanguageModelConverter> LanguageModelConvertersProvider { get; private set; }
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<IVisuUserManagement> VisuUserManagementProvider { get; private set; }
-		/// <summary>
-		/// Optional helper; null when the web visualization XML generator is absent.
-		/// </summary>
-		[InjectSingleInstance(Optional = true)]
-		public ISingleInstanceProvider<IWebVisuXmlGeneratorHelper> WebVisuXmlGeneratorHelperProvider { get; private set; }
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IVisualInterfaceService> VisualInterfaceServiceProvider { get; private set; }
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<ITextlistCollector> TextlistCollectorProvider { get; private set; }
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<IVisualObjectWrapper> VisualObjectWrapperProvider { get; private set; }
 		[InjectSingleInstance]
@@ -363,25 +293,10 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// </summary>
 		[InjectMultipleInstances(Shared = true, Optional = true)]
 		public ISharedMultipleInstancesProvider<IHiddenObjectAdorner> HiddenObjectAdornersProvider { get; private set; }
-		/// <summary>
-		/// Optional trend recording provider; it is null when that object type is not installed.
-		/// </summary>
-		[InjectSingleInstance(Optional = true)]
-		public ISingleInstanceProvider<ITrendRecordingObject2> TrendRecordingObjectProvider { get; private set; }
-		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<ICommandReaderUtility> CommandReaderUtilityProvider { get; private set; }
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<IRectangularShape> RectangularShapeProvider { get; private set; }
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<IApplicationObject> ApplicationObjectProvider { get; private set; }
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<ITokenBasedReplacer> TokenBasedReplacerProvider { get; private set; }
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<IExpressionFinder> ExpressionFinderProvider { get; private set; }
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<IVisuUsageCheckerCached> VisuUsageCheckerCachedProvider { get; private set; }
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<IStyleElementImageUtilities> StyleElemImageUtilProvider { get; private set; }
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IXYChartConfigurator2> XYChartConfiguratorProvider { get; private set; }
 		/// <summary>
@@ -390,14 +305,6 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// </summary>
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IObjectManagerUtilities3> ObjectMgrUtilitiesProvider { get; private set; }
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<IVisualElementPainter3> GeneratedAssemblyBasedOfflinePainterProvider { get; private set; }
-		/// <summary>
-		/// Optional and non-shared multiple provider; it may be null, and each call can return new
-		/// restriction providers.
-		/// </summary>
-		[InjectMultipleInstances(Optional=true)]
-		public IMultipleInstancesProvider<IVisualEditorRestrictionProvider> VisualEditorRestrictionProvider { get; private set; }
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<IFileContentService> FileContentServiceProvider { get; private set; }
 		/// <summary>
@@ -428,13 +335,6 @@ namespace PELTELOR.ElreVia.VisualObject
 		public ISingleInstanceProvider<IGVLBuilder> GVLBuilderProvider { get; private set; }
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<INamedFontDescription2> NamedFontDescriptionProvider { get; private set; }
-		/// <summary>
-		/// Optional column title converter; callers must fall back when this is null.
-		/// </summary>
-		[InjectSingleInstance(Optional = true)]
-		public ISingleInstanceProvider<IHierarchicalEditorColumnTitleConverter> HierarchicalEditorColumnTitleConverterProvider { get; private set; }
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<IVisualizationRenderer> OfflineRendererProvider { get; private set; }
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IMethodImplementationService> MethodImplementationServiceProvider { get; private set; }
 
@@ -444,19 +344,11 @@ namespace PELTELOR.ElreVia.VisualObject
 		public ISingleInstanceProvider<IFontDescription2> FontDescriptionProvider { get; private set; }
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<INamedStyleColor2> NamedStyleColorProvider { get; private set; }
-	    [InjectSingleInstance]
-	    public ISingleInstanceProvider<IHtml5ControlHashService> Html5ControlHashServiceProvider { get; private set; }
-	    [InjectSingleInstance]
-	    public ISingleInstanceProvider<IHtml5ControlReferencesProvider> Html5ControlReferencesProviderProvider { get; private set; }
-        [InjectSingleInstance]
-		public ISingleInstanceProvider<IVisualElementSigning> VisualElementSigningProvider { get; private set; }
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<IInputAssistantImagePoolEditor> InputAssistantImagePoolEditorProvider { get; private set; }
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<IInputAssistantTextListEditor> InputAssistantTextListEditorProvider { get; private set; }
 
-		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<IStyleListHelper3> StyleListHelperProvider { get; private set; }
 		/// <summary>
 		/// Same interface as VisualInformationServiceProvider and also non-shared, so the two can
 		/// hand out different service instances.

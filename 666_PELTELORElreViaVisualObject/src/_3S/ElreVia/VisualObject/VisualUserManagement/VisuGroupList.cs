@@ -5,11 +5,8 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Message;
-using _3S.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Tools;
 
 namespace PELTELOR.ElreVia.VisualObject.VisualUserManagement
 {

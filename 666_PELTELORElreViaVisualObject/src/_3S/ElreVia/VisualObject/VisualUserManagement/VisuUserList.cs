@@ -6,7 +6,6 @@ using System.IO;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Messages;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.ObjectManagerInternal.VisualMessages;
 
 namespace PELTELOR.ElreVia.VisualObject.VisualUserManagement
 {
