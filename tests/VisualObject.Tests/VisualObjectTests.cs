@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -12,6 +13,7 @@ namespace VisualObject.Tests
 {
    public class VisualObjectTests
    {
+      private static readonly Guid FontDownloadDataCreatorTypeGuid = new Guid("{4ED9F310-1B27-4CD0-B043-8F7A66C3C8AB}");
       private static readonly Guid VisuUserTypeGuid = new Guid("{050E44ED-396F-4DE1-93AF-4790D44C8A3C}");
 
       /// <summary>The plug-ins (this part, the parts it references) sit beside the tests.</summary>
@@ -77,6 +79,47 @@ namespace VisualObject.Tests
          user.Group = "Service,Guests";
          Assert.Equal(new[] { "Service", "Guests" }, user.Groups.ToArray());
          Assert.Throws<ArgumentNullException>(() => user.Name = null);
+      }
+
+      /// <summary>The host creates the font download data creator, which packs the glyphs of the character ranges of
+      /// a visualization font for the controller: the package starts with the magic number and a table of four
+      /// sections; the areas section lists each range with the index of its first glyph, and the font info section
+      /// carries the style bits (bold 2 + italic 1).</summary>
+      [Fact]
+      public void TheHostCreatesTheFontDownloadCreatorWhichPacksTheRangesOfAFont()
+      {
+         var creator = Assert.IsAssignableFrom<IFontDownloadDataCreator>(ComponentManager.Singleton.CreateInstance(FontDownloadDataCreatorTypeGuid));
+         creator.Initialize("DejaVu Sans", 12, FontStyle.Bold | FontStyle.Italic, "U+41-U+43;U+20");
+         var stream = new MemoryStream();
+         using (var writer = new BinaryWriter(stream))
+         {
+            creator.Dump(writer);
+            writer.Flush();
+            byte[] data = stream.ToArray();
+
+            Assert.Equal(0x03D4A0CF, BitConverter.ToInt32(data, 0));
+            Assert.Equal(4, BitConverter.ToInt16(data, 6));
+            const int iFirstSection = 8 + 4 * 12;
+            int iSectionsEnd = iFirstSection;
+            for (int i = 0; i < 4; i++)
+               iSectionsEnd = Math.Max(iSectionsEnd, iFirstSection + BitConverter.ToInt32(data, 8 + 12 * i) + BitConverter.ToInt32(data, 12 + 12 * i));
+            Assert.Equal(data.Length, iSectionsEnd);
+
+            int iAreas = iFirstSection + BitConverter.ToInt32(data, 8 + 12 * 2);
+            Assert.Equal(new short[] { 2, 0x41, 0x43, 0, 0x20, 0x20, 3 },
+               Enumerable.Range(0, 7).Select(i => BitConverter.ToInt16(data, iAreas + 2 * i)).ToArray());
+            int iInfo = iFirstSection + BitConverter.ToInt32(data, 8 + 12 * 3);
+            Assert.Equal(84, BitConverter.ToInt32(data, 12 + 12 * 3));
+            Assert.Equal(3, data[iInfo + 81]);
+         }
+      }
+
+      /// <summary>A range whose low end lies above its high end is refused.</summary>
+      [Fact]
+      public void AReversedCharacterRangeIsRefused()
+      {
+         var creator = (IFontDownloadDataCreator)ComponentManager.Singleton.CreateInstance(FontDownloadDataCreatorTypeGuid);
+         Assert.ThrowsAny<ArgumentException>(() => creator.Initialize("DejaVu Sans", 12, FontStyle.Regular, "U+43-U+41"));
       }
    }
 }
