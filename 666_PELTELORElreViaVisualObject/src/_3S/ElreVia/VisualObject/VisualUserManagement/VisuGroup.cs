@@ -81,7 +81,7 @@ namespace PELTELOR.ElreVia.VisualObject.VisualUserManagement
        [	DefaultSerialization("LogOffTimeUnit"),
 	StorageVersion("3.5.2.0"),
 	DefaultDuplication(DuplicationMethod.Copy)]
-       private TimeUnit _iLogOffTimeUnit = TimeUnit.Minutes;
+       private TimeUnit _iLogOffTimeUnit = TimeUnit.Minute;
 
        public int LogOffTimeValue
        {
