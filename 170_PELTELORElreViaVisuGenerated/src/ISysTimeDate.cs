@@ -9,8 +9,8 @@ namespace PELTELOR.ElreVia.VisuGenerated
     /// </summary>
     [ReleasedInterface]
     [RegisterIdentifiers(registerIdentifiersOrdinal: RegisterIdentifiersOrdinal.VisuGenerated_ISysTimeDate)]
-    [ImplementExistingInterface(typeName: "SysTimeRtc.SYSTIMEDATE")]
-    [GenerateSetter(properties: new[] {
+    [ImplementExistingInterface("SysTimeRtc.SYSTIMEDATE")]
+    [GenerateSetter(new[] {
         "wYear",
         "wMonth",
         "wDay",

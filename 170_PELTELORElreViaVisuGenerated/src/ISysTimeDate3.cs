@@ -8,8 +8,8 @@ namespace PELTELOR.ElreVia.VisuGenerated
     /// </summary>
     [ReleasedInterface]
     [RegisterIdentifiers(registerIdentifiersOrdinal: RegisterIdentifiersOrdinal.VisuGenerated_ISysTimeDate3)]
-    [ImplementExistingInterface(typeName: "SysTimeRtc.RTS_SYSTIMEDATE")]
-    [GenerateSetter(properties: new[] {
+    [ImplementExistingInterface("SysTimeRtc.RTS_SYSTIMEDATE")]
+    [GenerateSetter(new[] {
         "wYear",
         "wMonth",
         "wDay",
@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.VisuGenerated
         "wMinute",
         "wSecond",
         "wMilliseconds" })]
-    [GenerateGetter(properties: new[] {
+    [GenerateGetter(new[] {
         "wYear",
         "wMonth",
         "wDay",

@@ -19,19 +19,19 @@ namespace PELTELOR.ElreVia.IECCodeConverter
     {
         private RegisterIdentifiersOrdinal _ordinal;
 
-        public RegisterIdentifiersAttribute(RegisterIdentifiersOrdinal ordinal)
+        public RegisterIdentifiersAttribute(RegisterIdentifiersOrdinal registerIdentifiersOrdinal)
         { 
-            _ordinal = ordinal;
+            _ordinal = registerIdentifiersOrdinal;
         }
 
         /// <summary>
         /// Debug.Assert fires only in debug builds, so a release build quietly stores NotUsed even
         /// for true.
         /// </summary>
-        public RegisterIdentifiersAttribute(bool bIgnoreType) 
+        public RegisterIdentifiersAttribute(bool registerIdentifiers) 
         {
             // So false can be casted implicitly, but true is indeed used. This is a fatal faulty condition
-            Debug.Assert(!bIgnoreType, "Only parameter false is allowed for RegisterIdentifiersAttribute");
+            Debug.Assert(!registerIdentifiers, "Only parameter false is allowed for RegisterIdentifiersAttribute");
             _ordinal = RegisterIdentifiersOrdinal.NotUsed;
         }
 

@@ -622,6 +622,170 @@ namespace PELTELOR.ElreVia.IECCodeConverter
         /// </summary>
         [ReleasedEnumMember]
         Ordinal28800 = 28800,
+        // The names the generated visualization interfaces (170) give their slots, written against another version of
+        // this enum: each stands for a slot above, one slot each, none of them used by another part.
+        [ReleasedEnumMember]
+        SysTimeRtc_ISysTimeDate4 = Ordinal00100,
+        [ReleasedEnumMember]
+        VisuElemBase_IVisuFbAnalyzeTextVarsConverted = Ordinal00200,
+        [ReleasedEnumMember]
+        VisuElemBase_IVisuFbInputBase2 = Ordinal00300,
+        [ReleasedEnumMember]
+        VisuElemBase_IVisuFbSimpleRectangleList = Ordinal00400,
+        [ReleasedEnumMember]
+        VisuElemBase_IVisuGeneratedAssemblyAccess = Ordinal00500,
+        [ReleasedEnumMember]
+        VisuElemBase_IVisuGeneratedAssemblyObjectFactory = Ordinal00600,
+        [ReleasedEnumMember]
+        VisuElemBase_IVisuGlobalContextAccess = Ordinal00700,
+        [ReleasedEnumMember]
+        VisuElemBase_IVisuGlobalContextAccess2 = Ordinal00800,
+        [ReleasedEnumMember]
+        VisuElemBase_IVisuGlobalContextAccess3 = Ordinal00900,
+        [ReleasedEnumMember]
+        VisuElemBase_IVisuGlobalContextAccess4 = Ordinal01000,
+        [ReleasedEnumMember]
+        VisuElemBase_IVisuGlobalContextAccess5 = Ordinal01100,
+        [ReleasedEnumMember]
+        VisuElemBase_IVisuGlobalContextAccess6 = Ordinal01200,
+        [ReleasedEnumMember]
+        VisuElemBase_IVisuGlobalContextAccess7 = Ordinal01300,
+        [ReleasedEnumMember]
+        VisuElemBase_IVisuGlobalContextProxy = Ordinal01400,
+        [ReleasedEnumMember]
+        VisuElemBase_IVisuGlobalContextProxy2 = Ordinal01500,
+        [ReleasedEnumMember]
+        VisuGenerated_IFrameElementBase = Ordinal01600,
+        [ReleasedEnumMember]
+        VisuGenerated_IFrameManagerBase = Ordinal01700,
+        [ReleasedEnumMember]
+        VisuGenerated_IGeneratedElementObjectFactory = Ordinal01800,
+        [ReleasedEnumMember]
+        VisuGenerated_IGeneratedElementObjectFactory2 = Ordinal01900,
+        [ReleasedEnumMember]
+        VisuGenerated_IGeneratedPaintResult = Ordinal02000,
+        [ReleasedEnumMember]
+        VisuGenerated_IGeneratedPaintResult2 = Ordinal02100,
+        [ReleasedEnumMember]
+        VisuGenerated_IGeneratedVisualizationInstance = Ordinal02200,
+        [ReleasedEnumMember]
+        VisuGenerated_IGeneratedVisualizationInstance2 = Ordinal02300,
+        [ReleasedEnumMember]
+        VisuGenerated_IGenericAccess = Ordinal02400,
+        [ReleasedEnumMember]
+        VisuGenerated_IInputDelegate = Ordinal02500,
+        [ReleasedEnumMember]
+        VisuGenerated_IInternCommandManagerBase = Ordinal02600,
+        [ReleasedEnumMember]
+        VisuGenerated_ILanguageManager = Ordinal02700,
+        [ReleasedEnumMember]
+        VisuGenerated_ILanguageManager2 = Ordinal02800,
+        [ReleasedEnumMember]
+        VisuGenerated_IRequiredExternalMethods = Ordinal02900,
+        [ReleasedEnumMember]
+        VisuGenerated_IRequiredExternalMethods2 = Ordinal03000,
+        [ReleasedEnumMember]
+        VisuGenerated_IRequiredExternalMethods3 = Ordinal03100,
+        [ReleasedEnumMember]
+        VisuGenerated_IRequiredExternalMethods4 = Ordinal03200,
+        [ReleasedEnumMember]
+        VisuGenerated_IRequiredExternalMethods5 = Ordinal03300,
+        [ReleasedEnumMember]
+        VisuGenerated_IRequiredExternalMethods6 = Ordinal03400,
+        [ReleasedEnumMember]
+        VisuGenerated_IRequiredExternalMethods7 = Ordinal03500,
+        [ReleasedEnumMember]
+        VisuGenerated_IRequiredExternalMethods8 = Ordinal03600,
+        [ReleasedEnumMember]
+        VisuGenerated_IRequiredExternalMethods9 = Ordinal03700,
+        [ReleasedEnumMember]
+        VisuGenerated_IResettable = Ordinal03800,
+        [ReleasedEnumMember]
+        VisuGenerated_IStringApproxMeasurer = Ordinal03900,
+        [ReleasedEnumMember]
+        VisuGenerated_IStringApproxMeasurer2 = Ordinal04000,
+        [ReleasedEnumMember]
+        VisuGenerated_ISysTimeDate = Ordinal04100,
+        [ReleasedEnumMember]
+        VisuGenerated_ISysTimeDate3 = Ordinal04200,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuGlobalContextProxy3__RegOrdinal = Ordinal04300,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuGlobalContextProxy4__RegOrdinal = Ordinal04400,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuGlobalContextProxy5__RegOrdinal = Ordinal04500,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuGlobalContextProxy6__RegOrdinal = Ordinal04600,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuGlobalContextProxy7__RegOrdinal = Ordinal04700,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuGlobalContextProxy8__RegOrdinal = Ordinal04800,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuManagerBase__RegOrdinal = Ordinal04900,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuOnlineManager2__RegOrdinal = Ordinal05000,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuOnlineManager__RegOrdinal = Ordinal05100,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuOnlineVariable2__RegOrdinal = Ordinal05200,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuOnlineVariable3__RegOrdinal = Ordinal05300,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuOnlineVariable4__RegOrdinal = Ordinal05400,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuOnlineVariable__RegOrdinal = Ordinal05500,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuSettingsMgr__RegOrdinal = Ordinal05600,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuStructClientData2__RegOrdinal = Ordinal05700,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuStructClientData__RegOrdinal = Ordinal05800,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuStructColors__RegOrdinal = Ordinal05900,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuStructDialogOutputInfoList__RegOrdinal = Ordinal06000,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuStructDialogOutputInfo__RegOrdinal = Ordinal06100,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuStructGlobalClientData2__RegOrdinal = Ordinal06200,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuStructGlobalClientData__RegOrdinal = Ordinal06300,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuStructPoint2__RegOrdinal = Ordinal06400,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuStructSimpleRectangle2__RegOrdinal = Ordinal06500,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisuTextTranslator__RegOrdinal = Ordinal06600,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisu_EditboxInput2__RegOrdinal = Ordinal06700,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisu_EditboxInput__RegOrdinal = Ordinal06800,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisu_InputChecks2__RegOrdinal = Ordinal06900,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisu_InputChecks__RegOrdinal = Ordinal07000,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisu_InputData__RegOrdinal = Ordinal07100,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisu_InternCommandParameters__RegOrdinal = Ordinal07200,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisu_StructElementInfo__RegOrdinal = Ordinal07300,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisualElementIEC2__RegOrdinal = Ordinal07400,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisualElementIEC3__RegOrdinal = Ordinal07500,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisualElementIEC__RegOrdinal = Ordinal07600,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisualElementOfflineScalingIEC__RegOrdinal = Ordinal07700,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisualElementStaticIEC__RegOrdinal = Ordinal07800,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisualisationCallerInfo__RegOrdinal = Ordinal07900,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisualisationDialogIEC__RegOrdinal = Ordinal08000,
+        [ReleasedEnumMember]
+        VisuGenerated_IVisualisationDialogOutputWriter__RegOrdinal = Ordinal08100,
     }
 }
 #pragma warning restore 1591	// no XML documentation
