@@ -1,6 +1,5 @@
 using System;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.SystemInterface;
 using PELTELOR.ElreVia.ConvertedIECCode;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.IECCodeConverter;

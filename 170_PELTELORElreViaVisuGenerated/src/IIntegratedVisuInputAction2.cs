@@ -1,8 +1,5 @@
 using System;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.SystemInterface;
-using PELTELOR.ElreVia.ConvertedIECCode.AssemblyStructure;
-using PELTELOR.ElreVia.LanguageIEC;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.IECCodeConverter;
 using System.Diagnostics.CodeAnalysis;

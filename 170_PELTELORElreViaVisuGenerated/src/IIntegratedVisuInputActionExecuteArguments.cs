@@ -1,8 +1,6 @@
 using System;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.LanguageIEC;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.ConvertedIECCode.AssemblyStructure;
 using PELTELOR.ElreVia.ConvertedIECCode;
 using PELTELOR.ElreVia.IECCodeConverter;
 

@@ -1,6 +1,5 @@
 using System;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.SystemInterface;
 using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.IECCodeConverter;
 

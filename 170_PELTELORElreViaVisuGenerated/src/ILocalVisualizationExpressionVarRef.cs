@@ -1,4 +1,3 @@
-using PELTELOR.ElreVia.LanguageIEC.NameResolution;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.ConvertedIECCode;

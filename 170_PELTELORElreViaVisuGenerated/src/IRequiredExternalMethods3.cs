@@ -1,4 +1,3 @@
-using PELTELOR.ElreVia.Core.SystemInterface;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.ConvertedIECCode;
 using PELTELOR.ElreVia.IECCodeConverter;

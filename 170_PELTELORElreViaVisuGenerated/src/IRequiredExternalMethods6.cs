@@ -1,6 +1,5 @@
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.IECCodeConverter;
-using PELTELOR.ElreVia.ComponentModel;
 
 namespace PELTELOR.ElreVia.VisuGenerated
 {

@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.VisuGenerated
 		/// <summary>
 		/// return the IEC Element
 		/// </summary>
-		VisualElement.IVisualElementIEC VisualElementIEC {get;}
+		IVisualElementIEC VisualElementIEC {get;}
 	
 		/// <summary>
 		/// return the VisualElement

@@ -11,7 +11,7 @@ namespace PELTELOR.ElreVia.VisuGenerated
 	/// </summary>
 	[PELTELOR.ElreVia.Core.Components.ReleasedInterface]
 	[PELTELOR.ElreVia.IECCodeConverter.RegisterIdentifiers((IECCodeConverter.RegisterIdentifiersOrdinal)300)]
-	public interface IVisualisationIEC : VisualElement.IVisualElementIEC
+	public interface IVisualisationIEC : IVisualElementIEC
 	{
 		/// <summary>
 		/// Set visu flags of the visualization
@@ -35,7 +35,7 @@ namespace PELTELOR.ElreVia.VisuGenerated
 		/// <param name="nElementCount">Will be set to the size of the needed array of all elements.</param>
         /// <param name="globalContext">The global context</param>
 		/// <returns>Array of elements where all elements are stored, or null if nElementCount is 0 or not enough space in the array.</returns>
-		VisualElement.IVisualElementIEC[] GetElementArray(ShortWrapper nElementCount, IGlobalContext globalContext);
+		IVisualElementIEC[] GetElementArray(ShortWrapper nElementCount, IGlobalContext globalContext);
 		
 		/// <summary>
 		/// Returns an array of element ids where insert positions of frames are marked by zero values.

@@ -17,28 +17,28 @@ namespace PELTELOR.ElreVia.VisuGenerated
 		/// </summary>
 		/// <param name="visualElementIEC">The element object</param>
 		/// <param name="visualisationIEC">The visualization object</param>
-		void AddMapping(VisuGenerated.VisualElement.IVisualElementIEC visualElementIEC, IVisualisationIEC visualisationIEC);
+		void AddMapping(VisuGenerated.IVisualElementIEC visualElementIEC, IVisualisationIEC visualisationIEC);
 
 		/// <summary>
 		/// Get the top level position for an element
 		/// </summary>
 		/// <param name="visualElementIEC">The element object</param>
 		/// <returns>Top level position</returns>
-		int GetTopLevelPosition(VisuGenerated.VisualElement.IVisualElementIEC visualElementIEC);
+		int GetTopLevelPosition(VisuGenerated.IVisualElementIEC visualElementIEC);
 		
 		/// <summary>
 		/// Get the visualization conatining the element
 		/// </summary>
 		/// <param name="visualElementIEC">The element object</param>
 		/// <returns>The visualization object</returns>
-		IVisualisationIEC GetVisualization(VisuGenerated.VisualElement.IVisualElementIEC visualElementIEC);
+		IVisualisationIEC GetVisualization(VisuGenerated.IVisualElementIEC visualElementIEC);
 
 		/// <summary>
 		/// Get the visual element for an element
 		/// </summary>
 		/// <param name="visualElementIEC">The element object</param>
 		/// <returns>The visual element object</returns>
-		IVisualElem GetVisualElem(VisuGenerated.VisualElement.IVisualElementIEC visualElementIEC);
+		IVisualElem GetVisualElem(VisuGenerated.IVisualElementIEC visualElementIEC);
 		
 		/// <summary>
 		/// Gets the client data

@@ -15,6 +15,6 @@ namespace PELTELOR.ElreVia.VisuGenerated
 		/// </summary>
 		/// <param name="visualElementIEC">The element object</param>
 		/// <param name="elem">The visual element generated for the element</param>
-		void AddMapping(VisuGenerated.VisualElement.IVisualElementIEC visualElementIEC, IVisualElem elem);
+		void AddMapping(VisuGenerated.IVisualElementIEC visualElementIEC, IVisualElem elem);
 	}
 }

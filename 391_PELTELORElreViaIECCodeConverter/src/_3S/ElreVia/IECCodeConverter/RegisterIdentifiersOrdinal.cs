@@ -623,169 +623,169 @@ namespace PELTELOR.ElreVia.IECCodeConverter
         [ReleasedEnumMember]
         Ordinal28800 = 28800,
         // The names the generated visualization interfaces (170) give their slots, written against another version of
-        // this enum: each stands for a slot above, one slot each, none of them used by another part.
+        // this enum: each stands for a slot above, one slot each, above those 170 gives by number (300 to 11300).
         [ReleasedEnumMember]
-        SysTimeRtc_ISysTimeDate4 = Ordinal00100,
+        SysTimeRtc_ISysTimeDate4 = Ordinal12000,
         [ReleasedEnumMember]
-        VisuElemBase_IVisuFbAnalyzeTextVarsConverted = Ordinal00200,
+        VisuElemBase_IVisuFbAnalyzeTextVarsConverted = Ordinal12100,
         [ReleasedEnumMember]
-        VisuElemBase_IVisuFbInputBase2 = Ordinal00300,
+        VisuElemBase_IVisuFbInputBase2 = Ordinal12200,
         [ReleasedEnumMember]
-        VisuElemBase_IVisuFbSimpleRectangleList = Ordinal00400,
+        VisuElemBase_IVisuFbSimpleRectangleList = Ordinal12300,
         [ReleasedEnumMember]
-        VisuElemBase_IVisuGeneratedAssemblyAccess = Ordinal00500,
+        VisuElemBase_IVisuGeneratedAssemblyAccess = Ordinal12400,
         [ReleasedEnumMember]
-        VisuElemBase_IVisuGeneratedAssemblyObjectFactory = Ordinal00600,
+        VisuElemBase_IVisuGeneratedAssemblyObjectFactory = Ordinal12500,
         [ReleasedEnumMember]
-        VisuElemBase_IVisuGlobalContextAccess = Ordinal00700,
+        VisuElemBase_IVisuGlobalContextAccess = Ordinal12600,
         [ReleasedEnumMember]
-        VisuElemBase_IVisuGlobalContextAccess2 = Ordinal00800,
+        VisuElemBase_IVisuGlobalContextAccess2 = Ordinal12700,
         [ReleasedEnumMember]
-        VisuElemBase_IVisuGlobalContextAccess3 = Ordinal00900,
+        VisuElemBase_IVisuGlobalContextAccess3 = Ordinal12800,
         [ReleasedEnumMember]
-        VisuElemBase_IVisuGlobalContextAccess4 = Ordinal01000,
+        VisuElemBase_IVisuGlobalContextAccess4 = Ordinal12900,
         [ReleasedEnumMember]
-        VisuElemBase_IVisuGlobalContextAccess5 = Ordinal01100,
+        VisuElemBase_IVisuGlobalContextAccess5 = Ordinal13000,
         [ReleasedEnumMember]
-        VisuElemBase_IVisuGlobalContextAccess6 = Ordinal01200,
+        VisuElemBase_IVisuGlobalContextAccess6 = Ordinal13100,
         [ReleasedEnumMember]
-        VisuElemBase_IVisuGlobalContextAccess7 = Ordinal01300,
+        VisuElemBase_IVisuGlobalContextAccess7 = Ordinal13200,
         [ReleasedEnumMember]
-        VisuElemBase_IVisuGlobalContextProxy = Ordinal01400,
+        VisuElemBase_IVisuGlobalContextProxy = Ordinal13300,
         [ReleasedEnumMember]
-        VisuElemBase_IVisuGlobalContextProxy2 = Ordinal01500,
+        VisuElemBase_IVisuGlobalContextProxy2 = Ordinal13400,
         [ReleasedEnumMember]
-        VisuGenerated_IFrameElementBase = Ordinal01600,
+        VisuGenerated_IFrameElementBase = Ordinal13500,
         [ReleasedEnumMember]
-        VisuGenerated_IFrameManagerBase = Ordinal01700,
+        VisuGenerated_IFrameManagerBase = Ordinal13600,
         [ReleasedEnumMember]
-        VisuGenerated_IGeneratedElementObjectFactory = Ordinal01800,
+        VisuGenerated_IGeneratedElementObjectFactory = Ordinal13700,
         [ReleasedEnumMember]
-        VisuGenerated_IGeneratedElementObjectFactory2 = Ordinal01900,
+        VisuGenerated_IGeneratedElementObjectFactory2 = Ordinal13800,
         [ReleasedEnumMember]
-        VisuGenerated_IGeneratedPaintResult = Ordinal02000,
+        VisuGenerated_IGeneratedPaintResult = Ordinal13900,
         [ReleasedEnumMember]
-        VisuGenerated_IGeneratedPaintResult2 = Ordinal02100,
+        VisuGenerated_IGeneratedPaintResult2 = Ordinal14000,
         [ReleasedEnumMember]
-        VisuGenerated_IGeneratedVisualizationInstance = Ordinal02200,
+        VisuGenerated_IGeneratedVisualizationInstance = Ordinal14100,
         [ReleasedEnumMember]
-        VisuGenerated_IGeneratedVisualizationInstance2 = Ordinal02300,
+        VisuGenerated_IGeneratedVisualizationInstance2 = Ordinal14200,
         [ReleasedEnumMember]
-        VisuGenerated_IGenericAccess = Ordinal02400,
+        VisuGenerated_IGenericAccess = Ordinal14300,
         [ReleasedEnumMember]
-        VisuGenerated_IInputDelegate = Ordinal02500,
+        VisuGenerated_IInputDelegate = Ordinal14400,
         [ReleasedEnumMember]
-        VisuGenerated_IInternCommandManagerBase = Ordinal02600,
+        VisuGenerated_IInternCommandManagerBase = Ordinal14500,
         [ReleasedEnumMember]
-        VisuGenerated_ILanguageManager = Ordinal02700,
+        VisuGenerated_ILanguageManager = Ordinal14600,
         [ReleasedEnumMember]
-        VisuGenerated_ILanguageManager2 = Ordinal02800,
+        VisuGenerated_ILanguageManager2 = Ordinal14700,
         [ReleasedEnumMember]
-        VisuGenerated_IRequiredExternalMethods = Ordinal02900,
+        VisuGenerated_IRequiredExternalMethods = Ordinal14800,
         [ReleasedEnumMember]
-        VisuGenerated_IRequiredExternalMethods2 = Ordinal03000,
+        VisuGenerated_IRequiredExternalMethods2 = Ordinal14900,
         [ReleasedEnumMember]
-        VisuGenerated_IRequiredExternalMethods3 = Ordinal03100,
+        VisuGenerated_IRequiredExternalMethods3 = Ordinal15000,
         [ReleasedEnumMember]
-        VisuGenerated_IRequiredExternalMethods4 = Ordinal03200,
+        VisuGenerated_IRequiredExternalMethods4 = Ordinal15100,
         [ReleasedEnumMember]
-        VisuGenerated_IRequiredExternalMethods5 = Ordinal03300,
+        VisuGenerated_IRequiredExternalMethods5 = Ordinal15200,
         [ReleasedEnumMember]
-        VisuGenerated_IRequiredExternalMethods6 = Ordinal03400,
+        VisuGenerated_IRequiredExternalMethods6 = Ordinal15300,
         [ReleasedEnumMember]
-        VisuGenerated_IRequiredExternalMethods7 = Ordinal03500,
+        VisuGenerated_IRequiredExternalMethods7 = Ordinal15400,
         [ReleasedEnumMember]
-        VisuGenerated_IRequiredExternalMethods8 = Ordinal03600,
+        VisuGenerated_IRequiredExternalMethods8 = Ordinal15500,
         [ReleasedEnumMember]
-        VisuGenerated_IRequiredExternalMethods9 = Ordinal03700,
+        VisuGenerated_IRequiredExternalMethods9 = Ordinal15600,
         [ReleasedEnumMember]
-        VisuGenerated_IResettable = Ordinal03800,
+        VisuGenerated_IResettable = Ordinal15700,
         [ReleasedEnumMember]
-        VisuGenerated_IStringApproxMeasurer = Ordinal03900,
+        VisuGenerated_IStringApproxMeasurer = Ordinal15800,
         [ReleasedEnumMember]
-        VisuGenerated_IStringApproxMeasurer2 = Ordinal04000,
+        VisuGenerated_IStringApproxMeasurer2 = Ordinal15900,
         [ReleasedEnumMember]
-        VisuGenerated_ISysTimeDate = Ordinal04100,
+        VisuGenerated_ISysTimeDate = Ordinal16000,
         [ReleasedEnumMember]
-        VisuGenerated_ISysTimeDate3 = Ordinal04200,
+        VisuGenerated_ISysTimeDate3 = Ordinal16100,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuGlobalContextProxy3__RegOrdinal = Ordinal04300,
+        VisuGenerated_IVisuGlobalContextProxy3__RegOrdinal = Ordinal16200,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuGlobalContextProxy4__RegOrdinal = Ordinal04400,
+        VisuGenerated_IVisuGlobalContextProxy4__RegOrdinal = Ordinal16300,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuGlobalContextProxy5__RegOrdinal = Ordinal04500,
+        VisuGenerated_IVisuGlobalContextProxy5__RegOrdinal = Ordinal16400,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuGlobalContextProxy6__RegOrdinal = Ordinal04600,
+        VisuGenerated_IVisuGlobalContextProxy6__RegOrdinal = Ordinal16500,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuGlobalContextProxy7__RegOrdinal = Ordinal04700,
+        VisuGenerated_IVisuGlobalContextProxy7__RegOrdinal = Ordinal16600,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuGlobalContextProxy8__RegOrdinal = Ordinal04800,
+        VisuGenerated_IVisuGlobalContextProxy8__RegOrdinal = Ordinal16700,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuManagerBase__RegOrdinal = Ordinal04900,
+        VisuGenerated_IVisuManagerBase__RegOrdinal = Ordinal16800,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuOnlineManager2__RegOrdinal = Ordinal05000,
+        VisuGenerated_IVisuOnlineManager2__RegOrdinal = Ordinal16900,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuOnlineManager__RegOrdinal = Ordinal05100,
+        VisuGenerated_IVisuOnlineManager__RegOrdinal = Ordinal17000,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuOnlineVariable2__RegOrdinal = Ordinal05200,
+        VisuGenerated_IVisuOnlineVariable2__RegOrdinal = Ordinal17100,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuOnlineVariable3__RegOrdinal = Ordinal05300,
+        VisuGenerated_IVisuOnlineVariable3__RegOrdinal = Ordinal17200,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuOnlineVariable4__RegOrdinal = Ordinal05400,
+        VisuGenerated_IVisuOnlineVariable4__RegOrdinal = Ordinal17300,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuOnlineVariable__RegOrdinal = Ordinal05500,
+        VisuGenerated_IVisuOnlineVariable__RegOrdinal = Ordinal17400,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuSettingsMgr__RegOrdinal = Ordinal05600,
+        VisuGenerated_IVisuSettingsMgr__RegOrdinal = Ordinal17500,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuStructClientData2__RegOrdinal = Ordinal05700,
+        VisuGenerated_IVisuStructClientData2__RegOrdinal = Ordinal17600,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuStructClientData__RegOrdinal = Ordinal05800,
+        VisuGenerated_IVisuStructClientData__RegOrdinal = Ordinal17700,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuStructColors__RegOrdinal = Ordinal05900,
+        VisuGenerated_IVisuStructColors__RegOrdinal = Ordinal17800,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuStructDialogOutputInfoList__RegOrdinal = Ordinal06000,
+        VisuGenerated_IVisuStructDialogOutputInfoList__RegOrdinal = Ordinal17900,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuStructDialogOutputInfo__RegOrdinal = Ordinal06100,
+        VisuGenerated_IVisuStructDialogOutputInfo__RegOrdinal = Ordinal18000,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuStructGlobalClientData2__RegOrdinal = Ordinal06200,
+        VisuGenerated_IVisuStructGlobalClientData2__RegOrdinal = Ordinal18100,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuStructGlobalClientData__RegOrdinal = Ordinal06300,
+        VisuGenerated_IVisuStructGlobalClientData__RegOrdinal = Ordinal18200,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuStructPoint2__RegOrdinal = Ordinal06400,
+        VisuGenerated_IVisuStructPoint2__RegOrdinal = Ordinal18300,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuStructSimpleRectangle2__RegOrdinal = Ordinal06500,
+        VisuGenerated_IVisuStructSimpleRectangle2__RegOrdinal = Ordinal18400,
         [ReleasedEnumMember]
-        VisuGenerated_IVisuTextTranslator__RegOrdinal = Ordinal06600,
+        VisuGenerated_IVisuTextTranslator__RegOrdinal = Ordinal18500,
         [ReleasedEnumMember]
-        VisuGenerated_IVisu_EditboxInput2__RegOrdinal = Ordinal06700,
+        VisuGenerated_IVisu_EditboxInput2__RegOrdinal = Ordinal18600,
         [ReleasedEnumMember]
-        VisuGenerated_IVisu_EditboxInput__RegOrdinal = Ordinal06800,
+        VisuGenerated_IVisu_EditboxInput__RegOrdinal = Ordinal18700,
         [ReleasedEnumMember]
-        VisuGenerated_IVisu_InputChecks2__RegOrdinal = Ordinal06900,
+        VisuGenerated_IVisu_InputChecks2__RegOrdinal = Ordinal18800,
         [ReleasedEnumMember]
-        VisuGenerated_IVisu_InputChecks__RegOrdinal = Ordinal07000,
+        VisuGenerated_IVisu_InputChecks__RegOrdinal = Ordinal18900,
         [ReleasedEnumMember]
-        VisuGenerated_IVisu_InputData__RegOrdinal = Ordinal07100,
+        VisuGenerated_IVisu_InputData__RegOrdinal = Ordinal19000,
         [ReleasedEnumMember]
-        VisuGenerated_IVisu_InternCommandParameters__RegOrdinal = Ordinal07200,
+        VisuGenerated_IVisu_InternCommandParameters__RegOrdinal = Ordinal19100,
         [ReleasedEnumMember]
-        VisuGenerated_IVisu_StructElementInfo__RegOrdinal = Ordinal07300,
+        VisuGenerated_IVisu_StructElementInfo__RegOrdinal = Ordinal19200,
         [ReleasedEnumMember]
-        VisuGenerated_IVisualElementIEC2__RegOrdinal = Ordinal07400,
+        VisuGenerated_IVisualElementIEC2__RegOrdinal = Ordinal19300,
         [ReleasedEnumMember]
-        VisuGenerated_IVisualElementIEC3__RegOrdinal = Ordinal07500,
+        VisuGenerated_IVisualElementIEC3__RegOrdinal = Ordinal19400,
         [ReleasedEnumMember]
-        VisuGenerated_IVisualElementIEC__RegOrdinal = Ordinal07600,
+        VisuGenerated_IVisualElementIEC__RegOrdinal = Ordinal19500,
         [ReleasedEnumMember]
-        VisuGenerated_IVisualElementOfflineScalingIEC__RegOrdinal = Ordinal07700,
+        VisuGenerated_IVisualElementOfflineScalingIEC__RegOrdinal = Ordinal19600,
         [ReleasedEnumMember]
-        VisuGenerated_IVisualElementStaticIEC__RegOrdinal = Ordinal07800,
+        VisuGenerated_IVisualElementStaticIEC__RegOrdinal = Ordinal19700,
         [ReleasedEnumMember]
-        VisuGenerated_IVisualisationCallerInfo__RegOrdinal = Ordinal07900,
+        VisuGenerated_IVisualisationCallerInfo__RegOrdinal = Ordinal19800,
         [ReleasedEnumMember]
-        VisuGenerated_IVisualisationDialogIEC__RegOrdinal = Ordinal08000,
+        VisuGenerated_IVisualisationDialogIEC__RegOrdinal = Ordinal19900,
         [ReleasedEnumMember]
-        VisuGenerated_IVisualisationDialogOutputWriter__RegOrdinal = Ordinal08100,
+        VisuGenerated_IVisualisationDialogOutputWriter__RegOrdinal = Ordinal20000,
     }
 }
 #pragma warning restore 1591	// no XML documentation
