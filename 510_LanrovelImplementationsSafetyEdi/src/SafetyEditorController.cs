@@ -25,6 +25,9 @@ namespace Lanrovel.Implementations.SafetyEditorController
     using Safety.Integration.Adapters;
     using Safety.Integration.EditorFactory;
     using Adapters;
+    using ISafetyEditor = Lanrovel.Safety.Integration.EditorFactory.ISafetyEditor;
+    using ConnectionState = Lanrovel.Engineering.ConnectionManager.Contracts.Model.ConnectionState;
+    using SafetyParameterSetDataResult = Lanrovel.Safety.Integration.Adapters.Result<Lanrovel.Safety.Integration.EditorFactory.SafetyParameterSetData>;
 
     #region DeviceInformation
 
@@ -196,7 +199,7 @@ namespace Lanrovel.Implementations.SafetyEditorController
             // Tracing is taken before anything else because UpdateDevices at the end of the
             // constructor already writes trace entries.
             this.context = device;
-            this.tracing = this.GetTracing();
+            this.tracing = SystemManager.GetTracing(this);
 
             if (Engineering.SystemManager.IsInitialized)
             {
@@ -615,7 +618,7 @@ namespace Lanrovel.Implementations.SafetyEditorController
             {
                 // Only a successful result is stored; on failure the project keeps its previous
                 // parameter set and its modified flag is left unchanged.
-                Result<SafetyParameterSetData> parametersetResult = this.safetyEditor.ParameterSetData;
+                SafetyParameterSetDataResult parametersetResult = this.safetyEditor.ParameterSetData;
                 if (parametersetResult.Success)
                 {
                     this.SafetyManager.SetSafetyParameterset(this.dataDevice, parametersetResult.ResultObject.GetParameterSetData(),

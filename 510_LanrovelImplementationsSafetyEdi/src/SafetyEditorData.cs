@@ -5,6 +5,7 @@ namespace Lanrovel.Implementations.SafetyEditorController
     using Model.ProjectManager;
 
     using Safety.Integration.Adapters;
+    using Safety.Integration.EditorFactory;
 
     /// <summary>
     /// Contains inital data of the safety editor

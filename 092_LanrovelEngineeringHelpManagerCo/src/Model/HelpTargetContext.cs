@@ -36,6 +36,9 @@ namespace Lanrovel.Engineering.HelpManager.Contracts.Model
         // The device add-ins' name for the help of the device.
         Device = DeviceHelp,
 
+        // The safety editor's name for a chapter of a device module's help.
+        ConfigurationContext = DeviceModuleHelp,
+
         // The i900 diagnosis page's name for the help of a parameter dialog's state.
         ParameterDialogState = MainHelp
     }

@@ -19,6 +19,8 @@ namespace Lanrovel.Engineering.ConnectionManager.Contracts.Model
         /// <summary>The names the motor and drive commissioning implementations use.</summary>
         Online = Ok,
         Unknown = 3,
+        /// <summary>The safety editor's name for a device that is online against the local database.</summary>
+        OnlineInLocalDatabase = 4850,
         NotDefined = Unknown,
         /// <summary>The names the device parameter pages use: a connection being set up, the
         /// connected and the unconnected device, and a simulated device.</summary>

@@ -23,5 +23,10 @@ namespace Lanrovel.Safety.Integration.EditorFactory
         public object EngineeringDevice { get; }
 
         public SafetyEditorState SafetyEditorState { get; }
+
+        /// <summary>The controller's names for the saved parameter set and its checksum.</summary>
+        public byte[] GetParametersetData() => ParameterSetData;
+
+        public ulong ParameterSetChecksum => Checksum;
     }
 }

@@ -14,6 +14,8 @@ namespace Lanrovel.Safety.Integration.Adapters
         NotConnected = Offline,
         /// <summary>The communication with a connected device broke off.</summary>
         ConnectionLost = 2,
+        /// <summary>Online against the local database only: reads and writes are refused.</summary>
+        OnlineLocal = 4851,
         Stopped = ConnectionLost
     }
 }
