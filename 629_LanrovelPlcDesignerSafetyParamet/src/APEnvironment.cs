@@ -1,7 +1,7 @@
 namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin
 {
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Objects;
     using Lanrovel.PlcDesigner.EngineeringSystemProvider.Contracts;
     using Lanrovel.PlcDesigner.LESAdapter.Contracts;
     using Lanrovel.PlcDesigner.Parameter.Contracts;
@@ -75,7 +75,7 @@ namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin
         /// <summary>
         /// Gets the <see cref="IOnlineManager"/>.
         /// </summary>
-        public static _3S.ElreVia.Core.Online.IOnlineManager OnlineMgr
+        public static PELTELOR.ElreVia.Core.Online.IOnlineManager OnlineMgr
         {
             get
             {

@@ -1,8 +1,8 @@
 namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin
 {
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.ComponentModel;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.ComponentModel;
+    using PELTELOR.ElreVia.Core.Objects;
     using Lanrovel.PlcDesigner.EngineeringSystemProvider.Contracts;
     using Lanrovel.PlcDesigner.LESAdapter.Contracts;
     using Lanrovel.PlcDesigner.Parameter.Contracts;
@@ -92,7 +92,7 @@ namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin
         /// Gets the <see cref="IOnlineManager"/>.
         /// </summary>
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<_3S.ElreVia.Core.Online.IOnlineManager> OnlineMgrProvider
+        public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Online.IOnlineManager> OnlineMgrProvider
         {
             // Required. Init casts the returned instance to IOnlineManager9 to reach
             // AfterOfflineBootApplication.

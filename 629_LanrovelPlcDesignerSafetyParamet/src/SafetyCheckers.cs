@@ -1,10 +1,10 @@
 namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin
 {
     using System;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
     using Lanrovel.PlcDesigner.SafetyParameterList.Contracts;
 
     /// <summary>

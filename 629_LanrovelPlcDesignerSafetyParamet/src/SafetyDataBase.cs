@@ -1,7 +1,7 @@
 namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin
 {
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
 
     /// <summary>
     /// The base class for dealing with safety data.

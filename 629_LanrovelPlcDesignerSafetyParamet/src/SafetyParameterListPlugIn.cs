@@ -4,12 +4,12 @@ namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin
     using System.Collections.Generic;
     using System.Diagnostics;
     using System.Linq;
-    using _3S.ElreVia.ApplicationObject;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.Core.Online;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.ApplicationObject;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Online;
+    using PELTELOR.ElreVia.DeviceObject;
     using Lanrovel.Engineering.SafetyEditor.Contracts.Model;
     using Lanrovel.Model.Device;
     using Lanrovel.PlcDesigner.EngineeringSystemProvider.Contracts;
@@ -19,6 +19,7 @@ namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin
     using Lanrovel.PlcDesigner.SafetyParameterList.Plugin.Properties;
     using Lanrovel.PlcDesigner.SafetyParameterList.Plugin.WizardPages;
     using Lanrovel.PlcDesigner.Utilities.Contracts;
+    using ISafetyData = Lanrovel.PlcDesigner.SafetyParameterList.Contracts.ISafetyData;
 
     /// <summary>
     /// The SafetyParameterList plug-in for PLC Designer.
@@ -117,7 +118,7 @@ namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin
             }
 
             // Register events for identifying the changes within device update process.
-            var deviceManager = _3S.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<_3S.ElreVia.DeviceObject.IDeviceManager11>();
+            var deviceManager = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<PELTELOR.ElreVia.DeviceObject.IDeviceManager11>();
             // UpdateDeviceRemoving blocks removal of safety data during the update. DeviceUpdated
             // then decides afterwards whether to add or remove it.
             deviceManager.DeviceUpdated += this.DeviceManager_DeviceUpdated;
@@ -136,10 +137,10 @@ namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin
                 APEnvironment.LanrovelParameter.OnInitSafetyData += LanrovelParameter_OnInitSafetyData;
             }
 
-            ((_3S.ElreVia.Core.Online.IOnlineManager9)SystemInstances.OnlineMgr).AfterOfflineBootApplication += SafetyParameterListPlugIn_AfterOfflineBootApplication;
+            ((PELTELOR.ElreVia.Core.Online.IOnlineManager9)SystemInstances.OnlineMgr).AfterOfflineBootApplication += SafetyParameterListPlugIn_AfterOfflineBootApplication;
         }
 
-        private void ObjectManager_ProjectClosing(object sender, _3S.ElreVia.Core.Objects.ProjectClosingEventArgs e)
+        private void ObjectManager_ProjectClosing(object sender, PELTELOR.ElreVia.Core.Objects.ProjectClosingEventArgs e)
         {
             // Detaching only for the primary project mirrors the attach done in
             // AfterPrimaryProjectSwitched.
@@ -257,7 +258,7 @@ namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin
             }
         }
 
-        private void SafetyParameterListPlugIn_AfterOfflineBootApplication(object sender, _3S.ElreVia.Core.Online.OnlineEventArgs e)
+        private void SafetyParameterListPlugIn_AfterOfflineBootApplication(object sender, PELTELOR.ElreVia.Core.Online.OnlineEventArgs e)
         {
             // Get original device object
             var applicationMetaO = this.ObjectManager.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, e.GuidObject);
@@ -297,7 +298,7 @@ namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin
             {
                 // PLC-13825
                 // check whether we allow modify device object in online mode when current device is used online
-                var onlineUIServices = _3S.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<_3S.ElreVia.OnlineUI.IOnlineUIServices5>();
+                var onlineUIServices = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<PELTELOR.ElreVia.OnlineUI.IOnlineUIServices5>();
                 // Adding a child to a device that is in use online needs an explicit allowance.
                 // The Begin and End calls bracket the add only in that case.
                 bool onlineModification = onlineUIServices.IsUsedOnline(this.ObjectManager.GetMetaObjectStub(deviceObject.MetaObject.ProjectHandle, deviceObject.MetaObject.ObjectGuid));
@@ -322,7 +323,7 @@ namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin
         /// </summary>
         /// <param name="sender">The event sender.</param>
         /// <param name="e">The current <see cref="DeviceEventArgs">event args</see></param>
-        private void DeviceManager_DeviceUpdated(object sender, DeviceEventArgs e)
+        private void DeviceManager_DeviceUpdated(object sender, PELTELOR.ElreVia.DeviceObject.DeviceEventArgs e)
         {
             int projectHandle = e.ProjectHandle;
             Guid objectGuid = e.ObjectGuid;
@@ -495,7 +496,7 @@ namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin
             // node.
             if (deviceObject != null && this.HasSafetyDescription(deviceObject) && !HasSafetyData(deviceObject))
             {
-                var safteyData = _3S.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance<ISafetyData>(new Guid("{DA4E00AE-E391-45D9-9570-C9ABB8255D10}"));
+                var safteyData = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance<ISafetyData>(new Guid("{DA4E00AE-E391-45D9-9570-C9ABB8255D10}"));
 
                 // The object name matches the text shown in SafetyDataWizardPage.
                 this.ObjectManager.AddObject(projectHandle, deviceObjectGuid, Guid.NewGuid(), safteyData, "Safety parameter set", -1);

@@ -15,6 +15,19 @@ namespace Lanrovel.Engineering.SafetyEditor.Contracts.Model
     /// </summary>
     All,
     SmartControl,
-    SmartExpert
+    SmartExpert,
+
+    /// <summary>
+    /// The PLC designer's safety parameter list names: where the parameter set is kept (safety
+    /// logic on the controller, or parameters only, stored at the device), the mode it asks the
+    /// description provider for, and the one it reports without safety data. Default is the unset mode.
+    /// </summary>
+    SafetyLogic = 4853,
+    StoreAtController = SafetyLogic,
+    ParametersOnly = 4854,
+    StoreAtDevice = ParametersOnly,
+    Onboard = 4855,
+    Synchronous = 4856,
+    Default = None
   }
 }

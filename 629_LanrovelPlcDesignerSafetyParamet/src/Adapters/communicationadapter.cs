@@ -1,7 +1,7 @@
 using System;
 using System.IO;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
 using Lanrovel.Safety.Integration.Adapters;
 using Lanrovel.Engineering.GciManager.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
@@ -286,6 +286,28 @@ namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin.Adapters
         }
 
         /// <summary>
+        /// Tells the safety editor a state of the device that the PLC designer's online manager
+        /// reports (application login and logout).
+        /// </summary>
+        internal void SetConnectionState(ConnectionState connectionState)
+        {
+            OnConnectionStateChanged(new ConnectionStateEventArgs(engineeringDevice, connectionState));
+        }
+
+        /// <summary>
+        /// The PLC designer's devices offer no optical tracking through this adapter: refused.
+        /// </summary>
+        public CommunicationResult ActivateOpticalTracking(object engineeringDevice)
+        {
+            return new CommunicationResult(false, null, string.Empty);
+        }
+
+        public CommunicationResult DeactivateOpticalTracking(object engineeringDevice)
+        {
+            return new CommunicationResult(false, null, string.Empty);
+        }
+
+        /// <summary>
         /// Restart the communication.
         /// </summary>
         /// <param name="deviceContext">The device.</param>
@@ -295,7 +317,7 @@ namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin.Adapters
         {
             // Counterpart of StopBackgroundCommunication; calls should come in pairs, and the
             // result always reports success.
-            APEnvironment.EngineeringSystemProvider.Communication.ResumeDataChange(force: false);
+            APEnvironment.EngineeringSystemProvider.Communication.ResumeDataChange(forceResume: false);
             return new CommunicationResult(true, null, null);
         }
         #endregion

@@ -1,5 +1,5 @@
 using System.Linq;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using Lanrovel.Model.Device;
 using Lanrovel.Safety.Integration.Adapters;
 

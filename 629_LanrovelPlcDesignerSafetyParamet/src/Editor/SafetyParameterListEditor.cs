@@ -4,16 +4,16 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.Engineering.PackageManagement.Contracts.Model;
 using Lanrovel.Engineering.SafetyEditor.Contracts.Model;
 using Lanrovel.Engineering.SafetyEditor.Contracts.Services;
 using Lanrovel.Model.Device;
-using Lanrovel.PlcDesigner.LESAdapterContracts;
+using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using Lanrovel.PlcDesigner.SafetyParameterList.Contracts;
 using Lanrovel.PlcDesigner.SafetyParameterList.Plugin.Adapters;
 using Lanrovel.PlcDesigner.SafetyParameterList.Plugin.Editor.View;
@@ -22,6 +22,9 @@ using Lanrovel.PlcDesigner.SafetyParameterList.Plugin.Model;
 using Lanrovel.PlcDesigner.SafetyParameterList.Plugin.Properties;
 using Lanrovel.Safety.Integration.Adapters;
 using Lanrovel.Safety.Integration.EditorFactory;
+using ISafetyEditor = Lanrovel.Safety.Integration.EditorFactory.ISafetyEditor;
+using ISafetyEditorController = Lanrovel.PlcDesigner.SafetyParameterList.Plugin.Editor.ViewModel.ISafetyEditorController;
+using SafetyParameterSetDataResult = Lanrovel.Safety.Integration.Adapters.Result<Lanrovel.Safety.Integration.EditorFactory.SafetyParameterSetData>;
 
 namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin.Editor
 {
@@ -478,6 +481,20 @@ namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin.Editor
         #endregion
 
 
+        /// <summary>
+        /// The view's online manager handlers: after a logout the device is offline for the safety
+        /// editor, after an application login online.
+        /// </summary>
+        internal void SetLesDeviceOffline()
+        {
+            communicationAdapter?.SetConnectionState(ConnectionState.Offline);
+        }
+
+        internal void SetLesDeviceOnline()
+        {
+            communicationAdapter?.SetConnectionState(ConnectionState.Online);
+        }
+
         internal void CloseSafetyEditor()
         {
             // No effect when no safety editor is open.
@@ -575,18 +592,18 @@ namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin.Editor
 
             // Missing identity or names become empty strings. plcType can stay null.
             var safetyDeviceInformation = new DeviceInformation(
-                encodedDeviceType: description?.Identity?.EncodedType ?? string.Empty,
-                plcType: description?.Identity?.Version,
-                plcName: deviceObject?.DeviceInfo?.Name ?? string.Empty,
-                plcComment: deviceObject?.MetaObject?.Name ?? string.Empty,
-                engineeringDeviceObject: scannerFieldbusManager,
+                encodedType: description?.Identity?.EncodedType ?? string.Empty,
+                version: description?.Identity?.Version,
+                deviceType: deviceObject?.DeviceInfo?.Name ?? string.Empty,
+                deviceName: deviceObject?.MetaObject?.Name ?? string.Empty,
+                engineeringDevice: scannerFieldbusManager,
                 descriptionFile: safetyDescriptionFile);
 
             // GetDevice is passed as a method rather than as a device, so the adapter can fetch
             // the device itself.
             communicationAdapter = new CommunicationAdapter(
-                fieldbusManager: scannerFieldbusManager,
-                projectHandle: deviceObject.MetaObject.ProjectHandle,
+                engineeringDevice: scannerFieldbusManager,
+                deviceProjectHandle: deviceObject.MetaObject.ProjectHandle,
                 deviceObjectGuid: deviceObject.MetaObject.ObjectGuid,
                 this.GetDevice);
 
@@ -700,7 +717,7 @@ namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin.Editor
                 throw new ApplicationException("Safety data not valid");
             }
 
-            Result<SafetyParameterSetData> parameterSetData = safetyEditor?.ParameterSetData;
+            SafetyParameterSetDataResult parameterSetData = safetyEditor?.ParameterSetData;
             if (parameterSetData != null)
             {
                 safetyData.SafeyParameterset = parameterSetData.ResultObject.GetParameterSetData();

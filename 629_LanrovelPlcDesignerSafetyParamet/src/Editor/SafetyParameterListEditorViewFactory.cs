@@ -1,9 +1,9 @@
 using System;
 using System.Drawing;
 using System.ComponentModel;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Views;
 using Lanrovel.PlcDesigner.SafetyParameterList.Contracts;
 using Lanrovel.PlcDesigner.SafetyParameterList.Plugin.Properties;
 

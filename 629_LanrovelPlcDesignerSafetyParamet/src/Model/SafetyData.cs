@@ -1,7 +1,7 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.Engineering.SafetyEditor.Contracts.Model;
 using Lanrovel.PlcDesigner.SafetyParameterList.Contracts;
 using System;
@@ -9,6 +9,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using ISafetyData = Lanrovel.PlcDesigner.SafetyParameterList.Contracts.ISafetyData;
 
 
 namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin.Model {
@@ -19,7 +20,7 @@ namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin.Model {
 
     [TypeGuid("{DA4E00AE-E391-45D9-9570-C9ABB8255D10}")]
     [StorageVersion("3.19.0.0")]
-    internal class SafetyData : GenericObject, ISafetyData {
+    internal class SafetyData : GenericObject2, ISafetyData {
 
         /// <summary>
         /// Default constructor

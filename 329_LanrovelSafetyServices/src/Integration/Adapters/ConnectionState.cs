@@ -16,6 +16,8 @@ namespace Lanrovel.Safety.Integration.Adapters
         ConnectionLost = 2,
         /// <summary>Online against the local database only: reads and writes are refused.</summary>
         OnlineLocal = 4851,
+        /// <summary>The connection to the device is being set up.</summary>
+        Connecting = 4852,
         Stopped = ConnectionLost
     }
 }
