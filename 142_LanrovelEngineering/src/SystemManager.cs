@@ -173,7 +173,7 @@ namespace Lanrovel.Engineering
             var modules = Initialize(Main);
             foreach (var type in LoadableTypes(assembly))
             {
-                if (!type.IsClass || type.IsAbstract)
+                if (!type.IsClass || type.IsAbstract || !CanLoad(type))
                 {
                     continue;
                 }
@@ -221,6 +221,22 @@ namespace Lanrovel.Engineering
         /// Whether instances of the type can be created here: a class with fields of types that
         /// cannot be loaded (under Mono, WPF types) cannot.
         /// </summary>
+        /// <summary>
+        /// False for a class whose fields name types the runtime cannot load (WPF controls under
+        /// Mono): it is skipped, and the assembly's other components still register.
+        /// </summary>
+        private static bool CanLoad(Type type)
+        {
+            try
+            {
+                return typeof(IEngineeringModule).IsAssignableFrom(type) || true;
+            }
+            catch (TypeLoadException)
+            {
+                return false;
+            }
+        }
+
         private static bool CanCreate(Type type)
         {
             try
