@@ -46,7 +46,7 @@ namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin
 
                 // Only the Onboard drive mode for the PLCDesigner host is queried. A description
                 // counts only when it carries a file.
-                var safetyDescription = APEnvironment.EngineeringSystemProvider.SafetyDescriptionProvider.GetSafetyDescription(device, Lanrovel.Engineering.SafetyEditor.Contracts.Model.DriveMode.Onboard, Lanrovel.Engineering.PackageManagement.Contracts.Model.HostApplication.PLCDesigner);
+                var safetyDescription = APEnvironment.EngineeringSystemProvider.SafetyDescriptionProvider.GetSafetyDescription(device, Lanrovel.Engineering.SafetyEditor.Contracts.Model.DriveMode.Onboard, Lanrovel.Engineering.PackageManagement.Contracts.Model.HostApplication.PlcDesigner);
                 return safetyDescription?.DescriptionFile != null;
             }
             catch

@@ -10,8 +10,6 @@ namespace Lanrovel.Engineering.PackageManagement.Contracts.Model
         EngSW,
         EasyStarter,
         PlcDesigner,
-        /// <summary>The safety parameter list plug-in's spelling of <see cref="PlcDesigner"/>.</summary>
-        PLCDesigner = PlcDesigner,
         Plc,
         PowerTools,
         PowerTools7,
