@@ -59,7 +59,6 @@ namespace DeviceEditorCIP.Tests
       {
          var converter = new Moq.Mock<IConverterToIEC>();
          converter.Setup(c => c.GetSingleByteString(Moq.It.IsAny<string>(), true)).Returns<string, bool>((st, b) => "'" + st + "'");
-         converter.Setup(c => c.GetBoolean(Moq.It.IsAny<bool>())).Returns<bool>(b => b ? "TRUE" : "FALSE");
          return converter.Object;
       });
       public byte[] ConvertToRaw(object value, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
