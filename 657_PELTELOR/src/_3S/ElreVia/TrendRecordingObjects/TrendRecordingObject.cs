@@ -2,16 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.VisualElem;
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.TrendRecordingObjects.CodeGeneration;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.TrendRecordingObjects.CodeGeneration;
 
-namespace _3S.ElreVia.TrendRecordingObjects
+namespace PELTELOR.ElreVia.TrendRecordingObjects
 {
 	internal sealed partial class TrendRecordingObject: AbstractTrendRecordingObject
 	{

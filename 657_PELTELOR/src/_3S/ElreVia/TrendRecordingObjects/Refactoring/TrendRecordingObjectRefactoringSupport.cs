@@ -1,23 +1,23 @@
 using System;
 using System.Collections.Generic;
 
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.Refactoring;
-using _3S.ElreVia.VisualElem;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.TrendRecordingObjects.Download;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.Refactoring;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.TrendRecordingObjects.Download;
 
-namespace _3S.ElreVia.TrendRecordingObjects.Refactoring
+namespace PELTELOR.ElreVia.TrendRecordingObjects.Refactoring
 {
     /// <summary>
     /// This class manages the dependencies between TrendRecording object and ElreVia' refactoring mechanism.
     /// Service Provider: translates refactoring requests into calls to better known services in the trend recording object and its kin.
     /// </summary>
-    [_3S.ElreVia.Core.Components.TypeGuid("{EAD42843-513C-4123-9F25-6F1FC792D364}")]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid("{EAD42843-513C-4123-9F25-6F1FC792D364}")]
     public class TrendRecordingObjectRefactoringSupport : ISupportExternalRefactoring
     {
         #region Implementation of ISupportExternalRefactoring

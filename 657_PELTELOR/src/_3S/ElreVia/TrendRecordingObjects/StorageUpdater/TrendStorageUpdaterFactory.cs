@@ -1,6 +1,6 @@
-using _3S.ElreVia.TrendRecordingObjects.StorageUpdater.Impl;
+using PELTELOR.ElreVia.TrendRecordingObjects.StorageUpdater.Impl;
 
-namespace _3S.ElreVia.TrendRecordingObjects.StorageUpdater
+namespace PELTELOR.ElreVia.TrendRecordingObjects.StorageUpdater
 {
     /// <summary>
     /// Lazily created singleton choosing the storage updater for a storage version; creation is not

@@ -4,16 +4,16 @@ using System.IO;
 using System.Text;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.TrendRecordingObjects.Download;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.TrendRecordingObjects.Download;
 
-namespace _3S.ElreVia.TrendRecordingObjects.SyncDownload
+namespace PELTELOR.ElreVia.TrendRecordingObjects.SyncDownload
 {
     /// <summary>
     /// Holds what is needed to produce one application's trend recording description at download

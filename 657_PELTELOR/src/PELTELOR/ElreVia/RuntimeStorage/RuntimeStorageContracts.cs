@@ -1,0 +1,119 @@
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+
+// The trend recording contracts of namespace PELTELOR.ElreVia.RuntimeStorage, which no part declares: written from
+// their implementers in this part (the trend recording and its manager, the storage limits) and their callers (657,
+// the trend elements of 663). The enums carry the names of the several versions that call them, as aliases of one
+// value each. Called members only.
+namespace PELTELOR.ElreVia.RuntimeStorage
+{
+    /// <summary>How a trend recording records: on each change of its values, or every interval.</summary>
+    public enum ETrendRecordingMode
+    {
+        Change = 0,
+        eCONTINUOUS = 0,
+        SampleInterval = 1,
+        eINTERVAL = 1,
+        INTERVAL = 1,
+        interval = 1,
+        CycleTime = 1,
+        ETrendRecording_Cyclic = 1,
+    }
+
+    /// <summary>The unit of a recording interval (663 reads a combo box index + 1).</summary>
+    public enum ETimeUnits : ushort
+    {
+        eTIME_MSEC = 1, etsMillisecond = 1, Milliseconds = 1, MilliSeconds = 1,
+        eTIME_SECONDS = 2, etsSecond = 2, Seconds = 2,
+        eTIME_MINUTE = 3, etsMinute = 3, Minutes = 3,
+        eTIME_HOUR = 4, etsHour = 4, Hours = 4,
+        eTIME_DAY = 5, etsDay = 5, Days = 5,
+    }
+
+    /// <summary>The kinds of limit a trend storage file keeps to.</summary>
+    public enum FileLimit
+    {
+        NoLimit = 0, None = 0, Unlimited = 0,
+        CountRecordsLimited = 1, RecordCount = 1, Records = 1,
+        SizeLimited = 2, StorageSize = 2, DataSize = 2, Size = 2,
+    }
+
+    /// <summary>A storage size unit.</summary>
+    public enum StorageSizeUnit
+    {
+        Byte = 0, Bytes = 0,
+        KB = 1,
+        MB = 2,
+        GB = 3,
+        TB = 4,
+    }
+
+    [ReleasedInterface]
+    public interface IFileLimit : IGenericObject
+    {
+        FileLimit Type { get; }
+    }
+
+    [ReleasedInterface]
+    public interface ICountRecordsLimit : IFileLimit
+    {
+        ulong CountRecords { get; set; }
+    }
+
+    [ReleasedInterface]
+    public interface IStorageSizeLimit : IFileLimit
+    {
+        ulong Size { get; set; }
+
+        StorageSizeUnit Unit { get; set; }
+    }
+
+    [ReleasedInterface]
+    public interface ITrendRecordingObject : IObject
+    {
+        ITraceMgrPacket Packet { get; }
+
+        byte MaxNumberOfVariables { get; set; }
+
+        IFileLimit Limit { get; set; }
+    }
+
+    [ReleasedInterface]
+    public interface ITrendRecordingObject2 : ITrendRecordingObject
+    {
+        uint StoreEveryNMilliseconds { get; set; }
+    }
+
+    [ReleasedInterface]
+    public interface ITrendRecordingObject3 : ITrendRecordingObject2
+    {
+        ETrendRecordingMode RecordingMode { get; set; }
+
+        short IntervalTaskPriority { get; set; }
+
+        ETimeUnits IntervalTimeUnit { get; set; }
+
+        uint IntervalTimeValue { get; set; }
+    }
+
+    [ReleasedInterface]
+    public interface ITrendRecordingObject4 : ITrendRecordingObject3
+    {
+    }
+
+    [ReleasedInterface]
+    public interface ITrendRecordingManagerObject : IObject
+    {
+    }
+
+    [ReleasedInterface]
+    public interface ITrendRecordingManagerObject2 : ITrendRecordingManagerObject
+    {
+    }
+
+    [ReleasedInterface]
+    public interface ITrendRecordingManagerObject3 : ITrendRecordingManagerObject2
+    {
+    }
+}
