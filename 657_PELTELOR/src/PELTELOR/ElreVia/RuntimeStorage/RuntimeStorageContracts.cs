@@ -1,6 +1,6 @@
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.VisualElem;
 
 // The trend recording contracts of namespace PELTELOR.ElreVia.RuntimeStorage, which no part declares: written from
 // their implementers in this part (the trend recording and its manager, the storage limits) and their callers (657,

@@ -3,6 +3,7 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Online;
+using ITraceMgrPacket3 = PELTELOR.ElreVia.VisualElem.ITraceMgrPacket3;
 using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.LanguageModelUtilities;
@@ -22,7 +23,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
     /// <summary>
     /// Simulates the dependency injection environment, provides small abstraction of the FENVAVEL API
     /// </summary>
-    internal static class APEnvironment
+    internal static partial class APEnvironment
     {
         public static IMessageServiceWithKeys MessageService { get { return s_bag.Value.MessageServiceProvider.Value; } }
         public static Profile Profile { get { return s_bag.Value.ProfileInformation.Profile; } }
@@ -36,7 +37,6 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
         /// </summary>
         public static IGVLBuilder2 CreateGVLBuilder() { return s_bag.Value.GVLBuilderProvider.Create(); }
         public static IObjectManagerUtilities ObjectMgrUtilities { get { return s_bag.Value.ObjectMgrUtilitiesProvider.Value; } }
-        public static IStylesNamedObjectsHelper StylesNamedObjectsHelperImpl { get { return s_bag.Value.StylesNamedObjectsHelperImplProvider.Value; } }
         public static IParamHelper ParamHelper { get { return s_bag.Value.ParamHelperProvider.Value; } }
         public static IEditorPositionCalculator EditorPositionCalculator { get { return s_bag.Value.EditorPositionCalculatorProvider.Value; } }
         public static IFunctionBlockBuilder CreateFunctionBlockBuilder() { return s_bag.Value.FunctionBlockBuilderProvider.Create(); }

@@ -3,6 +3,7 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Online;
+using ITraceMgrPacket3 = PELTELOR.ElreVia.VisualElem.ITraceMgrPacket3;
 using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
@@ -20,7 +21,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
   /// Holds the platform services this extension resolves through the component model. Each property
   /// is filled by injection, not by the class itself.
   /// </summary>
-  internal class DependencyBag : IDependencyInjectable
+  internal partial class DependencyBag : IDependencyInjectable
   {
     /// <summary>
     /// Injection happens in the constructor, so every non-optional provider is set once
@@ -57,8 +58,6 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
     public ISingleInstanceProvider<IGVLBuilder2> GVLBuilderProvider { get; private set; }
     [InjectSingleInstance(Shared = true)]
     public ISharedSingleInstanceProvider<IObjectManagerUtilities> ObjectMgrUtilitiesProvider { get; private set; }
-    [InjectSingleInstance(Shared = true)]
-    public ISharedSingleInstanceProvider<IStylesNamedObjectsHelper> StylesNamedObjectsHelperImplProvider { get; private set; }
     [InjectSingleInstance(Shared = true)]
     public ISharedSingleInstanceProvider<IParamHelper> ParamHelperProvider { get; private set; }
     [InjectSingleInstance(Shared = true)]

@@ -1,6 +1,5 @@
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.MessageServiceObject;
 using PELTELOR.ElreVia.Core;
 
 namespace PELTELOR.ElreVia.TrendRecordingObjects

@@ -2,7 +2,6 @@ using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Application;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.FormEditors;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;

@@ -16,23 +16,17 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Meta;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Objects.History;
 using PELTELOR.ElreVia.Core.Properties;
-using PELTELOR.ElreVia.Core.PropertyGrid.Attributes;
-using PELTELOR.ElreVia.Core.PropertyGrid.TypeEditors;
 using PELTELOR.ElreVia.Core.Storage;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.RuntimeStorage;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.View;
 using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.DeviceIdentification;
-using PELTELOR.ElreVia.Views.DocumentWindow;
 
 using PELTELOR.ElreVia.TrendRecordingObjects.CodeGeneration;
-using PELTELOR.ElreVia.TrendRecordingObjects.CodeGeneration.Log;
 
 #endregion
 

@@ -16,7 +16,7 @@ using PELTELOR.ElreVia.VisualElem;
 namespace PELTELOR.ElreVia.TrendRecordingObjects
 {
     [TypeGuid("{ABF325DA-EDEF-4010-9B49-0DE4EC1BB653}")]
-    [PELTELOR.ElreVia.Core.StorageVersion("3.5.5.0")]
+    [StorageVersion("3.5.5.0")]
     internal sealed partial class TrendRecordingObject : AbstractTrendRecordingObject, ITrendRecordingObject4
     {
         #region public methods

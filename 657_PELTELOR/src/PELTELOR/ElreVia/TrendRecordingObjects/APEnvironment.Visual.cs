@@ -1,0 +1,11 @@
+// APEnvironment's member that names the visual object's named-styles helper (666's IStylesNamedObjectsHelper, out
+// for now in 164's build), moved here unchanged; out for now with it.
+using PELTELOR.ElreVia.VisualObject;
+
+namespace PELTELOR.ElreVia.TrendRecordingObjects
+{
+    internal static partial class APEnvironment
+    {
+        public static IStylesNamedObjectsHelper StylesNamedObjectsHelperImpl { get { return s_bag.Value.StylesNamedObjectsHelperImplProvider.Value; } }
+    }
+}

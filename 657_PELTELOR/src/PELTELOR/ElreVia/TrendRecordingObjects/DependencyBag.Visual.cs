@@ -1,0 +1,13 @@
+// DependencyBag's member that names the visual object's named-styles helper (666's IStylesNamedObjectsHelper, out
+// for now in 164's build), moved here unchanged; out for now with it.
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.VisualObject;
+
+namespace PELTELOR.ElreVia.TrendRecordingObjects
+{
+  internal partial class DependencyBag
+  {
+    [InjectSingleInstance(Shared = true)]
+    public ISharedSingleInstanceProvider<IStylesNamedObjectsHelper> StylesNamedObjectsHelperImplProvider { get; private set; }
+  }
+}
