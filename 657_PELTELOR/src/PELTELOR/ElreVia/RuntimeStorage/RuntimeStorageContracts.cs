@@ -5,10 +5,11 @@ using PELTELOR.ElreVia.VisualElem;
 // The trend recording contracts of namespace PELTELOR.ElreVia.RuntimeStorage, which no part declares: written from
 // their implementers in this part (the trend recording and its manager, the storage limits) and their callers (657,
 // the trend elements of 663). The enums carry the names of the several versions that call them, as aliases of one
-// value each. Called members only.
+// value each; those that are stored carry a type guid of their own, as the archive asks. Called members only.
 namespace PELTELOR.ElreVia.RuntimeStorage
 {
     /// <summary>How a trend recording records: on each change of its values, or every interval.</summary>
+    [TypeGuid("{5FF1DB36-6A28-4E8A-BDBD-B6E9C1E2D1E3}")]
     public enum ETrendRecordingMode
     {
         Change = 0,
@@ -22,6 +23,7 @@ namespace PELTELOR.ElreVia.RuntimeStorage
     }
 
     /// <summary>The unit of a recording interval (663 reads a combo box index + 1).</summary>
+    [TypeGuid("{59153F47-E457-4192-B3FB-6E35A3EB112A}")]
     public enum ETimeUnits : ushort
     {
         eTIME_MSEC = 1, etsMillisecond = 1, Milliseconds = 1, MilliSeconds = 1,
@@ -40,6 +42,7 @@ namespace PELTELOR.ElreVia.RuntimeStorage
     }
 
     /// <summary>A storage size unit.</summary>
+    [TypeGuid("{7063A5B8-E170-4A19-967F-4DD73D032B70}")]
     public enum StorageSizeUnit
     {
         Byte = 0, Bytes = 0,

@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using System.Text;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.RuntimeStorage;
+using PELTELOR.ElreVia.XmlArchive;
+using Xunit;
+
+namespace TrendRecording.Tests
+{
+   public class TrendRecordingTests
+   {
+      private static readonly Guid CountRecordsLimitTypeGuid = new Guid("{C8240798-5E24-4ECB-BB4F-B7C7A766C414}");
+      private static readonly Guid StorageSizeLimitTypeGuid = new Guid("{852D9F11-9705-4F18-A8B2-2505AFBD9BF1}");
+      private static readonly Guid NoLimitTypeGuid = new Guid("{AE2496D7-9F83-4F98-820E-9A5FA48827B8}");
+
+      /// <summary>The plug-ins (this part, the parts it references) sit beside the tests.</summary>
+      static TrendRecordingTests()
+      {
+         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(TrendRecordingTests).Assembly.Location));
+         ComponentManager.SetRelativePlugInsFolder(".");
+      }
+
+      private static T SavedAndReadBack<T>(T obj) where T : IArchivable
+      {
+         var stream = new MemoryStream();
+         IArchiveWriter writer = new XmlArchiveWriter();
+         writer.Initialize(stream, Encoding.UTF8);
+         writer.Save(obj);
+         stream.Position = 0;
+         IArchiveReader reader = new XmlArchiveReader();
+         reader.Initialize(stream);
+         return (T)reader.Load();
+      }
+
+      /// <summary>The host creates a trend storage's record-count limit by its type guid; the count a recording
+      /// keeps is saved with the project archive and read back.</summary>
+      [Fact]
+      public void TheHostCreatesARecordCountLimitWhoseCountIsSavedAndReadBack()
+      {
+         var limit = Assert.IsAssignableFrom<ICountRecordsLimit>(ComponentManager.Singleton.CreateInstance(CountRecordsLimitTypeGuid));
+         limit.CountRecords = 250000;
+
+         var read = Assert.IsAssignableFrom<ICountRecordsLimit>(SavedAndReadBack((IArchivable)limit));
+
+         Assert.NotSame(limit, read);
+         Assert.Equal(250000UL, read.CountRecords);
+         Assert.Equal(FileLimit.CountRecordsLimited, read.Type);
+      }
+
+      /// <summary>A storage-size limit starts in kilobytes; size and unit set for a recording come back from the
+      /// archive, and each kind of limit tells its own kind.</summary>
+      [Fact]
+      public void AStorageSizeLimitKeepsItsSizeAndUnitAndEachLimitTellsItsKind()
+      {
+         var limit = Assert.IsAssignableFrom<IStorageSizeLimit>(ComponentManager.Singleton.CreateInstance(StorageSizeLimitTypeGuid));
+         Assert.Equal(StorageSizeUnit.KB, limit.Unit);
+         limit.Size = 12;
+         limit.Unit = StorageSizeUnit.MB;
+
+         var read = Assert.IsAssignableFrom<IStorageSizeLimit>(SavedAndReadBack((IArchivable)limit));
+
+         Assert.Equal(12UL, read.Size);
+         Assert.Equal(StorageSizeUnit.MB, read.Unit);
+         Assert.Equal(FileLimit.SizeLimited, read.Type);
+         var none = Assert.IsAssignableFrom<IFileLimit>(ComponentManager.Singleton.CreateInstance(NoLimitTypeGuid));
+         Assert.Equal(FileLimit.NoLimit, none.Type);
+      }
+   }
+}
