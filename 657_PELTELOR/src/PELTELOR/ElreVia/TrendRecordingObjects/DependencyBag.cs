@@ -14,6 +14,7 @@ using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.TaskConfigUtilities;
 using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
+using IProfileInformation = PELTELOR.ElreVia.Core.Components.IProfileInformation;
 
 namespace PELTELOR.ElreVia.TrendRecordingObjects
 {
@@ -29,7 +30,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
     /// </summary>
     public DependencyBag()
     {
-      ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
+      ComponentModel.Singleton.InjectDependencies(this, GetType());
     }
 
     /// <summary>
