@@ -8,7 +8,6 @@ using PELTELOR.ElreVia.PropertyObject;
 using PELTELOR.ElreVia.ActionObject;
 using PELTELOR.ElreVia.TransitionObject;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.DocumentObject;
 using PELTELOR.ELREVIA.LadderObjectAP;
 
 namespace PELTELOR.ELREVIA.LadderEditor {

@@ -1,7 +1,8 @@
 using _3S.ElreVia.ProjectCompare;
-using _3S.ELREVIA.LadderEditor.Resources;
+using PELTELOR.ELREVIA.LadderObjectAP;
 using _3S.ELREVIA.LadderObjectAP;
-using _3S.ELREVIA.LadderObjectAP.Compare;
+using PELTELOR.ELREVIA.LadderObjectAP.Compare;
+using PELTELOR.ELREVIA.LadderEditor;
 
 namespace _3S.ELREVIA.LadderEditor.Compare
 {

@@ -1,0 +1,7 @@
+// The two halves of the ladder editor, PELTELOR.ELREVIA.LadderEditor and _3S.ELREVIA.LadderEditor, are one
+// assembly and name each other's types without using lines.
+// The diff viewer contracts of 452 (_3S.ElreVia.ProjectCompare), named without a using line as 437 names them.
+// The navigator contracts of 168 (_3S.ElreVia.NavigatorControl), named beside 594's PELTELOR.ElreVia.NavigatorControl as 594 names them.
+global using _3S.ELREVIA.LadderEditor.Compare;
+global using _3S.ElreVia.ProjectCompare;
+global using _3S.ElreVia.NavigatorControl;
