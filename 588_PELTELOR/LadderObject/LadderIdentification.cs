@@ -17,7 +17,9 @@ namespace PELTELOR.ELREVIA.LadderObject.Identification {
         Coil, Parallel, ParallelHeader, ParallelLayoutElement, ParallelSplitJunction, Operands, Base, Left, Segment,
         Prelude, LineLink, IconCell, InlineMonitoringValue, OverlayButton, OverlayHeader, HeaderOverlayButton,
         HeaderBlockInstanceType, InOutShadow, JumpShadow, JumpTooltip, LeftPowerShadow, RightPowerShadow,
-        FirstBlockOfNetwork, FirstNextBlock, STOrFunctionBlockLayoutElement, WholeBlockWithoutOutputs, endp, whole
+        FirstBlockOfNetwork, FirstNextBlock, STOrFunctionBlockLayoutElement, WholeBlockWithoutOutputs, endp, whole,
+        // The part the ladder editor's input assistant (587) offers instances for, beside Instance.
+        Instance_Hierarchy = 4930
     }
 
     /// <summary>

@@ -382,6 +382,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       NoInstanceMethod = 260,
       // Read by the GVL object (413).
       FunctionBlock = function_block,
+      // The name 587's input assistant gives a declared function block's POU type.
+      UdefFunctionBlock = function_block,
       // The program kind the GVL editor (238) reads.
       PRG = Program,
       // The integer type operator the text-list object (653) reads after an assignment.

@@ -362,6 +362,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface ICompiledType2 : ICompiledType
    {
       int Size(IScope scope);
+      /// <summary>Whether the other type is the same type (587's input assistant filters variables by it).</summary>
+      bool IsEqual(ICompiledType other);
    }
 
    public partial interface IPrecompileScope : IScope { }

@@ -162,6 +162,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       AnyInt = 2500, AnyReal = 2501, AnyBit = 2502, AnyDate = 2503, AnyNum = 2504, AnyString = 2505, VariableLengthArray = 2506,
       // Read by the input assistant (512): names of other versions pointed at the existing members, the rest its own.
       ArrayType = T_ARRAY, PointerType = T_POINTER, ReferenceType = T_REFERENCE, USERDEFINED = Userdef,
+      // The names 587's input assistant reads.
+      BoolType = T_BOOL, BitType = T_BIT, UdefType = Userdef,
       CompareReference = 4000, FunctionOrFBOrClassOrActionOrMethodOrProg = 4002, INSTANCE = 4003,
       // The names the safety network builder (639) reads.
       DateTime = T_DATETIME, DateTimeOfDay = T_TOD, Custom = Userdef,
