@@ -29,6 +29,15 @@ namespace PELTELOR.ElreVia.VisualObject
 		Combobox,
 		/// <exclude />
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
-		ArrayRange
+		ArrayRange,
+		// The editors the hierarchical properties (666) name; explicit values in a range of their own.
+		BooleanCheckbox = 4890,
+		Input = 4891,
+		Dropdown = 4892,
+		BooleanDropdown = 4893,
+		NoneProperty = 4894,
+		GenericEditor = 4895,
+		DefaultEditor = 4896,
+		Boolean = 4899
 	}
 }

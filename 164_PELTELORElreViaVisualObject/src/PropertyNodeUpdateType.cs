@@ -17,6 +17,8 @@ namespace PELTELOR.ElreVia.VisualObject
         /// objects are updated, old objects needs to be released
         /// </summary>
         [ReleasedEnumMember]
-        Update
+        Update,
+        // The hierarchical properties' data entry (666) names it.
+        Automatic = 4897
     }
 }

@@ -12,7 +12,7 @@ using PELTELOR.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualObject
 {
-    public class VarInfoInterfaceHelper : IParsingMessagesProvider
+    public partial class VarInfoInterfaceHelper : IParsingMessagesProvider
     {
         private static bool _bAddComments;
         private bool _xOnlyTextualInterface;
@@ -588,21 +588,6 @@ namespace PELTELOR.ElreVia.VisualObject
                     string.Format("CharSet:={0},", 0) +
                     string.Format("Color:={0})", (uint)color.ToArgb()));
             }
-        }
-
-        internal static Color GetColorFromDataEntry(IHierarchicalGenericValue genericValue)
-        {
-            if (genericValue.Value is Color)
-            {
-                Color defaultColor = (Color)genericValue.Value;
-                return defaultColor;
-            }
-
-            if (NamedColorHelper.IsNamedColor(genericValue.Value))
-                return NamedColorHelper.GetColor(genericValue.Value as object[]);
-
-            // A value that is neither a Color nor a named color falls back to black.
-            return Color.Black;
         }
 
         private static uint GetFontStyleFlags(PELTELOR.ElreVia.VisualElem.IFontDescription fontDesc)

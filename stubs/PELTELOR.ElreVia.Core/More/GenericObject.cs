@@ -91,6 +91,8 @@ namespace PELTELOR.ElreVia.Core.Objects
       CopyByValue = 4551,
       CloneByValue = 4552,
       Make = 4553,
+      // Named by the visual object's serializable color (666).
+      Shared = 4898,
    }
 
    /// <summary>

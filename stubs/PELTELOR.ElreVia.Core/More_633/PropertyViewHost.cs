@@ -205,6 +205,12 @@ namespace PELTELOR.ElreVia.Controls.Controls
             return string.IsNullOrEmpty(stLocalized) ? (string)namedColor[1] : stLocalized;
         }
 
+        /// <summary>The name the color is stored under (666's hierarchical properties read it).</summary>
+        public static string GetCanonicalName(object[] namedColor)
+        {
+            return (string)namedColor[1];
+        }
+
         public static object[] CreateNamedColor(Color color, string stName, string stLocalizedName)
         {
             return new object[] { color, stName, stLocalizedName };

@@ -152,7 +152,7 @@ namespace PELTELOR.ElreVia.VisualElem
 	/// Represents a named Fontdescription.
 	/// </summary>
 	[ReleasedInterfaceAttribute()]
-	public partial interface INamedFontDescription2 : INamedFontDescription
+	public partial interface INamedFontDescription2 : INamedFontDescription, IFontDescription2
 	{
 		/// <summary>Set the identifier of the font.</summary>
 		/// <param name="stIdentifier">identifier of the font</param>
