@@ -30,7 +30,8 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// <exclude />
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
 		ArrayRange,
-		// The editors the hierarchical properties (666) name; explicit values in a range of their own.
+		// The editors the hierarchical properties (666) name; explicit values in a range of their own. Boolean is the
+		// value comparer's name for the checkbox editor, the only one whose value is a bool.
 		BooleanCheckbox = 4890,
 		Input = 4891,
 		Dropdown = 4892,
@@ -38,6 +39,6 @@ namespace PELTELOR.ElreVia.VisualObject
 		NoneProperty = 4894,
 		GenericEditor = 4895,
 		DefaultEditor = 4896,
-		Boolean = 4899
+		Boolean = BooleanCheckbox
 	}
 }

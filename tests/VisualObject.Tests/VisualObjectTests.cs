@@ -23,7 +23,7 @@ namespace VisualObject.Tests
          ComponentManager.SetRelativePlugInsFolder(".");
       }
 
-      private static T SavedAndReadBack<T>(T obj) where T : IArchivable
+      internal static T SavedAndReadBack<T>(T obj) where T : IArchivable
       {
          var stream = new MemoryStream();
          IArchiveWriter writer = new XmlArchiveWriter();
