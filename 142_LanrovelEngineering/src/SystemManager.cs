@@ -218,10 +218,6 @@ namespace Lanrovel.Engineering
         }
 
         /// <summary>
-        /// Whether instances of the type can be created here: a class with fields of types that
-        /// cannot be loaded (under Mono, WPF types) cannot.
-        /// </summary>
-        /// <summary>
         /// False for a class whose fields name types the runtime cannot load (WPF controls under
         /// Mono): it is skipped, and the assembly's other components still register.
         /// </summary>
@@ -229,7 +225,9 @@ namespace Lanrovel.Engineering
         {
             try
             {
-                return typeof(IEngineeringModule).IsAssignableFrom(type) || true;
+                // Asking whether it is a module loads the type.
+                typeof(IEngineeringModule).IsAssignableFrom(type);
+                return true;
             }
             catch (TypeLoadException)
             {
@@ -237,6 +235,10 @@ namespace Lanrovel.Engineering
             }
         }
 
+        /// <summary>
+        /// Whether instances of the type can be created here: a class with fields of types that
+        /// cannot be loaded (under Mono, WPF types) cannot.
+        /// </summary>
         private static bool CanCreate(Type type)
         {
             try
