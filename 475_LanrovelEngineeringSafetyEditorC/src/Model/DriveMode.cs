@@ -20,7 +20,8 @@ namespace Lanrovel.Engineering.SafetyEditor.Contracts.Model
     /// <summary>
     /// The PLC designer's safety parameter list names: where the parameter set is kept (safety
     /// logic on the controller, or parameters only, stored at the device), the mode it asks the
-    /// description provider for, and the one it reports without safety data. Default is the unset mode.
+    /// description provider for, and the one it reports without safety data. Default, and the safety
+    /// editor add-in's Undefined, are the unset mode.
     /// </summary>
     SafetyLogic = 4853,
     StoreAtController = SafetyLogic,
@@ -28,6 +29,7 @@ namespace Lanrovel.Engineering.SafetyEditor.Contracts.Model
     StoreAtDevice = ParametersOnly,
     Onboard = 4855,
     Synchronous = 4856,
-    Default = None
+    Default = None,
+    Undefined = None
   }
 }
