@@ -19,5 +19,8 @@ namespace Lanrovel.Engineering.Device.Contracts.Services.Identification
         IResult<ParameterId, string> ReadString(IConnection connection, ParameterId parameterId);
 
         IResult<ParameterId, bool> WriteInt(IConnection connection, ParameterId parameterId, int value);
+
+        /// <summary>Reads a file of the device into the writer; false when it could not be read.</summary>
+        bool ReadFile(IConnection connection, string deviceFileName, System.IO.BinaryWriter writer);
     }
 }

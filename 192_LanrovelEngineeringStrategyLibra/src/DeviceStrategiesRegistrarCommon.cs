@@ -51,6 +51,8 @@ namespace Lanrovel.Engineering.StrategyLibrary
             SystemManager.RegisterStrategyComponent<IEncoderCommissioning, EncoderCommissioning8400>();
             SystemManager.RegisterStrategyComponent<IEncoderCommissioning, EncoderCommissioning8400BaseLine>();
             SystemManager.RegisterStrategyComponent<IEncoderCommissioning, EncoderCommissioning9400>();
+            SystemManager.RegisterStrategyComponent<IApplicationIdentification, IdApplParDesc9400>();
+            SystemManager.RegisterStrategyComponent<IApplicationIdentification, IdApplParDescIpc>();
             // IIdentification candidates are split into two groups, with the module identification
             // lines between them. Together they are the four registrations for this interface.
             SystemManager.RegisterStrategyComponent<IIdentification, IdDevEkz>();

@@ -7,7 +7,7 @@ namespace Lanrovel.Engineering.StrategyLibrary {
   using Engineering.Device.Contracts.Services.Identification;
   using Engineering.Device.Contracts.Strategies;
   using Engineering.GciManager.Contracts.Services;
-  using Engineering.Lxd.Common;
+  using DorsaVo;
   using SelleVik;
   using Lanrovel.Model.Device;
   using Microsoft.Practices.Unity;

@@ -5,7 +5,7 @@ using Lanrovel.Engineering.Device.Contracts.Strategies;
 using Lanrovel.Engineering.GciManager.Contracts.Services;
 using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.Engineering.Communication.Contracts.Services;
-using Lanrovel.Engineering.Device.Contracts.SystemFacade.Identification;
+using Lanrovel.Engineering.Device.Contracts.Services.Identification;
 using Lanrovel.Engineering.Infrastructure.ProgressNotification;
 using Lanrovel.Engineering.Ldp;
 using Lanrovel.Engineering.Parameter.Contracts;

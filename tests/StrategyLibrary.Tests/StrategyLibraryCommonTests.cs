@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using Lanrovel.Engineering.Device.Contracts.Services.Identification;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
@@ -67,6 +70,42 @@ namespace StrategyLibrary.Tests
             }
 
             Assert.Equal(new List<STOState> { STOState.Active, STOState.Inactive, STOState.Active, STOState.Unknown }, states);
+        }
+
+        /// <summary>
+        /// A 9400 application parameter description fits the device when the checksum in the
+        /// device's IdInfo.dat equals the one the description stores; a description not marked as
+        /// such, one without checksum, or an unreadable file does not fit.
+        /// </summary>
+        [Fact]
+        public void Application9400DescriptionFitsWhenTheDeviceChecksumMatches()
+        {
+            string idInfo = "<IdInfo><Sub><ApplParDescCheckSum Value=\"4711\"/></Sub></IdInfo>";
+            SystemManager.RegisterInstance<IOnlineIdentification>(Fake<IOnlineIdentification>.Create((method, args) =>
+            {
+                if (method != "ReadFile" || idInfo == null || (string)args[1] != "Device:\\NVM\\Projects\\AP00001\\IdInfo.dat")
+                {
+                    return false;
+                }
+
+                ((BinaryWriter)args[2]).Write(Encoding.UTF8.GetBytes(idInfo));
+                return true;
+            }));
+            var strategy = CreateManager("IApplicationIdentification", "IdApplParDesc9400").GetStrategy<IApplicationIdentification>(Fake<IDevice>.Create());
+            var bag = new Dictionary<string, string> { { "AdditionalContentInformation", "ApplicationParameterDescription9400" }, { "ApplParDescCheckSum", "4711" } };
+            var description = Fake<IApplicationDescription>.Create((method, args) => method == "get_PropertyBag" ? bag : null);
+
+            Assert.True(strategy.IsCompatible(description));
+            bag["ApplParDescCheckSum"] = "4712";
+            Assert.False(strategy.IsCompatible(description));
+            bag["ApplParDescCheckSum"] = "";
+            Assert.False(strategy.IsCompatible(description));
+            bag["ApplParDescCheckSum"] = "4711";
+            bag["AdditionalContentInformation"] = "ApplicationParameterDescriptionIpc";
+            Assert.False(strategy.IsCompatible(description));
+            bag["AdditionalContentInformation"] = "ApplicationParameterDescription9400";
+            idInfo = null;
+            Assert.False(strategy.IsCompatible(description));
         }
     }
 }
