@@ -74,6 +74,14 @@ namespace Lanrovel.Engineering.StrategyLibrary
             SystemManager.RegisterStrategyComponent<IParameterObservation, ObjectObservationI1018Sub2I6041>();
             SystemManager.RegisterStrategyComponent<IOpticalTracking, OpticalTrackingC2Sub0>();
             SystemManager.RegisterStrategyComponent<IOpticalTracking, OpticalTrackingC2Sub27>();
+            // Complete parameter set download (ICompleteParameterSetDownload) and single parameter
+            // set download (IParameterSetDownload) are separate interfaces, each with its own
+            // candidates.
+            SystemManager.RegisterStrategyComponent<ICompleteParameterSetDownload, ParameterSetDownload455OnePs>();
+            SystemManager.RegisterStrategyComponent<ICompleteParameterSetDownload, ParameterSetDownloadC465C358FourPs>();
+            SystemManager.RegisterStrategyComponent<ICompleteParameterSetDownload, ParameterSetDownloadC465C358OnePs>();
+            SystemManager.RegisterStrategyComponent<IParameterSetDownload, ParameterSetDownloadDefault>();
+            SystemManager.RegisterStrategyComponent<IParameterSetUpload, ParameterSetUploadDefault>();
             // Password, restart, safe torque off, default setting and logbook each have exactly
             // one registration here, so each line is the only candidate for its interface.
             SystemManager.RegisterStrategyComponent<IPasswordStrategy, PasswordStrategy>();

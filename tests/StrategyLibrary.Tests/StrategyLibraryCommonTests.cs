@@ -1,11 +1,14 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Lanrovel.Engineering.Device.Contracts.Services.Identification;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
+using Lanrovel.Engineering.ParameterSetTransfer.Contracts.Strategies;
+using Lanrovel.Engineering.ParameterSetTransfer.Contracts.SystemFacade;
 using Lanrovel.Engineering.StrategyLibrary;
 using Lanrovel.Model.Device;
 using Xunit;
@@ -106,6 +109,122 @@ namespace StrategyLibrary.Tests
             bag["AdditionalContentInformation"] = "ApplicationParameterDescription9400";
             idInfo = null;
             Assert.False(strategy.IsCompatible(description));
+        }
+
+        private static IParameter Parameter(ParameterId id, ParameterAttributes attributes = ParameterAttributes.AccessRead | ParameterAttributes.AccessWrite)
+        {
+            return Fake<IParameter>.Create((method, args) => method == "get_Id" ? id : method == "get_Attributes" ? (object)attributes : null);
+        }
+
+        private static IParameterValue ValueOf(IParameter parameter, string text)
+        {
+            return Fake<IParameterValue>.Create((method, args) => method == "get_Parameter" ? parameter : method == "ToString" ? text : null);
+        }
+
+        /// <summary>The device's parameter manager: reads answer each parameter (code 13 fails), writes are recorded.</summary>
+        private static List<string> UseParameterManager(IEnumerable<IParameter> parameters, List<string> written = null)
+        {
+            var read = new List<string>();
+            SystemManager.RegisterInstance<IParameterManager>(Fake<IParameterManager>.Create((method, args) =>
+            {
+                switch (method)
+                {
+                    case "GetParameters":
+                        return new Lanrovel.Engineering.ReadOnlyCollection<IParameter>(parameters);
+                    case "Read":
+                        return new Lanrovel.Engineering.ReadOnlyCollection<IParameterResult>(((IEnumerable<IParameter>)args[0]).Select(parameter =>
+                        {
+                            read.Add(parameter.Id.ToString());
+                            bool failed = ((CodeId)parameter.Id).Code == 13;
+                            return Fake<IParameterResult>.Create((member, none) => member == "get_HasError" ? failed : member == "get_ParameterValue" ? ValueOf(parameter, "read") : member == "get_Parameter" ? parameter : null);
+                        }));
+                    case "Write":
+                        return new Lanrovel.Engineering.ReadOnlyCollection<IParameterResult>(((IEnumerable<IParameterValue>)args[0]).Select(value =>
+                        {
+                            written.Add(((CodeId)value.Parameter.Id).Code + "/" + ((CodeId)value.Parameter.Id).SubCode + "=" + value);
+                            return Fake<IParameterResult>.Create((member, none) => member == "get_HasError" ? (object)(((CodeId)value.Parameter.Id).Code == 13) : member == "get_Parameter" ? value.Parameter : null);
+                        }).ToList());
+                    case "CreateParameterValue":
+                        return ValueOf((IParameter)args[0], "0");
+                    default:
+                        return null;
+                }
+            }));
+            return read;
+        }
+
+        private static IParameterSetTransferNotification Notification(List<string> log)
+        {
+            return Fake<IParameterSetTransferNotification>.Create((method, args) =>
+            {
+                log.Add(method + ":" + (args[0] is IParameterResult result ? ((CodeId)result.Parameter.Id).Code.ToString() : string.Join("/", args)));
+                return null;
+            });
+        }
+
+        /// <summary>
+        /// The upload of a PDB device reads only its settings (writable, not excluded from
+        /// download); a parameter the device cannot read is reported and left out.
+        /// </summary>
+        [Fact]
+        public void UploadReadsTheSettingsOfTheDevice()
+        {
+            var parameters = new[]
+            {
+                Parameter(new CodeId(10, 0)), Parameter(new CodeId(11, 0), ParameterAttributes.AccessRead),
+                Parameter(new CodeId(12, 0), ParameterAttributes.AccessWrite | ParameterAttributes.ExcludeFromDownload), Parameter(new CodeId(13, 0)),
+            };
+            var read = UseParameterManager(parameters);
+            var log = new List<string>();
+            var strategy = CreateManager("IParameterSetUpload", "ParameterSetUploadDefault").GetStrategy<IParameterSetUpload>(Fake<IDevice>.Create());
+
+            var values = strategy.UploadParameterSet(Notification(log));
+
+            Assert.Equal(new[] { new CodeId(10, 0).ToString(), new CodeId(13, 0).ToString() }, read);
+            Assert.Same(parameters[0], values.Single().Parameter);
+            Assert.Equal(new[] { "NotifyError:13", "NotifyProgress:2/2/" }, log);
+        }
+
+        /// <summary>
+        /// The download of a PDB device writes its one set in blocks of 32, reports a refused value
+        /// and goes on; another set number is refused before anything is written.
+        /// </summary>
+        [Fact]
+        public void DownloadWritesTheSetInBlocks()
+        {
+            var written = new List<string>();
+            UseParameterManager(new IParameter[0], written);
+            var log = new List<string>();
+            var set = Enumerable.Range(1, 40).Select(code => ValueOf(Parameter(new CodeId(code, 0)), "v")).ToList();
+            var values = new Dictionary<int, Lanrovel.Engineering.ReadOnlyCollection<IParameterValue>> { { 0, new Lanrovel.Engineering.ReadOnlyCollection<IParameterValue>(set) } };
+            var strategy = CreateManager("IParameterSetDownload", "ParameterSetDownloadDefault").GetStrategy<IParameterSetDownload>(Fake<IDevice>.Create());
+
+            Assert.False(strategy.DownloadParameterSet(1, values, Notification(log)));
+            Assert.Empty(written);
+            Assert.True(strategy.DownloadParameterSet(0, values, Notification(log)));
+
+            Assert.Equal(40, written.Count);
+            Assert.Equal(new[] { "NotifyError:13", "NotifyProgress:32/40/", "NotifyProgress:40/40/" }, log);
+        }
+
+        /// <summary>
+        /// The complete download of a 9300 with four sets clears the C465 configuration before its
+        /// values come and leaves C358 out; a fifth set does not exist, and it holds no safety data.
+        /// </summary>
+        [Fact]
+        public void CompleteDownloadClearsC465FirstAndLeavesC358Out()
+        {
+            var written = new List<string>();
+            UseParameterManager(new IParameter[0], written);
+            var set = new[] { ValueOf(Parameter(new CodeId(10, 0)), "5"), ValueOf(Parameter(new CodeId(465, 1)), "7"), ValueOf(Parameter(new CodeId(358, 0)), "1"), ValueOf(Parameter(new CodeId(465, 2)), "8") };
+            var values = new Dictionary<int, Lanrovel.Engineering.ReadOnlyCollection<IParameterValue>> { { 3, new Lanrovel.Engineering.ReadOnlyCollection<IParameterValue>(set) } };
+            var strategy = CreateManager("ICompleteParameterSetDownload", "ParameterSetDownloadC465C358FourPs").GetStrategy<ICompleteParameterSetDownload>(Fake<IDevice>.Create());
+
+            Assert.False(strategy.DownloadParameterSet(4, values, null, Notification(new List<string>())));
+            Assert.True(strategy.DownloadParameterSet(3, values, null, Notification(new List<string>())));
+
+            Assert.Equal(new[] { "465/1=0", "465/2=0", "10/0=5", "465/1=7", "465/2=8" }, written);
+            Assert.False(strategy.LoadSafetyData(null));
         }
     }
 }
