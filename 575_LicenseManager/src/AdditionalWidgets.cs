@@ -1,4 +1,4 @@
-using _3S.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.LicenseManagement;
 
 namespace LicenseManager
 {

@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
 using System.Threading;
-using _3S.ElreVia.CodeMeter;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.CodeMeter;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.LicenseManagement;
 
 namespace LicenseManager
 {

@@ -1,5 +1,5 @@
 using System;
-using _3S.ElreVia.CodeMeter;
+using PELTELOR.ElreVia.CodeMeter;
 using WibuLcGatewayApi;
 
 namespace LicenseManager

@@ -1,12 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.LicenseManagement;
+// The licence manager's licences; the dongle part (470) holds an ILicenseInfo too.
+using ILicenseInfo = PELTELOR.ElreVia.LicenseManagement.ILicenseInfo;
+using LicenseState = PELTELOR.ElreVia.LicenseManagement.LicenseState;
+// A required licence (470's RequiredLicenseInfo) tells its firm codes through the dongle part's ILicenseInfo2.
+using ILicenseInfo2 = PELTELOR.ElreVia.CodeMeter.ILicenseInfo2;
 using System.Windows.Forms;
-using _3S.ElreVia.CodeMeter;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.CodeMeter;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Utilities;
 
 namespace LicenseManager
 {

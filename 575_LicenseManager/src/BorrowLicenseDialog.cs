@@ -1,11 +1,11 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.LicenseManagement;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.CodeMeter;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.CodeMeter;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 
 namespace LicenseManager
 {

@@ -1,12 +1,12 @@
 using CodeMeter;
-using _3S.ElreVia.CodeMeter;
-using _3S.ElreVia.LicenseManagement;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.CodeMeter;
+using PELTELOR.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using _3S.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls;
 
 namespace LicenseManager
 {

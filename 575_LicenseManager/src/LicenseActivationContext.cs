@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.LicenseManagement;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.Utilities;
 
 namespace LicenseManager
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-using _3S.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.LicenseManagement;
 
 namespace LicenseManager
 {

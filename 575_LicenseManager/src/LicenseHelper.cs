@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Utilities;
 
 namespace LicenseManager
 {

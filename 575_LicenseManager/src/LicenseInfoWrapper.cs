@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.LicenseManagement;
 
 namespace LicenseManager
 {
@@ -9,9 +9,9 @@ namespace LicenseManager
 	/// </summary>
 	public class LicenseInfoWrapper : ILicenseInfo2
 	{
-		private readonly _3S.ElreVia.CodeMeter.ILicenseInfo _coderMeterInfo;
+		private readonly PELTELOR.ElreVia.CodeMeter.ILicenseInfo _coderMeterInfo;
 
-		public LicenseInfoWrapper(_3S.ElreVia.CodeMeter.ILicenseInfo codeMeterInfo)
+		public LicenseInfoWrapper(PELTELOR.ElreVia.CodeMeter.ILicenseInfo codeMeterInfo)
 		{
 			_coderMeterInfo = codeMeterInfo ?? throw new ArgumentNullException(nameof(codeMeterInfo));
 		}
@@ -26,7 +26,7 @@ namespace LicenseManager
 		/// Older CodeMeter info objects without ILicenseInfo2 are treated as not allowing network
 		/// use.
 		/// </summary>
-		public bool AllowNetwork => (_coderMeterInfo as _3S.ElreVia.CodeMeter.ILicenseInfo2)?.AllowNetwork ?? false;
+		public bool AllowNetwork => (_coderMeterInfo as PELTELOR.ElreVia.CodeMeter.ILicenseInfo2)?.AllowNetwork ?? false;
 
 		public string Company => _coderMeterInfo.Company;
 
@@ -51,10 +51,10 @@ namespace LicenseManager
 				// Any CodeMeter state other than Valid or Demo is reported as Invalid.
 				switch (_coderMeterInfo.State)
 				{
-					case _3S.ElreVia.CodeMeter.LicenseState.Valid:
+					case PELTELOR.ElreVia.CodeMeter.LicenseState.Valid:
 						return LicenseState.Valid;
 
-					case _3S.ElreVia.CodeMeter.LicenseState.Demo:
+					case PELTELOR.ElreVia.CodeMeter.LicenseState.Demo:
 						return LicenseState.Demo;
 
 					default:
@@ -75,7 +75,7 @@ namespace LicenseManager
         /// <summary>
         /// Without ILicenseInfo3, both maintenance dates come back as DateTime.MinValue.
         /// </summary>
-        public System.DateTime MaintenanceStart => (_coderMeterInfo as _3S.ElreVia.CodeMeter.ILicenseInfo3)?.MaintenanceStart ?? DateTime.MinValue;
-        public System.DateTime MaintenanceEnd => (_coderMeterInfo as _3S.ElreVia.CodeMeter.ILicenseInfo3)?.MaintenanceEnd ?? DateTime.MinValue;
+        public System.DateTime MaintenanceStart => (_coderMeterInfo as PELTELOR.ElreVia.CodeMeter.ILicenseInfo3)?.MaintenanceStart ?? DateTime.MinValue;
+        public System.DateTime MaintenanceEnd => (_coderMeterInfo as PELTELOR.ElreVia.CodeMeter.ILicenseInfo3)?.MaintenanceEnd ?? DateTime.MinValue;
     }
 }

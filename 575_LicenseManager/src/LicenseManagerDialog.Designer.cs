@@ -1,5 +1,5 @@
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.LicenseManagement;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
@@ -53,7 +53,7 @@ namespace LicenseManager
 			this._updateLicensesButton = new System.Windows.Forms.Button();
 			this._gpLicenses = new System.Windows.Forms.GroupBox();
 			this._maintenanceTextBox = new System.Windows.Forms.TextBox();
-			this._licensesView = new _3S.ElreVia.Controls.Controls.TreeTableView();
+			this._licensesView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
 			this._lbHeader = new System.Windows.Forms.Label();
 			this._additionalFunctionsButton = new DropDownButton();
 			System.Windows.Forms.Panel panel1 = new System.Windows.Forms.Panel();

@@ -1,8 +1,8 @@
-using _3S.ElreVia.Controls.Collections;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.Controls.Collections;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.LicenseManagement;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -291,7 +291,7 @@ namespace LicenseManager
 					RefreshLicenses();
 				}
 			}
-			catch ( _3S.ElreVia.Core.Online.EndOfBufferException )
+			catch ( PELTELOR.ElreVia.Core.Online.EndOfBufferException )
 			{
 				string message = "";
 				if ( this.SelectedContainer != null && this.SelectedContainer.Container != null && !string.IsNullOrEmpty( this.SelectedContainer.Container.DisplayName ) )

@@ -2,7 +2,7 @@ using System.Drawing;
 
 namespace LicenseManager
 {
-	using _3S.ElreVia.Controls.Controls;
+	using PELTELOR.ElreVia.Controls.Controls;
 
 	/// <summary>
 	/// Shows a prompt in empty cells and italicises placeholder or inactive server rows.

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 
 namespace LicenseManager
 {
-	using _3S.ElreVia.CodeMeter;
-	using _3S.ElreVia.Controls.Controls;
+	using PELTELOR.ElreVia.CodeMeter;
+	using PELTELOR.ElreVia.Controls.Controls;
 
 	/// <summary>
 	/// Tree-table model listing ticket licenses as flat root nodes, shown with a status icon and

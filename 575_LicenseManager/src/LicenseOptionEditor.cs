@@ -1,9 +1,9 @@
 using System.Windows.Forms;
 using System.Drawing;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace LicenseManager
 {

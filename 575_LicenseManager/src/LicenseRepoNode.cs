@@ -4,8 +4,8 @@ using System.Linq;
 
 namespace LicenseManager
 {
-	using _3S.ElreVia.Controls.Controls;
-	using _3S.ElreVia.CodeMeter;
+	using PELTELOR.ElreVia.Controls.Controls;
+	using PELTELOR.ElreVia.CodeMeter;
 
 	/// <summary>
 	/// Read-only leaf node wrapping one ticket license and its most recent activation.

@@ -36,7 +36,7 @@ namespace LicenseManager {
 			System.Windows.Forms.Label label2;
 			System.Windows.Forms.Label label4;
 			this._gbTickets = new System.Windows.Forms.GroupBox();
-			this._ttvTickets = new _3S.ElreVia.Controls.Controls.TreeTableView();
+			this._ttvTickets = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
 			this._contextMenu = new System.Windows.Forms.ContextMenuStrip( this.components );
 			this.copyToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.pasteToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -52,7 +52,7 @@ namespace LicenseManager {
 			this._itemNumberTextBox = new System.Windows.Forms.TextBox();
 			this._canBeActivatedTextBox = new System.Windows.Forms.TextBox();
 			this._nameTextBox = new System.Windows.Forms.TextBox();
-			this._ttvLicenses = new _3S.ElreVia.Controls.Controls.TreeTableView();
+			this._ttvLicenses = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
 			this._btnImport = new System.Windows.Forms.Button();
 			this._btnClose = new System.Windows.Forms.Button();
 			this._btnSelect = new System.Windows.Forms.Button();
@@ -380,8 +380,8 @@ namespace LicenseManager {
 		private System.Windows.Forms.GroupBox _gbLicenses;
 		private System.Windows.Forms.Button _btnImport;
 		private System.Windows.Forms.Button _btnClose;
-		private _3S.ElreVia.Controls.Controls.TreeTableView _ttvLicenses;
-		private _3S.ElreVia.Controls.Controls.TreeTableView _ttvTickets;
+		private PELTELOR.ElreVia.Controls.Controls.TreeTableView _ttvLicenses;
+		private PELTELOR.ElreVia.Controls.Controls.TreeTableView _ttvTickets;
 		private System.Windows.Forms.TextBox _firmCodesTextBox;
 		private System.Windows.Forms.TextBox _activationStatusTextBox;
 		private System.Windows.Forms.TextBox _containerSerialTextBox;

@@ -5,15 +5,15 @@ using System.Windows.Forms;
 using System.Text;
 using System.ComponentModel;
 using System.Resources;
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Projects;
-using _3S.ElreVia.CodeMeter;
-using _3S.ElreVia.LicenseManagement;
-using _3S.ElreVia.Engine;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Projects;
+using PELTELOR.ElreVia.CodeMeter;
+using PELTELOR.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.Engine;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Controls.Controls;
 
 namespace LicenseManager {
 	/// <summary>

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using _3S.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.LicenseManagement;
 
 namespace LicenseManager
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace LicenseManager
 {
-	using _3S.ElreVia.Controls.Controls;
+	using PELTELOR.ElreVia.Controls.Controls;
 
 	/// <summary>
 	/// Editable list of license servers: column 0 is the URL, column 1 the active flag.

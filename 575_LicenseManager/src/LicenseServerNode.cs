@@ -2,7 +2,7 @@ using System;
 
 namespace LicenseManager
 {
-	using _3S.ElreVia.Controls.Controls;
+	using PELTELOR.ElreVia.Controls.Controls;
 
 	/// <summary>
 	/// Row of the server list; changes are reported to the owning model.

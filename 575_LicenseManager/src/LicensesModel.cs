@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.LicenseManagement;
 using LicenseManager.Properties;
 
 namespace LicenseManager

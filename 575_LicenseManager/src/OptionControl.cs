@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia;
 using System.Windows.Forms;
 using System.Runtime.Remoting;
 

@@ -35,7 +35,7 @@ namespace LicenseManager
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(OptionControl));
-            this._LicenseServers = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._LicenseServers = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this.label1 = new System.Windows.Forms.Label();
             this.SuspendLayout();
             // 
@@ -90,7 +90,7 @@ namespace LicenseManager
         /// MultiSelect lets one Delete key press remove several entries. The Model and
         /// ImmediateEdit values set here are replaced by the constructor.
         /// </summary>
-        private _3S.ElreVia.Controls.Controls.TreeTableView _LicenseServers;
+        private PELTELOR.ElreVia.Controls.Controls.TreeTableView _LicenseServers;
         private System.Windows.Forms.Label label1;
     }
 }

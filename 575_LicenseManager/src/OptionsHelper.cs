@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using _3S.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.Options;
 
 namespace LicenseManager
 {

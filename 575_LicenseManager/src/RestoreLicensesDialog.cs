@@ -3,18 +3,18 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Controls.Views;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.LicenseManagement;
-using _3S.ElreVia.OnlineClient;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Controls.Views;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.OnlineClient;
+using PELTELOR.ElreVia.Utilities;
 
 namespace LicenseManager
 {
 	/// <summary>
 	/// Dialog that restores the connected device's licenses from a ticket number.
 	/// </summary>
-	[_3S.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopicAttribute(@"ELREVIA.chm::/_fenvavel_cmd_license_manager.htm")]
+	[PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopicAttribute(@"ELREVIA.chm::/_fenvavel_cmd_license_manager.htm")]
 	public class RestoreLicensesDialog : Form
 	{
 		private ILicenseContainer _container;

@@ -1,13 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Application;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.LicenseManagement;
-using _3S.ElreVia.CodeMeter;
-using _3S.ElreVia.CodeMeter.Communication554;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Application;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.LicenseManagement;
+// The licence manager's licences; the dongle part (470) holds an ILicenseInfo too.
+using ILicenseInfo = PELTELOR.ElreVia.LicenseManagement.ILicenseInfo;
+using PELTELOR.ElreVia.CodeMeter;
+using PELTELOR.ElreVia.CodeMeter.Communication554;
+using PELTELOR.ElreVia.Utilities;
 
 namespace LicenseManager
 {
@@ -17,7 +19,7 @@ namespace LicenseManager
 		/// <summary>
 		/// Set once by Initialize; LoadLicenses refuses to run while it is still null.
 		/// </summary>
-		private _3S.ElreVia.LicenseManagement.ILicenseContainer3 _container;
+		private PELTELOR.ElreVia.LicenseManagement.ILicenseContainer3 _container;
 		private string _stUrl, _stTicketId;
 
 		public ReturnLicensesDialog()
@@ -29,7 +31,7 @@ namespace LicenseManager
 		/// Must be called before the dialog is shown. Fills the server list from the licenses
 		/// already on the dongle.
 		/// </summary>
-		public void Initialize(_3S.ElreVia.LicenseManagement.ILicenseContainer3 container, IEnumerable<ILicenseInfo> licensesOnDongle)
+		public void Initialize(PELTELOR.ElreVia.LicenseManagement.ILicenseContainer3 container, IEnumerable<ILicenseInfo> licensesOnDongle)
 		{
 			if (container == null)
 				throw new ArgumentNullException("container");

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Linq;
-using _3S.ElreVia.CodeMeter;
-using _3S.ElreVia.CodeMeter.Communication554;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.CodeMeter;
+using PELTELOR.ElreVia.CodeMeter.Communication554;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.LicenseManagement;
 
 namespace LicenseManager
 {

@@ -1,7 +1,9 @@
-using _3S.ElreVia;
-using _3S.ElreVia.CodeMeter;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.CodeMeter;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.LicenseManagement;
+// The licence manager's licences; the dongle part (470) holds an ILicenseInfo too.
+using ILicenseInfo = PELTELOR.ElreVia.LicenseManagement.ILicenseInfo;
 using System;
 using System.Collections.Generic;
 using System.Linq;

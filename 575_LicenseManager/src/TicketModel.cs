@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 
 namespace LicenseManager
 {

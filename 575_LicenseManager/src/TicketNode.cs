@@ -1,5 +1,5 @@
 using System;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using System.Windows.Forms;
 
 namespace LicenseManager

@@ -6,16 +6,16 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.LicenseManagement;
-using _3S.ElreVia.Utilities;
-using WizardPage = _3S.ElreVia.ControlsContrib.Controls.WizardPage;
-using WizardControl = _3S.ElreVia.ControlsContrib.Controls.WizardControl;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.Utilities;
+using WizardPage = PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage;
+using WizardControl = PELTELOR.ElreVia.ControlsContrib.Controls.WizardControl;
 
 namespace LicenseManager
 {
 	[AssociatedOnlineHelpTopic("elrevia.chm::/_fenvavel_installing_license.htm")]
-	public class UpdateLicensesWizardDialog : _3S.ElreVia.ControlsContrib.Forms.WizardDialog
+	public class UpdateLicensesWizardDialog : PELTELOR.ElreVia.ControlsContrib.Forms.WizardDialog
 	{
 		public UpdateLicensesWizardDialog()
 		{
@@ -212,7 +212,7 @@ namespace LicenseManager
 				try
 				{
 					_stUrl = url;
-					_3S.ElreVia.CodeMeter.Communication554.CodeMeterWebCommunicationManager554.Initialize(_stUrl);
+					PELTELOR.ElreVia.CodeMeter.Communication554.CodeMeterWebCommunicationManager554.Initialize(_stUrl);
 
 					_licenseToId = new LDictionary<string, uint>();
 					_lvLicenses.Items.Clear();
@@ -222,7 +222,7 @@ namespace LicenseManager
 					var allLicenses = new Dictionary<string, int>();
 					var lockedLicenses = new Dictionary<string, int>();
 
-					_ticketInformation = _3S.ElreVia.CodeMeter.Communication554.CodeMeterWebCommunicationManager554
+					_ticketInformation = PELTELOR.ElreVia.CodeMeter.Communication554.CodeMeterWebCommunicationManager554
 						.GetTicketInformation(stTicketId);
 
 					if (_ticketInformation != null && !_ticketInformation.TempBlocked)
@@ -496,7 +496,7 @@ namespace LicenseManager
 								{
 									pickedCodes = AvailableFirmCodes;
 									_ticketInformation =
-										_3S.ElreVia.CodeMeter.Communication554.CodeMeterWebCommunicationManager554.GetTicketInformation(
+										PELTELOR.ElreVia.CodeMeter.Communication554.CodeMeterWebCommunicationManager554.GetTicketInformation(
 											stTicketId);
 								}
 
@@ -650,7 +650,7 @@ namespace LicenseManager
 		/// activation list or has an activation without a date. It throws when nothing is
 		/// activatable at all, or when every license of the single product is fully activated.
 		/// </summary>
-		private IList<uint> GetRelevantLicenseIdForSubscriptionRenewal(IList<_3S.ElreVia.CodeMeter.ITicketLicense> ticketLicenses, IDictionary<string, int> totalLicenses, IDictionary<string, uint> licenseToId)
+		private IList<uint> GetRelevantLicenseIdForSubscriptionRenewal(IList<PELTELOR.ElreVia.CodeMeter.ITicketLicense> ticketLicenses, IDictionary<string, int> totalLicenses, IDictionary<string, uint> licenseToId)
 		{
 			IList<uint> licIds = null;
 			if (licenseToId.Count == 0)
@@ -691,7 +691,7 @@ namespace LicenseManager
 		/// matches, the full candidate set is returned. When the ticket is unknown, the input set
 		/// is returned unchanged.
 		/// </summary>
-		private HashSet<uint> TryToPickSingleFirmCodeToUse(HashSet<uint> codes, _3S.ElreVia.CodeMeter.ITicketInformation ticketInformation, out HashSet<uint> alternativeSingleCodeToUse)
+		private HashSet<uint> TryToPickSingleFirmCodeToUse(HashSet<uint> codes, PELTELOR.ElreVia.CodeMeter.ITicketInformation ticketInformation, out HashSet<uint> alternativeSingleCodeToUse)
 		{
 			alternativeSingleCodeToUse = null;
 			if (ticketInformation is null || ticketInformation.TicketLicenses is null)
@@ -969,7 +969,7 @@ namespace LicenseManager
 			DialogResult = DialogResult.OK;
 		}
 
-		protected override void OnWizardPageEnter(_3S.ElreVia.ControlsContrib.Controls.WizardPage wp, _3S.ElreVia.ControlsContrib.Controls.WizardControl wc)
+		protected override void OnWizardPageEnter(PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage wp, PELTELOR.ElreVia.ControlsContrib.Controls.WizardControl wc)
 		{
 			base.OnWizardPageEnter(wp, wc);
 			UpdatePageSequence(false);
@@ -1170,14 +1170,14 @@ namespace LicenseManager
 			{
 				if (!_communicationManagerInitialized)
 				{
-					_3S.ElreVia.CodeMeter.Communication554.CodeMeterWebCommunicationManager554.Initialize(url);
+					PELTELOR.ElreVia.CodeMeter.Communication554.CodeMeterWebCommunicationManager554.Initialize(url);
 					_communicationManagerInitialized = true;
 				}
 
-				_3S.ElreVia.CodeMeter.ITicketInformation ticketInformation = null;
+				PELTELOR.ElreVia.CodeMeter.ITicketInformation ticketInformation = null;
 				try
 				{
-					ticketInformation = _3S.ElreVia.CodeMeter.Communication554.CodeMeterWebCommunicationManager554
+					ticketInformation = PELTELOR.ElreVia.CodeMeter.Communication554.CodeMeterWebCommunicationManager554
 						.GetTicketInformation(stTicketId);
 				}
 				catch (Exception){}
@@ -1191,7 +1191,7 @@ namespace LicenseManager
 		/// then 5000304, then 101597. Only containers exposing firm codes (ILicenseContainer2) are
 		/// considered.
 		/// </summary>
-		private void PreSelectContainer(_3S.ElreVia.CodeMeter.ITicketInformation ticketInformation)
+		private void PreSelectContainer(PELTELOR.ElreVia.CodeMeter.ITicketInformation ticketInformation)
 		{
 			bool runtimeLicensesFound = false;
 			bool localLicensesFound = false;
@@ -1330,32 +1330,32 @@ namespace LicenseManager
 		private void InitializeComponent()
 		{
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(UpdateLicensesWizardDialog));
-			_whatToDoPage = new _3S.ElreVia.ControlsContrib.Controls.WizardPage();
+			_whatToDoPage = new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage();
 			_installLicenseRadioButton = new System.Windows.Forms.RadioButton();
 			_requestLicenseRadioButton = new System.Windows.Forms.RadioButton();
 			_activateLicenseRadioButton = new System.Windows.Forms.RadioButton();
-			_activationPage = new _3S.ElreVia.ControlsContrib.Controls.WizardPage();
+			_activationPage = new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage();
 			_lbContainer = new System.Windows.Forms.Label();
 			_cbContainer = new System.Windows.Forms.ComboBox();
 			_lbSelectedLicenses = new System.Windows.Forms.Label();
 			_btnSelectFromRep = new System.Windows.Forms.Button();
 			_licenseServerComboBox = new System.Windows.Forms.ComboBox();
 			_ticketIdTextBox = new System.Windows.Forms.MaskedTextBox();
-			_requestPage = new _3S.ElreVia.ControlsContrib.Controls.WizardPage();
+			_requestPage = new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage();
 			_cbContainer2 = new System.Windows.Forms.ComboBox();
 			_contextFileButton = new System.Windows.Forms.Button();
 			_contextFileTextBox = new System.Windows.Forms.TextBox();
 			_vendorComboBox = new System.Windows.Forms.ComboBox();
-			_installationPage = new _3S.ElreVia.ControlsContrib.Controls.WizardPage();
+			_installationPage = new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage();
 			label16 = new System.Windows.Forms.Label();
 			_cbContainer3 = new System.Windows.Forms.ComboBox();
 			label14 = new System.Windows.Forms.Label();
 			_installLicenseButton = new System.Windows.Forms.Button();
 			_installLicenseTextBox = new System.Windows.Forms.TextBox();
-			_activationFinishPage = new _3S.ElreVia.ControlsContrib.Controls.WizardPage();
+			_activationFinishPage = new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage();
 			_saveRequestFileDialog = new System.Windows.Forms.SaveFileDialog();
 			_installLicenseFileDialog = new System.Windows.Forms.OpenFileDialog();
-			_selectLicensesPage = new _3S.ElreVia.ControlsContrib.Controls.WizardPage();
+			_selectLicensesPage = new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage();
 			label12 = new System.Windows.Forms.Label();
 			_lvLicenses = new System.Windows.Forms.ListView();
 			columnHeader1 = new System.Windows.Forms.ColumnHeader();
@@ -1389,7 +1389,7 @@ namespace LicenseManager
 			this.wizardControl.Picture = ((System.Drawing.Image)(resources.GetObject("wizardControl.Picture")));
 			this.wizardControl.SelectedIndex = 5;
 			resources.ApplyResources(this.wizardControl, "wizardControl");
-			this.wizardControl.WizardPages.AddRange(new _3S.ElreVia.ControlsContrib.Controls.WizardPage[] {
+			this.wizardControl.WizardPages.AddRange(new PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage[] {
             this._whatToDoPage,
             this._activationPage,
             this._selectLicensesPage,
@@ -1743,7 +1743,7 @@ namespace LicenseManager
 		#endregion
 
 		private IDictionary<ILicenseContainer4, IEnumerable<ILicenseInfo>> _containerToLicenses;
-		private _3S.ElreVia.CodeMeter.ITicketInformation _ticketInformation;
+		private PELTELOR.ElreVia.CodeMeter.ITicketInformation _ticketInformation;
 		private ILicenseContainer3 _container;
 		private string _stDefaultLicenseServer = string.Empty;
 		private WizardPage _previousPage;
@@ -1759,24 +1759,24 @@ namespace LicenseManager
 		private string _stUrl = string.Empty;
 		private bool _communicationManagerInitialized;
 		private System.ComponentModel.IContainer components;
-		private _3S.ElreVia.ControlsContrib.Controls.WizardPage _whatToDoPage;
+		private PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage _whatToDoPage;
 		private System.Windows.Forms.RadioButton _activateLicenseRadioButton;
 		private System.Windows.Forms.RadioButton _requestLicenseRadioButton;
 		private System.Windows.Forms.RadioButton _installLicenseRadioButton;
-		private _3S.ElreVia.ControlsContrib.Controls.WizardPage _activationPage;
+		private PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage _activationPage;
 		private System.Windows.Forms.MaskedTextBox _ticketIdTextBox;
 		private System.Windows.Forms.ComboBox _licenseServerComboBox;
-		private _3S.ElreVia.ControlsContrib.Controls.WizardPage _requestPage;
+		private PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage _requestPage;
 		private System.Windows.Forms.ComboBox _vendorComboBox;
 		private System.Windows.Forms.Button _contextFileButton;
 		private System.Windows.Forms.TextBox _contextFileTextBox;
-		private _3S.ElreVia.ControlsContrib.Controls.WizardPage _installationPage;
+		private PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage _installationPage;
 		private System.Windows.Forms.Button _installLicenseButton;
 		private System.Windows.Forms.TextBox _installLicenseTextBox;
-		private _3S.ElreVia.ControlsContrib.Controls.WizardPage _activationFinishPage;
+		private PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage _activationFinishPage;
 		private System.Windows.Forms.SaveFileDialog _saveRequestFileDialog;
 		private System.Windows.Forms.OpenFileDialog _installLicenseFileDialog;
-		private _3S.ElreVia.ControlsContrib.Controls.WizardPage _selectLicensesPage;
+		private PELTELOR.ElreVia.ControlsContrib.Controls.WizardPage _selectLicensesPage;
 		private System.Windows.Forms.Label label12;
 		private System.Windows.Forms.ListView _lvLicenses;
 		private System.Windows.Forms.ColumnHeader columnHeader1;

@@ -1,4 +1,4 @@
-using _3S.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.LicenseManagement;
 
 namespace LicenseManager
 {
@@ -41,8 +41,8 @@ namespace LicenseManager
             {
                 // AllowNetwork is only on the CodeMeter ILicenseInfo2 interface; wrapped licences
                 // without it report false instead of failing the cast.
-                if (_licInfoOriginal is _3S.ElreVia.CodeMeter.ILicenseInfo2)
-                    return ((_3S.ElreVia.CodeMeter.ILicenseInfo2)_licInfoOriginal).AllowNetwork;
+                if (_licInfoOriginal is PELTELOR.ElreVia.CodeMeter.ILicenseInfo2)
+                    return ((PELTELOR.ElreVia.CodeMeter.ILicenseInfo2)_licInfoOriginal).AllowNetwork;
                 return false;
             }
         }

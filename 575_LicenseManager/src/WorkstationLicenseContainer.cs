@@ -4,11 +4,11 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Net.Sockets;
 using System.Windows;
-using _3S.ElreVia.CodeMeter;
-using _3S.ElreVia.CodeMeter.Communication554;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Utilities;
-using _3S.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.CodeMeter;
+using PELTELOR.ElreVia.CodeMeter.Communication554;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Utilities;
+using PELTELOR.ElreVia.LicenseManagement;
 using LicenseManager.Properties;
 
 namespace LicenseManager

@@ -4,10 +4,12 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows;
-using _3S.ElreVia.CodeMeter;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.CodeMeter;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.LicenseManagement;
+// The licence manager's licences; the dongle part (470) holds an ILicenseInfo too.
+using ILicenseInfo = PELTELOR.ElreVia.LicenseManagement.ILicenseInfo;
 using LicenseManager.Properties;
 
 namespace LicenseManager

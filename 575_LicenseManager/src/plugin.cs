@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.LicenseManagement;
-using _3S.ElreVia.IniFiles;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.IniFiles;
 using System.Windows.Forms;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using System.IO;
-using Utilities = _3S.ElreVia.Utilities;
+using Utilities = PELTELOR.ElreVia.Utilities;
 
 namespace LicenseManager
 {

@@ -13,14 +13,32 @@ namespace CodeMeter
 
     public enum CmErrorCode { OK = 0, BoxNotFound = 200, WrongHandle = 201, EntryNotFound = 203, InvalidParameter = 205 }
 
-    public static class ErrorCodes2 { public const CmErrorCode OK = CmErrorCode.OK; }
+    /// <summary>The last error as the licence manager (575) keeps it: the error code, named by ToString.</summary>
+    public struct ErrorCodes2
+    {
+        public const CmErrorCode OK = CmErrorCode.OK;
+        private readonly CmErrorCode _code;
+        private ErrorCodes2(CmErrorCode code) { _code = code; }
+        public static implicit operator ErrorCodes2(CmErrorCode code) { return new ErrorCodes2(code); }
+        public static implicit operator CmErrorCode(ErrorCodes2 code) { return code._code; }
+        public override string ToString() { return _code.ToString(); }
+    }
 
-    public enum CmAccessOption { None, Local, Lan, LocalLan, DongleOnLocalComputer, DongleAcrossNetwork, FirmCodeAndProductCodeOnLocalComputer, FirmCodeAndProductCodeAcrossNetwork }
-    public enum CmGetInfoOption { CmInfoBox, CmInfoEntry, CmInfoBoxStatus, CmActLicense, EntryData }
+    public enum CmAccessOption { None, Local, Lan, LocalLan, DongleOnLocalComputer, DongleAcrossNetwork, FirmCodeAndProductCodeOnLocalComputer, FirmCodeAndProductCodeAcrossNetwork,
+        // Access to a licence server by its name or by the container's box mask (575).
+        ServerByName = 5500, ServerByBoxmask = 5501 }
+    public enum CmGetInfoOption { CmInfoBox, CmInfoEntry, CmInfoBoxStatus, CmActLicense, EntryData,
+        // The transfer, history, network and container information that the licence manager (575) reads.
+        TransferProperties = 5500, BoxEntryContext = 5501, GeEntryContext = 5502, LtHistory = 5503, NetClusterList = 5504,
+        NetUserListExt = 5505, BoxVersion = 5506, SystemParams = 5507, ActivationInfo = 5508 }
     public enum CmGetBoxesOption { AllPorts, AllBoxes, Containers }
-    public enum CmGetBoxContentsOption { AllEntries, ProductCodes, CmFirm, CmFirmItemReferenceName }
+    public enum CmGetBoxContentsOption { AllEntries, ProductCodes, CmFirm, CmFirmItemReferenceName,
+        // The sub-option and transfer id entries that the licence manager (575) lists.
+        SubOption = 5500, TransferId = 5501 }
     public enum CmGetContextFileOption { None, WithoutCustomerLicense }
-    [Flags] public enum CmGetServersOption { OnlyRemote = 1, UseZeroConf_4_6_2 = 2 }
+    [Flags] public enum CmGetServersOption { OnlyRemote = 1, UseZeroConf_4_6_2 = 2,
+        // Every server the runtime knows (575).
+        Everything = 4 }
     public enum CmExecuteRemoteUpdateOption { Immediately, Synchronous }
     public enum CmCryptOption { CmEncrypt, CmDecrypt, CmEncryptAesCbc, CmDecryptAesCbc }
     public enum CmCryptCtrlOptions : uint { CmCryptSimCtrl_ICFCode = 1 }
@@ -32,6 +50,8 @@ namespace CodeMeter
     {
         public ushort BoxMask { get; set; }
         public uint SerialNumber { get; set; }
+        public byte MajorVersion { get; set; }
+        public byte MinorVersion { get; set; }
     }
 
     public class CmAccess
@@ -42,7 +62,9 @@ namespace CodeMeter
             None = 0, CmAccessModeShared = 1, CmAccessWithHighLevelDriver = 2, CmAccessWithLowLevelDriver = 4,
             CmAccessReleaseConflictingLocks = 8, CmAccessReExecuteTransfer = 0x10, CmAccessReQuery = 0x800, Subsystem = 0x20, Force = 0x40,
             StationShare = 0x80, CMAC_CTRL_SKIP_USER_AGENT_HEADER_FIELD = 0x100, CMAC_CTRL_IGNORE_NETWORK_MISMATCH = 0x200,
-            CMAC_CTRL_USE_EXTERNAL_COMMAND_LIST = 0x400
+            CMAC_CTRL_USE_EXTERNAL_COMMAND_LIST = 0x400,
+            // The licence manager's (575) access flags.
+            NoUserLimit = 0x1000, IgnoreWaibelSignId = 0x2000, LicenseAutodetect = 0x4000, ListContainer = 0x8000
         }
         public Option Ctrl { get; set; }
         public uint FirmCode { get; set; }
@@ -60,6 +82,11 @@ namespace CodeMeter
         public ushort BoxMask { get; set; }
         public uint SerialNumber { get; set; }
         public Version UsedRuntimeVersion { get; set; }
+        // The server and licence that the licence manager (575) opens.
+        public string Servername { get; set; }
+        public uint FirmCode { get; set; }
+        public uint ProductCode { get; set; }
+        public uint ProductItemReference { get; set; }
     }
 
     public class CmBoxEntry
@@ -73,6 +100,16 @@ namespace CodeMeter
         public uint FirmCode { get; set; }
         public uint ProductCode { get; set; }
         public ushort ProductItemRef { get; set; }
+        // The licence transfer (borrowing) state of the entry, as the licence manager (575) reads it.
+        public enum Status { OK, CCP_ERR, CTR_YET_NOT_PROCESSED }
+        public Status TransferStatus { get; set; }
+        public ushort ModuleRef { get; set; }
+        public uint LicenseQuantity { get; set; }
+        public CmTime ExpirationTime { get; set; } = new CmTime();
+        public CmTime TransferBorrowExpirationTime { get; set; } = new CmTime();
+        public ushort TransferBoxMask { get; set; }
+        public uint TransferSerialNumber { get; set; }
+        public byte[] TransferId { get; set; }
     }
 
     /// <summary>One entry datum of a licence: its kind and its value (number, time or text).</summary>
@@ -83,6 +120,8 @@ namespace CodeMeter
         public uint Value { get; set; }
         public DateTime Time { get; set; }
         public string Text { get; set; }
+        public byte[] Data { get; set; }
+        public uint DataLen { get; set; }
     }
 
     public class CmBoxStatus
@@ -151,7 +190,7 @@ namespace CodeMeter
     /// <summary>
     /// The runtime's entry points. No container is attached: see the file header.
     /// </summary>
-    public class Api
+    public partial class Api
     {
         private CmErrorCode _lastError = CmErrorCode.OK;
 
@@ -176,10 +215,13 @@ namespace CodeMeter
             return Fail<HCMSysEntry>(CmErrorCode.BoxNotFound, null);
         }
 
-        /// <summary>Opens the subsystem to list containers (a second container-less access is refused).</summary>
+        /// <summary>
+        /// Opens the local subsystem to list containers; a container, a licence or a licence server named
+        /// by its address is not found.
+        /// </summary>
         public HCMSysEntry CmAccess2(CmAccessOption option, CmAccess2 access)
         {
-            if (access.SerialNumber == 0 && access.BoxMask == 0)
+            if (access.SerialNumber == 0 && access.BoxMask == 0 && access.FirmCode == 0 && string.IsNullOrEmpty(access.Servername))
             {
                 _lastError = CmErrorCode.OK;
                 return new HCMSysEntry();

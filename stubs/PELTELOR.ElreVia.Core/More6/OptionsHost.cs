@@ -27,6 +27,8 @@ namespace PELTELOR.ElreVia.Core.Options
       ProjectUserSpecific,
       // The user options that the NWL object (595) keeps.
       Users = User,
+      // The user interface options, which the licence manager (575) keeps.
+      UI = 5500,
       // The options of this workstation, which the breakpoints (022) keep.
       Workstation = 2400,
       // The names the online manager (481) reads.

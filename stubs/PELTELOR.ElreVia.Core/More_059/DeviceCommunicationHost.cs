@@ -14,7 +14,11 @@ namespace PELTELOR.ElreVia.LicenseManagement
    public enum LicenseTarget
    {
       Device,
-      Runtime
+      Runtime,
+      // The licence manager's (575) targets: this workstation's dongles, a licence server, a Windows runtime.
+      Workstation = 5500,
+      hostOnly = 5501,
+      Win = 5502
    }
 
    /// <summary>The kind of container the licence manager asks a provider for.</summary>
@@ -22,14 +26,26 @@ namespace PELTELOR.ElreVia.LicenseManagement
    {
       None,
       HardContainer,
-      SoftContainer
+      SoftContainer,
+      // The licence manager's (575) names: a dongle is a hard container; the boot project, local and remote containers.
+      Dongle = HardContainer,
+      BootProject = 5500,
+      Local = 5501,
+      Remote = 5502
    }
 
    /// <summary>The kind of a licence container.</summary>
    public enum ContainerType
    {
       HardDongle,
-      SoftLicenseContainer
+      SoftLicenseContainer,
+      // The licence manager's (575) names of the same two kinds, and its runtime server, remote, local and boot application containers.
+      Dongle = HardDongle,
+      SoftContainer = SoftLicenseContainer,
+      RuntimeServer = 5500,
+      Remote = 5501,
+      Local = 5502,
+      BootApplication = 5503
    }
 
    /// <summary>The state of one licence in a container.</summary>
@@ -37,7 +53,14 @@ namespace PELTELOR.ElreVia.LicenseManagement
    {
       None,
       Available,
-      AvailableNotExport
+      AvailableNotExport,
+      // The licence manager's (575) states of dongle and licence server licences.
+      Valid = 5500,
+      Invalid = 5501,
+      Demo = 5502,
+      Active = 5503,
+      Free = 5504,
+      NotProcessable = 5505
    }
 
    /// <summary>What the licence manager hands a provider: the target and, for a device, its online device.</summary>
@@ -59,13 +82,43 @@ namespace PELTELOR.ElreVia.LicenseManagement
 
       string SerialNumber { get; }
 
+      string DisplayName { get; }
+
+      bool CanBlink { get; }
+
+      bool CanUpdateLicenses { get; }
+
+      bool CanReturnLicense { get; }
+
+      bool CanRestoreLicense { get; }
+
+      bool CanBorrowLicense { get; }
+
+      void Blink();
+
+      bool Activate(string stUrl, string stTicketId, IEnumerable<uint> firmCodes, IEnumerable<int> licenseIds);
+
+      /// <summary>Writes the container's context (the licence request) for the firm codes to the file.</summary>
+      void CreateContextFile(IEnumerable<uint> firmCodes, string stFileName);
+
+      bool InstallUpdateFile(string stFilename);
+
+      bool ReturnLicense(string stTicketId, uint nFirmCode, string stUrl, IEnumerable<int> licenseIds);
+
+      void RestoreLicense(string stDeviceSerial, string stTicketId);
+
       /// <summary>Keeps a copy of the licence update file of the ticket, to restore it on the device later.</summary>
       void CreateLicenseBackup(string stLicensePath, string stTicketId, PELTELOR.ElreVia.Core.Online.IOnlineDevice device);
    }
 
    [ReleasedInterface]
-   public interface ILicenseContainer4 : ILicenseContainer
+   public interface ILicenseContainer4 : ILicenseContainer3
    {
+      bool IsReachable { get; }
+
+      ContainerType ContainerType { get; }
+
+      bool IsBroken { get; }
    }
 
    /// <summary>Names one licence container of a device.</summary>
@@ -81,17 +134,55 @@ namespace PELTELOR.ElreVia.LicenseManagement
    [ReleasedInterface]
    public interface ILicenseInfo
    {
+      string Name { get; }
+
+      string Description { get; }
+
+      string Company { get; }
+
+      uint FirmCode { get; }
+
+      uint ProductCode { get; }
+
+      uint FeatureMap { get; }
+
+      uint UnitCounter { get; }
+
+      uint UsagePeriod { get; }
+
+      DateTime ActivationTime { get; }
+
+      DateTime ExpirationTime { get; }
+
+      string ActivationUrl { get; }
+
+      string ActivationMail { get; }
+
+      LicenseState State { get; }
+
+      bool IsAPLicense { get; }
+
+      /// <summary>The licence quantity; false where the licence has none.</summary>
+      bool GetQuantity(out uint nQuantity, out string stAddition);
    }
 
    [ReleasedInterface]
    public interface ILicenseInfo2 : ILicenseInfo
    {
+      DateTime MaintenanceStart { get; }
+
+      DateTime MaintenanceEnd { get; }
    }
 
    /// <summary>A plug-in that lists the licence containers and licences of one kind of target.</summary>
    [ReleasedInterface]
    public interface ILicenseProvider
    {
+      bool AcceptsTarget(ILicenseContext context);
+
+      IEnumerable<ILicenseContainer> GetAllContainer(ILicenseContext context);
+
+      IEnumerable<ILicenseInfo> GetAllLicenses(ILicenseContext context, ILicenseContainer container);
    }
 
    /// <summary>One part of a mixed ticket that a container activates.</summary>
@@ -130,14 +221,16 @@ namespace PELTELOR.ElreVia.LicenseManagement
    [ReleasedInterface]
    public interface ILicenseRepository
    {
-      void AddTicket(string stTicketId);
+      bool AddTicket(string stTicketId);
 
-      void RemoveTicket(string stTicketId);
+      bool RemoveTicket(string stTicketId);
    }
 
    [ReleasedInterface]
    public interface ILicenseRepositoryService
    {
+      /// <summary>Lets the user pick a ticket and its licences in the licence repository; null where the user cancels.</summary>
+      ILicenseRepositoryResult Invoke();
    }
 }
 

@@ -525,6 +525,9 @@ namespace PELTELOR.ElreVia.CodeMeter
             return unencrypteddata;
         }
 
+        /// <summary>All licences of the container, of every firm code.</summary>
+        public CodeMeterLicenseInfo[] GetLicenses() => GetLicenses(null);
+
         public CodeMeterLicenseInfo[] GetLicenses(uint[] firmCodes, bool bAllowNetwork = false)
         {
             List<CodeMeterLicenseInfo> aLicenseInfo = new List<CodeMeterLicenseInfo>();

@@ -171,7 +171,9 @@ namespace PELTELOR.ElreVia.CodeMeter
     /// <summary>
     /// Status of a required license, used to pick a state icon.
     /// </summary>
-    public enum LicenseState{ Active, Inactive, Missing}
+    public enum LicenseState{ Active, Inactive, Missing,
+        // The licence manager's (575) names: an active licence is a valid one; a demo licence.
+        Valid = Active, Demo = 5500 }
 
     /// <summary>
     /// Choices offered by the missing-license dialog.

@@ -21,6 +21,15 @@ namespace PELTELOR.ElreVia.CodeMeter
             AllowNetwork = bAllowNetwork;
         }
 
+        /// <summary>A required licence that a licence of any of the firm codes (the first one among them) fulfils, as the licence manager (575) collects it.</summary>
+        public RequiredLicenseInfo(uint nFirmCode, List<uint> firmCodes, uint nProductCode, string stName, string stDescription, string stCompany, string stActivationUrl, string stActivationMail, bool bAllowNetwork)
+            : this(nProductCode, nFirmCode, stName, stDescription, stCompany, stActivationUrl, stActivationMail, bAllowNetwork)
+        {
+            _firmCodes = firmCodes;
+        }
+
+        private readonly List<uint> _firmCodes;
+
         public uint FirmCode { get; private set; }
         public uint ProductCode { get; private set; }
         public string Name { get; private set; }
@@ -29,7 +38,7 @@ namespace PELTELOR.ElreVia.CodeMeter
         public string ActivationUrl { get; private set; }
         public string ActivationMail { get; private set; }
         public bool AllowNetwork { get; private set; }
-        public List<uint> FirmCodes { get { return new List<uint> { FirmCode }; } }
+        public List<uint> FirmCodes { get { return _firmCodes ?? new List<uint> { FirmCode }; } }
         public uint UnitCounter { get { return 0u; } }
         public uint UsagePeriod { get { return 0u; } }
         public uint FeatureMap { get { return 0u; } }

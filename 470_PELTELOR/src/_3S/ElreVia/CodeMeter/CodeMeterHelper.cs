@@ -14,6 +14,12 @@ namespace PELTELOR.ElreVia.CodeMeter
         /// </summary>
         public static readonly Version VERSION_7_10a = new Version(7, 10, 4196);
 
+        /// <summary>
+        /// The firm code of the licences that the licence manager (575) borrows and returns: the
+        /// universal firm code that every container also gets.
+        /// </summary>
+        public const uint FirmCode = 6000437u;
+
         public static CmAccess CreateSecureCmAccess()
         {
             return new CmAccess()
