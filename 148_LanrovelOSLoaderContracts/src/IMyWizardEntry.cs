@@ -32,6 +32,12 @@ namespace Lanrovel.OSLoader.Contracts
         List<ConnectionId> ConnectionIds { get; set; }
 
         /// <summary>
+        /// The single connection the wizard pages hand on and the controller pings before leaving
+        /// the connection page.
+        /// </summary>
+        string ConnectionId { get; set; }
+
+        /// <summary>
         /// Typed as object, so each consumer must cast to whatever type the setting holder stored.
         /// </summary>
         object CommSetting1 { get; set; }

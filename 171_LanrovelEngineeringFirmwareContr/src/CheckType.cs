@@ -11,7 +11,14 @@ namespace Lanrovel.Engineering.Firmware.Contracts.Model
         // Names the firmware implementation (508) uses.
         NotChecked = None,
         IgnoreErrors = 6,
-        ReadBootStatus = 7
+        ReadBootStatus = 7,
+
+        // Names the firmware loader (604) uses.
+        StringEquals = StringEqual,
+        IntEquals = IntEqual,
+        BitSet = BitAnd,
+        BitCleared = NotBitAnd,
+        StringContains = Contains
     }
 
 }

@@ -30,7 +30,17 @@ namespace Lanrovel.Engineering.Firmware.Contracts.Model
         NetworkNodeNumber,
         OpticalTrackingState,
         OpticalTrackingControlFlags,
-        ControllerInhibitReg
+        ControllerInhibitReg,
+
+        // Names the firmware loader (604) uses.
+        FirmwareVersion = Version,
+        HardwareVersion = HardwareRevision,
+        DeviceType = 5600,
+        TypeKeyInverter = 5601,
+        TypeKeyMotec = 5602,
+        EthernetModuleVersion = 5603,
+        MciEthernetModuleVersion = 5604,
+        DeviceStructureIdentifikation = 5605
     }
 
 }

@@ -160,7 +160,22 @@ namespace Lanrovel.Engineering.Firmware.Contracts.Model
         ErrorOpenCrc = -12,
         UserAbort = -11,
         ErrorOpenFirmware = -10,
-        None = 0
+        None = 0,
+
+        // Names the firmware loader (604) uses; the new ones are negative like the other errors.
+        StartProgrammingFailed = EStartInternalProgramming,
+        ReadProcessStatusFailed = EReadInternalProcessStatus,
+        ReadStateFailed = EReadInternalProgrammingStatus,
+        InternalDevProgFailed = EInternalProgrammingAborted,
+        ResetTimeoutPassed = ErrorReconnectTimeout,
+        ConnectionFailed = EConnectingSftp,
+        NoConnectionPossible = EConnectingOpcUa,
+        SftpParameterDownloadFailed = ESftpLoadFile,
+        OpcUaParameterDownloadFailed = EOpcUaLoadFile,
+        Status0WhileProgramming = -5600,
+        ParameterSetMissing = -5601,
+        InvalidChecksum = -5602,
+        DefaultValue = -5603
     }
 
     /// <summary>

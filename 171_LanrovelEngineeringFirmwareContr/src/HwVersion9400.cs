@@ -26,5 +26,12 @@ namespace Lanrovel.Engineering.Firmware.Contracts.Model
         HW_MCI,
         HW_P,
         HW_S,
+
+        // Names the firmware loader (604) uses.
+        Rev1 = 5600,
+        Rev2 = CHwVersion9400Rev2,
+        Rev3 = CHwVersion9400ExRev3,
+        Rev4 = 5601,
+        Rev5 = CHwVersion9400ExRev5
     }
 }

@@ -16,6 +16,10 @@ namespace Lanrovel.Engineering.Firmware.Contracts.Model
         I75 = I750,
         Standalone,
         CoreMc,
-        Limited
+        Limited,
+
+        // Names the firmware loader (604) uses.
+        Inverters = 5600,
+        Is8600P = 5601
     }
 }

@@ -38,6 +38,12 @@ namespace Lanrovel.Engineering.Firmware.Contracts.Model
         /// <summary>
         /// Additional important information, single instruction
         /// </summary>
-        Remedy = 2 * 16
+        Remedy = 2 * 16,
+
+        // Names the firmware loader (604) uses; the new ones take single free bits.
+        Information = Info,
+        Success = 128,
+        Status = 256,
+        Occurred = 512
     }
 }

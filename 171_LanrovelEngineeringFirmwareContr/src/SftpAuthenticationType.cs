@@ -7,6 +7,10 @@ namespace Lanrovel.Engineering.Firmware.Contracts.Model
     {
         None = 0,
         UserPassword = 1,
-        PrivateKeyPassphrase = 2
+        PrivateKeyPassphrase = 2,
+
+        // Names the firmware loader (604) uses.
+        Password = UserPassword,
+        PrivateKey = PrivateKeyPassphrase
     }
 }

@@ -19,8 +19,8 @@ namespace Lanrovel.OSLoader
     using Lanrovel.Engineering.Firmware.Contracts.Services;
     using Lanrovel.Engineering.Firmware.Contracts.Strategies;
     using Lanrovel.Engineering.WpfInfrastructure;
-    using Lanrovel.Gui.Wpf.DeviceInsertionDialogs.Online.ViewModels;
-    using Lanrovel.Gui.Wpf.DeviceInsertionDialogs.Online.Views;
+    using Lanrovel.Engineering.Certificates.Gui.ViewModels;
+    using Lanrovel.Engineering.Certificates.Gui.Views;
     using Lanrovel.OpcUaClient.Errors;
     using Lanrovel.OSLoader.LocalDownloadStrategies;
     using Lanrovel.OSLoader.Properties;

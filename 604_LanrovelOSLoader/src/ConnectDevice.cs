@@ -89,6 +89,16 @@ namespace Lanrovel.OSLoader
         public string DownloadConnection { get; set; }
         public Credentials Credentials { get; set; }
 
+        // Members of the contracts' wizard entry that this page does not use itself: kept for the
+        // controller and add-ins that read them.
+        public string Identifier => GetType().Name;
+        public bool Enabled { get; set; } = true;
+        public System.Collections.Generic.List<ConnectionId> ConnectionIds { get; set; }
+        public event PageEnabledStateChangedEventHandler PageEnabledStateChanged;
+        public bool MultiDownload { get; set; }
+        public bool OverWriteVersion { get; set; }
+        public bool AutomaticMode { get; set; }
+
         public void Dispose()
         {
             // Dispose may run more than once; the field is nulled so later calls return early.

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Firmware.Contracts.Model;
 using Lanrovel.Gui.Wizard;
 using Lanrovel.OSLoader.Contracts;
-using Lanrovel.OSLoader.ExportToPackage;
 using Lanrovel.OSLoader.Properties;
 
 namespace Lanrovel.OSLoader
@@ -235,6 +235,18 @@ namespace Lanrovel.OSLoader
       {
         IDefaultWizardEntry entry = this.entries[this.currentWizard.NavigationIndex];
         UpdateNavigationButtons(entry as IMyWizardEntry);
+      }
+    }
+
+    /// <summary>
+    /// The developer pages suitable for the newly chosen firmware are enabled for it.
+    /// </summary>
+    public void UpdateDevelopControls(IFirmware firmware)
+    {
+      foreach (IDeveloperControl developerControl in this.entries.OfType<IDeveloperControl>())
+      {
+        if (developerControl.Suitable(firmware))
+          developerControl.Enable(firmware);
       }
     }
 

@@ -1,32 +1,18 @@
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Communication.Contracts;
-using Lanrovel.Engineering.Communication.Contracts.Service;
-using Lanrovel.Engineering.Configuration.Contracts.Factories;
 using Lanrovel.Engineering.ConnectionManager.Contracts;
 using Lanrovel.Engineering.Firmware.Contracts.Model;
-using Lanrovel.Engineering.Firmware.Contracts.Service;
 using Lanrovel.Engineering.Infrastructure.ProgressNotification;
-using Lanrovel.Engineering.PackageManagement.Contracts.Administration;
-using Lanrovel.Engineering.PackageManagement.Contracts.ProductPackage;
 using Lanrovel.Engineering.Strings;
 using Lanrovel.OSLoader.LocalDownloadStrategies;
-using Jalnenia.Engineering.Customization.Contracts.GuiSupport;
-using Jalnenia.Engineering.Customization.Contracts.Messaging;
-using Jalnenia.Engineering.Customization.Contracts.MessaginProvider;
-using Jalnenia.Engineering.LPK.Framework.Common;
 using Microsoft.Practices.Unity;
 using System;
 using System.Net.Sockets;
 using System.Security.Authentication;
 using System.Windows.Forms;
 using Xceed.FileSystem;
-using Xceed.SSH.Client;
-using Xceed.SSH.Core;
-using Xceed.SSH.Protocols;
 using Xceed.Zip;
 // Workaround for MdCore
-using MessageBoxButtons = Lanrovel.Engineering.Customization.Contracts.Messaging.MessageBoxButtons;
-using MessageBoxIcon = Lanrovel.Engineering.Customization.Contracts.Messaging.MessageBoxIcon;
 namespace Lanrovel.OSLoader
 {
     /// <summary>

@@ -170,6 +170,25 @@ namespace Lanrovel.OSLoader
       WriteLogLine(line);
     }
 
+    /// <summary>
+    /// The shorter forms the download strategies and the communication helper call: no message id
+    /// and no data.
+    /// </summary>
+    public void WriteLogLineInternalError(int classId, string messageText)
+    {
+      WriteLogLineInternalError(classId, messageText, 0);
+    }
+
+    public void WriteLogLineInternalInfo(int classId, string messageText)
+    {
+      WriteLogLineInternalInfo(classId, messageText, 0, string.Empty);
+    }
+
+    public void WriteLogLine(int classId, int messageQuality, DateTime timeStamp, string messageText)
+    {
+      WriteLogLine(classId, messageQuality, timeStamp, messageText, 0, string.Empty);
+    }
+
     public void WriteLogLine(int classId, int messageQuality, DateTime timeStamp, string messageText, int messageId, string data)
     {
       string text = GetMessageText(messageQuality, messageText, messageId, data);

@@ -9,7 +9,7 @@ namespace Xceed.FileSystem
 {
     public partial class DiskFile
     {
-        public void Delete()
+        public override void Delete()
         {
             File.Delete(FullName);
         }

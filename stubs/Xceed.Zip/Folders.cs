@@ -52,14 +52,16 @@ namespace Xceed.FileSystem
             }
         }
 
-        /// <summary>Copies the file over the given file.</summary>
-        public void CopyTo(AbstractFile file, bool replaceExistingFile)
+        /// <summary>Copies the file over the given file, which it returns.</summary>
+        public AbstractFile CopyTo(AbstractFile file, bool replaceExistingFile)
         {
             using (Stream source = OpenRead())
             using (Stream target = file.OpenWrite(replaceExistingFile))
             {
                 source.CopyTo(target);
             }
+
+            return file;
         }
     }
 
@@ -78,6 +80,12 @@ namespace Xceed.FileSystem
 
     public abstract class AbstractFolder
     {
+        /// <summary>Whether the folder is the root of its file system (a folder on disk says no).</summary>
+        public virtual bool IsRoot => false;
+
+        /// <summary>The folder above (none for a folder on disk).</summary>
+        public virtual AbstractFolder ParentFolder => null;
+
         public abstract string Name { get; }
 
         public abstract string FullName { get; }

@@ -85,6 +85,9 @@ namespace Lanrovel.Engineering.Certificates.Gui.ViewModels
     public enum TrustSelection
     {
         DoNotTrust,
-        Trust
+        Trust,
+
+        // The name the firmware loader (604) uses.
+        TrustPermanently = Trust
     }
 }

@@ -1,5 +1,3 @@
-using Common.Controls.Miscellaneous;
-using Common.Resources;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.Engineering.Firmware.Contracts.Model;

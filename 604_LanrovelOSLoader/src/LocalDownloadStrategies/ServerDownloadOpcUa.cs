@@ -1,4 +1,3 @@
-using Common.Controls.Miscellaneous;
 using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.Engineering.Firmware.Contracts.Model;
 using Lanrovel.Engineering.Infrastructure.ProgressNotification;

@@ -4,6 +4,8 @@ using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.Engineering.Firmware.Contracts.Model;
 using Lanrovel.Engineering.Lpk.Manifest;
 
+using Lanrovel.Engineering.Firmware.Contracts.Strategies;
+
 namespace Lanrovel.Engineering.Firmware.Contracts.Services
 {
     /// <summary>
@@ -93,6 +95,12 @@ namespace Lanrovel.Engineering.Firmware.Contracts.Services
         /// Not being used anymore but may be useful
         /// </summary>
         ReadOnlyCollection<string> GetCommunicationChannelName(IFirmware firmware, string downloadConnection);
+
+        /// <summary>
+        /// The download strategy for the firmware and the download communication (null when none
+        /// fits).
+        /// </summary>
+        IFirmwareDownload GetDownloadStrategy(IFirmware firmware, string downloadCommunication);
 
         /// <summary>
         /// Checks the inhibit result and to with bitmask whether access is possible or not
