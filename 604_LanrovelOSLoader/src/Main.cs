@@ -6,6 +6,9 @@ using System.Windows.Forms;
 using Lanrovel.Adapters.Communication.Simulation;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Communication.Contracts.Services;
+using Lanrovel.Engineering.Configuration.Contracts.Model;
+using Lanrovel.Engineering.Configuration.Contracts.Services;
+using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Gui.Wizard;
 using Lanrovel.OSLoader.Contracts;
 using Lanrovel.OSLoader.Properties;
@@ -43,8 +46,16 @@ namespace Lanrovel.OSLoader
             new EnvironmentInitialisation().InitializeEnvironment(this);
 
             // The device the loader reaches here is the simulated one, described in the
-            // Simulation folder beside the program.
-            var folder = Path.GetDirectoryName(Application.ExecutablePath) ?? string.Empty;
+            // Simulation folder beside the program; its device description is found in the
+            // description folder beside the program unless one is configured.
+            var folder = Path.GetDirectoryName(typeof(Main).Assembly.Location) ?? string.Empty;
+            var configuration = SystemManager.GetService<IConfiguration>();
+            if (configuration.GetValue("DescriptionFileFolderPath", "default") == "default")
+            {
+                configuration.SetValue(StorageOption.ApplicationUser, "DescriptionFileFolderPath", Path.Combine(folder, "LXD"));
+            }
+
+            SystemManager.GetService<IDescriptionManager>().LoadDescriptionIndex();
             SystemManager.GetService<ICommunicationAdapterPool>()?.Register(new CommunicationAdapterSimulation { ConfigDirectory = new DirectoryInfo(Path.Combine(folder, "Simulation")) });
             CommunicationHelper.ParentControl = wizard;
 

@@ -62,7 +62,7 @@ namespace Lanrovel.OSLoader
                 return;
             }
 
-            var folder = Path.GetDirectoryName(Application.ExecutablePath) ?? string.Empty;
+            var folder = Path.GetDirectoryName(typeof(Main).Assembly.Location) ?? string.Empty;
             IEnumerable<IFirmware> firmwares;
             try
             {
