@@ -1,8 +1,11 @@
 using System.IO;
 using System.Linq;
 using Lanrovel.Engineering;
+using Lanrovel.Engineering.Firmware.Contracts.Model;
+using Lanrovel.Engineering.Firmware.Contracts.Services;
 using Lanrovel.Implementations.Firmware;
 using Lanrovel.OSLoader;
+using Lanrovel.OSLoader.LocalDownloadStrategies;
 using Xunit;
 
 namespace OSLoader.Tests
@@ -66,6 +69,45 @@ namespace OSLoader.Tests
                 Main.Controller.Back();
                 Assert.Equal(1, main.Wizard.NavigationIndex);
                 Assert.Null(CommunicationHelper.GetActiveConnection("Simulation", "SimulatedDevice"));
+            }
+        }
+
+        // The strategy follows the download connection's elemental part (before '_'): the
+        // loader's own strategies for the Soltano transfer, the data medium, SFTP and the
+        // controller; what the loader does not override is the firmware provider's choice (none
+        // for a plain firmware). Onboard USB is overridden only for iSM firmware.
+        [Fact]
+        public void DownloadStrategyFollowsTheDownloadConnection()
+        {
+            SystemManager.LoadImplementations(Folder, ex => { });
+            TryCustomization.Register();
+            var provider = SystemManager.GetService<IFirmwareProvider>();
+            var firmware = Firmware();
+
+            Assert.IsType<FirmwareDownloadFileTransferSoltano>(CommunicationHelper.GetFirmwareDownloadStrategy(firmware, "SoltanoEthernet", provider));
+            Assert.IsType<FirmwareDownloadRemovableDataMedia>(CommunicationHelper.GetFirmwareDownloadStrategy(firmware, "RemovableDataMedia_SdCard", provider));
+            Assert.IsType<FirmwareDownloadDeviceServer>(CommunicationHelper.GetFirmwareDownloadStrategy(firmware, "SFTP", provider));
+            Assert.IsType<FirmwareDownloadToController>(CommunicationHelper.GetFirmwareDownloadStrategy(firmware, "ControllerNew", provider));
+            Assert.Null(CommunicationHelper.GetFirmwareDownloadStrategy(firmware, "OnboardUsb", provider));
+            Assert.Null(CommunicationHelper.GetFirmwareDownloadStrategy(firmware, "FTP", provider));
+        }
+
+        // The data medium: the firmware file is copied into the store path of the medium; a
+        // medium that is not there refuses the connection with its error.
+        [Fact]
+        public void RemovableDataMediaTakesTheFirmwareIntoItsStorePath()
+        {
+            var medium = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "OSLoaderMedium"));
+            var firmware = Firmware();
+            using (var strategy = new FirmwareDownloadRemovableDataMedia())
+            {
+                Assert.False(strategy.Connect(firmware, new DirectoryInfo(Path.Combine(medium.FullName, "missing")), "fw", true, false));
+                Assert.Equal((int)FirmwareDownloadError.EDataMediaOrTargetDirNotFound, strategy.LastError);
+
+                Assert.True(strategy.Connect(firmware, medium, "fw", true, false));
+                Assert.True(strategy.Download(firmware, null));
+                Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(medium.FullName, "fw", "OSLoaderTry.lfw")));
+                Assert.Equal(100u, strategy.DownloadProgress);
             }
         }
     }
