@@ -110,5 +110,36 @@ namespace OSLoader.Tests
                 Assert.Equal(100u, strategy.DownloadProgress);
             }
         }
+
+        // The wizard's page rules: a developer page that does not suit a firmware-less start is
+        // left out of the navigation; one that refuses to show is stepped over by Next; choosing
+        // a firmware enables the developer pages that suit it.
+        [Fact]
+        public void WizardLeavesOutAndStepsOverDeveloperPagesThatRefuse()
+        {
+            SystemManager.LoadImplementations(Folder, ex => { });
+            TryCustomization.Register();
+            var notSuitable = new DeveloperPage(false, true);
+            var hidden = new DeveloperPage(true, false);
+            var firmwarePage = new FwTree();
+            var preparation = new PreparationCommunication();
+            var controller = new MyWizardController(firmwarePage, notSuitable, hidden, preparation);
+            using (var wizard = new Lanrovel.Gui.Wizard.Wizard())
+            {
+                controller.Initialize(wizard);
+                Assert.Equal(3, wizard.Navigation.Count);
+
+                controller.Next();
+                Assert.Equal(2, wizard.NavigationIndex);
+                Assert.Same(preparation.WizardControl, wizard.CurrentControl);
+
+                controller.UpdateDevelopControls(Firmware());
+                Assert.True(hidden.Enabled);
+                Assert.False(notSuitable.Enabled);
+            }
+
+            firmwarePage.Dispose();
+            preparation.Dispose();
+        }
     }
 }
