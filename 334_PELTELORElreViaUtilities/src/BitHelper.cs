@@ -86,6 +86,23 @@ namespace PELTELOR.ElreVia.Utilities
 		[FieldOffset(4)]
 		public ushort m_ushort2;
 
+		// Read by the code generators (268, 264): the parts of a double and of two floats.
+		[FieldOffset(0)]
+		public double m_double;
+
+		[FieldOffset(4)]
+		public float m_float1;
+
+		[FieldOffset(4)]
+		public uint m_uint1;
+
+		/// <summary>Writes the 8 bytes, least significant first, into bytes.</summary>
+		public void GetBytes(byte[] bytes)
+		{
+			for (int i = 0; i < 8; i++)
+				bytes[i] = (byte)(m_ulong >> (8 * i));
+		}
+
 		/// <summary>A union with all bits zero.</summary>
 		public static Int64Union Empty()
 		{

@@ -81,6 +81,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       TypeClass To { get; }
 
       IExpression Exp { get; }
+
+      /// <summary>Whether the compiler inserted the conversion (read by the code generators, 268 and 264).</summary>
+      bool Implicit { get; }
    }
 
    [ReleasedInterface]
@@ -321,7 +324,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the online manager (481) reads.
       Float = FloatingPoint,
       // The names the OPC UA symbol publishing (487) reads.
-      Integer = SignedLong, UnsignedInteger = UnsignedLong
+      Integer = SignedLong, UnsignedInteger = UnsignedLong,
+      // The names the code generators (268, 264) read.
+      BOOL = Bool, FLOAT = FloatingPoint, INT = SignedLong, Int = SignedLong, UINT = UnsignedLong, UInt = UnsignedLong, OBJECT = 5200
    }
 
    /// <summary>A constant expression folded by the compiler.</summary>
@@ -521,7 +526,38 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Expand = 3903, BracketEx = 3904, Address = 3905, Indirection = 3906, CompoAccess = 3907, Calln = 3908, Dummy2 = 3909,
       Cal = 3910, FunctionBlockCall = 3911, Pow = 3912, LtEq = Le, GtEq = Ge, NEq = Ne, Neg = Negate,
       // The calls the machine-module tool (572) tells apart: function block, indirect, method, function and state calls.
-      CALLFB = 4603, IndirectCall = 4604, MethodIndirect = 4605, Indirect = 4606, FunctionCall = 4607, StateCall = 4608
+      CALLFB = 4603, IndirectCall = 4604, MethodIndirect = 4605, Indirect = 4606, FunctionCall = 4607, StateCall = 4608,
+      // The names the code generators (268, 264) read. Each of their files names the operators in its own set of names
+      // (English, German, upper-case, short): a name is pointed at the member of the same operator where one is there;
+      // the address forms (without overflow check), the standard-function forms and the rest have values of their own.
+      AdrPlus = 5200, AdrMinus = 5201, AdrEqual = 5202, AdrNotEqual = 5203, AdrGreater = 5204, AdrGreaterEqual = 5205,
+      AdrLess = 5206, AdrLessEqual = 5207, NotEqual = 5208, RotateLeft = 5209, RotateRight = 5210, ShiftLeft = Shl, ShiftRight = Shr,
+      BoolAnd = 5211, BoolOr = 5212, BoolXor = 5213,
+      Addieren = Plus, AddierenNoCheck = AdrPlus, Subtrahieren = Minus, SubtrahierenNoCheck = AdrMinus, Multiplizieren = Mul,
+      MultiplizierenNoCheck = 5214, Dividieren = Div, DividierenNoCheck = 5215, GleichAlle = Equal, GleichAlleNoCheck = AdrEqual,
+      UngleichAlle = NotEqual, UngleichAlleNoCheck = AdrNotEqual, GrößerAlle = Greater, GroesserAlleNoCheck = AdrGreater,
+      GrößerGleichAlle = GreaterEqual, GroesserGleichAlleNoCheck = AdrGreaterEqual, KleinerAlle = Less, KleinerAlleNoCheck = AdrLess,
+      KleinerGleichAlle = LessEqual, KleinerGleichAlleNoCheck = AdrLessEqual, UND = And, UNDNOT = 5216, OR = Or, ORNOT = 5217,
+      XOR = Xor, XORNOT = 5218, NOT = Not, SHL = ShiftLeft, SHR = ShiftRight, ROL = RotateLeft, ROR = RotateRight, ABS = Abs,
+      MIN = Min, MAX = Max, COS = Cos, SIN = Sin, sqrt = 5219, SQRT = sqrt, SquareRoot = sqrt, TAN = Tan,
+      Neq = NotEqual, Grt = Greater, GrE = GreaterEqual, Les = Less, Leq = LessEqual,
+      StdAddition = 5220, StdSubtraction = 5221, StdMultiplication = 5222, StdDivision = 5223, StdEqual = 5224, StdNeq = 5225,
+      StdGreat = 5226, StdGreatOrEqual = 5227, StdLess = 5228, StdLessOrEqual = 5229,
+      RotationLeft = RotateLeft, RotationRight = RotateRight, Fub = 5230, Ltime = 5231, LtimeStd = 5232, exp = 5233, expt = Expt,
+      ln = 5234, log = 5235,
+      AddEx = 5236, SubEx = 5237, MulEx = 5238, DivEx = 5239, EqEx = 5240, NeEx = 5241, GeEx = 5242, GtEx = 5243, LeEx = 5244,
+      LtEx = 5245, BitAnd = kBitAnd, BitOr = kBitOr, BitXor = kBitXor,
+      ADD = Add, SUB = Sub, MUL = Mul, DIV = Div, EQUAL = Equal, NOTEQUAL = NotEqual, GREATER = Greater, GREATEREQUAL = 5283,
+      LESS = Less, LESSEQUAL = 5284, LT = Lt, LE = Le, ASSIGNADD = 5246, ASSIGNSUB = 5247, ASSIGNMUL = 5248, ASSIGNDIV = 5249,
+      EqualTo = Eq, NotEqualTo = Ne, GreaterThan = Gt, GreaterThanOrEqual = GREATEREQUAL, LessThanOrEqual = LESSEQUAL,
+      AddFunction = StdAddition, SubtractFunction = StdSubtraction, MultiplyFunction = StdMultiplication, DivideFunction = StdDivision,
+      Subtract = Sub, Multiply = Mul, Divide = Div, Maximum = Max, Minimum = Min, Costrigfunction = Cos, Sintrigfunction = Sin,
+      Case = 5250, Else = 5251, EndCase = 5252, For = 5253, EndFor = 5254,
+      AND_THEN = AndThen, OR_ELSE = OrElse, DO = 5255, END_REPEAT = 5256, REPEAT = 5257, UNTIL = 5258, WHILE = 5259,
+      BoolEQ = 5260, BoolNE = 5261, BoolGE = 5262, BoolGT = 5263, BoolLE = 5264, BoolLT = 5265, BoolToByte = 5266,
+      CompareAndSwap = 5267, GetAndAdd = 5268, GetLTick = 5269, INI = 5270, MemoryBarrier = 5271, Nor = 5272, Paren = 5273,
+      Ptr = 5274, Ref = 5275, RotL = RotateLeft, RotR = RotateRight, Spec = 5276, Ternary = 5277, TestAndSet = 5278, Weak = 5279,
+      XAdd = 5280, _T = 5281, Return = 5282
    }
 
    public partial interface IScanner

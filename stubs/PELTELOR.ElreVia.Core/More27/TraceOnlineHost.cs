@@ -104,7 +104,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       VAR_GLOBAL = Global, AUTOMATIC = 4156, GetAddress = 4159,
       InOutParameter = 4160, InOutValueRef = 4161, InputValue = 4162, InternalValue = 4163, OutParameter = 4164, OutputValue = 4165,
       // Read by the machine-module tool (572): a function block variable that a device (machine module) may hold.
-      Deviceable = 4609
+      Deviceable = 4609,
+      // Read by the 386 code generator (268).
+      VAR_VOLATILE = Volatile
    }
 
    public enum SignatureFlag : long
@@ -184,7 +186,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       PROPERTY_SETTER = 4006, Structure = 4007, AccessPuEb = 4008, AtToken = 4009, Deprecated = 4010, Hardware = 4011,
       FB_HasPropSet = 4012, ARGUMENTS_LISTED = 4013, ALLINONE = 4014,
       // Read by the library manager editor (573) (bits of their own).
-      ENUM = Enum, CheckBounds = 0x100000000000, VarConfig = 0x200000000000
+      ENUM = Enum, CheckBounds = 0x100000000000, VarConfig = 0x200000000000,
+      // Read by the code generators (268, 264) (values of their own: the bits are all taken).
+      External = 5200, IsFunctionCall = 5201
    }
 
    public partial interface IVariable

@@ -202,7 +202,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface IExpression2 : IExpression { }
+   public partial interface IExpression2 : IExpression { }
 
    [ReleasedInterface]
    public interface IUserdefType2 : IUserdefType

@@ -166,7 +166,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public interface ICompiledCode
    {
-      ICodeLocation Location { get; }
+      IDataLocation Location { get; }
    }
 
    /// <summary>The flags of a memory area of the device.</summary>
@@ -234,7 +234,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public interface ICompiledPOU2 : ICompiledPOU
    {
-      ICompiledCode CompiledCode { get; }
+      // Set by the code generators (268, 264).
+      ICompiledCode CompiledCode { get; set; }
    }
 
    /// <summary>A piece of generated code and the place it is downloaded to.</summary>
@@ -396,7 +397,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       extension(ICompiledPOU pou)
       {
-         public ICompiledCode CompiledCode => ((ICompiledPOU2)pou).CompiledCode;
+         public ICompiledCode CompiledCode
+         {
+            get => ((ICompiledPOU2)pou).CompiledCode;
+            set => ((ICompiledPOU2)pou).CompiledCode = value;
+         }
       }
 
       extension(ILMServiceProvider provider)

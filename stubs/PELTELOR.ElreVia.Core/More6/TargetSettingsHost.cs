@@ -100,7 +100,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    /// <summary>
    /// The target-setting paths that the code generator and the plug-ins read alike.
    /// </summary>
-   public static class CGConstants
+   public static partial class CGConstants
    {
       public const string TRG_LOAD_STORE_REGISTER_EXCLUSIVE = @"codegenerator\load-store-register-exclusive";
       public const string TRG_GENERATE_TRAP_FOR_DIV_BY_ZERO = @"codegenerator\generate-trap-for-div-by-zero";

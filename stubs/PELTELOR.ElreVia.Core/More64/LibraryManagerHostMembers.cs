@@ -34,7 +34,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    /// <summary>A signature that carries the comment written above its declaration.</summary>
    [ReleasedInterface]
-   public interface ISignature3 : ISignature
+   public partial interface ISignature3 : ISignature
    {
       string Comment { get; }
    }

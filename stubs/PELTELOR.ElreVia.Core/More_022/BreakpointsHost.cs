@@ -76,7 +76,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       CALL = 2400,
       CALLI = 2401,
       CALLVIRT = 2402,
-      CALLITF = 2403
+      CALLITF = 2403,
+      // The kinds the code generators (268, 264) tell apart: the call forms of the compiler (a plain call, an interrupt,
+      // an exception-handler and a return call) and the calling conventions of external functions.
+      KOC_CALL = CALL, KOC_INT_CALL = 5200, KOC_ATH_CALL = 5201, KOC_RET_CALL = 5202, Stdcall = 5203, Thiscall = 5204,
+      Fastcall = 5205, Unknown = 5206
    }
 
    /// <summary>A call that a step into may enter.</summary>

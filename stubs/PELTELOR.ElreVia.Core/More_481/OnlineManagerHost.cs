@@ -624,7 +624,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       CopyOnCall,
       CG_PROP_STOP_TRY_BLOCKS_AND_CATCH_BLOCKS,
       // Asked by the recipe manager object (634).
-      Target64BitSupport
+      Target64BitSupport,
+      // Asked of the code generators (268, 264).
+      StackAlignment = 5200
    }
 
    [ReleasedInterface]

@@ -58,7 +58,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       W2F_IdentifierOnly = 3003,
       Precontext_DocMode = 3004,
       EXPRESSION = Expression,
-      CONTROLSTATEMENT = 3005
+      CONTROLSTATEMENT = 3005,
+      // Read by the 386 code generator's disassembler (268).
+      Statement = 5200
    }
 
    /// <summary>

@@ -45,8 +45,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public partial interface IBreakpoint
    {
-      // Read by the online manager (481): the code offset of the position and the offsets of the instructions after it.
-      int Offset { get; }
+      // Read by the online manager (481): the code offset of the position and the offsets of the instructions after it
+      // (set by the code generators, 268 and 264).
+      int Offset { get; set; }
 
       int[] AssemblySuccessors { get; }
    }
@@ -170,7 +171,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the paint commands' native control commands (667) read: other versions' names pointed at the existing members, the rest their own.
       T_DATEANDTIME = T_DATETIME, T_TIMEOFDAY = T_TOD, T_LTIME = LTIME, T_USERDEF = Userdef,
       T_ANYBIT = AnyBit, T_ANYDATE = AnyDate, T_ANYINT = AnyInt, T_ANYNUM = AnyNum, T_ANYREAL = AnyReal,
-      T_ANY = 4804, T_PARAMS = 4805, T_LAZY = 4806
+      T_ANY = 4804, T_PARAMS = 4805, T_LAZY = 4806,
+      // The names the code generators (268, 264) read: the 32-bit classes their integer instructions work in,
+      // the C-style sizes, the long date kinds and the untyped pointer.
+      CLASS_SIGNED = T_DINT, CLASS_UNSIGNED = T_UDINT, USIGNED_INT = T_UDINT, Int32 = T_DINT, UInt32 = T_UDINT, UInt64 = T_ULINT,
+      Real32 = T_REAL, Real64 = T_LREAL, REAL64 = T_LREAL, NONE = None,
+      T_LDATE = LDate, T_LDT = LDateAndTime, T_LTOD = LTimeOfDay, T_PVOID = T_POINTER
    }
 }
 

@@ -29,7 +29,13 @@ namespace PELTELOR.ElreVia.Code386
 		P = (byte)0b1010,
 		NP = (byte)0b1011,
 		FALSE = (byte)0b11110110,
-		TRUE = (byte)0b11110111
+		TRUE = (byte)0b11110111,
+		// The names the other half of the generator (src/_3S) uses: zero flag, and jumps on a boolean register.
+		Z = EQ,
+		NZ = NE,
+		ORD_EQUAL = TRUE,
+		ORD_UNEQUAL = FALSE,
+		RegisterZero = FALSE
 	}
 	public enum Register : byte
 	{
@@ -45,7 +51,11 @@ namespace PELTELOR.ElreVia.Code386
 		EBP = 5,
 		ESI = 6,
 		EDI = 7,
-		NONE = byte.MaxValue
+		NONE = byte.MaxValue,
+		// The names the generator's files use beside the 32-bit ones: the stack pointer and the low byte of EAX
+		// (encoded as EAX).
+		SP = ESP,
+		AL = EAX
 	}
 
 	[System.Flags]

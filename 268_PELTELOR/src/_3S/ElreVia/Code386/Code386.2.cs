@@ -1,20 +1,20 @@
 using System;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.CompiledLibrary;
-using _3S.ElreVia.Core.Strings;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceObject.Base;
-using _3S.ElreVia.DeviceObject.Properties;
-using _3S.ElreVia.ImageCompilation;
-using _3S.ElreVia.ImageCompilationInterface;
-using _3S.ElreVia.ImageLinking;
-using _3S.ElreVia.ImageLinking.Interface;
-using _3S.ElreVia.ImageLinking.Tools;
-using _3S.ElreVia.LanguageModelManager.InternalInterfaces;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.CompiledLibrary;
+using PELTELOR.ElreVia.Core.Strings;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject.Base;
+using PELTELOR.ElreVia.DeviceObject.Properties;
+using PELTELOR.ElreVia.ImageCompilation;
+using PELTELOR.ElreVia.ImageCompilationInterface;
+using PELTELOR.ElreVia.ImageLinking;
+using PELTELOR.ElreVia.ImageLinking.Interface;
+using PELTELOR.ElreVia.ImageLinking.Tools;
+using PELTELOR.ElreVia.LanguageModelManager.InternalInterfaces;
 
-namespace _3S.ElreVia.Code386
+namespace PELTELOR.ElreVia.Code386
 {
 	#region Code Generator Main Class
 

@@ -2,16 +2,16 @@ using System;
 using System.Resources;
 using System.Runtime.InteropServices;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.LanguageModelManager;
-using _3S.ElreVia.LanguageModelManager.InternalInterfaces;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.LanguageModelManager;
+using PELTELOR.ElreVia.LanguageModelManager.InternalInterfaces;
 
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Components;
 
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.Code386
+namespace PELTELOR.ElreVia.Code386
 {
 #region Code386
 

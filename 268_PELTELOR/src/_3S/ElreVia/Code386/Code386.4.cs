@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.LanguageModelManager.InternalInterfaces;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.LanguageModelManager.InternalInterfaces;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.Code386
+namespace PELTELOR.ElreVia.Code386
 {
 	public partial class Code386 : ICodegenerator8, IDisassembler3, ISubroutineCodegenerator
 	{

@@ -1,6 +1,6 @@
-namespace _3S.ElreVia.Code386
+namespace PELTELOR.ElreVia.Code386
 {
-    using _3S.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.LanguageModel;
     using System;
 
     public partial class Code386 : ICodegenerator8, ICodegenerator7, ICodegenerator6, ICodegenerator5, ICodegenerator4, ICodegenerator3, ICodegenerator2, ICodegenerator, IDisassembler3, IDisassembler2, IDisassembler, ISubroutineCodegenerator

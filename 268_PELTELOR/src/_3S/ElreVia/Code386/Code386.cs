@@ -2,18 +2,18 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Kernel;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Utilities;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Objects.Variables;
-using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.Compiler.ELF;
-using _3S.ElreVia.Compiler.ELF.Disassembler;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Kernel;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Utilities;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects.Variables;
+using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Compiler.ELF;
+using PELTELOR.ElreVia.Compiler.ELF.Disassembler;
 
-namespace _3S.ElreVia.Code386
+namespace PELTELOR.ElreVia.Code386
 {
     [TypeGuid("{C746DD9C-011F-4ab9-A555-EB14C69F50CF}")]
     public partial class Code386 : ICodegenerator8, IDisassembler3, ISubroutineCodegenerator
@@ -401,7 +401,7 @@ namespace _3S.ElreVia.Code386
             // Copies the frame pointer EBP into EAX, giving the start address of the stack frame.
             m_cpu.CodeMove(Register.EAX, Register.EBP); // Framepointer An EAX = Stack-Anfgangsadresse
         }
-		public int GetExternalInputSize(int iIndexInput, _3S.ElreVia.Core.LanguageModel.IVariable varInput)
+		public int GetExternalInputSize(int iIndexInput, PELTELOR.ElreVia.Core.LanguageModel.IVariable varInput)
 		{
 			// Returns -1 for every input.
 			return -1;
@@ -572,7 +572,7 @@ namespace _3S.ElreVia.Code386
             return true;
         }
 
-        public bool Generate(IThisExpression thisexp, _3S.ElreVia.Core.LanguageModel.IExpression expInstead)
+        public bool Generate(IThisExpression thisexp, PELTELOR.ElreVia.Core.LanguageModel.IExpression expInstead)
         {
             var reg = AdapterGenerate(expInstead);
             return true;
