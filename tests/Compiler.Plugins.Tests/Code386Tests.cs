@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using Moq;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using Xunit;
+
+namespace Compiler.Plugins.Tests
+{
+   public class Code386Tests
+   {
+      private static readonly Guid Code386TypeGuid = new Guid("{C746DD9C-011F-4ab9-A555-EB14C69F50CF}");
+
+      /// <summary>The plug-ins (the code generators, the parts they reference) sit beside the tests.</summary>
+      static Code386Tests()
+      {
+         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(Code386Tests).Assembly.Location));
+         ComponentManager.SetRelativePlugInsFolder(".");
+      }
+
+      /// <summary>The compiler's steps for one POU: set up, initialize with the adapter and scope, generate.</summary>
+      private static ICompiledPOU5 GeneratePou(ICodegenerator generator, int nCalleeSize, int nScratchSize)
+      {
+         var signature = Mock.Of<ISignature3>(s => s.CalleeSize == nCalleeSize && s.Name == "PLC_PRG");
+         var pou = new Mock<ICompiledPOU5>();
+         pou.SetupAllProperties();
+         pou.SetupGet(p => p.ScratchSize).Returns(nScratchSize);
+         pou.SetupGet(p => p.Name).Returns("PLC_PRG");
+         pou.SetupGet(p => p.ParseTree).Returns(Mock.Of<ISequenceStatement>());
+
+         var code386 = (PELTELOR.ElreVia.Code386.Code386)generator;
+         generator.Setup(null);
+         code386.Initialize(new TestCodeAdapter(signature), Mock.Of<IScope>());
+         code386.Generate(pou.Object, true);
+         return pou.Object;
+      }
+
+      [Fact]
+      public void CreatedByTypeGuidGeneratesTheFrameOfAPou()
+      {
+         var generator = (ICodegenerator)ComponentManager.Singleton.CreateInstance(Code386TypeGuid);
+
+         ICompiledPOU5 pou = GeneratePou(generator, 16, 8);
+
+         var code = Assert.IsType<PELTELOR.ElreVia.Code386.CompiledCode>(pou.CompiledCode);
+         var listing = new StringWriter();
+         Assert.True(code.GenerateDisassembly(listing));
+         string[] lines = listing.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+         Assert.EndsWith("push ebp", lines[0]);
+         Assert.EndsWith("mov ebp,esp", lines[1]);
+         // The locals and the scratch memory are taken from the stack in one step.
+         Assert.Contains(lines, line => line.EndsWith("sub esp,18h"));
+         // The epilog gives the same memory back, leaves the frame and returns.
+         int nLeave = Array.FindIndex(lines, line => line.EndsWith("leave"));
+         Assert.EndsWith("add esp,18h", lines[nLeave - 1]);
+         Assert.EndsWith("ret", lines[nLeave + 1]);
+         byte[] bytes = new byte[2];
+         Stream stream = ((ICompiledCode2)code).GetCode();
+         stream.Position = 0;
+         stream.Read(bytes, 0, 2);
+         Assert.Equal(new byte[] { 0x55, 0x8B }, bytes);
+      }
+   }
+}
