@@ -367,7 +367,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    /// The relocations of a piece of compiled code: the code offsets whose value is an address in a memory area, or the
    /// address of a called signature, to be fixed when the code is placed.
    /// </summary>
-   public class RelocationList : IRelocationList
+   public class RelocationList : IRelocationList, IRiscRelocationList
    {
       private readonly List<Relocation> m_relocations;
 
@@ -422,12 +422,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    /// <summary>The versions of the language-model nodes that the code generators (268, 264) call on the older names.</summary>
-   [ReleasedInterface]
-   public interface IStatement3 : IStatement
-   {
-      void AddError(string stMessage);
-   }
-
    public partial interface IExpression2
    {
       IDataLocation DataLocation(IScope scope);
@@ -437,6 +431,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface IExprement2 : IExprement
    {
       IBreakpoint SetBreakpoint(int nOffset, DIFlags flags);
+
+      void AddError(string stMessage);
    }
 
    public partial interface ISignature3
@@ -465,6 +461,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
          }
 
          public IBreakpoint SetBreakpoint(int nOffset, DIFlags flags) => ((IExprement2)expr).SetBreakpoint(nOffset, flags);
+
+         public void AddError(string stMessage) => ((IExprement2)expr).AddError(stMessage);
       }
 
       extension(IExpression expression)
@@ -477,10 +475,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
          public int CalleeSize => ((ISignature3)signature).CalleeSize;
       }
 
-      extension(IStatement statement)
-      {
-         public void AddError(string stMessage) => ((IStatement3)statement).AddError(stMessage);
-      }
+
 
       extension(ICompiledPOU pou)
       {

@@ -59,8 +59,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Precontext_DocMode = 3004,
       EXPRESSION = Expression,
       CONTROLSTATEMENT = 3005,
-      // Read by the 386 code generator's disassembler (268).
-      Statement = 5200
+      // Read by the code generators' disassemblers (268, 264).
+      Statement = 5200, WF_NODEEXPRESSION = 5201
    }
 
    /// <summary>

@@ -1,6 +1,6 @@
 using System;
 
-namespace _3S.ElreVia.Codex86_64
+namespace PELTELOR.ElreVia.Codex86_64
 {
     public class Helper
     {

@@ -1,8 +1,8 @@
 using System;
 
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.Codex86_64
+namespace PELTELOR.ElreVia.Codex86_64
 {
     /// <summary>
     /// A jump whose bytes exist only once its label is resolved; until then its size comes from its

@@ -1,9 +1,9 @@
 using System;
 using System.IO;
 
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.Codex86_64
+namespace PELTELOR.ElreVia.Codex86_64
 {
     /// <summary>
     /// A table of 4-byte offsets, one per selector value from start to end inclusive.

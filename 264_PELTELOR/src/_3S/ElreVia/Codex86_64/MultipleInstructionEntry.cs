@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.Codex86_64
+namespace PELTELOR.ElreVia.Codex86_64
 {
     /// <summary>
     /// A group of instructions handled as one entry; it never has a breakpoint or a relocation.

@@ -2,9 +2,9 @@ using System;
 using System.IO;
 using System.Text;
 
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.Codex86_64
+namespace PELTELOR.ElreVia.Codex86_64
 {
     /// <summary>
     /// Represents any constants which can not be represented by the CalculatorValue Class

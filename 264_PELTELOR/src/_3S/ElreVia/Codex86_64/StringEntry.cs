@@ -2,9 +2,9 @@ using System;
 using System.IO;
 using System.Text;
 
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.Codex86_64
+namespace PELTELOR.ElreVia.Codex86_64
 {
     /// <summary>
     /// A comment or error line in the listing with no code bytes, so it never moves an offset.

@@ -35,7 +35,10 @@ namespace PELTELOR.ElreVia.Code386
 		NZ = NE,
 		ORD_EQUAL = TRUE,
 		ORD_UNEQUAL = FALSE,
-		RegisterZero = FALSE
+		RegisterZero = FALSE,
+		// The names the x86-64 generator's jump entries (264) use: the unconditional jump, and no condition yet.
+		UNCONDITIONALLY = VOID,
+		UNDEFINED = byte.MaxValue
 	}
 	public enum Register : byte
 	{

@@ -1,12 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
-using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Codex86_64;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Codex86_64;
 
-namespace _3S.ElreVia.Codex86_64.V351320
+namespace PELTELOR.ElreVia.Codex86_64.V351320
 {
     public partial class Codex86_64_V351320 :
         IX8664Codegenerator,
@@ -665,4 +665,4 @@ namespace _3S.ElreVia.Codex86_64.V351320
     }
     // end of class Codex86_64_V351320
 }
-// end of namespace _3S.ElreVia.Codex86_64.V351320
+// end of namespace PELTELOR.ElreVia.Codex86_64.V351320

@@ -1,22 +1,22 @@
 using System;
 using System.Collections.Generic;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.CommandLine;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.CommandLine;
 
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Blocks;
-using _3S.ElreVia.Core.Resource;
-using _3S.ElreVia.Core.Realization;
-using _3S.ElreVia.ErrorManagement;
-using _3S.ElreVia.Core.Target;
-using _3S.ElreVia.Core.Diagnosis;
-using _3S.ElreVia.Core.ProjectArchive;
-using _3S.ElreVia.Core.Compiler;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Blocks;
+using PELTELOR.ElreVia.Core.Resource;
+using PELTELOR.ElreVia.Core.Realization;
+using PELTELOR.ElreVia.ErrorManagement;
+using PELTELOR.ElreVia.Core.Target;
+using PELTELOR.ElreVia.Core.Diagnosis;
+using PELTELOR.ElreVia.Core.ProjectArchive;
+using PELTELOR.ElreVia.Core.Compiler;
 
-namespace _3S.ElreVia.Codex86_64.V351400
+namespace PELTELOR.ElreVia.Codex86_64.V351400
 {
 	#region Code generator
 

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.Codex86_64.V351400
+namespace PELTELOR.ElreVia.Codex86_64.V351400
 {
     /// <summary>
     /// x86/x64 code generator class

@@ -1,14 +1,14 @@
 using System;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.ObjectStore;
-using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Utilities;
-using SObjectDescriptor = _3S.ElreVia.Core.ObjectStore.ObjectDescriptor;
-using _3S.ElreVia.LibraryManager;
-using _3S.ElreVia.Core.CodegenUtilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.ObjectStore;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Utilities;
+using SObjectDescriptor = PELTELOR.ElreVia.Core.ObjectStore.ObjectDescriptor;
+using PELTELOR.ElreVia.LibraryManager;
+using PELTELOR.ElreVia.Core.CodegenUtilities;
 
-namespace _3S.ElreVia.Codex86_64.V351410
+namespace PELTELOR.ElreVia.Codex86_64.V351410
 {
   public partial class Codex86_64_V351410 : IDisassembler2,
                            ICodegenerator,

@@ -1,12 +1,12 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.DeclarationModel;
-using _3S.ElreVia.Core.IECLanguageModel;
-using _3S.ElreVia.CompilerSetting;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.DeclarationModel;
+using PELTELOR.ElreVia.Core.IECLanguageModel;
+using PELTELOR.ElreVia.CompilerSetting;
 
 
-namespace _3S.ElreVia.Codex86_64.V351410
+namespace PELTELOR.ElreVia.Codex86_64.V351410
 {
 	public partial class Codex86_64_V351410 : IX8664Codegenerator, ICodegenerator11, ICodegenerator10, ICodegenerator9, ICodegenerator8, ICodegenerator7, ICodegenerator6, ICodegenerator5, ICodegenerator4, ICodegenerator3, ICodegenerator2, ICodegenerator, IDisassembler2, IDisassembler, ISubroutineCodegenerator
 	{
@@ -16,7 +16,7 @@ namespace _3S.ElreVia.Codex86_64.V351410
 		/// generated between PushAttributes and PopAttributes, so its own jump and label state does
 		/// not leak into this operator.
 		/// </summary>
-		public bool Generate(_3S.ElreVia.Core.LanguageModel.IOperatorExpression op, int[] anNestingDepths, _3S.ElreVia.Core.LanguageModel.ICompiledType type)
+		public bool Generate(PELTELOR.ElreVia.Core.LanguageModel.IOperatorExpression op, int[] anNestingDepths, PELTELOR.ElreVia.Core.LanguageModel.ICompiledType type)
 		{
 			string strResult = "";
 			TypeClass rType = TypeClass.T_NONE;

@@ -1,13 +1,13 @@
 using System;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.CGHelper;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.CGHelper;
 using System.IO;
-using _3S.ElreVia.DebuggingEngine;
-using _3S.ElreVia.HighLevelCompiler.Codegenerator;
-using _3S.ElreVia.SequentialCompiler.Codegenerator.CPU;
-using _3S.ElreVia.TargetSettings;
+using PELTELOR.ElreVia.DebuggingEngine;
+using PELTELOR.ElreVia.HighLevelCompiler.Codegenerator;
+using PELTELOR.ElreVia.SequentialCompiler.Codegenerator.CPU;
+using PELTELOR.ElreVia.TargetSettings;
 
-namespace _3S.ElreVia.Codex86_64.V351500
+namespace PELTELOR.ElreVia.Codex86_64.V351500
 {
     #region codegenerator
 

@@ -1,8 +1,8 @@
 using System;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 
-namespace _3S.ElreVia.Codex86_64.V351500
+namespace PELTELOR.ElreVia.Codex86_64.V351500
 {
 
     public partial class Codex86_64_V351500 : IX8664Codegenerator
