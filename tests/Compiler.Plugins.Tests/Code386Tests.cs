@@ -3,6 +3,7 @@ using System.IO;
 using Moq;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.TargetSettings;
 using Xunit;
 
 namespace Compiler.Plugins.Tests
@@ -19,7 +20,7 @@ namespace Compiler.Plugins.Tests
       }
 
       /// <summary>The compiler's steps for one POU: set up, initialize with the adapter and scope, generate.</summary>
-      private static ICompiledPOU5 GeneratePou(ICodegenerator generator, int nCalleeSize, int nScratchSize)
+      private static ICompiledPOU5 GeneratePou(ICodegenerator generator, ITargetSettings targetSettings, int nCalleeSize, int nScratchSize)
       {
          var signature = Mock.Of<ISignature3>(s => s.CalleeSize == nCalleeSize && s.Name == "PLC_PRG");
          var pou = new Mock<ICompiledPOU5>();
@@ -29,7 +30,7 @@ namespace Compiler.Plugins.Tests
          pou.SetupGet(p => p.ParseTree).Returns(Mock.Of<ISequenceStatement>());
 
          var code386 = (PELTELOR.ElreVia.Code386.Code386)generator;
-         generator.Setup(null);
+         generator.Setup(targetSettings);
          code386.Initialize(new TestCodeAdapter(signature), Mock.Of<IScope>());
          code386.Generate(pou.Object, true);
          return pou.Object;
@@ -40,7 +41,7 @@ namespace Compiler.Plugins.Tests
       {
          var generator = (ICodegenerator)ComponentManager.Singleton.CreateInstance(Code386TypeGuid);
 
-         ICompiledPOU5 pou = GeneratePou(generator, 16, 8);
+         ICompiledPOU5 pou = GeneratePou(generator, null, 16, 8);
 
          var code = Assert.IsType<PELTELOR.ElreVia.Code386.CompiledCode>(pou.CompiledCode);
          var listing = new StringWriter();
@@ -59,6 +60,34 @@ namespace Compiler.Plugins.Tests
          stream.Position = 0;
          stream.Read(bytes, 0, 2);
          Assert.Equal(new byte[] { 0x55, 0x8B }, bytes);
+      }
+   
+      /// <summary>The lines of the generated code's listing.</summary>
+      private static string[] Listing(ICompiledPOU5 pou)
+      {
+         var listing = new StringWriter();
+         ((PELTELOR.ElreVia.Code386.CompiledCode)pou.CompiledCode).GenerateDisassembly(listing);
+         return listing.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+      }
+
+      [Fact]
+      public void WindowsStackAllocationProbesALargeFramePageByPage()
+      {
+         // The device's target settings ask for Windows stack allocation; every other setting keeps its default.
+         var settings = new Mock<ITargetSettings>();
+         settings.Setup(t => t.GetBoolValue(It.IsAny<string>(), It.IsAny<bool>()))
+            .Returns((string stPath, bool bDefault) => stPath == CGConstants.TRG_WINDOWS_STACK_ALLOCATION || bDefault);
+         settings.Setup(t => t.GetIntValue(It.IsAny<string>(), It.IsAny<int>())).Returns((string stPath, int nDefault) => nDefault);
+         settings.Setup(t => t.GetStringValue(It.IsAny<string>(), It.IsAny<string>())).Returns((string stPath, string stDefault) => stDefault);
+         var generator = (ICodegenerator)ComponentManager.Singleton.CreateInstance(Code386TypeGuid);
+
+         string[] lines = Listing(GeneratePou(generator, settings.Object, 10000, 0));
+
+         // The frame is not taken in one step: each 4096-byte page below the stack pointer is touched in turn.
+         Assert.DoesNotContain(lines, line => line.EndsWith("sub esp,2710h"));
+         Assert.Contains(lines, line => line.EndsWith("sub ecx,1000h"));
+         Assert.Contains(lines, line => line.EndsWith("test [ecx],eax"));
+         Assert.Contains(lines, line => line.EndsWith("mov esp,ecx"));
       }
    }
 }
