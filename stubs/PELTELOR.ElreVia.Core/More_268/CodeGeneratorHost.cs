@@ -475,8 +475,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
          public int CalleeSize => ((ISignature3)signature).CalleeSize;
       }
 
-
-
       extension(ICompiledPOU pou)
       {
          public int ScratchSize => ((ICompiledPOU5)pou).ScratchSize;
