@@ -187,8 +187,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       FB_HasPropSet = 4012, ARGUMENTS_LISTED = 4013, ALLINONE = 4014,
       // Read by the library manager editor (573) (bits of their own).
       ENUM = Enum, CheckBounds = 0x100000000000, VarConfig = 0x200000000000,
-      // Read by the code generators (268, 264) (values of their own: the bits are all taken).
-      External = 5200, IsFunctionCall = 5201
+      // Read by the code generators (268, 264): an external signature and a called function.
+      External = EXTERN_DEFINITION, IsFunctionCall = Function
    }
 
    public partial interface IVariable
