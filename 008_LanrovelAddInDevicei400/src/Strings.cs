@@ -4,7 +4,7 @@ using System.Resources;
 namespace Lanrovel.AddIn.Devicei400
 {
     /// <summary>
-    /// The texts of the i400 add-in's reset transfer, read from Strings.resx.
+    /// The texts of the i400 add-in's reset and device application upload transfers, read from Strings.resx.
     /// </summary>
     internal static class Strings
     {
@@ -40,5 +40,10 @@ namespace Lanrovel.AddIn.Devicei400
         internal static string SaveParameterSet => ResourceManager.GetString("SaveParameterSet", Culture);
 
         internal static string SetInhibit => ResourceManager.GetString("SetInhibit", Culture);
+
+        // Read by the device application upload transfer, whose Strings alias this class shadows.
+        internal static string ParameterSetUploadFailed => ResourceManager.GetString("ParameterSetUploadFailed", Culture);
+
+        internal static string UploadErrorNoStrategy => ResourceManager.GetString("UploadErrorNoStrategy", Culture);
     }
 }

@@ -24,5 +24,6 @@ namespace Iodd
         /// The ixxx IO-Link overview's name for the role with full access to the device description's parameters.
         /// </summary>
         IodDesigner = Specialist,
+        ServiceLevel = Specialist, // 307's i500 upload reads every parameter of the full menu
     }
 }

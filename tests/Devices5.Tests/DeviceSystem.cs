@@ -26,7 +26,8 @@ namespace Devices5.Tests
         static DeviceSystem()
         {
             SystemManager.Initialize()
-                .Add(new AddInManagerModule(addInManager => addInManager.RegisterAddIn(new Devicei400AddIn())));
+                .Add(new AddInManagerModule(addInManager => addInManager.RegisterAddIn(new Devicei400AddIn())))
+                .Add(new Lanrovel.Implementations.DeviceApplicationBuilder.DeviceApplicationBuilderModule());
             SystemManager.Startup();
             SystemManager.RegisterInstance(DescriptionManager.Object);
             SystemManager.RegisterInstance(ParameterManager.Object);

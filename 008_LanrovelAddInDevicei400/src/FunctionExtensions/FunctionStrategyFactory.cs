@@ -134,7 +134,6 @@ namespace Lanrovel.AddIn.Devicei400.FunctionExtensions
                         Context = context as Model.Device.IDevice
                     } as TStrategyType;
                 }
-#if DEVICEI500_FUNCTION_EXTENSIONS // see the project file
                 else if (typeof(TStrategyType) == typeof(IDeviceApplicationUpload))
                 {
                     return new Lanrovel.AddIn.Devicei400.FunctionExtensions.DeviceApplicationUpload.DeviceApplicationUpload
@@ -142,6 +141,7 @@ namespace Lanrovel.AddIn.Devicei400.FunctionExtensions
                         Context = context as Model.Device.IDevice
                     } as TStrategyType;
                 }
+#if DEVICEI500_FUNCTION_EXTENSIONS // see the project file
                 else if (typeof(TStrategyType) == typeof(IMotorCommissioningWithCalculationExtension))
                 {
                     return new MotorCommissioningWithCalculationExtension

@@ -132,7 +132,8 @@ namespace Lanrovel.Engineering.IoLink.Contracts.Model.ResultsAndErrors
             AbortedBecauseStartCommandFailed,
             AbortedBecauseBreakCommandFailed,
             AbortedBecauseEndCommandFailed,
-            AbortedBecauseOfUnacceptableReadResult
+            AbortedBecauseOfUnacceptableReadResult,
+            NoResult = 5800 // 307's i500 upload counts it as success
         }
         #endregion nested types
 

@@ -108,6 +108,12 @@ namespace Lanrovel.Engineering.DeviceI500.Strategies.FunctionStrategies
                 {
                     return new SecuritySettingsStrategyI500 { Context = context } as TStrategyType;
                 }
+
+                // The device application upload of the i500 add-in (307), as the i400 factory (008) hands out its own.
+                if (typeof(TStrategyType) == typeof(Lanrovel.Gui.DataTransfer.IDeviceApplicationUpload))
+                {
+                    return new Lanrovel.AddIn.Devicei500.FunctionExtensions.DeviceApplicationUpload.DeviceApplicationUpload { Context = context } as TStrategyType;
+                }
             }
 
             // Application download and compatibility strategies are only handed out for Motec

@@ -16,5 +16,6 @@ namespace Lanrovel.Engineering.PackageManagement.Contracts.Model
         Transition,
         DeviceApplication,
         DriveCommissioning,
+        Easystarter = EasyStarter, // the name 307's i500 device application upload reads
     }
 }

@@ -773,6 +773,11 @@ namespace Iodd.Abstractions
             ReadWrite = 2,
 
             /// <summary>
+            /// ReadWrite, under the name 307's i500 device application upload reads
+            /// </summary>
+            Read_and_Write = ReadWrite,
+
+            /// <summary>
             /// WriteOnly
             /// </summary>
             WriteOnly = 3,

@@ -12,6 +12,9 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Model
         /// <summary>Object addressing is index addressing.</summary>
         Object = Index,
         /// <summary>Extended addressing (617's LDA parameter sets).</summary>
-        Extended = 2
+        Extended = 2,
+        // The i500 (307) and i400 (008) uploads: these drives address their parameters by index.
+        Io = Index,
+        Device = Index
     }
 }

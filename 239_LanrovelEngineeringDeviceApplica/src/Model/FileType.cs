@@ -18,6 +18,11 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Model
         HistoryFile,
         ArchiveComment,
         // The name the 9400 user menu extension (362) looks up the files attached to an application under.
-        AttachedFile = General
+        AttachedFile = General,
+        // The names 307's i500 device application upload adds its files under: loader files, the safety
+        // files and the IO-Link files (IODD archives, port parameter files, IoLink.info), as 417 files them.
+        Loader = LoadFile,
+        System = SafetyFile,
+        Custom = IoLinkFile
     }
 }

@@ -42,5 +42,8 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
         /// Decimal display that shows crooked values truncated to exactly the after-comma digits.
         /// </summary>
         AdvancedDecimal = 4,
+        // The names 307's i500 device application upload formats its messages with.
+        DecimalWithDefaultDecimalSeparator = Decimal,
+        HexadecimalWithPrefix = Hex,
     }
 }

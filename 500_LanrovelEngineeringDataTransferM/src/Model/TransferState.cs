@@ -45,6 +45,16 @@ namespace Lanrovel.Engineering.DataTransferManager.Contracts.Model
 
         // The i900 add-in's factory settings transfer (009) names these.
         Active = Running,
-        Finished = Successful
+        Finished = Successful,
+
+        // The i400/i500 device application upload transfers (008, 307) name these.
+        InProgress = Running,
+        Working = Running,
+        Executing = Running,
+        Cancelled = Aborted,
+        WasAborted = Aborted,
+        WasSuccessful = Successful,
+        FinishedWithError = Failed,
+        HadErrors = Failed
     }
 }

@@ -17,9 +17,10 @@ namespace Lanrovel.AddIn.Devicei500.FunctionExtensions.DeviceApplicationUpload
     using Lanrovel.Engineering.DeviceI500.Strategies;
     using Lanrovel.Engineering.IoLink.Contracts.Model.ResultsAndErrors;
     using Lanrovel.Engineering.IoLink.Contracts.Services;
-    using Lanrovel.Engineering.Lxd.Common;
+    using DorsaVo;
     using Lanrovel.Engineering.Parameter.Contracts.Model;
     using Lanrovel.Engineering.Parameter.Contracts.Services;
+    using Lanrovel.AddIn.DeviceI900.FunctionExtensions;
     using Lanrovel.Gui.DataTransfer;
     using Lanrovel.Model.Device;
     using Microsoft.Practices.Unity;

@@ -26,7 +26,7 @@ using Iodd.Abstractions;
 using IoLinkPortDataDictionary = System.Collections.Generic.Dictionary<int, Lanrovel.AddIn.Devicei500.FunctionExtensions.DeviceApplicationUpload.IoLinkPortData>;
 using IoLinkDeviceDescriptionDictionary = System.Collections.Generic.Dictionary<int, Iodd.Abstractions.IoLinkDeviceDescription>;
 using ReadBlockResultDictionary = System.Collections.Generic.Dictionary<int, Lanrovel.Engineering.IoLink.Contracts.Model.ResultsAndErrors.ReadBlockResult>;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Customization.Contracts.Services;
 using System.IO;
 using Lanrovel.Engineering;
@@ -988,7 +988,7 @@ namespace Lanrovel.AddIn.Devicei500.FunctionExtensions.DeviceApplicationUpload
                     var readBlockResult = ioLinkParameterCommunication.ReadBlock(referencedIoLinkParameterList,
                        smiParameter, terminalNumber, ioLinkDeviceDescription,
                        null, new Progress<Engineering.Infrastructure.ProgressNotification.Percentage>(ReportIoLinkUploadProgress),
-                       timeoutInSeconds: 10);
+                       responseWaitTime: 10);
 
                     bool uploadSucceeded = false;
                     if (null != readBlockResult)

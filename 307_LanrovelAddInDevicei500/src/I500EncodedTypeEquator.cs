@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.DeviceApplication.Contracts.Model;
 using Lanrovel.Model.Device;
@@ -6,9 +7,9 @@ using Lanrovel.Model.Device;
 namespace Lanrovel.Engineering.DeviceI500.Strategies
 {
     /// <summary>
-    /// Classifies a device or application preview as i500, iSeries Motec or i650 cabinet device by
+    /// Classifies a device or application preview as i500, i500 Protec, iSeries Motec (with or without PLC) or i650 cabinet device by
     /// the prefix of its encoded type (declared by no part; written from the i500 function strategy
-    /// factory that asks it). The checks ignore case and look only at the start of the code.
+    /// factory that asks it, and from 307's device application upload, which asks for Protec and PLC; it stands in 307, which 132 references). The checks ignore case and look only at the start of the code.
     /// </summary>
     public static class I500EncodedTypeEquator
     {
@@ -16,6 +17,17 @@ namespace Lanrovel.Engineering.DeviceI500.Strategies
         /// The encoded type prefixes of the i510 and i550 cabinet inverters.
         /// </summary>
         private static readonly string[] EncodedTypePrefixesForI500 = { "IOFW50", "IOFW51" };
+
+        /// <summary>
+        /// The encoded type prefixes of the i510 and i550 Protec, as 349's i500 strategy names them.
+        /// </summary>
+        private static readonly string[] EncodedTypePrefixesForI500Protec = { "IOFW54", "IOFW55" };
+
+        /// <summary>
+        /// The encoded types of the Motec devices with application I/O: their PLC is where the
+        /// extended upload reads the PLC files from (the same types 132's IO-Link strategy calls ApplIo).
+        /// </summary>
+        private static readonly Regex EncodedTypeWithPlc = new Regex("^IOFW6[78]..6", RegexOptions.IgnoreCase);
 
         /// <summary>
         /// The encoded type prefixes of the i550 and i650 Motec (the iSeries Motec).
@@ -35,6 +47,17 @@ namespace Lanrovel.Engineering.DeviceI500.Strategies
         public static bool Isi500Motec(object context)
         {
             return StartsWithAny(GetEncodedType(context), EncodedTypePrefixesForI500Motec);
+        }
+
+        public static bool Isi500Protec(object context)
+        {
+            return StartsWithAny(GetEncodedType(context), EncodedTypePrefixesForI500Protec);
+        }
+
+        public static bool PlcAvailable(object context)
+        {
+            string encodedType = GetEncodedType(context);
+            return !string.IsNullOrEmpty(encodedType) && EncodedTypeWithPlc.IsMatch(encodedType);
         }
 
         public static bool Isi650Cabinet(object context)
