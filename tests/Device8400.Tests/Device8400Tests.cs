@@ -225,5 +225,49 @@ namespace Device8400.Tests
             Assert.False(extension.ProfinetNameCheckRequired);
             Assert.False(extension.HasApplicationCredit);
         }
+
+        // Device application upload: the transfer reads the parameter set through the device's upload strategy (a
+        // drive without GCI connection has no safety data to fetch), the upload writes the code values, the identity
+        // and the device password file into a device application file (real builder, 439). Only 8400 drives other
+        // than the E84DTGEC can upload.
+        [Fact]
+        public void UploadWritesTheCodeValuesAndTheDevicePasswordIntoADeviceApplicationFile()
+        {
+            SystemManager.Initialize().Add(new Lanrovel.Implementations.DeviceApplicationBuilder.DeviceApplicationBuilderModule());
+            SystemManager.Startup();
+            SystemManager.RegisterInstance(Mock.Of<Lanrovel.Engineering.Password.Contracts.Services.IPasswordManager>());
+            SystemManager.RegisterInstance(Mock.Of<Lanrovel.Engineering.GciManager.Contracts.Services.IGciManager>());
+            SystemManager.RegisterInstance(Mock.Of<Lanrovel.Engineering.ConnectionManager.Contracts.Services.IConnectionManager>(m =>
+                m.GetConnection(It.IsAny<Lanrovel.Model.ProjectManager.IConnectableElement>()) == Mock.Of<Lanrovel.Engineering.Communication.Contracts.Model.IConnection>(c => c.Id == "Ethernet" && c.Channel.Id == "192.168.0.0")));
+            SystemManager.RegisterInstance(Mock.Of<Lanrovel.Engineering.ApplicationController.Contracts.Services.IApplicationController>(a => a.ApplicationName == "Engineer" && a.ApplicationVersion == new Version(2, 1)));
+            IDevice device = Device("E84AVSCE");
+            var lxd = new LXDDevice(null);
+            lxd.CreateChild<LXDIdentity>().CreateChild<LXDLanrovelSoftwareIdentification>().EncodedType = "E84AVSCE";
+            lxd.Identity.LanrovelSoftwareIdentification.Version = "02.03.00.01";
+            LxdDescriptionManager.Setup(m => m.GetLxd(device)).Returns(lxd);
+            var upload = Mock.Of<Lanrovel.Engineering.ParameterSetTransfer.Contracts.Strategies.IParameterSetUpload>(u => u.HasParameterSetUpload == true &&
+                u.UploadParameterSet(It.IsAny<Lanrovel.Engineering.ParameterSetTransfer.Contracts.SystemFacade.IParameterSetTransferNotification>()) ==
+                new ReadOnlyCollection<IParameterValue>(new[] { Mock.Of<IParameterValue>(v => v.Parameter == Parameter(11, 0, null) && v.Value == (object)1500u) }));
+            StrategyManager.Setup(m => m.GetStrategy<Lanrovel.Engineering.ParameterSetTransfer.Contracts.Strategies.IParameterSetUpload>(device)).Returns(upload);
+            var extension = new DeviceApplicationUpload { Context = device };
+
+            Assert.True(extension.CanUploadDeviceApplication(device, out string info));
+            Assert.False(extension.CanUploadDeviceApplication(Device("E84DTGEC"), out info));
+            var transfer = (Lanrovel.AddIn.Device8400.FunctionExtensions.Transfers.DeviceApplicationUploadTransfer)extension.GetDeviceApplicationUploadTransfer(device);
+            transfer.Execute(Mock.Of<ITransferMessageHandler>());
+            Assert.Equal(TransferState.Successful, transfer.State);
+            Assert.Null(transfer.SafetyData);
+            transfer.ExportOptions = new Lanrovel.AddIn.Device8400.FunctionExtensions.Export.WriteDeviceApplicationFileOptions { DevicePassword = "4711" };
+            Assert.True(extension.SetWriteOptions(transfer, new[] { transfer }, null));
+            var file = new System.IO.FileInfo(System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName() + ".lda"));
+            extension.WriteDeviceApplicationFile(transfer, file);
+
+            var builder = SystemManager.GetService<Lanrovel.Engineering.DeviceApplication.Contracts.Services.IDeviceApplicationBuilder>();
+            var application = builder.Open(file);
+            Assert.Equal("E84AVSCE", application.Parameterset.DeviceEncodedType);
+            Assert.Equal(1500u, builder.ParametersetBuilder.GetParameterValue(application.Parameterset, 11, 0).Value);
+            Assert.True(builder.FileExists(application, "UserPar.xml", Lanrovel.Engineering.DeviceApplication.Contracts.Model.FileType.General));
+            file.Delete();
+        }
     }
 }

@@ -8,7 +8,7 @@ using Lanrovel.Engineering.DeviceApplication.Contracts.Services;
 using Lanrovel.Engineering.DataTransferManager.Contracts.Model;
 using Lanrovel.Gui.DataTransfer;
 using Lanrovel.Engineering.Communication.Contracts.Model;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.AddIn.Device8400.FunctionExtensions.Export;
 using Lanrovel.AddIn.Device8400.FunctionExtensions.Transfers;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
@@ -157,9 +157,9 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
             // The parameter set holds identification and values only, so it is given no bus
             // address.
             IParameterset parameterset = builder.CreateParameterset(Lanrovel.Engineering.DeviceApplication.Contracts.Model.AddressType.Invalid);
-            Lanrovel.Engineering.Lxd.Common.LXDDevice targetDevice = LxdDescriptionManager.GetLxd(device);
+            DorsaVo.LXDDevice targetDevice = LxdDescriptionManager.GetLxd(device);
             builder.AddDeviceIdentification(parameterset, targetDevice);
-            Lanrovel.Engineering.ReadOnlyCollection<Lanrovel.Model.Device.IDeviceModule> deviceModules = DeviceModuleManager.GetDeviceModules(device);
+            System.Collections.Generic.IEnumerable<Lanrovel.Model.Device.IDeviceModule> deviceModules = DeviceModuleManager.GetDeviceModules(device);
             foreach (var deviceModule in deviceModules)
             {
                 Lanrovel.Model.Device.ISlot moduleSlot = DeviceModuleManager.GetSlot(deviceModule);
@@ -174,7 +174,7 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
             // connection, because connection and its Channel are dereferenced without a check.
             DeviceApplicationBuilder.SetConnection(deviceApplication, new Lanrovel.Engineering.ConnectionManager.Contracts.Model.ConnectionInformation(connection.Id, connection.Channel.Id));
             Lanrovel.Engineering.DeviceApplication.Contracts.Services.ILoaderConfigurationBuilder callBuilder = DeviceApplicationBuilder.LoaderConfigurationBuilder;
-            Lanrovel.Engineering.Lxd.Common.LXDLanrovelSoftwareIdentification devIdent = targetDevice.Identity.LanrovelSoftwareIdentification;
+            DorsaVo.LXDLanrovelSoftwareIdentification devIdent = targetDevice.Identity.LanrovelSoftwareIdentification;
             Lanrovel.Engineering.DeviceApplication.Contracts.Model.ILoaderConfiguration loaderConfiguration = callBuilder.Create(devIdent.EncodedType, devIdent.Version);
             foreach (var deviceModule in deviceModules)
             {

@@ -15,6 +15,8 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Model
         Extended = 2,
         // The i500 (307) and i400 (008) uploads: these drives address their parameters by index.
         Io = Index,
-        Device = Index
+        Device = Index,
+        // 005's 8400 upload: its values are code parameters, which this builder keeps only under Code.
+        Invalid = Code
     }
 }

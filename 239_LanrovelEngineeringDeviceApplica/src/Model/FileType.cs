@@ -23,6 +23,10 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Model
         // files and the IO-Link files (IODD archives, port parameter files, IoLink.info), as 417 files them.
         Loader = LoadFile,
         System = SafetyFile,
-        Custom = IoLinkFile
+        Custom = IoLinkFile,
+        // The names 005's 8400 upload adds its files under: the device password file (UserPar.xml, read back from the
+        // general area) and the loader and safety password and parameter files (read back from the safety area).
+        CONFIG_FILE = General,
+        PLT_CONFIG_FILE = SafetyFile
     }
 }

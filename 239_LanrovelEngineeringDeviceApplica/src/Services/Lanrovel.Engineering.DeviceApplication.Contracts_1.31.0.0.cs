@@ -112,7 +112,10 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Services
         Control = CommunicationModule1Slot,
         Two = CommunicationModule2Slot,
         Memory = MemoryModuleSlot,
-        Safety = SafetyModuleSlot
+        Safety = SafetyModuleSlot,
+        // 005's 8400 upload: the memory module holds the application, the first communication slot the fieldbus module.
+        Application = MemoryModuleSlot,
+        Communication = CommunicationModule1Slot
     }
 
     public interface ILoaderConfigurationBuilder
