@@ -56,5 +56,21 @@ namespace Lanrovel.AddIn.Device8400
         internal static string UploadErrorDeviceProtected => ResourceManager.GetString("UploadErrorDeviceProtected", Culture);
 
         internal static string UploadErrorNoStrategy => ResourceManager.GetString("UploadErrorNoStrategy", Culture);
+
+        internal static string Apply => ResourceManager.GetString("Apply", Culture);
+
+        internal static string ApplyUploadError => ResourceManager.GetString("ApplyUploadError", Culture);
+
+        internal static string ReadDataFromDevice => ResourceManager.GetString("ReadDataFromDevice", Culture);
+
+        internal static string SafetyParameterMessageText => ResourceManager.GetString("SafetyParameterMessageText", Culture);
+
+        internal static string Save => ResourceManager.GetString("Save", Culture);
+
+        internal static string SelectAnotherDevice => ResourceManager.GetString("SelectAnotherDevice", Culture);
+
+        internal static string TransferSafetyParameters => ResourceManager.GetString("TransferSafetyParameters", Culture);
+
+        internal static string WriteParametersetToDevice => ResourceManager.GetString("WriteParametersetToDevice", Culture);
     }
 }

@@ -25,6 +25,8 @@ namespace Lanrovel.Gui.Common
 
         public static string TabPageNameSafetyDiagnosis => ResourceManager.GetString("TabPageNameSafetyDiagnosis");
 
+        public static string Error => ResourceManager.GetString("Error");
+
         public static Image ImageWarning => SystemIcons.Warning.ToBitmap();
 
         public static Image ImageInfo => SystemIcons.Information.ToBitmap();
