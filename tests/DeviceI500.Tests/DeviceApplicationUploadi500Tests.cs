@@ -32,6 +32,8 @@ namespace DeviceI500.Tests
         private static readonly Mock<IDescriptionManager> Descriptions = new Mock<IDescriptionManager>();
         private static readonly Mock<IParameterSetUpload> UploadStrategy = new Mock<IParameterSetUpload>();
         private static readonly Mock<IDeviceStrategyManager> DeviceStrategies = new Mock<IDeviceStrategyManager>();
+        private static readonly Mock<IConnectionManager> Connections = new Mock<IConnectionManager>();
+        private static readonly Mock<IDeviceApplicationManager> Applications = new Mock<IDeviceApplicationManager>();
 
         static DeviceApplicationUploadi500Tests()
         {
@@ -41,15 +43,17 @@ namespace DeviceI500.Tests
             new LXDLanrovelSoftwareIdentification(new LXDIdentity(lxd)) { EncodedType = "IOFW51AT10", Version = "02.01.00.00" };
             SystemManager.RegisterInstance(Descriptions.Object);
             SystemManager.RegisterInstance(Mock.Of<ILxdDescriptionManager>(m => m.GetLxd(It.IsAny<IDevice>()) == lxd));
-            SystemManager.RegisterInstance(Mock.Of<IConnectionManager>(m => m.GetConnection(It.IsAny<Lanrovel.Model.ProjectManager.IConnectableElement>()) == Mock.Of<IConnection>(c => c.Id == "Ethernet" && c.Channel.Id == "192.168.0.0")));
+            Connections.Setup(m => m.GetConnection(It.IsAny<Lanrovel.Model.ProjectManager.IConnectableElement>())).Returns(Mock.Of<IConnection>(c => c.Id == "Ethernet" && c.Channel.Id == "192.168.0.0"));
+            SystemManager.RegisterInstance(Connections.Object);
+            SystemManager.RegisterInstance(Applications.Object);
             SystemManager.RegisterInstance(Mock.Of<IApplicationController>(a => a.ApplicationName == "Engineer" && a.ApplicationVersion == new Version(2, 1) && a.ApplicationDisplayName == "Engineer 2.1"));
             SystemManager.RegisterInstance(DeviceStrategies.Object);
         }
 
-        private static IDevice Device(string encodedType)
+        private static IDevice Device(string encodedType, string version = "2.1")
         {
             var device = Mock.Of<IDevice>();
-            Descriptions.Setup(m => m.GetDescription(device)).Returns(Mock.Of<IDeviceDescription>(d => d.Identity.EncodedType == encodedType));
+            Descriptions.Setup(m => m.GetDescription(device)).Returns(Mock.Of<IDeviceDescription>(d => d.Identity.EncodedType == encodedType && d.Identity.Version == new Version(version)));
             DeviceStrategies.Setup(m => m.GetStrategy<IParameterSetUpload>(device)).Returns(UploadStrategy.Object);
             return device;
         }
@@ -115,6 +119,28 @@ namespace DeviceI500.Tests
             Assert.Equal(TransferState.Failed, transfer.State);
             handler.Verify(h => h.NotifyError(transfer, speed.Id.IdString + ": timeout"));
             handler.Verify(h => h.NotifyError(transfer, "Uploading the parameter set failed."));
+        }
+
+        // A Motec drive gets the extended upload (user data, IO-Link and PLC files besides the parameters) where the
+        // device application manager supports it, the connection's channel transfers files and the drive's firmware
+        // is the description's version (its revision aside); otherwise the standard upload.
+        [Fact]
+        public void MotecDrivesWithMatchingFirmwareOnAFileTransferChannelGetTheExtendedUpload()
+        {
+            var motec = Device("IOFW67AT10", "4.1");
+            Applications.Setup(m => m.ExtendedUploadOfDeviceApplicationIsSupported(motec)).Returns(true);
+            Connections.Setup(m => m.GetConnection(motec)).Returns(Mock.Of<IConnection>(c => c.Channel.Id == "{BEFE7F49-8639-4348-9156-5BD41CA3ED25}"));
+            var identification = new Mock<Lanrovel.Model.Device.Identification.IIdentificationResult>();
+            Connections.Setup(m => m.GetIdentificationResult(motec)).Returns(identification.Object);
+            var upload = new FunctionStrategyFactoryI500().GetFunctionStrategy<IDeviceApplicationUpload>(motec);
+
+            identification.Setup(r => r.OnlineSoftwareVersion).Returns(new Version(4, 1, 0, 7));
+            Assert.IsType<ExtendedUploadTransfer>(upload.GetDeviceApplicationUploadTransfer(motec));
+            identification.Setup(r => r.OnlineSoftwareVersion).Returns(new Version(4, 2));
+            Assert.IsType<DeviceApplicationUploadTransfer>(upload.GetDeviceApplicationUploadTransfer(motec));
+            Connections.Setup(m => m.GetConnection(motec)).Returns(Mock.Of<IConnection>(c => c.Channel.Id == "192.168.0.0"));
+            identification.Setup(r => r.OnlineSoftwareVersion).Returns(new Version(4, 1));
+            Assert.IsType<DeviceApplicationUploadTransfer>(upload.GetDeviceApplicationUploadTransfer(motec));
         }
     }
 }
