@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.AddInManagement.Contracts.Model;
 using Lanrovel.Engineering.AddInManagement.Contracts.Services;
@@ -61,14 +60,11 @@ namespace Lanrovel.AddIn.Devicei500
         }
 
         /// <summary>
-        /// Whether the context is an i500 device, as the i500 strategies' I500EncodedTypeEquator tells.
-        /// That assembly references this one (its factory-settings extension creates the reset panels
-        /// here), so the classifier is reached by name; where it is not there, nothing is an i500.
+        /// Whether the context is an i500 device, as I500EncodedTypeEquator (in this assembly) tells.
         /// </summary>
         private static bool IsI500(object context)
         {
-            MethodInfo isI500 = Type.GetType("Lanrovel.Engineering.DeviceI500.Strategies.I500EncodedTypeEquator, Lanrovel.Engineering.DeviceI500.Strategies")?.GetMethod("Isi500");
-            return isI500 != null && (bool)isI500.Invoke(null, new[] { context });
+            return Lanrovel.Engineering.DeviceI500.Strategies.I500EncodedTypeEquator.Isi500(context);
         }
     }
 }
