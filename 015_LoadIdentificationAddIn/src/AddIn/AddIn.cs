@@ -4,7 +4,9 @@ using Lanrovel.Engineering.AddInManagement.Contracts.Services;
 using Lanrovel.Engineering.AddOns;
 using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Model.Device;
+#if LOADIDENTIFICATION_PAGE
 using LoadIdentificationAddIn.GUI;
+#endif
 using LoadIdentificationAddIn.Properties;
 using LoadIdentificationAddIn.Tools;
 using Microsoft.Practices.Unity;
@@ -111,6 +113,7 @@ namespace LoadIdentificationAddIn.AddIn
             ///Get device instance
             IDeviceDescription deviceDescription = DescriptionManager.GetDescription(device);
 
+#if LOADIDENTIFICATION_PAGE
             IdentificationControl control = new IdentificationControl();
             control.AddInControlDescription = controlDescription;
             control.Device = context as IDevice;
@@ -128,6 +131,9 @@ namespace LoadIdentificationAddIn.AddIn
                 control.Enabled = false;
             }
             return control;
+#else
+            return null;
+#endif
 
 
         }

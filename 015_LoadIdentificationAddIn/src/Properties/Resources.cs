@@ -27,6 +27,7 @@ namespace LoadIdentificationAddIn.Properties
         internal static string NichtZugeordnet => ResourceManager.GetString("NichtZugeordnet", Culture);
         internal static string ScopeDelayWarnung => ResourceManager.GetString("ScopeDelayWarnung", Culture);
         internal static string ScopeStartWarnung => ResourceManager.GetString("ScopeStartWarnung", Culture);
+        internal static string Titel_Hauptseite => ResourceManager.GetString("Titel_Hauptseite", Culture);
         internal static string TriggerNichtErkannt => ResourceManager.GetString("TriggerNichtErkannt", Culture);
     }
 }
