@@ -7,6 +7,10 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Contracts
     {
         Undefined,
         Connected,
-        Disconnected
+        Disconnected,
+
+        // Names the ADS EtherCAT transport (524) uses for the same states.
+        Unknown = Undefined,
+        Unconnected = Disconnected
     }
 }

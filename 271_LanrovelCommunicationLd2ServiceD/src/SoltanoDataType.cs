@@ -18,6 +18,15 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Contracts
         Ui4 = 0x0013,
         I8 = 0x0014,
         Ui8 = 0x0015,
-        ByteArray = 0x2011
+        ByteArray = 0x2011,
+
+        // Names the ADS EtherCAT transport (524) uses for the same type codes.
+        Unknown = Empty,
+        SInt8 = I1, SInt16 = I2, SInt32 = I4, SInt64 = I8,
+        UInt8 = Ui1, UInt16 = Ui2, UInt32 = Ui4, UInt64 = Ui8,
+        SignedInteger8 = I1, SignedInteger16 = I2, SignedInteger32 = I4, SignedInteger64 = I8,
+        UnsignedInteger8 = Ui1, UnsignedInteger16 = Ui2, UnsignedInteger32 = Ui4, UnsignedInteger64 = Ui8,
+        Single = R4, Float = R4, Double = R8, Boolean = Bool, Text = String,
+        Binary = ByteArray, ByteArray16 = ByteArray
     }
 }

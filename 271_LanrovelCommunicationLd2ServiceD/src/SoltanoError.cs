@@ -80,6 +80,23 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Contracts
         PcInvalidSubIndex = 0x0001_8425,
         PcInvalidType = 0x0001_840B,
         PcSrvTimeout = 0x0001_900E,
-        PcTidWrong = 0x0001_9003
+        PcTidWrong = 0x0001_9003,
+
+        // Codes the ADS EtherCAT transport (524) reports; OK and Connection are the existing codes by other names.
+        OK = None,
+        Connection = LostConnection,
+        Internal = 5900,
+        DeviceSyntax = 5901,
+        HostErrorSystemError = 5902,
+        HostErrorInvalidIPAddr = 5903,
+        HostErrorInvalidPort = 5904,
+        DeviceErrorServiceNotSupported = 5905,
+        DeviceErrorInvalidData = 5906,
+        DeviceErrorTimeout = 5907,
+        DeviceErrorInvalidState = 5908,
+        DeviceErrorInvalidOffset = 5909,
+        DeviceErrorInvalidSize = 5910,
+        DeviceErrorInvalidGroup = 5911,
+        DeviceErrorAccessDenied = 5912
     }
 }

@@ -16,6 +16,10 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Contracts
         TcpIp,
         Usb,
         Ads,
-        Invalid = 999
+        Invalid = 999,
+
+        // Categories the ADS EtherCAT transport (524) reports.
+        Connection = 5900,
+        Transport = 5901
     }
 }

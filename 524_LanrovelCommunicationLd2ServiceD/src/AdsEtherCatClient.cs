@@ -184,7 +184,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Transport.AdsEtherCat
         /// <summary>
         /// Occurs when [client connection changed].
         /// </summary>
-        public event EventHandler<ConnectionStateChangedEventArgs> ClientConnectionChanged;
+        public event EventHandler<TwinCAT.ConnectionStateChangedEventArgs> ClientConnectionChanged;
 
         /// <summary>
         /// This setting is static and is forwarded to AdsRouter. The constructor reads it when

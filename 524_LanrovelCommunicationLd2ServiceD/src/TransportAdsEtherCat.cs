@@ -380,7 +380,7 @@ internal class TransportAdsEtherCat : IDataTransport
         SoltanoDataType type = GetSoltanoDataType(BitConverter.ToUInt16(data, 3));
         uint length = BitConverter.ToUInt32(data, 5);
         uint block = BitConverter.ToUInt32(data, 9);
-        var result = await this.adsEtherCatClient.ReadAsync(index, type, timeout, tt1.Token).ConfigureAwait(false);
+        var result = await this.adsEtherCatClient.ReadParameterAsync(BitConverter.ToUInt32(data, 3), BitConverter.ToUInt32(data, 7), GetSoltanoDataType(BitConverter.ToUInt16(data, 1)), BitConverter.ToInt32(data, 11)).ConfigureAwait(false);
         return result;
     }
 
@@ -402,7 +402,7 @@ internal class TransportAdsEtherCat : IDataTransport
         // Text and Binary values pass through as raw bytes. Every other type is sent as the
         // hyphenated hex string from BitConverter.ToString, so bytes 0x01 0x02 become "01-02".
         object value = type == SoltanoDataType.Text || type == SoltanoDataType.Binary ? arrayData : BitConverter.ToString(arrayData);
-        var result = await this.adsEtherCatClient.WriteAsync(index, type, value, timeout, tt1.Token).ConfigureAwait(false);
+        var result = await this.adsEtherCatClient.WriteParameterAsync(BitConverter.ToUInt32(data, 3), BitConverter.ToUInt32(data, 7), GetSoltanoDataType(BitConverter.ToUInt16(data, 1)), value).ConfigureAwait(false);
         return  result;
     }
 
@@ -440,24 +440,24 @@ internal class TransportAdsEtherCat : IDataTransport
     private readonly Dictionary<SoltanoDataType, Func<byte[], object>> byteToTypeMappers =
         new()
     {
-        {SoltanoDataType.Boolean, (byte[] bytes) => BitConverter.ToBoolean(bytes)},
+        {SoltanoDataType.Boolean, (byte[] bytes) => BitConverter.ToBoolean(bytes, 0)},
         {SoltanoDataType.Binary, (byte[] bytes) => bytes},
         {SoltanoDataType.Text, (byte[] bytes) => Encoding.UTF8.GetString(bytes)},
         {SoltanoDataType.SignedInteger8, (byte[] bytes) => (sbyte)bytes[0]},
-        {SoltanoDataType.SignedInteger16, (byte[] bytes) => BitConverter.ToInt16(bytes)},
-        {SoltanoDataType.SignedInteger32, (byte[] bytes) => BitConverter.ToInt32(bytes)},
-        {SoltanoDataType.SignedInteger64, (byte[] bytes) => BitConverter.ToInt64(bytes)},
+        {SoltanoDataType.SignedInteger16, (byte[] bytes) => BitConverter.ToInt16(bytes, 0)},
+        {SoltanoDataType.SignedInteger32, (byte[] bytes) => BitConverter.ToInt32(bytes, 0)},
+        {SoltanoDataType.SignedInteger64, (byte[] bytes) => BitConverter.ToInt64(bytes, 0)},
         {SoltanoDataType.UnsignedInteger8, (byte[] bytes) => bytes[0]},
-        {SoltanoDataType.UnsignedInteger16, (byte[] bytes) => BitConverter.ToUInt16(bytes)},
-        {SoltanoDataType.UnsignedInteger32, (byte[] bytes) => BitConverter.ToUInt32(bytes)},
-        {SoltanoDataType.UnsignedInteger64, (byte[] bytes) => BitConverter.ToUInt64(bytes)},
-        {SoltanoDataType.Float, (byte[] bytes) => BitConverter.ToSingle(bytes)},
-        {SoltanoDataType.Double, (byte[] bytes) => BitConverter.ToDouble(bytes)},
+        {SoltanoDataType.UnsignedInteger16, (byte[] bytes) => BitConverter.ToUInt16(bytes, 0)},
+        {SoltanoDataType.UnsignedInteger32, (byte[] bytes) => BitConverter.ToUInt32(bytes, 0)},
+        {SoltanoDataType.UnsignedInteger64, (byte[] bytes) => BitConverter.ToUInt64(bytes, 0)},
+        {SoltanoDataType.Float, (byte[] bytes) => BitConverter.ToSingle(bytes, 0)},
+        {SoltanoDataType.Double, (byte[] bytes) => BitConverter.ToDouble(bytes, 0)},
     };
 
     private async Task<FrameResult> TransmitRequest(byte[] data, int timeout, CancellationTokenSource tt1)
     {
-        var result = await this.adsEtherCatClient.WriteReadboolean(data, timeout, tt1.Token).ConfigureAwait(false);
+        var result = await this.adsEtherCatClient.WriteFrameAsync(data.AsSpan(1).ToArray(), timeout).ConfigureAwait(false);
         return result;
     }
 
