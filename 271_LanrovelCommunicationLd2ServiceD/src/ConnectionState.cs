@@ -11,6 +11,8 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Contracts
 
         // Names the ADS EtherCAT transport (524) uses for the same states.
         Unknown = Undefined,
-        Unconnected = Disconnected
+        Unconnected = Disconnected,
+
+        Connecting = 5900
     }
 }

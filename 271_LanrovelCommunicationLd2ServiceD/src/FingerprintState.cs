@@ -7,6 +7,9 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Contracts
     {
         Unchanged,
         FirstTime,
-        Changed
+        Changed,
+
+        // The ADS EtherCAT driver (519): no fingerprint read yet.
+        NotFingerprintable = 5900
     }
 }

@@ -27,6 +27,14 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Contracts
         SignedInteger8 = I1, SignedInteger16 = I2, SignedInteger32 = I4, SignedInteger64 = I8,
         UnsignedInteger8 = Ui1, UnsignedInteger16 = Ui2, UnsignedInteger32 = Ui4, UnsignedInteger64 = Ui8,
         Single = R4, Float = R4, Double = R8, Boolean = Bool, Text = String,
-        Binary = ByteArray, ByteArray16 = ByteArray
+        Binary = ByteArray, ByteArray16 = ByteArray,
+
+        // Names the ADS EtherCAT driver (519) uses for the same type codes.
+        BOOLEAN = Bool, Byte = Ui1,
+        INT8 = I1, INT16 = I2, INT32 = I4, INT64 = I8,
+        UINT8 = Ui1, UINT16 = Ui2, UINT32 = Ui4, UINT64 = Ui8,
+        REAL32 = R4, REAL64 = R8, VISIBLE_STRING = String, OCTET_STRING = ByteArray,
+        TypeUnknown = Empty, TypeInt8 = I1, TypeInt16 = I2, TypeInt32 = I4,
+        TypeArrayInt8 = 5900, TypeArrayInt16 = 5901, TypeArrayInt32 = 5902
     }
 }

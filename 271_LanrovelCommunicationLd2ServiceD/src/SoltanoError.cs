@@ -97,6 +97,8 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Contracts
         DeviceErrorInvalidOffset = 5909,
         DeviceErrorInvalidSize = 5910,
         DeviceErrorInvalidGroup = 5911,
-        DeviceErrorAccessDenied = 5912
+        DeviceErrorAccessDenied = 5912,
+
+        NoError = None
     }
 }

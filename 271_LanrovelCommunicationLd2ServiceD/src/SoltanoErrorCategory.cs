@@ -20,6 +20,10 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Contracts
 
         // Categories the ADS EtherCAT transport (524) reports.
         Connection = 5900,
-        Transport = 5901
+        Transport = 5901,
+
+        TransportLayer = 5902,
+        Generic = 5903,
+        Availability = 5904
     }
 }

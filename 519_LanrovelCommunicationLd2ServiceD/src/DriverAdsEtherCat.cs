@@ -108,7 +108,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.AdsEtherCat
 
         protected override ILink CreateLink(IConnectionAddress connection)
         {
-            using (var span = Log.Create(nameof(CreateLink)).Level(LogLevel.Data).Text(this.ToString).Text(TextData.LogDriverAdsCreateLink, connection).StartSpan())
+            using (var span = Log.Create(nameof(CreateLink)).Level(LogLevel.Data).Text(this.ToString).Text(TextData.LogDriverAdsCreateLink, connection).StartSpan() as IDisposable)
             {
                 // Only addresses produced by ParseConnectionAddress or a scan are accepted; any
                 // other IConnectionAddress type is rejected.

@@ -1,3 +1,4 @@
+using Lanrovel.Communication.Ld2.Service.Contracts;
 using Lanrovel.Communication.Ld2.Service.Driver.AdsEtherCat.Resources;
 using Lanrovel.Communication.Ld2.Service.Driver.Common;
 using Lanrovel.Communication.Ld2.Service.Driver.Contracts;

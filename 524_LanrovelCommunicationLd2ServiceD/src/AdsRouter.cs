@@ -90,8 +90,20 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Transport.AdsEtherCat
                 return;
             }
 
-            if (running.RemoveRoute(amsNetId, ipAddress, out bool wasLast))
-                log?.Create().Level(LogLevel.Info).Text(this.ToString).Text(TextData.RouteRemoved + (wasLast ? ", " + TextData.RouterStopped : string.Empty)).Write();
+            if (!running.RemoveRoute(amsNetId, ipAddress, out bool wasLast))
+                return;
+
+            if (wasLast)
+            {
+                // The router has stopped: the next route starts a new host.
+                lock (this.sync)
+                {
+                    if (this.worker == running)
+                        this.worker = null;
+                }
+            }
+
+            log?.Create().Level(LogLevel.Info).Text(this.ToString).Text(TextData.RouteRemoved + (wasLast ? ", " + TextData.RouterStopped : string.Empty)).Write();
         }
 
         private async Task RunBuilderHost(string amsNetId, string ipAddress)
