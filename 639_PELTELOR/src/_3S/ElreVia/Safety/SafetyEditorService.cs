@@ -68,7 +68,7 @@ namespace _3S.ElreVia.Safety
 	#region class SafetyAutoDeclareService
 
 	[TypeGuid("{1511FE07-A874-4377-9ADC-E4179EB2FEC6}")]
-	public class SafetyAutoDeclareService : ISafetyAutoDeclareService, _3S.ElreVia.AutoDeclare.IAutoDeclareService
+	public class SafetyAutoDeclareService : ISafetyAutoDeclareService, PELTELOR.ElreVia.AutoDeclare.IAutoDeclareService
 	{
 		
 		#region IAutoDeclareService Members

@@ -21,7 +21,7 @@ namespace PELTELOR.ElreVia.Safety.GVL
 	/// This type guid identifies the factory and should stay the same.
 	/// </summary>
 	[PELTELOR.ElreVia.Core.Components.TypeGuid("{E9B2E86C-4C7A-486e-B30A-93877CA3D4AA}")]
-	[PELTELOR.ElreVia.Core.StorageVersion("3.4.4.70")]
+	[PELTELOR.ElreVia.Core.Components.StorageVersion("3.4.4.70")]
 	public class GVLEditorFactory : IModelessEditorViewFactory
 	{
 		#region IEditorViewFactory Members

@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.Safety.LogicalIO
 		/// With no diff the rows are rebuilt from the entries; with a diff the existing view rows
 		/// are kept and only their entries are swapped, so row count and order must already match.
 		/// </summary>
-		internal void Refill(PELTELOR.ElreVia.ProjectCompare.IDiffItem[] diff)
+		internal void Refill(_3S.ElreVia.ProjectCompare.IDiffItem[] diff)
 		{
 			ISafetyCommunicationParametersObject lio = _editor.Object;
 			ISafetyLogicalIOParamEntry[] aEntries = lio.TableEntries.ToArray();
@@ -68,7 +68,7 @@ namespace PELTELOR.ElreVia.Safety.LogicalIO
 						}
 						else
 						{
-							PELTELOR.ElreVia.ProjectCompare.IDiffItem item = diff[i];
+							_3S.ElreVia.ProjectCompare.IDiffItem item = diff[i];
 							switch (item.DiffState)
 							{
 								// A one-sided entry would mean the row sets differ, which the

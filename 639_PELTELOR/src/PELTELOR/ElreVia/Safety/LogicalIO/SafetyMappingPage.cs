@@ -297,7 +297,7 @@ public class SafetyMappingPage : AbstractSafetyLogicalIOPage,
 
     object[] newEntries = ((ISafetyMappingObject) _mapObjectCurrent).TableEntries.ToArray();
     object[] oldEntries = ((ISafetyMappingObject) e.OldCodeObject).TableEntries.ToArray();
-    PELTELOR.ElreVia.ProjectCompare.IDiffItem[] diffItems =
+    _3S.ElreVia.ProjectCompare.IDiffItem[] diffItems =
       EditorsCommon.DetermineDiff(newEntries, oldEntries, new SafetyMappingEntryComparer());
     _modelMapping.Refill(diffItems);
     Compare(e.OldCodeObject);

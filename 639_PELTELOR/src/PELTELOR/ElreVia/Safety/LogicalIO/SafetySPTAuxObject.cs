@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.Safety.Test;
 using PELTELOR.ElreVia.SafetyEditor.OnlineDownload;
 using PELTELOR.ElreVia.SafetyEditor.CodeFormat;

@@ -13,7 +13,6 @@ using PELTELOR.ElreVia.Core.Messaging;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.Core.Framework;
 using PELTELOR.ElreVia.Controls.Controls;
-using ObjectGroups = PELTELOR.ElreVia.Core.Objects.ObjectGroups;
 using PELTELOR.ElreVia.Safety.VarDecl;
 using PELTELOR.ElreVia.SafetyEditor;
 

@@ -11,13 +11,13 @@ namespace PELTELOR.ElreVia.Safety.NetVar
 	/// The type GUID identifies this extension and must stay stable.
 	/// </summary>
 	[TypeGuid("{857E43A6-1109-45A0-AD66-00E1731DBDCC}")]
-	public class SafetyNVLNavigatorControlExtension : PELTELOR.ElreVia.NavigatorControl.INavigatorControlExtension
+	public class SafetyNVLNavigatorControlExtension : _3S.ElreVia.NavigatorControl.INavigatorControlExtension
 	{
 		public SafetyNVLNavigatorControlExtension()
 		{
 		}
 
-		public PELTELOR.ElreVia.NavigatorControl.NavigatorControlFilterCallback GetAdditionalFilterCallback(PELTELOR.ElreVia.NavigatorControl.INavigatorControl control)
+		public _3S.ElreVia.NavigatorControl.NavigatorControlFilterCallback GetAdditionalFilterCallback(_3S.ElreVia.NavigatorControl.INavigatorControl control)
 		{
 			return null;
 		}
@@ -25,12 +25,12 @@ namespace PELTELOR.ElreVia.Safety.NetVar
 		/// <summary>
 		/// Always supplies a renderer; it only changes the label of NVL receiver and sender nodes.
 		/// </summary>
-		public PELTELOR.ElreVia.NavigatorControl.NavigatorRenderingCallback GetAdditionalRenderingCallback(PELTELOR.ElreVia.NavigatorControl.INavigatorControl control)
+		public _3S.ElreVia.NavigatorControl.NavigatorRenderingCallback GetAdditionalRenderingCallback(_3S.ElreVia.NavigatorControl.INavigatorControl control)
 		{
-			return new PELTELOR.ElreVia.NavigatorControl.NavigatorRenderingCallback(RenderingCallback);
+			return new _3S.ElreVia.NavigatorControl.NavigatorRenderingCallback(RenderingCallback);
 		}
 
-		private static void RenderingCallback(PELTELOR.ElreVia.NavigatorControl.INavigatorControl control, IMetaObjectStub metaObjectStub, object data, ref string stText, ref Color foreColor, ref Color backColor, ref FontStyle fontStyle, ref Icon[] decoratingIcons)
+		private static void RenderingCallback(_3S.ElreVia.NavigatorControl.INavigatorControl control, IMetaObjectStub metaObjectStub, object data, ref string stText, ref Color foreColor, ref Color backColor, ref FontStyle fontStyle, ref Icon[] decoratingIcons)
 		{
 			if (typeof(ISafetyNVLReceiverObject).IsAssignableFrom(metaObjectStub.ObjectType))
             {

@@ -143,9 +143,9 @@ namespace PELTELOR.ElreVia.Safety.NetVar
 
         #region Properties
 
-        internal _3S.ElreVia.SafetyChecker.CodeChecker.CodeClass CodeClass
+        internal PELTELOR.ElreVia.SafetyChecker.CodeChecker.CodeClass CodeClass
         {
-            get { return _3S.ElreVia.SafetyChecker.CodeChecker.CodeClass.Undefined; }
+            get { return PELTELOR.ElreVia.SafetyChecker.CodeChecker.CodeClass.Undefined; }
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.Safety.NetVar
 	using PELTELOR.ElreVia.AutoDeclareAspect;
 	
 
-	public class SafetyNVLDeclEntryComparer : PELTELOR.ElreVia.ProjectCompare.IDiffComparer
+	public class SafetyNVLDeclEntryComparer : _3S.ElreVia.ProjectCompare.IDiffComparer
 	{
 		public SafetyNVLDeclEntryComparer()
 		{

@@ -24,7 +24,7 @@ using PELTELOR.ElreVia.SafetyChecker.CodeChecker;
 using _3S.ElreVia.Safety.Test;
 
 
-namespace _3S.ElreVia.Safety.Application
+namespace PELTELOR.ElreVia.Safety.Application
 {
     /// <summary>
     /// implements SAFETY application object in SAFETY database plugin
@@ -34,8 +34,8 @@ namespace _3S.ElreVia.Safety.Application
     #region include interface ISafetyCodeProvider
     // 2006/06/29: added interface ISafetyCodeProvider for implementation of new dependancy
     // resolution mechanism in SafeChecker PlugIn
-    , _3S.ElreVia.SafetyChecker.ISafetyCodeProvider2
-    , _3S.ElreVia.SafetyChecker.ISafetyCodeProvider
+    , PELTELOR.ElreVia.SafetyChecker.ISafetyCodeProvider2
+    , PELTELOR.ElreVia.SafetyChecker.ISafetyCodeProvider
     #endregion include interface ISafetyCodeProvider
     #region include interface ISafetyLogicalIOCodeManager.
     // 2006/10/20: added interface ISafetyLogicalIOCodeManager for implementation of new

@@ -142,6 +142,12 @@ namespace _3S.ElreVia.Safety.Application
       return MonitoringUtil.PlaceHolder;
     }
 
+    /// <summary>The first version's form: the value of a variable registered by its instance path.</summary>
+    public object GetMonitoringValue(long lUiId, ulong ulCurrentCycle, ISafetyMonitoringTag tag)
+    {
+      return this.GetMonitoringValue(lUiId, ulCurrentCycle, tag, null);
+    }
+
     /// <summary>
     /// Registers a register or instance for monitoring.  This ID represents the ID for the
     /// application monitoring.<br/>

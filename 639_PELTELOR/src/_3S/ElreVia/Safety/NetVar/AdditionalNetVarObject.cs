@@ -1,4 +1,4 @@
-using _3S.ElreVia.GVLObject;
+using PELTELOR.ElreVia.GVLObject;
 using PELTELOR.ElreVia.NVLObject;
 using System;
 

@@ -22,7 +22,7 @@ namespace _3S.ElreVia.Safety.NetVar
 	using PELTELOR.ElreVia.PlcLogicObject;
 	using PELTELOR.ElreVia.SafetyEditor;
 	using PELTELOR.ElreVia.CoreSafety;
-	using _3S.ElreVia.GVLObject;
+	using PELTELOR.ElreVia.GVLObject;
 	using PELTELOR.ElreVia.Core.TargetSettings;
 	using PELTELOR.ElreVia.SafetyEditor.TargetSettings;
 
