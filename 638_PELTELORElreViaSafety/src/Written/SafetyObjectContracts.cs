@@ -13,6 +13,30 @@ namespace PELTELOR.ElreVia.Safety
    [ReleasedInterface]
    public interface ISafetyCodeObject : IObject
    {
+      /// <summary>The object's safety code.</summary>
+      byte[] Code { get; set; }
+
+      /// <summary>Writes the object's code from its content.</summary>
+      void GenerateCode();
+
+      /// <summary>Rebuilds the object's content from its code.</summary>
+      void BuildObjectFromCode();
+
+      /// <summary>Whether the object's presentation still matches its code.</summary>
+      bool CheckPresentationBaseConsistency();
+
+      uint ContentCRC { get; }
+
+      uint OverallCRC { get; }
+
+      string ObjectName { get; }
+
+      string ObjectVersion { get; }
+
+      string ObjectComment { get; }
+
+      /// <summary>The object's properties as printed.</summary>
+      System.Collections.Generic.List<string> PropertiesForPrinting { get; }
    }
 
    /// <summary>The implementation (body) of a safety POU.</summary>
@@ -33,6 +57,19 @@ namespace PELTELOR.ElreVia.Safety
    [ReleasedInterface]
    public interface ISafetyDeclarationTableEntry
    {
+      long Id { get; }
+
+      string Name { get; }
+
+      string Type { get; }
+
+      string Scope { get; }
+
+      string InitialValue { get; }
+
+      string Comment { get; }
+
+      bool OutCommented { get; }
    }
 
    /// <summary>Declares the unknown identifiers of a safety editor.</summary>

@@ -1,23 +1,122 @@
 // The safety application's own contracts that its objects, editors and pages name and no part declares: written
-// from their callers, with only the members they call.
+// from their callers, with only the members they call (the logical I/O mapping and parameter objects and their
+// entries, the NVL network configuration, the application's logical I/O code manager).
+using System.Collections.Generic;
+using PELTELOR.ElreVia.DeviceEditor;
+
 namespace PELTELOR.ElreVia.Safety
 {
    public interface ISafetyLogicalIOCodeManager { }
    public interface ISafetyAppearanceManager { }
    public interface ISafetyGVLObject { }
-   public interface ISafetyCommunicationParametersObject { }
-   public interface ISafetyLogicalIOMappingEntry { }
-   public interface ISafetyLogicalIOMappingEntry3 : ISafetyLogicalIOMappingEntry { }
-   public interface ISafetyLogicalIOParamEntry { }
+
+   /// <summary>The communication (protocol) parameters of a logical I/O object.</summary>
+   public interface ISafetyCommunicationParametersObject
+   {
+      List<ISafetyLogicalIOParamEntry> TableEntries { get; }
+   }
+
+   /// <summary>One line of a logical I/O object's mapping table.</summary>
+   public interface ISafetyLogicalIOMappingEntry
+   {
+      long Id { get; }
+
+      bool IsRootEntry { get; }
+
+      List<ISafetyLogicalIOMappingEntry> Children { get; }
+
+      string MappingVariable { get; }
+
+      string MappingChannel { get; }
+
+      string MappingType { get; }
+   }
+
+   public interface ISafetyLogicalIOMappingEntry3 : ISafetyLogicalIOMappingEntry
+   {
+      string MappingUnit { get; }
+
+      string MappingComment { get; }
+
+      string MappingUserComment { get; }
+   }
+
+   /// <summary>One line of a logical I/O object's parameter table.</summary>
+   public interface ISafetyLogicalIOParamEntry
+   {
+      long Id { get; }
+
+      string ParameterName { get; }
+
+      string ParameterValue { get; }
+
+      bool ShowEntry { get; }
+
+      bool ReadOnly { get; }
+
+      string ParameterSymbolicValue { get; }
+
+      List<string> SymbolicValues { get; }
+
+      string ParameterComment { get; }
+
+      string ParameterUnit { get; }
+   }
+
    public interface ISafetyLogicalIOParamEntry2 : ISafetyLogicalIOParamEntry { }
-   public interface ISafetyMappingObject { }
+
+   /// <summary>The mapping of a logical I/O object: its stack, instances and mapping table.</summary>
+   public interface ISafetyMappingObject
+   {
+      string StackName { get; }
+
+      string StackType { get; }
+
+      List<string> InstanceTypes { get; }
+
+      List<string> InstanceNames { get; }
+
+      List<ISafetyLogicalIOMappingEntry> TableEntries { get; }
+   }
+
    public interface ISafetyMappingObject2 : ISafetyMappingObject { }
    public interface ISafetyMappingObject3 : ISafetyMappingObject2 { }
    public interface ISafetyMappingObject4 : ISafetyMappingObject3 { }
-   public interface ISafetyMappingObject5 : ISafetyMappingObject4 { }
-   public interface ISafetyMappingObject6 : ISafetyMappingObject5 { }
+
+   public interface ISafetyMappingObject5 : ISafetyMappingObject4
+   {
+      void SetNewMappingType(long lEntryId, string newType);
+   }
+
+   public interface ISafetyMappingObject6 : ISafetyMappingObject5, ISafetyCodeObject
+   {
+      IConnectorEditor ConnEditor { get; }
+
+      void CreateMapping(long lEntryId, string stMappingVariable);
+
+      void RemoveMapping(long lEntryId);
+
+      void ResetMapping();
+
+      void SetMappingTypeSafeUnsafe(long lEntryId, bool safe);
+
+      void SetMappingUserComment(long lEntryId, string stUserComment);
+
+      List<List<string>> MappingForPrinting { get; }
+
+      List<List<string>> InstancesForPrinting { get; }
+   }
+
    public interface ILogicalObjectRequired { }
-   public interface INetVarListIdentifierPair { }
+
+   /// <summary>The even and odd list identifiers of a safety network variable list.</summary>
+   public interface INetVarListIdentifierPair
+   {
+      string ListIdentifierEven { get; }
+
+      string ListIdentifierOdd { get; }
+   }
+
    public interface INetVarNetworkConfigItem { }
    public delegate void CodeObjectChangedEventHandler(object sender, CodeObjectChangedEventArgs e);
    public class CodeObjectChangedEventArgs : System.EventArgs { }
