@@ -19,7 +19,7 @@ namespace PELTELOR.ElreVia.Safety
    /// <summary>One line of a logical I/O object's mapping table.</summary>
    public interface ISafetyLogicalIOMappingEntry
    {
-      long Id { get; }
+      long Id { get; set; }
 
       bool IsRootEntry { get; }
 
