@@ -473,6 +473,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       AND = And, EQ = Eq, NE = Ne, GE = Ge, GT = Gt, GreaterEqual = Ge, LessEqual = Le, LessThan = Lt, FB_ACTION = fbaction, ActionImplementation = fbaction, FB_METHOD = Methoddecl,
       Funcblock = function_block, FunctionBlockDeclaration = FbDeclaration, FunctionDeclaration = FUNCTION, ProgramDeclaration = PrgDeclaration, InterfaceDeclaration = Interface,
       OP_FUNCTIONCALL = functioncall, OP_METHODCALL = methodcall, OP_GVL = GlobalVariableList, OP_STRUCT = Struct, PROPERTY = Property,
+      // The names the safety NWL implementation (639) builds its networks' language model with.
+      LogNeg = Not, NormalAssign = BECOMES, Output = ASSIGNOUT, Reset = ASSIGNRESET, Set = ASSIGNSET, FUNCTION_CALL = functioncall, METHOD_OR_FB_CALL = methodcall,
       Star = Asterisk, Unknown = 740, ArrayCoord = 741, AspectDeclaration = 742, CurrentLocation = 743, DataType = 744, Declaration = 745, Extends = 746,
       Implements = 747, Object = 748, SUBPROGRAM = 749, Super = 750, This = 751, W = 752, Z = 753,
       // The IEC standard function blocks that the NWL object's PLCopenXML export (595) writes as blocks.

@@ -69,6 +69,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Temporary = Temp,
       // Read by the IEC text editor's quick tips (506).
       VAR_IN_OUT = Inout,
+      // Read by the safety NWL implementation (639): the block of a network's implicit variables.
+      Out = Output,
       // Named by the OPC UA data model (479).
       VAR = Local, VARFLAG_Global = Global, PERSISTENT = 200,
       // Read by the OPC UA symbol publishing (487).

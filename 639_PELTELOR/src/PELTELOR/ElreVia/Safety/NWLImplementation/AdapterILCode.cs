@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using PELTELOR.ElreVia.Core.Compiler;
 using PELTELOR.ElreVia.Safety.NWLObject;
 using ST.Core.Ast.Tokens;
@@ -12,6 +13,14 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
     {
         public AdapterILCode ( ) 
         {
+        }
+
+        /// <summary>
+        /// As the snippets are empty, no implicit variable is declared for them: the list is empty.
+        /// </summary>
+        public IList<ImplicitVariable> GetImplicitVariables(INetworkWithIL inwil)
+        {
+            return new List<ImplicitVariable>();
         }
 
         /// <summary>
