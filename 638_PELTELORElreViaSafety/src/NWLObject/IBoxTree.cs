@@ -329,7 +329,10 @@ namespace PELTELOR.ElreVia.Safety.NWLObject
     Reset = 3,
 
     /// <summary>The name the safety network (639) gives the state with neither set nor reset.</summary>
-    Normal = None
+    Normal = None,
+
+    /// <summary>A falling edge on the item, which the safety type provider (639) tells from the others.</summary>
+    EdgeFalling = 5100
   }
 
 }

@@ -34,7 +34,10 @@ namespace PELTELOR.ElreVia.Safety.NWLObject
         /// leaves the existing values unchanged.
         /// </summary>
         [ReleasedEnumMember]
-        IL
+        IL,
+
+        /// <summary>The name the safety type provider (639) gives the ladder view.</summary>
+        SZEBOX = LD
     }
 
     /// <summary>
@@ -75,6 +78,12 @@ namespace PELTELOR.ElreVia.Safety.NWLObject
         /// </summary>
         [ReleasedEnumMember]
         PreferDeclaration, 
+
+        // The names the safety type provider (639) gives the four modes.
+        UseEmbeddedTypesOnly = Embedded,
+        UseDeclaredTypesOnly = Declaration,
+        UseEmbeddedTypesFirstThenDeclared = PreferEmbedded,
+        UseDeclaredTypesFirstThenEmbedded = PreferDeclaration,
     }
 
     /// <summary>
