@@ -27,7 +27,9 @@ namespace PELTELOR.ElreVia.TaskConfig
       // The names the online manager (481) reads.
       Cycle = Cyclic,
       // The EtherCAT editor's (035) name of an externally triggered task.
-      External = ExternalEvent
+      External = ExternalEvent,
+      // The kind of a motion task, which the motion-and-logic plug-in (624) reads.
+      Motion = 5300
    }
 
    [ReleasedInterface]

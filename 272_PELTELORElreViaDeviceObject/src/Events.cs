@@ -1049,6 +1049,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 		Write_Parameter = Write,
 		readWrite = ReadWrite,
 		ReadWriteAccess = ReadWrite,
+		// The motion-and-logic plug-in's (624) names.
+		AC_ALL = ReadWrite,
+		AC_BROWSE = Read,
 	}
 
 	/// <summary>
@@ -1134,7 +1137,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 		input = Input,
 		INPUT = Input,
 		output = Output,
-		OUTPUT = Output
+		OUTPUT = Output,
+		// The motion-and-logic plug-in's (624) names: a plain parameter, and the input and output channels.
+		CT_ADRESS = None,
+		CT_PROCESS_IMAGE = Input,
+		CT_CYCLICREADWRITE = Output
 	}
 
 	/// <summary>
@@ -1200,7 +1207,10 @@ namespace PELTELOR.ElreVia.DeviceObject
 		mastership = Parent,
 		parent = Parent,
 		Slave = Child,
-		eChild = Child
+		eChild = Child,
+		// The motion-and-logic plug-in's (624) names.
+		CR_HOST = Parent,
+		CR_MODULE = Child
 	}
 
 	/// <summary>

@@ -1,20 +1,20 @@
 using System;
 using System.Security.Cryptography;
 
-using _3S.ElreVia;
-using _3S.ElreVia.Compiler;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.ObjectManagerUtilities;
-using _3S.ElreVia.ScriptEngine;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Compiler;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.ScriptEngine;
+using PELTELOR.ElreVia.Utilities;
 
 using Lanrovel.PlcDesigner.Essential.Contracts;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Contracts;

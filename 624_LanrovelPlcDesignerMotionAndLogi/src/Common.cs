@@ -1,10 +1,10 @@
 using System;
 using System.Collections;
 
-using _3S.ElreVia;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Utilities;
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin
 {

@@ -2,14 +2,14 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.Compiler;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Engine;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Compiler;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Engine;
 
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin
@@ -341,7 +341,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin
                 IParameter12 actParam;
                 actParam = (IParameter12)Axis.HostParameterSet.GetParameter(ParamIdx);
                 if ((actParam.Value != stValue) ||
-                    (actParam.ParamType != stType) ||
+                    (((IParameter15)actParam).ParamType != stType) ||
                     (actParam.VisibleName != stName) ||
                     (actParam.ChannelType != ChannelType.CT_ADRESS) ||
                     (actParam.GetAccessRight(true) != AccessRight.AC_ALL) ||

@@ -1,16 +1,17 @@
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Utilities;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.ScriptEngine;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Utilities;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.ScriptEngine;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
 using Lanrovel.PlcDesigner.Essential.Contracts;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Contracts;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
@@ -28,7 +29,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin
         {
             // Injection runs in the constructor, so every provider property is set before the new
             // instance is returned.
-            ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
+            PELTELOR.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
         }
 
         /// <summary>

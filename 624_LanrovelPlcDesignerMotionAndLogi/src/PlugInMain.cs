@@ -1,16 +1,16 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.TaskConfig;
-using _3S.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.ApplicationObject;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.FASTProfiles;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.MotionNode;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore;
@@ -36,7 +36,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin
             // Walks backwards so RemoveAt does not shift the indexes of entries not yet visited.
             for (int i = e.ObjectsToPaste.Count - 1; i >= 0; i--)
             {
-                var pastedObject = e.ObjectsToPaste[i] as IPastedObject;
+                var pastedObject = e.ObjectsToPaste[i] as IPastedObject2;
                 if (pastedObject == null) continue;
 
                 // Skip if it's not what we are interested in.
@@ -170,7 +170,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin
         {
             // If the object is being pasted (copying & pasting
             // a device for example) skip all the processing below.
-            var eventArgs = e as ObjectAddedEventArgs;
+            var eventArgs = e as ObjectAddedEventArgs2;
             // Pasted objects keep the properties they were copied with. Processing them again
             // would re-initialise them.
             if (eventArgs.PastedObject != null)

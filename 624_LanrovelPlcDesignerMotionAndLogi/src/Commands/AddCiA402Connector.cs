@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Utilities;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.AddMotionConnector;
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Commands
@@ -32,7 +32,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Commands
             return "";
         }
 
-        public override string ChooseAndCreateConnector(int iType, int iConnectorNo, _3S.ElreVia.DeviceObject.IDeviceObject Dev, out bool AddMotionReference, out string MotionReferenceDefaultName)
+        public override string ChooseAndCreateConnector(int iType, int iConnectorNo, PELTELOR.ElreVia.DeviceObject.IDeviceObject Dev, out bool AddMotionReference, out string MotionReferenceDefaultName)
         {
             AddMotionReference = false;
             MotionReferenceDefaultName = "";

@@ -1,4 +1,4 @@
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore;
 using System.Collections.Generic;
 using System.IO;
@@ -431,7 +431,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.DevDescCustomItems
         }
     }
 
-    internal class SoftMotionDeviceIdentification : _3S.ElreVia.Core.Device.IDeviceIdentification
+    internal class SoftMotionDeviceIdentification : PELTELOR.ElreVia.Core.Device.IDeviceIdentification
     {
         public SoftMotionDeviceIdentification(string id, int type, string version, string defaultInstanceName)
         {

@@ -1,7 +1,7 @@
 #region Using directives
 
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 using System;
 using System.ComponentModel;
 using System.Drawing;

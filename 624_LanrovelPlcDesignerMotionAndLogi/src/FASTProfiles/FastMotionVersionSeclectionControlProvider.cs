@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.VersionCompatibilityManager;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.VersionCompatibilityManager;
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.FASTProfiles
 {

@@ -3,9 +3,9 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 using System.IO;
-using _3S.ElreVia.WorkspaceObject;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.WorkspaceObject;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Components;
 using System;
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.FASTProfiles

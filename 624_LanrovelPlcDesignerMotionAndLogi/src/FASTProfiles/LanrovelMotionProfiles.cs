@@ -2,18 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.WorkspaceObject;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.WorkspaceObject;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.IniFiles;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.IniFiles;
 using System.Linq;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.FASTProfiles
 {

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.LibManObject;
-using Options=_3S.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.LibManObject;
+using Options=PELTELOR.ElreVia.Core.Options;
 
-using _3S.ElreVia.Controls;
-using Utilities = _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Controls;
+using Utilities = PELTELOR.ElreVia.Utilities;
 using System.Windows.Forms;
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.FASTProfiles
@@ -287,7 +287,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.FASTProfiles
 		}
 		
 		
-		public static Boolean IsMotionDevice(_3S.ElreVia.Core.Device.IDeviceIdentification id)
+		public static Boolean IsMotionDevice(PELTELOR.ElreVia.Core.Device.IDeviceIdentification id)
 		{
 			// A device counts as a motion device only when its identification type is exactly
 			// 4096.
@@ -305,7 +305,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.FASTProfiles
 			{
 				IMetaObjectStub tmp = GetStub(nProj, gdApp);
 				
-				return typeof(_3S.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(tmp.ObjectType) && OptionHelper.IsMotionDevice(GetParentDevice(tmp));
+				return typeof(PELTELOR.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(tmp.ObjectType) && OptionHelper.IsMotionDevice(GetParentDevice(tmp));
 			}
 			
 			return false;

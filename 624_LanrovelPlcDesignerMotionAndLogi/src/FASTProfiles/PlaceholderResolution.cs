@@ -1,12 +1,12 @@
 using System;
 using System.Diagnostics;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.TargetSettings;
 using FR = Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.FASTProfiles.FASTProfileResource;
 
-using Utilities = _3S.ElreVia.Utilities;
+using Utilities = PELTELOR.ElreVia.Utilities;
 
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.FASTProfiles

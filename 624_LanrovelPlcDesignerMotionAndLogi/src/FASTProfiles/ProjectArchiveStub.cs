@@ -1,6 +1,6 @@
 using System.IO;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.ProjectArchive;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.ProjectArchive;
 using System.Diagnostics;
 using System.Collections.Generic;
 using System;

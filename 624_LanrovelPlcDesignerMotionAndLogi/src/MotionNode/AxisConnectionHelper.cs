@@ -4,24 +4,21 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
-using _3S.ElreVia;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Device;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Application;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.TargetSettings;
-using _3S.ElreVia.IniFile;
-using _3S.ElreVia.Engine;
-using _3S.ElreVia.Core.MessageService;
-using _3S.SystemInstances;
-using _3S.ElreVia.UndoManager;
-using _3S.ElreVia.ProjectArchive;
-using _3S.ElreVia.VersionCompatibilityManager;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Application;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.TargetSettings;
+using PELTELOR.ElreVia.Engine;
+using PELTELOR.ElreVia.Core.MessageService;
+using PELTELOR.ElreVia.UndoManager;
+using PELTELOR.ElreVia.ProjectArchive;
+using PELTELOR.ElreVia.VersionCompatibilityManager;
+using PELTELOR.ElreVia.DeviceEditor;
 using System.IO;
 using Microsoft.CSharp;
 using System.CodeDom.Compiler;
@@ -339,7 +336,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.MotionNode
         /// </summary>
         private void CollectAvailableMotionAxis(bool validate)
         {
-            int nprojHandle = _3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            int nprojHandle = PELTELOR.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle;
             List<Guid> AllPLCs = new List<Guid>();
             // The keys are copied first because the table is changed while the found controllers
             // are struck off this copy.
@@ -555,10 +552,10 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.MotionNode
         /// </summary>
         public static void CleanMotionAxis(List<Guid> AddedDevices)
         {
-            System.Guid appGuid = _3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.ActiveApplication;
+            System.Guid appGuid = PELTELOR.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.ActiveApplication;
             if (appGuid != System.Guid.Empty)
             {
-                int nProjectHandle = _3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle;
+                int nProjectHandle = PELTELOR.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle;
                 IMetaObject mob = SystemInstances.ObjectMgr.GetObjectToRead(nProjectHandle, appGuid);
                 if (mob == null)
                     return;
@@ -633,7 +630,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.MotionNode
             bool dirty = false;
             if (DevPlcObjectGuid != System.Guid.Empty)
             {
-                int nProjectHandle = _3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle;
+                int nProjectHandle = PELTELOR.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle;
                 IMetaObject mob = SystemInstances.ObjectMgr.GetObjectToRead(nProjectHandle, DevPlcObjectGuid);
                 if (mob == null) return;
                 IDeviceObject dev = mob.Object as IDeviceObject;
@@ -1053,11 +1050,11 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.MotionNode
         /// Places each sub-object at the position the parent reports for it. The array length
         /// equals the number of sub-objects.
         /// </summary>
-        public static Guid[] GetOrderedSubGuids(_3S.ElreVia.Core.Objects.IMetaObject mob)
+        public static Guid[] GetOrderedSubGuids(PELTELOR.ElreVia.Core.Objects.IMetaObject mob)
         {
             Guid[] SubGuids = mob.SubObjectGuids;
             Guid[] SortedGuids = new Guid[SubGuids.Length];
-            _3S.ElreVia.Core.Objects.IOrderedSubObjects orderedSubs = mob.Object as _3S.ElreVia.Core.Objects.IOrderedSubObjects;
+            PELTELOR.ElreVia.Core.Objects.IOrderedSubObjects orderedSubs = mob.Object as PELTELOR.ElreVia.Core.Objects.IOrderedSubObjects;
             if (orderedSubs != null)
             {
                 foreach (Guid subGuid in SubGuids)

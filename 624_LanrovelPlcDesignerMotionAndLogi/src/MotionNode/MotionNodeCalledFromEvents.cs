@@ -1,32 +1,21 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Components;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
-using _3S.ElreVia.Core.Reporting;
-using _3S.ElreVia.Core.LanguageModelView;
-using _3S.ElreVia.Core.ProjectStructure;
-using _3S.ElreVia.Core.ErrorHandling;
-using _3S.ElreVia.TextDocumentView;
-using _3S.ElreVia.LibraryManagerView.Reporting;
-using _3S.ElreVia.LibraryManagerView;
-using _3S.ElreVia.Core.UI;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.Build;
-using _3S.ElreVia.VarDeclarationView;
-using _3S.ElreVia.Core.ConfigDescription;
-using _3S.ElreVia.Core.Reflection;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Plugins;
-using _3S.ElreVia.Compiler;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Dependency;
-using _3S.ElreVia.Core.xml;
-using _3S.ElreVia;
-using _3S.ElreVia.Controls.Control;
-using _3S.ElreVia.Utils.Data;
+using PELTELOR.ElreVia.Core.Reporting;
+using PELTELOR.ElreVia.Core.ProjectStructure;
+using PELTELOR.ElreVia.Core.ErrorHandling;
+using PELTELOR.ElreVia.Core.UI;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Build;
+using PELTELOR.ElreVia.Core.Reflection;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Compiler;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -261,11 +250,11 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.MotionNode
     /// whether it is hidden.
     /// </summary>
     [TypeGuid("{92D930B2-03D1-4663-8C08-304D037E0F33}")]
-    public class FilterDevice : _3S.ElreVia.DeviceObject.IDeviceCatalogueFactory2
+    public class FilterDevice : PELTELOR.ElreVia.DeviceObject.IDeviceCatalogueFactory2
     {
         #region IDeviceCatalogueFactory2 Members
 
-        public bool Match(_3S.ElreVia.Core.Objects.IMetaObjectStub mos, _3S.ElreVia.DeviceObject.IDeviceDescription devdesc, _3S.ElreVia.DeviceObject.IRepositorySource source, out bool bDoNotShowDevice, _3S.ElreVia.DeviceObject.AddDeviceContext context)
+        public bool Match(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub mos, PELTELOR.ElreVia.DeviceObject.IDeviceDescription devdesc, PELTELOR.ElreVia.DeviceObject.IRepositorySource source, out bool bDoNotShowDevice, PELTELOR.ElreVia.DeviceObject.AddDeviceContext context)
         {
             // Old drive types are always hidden, except the virtual type with ID "1028 0101", for
             // which the factory does not decide (false), leaving it to the default catalogue
@@ -319,7 +308,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.MotionNode
         /// <summary>
         /// Older interface overload; forwards with the zero context value.
         /// </summary>
-        public bool Match(_3S.ElreVia.Core.Objects.IMetaObjectStub mos, _3S.ElreVia.DeviceObject.IDeviceDescription devdesc, _3S.ElreVia.DeviceObject.IRepositorySource source, out bool bDoNotShowDevice)
+        public bool Match(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub mos, PELTELOR.ElreVia.DeviceObject.IDeviceDescription devdesc, PELTELOR.ElreVia.DeviceObject.IRepositorySource source, out bool bDoNotShowDevice)
         {
             return Match(mos, devdesc, source, out bDoNotShowDevice, 0);
         }
@@ -352,7 +341,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.MotionNode
             return new _3S.ElreVia.NavigatorControl.NavigatorRenderingCallback(OnNavigatorRenderingCallback);
         }
 
-        public void OnNavigatorRenderingCallback(_3S.ElreVia.NavigatorControl.INavigatorControl control, _3S.ElreVia.Core.Objects.IMetaObjectStub metaObject, object data, ref string stText, ref System.Drawing.Color foreColor, ref System.Drawing.Color backColor, ref System.Drawing.FontStyle fontStyle, ref System.Drawing.Icon[] decoratingIcons)
+        public void OnNavigatorRenderingCallback(_3S.ElreVia.NavigatorControl.INavigatorControl control, PELTELOR.ElreVia.Core.Objects.IMetaObjectStub metaObject, object data, ref string stText, ref System.Drawing.Color foreColor, ref System.Drawing.Color backColor, ref System.Drawing.FontStyle fontStyle, ref System.Drawing.Icon[] decoratingIcons)
         {
         }
 
@@ -364,10 +353,10 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.MotionNode
         /// <summary>
         /// Returns false to hide an object from the project tree.
         /// </summary>
-        public bool OnNavigatorControlFilterCallback(_3S.ElreVia.NavigatorControl.INavigatorControl control, _3S.ElreVia.Core.Objects.IMetaObjectStub metaObject, object data)
+        public bool OnNavigatorControlFilterCallback(_3S.ElreVia.NavigatorControl.INavigatorControl control, PELTELOR.ElreVia.Core.Objects.IMetaObjectStub metaObject, object data)
         {
             // Objects that are not yet loaded are always shown, so filtering never forces a load.
-            if (typeof(_3S.ElreVia.DeviceObject.IDeviceObject).IsAssignableFrom(metaObject.ObjectType) == true && APEnvironment.ObjectMgr.IsObjectLoaded(metaObject.ProjectHandle, metaObject.ObjectGuid))
+            if (typeof(PELTELOR.ElreVia.DeviceObject.IDeviceObject).IsAssignableFrom(metaObject.ObjectType) == true && APEnvironment.ObjectMgr.IsObjectLoaded(metaObject.ProjectHandle, metaObject.ObjectGuid))
             {
                 IMetaObjectStub metaStub = SystemInstances.ObjectMgr.GetMetaObjectStub(metaObject.ProjectHandle, metaObject.ObjectGuid);
                 IDeviceIdentification devId = null;

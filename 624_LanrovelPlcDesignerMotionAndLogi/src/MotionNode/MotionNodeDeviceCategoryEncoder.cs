@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.DeviceObject;
 using System.Drawing;
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.MotionNode

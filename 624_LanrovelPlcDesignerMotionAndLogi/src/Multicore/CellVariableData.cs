@@ -1,5 +1,5 @@
 using System.Drawing;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
 {

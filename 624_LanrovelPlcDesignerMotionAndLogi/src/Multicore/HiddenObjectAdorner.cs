@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.GVLObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.GVLObject;
 using System;
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore

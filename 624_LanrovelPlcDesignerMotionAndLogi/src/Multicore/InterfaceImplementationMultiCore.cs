@@ -1,4 +1,4 @@
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.TaskConfig;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Contracts;
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore

@@ -1,5 +1,6 @@
 using System.Linq;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
 {
@@ -54,7 +55,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
 			}
 		}
 
-		protected override System.Drawing.Brush GetForeColorBrush(TreeTableViewNode node, int nColumnIndex)
+		protected override System.Drawing.Brush GetForeColorBrush(ITreeTableViewNode node, int nColumnIndex)
 		{
 			// The cell value is cast directly, so every cell drawn by this renderer must hold a
 			// CellVariableData, or the cast throws InvalidCastException.
@@ -64,7 +65,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
 			return new System.Drawing.SolidBrush(cell.ForeColor);
 		}
 
-		protected override System.Drawing.Brush GetBackColorBrush(TreeTableViewNode node, int nColumnIndex)
+		protected override System.Drawing.Brush GetBackColorBrush(ITreeTableViewNode node, int nColumnIndex)
 		{
 			var cell = (CellVariableData)node.CellValues[nColumnIndex];
 			return new System.Drawing.SolidBrush(cell.BackColor);

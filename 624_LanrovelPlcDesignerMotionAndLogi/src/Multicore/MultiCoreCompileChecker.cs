@@ -1,14 +1,12 @@
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.TaskConfig;
-using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore.Contracts;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.TaskConfig;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Properties;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
-using Lanrovel.PlcDesigner.Utilities.Contracts.LanrovelUtilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -211,7 +209,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
                 return true;
             }
 
-            string priorityBusCycleTask = ((_3S.ElreVia.TaskConfig.ITaskObject)taskObj).Priority;
+            string priorityBusCycleTask = ((PELTELOR.ElreVia.TaskConfig.ITaskObject)taskObj).Priority;
             ITaskGroup taskGroup = taskConfig.GetTaskGroup(((ITaskObject5)taskObj).TaskGroup);
 
             //iterate sync tasks - compare only tasks that are not bus cycle tasks and are on same group

@@ -1,7 +1,6 @@
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.TaskConfig;
-using Lanrovel.PlcDesigner.MotionAndLogicDrive.Contracts.Essentials;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.TaskConfig;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Properties;
 using System.Collections.Generic;
 using System.Linq;
@@ -53,14 +52,14 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
                 return Array.Empty<byte>();
             }
 
-            _3S.ElreVia.DeviceObject.IConnector5 etherCatConnector = APEnvironment.LanrovelUtilities.DeviceObjects.GetEtherCatConnector(applicationGuid);
+            PELTELOR.ElreVia.DeviceObject.IConnector5 etherCatConnector = APEnvironment.LanrovelUtilities.DeviceObjects.GetEtherCatConnector(applicationGuid);
             if (etherCatConnector == null)
             {
                 return Array.Empty<byte>();
             }
             // Empty output is returned when there is no application, no EtherCAT connector, or a
             // bus cycle task without the motion property; the controller then gets an empty block.
-            ITaskObject2 busCycleTask = APEnvironment.LanrovelUtilities.Tasks.GetBusCycleTask((_3S.ElreVia.DeviceObject.IConnector9)etherCatConnector);
+            ITaskObject2 busCycleTask = APEnvironment.LanrovelUtilities.Tasks.GetBusCycleTask((PELTELOR.ElreVia.DeviceObject.IConnector9)etherCatConnector);
             // Get bus cycle task and check if it is a motion task
             if (busCycleTask == null || !MultiCoreTaskUtilities.HasMotionProperty(busCycleTask))
             {

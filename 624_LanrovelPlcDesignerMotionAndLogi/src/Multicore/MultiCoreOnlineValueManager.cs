@@ -1,20 +1,17 @@
-using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore.Contracts;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Properties;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
-using Lanrovel.PlcDesigner.Utilities.Contracts.LanrovelUtilities;
-using Lanrovel.PlcDesigner.Utilities.StaticUtilities;
 using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.Xml.XPath;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.TaskConfig;
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
 {

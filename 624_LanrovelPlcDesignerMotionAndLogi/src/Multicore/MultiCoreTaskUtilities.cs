@@ -1,14 +1,12 @@
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Projects;
-using _3S.ElreVia.Core.PropertyStore;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.TaskConfig;
-using _3S.ElreVia.WorkspaceObject;
-using Lanrovel.PlcDesigner.MotionAndLogicDrive.Contracts.Essentials;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Projects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.WorkspaceObject;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -153,12 +151,12 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
         internal static void UpdateTaskObjects(int projectHandle, Guid guid)
         {
             // Does nothing when the guid belongs to no application.
-            List<_3S.ElreVia.ApplicationObject.IApplicationObject> applications = APEnvironment.LanrovelUtilities.Application.GetApplications(guid);
+            List<PELTELOR.ElreVia.ApplicationObject.IApplicationObject> applications = APEnvironment.LanrovelUtilities.Application.GetApplications(guid);
             if (applications.Count == 0)
             {
                 return;
             }
-            foreach (_3S.ElreVia.ApplicationObject.IApplicationObject appObject in applications)
+            foreach (PELTELOR.ElreVia.ApplicationObject.IApplicationObject appObject in applications)
             {
                 List<ITaskObject> multiCoreTasksApp = MultiCoreTaskUtilities.GetMultiCoreTasks(appObject, false);
                 foreach (ITaskObject taskObject in multiCoreTasksApp)

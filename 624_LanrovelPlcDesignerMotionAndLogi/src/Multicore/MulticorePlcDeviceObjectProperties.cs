@@ -1,14 +1,15 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.TaskConfig;
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
 {
     /// <summary>
     /// Multicore settings for plc devices.
     /// </summary>
-    [_3S.ElreVia.Core.Components.TypeGuid("{95BAE8A5-369F-42DF-8E8B-DD71222AE9BD}")]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid("{95BAE8A5-369F-42DF-8E8B-DD71222AE9BD}")]
     [StorageVersion("4.1.1.0")]
     public class MulticorePlcDeviceObjectProperties : GenericObject2, IObjectProperty
     {
@@ -22,7 +23,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
         /// </summary>
         [StorageVersion("4.1.1.0")]
         [DefaultSerialization("isMulticoreAvailable")]
-        [_3S.ElreVia.Core.StorageDefaultValue(false)]
+        [ELREVIA.Objects.Attributes.StorageDefaultValue(false)]
         [DefaultDuplication(DuplicationMethod.Deep)]
         private bool _isMulticoreAvailable;
 

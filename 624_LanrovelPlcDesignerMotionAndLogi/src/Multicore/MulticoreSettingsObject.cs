@@ -1,9 +1,9 @@
 using System;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.TaskConfig;
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
 {

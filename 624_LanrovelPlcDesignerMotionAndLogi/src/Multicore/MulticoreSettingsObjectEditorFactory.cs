@@ -1,6 +1,6 @@
 using System.Drawing;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Properties;
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
@@ -8,7 +8,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
     /// <summary>
     /// Factory for the multicore system configuration.
     /// </summary>
-    [_3S.ElreVia.Core.Components.TypeGuid("{68F67063-F3C7-4F9B-9325-BD95C64A3287}")]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid("{68F67063-F3C7-4F9B-9325-BD95C64A3287}")]
     internal class MulticoreSettingsObjectEditorFactory : IModelessEditorViewFactory
     {
         /// <summary>

@@ -1,9 +1,9 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.TaskConfig;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Properties;
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore

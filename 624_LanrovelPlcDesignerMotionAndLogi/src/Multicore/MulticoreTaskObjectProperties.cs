@@ -1,14 +1,15 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.TaskConfig;
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
 {
     /// <summary>
     /// Multicore settings for tasks.
     /// </summary>
-    [_3S.ElreVia.Core.Components.TypeGuid("{1E0B1DBA-15F4-471D-B2C6-C13599467F19}")]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid("{1E0B1DBA-15F4-471D-B2C6-C13599467F19}")]
     [StorageVersion("4.1.1.0")]
     public class MulticoreTaskObjectProperties : GenericObject2, IObjectProperty
     {
@@ -22,7 +23,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
         /// </summary>
         [StorageVersion("4.1.1.0")]
         [DefaultSerialization("IsSyncTask")]
-        [_3S.ElreVia.Core.StorageDefaultValue(false)]
+        [ELREVIA.Objects.Attributes.StorageDefaultValue(false)]
         [DefaultDuplication(DuplicationMethod.Deep)]
         private bool _isSyncTask;
 

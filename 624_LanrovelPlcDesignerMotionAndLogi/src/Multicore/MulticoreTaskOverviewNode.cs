@@ -1,6 +1,6 @@
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.Objects;
-using Lanrovel.PlcDesigner.MotionAndLogicDrive.Contracts.Essentials;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
+using PELTELOR.ElreVia.Core.Objects;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Properties;
 using System;

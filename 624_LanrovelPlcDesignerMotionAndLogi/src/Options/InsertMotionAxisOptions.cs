@@ -1,7 +1,7 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Utilities;
 
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.MotionNode;
 
@@ -209,7 +209,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Options
                 IMetaObject metaObject = om.GetObjectToModify(projectHandle, GUID_WORKSPACEOBJECT);
                 try
                 {
-                    var workspace = metaObject.Object as _3S.ElreVia.WorkspaceObject.IWorkspaceObject;
+                    var workspace = metaObject.Object as PELTELOR.ElreVia.WorkspaceObject.IWorkspaceObject;
                     using (var stream = new ChunkedMemoryStream())
                     {
                         APEnvironment.OptionStorage.Save(OptionRoot.Project, stream);

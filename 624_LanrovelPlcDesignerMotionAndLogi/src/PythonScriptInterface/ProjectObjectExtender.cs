@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Options;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.ScriptEngine;
-using _3S.ElreVia.ScriptEngine.BasicFunctionality;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.ScriptEngine;
+using PELTELOR.ElreVia.ScriptEngine.BasicFunctionality;
 
 using System.Collections.ObjectModel;
 

@@ -41,7 +41,16 @@ namespace PELTELOR.ElreVia.Core.Objects
       ObjectChanged = DataModify,
       ObjectDeleted = Delete,
       ObjectMoved = NodeMove,
-      SideEffectChanged = 4407
+      SideEffectChanged = 4407,
+      // The motion-and-logic plug-in's (624) names of the actions; a subsequent transformation is its own change.
+      Cut = TreeRemove,
+      Deletion = Delete,
+      Moved = NodeMove,
+      Rename = DataName,
+      ItemAdded = Insert,
+      ItemRemoved = Delete,
+      ItemChanged = DataModify,
+      SubsequentTransformation = 5300
    }
 
    public partial interface IProjectStructure

@@ -53,6 +53,8 @@ namespace PELTELOR.ElreVia.Core.Components
    public interface IProfileInformation
    {
       Profile Profile { get; }
+
+      string ProfileName { get; }
    }
 
    /// <summary>

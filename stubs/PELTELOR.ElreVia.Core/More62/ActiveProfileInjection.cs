@@ -17,6 +17,8 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
       private sealed class ActiveProfileInformation : IProfileInformation
       {
          public Profile Profile => ComponentManager.Singleton.ActiveProfile;
+
+         public string ProfileName => ComponentManager.Singleton.ActiveProfileName;
       }
    }
 }

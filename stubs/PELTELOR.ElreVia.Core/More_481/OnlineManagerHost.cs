@@ -1135,7 +1135,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface ILanguageModelManager31 : ILanguageModelManager30
+   public partial interface ILanguageModelManager31 : ILanguageModelManager30
    {
       bool CanConvertRaw(byte[] raw, IType type, Guid guidApplication, ByteOrder byteOrder);
    }

@@ -6,20 +6,20 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Xml;
 
-using _3S.ElreVia;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Objects;
 
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.MotionNode;
 
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.EcatSlaveSelection
 {
-    public class EcatSlaveSelectionEditor : System.Windows.Forms.UserControl, _3S.ElreVia.DeviceEditor.IEditorPage, _3S.ElreVia.DeviceEditor.IEditorPageAppearance
+    public class EcatSlaveSelectionEditor : System.Windows.Forms.UserControl, PELTELOR.ElreVia.DeviceEditor.IEditorPage, PELTELOR.ElreVia.DeviceEditor.IEditorPageAppearance
     {
-        private _3S.ElreVia.DeviceEditor.IConnectorEditor editor;
+        private PELTELOR.ElreVia.DeviceEditor.IConnectorEditor editor;
         /// <summary>
         /// While true, selection changes come from code rather than the user and are not written
         /// back.
@@ -39,7 +39,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.EcatSlaveSelec
         private int DevType = Common.DEVICE_TYPE_AXIS_CONN;
         private bool IsEncoder;
 
-        public static _3S.ElreVia.Core.Objects.IMetaObjectStub GetApplication(int projectHandle, System.Guid guidObject)
+        public static PELTELOR.ElreVia.Core.Objects.IMetaObjectStub GetApplication(int projectHandle, System.Guid guidObject)
         {
             // An empty guid marks the top of the parent chain, so no application was found.
             if (guidObject == System.Guid.Empty)
@@ -47,9 +47,9 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.EcatSlaveSelec
                 return null;
             }
 
-            _3S.ElreVia.Core.Objects.IMetaObjectStub applicationStub = _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetMetaObjectStub(projectHandle, guidObject);
+            PELTELOR.ElreVia.Core.Objects.IMetaObjectStub applicationStub = PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetMetaObjectStub(projectHandle, guidObject);
 
-            if (!typeof(_3S.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(applicationStub.ObjectType))
+            if (!typeof(PELTELOR.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(applicationStub.ObjectType))
             {
                 // Walks up the parent chain until an application object is reached.
                 return GetApplication(projectHandle, applicationStub.ParentObjectGuid);
@@ -58,7 +58,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.EcatSlaveSelec
             return applicationStub;
         }
 
-        public EcatSlaveSelectionEditor(_3S.ElreVia.DeviceEditor.IConnectorEditor editor, _3S.ElreVia.DeviceObject.IConnector connector)
+        public EcatSlaveSelectionEditor(PELTELOR.ElreVia.DeviceEditor.IConnectorEditor editor, PELTELOR.ElreVia.DeviceObject.IConnector connector)
         {
             InitializeComponent();
 
@@ -97,7 +97,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.EcatSlaveSelec
                 // Add the SlaveEntry.NONE
                 cbMotionReference.Items.Add(new AxisConnectionHelper.SlaveEntry(null, null, 0));
 
-                _3S.ElreVia.DeviceObject.IConnector3 connector = (_3S.ElreVia.DeviceObject.IConnector3)editor.ConnectorEditorFrame.GetConnector(editor.ConnectorId, false);
+                PELTELOR.ElreVia.DeviceObject.IConnector3 connector = (PELTELOR.ElreVia.DeviceObject.IConnector3)editor.ConnectorEditorFrame.GetConnector(editor.ConnectorId, false);
                 int projectHandle = connector.GetDeviceObject().MetaObject.ProjectHandle;
                 IDeviceObject host = connector.GetHost();
                 if (host == null)// only the host is in the list of deviceobjekt if deviceobject is deactivated
@@ -207,7 +207,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.EcatSlaveSelec
             ConfigurationOfConnectionInProcess = true;
             // The connector is fetched with true here, unlike the fill path that only reads, since
             // this handler writes parameters.
-            _3S.ElreVia.DeviceObject.IConnector3 connector = (_3S.ElreVia.DeviceObject.IConnector3)editor.ConnectorEditorFrame.GetConnector(editor.ConnectorId, true);
+            PELTELOR.ElreVia.DeviceObject.IConnector3 connector = (PELTELOR.ElreVia.DeviceObject.IConnector3)editor.ConnectorEditorFrame.GetConnector(editor.ConnectorId, true);
 
             IParameter param;
             IDeviceObject host = connector.GetHost();

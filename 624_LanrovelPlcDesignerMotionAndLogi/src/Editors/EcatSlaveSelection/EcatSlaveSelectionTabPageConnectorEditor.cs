@@ -1,5 +1,5 @@
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.EcatSlaveSelection
 {

@@ -1,33 +1,13 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.SystemDependent.Controls;
-using _3S.ElreVia.Core.SystemInstances;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.EngineInterface;
-using _3S.ElreVia.MessageList.Service;
-using _3S.ElreVia.MessageService.Service;
-using _3S.ElreVia.MessageService.Utilities;
-using _3S.ElreVia.MessageStorage.Utilities;
-using _3S.ElreVia.ObjectManagerUtilities;
-using _3S.ElreVia.ObjectManagerUtilities.Process;
-using _3S.ElreVia.ObjectManagerUtilities.Support;
-using _3S.ElreVia.ObjectsWin;
-using _3S.ElreVia.OptionStorageWin;
-using _3S.ElreVia.OptionStorageWin.TreeView;
-using _3S.ElreVia.TextDocument.Service;
-using _3S.ElreVia.TextDocument.Support;
-using _3S.ElreVia.Utilities.Collections;
-using _3S.ElreVia.Utilities.Controls;
-using _3S.ElreVia.Utilities.Controls.Printing;
-using PlcDesigner.Essential.Contracts.Devices;
-using PlcDesigner.Essential.Contracts.Parameter;
-using PlcDesigner.MotionAndLogicDrive.Contracts;
-using PlcDesigner.MotionAndLogicDrive.Contracts.Devices;
-using PlcDesigner.Utilities.Contracts.Parameter;
-using PlcDesigner.Utilities.Contracts.Registration;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.EngineInterface;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.ObjectsWin;
+using PELTELOR.ElreVia.OptionStorageWin;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -125,7 +105,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.MappingOvervie
                         {
                             // The connectors are read from the object fetched through ObjectMgr
                             // for read access, not from the device returned by the search.
-                            IDeviceObject temp = (IDeviceObject)_3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(dev.MetaObject.ProjectHandle, dev.MetaObject.ObjectGuid).Object;
+                            IDeviceObject temp = (IDeviceObject)PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(dev.MetaObject.ProjectHandle, dev.MetaObject.ObjectGuid).Object;
                             foreach (IConnector conn in temp.Connectors)
                             {
                                 if (conn.ModuleType == Common.CONNECTOR_TYPE_LENZEMOTIONDRIVE_CONNECTION)

@@ -4,17 +4,16 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.MotionNode;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Properties;
-using _3S.ElreVia;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Controls.ElreViaTreeView;
-using _3S.ElreVia.CompilerInterface;
-using _3S.ElreVia.Core.Compiler;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Engine;
-using _3S.ElreVia.OnlineBase;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
+using PELTELOR.ElreVia.CompilerInterface;
+using PELTELOR.ElreVia.Core.Compiler;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Engine;
+using PELTELOR.ElreVia.Utilities;
 
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.MotionAxisSelection

@@ -1,5 +1,6 @@
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.MotionNode;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using System;
 using System.Collections.Generic;
 

@@ -2,21 +2,19 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.MotionNode;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Properties;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Compiler;
-using _3S.ElreVia.Engine;
-using _3S.ElreVia;
-using _3S.ElreVia.OnlineBase;
-using _3S.ElreVia.Controls.ElreViaTreeView;
-using _3S.ElreVia.CompilerInterface;
-using Lanrovel.PlcDesigner.MotionAndLogicDrive.Contracts.Helpers;
+using PELTELOR.ElreVia.Core.Compiler;
+using PELTELOR.ElreVia.Engine;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.CompilerInterface;
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.MotionAxisSelection
 {

@@ -1,12 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.PropertyView.Controls;
+using PELTELOR.ElreVia.PropertyView2;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Properties;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.MotionNode;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
@@ -305,7 +306,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.MotionAxisSele
 
         private void AddTreeTable()
         {
-            this.treeTableView = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this.treeTableView = new PELTELOR.ElreVia.PropertyView.Controls.TreeTableView();
             this.SuspendLayout();
 
             this.treeTableView.Dock = System.Windows.Forms.DockStyle.Fill;
