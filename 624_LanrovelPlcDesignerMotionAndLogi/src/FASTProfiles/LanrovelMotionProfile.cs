@@ -163,6 +163,11 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.FASTProfiles
 			{
 				stErrorMsg = ex.Msg;
 			}
+			// The serializer hands ReadXml's exception on wrapped in its own.
+			catch (InvalidOperationException ex) when (ex.InnerException is ProfileSerializationException inner)
+			{
+				stErrorMsg = inner.Msg;
+			}
 			return profile;
 		}
 
