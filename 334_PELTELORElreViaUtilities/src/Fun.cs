@@ -77,6 +77,15 @@ namespace PELTELOR.ElreVia.Utilities
 
         public static bool IsEmpty<T>(IEnumerable<T> seq) { return !seq.Any(); }
 
+        /// <summary>The distinct values, each where it first comes.</summary>
+        public static ICollection<T> Unique<T>(IEnumerable<T> seq) { return seq.Distinct().ToList(); }
+
+        /// <summary>The values sorted by the comparison; equal values keep their order.</summary>
+        public static IList<T> Sorted<T>(Comparison<T> comparison, IEnumerable<T> seq) { return seq.OrderBy(x => x, Comparer<T>.Create(comparison)).ToList(); }
+
+        /// <summary>Whether a value satisfies the predicate.</summary>
+        public static bool Exists<T>(IEnumerable<T> seq, Fun1<T, bool> pred) { return seq.Any(x => pred(x)); }
+
         /// <summary>The first element; an empty sequence throws.</summary>
         public static T First<T>(IEnumerable<T> seq) { return seq.First(); }
 

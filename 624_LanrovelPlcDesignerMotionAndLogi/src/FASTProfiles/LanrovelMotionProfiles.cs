@@ -395,7 +395,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.FASTProfiles
 				try
 				{
 					var wspObj = wnrMetaObj.Object as IWorkspaceObject;
-					using (var oStream = new ChunkedMemoryStream())
+					using (var oStream = new MemoryStream())
 					{
 						APEnvironment.OptionStorage.Save(OptionRoot.Project, oStream);
 						oStream.Close();

@@ -134,12 +134,12 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.FASTProfiles
 		//object manager
 		public static IEnumerable<IMetaObjectStub> AllObjectStubs(Int32 nProj)
 		{
-			return Utilities.Fun.Map(gd=>GetStub(nProj,gd), APEnvironment.ObjectMgr.GetAllObjects(nProj));
+			return PELTELOR.ElreVia.Utilities.Fun.Map(gd=>GetStub(nProj,gd), APEnvironment.ObjectMgr.GetAllObjects(nProj));
 		}
 
         public static bool HasType<T>(IMetaObjectStub mos)
         {
-            return Utilities.ReflectionHelper.CheckImplementsInterface(mos.ObjectType, typeof(T).FullName);  
+            return PELTELOR.ElreVia.Utilities.ReflectionHelper.CheckImplementsInterface(mos.ObjectType, typeof(T).FullName);  
         }
 
         /// <summary>
@@ -149,10 +149,10 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.FASTProfiles
         public static IEnumerable<IMetaObjectStub> SubObjectStubs(IMetaObjectStub mos)
         {
         	Int32 nProj = mos.ProjectHandle;
-        	return Utilities.Fun.Join
+        	return PELTELOR.ElreVia.Utilities.Fun.Join
         	(
-        		Utilities.Fun.Tuple(mos),
-        		Utilities.Fun.Join(Utilities.Fun.Map(gd=>SubObjectStubs(GetStub(nProj,gd)), mos.SubObjectGuids))
+        		PELTELOR.ElreVia.Utilities.Fun.Tuple(mos),
+        		PELTELOR.ElreVia.Utilities.Fun.Join(PELTELOR.ElreVia.Utilities.Fun.Map(gd=>SubObjectStubs(GetStub(nProj,gd)), mos.SubObjectGuids))
         	);        	
         }
 
@@ -171,7 +171,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.FASTProfiles
 
         public static IEnumerable<IMetaObjectStub> EnumFromGuids(Int32 nProj, IEnumerable<Guid> gds)
         {
-            return Utilities.Fun.Map(Utilities.Fun.Bind1st<Int32, Guid, IMetaObjectStub>(GetStub,nProj), gds);
+            return PELTELOR.ElreVia.Utilities.Fun.Map(PELTELOR.ElreVia.Utilities.Fun.Bind1st<Int32, Guid, IMetaObjectStub>(GetStub,nProj), gds);
         }
 
         public static IMetaObjectStub GetStub(Int32 nProj, Guid gd)

@@ -179,7 +179,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.MotionNode
         /// saved link whose shown name is no longer among availableSlaves is cleared, so this list
         /// must be collected before it is passed in.
         /// </summary>
-        private static List<MotionEntry> CollectUniversalDrives(IDeviceObject plc, List<int> DevType, bool validate, List<SlaveEntry> availableSlaves)
+        internal static List<MotionEntry> CollectUniversalDrives(IDeviceObject plc, List<int> DevType, bool validate, List<SlaveEntry> availableSlaves)
         {
             List<MotionEntry> Res = new List<MotionEntry>();
             if (plc != null)

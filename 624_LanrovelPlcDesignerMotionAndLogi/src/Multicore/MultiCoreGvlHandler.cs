@@ -6,6 +6,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.GVLObject;
 using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.VarDeclObject;
 
 namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
 {
@@ -107,7 +108,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
             // The new object is filled with its declaration before it is added, so it never exists
             // in the project with empty text.
             var gvl = ComponentManager.Singleton.CreateInstance<IGVLObject>(GUID_GVLOBJECT);
-            gvl.Interface.TextDocument.Text = CreateGvlDeclaration(taskList);
+            ((ITextVarDeclObject)gvl.Interface).TextDocument.Text = CreateGvlDeclaration(taskList);
             // Position -1 is passed as the insert index; a fresh GUID is assigned on every
             // creation.
             APEnvironment.ObjectMgr.AddObject(APEnvironment.Engine.Projects.PrimaryProject.Handle, appGuid, Guid.NewGuid(), gvl, NAME_MULTICORE_GVL, -1);
@@ -132,7 +133,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
 
             // Comparing the text first avoids taking the object for modification when nothing
             // changed, which would otherwise mark the project as modified.
-            if (existingGvl != null && existingGvl.Interface.TextDocument.Text == updatedDeclaration)
+            if (existingGvl != null && ((ITextVarDeclObject)existingGvl.Interface).TextDocument.Text == updatedDeclaration)
             {
                 // No change needed - avoid SetObject to prevent unnecessary modification.
                 return;
@@ -147,7 +148,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
 
                 if (metaObject?.Object is IGVLObject gvlToModify)
                 {
-                    gvlToModify.Interface.TextDocument.Text = updatedDeclaration;
+                    ((ITextVarDeclObject)gvlToModify.Interface).TextDocument.Text = updatedDeclaration;
                 }
             } finally
             {

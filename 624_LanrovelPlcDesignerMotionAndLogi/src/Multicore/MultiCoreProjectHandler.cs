@@ -28,7 +28,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
 
             if (multicoreProperty != null)
             {
-                multicoreProperty.SetSerializableValue("isMulticoreAvailable", isMulticoreAvailable);
+                ((IArchivable)multicoreProperty).SetSerializableValue("isMulticoreAvailable", isMulticoreAvailable);
             }
             else
             {
@@ -159,7 +159,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
 
             if (multicoreProperty != null)
             {
-                bool isMulticoreAvailable = (bool)multicoreProperty.GetSerializableValue("isMulticoreAvailable");
+                bool isMulticoreAvailable = (bool)((IArchivable)multicoreProperty).GetSerializableValue("isMulticoreAvailable");
                 return isMulticoreAvailable;
             }
             return false;

@@ -270,7 +270,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
 
                 // True if any application is logged in, not only the one this editor shows. The
                 // login and logout handlers below follow the same rule.
-                isOnline = APEnvironment.OnlineMgr.GetLoggedInApplications(false).Any();
+                isOnline = ((IOnlineManager3)APEnvironment.OnlineMgr).GetLoggedInApplications(false).Any();
 
                 IProjectStructure9 ps = APEnvironment.ObjectMgr.GetProjectStructure(APEnvironment.Engine.Projects.PrimaryProject.Handle) as IProjectStructure9;
                 if (ps != null)
@@ -406,7 +406,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
             MultiCoreOnlineValueManager.UnregisterTaskTimeMonitoring();
             APEnvironment.OnlineMgr.AfterApplicationLogin -= taskOverviewModel.MulticoreSettings_AfterApplicationLogin;
             APEnvironment.OnlineMgr.AfterApplicationLogout -= taskOverviewModel.MulticoreSettings_AfterApplicationLogout;
-            APEnvironment.OnlineMgr.AfterApplicationDownload2 -= taskOverviewModel.MulticoreSettings_AfterApplicationLogin;
+            ((IOnlineManager9)APEnvironment.OnlineMgr).AfterApplicationDownload2 -= taskOverviewModel.MulticoreSettings_AfterApplicationLogin;
 
             functionTreeView.ItemDrag -= functionTreeView_ItemDrag;
             functionTreeView.DragEnter -= functionTreeView_DragEnter;

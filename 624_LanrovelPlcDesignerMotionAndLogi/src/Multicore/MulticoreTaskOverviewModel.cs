@@ -24,6 +24,18 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
     /// </summary>
     internal class MulticoreTaskOverviewModel : AbstractTreeTableModel
     {
+        /// <summary>The columns of the task overview, in the order they are added.</summary>
+        internal enum COLUMN
+        {
+            Task,
+            SyncTask,
+            TaskPriority,
+            CoreTime,
+            CoreResources,
+            CoreNumber,
+            CpuLoad
+        }
+
         private Guid ApplicationGuid;
 
         private Guid TaskConfigGuid;
@@ -51,7 +63,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
             APEnvironment.OnlineMgr.AfterApplicationLogout += this.MulticoreSettings_AfterApplicationLogout;
 
             // Handle Download
-            APEnvironment.OnlineMgr.AfterApplicationDownload2 += this.MulticoreSettings_AfterApplicationLogin;
+            ((IOnlineManager9)APEnvironment.OnlineMgr).AfterApplicationDownload2 += this.MulticoreSettings_AfterApplicationLogin;
 
             IProjectStructure9 ps = APEnvironment.ObjectMgr.GetProjectStructure(APEnvironment.Engine.Projects.PrimaryProject.Handle) as IProjectStructure9;
             if (ps != null)

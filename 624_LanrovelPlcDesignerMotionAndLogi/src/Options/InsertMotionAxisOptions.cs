@@ -210,7 +210,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Options
                 try
                 {
                     var workspace = metaObject.Object as PELTELOR.ElreVia.WorkspaceObject.IWorkspaceObject;
-                    using (var stream = new ChunkedMemoryStream())
+                    using (var stream = new System.IO.MemoryStream())
                     {
                         APEnvironment.OptionStorage.Save(OptionRoot.Project, stream);
                         // The stream is closed before ToArray is called; the bytes are still read

@@ -13,6 +13,14 @@ namespace PELTELOR.ElreVia.Core.Objects
    {
    }
 
+   /// <summary>A change of the project structure that renamed its node.</summary>
+   public interface IPSRename : IPSChange
+   {
+      string OldName { get; }
+
+      string NewName { get; }
+   }
+
    public sealed partial class HostProjectStructure : IProjectStructure9
    {
       public void PasteFromStream(Stream stream, Guid archiveReaderGuid, object progressCallback, object userData, EventHandler objectSkipped, PasteFolderHandling folderHandling) => throw new NotSupportedException("The project structure stand-in does not paste objects from streams.");

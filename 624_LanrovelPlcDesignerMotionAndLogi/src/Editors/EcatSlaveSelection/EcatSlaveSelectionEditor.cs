@@ -273,7 +273,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.EcatSlaveSelec
                     foreach (IDeviceObject _devobj in APEnvironment.LanrovelUtilities.DeviceObjects.FindDevices(slaveDevice, this.DevType))
                     {
                         // Find Connect in Deviceobject
-                        foreach (IConnector subconnector in ((IDeviceObject)Core.SystemInstances.ObjectMgr.GetObjectToRead(_devobj.MetaObject.ProjectHandle, _devobj.MetaObject.ObjectGuid).Object).Connectors)
+                        foreach (IConnector subconnector in ((IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(_devobj.MetaObject.ProjectHandle, _devobj.MetaObject.ObjectGuid).Object).Connectors)
                         {
                             // Find connection with correct SlotNr
                             if (subconnector.ModuleType == Common.CONNECTOR_TYPE_LENZEMOTIONDRIVE_CONNECTION)

@@ -269,7 +269,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.MotionAxisSele
                     // Name under which a drive linked to this adapter and slot is shown. It is
                     // used below to find the current link.
                     string Conectedslave = AxisConnectionHelper.GenerateShownDeviceName(parentDevice.MetaObject.Name, curConEntry.ConnecedDeviceSlot);
-                    LinkedList<AxisConnectionHelper.MotionEntry> slaveObjects = AxisConnectionHelper.Instance.GetUnconnectedMotionAxis(host.MetaObject.ObjectGuid, Conectedslave,      curConEntry.IsEncoder);
+                    var slaveObjects = AxisConnectionHelper.Instance.GetUnconnectedMotionAxis(host.MetaObject.ObjectGuid, Conectedslave,      curConEntry.IsEncoder);
                     foreach (AxisConnectionHelper.MotionEntry slaveDevice in slaveObjects)
                     {
                         curConEntry.ComboBox.Items.Add(slaveDevice);

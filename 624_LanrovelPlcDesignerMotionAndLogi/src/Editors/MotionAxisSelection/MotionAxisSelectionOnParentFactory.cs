@@ -86,14 +86,14 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.MotionAxisSele
 							return;
 						}
 					}
-					IDeviceObject[] array = APEnvironment.LanrovelUtilities.DeviceObjects.FindDevices(deviceObject, Common.DEVICE_TYPE_AXIS_CONN);
+					var array = APEnvironment.LanrovelUtilities.DeviceObjects.FindDevices(deviceObject, Common.DEVICE_TYPE_AXIS_CONN);
 					foreach (IDeviceObject deviceObject2 in array)
 					{
 						// A device already taken is skipped, so a device found by both the axis
 						// search and the encoder search is offered once, under the axis entry.
 						if (!list2.Contains(((IObject)deviceObject2).MetaObject.ObjectGuid))
 						{
-							foreach (IConnector connector3 in ((IDeviceObject)ObjectMgr.GetObjectToRead(((IObject)deviceObject2).MetaObject.ProjectHandle, ((IObject)deviceObject2).MetaObject.ObjectGuid).Object).Connectors)
+							foreach (IConnector connector3 in ((IDeviceObject)APEnvironment.ObjectMgr.GetObjectToRead(((IObject)deviceObject2).MetaObject.ProjectHandle, ((IObject)deviceObject2).MetaObject.ObjectGuid).Object).Connectors)
 							{
 								if (connector3.ModuleType == Common.CONNECTOR_TYPE_LENZEMOTIONDRIVE_CONNECTION)
 								{
@@ -113,7 +113,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.MotionAxisSele
 					{
 						if (!list2.Contains(((IObject)deviceObject3).MetaObject.ObjectGuid))
 						{
-							foreach (IConnector connector4 in ((IDeviceObject)ObjectMgr.GetObjectToRead(((IObject)deviceObject3).MetaObject.ProjectHandle, ((IObject)deviceObject3).MetaObject.ObjectGuid).Object).Connectors)
+							foreach (IConnector connector4 in ((IDeviceObject)APEnvironment.ObjectMgr.GetObjectToRead(((IObject)deviceObject3).MetaObject.ProjectHandle, ((IObject)deviceObject3).MetaObject.ObjectGuid).Object).Connectors)
 							{
 								if (connector4.ModuleType == Common.CONNECTOR_TYPE_LENZEMOTIONDRIVE_CONNECTION)
 								{
@@ -127,12 +127,12 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.MotionAxisSele
 				}
 				else if (connector.ModuleType == Common.CONNECTOR_ID_MOTION_SLICE_ENC)
 				{
-					IDeviceObject[] array2 = APEnvironment.LanrovelUtilities.DeviceObjects.FindDevices(deviceObject, Common.DEVICE_TYPE_AXISENC_CONN);
+					var array2 = APEnvironment.LanrovelUtilities.DeviceObjects.FindDevices(deviceObject, Common.DEVICE_TYPE_AXISENC_CONN);
 					foreach (IDeviceObject deviceObject4 in array2)
 					{
 						if (!list2.Contains(((IObject)deviceObject4).MetaObject.ObjectGuid))
 						{
-							foreach (IConnector connector5 in ((IDeviceObject)ObjectMgr.GetObjectToRead(((IObject)deviceObject4).MetaObject.ProjectHandle, ((IObject)deviceObject4).MetaObject.ObjectGuid).Object).Connectors)
+							foreach (IConnector connector5 in ((IDeviceObject)APEnvironment.ObjectMgr.GetObjectToRead(((IObject)deviceObject4).MetaObject.ProjectHandle, ((IObject)deviceObject4).MetaObject.ObjectGuid).Object).Connectors)
 							{
 								if (connector5.ModuleType == Common.CONNECTOR_TYPE_LENZEMOTIONDRIVE_CONNECTION)
 								{
