@@ -6,6 +6,7 @@ using System.Text;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Contracts;
 using Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore;
 using Moq;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.TaskConfig;
@@ -38,6 +39,20 @@ namespace MotionAndLogic.Tests
             if (service != null && service.IsInterface && !ComponentManager.Singleton.HasImplementation(service))
                AddSystemInstance(service, ((Mock)Activator.CreateInstance(typeof(Mock<>).MakeGenericType(service))).Object);
          }
+      }
+
+      /// <summary>Nothing; touching it runs the static set-up.</summary>
+      public static void Start() { }
+
+      /// <summary>Makes the project the host's primary project, with the object selected in its navigator.</summary>
+      public static void SelectInPrimaryProject(int nHandle, Guid objectGuid)
+      {
+         var node = new Mock<ISVNode>();
+         node.SetupGet(n => n.ObjectGuid).Returns(objectGuid);
+         var project = new Mock<IProject>();
+         project.SetupGet(p => p.Handle).Returns(nHandle);
+         project.SetupGet(p => p.SelectedSVNodes).Returns(new[] { node.Object });
+         AddSystemInstance(typeof(IProjectManager), Mock.Of<IProjectManager>(m => m.PrimaryProject == project.Object));
       }
 
       private static void AddSystemInstance(Type service, object instance)

@@ -13,6 +13,18 @@ namespace PELTELOR.ElreVia.Core.Objects
    {
    }
 
+   /// <summary>The object manager as the motion-and-logic plug-in asks for it (interface version 22).</summary>
+   public partial class ObjectManager : IObjectManager22
+   {
+      /// <summary>The stand-in keeps its projects unencrypted.</summary>
+      public bool IsProjectEncrypted(int nProjectHandle) => false;
+
+      /// <summary>Loads the project; the stand-in keeps no recovery copies, so the recovery folder is not used.</summary>
+      public int LoadProject(Stream stream, string stStreamName, string stWorkingFolder, string stRecoveryFolder) => LoadProject(stream, stStreamName, stWorkingFolder);
+
+      public int CreateProject(string stWorkingFolder, string stStorageProfileName, Profile storageProfile, IProjectSource projectSource, string stRecoveryFolder) => CreateProject(stWorkingFolder, stStorageProfileName, storageProfile, projectSource);
+   }
+
    /// <summary>A change of the project structure that renamed its node.</summary>
    public interface IPSRename : IPSChange
    {
