@@ -70,7 +70,9 @@ namespace PELTELOR.ElreVia.Core.Options
       CurrentUserInCurrentSystem = 4000,
       // Read by the library manager editor (573): its own options and the per-user options of the project.
       Current = 4200,
-      UserProject = 4201
+      UserProject = 4201,
+      // The root of the options dialog, where the motion-and-logic plug-in (624) places its version page.
+      Root = 5300
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.
