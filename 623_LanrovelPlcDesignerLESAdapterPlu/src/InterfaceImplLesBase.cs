@@ -1,9 +1,9 @@
-using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Projects;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Projects;
 using _3S.ElreVia.ObjectManager;
-using _3S.ElreVia.UndoManager;
+using PELTELOR.ElreVia.UndoManager;
 
 using Lanrovel.Services.Device;
 using Lanrovel.Services.Parameter;

@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.Model.Device;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts.DevDescCustomItems;
@@ -17,7 +17,7 @@ using Lanrovel.PlcDesigner.LESAdapter.Plugin.EasyExportImport;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.SelectableParameterSets;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.TaSettings;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceEditor;
 
 namespace Lanrovel.PlcDesigner.LESAdapter.Plugin
 {
@@ -64,8 +64,8 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin
             if (!Helper.AreAllReferencedPlugInsAvailable())
                 return;
 
-            SystemInstances.LanguageModelMgr.BeforeCompile += OnBeforeCompile;
-            SystemInstances.LanguageModelMgr.BeforeClearAll += OnBeforeClearAll;
+            ((ILanguageModelManager21)SystemInstances.LanguageModelMgr).BeforeCompile += OnBeforeCompile;
+            ((ILanguageModelManager25)SystemInstances.LanguageModelMgr).BeforeClearAll += OnBeforeClearAll;
 
             // The singleton has to exist before the export/import provider is registered and
             // before any compile or clear event can reach code that uses LES_Adapter.Instance.

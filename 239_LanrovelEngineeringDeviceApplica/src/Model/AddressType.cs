@@ -17,6 +17,8 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Model
         Io = Index,
         Device = Index,
         // 005's 8400 upload: its values are code parameters, which this builder keeps only under Code.
-        Invalid = Code
+        Invalid = Code,
+        // The LES adapter's (623) name: the field bus (CANopen index) addressing.
+        FieldBus = Index
     }
 }

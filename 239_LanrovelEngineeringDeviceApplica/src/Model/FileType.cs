@@ -27,6 +27,11 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Model
         // The names 005's 8400 upload adds its files under: the device password file (UserPar.xml, read back from the
         // general area) and the loader and safety password and parameter files (read back from the safety area).
         CONFIG_FILE = General,
-        PLT_CONFIG_FILE = SafetyFile
+        PLT_CONFIG_FILE = SafetyFile,
+        // The LES adapter's (623) names: the boot project and export list go in as load files, the
+        // safety parameter files as safety files; the TA package (lpk) has a kind of its own.
+        Firmware = LoadFile,
+        Config = SafetyFile,
+        Lpk = 5400
     }
 }

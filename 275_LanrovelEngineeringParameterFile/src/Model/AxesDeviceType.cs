@@ -17,6 +17,9 @@ namespace Lanrovel.Engineering.ParameterFileManager.Contracts.Model
     // The i500 parameter set extension's (132) name.
     Singleaxis = SingleAxisDevice,
     // The I900 parameter file extension's (327) name.
-    SingleAxis = SingleAxisDevice
+    SingleAxis = SingleAxisDevice,
+    // The LES adapter's (623) names: a parameter file of a controller or of its axes.
+    Plc = SingleAxisDevice,
+    Axes = MultipleAxesDevice
   }
 }

@@ -14,6 +14,8 @@ namespace Lanrovel.Engineering.ParameterFileManager.Contracts.Model
     // The names the file format classes use.
     Xml = PrivalixXml,
     XmlEcat = PrivalixXml,
-    LanrovelDrivesApplication = Lda
+    LanrovelDrivesApplication = Lda,
+    // The LES adapter's (623) name: the default format of a written parameter set.
+    Default = Gdc
   }
 }

@@ -20,5 +20,9 @@ namespace Lanrovel.Engineering.ParameterFileManager.Contracts.Services
     Settings = WriteAccessOnly,
     SettingsPlusSafetyParams = WriteAccessOnlyPlusAllSafety,
     SettingsNotDefaultValuePlusSafetyParams = DifferFactorySettingsPlusAllSafety,
+    // The LES adapter's (623) names.
+    AllSettings = Complete,
+    ChangedSettings = DifferFactorySettings,
+    ActiveSettings = WriteAccessOnly,
   }
 }

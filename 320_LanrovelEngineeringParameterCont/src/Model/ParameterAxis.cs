@@ -15,6 +15,11 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
         /// </summary>
         Left = 1,
 
-        Right = 2
+        Right = 2,
+
+        // The LES adapter's (623) names.
+        NotDefined = All,
+        AxisA = Left,
+        AxisB = Right
     }
 }

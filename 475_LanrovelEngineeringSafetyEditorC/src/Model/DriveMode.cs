@@ -30,6 +30,9 @@ namespace Lanrovel.Engineering.SafetyEditor.Contracts.Model
     Onboard = 4855,
     Synchronous = 4856,
     Default = None,
-    Undefined = None
+    Undefined = None,
+    // The LES adapter's (623) names for a logic drive and a motion drive.
+    LogicSafe = LogicDrive,
+    AdvancedUnsafeSafe = MotionDrive
   }
 }

@@ -27,7 +27,12 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
         NotDetermined = NotInialized,
         Max400VAC = SupplyVoltage400V,
         Max230VAC = SupplyVoltage230V,
-        Max460VAC = SupplyVoltage460V
+        Max460VAC = SupplyVoltage460V,
+        // The LES adapter's (623) names.
+        Voltage230 = SupplyVoltage230V,
+        Voltage400 = SupplyVoltage400V,
+        Voltage460 = SupplyVoltage460V,
+        Unknown = NotInialized
     }
 
     /// <summary>
@@ -223,7 +228,12 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
         /// <summary>The motor wizard's (443) names.</summary>
         Pt1000Sensor = Pt1000,
         Pt1000And2PtcSensor = Pt1000And2XPtc,
-        UnknownSensor = UnknownType
+        UnknownSensor = UnknownType,
+
+        /// <summary>The LES adapter's (623) names.</summary>
+        KTY83110 = Kty83110,
+        KTY832xPTC = Kty83And2XPtc,
+        PT1000_2xPTC = Pt1000And2XPtc
     }
 
     /// <summary>

@@ -1,10 +1,10 @@
 using System;
 using System.Drawing;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSets;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.Properties;

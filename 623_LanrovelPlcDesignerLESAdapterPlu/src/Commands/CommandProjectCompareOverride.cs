@@ -1,11 +1,11 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Projects;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.UndoManager;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Projects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.UndoManager;
 
 
 namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Commands

@@ -1,10 +1,10 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.IEC61131Support;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.IEC61131Support;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.Diagnostic;
 using Lanrovel.Engineering.Communication.Contracts;
 using Lanrovel.Engineering.Communication.Contracts.Model;
@@ -13,7 +13,7 @@ using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.Properties;
 using System;
 using System.Drawing;
-using core = _3S.ElreVia.Core;
+using core = PELTELOR.ElreVia.Core;
 
 namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Commands
 {

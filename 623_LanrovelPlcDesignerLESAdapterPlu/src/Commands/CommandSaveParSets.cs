@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.Essential.Contracts;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter;
@@ -16,7 +16,7 @@ using Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSets;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.Properties;
 using Lanrovel.PlcDesigner.Utilities;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
-using core = _3S.ElreVia.Core;
+using core = PELTELOR.ElreVia.Core;
 
 namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Commands
 {

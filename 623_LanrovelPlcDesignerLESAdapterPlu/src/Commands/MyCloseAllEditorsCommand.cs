@@ -1,8 +1,8 @@
 using System;
 using System.Drawing;
 
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
 
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter;
 

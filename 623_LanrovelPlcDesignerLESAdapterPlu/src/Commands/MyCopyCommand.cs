@@ -1,8 +1,8 @@
 using System;
 using System.Drawing;
 
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
 
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter;
 
@@ -91,7 +91,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Commands
 		public void ExecuteBatch(string[] arguments, ICommand originalCommand)
 		{
 			// The copy event sees the selected nodes before the standard copy runs.
-			LES_Adapter.Instance.CopyEvent(_3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.SelectedSVNodes);
+			LES_Adapter.Instance.CopyEvent(PELTELOR.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.SelectedSVNodes);
 
 			originalCommand.ExecuteBatch(arguments);
 		}

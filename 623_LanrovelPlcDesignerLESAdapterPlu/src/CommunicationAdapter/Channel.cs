@@ -2,7 +2,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter
 {
     using System;
     using System.Collections.Generic;
-    using _3S.ElreVia.Core.Online;
+    using PELTELOR.ElreVia.Core.Online;
     using Lanrovel.Engineering;
     using Lanrovel.Engineering.Communication.Contracts.Model;
     using Lanrovel.PlcDesigner.Utilities.Contracts;

@@ -2,8 +2,8 @@ using Lanrovel.Engineering;
 using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.Model.Device;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Environment;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Environment;
+using PELTELOR.ElreVia.Core.Online;
 using System.Windows.Forms;
 using System;
 

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Threading;
 
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online;
 
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Communication.Contracts.Model;

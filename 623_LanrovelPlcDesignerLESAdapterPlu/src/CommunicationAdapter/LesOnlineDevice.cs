@@ -1,10 +1,10 @@
 using System;
 
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using LesDeviceGuid = System.Guid;
@@ -38,6 +38,23 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter
 		}
 
 		/// <summary>
+		///     Registers the online events of the editor's device; a device already connected goes
+		///     online at once.
+		/// </summary>
+		public void Init()
+		{
+			var deviceObject = (IDeviceObject)this.editor.ConnectorEditorFrame.GetConnector(this.editor.ConnectorId, false).GetDeviceObject();
+			onlineDevice = SystemInstances.OnlineMgr.GetOnlineDevice(deviceObject.MetaObject.ObjectGuid);
+			SystemInstances.OnlineMgr.AfterApplicationLogin += LesOnlineDevice_AfterApplicationLogin;
+			((IOnlineManager6)SystemInstances.OnlineMgr).BeforeApplicationLogout += LesOnlineDevice_BeforeApplicationLogout;
+			SystemInstances.OnlineMgr.AfterDeviceLogout += OnlineMgr_AfterDeviceLogout;
+			if (onlineDevice != null && onlineDevice.IsConnected)
+			{
+				SetLesDeviceOnline();
+			}
+		}
+
+		/// <summary>
 		///     Unregister all events.
 		/// </summary>
 		public void Exit()
@@ -45,11 +62,11 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter
 			// Unsubscribes the online manager handlers and, if a connection is held, releases it
 			// and raises the offline state change.
 			SystemInstances.OnlineMgr.AfterApplicationLogin -= LesOnlineDevice_AfterApplicationLogin;
-			SystemInstances.OnlineMgr.BeforeApplicationLogout -= LesOnlineDevice_BeforeApplicationLogout;
+			((IOnlineManager6)SystemInstances.OnlineMgr).BeforeApplicationLogout -= LesOnlineDevice_BeforeApplicationLogout;
 			SystemInstances.OnlineMgr.AfterDeviceLogout -= OnlineMgr_AfterDeviceLogout;
 			if (lesConnection != null)
 			{
-				((Connection)lesConnection).RemoveClient(this);
+				LES_Adapter.Instance.RemoveConnection(lesConnection, this);
 				lesConnection = null;
 				IsOnline = false;
 				OnLesOnlineStateChanged(new LesOnlineDeviceEventArgs(IsOnline));
@@ -134,7 +151,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter
 			{
 				if (onlineDevice != null && guidDevice == ((IOnlineDevice10)onlineDevice).DeviceObjectGuid && lesConnection != null)
 				{
-					((Connection)this.lesConnection).RemoveClient(this);
+					LES_Adapter.Instance.RemoveConnection(this.lesConnection, this);
 					lesConnection = null;
 					this.IsOnline = false;
 					this.OnLesOnlineStateChanged(new LesOnlineDeviceEventArgs(this.IsOnline));
@@ -160,14 +177,14 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter
 			// channels are dropped from the local list.
 			if (onlineDevice != null && appObject != null && lesConnection != null && appObject.DeviceGuid == ((IOnlineDevice10)onlineDevice).DeviceObjectGuid)
 			{
-				((Connection)lesConnection).RemoveClient(this);
+				LES_Adapter.Instance.RemoveConnection(lesConnection, this);
 				lesConnection = null;
 				IsOnline = false;
 				OnLesOnlineStateChanged(new LesOnlineDeviceEventArgs(IsOnline));
 
 				// The Channle will be removed when the connection to the plc will be terminated (because of Logout)
 				// So Channel needs to be removed from local list
-				LES_Adapter.Instance.lesComAdaptOnline.RemoveAllChannelsFromController(onlineDevice);
+				LES_Adapter.Instance.RemoveAllChannelsFromController(onlineDevice);
 			}
 		}
 		private void LesOnlineDevice_AfterApplicationLogin(object sender, OnlineEventArgs e)

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online;
 
 using Lanrovel.Engineering.Communication.Contracts.Model;
 

@@ -1,15 +1,14 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Online;
 using System.Xml;
 using System.IO;
 using System.Globalization;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts.DevDescCustomItems;
-using Lanrovel.PlcDesigner.LESAdapter.Contracts.Services;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
 
@@ -154,7 +153,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.DevDescCustomItems
         /// Only the first connector that has an LES adapter is examined; the loop stops after it
         /// even when that connector lacks the value section.
         /// </summary>
-        internal static bool HasLesParameterValueSection(_3S.ElreVia.DeviceObject.IDeviceObject devObj)
+        internal static bool HasLesParameterValueSection(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObj)
         {
             foreach (IConnector connector in devObj.Connectors)
             {

@@ -1,6 +1,6 @@
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts.DevDescCustomItems;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.DevDescCustomItems
 {

@@ -1,5 +1,5 @@
 using Lanrovel.PlcDesigner.LESAdapter.Contracts.DevDescCustomItems;
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Device;
 
 namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.DevDescCustomItems
 {

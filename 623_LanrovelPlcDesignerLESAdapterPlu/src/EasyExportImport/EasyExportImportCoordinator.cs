@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.EasyExportImport
 {

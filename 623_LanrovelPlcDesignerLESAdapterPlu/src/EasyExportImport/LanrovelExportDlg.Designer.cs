@@ -135,7 +135,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.EasyExportImport
 		}
 		#endregion
 
-		private _3S.ElreVia.Core.Objects.ISVNode[] nodes;
+		private PELTELOR.ElreVia.Core.Objects.ISVNode[] nodes;
 		private System.Windows.Forms.RadioButton rbLpk;
 		private System.Windows.Forms.RadioButton rbParameter;
 		private System.Windows.Forms.RadioButton rbLda;

@@ -1,12 +1,13 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
-using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts.DevDescCustomItems;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter;
@@ -311,8 +312,8 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.EasyExportImport
             {//"When called from UI, but user was sooner than generate code." - -> call code generation first.
               // PrimaryProject is used without a null check, unlike the other accesses in this
               // class.
-              var guidPrimaryApplication = _3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.ActiveApplication;
-              _3S.ElreVia.Core.SystemInstances.LanguageModelMgr.GenerateCode(guidPrimaryApplication, false, true);
+              var guidPrimaryApplication = PELTELOR.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.ActiveApplication;
+              ((PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21)PELTELOR.ElreVia.Core.SystemInstances.LanguageModelMgr).GenerateCode(guidPrimaryApplication, false, true);
             }
 
             if (!string.IsNullOrEmpty(lpkFileName) && File.Exists(lpkFileName))

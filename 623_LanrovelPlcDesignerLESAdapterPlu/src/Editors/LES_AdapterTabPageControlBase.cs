@@ -1,10 +1,10 @@
 namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
 {
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Online;
-    using _3S.ElreVia.Core.OnlineHelp;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceEditor;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Online;
+    using PELTELOR.ElreVia.Core.OnlineHelp;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceEditor;
     using Lanrovel.Engineering;
     using Lanrovel.Engineering.AddInManagement.Contracts.Model;
     using Lanrovel.Engineering.Communication.Contracts.Model;
@@ -29,8 +29,8 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
-    using ApplicationObject = _3S.ElreVia.ApplicationObject;
-    using DeviceObject = _3S.ElreVia.DeviceObject;
+    using ApplicationObject = PELTELOR.ElreVia.ApplicationObject;
+    using DeviceObject = PELTELOR.ElreVia.DeviceObject;
 
     /// <summary>
     /// Tab page that hosts one add-in parameter dialog for the device behind the connector editor.
@@ -58,7 +58,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
         private LES_AdapterTabPageActiveParameterSet lesAdapterTabPageActiveParameterSetCtrl;
         private Panel panel;
         private LesDialogsOnlyOnlineAvaiableCtrl lesDialogsOnlyOnlineAvaiableCtrl;
-        private _3S.ElreVia.Core.Online.IOnlineDevice onlineDevice;
+        private PELTELOR.ElreVia.Core.Online.IOnlineDevice onlineDevice;
         private bool tabPageCreated = false;
         private bool _bIsHidden = true;
 
@@ -245,7 +245,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
             ((PlugInMain)APEnvironment.LanrovelLesAdapter).SelectableParameterSetChangedOnline -= new EventHandler<SelectableParameterSetChangedEventArgs>(LES_AdapterTabPageControlBase_SelectableParameterSetChangedOnline);
             APEnvironment.LanrovelParameter.OnRefreshParameterList -= new EventHandler<RefreshParameterListEventArgs>(Parameter_RefreshParameterList);
 
-            SystemInstances.ObjectMgr.ObjectModified -= new _3S.ElreVia.Core.Objects.ObjectModifiedEventHandler(ObjectMgr_ObjectModified);
+            SystemInstances.ObjectMgr.ObjectModified -= new PELTELOR.ElreVia.Core.Objects.ObjectModifiedEventHandler(ObjectMgr_ObjectModified);
 
             // The handlers are registered on static or singleton sources. If they are left hooked,
             // those sources keep this page alive after it is closed.

@@ -12,10 +12,10 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
     /// </summary>
     public class LES_IoModuleParameterConnectorEditor : LES_AdapterConnectorEditor
     {
-        public LES_IoModuleParameterConnectorEditor(LesDevice lesDevice, List<IAddInControlDescription> addInControlDescList, object contextObject, _3S.ElreVia.DeviceEditor.HideParameterDelegate paramFilter)
+        public LES_IoModuleParameterConnectorEditor(LesDevice lesDevice, List<IAddInControlDescription> addInControlDescList, object contextObject, PELTELOR.ElreVia.DeviceEditor.HideParameterDelegate paramFilter)
         {
             _paramFilter = paramFilter;
-            List<_3S.ElreVia.DeviceEditor.IEditorPage> listPages = new List<_3S.ElreVia.DeviceEditor.IEditorPage>();
+            List<PELTELOR.ElreVia.DeviceEditor.IEditorPage> listPages = new List<PELTELOR.ElreVia.DeviceEditor.IEditorPage>();
             // Zero-based position of the description in the list, passed to each page; an empty
             // list yields an empty page array.
             int i = 0;

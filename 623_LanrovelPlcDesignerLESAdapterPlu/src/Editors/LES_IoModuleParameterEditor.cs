@@ -1,7 +1,7 @@
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.TaskConfig;
 using Lanrovel.PlcDesigner.Common;
 using Lanrovel.PlcDesigner.Common.IoModules;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
@@ -18,7 +18,7 @@ using System.Windows.Forms;
 
 namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
 {
-    public partial class LES_IoModuleParameterEditor : UserControl, IParameterHost, _3S.ElreVia.DeviceEditor.IEditorPage, ILesEditorPage, _3S.ElreVia.DeviceEditor.IEditorPageAppearance2, _3S.ElreVia.DeviceEditor.IEditorPageAppearance, _3S.ElreVia.DeviceEditor.IVisibleEditor, _3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic
+    public partial class LES_IoModuleParameterEditor : UserControl, IParameterHost, PELTELOR.ElreVia.DeviceEditor.IEditorPage, ILesEditorPage, PELTELOR.ElreVia.DeviceEditor.IEditorPageAppearance2, PELTELOR.ElreVia.DeviceEditor.IEditorPageAppearance, PELTELOR.ElreVia.DeviceEditor.IVisibleEditor, PELTELOR.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic
     {
         /// <summary>
         /// Receives Reload, Save, help and visibility calls from this page.
@@ -29,8 +29,8 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
         /// Holds a <see cref="Hashtable"/> with all task on the plc <c>(Key: GUID, Value: Name)</c>
         /// </summary>
         private Hashtable taskList = new Hashtable();
-        private _3S.ElreVia.DeviceEditor.IConnectorEditor editor;
-        private _3S.ElreVia.Core.Online.IOnlineDevice onlineDevice;
+        private PELTELOR.ElreVia.DeviceEditor.IConnectorEditor editor;
+        private PELTELOR.ElreVia.Core.Online.IOnlineDevice onlineDevice;
         /// <summary>
         /// When true, selection changes in the task list do not reach the editor frame.
         /// </summary>
@@ -60,7 +60,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
         private System.Windows.Forms.Panel panel;
         private System.Windows.Forms.Timer timer;
 
-        public LES_IoModuleParameterEditor(_3S.ElreVia.DeviceEditor.IConnectorEditor editor, IAddInControlDescription addInControlDesc, int indexAddInToolControlDescription, object lesDeviceContextObject)
+        public LES_IoModuleParameterEditor(PELTELOR.ElreVia.DeviceEditor.IConnectorEditor editor, IAddInControlDescription addInControlDesc, int indexAddInToolControlDescription, object lesDeviceContextObject)
         {
             InitializeComponent();
 
@@ -80,7 +80,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
 
             // Looks up the online device of the host that owns this connector, not of the module
             // itself.
-            this.onlineDevice = _3S.ElreVia.Core.SystemInstances.OnlineMgr.GetOnlineDevice(((IConnector5)this.GetSliceConnector()).GetHost().MetaObject.ObjectGuid);
+            this.onlineDevice = PELTELOR.ElreVia.Core.SystemInstances.OnlineMgr.GetOnlineDevice(((IConnector5)this.GetSliceConnector()).GetHost().MetaObject.ObjectGuid);
 
             // The task choice is locked while the host is connected. Logout unlocks it.
             if (this.onlineDevice.IsConnected)
@@ -111,11 +111,11 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
 
             // Each subscription here is removed in OnHandleDestroyed. Both lists must stay paired,
             // or the static managers keep calling a destroyed page.
-            _3S.ElreVia.Core.SystemInstances.OnlineMgr.AfterApplicationLogin += LES_IoModuleParameterEditor_AfterApplicationLogin;
-            _3S.ElreVia.Core.SystemInstances.OnlineMgr.BeforeApplicationLogout += LES_IoModuleParameterEditor_BeforeApplicationLogout;
-            _3S.ElreVia.Core.SystemInstances.ObjectMgr.ObjectAdded += ObjectMgr_ObjectAdded;
-            _3S.ElreVia.Core.SystemInstances.ObjectMgr.ObjectRemoved += ObjectMgr_ObjectRemoved;
-            _3S.ElreVia.Core.SystemInstances.ObjectMgr.ObjectRenamed += ObjectMgr_ObjectRenamed;
+            PELTELOR.ElreVia.Core.SystemInstances.OnlineMgr.AfterApplicationLogin += LES_IoModuleParameterEditor_AfterApplicationLogin;
+            PELTELOR.ElreVia.Core.SystemInstances.OnlineMgr.BeforeApplicationLogout += LES_IoModuleParameterEditor_BeforeApplicationLogout;
+            PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.ObjectAdded += ObjectMgr_ObjectAdded;
+            PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.ObjectRemoved += ObjectMgr_ObjectRemoved;
+            PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.ObjectRenamed += ObjectMgr_ObjectRenamed;
 
             base.OnHandleCreated(e);
 
@@ -133,11 +133,11 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
                 onlineRefCommand = null;
             }
 
-            _3S.ElreVia.Core.SystemInstances.OnlineMgr.AfterApplicationLogin -= LES_IoModuleParameterEditor_AfterApplicationLogin;
-            _3S.ElreVia.Core.SystemInstances.OnlineMgr.BeforeApplicationLogout -= LES_IoModuleParameterEditor_BeforeApplicationLogout;
-            _3S.ElreVia.Core.SystemInstances.ObjectMgr.ObjectAdded -= ObjectMgr_ObjectAdded;
-            _3S.ElreVia.Core.SystemInstances.ObjectMgr.ObjectRemoved -= ObjectMgr_ObjectRemoved;
-            _3S.ElreVia.Core.SystemInstances.ObjectMgr.ObjectRenamed -= ObjectMgr_ObjectRenamed;
+            PELTELOR.ElreVia.Core.SystemInstances.OnlineMgr.AfterApplicationLogin -= LES_IoModuleParameterEditor_AfterApplicationLogin;
+            PELTELOR.ElreVia.Core.SystemInstances.OnlineMgr.BeforeApplicationLogout -= LES_IoModuleParameterEditor_BeforeApplicationLogout;
+            PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.ObjectAdded -= ObjectMgr_ObjectAdded;
+            PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.ObjectRemoved -= ObjectMgr_ObjectRemoved;
+            PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.ObjectRenamed -= ObjectMgr_ObjectRenamed;
             this.VisibleChanged -= this.IoSliceParameterEditor_VisibleChanged;
 
             base.OnHandleDestroyed(e);
@@ -173,23 +173,23 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
         /// Returns the first application object found under any PLC logic child of the device, or
         /// null if there is none.
         /// </summary>
-        public static _3S.ElreVia.ApplicationObject.IApplicationObject GetIOUpdateApplication(int nProjectHandle, _3S.ElreVia.DeviceObject.IDeviceObject plc)
+        public static PELTELOR.ElreVia.ApplicationObject.IApplicationObject GetIOUpdateApplication(int nProjectHandle, PELTELOR.ElreVia.DeviceObject.IDeviceObject plc)
         {
             // Takes the applicaiton
             foreach (System.Guid appGUID in plc.MetaObject.SubObjectGuids)
             {
-                _3S.ElreVia.Core.Objects.IMetaObject plcLogicMetaObject = _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(nProjectHandle, appGUID);
+                PELTELOR.ElreVia.Core.Objects.IMetaObject plcLogicMetaObject = PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(nProjectHandle, appGUID);
 
-                if (plcLogicMetaObject.Object is _3S.ElreVia.PlcLogicObject.IPlcLogicObject)
+                if (plcLogicMetaObject.Object is PELTELOR.ElreVia.PlcLogicObject.IPlcLogicObject)
                 {
                     // Takes the Plc Logic Object
                     foreach (System.Guid appObjectGUID in plcLogicMetaObject.SubObjectGuids)
                     {
-                        _3S.ElreVia.Core.Objects.IMetaObject applicationMetaObject = _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(nProjectHandle, appObjectGUID);
+                        PELTELOR.ElreVia.Core.Objects.IMetaObject applicationMetaObject = PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(nProjectHandle, appObjectGUID);
 
-                        if (applicationMetaObject.Object is _3S.ElreVia.ApplicationObject.IApplicationObject)
+                        if (applicationMetaObject.Object is PELTELOR.ElreVia.ApplicationObject.IApplicationObject)
                         {
-                            return (_3S.ElreVia.ApplicationObject.IApplicationObject)applicationMetaObject.Object;
+                            return (PELTELOR.ElreVia.ApplicationObject.IApplicationObject)applicationMetaObject.Object;
                         }
                     }
                 }
@@ -238,8 +238,8 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
 
         public bool IsHidden
         {
-            get { return ((_3S.ElreVia.DeviceEditor.IVisibleEditor)this.lesAdpaterTabPageControl).IsHidden; }
-            set { ((_3S.ElreVia.DeviceEditor.IVisibleEditor)this.lesAdpaterTabPageControl).IsHidden = value; }
+            get { return ((PELTELOR.ElreVia.DeviceEditor.IVisibleEditor)this.lesAdpaterTabPageControl).IsHidden; }
+            set { ((PELTELOR.ElreVia.DeviceEditor.IVisibleEditor)this.lesAdpaterTabPageControl).IsHidden = value; }
         }
 
         #endregion
@@ -258,12 +258,12 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
 
         public string GetOnlineHelpKeyword()
         {
-            return ((_3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic)this.lesAdpaterTabPageControl).GetOnlineHelpKeyword();
+            return ((PELTELOR.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic)this.lesAdpaterTabPageControl).GetOnlineHelpKeyword();
         }
 
         public string GetOnlineHelpUrl()
         {
-            return ((_3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic)this.lesAdpaterTabPageControl).GetOnlineHelpUrl();
+            return ((PELTELOR.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic)this.lesAdpaterTabPageControl).GetOnlineHelpUrl();
         }
 
         #endregion
@@ -289,11 +289,11 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
             if (this.cbTaskList.SelectedItem != null)
             {
                 Guid selectedGuid = ((ComboBoxTaskEntry)this.cbTaskList.SelectedItem).guidTask;
-                _3S.ElreVia.DeviceObject.IParameter objTask = this.editor.ConnectorEditorFrame.GetConnector(this.editor.ConnectorId, true).HostParameterSet.GetParameter(400105);
-                int projectHandle = _3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle;
+                PELTELOR.ElreVia.DeviceObject.IParameter objTask = this.editor.ConnectorEditorFrame.GetConnector(this.editor.ConnectorId, true).HostParameterSet.GetParameter(400105);
+                int projectHandle = PELTELOR.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle;
                 if (objTask != null)
                 {
-                    if (selectedGuid != Guid.Empty && _3S.ElreVia.Core.SystemInstances.ObjectMgr.ExistsObject(projectHandle, selectedGuid))
+                    if (selectedGuid != Guid.Empty && PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.ExistsObject(projectHandle, selectedGuid))
                     {
                         objTask.Value = string.Format("'{0}'", selectedGuid.ToString());
                     }
@@ -337,7 +337,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
             catch (Exception ex)
             {
                 var device = this.GetSliceConnector().GetDeviceObject();
-                ((_3S.ElreVia.Core.IMessageService3)_3S.ElreVia.Core.SystemInstances.Engine.MessageService).Error("Error in PlugIn CPC200Slice in\nEvent: VisibleChanged.\nSlice name: " + device.MetaObject.Name + "\n\n" + ex.Message, "Lanrovel.PLCDesigner3.CPC200Slice.IoSliceParameterEditor_VisibleChanged");
+                ((PELTELOR.ElreVia.Core.IMessageService3)PELTELOR.ElreVia.Core.SystemInstances.Engine.MessageService).Error("Error in PlugIn CPC200Slice in\nEvent: VisibleChanged.\nSlice name: " + device.MetaObject.Name + "\n\n" + ex.Message, "Lanrovel.PLCDesigner3.CPC200Slice.IoSliceParameterEditor_VisibleChanged");
             }
         }
 
@@ -361,7 +361,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        void ObjectMgr_ObjectRenamed(object sender, _3S.ElreVia.Core.Objects.ObjectRenamedEventArgs e)
+        void ObjectMgr_ObjectRenamed(object sender, PELTELOR.ElreVia.Core.Objects.ObjectRenamedEventArgs e)
         {
             //if a object has been renamed, then check if it is a task
             if (this.taskList.ContainsKey(e.ObjectGuid))
@@ -375,7 +375,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        void ObjectMgr_ObjectRemoved(object sender, _3S.ElreVia.Core.Objects.ObjectRemovedEventArgs e)
+        void ObjectMgr_ObjectRemoved(object sender, PELTELOR.ElreVia.Core.Objects.ObjectRemovedEventArgs e)
         {
             //if a object has been removed, then check if it is a task
             if (this.taskList.ContainsKey(e.MetaObject.ObjectGuid))
@@ -389,10 +389,10 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        void ObjectMgr_ObjectAdded(object sender, _3S.ElreVia.Core.Objects.ObjectEventArgs e)
+        void ObjectMgr_ObjectAdded(object sender, PELTELOR.ElreVia.Core.Objects.ObjectEventArgs e)
         {
             //if a object has been added, then check if it is a task
-            if (_3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(e.ProjectHandle, e.ObjectGuid).Object is ITaskObject)
+            if (PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(e.ProjectHandle, e.ObjectGuid).Object is ITaskObject)
             {
                 this.UpdateTaskList(this.GetSliceConnector());
             }
@@ -405,7 +405,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
         /// <summary>
         /// If any OnlineValue was received this method will be called
         /// </summary>
-        public void OnlineValueReceived(long parameterId, object value, _3S.ElreVia.Core.Online.IOnlineVarRef varRef)
+        public void OnlineValueReceived(long parameterId, object value, PELTELOR.ElreVia.Core.Online.IOnlineVarRef varRef)
         {
             try
             {
@@ -439,7 +439,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
             catch (Exception ex)
             {
                 var device = this.GetSliceConnector().GetDeviceObject();
-                ((_3S.ElreVia.Core.IMessageService3)_3S.ElreVia.Core.SystemInstances.Engine.MessageService).Error("Error in PlugIn CPC200Slice in\nEvent: VisibleChanged.\nSlice name: " + device.MetaObject.Name + "\n\n" + ex.Message, "Lanrovel.PLCDesigner3.CPC200Slice.OnlineValueReceived");
+                ((PELTELOR.ElreVia.Core.IMessageService3)PELTELOR.ElreVia.Core.SystemInstances.Engine.MessageService).Error("Error in PlugIn CPC200Slice in\nEvent: VisibleChanged.\nSlice name: " + device.MetaObject.Name + "\n\n" + ex.Message, "Lanrovel.PLCDesigner3.CPC200Slice.OnlineValueReceived");
             }
         }
 

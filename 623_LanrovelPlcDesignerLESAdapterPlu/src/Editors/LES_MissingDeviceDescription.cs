@@ -6,21 +6,21 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
     /// Connector editor shown when a device has no description file; it offers a single
     /// MissingDeviceDescritionCtrl page and nothing to load or save.
     /// </summary>
-    public class LES_MissingDeviceDescription : _3S.ElreVia.DeviceEditor.IConnectorEditor, _3S.ElreVia.DeviceEditor.IBaseDeviceEditor
+    public class LES_MissingDeviceDescription : PELTELOR.ElreVia.DeviceEditor.IConnectorEditor, PELTELOR.ElreVia.DeviceEditor.IBaseDeviceEditor
     {
-        _3S.ElreVia.DeviceEditor.IConnectorEditorFrame _edFrame;
+        PELTELOR.ElreVia.DeviceEditor.IConnectorEditorFrame _edFrame;
         int _iConnId;
-        _3S.ElreVia.DeviceEditor.HideParameterDelegate _paramFilter;
-        _3S.ElreVia.DeviceEditor.IEditorPage[] _pages;
+        PELTELOR.ElreVia.DeviceEditor.HideParameterDelegate _paramFilter;
+        PELTELOR.ElreVia.DeviceEditor.IEditorPage[] _pages;
 
-        public LES_MissingDeviceDescription(LesDevice lesDevice, _3S.ElreVia.DeviceEditor.HideParameterDelegate paramFilter)
+        public LES_MissingDeviceDescription(LesDevice lesDevice, PELTELOR.ElreVia.DeviceEditor.HideParameterDelegate paramFilter)
         {
             _paramFilter = paramFilter;
 
-            _pages = new _3S.ElreVia.DeviceEditor.IEditorPage[] { new MissingDeviceDescritionCtrl(lesDevice) };
+            _pages = new PELTELOR.ElreVia.DeviceEditor.IEditorPage[] { new MissingDeviceDescritionCtrl(lesDevice) };
         }
 
-        public _3S.ElreVia.DeviceEditor.IConnectorEditorFrame ConnectorEditorFrame
+        public PELTELOR.ElreVia.DeviceEditor.IConnectorEditorFrame ConnectorEditorFrame
         {
             get { return _edFrame; }
             set { _edFrame = value; }
@@ -32,7 +32,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
             set { _iConnId = value; }
         }
 
-        public _3S.ElreVia.DeviceEditor.HideParameterDelegate GetParameterFilter()
+        public PELTELOR.ElreVia.DeviceEditor.HideParameterDelegate GetParameterFilter()
         {
             return _paramFilter;
         }
@@ -43,7 +43,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
         /// </summary>
         public bool HideGenericEditor { get { return true; } }
 
-        public _3S.ElreVia.DeviceEditor.IEditorPage[] Pages
+        public PELTELOR.ElreVia.DeviceEditor.IEditorPage[] Pages
         {
             get { return _pages; }
         }

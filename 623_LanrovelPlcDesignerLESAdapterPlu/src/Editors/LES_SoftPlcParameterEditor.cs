@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter;
 using System;
@@ -13,14 +13,14 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
     /// </summary>
     public class LES_SoftPlcParameterEditor : IConnectorEditor, IBaseDeviceEditor
     {
-        _3S.ElreVia.DeviceEditor.IConnectorEditorFrame _edFrame;
+        PELTELOR.ElreVia.DeviceEditor.IConnectorEditorFrame _edFrame;
         int _iConnId;
-        _3S.ElreVia.DeviceEditor.HideParameterDelegate _paramFilter;
-        _3S.ElreVia.DeviceEditor.IEditorPage[] _pages;
+        PELTELOR.ElreVia.DeviceEditor.HideParameterDelegate _paramFilter;
+        PELTELOR.ElreVia.DeviceEditor.IEditorPage[] _pages;
 
         Guid guidMainDevice;
 
-        public _3S.ElreVia.DeviceEditor.IConnectorEditorFrame ConnectorEditorFrame
+        public PELTELOR.ElreVia.DeviceEditor.IConnectorEditorFrame ConnectorEditorFrame
         {
             get { return _edFrame; }
             // Setting a frame subscribes to device changes and setting null unsubscribes, so the
@@ -102,14 +102,14 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
             set { _iConnId = value; }
         }
 
-        public _3S.ElreVia.DeviceEditor.HideParameterDelegate GetParameterFilter()
+        public PELTELOR.ElreVia.DeviceEditor.HideParameterDelegate GetParameterFilter()
         {
             return _paramFilter;
         }
 
         public bool HideGenericEditor { get { return false; } }
 
-        public _3S.ElreVia.DeviceEditor.IEditorPage[] Pages
+        public PELTELOR.ElreVia.DeviceEditor.IEditorPage[] Pages
         {
             get { return _pages; }
         }

@@ -5,10 +5,10 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
 	using System.ComponentModel;
 	using System.Drawing;
 	using System.Windows.Forms;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Object;
-	using _3S.ElreVia.DeviceEditor;
-	using _3S.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Object;
+	using PELTELOR.ElreVia.DeviceEditor;
+	using PELTELOR.ElreVia.DeviceObject;
 
 	using CommunicationAdapter;
 	using LESAdapter;

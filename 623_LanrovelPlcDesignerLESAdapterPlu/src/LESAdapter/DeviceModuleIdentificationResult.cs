@@ -1,4 +1,3 @@
-using Lanrovel.PlcDesigner.LESAdapter.Plugin.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -1,7 +1,4 @@
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
-using Lanrovel.PlcDesigner.LESAdapter.Plugin.Utilities;
-using Lanrovel.PlcDesigner.LESAdapter.Plugin.Utilities.DeviceCommandsSet;
-using Lanrovel.PlcDesigner.LESAdapter.Plugin.Utilities.New;
 using System;
 
 namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter {

@@ -2,17 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using System.IO;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 using System.Windows.Forms;
 using Lanrovel.PlcDesigner.Essential.Contracts;
 using Lanrovel.PlcDesigner.Parameter.Contracts;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.HelpManager.Contracts.Services.Utilities;
-using Lanrovel.PlcDesigner.LESAdapter.Contracts.LesParameterEvents;
+using IParameter = Lanrovel.Engineering.Parameter.Contracts.Model.IParameter;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 
 namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
 {

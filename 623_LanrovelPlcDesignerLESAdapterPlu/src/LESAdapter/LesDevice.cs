@@ -1,14 +1,13 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.SystemManagement;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using Core = PELTELOR.ElreVia.Core;
 using _3S.ElreVia.ProjectCompare;
 
-using Lanrovel.Engineering.Lxd.Common;
-using Lanrovel.Engineering.Lxd.Object;
-using Lanrovel.Engineering.Common.Model;
+using DorsaVo.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
@@ -22,11 +21,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.IO;
 using System.Text;
 using System.Xml;
 
-using IElreviaParameter = _3S.ElreVia.DeviceObject.IParameter;
+using IElreviaParameter = PELTELOR.ElreVia.DeviceObject.IParameter;
 using IParameter = Lanrovel.Engineering.Parameter.Contracts.Model.IParameter;
 
 namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter

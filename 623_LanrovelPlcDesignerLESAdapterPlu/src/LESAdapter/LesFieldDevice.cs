@@ -1,9 +1,9 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
 using Lanrovel.PlcDesigner.Parameter.Contracts;
 using System;
 using System.Xml;
@@ -54,7 +54,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
             IMetaObject objectHandle = SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, deviceObjectGuid);
             // The object may be missing or of another type; device-description data is then left
             // unread.
-            _3S.ElreVia.DeviceObject.IDeviceObject deviceObject = objectHandle != null ? objectHandle.Object as _3S.ElreVia.DeviceObject.IDeviceObject : null;
+            PELTELOR.ElreVia.DeviceObject.IDeviceObject deviceObject = objectHandle != null ? objectHandle.Object as PELTELOR.ElreVia.DeviceObject.IDeviceObject : null;
             if (deviceObject != null)
             {
                 ReadDeviceDescCustomsItems(deviceObject);
@@ -121,12 +121,12 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
                 IMetaObject deviceObjectMeta = SystemInstances.ObjectMgr.GetObjectToRead(handle, DeviceObjectGuid);
                 // Unlike the constructor, this has no null check: a missing device object throws
                 // here.
-                _3S.ElreVia.DeviceObject.IDeviceObject deviceObject = (IDeviceObject)deviceObjectMeta.Object;
+                PELTELOR.ElreVia.DeviceObject.IDeviceObject deviceObject = (IDeviceObject)deviceObjectMeta.Object;
 
-                _3S.ElreVia.DeviceObject.IConnector conWithFirmwareParameter = GetConnectorWithFirmwareParameter(deviceObject);
+                PELTELOR.ElreVia.DeviceObject.IConnector conWithFirmwareParameter = GetConnectorWithFirmwareParameter(deviceObject);
                 if (conWithFirmwareParameter != null)
                 {
-                    _3S.ElreVia.DeviceObject.IParameter parameterFirmwareVersion = conWithFirmwareParameter.HostParameterSet.GetParameter(PAR_ID_NEW_FIRMWARE_VERSION);
+                    PELTELOR.ElreVia.DeviceObject.IParameter parameterFirmwareVersion = conWithFirmwareParameter.HostParameterSet.GetParameter(PAR_ID_NEW_FIRMWARE_VERSION);
                     if (parameterFirmwareVersion != null)
                         return parameterFirmwareVersion.Value;
                     else
@@ -158,12 +158,12 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
             {
                 int handle = SystemInstances.Engine.Projects.PrimaryProject.Handle;
                 IMetaObject deviceObjectMeta = SystemInstances.ObjectMgr.GetObjectToRead(handle, DeviceObjectGuid);
-                _3S.ElreVia.DeviceObject.IDeviceObject deviceObject = (IDeviceObject)deviceObjectMeta.Object;
+                PELTELOR.ElreVia.DeviceObject.IDeviceObject deviceObject = (IDeviceObject)deviceObjectMeta.Object;
 
-                _3S.ElreVia.DeviceObject.IConnector conWithFirmwareParameter = GetConnectorWithFirmwareParameter(deviceObject);
+                PELTELOR.ElreVia.DeviceObject.IConnector conWithFirmwareParameter = GetConnectorWithFirmwareParameter(deviceObject);
                 if (conWithFirmwareParameter != null)
                 {
-                    _3S.ElreVia.DeviceObject.IParameter parameterFirmwareVersion = conWithFirmwareParameter.HostParameterSet.GetParameter(PAR_ID_NEW_FIRMWARE_FILENAME);
+                    PELTELOR.ElreVia.DeviceObject.IParameter parameterFirmwareVersion = conWithFirmwareParameter.HostParameterSet.GetParameter(PAR_ID_NEW_FIRMWARE_FILENAME);
                     if (parameterFirmwareVersion != null)
                         return parameterFirmwareVersion.Value;
                     else
@@ -182,12 +182,12 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
         /// Returns the first connector whose module type is an EtherCAT or CAN slave, or null if
         /// none matches or devObj is null.
         /// </summary>
-        public _3S.ElreVia.DeviceObject.IConnector GetConnectorWithFirmwareParameter(_3S.ElreVia.DeviceObject.IDeviceObject devObj)
+        public PELTELOR.ElreVia.DeviceObject.IConnector GetConnectorWithFirmwareParameter(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObj)
         {
             if (devObj == null)
                 return null;
 
-            foreach (_3S.ElreVia.DeviceObject.IConnector con in devObj.Connectors)
+            foreach (PELTELOR.ElreVia.DeviceObject.IConnector con in devObj.Connectors)
             {
                 if (con.ModuleType == APEnvironment.LanrovelUtilities.DeviceTypeNumbers.EtherCatSlave ||
                     con.ModuleType == APEnvironment.LanrovelUtilities.DeviceTypeNumbers.CanSlave)
@@ -305,7 +305,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
             return copiedFieldDevice;
         }
 
-        public override LesDevice ReplaceLesDevice(_3S.ElreVia.DeviceObject.IConnector conLesNewDevice, out bool error)
+        public override LesDevice ReplaceLesDevice(PELTELOR.ElreVia.DeviceObject.IConnector conLesNewDevice, out bool error)
         {
             LesDevice newLesDevice = base.ReplaceLesDevice(conLesNewDevice, out error);
             LesFieldDevice newLesFieldDevice = newLesDevice as LesFieldDevice;
@@ -363,19 +363,19 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
                 // The object is taken for modification, so it must be handed back in the finally
                 // block, even after an exception.
                 deviceObjectMeta = SystemInstances.ObjectMgr.GetObjectToModify(handle, DeviceObjectGuid);
-                _3S.ElreVia.DeviceObject.IDeviceObject deviceObject = (IDeviceObject)deviceObjectMeta.Object;
+                PELTELOR.ElreVia.DeviceObject.IDeviceObject deviceObject = (IDeviceObject)deviceObjectMeta.Object;
 
-                _3S.ElreVia.DeviceObject.IConnector conWithFirmwareParameter = GetConnectorWithFirmwareParameter(deviceObject);
+                PELTELOR.ElreVia.DeviceObject.IConnector conWithFirmwareParameter = GetConnectorWithFirmwareParameter(deviceObject);
                 if (conWithFirmwareParameter != null)
                 {
-                    _3S.ElreVia.DeviceObject.IParameter parameterFirmwareVersion = conWithFirmwareParameter.HostParameterSet.GetParameter(PAR_ID_NEW_FIRMWARE_VERSION);
+                    PELTELOR.ElreVia.DeviceObject.IParameter parameterFirmwareVersion = conWithFirmwareParameter.HostParameterSet.GetParameter(PAR_ID_NEW_FIRMWARE_VERSION);
                     if (parameterFirmwareVersion == null)
                     {
                         // The parameter is created on first use as a read-only string and is
                         // excluded from download.
                         parameterFirmwareVersion = conWithFirmwareParameter.HostParameterSet.AddParameter(PAR_ID_NEW_FIRMWARE_VERSION, PAR_NAME_NEW_FIRMWARE_VERSION,
                         AccessRight.None, AccessRight.Read, ChannelType.None, "std:STRING");
-                        ((_3S.ElreVia.DeviceObject.IParameter4)parameterFirmwareVersion).SetDownload(false);
+                        ((PELTELOR.ElreVia.DeviceObject.IParameter4)parameterFirmwareVersion).SetDownload(false);
                     }
                     // Writes when the parameter has no value yet, or when a non-null new value
                     // differs. A null new value never replaces an existing one.
@@ -385,12 +385,12 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
                         objectChanged = true;
                     }
 
-                    _3S.ElreVia.DeviceObject.IParameter parameterFirmwareFileName = conWithFirmwareParameter.HostParameterSet.GetParameter(PAR_ID_NEW_FIRMWARE_FILENAME);
+                    PELTELOR.ElreVia.DeviceObject.IParameter parameterFirmwareFileName = conWithFirmwareParameter.HostParameterSet.GetParameter(PAR_ID_NEW_FIRMWARE_FILENAME);
                     if (parameterFirmwareFileName == null)
                     {
                         parameterFirmwareFileName = conWithFirmwareParameter.HostParameterSet.AddParameter(PAR_ID_NEW_FIRMWARE_FILENAME, PAR_NAME_NEW_FIRMWARE_FILENAME,
                         AccessRight.None, AccessRight.Read, ChannelType.None, "std:STRING");
-                        ((_3S.ElreVia.DeviceObject.IParameter4)parameterFirmwareFileName).SetDownload(false);
+                        ((PELTELOR.ElreVia.DeviceObject.IParameter4)parameterFirmwareFileName).SetDownload(false);
                     }
                     if (parameterFirmwareFileName.Value == null || firmwareFilename != null && parameterFirmwareFileName.Value.CompareTo(firmwareFilename) != 0)
                     {
@@ -439,7 +439,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
                 firmwareFile = reader.GetAttribute(XML_ATTR_FIRMWARE_FILE);
             }
             IMetaObject objectHandle = SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, deviceObjectGuid);
-            _3S.ElreVia.DeviceObject.IDeviceObject deviceObject = objectHandle != null ? objectHandle.Object as _3S.ElreVia.DeviceObject.IDeviceObject : null;
+            PELTELOR.ElreVia.DeviceObject.IDeviceObject deviceObject = objectHandle != null ? objectHandle.Object as PELTELOR.ElreVia.DeviceObject.IDeviceObject : null;
             if (deviceObject != null)
             {
                 ReadDeviceDescCustomsItems(deviceObject);

@@ -1,8 +1,8 @@
 using System;
 using System.Drawing;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Messages;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.Properties;
 
 namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter

@@ -1,4 +1,4 @@
-using DeviceObject = _3S.ElreVia.DeviceObject;
+using DeviceObject = PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 // Needed for ParameterId
 using System;

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Navigator.Contracts.Model;
 using Lanrovel.Model.Device;

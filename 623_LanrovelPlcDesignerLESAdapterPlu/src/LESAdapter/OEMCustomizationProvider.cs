@@ -3,13 +3,13 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
     using System;
     using System.Collections.Generic;
 
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Messages;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.Core.Views;
-    using _3S.ElreVia.DeviceEditor;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Views;
+    using PELTELOR.ElreVia.DeviceEditor;
+    using PELTELOR.ElreVia.DeviceObject;
 
     using Lanrovel.Engineering.Parameter.Contracts.Model;
     using Lanrovel.Engineering.HelpManager.Contracts.Services;
@@ -206,7 +206,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
         public static void EditorPageAppearanceCallback(int nProjectHandle, Guid objectGuid, IBaseDeviceEditor editor, IEditorPage page, ref bool bShowEditor)
         {
             string name = page.Control.GetType().ToString();
-            if (name.CompareTo("_3S.ElreVia.DeviceEditor.ParameterEditorPage") == 0)
+            if (name.CompareTo("PELTELOR.ElreVia.DeviceEditor.ParameterEditorPage") == 0)
             {
                 LesDevice lesDeviceObject = APEnvironment.LanrovelLesAdapter.GetLesDevice(objectGuid); 
                                 
@@ -217,7 +217,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
                 }
                 return;
             }
-            else if (name.CompareTo("_3S.ElreVia.DeviceCommunicationEditor.BackupAndRestorePage") == 0)
+            else if (name.CompareTo("PELTELOR.ElreVia.DeviceCommunicationEditor.BackupAndRestorePage") == 0)
             {
                 // The backup and restore page is hidden for every device.
                 bShowEditor = false;
@@ -404,9 +404,9 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
             }
         }
 
-        private static List<_3S.ElreVia.DeviceObject.IParameter> GetUserInsertedSDOParameters(IDeviceObject devObject)
+        private static List<PELTELOR.ElreVia.DeviceObject.IParameter> GetUserInsertedSDOParameters(IDeviceObject devObject)
         {
-            List<_3S.ElreVia.DeviceObject.IParameter> sdoParameters = new List<_3S.ElreVia.DeviceObject.IParameter>();
+            List<PELTELOR.ElreVia.DeviceObject.IParameter> sdoParameters = new List<PELTELOR.ElreVia.DeviceObject.IParameter>();
 
             if (devObject != null)
             {
@@ -433,7 +433,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
         {
             List<SDOContent> detectedSDOs = new List<SDOContent>();
 
-            foreach (_3S.ElreVia.DeviceObject.IParameter param in GetUserInsertedSDOParameters(devObject))
+            foreach (PELTELOR.ElreVia.DeviceObject.IParameter param in GetUserInsertedSDOParameters(devObject))
             {
                 if (param.SubElements != null)
                 {

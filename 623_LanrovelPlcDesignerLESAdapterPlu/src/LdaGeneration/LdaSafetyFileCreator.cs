@@ -3,8 +3,8 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.Engineering.DeviceApplication.Contracts.Model;
 using Lanrovel.Engineering.DeviceApplication.Contracts.Services;
 using Lanrovel.Engineering.SafetyEditor.Contracts.Services;
@@ -54,7 +54,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LdaGeneration
             // with no parameters ends as NoSafetyParameters.
             if (safeyParameterset != null && safeyParameterset.Length != 0)
             {
-              using (EnterSafetyPasswordForm safetyPasswordForm = new EnterSafetyPasswordForm())
+              using (EnterSafteyPasswordForm safetyPasswordForm = new EnterSafteyPasswordForm())
               {
                 // Any result other than OK, including closing the dialog, ends the whole search as
                 // Canceled.

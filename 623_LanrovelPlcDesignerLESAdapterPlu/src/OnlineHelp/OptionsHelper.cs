@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Options;
 
 namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.OnlineHelp
 {

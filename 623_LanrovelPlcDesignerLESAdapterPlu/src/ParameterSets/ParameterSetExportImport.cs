@@ -3,6 +3,8 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSets
     using Lanrovel.Engineering;
     using Lanrovel.Engineering.DataTransferManager.Contracts.Model;
     using Lanrovel.Engineering.Gui.DataTransfer;
+    using IParameter = Lanrovel.Engineering.Parameter.Contracts.Model.IParameter;
+    using PELTELOR.ElreVia.Core.LanguageModel;
     using Lanrovel.Engineering.Parameter.Contracts.Model;
     using Lanrovel.Engineering.Parameter.Contracts.Services;
     using Lanrovel.Engineering.ParameterFileManager.Contracts.Model;
@@ -15,10 +17,10 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSets
     using System.IO;
     using System.Linq;
     using System.Windows.Forms;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
-    using _3S.ElreVia.Compiler;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Compiler;
     using System;
 
     /// <summary>
@@ -41,7 +43,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSets
                 // written, otherwise the import stops with an information message.
                 Guid handle = SystemInstances.Engine.Projects.PrimaryProject.ActiveApplication;
                 bool successful;
-                if (!SystemInstances.LanguageModelMgr.IsUpToDate(handle, out successful))
+                if (!((ILanguageModelManager12)SystemInstances.LanguageModelMgr).IsUpToDate(handle, out successful))
                 {
                     SystemInstances.Engine.MessageService.Information(Plugin.Properties.Resources.CommandAppNotUpToDate);
                     return;
@@ -207,7 +209,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSets
                 {
                     importArguments[3] = "Import Failed: " + Resources.ErrorAnalyzingParameterSetFile;
                 }
-                SystemInstances.Engine.MessageService.Error(Resources.ErrorAnalyzingParameterSetFile, "Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSet.ImportParameterSet");
+                ((IMessageService3)SystemInstances.Engine.MessageService).Error(Resources.ErrorAnalyzingParameterSetFile, "Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSet.ImportParameterSet");
             }
         }
            

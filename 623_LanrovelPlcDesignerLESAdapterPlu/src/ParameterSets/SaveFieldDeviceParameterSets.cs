@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.Properties;
 using System;

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Timers;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Online;
 using Lanrovel.Diagnostic;
 using Lanrovel.Diagnostic.Essential.CanOpen.Enum;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.Properties;
 using Lanrovel.PlcDesigner.SafetyParameterList.Contracts;
-using core = _3S.ElreVia.Core;
+using core = PELTELOR.ElreVia.Core;
 
 namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSets
 {

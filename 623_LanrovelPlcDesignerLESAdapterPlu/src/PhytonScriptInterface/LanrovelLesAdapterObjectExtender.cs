@@ -1,11 +1,11 @@
 using System.Collections.Generic;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ScriptEngine;
-using _3S.ElreVia.ScriptEngine.BasicFunctionality;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ScriptEngine;
+using PELTELOR.ElreVia.ScriptEngine.BasicFunctionality;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.Commands;
 using Lanrovel.Engineering.Motor.Contracts.Model;
@@ -512,7 +512,7 @@ public class ScriptDeviceObject
             return false;
         }
 
-        var application = APEnvironment.OnlineMgr.GetApplication(activeApplGuid);
+        var application = ((PELTELOR.ElreVia.Core.Online.IOnlineManager3)APEnvironment.OnlineMgr).GetApplication(activeApplGuid);
         if (application == null)
         {
             return false;

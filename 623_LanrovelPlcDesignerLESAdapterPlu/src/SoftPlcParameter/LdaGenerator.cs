@@ -2,10 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using Lanrovel.Engineering.DeviceApplication.Contracts.Model;
 using Lanrovel.Engineering.DeviceApplication.Contracts.Services;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
+using DorsaVo.Common;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using Lanrovel.Model.Device;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter;
@@ -55,11 +56,11 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.SoftPlcParameter
                 int primaryHandle = -1;
                 // Without a primary project the handle stays -1 and the object lookup below is
                 // made with it.
-                if (_3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject != null)
-                    primaryHandle = _3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle;
+                if (PELTELOR.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject != null)
+                    primaryHandle = PELTELOR.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle;
                 var devObjPlc =
-                    _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(primaryHandle, guidPlcDevice).Object as
-                        _3S.ElreVia.DeviceObject.IDeviceObject;
+                    PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(primaryHandle, guidPlcDevice).Object as
+                        PELTELOR.ElreVia.DeviceObject.IDeviceObject;
                 if (devObjPlc == null)
                     return false;
 
@@ -131,7 +132,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.SoftPlcParameter
                     // Only the first application of this device with a positive licence point
                     // count is used; later applications are not summed. With no such application
                     // the credits stay 0.
-                    foreach (_3S.ElreVia.ApplicationObject.IApplicationObject app in GetApplications(guidPlcDevice))
+                    foreach (PELTELOR.ElreVia.ApplicationObject.IApplicationObject app in GetApplications(guidPlcDevice))
                     {
                         int applicationPoints = APEnvironment.LanrovelEssential.LicensePointsManager.GetCountsOfLicensePoints(((IObject)app).MetaObject.ObjectGuid);
                         if (applicationPoints > 0)
@@ -230,7 +231,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.SoftPlcParameter
         /// </summary>
         /// <param name="devObjPlc">PLC-DeviceObject.</param>
         /// <returns>Name der LDA-Datei als String.</returns>
-        public static string GetFileNameExtern(_3S.ElreVia.DeviceObject.IDeviceObject devObjPlc)
+        public static string GetFileNameExtern(PELTELOR.ElreVia.DeviceObject.IDeviceObject devObjPlc)
         {
             // Every occurrence of "lpk" in the name is replaced, not only the extension.
             return LpkGenerator.GetFileNameExtern(devObjPlc).Replace("lpk", LdaGenerator.LdaFileNameExtension);
@@ -245,7 +246,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.SoftPlcParameter
         /// <param name="devicePlc">Plc-Device.</param>
         /// <param name="devDescCustomItemsPlc">Spezifische Einträge der Gerätebeschreibung.</param>
         /// <returns>String mit dem vollen Dateinamen der zip-komprimierten Datei bzw. null im Fehlerfall.</returns>
-        private static string CreateOfflineBootprojectZip(DirectoryInfo tempDirectory, _3S.ElreVia.DeviceObject.IDeviceObject devicePlc, IDevDescCustomItemsPlc devDescCustomItemsPlc)
+        private static string CreateOfflineBootprojectZip(DirectoryInfo tempDirectory, PELTELOR.ElreVia.DeviceObject.IDeviceObject devicePlc, IDevDescCustomItemsPlc devDescCustomItemsPlc)
         {
             string tempPtaFolderPath;
 
@@ -284,7 +285,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.SoftPlcParameter
             }
             catch (Exception ex)
             {
-                _3S.ElreVia.Core.SystemInstances.Engine.MessageService.Error(ex.Message);
+                PELTELOR.ElreVia.Core.SystemInstances.Engine.MessageService.Error(ex.Message);
                 return null;
             }
 
@@ -363,7 +364,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.SoftPlcParameter
         /// <param name="tempDirectory">temporäres Verzeichnis.</param>
         /// <param name="fullNameOfLpkFile">Dateiname der LPK-Datei.</param>
         /// <returns>Ergebnisstruktur.</returns>
-        private static ParameterSetCreationResult CreateParameterSet(IDeviceApplicationBuilder devApplicationBuilder, _3S.ElreVia.DeviceObject.IDeviceObject devicePlc, string tempDirectory, string fullNameOfLpkFile)
+        private static ParameterSetCreationResult CreateParameterSet(IDeviceApplicationBuilder devApplicationBuilder, PELTELOR.ElreVia.DeviceObject.IDeviceObject devicePlc, string tempDirectory, string fullNameOfLpkFile)
         {
             try
             {
@@ -478,20 +479,20 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.SoftPlcParameter
         /// </summary>
         /// <param name="guidDevice"></param>
         /// <returns></returns>
-        private static List<_3S.ElreVia.ApplicationObject.IApplicationObject> GetApplications(Guid guidDevice)
+        private static List<PELTELOR.ElreVia.ApplicationObject.IApplicationObject> GetApplications(Guid guidDevice)
         {
-            List<_3S.ElreVia.ApplicationObject.IApplicationObject> apps = new List<_3S.ElreVia.ApplicationObject.IApplicationObject>();
+            List<PELTELOR.ElreVia.ApplicationObject.IApplicationObject> apps = new List<PELTELOR.ElreVia.ApplicationObject.IApplicationObject>();
             // Requires a primary project; without one this throws, and the exception reaches the
             // outer catch in CreateFiles.
-            int primaryHandle = _3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle;
-            Guid[] guids = _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetAllObjects(primaryHandle);
+            int primaryHandle = PELTELOR.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            Guid[] guids = PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetAllObjects(primaryHandle);
 
             foreach (Guid g in guids)
             {
-                _3S.ElreVia.Core.Objects.IMetaObjectStub metaObj = _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetMetaObjectStub(primaryHandle, g);
-                if (typeof(_3S.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(metaObj.ObjectType))
+                PELTELOR.ElreVia.Core.Objects.IMetaObjectStub metaObj = PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetMetaObjectStub(primaryHandle, g);
+                if (typeof(PELTELOR.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(metaObj.ObjectType))
                 { // found an application
-                    var app = (_3S.ElreVia.ApplicationObject.IApplicationObject)_3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(primaryHandle, g).Object;
+                    var app = (PELTELOR.ElreVia.ApplicationObject.IApplicationObject)PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(primaryHandle, g).Object;
                     // Only applications belonging to the given device are kept, in object manager
                     // order, which decides which application's credits CreateFiles uses.
                     if (app.DeviceGuid == guidDevice)

@@ -8,18 +8,18 @@ using System.Windows.Forms;
 using System.Xml;
 using DescriptionDataFunctions.i900.LxdMerge;
 using DescriptionDataFunctions.i900.PtaPackage;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts.DevDescCustomItems;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter;
-using Lanrovel.PlcDesigner.Utilities.Contracts.CallContextDef;
+using Lanrovel.PlcDesigner.Utilities.Contracts;
 using Lanrovel.Engineering.Compression.FileSystem.File;
 using Lanrovel.Engineering.Compression.FileSystem.Folder;
 using Lanrovel.Engineering.Compression.Zip;
 using Lanrovel.Engineering.Lpk.Manifest;
-using Attached = _3S.ElreVia.Core.SystemInstances;
+using Attached = PELTELOR.ElreVia.Core.SystemInstances;
 
 namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.SoftPlcParameter
 {
@@ -686,7 +686,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.SoftPlcParameter
                 }
                 Version sVersion = new Version(lesControllerDevice.DevDescCustomItems.FirmwareVersion);
                 byte taMinorVersion = APEnvironment.LanrovelLesAdapter.TaIdentification.GetTaVersion(devObjPlc);
-                string projectId = lesControllerDevice.DevDescCustomItems.ProductCodeTAEditor;
+                var projectId = lesControllerDevice.DevDescCustomItems.ProductCodeTAEditor;
 
                 string lpkFile = lesControllerDevice.DevDescCustomItems.LpkFile.PrefixLpkFileName;
 

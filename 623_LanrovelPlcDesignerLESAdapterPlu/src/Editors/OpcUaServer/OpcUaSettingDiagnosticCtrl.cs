@@ -4,10 +4,10 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors.OpcUaServer
 	using System.ComponentModel;
 	using System.Drawing;
 	using System.Windows.Forms;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Object;
-	using _3S.ElreVia.DeviceObject;
-	using _3S.ElreVia.DeviceEditor;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Object;
+	using PELTELOR.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.DeviceEditor;
 	using LESAdapter;
 	using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 	using Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter;

@@ -257,6 +257,8 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Contracts.DevDescCustomItems
         {
             All = 0,
             Explezit = 1,
+            // The LES adapter's (623) name.
+            Index = Explezit,
         }
         /// <summary>
         /// The explicit values leave gaps, for example 6 to 100 and 110 to 670. There is also no
@@ -276,6 +278,16 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Contracts.DevDescCustomItems
             PAR_i900Prog = 110,
             Par_i550Motec = 670,
             Par_Standard = 1000,
+            // The names the LES adapter (623) reads the description's fileType attribute into.
+            Unknown = Par_Standard,
+            I700Device = PAR_i700StoreParamFile,
+            Unknown9400 = Par_9400,
+            Cinh30 = PAR_controller_0x5000_0x5FFF,
+            I500 = Par_i500,
+            I500FoeBrake = Par_i500_FOE,
+            I500Advanced = Par_i500_FOE_ADV,
+            I900Prog30 = PAR_i900Prog,
+            ImotecEpad = Par_i550Motec,
         }
     }
 }
@@ -766,6 +778,12 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Contracts
         // safety project is not valid and the export stops.
         SafetyDataIncluded = Created,
         InvalidSafetyProject = 3,
+        // The LES adapter's (623) names: no safety parameters, safety files added, the user cancelled,
+        // creation failed (the export stops).
+        NoSafetyParameters = NotAvailable,
+        SafetyFilesAdded = Created,
+        Canceled = Cancelled,
+        FailureOnSafetyFileCreation = InvalidSafetyProject,
     }
 }
 namespace Lanrovel.PlcDesigner.LESAdapter.Contracts.DevDescCustomItems

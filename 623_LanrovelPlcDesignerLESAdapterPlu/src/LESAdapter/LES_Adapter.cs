@@ -1,0 +1,254 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using System.IO;
+using PELTELOR.ElreVia.DeviceObject;
+using Lanrovel.Engineering;
+using Lanrovel.Engineering.Communication.Contracts.Model;
+using Lanrovel.Engineering.Ldp;
+using Lanrovel.Model.Device;
+using Lanrovel.PlcDesigner.LESAdapter.Contracts;
+using ICommunication = Lanrovel.Engineering.Communication.Contracts.Services.ICommunication;
+
+namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
+{
+    /// <summary>
+    /// The LES adapter's singleton: it holds the LES devices of the primary project, the device
+    /// objects opened for modification while their parameters are written, and the change stamps
+    /// of the parameter and firmware configuration files.
+    /// </summary>
+    internal class LES_Adapter
+    {
+        private static LES_Adapter instance;
+
+        private readonly Dictionary<Guid, LesDevice> lesDevices = new Dictionary<Guid, LesDevice>();
+
+        private readonly Dictionary<Guid, IMetaObject> objectsToModify = new Dictionary<Guid, IMetaObject>();
+
+        /// <summary>The clients of each connection the adapter opened.</summary>
+        private readonly Dictionary<IConnection, HashSet<object>> connectionClients = new Dictionary<IConnection, HashSet<object>>();
+
+        /// <summary>The category of the LES adapter's messages in the message view.</summary>
+        internal static readonly IMessageCategory LesMesgCategory = new LesMessageCategory();
+
+        /// <summary>Raised when a new project is loaded.</summary>
+        internal static event EventHandler NewProjectLoaded;
+
+        internal static LES_Adapter Instance
+        {
+            get { return instance; }
+        }
+
+        internal static void CreateSingletonInstance()
+        {
+            if (instance == null)
+                instance = new LES_Adapter();
+        }
+
+        internal static void OnNewProjectLoaded()
+        {
+            NewProjectLoaded?.Invoke(instance, EventArgs.Empty);
+        }
+
+        /// <summary>While set, parameter value changes do not mark the LES devices dirty.</summary>
+        internal bool IgnoreParameterValueChanges { get; set; }
+
+        /// <summary>False until the soft motion devices of a new project have been restored.</summary>
+        internal bool RestoreSoftMotionDevicesAfterNewProjectDone { get; set; }
+
+        internal long ParameterConfigurationFileChangeTimeStamp { get; private set; }
+
+        internal long FirmwareConfigurationFileChangeTimeStamp { get; private set; }
+
+        internal void SetParameterConfigFileHasChanged()
+        {
+            ParameterConfigurationFileChangeTimeStamp = NextTimeStamp(ParameterConfigurationFileChangeTimeStamp);
+        }
+
+        internal void SetFirmwareConfigFileHasChanged()
+        {
+            FirmwareConfigurationFileChangeTimeStamp = NextTimeStamp(FirmwareConfigurationFileChangeTimeStamp);
+        }
+
+        private static long NextTimeStamp(long last)
+        {
+            return Math.Max(DateTime.UtcNow.Ticks, last + 1);
+        }
+
+        /// <summary>The LES devices of the primary project.</summary>
+        internal ICollection<LesDevice> LesDevices
+        {
+            get { return lesDevices.Values; }
+        }
+
+        internal void AddLesDevice(LesDevice lesDevice)
+        {
+            lesDevices[lesDevice.DeviceObjectGuid] = lesDevice;
+        }
+
+        internal ILesDevice GetLesDevice(Guid deviceGuid)
+        {
+            LesDevice lesDevice;
+            return lesDevices.TryGetValue(deviceGuid, out lesDevice) ? lesDevice : null;
+        }
+
+        internal List<ILesDevice> GetAllLesDevices()
+        {
+            return lesDevices.Values.Cast<ILesDevice>().ToList();
+        }
+
+        internal List<ILesControllerDevice> GetAllLesControllerDevices()
+        {
+            return lesDevices.Values.OfType<ILesControllerDevice>().ToList();
+        }
+
+        /// <summary>The LES device one of whose inserted device modules is the device object.</summary>
+        internal ILesDevice GetLesDeviceFromDeviceModule(Guid guidDeviceModule)
+        {
+            return lesDevices.Values.FirstOrDefault(lesDevice => lesDevice.GetLesDeviceModule(guidDeviceModule) != null);
+        }
+
+        /// <summary>
+        /// The LES connector of the device the module's connector is plugged into.
+        /// </summary>
+        internal IConnector GetParentLesConnectorFromDeviceModule(IConnector moduleConnector)
+        {
+            var host = ((IConnector5)moduleConnector).GetHost() as IDeviceObject;
+            return host == null ? null : APEnvironment.LanrovelLesAdapter.GetConnectorWithLesParameterList(host);
+        }
+
+        /// <summary>Whether the device object is already open for modification.</summary>
+        internal bool IsObjectToModify(Guid objectGuid)
+        {
+            return objectsToModify.ContainsKey(objectGuid);
+        }
+
+        /// <summary>
+        /// Opens the object for modification once; later calls hand out the same meta object until
+        /// SetObject stores it.
+        /// </summary>
+        internal IMetaObject GetObjectToModify(int projectHandle, Guid objectGuid)
+        {
+            IMetaObject metaObject;
+            if (!objectsToModify.TryGetValue(objectGuid, out metaObject))
+            {
+                metaObject = SystemInstances.ObjectMgr.GetObjectToModify(projectHandle, objectGuid);
+                objectsToModify[objectGuid] = metaObject;
+            }
+            return metaObject;
+        }
+
+        /// <summary>Stores the object opened by GetObjectToModify (committed when bCommit).</summary>
+        internal void SetObject(Guid objectGuid, bool bCommit)
+        {
+            IMetaObject metaObject;
+            if (objectsToModify.TryGetValue(objectGuid, out metaObject))
+            {
+                objectsToModify.Remove(objectGuid);
+                SystemInstances.ObjectMgr.SetObject(metaObject, bCommit, null);
+            }
+        }
+        /// <summary>
+        /// Creates the LES device of the device object from its parameter description (for a
+        /// controller the LDP file of its tab pages, the merged one first) with its device modules;
+        /// a device that is open already, or has no description here, stays as it is.
+        /// </summary>
+        internal void OpenDeviceWithDeviceModules(Guid deviceObjectGuid)
+        {
+            LesDevice lesDevice;
+            if (!lesDevices.TryGetValue(deviceObjectGuid, out lesDevice) || lesDevice.Device != null)
+                return;
+            var controller = lesDevice as LesControllerDevice;
+            if (controller == null)
+                return;
+            string ldpFileName = APEnvironment.LanrovelParameter.GetMergedLdpFileNameForDisplayTabPages(deviceObjectGuid, controller.TimeStampSoftPlcParamDescription);
+            if (string.IsNullOrEmpty(ldpFileName) || !File.Exists(ldpFileName))
+                ldpFileName = APEnvironment.LanrovelParameter.GetLdpFileNameForDisplayTabPages(deviceObjectGuid, controller.TimeStampSoftPlcParamDescription);
+            if (string.IsNullOrEmpty(ldpFileName) || !File.Exists(ldpFileName))
+                return;
+            var ldp = new LDP();
+            ldp.Open(ldpFileName, FileAccess.Read);
+            var description = APEnvironment.EngineeringSystemProvider.LxdDescriptionManager.CreateDeviceDescription(ldp);
+            lesDevice.SetDevice(APEnvironment.EngineeringSystemProvider.DeviceManager.CreateDevice(description));
+            lesDevice.CreateNewDeviceModuleList();
+        }
+
+        /// <summary>
+        /// The same for the device object; the LES device of it, where it has one.
+        /// </summary>
+        internal ILesDevice OpenDeviceWithDeviceModules(IDeviceObject deviceObject)
+        {
+            Guid deviceObjectGuid = deviceObject.MetaObject.ObjectGuid;
+            OpenDeviceWithDeviceModules(deviceObjectGuid);
+            return GetLesDevice(deviceObjectGuid);
+        }
+
+        /// <summary>
+        /// The connection of the device (the engineering system's connection manager knows it),
+        /// opened for the client; it stays open until its last client removes it.
+        /// </summary>
+        internal IConnection AddConnection(object client, IConnector connector, IDevice device)
+        {
+            if (device == null)
+                return null;
+            IConnection connection = APEnvironment.EngineeringSystemProvider.ConnectionManager.GetConnection(device);
+            if (connection == null)
+                return null;
+            HashSet<object> clients;
+            if (!connectionClients.TryGetValue(connection, out clients))
+            {
+                if (!connection.IsOpen)
+                    Communication.Open(connection);
+                connectionClients[connection] = clients = new HashSet<object>();
+            }
+            clients.Add(client);
+            return connection;
+        }
+
+        internal void RemoveConnection(IConnection connection, object client)
+        {
+            HashSet<object> clients;
+            if (connection == null || !connectionClients.TryGetValue(connection, out clients))
+                return;
+            clients.Remove(client);
+            if (clients.Count == 0)
+            {
+                connectionClients.Remove(connection);
+                Communication.Close(connection);
+            }
+        }
+
+        /// <summary>
+        /// The controller's logout ended its connections: those no client holds any more are
+        /// forgotten.
+        /// </summary>
+        internal void RemoveAllChannelsFromController(PELTELOR.ElreVia.Core.Online.IOnlineDevice onlineDevice)
+        {
+            foreach (IConnection connection in connectionClients.Where(entry => entry.Value.Count == 0).Select(entry => entry.Key).ToList())
+                connectionClients.Remove(connection);
+        }
+
+        internal IResult<IItemDefinition, object> ReadItem(IConnection connection, IItemDefinition itemDefinition)
+        {
+            return Communication.Read(connection.Channel, itemDefinition);
+        }
+
+        internal IItemDefinition CreateItemDefinitionFromCode(IConnection connection, int code, int subCode, ItemDataType dataType)
+        {
+            return Communication.CreateItemDefinitionByCode(connection, code, subCode, dataType).ResultObject;
+        }
+
+        internal IItemDefinition CreateItemDefinitionFromIndex(IConnection connection, int index, int subIndex, ItemDataType dataType)
+        {
+            return Communication.CreateItemDefinitionByIndex(connection, index, subIndex, dataType).ResultObject;
+        }
+
+        private static ICommunication Communication
+        {
+            get { return APEnvironment.EngineeringSystemProvider.Communication; }
+        }
+    }
+}
