@@ -59,9 +59,9 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
         /// <summary>False until the soft motion devices of a new project have been restored.</summary>
         internal bool RestoreSoftMotionDevicesAfterNewProjectDone { get; set; }
 
-        internal long ParameterConfigurationFileChangeTimeStamp { get; private set; }
+        internal long ParameterConfigurationFileChangeTimeStamp { get; set; }
 
-        internal long FirmwareConfigurationFileChangeTimeStamp { get; private set; }
+        internal long FirmwareConfigurationFileChangeTimeStamp { get; set; }
 
         internal void SetParameterConfigFileHasChanged()
         {
@@ -89,7 +89,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
             lesDevices[lesDevice.DeviceObjectGuid] = lesDevice;
         }
 
-        internal ILesDevice GetLesDevice(Guid deviceGuid)
+        internal LesDevice GetLesDevice(Guid deviceGuid)
         {
             LesDevice lesDevice;
             return lesDevices.TryGetValue(deviceGuid, out lesDevice) ? lesDevice : null;
@@ -156,34 +156,33 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
         /// controller the LDP file of its tab pages, the merged one first) with its device modules;
         /// a device that is open already, or has no description here, stays as it is.
         /// </summary>
-        internal void OpenDeviceWithDeviceModules(Guid deviceObjectGuid)
+        internal LesDevice OpenDeviceWithDeviceModules(Guid deviceObjectGuid)
         {
             LesDevice lesDevice;
             if (!lesDevices.TryGetValue(deviceObjectGuid, out lesDevice) || lesDevice.Device != null)
-                return;
+                return lesDevice;
             var controller = lesDevice as LesControllerDevice;
             if (controller == null)
-                return;
+                return lesDevice;
             string ldpFileName = APEnvironment.LanrovelParameter.GetMergedLdpFileNameForDisplayTabPages(deviceObjectGuid, controller.TimeStampSoftPlcParamDescription);
             if (string.IsNullOrEmpty(ldpFileName) || !File.Exists(ldpFileName))
                 ldpFileName = APEnvironment.LanrovelParameter.GetLdpFileNameForDisplayTabPages(deviceObjectGuid, controller.TimeStampSoftPlcParamDescription);
             if (string.IsNullOrEmpty(ldpFileName) || !File.Exists(ldpFileName))
-                return;
+                return lesDevice;
             var ldp = new LDP();
             ldp.Open(ldpFileName, FileAccess.Read);
             var description = APEnvironment.EngineeringSystemProvider.LxdDescriptionManager.CreateDeviceDescription(ldp);
             lesDevice.SetDevice(APEnvironment.EngineeringSystemProvider.DeviceManager.CreateDevice(description));
             lesDevice.CreateNewDeviceModuleList();
+            return lesDevice;
         }
 
         /// <summary>
         /// The same for the device object; the LES device of it, where it has one.
         /// </summary>
-        internal ILesDevice OpenDeviceWithDeviceModules(IDeviceObject deviceObject)
+        internal LesDevice OpenDeviceWithDeviceModules(IDeviceObject deviceObject)
         {
-            Guid deviceObjectGuid = deviceObject.MetaObject.ObjectGuid;
-            OpenDeviceWithDeviceModules(deviceObjectGuid);
-            return GetLesDevice(deviceObjectGuid);
+            return OpenDeviceWithDeviceModules(deviceObject.MetaObject.ObjectGuid);
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ using Lanrovel.Engineering;
 using Lanrovel.Engineering.Navigator.Contracts.Model;
 using Lanrovel.Model.Device;
 using Lanrovel.Model.ProjectManager;
+using IProject = PELTELOR.ElreVia.Core.IProject;
 
 namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
 {
@@ -85,7 +86,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
                     foreach (ISVNode svNode in SystemInstances.Engine.Projects.PrimaryProject.SelectedSVNodes) {
                         // Looked up by the tree node's object guid; null when the node has no
                         // drive engineering counterpart.
-                        LesDevice lesDevice = APEnvironment.LanrovelLesAdapter.GetLesDevice(
+                        LesDevice lesDevice = (LesDevice)APEnvironment.LanrovelLesAdapter.GetLesDevice(
                             svNode.GetMetaObjectStub().ObjectGuid);
 
                         IDevice dev = lesDevice?.GetDeviceFromLes();
@@ -202,7 +203,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
                     if (svSelectedNodes.Length != 1) {
                         return;
                     }
-                    LesDevice lesDevice = APEnvironment.LanrovelLesAdapter.GetLesDevice(
+                    LesDevice lesDevice = (LesDevice)APEnvironment.LanrovelLesAdapter.GetLesDevice(
                         svSelectedNodes[0].GetMetaObjectStub().ObjectGuid);
 
                     if (lesDevice?.GetDeviceFromLes() == null) {

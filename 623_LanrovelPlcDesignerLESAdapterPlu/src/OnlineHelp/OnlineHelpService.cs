@@ -183,6 +183,13 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.OnlineHelp
             APEnvironment.EngineeringSystemProvider.HelpChmFiles.ShowSimpleTopicHelp(topics, chmFiles);
         }
 
+        // The host's IOnlineHelpService2 passes the calling context too; the help shows the same.
+        public void ShowIndexResult(string stKeyword, object context) => ShowIndexResult(stKeyword);
+
+        public void ShowTopic(string stUrl, object context) => ShowTopic(stUrl);
+
+        public void ShowTopic2(string[] urls, object context) => ShowTopic2(urls);
+
         // Splits an URL in chmFile/Topic signature into parts and returns the count of the parts.
         private int SplitElreviaUrl(string url, out string chmFile, out string topic)
         {
