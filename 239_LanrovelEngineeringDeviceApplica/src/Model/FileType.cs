@@ -28,10 +28,10 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Model
         // general area) and the loader and safety password and parameter files (read back from the safety area).
         CONFIG_FILE = General,
         PLT_CONFIG_FILE = SafetyFile,
-        // The LES adapter's (623) names: the boot project and export list go in as load files, the
-        // safety parameter files as safety files; the TA package (lpk) has a kind of its own.
+        // The LES adapter's (623) names: the boot project, the export list and the TA package (lpk)
+        // are loaded onto the controller (load files), the safety parameter files are safety files.
         Firmware = LoadFile,
         Config = SafetyFile,
-        Lpk = 5400
+        Lpk = LoadFile
     }
 }
