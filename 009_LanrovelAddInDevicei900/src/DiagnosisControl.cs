@@ -14,7 +14,6 @@ using Lanrovel.Engineering;
 using Lanrovel.Engineering.ApplicationController.Contracts.Services;
 using Lanrovel.Engineering.AddInManagement.Contracts.Model;
 using Lanrovel.Engineering.Device.ControllerPlatform.Gui;
-using Lanrovel.Engineering.Gui.Common;
 using Lanrovel.Engineering.HelpManager.Contracts.Model;
 using Lanrovel.Engineering.HelpManager.Contracts.Services;
 using Lanrovel.Engineering.HelpManager.Contracts.Services.ErrorHints;

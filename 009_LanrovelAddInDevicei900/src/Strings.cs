@@ -35,5 +35,37 @@ namespace Lanrovel.AddIn.DeviceI900
         public static string ToolTipNoDataExchange => ResourceManager.GetString("ToolTipNoDataExchange");
 
         public static string ToolTipStatusUnknown => ResourceManager.GetString("ToolTipStatusUnknown");
+
+        public static string tsCommunicationText => ResourceManager.GetString("tsCommunicationText");
+
+        public static string tsFieldBusText => ResourceManager.GetString("tsFieldBusText");
+
+        public static string tsFieldBusToolTipText => ResourceManager.GetString("tsFieldBusToolTipText");
+
+        public static string CauseText => ResourceManager.GetString("CauseText");
+
+        public static string RemediesText => ResourceManager.GetString("RemediesText");
+
+        public static string ResponseText => ResourceManager.GetString("ResponseText");
+
+        public static string NotReadyToSwitchOn => ResourceManager.GetString("NotReadyToSwitchOn");
+
+        public static string SwitchOnDisabled => ResourceManager.GetString("SwitchOnDisabled");
+
+        public static string ReadyToSwitchOn => ResourceManager.GetString("ReadyToSwitchOn");
+
+        public static string SwitchedOn => ResourceManager.GetString("SwitchedOn");
+
+        public static string OperationEnabled => ResourceManager.GetString("OperationEnabled");
+
+        public static string QuickStopActive => ResourceManager.GetString("QuickStopActive");
+
+        public static string FaultReactionActive => ResourceManager.GetString("FaultReactionActive");
+
+        public static string FaultActive => ResourceManager.GetString("FaultActive");
+
+        public static string Unknown => ResourceManager.GetString("Unknown");
+
+        public static string UnknownEvent => ResourceManager.GetString("UnknownEvent");
     }
 }

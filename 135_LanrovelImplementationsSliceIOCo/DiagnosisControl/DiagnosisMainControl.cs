@@ -16,6 +16,9 @@ namespace Lanrovel.Gui.DiagnosisControl
         protected ToolStripButton tsFieldBus;
         protected ToolStripButton tsIOTerminal;
         protected ToolStripButton tsDeviceIdentification;
+        protected ToolStripButton tsTimersAndCounters;
+        protected ToolStripButton tsTechnologyApplication;
+        protected ToolStripButton tsSafetyDiagnosis;
 
         public DiagnosisMainControl()
         {
@@ -25,7 +28,14 @@ namespace Lanrovel.Gui.DiagnosisControl
             this.tsDeviceIdentification = this.CreateButton("Device identification", DiagnosisOption.DeviceIdentification);
             this.tsDiagnosisOptions = new ToolStrip(this.tsLogbook, this.tsFieldBus, this.tsIOTerminal, this.tsDeviceIdentification) { Dock = DockStyle.Top };
             this.Controls.Add(this.tsDiagnosisOptions);
+            this.tsTimersAndCounters = this.CreateButton("Timers and counters", DiagnosisOption.TimersAndCounter);
+            this.tsTechnologyApplication = this.CreateButton("Technology application", DiagnosisOption.TechnologyFunction);
+            this.tsSafetyDiagnosis = this.CreateButton("Safety diagnosis", DiagnosisOption.SafetyDiagnosis);
+            this.tsDiagnosisOptions.Items.AddRange(new ToolStripItem[] { this.tsTimersAndCounters, this.tsTechnologyApplication, this.tsSafetyDiagnosis });
         }
+
+        /// <summary>The i900 and i750 pages' name for the I/O terminal option.</summary>
+        protected ToolStripButton tsIOdiagnosis => this.tsIOTerminal;
 
         public virtual Control AddInControl
         {
@@ -62,6 +72,32 @@ namespace Lanrovel.Gui.DiagnosisControl
         {
             get { return this.tsDeviceIdentification.Available; }
             set { this.tsDeviceIdentification.Available = value; }
+        }
+
+        public bool TimersAndCountersVisible
+        {
+            get { return this.tsTimersAndCounters.Available; }
+            set { this.tsTimersAndCounters.Available = value; }
+        }
+
+        public bool TechnologyApplicationVisible
+        {
+            get { return this.tsTechnologyApplication.Available; }
+            set { this.tsTechnologyApplication.Available = value; }
+        }
+
+        public bool SafetyDiagnosisVisible
+        {
+            get { return this.tsSafetyDiagnosis.Available; }
+            set { this.tsSafetyDiagnosis.Available = value; }
+        }
+
+        /// <summary>
+        /// Called by a derived page once its device is known, for what the page sets up beyond its fixed
+        /// controls; the base page has nothing of its own to set up.
+        /// </summary>
+        protected virtual void InitializeCustomPage(object device)
+        {
         }
 
         public virtual void OnShowAddInControl()

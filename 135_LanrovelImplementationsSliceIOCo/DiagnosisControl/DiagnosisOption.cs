@@ -6,6 +6,9 @@ namespace Lanrovel.Gui.DiagnosisControl
         Logbook,
         FieldBus,
         IOTerminal,
-        DeviceIdentification
+        DeviceIdentification,
+        TimersAndCounter = 6200,
+        TechnologyFunction = 6201,
+        SafetyDiagnosis = 6202
     }
 }

@@ -106,6 +106,10 @@ namespace Lanrovel.Gui.ParameterToolbox
 
 		public virtual string ParameterId { get; set; }
 
+		/// <summary>The diagnosis pages' setting for a bit-coded status word: show the texts of its set bits,
+		/// which is the value text the parameter manager gives such a parameter.</summary>
+		public bool ShowBitTexts { get; set; }
+
 		/// <summary>Whether the user may type into the value field.</summary>
 		public bool AllowEdit
 		{

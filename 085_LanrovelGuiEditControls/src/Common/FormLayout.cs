@@ -43,5 +43,19 @@ namespace Lanrovel.Gui.Common
             form.StartPosition = FormStartPosition.CenterParent;
             form.FormBorderStyle = sizable ? FormBorderStyle.Sizable : FormBorderStyle.FixedDialog;
         }
+
+        /// <summary>
+        /// Makes the form a common dialog (see <see cref="InitializeCommonDialog"/>) with one Close button
+        /// at its bottom right that closes it, and returns the button.
+        /// </summary>
+        public static Button InitializeCloseDialog(Form form, bool sizable = false)
+        {
+            InitializeCommonDialog(form, sizable);
+            var buttonClose = new Button { Text = "Close", DialogResult = DialogResult.Cancel, Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
+            buttonClose.Location = new System.Drawing.Point(form.ClientSize.Width - buttonClose.Width - 12, form.ClientSize.Height - buttonClose.Height - 12);
+            form.Controls.Add(buttonClose);
+            form.CancelButton = buttonClose;
+            return buttonClose;
+        }
     }
 }

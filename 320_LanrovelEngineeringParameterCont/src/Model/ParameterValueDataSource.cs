@@ -48,6 +48,9 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
 
         CachedValue = Offline,
 
+        // The i900 and i750 diagnosis pages' name for it.
+        Cache = Offline,
+
         // The ixxx pages' names: a value from the offline project's data set, and one read from the device.
         DatasetValues = Project,
 
