@@ -66,9 +66,8 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
 
         // A read result whose source is not known; the datalogger adapters (027) count it as a failed read.
         Unknown = -1,
-        // The 8400 data export and import (005): the cached offline value read, and the values applied as a user's
-        // change, which go where a view's edit goes.
-        Cache = Offline,
+        // The 8400 data export and import (005) read the cached offline value (Cache, above) and apply values as a
+        // user's change, which go where a view's edit goes.
         ChangeRequest = View
     }
 }
