@@ -227,7 +227,9 @@ namespace PELTELOR.ElreVia.Core.Online {
     Undefined = none,
     Singlecycle = single_cycle,
     // Read by the breakpoints (022).
-    Resetting = 2400
+    Resetting = 2400,
+    // Read by the browser commands (434): no state, and halted in the debugger
+    None = none, Debugging = halt_on_bp
   }
 
   /// <summary>

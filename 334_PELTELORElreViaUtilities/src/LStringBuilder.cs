@@ -24,6 +24,11 @@ namespace PELTELOR.ElreVia.Utilities
          _sb = new StringBuilder(value);
       }
 
+      public LStringBuilder(string value, int nCapacity)
+      {
+         _sb = new StringBuilder(value, nCapacity);
+      }
+
       public char this[int nIndex]
       {
          get { return _sb[nIndex]; }

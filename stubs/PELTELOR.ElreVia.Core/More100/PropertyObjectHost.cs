@@ -542,7 +542,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       HIDE_OBJECT_IN_ATTRIBUTE_DIALOG = 1L << 52, HIDE_OBJECT_IN_OBJECTORGANIZER = 1L << 53,
       HIDE_OBJECT_EVERYWHERE = HIDE_OBJECT_IN_ATTRIBUTE_DIALOG | HIDE_OBJECT_IN_OBJECTORGANIZER | AllDialogs,
       HIDE_REFERENCE_TO_USEDLIBS = 1L << 54, ignoreCompiledLibraryFlag = 1L << 55, ignoreCompiledLibraryPropertyFlag = 1L << 56,
-      GUIHidingFlags_AllExceptTabsRef = All
+      GUIHidingFlags_AllExceptTabsRef = All,
+      // Read by the browser commands (434) (a bit of its own)
+      PARENT_COMMANDS = 1L << 60
    }
 
    public partial interface ILanguageModelManager22

@@ -326,7 +326,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the OPC UA symbol publishing (487) reads.
       Integer = SignedLong, UnsignedInteger = UnsignedLong,
       // The names the code generators (268, 264) read.
-      BOOL = Bool, FLOAT = FloatingPoint, INT = SignedLong, Int = SignedLong, UINT = UnsignedLong, UInt = UnsignedLong, OBJECT = 5200
+      BOOL = Bool, FLOAT = FloatingPoint, INT = SignedLong, Int = SignedLong, UINT = UnsignedLong, UInt = UnsignedLong, OBJECT = 5200,
+      // Read by the browser commands (434).
+      SIGNED = SignedLong, UNSIGNED = UnsignedLong
    }
 
    /// <summary>A constant expression folded by the compiler.</summary>
@@ -559,7 +561,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       BoolEQ = 5260, BoolNE = 5261, BoolGE = 5262, BoolGT = 5263, BoolLE = 5264, BoolLT = 5265, BoolToByte = 5266,
       CompareAndSwap = 5267, GetAndAdd = 5268, GetLTick = 5269, INI = 5270, MemoryBarrier = 5271, Nor = 5272, Paren = 5273,
       Ptr = 5274, Ref = 5275, RotL = RotateLeft, RotR = RotateRight, Spec = 5276, Ternary = 5277, TestAndSet = 5278, Weak = 5279,
-      XAdd = 5280, _T = 5281, Return = 5282
+      XAdd = 5280, _T = 5281, Return = 5282,
+      // Read by the browser commands (434).
+      fbinstance = 6000, UserDefinedAspectElement = 6001, POUCLASS = 6002, T_VAR_GLOBAL = 6003, POUMETHODINST = 6004, INTERFACE_METHOD = InterfaceMethod
    }
 
    public partial interface IScanner

@@ -108,7 +108,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the machine-module tool (572): a function block variable that a device (machine module) may hold.
       Deviceable = 4609,
       // Read by the 386 code generator (268).
-      VAR_VOLATILE = Volatile
+      VAR_VOLATILE = Volatile,
+      // Read by the browser commands (434).
+      PROPERTY_VARIABLE = 6000, OMEMBER = 6001
    }
 
    public enum SignatureFlag : long
@@ -190,7 +192,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the library manager editor (573) (bits of their own).
       ENUM = Enum, CheckBounds = 0x100000000000, VarConfig = 0x200000000000,
       // Read by the code generators (268, 264): an external signature and a called function.
-      External = EXTERN_DEFINITION, IsFunctionCall = Function
+      External = EXTERN_DEFINITION, IsFunctionCall = Function,
+      // Read by the browser commands (434): the selected variable's type is an interface.
+      MemberIsInterface = IsInterface
    }
 
    public partial interface IVariable

@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public partial interface ICompilerVersionManager7 : ICompilerVersionManager6 { }
    [ReleasedInterface]
-   public interface IPreCompileContext9 : IPreCompileContext { }
+   public partial interface IPreCompileContext9 : IPreCompileContext { }
    [ReleasedInterface]
    public interface IPrecompileScope2 : IPrecompileScope, IScope
    {

@@ -27,7 +27,9 @@ namespace PELTELOR.ElreVia.Core.Online
       None = 0,
       /// <summary>The area that takes the boot project.</summary>
       [ReleasedEnumMember]
-      Last = 0x8000
+      Last = 0x8000,
+      // Read by the browser commands (434) (a bit of its own)
+      IEC_VAR = 0x0100
    }
 
    /// <summary>The area and the offset in it.</summary>

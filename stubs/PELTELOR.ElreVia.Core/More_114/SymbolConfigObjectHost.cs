@@ -385,7 +385,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    /// <summary>The libraries an application references.</summary>
    [ReleasedInterface]
-   public interface ILibraryTable
+   public partial interface ILibraryTable
    {
    }
 

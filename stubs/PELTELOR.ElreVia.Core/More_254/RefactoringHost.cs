@@ -221,6 +221,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public static class IdentifierInfoFlag
    {
       public const IdFlags POUCall = (IdFlags)0x40000;
+      // Read by the browser commands (434): the scope of the identifier, as AccessInfoFlags gives it.
+      public const IdFlags Global = (IdFlags)0x0100;
+      public const IdFlags LocalVariable = (IdFlags)0x0200;
    }
 
    /// <summary>The scope of an identifier within its flags (254).</summary>

@@ -850,7 +850,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface IVarRef4 : IVarRef3
    {
       /// <summary>The expression as it is shown to the user.</summary>
-      string DisplayExpression { get; }
+      string DisplayExpression { get; set; }
    }
 
    [ReleasedInterface]

@@ -60,7 +60,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       EXPRESSION = Expression,
       CONTROLSTATEMENT = 3005,
       // Read by the code generators' disassemblers (268, 264).
-      Statement = 5200, WF_NODEEXPRESSION = 5201
+      Statement = 5200, WF_NODEEXPRESSION = 5201,
+      // Read by the browser commands (434).
+      SymbolDependentProperties = 6000, OperandSymbolEnumCase = 6001, RValue = 6002
    }
 
    /// <summary>

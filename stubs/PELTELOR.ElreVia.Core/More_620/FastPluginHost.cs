@@ -5,7 +5,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    [ReleasedInterface]
-   public interface ILanguageModelBuilder12 : ILanguageModelBuilder11
+   public partial interface ILanguageModelBuilder12 : ILanguageModelBuilder11
    {
    }
 }

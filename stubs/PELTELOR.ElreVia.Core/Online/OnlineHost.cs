@@ -426,7 +426,9 @@ namespace PELTELOR.ElreVia.Core.Online
       // Read by the task-configuration editor (652).
       Valid = Good, Error = Bad,
       // Read by the safety online part (641): a faulty expression, and one that has no value yet after a login.
-      Faulty = Bad, NoInformations = NotMonitoredYet
+      Faulty = Bad, NoInformations = NotMonitoredYet,
+      // Read by the browser commands (434): a reference whose value is read as it is
+      NormalData = Good
    }
 
    public enum UploadProgress { GetInfo, Initialize, Upload, Finish,

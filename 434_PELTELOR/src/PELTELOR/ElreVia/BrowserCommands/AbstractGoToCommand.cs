@@ -131,6 +131,14 @@ namespace PELTELOR.ElreVia.BrowserCommands
 			}
 		}
 
+		/// <summary>
+		/// Gives the selected expression the types of the application's compile context.
+		/// </summary>
+		protected IExpression6 TypifySelection(ISignature signPou, IExpression6 exp)
+		{
+			return Helper.TypifySelection(APEnvironment.LanguageModelMgr.GetReferenceContextIfAvailable(ActiveApplication), signPou, exp);
+		}
+
 		protected bool SelectionIsOnStack(ISignature signPou, IExpression6 exp)
 		{
 			IScope5 scope = APEnvironment.LanguageModelMgr.CreateScope(signPou, ActiveApplication) as IScope5;

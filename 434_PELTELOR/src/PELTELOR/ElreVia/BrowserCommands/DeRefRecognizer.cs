@@ -1,5 +1,6 @@
 using System;
 using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.LanguageModelUtilities;

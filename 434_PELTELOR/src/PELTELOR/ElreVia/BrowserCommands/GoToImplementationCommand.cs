@@ -8,6 +8,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.OnlineUI;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.BrowserCommands
@@ -150,7 +151,7 @@ namespace PELTELOR.ElreVia.BrowserCommands
 			if (GuidOfOwningPou == Guid.Empty || stExpression == null)
 				return CurDesc;
 
-			ReferenceContext referenceContext = APEnvironment.LanguageModelMgr.GetReferenceContextIfAvailable(ActiveApplication);
+			ICompileContext referenceContext = APEnvironment.LanguageModelMgr.GetReferenceContextIfAvailable(ActiveApplication);
 			ISignature signOfOwningPou = referenceContext.GetSignature(GuidOfOwningPou);
 			CurDesc.ReferenceContext = referenceContext;
 			CurDesc.SignatureOfOwningPou = signOfOwningPou;

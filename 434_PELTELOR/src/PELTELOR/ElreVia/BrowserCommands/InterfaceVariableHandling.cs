@@ -79,7 +79,7 @@ namespace PELTELOR.ElreVia.BrowserCommands
 				if (Guid.Empty != activeApplication)
 				{
 					int nProjectHandle = this.PrimaryProject.Handle;
-					ObjectMgrUtilsFacade mgrUtilsFacade = ObjectMgrUtilsFacade.Instance;
+					IObjectMgrUtilsFacade mgrUtilsFacade = ObjectMgrUtilsFacade.Instance;
 					appQualifiedName = mgrUtilsFacade.GetFullApplicationName(nProjectHandle, activeApplication);
 				}
 				return appQualifiedName;

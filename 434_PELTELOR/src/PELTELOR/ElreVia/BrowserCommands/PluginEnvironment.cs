@@ -147,7 +147,7 @@ namespace PELTELOR.ElreVia.BrowserCommands
 			// Injection runs inside the constructor, so every provider property is filled before
 			// the Lazy hands the bag out; nothing outside this call sets them, as their setters
 			// are private.
-			ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
+			Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
 		}
 
 		#endregion

@@ -44,6 +44,19 @@ namespace PELTELOR.ElreVia.BrowserCommands
 			APEnvironment.BrowserCommandHelper.GetCurrentSelection(WhatToFind.OperandSymbolEnumCase, out ExpFound, out stExpression, out ObjectGuid, out pcc);
 		}
 
+		/// <summary>
+		/// The selection comes from the editor's precompile context without types; it is typified in
+		/// the compile context of the application, in the scope of the signature that holds it.
+		/// </summary>
+		internal static IExpression6 TypifySelection(ICompileContext comcon, ISignature sign, IExpression6 exp)
+		{
+			if (exp == null || comcon == null || sign == null || exp.Type != null)
+				return exp;
+			IExpressionTypifier2 typifier = APEnvironment.LanguageModelMgr.CreateTypifier(ActiveApplication, sign.Id) as IExpressionTypifier2;
+			typifier?.TypifyExpression(exp);
+			return exp;
+		}
+
 		private static bool SelectionIsCompiledLib(ISignature7 SignatureOfSelection)
 		{
 			ICompileContextCommon precon = APEnvironment.LanguageModelMgr.GetPrecompileContextOfSignature(SignatureOfSelection);
@@ -193,7 +206,7 @@ namespace PELTELOR.ElreVia.BrowserCommands
 				{
 					// Only IEC variable areas are listed. Each start address is read from the
 					// online application using the compile context's pointer size.
-					if ((area.Flags & AreaFlags.IEC_VAR) != 0 && area.Size < int.MaxValue)
+					if (((AreaFlags)area.Flags & AreaFlags.IEC_VAR) != 0 && area.Size < int.MaxValue)
 					{
 						IOnlineApplication22 onlineApplication = APEnvironment.OnlineMgr.GetApplication(ActiveApplication) as IOnlineApplication22;
 						ulong ulAddress = onlineApplication.GetAreaStartAddress(compContext.PointerSize, area.Index);

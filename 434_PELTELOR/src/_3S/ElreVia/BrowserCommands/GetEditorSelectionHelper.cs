@@ -3,6 +3,7 @@ namespace PELTELOR.ElreVia.BrowserCommands {
 	using System.CodeDom.Compiler;
 	using System.Diagnostics;
 	using System.Diagnostics.CodeAnalysis;
+	using PELTELOR.ElreVia.Core;
 	using PELTELOR.ElreVia.Core.Commands;
 	using PELTELOR.ElreVia.Core.Components;
 	using PELTELOR.ElreVia.Core.LanguageModel;
