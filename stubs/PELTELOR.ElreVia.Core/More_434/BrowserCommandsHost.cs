@@ -97,43 +97,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       IPointerType CreatePointerType(IType baseType);
    }
 
-   /// <summary>A position in the source of an object: the position id and the offset in it, combined as the editors do.</summary>
-   public class SourcePosition : ISourcePosition
-   {
-      public SourcePosition(int nProjectHandle, Guid objectGuid, long nPositionId, short nPositionOffset, short nLength)
-      {
-         ProjectHandle = nProjectHandle;
-         ObjectGuid = objectGuid;
-         Position = nPositionId;
-         PositionOffset = nPositionOffset;
-         Length = nLength;
-      }
-
-      public int ProjectHandle { get; }
-
-      public Guid ObjectGuid { get; }
-
-      public long Position { get; }
-
-      public short PositionOffset { get; }
-
-      public short Length { get; }
-
-      public long PositionCombination => (Position << 16) | (ushort)PositionOffset;
-   }
-
-   /// <summary>The messages and the code generator's data of a compiled expression, as the host's expressions hold them.</summary>
-   public interface ICompiledExpressionData
-   {
-      int ScratchOffset { get; }
-
-      void AddError(string stError);
-
-      void AddWarning(string stWarning);
-
-      IDataLocation DataLocation(IScope scope);
-   }
-
    public static class BrowserCommandsHostMembers
    {
       extension(IExpression expression)
@@ -188,5 +151,45 @@ namespace PELTELOR.ElreVia.WatchList
    {
       /// <summary>Selects the row of the instance path, expanding its parents.</summary>
       void SelectRecursiveInstancePath(IExpression expInstancePath);
+   }
+}
+
+namespace PELTELOR.ElreVia.Core
+{
+   /// <summary>A position in the source of an object: the position id and the offset in it, combined as the editors do.</summary>
+   public class SourcePosition : LanguageModel.ISourcePosition
+   {
+      public SourcePosition(int nProjectHandle, Guid objectGuid, long nPositionId, short nPositionOffset, short nLength)
+      {
+         ProjectHandle = nProjectHandle;
+         ObjectGuid = objectGuid;
+         Position = nPositionId;
+         PositionOffset = nPositionOffset;
+         Length = nLength;
+      }
+
+      public int ProjectHandle { get; }
+
+      public Guid ObjectGuid { get; }
+
+      public long Position { get; }
+
+      public short PositionOffset { get; }
+
+      public short Length { get; }
+
+      public long PositionCombination => (Position << 16) | (ushort)PositionOffset;
+   }
+
+   /// <summary>The messages and the code generator's data of a compiled expression, as the host's expressions hold them.</summary>
+   public interface ICompiledExpressionData
+   {
+      int ScratchOffset { get; }
+
+      void AddError(string stError);
+
+      void AddWarning(string stWarning);
+
+      IDataLocation DataLocation(IScope scope);
    }
 }
