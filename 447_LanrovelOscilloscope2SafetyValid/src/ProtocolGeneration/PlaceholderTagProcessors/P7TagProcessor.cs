@@ -6,6 +6,8 @@ using Lanrovel.Oscilloscope2.SafetyValidation.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Text = DocumentFormat.OpenXml.Wordprocessing.Text;
+using Paragraph = DocumentFormat.OpenXml.Wordprocessing.Paragraph;
 
 namespace Lanrovel.Oscilloscope2.SafetyValidation.ProtocolGeneration.PlaceholderTagProcessors
 {

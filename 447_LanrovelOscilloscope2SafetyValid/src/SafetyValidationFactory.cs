@@ -7,13 +7,14 @@ using Lanrovel.Engineering.Oscilloscope.Contracts.Adapter;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation;
 using Lanrovel.Engineering.Oscilloscope.Contracts.SafetyValidation;
+using Lanrovel.Oscilloscope2.SafetyValidation.ProtocolGeneration;
 
 namespace Lanrovel.Oscilloscope2.SafetyValidation
 {
     /// <summary>
-    /// Creates the tools' safety validation. The safety validation module (its views and protocol generation) is not
-    /// part of this build, so the validation it creates reports itself unsupported: the tools then offer no safety
-    /// test, and the safety views the view factory asks for are null.
+    /// Creates the tools' safety validation. Its views and their ViewProvider are in no part, so the validation it
+    /// creates reports itself unsupported: the tools then offer no safety test, and the safety views the view factory
+    /// asks for are null. The protocol is generated from the embedded Word template.
     /// </summary>
     public class SafetyValidationFactory : ISafetyValidationFactory
     {
@@ -44,7 +45,26 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation
             {
             }
 
-            public void CreateSafetyValidationProtocol(IToolBase toolBase, ISafetyParameterValueStorage safetyParameterValueStorage, List<ISafetyTest> safetyTests, List<ISafetyFunction> safetyFunctions) => throw new NotSupportedException();
+            /// <summary>
+            /// Writes Protocol.docx into the active device's output folder, filled from the MachineData.xml and
+            /// DeviceData.xml found there, the tests, the functions and the stored safety parameter values.
+            /// </summary>
+            public void CreateSafetyValidationProtocol(IToolBase toolBase, ISafetyParameterValueStorage safetyParameterValueStorage, List<ISafetyTest> safetyTests, List<ISafetyFunction> safetyFunctions)
+            {
+                string folder = ActiveDeviceSafetyValidationOutputFolderPath ?? SafetyValidationOutputFolderPath;
+                var entryAssembly = System.Reflection.Assembly.GetEntryAssembly()?.GetName();
+                ProtocolGenerator.Generate(new ProtocolGenerationArguments(
+                    Path.Combine(folder, "Protocol.docx"),
+                    Path.Combine(folder, "MachineData.xml"),
+                    Path.Combine(folder, "DeviceData.xml"),
+                    safetyParameterValueStorage,
+                    entryAssembly == null ? string.Empty : entryAssembly.Name + " " + entryAssembly.Version,
+                    toolBase.ContextObject as global::Lanrovel.Model.Device.IDevice,
+                    safetyTests,
+                    safetyFunctions,
+                    folder,
+                    toolBase));
+            }
 
             public void ShowError(string text)
             {
