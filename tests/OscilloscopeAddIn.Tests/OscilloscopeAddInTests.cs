@@ -164,5 +164,36 @@ namespace OscilloscopeAddIn.Tests
             Assert.Null(tool.ViewFactory.CreateView<ISafetyNotesDangerView>(tool));
             Assert.NotSame(tool.ViewFactory.CreateView<IToolSettingsView>(tool), tool.ViewFactory.CreateView<IToolSettingsView>(tool));
         }
+
+        // The tool bar's "create protocol" job: the tool's safety validation writes the protocol from the embedded
+        // (blank) Word template into the device's output folder; without the device data written there before, it
+        // fails and writes none.
+        [Fact]
+        public void SafetyValidationWritesTheProtocolFromTheDeviceData()
+        {
+            var tool = OpenOscilloscope(StartAddInManager(), DeviceOfType("690750AB")).ToolBase;
+            System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
+            string folder = Path.Combine(Path.GetTempPath(), "OscilloscopeAddInTests.Safety");
+            Directory.CreateDirectory(folder);
+            File.Delete(Path.Combine(folder, "DeviceData.xml"));
+            File.Delete(Path.Combine(folder, "Protocol.docx"));
+            File.WriteAllText(Path.Combine(folder, "MachineData.xml"), "<MachineData><Machine>Press 4</Machine></MachineData>");
+            var validation = tool.FrameSafetyValidationFactory.CreateSafetyValidation();
+            validation.ActiveDeviceSafetyValidationOutputFolderPath = folder;
+            var storage = new Mock<Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation.ISafetyParameterValueStorage>().Object;
+            var tests = new System.Collections.Generic.List<Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation.ISafetyTest>();
+            var functions = new System.Collections.Generic.List<Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation.ISafetyFunction>();
+
+            Assert.Throws<FileNotFoundException>(() => validation.CreateSafetyValidationProtocol(tool, storage, tests, functions));
+            Assert.False(File.Exists(Path.Combine(folder, "Protocol.docx")));
+
+            File.WriteAllText(Path.Combine(folder, "DeviceData.xml"), "<DeviceData><Serial>4711</Serial></DeviceData>");
+            validation.CreateSafetyValidationProtocol(tool, storage, tests, functions);
+            using (var protocol = System.IO.Compression.ZipFile.OpenRead(Path.Combine(folder, "Protocol.docx")))
+            {
+                Assert.NotNull(protocol.GetEntry("word/document.xml"));
+            }
+            Directory.Delete(folder, true);
+        }
     }
 }

@@ -46,7 +46,7 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation.ProtocolGeneration
                         // Stamps the package with the generation time rather than keeping the
                         // template's timestamp.
                         wordDocument.Package.PackageProperties.Modified = DateTime.Now;
-                        wordDocument.SaveAs(protocolGenerationArguments.OutputFileName);
+                        wordDocument.SaveAs(protocolGenerationArguments.OutputFileName).Dispose();
                         wordDocument.Close();
                         wordDocument.Dispose();
                     }
