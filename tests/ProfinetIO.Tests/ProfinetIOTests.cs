@@ -6,6 +6,7 @@ using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.ProfinetIO;
+using PELTELOR.ElreVia.ProfinetIO.GSDML;
 using PELTELOR.ElreVia.ProfinetIO.PNStructures;
 using PELTELOR.ElreVia.ProfinetIO.Scan;
 using Xunit;
@@ -117,6 +118,47 @@ namespace ProfinetIO.Tests
 
             Assert.Null(im1.BlockHeader);
             Assert.Equal(string.Empty, im1.IM_Tag_Function);
+        }
+
+        /// <summary>Reads the test's GSDML file as the part's GSDML buffer does: the serializer, then the ID buffers.</summary>
+        private static ISO15745Profile ReadGsdml()
+        {
+            string path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(ProfinetIOTests).Assembly.Location), "Data", "SmallDevice.xml");
+            using (var reader = System.Xml.XmlReader.Create(path))
+            {
+                var serializer = new System.Xml.Serialization.XmlSerializer(typeof(ISO15745Profile));
+                Assert.True(serializer.CanDeserialize(reader));
+                var gsd = (ISO15745Profile)serializer.Deserialize(reader);
+                gsd.RebuildBuffers();
+                return gsd;
+            }
+        }
+
+        [Fact]
+        public void GsdmlDescriptionGivesItsAccessPointAndModuleByID()
+        {
+            ISO15745Profile gsd = ReadGsdml();
+
+            Assert.Equal("0x002A", gsd.ProfileBody.DeviceIdentity.VendorID);
+            Assert.Equal("0x00000001", gsd.GetDeviceAccessPointItem("DAP 1").ModuleIdentNumber);
+            ModuleItemT module = gsd.GetModuleItem("IDM_F8DI");
+            Assert.Equal("0x00000030", module.ModuleIdentNumber);
+            Assert.Null(gsd.GetModuleItem("DAP 1"));
+            Assert.Null(gsd.GetDeviceAccessPointItem("IDM_F8DI"));
+        }
+
+        [Fact]
+        public void GsdmlFParameterRecordReadsItsSpelledValuesAndKeepsTheDefaultsOfWhatItOmits()
+        {
+            F_ParameterRecordDataT fpar = ReadGsdml().GetModuleItem("IDM_F8DI").VirtualSubmoduleList[0].RecordDataList.F_ParameterRecordDataItem;
+
+            Assert.Equal(F_SIL_EnumT.SIL2, fpar.F_SIL.DefaultValue);
+            Assert.Equal(F_CRC_LengthEnumT.Item4ByteCRC, fpar.F_CRC_Length.DefaultValue);
+            Assert.Equal((ushort)200, fpar.F_WD_Time.DefaultValue);
+            Assert.True(fpar.F_WD_Time.Changeable);
+            Assert.False(fpar.F_SIL.Changeable);
+            Assert.Equal("1..1000", fpar.F_Dest_Add.AllowedValues);
+            Assert.Null(fpar.F_Block_ID);
         }
     }
 }
