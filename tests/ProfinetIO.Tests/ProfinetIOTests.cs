@@ -7,6 +7,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.ProfinetIO;
 using PELTELOR.ElreVia.ProfinetIO.GSDML;
+using PELTELOR.ElreVia.ProfinetIO.ExternalConverter;
 using PELTELOR.ElreVia.ProfinetIO.PNStructures;
 using PELTELOR.ElreVia.ProfinetIO.Scan;
 using Xunit;
@@ -147,18 +148,31 @@ namespace ProfinetIO.Tests
             Assert.Null(gsd.GetDeviceAccessPointItem("IDM_F8DI"));
         }
 
+        /// <summary>The safety converter that the component manager creates as the device editor's converter factory (341).</summary>
+        private static ISafeSubmoduleConverter CreateSafeConverter()
+        {
+            System.Reflection.Assembly.Load("PELTELOR.ElreVia.SafetyGSDMLConverter");
+            Type type = ComponentManager.Singleton.GetPlugInTypes(typeof(IConverterFactory)).Single(t => t.Name == "GSDMLConverterFactory");
+            Guid guid = ((TypeGuidAttribute)Attribute.GetCustomAttribute(type, typeof(TypeGuidAttribute))).Guid;
+            return ((IConverterFactory)ComponentManager.Singleton.CreateInstance(guid)).GetSafeSubmoduleConverter();
+        }
+
         [Fact]
-        public void GsdmlFParameterRecordReadsItsSpelledValuesAndKeepsTheDefaultsOfWhatItOmits()
+        public void GsdmlFParameterRecordFillsTheSafetyConvertersRecordWithItsSpelledValuesAndRanges()
         {
             F_ParameterRecordDataT fpar = ReadGsdml().GetModuleItem("IDM_F8DI").VirtualSubmoduleList[0].RecordDataList.F_ParameterRecordDataItem;
+            IFParameterRecordData record = CreateSafeConverter().FParamRecordData;
 
-            Assert.Equal(F_SIL_EnumT.SIL2, fpar.F_SIL.DefaultValue);
-            Assert.Equal(F_CRC_LengthEnumT.Item4ByteCRC, fpar.F_CRC_Length.DefaultValue);
-            Assert.Equal((ushort)200, fpar.F_WD_Time.DefaultValue);
-            Assert.True(fpar.F_WD_Time.Changeable);
-            Assert.False(fpar.F_SIL.Changeable);
-            Assert.Equal("1..1000", fpar.F_Dest_Add.AllowedValues);
-            Assert.Null(fpar.F_Block_ID);
+            PELTELOR.ElreVia.ProfinetIO.ExternalConverter.GSDData.GSDDataFactory.InitFpar(record, fpar);
+
+            Assert.Equal(FSILValue.SIL2, record.Sil.DefaultValue);
+            Assert.Equal(new[] { FSILValue.SIL1, FSILValue.SIL2 }, record.Sil.AllowedValues);
+            Assert.Equal(FCRCLengthValue.Use4ByteCrc, record.CrcLength.DefaultValue);
+            Assert.Equal((ushort)200, record.WdTime.DefaultValue);
+            Assert.True(record.WdTime.Changeable);
+            Assert.Equal(new ushort[] { 1, 1000 }, new[] { record.DestAdd.Min, record.DestAdd.Max });
+            // F_Block_ID is not in the file: the element's own defaults apply.
+            Assert.Equal(new ushort[] { 0, 7 }, new[] { record.BlockID.Min, record.BlockID.Max });
         }
     }
 }

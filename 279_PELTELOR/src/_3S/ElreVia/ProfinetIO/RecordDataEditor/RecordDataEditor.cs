@@ -6,11 +6,6 @@ namespace _3S.ElreVia.ProfinetIO.RecordDataEditor
     using PELTELOR.ElreVia.Utilities;
 
     /// <summary>
-    /// Returns the next value after input, so one stepping routine can serve every numeric type.
-    /// </summary>
-    internal delegate TInput Increment<TInput>(TInput input);
-
-    /// <summary>
     /// Data type codes used by the record data editor. Bit and BitArea use 1000 and 1001, far above
     /// the other codes, so they never collide with a code read from a device.
     /// </summary>

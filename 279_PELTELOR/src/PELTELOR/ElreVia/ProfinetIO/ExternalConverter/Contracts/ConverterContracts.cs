@@ -141,9 +141,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter
 
     public enum FSILValue { SIL1, SIL2, SIL3, NoSIL }
 
-    public enum FCRCLengthValue { Use3ByteCrc, Use4ByteCrc }
+    public enum FCRCLengthValue { Use3ByteCrc, Use4ByteCrc, Item3ByteCRC = Use3ByteCrc, Item4ByteCRC = Use4ByteCrc }
 
-    public enum FCrcSeedValue { Crc16, Crc24_32 }
+    public enum FCrcSeedValue { Crc16, Crc24_32, Value1 = Crc24_32 }
 
     public enum FPassivationValue { DeviceModule, Channel }
 
