@@ -108,8 +108,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
          public void AddWarning(string stWarning) => (expression as ICompiledExpressionData)?.AddWarning(stWarning);
 
-         /// <summary>Where the expression's value lies in the scope; null for an expression that has no location.</summary>
-         public IDataLocation DataLocation(IScope scope) => (expression as ICompiledExpressionData)?.DataLocation(scope);
       }
 
       extension(ILanguageModelManager22 manager)
@@ -189,7 +187,5 @@ namespace PELTELOR.ElreVia.Core
       void AddError(string stError);
 
       void AddWarning(string stWarning);
-
-      IDataLocation DataLocation(IScope scope);
    }
 }
