@@ -107,7 +107,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
          public void AddError(string stError) => (expression as ICompiledExpressionData)?.AddError(stError);
 
          public void AddWarning(string stWarning) => (expression as ICompiledExpressionData)?.AddWarning(stWarning);
-
       }
 
       extension(ILanguageModelManager22 manager)
