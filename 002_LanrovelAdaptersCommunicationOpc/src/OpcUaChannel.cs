@@ -20,6 +20,9 @@ namespace Lanrovel.Adapters.Communication.OpcUa
         private readonly Dictionary<uint, OpcUaItem> itemsByServerHandle = new Dictionary<uint, OpcUaItem>();
         private int lastClientHandle;
 
+        /// <summary>The error of the last scan of this channel; the identification list shows its message.</summary>
+        public Lanrovel.OpcUaClient.Errors.OpcUaError ScanErrorObject { get; set; }
+
         public OpcUaChannel(CommunicationAdapterOpcUa adapter, string clientType, IOpcUaAdapterClient client, ICertificatesProvider certificatesProvider)
         {
             this.adapter = adapter;

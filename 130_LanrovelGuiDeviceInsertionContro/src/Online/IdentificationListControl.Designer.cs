@@ -24,7 +24,7 @@ namespace Lanrovel.Gui.DeviceInsertionControls.Online
             this.dataGridViewTextBoxColumn2 = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.dataGridViewTextBoxColumn3 = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.dataGridViewTextBoxColumn4 = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            this.dataGridViewProgressCellColumn1 = new Lanrovel.Gui.Common.DataGrid.DataGridViewProgressCellColumn();
+            this.dataGridViewProgressCellColumn1 = new Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSets.DataGridViewProgressCellColumn();
             this.dataGridViewTextBoxColumn5 = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.cCheck = new System.Windows.Forms.DataGridViewCheckBoxColumn();
             this.cIcon = new System.Windows.Forms.DataGridViewImageColumn();
@@ -32,7 +32,7 @@ namespace Lanrovel.Gui.DeviceInsertionControls.Online
             this.cType = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.cVersion = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.cAddress = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            this.cProgress = new Lanrovel.Gui.Common.DataGrid.DataGridViewProgressCellColumn();
+            this.cProgress = new Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSets.DataGridViewProgressCellColumn();
             this.cMessage = new System.Windows.Forms.DataGridViewTextBoxColumn();
             ((System.ComponentModel.ISupportInitialize)(this.grid)).BeginInit();
             this.SuspendLayout();
@@ -179,7 +179,7 @@ namespace Lanrovel.Gui.DeviceInsertionControls.Online
         private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn2;
         private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn3;
         private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn4;
-        private Lanrovel.Gui.Common.DataGrid.DataGridViewProgressCellColumn dataGridViewProgressCellColumn1;
+        private Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSets.DataGridViewProgressCellColumn dataGridViewProgressCellColumn1;
         private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn5;
         private System.Windows.Forms.DataGridViewCheckBoxColumn cCheck;
         private System.Windows.Forms.DataGridViewImageColumn cIcon;
@@ -187,7 +187,7 @@ namespace Lanrovel.Gui.DeviceInsertionControls.Online
         private System.Windows.Forms.DataGridViewTextBoxColumn cType;
         private System.Windows.Forms.DataGridViewTextBoxColumn cVersion;
         private System.Windows.Forms.DataGridViewTextBoxColumn cAddress;
-        private Lanrovel.Gui.Common.DataGrid.DataGridViewProgressCellColumn cProgress;
+        private Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSets.DataGridViewProgressCellColumn cProgress;
         private System.Windows.Forms.DataGridViewTextBoxColumn cMessage;
     }
 }

@@ -17,7 +17,7 @@ using Lanrovel.Engineering.Device.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
 using Lanrovel.Engineering.Infrastructure.ProgressNotification;
 using Lanrovel.Engineering.WpfInfrastructure;
-using Lanrovel.Gui.Common.DataGrid;
+using Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSets;
 using Lanrovel.Model.Device;
 using Lanrovel.Model.Device.Identification;
 using Lanrovel.OpcUaClient.Errors;

@@ -10,5 +10,15 @@ namespace Lanrovel.Gui.DeviceInsertionControls.Online
         public static string OpcUaChannelIconTooltip => ResourceManager.GetString("OpcUaChannelIconTooltip");
 
         public static string ADSChannelIconTooltip => ResourceManager.GetString("ADSChannelIconTooltip");
+
+        public static string DeviceNotIdentified => ResourceManager.GetString("DeviceNotIdentified");
+
+        public static string NoOPCUAPossible => ResourceManager.GetString("NoOPCUAPossible");
+
+        public static string DeviceNotSupportOPCUA => ResourceManager.GetString("DeviceNotSupportOPCUA");
+
+        public static string NoConnectionToDevice => ResourceManager.GetString("NoConnectionToDevice");
+
+        public static string finished => ResourceManager.GetString("finished");
     }
 }

@@ -32,5 +32,15 @@ namespace Lanrovel.Gui.DeviceInsertionControls.Properties
         public static Bitmap message_warning_40x40 => new Bitmap(40, 40);
 
         public static Bitmap info_tooltip => new Bitmap(16, 16);
+
+        public static string UploadQuestion => ResourceManager.GetString("UploadQuestion");
+
+        public static string Upload => ResourceManager.GetString("Upload");
+
+        public static string LoginCredentialsAddressPath => ResourceManager.GetString("LoginCredentialsAddressPath");
+
+        public static string Searching => ResourceManager.GetString("Searching");
+
+        public static string Identifying => ResourceManager.GetString("Identifying");
     }
 }

@@ -30,5 +30,16 @@ namespace Lanrovel.Wpf.CommonDialogs.ViewModel
         public string Password { get; set; }
 
         public bool SkipDevice { get; set; }
+
+        /// <summary>How the user chose to log in; user name and password unless chosen otherwise.</summary>
+        public SelectableLoginMode SelectedLoginMode { get; set; }
+    }
+
+    /// <summary>The login kinds the login dialog offers (the identification list reads the choice).</summary>
+    public enum SelectableLoginMode
+    {
+        UsernamePassword,
+        Anonymous,
+        Basic128Rsa15
     }
 }

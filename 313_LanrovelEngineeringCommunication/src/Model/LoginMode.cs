@@ -25,6 +25,10 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
     /// </summary>
     WithoutLogin = 4,
     Password = 8,
-    Certificate = 16
+    Certificate = 16,
+    /// <summary>
+    /// The user may skip the login (the identification list offers a Skip button).
+    /// </summary>
+    Skip = 32
   }
 }

@@ -88,6 +88,9 @@ namespace Lanrovel.Engineering.Certificates.Gui.ViewModels
         Trust,
 
         // The name the firmware loader (604) uses.
-        TrustPermanently = Trust
+        TrustPermanently = Trust,
+
+        // The name the identification list (130) uses.
+        Yes = Trust
     }
 }

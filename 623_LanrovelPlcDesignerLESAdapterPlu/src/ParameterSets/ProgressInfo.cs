@@ -2,7 +2,7 @@ using System;
 
 namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSets
 {
-    class ProgressInfo
+    public class ProgressInfo
     {
         public ProgressInfo()
         {
