@@ -54,7 +54,7 @@ namespace DeviceEditorEthercat.Tests
       /// <summary>A slave with two IO-Link port slots: the first module sends 16 bits to the master, the second receives 8.</summary>
       private static IDeviceObject Slave(bool bPlugged)
       {
-         ComponentManager.Singleton.CreateSystemInstances();
+         TestSystem.Start();
          var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
          int nProject = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", Path.GetTempPath());
          var modules = new List<Guid>();

@@ -35,7 +35,7 @@ namespace DeviceEditorEthercat.Tests
       [Fact]
       public void SyncManagersOfTheHostParametersAreRead()
       {
-         ComponentManager.Singleton.CreateSystemInstances();
+         TestSystem.Start();
          // The host's literal converter reads IEC integer literals such as 16#26.
          var converter = new Mock<IConverterFromIEC>();
          object value;

@@ -3,6 +3,14 @@ using PELTELOR.ElreVia.Core.Components;
 
 namespace DeviceEditorEthercat.Tests
 {
+   /// <summary>The host creates its system instances once (the EtherCAT notification and its modular device manager exist once).</summary>
+   public static class TestSystem
+   {
+      private static readonly Lazy<bool> Started = new Lazy<bool>(() => { ComponentManager.Singleton.CreateSystemInstances(); return true; });
+
+      public static void Start() => _ = Started.Value;
+   }
+
    // The host services the EtherCAT editor's APEnvironment has injected all at once (the host is not
    // rebuilt). The jobs tested here reach only the stand-in's object manager, so these answer no call.
    [SystemInterface("PELTELOR.ElreVia.Core.Online.IOnlineManager3")]
@@ -24,7 +32,8 @@ namespace DeviceEditorEthercat.Tests
       PELTELOR.ElreVia.Core.Online.ITargetDescription PELTELOR.ElreVia.Core.Online.IOnlineManager3.CreateTargetDescription(PELTELOR.ElreVia.Core.Online.IDeviceAddress @address, PELTELOR.ElreVia.Core.Online.IDeviceAddress @parentAddress, System.String @stName, System.String @stTypeName) => throw NotHosted;
       PELTELOR.ElreVia.Core.Online.ITargetDescription2 PELTELOR.ElreVia.Core.Online.IOnlineManager3.CreateTargetDescription2(PELTELOR.ElreVia.Core.Online.IDeviceAddress @address, PELTELOR.ElreVia.Core.Online.IDeviceAddress @parentAddress, System.UInt32 @nType, System.UInt32 @nId, System.UInt32 @nVersion, System.String @stName, System.String @stTypeName, System.String @stVendorName) => throw NotHosted;
       PELTELOR.ElreVia.Core.Online.IOnlineVarRef PELTELOR.ElreVia.Core.Online.IOnlineManager3.CreateWatch(PELTELOR.ElreVia.Core.LanguageModel.IVarRef @varRef) => throw NotHosted;
-      PELTELOR.ElreVia.Core.Online.IOnlineDevice PELTELOR.ElreVia.Core.Online.IOnlineManager.GetOnlineDevice(System.Guid @objectGuid) => throw NotHosted;
+      // The gateway finds no device: no object has an online device.
+      PELTELOR.ElreVia.Core.Online.IOnlineDevice PELTELOR.ElreVia.Core.Online.IOnlineManager.GetOnlineDevice(System.Guid @objectGuid) => null;
       event PELTELOR.ElreVia.Core.Online.AfterApplicationLoginEventHandler PELTELOR.ElreVia.Core.Online.IOnlineManager.AfterApplicationLogin { add { } remove { } }
       event PELTELOR.ElreVia.Core.Online.AfterApplicationLogoutEventHandler PELTELOR.ElreVia.Core.Online.IOnlineManager.AfterApplicationLogout { add { } remove { } }
       event PELTELOR.ElreVia.Core.Online.AfterDeviceLoginEventHandler PELTELOR.ElreVia.Core.Online.IOnlineManager.AfterDeviceLogin { add { } remove { } }
@@ -47,7 +56,8 @@ namespace DeviceEditorEthercat.Tests
       System.Boolean PELTELOR.ElreVia.DeviceObject.IDeviceManager8.SkipObjectEventsForNonPrimaryProjects { get => throw NotHosted; set => throw NotHosted; }
       event System.EventHandler<PELTELOR.ElreVia.DeviceObject.DeviceCancelEventArgs> PELTELOR.ElreVia.DeviceObject.IDeviceManager8.UpdateDeviceRemoving { add { } remove { } }
       event System.EventHandler<PELTELOR.ElreVia.DeviceObject.LogicalDeviceCancelEventArgs> PELTELOR.ElreVia.DeviceObject.IDeviceManager9.LogicalDeviceRenaming { add { } remove { } }
-      PELTELOR.ElreVia.DeviceObject.IDeviceManagerBuffer PELTELOR.ElreVia.DeviceObject.IDeviceManager.CreateDeviceBuffer(System.Predicate<PELTELOR.ElreVia.DeviceObject.IDeviceManagerInfo> @match) => throw NotHosted;
+      // The EtherCAT notification keeps buffers of the masters, slaves and modules of the project: here they stay empty.
+      PELTELOR.ElreVia.DeviceObject.IDeviceManagerBuffer PELTELOR.ElreVia.DeviceObject.IDeviceManager.CreateDeviceBuffer(System.Predicate<PELTELOR.ElreVia.DeviceObject.IDeviceManagerInfo> @match) => new Moq.Mock<PELTELOR.ElreVia.DeviceObject.IDeviceManagerBuffer>().Object;
       System.Collections.Generic.IEnumerable<PELTELOR.ElreVia.DeviceObject.IDeviceManagerInfo> PELTELOR.ElreVia.DeviceObject.IDeviceManager.GetChildDevices(PELTELOR.ElreVia.DeviceObject.IConnector @parentCon) => throw NotHosted;
       PELTELOR.ElreVia.DeviceObject.IDeviceManagerInfo PELTELOR.ElreVia.DeviceObject.IDeviceManager.GetParent(PELTELOR.ElreVia.DeviceObject.IConnector @iConnector) => throw NotHosted;
       PELTELOR.ElreVia.DeviceObject.IDeviceManagerInfo PELTELOR.ElreVia.DeviceObject.IDeviceManager.CreateInfo(PELTELOR.ElreVia.Core.Objects.IObject @iObject) => throw NotHosted;
@@ -146,10 +156,47 @@ namespace DeviceEditorEthercat.Tests
       System.Guid PELTELOR.ElreVia.Core.Objects.IObject.Namespace { get => throw NotHosted; }
    }
 
+   /// <summary>The host's projects (the EtherCAT notification follows the primary project): none is open.</summary>
+   [SystemInterface("PELTELOR.ElreVia.Core.IProjectManager")]
+   public class TestProjectManager : PELTELOR.ElreVia.Core.IProjectManager
+   {
+      public PELTELOR.ElreVia.Core.IProject PrimaryProject => null;
+      public PELTELOR.ElreVia.Core.IProject[] Projects => new PELTELOR.ElreVia.Core.IProject[0];
+      public PELTELOR.ElreVia.Core.IProject GetProjectByHandle(int nProjectHandle) => null;
+      public event PELTELOR.ElreVia.Core.PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched { add { } remove { } }
+      public event PELTELOR.ElreVia.Core.PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched { add { } remove { } }
+      public event PELTELOR.ElreVia.Core.PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched { add { } remove { } }
+   }
+
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager17")]
-   public class TestLanguageModelManager17 : PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager17
+   public class TestLanguageModelManager17 : PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager17, PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21
    {
       private static Exception NotHosted => new NotSupportedException();
+      // The EtherCAT notification subscribes to the compile of the host's language model (version 21).
+      event PELTELOR.ElreVia.Core.LanguageModel.CompileEventHandler PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.BeforeCompile { add { } remove { } }
+      event EventHandler PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.AfterLazyLibraryLoad { add { } remove { } }
+      event EventHandler<PELTELOR.ElreVia.Core.LanguageModel.SignatureChangedEventArgs> PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.SignatureInserted { add { } remove { } }
+      event EventHandler<PELTELOR.ElreVia.Core.LanguageModel.SignatureChangedEventArgs> PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.SignatureChanged { add { } remove { } }
+      PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelBuilder PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.CreateLanguageModelBuilder() => throw NotHosted;
+      int PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.PendingLibrariesInLoadQueue { get => throw NotHosted; }
+      PELTELOR.ElreVia.Core.LanguageModel.ITypeInfo PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.TypeInfo { get => throw NotHosted; }
+      PELTELOR.ElreVia.Core.LanguageModel.IPreCompileContext[] PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.LibraryContexts { get => throw NotHosted; }
+      PELTELOR.ElreVia.Core.LanguageModel.IScanner PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4) => throw NotHosted;
+      PELTELOR.ElreVia.Core.LanguageModel.IParser PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.CreateParser(PELTELOR.ElreVia.Core.LanguageModel.IScanner scanner) => throw NotHosted;
+      PELTELOR.ElreVia.Core.LanguageModel.IExpressionTypifier PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.CreateTypifier(Guid guidApplication, int nPosition, bool b1, bool b2) => throw NotHosted;
+      PELTELOR.ElreVia.Core.LanguageModel.ICompileContext PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.GetCompileContext(Guid guidApplication) => throw NotHosted;
+      PELTELOR.ElreVia.Core.LanguageModel.IPreCompileContext PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.GetPrecompileContext(Guid guidApplication) => throw NotHosted;
+      PELTELOR.ElreVia.Core.LanguageModel.ISignature PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.FindSignature(Guid guidObject, out PELTELOR.ElreVia.Core.LanguageModel.IPreCompileContext context) { context = null; throw NotHosted; }
+      PELTELOR.ElreVia.Core.LanguageModel.IVariable[] PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.GetAllVariables(PELTELOR.ElreVia.Core.LanguageModel.ISignature2 signature) => throw NotHosted;
+      PELTELOR.ElreVia.Core.LanguageModel.IPreCompileContext[] PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.AllPreCompileContexts(bool bApplications, bool bLibraries) => throw NotHosted;
+      bool PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.IsExcludedFromBuild(int nProjectHandle, Guid guidObject) => throw NotHosted;
+      void PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.PutLanguageModel(PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelProvider provider, bool bUpdate) => throw NotHosted;
+      void PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.RemoveLanguageModelOfObject(int nProjectHandle, Guid guidObject) => throw NotHosted;
+      void PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.ForceRebuildAll(Guid guidApplication) => throw NotHosted;
+      void PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.ClearDownloadContext(Guid guidApplication) => throw NotHosted;
+      bool PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.ExecutionpointLoggingEnabled(Guid guidApplication) => throw NotHosted;
+      PELTELOR.ElreVia.Core.LanguageModel.ICompileContext PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.GetReferenceContextIfAvailable(Guid guidApplication) => throw NotHosted;
+      string PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.GetApplicationNameByGuid(Guid guidApplication) => throw NotHosted;
       System.Boolean PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager17.IsExcludedFromBuild(System.Int32 @nProjectHandle, System.Guid @objectGuid) => throw NotHosted;
       void PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager17.PutLanguageModel(PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelProvider @provider, System.Boolean @bUpdate) => throw NotHosted;
       void PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager17.RemoveLanguageModelOfObject(System.Int32 @nProjectHandle, System.Guid @guidObject) => throw NotHosted;
@@ -242,7 +289,9 @@ namespace DeviceEditorEthercat.Tests
    public class TestMessageServiceWithKeys : PELTELOR.ElreVia.Core.IMessageServiceWithKeys
    {
       private static Exception NotHosted => new NotSupportedException();
-      void PELTELOR.ElreVia.Core.IMessageServiceWithKeys.Error(System.String @stMessage, System.String @stMessageKey, System.Object[] @messageArguments) => throw NotHosted;
+      // The errors shown to the user, in order.
+      public static readonly System.Collections.Generic.List<string> Errors = new System.Collections.Generic.List<string>();
+      void PELTELOR.ElreVia.Core.IMessageServiceWithKeys.Error(System.String @stMessage, System.String @stMessageKey, System.Object[] @messageArguments) => Errors.Add(stMessage);
       void PELTELOR.ElreVia.Core.IMessageServiceWithKeys.Warning(System.String @stMessage, System.String @stMessageKey, System.Object[] @messageArguments) => throw NotHosted;
       void PELTELOR.ElreVia.Core.IMessageServiceWithKeys.Information(System.String @stMessage, System.String @stMessageKey, System.Object[] @messageArguments) => throw NotHosted;
       PELTELOR.ElreVia.Core.PromptResult PELTELOR.ElreVia.Core.IMessageServiceWithKeys.Prompt(System.String @stMessage, PELTELOR.ElreVia.Core.PromptChoice @choice, PELTELOR.ElreVia.Core.PromptResult @defaultResult, System.String @stMessageKey, System.Object[] @messageArguments) => throw NotHosted;

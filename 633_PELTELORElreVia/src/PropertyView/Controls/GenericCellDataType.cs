@@ -18,6 +18,26 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
         /// <summary>
         /// The cell data is a fixed choice.
         /// </summary>
-        FixedChoice = 2
+        FixedChoice = 2,
+
+        /// <summary>
+        /// The cell data is a floating-point value (the EtherCAT editor's SDO cells).
+        /// </summary>
+        Real = 3,
+
+        /// <summary>
+        /// The cell data is a text.
+        /// </summary>
+        String = 4,
+
+        /// <summary>
+        /// The cell data is a decimal number.
+        /// </summary>
+        Decimal = 5,
+
+        /// <summary>
+        /// The cell data is a 64 bit range.
+        /// </summary>
+        Range64 = 6
     }
 }

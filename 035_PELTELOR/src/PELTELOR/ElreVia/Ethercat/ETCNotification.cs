@@ -27,7 +27,7 @@ namespace PELTELOR.ElreVia.Ethercat
 			APEnvironment.ObjectMgr.ObjectAdding += new ObjectAddingEventHandler(ObjectMgr_ObjectAdding);
 			APEnvironment.ObjectMgr.ObjectRenamed += new ObjectRenamedEventHandler(ObjectMgr_ObjectRenamed);
 
-			APEnvironment.LanguageModelMgr.BeforeCompile += new PELTELOR.ElreVia.Core.LanguageModel.CompileEventHandler(OnCompile);
+			((PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21)APEnvironment.LanguageModelMgr).BeforeCompile += new PELTELOR.ElreVia.Core.LanguageModel.CompileEventHandler(OnCompile);
 
             APEnvironment.ObjectMgr.ProjectLoadFinished += new ProjectLoadFinishedEventHandler(ETCNotification_ProjectLoadFinished);
             APEnvironment.Engine.Projects.PrimaryProjectSwitched += new PrimaryProjectSwitchedEventHandler(OnPrimaryProjectSwitched);

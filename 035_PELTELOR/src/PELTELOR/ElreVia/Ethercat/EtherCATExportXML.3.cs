@@ -442,7 +442,7 @@ namespace PELTELOR.ElreVia.Ethercat
                 return false;
             }
 
-            ObjectSafeRead metaObject = APEnvironment.ObjectMgr.GetObjectToRead(iProjHand, taskGuid);
+            IMetaObject metaObject = APEnvironment.ObjectMgr.GetObjectToRead(iProjHand, taskGuid);
             var obj = metaObject == null ? null : metaObject.Object;
             ITaskObject taskobj = obj as ITaskObject;
             if (taskobj == null)

@@ -1,7 +1,7 @@
 using System;
 
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.ComponentModel;
+using PELTELOR.ElreVia.Core.ComponentModel;
 using PELTELOR.ElreVia.Utilities;
 
 using PELTELOR.ElreVia.Core.Components;

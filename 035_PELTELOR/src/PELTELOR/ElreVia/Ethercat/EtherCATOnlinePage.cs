@@ -707,10 +707,10 @@ namespace PELTELOR.ElreVia.Ethercat
         protected override void OnHandleCreated(EventArgs e)
         {
             APEnvironment.OnlineMgr.ApplicationStateChanged += new ApplicationStateChangedEventHandler(this.OnApplicationStateChanged);
-            APEnvironment.OnlineMgr.OperatingStateChanged += new OperatingStateChangedEventHandler(this.OnOperatingChange);
+            ((PELTELOR.ElreVia.Core.Online.IOnlineManager13)APEnvironment.OnlineMgr).OperatingStateChanged += new OperatingStateChangedEventHandler(this.OnOperatingChange);
             APEnvironment.OnlineMgr.AfterApplicationLogin += new AfterApplicationLoginEventHandler(this.OnlineMgr_AfterApplicationLogin);
             APEnvironment.OnlineMgr.AfterApplicationLogout += new AfterApplicationLogoutEventHandler(this.OnlineMgr_AfterApplicationLogout);
-            APEnvironment.OnlineMgr.AfterApplicationDownload += new AfterApplicationDownloadEventHandler(this.OnlineMgr_AfterApplicationDownload);
+            ((PELTELOR.ElreVia.Core.Online.IOnlineManager6)APEnvironment.OnlineMgr).AfterApplicationDownload += new AfterApplicationDownloadEventHandler(this.OnlineMgr_AfterApplicationDownload);
             base.OnHandleCreated(e);
         }
 
@@ -731,10 +731,10 @@ namespace PELTELOR.ElreVia.Ethercat
             base.OnHandleDestroyed(e);
 
             APEnvironment.OnlineMgr.ApplicationStateChanged -= new ApplicationStateChangedEventHandler(this.OnApplicationStateChanged);
-            APEnvironment.OnlineMgr.OperatingStateChanged -= new OperatingStateChangedEventHandler(this.OnOperatingChange);
+            ((PELTELOR.ElreVia.Core.Online.IOnlineManager13)APEnvironment.OnlineMgr).OperatingStateChanged -= new OperatingStateChangedEventHandler(this.OnOperatingChange);
             APEnvironment.OnlineMgr.AfterApplicationLogin -= new AfterApplicationLoginEventHandler(this.OnlineMgr_AfterApplicationLogin);
             APEnvironment.OnlineMgr.AfterApplicationLogout -= new AfterApplicationLogoutEventHandler(this.OnlineMgr_AfterApplicationLogout);
-            APEnvironment.OnlineMgr.AfterApplicationDownload -= new AfterApplicationDownloadEventHandler(this.OnlineMgr_AfterApplicationDownload);
+            ((PELTELOR.ElreVia.Core.Online.IOnlineManager6)APEnvironment.OnlineMgr).AfterApplicationDownload -= new AfterApplicationDownloadEventHandler(this.OnlineMgr_AfterApplicationDownload);
             if (_ovr != null)
             {
                 for (int i = 0; i < _ovr.Length; i++)

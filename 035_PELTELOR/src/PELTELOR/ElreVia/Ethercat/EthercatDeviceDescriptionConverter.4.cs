@@ -160,7 +160,7 @@ namespace PELTELOR.ElreVia.Ethercat
                             .AddFBInstance("IoDrvAL1030", "$(DeviceName)_Gateway");
 
                         fbInstanceIoLink.SetInitialize("Initialize");
-                        fbInstanceIoLink.AddCyclicCall("BeforeReadInputs", CallSpec.start, TaskSpec.read);
+                        fbInstanceIoLink.AddCyclicCall("BeforeReadInputs", CallSpec.BeforeReadInputs, TaskSpec.BusCycleTask);
                         break;
                     }
                     case "54B":
@@ -170,7 +170,7 @@ namespace PELTELOR.ElreVia.Ethercat
                             .AddFBInstance("IoDrvEL6224", "$(DeviceName)_Gateway");
 
                         fbInstanceIoLink.SetInitialize("Initialize");
-                        fbInstanceIoLink.AddCyclicCall("BeforeReadInputs", CallSpec.start, TaskSpec.read);
+                        fbInstanceIoLink.AddCyclicCall("BeforeReadInputs", CallSpec.BeforeReadInputs, TaskSpec.BusCycleTask);
                         break;
                     }
                     case "1000056":
@@ -179,7 +179,7 @@ namespace PELTELOR.ElreVia.Ethercat
                             .AddFBInstance("IoDrvSig300", "$(DeviceName)_Gateway");
 
                         fbInstanceIoLink.SetInitialize("Initialize");
-                        fbInstanceIoLink.AddCyclicCall("BeforeReadInputs", CallSpec.start, TaskSpec.read);
+                        fbInstanceIoLink.AddCyclicCall("BeforeReadInputs", CallSpec.BeforeReadInputs, TaskSpec.BusCycleTask);
                         break;
                     }
                     case "4F":
@@ -188,7 +188,7 @@ namespace PELTELOR.ElreVia.Ethercat
                             .AddFBInstance("IoDrvMurrIoLink", "$(DeviceName)_Gateway");
 
                         fbInstanceIoLink.SetInitialize("Initialize");
-                        fbInstanceIoLink.AddCyclicCall("BeforeReadInputs", CallSpec.start, TaskSpec.read);
+                        fbInstanceIoLink.AddCyclicCall("BeforeReadInputs", CallSpec.BeforeReadInputs, TaskSpec.BusCycleTask);
                         break;
                     }
                     case "24":
@@ -197,7 +197,7 @@ namespace PELTELOR.ElreVia.Ethercat
                             .AddFBInstance("IoDrvXI510004", "$(DeviceName)_Gateway");
 
                         fbInstanceIoLink.SetInitialize("Initialize");
-                        fbInstanceIoLink.AddCyclicCall("BeforeReadInputs", CallSpec.start, TaskSpec.read);
+                        fbInstanceIoLink.AddCyclicCall("BeforeReadInputs", CallSpec.BeforeReadInputs, TaskSpec.BusCycleTask);
                         break;
                     }
                 }

@@ -17,7 +17,6 @@ using PELTELOR.ElreVia.DeviceObject.DevDescr;
 using PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder;
 using PELTELOR.ElreVia.Ethercat.EtherCATGateway;
 
-using DevSpecificCustomData;
 
 using System.Diagnostics;
 
@@ -191,7 +190,7 @@ namespace PELTELOR.ElreVia.Ethercat
                     // Only the path of the CRC file is formed here; this method never writes it,
                     // so it is referenced by name alongside the .sdd.xml.
                     String stFilePathCrc = Path.Combine(_stTempPath, Path.GetFileNameWithoutExtension(dev.sFileName) + ".sdd.xml.crc");
-                    ExternalConverter.GenerateDevice(dev.sFileName, dev.sName, stFilePath, logicalDevice.ModuleIdent, ref prmData);
+                    ExternalConverter.GenerateDevice(dev.sFileName, dev.sName, stFilePath, logicalDevice.ModuleIdent, out prmData);
 
                     IBuilderFileRef builderFileRefDescription = builder.AddFileRef(null, PREFIX_LOCAL, "SafetyDescription", stFilePath);
                     IBuilderFileRef builderFileRefDescriptionCrc = builder.AddFileRef(null, PREFIX_LOCAL, "SafetyDescriptionCRC", stFilePathCrc);
@@ -217,7 +216,7 @@ namespace PELTELOR.ElreVia.Ethercat
                     Component component = new Component();
                     component.Path = "-";
                     Section section = new Section();
-                    // prmData is only assigned by GenerateDevice through ref; if the converter
+                    // prmData is only assigned by GenerateDevice through out; if the converter
                     // leaves it null, this throws and the catch below reports it and returns
                     // without writing the description.
                     section.Length = (uint)(prmData.Length * 8);

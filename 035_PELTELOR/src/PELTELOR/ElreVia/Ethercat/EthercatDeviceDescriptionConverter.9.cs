@@ -865,7 +865,7 @@ namespace PELTELOR.ElreVia.Ethercat
             }
 
             // get all external converter and clean up if supported
-            ICollection<IExternalConverter> cPlugins = APEnvironment.CreateExternalConverters();
+            ICollection<IExternalConverter> cPlugins = new List<IExternalConverter>(APEnvironment.CreateExternalConverters());
             // Only external converters that implement IExternalConverter3 can clean up; others are
             // skipped.
             foreach (IExternalConverter iExt in cPlugins)

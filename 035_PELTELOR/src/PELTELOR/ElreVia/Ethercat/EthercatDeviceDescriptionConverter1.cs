@@ -639,7 +639,7 @@ namespace PELTELOR.ElreVia.Ethercat
 
                 if (builderConnector != null)
                 {
-                    IBuilderLib builderLib = builderConnector.SetExtendedDriverInfo(false).AddRequiredLib("IODrvEtherCAT", "ELREVIA", "3.1.2.0", "IODrvEtherCAT", "IODrvEtherCAT");
+                    IBuilderLib builderLib = ((IBuilderExtendedDriverInfo3)builderConnector.SetExtendedDriverInfo(false)).AddRequiredLib("IODrvEtherCAT", "ELREVIA", "3.1.2.0", "IODrvEtherCAT", "IODrvEtherCAT");
                     IBuilderFB fbinst;
                     if (builderLib is IBuilderLib2)
                     {
@@ -1834,8 +1834,8 @@ namespace PELTELOR.ElreVia.Ethercat
                 {
                     if (bAllPdoParameters || item.iSm >= 0)
                     {
-                        IBuilderStringRef builderStringRef3 = builder.AddStringRef(ETCConstants.LANG_E, ETCConstants.ETC_PARAMETERSECTION_TX + nCount.ToString(), ETCConstants.ETC_PARAMETERSECTION_TX + nCount.ToString());
-                        IBuilderParameterSection builderParameterSection3 = subsection2.AddParameterSection(builderStringRef3);
+                        IBuilderStringRef builderStringRefTx = builder.AddStringRef(ETCConstants.LANG_E, ETCConstants.ETC_PARAMETERSECTION_TX + nCount.ToString(), ETCConstants.ETC_PARAMETERSECTION_TX + nCount.ToString());
+                        IBuilderParameterSection builderParameterSection3 = subsection2.AddParameterSection(builderStringRefTx);
                         nCount++;
                         string name = null;
 

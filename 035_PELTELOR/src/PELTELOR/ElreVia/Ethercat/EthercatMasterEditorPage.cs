@@ -13,7 +13,7 @@ using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.DeviceScan;
+using _3S.ElreVia.DeviceScan;
 using PELTELOR.ElreVia.Ethercat.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.EdsFiles;
@@ -1666,10 +1666,10 @@ namespace PELTELOR.ElreVia.Ethercat
         protected override void OnHandleCreated(EventArgs e)
         {
             APEnvironment.OnlineMgr.ApplicationStateChanged += new ApplicationStateChangedEventHandler(OnApplicationStateChanged);
-            APEnvironment.OnlineMgr.OperatingStateChanged += new OperatingStateChangedEventHandler(OnOperatingChange);
+            ((PELTELOR.ElreVia.Core.Online.IOnlineManager13)APEnvironment.OnlineMgr).OperatingStateChanged += new OperatingStateChangedEventHandler(OnOperatingChange);
             APEnvironment.OnlineMgr.AfterDeviceLogin += new AfterDeviceLoginEventHandler(OnlineMgr_AfterDeviceLogin);
             APEnvironment.OnlineMgr.AfterDeviceLogout += new AfterDeviceLogoutEventHandler(OnlineMgr_AfterDeviceLogout);
-            APEnvironment.OnlineMgr.AfterApplicationDownload += new AfterApplicationDownloadEventHandler(OnlineMgr_AfterApplicationDownload);
+            ((PELTELOR.ElreVia.Core.Online.IOnlineManager6)APEnvironment.OnlineMgr).AfterApplicationDownload += new AfterApplicationDownloadEventHandler(OnlineMgr_AfterApplicationDownload);
 
             int? projectHandle = Editor?.ConnectorEditorFrame?.GetAssociatedDeviceObject(false)?.MetaObject?.ProjectHandle;
             if (projectHandle.HasValue)
@@ -1707,10 +1707,10 @@ namespace PELTELOR.ElreVia.Ethercat
             }
 
             APEnvironment.OnlineMgr.ApplicationStateChanged -= new ApplicationStateChangedEventHandler(OnApplicationStateChanged);
-            APEnvironment.OnlineMgr.OperatingStateChanged -= new OperatingStateChangedEventHandler(OnOperatingChange);
+            ((PELTELOR.ElreVia.Core.Online.IOnlineManager13)APEnvironment.OnlineMgr).OperatingStateChanged -= new OperatingStateChangedEventHandler(OnOperatingChange);
             APEnvironment.OnlineMgr.AfterDeviceLogin -= new AfterDeviceLoginEventHandler(OnlineMgr_AfterDeviceLogin);
             APEnvironment.OnlineMgr.AfterDeviceLogout -= new AfterDeviceLogoutEventHandler(OnlineMgr_AfterDeviceLogout);
-            APEnvironment.OnlineMgr.AfterApplicationDownload -= new AfterApplicationDownloadEventHandler(OnlineMgr_AfterApplicationDownload);
+            ((PELTELOR.ElreVia.Core.Online.IOnlineManager6)APEnvironment.OnlineMgr).AfterApplicationDownload -= new AfterApplicationDownloadEventHandler(OnlineMgr_AfterApplicationDownload);
 
             if (_ovr != null)
             {
@@ -2402,7 +2402,7 @@ namespace PELTELOR.ElreVia.Ethercat
 
                         //post compile cycletime and mapping array on first idle.
                         Application.Idle += new EventHandler(Application_Idle);
-                        APEnvironment.LanguageModelMgr.BeforeCompile += new CompileEventHandler(Application_Idle);
+                        ((PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21)APEnvironment.LanguageModelMgr).BeforeCompile += new CompileEventHandler(Application_Idle);
                     }
                     else
                     {
@@ -2451,7 +2451,7 @@ namespace PELTELOR.ElreVia.Ethercat
         void Application_Idle(object sender, EventArgs e)
         {
             Application.Idle -= new EventHandler(Application_Idle);
-            APEnvironment.LanguageModelMgr.BeforeCompile -= new CompileEventHandler(Application_Idle);
+            ((PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21)APEnvironment.LanguageModelMgr).BeforeCompile -= new CompileEventHandler(Application_Idle);
 
             try
             {

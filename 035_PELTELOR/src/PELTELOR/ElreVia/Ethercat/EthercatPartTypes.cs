@@ -60,6 +60,13 @@ namespace PELTELOR.ElreVia.Ethercat
     {
         Unknown = 0
     }
+
+    /// <summary>The service of a CoE header (its upper four bits, as the header's second byte holds them).</summary>
+    public enum EtherCATCANOpenService : byte
+    {
+        /// <summary>An SDO information answer (service 8).</summary>
+        SDOINFO_Res = 0x80
+    }
 }
 
 namespace PELTELOR.ElreVia.Ethercat

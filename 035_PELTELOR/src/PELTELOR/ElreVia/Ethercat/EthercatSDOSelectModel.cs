@@ -6,6 +6,10 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.Utilities;
+using FixedChoiceCellTreeTableViewCellData = PELTELOR.ElreVia.PropertyView.Controls.FixedChoiceCellTreeTableViewCellData;
+using GenericCellDataType = PELTELOR.ElreVia.PropertyView.Controls.GenericCellDataType;
+using GenericCellTreeTableViewCellData = PELTELOR.ElreVia.PropertyView.Controls.GenericCellTreeTableViewCellData;
+using Range32CellTreeTableViewCellData = PELTELOR.ElreVia.PropertyView.Controls.Range32CellTreeTableViewCellData;
 
 namespace PELTELOR.ElreVia.Ethercat
 {
@@ -485,7 +489,7 @@ namespace PELTELOR.ElreVia.Ethercat
                     minVal = (double)Single.MinValue;
                 }
 
-                return new RealCellTreeTableViewCellData(_converterToIec.GetReal(CurrentValue, CompiledType.Class), minVal, maxVal);
+                return new RealCellTreeTableViewCellData(_converterToIec.GetReal(CurrentValue, CompiledType.Class), minVal, maxVal, null);
             }
             else if (CompiledType.Class == TypeClass.T_STRING || CompiledType.Class == TypeClass.T_WSTRING)
                 return new StringCellTreeTableViewCellData(_converterToIec.GetLiteralText(CurrentValue, CompiledType.Class), CompiledType.Size(null) - 1);
@@ -720,7 +724,7 @@ namespace PELTELOR.ElreVia.Ethercat
                 {
                     TypeClass tcOut;
                     object val;
-                    conv.GetLiteralValue(arrValue[i], out val, out tcOut, arrType.BaseType.Class);
+                    conv.GetLiteralValue(arrValue[i], out val, out tcOut, arrType.Base.Class);
                     values[i] = val;
                 }
                 //fill with 0s up to arraySIze
@@ -728,7 +732,7 @@ namespace PELTELOR.ElreVia.Ethercat
                 {
                     TypeClass tcOut;
                     object val;
-                    conv.GetLiteralValue("0", out val, out tcOut, arrType.BaseType.Class);
+                    conv.GetLiteralValue("0", out val, out tcOut, arrType.Base.Class);
                     values[i] = val;
                 }
                 WriteValue = values;

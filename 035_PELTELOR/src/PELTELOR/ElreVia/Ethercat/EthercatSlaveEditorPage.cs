@@ -1573,7 +1573,7 @@ namespace PELTELOR.ElreVia.Ethercat
             {
                 ushort.TryParse(param.Value, out uiIdentValue);
                 // The alias is editable only when its parameter is marked for download.
-                _numStationAlias.Enabled = param.Download;
+                _numStationAlias.Enabled = ((IParameter4)param).Download;
             }
             else
             {
@@ -2004,8 +2004,8 @@ namespace PELTELOR.ElreVia.Ethercat
         protected override void OnHandleCreated(EventArgs e)
         {
             APEnvironment.OnlineMgr.ApplicationStateChanged += new ApplicationStateChangedEventHandler(OnApplicationStateChanged);
-            APEnvironment.OnlineMgr.OperatingStateChanged += new OperatingStateChangedEventHandler(OnOperatingChange);
-            APEnvironment.OnlineMgr.AfterApplicationDownload += new AfterApplicationDownloadEventHandler(OnlineMgr_AfterApplicationDownload);
+            ((PELTELOR.ElreVia.Core.Online.IOnlineManager13)APEnvironment.OnlineMgr).OperatingStateChanged += new OperatingStateChangedEventHandler(OnOperatingChange);
+            ((PELTELOR.ElreVia.Core.Online.IOnlineManager6)APEnvironment.OnlineMgr).AfterApplicationDownload += new AfterApplicationDownloadEventHandler(OnlineMgr_AfterApplicationDownload);
             base.OnHandleCreated(e);
         }
 
@@ -2026,8 +2026,8 @@ namespace PELTELOR.ElreVia.Ethercat
         {
             base.OnHandleDestroyed(e);
             APEnvironment.OnlineMgr.ApplicationStateChanged -= new ApplicationStateChangedEventHandler(OnApplicationStateChanged);
-            APEnvironment.OnlineMgr.OperatingStateChanged -= new OperatingStateChangedEventHandler(OnOperatingChange);
-            APEnvironment.OnlineMgr.AfterApplicationDownload -= new AfterApplicationDownloadEventHandler(OnlineMgr_AfterApplicationDownload);
+            ((PELTELOR.ElreVia.Core.Online.IOnlineManager13)APEnvironment.OnlineMgr).OperatingStateChanged -= new OperatingStateChangedEventHandler(OnOperatingChange);
+            ((PELTELOR.ElreVia.Core.Online.IOnlineManager6)APEnvironment.OnlineMgr).AfterApplicationDownload -= new AfterApplicationDownloadEventHandler(OnlineMgr_AfterApplicationDownload);
 
             if (_ovr != null)
             {

@@ -5,6 +5,7 @@ using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.NavigatorControl;
+using _3S.ElreVia.NavigatorControl;
 using PELTELOR.ElreVia.Core.Device;
 using System.Drawing;
 using PELTELOR.ElreVia.Core.OnlineHelp;

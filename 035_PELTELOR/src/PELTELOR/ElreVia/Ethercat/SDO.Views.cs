@@ -6,6 +6,10 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.UtilitiesContrib;
+using FixedChoiceCellTreeTableViewCellData = PELTELOR.ElreVia.PropertyView.Controls.FixedChoiceCellTreeTableViewCellData;
+using GenericCellDataType = PELTELOR.ElreVia.PropertyView.Controls.GenericCellDataType;
+using GenericCellTreeTableViewCellData = PELTELOR.ElreVia.PropertyView.Controls.GenericCellTreeTableViewCellData;
+using Range32CellTreeTableViewCellData = PELTELOR.ElreVia.PropertyView.Controls.Range32CellTreeTableViewCellData;
 
 namespace PELTELOR.ElreVia.Ethercat
 {

@@ -5,6 +5,9 @@ using PELTELOR.ElreVia.Controls.Collections;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Ethercat.DocuInfo;
 using PELTELOR.ElreVia.Utilities;
+using FixedChoiceCellTreeTableViewCellData = PELTELOR.ElreVia.PropertyView.Controls.FixedChoiceCellTreeTableViewCellData;
+using GenericCellDataType = PELTELOR.ElreVia.PropertyView.Controls.GenericCellDataType;
+using GenericCellTreeTableViewCellData = PELTELOR.ElreVia.PropertyView.Controls.GenericCellTreeTableViewCellData;
 
 namespace PELTELOR.ElreVia.Ethercat.EditorPages
 {

@@ -130,7 +130,7 @@ namespace PELTELOR.ElreVia.Ethercat.ModularDevice
         private void InitEvents()
         {
             APEnvironment.Engine.Projects.AfterPrimaryProjectSwitched += this.OnPrimaryProjectSwitched;
-            APEnvironment.LanguageModelMgr.BeforeCompile += this.OnBeforeCompile;
+            ((PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21)APEnvironment.LanguageModelMgr).BeforeCompile += this.OnBeforeCompile;
             APEnvironment.ObjectMgr.ProjectSaving += this.OnProjectSaving;
         }
 
