@@ -59,6 +59,7 @@ namespace DeviceEditorEthercat.Tests
          TestLanguageModelManager17.ConverterFromIEC = Mock.Of<IConverterFromIEC>();
          string stFile = Path.Combine(Path.GetTempPath(), "EcTest_" + Guid.NewGuid().ToString("N") + ".xml");
          File.WriteAllText(stFile, Esi, Encoding.UTF8);
+         TestMessageServiceWithKeys.Errors.Clear();
          try
          {
             var converter = (IDeviceDescriptionConverter)ComponentManager.Singleton.CreateInstance(new Guid("{7FCAC9A3-5A17-46B3-8519-BC2F1B0DA25E}"));
@@ -80,6 +81,7 @@ namespace DeviceEditorEthercat.Tests
       {
          TestSystem.Start();
          string stFile = Path.Combine(Path.GetTempPath(), "EcTest_" + Guid.NewGuid().ToString("N") + ".xml");
+         TestLanguageModelManager17.ConverterFromIEC = Mock.Of<IConverterFromIEC>();
          File.WriteAllText(stFile, "<EtherCATDict/>", Encoding.UTF8);
          try
          {
@@ -89,6 +91,8 @@ namespace DeviceEditorEthercat.Tests
                converter.Import(stream, stFile);
             }
             Assert.Equal(0, converter.DeviceDescriptionCount);
+            // The converter reports that a dictionary file is no device description.
+            Assert.Single(((IDeviceDescriptionConverterMessages)converter).Messages);
          }
          finally
          {

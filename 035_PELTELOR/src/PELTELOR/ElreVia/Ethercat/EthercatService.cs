@@ -139,31 +139,30 @@ namespace PELTELOR.ElreVia.Ethercat
                 stError = "No online device: log in to the PLC that runs the EtherCAT master first.";
                 return false;
             }
-            using (var done = new ManualResetEvent(false))
+            // Not disposed: an answer that comes after the wait ended still sets it.
+            var done = new ManualResetEvent(false);
+            try
             {
-                try
+                if (!services.SendETCService(serviceType, request, ETCServices.WriteRequest, ETCServices.ReadAnswer, ar => done.Set()))
                 {
-                    if (!services.SendETCService(serviceType, request, ETCServices.WriteRequest, ETCServices.ReadAnswer, ar => done.Set()))
-                    {
-                        stError = "The service could not be sent.";
-                        return false;
-                    }
-                    if (!done.WaitOne(TIMEOUT_MS))
-                    {
-                        stError = "The device did not answer in time.";
-                        return false;
-                    }
-                    return true;
-                }
-                catch (Exception ex)
-                {
-                    stError = ex.Message;
+                    stError = "The service could not be sent.";
                     return false;
                 }
-                finally
+                if (!done.WaitOne(TIMEOUT_MS))
                 {
-                    services.CloseService();
+                    stError = "The device did not answer in time.";
+                    return false;
                 }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                stError = ex.Message;
+                return false;
+            }
+            finally
+            {
+                services.CloseService();
             }
         }
 
@@ -177,7 +176,8 @@ namespace PELTELOR.ElreVia.Ethercat
                 {
                     return device;
                 }
-                meta = meta.ParentObjectGuid == Guid.Empty ? null : APEnvironment.ObjectMgr.GetMetaObjectStub(meta.ProjectHandle, meta.ParentObjectGuid) as IMetaObject;
+                meta = meta.ParentObjectGuid != Guid.Empty && APEnvironment.ObjectMgr.ExistsObject(meta.ProjectHandle, meta.ParentObjectGuid)
+                    ? APEnvironment.ObjectMgr.GetObjectToRead(meta.ProjectHandle, meta.ParentObjectGuid) : null;
             }
             return null;
         }
