@@ -57,7 +57,7 @@ namespace DeviceEditorEthercat.Tests
       event System.EventHandler<PELTELOR.ElreVia.DeviceObject.DeviceCancelEventArgs> PELTELOR.ElreVia.DeviceObject.IDeviceManager8.UpdateDeviceRemoving { add { } remove { } }
       event System.EventHandler<PELTELOR.ElreVia.DeviceObject.LogicalDeviceCancelEventArgs> PELTELOR.ElreVia.DeviceObject.IDeviceManager9.LogicalDeviceRenaming { add { } remove { } }
       // The EtherCAT notification keeps buffers of the masters, slaves and modules of the project: here they stay empty.
-      PELTELOR.ElreVia.DeviceObject.IDeviceManagerBuffer PELTELOR.ElreVia.DeviceObject.IDeviceManager.CreateDeviceBuffer(System.Predicate<PELTELOR.ElreVia.DeviceObject.IDeviceManagerInfo> @match) => new Moq.Mock<PELTELOR.ElreVia.DeviceObject.IDeviceManagerBuffer>().Object;
+      PELTELOR.ElreVia.DeviceObject.IDeviceManagerBuffer PELTELOR.ElreVia.DeviceObject.IDeviceManager.CreateDeviceBuffer(System.Predicate<PELTELOR.ElreVia.DeviceObject.IDeviceManagerInfo> @match) => Moq.Mock.Of<PELTELOR.ElreVia.DeviceObject.IDeviceManagerBuffer>(b => b.DeviceGuids == new System.Collections.Generic.List<System.Guid>());
       System.Collections.Generic.IEnumerable<PELTELOR.ElreVia.DeviceObject.IDeviceManagerInfo> PELTELOR.ElreVia.DeviceObject.IDeviceManager.GetChildDevices(PELTELOR.ElreVia.DeviceObject.IConnector @parentCon) => throw NotHosted;
       PELTELOR.ElreVia.DeviceObject.IDeviceManagerInfo PELTELOR.ElreVia.DeviceObject.IDeviceManager.GetParent(PELTELOR.ElreVia.DeviceObject.IConnector @iConnector) => throw NotHosted;
       PELTELOR.ElreVia.DeviceObject.IDeviceManagerInfo PELTELOR.ElreVia.DeviceObject.IDeviceManager.CreateInfo(PELTELOR.ElreVia.Core.Objects.IObject @iObject) => throw NotHosted;
@@ -189,7 +189,8 @@ namespace DeviceEditorEthercat.Tests
       PELTELOR.ElreVia.Core.LanguageModel.ISignature PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.FindSignature(Guid guidObject, out PELTELOR.ElreVia.Core.LanguageModel.IPreCompileContext context) { context = null; throw NotHosted; }
       PELTELOR.ElreVia.Core.LanguageModel.IVariable[] PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.GetAllVariables(PELTELOR.ElreVia.Core.LanguageModel.ISignature2 signature) => throw NotHosted;
       PELTELOR.ElreVia.Core.LanguageModel.IPreCompileContext[] PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.AllPreCompileContexts(bool bApplications, bool bLibraries) => throw NotHosted;
-      bool PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.IsExcludedFromBuild(int nProjectHandle, Guid guidObject) => throw NotHosted;
+      // Nothing is excluded from the build.
+      bool PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.IsExcludedFromBuild(int nProjectHandle, Guid guidObject) => false;
       void PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.PutLanguageModel(PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelProvider provider, bool bUpdate) => throw NotHosted;
       void PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.RemoveLanguageModelOfObject(int nProjectHandle, Guid guidObject) => throw NotHosted;
       void PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.ForceRebuildAll(Guid guidApplication) => throw NotHosted;
@@ -197,7 +198,8 @@ namespace DeviceEditorEthercat.Tests
       bool PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.ExecutionpointLoggingEnabled(Guid guidApplication) => throw NotHosted;
       PELTELOR.ElreVia.Core.LanguageModel.ICompileContext PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.GetReferenceContextIfAvailable(Guid guidApplication) => throw NotHosted;
       string PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21.GetApplicationNameByGuid(Guid guidApplication) => throw NotHosted;
-      System.Boolean PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager17.IsExcludedFromBuild(System.Int32 @nProjectHandle, System.Guid @objectGuid) => throw NotHosted;
+      // Nothing is excluded from the build.
+      System.Boolean PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager17.IsExcludedFromBuild(System.Int32 @nProjectHandle, System.Guid @objectGuid) => false;
       void PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager17.PutLanguageModel(PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelProvider @provider, System.Boolean @bUpdate) => throw NotHosted;
       void PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager17.RemoveLanguageModelOfObject(System.Int32 @nProjectHandle, System.Guid @guidObject) => throw NotHosted;
       event PELTELOR.ElreVia.Core.LanguageModel.SimulationModeChangedEventHandler PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager17.AfterSimulationModeChanged { add { } remove { } }
