@@ -1,5 +1,5 @@
 // The safety texts the EtherCAT editor's safety pages and EL69xx project show (SafetyStrings in no part; its
-// texts written from their names).
+// texts written from their names; the texts of the connection rows keep the connection number).
 namespace PELTELOR.ElreVia.Ethercat
 {
     internal static class SafetyStrings
@@ -29,8 +29,8 @@ namespace PELTELOR.ElreVia.Ethercat
         internal static string ConnectionDiagnosisWrongData => "Connection diagnosis wrong data";
         internal static string ConnectionDiagnosisWrongFSoEAddress => "Connection diagnosis wrong FSoE address";
         internal static string DiagConnection => "Diag connection";
-        internal static string DiagConnectionDiagnosis => "Diag connection diagnosis";
-        internal static string DiagConnectionState => "Diag connection state";
+        internal static string DiagConnectionDiagnosis => "Diag connection diagnosis: {0}";
+        internal static string DiagConnectionState => "Diag connection state: {0}";
         internal static string DiagData => "Diag data";
         internal static string DiagFSoEAddress => "Diag FSoE address";
         internal static string DiagFailSafe => "Diag fail safe";
