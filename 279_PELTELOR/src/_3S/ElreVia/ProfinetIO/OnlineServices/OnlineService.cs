@@ -1,6 +1,7 @@
 namespace _3S.ElreVia.ProfinetIO.OnlineServices
 {
     using PELTELOR.ElreVia.Core.Online;
+    using PELTELOR.ElreVia.ProfinetIO.OnlineServices;
 
     /// <summary>
     /// Return value of the reader callback tells the caller whether the reply was handled; the
