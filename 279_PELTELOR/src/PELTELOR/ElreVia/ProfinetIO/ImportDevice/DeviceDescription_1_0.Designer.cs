@@ -1,5 +1,6 @@
 namespace PELTELOR.ElreVia.ProfinetIO.ImportDevice {
     using System.Xml.Serialization;
+    using PELTELOR.ElreVia.DeviceRepository.DeviceCacheClass;
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "2.0.50727.3082")]
     [System.SerializableAttribute()]

@@ -2,6 +2,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.ImportDevice
 {
 	using System.ComponentModel;
 	using System.Xml.Serialization;
+	using PELTELOR.ElreVia.DeviceRepository.DeviceCacheClass;
 	
 	
 	[System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "2.0.50727.3082")]

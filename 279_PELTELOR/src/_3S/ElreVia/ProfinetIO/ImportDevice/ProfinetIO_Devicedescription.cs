@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Xml.Serialization;
 using System.Xml;
 using System;
+using PELTELOR.ElreVia.ProfinetIO.ImportDevice;
 
 namespace _3S.ElreVia.ProfinetIO.ImportDevice
 {
