@@ -1,8 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
 using DeviceScan.Tests;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.ProfinetIO.OnlineServices;
+using PELTELOR.ElreVia.ProfinetIO.PNStructures;
 using _3S.ElreVia.ProfinetIO.OnlineStatus;
 using Xunit;
 
@@ -40,14 +42,14 @@ namespace ProfinetIO.Tests
         }
 
         [Fact]
-        public void DiagnosisListOfApiVersion2IsReadRecordByRecordOverItsPadding()
+        public void DiagnosisListOfApiVersion2IsReadRecordByRecordOverItsPaddingAndItsChannelDiagnosisDecoded()
         {
             var stream = new MemoryStream();
             var w = new BinaryWriter(stream);
             w.Write((ushort)0);                 // count 0: the list of API version 2 follows
             w.Write((ushort)0);
             w.Write(2u);
-            WriteAlarm(w, 3, new byte[] { 1, 2, 3, 4, 5 });
+            WriteAlarm(w, 3, new byte[] { 0, 3, 0x08, 0, 0, 1, 7 });   // channel 3: short circuit, then a stray byte
             WriteAlarm(w, 4, new byte[] { 9, 9 });
             var command = new GetDiagCommand { Slot = 3, Subslot = 1 };
 
@@ -60,7 +62,10 @@ namespace ProfinetIO.Tests
             Assert.Equal(3, first.Slot);
             Assert.Equal(0x31u, first.SubmoduleIdent);
             Assert.Equal(0x8000, first.UserStructIdentifier);
-            Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, first.AlarmData);
+            Assert.Equal(7, first.AlarmData.Length);
+            var diagnosis = (DiagnosisItem)AlarmPayload.Read(first).Single();
+            Assert.Equal(3, diagnosis.channelDiags.Single().channelNumber);
+            Assert.Equal(1, diagnosis.channelDiags.Single().channelErrorType);
             Assert.Equal(4, command.Alarms[1].Slot);
             Assert.Equal(new byte[] { 9, 9 }, command.Alarms[1].AlarmData);
         }
