@@ -43,11 +43,11 @@ namespace PELTELOR.ElreVia.ProfinetIO
         public static Core.Objects.IObjectManager8 ObjectMgr { get { return s_bag.Value.ObjectMgrProvider.Value; } }
         public static DeviceObject.IDeviceDescriptionConverterFactory CreateGsdmlDeviceDescriptionConverterFactory() { return s_bag.Value.GsdmlDeviceDescriptionConverterFactoryProvider.Create(); }
         public static ProfinetIO.Config.ConfigController ConfigController { get { return s_bag.Value.ConfigControllerProvider.Value; } }
-        public static Core.LanguageModel.ILibraryPlaceholderResolution CreatePlaceholderResolution () { return s_bag.Value.PlaceholderResolutionProvider.Create(); }
+        public static LibManObject.ILibraryPlaceholderResolution CreatePlaceholderResolution () { return s_bag.Value.PlaceholderResolutionProvider.Create(); }
         public static LibManObject.IManagedLibraryManager ManagedLibraryMgr { get { return s_bag.Value.ManagedLibraryMgrProvider.Value; } }
         public static Core.Messages.IMessageStorage2 MessageStorage { get { return s_bag.Value.MessageStorageProvider.Value; } }
         public static Core.Views.IHasDynamicIcons CreateDeviceEditorFactoryAsIHasDynamicIcons() { return s_bag.Value.DeviceEditorFactoryAsIHasDynamicIconsProvider.Create(); }
-        public static DeviceScan.ICustomScanService2 CustomScanService { get { return s_bag.Value.CustomScanServiceProvider.Value; } }
+        public static _3S.ElreVia.DeviceScan.ICustomScanService2 CustomScanService { get { return s_bag.Value.CustomScanServiceProvider.Value; } }
 
         public static Core.IEngine3 Engine { get { return s_bag.Value.EngineProvider.Value; } }
 
@@ -120,7 +120,7 @@ namespace PELTELOR.ElreVia.ProfinetIO
 
         // Non-shared to get a new instance for each request.
         [Core.ComponentModel.InjectSingleInstanceAttribute]
-        public Core.ComponentModel.ISingleInstanceProvider<Core.LanguageModel.ILibraryPlaceholderResolution> PlaceholderResolutionProvider { get; private set; }
+        public Core.ComponentModel.ISingleInstanceProvider<LibManObject.ILibraryPlaceholderResolution> PlaceholderResolutionProvider { get; private set; }
 
         [Core.ComponentModel.InjectSingleInstanceAttribute(Shared = true)]
         public Core.ComponentModel.ISharedSingleInstanceProvider<LibManObject.IManagedLibraryManager> ManagedLibraryMgrProvider { get; private set; }
@@ -132,7 +132,7 @@ namespace PELTELOR.ElreVia.ProfinetIO
         public Core.ComponentModel.ISingleInstanceProvider<Core.Views.IHasDynamicIcons> DeviceEditorFactoryAsIHasDynamicIconsProvider { get; private set; }
 
         [Core.ComponentModel.InjectSingleInstanceAttribute(Shared = true)]
-        public Core.ComponentModel.ISharedSingleInstanceProvider<DeviceScan.ICustomScanService2> CustomScanServiceProvider { get; private set; }
+        public Core.ComponentModel.ISharedSingleInstanceProvider<_3S.ElreVia.DeviceScan.ICustomScanService2> CustomScanServiceProvider { get; private set; }
 
         [Core.ComponentModel.InjectSingleInstanceAttribute(Shared = true)]
         public Core.ComponentModel.ISharedSingleInstanceProvider<Core.IEngine3> EngineProvider { get; private set; }
@@ -167,7 +167,7 @@ namespace PELTELOR.ElreVia.ProfinetIO
         public Core.ComponentModel.ISingleInstanceProvider<object> Gsdml2SddConverterProvider { get; private set; }
 
         [Core.ComponentModel.InjectActiveProfileAttribute]
-        public Core.ComponentModel.IProfileInformation ProfileInformation { get; private set; }
+        public Core.Components.IProfileInformation ProfileInformation { get; private set; }
 
         // Optional allows it not to be registered
         [Core.ComponentModel.InjectMultipleInstancesAttribute(Optional = true)]
