@@ -53,6 +53,22 @@ namespace ProfinetIO.Tests
             Assert.IsType(device.GetProperty(ProfiNetMarkInitializedProperty.TypeGuid).GetType(), created);
         }
 
+        [Fact]
+        public void LoggerEntryHandlerTheHostLoadsShowsAStationNameSentInPunycodeInUnicode()
+        {
+            LoadPart();
+            Type handlerType = ComponentManager.Singleton.GetPlugInTypes(typeof(ILoggerEntriesHandler)).Single(t => t.Assembly.GetName().Name == "PELTELOR.ElreVia.ProfinetIO");
+            var handler = (ILoggerEntriesHandler)ComponentManager.Singleton.CreateInstance(((TypeGuidAttribute)Attribute.GetCustomAttribute(handlerType, typeof(TypeGuidAttribute))).Guid);
+            var entry = new PELTELOR.ElreVia.OnlineManager.LoggerEntries { CmpID = 0x10A2, Info = "Device 'xn--frderband-07a' not found" };
+            var other = new PELTELOR.ElreVia.OnlineManager.LoggerEntries { CmpID = 0x1000, Info = "Device 'xn--frderband-07a' not found" };
+
+            Assert.True(handler.HandleLoggerEntry(entry));
+            Assert.False(handler.HandleLoggerEntry(other));
+
+            Assert.Equal("Device 'förderband' not found", entry.Info);
+            Assert.Equal("Device 'xn--frderband-07a' not found", other.Info);
+        }
+
         /// <summary>The I&amp;M0 record as a device answers it: block header, vendor, order id, serial, revisions, profile, version.</summary>
         private static byte[] IM0Record()
         {
