@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
     /// implemented by an AlarmConfiguration.
     /// </summary>
     [ReleasedInterface]
-    public interface IAlarmConfigurationObject : IObject, IGenericObject, IArchivable, ICloneable, IComparable
+    public interface IAlarmConfigurationObject : IObject, IGenericObject, IArchivable, ICloneable, IComparable, PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelProvider
     {
     }
 
@@ -28,6 +28,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
     [ReleasedInterface]
     public interface IDatabaseFileAlarmStorageObject : IAlarmStorageObject
     {
+        /// <summary>The storage's folder below the runtime's alarm folder (019's event listener sets it).</summary>
+        string SubDirectory { get; set; }
+
+        /// <summary>The limit the storage file keeps to (019's event listener sets it from the target settings).</summary>
+        IFileLimit FileLimit { get; set; }
     }
 }
 

@@ -204,7 +204,13 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		/// <summary>
 		/// The off delay time
 		/// </summary>
-		[Core.Components.ReleasedEnumMember]		OffDelayTime
+		[Core.Components.ReleasedEnumMember]		OffDelayTime,
+		// The alarm table columns 019's alarm group names beside these: its friendly name, its group and the
+		// destinations written when the alarm is set and reset.
+		AlarmFriendlyName,
+		Group,
+		SetDestination,
+		UnsetDestination
 	}
 	
 	//**********************************************************************************************
@@ -398,7 +404,20 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		/// The storage limits use 192 and 193.
 		/// </summary>
 		[Core.Components.ReleasedEnumMember()]		MaxRowCount = 192,
-		[Core.Components.ReleasedEnumMember()]		MaxFileSize = 193
+		[Core.Components.ReleasedEnumMember()]		MaxFileSize = 193,
+		// The positions 019's objects and code generators name beside these: the alarm group's name (refactoring),
+		// the pragmas of the generated alarm configuration code, and the notification action row that an additional
+		// parameter's field id carries in its low bits.
+		AlarmGroupName = 129,
+		AlarmConfigurationLanguage = 154,
+		AlarmConfigProperties = 155,
+		AlarmConfigExpressions = 156,
+		AlarmConfigExpressionsDigital = 157,
+		AlarmConfigExpressionsAutoReset = 158,
+		AlarmConfigExpressionsDwordBits = 159,
+		AlarmConfigExpressionsInteger = 160,
+		AlarmConfigExpressionsReal = 161,
+		NotificationActionRowMask = 0x0F
 	}
 
 	/// <summary>

@@ -8,6 +8,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
     [ReleasedInterface]
     public interface IDigitalObservation : IExpressionObservation
     {
+        /// <summary>The expression the observed expression is compared with (019's value provider reads it).</summary>
+        string ExpressionToCompare { get; set; }
     }
 
     [ReleasedInterface]

@@ -46,7 +46,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		{
 			// Every instance subscribes to a shared static event, so the event source holds a
 			// reference to each alarm class object for as long as the handler stays attached.
-			APEnvironment.LanguageModelMgr.SignatureChanged += new SignatureChangedEventHandler(OnSignatureChanged);
+			APEnvironment.LanguageModelMgr.SignatureChanged += OnSignatureChanged;
 		}
 
 		/// <summary>
@@ -56,7 +56,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		{
 			// A new delegate over the same method and target compares equal to the one added, so
 			// this removes the subscription made in the constructor.
-			APEnvironment.LanguageModelMgr.SignatureChanged -= new SignatureChangedEventHandler(OnSignatureChanged);
+			APEnvironment.LanguageModelMgr.SignatureChanged -= OnSignatureChanged;
 		}
 
 		/// <summary>
@@ -554,7 +554,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		protected override void AddSearchableTextBlocks(List<SearchableTextBlock> result)
 		{
 			// Priority is searched as its decimal text, so a priority of 5 is found as "5".
-			AddSearchableTextBlock(result, _byPriority.ToString(), EditorPosition.Priority);
+			AddSearchableTextBlock(result, _byPriority.ToString(), EditorPosition.AlarmClassPriority);
 			AddSearchableTextBlock(result, _realarmTime, EditorPosition.ReAlarmTime);
 			AddNotificationActionSearchableTextBlocs(result);
 			AddDisplayOptionsSearchableTextBlocs(result);
@@ -583,11 +583,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 				// column index is looked up.
 				APEnvironment.AlarmNotificationTableColumns.Initialize(alarmNotificationAction.StateGraph.Transitions.Length);
 
-				int nColumn		= APEnvironment.AlarmNotificationTableColumns.GetColumnIndex(AlarmNotificationActionProperty.CALLABLE_OBJECT);
+				int nColumn		= APEnvironment.AlarmNotificationTableColumns.GetColumnIndex(AlarmNotificationActionProperty.Action);
 				// The row index j and the column index together address one cell of the
 				// notification table; the same position is later decoded by
 				// DetermineAlarmNotificationAction.
-				EditorPosition editorPosition = EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.IncodeGenerationTable, j, (byte)nColumn);
+				EditorPosition editorPosition = EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.AlarmNotificationActions, j, (byte)nColumn);
 
 				if (null != alarmNotificationAction.Executable)
 				{
@@ -601,8 +601,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 				// The deactivation text is searched only when it is non-empty.
 				if (false == String.IsNullOrEmpty(alarmNotificationAction.Deactivation))
 				{
-					nColumn			= APEnvironment.AlarmNotificationTableColumns.GetColumnIndex(AlarmNotificationActionProperty.DEACTIVATION);
-					editorPosition  = EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.IncodeGenerationTable, j, (byte)nColumn);
+					nColumn			= APEnvironment.AlarmNotificationTableColumns.GetColumnIndex(AlarmNotificationActionProperty.Deactivation);
+					editorPosition  = EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.AlarmNotificationActions, j, (byte)nColumn);
 					AddSearchableTextBlock(result, alarmNotificationAction.Deactivation, editorPosition);
 				}
 			}
@@ -632,10 +632,10 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 					IDisplayOptions displayOptions = (IDisplayOptions)_htDisplayOptions[key];
 					if (null != displayOptions && null != displayOptions.BitmapID)
 					{
-						int nColumn = APEnvironment.DisplayOptionsTableColumns.GetColumnIndex(DisplayOptionsProperty.BITMAP_ID);
+						int nColumn = APEnvironment.DisplayOptionsTableColumns.GetColumnIndex(DisplayOptionsProperty.Bitmap);
 						// Display option rows are addressed by the numeric value of the alarm
 						// state, not by a list index.
-						EditorPosition editorPosition = EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.IncodeGenerationListbox, (int)alarmState, (byte)nColumn);
+						EditorPosition editorPosition = EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.DisplayOptions, (int)alarmState, (byte)nColumn);
 						AddSearchableTextBlock(result, displayOptions.BitmapID, editorPosition);
 					}
 				}
@@ -708,7 +708,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
 			switch (position)
 			{
-			case EditorPosition.Priority:
+			case EditorPosition.AlarmClassPriority:
 				stText = _byPriority.ToString();
 				break;
 
@@ -743,7 +743,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
 			switch (subElement)
 			{
-			case EmbeddedSubelement.IncodeGenerationTable:
+			case EmbeddedSubelement.AlarmNotificationActions:
 			{
 				IAlarmNotificationAction alarmNotificationAction;
 				// For an unknown row the property is NONE and the action stays null, so neither
@@ -751,33 +751,33 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 				AlarmNotificationActionProperty property = DetermineAlarmNotificationAction(iRowIdentifier, byCol, out alarmNotificationAction);
 				switch (property)
 				{
-				case AlarmNotificationActionProperty.CALLABLE_OBJECT:
+				case AlarmNotificationActionProperty.Action:
 					// Assumes the executable is set whenever the callable-object column is
 					// addressed; a null executable throws here.
 					stText = alarmNotificationAction.Executable.GetContentString(position);
 					break;
 
-				case AlarmNotificationActionProperty.DEACTIVATION:
+				case AlarmNotificationActionProperty.Deactivation:
 					stText = alarmNotificationAction.Deactivation;
 					break;
 				}
 			}
 				break;
 
-			case EmbeddedSubelement.IncodeGenerationListbox:
+			case EmbeddedSubelement.DisplayOptions:
 			{
 				IDisplayOptions displayOptions;
 				DisplayOptionsProperty property = DetermineDisplayOptions(iRowIdentifier, byCol, out displayOptions);
 				// The display options are non-null whenever a property other than NONE is
 				// returned, so the dereference is reached only after a successful lookup.
-				if (DisplayOptionsProperty.BITMAP_ID == property && null != displayOptions.BitmapID)
+				if (DisplayOptionsProperty.Bitmap == property && null != displayOptions.BitmapID)
 				{
 					stText = displayOptions.BitmapID;
 				}
 			}
 				break;
 
-			case EmbeddedSubelement.Subelement:
+			case EmbeddedSubelement.AdditionalParameterStructure:
 			{
 				// For this subelement the editor position carries the notification action index
 				// instead of a real position.
@@ -787,7 +787,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 				AlarmNotificationActionProperty property = DetermineAlarmNotificationAction(nNotificationAction, 0, out alarmNotificationAction);
 				if (null != alarmNotificationAction && null != alarmNotificationAction.Executable)
 				{
-					EditorPosition position2 = EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.IncodeGenerationTable, iRowIdentifier, byCol);
+					EditorPosition position2 = EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.AlarmNotificationActions, iRowIdentifier, byCol);
 					stText = alarmNotificationAction.Executable.GetContentString(position2);
 				}
 			}
@@ -821,7 +821,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		{
 			switch (position)
 			{
-			case EditorPosition.Priority:
+			case EditorPosition.AlarmClassPriority:
 			{
 				string stPriority = _byPriority.ToString();
 				// The edit is made on the text form of the priority; if the result does not parse
@@ -876,7 +876,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
 			switch (subElement)
 			{
-			case EmbeddedSubelement.IncodeGenerationTable:
+			case EmbeddedSubelement.AlarmNotificationActions:
 			{
 				IAlarmNotificationAction alarmNotificationAction;
 				AlarmNotificationActionProperty property = DetermineAlarmNotificationAction(iRowIdentifier, byCol, out alarmNotificationAction);
@@ -886,11 +886,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			}
 				break;
 
-			case EmbeddedSubelement.IncodeGenerationListbox:
+			case EmbeddedSubelement.DisplayOptions:
 			{
 				IDisplayOptions displayOptions;
 				DisplayOptionsProperty property = DetermineDisplayOptions(iRowIdentifier, byCol, out displayOptions);
-				if (DisplayOptionsProperty.BITMAP_ID == property)
+				if (DisplayOptionsProperty.Bitmap == property)
 				{
 					// Bitmap IDs are searchable but cannot be replaced; the attempt is reported as
 					// a fatal message.
@@ -899,7 +899,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			}
 				break;
 
-			case EmbeddedSubelement.Subelement:
+			case EmbeddedSubelement.AdditionalParameterStructure:
 			{
 				// As in GetContentString, the editor position carries the action index for this
 				// subelement.
@@ -908,8 +908,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 				DetermineAlarmNotificationAction(nNotificationAction, 0, out alarmNotificationAction);
 				if (null != alarmNotificationAction && null != alarmNotificationAction.Executable)
 				{
-					EditorPosition position2 = EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.IncodeGenerationTable, iRowIdentifier, byCol);
-					message = alarmNotificationAction.Replace(AlarmNotificationActionProperty.CALLABLE_OBJECT, position2, nPositionOffset, nLength, stReplacement);
+					EditorPosition position2 = EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.AlarmNotificationActions, iRowIdentifier, byCol);
+					message = alarmNotificationAction.Replace(AlarmNotificationActionProperty.Action, position2, nPositionOffset, nLength, stReplacement);
 				}
 			}
 				break;
@@ -948,7 +948,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 				APEnvironment.AlarmNotificationTableColumns.Initialize(alarmNotificationAction.StateGraph.Transitions.Length);
 				return APEnvironment.AlarmNotificationTableColumns.GetProperty(byCol);
 			}
-			return AlarmNotificationActionProperty.NONE;
+			return AlarmNotificationActionProperty.Undefined;
 		}
 		#endregion
 
@@ -972,7 +972,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		private DisplayOptionsProperty DetermineDisplayOptions(int iRowIdentifier, byte byCol, out IDisplayOptions displayOptions)
 		{
 			displayOptions = null;
-			DisplayOptionsProperty displayOptionsProperty = DisplayOptionsProperty.NONE;
+			DisplayOptionsProperty displayOptionsProperty = DisplayOptionsProperty.Undefined;
 			// The row identifier is cast directly to an alarm state; a value with no display
 			// options entry yields NONE.
 			AlarmState alarmState = (AlarmState)iRowIdentifier;

@@ -972,9 +972,9 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
             if (!string.IsNullOrEmpty(alarm.ID))
             {
-                columnIndex = APEnvironment.AlarmTableColumns.GetColumnIndex(AlarmProperty.ID);
+                columnIndex = APEnvironment.AlarmTableColumns.GetColumnIndex(AlarmProperty.Id);
                 editorPosition =
-                    EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.Alarm, rowIdentifier, (byte)columnIndex);
+                    EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.Alarms, rowIdentifier, (byte)columnIndex);
                 AddSearchableTextBlock(result, alarm.ID, editorPosition);
             }
 
@@ -984,7 +984,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             {
                 columnIndex = APEnvironment.AlarmTableColumns.GetColumnIndex(AlarmProperty.Deactivation);
                 editorPosition =
-                    EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.Alarm, rowIdentifier, (byte)columnIndex);
+                    EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.Alarms, rowIdentifier, (byte)columnIndex);
                 AddSearchableTextBlock(result, alarm.Deactivation, editorPosition);
             }
 
@@ -992,7 +992,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             {
                 columnIndex = APEnvironment.AlarmTableColumns.GetColumnIndex(AlarmProperty.MinPendingTime);
                 editorPosition =
-                    EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.Alarm, rowIdentifier, (byte)columnIndex);
+                    EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.Alarms, rowIdentifier, (byte)columnIndex);
                 AddSearchableTextBlock(result, alarm.MinPendingTime, editorPosition);
             }
 
@@ -1001,7 +1001,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             {
                 columnIndex = APEnvironment.AlarmTableColumns.GetColumnIndex(AlarmProperty.OffDelayTime);
                 editorPosition =
-                    EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.Alarm, rowIdentifier, (byte)columnIndex);
+                    EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.Alarms, rowIdentifier, (byte)columnIndex);
                 AddSearchableTextBlock(result, buddyAlarm.OffDelayTime, editorPosition);
             }
 
@@ -1009,7 +1009,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             {
                 columnIndex = APEnvironment.AlarmTableColumns.GetColumnIndex(AlarmProperty.LatchVariable1);
                 editorPosition =
-                    EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.Alarm, rowIdentifier, (byte)columnIndex);
+                    EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.Alarms, rowIdentifier, (byte)columnIndex);
                 AddSearchableTextBlock(result, alarm.LatchVariable1, editorPosition);
             }
 
@@ -1017,7 +1017,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             {
                 columnIndex = APEnvironment.AlarmTableColumns.GetColumnIndex(AlarmProperty.LatchVariable2);
                 editorPosition =
-                    EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.Alarm, rowIdentifier, (byte)columnIndex);
+                    EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.Alarms, rowIdentifier, (byte)columnIndex);
                 AddSearchableTextBlock(result, alarm.LatchVariable2, editorPosition);
             }
 
@@ -1025,7 +1025,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             {
                 columnIndex = APEnvironment.AlarmTableColumns.GetColumnIndex(AlarmProperty.ObservationType);
                 editorPosition =
-                    EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.Alarm, rowIdentifier, (byte)columnIndex);
+                    EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.Alarms, rowIdentifier, (byte)columnIndex);
                 var searchableTextBlocks = alarm.ObservationType.GetSearchableTextBlocks(editorPosition);
                 if (searchableTextBlocks != null && searchableTextBlocks.Length > 0)
                 {
@@ -1038,7 +1038,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         {
             if (!string.IsNullOrEmpty(_stDeactivation))
             {
-                AddSearchableTextBlock(result, _stDeactivation, EditorPosition.ExpressionStart);
+                AddSearchableTextBlock(result, _stDeactivation, EditorPosition.AlarmGroupDeactivation);
             }
 
             IAlarm[] alarms = Alarms;
@@ -1094,13 +1094,13 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             // not used here.
             var editorPosition = (EditorPosition)(node.Position & 0xff);
 
-            if (EditorPosition.ExpressionStart == editorPosition)
+            if (EditorPosition.AlarmGroupDeactivation == editorPosition)
             {
                 _stDeactivation = AlarmCommon.Replace(_stDeactivation, renameOperation, node);
                 bModified = true;
             }
             else
-                if (editorPosition == EditorPosition.DataStart)
+                if (editorPosition == EditorPosition.TextList)
                 {
                     if (null != _textListReference)
                     {
@@ -1196,7 +1196,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
         protected override string GetContentString(EditorPosition position)
         {
-            if (EditorPosition.ExpressionStart == position)
+            if (EditorPosition.AlarmGroupDeactivation == position)
             {
                 return _stDeactivation;
             }
@@ -1208,7 +1208,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         {
             string content = string.Empty;
 
-            if (EmbeddedSubelement.Alarm == subElement)
+            if (EmbeddedSubelement.Alarms == subElement)
             {
                 IAlarm alarm;
                 var property = DetermineAlarm(iRowIdentifier, byCol, out alarm);
@@ -1223,7 +1223,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
                     // When no alarm matches the row, DetermineAlarm returns the default property
                     // and a null alarm, so a default property that reads the alarm would throw.
-                    case AlarmProperty.ID:
+                    case AlarmProperty.Id:
                         content = alarm.ID;
                         break;
 
@@ -1267,7 +1267,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         {
             // Only the group deactivation expression can be replaced at this level; other
             // positions are ignored.
-            if (EditorPosition.ExpressionStart == position)
+            if (EditorPosition.AlarmGroupDeactivation == position)
             {
                 AlarmCommon.Replace(ref _stDeactivation, nPositionOffset, nLength, stReplacement);
             }
@@ -1276,7 +1276,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
         protected override IMessage Replace(long nPosition, EmbeddedSubelement subElement, int iRowIdentifier, byte byCol, EditorPosition position, short nPositionOffset, int nLength, string stReplacement)
         {
-            if (EmbeddedSubelement.Alarm == subElement)
+            if (EmbeddedSubelement.Alarms == subElement)
             {
                 IAlarm alarm = null;
                 var property = DetermineAlarm(iRowIdentifier, byCol, out alarm);

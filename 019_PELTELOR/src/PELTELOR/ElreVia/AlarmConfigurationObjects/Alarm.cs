@@ -294,7 +294,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             _alarmClassTitle = titel;
 
             IAlarmGroupTemplateCollector templateCollector = new AlarmGroupTemplateCollector();
-            List<IMetaObjectStub> alarmClassList = templateCollector.GetAllAlarmClassObject(projectHandleAlarmGroup, appGuidAlarmGroup);
+            List<IMetaObjectStub> alarmClassList = new List<IMetaObjectStub>(templateCollector.GetAllAlarmClassObject(projectHandleAlarmGroup, appGuidAlarmGroup));
             foreach (IMetaObjectStub msAlarmClass in alarmClassList)
             {
                 // Relies on _alarmClass being set, which SetAlarmClass does before calling here.
@@ -418,7 +418,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             IMessage message = null;
             switch (prop)
             {
-                case AlarmProperty.AlarmID:
+                case AlarmProperty.Id:
                     // The alarm ID cannot be changed by search and replace, so an error message is
                     // returned instead of editing.
                     message = new AlarmManagementMessage(Strings.NoReplaceAlarmID_Error, 
@@ -697,7 +697,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             // that holds the reference.
             long refactoringOffset = ((IMessage)node).Position;
 
-            Utils.EditorPositionCalculator.DetermineEditorPosition((EditorPosition)refactoringOffset, out subelement, out iWhichLatchVariable, out byCol);
+            CodeGeneration.Utils.EditorPositionCalculator.DetermineEditorPosition((EditorPosition)refactoringOffset, out subelement, out iWhichLatchVariable, out byCol);
             if (byCol == byDeactivationCol)
             {
                 bModified = refactoringHelper3.PerformStandardOperationForTextSnippet(refactoringEvent, crossReferences, objectGuid, refactoringOffset, ref _stDeactivation);
@@ -735,7 +735,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             byte byCol;
             long refactoringOffset = ((IMessage)node).Position;
 
-            Utils.EditorPositionCalculator.DetermineEditorPosition((EditorPosition)refactoringOffset, out subelement, out iWhichLatchVariable, out byCol);
+            CodeGeneration.Utils.EditorPositionCalculator.DetermineEditorPosition((EditorPosition)refactoringOffset, out subelement, out iWhichLatchVariable, out byCol);
             if (byCol == byDeactivationCol)
             {
                 // Empty fields are skipped so the helper never works on a null or empty snippet;

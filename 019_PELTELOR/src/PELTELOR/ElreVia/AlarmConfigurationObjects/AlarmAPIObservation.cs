@@ -22,7 +22,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         /// </summary>
         public ObservationType Type
         {
-            get { return ObservationType.AlarmAPIObservation; }
+            get { return ObservationType.AlarmAPI; }
         }
 
         /// <summary>

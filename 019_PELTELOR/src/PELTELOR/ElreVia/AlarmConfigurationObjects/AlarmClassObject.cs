@@ -29,12 +29,12 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         {
             // This static event holds a reference to every alarm class, so the finalizer's
             // unsubscribe can run only after the event has let go of that reference.
-            APEnvironment.LanguageModelMgr.SignatureChanged += new SignatureChangedEventHandler(OnSignatureChanged);
+            APEnvironment.LanguageModelMgr.SignatureChanged += OnSignatureChanged;
         }
 
         ~AlarmClassObject()
         {
-            APEnvironment.LanguageModelMgr.SignatureChanged -= new SignatureChangedEventHandler(OnSignatureChanged);
+            APEnvironment.LanguageModelMgr.SignatureChanged -= OnSignatureChanged;
         }
 
         private void OnSignatureChanged(object sender, SignatureChangedEventArgs e)
@@ -256,10 +256,10 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             // images.
             AlarmState[] alarmStates = 
             {
-                AlarmState.CAME_GOES_NOT_NEED_ACK,
-                AlarmState.CAME_NEEDS_ACK,
-                AlarmState.GOES_NEEDS_ACK,
-                AlarmState.GOES_ACKED
+                AlarmState.ActiveAcknowledged,
+                AlarmState.Active,
+                AlarmState.WaitingForConfirmation,
+                AlarmState.Normal
             };
             foreach (AlarmState eAlarmState in alarmStates)
             {
@@ -346,10 +346,10 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             Dictionary<String, IAlarmClassObject> idMap = new Dictionary<String, IAlarmClassObject>();
             AlarmState[] alarmStates = 
             {
-                AlarmState.CAME_GOES_NOT_NEED_ACK,
-                AlarmState.CAME_NEEDS_ACK,
-                AlarmState.GOES_NEEDS_ACK,
-                AlarmState.GOES_ACKED
+                AlarmState.ActiveAcknowledged,
+                AlarmState.Active,
+                AlarmState.WaitingForConfirmation,
+                AlarmState.Normal
             };
             foreach (AlarmState eAlarmState in alarmStates)
             {

@@ -208,7 +208,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			}
 			else
 			{
-				alarmClassObject = _alarmClassWizardPage.AlarmClassTemplate.CreateAlarmClass();
+				alarmClassObject = (AlarmClassObject)_alarmClassWizardPage.AlarmClassTemplate.CreateAlarmClass();
 			}
 			return alarmClassObject;
 		}

@@ -385,7 +385,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                     stNewName = shadowNode.ShadowedNewText;
                 }
             }
-            else if (CrossReferenceMatchType.Standard == node.MatchType)
+            else if (CrossReferenceMatchType.Exact == node.MatchType)
             {
                 stOldName = renameOperation.OldName;
                 stNewName = renameOperation.NewName;

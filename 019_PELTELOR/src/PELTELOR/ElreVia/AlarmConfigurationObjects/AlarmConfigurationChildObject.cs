@@ -78,7 +78,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                 result.Append(String.Format(Strings.PositionTextRowColumn_Text, row, 1 + byCol, subElementText));
                 // A table position with no field id is fully described by row and column, so no
                 // trailing separator is added.
-                if (positionId == EditorPosition.None)
+                if (positionId == EditorPosition.Undefined)
                 {
                     return result.ToString();
                 }
@@ -101,54 +101,70 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                     case EditorPosition.AlarmClassAcknowledgeMethod:
                         positionIdText = Strings.PositionTextAlarmClassAcknowledgeMethod_Text;
                         break;
-                    case EditorPosition.AlarmClassSeparate:
+                    case EditorPosition.AlarmClassAcknowledgeSeparately:
                         positionIdText = Strings.PositionTextAlarmClassAcknowledgeSeparately_Text;
                         break;
-                    case EditorPosition.NotifiableMessage:
+                    case EditorPosition.MessageNotifiableMessage:
                         positionIdText = Strings.PositionTextMessageNotifiableMessage_Text;
                         break;
-                    case EditorPosition.NotifiableExecutable:
+                    case EditorPosition.ExecuteNotifiableExecutable:
                         positionIdText = Strings.PositionTextExecuteNotifiableExecutable_Text;
                         break;
-                    case EditorPosition.NotifiableParameters:
+                    case EditorPosition.ExecuteNotifiableParameters:
                         positionIdText = Strings.PositionTextExecuteNotifiableParameters_Text;
                         break;
-                    case EditorPosition.NotifiableLValue:
+                    case EditorPosition.VariableNotifiableLValue:
                         positionIdText = Strings.PositionTextVariableNotifiableLValue_Text;
                         break;
-                    case EditorPosition.NotifiableRValue:
+                    case EditorPosition.VariableNotifiableRValue:
                         positionIdText = Strings.PositionTextVariableNotifiableRValue_Text;
                         break;
-                    case EditorPosition.NotifiableFBInstance:
+                    case EditorPosition.CallNotifiableFBInstance:
                         positionIdText = Strings.PositionTextCallNotifiableFBInstance_Text;
                         break;
-                    case EditorPosition.DeactivationType:
+                    case EditorPosition.AlarmGroupDeactivation:
                         positionIdText = Strings.PositionTextAlarmGroupDeactivation_Text;
                         break;
-                    case EditorPosition.AlarmCondition:
-                    case EditorPosition.AlarmPrerequisitesConditionExpression:
-                    case EditorPosition.AlarmConditionExpression:
+                    case EditorPosition.DigitalExpression:
+                    case EditorPosition.UpperLimitExpression:
+                    case EditorPosition.LowerLimitExpression:
+                    case EditorPosition.OutOfAreaExpression:
+                    case EditorPosition.ForbiddenAreaExpression:
+                    case EditorPosition.ChangeExpression:
                         positionIdText = Strings.PositionTextExpression_Text;
                         break;
-                    case EditorPosition.AlarmConditionExpectedExpression:
+                    case EditorPosition.DigitalExpressionToCompareWith:
+                    case EditorPosition.UpperLimitExpressionToCompareWith:
+                    case EditorPosition.LowerLimitExpressionToCompareWith:
                         positionIdText = Strings.PositionTextExpressionToCompareWith_Text;
                         break;
-                    case EditorPosition.AlarmConditionLowerBoundExpression:
+                    case EditorPosition.OutOfAreaLowerBoundExpression:
+                    case EditorPosition.ForbiddenAreaLowerBoundExpression:
                         positionIdText = Strings.PositionTextLowerBoundExpression_Text;
                         break;
-                    case EditorPosition.AlarmConditionUpperBoundExpression:
+                    case EditorPosition.OutOfAreaUpperBoundExpression:
+                    case EditorPosition.ForbiddenAreaUpperBoundExpression:
                         positionIdText = Strings.PositionTextUpperBoundExpression_Text;
                         break;
-                    case EditorPosition.AlarmConditionComparison:
+                    case EditorPosition.DigitalComparison:
+                    case EditorPosition.UpperLimitComparison:
+                    case EditorPosition.LowerLimitComparison:
+                    case EditorPosition.OutOfAreaLowerBoundOperator:
+                    case EditorPosition.OutOfAreaUpperBoundOperator:
+                    case EditorPosition.ForbiddenAreaLowerBoundOperator:
+                    case EditorPosition.ForbiddenAreaUpperBoundOperator:
                         positionIdText = Strings.PositionTextComparison_Text;
                         break;
-                    case EditorPosition.AlarmConditionHysteresis:
+                    case EditorPosition.UpperLimitHysteresis:
+                    case EditorPosition.LowerLimitHysteresis:
+                    case EditorPosition.OutOfAreaHysteresis:
+                    case EditorPosition.ForbiddenAreaHysteresis:
                         positionIdText = Strings.PositionTextHysteresis_Text;
                         break;
                     case EditorPosition.AlarmGroupAlarmStorage:
                         positionIdText = Strings.PositionTextAlarmGroupAlarmStorage_Text;
                         break;
-                    case EditorPosition.AlarmGroupTextList:
+                    case EditorPosition.TextList:
                         positionIdText = Strings.PositionTextTextList_Text;
                         break;
                     case EditorPosition.ReAlarmTime:
@@ -163,11 +179,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             }
             else
             {
-                if (positionId == EditorPosition.DatabaseFileAlarmStorageMaxRowCount)
+                if (positionId == EditorPosition.MaxRowCount)
                 {
                     positionIdText = Strings.PositionTextMaxRowCount_Text;
                 }
-                else if (positionId == EditorPosition.DatabaseFileAlarmStorageMaxFileSize)
+                else if (positionId == EditorPosition.MaxFileSize)
                 {
                     positionIdText = Strings.PositionTextMaxFileSize_Text;
                 }
@@ -458,7 +474,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         /// <summary>
         /// Created lazily on first use, once per instance.
         /// </summary>
-        private IEditorPositionCalculator EditorPositionCalculator
+        protected IEditorPositionCalculator EditorPositionCalculator
         {
             get
             {

@@ -49,7 +49,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         [StorageVersion("4.5.0.0")]
         [StorageDefaultValue(null)]
         [DefaultDuplication(DuplicationMethod.Reference)]
-        private AlarmInstanceManager _aim;
+        private Utilities.AlarmInstanceManager _aim;
 
         /// <summary>
         /// Indicates whether alarm sets have global id or local ID.
@@ -558,7 +558,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             AlarmInstanceCheck alarmInstanceCheck = new AlarmInstanceCheck();
             AlarmInstanceCheckError checkError = alarmInstanceCheck.CheckAlarmInstanceTableValidity(
                 MetaObject.ProjectHandle, MetaObject.ObjectGuid, true);
-            if (AlarmInstanceCheckError.None != checkError)
+            if (AlarmInstanceCheckError.NoError != checkError)
             {
                 // Error and Warning map to the same severity. Any other non-None result is
                 // reported as Information.
@@ -1115,7 +1115,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         {
             if (null == _aim)
             {
-                _aim = new AlarmInstanceManager();
+                _aim = new Utilities.AlarmInstanceManager();
             }
             // The back reference is set again even for an existing manager.
             _aim.AlarmConfiguration = this;

@@ -250,7 +250,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             AlarmGroupTemplateCollector collector = new AlarmGroupTemplateCollector();
             // The collector gets the caller's handle and guid, while the filter below keeps only
             // stubs from the searched project.
-            List<IMetaObjectStub> list = collector.GetAllAlarmGroupTemplateObject(projectHandle, objectGuid);
+            List<IMetaObjectStub> list = new List<IMetaObjectStub>(collector.GetAllAlarmGroupTemplateObject(projectHandle, objectGuid));
 
             foreach (IMetaObjectStub alarmGroupTempVar in list)
             {

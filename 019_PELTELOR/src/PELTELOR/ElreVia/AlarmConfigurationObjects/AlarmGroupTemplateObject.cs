@@ -176,7 +176,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             {
                 // Namespaces are reversed and joined with dots, so a stack of B on top of A gives
                 // "A.B".
-                return new Utilities.DPath(Fun.Reversed<string>(Fun.Map<LibManObject.ILibManItem, string>(lmi => lmi.Namespace, itemPathStack))).ToString(".");
+                return new ElreVia.Utilities.DPath(Fun.Reversed<string>(Fun.Map<LibManObject.ILibManItem, string>(lmi => lmi.Namespace, itemPathStack))).ToString(".");
             }
 
             // An empty string also means that no library path to the application was found.
@@ -245,13 +245,13 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             {
                 signatureGuid = _metaObject.ObjectGuid;
                 stDescription = _metaObject.Name;
-                return RefactoringContextType.ctWithinMetaobjectSignature;
+                return RefactoringContextType.Signature;
             }
             else
             {
                 stDescription = string.Empty;
                 signatureGuid = Guid.Empty;
-                return RefactoringContextType.ctNone;
+                return RefactoringContextType.None;
             }
         }
     }

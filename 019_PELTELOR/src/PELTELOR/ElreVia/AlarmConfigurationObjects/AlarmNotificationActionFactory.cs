@@ -64,7 +64,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 				// templated action always reacts to at least one transition.
 				if (false == bAddedRelevantTransition)
 				{
-					alarmNotificationAction.AddRelevantTransition(AlarmStateTransition.CHANGE_TO_ALARM);
+					alarmNotificationAction.AddRelevantTransition(AlarmStateTransition.Activate);
 				}
 			}
 			return alarmNotificationAction;
@@ -177,7 +177,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			ElreVia.Core.Messages.IMessage message = null;
 			switch (prop)
 			{
-				case AlarmNotificationActionProperty.Executable:
+				case AlarmNotificationActionProperty.Action:
 					if (null != _executable)
 					{
 						message = _executable.Replace(position, nPositionOffset, nLength, stReplacement);
@@ -255,7 +255,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         public bool Refactor(IRefactoringHelper3 refactoringHelper3, RefactoringExecutionPerformerEventArgs refactoringEvent, ICrossRefCollection crossReferences, Guid objectGuid, ICrossReferenceNode node)
         {
             bool success = false;
-            EmbeddedSubelement subelement = EmbeddedSubelement.NonSpecific;
+            EmbeddedSubelement subelement = EmbeddedSubelement.NoSubelement;
             int iRowIndex = 0;
             byte columnIndex = 0;
             EditorPosition nodeEditorPos = (EditorPosition)node.Position;

@@ -52,14 +52,14 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         {
             if (iValueToCheck < iLowerLimit)
             {
-                return AlarmSettingsCheckError.OutOfLowerLimit;
+                return AlarmSettingsCheckError.LowerLimit;
             }
             else if (iValueToCheck > iUpperLimit)
             {
-                return AlarmSettingsCheckError.OutOfUpperLimit;
+                return AlarmSettingsCheckError.UpperLimit;
             }
 
-            return AlarmSettingsCheckError.None;
+            return AlarmSettingsCheckError.NoError;
         }
 
         /// <summary>

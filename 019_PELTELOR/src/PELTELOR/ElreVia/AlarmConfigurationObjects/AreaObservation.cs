@@ -98,7 +98,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 				return new Operator[]
 				{
 					Operator.Less,
-					Operator.LessOrEqual
+					Operator.LessEqual
 				};
 			}
 		}
@@ -332,8 +332,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			lstExpr.AddRange(base.DetermineExpressions());
 			// Bounds are registered as numeric literals, in addition to the expressions from the
 			// base class.
-			Utils.AddExpression(lstExpr, _stLowerBound, EKindOfLiteral.Numeric);
-			Utils.AddExpression(lstExpr, _stUpperBound, EKindOfLiteral.Numeric);
+			CodeGeneration.Utils.AddExpression(lstExpr, _stLowerBound, EKindOfLiteral.Numeric);
+			CodeGeneration.Utils.AddExpression(lstExpr, _stUpperBound, EKindOfLiteral.Numeric);
 			return lstExpr;
 		}
 
@@ -439,7 +439,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 						stResult = "<";
 					}
 					break;
-				case Operator.LessOrEqual:
+				case Operator.LessEqual:
 					if (bInverse)
 					{
 						stResult = ">=";
@@ -467,7 +467,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 						stResult = "<";
 					}
 					break;
-				case Operator.LessOrEqual:
+				case Operator.LessEqual:
 					if (bInverse)
 					{
 						stResult = ">=";
@@ -494,7 +494,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			}
 			else if (LESS_EQUAL.Equals(stCsvData))
 			{
-				comparisonOperator = Operator.LessOrEqual;
+				comparisonOperator = Operator.LessEqual;
 			}
 			else
 			{

@@ -46,7 +46,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		{
 			get
 			{
-				return ObservationType.ChangeObservation;
+				return ObservationType.Change;
 			}
 		}
 		public override IObservationType NewInstance
@@ -64,14 +64,14 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			// expression
 			if (!string.IsNullOrEmpty(_stExpression))
 			{
-				AddSearchableTextBlock(lstResult,
-					_stExpression, EditorPosition.ChangeObservation, tablePosition);
+				AlarmConfigurationChildObject.AddSearchableTextBlock(lstResult,
+					_stExpression, EditorPosition.ChangeExpression, tablePosition);
 			}
 			return lstResult.ToArray();
 		}
 		public override string GetContentString(EditorPosition position)
 		{
-			if (EditorPosition.ChangeObservation == position)
+			if (EditorPosition.ChangeExpression == position)
 			{
 				return _stExpression;
 			}
@@ -82,7 +82,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			short nPositionOffset, int nLength, string stReplacement,
 			IMetaObject moAlarmGroup)
 		{
-			if (EditorPosition.ChangeObservation == position)
+			if (EditorPosition.ChangeExpression == position)
 			{
 				AlarmCommon.Replace(ref _stExpression, nPositionOffset, nLength, stReplacement);
 			}
@@ -99,7 +99,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			if (string.IsNullOrEmpty(_stExpression))
 			{
 				throw new IncompleteConfigurationException(
-					this, EditorPosition.ChangeObservation);
+					this, EditorPosition.ChangeExpression);
 			}
 			return _stExpression;
 		}
@@ -141,7 +141,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			// The low byte of the node position selects the sub-position inside the observation.
 			EditorPosition posSub = (EditorPosition)
 				(node.Position & 0xFFL);
-			if (EditorPosition.ChangeObservation == posSub)
+			if (EditorPosition.ChangeExpression == posSub)
 			{
 				_stExpression = AlarmCommon.Replace(
 					_stExpression, renameOperation, node);
@@ -193,7 +193,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			EditorPosition editorPosSub = (EditorPosition)
 				(lPosition & 0xFFL);
 
-			if ((EditorPosition.ChangeObservation == editorPosSub)
+			if ((EditorPosition.ChangeExpression == editorPosSub)
 				&& (!string.IsNullOrEmpty(_stExpression)))
 			{
 				bResult = refactoringHelper3.PerformStandardOperationForTextSnippet(

@@ -55,9 +55,9 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
         public override string Name { get { return Strings.DigitalObservation_Name; } }
         
-        public override string Details { get { return GetAlarmCondition(null, EditorPosition.None); } }
+        public override string Details { get { return GetAlarmCondition(null, EditorPosition.Undefined); } }
         
-        public override ObservationType Type { get { return ObservationType.DigitalObservation; } }
+        public override ObservationType Type { get { return ObservationType.Digital; } }
 
         public override IObservationType NewInstance
         {
@@ -72,11 +72,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             List<SearchableTextBlock> listTextBlocks = new List<SearchableTextBlock>();
             if (!String.IsNullOrEmpty(_stExpression))
             {
-                AddSearchableTextBlock(listTextBlocks, _stExpression, EditorPosition.Expr0, tablePosition);
+                AlarmConfigurationChildObject.AddSearchableTextBlock(listTextBlocks, _stExpression, EditorPosition.DigitalExpression, tablePosition);
             }
             if (!String.IsNullOrEmpty(_stExpressionToCompare))
             {
-                AddSearchableTextBlock(listTextBlocks, _stExpressionToCompare, EditorPosition.ExpToCompare0, tablePosition);
+                AlarmConfigurationChildObject.AddSearchableTextBlock(listTextBlocks, _stExpressionToCompare, EditorPosition.DigitalExpressionToCompareWith, tablePosition);
             }
             return listTextBlocks.ToArray();
         }
@@ -87,11 +87,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             string result = string.Empty;
             switch (position)
             {
-                case EditorPosition.ExpToCompare0:
+                case EditorPosition.DigitalExpressionToCompareWith:
                     result = _stExpressionToCompare;
                     break;
 
-                case EditorPosition.Expr0:
+                case EditorPosition.DigitalExpression:
                     result = _stExpression;
                     break;
 
@@ -108,11 +108,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         {
             switch (position)
             {
-                case EditorPosition.ExpToCompare0:
+                case EditorPosition.DigitalExpressionToCompareWith:
                     PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmCommon.Replace(ref _stExpressionToCompare, nPositionOffset, nLength, stReplacement);
                     break;
 
-                case EditorPosition.Expr0:
+                case EditorPosition.DigitalExpression:
                     AlarmCommon.Replace(ref _stExpression, nPositionOffset, nLength, stReplacement);
                     break;
 
@@ -132,19 +132,19 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                 // The expression slot is combined with the table position by bitwise OR. Rename
                 // and Refactor mask with 255 to recover the slot, so slot values must fit in the
                 // low byte.
-                long nPosition = (long)EditorPosition.Expr0 | (long)tablePosition;
+                long nPosition = (long)EditorPosition.DigitalExpression | (long)tablePosition;
                 if (CompilerVersions.GE_V35_5)
                 {
                     stErrorPragmaExpression = CodeGeneration.Utils.GetErrorPositionPragma((EditorPosition)nPosition);
 
-                    nPosition = (long)EditorPosition.ExpToCompare0 | (long)tablePosition;
+                    nPosition = (long)EditorPosition.DigitalExpressionToCompareWith | (long)tablePosition;
                     stErrorPragmaExpressionToCompare = CodeGeneration.Utils.GetErrorPositionPragma((EditorPosition)nPosition);
                 }
                 else
                 {
                     stErrorPragmaExpression = stMessageGuidPragma + CodeGeneration.Utils.GetErrorPositionPragma((EditorPosition)nPosition);
 
-                    nPosition = (long)EditorPosition.ExpToCompare0 | (long)tablePosition;
+                    nPosition = (long)EditorPosition.DigitalExpressionToCompareWith | (long)tablePosition;
                     stErrorPragmaExpressionToCompare = stMessageGuidPragma + CodeGeneration.Utils.GetErrorPositionPragma((EditorPosition)nPosition);
                 }
             }
@@ -266,12 +266,12 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             EditorPosition position = (EditorPosition)(node.Position & 255L);
             switch (position)
             {
-                case EditorPosition.ExpToCompare0:
+                case EditorPosition.DigitalExpressionToCompareWith:
                     _stExpressionToCompare = AlarmCommon.Replace(_stExpressionToCompare, renameOperation, node);
                     bResult = true;
                     break;
 
-                case EditorPosition.Expr0:
+                case EditorPosition.DigitalExpression:
                     _stExpression = AlarmCommon.Replace(_stExpression, renameOperation, node);
                     bResult = true;
                     break;
@@ -303,7 +303,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             EditorPosition position = (EditorPosition)(lPosition & 255L);
             switch (position)
             {
-                case EditorPosition.ExpToCompare0:
+                case EditorPosition.DigitalExpressionToCompareWith:
                     // Empty expressions are skipped and report false.
                     if (!String.IsNullOrEmpty(_stExpressionToCompare))
                     {
@@ -312,7 +312,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                         bResult = refactoringHelper3.PerformStandardOperationForTextSnippet(refactoringEvent, crossReferences, objectGuid, lPosition, ref _stExpressionToCompare);
                     }
                     break;
-                case EditorPosition.Expr0:
+                case EditorPosition.DigitalExpression:
                     if (!String.IsNullOrEmpty(_stExpression))
                     {
                         bResult = refactoringHelper3.PerformStandardOperationForTextSnippet(refactoringEvent, crossReferences, objectGuid, lPosition, ref _stExpression);
@@ -350,7 +350,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             List<IMessage> messageList = new List<IMessage>();
             // Requires three detail columns (expression, operator, expression to compare). Missing
             // ones are reported, and whatever columns exist are still read.
-            AlarmConfigurationChildObject.CheckRequiredColumnsAvailable(stCsvData, messageList, iRow, iColumn, 3);
+            CheckRequiredColumnsAvailable(stCsvData, messageList, iRow, iColumn, 3);
 
             int iCurrentColumna = 0;
             if (iCurrentColumna < stCsvData.Length)
@@ -384,7 +384,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                 _stExpressionToCompare = stCsvData[iCurrentColumna];
                 iCurrentColumna++;
             }
-            AlarmConfigurationChildObject.CheckForUnusedDetailColumns(stCsvData, messageList, iRow, iColumn, iCurrentColumna);
+            CheckForUnusedDetailColumns(stCsvData, messageList, iRow, iColumn, iCurrentColumna);
             // Null rather than an empty collection signals an import without problems.
             if (messageList.Count == 0)
             {
@@ -409,11 +409,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         {
             if (String.IsNullOrEmpty(_stExpression))
             {
-                throw new IncompleteConfigurationException(this, EditorPosition.Expr0);
+                throw new IncompleteConfigurationException(this, EditorPosition.DigitalExpression);
             }
             if (String.IsNullOrEmpty(_stExpressionToCompare))
             {
-                throw new IncompleteConfigurationException(this, EditorPosition.ExpToCompare0);
+                throw new IncompleteConfigurationException(this, EditorPosition.DigitalExpressionToCompareWith);
             }
         }
     }

@@ -174,7 +174,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		{
 			// Language models are only put here from compiler version 3.5.8 on. An empty
 			// application GUID is skipped.
-			if (CompilerVersions.GE_V35_8)
+			if (CodeGeneration.CompilerVersions.GE_V35_8)
 			{
 				Debug.Assert(APEnvironment.Engine.Projects.PrimaryProject != null);
 				Guid emptyGuid = Guid.Empty;
@@ -417,7 +417,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		        {
                     // Pasted nodes get fresh language-model GUIDs before any other processing.
                     // Otherwise the copy would share GUIDs with its source.
-                    if (change.Action == PSChangeAction.Added && ((IPSAdd)change).PastedObject != null)
+                    if (change.Action == PSChangeAction.Add && ((IPSAdd)change).PastedObject != null)
                     {
                         UpdateLanguageModelGuidsRecursive(prim.Handle, change.AffectedNode);
                     }
@@ -442,7 +442,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			    IPSNode node = e.Changes[i].AffectedNode;
 				switch(e.Changes[i].Action)
 				{
-					case PSChangeAction.Added:
+					case PSChangeAction.Add:
 					    TransactionContext trContext = 0;
 
 					    // Only PSChangedEventArgs3 carries a transaction context. Older event args
@@ -463,10 +463,10 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                             this.RemoveTaskConfigPou(((IPSMove)e.Changes[i]).OldParentNode.ProjectHandle, gdOldApp);
                         }
 						break;
-					case PSChangeAction.Removed:
+					case PSChangeAction.Remove:
 					    ProjectStructure_OnProjectChanged_OnObjectRemoved(node);
 						break;
-					case PSChangeAction.Modified:
+					case PSChangeAction.Change:
 					    ProjectStructure_OnProjectChanged_OnObjectModified(node.ProjectHandle, node.ObjectGuid);
 					    break;
 				}
@@ -487,7 +487,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             // Alarm class references are released only when the batch starts with an addition,
             // which is a paste or copy. The first entry is the root and is handled elsewhere, so
             // the loop starts at index 1.
-            if (e.Changes[0].Action == PSChangeAction.Added)
+            if (e.Changes[0].Action == PSChangeAction.Add)
             {
                 ReleaseAlarmClassReferencesInModifiedAlarmGroups(e);
             }
@@ -501,7 +501,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         {
             for (int i = 1; i < e.Changes.Length; i++)
             {
-                if (PSChangeAction.Modified == e.Changes[i].Action && typeof(IAlarmGroupObject).IsAssignableFrom(e.Changes[i].AffectedNode.ObjectType))
+                if (PSChangeAction.Change == e.Changes[i].Action && typeof(IAlarmGroupObject).IsAssignableFrom(e.Changes[i].AffectedNode.ObjectType))
                 {
                     IMetaObject mo = null;
                     try
@@ -825,7 +825,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         private static void OnOnlineMgr_AfterOfflineBootapplication(object sender, OnlineEventArgs e)
         {
 			OnlineEventArgs2 oea2 = e as OnlineEventArgs2;
-			if (null != oea2 && OnlineEventCause.BootAppGenerated == oea2.Cause)
+			if (null != oea2 && OnlineEventCause.CreateBootApplication == oea2.Cause)
 			{
 				IProject primaryProject = APEnvironment.Engine.Projects.PrimaryProject;
 				if (null != primaryProject)
@@ -961,7 +961,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			{
 				if (typeof(IAlarmConfigurationObject).IsAssignableFrom(projectStructureChanges[i].AffectedNode.ObjectType))
 				{
-                    if (PSChangeAction.Added == projectStructureChanges[i].Action)
+                    if (PSChangeAction.Add == projectStructureChanges[i].Action)
                     {
                         bAlarmConfigurationAdded = true;
                         almConfigObject = projectStructureChanges[i].AffectedNode.GetObject(false) as IAlarmConfigurationObject;
@@ -972,7 +972,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                             bAddVersionOfFromCopy = addPost.PastedObject != null;
                         }
                     }
-				    if (PSChangeAction.Modified == projectStructureChanges[i].Action)
+				    if (PSChangeAction.Change == projectStructureChanges[i].Action)
 					{
 						bAlarmConfigurationModified = true;
 					}
@@ -1061,7 +1061,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
         private void CheckForAlarmConfigInFolderChange(IPSChange projectStructureChange, ref bool bAddTaskFromMoveOrFolder, ref ObjectIdent alarmConfig)
         {
-            if (projectStructureChange.Action == PSChangeAction.Added || PSChangeAction.Moved == projectStructureChange.Action)
+            if (projectStructureChange.Action == PSChangeAction.Add || PSChangeAction.Moved == projectStructureChange.Action)
             {
                 Guid gdAlarmConfig;
                 Guid gdApp;
@@ -1149,7 +1149,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                     AlarmStorageObj.FileLimit = new NoLimit();
                     break;
                 }
-                case FileLimit.NumberOfRecords:
+                case FileLimit.CountRecordsLimit:
                 {
                     if (targetSettings.HasSetting("alarmmanager\\storage\\limitvalue"))
                     {
@@ -1164,7 +1164,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                     }
                     break;
                 }
-                case FileLimit.StorageSize:
+                case FileLimit.StorageSizeLimit:
                 {
                     ApplyTargetSettings_StorageSize(AlarmStorageObj, targetSettings);
                     break;
@@ -1672,7 +1672,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			{
 				// Text lists are created or looked up only outside a transaction. Inside one, the
 				// text list is assumed to arrive as part of the same transaction.
-				if (trContext == TransactionContext.Empty)
+				if (trContext == TransactionContext.None)
 				{
 					CreateOrInvalidateTextlist(mos, iProjectHandle);
 				}

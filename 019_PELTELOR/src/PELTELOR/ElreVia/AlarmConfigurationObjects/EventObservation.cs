@@ -41,7 +41,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		{
 			get
 			{
-				return ObservationType.EventObservation;
+				return ObservationType.Event;
 			}
 		}
 		public IObservationType NewInstance
@@ -114,7 +114,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 					lstErrors.Add(
 						new AlarmImportMessage(
 							string.Format(Strings.ImportUnusedToken_Error, stCsvData[i]),
-							Severity.Info, iRow, iColumn, i));
+							Severity.Information, iRow, iColumn, i));
 				}
 			}
 			if (0 == lstErrors.Count)

@@ -51,13 +51,13 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             List<SearchableTextBlock> lSearchableTexts = new List<SearchableTextBlock>();
 
             if (!String.IsNullOrEmpty(this._stExpression))
-                AddSearchableTextBlock(lSearchableTexts, this._stExpression, EditorPosition.ForbiddenAreaObservation_Expression, tablePosition);
+                AlarmConfigurationChildObject.AddSearchableTextBlock(lSearchableTexts, this._stExpression, EditorPosition.ForbiddenAreaExpression, tablePosition);
             if (!String.IsNullOrEmpty(this._stLowerBound))
-                AddSearchableTextBlock(lSearchableTexts, this._stLowerBound, EditorPosition.ForbiddenAreaObservation_LowerBound, tablePosition);
+                AlarmConfigurationChildObject.AddSearchableTextBlock(lSearchableTexts, this._stLowerBound, EditorPosition.ForbiddenAreaLowerBoundExpression, tablePosition);
             if (!String.IsNullOrEmpty(this._stUpperBound))
-                AddSearchableTextBlock(lSearchableTexts, this._stUpperBound, EditorPosition.ForbiddenAreaObservation_UpperBound, tablePosition);
+                AlarmConfigurationChildObject.AddSearchableTextBlock(lSearchableTexts, this._stUpperBound, EditorPosition.ForbiddenAreaUpperBoundExpression, tablePosition);
             if (!String.IsNullOrEmpty(this._stHysteresis))
-                AddSearchableTextBlock(lSearchableTexts, this._stHysteresis, EditorPosition.ForbiddenAreaObservation_Hysteresis, tablePosition);
+                AlarmConfigurationChildObject.AddSearchableTextBlock(lSearchableTexts, this._stHysteresis, EditorPosition.ForbiddenAreaHysteresis, tablePosition);
 
             return lSearchableTexts.ToArray();
         }
@@ -69,7 +69,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             // Positions are read as offsets from the expression position. Only offsets 0, 2, 4 and
             // 5 map to a field, and any other offset yields an empty string. These offsets must
             // match the ForbiddenAreaObservation_* enum layout.
-            switch(position - EditorPosition.ForbiddenAreaObservation_Expression)
+            switch(position - EditorPosition.ForbiddenAreaExpression)
             {
                 case 0:
                     stContent = this._stExpression;
@@ -97,7 +97,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         /// </summary>
         public override IMessage Replace(long nPosition, EditorPosition position, short nPositionOffset, int nLength, string stReplacement, IMetaObject moAlarmGroup)
         {
-            switch(position - EditorPosition.ForbiddenAreaObservation_Expression)
+            switch(position - EditorPosition.ForbiddenAreaExpression)
             {
                 case 0:
                     AlarmCommon.Replace(ref this._stExpression, nPositionOffset, nLength, stReplacement);
@@ -207,7 +207,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
             // Uses the same offsets as GetContentString. Any other field returns false, so the
             // rename is reported as not handled.
-            switch(editorPosition - EditorPosition.ForbiddenAreaObservation_Expression)
+            switch(editorPosition - EditorPosition.ForbiddenAreaExpression)
             {
                 case 0:
                     this._stExpression = AlarmCommon.Replace(this._stExpression, renameOperation, node);
@@ -265,7 +265,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
             // Empty expressions are skipped and leave the result false, so the helper is never
             // given an empty snippet.
-            switch(editorPosition - EditorPosition.ForbiddenAreaObservation_Expression)
+            switch(editorPosition - EditorPosition.ForbiddenAreaExpression)
             {
                 case 0:
                     if (!String.IsNullOrEmpty(this._stExpression))
@@ -297,22 +297,22 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
         protected override EditorPosition ExpressionPosition
         {
-            get { return EditorPosition.ForbiddenAreaObservation_Expression; }
+            get { return EditorPosition.ForbiddenAreaExpression; }
         }
 
         protected override EditorPosition LowerBoundExpressionPosition
         {
-            get { return EditorPosition.ForbiddenAreaObservation_LowerBound; }
+            get { return EditorPosition.ForbiddenAreaLowerBoundExpression; }
         }
         
         protected override EditorPosition UpperBoundExpressionPosition
         {
-            get { return EditorPosition.ForbiddenAreaObservation_UpperBound; }
+            get { return EditorPosition.ForbiddenAreaUpperBoundExpression; }
         }
         
         protected override EditorPosition HysteresisExpressionPosition
         {
-            get { return EditorPosition.ForbiddenAreaObservation_Hysteresis; }
+            get { return EditorPosition.ForbiddenAreaHysteresis; }
         }
 
 

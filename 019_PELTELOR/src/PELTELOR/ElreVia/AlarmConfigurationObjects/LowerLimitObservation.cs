@@ -27,7 +27,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         [DefaultDuplication(DuplicationMethod.Shallow)]
         [DefaultSerialization("Comparison")]
         [StorageVersion("3.4.3.0")]
-        private Operator _comparison = Operator._LT;
+        private Operator _comparison = Operator.LessThan;
 
         [DefaultDuplication(DuplicationMethod.Shallow)]
         [DefaultSerialization("ExpressionToCompare")]
@@ -53,7 +53,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         /// </summary>
         public override string Details
         {
-            get { return GetAlarmCondition(null, EditorPosition.LowerLimitObservation); }
+            get { return GetAlarmCondition(null, EditorPosition.Undefined); }
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         /// </summary>
         public override ObservationType Type
         {
-            get { return ObservationType.LowerLimitObservation; }
+            get { return ObservationType.LowerLimit; }
         }
 
         #region IConfigurable Members
@@ -89,11 +89,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
             // Empty fields are skipped so that search results never point at an empty block.
             if (!string.IsNullOrEmpty(_stExpression)) // [_stExpression][_comparison][_stExpressionToCompare]
-                AlarmConfigurationChildObject.AddSearchableTextBlock(blocks, _stExpression, EditorPosition.LowerLimitObservation_Expression, tablePosition);
+                AlarmConfigurationChildObject.AddSearchableTextBlock(blocks, _stExpression, EditorPosition.LowerLimitExpression, tablePosition);
             if (!string.IsNullOrEmpty(_stExpressionToCompare)) // [_stExpression][_comparison][_stExpressionToCompare]
-                AlarmConfigurationChildObject.AddSearchableTextBlock(blocks, _stExpressionToCompare, EditorPosition.LowerLimitObservation_ExpressionToCompare, tablePosition);
+                AlarmConfigurationChildObject.AddSearchableTextBlock(blocks, _stExpressionToCompare, EditorPosition.LowerLimitExpressionToCompareWith, tablePosition);
             if (!string.IsNullOrEmpty(_stHysteresis))
-                AlarmConfigurationChildObject.AddSearchableTextBlock(blocks, _stHysteresis, EditorPosition.LowerLimitObservation_Hysteresis, tablePosition);
+                AlarmConfigurationChildObject.AddSearchableTextBlock(blocks, _stHysteresis, EditorPosition.LowerLimitHysteresis, tablePosition);
 
             return blocks.ToArray();
         }
@@ -105,13 +105,13 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             string stContent = string.Empty;
             switch (position)
             {
-                case EditorPosition.LowerLimitObservation_Expression: // [_stExpression][_comparison][_stExpressionToCompare]
+                case EditorPosition.LowerLimitExpression: // [_stExpression][_comparison][_stExpressionToCompare]
                     stContent = _stExpression; // [_stExpression][_comparison][_stExpressionToCompare]
                     break;
-                case EditorPosition.LowerLimitObservation_ExpressionToCompare: // [_stExpression][_comparison][_stExpressionToCompare]
+                case EditorPosition.LowerLimitExpressionToCompareWith: // [_stExpression][_comparison][_stExpressionToCompare]
                     stContent = _stExpressionToCompare; // [_stExpression][_comparison][_stExpressionToCompare]
                     break;
-                case EditorPosition.LowerLimitObservation_Hysteresis:
+                case EditorPosition.LowerLimitHysteresis:
                     stContent = _stHysteresis;
                     break;
             }
@@ -122,13 +122,13 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         {
             switch(position)
             {
-                case EditorPosition.LowerLimitObservation_Expression: // [_stExpression][_comparison][_stExpressionToCompare]
+                case EditorPosition.LowerLimitExpression: // [_stExpression][_comparison][_stExpressionToCompare]
                     AlarmCommon.Replace(ref this._stExpression, nPositionOffset, nLength, stReplacement);  // [_stExpression][_comparison][_stExpressionToCompare]
                     break;
-                case EditorPosition.LowerLimitObservation_ExpressionToCompare: // [_stExpression][_comparison][_stExpressionToCompare]
+                case EditorPosition.LowerLimitExpressionToCompareWith: // [_stExpression][_comparison][_stExpressionToCompare]
                     AlarmCommon.Replace(ref this._stExpressionToCompare, nPositionOffset, nLength, stReplacement);// [_stExpression][_comparison][_stExpressionToCompare]
                     break;
-                case EditorPosition.LowerLimitObservation_Hysteresis:
+                case EditorPosition.LowerLimitHysteresis:
                     AlarmCommon.Replace(ref this._stHysteresis, nPositionOffset, nLength, stReplacement);
                     break;
             }
@@ -188,7 +188,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             get
             {
                 // Only "<" and "<=" allowed for LowerLimitObservation
-                return new Operator[] { Operator._LT, Operator._LE };
+                return new Operator[] { Operator.LessThan, Operator.LessEqual };
             }
         }
         #endregion
@@ -328,15 +328,15 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
             switch (atpPosition)
             {
-                case EditorPosition.LowerLimitObservation_Expression: // [_stExpression][_comparison][_stExpressionToCompare]
+                case EditorPosition.LowerLimitExpression: // [_stExpression][_comparison][_stExpressionToCompare]
                     this._stExpression = AlarmCommon.Replace(this._stExpression, renameOperation, node); // [_stExpression][_comparison][_stExpressionToCompare]
                     bChanged = true;
                     break;
-                case EditorPosition.LowerLimitObservation_ExpressionToCompare: // [_stExpression][_comparison][_stExpressionToCompare]
+                case EditorPosition.LowerLimitExpressionToCompareWith: // [_stExpression][_comparison][_stExpressionToCompare]
                     this._stExpressionToCompare = AlarmCommon.Replace(this._stExpressionToCompare, renameOperation, node); // [_stExpression][_comparison][_stExpressionToCompare]
                     bChanged = true;
                     break;
-                case EditorPosition.LowerLimitObservation_Hysteresis:
+                case EditorPosition.LowerLimitHysteresis:
                     this._stHysteresis = AlarmCommon.Replace(this._stHysteresis, renameOperation, node);
                     bChanged = true;
                     break;
@@ -368,20 +368,20 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
             switch (atpPosition)
             {
-                case EditorPosition.LowerLimitObservation_Expression: // [_stExpression][_comparison][_stExpressionToCompare]
+                case EditorPosition.LowerLimitExpression: // [_stExpression][_comparison][_stExpressionToCompare]
                     // Empty fields are not touched, and in that case the method reports no change.
                     if (!string.IsNullOrEmpty(this._stExpression)) // [_stExpression][_comparison][_stExpressionToCompare]
                     {
                         bChanged = refactoringHelper3.PerformStandardOperationForTextSnippet(refactoringEvent, crossReferences, objectGuid, refreferenceposition, ref this._stExpression); // [_stExpression][_comparison][_stExpressionToCompare]
                     }
                     break;
-                case EditorPosition.LowerLimitObservation_ExpressionToCompare: // [_stExpression][_comparison][_stExpressionToCompare]
+                case EditorPosition.LowerLimitExpressionToCompareWith: // [_stExpression][_comparison][_stExpressionToCompare]
                     if (!string.IsNullOrEmpty(this._stExpressionToCompare)) // [_stExpression][_comparison][_stExpressionToCompare]
                     {
                         bChanged = refactoringHelper3.PerformStandardOperationForTextSnippet(refactoringEvent, crossReferences, objectGuid, refreferenceposition, ref this._stExpressionToCompare); // [_stExpression][_comparison][_stExpressionToCompare]
                     }
                     break;
-                case EditorPosition.LowerLimitObservation_Hysteresis:
+                case EditorPosition.LowerLimitHysteresis:
                     if (!string.IsNullOrEmpty(this._stHysteresis))
                     {
                         bChanged = refactoringHelper3.PerformStandardOperationForTextSnippet(refactoringEvent, crossReferences, objectGuid, refreferenceposition, ref this._stHysteresis);
@@ -400,7 +400,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             iPassedColumns = AlarmCommon.AppendToStringBuilder(stBuilder, _stExpression, iPassedColumns, stDelimiter); // [_stExpression][_comparison][_stExpressionToCompare]
             // Any operator other than _LT is written as "<=". This only round-trips because the
             // Comparison setter and the CSV import accept nothing but _LT and _LE.
-            iPassedColumns = AlarmCommon.AppendToStringBuilder(stBuilder, (Operator._LT == this._comparison ? LESS : LESS_EQUAL), iPassedColumns, stDelimiter); // [_stExpression][_comparison][_stExpressionToCompare]
+            iPassedColumns = AlarmCommon.AppendToStringBuilder(stBuilder, (Operator.LessThan == this._comparison ? LESS : LESS_EQUAL), iPassedColumns, stDelimiter); // [_stExpression][_comparison][_stExpressionToCompare]
             iPassedColumns = AlarmCommon.AppendToStringBuilder(stBuilder, _stExpressionToCompare, iPassedColumns, stDelimiter); // [_stExpression][_comparison][_stExpressionToCompare]
             // The hysteresis is the last column, so no delimiter is passed after it. The loop
             // below pads the row with delimiters up to iCountColumns so that all rows of the table
@@ -435,11 +435,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             {
                 if (LESS.Equals(stCsvData[iDataIndex]))
                 {
-                    this._comparison = Operator._LT; // [_stExpression][_comparison][_stExpressionToCompare]
+                    this._comparison = Operator.LessThan; // [_stExpression][_comparison][_stExpressionToCompare]
                 }
                 else if (LESS_EQUAL.Equals(stCsvData[iDataIndex]))
                 {
-                    this._comparison = Operator._LE; // [_stExpression][_comparison][_stExpressionToCompare]
+                    this._comparison = Operator.LessEqual; // [_stExpression][_comparison][_stExpressionToCompare]
                 }
                 else
                 {
@@ -490,7 +490,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             // The field position is OR'd with the table position so that a compile error can be
             // mapped back to both the table row and the field. Rename and Refactor recover the
             // field by masking with 0xFF.
-            long nEditorPosition = (long)EditorPosition.LowerLimitObservation_Expression | (long)tablePosition; // [_stExpression][_comparison][_stExpressionToCompare]
+            long nEditorPosition = (long)EditorPosition.LowerLimitExpression | (long)tablePosition; // [_stExpression][_comparison][_stExpressionToCompare]
             return CodeGeneration.Utils.GetErrorPositionPragma(stMessageGuidPragma, nEditorPosition);
         }
 
@@ -500,7 +500,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             {
                 return string.Empty;
             }
-            long nEditorPosition = (long)EditorPosition.LowerLimitObservation_ExpressionToCompare | (long)tablePosition; // [_stExpression][_comparison][_stExpressionToCompare]
+            long nEditorPosition = (long)EditorPosition.LowerLimitExpressionToCompareWith | (long)tablePosition; // [_stExpression][_comparison][_stExpressionToCompare]
             return CodeGeneration.Utils.GetErrorPositionPragma(stMessageGuidPragma, nEditorPosition);
         }
 
@@ -510,7 +510,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             {
                 return string.Empty;
             }
-            long nEditorPosition = (long)EditorPosition.LowerLimitObservation_Hysteresis | (long)tablePosition;
+            long nEditorPosition = (long)EditorPosition.LowerLimitHysteresis | (long)tablePosition;
             return CodeGeneration.Utils.GetErrorPositionPragma(stMessageGuidPragma, nEditorPosition);
         }
 
@@ -522,10 +522,10 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                 string stOperator = string.Empty;
                 switch (this._comparison)
                 {
-                    case Operator._LT:
+                    case Operator.LessThan:
                         stOperator = LESS;
                         break;
-                    case Operator._LE:
+                    case Operator.LessEqual:
                         stOperator = LESS_EQUAL;
                         break;
                 }
@@ -540,11 +540,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         {
             if (string.IsNullOrEmpty(this._stExpression))
             {
-                throw new IncompleteConfigurationException(this, EditorPosition.LowerLimitObservation_Expression); // [_stExpression][_comparison][_stExpressionToCompare]
+                throw new IncompleteConfigurationException(this, EditorPosition.LowerLimitExpression); // [_stExpression][_comparison][_stExpressionToCompare]
             }
             if (string.IsNullOrEmpty(this._stExpressionToCompare))
             {
-                throw new IncompleteConfigurationException(this, EditorPosition.LowerLimitObservation_ExpressionToCompare); // [_stExpression][_comparison][_stExpressionToCompare]
+                throw new IncompleteConfigurationException(this, EditorPosition.LowerLimitExpressionToCompareWith); // [_stExpression][_comparison][_stExpressionToCompare]
             }
         }
 

@@ -80,7 +80,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             // this notifiable.
             if (!string.IsNullOrEmpty(_stMessage))
             {
-                AlarmConfigurationChildObject.AddSearchableTextBlock(blocks, _stMessage, EditorPosition.TableMessage, tablePosition);
+                AlarmConfigurationChildObject.AddSearchableTextBlock(blocks, _stMessage, EditorPosition.MessageNotifiableMessage, tablePosition);
             }
             return blocks.ToArray();
         }
@@ -92,7 +92,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             // Only TableMessage maps to the message; every other position returns an empty string.
             switch (position)
             {
-                case EditorPosition.TableMessage:
+                case EditorPosition.MessageNotifiableMessage:
                     stText = _stMessage;
                     break;
             }
@@ -106,7 +106,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             // is always null.
             switch (position)
             {
-                case EditorPosition.TableMessage:
+                case EditorPosition.MessageNotifiableMessage:
                     AlarmCommon.Replace(ref _stMessage, nPositionOffset, nLength, stReplacement);
                     break;
             }

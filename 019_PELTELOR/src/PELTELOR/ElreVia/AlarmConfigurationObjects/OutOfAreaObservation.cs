@@ -51,13 +51,13 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             List<SearchableTextBlock> lSearchableTexts = new List<SearchableTextBlock>();
 
             if (!String.IsNullOrEmpty(this._stExpression))
-                AddSearchableTextBlock(lSearchableTexts, this._stExpression, EditorPosition.OutOfAreaObservation_Expression, tablePosition);
+                AlarmConfigurationChildObject.AddSearchableTextBlock(lSearchableTexts, this._stExpression, EditorPosition.OutOfAreaExpression, tablePosition);
             if (!String.IsNullOrEmpty(this._stLowerBound))
-                AddSearchableTextBlock(lSearchableTexts, this._stLowerBound, EditorPosition.OutOfAreaObservation_LowerBound, tablePosition);
+                AlarmConfigurationChildObject.AddSearchableTextBlock(lSearchableTexts, this._stLowerBound, EditorPosition.OutOfAreaLowerBoundExpression, tablePosition);
             if (!String.IsNullOrEmpty(this._stUpperBound))
-                AddSearchableTextBlock(lSearchableTexts, this._stUpperBound, EditorPosition.OutOfAreaObservation_UpperBound, tablePosition);
+                AlarmConfigurationChildObject.AddSearchableTextBlock(lSearchableTexts, this._stUpperBound, EditorPosition.OutOfAreaUpperBoundExpression, tablePosition);
             if (!String.IsNullOrEmpty(this._stHysteresis))
-                AddSearchableTextBlock(lSearchableTexts, this._stHysteresis, EditorPosition.OutOfAreaObservation_Hysteresis, tablePosition);
+                AlarmConfigurationChildObject.AddSearchableTextBlock(lSearchableTexts, this._stHysteresis, EditorPosition.OutOfAreaHysteresis, tablePosition);
 
             return lSearchableTexts.ToArray();
         }
@@ -69,7 +69,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             // Offsets from the expression position pick the field: 0 is the value, 2 the lower
             // bound, 4 the upper bound and 5 the hysteresis. Any other offset yields an empty
             // string, so these must stay in step with the enum layout.
-            switch(position - EditorPosition.OutOfAreaObservation_Expression)
+            switch(position - EditorPosition.OutOfAreaExpression)
             {
                 case 0:
                     stContent = this._stExpression;
@@ -97,7 +97,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         /// </summary>
         public override IMessage Replace(long nPosition, EditorPosition position, short nPositionOffset, int nLength, String stReplacement, IMetaObject moAlarmGroup)
         {
-            switch(position - EditorPosition.OutOfAreaObservation_Expression)
+            switch(position - EditorPosition.OutOfAreaExpression)
             {
                 case 0:
                     AlarmCommon.Replace(ref this._stExpression, nPositionOffset, nLength, stReplacement);
@@ -207,7 +207,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             // bits are dropped before the switch.
             EditorPosition editorPosition = (EditorPosition)(lPosition & 0xffL);
 
-            switch(editorPosition - EditorPosition.OutOfAreaObservation_Expression)
+            switch(editorPosition - EditorPosition.OutOfAreaExpression)
             {
                 case 0:
                     this._stExpression = AlarmCommon.Replace(this._stExpression, renameOperation, node);
@@ -265,7 +265,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
             // Only a non-empty field at a known offset is passed to the helper. Every other case
             // returns false.
-            switch(editorPosition - EditorPosition.OutOfAreaObservation_Expression)
+            switch(editorPosition - EditorPosition.OutOfAreaExpression)
             {
                 case 0:
                     if (!String.IsNullOrEmpty(this._stExpression))
@@ -297,22 +297,22 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
         protected override EditorPosition ExpressionPosition
         {
-            get { return EditorPosition.OutOfAreaObservation_Expression; }
+            get { return EditorPosition.OutOfAreaExpression; }
         }
 
         protected override EditorPosition LowerBoundExpressionPosition
         {
-            get { return EditorPosition.OutOfAreaObservation_LowerBound; }
+            get { return EditorPosition.OutOfAreaLowerBoundExpression; }
         }
         
         protected override EditorPosition UpperBoundExpressionPosition
         {
-            get { return EditorPosition.OutOfAreaObservation_UpperBound; }
+            get { return EditorPosition.OutOfAreaUpperBoundExpression; }
         }
         
         protected override EditorPosition HysteresisExpressionPosition
         {
-            get { return EditorPosition.OutOfAreaObservation_Hysteresis; }
+            get { return EditorPosition.OutOfAreaHysteresis; }
         }
 
         #endregion

@@ -38,7 +38,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             Profile profile = null;
 
             // Without a readable profile nothing is upgraded and the compiler change goes ahead.
-            if (!APEnvironment.ObjectMgr.GetProfile(_iProjectHandle, ref profile, ref stMessage))
+            if (!APEnvironment.ObjectMgr.GetProfile(_iProjectHandle, out profile, out stMessage))
             {
                 return;
             }

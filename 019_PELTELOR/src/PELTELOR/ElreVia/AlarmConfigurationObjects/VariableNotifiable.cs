@@ -111,11 +111,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             // and edited separately.
             if (!string.IsNullOrEmpty(_stLValue))
             {
-                AlarmConfigurationChildObject.AddSearchableTextBlock(blocks, _stLValue, EditorPosition.LValue, tablePosition);
+                AlarmConfigurationChildObject.AddSearchableTextBlock(blocks, _stLValue, EditorPosition.VariableNotifiableLValue, tablePosition);
             }
             if (!string.IsNullOrEmpty(_stRValue))
             {
-                AlarmConfigurationChildObject.AddSearchableTextBlock(blocks, _stRValue, EditorPosition.RValue, tablePosition);
+                AlarmConfigurationChildObject.AddSearchableTextBlock(blocks, _stRValue, EditorPosition.VariableNotifiableRValue, tablePosition);
             }
 
             return blocks.ToArray();
@@ -128,11 +128,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             // Positions other than LValue and RValue return an empty string.
             switch (position)
             {
-                case EditorPosition.LValue:
+                case EditorPosition.VariableNotifiableLValue:
                     stText = _stLValue;
                     break;
 
-                case EditorPosition.RValue:
+                case EditorPosition.VariableNotifiableRValue:
                     stText = _stRValue;
                     break;
             }
@@ -145,11 +145,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             // Positions other than LValue and RValue are ignored. The result is always null.
             switch (position)
             {
-                case EditorPosition.LValue:
+                case EditorPosition.VariableNotifiableLValue:
                     AlarmCommon.Replace(ref _stLValue, nPositionOffset, nLength, stReplacement);
                     break;
 
-                case EditorPosition.RValue:
+                case EditorPosition.VariableNotifiableRValue:
                     AlarmCommon.Replace(ref _stRValue, nPositionOffset, nLength, stReplacement);
                     break;
             }
@@ -218,12 +218,12 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             EditorPosition nPosition = (EditorPosition)(node.Position & 0xff);
 
             // A reference at any other position changes nothing and reports false.
-            if (EditorPosition.LValue == nPosition)
+            if (EditorPosition.VariableNotifiableLValue == nPosition)
             {
                 _stLValue = AlarmCommon.Replace(_stLValue, renameOperation, node);
                 bSuccess = true;
             }
-            else if (EditorPosition.RValue == nPosition)
+            else if (EditorPosition.VariableNotifiableRValue == nPosition)
             {
                 _stRValue = AlarmCommon.Replace(_stRValue, renameOperation, node); 
                 bSuccess = true;
@@ -245,12 +245,12 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             // Removing the assigned variable deletes the whole notifiable, since an assignment
             // without a target cannot stand. A reference in RValue is instead edited in place by
             // the standard text-snippet operation.
-            if (EditorPosition.LValue == nPosition)
+            if (EditorPosition.VariableNotifiableLValue == nPosition)
             {
                 bDeleteObject = true;
                 bSuccess = true;
             }
-            else if (EditorPosition.RValue == nPosition)
+            else if (EditorPosition.VariableNotifiableRValue == nPosition)
             {
                 bSuccess = refactoringHelper3.PerformStandardOperationForTextSnippet(refactoringEvent, crossReferences, objectGuid, node.Position, ref _stRValue);
             }
@@ -266,7 +266,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             bool bSuccess = false;
             EditorPosition nPosition = (EditorPosition)(node.Position & 0xff);
 
-            if (EditorPosition.LValue == nPosition)
+            if (EditorPosition.VariableNotifiableLValue == nPosition)
             {
                 // An empty side is skipped and the method reports false, so the helper never
                 // receives an empty snippet.
@@ -275,7 +275,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                     bSuccess = refactoringHelper3.PerformStandardOperationForTextSnippet(refactoringEvent, crossReferences, objectGuid, node.Position, ref _stLValue);
                 }
             }
-            else if (EditorPosition.RValue == nPosition)
+            else if (EditorPosition.VariableNotifiableRValue == nPosition)
             {
                 if (!string.IsNullOrEmpty(_stRValue))
                 {

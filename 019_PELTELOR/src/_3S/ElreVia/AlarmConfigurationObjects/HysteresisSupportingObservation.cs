@@ -38,7 +38,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
 			lstExpressions.AddRange(base.DetermineExpressions());
 
-			Utils.AddExpression(lstExpressions, _stHysteresis, EKindOfLiteral.Numeric);
+			CodeGeneration.Utils.AddExpression(lstExpressions, _stHysteresis, EKindOfLiteral.Numeric);
 
 			return lstExpressions;
 		}

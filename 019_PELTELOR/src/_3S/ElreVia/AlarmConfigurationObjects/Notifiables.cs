@@ -108,14 +108,14 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
 			if (!string.IsNullOrEmpty(this._stExecutable))
 			{
-				AlarmConfigurationChildObject.AddSearchableTextBlock(blocks, this._stExecutable, EditorPosition.Executable, tablePosition);
+				AlarmConfigurationChildObject.AddSearchableTextBlock(blocks, this._stExecutable, EditorPosition.ExecuteNotifiableExecutable, tablePosition);
 			}
 			if (this._stParameters != null && 0 < this._stParameters.Length)
 			{
 				// Parameters are joined with single spaces, so offsets in this block refer to the
 				// joined string, matching GetContentString and Replace.
 				string executableParameters = string.Join(" ", this._stParameters);
-				AlarmConfigurationChildObject.AddSearchableTextBlock(blocks, executableParameters, EditorPosition.ExecutableParameter, tablePosition);
+				AlarmConfigurationChildObject.AddSearchableTextBlock(blocks, executableParameters, EditorPosition.ExecuteNotifiableParameters, tablePosition);
 			}
 			return blocks.ToArray();
 		}
@@ -126,10 +126,10 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
 			switch (position)
 			{
-				case EditorPosition.Executable:
+				case EditorPosition.ExecuteNotifiableExecutable:
 					docContent = this._stExecutable;
 					break;
-				case EditorPosition.ExecutableParameter:
+				case EditorPosition.ExecuteNotifiableParameters:
 					// string.Join treats a null array as an error, so this branch expects
 					// Parameters to be set.
 					docContent = string.Join(" ", this._stParameters);
@@ -143,11 +143,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		{
 			switch (position)
 			{
-				case EditorPosition.Executable:
+				case EditorPosition.ExecuteNotifiableExecutable:
 					AlarmCommon.Replace(ref this._stExecutable, nPositionOffset, nLength, stReplacement);
 					break;
 
-				case EditorPosition.ExecutableParameter:
+				case EditorPosition.ExecuteNotifiableParameters:
 					// The edit is applied to the joined text and split back on single spaces; a
 					// replacement containing spaces produces extra parameters, and adjacent spaces
 					// produce empty ones.
@@ -410,7 +410,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
 			if (!string.IsNullOrEmpty(this._stFunctionblockInstance))
 			{
-				AlarmConfigurationChildObject.AddSearchableTextBlock(blocks, this._stFunctionblockInstance, EditorPosition.CallInstance, tablePosition);
+				AlarmConfigurationChildObject.AddSearchableTextBlock(blocks, this._stFunctionblockInstance, EditorPosition.CallNotifiableFBInstance, tablePosition);
 			}
 
 			//structure component assignments
@@ -424,7 +424,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 						// Each row with a value gets its own position encoding its row index and
 						// the RValue column; this overwrites the incoming tablePosition.
 						int columnIndex = PELTELOR.ElreVia.AlarmConfigurationObjects.APEnvironment.AdditionalParameterStructureTableColumns.GetColumnIndex(AdditionalParameterStructureProperty.RValue);
-						tablePosition = PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils.EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.AdditionalParameterStructureTable, i, (byte)columnIndex);
+						tablePosition = PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils.EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.AdditionalParameterStructure, i, (byte)columnIndex);
 						// iIndex is reinterpreted as the EditorPosition kind of the block.
 						AlarmConfigurationChildObject.AddSearchableTextBlock(blocks, structureComponent.RValue, (EditorPosition)iIndex, tablePosition);
 					}
@@ -438,20 +438,20 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		{
 			string docContent = string.Empty;
 
-			if (position == EditorPosition.CallInstance)
+			if (position == EditorPosition.CallNotifiableFBInstance)
 			{
 				docContent = this._stFunctionblockInstance;
 			}
 			else
 			{
-				EmbeddedSubelement subElement = EmbeddedSubelement.None;
+				EmbeddedSubelement subElement = EmbeddedSubelement.NoSubelement;
 				int nIndex;
 				// Positions other than CallInstance are decoded into table, row and column; only
 				// the RValue column of an existing row yields content, otherwise empty.
 				byte nCol = byte.MaxValue;
 				if (PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils.EditorPositionCalculator.DetermineEditorPosition(position, out subElement, out nIndex, out nCol))
 				{
-					if (subElement == EmbeddedSubelement.AdditionalParameterStructureTable && null != this._structureComponentAssignments && 0 <= nIndex && nIndex < this._structureComponentAssignments.Count)
+					if (subElement == EmbeddedSubelement.AdditionalParameterStructure && null != this._structureComponentAssignments && 0 <= nIndex && nIndex < this._structureComponentAssignments.Count)
 					{
 						if (AdditionalParameterStructureProperty.RValue == PELTELOR.ElreVia.AlarmConfigurationObjects.APEnvironment.AdditionalParameterStructureTableColumns.GetProperty(nCol))
 						{
@@ -466,7 +466,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
 		public PELTELOR.ElreVia.Core.Messages.IMessage Replace(EditorPosition position, short nPositionOffset, int nLength, string stReplacement)
 		{
-			if (position == EditorPosition.CallInstance)
+			if (position == EditorPosition.CallNotifiableFBInstance)
 			{
 				// Replace follows the same decoding as GetContentString, so offsets refer to the
 				// exact string that method returned.
@@ -474,12 +474,12 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			}
 			else
 			{
-				EmbeddedSubelement subElement = EmbeddedSubelement.None;
+				EmbeddedSubelement subElement = EmbeddedSubelement.NoSubelement;
 				int nIndex;
 				byte nCol = byte.MaxValue;
 				if (PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils.EditorPositionCalculator.DetermineEditorPosition(position, out subElement, out nIndex, out nCol))
 				{
-					if (subElement == EmbeddedSubelement.AdditionalParameterStructureTable && null != this._structureComponentAssignments && 0 <= nIndex && nIndex < this._structureComponentAssignments.Count)
+					if (subElement == EmbeddedSubelement.AdditionalParameterStructure && null != this._structureComponentAssignments && 0 <= nIndex && nIndex < this._structureComponentAssignments.Count)
 					{
 						if (AdditionalParameterStructureProperty.RValue == PELTELOR.ElreVia.AlarmConfigurationObjects.APEnvironment.AdditionalParameterStructureTableColumns.GetProperty(nCol))
 						{
@@ -582,21 +582,21 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			EditorPosition position = (EditorPosition)(node.Position & 0xFF);
 
 			//From InstanceName property
-			if (EditorPosition.CallInstance == position)
+			if (EditorPosition.CallNotifiableFBInstance == position)
 			{
 				this._stFunctionblockInstance = AlarmCommon.Replace(this._stFunctionblockInstance, renameOperation, node);
 				bReplaced = true;
 			}
 			else
 			{
-				EmbeddedSubelement enSubelement = EmbeddedSubelement.None;
+				EmbeddedSubelement enSubelement = EmbeddedSubelement.NoSubelement;
 				int nIndex;
 				byte byCol = byte.MaxValue;
 				// Table positions are decoded from the full position value, not just the low byte.
 				position = (EditorPosition)node.Position;
 				PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils.EditorPositionCalculator.DetermineEditorPosition(position, out enSubelement, out nIndex, out byCol);
 				//From AdditionalParameterStructure encoded editor position
-				if (EmbeddedSubelement.AdditionalParameterStructureTable == enSubelement)
+				if (EmbeddedSubelement.AdditionalParameterStructure == enSubelement)
 				{
 					IStructureComponentAssignment assign = this._structureComponentAssignments[nIndex] as IStructureComponentAssignment;
 					assign.RValue = AlarmCommon.Replace(assign.RValue, renameOperation, node);
@@ -633,12 +633,12 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		public bool Refactor(PELTELOR.ElreVia.Refactoring.IRefactoringHelper3 refactoringHelper3, PELTELOR.ElreVia.Refactoring.RefactoringExecutionPerformerEventArgs refactoringEvent, PELTELOR.ElreVia.Refactoring.ICrossRefCollection crossReferences, Guid objectGuid, PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode node)
 		{
 			bool bModified = false;
-			EmbeddedSubelement subElement = EmbeddedSubelement.None;
+			EmbeddedSubelement subElement = EmbeddedSubelement.NoSubelement;
 			int nIndex;
 			byte byCol = byte.MaxValue;
 			EditorPosition position = (EditorPosition)node.Position;
 			PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils.EditorPositionCalculator.DetermineEditorPosition(position, out subElement, out nIndex, out byCol);
-			if (EmbeddedSubelement.AdditionalParameterStructureTable == subElement && this._structureComponentAssignments != null && nIndex < this._structureComponentAssignments.Count)
+			if (EmbeddedSubelement.AdditionalParameterStructure == subElement && this._structureComponentAssignments != null && nIndex < this._structureComponentAssignments.Count)
 			{
 				IStructureComponentAssignment structureComponent = this._structureComponentAssignments[nIndex] as IStructureComponentAssignment;
 				string docContent = structureComponent.RValue;

@@ -47,13 +47,13 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		{
 			get
 			{
-				return GetAlarmCondition(null, EditorPosition.Unspecified);
+				return GetAlarmCondition(null, EditorPosition.Undefined);
 			}
 		}
 
 		public override ObservationType Type
 		{
-			get { return ObservationType.UPPER_LIMIT; }
+			get { return ObservationType.UpperLimit; }
 		}
 
 		public override IObservationType NewInstance
@@ -70,17 +70,17 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
 			if (!string.IsNullOrEmpty(_stExpression))
 			{
-				AlarmConfigurationChildObject.AddSearchableTextBlock(list, _stExpression, EditorPosition.Expression, tablePosition);
+				AlarmConfigurationChildObject.AddSearchableTextBlock(list, _stExpression, EditorPosition.UpperLimitExpression, tablePosition);
 			}
 
 			if (!string.IsNullOrEmpty(_stExpressionToCompare))
 			{
-				AlarmConfigurationChildObject.AddSearchableTextBlock(list, _stExpressionToCompare, EditorPosition.ExpressionToCompare, tablePosition);
+				AlarmConfigurationChildObject.AddSearchableTextBlock(list, _stExpressionToCompare, EditorPosition.UpperLimitExpressionToCompareWith, tablePosition);
 			}
 
 			if (!string.IsNullOrEmpty(_stHysteresis))
 			{
-				AlarmConfigurationChildObject.AddSearchableTextBlock(list, _stHysteresis, EditorPosition.Hysteresis, tablePosition);
+				AlarmConfigurationChildObject.AddSearchableTextBlock(list, _stHysteresis, EditorPosition.UpperLimitHysteresis, tablePosition);
 			}
 
 			return list.ToArray();
@@ -91,13 +91,13 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			string strResult = string.Empty;
 			switch (position)
 			{
-				case EditorPosition.Expression:
+				case EditorPosition.UpperLimitExpression:
 					strResult = _stExpression;
 					break;
-				case EditorPosition.ExpressionToCompare:
+				case EditorPosition.UpperLimitExpressionToCompareWith:
 					strResult = _stExpressionToCompare;
 					break;
-				case EditorPosition.Hysteresis:
+				case EditorPosition.UpperLimitHysteresis:
 					strResult = _stHysteresis;
 					break;
 			}
@@ -108,16 +108,16 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		{
 			switch (position)
 			{
-				case EditorPosition.Expression:
+				case EditorPosition.UpperLimitExpression:
 					AlarmCommon.Replace(ref _stExpression, nPositionOffset, nLength, stReplacement);
 					break;
-				case EditorPosition.ExpressionToCompare:
+				case EditorPosition.UpperLimitExpressionToCompareWith:
 					// Unlike the other two positions, this edits the string in place and throws if
 					// the field is null or the offset and length fall outside it.
 					_stExpressionToCompare = _stExpressionToCompare.Remove(nPositionOffset, nLength);
 					_stExpressionToCompare = _stExpressionToCompare.Insert(nPositionOffset, stReplacement);
 					break;
-				case EditorPosition.Hysteresis:
+				case EditorPosition.UpperLimitHysteresis:
 					AlarmCommon.Replace(ref _stHysteresis, nPositionOffset, nLength, stReplacement);
 					break;
 			}
@@ -137,7 +137,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			cond.Append(stTableToItemPragma).Append(_stExpression);
 			// With Unspecified only the bare expression is emitted, which the controller then has
 			// to treat as a boolean.
-			if (_comparison != Operator.Unspecified)
+			if (_comparison != Operator.None)
 			{
 				cond.Append(" ");
 				cond.Append(ComparisonOperator);
@@ -268,15 +268,15 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			EditorPosition enPosition = (EditorPosition)(node.Position & 0xff);
 			switch (enPosition)
 			{
-				case EditorPosition.Expression:
+				case EditorPosition.UpperLimitExpression:
 					_stExpression = AlarmCommon.Replace(_stExpression, renameOperation, node);
 					bSuccess = true;
 					break;
-				case EditorPosition.ExpressionToCompare:
+				case EditorPosition.UpperLimitExpressionToCompareWith:
 					_stExpressionToCompare = AlarmCommon.Replace(_stExpressionToCompare, renameOperation, node);
 					bSuccess = true;
 					break;
-				case EditorPosition.Hysteresis:
+				case EditorPosition.UpperLimitHysteresis:
 					_stHysteresis = AlarmCommon.Replace(_stHysteresis, renameOperation, node);
 					bSuccess = true;
 					break;
@@ -309,7 +309,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
 			switch (enPosition)
 			{
-				case EditorPosition.Expression:
+				case EditorPosition.UpperLimitExpression:
 					// Empty fields are skipped, so the helper is never handed a null text snippet
 					// to rewrite.
 					if (string.IsNullOrEmpty(_stExpression))
@@ -319,7 +319,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
 					bRefactoringPerformed = refactoringHelper3.PerformStandardOperationForTextSnippet(refactoringEvent, crossReferences, objectGuid, nPosition, ref _stExpression);
 					break;
-				case EditorPosition.ExpressionToCompare:
+				case EditorPosition.UpperLimitExpressionToCompareWith:
 					if (string.IsNullOrEmpty(_stExpressionToCompare))
 					{
 						break;
@@ -327,7 +327,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
 					bRefactoringPerformed = refactoringHelper3.PerformStandardOperationForTextSnippet(refactoringEvent, crossReferences, objectGuid, nPosition, ref _stExpressionToCompare);
 					break;
-				case EditorPosition.Hysteresis:
+				case EditorPosition.UpperLimitHysteresis:
 					if (string.IsNullOrEmpty(_stHysteresis))
 					{
 						break;
@@ -421,7 +421,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
 			// Adds the limit to the expressions found by the base classes, that is the monitored
 			// expression and the hysteresis.
-			Utils.AddExpression(lstExpressions, _stExpressionToCompare, EKindOfLiteral.Numeric);
+			CodeGeneration.Utils.AddExpression(lstExpressions, _stExpressionToCompare, EKindOfLiteral.Numeric);
 
 			return lstExpressions;
 		}
@@ -438,8 +438,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
 			// Combining the field position with the table position in one number lets Rename and
 			// Refactor recover the field from its low byte.
-			long nPosition = (long)EditorPosition.Expression | (long)tablePosition;
-			return Utils.GetErrorPositionPragma(stMessageGuidPragma, nPosition);
+			long nPosition = (long)EditorPosition.UpperLimitExpression | (long)tablePosition;
+			return CodeGeneration.Utils.GetErrorPositionPragma(stMessageGuidPragma, nPosition);
 		}
 
 		private string GetExpressionToComparePragma(string stMessageGuidPragma, EditorPosition tablePosition)
@@ -449,8 +449,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 				return string.Empty;
 			}
 
-			long nPosition = (long)EditorPosition.ExpressionToCompare | (long)tablePosition;
-			return Utils.GetErrorPositionPragma(stMessageGuidPragma, nPosition);
+			long nPosition = (long)EditorPosition.UpperLimitExpressionToCompareWith | (long)tablePosition;
+			return CodeGeneration.Utils.GetErrorPositionPragma(stMessageGuidPragma, nPosition);
 		}
 
 		private string GetHysteresisExpressionPragma(string stMessageGuidPragma, EditorPosition tablePosition)
@@ -460,8 +460,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 				return string.Empty;
 			}
 
-			long nPosition = (long)EditorPosition.Hysteresis | (long)tablePosition;
-			return Utils.GetErrorPositionPragma(stMessageGuidPragma, nPosition);
+			long nPosition = (long)EditorPosition.UpperLimitHysteresis | (long)tablePosition;
+			return CodeGeneration.Utils.GetErrorPositionPragma(stMessageGuidPragma, nPosition);
 		}
 
 		private string ComparisonOperator
@@ -489,12 +489,12 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		{
 			if (string.IsNullOrEmpty(_stExpression))
 			{
-				throw new IncompleteConfigurationException(this, EditorPosition.Expression);
+				throw new IncompleteConfigurationException(this, EditorPosition.UpperLimitExpression);
 			}
 
 			if (string.IsNullOrEmpty(_stExpressionToCompare))
 			{
-				throw new IncompleteConfigurationException(this, EditorPosition.ExpressionToCompare);
+				throw new IncompleteConfigurationException(this, EditorPosition.UpperLimitExpressionToCompareWith);
 			}
 		}
 		#endregion

@@ -236,7 +236,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmConfiguration
                             ac2ToModify);
 
                         // a message with position
-                        EditorPosition re = this.EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.AlarmInstance, number, 0);
+                        EditorPosition re = this.EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.AlarmsInstanceEditor, number, 0);
                         this.CreateAddedMessage(aidSrc, re, instance.Key);
                         nAdded++;
                     }
@@ -250,7 +250,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmConfiguration
                             alarmInstanceVariableOld[instance.Key] = dictAlarmTemplateNames[agtAlarmInstance];
 
                             // a message with position
-                            EditorPosition re = this.EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.AlarmInstance, alarmId, 0);
+                            EditorPosition re = this.EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.AlarmsInstanceEditor, alarmId, 0);
                             AlarmManagementMessageCategory.AddMessage(
                                 string.Format(Strings.AlarmInstanceCheck_Information_Changed, instance.Key),
                                 this._projectHandle,
@@ -447,8 +447,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmConfiguration
             {
                 // Overwrite raises without asking and Prompt asks with No as default; any other
                 // option refuses the raise, and the whole update aborts.
-                if (this._eInstanceAlarmOptions == EInstanceAlarmOptions.Overwrite ||
-                    (this._eInstanceAlarmOptions == EInstanceAlarmOptions.Prompt &&
+                if (this._eInstanceAlarmOptions == EInstanceAlarmOptions.SilentLatchVarChange ||
+                    (this._eInstanceAlarmOptions == EInstanceAlarmOptions.PromptForLatchVarChange &&
                         PromptResult.Yes == APEnvironment.MessageService.Prompt(
                             Strings.ChangeMaximumNumberOfLatchVariables_Message,
                             PromptChoice.YesNo,

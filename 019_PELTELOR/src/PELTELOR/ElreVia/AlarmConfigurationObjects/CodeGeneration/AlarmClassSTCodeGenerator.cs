@@ -10,6 +10,7 @@ using PELTELOR.ElreVia.Core.ConflictManagement;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Refactoring;
 using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using VisuUtilities;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
@@ -190,13 +191,13 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 			int iStartIndex = 0;
 			if (CompilerVersions.GE_V35_13)
 			{
-				iStartIndex = (int)AlarmState.NotAcked;
+				iStartIndex = (int)AlarmState.Normal;
 			}
 			else
 			{
-				iStartIndex = (int)AlarmState.EstablishedConfirmedButNotAcked;
+				iStartIndex = (int)AlarmState.Active;
 				string pragma = string.Empty;
-				pragma = CheckVersionAndAddWarningIfNecessary(_alarmClassObject.GetDisplayOptions(AlarmState.NotAcked));
+				pragma = CheckVersionAndAddWarningIfNecessary(_alarmClassObject.GetDisplayOptions(AlarmState.Normal));
 				if (!string.IsNullOrEmpty(pragma))
 				{
 					sb.Append(pragma);
@@ -205,7 +206,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 			// State value 1 is skipped in this loop and also in
 			// GetMethodSetDisplayOptionsImplementation. Both loops must keep the same range and
 			// skip, or the ADR targets will not match the declared instances.
-			for (int i = iStartIndex; i <= (int)AlarmState.Released; i++)
+			for (int i = iStartIndex; i <= (int)AlarmState.ActiveAcknowledged; i++)
 			{
 				if (1 == i)
 				{
@@ -223,14 +224,14 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 			// bounds must cover every index written into gen_DisplayOptions[i].
 			if (CompilerVersions.GE_V35_13)
 			{
-				iStartIndex = (int)AlarmState.NotAcked;
+				iStartIndex = (int)AlarmState.Normal;
 			}
 			else
 			{
-				iStartIndex = (int)AlarmState.EstablishedConfirmedButNotAcked;
+				iStartIndex = (int)AlarmState.Active;
 			}
 			AppendDataSourceIgnoreAttribute(sb);
-			sb.AppendFormat("	gen_DisplayOptions : ARRAY[{0}..{1}] OF POINTER TO {2}DisplayOptions;\r\n", iStartIndex, (int)AlarmState.Released, "AlarmManager.");
+			sb.AppendFormat("	gen_DisplayOptions : ARRAY[{0}..{1}] OF POINTER TO {2}DisplayOptions;\r\n", iStartIndex, (int)AlarmState.ActiveAcknowledged, "AlarmManager.");
 			string stDisplayOptions = sb.ToString();
 
 			string stConstantsDefinition = GetConstantDefinitions();
@@ -238,7 +239,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 			// This CRC is also embedded in InitializeAlarmClass and in the after-online-change
 			// function. The comparison between them only works if all three calculations see the
 			// same object content.
-			uint checksum = Utils.CalculateObjectContentCRC(_alarmClassObject);
+			uint checksum = (uint)Utils.CalculateObjectContentCRC(_alarmClassObject);
 			string stChecksum = string.Format("gen_Checksum : LINT := {0};", checksum);
 
 			return string.Format( "{{implicit on}}\r\n" +
@@ -325,13 +326,13 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 			int iStartIndex = 0;
 			if (CompilerVersions.GE_V35_13)
 			{
-				iStartIndex = (int)AlarmState.NotAcked;
+				iStartIndex = (int)AlarmState.Normal;
 			}
 			else
 			{
-				iStartIndex = (int)AlarmState.EstablishedConfirmedButNotAcked;
+				iStartIndex = (int)AlarmState.Active;
 			}
-			for (int i = iStartIndex; i <= (int)AlarmState.Released; i++)
+			for (int i = iStartIndex; i <= (int)AlarmState.ActiveAcknowledged; i++)
 			{
 				if (1 == i)
 				{
@@ -378,7 +379,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 									// the error position falls back to column 0.
 									columnTransparentColor = 0;
 								}
-								EditorPosition editorPos = Utils.EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.DisplayOptionTable, i, (byte)columnTransparentColor);
+								EditorPosition editorPos = Utils.EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.DisplayOptions, i, (byte)columnTransparentColor);
 								sb.Append(_alarmClassObject.MessageGuidPragma);
 								sb.AppendLine(Utils.GetErrorPositionPragma(editorPos));
 								sb.AppendLine(Utils.GetPrecompileErrorPragma(Strings.NoTransparentColor_Error));
@@ -437,7 +438,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 				sbAby.AppendLine(string.Format("SetName('{0}');", _alarmClassObject.MetaObject.Name));
 				sbAby.AppendLine("SetAlarmNotifiables();");
 				sbAby.AppendLine("SetDisplayOptions();");
-				uint checksum = Utils.CalculateObjectContentCRC(_alarmClassObject);
+				uint checksum = (uint)Utils.CalculateObjectContentCRC(_alarmClassObject);
 				sbAby.AppendLine(string.Format("gen_Checksum := {0};", checksum));
 
 				LStringBuilder sbAbz = new LStringBuilder();
@@ -445,7 +446,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 				// at the checkbox's editor position instead of a setter call.
 				if (IsReAlarmTimeRelevant())
 				{
-					sbAbz.AppendLine(Utils.GetErrorPositionPragma(EditorPosition.CheckboxTabOffsetAcknowledgeParameterGroup_ReminderTime));
+					sbAbz.AppendLine(Utils.GetErrorPositionPragma(EditorPosition.ReAlarmTime));
 					if (IsReAlarmValid())
 					{
 						sbAbz.AppendLine("		SetReAlarmTime("+_alarmClassObject.ReAlarmTime+");");
@@ -459,14 +460,14 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 				LStringBuilder sbAcc = new LStringBuilder();
 				if (_alarmClassObject.IsAutoResetDigitalAlarmsRelevant(_alarmClassObject.AcknowledgeMethod))
 				{
-					sbAcc.AppendLine(Utils.GetErrorPositionPragma(EditorPosition.CheckboxTabOffsetAcknowledgeParameterGroup_AutoReset));
+					sbAcc.AppendLine(Utils.GetErrorPositionPragma(EditorPosition.AutoResetDigitalAlarms));
 					sbAcc.AppendLine(string.Format("		SetAutoResetDigitalAlarms({0});", _alarmClassObject.AutoResetDigitalAlarms));
 				}
 
 				LStringBuilder sbAdc = new LStringBuilder();
 				if (_alarmClassObject.IsAckInsteadOfConfirmRelevant(_alarmClassObject.AcknowledgeMethod))
 				{
-					sbAdc.AppendLine(Utils.GetErrorPositionPragma(EditorPosition.CheckboxTabOffsetAcknowledgeParameterGroup_AckInsteadOfConfirm));
+					sbAdc.AppendLine(Utils.GetErrorPositionPragma(EditorPosition.AckInsteadOfConfirm));
 					sbAdc.AppendLine(string.Format("		SetAckInsteadOfConfirm({0});", _alarmClassObject.AckInsteadOfConfirm));
 				}
 
@@ -552,7 +553,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 			get
 			{
 				string stCallAfterOnlineChangeSlot = string.Format(@"{{attribute 'call_after_online_change_slot' := '{0}'}}", (int)OnlineChangeSlot.General);
-				uint checksum = Utils.CalculateObjectContentCRC(_alarmClassObject);
+				uint checksum = (uint)Utils.CalculateObjectContentCRC(_alarmClassObject);
 				return string.Format(
 					"{{implicit on}}\r\n" +
 					"{0}\r\n" +

@@ -450,7 +450,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
                                 }
                                 iCountEvents++;
 
-                                sbImplementation.AppendLine(Utils.GetErrorPositionPragma(alarms[i], AlarmProperty.ID));
+                                sbImplementation.AppendLine(Utils.GetErrorPositionPragma(alarms[i], AlarmProperty.Id));
                                 sbImplementation.AppendLine(String.Format("{0}.{1} : ", stEnumName, _alarmEnumGenerator.GetEnumMemberName(alarms[i].ID)));
                                 sbImplementation.AppendLine(String.Format("\tpAlarm := ADR({0}[{1}]);", ARRAY_ALL_EVENTS, iCountEvents));
                             }
@@ -611,7 +611,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
                     String enumName = _alarmEnumGenerator.EnumName;
                     for (int i = 0; i < alarms.Length; i++)
                     {
-                        sbImplementation.AppendLine(Utils.GetErrorPositionPragma(alarms[i], AlarmProperty.ID));
+                        sbImplementation.AppendLine(Utils.GetErrorPositionPragma(alarms[i], AlarmProperty.Id));
                         sbImplementation.AppendLine(string.Format("{0}.{1} : {2} := '{3}'; ",
                             enumName, _alarmEnumGenerator.GetEnumMemberName(alarms[i].ID), METHOD_GET_STRING_ID, alarms[i].ID));
                     }
@@ -1881,7 +1881,7 @@ gen_ObservationType{0}.{2};
                         {
                             sbImplementation.Append(",");
                         }
-                        sbImplementation.AppendLine(Utils.GetErrorPositionPragma(alarms[i], AlarmProperty.ID));
+                        sbImplementation.AppendLine(Utils.GetErrorPositionPragma(alarms[i], AlarmProperty.Id));
                         sbImplementation.AppendLine(enumName + "." + this._alarmEnumGenerator.GetEnumMemberName(alarms[i].ID));
                     }
                     // The branch statement is added only when at least one label was written.

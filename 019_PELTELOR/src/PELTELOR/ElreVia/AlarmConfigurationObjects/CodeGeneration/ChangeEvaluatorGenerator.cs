@@ -383,10 +383,10 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
         protected string GetErrorPositionPragma(IAlarm alarm)
         {
             EditorPositionCalculator calc = new EditorPositionCalculator();
-            int colObservation = APEnvironment.AlarmTableColumns.GetColumnIndex(AlarmProperty.Observation);
+            int colObservation = APEnvironment.AlarmTableColumns.GetColumnIndex(AlarmProperty.ObservationType);
             // The alarm ID hash and the Observation column pick the table cell that errors point
             // to; the column index is cast to a byte, so it must fit in 0 to 255.
-            EditorPosition pos = ((IEditorPositionCalculator)calc).CalculateEditorPosition(EmbeddedSubelement.AlarmProperty, alarm.ID.GetHashCode(), (byte)colObservation);
+            EditorPosition pos = ((IEditorPositionCalculator)calc).CalculateEditorPosition(EmbeddedSubelement.Alarms, alarm.ID.GetHashCode(), (byte)colObservation);
             return Utils.GetErrorPositionPragma(EditorPosition.AlarmConfigurationLanguage | pos);
         }
 

@@ -202,16 +202,16 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 
             switch (_databaseFileAlarmStorageObject.FileLimit.Type)
             {
-                case FileLimit.CountRecords:
+                case FileLimit.CountRecordsLimit:
                     int maxNumOfAlarms = LocalTargetSettings.StorageMaxNumOfAlarmsHelp(targetSettings);
                     if (maxNumOfAlarms > 0 && ((ICountRecordsLimit)_databaseFileAlarmStorageObject.FileLimit).CountRecords > (UInt32)maxNumOfAlarms)
                     {
-                        sb.AppendLine(Utils.GetErrorPositionPragma(EditorPosition.OnAlarmStorage_CountRecords));
+                        sb.AppendLine(Utils.GetErrorPositionPragma(EditorPosition.MaxRowCount));
                         sb.AppendLine(Utils.GetCompileErrorPragma(string.Format(Strings.MaxRowCountExceeded_Error, maxNumOfAlarms)));
                         return;
                     }
                     break;
-                case FileLimit.StorageSize:
+                case FileLimit.StorageSizeLimit:
                     int maxSize = LocalTargetSettings.StorageMaxStorageSizeHelp(targetSettings);
 
                     if (maxSize > 0)
@@ -222,7 +222,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
                         // its byte multiplier.
                         if (storageSizeLimit.Size * (UInt32)storageSizeLimit.Unit > (UInt32)maxSize)
                         {
-                            sb.AppendLine(Utils.GetErrorPositionPragma(EditorPosition.OnAlarmStorage_StorageSize));
+                            sb.AppendLine(Utils.GetErrorPositionPragma(EditorPosition.MaxFileSize));
                             sb.AppendLine(Utils.GetCompileErrorPragma(string.Format(Strings.MaxStorageSizeExceeded_Error, maxSize)));
                             return;
                         }
@@ -256,17 +256,17 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
                 // errors.
                 GenerateAlarmStorageSizeOverloadChecks(strImpl);
 
-                if (_databaseFileAlarmStorageObject.FileLimit.Type == FileLimit.CountRecords)
+                if (_databaseFileAlarmStorageObject.FileLimit.Type == FileLimit.CountRecordsLimit)
                 {
                     recordCount = ((ICountRecordsLimit)_databaseFileAlarmStorageObject.FileLimit).CountRecords;
                     // CountRecords is unsigned, so only zero can trigger this error.
                     if (recordCount < 1)
                     {
-                        strImpl.AppendLine(Utils.GetErrorPositionPragma(EditorPosition.OnAlarmStorage_CountRecords));
+                        strImpl.AppendLine(Utils.GetErrorPositionPragma(EditorPosition.MaxRowCount));
                         strImpl.AppendLine(Utils.GetCompileErrorPragma(Strings.MaxRowCountTooSmall_Error));
                     }
                 }
-                if (_databaseFileAlarmStorageObject.FileLimit.Type == FileLimit.StorageSize)
+                if (_databaseFileAlarmStorageObject.FileLimit.Type == FileLimit.StorageSizeLimit)
                 {
                     // use StorageSize and RecordSize to calculate recordCount to max RecordCount
                     IStorageSizeLimit storageSizeLimit = (IStorageSizeLimit)_databaseFileAlarmStorageObject.FileLimit;
@@ -279,7 +279,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 
                     if (recordCount < 1)
                     {
-                        strImpl.AppendLine(Utils.GetErrorPositionPragma(EditorPosition.OnAlarmStorage_CountRecords));
+                        strImpl.AppendLine(Utils.GetErrorPositionPragma(EditorPosition.MaxRowCount));
                         strImpl.AppendLine(Utils.GetCompileErrorPragma(Strings.MaxRowCountTooSmall_Error));
                     }
                 }
@@ -304,7 +304,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
                 GenerateAlarmStorageSizeOverloadChecks(strImpl);
 
 
-                if (_databaseFileAlarmStorageObject.FileLimit.Type == FileLimit.StorageSize)
+                if (_databaseFileAlarmStorageObject.FileLimit.Type == FileLimit.StorageSizeLimit)
                 {
                     // use StorageSize and its unit to calculate the storage size
                     IStorageSizeLimit storageSizeLimit = (IStorageSizeLimit)_databaseFileAlarmStorageObject.FileLimit;
@@ -315,7 +315,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
                         // di not generate further data to this but instad display an error message
                         UInt64 minimumSize = 224;
                         var error = string.Format(Strings.FileSizeTooSmall_Error, minimumSize);
-                        strImpl.AppendLine(Utils.GetErrorPositionPragma(EditorPosition.OnAlarmStorage_StorageSize));
+                        strImpl.AppendLine(Utils.GetErrorPositionPragma(EditorPosition.MaxFileSize));
                         strImpl.AppendLine(Utils.GetCompileErrorPragma(error));
 
                         return strImpl.ToString();

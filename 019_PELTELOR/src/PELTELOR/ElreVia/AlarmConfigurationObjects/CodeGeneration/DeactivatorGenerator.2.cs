@@ -115,7 +115,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
                             // IsDeactivated keeps its BOOL default of FALSE for their IDs.
                             if (String.IsNullOrEmpty(alarms[i].Deactivation) == false)
                             {
-                                stmIsDeactivated.AppendLine(Utils.GetErrorPositionPragma(alarms[i], AlarmProperty.ID));
+                                stmIsDeactivated.AppendLine(Utils.GetErrorPositionPragma(alarms[i], AlarmProperty.Id));
                                 stmIsDeactivated.AppendLine(string.Format("{0}.{1} : ", enumName,
                                     _alarmEnumGenerator.GetEnumMemberName(alarms[i].ID)));
 

@@ -142,7 +142,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
             // Alarms with no deactivation expression get no CASE branch.
             if (!string.IsNullOrWhiteSpace(alarm.Deactivation))
             {
-                sb.AppendLine(Utils.GetErrorPositionPragma(alarm, AlarmProperty.ID));
+                sb.AppendLine(Utils.GetErrorPositionPragma(alarm, AlarmProperty.Id));
                 sb.AppendLine(String.Format("{0}.{1} : ", stEnumName, _context.Enum.GetEnumMemberName(alarm.ID)));
                 sb.AppendFormat("\t{0} := {1}{2};\n", 
                     GlobalReferences.IDEACTIVATOR_METHOD_DEACTIVATED_RETURN_VALUE, 
@@ -255,7 +255,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
             if (!string.IsNullOrWhiteSpace(alarm.Deactivation) || 
                 !string.IsNullOrWhiteSpace(_context.AlarmGroup.Deactivation))
             {
-                sb.AppendLine(Utils.GetErrorPositionPragma(alarm, AlarmProperty.ID));
+                sb.AppendLine(Utils.GetErrorPositionPragma(alarm, AlarmProperty.Id));
                 sb.AppendLine(String.Format("{0}.{1} : ", stEnumName, _context.Enum.GetEnumMemberName(alarm.ID)));
 
                 string stDeactivation = alarm.Deactivation;

@@ -103,7 +103,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 
             // The alarm is identified by the hash code of its ID and the column is narrowed to a
             // byte, so this only works for column indexes below 256.
-            return GetErrorPositionPragma(EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.AlmAlarm, alarm.ID.GetHashCode(), (byte)iColIndex));
+            return GetErrorPositionPragma(EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.Alarms, alarm.ID.GetHashCode(), (byte)iColIndex));
         }
 
         /// <summary>
@@ -237,7 +237,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
             if (CompilerVersions.GE_V35_10_10)// no TRUE AND FALSE conditions
             {
                 bool bOK = false;
-                if (eWhichKindOfLiteralPossible == EKindOfLiteral.YES_NO_Literal)
+                if (eWhichKindOfLiteralPossible == EKindOfLiteral.Bool)
                 {
                     bool boolExpression;
                     bOK = Boolean.TryParse(stExpression, out boolExpression);

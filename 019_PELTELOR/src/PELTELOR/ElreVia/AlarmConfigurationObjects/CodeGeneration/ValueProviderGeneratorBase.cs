@@ -220,7 +220,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 							AppendAdditionalGetValueMethodDeclAndImplBaseBody(sbDeclaration, sbImplementation, generationPosition.CurrentReferenceIndex);
 
 							int iCurrentReferenceIndex = generationPosition.CurrentReferenceIndex;
-							AppendAssignmentOnLazyVariable(sourceAlarm, sourceObservation.Expression, AlarmProperty.ObservedExpression, editorPositionCalculator, editorPosition, ref iCurrentReferenceIndex, sbImplementation, null, generationPosition.MethodName);
+							AppendAssignmentOnLazyVariable(sourceAlarm, sourceObservation.Expression, AlarmProperty.Details, editorPositionCalculator, editorPosition, ref iCurrentReferenceIndex, sbImplementation, null, generationPosition.MethodName);
 							generationPosition.CurrentReferenceIndex = iCurrentReferenceIndex;
 
 							AdditionalGetValueCheckVariableLimit(generationData, sbDeclaration, sbImplementation, generationPosition);
@@ -590,7 +590,7 @@ END_VAR
 						EditorPosition editorPosition = GetEditorPositionForType(sourceObservation.Type);
 						if (editorPosition != 0 && !string.IsNullOrEmpty(sourceObservation.Expression))
 						{
-							AppendAssignmentsOrSubCall(alarm, sourceObservation.Expression, stEnumName, AlarmProperty.ObservedExpression, editorPositionCalculator, editorPosition, ref iTempVarIndex, sb, null);
+							AppendAssignmentsOrSubCall(alarm, sourceObservation.Expression, stEnumName, AlarmProperty.Details, editorPositionCalculator, editorPosition, ref iTempVarIndex, sb, null);
 						}
 					}
 				}
@@ -663,8 +663,8 @@ END_VAR
 					{
 						sb.AppendLine(string.Format("{0}.{1} : ", stEnumName, _context.Enum.GetEnumMemberName(alarm.ID)));
 
-						int iColumnIndex = APEnvironment.AlarmTableColumns.GetColumnIndex(AlarmProperty.ObservedExpression);
-						EditorPosition editorPosition = editorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.Reset, alarm.ID.GetHashCode(), (byte)iColumnIndex);
+						int iColumnIndex = APEnvironment.AlarmTableColumns.GetColumnIndex(AlarmProperty.Details);
+						EditorPosition editorPosition = editorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.Alarms, alarm.ID.GetHashCode(), (byte)iColumnIndex);
 
 						string stExpressionPragma = Utils.GetErrorPositionPragma(EditorPosition.AlarmConfigExpressionsDigital | editorPosition);
 						string stComparePragma = Utils.GetErrorPositionPragma(EditorPosition.AlarmConfigExpressionsAutoReset | editorPosition);
@@ -821,7 +821,7 @@ END_VAR
 		private void AppendAssignmentOnLazyVariable(IAlarm alarm, string stExpression, AlarmProperty column, IEditorPositionCalculator editorPositionCalculator, EditorPosition editorPosition, ref int iTempVarIndex, StringBuilder sb, string stTypePragma, string stMethodName)
 		{
 			int iColumnIndex = APEnvironment.AlarmTableColumns.GetColumnIndex(column);
-			EditorPosition editorPositionEncoded = editorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.Reset, alarm.ID.GetHashCode(), (byte)iColumnIndex);
+			EditorPosition editorPositionEncoded = editorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.Alarms, alarm.ID.GetHashCode(), (byte)iColumnIndex);
 			string stEditorPragmaBegin = Utils.GetErrorPositionPragma(editorPosition | editorPositionEncoded);
 
 			string stTempVariable = string.Format("tempVar{0}", iTempVarIndex);

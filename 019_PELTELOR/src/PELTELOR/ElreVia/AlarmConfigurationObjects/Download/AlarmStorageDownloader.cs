@@ -234,13 +234,13 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Download
 
           switch (up)
           {
-            case UploadProgress.FileInfo:
+            case UploadProgress.GetInfo:
               cb.TaskProgress(Strings.ReadingFileInfo, 0);
               break;
-            case UploadProgress.InitiateUpload:
+            case UploadProgress.Initialize:
               cb.TaskProgress(string.Format(Strings.UploadAlarmStorageInitialize, stFilenameOnPlc), 0);
               break;
-            case UploadProgress.Transfer:
+            case UploadProgress.Upload:
               if (bSetTotalBytesMessage)
               {
                 // The byte total is only known once transfer starts, so the task is reset once
@@ -253,7 +253,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Download
               cb.TaskProgress(string.Format(Strings.UploadAlarmStorageUpload, stFilenameOnPlc), (int)(lBytesUploaded - lBytesUploadedLastOutput));
               lBytesUploadedLastOutput = lBytesUploaded;
               break;
-            case UploadProgress.Finalize:
+            case UploadProgress.Finish:
               cb.TaskProgress(string.Format(Strings.UploadAlarmStorageFinish, stFilenameOnPlc), 0);
               break;
           }

@@ -74,7 +74,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Download
 
       EAlarmStorageVersions eTargetVersion = alarmStorageUpdater.TargetVersion;
       // Version0_NoChanges updaters, such as the version-table writer, are not de-duplicated.
-      if (EAlarmStorageVersions.Version0_NoChanges == eTargetVersion)
+      if (EAlarmStorageVersions.Undefined == eTargetVersion)
       {
         // versions updater will be added always
         bAddAlarmUpdater = true;
@@ -89,7 +89,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Download
       {
         // add updater to the updates
         _lstUpdater.Add(alarmStorageUpdater);
-        if (EAlarmStorageVersions.Version0_NoChanges != eTargetVersion)
+        if (EAlarmStorageVersions.Undefined != eTargetVersion)
         {
           // add version modifying update
           _htVersionModifyingUpdater.Add(eTargetVersion, alarmStorageUpdater);

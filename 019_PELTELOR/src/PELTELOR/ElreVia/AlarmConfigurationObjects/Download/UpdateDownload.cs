@@ -73,13 +73,13 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Download
 
           switch (dp)
           {
-            case DownloadProgress.FileInfo:
+            case DownloadProgress.GetInfo:
               if (null != cb)
               {
                 cb.TaskProgress(Strings.ReadingFileInfo, 0);
               }
               break;
-            case DownloadProgress.InitiateDownload:
+            case DownloadProgress.Initialize:
               if (null != cb)
               {
                 cb.TaskProgress(string.Format(Strings.DownloadAlarmStorageInitialize, _stAlarmStorageFileName), 0);
@@ -92,7 +92,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Download
               }
               iBytesDownloadedLastOutput = iBytesDownloaded;
               break;
-            case DownloadProgress.Finalize:
+            case DownloadProgress.Finish:
               if (null != cb)
               {
                 cb.TaskProgress(string.Format(Strings.DownloadAlarmStorageFinish, _stAlarmStorageFileName), 0);

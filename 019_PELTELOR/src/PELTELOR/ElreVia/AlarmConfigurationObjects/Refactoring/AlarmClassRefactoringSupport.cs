@@ -59,8 +59,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Refactoring {
                         foreach(ICrossReferenceNode _node in icrc) {
                             ICrossRefCollection _singleNodeCrossRefColl = iHelper.CreateCrossRefCollection(new ICrossReferenceNode[] { _node }, icrc[_node]);
                             // decode position
-                            long key = _node.Position.CombinePosition(_node.PositionOffset);
-                            EmbeddedSubelement editorSubelement = EmbeddedSubelement.None;
+                            long key = ElreVia.Utilities.PositionHelper.CombinePosition(_node.Position, _node.PositionOffset);
+                            EmbeddedSubelement editorSubelement = EmbeddedSubelement.NoSubelement;
                             int row = 0, row2 = 0;
                             int column = 0;
                             byte offset = 0;
@@ -69,7 +69,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Refactoring {
                             // Notification and disconnect text positions also carry a column. This
                             // second decoding yields row2, which is used for those positions
                             // instead of row.
-                            if(EmbeddedSubelement.NotificationTextOrDisconnectText == editorSubelement) {
+                            if(EmbeddedSubelement.AdditionalParameterStructure == editorSubelement) {
                                 CodeGeneration.Utils.EditorPositionCalculator.DetermineEditorPosition((EditorPosition)_node.Position, out editorSubelement, out row2, out column, out offset);
                             }
 
@@ -77,7 +77,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Refactoring {
                             if(renOp != null) {
                                 ISupportsRefactoringRenameOperation obj = null;
                                 switch(editorSubelement) {
-                                    case EmbeddedSubelement.Type:
+                                    case EmbeddedSubelement.AlarmNotificationActions:
                                         IAlarmNotificationAction ana = aco.NotificationActions[row];
                                         obj = ana.Executable as ISupportsRefactoringRenameOperation;
                                         if(obj != null && !alreadyRefactored.ContainsKey(key)) {
@@ -98,7 +98,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Refactoring {
                                         }
                                         break;
 
-                                    case EmbeddedSubelement.NotificationTextOrDisconnectText:
+                                    case EmbeddedSubelement.AdditionalParameterStructure:
                                         obj = aco.NotificationActions[row2].Executable as ISupportsRefactoringRenameOperation;
                                         if(obj != null && !alreadyRefactored.ContainsKey(key)) {
                                             if(obj.Rename(renOp, _node)) {
@@ -117,7 +117,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Refactoring {
                                 bool remove = false;
                                 ISupportsRefactoringRemoveOperation obj = null;
                                 switch(editorSubelement) {
-                                    case EmbeddedSubelement.Type:
+                                    case EmbeddedSubelement.AlarmNotificationActions:
                                         IAlarmNotificationAction ana = aco.NotificationActions[row];
                                         obj = ana.Executable as ISupportsRefactoringRemoveOperation;
                                         if(obj != null && !alreadyRefactored.ContainsKey(key)) {
@@ -142,7 +142,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Refactoring {
                                         }
                                         break;
 
-                                    case EmbeddedSubelement.NotificationTextOrDisconnectText:
+                                    case EmbeddedSubelement.AdditionalParameterStructure:
                                         obj = aco.NotificationActions[row2].Executable as ISupportsRefactoringRemoveOperation;
                                         if(obj != null && !alreadyRefactored.ContainsKey(key)) {
                                             if(obj.Remove(iHelper, refactoringEvent, _singleNodeCrossRefColl, mo.ObjectGuid, _node, out remove)) {
@@ -158,7 +158,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Refactoring {
                             if((icrc[_node] is IRefactoringAddVariableOperation) || (icrc[_node] is IRefactoringReorderVariablesOperation)) {
                                 ISupportsGenericRefactoringOperation obj = null;
                                 switch(editorSubelement) {
-                                    case EmbeddedSubelement.Type:
+                                    case EmbeddedSubelement.AlarmNotificationActions:
                                         IAlarmNotificationAction ana = aco.NotificationActions[row];
                                         obj = ana.Executable as ISupportsGenericRefactoringOperation;
                                         if(obj != null && !alreadyRefactored.ContainsKey(key)) {
@@ -176,7 +176,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Refactoring {
                                         }
                                         break;
 
-                                    case EmbeddedSubelement.NotificationTextOrDisconnectText:
+                                    case EmbeddedSubelement.AdditionalParameterStructure:
                                         obj = aco.NotificationActions[row2].Executable as ISupportsGenericRefactoringOperation;
                                         if(obj != null && !alreadyRefactored.ContainsKey(key)) {
                                             if(obj.Refactor(iHelper, refactoringEvent, _singleNodeCrossRefColl, mo.ObjectGuid, _node)) {

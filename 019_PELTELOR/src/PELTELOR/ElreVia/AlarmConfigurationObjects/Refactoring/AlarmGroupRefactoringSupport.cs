@@ -52,9 +52,9 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Refactoring {
                         foreach(ICrossReferenceNode _node in icrc) {
                             ICrossRefCollection _singleNodeCrossRefColl = iHelper.CreateCrossRefCollection(new ICrossReferenceNode[] { _node }, icrc[_node]);
                             // decode position
-                            long key = _node.Position.CombinePosition(_node.PositionOffset);
+                            long key = ElreVia.Utilities.PositionHelper.CombinePosition(_node.Position, _node.PositionOffset);
                             EditorPosition epKey = (EditorPosition)_node.Position;
-                            EmbeddedSubelement editorSubelement = EmbeddedSubelement.None;
+                            EmbeddedSubelement editorSubelement = EmbeddedSubelement.NoSubelement;
                             int iRowIdentifier;
                             byte element;
                             ((IEditorPositionCalculator)CodeGeneration.Utils.EditorPositionCalculator).DetermineEditorPosition(epKey, out editorSubelement, out iRowIdentifier, out element);
@@ -67,7 +67,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Refactoring {
                                     // For renames, the None subelement denotes the group name. The
                                     // remove and generic branches instead compare the whole
                                     // position with AlarmGroupName.
-                                    case EmbeddedSubelement.None:
+                                    case EmbeddedSubelement.NoSubelement:
                                         // alarm group name
                                         obj = alarmGroup as ISupportsRefactoringRenameOperation;
                                         if(obj != null && !alreadyRefactored.ContainsKey(key)) {
@@ -76,7 +76,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Refactoring {
                                         }
                                         break;
 
-                                    case EmbeddedSubelement.ObservationReadVariable:
+                                    case EmbeddedSubelement.Alarms:
                                         int alarmRowIndex = FindRow(iRowIdentifier, alarmGroup);
                                         // -1 means no alarm has a matching ID, and the node is
                                         // skipped.
@@ -117,7 +117,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Refactoring {
                                             result = true;
                                         }
                                     }
-                                } else if(editorSubelement == EmbeddedSubelement.ObservationReadVariable) {
+                                } else if(editorSubelement == EmbeddedSubelement.Alarms) {
                                     int alarmRowIndex = FindRow(iRowIdentifier, alarmGroup);
                                     if(0 <= alarmRowIndex) {
                                         IAlarm iAlarm = alarmGroup.Alarms[alarmRowIndex];
@@ -148,7 +148,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Refactoring {
                                             result = true;
                                         }
                                     }
-                                } else if(editorSubelement == EmbeddedSubelement.ObservationReadVariable) {
+                                } else if(editorSubelement == EmbeddedSubelement.Alarms) {
                                     int alarmRowIndex = FindRow(iRowIdentifier, alarmGroup);
                                     if(0 <= alarmRowIndex) {
                                         IAlarm iAlarm = alarmGroup.Alarms[alarmRowIndex];

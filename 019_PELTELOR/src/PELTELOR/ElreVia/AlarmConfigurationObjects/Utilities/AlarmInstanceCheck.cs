@@ -45,7 +45,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Utilities
         {
             // A single CheckWarning is kept even if later templates pass, so the result reports
             // whether any template failed.
-            AlarmInstanceCheckError returnCode = AlarmInstanceCheckError.CheckSuccess;
+            AlarmInstanceCheckError returnCode = AlarmInstanceCheckError.NoError;
 
             AlarmGroupTemplateCollector col = new AlarmGroupTemplateCollector();
             // Find Application Guid to resolve Signatures
@@ -59,7 +59,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Utilities
                 if (string.IsNullOrEmpty(a.TypeForAlarmDefinition))
                 {
                     // Kein Type -> fehlerhaft
-                    returnCode = AlarmInstanceCheckError.CheckWarning;
+                    returnCode = AlarmInstanceCheckError.Warning;
                     WriteWarningMessage(string.Format(Strings.AlarmInstanceCheck_Warning_TypeIsEmpty, o.Name), o.ProjectHandle, o.ObjectGuid);
                 }
                 else
@@ -67,7 +67,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Utilities
                     // Verfuegbarkeit der Signature pruefen
                     if (col.FindSignatureForAlarmDefinitonType(a, (Guid)appGuid) == null)
                     {
-                        returnCode = AlarmInstanceCheckError.CheckWarning;
+                        returnCode = AlarmInstanceCheckError.Warning;
                         WriteWarningMessage(string.Format(Strings.AlarmInstanceCheck_Warning_TypeIsNotFound, a.TypeForAlarmDefinition, o.Name), o.ProjectHandle, o.ObjectGuid);
                     }
                 }
@@ -77,7 +77,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Utilities
 
         private void WriteWarningMessage(string msg, int projectHandle, Guid objectGuid)
         {
-            AlarmManagementMessageCategory.AddMessage(msg, projectHandle, objectGuid, EditorPosition.NONE, Severity.Warning);
+            AlarmManagementMessageCategory.AddMessage(msg, projectHandle, objectGuid, EditorPosition.Undefined, Severity.Warning);
 
         }
 
@@ -140,7 +140,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Utilities
                         // log build messages
                         _warningMessage = string.Format(Strings.AlarmInstanceCheck_Error_NotUpToDate_Compile, changedAlarmInstance, newFoundedAlarmInstance, oldAlarmInstances.Count);
                         _editorPositionMessage = 152;
-                        return AlarmInstanceCheckError.SomethingChange_onBuild;
+                        return AlarmInstanceCheckError.Error;
                     }
                     else
                     {
@@ -152,16 +152,16 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Utilities
                             AlarmManagementMessage m = new AlarmManagementMessage(_warningMessage, projectHandle, objectGuid, 152, Severity.Information);
                             APEnvironment.MessageStorage.AddMessage(AlarmManagementMessageCategory.Singleton, m);
                             // Für den Editor: Warnung zurück geben
-                            return AlarmInstanceCheckError.SomethingChange_onBuild;
+                            return AlarmInstanceCheckError.Error;
                         }
                     }
 
                     // Nothing change
-                    return AlarmInstanceCheckError.CheckSuccess;
+                    return AlarmInstanceCheckError.NoError;
                 }
             }
             // A missing configuration object or instance manager is reported as a change.
-            return AlarmInstanceCheckError.SomethingChange_onBuild;
+            return AlarmInstanceCheckError.Error;
         }
 
         #endregion IAlarmInstanceCheck Members

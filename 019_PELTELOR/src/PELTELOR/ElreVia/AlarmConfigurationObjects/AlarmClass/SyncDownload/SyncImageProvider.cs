@@ -56,7 +56,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmClass.SyncDownload
 
             if (Guid.Empty != guidDeviceObject && APEnvironment.Engine.Projects.PrimaryProject != null)
             {
-                ICollection<IMetaObjectStub> allAlarmConfigurations = AlarmCommon.CollectPrimProjectAlarmConfigs(guidDeviceObject);
+                ICollection<IMetaObjectStub> allAlarmConfigurations = new List<IMetaObjectStub>(AlarmCommon.CollectPrimProjectAlarmConfigs(guidDeviceObject));
                 foreach (IMetaObjectStub aAlarmConfiguration in allAlarmConfigurations)
                 {
                     // Throws if the object is not an AlarmConfigurationObject.

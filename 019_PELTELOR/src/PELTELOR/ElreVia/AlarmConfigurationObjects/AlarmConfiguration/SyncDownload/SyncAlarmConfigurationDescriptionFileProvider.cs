@@ -44,7 +44,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmConfiguration.SyncDown
 
             if (Guid.Empty != guidDeviceObject && APEnvironment.Engine.Projects.PrimaryProject != null)
             {
-                ICollection<IMetaObjectStub> allAlarmConfigurations = AlarmCommon.CollectPrimProjectAlarmConfigs(guidDeviceObject);
+                ICollection<IMetaObjectStub> allAlarmConfigurations = new List<IMetaObjectStub>(AlarmCommon.CollectPrimProjectAlarmConfigs(guidDeviceObject));
                 foreach (IMetaObjectStub aAlarmConfiguration in allAlarmConfigurations)
                 {
                     // The file is named after the parent object, not the alarm configuration. For

@@ -66,7 +66,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmGroup.SyncDownload
     }
     public SyncOnlineFileTiming Timing
     {
-      get { return SyncOnlineFileTiming.stage_Normal; }
+      get { return SyncOnlineFileTiming.RightAfterApplicationDownloaded; }
     }
     /// <summary>
     /// Gives the provider the TextListFile, which generates the content.

@@ -83,7 +83,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmStorage.SyncDownload
 
         public SyncOnlineFileTiming Timing
         {
-            get { return SyncOnlineFileTiming.synCompletion; }
+            get { return SyncOnlineFileTiming.End; }
         }
 
         /// <summary>
