@@ -5,6 +5,7 @@ using PELTELOR.ElreVia.LibManObject;
 using System.Collections.Generic;
 using AC = PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {

@@ -7,6 +7,7 @@ using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.OptionStorage;
 using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Core;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {

@@ -10,6 +10,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.UndoHistory;
 using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmConfiguration.SyncDownload
 {
