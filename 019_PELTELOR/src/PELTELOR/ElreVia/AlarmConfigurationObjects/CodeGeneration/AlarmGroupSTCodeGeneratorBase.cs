@@ -11,7 +11,6 @@ using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.Utilities;
-using Version = PELTELOR.ElreVia.AlarmConfigurationObjects.Version;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 {
@@ -572,7 +571,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
             {
                 StringBuilder sbImplementation = new StringBuilder();
                 sbImplementation.AppendLine(_alarmGroupObject.MessageGuidPragma);
-                sbImplementation.AppendLine(Utils.GetErrorPositionPragma(Version.AlarmPositions.ErrorPositionInternalIDMethod));
+                sbImplementation.AppendLine(Utils.GetErrorPositionPragma(EditorPosition.AlarmGroupInternalIDNotUnique));
                 sbImplementation.AppendFormat("{0} := {1};", METHOD_GET_INTERNAL_ID, _alarmGroupObject.InternalID);
 
                 return sbImplementation.ToString();
