@@ -3,7 +3,8 @@
 // events after a compile and around clearing, the late compile context, the flat signature list of a pre-compile
 // context, the compiler version's changing event, a sequence statement without position, storing an object
 // without naming its editor, the language model's body element names, compile attributes and flags of generated
-// code, and a placeholder for the grammar namespace named only in a using line. Called members only.
+// code, image pool lookups, a missing external file, and a placeholder for the grammar namespace named only in a
+// using line. Called members only.
 using System;
 using System.Collections.Generic;
 
@@ -107,3 +108,30 @@ namespace PELTELOR.ElreVia.Core.Objects
 }
 
 namespace PELTELOR.ElreVia.Parsing.Grammar { public static class AlarmObjectsNamespaceDoc { } }
+
+namespace PELTELOR.ElreVia.ImagePool
+{
+   public partial interface IImagePoolObject
+   {
+      /// <summary>The item with the id, or null.</summary>
+      IImagePoolItem GetImagePoolItemFromID(string stId);
+   }
+
+   /// <summary>An image pool of the project's global part (POUs view), not below an application.</summary>
+   [PELTELOR.ElreVia.Core.Components.ReleasedInterface]
+   public interface IGlobalImagePoolObject : IImagePoolObject
+   {
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.External
+{
+   /// <summary>The file an external file reference names is not there.</summary>
+   public class FileReferenceNotFoundException : Exception
+   {
+      public FileReferenceNotFoundException(string stMessage)
+         : base(stMessage)
+      {
+      }
+   }
+}

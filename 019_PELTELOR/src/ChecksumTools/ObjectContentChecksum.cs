@@ -4,6 +4,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Compression.Checksums;
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.Core;
 
 namespace ChecksumTools {
     /// <summary>

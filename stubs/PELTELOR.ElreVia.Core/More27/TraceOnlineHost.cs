@@ -194,7 +194,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the code generators (268, 264): an external signature and a called function.
       External = EXTERN_DEFINITION, IsFunctionCall = Function,
       // Read by the browser commands (434): the selected variable's type is an interface.
-      MemberIsInterface = IsInterface
+      MemberIsInterface = IsInterface,
+      // Read by the alarm configuration's code generators (019): generated POUs without symbols, at top level, and
+      // not updated as active objects.
+      NO_SYMBOLS = 7600, TOPLEVEL = 7601, NO_ACTIVEOBJECT_UPDATES = 7602
    }
 
    public partial interface IVariable

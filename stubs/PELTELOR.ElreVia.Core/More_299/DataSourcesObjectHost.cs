@@ -31,7 +31,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       /// <summary>Only in the compiler's message category.</summary>
       ShowCompilerOnly,
       /// <summary>Always, whatever the category (the unit conversion object, 659).</summary>
-      AlwaysShow
+      AlwaysShow,
+      /// <summary>Also in the source view (the alarm configuration's instance check, 019).</summary>
+      ShowInSourceView = 7600
    }
 
    [ReleasedInterface]

@@ -444,7 +444,9 @@ namespace PELTELOR.ElreVia.Core.Online
       Beginning = BeforeApplicationDownload,
       End = RightAfterApplicationDownloaded,
       AfterApplicationDownload = RightAfterApplicationDownloaded,
-      PreDownload = BeforeReplaceAfterStopApplicaton
+      PreDownload = BeforeReplaceAfterStopApplicaton,
+      // The alarm configuration's files (019): images before a connection is made, its description before login.
+      BeforeConnect = 7600, BeforeLogin = 7601
    }
 
    /// <summary>What a device tells about itself when a connection to it is made.</summary>

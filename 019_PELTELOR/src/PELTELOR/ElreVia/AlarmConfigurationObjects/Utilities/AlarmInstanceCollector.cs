@@ -9,6 +9,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Utilities
 {

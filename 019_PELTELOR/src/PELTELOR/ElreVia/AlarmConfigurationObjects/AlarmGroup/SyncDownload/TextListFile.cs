@@ -3,6 +3,7 @@ using System.IO;
 
 using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.Utilities;
+using PELTELOR.Core;
 
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmGroup.SyncDownload
