@@ -85,7 +85,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration {
         internal IEnumerable<IMetaObject> FindAllLicensingPOUsRelevantObjects() {
 
             // get actual pre-compile context of current application - might be NOT up-to-date when KeepupToDate order is already dead
-            ILibraryTable2 libTable = (ILibraryTable2)((IPreCompileContext9)((ILanguageModelManager21)APEnvironment.LanguageModelMgr).GetPrecompileContext(_appGuid))?.LibraryTable;
+            ILibraryTable4 libTable = (ILibraryTable4)((IPreCompileContext9)((ILanguageModelManager21)APEnvironment.LanguageModelMgr).GetPrecompileContext(_appGuid))?.LibraryTable;
             // The method is lazy, so this rescheduling only happens once the result is enumerated.
             // In that case it yields nothing.
             if(libTable == null) { // e.g. when the lm is deleted

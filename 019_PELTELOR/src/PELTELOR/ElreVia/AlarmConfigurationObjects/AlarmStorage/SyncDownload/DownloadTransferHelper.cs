@@ -75,7 +75,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmStorage.SyncDownload
                     int projHandle = proj.Handle;
                     if (APEnvironment.ObjectMgr.ExistsObject(projHandle, guidDeviceObject))
                     {
-                        IObjectToRead io = APEnvironment.ObjectMgr.GetObjectToRead(projHandle, guidDeviceObject);
+                        PELTELOR.ElreVia.Core.Objects.IMetaObject io = APEnvironment.ObjectMgr.GetObjectToRead(projHandle, guidDeviceObject);
                         IDeviceObject deviceObject = io.Object as IDeviceObject;
                         if (deviceObject != null)
                         {

@@ -249,11 +249,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmStorage.SyncDownload
                     var alarmStorageObjects = APEnvironment.ObjectMgrUtilities.GetAllObjects(projHandle, typeof(IAlarmStorageObject), alarmConfigObjects[0].ObjectGuid);
                     // Only a single storage that is a database file runtime storage has a
                     // subdirectory; any other case returns null.
-                    if (alarmStorageObjects.Count == 1 && alarmStorageObjects[0] is IDatabaseFileRuntimeStorage)
+                    if (alarmStorageObjects.Count == 1 && alarmStorageObjects[0] is IDatabaseFileAlarmStorageObject)
                     {
                         // the default is <empty> meaning: in plc_prj directory
                         stResult = string.Empty;
-                        IDatabaseFileRuntimeStorage databaseFileRS = (IDatabaseFileRuntimeStorage)alarmStorageObjects[0];
+                        IDatabaseFileAlarmStorageObject databaseFileRS = (IDatabaseFileAlarmStorageObject)alarmStorageObjects[0];
                         if (!string.IsNullOrEmpty(databaseFileRS.SubDirectory))
                         {
                             stResult = databaseFileRS.SubDirectory; 
