@@ -229,7 +229,9 @@ namespace PELTELOR.ElreVia.Core.Online {
     // Read by the breakpoints (022).
     Resetting = 2400,
     // Read by the browser commands (434): no state, and halted in the debugger
-    None = none, Debugging = halt_on_bp
+    None = none, Debugging = halt_on_bp,
+    // The names the safety online part (641) reads.
+    APPLICATIONSTATE_UNDEFINED = unknown, NONE = none, Run = run, Invalid = 7400
   }
 
   /// <summary>
@@ -628,6 +630,8 @@ namespace PELTELOR.ElreVia.Core.Online {
     CompressingSource = 1301,
     DownloadingSource = 1302,
     UnpackingDestination = 1303,
+    // The stages of a download to the safety device (641).
+    Initializing = Initialize, Loading = Download, Transferring = Download, Finishing = Finish, Preparation = 7400, File = 7401,
   }
 
   /// <summary>

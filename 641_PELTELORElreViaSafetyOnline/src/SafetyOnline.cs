@@ -118,7 +118,9 @@ namespace PELTELOR.ElreVia.SafetyOnline.SK1
     WRITE_CREATE,
     WRITE_APPEND,
     GET_FILESIZE,
-    DELETE
+    DELETE,
+    // The return code of a read whose chunk is the file's last one.
+    READ_EOF
   }
 
   [ConditionalActivateMessages("AP.Safety")]

@@ -41,6 +41,11 @@ namespace PELTELOR.ElreVia.Compression.Zip
          _zip.IsStreamOwner = true;
       }
 
+      /// <summary>The zip archive of that file.</summary>
+      public ZipFile(string fileName) : this(File.OpenRead(fileName))
+      {
+      }
+
       /// <summary>The entry of that name, or null where the archive has none.</summary>
       public ZipEntry GetEntry(string name)
       {

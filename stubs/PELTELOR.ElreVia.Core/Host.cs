@@ -133,7 +133,9 @@ namespace PELTELOR.ElreVia.Core.Messages
       // The names the safety checker (637) reports under: the same severities.
       FATAL = FatalError, Fatal = FatalError, ERROR = Error, WARNING = Warning,
       // The plain debug message of the safety online part (641).
-      Mesg = Text
+      Mesg = Text,
+      // The severity of the safety device's application messages (641).
+      Application = 7400
    }
 }
 

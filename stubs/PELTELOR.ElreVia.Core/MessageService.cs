@@ -25,7 +25,9 @@ namespace PELTELOR.ElreVia.Core
       // The names the online manager (481) reads.
       YESNO = YesNo,
       // The name the security manager (644) reads.
-      YES_NO = YesNo
+      YES_NO = YesNo,
+      // The names the safety online part (641) reads.
+      OK_CANCEL = OKCancel, YES_NO_CANCEL = YesNoCancel, RETRY_CANCEL = RetryCancel, ABORT_IGNORE = AbortRetryIgnore
    }
 
    public enum PromptResult

@@ -15,15 +15,6 @@ namespace PELTELOR.ElreVia.Safety
       /// <summary>The network and its stack position of a flow variable at an offset of an instance.</summary>
       void GetNetworkAndStackPosition(long lOffset, string stInstance, out int iNetworkIx, out int iStackPosition);
 
-      /// <summary>The binary path of a symbolic path in the application's code.</summary>
-      int[] GetBinaryInstancePath(string stSymbolicPath);
-
-      /// <summary>The code parts of the application as they are downloaded, by their index.</summary>
-      System.Collections.Generic.Dictionary<int, byte[]> GetDownloadInfo();
-
-      /// <summary>Takes the values of a monitoring cycle.</summary>
-      void UpdateMonitoredValues(ulong ulCurrentCycle);
-
       /// <summary>Takes the values of a flow control cycle.</summary>
       void UpdateFlowValues();
 

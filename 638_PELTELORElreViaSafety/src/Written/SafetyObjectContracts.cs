@@ -51,6 +51,15 @@ namespace PELTELOR.ElreVia.Safety
    {
       /// <summary>The parameters the application's code is checked with (the checker's NVL checks read them).</summary>
       ICheckerParams CheckerParams { get; }
+
+      /// <summary>The binary path of a symbolic path in the application's code.</summary>
+      int[] GetBinaryInstancePath(string stSymbolicPath);
+
+      /// <summary>The code parts of the application as they are downloaded, by their index.</summary>
+      System.Collections.Generic.Dictionary<int, byte[]> GetDownloadInfo();
+
+      /// <summary>Takes the values of a monitoring cycle.</summary>
+      void UpdateMonitoredValues(ulong ulCurrentCycle);
    }
 
    /// <summary>One line of a safety declaration table.</summary>

@@ -661,7 +661,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineApplication {
                     svc.StatusRequest();
                     svc.SyncExecute(out srReply, out error);
                 }
-                bool result = SosSrtsStateHandler.ParseApplicationStatusReply(srReply, out devstate, out appstate, out bExecutingLockingApp, out bDebugMode, out bIsTeleMode, out bIsbDebugBootApplication,
+                SosSrtsStateHandler.ParseApplicationStatusReply(srReply, out devstate, out appstate, out bExecutingLockingApp, out bDebugMode, out bIsTeleMode, out bIsbDebugBootApplication,
                                                     out stInfoMode, out uiDevLogHandle, out uiAppLogHandle);
 
 

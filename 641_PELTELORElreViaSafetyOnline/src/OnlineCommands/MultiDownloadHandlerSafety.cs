@@ -89,7 +89,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
         public bool PrepareAndCheck(IProgressCallback callback, Guid guidApplication, out bool bAborted, out MultipleDownloadResultState state, out string errorMessage)
         {
             bAborted = false;
-            state = MultipleDownloadResultState.Nichts;
+            state = MultipleDownloadResultState.NotChanged;
             errorMessage = null;
             // False means the guid is not a safety application known to this handler, and the out
             // values stay at their neutral defaults.
@@ -128,7 +128,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                 // DoDownload later just report the stored state.
                 if (multiDLAppInfos.ErrorMessage != null)
                 {
-                    multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                    multiDLAppInfos.State = MultipleDownloadResultState.Error;
                     multiDLAppInfos.Aborted = true;
                 }
                 // The out values are always taken from the stored per-application state, so
@@ -155,7 +155,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
         public bool TestConnection(IProgressCallback callback, System.Guid guidApplication, out bool bAborted, out MultipleDownloadResultState state, out string errorMessage)
         {
             bAborted = false;
-            state = MultipleDownloadResultState.Nichts;
+            state = MultipleDownloadResultState.NotChanged;
             errorMessage = null;
 
             // Only the apps registered in Initialize are handled; for others the call has no
@@ -174,7 +174,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                 if (multiDLAppInfos.OnlineApp == null || multiDLAppInfos.OnlineDevice == null)
                 {
                     multiDLAppInfos.ErrorMessage = Strings.ErrorMultiDLNoValidSafetyApplicationObject;
-                    multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                    multiDLAppInfos.State = MultipleDownloadResultState.Error;
                     multiDLAppInfos.Aborted = true;
                     return true;
                 }
@@ -193,7 +193,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
             catch (Exception e)
             {
                 multiDLAppInfos.Aborted = true;
-                multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                multiDLAppInfos.State = MultipleDownloadResultState.Error;
                 // An error message already set by one of the steps is kept, and the exception text
                 // is added after it.
                 if (multiDLAppInfos.ErrorMessage == null)
@@ -261,7 +261,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                 if (multiDLAppInfos.OnlineDevice.IsConnected == false)
                 {
                     multiDLAppInfos.ErrorMessage = Strings.ErrorConnectionConfirmationCancelledByUserOrInvalid;
-                    multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                    multiDLAppInfos.State = MultipleDownloadResultState.Error;
                     multiDLAppInfos.Aborted = true;
                     return false;
                 }
@@ -273,14 +273,14 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                 if (multiDLAppInfos.OnlineDevice.State.ConfirmedConnection == false)
                 {
                     multiDLAppInfos.ErrorMessage = Strings.ErrorConnectionConfirmationCancelledByUserOrInvalid;
-                    multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                    multiDLAppInfos.State = MultipleDownloadResultState.Error;
                     multiDLAppInfos.Aborted = true;
                     return false;
                 }
             }
             catch (CancelledByUserException)
             {
-                multiDLAppInfos.State = MultipleDownloadResultState.Abgebrochen;
+                multiDLAppInfos.State = MultipleDownloadResultState.CancelledByUser;
                 multiDLAppInfos.Aborted = true;
                 return false;
             }
@@ -296,7 +296,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                 {
                     multiDLAppInfos.ErrorMessage += " (" + exc.Message + ")";
                 }
-                multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                multiDLAppInfos.State = MultipleDownloadResultState.Error;
                 multiDLAppInfos.Aborted = true;
                 return false;
             }
@@ -320,7 +320,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                 if (multiDLAppInfos.OnlineApp.BeforeLogin(multiDLAppInfos.SharedConnectOwner, out dictAppCode, out stringError) == false)
                 {
                     multiDLAppInfos.ErrorMessage = stringError;
-                    multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                    multiDLAppInfos.State = MultipleDownloadResultState.Error;
                     multiDLAppInfos.Aborted = true;
                     return false;
                 }
@@ -335,7 +335,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                 {
                     multiDLAppInfos.ErrorMessage += " (" + exc.Message + ")";
                 }
-                multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                multiDLAppInfos.State = MultipleDownloadResultState.Error;
                 multiDLAppInfos.Aborted = true;
                 return false;
             }
@@ -359,12 +359,12 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                     // failure carries the error text.
                     if (bCancell == true)
                     {
-                        multiDLAppInfos.State = MultipleDownloadResultState.Abgebrochen;
+                        multiDLAppInfos.State = MultipleDownloadResultState.CancelledByUser;
                     }
                     else // error
                     {
                         multiDLAppInfos.ErrorMessage = stringError;
-                        multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                        multiDLAppInfos.State = MultipleDownloadResultState.Error;
                     }
                     multiDLAppInfos.Aborted = true;
                     return false;
@@ -374,7 +374,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                     // Declining edit mode is not an error: the state stays Nichts, so
                     // PostProcessing later skips the restart for this application.
                     SosApplicationLogin.EndApplicationLogin(multiDLAppInfos.OnlineDevice.DeviceObjectGuid);
-                    multiDLAppInfos.State = MultipleDownloadResultState.Nichts;
+                    multiDLAppInfos.State = MultipleDownloadResultState.NotChanged;
                     multiDLAppInfos.Aborted = true;
                     return false;
                 }
@@ -382,7 +382,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                 {
                     SosApplicationLogin.EndApplicationLogin(multiDLAppInfos.OnlineDevice.DeviceObjectGuid);
                     multiDLAppInfos.ErrorMessage = Strings.ErrorMultiDLAppLoginConfirmationTempLoad;
-                    multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                    multiDLAppInfos.State = MultipleDownloadResultState.Error;
                     multiDLAppInfos.Aborted = true;
                     return false;
                 }
@@ -398,7 +398,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                 {
                     multiDLAppInfos.ErrorMessage += " (" + exc.Message + ")";
                 }
-                multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                multiDLAppInfos.State = MultipleDownloadResultState.Error;
                 multiDLAppInfos.Aborted = true;
                 return false;
             }
@@ -429,7 +429,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                 if (multiDLAppInfos.OnlineDevice == null || !multiDLAppInfos.OnlineDevice.IsConnected)
                 {
                     multiDLAppInfos.ErrorMessage = Strings.ErrorConnectionPathOrConnectionConfirmationFailed;
-                    multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                    multiDLAppInfos.State = MultipleDownloadResultState.Error;
                     multiDLAppInfos.Aborted = true;
                     return false;
                 }
@@ -450,7 +450,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
             }
             catch (CancelledByUserException)
             {
-                multiDLAppInfos.State = MultipleDownloadResultState.Abgebrochen;
+                multiDLAppInfos.State = MultipleDownloadResultState.CancelledByUser;
                 multiDLAppInfos.Aborted = true;
                 return false;
             }
@@ -465,7 +465,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                 // attempt asks for it again.
                 if (exc is SrtsAuthenticationFailedException)
                     multiDLAppInfos.OnlineDevice.ResetAuthentication();
-                multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                multiDLAppInfos.State = MultipleDownloadResultState.Error;
                 multiDLAppInfos.Aborted = true;
                 return false;
             }
@@ -499,12 +499,12 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                     multiDLAppInfos.CreateBA = null;
                     if (bCreateDownload == true)
                     {
-                        multiDLAppInfos.State = MultipleDownloadResultState.Abgebrochen;
+                        multiDLAppInfos.State = MultipleDownloadResultState.CancelledByUser;
                     }
                     else
                     {
                         multiDLAppInfos.ErrorMessage = ResourcesSK1.FeedbackErrOnlineOperationAborted;
-                        multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                        multiDLAppInfos.State = MultipleDownloadResultState.Error;
                     }
                     multiDLAppInfos.Aborted = true;
                     return false;
@@ -517,7 +517,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                 {
                     multiDLAppInfos.ErrorMessage += " (" + exc.Message + ")";
                 }
-                multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                multiDLAppInfos.State = MultipleDownloadResultState.Error;
                 multiDLAppInfos.Aborted = true;
                 return false;
             }
@@ -540,7 +540,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
         public bool DoDownload(IProgressCallback callback, Guid guidApplication, out bool bAborted, out MultipleDownloadResultState state, out string errorMessage)
         {
             bAborted = false;
-            state = MultipleDownloadResultState.Nichts;
+            state = MultipleDownloadResultState.NotChanged;
             errorMessage = null;
 
             if (_safetyApps.ContainsKey(guidApplication) == false)
@@ -562,13 +562,13 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                 if (multiDLAppInfos.OnlineDevice.IsConnected == false)
                 {
                     multiDLAppInfos.ErrorMessage = Strings.ErrorConnectionPathOrConnectionConfirmationFailed;
-                    multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                    multiDLAppInfos.State = MultipleDownloadResultState.Error;
                     multiDLAppInfos.Aborted = true;
                     return true;
                 }
                 if (multiDLAppInfos.OnlineApp == null)
                 {
-                    multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                    multiDLAppInfos.State = MultipleDownloadResultState.Error;
                     multiDLAppInfos.ErrorMessage = "Unexpected error, online application not defind";
                     multiDLAppInfos.Aborted = true;
                     return true;
@@ -579,12 +579,12 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
 
                 if (ExecuteLoginDownloadCreateBA(multiDLAppInfos) == true)
                 {
-                    multiDLAppInfos.State = MultipleDownloadResultState.Erfolgreich;
+                    multiDLAppInfos.State = MultipleDownloadResultState.Downloaded;
                 }
             }
             catch (Exception exc)
             {
-                multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                multiDLAppInfos.State = MultipleDownloadResultState.Error;
                 multiDLAppInfos.ErrorMessage = ResourcesSK1.FeedbackErrOnlineOperationAborted;
                 if (exc.Message != null && exc.Message != multiDLAppInfos.ErrorMessage)
                 {
@@ -608,9 +608,9 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
 
                     // An error that is already stored is kept; a logout failure only replaces a
                     // result that was not yet an error.
-                    if (multiDLAppInfos.State != MultipleDownloadResultState.Fehler)
+                    if (multiDLAppInfos.State != MultipleDownloadResultState.Error)
                     {
-                        multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                        multiDLAppInfos.State = MultipleDownloadResultState.Error;
                         multiDLAppInfos.ErrorMessage = ResourcesSK1.FeedbackErrOnlineOperationAborted;
                         if (exc.Message != null && exc.Message != multiDLAppInfos.ErrorMessage)
                         {
@@ -642,7 +642,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                 {
                     multiDLAppInfos.ErrorMessage = strResult;
                     multiDLAppInfos.Aborted = true;
-                    multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                    multiDLAppInfos.State = MultipleDownloadResultState.Error;
                     return false;
                 }
             }
@@ -660,7 +660,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                 {
                     multiDLAppInfos.ErrorMessage = ResourcesSK1.DialogFeedbackLoadAppError;
                     multiDLAppInfos.Aborted = true;
-                    multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                    multiDLAppInfos.State = MultipleDownloadResultState.Error;
                     return false;
                 }
                 // The boot application is created only after the download has succeeded and the
@@ -672,7 +672,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                 bool bError = multiDLAppInfos.CreateBA.ErrorCreateBA;
                 if (bError == true)
                 {
-                    multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                    multiDLAppInfos.State = MultipleDownloadResultState.Error;
                     multiDLAppInfos.ErrorMessage = ResourcesSK1.DialogFeedbackLoadBootAppError;
                     multiDLAppInfos.Aborted = true;
                     return false;
@@ -680,7 +680,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
             }
             catch (Exception exc)
             {
-                multiDLAppInfos.State = MultipleDownloadResultState.Fehler;
+                multiDLAppInfos.State = MultipleDownloadResultState.Error;
                 multiDLAppInfos.ErrorMessage = ResourcesSK1.FeedbackErrOnlineOperationAborted;
                 if (exc.Message != null && exc.Message != multiDLAppInfos.ErrorMessage)
                 {
@@ -733,7 +733,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                 }
 
                 // 6. restart bootapp (must be after EndCreateBootapplication and SosApplicationLogin.EndApplicationLogin)
-                if (multiAppInfos.State == MultipleDownloadResultState.Abgebrochen || multiAppInfos.State == MultipleDownloadResultState.Nichts)
+                if (multiAppInfos.State == MultipleDownloadResultState.CancelledByUser || multiAppInfos.State == MultipleDownloadResultState.NotChanged)
                 {
                     // nothing to do: between Login and Sos_EndApplication (calls of StopApplication & StartApplication)
                     // device state changes to maintainence
@@ -741,7 +741,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                 }
                 // A failure before the download started left the device unchanged, so no restart
                 // is needed.
-                if ((multiAppInfos.State == MultipleDownloadResultState.Fehler) && multiAppInfos.StartDownload == false)
+                if ((multiAppInfos.State == MultipleDownloadResultState.Error) && multiAppInfos.StartDownload == false)
                 {
                     continue;
                 }
@@ -754,7 +754,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                     multiAppInfos.OnlineDevice.EnsureExitedApplication(true);
                     // The boot application is restarted only after a successful download and only
                     // when "start-all-apps" was passed to Initialize.
-                    if (multiAppInfos.State == MultipleDownloadResultState.Erfolgreich && multiAppInfos.RestartBADepedingOnArgs == true)
+                    if (multiAppInfos.State == MultipleDownloadResultState.Downloaded && multiAppInfos.RestartBADepedingOnArgs == true)
                     {
                         multiAppInfos.OnlineDevice.RestartBootApp(false);
                     }
@@ -767,7 +767,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                     {
                         multiAppInfos.ErrorMessage = exc.Message;
                         multiAppInfos.Aborted = true;
-                        multiAppInfos.State = MultipleDownloadResultState.Fehler;
+                        multiAppInfos.State = MultipleDownloadResultState.Error;
                     }
                 }
                 finally
@@ -802,7 +802,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
 
             this.ErrorMessage = null;
             this.Aborted = false;
-            this.State = MultipleDownloadResultState.Nichts;
+            this.State = MultipleDownloadResultState.NotChanged;
             this.LoginConfirmation = false;
             this.CreateBootAppConfirmation = false;
             this.StartDownload = false;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Xml;
 using System.Text.RegularExpressions;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.SafetyOnline.SK1;
 

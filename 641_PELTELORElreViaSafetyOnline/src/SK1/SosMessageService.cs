@@ -12,6 +12,14 @@ namespace PELTELOR.ElreVia.SafetyOnline.SK1
   static public class SosMessageService
   {
     /// <summary>
+    /// Shows an error message that the user confirms with OK.
+    /// </summary>
+    static public void ShowMessage(string stNodeName, string stMessage, string stMessageKey)
+    {
+      ShowMessage(stNodeName, stMessage, stMessageKey, Severity.Error, PromptChoice.OK, true);
+    }
+
+    /// <summary>
     /// See ISafetyOnlineController.ShowMessage
     /// </summary>
     /// <param name="stNodeName"></param>

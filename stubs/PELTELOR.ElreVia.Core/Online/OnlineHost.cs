@@ -311,14 +311,19 @@ namespace PELTELOR.ElreVia.Core.Online
       EXCEPTION = 0x1000,
       RETAIN_MISMATCH = 0x2000,
       // The states the breakpoints (022) read (flags, so bits of their own rather than the 2400 range).
-      Unknown = None, Reset = RESET, Running = 0x1000000, SimulationActive = 0x2000000
+      Unknown = None, Reset = RESET, Running = 0x1000000, SimulationActive = 0x2000000,
+      // The states the safety online part (641) converts its device's states to, and its flag of a running boot application.
+      OPERATINGSTATE_UNDEFINED = None, Operational = 7400, NoMode = 7401, SystemFailure = 7402, NOT_CONNECTED = 7403,
+      LockedByBootApplication = 0x4000000
    }
 
    public enum ResetOption {
       // The resets the online manager (481) sends.
       Warm,
       Cold,
-      Origin
+      Origin,
+      // The name the safety online part (641) reads.
+      COLD = Cold
    }
 
    [Flags] public enum ResetOriginConfigurations { UnloadAndEndAllApps = 0x1, ResetGlobalDataOfApps = 0x2,
@@ -354,7 +359,10 @@ namespace PELTELOR.ElreVia.Core.Online
       TimeFormatMilliseconds1970,
       TimeFormatSeconds31,
       TimeFormat31,
-      TimeFormat63
+      TimeFormat63,
+      // The logger time stamp formats the safety online part (641) reads.
+      LocalTime = 7400,
+      ReferenceTime = 7401
    }
 
    [Flags] public enum AdditionalDirInfo { AdditionalDirInfoIsAccessible = 0x1, AdditionalDirInfoIsImplicit = 0x2 }
@@ -428,7 +436,10 @@ namespace PELTELOR.ElreVia.Core.Online
       // Read by the safety online part (641): a faulty expression, and one that has no value yet after a login.
       Faulty = Bad, NoInformations = NotMonitoredYet,
       // Read by the browser commands (434): a reference whose value is read as it is
-      NormalData = Good
+      NormalData = Good,
+      // Read by the safety online part (641).
+      Unknown = 7400, ReadWrite = 7401, Warning = 7402, DEVICENOTCAPABLE = 7403, NetworkError = NotConnected, REQUESTED = Pending,
+      VALID = Good, ILLEGALEXPR = Invalid
    }
 
    public enum UploadProgress { GetInfo, Initialize, Upload, Finish,
@@ -437,7 +448,9 @@ namespace PELTELOR.ElreVia.Core.Online
       // The stages the Essential plug-in (618) reports.
       Connect = 1200, CopyUserDataToBuffer = 1201, CopyControllerDataToPlc = 1202,
       // The stage the EtherCAT plug-in's FoE command (619) shows while the controller answers.
-      WaitForRemoteResult = 1304 }
+      WaitForRemoteResult = 1304,
+      // The stages of a file upload from the safety device (641).
+      Initializing = Initialize, Loading = Upload, Finishing = Finish, Uninitialized = 7400, Filesize = 7401, File = 7402 }
 
    public enum SyncOnlineFileTiming { Unknown, RightAfterApplicationDownloaded, BeforeReplaceAfterStopApplicaton, BeforeApplicationDownload, OnDemand,
       // The names the online manager (481) reads.
@@ -533,7 +546,7 @@ namespace PELTELOR.ElreVia.Core.Online
 
    public partial interface ITaggedServiceWriter { }
 
-   public interface ICustomServiceWriter { }
+   public interface ICustomServiceWriter : IServiceWriter, IDataNodeWriter { }
 
    public interface IDataTable { }
 

@@ -56,7 +56,7 @@ namespace PELTELOR.ElreVia.Safety
         /// </summary>
         /// <param name="originalCmdGuid"></param>
         /// <returns></returns>
-        internal static string GetOriginalCommandOnlineHelpUrl(Guid originalCmdGuid)
+        public static string GetOriginalCommandOnlineHelpUrl(Guid originalCmdGuid)
         {
             // Lookup order: a topic the command reports itself, then a topic attribute on its
             // class, then the default topic of its assembly, else an empty string.

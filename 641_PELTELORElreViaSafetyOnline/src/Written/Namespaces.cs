@@ -1,0 +1,30 @@
+// Namespaces that the safety online files name only in using lines and no part declares: empty placeholders so the
+// namespaces exist.
+namespace PELTELOR.ElreVia.AssemblyVersions { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.Core.Application.Collections { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.CompilerUtilities { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.Core.DataObjects { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.DeviceObjectAppObj { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.Dialogs { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.DocumentEditor { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.Core.Editors { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.SafetyUtilities.Environment { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.ObjectsWin.FindAndReplace { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.SafetyUtilities.Forms { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.IECPropEditor { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.Core.IecVisitors { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.Core.IntegratedHelp { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.Core.Languages { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.Core.LibraryManagement { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.LowLevelModElProg { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.OnlineHelpers { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.Core.Outline { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.SafetyCodeGeneration { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.Core.ServiceManager { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.Utilities.SourceDocument { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.Core.UIUtilities { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.UserAdministrationControl { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.SafetyUtilities.UserIface { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.Core.Variables { internal static class NamespacePlaceholder { } }
+namespace PELTELOR.ElreVia.Core.LanguageModel3 { internal static class NamespacePlaceholder { } }
+namespace ElreviaMessageService { internal static class NamespacePlaceholder { } }
