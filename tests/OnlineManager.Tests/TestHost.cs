@@ -40,8 +40,14 @@ namespace OnlineManager.Tests
    }
 
    [SystemInterface("PELTELOR.ElreVia.DeviceObject.IDeviceManager")]
-   public class TestDeviceManager : IDeviceManager
+   public class TestDeviceManager : IDeviceManager6
    {
+      public event DeviceAddressChangingEventHandler DeviceAddressChanging { add { } remove { } }
+      public ICreateDeviceDialog GetCreateDeviceDialog(IMetaObject target, IDeviceCatalogueFilter customFilter) => default;
+      public void ChangeActiveChildConnector(int projectHandle, Guid deviceGuid, int connectorID) { }
+      public bool CheckIOChannelIsUpdated(int nProjectHandle, Guid appGuid, string stChannelVariable) => default;
+      public bool IsPLCOpenXMLImport => default;
+      public event DeviceShowExeptionHandler DeviceShowException { add { } remove { } }
       public event DeviceCancelEventHandler DeviceUpdating;
       public event DeviceEventHandler DeviceUpdated;
       public event DeviceCancelEventHandler DevicePlugging;
@@ -117,11 +123,11 @@ namespace OnlineManager.Tests
    public class TestEngine : IEngine8, IEngine9
    {
       public event EngineStateHandler UIReady;
-      public IFrame Frame => default;
+      public IFrame Frame { get; } = Mock.Of<IFrame>();
       public IMessageService MessageService => default;
       public IResourceManager ResourceManager => default;
       public event ExitingEventHandler Exiting;
-      public IOEMCustomization OEMCustomization => default;
+      public IOEMCustomization OEMCustomization { get; } = Mock.Of<IOEMCustomization>();
       // The gateway hands its answers to the primary thread; here they run on the thread that has them.
       public object InvokeInPrimaryThread(Delegate dlgt, object[] args, bool bAsync) => dlgt.DynamicInvoke(args);
       public void SetMessageService(IMessageService messageService) { }
