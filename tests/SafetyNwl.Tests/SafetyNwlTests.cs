@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
+using Moq;
+using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Safety.NWLObject;
 using Xunit;
@@ -11,6 +14,7 @@ namespace SafetyNwl.Tests
       private static readonly Guid GeneralNWLCheckerTypeGuid = new Guid("{7B37A43D-95E4-4B29-B708-1D6F7C9FD4AB}");
       private static readonly Guid NetworkTypeGuid = new Guid("{1049FE60-A863-49e9-BDB7-E395AF8B21EB}");
       private static readonly Guid BoxTreeOperandTypeGuid = new Guid("{C40C8C53-D061-4611-B830-313A150F6368}");
+      private static readonly Guid SafetyNWLImplementationObjectTypeGuid = new Guid("{CF2CFCE8-D0F1-4ec1-8159-87ED6EC03282}");
 
       /// <summary>The plug-ins (the safety implementation, the parts it references) sit beside the tests.</summary>
       static SafetyNwlTests()
@@ -61,6 +65,54 @@ namespace SafetyNwl.Tests
          INetwork4 network = Network(1, 2, -1, 4, -1);
          Assert.False(Check(network, CheckingOptions.None));
          Assert.True(Check(network, CheckingOptions.CheckDummyIds));
+      }
+
+      [Fact]
+      public void TheHostsSafetyNetworkListKeepsItsNetworksTellsItsChangesAndNamesAPosition()
+      {
+         var implObj = Create<ISafetyNWLImplementationObject>(SafetyNWLImplementationObjectTypeGuid);
+         var changes = new System.Collections.Generic.List<NetworkEventArgs>();
+         implObj.Changed += (sender, e) => changes.Add(e);
+
+         INetwork4 first = Network(1, 2, 3, 4, 5), second = Network(10, 11, 12, 13, 14);
+         implObj.AppendNetwork(first);
+         implObj.InsertNetwork(0, second);
+         implObj.AppendNetworkWithoutUpdate(Network(20, 21, 22, 23, 24));
+
+         Assert.Equal(new INetwork[] { second, first }, implObj.NetworkList.Take(2));
+         Assert.Equal(3, implObj.NetworkList.Length);
+         Assert.Equal(new[] { 0, 0 }, changes.Select(c => c.Index));
+         Assert.Equal("Network 2 / '???'", implObj.GetPositionText(5));   // a new operand's placeholder
+         Assert.Equal("Unknown Position", implObj.GetPositionText(99));
+
+         implObj.RemoveNetwork(0);
+         Assert.Same(first, implObj.GetNetwork(0));
+         Assert.Equal(NetworkOperation.Delete, changes.Last().Operation);
+      }
+
+      [Fact]
+      public void TheOwnersExternalDeclarationAndItsLocalsAreFoundButAFunctionBlocksLocalsOnlyWhenAsked()
+      {
+         var entries = new System.Collections.Generic.List<ISafetyDeclarationTableEntry>
+         {
+            Mock.Of<ISafetyDeclarationTableEntry>(e => e.Name == "bEStop" && e.Scope == "VAR_EXTERNAL" && e.Type == "SAFEBOOL" && e.Comment == "emergency stop"),
+            Mock.Of<ISafetyDeclarationTableEntry>(e => e.Name == "bLocal" && e.Scope == "VAR" && e.Type == "SAFEBOOL"),
+            Mock.Of<ISafetyDeclarationTableEntry>(e => e.Name == "bOff" && e.Scope == "VAR" && e.OutCommented),
+         };
+         var owner = Mock.Of<ISafetyPOUObject>(p => p.POUType == "FUNCTION_BLOCK" && p.POULevel == "Extended"
+            && p.Interface == Mock.Of<ISafetyVarDeclObject>(d => d.TableEntries == entries));
+         var implObj = Create<ISafetyNWLImplementationObject>(SafetyNWLImplementationObjectTypeGuid);
+         implObj.OwnerObject = owner;
+
+         string stType, stComment;
+         Assert.True(implObj.FindVarExternalDeclaration("BESTOP", out stType, out stComment));
+         Assert.Equal("SAFEBOOL", stType);
+         Assert.Equal("emergency stop", stComment);
+         Assert.False(implObj.FindVarExternalDeclaration("bLocal", out stType, out stComment));
+         Assert.Equal(new[] { "bLocal" }, implObj.GetLocalVariableNames(false));
+         Assert.Empty(implObj.GetLocalVariableNames(true));
+         Assert.True(implObj.IsOwnerSafetyExtendedPOUObject());
+         Assert.False(implObj.IsOwnerSafetyBasicPOUObject());
       }
    }
 }
