@@ -780,8 +780,8 @@ namespace PELTELOR.ElreVia.SafetyOnline
             // its previous keys.
             if (APEnvironment.Engine.Projects.PrimaryProject != null)
             {
-                Helper.PinUtilOptionKey = APEnvironment.OptionStorage.GetRootKey(OptionRoot.LocalMachine).CreateSubKey(PIN_UTIL_SUB_KEY);
-                Helper.ConnectIdentOptionKey = APEnvironment.OptionStorage.GetRootKey(OptionRoot.LocalMachine).CreateSubKey(CONNECT_IDENT_SUB_KEY);
+                Helper.PinUtilOptionKey = APEnvironment.OptionStorage.GetRootKey(OptionRoot.HKLM).CreateSubKey(PIN_UTIL_SUB_KEY);
+                Helper.ConnectIdentOptionKey = APEnvironment.OptionStorage.GetRootKey(OptionRoot.HKLM).CreateSubKey(CONNECT_IDENT_SUB_KEY);
             }
         }
 

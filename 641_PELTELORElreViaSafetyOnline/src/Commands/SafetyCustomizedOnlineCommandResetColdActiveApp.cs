@@ -129,7 +129,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.Commands
             System.Diagnostics.Debug.Assert(OnlineApp != null);
 
             // The safety application resets itself cold and never calls the original command.
-            OnlineApp.Reset(ResetOption.COLD);
+            OnlineApp.Reset(ResetOption.Cold);
         }
 
         /// <summary>

@@ -74,9 +74,7 @@ namespace PELTELOR.ElreVia.Core.Options
       Current = 4200,
       UserProject = 4201,
       // The root of the options dialog, where the motion-and-logic plug-in (624) places its version page.
-      Root = 5300,
-      // The machine's options, as the safety online part (641) names them.
-      LocalMachine = HKLM
+      Root = 5300
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

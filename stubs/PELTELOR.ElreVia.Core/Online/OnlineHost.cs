@@ -321,9 +321,7 @@ namespace PELTELOR.ElreVia.Core.Online
       // The resets the online manager (481) sends.
       Warm,
       Cold,
-      Origin,
-      // The name the safety online part (641) reads.
-      COLD = Cold
+      Origin
    }
 
    [Flags] public enum ResetOriginConfigurations { UnloadAndEndAllApps = 0x1, ResetGlobalDataOfApps = 0x2,
