@@ -5,7 +5,9 @@ using System.Text;
 using Moq;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.ExtensionSafetyOnline;
 using PELTELOR.ElreVia.SafetyOnline.OnlineDevice;
@@ -50,7 +52,7 @@ namespace OnlineManager.Tests
       }
 
       /// <summary>A main controller "PLC_Safe" behind "Gateway-2", and the safety controller below it.</summary>
-      private static Guid AddSafetyControllerBelowAMainController(out Guid plcGuid)
+      private static Guid AddSafetyControllerBelowAMainController(out Guid plcGuid, IDeviceObject4 safetyController = null)
       {
          var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
          var onlineMgr = (IOnlineManager3)ComponentManager.Singleton.GetSystemInstance<IOnlineManager>();
@@ -63,25 +65,38 @@ namespace OnlineManager.Tests
          settings.SetupGet(s => s.Name).Returns("PLC_Safe");
          settings.SetupGet(s => s.TrackingMode).Returns(DeviceTrackingMode.ByName);
          plcGuid = objectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), Mock.Of<IDeviceObject4>(d => d.CommunicationSettings == settings.Object), "PLC", -1);
-         return objectMgr.AddObject(nProject, plcGuid, Guid.NewGuid(), Mock.Of<IDeviceObject4>(), "SafetyPLC", -1);
+         return objectMgr.AddObject(nProject, plcGuid, Guid.NewGuid(), safetyController ?? Mock.Of<IDeviceObject4>(), "SafetyPLC", -1);
+      }
+
+      private static ITargetSetting Setting(Guid typeGuid) =>
+         Mock.Of<ITargetSetting>(t => t.Type == SettingType.String && t.DefaultValue == (object)typeGuid.ToString("B"));
+
+      /// <summary>Target settings whose online manager section names the given online device types.</summary>
+      private static ITargetSettings OnlineDeviceTypes(Guid onlineDevice, Guid onlineDeviceExt)
+      {
+         ITargetSetting device = Setting(onlineDevice), deviceExt = Setting(onlineDeviceExt);
+         var section = Mock.Of<ITargetSection>(c => c.Settings == Mock.Of<ITargetSettingCollection>(l =>
+            l["OnlineDevice-typeguid"] == device && l["OnlineDeviceExt-typeguid"] == deviceExt));
+         return Mock.Of<ITargetSettings>(t => t.Sections == Mock.Of<ITargetSectionCollection>(c => c["onlinemanager"] == section));
       }
 
       [Fact]
-      public void TheSafetyOnlineDeviceLogsInThroughTheWrapperAndReportsThatNoDeviceAnswers()
+      public void TheSafetyControllersDescriptionGivesTheSafetyOnlineDeviceWhoseLoginReportsThatNoDeviceAnswers()
       {
-         // The safety controller's online device (641) over the wrapper (056) of the online manager's device.
+         // The safety controller's description names 056's wrapper and, over it, 641's safety online device.
+         var id = Mock.Of<IDeviceIdentification>(d => d.Type == 4096 && d.Id == "SafetySK1" && d.Version == "1.0.0.0");
+         var targetSettings = ComponentManager.Singleton.GetSystemInstance<ITargetSettingsManager>();
+         ((TargetSettingsList)targetSettings.Settings).Add(id, OnlineDeviceTypes(SafetyWrapperTypeGuid, SafetyOnlineDeviceTypeGuid));
          Guid plcGuid;
-         Guid safetyGuid = AddSafetyControllerBelowAMainController(out plcGuid);
-         var onlineMgr = ComponentManager.Singleton.GetSystemInstance<IOnlineManager>();
-         var wrapper = (IOnlineDeviceWrapper)ComponentManager.Singleton.CreateInstance(SafetyWrapperTypeGuid);
-         wrapper.Initialize(safetyGuid, onlineMgr.GetOnlineDevice(safetyGuid));
-         var device = (IOnlineDeviceWrapper)ComponentManager.Singleton.CreateInstance(SafetyOnlineDeviceTypeGuid);
-         device.Initialize(safetyGuid, (IOnlineDevice)wrapper);
+         Guid safetyGuid = AddSafetyControllerBelowAMainController(out plcGuid, Mock.Of<IDeviceObject5>(d => d.DeviceIdentificationNoSimulation == id));
 
-         // The login (as the application's login starts it) goes down to the main controller, which no device answers.
+         // The online manager makes the device as the description says; its login goes down to the main controller,
+         // which no device answers.
+         var device = ComponentManager.Singleton.GetSystemInstance<IOnlineManager>().GetOnlineDevice(safetyGuid);
+         Assert.IsType<SafetyOnlineDevice>(device);
          Assert.Throws<DeviceNotConnectedException>(() => ((SafetyOnlineDevice)device).SharedConnect(this));
          Assert.Contains("PLC_Safe", TestGatewayClient.NamesAsked);
-         Assert.False(((IOnlineDevice)device).IsConnected);
+         Assert.False(device.IsConnected);
          TestGatewayClient.NamesAsked.Clear();
       }
 
