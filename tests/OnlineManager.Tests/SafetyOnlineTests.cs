@@ -19,6 +19,7 @@ namespace OnlineManager.Tests
    {
       private static readonly Guid SafetyWrapperTypeGuid = new Guid("{2837DF5E-D578-4DF0-B5B5-4E4E4FEEFA44}");
       private static readonly Guid SafetyOnlineDeviceTypeGuid = new Guid("{01D904A4-7ED9-4e24-9FAA-63CB6578F0C8}");
+      private static readonly Guid SafetyOnlineApplicationTypeGuid = new Guid("{428AAA22-1553-4cd4-BA07-28E8DD2652EE}");
 
       static SafetyOnlineTests()
       {
@@ -28,6 +29,7 @@ namespace OnlineManager.Tests
          Assembly.Load("PELTELOR.ElreVia.ExtensionSafetyOnline");
          Assembly.Load("PELTELOR.ElreVia.SafetyOnline");
          Assembly.Load("PELTELOR.ElreVia.Safety.NWLImplementation");
+         Assembly.Load("ELREVIA.ComponentModelWin");
       }
 
       [Fact]
@@ -97,6 +99,30 @@ namespace OnlineManager.Tests
          Assert.Throws<DeviceNotConnectedException>(() => ((SafetyOnlineDevice)device).SharedConnect(this));
          Assert.Contains("PLC_Safe", TestGatewayClient.NamesAsked);
          Assert.False(device.IsConnected);
+         TestGatewayClient.NamesAsked.Clear();
+      }
+
+      [Fact]
+      public void TheSafetyApplicationsLoginGoesThroughItsSafetyOnlineDeviceAndReportsThatNoDeviceAnswers()
+      {
+         var id = Mock.Of<IDeviceIdentification>(d => d.Type == 4096 && d.Id == "SafetySK1App" && d.Version == "1.0.0.0");
+         var targetSettings = ComponentManager.Singleton.GetSystemInstance<ITargetSettingsManager>();
+         ((TargetSettingsList)targetSettings.Settings).Add(id, OnlineDeviceTypes(SafetyWrapperTypeGuid, SafetyOnlineDeviceTypeGuid));
+         Guid plcGuid;
+         Guid safetyGuid = AddSafetyControllerBelowAMainController(out plcGuid, Mock.Of<IDeviceObject5>(d => d.DeviceIdentificationNoSimulation == id));
+         var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+         Guid appGuid = Guid.NewGuid();
+         var appObject = new Mock<IObject>();
+         appObject.As<IOnlineApplicationObject>().SetupGet(a => a.ApplicationGuid).Returns(appGuid);
+         appObject.As<IOnlineApplicationObject>().SetupGet(a => a.DeviceGuid).Returns(safetyGuid);
+         objectMgr.AddObject(TestProjectManager.PrimaryHandle, safetyGuid, appGuid, appObject.Object, "SafetyApp", -1);
+
+         // The host creates the safety online application (641) for the application; its login connects its device first.
+         var app = (IOnlineApplication)ComponentManager.Singleton.CreateInstance(SafetyOnlineApplicationTypeGuid);
+         ((ICustomOnlineApplication)app).Initialize((IOnlineApplicationObject)appObject.Object);
+         Assert.Throws<DeviceNotConnectedException>(() => app.Login(false));
+         Assert.Contains("PLC_Safe", TestGatewayClient.NamesAsked);
+         Assert.False(app.IsLoggedIn);
          TestGatewayClient.NamesAsked.Clear();
       }
 
