@@ -1,10 +1,10 @@
 #region Using directives
 using System;
 using PELTELOR.ElreVia.VisualElem;
-using _3S.ElreVia.VisualPaintCommands;
+using PELTELOR.ElreVia.VisualPaintCommands;
 using System.Drawing;
 using PELTELOR.ElreVia.Core.Components;
-using _3S.ElreVia.VisuGenerated;
+using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.Core.LanguageModel;
 #endregion
 

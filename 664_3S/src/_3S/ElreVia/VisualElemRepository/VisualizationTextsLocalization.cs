@@ -1,6 +1,7 @@
 #region Using directives
 using System;
 using _3S.ElreVia.TextList;
+using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.Core.Components;
 #endregion
 

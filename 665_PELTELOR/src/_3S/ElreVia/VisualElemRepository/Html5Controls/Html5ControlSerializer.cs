@@ -2,7 +2,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using _3S.ElreVia.TextList;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElemRepository;
-using _3S.ElreVia.VisualObject;
+using PELTELOR.ElreVia.VisualObject;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -76,7 +76,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
 		/// Rebuilds the text list from scratch: every language and row is removed, then refilled
 		/// from the localization table.
 		/// </summary>
-		private void SaveLocalizationTableToTextList(_3S.ElreVia.VisualToolsUtilities.Localization.LocalizationTable localizationTable, _3S.ElreVia.TextList.ITextListObject textListObject)
+		private void SaveLocalizationTableToTextList(PELTELOR.ElreVia.VisualToolsUtilities.Localization.LocalizationTable localizationTable, PELTELOR.ElreVia.TextList.ITextListObject textListObject)
 		{
 			System.Collections.ArrayList languages = textListObject.Languages;
 			// Removing the first entry each pass assumes Languages reflects removals; otherwise
@@ -89,7 +89,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
 			{
 				textListObject.RemoveRow(0);
 			}
-			foreach (_3S.ElreVia.VisualToolsUtilities.Localization.LocalizationLanguage localizationLanguage in localizationTable.GetAllLanguages())
+			foreach (PELTELOR.ElreVia.VisualToolsUtilities.Localization.LocalizationLanguage localizationLanguage in localizationTable.GetAllLanguages())
 			{
 				textListObject.AddLanguage(localizationLanguage.Language);
 			}
@@ -97,9 +97,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
 			// the same order as the AddLanguage loop, e.g. the second language added fills column
 			// 1.
 			int num = 0;
-			foreach (_3S.ElreVia.VisualToolsUtilities.Localization.LocalizationLanguage localizationLanguage2 in localizationTable.GetAllLanguages())
+			foreach (PELTELOR.ElreVia.VisualToolsUtilities.Localization.LocalizationLanguage localizationLanguage2 in localizationTable.GetAllLanguages())
 			{
-				foreach (KeyValuePair<string, _3S.ElreVia.VisualToolsUtilities.Localization.LocalizationTextEntry> keyValuePair in localizationLanguage2.GetAllTextEntries())
+				foreach (KeyValuePair<string, PELTELOR.ElreVia.VisualToolsUtilities.Localization.LocalizationTextEntry> keyValuePair in localizationLanguage2.GetAllTextEntries())
 				{
 					int index;
 					// Rows are matched by text in column 0, which holds the key because new rows
@@ -114,7 +114,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
 						// rows it lands at index 3.
 						int count = textListObject.Count;
 						textListObject.AddEmptyRow();
-						_3S.ElreVia.TextList.ITextListRow textListRowAt = textListObject.GetTextListRowAt(count);
+						PELTELOR.ElreVia.TextList.ITextListRow textListRowAt = textListObject.GetTextListRowAt(count);
 						System.Collections.ArrayList languageTexts = textListRowAt.LanguageTexts;
 						textListRowAt.ID = keyValuePair.Key;
 						textListRowAt.Default = keyValuePair.Key;
@@ -130,15 +130,15 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
 			string controlTextlist = this._model.ControlTextlist;
 			// A Guid.Empty result means no text list with that name exists, and nothing is
 			// exported.
-			_3S.ElreVia.Core.IProject project = _3S.ElreVia.VisualElemRepository.ObjectHelper.CreateProjectIfNecessary();
-			System.Guid textListGuid = _3S.ElreVia.VisualElemRepository.ObjectHelper.GetTextListGuid(project, controlTextlist, false);
+			PELTELOR.ElreVia.Core.IProject project = PELTELOR.ElreVia.VisualElemRepository.ObjectHelper.CreateProjectIfNecessary();
+			System.Guid textListGuid = PELTELOR.ElreVia.VisualElemRepository.ObjectHelper.GetTextListGuid(project, controlTextlist, false);
 			if (textListGuid != System.Guid.Empty)
 			{
-				_3S.ElreVia.Core.Objects.IMetaObject metaObject = null;
+				PELTELOR.ElreVia.Core.Objects.IMetaObject metaObject = null;
 				try
 				{
 					metaObject = APEnvironment.ObjectMgr.GetObjectToModify(project.Handle, textListGuid);
-					_3S.ElreVia.TextList.ITextListObject textListObject = metaObject.Object as _3S.ElreVia.TextList.ITextListObject;
+					PELTELOR.ElreVia.TextList.ITextListObject textListObject = metaObject.Object as PELTELOR.ElreVia.TextList.ITextListObject;
 					this.SaveLocalizationTableToTextList(this._model.Localization, textListObject);
 				}
 				finally
@@ -152,7 +152,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
 				}
 				// ControlTextlistFile is taken relative to the directory of the saved XML file.
 				System.String stTextListFile = System.IO.Path.Combine(stLocation, this._model.ControlTextlistFile);
-				_3S.ElreVia.VisualElemRepository.ObjectHelper.ExportTextList(stTextListFile, project.Handle, textListGuid);
+				PELTELOR.ElreVia.VisualElemRepository.ObjectHelper.ExportTextList(stTextListFile, project.Handle, textListGuid);
 			}
 		}
 
@@ -163,9 +163,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
 		private void WriteControlProperties(System.Xml.XmlWriter writer)
 		{
 			writer.WriteStartElement("ControlProperties");
-			_3S.ElreVia.VisualObject.IHierarchicalProperties hierarchicalProperties = this._model.HierarchicalProperties;
+			PELTELOR.ElreVia.VisualObject.IHierarchicalProperties hierarchicalProperties = this._model.HierarchicalProperties;
 			ChunkedMemoryStream chunkedMemoryStream = new ChunkedMemoryStream();
-			_3S.ElreVia.Core.Objects.IArchiveWriter archiveWriter = APEnvironment.CreateXmlArchiveWriter();
+			PELTELOR.ElreVia.Core.Objects.IArchiveWriter archiveWriter = APEnvironment.CreateXmlArchiveWriter();
 			System.Diagnostics.Debug.Assert(writer != null);
 			archiveWriter.Initialize(chunkedMemoryStream, System.Text.Encoding.Unicode);
 			if (hierarchicalProperties != null)
@@ -179,7 +179,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
 					}
 				}
 			}
-			archiveWriter.Save(hierarchicalProperties as _3S.ElreVia.Core.Objects.IArchivable);
+			archiveWriter.Save(hierarchicalProperties as PELTELOR.ElreVia.Core.Objects.IArchivable);
 			// Rewinds the buffer so the reader starts at the archive's beginning.
 			chunkedMemoryStream.Position = 0L;
 			System.Xml.XmlReader xmlReader = System.Xml.XmlReader.Create(chunkedMemoryStream);

@@ -1,4 +1,4 @@
-using _3S.ElreVia.VisualObject;
+using PELTELOR.ElreVia.VisualObject;
 using System.Text;
 
 namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls

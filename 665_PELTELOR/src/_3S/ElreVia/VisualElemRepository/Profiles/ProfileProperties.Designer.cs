@@ -201,15 +201,15 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
         private PromptResult PromptChangeProfile()
         {    
             return Utilities.Prompt("PromptChangeVisuProfile", null,
-                _3S.ElreVia.Core.PromptChoice.YesNoCancel,
-                _3S.ElreVia.Core.PromptResult.OK);
+                PELTELOR.ElreVia.Core.PromptChoice.YesNoCancel,
+                PELTELOR.ElreVia.Core.PromptResult.OK);
         }
 
         private PromptResult PromptChangeProfileExtension()
         {
             return Utilities.Prompt("PromptChangeVisuProfileExtension", null,
-                _3S.ElreVia.Core.PromptChoice.OkCancel,
-                _3S.ElreVia.Core.PromptResult.OK);
+                PELTELOR.ElreVia.Core.PromptChoice.OkCancel,
+                PELTELOR.ElreVia.Core.PromptResult.OK);
         }
 
         /// <summary>
@@ -284,8 +284,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
                         {
                             switch (PromptChangeProfileExtension())
                             {
-                                case _3S.ElreVia.Core.PromptResult.OK: _prevSelectedProfile = _cbProfiles.SelectedItem as VisualizationProfile; break;
-                                case _3S.ElreVia.Core.PromptResult.Cancel: _cbProfiles.SelectedItem = _prevSelectedProfile; break;
+                                case PELTELOR.ElreVia.Core.PromptResult.OK: _prevSelectedProfile = _cbProfiles.SelectedItem as VisualizationProfile; break;
+                                case PELTELOR.ElreVia.Core.PromptResult.Cancel: _cbProfiles.SelectedItem = _prevSelectedProfile; break;
                             }
                         }
                         else

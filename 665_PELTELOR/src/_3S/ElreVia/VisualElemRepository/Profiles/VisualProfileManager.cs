@@ -4,7 +4,7 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.VisualObject;
+using PELTELOR.ElreVia.VisualObject;
 using System.Collections;
 using System.Diagnostics;
 using System.Runtime.InteropServices;

@@ -1,8 +1,8 @@
-using Core = _3S.ElreVia.Core;
-using LanguageModel = _3S.ElreVia.Core.LanguageModel;
-using Components = _3S.ElreVia.Core.Components;
-using IECCodeConverter = _3S.ElreVia.IECCodeConverter;
-using VE = _3S.ElreVia.VisualElem;
+using Core = PELTELOR.ElreVia.Core;
+using LanguageModel = PELTELOR.ElreVia.Core.LanguageModel;
+using Components = PELTELOR.ElreVia.Core.Components;
+using IECCodeConverter = PELTELOR.ElreVia.IECCodeConverter;
+using VE = PELTELOR.ElreVia.VisualElem;
 
 using System;
 using System.Collections.Generic;

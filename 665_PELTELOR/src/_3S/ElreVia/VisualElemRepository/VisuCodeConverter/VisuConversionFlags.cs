@@ -1,7 +1,7 @@
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
-using _3S.ElreVia.VisualObject;
+using PELTELOR.ElreVia.VisualObject;
 using System;
 
 namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter

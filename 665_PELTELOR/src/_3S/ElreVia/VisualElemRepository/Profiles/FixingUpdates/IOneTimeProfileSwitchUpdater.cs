@@ -1,4 +1,4 @@
-using _3S.ElreVia.VisualObject;
+using PELTELOR.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
 {
