@@ -98,6 +98,23 @@ namespace VisualElemRepository.Tests
          Assert.NotNull(checker.DisplayNameError(description));
       }
 
+      /// <summary>A library's profile switch updates, as its attributes list them ("name:version;..."): each becomes a
+      /// change description of its kind (visualization updates keep the checksum text without a prefix, library
+      /// updates are prefixed); an entry without a version, or one newer than the library, is refused.</summary>
+      [Fact]
+      public void TheProfileUpdatesAttributeBecomesOneChangeDescriptionPerEntry()
+      {
+         var helper = new ProfileGlobalUpdatesAttributeHelper();
+         helper.AddUpdatesFromAttribute("VisuElems", "Maker", new Version(4, 2, 0, 0), "FrameUpdater:4.1.0.0;LineUpdater:3.5", "MoveLibrary:4.2.0.0");
+
+         string[] infos = helper.ResultingUpdates.Select(u => u.CompatibilityRelevantInfo).ToArray();
+         Assert.Equal(new[] { "FrameUpdater,VisuElems,Maker,4.1.0.0", "LineUpdater,VisuElems,Maker,3.5", "UpdateLibrariesMoveLibrary,VisuElems,Maker,4.2.0.0" }, infos);
+
+         Assert.Throws<InvalidVisuUpdateAttributeException>(() => helper.AddUpdatesFromAttribute("VisuElems", "Maker", new Version(4, 2), "FrameUpdater", null));
+         Assert.Throws<InvalidVisuUpdateAttributeException>(() => helper.AddUpdatesFromAttribute("VisuElems", "Maker", new Version(4, 2), "FrameUpdater:5.0", null));
+         Assert.Throws<InvalidVisuUpdateAttributeException>(() => helper.AddUpdatesFromAttribute("VisuElems", "Maker", new Version(4, 2), "FrameUpdater:new", null));
+      }
+
       /// <summary>A control's description, as the control editor's data model holds it.</summary>
       private sealed class ControlDescription : IHtml5ControlDataModel2
       {

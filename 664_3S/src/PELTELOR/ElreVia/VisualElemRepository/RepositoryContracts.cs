@@ -84,6 +84,16 @@ namespace PELTELOR.ElreVia.VisualElemRepository
    [ReleasedInterface]
    public interface IRepositorySource
    {
+      /// <summary>What is installed in the source.</summary>
+      IRepositoryContent Content { get; }
+
+      /// <summary>The folder the source's elements, profiles and extensions are installed in.</summary>
+      string RootFolder { get; set; }
+
+      string Name { get; set; }
+
+      /// <summary>Whether the source is the system's own, which the user cannot edit or remove.</summary>
+      bool Internal { get; }
    }
 
    /// <summary>
@@ -127,6 +137,24 @@ namespace PELTELOR.ElreVia.VisualElemRepository
    {
       public Html5ControlDataModelCheckerException(string stMessage)
          : base(stMessage)
+      {
+      }
+   }
+
+   /// <summary>
+   /// An HTML5 control's description that cannot be read (Html5ControlParser): the message says why, the inner
+   /// exception is the reader's, where there is one.
+   /// </summary>
+   [Serializable]
+   public class InvalidHtml5ControlDefinitionException : Exception
+   {
+      public InvalidHtml5ControlDefinitionException(string stMessage)
+         : base(stMessage)
+      {
+      }
+
+      public InvalidHtml5ControlDefinitionException(string stMessage, Exception inner)
+         : base(stMessage, inner)
       {
       }
    }

@@ -6,6 +6,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
     public enum ProfileSwitchUpdaterType
     {
         UpdateVisualization = 0,
-        UpdateLibraries = 1
+        UpdateLibraries = 1,
+        // The name the profile switch update information reads.
+        UpdateVisualizations = UpdateVisualization
     }
 }
