@@ -49,6 +49,10 @@ namespace Lanrovel.Engineering.Action.Contracts.Services
         IdleOpen = AllActionsExecutable,
         Ready = AllActionsExecutable,
         EnabledByAllowedRoles = AllActionsExecutable,
-        Normal = AllActionsExecutable
+        Normal = AllActionsExecutable,
+        /// <summary>
+        /// The i750 motor feedback page's (351) name for <see cref="AllActionsExecutable"/>: its commands may be sent.
+        /// </summary>
+        ClassBFull = AllActionsExecutable
     }
 }

@@ -13,9 +13,7 @@ namespace Lanrovel.ParameterDialogs.Devicei750.Basic.MotorFeedback
   using Engineering.Parameter.Contracts.Services;
   using Engineering.WriteAccessProtection.Contracts.Model;
   using Gui.ParameterDialogs;
-  using Gui.ParameterDialogs.Common.Base.Vertical;
   using Model.Device;
-  using Model.Device.DependedObject;
   using ParameterDialogs.Devicei900.Basic.MotorFeedback;
 
   /// <summary>

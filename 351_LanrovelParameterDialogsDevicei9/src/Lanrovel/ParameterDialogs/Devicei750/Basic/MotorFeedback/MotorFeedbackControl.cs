@@ -15,7 +15,6 @@ using Lanrovel.Engineering.Encoder.Contracts.Services;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
-using Lanrovel.ParameterDialogs.Devicei750.Resources;
 using Lanrovel.ParameterDialogs.Devicei750.Common;
 using Lanrovel.Engineering.Parameter.Contracts;
 using System.Runtime.CompilerServices;
