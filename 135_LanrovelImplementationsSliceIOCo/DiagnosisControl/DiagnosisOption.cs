@@ -9,6 +9,12 @@ namespace Lanrovel.Gui.DiagnosisControl
         DeviceIdentification,
         TimersAndCounter = 6200,
         TechnologyFunction = 6201,
-        SafetyDiagnosis = 6202
+        SafetyDiagnosis = 6202,
+
+        // The i750 diagnosis page's names for the same buttons.
+        Communication = FieldBus,
+        TimerAndCounters = TimersAndCounter,
+        SafetyEngineering = SafetyDiagnosis,
+        TechnologyApplication = TechnologyFunction
     }
 }

@@ -36,7 +36,7 @@ namespace Lanrovel.AddIn.DeviceI750
             // Services must be injected before the strategy factory is registered, since
             // DescriptionManager is filled here.
             SystemManager.InjectServices(this);
-            SystemManager.FunctionStrategyManager.RegisterFunctionStrategyFactory(new FunctionStrategyFactory());
+            SystemManager.FunctionStrategyManager.RegisterFunctionStrategyFactory(new Lanrovel.Engineering.DeviceI750.Strategies.FunctionStrategies.FunctionStrategyFactoryI750());
         }
 
         public void ShutDownAddIn()

@@ -7,7 +7,6 @@ namespace Lanrovel.AddIn.DeviceI750
     using System.Globalization;
     using System.Windows.Forms;
 
-    using Lanrovel.AddIn.DeviceI750.DiagnosticDialogs;
     using Lanrovel.AddIn.DeviceI900;
     using Lanrovel.AddIn.DeviceI900.DiagnosticDialogs;
     using Lanrovel.Engineering;

@@ -72,8 +72,12 @@ namespace Lanrovel.Gui.ParameterToolbox
 		public const int Hidden = 1 << (int)LanrovelLayoutOption.UnitVisible;
 	}
 
-	internal static class LanrovelLayouts
+	public static class LanrovelLayouts
 	{
+		// The i750 diagnosis page's designer names (the i900 page's designer gives the same fields 1 and 17).
+		public const int IndexWithName = 1 << (int)LanrovelLayoutOption.TextVisible;
+		public const int LanrovelLayout3 = IndexWithName | (1 << (int)LanrovelLayoutOption.EditorVisible);
+
 		internal const int TextAndUnit = (1 << (int)LanrovelLayoutOption.TextVisible) | (1 << (int)LanrovelLayoutOption.UnitVisible);
 		internal const int TextUnitAndSmallValue = TextAndUnit | (1 << (int)LanrovelLayoutOption.ValueAreaSmall);
 	}

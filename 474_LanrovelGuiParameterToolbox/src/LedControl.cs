@@ -56,6 +56,9 @@ namespace Lanrovel.Gui.ParameterToolbox
 		/// <summary>Whether the LED draws its LabelText beside it.</summary>
 		public bool TextRequired { get; set; }
 
+		/// <summary>Leaves the LED's state to its page: its parameter's notifications do not set it (the i750 diagnosis page's device state LED).</summary>
+		public bool SkipLedStateViaNotify { get; set; }
+
 		public string LabelText
 		{
 			get { return this.labelText; }
@@ -115,6 +118,11 @@ namespace Lanrovel.Gui.ParameterToolbox
 		public virtual void Notify(IParameterResult parameterResult)
 		{
 			object value = parameterResult.HasError || parameterResult.ParameterValue == null ? null : parameterResult.ParameterValue.Value;
+			if (this.SkipLedStateViaNotify)
+			{
+				return;
+			}
+
 			if (value == null)
 			{
 				this.LedState = false;

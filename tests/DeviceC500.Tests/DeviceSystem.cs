@@ -13,7 +13,7 @@ namespace DeviceC500.Tests
 {
     /// <summary>
     /// The engineering system with the add-in manager, the c500 add-in registered as its host plug-in
-    /// (163) registers it, the i900 add-in as the i9xx device family plug-in (261) does; device descriptions and parameters come from Moq doubles.
+    /// (163) registers it, the i900 and i750 add-ins as the i9xx device family plug-in (261) does; device descriptions and parameters come from Moq doubles.
     /// </summary>
     internal static class DeviceSystem
     {
@@ -23,7 +23,7 @@ namespace DeviceC500.Tests
         static DeviceSystem()
         {
             SystemManager.Initialize()
-                .Add(new AddInManagerModule(addInManager => addInManager.RegisterAddIn(new Devicec500AddIn()).RegisterAddIn(new Lanrovel.AddIn.DeviceI900.DeviceI900AddIn())));
+                .Add(new AddInManagerModule(addInManager => addInManager.RegisterAddIn(new Devicec500AddIn()).RegisterAddIn(new Lanrovel.AddIn.DeviceI900.DeviceI900AddIn()).RegisterAddIn(new Lanrovel.AddIn.DeviceI750.DeviceI750AddIn())));
             SystemManager.Startup();
             SystemManager.RegisterInstance(DescriptionManager.Object);
             SystemManager.RegisterInstance(ParameterManager.Object);

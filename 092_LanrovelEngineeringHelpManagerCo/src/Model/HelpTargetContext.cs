@@ -40,6 +40,9 @@ namespace Lanrovel.Engineering.HelpManager.Contracts.Model
         ConfigurationContext = DeviceModuleHelp,
 
         // The i900 diagnosis page's name for the help of a parameter dialog's state.
-        ParameterDialogState = MainHelp
+        ParameterDialogState = MainHelp,
+
+        // The i750 diagnosis page's name for the help of the device it shows.
+        DeviceElement = DeviceHelp
     }
 }

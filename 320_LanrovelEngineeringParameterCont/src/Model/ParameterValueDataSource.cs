@@ -51,6 +51,9 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
         // The i900 and i750 diagnosis pages' name for it.
         Cache = Offline,
 
+        // The i750 diagnosis page's name for it.
+        UploadOnline = Offline,
+
         // The ixxx pages' names: a value from the offline project's data set, and one read from the device.
         DatasetValues = Project,
 
