@@ -106,6 +106,9 @@ namespace PELTELOR.ElreVia.Core.Online
     File = 1200,
     // The same cause as the EtherCAT plug-in (619) names it: it copies its master files beside the boot application.
     BootApplicationCreation = File,
+
+    // The i9xx device family plug-in's (261) name for it: an offline boot application was written.
+    BootOfflineApplication = File,
   }
   
   /// <summary>

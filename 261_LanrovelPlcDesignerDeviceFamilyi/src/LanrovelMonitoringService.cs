@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Online;
 
 namespace Lanrovel.PlcDesigner.DeviceFamilyi9xx.Plugin
 {

@@ -1,9 +1,9 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
 using Lanrovel.AddIn.DeviceI750;
 using Lanrovel.AddIn.DeviceI900;
 using Lanrovel.PlcDesigner.DeviceFamilyi9xx.Contracts;
@@ -80,10 +80,11 @@ namespace Lanrovel.PlcDesigner.DeviceFamilyi9xx.Plugin
         return;
       }
 
-      APEnvironment.LanguageModelMgr.BeforeCompile += LanguageModelMgr_BeforeCompile;
+      // The host declares these events on ILanguageModelManager21 and IOnlineManager2.
+      ((ILanguageModelManager21)APEnvironment.LanguageModelMgr).BeforeCompile += LanguageModelMgr_BeforeCompile;
       APEnvironment.ObjectMgr.ObjectAdded += ObjectMgr_ObjectAdded;
-      APEnvironment.OnlineMgr.BeforeApplicationLogin += OnlineMgr_BeforeApplicationLogin;
-      ((IOnlineManager9)APEnvironment.OnlineMgr).BeforeApplicationDownload += Plugin_BeforeApplicationDownload;
+      ((IOnlineManager2)APEnvironment.OnlineMgr).BeforeApplicationLogin += OnlineMgr_BeforeApplicationLogin;
+      ((IOnlineManager2)APEnvironment.OnlineMgr).BeforeApplicationDownload += Plugin_BeforeApplicationDownload;
       ((IOnlineManager9)APEnvironment.OnlineMgr).AfterOfflineBootApplication += AfterOfflineBootApplication;
 
       if (APEnvironment.LanrovelParameter != null)

@@ -1,12 +1,16 @@
 using System.Linq;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.AddInManagement.Contracts.Services;
+using Lanrovel.Engineering.Parameter.Contracts.Model;
+using Lanrovel.Engineering.Parameter.Contracts.Services;
+using Lanrovel.ParameterDialogs.Devicei750;
+using Moq;
 using Xunit;
 
 namespace DeviceC500.Tests
 {
     /// <summary>
-    /// The i750 add-in as the add-in manager holds it.
+    /// The i750 add-in as the add-in manager holds it, and the i750 dialog tree its settings tab shows.
     /// </summary>
     public class DeviceI750AddInTests
     {
@@ -25,6 +29,30 @@ namespace DeviceC500.Tests
                 new[] { "Diagnosis", "Logbook", "Safety diagnosis", "Settings" },
                 addInManager.GetAddInControlDescriptions(safetyI750).Select(d => d.Text));
             Assert.DoesNotContain(addInManager.GetAddInControlDescriptions(DeviceSystem.Device("1900#10x")), d => d.SystemName.StartsWith("Lanrovel.i750."));
+        }
+
+        [Fact]
+        public void I750DialogTreeTakesTheManualOpenLoopPageBeforeTheSystemTimeAndTheCiAModePages()
+        {
+            var i750 = DeviceSystem.Device("69075001");
+            var formater = new Mock<IParameterFormater>();
+            formater.Setup(f => f.ExistsParameter(i750, new IndexId(11367, 1))).Returns(true);
+            SystemManager.RegisterInstance(formater.Object);
+
+            // The tree the settings tab hands its parameter dialog container (the add-in's GetControl also names the WPF
+            // logbook view, which Mono does not load).
+            var tree = new Defines().SettingsOverview(i750);
+            Assert.Equal(new[] { "PdIdBasicSetup", "PdIdCommunication", "PdIdOptimizing" }, tree.Select(d => d.Id));
+            Assert.Equal(
+                new[] { "PdIdPowerSupply", "PdIdInputTerminal", "PdIdMotor", "PdIdMotorBrake", "PdIdMotorFeedback", "PdIdQuickStop", "PdIdControlSettingsControl", "PdIdMonitoringFunctions", "PdIdManualOpenLoop", "PdIdSystemTime" },
+                tree[0].SubElements.Select(d => d.Id));
+            Assert.Empty(tree[0].SubElements[6].SubElements);
+
+            // Without 0x500A:91 the CiA mode pages are offered, and the detail pages start with the ramp functions.
+            var conditional = tree[2].SubElements.Single().SubElements;
+            Assert.Equal("PdIdServoControlCiAVelocityMode", conditional.First().Id);
+            Assert.Equal(new[] { "PdIdRampFunctionVelocity1", "PdIdRampFunctionVelocity2" }, conditional.Last().SubElements.Take(2).Select(d => d.Id));
+            Assert.Equal("PdIdInterpolationTorqueOffset", conditional.Last().SubElements[5].Id);
         }
     }
 }
