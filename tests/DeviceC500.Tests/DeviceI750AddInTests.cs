@@ -1,6 +1,10 @@
 using System.Linq;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.AddInManagement.Contracts.Services;
+using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
+using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
+using Lanrovel.Engineering.HelpManager.Contracts.Services.ErrorHints;
+using Lanrovel.Engineering.HelpManager.Contracts.Services.Utilities;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.ParameterDialogs.Devicei750;
@@ -54,5 +58,30 @@ namespace DeviceC500.Tests
             Assert.Equal(new[] { "PdIdRampFunctionVelocity1", "PdIdRampFunctionVelocity2" }, conditional.Last().SubElements.Take(2).Select(d => d.Id));
             Assert.Equal("PdIdInterpolationTorqueOffset", conditional.Last().SubElements[5].Id);
         }
-    }
+    
+        [Fact]
+        public void DiagnosisPageOfAnI750EnablesTheLogbookOnlyWhileTheDeviceIsOnline()
+        {
+            var online = DeviceSystem.Device("69075001y");
+            var offline = DeviceSystem.Device("69075001z");
+            SystemManager.RegisterInstance(Mock.Of<IParameterFormater>());
+            SystemManager.RegisterInstance(Mock.Of<IHelpProviderFactory>());
+            SystemManager.RegisterInstance(Mock.Of<IHelpManagerErrorHints>());
+            SystemManager.RegisterInstance(Mock.Of<IConnectionManager>(c => c.GetConnectionState(online) == ConnectionState.Online && c.GetConnectionState(offline) == ConnectionState.Offline));
+            var diagnosis = SystemManager.GetService<IAddInManager>().GetAddInControlDescriptions(online).Single(d => d.SystemName == "Lanrovel.i750.Diagnosis");
+
+            // The page the add-in's GetControl creates for its Diagnosis tab (GetControl itself also names the WPF logbook view).
+            using (var control = new Lanrovel.AddIn.DeviceI750.DiagnosisControl())
+            using (var offlineControl = new Lanrovel.AddIn.DeviceI750.DiagnosisControl())
+            {
+                control.Initialize(diagnosis, online);
+                offlineControl.Initialize(diagnosis, offline);
+
+                Assert.Same(diagnosis, control.AddInControlDescription);
+                Assert.True(control.LogbookEnabled);
+                Assert.True(control.TimersAndCountersVisible);
+                Assert.False(offlineControl.LogbookEnabled);
+            }
+        }
+}
 }
