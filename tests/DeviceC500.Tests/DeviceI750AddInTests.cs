@@ -1,4 +1,8 @@
 using System.Linq;
+using System.Windows.Forms;
+using Lanrovel.Engineering.Action.Contracts.Services;
+using Lanrovel.Gui.ParameterDialogs;
+using Lanrovel.ParameterDialogs.Devicei750.Basic.MotorFeedback;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.AddInManagement.Contracts.Services;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
@@ -81,6 +85,39 @@ namespace DeviceC500.Tests
                 Assert.True(control.LogbookEnabled);
                 Assert.True(control.TimersAndCountersVisible);
                 Assert.False(offlineControl.LogbookEnabled);
+            }
+        }
+
+        [Fact]
+        public void I750MotorFeedbackPageShowsThePanelOfTheResolverProcessing()
+        {
+            var i750 = DeviceSystem.Device("69075001w");
+            var processing = DeviceSystem.Parameter(i750, 0x2C40, 0);
+            SystemManager.RegisterInstance(Mock.Of<IParameterFormater>());
+            SystemManager.RegisterInstance(Mock.Of<IActionManager>());
+            SystemManager.RegisterInstance(Mock.Of<IConnectionManager>());
+            DeviceSystem.ParameterManager.Setup(m => m.Subscribe(It.IsAny<IParameterSubscriber>(), It.IsAny<System.Collections.Generic.IEnumerable<IParameter>>()))
+                .Callback<IParameterSubscriber, System.Collections.Generic.IEnumerable<IParameter>>((subscriber, parameters) =>
+                {
+                    if (parameters.Contains(processing))
+                    {
+                        subscriber.Notify(Mock.Of<IParameterResult>(r => r.Parameter == processing
+                            && r.ParameterValue.Value == (object)2 && r.ParameterValue.DeviceValue == (object)2 && r.ParameterValue.IsVerified));
+                    }
+                });
+
+            using (var page = new MotorFeedbackControl())
+            using (var form = new Form())
+            {
+                page.Initialize(i750, new ParameterDialogDescription(Lanrovel.ParameterDialogs.Devicei750.Defines.PdIdMotorFeedback, "Motor feedback", typeof(MotorFeedbackControl)), Mock.Of<IParameterDialogContainer>());
+                form.Controls.Add(page);
+                form.Show();
+                page.OnShow();
+
+                // 0x2C40:0 = 2 is the resolver: its panel (Eq2) is shown, the others are not.
+                Assert.True(page.Controls.Find("panel0x2C40Sub0Eq2", true).Single().Visible);
+                Assert.False(page.Controls.Find("panel0x2C40Sub0Eq1", true).Single().Visible);
+                page.OnHide();
             }
         }
 }
