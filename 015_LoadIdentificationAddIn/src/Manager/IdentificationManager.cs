@@ -23,10 +23,14 @@ namespace LoadIdentificationAddIn.Manager
         private const int ProfileTimeoutSeconds = 30;
 
         private readonly ITracing Tracer;
-        private readonly IPrbsManager PrbsManager;
         private volatile bool identActive;
 
         public IIdentificationDevice Device { get; private set; }
+
+        /// <summary>
+        /// The family's PRBS manager; the results panels calculate the speed controller with it.
+        /// </summary>
+        public IPrbsManager PrbsManager { get; private set; }
 
         /// <summary>
         /// Stage progress of every stage, the PRBS manager's included.
