@@ -67,7 +67,7 @@ namespace LoadIdentification.Tests
             Assert.Equal(Stages.Prbs_Speed | Stages.Inertia | Stages.Step, result.ExecutedStages);
             Assert.All(result.PrbsDataSpeed.Amplitude, a => Assert.Equal(0, a, 2));
             device.Verify(d => d.PrbsStart(5, 2, 0));
-            device.Verify(d => d.StoreScopeData(Stages.Inertia, 1, 0, 0));
+            device.Verify(d => d.StoreScopeData(Stages.Inertia, 2, 0, 0));
             Assert.InRange(result.InertiaData.InertiaTotal, 0.99 * Inertia, 1.01 * Inertia);
             Assert.Equal(0.1 + 0.0001 * 150, result.InertiaData.FrictionTorque[149], 3);
             // 10 % to 90 % of a 20 ms lag is 20 ms · ln 9 = 44 ms; the 2 % band is reached after 20 ms · ln 50 = 78 ms.

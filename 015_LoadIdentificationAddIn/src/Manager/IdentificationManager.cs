@@ -235,8 +235,9 @@ namespace LoadIdentificationAddIn.Manager
                 }
                 Device.ProfileStop();
                 Device.SetControllerInhibit(true);
+                // The device numbers the recorded passes from 1, like the PRBS passes.
                 if (!timeout)
-                    Device.StoreScopeData(stage, pass, 0, 0);
+                    Device.StoreScopeData(stage, pass + 1, 0, 0);
                 Device.ScopeStop();
             }
             finally
