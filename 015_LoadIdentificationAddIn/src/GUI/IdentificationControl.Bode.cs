@@ -111,7 +111,7 @@ namespace LoadIdentificationAddIn.GUI
             CurvesBodeFrequency[slot] = data.Frequency;
             CurvesBodeAmplitude[slot] = data.Amplitude;
             CurvesBodePhase[slot] = data.Phase;
-            DrawBodeSlot(slot);
+            DrawBodeSlot(slot, data);
 
             MessungAktivierenPrbs(slot, Resources.MessungXX + " " + (slot + 1), true);
             btnBodeSave.Enabled = true;
@@ -128,10 +128,9 @@ namespace LoadIdentificationAddIn.GUI
             }
         }
 
-        private void DrawBodeSlot(int slot)
+        private void DrawBodeSlot(int slot, AnalysisResultPrbs data)
         {
             MasterPane mp = chartBode.MasterPane;
-            AnalysisResultPrbs data = CurvesPrbsData[slot];
             mp[0].CurveList.Remove(CurvesBodeAmp[slot]);
             mp[1].CurveList.Remove(CurvesBodePha[slot]);
             CurvesBodeAmp[slot] = mp[0].AddCurve("Amplitude " + (slot + 1), data.Frequency, data.Amplitude, ChartColours[slot % 10]);
@@ -266,7 +265,7 @@ namespace LoadIdentificationAddIn.GUI
         private void radioSelBode10_CheckedChanged(object sender, EventArgs e) { SelectBodeSlot(radioSelBode10, 9); }
 
         /// <summary>
-        /// Deletes the slot in txtBode: its curves leave the chart and its box is reset.
+        /// Deletes the slot in txtBode from the chart: its curves leave it and its box is reset.
         /// </summary>
         private void btnBodeDel_Click(object sender, EventArgs e)
         {
@@ -277,8 +276,6 @@ namespace LoadIdentificationAddIn.GUI
                 return;
             }
             ShowBodeSlot(slot, false);
-            CurvesBodeAmp[slot] = CurvesBodePha[slot] = null;
-            CurvesPrbsData[slot] = null;
             BodeHideBoxes[slot].Checked = false;
             BodeHideBoxes[slot].Enabled = false;
             BodeToolTips[slot].SetToolTip(BodeHideBoxes[slot], Resources.MessungXX + " " + (slot + 1));
@@ -370,8 +367,7 @@ namespace LoadIdentificationAddIn.GUI
                         phase[i] -= 90;
                     }
                 }
-                CurvesPrbsData[FitSlot] = new AnalysisResultPrbs { Frequency = data.Frequency, Amplitude = amplitude, Phase = phase };
-                DrawBodeSlot(FitSlot);
+                DrawBodeSlot(FitSlot, new AnalysisResultPrbs { Frequency = data.Frequency, Amplitude = amplitude, Phase = phase });
                 CurvesBodeAmp[FitSlot].Line.Style = System.Drawing.Drawing2D.DashStyle.Dash;
                 CurvesBodePha[FitSlot].Line.Style = System.Drawing.Drawing2D.DashStyle.Dash;
                 cBBodeHide11.Enabled = true;
