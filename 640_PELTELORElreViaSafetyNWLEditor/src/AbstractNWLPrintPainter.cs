@@ -3,12 +3,9 @@ using System.Linq;
 using System.Drawing;
 
 using PELTELOR.ElreVia.Core.Printing;
-using PELTELOR.ElreVia.Safety.LanguageModel;
 using PELTELOR.ElreVia.Safety.NWLObject;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Controls.NWLEditor.NWLEditorCells;
-using PELTELOR.ElreVia.Engine.SafetyChecker;
 using PELTELOR.ElreVia.LanguageModel;
 
 namespace PELTELOR.ElreVia.SafetyNWLEditor

@@ -2,11 +2,8 @@ using System;
 
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Objects.Parser;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.InputAssistant.ListInstance;
-using PELTELOR.ElreVia.NWLEditor.Parser;
 using PELTELOR.ElreVia.Safety;
 
 namespace PELTELOR.ElreVia.SafetyNWLEditor

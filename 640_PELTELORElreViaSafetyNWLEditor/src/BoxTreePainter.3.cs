@@ -8,7 +8,6 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
     using System.IO;
     using System.Windows.Forms;
     using PELTELOR.ElreVia;
-    using PELTELOR.ElreVia.AutoDeclareFramework;
     using PELTELOR.ElreVia.Commands;
     using PELTELOR.ElreVia.Compiler;
     using PELTELOR.ElreVia.Controls;
@@ -17,19 +16,14 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
     using PELTELOR.ElreVia.Core.LanguageModel;
     using PELTELOR.ElreVia.Core.Online;
     using PELTELOR.ElreVia.InputAssistant;
-    using PELTELOR.ElreVia.LibInfo;
     using PELTELOR.ElreVia.MessageService;
     using PELTELOR.ElreVia.MessageStorage;
     using PELTELOR.ElreVia.Online;
     using PELTELOR.ElreVia.OptionStorage;
     using PELTELOR.ElreVia.OptionStorageWin;
-    using PELTELOR.ElreVia.Printing;
     using PELTELOR.ElreVia.Safety;
     using PELTELOR.ElreVia.Safety.NWLObject;
     using PELTELOR.ElreVia.SafetyChecker;
-    using PELTELOR.ElreVia.SafetyEditor.Resources;
-    using PELTELOR.ElreVia.Safety.NWLObject.NWLTexts;
-    using PELTELOR.ElreVia.ToolBoxViews;
     using PELTELOR.ElreVia.UndoManager;
     using PELTELOR.ElreVia.Utilities;
 

@@ -5,7 +5,6 @@ using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.SafetyEditorExtension;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.Compiler;
 

@@ -9,6 +9,10 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor {
         /// </summary>
         Monitored = 0,
         FlowNotReached = 1,
-        FlowReached = 2
+        FlowReached = 2,
+        // The names the safety NWL editor (640) reads.
+        None = Monitored,
+        FlowNone = 7501,
+        Inactive = 7502,
     }
 }

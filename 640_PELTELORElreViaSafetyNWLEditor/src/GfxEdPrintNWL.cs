@@ -4,17 +4,11 @@ using System.Drawing;
 using System.Diagnostics;
 
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Controls.Drawing;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Printing;
-using PELTELOR.ElreVia.Engine.SafetyChecker;
 using PELTELOR.ElreVia.Online;
-using PELTELOR.ElreVia.Safety.LanguageModel;
-using PELTELOR.ElreVia.Safety.NWLEditor;
 using PELTELOR.ElreVia.Safety.NWLObject;
-using PELTELOR.ElreVia.SafetyNWLEditor.BoxGfxCells;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Utilities.ElreViaColors;
 using PELTELOR.ElreVia.Utilities.UI;
 
 namespace PELTELOR.ElreVia.SafetyNWLEditor

@@ -9,6 +9,9 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor {
         /// </summary>
         None = 0,
         Collapsed = 1,
-        Expanded = 2
+        Expanded = 2,
+        // The names the safety NWL editor (640) reads.
+        Stretched = Expanded,
+        Contracted = Collapsed,
     }
 }

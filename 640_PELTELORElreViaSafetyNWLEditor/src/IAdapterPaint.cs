@@ -4,7 +4,6 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor {
 	using PELTELOR.ElreVia;
 	using PELTELOR.ElreVia.Core.LanguageModel;
 	using PELTELOR.ElreVia.Core.Online;
-	using PELTELOR.ElreVia.Objects;
 	using PELTELOR.ElreVia.Safety;
 	using PELTELOR.ElreVia.Safety.NWLObject;
 

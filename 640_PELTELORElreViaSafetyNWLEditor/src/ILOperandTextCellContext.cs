@@ -1,10 +1,6 @@
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.IECTextEditor.Parser;
-using PELTELOR.ElreVia.InputAssistant.ListInstance;
-using PELTELOR.ElreVia.InputAssistant.Variables;
-using PELTELOR.ElreVia.InputAssistant.POUs;
 
 namespace PELTELOR.ElreVia.SafetyNWLEditor
 {

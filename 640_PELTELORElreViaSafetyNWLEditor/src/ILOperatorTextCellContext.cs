@@ -1,9 +1,6 @@
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.IECTextEditor.Parser;
-using PELTELOR.ElreVia.InputAssistant.POUs;
-using PELTELOR.ElreVia.InputAssistant.Keywords;
 
 namespace PELTELOR.ElreVia.SafetyNWLEditor
 {

@@ -9,6 +9,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor {
 	using PELTELOR.ElreVia.Core.LanguageModel;
     using PELTELOR.ElreVia.Core.Objects;
     using PELTELOR.ElreVia.Core.Online;
+    using PELTELOR.ElreVia.InputAssistant;
     using PELTELOR.ElreVia.OnlineUI;
 	using PELTELOR.ElreVia.Safety.NWLObject;
 

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.Objects;
 using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Utilities;

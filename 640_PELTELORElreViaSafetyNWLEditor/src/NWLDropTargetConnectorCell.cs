@@ -1,6 +1,5 @@
 using PELTELOR.ElreVia.Core.LibraryManager;
 using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.Core.WindowsFormsHelper;
 using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.ToolBox;
 using System;

@@ -5,7 +5,6 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 	using System.Windows.Forms;
 	using PELTELOR.ElreVia;
 	using PELTELOR.ElreVia.ApplicationObject;
-	using PELTELOR.ElreVia.BasicNWLEditor;
 	using PELTELOR.ElreVia.Bookmarks;
 	using PELTELOR.ElreVia.Core;
 	using PELTELOR.ElreVia.Core.Commands;
@@ -15,12 +14,10 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 	using PELTELOR.ElreVia.Core.Objects;
 	using PELTELOR.ElreVia.Core.OnlineHelp;
 	using PELTELOR.ElreVia.Core.Printing;
-	using PELTELOR.ElreVia.Core.StructureView;
 	using PELTELOR.ElreVia.Core.Views;
 	using PELTELOR.ElreVia.OnlineUI;
 	using PELTELOR.ElreVia.Core.Progress;
 	using PELTELOR.ElreVia.Safety;
-	using PELTELOR.ElreVia.Safety.EditorInterface;
 	using PELTELOR.ElreVia.Safety.NWLObject;
 	using PELTELOR.ElreVia.ToolBox;
 	using PELTELOR.ElreVia.Utilities;

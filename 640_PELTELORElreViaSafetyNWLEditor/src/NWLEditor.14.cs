@@ -9,7 +9,6 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
   using PELTELOR.ElreVia.Core;
   using PELTELOR.ElreVia.Core.LanguageModel;
   using PELTELOR.ElreVia.OnlineUI;
-  using PELTELOR.ElreVia.Debug;
   using PELTELOR.ElreVia.Controls;
   using PELTELOR.ElreVia.Controls.Controls;
   using PELTELOR.ElreVia.Utilities;
@@ -19,10 +18,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
   using PELTELOR.ElreVia.Safety.NWLObject;
   using PELTELOR.ElreVia.Core.Commands;
   using PELTELOR.ElreVia.CompilerInterface;
-  using PELTELOR.ElreVia.Engine.Online;
-  using PELTELOR.ElreVia.CoreObject;
   using PELTELOR.ElreVia.Online;
-  using PELTELOR.ElreVia.ShellObject.OnlineAccessControl;
   using PELTELOR.ElreVia.Core.Printing;
 
   #endregion

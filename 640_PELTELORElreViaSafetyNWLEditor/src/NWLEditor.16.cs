@@ -13,7 +13,6 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Core.Printing;
-using PELTELOR.ElreVia.Core.SmartCoding;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.OnlineUI;

@@ -21,16 +21,13 @@ using PELTELOR.ElreVia.OptionStorageWin;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.OnlineWin;
-using PELTELOR.ElreVia.Objects;
 using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.Safety.NWLObject;
-using PELTELOR.ElreVia.Core.Printing.ContentRenderers;
 using PELTELOR.ElreVia.Core;
 
 using PELTELOR.ElreVia.Core.Application;
 
 #if !BRANCH44
-using PELTELOR.ElreVia.Core.Append;
 #endif // if not BRANCH44
 
 namespace PELTELOR.ElreVia.SafetyNWLEditor

@@ -19,7 +19,6 @@ using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.Online;
 using PELTELOR.ElreVia.OnlineUI;
-using PELTELOR.ElreVia.Printing;
 using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.Safety.NWLObject;
 using PELTELOR.ElreVia.SafetyChecker;

@@ -17,7 +17,6 @@ using PELTELOR.ElreVia.Core.Printing;
 using PELTELOR.ElreVia.Core.Undo;
 using PELTELOR.ElreVia.Core.Session;
 using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Core.StatusBar;
 
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Controls;

@@ -20,15 +20,11 @@ using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Compiler;
 using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Controls.Utilities;
 using PELTELOR.ElreVia.OnlineUI;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Online;
 
-using PELTELOR.ElreVia.Editor;
-using PELTELOR.ElreVia.ServiceContainer;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Utilities.TrackingInfo;
 
 using PELTELOR.ElreVia.ApplicationObject;
 

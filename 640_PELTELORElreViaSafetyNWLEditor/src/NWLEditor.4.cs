@@ -9,7 +9,6 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 
   using PELTELOR.ElreVia.Core;
   using PELTELOR.ElreVia.Core.Commands;
-  using PELTELOR.ElreVia.Core.Mdi;
   using PELTELOR.ElreVia.Core.Views;
   using PELTELOR.ElreVia.Core.Messages;
   using PELTELOR.ElreVia.Core.Objects;
@@ -18,7 +17,6 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
   using PELTELOR.ElreVia.Compiler;
   using PELTELOR.ElreVia.Utilities;
   using PELTELOR.ElreVia.Controls.Controls;
-  using PELTELOR.ElreVia.Controls.Dialogs;
   using PELTELOR.ElreVia.Safety.NWLObject;
   using PELTELOR.ElreVia.ToolBox;
   using PELTELOR.ElreVia.Controls;
@@ -31,7 +29,6 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
   using PELTELOR.ElreVia.SafetyChecker;
   using PELTELOR.ElreVia.Safety;
   using PELTELOR.ElreVia.Core.Components;
-  using PELTELOR.ElreVia.ObjectsForms;
   using PELTELOR.ElreVia.Core.Printing;
   using System.Linq;
 

@@ -1,7 +1,7 @@
+using PELTELOR.ElreVia.Bookmarks;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Library;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.Options;
@@ -19,45 +19,23 @@ using System.Reflection;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.InputAssistant.Interface;
 using PELTELOR.ElreVia.Core.Devices;
-using PELTELOR.ElreVia.Safety.Dialogs;
 using PELTELOR.ElreVia.OnlineUI;
 using PELTELOR.ElreVia.Compiler;
 using PELTELOR.ElreVia.ToolBox;
-using PELTELOR.ElreVia.BookmarksExtension;
 using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.Utilities.Output;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core.Engine;
 using PELTELOR.ElreVia.Devices;
 using PELTELOR.ElreVia.ObjectsWin;
 using PELTELOR.ElreVia.EngineWin;
 using PELTELOR.ElreVia.Core.ApplicationObject;
-using PELTELOR.ElreVia.Compiler.Library;
-using PELTELOR.ElreVia.Core.Bookmarks;
 using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.EditorNavigatorExtension;
-using PELTELOR.ElreVia.OnlineUIWin;
 using PELTELOR.ElreVia.Core.Messages;
-using MessageBox = PELTELOR.ElreVia.Controls.MessageBox;
 
 namespace PELTELOR.ElreVia.SafetyNWLEditor
 {
-    using PELTELOR.ElreVia.Core.Debug;
-    using PELTELOR.ElreVia.Core.Diagnose;
-    using PELTELOR.ElreVia.Core.IECTextEditor;
-    using PELTELOR.ElreVia.Core.IECTextEditor.InputAssistent;
-    using PELTELOR.ElreVia.Core.Processes;
-    using PELTELOR.ElreVia.Components;
-    using PELTELOR.ElreVia.Core.Test.RuntimeError;
-    using PELTELOR.ElreVia.Core.Test.RuntimeError.Dialogs;
-    using PELTELOR.ElreVia.Core.Test.RuntimeErrorWin;
-    using PELTELOR.ElreVia.DeviceObjectWin;
     using PELTELOR.ElreVia.Online;
-    using PELTELOR.ElreVia.Sf.TOM;
-    using PELTELOR.ElreVia.Utilities.ExtensionMethods;
-    using TaskLanguages;
 
     public partial class NWLEditor :
         UserControl,

@@ -14,21 +14,16 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 	using System.Linq;
 
 	using PELTELOR.ElreVia.Bookmarks;
-	using PELTELOR.ElreVia.CmpObjectMgr;
 	using PELTELOR.ElreVia.Core;
-	using PELTELOR.ElreVia.Core.AutoDeclare;
 	using PELTELOR.ElreVia.Core.Application;
 	using PELTELOR.ElreVia.Core.Commands;
 	using PELTELOR.ElreVia.Core.Compiler;
-	using PELTELOR.ElreVia.Core.Extensibility;
 	using PELTELOR.ElreVia.Core.LanguageModel;
-	using PELTELOR.ElreVia.Core.LogicalView;
 	using PELTELOR.ElreVia.Core.Messages;
 	using PELTELOR.ElreVia.Core.Objects;
 	using PELTELOR.ElreVia.Core.OnlineHelp;
 	using PELTELOR.ElreVia.Core.Options;
 	using PELTELOR.ElreVia.Core.Printing;
-	using PELTELOR.ElreVia.Core.TypeSystem;
 	using PELTELOR.ElreVia.Core.Undo;
 	using PELTELOR.ElreVia.Core.Views;
 	using PELTELOR.ElreVia.Controls;
@@ -43,7 +38,6 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 	using PELTELOR.ElreVia.DeviceObject;
 
 	using Utilities = global::PELTELOR.ElreVia.Utilities;
-	using PELTELOR.ElreVia.NVL;
 	#endregion
 
 	public partial class NWLEditor {

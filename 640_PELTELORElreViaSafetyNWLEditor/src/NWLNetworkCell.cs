@@ -6,10 +6,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using PELTELOR.ElreVia.ToolBox;
 using PELTELOR.ElreVia.Safety;
-using PELTELOR.ElreVia.Safety.Factory;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Safety.NWLTranslator;
-using PELTELOR.ElreVia.LanguageModel.Identifier;
 namespace PELTELOR.ElreVia.SafetyNWLEditor
 {
     internal class NWLNetworkCell : AbstractNWLBasicCell, INWLDragCell, INWLDropCell

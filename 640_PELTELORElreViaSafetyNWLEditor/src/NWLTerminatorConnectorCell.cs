@@ -2,7 +2,6 @@ using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.LibraryManager;
 using PELTELOR.ElreVia.Core.References;
-using PELTELOR.ElreVia.Logic.CodeGenerator;
 using PELTELOR.ElreVia.Safety.NWLObject;
 using PELTELOR.ElreVia.ToolBox;
 using System;

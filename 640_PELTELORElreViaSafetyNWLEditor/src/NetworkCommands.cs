@@ -189,7 +189,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
   /// Command to insert a network in the network.
   /// </summary>
   [TypeGuid("{691E66E7-68A8-4318-BB74-5FE40CA3251B}")]
-  [Core.StorageVersion("3.4.4.70")]
+  [StorageVersion("3.4.4.70")]
   [PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic("core.NWLEditor.FBDLD.chm::/Insert_Network.htm")]
   public class InsertNetworkCommand : NetworkCommandBase, IStandardCommand
   {
@@ -246,7 +246,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
   /// Command to insert a network below the existing network.
   /// </summary>
   [TypeGuid("{E47F586B-3BB2-4399-9B10-5BD6795708CD}")]
-  [Core.StorageVersion("3.4.4.70")]
+  [StorageVersion("3.4.4.70")]
   [PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic("core.NWLEditor.FBDLD.chm::/Insert_Network_below.htm")]
   public class InsertNetworkBelowCommand : NetworkCommandBase, IStandardCommand
   {
@@ -302,7 +302,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
   #region Box
 
   [TypeGuid("{B3DDD0E3-57F3-4544-BB8A-E5D0062B4DB3}")]
-  [Core.StorageVersion("3.4.4.70")]
+  [StorageVersion("3.4.4.70")]
   [PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic("ELREVIA_Safety.chm::/sil3_fbd_insertfb.htm")]
   public class InsertFBDBoxCommand : NetworkCommandBase, IStandardCommand
   {
@@ -447,7 +447,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
   }
 
   [TypeGuid("{C19BB65B-A7BD-4187-9B91-B1CBCE4738B9}")]
-  [Core.StorageVersion("3.4.4.70")]
+  [StorageVersion("3.4.4.70")]
   [PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic("core.nwleditor.fbdld.chm::/insert_empty_box.htm")]
   public class InsertEmptyFBDBoxCommand : NetworkCommandBase, IStandardCommand
   {
@@ -555,7 +555,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
   /// Command to insert an assign.
   /// </summary>
   [TypeGuid("{44E94D52-F3A4-4dbe-9620-ACA648DFBC39}")]
-  [Core.StorageVersion("3.4.4.70")]
+  [StorageVersion("3.4.4.70")]
   [PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic("ELREVIA_Safety.chm::/sil3_fbd_insert_assign.htm")]
   public class InsertFBDAssignmentCommand : NetworkCommandBase, IStandardCommand
   {
@@ -679,7 +679,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
   #region Input
 
   [TypeGuid("{7C512851-7A0B-47dd-9B1C-1B885C13CD47}")]
-  [Core.StorageVersion("3.4.4.70")]
+  [StorageVersion("3.4.4.70")]
   [PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic("ELREVIA_Safety.chm::/sil3_fbd_insert_fbinput.htm")]
   public class InsertFBDInputCommand : NetworkCommandBase, IStandardCommand
   {
@@ -780,7 +780,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
   #region Setoutput
 
   [TypeGuid("{9E117863-27B3-48c3-B679-E84AB7F3D1C3}")]
-  [Core.StorageVersion("3.4.4.70")]
+  [StorageVersion("3.4.4.70")]
   [PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic("ELREVIA_Safety.chm::/sil3_fbd_setoutputconnect.htm")]
   public class SetFBDOutputCommand : NetworkCommandBase, IStandardCommand
   {
@@ -851,7 +851,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
   /// Command to insert an jump.
   /// </summary>
   [TypeGuid("{8AF784EC-43A1-4e91-B0FB-9CE3231AA737}")]
-  [Core.StorageVersion("3.4.4.70")]
+  [StorageVersion("3.4.4.70")]
   [PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic("ELREVIA_Safety.chm::/sil3_fbd_insert_jmp.htm")]
   public class InsertJump : NetworkCommandBase, IStandardCommand
   {

@@ -3,13 +3,7 @@ using System.Collections.Generic;
 
 using PELTELOR.ElreVia.Core.Components;
 
-using PELTELOR.ElreVia.Safety.BoxLibrary;
-using PELTELOR.ElreVia.Safety.DeviceObject;
 using PELTELOR.ElreVia.Safety.NWLObject;
-using PELTELOR.ElreVia.Safety.SafetyLinkObject;
-using PELTELOR.ElreVia.Safety.ScriptObject;
-using PELTELOR.ElreVia.Safety.SfNativeInterface;
-using PELTELOR.ElreVia.Safety.FBDNetworkObject;
 
 namespace PELTELOR.ElreVia.SafetyNWLEditor
 {

@@ -15,7 +15,9 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor {
 		Begin = 16,
 		[SuppressMessage("AP.Naming", "AvoidReservedWords")]
 		End = 32,
-		Inside = 64
+		Inside = 64,
+		// The names the safety NWL editor (640) reads.
+		Middle = 1 << 20,
 	}
 
 	/// <summary>

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using PELTELOR.ElreVia.Safety.NWLObject;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.InplaceHandle;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.SafetyEditorExtension;
-using PELTELOR.ElreVia.UndoManagerExtension;
 
 namespace PELTELOR.ElreVia.SafetyNWLEditor
 {

@@ -1,8 +1,6 @@
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.ExpressionEditor;
 using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.NWLEditor.Parser;
 using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.Utilities;
 

@@ -332,7 +332,12 @@ namespace PELTELOR.ElreVia.Safety.NWLObject
     Normal = None,
 
     /// <summary>A falling edge on the item, which the safety type provider (639) tells from the others.</summary>
-    EdgeFalling = 5100
+    EdgeFalling = 5100,
+    // The names the safety NWL editor (640) reads.
+    MemberSetAndNegation = 7500,
+    MemberSet = 7501,
+    MemberNegation = 7502,
+    Negated = 7503,
   }
 
 }

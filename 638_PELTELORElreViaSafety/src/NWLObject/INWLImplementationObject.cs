@@ -37,7 +37,40 @@ namespace PELTELOR.ElreVia.Safety.NWLObject
         IL,
 
         /// <summary>The name the safety type provider (639) gives the ladder view.</summary>
-        SZEBOX = LD
+        SZEBOX = LD,
+        // The names the safety NWL editor (640) reads.
+        NWL = 7500,
+        Symbolic = 7501,
+        Normal = 7502,
+        Online = 7503,
+        StraightConnections = 7504,
+        BOOL = 7505,
+        IL_Debug = 7506,
+        ITL = 7507,
+        PARENTHESIS = 7508,
+        Statement = 7509,
+        Full = 7510,
+        StructuredText = 7511,
+        Model = 7512,
+        List = 7513,
+        LadderView = LD,
+        ILView = IL,
+        FbdView = FBD,
+        ElementsOnly = 7517,
+        Mode_IL = IL,
+        Edit = 7519,
+        ELLine = 7520,
+        Singleline = 7521,
+        Multiline = 7522,
+        Declaration = 7523,
+        Address = 7524,
+        Graphic = 7525,
+        Contact = 7526,
+        Enabled = 7527,
+        CheckboxModus = 7528,
+        Network = 7529,
+        Condition = 7530,
+        Ladder = LD,
     }
 
     /// <summary>
@@ -84,6 +117,15 @@ namespace PELTELOR.ElreVia.Safety.NWLObject
         UseDeclaredTypesOnly = Declaration,
         UseEmbeddedTypesFirstThenDeclared = PreferEmbedded,
         UseDeclaredTypesFirstThenEmbedded = PreferDeclaration,
+        // The names the safety NWL editor (640) reads.
+        LaxConversion = 7500,
+        SerializeMode = 7501,
+        TransferTypeToTree = 7502,
+        Normal = 7503,
+        UseValueType = 7504,
+        Strict = 7505,
+        All = 7506,
+        Complete = 7507,
     }
 
     /// <summary>
@@ -1318,6 +1360,16 @@ namespace PELTELOR.ElreVia.Safety.NWLObject
         /// </summary>
         [ReleasedEnumMember]
         Resize,
+        // The names the safety NWL editor (640) reads.
+        None = 7500,
+        ReCreate = 7501,
+        Modify = Replace,
+        Create = 7503,
+        Add = Insert,
+        Move = 7505,
+        Remove = Delete,
+        InsertAsText = 7507,
+        Normal = 7508,
     }
 
 
@@ -1340,6 +1392,9 @@ namespace PELTELOR.ElreVia.Safety.NWLObject
         ///</summary>
         [ReleasedEnumMember]
         BoxShortCircuit,
+        // The names the safety NWL editor (640) reads.
+        debug = 7500,
+        Ordinary = 7501,
     }
 
 

@@ -58,7 +58,9 @@ namespace PELTELOR.ElreVia.Safety.NWLObject
 		None = 0,
 
 		/// <summary>The name the safety network checker (639) reads the same flag under: items with id -1 are not checked.</summary>
-		CheckDummyIds = IgnoreNegativeOnesIds
+		CheckDummyIds = IgnoreNegativeOnesIds,
+		// The names the safety NWL editor (640) reads.
+		ReturnOnFirstError = 1 << 20,
 	};
 
 	/// <summary>

@@ -25,7 +25,13 @@ namespace PELTELOR.ElreVia.SafetyChecker.CodeChecker
       PRGSUB,
       FBSUB,
       FBSUB5X,
-      FBAR
+      FBAR,
+      // The names the safety NWL editor (640) reads.
+      Function = 7500,
+      SafetyFunctionBlock = 7501,
+      ExtendedCode = 7502,
+      NormalCode = 7503,
+      None = 7504,
    }
 
    /// <summary>Where an application's code objects stand in its code stream.</summary>

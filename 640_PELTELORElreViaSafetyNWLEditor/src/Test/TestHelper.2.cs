@@ -2,8 +2,6 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor.Test {
 	using System;
 
 	using PELTELOR.ElreVia.Controls.Controls;
-	using PELTELOR.ElreVia.LanguageModelProperties;
-	using PELTELOR.ElreVia.Objects;
 	using PELTELOR.ElreVia.Utilities;
 
 	/// <summary>

@@ -139,7 +139,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       L_Duration = LDuration, L_TimeOfDay = TimeOfDay, Ending = End, VariableOpenParenthesis = 4000,
       VariableCloseParenthesis = 4001,
       // Read by the machine-module tool (572): names of other versions pointed at the existing members.
-      UserIdentifier = Ident, Int = IntegerLiteral
+      UserIdentifier = Ident, Int = IntegerLiteral,
+      // The names the safety NWL editor (640) reads.
+      Noop = 7500,
    }
 
    /// <summary>

@@ -110,7 +110,21 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the 386 code generator (268).
       VAR_VOLATILE = Volatile,
       // Read by the browser commands (434).
-      PROPERTY_VARIABLE = 6000, OMEMBER = 6001
+      PROPERTY_VARIABLE = 6000, OMEMBER = 6001,
+      // The names the safety NWL editor (640) reads.
+      DynPinGroup = 7500,
+      EnumValue = Enum,
+      bGlobal = Global,
+      bInOut = Inout,
+      bInput = Input,
+      bOutput = Output,
+      bStat = Static,
+      bTemp = Temp,
+      bConstant = Constant,
+      bRetain = Retain,
+      bPersistent = Persistent,
+      select_func = 7501,
+      Extensible = 7502,
    }
 
    public enum SignatureFlag : long
@@ -280,7 +294,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       HexSuffix = 4401,
       IECSyntax = 4402,
       NoLibraryFB = 4403,
-      onlyIecFormat = 4404
+      onlyIecFormat = 4404,
+      // The names the safety NWL editor (640) reads.
+      binary = Binary,
+      decimal_ = Decimal,
+      hexadecimal = Hexadecimal,
    }
 
    /// <summary>Converts IEC literal text to values and values to IEC literal text.</summary>

@@ -50,7 +50,11 @@ namespace PELTELOR.ElreVia.Core.Objects
       ItemAdded = Insert,
       ItemRemoved = Delete,
       ItemChanged = DataModify,
-      SubsequentTransformation = 5300
+      SubsequentTransformation = 5300,
+      // The names the safety NWL editor (640) reads.
+      New_NewVersion = 7500,
+      New = 7501,
+      StateChanged = 7502,
    }
 
    public partial interface IProjectStructure

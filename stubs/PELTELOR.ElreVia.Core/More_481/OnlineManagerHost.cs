@@ -200,7 +200,21 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       StackAdrInfoUsed,
       PropertyToMonitor,
       // Read by the IEC text editor (506).
-      Static, CallbackPointer, Triggered, DoesNotFit, AssignmentLeftSide, Hidden, PropertyWrite
+      Static, CallbackPointer, Triggered, DoesNotFit, AssignmentLeftSide, Hidden, PropertyWrite,
+      // The names the safety NWL editor (640) reads.
+      FlowOut = 7500,
+      InError = 7501,
+      VarRefUndefined = 7502,
+      IsSyntaxError = 7503,
+      FlowControlVar = 7504,
+      FlowControlConstant = 7505,
+      IsExpression = 7506,
+      IsType = 7507,
+      IsFunctionCall = 7508,
+      IsConst = 7509,
+      IsCoil = 7510,
+      Const = 7511,
+      IsConstant = 7512,
    }
 
    /// <summary>A piece of generated code and the place it is downloaded to.</summary>

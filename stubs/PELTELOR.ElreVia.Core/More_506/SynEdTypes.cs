@@ -195,7 +195,11 @@ namespace PELTELOR.ElreVia.Controls.Controls
       TOGGLE_BOOKMARK,
       TOGGLE_BREAKPOINT,
       FOLD_ALL_EXCEPT,
-      NONE = None
+      NONE = None,
+      // The names the safety NWL editor (640) reads.
+      ToggleBp = 7500,
+      SelectLine = 7501,
+      ToggleFirstBp = 7502,
    }
 
    /// <summary>The colours and font style of a token id.</summary>

@@ -176,7 +176,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // the C-style sizes, the long date kinds and the untyped pointer.
       CLASS_SIGNED = T_DINT, CLASS_UNSIGNED = T_UDINT, USIGNED_INT = T_UDINT, Int32 = T_DINT, UInt32 = T_UDINT, UInt64 = T_ULINT,
       Real32 = T_REAL, Real64 = T_LREAL, REAL64 = T_LREAL, NONE = None,
-      T_LDATE = LDate, T_LDT = LDateAndTime, T_LTOD = LTimeOfDay, T_PVOID = T_POINTER
+      T_LDATE = LDate, T_LDT = LDateAndTime, T_LTOD = LTimeOfDay, T_PVOID = T_POINTER,
+      // The names the safety NWL editor (640) reads.
+      Boolean = 7500,
    }
 }
 
@@ -437,7 +439,9 @@ namespace PELTELOR.ElreVia.Core.Online
       NormalData = Good,
       // Read by the safety online part (641).
       Unknown = 7400, ReadWrite = 7401, Warning = 7402, DEVICENOTCAPABLE = 7403, NetworkError = NotConnected, REQUESTED = Pending,
-      VALID = Good, ILLEGALEXPR = Invalid
+      VALID = Good, ILLEGALEXPR = Invalid,
+      // The names the safety NWL editor (640) reads.
+      None = 7500,
    }
 
    public enum UploadProgress { GetInfo, Initialize, Upload, Finish,

@@ -1,15 +1,15 @@
-using _3S.ElreVia.Controls.FormEditing;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Safety;
-using _3S.ElreVia.Safety.NWLObject;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Safety;
+using PELTELOR.ElreVia.Safety.NWLObject;
 using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
+using NWLPositionType = PELTELOR.ElreVia.SafetyNWLEditor.NWLElementPosition.NWLPositionType;
 
-namespace _3S.ElreVia.SafetyNWLEditor
+namespace PELTELOR.ElreVia.SafetyNWLEditor
 {
 	/// <summary>
 	/// Class for painting the elements of a graphical network.

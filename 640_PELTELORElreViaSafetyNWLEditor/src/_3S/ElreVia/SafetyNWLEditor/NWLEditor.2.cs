@@ -1,24 +1,23 @@
 using System;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Printing;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ToolBox;
-using _3S.ElreVia.Safety;
-using _3S.ElreVia.Safety.Commands;
-using _3S.ElreVia.Safety.NWLObject;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Bookmarks;
-using _3S.ElreVia.UndoManager;
-using _3S.ElreVia.OnlineUI;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Printing;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ToolBox;
+using PELTELOR.ElreVia.Safety;
+using PELTELOR.ElreVia.Safety.NWLObject;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Bookmarks;
+using PELTELOR.ElreVia.UndoManager;
+using PELTELOR.ElreVia.OnlineUI;
 
 
 // ReSharper disable ArrangeThisQualifier
 
-namespace _3S.ElreVia.SafetyNWLEditor
+namespace PELTELOR.ElreVia.SafetyNWLEditor
 {
     public partial class NWLEditor : UserControl,
         IHasToolBoxItems2,
@@ -29,8 +28,8 @@ namespace _3S.ElreVia.SafetyNWLEditor
         IHasAssociatedOnlineHelpTopic,
         IEditorBasedFindReplace,
         ISupportsMultiSelection,
-        _3S.ElreVia.Safety.ISafetyNWLEditor2,
-        _3S.ElreVia.Safety.ISafetyNWLEditor,
+        PELTELOR.ElreVia.Safety.ISafetyNWLEditor2,
+        PELTELOR.ElreVia.Safety.ISafetyNWLEditor,
         IEditorView,
         IView,
         IEditor,

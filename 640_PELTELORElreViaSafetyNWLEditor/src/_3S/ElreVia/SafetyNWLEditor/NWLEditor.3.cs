@@ -1,20 +1,20 @@
-namespace _3S.ElreVia.SafetyNWLEditor
+namespace PELTELOR.ElreVia.SafetyNWLEditor
 {
-    using _3S.ElreVia.Controls.Controls;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.Core.Printing;
-    using _3S.ElreVia.Core.Views;
-    using _3S.ElreVia.DeviceObject;
-    using _3S.ElreVia.OnlineUI;
-    using _3S.ElreVia.Safety;
-    using _3S.ElreVia.Safety.NWLObject;
-    using _3S.ElreVia.Utilities;
+    using PELTELOR.ElreVia.Controls.Controls;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Printing;
+    using PELTELOR.ElreVia.Core.Views;
+    using PELTELOR.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.OnlineUI;
+    using PELTELOR.ElreVia.Safety;
+    using PELTELOR.ElreVia.Safety.NWLObject;
+    using PELTELOR.ElreVia.Utilities;
     using System;
     using System.Linq;
 
-    public partial class NWLEditor : System.Windows.Forms.UserControl, _3S.ElreVia.ToolBox.IHasToolBoxItems2, _3S.ElreVia.ToolBox.IHasToolBoxItems, _3S.ElreVia.Bookmarks.IHasBookmarks, IPrintableEx, _3S.ElreVia.Core.Views.INotifyOnVisibilityChanged, _3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic, IEditorBasedFindReplace, ISupportsMultiSelection, ISafetyNWLEditor2, ISafetyNWLEditor, IEditorView, IView, IEditor, IHasOnlineMode3, IHasOnlineMode2, IHasOnlineMode
+    public partial class NWLEditor : System.Windows.Forms.UserControl, PELTELOR.ElreVia.ToolBox.IHasToolBoxItems2, PELTELOR.ElreVia.ToolBox.IHasToolBoxItems, PELTELOR.ElreVia.Bookmarks.IHasBookmarks, IPrintableEx, PELTELOR.ElreVia.Core.Views.INotifyOnVisibilityChanged, PELTELOR.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic, IEditorBasedFindReplace, ISupportsMultiSelection, ISafetyNWLEditor2, ISafetyNWLEditor, IEditorView, IView, IEditor, IHasOnlineMode3, IHasOnlineMode2, IHasOnlineMode
     {
         internal long InsertContact(string[] arguments, bool bParallel)
         {

@@ -5,41 +5,38 @@ using System.Windows.Forms;
 using System.Linq;
 
 //ElreVia Services
-using _3S.ElreVia;
-using _3S.ElreVia.ToolBox;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Attributes;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Printing;
-using _3S.ElreVia.Core.UndoManager;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Bookmarks;
-using _3S.ElreVia.Safety;
-using _3S.ElreVia.Safety.NWLObject;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Compiler;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.ToolBox;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Attributes;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Printing;
+using PELTELOR.ElreVia.Core.UndoManager;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Bookmarks;
+using PELTELOR.ElreVia.Safety;
+using PELTELOR.ElreVia.Safety.NWLObject;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Compiler;
 
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Controls.ToolBox;
-using _3S.ElreVia.Controls.Commands;
-using _3S.ElreVia.Controls.Printing;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 
-using _3S.ElreVia.OnlineUI;
-using _3S.ElreVia.EngineWin;
+using PELTELOR.ElreVia.OnlineUI;
+using PELTELOR.ElreVia.EngineWin;
 
-using _3S.ElreVia.SafetyNWLEditor;
+using PELTELOR.ElreVia.SafetyNWLEditor;
 
-using fenvavelControls = _3S.ElreVia.Controls;
-using io = _3S.ElreVia.DeviceObject;
+using fenvavelControls = PELTELOR.ElreVia.Controls;
+using io = PELTELOR.ElreVia.DeviceObject;
 
-namespace _3S.ElreVia.SafetyNWLEditor
+namespace PELTELOR.ElreVia.SafetyNWLEditor
 {
     public partial class NWLEditor : UserControl, IHasToolBoxItems2, IHasBookmarks, IPrintableEx, INotifyOnVisibilityChanged, IHasAssociatedOnlineHelpTopic, IEditorBasedFindReplace, ISupportsMultiSelection, ISafetyNWLEditor2, IHasOnlineMode3
     {

@@ -1,12 +1,12 @@
 using System;
 using System.Linq;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 //Fuer den CodeGenerator
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Safety;
-using _3S.ElreVia.Safety.NWLObject;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Safety;
+using PELTELOR.ElreVia.Safety.NWLObject;
 
-namespace _3S.ElreVia.SafetyNWLEditor
+namespace PELTELOR.ElreVia.SafetyNWLEditor
 {
     public partial class NWLEditor
     {

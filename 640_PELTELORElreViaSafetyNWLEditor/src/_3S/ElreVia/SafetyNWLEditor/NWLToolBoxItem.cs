@@ -2,9 +2,9 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.ToolBox;
+using PELTELOR.ElreVia.ToolBox;
 
-namespace _3S.ElreVia.SafetyNWLEditor
+namespace PELTELOR.ElreVia.SafetyNWLEditor
 {
 	#region NWLToolBoxItem
 
