@@ -65,6 +65,8 @@ namespace PELTELOR.ElreVia.Core.Views
 		[ReleasedEnumMember]
 		Perspective_LeftBottom	= Left,
 		[ReleasedEnumMember]
-		Perspective_RightBottom	= Right
+		Perspective_RightBottom	= Right,
+		// The name the safety NWL editor (640) gives every position.
+		AnyDocking	= All
 	}
 }

@@ -333,6 +333,8 @@ namespace PELTELOR.ElreVia.InputAssistant
 
 	public interface IFBDImplementationKeywordsInputAssistantCategory : INamedInputAssistantCategory
 	{
+		/// <summary>Called with the operator the user accepted (the safety NWL editor, 640, sets it).</summary>
+		AcceptOperatorEventHandler CallbackOperator { set; }
 	}
 
 	#endregion

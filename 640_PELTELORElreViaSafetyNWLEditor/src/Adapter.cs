@@ -1334,7 +1334,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                         // Old networks left after the walk were deleted at the end. They are
                         // charged to the last new network as DeletedNWsAfter.
                         if ((i < inwlOld.Length) && (inwl.Length != 0))
-                            ((inwl[inwl.Length - 1] as IDeletedBeforeAfter).DeletedNWsAfter = inwlOld.Length - i);
+                            (inwl[inwl.Length - 1] as IDeletedBeforeAfter).DeletedNWsAfter = inwlOld.Length - i;
                     }
                 }
             }

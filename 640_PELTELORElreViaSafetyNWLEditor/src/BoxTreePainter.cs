@@ -496,7 +496,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
             return compo;
         }
 
-        private void AddCell(GfxCell cell, GfxCell container, IFormation parentFormation, INWLItem nwlItem = null)
+        private void AddCell(GfxCell cell, GfxCell container, IFormation parentFormation = null, INWLItem nwlItem = null)
         {
             container.Cells.Add(cell);
             if (parentFormation != null)

@@ -5,6 +5,7 @@ using System.Linq;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ImplementationObject;
 using PELTELOR.ElreVia.POUImage;
 using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.Safety.NWLObject;
@@ -156,7 +157,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                         // declaration replaces the one from the declaration.
                         if (!NWLEditor.ShowVarGlobalComment)
                         {
-                            IImplementationObject implemObject = _adapter.GetImplementationObject(false);
+                            IImplementationObject implemObject = _adapter.GetImplementationObject(false) as IImplementationObject;
                             ISafetyNWLImplementationObject safetyNWLImplementationObject = implemObject as ISafetyNWLImplementationObject;
                             if (safetyNWLImplementationObject != null)
                             {

@@ -12,6 +12,11 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
     /// <summary>
     /// Inhalttypen für die NWLMonitoringTextCell
     /// </summary>
+    public static class ConnectorContentTypes
+    {
+        public static readonly string PAINTER_CONNECTOR_COLOR = "PainterConnectorColor";
+    }
+
     public static class NWLMonitoringTextCellContentTypes
     {
         public static readonly string CONSTANT = "IsConstant";

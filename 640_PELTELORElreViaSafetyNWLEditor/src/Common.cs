@@ -618,13 +618,13 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 				throw new ArgumentNullException( "iii" );
 
 			// variable -> input
-			if( ( iii.Flags & IdentInfoFlags.Variable ) != 0 )
+			if( ( iii.Flags & IdFlags.Variable ) != 0 )
 			{
 				return GetIcon( iii.Variable );
 			}
 
 			// signature -> pou
-			if( ( iii.Flags & IdentInfoFlags.Signature ) != 0 )
+			if( ( iii.Flags & IdFlags.Signature ) != 0 )
 			{
 				return GetIcon( iii.Signature );
 			}
@@ -1505,7 +1505,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 
 						if( bpf.Parent != null )
 						{
-							IBoxTreeBox ibtbParent = bpf.Parent;
+							IBoxTreeBox ibtbParent = bpf.Parent as IBoxTreeBox;
 							// The input is replaced before SetTree and RemoveNetworkItem run, so
 							// itRet already contains the source tree when it is moved into the
 							// source slot.

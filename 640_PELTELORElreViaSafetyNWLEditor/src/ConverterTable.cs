@@ -42,9 +42,9 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
         /// Built once when the class is first used; every variable in a mode shares the same
         /// converter instance.
         /// </summary>
-        private static readonly IConverterToIEC s_binaryConverter        = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.binary);
-        private static readonly IConverterToIEC s_decimalConverter       = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.decimal_);
-        private static readonly IConverterToIEC s_hexadecimalConverter   = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.hexadecimal);
+        private static readonly IConverterToIEC s_binaryConverter        = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.binary);
+        private static readonly IConverterToIEC s_decimalConverter       = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.decimal_);
+        private static readonly IConverterToIEC s_hexadecimalConverter   = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.hexadecimal);
 
         private LDictionary<IOnlineVarRef, DisplayMode> _onlineVarRefToDisplayMode = new LDictionary<IOnlineVarRef, DisplayMode>();
 

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
+using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.Safety.NWLObject;
 using PELTELOR.ElreVia.Utilities;
 

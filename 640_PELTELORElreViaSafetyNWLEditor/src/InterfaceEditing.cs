@@ -9,7 +9,11 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor {
 		None = 0,
 		MainOutput = 1,
 		En = 2,
-		Eno = 4 // == PinAttribute.En << 1
+		Eno = 4, // == PinAttribute.En << 1
+		// The names the pins read.
+		EN = En,
+		ENO = Eno,
+		Main = MainOutput
 	}
 
 	public enum Instance {

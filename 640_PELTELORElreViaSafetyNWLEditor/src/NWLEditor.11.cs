@@ -125,7 +125,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                         {
                             // Teilast wird neuem Operanden zugewiesen
                             // Erstellung des neuen Operands
-                            IOperand omNewOp = this.GetOperand();
+                            IOperand omNewOp = GetOperand();
                             omNewOp.OperandExpr = sNewAddress;
                             // Erstellung der Zuweisung
                             var omNewAs = APEnvironment.CreateBoxTreeAssign();

@@ -834,7 +834,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                                 #region delete a Terminator with an Operand in a Box
                                 else
 								{
-									IBoxTreeOperand boxTreeOperand2 = this.GetBoxTreeOperand();
+									IBoxTreeOperand boxTreeOperand2 = GetBoxTreeOperand();
                                     boxTreeOperand2.Operand.OperandExpr = "";
                                     // The new operand is explicitly marked non-boolean when it
                                     // supports the flag.
@@ -1367,7 +1367,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 													// The debug-only assert requires the index to be
 													// within the input list.
 													Debug.Assert((currentSelection.IndexInParent < iBoxTreeBox3.InputItemList.Length));
-													IBoxTreeOperand boxTreeOperand = this.GetBoxTreeOperand();
+													IBoxTreeOperand boxTreeOperand = GetBoxTreeOperand();
 													IOperand5 operand3 = boxTreeOperand.Operand as IOperand5;
 													if (operand3 != null && operand2 != null)
 													{

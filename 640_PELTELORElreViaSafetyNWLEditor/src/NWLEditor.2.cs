@@ -22,6 +22,7 @@ using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.ToolBox;
+using PELTELOR.Core;
 using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.Safety.NWLObject;
 

@@ -381,11 +381,11 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                     if (pos == Pos.Left || pos == Pos.Up)
                     {
                         boxNew.AppendInputItem(ibt);
-                        boxNew.AppendInputItem(nwlcursel.WorkObject);
+                        boxNew.AppendInputItem(nwlcursel.WorkObject as IBoxTree);
                     }
                     else
                     {
-                        boxNew.AppendInputItem(nwlcursel.WorkObject);
+                        boxNew.AppendInputItem(nwlcursel.WorkObject as IBoxTree);
                         boxNew.AppendInputItem(ibt);
                     }
 
@@ -421,11 +421,11 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                         if (pos == Pos.Left || pos == Pos.Up)
                         {
                             ibtNew.AppendInputItem(ibt);
-                            ibtNew.AppendInputItem(nwlcursel.WorkObject);
+                            ibtNew.AppendInputItem(nwlcursel.WorkObject as IBoxTree);
                         }
                         else
                         {
-                            ibtNew.AppendInputItem(nwlcursel.WorkObject);
+                            ibtNew.AppendInputItem(nwlcursel.WorkObject as IBoxTree);
                             ibtNew.AppendInputItem(ibt);
                         }
                         if (nwlcursel.Parent is IBoxTreeDemux)

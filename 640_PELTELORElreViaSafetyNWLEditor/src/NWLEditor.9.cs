@@ -21,6 +21,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 	using PELTELOR.ElreVia.Core.LanguageModel;
 	using PELTELOR.ElreVia.Core.Messages;
 	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.ImplementationObject;
 	using PELTELOR.ElreVia.Core.OnlineHelp;
 	using PELTELOR.ElreVia.Core.Options;
 	using PELTELOR.ElreVia.Core.Printing;
@@ -218,7 +219,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 												// at iRepl.
 												if (((object)ibtbToInsert.Outputs.List[i] == null) && !(i == iRepl)) {
 													//	insert a new operand
-													IOperand operandToInsert = this.GetOperand();
+													IOperand operandToInsert = GetOperand();
 													ibtbToInsert.Outputs.InsertOutputItem(i, operandToInsert);
 													ibtbToInsert.Outputs.RemoveOutputItem(i + 1);
 												}
@@ -297,7 +298,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 
 								//	if the initial output is empty and the new box already has an empty output, assign an operand
 								if ((object)localIBTOutput == null && ibtbToInsert.Outputs.List.Any(p => (object)p == null)) {
-									localIBTOutput = this.GetOperand();
+									localIBTOutput = GetOperand();
 								}
 
 								if (i < ibtbEffectiveOutputsCount) {
@@ -326,7 +327,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 							// names. For example, 2 connected inputs and 4 names append 2
 							// operands.
 							for (int i = actualInputsCount; i < insertedInputParamsLength; i++) {
-								ibtbToInsert.AppendInputItem(this.GetBoxTreeOperand());
+								ibtbToInsert.AppendInputItem(GetBoxTreeOperand());
 							}
 						}
 					}
@@ -397,7 +398,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 							if (ibtbToInsert is IBoxTreeBox8) {
 								int connIndex = -1, mainIndex;
 								Common.GetIndicesToConnect(ibtbToInsert, null, this.ProjectHandle, this.ObjectGuid,
-								                           (IImplementationObject)GetImplementationObject(false), out connIndex, out mainIndex);
+								                           (INWLImplementationObject)GetImplementationObject(false), out connIndex, out mainIndex);
 
 								Common.ReplaceBoxInput(ibtbToInsert, connIndex, MergingTree);
 							} else {
@@ -416,7 +417,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 							if (ibtbToInsert is IBoxTreeBox8) {
 								int connIndex = -1, mainIndex;
 								Common.GetIndicesToConnect(ibtbToInsert, null, this.ProjectHandle, this.ObjectGuid,
-								                           (IImplementationObject)GetImplementationObject(false), out connIndex, out mainIndex);
+								                           (INWLImplementationObject)GetImplementationObject(false), out connIndex, out mainIndex);
 
 								Common.ReplaceBoxInput(ibtbToInsert, connIndex, CompleteTree);
 							} else {
@@ -441,7 +442,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 							if (ibtbToInsert is IBoxTreeBox8) {
 								int connIndex = -1, mainIndex;
 								Common.GetIndicesToConnect(ibtbToInsert, null, this.ProjectHandle, this.ObjectGuid,
-								                           (IImplementationObject)GetImplementationObject(false), out connIndex, out mainIndex);
+								                           (INWLImplementationObject)GetImplementationObject(false), out connIndex, out mainIndex);
 
 								Common.ReplaceBoxInput(ibtbToInsert, connIndex, ibtd);
 							} else {
@@ -480,7 +481,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 							if (ibtbToInsert is IBoxTreeBox8) {
 								int connIndex = -1, mainIndex;
 								Common.GetIndicesToConnect(ibtbToInsert, null, this.ProjectHandle, this.ObjectGuid,
-								                           (IImplementationObject)GetImplementationObject(false), out connIndex, out mainIndex);
+								                           (INWLImplementationObject)GetImplementationObject(false), out connIndex, out mainIndex);
 
 								Common.ReplaceBoxInput(ibtbToInsert, connIndex, ibtd);
 							} else {
@@ -685,7 +686,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 										for (int i = helpBoxTree.InputItemList.Length; i-- > 0; ) {
 											if (helpBoxTree.InputItemList[i] == ibtreboxGeorgeTree) {
 												// if you find it, replace it by an operand again...
-												IBoxTreeOperand newOperand = this.GetBoxTreeOperand();
+												IBoxTreeOperand newOperand = GetBoxTreeOperand();
 												Common.ReplaceBoxInput(helpBoxTree, i, newOperand);
 												break;
 											}
@@ -840,7 +841,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 						georgeTree.Visit(finder);
 						IBoxTree branch = finder.Parent;
 						if (branch != null) {
-							IBoxTreeOperand newOperand = this.GetBoxTreeOperand();
+							IBoxTreeOperand newOperand = GetBoxTreeOperand();
 							branch.SetInputTree(finder.IndexInParent, newOperand);
 						}
 					}

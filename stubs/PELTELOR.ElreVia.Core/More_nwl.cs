@@ -34,9 +34,16 @@ namespace PELTELOR.ElreVia.Controls.Controls
             _values[stKey] = value;
         }
 
-        public object this[string stKey]
+        /// <summary>The colour the set defines under the key (FORE_COLOR, BACK_COLOR); Color.Empty where it defines none.</summary>
+        public Color this[string stKey]
         {
-            get { object value; return _values.TryGetValue(stKey, out value) ? value : null; }
+            get { object value = GetValue(stKey); return value is Color ? (Color)value : Color.Empty; }
+        }
+
+        internal object GetValue(string stKey)
+        {
+            object value;
+            return _values.TryGetValue(stKey, out value) ? value : null;
         }
     }
 
@@ -266,7 +273,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
         {
             get
             {
-                Font font = _attributes != null ? _attributes[StandardCellAttributes.FONT] as Font : null;
+                Font font = _attributes != null ? _attributes.GetValue(StandardCellAttributes.FONT) as Font : null;
                 return font ?? (Control != null ? Control.Font : Control_DefaultFont);
             }
         }
@@ -472,7 +479,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
         private Color AttributeColor(string stKey, Color colorDefault)
         {
-            object value = _attributes != null ? _attributes[stKey] : null;
+            object value = _attributes != null ? _attributes.GetValue(stKey) : null;
             return value is Color ? (Color)value : colorDefault;
         }
 
@@ -704,11 +711,16 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
         public void EnsureVisible(GfxCell cell)
         {
-            if (cell == null)
-                return;
-            Rectangle rect = RectangleToControl(cell.AbsoluteBounds);
+            if (cell != null)
+                EnsureVisible(cell.AbsoluteBounds);
+        }
+
+        /// <summary>Scrolls so that the canvas rectangle is in view.</summary>
+        public void EnsureVisible(Rectangle rectCanvas)
+        {
+            Rectangle rect = RectangleToControl(rectCanvas);
             if (!ClientRectangle.Contains(rect))
-                AutoScrollPosition = new Point(Math.Max(0, cell.AbsoluteBounds.X), Math.Max(0, cell.AbsoluteBounds.Y));
+                AutoScrollPosition = new Point(Math.Max(0, (int)(rectCanvas.X * _fZoomFactor)), Math.Max(0, (int)(rectCanvas.Y * _fZoomFactor)));
         }
 
         internal void RaiseCellEvent(GfxCell cell, bool bAdded)
@@ -785,3 +797,49 @@ namespace PELTELOR.ElreVia.Controls.Controls
     }
 }
 
+
+// The language model manager calls of the safety NWL editor (640), made on the version it asks the component manager for
+// (ILanguageModelManager19): handed on to the host manager's versions that hold them.
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+    using System;
+
+    public static class SafetyNWLEditorLanguageModelMembers
+    {
+        extension(ILanguageModelManager19 manager)
+        {
+            public ISignature[] FindSignaturesByName(int nProjectHandle, Guid guidObject, string stName)
+                => ((ILanguageModelManager21)manager).FindSignaturesByName(nProjectHandle, guidObject, stName);
+
+            public ISignature[] FindSignaturesByName(int nProjectHandle, Guid guidApplication, Guid guidObject, string stName)
+                => ((ILanguageModelManager21)manager).FindSignaturesByName(nProjectHandle, guidApplication, guidObject, stName);
+
+            public ISignature2 GetBaseSignature(ISignature signature)
+                => ((ILanguageModelManager21)manager).GetBaseSignature(signature) as ISignature2;
+
+            public IVariable[] GetAllVariables(ISignature signature, Guid guidApplication)
+                => ((ILanguageModelManager21)manager).GetAllVariables(signature as ISignature2, guidApplication);
+
+            public IVariable2[] GetAllVariables(ISignature2 signature)
+                => ((ILanguageModelManager21)manager).GetAllVariables(signature, Guid.Empty);
+
+            public void ProcessQueuedLibraryPreCompileContexts(bool bWait)
+                => ((ILanguageModelManager21)manager).ProcessQueuedLibraryPreCompileContexts(bWait);
+        }
+
+        extension(ILanguageModelManager manager)
+        {
+            /// <summary>The reference of an expression within an instance: the expression qualified with the instance path.</summary>
+            public IVarRef GetVarReference(string stExpression, string stInstancePath)
+                => ((ILanguageModelManager14)manager).GetVarReference(stInstancePath + "." + stExpression);
+        }
+
+        extension(ILanguageModelManager12 manager)
+        {
+            /// <summary>The reference of a flow control variable; the stand-in has no flow control engine, so it is the
+            /// expression's own reference within the instance.</summary>
+            public IVarRef GetFlowVarReference(string stExpression, string stInstancePath, long lPosition)
+                => ((ILanguageModelManager14)manager).GetVarReference(stInstancePath + "." + stExpression);
+        }
+    }
+}

@@ -30,6 +30,19 @@ namespace PELTELOR.ElreVia.Safety.NWLObject
       public NetworkOperation Operation { get; }
    }
 
+   /// <summary>The same, with the id of the network before the change (a replaced network), as the NWL object's (091) is.</summary>
+   [ReleasedClass]
+   public class NetworkEventArgs2 : NetworkEventArgs
+   {
+      public NetworkEventArgs2(INetwork network, long lIdNetworkOld, int nIndex, NetworkOperation nwop)
+         : base(network, nIndex, nwop)
+      {
+         NetworkID = lIdNetworkOld;
+      }
+
+      public long NetworkID { get; }
+   }
+
    /// <summary>A network that counts the networks deleted just before and after it (for the diff view).</summary>
    [ReleasedInterface]
    public interface IDeletedBeforeAfter

@@ -78,13 +78,15 @@ namespace PELTELOR.ElreVia.Safety
 
       string Comment { get; }
 
-      bool OutCommented { get; }
+      bool OutCommented { get; set; }
    }
 
    /// <summary>Declares the unknown identifiers of a safety editor.</summary>
    [ReleasedInterface]
    public interface ISafetyAutoDeclareService
    {
+      /// <summary>Declares the expression in the POU of the editor; the declaration text, or null when nothing was declared.</summary>
+      string Invoke(ISafetyPOUEditorExtension pouEditorExt, bool bInvokedByCommand, string stPreselectedType, string stExpression);
    }
 
    /// <summary>Tells that the interface or implementation of a safety POU changed, with its old state.</summary>

@@ -99,14 +99,50 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
             return IsInEditMode;
         }
 
-        /// <summary>Ends an edit with the new text: the text is taken and the AfterEdit handlers are told.</summary>
-        public void EndEdit(string stNewText, bool bAccept)
+        /// <summary>Starts an edit with a part of the text selected.</summary>
+        public bool BeginEdit(int nSelectionStart, int nSelectionLength)
         {
+            if (!BeginEdit())
+                return false;
+            SelectionStart = Math.Max(0, Math.Min(nSelectionStart, TextLength));
+            SelectionLength = Math.Max(0, Math.Min(nSelectionLength, TextLength - SelectionStart));
+            return true;
+        }
+
+        /// <summary>Starts an edit with a typed character: it replaces the text.</summary>
+        public bool BeginEdit(char chTyped)
+        {
+            if (!BeginEdit())
+                return false;
+            _stEditText = chTyped.ToString();
+            SelectionStart = 1;
+            SelectionLength = 0;
+            return true;
+        }
+
+        private string _stEditText;
+
+        /// <summary>The text as it is being edited.</summary>
+        public string EditText
+        {
+            get { return IsInEditMode ? (_stEditText ?? Text) : Text; }
+            set { _stEditText = value; }
+        }
+
+        /// <summary>Ends an edit: accepted, the edited text becomes the cell's; the AfterEdit handlers are told.</summary>
+        public void EndEdit(bool bAccept)
+        {
+            if (!IsInEditMode)
+                return;
             string stOld = Text;
+            string stNew = EditText;
             IsInEditMode = false;
+            _stEditText = null;
+            SelectionStart = -1;
+            SelectionLength = 0;
             if (bAccept)
-                Text = stNewText;
-            OnAfterEdit(new AfterEditEventArgs(stOld, stNewText, bAccept));
+                Text = stNew;
+            OnAfterEdit(new AfterEditEventArgs(stOld, stNew, bAccept));
         }
 
         /// <summary>A text cell holds one line; its positions all fall on line 0 with no indent.</summary>
@@ -163,7 +199,8 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 
         public bool Forced { get; set; }
 
-        public bool Prepared { get; set; }
+        /// <summary>The value prepared for writing or forcing, null where none is.</summary>
+        public object Prepared { get; set; }
 
         /// <summary>True for the value of a constant: it never changes, so it is not monitored.</summary>
         public bool Constant { get; set; }
@@ -214,9 +251,39 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
         {
         }
 
-        public NWLMonitoringTextCell LeftPart { get; set; }
+        /// <summary>The text before and after the value (an array index around it).</summary>
+        public string LeftPart { get; set; } = string.Empty;
 
-        public NWLMonitoringTextCell RightPart { get; set; }
+        public string RightPart { get; set; } = string.Empty;
+
+        public override string Text
+        {
+            get { return LeftPart + base.Text + RightPart; }
+            set { base.Text = value; }
+        }
+    }
+
+    /// <summary>The second monitoring cell of a contact or coil: it shows the value of its main cell.</summary>
+    internal class NWLAuxMonitoringTextCell : NWLMonitoringTextCell
+    {
+        public NWLAuxMonitoringTextCell(NWLMonitoringTextCell mainCell) : base(mainCell.Online)
+        {
+            MainCell = mainCell;
+        }
+
+        public NWLMonitoringTextCell MainCell { get; private set; }
+    }
+
+    /// <summary>The name of a named pin group of a box, with the group's state (expanded or collapsed).</summary>
+    internal class NWLPinGroupNameTextCell : NWLTextCell
+    {
+        public NWLPinGroupNameTextCell(string stName, GroupState state)
+        {
+            Text = stName;
+            State = state;
+        }
+
+        public GroupState State { get; set; }
     }
 
     /// <summary>The cell of a box: its type name, its pin cells as children.</summary>

@@ -3,7 +3,7 @@
 // NWL object's NWLElementPosition (595): the item id in the low 44 bits, the kind from bit 44 up.
 using System;
 
-namespace PELTELOR.ElreVia.SafetyNWLEditor
+namespace PELTELOR.ElreVia.Safety
 {
     internal static class NWLElementPosition
     {
@@ -64,6 +64,11 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
             return GetItemId(idNetwork);
         }
     }
+}
+
+namespace PELTELOR.ElreVia.SafetyNWLEditor
+{
+    using PELTELOR.ElreVia.Safety;
 
     /// <summary>The kinds of the focused element as the editor's selection tells them (position kinds of NWLElementPosition).</summary>
     internal static class NWLElementType
@@ -107,5 +112,20 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
     internal enum NWLSelectedElementPosition : long
     {
         OutPlusOne = 0x40000L << 44
+    }
+}
+
+namespace PELTELOR.ElreVia.SafetyNWLEditor
+{
+    /// <summary>The editor's settings that its host sets: the text of an operand not yet filled in.</summary>
+    internal static class NWLOptions
+    {
+        private static string s_stEmptyOperand = "???";
+
+        public static string EmptyOperand
+        {
+            get { return s_stEmptyOperand; }
+            set { s_stEmptyOperand = value; }
+        }
     }
 }

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
-namespace PELTELOR.ElreVia.SafetyNWLEditor
+namespace PELTELOR.ElreVia.Safety
 {
     internal static class PaintObjects
     {

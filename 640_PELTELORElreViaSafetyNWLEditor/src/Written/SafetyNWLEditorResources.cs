@@ -23,6 +23,10 @@ namespace PELTELOR.ElreVia.Safety
             set { resourceCulture = value; }
         }
 
+        internal static string NWLErrOperationFailed {
+            get { return ResourceManager.GetString("NWLErrOperationFailed", resourceCulture); }
+        }
+
         internal static string Accu {
             get { return ResourceManager.GetString("Accu", resourceCulture); }
         }

@@ -12,6 +12,8 @@ namespace PELTELOR.ElreVia.Core.Options
       HKLM,
       // The user's options, as the recipe manager object (634) names them.
       Local = HKCU,
+      // The options kept with the project document, as the safety NWL editor (640) names them.
+      Document = 7500,
       // The frame's (the IDE window's) options, as the LES adapter's online help (623) names them.
       Frame = 5400,
       User,

@@ -300,6 +300,14 @@ namespace PELTELOR.Core
    /// <summary>The platform's memory stream for project entries.</summary>
    public class ChunkedMemoryStream : System.IO.MemoryStream
    {
+      public ChunkedMemoryStream()
+      {
+      }
+
+      /// <summary>A stream over a part of a buffer (the safety NWL editor, 640, reads a network back from its bytes).</summary>
+      public ChunkedMemoryStream(byte[] buffer, int index, int count) : base(buffer, index, count)
+      {
+      }
    }
 }
 

@@ -178,7 +178,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Real32 = T_REAL, Real64 = T_LREAL, REAL64 = T_LREAL, NONE = None,
       T_LDATE = LDate, T_LDT = LDateAndTime, T_LTOD = LTimeOfDay, T_PVOID = T_POINTER,
       // The names the safety NWL editor (640) reads.
-      Boolean = 7500,
+      Boolean = T_BOOL,
    }
 }
 
@@ -421,6 +421,8 @@ namespace PELTELOR.ElreVia.Core.Online
    public enum VarRefState { Good, Ready, Bad, Suspend,
       // Read by the data sources object (299).
       OK = Good,
+      // The state the safety NWL editor (640) reads.
+      None = 7500,
       // The states the online manager (481) sets on monitored expressions.
       Ok = Good, Initialized, NotMonitored, NotMonitoredYet, MonitoringSuspended, Suspended, Idle, Pending, CallPending, CallPendingOverMultipleCycles,
       Invalid, Invalidated, InvalidRef, InvalidVarRef, BadState, NotConnected, NotLoggedIn, TimeOut, UnknownType, Forced, ForcedRunning,
@@ -439,9 +441,7 @@ namespace PELTELOR.ElreVia.Core.Online
       NormalData = Good,
       // Read by the safety online part (641).
       Unknown = 7400, ReadWrite = 7401, Warning = 7402, DEVICENOTCAPABLE = 7403, NetworkError = NotConnected, REQUESTED = Pending,
-      VALID = Good, ILLEGALEXPR = Invalid,
-      // The names the safety NWL editor (640) reads.
-      None = 7500,
+      VALID = Good, ILLEGALEXPR = Invalid
    }
 
    public enum UploadProgress { GetInfo, Initialize, Upload, Finish,

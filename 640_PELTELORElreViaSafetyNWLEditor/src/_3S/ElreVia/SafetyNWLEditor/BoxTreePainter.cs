@@ -7,7 +7,8 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
-using NWLPositionType = PELTELOR.ElreVia.SafetyNWLEditor.NWLElementPosition.NWLPositionType;
+using PELTELOR.ElreVia.Controls.Controls;
+using NWLPositionType = PELTELOR.ElreVia.Safety.NWLElementPosition.NWLPositionType;
 
 namespace PELTELOR.ElreVia.SafetyNWLEditor
 {

@@ -63,7 +63,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                 if (selection.IndexCurrentNetwork != -1)
                 {
                     //Erzeuge Kontakt (Operand vom Typ BOOL)
-                    IBoxTreeOperand boxTreeContact = this.GetBoxTreeOperand();
+                    IBoxTreeOperand boxTreeContact = GetBoxTreeOperand();
                     boxTreeContact.Operand.Type = "BOOL";
                     // A contact dropped onto an existing contact cell replaces that cell's element
                     // instead of being inserted beside it. This is why the range and series paths

@@ -58,7 +58,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                 // which avoids needless edits.
                 if (iMainOutputIndexOfInput.HasValue && iMainOutputIndexOfInput.Value != iMainOutputIndex)
                 {
-                    IOperand op = this.GetOperand();
+                    IOperand op = GetOperand();
                     Common.ChangeBoxMainOutputIndex(inputBox, op, iMainOutputIndex);
                 }
             }
