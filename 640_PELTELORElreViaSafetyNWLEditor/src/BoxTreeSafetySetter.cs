@@ -95,7 +95,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 			bool bParamsSafe = ibtb.Instance != null && ibtb.Instance.OperandExpr != null;
 			// Operators pass the enclosing feedback down to their inputs; other boxes restrict
 			// every input whose type is not safe.
-			bool bIsOperator = Common.GetOperator(ibtb.BoxType) != PELTELOR.ElreVia.Safety.NWLObject.Operator.NONE;
+			bool bIsOperator = Common.GetOperator(ibtb.BoxType) != PELTELOR.ElreVia.Core.LanguageModel.Operator.None;
 			bool bParamsOrSafe = true;
 			bool bParamAndSafe = false;
 			// The incoming feedback is saved here so it can be restored on exit, which keeps

@@ -22,6 +22,29 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
         private const long SelectNotInSelection = 87960930222080L;
 
         #region constructor
+        /// <summary>The selection as the control shows it: the network of its focused cell.</summary>
+        public NWLCurrentSelection(PELTELOR.ElreVia.Controls.Controls.GfxEdControl control)
+        {
+            PELTELOR.ElreVia.Controls.Controls.GfxCell cell = control.FocusedCell;
+            while (cell != null && !(cell is NWLNetworkCell))
+                cell = cell.Parent;
+            _lIdNetworkOfControl = cell != null ? ((NWLNetworkCell)cell).ItemId : -1;
+        }
+
+        private long _lIdNetworkOfControl = -1;
+
+        /// <summary>The item id of the current network; -1 where there is none.</summary>
+        public long ItemIdCurrentNetwork
+        {
+            get { return _inw != null ? ((INWLItem)_inw).Id : _lIdNetworkOfControl; }
+        }
+
+        /// <summary>The network the selection was worked on, also one not yet saved.</summary>
+        public object LastWorkNetworkObject
+        {
+            get { return _inw; }
+        }
+
         public NWLCurrentSelection(string[] stSelectedElementsArgs, int iStartArgs, INWLImplementationObject implObjDisplay, bool bCloneNetwork)
         {
             _iIndexCurrentNetwork = -1;

@@ -573,7 +573,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                   }
                   //replace network for nwlio
                   this.PerformAction(new ReplaceNetworkAction(this, nwlcursel.IndexCurrentNetwork, nwlcursel.CurrentNetwork));
-                  Select(PositionHelper.CombinePosition(NWLElementPosition.Combine(iBTB.Id, NWLPattern.NwlParameterPin), 0), -1);
+                  Select(PositionHelper.CombinePosition(NWLElementPosition.Combine(iBTB.Id, NWLElementPosition.Input), 0), -1);
               }
           }
       }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.AutoDeclare;
 using PELTELOR.ElreVia.Bookmarks;
@@ -482,18 +483,17 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor {
 			// Ids with a sub id do not denote a stored network, so lookup in the list is only
 			// tried for plain ids; otherwise the last work network is used.
 			if (nIdNetwork != UniqueIdGenerator.EmptyItemId && UniqueIdGenerator.HasSubId(nIdNetwork) == false) {
-				network = ((GetObjectToRead().Object) as PELTELOR.ElreVia.Safety.NWLObject.INetworkList).GetNetworkById(nIdNetwork); // saved
+				network = ((GetObjectToRead().Object) as INWLImplementationObject)?.NetworkList.FirstOrDefault(n => ((INWLItem)n).Id == nIdNetwork); // saved
 			}
 			if (network == null) {
 				network = oCurrentSelection.LastWorkNetworkObject as PELTELOR.ElreVia.Safety.NWLObject.INetwork;  // not yet saved
 				if (network != null) {
-					nIdNetwork = network.ItemId;
+					nIdNetwork = ((INWLItem)network).Id;
 				}
 			}
 			
 			if (network != null) {
-				var networkRange = NWLElementPosition.NetworkPositionToSourceRange((NWLElementPosition.GetNetworkId(nIdNetwork), ItemId1: 0));
-				yield return new SourceRange() { Range = networkRange };
+				yield return new SourceRange(NWLElementPosition.Combine(NWLElementPosition.GetNetworkId(nIdNetwork), 0), 0);
 			}
 		}
 

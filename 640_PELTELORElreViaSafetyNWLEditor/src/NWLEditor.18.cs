@@ -123,7 +123,7 @@ public partial class NWLEditor : UserControl, IHasToolBoxItems2, IHasToolBoxItem
 					nWLCurrentSelection = _startPointSel;
 				}
 			}
-			NetworkPainter networkPainter = new NetworkPainter(_adapter, nWLNetworkCell, ProjectHandle, ObjectGuid, network, View, nWLCurrentSelection, mhMetrics, cellEvents, tcf, _monitor, _ovTable, _bFlowControlEnabled, xWindowWidth, bPrint, bIsComponent: false, (_dmView == NWLDisplayMode.FBD && Options.Singleton.NetworkLinebreaksFBD) || (_dmView == NWLDisplayMode.LD && Options.Singleton.NetworkLinebreaksLD), fileType, nCurrentlyPaintedNetwork, _pinGroupsOfObject);
+			NetworkPainter networkPainter = new NetworkPainter(_adapter, nWLNetworkCell, ProjectHandle, ObjectGuid, network, View, nWLCurrentSelection, mhMetrics, cellEvents, tcf, _monitor, _ovTable, _bFlowControlEnabled, xWindowWidth, bPrint, bReadOnly: false, (_dmView == NWLDisplayMode.FBD && Options.Singleton.NetworkLinebreaksFBD) || (_dmView == NWLDisplayMode.LD && Options.Singleton.NetworkLinebreaksLD), fileType, nCurrentlyPaintedNetwork, _pinGroupsOfObject);
 			networkPainter.OnlineState = OnlineState;
 			networkPainter.InOnlineView = _bShowOnlineView;
 			try

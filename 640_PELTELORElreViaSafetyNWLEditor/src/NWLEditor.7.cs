@@ -617,7 +617,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                 if (box is IBoxTreeBox box_)
                 {
                     ISignature2 sig = null;
-                    sig = Common.FindSignatureByBoxName(ProjectHandle, ObjectGuid, box_.BoxType, out Operator op, out Operator type, out Instance instance);
+                    sig = Common.FindSignatureByBoxName(ProjectHandle, ObjectGuid, box_.BoxType, out Operator op, out Operator type, out Instance instance, false, false);
                     // The second lookup, with extra flags, runs only for a non-operator box type
                     // in an object excluded from build.
                     if (sig == null && Common.GetOperator(box_.BoxType) == Operator.None && IsExcludedFromBuild)

@@ -313,7 +313,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
             //CompilerVersionChanged listener
             if (Ad.IsSafetyEditor == false)
             {
-                APEnvironment.CompilerVersionMgr.CompilerVersionChanged += new PELTELOR.ElreVia.Core.LanguageModel.CompilerVersionChangedEventHandler(OnCompilerVersionChanged);
+                APEnvironment.CompilerVersionMgr.CompilerVersionChanged += OnCompilerVersionChanged;
             }
 
             _gfxEdControl.KeyDown += new KeyEventHandler(OnKeyDown);
@@ -374,7 +374,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 
             if (Ad.IsSafetyEditor == false)
             {
-                APEnvironment.CompilerVersionMgr.CompilerVersionChanged -= new PELTELOR.ElreVia.Core.LanguageModel.CompilerVersionChangedEventHandler(OnCompilerVersionChanged);
+                APEnvironment.CompilerVersionMgr.CompilerVersionChanged -= OnCompilerVersionChanged;
             }
 
             _gfxEdControl.KeyDown -= new KeyEventHandler(OnKeyDown);

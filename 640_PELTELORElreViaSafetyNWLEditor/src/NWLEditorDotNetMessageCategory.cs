@@ -284,6 +284,19 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 		public Guid ObjectGuid { get; private set; }
 		public IMessage Message { get; private set; }
 
+		/// <summary>How a message names its place: by an item of a network (code), or by a source position.</summary>
+		public const int ViaCode = 0;
+		public const int ViaPosition = 1;
+
+		/// <summary>ViaCode where the message's item is an item of a network, else ViaPosition.</summary>
+		public int Via { get; private set; }
+
+		/// <summary>The number (from 1) of the network that holds the message's item; 0 where no network does.</summary>
+		public int NetworkNumber { get; private set; }
+
+		/// <summary>The message's position as it came.</summary>
+		public long Position { get; private set; }
+
 		private MessageIndication() { }
 
 		/// <summary>
@@ -353,6 +366,18 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 			mi.Precompile = bPrePopulated;
 			mi.ObjectGuid = message.ObjectGuid;
 			mi.Message = message;
+			mi.Position = message.Position;
+			mi.Via = ViaPosition;
+			INetwork[] networks = implObject.NetworkList;
+			for (int i = 0; networks != null && i < networks.Length; i++)
+			{
+				if (networks[i].GetItemById(itemId) != null)
+				{
+					mi.Via = ViaCode;
+					mi.NetworkNumber = i + 1;
+					break;
+				}
+			}
 
 			return mi;
 		}

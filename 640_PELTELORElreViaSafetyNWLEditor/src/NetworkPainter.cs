@@ -1300,7 +1300,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
             // Break network contents at page-width
             if (
                 _bPrint
-                && Options.Singleton.PrintFitMethod == NWLPrintFitMethod.BreakElementsAtPageMargins
+                && Options.Singleton.PrintFitMethod == (int)PrintFitMethod.LineBreaking
                 && Options.Singleton.PrintAvoidElementsCut
                 && ((netWithIL == null) || (netWithIL.ILActive == false))
             )

@@ -10,5 +10,8 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 		public STSnippetControl()
 		{
 		}
+
+		/// <summary>The ST text editor of the snippet, once one is placed in the control.</summary>
+		public PELTELOR.ElreVia.IECTextEditor.IECTextEditor Editor { get; set; }
 	}
 }

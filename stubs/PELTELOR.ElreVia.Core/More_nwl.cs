@@ -829,6 +829,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
         extension(ILanguageModelManager manager)
         {
+            /// <summary>The raw value conversion in the controllers' usual byte order (least significant byte first).</summary>
+            public bool CanConvertRaw(byte[] raw, IType type, Guid guidApplication)
+                => manager.CanConvertRaw(raw, type, guidApplication, ByteOrder.LSBFirst);
+
+            public object ConvertRaw(byte[] raw, IType type, Guid guidApplication)
+                => manager.ConvertRaw(raw, type, guidApplication, ByteOrder.LSBFirst);
+
             /// <summary>The reference of an expression within an instance: the expression qualified with the instance path.</summary>
             public IVarRef GetVarReference(string stExpression, string stInstancePath)
                 => ((ILanguageModelManager14)manager).GetVarReference(stInstancePath + "." + stExpression);
@@ -840,6 +847,43 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
             /// expression's own reference within the instance.</summary>
             public IVarRef GetFlowVarReference(string stExpression, string stInstancePath, long lPosition)
                 => ((ILanguageModelManager14)manager).GetVarReference(stInstancePath + "." + stExpression);
+        }
+    }
+}
+
+// The online and precompile calls of the safety NWL editor (640) in the form it makes them.
+namespace PELTELOR.ElreVia.Core.Online
+{
+    using System.Linq;
+
+    public static class SafetyNWLEditorOnlineMembers
+    {
+        extension(IOnlineManager manager)
+        {
+            /// <summary>The monitoring expressions of the references (null for a reference that has none).</summary>
+            public IMonitoringExpression3[] GetMonitoringExpressions(IOnlineVarRef[] varRefs)
+                => varRefs.Select(varRef => (varRef as IOnlineVarRef6)?.GetMonitoringExpression()).ToArray();
+        }
+    }
+}
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+    /// <summary>A library that a precompile context references: its identification and namespace.</summary>
+    public interface IPrecompileLibInfo
+    {
+        string Identification { get; }
+
+        string Namespace { get; }
+    }
+
+    public static class SafetyNWLEditorPreCompileMembers
+    {
+        extension(IPreCompileContext4 context)
+        {
+            /// <summary>The libraries the context references; the stand-in's contexts are made without the library
+            /// manager (not rebuilt), so they reference none.</summary>
+            public IPrecompileLibInfo[] ReferencedLibraries => new IPrecompileLibInfo[0];
         }
     }
 }

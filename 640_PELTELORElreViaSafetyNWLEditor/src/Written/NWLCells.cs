@@ -165,6 +165,15 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
         }
     }
 
+    /// <summary>The text cell of an IL line: it is edited as soon as it is clicked.</summary>
+    internal class NWLILTextCell : NWLTextCell
+    {
+        public NWLILTextCell()
+        {
+            IsILLine = true;
+        }
+    }
+
     /// <summary>A text cell the user cannot select: the names of a box's pins.</summary>
     internal class NWLUnselectableTextCell : NWLTextCell
     {

@@ -70,6 +70,17 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 {
     using PELTELOR.ElreVia.Safety;
 
+    /// <summary>The item ids as the editor tells them apart: none, and one with a position kind (a sub id) in it.</summary>
+    internal static class UniqueIdGenerator
+    {
+        public const Int64 EmptyItemId = -1;
+
+        public static bool HasSubId(Int64 id)
+        {
+            return id != EmptyItemId && NWLElementPosition.GetPositionType(id) != 0;
+        }
+    }
+
     /// <summary>The kinds of the focused element as the editor's selection tells them (position kinds of NWLElementPosition).</summary>
     internal static class NWLElementType
     {

@@ -754,7 +754,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 					{
 						// The cell is registered even when it is not shown, so values keep
 						// updating.
-						if ((!Ad.IsSafetyEditor || _bFlowControlEnabled) && monitoringInputTextCell.Online.Type != EType.Undefined)
+						if ((!Ad.IsSafetyEditor || _bFlowControlEnabled) && monitoringInputTextCell.Online.Type != NWLOnlineValueType.TypeUnknown)
 						{
 							AddCell(monitoringInputTextCell, _containerCell, at1);
 							mon_width = monitoringInputTextCell.Width;

@@ -150,7 +150,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 
                 // Values that are not valid at present are neither toggled nor edited, because
                 // varRef.Value would not be meaningful.
-                if (varRef.State != ExprementState.Valid)
+                if (varRef.State != VarRefState.Good)
                 {
                     ((IEngine)APEnvironment.Engine).MessageService.Information(Strings.NWLErrCouldNotForceInvalid);
                 }
