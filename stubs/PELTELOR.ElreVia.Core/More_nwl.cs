@@ -62,10 +62,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
     public enum GfxSelectionEvent
     {
-        LeftSingleClick,
-        LeftDoubleClick,
-        RightSingleClick,
-        Keyboard
+        LeftSingleClick
     }
 
     public class GfxCellEventArgs : EventArgs
@@ -274,11 +271,11 @@ namespace PELTELOR.ElreVia.Controls.Controls
             get
             {
                 Font font = _attributes != null ? _attributes.GetValue(StandardCellAttributes.FONT) as Font : null;
-                return font ?? (Control != null ? Control.Font : Control_DefaultFont);
+                return font ?? (Control != null ? Control.Font : DefaultCellFont);
             }
         }
 
-        private static Font Control_DefaultFont
+        private static Font DefaultCellFont
         {
             get { return System.Windows.Forms.Control.DefaultFont; }
         }
@@ -728,12 +725,6 @@ namespace PELTELOR.ElreVia.Controls.Controls
             GfxCellEventHandler handler = bAdded ? CellAdded : CellRemoved;
             if (handler != null)
                 handler(this, new GfxCellEventArgs(cell));
-        }
-
-        public void RaiseCellChanged(GfxCell cell)
-        {
-            if (CellChanged != null)
-                CellChanged(this, new GfxCellEventArgs(cell));
         }
 
         protected virtual void OnSelectionChanged()
