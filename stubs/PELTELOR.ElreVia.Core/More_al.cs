@@ -1,7 +1,6 @@
 // Stand-in for the IDE platform's host members that the alarm configuration objects (019) name and the other
-// host pieces do not give yet (the host that loads the plug-in parts is not rebuilt): language model manager
-// events after a compile and around clearing, the late compile context, the flat signature list of a pre-compile
-// context, the compiler version's changing event, a sequence statement without position, storing an object
+// host pieces do not give yet (the host that loads the plug-in parts is not rebuilt): the late compile
+// context, the flat signature list of a pre-compile context, the compiler version's changing event arguments, a sequence statement without position, storing an object
 // without naming its editor, the language model's body element names, compile attributes and flags of generated
 // code, image pool lookups, a missing external file, and a placeholder for the grammar namespace named only in a
 // using line. Called members only.
@@ -10,24 +9,6 @@ using System.Collections.Generic;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-   public partial interface ILanguageModelManager22
-   {
-      /// <summary>Raised while a compile collects the language models that are put late (after the regular ones).</summary>
-      event EventHandler<AddLanguageModelEventArgs> AddLateLanguageModel;
-
-      /// <summary>Raised when a compile has finished.</summary>
-      event EventHandler<CompileEventArgs> AfterCompile;
-
-      /// <summary>Raised before the language model is cleared as a whole.</summary>
-      event EventHandler BeforeClearAll;
-   }
-
-   public partial interface ICompilerVersionManager6
-   {
-      /// <summary>Raised before a project's compiler version changes; a listener may cancel it.</summary>
-      event EventHandler<CompilerVersionChangingEventArgs> CompilerVersionChanging;
-   }
-
    public partial interface IPreCompileContext14
    {
       /// <summary>All signatures of the context, those nested in others included.</summary>
