@@ -128,4 +128,30 @@ namespace PELTELOR.ElreVia.VisualObject
 	{
 		bool RtsBased { get; set; }
 	}
+
+	/// <summary>
+	/// A provider of what the current target offers (hotkeys, constraints), as TargetProvidersSearcher hands them out:
+	/// callers read it through the provider interfaces that extend it.
+	/// </summary>
+	[ReleasedInterface]
+	public interface IAvailableTargetProvider
+	{
+	}
+
+	/// <summary>
+	/// A message of the check of a visualization's interface (VisualInterfaceService.GetErrorMessages, the frame
+	/// interface checker's DoChecks): its text, severity and source position.
+	/// </summary>
+	[ReleasedInterface]
+	public interface IVisualInterfaceErrorMessage
+	{
+		/// <exclude/>
+		long SourcePosition { get; }
+
+		/// <exclude/>
+		string Message { get; }
+
+		/// <exclude/>
+		PELTELOR.ElreVia.Core.Messages.Severity Severity { get; }
+	}
 }

@@ -93,6 +93,14 @@ namespace PELTELOR.ElreVia.Core.Objects
       Make = 4553,
       // Named by the visual object's serializable color (666).
       Shared = 4898,
+      // Named by the visual element model (663) and the visual object (666).
+      Assign = 7000,
+      CallBack = 7001,
+      CreateObject = 7002,
+      NewInstance = 7003,
+      ReferencedLevel = 7004,
+      Standard = 7005,
+      Unique = 7006,
    }
 
    /// <summary>

@@ -6,7 +6,7 @@ namespace PELTELOR.ElreVia.VisualElem
 	/// method hands off to one provider on the bag, and lifetime, caching and null results are
 	/// decided there.
 	/// </summary>
-	internal static class APEnvironment
+	internal static partial class APEnvironment
 	{
 		/// <summary>
 		/// Default Lazy mode is ExecutionAndPublication, so the first member touched on any thread
@@ -94,7 +94,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			return s_bag.Value.VisualizationAlgorithmHelperProvider.Create();
 		}
 
-		public static PELTELOR.ElreVia.VisualObject.IVisualInterfaceService2 CreateVisualInterfaceService()
+		public static IVisualInterfaceService2 CreateVisualInterfaceService()
 		{
 			return s_bag.Value.VisualInterfaceServiceProvider.Create();
 		}
@@ -122,7 +122,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			get { return s_bag.Value.VisualMessageCategoryProvider.Value; }
 		}
 
-		public static PELTELOR.ElreVia.ImagePool.IGlobalImagePoolSearcher CreateGlobalImagePoolSearcher()
+		public static IGlobalImagePoolSearcher CreateGlobalImagePoolSearcher()
 		{
 			return s_bag.Value.GlobalImagePoolSearcherProvider.Create();
 		}
@@ -140,7 +140,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			return s_bag.Value.PropertyView2NodeItemFactoryProvider.Create();
 		}
 
-		public static PELTELOR.ElreVia.VisualObject.IVisuUserMgmtUtilities CreateUtilitiesVisuUserMgmt()
+		public static IVisuUserMgmtUtilities CreateUtilitiesVisuUserMgmt()
 		{
 			return s_bag.Value.UtilitiesVisuUserMgmtProvider.Create();
 		}
@@ -178,11 +178,6 @@ namespace PELTELOR.ElreVia.VisualElem
 			return s_bag.Value.InputActionFactoriesProvider.Create();
 		}
 
-		public static PELTELOR.ElreVia.VisualStyles.IStyleEntriesVisualElementAttributesEvaluator CreateStyleEntriesVisualElementAttributesEvaluator()
-		{
-			return s_bag.Value.StyleEntriesVisualElementAttributesEvaluatorProvider.Create();
-		}
-
 		public static IVisualElemDelegate TryCreateVisualElemDelegate(System.Guid typeGuid)
 		{
 			// The Try prefix and the Guid key mirror the other Any…Provider members. Whether an
@@ -196,7 +191,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			return s_bag.Value.AnyComplexPropertyChangeListenerProvider.TryCreate(typeGuid);
 		}
 
-		public static PELTELOR.ElreVia.ImagePool.IImagePoolSearcher2 CreateImagePoolSearcher()
+		public static IImagePoolSearcher2 CreateImagePoolSearcher()
 		{
 			return s_bag.Value.ImagePoolSearcherProvider.Create();
 		}
@@ -214,15 +209,6 @@ namespace PELTELOR.ElreVia.VisualElem
 			return s_bag.Value.AnyPropertyViewEditorProvider.Create(typeGuid);
 		}
 
-		public static PELTELOR.ElreVia.VisualStyles.IStyleUtilities StyleUtilities
-		{
-			get { return s_bag.Value.StyleUtilitiesProvider.Value; }
-		}
-
-		public static PELTELOR.ElreVia.VisualElemRepository.IVisualElementRepository VisualElementRepository
-		{
-			get { return s_bag.Value.VisualElementRepositoryProvider.Value; }
-		}
 
 		public static PELTELOR.ElreVia.VisualObject.IHotkeysNameChecker CreateHotkeysNameChecker()
 		{
@@ -289,11 +275,6 @@ namespace PELTELOR.ElreVia.VisualElem
 			return s_bag.Value.STImplementationObjectProvider.Create();
 		}
 
-		public static PELTELOR.ElreVia.VisualElemRepository.IVisualizationTextsLocalization CreateActiveProfileLocalizationHelper()
-		{
-			return s_bag.Value.ActiveProfileLocalizationHelperProvider.Create();
-		}
-
 		public static PELTELOR.ElreVia.Core.TargetSettings.ITargetSettingsProvider TargetSettingsProvider
 		{
 			get { return s_bag.Value.TargetSettingsProviderProvider.Value; }
@@ -309,7 +290,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			return s_bag.Value.AvailableActiveXInputAssistantCategoryProvider.Create();
 		}
 
-		public static PELTELOR.ElreVia.ImagePool.IImagePoolUtilities CreateImagePoolUtilitiesExternAccess()
+		public static IImagePoolUtilities CreateImagePoolUtilitiesExternAccess()
 		{
 			return s_bag.Value.ImagePoolUtilitiesExternAccessProvider.Create();
 		}
@@ -329,7 +310,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// VisualizationInformationServiceProvider. Switching a caller between the two changes
 		/// which provider serves it.
 		/// </summary>
-		public static PELTELOR.ElreVia.VisualObject.IVisualInformationService2 CreateVisualizationInformationService()
+		public static IVisualInformationService2 CreateVisualizationInformationService()
 		{
 			return s_bag.Value.VisualizationInformationServiceProvider.Create();
 		}
@@ -363,7 +344,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			return s_bag.Value.RequiredExternalMethodsProvider.Create();
 		}
 
-		public static PELTELOR.ElreVia.LanguageModelUtilities.ITokenBasedReplacer TokenBasedReplacer
+		public static ITokenBasedReplacer TokenBasedReplacer
 		{
 			get { return s_bag.Value.TokenBasedReplacerProvider.Value; }
 		}
@@ -383,7 +364,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			return s_bag.Value.IntelliSenseBuilderProvider.Create();
 		}
 
-		public static PELTELOR.ElreVia.DeviceObject.IParamHelper ParamHelper
+		public static PELTELOR.ElreVia.LanguageModelUtilities.IParamHelper ParamHelper
 		{
 			get { return s_bag.Value.ParamHelperProvider.Value; }
 		}
@@ -398,7 +379,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			get { return s_bag.Value.TypeHelperProvider.Value; }
 		}
 
-		public static PELTELOR.ElreVia.TraceObject.ITraceConfigurationUtilities2 TraceConfigurationUtilities
+		public static ITraceConfigurationUtilities2 TraceConfigurationUtilities
 		{
 			get { return s_bag.Value.TraceConfigurationUtilitiesProvider.Value; }
 		}
@@ -418,7 +399,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			return s_bag.Value.GenericVisualElemProvider.Create();
 		}
 
-		public static PELTELOR.ElreVia.InputAssistant.IUnitConversionInputAssistantCategory CreateAvailableUnitConversionsInputAssistantCategory()
+		public static IUnitConversionInputAssistantCategory CreateAvailableUnitConversionsInputAssistantCategory()
 		{
 			return s_bag.Value.AvailableUnitConversionsInputAssistantCategoryProvider.Create();
 		}
@@ -448,11 +429,6 @@ namespace PELTELOR.ElreVia.VisualElem
 			get { return s_bag.Value.DpiAdapterProvider.Value; }
 		}
 
-		public static PELTELOR.ElreVia.VisualStyles.IStyleElementImageUtilities CreateStyleElemImageUtil()
-		{
-			return s_bag.Value.StyleElemImageUtilProvider.Create();
-		}
-
 		public static IDynamicEnumMemberVisibilityChecker TryCreateDynamicEnumMemberVisibilityChecker(System.Guid typeGuid)
 		{
 			return s_bag.Value.AnyDynamicEnumMemberVisibilityCheckerProvider.TryCreate(typeGuid);
@@ -472,7 +448,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// Backed by VisualInformationServiceProvider, not the provider used by
 		/// CreateVisualizationInformationService.
 		/// </summary>
-		public static PELTELOR.ElreVia.VisualObject.IVisualInformationService2 CreateVisualInformationService()
+		public static IVisualInformationService2 CreateVisualInformationService()
 		{
 			return s_bag.Value.VisualInformationServiceProvider.Create();
 		}
@@ -528,7 +504,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			get { return s_bag.Value.XYChartConfiguratorProvider.Value; }
 		}
 
-		public static PELTELOR.ElreVia.VisualObject.ISingleFontAndRangeInfo CreateSingleFontAndRangeInfo()
+		public static ISingleFontAndRangeInfo CreateSingleFontAndRangeInfo()
 		{
 			return s_bag.Value.SingleFontAndRangeInfoProvider.Create();
 		}
@@ -536,13 +512,6 @@ namespace PELTELOR.ElreVia.VisualElem
 		public static PELTELOR.ElreVia.VisualObject.IVisualManagerObject11 VisualManagerObject
 		{
 			get { return s_bag.Value.VisualManagerObjectProvider.Value; }
-		}
-
-		public static System.Collections.Generic.IEnumerable<PELTELOR.ElreVia.VisualElem.ElementVersion.IElementVersionUpdater> ElementVersionUpdaters
-		{
-			// Passed through unchanged from the provider's Value. The order of updaters is the one
-			// the provider gives.
-			get { return s_bag.Value.ElementVersionUpdatersProvider.Value; }
 		}
 
 		public static IElementVersionUpdaterService ElementVersionUpdaterService
@@ -555,24 +524,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			get { return s_bag.Value.EditorPositionCalculatorProvider.Value; }
 		}
 
-		/// <summary>
-		/// The three limit factories return different interfaces. A caller chooses the limit kind
-		/// by which method it calls, not by a parameter.
-		/// </summary>
-		public static PELTELOR.ElreVia.RuntimeStorage.IFileLimit CreateNoLimit()
-		{
-			return s_bag.Value.NoLimitProvider.Create();
-		}
 
-		public static PELTELOR.ElreVia.RuntimeStorage.ICountRecordsLimit CreateCountRecordsLimit()
-		{
-			return s_bag.Value.CountRecordsLimitProvider.Create();
-		}
-
-		public static PELTELOR.ElreVia.RuntimeStorage.IStorageSizeLimit CreateStorageSizeLimit()
-		{
-			return s_bag.Value.StorageSizeLimitProvider.Create();
-		}
 
 		public static PELTELOR.ElreVia.VisualObject.IInputAssistantCategoryVisuInProjectSelect CreateVisualizationsInProjectInputAssCategorySelect()
 		{
@@ -604,9 +556,5 @@ namespace PELTELOR.ElreVia.VisualElem
 			return s_bag.Value.CommonInputAssistantCategoriesProvider.Create();
 		}
 
-		public static PELTELOR.ElreVia.VisualEditor.ICallbackHelper CreateCallbackHelper()
-		{
-			return s_bag.Value.CallbackHelperProvider.Create();
-		}
 	}
 }

@@ -1,5 +1,6 @@
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.ComponentModel;
+using ComponentModel = PELTELOR.ElreVia.Core.ComponentModel;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
@@ -14,7 +15,6 @@ using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
@@ -23,11 +23,9 @@ using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.ObjectCommands;
 using PELTELOR.ElreVia.IECTextEditor;
 using PELTELOR.ElreVia.VisuGenerated;
-using PELTELOR.ElreVia.VisualElem.ElementVersion;
 using PELTELOR.ElreVia.ActionObject;
 using PELTELOR.ElreVia.STObject;
 using PELTELOR.ElreVia.LibManObject;
-using PELTELOR.ElreVia.VisualEditor;
 using PELTELOR.ElreVia.TraceObject;
 using PELTELOR.ElreVia.RuntimeStorage;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
@@ -40,7 +38,7 @@ namespace PELTELOR.ElreVia.VisualElem
 	/// providers are set once by the component model in the constructor and are read-only
 	/// afterwards, because every setter is private.
 	/// </summary>
-	internal class DependencyBag : IDependencyInjectable
+	internal partial class DependencyBag : IDependencyInjectable
 	{
 		public DependencyBag()
 		{
@@ -172,9 +170,6 @@ namespace PELTELOR.ElreVia.VisualElem
 		[InjectMultipleInstances(Optional=true)]
 		public IMultipleInstancesProvider<IInputActionFactory> InputActionFactoriesProvider { get; private set; }
 
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<IStyleEntriesVisualElementAttributesEvaluator> StyleEntriesVisualElementAttributesEvaluatorProvider { get; private set; }
-
 		/// <summary>
 		/// InjectAnyInstance gives an IAnyInstanceProvider for the interface instead of one fixed
 		/// instance.
@@ -191,11 +186,6 @@ namespace PELTELOR.ElreVia.VisualElem
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<IAvailableHotkeysProvider> AllStandardKeysHotkeyProviderProvider { get; private set; }
 
-		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<IStyleUtilities> StyleUtilitiesProvider { get; private set; }
-
-		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<IVisualElementRepository> VisualElementRepositoryProvider { get; private set; }
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<IHotkeysNameChecker> HotkeysNameCheckerProvider { get; private set; }
@@ -235,9 +225,6 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<ISingleLineIECTextEditor10> SingleLineIECTextEditorProvider { get; private set; }
-
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<IVisualizationTextsLocalization> ActiveProfileLocalizationHelperProvider { get; private set; }
 
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<ITargetSettingsProvider> TargetSettingsProviderProvider { get; private set; }
@@ -328,9 +315,6 @@ namespace PELTELOR.ElreVia.VisualElem
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<ILibraryLoader6> LibraryLoaderProvider { get; private set; }
 
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<IStyleElementImageUtilities> StyleElemImageUtilProvider { get; private set; }
-
 		[InjectAnyInstance]
 		public IAnyInstanceProvider<IDynamicEnumMemberVisibilityChecker> AnyDynamicEnumMemberVisibilityCheckerProvider { get; private set; }
 
@@ -383,13 +367,6 @@ namespace PELTELOR.ElreVia.VisualElem
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IVisualManagerObject11> VisualManagerObjectProvider { get; private set; }
 
-		/// <summary>
-		/// This is the only multiple-instances provider marked Shared, so its type is
-		/// ISharedMultipleInstancesProvider.
-		/// </summary>
-		[InjectMultipleInstances(Shared = true)]
-		public ISharedMultipleInstancesProvider<IElementVersionUpdater> ElementVersionUpdatersProvider { get; private set; }
-
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IElementVersionUpdaterService> ElementVersionUpdaterServiceProvider { get; private set; }
 
@@ -427,7 +404,5 @@ namespace PELTELOR.ElreVia.VisualElem
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<ICommonInputAssistantCategories2> CommonInputAssistantCategoriesProvider { get; private set; }
 
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<ICallbackHelper> CallbackHelperProvider { get; private set; }
 	}
 }
