@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.VisualElem;
@@ -10,6 +11,8 @@ namespace VisualElem.Tests
    public class VisualElemTests
    {
       private static readonly Guid ArrayDescTypeGuid = new Guid("{7F3282CA-C20E-4B79-A252-83CAED3B8EA2}");
+      private static readonly Guid ResolutionListenerTypeGuid = new Guid("{F5216668-7FA1-4559-AA44-8E449E2CAD3B}");
+      private const string TimePath = "m_Times.m_Times.m_paTimes.[{0}].m_liTime";
 
       static VisualElemTests()
       {
@@ -32,6 +35,74 @@ namespace VisualElem.Tests
          Assert.Equal("nLow", copy.LowerBorderLit);
          Assert.Equal(9, copy.UpperBorder);
          Assert.Equal(string.Empty, copy.UpperBorderLit);
+      }
+
+      /// <summary>The time scheduler element of a test visualization: its members by path, as the element hands them
+      /// to the listeners of its properties.</summary>
+      private sealed class SchedulerElement : IVisualElemMemberProvider
+      {
+         internal readonly Dictionary<string, Member> Members = new Dictionary<string, Member>();
+
+         public IVisualElemMember GetVisualElemMember(string stPath)
+         {
+            return GetVisualElemMember(stPath, false, null);
+         }
+
+         public IVisualElemMember GetVisualElemMember(string stPath, bool bCreate, object initValue)
+         {
+            Member member;
+            return Members.TryGetValue(stPath, out member) ? member : null;
+         }
+      }
+
+      private sealed class Member : IVisualElemMember
+      {
+         public object Value { get; set; }
+      }
+
+      private static SchedulerElement SchedulerWithTimes(params object[] times)
+      {
+         var element = new SchedulerElement();
+         for (int i = 0; i < times.Length; i++)
+            element.Members[string.Format(TimePath, i)] = new Member { Value = times[i] };
+         return element;
+      }
+
+      private static object TimeAt(SchedulerElement element, int index)
+      {
+         return element.Members[string.Format(TimePath, index)].Value;
+      }
+
+      /// <summary>The host creates the listener of the scheduler's resolution property by its type guid; when the
+      /// property changes to microseconds (1) every time of the element is converted from milliseconds, a member that
+      /// holds no time is left as it is, and no regeneration is asked for.</summary>
+      [Fact]
+      public void ChangingTheResolutionToMicrosecondsConvertsTheSchedulersTimes()
+      {
+         var listener = Assert.IsAssignableFrom<IComplexPropertyChangeListener>(ComponentManager.Singleton.CreateInstance(ResolutionListenerTypeGuid));
+         SchedulerElement element = SchedulerWithTimes(1500L, "none", 2L);
+         object newValue = 1;
+
+         bool bRegenerate = listener.PropertyChanged(element, Guid.NewGuid(), null, null, 0L, null, ref newValue);
+
+         Assert.False(bRegenerate);
+         Assert.Equal(1500000L, TimeAt(element, 0));
+         Assert.Equal("none", TimeAt(element, 1));
+         Assert.Equal(2000L, TimeAt(element, 2));
+      }
+
+      /// <summary>Any other resolution (or a value that is no number) means milliseconds: the times are divided and
+      /// lose what lies below a millisecond.</summary>
+      [Fact]
+      public void ChangingTheResolutionBackToMillisecondsDropsTheMicroseconds()
+      {
+         var listener = Assert.IsAssignableFrom<IComplexPropertyChangeListener>(ComponentManager.Singleton.CreateInstance(ResolutionListenerTypeGuid));
+         SchedulerElement element = SchedulerWithTimes(1500999L);
+         object newValue = "ms";
+
+         listener.PropertyChanged(element, Guid.Empty, null, null, 0L, null, ref newValue);
+
+         Assert.Equal(1500L, TimeAt(element, 0));
       }
    }
 }

@@ -214,7 +214,7 @@ namespace PELTELOR.ElreVia.VisualElem
     {
     }
 
-    public interface IBasicTypeNode
+    public interface IBasicTypeNode : ITypeNode
     {
         object Value { get; set; }
         void CreateValueContent();
@@ -342,6 +342,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IComplexPropertyChangeListener
     {
+        bool PropertyChanged(IVisualElemMemberProvider visualElemMemberProvider, Guid guidOwningObject, PELTELOR.ElreVia.PropertyView.IPropertyViewNode propertyViewNode, ITypeNode typeNode, long lTypeNodeId, ITypeNodeTree typeNodeTree, ref object currentValue);
+
+        void Replace(int nPositionOffset, int nLength, string stReplacement, IVisualElemMemberProvider visualElemMemberProvider, Guid guidOwningObject, ITypeNode typeNode, long lTypeNodeId, ITypeNodeTree typeNodeTree);
     }
 
     public interface IConfigurationDialog
@@ -555,6 +558,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualElemMemberProvider
     {
+        IVisualElemMember GetVisualElemMember(string stPathForCRCCalculation);
+
+        IVisualElemMember GetVisualElemMember(string stPathForCRCCalculation, bool bCreate, object initValue);
     }
 
     public interface IVisualElemSpecialPainting

@@ -61,7 +61,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes
         private readonly string _stTitle;
         private readonly Icon _icon;
 
-        internal TitledDiffNode(IDiffGenericContentProviderBase provider, string stTitle, Icon icon) : base(provider)
+        internal TitledDiffNode(IDiffGenericContentProviderBase provider, string stTitle, Icon icon = null) : base(provider)
         {
             this._stTitle = stTitle;
             this._icon = icon;
