@@ -3,7 +3,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {
     [TypeGuid("{7DF88604-7AC5-4E36-91C4-55E4FDAD3E68}")]
-    [PELTELOR.ElreVia.Core.StorageVersion("3.3.0.0")]
+    [StorageVersion("3.3.0.0")]
     public class CaseInsensitiveHashtable : System.Collections.Hashtable
     {
         /// <summary>

@@ -166,7 +166,7 @@ namespace PELTELOR.ElreVia.VisualElem
     {
     }
 
-    public interface IArrayTypeNode
+    public interface IArrayTypeNode : ITypeNode
     {
     }
 
@@ -519,8 +519,11 @@ namespace PELTELOR.ElreVia.VisualElem
     {
     }
 
-    public interface IVisualElemList
+    public interface IVisualElemList : IEnumerable
     {
+        int Count { get; }
+
+        IVisualElem this[int nIndex] { get; set; }
     }
 
     public interface IVisualElemList2 : IVisualElemList
@@ -637,7 +640,7 @@ namespace PELTELOR.ElreVia.VisualElem
         /// VariableType { get; }
     }
 
-    public interface IVisualizationNode
+    public interface IVisualizationNode : ITypeNode
     {
     }
 

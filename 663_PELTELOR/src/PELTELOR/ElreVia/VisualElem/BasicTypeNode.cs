@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.VisualElem
     /// Represents a basic typenode (i.e. int, real) from node type 'BasicTypeNode' with some additional functionality
     /// </summary>
     [Core.Components.TypeGuid("{F7E1E748-EA0F-4fcb-B563-94837EE17E8D}")]
-    [Core.StorageVersion("3.3.0.0")]
+    [StorageVersion("3.3.0.0")]
 	public class BasicTypeNode : TypeNode, IBasicTypeNode4
 	{
         /// <summary>
@@ -655,7 +655,7 @@ namespace PELTELOR.ElreVia.VisualElem
     /// Represents a dynamic array node (i.e. displaying a range of variables, adjustable by buttons) from node type 'DynamicArrayNode'.
     /// </summary>
     [Core.Components.TypeGuid("{6C16F79C-DD98-4c29-B3BA-7042E3055542}")]
-    [Core.StorageVersion("3.3.0.0")]
+    [StorageVersion("3.3.0.0")]
     public class DynamicArrayNode : TypeNode, IDynamicArrayNode
     {
         /// <summary>

@@ -22,13 +22,13 @@ namespace PELTELOR.ElreVia.VisualElem
         /// The Can... methods report whether the matching Accept... method would apply, for a
         /// single pair or for a whole block.
         /// </summary>
-        bool CanAcceptSingle(InputActionsDiffSnippetProviderBase provider, ElreVia.ProjectCompare.IDiffGenericNodePair selection);
-        bool AcceptSingle(InputActionsDiffSnippetProviderBase provider, ElreVia.ProjectCompare.IDiffGenericNodePair selection);
-        bool CanAcceptBlock(InputActionsDiffSnippetProviderBase provider, ElreVia.ProjectCompare.IDiffGenericNodePair selection);
+        bool CanAcceptSingle(InputActionsDiffSnippetProviderBase provider, _3S.ElreVia.ProjectCompare.IDiffGenericNodePair selection);
+        bool AcceptSingle(InputActionsDiffSnippetProviderBase provider, _3S.ElreVia.ProjectCompare.IDiffGenericNodePair selection);
+        bool CanAcceptBlock(InputActionsDiffSnippetProviderBase provider, _3S.ElreVia.ProjectCompare.IDiffGenericNodePair selection);
         /// <summary>
         /// Returns each node pair of the block together with its own result.
         /// </summary>
-        IEnumerable<KeyValuePair<ElreVia.ProjectCompare.IDiffGenericNodePair, bool>> AcceptBlock(InputActionsDiffSnippetProviderBase provider, ElreVia.ProjectCompare.IDiffGenericNodePair selection);
+        IEnumerable<KeyValuePair<_3S.ElreVia.ProjectCompare.IDiffGenericNodePair, bool>> AcceptBlock(InputActionsDiffSnippetProviderBase provider, _3S.ElreVia.ProjectCompare.IDiffGenericNodePair selection);
     }
     
     #region Delegates
