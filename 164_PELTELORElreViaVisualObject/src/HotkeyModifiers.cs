@@ -21,6 +21,8 @@ namespace PELTELOR.ElreVia.VisualObject
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
 		Control = 0x0004,
 		/// <exclude />
+		Ctrl = Control,
+		/// <exclude />
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
 		AllKnownModifiers = Shift | Alt | Control
 	}

@@ -15,6 +15,7 @@ namespace VisualObject.Tests
    {
       private static readonly Guid FontDownloadDataCreatorTypeGuid = new Guid("{4ED9F310-1B27-4CD0-B043-8F7A66C3C8AB}");
       private static readonly Guid VisuUserTypeGuid = new Guid("{050E44ED-396F-4DE1-93AF-4790D44C8A3C}");
+      private static readonly Guid StandardKeysHotkeyProviderTypeGuid = new Guid("{CB73A13E-6CCC-4bc6-8859-F5AA98BB116B}");
 
       /// <summary>The plug-ins (this part, the parts it references) sit beside the tests.</summary>
       static VisualObjectTests()
@@ -120,6 +121,24 @@ namespace VisualObject.Tests
       {
          var creator = (IFontDownloadDataCreator)ComponentManager.Singleton.CreateInstance(FontDownloadDataCreatorTypeGuid);
          Assert.ThrowsAny<ArgumentException>(() => creator.Initialize("DejaVu Sans", 12, FontStyle.Regular, "U+43-U+41"));
+      }
+
+      /// <summary>The host creates the provider of all standard keys, which the target provider searcher hands out
+      /// when no device is found: it offers Shift, Ctrl and Alt, gives the key codes of function, keypad and named
+      /// keys by their canonical names (an unknown name gets -1) and their display names from its key texts.</summary>
+      [Fact]
+      public void TheHostCreatesTheStandardKeysProviderWhichMapsKeyNamesToCodes()
+      {
+         var provider = Assert.IsAssignableFrom<IAvailableHotkeysProvider>(ComponentManager.Singleton.CreateInstance(StandardKeysHotkeyProviderTypeGuid));
+
+         Assert.Equal(HotkeyModifiers.AllKnownModifiers, provider.AvailableModifiers);
+         Assert.Equal(116, provider.GetKeyCodeByCanonicalKeyName("F5"));
+         Assert.Equal(101, provider.GetKeyCodeByCanonicalKeyName("NUM5"));
+         Assert.Equal(13, provider.GetKeyCodeByCanonicalKeyName("RETURN_KEY"));
+         Assert.Equal(-1, provider.GetKeyCodeByCanonicalKeyName("NOKEY"));
+         Assert.Equal("Enter", provider.GetLocalizedKeyName("RETURN_KEY"));
+         Assert.Equal("F5", provider.GetLocalizedKeyName("F5"));
+         Assert.Contains("ESCAPE", provider.AvailableKeys);
       }
    }
 }

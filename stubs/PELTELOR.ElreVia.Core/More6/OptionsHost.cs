@@ -10,6 +10,8 @@ namespace PELTELOR.ElreVia.Core.Options
    {
       HKCU,
       HKLM,
+      // The options of the application (the program), which the visual element model (663) reads.
+      Application = 7000,
       // The user's options, as the recipe manager object (634) names them.
       Local = HKCU,
       // The options kept with the project document, as the safety NWL editor (640) names them.
