@@ -5,3 +5,4 @@
 global using _3S.ELREVIA.LadderEditor.Compare;
 global using _3S.ElreVia.ProjectCompare;
 global using _3S.ElreVia.NavigatorControl;
+global using _3S.ELREVIA.LadderEditor.Paint;

@@ -1,6 +1,3 @@
-using PELTELOR.ELREVIA.Util;
-using PELTELOR.ELREVIA.Util.UndoManager;
-using PELTELOR.ELREVIA.Util.XmlSerializerHelper;
 
 namespace PELTELOR.ELREVIA.LadderEditor
 {

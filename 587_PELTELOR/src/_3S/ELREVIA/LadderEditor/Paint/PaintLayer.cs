@@ -1,4 +1,3 @@
-using _3S.ELREVIA.LadderEditor.Monitoring;
 using System;
 
 namespace _3S.ELREVIA.LadderEditor.Paint
