@@ -6,3 +6,4 @@ global using _3S.ELREVIA.LadderEditor.Compare;
 global using _3S.ElreVia.ProjectCompare;
 global using _3S.ElreVia.NavigatorControl;
 global using _3S.ELREVIA.LadderEditor.Paint;
+global using _3S.ELREVIA.LadderEditor.Editing.Toolbox;

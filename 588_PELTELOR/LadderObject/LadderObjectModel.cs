@@ -270,6 +270,14 @@ namespace PELTELOR.ELREVIA.LadderObject {
             Outputs = outputs ?? new Output[0];
         }
 
+        /// <summary>
+        /// The form the ladder editor's toolbox calls: en and eno tell whether the first input and output are the EN and
+        /// ENO pins, which the pins' names already say in this model.
+        /// </summary>
+        public Block(string blockType, Operand instance, CallType callType, Input[] inputs, Output[] outputs, bool en, bool eno)
+            : this(blockType, instance, callType, inputs, outputs) {
+        }
+
         public bool En => Inputs.Length > 0 && Inputs[0].Pin.Name == "EN";
 
         public bool Eno => Outputs.Length > 0 && Outputs[0].Pin.Name == "ENO";

@@ -167,6 +167,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the GVL editor (238): compile units and declared types, programs at global scope, POUs
       // (bits of their own: flag values from 2100-2199 would overlap the flags above).
       CompileUnitOrDeclaredType = 0x10000000000000, GlobalScope = 0x20000000000000, POU = 0x40000000000000,
+      // Read by the ladder editor's monitoring (587): a declared type.
+      Type = CompileUnitOrDeclaredType,
       // Read by the IEC exchange plug-in (507).
       FlAccessPublic = 0x400000000,
       FlAccessProtectedInternal = 0x800000000,

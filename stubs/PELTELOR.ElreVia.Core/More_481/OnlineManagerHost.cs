@@ -215,6 +215,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       IsCoil = 7510,
       Const = 7511,
       IsConstant = 7512,
+      // Read by the ladder editor's monitoring (587): a reference to a constant.
+      Constant = IsConstant
    }
 
    /// <summary>A piece of generated code and the place it is downloaded to.</summary>

@@ -443,7 +443,9 @@ namespace PELTELOR.ElreVia.Core.Online
       NormalData = Good,
       // Read by the safety online part (641).
       Unknown = 7400, ReadWrite = 7401, Warning = 7402, DEVICENOTCAPABLE = 7403, NetworkError = NotConnected, REQUESTED = Pending,
-      VALID = Good, ILLEGALEXPR = Invalid
+      VALID = Good, ILLEGALEXPR = Invalid,
+      // Read by the ladder editor's monitoring (587): a reference registered and delivering, not yet registered, refused.
+      Registered = Good, Normal = Good, NotRegistered = NotMonitoredYet, RegisterFailed = 8000
    }
 
    public enum UploadProgress { GetInfo, Initialize, Upload, Finish,
