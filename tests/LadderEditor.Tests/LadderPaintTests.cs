@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using _3S.ELREVIA.LadderEditor.Paint;
 using PELTELOR.ELREVIA.LadderEditor.Paint;
+using PELTELOR.ELREVIA.LadderObject.Layout.RenderingAttributes;
 using Xunit;
 
 namespace LadderEditor.Tests
@@ -45,6 +46,28 @@ namespace LadderEditor.Tests
             Assert.Equal(new[] { "shadow None", "foreground AntiAlias", "message None", "disposed" }, painted);
             Assert.Equal(SmoothingMode.None, g.SmoothingMode);
          }
+      }
+
+      [Fact]
+      public void AnElementsRenderingAttributesSetAFlagByAKeyWithoutValueAndGiveDefaultsForMissingOrMistypedValues()
+      {
+         var attributes = new Dictionary<GraphicalElement, object>
+         {
+            { GraphicalElement.NegatedModifier, null },
+            { GraphicalElement.SetModifier, true },
+            { GraphicalElement.Glyph, PELTELOR.ELREVIA.LadderObject.Layout.RenderingAttributes.Glyph.Coil },
+            { GraphicalElement.TextElementHorizontalAlignment, "Right" },
+            { GraphicalElement.BorderEdges, BorderEdges.Left | BorderEdges.Top },
+         };
+
+         Assert.True(attributes.ModifierNegated());
+         Assert.False(attributes.ModifierSet());
+         Assert.False(attributes.ModifierReset());
+         Assert.Equal(PELTELOR.ELREVIA.LadderObject.Layout.RenderingAttributes.Glyph.Coil, attributes.Glyph());
+         Assert.Equal(TextElementHorizontalAlignment.Left, attributes.TextElementHorizonalAlignment());
+         Assert.Equal(BorderEdges.Left | BorderEdges.Top, attributes.ContainerBorderEdges());
+         Assert.Equal(Modification.None, attributes.Modification());
+         Assert.Null(((IDictionary<GraphicalElement, object>)null).Glyph());
       }
 
       private sealed class Disposable : IDisposable
