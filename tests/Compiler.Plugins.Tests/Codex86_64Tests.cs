@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
 using PELTELOR.ElreVia.Codex86_64;
+using Moq;
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using Xunit;
 
 namespace Compiler.Plugins.Tests
@@ -50,6 +53,48 @@ namespace Compiler.Plugins.Tests
          Assert.Equal(24, call.Offset);
          Assert.Equal(8, area.Get(0).Offset);
          Assert.Equal(1, copy.Area);
+      }
+
+      /// <summary>The compiler's steps for one POU with an x86-64 generator: initialize with the adapter, generate.</summary>
+      private static ICompiledPOU5 GenerateX64Pou(ICodegenerator generator, int nCalleeSize, int nScratchSize)
+      {
+         var signature = Mock.Of<ISignature3>(s => s.CalleeSize == nCalleeSize && s.Name == "PLC_PRG");
+         var pou = new Mock<ICompiledPOU5>();
+         pou.SetupAllProperties();
+         pou.SetupGet(p => p.ScratchSize).Returns(nScratchSize);
+         pou.SetupGet(p => p.Name).Returns("PLC_PRG");
+         pou.SetupGet(p => p.ParseTree).Returns(Mock.Of<ISequenceStatement>());
+         pou.As<ICompiledPOU10>().Setup(p => p.GetFlag(It.IsAny<CompiledPOUFlags>())).Returns(false);
+         var adapter = new TestCodeAdapter(signature) { CurrentPOU = pou.Object };
+         adapter.Areas = new[] { Mock.Of<IArea>(a => a.Index == 3 && a.Flags == DataSegmentFlags.ReadWrite) };
+
+         generator.Setup(null);
+         ((dynamic)generator).Initialize(adapter, Mock.Of<IScope>());
+         ((dynamic)generator).Generate(pou.Object, true);
+         Assert.Empty(adapter.Errors);
+         return pou.Object;
+      }
+
+      [Fact]
+      public void TheNewestGeneratorGeneratesTheFrameOfAPou()
+      {
+         var generator = new PELTELOR.ElreVia.Codex86_64.V351500.Codex86_64_V351500(new TestCompilerVersionManager(),
+            new TestTargetSettingsProvider(), new TestLMServiceProvider());
+
+         ICompiledPOU5 pou = GenerateX64Pou(generator, 16, 8);
+
+         var code = Assert.IsType<CompiledCode>(pou.CompiledCode);
+         var listing = new StringWriter();
+         Assert.True(code.GenerateDisassembly(listing));
+         string[] lines = listing.ToString().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+         Assert.EndsWith("55", lines[0]);
+         Assert.EndsWith("488BEC", lines[1]);
+         // The callee area and the scratch memory (24 bytes) are taken in one step, rounded up to keep the stack
+         // 16-byte aligned; the epilog gives the same memory back, leaves the frame and returns.
+         Assert.EndsWith("4883EC20", lines[2].Trim());
+         int nLeave = Array.FindIndex(lines, line => line.EndsWith("C9"));
+         Assert.Contains(lines.Take(nLeave), line => line.EndsWith("4883C420"));
+         Assert.EndsWith("C3", lines[nLeave + 1]);
       }
    }
 }

@@ -102,5 +102,29 @@ namespace Compiler.Plugins.Tests
       public object GetExpressionProperty(ExpressionProperties property, IExprement expr) => null;
 
       public bool GenerateExceptionInfo(ISignature signature) => false;
+
+      /// <summary>The POU being generated (the x86-64 generators record their stack use in it).</summary>
+      public ICompiledPOU CurrentPOU { get; set; }
+
+      /// <summary>The application's data areas: one read-write area, which the x86-64 generators take the stack from.</summary>
+      public IArea[] Areas { get; set; } = new IArea[0];
+
+      public IArea[] GetAreasRecursive() => Areas;
+
+      public bool IsString(TypeClass tc) => tc == TypeClass.T_STRING || tc == TypeClass.T_WSTRING;
+
+      public Operator NegateCondition(Operator op)
+      {
+         switch (op)
+         {
+            case Operator.Eq: return Operator.Ne;
+            case Operator.Ne: return Operator.Eq;
+            case Operator.Lt: return Operator.Ge;
+            case Operator.Ge: return Operator.Lt;
+            case Operator.Gt: return Operator.Le;
+            case Operator.Le: return Operator.Gt;
+            default: return op;
+         }
+      }
    }
 }

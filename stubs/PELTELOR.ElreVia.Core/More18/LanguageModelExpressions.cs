@@ -328,7 +328,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the code generators (268, 264) read.
       BOOL = Bool, FLOAT = FloatingPoint, INT = SignedLong, Int = SignedLong, UINT = UnsignedLong, UInt = UnsignedLong, OBJECT = 5200,
       // Read by the browser commands (434).
-      SIGNED = SignedLong, UNSIGNED = UnsignedLong
+      SIGNED = SignedLong, UNSIGNED = UnsignedLong,
+      // The names the x86-64 code generators (264) read: names of other versions pointed at the same member, the rest their own.
+      kBool = Bool, kDouble = FloatingPoint, kLong = SignedLong, kULong = UnsignedLong, kString = String,
+      // The names the x86-64 generator V351410 (264) reads: names of other versions pointed at the same member, the rest their own.
+      Boolean = Bool, LReal = 7900, Real = FloatingPoint
    }
 
    /// <summary>A constant expression folded by the compiler.</summary>
@@ -623,6 +627,35 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       cFBcall = 7548,
       cFCdecl = 7549,
       JUMP = 7550,
+      // The names the x86-64 code generators (264) read: names of other versions pointed at the same member, the rest their own.
+      ADD_ASSIGN = ASSIGNADD, AddAssign = ASSIGNADD, Add_EQ = ASSIGNADD, SUB_ASSIGN = ASSIGNSUB, Sub_EQ = ASSIGNSUB, MUL_ASSIGN = ASSIGNMUL, Mul_EQ = ASSIGNMUL,
+      DIV_ASSIGN = ASSIGNDIV, Mod_EQ = 7900, EQ_ASSIGN = 7901, NE_ASSIGN = 7902, LT_ASSIGN = 7903, LE_ASSIGN = 7904, GT_ASSIGN = 7905, GE_ASSIGN = 7906,
+      AND_LG = 7907, OR_LG = 7908, XOR_LG = 7909, XOR_REPEAT = 7910, Apply = 7911, EndWhile = 7912, tick = 7913, Times = 7914, MonoPlus = 7915,
+      NVecGet_VEC = 7916, NVecGet_VEC_LREAL = 7917, NVecSet_VEC = 7918, VecSet_VEC4_REAL = 7919, VecSet_VEC4_LREAL = 7920,
+      VECTOR_ADD = 7921, VECTOR_SUB = 7922, VECTOR_MUL = 7923, VECTOR_DIV = 7924, VECTOR_AND = 7925, VECTOR_OR = 7926, VECTOR_NEG = 7927, VECTOR_DOT = 7928,
+      VEC_ADD = VECTOR_ADD, VEC_SUB = VECTOR_SUB, VEC_MUL = VECTOR_MUL, VEC_DIV = VECTOR_DIV, VEC_MIN = 7929, VEC_MAX = 7930, VEC_SQRT = 7931,
+      VectorPointWiseSum = VECTOR_ADD, VectorPointWiseDifference = VECTOR_SUB, VectorPointWiseProduct = VECTOR_MUL, VectorPointWiseQuotient = VECTOR_DIV,
+      VectorPointWiseEquals = 7932, VectorPointWiseUnEquals = 7933, VectorProduct = 7934, VectorReduceSum = 7935, ShiftArithLeft = 7936, ShiftArithRight = 7937,
+      BitNot = kNeg, Brackets = Paren, CaseEnd = EndCase, EndRepeat = END_REPEAT, Repeat = REPEAT, Until = UNTIL, While = WHILE,
+      Equal_To = Eq, Not_Equal = Ne, Less_Than = Lt, Less_Equal = LESSEQUAL, Greater_Than = Gt, Greater_Equal = GREATEREQUAL, LessOrEqual = LowerOrEqual,
+      Lsl = ShiftLeft, Lsr = ShiftRight, ShiftRotateLeft = RotateLeft, ShiftRotateRight = RotateRight, ShortCircuitAnd = AndThen, ShortCircuitOr = OrElse,
+      TEST_AND_SET = TestAndSet, XADD = XAdd, __XAdd = XAdd, __CompareAndSwap = CompareAndSwap, __GetLTick = GetLTick, ltick = GetLTick, __MemoryBarrier = MemoryBarrier,
+      UNDEFINED = None, MOD = Mod, JmpCond = JMPC, JmpCondN = jcn, JMPFALSE = jcn,
+      acos = Acos, asin = Asin, atan = Atan, tan = Tan, trunc = Trunc, e = exp, lxpt = 7938,
+      // The names the x86-64 generator V351410 (264) reads: names of other versions pointed at the same member, the rest their own.
+      AND_BOOL = BoolAnd, OR_BOOL = BoolOr, XOR_BOOL = BoolXor, NOT_BOOL = LogicalNot, BITAND = kBitAnd, BITOR = kBitOr, BITXOR = kBitXor, BITNOT = kNeg,
+      AndBit = kBitAnd, OrBit = kBitOr, XorBit = kBitXor, Arccos = Acos, Arcsin = Asin, Arctan = Atan, Logarithm = log, NaturalLog = ln, NaturalExp = exp,
+      ASSIGN = Assign, PLUS = Plus, MINUS = Minus, PLUS_ASSIGN = ASSIGNADD, NEG = Negate, PLUS_PTR = AdrPlus, MINUS_PTR = AdrMinus, MUL_PTR = MultiplizierenNoCheck,
+      DIV_PTR = DividierenNoCheck, EQ_UNSIGNED = AdrEqual, NE_UNSIGNED = AdrNotEqual, GREATER_UNSIGNED = AdrGreater, GREATER_EQ_UNSIGNED = AdrGreaterEqual,
+      LESS_UNSIGNED = AdrLess, LESS_EQ_UNSIGNED = AdrLessEqual, GREATER_THAN = GREATER, GREATER_EQUAL = GREATEREQUAL, GREATER_EQ = GREATEREQUAL,
+      LESS_THAN = LESS, LESS_EQUAL = LESSEQUAL, LESS_EQ = LESSEQUAL, NOT_EQUAL = NOTEQUAL, EqualS = StdEqual, NotEqualS = StdNeq, GreaterS = StdGreat,
+      GreaterEqualS = StdGreatOrEqual, LessS = StdLess, LessEqualS = StdLessOrEqual, LAdd = AddEx, LSub = SubEx, LMul = MulEx, LDiv = DivEx, LEqual = EqEx,
+      LNotEqual = NeEx, LGreater = GtEx, LGreaterOrEqual = GeEx, LLess = LtEx, LLessOrEqual = LeEx, CmpEQ = Eq, CmpNZ = Ne, JMP_FALSE = jcn, JMP_TRUE = JMPC,
+      CaseStart = Case, CaseDefault = Else, ForEnd = EndFor, WhileEnd = EndWhile, RepeatEnd = END_REPEAT, Cast = Conversion, GROUP = Paren, INDEX = Index,
+      Module = Mod, SHIFT_LEFT = ShiftLeft, SHIFT_RIGHT = ShiftRight, COMPARE_EXCHANGE = CompareAndSwap, GETLTICK = GetLTick,
+      LTick = GetLTick, Tick = tick, MEMORY_BARRIER = MemoryBarrier, TESTANDSET = TestAndSet,
+      Atan2 = 7939, Ceiling = 7940, Floor = 7941, Fraction = 7942, MulAdd = 7943, MulDiv = 7944, PLUS_UNSIGNED = 7945, MINUS_UNSIGNED = 7946,
+      MUL_UNSIGNED = 7947, DIV_UNSIGNED = 7948, RealDiv = 7949, RealMul = 7950, CallJumpOnFalse = 7951, CaseCommon = 7952, TypeOf = 7953, SEQ = 7954
    }
 
    public partial interface IScanner

@@ -213,7 +213,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       MemberIsInterface = IsInterface,
       // Read by the alarm configuration's code generators (019): generated POUs without symbols, at top level, and
       // not updated as active objects.
-      NO_SYMBOLS = 7600, TOPLEVEL = 7601, NO_ACTIVEOBJECT_UPDATES = 7602
+      NO_SYMBOLS = 7600, TOPLEVEL = 7601, NO_ACTIVEOBJECT_UPDATES = 7602,
+      // The names the x86-64 code generators (264) read: names of other versions pointed at the same member, the rest their own.
+      MayCallExternal = 7900, TypeIsCopiable = 7901, CPPKeepScopeName = 7902,
+      // The names the x86-64 generator V351410 (264) reads: names of other versions pointed at the same member, the rest their own.
+      IsExternal = External, IsStatement = 7903, KeepStructure = 7904, MayFail = 7905
    }
 
    public partial interface IVariable

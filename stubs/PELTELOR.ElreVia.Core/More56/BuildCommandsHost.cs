@@ -182,7 +182,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Code = 0x8,
       Flat = 0x10,
       /// <summary>The area that takes the boot project (as AreaFlags.Last).</summary>
-      Last = 0x8000
+      Last = 0x8000,
+      // The area of the function block instances, which the x86-64 generator V351410 (264) looks for (a bit of its own).
+      INSTANCE = 0x20
    }
 
    /// <summary>A memory area of the device that code is downloaded to.</summary>

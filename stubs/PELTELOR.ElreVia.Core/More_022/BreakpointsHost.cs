@@ -80,7 +80,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The kinds the code generators (268, 264) tell apart: the call forms of the compiler (a plain call, an interrupt,
       // an exception-handler and a return call) and the calling conventions of external functions.
       KOC_CALL = CALL, KOC_INT_CALL = 5200, KOC_ATH_CALL = 5201, KOC_RET_CALL = 5202, Stdcall = 5203, Thiscall = 5204,
-      Fastcall = 5205, Unknown = 5206
+      Fastcall = 5205, Unknown = 5206,
+      // The names the x86-64 code generators (264) read: names of other versions pointed at the same member, the rest their own.
+      None = 7900, FBCall = 7901, AliasedFBCall = 7902, ExternalCallOpt = 7903,
+      // The names the x86-64 generator V351410 (264) reads: names of other versions pointed at the same member, the rest their own.
+      Normal = CALL, DirectIECall = 7904, External = 7905, IndirectCall = 7906, MethodCall = 7907, MightFail = 7908, SystemVSysCall = 7909
    }
 
    /// <summary>A call that a step into may enter.</summary>
@@ -117,7 +121,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public enum CompiledPOUFlags
    {
       /// <summary>The POU is always stepped through, a breakpoint code may call it.</summary>
-      bForceStep = 2400
+      bForceStep = 2400,
+      // The names the x86-64 code generators (264) read: names of other versions pointed at the same member, the rest their own.
+      ShouldSaveRegisters = 7900,
+      // The names the x86-64 generator V351410 (264) reads: names of other versions pointed at the same member, the rest their own.
+      HasLocalVars = 7901
    }
 
    [ReleasedInterface]

@@ -157,7 +157,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface ICompiledCode3 : ICompiledCode2 { }
+   public interface ICompiledCode3 : ICompiledCode2
+   {
+      /// <summary>Drops the entries kept for the listing, once the code is made and no compile information is kept.</summary>
+      void ClearListEntries();
+   }
 
    [ReleasedInterface]
    public interface ICompiledCode4 : ICompiledCode3 { }
@@ -231,7 +235,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    /// <summary>The properties the code adapter keeps per expression for the code generator.</summary>
    public enum ExpressionProperties
    {
-      IntermediateResult
+      IntermediateResult,
+      // The names the x86-64 code generators (264) read: names of other versions pointed at the same member, the rest their own.
+      cgIntermediateResult = IntermediateResult,
+      // The names the x86-64 generator V351410 (264) reads: names of other versions pointed at the same member, the rest their own.
+      IsIntermediateResult = IntermediateResult
    }
 
    /// <summary>The constants the code generators (268, 264) write into generated code.</summary>
@@ -239,6 +247,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    {
       /// <summary>The word pushed below a frame so that the runtime finds the frames of the generated code.</summary>
       public const uint STACKMARKER32 = 0x5354414B;
+
+      /// <summary>The stack marker of the 64-bit code generators (264).</summary>
+      public const ulong STACKMARKER64 = 0x5354414B5354414B;
    }
 
    /// <summary>The code adapter: walks the language model for a code generator and hands each node to it.</summary>
@@ -283,15 +294,23 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface ICodeAdapter4 : ICodeAdapter2
+   public interface ICodeAdapter4 : ICodeAdapter3
    {
       bool IsLikeScalar(ICompiledType type);
+
+      /// <summary>The comparison that holds where the given one fails (EQ for NE, LT for GE, ...).</summary>
+      Operator NegateCondition(Operator op);
    }
 
    [ReleasedInterface]
    public interface ICodeAdapter5 : ICodeAdapter4
    {
       byte[] GetStringBytes(string st, TypeClass tc, bool bAppendTerminator, int nCharSize);
+
+      /// <summary>The POU whose code is being generated.</summary>
+      ICompiledPOU CurrentPOU { get; }
+
+      bool IsString(TypeClass tc);
    }
 
    [ReleasedInterface]
@@ -335,7 +354,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       READ = Read,
       WRITE = Write,
       SET = Set,
-      RESET = Reset
+      RESET = Reset,
+      // The names the x86-64 code generators (264) read: names of other versions pointed at the same member, the rest their own.
+      Overwrite = 0x40, Scratch = 0x80,
+      // The names the x86-64 generator V351410 (264) reads: names of other versions pointed at the same member, the rest their own.
+      Load = Read, Store = Write, OnStack = 0x100, SetWrite = 0x200, ResetWrite = 0x400
    }
 
    /// <summary>The access mode a code generator is asked to generate an access in.</summary>

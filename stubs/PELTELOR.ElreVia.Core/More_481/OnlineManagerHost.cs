@@ -642,7 +642,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Asked by the recipe manager object (634).
       Target64BitSupport,
       // Asked of the code generators (268, 264).
-      StackAlignment = 5200
+      StackAlignment = 5200,
+      // The names the x86-64 code generators (264) read: names of other versions pointed at the same member, the rest their own.
+      cgVectors = 7900, cgItfMethodDirect = 7901, cgAssemblerBoundaryAlignment = 7902,
+      // The names the x86-64 generator V351410 (264) reads: names of other versions pointed at the same member, the rest their own.
+      PositiveEnums = 7903
    }
 
    [ReleasedInterface]
@@ -1228,9 +1232,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    public interface IBreakpoint2 : IBreakpoint
    {
       /// <summary>Where the general-purpose register is saved at the breakpoint; negative where it is not.</summary>
-      int AreaGPRegister { get; }
+      int AreaGPRegister { get; set; }
 
-      int OffsetGPRegister { get; }
+      int OffsetGPRegister { get; set; }
    }
 
    [ReleasedInterface]

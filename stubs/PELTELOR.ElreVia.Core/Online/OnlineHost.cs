@@ -181,6 +181,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       T_LDATE = LDate, T_LDT = LDateAndTime, T_LTOD = LTimeOfDay, T_PVOID = T_POINTER,
       // The names the safety NWL editor (640) reads.
       Boolean = T_BOOL,
+      // The names the x86-64 code generators (264) read: names of other versions pointed at the same member, the rest their own.
+      Dt = T_DT, LDATE_AND_TIME = LDateAndTime, AliasType = Alias, TcANY = Any, APPLICATION = 7900, T_MAX = 7901, VECTOR = 7902, Vec = VECTOR, XMM128 = 7903, BitStr = 7904,
+      // The names the x86-64 generator V351410 (264) reads: names of other versions pointed at the same member, the rest their own.
+      Int64 = T_LINT, TcArray = T_ARRAY, TcBit = T_BIT, TcBoolean = T_BOOL, TcInt32 = T_DINT, TcInt8 = T_SINT, TcReal64 = T_LREAL, TcUInt64 = T_ULINT,
+      UNKNOWN = T_UNKNOWN, T_DEFAULT = 7905, TcAlignedString = 7906
    }
 }
 

@@ -24,7 +24,7 @@ namespace PELTELOR.ElreVia.Codex86_64
             m_byInstruction = byInstruction;
         }
 
-        public static InstructionEntry CreateNopInstruction(byte[] byInstruction)
+        public static InstructionEntry CreateNopInstruction(params byte[] byInstruction)
         {
             return new InstructionEntry(byInstruction)
             {

@@ -6,7 +6,11 @@ namespace PELTELOR.ElreVia.Code386
 		Write,
 		Set,
 		Reset,
-		NONE = byte.MaxValue
+		NONE = byte.MaxValue,
+		// The names the x86-64 generators (264) use: no access, and the assignment of a bit.
+		None = NONE, Assign = 4,
+		// The names the x86-64 generator V351410 (264) uses: the upper-case ones, the unknown access and the writes of a set or reset.
+		READ = Read, WRITE = Write, SET = Set, RESET = Reset, Undefined = NONE, SetWrite = 5, ResetWrite = 6
 	}
 
 	public enum Condition : byte
@@ -38,7 +42,9 @@ namespace PELTELOR.ElreVia.Code386
 		RegisterZero = FALSE,
 		// The names the x86-64 generator's jump entries (264) use: the unconditional jump, and no condition yet.
 		UNCONDITIONALLY = VOID,
-		UNDEFINED = byte.MaxValue
+		UNDEFINED = byte.MaxValue,
+		// The names the x86-64 generators (264) use: the unconditional jump, carry, parity odd.
+		ALWAYS = UNCONDITIONALLY, CY = LT_UNSIGNED, PO = NP, NOT_PARITY = NP
 	}
 	public enum Register : byte
 	{

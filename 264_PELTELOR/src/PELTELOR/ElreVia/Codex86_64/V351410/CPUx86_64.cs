@@ -925,7 +925,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351410
         }
 
         //! Lade die Effektive Adresse von [Basis + Skal. Index + Disp] in RegDest
-        public void CodeLoadAddress(Register RegBase, Register RegIndex, int nOffset, Register RegDest, int nScale)
+        public void CodeLoadAddress(Register RegBase, Register RegIndex, int nOffset, Register RegDest, int nScale = 1)
         {
             m_ib.Init();
             // LEA computes the address without reading memory, and flags are unchanged.
@@ -943,7 +943,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351410
             -128 <= Displacement <= 127	    8Bit
             Displacement							32Bit
         */
-        public void CodeLoad(TypeClass tc, Register RegBase, Register RegIndex, int nOffset, Register RegDest, int nScale)
+        public void CodeLoad(TypeClass tc, Register RegBase, Register RegIndex, int nOffset, Register RegDest, int nScale = 1)
         {
             bool bReal = Adapter.IsReal(tc);
             if (bReal && bSSE2)
@@ -1021,7 +1021,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351410
             -128 <= Displacement <= 127	    8Bit
             Displacement							32Bit
         */
-        public void CodeStore(TypeClass tc, Register RegBase, Register RegIndex, int nOffset, Register RegSrc, int nScale)
+        public void CodeStore(TypeClass tc, Register RegBase, Register RegIndex, int nOffset, Register RegSrc, int nScale = 1)
         {
             bool bReal = Adapter.IsReal(tc);
             if (bReal && bSSE2)
@@ -1074,7 +1074,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351410
         }
 
         //! Lade einen Wert aus dem Speicher auf den Stack der FPU
-        public void CodeLoadFPU(TypeClass tc, Register RegBase, Register RegIndex, int nOffset, int nScale)
+        public void CodeLoadFPU(TypeClass tc, Register RegBase, Register RegIndex, int nOffset, int nScale = 1)
         {
             Assert(Adapter.IsReal(tc), "Real type exprected");
             IncrementFPUEntries();

@@ -809,7 +809,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500 {
 		/// Bytes and words are loaded with movzx/movsx so that the full register holds the value.
 		/// Dword loads zero-extend in hardware and qword loads need REX.W.
 		/// </summary>
-		public void CodeLoad(TypeClass tc, Register RegBase, Register RegIndex, int nOffset, Register RegDest, int nScale) {
+		public void CodeLoad(TypeClass tc, Register RegBase, Register RegIndex, int nOffset, Register RegDest, int nScale = 1) {
 			bool bIsReal = Adapter.IsReal(tc);
 			if (bIsReal && bSSE2) {
 				CodeLoadXMM(tc, RegBase, RegIndex, nOffset, RegDest, nScale);
@@ -863,7 +863,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500 {
 		/// Stores write only the type's size. Byte stores of SPL/BPL/SIL/DIL need the empty REX
 		/// prefix, and word stores need the 0x66 prefix.
 		/// </summary>
-		public void CodeStore(TypeClass tc, Register RegBase, Register RegIndex, int nOffset, Register RegSrc, int nScale) {
+		public void CodeStore(TypeClass tc, Register RegBase, Register RegIndex, int nOffset, Register RegSrc, int nScale = 1) {
 			bool bReal = Adapter.IsReal(tc);
 			if (bReal && bSSE2) {
 				CodeStoreXMM(tc, RegBase, RegIndex, nOffset, RegSrc, nScale);
@@ -1704,7 +1704,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500 {
 			CodeSetcc(Condition.EQ, R_RAX);
 		}
 
-		public void CodeOperator(Operator op, TypeClass tc, Register RegDest, Register Reg1) {
+		public void CodeOperator(Operator op, TypeClass tc, Register RegDest, Register Reg1 = null) {
 			bool bIsLInt = Adapter.IsLInteger(tc);
 			bool bIsSigned = Adapter.IsSigned(tc);
 
@@ -3330,7 +3330,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500 {
 					reg.Unlock();
 		}
 
-		public Register AllocateRegister(bool bSSE2Register, bool bExcludeCPPParameterRegister = false) {
+		public Register AllocateRegister(bool bSSE2Register = false, bool bExcludeCPPParameterRegister = false) {
 			return RegMan.AllocateRegister(bSSE2Register, bExcludeCPPParameterRegister);
 		}
 

@@ -552,9 +552,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500
 							case Operator.Equal:
 							case Operator.NotEqual:
 							case Operator.Greater:
-							case Operator.GreaterEqual:
 							case Operator.Less:
-							case Operator.LessEqual:
 								{
 
 									// This is read before the operands are generated, because

@@ -37,7 +37,6 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500
                 case Operator.Plus:
                 case Operator.Minus:
                 case Operator.Times:
-                case Operator.Divide:
                     Assert(nOperands == 2, "2 operands expected");
                     bool bReverse = false;
                     // The operand with the greater nesting depth is generated first; when the
@@ -315,7 +314,6 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500
                     }
 
                 case Operator.Div:
-                case Operator.Divide:
                     {
                         if (bRealType)
                         {
