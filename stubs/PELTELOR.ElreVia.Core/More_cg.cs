@@ -13,6 +13,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       cgpVectorRegisterSize = SizeOfVectorRegister,
       cgpMaxVectorRegisterSize = 7902,
       cgpLargestPrimitiveType = 7903,
+      SIMDVarsizeAlignment = 7904,
    }
 
    [ReleasedInterface]
@@ -83,3 +84,6 @@ namespace PELTELOR.ElreVia.Core.CommandLine { public static class Codex86_64Name
 namespace PELTELOR.ElreVia.Core.Blocks { public static class Codex86_64NamespaceDoc { } }
 namespace PELTELOR.ElreVia.ErrorManagement { public static class Codex86_64NamespaceDoc { } }
 namespace PELTELOR.ElreVia.Codex { public static class Codex86_64NamespaceDoc { } }
+namespace PELTELOR.ElreVia.TargetSystem { public static class Codex86_64NamespaceDoc { } }
+namespace PELTELOR.ElreVia.Core.LowLevelAPI { public static class Codex86_64NamespaceDoc { } }
+namespace PELTELOR.ElreVia.CompilerClient2 { public static class Codex86_64NamespaceDoc { } }

@@ -66,7 +66,7 @@ namespace Compiler.Plugins.Tests
          pou.SetupGet(p => p.ParseTree).Returns(Mock.Of<ISequenceStatement>());
          pou.As<ICompiledPOU10>().Setup(p => p.GetFlag(It.IsAny<CompiledPOUFlags>())).Returns(false);
          var adapter = new TestCodeAdapter(signature) { CurrentPOU = pou.Object };
-         adapter.Areas = new[] { Mock.Of<IArea>(a => a.Index == 3 && a.Flags == DataSegmentFlags.ReadWrite) };
+         adapter.Areas = new[] { Mock.Of<IArea>(a => a.Index == 3 && a.Flags == (DataSegmentFlags.ReadWrite | DataSegmentFlags.INSTANCE)) };
 
          generator.Setup(null);
          ((dynamic)generator).Initialize(adapter, Mock.Of<IScope>());
@@ -75,10 +75,14 @@ namespace Compiler.Plugins.Tests
          return pou.Object;
       }
 
-      [Fact]
-      public void TheNewestGeneratorGeneratesTheFrameOfAPou()
+      /// <summary>Each compiler version's generator makes the frame of a POU.</summary>
+      [Theory]
+      [InlineData(typeof(PELTELOR.ElreVia.Codex86_64.V351500.Codex86_64_V351500))]
+      [InlineData(typeof(PELTELOR.ElreVia.Codex86_64.V351410.Codex86_64_V351410))]
+      [InlineData(typeof(PELTELOR.ElreVia.Codex86_64.V351400.Codex86_64_V351400))]
+      public void EachVersionsGeneratorGeneratesTheFrameOfAPou(Type generatorType)
       {
-         var generator = new PELTELOR.ElreVia.Codex86_64.V351500.Codex86_64_V351500(new TestCompilerVersionManager(),
+         var generator = (ICodegenerator)Activator.CreateInstance(generatorType, new TestCompilerVersionManager(),
             new TestTargetSettingsProvider(), new TestLMServiceProvider());
 
          ICompiledPOU5 pou = GenerateX64Pou(generator, 16, 8);

@@ -332,7 +332,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the x86-64 code generators (264) read: names of other versions pointed at the same member, the rest their own.
       kBool = Bool, kDouble = FloatingPoint, kLong = SignedLong, kULong = UnsignedLong, kString = String,
       // The names the x86-64 generator V351410 (264) reads: names of other versions pointed at the same member, the rest their own.
-      Boolean = Bool, LReal = 7900, Real = FloatingPoint
+      Boolean = Bool, LReal = 7900, Real = FloatingPoint,
+      // The names the x86-64 generator V351400 (264) reads: names of other versions pointed at the same member, the rest their own.
+      INTEGER = SignedLong, UINTEGER = UnsignedLong, REAL = FloatingPoint, STRING = String, LT_BOOL = Bool, LT_SIGNED_INTEGER = SignedLong,
+      LT_UNSIGNED_INTEGER = UnsignedLong, LT_LIST = 7901, LT_STRUCTURE = 7902
    }
 
    /// <summary>A constant expression folded by the compiler.</summary>
@@ -655,7 +658,26 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Module = Mod, SHIFT_LEFT = ShiftLeft, SHIFT_RIGHT = ShiftRight, COMPARE_EXCHANGE = CompareAndSwap, GETLTICK = GetLTick,
       LTick = GetLTick, Tick = tick, MEMORY_BARRIER = MemoryBarrier, TESTANDSET = TestAndSet,
       Atan2 = 7939, Ceiling = 7940, Floor = 7941, Fraction = 7942, MulAdd = 7943, MulDiv = 7944, PLUS_UNSIGNED = 7945, MINUS_UNSIGNED = 7946,
-      MUL_UNSIGNED = 7947, DIV_UNSIGNED = 7948, RealDiv = 7949, RealMul = 7950, CallJumpOnFalse = 7951, CaseCommon = 7952, TypeOf = 7953, SEQ = 7954
+      MUL_UNSIGNED = 7947, DIV_UNSIGNED = 7948, RealDiv = 7949, RealMul = 7950, CallJumpOnFalse = 7951, CaseCommon = 7952, TypeOf = 7953, SEQ = 7954,
+      // The names the x86-64 generator V351400 (264) reads: names of other versions pointed at the same member, the rest their own.
+      ACOS = Acos, ASIN = Asin, ATAN = Atan, TRUNC = Trunc, LN = ln, LOG = log, EXP_OP = exp, max = Max, min = Min,
+      ARITACCADD = ASSIGNADD, ARITACCSUB = ASSIGNSUB, ARITACCMUL = ASSIGNMUL, ARITACCDIV = ASSIGNDIV, AndExpr = And, OrExpr = Or, XorExpr = Xor,
+      BIT_AND = kBitAnd, BIT_OR = kBitOr, Bitand = kBitAnd, BinaryMinus = Minus, BinaryPlus = Plus, BinaryXor = kBitXor,
+      BinaryPlus_ZeroSafe = StdAddition, BinaryMinus_ZeroSafe = StdSubtraction, Multiplication_ZeroSafe = StdMultiplication,
+      RelationalEquation_ZeroSafe = StdEqual, RelationalInequation_ZeroSafe = StdNeq, RelationalLess_ZeroSafe = StdLess,
+      RelationalLessOrEqual_ZeroSafe = StdLessOrEqual, RelationalMore_ZeroSafe = StdGreat, RelationalMoreOrEqual_ZeroSafe = StdGreatOrEqual,
+      BooleanAnd = BoolAnd, BooleanOr = BoolOr, BooleanXor = BoolXor, CALL_SIG = Call, CASE = Case, DivExpr = Div, MinusExpr = Minus, MulExpr = Mul,
+      PlusExpr = Plus, ELSE = Else, ENDCASE = EndCase, END_WHILE = EndWhile, FOR = For, EQ_ARG = EqEx, NE_ARG = NeEx, GE_ARG = GeEx, GT_ARG = GtEx,
+      LE_ARG = LeEx, LT_ARG = LtEx, JmpFalse = jcn, JmpTrue = JMPC, LTIME = Ltime, LTIME_OP = LtimeStd, Negation = Negate, Pos = MonoPlus,
+      RelationalEquation = Equal, RelationalInequation = NotEqual, RelationalLess = Less, RelationalLessOrEqual = LESSEQUAL, RelationalMore = Greater,
+      RelationalMoreOrEqual = GREATEREQUAL, VECTOR_MAX = VEC_MAX, VECTOR_MIN = VEC_MIN, VECTOR_SQRT = VEC_SQRT, VEC_AND = VECTOR_AND, VEC_OR = VECTOR_OR,
+      __TESTANDSET = TestAndSet, __XADD = XAdd, add = Add, sub = Sub, mul = Mul, div = Div, equal = Equal, notEqual = NotEqual, great = Greater,
+      greatEqual = GREATEREQUAL, less = Less, lessEqual = LESSEQUAL, logicAND = And, logicOR = Or, logicXOR = Xor, logicNOT = Not, logicANDN = UNDNOT,
+      ARITEQUAL = Eq, ARITNOTEQ = Ne, negate = Negate, vecAdd = VECTOR_ADD, vecEqual = VectorPointWiseEquals, vecNotEqual = VectorPointWiseUnEquals,
+      ARITACCNEG = 7955, ARRCOMPR = 7956, BIT_AND_ASSIGN = 7957, BIT_OR_ASSIGN = 7958, XOR_ASSIGN = 7959, Division_ZeroSafe = 7960, CASENO = 7961,
+      Condition = 7962, Increment = 7963, NPm = 7964, PM = 7965, Native = 7966, POU = 7967, REAL_EXP_INT = 7968, VEC_XOR = 7969, VEC_MOD = 7970,
+      VectorBroadcast = 7971, VectorLoad = 7972, VectorLoadAligned = 7973, VectorSet = 7974, VectorStore = 7975, mac = 7976, vecGreat = 7977,
+      vecGreatEqual = 7978, vecLess = 7979, vecLessEqual = 7980
    }
 
    public partial interface IScanner

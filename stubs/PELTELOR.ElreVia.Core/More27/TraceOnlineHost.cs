@@ -217,7 +217,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the x86-64 code generators (264) read: names of other versions pointed at the same member, the rest their own.
       MayCallExternal = 7900, TypeIsCopiable = 7901, CPPKeepScopeName = 7902,
       // The names the x86-64 generator V351410 (264) reads: names of other versions pointed at the same member, the rest their own.
-      IsExternal = External, IsStatement = 7903, KeepStructure = 7904, MayFail = 7905
+      IsExternal = External, IsStatement = 7903, KeepStructure = 7904, MayFail = 7905,
+      // The names the x86-64 generator V351400 (264) reads: names of other versions pointed at the same member, the rest their own.
+      CreateValueReturn = 7906, SFLAG_TIMER_INTERVAL = 7907, TimeStatistics = 7908
    }
 
    public partial interface IVariable

@@ -184,7 +184,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       /// <summary>The area that takes the boot project (as AreaFlags.Last).</summary>
       Last = 0x8000,
       // The area of the function block instances, which the x86-64 generator V351410 (264) looks for (a bit of its own).
-      INSTANCE = 0x20
+      INSTANCE = 0x20,
+      // The default data area of V351400 (264): the read-write one.
+      DEFAULTDATAAREA = ReadWrite
    }
 
    /// <summary>A memory area of the device that code is downloaded to.</summary>

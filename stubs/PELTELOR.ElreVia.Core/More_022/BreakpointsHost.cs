@@ -84,7 +84,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the x86-64 code generators (264) read: names of other versions pointed at the same member, the rest their own.
       None = 7900, FBCall = 7901, AliasedFBCall = 7902, ExternalCallOpt = 7903,
       // The names the x86-64 generator V351410 (264) reads: names of other versions pointed at the same member, the rest their own.
-      Normal = CALL, DirectIECall = 7904, External = 7905, IndirectCall = 7906, MethodCall = 7907, MightFail = 7908, SystemVSysCall = 7909
+      Normal = CALL, DirectIECall = 7904, External = 7905, IndirectCall = 7906, MethodCall = 7907, MightFail = 7908, SystemVSysCall = 7909,
+      // The names the x86-64 generator V351400 (264) reads: names of other versions pointed at the same member, the rest their own.
+      FBKind = FBCall, FuncKind = KOC_CALL, MethodKind = MethodCall, NoCallKind = None
    }
 
    /// <summary>A call that a step into may enter.</summary>
@@ -125,7 +127,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the x86-64 code generators (264) read: names of other versions pointed at the same member, the rest their own.
       ShouldSaveRegisters = 7900,
       // The names the x86-64 generator V351410 (264) reads: names of other versions pointed at the same member, the rest their own.
-      HasLocalVars = 7901
+      HasLocalVars = 7901,
+      // The names the x86-64 generator V351400 (264) reads: names of other versions pointed at the same member, the rest their own.
+      SysFrame = 7902
    }
 
    [ReleasedInterface]

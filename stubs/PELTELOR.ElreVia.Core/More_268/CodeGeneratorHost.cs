@@ -239,7 +239,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the x86-64 code generators (264) read: names of other versions pointed at the same member, the rest their own.
       cgIntermediateResult = IntermediateResult,
       // The names the x86-64 generator V351410 (264) reads: names of other versions pointed at the same member, the rest their own.
-      IsIntermediateResult = IntermediateResult
+      IsIntermediateResult = IntermediateResult,
+      // The names the x86-64 generator V351400 (264) reads: names of other versions pointed at the same member, the rest their own.
+      EXP_PROP_IS_INTERMEDIATE_RESULT = IntermediateResult
    }
 
    /// <summary>The constants the code generators (268, 264) write into generated code.</summary>
@@ -358,7 +360,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the x86-64 code generators (264) read: names of other versions pointed at the same member, the rest their own.
       Overwrite = 0x40, Scratch = 0x80,
       // The names the x86-64 generator V351410 (264) reads: names of other versions pointed at the same member, the rest their own.
-      Load = Read, Store = Write, OnStack = 0x100, SetWrite = 0x200, ResetWrite = 0x400
+      Load = Read, Store = Write, OnStack = 0x100, SetWrite = 0x200, ResetWrite = 0x400,
+      // The names the x86-64 generator V351400 (264) reads: names of other versions pointed at the same member, the rest their own.
+      ADDR = Address, Stack = 0x800, TESTRESET = 0x1000, TESTSET = 0x2000
    }
 
    /// <summary>The access mode a code generator is asked to generate an access in.</summary>

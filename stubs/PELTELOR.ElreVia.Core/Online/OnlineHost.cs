@@ -185,7 +185,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Dt = T_DT, LDATE_AND_TIME = LDateAndTime, AliasType = Alias, TcANY = Any, APPLICATION = 7900, T_MAX = 7901, VECTOR = 7902, Vec = VECTOR, XMM128 = 7903, BitStr = 7904,
       // The names the x86-64 generator V351410 (264) reads: names of other versions pointed at the same member, the rest their own.
       Int64 = T_LINT, TcArray = T_ARRAY, TcBit = T_BIT, TcBoolean = T_BOOL, TcInt32 = T_DINT, TcInt8 = T_SINT, TcReal64 = T_LREAL, TcUInt64 = T_ULINT,
-      UNKNOWN = T_UNKNOWN, T_DEFAULT = 7905, TcAlignedString = 7906
+      UNKNOWN = T_UNKNOWN, T_DEFAULT = 7905, TcAlignedString = 7906,
+      // The names the x86-64 generator V351400 (264) reads: names of other versions pointed at the same member, the rest their own.
+      Bitvalue = T_BIT, S3TYPE_LREAL = T_LREAL, S3TYPE_REAL = T_REAL, TYPECLASS_LINT = T_LINT, TYPECLASS_LREAL = T_LREAL,
+      TYPECLASS_LTIME = LTIME, TYPECLASS_LWORD = T_LWORD, TYPECLASS_NONE = T_UNKNOWN, TYPECLASS_REAL = T_REAL, TYPECLASS_STRING = T_STRING,
+      TYPECLASS_TIMEOFDAY = T_TOD, TYPECLASS_ULINT = T_ULINT, TYPECLASS_WSTRING = T_WSTRING, T_VEC = VECTOR, T_VECTOR = VECTOR, Vector = VECTOR, CLASS = 7907
    }
 }
 

@@ -10,7 +10,9 @@ namespace PELTELOR.ElreVia.Code386
 		// The names the x86-64 generators (264) use: no access, and the assignment of a bit.
 		None = NONE, Assign = 4,
 		// The names the x86-64 generator V351410 (264) uses: the upper-case ones, the unknown access and the writes of a set or reset.
-		READ = Read, WRITE = Write, SET = Set, RESET = Reset, Undefined = NONE, SetWrite = 5, ResetWrite = 6
+		READ = Read, WRITE = Write, SET = Set, RESET = Reset, Undefined = NONE, SetWrite = 5, ResetWrite = 6,
+		// The set-or-reset access of V351400 (264).
+		SETRESET = 7
 	}
 
 	public enum Condition : byte

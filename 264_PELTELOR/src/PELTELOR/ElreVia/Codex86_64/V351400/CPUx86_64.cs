@@ -248,7 +248,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_alRegsTemp.Clear();
       this.GetUsedRegisters(this.m_alRegsTemp, bSystem, true);
       foreach (Register register in this.m_alRegsTemp)
-        this.m_mieProlog.Add((ICompiledCodeEntry) this.MakePush(register));
+        this.m_mieProlog.Add(this.MakePush(register));
       uint uiCurrentOffset1 = this.m_code.uiCurrentOffset;
       int num1 = 0;
       // Pops go in reverse push order. Their byte size is summed to decide how much padding the
@@ -311,7 +311,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.GetUsedRegisters(this.m_alRegsTemp, true, true);
       MultipleInstructionEntry instructionEntry = this.m_mieTryCatchStack.Pop();
       foreach (Register register in this.m_alRegsTemp)
-        instructionEntry.Add((ICompiledCodeEntry) this.MakePush(register));
+        instructionEntry.Add(this.MakePush(register));
       for (int index = this.m_alRegsTemp.Count - 1; index >= 0; --index)
         this.CodePop(this.m_alRegsTemp[index]);
       this.CodePop(this.R_FP);
@@ -623,7 +623,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       Register RegIndex,
       int nOffset,
       Register RegDest,
-      int nScale)
+      int nScale = 1)
     {
       this.m_ib.Init();
       if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, RegDest.NeedsREX, RegDest.Num, nScale, true, new byte[1]
@@ -645,7 +645,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       Register RegIndex,
       int nOffset,
       Register RegDest,
-      int nScale)
+      int nScale = 1)
     {
       bool flag1 = this.Adapter.IsReal(tc);
       if (flag1 && this.bSSE2)
@@ -711,7 +711,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       Register RegIndex,
       int nOffset,
       Register RegSrc,
-      int nScale)
+      int nScale = 1)
     {
       bool flag1 = this.Adapter.IsReal(tc);
       if (flag1 && this.bSSE2)
@@ -770,7 +770,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       Register RegBase,
       Register RegIndex,
       int nOffset,
-      int nScale)
+      int nScale = 1)
     {
       this.Assert(this.Adapter.IsReal(tc), "Real type exprected");
       this.IncrementFPUEntries();
@@ -916,7 +916,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.m_ib.Init();
       byte pp = (byte) (tc == TypeClass.Real ? 2 : 3);
-      this.m_ib.AddVEXEncoded(1, (byte) 0, (Register) null, (byte) 0, pp, (byte) 17, RegBase, RegIndex, nOffset, RegSrc, nScale, (string) null);
+      this.m_ib.AddVEXEncoded(1, (byte) 0, (Register) null, (byte) 0, pp, (byte) 17, RegBase, RegIndex, nOffset, RegSrc, nScale, (Register) null);
       this.Code(this.m_ib);
     }
 
@@ -930,7 +930,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.m_ib.Init();
       byte pp = (byte) (tc == TypeClass.Real ? 2 : 3);
-      this.m_ib.AddVEXEncoded(1, (byte) 0, (Register) null, (byte) 0, pp, (byte) 16, RegBase, RegIndex, nOffset, RegDest, nScale, (string) null);
+      this.m_ib.AddVEXEncoded(1, (byte) 0, (Register) null, (byte) 0, pp, (byte) 16, RegBase, RegIndex, nOffset, RegDest, nScale, (Register) null);
       this.Code(this.m_ib);
     }
 
@@ -955,7 +955,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.m_ib.Init();
       byte opcode = (byte) (tc == TypeClass.Real ? 24 : 25);
-      this.m_ib.AddVEXEncoded(2, (byte) 0, (Register) null, (byte) 1, (byte) 1, opcode, RegBase, RegIndex, nOffset, RegDest, nScale, (string) null);
+      this.m_ib.AddVEXEncoded(2, (byte) 0, (Register) null, (byte) 1, (byte) 1, opcode, RegBase, RegIndex, nOffset, RegDest, nScale, (Register) null);
       this.Code(this.m_ib);
     }
 
@@ -999,7 +999,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.m_ib.Init();
       byte opcode = (byte) (baseTc == TypeClass.Real ? 44 : 45);
-      this.m_ib.AddVEXEncoded(2, (byte) 0, RegMask, (byte) 1, (byte) 1, opcode, RegBase, RegIndex, nOffset, RegDest, nScale, (string) null);
+      this.m_ib.AddVEXEncoded(2, (byte) 0, RegMask, (byte) 1, (byte) 1, opcode, RegBase, RegIndex, nOffset, RegDest, nScale, (Register) null);
       this.Code(this.m_ib);
     }
 
@@ -1013,7 +1013,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       Register RegIndex,
       int nOffset,
       Register RegDest,
-      int nScale,
+      int nScale = 1,
       bool aligned = true)
     {
       if (this.m_bAllowUnalignedVectors)
@@ -1021,7 +1021,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_ib.Init();
       byte pp = (byte) (baseTc == TypeClass.Real ? 0 : 1);
       byte opcode = aligned ? (byte) 40 : (byte) 16;
-      this.m_ib.AddVEXEncoded(1, (byte) 0, (Register) null, (byte) 1, pp, opcode, RegBase, RegIndex, nOffset, RegDest, nScale, (string) null);
+      this.m_ib.AddVEXEncoded(1, (byte) 0, (Register) null, (byte) 1, pp, opcode, RegBase, RegIndex, nOffset, RegDest, nScale, (Register) null);
       this.Code(this.m_ib);
     }
 
@@ -1038,7 +1038,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       Register RegIndex,
       int nOffset,
       Register RegSrc,
-      int nScale,
+      int nScale = 1,
       bool aligned = true)
     {
       if (this.m_bAllowUnalignedVectors)
@@ -1046,7 +1046,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_ib.Init();
       byte pp = (byte) (baseTc == TypeClass.Real ? 0 : 1);
       byte opcode = aligned ? (byte) 41 : (byte) 17;
-      this.m_ib.AddVEXEncoded(1, (byte) 0, (Register) null, (byte) 1, pp, opcode, RegBase, RegIndex, nOffset, RegSrc, nScale, (string) null);
+      this.m_ib.AddVEXEncoded(1, (byte) 0, (Register) null, (byte) 1, pp, opcode, RegBase, RegIndex, nOffset, RegSrc, nScale, (Register) null);
       this.Code(this.m_ib);
     }
 
@@ -1061,7 +1061,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.m_ib.Init();
       byte opcode = (byte) (baseTc == TypeClass.Real ? 46 : 47);
-      this.m_ib.AddVEXEncoded(2, (byte) 0, RegMask, (byte) 1, (byte) 1, opcode, RegBase, RegIndex, nOffset, RegSrc, nScale, (string) null);
+      this.m_ib.AddVEXEncoded(2, (byte) 0, RegMask, (byte) 1, (byte) 1, opcode, RegBase, RegIndex, nOffset, RegSrc, nScale, (Register) null);
       this.Code(this.m_ib);
     }
 
@@ -1265,7 +1265,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       }
       Register globalDataPointer = this.GetGlobalDataPointer((int) usArea);
       this.m_ib.Init();
-      this.m_ib.AddVEXEncoded(1, (byte) 0, RegSrc1, (byte) 1, pp, opcode, globalDataPointer, (Register) null, nOffset, RegDest, -1, (string) null);
+      this.m_ib.AddVEXEncoded(1, (byte) 0, RegSrc1, (byte) 1, pp, opcode, globalDataPointer, (Register) null, nOffset, RegDest, -1, (Register) null);
       this.Code(this.m_ib);
     }
 
@@ -1295,7 +1295,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       Register RegIndex,
       int nOffset,
       Register RegDest,
-      int nScale,
+      int nScale = 1,
       bool aligned = true)
     {
       if (this.m_bAllowUnalignedVectors)
@@ -1320,7 +1320,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       Register RegIndex,
       int nOffset,
       Register RegSrc,
-      int nScale,
+      int nScale = 1,
       bool aligned = true)
     {
       if (this.m_bAllowUnalignedVectors)
@@ -1541,7 +1541,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       Register RegIndex,
       int nOffset,
       Register RegDest,
-      int nScale,
+      int nScale = 1,
       bool aligned = true)
     {
       if (this.bAVX)
@@ -1562,7 +1562,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       Register RegIndex,
       int nOffset,
       Register RegDest,
-      int nScale,
+      int nScale = 1,
       bool aligned = true)
     {
       if (this.bAVX)
@@ -3693,7 +3693,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       }
       Register globalDataPointer = this.GetGlobalDataPointer((int) usArea);
       this.m_ib.Init();
-      this.m_ib.AddVEXEncoded(1, (byte) 0, RegDest, (byte) 0, pp, opcode, globalDataPointer, (Register) null, nOffset, RegDest, -1, (string) null);
+      this.m_ib.AddVEXEncoded(1, (byte) 0, RegDest, (byte) 0, pp, opcode, globalDataPointer, (Register) null, nOffset, RegDest, -1, (Register) null);
       this.Code(this.m_ib);
     }
 
@@ -3703,7 +3703,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     /// identical pair returns at once; later, only string and real pairs do, so other identical
     /// types still get extended.
     /// </summary>
-    public Register CodeConvert(Register Reg, TypeClass tcFrom, TypeClass tcTo, bool bImplicit)
+    public Register CodeConvert(Register Reg, TypeClass tcFrom, TypeClass tcTo, bool bImplicit = false)
     {
       bool bReal1 = this.Adapter.IsReal(tcFrom);
       bool bReal2 = this.Adapter.IsReal(tcTo);
@@ -4960,6 +4960,20 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     public static readonly byte byREXX_SIB = 66;
     public static readonly byte byREXB_rm = 65;
     public static readonly byte byWORDPREFIX = 102;
+    /// <summary>
+    /// The ModRM fields the instruction builder encodes memory operands with: the mod of no, an 8-bit and a 32-bit
+    /// displacement; the r/m value of RSP's encoding, which says that a SIB byte follows; the SIB byte of a plain RSP
+    /// base without index; and the base encoding (RBP's) that mod 00 reads as RIP-relative.
+    /// </summary>
+    public enum MOD : byte
+    {
+      MOD_Offset0Bit = 0,
+      MOD_Offset8Bit = 1,
+      MOD_Offset32Bit = 2
+    }
+    public const byte ESP_EncodingRM = 4;
+    public const byte ESP_SIB_no_scaled_index_and_base = 0x24;
+    public const byte RIP_DisplacementMode = 5;
     /// <summary>
     /// Byte length reserved for one breakpoint site; the padding logic above is built on this
     /// value.

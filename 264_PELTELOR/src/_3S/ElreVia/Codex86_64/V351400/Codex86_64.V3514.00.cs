@@ -284,11 +284,6 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
                 case Operator.And:
                 case Operator.Or:
                 case Operator.Xor:
-                case Operator.AndExpr:
-                case Operator.OrExpr:
-                case Operator.XorExpr:
-                case Operator.PlusExpr:
-                case Operator.MinusExpr:
                     {
                         // Evaluating the deeper subtree first keeps fewer intermediate registers
                         // live. With equal depths, the left subtree goes first.
@@ -356,7 +351,6 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
                 // RDX.
                 case Operator.Div:
                 case Operator.Mod:
-                case Operator.DivExpr:
                     {
                         Assert(op.Operands.Length == 2, "Only 2 operands exptected!");
 
@@ -458,7 +452,6 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
                     }
 
                 case Operator.Mul:
-                case Operator.MulExpr:
                     {
                         Assert(op.Operands.Length == 2, "Only 2 operands exptected!");
 

@@ -400,7 +400,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
                                 {
                                     TypeClass basetype = (outputderef as IVectorType).Base.Class;
                                     LoadVec(basetype, (outputderef as IVectorType).DimensionInt(Scope, out bool b_), m_cpu.StackPointer, null,
-                                        offset, out registerOutput);
+                                        offset, 1, out registerOutput);
                                 }
                                 else
                                 {
@@ -757,7 +757,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
                 if (bVersionGreaterEqualV35500)
                 {
                     outReg.Free();
-                    Assert(outReg.Usage == RegisterType.None, "Invalid register usage");
+                    Assert(outReg.Usage == (int)RegisterType.None, "Invalid register usage");
                 }
 
                 m_cpu.CodeMove(registerOutput, outReg, outputTypeClass);
