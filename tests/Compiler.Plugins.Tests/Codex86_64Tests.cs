@@ -100,5 +100,28 @@ namespace Compiler.Plugins.Tests
          Assert.Contains(lines.Take(nLeave), line => line.EndsWith("4883C420"));
          Assert.EndsWith("C3", lines[nLeave + 1]);
       }
+
+      /// <summary>A conversion that x86-64 code does not do inline calls the runtime's helper of its width.</summary>
+      [Fact]
+      public void AConversionFromAStringCallsTheHelperOfTheTargetsWidth()
+      {
+         var generator = new PELTELOR.ElreVia.Codex86_64.V351500.Codex86_64_V351500(new TestCompilerVersionManager(),
+            new TestTargetSettingsProvider(), new TestLMServiceProvider());
+         generator.Initialize(new TestCodeAdapter(Mock.Of<ISignature3>()), Mock.Of<IScope>());
+         string stFunction = null;
+         TypeClass tcWith = TypeClass.T_UNKNOWN;
+
+         Assert.True(generator.NeedsExternalFunctionCall(Mock.Of<IConversionExpression>(c => c.From == TypeClass.T_STRING && c.To == TypeClass.T_LINT), ref stFunction, ref tcWith));
+         Assert.Equal(CGConstants.string_to_any64, stFunction);
+         Assert.Equal(TypeClass.T_LINT, tcWith);
+
+         Assert.True(generator.NeedsExternalFunctionCall(Mock.Of<IConversionExpression>(c => c.From == TypeClass.T_STRING && c.To == TypeClass.T_INT), ref stFunction, ref tcWith));
+         Assert.Equal(CGConstants.string_to_any32, stFunction);
+         Assert.Equal(TypeClass.T_INT, tcWith);
+
+         // REAL to LREAL is done by the FPU: no helper, and the names handed in stay as they are.
+         Assert.False(generator.NeedsExternalFunctionCall(Mock.Of<IConversionExpression>(c => c.From == TypeClass.T_REAL && c.To == TypeClass.T_LREAL), ref stFunction, ref tcWith));
+         Assert.Equal(CGConstants.string_to_any32, stFunction);
+      }
    }
 }
