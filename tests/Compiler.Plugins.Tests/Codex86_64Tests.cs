@@ -80,6 +80,7 @@ namespace Compiler.Plugins.Tests
       [InlineData(typeof(PELTELOR.ElreVia.Codex86_64.V351500.Codex86_64_V351500))]
       [InlineData(typeof(PELTELOR.ElreVia.Codex86_64.V351410.Codex86_64_V351410))]
       [InlineData(typeof(PELTELOR.ElreVia.Codex86_64.V351400.Codex86_64_V351400))]
+      [InlineData(typeof(PELTELOR.ElreVia.Codex86_64.V351320.Codex86_64_V351320))]
       public void EachVersionsGeneratorGeneratesTheFrameOfAPou(Type generatorType)
       {
          var generator = (ICodegenerator)Activator.CreateInstance(generatorType, new TestCompilerVersionManager(),

@@ -335,7 +335,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Boolean = Bool, LReal = 7900, Real = FloatingPoint,
       // The names the x86-64 generator V351400 (264) reads: names of other versions pointed at the same member, the rest their own.
       INTEGER = SignedLong, UINTEGER = UnsignedLong, REAL = FloatingPoint, STRING = String, LT_BOOL = Bool, LT_SIGNED_INTEGER = SignedLong,
-      LT_UNSIGNED_INTEGER = UnsignedLong, LT_LIST = 7901, LT_STRUCTURE = 7902
+      LT_UNSIGNED_INTEGER = UnsignedLong, LT_LIST = 7901, LT_STRUCTURE = 7902,
+      // The names the x86-64 generator V351320 (264) reads: names of other versions pointed at the same member, the rest their own.
+      DirectUnsignedLong = 7903
    }
 
    /// <summary>A constant expression folded by the compiler.</summary>
@@ -677,7 +679,17 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       ARITACCNEG = 7955, ARRCOMPR = 7956, BIT_AND_ASSIGN = 7957, BIT_OR_ASSIGN = 7958, XOR_ASSIGN = 7959, Division_ZeroSafe = 7960, CASENO = 7961,
       Condition = 7962, Increment = 7963, NPm = 7964, PM = 7965, Native = 7966, POU = 7967, REAL_EXP_INT = 7968, VEC_XOR = 7969, VEC_MOD = 7970,
       VectorBroadcast = 7971, VectorLoad = 7972, VectorLoadAligned = 7973, VectorSet = 7974, VectorStore = 7975, mac = 7976, vecGreat = 7977,
-      vecGreatEqual = 7978, vecLess = 7979, vecLessEqual = 7980
+      vecGreatEqual = 7978, vecLess = 7979, vecLessEqual = 7980,
+      // The names the x86-64 generator V351320 (264) reads: names of other versions pointed at the same member, the rest their own.
+      Actan = Atan, ArcCos = Acos, Arc = Asin, LogN = ln, AddMul = mac, AddOffset = Offset, AndN = UNDNOT, OrN = ORNOT, XorN = XORNOT,
+      ColonEquals = BECOMES, ConditionalCall = Callcnd, EQ_aVec = VectorPointWiseEquals, NE_aVec = VectorPointWiseUnEquals, GT_aVec = vecGreat,
+      GE_aVec = vecGreatEqual, LT_aVec = vecLess, LE_aVec = vecLessEqual, End_case = EndCase, Exponentiate = Expt, FMul = RealMul, Great = Greater,
+      Greatequal = GREATEREQUAL, Lessequal = LESSEQUAL, Jump = JMP, Jumpc = JMPC, ModAssign = Mod_EQ, MulAssign = ASSIGNMUL, SubAssign = ASSIGNSUB,
+      POUProgram = Program, Sadd = StdAddition, Ssub = StdSubtraction, Smul = StdMultiplication, Sdiv = StdDivision, Sequal = StdEqual, Sunequal = StdNeq,
+      Sgreat = StdGreat, Sgreatequal = StdGreatOrEqual, Sless = StdLess, Slessequal = StdLessOrEqual, ShortAnd = AndThen, ShortOr = OrElse, UnPlus = MonoPlus,
+      FPlus = 7981, FSub = 7982, CaseHandle = 7983, Guard = 7984, Interpolate = 7985, Mask = 7986, NearInt = 7987, Round = 7988, Noop = 7989,
+      SFC_MultiTime = 7990, SFC_MultiTimeDT = 7991, SFC_MultiTimeTOD = 7992, Test = 7993, TestEqual = 7994, TestNot = 7995, TestNotEqual = 7996,
+      TruncTest = 7997, TruncTestNot = 7998
    }
 
    public partial interface IScanner

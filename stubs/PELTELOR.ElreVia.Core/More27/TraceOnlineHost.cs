@@ -219,7 +219,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the x86-64 generator V351410 (264) reads: names of other versions pointed at the same member, the rest their own.
       IsExternal = External, IsStatement = 7903, KeepStructure = 7904, MayFail = 7905,
       // The names the x86-64 generator V351400 (264) reads: names of other versions pointed at the same member, the rest their own.
-      CreateValueReturn = 7906, SFLAG_TIMER_INTERVAL = 7907, TimeStatistics = 7908
+      CreateValueReturn = 7906, SFLAG_TIMER_INTERVAL = 7907, TimeStatistics = 7908,
+      // The names the x86-64 generator V351320 (264) reads: names of other versions pointed at the same member, the rest their own.
+      DeclarationFlag_External = External, CType = 7909, NeedsCallManager = 7910, StdCall = 7911
    }
 
    public partial interface IVariable

@@ -86,7 +86,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the x86-64 generator V351410 (264) reads: names of other versions pointed at the same member, the rest their own.
       Normal = CALL, DirectIECall = 7904, External = 7905, IndirectCall = 7906, MethodCall = 7907, MightFail = 7908, SystemVSysCall = 7909,
       // The names the x86-64 generator V351400 (264) reads: names of other versions pointed at the same member, the rest their own.
-      FBKind = FBCall, FuncKind = KOC_CALL, MethodKind = MethodCall, NoCallKind = None
+      FBKind = FBCall, FuncKind = KOC_CALL, MethodKind = MethodCall, NoCallKind = None,
+      // The names the x86-64 generator V351320 (264) reads: names of other versions pointed at the same member, the rest their own.
+      NO_CALL = None, REGULAR_CALL = CALL, AUTO_CALL = 7910, ByIPointer = 7911, ByIReference = 7912, ByPointer = 7913, ByREFERENCE = 7914, EXTENDED_CALL = 7915
    }
 
    /// <summary>A call that a step into may enter.</summary>
@@ -129,7 +131,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the x86-64 generator V351410 (264) reads: names of other versions pointed at the same member, the rest their own.
       HasLocalVars = 7901,
       // The names the x86-64 generator V351400 (264) reads: names of other versions pointed at the same member, the rest their own.
-      SysFrame = 7902
+      SysFrame = 7902,
+      // The names the x86-64 generator V351320 (264) reads: names of other versions pointed at the same member, the rest their own.
+      HasFramePointer = 7903
    }
 
    [ReleasedInterface]

@@ -362,7 +362,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the x86-64 generator V351410 (264) reads: names of other versions pointed at the same member, the rest their own.
       Load = Read, Store = Write, OnStack = 0x100, SetWrite = 0x200, ResetWrite = 0x400,
       // The names the x86-64 generator V351400 (264) reads: names of other versions pointed at the same member, the rest their own.
-      ADDR = Address, Stack = 0x800, TESTRESET = 0x1000, TESTSET = 0x2000
+      ADDR = Address, Stack = 0x800, TESTRESET = 0x1000, TESTSET = 0x2000,
+      // The names the x86-64 generator V351320 (264) reads: names of other versions pointed at the same member, the rest their own.
+      InArguments = 0x4000, ReadAddress = 0x8000
    }
 
    /// <summary>The access mode a code generator is asked to generate an access in.</summary>

@@ -648,7 +648,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the x86-64 generator V351410 (264) reads: names of other versions pointed at the same member, the rest their own.
       PositiveEnums = 7903,
       // The names the x86-64 generator V351400 (264) reads: names of other versions pointed at the same member, the rest their own.
-      CGP_GENERATE_ADDRESS = 7904, CGP_HAS_FPU = 7905
+      CGP_GENERATE_ADDRESS = 7904, CGP_HAS_FPU = 7905,
+      // The names the x86-64 generator V351320 (264) reads: names of other versions pointed at the same member, the rest their own.
+      ChangeVarInputSizeAvailable = 7906
    }
 
    [ReleasedInterface]

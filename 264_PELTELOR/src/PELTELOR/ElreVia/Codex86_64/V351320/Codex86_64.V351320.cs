@@ -1,5 +1,6 @@
 using System.Reflection;
 using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Codex86_64.V351400;
 
 namespace PELTELOR.ElreVia.Codex86_64.V351320
 {

@@ -1,6 +1,7 @@
 using System;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Codex86_64.V351400;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.CompilerClient2;
 using PELTELOR.ElreVia.Utilities;

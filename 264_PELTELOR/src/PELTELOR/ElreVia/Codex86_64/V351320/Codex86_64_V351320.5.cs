@@ -1,5 +1,6 @@
 using System;
 using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Codex86_64.V351400;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core;
 
@@ -30,7 +31,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351320 {
 					Adapter.Generate(op.Operands[0]);
 					Register regOp = TopOfStack.Register;
 					PopAttributes();
-					m_cpu.CodeSSE2RROp(op.Code, tcReal, regOp, regOp);
+					m_cpu.CodeRROpSSE2(op.Code, tcReal, regOp, regOp);
 					TopOfStack.Register = regOp;
 					break;
 				case Operator.Plus:
@@ -70,7 +71,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351320 {
 					}
 					// The result lands in regOp0, so regOp1 can be released and regOp0 becomes the
 					// expression's value.
-					m_cpu.CodeSSE2RROp(op.Code, tcReal, regOp0, regOp1);
+					m_cpu.CodeRROpSSE2(op.Code, tcReal, regOp0, regOp1);
 					m_cpu.FreeRegister(regOp1);
 					TopOfStack.Register = regOp0;
 					break;
@@ -86,13 +87,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351320 {
 					// AddMul computes operand0 * operand1 + operand2 as two separate SSE2 steps,
 					// multiplying into rOp0 and then adding into rOp0. The addend is generated
 					// only after rOp1 is freed, which keeps at most two registers live at once.
-					m_cpu.CodeSSE2RROp(Operator.Mul, tcReal, rOp0, rOp1);
+					m_cpu.CodeRROpSSE2(Operator.Mul, tcReal, rOp0, rOp1);
 					m_cpu.FreeRegister(rOp1);
 					PushAttributes();
 					Adapter.Generate(op.Operands[2]);
 					Register rOp2 = TopOfStack.Register;
 					PopAttributes();
-					m_cpu.CodeSSE2RROp(Operator.Plus, tcReal, rOp0, rOp2);
+					m_cpu.CodeRROpSSE2(Operator.Plus, tcReal, rOp0, rOp2);
 					m_cpu.FreeRegister(rOp2);
 					TopOfStack.Register = rOp0;
 					break;
@@ -170,7 +171,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351320 {
 								break;
 							}
 						}
-						m_cpu.CodeSSE2RROp(oper, tcReal, r0, r1);
+						m_cpu.CodeRROpSSE2(oper, tcReal, r0, r1);
 						Register regDest = m_cpu.AllocateRegister(false);
 						Condition condition = m_cpu.TranslateCondition(oper, false);
 						m_cpu.CodeSetcc(condition, regDest, bVersionGreaterEqualV35700);
@@ -188,7 +189,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351320 {
 					Adapter.Generate(op.Operands[0]);
 					Register rRound = TopOfStack.Register;
 					PopAttributes();
-					m_cpu.CodeSSE2RROp(op.Code, tcReal, rRound, null);
+					m_cpu.CodeRROpSSE2(op.Code, tcReal, rRound, null);
 					TopOfStack.Register = rRound;
 					break;
 				}
@@ -235,7 +236,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351320 {
 				case Operator.UnPlus:
 					Assert(op.Operands.Length == 1,"Only 1 operand expected");
 					Register rOp = m_cpu.AllocateRegister(true);
-					m_cpu.CodeSSE2RMemOp(op.Code, tcReal, rOp, opLoc.Area, opLoc.Offset);
+					m_cpu.CodeRMemOpSSE2(op.Code, tcReal, rOp, opLoc.Area, opLoc.Offset);
 					TopOfStack.Register = rOp;
 					return true;
 				case Operator.Plus:
@@ -253,7 +254,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351320 {
 					Adapter.Generate(opReg);
 					Register regOp0 = TopOfStack.Register;
 					PopAttributes();
-					m_cpu.CodeSSE2RMemOp(op.Code, tcReal, regOp0, opLoc.Area, opLoc.Offset);
+					m_cpu.CodeRMemOpSSE2(op.Code, tcReal, regOp0, opLoc.Area, opLoc.Offset);
 					TopOfStack.Register = regOp0;
 					return true;
 				case Operator.Equal:
@@ -287,7 +288,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351320 {
 					// Generate first operand on the reg
 					PushAttributes();
 					Adapter.Generate(opReg);
-					Register regOp0 = TopOfStack.Register;
+					regOp0 = TopOfStack.Register;
 					PopAttributes();
 					// Optimize if
 					Operator oper = op.Code;
@@ -296,7 +297,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351320 {
 						bool bJumpIfFalse = TopOfStack.JumpIfFalse;
 						if (bJumpIfFalse)
 							oper = Adapter.NegateCondition(oper);
-						m_cpu.CodeSSE2RMemOp(oper, tcReal, regOp0, opLoc.Area, opLoc.Offset);
+						m_cpu.CodeRMemOpSSE2(oper, tcReal, regOp0, opLoc.Area, opLoc.Offset);
 						// The comparison has already set the flags, so this jump only tests the
 						// condition and carries no operands.
 						m_cpu.CodeJump(oper, false, TopOfStack.Label);
@@ -306,7 +307,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351320 {
 						return true;
 					} else {
 						// Compute and push the result
-						m_cpu.CodeSSE2RMemOp(op.Code, tcReal, regOp0, opLoc.Area, opLoc.Offset);
+						m_cpu.CodeRMemOpSSE2(op.Code, tcReal, regOp0, opLoc.Area, opLoc.Offset);
 						Condition c = m_cpu.TranslateCondition(oper, false);
 						Register regDest = m_cpu.AllocateRegister(false);
 						m_cpu.CodeSetcc(c,regDest,bVersionGreaterEqualV35700);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Codex86_64.V351400;
 using PELTELOR.ElreVia.Core.LowLevelAPI;
 using System.Collections.Generic;
 
@@ -9,7 +10,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351320
 	public partial class Codex86_64_V351320 : 
 		IX8664Codegenerator, ICodegenerator11, ICodegenerator10, ICodegenerator9, ICodegenerator8, ICodegenerator7,
 		ICodegenerator6, ICodegenerator5, ICodegenerator4, ICodegenerator3, ICodegenerator2, ICodegenerator,
-		IDisassembler2, IDisassembler, ISubroutineCodegenerator
+		IDisassembler2, IDisassembler, ISubroutineCodegenerator, ICPUCodegenerator
         {		
 		private readonly CPUx86_64 m_cpu;
 		private ICodeAdapter4 m_codeadapter;
@@ -30,6 +31,10 @@ namespace PELTELOR.ElreVia.Codex86_64.V351320
 		public ICodeAdapter4 Adapter { get { return m_codeadapter; } }
 		private IScope Scope { get { return m_scope; } }
 		public bool bSSE2 { get { return m_bSSE2; } }
+		// This version has no AVX unit: what SSE2 does not do is the FPU's (as V351400 decides it without AVX).
+		public bool bAVX { get { return false; } }
+		public bool bFPU { get { return !m_bSSE2; } }
+		public bool bAllowUnalignedVectors { get { return true; } }
 
         private readonly ICompilerVersionManager6 CompilerVersionMgr;
         private readonly LocalTargetSettings LocalTargetSettings;
@@ -149,6 +154,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351320
 		public bool bVersionGreaterEqualV35700 { get { return this.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 7, 0); } } // 3.5.7.0
 		public bool bVersionGreaterEqualV35720 { get { return this.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 7, 20); } }// 3.5.7.20
 		public bool bVersionGreaterEqualV35800 { get { return this.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 8, 0); } } // 3.5.8.0
+		public bool bVersionGreaterEqualV351400 { get { return this.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 14, 0); } } // 3.5.14.0
 		public bool bVersionGreaterEqualV35900 { get { return this.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 9, 0); } } // 3.5.9.0
 		public bool bVersionGreaterEqualV351000 { get { return this.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 10, 0); } }  // 3.5.10.0
 		public bool bVersionGreaterEqualV351060 { get { return this.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 10, 60); } }  // 3.5.10.60

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Codex86_64.V351400;
 using PELTELOR.ElreVia.TargetSystem;
 
 

@@ -56,7 +56,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.CompilerVersionMgr = compilerVersionMgr;
     }
 
-    public void Initialize(Codex86_64_V351400 codeGen, ICodeAdapter adapter, IScope scope)
+    public void Initialize(ICPUCodegenerator codeGen, ICodeAdapter adapter, IScope scope)
     {
       this.m_codeGen = codeGen;
       this.m_adapter = adapter as ICodeAdapter5;
@@ -3066,7 +3066,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       Register RegDest,
       ushort usArea,
       int nOffset,
-      bool bReverse)
+      bool bReverse = false)
     {
       this.Assert(this.Adapter.GetTypeSize(tc) >= 4, "Invalid operand size");
       bool flag1 = false;
@@ -4484,6 +4484,24 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       return this.RegMan.Allocate();
     }
 
+    /// <summary>
+    /// The form of V351320, which gives a register back through the CPU: a general register is freed (popped where its
+    /// use was nested), an XMM register deallocated.
+    /// </summary>
+    public void FreeRegister(Register Reg)
+    {
+      if (Reg.IsGP)
+        Reg.Free();
+      else
+        Reg.Deallocate();
+    }
+
+    /// <summary>The form of V351320, which asks for a general register or an SSE2 register for a real.</summary>
+    public Register AllocateRegister(bool bSSE2Register)
+    {
+      return this.AllocateRegister(bSSE2Register ? RegisterType.SCALAR_XMM : RegisterType.GP);
+    }
+
     public void DeallocateRegister(Register Reg)
     {
       Reg.Deallocate();
@@ -4984,7 +5002,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     private int m_nFirstDataArea = -1;
     private int m_nCurrentFloatingDataArea = -1;
     private int m_nOffsetLastBreakpoint = -1;
-    private Codex86_64_V351400 m_codeGen;
+    private ICPUCodegenerator m_codeGen;
     private ICodeAdapter5 m_adapter;
     private List<Registermanager> m_regmanListUnused;
     private Registermanager m_sharedRegman;

@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.TargetSettings;
 
 namespace PELTELOR.ElreVia.Codex86_64.V351400
 {
-	public partial class Codex86_64_V351400 : IX8664Codegenerator
+	public partial class Codex86_64_V351400 : IX8664Codegenerator, ICPUCodegenerator
 	{
 		private readonly CPUx86_64			m_cpu;			// CPU class
 

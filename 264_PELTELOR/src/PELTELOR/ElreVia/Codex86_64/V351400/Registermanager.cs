@@ -180,6 +180,22 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
             }
         }
 
+        public int UsedXMMRegisterCount
+        {
+            get
+            {
+                int n = 0;
+                foreach (Register reg in _regs)
+                {
+                    if (reg.Used && !_gpregs.Contains(reg))
+                    {
+                        n++;
+                    }
+                }
+                return n;
+            }
+        }
+
         public int UsedTotalRegisterCount
         {
             get

@@ -4,6 +4,7 @@ using System.Linq;
 using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Codex86_64.V351400;
 using PELTELOR.ElreVia.Codex86_64;
 
 namespace PELTELOR.ElreVia.Codex86_64.V351320
