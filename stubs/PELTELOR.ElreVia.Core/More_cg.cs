@@ -24,7 +24,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface ICodegenerator9 : ICodegenerator8 { }
+   public interface ICodegenerator9 : ICodegenerator8 {
+      // The members the x86-64 compiler-version proxy (264) forwards.
+      void GenerateVarRelative(IVariableExpression varexp, int nOffset, IIndexInfo indexinfo, ICompiledType ctype, int nTypeSize, IAccessMode am, bool bMisaligned);
+   }
 
    [ReleasedInterface]
    public interface ICodegenerator11 : ICodegenerator10, ICodegenerator9

@@ -277,6 +277,45 @@ namespace Breakpoints.Tests
    {
       Boolean ICodegenerator.PritatroByteOrder { get => throw new NotSupportedException(); }
       void ICodegenerator.Setup(ITargetSettings ts) => throw new NotSupportedException();
+
+      // The code generation members (these tests compile no code).
+      public string[] FunctionsToLinkAlways => throw new NotSupportedException();
+      public int ParameterDisplacement => throw new NotSupportedException();
+      public void EndGeneration() => throw new NotSupportedException();
+      public bool Generate(ICommentStatement comment) => throw new NotSupportedException();
+      public bool Generate(IPragmaStatement pragma) => throw new NotSupportedException();
+      public bool Generate(ICaseRangeExpression caserange) => throw new NotSupportedException();
+      public bool Generate(ICaseLabelStatement caselabel) => throw new NotSupportedException();
+      public bool Generate(ILabelStatement label) => throw new NotSupportedException();
+      public bool Generate(IJumpStatement gotost) => throw new NotSupportedException();
+      public bool Generate(IWhileStatement whilst) => throw new NotSupportedException();
+      public void Generate(ISequenceStatement seq) => throw new NotSupportedException();
+      public bool Generate(IRepeatStatement repeat) => throw new NotSupportedException();
+      public bool Generate(IExitStatement exit) => throw new NotSupportedException();
+      public bool Generate(IAssignmentExpression assign) => throw new NotSupportedException();
+      public bool Generate(IContinueStatement cont) => throw new NotSupportedException();
+      public bool Generate(IForStatement forloop) => throw new NotSupportedException();
+      public bool Generate(IExpressionStatement expstat) => throw new NotSupportedException();
+      public bool Generate(IConversionExpression conv) => throw new NotSupportedException();
+      public bool Generate(ICaseStatement casest) => throw new NotSupportedException();
+      public bool Generate(IBreakPointStatement bpstate) => throw new NotSupportedException();
+      public bool Generate(IEmptyStatement empty) => throw new NotSupportedException();
+      public bool Generate(IThisExpression thisexp, IExpression expInstead) => throw new NotSupportedException();
+      public void Generate(ICompiledPOU cpou, bool bKeepCompileInformation) => throw new NotSupportedException();
+      public bool Generate(IOperatorExpression op, int[] anNestingDepths, ICompiledType type) => throw new NotSupportedException();
+      public bool Generate(IDeRefAccessExpression deref, int nOffset, IIndexInfo indexinfo, ICompiledType ctype, IAccessMode am) => throw new NotSupportedException();
+      public void GenerateBitAccess(IExpression varexp, ICompiledType ctype, IAccessMode am, int nBitNr) => throw new NotSupportedException();
+      public void GenerateCall(ICallExpression call, ISignature signToCall, KindOfCall calltype, IExpression expCallTarget) => throw new NotSupportedException();
+      public void GenerateDirectAddress(IAddressExpression addr, int iArea, int nAddress, ICompiledType ctype, int nTypeSize, IAccessMode am) => throw new NotSupportedException();
+      public bool GenerateInstanceAccess(IDeRefAccessExpression deref, int nOffset, IIndexInfo indexinfo, ICompiledType ctype, IAccessMode am) => throw new NotSupportedException();
+      public void GenerateLiteral(ILiteralExpression literal) => throw new NotSupportedException();
+      public void GenerateVarAbsolut(IVariableExpression varexp, int iArea, int nAddress, IIndexInfo indexinfo, ICompiledType ctype, int nTypeSize, IAccessMode am) => throw new NotSupportedException();
+      public void GenerateVarConstant(IVariableExpression varexp, ILiteralValue literal) => throw new NotSupportedException();
+      public void GenerateVarRelative(IVariableExpression varexp, int nOffset, IIndexInfo indexinfo, ICompiledType ctype, int nTypeSize, IAccessMode am) => throw new NotSupportedException();
+      public void Initialize(ICodeAdapter codapt, IScope globalScope) => throw new NotSupportedException();
+      public bool NeedsExternalFunctionCall(IConversionExpression conv, ref string stFunctionName, ref TypeClass tcWithType) => throw new NotSupportedException();
+      public bool NeedsExternalFunctionCall(IOperatorExpression op, ICompiledType type, ref string stFunctionName, ref TypeClass tcWithType) => throw new NotSupportedException();
+      public void StartGeneration() => throw new NotSupportedException();
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.IAddressInfoFactory")]

@@ -124,5 +124,26 @@ namespace Compiler.Plugins.Tests
          Assert.False(generator.NeedsExternalFunctionCall(Mock.Of<IConversionExpression>(c => c.From == TypeClass.T_REAL && c.To == TypeClass.T_LREAL), ref stFunction, ref tcWith));
          Assert.Equal(CGConstants.string_to_any32, stFunction);
       }
+
+      private static readonly Guid CompilerVersionProxyTypeGuid = new Guid("{976AE257-C47E-4874-B5E9-5090FB4B8D5B}");
+
+      /// <summary>
+      /// The host's compiler creates the x86-64 code generator by its type guid: the proxy takes the generator of the
+      /// compiler version in use and generates the POU through it.
+      /// </summary>
+      [Fact]
+      public void CreatedByTypeGuidTheProxyGeneratesAPouWithTheGeneratorOfTheCompilerVersion()
+      {
+         var generator = (IX8664Codegenerator)ComponentManager.Singleton.CreateInstance(CompilerVersionProxyTypeGuid);
+
+         ICompiledPOU5 pou = GenerateX64Pou(generator, 16, 8);
+
+         var code = Assert.IsType<CompiledCode>(pou.CompiledCode);
+         var listing = new StringWriter();
+         Assert.True(code.GenerateDisassembly(listing));
+         Assert.Contains("4883EC20", listing.ToString());
+         // A breakpoint finds the floating-point state in the register the newest generator keeps it in.
+         Assert.Equal((int)Registername.R11, generator.FloatingGPRegister);
+      }
    }
 }

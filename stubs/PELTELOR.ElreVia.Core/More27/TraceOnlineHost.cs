@@ -35,6 +35,45 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       bool PritatroByteOrder { get; }
 
       void Setup(ITargetSettings ts);
+
+      // The members the x86-64 compiler-version proxy (264) forwards.
+      string[] FunctionsToLinkAlways { get; }
+      int ParameterDisplacement { get; }
+      void EndGeneration();
+      bool Generate(ICommentStatement comment);
+      bool Generate(IPragmaStatement pragma);
+      bool Generate(ICaseRangeExpression caserange);
+      bool Generate(ICaseLabelStatement caselabel);
+      bool Generate(ILabelStatement label);
+      bool Generate(IJumpStatement gotost);
+      bool Generate(IWhileStatement whilst);
+      void Generate(ISequenceStatement seq);
+      bool Generate(IRepeatStatement repeat);
+      bool Generate(IExitStatement exit);
+      bool Generate(IAssignmentExpression assign);
+      bool Generate(IContinueStatement cont);
+      bool Generate(IForStatement forloop);
+      bool Generate(IExpressionStatement expstat);
+      bool Generate(IConversionExpression conv);
+      bool Generate(ICaseStatement casest);
+      bool Generate(IBreakPointStatement bpstate);
+      bool Generate(IEmptyStatement empty);
+      bool Generate(IThisExpression thisexp, IExpression expInstead);
+      void Generate(ICompiledPOU cpou, bool bKeepCompileInformation);
+      bool Generate(IOperatorExpression op, int[] anNestingDepths, ICompiledType type);
+      bool Generate(IDeRefAccessExpression deref, int nOffset, IIndexInfo indexinfo, ICompiledType ctype, IAccessMode am);
+      void GenerateBitAccess(IExpression varexp, ICompiledType ctype, IAccessMode am, int nBitNr);
+      void GenerateCall(ICallExpression call, ISignature signToCall, KindOfCall calltype, IExpression expCallTarget);
+      void GenerateDirectAddress(IAddressExpression addr, int iArea, int nAddress, ICompiledType ctype, int nTypeSize, IAccessMode am);
+      bool GenerateInstanceAccess(IDeRefAccessExpression deref, int nOffset, IIndexInfo indexinfo, ICompiledType ctype, IAccessMode am);
+      void GenerateLiteral(ILiteralExpression literal);
+      void GenerateVarAbsolut(IVariableExpression varexp, int iArea, int nAddress, IIndexInfo indexinfo, ICompiledType ctype, int nTypeSize, IAccessMode am);
+      void GenerateVarConstant(IVariableExpression varexp, ILiteralValue literal);
+      void GenerateVarRelative(IVariableExpression varexp, int nOffset, IIndexInfo indexinfo, ICompiledType ctype, int nTypeSize, IAccessMode am);
+      void Initialize(ICodeAdapter codapt, IScope globalScope);
+      bool NeedsExternalFunctionCall(IConversionExpression conv, ref string stFunctionName, ref TypeClass tcWithType);
+      bool NeedsExternalFunctionCall(IOperatorExpression op, ICompiledType type, ref string stFunctionName, ref TypeClass tcWithType);
+      void StartGeneration();
    }
 
    public enum VarFlag

@@ -122,6 +122,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public interface IDisassembler
    {
+      // The members the x86-64 compiler-version proxy (264) forwards.
+      bool DisassembleCode(ICompiledCode2 code, IBreakpointList2 bplist, ICompiledPOU5 cpou, System.IO.TextWriter textwriter);
    }
 
    [ReleasedInterface]

@@ -122,29 +122,55 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    [ReleasedInterface]
-   public interface ICodegenerator4 : ICodegenerator3 { }
+   public interface ICodegenerator4 : ICodegenerator3 {
+      // The members the x86-64 compiler-version proxy (264) forwards.
+      void GenerateCall2(ICallExpression call, ISignature signToCall, KindOfCall calltype, IExpression expCallTarget, IAssignmentExpression expInstanceAssignment);
+      void GenerateCallInstanceAccess(ICallInstanceExpression callinstexp);
+   }
 
    [ReleasedInterface]
-   public interface ICodegenerator5 : ICodegenerator4 { }
+   public interface ICodegenerator5 : ICodegenerator4 {
+      // The members the x86-64 compiler-version proxy (264) forwards.
+      int GetExternalInputSize(int iIndexInput, IVariable varInput);
+   }
 
    [ReleasedInterface]
-   public interface ICodegenerator6 : ICodegenerator5 { }
+   public interface ICodegenerator6 : ICodegenerator5 {
+      // The members the x86-64 compiler-version proxy (264) forwards.
+      bool FPUSupport { get; }
+      void GenerateFramePointer();
+      void GenerateTrySubroutine(ICompiledPOU cpou, ISequenceStatement seq);
+   }
 
    [ReleasedInterface]
-   public interface ICodegenerator7 : ICodegenerator6 { }
+   public interface ICodegenerator7 : ICodegenerator6 {
+      // The members the x86-64 compiler-version proxy (264) forwards.
+      bool SupportsTryCatch { get; }
+      bool Generate(IDeRefAccessExpression deref, int nOffset, IIndexInfo indexinfo, ICompiledType ctype, IAccessMode am, bool bMisaligned);
+      bool GenerateInstanceAccess(IDeRefAccessExpression deref, int nOffset, IIndexInfo indexinfo, ICompiledType ctype, IAccessMode am, bool bMisaligned);
+   }
 
    [ReleasedInterface]
-   public interface ICodegenerator8 : ICodegenerator7 { }
+   public interface ICodegenerator8 : ICodegenerator7 {
+      // The members the x86-64 compiler-version proxy (264) forwards.
+      bool NeedsAtomicAccessCall(TypeClass tc, bool bWrite);
+   }
 
    [ReleasedInterface]
-   public interface IDisassembler2 : IDisassembler { }
+   public interface IDisassembler2 : IDisassembler {
+      // The members the x86-64 compiler-version proxy (264) forwards.
+      bool GenerateDisassembleCode { get; set; }
+   }
 
    [ReleasedInterface]
    public interface IDisassembler3 : IDisassembler2 { }
 
    /// <summary>A code generator that generates a POU's main routine together with its subroutines.</summary>
    [ReleasedInterface]
-   public interface ISubroutineCodegenerator { }
+   public interface ISubroutineCodegenerator {
+      // The members the x86-64 compiler-version proxy (264) forwards.
+      void Generate(ICompiledPOU cpou, ISequenceStatement seqMainRoutine, bool bKeepCompileInformation, System.Collections.Generic.IEnumerable<ISubroutineStatement> subroutines);
+   }
 
    [ReleasedInterface]
    public interface ISubroutineStatement : IStatement { }

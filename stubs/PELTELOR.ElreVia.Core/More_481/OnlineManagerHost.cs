@@ -660,6 +660,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       /// <summary>The distance of the stack frame from the frame pointer.</summary>
       int StackDisplacement { get; }
+
+      // The members the x86-64 compiler-version proxy (264) forwards.
+      int RegisterSize { get; }
    }
 
    /// <summary>The encoding of the single-byte strings of an application.</summary>

@@ -81,7 +81,11 @@ namespace PELTELOR.ElreVia.Codex86_64
         public bool Generate(ICaseLabelStatement caselabel) { return ((ICodegenerator)_codeGen).Generate(caselabel); }
         public bool Generate(ILabelStatement label) { return ((ICodegenerator)_codeGen).Generate(label); }
         public bool Generate(IJumpStatement gotost) { return ((ICodegenerator)_codeGen).Generate(gotost); }
-        public bool Generate(IIfStatement ifst) { return ((ICodegenerator)_codeGen).Generate(ifst); }
+        /// <summary>
+        /// No version's generator generates an IF itself (none has that member): it stays with the compiler, which
+        /// lowers it to the conditional jumps and labels the generators do generate.
+        /// </summary>
+        public bool Generate(IIfStatement ifst) { return false; }
         public bool Generate(IWhileStatement whilst) { return ((ICodegenerator)_codeGen).Generate(whilst); }
         public void Generate(ISequenceStatement seq) { ((ICodegenerator)_codeGen).Generate(seq); }
         public bool Generate(IRepeatStatement repeat) { return ((ICodegenerator)_codeGen).Generate(repeat); }
