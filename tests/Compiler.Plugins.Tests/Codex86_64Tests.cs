@@ -145,5 +145,35 @@ namespace Compiler.Plugins.Tests
          // A breakpoint finds the floating-point state in the register the newest generator keeps it in.
          Assert.Equal((int)Registername.R11, generator.FloatingGPRegister);
       }
+
+      /// <summary>A compiler version manager at a fixed version.</summary>
+      private static ICompilerVersionManager6 CompilerAt(Version version)
+      {
+         var manager = new Mock<ICompilerVersionManager6>();
+         manager.Setup(m => m.CompilerVersionGreaterEq(It.IsAny<int>(), It.IsAny<int>(), It.IsAny<int>(), It.IsAny<int>()))
+            .Returns((int nMajor, int nMinor, int nServicePack, int nPatch) => version >= new Version(nMajor, nMinor, nServicePack, nPatch));
+         return manager.Object;
+      }
+
+      /// <summary>The proxy takes the generator of the compiler version in use: from 3.5.15 on the newest, which tells
+      /// the compiler its largest primitive type; a 3.5.13 compiler gets the generator of its own version, which does not.</summary>
+      [Fact]
+      public void TheProxyTakesTheGeneratorOfAnOlderCompilerVersion()
+      {
+         var newest = new CompilerVersionProxy(CompilerAt(new Version(3, 5, 15, 0)), new TestTargetSettingsProvider(), new TestLMServiceProvider());
+         var older = new CompilerVersionProxy(CompilerAt(new Version(3, 5, 13, 20)), new TestTargetSettingsProvider(), new TestLMServiceProvider());
+
+         Assert.True(newest.TryGetIntProperty(CodegeneratorIntProperty.cgpLargestPrimitiveType, out int nLargest));
+         Assert.Equal(32, nLargest);
+         Assert.False(older.TryGetIntProperty(CodegeneratorIntProperty.cgpLargestPrimitiveType, out _));
+         Assert.Contains("4883EC20", Listing(GenerateX64Pou(older, 16, 8)));
+      }
+
+      private static string Listing(ICompiledPOU5 pou)
+      {
+         var listing = new StringWriter();
+         ((CompiledCode)pou.CompiledCode).GenerateDisassembly(listing);
+         return listing.ToString();
+      }
    }
 }
