@@ -43,7 +43,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 namespace PELTELOR.ElreVia.Core.Online
 {
    using System;
-   using System.Linq;
 
    /// <summary>The online manager's calls as the safety online part (641) makes them.</summary>
    public static class SafetyOnlineManagerMembers
@@ -52,13 +51,6 @@ namespace PELTELOR.ElreVia.Core.Online
       public static IOnlineDevice CreateOnlineDevice(this IOnlineManager manager, Guid guidDeviceObject)
       {
          return manager.GetOnlineDevice(guidDeviceObject);
-      }
-
-      /// <summary>The monitoring expressions of online variables (those that have one).</summary>
-      public static IMonitoringExpression[] GetMonitoringExpressions(this IOnlineManager manager, IOnlineVarRef[] variables)
-      {
-         return variables.OfType<IOnlineVarRef6>().Select(v => (IMonitoringExpression)v.GetMonitoringExpression())
-            .Where(m => m != null).ToArray();
       }
    }
 }
