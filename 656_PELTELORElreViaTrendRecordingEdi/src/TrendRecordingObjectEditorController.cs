@@ -9,6 +9,7 @@ namespace PELTELOR.ElreVia.TrendRecordingEditors
     using PELTELOR.ElreVia.DeviceObject;
     using PELTELOR.ElreVia.TrendRecordingObjects;
     using PELTELOR.ElreVia.VisualElem;
+    using ITraceMgrPacket = PELTELOR.ElreVia.VisualElem.ITraceMgrPacket;
 
     /// <summary>
     /// Binds one trend-recording object, by project handle and object GUID, to its editor view and

@@ -6,6 +6,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.RuntimeStorage;
 using PELTELOR.ElreVia.XmlArchive;
 using Xunit;
+using _3S.ElreVia.ProjectCompare;
 
 namespace TrendRecording.Tests
 {
@@ -14,6 +15,7 @@ namespace TrendRecording.Tests
       private static readonly Guid CountRecordsLimitTypeGuid = new Guid("{C8240798-5E24-4ECB-BB4F-B7C7A766C414}");
       private static readonly Guid StorageSizeLimitTypeGuid = new Guid("{852D9F11-9705-4F18-A8B2-2505AFBD9BF1}");
       private static readonly Guid NoLimitTypeGuid = new Guid("{AE2496D7-9F83-4F98-820E-9A5FA48827B8}");
+      private static readonly Guid TrendRecordingDiffViewerTypeGuid = new Guid("{54047696-57AE-453E-B304-1123894D3399}");
 
       /// <summary>The plug-ins (this part, the parts it references) sit beside the tests.</summary>
       static TrendRecordingTests()
@@ -66,6 +68,19 @@ namespace TrendRecording.Tests
          Assert.Equal(FileLimit.SizeLimited, read.Type);
          var none = Assert.IsAssignableFrom<IFileLimit>(ComponentManager.Singleton.CreateInstance(NoLimitTypeGuid));
          Assert.Equal(FileLimit.NoLimit, none.Type);
+      }
+
+      /// <summary>The host creates the trend recording editor's (656) compare viewer factory by its type guid; it takes
+      /// a trend recording compared on its own, and neither one with embedded objects nor another kind of object.</summary>
+      [Fact]
+      public void TheHostCreatesTheTrendRecordingCompareViewerWhichTakesATrendRecordingOnItsOwnOnly()
+      {
+         var factory = Assert.IsAssignableFrom<IEmbeddedDiffViewerFactory>(ComponentManager.Singleton.CreateInstance(TrendRecordingDiffViewerTypeGuid));
+
+         Assert.True(factory.AcceptsObjectType(typeof(ITrendRecordingObject4), null));
+         Assert.True(factory.AcceptsObjectType(typeof(ITrendRecordingObject4), new Type[0]));
+         Assert.False(factory.AcceptsObjectType(typeof(ITrendRecordingObject4), new[] { typeof(IStorageSizeLimit) }));
+         Assert.False(factory.AcceptsObjectType(typeof(ICountRecordsLimit), null));
       }
    }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.RuntimeStorage;
 using PELTELOR.ElreVia.TrendRecordingObjects;
@@ -72,6 +73,20 @@ namespace PELTELOR.ElreVia.TrendRecordingEditors.TrendStorage
 			_trendStorageConfigModelListener.SetEnabled(EditorPosition.MaximumStorageValue, (FileLimit.StorageSize == limit));
 			_trendStorageConfigModelListener.SetEnabled(EditorPosition.MaximumStorageUnit, (FileLimit.StorageSize == limit));
 			_trendStorageConfigModelListener.SetEnabled(EditorPosition.CountRecordsValue, (FileLimit.CountRecords == limit));
+        }
+
+        public void Initialize()
+        {
+            // The view starts from the working copy: its values, the units a storage size can have, the
+            // cached limits' values, and the working copy's kind of limit with the controls that kind enables.
+            _trendStorageConfigModelListener.ShowMaxNumberOfVariables(_trendRecordingObjectWorkingCopy.MaxNumberOfVariables);
+            _trendStorageConfigModelListener.ShowStoreEveryNMilliseconds(_trendRecordingObjectWorkingCopy.StoreEveryNMilliseconds);
+            _trendStorageConfigModelListener.SetStorageSizeUnits(Enum.GetValues(typeof(StorageSizeUnit)).Cast<StorageSizeUnit>().Distinct().ToArray());
+            _trendStorageConfigModelListener.CountRecordsChanged(_countRecordsLimit.CountRecords);
+            _trendStorageConfigModelListener.StorageSizeChanged(_storageSizeLimit.Size);
+            _trendStorageConfigModelListener.StorageSizeUnitChanged(_storageSizeLimit.Unit);
+            _trendStorageConfigModelListener.LimitChanged(_trendRecordingObjectWorkingCopy.Limit.Type);
+            EnableLimitComponents(_trendRecordingObjectWorkingCopy.Limit.Type);
         }
 
         public void SaveChanges()

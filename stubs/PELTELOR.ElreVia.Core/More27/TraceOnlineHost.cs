@@ -164,6 +164,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       bPersistent = Persistent,
       select_func = 7501,
       Extensible = 7502,
+      // Read by the trend recording objects (657).
+      PRIVATE = Private, CONSTANT = Constant, ANY_INPUT = Input, ANY_OUTPUT = Output
    }
 
    public enum SignatureFlag : long
@@ -260,7 +262,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the x86-64 generator V351400 (264) reads: names of other versions pointed at the same member, the rest their own.
       CreateValueReturn = 7906, SFLAG_TIMER_INTERVAL = 7907, TimeStatistics = 7908,
       // The names the x86-64 generator V351320 (264) reads: names of other versions pointed at the same member, the rest their own.
-      DeclarationFlag_External = External, CType = 7909, NeedsCallManager = 7910, StdCall = 7911
+      DeclarationFlag_External = External, CType = 7909, NeedsCallManager = 7910, StdCall = 7911,
+      // Read by the trend recording objects (657): generated lists that are never called, whose compile errors do
+      // not count as a change, and whose signature is forced (bits of their own within 8200-8299).
+      NEVER = 8208, NO_COMPILE_ERRORS_CHANGE = 8224, ForceSignature = 8256
    }
 
    public partial interface IVariable

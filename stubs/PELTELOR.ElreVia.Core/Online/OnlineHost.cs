@@ -191,7 +191,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       TYPECLASS_LTIME = LTIME, TYPECLASS_LWORD = T_LWORD, TYPECLASS_NONE = T_UNKNOWN, TYPECLASS_REAL = T_REAL, TYPECLASS_STRING = T_STRING,
       TYPECLASS_TIMEOFDAY = T_TOD, TYPECLASS_ULINT = T_ULINT, TYPECLASS_WSTRING = T_WSTRING, T_VEC = VECTOR, T_VECTOR = VECTOR, Vector = VECTOR, CLASS = 7907,
       // The names the x86-64 generator V351320 (264) reads: names of other versions pointed at the same member, the rest their own.
-      USERDEFTYPE = Userdef, __POINTER = T_POINTER
+      USERDEFTYPE = Userdef, __POINTER = T_POINTER,
+      // Read by the trend recording objects (657).
+      ANYNUM = ANY_NUM
    }
 }
 

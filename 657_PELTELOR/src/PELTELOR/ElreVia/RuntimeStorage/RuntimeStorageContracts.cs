@@ -1,6 +1,7 @@
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.ProjectCompare;
 
 // The trend recording contracts of namespace PELTELOR.ElreVia.RuntimeStorage, which no part declares: written from
 // their implementers in this part (the trend recording and its manager, the storage limits) and their callers (657,
@@ -37,7 +38,7 @@ namespace PELTELOR.ElreVia.RuntimeStorage
     public enum FileLimit
     {
         NoLimit = 0, None = 0, Unlimited = 0,
-        CountRecordsLimited = 1, RecordCount = 1, Records = 1,
+        CountRecordsLimited = 1, RecordCount = 1, Records = 1, CountRecords = 1,
         SizeLimited = 2, StorageSize = 2, DataSize = 2, Size = 2,
     }
 
@@ -75,7 +76,7 @@ namespace PELTELOR.ElreVia.RuntimeStorage
     [ReleasedInterface]
     public interface ITrendRecordingObject : IObject
     {
-        ITraceMgrPacket Packet { get; }
+        ITraceMgrPacket Packet { get; set; }
 
         byte MaxNumberOfVariables { get; set; }
 
@@ -103,6 +104,8 @@ namespace PELTELOR.ElreVia.RuntimeStorage
     [ReleasedInterface]
     public interface ITrendRecordingObject4 : ITrendRecordingObject3
     {
+        /// <summary>The expression whose value slows the recording down (recorded every n-th time); empty for none.</summary>
+        string MeasureSlowdownFactor { get; set; }
     }
 
     [ReleasedInterface]
@@ -118,5 +121,23 @@ namespace PELTELOR.ElreVia.RuntimeStorage
     [ReleasedInterface]
     public interface ITrendRecordingManagerObject3 : ITrendRecordingManagerObject2
     {
+    }
+
+    /// <summary>The snippet context of a storage limit in a project compare: the limit the snippet shows (the trend
+    /// recording and alarm storage compares hand it to the file limit's snippet provider).</summary>
+    [ReleasedInterface]
+    public interface IFileLimitDiffGenericSnippetContext : IDiffGenericSnippetContext
+    {
+        IFileLimit FileLimit { get; set; }
+    }
+
+    /// <summary>A compare's content provider of an object that holds a storage limit: reads and sets that limit on the
+    /// object being merged.</summary>
+    [ReleasedInterface]
+    public interface IFileLimitDiffGenericContentProvider : IDiffGenericContentProviderBase
+    {
+        IFileLimit GetFileLimit(IObject modifiableObject);
+
+        void SetFileLimit(IObject modifiableObject, IFileLimit fileLimit);
     }
 }
