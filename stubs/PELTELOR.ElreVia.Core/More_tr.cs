@@ -3,8 +3,9 @@
 // members of other interface versions, called on ILanguageModelBuilder and handed to the version that has them
 // (ILanguageModelBuilder5/6); a message or attribute of a global variable list; a function block's methods, base
 // and online-change inhibition and a list's init slot (newer builder versions); a reference to a POU; and a
-// placeholder for a host namespace that the trend recording editor (656) names only in a using line. Called
-// members only.
+// placeholder for a host namespace that the trend recording editor (656) names only in a using line. (The enum names
+// 657 reads are added in the enums themselves: VarFlag, Operator, SignatureFlag, TypeClass, ShowAttribute, UUIDVersion,
+// UploadProgress, SyncOnlineFileTiming, PSChangeAction.) Called members only.
 using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core.Components;

@@ -690,8 +690,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       FPlus = 7981, FSub = 7982, CaseHandle = 7983, Guard = 7984, Interpolate = 7985, Mask = 7986, NearInt = 7987, Round = 7988, Noop = 7989,
       SFC_MultiTime = 7990, SFC_MultiTimeDT = 7991, SFC_MultiTimeTOD = 7992, Test = 7993, TestEqual = 7994, TestNot = 7995, TestNotEqual = 7996,
       TruncTest = 7997, TruncTestNot = 7998,
-      // Read by the trend recording objects (657): the address and inequality operators, an array range, a property of a statement.
-      AddrOf = ADR, NotEquals = Ne, Rang = 8200, StatementProp = 8201
+      // Read by the trend recording objects (657): the address and inequality operators, an array range, a property of a statement, the type of an operand.
+      AddrOf = ADR, NotEquals = Ne, Rang = 8200, StatementProp = 8201, Typeof = 8202
    }
 
    public partial interface IScanner

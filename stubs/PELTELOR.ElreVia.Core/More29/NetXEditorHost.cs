@@ -55,6 +55,8 @@ namespace PELTELOR.ElreVia.Core.Objects
       New_NewVersion = 7500,
       New = 7501,
       StateChanged = 7502,
+      // Read by the trend recording objects (657).
+      PSChangeActionAdd = Insert
    }
 
    public partial interface IProjectStructure

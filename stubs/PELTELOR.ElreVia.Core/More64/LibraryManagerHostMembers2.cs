@@ -98,7 +98,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
          UUIDV5_NameBasedSHA1 = Version5,
          UUID_VERSION_5 = Version5,
          // Read by the project-info object (150).
-         FivePerSHA1 = Version5
+         FivePerSHA1 = Version5,
+         // Read by the trend recording objects (657).
+         v5 = Version5
       }
 
       /// <summary>A name-based guid of the given version (version 5, SHA-1, the one CreateNameBasedGuid makes).</summary>

@@ -33,7 +33,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       /// <summary>Always, whatever the category (the unit conversion object, 659).</summary>
       AlwaysShow,
       /// <summary>Also in the source view (the alarm configuration's instance check, 019).</summary>
-      ShowInSourceView = 7600
+      ShowInSourceView = 7600,
+      /// <summary>Also in the trend viewer (the trend recording objects, 657).</summary>
+      TrendViewer = 8200
    }
 
    [ReleasedInterface]

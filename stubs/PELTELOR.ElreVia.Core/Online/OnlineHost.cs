@@ -469,7 +469,9 @@ namespace PELTELOR.ElreVia.Core.Online
       // The stage the EtherCAT plug-in's FoE command (619) shows while the controller answers.
       WaitForRemoteResult = 1304,
       // The stages of a file upload from the safety device (641).
-      Initializing = Initialize, Loading = Upload, Finishing = Finish, Uninitialized = 7400, Filesize = 7401, File = 7402 }
+      Initializing = Initialize, Loading = Upload, Finishing = Finish, Uninitialized = 7400, Filesize = 7401, File = 7402,
+      // Read by the trend recording objects (657).
+      ReadingFileInfo = GetInfo, Finished = Finish }
 
    public enum SyncOnlineFileTiming { Unknown, RightAfterApplicationDownloaded, BeforeReplaceAfterStopApplicaton, BeforeApplicationDownload, OnDemand,
       // The names the online manager (481) reads.
@@ -478,7 +480,9 @@ namespace PELTELOR.ElreVia.Core.Online
       AfterApplicationDownload = RightAfterApplicationDownloaded,
       PreDownload = BeforeReplaceAfterStopApplicaton,
       // The alarm configuration's files (019): images before a connection is made, its description before login.
-      BeforeConnect = 7600, BeforeLogin = 7601
+      BeforeConnect = 7600, BeforeLogin = 7601,
+      // Read by the trend recording objects (657).
+      AfterDownload = RightAfterApplicationDownloaded
    }
 
    /// <summary>What a device tells about itself when a connection to it is made.</summary>
