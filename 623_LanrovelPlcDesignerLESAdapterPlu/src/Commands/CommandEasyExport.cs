@@ -6,6 +6,7 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
 using System.Linq;
 
 namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Commands

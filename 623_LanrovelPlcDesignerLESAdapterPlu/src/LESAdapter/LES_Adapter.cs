@@ -89,6 +89,24 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
             lesDevices[lesDevice.DeviceObjectGuid] = lesDevice;
         }
 
+        /// <summary>The LES data of the devices last copied or cut, by their device object guids.</summary>
+        internal Dictionary<Guid, LesDevice.CopiedLesDeviceData> CopiedLesDevices { get; } = new Dictionary<Guid, LesDevice.CopiedLesDeviceData>();
+
+        /// <summary>
+        /// Called by the copy and cut commands before the standard command runs: keeps the LES data
+        /// (the parameter values) of each selected LES device, in place of those of an earlier copy.
+        /// </summary>
+        internal void CopyEvent(ISVNode[] selectedNodes)
+        {
+            CopiedLesDevices.Clear();
+            foreach (ISVNode node in selectedNodes ?? new ISVNode[0])
+            {
+                LesDevice lesDevice = GetLesDevice(node.ObjectGuid);
+                if (lesDevice != null)
+                    CopiedLesDevices[lesDevice.DeviceObjectGuid] = lesDevice.CopyLesDeviceData_oldParSetModel();
+            }
+        }
+
         internal LesDevice GetLesDevice(Guid deviceGuid)
         {
             LesDevice lesDevice;

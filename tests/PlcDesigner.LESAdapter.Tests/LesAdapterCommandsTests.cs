@@ -1,0 +1,139 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Lanrovel.Engineering.Customization.Contracts.Model;
+using Lanrovel.Engineering.Customization.Contracts.Services;
+using Lanrovel.Engineering.LegalNotes;
+using Lanrovel.PlcDesigner.LESAdapter.Contracts;
+using Lanrovel.PlcDesigner.LESAdapter.Plugin;
+using Lanrovel.PlcDesigner.LESAdapter.Plugin.EasyExportImport;
+using Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter;
+using Moq;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using Xunit;
+
+namespace PlcDesigner.LESAdapter.Tests
+{
+   /// <summary>The host's projects: the test sets the primary one.</summary>
+   [SystemInterface("PELTELOR.ElreVia.Core.IProjectManager")]
+   public class TestProjectManager : IProjectManager
+   {
+      public IProject PrimaryProject { get; set; }
+      public IProject[] Projects => PrimaryProject != null ? new[] { PrimaryProject } : new IProject[0];
+      public IProject GetProjectByHandle(int nProjectHandle) => Projects.FirstOrDefault(p => p.Handle == nProjectHandle);
+      public event PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched { add { } remove { } }
+      public event PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched { add { } remove { } }
+      public event PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched { add { } remove { } }
+   }
+
+   public class LesAdapterCommandsTests
+   {
+      static LesAdapterCommandsTests()
+      {
+         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(LesAdapterCommandsTests).Assembly.Location));
+         ComponentManager.SetRelativePlugInsFolder(".");
+      }
+
+      private static ILanrovelLesAdapter LesAdapter => ComponentManager.Singleton.GetSystemInstance<ILanrovelLesAdapter>();
+
+      private static T HostCommand<T>(string stGuid) => ComponentManager.Singleton.CreateInstance<T>(new Guid(stGuid));
+
+      /// <summary>
+      /// A primary project made for the test holding a device (with no LES description) that is
+      /// selected in the project tree; its guid.
+      /// </summary>
+      private static Guid PrimaryProjectWithSelectedDevice()
+      {
+         IObjectManager objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+         int nHandle = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "Commands.project", Path.GetTempPath());
+         Guid guidDevice = Guid.NewGuid();
+         var device = new Mock<IDeviceObject>();
+         device.Setup(d => d.MetaObject).Returns(Mock.Of<IMetaObject>(m => m.ObjectGuid == guidDevice));
+         objectMgr.AddObject(nHandle, Guid.Empty, guidDevice, device.Object, "Device", -1);
+         var project = new Mock<IProject>();
+         project.SetupProperty(p => p.SelectedSVNodes, new[] { Mock.Of<ISVNode>(n => n.ObjectGuid == guidDevice) });
+         project.Setup(p => p.Handle).Returns(nHandle);
+         ((TestProjectManager)ComponentManager.Singleton.GetSystemInstance<IProjectManager>()).PrimaryProject = project.Object;
+         // What the plug-in's Init does once its referenced plug-ins are there (no IDE process here).
+         LES_Adapter.CreateSingletonInstance();
+         return guidDevice;
+      }
+
+      // The host's easy export command is the LES adapter's (618's copy under the same guid is out):
+      // a script call for a device asks the export owners registered with the adapter what the
+      // device can export and refuses a kind it cannot, a path it lacks and an unknown kind.
+      [Fact]
+      public void TheEasyExportCommandAsksTheRegisteredOwnersWhatTheDeviceCanExport()
+      {
+         Guid guidDevice = PrimaryProjectWithSelectedDevice();
+         LesAdapter.RegisterEasyExportImportFunction(new LesEasyExportImportProvider());
+         var command = HostCommand<IStandardCommand>("{52342762-65F5-4D93-974A-2719F534F9D3}");
+         Assert.Equal("Lanrovel.PlcDesigner.LESAdapter.Plugin", command.GetType().Assembly.GetName().Name);
+
+         string[] Export(string stKind, string stPath)
+         {
+            var arguments = new[] { "CalledByPythonScript", guidDevice.ToString(), stKind, stPath, "" };
+            command.ExecuteBatch(arguments);
+            return arguments;
+         }
+
+         Assert.Equal("No parameter export possible", Export("par", Path.GetTempPath())[4]);
+         Assert.Equal("No device description export possible", Export("devdesc", Path.GetTempPath())[4]);
+         Assert.Equal("Please enter a valid path", Export("par", " ")[4]);
+         Assert.Equal("No valid exportflag", Export("xml", Path.GetTempPath())[4]);
+      }
+
+      // Copy and cut keep the LES data of the selected devices before the standard command runs
+      // (a device with no LES data leaves none, and an earlier copy's data goes); their enabled
+      // state is the one the adapter's subscribers leave.
+      [Fact]
+      public void CopyAndCutKeepTheSelectedDevicesLesDataAndLetTheAdapterDecideWhetherTheyAreEnabled()
+      {
+         PrimaryProjectWithSelectedDevice();
+         var adapter = (PlugInMain)LesAdapter;
+         EventHandler<BeforeCopyCommandEnabledEventArgs> noCopy = (s, e) => e.Enabled = false;
+         adapter.OnBeforeCopyCommandEnabled += noCopy;
+         foreach (string stGuid in new[] { "{C4C18563-6E97-4de9-8BAA-772274F84341}", Cut })
+         {
+            var command = HostCommand<ICustomizedStandardCommand>(stGuid);
+            var original = new Mock<ICommand>();
+            original.Setup(c => c.Enabled).Returns(true);
+            original.Setup(c => c.ExecuteBatch(It.IsAny<string[]>())).Callback(() => Assert.Empty(LES_Adapter.Instance.CopiedLesDevices));
+            LES_Adapter.Instance.CopiedLesDevices[Guid.NewGuid()] = new LesDevice.CopiedLesDeviceData();
+
+            command.ExecuteBatch(new string[0], original.Object);
+
+            original.Verify(c => c.ExecuteBatch(It.IsAny<string[]>()), Times.Once);
+            Assert.Equal(stGuid == Cut, command.GetEnabled(original.Object));
+         }
+         adapter.OnBeforeCopyCommandEnabled -= noCopy;
+      }
+
+      private const string Cut = "{A7EFDACB-D4A1-4a17-813E-5F7D464A65EE}";
+
+      // The legal notes page links each note of the customization: a file beside the program, a
+      // web address as it is; the open source statement only where its file exists.
+      [Fact]
+      public void TheLegalNotesPageLinksTheNotesOfTheCustomization()
+      {
+         ILegalNoteEntry Entry(EntryType type, string stEn) => Mock.Of<ILegalNoteEntry>(e => e.Type == type && e.EnResource == stEn && e.DeResource == stEn + ".de");
+         ILegalNoteEntry terms = Entry(EntryType.File, "Legal notes\\Terms.pdf"), imprint = Entry(EntryType.Link, "https://imprint.example");
+         var notes = Mock.Of<ILegalNotes>(n => n.ContractTerms == terms && n.Imprint == imprint);
+         var customization = Mock.Of<ICustomization2>(c => c.LegalNotes == notes);
+
+         using (var form = new LegalNotesForm(customization, null))
+         {
+            form.SetOpenSourceStatementPath(Path.Combine(Path.GetTempPath(), "NoSuchStatement.pdf"));
+            Assert.Equal(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Legal notes\\Terms.pdf"), form.Targets["Contract terms"]);
+            Assert.Equal("https://imprint.example", form.Targets["Imprint"]);
+            Assert.Null(form.Targets["Privacy policy"]);
+            Assert.False(form.Controls[0].Controls.Cast<System.Windows.Forms.Control>().Single(c => c.Text == "Open source statement").Enabled);
+         }
+      }
+   }
+}
