@@ -56,7 +56,8 @@ namespace PlcDesigner.LESAdapter.Tests
          device.Setup(d => d.MetaObject).Returns(Mock.Of<IMetaObject>(m => m.ObjectGuid == guidDevice));
          objectMgr.AddObject(nHandle, Guid.Empty, guidDevice, device.Object, "Device", -1);
          var project = new Mock<IProject>();
-         project.SetupProperty(p => p.SelectedSVNodes, new[] { Mock.Of<ISVNode>(n => n.ObjectGuid == guidDevice) });
+         var node = Mock.Of<ISVNode>(n => n.ObjectGuid == guidDevice && n.GetMetaObjectStub() == Mock.Of<IMetaObjectStub>(m => m.ObjectGuid == guidDevice));
+         project.SetupProperty(p => p.SelectedSVNodes, new[] { node });
          project.Setup(p => p.Handle).Returns(nHandle);
          ((TestProjectManager)ComponentManager.Singleton.GetSystemInstance<IProjectManager>()).PrimaryProject = project.Object;
          // What the plug-in's Init does once its referenced plug-ins are there (no IDE process here).
@@ -115,6 +116,19 @@ namespace PlcDesigner.LESAdapter.Tests
       }
 
       private const string Cut = "{A7EFDACB-D4A1-4a17-813E-5F7D464A65EE}";
+
+      // The reset-error command offers itself only for one selected LES device whose drive the
+      // engineering system can reset; for a device with no LES data it stays disabled and resets
+      // nothing.
+      [Fact]
+      public void TheResetErrorCommandIsOnlyForASelectedLesDevice()
+      {
+         PrimaryProjectWithSelectedDevice();
+         var command = HostCommand<IListCommand>("{A098391A-7338-4D37-AD25-EBD649B27953}");
+
+         Assert.False(command.Enabled);
+         command.ExecuteBatch(command.CreateBatchArguments(2));
+      }
 
       // The legal notes page links each note of the customization: a file beside the program, a
       // web address as it is; the open source statement only where its file exists.

@@ -1,11 +1,9 @@
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.IEC61131Support;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
-using Lanrovel.Diagnostic;
 using Lanrovel.Engineering.Communication.Contracts;
 using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.Model.Device;
