@@ -130,6 +130,28 @@ namespace PlcDesigner.LESAdapter.Tests
          command.ExecuteBatch(command.CreateBatchArguments(2));
       }
 
+      // The LES communication adapter keeps one monitoring channel per controller, master module
+      // type and net id; the host's close-all-editors command drops all of them before the
+      // editors close.
+      [Fact]
+      public void TheCloseAllEditorsCommandDropsTheAdaptersMonitoringChannels()
+      {
+         PrimaryProjectWithSelectedDevice();
+         var adapter = LES_Adapter.Instance.lesComAdaptOnline;
+         Guid guidController = Guid.NewGuid();
+         var controller = Mock.Of<PELTELOR.ElreVia.Core.Online.IOnlineDevice10>(d => d.DeviceObjectGuid == guidController);
+         var channel = adapter.AddChannel(controller, 2, 5);
+         Assert.Equal(guidController + "_2_5", channel.Id);
+         Assert.Same(channel, adapter.AddChannel(controller, 2, 5));
+         Assert.NotSame(channel, adapter.AddChannel(controller, 2, 6));
+
+         var original = new Mock<ICommand>();
+         HostCommand<ICustomizedStandardCommand>("{FA6A9303-FA74-4CCA-87E4-82B5816617D3}").ExecuteBatch(new string[0], original.Object);
+
+         original.Verify(c => c.ExecuteBatch(It.IsAny<string[]>()), Times.Once);
+         Assert.NotSame(channel, adapter.AddChannel(controller, 2, 5));
+      }
+
       // The legal notes page links each note of the customization: a file beside the program, a
       // web address as it is; the open source statement only where its file exists.
       [Fact]

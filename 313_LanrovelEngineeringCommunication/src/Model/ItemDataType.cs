@@ -211,6 +211,23 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
     Usint = Byte,
     Binary = Bool,
     BitString8 = Byte,
+    // Names the LES adapter's monitoring service (623) reads and writes values under: no value,
+    // a byte array, the IEC 61131 types, and a numbered table with parameter set (a byte array).
+    None = Empty,
+    ByteArray = Array,
+    ST_BOOL = Bool,
+    ST_SINT = SByte,
+    ST_USINT = Byte,
+    ST_INT = Int16,
+    ST_UINT = UInt16,
+    ST_DINT = Int32,
+    ST_UDINT = UInt32,
+    ST_LINT = Int64,
+    ST_ULINT = UInt64,
+    ST_REAL = Float,
+    ST_LREAL = Double,
+    ST_STRING = String,
+    VartypeNumTabWithParset = Array,
   }
 
   /// <summary>

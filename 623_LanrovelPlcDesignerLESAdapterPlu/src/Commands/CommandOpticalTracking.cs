@@ -257,7 +257,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Commands {
 
             if (withOnineEventsConnected) {
                 SystemInstances.OnlineMgr.AfterApplicationLogin -= CommandOpticalTracking_AfterApplicationLogin;
-                SystemInstances.OnlineMgr.BeforeApplicationLogout -= CommandOpticalTracking_BeforeApplicationLogout;
+                ((IOnlineManager6)SystemInstances.OnlineMgr).BeforeApplicationLogout -= CommandOpticalTracking_BeforeApplicationLogout;
                 withOnineEventsConnected = false;
                 }
 
@@ -272,7 +272,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Commands {
                 // one device, and only once per selection.
                 if (!withOnineEventsConnected) {
                     SystemInstances.OnlineMgr.AfterApplicationLogin += CommandOpticalTracking_AfterApplicationLogin;
-                    SystemInstances.OnlineMgr.BeforeApplicationLogout += CommandOpticalTracking_BeforeApplicationLogout;
+                    ((IOnlineManager6)SystemInstances.OnlineMgr).BeforeApplicationLogout += CommandOpticalTracking_BeforeApplicationLogout;
                     withOnineEventsConnected = true;
                     }
 

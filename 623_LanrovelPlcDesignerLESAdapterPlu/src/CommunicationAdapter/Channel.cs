@@ -6,14 +6,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter
     using Lanrovel.Engineering;
     using Lanrovel.Engineering.Communication.Contracts.Model;
     using Lanrovel.PlcDesigner.Utilities.Contracts;
-    using Lanrovel.PlcDesigner.Utilities.Devices;
     using System.Timers;
-    using Lanrovel.Engineering.Options;
-    using Lanrovel.Engineering.Model.Device;
-    using Lanrovel.Engineering.Model.Device.Service;
-    using DeviceFactory = NetworkMonitoring.IODeviceFactory;
-    using Lanrovel.PlcDesigner.LESAdapter.Full.CommunicationAdapter;
-    using Lanrovel.Contracts;
     using System.Linq;
 
     /// <summary>
@@ -63,7 +56,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter
             this.CommunicationAdapter = communicationAdapter;
             // The id joins device guid, master module type and net id, so one device with module
             // type 2 and net id 5 gives "<guid>_2_5"; the name is the same string.
-            this.Id = string.Format("{0}_{1}_{2}", onlineDevice.DeviceObjectGuid.ToString(), masterModuleType, netId);
+            this.Id = string.Format("{0}_{1}_{2}", ((IOnlineDevice10)onlineDevice).DeviceObjectGuid.ToString(), masterModuleType, netId);
             this.Name = this.Id;
             this.IsOpen = false;
             this.masterModuleType = masterModuleType;
@@ -71,7 +64,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter
             this.onlineDevice = onlineDevice;
             // The non-blocking flag is read from the device description; when the device or its
             // custom items are absent it stays false and the threaded async calls are used.
-            IDevDescCustomItemsPlc itemsPLC = (APEnvironment.LanrovelLesAdapter.GetLesDevice(onlineDevice.DeviceObjectGuid) as Plugin.LESAdapter.LesControllerDevice)?.GetDevDescCustomItemsForPLC();
+            IDevDescCustomItemsPlc itemsPLC = (APEnvironment.LanrovelLesAdapter.GetLesDevice(((IOnlineDevice10)onlineDevice).DeviceObjectGuid) as Plugin.LESAdapter.LesControllerDevice)?.GetDevDescCustomItemsForPLC();
             if (itemsPLC != null)
             {
                 this.supportNonBlockingLesCommunication = itemsPLC.SupportNonBlockingLesCommunication;             
@@ -229,6 +222,9 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter
         }
 
         public UserIdentity UserIdentity { get; set; }
+
+        /// <summary>The channel needs no authentication, so it has no default credentials.</summary>
+        public Lanrovel.Engineering.Communication.Contracts.Model.Credentials DefaultCredentials => null;
 
         public event EventHandler<CertificateArgs> CertificateValidating;
 

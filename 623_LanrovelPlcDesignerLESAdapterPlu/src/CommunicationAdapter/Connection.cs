@@ -84,6 +84,8 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter
 
         public UserIdentity UserIdentity { get; set; }
 
+        public Credentials Credentials { get; set; }
+
         /// <summary>Gets or sets the channel.</summary>
         /// <value>The channel.</value>
         public IChannel Channel

@@ -2,7 +2,6 @@ using Lanrovel.Engineering;
 using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.Model.Device;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Core.Environment;
 using PELTELOR.ElreVia.Core.Online;
 using System.Windows.Forms;
 using System;

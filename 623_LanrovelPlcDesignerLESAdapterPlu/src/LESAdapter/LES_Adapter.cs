@@ -89,6 +89,9 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
             lesDevices[lesDevice.DeviceObjectGuid] = lesDevice;
         }
 
+        /// <summary>The LES communication adapter of the controllers' online monitoring channels.</summary>
+        internal readonly CommunicationAdapter.LesCommunicationAdapter lesComAdaptOnline = new CommunicationAdapter.LesCommunicationAdapter();
+
         /// <summary>The LES data of the devices last copied or cut, by their device object guids.</summary>
         internal Dictionary<Guid, LesDevice.CopiedLesDeviceData> CopiedLesDevices { get; } = new Dictionary<Guid, LesDevice.CopiedLesDeviceData>();
 
