@@ -152,6 +152,34 @@ namespace PlcDesigner.LESAdapter.Tests
          Assert.NotSame(channel, adapter.AddChannel(controller, 2, 5));
       }
 
+      // The project compare override shows its notice before the host's compare runs; once the
+      // user ticks "do not show again" the next compare runs without it.
+      [Fact]
+      public void TheProjectCompareNoticeComesUntilTheUserAsksNotToSeeItAgain()
+      {
+         var command = HostCommand<ICustomizedStandardCommand>("{F813E646-F73B-4E56-B1A3-8E076B63192A}");
+         var original = new Mock<ICommand>();
+         int nNotices = 0;
+         using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+         {
+            timer.Tick += (s, e) =>
+            {
+               foreach (var notice in System.Windows.Forms.Application.OpenForms.OfType<Lanrovel.PlcDesigner.LESAdapter.Plugin.Commands.CommandProjectCompareForm>().ToList())
+               {
+                  nNotices++;
+                  notice.Controls.OfType<System.Windows.Forms.CheckBox>().Single().Checked = true;
+                  notice.Close();
+               }
+            };
+            timer.Start();
+            command.ExecuteBatch(new string[0], original.Object);
+            command.ExecuteBatch(new string[0], original.Object);
+         }
+
+         Assert.Equal(1, nNotices);
+         original.Verify(c => c.ExecuteBatch(It.IsAny<string[]>()), Times.Exactly(2));
+      }
+
       // The legal notes page links each note of the customization: a file beside the program, a
       // web address as it is; the open source statement only where its file exists.
       [Fact]
