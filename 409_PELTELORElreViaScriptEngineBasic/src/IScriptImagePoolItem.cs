@@ -45,7 +45,7 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
         /// <summary>
         /// Updatemode of Imagepool item.
         /// </summary>
-        AutoUpdateMode updatemode
+        PELTELOR.ElreVia.Core.External.AutoUpdateMode updatemode
         {
             get;
             // Update behavior when the source file changes.

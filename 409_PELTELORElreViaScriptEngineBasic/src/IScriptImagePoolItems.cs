@@ -34,7 +34,7 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
             string id,
             string path,
             ImageLinkType linktype,
-            [System.Runtime.InteropServices.Optional]AutoUpdateMode updateMode);
+            [System.Runtime.InteropServices.Optional]PELTELOR.ElreVia.Core.External.AutoUpdateMode updateMode);
 
         /// <summary>
         /// Removes an imagepool item with spedified id.

@@ -118,7 +118,7 @@ namespace PELTELOR.ElreVia.ScriptDriverVisuRelated.ImagePool
       get
       {
         if (FileRef.Embedded)
-          return FileRef.Frozen ? ImageLinkType.EmbeddedAndFrozen : ImageLinkType.Embedded;
+          return FileRef.Frozen ? ImageLinkType.Embedded : ImageLinkType.EmbeddedAndLinked;
         return ImageLinkType.Linked;
       }
       set
@@ -132,7 +132,7 @@ namespace PELTELOR.ElreVia.ScriptDriverVisuRelated.ImagePool
           if (Utilities.IsEmbeddedAndFrozen(linktype) != Utilities.IsEmbeddedAndFrozen(value))
             fr.Embedded = false;
           fr.Embedded = Utilities.IsEmbedded(value);
-          if (value == ImageLinkType.EmbeddedAndFrozen)
+          if (value == ImageLinkType.Embedded)
             fr.Freeze();
         });
       }

@@ -18,17 +18,17 @@ namespace PELTELOR.ElreVia.ScriptDriverVisuRelated.ImagePool
 
     internal static bool IsEmbedded(ImageLinkType type)
     {
-      return type == ImageLinkType.Embedded || type == ImageLinkType.EmbeddedAndFrozen;
+      return type == ImageLinkType.EmbeddedAndLinked || type == ImageLinkType.Embedded;
     }
 
     internal static bool IsLinked(ImageLinkType type)
     {
-      return type == ImageLinkType.Linked || type == ImageLinkType.Embedded;
+      return type == ImageLinkType.Linked || type == ImageLinkType.EmbeddedAndLinked;
     }
 
     internal static bool IsEmbeddedAndFrozen(ImageLinkType type)
     {
-      return type == ImageLinkType.EmbeddedAndFrozen;
+      return type == ImageLinkType.Embedded;
     }
 
     internal static int ItemIndex(PELTELOR.ElreVia.ImagePool.IImagePoolObject imagePool, string id)

@@ -1,6 +1,5 @@
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Objects.Properties;
 using PELTELOR.ElreVia.ObjectsWin;
 using PELTELOR.ElreVia.ScriptEngine.BasicFunctionality;
 using PELTELOR.ElreVia.ScriptEngine;

@@ -308,7 +308,7 @@ namespace PELTELOR.ElreVia.ImagePool
    public interface IImagePoolObject3 : IImagePoolObject
    {
       /// <summary>Adds the image file as an item with the id; embedded or linked, with the file's update mode.</summary>
-      void AddNewItem(string stId, string stFileName, bool bEmbed, bool bFreeze, PELTELOR.ElreVia.Core.External.AutoUpdateMode updateMode);
+      IImagePoolItem2 AddNewItem(string stId, string stFileName, bool bEmbed, bool bFreeze, PELTELOR.ElreVia.Core.External.AutoUpdateMode updateMode);
    }
 }
 
