@@ -39,7 +39,7 @@ namespace PELTELOR.ElreVia.ScriptDriverVisualization.VisualObject
       creator.Type = (PELTELOR.ElreVia.VisualElem.ChangeShownVisualizationType)type;
       // Only the field matching the chosen type carries the text; the other is cleared to an empty
       // string, so stale values never leak into the action.
-      creator.Assign = type == ChangeShownVisualizationType.DirectAssignment ? assignment : string.Empty;
+      creator.Assign = type == ChangeShownVisualizationType.Assignment ? assignment : string.Empty;
       creator.AssignExpression = type == ChangeShownVisualizationType.AssignmentExpression ? assignment : string.Empty;
       return creator.CreateInputAction();
     }
@@ -85,7 +85,7 @@ namespace PELTELOR.ElreVia.ScriptDriverVisualization.VisualObject
       // assignment text is ignored.
       switch (type)
       {
-        case SwitchFrameVisualizationGloballyType.DirectAssignment:
+        case SwitchFrameVisualizationGloballyType.Assignment:
           configuration.AssignDirectly = assignment;
           break;
         case SwitchFrameVisualizationGloballyType.AssignmentExpression:

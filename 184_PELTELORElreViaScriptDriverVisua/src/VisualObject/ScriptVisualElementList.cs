@@ -52,19 +52,19 @@ namespace PELTELOR.ElreVia.ScriptDriverVisualization.VisualObject
                 // may differ from the requested type without any error.
                 if (elementType == VisualElementType.RoundedRectangle && creator is ISimpleElemCreator)
                 {
-                    ((ISimpleElemCreator)creator).Type = VisuEnumSimpleType.RoundedRectangle;
+                    ((ISimpleElemCreator)creator).Type = VisuEnumSimpleType.VISU_ST_ROUNDRECT;
                 }
                 else if (elementType == VisualElementType.Ellipse && creator is ISimpleElemCreator)
                 {
-                    ((ISimpleElemCreator)creator).Type = VisuEnumSimpleType.Ellipse;
+                    ((ISimpleElemCreator)creator).Type = VisuEnumSimpleType.VISU_ST_CIRCLE;
                 }
                 else if (elementType == VisualElementType.Polyline && creator is IPolygonCreator)
                 {
-                    ((IPolygonCreator)creator).Type = VisuEnumPolygonType.Polyline;
+                    ((IPolygonCreator)creator).Type = VisuEnumPolygonType.VISU_PT_POLYLINE;
                 }
                 else if (elementType == VisualElementType.BezierCurve && creator is IPolygonCreator)
                 {
-                    ((IPolygonCreator)creator).Type = VisuEnumPolygonType.BezierCurve;
+                    ((IPolygonCreator)creator).Type = VisuEnumPolygonType.VISU_PT_POLYBEZIERS;
                 }
                 // The element is created against the identifier of the modifiable object, which is
                 // why the lock is taken before creation.
