@@ -8,6 +8,7 @@ using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ImagePool;
 using PELTELOR.ElreVia.ScriptEngine;
 using PELTELOR.ElreVia.ScriptEngine.BasicFunctionality;
 using PELTELOR.ElreVia.TextList;
@@ -98,6 +99,38 @@ namespace ScriptDriverVisuRelated.Tests
          Assert.Throws<ArgumentOutOfRangeException>(() => row.setlanguagetext("fr", "Arrêter"));
          textList.rows.remove("Halt");
          Assert.Equal(new[] { "Stop" }, textList.rows.Select(r => r.id));
+      }
+
+      /// <summary>An image pool of the host with the items in this order (the pool object is a host piece no part holds).</summary>
+      private static Mock<IImagePoolObject3> ImagePool(List<IImagePoolItem> items)
+      {
+         var pool = new Mock<IImagePoolObject3>();
+         pool.Setup(p => p.Count).Returns(() => items.Count);
+         pool.Setup(p => p[It.IsAny<int>()]).Returns((int i) => items[i]);
+         pool.SetupSet(p => p[It.IsAny<int>()] = It.IsAny<IImagePoolItem>()).Callback((int i, IImagePoolItem item) => items[i] = item);
+         pool.Setup(p => p.GetImagePoolItemFromID(It.IsAny<string>())).Returns((string id) => items.FirstOrDefault(i => i.ID == id));
+         return pool;
+      }
+
+      private static IImagePoolItem Image(string stId) => Mock.Of<IImagePoolItem2>(i => i.ID == stId && i.FileID == (stId == "" ? "" : "{5CE3DA45-DB07-42e7-A21C-A00FFF4ED8F6}|" + stId + ".png"));
+
+      // A script moves an image to the front of its pool: script indices skip the pool's empty
+      // entries, and the images between move up by one.
+      [Fact]
+      public void AScriptMovesAnImageOverTheEmptyEntriesOfThePool()
+      {
+         int nProject = NewProject();
+         var items = new List<IImagePoolItem> { Image("Start"), Image(""), Image("Stop"), Image("Reset") };
+         Guid gdPool = ObjectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), ImagePool(items).Object, "ImagePool", -1);
+         IScriptImagePoolObject imagePool = Extensions(nProject, gdPool).OfType<IScriptImagePoolObject>().Single();
+
+         Assert.Equal(3, imagePool.images.__len__());
+         imagePool.images.move(2, 0);
+
+         Assert.Equal(new[] { "Reset", "Start", "", "Stop" }, items.Select(i => i.ID));
+         Assert.Equal(new[] { "Reset", "Start", "Stop" }, imagePool.images.Select(i => i.id));
+         Assert.Throws<ArgumentException>(() => imagePool.images["Start"].id = "Stop");
+         Assert.Throws<ArgumentOutOfRangeException>(() => imagePool.images.move(0, 3));
       }
 
       // Below an application a global image pool is allowed only where the installation has no
