@@ -13,6 +13,8 @@ using Lanrovel.Engineering.Motor.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.ServiceDataUpload.Contracts.Strategies;
+using Lanrovel.Engineering.ServiceDataUpload.Contracts.FunctionExtensions;
+using Lanrovel.Engineering.Motor.Contracts.Services;
 using Lanrovel.Model.Device;
 using Moq;
 using Xunit;
@@ -39,7 +41,7 @@ namespace Device8400.Tests
 
         static Device8400Tests()
         {
-            SystemManager.Initialize();
+            SystemManager.Initialize().Add(new Lanrovel.Implementations.AddInManagement.AddInManagerModule());
             SystemManager.Startup();
             SystemManager.RegisterInstance(Configuration.Object);
             SystemManager.RegisterInstance(DescriptionManager.Object);
@@ -268,6 +270,83 @@ namespace Device8400.Tests
             Assert.Equal(1500u, builder.ParametersetBuilder.GetParameterValue(application.Parameterset, 11, 0).Value);
             Assert.True(builder.FileExists(application, "UserPar.xml", Lanrovel.Engineering.DeviceApplication.Contracts.Model.FileType.General));
             file.Delete();
+        }
+
+        // The 8400 add-in, registered with the add-in manager, joins the 8400 function strategy factory to the
+        // program: an 8400 gets the 8400 strategies (a BaseLine its own logbook), another device none of them.
+        [Fact]
+        public void AddInManagerJoinsThe8400StrategiesToTheProgram()
+        {
+            SystemManager.GetService<Lanrovel.Engineering.AddInManagement.Contracts.Services.IAddInManager>().RegisterAddIn(new Lanrovel.AddIn.Device8400.Device8400AddIn());
+            var strategies = SystemManager.FunctionStrategyManager;
+            IDevice topLine = Device("E84AVTCE"), baseLine = Device("E84AFGBE"), i400 = Device("IOFW52Ax");
+
+            Assert.IsType<MotorThermalSensorCommissioningExtension>(strategies.GetFunctionStrategy<IMotorThermalSensorCommissioningExtension>(topLine));
+            Assert.IsType<LogbookFunctionExtension8400>(strategies.GetFunctionStrategy<ILogbookFunctionExtension>(topLine));
+            Assert.IsType<LogbookFunctionExtension8400Baseline>(strategies.GetFunctionStrategy<ILogbookFunctionExtension>(baseLine));
+            Assert.Null(strategies.GetFunctionStrategy<IMotorThermalSensorCommissioningExtension>(i400));
+        }
+
+        // The logbook extension reads the device's logbook in the background through the 8400 logbook reader
+        // (entry selected by code 171, read from code 167, up to the empty entry) and hands it on as text lines,
+        // the column headers first.
+        [Fact]
+        public void LogbookExtensionHandsOnTheEntriesAsLines()
+        {
+            IDevice device = Device("E84AVTCE");
+            var lxd = new LXDDevice(new LXD());
+            new LXDError(new LXDErrorList(lxd)) { Number = 0x30005, CDATA = "Overvoltage" };
+            LxdDescriptionManager.Setup(m => m.GetLxd(device)).Returns(lxd);
+            var entries = new[] { LogbookEntry(0x18030005, 3725), LogbookEntry(0x08030005, 4000), LogbookEntry(0, 0) };
+            byte selected = 0;
+            var communication = new Mock<IParameterCommunication>();
+            communication.Setup(c => c.WriteByte(device, new CodeId(171, 0), It.IsAny<byte>()))
+                .Callback<IDevice, ParameterId, byte>((d, id, line) => selected = line).Returns(new Result<ParameterId, bool>(new CodeId(171, 0), true));
+            communication.Setup(c => c.ReadByteArray(device, new CodeId(167, 0))).Returns(() => new Result<ParameterId, byte[]>(new CodeId(167, 0), entries[selected]));
+            SystemManager.RegisterInstance(communication.Object);
+            var extension = new LogbookFunctionExtension8400 { Context = device };
+            var added = new List<int>();
+            LogbookDataEventArgs ready = null;
+            var done = new System.Threading.ManualResetEventSlim();
+            extension.LogbookEntriesAdded += (sender, e) => added.Add(e.Count);
+            extension.LogbookEntriesReady += (sender, e) => { ready = e; done.Set(); };
+
+            extension.ReadLogbookEntries();
+
+            Assert.True(done.Wait(10000));
+            Assert.Equal(new[] { 1, 2 }, added);
+            Assert.Equal(3, ready.Count);
+            Assert.Contains("Overvoltage", ready.LogbookEntries[1]);
+            Assert.DoesNotContain("Overvoltage", ready.LogbookEntries[0]);
+        }
+
+        // Thermal sensor: the scenario is built for synchronous motors with the resolver and the multiple encoder
+        // characteristic (C1190/1 and /2); a sensor is supported where the device's C1190/1 offers its id.
+        [Fact]
+        public void ThermalSensorIsSupportedWhereTheSensorParameterOffersItsCharacteristic()
+        {
+            IDevice device = Mock.Of<IDevice>(d => d.DisplayName == "8400 TopLine");
+            var extension = new MotorThermalSensorCommissioningExtension();
+            var scenario = extension.GetThermalSensorScenarioData(device, 0, new MotorThermalSensorDescriptionData());
+            Assert.Equal(MotorClassification.Synchronous, scenario.MotorClassification);
+            Assert.Equal("C1190/2", scenario.GetIndexIdTextForSensorCharacteristicParameter(MotorThermalSensorCommissioningExtension.SensorCharacteristicMultipleEncoderQualifier));
+
+            var values = new Dictionary<IParameterValue, string>
+                { [Mock.Of<IParameterValue>(v => v.DeviceValue == (object)0)] = "PT1000", [Mock.Of<IParameterValue>(v => v.DeviceValue == (object)2)] = "PTC" };
+            var allowed = Mock.Of<IAllowedValueList>(o => o.AllowedValues == values);
+            ParameterManager.Setup(m => m.GetCodeParameter(device, 1190, 1)).Returns(Parameter(1190, 1, allowed));
+            Assert.True(extension.DeviceSupportsThermalSensor(device, Definitions.ThermalSensorValuePt1000));
+            Assert.False(extension.DeviceSupportsThermalSensor(device, Definitions.ThermalSensorValuePt1000And2XPtc));
+            Assert.False(extension.DeviceSupportsThermalSensor(device, Definitions.ThermalSensorValueKty84130));
+        }
+
+        private static byte[] LogbookEntry(uint errorNumber, uint seconds)
+        {
+            var entry = new byte[20];
+            entry[4] = 1;
+            BitConverter.GetBytes(errorNumber).CopyTo(entry, 8);
+            BitConverter.GetBytes(seconds).CopyTo(entry, 12);
+            return entry;
         }
     }
 }

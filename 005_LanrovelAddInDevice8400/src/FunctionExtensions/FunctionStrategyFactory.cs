@@ -2,7 +2,7 @@ using Engineering.ComponentModel.FunctionStrategies;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Device.Contracts.FunctionStrategies;
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.DeviceApplication.Contracts.FunctionExtensions;
+//DAF using Lanrovel.Engineering.DeviceApplication.Contracts.FunctionExtensions;
 using Lanrovel.Engineering.FactorySettings.Contracts.FunctionExtensions;
 using Lanrovel.Engineering.LorlatixFilesTransfer.Contracts.FunctionExtensions;
 using Lanrovel.Engineering.Motor.Contracts.Services;

@@ -7,7 +7,7 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
     using global::Engineering.ComponentModel.FunctionStrategies;
     using Lanrovel.Engineering;
     using Lanrovel.Engineering.Device.Contracts.Services;
-    using Lanrovel.Engineering.Lxd.Common;
+    using DorsaVo;
     using Lanrovel.Engineering.Motor.Contracts.Model;
     using Lanrovel.Engineering.Motor.Contracts.Services;
     using Lanrovel.Engineering.Parameter.Contracts.Model;
@@ -88,9 +88,9 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
             var thermalSensorScenarioData = new ThermalSensorScenarioData(
               motorClassification: MotorClassification.Synchronous, /* Only applicable in case of device's classification "Synchronous" */
               thermalSensorDescriptionData: thermalSensorDescriptionData,
-              thermalSensorQualifiers: new List<String> { SensorCharacteristicResolverQualifier, SensorCharacteristicMultipleEncoderQualifier },
-              deviceName: displayName,
-              sensorOptionCanBeQualifiedByDeviceStrategy: true);
+              sensorCharacteristicsQualifierList: new List<String> { SensorCharacteristicResolverQualifier, SensorCharacteristicMultipleEncoderQualifier },
+              inverterNameAndVersion: displayName,
+              inverterProvidesSpecificCharacteristic: true);
 
             // Each qualifier is tied to its own subcode of the characteristic parameter, matching
             // the subcodes written in ReviseThermalSensorParameterization.
@@ -379,16 +379,16 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
         /// and corresponds to 100 °C.
         /// </summary>
         private static readonly ThermalSensorSettings.ApproximatedLinearCharacteristic PredefinedSpecificCharacteristicForPt1000 = new ThermalSensorSettings.ApproximatedLinearCharacteristic(
-          temperature1: 0, // 0 °C
-          resistance1: 1000, // 1000 ohms
-          temperature2: 200, // 200 °C
-          resistance2: 1790); // 1790 ohms
+          interpolationPoint1Temperature: 0, // 0 °C
+          interpolationPoint1Resistance: 1000, // 1000 ohms
+          interpolationPoint2Temperature: 200, // 200 °C
+          interpolationPoint2Resistance: 1790); // 1790 ohms
 
         private static readonly ThermalSensorSettings.ApproximatedLinearCharacteristic PredefinedSpecificCharacteristicForPt1000And2Ptc = new ThermalSensorSettings.ApproximatedLinearCharacteristic(
-          temperature1: 0, // 0 °C
-          resistance1: 1143, // 1143 ohms
-          temperature2: 200, // 200 °C
-          resistance2: 1865); // 1865 ohms
+          interpolationPoint1Temperature: 0, // 0 °C
+          interpolationPoint1Resistance: 1143, // 1143 ohms
+          interpolationPoint2Temperature: 200, // 200 °C
+          interpolationPoint2Resistance: 1865); // 1865 ohms
 
         /// <summary>
         /// Returns the first id whose characteristic matches, or -1 when none matches.

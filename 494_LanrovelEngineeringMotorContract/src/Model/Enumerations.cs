@@ -103,7 +103,11 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
         StandardInductionMotor,
 
         /// <summary>A motor whose thermal sensor settings are only partly given (the motor wizard, 443).</summary>
-        MotorWithPartiallyKnownSettings
+        MotorWithPartiallyKnownSettings,
+
+        /// <summary>The motor kinds the 8400 thermal sensor commissioning (005) tells apart.</summary>
+        Synchronous,
+        Asynchronous = ASynchronous
     }
 
     /// <summary>

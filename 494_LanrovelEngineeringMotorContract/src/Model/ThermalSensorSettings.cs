@@ -449,7 +449,17 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
 
             // The two characteristics the motor wizard (443) offers for a Pt1000 plus two PTC sensor.
             Ptc1,
-            Ptc2
+            Ptc2,
+
+            // The characteristics the 8400 sensor parameter (C1190) selects (005): the default Pt1000 and the Pt1000 in
+            // series with two PTC sensors (the Pt1000 sensors above), and the PTC characteristics after DIN 44081,
+            // DIN 44082, UL and SEW.
+            DefaultPT1000WithTwoInterpolationPoints = Pt1000,
+            DefaultPT1000InSeriesWithTwoPTCSensors = Pt1000And2XPtc,
+            PTCDIN44081With3InterpolationPoints = Ptc2 + 1,
+            PTCDIN44082With3InterpolationPoints,
+            PTCULWith4InterpolationPoints,
+            PTCSEWWith6InterpolationPoints
         }
     }
 }
