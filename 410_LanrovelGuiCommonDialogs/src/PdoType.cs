@@ -19,6 +19,11 @@ namespace Lanrovel.Gui.CommonDialogs
         TPDO = TPdo,
         AdjInDynUser16bit,
         AdjInDynUser32bit,
-        AdjOutDynUser32bit
+        AdjOutDynUser32bit,
+        // The ixxx fieldbus diagnosis pages' (118) names: the CANopen page's RPDO 1 mapping and the EtherCAT page's
+        // receive mapping (both receive PDOs), and the IO-Link page's process data.
+        CanOpen = RPdo,
+        Rmpdo = RPdo,
+        Io = AdjOutDynUser32bit + 1
     }
 }

@@ -20,6 +20,9 @@ namespace Lanrovel.Gui.ParameterToolbox
 	{
 		public const int Bold = LanrovelLayouts.TextAndUnit;
 		public const int Regular = LanrovelLayouts.TextAndUnit;
+		// The ixxx fieldbus diagnosis pages' (118) value fields.
+		public const int LanrovelLayoutSingleRight = LanrovelLayouts.TextAndUnit;
+		public const int LanrovelLayoutTripleRight = LanrovelLayouts.TextAndUnit;
 	}
 
 	/// <summary>Layouts of parameter fields shown as buttons and option boxes.</summary>

@@ -60,6 +60,42 @@ namespace Devices5.Tests
             }
         }
 
+        // The diagnosis tab is the ixxx diagnosis page (118): its Fieldbus button opens the diagnosis dialog of the
+        // device's fieldbus (the eighth letter of its type; T: EtherCAT); an i410 (IOFW52) has no fieldbus, so no button.
+        [Fact]
+        public void DiagnosisTabOpensTheDiagnosisDialogOfTheDevicesFieldbus()
+        {
+            var addInManager = SystemManager.GetService<IAddInManager>();
+            var etherCat = DeviceSystem.Device("i400-ECT");
+            var diagnosis = addInManager.GetAddInControlDescriptions(etherCat).Single(d => d.SystemName == "Lanrovel.i400.Diagnosis");
+
+            using (var host = new Form())
+            using (var page = (Lanrovel.Gui.Deviceixxx.DiagnosticDialogs.DiagnosisControl)diagnosis.AddIn.GetControl(diagnosis, etherCat))
+            {
+                host.Controls.Add(page);
+                host.Show();
+                Form opened = null;
+                var timer = new Timer { Interval = 200 };
+                timer.Tick += (sender, e) =>
+                {
+                    opened = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form != host);
+                    opened?.Close();
+                };
+                timer.Start();
+                page.Controls.OfType<ToolStrip>().Single().Items.Cast<ToolStripItem>().Single(item => item.Text == "Fieldbus").PerformClick();
+                timer.Dispose();
+
+                Assert.True(page.FieldBusDiagnosisVisible);
+                Assert.IsType<Lanrovel.Gui.Deviceixxx.DiagnosisDialogs.DiagnosticDialogs.FieldbusEtherCatForm>(opened);
+            }
+
+            var i410 = DeviceSystem.Device("IOFW52AT");
+            using (var page = (Lanrovel.Gui.Deviceixxx.DiagnosticDialogs.DiagnosisControl)diagnosis.AddIn.GetControl(diagnosis, i410))
+            {
+                Assert.False(page.FieldBusDiagnosisVisible);
+            }
+        }
+
         [Fact]
         public void FactoryHandsOutTheResetErrorAndCompareListStrategiesForI400DevicesOnly()
         {

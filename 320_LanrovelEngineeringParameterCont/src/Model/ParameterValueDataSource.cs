@@ -71,6 +71,8 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
         Unknown = -1,
         // The 8400 data export and import (005) read the cached offline value (Cache, above) and apply values as a
         // user's change, which go where a view's edit goes.
-        ChangeRequest = View
+        ChangeRequest = View,
+        // The ixxx fieldbus diagnosis pages' (118) name for a value the parameter manager holds, not read from the device.
+        Manager = Offline
     }
 }
