@@ -5,18 +5,14 @@ using System.Globalization;
 using System.Windows.Forms;
 using System.ComponentModel;
 using Lanrovel.Engineering;
-using Lanrovel.Engineering.Parameter.Contracts.Explorer;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
-using Lanrovel.Engineering.GuiCommon;
 using Lanrovel.Engineering.Parameter.Contracts;
-using Lanrovel.Engineering.Parameter.Contracts.Dataset;
 using Lanrovel.Model.Device;
 using Lanrovel.Gui.Deviceixxx.ParameterDialogs;
 using Lanrovel.Gui.Deviceixxx.ParameterDialogs.DigitalInput;
 using Lanrovel.Gui.Deviceixxx.ParameterDialogs.Psco;
 using Lanrovel.Gui.ParameterToolbox;
 using Strings = Lanrovel.Gui.Deviceixxx.ParameterDialogs.Strings;
-using ParameterHelper = Lanrovel.Gui.Deviceixxx.ParameterDialogs.ParameterHelper;
 
 
 namespace Lanrovel.Gui.Deviceixxx.DiagnosisDialogs.DiagnosticDialogs

@@ -11,13 +11,15 @@ namespace Lanrovel.AddIn.Devicei500
 {
     /// <summary>
     /// The i500 add-in (in no part; written from the i5xx device family plug-in that registers it, as
-    /// its i700 and c500 siblings are): the logbook page of an i500 device.
+    /// its i700 and c500 siblings are): the diagnosis page (the ixxx diagnosis control, 118, as the i400 add-in
+    /// opens it) and the logbook page of an i500 device.
     /// </summary>
     public class Devicei500AddIn : IAddIn
     {
         /// <summary>
         /// Created once and reused, because GetControl matches the description by reference.
         /// </summary>
+        private IAddInControlDescription diagnosisControlDescription;
         private IAddInControlDescription logbookControlDescription;
 
         public void StartUpAddIn()
@@ -35,18 +37,36 @@ namespace Lanrovel.AddIn.Devicei500
                 return null;
             }
 
+            if (this.diagnosisControlDescription == null)
+            {
+                this.diagnosisControlDescription = SystemManager.GetService<IAddInManager>().CreateAddInControlDescription(
+                    this, "Lanrovel.i500.Diagnosis", CommonResources.TabPageNameDiagnosis, 1000, null);
+            }
+
             if (this.logbookControlDescription == null)
             {
                 this.logbookControlDescription = SystemManager.GetService<IAddInManager>().CreateAddInControlDescription(
                     this, "Lanrovel.i500.Logbook", CommonResources.TabPageNameLogbook, 1100, null);
             }
 
-            return new ReadOnlyCollection<IAddInControlDescription>(new List<IAddInControlDescription> { this.logbookControlDescription });
+            return new ReadOnlyCollection<IAddInControlDescription>(new List<IAddInControlDescription> { this.diagnosisControlDescription, this.logbookControlDescription });
         }
 
         public IAddInControl GetControl(IAddInControlDescription controlDescription, object context)
         {
-            if (controlDescription == null || controlDescription.AddIn != this || controlDescription != this.logbookControlDescription || !IsI500(context))
+            if (controlDescription == null || controlDescription.AddIn != this || !IsI500(context))
+            {
+                return null;
+            }
+
+            if (controlDescription == this.diagnosisControlDescription)
+            {
+                var diagnosisControl = new Lanrovel.Gui.Deviceixxx.DiagnosticDialogs.DiagnosisControl();
+                diagnosisControl.Initialize(controlDescription, context as IDevice);
+                return diagnosisControl;
+            }
+
+            if (controlDescription != this.logbookControlDescription)
             {
                 return null;
             }

@@ -10,6 +10,8 @@ namespace Lanrovel.Gui.ParameterToolbox
 		Red,
 		Orange,
 		/// <summary>The c5xx EtherCAT page's name for <see cref="Yellow"/>.</summary>
-		Warning = Yellow
+		Warning = Yellow,
+		// The i5xx diagnosis pages' (118) LED for a set value.
+		ValueOn = Green
 	}
 }

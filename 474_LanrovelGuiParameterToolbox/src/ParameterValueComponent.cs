@@ -23,6 +23,9 @@ namespace Lanrovel.Gui.ParameterToolbox
 
 		public event EventHandler<ParameterResultEventArgs> ParameterResultNotified;
 
+		/// <summary>Raised when the monitor has resolved the parameter (the i5xx diagnosis pages set tool tips from its name).</summary>
+		public event EventHandler<ParameterEventArgs> Initialized;
+
 		public IParameterMonitor ParameterMonitor
 		{
 			get { return this.parameterMonitor; }
@@ -33,6 +36,7 @@ namespace Lanrovel.Gui.ParameterToolbox
 
 		public void Initialize(IParameter parameter)
 		{
+			this.Initialized?.Invoke(this, new ParameterEventArgs(parameter));
 		}
 
 		public void Release(IParameter parameter)

@@ -19,6 +19,16 @@ namespace DeviceFamilyI5xx.Tests
     {
         private static readonly Mock<IDescriptionManager> Descriptions = new Mock<IDescriptionManager>();
 
+        // The engineering system with the add-in manager, the i500 add-in registered with it as the plug-in registers it.
+        private static readonly Lazy<IAddInManager> AddInManager = new Lazy<IAddInManager>(() =>
+        {
+            SystemManager.Initialize().Add(new AddInManagerModule(manager => manager.RegisterAddIn(new Devicei500AddIn())));
+            SystemManager.RegisterInstance(Descriptions.Object);
+            SystemManager.RegisterInstance(Mock.Of<Lanrovel.Engineering.Parameter.Contracts.Services.IParameterManager>());
+            SystemManager.Startup();
+            return SystemManager.GetService<IAddInManager>();
+        });
+
         private static IDevice DeviceOfType(string encodedType)
         {
             var device = new Mock<IDevice>().Object;
@@ -46,18 +56,17 @@ namespace DeviceFamilyI5xx.Tests
         }
 
         // The i500 add-in, registered with the add-in manager as the plug-in registers it, gives an
-        // i500 its logbook page and nothing to another device.
+        // i500 its diagnosis and logbook pages and nothing to another device.
         [Fact]
         public void TheI500AddInGivesAnI500ItsLogbookPage()
         {
-            SystemManager.Initialize().Add(new AddInManagerModule(manager => manager.RegisterAddIn(new Devicei500AddIn())));
-            SystemManager.RegisterInstance(Descriptions.Object);
-            SystemManager.Startup();
-            var addInManager = SystemManager.GetService<IAddInManager>();
-            var i500 = DeviceOfType("IOFW51A");
+            var addInManager = AddInManager.Value;
+            var i500 = DeviceOfType("IOFW51AxC");
             var other = DeviceOfType("E84AVSC");
 
-            var logbook = Assert.Single(addInManager.GetAddInControlDescriptions(i500));
+            var descriptions = addInManager.GetAddInControlDescriptions(i500).ToList();
+            Assert.Equal(new[] { "Lanrovel.i500.Diagnosis", "Lanrovel.i500.Logbook" }, descriptions.Select(d => d.SystemName));
+            var logbook = descriptions[1];
             Assert.IsType<Devicei500AddIn>(logbook.AddIn);
             Assert.Equal("Lanrovel.i500.Logbook", logbook.SystemName);
             Assert.DoesNotContain(addInManager.GetAddInControlDescriptions(other), d => d.AddIn is Devicei500AddIn);
@@ -65,6 +74,46 @@ namespace DeviceFamilyI5xx.Tests
             var control = Assert.IsType<LogbookEtherCATControl>(logbook.AddIn.GetControl(logbook, i500));
             Assert.Same(i500, control.Device);
             Assert.Null(logbook.AddIn.GetControl(logbook, other));
+        }
+
+        // The diagnosis page is the ixxx diagnosis control (118): for an i510 its I/O terminal button opens the i510
+        // I/O page; an i550 gets the button too, a CANopen i550 (C, the type's eighth letter) also the Fieldbus button.
+        [Fact]
+        public void TheDiagnosisPageOfAnI510OpensItsIoPage()
+        {
+            var addInManager = AddInManager.Value;
+            var i510 = DeviceOfType("IOFW50AV");
+            var diagnosis = addInManager.GetAddInControlDescriptions(i510).Single(d => d.SystemName == "Lanrovel.i500.Diagnosis");
+
+            using (var host = new System.Windows.Forms.Form())
+            using (var page = (Lanrovel.Gui.Deviceixxx.DiagnosticDialogs.DiagnosisControl)diagnosis.AddIn.GetControl(diagnosis, i510))
+            {
+                host.Controls.Add(page);
+                host.Show();
+                System.Windows.Forms.Form opened = null;
+                var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                timer.Tick += (sender, e) =>
+                {
+                    opened = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().FirstOrDefault(form => form != host);
+                    opened?.Close();
+                };
+                timer.Start();
+                page.Controls.OfType<System.Windows.Forms.ToolStrip>().Single().Items.Cast<System.Windows.Forms.ToolStripItem>().Single(item => item.Text == "I/O terminal").PerformClick();
+                timer.Dispose();
+
+                Assert.True(page.IOTerminalVisible);
+                Assert.False(page.FieldBusDiagnosisVisible);
+                Assert.IsType<Lanrovel.Gui.Deviceixxx.DiagnosisDialogs.DiagnosticDialogs.Devicei510IoForm>(opened);
+            }
+
+            using (var host = new System.Windows.Forms.Form())
+            using (var page = (Lanrovel.Gui.Deviceixxx.DiagnosticDialogs.DiagnosisControl)diagnosis.AddIn.GetControl(diagnosis, DeviceOfType("IOFW51AC")))
+            {
+                host.Controls.Add(page);
+                host.Show();
+                Assert.True(page.IOTerminalVisible);
+                Assert.True(page.FieldBusDiagnosisVisible);
+            }
         }
     }
 }

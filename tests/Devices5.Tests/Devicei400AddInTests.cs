@@ -90,8 +90,11 @@ namespace Devices5.Tests
             }
 
             var i410 = DeviceSystem.Device("IOFW52AT");
+            using (var host = new Form())
             using (var page = (Lanrovel.Gui.Deviceixxx.DiagnosticDialogs.DiagnosisControl)diagnosis.AddIn.GetControl(diagnosis, i410))
             {
+                host.Controls.Add(page);
+                host.Show();
                 Assert.False(page.FieldBusDiagnosisVisible);
             }
         }

@@ -1,8 +1,11 @@
 // Written for the build: the ixxx diagnosis page that the i400 add-in (008) opens for its Diagnosis tab is in no part.
-// Written from its caller and the dialogs it opens: its Fieldbus button opens the diagnosis dialog of the device's
-// fieldbus (CANopen, PROFIBUS, EtherCAT, IO-Link), for a device with one of them.
+// Written from its callers and the dialogs it opens: its Fieldbus button opens the diagnosis dialog of the device's
+// fieldbus (CANopen, PROFIBUS, EtherCAT, IO-Link), for a device with one of them; its I/O terminal button the I/O page
+// of an i510 or i550 (the i550's with application I/O where the device has DO2's state, I4017:5, which only the
+// application board's terminals show). The i500 add-in (307) opens it too.
 using System.Windows.Forms;
 using Lanrovel.Engineering.AddInManagement.Contracts.Model;
+using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Gui.Deviceixxx.DiagnosisDialogs.DiagnosticDialogs;
 using Lanrovel.Gui.Deviceixxx.ParameterDialogs;
 using Lanrovel.Gui.DiagnosisControl;
@@ -22,7 +25,7 @@ namespace Lanrovel.Gui.Deviceixxx.DiagnosticDialogs
             this.AddInControlDescription = controlDescription;
             this.Device = device;
             this.LogbookVisible = false;
-            this.IOTerminalVisible = false;
+            this.IOTerminalVisible = Defines.Isi510(device) || Defines.Isi550(device);
             this.DeviceIdentificationVisible = false;
             this.TimersAndCountersVisible = false;
             this.TechnologyApplicationVisible = false;
@@ -35,6 +38,30 @@ namespace Lanrovel.Gui.Deviceixxx.DiagnosticDialogs
             if (option == DiagnosisOption.FieldBus)
             {
                 OnFieldBusClicked();
+            }
+            else if (option == DiagnosisOption.IOTerminal)
+            {
+                OnIOTerminalClicked();
+            }
+        }
+
+        private void OnIOTerminalClicked()
+        {
+            if (Defines.Isi510(this.Device))
+            {
+                using (var dialog = new Devicei510IoForm())
+                {
+                    dialog.Initialize(this.Device);
+                    dialog.ShowDialog(this);
+                }
+            }
+            else if (Defines.Isi550(this.Device))
+            {
+                using (var dialog = new Devicei550IoForm())
+                {
+                    dialog.Initialize(this.Device, Defines.ExistsParameter(this.Device, new IndexId(0x4017, 5)));
+                    dialog.ShowDialog(this);
+                }
             }
         }
 

@@ -48,6 +48,31 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.DigitalInput
             return connections;
         }
 
+        /// <summary>
+        /// The functions whose source in the function list 0x2860 is the given value (the i5xx diagnosis pages ask it
+        /// for the analog inputs, 2 for AI1 and 3 for AI2); the list is read up to the first sub-index the device lacks.
+        /// </summary>
+        public IList<string> GetConnectionsI2860(int source)
+        {
+            var connections = new List<string>();
+            var parameterManager = SystemManager.GetService<IParameterManager>();
+            for (int subIndex = 1; ; subIndex++)
+            {
+                var id = new IndexId(0x2860, subIndex);
+                IParameter parameter = parameterManager.GetParameter(this.device, id);
+                if (parameter == null)
+                {
+                    return connections;
+                }
+
+                IParameterResult result = parameterManager.Read(parameter);
+                if (result != null && !result.HasError && result.ParameterValue?.Value != null && Convert.ToInt32(result.ParameterValue.Value) == source)
+                {
+                    connections.Add(Defines.GetParameterFullName(this.device, id));
+                }
+            }
+        }
+
         /// <summary>The function's name without its parameter number, as the page lists it.</summary>
         public static string GetSortText(string connection)
         {

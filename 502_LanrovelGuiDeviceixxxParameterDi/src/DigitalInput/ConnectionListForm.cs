@@ -7,6 +7,25 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.DigitalInput
     /// <summary>Lists all the functions a digital input drives, for inputs that drive more than one.</summary>
     public class ConnectionListForm : Form
     {
+        /// <summary>
+        /// The kind of input whose connections are listed: the default, or the analog inputs of the i5xx diagnosis pages,
+        /// which the i510 page names function blocks and the i550 page analog inputs.
+        /// </summary>
+        public enum InputType
+        {
+            DigitalInput,
+            FunctionBlock,
+            AnalogInput = FunctionBlock
+        }
+
+        public ConnectionListForm(IList<string> connections, InputType inputType)
+            : this(connections)
+        {
+            this.Input = inputType;
+        }
+
+        public InputType Input { get; }
+
         public ConnectionListForm(IList<string> connections)
         {
             var list = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false };
