@@ -1,11 +1,11 @@
 using System;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
 
 namespace Lanrovel.PlcDesigner.ComponentDirectory.Plugin
 {
@@ -115,7 +115,7 @@ namespace Lanrovel.PlcDesigner.ComponentDirectory.Plugin
                 // Created on first use and cached for the process; the check is not locked, so two
                 // threads may each create an instance.
                 if (objectManagerUtilities == null)
-                    objectManagerUtilities = _3S.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance<IObjectManagerUtilities>(OBJECT_MANAGER_UTILITIES);
+                    objectManagerUtilities = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance<IObjectManagerUtilities>(OBJECT_MANAGER_UTILITIES);
 
                 return objectManagerUtilities;
             }

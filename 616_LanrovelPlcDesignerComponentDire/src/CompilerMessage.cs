@@ -1,7 +1,7 @@
 using System;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Messages;
 
 namespace Lanrovel.PlcDesigner.ComponentDirectory.Plugin
 {

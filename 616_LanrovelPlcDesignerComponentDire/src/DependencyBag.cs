@@ -1,7 +1,7 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
 
 using Lanrovel.PlcDesigner.Utilities.Contracts;
 
@@ -43,7 +43,7 @@ namespace Lanrovel.PlcDesigner.ComponentDirectory.Plugin
         {
             // Fills the provider properties when the bag is built; APEnvironment builds it lazily
             // on first access, so injection happens once per process.
-            _3S.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
+            PELTELOR.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
         }
 
         /// <summary>

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
 
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.OnlineUI;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.OnlineUI;
 
 using Lanrovel.PlcDesigner.ComponentDirectory.Plugin.Generator;
 using Lanrovel.PlcDesigner.ComponentDirectory.Contracts;
@@ -66,7 +66,7 @@ namespace Lanrovel.PlcDesigner.ComponentDirectory.Plugin
 			if (projectSender != null && projectSender.Primary)
 			{
 				// unregister transaction completed
-				if (_3S.ElreVia.Core.SystemInstances.ObjectMgr.GetProjectStructure(projectSender.Handle) is IProjectStructure2 projectStructure)
+				if (PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetProjectStructure(projectSender.Handle) is IProjectStructure2 projectStructure)
 					projectStructure.TransactionCompleted -= Ps_TransactionCompleted;
 			}
 		}
@@ -153,7 +153,7 @@ namespace Lanrovel.PlcDesigner.ComponentDirectory.Plugin
 								IDeviceObject plcObject = AssetObjectHelper.GetPlc(projectHandle, objectGuid);
 								if (plcObject != null)
 								{
-									IOnlineUIServices5 onlineUIServices = _3S.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IOnlineUIServices5>();
+									IOnlineUIServices5 onlineUIServices = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IOnlineUIServices5>();
 
 									// Generation changes the project, so while the object is used
 									// online those changes must be allowed for the span of the

@@ -56,7 +56,9 @@ namespace PELTELOR.ElreVia.Core.Objects
       New = 7501,
       StateChanged = 7502,
       // Read by the trend recording objects (657).
-      PSChangeActionAdd = Insert
+      PSChangeActionAdd = Insert,
+      // The component directory plug-in's (616) name of a move.
+      Move = NodeMove
    }
 
    public partial interface IProjectStructure
