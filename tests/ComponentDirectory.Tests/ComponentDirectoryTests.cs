@@ -44,7 +44,7 @@ namespace ComponentDirectory.Tests
       private static Guid Add(Guid parent, IObject obj, string stName) => ObjectMgr.AddObject(nHandle, parent, Guid.NewGuid(), obj, stName, -1);
 
       /// <summary>A device of the type; the custom items are those its device description gives the project.</summary>
-      private static IDeviceObject Device(int nType, string stName, string stVendor, List<ICustomItem> customItems = null)
+      private static IDeviceObject Device(int nType, string stName, string stVendor, List<ICustomItem> customItems = null, IConnector connector = null)
       {
          var list = new Mock<ICustomItemList>();
          list.Setup(l => l.GetEnumerator()).Returns(() => (customItems ?? new List<ICustomItem>()).ToArray().GetEnumerator());
@@ -57,6 +57,7 @@ namespace ComponentDirectory.Tests
          device.Setup(d => d.DeviceInfo.Vendor).Returns(stVendor);
          device.Setup(d => d.DeviceInfo.OrderNumber).Returns("E" + nType);
          device.Setup(d => d.CustomItems).Returns(list.Object);
+         device.Setup(d => d.Connectors).Returns(Mock.Of<IConnectorCollection>(c => c.Count == (connector == null ? 0 : 1) && c[0] == connector));
          return device.Object;
       }
 
@@ -84,6 +85,25 @@ namespace ComponentDirectory.Tests
          Guid gvl = ObjectMgr.GetAllObjects(nHandle).FirstOrDefault(guid =>
             ObjectMgr.GetMetaObjectStub(nHandle, guid).ParentObjectGuid == application && ObjectMgr.GetMetaObjectStub(nHandle, guid).Name == CodeGenerator.GvlName);
          return gvl == Guid.Empty ? null : ((ITextVarDeclObject)((IGVLObject)ObjectMgr.GetObjectToRead(nHandle, gvl).Object).Interface).TextDocument.Text;
+      }
+
+      /// <summary>The host's object manager raises its event, as after a change of the project.</summary>
+      private static void Raise(string stEvent, EventArgs e)
+      {
+         var handler = (Delegate)ObjectMgr.GetType().GetField(stEvent, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjectMgr);
+         handler?.DynamicInvoke(ObjectMgr, e);
+      }
+
+      /// <summary>
+      /// The project structure tells the plug-in of a completed transaction's change (the stand-in's structure
+      /// keeps no listeners, so the test hands the change on as the host's does).
+      /// </summary>
+      private static void TransactionCompleted(PSChangeAction action, IPSNode node)
+      {
+         IAssetManagementPlugin plugIn = ComponentManager.Singleton.GetSystemInstance<IAssetManagementPlugin>();
+         IPSChange change = Mock.Of<IPSChange>(c => c.Action == action && c.AffectedNode == node);
+         plugIn.GetType().GetMethod("Ps_TransactionCompleted", BindingFlags.Instance | BindingFlags.NonPublic)
+            .Invoke(plugIn, new object[] { null, new PSChangedEventArgs(new[] { change }) });
       }
 
       // The host creates the plug-in; before an application compiles, the list of its controller's hardware is
@@ -134,6 +154,31 @@ namespace ComponentDirectory.Tests
          customItems[0] = HwComponentList(false);
          deviceManager.RaiseDeviceUpdated(nHandle, controller.Plc, identification);
          Assert.Null(ListText(controller.Application));
+      }
+
+      // A slave added below the master is listed once the transaction completes, the generation allowed as an
+      // online change while the controller is used online. A slave being removed has the device hosting its
+      // connector recorded; once removed, that host's controller list is renewed without it.
+      [Fact]
+      public void AddedAndRemovedSlavesRenewTheControllersList()
+      {
+         var controller = Controller(new List<ICustomItem> { HwComponentList(true) });
+         var online = (TestOnlineUIServices)ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.OnlineUI.IOnlineUIServices5>();
+         IDeviceObject master = (IDeviceObject)ObjectMgr.GetObjectToRead(nHandle, controller.Master).Object;
+         Guid slave = Add(controller.Master, Device(65, "i950", "Lanrovel", connector: Mock.Of<IConnector3>(c => c.GetHost() == master)), "Axis_2");
+
+         online.UsedOnline = true;
+         TransactionCompleted(PSChangeAction.Add, ObjectMgr.GetProjectStructure(nHandle).FindNode(slave, true));
+         online.UsedOnline = false;
+         Assert.Contains("\t// #" + slave + "#\n\tAxis_2 : ARRAY[1..7, 0..1] OF STRING := ['Category', 'EtcSlave', ", ListText(controller.Application));
+         Assert.Equal(new[] { "Begin", "End" }, online.Calls);
+
+         Raise("ObjectRemoving", new ObjectCancelEventArgs(nHandle, slave, -1));
+         ObjectMgr.RemoveObject(nHandle, slave);
+         TransactionCompleted(PSChangeAction.Remove, Mock.Of<IPSNode>(n => n.ProjectHandle == nHandle && n.ObjectGuid == slave && n.ObjectType == typeof(IDeviceObject)));
+
+         Assert.DoesNotContain("#" + slave + "#", ListText(controller.Application));
+         Assert.Contains("#" + controller.Slave + "#", ListText(controller.Application));
       }
 
       // A controller whose device description does not ask for the list gets none when its application compiles.

@@ -1,6 +1,7 @@
 // Test helper: beside the GVL tests' host doubles, the host services the component directory plug-in asks for (the
 // IDE host is not rebuilt): the engine and the language model manager in the versions its dependency bag names,
-// and a device manager that raises its device-updated event as the host does after a device was updated.
+// the online services, and a device manager that raises its device-updated event as the host does after a device
+// was updated.
 using System;
 using System.Collections.Generic;
 using Moq;
@@ -11,6 +12,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.OnlineUI;
 
 namespace ComponentDirectory.Tests
 {
@@ -30,6 +32,24 @@ namespace ComponentDirectory.Tests
    public class TestLanguageModelManager12 : ILanguageModelManager12
    {
       public ICompileContext GetReferenceContextIfAvailable(Guid guidApplication) => null;
+   }
+
+   /// <summary>The host's online services: whether the objects are used online, and the online modifications allowed.</summary>
+   [SystemInterface("PELTELOR.ElreVia.OnlineUI.IOnlineUIServices")]
+   public class TestOnlineUIServices : IOnlineUIServices5
+   {
+      public bool UsedOnline;
+      public readonly List<string> Calls = new List<string>();
+      public bool IsUsedOnline(IMetaObjectStub mos) => UsedOnline;
+      public void BeginAllowOnlineModification() => Calls.Add("Begin");
+      public void EndAllowOnlineModification() => Calls.Add("End");
+      void IOnlineUIServices.BeginPreselectOnlineState(OnlineState onlineState) => throw new NotSupportedException();
+      void IOnlineUIServices.EndPreselectOnlineState() => throw new NotSupportedException();
+      bool IOnlineUIServices.SelectOnlineState(int nProjectHandle, Guid objectGuid, out OnlineState onlineState) => throw new NotSupportedException();
+      bool IOnlineUIServices.SelectOnlineStateFormatted(int nProjectHandle, Guid objectGuid, IInstanceFormatter formatter, out OnlineState onlineState) => throw new NotSupportedException();
+      void IOnlineUIServices3.Login(Guid appGuid) => throw new NotSupportedException();
+      event AfterLoginEventHandler IOnlineUIServices2.AfterLogin { add { } remove { } }
+      event AfterLogoutEventHandler IOnlineUIServices2.AfterLogout { add { } remove { } }
    }
 
    [SystemInterface("PELTELOR.ElreVia.DeviceObject.IDeviceManager")]
