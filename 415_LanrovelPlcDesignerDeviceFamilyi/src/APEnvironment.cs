@@ -2,7 +2,7 @@ using System;
 
 using Lanrovel.PlcDesigner.EngineeringSystemProvider.Contracts;
 
-using _3S.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.ComponentModel;
 
 namespace Lanrovel.PlcDesigner.DeviceFamilyio_1000.Plugin
 {
@@ -48,7 +48,7 @@ namespace Lanrovel.PlcDesigner.DeviceFamilyio_1000.Plugin
         {
             // Injection fills the properties marked with inject attributes on this instance, so it
             // must run before any of them are read.
-            _3S.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, this.GetType());
+            PELTELOR.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, this.GetType());
         }
 
         /// <summary>

@@ -1,6 +1,6 @@
 using System.Diagnostics;
 
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 using PlcDesigner.DeviceFamilyio_1000.Contracts;
 
