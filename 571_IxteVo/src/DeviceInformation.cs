@@ -1,10 +1,10 @@
 using System;
 
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.EthercatModularDevice;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.EthercatModularDevice;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
 using IxteVo;
 
 
@@ -58,7 +58,7 @@ namespace IxteVo
                 {
                     foreach (IConnector iConnector in connectorIList)
                     {
-                        if ((iConnector.ModuleType == Constants.ESDGateway_TYPE)  && (iConnector.ConnectorRole == ConnectorRole.Client)) 
+                        if ((iConnector.ModuleType == Constants.ESDGateway_TYPE)  && (iConnector.ConnectorRole == ConnectorRole.Child)) 
                         {
                             foundModuleType = true;
                             break;

@@ -1,4 +1,4 @@
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceEditor;
 
 namespace IxteVo
 {

@@ -1,10 +1,10 @@
 using System;
 
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.EthercatModularDevice;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.EthercatModularDevice;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
 
 using IxteVo;
 
@@ -28,7 +28,7 @@ namespace IxteVo
         /// gateway client connector. In every other case it returns -1 so that other editor
         /// factories can take it.
         /// </summary>
-        public int GetMatch(IDeviceObject deviceObject, _3S.ElreVia.DeviceObject.IConnector connector)
+        public int GetMatch(IDeviceObject deviceObject, PELTELOR.ElreVia.DeviceObject.IConnector connector)
         {
             int CANbusModuleType = connector.ModuleType;
           
@@ -63,7 +63,7 @@ namespace IxteVo
                 // resets a flag that is already false.
                 foreach (IConnector iConnector in connectorIList)
                 {
-                    if ((iConnector.ModuleType == Constants.ESDGateway_TYPE) && (iConnector.ConnectorRole == ConnectorRole.Client))
+                    if ((iConnector.ModuleType == Constants.ESDGateway_TYPE) && (iConnector.ConnectorRole == ConnectorRole.Child))
                     {
                         foundModuleType = true;
                         break;
@@ -76,7 +76,7 @@ namespace IxteVo
             }
 
             //// return value
-            if ((CANbusModuleType == Constants.CANbus_TYPE) && (connector.ConnectorRole == ConnectorRole.Server) && foundModuleType)
+            if ((CANbusModuleType == Constants.CANbus_TYPE) && (connector.ConnectorRole == ConnectorRole.Parent) && foundModuleType)
             {
                 return 100;
             }

@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.EthercatModularDevice;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.EthercatModularDevice;
 
 namespace IxteVo
 {
@@ -21,6 +21,16 @@ namespace IxteVo
     {
         private readonly List<IPDO> _liPDOs = new List<IPDO>();
         private readonly List<ISDO> _liSDOs = new List<ISDO>();
+
+        /// <summary>
+        /// Named by the contract (the modular device manager asks the profile plug-in named by the slave's
+        /// connector for it), in no file of the part: the gateway is its own profile, as its siblings in 035 are.
+        /// No file names the gateway's objects, so its lists stay as they are.
+        /// </summary>
+        public IModularDeviceProfile CreateProfile(IDeviceObject device)
+        {
+            return this;
+        }
 
         /// <summary>
         /// Returns the live list rather than a copy, so callers that add entries change this
@@ -65,7 +75,6 @@ namespace IxteVo
             switch (ethercatType)
             {
                 case EthercatType.UnsignedBit: return 1;
-                case EthercatType.SignedBit: return 1;
                 case EthercatType.UnsignedByte: return 8;
                 case EthercatType.UnsignedWord: return 16;
                 case EthercatType.UnsignedDoubleWord: return 32;
