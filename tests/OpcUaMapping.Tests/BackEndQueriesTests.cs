@@ -8,6 +8,7 @@ using DataSource.SymbolConfiguration;
 using DataSource.SymbolConfiguration.Persistence;
 using Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation;
 using Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQueries;
+using Lanrovel.OpcUaMappingEditor.WebUI.Contracts.Services;
 using Lanrovel.OpcUaMappingEditor.WebUI.Contracts.ViewDataModel;
 using Lanrovel.OpcUaModel.DataSources.Contracts.Project;
 using Lanrovel.OpcUaModel.InformationModel.Project.RequiredModels;
@@ -31,9 +32,9 @@ namespace OpcUaMapping.Tests
 
         private static Stream Data(string name) => new MemoryStream(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Data", name)));
 
-        private static BackendData OpenBackEnd()
+        internal static BackendData OpenBackEnd(IToolQueries toolQueries = null)
         {
-            var backendData = BackendFactory.CreateBackendData(new DataSourceQueriesSymbolConfig(), null, new SearchPath());
+            var backendData = BackendFactory.CreateBackendData(new DataSourceQueriesSymbolConfig(), toolQueries, new SearchPath());
             backendData.ProjectService.OpenFromStreams(
                 new[] { new UaModelDataStream { FileName = "Main.xml", StreamNodeSet = Data("Main.xml") } },
                 new[] { new UaModelDataStream { FileName = "Core.xml", CanBeUsed = true, StreamNodeSet = Data("Core.xml") } },

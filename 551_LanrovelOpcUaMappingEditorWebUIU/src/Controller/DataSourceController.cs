@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Net.Http;
 using System.Web.Http;
 using System.Web.Http.Cors;
 using Lanrovel.OpcUaMappingEditor.WebUI.Contracts.Services;

@@ -2,7 +2,6 @@ using System.Net;
 using System.Net.Http;
 using System.Web.Http;
 using System.Web.Http.Cors;
-using Lanrovel.OpcUaMappingEditor.WebUI.Contracts.Queries;
 using Lanrovel.OpcUaMappingEditor.WebUI.Contracts.ViewDataModel;
 
 namespace Lanrovel.OpcUaMappingEditor.WebUI.UIBackEnd.Controller
