@@ -42,7 +42,7 @@ namespace PlcDesigner.OpcUaMappingEditor.PlugIn
 
         public static IMessageStorage2 MessageStorage => s_bag.Value.MessageStorageProvider.Value;
 
-        public static ILanguageModelManager12 LanguageModelMgr => s_bag.Value.LanguageModelMgrProvider.Value;
+        public static ILanguageModelManagerCompileEvents LanguageModelMgr => s_bag.Value.LanguageModelMgrProvider.Value;
 
         public static IObjectManagerUtilities ObjectManagerUtilities => s_bag.Value.ObjectManagerUtilities.Value;
 

@@ -31,7 +31,7 @@ namespace PlcDesigner.OpcUaMappingEditor.PlugIn
         public ISharedSingleInstanceProvider<IMessageStorage2> MessageStorageProvider { get; private set; }
 
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<ILanguageModelManager12> LanguageModelMgrProvider { get; private set; }
+        public ISharedSingleInstanceProvider<ILanguageModelManagerCompileEvents> LanguageModelMgrProvider { get; private set; }
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IObjectManagerUtilities> ObjectManagerUtilities { get; private set; }

@@ -83,6 +83,14 @@ namespace PlcDesigner5.Tests
       public ICompileContext GetReferenceContextIfAvailable(Guid guidApplication) => null;
    }
 
+   /// <summary>The compile events that the mapping editor plug-in (626) hooks.</summary>
+   [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManagerCompileEvents")]
+   public class TestLanguageModelManagerCompileEvents : TestLanguageModelManager, ILanguageModelManagerCompileEvents
+   {
+      public event CompileEventHandler AfterGenerateCode { add { } remove { } }
+      public event CompileEventHandler BeforeGenerateCompiledCode { add { } remove { } }
+   }
+
    [SystemInterface("PELTELOR.ElreVia.Core.Online.IOnlineManager")]
    public class TestOnlineManager : IOnlineManager
    {

@@ -11,7 +11,11 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Contracts.BackEndWebQueries
             Error,
             // The names the back end (550) uses: no one handles the selection, a file was chosen.
             FileSelectDialogNotHandled,
-            SuccessfulInserted = Ok
+            SuccessfulInserted = Ok,
+            // The names the mapping editor plug-in (626) sets.
+            successful = Ok,
+            canceled = Cancel,
+            notSuccessful = Error
         }
 
         /// <summary>
