@@ -114,6 +114,11 @@ namespace OpcUaMapping.Tests
             Assert.Empty(WebHost.OtpTokens);
 
             Assert.Equal(HttpStatusCode.Unauthorized, Get("index.html", false).StatusCode);
+            using (var client = new HttpClient())
+            {
+                client.DefaultRequestHeaders.Add(WebHost.LanrovelAppTokenHeaderName, "Bearer " + NewToken($"http://localhost:{WebHost.Port}/other.html"));
+                Assert.Equal(HttpStatusCode.Unauthorized, client.GetAsync($"http://localhost:{WebHost.Port}/index.html").Result.StatusCode);
+            }
         }
 
         [Fact]
