@@ -17,6 +17,8 @@ namespace PELTELOR.ElreVia.Core.Components
       private readonly HashSet<Assembly> _scanned = new HashSet<Assembly>();
       private readonly Dictionary<Guid, Type> _typesByGuid = new Dictionary<Guid, Type>();
       private readonly Dictionary<string, Type> _systemTypes = new Dictionary<string, Type>();
+      // Every class with a system interface, also those another class serves before under the same name.
+      private readonly List<Type> _allSystemTypes = new List<Type>();
       private readonly Dictionary<Type, object> _systemInstances = new Dictionary<Type, object>();
       private bool _bPlugInsFolderLoaded;
 
@@ -106,6 +108,7 @@ namespace PELTELOR.ElreVia.Core.Components
                   // The stand-in's own system classes serve only where no part brings its own; among the
                   // others the last one scanned serves.
                   string stInterfaceName = NormalizeName(systemInterface.InterfaceName);
+                  _allSystemTypes.Add(type);
                   Type registered;
                   if (!_systemTypes.TryGetValue(stInterfaceName, out registered) || IsStandIn(registered) || !IsStandIn(type))
                   {
@@ -165,7 +168,8 @@ namespace PELTELOR.ElreVia.Core.Components
             {
                return type;
             }
-            type = _systemTypes.Values.FirstOrDefault(t => interfaceType.IsAssignableFrom(t));
+            // A newer interface version is served by a class that implements it, where the class serving the name does not.
+            type = _systemTypes.Values.Concat(_allSystemTypes).FirstOrDefault(t => interfaceType.IsAssignableFrom(t));
             if (type != null || _bPlugInsFolderLoaded)
             {
                return type;
