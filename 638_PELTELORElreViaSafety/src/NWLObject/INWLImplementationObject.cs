@@ -1395,6 +1395,8 @@ namespace PELTELOR.ElreVia.Safety.NWLObject
         // The names the safety NWL editor (640) reads.
         debug = 7500,
         Ordinary = 7501,
+        // The demultiplexing parallel branch the structured snippet (639) tells apart.
+        Demux = 8700,
     }
 
 

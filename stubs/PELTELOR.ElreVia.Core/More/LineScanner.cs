@@ -74,6 +74,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the NWL object (595).
       Id = Ident,
       EOS = EndOfFile,
+      // Read by the safety network's structured snippet (639).
+      EndOfText = EndOfFile,
       Space,
       NewLine,
       Literal,

@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 using System.Diagnostics.CodeAnalysis;
 
@@ -136,6 +137,27 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
                     bImplicitVars, bIgnoreEnEno, bStopOnInstance, replaceImplicitVars);
             stRes = sb.ToString();
             return stRes;
+        }
+
+        /// <summary>
+        /// The box tree as a language model sequence, built by the structured implementation snippet provider with
+        /// the host's language model builder; null when the host gives no ILanguageModelBuilder5.
+        /// </summary>
+        public ISequenceStatement GetStructuredSnippet(IBoxTree ibt, SnippetParams snippetParams)
+        {
+            if (_implObj == null)
+            {
+                throw new InvalidOperationException("Implementation object is not set");
+            }
+            ISequenceStatement ss = null;
+            ILanguageModelBuilder5 builder = APEnvironment.LanguageModelMgr.CreateLanguageModelBuilder() as ILanguageModelBuilder5;
+            if (builder != null)
+            {
+                NWLStructuredImplementationSnippetProvider snippet = new NWLStructuredImplementationSnippetProvider(builder, _implObj.OwnerObject, snippetParams);
+                ibt.Visit(snippet);
+                ss = snippet.Result;
+            }
+            return ss;
         }
     }
 }

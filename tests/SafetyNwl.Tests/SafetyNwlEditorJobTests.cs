@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using System.Text;
+using Moq;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Safety;
+using PELTELOR.ElreVia.Safety.NWLObject;
+using PELTELOR.ElreVia.SafetyNWLEditor;
+using PELTELOR.ElreVia.ToolBox;
+using Xunit;
+
+namespace SafetyNwl.Tests
+{
+   /// <summary>The safety NWL editor (640) as the host makes it: by its type guid, through the component manager, its
+   /// dependency bag served by the host's plug-ins (639's network list and items among them).</summary>
+   public class SafetyNwlEditorJobTests
+   {
+      private static readonly Guid NWLEditorTypeGuid = new Guid("{B0304E91-5611-4b45-B847-B92AF7911903}");
+      private static readonly Guid SafetyNWLImplementationObjectTypeGuid = new Guid("{CF2CFCE8-D0F1-4ec1-8159-87ED6EC03282}");
+      private static readonly Guid NetworkTypeGuid = new Guid("{1049FE60-A863-49e9-BDB7-E395AF8B21EB}");
+      private static readonly Guid BoxTreeOperandTypeGuid = new Guid("{C40C8C53-D061-4611-B830-313A150F6368}");
+
+      static SafetyNwlEditorJobTests()
+      {
+         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(SafetyNwlEditorJobTests).Assembly.Location));
+         ComponentManager.SetRelativePlugInsFolder(".");
+      }
+
+      private static T Create<T>(Guid typeGuid) => (T)ComponentManager.Singleton.CreateInstance(typeGuid);
+
+      /// <summary>The editor as its safety POU's editor sets it up: a project of the host's object manager holds the
+      /// POU, whose network list (639's) holds one network with the operand given.</summary>
+      private static NWLEditor EditorOfAPOU(string stOperand)
+      {
+         var implObj = Create<ISafetyNWLImplementationObject>(SafetyNWLImplementationObjectTypeGuid);
+         var network = Create<INetwork4>(NetworkTypeGuid);
+         var tree = Create<IBoxTreeOperand>(BoxTreeOperandTypeGuid);
+         tree.Operand.OperandExpr = stOperand;
+         network.AppendTree(tree);
+         implObj.AppendNetwork(network);
+         var pou = Mock.Of<ISafetyPOUObject>(p => p.Implementation == implObj && p.POUType == "PROGRAM" && p.POULevel == "Basic");
+         implObj.OwnerObject = pou;
+
+         var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+         int nHandle = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", Path.GetTempPath());
+         Guid guidPou = objectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), pou, "SafetyPrg", -1);
+         var pouEditor = Mock.Of<ISafetyPOUEditorExtension>(e => e.ProjectHandle == nHandle && e.ObjectGuid == guidPou
+            && e.GetObjectToRead() == objectMgr.GetObjectToRead(nHandle, guidPou));
+
+         var editor = Create<NWLEditor>(NWLEditorTypeGuid);
+         editor.Initialize(pouEditor, Mock.Of<ISafetyNWLImplementationObjectProvider>(p => p.GetSafetyNWLImplementationObject(pou) == implObj));
+         return editor;
+      }
+
+      [Fact]
+      public void TheEditorOffersTheSafetyToolBoxItems()
+      {
+         IToolBoxItem[] items = EditorOfAPOU("bEStopOk").ToolBoxItems;
+
+         Assert.Contains(NWLToolBoxItem.SF_TON, items);
+         Assert.Contains(NWLToolBoxItem.SF_EmergencyStop, items);
+      }
+   }
+}
