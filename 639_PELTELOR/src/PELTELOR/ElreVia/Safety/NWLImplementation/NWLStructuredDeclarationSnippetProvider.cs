@@ -8,6 +8,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
     using PELTELOR.ElreVia.Safety.NWLObject;
     using PELTELOR.ElreVia.SafetyEditor;
     using PELTELOR.ElreVia.Utilities;
+    using static _3S.ElreVia.SafetyEditor.APEnvironment;
 
     // Creates implicite variable declarations for expression
     internal class NWLStructuredDeclarationSnippetProvider : AbstractNWLStructuredSnippetProvider
