@@ -46,7 +46,7 @@ namespace SafetyNwl.Tests
          int nHandle = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", Path.GetTempPath());
          Guid guidPou = objectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), pou, "SafetyPrg", -1);
          var pouEditor = Mock.Of<ISafetyPOUEditorExtension>(e => e.ProjectHandle == nHandle && e.ObjectGuid == guidPou
-            && e.GetObjectToRead() == objectMgr.GetObjectToRead(nHandle, guidPou));
+            && e.GetObjectToRead() == objectMgr.GetObjectToRead(nHandle, guidPou) && e.GetObjectToModify() == objectMgr.GetObjectToModify(nHandle, guidPou));
 
          var editor = Create<NWLEditor>(NWLEditorTypeGuid);
          editor.Initialize(pouEditor, Mock.Of<ISafetyNWLImplementationObjectProvider>(p => p.GetSafetyNWLImplementationObject(pou) == implObj));
@@ -60,6 +60,21 @@ namespace SafetyNwl.Tests
 
          Assert.Contains(NWLToolBoxItem.SF_TON, items);
          Assert.Contains(NWLToolBoxItem.SF_EmergencyStop, items);
+      }
+
+      /// <summary>The insert-network command's job as the editor runs it: its arguments are the direction and then the
+      /// editor's selection (none here); the POU gets a new network beside the one it had.</summary>
+      [Fact]
+      public void TheEditorInsertsANetworkIntoThePOU()
+      {
+         NWLEditor editor = EditorOfAPOU("bEStopOk");
+         var implObj = (ISafetyNWLImplementationObject)editor.GetImplementationObject(false);
+         INetwork first = implObj.GetNetwork(0);
+
+         editor.InsertNetwork(editor.GetSelectionAsArgument(new PELTELOR.ElreVia.Utilities.LList<string> { "Down" }, false));
+
+         Assert.Equal(2, implObj.NetworkList.Length);
+         Assert.Contains(first, implObj.NetworkList);
       }
    }
 }

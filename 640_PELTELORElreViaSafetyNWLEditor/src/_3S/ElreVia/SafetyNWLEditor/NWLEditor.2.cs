@@ -51,7 +51,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
             {
                 // The current selection supplies the index of the current network, which decides
                 // where the new network goes.
-                NWLCurrentSelection current = new NWLCurrentSelection(arguments, 0, implobj, false);
+                NWLCurrentSelection current = new NWLCurrentSelection(arguments, 1, implobj, false);
                 INetwork nw = APEnvironment.CreateNetwork();
                 // arguments[0] holds the direction. Only Pos.Down inserts below; any other value
                 // inserts above the current network.
