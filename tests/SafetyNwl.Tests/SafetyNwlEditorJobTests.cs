@@ -21,6 +21,8 @@ namespace SafetyNwl.Tests
       private static readonly Guid NetworkTypeGuid = new Guid("{1049FE60-A863-49e9-BDB7-E395AF8B21EB}");
       private static readonly Guid BoxTreeOperandTypeGuid = new Guid("{C40C8C53-D061-4611-B830-313A150F6368}");
 
+      private const long NetworkId = 100;
+
       static SafetyNwlEditorJobTests()
       {
          ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(SafetyNwlEditorJobTests).Assembly.Location));
@@ -35,11 +37,13 @@ namespace SafetyNwl.Tests
       {
          var implObj = Create<ISafetyNWLImplementationObject>(SafetyNWLImplementationObjectTypeGuid);
          var network = Create<INetwork4>(NetworkTypeGuid);
+         network.Id = NetworkId;
          var tree = Create<IBoxTreeOperand>(BoxTreeOperandTypeGuid);
          tree.Operand.OperandExpr = stOperand;
          network.AppendTree(tree);
          implObj.AppendNetwork(network);
-         var pou = Mock.Of<ISafetyPOUObject>(p => p.Implementation == implObj && p.POUType == "PROGRAM" && p.POULevel == "Basic");
+         var pou = Mock.Of<ISafetyPOUObject>(p => p.Implementation == implObj && p.POUType == "PROGRAM" && p.POULevel == "Basic"
+            && p.Interface == Mock.Of<ISafetyVarDeclObject>(d => d.TableEntries == new System.Collections.Generic.List<ISafetyDeclarationTableEntry>()));
          implObj.OwnerObject = pou;
 
          var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
@@ -75,6 +79,21 @@ namespace SafetyNwl.Tests
 
          Assert.Equal(2, implObj.NetworkList.Length);
          Assert.Contains(first, implObj.NetworkList);
+      }
+
+      /// <summary>The toggle-comment command's job for the network the selection names (its arguments: the focused
+      /// network, the focused element, the selected networks, the selected elements), undone as one step.</summary>
+      [Fact]
+      public void TheEditorCommentsTheSelectedNetworkOutAndUndoesIt()
+      {
+         NWLEditor editor = EditorOfAPOU("bEStopOk");
+         var implObj = (ISafetyNWLImplementationObject)editor.GetImplementationObject(false);
+
+         editor.ToggleNetworkOutCommentState(new[] { NetworkId.ToString(), NetworkId + ",None", NetworkId.ToString(), "" });
+         Assert.True(implObj.GetNetwork(0).OutCommented);
+
+         editor.UndoManager.Undo();
+         Assert.False(implObj.GetNetwork(0).OutCommented);
       }
    }
 }
