@@ -43,6 +43,7 @@ namespace SafetyNwl.Tests
          network.AppendTree(tree);
          implObj.AppendNetwork(network);
          var pou = Mock.Of<ISafetyPOUObject>(p => p.Implementation == implObj && p.POUType == "PROGRAM" && p.POULevel == "Basic"
+            && p.CheckPresentationBaseConsistency()
             && p.Interface == Mock.Of<ISafetyVarDeclObject>(d => d.TableEntries == new System.Collections.Generic.List<ISafetyDeclarationTableEntry>()));
          implObj.OwnerObject = pou;
 
@@ -94,6 +95,22 @@ namespace SafetyNwl.Tests
 
          editor.UndoManager.Undo();
          Assert.False(implObj.GetNetwork(0).OutCommented);
+      }
+
+      /// <summary>The insert-label command's job: the selected network gets the label "Label", but one it has stays.</summary>
+      [Fact]
+      public void TheEditorLabelsTheSelectedNetworkUnlessItHasALabel()
+      {
+         NWLEditor editor = EditorOfAPOU("bEStopOk");
+         var implObj = (ISafetyNWLImplementationObject)editor.GetImplementationObject(false);
+         string[] args = { NetworkId.ToString(), NetworkId + ",None", NetworkId.ToString(), "" };
+
+         editor.InsertLabel(args);
+         Assert.Equal("Label", implObj.GetNetwork(0).Label);
+
+         implObj.GetNetwork(0).Label = "Start";
+         editor.InsertLabel(args);
+         Assert.Equal("Start", implObj.GetNetwork(0).Label);
       }
    }
 }
