@@ -15,5 +15,9 @@ namespace Lanrovel.AddIn.EASYStarter.DeviceI900
         public static string ErrorReadSafetyFirmwareVersion => ResourceManager.GetString("ErrorReadSafetyFirmwareVersion");
 
         public static string ErrorSafetyParameterOptionInvalid => ResourceManager.GetString("ErrorSafetyParameterOptionInvalid");
+
+        public static string UploadErrorNoStrategy => ResourceManager.GetString("UploadErrorNoStrategy");
+
+        public static string ParameterSetUploadFailed => ResourceManager.GetString("ParameterSetUploadFailed");
     }
 }

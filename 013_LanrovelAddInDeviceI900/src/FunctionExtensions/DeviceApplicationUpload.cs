@@ -16,8 +16,7 @@ using Lanrovel.Engineering.DataTransferManager.Contracts.Model;
 using Lanrovel.Engineering.DeviceApplication.Contracts.Model;
 using Lanrovel.Engineering.DeviceApplication.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.Lxd;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Model.Device;
@@ -170,7 +169,7 @@ namespace Lanrovel.AddIn.DeviceI900.FunctionExtensions
             if (parameterFileInfo != null && parameterFileInfo.Exists)
             {
                 var parameterValues = ParameterFileReader.ReadParameterValues(parameterFileInfo.FullName, device);
-                SystemManager.GetService<IDeviceApplicationData>()?.ClassifyParameterValues(device, parameterValues, ref communicationParametersModified, ref motorParametersModified);
+                SystemManager.GetService<IDeviceApplicationData>()?.ClassifyParameterValues(device, parameterValues, out communicationParametersModified, out motorParametersModified);
             }
 
             deviceApplicationLoaderConfigurationBuilder.ExcludeCommunicationParameter(loaderConfiguration, !communicationParametersModified);

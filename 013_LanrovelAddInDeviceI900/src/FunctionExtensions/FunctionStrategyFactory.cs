@@ -25,6 +25,11 @@ namespace Lanrovel.AddIn.DeviceI900.FunctionExtensions
                 return new FactorySettingsFunctionExtensioni900 { Context = context } as TStrategyType;
             }
 
+            if (I900EncodedTypeEquator.IsI900(context) && typeof(TStrategyType) == typeof(Gui.DataTransfer.IDeviceApplicationUpload))
+            {
+                return new DeviceApplicationUpload { Context = context } as TStrategyType;
+            }
+
             return null;
         }
     }

@@ -19,6 +19,9 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Model
         // 005's 8400 upload: its values are code parameters, which this builder keeps only under Code.
         Invalid = Code,
         // The LES adapter's (623) name: the field bus (CANopen index) addressing.
-        FieldBus = Index
+        FieldBus = Index,
+        // The i900 upload (013) addresses its parameters by index, the 9400 upload (006) by code (its node numbers).
+        Numeric = Index,
+        NodeNumber = Code
     }
 }

@@ -32,6 +32,13 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Model
         // are loaded onto the controller (load files), the safety parameter files are safety files.
         Firmware = LoadFile,
         Config = SafetyFile,
-        Lpk = LoadFile
+        Lpk = LoadFile,
+        // The i900 upload's (013) names: the files read back from the device's load area, its safety files and the
+        // PLC's device description (lpk); the 9400 upload's (006): its memory module files and its safety files.
+        RuntimeParameter = LoadFile,
+        Safety = SafetyFile,
+        LXD = DescriptionFile,
+        ApplicationInstallationFile = LoadFile,
+        SafetyParameterFile = SafetyFile
     }
 }
