@@ -16,8 +16,7 @@ using Lanrovel.Engineering.DeviceApplication.Contracts.Services;
 using Engineering.ComponentModel.FunctionStrategies;
 using Lanrovel.Engineering.SafetyEditor.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Services;
-using Lanrovel.Engineering.Device9400.Strategies;
-using Lanrovel.Engineering.Device9400.Strategies.DeviceFiles;
+using Lanrovel.AddIn.Device9400.DeviceFiles;
 using Lanrovel.Engineering.Parameter.Contracts;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
@@ -117,13 +116,13 @@ namespace Lanrovel.AddIn.Device9400.FunctionExtensions
             // Needs HWConfig.xml in the upload folder; if no description matches, lxdDevice1 is
             // null and the identity steps and software identification below fail.
             HwConfigDescriptions descriptionsFromHwConfig = GetDescriptionsFromHwConfig(uploadTransfer);
-            Lanrovel.Engineering.Lxd.Common.LXDDevice lxdDevice1 = LxdDescriptionManager.GetLxdElement(descriptionsFromHwConfig.DeviceDescription) as Lanrovel.Engineering.Lxd.Common.LXDDevice;
+            DorsaVo.LXDDevice lxdDevice1 = LxdDescriptionManager.GetLxdElement(descriptionsFromHwConfig.DeviceDescription) as DorsaVo.LXDDevice;
             localParameterSetBuilder.AddDeviceIdentification(parameterset1, lxdDevice1);
 
             foreach (KeyValuePair<string, IDeviceModuleDescription> moduleDesc in descriptionsFromHwConfig.DeviceModuleDescriptions)
             {
                 string key = moduleDesc.Key;
-                Lanrovel.Engineering.Lxd.Common.LXDDeviceModuleBase lxdDeviceModuleBase = LxdDescriptionManager.GetLxdElement(moduleDesc.Value) as Lanrovel.Engineering.Lxd.Common.LXDDeviceModuleBase;
+                DorsaVo.LXDDeviceModuleBase lxdDeviceModuleBase = LxdDescriptionManager.GetLxdElement(moduleDesc.Value) as DorsaVo.LXDDeviceModuleBase;
                 localParameterSetBuilder.AddDeviceModuleIdentification(parameterset1, key, lxdDeviceModuleBase);
             }
 
@@ -143,7 +142,7 @@ namespace Lanrovel.AddIn.Device9400.FunctionExtensions
             DeviceApplicationBuilder.SetConnection(applicationBuilder, new ConnectionInformation(connection.Id, connection.Channel.Id));
 
             ILoaderConfigurationBuilder configurationBuilder = DeviceApplicationBuilder.LoaderConfigurationBuilder;
-            Lanrovel.Engineering.Lxd.Common.LXDLanrovelSoftwareIdentification lanrovelSoftwareIdentification = lxdDevice1.Identity.LanrovelSoftwareIdentification;
+            DorsaVo.LXDLanrovelSoftwareIdentification lanrovelSoftwareIdentification = lxdDevice1.Identity.LanrovelSoftwareIdentification;
             ILoaderConfiguration loaderConfiguration = configurationBuilder.Create(lanrovelSoftwareIdentification.EncodedType, lanrovelSoftwareIdentification.Version);
 
             foreach (KeyValuePair<string, IDeviceModuleDescription> KeyValuePair in descriptionsFromHwConfig.DeviceModuleDescriptions)

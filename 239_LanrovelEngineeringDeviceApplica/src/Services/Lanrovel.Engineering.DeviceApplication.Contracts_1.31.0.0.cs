@@ -115,7 +115,14 @@ namespace Lanrovel.Engineering.DeviceApplication.Contracts.Services
         Safety = SafetyModuleSlot,
         // 005's 8400 upload: the memory module holds the application, the first communication slot the fieldbus module.
         Application = MemoryModuleSlot,
-        Communication = CommunicationModule1Slot
+        Communication = CommunicationModule1Slot,
+        // 006's 9400 upload: its two extension module slots, its memory and safety modules; a module in none of
+        // them (its key is empty) goes to the reserved slot.
+        ApplicationInstallationExtension0 = CommunicationModule1Slot,
+        ApplicationInstallationExtension1 = CommunicationModule2Slot,
+        ExternalMemoryModule = MemoryModuleSlot,
+        SafetyModule = SafetyModuleSlot,
+        MotorConfiguration = Reserved
     }
 
     public interface ILoaderConfigurationBuilder
