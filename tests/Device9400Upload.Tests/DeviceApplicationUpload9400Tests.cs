@@ -44,6 +44,8 @@ namespace Device9400Upload.Tests
         private static readonly Mock<IDeviceStrategyManager> DeviceStrategies = new Mock<IDeviceStrategyManager>();
         private static readonly Mock<IGciManager> Gci = new Mock<IGciManager>();
         private static readonly Dictionary<string, byte[]> DeviceFiles = new Dictionary<string, byte[]>();
+        private static readonly Dictionary<string, byte[]> SafetyFiles = new Dictionary<string, byte[]>();
+        private static readonly Mock<ISafetyManager> Safety = new Mock<ISafetyManager>();
         private static readonly IDeviceDescription Description = Mock.Of<IDeviceDescription>(d => d.Identity.EncodedType == "E94AMHE0044" && d.Identity.Version == new Version(1, 2, 0, 0));
         private static string currentDirectory;
 
@@ -61,17 +63,17 @@ namespace Device9400Upload.Tests
             SystemManager.RegisterInstance(Mock.Of<ILxdDescriptionManager>(m => m.GetLxdElement(Description) == lxd));
             SystemManager.RegisterInstance(Mock.Of<IConnectionManager>(m => m.GetConnection(It.IsAny<Lanrovel.Model.ProjectManager.IConnectableElement>()) == Mock.Of<IConnection>(c => c.Id == "Ethernet" && c.Channel.Id == "192.168.0.0")));
             SystemManager.RegisterInstance(Mock.Of<IApplicationController>(a => a.ApplicationName == "Engineer" && a.ApplicationVersion == new Version(2, 1) && a.ApplicationDisplayName == "Engineer 2.1"));
-            SystemManager.RegisterInstance(Mock.Of<ISafetyManager>());
+            SystemManager.RegisterInstance(Safety.Object);
             SystemManager.RegisterInstance(Mock.Of<IDeviceModuleManager>());
             SystemManager.RegisterInstance(DeviceStrategies.Object);
             SystemManager.RegisterInstance(Gci.Object);
             Gci.Setup(g => g.GetGciConnection(It.IsAny<IDevice>())).Returns(Mock.Of<IGciConnection>());
             Gci.Setup(g => g.ChangeDir(It.IsAny<IGciConnection>(), It.IsAny<string>())).Callback((IGciConnection c, string path) => currentDirectory = path).Returns(true);
-            // The application folder lists its files as "name size date time"; the safety folder is empty.
-            Gci.Setup(g => g.ReadDir(It.IsAny<IGciConnection>())).Returns(() => Mock.Of<IReadDirResult>(r => r.DirText == (currentDirectory == "safety" ? string.Empty
-                : string.Join("\r\n", DeviceFiles.Select(f => f.Key + " " + f.Value.Length + " 01.01.2020 12:00")))));
+            // The folders list their files as "name size date time".
+            Gci.Setup(g => g.ReadDir(It.IsAny<IGciConnection>())).Returns(() => Mock.Of<IReadDirResult>(r => r.DirText ==
+                string.Join("\r\n", (currentDirectory == "safety" ? SafetyFiles : DeviceFiles).Select(f => f.Key + " " + f.Value.Length + " 01.01.2020 12:00"))));
             Gci.Setup(g => g.ReadFile(It.IsAny<IGciConnection>(), It.IsAny<string>(), It.IsAny<BinaryWriter>()))
-                .Callback((IGciConnection c, string path, BinaryWriter writer) => writer.Write(DeviceFiles[Path.GetFileName(path.Replace('\\', '/'))])).Returns(true);
+                .Callback((IGciConnection c, string path, BinaryWriter writer) => writer.Write((path.Contains("safety") ? SafetyFiles : DeviceFiles)[Path.GetFileName(path.Replace('\\', '/'))])).Returns(true);
             Parameters.Setup(m => m.CreateParameterValue(It.IsAny<IParameter>(), It.IsAny<object>(), It.IsAny<object>()))
                 .Returns<IParameter, object, object>((parameter, value, deviceValue) => Mock.Of<IParameterValue>(v => v.Parameter == parameter && v.Value == deviceValue && v.IsValid));
             new Device9400AddIn().StartUpAddIn();
@@ -110,8 +112,7 @@ namespace Device9400Upload.Tests
             return bytes.SelectMany(b => b).Concat(BitConverter.GetBytes(checksum)).ToArray();
         }
 
-        [Fact]
-        public void UploadReadsTheParameterSetAndTheApplicationFilesAndWritesThemIntoADeviceApplicationFile()
+        private static IDevice UploadableDevice()
         {
             var e94 = Device("E94AMHE0044");
             var ramp = Parameter(e94, 12, 0);
@@ -124,6 +125,14 @@ namespace Device9400Upload.Tests
             }));
             DeviceFiles["HWConfig.xml"] = Encoding.UTF8.GetBytes("<HWConfig><Device ProductType=\"E94AMHE0044\" ExternalReleaseNumber=\"1\" ExternalLevelNumber=\"2\" InternalReleaseNumber=\"0\" InternalLevelNumber=\"0\"><DeviceModules /></Device></HWConfig>");
             DeviceFiles["Par000.psf"] = Par000Psf(11, 0, 3000u);
+            return e94;
+        }
+
+        [Fact]
+        public void UploadReadsTheParameterSetAndTheApplicationFilesAndWritesThemIntoADeviceApplicationFile()
+        {
+            var e94 = UploadableDevice();
+            SafetyFiles.Clear();
             var upload = SystemManager.FunctionStrategyManager.GetFunctionStrategy<IDeviceApplicationUpload>(e94);
 
             Assert.True(upload.CanUploadDeviceApplication(e94, out string info));
@@ -143,6 +152,30 @@ namespace Device9400Upload.Tests
             Assert.Equal(20u, builder.ParametersetBuilder.GetParameterValue(application.Parameterset, 12, 0).Value);
             Assert.Equal(3000u, builder.ParametersetBuilder.GetParameterValue(application.Parameterset, 11, 0).Value);
             Assert.Equal(new[] { "HWConfig.xml", "Par000.psf" }, builder.GetFiles(application, FileType.LoadFile).Select(f => f.FileName).OrderBy(n => n));
+            file.Delete();
+        }
+
+        // Safety data read back from the device's safety folder is packed with the safety files: the parameter file
+        // under the loader's name, and the loader password the user chose.
+        [Fact]
+        public void SafetyDataIsPackedWithTheLoaderPassword()
+        {
+            var e94 = UploadableDevice();
+            SafetyFiles.Clear();
+            SafetyFiles["SafePar.ssf"] = new byte[] { 1, 2, 3 };
+            SafetyFiles["SafePWD.pwd"] = new byte[] { 4 };
+            Safety.Setup(m => m.CalculateSafetyPassword("secret")).Returns(new byte[] { 9, 9 });
+            var upload = SystemManager.FunctionStrategyManager.GetFunctionStrategy<IDeviceApplicationUpload>(e94);
+            var transfer = (DeviceApplicationUploadTransfer)upload.GetDeviceApplicationUploadTransfer(e94);
+            transfer.Execute(Mock.Of<ITransferMessageHandler>());
+            Assert.True(transfer.HasSafetyData);
+            transfer.ExportOptions = new WriteDeviceApplicationFileOptions { LoaderPassword = "secret" };
+            var file = new FileInfo(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".lda"));
+            upload.WriteDeviceApplicationFile(transfer, file);
+
+            var builder = SystemManager.GetService<IDeviceApplicationBuilder>();
+            var application = builder.Open(file);
+            Assert.Equal(new[] { "Loader.pwd", "SafePWD.pwd", "SafetyParameters.bin" }, builder.GetFiles(application, FileType.SafetyFile).Select(f => f.FileName).OrderBy(n => n));
             file.Delete();
         }
 
