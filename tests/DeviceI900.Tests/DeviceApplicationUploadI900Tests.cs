@@ -136,6 +136,44 @@ namespace DeviceI900.Tests
             file.Delete();
         }
 
+        // An i900 with extended safety packs the files of its safety folder: the safety parameter file under the
+        // loader's name, with the safety parameter set's version and CRC (read back with the parameter set), and the
+        // password file, which the loader is told of.
+        [Fact]
+        public void ExtendedSafetyI900sPackTheirSafetyFilesWithTheParameterSetVersionAndCrc()
+        {
+            var i950 = Device("1900#110000#5");
+            var version = Parameter(i950, 8468, 1, ItemDataType.Unsigned32);
+            var crc = Parameter(i950, 8468, 2, ItemDataType.Unsigned32);
+            UploadStrategy.Setup(s => s.HasParameterSetUpload).Returns(true);
+            UploadStrategy.Setup(s => s.UploadParameterSet(It.IsAny<IParameterSetTransferNotification>())).Returns(new ReadOnlyCollection<IParameterValue>(new[]
+            {
+                Mock.Of<IParameterValue>(v => v.Parameter == version && v.Value == (object)10203u),
+                Mock.Of<IParameterValue>(v => v.Parameter == crc && v.Value == (object)0xBEEFu),
+            }));
+            var deviceFiles = new System.Collections.Generic.Dictionary<string, byte[]>
+            {
+                ["PLC_0_0.pprm"] = ParameterSetFile(),
+                ["parSafety.i7psf"] = new byte[] { 1, 2, 3 },
+                ["SafePWD.pwd"] = new byte[] { 4 },
+            };
+            DeviceFiles.Setup(f => f.FileExists(It.IsAny<IConnection>(), It.IsAny<string>())).Returns((IConnection c, string name) => Mock.Of<IResult<bool>>(r => r.ResultObject == deviceFiles.ContainsKey(name)));
+            DeviceFiles.Setup(f => f.ReadFile(It.IsAny<IConnection>(), It.IsAny<string>(), It.IsAny<IProgress<Percentage>>())).Returns((IConnection c, string name, IProgress<Percentage> p) => Mock.Of<IResult<byte[]>>(r => r.ResultObject == deviceFiles[name]));
+            var upload = SystemManager.FunctionStrategyManager.GetFunctionStrategy<IDeviceApplicationUpload>(i950);
+            var transfer = upload.GetDeviceApplicationUploadTransfer(i950);
+            transfer.Execute(Mock.Of<ITransferMessageHandler>());
+            upload.SetWriteOptions(transfer, new[] { transfer }, null);
+            var file = new FileInfo(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".lda"));
+            upload.WriteDeviceApplicationFile(transfer, file);
+
+            var builder = SystemManager.GetService<IDeviceApplicationBuilder>();
+            var application = builder.Open(file);
+            Assert.Equal(new[] { "SafePWD.pwd", "SafetyParameters.bin" }, builder.GetFiles(application, FileType.SafetyFile).Select(f => f.FileName).OrderBy(n => n));
+            Assert.Equal("1.2", builder.GetSupplement(application, "SafetyParameters.bin", "ParametersetVersion"));
+            Assert.Equal("0000BEEF", builder.GetSupplement(application, "SafetyParameters.bin", "SafetyParameterCrc"));
+            file.Delete();
+        }
+
         // Only i900 drives whose description holds the application credit parameter (8226.42) can upload.
         [Fact]
         public void OnlyI900DrivesWithTheApplicationParameterCanUpload()
