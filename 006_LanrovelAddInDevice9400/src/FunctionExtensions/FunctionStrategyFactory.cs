@@ -19,10 +19,8 @@ namespace Lanrovel.AddIn.Device9400.FunctionExtensions
             var strategyType = typeof(TStrategyType);
 
             // Only the upload strategy is provided; any other requested type gets null.
-#if DEVICE9400_APPLICATION_UPLOAD
             if (strategyType == typeof(IDeviceApplicationUpload))
                 return new DeviceApplicationUpload() { Context = device } as TStrategyType;
-#endif
             return null;
         }
     }
