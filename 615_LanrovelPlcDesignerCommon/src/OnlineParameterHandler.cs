@@ -29,6 +29,31 @@ namespace Lanrovel.PlcDesigner.Common
             connectorId = connector.ConnectorId;
         }
         
+        /// <summary>
+        /// Takes the parameters to watch and follows login and logout of the connector's host
+        /// device; connects at once where the device is online and the host wants it. Runs once.
+        /// </summary>
+        public void Init(long[] parameterIds)
+        {
+            if (initDone)
+                return;
+            this.parameterIds = parameterIds;
+            IDeviceObject deviceObject = ((IConnector5)GetReadOnlyConnector()).GetHost();
+            onlineDevice = PELTELOR.ElreVia.Core.SystemInstances.OnlineMgr.GetOnlineDevice(deviceObject.MetaObject.ObjectGuid);
+            onlineDevice.AfterDeviceLogin += onlineDevice_AfterDeviceLogin;
+            onlineDevice.BeforeDeviceLogout += onlineDevice_BeforeDeviceLogout;
+            initDone = true;
+            if (onlineDevice.IsConnected && parameterHost.IsOnlineConnectioneToDo())
+            {
+                ConnectToOnlineParameter();
+                parameterHost.PLCStateChangedToOnline();
+            }
+            else
+            {
+                parameterHost.PLCStateChangedToOffline();
+            }
+        }
+
         public void Destroy()
         {
             if (!initDone)

@@ -26,6 +26,9 @@ namespace Lanrovel.Engineering.HelpManager.Contracts.Services
         ExactMatch = DownToDeviceHelp,
 
         // The terminal configuration assistant's (502) name for help down to the device's own help.
-        Moderate = DownToDeviceHelp
+        Moderate = DownToDeviceHelp,
+
+        // The LES adapter's (623) name for help of the device in its preset version.
+        PresetDeviceVersion = DownToDeviceHelp
     }
 }

@@ -17,8 +17,6 @@ using Lanrovel.PlcDesigner.LESAdapter.Plugin.DevDescCustomItems;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.SoftPlcParameter;
 using Lanrovel.PlcDesigner.Utilities.Contracts;
-using Lanrovel.PlcDesigner.Utilities.Contracts.Addresses;
-using Lanrovel.PlcDesigner.Utilities.Contracts.IecTypes;
 
 namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
 {

@@ -16,11 +16,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
     using Lanrovel.PlcDesigner.LESAdapter.Contracts.DevDescCustomItems;
     using Lanrovel.PlcDesigner.LESAdapter.Contracts.SortedLesTabPages;
     using Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter;
-    using Lanrovel.PlcDesigner.LESAdapter.Plugin.DataBlockManagement;
     using Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter;
-    using Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter.LesFieldBus;
-    using Lanrovel.PlcDesigner.LESAdapter.Plugin.Model;
-    using Lanrovel.PlcDesigner.LESAdapter.Plugin.OnlineCommunicationManagement;
     using Lanrovel.PlcDesigner.LESAdapter.Plugin.Properties;
     using Lanrovel.PlcDesigner.LESAdapter.Plugin.SelectableParameterSets;
     using Lanrovel.PlcDesigner.Parameter.Contracts;
@@ -239,7 +235,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
             // handle is being torn down.
             tabPageCreated = false;
             SystemInstances.OnlineMgr.AfterApplicationLogin -= new AfterApplicationLoginEventHandler(LES_AdapterTabPageControlBase_AfterApplicationLogin);
-            SystemInstances.OnlineMgr.BeforeApplicationLogout -= new BeforeApplicationLogoutEventHandler(LES_AdapterTabPageControlBase_BeforeApplicationLogout);
+            ((IOnlineManager6)SystemInstances.OnlineMgr).BeforeApplicationLogout -= new BeforeApplicationLogoutEventHandler(LES_AdapterTabPageControlBase_BeforeApplicationLogout);
             SystemInstances.OnlineMgr.AfterDeviceLogout -= new AfterDeviceLogoutEventHandler(OnlineMgr_AfterDeviceLogout);
             ((PlugInMain)APEnvironment.LanrovelLesAdapter).SelectableParameterSetChanged -= new EventHandler<SelectableParameterSetChangedEventArgs>(LES_AdapterTabPageControlBase_SelectableParameterSetChanged);
             ((PlugInMain)APEnvironment.LanrovelLesAdapter).SelectableParameterSetChangedOnline -= new EventHandler<SelectableParameterSetChangedEventArgs>(LES_AdapterTabPageControlBase_SelectableParameterSetChangedOnline);
@@ -490,7 +486,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
             if (appObject == null) return;
 
             // Only a login on this page's online device opens the connection.
-            if (onlineDevice != null && appObject.DeviceGuid == onlineDevice.DeviceObjectGuid)
+            if (onlineDevice != null && appObject.DeviceGuid == ((IOnlineDevice10)onlineDevice).DeviceObjectGuid)
             {
                 this.SetLesDeviceOnline();
             }
@@ -499,7 +495,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
         private void LES_AdapterTabPageControlBase_BeforeApplicationLogout(object sender, OnlineCancelEventArgs e)
         {
             ApplicationObject.IApplicationObject appObject = SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, e.ObjectGuid).Object as ApplicationObject.IApplicationObject;
-            if (onlineDevice != null && this.lesConnection != null && appObject.DeviceGuid == this.onlineDevice.DeviceObjectGuid)
+            if (onlineDevice != null && this.lesConnection != null && appObject.DeviceGuid == ((IOnlineDevice10)this.onlineDevice).DeviceObjectGuid)
             {
                 ((Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter.Connection)this.lesConnection).RemoveClient(this);
                 this.lesConnection = null;
@@ -565,7 +561,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
             {
                 // The connection is dropped only for the matching device. The placeholder is
                 // restored whenever one exists.
-                if (this.onlineDevice != null && guidDevice == this.onlineDevice.DeviceObjectGuid &&
+                if (this.onlineDevice != null && guidDevice == ((IOnlineDevice10)this.onlineDevice).DeviceObjectGuid &&
                     this.lesConnection != null)
                 {
                     ((Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter.Connection)this.lesConnection).RemoveClient(this);

@@ -1,5 +1,4 @@
 using Lanrovel.Engineering.AddInManagement.Contracts;
-using Lanrovel.Engineering.AddInManagement.Contracts.Data;
 using Lanrovel.Engineering.AddInManagement.Contracts.Model;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter;
 using System.Collections.Generic;

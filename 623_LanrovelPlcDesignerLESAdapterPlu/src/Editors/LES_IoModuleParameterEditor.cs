@@ -112,7 +112,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
             // Each subscription here is removed in OnHandleDestroyed. Both lists must stay paired,
             // or the static managers keep calling a destroyed page.
             PELTELOR.ElreVia.Core.SystemInstances.OnlineMgr.AfterApplicationLogin += LES_IoModuleParameterEditor_AfterApplicationLogin;
-            PELTELOR.ElreVia.Core.SystemInstances.OnlineMgr.BeforeApplicationLogout += LES_IoModuleParameterEditor_BeforeApplicationLogout;
+            ((PELTELOR.ElreVia.Core.Online.IOnlineManager6)PELTELOR.ElreVia.Core.SystemInstances.OnlineMgr).BeforeApplicationLogout += LES_IoModuleParameterEditor_BeforeApplicationLogout;
             PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.ObjectAdded += ObjectMgr_ObjectAdded;
             PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.ObjectRemoved += ObjectMgr_ObjectRemoved;
             PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.ObjectRenamed += ObjectMgr_ObjectRenamed;
@@ -134,7 +134,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
             }
 
             PELTELOR.ElreVia.Core.SystemInstances.OnlineMgr.AfterApplicationLogin -= LES_IoModuleParameterEditor_AfterApplicationLogin;
-            PELTELOR.ElreVia.Core.SystemInstances.OnlineMgr.BeforeApplicationLogout -= LES_IoModuleParameterEditor_BeforeApplicationLogout;
+            ((PELTELOR.ElreVia.Core.Online.IOnlineManager6)PELTELOR.ElreVia.Core.SystemInstances.OnlineMgr).BeforeApplicationLogout -= LES_IoModuleParameterEditor_BeforeApplicationLogout;
             PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.ObjectAdded -= ObjectMgr_ObjectAdded;
             PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.ObjectRemoved -= ObjectMgr_ObjectRemoved;
             PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.ObjectRenamed -= ObjectMgr_ObjectRenamed;
@@ -659,6 +659,37 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
         /// <summary>
         /// Combo box item. ToString supplies the displayed task name.
         /// </summary>
+        /// <summary>
+        /// Lists the tasks of the primary project for the module: first the bus cycle task (the
+        /// empty guid), then each task object, and selects the one that parameter 400105 names.
+        /// </summary>
+        private void UpdateTaskList(IConnector connector)
+        {
+            this.taskList.Clear();
+            this.cbTaskList.Items.Clear();
+            this.cbTaskList.Items.Add(new ComboBoxTaskEntry(Resources.UseIOCouplerTask, Guid.Empty));
+            int projectHandle = PELTELOR.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            foreach (Guid objectGuid in PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetAllObjects(projectHandle))
+            {
+                IMetaObjectStub stub = PELTELOR.ElreVia.Core.SystemInstances.ObjectMgr.GetMetaObjectStub(projectHandle, objectGuid);
+                if (stub != null && typeof(ITaskObject).IsAssignableFrom(stub.ObjectType))
+                {
+                    this.taskList[objectGuid] = stub.Name;
+                    this.cbTaskList.Items.Add(new ComboBoxTaskEntry(stub.Name, objectGuid));
+                }
+            }
+            string stored = connector?.HostParameterSet.GetParameter(400105)?.Value;
+            Guid selected = Guid.Empty;
+            if (stored != null && stored.Length > 2)
+                Guid.TryParse(stored.Substring(1, stored.Length - 2), out selected);
+            this.cbTaskList.SelectedIndex = 0;
+            foreach (ComboBoxTaskEntry entry in this.cbTaskList.Items)
+            {
+                if (entry.guidTask == selected)
+                    this.cbTaskList.SelectedItem = entry;
+            }
+        }
+
         private class ComboBoxTaskEntry
         {
             public string taskName;

@@ -20,6 +20,13 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
 
         Guid guidMainDevice;
 
+        /// <summary>One page: the soft PLC parameter settings of the node's controller.</summary>
+        public LES_SoftPlcParameterEditor(IDeviceObject deviceObject, IConnector connector, PELTELOR.ElreVia.DeviceEditor.HideParameterDelegate paramFilter)
+        {
+            _paramFilter = paramFilter;
+            _pages = new PELTELOR.ElreVia.DeviceEditor.IEditorPage[] { new SoftPlcParameterTabPageCtrl(this, deviceObject) };
+        }
+
         public PELTELOR.ElreVia.DeviceEditor.IConnectorEditorFrame ConnectorEditorFrame
         {
             get { return _edFrame; }
@@ -36,7 +43,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
 
                     Guid guidObj = objTmp.MetaObject.ObjectGuid;
 
-                    LesDevice les = APEnvironment.LanrovelLesAdapter.GetLesDevice(guidObj);
+                    LesDevice les = APEnvironment.LanrovelLesAdapter.GetLesDevice(guidObj) as LesDevice;
 
                     // For a host that is not a LesControllerDevice, no pages are notified and no
                     // handler is subscribed.

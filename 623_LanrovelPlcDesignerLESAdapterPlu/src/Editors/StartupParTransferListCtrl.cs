@@ -6,7 +6,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
 	using System.Drawing;
 	using System.Windows.Forms;
 	using PELTELOR.ElreVia.Core;
-	using PELTELOR.ElreVia.Core.Object;
+	using PELTELOR.ElreVia.Core.Objects;
 	using PELTELOR.ElreVia.DeviceEditor;
 	using PELTELOR.ElreVia.DeviceObject;
 

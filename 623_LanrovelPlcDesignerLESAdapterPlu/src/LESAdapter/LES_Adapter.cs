@@ -10,6 +10,8 @@ using Lanrovel.Engineering;
 using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.Engineering.Ldp;
 using Lanrovel.Model.Device;
+using Lanrovel.Engineering.AddInManagement.Contracts.Services;
+using Lanrovel.Engineering.AddInManagement.Contracts.Model;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
 using ICommunication = Lanrovel.Engineering.Communication.Contracts.Services.ICommunication;
 
@@ -196,6 +198,71 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
             lesDevice.SetDevice(APEnvironment.EngineeringSystemProvider.DeviceManager.CreateDevice(description));
             lesDevice.CreateNewDeviceModuleList();
             return lesDevice;
+        }
+
+        /// <summary>
+        /// The same for the device object of the connector.
+        /// </summary>
+        internal LesDevice OpenDeviceWithDeviceModules(IConnector connector)
+        {
+            return OpenDeviceWithDeviceModules(connector.GetDeviceObject().MetaObject.ObjectGuid);
+        }
+
+        /// <summary>The LES tab pages whose add-in controls are built, the oldest dropped first.</summary>
+        internal AddInControlCache AddInControlCache { get; } = new AddInControlCache(10);
+
+        private int lesSystemProjectHandle = -1;
+
+        /// <summary>
+        /// Reads the LES devices of the primary project from its LES configuration once per
+        /// project, before an LES editor is built.
+        /// </summary>
+        internal void InitLesSystem()
+        {
+            IProject project = SystemInstances.Engine.Projects.PrimaryProject;
+            if (project == null || project.Handle == lesSystemProjectHandle)
+                return;
+            lesSystemProjectHandle = project.Handle;
+            if (lesDevices.Count == 0)
+                Storage.LesDeviceConfigurationStorage.LoadLesDeviceConfiguration(project, lesDevices);
+        }
+
+        /// <summary>
+        /// The device module of the module connector's device object in the device of its LES
+        /// device (found through the module's slot); null where the module is not inserted.
+        /// </summary>
+        internal IDeviceModule GetDeviceModule(IConnector moduleConnector, out ILesDevice lesDevice)
+        {
+            Guid moduleGuid = moduleConnector.GetDeviceObject().MetaObject.ObjectGuid;
+            lesDevice = GetLesDeviceFromDeviceModule(moduleGuid);
+            var owner = lesDevice as LesDevice;
+            if (owner == null)
+                return null;
+            OpenDeviceWithDeviceModules(owner.DeviceObjectGuid);
+            IInsertedDeviceModule inserted = owner.GetLesDeviceModule(moduleGuid);
+            if (owner.Device == null || inserted == null)
+                return null;
+            var moduleManager = APEnvironment.EngineeringSystemProvider.DeviceModuleManager;
+            ISlot slot = moduleManager.GetSlot(owner.Device, inserted.SlotId);
+            return slot == null ? null : moduleManager.GetDeviceModule(slot);
+        }
+
+        /// <summary>
+        /// The tool controls that the add-ins offer for the device or device module, in their
+        /// display order: one LES tab page each.
+        /// </summary>
+        internal List<IAddInControlDescription> CreateDeviceToolControls(ILesDevice lesDevice, object device)
+        {
+            IAddInManager addInManager = APEnvironment.EngineeringSystemProvider?.AddInManager;
+            if (addInManager == null || device == null)
+                return new List<IAddInControlDescription>();
+            return addInManager.GetAddInControlDescriptions(device).OrderBy(description => description.DisplayOrder).ToList();
+        }
+
+        /// <summary>The help topic of an add-in dialog: its system name in the root help file.</summary>
+        internal string GetOnlineHelpUrl(string systemName)
+        {
+            return string.IsNullOrEmpty(systemName) ? null : OnlineHelp.OnlineHelpCommon.OnlineHelpRootChm + "::/" + systemName + ".htm";
         }
 
         /// <summary>

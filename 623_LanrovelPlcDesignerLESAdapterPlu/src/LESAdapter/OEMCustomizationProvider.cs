@@ -156,8 +156,8 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
 
                             // Value edit controls with focus, and parameter list add-in pages,
                             // count as help-relevant; matching is done on the type name text.
-                            if (focusedEditorControl is Gui.EditControls.ValueTextBoxControl ||
-                                focusedEditorControl is Gui.EditControls.ValueComboBoxControl ||
+                            // The value edit controls (text box and combo box) are the edit controls of 085.
+                            if (focusedEditorControl is Gui.EditControls.IEditControl ||
                                 editorPage is Editors.LES_AdapterTabPageControlBase && ((Editors.LES_AdapterTabPageControlBase)editorPage).AddInControl.GetType().ToString().Contains("ParameterListAddInControl"))
                             {
                                 return 1;
@@ -208,7 +208,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
             string name = page.Control.GetType().ToString();
             if (name.CompareTo("PELTELOR.ElreVia.DeviceEditor.ParameterEditorPage") == 0)
             {
-                LesDevice lesDeviceObject = APEnvironment.LanrovelLesAdapter.GetLesDevice(objectGuid); 
+                LesDevice lesDeviceObject = APEnvironment.LanrovelLesAdapter.GetLesDevice(objectGuid) as LesDevice;
                                 
                 if (lesDeviceObject != null)
                 {
@@ -417,7 +417,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
                     {
                         // Only writable parameters of the SDO structure type count as
                         // user-entered; read-only ones come from the device description.
-                        if (param.ParamType != null && param.ParamType.IndexOf("Struct_SDOParameters") > -1
+                        if ((param as IParameter15)?.ParamType != null && (param as IParameter15)?.ParamType.IndexOf("Struct_SDOParameters") > -1
                             && param.GetAccessRight(false) == AccessRight.readWrite)
                         {
                             sdoParameters.Add(param);

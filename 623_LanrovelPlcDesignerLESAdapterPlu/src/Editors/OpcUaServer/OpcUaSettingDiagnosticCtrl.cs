@@ -5,7 +5,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors.OpcUaServer
 	using System.Drawing;
 	using System.Windows.Forms;
 	using PELTELOR.ElreVia.Core;
-	using PELTELOR.ElreVia.Core.Object;
+	using PELTELOR.ElreVia.Core.Objects;
 	using PELTELOR.ElreVia.DeviceObject;
 	using PELTELOR.ElreVia.DeviceEditor;
 	using LESAdapter;

@@ -240,6 +240,11 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Contracts.SortedLesTabPages
             /// With the general settings (620's product code page); the next free value.
             /// </summary>
             GeneralSettings = 4,
+            // Names of the LES adapter's page factory and tab pages (623) for the same positions.
+            First = BeforeLes,
+            Middle = IamLes,
+            Last = AfterLes,
+            setAtDeviceStart = IamLes,
         }
     }
 }
