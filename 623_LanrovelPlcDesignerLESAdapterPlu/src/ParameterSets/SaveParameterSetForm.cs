@@ -5,8 +5,6 @@ using System.Timers;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Online;
-using Lanrovel.Diagnostic;
-using Lanrovel.Diagnostic.Essential.CanOpen.Enum;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.Properties;
 using Lanrovel.PlcDesigner.SafetyParameterList.Contracts;
 using core = PELTELOR.ElreVia.Core;
