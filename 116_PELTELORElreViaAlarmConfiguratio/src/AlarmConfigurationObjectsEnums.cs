@@ -210,7 +210,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		AlarmFriendlyName,
 		Group,
 		SetDestination,
-		UnsetDestination
+		UnsetDestination,
+		// The group code generator's names (another version): the column of an event's external acknowledge mode,
+		// and the off delay time.
+		ExternalAckMode,
+		OffTime = OffDelayTime
 	}
 	
 	//**********************************************************************************************
@@ -237,7 +241,9 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		/// <summary>
 		/// The deactivation
 		/// </summary>
-		[Core.Components.ReleasedEnumMember]		Deactivation
+		[Core.Components.ReleasedEnumMember]		Deactivation,
+		// The variable notification's generator names the cell of its assignment so: it stands in the details.
+		Variable = Details
 	}
 
 	//**********************************************************************************************
@@ -417,6 +423,12 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		AlarmConfigExpressionsDwordBits = 159,
 		AlarmConfigExpressionsInteger = 160,
 		AlarmConfigExpressionsReal = 161,
+		// The code generators' names: code generated with no cell behind it, the template's instance of its alarm
+		// group, and the two sides of a variable notification (aliases).
+		AutoGeneration = 162,
+		AlarmTemplateAlarmGroupInstance = 163,
+		LValue = VariableNotifiableLValue,
+		RValue = VariableNotifiableRValue,
 		NotificationActionRowMask = 0x0F
 	}
 

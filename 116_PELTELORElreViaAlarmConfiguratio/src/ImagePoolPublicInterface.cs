@@ -591,6 +591,23 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         /// </summary>
         [ReleasedEnumMemberAttribute]
         AlarmAPI = 7,
+        // The names 019's generators of other versions give the kinds: the data-source version's (an alarm on a
+        // data source's value, the value kinds of its expressions), and the observation-type interfaces' names
+        // (aliases where the kind is the same).
+        DataSourceType = 8,
+        Analog = 9,
+        Integer = 10,
+        DWordBits = 11,
+        Expression = 12,
+        Properties = 13,
+        IOccurPeriodicallyObservationType = 14,
+        IPortObservationType = 15,
+        IVariableObservationType = 16,
+        IExpressionObservationType = Digital,
+        IOccurOnExpressionObservationType = Event,
+        IChangeObservationType = Change,
+        IAlarmAPIObservationType = AlarmAPI,
+        INamedAlarmAPIObservationType = AlarmAPI,
     }
     #endregion
 

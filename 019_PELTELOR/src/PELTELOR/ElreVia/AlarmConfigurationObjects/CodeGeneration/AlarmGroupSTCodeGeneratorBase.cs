@@ -1186,8 +1186,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
             {
                 // A name-based UUIDv5 over the plugin GUID, object GUID and method name gives the
                 // same id on every generation without storing it.
-                var sha1Guid = PELTELOR.ElreVia.Utilities.GuidHelper.CreateNameBasedGuid(AlarmConfigurationSTCodeGenerator.PLUGIN_GUID,
-                    _alarmGroupObject.MetaObject.ObjectGuid, METHOD_GET_TEXTLIST_NAME2, PELTELOR.ElreVia.Utilities.GuidHelper.UUIDVersion.UUIDv5);
+                var sha1Guid = PELTELOR.ElreVia.Core.LanguageModel.GuidHelper.CreateNameBasedGuid(AlarmConfigurationSTCodeGenerator.PLUGIN_GUID,
+                    _alarmGroupObject.MetaObject.ObjectGuid, METHOD_GET_TEXTLIST_NAME2, PELTELOR.ElreVia.Core.LanguageModel.GuidHelper.UUIDVersion.NameBasedSHA1);
 
                 return sha1Guid.ToString();
             }

@@ -27,8 +27,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
         {
             // Name-based SHA-1 GUIDs come from the plugin GUID, the object GUID and a fixed name,
             // so the method IDs stay the same across generations for the same object.
-            _methodFillAlarmsGuid = GuidHelper.CreateNameBasedGuid(AlarmConfigurationSTCodeGenerator.PLUGIN_GUID, _alarmGroupObject.MetaObject.ObjectGuid, METHOD_FILL_ALARMS, GuidHelper.UUIDVersion.Sha1Hash).ToString();
-            _methodGetTemplateChecksumGuid = GuidHelper.CreateNameBasedGuid(AlarmConfigurationSTCodeGenerator.PLUGIN_GUID, _alarmGroupObject.MetaObject.ObjectGuid, "GetAlarmGroupTemplateChecksum", GuidHelper.UUIDVersion.Sha1Hash).ToString();
+            _methodFillAlarmsGuid = GuidHelper.CreateNameBasedGuid(AlarmConfigurationSTCodeGenerator.PLUGIN_GUID, _alarmGroupObject.MetaObject.ObjectGuid, METHOD_FILL_ALARMS, GuidHelper.UUIDVersion.NameBasedSHA1).ToString();
+            _methodGetTemplateChecksumGuid = GuidHelper.CreateNameBasedGuid(AlarmConfigurationSTCodeGenerator.PLUGIN_GUID, _alarmGroupObject.MetaObject.ObjectGuid, "GetAlarmGroupTemplateChecksum", GuidHelper.UUIDVersion.NameBasedSHA1).ToString();
             // The enum generator is built first from a simple context because the full context
             // used by the other generators needs it.
             AlarmGroupHelperFBsContextSimple simpleContext = new AlarmGroupHelperFBsContextSimple(alarmGroupObject, _onlineChangeLicensing);
@@ -131,7 +131,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
                     return _alarmGroupObject.MetaObject.ObjectGuid.ToString();
 
                 //Create unique guid instance guid for AlarmGroupTemplate
-                return GuidHelper.CreateNameBasedGuid(AlarmConfigurationSTCodeGenerator.PLUGIN_GUID, _alarmGroupObject.MetaObject.ObjectGuid, "AlarmGroupFB", GuidHelper.UUIDVersion.Sha1Hash).ToString();
+                return GuidHelper.CreateNameBasedGuid(AlarmConfigurationSTCodeGenerator.PLUGIN_GUID, _alarmGroupObject.MetaObject.ObjectGuid, "AlarmGroupFB", GuidHelper.UUIDVersion.NameBasedSHA1).ToString();
             }
         }
 

@@ -30,6 +30,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration {
         internal OnlineChangeLicensing(IAlarmGroupObject ago) : this((IObject)ago) { } // ctor chaining
 
         internal OnlineChangeLicensing(IAlarmClassObject aco) : this((IObject)aco) { } // ctor chaining
+        internal OnlineChangeLicensing(IAlarmConfigurationObject aco) : this((IObject)aco) { } // ctor chaining
 
 
         private static bool IsOCSupported(IObject obj) {

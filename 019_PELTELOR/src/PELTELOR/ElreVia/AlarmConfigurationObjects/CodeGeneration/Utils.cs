@@ -11,7 +11,7 @@ using PELTELOR.ElreVia.Compression.Checksums;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 {
-    static class Utils
+    static partial class Utils
     {
         /// <summary>
         /// Created lazily on first access and then shared by all callers; there is no locking, so

@@ -1,0 +1,92 @@
+// Stand-in for the IDE platform's host members that the alarm configuration objects (019) name and the other host
+// pieces do not give yet (the host that loads the plug-in parts is not rebuilt): an archive writer's canonical form
+// and its save by profile on the older writer contract, a registered target setting's runtime version, the instance
+// paths of a compiled application query, and the pre-compile utilities' library path lookup. Called members only;
+// extension members and new interfaces, so the interfaces the test hosts implement stay as they are.
+using System;
+using System.Collections.Generic;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+   public static class ArchiveWriterMembers_al2
+   {
+      extension(IArchiveWriter3 writer)
+      {
+         /// <summary>The writer's canonical form (the same content gives the same bytes), where the writer has one.</summary>
+         public bool WriteCanonicalRepresentation
+         {
+            get { return writer is IArchiveWriter4 writer4 && writer4.WriteCanonicalRepresentation; }
+            set
+            {
+               if (writer is IArchiveWriter4 writer4 && writer4.SupportsCanonicalRepresentation)
+               {
+                  writer4.WriteCanonicalRepresentation = value;
+               }
+            }
+         }
+
+         /// <summary>Saves the object as the given profile's version would; the stand-in's writers write one version,
+         /// so the object is saved as it is.</summary>
+         public void Save(IArchivable2 obj, Profile profile, IArchiveReporter reporter)
+         {
+            writer.Save(obj);
+         }
+      }
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.TargetSettings
+{
+   public static class RegisteredTargetSettingMembers_al2
+   {
+      extension(IRegisteredTargetSetting setting)
+      {
+         /// <summary>The runtime version from which the setting's default stands; the stand-in registers its
+         /// settings without one (null: no lower bound).</summary>
+         public Version RuntimeVersion => null;
+      }
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   public static class CompiledApplicationQueryMembers_al2
+   {
+      extension(ILMCompiledApplicationQuery query)
+      {
+         /// <summary>The instance paths of the signature in the compiled application, as the compile context gives them.</summary>
+         public string[] InstancePaths(ISignature signature, out IVariable[] variables, out ISignature[] signatures, bool bIncludeGlobalVariableLists, bool bIncludeReferences, bool bIncludeOwnInstances)
+         {
+            if (query is ICompileContext8 context)
+            {
+               return context.InstancePaths(signature, out variables, out signatures, bIncludeGlobalVariableLists, bIncludeReferences, bIncludeOwnInstances);
+            }
+            variables = new IVariable[0];
+            signatures = new ISignature[0];
+            return new string[0];
+         }
+      }
+   }
+}
+
+namespace PELTELOR.ElreVia.LanguageModelUtilities
+{
+   /// <summary>What the pre-compile utilities know of the libraries while they walk a project's library tree.</summary>
+   public interface IGetLibInformation
+   {
+   }
+
+   /// <summary>Pre-compile utilities that find the path of library items from a project down to an application.</summary>
+   [ReleasedInterface]
+   public interface IPreCompileUtilities4 : IPreCompileUtilities
+   {
+      IGetLibInformation CreateLibInfo();
+
+      /// <summary>Fills the stack with the library items from the project down to the library that holds the
+      /// application; false where no such path is found.</summary>
+      bool GetItemPathFromProjectRec<TItem>(Stack<TItem> itemPathStack, IProject project, Guid applicationGuid, IProject currentProject, IGetLibInformation libInfo);
+   }
+}
