@@ -114,7 +114,9 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		/// <summary>
 		/// The color to be used as transparent
 		/// </summary>
-		[Core.Components.ReleasedEnumMember]		TransparentColor= 6
+		[Core.Components.ReleasedEnumMember]		TransparentColor= 6,
+		// The editors' (018) name for no column.
+		None = Undefined
 	}
 	
 	//**********************************************************************************************
@@ -214,7 +216,16 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		// The group code generator's names (another version): the column of an event's external acknowledge mode,
 		// and the off delay time.
 		ExternalAckMode,
-		OffTime = OffDelayTime
+		OffTime = OffDelayTime,
+		// The alarm table columns of the editors' version (018): the ID, the delay (the minimum pending time), the
+		// observed variable's name, the confirmation and setpoint columns (a range from ConfirmationVariable1 to
+		// SetpointSup2) and the columns no property stands for.
+		PropertyId = Id,
+		Delay = MinPendingTime,
+		UserDefined = Undefined,
+		VariableName = 25,
+		ConfirmationVariable1 = 26,
+		SetpointSup2 = 27
 	}
 	
 	//**********************************************************************************************
@@ -315,7 +326,12 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		/// <summary>
 		/// Equals to TRUE (mandatory parameter) or FALSE (optional parameter)
 		/// </summary>
-		[Core.Components.ReleasedEnumMember()]		Mandatory		= 4
+		[Core.Components.ReleasedEnumMember()]		Mandatory		= 4,
+		// The editors' (018) names of the columns: the component's name, type and value, and whether it is mandatory.
+		StructureComponentName = LValue,
+		StructureComponentValue = RValue,
+		StructureComponentType = Type,
+		StructureComponentMandatory = Mandatory
 	}
 
 	/// <summary>
