@@ -1,7 +1,8 @@
 // Stand-in for the IDE platform's host members that the alarm configuration objects (019) name and the other host
 // pieces do not give yet (the host that loads the plug-in parts is not rebuilt): an archive writer's canonical form
 // and its save by profile on the older writer contract, a registered target setting's runtime version, the instance
-// paths of a compiled application query, and the pre-compile utilities' library path lookup. Called members only;
+// paths of a compiled application query, the pre-compile utilities' library path lookup, and the global image pool
+// searcher the alarm editors (018) name. Called members only;
 // extension members and new interfaces, so the interfaces the test hosts implement stay as they are.
 using System;
 using System.Collections.Generic;
@@ -88,5 +89,20 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
       /// <summary>Fills the stack with the library items from the project down to the library that holds the
       /// application; false where no such path is found.</summary>
       bool GetItemPathFromProjectRec<TItem>(Stack<TItem> itemPathStack, IProject project, Guid applicationGuid, IProject currentProject, IGetLibInformation libInfo);
+   }
+}
+
+namespace PELTELOR.ElreVia.ImagePool
+{
+   /// <summary>Finds the global image pool that an image id can be added to, as the alarm class editor (018) asks for
+   /// it when an image id is found in no pool.</summary>
+   [ReleasedInterface]
+   public interface IGlobalImagePoolSearcher
+   {
+      /// <summary>Sets where the search starts: the project and the object (an application or not) that asks.</summary>
+      void Initialize(int nProjectHandle, Guid gdSearchingObject, bool bSearchingObjIsApplication);
+
+      /// <summary>The global image pool for the id, whether it is precompiled, and its place in the hierarchy; null where none.</summary>
+      PELTELOR.ElreVia.Core.Objects.IMetaObjectStub SearchForImagePool(string stImageId, out bool bPrecompiled, out string stHierarchy);
    }
 }

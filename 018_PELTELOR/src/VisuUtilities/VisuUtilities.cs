@@ -1,10 +1,10 @@
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.ApplicationObject;
 using System;
-using _3S.ElreVia.ImagePool;
-using _3S.ElreVia.VisualElem;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.ImagePool;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.TaskConfig;
 
 namespace VisuUtilities
 {

@@ -1,12 +1,12 @@
 using System;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 
-using _3S.ElreVia.AlarmConfigurationEditors.Common;
+using PELTELOR.ElreVia.AlarmConfigurationEditors.Common;
 
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 {
 	#region class AlarmClipboardData
 	/// <summary>
@@ -17,14 +17,14 @@ namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup
 	/// </summary>
 	[TypeGuid("{8C418887-ED8C-4849-ACAC-2B5589A45B7D}")]
 	[StorageVersion("3.4.3.0")]
-	public class AlarmClipboardData : GenericObject2, _3S.ElreVia.AlarmConfigurationEditors.Common.IClipboardData
+	public class AlarmClipboardData : GenericObject2, PELTELOR.ElreVia.AlarmConfigurationEditors.Common.IClipboardData
 	{
 		/// <summary>
 		/// The value Format returns, so clipboard readers tell alarm data apart by this string.
 		/// </summary>
 		public const string KEYWORD = "Alarms";
 
-		private _3S.ElreVia.AlarmConfigurationObjects.IAlarm[] _alarms;
+		private PELTELOR.ElreVia.AlarmConfigurationObjects.IAlarm[] _alarms;
 
 		/// <summary>
 		/// Storage sees the alarms as object[] via this property; CopyReference means duplicating
@@ -41,7 +41,7 @@ namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup
 			}
 			set {
 				// Copying into the typed array throws if any stored element is not an IAlarm.
-				_alarms = new _3S.ElreVia.AlarmConfigurationObjects.IAlarm[value.Length];
+				_alarms = new PELTELOR.ElreVia.AlarmConfigurationObjects.IAlarm[value.Length];
 				Array.Copy(value, _alarms, value.Length);
 			}
 		}
@@ -51,7 +51,7 @@ namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup
 		/// text list still loads and leaves this null.
 		/// </summary>
 		[DefaultSerialization("TextList"), DefaultDuplication(DuplicationMethod.CopyReference), StorageIgnorable, StorageVersion("3.5.13.0")]
-		private _3S.ElreVia.TextList.ITextListObject _textList;
+		private PELTELOR.ElreVia.TextList.ITextListObject _textList;
 
 		/// <summary>
 		/// Needed by the storage layer, which fills the fields afterwards.
@@ -60,18 +60,18 @@ namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup
 		{}
 
 		internal AlarmClipboardData
-			(_3S.ElreVia.AlarmConfigurationObjects.IAlarm[] alarms, _3S.ElreVia.TextList.ITextListObject textList)
+			(PELTELOR.ElreVia.AlarmConfigurationObjects.IAlarm[] alarms, PELTELOR.ElreVia.TextList.ITextListObject textList)
 		{
 			// The array is kept by reference; later changes by the caller show through Alarms.
 			_alarms = alarms;
 			_textList = textList;
 		}
 
-		internal _3S.ElreVia.AlarmConfigurationObjects.IAlarm[] Alarms {
+		internal PELTELOR.ElreVia.AlarmConfigurationObjects.IAlarm[] Alarms {
 			get { return _alarms; }
 		}
 
-		internal _3S.ElreVia.TextList.ITextListObject TextList {
+		internal PELTELOR.ElreVia.TextList.ITextListObject TextList {
 			get { return _textList; }
 		}
 

@@ -1,11 +1,11 @@
 using System;
 using System.Drawing;
 
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.AlarmConfigurationEditors.Common;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.AlarmConfigurationEditors.Common;
 
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 {
 	#region class AlarmGroupObjectViewFactory
 	/// <summary>
@@ -35,27 +35,27 @@ namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup
 		{
 			// Template objects are alarm group objects too, so they are excluded here; the
 			// template factory alone accepts them and opens them with the template view.
-			return typeof(_3S.ElreVia.AlarmConfigurationObjects.IAlarmGroupObject).IsAssignableFrom(objectType) &&
-				!typeof(_3S.ElreVia.AlarmConfigurationObjects.IAlarmGroupTemplateObject).IsAssignableFrom(objectType);
+			return typeof(PELTELOR.ElreVia.AlarmConfigurationObjects.IAlarmGroupObject).IsAssignableFrom(objectType) &&
+				!typeof(PELTELOR.ElreVia.AlarmConfigurationObjects.IAlarmGroupTemplateObject).IsAssignableFrom(objectType);
 		}
 
 		/// <summary>
-		/// <see cref="_3S.ElreVia.Core.Views.IEditorViewFactory.LargeIcon">IEditorViewFactory.LargeIcon</see>
+		/// <see cref="PELTELOR.ElreVia.Core.Views.IEditorViewFactory.LargeIcon">IEditorViewFactory.LargeIcon</see>
 		/// </summary>
 		public Icon LargeIcon { get { return SmallIcon; } }
 
 		/// <summary>
-		/// <see cref="_3S.ElreVia.Core.Views.IEditorViewFactory.Description">IEditorViewFactory.Description</see>
+		/// <see cref="PELTELOR.ElreVia.Core.Views.IEditorViewFactory.Description">IEditorViewFactory.Description</see>
 		/// </summary>
 		public string Description { get { return Strings.AlarmGroupObjectEditor_Description; } }
 		
 		/// <summary>
-		/// <see cref="_3S.ElreVia.Core.Views.IEditorViewFactory.Name">IEditorViewFactory.Name</see>
+		/// <see cref="PELTELOR.ElreVia.Core.Views.IEditorViewFactory.Name">IEditorViewFactory.Name</see>
 		/// </summary>
 		public string Name { get { return Strings.AlarmGroupObject_Name; } }
 		
 		/// <summary>
-		/// <see cref="_3S.ElreVia.Core.Views.IEditorViewFactory.SmallIcon">IEditorViewFactory.SmallIcon</see>
+		/// <see cref="PELTELOR.ElreVia.Core.Views.IEditorViewFactory.SmallIcon">IEditorViewFactory.SmallIcon</see>
 		/// </summary>
 		public Icon SmallIcon { get { return Utils.GetIcon("AlarmGroupSmall"); } }
 		#endregion

@@ -1,11 +1,11 @@
 using System;
 using System.Drawing;
 
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.AlarmConfigurationEditors.Common;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.AlarmConfigurationEditors.Common;
 
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 {
 	#region class AlarmGroupTemplateObjectEditorView
 	/// <summary>
@@ -49,26 +49,26 @@ namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup
 		{
 			// Any template type is accepted; the alarm group factory turns these away, so each
 			// type reaches one factory only.
-			return typeof (_3S.ElreVia.AlarmConfigurationObjects.IAlarmGroupTemplateObject).IsAssignableFrom(objectType);
+			return typeof (PELTELOR.ElreVia.AlarmConfigurationObjects.IAlarmGroupTemplateObject).IsAssignableFrom(objectType);
 		}
 
 		/// <summary>
-		/// <see cref="_3S.ElreVia.Core.Views.IEditorViewFactory.LargeIcon">IEditorViewFactory.LargeIcon</see>
+		/// <see cref="PELTELOR.ElreVia.Core.Views.IEditorViewFactory.LargeIcon">IEditorViewFactory.LargeIcon</see>
 		/// </summary>
 		public Icon LargeIcon { get { return SmallIcon; } }
 
 		/// <summary>
-		/// <see cref="_3S.ElreVia.Core.Views.IEditorViewFactory.Description">IEditorViewFactory.Description</see>
+		/// <see cref="PELTELOR.ElreVia.Core.Views.IEditorViewFactory.Description">IEditorViewFactory.Description</see>
 		/// </summary>
 		public string Description { get { return Strings.AlarmGroupTemplateObjectEditor_Description; } }
 		
 		/// <summary>
-		/// <see cref="_3S.ElreVia.Core.Views.IEditorViewFactory.Name">IEditorViewFactory.Name</see>
+		/// <see cref="PELTELOR.ElreVia.Core.Views.IEditorViewFactory.Name">IEditorViewFactory.Name</see>
 		/// </summary>
 		public string Name { get { return Strings.AlarmGroupTemplateObject_Name; } }
 		
 		/// <summary>
-		/// <see cref="_3S.ElreVia.Core.Views.IEditorViewFactory.SmallIcon">IEditorViewFactory.SmallIcon</see>
+		/// <see cref="PELTELOR.ElreVia.Core.Views.IEditorViewFactory.SmallIcon">IEditorViewFactory.SmallIcon</see>
 		/// </summary>
 		public Icon SmallIcon { get { return Utils.GetIcon("AlarmGroupTemplateSmall"); } }
 		#endregion

@@ -1,11 +1,11 @@
 using System;
 
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.AlarmConfigurationEditors.Common.Renderer;
-using _3S.ElreVia.AlarmConfigurationEditors.Common;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.AlarmConfigurationEditors.Common.Renderer;
+using PELTELOR.ElreVia.AlarmConfigurationEditors.Common;
 
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 {
 	/// <summary>
 	/// Builds the category lists for the expression fields; the input assistant lists show

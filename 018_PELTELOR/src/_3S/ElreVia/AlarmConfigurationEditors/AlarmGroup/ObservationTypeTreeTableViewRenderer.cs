@@ -1,12 +1,12 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.AlarmConfigurationObjects;
-using _3S.ElreVia.AlarmConfigurationEditors.Common.Renderer;
-using _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.AlarmConfigurationObjects;
+using PELTELOR.ElreVia.AlarmConfigurationEditors.Common.Renderer;
+using PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels;
 
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 {
 	/// <summary>
 	/// This tree table view renderer for the observation types manages the

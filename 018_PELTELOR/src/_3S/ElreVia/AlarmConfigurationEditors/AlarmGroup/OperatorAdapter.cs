@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 
-using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 {
 	/// <summary>
 	/// Wraps an Operator so lists and combo boxes show its comparison symbol and compare adapters

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmManager
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager
 {
     partial class AlarmManagerObjectEditorView
     {

@@ -4,14 +4,14 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Resources;
 using System.Windows.Forms;
-using _3S.ElreVia.AlarmConfigurationEditors.AlarmManager.AlarmManagerEditorView;
-using _3S.ElreVia.AlarmConfigurationEditors.Common;
-using _3S.ElreVia.AlarmConfigurationObjects;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager.AlarmManagerEditorView;
+using PELTELOR.ElreVia.AlarmConfigurationEditors.Common;
+using PELTELOR.ElreVia.AlarmConfigurationObjects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
 
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmManager
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager
 {
     // Edit settings of the alarm manager
     // and the alarm instances.
@@ -269,7 +269,7 @@ namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmManager
             }
         }
 
-        public _3S.ElreVia.Core.Objects.IMetaObject GetObjectToRead()
+        public PELTELOR.ElreVia.Core.Objects.IMetaObject GetObjectToRead()
         {
             if (_metaObject == null)
             {
@@ -278,7 +278,7 @@ namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmManager
             return _metaObject;
         }
 
-        public _3S.ElreVia.Core.Objects.IMetaObject GetObjectToModify()
+        public PELTELOR.ElreVia.Core.Objects.IMetaObject GetObjectToModify()
         {
             try
             {

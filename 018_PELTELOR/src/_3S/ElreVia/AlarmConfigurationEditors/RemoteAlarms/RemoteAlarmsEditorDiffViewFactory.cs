@@ -2,19 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Utilities;
 using _3S.ElreVia.ProjectCompare;
-using _3S.ElreVia.AlarmConfigurationEditors.Common;
+using PELTELOR.ElreVia.AlarmConfigurationEditors.Common;
 using System.Resources;
 
-using _3S.ElreVia.AlarmConfigurationObjects.RemoteAlarms;
-using _3S.ElreVia.AlarmConfigurationEditors.RemoteAlarms;
-using _3S.ElreVia.AlarmConfigurationObjects.RemoteAlarms.Impl;
+using PELTELOR.ElreVia.AlarmConfigurationObjects.RemoteAlarms;
+using PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms;
+using PELTELOR.ElreVia.AlarmConfigurationObjects.RemoteAlarms.Impl;
 
-namespace _3S.ElreVia.AlarmConfigurationEditors.RemoteAlarms
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
 {
 	#region RemoteAlarmsEditorDiffViewFactory
 

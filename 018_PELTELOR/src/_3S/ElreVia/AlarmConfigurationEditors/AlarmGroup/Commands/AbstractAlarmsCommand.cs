@@ -1,10 +1,10 @@
 using System;
 using System.IO;
 
-using _3S.ElreVia.AlarmConfigurationEditors.Common.Commands;
-using _3S.ElreVia.Core.Options;
+using PELTELOR.ElreVia.AlarmConfigurationEditors.Common.Commands;
+using PELTELOR.ElreVia.Core.Options;
 
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
 {
 	/// <summary>
 	/// Base for alarm commands, providing path checks and a per-user remembered file path.

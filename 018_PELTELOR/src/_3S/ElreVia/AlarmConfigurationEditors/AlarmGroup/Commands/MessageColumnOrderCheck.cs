@@ -1,6 +1,6 @@
 using System;
  
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
 {
 	/// <summary>
 	/// Checks that the default language column of a message comes before all other language columns

@@ -1,6 +1,6 @@
 using System;
 
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
 {
 	/// <summary>
 	/// Identifies one message column by message number and language.

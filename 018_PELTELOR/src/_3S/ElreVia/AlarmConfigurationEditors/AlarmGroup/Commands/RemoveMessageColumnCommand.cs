@@ -1,12 +1,12 @@
 using System;
 using System.Drawing;
 
-using _3S.ElreVia.AlarmConfigurationEditors.Common;
-using _3S.ElreVia.AlarmConfigurationEditors.Common.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.AlarmConfigurationEditors.Common;
+using PELTELOR.ElreVia.AlarmConfigurationEditors.Common.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
 {
 	[TypeGuid("{55FF7EF1-F578-4A3B-AEBE-769818F63C3F}")]
 	[AssociatedOnlineHelpTopic("ELREVIA.chm::/_fenvavel_obj_alarm_group.htm")]

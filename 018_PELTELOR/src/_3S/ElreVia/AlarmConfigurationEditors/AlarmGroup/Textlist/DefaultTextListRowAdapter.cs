@@ -1,7 +1,7 @@
 using System.Diagnostics;
-using _3S.ElreVia.TextList;
+using PELTELOR.ElreVia.TextList;
 
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup.Textlist
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Textlist
 {
 	/// <summary>
 	/// Implements an adapter which shall be used when the nested TextList rows is just existing.

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup.Textlist
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Textlist
 {
 	/// <summary>
 	/// Implements an adapter which shall be used when the nested TextList rows was created.

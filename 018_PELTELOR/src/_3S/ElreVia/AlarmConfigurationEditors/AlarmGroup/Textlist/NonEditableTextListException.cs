@@ -1,6 +1,6 @@
 using System;
 
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup.Textlist
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Textlist
 {
 	/// <summary>
 	/// Exception thrown when the text list could not be editable.

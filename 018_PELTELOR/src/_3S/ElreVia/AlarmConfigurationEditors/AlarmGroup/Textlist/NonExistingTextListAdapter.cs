@@ -1,6 +1,6 @@
 using System;
 
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup.Textlist
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Textlist
 {
 	/// <summary>
 	/// Implements an adapter which shall be used when the nested TextList is not exisiting.
@@ -81,7 +81,7 @@ namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup.Textlist
 			return new NonExistingTextListRow (stID);
 		}
 		
-		public _3S.ElreVia.TextList.ITextListObject TextListObject
+		public PELTELOR.ElreVia.TextList.ITextListObject TextListObject
 		{
 			// No backing object; callers must allow for null.
 			get { return null;}

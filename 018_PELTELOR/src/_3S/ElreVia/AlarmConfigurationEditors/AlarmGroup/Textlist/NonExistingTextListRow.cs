@@ -1,6 +1,6 @@
 using System;
 
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup.Textlist
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Textlist
 {
 	/// <summary>
 	/// Implements an adapter which shall be used when the nested TextList rows is not existing.

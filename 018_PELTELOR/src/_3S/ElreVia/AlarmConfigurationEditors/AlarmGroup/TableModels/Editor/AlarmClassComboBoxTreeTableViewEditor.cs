@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia.AlarmConfigurationObjects;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.AlarmConfigurationObjects;
+using PELTELOR.ElreVia.Controls.Controls;
 
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels.Editor
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels.Editor
 {
 	/// <summary>
 	/// Combo editor for alarm classes, showing names qualified by namespace where one is known.

@@ -1,11 +1,11 @@
-using _3S.ElreVia.AlarmConfigurationObjects;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.AlarmConfigurationObjects;
+using PELTELOR.ElreVia.Controls.Controls;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels.Editor
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels.Editor
 {
 	/// <summary>
 	/// Editor for choosing a higher-priority alarm; it leaves out candidates that would form a

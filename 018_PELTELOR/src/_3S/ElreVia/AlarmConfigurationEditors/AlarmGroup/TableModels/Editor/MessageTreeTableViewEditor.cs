@@ -1,9 +1,9 @@
-using _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup.Textlist;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Textlist;
+using PELTELOR.ElreVia.Controls.Controls;
 using System;
 using System.Windows.Forms;
 
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels.Editor
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels.Editor
 {
 	/// <summary>
 	/// Multi-line editor for message cells backed by a text list row; the edit yields a new or

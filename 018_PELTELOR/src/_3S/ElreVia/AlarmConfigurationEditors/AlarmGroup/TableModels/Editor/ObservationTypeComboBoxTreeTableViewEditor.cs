@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia.AlarmConfigurationObjects;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.AlarmConfigurationObjects;
+using PELTELOR.ElreVia.Controls.Controls;
 using System.Drawing;
 
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels.Editor
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels.Editor
 {
 	/// <summary>
 	/// Editor for a combobox with observation types. It will show all supported observationtypes of 

@@ -1,11 +1,11 @@
-using _3S.ElreVia.AlarmConfigurationEditors.Common.Renderer;
-using _3S.ElreVia.AlarmConfigurationObjects;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.AlarmConfigurationEditors.Common.Renderer;
+using PELTELOR.ElreVia.AlarmConfigurationObjects;
+using PELTELOR.ElreVia.Controls.Controls;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace _3S.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels.Editor
+namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels.Editor
 {
 	/// <summary>
 	/// Combo box that draws alarms as columns: icon, ID and observation-type details, separated by
