@@ -68,5 +68,26 @@ namespace AlarmConfiguration.Tests
          Assert.Equal("PLC_PRG.bLamp", readLamp.LValue);
          Assert.Equal("TRUE", readLamp.RValue);
       }
+         /// <summary>
+      /// The alarm table of a group numbers its columns after the message columns it shows: with two message columns
+      /// the delay, the variable and the latch variables move right by one, and a column tells which message or latch
+      /// variable it shows (the cells of an alarm's messages and generated code are numbered by this table).
+      /// </summary>
+      [Fact]
+      public void AlarmTableColumnsFollowTheMessageColumns()
+      {
+         var columns = (IAlarmColumnLookup2)ComponentManager.Singleton.CreateInstanceOf(typeof(IAlarmColumnLookup2));
+         columns.Initialize(2, 2);
+
+         Assert.Equal(7, columns.GetColumnIndex(AlarmProperty.MinPendingTime));
+         Assert.Equal(9, columns.GetColumnIndex(AlarmProperty.LatchVariable1));
+         Assert.Equal(AlarmProperty.LatchVariable2, columns.GetProperty(10));
+         Assert.Equal(AlarmProperty.Message, columns.GetProperty(5));
+         Assert.True(columns.IsMessageColumn(6, out int iMessage));
+         Assert.Equal(2, iMessage);
+         Assert.True(columns.IsLatchVariable(10, out int iLatch));
+         Assert.Equal(2, iLatch);
+         Assert.False(columns.IsLatchVariable(7, out iLatch));
+      }
    }
 }

@@ -14,7 +14,6 @@ using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass.DetailViews;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass.TableModels;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.Common;
-using PELTELOR.ElreVia.AlarmConfigurationEditors.Common.UndoRedo;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using VisuUtilities;
 using PELTELOR.ElreVia.Controls.Collections;

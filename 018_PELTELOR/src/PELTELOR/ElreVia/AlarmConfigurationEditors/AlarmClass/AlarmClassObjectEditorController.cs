@@ -12,7 +12,6 @@ using PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass.Actions;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass.Actions.NotifiableDetails;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass.Actions.Notifiable;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass.Actions.DisplayOptions;
-using PELTELOR.ElreVia.AlarmConfigurationEditors.Common.Controllers;
 using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass

@@ -12,7 +12,6 @@ using System.Resources;
 
 using PELTELOR.ElreVia.AlarmConfigurationObjects.RemoteAlarms;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms;
-using PELTELOR.ElreVia.AlarmConfigurationObjects.RemoteAlarms.Impl;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
 {

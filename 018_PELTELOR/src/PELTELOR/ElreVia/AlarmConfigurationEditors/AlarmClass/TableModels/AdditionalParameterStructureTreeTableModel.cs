@@ -2,7 +2,6 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass.TableModels {
 	using System.Windows.Forms;
 
 	using PELTELOR.ElreVia;
-	using PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass.Actions.Structure;
 	using PELTELOR.ElreVia.AlarmConfigurationObjects;
 	using PELTELOR.ElreVia.AlarmConfigurationEditors.Common;
 	using PELTELOR.ElreVia.Controls.Controls;

@@ -5,7 +5,6 @@ using PELTELOR.ElreVia.AlarmConfigurationEditors.Common;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.LanguageModel.TaskCompilation;
 using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.UndoManager;

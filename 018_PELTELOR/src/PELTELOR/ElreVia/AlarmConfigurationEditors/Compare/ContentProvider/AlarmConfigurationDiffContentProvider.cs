@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.Nodes;
-using PELTELOR.ElreVia.AlarmConfigurationEditors.Model;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider
 {

@@ -2,10 +2,8 @@ using System;
 using System.Diagnostics;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.Nodes;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.Common;
-using PELTELOR.ElreVia.AlarmConfigurationEditors.UserInterface;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.MetaObjects;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ProjectCompare;
 

@@ -3,7 +3,6 @@ using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.TreeBuilder;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.Nodes;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.MetaObjects;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.RuntimeStorage;
 

@@ -4,9 +4,7 @@ using PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.VisualElements;
 using PELTELOR.ElreVia.ProjectCompare;
-using PELTELOR.ElreVia.ProjectCompare.Terse;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.DiffViewer
 {

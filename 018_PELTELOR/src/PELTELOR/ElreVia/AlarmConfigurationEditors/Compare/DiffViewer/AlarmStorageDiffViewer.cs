@@ -2,9 +2,7 @@ using System;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.VisualElements;
 using PELTELOR.ElreVia.ProjectCompare;
-using PELTELOR.ElreVia.ProjectCompare.Terse;
 using System.Windows.Forms;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.DiffViewer

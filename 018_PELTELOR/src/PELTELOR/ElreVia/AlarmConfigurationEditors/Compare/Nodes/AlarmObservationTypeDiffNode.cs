@@ -4,7 +4,6 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.Nodes
     using System.Collections;
     using System.Collections.Generic;
     using PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.AssignmentDescription;
-    using PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.Implementations.ObservationType;
     using PELTELOR.ElreVia.AlarmConfigurationObjects;
     using PELTELOR.ElreVia.Core.Objects;
     using PELTELOR.ElreVia.ProjectCompare;

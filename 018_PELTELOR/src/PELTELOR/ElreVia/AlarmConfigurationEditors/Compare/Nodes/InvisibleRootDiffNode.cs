@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ProjectCompare;
-using PELTELOR.ElreVia.ProjectCompare.Terse;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.Nodes
 {

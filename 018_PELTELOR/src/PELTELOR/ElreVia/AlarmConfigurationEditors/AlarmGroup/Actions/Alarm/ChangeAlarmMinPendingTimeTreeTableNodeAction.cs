@@ -1,5 +1,4 @@
 using System;
-using PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Actions.Base;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.Core.Objects;
