@@ -16,7 +16,6 @@ using PELTELOR.ElreVia.VarDeclObject;
 using PELTELOR.ElreVia.PlcLogicObject;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Options;
-using PELTELOR.ElreVia.Core.SystemInstances;
 using PELTELOR.ElreVia.WorkspaceObject;
 using PELTELOR.ElreVia.ObjectCommands;
 using PELTELOR.ElreVia.PLCopenXML;

@@ -37,6 +37,8 @@ namespace PELTELOR.ElreVia.Controls.Controls
         Columns,
         IconAndLabel,
         ContentArea,
+        // The cell without the tree's own part (indent and plus/minus), the standard wizard's (625) name of the content area.
+        CellWithoutLabel = ContentArea,
         ContentsWithPadding,
         Content,
         Contents,
