@@ -21,6 +21,9 @@ namespace OEMcustomization.Tests
       {
          Assembly.Load("Lanrovel.PlcDesigner.EngineeringSystemProvider.PlugIn");
          Assembly.Load("PELTELOR.ElreVia.PLCopenXML");
+         // the designer's utilities and LES adapter, which the plug-in's services are injected with once
+         Assembly.Load("Lanrovel.PlcDesigner.Utilities.Plugin");
+         Assembly.Load("Lanrovel.PlcDesigner.LESAdapter.Plugin");
          return ComponentManager.Singleton.GetSystemInstance<IOEMCustomizationProvider>();
       }
 

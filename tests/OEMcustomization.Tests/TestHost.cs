@@ -1,6 +1,6 @@
 // Host doubles for the services the OEM customization's DependencyBag asks for and that neither the
 // stand-in nor a built part serves (the script engine, the object manager utilities, the native XML
-// import service of the object commands): these jobs use none of them.
+// import service of the object commands): only the standard wizard asks the utilities for the objects of a type.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,7 +33,11 @@ namespace OEMcustomization.Tests
       public IMetaObjectStub FindOwningObject(int nProjectHandle, Guid guidObjectChild, Type typeToFind) => throw new NotSupportedException();
       public List<IObject> GetAllObjects(int nProjectHandle, Type typeToFind) => throw new NotSupportedException();
       public List<IObject> GetAllObjects(int nProjectHandle, Type typeToFind, Guid guidObjectParent) => throw new NotSupportedException();
-      public List<IMetaObjectStub> GetAllMetaObjectStubs(int nProjectHandle, Type typeToFind) => throw new NotSupportedException();
+      public List<IMetaObjectStub> GetAllMetaObjectStubs(int nProjectHandle, Type typeToFind)
+      {
+         IObjectManager objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+         return objectMgr.GetAllObjects(nProjectHandle).Select(g => objectMgr.GetMetaObjectStub(nProjectHandle, g)).Where(s => typeToFind.IsAssignableFrom(s.ObjectType)).ToList();
+      }
       public List<IMetaObjectStub> GetAllMetaObjectStubs(int nProjectHandle, Type typeToFind, Guid guidObjectParent) => throw new NotSupportedException();
       public int GetChildObjectCount(IObject parentObject, Type childType) => throw new NotSupportedException();
       public IMetaObject FindObject(int nProjectHandle, Type typeToFind, string stObjectName) => throw new NotSupportedException();
