@@ -2,6 +2,7 @@
 // configuration and task objects of the platform (their parts' own objects ask for about two dozen host services each).
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Moq;
@@ -10,6 +11,7 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.PlcLogicObject;
 using PELTELOR.ElreVia.POUObject;
 using PELTELOR.ElreVia.TaskConfig;
@@ -146,5 +148,35 @@ namespace OEMcustomization.Tests
       public IObject Create() => new TestTaskObject();
       public IObject Create(params string[] stBatchArguments) => new TestTaskObject();
       public void ObjectCreated(int nProjectHandle, Guid guidObject) => Created++;
+   }
+
+   /// <summary>The library manager of an application (574's managed library manager is not loaded in these tests).</summary>
+   [TypeGuid("{2846AD45-4AB1-4511-8FB7-FA0376C588D6}")]
+   public class TestLibraryManager : TestObject, ILibManObject
+   {
+      private readonly List<ILibManItem> _items = new List<ILibManItem>();
+      public ILibManItem CreateUnmanagedLibManItem(string stPath) => throw new NotSupportedException();
+      public ILibManItem CreateManagedLibManItem(IManagedLibrary managedLibrary) => throw new NotSupportedException();
+      public ILibManItem CreateConvertedLibManItem(string stPath, Guid projectConverterFactoryGuid) => throw new NotSupportedException();
+      public int Count => _items.Count;
+      public ILibManItem this[int nIndex] => _items[nIndex];
+      public ILibManItem Find(long nItemId) => null;
+      public bool Contains(ILibManItem item) => _items.Contains(item);
+      public bool Contains(long nItemId) => false;
+      public int IndexOf(ILibManItem item) => _items.IndexOf(item);
+      public int IndexOf(long nItemId) => -1;
+      public int Add(ILibManItem item) { _items.Add(item); return _items.Count - 1; }
+      public void Insert(int nIndex, ILibManItem item) => _items.Insert(nIndex, item);
+      public void Remove(ILibManItem item) => _items.Remove(item);
+      public void Remove(long nItemId) { }
+      public void RemoveAt(int nIndex) => _items.RemoveAt(nIndex);
+      public void Clear() => _items.Clear();
+      public ILibManItem[] GetAllLibraries(bool bRecurse) => _items.ToArray();
+      public event LibManItemEventHandler ItemAdded { add { } remove { } }
+      public event LibManItemEventHandler ItemRemoved { add { } remove { } }
+      public event LibManItemEventHandler ItemChanged { add { } remove { } }
+      public event LibManItemEventHandler ItemContentChanged { add { } remove { } }
+      public string GetLanguageModel() => string.Empty;
+      public IEnumerator GetEnumerator() => _items.GetEnumerator();
    }
 }

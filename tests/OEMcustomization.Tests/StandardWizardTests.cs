@@ -36,6 +36,18 @@ namespace OEMcustomization.Tests
          Assert.IsType<DeviceAppProjectWizard>(ComponentManager.Singleton.CreateInstance<IProjectWizard>(new System.Guid("{3CDA9A6A-747A-49A2-BAF6-31BD1545E0E0}")));
       }
 
+      /// <summary>A new, empty project in the stand-in's object manager, the primary one (the stand-in cannot create project files).</summary>
+      private static Mock<IProject> OpenProject(IObjectManager objectMgr, out int nHandle)
+      {
+         int nProjectHandle = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", Path.GetTempPath());
+         nHandle = nProjectHandle;
+         var project = new Mock<IProject>();
+         project.SetupGet(p => p.Handle).Returns(nProjectHandle);
+         project.SetupProperty(p => p.ActiveApplication);
+         PlcDesigner5.Tests.TestProjectManager.Primary = project.Object;
+         return project;
+      }
+
       // The standard wizard, started behind the licence check (no Engineering licence is granted here), fills the
       // new project (the stand-in cannot create one, so the test opens it and hands it on where Execute would)
       // with the device chosen: the device's application is made the active one and gets the task configuration
@@ -47,11 +59,8 @@ namespace OEMcustomization.Tests
             Assembly.Load(stPlugIn);
          Assert.False(ComponentManager.Singleton.GetSystemInstance<IEngineeringSystemProvider>().LicenseSupplier.HasLicense(LicenseLevel.Engineering));
          IObjectManager objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-         int nHandle = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", Path.GetTempPath());
-         var project = new Mock<IProject>();
-         project.SetupGet(p => p.Handle).Returns(nHandle);
-         project.SetupProperty(p => p.ActiveApplication);
-         PlcDesigner5.Tests.TestProjectManager.Primary = project.Object;
+         Mock<IProject> project = OpenProject(objectMgr, out int nHandle);
+         int nTasksCreated = TestTaskObjectFactory.Created;
          var deviceId = Mock.Of<IDeviceIdentification>(i => i.Type == 4096 && i.Id == "1028 0300" && i.Version == "3.5.0.0");
          var st = Mock.Of<IImplementationObjectFactory>();
 
@@ -71,7 +80,29 @@ namespace OEMcustomization.Tests
          Assert.Equal("T#4ms", taskObject.Interval);
          Assert.Equal("PLC_PRG", taskObject.POUs[0].Name);
          Assert.Equal(new object[] { true, "6", "ms" }, new object[] { taskObject.Watchdog.Enabled, taskObject.Watchdog.Time, taskObject.Watchdog.TimeUnit });
-         Assert.Equal(1, TestTaskObjectFactory.Created);
+         Assert.Equal(nTasksCreated + 1, TestTaskObjectFactory.Created);
+      }
+
+      // The platform's device-application wizard puts the device in the project and gives the application below its
+      // PLC logic (made the active one) a library manager and a task configuration with a cyclic main task.
+      [Fact]
+      public void TheDeviceApplicationWizardGivesTheApplicationLibraryManagerAndMainTask()
+      {
+         Assembly.Load("_3S.ElreVia.TargetSettings");
+         IObjectManager objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+         Mock<IProject> project = OpenProject(objectMgr, out int nHandle);
+         var deviceId = Mock.Of<IDeviceIdentification>(i => i.Type == 4096 && i.Id == "1028 0301" && i.Version == "3.5.0.0");
+
+         Guid application = new DeviceAppProjectWizard().AddDeviceApplication(project.Object, deviceId);
+
+         Assert.Equal(application, project.Object.ActiveApplication);
+         IMetaObjectStub Stub(Guid guid) => objectMgr.GetMetaObjectStub(nHandle, guid);
+         IMetaObjectStub Child(Guid parent, Type type) => Stub(parent).SubObjectGuids.Select(Stub).Single(s => type.IsAssignableFrom(s.ObjectType));
+         Assert.True(typeof(IPlcLogicObject).IsAssignableFrom(Stub(Stub(application).ParentObjectGuid).ObjectType));
+         Assert.Equal("Library Manager", Child(application, typeof(PELTELOR.ElreVia.LibManObject.ILibManObject)).Name);
+         IMetaObjectStub task = Child(Child(application, typeof(ITaskConfigObject)).ObjectGuid, typeof(ITaskObject));
+         var taskObject = (ITaskObject)objectMgr.GetObjectToRead(nHandle, task.ObjectGuid).Object;
+         Assert.Equal(new object[] { "MainTask", KindOfTask.Cyclic, "T#20ms" }, new object[] { task.Name, taskObject.KindOf, taskObject.Interval });
       }
 
       // Scripts reach the wizard under the name "lanrovelProjectWizard" once the script engine loads the driver.
