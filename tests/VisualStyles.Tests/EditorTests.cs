@@ -6,6 +6,11 @@ namespace VisualStyles.Tests
 {
    public class EditorTests
    {
+      static EditorTests()
+      {
+         VisualStylesTests.UsePlugInsBesideTests();
+      }
+
       [Fact]
       public void TheEditorsMainFormStartsWithItsCommands()
       {

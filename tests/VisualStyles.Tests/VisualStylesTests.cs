@@ -12,6 +12,13 @@ namespace VisualStyles.Tests
       /// <summary>The plug-ins (668 and the parts it references) sit beside the tests.</summary>
       static VisualStylesTests()
       {
+         UsePlugInsBesideTests();
+      }
+
+      /// <summary>Set before the host first looks in its plug-ins folder (the editor's test may come first): the styles'
+      /// repository is found there, as its contract is in the visual object's assembly.</summary>
+      internal static void UsePlugInsBesideTests()
+      {
          ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(VisualStylesTests).Assembly.Location));
          ComponentManager.SetRelativePlugInsFolder(".");
       }

@@ -381,11 +381,3 @@ namespace PELTELOR.ElreVia.VisualStyles
         IEnumerable<IVisualizationStyleMetaInformation> GetAllStylesUnchecked(string stVendor, string stName, Version version);
     }
 }
-
-namespace PELTELOR.ElreVia.VisualStyles.Editor
-{
-    /// <summary>Where in the style model a validation message points to.</summary>
-    internal interface IValidationMsgPosition
-    {
-    }
-}
