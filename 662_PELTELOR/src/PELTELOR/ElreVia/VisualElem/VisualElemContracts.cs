@@ -411,10 +411,6 @@ namespace PELTELOR.ElreVia.VisualElem
     {
     }
 
-    public interface IOfflinePaintCommandStream
-    {
-    }
-
     public interface IOnlineVarRefCreateArgumentsFactory
     {
     }

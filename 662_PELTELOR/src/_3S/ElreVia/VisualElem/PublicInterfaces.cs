@@ -1385,7 +1385,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// </summary>
 		/// <value>The offline paint commands.</value>
 		[Obsolete("This property is obsolete and should no longer be used. Editors that want to display visualization elements have to derive those paintcommands on the fly and not use stored information.")]
-		IOfflinePaintCommandStream OfflinePaintCommands { get; set; }
+		PELTELOR.ElreVia.VisualPaintCommands.IOfflinePaintCommandStream OfflinePaintCommands { get; set; }
 		/// <summary>
 		/// Gets or sets the identification.
 		/// </summary>
