@@ -5,7 +5,7 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.VisualObject;
-using _3S.ElreVia.VisualStyles;
+using PELTELOR.ElreVia.VisualStyles;
 
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ApplicationObject;

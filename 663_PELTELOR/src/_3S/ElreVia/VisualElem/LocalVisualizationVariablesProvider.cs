@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.InputAssistant;
 using _3S.ElreVia.VisualEditor;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.Core.Components;
-using _3S.ElreVia.VisualStyles;
+using PELTELOR.ElreVia.VisualStyles;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.PropertyView;
-using _3S.ElreVia.VisualStyles;
+using PELTELOR.ElreVia.VisualStyles;
 
 namespace PELTELOR.ElreVia.VisualElem {
 

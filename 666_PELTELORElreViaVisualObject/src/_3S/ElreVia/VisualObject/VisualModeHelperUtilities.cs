@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.VisualObject
   using PELTELOR.ElreVia.Core.LanguageModel;
   using PELTELOR.ElreVia.Core.Objects;
   using PELTELOR.ElreVia.LibManObject;
-  using _3S.ElreVia.VisualElemRepository.Profiles;
+  using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 
 
   /// <summary>

@@ -4,7 +4,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
   using PELTELOR.ElreVia.Core.Messages;
   using PELTELOR.ElreVia.Core.ObjectStorage;
   using PELTELOR.ElreVia.VisualElem;
-  using _3S.ElreVia.VisualElemRepository;
+  using PELTELOR.ElreVia.VisualElemRepository;
   using System;
   using System.Collections.Generic;
   using System.Diagnostics;

@@ -10,7 +10,7 @@ using PELTELOR.ElreVia.VisualElem.Trace;
 using PELTELOR.ElreVia.VisualElem.Trace.Appearance.Axis;
 using PELTELOR.ElreVia.VisualElem.Trace.Common;
 using PELTELOR.ElreVia.VisualElem.Trend.Appearance.Variable_settings;
-using _3S.ElreVia.VisualStyles;
+using PELTELOR.ElreVia.VisualStyles;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Appearance
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-using _3S.ElreVia.VisualStyles;
+using PELTELOR.ElreVia.VisualStyles;
 using System.Drawing;
 
 using _3S.ElreVia.TraceObject;

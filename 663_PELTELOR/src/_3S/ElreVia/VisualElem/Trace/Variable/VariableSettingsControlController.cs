@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.VisualElem.Trace.Common;
 using PELTELOR.ElreVia.VisualElem.Trace.TableModel;
 using PELTELOR.ElreVia.VisualElem.Trend;
 using PELTELOR.ElreVia.VisualElem.XYChart;
-using _3S.ElreVia.VisualStyles;
+using PELTELOR.ElreVia.VisualStyles;
 using System;
 using System.Collections.Generic;
 

@@ -15,7 +15,7 @@ using PELTELOR.ElreVia.VisualElem.ElementCreation;
 using PELTELOR.ElreVia.VisualElem.ElementCreation.ComplexInputs;
 using PELTELOR.ElreVia.VisualElem.ElementCreation.Inputs;
 using _3S.ElreVia.VisualEditor;
-using _3S.ElreVia.VisualPaintCommands;
+using PELTELOR.ElreVia.VisualPaintCommands;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 using System;
 using PELTELOR.ElreVia.PropertyView;
-using _3S.ElreVia.VisualPaintCommands;
+using PELTELOR.ElreVia.VisualPaintCommands;
 using System.Collections;
 
 namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
