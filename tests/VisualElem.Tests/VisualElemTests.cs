@@ -37,6 +37,34 @@ namespace VisualElem.Tests
          Assert.Equal(string.Empty, copy.UpperBorderLit);
       }
 
+      private static readonly Guid PacketTypeGuid = new Guid("{FC9792CD-1F09-4064-921E-9BB0CEFF497F}");
+      private static readonly Guid CurveTypeGuid = new Guid("{3781A81D-E140-48FA-B832-2227FEED0693}");
+
+      /// <summary>The host creates the XY chart's property packet of a test visualization's chart with a drawn background;
+      /// a curve inserted past the end is appended, one at a negative position is ignored; the packet's copy has its own
+      /// copies of the curves and axes, with their names.</summary>
+      [Fact]
+      public void TheHostCreatesTheChartPacketWhoseCopyHasItsOwnCurvesAndAxes()
+      {
+         var packet = Assert.IsAssignableFrom<IXYChartPropertiesPacket2>(ComponentManager.Singleton.CreateInstance(PacketTypeGuid));
+         Assert.Equal(EXYBackgroundType.DrawBackground, packet.BackgroundType);
+         var first = (IXYChartPropertiesCurve)ComponentManager.Singleton.CreateInstance(CurveTypeGuid);
+         first.CurveName = "Speed";
+         var second = first.CloneInterface();
+         second.CurveName = "Torque";
+         packet.InsertCurve(0, first);
+         packet.InsertCurve(7, second);
+         packet.InsertCurve(-1, first.CloneInterface());
+         packet.InsertAxis(0, new XYChartPropertiesAxis { AxisName = "Y" });
+
+         IXYChartPropertiesPacket copy = ((XYChartPropertiesPacket)packet).CloneInterface();
+
+         Assert.Equal(new[] { "Speed", "Torque" }, Array.ConvertAll(copy.Curves, c => c.CurveName));
+         Assert.NotSame(packet.Curves[0], copy.Curves[0]);
+         Assert.Equal("Y", copy.Axes[0].AxisName);
+         Assert.NotSame(packet.Axes[0], copy.Axes[0]);
+      }
+
       /// <summary>The time scheduler element of a test visualization: its members by path, as the element hands them
       /// to the listeners of its properties.</summary>
       private sealed class SchedulerElement : IVisualElemMemberProvider

@@ -686,6 +686,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IXYChartPropertiesArrayDesc
     {
+        IXYChartPropertiesArrayDesc CloneInterface();
         string LowerBorderLit { get; set; }
         string UpperBorderLit { get; set; }
         int LowerBorder { get; set; }
@@ -694,37 +695,173 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IXYChartPropertiesAxis
     {
+        IXYChartPropertiesAxis CloneInterface();
+        bool Autoscale { get; set; }
+        INamedStyleColor AxisColor { get; set; }
+        String AxisName { get; set; }
+        EXYAxisPosition AxisPosition { get; set; }
+        int BackgroundAlphaColor { get; set; }
+        IXYGradientViewEx BackgroundGradient { get; set; }
+        String BackgroundImageID { get; set; }
+        EXYBackgroundImageStyle BackgroundImageStyle { get; set; }
+        INamedStyleColor BackgroundImageTranspColor { get; set; }
+        INamedStyleColor BackgroundStyleColor { get; set; }
+        EXYAxisBackgroundType BackgroundType { get; set; }
+        bool BackgroundUseImageTranspColor { get; set; }
+        IXYChartPropertiesLevelLine GetLevelLineProperties(int num);
+        bool IsErrorPresent();
+        INamedStyleColor LabelColor { get; set; }
+        XYChart.IXYNamedFontDescription LabelFont { get; set; }
+        String LabelID { get; set; }
+        int LabelRotation { get; set; }
+        bool LabelUseColor { get; set; }
+        IXYChartPropertiesLevelLine[] LevelLines { get; set; }
+        double MaxValue { get; set; }
+        double MinValue { get; set; }
+        int Options { get; set; }
+        String VariableAxis { get; set; }
         int NodeIndex { get; set; }
     }
 
     public interface IXYChartPropertiesAxis2 : IXYChartPropertiesAxis
     {
+        String MaxValueVar { get; set; }
+        EXYVariableAttrib MaxValueVarAttrib { get; set; }
+        String MinValueVar { get; set; }
+        EXYVariableAttrib MinValueVarAttrib { get; set; }
     }
 
     public interface IXYChartPropertiesAxis3 : IXYChartPropertiesAxis2
     {
+        bool RotAligned { get; set; }
+        double RotAngle { get; set; }
+        String TLNumRep { get; set; }
     }
 
     public interface IXYChartPropertiesAxis4 : IXYChartPropertiesAxis3
     {
+        TypeClass AxisDataType { get; set; }
+        String FormatStr { get; set; }
+        bool TwoLineLabels { get; set; }
     }
 
     public interface IXYChartPropertiesCurve
     {
+        IXYChartPropertiesCurve CloneInterface();
+        int HeapSize { get; set; }
+        bool IsErrorPresent();
+        int Priority { get; set; }
+        int ArrayDimX { get; set; }
+        int ArrayDimY { get; set; }
+        string AxisToUse { get; set; }
+        INamedStyleColor ChartBarStyleColorAlt { get; set; }
+        INamedStyleColor ChartBarStyleColorBorder { get; set; }
+        INamedStyleColor ChartBarStyleColorMain { get; set; }
+        EXYChartBarType ChartBarType { get; set; }
+        EPenStyle ChartLineLineStyle { get; set; }
+        EXYCurveLineType ChartLineLineType { get; set; }
+        byte ChartLineLineWidth { get; set; }
+        EXYPointType ChartLinePointType { get; set; }
+        INamedStyleColor ChartLineStyleColor { get; set; }
+        EXYCurveChartType ChartType { get; set; }
+        bool ChartUseLineColor { get; set; }
+        string CurveName { get; set; }
+        string CurveVariable { get; set; }
+        string DataXVariable { get; set; }
+        string DataXVariableBaseType { get; set; }
+        string DataXVariableElement { get; set; }
+        string DataXVariablePath { get; set; }
+        string DataYVariable { get; set; }
+        string DataYVariableBaseType { get; set; }
+        string DataYVariableElement { get; set; }
+        string DataYVariablePath { get; set; }
+        int LowerBorderX1 { get; set; }
+        int LowerBorderX2 { get; set; }
+        int LowerBorderY1 { get; set; }
+        int LowerBorderY2 { get; set; }
+        INamedStyleColor ReferenceCurveColor { get; set; }
+        string ReferenceCurveToUse { get; set; }
+        int UpperBorderX1 { get; set; }
+        int UpperBorderX2 { get; set; }
+        int UpperBorderY1 { get; set; }
+        int UpperBorderY2 { get; set; }
+        string ValueVariable { get; set; }
         int NodeIndex { get; set; }
+    }
+
+    public interface IXYChartPropertiesCurve2 : IXYChartPropertiesCurve
+    {
+        IXYChartPropertiesArrayDesc[] ArrayDescDataXVariable { get; set; }
+        IXYChartPropertiesArrayDesc[] ArrayDescDataYVariable { get; set; }
+        int ChartAreaFillAlphaColor { get; set; }
+        IXYGradientViewEx ChartAreaFillGradient { get; set; }
+        INamedStyleColor ChartAreaFillStyleColor { get; set; }
+        EXYCurveFillingType ChartAreaFillingType { get; set; }
+        bool ChartAreaUseFillColor { get; set; }
+        string DataIxMaxValue { get; set; }
+        EXYVariableAttrib DataIxMaxValueAttrib { get; set; }
+        string DataIxMinValue { get; set; }
+        EXYVariableAttrib DataIxMinValueAttrib { get; set; }
     }
 
     public interface IXYChartPropertiesLevelLine
     {
+        IXYChartPropertiesLevelLine CloneInterface();
+        Boolean IsErrorPresent();
+        XYChart.IXYNamedFontDescription LabelFont { get; set; }
+        String LabelID { get; set; }
+        EXYLvLLabelPosition LabelPosition { get; set; }
+        Int32 LabelRotation { get; set; }
+        EPenStyle LineStyle { get; set; }
+        Boolean LineUseColor { get; set; }
+        Boolean LineUseValue { get; set; }
+        Double LineValue { get; set; }
+        Byte LineWidth { get; set; }
+        INamedStyleColor StyleColor { get; set; }
     }
 
     public interface IXYChartPropertiesPacket
     {
+        string AutoUpdEnaVariable { get; set; }
+        IXYChartPropertiesAxis[] Axes { get; set; }
+        int BackgroundAlphaColor { get; set; }
+        IXYGradientViewEx BackgroundGradient { get; set; }
+        string BackgroundImageID { get; set; }
+        EXYBackgroundImageStyle BackgroundImageStyle { get; set; }
+        INamedStyleColor BackgroundImageTranspColor { get; set; }
+        INamedStyleColor BackgroundStyleColor { get; set; }
+        INamedStyleColor BackgroundStyleSecondColor { get; set; }
+        EXYBackgroundType BackgroundType { get; set; }
+        bool BackgroundUseImageTranspColor { get; set; }
+        IXYChartPropertiesCurve[] Curves { get; set; }
+        EPenStyle GridLine { get; set; }
+        INamedStyleColor GridStyleColor { get; set; }
+        EGridTypes GridType { get; set; }
+        bool IsErrorPresent();
+        EPenStyle MainCursorLine { get; set; }
+        string MainCursorPosVariable { get; set; }
+        INamedStyleColor MainCursorStyleColor { get; set; }
+        ECursorTypes MainCursorType { get; set; }
+        bool NewPacket { get; set; }
+        EPenStyle SecondCursorLine { get; set; }
+        INamedStyleColor SecondCursorStyleColor { get; set; }
+        EXYUpdateType UpdateType { get; set; }
+        string VariableElement { get; set; }
+        string VariableUpdate { get; set; }
+        EPenStyle ZeroLineStyle { get; set; }
+        byte ZeroLineWidth { get; set; }
+        INamedStyleColor ZeroStyleColor { get; set; }
+        EZeroLineTypes ZeroType { get; set; }
         string PacketName { get; set; }
     }
 
     public interface IXYChartPropertiesPacket2 : IXYChartPropertiesPacket
     {
+        bool GridBack { get; set; }
+        void InsertAxis(int position, IXYChartPropertiesAxis axis);
+        void InsertCurve(int position, IXYChartPropertiesCurve curve);
+        void RemoveAxis(IXYChartPropertiesAxis axis);
+        void RemoveCurve(IXYChartPropertiesCurve curve);
     }
 
     public interface IXYChartPropertiesPacketContainer
@@ -733,6 +870,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IXYGradientViewEx
     {
+        IXYGradientViewEx CloneInterface();
         int Color1 { get; }
         object[] NamedColor1 { get; }
         int Color2 { get; }

@@ -123,7 +123,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart.Packet
 		[DefaultDuplication(DuplicationMethod.CopyReference)]
 		[DefaultSerialization("AxisPosition")]
 		[StorageVersion("3.5.12.0")]
-		private EXYAxisPosition _axisPosition = EXYAxisPosition.Left;
+		private EXYAxisPosition _axisPosition = EXYAxisPosition.Axis_Left;
 
 		[DefaultDuplication(DuplicationMethod.CopyReference)]
 		[DefaultSerialization("MaxValue")]
@@ -133,7 +133,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart.Packet
 		[DefaultDuplication(DuplicationMethod.CopyReference)]
 		[DefaultSerialization("BackgroundType")]
 		[StorageVersion("3.5.12.0")]
-		private EXYAxisBackgroundType _backgroundType = EXYAxisBackgroundType.Solid;
+		private EXYAxisBackgroundType _backgroundType = EXYAxisBackgroundType.DrawBackground;
 
 		[DefaultDuplication(DuplicationMethod.CopyReference)]
 		[DefaultSerialization("BackgroundAlphaColor")]
