@@ -130,7 +130,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Commands
 
             if (checkForBootProjectEnabled)
             {
-                if (APEnvironment.LanrovelEssential.LanrovelMonitoringService.IsBootProject(onlineDevice) ==
+                if ((BootProjectState)APEnvironment.LanrovelEssential.LanrovelMonitoringService.IsBootProject(onlineDevice) ==
                     BootProjectState.IsBootProject)
                 {
                     StartParameterSaving(onlineDevice);

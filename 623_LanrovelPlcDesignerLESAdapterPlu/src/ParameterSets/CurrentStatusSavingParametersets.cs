@@ -7,6 +7,8 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSets
     {
         None = 0,
         Busy = 1,
-        Error = 2
+        Error = 2,
+        // The device's code after the last parameter set was saved (the step's IsFinishedSuccesful reads it).
+        Finished = 3
     }
 }

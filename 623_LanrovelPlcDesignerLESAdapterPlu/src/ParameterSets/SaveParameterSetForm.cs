@@ -14,6 +14,26 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSets
     /// <summary> Description of SaveParameterSetForm.</summary>
     internal partial class SaveParameterSetForm : Form
     {
+        private IOnlineDevice onlineDevice;
+        private List<ISaveParameterSets> possibleCommands;
+        private System.Timers.Timer timer;
+        /// <summary>The step that runs; null while none has started.</summary>
+        private ISaveParameterSets belongingCommand;
+        /// <summary>The log the text box shows.</summary>
+        private string word;
+        private CurrentStatusSavingParametersets currentStatus;
+
+        public SaveParameterSetForm()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>Asks whether the running save is to be aborted: OK aborts, Cancel keeps it running.</summary>
+        private DialogResult DisplayAbortQuestionForm(Size size)
+        {
+            return MessageBox.Show(this, Resources.SaveParameterSetAbortQuestion, Resources.SaveParameterSetForm, MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
+        }
+
         public void Initialize(IOnlineDevice onlineDevice, List<ISaveParameterSets> possibleCommands)
         {
             this.Text = Resources.SaveParameterSetForm;
@@ -173,7 +193,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSets
                     IOnlineApplication app = (IOnlineApplication)onlineDevice;
                     // Done only after a successful save; afterwards the safety parameters are
                     // saved through SafeExecution.
-                    app.Reset(true);
+                    app.Reset(ResetOption.Warm);
                     SystemInstances.SafeExecution(delegate { SafetyParameterListContainer.Instance.SaveSafetyParameter(); });
                     this.Invoke((EventHandler)(delegate { btnClose.Text = Resources.Close; }));
                     if (belongingCommand != null)

@@ -1,4 +1,5 @@
 using System;
+using Lanrovel.PlcDesigner.LESAdapter.Plugin.Properties;
 
 namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSets
 {
@@ -23,5 +24,17 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSets
         public uint MaxProgress = (uint)100;
 
         public CurrentStatusSavingParametersets Status;
+
+        /// <summary>The progress the save dialog shows on each poll.</summary>
+        public string StatusDescription
+        {
+            get { return string.Format(Resources.StatusSavingParametersetsProgress, Progress, MaxProgress); }
+        }
+
+        /// <summary>The device's result when it is neither "not run yet" nor a success; empty otherwise.</summary>
+        public string ResumeMessage
+        {
+            get { return Result == -1 || Result == 0 ? string.Empty : string.Format(Resources.StatusSavingParametersetsResult, Result); }
+        }
     }
 }

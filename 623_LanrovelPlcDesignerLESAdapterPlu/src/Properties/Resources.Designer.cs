@@ -278,6 +278,78 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Properties {
             }
         }
         
+        internal static string SaveParameterSetForm {
+            get {
+                return ResourceManager.GetString("SaveParameterSetForm", resourceCulture);
+            }
+        }
+        
+        internal static string SaveParameterSetCancel {
+            get {
+                return ResourceManager.GetString("SaveParameterSetCancel", resourceCulture);
+            }
+        }
+        
+        internal static string SaveParameterSetAbort {
+            get {
+                return ResourceManager.GetString("SaveParameterSetAbort", resourceCulture);
+            }
+        }
+        
+        internal static string SaveParameterSetCompleted {
+            get {
+                return ResourceManager.GetString("SaveParameterSetCompleted", resourceCulture);
+            }
+        }
+        
+        internal static string ErrorOccuredWhileSavingParametersets {
+            get {
+                return ResourceManager.GetString("ErrorOccuredWhileSavingParametersets", resourceCulture);
+            }
+        }
+        
+        internal static string CommandIsRunning {
+            get {
+                return ResourceManager.GetString("CommandIsRunning", resourceCulture);
+            }
+        }
+        
+        internal static string CommandFinished {
+            get {
+                return ResourceManager.GetString("CommandFinished", resourceCulture);
+            }
+        }
+        
+        internal static string CommandWasAbortedByUser {
+            get {
+                return ResourceManager.GetString("CommandWasAbortedByUser", resourceCulture);
+            }
+        }
+        
+        internal static string Close {
+            get {
+                return ResourceManager.GetString("Close", resourceCulture);
+            }
+        }
+        
+        internal static string SaveParameterSetAbortQuestion {
+            get {
+                return ResourceManager.GetString("SaveParameterSetAbortQuestion", resourceCulture);
+            }
+        }
+        
+        internal static string StatusSavingParametersetsProgress {
+            get {
+                return ResourceManager.GetString("StatusSavingParametersetsProgress", resourceCulture);
+            }
+        }
+        
+        internal static string StatusSavingParametersetsResult {
+            get {
+                return ResourceManager.GetString("StatusSavingParametersetsResult", resourceCulture);
+            }
+        }
+        
         internal static string CommandSaveFieldDeviceParameterSets {
             get {
                 return ResourceManager.GetString("CommandSaveFieldDeviceParameterSets", resourceCulture);
