@@ -281,7 +281,7 @@ namespace  PELTELOR.ElreVia.TrendRecordingEditors
             nLength = 0;
             if (_traceConfigEditor != null)
             {
-                _traceConfigEditor.GetSelection(ref nPosition, ref nLength);
+                _traceConfigEditor.GetSelection(out nPosition, out nLength);
             }
         }
 

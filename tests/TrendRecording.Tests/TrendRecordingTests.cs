@@ -3,6 +3,8 @@ using System.IO;
 using System.Text;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+using System.Windows.Forms;
 using PELTELOR.ElreVia.RuntimeStorage;
 using PELTELOR.ElreVia.XmlArchive;
 using Xunit;
@@ -16,6 +18,7 @@ namespace TrendRecording.Tests
       private static readonly Guid StorageSizeLimitTypeGuid = new Guid("{852D9F11-9705-4F18-A8B2-2505AFBD9BF1}");
       private static readonly Guid NoLimitTypeGuid = new Guid("{AE2496D7-9F83-4F98-820E-9A5FA48827B8}");
       private static readonly Guid TrendRecordingDiffViewerTypeGuid = new Guid("{54047696-57AE-453E-B304-1123894D3399}");
+      private static readonly Guid TrendRecordingViewFactoryTypeGuid = new Guid("{B92DA5F2-BDE1-4AFC-9DE9-2BAA3E23CAD4}");
 
       /// <summary>The plug-ins (this part, the parts it references) sit beside the tests.</summary>
       static TrendRecordingTests()
@@ -81,6 +84,29 @@ namespace TrendRecording.Tests
          Assert.True(factory.AcceptsObjectType(typeof(ITrendRecordingObject4), new Type[0]));
          Assert.False(factory.AcceptsObjectType(typeof(ITrendRecordingObject4), new[] { typeof(IStorageSizeLimit) }));
          Assert.False(factory.AcceptsObjectType(typeof(ICountRecordsLimit), null));
+      }
+
+      /// <summary>The host creates the trend recording editor's (656) view factory by its type guid; it takes a trend
+      /// recording, not another kind of object, and the view it creates opens in a window (under xvfb).</summary>
+      [Fact]
+      public void TheHostCreatesTheTrendRecordingViewFactoryWhoseViewOpensForATrendRecording()
+      {
+         var factory = Assert.IsAssignableFrom<IModelessEditorViewFactory>(ComponentManager.Singleton.CreateInstance(TrendRecordingViewFactoryTypeGuid));
+         Assert.True(factory.AcceptsObjectType(typeof(ITrendRecordingObject4), null));
+         Assert.False(factory.AcceptsObjectType(typeof(ICountRecordsLimit), null));
+
+         var view = Assert.IsAssignableFrom<Control>(factory.Create());
+         using (var form = new Form())
+         {
+            view.Dock = DockStyle.Fill;
+            form.Controls.Add(view);
+            form.Show();
+            Application.DoEvents();
+
+            Assert.True(view.IsHandleCreated);
+            Assert.True(view.Visible);
+            Assert.IsAssignableFrom<IViewSupportsBeforeClose>(view).BeforeClose();
+         }
       }
    }
 }

@@ -953,7 +953,12 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// COM_SERVICE_TREND_GET_DATA consumer of the data, request slow packet
 		/// </summary>
 		[ReleasedEnumMember]
-		TrendRecording = 1
+		TrendRecording = 1,
+		/// <summary>
+		/// Visualization consumer of the data (the trend recording editor's view)
+		/// </summary>
+		[ReleasedEnumMember]
+		Visualization = 2
 	}
 
 	/// <summary>
