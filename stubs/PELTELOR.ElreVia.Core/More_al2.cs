@@ -106,3 +106,31 @@ namespace PELTELOR.ElreVia.ImagePool
       PELTELOR.ElreVia.Core.Objects.IMetaObjectStub SearchForImagePool(string stImageId, out bool bPrecompiled, out string stHierarchy);
    }
 }
+
+namespace PELTELOR.ElreVia.LanguageModelUtilities
+{
+   /// <summary>Replaces tokens in expression texts (the visual element model's table rows, the alarm variable
+   /// notifications): the host's replacer that 663, 666, 661 and 019 ask for.</summary>
+   [ReleasedInterface]
+   public interface ITokenBasedReplacer
+   {
+      string ReplaceTokenInString(string stOrg, string stToReplace, string stReplacement);
+   }
+
+   /// <summary>The stand-in's token replacer: each whole token (not a part of a longer identifier) is replaced,
+   /// case-insensitively.</summary>
+   [SystemInterface("PELTELOR.ElreVia.LanguageModelUtilities.ITokenBasedReplacer")]
+   public class TokenBasedReplacer : ITokenBasedReplacer
+   {
+      public string ReplaceTokenInString(string stOrg, string stToReplace, string stReplacement)
+      {
+         if (string.IsNullOrEmpty(stOrg) || string.IsNullOrEmpty(stToReplace))
+         {
+            return stOrg;
+         }
+         return System.Text.RegularExpressions.Regex.Replace(stOrg,
+            @"(?<![A-Za-z0-9_])" + System.Text.RegularExpressions.Regex.Escape(stToReplace) + @"(?![A-Za-z0-9_])",
+            stReplacement.Replace("$", "$$"), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+      }
+   }
+}

@@ -51,11 +51,6 @@ namespace AlarmConfiguration.Tests
       public bool EnableProjectStructureEvents { get; set; } = true;
    }
 
-   [SystemInterface("PELTELOR.ElreVia.VisualElem.ITokenBasedReplacer")]
-   public class AlarmTestTokenBasedReplacer : ITokenBasedReplacer
-   {
-   }
-
    [SystemInterface("PELTELOR.ElreVia.VisualElem.IAlarmTableComplexElementDelegate")]
    public class AlarmTestAlarmTableDelegate : IAlarmTableComplexElementDelegate
    {

@@ -443,10 +443,6 @@ namespace PELTELOR.ElreVia.VisualElem
     {
     }
 
-    public interface ITokenBasedReplacer
-    {
-    }
-
     public interface ITraceConfigDialog4
     {
     }

@@ -1,3 +1,5 @@
+using PELTELOR.ElreVia.LanguageModelUtilities;
+
 namespace PELTELOR.ElreVia.VisualElem
 {
 	/// <summary>

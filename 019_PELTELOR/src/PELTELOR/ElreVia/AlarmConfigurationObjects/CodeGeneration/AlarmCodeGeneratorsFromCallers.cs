@@ -664,21 +664,5 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             }
             return string.Join(stSeparator, components);
         }
-
-        /// <summary>
-        /// Replaces each whole token (not a part of a longer identifier) in the text, as the visual element
-        /// model's token replacement does; 662's ITokenBasedReplacer does not declare it yet, and its own member
-        /// takes precedence once it does.
-        /// </summary>
-        internal static string ReplaceTokenInString(this ITokenBasedReplacer replacer, string stOrg, string stToReplace, string stReplacement)
-        {
-            if (string.IsNullOrEmpty(stOrg) || string.IsNullOrEmpty(stToReplace))
-            {
-                return stOrg;
-            }
-            return System.Text.RegularExpressions.Regex.Replace(stOrg,
-                @"(?<![A-Za-z0-9_])" + System.Text.RegularExpressions.Regex.Escape(stToReplace) + @"(?![A-Za-z0-9_])",
-                stReplacement.Replace("$", "$$"), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-        }
     }
 }
