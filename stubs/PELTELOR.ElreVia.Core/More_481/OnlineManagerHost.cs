@@ -213,10 +213,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       IsFunctionCall = 7508,
       IsConst = 7509,
       IsCoil = 7510,
-      Const = 7511,
-      IsConstant = 7512,
-      // Read by the ladder editor's monitoring (587): a reference to a constant.
-      Constant = IsConstant
+      // Other versions' names of a reference to a constant, read by 640 and by the ladder editor's monitoring (587).
+      Const = IsConst,
+      IsConstant = IsConst,
+      Constant = IsConst
    }
 
    /// <summary>A piece of generated code and the place it is downloaded to.</summary>
