@@ -146,6 +146,7 @@ namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin.Editor
             safetyEditor.Closing -= SafetyEditorOnClosing;
             safetyEditor.SafetyParameterSetChanged -= SafetyEditor_SafetyParametersetChanged;
             safetyEditor.SafetyParameterSetDownloaded -= SafetyEditorSafetyParameterSetDownloaded;
+            SafetyParameterListContainer.Instance.Remove(StoreSafetyParameterData);
 
             // The modify result is discarded. The values are written into the object returned by
             // GetObjectToRead and committed by Save.
@@ -642,6 +643,8 @@ namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin.Editor
                 safetyEditor.SafetyParameterSetChanged += SafetyEditor_SafetyParametersetChanged;
                 safetyEditor.Closing += SafetyEditorOnClosing;
                 safetyEditor.SafetyParameterSetDownloaded += SafetyEditorSafetyParameterSetDownloaded;
+                // A device's parameter-set save (the LES adapter's save dialog) stores this list's set afterwards.
+                SafetyParameterListContainer.Instance.Add(StoreSafetyParameterData);
 
                 return true;
             }
