@@ -8,6 +8,9 @@ using Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSets;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.Properties;
 using Lanrovel.PlcDesigner.SafetyParameterList.Contracts;
 using Moq;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Online;
 using Xunit;
 
@@ -37,8 +40,42 @@ namespace PlcDesigner.LESAdapter.Tests
       public bool HasError => last != null && last.Status == CurrentStatusSavingParametersets.Error;
    }
 
+   /// <summary>The host's online manager: the test raises its logins and logouts.</summary>
+   [SystemInterface("PELTELOR.ElreVia.Core.Online.IOnlineManager")]
+   public class TestOnlineManager : IOnlineManager
+   {
+      public IOnlineDevice GetOnlineDevice(Guid objectGuid) => null;
+      public event AfterApplicationLoginEventHandler AfterApplicationLogin;
+      public event AfterApplicationLogoutEventHandler AfterApplicationLogout { add { } remove { } }
+      public event AfterDeviceLoginEventHandler AfterDeviceLogin { add { } remove { } }
+      public event AfterDeviceLogoutEventHandler AfterDeviceLogout { add { } remove { } }
+      public event ApplicationStateChangedEventHandler ApplicationStateChanged { add { } remove { } }
+      public void LogIn(Guid guidApplication) => AfterApplicationLogin?.Invoke(this, new OnlineEventArgs(guidApplication));
+   }
+
    public class SaveParameterSetDialogTests
    {
+      // The host creates the save command (623's, by its type guid); it is offered in menus, not in context menus,
+      // and stays disabled while no login of the primary project's active application came: a login of another
+      // application leaves it so, and executing it then starts no save.
+      [Fact]
+      public void TheHostsSaveCommandWaitsForTheActiveApplicationsLogin()
+      {
+         var project = new Mock<IProject>();
+         project.Setup(p => p.ActiveApplication).Returns(Guid.NewGuid());
+         ((TestProjectManager)ComponentManager.Singleton.GetSystemInstance<IProjectManager>()).PrimaryProject = project.Object;
+         var command = ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("{7445CE6C-829B-4398-BEE7-15A39F85DD55}"));
+         Assert.Equal("Lanrovel.PlcDesigner.LESAdapter.Plugin", command.GetType().Assembly.GetName().Name);
+         Assert.True(command.IsVisible(false));
+         Assert.False(command.IsVisible(true));
+
+         ((TestOnlineManager)ComponentManager.Singleton.GetSystemInstance<IOnlineManager>()).LogIn(Guid.NewGuid());
+         command.ExecuteBatch(null);
+
+         Assert.False(command.Enabled);
+         Assert.Empty(Application.OpenForms.OfType<SaveParameterSetForm>());
+      }
+
       /// <summary>Shows the dialog for the device and step, lets its timer poll until the close button turns to Close.</summary>
       private static string RunDialog(IOnlineDevice device, ISaveParameterSets step)
       {
