@@ -4,8 +4,6 @@ using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Engine;
-using PELTELOR.ElreVia.Core.EngineProxies;
-using PELTELOR.ElreVia.Core.InfoService;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.Core.Project;

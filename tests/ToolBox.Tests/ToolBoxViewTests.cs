@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
@@ -43,7 +45,90 @@ namespace ToolBox.Tests
             Assert.Equal("ToolBox", view.Caption);
          }
       }
+      /// <summary>The tag tool box opened by its factory's guid lists the tags of the editor in front (and the user's
+      /// favorites); enabling a tag shows its items, and the tag configuration goes back to the editor.</summary>
+      [Fact]
+      public void TagToolBoxShowsTheItemsOfAnEnabledTag()
+      {
+         TestEngine.Reset();
+         IFrame frame = ComponentManager.Singleton.GetSystemInstance<IEngine>().Frame;
+         var view = (ITagToolBoxView)frame.OpenView(new Guid("{BB2DDB9F-7490-4702-962C-E63194E7BD94}"), null);
+         using (var form = new Form())
+         using (var editor = new TagEditor())
+         {
+            form.Controls.Add(view.Control);
+            form.Show();
+            frame.EditorViewInFront = editor;
+            var tags = Find<PELTELOR.ElreVia.Controls.Controls.TagListView>(view.Control);
+            var images = Find<PELTELOR.ElreVia.Controls.Controls.ZoomableImageListView>(view.Control);
+            Pump(() => tags.Controls.Count == 3);
+            Assert.Equal(new[] { "Basic", "Favorites", "Input" }, tags.Controls.Cast<Control>().Select(c => c.Text).OrderBy(s => s));
+            Assert.Equal(0, ((ListView)images.Controls[0]).Items.Count);
+
+            // A click on the tag enables it: both items of "Basic" are shown, the one of both tags once.
+            Control basic = tags.Controls.Cast<Control>().Single(c => c.Text == "Basic");
+            typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(basic, new object[] { EventArgs.Empty });
+            var list = (ListView)images.Controls[0];
+            Assert.Equal(new[] { "Button", "Lamp" }, list.Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(s => s));
+            view.SelectedItem = editor.Items[0];
+            Assert.Equal("Lamp", images.SelectedItem.Text);
+            Pump(() => editor.TagConfiguration != null);
+            Assert.StartsWith("V1.1", editor.TagConfiguration);
+         }
+      }
+
+      private static void Pump(Func<bool> done)
+      {
+         var watch = Stopwatch.StartNew();
+         while (!done() && watch.ElapsedMilliseconds < 5000)
+         {
+            Application.DoEvents();
+            System.Threading.Thread.Sleep(10);
+         }
+      }
+
+      private static T Find<T>(Control root) where T : Control
+      {
+         if (root is T found)
+            return found;
+         foreach (Control child in root.Controls)
+         {
+            T inner = Find<T>(child);
+            if (inner != null)
+               return inner;
+         }
+         return null;
+      }
    }
+
+   internal class TestTag : IToolBoxTag
+   {
+      public string Text { get; set; }
+      public string Description => Text;
+   }
+
+   internal class TestTagItem : TestItem, ITagToolBoxItem
+   {
+      public IEnumerable<IToolBoxTag> ToolBoxTags { get; set; }
+      public Image Image { get; } = new Bitmap(16, 16);
+      public Image GetImage(int iPreferedSize) => new Bitmap(iPreferedSize, iPreferedSize);
+   }
+
+   /// <summary>An editor with two tagged items: a lamp in one tag, a button in both.</summary>
+   internal class TagEditor : TestEditor, IHasTagToolBoxItems
+   {
+      private static readonly TestTag Basic = new TestTag { Text = "Basic" }, Input = new TestTag { Text = "Input" };
+      public new readonly ITagToolBoxItem[] Items =
+      {
+         new TestTagItem { Name = "Lamp", ToolBoxTags = new[] { Basic } },
+         new TestTagItem { Name = "Button", ToolBoxTags = new[] { Basic, Input } },
+      };
+      public bool HasTagToolBoxItems => true;
+      public IEnumerable<ITagToolBoxItem> GetTagToolBoxItemsWithPreferedImageSize(int iPreferedImageSize) => Items;
+      public string TagConfiguration { get; set; }
+      public int ZoomValue { get; set; } = 64;
+   }
+
 
    internal class TestCategory : IToolBoxCategory
    {
