@@ -133,7 +133,7 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// value reflects the profile active at the time of injection.
 		/// </summary>
 		[InjectActiveProfile]
-		public IProfileInformation ProfileInformation { get; private set; }
+		public PELTELOR.ElreVia.Core.Components.IProfileInformation ProfileInformation { get; private set; }
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IVisualizationProfileManager6> VisualizationProfileMgrProvider { get; private set; }
 		[InjectSingleInstance(Shared = true)]

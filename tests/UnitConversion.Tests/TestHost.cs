@@ -21,6 +21,7 @@ using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.Refactoring;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
+using PELTELOR.ElreVia.VisualElemRepository;
 using _3S.ElreVia.ProjectCompare;
 
 namespace UnitConversion.Tests
@@ -75,12 +76,30 @@ namespace UnitConversion.Tests
       public event EventHandler<CompilerVersionChangedEventArgs> CompilerVersionChanged { add { } remove { } }
    }
 
-   /// <summary>The newest visualization profile is active (part 665 is not built).</summary>
+   /// <summary>The newest visualization profile is active (the profile manager, 665, is not built).</summary>
    [SystemInterface("PELTELOR.ElreVia.VisualElemRepository.Profiles.IVisualizationProfileManager6")]
    public class TestVisualizationProfileManager : IVisualizationProfileManager6
    {
       public IVisualizationProfile ActiveProfile { get; set; }
       public bool VisualizationProfileVersionGreaterEq(ushort Generation, ushort Version, ushort ServicePack, ushort Patch) => true;
+      public bool AlwaysUseNewest { get; set; }
+      public IVisualizationProfile[] AvailableProfiles => new IVisualizationProfile[0];
+      public IVisualizationProfile LoadedProfile => ActiveProfile;
+      public bool ProfileInformationLoaded => true;
+      public IVisualizationProfile[] AvailableExtensions => new IVisualizationProfile[0];
+      public IVisualizationProfile[] ActiveExtensions => new IVisualizationProfile[0];
+      public void AddNecessaryLibraries(Guid gdParentApplication) => throw new NotSupportedException();
+      public void AddNecessaryLibrariesFromNewestProfile(int nProjectHandle, Guid gdParentApplication) => throw new NotSupportedException();
+      public void ExecuteUpdates(PELTELOR.ElreVia.VisualObject.IVisualObject visu, IVisualizationProfile currentObjectProfile, IVisualizationProfile destinationProfile) => throw new NotSupportedException();
+      public IVisualizationProfile2 FindOldestProfileWithFeature(VisualizationProfileFeatures feature) => throw new NotSupportedException();
+      public IVisualizationProfile FindNewestProfile() => ActiveProfile;
+      public event VisualizationProfileChangingEventHandler BeforeActiveProfileChanging { add { } remove { } }
+      public event VisualizationProfileChangedEventHandler AfterActiveProfileChanged { add { } remove { } }
+      public event VisualizationProfileEventHandler ProfileAdded { add { } remove { } }
+      public event VisualizationProfileEventHandler ProfileRemoved { add { } remove { } }
+      public event VisualizationProfileEventHandler ActiveProfileInformationLoaded { add { } remove { } }
+      public event VisualizationExtensionsChangingEventHandler BeforeActiveExtensionsChanging { add { } remove { } }
+      public event VisualizationExtensionsChangedEventHandler AfterActiveExtensionsChanged { add { } remove { } }
    }
 
    /// <summary>

@@ -1,39 +1,8 @@
-// Stand-in for the host pieces the unit conversion object (659) and its editor (658) name: the visualization
-// profile manager's contracts as far as they are called (their part, 664, waits on the visualization family;
-// the manager itself is 665's plug-in), and placeholders for host namespaces named only in using lines.
+// Stand-in for the host pieces the unit conversion object (659) and its editor (658) name: placeholders for host
+// namespaces named only in using lines (the visualization profile manager's contracts are 664's, compiled in 164's project).
 using System;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
-
-namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
-{
-   /// <summary>A library a visualization profile brings: title, company and version name it.</summary>
-   [ReleasedInterface]
-   public interface IVisualizationLibrary
-   {
-      string Title { get; }
-      string Company { get; }
-      Version Version { get; }
-   }
-
-   [ReleasedInterface]
-   public interface IVisualizationProfile
-   {
-      IVisualizationLibrary[] Libraries { get; }
-   }
-
-   [ReleasedInterface]
-   public interface IVisualizationProfileManager
-   {
-      IVisualizationProfile ActiveProfile { get; set; }
-   }
-
-   [ReleasedInterface]
-   public interface IVisualizationProfileManager6 : IVisualizationProfileManager
-   {
-      bool VisualizationProfileVersionGreaterEq(ushort Generation, ushort Version, ushort ServicePack, ushort Patch);
-   }
-}
 
 namespace PELTELOR.ElreVia.Core.Browsing { public static class NamespaceDoc { } }
 namespace PELTELOR.ElreVia.Core.SourceCode { public static class NamespaceDoc { } }

@@ -1,6 +1,8 @@
 // The element repository's own contracts that no part declares, written from their callers in 665: the exception
-// bases that Exceptions.cs and OtherExceptions.cs derive from, the exception of a refused profile name, and the identification of an installed HTML5 control
-// (the member that the built callers read; its other callers are out for now).
+// bases that Exceptions.cs and OtherExceptions.cs derive from, and the identification of an installed HTML5 control
+// (the member that the built callers read; its other callers are out for now). They compile in the visual object's
+// project (164), whose element model names them; the exception of a refused profile name, which reads 665's Strings,
+// is in InvalidProfileNameException.cs, compiled in 665's project.
 using System;
 using System.Security.Cryptography.X509Certificates;
 using PELTELOR.ElreVia.Core.Components;
@@ -48,34 +50,6 @@ namespace PELTELOR.ElreVia.VisualElemRepository
    {
       /// <summary>The folder the control's files are installed in.</summary>
       string ElementRootPath { get; }
-   }
-
-   /// <summary>
-   /// A profile or extension name part (company, name or version, as Utilities.CheckProfileName numbers them: 0, 1, 2)
-   /// that is empty, holds a character a path may not hold, or is the reserved legacy name.
-   /// </summary>
-   [Serializable]
-   public class InvalidProfileNameException : Exception
-   {
-      private readonly int _nType;
-
-      public InvalidProfileNameException(string stProfileName, bool bExtension, int nType)
-      {
-         _nType = nType;
-      }
-
-      public override string Message
-      {
-         get
-         {
-            switch (_nType)
-            {
-               case 0: return string.Format(Strings.ValueNotAllowed, Strings.Company);
-               case 2: return Strings.InvalidVersion;
-               default: return string.Format(Strings.ValueNotAllowed, Strings.Name);
-            }
-         }
-      }
    }
 
    /// <summary>
