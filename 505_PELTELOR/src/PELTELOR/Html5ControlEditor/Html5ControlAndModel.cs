@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using PELTELOR.Html5ControlEditor.Properties;
+using _3S.Html5ControlEditor.Properties;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElemRepository.Html5Controls;
 using PELTELOR.ElreVia.VisualToolsUtilities;

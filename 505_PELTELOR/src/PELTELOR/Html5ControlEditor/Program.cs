@@ -1,4 +1,4 @@
-using PELTELOR.Html5ControlEditor.Properties;
+using _3S.Html5ControlEditor.Properties;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualTools;
 using PELTELOR.ElreVia.VisualToolsUtilities;

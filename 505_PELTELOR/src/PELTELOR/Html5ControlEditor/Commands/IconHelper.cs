@@ -20,7 +20,7 @@ namespace PELTELOR.Html5ControlEditor.Commands
 
             // The resource name is formed as "PELTELOR.Html5ControlEditor.Resources." plus the
             // file name, so the file must be embedded under that namespace.
-            return SystemInstances.Engine.ResourceManager.GetIcon(typeof(PELTELOR.Html5ControlEditor.Properties.Resources),
+            return SystemInstances.Engine.ResourceManager.GetIcon(typeof(_3S.Html5ControlEditor.Properties.Resources),
                 "PELTELOR.Html5ControlEditor.Resources." + stLocalName);
         }
     }

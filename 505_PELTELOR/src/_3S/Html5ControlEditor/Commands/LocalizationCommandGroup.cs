@@ -1,5 +1,5 @@
 using _3S.Html5ControlEditor.Properties;
-using _3S.ElreVia.VisualToolsUtilities.Commands;
+using PELTELOR.ElreVia.VisualToolsUtilities.Commands;
 
 namespace _3S.Html5ControlEditor.Commands
 {

@@ -1,7 +1,7 @@
 using _3S.Html5ControlEditor.Properties;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.VisualToolsUtilities.Commands;
-using _3S.ElreVia.VisualTools;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.VisualToolsUtilities.Commands;
+using PELTELOR.ElreVia.VisualTools;
 using System.Drawing;
 
 namespace _3S.Html5ControlEditor.Commands

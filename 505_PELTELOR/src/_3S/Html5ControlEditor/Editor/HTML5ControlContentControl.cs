@@ -1,4 +1,4 @@
-using _3S.ElreVia.VisualElemRepository.Html5Controls;
+using PELTELOR.ElreVia.VisualElemRepository.Html5Controls;
 using System;
 using System.Windows.Forms;
 

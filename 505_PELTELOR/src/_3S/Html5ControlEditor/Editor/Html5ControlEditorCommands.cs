@@ -1,6 +1,6 @@
 using System.Diagnostics;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.VisualElemRepository.Html5Controls;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VisualElemRepository.Html5Controls;
 
 namespace _3S.Html5ControlEditor.Editor
 {

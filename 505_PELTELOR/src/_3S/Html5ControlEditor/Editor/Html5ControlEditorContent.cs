@@ -2,17 +2,18 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.SystemInstances;
-using _3S.ElreVia.Html5ControlEditor.Editor;
-using _3S.ElreVia.VisualEditor;
-using _3S.ElreVia.VisualElemRepository.Html5Controls;
-using _3S.ElreVia.VisualStyles;
-using _3S.ElreVia.VisualToolsUtilities.Interfaces;
-using _3S.ElreVia.VisualToolsUtilities.Localization;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Components;
+using static PELTELOR.ElreVia.Core.SystemInstances;
+using _3S.Html5ControlEditor.Editor;
+using PELTELOR.ElreVia.VisualEditor;
+using PELTELOR.ElreVia.VisualStyles.Editor;
+using PELTELOR.ElreVia.VisualElemRepository.Html5Controls;
+using IVisualizationStyle = PELTELOR.ElreVia.VisualStyles.IVisualizationStyle;
+using PELTELOR.ElreVia.VisualToolsUtilities.Interfaces;
+using PELTELOR.ElreVia.VisualToolsUtilities.Localization;
 using TD.SandDock.Rendering;
 using _3S.Html5ControlEditor.Properties;
 using TabControl = TD.SandDock.TabControl;
@@ -452,7 +453,7 @@ namespace _3S.Html5ControlEditor.Editor
 			// is.
 			_model = model;
 			_html5ControlGeneralController.SetModel(model);
-			_hierarchicalPropertiesControl.Initialize(_model as IHierarchicalPropertiesProvider, this, HierarchicalPropertiesEditorMode.Html5ControlEditor);
+			_hierarchicalPropertiesControl.Initialize(_model as IHierarchicalPropertiesProvider, this, HierarchicalPropertiesEditorMode.HTML5ControlEditor);
 			_localizationControl.SetModel(_model as IHostContentModel);
 		}
 
@@ -538,11 +539,11 @@ namespace _3S.Html5ControlEditor.Editor
 				}
 				if (_tabControl.SelectedPage == _tpHierarchicalProperties)
 				{
-					return ControlPageType.HierarchicalProperties;
+					return ControlPageType.Hierarchical;
 				}
 				// Unlike ActiveContentPage, any other selection, including none, reports
 				// StringTable.
-				return ControlPageType.StringTable;
+				return ControlPageType.Strings;
 			}
 			set
 			{
@@ -550,7 +551,7 @@ namespace _3S.Html5ControlEditor.Editor
 				{
 					_tabControl.SelectedPage = _tpGeneral;
 				}
-				else if (value == ControlPageType.HierarchicalProperties)
+				else if (value == ControlPageType.Hierarchical)
 				{
 					_tabControl.SelectedPage = _tpHierarchicalProperties;
 				}

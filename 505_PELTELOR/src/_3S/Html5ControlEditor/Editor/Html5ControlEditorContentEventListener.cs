@@ -1,7 +1,7 @@
 using System.Diagnostics;
-using _3S.ElreVia.VisualEditor;
-using _3S.ElreVia.VisualObject;
-using _3S.ElreVia.VisualToolsUtilities.Interfaces;
+using PELTELOR.ElreVia.VisualEditor;
+using PELTELOR.ElreVia.VisualObject;
+using PELTELOR.ElreVia.VisualToolsUtilities.Interfaces;
 
 namespace _3S.Html5ControlEditor.Editor
 {
@@ -111,11 +111,11 @@ namespace _3S.Html5ControlEditor.Editor
 					_html5ControlEditorContent.SelectedPageType = ControlPageType.General;
 					break;
 				case Html5ControlContentPage.HierarchicalProperties:
-					_html5ControlEditorContent.SelectedPageType = ControlPageType.HierarchicalProperties;
+					_html5ControlEditorContent.SelectedPageType = ControlPageType.Hierarchical;
 					break;
 
 				case Html5ControlContentPage.Strings:
-					_html5ControlEditorContent.SelectedPageType = ControlPageType.StringTable;
+					_html5ControlEditorContent.SelectedPageType = ControlPageType.Strings;
 					break;
 			}
 		}

@@ -5,8 +5,8 @@ using System.Linq;
 using System.IO;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.VisualElemRepository.Html5Controls;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VisualElemRepository.Html5Controls;
 using _3S.Html5ControlEditor.Editor;
 
 namespace _3S.Html5ControlEditor.Editor
@@ -31,7 +31,7 @@ namespace _3S.Html5ControlEditor.Editor
             _controlDataModelChecker = controlDataModelChecker;
             if (view == null)
             {
-                view = new global::_3S.Html5ControlEditor.Editor.Html5ControlEditorGeneral();
+                view = new global::PELTELOR.Html5ControlEditor.Editor.Html5ControlEditorGeneral();
             }
             _view = view;
             _view.NameChanged += OnNameChanged;

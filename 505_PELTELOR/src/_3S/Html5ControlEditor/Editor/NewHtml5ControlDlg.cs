@@ -4,9 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.VisualElemRepository.Html5Controls;
-using _3S.ElreVia.VisualToolsUtilities;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.VisualElemRepository.Html5Controls;
+using PELTELOR.ElreVia.VisualToolsUtilities;
 using _3S.Html5ControlEditor.Properties;
 
 namespace _3S.Html5ControlEditor.Editor
@@ -155,14 +155,14 @@ namespace _3S.Html5ControlEditor.Editor
         {
             if (!Directory.Exists(_location.Text))
             {
-                _3S.ElreVia.Core.SystemInstances.MessageService.Error(Resources.LocationNotExisting, "Directory does not exist");
+                PELTELOR.ElreVia.Core.SystemInstances.MessageService.Error(Resources.LocationNotExisting, "Directory does not exist");
                 this.DialogResult = DialogResult.None;
                 return;
             }
 
             if (Directory.EnumerateFileSystemEntries(_location.Text).Any())
             {
-                _3S.ElreVia.Core.SystemInstances.MessageService.Error(Resources.DirectoryNotEmpty, "Directory is not empty");
+                PELTELOR.ElreVia.Core.SystemInstances.MessageService.Error(Resources.DirectoryNotEmpty, "Directory is not empty");
                 this.DialogResult = DialogResult.None;
                 return;
             }

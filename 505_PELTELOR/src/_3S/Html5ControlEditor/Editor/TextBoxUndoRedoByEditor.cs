@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Views;
 
 
 namespace _3S.Html5ControlEditor.Editor
