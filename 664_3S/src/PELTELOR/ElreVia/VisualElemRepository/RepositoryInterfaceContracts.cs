@@ -1,4 +1,4 @@
-// The contracts that the repository's interface (VisualElementRepository.cs) names and no part declares, written from
+// The contracts that the repository's interface (VisualElementRepository.cs) and its sources name and no part declares, written from
 // their implementers in 665 (CodegenerationTypesMap, PredefinedPropertiesCategoriesMap, VisualElementInterfaceUtilities)
 // and their callers (the visual object, the element model, the visual editor).
 namespace PELTELOR.ElreVia.VisualElemRepository
@@ -39,5 +39,46 @@ namespace PELTELOR.ElreVia.VisualElemRepository
         NecessaryVersionUp,
         VersionDowngraded,
         VersionNotUpdated
+    }
+}
+
+namespace PELTELOR.ElreVia.VisualElemRepository
+{
+    using System.Collections;
+
+    /// <summary>A repository source with the visualization profiles installed in it (RepositorySource implements it).</summary>
+    public interface IRepositorySource2 : IRepositorySource
+    {
+        IRepositoryProfile[] AvailableProfiles { get; }
+    }
+
+    /// <summary>A repository source with the visualization extensions installed in it.</summary>
+    public interface IRepositorySource3 : IRepositorySource2
+    {
+        IRepositoryProfile[] AvailableExtensions { get; }
+    }
+
+    /// <summary>A repository source with the HTML5 controls installed in it.</summary>
+    public interface IRepositorySource4 : IRepositorySource3
+    {
+        IRepositoryContent2 AvailableHtml5Controls { get; }
+    }
+
+    /// <summary>The repository's sources in their order (RepositorySourceCollection implements it).</summary>
+    public interface IRepositorySourceCollection : ICollection
+    {
+        IRepositorySource this[int nIndex] { get; }
+
+        IRepositorySource AddRepositorySource(string stName, string stRootfolder, bool bInternal);
+
+        void RemoveRepositorySource(IRepositorySource src, bool bDestroy);
+
+        void MoveRepositorySource(IRepositorySource src, int iNewIndex);
+    }
+
+    /// <summary>An element or input that needs libraries besides its own installation library.</summary>
+    public interface INeedsAdditionalLibraries
+    {
+        string[] AdditionalLibrariesToLoad { get; }
     }
 }
