@@ -483,12 +483,30 @@ namespace PELTELOR.ElreVia.VisualElem
     {
     }
 
+    /// <summary>
+    /// What an element knows of the editor it is edited in (the members its implementers, the element's own context and
+    /// the multiplier's, hold and the element reads): the project, the edited object, the active style, the hotkeys
+    /// (as objects: the element casts them to its hotkey contracts) and the target constraints.
+    /// </summary>
     public interface IVisualElemEditiorContext
     {
+        int ProjectHandle { get; }
+
+        Guid ObjectGuid { get; }
+
+        PELTELOR.ElreVia.VisualStyles.IVisualizationStyle CurrentlyActiveStyle { get; }
+
+        object AvailableHotkeysProvider { get; }
+
+        object HotkeysConfiguration { get; }
+
+        IVisualElemTargetConstraint[] TargetConstraints { get; }
     }
 
     public interface IVisualElemEditiorContext2 : IVisualElemEditiorContext
     {
+        /// <summary>Whether the editor shows the visualization online.</summary>
+        bool Online { get; }
     }
 
     public interface IVisualElemInitData

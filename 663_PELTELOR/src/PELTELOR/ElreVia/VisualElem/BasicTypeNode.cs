@@ -7,7 +7,6 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.OnlineExpressionInterpreter;
 using PELTELOR.ElreVia.Utilities;
-using VisuUtilities = PELTELOR.ElreVia.VisuUtilities.VisuUtilities;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

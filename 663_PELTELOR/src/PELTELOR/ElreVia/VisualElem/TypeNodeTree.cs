@@ -9,7 +9,6 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.VisualEditors;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

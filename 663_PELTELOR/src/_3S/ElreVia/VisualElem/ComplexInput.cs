@@ -192,7 +192,7 @@ namespace PELTELOR.ElreVia.VisualElem {
 			}
 		}
 
-		public PELTELOR.ElreVia.VisualElemRepository.ITypeNodeTree DescriptionTree
+		public ITypeNodeTree DescriptionTree
 		{
 			get
 			{
@@ -450,7 +450,7 @@ namespace PELTELOR.ElreVia.VisualElem {
 		/// True only when at least one basic value is set and no node marked RequiredConfiguration
 		/// is empty.
 		/// </summary>
-		public bool IsConfigured(PELTELOR.ElreVia.VisualElemRepository.ITypeNodeTree tnt)
+		public bool IsConfigured(ITypeNodeTree tnt)
 		{
 			_isConfigured = false;
 			_bAllRequiredConfigured = true;
