@@ -86,6 +86,7 @@ namespace VisualElem.Tests
       private sealed class Member : IVisualElemMember
       {
          public object Value { get; set; }
+         public long Id { get; set; }
       }
 
       private static SchedulerElement SchedulerWithTimes(params object[] times)

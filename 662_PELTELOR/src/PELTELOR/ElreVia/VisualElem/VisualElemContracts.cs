@@ -222,6 +222,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IBasicTypeNode2 : IBasicTypeNode
     {
+        BasicTypeNodeFlags Flags { get; }
     }
 
     public interface IBasicTypeNode3 : IBasicTypeNode2
@@ -270,6 +271,11 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IClientObjectConfiguration
     {
+        /// <summary>The animation's duration, as the user wrote it (an expression), or empty.</summary>
+        string AnimationDuration { get; set; }
+
+        /// <summary>Whether the element comes to the foreground while it moves (an expression), or empty.</summary>
+        string BringToForeground { get; set; }
     }
 
     public interface IClientObjectConfiguration2 : IClientObjectConfiguration
@@ -310,6 +316,10 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IComplexInput
     {
+        string Name { get; }
+
+        /// <summary>The name of the input's implementation (its function block).</summary>
+        string ImplementationName { get; }
     }
 
     public interface IComplexInput2 : IComplexInput
@@ -473,6 +483,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualElemDelegate3 : IVisualElemDelegate2
     {
+        void AfterDeserialize2(IVisualElem visualElem, IVisualElemMemberProvider visualElemMemberProvider);
+
+        void AfterSerialize2(IVisualElem visualElem, IVisualElemMemberProvider visualElemMemberProvider);
     }
 
     public interface IVisualElemDelegateNotifySubElements
@@ -509,24 +522,44 @@ namespace PELTELOR.ElreVia.VisualElem
         bool Online { get; }
     }
 
+    /// <summary>
+    /// What a new element is created from (the members its implementers, the editor's and the element creators' init
+    /// data, hold and the element reads).
+    /// </summary>
     public interface IVisualElemInitData
     {
+        ISignature Signature { get; }
+
+        string Identifier { get; }
+
+        Guid OwningObjectGuid { get; }
+
+        bool InitByDefault { get; }
+
+        ISubElementType SubElementType { get; }
     }
 
     public interface IVisualElemInitData2 : IVisualElemInitData
     {
+        /// <summary>The element's type name in the repository.</summary>
+        string TypeName { get; }
     }
 
     public interface IVisualElemInitData3 : IVisualElemInitData2
     {
+        int Id { get; }
     }
 
     public interface IVisualElemInitData4 : IVisualElemInitData3
     {
+        object AvailableHotkeysProvider { get; }
+
+        object HotkeysConfiguration { get; }
     }
 
     public interface IVisualElemInitData5 : IVisualElemInitData4
     {
+        int ProjectHandle { get; }
     }
 
     public interface IVisualElemList : IEnumerable
@@ -534,6 +567,10 @@ namespace PELTELOR.ElreVia.VisualElem
         int Count { get; }
 
         IVisualElem this[int nIndex] { get; set; }
+
+        int Add(IVisualElem visualElem);
+
+        void Insert(int nIndex, IVisualElem visualElem);
     }
 
     public interface IVisualElemList2 : IVisualElemList
@@ -563,10 +600,18 @@ namespace PELTELOR.ElreVia.VisualElem
     public interface IVisualElemMember
     {
         object Value { get; set; }
+
+        /// <summary>The member's id: the checksum of its path.</summary>
+        long Id { get; }
     }
 
     public interface IVisualElemMemberList
     {
+        int Count { get; }
+
+        int Add(IVisualElemMember visualElemMember);
+
+        IVisualElemMember GetVisualElemMember(int nIndex);
     }
 
     public interface IVisualElemMemberProvider
@@ -578,10 +623,26 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualElemSpecialPainting
     {
+        SpecialPaintMode PaintMode { get; }
+
+        void Paint(SpecialPaintMode paintInfo, Graphics g);
     }
 
+    /// <summary>
+    /// A constraint of the target the visualization runs on (its name and tag), which applies to all elements or, when
+    /// selective, to those its '|'-separated element list names.
+    /// </summary>
     public interface IVisualElemTargetConstraint
     {
+        string Name { get; }
+
+        object Tag { get; }
+
+        string ElementList { get; }
+
+        VisualElemTargetContraintFlags Flag { get; }
+
+        bool Active { get; set; }
     }
 
     public interface IVisualElemTransformation
@@ -614,6 +675,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualFrameReference
     {
+        string ReferencedVisualization { get; }
+
+        IVisualFrameReferenceParameters Parameters { get; }
     }
 
     public interface IVisualFrameReferenceParameters
@@ -652,6 +716,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualizationNode : ITypeNode
     {
+        string ReferencedVisualization { get; }
     }
 
     public interface IVisualizationNode2 : IVisualizationNode
@@ -660,6 +725,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualizationNode3 : IVisualizationNode2
     {
+        void UpdateReferencedVisualization(string stNewName);
     }
 
     public interface IVisualizationNode4 : IVisualizationNode3

@@ -577,6 +577,9 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>Cursor is set to edit cursor (text size)</summary>
 		[ReleasedEnumMember]
 		EDIT = 4,
+		// The names the element class (663, GenericVisualElem) gives the same cursors: the pointer, the hand over an
+		// element, dragging it, resizing it, editing its text.
+		Poi = ARROW, Hand = HAND, Drag = MOVE, Size = MODIFY, Edit = EDIT,
 	}
 
 	/// <summary>
@@ -594,6 +597,13 @@ namespace PELTELOR.ElreVia.VisualElem
 		[ReleasedEnumMember]
 		/// If a drag operation is in progress, then the mouse must be captured.
 		IDLE = 2,
+		/// <summary>The table's columns are being resized (the table element's own drag).</summary>
+		TableColumns = 3,
+		// The names the element's shapes (663, GenericVisualElem, VisualPie) of other versions give the same states: a
+		// press not yet moved, a drag in progress, none.
+		Start = START, DragNever = START, UNDEFINED = START,
+		Drag = MOVE, DragBegun = MOVE, DRAGGING_IN_PROGRESS = MOVE,
+		Not = IDLE, End = IDLE, DragEnded = IDLE, DONE = IDLE,
 	}
 
 	/// <summary>

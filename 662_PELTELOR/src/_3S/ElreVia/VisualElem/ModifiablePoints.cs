@@ -35,5 +35,10 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// </summary>
 		[ReleasedEnumMember]
 		Rotated = 0x10000,
+		/// <summary>The rotation center.</summary>
+		CENTER = 0x100,
+		// The names the element class (663, GenericVisualElem) gives the same points.
+		NONE = None, TOP_LEFT = TopLeft, TOP = Top, TOP_RIGHT = TopRight, RIGHT = Right,
+		BOTTOM_RIGHT = BottomRight, BOTTOM = Bottom, BOTTOM_LEFT = BottomLeft, LEFT = Left,
 	}
 }

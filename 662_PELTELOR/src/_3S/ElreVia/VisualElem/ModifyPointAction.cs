@@ -16,5 +16,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		INSERT = 2,
 		[ReleasedEnumMember]
 		MOVE_FROM_UNDO = 3,
+		// The names the element class (663, GenericVisualElem) gives the same actions.
+		Modify = MOVE, Remove = DELETE, Insert = INSERT,
 	}
 }

@@ -18,6 +18,10 @@ namespace PELTELOR.ElreVia.VisualElem
 		[ReleasedEnumMember]
 		AfterPaintCommands = 2,
 		[ReleasedEnumMember]
-		InsteadPaintCommands = 4
+		InsteadPaintCommands = 4,
+		/// <summary>Painted after all visual elements (the table's overlay).</summary>
+		PaintAfterVisualElems = 8,
+		// The name the element class (663, GenericVisualElem) gives Normal.
+		None = Normal
     }
 }

@@ -11,5 +11,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		Default = 0,
 		[ReleasedEnumMember]
 		ElementSpecific = 1,
+		// The name the element's editor context (663, GenericVisualElem) gives a constraint active for the elements its list names.
+		SelectiveActivate = ElementSpecific,
 	}
 }
