@@ -36,6 +36,8 @@ namespace PELTELOR.ElreVia.Core.Views
 		/// </summary>
 		[ReleasedEnumMember]
 		OpenInNewDockControlByDefault = 0x40,
+		// The safety editors' (639) names of other versions: dockable at the sides, in the document area.
+		DockingPermitted	= Left | Top | Right | Bottom, MdiDockingPermitted = MDIChild, Workspace = MDIChild,
 		// The names the IEC text editor (506) gives: a view in the document area that may not float.
 		[ReleasedEnumMember]
 		Document			= MDIChild,

@@ -373,6 +373,12 @@ namespace PELTELOR.ElreVia.DeviceObject
 		string FbName { get; }
 
 		IFbInstanceVariable Instance { get; }
+
+		/// <summary>The task events the instance is called at (the safety mapping object (639) reads them).</summary>
+		ICyclicCallsList CyclicCalls { get; }
+
+		/// <summary>Builds the instance's name again from its base name, for the device given.</summary>
+		string ResetInstanceName(PELTELOR.ElreVia.Core.Objects.IMetaObject metaDevice, string stDeviceName);
 	}
 
 	/// <summary>The variable an FB instance is declared as.</summary>
@@ -447,6 +453,14 @@ namespace PELTELOR.ElreVia.DeviceObject
 	public interface ILogicalDevice2 : ILogicalDevice
 	{
 		bool MappingPossible { get; set; }
+	}
+
+	/// <summary>A logical device whose properties dialog may be kept closed while its data is pushed from outside (the
+	/// safety mapping object (639) sets it).</summary>
+	[ReleasedInterface]
+	public interface ILogicalDevice3 : ILogicalDevice2
+	{
+		bool HidePropertiesDialog { get; set; }
 	}
 
 	/// <summary>One link of a logical device: the partner's name and guid, and the devices it may be linked to.</summary>

@@ -1141,7 +1141,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 		// The motion-and-logic plug-in's (624) names: a plain parameter, and the input and output channels.
 		CT_ADRESS = None,
 		CT_PROCESS_IMAGE = Input,
-		CT_CYCLICREADWRITE = Output
+		CT_CYCLICREADWRITE = Output,
+		// The channels of the safety network variables' additional module parameters (639): the sender's and
+		// receiver's frames, their common and module-specific settings, and the module's update frames.
+		NetVarSender = 9800, NetVarReceiver = 9801, NetVarCommon = 9802, ModuleSpecific = 9803, ModuleUpdateTop = 9804,
+		ModuleUpdateBottom = 9805
 	}
 
 	/// <summary>

@@ -55,6 +55,9 @@ namespace _3S.ElreVia.ProjectCompare
 		/// The name of an item chaned
 		/// </summary>
 		[ReleasedEnumMember]NameChanged = 1 << 6,
+		// The names the safety editors (639) read: an item on one side only, or one whose content differs.
+		Add = Added, SourceExists = Added, Remove = Deleted, Removed = Deleted, TargetExists = Deleted,
+		Changed = ContentDifferent, Match = Equal,
 		/// <summary>
 		/// Either something changed or added/deleted
 		/// </summary>

@@ -31,9 +31,9 @@ namespace PELTELOR.ElreVia.Safety
 
       string ObjectName { get; }
 
-      string ObjectVersion { get; }
+      string ObjectVersion { get; set; }
 
-      string ObjectComment { get; }
+      string ObjectComment { get; set; }
 
       /// <summary>The object's properties as printed.</summary>
       System.Collections.Generic.List<string> PropertiesForPrinting { get; }
@@ -64,21 +64,17 @@ namespace PELTELOR.ElreVia.Safety
 
    /// <summary>One line of a safety declaration table.</summary>
    [ReleasedInterface]
-   public interface ISafetyDeclarationTableEntry
+   public interface ISafetyDeclarationTableEntry : ISafetyTableEntry
    {
-      long Id { get; }
+      string Name { get; set; }
 
-      string Name { get; }
+      string Type { get; set; }
 
-      string Type { get; }
+      string Scope { get; set; }
 
-      string Scope { get; }
+      string InitialValue { get; set; }
 
-      string InitialValue { get; }
-
-      string Comment { get; }
-
-      bool OutCommented { get; set; }
+      string Comment { get; set; }
    }
 
    /// <summary>Declares the unknown identifiers of a safety editor.</summary>
@@ -95,12 +91,12 @@ namespace PELTELOR.ElreVia.Safety
    {
       public EmbeddedObjectChangedEventArgs(object oldEmbeddedObject, bool bErrorOccured)
       {
-         OldEmbeddedObject = oldEmbeddedObject;
+         OldEmbeddedObject = (IEmbeddedObject)oldEmbeddedObject;
          ErrorOccured = bErrorOccured;
       }
 
       /// <summary>The embedded object as it was before the change.</summary>
-      public object OldEmbeddedObject { get; }
+      public IEmbeddedObject OldEmbeddedObject { get; }
 
       /// <summary>Set when the change could not be applied in full.</summary>
       public bool ErrorOccured { get; }
@@ -116,10 +112,10 @@ namespace PELTELOR.ElreVia.Safety
       public SafetyNVLSenderChangedEventArgs(object oldEmbeddedObject, bool bErrorOccured, ISafetyNVLSenderObject oldSender)
          : base(oldEmbeddedObject, bErrorOccured)
       {
-         OldSender = oldSender;
+         OldSenderObject = oldSender;
       }
 
-      public ISafetyNVLSenderObject OldSender { get; }
+      public ISafetyNVLSenderObject OldSenderObject { get; }
    }
 
    /// <summary>Tells that a safety NVL receiver changed.</summary>
@@ -129,10 +125,10 @@ namespace PELTELOR.ElreVia.Safety
       public SafetyNVLReceiverChangedEventArgs(object oldEmbeddedObject, bool bErrorOccured, ISafetyNVLReceiverObject oldReceiver)
          : base(oldEmbeddedObject, bErrorOccured)
       {
-         OldReceiver = oldReceiver;
+         OldReceiverObject = oldReceiver;
       }
 
-      public ISafetyNVLReceiverObject OldReceiver { get; }
+      public ISafetyNVLReceiverObject OldReceiverObject { get; }
    }
 
    /// <summary>Tells that the task list of a safety task changed.</summary>

@@ -32,6 +32,10 @@ namespace PELTELOR.ElreVia.SafetyChecker.CodeChecker
       ExtendedCode = 7502,
       NormalCode = 7503,
       None = 7504,
+      // The safety application objects' (639) names: the program and function block classes of the basic and extended
+      // levels and of external POUs (the checker's language rules read them as above), a declaration list, no class.
+      BasicProg = PRGSUB, BasicFb = FBSUB5X, ExtendedProg = PRG, ExtendedFb = FBSUB, External = FBAR,
+      VariableDeclaration = GVL, Empty = None, Undefined = None,
    }
 
    /// <summary>Where an application's code objects stand in its code stream.</summary>

@@ -636,6 +636,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Multiplexer = Mux, SuperMethod = 8700, Instance = 8701, Eql = 8702, ParallelFork = 8703, ClockedCall = 8704,
       // The call kinds the safety network's structured declaration snippet (639) reads.
       OPCALL = 8705, INITBLOCK = 8706, UNDEF = 8707,
+      // The POU kinds of a signature the safety application cluster (639) reads.
+      GlobalVars = GlobalVariableList, VARIABLE = 9800, Library = 9801,
       // The names the x86-64 code generators (264) read: names of other versions pointed at the same member, the rest their own.
       ADD_ASSIGN = ASSIGNADD, AddAssign = ASSIGNADD, Add_EQ = ASSIGNADD, SUB_ASSIGN = ASSIGNSUB, Sub_EQ = ASSIGNSUB, MUL_ASSIGN = ASSIGNMUL, Mul_EQ = ASSIGNMUL,
       DIV_ASSIGN = ASSIGNDIV, Mod_EQ = 7900, EQ_ASSIGN = 7901, NE_ASSIGN = 7902, LT_ASSIGN = 7903, LE_ASSIGN = 7904, GT_ASSIGN = 7905, GE_ASSIGN = 7906,

@@ -73,7 +73,10 @@ namespace PELTELOR.ElreVia.Controls.Controls
        // Read by the input assistant (512): names of other versions pointed at the existing members, the rest its own.
        CELL_VALUE = 4000,
         // Named by the library manager editor (573): the whole cell, the value part, the content without padding, no part.
-        FullContent = Entire, ValueArea = Value, WithoutPadding = Content, None = 4166
+        FullContent = Entire, ValueArea = Value, WithoutPadding = Content, None = 4166,
+        // The safety editors' (639) names of other versions.
+        Full = Entire, Background = Entire, Visible = Entire, ContentAndError = Content, LabelArea = Label, EditorBounds = Edit,
+        TextIconAndButton = Content
     }
 
     /// <summary>Tells which view node is dragged.</summary>

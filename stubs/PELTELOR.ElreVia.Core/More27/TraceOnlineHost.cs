@@ -116,6 +116,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       NONE = 201, VAR_FLAG_INPUT = Input, VAR_FLAG_OUTPUT = Output, VAR_FLAG_IN_OUT = F_INOUT, VAR_FLAG_VAR = Local,
       // Read by the breakpoints (022): a variable of a program.
       Plc = 2400,
+      // The declaration kind of the safety NVL helper's (639) GVL builder calls.
+      DeclVar = 9800,
       // Read by the static analysis (649).
       Reserved = 210, PartialRef, ImplicitInit, HideVariable, SemTemp = Temp, local = Local,
       // Read by the task-configuration editor (652).
@@ -337,6 +339,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Hex,
       FullText,
       Hexadecimal = Hex,
+      // The safety editors' (639) converter mode for names written in full.
+      QualifiedName = 9800,
       // The EtherCAT editor's (035) mode for byte lists written as decimal literals.
       Type_DecimalPrefix3S = 3950,
       // The EtherCAT editor's (035) name of the plain display.

@@ -58,7 +58,9 @@ namespace PELTELOR.ElreVia.Core.Objects
       // Read by the trend recording objects (657).
       PSChangeActionAdd = Insert,
       // The component directory plug-in's (616) name of a move.
-      Move = NodeMove
+      Move = NodeMove,
+      // The safety application cluster's (639) names: an update of a node, a link inserted.
+      Update = DataModify, InsertLink = 9800
    }
 
    public partial interface IProjectStructure

@@ -151,6 +151,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       ExpandArrays = 8192,
       ExpandPointers = 16384,
       FilterPrefix = 32768,
+      // The safety editor service's (639) search for a variable.
+      VARIABLE = 9800,
       IgnoreCase = 65536,
       // Asked by the breakpoints' dialog (022): the variables a completion list of the local scope offers, and all
       // subelements (flags, so bits of their own rather than the 2400 range).

@@ -123,7 +123,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       IExpression CreateStructureInitialisation(ISourcePosition position, List<IAssignmentExpression> assignments);
 
-      IExpression CreateArrayInitialisation(ISourcePosition position, List<IExpression> values);
+      IArrayInitialization CreateArrayInitialisation(ISourcePosition position, List<IExpression> values);
 
       IVariableExpression2 CreateVariableExpression(ISourcePosition position, string stName);
 

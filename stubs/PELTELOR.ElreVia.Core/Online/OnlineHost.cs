@@ -146,6 +146,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       LDT = LDateAndTime, REFERENCE = T_REFERENCE, DERIVED = Userdef,
       // Read by the IEC text editor (506); Elementary is the class of a variable of an elementary type.
       VOID = T_VOID, Elementary = 102,
+      // The literal class the safety logical I/O code (639) gives unsigned parameter ids.
+      ANY_UNSIGNED = 9800,
       // Named by the OPC UA data model (479): a node that has no IEC type, and the names of other versions.
       NOT_A_TYPE = -2, TYPE_CLASS_NONE = NOT_A_TYPE, ERROR_TYPE = Invalid, USERDEF = Userdef,
       TYPE_CLASS_USERDEF = Userdef, Struct = Userdef, FB = Userdef, DATE_AND_TIME = DT,
