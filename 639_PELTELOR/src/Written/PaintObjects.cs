@@ -1,12 +1,12 @@
-// Written from its callers (no part holds it): the pens and brushes the NWL editor's cells paint with, made once per
-// colour and width and kept, as the cells ask for them on every paint.
+// Written from its callers (no part holds it): the pens and brushes the safety editors' cells (639's tables, 640's
+// network cells) paint with, made once per colour and width and kept, as the cells ask for them on every paint.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 
 namespace PELTELOR.ElreVia.Safety
 {
-    internal static class PaintObjects
+    public static class PaintObjects
     {
         private const int MediumWidth = 2;
         private const int ThickWidth = 3;

@@ -6,9 +6,20 @@ using PELTELOR.ElreVia.DeviceEditor;
 
 namespace PELTELOR.ElreVia.Safety
 {
-   public interface ISafetyLogicalIOCodeManager { }
+   public interface ISafetyLogicalIOCodeManager
+   {
+      ISafetyMappingObject GetSafetyMappingObject(System.Guid guidDevObject);
+      ISafetyMappingObject SetSafetyMappingObject(ISafetyMappingObject mappingObj, System.Guid guidDevObject);
+      ISafetyCommunicationParametersObject GetSafetyCommParameterObject(System.Guid guidDevObject);
+      ISafetyCommunicationParametersObject SetSafetyCommParameterObject(ISafetyCommunicationParametersObject paramObj, System.Guid guidDevObject);
+   }
    public interface ISafetyAppearanceManager { }
-   public interface ISafetyGVLObject { }
+   public interface ISafetyGVLObject : ISafetyCodeObject, System.ICloneable
+   {
+      ISafetyVarDeclObject Interface { get; }
+      void CommitObjectChange();
+      event EmbeddedObjectChangedEventHandler IFChanged;
+   }
 
    /// <summary>The communication (protocol) parameters of a logical I/O object.</summary>
    public interface ISafetyCommunicationParametersObject
@@ -17,9 +28,8 @@ namespace PELTELOR.ElreVia.Safety
    }
 
    /// <summary>One line of a logical I/O object's mapping table.</summary>
-   public interface ISafetyLogicalIOMappingEntry
+   public interface ISafetyLogicalIOMappingEntry : ISafetyTableEntry
    {
-      long Id { get; set; }
 
       bool IsRootEntry { get; }
 
@@ -42,9 +52,8 @@ namespace PELTELOR.ElreVia.Safety
    }
 
    /// <summary>One line of a logical I/O object's parameter table.</summary>
-   public interface ISafetyLogicalIOParamEntry
+   public interface ISafetyLogicalIOParamEntry : ISafetyTableEntry
    {
-      long Id { get; }
 
       string ParameterName { get; }
 
@@ -66,7 +75,7 @@ namespace PELTELOR.ElreVia.Safety
    public interface ISafetyLogicalIOParamEntry2 : ISafetyLogicalIOParamEntry { }
 
    /// <summary>The mapping of a logical I/O object: its stack, instances and mapping table.</summary>
-   public interface ISafetyMappingObject
+   public interface ISafetyMappingObject : ISafetyCodeObject, System.ICloneable
    {
       string StackName { get; }
 
@@ -90,7 +99,7 @@ namespace PELTELOR.ElreVia.Safety
 
    public interface ISafetyMappingObject6 : ISafetyMappingObject5, ISafetyCodeObject
    {
-      IConnectorEditor ConnEditor { get; }
+      IConnectorEditor ConnEditor { get; set; }
 
       void CreateMapping(long lEntryId, string stMappingVariable);
 
@@ -119,7 +128,20 @@ namespace PELTELOR.ElreVia.Safety
 
    public interface INetVarNetworkConfigItem { }
    public delegate void CodeObjectChangedEventHandler(object sender, CodeObjectChangedEventArgs e);
-   public class CodeObjectChangedEventArgs : System.EventArgs { }
+   public class CodeObjectChangedEventArgs : System.EventArgs
+   {
+      public CodeObjectChangedEventArgs(ISafetyCodeObject oldCodeObject, bool bErrorOccured)
+      {
+         OldCodeObject = oldCodeObject;
+         ErrorOccured = bErrorOccured;
+      }
+
+      /// <summary>The object as it was before the change.</summary>
+      public ISafetyCodeObject OldCodeObject { get; private set; }
+
+      /// <summary>Whether the change failed.</summary>
+      public bool ErrorOccured { get; private set; }
+   }
 }
 
 namespace PELTELOR.ElreVia.SafetyChecker

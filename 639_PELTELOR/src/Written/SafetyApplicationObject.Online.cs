@@ -45,5 +45,13 @@ namespace PELTELOR.ElreVia.Safety.Application
         {
             get { return false; }
         }
+
+        /// <summary>The network and stack position of a code offset of an instance: -1 where no monitoring
+        /// information knows it.</summary>
+        public void GetNetworkAndStackPosition(long lOffset, string stInstance, out int iNetworkIx, out int iStackPosition)
+        {
+            iNetworkIx = -1;
+            iStackPosition = -1;
+        }
     }
 }

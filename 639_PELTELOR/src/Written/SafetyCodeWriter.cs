@@ -203,6 +203,106 @@ namespace PELTELOR.ElreVia.SafetyEditor.CodeFormat
          _nPosStartOfContent = Position;
       }
 
+      private const int OP_PUSHVAL = 0x08000000;
+      private const int OP_PUSHADR = 0x10000000;
+      private const int OP_PUSHVAR = 0x11000000;
+      private const int OP_POPVAR = 0x13000000;
+      private const int OP_CALLBEGIN = 0x44000000;
+      private const int OP_CALLEND = 0x45000000;
+
+      private bool _bFailSafe;
+
+      /// <summary>The device's fail-safe attribute: where it is set true, the mapping blocks are the fail-safe ones.</summary>
+      internal void SetFailSafe(string stFailSafeAttribute, string stFailSafeValue)
+      {
+         bool bValue;
+         _bFailSafe = !string.IsNullOrEmpty(stFailSafeAttribute) && bool.TryParse(stFailSafeValue, out bValue) && bValue;
+      }
+
+      /// <summary>
+      /// The name of the mapping block (type and implicit instance) of a channel: its direction, unsafe type and bit
+      /// length, signedness, the process-image layout (pritatro) and fail-safe marks, e.g. "_IN_WORD16_S".
+      /// </summary>
+      internal string GenerateMappingFB(int nBitLength, bool bSigned, string stUnsafeType, bool bPritatro, bool bInput)
+      {
+         StringBuilder sb = new StringBuilder("_");
+         sb.Append(bInput ? "IN_" : "OUT_");
+         sb.Append(stUnsafeType.ToUpperInvariant());
+         sb.Append(nBitLength);
+         if (bSigned)
+            sb.Append("_S");
+         if (bPritatro)
+            sb.Append("_P");
+         if (_bFailSafe)
+            sb.Append("_FS");
+         return sb.ToString();
+      }
+
+      /// <summary>
+      /// An input channel's mapping call: the block gets the channel's offset, and its value goes to the variable
+      /// (CallBegin, PushVal offset, PopVar block.Offset, PushAdr block, PushVar block.Val, PopVar variable, CallEnd).
+      /// </summary>
+      internal void WriteAnalogInputMapping(int nOffsetId, int nOffsetRef, int nFBRef, int nValRef, int nVarRef)
+      {
+         WriteDigitalInputMapping(nOffsetId, nOffsetRef, nFBRef, new[] { nValRef }, new[] { nVarRef });
+      }
+
+      /// <summary>The bits of a channel: each bit value of the block goes to its variable.</summary>
+      internal void WriteDigitalInputMapping(int nOffsetId, int nOffsetRef, int nFBRef, int[] anValRefs, int[] anVarRefs)
+      {
+         WriteMappingCallHead(nOffsetId, nOffsetRef, nFBRef);
+         for (int i = 0; i < anValRefs.Length; i++)
+         {
+            WriteCodeLine(OP_PUSHVAR, anValRefs[i]);
+            WriteCodeLine(OP_POPVAR, anVarRefs[i]);
+         }
+         WriteCodeLine(OP_CALLEND, 0);
+      }
+
+      /// <summary>An output channel's mapping call: the variable's value goes to the block's value.</summary>
+      internal void WriteAnalogOutputMapping(int nOffsetId, int nOffsetRef, int nFBRef, int nValRef, int nVarRef)
+      {
+         WriteDigitalOutputMapping(nOffsetId, nOffsetRef, nFBRef, new[] { nValRef }, new[] { nVarRef });
+      }
+
+      internal void WriteDigitalOutputMapping(int nOffsetId, int nOffsetRef, int nFBRef, int[] anValRefs, int[] anVarRefs)
+      {
+         WriteMappingCallHead(nOffsetId, nOffsetRef, nFBRef);
+         for (int i = 0; i < anValRefs.Length; i++)
+         {
+            WriteCodeLine(OP_PUSHVAR, anVarRefs[i]);
+            WriteCodeLine(OP_POPVAR, anValRefs[i]);
+         }
+         WriteCodeLine(OP_CALLEND, 0);
+      }
+
+      private void WriteMappingCallHead(int nOffsetId, int nOffsetRef, int nFBRef)
+      {
+         WriteCodeLine(OP_CALLBEGIN, 0);
+         WriteCodeLine(OP_PUSHVAL, nOffsetId);
+         WriteCodeLine(OP_POPVAR, nOffsetRef);
+         WriteCodeLine(OP_PUSHADR, nFBRef);
+      }
+
+      /// <summary>
+      /// The CRC of the parameters (the content written so far, started with the FSoE address) into the value entry
+      /// that MarkParameterCrcValueEntry marked.
+      /// </summary>
+      internal uint WriteParameterCRC(ushort uFSoEAddress)
+      {
+         byte[] abAll = _ms.ToArray();
+         int nStart = _nPosStartOfContent == NO_POS ? 0 : _nPosStartOfContent;
+         byte[] abContent = new byte[abAll.Length - nStart];
+         Array.Copy(abAll, nStart, abContent, 0, abContent.Length);
+         SafetyCrcCalculator calculator = new SafetyCrcCalculator();
+         uint uCrc = calculator.CalculateEther32Crc(calculator.CalculateEther32Crc(0u, uFSoEAddress), abContent);
+         if (_nPosParameterCrcValue != NO_POS)
+         {
+            PatchInt32(_nPosParameterCrcValue, (int)uCrc);
+         }
+         return uCrc;
+      }
+
       /// <summary>The CRC of everything written since MarkStartOfObjectContent, put in the meta section.</summary>
       internal uint WriteContentCRC()
       {

@@ -125,18 +125,3 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
         OutPlusOne = 0x40000L << 44
     }
 }
-
-namespace PELTELOR.ElreVia.SafetyNWLEditor
-{
-    /// <summary>The editor's settings that its host sets: the text of an operand not yet filled in.</summary>
-    internal static class NWLOptions
-    {
-        private static string s_stEmptyOperand = "???";
-
-        public static string EmptyOperand
-        {
-            get { return s_stEmptyOperand; }
-            set { s_stEmptyOperand = value; }
-        }
-    }
-}

@@ -8,6 +8,7 @@ using PELTELOR.ElreVia.OnlineUI;
 using _3S.ElreVia.SafetyEditor;
 using _3S.ElreVia.SafetyEditor.CodeFormat;
 using PELTELOR.ElreVia.SafetyEditor.InternalCrc;
+using POU = PELTELOR.ElreVia.Safety.POU;
 
 namespace _3S.ElreVia.Safety
 {
@@ -41,9 +42,9 @@ namespace _3S.ElreVia.Safety
             {
                 return (Application.SafetyTaskObject)eData;
             }
-            else if (eData is Application.SafetyApplicationObject)
+            else if (eData is PELTELOR.ElreVia.Safety.Application.SafetyApplicationObject)
             {
-                return (Application.SafetyApplicationObject)eData;
+                return (PELTELOR.ElreVia.Safety.Application.SafetyApplicationObject)eData;
             }
             else
             {
@@ -361,7 +362,7 @@ namespace _3S.ElreVia.Safety
             Guid[] subObjectGuids;
             // For the application itself its own children are searched; for a child object, the
             // siblings under its parent application.
-            if (_metaObject.Object is Application.SafetyApplicationObject)
+            if (_metaObject.Object is PELTELOR.ElreVia.Safety.Application.SafetyApplicationObject)
             {
                 subObjectGuids = _metaObject.SubObjectGuids;
             }
@@ -377,7 +378,7 @@ namespace _3S.ElreVia.Safety
                 {
                     IMetaObjectStub parentStub = APEnvironment.ObjectMgr.GetMetaObjectStub(_metaObject.ProjectHandle, parentGuid);
                     // A parent that is not a safety application is an internal error.
-                    if (!typeof(Application.SafetyApplicationObject).IsAssignableFrom(parentStub.ObjectType))
+                    if (!typeof(PELTELOR.ElreVia.Safety.Application.SafetyApplicationObject).IsAssignableFrom(parentStub.ObjectType))
                     {
                         throw new SafetyException(StringsSafety.InternalErrorOccured);
                     }

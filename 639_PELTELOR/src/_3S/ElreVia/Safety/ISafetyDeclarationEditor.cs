@@ -64,5 +64,6 @@ namespace _3S.ElreVia.Safety
         /// Placeholder
         /// </summary>
         IUndoManager UndoManager { get; }
+        IMetaObject GetObjectToRead();
     }
 }

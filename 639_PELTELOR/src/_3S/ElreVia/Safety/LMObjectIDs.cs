@@ -77,6 +77,11 @@ namespace _3S.ElreVia.Safety
         /// <summary>
         /// Gets the count of all object-ids.
         /// </summary>
+        public IEnumerator<GuidAndHandle> GetEnumerator()
+        {
+            return _objectIDs.GetEnumerator();
+        }
+
         public int Count
         {
             get

@@ -1,6 +1,7 @@
 namespace _3S.ElreVia.Safety
 {
 	using System;
+	using PELTELOR.ElreVia.Safety.VarDecl;
 	using System.Collections.Generic;
 	using System.ComponentModel;
 	using System.Diagnostics;

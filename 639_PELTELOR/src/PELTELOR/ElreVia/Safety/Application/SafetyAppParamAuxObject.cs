@@ -4,7 +4,7 @@ using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Safety.LogicalIO;
 using PELTELOR.ElreVia.SafetyEditor;
 
-using ResourceNamespace = PELTELOR.ElreVia.Safety.Application;
+using ResourceNamespace = PELTELOR.ElreVia.Safety;
 
 namespace PELTELOR.ElreVia.Safety.Application
 {

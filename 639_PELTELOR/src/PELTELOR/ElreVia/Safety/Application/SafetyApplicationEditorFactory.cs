@@ -38,11 +38,11 @@ namespace PELTELOR.ElreVia.Safety.Application
         }
 
         public Icon SmallIcon {
-            get { return SafetyColors.Icons.SafetyIconApplication; }
+            get { return _3S.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Icons.SafetyIconApplication; }
         }
 
         public Icon LargeIcon {
-            get { return SafetyColors.Icons.SafetyIconApplicationLarge; }
+            get { return _3S.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Icons.SafetyIconApplicationLarge; }
         }
 
         public bool AcceptsObjectType(System.Type objectType, System.Type[] embeddedObjectTypes)
@@ -522,17 +522,17 @@ namespace PELTELOR.ElreVia.Safety.Application
                 Color drawCellBorderColor = Color.Transparent;
                 // The checks are separate ifs, so if more than one matched, the last one would
                 // win: Deleted over Added over Changed.
-                if (SafetyEditor.PinUtil.ChangeFlags.Changed == changeData.Changed)
+                if (_3S.ElreVia.SafetyEditor.PinUtil.ChangeFlags.Changed == changeData.Changed)
                 {
-                    drawCellBorderColor = SafetyColors.Colors.SafetyColorEditChanged;
+                    drawCellBorderColor = _3S.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Colors.SafetyColorEditChanged;
                 }
-                if (SafetyEditor.PinUtil.ChangeFlags.Added == changeData.Changed)
+                if (_3S.ElreVia.SafetyEditor.PinUtil.ChangeFlags.Added == changeData.Changed)
                 {
-                    drawCellBorderColor = SafetyColors.Colors.SafetyColorEditAdded;
+                    drawCellBorderColor = _3S.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Colors.SafetyColorEditAdded;
                 }
-                if (SafetyEditor.PinUtil.ChangeFlags.Deleted == changeData.Changed)
+                if (_3S.ElreVia.SafetyEditor.PinUtil.ChangeFlags.Deleted == changeData.Changed)
                 {
-                    drawCellBorderColor = SafetyColors.Colors.SafetyColorEditDeleted;
+                    drawCellBorderColor = _3S.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Colors.SafetyColorEditDeleted;
                 }
 
                 // Transparent means no recognised change, and then no border is drawn.

@@ -660,7 +660,7 @@ namespace PELTELOR.ElreVia.Safety.Application
         _chkparms = safetyCheckerParamsReader.GetCheckerParams();
 
         // The overall CRC is read after all sections, so the read position must be at the end.
-        _objectMetaInfo.OverallCRC = reader.ReadOverallCrc();
+        _objectMetaInfo.OverallCRC = (uint)reader.ReadOverallCrc();
       }
       catch (ApplicationException)
       {        

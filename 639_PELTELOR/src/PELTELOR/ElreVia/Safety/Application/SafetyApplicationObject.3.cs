@@ -211,7 +211,7 @@ namespace PELTELOR.ElreVia.Safety.Application
                     }
                 }
 
-                foreach (LMObjectID aObject in aSubObjectIDs)
+                foreach (LMObjectIDs.GuidAndHandle aObject in aSubObjectIDs)
                 {
                     // IDs from all sub-objects are merged into one list that drives the
                     // external-object loop below.

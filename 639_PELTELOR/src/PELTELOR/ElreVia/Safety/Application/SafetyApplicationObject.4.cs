@@ -18,6 +18,7 @@ using PELTELOR.ElreVia.Safety.NetVar;
 using PELTELOR.ElreVia.SafetyChecker;
 using PELTELOR.ElreVia.SafetyEditor;
 using PELTELOR.ElreVia.SafetyVersion;
+using ParameterInfo = PELTELOR.ElreVia.Safety.LogicalIO.ParameterInfo;
 
 namespace PELTELOR.ElreVia.Safety.Application
 {

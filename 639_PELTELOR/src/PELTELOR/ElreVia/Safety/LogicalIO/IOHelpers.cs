@@ -477,7 +477,7 @@ namespace PELTELOR.ElreVia.Safety.LogicalIO
         /// <param name="nProjectHandle">the project handle of the object</param>
         /// <param name="bToModify">flag to switch between read/write access</param>
         /// <returns>device object reference</returns>
-        public static IDeviceObject GetDeviceObjectReference(Guid devObjGuid, int nProjectHandle, bool bToModify)
+        public static IDeviceObject GetDeviceObjectReference(Guid devObjGuid, int nProjectHandle, bool bToModify = false)
         {
             IDeviceObject devObject;
 

@@ -73,11 +73,11 @@ namespace PELTELOR.ElreVia.Safety.LogicalIO
 							{
 								// A one-sided entry would mean the row sets differ, which the
 								// in-place update cannot handle.
-								case PELTELOR.ElreVia.ProjectCompare.DiffState.SourceExists:
-								case PELTELOR.ElreVia.ProjectCompare.DiffState.TargetExists:
+								case _3S.ElreVia.ProjectCompare.DiffState.SourceExists:
+								case _3S.ElreVia.ProjectCompare.DiffState.TargetExists:
 									throw new SafetyException(StringsSafety.InternalErrorOccured);
-								case PELTELOR.ElreVia.ProjectCompare.DiffState.Different:
-								case PELTELOR.ElreVia.ProjectCompare.DiffState.Equal://Then Read New because if it is non-edit for one it is perhaps edit for the other
+								case _3S.ElreVia.ProjectCompare.DiffState.Different:
+								case _3S.ElreVia.ProjectCompare.DiffState.Equal://Then Read New because if it is non-edit for one it is perhaps edit for the other
 								{
 									// Assumes the view row at k holds a SafetyParameterTableNode;
 									// any other node type gives null here.

@@ -627,7 +627,7 @@ public class SafetyMappingPage : AbstractSafetyLogicalIOPage,
 
     // Typing a letter, digit or underscore opens the editor with that character.
     if('_' == e.KeyChar || char.IsLetterOrDigit(e.KeyChar)){
-      viewNode.BeginEdit(nColumnIndex, e.KeyChar);
+      PELTELOR.ElreVia.Controls.Controls.TreeTableMembers_sf3.BeginEdit(viewNode, nColumnIndex, e.KeyChar);
     }
   }
 
@@ -714,7 +714,7 @@ public class SafetyMappingPage : AbstractSafetyLogicalIOPage,
   public PELTELOR.ElreVia.Core.Printing.IPrintPainterEx CreatePrintPainter(long nPosition, int nLength) {
     
     this.UpdatePinInfo(true);
-    PELTELOR.ElreVia.SafetyEditor.AbstractSafetyCodeObject.CheckObjectConsistencyForPrinting(_mapObjectCurrent);
+    _3S.ElreVia.Safety.AbstractSafetyCodeObject.CheckObjectConsistencyForPrinting(_mapObjectCurrent);
     this.CheckPresentationBaseBeforePrinting();
 
     System.Collections.Generic.List<string> lstProperties = _mapObjectCurrent.PropertiesForPrinting;

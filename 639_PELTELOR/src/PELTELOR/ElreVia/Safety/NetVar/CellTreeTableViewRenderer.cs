@@ -128,11 +128,11 @@ namespace PELTELOR.ElreVia.Safety.NetVar
           Color color = Color.Transparent;
           if(colVal.Changed)
           {
-            color = SafetyColors.Colors.SafetyColorEditChanged;
+            color = _3S.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Colors.SafetyColorEditChanged;
           }
           if(colVal.Inserted)
           {
-            color = SafetyColors.Colors.SafetyColorEditInserted;
+            color = _3S.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Colors.SafetyColorEditInserted;
           }
           if(color != Color.Transparent)
           {

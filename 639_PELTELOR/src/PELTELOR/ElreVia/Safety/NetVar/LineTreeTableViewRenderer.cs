@@ -78,9 +78,9 @@ namespace PELTELOR.ElreVia.Safety.NetVar
         // Changed takes priority over inserted here, which is the opposite order from the cell
         // frames; WhiteSmoke means the line is unchanged.
         if(modelNode.LineFlags.Changed)
-          blockColor = SafetyColors.Colors.SafetyColorEditChanged;
+          blockColor = _3S.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Colors.SafetyColorEditChanged;
         else if(modelNode.LineFlags.Inserted)
-          blockColor = SafetyColors.Colors.SafetyColorEditInserted;
+          blockColor = _3S.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Colors.SafetyColorEditInserted;
         Brush b1 = PaintObjects.GetBrush(blockColor);
         g.FillRectangle(b1, lineDeclRect);
 
@@ -91,7 +91,7 @@ namespace PELTELOR.ElreVia.Safety.NetVar
           // The deletion marker uses 80% of the margin font size.
           using(Font fSmall = new Font(OptionsHelper.MarginFont, OptionsHelper.MarginFontSize * 8f / 10f, OptionsHelper.MarginFontStyle))
           {
-            Brush b2 = PaintObjects.GetBrush(SafetyColors.Colors.SafetyColorEditDeleted);
+            Brush b2 = PaintObjects.GetBrush(_3S.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Colors.SafetyColorEditDeleted);
             string s = "<del " + modelNode.LineFlags.DeletedBefore.ToString() + ">";
             SizeF size = g.MeasureString(s, fSmall);
             // Drawn a few pixels above the row top, so it overlaps the boundary with the previous
@@ -105,7 +105,7 @@ namespace PELTELOR.ElreVia.Safety.NetVar
         {
           using(Font fSmall = new Font(OptionsHelper.MarginFont, OptionsHelper.MarginFontSize * 8f / 10f, OptionsHelper.MarginFontStyle))
           {
-            Brush b2 = PaintObjects.GetBrush(SafetyColors.Colors.SafetyColorEditDeleted);
+            Brush b2 = PaintObjects.GetBrush(_3S.ElreVia.SafetyEditor.APEnvironment.SafetyColors.Colors.SafetyColorEditDeleted);
             string s = "<del " + modelNode.LineFlags.DeletedAfter.ToString() + ">";
             SizeF size = g.MeasureString(s, fSmall);
             // Drawn just below the row bottom, marking lines deleted after this one.

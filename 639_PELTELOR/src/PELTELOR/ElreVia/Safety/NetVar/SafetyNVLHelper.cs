@@ -1,3 +1,4 @@
+using PELTELOR.ElreVia.Safety.LogicalIO;
 using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.SafetyEditor;

@@ -869,7 +869,8 @@ namespace PELTELOR.ElreVia.Safety.NetVar
 		/// </summary>
 		/// <param name="inputTextbox">the textbox to change</param>
 		/// <param name="inputValue">the new value</param>
-		public void ChangeTextBoxContent(MaskedTextBox inputTextbox, string inputValue)
+		/// <returns>Whether the value was taken.</returns>
+		public bool ChangeTextBoxContent(MaskedTextBox inputTextbox, string inputValue)
 		{
 			IMetaObject metaObject = _parentEditor.GetObjectToModify();
 			ISafetyNVLMainPLCConfigProvider mainPLCConfigProvider = metaObject.Object as ISafetyNVLMainPLCConfigProvider;
@@ -882,9 +883,11 @@ namespace PELTELOR.ElreVia.Safety.NetVar
 					{
 						mainPLCConfigProvider.SNVLIdentRange = newIdentRange;
 						_parentEditor.Save(true);
+						return true;
 					}
 				}
 			}
+			return false;
 		}
 
 		/// <summary>

@@ -2001,7 +2001,7 @@ namespace PELTELOR.ElreVia.Safety.NetVar
         /// <summary>
         /// Shared by all editor instances; monitored values are shown in decimal.
         /// </summary>
-        private static IConverterToIEC s_converter = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
+        private static IConverterToIEC s_converter = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
 
         private void OnMonitoringCycleCompleted(object sender, MonitoringCycleCompletedEventArgs e)
         {
@@ -2224,7 +2224,7 @@ namespace PELTELOR.ElreVia.Safety.NetVar
 
             // Refs in a state other than Ok cannot take a prepared value; the user gets an
             // information message instead.
-            if (varRef.State != OnlineVarRefStates.Ok)
+            if (varRef.State != VarRefState.Ok)
             {
                 APEnvironment.Engine.MessageService.Information(StringsSafety.NWLErrCouldNotForceInvalid);
                 return;

@@ -26,6 +26,7 @@ using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Safety.Application;
 using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.Safety.VarDecl;
+using ContentAlignment = System.Drawing.ContentAlignment;
 
 namespace PELTELOR.ElreVia.Safety.NetVar
 {

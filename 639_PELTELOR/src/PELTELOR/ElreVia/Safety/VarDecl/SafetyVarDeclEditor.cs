@@ -1,3 +1,4 @@
+using PELTELOR.ElreVia.Safety.LogicalIO;
 using System;
 using System.IO;
 using System.Text;
@@ -57,7 +58,7 @@ namespace PELTELOR.ElreVia.Safety.VarDecl
 
             public VisibleColumns(bool bIsOnline)
             {
-                _visibleCols.Add((int)TableColumn.LineNumber);
+                _visibleCols.Add((int)TableColumn.Line);
                 _visibleCols.Add((int)TableColumn.Scope);
                 _visibleCols.Add((int)TableColumn.Name);
                 _visibleCols.Add((int)TableColumn.Type);
@@ -1539,7 +1540,7 @@ namespace PELTELOR.ElreVia.Safety.VarDecl
             {
                 VarDeclColumns cols = new VarDeclColumns();
 
-                cols.CellWidthLine = _declarationTableView.Columns[(int)TableColumn.LineNumber].Width;
+                cols.CellWidthLine = _declarationTableView.Columns[(int)TableColumn.Line].Width;
                 cols.CellWidthScope = _declarationTableView.Columns[(int)TableColumn.Scope].Width;
                 cols.CellWidthType = _declarationTableView.Columns[(int)TableColumn.Type].Width;
                 cols.CellWidthInitialValue = _declarationTableView.Columns[(int)TableColumn.InitialValue].Width;
@@ -1551,7 +1552,7 @@ namespace PELTELOR.ElreVia.Safety.VarDecl
             }
             set
             {
-                _declarationTableView.Columns[(int)TableColumn.LineNumber].Width = value.CellWidthLine;
+                _declarationTableView.Columns[(int)TableColumn.Line].Width = value.CellWidthLine;
                 _declarationTableView.Columns[(int)TableColumn.Scope].Width = value.CellWidthScope;
                 _declarationTableView.Columns[(int)TableColumn.Type].Width = value.CellWidthType;
                 _declarationTableView.Columns[(int)TableColumn.InitialValue].Width = value.CellWidthInitialValue;
@@ -1568,7 +1569,7 @@ namespace PELTELOR.ElreVia.Safety.VarDecl
         /// </summary>
         internal void AdjustColumns()
         {
-            _declarationTableView.AdjustColumnWidth((int)TableColumn.LineNumber, true);
+            _declarationTableView.AdjustColumnWidth((int)TableColumn.Line, true);
             _declarationTableView.AdjustColumnWidth((int)TableColumn.Scope, true);
             _declarationTableView.AdjustColumnWidth((int)TableColumn.Name, true);
             _declarationTableView.AdjustColumnWidth((int)TableColumn.Type, true);
@@ -1603,7 +1604,7 @@ namespace PELTELOR.ElreVia.Safety.VarDecl
                     if ((int)TableColumn.PreparedValue == i)
                         _declarationTableView.SetColumnEditable(i, false);
                     else
-                        if (i != (int)TableColumn.LineNumber && i != (int)TableColumn.Scope)
+                        if (i != (int)TableColumn.Line && i != (int)TableColumn.Scope)
                             _declarationTableView.SetColumnEditable(i, enable);
                 }
             }
@@ -2189,7 +2190,7 @@ namespace PELTELOR.ElreVia.Safety.VarDecl
         /// Static: one converter shared by all editor instances, created when the type is first
         /// used.
         /// </summary>
-        private static IConverterToIEC s_converter = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.QualifiedName /* for datetime */);
+        private static IConverterToIEC s_converter = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.QualifiedName /* for datetime */);
 
         #endregion
         #endregion overrides

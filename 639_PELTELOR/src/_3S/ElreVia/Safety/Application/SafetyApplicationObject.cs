@@ -15,6 +15,7 @@ using PELTELOR.ElreVia.Safety.POU;
 using PELTELOR.ElreVia.Safety.GVL;
 using _3S.ElreVia.Safety.NetVar;
 using _3S.ElreVia.SafetyEditor.PinUtil;
+using PELTELOR.ElreVia.SafetyEditor.PinUtil;
 using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.LibManObject;

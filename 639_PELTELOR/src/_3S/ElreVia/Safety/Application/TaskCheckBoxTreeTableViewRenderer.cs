@@ -85,7 +85,7 @@ namespace _3S.ElreVia.Safety.Application
 		/// The clickable area is the check box image, centred in the content rectangle and sized
 		/// like the unchecked image.
 		/// </summary>
-		public override Rectangle GetEditableArea(TreeTableViewNode node, int nColumnIndex, Graphics g)
+		public Rectangle GetEditableArea(TreeTableViewNode node, int nColumnIndex, Graphics g)
 		{
 			if (node == null)
 			{

@@ -589,7 +589,7 @@ namespace _3S.ElreVia.Safety.NetVar
 									{
 										return standardGuid;
 									}
-									IMetaObject deviceObj = APEnvironment.DeviceManager?.GetPlcDevice(projectHandle, parentObjectGuid);
+									IMetaObjectStub deviceObj = APEnvironment.DeviceManager?.GetPlcDevice(projectHandle, parentObjectGuid);
 									if (deviceObj != null && typeof(IDeviceObject5).IsAssignableFrom(deviceObj.ObjectType))
 									{
 										IMetaObject deviceMetaObj = APEnvironment.ObjectMgr.GetObjectToRead(projectHandle, deviceObj.ObjectGuid);

@@ -70,7 +70,11 @@ namespace _3S.ElreVia.Safety.NetVar
         /// <summary>
         /// Object version of the sender
         /// </summary>
-        SenderObjVersion
+        SenderObjVersion,
+        // The receiver object's names of the same boxes.
+        OwnSafetyAddress = SafetyAddress,
+        WatchdogTime = WatchDogTime,
+        SenderObjectVersion = SenderObjVersion
     };
 
     /// <summary>

@@ -29,7 +29,7 @@ namespace PELTELOR.ElreVia.SafetyEditor.MonUtil.Internal
 		/// </summary>
 		internal override void ReadSection()
 		{
-			ReadSectionTag(CodeFormat.CodeFormatSectionTags.DeclarationTable2);
+			ReadSectionTag(_3S.ElreVia.SafetyEditor.CodeFormat.CodeFormatSectionTags.DeclarationTable2);
 			int nNumberOfDeclarations = CodeReader.ReadInt32();
 			for (int i = 0; i < nNumberOfDeclarations; i++)
 			{
