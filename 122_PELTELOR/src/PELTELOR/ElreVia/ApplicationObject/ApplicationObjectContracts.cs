@@ -127,6 +127,9 @@ namespace PELTELOR.ElreVia.ApplicationObject
 		int GetPackageSize(string stProtocol);
 		int ProtocolCount { get; }
 		System.Collections.ArrayList GetProtocolNames();
+
+		/// <summary>The library that implements the protocol (the safety NVL helper (639) reads it).</summary>
+		string GetLibrary(string stProtocol);
 	}
 	[ReleasedInterface]
 	public interface INetVarTargetSetting2 : INetVarTargetSettings

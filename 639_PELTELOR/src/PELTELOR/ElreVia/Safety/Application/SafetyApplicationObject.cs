@@ -202,7 +202,7 @@ namespace PELTELOR.ElreVia.Safety.Application
             // registered once no matter how many application objects exist.
             APEnvironment.ObjectMgr.ObjectRenamed += new ObjectRenamedEventHandler(PIoRenameHandling.OnObjectRenamed);
             APEnvironment.ObjectMgr.ObjectRenaming += new ObjectRenamingEventHandler(PIoRenameHandling.OnObjectRenaming);
-            APEnvironment.LanguageModelMgr.AfterCompile += new CompileEventHandler(PLoadBuildDownloadHandling.OnAfterCompile);
+            ((ILanguageModelManager30)APEnvironment.LanguageModelMgr).AfterCompile += new CompileEventHandler(PLoadBuildDownloadHandling.OnAfterCompile);
 
             // The online manager can be missing; download events are then simply not handled.
             IOnlineManager2 onlineMgr = APEnvironment.OnlineMgr;
@@ -212,7 +212,7 @@ namespace PELTELOR.ElreVia.Safety.Application
             }
 
             APEnvironment.ObjectMgr.ProjectLoadFinished += new ProjectLoadFinishedEventHandler(PLoadBuildDownloadHandling.OnProjectLoadFinished);
-            APEnvironment.LanguageModelMgr.AfterLazyLibraryLoad += PLoadBuildDownloadHandling.OnAfterLazyLibraryLoad;
+            ((ILanguageModelManager21)APEnvironment.LanguageModelMgr).AfterLazyLibraryLoad += PLoadBuildDownloadHandling.OnAfterLazyLibraryLoad;
         }
         #endregion
 
