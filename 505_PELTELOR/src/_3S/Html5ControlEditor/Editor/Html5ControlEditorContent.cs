@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using static PELTELOR.ElreVia.Core.SystemInstances;
 using _3S.Html5ControlEditor.Editor;
