@@ -61,7 +61,7 @@ namespace PELTELOR.ElreVia.ProfinetIO
         /// <summary>
         /// List of non-DAP devdesc builders (for subslots, submodules, legacy ioconfig.xml)
         /// </summary>
-        private List<DeviceDescriptionBuilder.IBuilder> logicalDevdescBuilders = new List<DeviceDescriptionBuilder.IBuilder>();
+        private List<DeviceObject.DeviceDescriptionBuilder.IBuilder> logicalDevdescBuilders = new List<DeviceObject.DeviceDescriptionBuilder.IBuilder>();
 
         private List<ISubmoduleConverter> submoduleConverters = new List<ISubmoduleConverter>();
 
@@ -155,12 +155,12 @@ namespace PELTELOR.ElreVia.ProfinetIO
             }
         }
 
-        private DeviceDescriptionBuilder.IBuilderStringRef CreateStringRef(string stLanguage, string stIdentifier, string stValue)
+        private DeviceObject.DeviceDescriptionBuilder.IBuilderStringRef CreateStringRef(string stLanguage, string stIdentifier, string stValue)
         {
             return _textFactory.CreateStringRef(stIdentifier, stValue);
         }
 
-        private DeviceDescriptionBuilder.IBuilderStringRef GetStringRef(string stLanguage, string stIdentifier, string stValue)
+        private DeviceObject.DeviceDescriptionBuilder.IBuilderStringRef GetStringRef(string stLanguage, string stIdentifier, string stValue)
         {
             return _textFactory.GetStringRef(stIdentifier, stValue);
         }
@@ -493,7 +493,7 @@ namespace PELTELOR.ElreVia.ProfinetIO
             }
         }
 
-        private DeviceDescriptionBuilder.IBuilderDeviceIdentification CreateDeviceIdentification(IBuilder2 builder, DeviceAccessPointItemT dapItem)
+        private DeviceObject.DeviceDescriptionBuilder.IBuilderDeviceIdentification CreateDeviceIdentification(IBuilder2 builder, DeviceAccessPointItemT dapItem)
         {
             // Legacy ids use the short vendor/device id and an "SW=.., HW=.." version string
             // instead of the GSDML-based id.

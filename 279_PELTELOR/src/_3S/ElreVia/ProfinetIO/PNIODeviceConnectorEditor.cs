@@ -14,7 +14,7 @@ namespace _3S.ElreVia.ProfinetIO
 	/// </summary>
 	class PNIODeviceConnectorEditor : AbstractDeviceEditor
 	{
-		private readonly ConfigControls.DeviceConfigControl _configPage;
+		private readonly DeviceConfigControl _configPage;
 
 		private readonly IEditorPage[] _pages;
 		public override IEditorPage[] Pages { get { return _pages; } }
@@ -26,7 +26,7 @@ namespace _3S.ElreVia.ProfinetIO
 			Init(deviceCon); // get mandatory data for derived classes
 
 			// Create pages
-			_configPage = new ConfigControls.DeviceConfigControl();
+			_configPage = new DeviceConfigControl();
 			_pages = new IEditorPage[] 
 				 {_configPage};
 		}

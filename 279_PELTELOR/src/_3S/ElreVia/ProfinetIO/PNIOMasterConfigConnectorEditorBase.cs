@@ -11,6 +11,12 @@ using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceEditor;
 using _3S.ElreVia.ProfinetIO;
 using PELTELOR.ElreVia.ProfinetIO.ExternalConverter.Config;
+// The safety connector's configuration XML classes are the EtherCAT editor's (035).
+using SafetyConfig = PELTELOR.ElreVia.Ethercat.SafetyConfig;
+using SafetyConfigParameter = PELTELOR.ElreVia.Ethercat.SafetyConfigParameter;
+using MappingParameter = PELTELOR.ElreVia.Ethercat.MappingParameter;
+using Component = PELTELOR.ElreVia.Ethercat.Component;
+using Section = PELTELOR.ElreVia.Ethercat.Section;
 
 namespace _3S.ElreVia.ProfinetIO
 {

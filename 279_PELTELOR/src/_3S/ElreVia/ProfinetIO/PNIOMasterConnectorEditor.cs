@@ -17,11 +17,11 @@ namespace _3S.ElreVia.ProfinetIO
 	class PNIOMasterConnectorEditor : PNIOMasterConfigConnectorEditorBase
 	, IConnectorEditor, IBaseDeviceEditor2
 	{
-		private readonly ConfigControls.ControllerConfigControl identificationPage;
+		private readonly ControllerConfigControl identificationPage;
 		private readonly ConfigControls.TopologyConfigControl topoConfigPage;
-		private readonly ConfigControls.RedundancyConfigControl redundancyPage;
-		private readonly ConfigControls.OverviewControl overviewPage;
-		private readonly ConfigControls.MRPConfigControl mrpConfigPage;
+		private readonly RedundancyConfigControl redundancyPage;
+		private readonly OverviewControl overviewPage;
+		private readonly MRPConfigControl mrpConfigPage;
 
 		private readonly IEditorPage[] _pages;
 		private bool _bInit = false;
@@ -34,9 +34,9 @@ namespace _3S.ElreVia.ProfinetIO
 			Init(masterCon); // get mandatory data for derived *msExtended classes
 
 			// Create pages
-			identificationPage = new ConfigControls.ControllerConfigControl();
-			overviewPage = new ConfigControls.OverviewControl();
-			mrpConfigPage = new ConfigControls.MRPConfigControl();
+			identificationPage = new ControllerConfigControl();
+			overviewPage = new OverviewControl();
+			mrpConfigPage = new MRPConfigControl();
 
 			Guid target = ConfigManager.GetPLCGuid(projectHandle, objectGuid);
 			Guid pAppGuid = ConfigManager.GetAppGuid(projectHandle, target);
@@ -51,7 +51,7 @@ namespace _3S.ElreVia.ProfinetIO
 			}
 			if (bRedundChecked)
 			{
-				redundancyPage = new ConfigControls.RedundancyConfigControl();
+				redundancyPage = new RedundancyConfigControl();
 			}
 
 			// check if topology editor page should be generated in client connector implementation
@@ -68,7 +68,7 @@ namespace _3S.ElreVia.ProfinetIO
 				topoConfigPage = new ConfigControls.TopologyConfigControl();
 				// The MRP page is already created above, so this creates a second instance and the
 				// first one is dropped.
-				mrpConfigPage = new ConfigControls.MRPConfigControl();
+				mrpConfigPage = new MRPConfigControl();
 				if (bRedundChecked)
 				{
 					_pages = new IEditorPage[] { identificationPage, redundancyPage, overviewPage, mrpConfigPage, topoConfigPage };

@@ -18,7 +18,7 @@ namespace _3S.ElreVia.ProfinetIO
         // subslot 1 only
         private readonly PNIOSubmoduleParametersPage _configPage;
         private readonly PortSubmoduleControl _portPage;
-        private readonly IOLink.IOLinkConfigPage _iolinkPage;
+        private readonly IOLinkConfigPage _iolinkPage;
         private readonly IEditorPage[] _pages;
         public IEditorPage[] Pages { get { return _pages; } }
 
@@ -52,7 +52,7 @@ namespace _3S.ElreVia.ProfinetIO
             // The IO-Link page is added only when the API of subslot 1 is the IO-Link profile.
             if (submodule.api == IOLink.IOLinkConstants.IOL_Profile)
             {
-                _iolinkPage = new IOLink.IOLinkConfigPage();
+                _iolinkPage = new IOLinkConfigPage();
             }
 
             List<IEditorPage> list = new List<IEditorPage>();

@@ -31,11 +31,17 @@ using PELTELOR.ElreVia.Compiler;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.ProfinetIO.IOLink;
 using PELTELOR.ElreVia.ProfinetIO.ConfigControls;
+// The safety connector's configuration XML classes are the EtherCAT editor's (035).
+using SafetyConfig = PELTELOR.ElreVia.Ethercat.SafetyConfig;
+using SafetyConfigParameter = PELTELOR.ElreVia.Ethercat.SafetyConfigParameter;
+using MappingParameter = PELTELOR.ElreVia.Ethercat.MappingParameter;
+using Component = PELTELOR.ElreVia.Ethercat.Component;
+using Section = PELTELOR.ElreVia.Ethercat.Section;
 
 namespace PELTELOR.ElreVia.ProfinetIO.Config
 {
     [TypeGuid("{F5DD0250-DC02-4906-B025-DBC3BC450B27}")]
-    [SystemInterface(typeof(IConfigController))]
+    [SystemInterface("PELTELOR.ElreVia.ProfinetIO.Config.IConfigController")]
     public class ConfigController: IConfigController, ISystemInstanceRequiresInitialization
     {
 

@@ -21,7 +21,7 @@ using IDeviceObject5 = PELTELOR.ElreVia.DeviceObject.IDeviceObject5;
 using IIoModuleEditorHelper = PELTELOR.ElreVia.DeviceObject.IIoModuleEditorHelper;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.TaskConfig;
-using ILibraryPlaceholderResolution = PELTELOR.ElreVia.Core.LanguageModel.ILibraryPlaceholderResolution;
+using ILibraryPlaceholderResolution = PELTELOR.ElreVia.LibManObject.ILibraryPlaceholderResolution;
 using IFbInstanceFactory = PELTELOR.ElreVia.DeviceObject.IFbInstanceFactory;
 using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.Core.Objects;

@@ -132,12 +132,12 @@ namespace PELTELOR.ElreVia.ProfinetIO.FDT
             _fdtCommChannel.TransactionAbort("GUID");
         }
 
-        public bool ConnectRequest(object callBack, string invokeId, string fieldbusFrame)
+        public bool ConnectRequest(IFdtComServiceCallback callBack, string invokeId, string fieldbusFrame)
         {
             throw new InvalidOperationException("Connecting without specifiying the master device is not supported. Use the overload from IFdtComService2 instead");
         }
 
-        public bool ConnectRequest(object callBack, string invokeId, string fieldbusFrame, IOnlineDevice onlineDevice)
+        public bool ConnectRequest(IFdtComServiceCallback callBack, string invokeId, string fieldbusFrame, IOnlineDevice onlineDevice)
         {
             Console.WriteLine(String.Format("Received connect request from Siemens Tool:{0}{1}", Environment.NewLine, fieldbusFrame));
             try

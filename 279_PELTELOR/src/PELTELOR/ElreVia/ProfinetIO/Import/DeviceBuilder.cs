@@ -25,6 +25,12 @@ using PELTELOR.ElreVia.ProfinetIO.ExternalConverter;
 using PELTELOR.ElreVia.ProfinetIO.ExternalConverter.Config;
 using PELTELOR.ElreVia.ProfinetIO.ExternalConverter.GSDData;
 using PELTELOR.ElreVia.Utilities;
+// The safety connector's configuration XML classes are the EtherCAT editor's (035).
+using SafetyConfig = PELTELOR.ElreVia.Ethercat.SafetyConfig;
+using SafetyConfigParameter = PELTELOR.ElreVia.Ethercat.SafetyConfigParameter;
+using MappingParameter = PELTELOR.ElreVia.Ethercat.MappingParameter;
+using Component = PELTELOR.ElreVia.Ethercat.Component;
+using Section = PELTELOR.ElreVia.Ethercat.Section;
 
 namespace PELTELOR.ElreVia.ProfinetIO.Import
 {

@@ -15,6 +15,7 @@ using PELTELOR.ElreVia.ProfinetIO.Scan;
 using PELTELOR.ElreVia.ProfinetIO.PNStructures;
 using PELTELOR.ElreVia.DeviceSearch;
 using PELTELOR.ElreVia.UtilitiesContrib;
+using IDeviceDescription = PELTELOR.ElreVia.DeviceObject.IDeviceDescription;
 
 namespace PELTELOR.ElreVia.ProfinetIO.Online
 {

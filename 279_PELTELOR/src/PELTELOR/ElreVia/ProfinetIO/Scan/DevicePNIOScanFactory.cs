@@ -13,6 +13,7 @@ using PELTELOR.ElreVia.DeviceEditor.Util;
 using PELTELOR.ElreVia.ProfinetIO.GsdmlDB;
 using PELTELOR.ElreVia.ProfinetIO.GSDML_Schema;
 using PELTELOR.ElreVia.ProfinetIO.IOLink;
+using IDeviceDescription = PELTELOR.ElreVia.DeviceObject.IDeviceDescription;
 
 namespace PELTELOR.ElreVia.ProfinetIO.Scan
 {
@@ -1084,7 +1085,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Scan
 		/// order the rows come in. Only slaves become top-level entries; rows not reached from a
 		/// slave are dropped.
 		/// </summary>
-		public List<ElreVia.DeviceScan.IScannedDevice> ScanDevicesToTree(List<IScannedDevice> scannedDevices)
+		public List<_3S.ElreVia.DeviceScan.IScannedDevice> ScanDevicesToTree(List<IScannedDevice> scannedDevices)
 		{
 			Dictionary<IPNScanDevice, IScannedDevice> mapScanDeviceToScannedDevice = new Dictionary<IPNScanDevice, IScannedDevice>();
 			List<Tuple<IScannedDevice, IPNScanDevice>> reconstructedScannedDeviceTree = new List<Tuple<IScannedDevice, IPNScanDevice>>();

@@ -23,5 +23,4 @@ namespace _3S.ElreVia.ProfinetIO.ImportDevice
     using _3S.ElreVia.ProfinetIO.Scan;
     using _3S.ElreVia.ProfinetIO.Tci.Prim;
     using _3S.ElreVia.ProfinetIO.Tci.Pid;
-    using AddDeviceHelper = _3S.ElreVia.ProfinetIO.Topology.AddDeviceHelper;
 }

@@ -1,5 +1,6 @@
 namespace _3S.ElreVia.ProfinetIO.OnlineStatus
 {
+    using SubmoduleNode = PELTELOR.ElreVia.ProfinetIO.OnlineStatus.SubmoduleNode;
     using System.Collections.Generic;
     using PELTELOR.ElreVia.DeviceObject;
     using _3S.ElreVia.ProfinetIO.Online;
