@@ -1,0 +1,206 @@
+using System;
+using System.Collections.Generic;
+
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ProfinetIO.Data;
+
+namespace PELTELOR.ElreVia.ProfinetIO.Config
+{
+    /// <summary>
+    /// Reads the PROFINET configuration from the device tree's connectors and works out what the configuration
+    /// validators ask of it. Written from its callers (the configuration controller, the validators, the IRT data
+    /// factory, the update manager): the connectors of the configuration are found by their module types, the ones
+    /// DevicePNIOEditorFactory and UpdateManager2 name.
+    /// </summary>
+    internal partial class ConfigManager
+    {
+        internal const int MODULETYPE_MASTER = 80;
+        internal const int MODULETYPE_SLAVE = 81;
+        internal const int MODULETYPE_MODULE = 82;
+        internal const int MODULETYPE_SUBMODULE = 84;
+
+        /// <summary>The connector interfaces of the PROFINET 2 configuration (see DeviceAdder and UserParameterController).</summary>
+        private const string PNIO2Prefix = "PNIO2";
+        private const string CommonPNIO2Prefix = "Common.PNIO2";
+
+        /// <summary>
+        /// The IO data of one or more submodules in the two directions of the cyclic frames: the user data plus one
+        /// IOxS byte per submodule and direction it takes part in (inIOxS and outIOxS hold that share).
+        /// </summary>
+        internal struct IODataLen
+        {
+            internal int inputLen;
+            internal int outputLen;
+            internal int inIOxS;
+            internal int outIOxS;
+
+            public static IODataLen operator +(IODataLen a, IODataLen b)
+            {
+                IODataLen sum = new IODataLen();
+                sum.inputLen = a.inputLen + b.inputLen;
+                sum.outputLen = a.outputLen + b.outputLen;
+                sum.inIOxS = a.inIOxS + b.inIOxS;
+                sum.outIOxS = a.outIOxS + b.outIOxS;
+                return sum;
+            }
+        }
+
+        /// <summary>The addresses of an IP setting, each as its bytes; null leaves that address as it is.</summary>
+        internal class IPParameters
+        {
+            internal byte[] IPAddress;
+            internal byte[] SubnetMask;
+            internal byte[] DefaultGateway;
+        }
+
+        /// <summary>
+        /// The IO data length of these submodules. A submodule with inputs sends them with their provider status
+        /// and gets a consumer status back; one with outputs the other way round. A submodule without IO data
+        /// takes part as an input submodule of length 0 (provider status in the input frame, consumer status in
+        /// the output frame).
+        /// </summary>
+        internal IODataLen GetIODataLen(List<Submodule> submodules)
+        {
+            IODataLen len = new IODataLen();
+            foreach (Submodule submodule in submodules)
+            {
+                int inputs = GetIOLength(submodule.inputInfos);
+                int outputs = GetIOLength(submodule.outputInfos);
+                bool hasInputs = inputs > 0 || outputs == 0;
+                bool hasOutputs = outputs > 0;
+                if (hasInputs)
+                {
+                    len.inputLen += inputs + 1;     // data and IOPS
+                    len.inIOxS += 1;
+                    len.outputLen += 1;             // IOCS
+                    len.outIOxS += 1;
+                }
+                if (hasOutputs)
+                {
+                    len.outputLen += outputs + 1;   // data and IOPS
+                    len.outIOxS += 1;
+                    len.inputLen += 1;              // IOCS
+                    len.inIOxS += 1;
+                }
+            }
+            return len;
+        }
+
+        /// <summary>The byte length of these IO channels; a structured channel is as long as its sub channels.</summary>
+        internal int GetIOLength(IEnumerable<ParamChannelInfo> channels)
+        {
+            int length = 0;
+            if (channels != null)
+            {
+                foreach (ChannelInfo channel in channels)
+                    length += GetChannelLength(channel);
+            }
+            return length;
+        }
+
+        private static int GetChannelLength(ChannelInfo channel)
+        {
+            if (channel.subChannels != null && channel.subChannels.Count > 0)
+            {
+                int length = 0;
+                foreach (ChannelInfo sub in channel.subChannels)
+                    length += GetChannelLength(sub);
+                return length;
+            }
+            return GetTypeLength(channel.type);
+        }
+
+        /// <summary>The byte length of an IEC type name (with or without the std: prefix), also of ARRAY [a..b] OF type.</summary>
+        internal static int GetTypeLength(string type)
+        {
+            if (string.IsNullOrEmpty(type))
+                return 0;
+            string t = type.Trim();
+            if (t.StartsWith("std:", StringComparison.OrdinalIgnoreCase))
+                t = t.Substring(4);
+            if (t.StartsWith("ARRAY", StringComparison.OrdinalIgnoreCase))
+            {
+                int open = t.IndexOf('[');
+                int close = t.IndexOf(']');
+                int of = t.IndexOf(" OF ", StringComparison.OrdinalIgnoreCase);
+                if (open < 0 || close < open || of < close)
+                    return 0;
+                int count = 1;
+                foreach (string range in t.Substring(open + 1, close - open - 1).Split(','))
+                {
+                    string[] bounds = range.Split(new string[] { ".." }, StringSplitOptions.None);
+                    if (bounds.Length != 2)
+                        return 0;
+                    count *= int.Parse(bounds[1].Trim()) - int.Parse(bounds[0].Trim()) + 1;
+                }
+                return count * GetTypeLength(t.Substring(of + 4));
+            }
+            switch (t.ToUpperInvariant())
+            {
+                case "BOOL":
+                case "BIT":
+                case "BYTE":
+                case "SINT":
+                case "USINT":
+                    return 1;
+                case "WORD":
+                case "INT":
+                case "UINT":
+                    return 2;
+                case "DWORD":
+                case "DINT":
+                case "UDINT":
+                case "REAL":
+                    return 4;
+                case "LWORD":
+                case "LINT":
+                case "ULINT":
+                case "LREAL":
+                    return 8;
+                default:
+                    return 0;
+            }
+        }
+
+        internal IConnector GetMasterConnector(IDeviceManagerInfo info)
+        {
+            return FindConnector(info, MODULETYPE_MASTER, ConnectorRole.Parent);
+        }
+
+        internal IConnector GetSlaveChildConnector(IDeviceManagerInfo info)
+        {
+            return FindConnector(info, MODULETYPE_SLAVE, ConnectorRole.Child);
+        }
+
+        internal IConnector GetModuleChildConnector(IDeviceManagerInfo info)
+        {
+            return FindConnector(info, MODULETYPE_MODULE, ConnectorRole.Child);
+        }
+
+        internal IConnector GetSubmoduleChildConnector(IDeviceManagerInfo info)
+        {
+            return FindConnector(info, MODULETYPE_SUBMODULE, ConnectorRole.Child);
+        }
+
+        private static IConnector FindConnector(IDeviceManagerInfo info, int moduleType, ConnectorRole role)
+        {
+            if (info == null)
+                return null;
+            IList<IConnector> connectors = info.FindConnectors(moduleType, role);
+            return connectors != null && connectors.Count > 0 ? connectors[0] : null;
+        }
+
+        /// <summary>A connector of the PROFINET 2 configuration: its interface is one of the PNIO2 interfaces.</summary>
+        internal static bool CheckPNIO2Config(IConnector connector)
+        {
+            string itf = connector != null ? connector.Interface : null;
+            return itf != null && (itf.StartsWith(PNIO2Prefix, StringComparison.Ordinal) || itf.StartsWith(CommonPNIO2Prefix, StringComparison.Ordinal));
+        }
+
+        /// <summary>A controller of the PROFINET 2 configuration: its master connector is a PNIO2 connector.</summary>
+        internal static bool CheckIsPNIO2Master(IDeviceManagerInfo info)
+        {
+            return CheckPNIO2Config(FindConnector(info, MODULETYPE_MASTER, ConnectorRole.Parent));
+        }
+    }
+}
