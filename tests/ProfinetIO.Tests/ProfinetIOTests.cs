@@ -164,6 +164,27 @@ namespace ProfinetIO.Tests
             Assert.Null(gsd.GetDeviceAccessPointItem("IDM_F8DI"));
         }
 
+        [Fact]
+        public void GsdmlTextsComeInTheDescriptionsLanguageElseInThePrimaryOne()
+        {
+            string path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(ProfinetIOTests).Assembly.Location), "Data", "SmallDevice.xml");
+            ISO15745Profile gsd;
+            using (var stream = System.IO.File.OpenRead(path))
+                gsd = ISO15745Profile.Load(stream);
+            gsd.CultureInfo = new System.Globalization.CultureInfo("de-DE");
+
+            ModuleItemT module = gsd.GetModuleItem("IDM_F8DI");
+            Assert.Equal("F 8 DI", gsd.GetExternalText(module.ModuleInfo.Name.TextId));
+            BuiltInSubmoduleItemT submodule = module.VirtualSubmoduleList[0];
+            var mode = (RecordDataRefT)submodule.RecordDataList.ParameterRecordDataItem[0].Items[0];
+            Assert.Equal("Betriebsart", gsd.GetExternalText(mode.TextId));
+            Assert.Equal(RecordDataRefTypeEnumT.Unsigned8, mode.DataType);
+            Assert.Equal("1", gsd.GetValueItem(mode.ValueItemTarget).Assignments[0].Content);
+            Assert.Equal("T_CAT", gsd.GetCategoryItem(module.ModuleInfo.CategoryRef).TextId);
+            Assert.Equal(DataItemTypeEnumT.Float32Status8, submodule.IOData.Input.DataItem[0].DataType);
+            Assert.Null(gsd.GetExternalText("T_NONE"));
+        }
+
         /// <summary>The safety converter that the component manager creates as the device editor's converter factory (341).</summary>
         private static ISafeSubmoduleConverter CreateSafeConverter()
         {

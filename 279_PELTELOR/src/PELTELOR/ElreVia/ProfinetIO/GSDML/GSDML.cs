@@ -127,16 +127,22 @@ namespace PELTELOR.ElreVia.ProfinetIO.GSDML
 
     /// <remarks/>
     [XmlType(Namespace = "http://www.profibus.com/GSDML/2003/11/DeviceProfile")]
-    public partial class BuiltInSubmoduleItemT : ObjectT
+    public partial class BuiltInSubmoduleItemT : SubmoduleItemBaseT
     {
-        /// <remarks/>
-        public BuiltInSubmoduleItemTRecordDataList RecordDataList { get; set; }
     }
 
     /// <remarks/>
     [XmlType(AnonymousType = true, Namespace = "http://www.profibus.com/GSDML/2003/11/DeviceProfile")]
     public partial class BuiltInSubmoduleItemTRecordDataList
     {
+        /// <remarks/>
+        [XmlElement("ParameterRecordDataItem")]
+        public ParameterRecordDataT[] ParameterRecordDataItem { get; set; }
+
+        /// <remarks/>
+        [XmlElement("ParameterRecordDataRef")]
+        public ApplicationRecordDataRefT[] ParameterRecordDataRef { get; set; }
+
         /// <remarks/>
         public F_ParameterRecordDataT F_ParameterRecordDataItem { get; set; }
     }
