@@ -182,6 +182,24 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
             return FindConnector(info, MODULETYPE_SUBMODULE, ConnectorRole.Child);
         }
 
+        /// <summary>The controller connector of the controller that this device connector hangs under.</summary>
+        internal IConnector GetPNMasterConnector(IConnector slaveConnector)
+        {
+            return GetMasterConnector(APEnvironment.DeviceMgr.GetParent(slaveConnector));
+        }
+
+        /// <summary>
+        /// The position of a device among the children of its parent in the device tree (with an explicit
+        /// connector the identification device comes first; CheckSlot takes it off); -1 if it is not a child.
+        /// </summary>
+        internal static int GetDeviceIndex(IDeviceManagerInfo parent, Guid childGuid)
+        {
+            if (parent == null)
+                return -1;
+            Guid[] children = APEnvironment.ObjectMgr.GetMetaObjectStub(parent.ProjectHandle, parent.ObjectGuid).SubObjectGuids;
+            return children != null ? Array.IndexOf(children, childGuid) : -1;
+        }
+
         private static IConnector FindConnector(IDeviceManagerInfo info, int moduleType, ConnectorRole role)
         {
             if (info == null)

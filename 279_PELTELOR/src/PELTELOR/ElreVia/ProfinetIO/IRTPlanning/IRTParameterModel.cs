@@ -32,7 +32,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.IRTPlanning
             bool retVal = false;
             if (_slaveConnector != null)
             {
-                IParameter globalDataParameter = _slaveConnector.HostParameterSet.GetParameter((uint)DataConstants.GLOBAL_DATA_PARAMETER_ID);
+                IParameter globalDataParameter = _slaveConnector.HostParameterSet.GetParameter((uint)Constants.PARAMETERID_IRT_GLOBALDATA);
                 if (globalDataParameter != null)
                 {
                     if (globalDataParameter.SubElements.Contains("NumberOfPorts"))
@@ -76,7 +76,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.IRTPlanning
             bool retVal = false;
             if (_slaveConnector != null)
             {
-                IParameter frameArrayDataParameter = _slaveConnector.HostParameterSet.GetParameter((uint)DataConstants.FRAME_ARRAY_DATA_PARAMETER_ID);
+                IParameter frameArrayDataParameter = _slaveConnector.HostParameterSet.GetParameter((uint)Constants.PARAMETERID_FRAMEDATA);
                 if (frameArrayDataParameter != null)
                 {
                     // A differing frame count means the array was sized for another frame set, so
@@ -181,7 +181,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.IRTPlanning
             bool retVal = false;
             if (_slaveConnector != null)
             {
-                IParameter beginEndDataParameter = _slaveConnector.HostParameterSet.GetParameter((uint)DataConstants.BEGIN_END_PARAMETER_ID);
+                IParameter beginEndDataParameter = _slaveConnector.HostParameterSet.GetParameter((uint)Constants.PARAMETERID_IRT_BEGINENDDATA);
                 if (beginEndDataParameter != null)
                 {
                     if (beginEndDataParameter.SubElements.Contains("StartOfRedFrameID"))
@@ -285,21 +285,21 @@ namespace PELTELOR.ElreVia.ProfinetIO.IRTPlanning
                 // The type is rebuilt before the parameter is read or added, so the PortDelays
                 // array matches the current port count before values are written.
                 CreateGlobalDataType(deviceToModify as IDeviceObject14, globalData.NumberOfPorts);
-                IParameter parameter = _slaveConnector.HostParameterSet.GetParameter((uint)DataConstants.GLOBAL_DATA_PARAMETER_ID);
+                IParameter parameter = _slaveConnector.HostParameterSet.GetParameter((uint)Constants.PARAMETERID_IRT_GLOBALDATA);
                 if (parameter == null)
                 {
                     // New parameters go into the "InterfaceSubmodule1" section when it exists,
                     // otherwise into the parameter set without a section.
-                    string strTypeRef = "local" + ":" + DataConstants.GLOBAL_DATA_TYPE;
+                    string strTypeRef = "local" + ":" + Constants.IRT_GLOBALDATA_TYPE;
                     IParameterSet5 paraSet = _slaveConnector.HostParameterSet as IParameterSet5;                    
                     IParameterSection2 paraSection = GetSection(paraSet.GetTopLevelSections(), "InterfaceSubmodule1") as IParameterSection2;
                     if (paraSection == null)
                     {
-                        parameter = paraSet.AddParameter((uint)DataConstants.GLOBAL_DATA_PARAMETER_ID, DataConstants.GLOBAL_DATA_TYPE, AccessRight.IO, AccessRight.IO, ChannelType.Byte, strTypeRef);
+                        parameter = paraSet.AddParameter((uint)Constants.PARAMETERID_IRT_GLOBALDATA, Constants.IRT_GLOBALDATA_TYPE, AccessRight.IO, AccessRight.IO, ChannelType.Byte, strTypeRef);
                     }
                     else
                     {
-                        parameter = paraSet.AddParameter((uint)DataConstants.GLOBAL_DATA_PARAMETER_ID, (deviceToModify as IDeviceObject14).StringTable3.CreateStringRef("local", DataConstants.GLOBAL_DATA_TYPE, DataConstants.GLOBAL_DATA_TYPE), (deviceToModify as IDeviceObject14).StringTable3.CreateStringRef("", "", ""), AccessRight.IO, AccessRight.IO, ChannelType.Byte, strTypeRef, paraSection as IParameterSection);
+                        parameter = paraSet.AddParameter((uint)Constants.PARAMETERID_IRT_GLOBALDATA, (deviceToModify as IDeviceObject14).StringTable3.CreateStringRef("local", Constants.IRT_GLOBALDATA_TYPE, Constants.IRT_GLOBALDATA_TYPE), (deviceToModify as IDeviceObject14).StringTable3.CreateStringRef("", "", ""), AccessRight.IO, AccessRight.IO, ChannelType.Byte, strTypeRef, paraSection as IParameterSection);
                     }
                 }
                 if (parameter.SubElements.Contains("IRDataUUID"))
@@ -364,19 +364,19 @@ namespace PELTELOR.ElreVia.ProfinetIO.IRTPlanning
                 // The array bound is set to count minus one, so an empty frame list gives an upper
                 // bound of -1.
                 CreateFrameDataArrayType(deviceToModify as IDeviceObject14, frameData.Count);
-                IParameter frameArrayDataParameter = _slaveConnector.HostParameterSet.GetParameter((uint)DataConstants.FRAME_ARRAY_DATA_PARAMETER_ID);
+                IParameter frameArrayDataParameter = _slaveConnector.HostParameterSet.GetParameter((uint)Constants.PARAMETERID_FRAMEDATA);
                 if (frameArrayDataParameter == null)
                 {
-                    string strTypeRef = "local" + ":" + DataConstants.FRAME_ARRAY_DATA_TYPE;
+                    string strTypeRef = "local" + ":" + Constants.IRT_FRAMEDATA_ARRAYTYPE;
                     IParameterSet5 paraSet = _slaveConnector.HostParameterSet as IParameterSet5;                    
                     IParameterSection2 paraSection = GetSection(paraSet.GetTopLevelSections(), "InterfaceSubmodule1") as IParameterSection2;
                     if (paraSection == null)
                     {
-                        frameArrayDataParameter = paraSet.AddParameter((uint)DataConstants.FRAME_ARRAY_DATA_PARAMETER_ID, DataConstants.FRAME_DATA_TYPE, AccessRight.IO, AccessRight.IO, ChannelType.Byte, strTypeRef);
+                        frameArrayDataParameter = paraSet.AddParameter((uint)Constants.PARAMETERID_FRAMEDATA, Constants.IRT_FRAMEDATA_TYPE, AccessRight.IO, AccessRight.IO, ChannelType.Byte, strTypeRef);
                     }
                     else
                     {
-                        frameArrayDataParameter = paraSet.AddParameter((uint)DataConstants.FRAME_ARRAY_DATA_PARAMETER_ID, (deviceToModify as IDeviceObject14).StringTable3.CreateStringRef("local", DataConstants.FRAME_DATA_TYPE, DataConstants.FRAME_DATA_TYPE), (deviceToModify as IDeviceObject14).StringTable3.CreateStringRef("", "", ""), AccessRight.IO, AccessRight.IO, ChannelType.Byte, strTypeRef, paraSection as IParameterSection);
+                        frameArrayDataParameter = paraSet.AddParameter((uint)Constants.PARAMETERID_FRAMEDATA, (deviceToModify as IDeviceObject14).StringTable3.CreateStringRef("local", Constants.IRT_FRAMEDATA_TYPE, Constants.IRT_FRAMEDATA_TYPE), (deviceToModify as IDeviceObject14).StringTable3.CreateStringRef("", "", ""), AccessRight.IO, AccessRight.IO, ChannelType.Byte, strTypeRef, paraSection as IParameterSection);
                     }
                 }
 
@@ -459,19 +459,19 @@ namespace PELTELOR.ElreVia.ProfinetIO.IRTPlanning
             if (_slaveConnector != null && deviceToModify != null)
             {
                 CreateBeginEndData(deviceToModify as IDeviceObject14, beginEndData.RedBeginEndGroup.Count);
-                IParameter parameter = _slaveConnector.HostParameterSet.GetParameter((uint)DataConstants.BEGIN_END_PARAMETER_ID);
+                IParameter parameter = _slaveConnector.HostParameterSet.GetParameter((uint)Constants.PARAMETERID_IRT_BEGINENDDATA);
                 if (parameter == null)
                 {
-                    string strTypeRef = "local" + ":" + DataConstants.BEGIN_END_DATA_TYPE;
+                    string strTypeRef = "local" + ":" + Constants.IRT_BEGINENDDATA_TYPE;
                     IParameterSet5 paraSet = _slaveConnector.HostParameterSet as IParameterSet5;                    
                     IParameterSection2 paraSection = GetSection(paraSet.GetTopLevelSections(), "InterfaceSubmodule1") as IParameterSection2;
                     if (paraSection == null)
                     {
-                        parameter = paraSet.AddParameter((uint)DataConstants.BEGIN_END_PARAMETER_ID, DataConstants.BEGIN_END_DATA_TYPE, AccessRight.IO, AccessRight.IO, ChannelType.Byte, strTypeRef);
+                        parameter = paraSet.AddParameter((uint)Constants.PARAMETERID_IRT_BEGINENDDATA, Constants.IRT_BEGINENDDATA_TYPE, AccessRight.IO, AccessRight.IO, ChannelType.Byte, strTypeRef);
                     }
                     else
                     {
-                        parameter = paraSet.AddParameter((uint)DataConstants.BEGIN_END_PARAMETER_ID, (deviceToModify as IDeviceObject14).StringTable3.CreateStringRef("local", DataConstants.BEGIN_END_DATA_TYPE, DataConstants.BEGIN_END_DATA_TYPE), (deviceToModify as IDeviceObject14).StringTable3.CreateStringRef("", "", ""), AccessRight.IO, AccessRight.IO, ChannelType.Byte, strTypeRef, paraSection as IParameterSection);
+                        parameter = paraSet.AddParameter((uint)Constants.PARAMETERID_IRT_BEGINENDDATA, (deviceToModify as IDeviceObject14).StringTable3.CreateStringRef("local", Constants.IRT_BEGINENDDATA_TYPE, Constants.IRT_BEGINENDDATA_TYPE), (deviceToModify as IDeviceObject14).StringTable3.CreateStringRef("", "", ""), AccessRight.IO, AccessRight.IO, ChannelType.Byte, strTypeRef, paraSection as IParameterSection);
                     }
                 }
 
@@ -564,13 +564,13 @@ namespace PELTELOR.ElreVia.ProfinetIO.IRTPlanning
             {
                 ITypeList typeList = device.TypeDefinitions;
                 ITypeStructureUnion irGlobalDataType = null;
-                if (!typeList.Types.ContainsKey(DataConstants.GLOBAL_DATA_TYPE))
+                if (!typeList.Types.ContainsKey(Constants.IRT_GLOBALDATA_TYPE))
                 {
-                    irGlobalDataType = typeList.AddStructureType("local", DataConstants.GLOBAL_DATA_TYPE);
+                    irGlobalDataType = typeList.AddStructureType("local", Constants.IRT_GLOBALDATA_TYPE);
                 }
                 else
                 {
-                    irGlobalDataType = typeList.Types[DataConstants.GLOBAL_DATA_TYPE] as ITypeStructureUnion;
+                    irGlobalDataType = typeList.Types[Constants.IRT_GLOBALDATA_TYPE] as ITypeStructureUnion;
                     irGlobalDataType.TypeComponents.Clear();
                 }
                 // Sixteen bytes, matching the length of a Guid in ConvertGUID.
@@ -591,19 +591,19 @@ namespace PELTELOR.ElreVia.ProfinetIO.IRTPlanning
                 ITypeList typeList = device.TypeDefinitions;
 
                 // The element type must exist before the array type refers to it by name.
-                if (!typeList.Types.ContainsKey(DataConstants.FRAME_DATA_TYPE))
+                if (!typeList.Types.ContainsKey(Constants.IRT_FRAMEDATA_TYPE))
                 {
                     CreateFrameDataType(device);
                 }
 
                 ITypeArray frameArray = null;
-                if (!typeList.Types.ContainsKey(DataConstants.FRAME_ARRAY_DATA_TYPE))
+                if (!typeList.Types.ContainsKey(Constants.IRT_FRAMEDATA_ARRAYTYPE))
                 {
-                    frameArray = typeList.AddArrayType("local", DataConstants.FRAME_ARRAY_DATA_TYPE, "local" + ":" + DataConstants.FRAME_DATA_TYPE);
+                    frameArray = typeList.AddArrayType("local", Constants.IRT_FRAMEDATA_ARRAYTYPE, "local" + ":" + Constants.IRT_FRAMEDATA_TYPE);
                 }
                 else
                 {
-                    frameArray = typeList.Types[DataConstants.FRAME_ARRAY_DATA_TYPE] as ITypeArray;
+                    frameArray = typeList.Types[Constants.IRT_FRAMEDATA_ARRAYTYPE] as ITypeArray;
                 }
 
                 frameArray.Dimensions = 1;
@@ -622,13 +622,13 @@ namespace PELTELOR.ElreVia.ProfinetIO.IRTPlanning
             {
                 ITypeList typeList = device.TypeDefinitions;
                 ITypeStructureUnion irGlobalDataType = null;
-                if (!typeList.Types.ContainsKey(DataConstants.FRAME_DATA_TYPE))
+                if (!typeList.Types.ContainsKey(Constants.IRT_FRAMEDATA_TYPE))
                 {
-                    irGlobalDataType = typeList.AddStructureType("local", DataConstants.FRAME_DATA_TYPE);
+                    irGlobalDataType = typeList.AddStructureType("local", Constants.IRT_FRAMEDATA_TYPE);
                 }
                 else
                 {
-                    irGlobalDataType = typeList.Types[DataConstants.FRAME_DATA_TYPE] as ITypeStructureUnion;
+                    irGlobalDataType = typeList.Types[Constants.IRT_FRAMEDATA_TYPE] as ITypeStructureUnion;
                     irGlobalDataType.TypeComponents.Clear();
                 }
 
@@ -675,13 +675,13 @@ namespace PELTELOR.ElreVia.ProfinetIO.IRTPlanning
             {
                 ITypeList typeList = device.TypeDefinitions;
                 ITypeStructureUnion beginEndData = null;
-                if (!typeList.Types.ContainsKey(DataConstants.BEGIN_END_DATA_TYPE))
+                if (!typeList.Types.ContainsKey(Constants.IRT_BEGINENDDATA_TYPE))
                 {
-                    beginEndData = typeList.AddStructureType("local", DataConstants.BEGIN_END_DATA_TYPE);
+                    beginEndData = typeList.AddStructureType("local", Constants.IRT_BEGINENDDATA_TYPE);
                 }
                 else
                 {
-                    beginEndData = typeList.Types[DataConstants.BEGIN_END_DATA_TYPE] as ITypeStructureUnion;
+                    beginEndData = typeList.Types[Constants.IRT_BEGINENDDATA_TYPE] as ITypeStructureUnion;
                     beginEndData.TypeComponents.Clear();
                 }
                 beginEndData.AddComponent("StartOfRedFrameID", "std:UINT", device.StringTable3.CreateStringRef("local", "StartOfRedFrameID", "StartOfRedFrameID"), "0");
@@ -815,17 +815,17 @@ namespace PELTELOR.ElreVia.ProfinetIO.IRTPlanning
         {
             if (_slaveConnector != null)
             {
-                if (_slaveConnector.HostParameterSet.Contains((uint)DataConstants.GLOBAL_DATA_PARAMETER_ID))
+                if (_slaveConnector.HostParameterSet.Contains((uint)Constants.PARAMETERID_IRT_GLOBALDATA))
                 {
-                    _slaveConnector.HostParameterSet.RemoveParameter((uint)DataConstants.GLOBAL_DATA_PARAMETER_ID);
+                    _slaveConnector.HostParameterSet.RemoveParameter((uint)Constants.PARAMETERID_IRT_GLOBALDATA);
                 }
-                if (_slaveConnector.HostParameterSet.Contains((uint)DataConstants.BEGIN_END_PARAMETER_ID))
+                if (_slaveConnector.HostParameterSet.Contains((uint)Constants.PARAMETERID_IRT_BEGINENDDATA))
                 {
-                    _slaveConnector.HostParameterSet.RemoveParameter((uint)DataConstants.BEGIN_END_PARAMETER_ID);
+                    _slaveConnector.HostParameterSet.RemoveParameter((uint)Constants.PARAMETERID_IRT_BEGINENDDATA);
                 }
-                if (_slaveConnector.HostParameterSet.Contains((uint)DataConstants.FRAME_ARRAY_DATA_PARAMETER_ID))
+                if (_slaveConnector.HostParameterSet.Contains((uint)Constants.PARAMETERID_FRAMEDATA))
                 {
-                    _slaveConnector.HostParameterSet.RemoveParameter((uint)DataConstants.FRAME_ARRAY_DATA_PARAMETER_ID);
+                    _slaveConnector.HostParameterSet.RemoveParameter((uint)Constants.PARAMETERID_FRAMEDATA);
                 }
             }
         }
@@ -838,9 +838,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.IRTPlanning
             bool retVal = false;
             if (_slaveConnector != null)
             {
-                if (_slaveConnector.HostParameterSet.Contains((uint)DataConstants.GLOBAL_DATA_PARAMETER_ID) ||
-                    _slaveConnector.HostParameterSet.Contains((uint)DataConstants.BEGIN_END_PARAMETER_ID) ||
-                    _slaveConnector.HostParameterSet.Contains((uint)DataConstants.FRAME_ARRAY_DATA_PARAMETER_ID))
+                if (_slaveConnector.HostParameterSet.Contains((uint)Constants.PARAMETERID_IRT_GLOBALDATA) ||
+                    _slaveConnector.HostParameterSet.Contains((uint)Constants.PARAMETERID_IRT_BEGINENDDATA) ||
+                    _slaveConnector.HostParameterSet.Contains((uint)Constants.PARAMETERID_FRAMEDATA))
                 {
                     retVal = true;
                 }
