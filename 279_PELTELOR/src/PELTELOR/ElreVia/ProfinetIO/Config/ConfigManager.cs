@@ -200,6 +200,115 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
             return children != null ? Array.IndexOf(children, childGuid) : -1;
         }
 
+        /// <summary>
+        /// The configuration of the device (IO device) of that device tree entry, read from its device connector:
+        /// identification, parameters, slots and subslots, its own module and submodules, its interfaces and ports;
+        /// null when it has no device connector. Its modules are read by LoadModules.
+        /// </summary>
+        internal SlaveConfig LoadSlaveConfig(IDeviceManagerInfo info)
+        {
+            IConnector con = GetSlaveChildConnector(info);
+            if (con == null)
+                return null;
+            SlaveConfig slave = new SlaveConfig();
+            InitDevice(slave, info, con);
+            slave.slaveCom = SlaveData.LoadSlaveIdentification(con);
+            slave.slaveParams = SlaveData.LoadSlaveParameters(con);
+            slave.slots = SlaveData.LoadSlots(con);
+            slave.subslots = ModuleData.LoadSubslots(con);
+            slave.module = ModuleData.LoadModule(con);
+            slave.internalSubmodules = new SubModuleData2().ReadSubmodules(con);
+            foreach (IDeviceManagerInfo child in GetChildren(info))
+            {
+                if (child.IsExplicitConnector)
+                {
+                    slave.hasExplicitCon = true;
+                    slave.explicictCon = child.ObjectGuid;
+                }
+                else if (GetSubmoduleChildConnector(child) != null)
+                {
+                    SubmoduleConfig submodule = LoadSubmodule(child);
+                    submodule.deviceIndex = GetDeviceIndex(info, child.ObjectGuid);
+                    slave.submoduleDevices.Add(submodule);
+                }
+            }
+            slave.pdevs = PDevConfig.Create(slave, con);
+            return slave;
+        }
+
+        /// <summary>The modules plugged into this device, each with its position among the device's children.</summary>
+        internal List<ModuleConfig> LoadModules(IDeviceManagerInfo info)
+        {
+            List<ModuleConfig> modules = new List<ModuleConfig>();
+            foreach (IDeviceManagerInfo child in GetChildren(info))
+            {
+                ModuleConfig module = LoadModule(child);
+                if (module != null)
+                {
+                    module.deviceIndex = GetDeviceIndex(info, child.ObjectGuid);
+                    modules.Add(module);
+                }
+            }
+            return modules;
+        }
+
+        /// <summary>The module of that device tree entry with its submodules; null when it has no module connector.</summary>
+        internal ModuleConfig LoadModule(IDeviceManagerInfo info)
+        {
+            IConnector con = GetModuleChildConnector(info);
+            if (con == null)
+                return null;
+            ModuleConfig module = new ModuleConfig();
+            InitDevice(module, info, con);
+            module.module = ModuleData.LoadModule(con);
+            module.subslots = ModuleData.LoadSubslots(con);
+            module.internalSubmodules = new SubModuleData2().ReadSubmodules(con);
+            foreach (IDeviceManagerInfo child in GetChildren(info))
+            {
+                SubmoduleConfig submodule = LoadSubmodule(child);
+                if (submodule != null)
+                {
+                    submodule.deviceIndex = GetDeviceIndex(info, child.ObjectGuid);
+                    module.submoduleDevices.Add(submodule);
+                }
+            }
+            return module;
+        }
+
+        /// <summary>The submodule of that device tree entry; null when it has no submodule connector.</summary>
+        internal SubmoduleConfig LoadSubmodule(IDeviceManagerInfo info)
+        {
+            IConnector con = GetSubmoduleChildConnector(info);
+            if (con == null)
+                return null;
+            SubmoduleConfig submodule = new SubmoduleConfig();
+            InitDevice(submodule, info, con);
+            List<Submodule> submodules = new SubModuleData2().ReadSubmodules(con);
+            submodule.submodule = submodules.Count > 0 ? submodules[0] : null;
+            submodule.enabled = true;
+            return submodule;
+        }
+
+        private static void InitDevice(PNIODevice device, IDeviceManagerInfo info, IConnector con)
+        {
+            device.projectHandle = info.ProjectHandle;
+            device.guid = info.ObjectGuid;
+            device.deviceName = APEnvironment.ObjectMgr.GetMetaObjectStub(info.ProjectHandle, info.ObjectGuid).Name;
+            IDeviceObject deviceObject = info.Object as IDeviceObject;
+            if (deviceObject != null)
+                device.deviceID = deviceObject.DeviceIdentification;
+            device.isPNIO2 = CheckPNIO2Config(con);
+        }
+
+        private static IEnumerable<IDeviceManagerInfo> GetChildren(IDeviceManagerInfo info)
+        {
+            Guid[] children = APEnvironment.ObjectMgr.GetMetaObjectStub(info.ProjectHandle, info.ObjectGuid).SubObjectGuids;
+            if (children == null)
+                yield break;
+            foreach (Guid child in children)
+                yield return APEnvironment.DeviceMgr.CreateInfo(info.ProjectHandle, child);
+        }
+
         private static IConnector FindConnector(IDeviceManagerInfo info, int moduleType, ConnectorRole role)
         {
             if (info == null)
