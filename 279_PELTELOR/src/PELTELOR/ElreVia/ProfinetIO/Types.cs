@@ -606,6 +606,15 @@ namespace PELTELOR.ElreVia.ProfinetIO
 		/// </summary>
 		public static readonly string Array = PREFIX_STD + BaseTypes.Array;
 
+		/// <summary>Type bit (a bit of a bit field, as TypeFactory's bit field components use it)</summary>
+		public static readonly string XBit = PREFIX_STD + "BIT";
+
+		/// <summary>Type real</summary>
+		public static readonly string Real = PREFIX_STD + "REAL";
+
+		/// <summary>Type lreal</summary>
+		public static readonly string LReal = PREFIX_STD + "LREAL";
+
 		#region Help Functions
 
 		public static string BuildArrayType(string stBaseType, int nLength)

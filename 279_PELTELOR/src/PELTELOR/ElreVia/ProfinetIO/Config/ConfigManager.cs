@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 
+using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.ProfinetIO.Data;
 
@@ -217,7 +218,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
             slave.slots = SlaveData.LoadSlots(con);
             slave.subslots = ModuleData.LoadSubslots(con);
             slave.module = ModuleData.LoadModule(con);
-            slave.internalSubmodules = new SubModuleData2().ReadSubmodules(con);
+            slave.internalSubmodules = SubModuleDataFactory.CreateInstance(con).ReadSubmodules(con);
             foreach (IDeviceManagerInfo child in GetChildren(info))
             {
                 if (child.IsExplicitConnector)
@@ -262,7 +263,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
             InitDevice(module, info, con);
             module.module = ModuleData.LoadModule(con);
             module.subslots = ModuleData.LoadSubslots(con);
-            module.internalSubmodules = new SubModuleData2().ReadSubmodules(con);
+            module.internalSubmodules = SubModuleDataFactory.CreateInstance(con).ReadSubmodules(con);
             foreach (IDeviceManagerInfo child in GetChildren(info))
             {
                 SubmoduleConfig submodule = LoadSubmodule(child);
@@ -283,10 +284,131 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                 return null;
             SubmoduleConfig submodule = new SubmoduleConfig();
             InitDevice(submodule, info, con);
-            List<Submodule> submodules = new SubModuleData2().ReadSubmodules(con);
+            List<Submodule> submodules = SubModuleDataFactory.CreateInstance(con).ReadSubmodules(con);
             submodule.submodule = submodules.Count > 0 ? submodules[0] : null;
             submodule.enabled = true;
             return submodule;
+        }
+
+        /// <summary>The devices under this controller, each with its position among the controller's children.</summary>
+        internal List<SlaveConfig> LoadSlaves(IDeviceManagerInfo masterInfo)
+        {
+            List<SlaveConfig> slaves = new List<SlaveConfig>();
+            foreach (IDeviceManagerInfo child in GetChildren(masterInfo))
+            {
+                SlaveConfig slave = LoadSlaveConfig(child);
+                if (slave != null)
+                {
+                    slave.deviceIndex = GetDeviceIndex(masterInfo, child.ObjectGuid);
+                    slave.moduleDevices = LoadModules(child);
+                    slaves.Add(slave);
+                }
+            }
+            return slaves;
+        }
+
+        /// <summary>Reads the device's data from its device connector again into its configuration.</summary>
+        internal void ReloadSlaveData(IDeviceManagerInfo info, IConnector con, SlaveConfig slave)
+        {
+            slave.slaveCom = SlaveData.LoadSlaveIdentification(con);
+            slave.slaveParams = SlaveData.LoadSlaveParameters(con);
+            slave.slots = SlaveData.LoadSlots(con);
+            slave.subslots = ModuleData.LoadSubslots(con);
+            slave.module = ModuleData.LoadModule(con);
+            slave.internalSubmodules = SubModuleDataFactory.CreateInstance(con).ReadSubmodules(con);
+            slave.deviceName = APEnvironment.ObjectMgr.GetMetaObjectStub(info.ProjectHandle, info.ObjectGuid).Name;
+            slave.pdevs = PDevConfig.Create(slave, con);
+        }
+
+        /// <summary>Reads the module's data from its module connector again into its configuration.</summary>
+        internal void ReloadModuleData(IConnector con, ModuleConfig module)
+        {
+            module.module = ModuleData.LoadModule(con);
+            module.subslots = ModuleData.LoadSubslots(con);
+            module.internalSubmodules = SubModuleDataFactory.CreateInstance(con).ReadSubmodules(con);
+        }
+
+        /// <summary>Reads the submodule's data from its submodule connector again into its configuration.</summary>
+        internal void ReloadSubmoduleData(IConnector con, SubmoduleConfig submodule)
+        {
+            List<Submodule> submodules = SubModuleDataFactory.CreateInstance(con).ReadSubmodules(con);
+            submodule.submodule = submodules.Count > 0 ? submodules[0] : null;
+        }
+
+        /// <summary>Writes a device's identification (station name, addresses) into its device connector.</summary>
+        internal void UpdateSlaveIdentification(int projectHandle, Guid slaveGuid, ISlaveIdentification identification)
+        {
+            Modify(projectHandle, slaveGuid, MODULETYPE_SLAVE, ConnectorRole.Child, con => SlaveData.UpdateSlaveIdentification(con, identification));
+        }
+
+        /// <summary>Writes a device's communication settings into its device connector.</summary>
+        internal void UpdateSlaveComSettings(int projectHandle, Guid slaveGuid, ISlaveParamters parameters)
+        {
+            Modify(projectHandle, slaveGuid, MODULETYPE_SLAVE, ConnectorRole.Child, con => SlaveData.SaveSlaveParamters(con, parameters));
+        }
+
+        /// <summary>Writes the controller's configuration into its controller connector.</summary>
+        internal void UpdateMasterConfig(int projectHandle, Guid masterGuid, IMasterConfig master)
+        {
+            Modify(projectHandle, masterGuid, MODULETYPE_MASTER, ConnectorRole.Parent, con => MasterData.UpdateMasterConfig(con, master));
+        }
+
+        /// <summary>
+        /// Changes the connector of that module type and role of a device tree entry; the change is committed only
+        /// when the update went through, else the object is given back unchanged.
+        /// </summary>
+        private static void Modify(int projectHandle, Guid objectGuid, int moduleType, ConnectorRole role, Action<IConnector> update)
+        {
+            IMetaObject mo = null;
+            bool commit = false;
+            try
+            {
+                mo = APEnvironment.ObjectMgr.GetObjectToModify(projectHandle, objectGuid);
+                IConnector con = FindConnector(APEnvironment.DeviceMgr.CreateInfo(mo.Object), moduleType, role);
+                if (con != null)
+                {
+                    update(con);
+                    commit = true;
+                }
+            }
+            finally
+            {
+                if (mo != null)
+                    APEnvironment.ObjectMgr.SetObject(mo, commit, null);
+            }
+        }
+
+        /// <summary>
+        /// The station name of that device, made unique among the given devices: where another device already has
+        /// it (in any case), a number is added ("name-1", "name-2", ...); null for a device that is not among them or
+        /// has no name.
+        /// </summary>
+        internal string CreateStationName(Guid deviceGuid, List<IPNIODevice> devices)
+        {
+            IPNIODevice device = devices.Find(d => d.Guid == deviceGuid);
+            string name = device != null && device.PNIODeviceID != null ? device.PNIODeviceID.StationName : null;
+            if (string.IsNullOrEmpty(name))
+                return null;
+            Predicate<string> used = candidate => devices.Exists(d => d.Guid != deviceGuid && d.PNIODeviceID != null
+                && string.Equals(d.PNIODeviceID.StationName, candidate, StringComparison.OrdinalIgnoreCase));
+            string stationName = name;
+            for (int i = 1; used(stationName); i++)
+                stationName = name + "-" + i;
+            return stationName;
+        }
+
+        /// <summary>The device at the top of the device tree above that object (the PLC the controller belongs to).</summary>
+        internal static Guid GetPLCGuid(int projectHandle, Guid objectGuid)
+        {
+            Guid guid = objectGuid;
+            while (guid != Guid.Empty && APEnvironment.ObjectMgr.ExistsObject(projectHandle, guid))
+            {
+                Guid parent = APEnvironment.ObjectMgr.GetMetaObjectStub(projectHandle, guid).ParentObjectGuid;
+                if (parent == Guid.Empty)
+                    return guid;
+                guid = parent;
+            }
+            return Guid.Empty;
         }
 
         private static void InitDevice(PNIODevice device, IDeviceManagerInfo info, IConnector con)
