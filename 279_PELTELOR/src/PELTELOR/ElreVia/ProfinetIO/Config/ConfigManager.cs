@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 
+using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.ProfinetIO.Data;
@@ -290,6 +291,26 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
             return submodule;
         }
 
+        /// <summary>
+        /// The configuration of the controller of that device tree entry, read from its controller connector, with its
+        /// interfaces and ports (those of the backup controller apart) and the devices under it, indexed by their
+        /// guids; null when it has no controller connector.
+        /// </summary>
+        internal PNIOConfig LoadUpdateConfig(IDeviceManagerInfo info)
+        {
+            IConnector con = GetMasterConnector(info);
+            if (con == null)
+                return null;
+            PNIOConfig config = new PNIOConfig();
+            InitDevice(config, info, con);
+            config.masterConfig = MasterData.LoadMasterConfig(con);
+            config.pdevs = PDevConfig.LoadMasterPDev(con, false);
+            config.pdevsR = PDevConfig.LoadMasterPDev(con, true);
+            config.slaveDevices = LoadSlaves(info);
+            config.UpdateIndex();
+            return config;
+        }
+
         /// <summary>The devices under this controller, each with its position among the controller's children.</summary>
         internal List<SlaveConfig> LoadSlaves(IDeviceManagerInfo masterInfo)
         {
@@ -444,6 +465,20 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
         {
             string itf = connector != null ? connector.Interface : null;
             return itf != null && (itf.StartsWith(PNIO2Prefix, StringComparison.Ordinal) || itf.StartsWith(CommonPNIO2Prefix, StringComparison.Ordinal));
+        }
+
+        /// <summary>A controller description of the PROFINET 2 configuration: its controller connector is a PNIO2 connector.</summary>
+        internal static bool CheckIsPNIO2Master(IDeviceIdentification deviceId)
+        {
+            IDeviceDescription devdesc = deviceId != null ? APEnvironment.DeviceRepository.GetDevice(deviceId) : null;
+            if (devdesc == null)
+                return false;
+            foreach (IConnector connector in devdesc.Connectors)
+            {
+                if (connector.ModuleType == MODULETYPE_MASTER && connector.ConnectorRole == ConnectorRole.Parent)
+                    return CheckPNIO2Config(connector);
+            }
+            return false;
         }
 
         /// <summary>A controller of the PROFINET 2 configuration: its master connector is a PNIO2 connector.</summary>
