@@ -60,7 +60,11 @@ namespace PELTELOR.ElreVia.Core.Objects
       // The component directory plug-in's (616) name of a move.
       Move = NodeMove,
       // The safety application cluster's (639) names: an update of a node, a link inserted.
-      Update = DataModify, InsertLink = 9800
+      Update = DataModify, InsertLink = 9800,
+      // The PROFINET configuration's (279) names of the actions.
+      Created = Insert,
+      Modified = DataModify,
+      Renamed = DataName
    }
 
    public partial interface IProjectStructure

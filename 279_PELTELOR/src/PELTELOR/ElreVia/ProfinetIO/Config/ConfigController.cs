@@ -295,7 +295,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
 
                         //activate new slave connectors
                         var info = APEnvironment.DeviceMgr.CreateInfo(projectHandle, guid);
-                        IList<IConnector> cons1 = info.FindConnectors(ConnectorId.ConPNIOMaster, ConnectorRole.None);
+                        IList<IConnector> cons1 = info.FindConnectors(ConfigManager.MODULETYPE_MASTER, null);
                         foreach (IConnector con1 in cons1)
                         {
                             if (ConfigManager.CheckPNIO2Config(con1))
@@ -306,7 +306,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                                     IDeviceManagerInfo subInfo =
                                         APEnvironment.DeviceMgr.CreateInfo(projectHandle, dev.guid);
                                     IList<IConnector> cons =
-                                        subInfo.FindConnectors(ConnectorId.ConPNIOStation, ConnectorRole.Device);
+                                        subInfo.FindConnectors(ConfigManager.MODULETYPE_SLAVE, ConnectorRole.Child);
                                     foreach (IConnector con in cons)
                                     {
                                         // Only station connectors that are not under a slot
@@ -335,7 +335,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
 
                         //activate new slave connectors
                         var info = APEnvironment.DeviceMgr.CreateInfo(projectHandle, _slaveConfig.guid);
-                        IList<IConnector> cons = info.FindConnectors(ConnectorId.ConPNIOStation, ConnectorRole.Device);
+                        IList<IConnector> cons = info.FindConnectors(ConfigManager.MODULETYPE_SLAVE, ConnectorRole.Child);
                         foreach (IConnector con in cons)
                         {
                             if (ConfigManager.CheckPNIO2Config(con))
@@ -349,7 +349,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                     {
                         //activate new module connectors
                         var info = APEnvironment.DeviceMgr.CreateInfo(projectHandle, _moduleConfig.guid);
-                        IList<IConnector> cons = info.FindConnectors(ConnectorId.ConPNIOModule, ConnectorRole.Device);
+                        IList<IConnector> cons = info.FindConnectors(ConfigManager.MODULETYPE_MODULE, ConnectorRole.Child);
                         foreach (IConnector con in cons)
                         {
                             // The reverse of the slave case: for a module, only connectors that
@@ -465,7 +465,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
             //switch off old project ps monitoring
             if (ps != null)
             {
-                ps.Changed -= new EventHandler<PSChangedEventArgs>(ProjectChanged);
+                ps.Changed -= new PSChangedEventHandler(ProjectChanged);
                 ps = null;
             }
 
@@ -504,7 +504,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                     }
                     projectHandle = newProject.Handle;
                     ps = APEnvironment.ObjectMgr.GetProjectStructure(newProject.Handle);
-                    ps.Changed += new EventHandler<PSChangedEventArgs>(ProjectChanged);
+                    ps.Changed += new PSChangedEventHandler(ProjectChanged);
                     // The configs from the previous project are cleared after InitMonitoring has
                     // been called on them. The next reload recreates the entries for the new
                     // project.
@@ -793,7 +793,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
             //copy notifications into output messages
             foreach (var n in notifications)
             {
-                var issue = new CompileError(n.objectGuid, n.message, n.severity, n.objectGuid, n.position);
+                var issue = new CompileError(n.objectGuid, n.message, n.severity, n.objectGuid, (long)n.position);
                 issues.Add(issue);
             }
             //copy to buffer
@@ -1016,7 +1016,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
 
                                                             try
                                                             {
-                                                                DeviceAccessPointItemT dap = GsdmlUtil.GetDAP(con);
+                                                                DeviceAccessPointItemT dap = GSDML_Schema.GsdmlUtil.GetDAP(con);
                                                                 CommunicationModel cm = new CommunicationModel();
                                                                 cm.Init(dap);
                                                                 cm.UpdateDefaults();
@@ -1939,7 +1939,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                         if (pnConfig != null)
                         {
                             pnConfig.module = data.LoadModule(deviceInfo, connector);
-                            pnConfig.diagManager = new DiagManagerDevice(projectHandle, g);
+                            pnConfig.diagManager = new DiagManager(projectHandle, g);
                             PNDeviceConfigs[g] = pnConfig;
                             news.Add(g);
                         }
@@ -2036,13 +2036,13 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
 
         private bool CheckIsMaster(IDeviceManagerInfo deviceInfo)
         {
-            var connectors = deviceInfo.FindConnectors(ConnectorId.ConPNIOMaster, ConnectorRole.None);
+            var connectors = deviceInfo.FindConnectors(ConfigManager.MODULETYPE_MASTER, null);
             return connectors.Count > 0;
         }
 
         private bool CheckIsPNSlaveDevice(IDeviceManagerInfo deviceInfo)
         { 
-            var connectors = deviceInfo.FindConnectors(ConnectorId.ConPNDevice, ConnectorRole.None);
+            var connectors = deviceInfo.FindConnectors(ConfigManager.MODULETYPE_DEVICE, null);
             return connectors.Count > 0;
         }
 
@@ -2191,7 +2191,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                                                                     out irtResult, out irtMessages);
 
                                                             irtOutputData[pnIO] = irtOutput;
-                                                            if (irtResult != IrtPlanningResult.Success)
+                                                            if (irtResult != IrtPlanningResult.ALL_OK)
                                                             {
                                                                 IRTMessage irtMessage = IRTErrorInterpreter.CreateCommonError(irtResult);
                                                                 // A failed planning adds one summary message with

@@ -20,6 +20,8 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
         internal const int MODULETYPE_SLAVE = 81;
         internal const int MODULETYPE_MODULE = 82;
         internal const int MODULETYPE_SUBMODULE = 84;
+        /// <summary>The connector of a controller that is itself an IO device (DevicePNIOEditorFactory gives it the device connector editor).</summary>
+        internal const int MODULETYPE_DEVICE = 83;
 
         /// <summary>The connector interfaces of the PROFINET 2 configuration (see DeviceAdder and UserParameterController).</summary>
         private const string PNIO2Prefix = "PNIO2";

@@ -35,7 +35,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Data
 		internal DeviceModule   module;
 		internal ConfigOptions  configOptions               = new ConfigOptions();
 		internal IOxSSettings		ioxs												= new IOxSSettings();
-		internal DiagManagerDevice  diagManager;
+		internal DiagManager  diagManager;
 		internal DeviceStatusData   onlineStatus;
 		internal ushort					onlineStatusError;
 	}
