@@ -80,5 +80,41 @@ namespace ProfinetIO.Tests
 
             Assert.StartsWith("GetAlarm-Service: Invalid Response Data", e.Message);
         }
+
+        /// <summary>A real identification data record as a device sends it (big endian).</summary>
+        private static PELTELOR.ElreVia.ProfinetIO.Scan.ByteData RealIdentification(byte versionLow, params ushort[] words)
+        {
+            var bytes = new System.Collections.Generic.List<byte> { 0x00, 0x13, 0x00, 0x00, 0x01, versionLow };
+            foreach (ushort word in words)
+            {
+                bytes.Add((byte)(word >> 8));
+                bytes.Add((byte)word);
+            }
+            return new PELTELOR.ElreVia.ProfinetIO.Scan.ByteData(bytes.ToArray(), TargetByteOrder.BigEndian);
+        }
+
+        [Fact]
+        public void RealIdentificationDataGivesSlotsAndSubslotsByAPIAndRefusesOtherOrCutRecords()
+        {
+            // version 1.1: two APIs; API 0 has slot 0 (module 0x30, subslots 1 and 0x8000), API 0x3A00 slot 2
+            RealIdentificationData v11 = RealIdentificationData.Read(RealIdentification(1,
+                2,
+                0, 0, 1, 0, 0, 0x30, 2, 1, 0, 0x31, 0x8000, 0, 0x32,
+                0, 0x3A00, 1, 2, 0, 0x40, 1, 1, 0, 0x41));
+            Assert.Equal(new uint[] { 0, 0x3A00 }, v11.APIs.Select(a => a.api).ToArray());
+            RealIdentificationData.SlotIdent slot0 = v11.APIs[0].slots.Single();
+            Assert.Equal(0x30u, slot0.moduleIdentNr);
+            Assert.Equal(new ushort[] { 1, 0x8000 }, slot0.subslots.Select(s => s.subslot).ToArray());
+            Assert.Equal(0x32u, slot0.subslots[1].submoduleIdentNr);
+            Assert.Equal((ushort)2, v11.APIs[1].slots.Single().slot);
+
+            // version 1.0: no API level, the slots count as API 0
+            RealIdentificationData v10 = RealIdentificationData.Read(RealIdentification(0, 1, 3, 0, 0x50, 0));
+            Assert.Equal(0u, v10.APIs.Single().api);
+            Assert.Equal((ushort)3, v10.APIs[0].slots.Single().slot);
+
+            Assert.Null(RealIdentificationData.Read(RealIdentification(1, 1, 0, 0, 1, 0)));
+            Assert.Null(RealIdentificationData.Read(new PELTELOR.ElreVia.ProfinetIO.Scan.ByteData(new byte[] { 0x00, 0x20, 0x00, 0x02, 0x01, 0x00, 0x00, 0x00 }, TargetByteOrder.BigEndian)));
+        }
     }
 }
