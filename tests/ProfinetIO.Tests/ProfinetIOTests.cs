@@ -129,6 +129,24 @@ namespace ProfinetIO.Tests
         }
 
         [Fact]
+        public void IMDataEditedMarksOnlyItsRecordAndRecordsTheDeviceLacksStayUnchangeable()
+        {
+            IM1 im1 = IM1.Read(new ByteData(IM1.Write("Conveyor", "Hall 2"), TargetByteOrder.Pritatro));
+            var im = new PELTELOR.ElreVia.ProfinetIO.IM.IMWriteableAdapter(im1, null, null);
+
+            Assert.Equal("Hall 2", im.Location);
+            im.Location = "Hall 2";
+            Assert.False(im.IM1_Updated);
+            im.Location = "Hall 3";
+            Assert.True(im.IM1_Updated);
+            Assert.True(im.IsUpdated(PELTELOR.ElreVia.ProfinetIO.IM.IMProperty.Function));
+            Assert.False(im.IM2_Updated);
+            Assert.True(im.CanUpdate(PELTELOR.ElreVia.ProfinetIO.IM.IMProperty.Location));
+            Assert.False(im.CanUpdate(PELTELOR.ElreVia.ProfinetIO.IM.IMProperty.Date));
+            Assert.False(im.CanUpdate(PELTELOR.ElreVia.ProfinetIO.IM.IMProperty.VendorID));
+        }
+
+        [Fact]
         public void IM1ShorterThanItsRecordGivesEmptyTags()
         {
             IM1 im1 = IM1.Read(new ByteData(new byte[59], TargetByteOrder.Pritatro));
