@@ -357,6 +357,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       binary = Binary,
       decimal_ = Decimal,
       hexadecimal = Hexadecimal,
+      // The PROFINET configuration's (279) name of the decimal display of IEC literals.
+      iecDecimalOnly = Decimal,
    }
 
    /// <summary>Converts IEC literal text to values and values to IEC literal text.</summary>

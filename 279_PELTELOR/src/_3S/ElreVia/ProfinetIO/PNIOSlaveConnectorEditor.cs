@@ -50,7 +50,7 @@ namespace _3S.ElreVia.ProfinetIO
                 IConnector masterCon = APEnvironment.ConfigController.ConfigManager.GetPNMasterConnector(slaveCon);
                 if (masterCon != null)
                 {
-                    ParameterSetAdapter ro = new ParameterSetAdapter(masterCon.HostParameterSet as DeviceObject.IParameterSet2);
+                    ParameterSetAdapter ro = new ParameterSetAdapter(masterCon.HostParameterSet as PELTELOR.ElreVia.DeviceObject.IParameterSet2);
                     this.IoxsModes = (uint)ro.ReadNumber<uint>((long)ProfinetMasterConstants.SupportedIOXS);
                 }
             }

@@ -50,7 +50,7 @@ namespace _3S.ElreVia.ProfinetIO
             SubModuleData2 data = new SubModuleData2();
             Submodule submodule = data.ReadSubmodule(submoduleCon, 1);
             // The IO-Link page is added only when the API of subslot 1 is the IO-Link profile.
-            if (submodule.api == IOLink.IOLinkConstants.IOL_Profile)
+            if (submodule.api == IOLinkConstants.IOL_Profile)
             {
                 _iolinkPage = new IOLinkConfigPage();
             }

@@ -205,7 +205,7 @@ namespace PELTELOR.ElreVia.DeviceEditor.Util
             TypeClass tc = GetTypeClass(param.BaseType);
 
             if (tc == TypeClass.STRING)
-                return toIEC.GetSingleByteString(propertyValue.ToString());
+                return toIEC.GetSingleByteString(propertyValue.ToString(), true);
             if (tc == TypeClass.BOOL)
                 return toIEC.GetBoolean((bool)propertyValue);
             else
