@@ -116,5 +116,15 @@ namespace ProfinetIO.Tests
             Assert.Null(RealIdentificationData.Read(RealIdentification(1, 1, 0, 0, 1, 0)));
             Assert.Null(RealIdentificationData.Read(new PELTELOR.ElreVia.ProfinetIO.Scan.ByteData(new byte[] { 0x00, 0x20, 0x00, 0x02, 0x01, 0x00, 0x00, 0x00 }, TargetByteOrder.BigEndian)));
         }
+
+        [Fact]
+        public void PNIOStatusOfARecordErrorNamesServiceClassAndCode()
+        {
+            Assert.Equal("Read, PNIORW, access: invalid index, error code 2: 0x00", PNIOStatusDecoder.Decode(0xDE80B000));
+            Assert.Equal("Write, PNIORW, application: feature not supported, error code 2: 0x00", PNIOStatusDecoder.Decode(0xDF80A900));
+            Assert.Equal("Read, PNIORW, resource: code 0x7, error code 2: 0x01", PNIOStatusDecoder.Decode(0xDE80C701));
+            Assert.Equal("Connect, PNIO, error code 1: 0x3C, error code 2: 0x02", PNIOStatusDecoder.Decode(0xDB813C02));
+            Assert.Equal("OK", PNIOStatusDecoder.Decode(0));
+        }
     }
 }
