@@ -29,9 +29,7 @@ namespace PELTELOR.ElreVia.TaskConfig
       // The EtherCAT editor's (035) name of an externally triggered task.
       External = ExternalEvent,
       // The kind of a motion task, which the motion-and-logic plug-in (624) reads.
-      Motion = 5300,
-      // The PROFINET configuration's (279) name of a task that runs continuously.
-      Continious = Freewheeling
+      Motion = 5300
    }
 
    [ReleasedInterface]

@@ -620,7 +620,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
 
         internal void AdjustDefaultComSettings(MasterConfig masterConfig)
         {
-            if (masterConfig.busCycleTaskGuid != System.Guid.Empty && masterConfig.busCycleType == PELTELOR.ElreVia.TaskConfig.KindOfTask.Continious)
+            if (masterConfig.busCycleTaskGuid != System.Guid.Empty && masterConfig.busCycleType == PELTELOR.ElreVia.TaskConfig.KindOfTask.Freewheeling)
             {
                 switch (masterConfig.busCycleTime)
                 {
@@ -674,7 +674,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
         internal static bool NeedAdjustComSettings(MasterConfig masterConfig, ushort sendClock, ushort reduction)
         {
             ushort updateTime = masterConfig.DefaultUpdateTime;
-            if (masterConfig.busCycleTaskGuid != System.Guid.Empty && masterConfig.busCycleType == PELTELOR.ElreVia.TaskConfig.KindOfTask.Continious)
+            if (masterConfig.busCycleTaskGuid != System.Guid.Empty && masterConfig.busCycleType == PELTELOR.ElreVia.TaskConfig.KindOfTask.Freewheeling)
             {
                 switch (masterConfig.busCycleTime)
                 {
