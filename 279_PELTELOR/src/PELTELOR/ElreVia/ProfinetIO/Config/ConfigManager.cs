@@ -420,6 +420,31 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
             return stationName;
         }
 
+        /// <summary>
+        /// The application of that PLC: the first application below its PLC logic, or directly below the device;
+        /// Guid.Empty if it has none.
+        /// </summary>
+        internal static Guid GetAppGuid(int projectHandle, Guid plcGuid)
+        {
+            if (plcGuid == Guid.Empty || !APEnvironment.ObjectMgr.ExistsObject(projectHandle, plcGuid))
+                return Guid.Empty;
+            foreach (Guid child in APEnvironment.ObjectMgr.GetMetaObjectStub(projectHandle, plcGuid).SubObjectGuids ?? new Guid[0])
+            {
+                IMetaObjectStub childStub = APEnvironment.ObjectMgr.GetMetaObjectStub(projectHandle, child);
+                if (typeof(ApplicationObject.IApplicationObject).IsAssignableFrom(childStub.ObjectType))
+                    return child;
+                if (typeof(PlcLogicObject.IPlcLogicObject).IsAssignableFrom(childStub.ObjectType))
+                {
+                    foreach (Guid sub in childStub.SubObjectGuids ?? new Guid[0])
+                    {
+                        if (typeof(ApplicationObject.IApplicationObject).IsAssignableFrom(APEnvironment.ObjectMgr.GetMetaObjectStub(projectHandle, sub).ObjectType))
+                            return sub;
+                    }
+                }
+            }
+            return Guid.Empty;
+        }
+
         /// <summary>The device at the top of the device tree above that object (the PLC the controller belongs to).</summary>
         internal static Guid GetPLCGuid(int projectHandle, Guid objectGuid)
         {
