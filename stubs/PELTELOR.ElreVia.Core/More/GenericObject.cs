@@ -101,6 +101,10 @@ namespace PELTELOR.ElreVia.Core.Objects
       ReferencedLevel = 7004,
       Standard = 7005,
       Unique = 7006,
+      // Named by the object manager (596).
+      ObjectSerializable = 10000,
+      ObjectCloneable = 10001,
+      NewCopy = 10002,
    }
 
    /// <summary>

@@ -8,7 +8,7 @@ namespace ELREVIA.Objects.Attributes
    /// The value a stored field takes when an archive holds none for it.
    /// </summary>
    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
-   public sealed class StorageDefaultValueAttribute : Attribute
+   public sealed class StorageDefaultValueAttribute : StorageDefaultValueBaseAttribute
    {
       public StorageDefaultValueAttribute(object defaultValue)
       {

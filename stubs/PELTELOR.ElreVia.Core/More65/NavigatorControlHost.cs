@@ -37,7 +37,13 @@ namespace PELTELOR.ElreVia.Core.Objects
    public enum PasteFolderHandling
    {
       IntegrateAndPreserveFolders,
-      FolderIgnoreAlways
+      FolderIgnoreAlways,
+      // Named by the object manager (596).
+      CreateUnderlyingChildFolder = 10003,
+      Merge = 10004,
+      MergeExisting = 10005,
+      NewFolderNeverSource = 10006,
+      SearchNextFree = 10007,
    }
 
    /// <summary>A view of a project's objects, in the folders of that view.</summary>

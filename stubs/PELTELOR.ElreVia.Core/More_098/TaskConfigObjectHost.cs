@@ -72,15 +72,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 namespace PELTELOR.ElreVia.Core.Objects
 {
    /// <summary>The arguments of ObjectAdded where the object was pasted: the pasted object.</summary>
-   public class ObjectAddedEventArgs2 : ObjectEventArgs
+   public partial class ObjectAddedEventArgs2 : ObjectAddedEventArgs
    {
       public ObjectAddedEventArgs2(int nProjectHandle, Guid objectGuid, int nIndex, IPastedObject pastedObject)
-         : base(nProjectHandle, objectGuid, nIndex)
+         : base(nProjectHandle, objectGuid, nIndex, pastedObject)
       {
-         PastedObject = pastedObject;
       }
-
-      public IPastedObject PastedObject { get; protected set; }
    }
 }
 

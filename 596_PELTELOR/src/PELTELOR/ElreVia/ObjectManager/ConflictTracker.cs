@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.ObjectStoreMeta;
 
 namespace PELTELOR.ElreVia.ObjectManager
 {

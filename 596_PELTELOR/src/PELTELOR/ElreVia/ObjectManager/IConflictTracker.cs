@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.AbstractionLayer;
 
 namespace PELTELOR.ElreVia.ObjectManager
 {

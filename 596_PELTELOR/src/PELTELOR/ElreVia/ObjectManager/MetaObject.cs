@@ -19,7 +19,7 @@ namespace PELTELOR.ElreVia.ObjectManager
     [TypeGuid("{81297157-7EC9-45ce-845E-84CAB2B88ADE}")]
     [StorageVersion("3.3.0.0")]
     [DebuggerDisplay("Name: {_stName}, Project: {_nProjectHandle}, Guid: {_objectGuid}")]
-    internal sealed class MetaObject : GenericObject2, IMetaObject8, ICompiledLibraryAmendableMetaObject
+    internal sealed partial class MetaObject : GenericObject2, IMetaObject8, ICompiledLibraryAmendableMetaObject
     {
         #region Member variables
 

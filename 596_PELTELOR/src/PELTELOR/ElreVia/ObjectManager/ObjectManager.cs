@@ -21,6 +21,11 @@ using ELREVIA.ProjectFormat.ProjectContext;
 
 namespace PELTELOR.ElreVia.ObjectManager
 {
+    /// <summary>
+    /// Value-returning callback declared in this namespace, separate from System.Func.
+    /// </summary>
+    internal delegate T Func<T>();
+
 	[TypeGuid("{272446BD-C077-44ca-B391-13E193FB515C}"), SystemInterface("PELTELOR.ElreVia.Core.Objects.IObjectManager")]
 	public class ObjectManager : IObjectManager22, IObjectManager21, IObjectManager20, IObjectManager19, IObjectManager18,
 		IObjectManager17, IObjectManager16, IObjectManager15, IObjectManager14, IObjectManager13, IObjectManager12,
@@ -976,13 +981,13 @@ namespace PELTELOR.ElreVia.ObjectManager
 		}
 		internal Exception RaiseObjectPropertyModifying(int nProjectHandle, Guid objectGuid, IObjectProperty oldProperty, IObjectProperty newProperty)
 		{
-			ObjectPropertyCancelEventArgs e = new ObjectPropertyCancelEventArgs(nProjectHandle, objectGuid, oldProperty, newProperty);
+			ObjectPropertyModifyingEventArgs e = new ObjectPropertyModifyingEventArgs(nProjectHandle, objectGuid, oldProperty, newProperty);
 			OnObjectPropertyModifying(e);
 			return e.Exception;
 		}
 		internal void RaiseObjectPropertyModified(int nProjectHandle, Guid objectGuid, IObjectProperty oldProperty, IObjectProperty newProperty)
 		{
-			ObjectPropertyEventArgs e = new ObjectPropertyEventArgs(nProjectHandle, objectGuid, oldProperty, newProperty);
+			ObjectPropertyModifiedEventArgs e = new ObjectPropertyModifiedEventArgs(nProjectHandle, objectGuid, oldProperty, newProperty);
 			OnObjectPropertyModified(e);
 		}
 		
@@ -1456,12 +1461,12 @@ namespace PELTELOR.ElreVia.ObjectManager
 			if (null != _ehObjectSet)
 				_ehObjectSet.Invoke(this, e);
 		}
-		protected virtual void OnObjectPropertyModifying(ObjectPropertyCancelEventArgs e)
+		protected virtual void OnObjectPropertyModifying(ObjectPropertyModifyingEventArgs e)
 		{
 			if (null != _ehObjectPropertyModifying)
 				_ehObjectPropertyModifying.Invoke(this, e);
 		}
-		protected virtual void OnObjectPropertyModified(ObjectPropertyEventArgs e)
+		protected virtual void OnObjectPropertyModified(ObjectPropertyModifiedEventArgs e)
 		{
 			int index = _nNextProjectStructureEvent++;
 			GetProject(e.ProjectHandle).ForeachStructuredViewRaiseObjectPropertyModified(e);
@@ -2036,7 +2041,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 		{
             EObjectMoved?.Invoke(this, e);
         }
-		protected virtual void OnEObjectPropertyModified(ObjectPropertyEventArgs e)
+		protected virtual void OnEObjectPropertyModified(ObjectPropertyModifiedEventArgs e)
 		{
             EObjectPropertyModified?.Invoke(this, e);
         }

@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 	/// Change record for an added node. It also carries the pasted object, which the constructor
 	/// does not require to be present.
 	/// </summary>
-	internal class PSAdd : AbstractPSChange, IPSAdd
+	internal partial class PSAdd : AbstractPSChange, IPSAdd
 	{
 		private readonly IPastedObject _pastedObject;
 

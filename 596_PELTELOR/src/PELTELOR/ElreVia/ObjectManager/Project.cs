@@ -1854,7 +1854,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 		}
 
 		// loops all IStructuredView implementation instances of this project and calls OnObjectPropertyModified
-		internal void ForeachStructuredViewRaiseObjectPropertyModified(ObjectPropertyEventArgs e)
+		internal void ForeachStructuredViewRaiseObjectPropertyModified(ObjectPropertyModifiedEventArgs e)
 		{
 			foreach (StructuredView viewIter in _structuredViews.Values)
 			{

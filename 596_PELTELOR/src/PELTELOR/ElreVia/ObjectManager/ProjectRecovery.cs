@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using PELTELOR.ElreVia.ObjectManager;
 using PELTELOR.ElreVia.Utilities;
-using ELREVIA.Objects.Project;
 using ELREVIA.ProjectFormat;
 
 namespace PELTELOR.ElreVia.ObjectManager

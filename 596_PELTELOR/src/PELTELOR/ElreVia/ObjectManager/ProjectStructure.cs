@@ -6,9 +6,7 @@ using System.Linq;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.CoreHelp;
 using PELTELOR.ElreVia.Engine;
-using PELTELOR.ElreVia.SecurityHelp;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.ObjectManager
@@ -888,7 +886,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 			}
 		}
 
-		internal void HandleObjectPropertyModified(ObjectPropertyEventArgs e, int nEventIndex)
+		internal void HandleObjectPropertyModified(ObjectPropertyModifiedEventArgs e, int nEventIndex)
 		{
 			if (ProjectHandle != e.ProjectHandle)
 				return;

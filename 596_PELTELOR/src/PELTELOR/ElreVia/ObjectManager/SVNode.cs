@@ -11,7 +11,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 	/// A node of one structured view that stands for one project object or folder, identified by
 	/// project handle and object GUID; equality and hashing use only those two values.
 	/// </summary>
-	public class SVNode : SVNodeContainer, ISVNode2
+	public partial class SVNode : SVNodeContainer, ISVNode2
 	{
 		internal SVNode(StructuredView structuredView, Guid objectGuid)
 		{

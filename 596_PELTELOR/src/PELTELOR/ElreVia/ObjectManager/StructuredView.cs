@@ -13,7 +13,7 @@ using PELTELOR.ElreVia.Utilities;
 namespace PELTELOR.ElreVia.ObjectManager
 {
     /// <summary>Represents a structured view of objects.</summary>
-    public class StructuredView : SVNodeContainer, IStructuredView7, IStructuredView6, IStructuredView5, IStructuredView4,
+    public partial class StructuredView : SVNodeContainer, IStructuredView7, IStructuredView6, IStructuredView5, IStructuredView4,
         IStructuredView3, IStructuredView2, IStructuredView, IEarlyStructuredViewEvents
     {
         /// <summary>
@@ -1037,7 +1037,7 @@ namespace PELTELOR.ElreVia.ObjectManager
                 OnNodeMoved(new SVNodeMovedEventArgs(nodeToMove, oldParent, newParent, e.OldIndex, e.NewIndex));
             }
         }
-        internal void HandleObjectPropertyModified(ObjectPropertyEventArgs e)
+        internal void HandleObjectPropertyModified(ObjectPropertyModifiedEventArgs e)
         {
             if(e == null)
             {

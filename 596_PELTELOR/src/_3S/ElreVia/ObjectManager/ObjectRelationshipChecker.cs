@@ -1,8 +1,8 @@
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using System;
 using System.Collections.Generic;
 
-namespace _3S.ElreVia.ObjectManager {
+namespace PELTELOR.ElreVia.ObjectManager {
   internal class ObjectRelationshipChecker : IObjectRelationshipChecker {
     private readonly IEnumerable<IObjectRelationshipCheckProvider> _providers = APEnvironment.CreateObjectRelationshipCheckProviders();
 

@@ -1,22 +1,19 @@
 using System;
 using System.IO;
 using System.Runtime.Serialization;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.SObjects;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.ObjectCommands;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.ObjectCommands;
 using System.Runtime.Serialization.Formatters.Binary;
-using ELREVIA.ComponentModel.Components;
-using ELREVIA.ComponentModel.Serialization;
 using System.Diagnostics;
 
-namespace _3S.ElreVia.ObjectManager
+namespace PELTELOR.ElreVia.ObjectManager
 {
 	[TypeGuid ("{3DAAC5E4-660E-42e4-9CEA-3711B98BFB63}")]
 	[StorageVersion ("3.3.0.0")]
-	public class ObjectStream : GenericObject2, ISVObjectStream, IPSObjectStream2, IPSObjectStream
+	public class ObjectStream : GenericObject2, ISVObjectStream, IPSObjectStream3, IPSObjectStream2, IPSObjectStream
 	{
 		#region Construction
 
@@ -24,7 +21,7 @@ namespace _3S.ElreVia.ObjectManager
 		{
 		}
 
-		public ObjectStream(_3S.ElreVia.Core.Components.Profile profile, string stProfileName)
+		public ObjectStream(PELTELOR.ElreVia.Core.Components.Profile profile, string stProfileName)
 		{
 			_profile = profile;
 			_stProfileName = stProfileName;
@@ -165,7 +162,7 @@ namespace _3S.ElreVia.ObjectManager
 					using (ChunkedMemoryStream ms = new ChunkedMemoryStream(value))
 					{
 						BinaryProfileFormatter formatter = new BinaryProfileFormatter();
-						_profile = ((SecureBinaryFormatterBase)formatter).Deserialize(ms) as _3S.ElreVia.Core.Components.Profile;
+						_profile = ((SecureBinaryFormatterBase)formatter).Deserialize(ms) as PELTELOR.ElreVia.Core.Components.Profile;
 					}
 				}
 				catch
@@ -174,13 +171,13 @@ namespace _3S.ElreVia.ObjectManager
 			}
 		}
 
-		public void GetProfile(out _3S.ElreVia.Core.Components.Profile profile, out string stProfileName)
+		public void GetProfile(out PELTELOR.ElreVia.Core.Components.Profile profile, out string stProfileName)
 		{
 			profile = _profile;
 			stProfileName = _stProfileName;
 		}
 
-		public void SetProfile(_3S.ElreVia.Core.Components.Profile profile, string stProfileName)
+		public void SetProfile(PELTELOR.ElreVia.Core.Components.Profile profile, string stProfileName)
 		{
 			_profile = profile;
 			_stProfileName = stProfileName;
@@ -189,7 +186,7 @@ namespace _3S.ElreVia.ObjectManager
 
 		#region Fields
 
-		private _3S.ElreVia.Core.Components.Profile _profile;
+		private PELTELOR.ElreVia.Core.Components.Profile _profile;
 
 		[DefaultSerialization ("ProfileName")]
 		[StorageVersion ("3.3.0.0")]
@@ -209,7 +206,7 @@ namespace _3S.ElreVia.ObjectManager
 			return new ObjectStreamEntry(bIsRoot, metaObject, parentSVNodeGuid, path);
 		}
 
-		IPSObjectStreamEntry IPSObjectStream.CreateEntry (bool isRoot, IMetaObject metaObject, Guid parentPSNodeGuid, string[] path)
+		IPSObjectStreamEntry IPSObjectStream3.CreateEntry (bool isRoot, IMetaObject metaObject, Guid parentPSNodeGuid, string[] path)
 		{
 			return new ObjectStreamEntry(isRoot, metaObject, parentPSNodeGuid, path);
 		}
@@ -219,7 +216,7 @@ namespace _3S.ElreVia.ObjectManager
 
 	[TypeGuid ("{6198AD31-4B98-445c-927F-3258A0E82FE3}")]
 	[StorageVersion ("3.3.0.0")]
-	public class ObjectStreamEntry : GenericObject2, ISVObjectStreamEntry2, ISVObjectStreamEntry, IPSObjectStreamEntry, IHasConflictResolution
+	public partial class ObjectStreamEntry : GenericObject2, ISVObjectStreamEntry2, ISVObjectStreamEntry, IPSObjectStreamEntry, IHasConflictResolution
 	{
 		#region Construction
 

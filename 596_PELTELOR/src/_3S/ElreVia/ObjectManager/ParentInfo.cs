@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
-namespace _3S.ElreVia.ObjectManager
+namespace PELTELOR.ElreVia.ObjectManager
 {
     public class ParentInfo : IParentInfo
     {

@@ -4,11 +4,11 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.References;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.References;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.ObjectManager
+namespace PELTELOR.ElreVia.ObjectManager
 {
     internal abstract class AbstractPasteOrMergeOperation
     {

@@ -1,11 +1,10 @@
 using System.Runtime.Serialization.Formatters.Binary;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Utilities;
-using ELREVIA.ComponentModel.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.ObjectManager
+namespace PELTELOR.ElreVia.ObjectManager
 {
     [TypeGuid("{365D0EF4-DB97-4d9b-86BD-4D9CA2C92EEF}")]
     [StorageVersion("3.4.0.0")]

@@ -1,7 +1,7 @@
 using System;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.ObjectManager
+namespace PELTELOR.ElreVia.ObjectManager
 {
     /// <summary>
     /// Each code region should be protected by this.

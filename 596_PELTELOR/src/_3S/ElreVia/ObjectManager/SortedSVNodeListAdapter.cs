@@ -1,15 +1,14 @@
 using System;
 using System.Collections;
-using _3S.ElreVia.Utilities;
-using ELREVIA.ComponentModel.Collections;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
 using System.Linq;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-namespace _3S.ElreVia.ObjectManager
+namespace PELTELOR.ElreVia.ObjectManager
 {
 	internal class SortedSVNodeListAdapter
 	{
@@ -227,7 +226,7 @@ namespace _3S.ElreVia.ObjectManager
 		#endregion
 	}
 
-	internal class SVMultipleAdditionData<TCallerContext> : IMultipleAdditionData, IPastedObject3, IPastedObject2, IPastedObject
+	internal partial class SVMultipleAdditionData<TCallerContext> : IMultipleAdditionData, IPastedObject3, IPastedObject2, IPastedObject
 	{
 		private readonly SVMultipleAdditionData<TCallerContext> _parent;
 		private SVNode _parentNode;
@@ -521,7 +520,7 @@ namespace _3S.ElreVia.ObjectManager
 			get { return _iIndex; }
 		}
 
-		void IPastedObject2.RemoveProperty(Guid gdProperty)
+		void IPastedObject3.RemoveProperty(Guid gdProperty)
 		{
 			throw new InvalidOperationException("Property change not allowed for AddMultipleObjects");
 		}
@@ -536,7 +535,7 @@ namespace _3S.ElreVia.ObjectManager
 			get { return _expectedGuid; }
 		}
 
-		Guid IPastedObject.ParentSVNodeGuid
+		Guid IPastedObject2.ParentSVNodeGuid
 		{
 			get
 			{
@@ -552,7 +551,7 @@ namespace _3S.ElreVia.ObjectManager
 			set { throw new InvalidOperationException("Parent change not allowed for AddMultipleObjects"); }
 		}
 
-		Guid IPastedObject.OldParentSVNodeGuid
+		Guid IPastedObject3.OldParentSVNodeGuid
 		{
 			get
 			{
@@ -566,7 +565,7 @@ namespace _3S.ElreVia.ObjectManager
 			}
 		}
 
-		int IPastedObject.PastePosition
+		int IPastedObject2.PastePosition
 		{
 			get { return _iIndex; }
 			set { throw new InvalidOperationException("Position change not allowed for AddMultipleObjects"); }
@@ -578,12 +577,12 @@ namespace _3S.ElreVia.ObjectManager
 			set { throw new InvalidOperationException("Instance change not allowed for AddMultipleObjects"); }
 		}
 
-		string IPastedObject.Name
+		string IPastedObject2.Name
 		{
 			get { return _name; }
 		}
 
-		IObjectProperty[] IPastedObject.Properties
+		IObjectProperty[] IPastedObject3.Properties
 		{
 			get { return GetProperties(); }
 		}

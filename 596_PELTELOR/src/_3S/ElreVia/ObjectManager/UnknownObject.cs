@@ -1,13 +1,13 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Utilities;
 
 #pragma warning disable 0618         // Disable use of obsolete components
 
-namespace _3S.ElreVia.ObjectManager {
+namespace PELTELOR.ElreVia.ObjectManager {
   [TypeGuid("{5B880F90-ED88-492b-9DEC-5E72801AA77C}")]
   [StorageVersion("3.3.0.0")]
   public class UnknownObject : GenericObject2, IUnknownObject {

@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core;using _3S.ElreVia.Core.Components;using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;using PELTELOR.ElreVia.Core.Components;using PELTELOR.ElreVia.Core.Objects;
 
-namespace _3S.ElreVia.ObjectManager
+namespace PELTELOR.ElreVia.ObjectManager
 {
     [TypeGuid("{50BC1B25-F23B-437e-BA8C-F1B290CF21E6}")]
     [StorageVersion("3.4.3.0")]

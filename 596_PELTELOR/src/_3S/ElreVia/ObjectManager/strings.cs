@@ -1,7 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
-namespace _3S.ElreVia.ObjectManager {
+namespace PELTELOR.ElreVia.ObjectManager {
   [SuppressMessage("SonarLint", "S2094", Justification = "Needed for resx")]
   internal class Strings
   {

@@ -9,9 +9,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Utilities;
 
-using PELTELOR.ElreVia.ObjectManager.ProjectFormatImplTypeConverters;
 
-using ELREVIA.ProjectFormat.Xml;
 
 using ELREVIA.ProjectFormat;
 using ELREVIA.ProjectFormat.Engine;
