@@ -9,7 +9,7 @@ namespace PELTELOR.ElreVia.Utilities
     public delegate TResult Fun2<T1, T2, TResult>(T1 arg1, T2 arg2);
 
     /// <summary>Functions over sequences, the function first.</summary>
-    public static class Fun
+    public static partial class Fun
     {
         public static int Count<T>(IEnumerable<T> seq) { return seq.Count(); }
 

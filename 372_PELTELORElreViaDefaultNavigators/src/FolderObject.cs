@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.DefaultNavigators
 	/// </summary>
 	[TypeGuid("{738BEA1E-99BB-4f04-90BB-A7A567E74E3A}")]
 	[StorageVersion("3.3.0.0")]
-	public class FolderObject : GenericObject2, IFolderObject, IHasDocumentation, ILanguageModelBuildPropertiesControl
+	public class FolderObject : GenericObject2, IFolderObject, IFolderObject2, IHasDocumentation, ILanguageModelBuildPropertiesControl
 	{
 		#region Storage
 		/// <summary>

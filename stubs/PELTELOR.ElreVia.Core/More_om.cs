@@ -57,7 +57,9 @@ namespace PELTELOR.ElreVia.Core.Objects
    {
       Added,
       Merged,
-      ChildrenAdded
+      ChildrenAdded,
+      Loaded,
+      EventsCalled
    }
 
    /// <summary>Where an addition was started from.</summary>
@@ -228,6 +230,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    public interface ISVObjectStreamEntry2 : ISVObjectStreamEntry
    {
       int ChildIndex { get; }
+      string[] Path { get; }
    }
 
    /// <summary>An object stream of the project structure that makes its own entries.</summary>
@@ -237,6 +240,13 @@ namespace PELTELOR.ElreVia.Core.Objects
       IPSObjectStreamEntry CreateEntry(bool bIsRoot, IMetaObject metaObject, Guid parentPSNodeGuid, string[] path);
    }
 
+   /// <summary>A structured view that removes nodes with their objects.</summary>
+   [ReleasedInterface]
+   public interface IStructuredView8 : IStructuredView7
+   {
+      void Remove(ISVNode[] nodes);
+   }
+
    // Later versions that the object manager implements; no caller calls members of their own.
    [ReleasedInterface] public interface IStructuredView3 : IStructuredView2 { }
    [ReleasedInterface] public interface IStructuredView5 : IStructuredView4 { }
@@ -244,8 +254,6 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedInterface] public interface IProjectStructure3 : IProjectStructure2 { }
    [ReleasedInterface] public interface IProjectStructure5 : IProjectStructure4 { }
    [ReleasedInterface] public interface IProjectStructure7 : IProjectStructure6 { }
-   [ReleasedInterface] public interface IPSNode3 : IPSNode2 { }
-   [ReleasedInterface] public interface ISVNode2 : ISVNode { }
    [ReleasedInterface] public interface IMetaObject8 : IMetaObject7 { }
    [ReleasedInterface] public interface IPSModify : IPSChange { }
    [ReleasedInterface] public interface IPSRemove : IPSChange { }
@@ -261,6 +269,903 @@ namespace PELTELOR.ElreVia.Core.Objects
       Guid OldParentSVNodeGuid { get; }
       IObjectProperty[] Properties { get; }
       void RemoveProperty(Guid propertyGuid);
+   }
+
+   // The constructors and members of the host's event arguments in the forms the object manager (596) raises them.
+   public partial class ProjectLoadingEventArgs
+   {
+      public ProjectLoadingEventArgs(Stream stream, string stStreamName, string stWorkingFolder)
+      {
+         Stream = stream;
+         StreamName = stStreamName;
+         WorkingFolder = stWorkingFolder;
+      }
+
+      public Stream Stream { get; }
+      public string StreamName { get; }
+      public string WorkingFolder { get; }
+      public Exception Exception { get; private set; }
+      public void Cancel(Exception reason) => Exception = reason;
+   }
+
+   public partial class ProjectLoadedEventArgs
+   {
+      public ProjectLoadedEventArgs(int nProjectHandle, Stream stream, string stStreamName, string stWorkingFolder)
+      {
+         ProjectHandle = nProjectHandle;
+         Stream = stream;
+         StreamName = stStreamName;
+         WorkingFolder = stWorkingFolder;
+      }
+
+      public Stream Stream { get; }
+      public string StreamName { get; }
+      public string WorkingFolder { get; }
+   }
+
+   public partial class ProjectCreatingEventArgs
+   {
+      public ProjectCreatingEventArgs(string stWorkingFolder)
+      {
+         WorkingFolder = stWorkingFolder;
+      }
+
+      public string WorkingFolder { get; }
+      public Exception Exception { get; private set; }
+      public void Cancel(Exception reason) => Exception = reason;
+   }
+
+   public partial class ProjectCreatedEventArgs
+   {
+      public ProjectCreatedEventArgs(int nProjectHandle, string stWorkingFolder)
+      {
+         ProjectHandle = nProjectHandle;
+         WorkingFolder = stWorkingFolder;
+      }
+
+      public string WorkingFolder { get; }
+   }
+
+   public partial class ProjectClosedEventArgs
+   {
+      public ProjectClosedEventArgs() { }
+
+      public ProjectClosedEventArgs(int nProjectHandle)
+      {
+         ProjectHandle = nProjectHandle;
+      }
+   }
+
+   public partial class ProjectDirtyChangedEventArgs
+   {
+      public ProjectDirtyChangedEventArgs(int nProjectHandle)
+      {
+         ProjectHandle = nProjectHandle;
+      }
+
+      public int ProjectHandle { get; }
+   }
+
+   public partial class ProjectLoadFinishedEventArgs
+   {
+      public ProjectLoadFinishedEventArgs(int nProjectHandle)
+      {
+         ProjectHandle = nProjectHandle;
+      }
+   }
+
+   public partial class ProjectSavedEventArgs
+   {
+      public ProjectSavedEventArgs() { }
+
+      public ProjectSavedEventArgs(int nProjectHandle)
+      {
+         ProjectHandle = nProjectHandle;
+      }
+
+      public int ProjectHandle { get; }
+   }
+
+   /// <summary>A project is being saved to a stream under a profile.</summary>
+   public class ProjectSavingEventArgs2 : ProjectSavingEventArgs
+   {
+      public ProjectSavingEventArgs2(int nProjectHandle, Stream stream, string stStreamName, string stWorkingFolder, Profile profile, string stProfileName)
+         : base(nProjectHandle)
+      {
+         Stream = stream;
+         StreamName = stStreamName;
+         WorkingFolder = stWorkingFolder;
+         Profile = profile;
+         ProfileName = stProfileName;
+      }
+
+      public Stream Stream { get; }
+      public string StreamName { get; }
+      public string WorkingFolder { get; }
+      public Profile Profile { get; }
+      public string ProfileName { get; }
+   }
+
+   /// <summary>A project was saved to a stream under a profile.</summary>
+   public class ProjectSavedEventArgs2 : ProjectSavedEventArgs
+   {
+      public ProjectSavedEventArgs2(int nProjectHandle, Stream stream, string stStreamName, string stWorkingFolder, Profile profile, string stProfileName)
+         : base(nProjectHandle)
+      {
+         Stream = stream;
+         StreamName = stStreamName;
+         WorkingFolder = stWorkingFolder;
+         Profile = profile;
+         ProfileName = stProfileName;
+      }
+
+      public Stream Stream { get; }
+      public string StreamName { get; }
+      public string WorkingFolder { get; }
+      public Profile Profile { get; }
+      public string ProfileName { get; }
+   }
+
+   public partial class ObjectMovingEventArgs
+   {
+      public ObjectMovingEventArgs(int nProjectHandle, Guid objectGuid, Guid oldParentObjectGuid, Guid newParentObjectGuid, int nOldIndex, int nNewIndex)
+         : this(nProjectHandle, objectGuid)
+      {
+         OldParentObjectGuid = oldParentObjectGuid;
+         NewParentObjectGuid = newParentObjectGuid;
+         OldIndex = nOldIndex;
+         NewIndex = nNewIndex;
+      }
+
+      public Guid OldParentObjectGuid { get; }
+      public Guid NewParentObjectGuid { get; }
+      public int OldIndex { get; }
+      public int NewIndex { get; }
+      public Exception Exception => CancelReason;
+   }
+
+   public partial class ObjectMovedEventArgs
+   {
+      public ObjectMovedEventArgs(int nProjectHandle, Guid objectGuid, Guid oldParentObjectGuid, Guid newParentObjectGuid, int nOldIndex, int nNewIndex)
+         : this(nProjectHandle, objectGuid)
+      {
+         OldParentObjectGuid = oldParentObjectGuid;
+         NewParentObjectGuid = newParentObjectGuid;
+         OldIndex = nOldIndex;
+         NewIndex = nNewIndex;
+      }
+
+      public Guid OldParentObjectGuid { get; }
+      public Guid NewParentObjectGuid { get; }
+      public int OldIndex { get; }
+      public int NewIndex { get; }
+   }
+
+   public partial class ObjectRemovingEventArgs
+   {
+      public ObjectRemovingEventArgs(int nRootProjectHandle, Guid rootObjectGuid, int nProjectHandle, Guid objectGuid)
+      {
+         RootProjectHandle = nRootProjectHandle;
+         RootObjectGuid = rootObjectGuid;
+         ProjectHandle = nProjectHandle;
+         ObjectGuid = objectGuid;
+      }
+
+      public int RootProjectHandle { get; }
+      public Guid RootObjectGuid { get; }
+      public int ProjectHandle { get; }
+      public Guid ObjectGuid { get; }
+      public Exception Exception { get; private set; }
+      public void Cancel(Exception reason) => Exception = reason;
+   }
+
+   public partial class ObjectRenamingEventArgs
+   {
+      public ObjectRenamingEventArgs() { }
+
+      public ObjectRenamingEventArgs(int nProjectHandle, Guid objectGuid, string stOldName, string stNewName)
+      {
+         ProjectHandle = nProjectHandle;
+         ObjectGuid = objectGuid;
+         OldName = stOldName;
+         NewName = stNewName;
+      }
+
+      public string OldName { get; }
+      public Exception Exception => CancelReason;
+   }
+
+   public partial class ObjectRenamedEventArgs
+   {
+      public ObjectRenamedEventArgs() { }
+
+      public ObjectRenamedEventArgs(int nProjectHandle, Guid objectGuid, string stOldName, string stNewName)
+      {
+         ProjectHandle = nProjectHandle;
+         ObjectGuid = objectGuid;
+         OldName = stOldName;
+         NewName = stNewName;
+      }
+   }
+
+   public partial class ObjectModifiedEventArgs
+   {
+      public ObjectModifiedEventArgs() { }
+
+      public ObjectModifiedEventArgs(int nProjectHandle, Guid objectGuid, object editor)
+      {
+         ProjectHandle = nProjectHandle;
+         ObjectGuid = objectGuid;
+         Editor = editor;
+      }
+   }
+
+   public partial class ObjectSetEventArgs
+   {
+      public ObjectSetEventArgs(IMetaObject metaObject, bool bCommit, long nNewTimestamp, bool bTargetIsNowDirty, object editor)
+         : this(metaObject, bCommit)
+      {
+         NewTimestamp = nNewTimestamp;
+         TargetIsNowDirty = bTargetIsNowDirty;
+         Editor = editor;
+      }
+
+      public long NewTimestamp { get; }
+      public bool TargetIsNowDirty { get; }
+      public object Editor { get; }
+   }
+
+   public partial class PromptEncryptionPasswordEventArgs
+   {
+      public PromptEncryptionPasswordEventArgs() { }
+
+      public PromptEncryptionPasswordEventArgs(Stream stream, string stStreamName, string stWorkingFolder)
+      {
+         Stream = stream;
+         StreamName = stStreamName;
+         WorkingFolder = stWorkingFolder;
+      }
+
+      public Stream Stream { get; }
+      public string WorkingFolder { get; }
+   }
+
+   public partial class UnknownDataWarningEventArgs
+   {
+      public UnknownDataWarningEventArgs() { }
+
+      public UnknownDataWarningEventArgs(int nProjectHandle, Guid objectGuid)
+      {
+         ProjectHandle = nProjectHandle;
+         ObjectGuid = objectGuid;
+      }
+
+      public Guid ObjectGuid { get; }
+   }
+
+   public partial class PSAbortEventArgs
+   {
+      public PSAbortEventArgs(int nProjectHandle, bool bRollback) : this(nProjectHandle)
+      {
+         Rollback = bRollback;
+      }
+
+      /// <summary>Whether a handler asked for the changes to be rolled back.</summary>
+      public bool Rollback { get; }
+   }
+
+   public partial class SVNodesCopyingEventArgs
+   {
+      public SVNodesCopyingEventArgs() { }
+
+      public SVNodesCopyingEventArgs(int nProjectHandle, IList<Guid> objectGuids)
+      {
+         ProjectHandle = nProjectHandle;
+         ObjectGuids = objectGuids;
+      }
+
+      public int ProjectHandle { get; }
+      public IList<Guid> ObjectGuids { get; }
+   }
+
+   public partial class SVNodesRemovingEventArgs
+   {
+      public SVNodesRemovingEventArgs() { }
+
+      public SVNodesRemovingEventArgs(System.Collections.IList nodesToRemove)
+      {
+         SVNodesToDelete = nodesToRemove;
+      }
+
+      public System.Collections.IList SVNodesToDelete { get; }
+   }
+
+   public partial class SVNodeEventArgs
+   {
+      public SVNodeEventArgs(ISVNode node, int nIndex) : this(node)
+      {
+         Index = nIndex;
+      }
+
+      /// <summary>The node's place among its siblings; -1 where not known.</summary>
+      public int Index { get; } = -1;
+   }
+
+   public partial class SVNodeModifiedEventArgs
+   {
+      public SVNodeModifiedEventArgs(ISVNode node, object editor) : this(node)
+      {
+         Editor = editor;
+      }
+
+      public object Editor { get; }
+   }
+
+   public partial class SVNodeMovedEventArgs
+   {
+      public SVNodeMovedEventArgs(ISVNode node, ISVNode oldParent, ISVNode newParent, int nOldIndex, int nNewIndex) : this(node)
+      {
+         OldParent = oldParent;
+         NewParent = newParent;
+         OldIndex = nOldIndex;
+         NewIndex = nNewIndex;
+      }
+
+      public ISVNode OldParent { get; }
+      public ISVNode NewParent { get; }
+      public int OldIndex { get; }
+      public int NewIndex { get; }
+   }
+
+   public partial class SVNodeRenamedEventArgs
+   {
+      public SVNodeRenamedEventArgs(ISVNode node, string stOldName, string stNewName) : this(node)
+      {
+         OldName = stOldName;
+         NewName = stNewName;
+      }
+
+      public string OldName { get; }
+      public string NewName { get; }
+   }
+
+   public partial class ObjectAddingEventArgs
+   {
+      public string Name { get; protected set; }
+      public int Index { get; protected set; } = -1;
+      public Exception Exception => CancelReason;
+   }
+
+   /// <summary>An object is about to be added under a name, at a place, with the guid it is to get.</summary>
+   public class ObjectAddingEventArgs4 : ObjectAddingEventArgs2
+   {
+      public ObjectAddingEventArgs4(int nProjectHandle, Guid parentObjectGuid, IObject obj, string stName, int nIndex, IPastedObject pastedObject, Guid newObjectGuid)
+         : base(nProjectHandle, parentObjectGuid, obj, pastedObject)
+      {
+         Name = stName;
+         Index = nIndex;
+         NewObjectGuid = newObjectGuid;
+      }
+
+      public Guid NewObjectGuid { get; }
+
+      /// <summary>Whether the refusal cancels the whole action rather than this object alone.</summary>
+      public bool ForcedCancellation { get; private set; }
+
+      public void Cancel(Exception reason, bool bForced)
+      {
+         ForcedCancellation = bForced;
+         Cancel(reason);
+      }
+   }
+
+   public partial class InvalidObjectGuidException
+   {
+      public InvalidObjectGuidException(int nProjectHandle, Guid objectGuid) : this(objectGuid)
+      {
+         ProjectHandle = nProjectHandle;
+      }
+
+      public int ProjectHandle { get; }
+   }
+
+   public partial class ObjectNameInvalidException
+   {
+      private readonly string _stMessage;
+
+      public ObjectNameInvalidException(int nProjectHandle, Guid objectGuid, string stName, string stMessage)
+         : this(nProjectHandle, objectGuid, stName)
+      {
+         _stMessage = stMessage;
+      }
+
+      public override string Message => _stMessage ?? base.Message;
+   }
+
+   public partial class ObjectAlreadyInUseException
+   {
+      public ObjectAlreadyInUseException(int nProjectHandle, Guid objectGuid, string stFullName)
+         : this("The object " + stFullName + " is in use.")
+      {
+      }
+   }
+
+   public partial class ProjectConversionFailedException
+   {
+      public ProjectConversionFailedException(Exception innerException)
+         : base("The project could not be converted: " + innerException.Message, innerException)
+      {
+      }
+
+      public ProjectConversionFailedException(bool bPartially)
+         : this(bPartially ? "The project was converted only in part." : "The project could not be converted.", bPartially)
+      {
+      }
+   }
+
+   /// <summary>How a conversion of a foreign project ended.</summary>
+   public enum ProjectConversionResult
+   {
+      Successful,
+      Failed,
+      Unknown
+   }
+
+   /// <summary>A converter that imports a foreign project into a project of the object manager.</summary>
+   [ReleasedInterface]
+   public interface IProjectConverter2 : IProjectConverter
+   {
+      ProjectConversionResult Import(int nProjectHandle, Stream stream, string stStreamName);
+   }
+
+   public partial class PasteConflict
+   {
+      public Guid NewParentSVNodeGuid => NewParentObjectGuid;
+
+      /// <summary>Points the conflict at the object's new guid where a paste gave the object another one.</summary>
+      public void Redirect(Guid originalObjectGuid, Guid newObjectGuid)
+      {
+         if (NewObjectGuid == originalObjectGuid)
+            NewObjectGuid = newObjectGuid;
+         if (NewParentObjectGuid == originalObjectGuid)
+            NewParentObjectGuid = newObjectGuid;
+      }
+   }
+
+   public partial class PSPasteConflict
+   {
+      /// <summary>Whether the existing object is to be overwritten.</summary>
+      public bool Overwrite { get; set; }
+   }
+
+   public partial class PSQueryRollbackEventArgs
+   {
+      public bool Rollback => RollbackRequested;
+   }
+
+   public partial class StructuredViewPasteNodeEventArgs
+   {
+      public Guid ParentSVNodeGuid => ParentObjectGuid;
+   }
+
+   public partial class PromptEncryptionPasswordEventArgs
+   {
+      public Exception Exception => CancelReason;
+   }
+
+   /// <summary>A project source that gives its objects to a project one by one.</summary>
+   [ReleasedInterface]
+   public interface IProjectSource2 : IProjectSource, IDisposable
+   {
+      ProjectSourceFlags Flags { get; }
+      IProjectSourceNode this[Guid objectGuid] { get; }
+      bool HasUntakenObjects { get; }
+      bool PushOneUntakenObject();
+      event EventHandler<ObjectTakeOverRequiredEventArgs> ObjectTakeOverRequired;
+   }
+
+   [ReleasedInterface]
+   public interface IProjectSourceNode2 : IProjectSourceNode
+   {
+      bool Accessed { get; }
+      void MarkAsTaken();
+   }
+
+   [ReleasedInterface]
+   public interface IPSNode3 : IPSNode2
+   {
+      int Index { get; }
+      bool OrderedSubObjects { get; }
+      int GetLevel();
+      void PasteFromStream(Stream stream, Guid archiveReaderGuid, EventHandler<PSPasteEventArgs> pasteHandler, EventHandler<PSPasteConflictEventArgs> conflictHandler, EventHandler<PSPasteSkipEventArgs> skipHandler);
+   }
+
+   [ReleasedInterface]
+   public interface ISVNode2 : ISVNode
+   {
+      int Index { get; }
+      void MoveObject(ISVNode newParent, int nIndex);
+      void Remove();
+      string GetFullName();
+   }
+
+   [ReleasedInterface]
+   public interface IParentInfo2 : IParentInfo
+   {
+      Guid ObjectGuid { get; }
+      Guid GetFolderObjectGuid(Guid structuredViewGuid);
+   }
+
+   [ReleasedInterface]
+   public interface IVirtualPSNode2 : IVirtualPSNode
+   {
+      IObject GetObject();
+      IObjectProperty[] GetProperties();
+   }
+
+   /// <summary>A folder that can be moved into another structured view.</summary>
+   [ReleasedInterface]
+   public interface IFolderObject2 : IFolderObject
+   {
+      new Guid StructuredViewGuid { get; set; }
+   }
+
+   [ReleasedInterface]
+   public interface ISVFoldersProperty2 : ISVFoldersProperty
+   {
+      bool SetParentObject(Guid structuredView, Guid parentObject);
+   }
+
+   [ReleasedInterface]
+   public interface IPSMove2 : IPSMove
+   {
+      int OldIndex { get; }
+      int NewIndex { get; }
+   }
+
+   /// <summary>An object whose sub-objects keep the order they were added in.</summary>
+   [ReleasedInterface]
+   public interface IOrderedSubObjects2 : IOrderedSubObjects
+   {
+      void ClearChildren();
+      void AddChild(Guid childGuid, int nIndex);
+      void RemoveChild(IMetaObject childMetaObject);
+      bool AcceptsChildObject(Type childObjectType, int nIndex);
+   }
+
+   [ReleasedInterface]
+   public interface IObjectRelationshipCheckProvider2 : IObjectRelationshipCheckProvider
+   {
+      void CheckParentObjectAcceptance(int nProjectHandle, Type objectType, Type[] embeddedObjectTypes, IObject parentObject, int nIndex, out bool bHandled, out bool bAccepted);
+      void CheckParentObjectAcceptance(int nProjectHandle, IObject obj, IObject parentObject, out bool bHandled, out bool bAccepted);
+      void CheckRelationships(IObject obj, IObject parentObject, IObject[] childObjects, out bool bHandled, out int nResult);
+   }
+
+   [ReleasedInterface]
+   public interface IArchivable7 : IArchivable6
+   {
+      bool IsSerializableForVersion(IArchiveVersionInfo info);
+   }
+
+   [ReleasedInterface]
+   public interface IArchiveReporter3 : IArchiveReporter
+   {
+      void Warn(string stMessage);
+   }
+
+   [ReleasedInterface]
+   public interface IArchiveReader3 : IArchiveReader2
+   {
+      bool ThrowIfTypeIsMissing { get; set; }
+      ISharedDataStorage CreateSharedDataStorage();
+   }
+
+   [ReleasedInterface]
+   public interface IProjectInspectionReporter2 : IProjectInspectionReporter
+   {
+      /// <summary>Tells the user of the types the project needs that are not installed; true where the project is to be loaded all the same.</summary>
+      bool ReportMissingTypes(IEnumerable<MissingTypeInformation2> missingTypes, string stProjectPath, string stProfileName);
+   }
+
+   /// <summary>The members of the host's contracts in the forms the object manager (596) calls them: each hands on
+   /// to the later version of the contract that the object implements.</summary>
+   public static class OmHostMembers
+   {
+      extension(IProjectSource source)
+      {
+         public ProjectSourceFlags Flags => (source as IProjectSource2)?.Flags ?? ProjectSourceFlags.None;
+      }
+
+      extension(IProjectSourceNode node)
+      {
+         public bool Accessed => ((IProjectSourceNode2)node).Accessed;
+         public void MarkAsTaken() => ((IProjectSourceNode2)node).MarkAsTaken();
+      }
+
+      extension(IPSNode node)
+      {
+         public int Index => ((IPSNode3)node).Index;
+         public bool OrderedSubObjects => ((IPSNode3)node).OrderedSubObjects;
+         public int GetLevel() => ((IPSNode3)node).GetLevel();
+         public void PasteFromStream(Stream stream, Guid archiveReaderGuid, EventHandler<PSPasteEventArgs> pasteHandler, EventHandler<PSPasteConflictEventArgs> conflictHandler, EventHandler<PSPasteSkipEventArgs> skipHandler)
+            => ((IPSNode3)node).PasteFromStream(stream, archiveReaderGuid, pasteHandler, conflictHandler, skipHandler);
+      }
+
+      extension(ISVNode node)
+      {
+         public int Index => ((ISVNode2)node).Index;
+         public void MoveObject(ISVNode newParent, int nIndex) => ((ISVNode2)node).MoveObject(newParent, nIndex);
+         public void Remove() => ((ISVNode2)node).Remove();
+         public string GetFullName() => ((ISVNode2)node).GetFullName();
+      }
+
+      extension(IPastedObject pastedObject)
+      {
+         public string Name => ((IPastedObject2)pastedObject).Name;
+      }
+
+      extension(IStructuredView structuredView)
+      {
+         public void Remove(ISVNode[] nodes) => ((IStructuredView8)structuredView).Remove(nodes);
+      }
+
+      extension(IParentInfo parentInfo)
+      {
+         public Guid ObjectGuid => ((IParentInfo2)parentInfo).ObjectGuid;
+         public Guid GetFolderObjectGuid(Guid structuredViewGuid) => ((IParentInfo2)parentInfo).GetFolderObjectGuid(structuredViewGuid);
+      }
+
+      extension(ISVObjectStreamEntry entry)
+      {
+         public bool IsRoot => ((IPSObjectStreamEntry)entry).IsRoot;
+         public Guid ParentSVNodeGuid => ((IPSObjectStreamEntry)entry).ParentSVNodeGuid;
+         public IObject Object => ((IPSObjectStreamEntry)entry).Object;
+         public string[] Path => ((ISVObjectStreamEntry2)entry).Path;
+      }
+
+      extension(IVirtualPSNode node)
+      {
+         public IObjectProperty[] GetProperties() => ((IVirtualPSNode2)node).GetProperties();
+      }
+
+      extension(ISVFoldersProperty property)
+      {
+         public bool SetParentObject(Guid structuredView, Guid parentObject) => ((ISVFoldersProperty2)property).SetParentObject(structuredView, parentObject);
+      }
+
+      extension(IPSMove move)
+      {
+         public int OldIndex => ((IPSMove2)move).OldIndex;
+         public int NewIndex => ((IPSMove2)move).NewIndex;
+      }
+
+      extension(IOrderedSubObjects obj)
+      {
+         public void AddChild(Guid childGuid, int nIndex) => ((IOrderedSubObjects2)obj).AddChild(childGuid, nIndex);
+         public void RemoveChild(IMetaObject childMetaObject) => ((IOrderedSubObjects2)obj).RemoveChild(childMetaObject);
+         /// <summary>An object of the first version takes every child at every place.</summary>
+         public bool AcceptsChildObject(Type childObjectType, int nIndex) => (obj as IOrderedSubObjects2)?.AcceptsChildObject(childObjectType, nIndex) ?? true;
+      }
+
+      extension(IObject obj)
+      {
+         /// <summary>Whether the object takes a child of that type: an object that declares AcceptsChildObject(Type) is asked, any other takes every child.</summary>
+         public bool AcceptsChildObject(Type childObjectType)
+         {
+            var method = obj.GetType().GetMethod("AcceptsChildObject", new[] { typeof(Type) });
+            return method == null || (bool)method.Invoke(obj, new object[] { childObjectType });
+         }
+
+         /// <summary>The object's own check of its parent and children: an object that declares CheckRelationships(IObject, IObject[]) is asked, any other reports no problem (0).</summary>
+         public int CheckRelationships(IObject parentObject, IObject[] childObjects)
+         {
+            var method = obj.GetType().GetMethod("CheckRelationships", new[] { typeof(IObject), typeof(IObject[]) });
+            return method == null ? 0 : (int)method.Invoke(obj, new object[] { parentObject, childObjects });
+         }
+      }
+
+      extension(IObject2 obj)
+      {
+         /// <summary>Whether the object may stand at the top of a project: one that declares AcceptsTopLevel(int) is asked, any other may.</summary>
+         public bool AcceptsTopLevel(int nProjectHandle)
+         {
+            var method = obj.GetType().GetMethod("AcceptsTopLevel", new[] { typeof(int) });
+            return method == null || (bool)method.Invoke(obj, new object[] { nProjectHandle });
+         }
+      }
+
+      extension(IObjectRelationshipCheckProvider provider)
+      {
+         public void CheckParentObjectAcceptance(int nProjectHandle, Type objectType, Type[] embeddedObjectTypes, IObject parentObject, int nIndex, out bool bHandled, out bool bAccepted)
+         {
+            bHandled = false;
+            bAccepted = true;
+            (provider as IObjectRelationshipCheckProvider2)?.CheckParentObjectAcceptance(nProjectHandle, objectType, embeddedObjectTypes, parentObject, nIndex, out bHandled, out bAccepted);
+         }
+
+         public void CheckParentObjectAcceptance(int nProjectHandle, IObject obj, IObject parentObject, out bool bHandled, out bool bAccepted)
+         {
+            bHandled = false;
+            bAccepted = true;
+            (provider as IObjectRelationshipCheckProvider2)?.CheckParentObjectAcceptance(nProjectHandle, obj, parentObject, out bHandled, out bAccepted);
+         }
+
+         public void CheckRelationships(IObject obj, IObject parentObject, IObject[] childObjects, out bool bHandled, out int nResult)
+         {
+            bHandled = false;
+            nResult = 0;
+            (provider as IObjectRelationshipCheckProvider2)?.CheckRelationships(obj, parentObject, childObjects, out bHandled, out nResult);
+         }
+      }
+
+      extension(IArchivable6 archivable)
+      {
+         /// <summary>An archivable that does not say otherwise is written for every version.</summary>
+         public bool IsSerializableForVersion(IArchiveVersionInfo info) => (archivable as IArchivable7)?.IsSerializableForVersion(info) ?? true;
+      }
+
+      extension(IArchiveReporter reporter)
+      {
+         public void Warn(string stMessage) => (reporter as IArchiveReporter3)?.Warn(stMessage);
+      }
+
+      extension(IArchiveReader reader)
+      {
+         /// <summary>Whether the reader fails on a type that is not installed; a reader of the first versions keeps such objects as unknown ones.</summary>
+         public bool ThrowIfTypeIsMissing
+         {
+            get => (reader as IArchiveReader3)?.ThrowIfTypeIsMissing ?? false;
+            set { if (reader is IArchiveReader3 reader3) reader3.ThrowIfTypeIsMissing = value; }
+         }
+      }
+
+      extension(IArchiveReader2 reader)
+      {
+         public ISharedDataStorage CreateSharedDataStorage() => (reader as IArchiveReader3)?.CreateSharedDataStorage();
+      }
+
+      extension(PELTELOR.ElreVia.Core.ComponentModel.ISpecificTypeInformation typeInformation)
+      {
+         public Guid TypeGuid => TypeGuidAttribute.FromType(typeInformation.Type).Guid;
+      }
+
+      extension(IProjectInspectionReporter reporter)
+      {
+         /// <summary>A reporter of the first version asks nothing: the project is loaded.</summary>
+         public bool ReportMissingTypes(IEnumerable<MissingTypeInformation2> missingTypes, string stProjectPath, string stProfileName)
+            => (reporter as IProjectInspectionReporter2)?.ReportMissingTypes(missingTypes, stProjectPath, stProfileName) ?? true;
+      }
+
+      extension(IProjectConverter converter)
+      {
+         public ProjectConversionResult Import(int nProjectHandle, Stream stream, string stStreamName)
+         {
+            IProjectConverter2 converter2 = converter as IProjectConverter2;
+            if (converter2 == null)
+               throw new NotSupportedException("The converter " + converter.GetType().Name + " does not import projects.");
+            return converter2.Import(nProjectHandle, stream, stStreamName);
+         }
+      }
+   }
+
+   /// <summary>The object cannot be changed: it is read only (or not taken for modification).</summary>
+   [Serializable]
+   public class ObjectReadOnlyException : Exception
+   {
+      public ObjectReadOnlyException(int nProjectHandle, Guid objectGuid, string stFullName)
+         : base("The object " + stFullName + " is read only.")
+      {
+         ProjectHandle = nProjectHandle;
+         ObjectGuid = objectGuid;
+      }
+
+      public int ProjectHandle { get; }
+      public Guid ObjectGuid { get; }
+   }
+
+   /// <summary>The object could not be stored.</summary>
+   [Serializable]
+   public class ObjectSaveException : Exception
+   {
+      public ObjectSaveException(int nProjectHandle, Guid objectGuid, string stReason, string stFullName)
+         : base("The object " + stFullName + " could not be saved: " + stReason)
+      {
+         ProjectHandle = nProjectHandle;
+         ObjectGuid = objectGuid;
+      }
+
+      public int ProjectHandle { get; }
+      public Guid ObjectGuid { get; }
+   }
+
+   /// <summary>The name is taken by another object (whose guid it names) below the same parent.</summary>
+   [Serializable]
+   public class ObjectNameNotUniqueException2 : ObjectNameNotUniqueException
+   {
+      public ObjectNameNotUniqueException2(int nProjectHandle, Guid objectGuid, Guid conflictingObjectGuid, string stName)
+         : base(nProjectHandle, objectGuid, stName)
+      {
+         ConflictingObjectGuid = conflictingObjectGuid;
+      }
+
+      public Guid ConflictingObjectGuid { get; }
+   }
+
+   /// <summary>The parent does not take an object of that kind.</summary>
+   [Serializable]
+   public class AddObjectConstraintException : Exception
+   {
+      public AddObjectConstraintException(int nProjectHandle, string stName, Guid parentObjectGuid, string stParentFullName)
+         : base("The object " + stName + " cannot be added below " + stParentFullName + ".")
+      {
+         ParentObjectGuid = parentObjectGuid;
+      }
+
+      public Guid ParentObjectGuid { get; }
+   }
+
+   /// <summary>The object cannot be removed: its parent needs it.</summary>
+   [Serializable]
+   public class DeleteObjectConstraintException : Exception
+   {
+      public DeleteObjectConstraintException(int nProjectHandle, Guid objectGuid, string stName, string stParentFullName)
+         : base("The object " + stName + " cannot be removed from " + stParentFullName + ".")
+      {
+         ObjectGuid = objectGuid;
+      }
+
+      public Guid ObjectGuid { get; }
+   }
+
+   /// <summary>The object cannot be moved from its old parent to the new one.</summary>
+   [Serializable]
+   public class MoveObjectConstraintException : Exception
+   {
+      public MoveObjectConstraintException(int nProjectHandle, Guid objectGuid, Guid oldParentObjectGuid, Guid newParentObjectGuid, string stFullName, string stOldParentFullName, string stNewParentFullName)
+         : base("The object " + stFullName + " cannot be moved from " + stOldParentFullName + " to " + stNewParentFullName + ".")
+      {
+         ObjectGuid = objectGuid;
+      }
+
+      public Guid ObjectGuid { get; }
+   }
+
+   /// <summary>The object would be moved below one of its own children.</summary>
+   [Serializable]
+   public class ChildObjectIsAncestorException : Exception
+   {
+      public ChildObjectIsAncestorException(int nProjectHandle, Guid objectGuid, string stFullName)
+         : base("The object " + stFullName + " cannot be moved below itself.")
+      {
+         ObjectGuid = objectGuid;
+      }
+
+      public Guid ObjectGuid { get; }
+   }
+
+   [ReleasedInterface]
+   public interface IObjectNameConflictChecker2 : IObjectNameConflictChecker
+   {
+      bool CheckNameConflict(int nProjectHandle, Guid parentObjectGuid, Guid namespaceGuid, IObject obj, string stName, out string stErrorMessage, out Guid conflictingObjectGuid);
+   }
+
+   /// <summary>An access property that takes over the user groups of the project it is pasted into.</summary>
+   [ReleasedInterface]
+   public interface IObjectAccessProperty2 : IObjectAccessProperty
+   {
+      void MergeGroups(int nProjectHandle, Guid objectGuid);
+   }
+
+   public static class OmArchiveWriterMembers
+   {
+      extension(IArchiveWriter2 writer)
+      {
+         /// <summary>The stand-in's writers close nothing they did not open: the stream stays open either way.</summary>
+         public void Initialize(Stream stream, System.Text.Encoding encoding, bool bLeaveOpen) => writer.Initialize(stream, encoding);
+
+         /// <summary>The stand-in's writers write one version: the object is saved as it is, for every profile.</summary>
+         public void Save(IArchivable obj, Profile profile, IArchiveReporter reporter) => writer.Save(obj);
+      }
    }
 
    /// <summary>A project is about to be converted to the installed release.</summary>
@@ -347,5 +1252,48 @@ namespace ELREVIA.Objects.Attributes
    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
    public sealed class StorageSaveAsLegacyGenericCollectionAttribute : Attribute
    {
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.Components
+{
+   /// <summary>A binary formatter that reads back only the types of the host's profiles (a stored profile is no way
+   /// to create other objects).</summary>
+   public abstract class SecureBinaryFormatterBase
+   {
+      private sealed class AllowedTypesBinder : System.Runtime.Serialization.SerializationBinder
+      {
+         private readonly SecureBinaryFormatterBase _formatter;
+
+         public AllowedTypesBinder(SecureBinaryFormatterBase formatter)
+         {
+            _formatter = formatter;
+         }
+
+         public override Type BindToType(string assemblyName, string typeName)
+         {
+            Type type = Type.GetType(typeName + ", " + assemblyName, false) ?? typeof(Profile).Assembly.GetType(typeName, false);
+            if (type == null || !_formatter.IsAllowed(type))
+               throw new System.Runtime.Serialization.SerializationException("The type " + typeName + " may not be read here.");
+            return type;
+         }
+      }
+
+      protected abstract bool IsAllowed(Type type);
+
+      public object Deserialize(Stream stream)
+      {
+         var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new AllowedTypesBinder(this) };
+         return formatter.Deserialize(stream);
+      }
+   }
+
+   /// <summary>Reads back a profile written with a binary formatter.</summary>
+   public class BinaryProfileFormatter : SecureBinaryFormatterBase
+   {
+      protected override bool IsAllowed(Type type)
+      {
+         return type.Assembly == typeof(Profile).Assembly || type.Assembly == typeof(object).Assembly;
+      }
    }
 }

@@ -130,7 +130,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
    /// <summary>Thrown by the object manager for an object guid it does not hold.</summary>
    [Serializable]
-   public class InvalidObjectGuidException : ArgumentException
+   public partial class InvalidObjectGuidException : ArgumentException
    {
       public InvalidObjectGuidException(Guid objectGuid) : base("No object with guid " + objectGuid) { }
    }

@@ -15,20 +15,20 @@ using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.Core.Objects
 {
-   public class SVNodeEventArgs : EventArgs
+   public partial class SVNodeEventArgs : EventArgs
    {
       public SVNodeEventArgs(ISVNode node) { Node = node; }
       public ISVNode Node { get; private set; }
    }
-   public class SVNodeModifiedEventArgs : SVNodeEventArgs
+   public partial class SVNodeModifiedEventArgs : SVNodeEventArgs
    {
       public SVNodeModifiedEventArgs(ISVNode node) : base(node) { }
    }
-   public class SVNodeMovedEventArgs : SVNodeEventArgs
+   public partial class SVNodeMovedEventArgs : SVNodeEventArgs
    {
       public SVNodeMovedEventArgs(ISVNode node) : base(node) { }
    }
-   public class SVNodeRenamedEventArgs : SVNodeEventArgs
+   public partial class SVNodeRenamedEventArgs : SVNodeEventArgs
    {
       public SVNodeRenamedEventArgs(ISVNode node) : base(node) { }
    }

@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 namespace PELTELOR.ElreVia.Core.Objects
 {
    /// <summary>The object cannot be opened for writing: it is in use.</summary>
-   public class ObjectAlreadyInUseException : Exception
+   public partial class ObjectAlreadyInUseException : Exception
    {
       public ObjectAlreadyInUseException(string stMessage) : base(stMessage) { }
    }

@@ -162,7 +162,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    }
 
    /// <summary>An object to paste whose name or guid is taken already.</summary>
-   public class PSPasteConflict
+   public partial class PSPasteConflict
    {
       public PSPasteConflict(string stName, IPSNode existingNode, IPSNode newParentNode, Guid newObjectGuid, IObject newObject, IObjectProperty[] newProperties, object internalData)
       {
@@ -232,7 +232,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    }
 
    /// <summary>A conflict of a paste as a structured view hands it on.</summary>
-   public class PasteConflict
+   public partial class PasteConflict
    {
       public PasteConflict(string stName, Guid existingObjectGuid, Guid newParentObjectGuid, Guid newObjectGuid, IObject newObject, IObjectProperty[] newProperties, object internalData)
       {
@@ -247,8 +247,8 @@ namespace PELTELOR.ElreVia.Core.Objects
 
       public string Name { get; }
       public Guid ExistingObjectGuid { get; }
-      public Guid NewParentObjectGuid { get; }
-      public Guid NewObjectGuid { get; }
+      public Guid NewParentObjectGuid { get; private set; }
+      public Guid NewObjectGuid { get; private set; }
       public IObject NewObject { get; }
       public IObjectProperty[] NewProperties { get; }
       public object InternalData { get; }

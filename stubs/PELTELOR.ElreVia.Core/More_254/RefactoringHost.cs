@@ -117,7 +117,7 @@ namespace PELTELOR.ElreVia.Core.Messages
 namespace PELTELOR.ElreVia.Core.Objects
 {
    /// <summary>Asks the handlers whether the structural changes of a compound action are rolled back.</summary>
-   public class PSQueryRollbackEventArgs : EventArgs
+   public partial class PSQueryRollbackEventArgs : EventArgs
    {
       public PSQueryRollbackEventArgs(PSChangedEventArgs changedEventArgs)
       {

@@ -339,7 +339,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    }
 
    /// <summary>A foreign project could not be converted, or only in part.</summary>
-   public class ProjectConversionFailedException : Exception
+   public partial class ProjectConversionFailedException : Exception
    {
       public ProjectConversionFailedException(string stMessage, bool bPartially) : base(stMessage)
       {

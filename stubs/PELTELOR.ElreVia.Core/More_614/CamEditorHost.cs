@@ -33,7 +33,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 
    /// <summary>Thrown where an object is to get a name that is no valid identifier.</summary>
    [Serializable]
-   public class ObjectNameInvalidException : Exception
+   public partial class ObjectNameInvalidException : Exception
    {
       public ObjectNameInvalidException(int nProjectHandle, Guid objectGuid, string stName)
          : base("The name '" + stName + "' is no valid identifier.")

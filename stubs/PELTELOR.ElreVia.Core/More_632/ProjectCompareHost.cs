@@ -56,7 +56,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    }
 
    /// <summary>A transaction on the project structure was aborted.</summary>
-   public class PSAbortEventArgs : EventArgs
+   public partial class PSAbortEventArgs : EventArgs
    {
       public PSAbortEventArgs(int nProjectHandle)
       {

@@ -146,7 +146,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    {
    }
 
-   public class ProjectLoadingEventArgs : EventArgs
+   public partial class ProjectLoadingEventArgs : EventArgs
    {
    }
 
@@ -167,14 +167,14 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedDelegate]
    public delegate void ProjectSavingEventHandler(object sender, ProjectSavingEventArgs e);
 
-   public class ProjectSavedEventArgs : EventArgs
+   public partial class ProjectSavedEventArgs : EventArgs
    {
    }
 
    [ReleasedDelegate]
    public delegate void ProjectSavedEventHandler(object sender, ProjectSavedEventArgs e);
 
-   public class ProjectCreatingEventArgs : EventArgs
+   public partial class ProjectCreatingEventArgs : EventArgs
    {
    }
 
@@ -197,7 +197,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedDelegate]
    public delegate void ProjectClosingEventHandler(object sender, ProjectClosingEventArgs e);
 
-   public class ProjectClosedEventArgs : EventArgs
+   public partial class ProjectClosedEventArgs : EventArgs
    {
       /// <summary>The project that was closed (read by the online manager, 481).</summary>
       public int ProjectHandle { get; set; }
@@ -206,7 +206,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedDelegate]
    public delegate void ProjectClosedEventHandler(object sender, ProjectClosedEventArgs e);
 
-   public class ProjectDirtyChangedEventArgs : EventArgs
+   public partial class ProjectDirtyChangedEventArgs : EventArgs
    {
    }
 
@@ -241,7 +241,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    [ReleasedDelegate]
    public delegate void ObjectAddingEventHandler(object sender, ObjectAddingEventArgs e);
 
-   public class ObjectRemovingEventArgs : EventArgs
+   public partial class ObjectRemovingEventArgs : EventArgs
    {
    }
 
@@ -330,7 +330,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    {
    }
 
-   public class SVNodesRemovingEventArgs : EventArgs
+   public partial class SVNodesRemovingEventArgs : EventArgs
    {
    }
 
@@ -351,7 +351,7 @@ namespace PELTELOR.ElreVia.Core.Objects
       public System.Collections.IList ObjectsToPaste { get; private set; }
    }
 
-   public class SVNodesCopyingEventArgs : EventArgs
+   public partial class SVNodesCopyingEventArgs : EventArgs
    {
    }
 
@@ -362,7 +362,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    public delegate void SVNodesPastingInterceptionHandler(object sender, SVNodesPastingEventArgs e);
 
    [ReleasedDelegate]
-   public delegate void UndoSetObjectNotificationHandler(object sender, EventArgs e);
+   public delegate bool UndoSetObjectNotificationHandler(int nProjectHandle, Guid objectGuid);
 }
 
 namespace PELTELOR.ElreVia.Core.UndoManager

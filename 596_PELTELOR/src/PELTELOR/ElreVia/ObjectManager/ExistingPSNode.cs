@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
+using XactScope = PELTELOR.ElreVia.ObjectManager.SaveCritical;
+
 namespace PELTELOR.ElreVia.ObjectManager
 {
     /// <summary>

@@ -21,7 +21,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 		}
 	}
 
-	internal sealed partial class MetaObject
+	internal sealed partial class MetaObject : IMetaObjectStub
 	{
 		PELTELOR.ElreVia.Core.Objects.IncompleteDeserializationInfo IMetaObject7.IncompleteDeserializationInfo
 		{
@@ -68,7 +68,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 		PELTELOR.ElreVia.Core.StructuredView.IStructuredView ISVNode.StructuredView => (PELTELOR.ElreVia.Core.StructuredView.IStructuredView)StructuredView;
 	}
 
-	public partial class StructuredView : PELTELOR.ElreVia.Core.StructuredView.IStructuredView
+	public partial class StructuredView : PELTELOR.ElreVia.Core.StructuredView.IStructuredView, IStructuredView8
 	{
 		event EventHandler<SVNodeEventArgs> IStructuredView.NodeAdded { add { NodeAdded += new SVNodeEventHandler(value); } remove { NodeAdded -= new SVNodeEventHandler(value); } }
 		event EventHandler<SVNodeEventArgs> IStructuredView.NodeRemoved { add { NodeRemoved += new SVNodeEventHandler(value); } remove { NodeRemoved -= new SVNodeEventHandler(value); } }

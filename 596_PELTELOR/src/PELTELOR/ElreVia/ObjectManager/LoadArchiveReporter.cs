@@ -3,7 +3,7 @@ using PELTELOR.ElreVia.Core.Objects;
 namespace PELTELOR.ElreVia.ObjectManager
 {
 
-	internal class LoadArchiveReporter : IArchiveReporter2
+	internal class LoadArchiveReporter : IArchiveReporter2, IArchiveReporter3
 	{
         public void ReportDataSkipped( System.Type type, string stSerializableValueName )
         {

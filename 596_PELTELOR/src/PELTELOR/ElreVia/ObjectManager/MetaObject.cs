@@ -183,7 +183,7 @@ namespace PELTELOR.ElreVia.ObjectManager
                 Debug.Assert(folder != null);
                 if (folder.StructuredViewGuid == Guid.Empty)
                 {
-                    folder.StructuredViewGuid = defaultSVGuid;
+                    ((IFolderObject2)folder).StructuredViewGuid = defaultSVGuid;
                 }
                 var svfp = existingSVFoldersProp ?? new SVFoldersProperty();
                 svfp.SetParentObject(folder.StructuredViewGuid, it.ObjectGuid);
@@ -289,7 +289,7 @@ namespace PELTELOR.ElreVia.ObjectManager
             if (bCheckModifiable && !IsToModify)
             {
                 throw new ObjectReadOnlyException(ProjectHandle, ObjectGuid,
-                    Utilities.Common.SafeGetFullName(ProjectHandle, ObjectGuid));
+                    Common.SafeGetFullName(ProjectHandle, ObjectGuid));
             }
 
             Project projectRW = SafeGetProject();
@@ -339,7 +339,7 @@ namespace PELTELOR.ElreVia.ObjectManager
             if (!IsToModify)
             {
                 throw new ObjectReadOnlyException(ProjectHandle, ObjectGuid,
-                    Utilities.Common.SafeGetFullName(ProjectHandle, ObjectGuid));
+                    Common.SafeGetFullName(ProjectHandle, ObjectGuid));
             }
             Project projectRW = SafeGetProject();
             if (projectRW == null)
@@ -905,7 +905,7 @@ namespace PELTELOR.ElreVia.ObjectManager
             if (!IsToModify)
             {
                 throw new ObjectReadOnlyException(ProjectHandle,
-                    ObjectGuid, Utilities.Common.SafeGetFullName(ProjectHandle, ObjectGuid));
+                    ObjectGuid, Common.SafeGetFullName(ProjectHandle, ObjectGuid));
             }
             SetObject(obj, true, -1);
         }

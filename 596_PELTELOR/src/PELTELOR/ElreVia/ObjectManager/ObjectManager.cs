@@ -27,7 +27,7 @@ namespace PELTELOR.ElreVia.ObjectManager
     internal delegate T Func<T>();
 
 	[TypeGuid("{272446BD-C077-44ca-B391-13E193FB515C}"), SystemInterface("PELTELOR.ElreVia.Core.Objects.IObjectManager")]
-	public class ObjectManager : IObjectManager22, IObjectManager21, IObjectManager20, IObjectManager19, IObjectManager18,
+	public partial class ObjectManager : IObjectManager22, IObjectManager21, IObjectManager20, IObjectManager19, IObjectManager18,
 		IObjectManager17, IObjectManager16, IObjectManager15, IObjectManager14, IObjectManager13, IObjectManager12,
 		IObjectManager11, IObjectManager10, IObjectManager9, IObjectManager8, IObjectManager7, IObjectManager6,
 		IObjectManager5, IObjectManager4, IObjectManager3, IObjectManager2, IObjectManager, ISVInterceptionProvider5,

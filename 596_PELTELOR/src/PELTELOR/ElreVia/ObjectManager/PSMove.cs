@@ -6,7 +6,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 	/// Change record for a move. It keeps both the old and the new parent and index, so the move
 	/// can be described in both directions.
 	/// </summary>
-	internal class PSMove : AbstractPSChange, IPSMove
+	internal class PSMove : AbstractPSChange, IPSMove, IPSMove2
 	{
 		private readonly IPSNode _oldParentNode;
 		private readonly int _nOldIndex;

@@ -99,7 +99,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 		// just meta-stuff
 		private Guid _raiseUnknownDataWarningForObjectGuid = Guid.Empty;
 
-		private IProjectSource _projectSource;
+		private IProjectSource2 _projectSource;
 
 		internal TransactionContext TransactionContext { get; set; }
 
@@ -211,9 +211,9 @@ namespace PELTELOR.ElreVia.ObjectManager
 			if ((projectSource.Flags.HasFlag(ProjectSourceFlags.Temporary)) && (projectSource.Flags.HasFlag(ProjectSourceFlags.Persistent)))
 				throw new ArgumentException("Cannot combine ProjectSourceFlags Temporary and Persistent", nameof(projectSource));
 
-			_projectSource = projectSource;
+			_projectSource = (IProjectSource2)projectSource;
 
-			projectSource.ObjectTakeOverRequired += ProjectSourceObjectTakeOverRequired;
+			_projectSource.ObjectTakeOverRequired += ProjectSourceObjectTakeOverRequired;
 		}
 
 		internal void LoadFromProjectSource()
@@ -774,10 +774,10 @@ namespace PELTELOR.ElreVia.ObjectManager
 			archiveWriterMo.Initialize(metaObjectStream, System.Text.Encoding.UTF8);
 			archiveWriterObj.Initialize(objectStream, System.Text.Encoding.UTF8);
 
-			archiveWriterMo.Save(metaObject);
+			archiveWriterMo.Save((IArchivable)metaObject);
 			// Unknown objects export only their metaobject. The object stream stays empty.
 			if (!(metaObject.Object is IUnknownObject))
-				archiveWriterObj.Save(metaObject.Object);
+				archiveWriterObj.Save((IArchivable)metaObject.Object);
 		}
 
 		internal void ExportObject(Guid objectGuid, Stream stream, Guid archiveWriterGuid, Profile profile, string stProfileName, IArchiveReporter reporter)

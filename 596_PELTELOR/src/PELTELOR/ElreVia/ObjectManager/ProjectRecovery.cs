@@ -1,3 +1,4 @@
+using ELREVIA.Objects.Project;
 using System;
 using System.Collections.Generic;
 using System.IO;

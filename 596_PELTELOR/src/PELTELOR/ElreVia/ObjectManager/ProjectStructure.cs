@@ -90,7 +90,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 		/// </summary>
 		public IPSNode AddNode(Guid objectGuid, IObject obj, string stName)
 		{
-			using (this.SaveCritical.Xaction())
+			using (SaveCritical.Xaction())
 			{
 				Guid removedObjectGuid;
 				var structuredView = this.GetStructuredView(obj.GetType());
@@ -101,7 +101,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 
 		public IPSNode AddNodeUnchecked(Guid objectGuid, IObject obj, string stName)
 		{
-			using (this.SaveCritical.Xaction())
+			using (SaveCritical.Xaction())
 			{
 				Guid removedObjectGuid;
 				var structuredView = this.GetStructuredView(obj.GetType());
@@ -218,7 +218,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 		/// </summary>
 		public void RemoveNodes(IPSNode[] nodes)
 		{
-			using (this.SaveCritical.Xaction())
+			using (SaveCritical.Xaction())
 			{
 				if (nodes == null)
 					throw new ArgumentNullException("nodes");

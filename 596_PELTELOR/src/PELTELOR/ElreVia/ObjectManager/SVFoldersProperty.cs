@@ -14,7 +14,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 	/// <exclude/>
     [TypeGuid("{829a18f2-c514-4f6e-9634-1df173429203}")]
 	[StorageVersion("3.3.0.0")]
-    public class SVFoldersProperty : GenericObject2, ISVFoldersProperty, IObjectPropertyComparer
+    public class SVFoldersProperty : GenericObject2, ISVFoldersProperty, ISVFoldersProperty2, IObjectPropertyComparer
 	{
 		#region SettingsProperty implementation
 		/// <summary>

@@ -163,7 +163,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 					if (obj is IFolderObject)
 					{
 						// set SV GUID on the folder
-						((IFolderObject)obj).StructuredViewGuid = StructuredView.StructuredViewGuid;
+						((IFolderObject2)obj).StructuredViewGuid = StructuredView.StructuredViewGuid;
 
 						// A new folder gets no object parent in the project tree; its place is
 						// kept only through the folder property of this view.
@@ -424,7 +424,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 				// removed.
 				IFolderObject folderObj = GetObjectToRead().Object.Clone() as IFolderObject;
 				Debug.Assert(folderObj != null);
-				folderObj.StructuredViewGuid = newParentNode.StructuredView.StructuredViewGuid;
+				((IFolderObject2)folderObj).StructuredViewGuid = newParentNode.StructuredView.StructuredViewGuid;
 
 				Guid objectGuid = Guid.NewGuid();
 				newParentNode.AddObject(objectGuid, folderObj, Name, nNewIndex);
@@ -458,7 +458,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 			{
 				IFolderObject folderObj = GetObjectToRead().Object.Clone() as IFolderObject;
 				Debug.Assert(folderObj != null);
-				folderObj.StructuredViewGuid = newParentNode.StructuredView.StructuredViewGuid;
+				((IFolderObject2)folderObj).StructuredViewGuid = newParentNode.StructuredView.StructuredViewGuid;
 
 				Guid newObjectGuid = Guid.NewGuid();
 				newParentNode.AddObject(newObjectGuid, folderObj, Name, nNewIndex);

@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.ObjectManager
 {
-    internal class SaveArchiveReporter : IArchiveReporter2
+    internal class SaveArchiveReporter : IArchiveReporter2, IArchiveReporter3
     {
         private readonly LDictionary<Guid, object> _lossOfDataAlreadyReported;
         private int _nCurrentProjectHandle;

@@ -138,7 +138,7 @@ namespace PELTELOR.ElreVia.ObjectManager
                     // HandleObjectAdded, which runs during the add, skips folders whose
                     // StructuredViewGuid does not match this view, so a folder not tied here would
                     // get no node.
-                    newFolder.StructuredViewGuid = _structuredViewGuid; // add this new folder in this SV!
+                    ((IFolderObject2)newFolder).StructuredViewGuid = _structuredViewGuid; // add this new folder in this SV!
                 }
 
                 // During the call of ObjectMgr.AddObject the folder node is

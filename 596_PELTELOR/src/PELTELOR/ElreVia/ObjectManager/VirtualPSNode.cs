@@ -9,7 +9,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 	/// Describes a node that does not exist in the tree yet, together with its children, object and
 	/// properties.
 	/// </summary>
-	internal partial class VirtualPSNode : IVirtualPSNode
+	internal partial class VirtualPSNode : IVirtualPSNode, IVirtualPSNode2
 	{   
         private readonly Guid _objectGuid;
 		private readonly Type _objectType;

@@ -75,9 +75,9 @@ namespace PELTELOR.ElreVia.ObjectManager
 		{
 			try
 			{
-				if ( _3S.ElreVia.Utilities.AuthFile.Exists(path) )
+				if ( PELTELOR.ElreVia.Utilities.AuthFile.Exists(path) )
 				{
-					 _3S.ElreVia.Utilities.AuthFile.Delete(path);
+					 PELTELOR.ElreVia.Utilities.AuthFile.Delete(path);
 				}
 			}
 			catch

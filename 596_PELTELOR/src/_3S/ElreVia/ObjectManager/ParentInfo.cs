@@ -6,7 +6,7 @@ using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.ObjectManager
 {
-    public class ParentInfo : IParentInfo
+    public class ParentInfo : IParentInfo, IParentInfo2
     {
         private Guid _objectGuid;
         private Dictionary<Guid, Guid> _folderObjectGuids;

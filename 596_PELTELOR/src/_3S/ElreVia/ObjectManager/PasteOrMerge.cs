@@ -180,7 +180,7 @@ namespace PELTELOR.ElreVia.ObjectManager
             if (!pastedObject.Acceptable(_structuredView.ProjectHandle, parentNode, _pastedObjects))
             {
                 // check whether there is a merger that can deal with the conflict that this object isn't accepted
-                ISVObjectMerger merger = pastedObject.FindMerger(_structuredView, parentNode);
+                IObjectMerger merger = pastedObject.FindMerger(_structuredView, parentNode);
                 if (merger == null)
                 {
                     conflictTracker.AddSkipped(pastedObject);
@@ -423,7 +423,7 @@ namespace PELTELOR.ElreVia.ObjectManager
             _structuredView.RaiseNodesPasting(args);
             _pastedObjects = new List<PastedObject>();
 
-            foreach (var pastedObject in args.ObjectsToPaste)
+            foreach (PastedObject pastedObject in args.ObjectsToPaste)
             {
                 // Allow parent node check to bypass conditional pasting
                 if (pastedObject.Object != null && pastedObject.Object is IObjectWithStructureExtension)

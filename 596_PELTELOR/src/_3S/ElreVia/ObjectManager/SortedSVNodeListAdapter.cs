@@ -391,7 +391,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 
 				if (_cachedObject is IFolderObject)
 				{
-					((IFolderObject)_cachedObject).StructuredViewGuid = StructuredView.StructuredViewGuid;
+					((IFolderObject2)_cachedObject).StructuredViewGuid = StructuredView.StructuredViewGuid;
 				}
 			}
 
