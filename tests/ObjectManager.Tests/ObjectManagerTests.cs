@@ -65,6 +65,26 @@ namespace ObjectManager.Tests
       }
 
       [Fact]
+      public void ASavedProjectLoadsBackWithItsObjects()
+      {
+         int nHandle = CreateProject();
+         Guid parentGuid = ObjectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), new TestObject(), "Plant", -1);
+         Guid childGuid = ObjectMgr.AddObject(nHandle, parentGuid, Guid.NewGuid(), new TestObject(), "Pump", -1);
+         ObjectMgr.RenameObject(nHandle, childGuid, "Valve");
+         var stream = new MemoryStream();
+
+         ObjectMgr.SaveProject(nHandle, stream, "Plant.project", new Profile(), "Test profile", Path.GetTempPath());
+         stream.Position = 0;
+         int nLoaded = ObjectMgr.LoadProject(stream, "Plant.project", Path.GetTempPath());
+
+         Assert.NotEqual(nHandle, nLoaded);
+         Assert.Equal(new[] { parentGuid, childGuid }.OrderBy(g => g), ObjectMgr.GetAllObjects(nLoaded).OrderBy(g => g));
+         Assert.Equal("Valve", ObjectMgr.GetMetaObjectStub(nLoaded, childGuid).Name);
+         Assert.Equal(parentGuid, ObjectMgr.GetMetaObjectStub(nLoaded, childGuid).ParentObjectGuid);
+         Assert.IsType<TestObject>(ObjectMgr.GetObjectToRead(nLoaded, childGuid).Object);
+      }
+
+      [Fact]
       public void AnObjectCannotBeAddedUnderAParentThatDoesNotExist()
       {
          int nHandle = CreateProject();
