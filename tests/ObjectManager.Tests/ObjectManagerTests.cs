@@ -81,6 +81,7 @@ namespace ObjectManager.Tests
          Assert.Equal(new[] { parentGuid, childGuid }.OrderBy(g => g), ObjectMgr.GetAllObjects(nLoaded).OrderBy(g => g));
          Assert.Equal("Valve", ObjectMgr.GetMetaObjectStub(nLoaded, childGuid).Name);
          Assert.Equal(parentGuid, ObjectMgr.GetMetaObjectStub(nLoaded, childGuid).ParentObjectGuid);
+         Assert.Equal(new[] { childGuid }, ObjectMgr.GetMetaObjectStub(nLoaded, parentGuid).SubObjectGuids);
          Assert.IsType<TestObject>(ObjectMgr.GetObjectToRead(nLoaded, childGuid).Object);
       }
 

@@ -98,6 +98,8 @@ namespace PELTELOR.ElreVia.ObjectManager.V3ProjectFormat
 			}
 			foreach (XmlElement element in doc.DocumentElement.SelectNodes("Auxiliary"))
 				_auxiliaries[element.GetAttribute("Name")] = Convert.FromBase64String(element.InnerText);
+			// The parents learn their children (and objects whose parent is gone are dropped).
+			_project.FinishLoadProject(null);
 		}
 
 		public void Save(IArchiveReporter2 reporter)
