@@ -1,6 +1,6 @@
 // Written from its callers (the undo actions of this part): the base of the undo actions that hold object
-// copies, and the holder of such a copy. A copy stays in memory; one memory-optimizing step drops the live
-// copy of one holder in favour of a clone taken again only when the action is undone or redone.
+// copies, and the holder of such a copy. This plain form keeps every copy in memory (nothing here writes objects
+// out): a memory-optimizing step marks one copy as done, so that the undo manager's optimization comes to an end.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -32,7 +32,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 			return _object;
 		}
 
-		/// <summary>Marks the copy as kept for undo only: it is no longer offered for optimizing.</summary>
+		/// <summary>Marks the copy as done: it is no longer offered for optimizing.</summary>
 		public void Swap()
 		{
 			IsSwapped = true;
