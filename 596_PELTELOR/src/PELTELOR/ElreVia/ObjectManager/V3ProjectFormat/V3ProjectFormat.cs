@@ -6,7 +6,7 @@
 //     <Auxiliary Name="..">base64</Auxiliary>
 //   </Project>
 // An object is created again through the component manager by its type guid; one whose type is not loaded stays an
-// unknown object. The plain format keeps no entry streams of single objects and does not encrypt.
+// unknown object and is stored again under its own type. The plain format keeps no entry streams of single objects and does not encrypt.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,6 +33,8 @@ namespace PELTELOR.ElreVia.ObjectManager.V3ProjectFormat
 
 		private readonly Dictionary<Guid, SavedObject> _savedObjects = new Dictionary<Guid, SavedObject>();
 		private readonly Dictionary<string, byte[]> _auxiliaries = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
+		/// <summary>The stored type of the objects read back as unknown objects (their type is not installed), by object guid.</summary>
+		private readonly Dictionary<Guid, Guid> _unknownTypeGuids = new Dictionary<Guid, Guid>();
 		private readonly IV3ProjectContext _context;
 		private IProjectFacadeForStorage _project;
 
@@ -89,8 +91,13 @@ namespace PELTELOR.ElreVia.ObjectManager.V3ProjectFormat
 			foreach (XmlElement element in doc.DocumentElement.SelectNodes("Object"))
 			{
 				Guid typeGuid = new Guid(element.GetAttribute("Type"));
-				IObject obj = ComponentManager.Singleton.TryCreateInstance(typeGuid) as IObject ?? new UnknownObject();
 				Guid objectGuid = new Guid(element.GetAttribute("Guid"));
+				IObject obj = ComponentManager.Singleton.TryCreateInstance(typeGuid) as IObject;
+				if (obj == null)
+				{
+					obj = new UnknownObject(new TypeLoadException("The type " + typeGuid.ToString("B") + " of the object " + element.GetAttribute("Name") + " is not installed."));
+					_unknownTypeGuids[objectGuid] = typeGuid;
+				}
 				MetaObject metaObject = new MetaObject(_project.Handle, objectGuid, obj, element.GetAttribute("Name"));
 				metaObject.ParentObjectGuid = new Guid(element.GetAttribute("Parent"));
 				_savedObjects[objectGuid] = new SavedObject { ParentObjectGuid = metaObject.ParentObjectGuid, Name = metaObject.Name, Object = obj };
@@ -123,7 +130,10 @@ namespace PELTELOR.ElreVia.ObjectManager.V3ProjectFormat
 				element.SetAttribute("Guid", entry.Key.ToString("B"));
 				element.SetAttribute("Parent", entry.Value.ParentObjectGuid.ToString("B"));
 				element.SetAttribute("Name", entry.Value.Name);
-				element.SetAttribute("Type", TypeGuidAttribute.FromObject(entry.Value.Object).Guid.ToString("B"));
+				Guid typeGuid;
+				if (!(entry.Value.Object is UnknownObject) || !_unknownTypeGuids.TryGetValue(entry.Key, out typeGuid))
+					typeGuid = TypeGuidAttribute.FromObject(entry.Value.Object).Guid;
+				element.SetAttribute("Type", typeGuid.ToString("B"));
 			}
 			foreach (KeyValuePair<string, byte[]> auxiliary in _auxiliaries)
 			{
