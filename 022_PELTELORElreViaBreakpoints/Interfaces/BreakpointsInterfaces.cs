@@ -202,6 +202,9 @@ namespace PELTELOR.ElreVia.Breakpoints
     {
         [Obsolete("Use IBPHelper2.PaintBreakpoint, which takes the instance path.")]
         void PaintBreakpoint(IBP bp, Graphics g, Rectangle rect);
+
+        /// <summary>The image of the breakpoint's state, as an editor draws it beside an element.</summary>
+        Image GetBreakpointImage(IBP bp);
     }
 
     [ReleasedInterface]

@@ -25,7 +25,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Monitoring
         /// </summary>
         private static Image InitImages()
         {
-            Image img = Image.FromHicon(Resource.PossibleBreakpoint.Handle);
+            Image img = Bitmap.FromHicon(Resource.PossibleBreakpoint.Handle);
 
             return img;
         }
