@@ -96,6 +96,15 @@ namespace PELTELOR.ElreVia.IECTextEditor
    public interface IIECTextEditor7 : IIECTextEditor6
    {
       bool EnableInputAssistant { get; set; }
+
+      /// <summary>Hides the implicit return marker, for an editor whose text is a snippet of another object (587).</summary>
+      void DisableImplicitReturn();
+
+      event EventHandler<EventArgs> TextChanged;
+
+      event EventHandler<KeyEventArgs> KeyUp;
+
+      event EventHandler<KeyEventArgs> KeyDown;
    }
 
    [ReleasedInterface]

@@ -2,6 +2,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Controls
 {
     using System;
 
+    using PELTELOR.ElreVia.Core;
     using PELTELOR.ElreVia.IECTextEditor;
 
     using ActionObject = PELTELOR.ElreVia.ActionObject;
