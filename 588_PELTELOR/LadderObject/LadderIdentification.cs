@@ -18,6 +18,8 @@ namespace PELTELOR.ELREVIA.LadderObject.Identification {
         Prelude, LineLink, IconCell, InlineMonitoringValue, OverlayButton, OverlayHeader, HeaderOverlayButton,
         HeaderBlockInstanceType, InOutShadow, JumpShadow, JumpTooltip, LeftPowerShadow, RightPowerShadow,
         FirstBlockOfNetwork, FirstNextBlock, STOrFunctionBlockLayoutElement, WholeBlockWithoutOutputs, endp, whole,
+        // The definition of an ST block's code, which the ladder control (587) edits as a snippet.
+        Definition_StructuredText,
         // The part the ladder editor's input assistant (587) offers instances for, beside Instance.
         Instance_Hierarchy = 4930
     }
@@ -28,7 +30,7 @@ namespace PELTELOR.ELREVIA.LadderObject.Identification {
     public interface ILadderPath {
         string NetworkId { get; }
 
-        int[] ElementPath { get; }
+        ushort[] ElementPath { get; }
 
         LadderPathPart Part { get; }
 
@@ -70,27 +72,37 @@ namespace PELTELOR.ELREVIA.LadderObject.Identification {
         /// The path (with its part) a position names, and the offset inside the element's text.
         /// </summary>
         ILadderPath Convert(long position, out short offset);
+
+        /// <summary>The position of the path's object and part, with the offset inside its text.</summary>
+        long Convert(ILadderPath path, short offset);
     }
 
     public interface IIdentificationService {
-        IIdentificationModel CreateIdentificationModel(LadderDataModel dataModel, IIdentificationModel previous);
+        IIdentificationModel CreateIdentificationModel(LadderDataModel dataModel, IIdentificationModel previous = null);
 
         /// <summary>
         /// Parses a path as its text gives it: the network id, then '/' and each child index, then ':' and the part.
         /// </summary>
         ILadderPath ParsePath(string path);
+
+        /// <summary>The path of a network, or of the object the child indexes lead to from it.</summary>
+        ILadderPath CreatePath(string networkId, ushort[] elementPath = null);
     }
 
     public sealed class LadderPath : ILadderPath, IEquatable<LadderPath> {
-        public LadderPath(string networkId, int[] elementPath, LadderPathPart part) {
+        public LadderPath(string networkId, ushort[] elementPath, LadderPathPart part) {
             NetworkId = networkId ?? string.Empty;
-            ElementPath = elementPath ?? new int[0];
+            ElementPath = elementPath ?? new ushort[0];
             Part = part;
+        }
+
+        public LadderPath(string networkId, int[] elementPath, LadderPathPart part)
+            : this(networkId, (elementPath ?? new int[0]).Select(i => (ushort)i).ToArray(), part) {
         }
 
         public string NetworkId { get; }
 
-        public int[] ElementPath { get; }
+        public ushort[] ElementPath { get; }
 
         public LadderPathPart Part { get; }
 
@@ -106,14 +118,14 @@ namespace PELTELOR.ELREVIA.LadderObject.Identification {
 
         public ILadderPath GetPrevious() => Sibling(-1);
 
-        public ILadderPath Descend(int index) => new LadderPath(NetworkId, ElementPath.Concat(new[] { index }).ToArray(), LadderPathPart.None);
+        public ILadderPath Descend(int index) => new LadderPath(NetworkId, ElementPath.Concat(new[] { (ushort)index }).ToArray(), LadderPathPart.None);
 
         private ILadderPath Sibling(int delta) {
             if (ElementPath.Length == 0 || ElementPath[ElementPath.Length - 1] + delta < 0) {
                 return null;
             }
-            int[] path = (int[])ElementPath.Clone();
-            path[path.Length - 1] += delta;
+            ushort[] path = (ushort[])ElementPath.Clone();
+            path[path.Length - 1] = (ushort)(path[path.Length - 1] + delta);
             return new LadderPath(NetworkId, path, LadderPathPart.None);
         }
 
@@ -225,6 +237,11 @@ namespace PELTELOR.ELREVIA.LadderObject.Identification {
             return obj != null && _numbers.TryGetValue(obj, out number) ? (long)number << 24 : -1;
         }
 
+        public long Convert(ILadderPath path, short offset) {
+            long number = GetPositionId(GetObject(path?.WithoutPart()));
+            return number < 0 ? -1 : number | ((long)(byte)path.Part << 16) | (ushort)offset;
+        }
+
         public ILadderPath Convert(long position, out short offset) {
             offset = (short)(position & 0xFFFF);
             long number = position >> 24;
@@ -245,7 +262,7 @@ namespace PELTELOR.ELREVIA.LadderObject.Identification {
 
     [TypeGuid("{3C3B1F60-5E0A-4B7B-9C55-6C1A0E6A2F10}")]
     public sealed class IdentificationService : IIdentificationService {
-        public IIdentificationModel CreateIdentificationModel(LadderDataModel dataModel, IIdentificationModel previous) {
+        public IIdentificationModel CreateIdentificationModel(LadderDataModel dataModel, IIdentificationModel previous = null) {
             return new IdentificationModel(dataModel);
         }
 
@@ -261,6 +278,10 @@ namespace PELTELOR.ELREVIA.LadderObject.Identification {
             }
             string[] segments = path.Split('/');
             return new LadderPath(segments[0], segments.Skip(1).Select(s => int.Parse(s, CultureInfo.InvariantCulture)).ToArray(), part);
+        }
+
+        public ILadderPath CreatePath(string networkId, ushort[] elementPath = null) {
+            return new LadderPath(networkId, elementPath ?? new ushort[0], LadderPathPart.None);
         }
     }
 }

@@ -41,10 +41,14 @@ namespace PELTELOR.ELREVIA.LadderObject.Modification {
     public delegate ModificationResult ModificationPromise();
 
     public sealed class ModificationResult {
-        public ModificationResult(LadderDataModel dataModel, IIdentificationModel identificationModel) {
+        public ModificationResult(LadderDataModel dataModel, IIdentificationModel identificationModel, ILadderPath[] affectedPaths = null) {
             DataModel = dataModel;
             IdentificationModel = identificationModel;
+            AffectedPaths = affectedPaths ?? new ILadderPath[0];
         }
+
+        /// <summary>The paths of the objects the edit inserted or changed, in the new model.</summary>
+        public ILadderPath[] AffectedPaths { get; }
 
         public LadderDataModel DataModel { get; }
 
@@ -55,12 +59,17 @@ namespace PELTELOR.ELREVIA.LadderObject.Modification {
     /// The models an edit starts from, the object they belong to and the selected paths.
     /// </summary>
     public sealed class EditorState {
-        public EditorState(LadderDataModel dataModel, IIdentificationModel identificationModel, ILocus locus, ILadderPath[] selection, object context) {
+        /// <summary>The drop path of an edit that drops nothing.</summary>
+        public static readonly ILadderPath NoDropPath = null;
+
+        public EditorState(LadderDataModel dataModel, IIdentificationModel identificationModel, ILocus locus, ILadderPath[] selection, ILadderPath dropPath,
+            KindOfEdit kindOfEdit = KindOfEdit.Other) {
             DataModel = dataModel;
             IdentificationModel = identificationModel;
             Locus = locus;
             Selection = selection ?? new ILadderPath[0];
-            Context = context;
+            DropPath = dropPath;
+            KindOfEdit = kindOfEdit;
         }
 
         public LadderDataModel DataModel { get; }
@@ -71,7 +80,11 @@ namespace PELTELOR.ELREVIA.LadderObject.Modification {
 
         public ILadderPath[] Selection { get; }
 
-        public object Context { get; }
+        /// <summary>Where dropped or inserted elements go: before the element it names; null after the selection.</summary>
+        public ILadderPath DropPath { get; }
+
+        /// <summary>How the edit was made (keyboard, toolbox, copy, move).</summary>
+        public KindOfEdit KindOfEdit { get; }
     }
 
     /// <summary>
@@ -128,7 +141,7 @@ namespace PELTELOR.ELREVIA.LadderObject.Modification {
             return new LadderDataModel(networks);
         }
 
-        private static object Replace(object node, int[] path, int depth, Func<object, object> replace) {
+        private static object Replace(object node, ushort[] path, int depth, Func<object, object> replace) {
             if (depth == path.Length) {
                 return replace(node);
             }
@@ -241,7 +254,7 @@ namespace PELTELOR.ELREVIA.LadderObject.Modification {
     }
 
     [TypeGuid("{5B8E2F43-1C7D-4C2B-8E5A-0F6D3A9B7C12}")]
-    public sealed class ModificationService : IModificationService2 {
+    public sealed partial class ModificationService : IModificationService3 {
         private static ModificationPromise Promise(Func<LadderDataModel> edit) {
             return () => {
                 LadderDataModel model = edit();

@@ -126,7 +126,9 @@ namespace PELTELOR.ELREVIA.LadderObject.LanguageModel {
     }
 
     public enum LanguageModelParams {
-        GetDeclaration
+        GetDeclaration,
+        /// <summary>The expressions the ladder editor monitors online (587).</summary>
+        MonitoringLadder
     }
 
     public enum OwnerObjectType {

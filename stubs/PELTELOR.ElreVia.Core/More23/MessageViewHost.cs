@@ -72,7 +72,7 @@ namespace PELTELOR.ElreVia.Core.Messages
       public IMessage[] Messages { get; }
 
       /// <summary>Whether the message is one of those removed (all of the category where none are named).</summary>
-      public bool Match(IMessage message) => Messages == null || System.Array.IndexOf(Messages, message) >= 0;
+      public System.Predicate<IMessage> Match => message => Messages == null || System.Array.IndexOf(Messages, message) >= 0;
    }
 
    public partial interface IMessageStorage

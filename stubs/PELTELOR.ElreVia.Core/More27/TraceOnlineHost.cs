@@ -348,6 +348,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The EtherCAT editor's (035) names of other versions, and its modes the stand-in's converters show as plain text.
       Std = Readable,
       DecimalUnsigned = Decimal,
+      // The ladder editor's monitoring (587): signed and unsigned decimal.
+      Signed = Decimal,
+      Unsigned = DecimalUnsigned,
       Export = 4400,
       HexSuffix = 4401,
       IECSyntax = 4402,

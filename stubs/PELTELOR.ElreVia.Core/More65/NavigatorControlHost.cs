@@ -286,7 +286,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 
 namespace PELTELOR.ElreVia.UtilitiesContrib
 {
-   public static class ResourceHelper
+   public static partial class ResourceHelper
    {
       /// <summary>
       /// The bitmap embedded in the type's assembly under the resource name; the colour of the pixel at

@@ -200,7 +200,10 @@ namespace PELTELOR.ElreVia.Controls.Controls
    {
       Zero,
       Minus,
-      Plus
+      Plus,
+      None = Zero,
+      Down = Minus,
+      Up = Plus
    }
 
    /// <summary>A button that shows its colour and lets the user pick another one.</summary>

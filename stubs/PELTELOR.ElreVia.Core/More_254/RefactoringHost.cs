@@ -218,7 +218,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    /// <summary>The identifier flags the refactoring tests (names of IdFlags).</summary>
-   public static class IdentifierInfoFlag
+   public static partial class IdentifierInfoFlag
    {
       public const IdFlags POUCall = (IdFlags)0x40000;
       // Read by the browser commands (434): the scope of the identifier, as AccessInfoFlags gives it.

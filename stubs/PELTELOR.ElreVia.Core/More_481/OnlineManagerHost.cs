@@ -216,7 +216,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Other versions' names of a reference to a constant, read by 640 and by the ladder editor's monitoring (587).
       Const = IsConst,
       IsConstant = IsConst,
-      Constant = IsConst
+      Constant = IsConst,
+      // A reference to a pointer, which the ladder editor's monitoring (587) does not monitor.
+      Pointer = 9901
    }
 
    /// <summary>A piece of generated code and the place it is downloaded to.</summary>

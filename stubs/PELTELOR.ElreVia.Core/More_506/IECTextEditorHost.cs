@@ -159,7 +159,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       LocalCompletionList = 0x1000000,
       All = 0x2000000,
       // Read by the input assistant (512): names of other versions pointed at the existing members, the rest its own.
-      FindOnlyVisbile = IecCheckVisibility
+      FindOnlyVisbile = IecCheckVisibility,
+      // The fields of a structure, as the ladder editor's input assistant (587) asks for them.
+      Fields = 9902
    }
 
    [ReleasedInterface]

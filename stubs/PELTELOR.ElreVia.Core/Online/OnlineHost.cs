@@ -126,6 +126,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the data sources provider (113); the bit-or-byte kind of its controllers is the 8 bit one.
       Sint = T_SINT, Usint = T_USINT, Uint = T_UINT, Lint = T_LINT, Ulint = T_ULINT, Lword = T_LWORD, Lreal = T_LREAL, Ltime = LTIME,
       Tod = T_TOD, Datetime = T_DATETIME, Widestring = T_WSTRING, Biton = T_BIT8, Structured = T_STRUCT, Unknown = T_UNKNOWN,
+      // The ladder editor's monitoring (587).
+      Undefined = T_UNKNOWN, Function = 9900,
       // The names the online manager (481) reads.
       TC_STRING = T_STRING, TC_WSTRING = T_WSTRING, TC_NONE = T_UNKNOWN, None = T_UNKNOWN, PT_None = T_UNKNOWN, UserDef = Userdef,
       // The parameter plug-in (627): the type classes of an integer and a real literal, a type not yet known.

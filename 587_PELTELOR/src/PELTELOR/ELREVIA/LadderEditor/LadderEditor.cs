@@ -6,8 +6,6 @@ using System.Drawing;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using PELTELOR.ELREVIA.Discovery;
-using PELTELOR.ELREVIA.Util.Extensions;
 using PELTELOR.ElreVia.ToolBox;
 using PELTELOR.ELREVIA.LadderEditor.Controls;
 using PELTELOR.ELREVIA.LadderEditor.Editing.Toolbox;
@@ -20,12 +18,10 @@ using PELTELOR.ELREVIA.LadderObject.Layout.Elements;
 using PELTELOR.ELREVIA.LadderObject.Layout.Parameter;
 using PELTELOR.ELREVIA.LadderObject.LanguageModel;
 using PELTELOR.ELREVIA.LadderObject.Layout.Options;
-using PELTELOR.ELREVIA.LadderObject.LadderAp;
-using PELTELOR.ELREVIA.Compiler.AccessClasses;
 using PELTELOR.ELREVIA.LadderObjectAP;
 using PELTELOR.ELREVIA.LadderObject;
 using PELTELOR.ELREVIA.LadderEditor.Util;
-using PELTELOR.ELREVIA.Editor.Services;
+using Constants = PELTELOR.ELREVIA.LadderEditor.Util.Constants;
 using PELTELOR.ElreVia.Breakpoints;
 using PELTELOR.ElreVia.Bookmarks;
 using PELTELOR.ElreVia.Core;
@@ -36,9 +32,7 @@ using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Core.Printing;
 using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.ObjectsAP;
 using PELTELOR.ElreVia.OnlineUI;
-using PELTELOR.ElreVia.Support;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ELREVIA.LadderEditor
@@ -585,7 +579,7 @@ namespace PELTELOR.ELREVIA.LadderEditor
         /// <param name="checkOnly"> Commit or not? (yes = no)</param>
         /// <param name="fromToolbox"> Inserting via Toolbox or Keyboard?</param>
         /// <returns></returns>
-        public bool InsertItemByCommand(ItemType itemType, ILadderPath atPath, bool checkOnly, bool fromToolbox)
+        public bool InsertItemByCommand(ItemType itemType, ILadderPath atPath, bool checkOnly, bool fromToolbox = false)
         {
             if (IsOnline)
                 return false;
@@ -1174,7 +1168,7 @@ namespace PELTELOR.ELREVIA.LadderEditor
             containsNoItemsToDrop = itemsToDrop == null || itemsToDrop.Length == 0;
         }
 
-        public bool ModifyItemByCommand(ModificationCommand command, ILadderPath atPath, bool checkonly, string[] args = null)
+        public bool ModifyItemByCommand(ModificationCommand command, ILadderPath atPath = null, bool checkonly = false, string[] args = null)
         {
             if (IsOnline)
                 return false;

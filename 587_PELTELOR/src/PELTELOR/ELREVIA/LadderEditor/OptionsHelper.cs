@@ -22,6 +22,8 @@ namespace PELTELOR.ELREVIA.LadderEditor
         private const string MONITORING_FLOAT_PRECISION = "MonitoringFloatPrecision";
         private const string MONITORING_STRING_LENGTH = "MonitoringStringLength";
         private const string INSERT_BLOCKS_WITH_EN_ENO = "InsertBlocksWithEnEno";
+        private const string SHOW_NETWORK_SEPARATORS = "ShowNetworkSeparators";
+        private const string FEATURE_LINK_VIA_VARIABLE_DEFAULT_NAME = "FeatureLinkViaVariableDefaultName";
 
         internal static IOptionKey OptionKey
         {
@@ -68,6 +70,19 @@ namespace PELTELOR.ELREVIA.LadderEditor
         {
             get { return Get(SHOW_NETWORK_COMMENT, true); }
             set { OptionKey[SHOW_NETWORK_COMMENT] = value; }
+        }
+
+        public static bool ShowNetworkSeparators
+        {
+            get { return Get(SHOW_NETWORK_SEPARATORS, true); }
+            set { OptionKey[SHOW_NETWORK_SEPARATORS] = value; }
+        }
+
+        /// <summary>The variable name the link-via-variable command proposes first.</summary>
+        public static string FeatureLinkViaVariableDefaultName
+        {
+            get { return OptionKey.HasValue(FEATURE_LINK_VIA_VARIABLE_DEFAULT_NAME, typeof(string)) ? (string)OptionKey[FEATURE_LINK_VIA_VARIABLE_DEFAULT_NAME] : "Link"; }
+            set { OptionKey[FEATURE_LINK_VIA_VARIABLE_DEFAULT_NAME] = value; }
         }
 
         public static bool ShowIcon

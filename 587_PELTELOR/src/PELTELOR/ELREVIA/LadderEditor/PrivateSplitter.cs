@@ -7,9 +7,6 @@ using System.Windows.Forms;
 using PELTELOR.ELREVIA.LadderObject.Layout;
 using PELTELOR.ELREVIA.LadderObject.Layout.Elements;
 using PELTELOR.ELREVIA.LadderObjectAP;
-using PELTELOR.ELREVIA.LadderObjectAP.Persistence;
-using PELTELOR.ELREVIA.Util.UndoManager;
-using PELTELOR.ELREVIA.Util;
 
 namespace PELTELOR.ELREVIA.LadderEditor
 {

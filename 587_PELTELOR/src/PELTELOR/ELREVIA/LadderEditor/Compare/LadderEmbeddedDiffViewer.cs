@@ -147,7 +147,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Compare
 
                 for (; nVirtualNetwork < _ladderImplObjDiff.VirtualItemsCount; nVirtualNetwork++)
                 {
-                    if (_ladderImplObjDiff.GetDiffState(nVirtualNetwork) != LadderDiffState.Unchanged)
+                    if (_ladderImplObjDiff.GetDiffState(nVirtualNetwork) != LadderDiffState.Equal)
                     {
                         return true;
                     }
@@ -181,7 +181,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Compare
 
                 for (; nVirtualNetwork >= 0; nVirtualNetwork--)
                 {
-                    if (_ladderImplObjDiff.GetDiffState(nVirtualNetwork) != LadderDiffState.Unchanged)
+                    if (_ladderImplObjDiff.GetDiffState(nVirtualNetwork) != LadderDiffState.Equal)
                     {
                         return true;
                     }
@@ -191,8 +191,8 @@ namespace PELTELOR.ELREVIA.LadderEditor.Compare
             }
         }
 
-        public bool CanAcceptBlock    { get { return SelectedDiffState != LadderDiffState.Unchanged; } }
-        public bool CanAcceptSingle   { get { return SelectedDiffState != LadderDiffState.Unchanged; } }
+        public bool CanAcceptBlock    { get { return SelectedDiffState != LadderDiffState.Equal; } }
+        public bool CanAcceptSingle   { get { return SelectedDiffState != LadderDiffState.Equal; } }
         /// <summary>
         /// Property-level acceptance is not offered, and AcceptProperties does nothing.
         /// </summary>
@@ -253,9 +253,9 @@ namespace PELTELOR.ELREVIA.LadderEditor.Compare
             // Toggles the whole block according to the anchor's state alone. Example: block 4..6
             // with network 5 Accepted sets all of 4..6 to Unaccepted, whatever 4 and 6 held
             // before.
-            LadderAcceptState acceptState = _ladderImplObjDiff.GetAcceptState(nAnchorVirtualNetwork) == LadderAcceptState.Unaccepted
-                ? LadderAcceptState.Accepted
-                : LadderAcceptState.Unaccepted;
+            LadderAcceptState acceptState = _ladderImplObjDiff.GetAcceptState(nAnchorVirtualNetwork) == LadderAcceptState.None
+                ? LadderAcceptState.Content
+                : LadderAcceptState.None;
 
             for (nVirtualNetwork = nStartVirtualNetwork; nVirtualNetwork <= nEndVirtualNetwork; nVirtualNetwork++)
             {
@@ -283,9 +283,9 @@ namespace PELTELOR.ELREVIA.LadderEditor.Compare
                 return;
             }
 
-            LadderAcceptState acceptState = _ladderImplObjDiff.GetAcceptState(nAnchorVirtualNetwork) == LadderAcceptState.Unaccepted
-                ? LadderAcceptState.Accepted
-                : LadderAcceptState.Unaccepted;
+            LadderAcceptState acceptState = _ladderImplObjDiff.GetAcceptState(nAnchorVirtualNetwork) == LadderAcceptState.None
+                ? LadderAcceptState.Content
+                : LadderAcceptState.None;
 
             for (nVirtualNetwork = nStartVirtualNetwork; nVirtualNetwork <= nEndVirtualNetwork; nVirtualNetwork++)
             {
@@ -361,7 +361,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Compare
                 for (int i = 0; i < _ladderImplObjDiff.VirtualItemsCount; i++)
                 {
                     LadderAcceptState state = _ladderImplObjDiff.GetAcceptState(i);
-                    if (state == LadderAcceptState.Accepted)
+                    if (state == LadderAcceptState.Content)
                     { return true; }
                 }
             }
@@ -392,7 +392,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Compare
 
             for (; nVirtualNetwork < _ladderImplObjDiff.VirtualItemsCount; nVirtualNetwork++)
             {
-                if (_ladderImplObjDiff.GetDiffState(nVirtualNetwork) != LadderDiffState.Unchanged)
+                if (_ladderImplObjDiff.GetDiffState(nVirtualNetwork) != LadderDiffState.Equal)
                 {
                     SelectedVirtualNetwork = nVirtualNetwork;
                     break;
@@ -422,13 +422,13 @@ namespace PELTELOR.ELREVIA.LadderEditor.Compare
 
             for (; nVirtualNetwork >= 0; nVirtualNetwork--)
             {
-                if (_ladderImplObjDiff.GetDiffState(nVirtualNetwork) != LadderDiffState.Unchanged)
+                if (_ladderImplObjDiff.GetDiffState(nVirtualNetwork) != LadderDiffState.Equal)
                 {
                     // move to start of block
                     for (; nVirtualNetwork >= 0; nVirtualNetwork--)
                     {
                         if (_ladderImplObjDiff.GetDiffState(nVirtualNetwork) ==
-                            LadderDiffState.Unchanged)
+                            LadderDiffState.Equal)
                         {
                             break;
                         }
@@ -512,17 +512,17 @@ namespace PELTELOR.ELREVIA.LadderEditor.Compare
             LadderDiffState diffState =
                 (nAnchorVirtualNetwork >= 0 && nAnchorVirtualNetwork < _ladderImplObjDiff.VirtualItemsCount
                 ? _ladderImplObjDiff.GetDiffState(nAnchorVirtualNetwork)
-                : LadderDiffState.Unchanged);
+                : LadderDiffState.Equal);
 
             // Expands outward while networks are changed. Example: states Unchanged, Changed,
             // Changed, Changed, Unchanged with network 2 selected give start 1, anchor 2 and end
             // 3.
-            if (bBlock && diffState != LadderDiffState.Unchanged)
+            if (bBlock && diffState != LadderDiffState.Equal)
             {
                 int n;
                 for (n = nStartVirtualNetwork; n >= 0; n--)
                 {
-                    if (_ladderImplObjDiff.GetDiffState(n) == LadderDiffState.Unchanged)
+                    if (_ladderImplObjDiff.GetDiffState(n) == LadderDiffState.Equal)
                     {
                         break;
                     }
@@ -531,7 +531,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Compare
                 }
                 for (n = nEndVirtualNetwork; n < _ladderImplObjDiff.VirtualItemsCount; n++)
                 {
-                    if (_ladderImplObjDiff.GetDiffState(n) == LadderDiffState.Unchanged)
+                    if (_ladderImplObjDiff.GetDiffState(n) == LadderDiffState.Equal)
                     {
                         break;
                     }
@@ -542,7 +542,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Compare
 
             // Returns false when nothing is selected or the selected network is unchanged, so
             // every caller treats that as no action.
-            return diffState != LadderDiffState.Unchanged;
+            return diffState != LadderDiffState.Equal;
         }
 
         /// <summary>
@@ -575,7 +575,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Compare
                     return _ladderImplObjDiff.GetDiffState(nSelectedVirtualNetwork);
                 }
 
-                return LadderDiffState.Unchanged;
+                return LadderDiffState.Equal;
             }
         }
         public bool ReadOnly => false;
@@ -585,13 +585,13 @@ namespace PELTELOR.ELREVIA.LadderEditor.Compare
             get
             {
                 if (_splitContainer.Panel2Collapsed)
-                    return DiffDisplayMode.Left;
+                    return DiffDisplayMode.SingleColumn;
                 else
-                    return DiffDisplayMode.Both;
+                    return DiffDisplayMode.TwoColumn;
             }
         }
 
-        public DiffDisplayMode SupportedDisplayModes => DiffDisplayMode.Both | DiffDisplayMode.Left;
+        public DiffDisplayMode SupportedDisplayModes => DiffDisplayMode.TwoColumn | DiffDisplayMode.SingleColumn;
 
         public AcceptState? CurrentAcceptState
         {
@@ -647,7 +647,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Compare
                 LadderAcceptState lad = ConvertToLadderAcceptState(state);
                 for (int nVirtualNetwork = 0; nVirtualNetwork < _ladderImplObjDiff.VirtualItemsCount; nVirtualNetwork++)
                 {
-                    if (_ladderImplObjDiff.GetDiffState(nVirtualNetwork) != LadderDiffState.Unchanged)
+                    if (_ladderImplObjDiff.GetDiffState(nVirtualNetwork) != LadderDiffState.Equal)
                     {
                         SetAcceptState(
                             nVirtualNetwork,
@@ -704,7 +704,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Compare
         {
             // The right pane is collapsed whenever the Left flag is set in mode. Otherwise both
             // panes are shown.
-            _splitContainer.Panel2Collapsed = ((mode & DiffDisplayMode.Left) == DiffDisplayMode.Left);
+            _splitContainer.Panel2Collapsed = ((mode & DiffDisplayMode.SingleColumn) == DiffDisplayMode.SingleColumn);
         }
 
         /// <summary>
@@ -720,7 +720,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Compare
                 {
                     if ((int)_ladderImplObjDiff.GetDiffState(nVirtualNetwork) == (int)state)
                     {
-                        if (_ladderImplObjDiff.GetAcceptState(nVirtualNetwork) != LadderAcceptState.Unaccepted)
+                        if (_ladderImplObjDiff.GetAcceptState(nVirtualNetwork) != LadderAcceptState.None)
                         {
                             nAccepted++;
                         }
@@ -741,10 +741,10 @@ namespace PELTELOR.ELREVIA.LadderEditor.Compare
                 for (int i = 0; i < _ladderImplObjDiff.VirtualItemsCount; i++)
                 {
                     LadderDiffState diffState = _ladderImplObjDiff.GetDiffState(i);
-                    if (diffState != LadderDiffState.Unchanged)
+                    if (diffState != LadderDiffState.Equal)
                     {
                         LadderAcceptState state = _ladderImplObjDiff.GetAcceptState(i);
-                        if (state == LadderAcceptState.Unaccepted)
+                        if (state == LadderAcceptState.None)
                             return false;
                     }
                 }
@@ -756,11 +756,11 @@ namespace PELTELOR.ELREVIA.LadderEditor.Compare
         {
             switch (state)
             {
-            case AcceptState.Unaccepted:
-                return LadderAcceptState.Unaccepted;
+            case AcceptState.None:
+                return LadderAcceptState.None;
 
             case AcceptState.Accepted:
-                return LadderAcceptState.Accepted;
+                return LadderAcceptState.Content;
 
             default:
                 throw new NotSupportedException("Unsupported AcceptState");

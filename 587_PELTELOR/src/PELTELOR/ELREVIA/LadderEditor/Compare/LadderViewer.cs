@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 
 using PELTELOR.ELREVIA.LadderEditor.Controls;
-using PELTELOR.ELREVIA.LadderEditor.Properties;
 using PELTELOR.ELREVIA.LadderObject.Diff;
 using PELTELOR.ELREVIA.LadderObject.Layout;
 using PELTELOR.ELREVIA.LadderObject.Layout.Elements;

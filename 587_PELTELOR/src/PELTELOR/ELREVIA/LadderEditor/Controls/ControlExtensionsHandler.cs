@@ -1,6 +1,7 @@
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ELREVIA.LadderEditor.Indication;
 using System;
+using PELTELOR.ElreVia.Core;
 using System.Drawing;
 using System.Windows.Forms;
 

@@ -2,6 +2,7 @@ using PELTELOR.ELREVIA.LadderObject;
 using PELTELOR.ELREVIA.LadderObject.Identification;
 using PELTELOR.ELREVIA.LadderObject.Layout;
 using PELTELOR.ELREVIA.LadderObject.Layout.Elements;
+using PELTELOR.ELREVIA.LadderObject.Layout.Parameter;
 using PELTELOR.ELREVIA.LadderObject.Layout.RenderingAttributes;
 using PELTELOR.ELREVIA.LadderObjectAP;
 using System;

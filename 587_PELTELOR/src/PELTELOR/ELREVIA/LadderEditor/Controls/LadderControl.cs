@@ -8,6 +8,7 @@ using PELTELOR.ELREVIA.LadderEditor.Indication;
 using PELTELOR.ELREVIA.LadderEditor.Monitoring;
 using PELTELOR.ELREVIA.LadderEditor.Paint;
 using PELTELOR.ELREVIA.LadderEditor.Util;
+using Constants = PELTELOR.ELREVIA.LadderEditor.Util.Constants;
 using PELTELOR.ELREVIA.LadderObject;
 using PELTELOR.ELREVIA.LadderObject.Identification;
 using PELTELOR.ELREVIA.LadderObject.Layout;
@@ -644,7 +645,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Controls
             return _primaryElement?.Item1;
         }
 
-        internal void SetSelectedPaths(IEnumerable<ILadderPath> pathsToSelect, bool fromKBNavigation, bool keepCurrentSelection)
+        internal void SetSelectedPaths(IEnumerable<ILadderPath> pathsToSelect, bool fromKBNavigation = false, bool keepCurrentSelection = false)
         {
             // toggling the positional markers doesn't count as a "user selection"
             var togglingMarkers = !fromKBNavigation && pathsToSelect.Count() == 1 && _selectedElements.Count == 1;
@@ -847,7 +848,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Controls
             InlineMonitoring.GetWatchBox(selectedElement)?.PrepareValue();
         }
 
-        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
         {
             if (!InlineEditor.IsActive)
             {
@@ -1120,7 +1121,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Controls
                 {
                     // Only offline and only for networks with an analysis objection, matching the
                     // non-normalized hint shown in the network number tooltip.
-                    Editing.Actions.PerformNetworkNormalization(LadderEditor.ProjectHandle, LadderEditor.ObjectGuid, elementPath);
+                    Actions.PerformNetworkNormalization(LadderEditor.ProjectHandle, LadderEditor.ObjectGuid, elementPath);
                 }
             }
         }

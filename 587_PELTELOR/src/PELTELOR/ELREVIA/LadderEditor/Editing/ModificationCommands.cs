@@ -37,7 +37,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
                 // bTestOnly asks the editor whether the command would apply to the current
                 // selection, without modifying anything. A null relevantItem leaves the choice of
                 // element to the editor.
-                return ld != null && ld.ModifyItemByCommand(RelevantCommand, relevantItem: null, bTestOnly: true);
+                return ld != null && ld.ModifyItemByCommand(RelevantCommand, atPath: null, checkonly: true);
             }
         }
         /// <summary>
@@ -58,7 +58,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
             }
             LadderEditor ld = Common.LadderEditorInFront;
             // If no ladder editor is in front, the batch command does nothing and raises no error.
-            ld?.ModifyItemByCommand(RelevantCommand, relevantItem: null, bTestOnly: false);
+            ld?.ModifyItemByCommand(RelevantCommand, atPath: null, checkonly: false);
         }
         #endregion
     }
@@ -105,8 +105,8 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
                 LadderEditor ld = Common.LadderEditorInFront;
                 // A toggle stays enabled if either direction is possible, so that an already
                 // applied modification can still be switched back.
-                return ld != null && (ld.ModifyItemByCommand(RelevantCommand, relevantItem: null, bTestOnly: true)
-                                        || ld.ModifyItemByCommand(RelevantCounterCommand, relevantItem: null, bTestOnly: true));
+                return ld != null && (ld.ModifyItemByCommand(RelevantCommand, atPath: null, checkonly: true)
+                                        || ld.ModifyItemByCommand(RelevantCounterCommand, atPath: null, checkonly: true));
             }
         }
 
@@ -121,8 +121,8 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
                 // Checked is true only when the command itself can no longer be applied but its
                 // counter command still can. This is how the toggle state is derived from two
                 // test-only calls; no flag is stored.
-                return ld != null && (!ld.ModifyItemByCommand(RelevantCommand, relevantItem: null, bTestOnly: true)
-                                        && ld.ModifyItemByCommand(RelevantCounterCommand, relevantItem: null, bTestOnly: true));
+                return ld != null && (!ld.ModifyItemByCommand(RelevantCommand, atPath: null, checkonly: true)
+                                        && ld.ModifyItemByCommand(RelevantCounterCommand, atPath: null, checkonly: true));
             }
         }
 
@@ -148,11 +148,11 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
                 // undoes the relevant one.
                 if (!Checked)
                 {
-                    ld.ModifyItemByCommand(RelevantCommand, relevantItem: null, bTestOnly: false);
+                    ld.ModifyItemByCommand(RelevantCommand, atPath: null, checkonly: false);
                 }
                 else
                 {
-                    ld.ModifyItemByCommand(RelevantCounterCommand, relevantItem: null, bTestOnly: false);
+                    ld.ModifyItemByCommand(RelevantCounterCommand, atPath: null, checkonly: false);
                 }
             }
         }
@@ -325,7 +325,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
                 LadderEditor ld = Common.LadderEditorInFront;
                 // Branch commands go through ModifyItemByBranchCommand instead of
                 // ModifyItemByCommand, so the base Enabled check is replaced here.
-                return ld != null && ld.ModifyItemByBranchCommand(RelevantCommand, bTestOnly: true);
+                return ld != null && ld.ModifyItemByBranchCommand(RelevantCommand, checkonly: true);
             }
         }
 
@@ -341,7 +341,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
             }
 
             LadderEditor ld = Common.LadderEditorInFront;
-            ld?.ModifyItemByBranchCommand(RelevantCommand, bTestOnly: false);
+            ld?.ModifyItemByBranchCommand(RelevantCommand, checkonly: false);
         }
 
         public override System.Drawing.Icon SmallIcon => Resource.LDCloseParallelBranch;
@@ -368,7 +368,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
                 LadderEditor ld = Common.LadderEditorInFront;
                 // Branch commands go through ModifyItemByBranchCommand instead of
                 // ModifyItemByCommand, so the base Enabled check is replaced here.
-                return ld != null && ld.ModifyItemByBranchCommand(RelevantCommand, bTestOnly: true);
+                return ld != null && ld.ModifyItemByBranchCommand(RelevantCommand, checkonly: true);
             }
         }
 
@@ -384,7 +384,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
             }
 
             LadderEditor ld = Common.LadderEditorInFront;
-            ld?.ModifyItemByBranchCommand(RelevantCommand, bTestOnly: false);
+            ld?.ModifyItemByBranchCommand(RelevantCommand, checkonly: false);
         }
 
         public override System.Drawing.Icon SmallIcon => Resource.LDOpenParallelBranch;
@@ -451,9 +451,9 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
                 LadderEditor ld = Common.LadderEditorInFront;
                 // The command is offered whenever at least one of the three edge types can be
                 // applied to the current selection.
-                return ld != null && (ld.ModifyItemByCommand(ModificationCommand.EdgeNone, bTestOnly: true)
-                                        || ld.ModifyItemByCommand(ModificationCommand.EdgeFalling, bTestOnly: true)
-                                        || ld.ModifyItemByCommand(ModificationCommand.EdgeRising, bTestOnly: true));
+                return ld != null && (ld.ModifyItemByCommand(ModificationCommand.EdgeNone, checkonly: true)
+                                        || ld.ModifyItemByCommand(ModificationCommand.EdgeFalling, checkonly: true)
+                                        || ld.ModifyItemByCommand(ModificationCommand.EdgeRising, checkonly: true));
             }
         }
 
@@ -473,9 +473,9 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
             {
                 // All three states are probed before anything is modified, so that every decision
                 // below is based on the same unmodified element.
-                bool bNone = ld.ModifyItemByCommand(ModificationCommand.EdgeNone, bTestOnly: true);
-                bool bRising = ld.ModifyItemByCommand(ModificationCommand.EdgeRising, bTestOnly: true);
-                bool bFalling = ld.ModifyItemByCommand(ModificationCommand.EdgeFalling, bTestOnly: true);
+                bool bNone = ld.ModifyItemByCommand(ModificationCommand.EdgeNone, checkonly: true);
+                bool bRising = ld.ModifyItemByCommand(ModificationCommand.EdgeRising, checkonly: true);
+                bool bFalling = ld.ModifyItemByCommand(ModificationCommand.EdgeFalling, checkonly: true);
 
                 // The three test-only calls are compared in pairs to choose the next edge type. If
                 // a test succeeds for every edge type except the one the element already has, the
@@ -484,19 +484,19 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
                 // none-and-falling pair is tested before the other pairs.
                 if (bNone && bFalling)
                 {
-                    ld.ModifyItemByCommand(ModificationCommand.EdgeFalling, bTestOnly: false);
+                    ld.ModifyItemByCommand(ModificationCommand.EdgeFalling, checkonly: false);
                 }
                 else if (bNone && bRising)
                 {
-                    ld.ModifyItemByCommand(ModificationCommand.EdgeNone, bTestOnly: false);
+                    ld.ModifyItemByCommand(ModificationCommand.EdgeNone, checkonly: false);
                 }
                 else if (bRising && bFalling)
                 {
-                    ld.ModifyItemByCommand(ModificationCommand.EdgeRising, bTestOnly: false);
+                    ld.ModifyItemByCommand(ModificationCommand.EdgeRising, checkonly: false);
                 }
                 else if (bNone)
                 {
-                    ld.ModifyItemByCommand(ModificationCommand.EdgeNone, bTestOnly: false);
+                    ld.ModifyItemByCommand(ModificationCommand.EdgeNone, checkonly: false);
                 }
             }
         }

@@ -153,7 +153,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Paint
             // A structured text block has one Input and one Output and no En/Eno flag to check.
             if (enEnoText == "EN")
             {
-                var elementPathInput = structuredTextBlockItem.Input;
+                var elementPathInput = structuredTextBlockItem.En;
                 var elementInputPath = _impl.IdentificationModel.GetPath(elementPathInput);
                 if (elementPathWithoutPart.Equals(elementInputPath))
                 {
@@ -162,7 +162,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Paint
             }
             else if (enEnoText == "ENO")
             {
-                var elementPathOutput = structuredTextBlockItem.Output;
+                var elementPathOutput = structuredTextBlockItem.Eno;
                 var elementOutputPath = _impl.IdentificationModel.GetPath(elementPathOutput);
                 if (elementPathWithoutPart.Equals(elementOutputPath))
                 {

@@ -64,7 +64,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Printing
       nConsumedHeight = 0;
 
       using (var vis = new PaintVisitor(new PaintVisitorConfiguration(_impl.DataModel, _layout, ctx.Graphics,
-        _control.Font, scene, _control, printing: false, context: EPaintContext.Print)))
+        _control.Font, scene, _control, visitOnlyVisibleElements: false, context: EPaintContext.Print)))
       {
         _layout.Accept(vis);
 

@@ -1,9 +1,10 @@
 using _3S.ELREVIA.LadderEditor.Indication;
-using _3S.ELREVIA.LadderObject;
-using _3S.ELREVIA.LadderObject.Identification;
+using PELTELOR.ELREVIA.LadderObject;
+using PELTELOR.ELREVIA.LadderObject.Identification;
 using _3S.ELREVIA.LadderObjectAP;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ELREVIA.LadderObjectAP;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -59,7 +60,7 @@ namespace _3S.ELREVIA.LadderEditor.Editing
                 networksNew.RemoveAt(oldIndex);
                 networksNew.Insert(oldIndex, networkNew);
 
-                implObj.SetModels(new LadderDataModel(networksNew.ToArray()));
+                implObj.SetModels(new LadderDataModel(networksNew.ToArray()), null);
 
                 changesSucceeded = true;
             }

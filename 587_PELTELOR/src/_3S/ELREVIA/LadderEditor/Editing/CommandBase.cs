@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Commands;
 using System;
 using System.Drawing;
 using _3S.ELREVIA.LadderEditor.Editing.Toolbox;
@@ -137,8 +137,8 @@ namespace _3S.ELREVIA.LadderEditor.Editing
     /// This command inserts a contact into the opened ladder diagram, using the Insert Item.
     /// </summary>
 
-    [_3S.ElreVia.Core.Components.TypeGuid( "{CE9B8BD1-189C-42FA-9CCF-7157036EA2E2}" )]
-    [_3S.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic( "elrevia_ladder.chm::/_ld_cmd_insert_contact.htm" )]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid( "{CE9B8BD1-189C-42FA-9CCF-7157036EA2E2}" )]
+    [PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic( "elrevia_ladder.chm::/_ld_cmd_insert_contact.htm" )]
     public class InsertContactCommand : AbstractInsertionCommand, IStandardCommand
     {
 
@@ -179,8 +179,8 @@ namespace _3S.ELREVIA.LadderEditor.Editing
     /// This command inserts a coil into the opened ladder diagram, using the Insert Item.
     /// </summary>
 
-    [_3S.ElreVia.Core.Components.TypeGuid( "{49F35960-E385-4606-8697-5E5CAC11778F}" )]
-    [_3S.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic( "elrevia_ladder.chm::/_ld_cmd_insert_coil.htm" )]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid( "{49F35960-E385-4606-8697-5E5CAC11778F}" )]
+    [PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic( "elrevia_ladder.chm::/_ld_cmd_insert_coil.htm" )]
     public class InsertCoilCommand : AbstractInsertionCommand, IStandardCommand
     {
 
@@ -214,8 +214,8 @@ namespace _3S.ELREVIA.LadderEditor.Editing
     /// This command inserts a network into the opened ladder diagram, using the Insert Item.
     /// </summary>
 
-    [_3S.ElreVia.Core.Components.TypeGuid( "{65E894B7-F128-4736-93CB-D9C24E5712AB}" )]
-    [_3S.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic( "elrevia_ladder.chm::/_ld_cmd_insert_network.htm" )]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid( "{65E894B7-F128-4736-93CB-D9C24E5712AB}" )]
+    [PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic( "elrevia_ladder.chm::/_ld_cmd_insert_network.htm" )]
     public class InsertNetworkCommand : AbstractInsertionCommand, IStandardCommand
     {
 
@@ -245,8 +245,8 @@ namespace _3S.ELREVIA.LadderEditor.Editing
 
     }
 
-    [_3S.ElreVia.Core.Components.TypeGuid( "{AB199A90-BA8F-4AA9-BC70-77D4CB8388CB}" )]
-    [_3S.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic( "elrevia_ladder.chm::/_ld_cmd_insert_block.htm" )]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid( "{AB199A90-BA8F-4AA9-BC70-77D4CB8388CB}" )]
+    [PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic( "elrevia_ladder.chm::/_ld_cmd_insert_block.htm" )]
     public class InsertBlockCommand : AbstractInsertionCommand, IStandardCommand
     {
 
@@ -276,8 +276,8 @@ namespace _3S.ELREVIA.LadderEditor.Editing
 
     }
 
-    [_3S.ElreVia.Core.Components.TypeGuid( "{C7A37C40-F284-4FC8-9323-8CF4B99B0EE9}" )]
-    [_3S.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic( "elrevia_ladder.chm::/_ld_cmd_insert_jump.htm" )]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid( "{C7A37C40-F284-4FC8-9323-8CF4B99B0EE9}" )]
+    [PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic( "elrevia_ladder.chm::/_ld_cmd_insert_jump.htm" )]
     public class InsertJumpCommand : AbstractInsertionCommand, IStandardCommand
     {
 
@@ -307,8 +307,8 @@ namespace _3S.ELREVIA.LadderEditor.Editing
 
     }
 
-    [_3S.ElreVia.Core.Components.TypeGuid( "{5F269AB4-43A8-4BC6-BF8C-729ABBF19A18}" )]
-    [_3S.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic( "elrevia_ladder.chm::/_ld_cmd_insert_return.htm" )]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid( "{5F269AB4-43A8-4BC6-BF8C-729ABBF19A18}" )]
+    [PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic( "elrevia_ladder.chm::/_ld_cmd_insert_return.htm" )]
     public class InsertReturnCommand : AbstractInsertionCommand, IStandardCommand
     {
 
@@ -338,8 +338,8 @@ namespace _3S.ELREVIA.LadderEditor.Editing
 
     }
 
-    [_3S.ElreVia.Core.Components.TypeGuid( "{F1ED1127-D15C-4BC8-8E9E-0B3312837116}" )]
-    [_3S.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic( "elrevia_ladder.chm::/_ld_cmd_insert_invariable.htm" )]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid( "{F1ED1127-D15C-4BC8-8E9E-0B3312837116}" )]
+    [PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic( "elrevia_ladder.chm::/_ld_cmd_insert_invariable.htm" )]
     public class InsertInVariableCommand : AbstractInsertionCommand, IStandardCommand
     {
 
@@ -369,8 +369,8 @@ namespace _3S.ELREVIA.LadderEditor.Editing
 
     }
 
-    [_3S.ElreVia.Core.Components.TypeGuid( "{016A0FD2-EB81-4071-ACD6-AC1165847345}" )]
-    [_3S.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic( "elrevia_ladder.chm::/_ld_cmd_insert_outvariable.htm" )]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid( "{016A0FD2-EB81-4071-ACD6-AC1165847345}" )]
+    [PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic( "elrevia_ladder.chm::/_ld_cmd_insert_outvariable.htm" )]
     public class InsertOutVariableCommand : AbstractInsertionCommand, IStandardCommand
     {
 
@@ -400,8 +400,8 @@ namespace _3S.ELREVIA.LadderEditor.Editing
 
     }
 
-    [_3S.ElreVia.Core.Components.TypeGuid( "{A853BD84-48F5-4E14-BF9E-8A9CDA277BBD}" )]
-    [_3S.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic( "elrevia_ladder.chm::/_ld_cmd_insert_structuredtextblock.htm" )]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid( "{A853BD84-48F5-4E14-BF9E-8A9CDA277BBD}" )]
+    [PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic( "elrevia_ladder.chm::/_ld_cmd_insert_structuredtextblock.htm" )]
     public class InsertStructuredTextBlockCommand : AbstractInsertionCommand, IStandardCommand
     {
 
@@ -431,8 +431,8 @@ namespace _3S.ELREVIA.LadderEditor.Editing
 
     }
 
-    [_3S.ElreVia.Core.Components.TypeGuid( "{0148723D-9411-4536-96B7-B5200CEF41A2}" )]
-    [_3S.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic( "elrevia_ladder.chm::/_ld_cmd_add_inputpin.htm" )]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid( "{0148723D-9411-4536-96B7-B5200CEF41A2}" )]
+    [PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic( "elrevia_ladder.chm::/_ld_cmd_add_inputpin.htm" )]
     public class AddInputPinCommand : AbstractInsertionCommand, IStandardCommand
     {
 

@@ -1,8 +1,9 @@
-using _3S.ELREVIA.LadderObject.Modification;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ELREVIA.LadderObject.Modification;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace _3S.ELREVIA.LadderEditor.Editing
 {
+    using LadderEditor = PELTELOR.ELREVIA.LadderEditor.LadderEditor;
 	/// <summary>
 	/// Undo step that swaps between the editor state before an edit and the model after it; it
 	/// never merges with other actions.
@@ -56,7 +57,7 @@ namespace _3S.ELREVIA.LadderEditor.Editing
 
 		#endregion
 
-		void ChangeModels(LadderObject.LadderDataModel dataModel, LadderObject.Identification.IIdentificationModel identificationModel)
+		void ChangeModels(PELTELOR.ELREVIA.LadderObject.LadderDataModel dataModel, PELTELOR.ELREVIA.LadderObject.Identification.IIdentificationModel identificationModel)
 		{
 			bool saved = false;
 			try

@@ -1,11 +1,13 @@
 using System;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Utilities;
 using _3S.ELREVIA.LadderObjectAP;
+using PELTELOR.ELREVIA.LadderObjectAP;
 
 namespace _3S.ELREVIA.LadderEditor.Indication
 {
+    using LadderEditor = PELTELOR.ELREVIA.LadderEditor.LadderEditor;
     /// <summary>
     /// Snapshot of one compiler, static analysis or precompiler message that belongs to the edited
     /// object, with a flattened display text.

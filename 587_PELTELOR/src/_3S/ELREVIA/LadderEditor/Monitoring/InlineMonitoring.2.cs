@@ -1,6 +1,4 @@
 using System.Drawing.Drawing2D;
-using _3S.ELREVIA.LadderEditor.Commands;
-using _3S.ELREVIA.LadderEditor.Resources;
 
 namespace _3S.ELREVIA.LadderEditor.Monitoring
 {

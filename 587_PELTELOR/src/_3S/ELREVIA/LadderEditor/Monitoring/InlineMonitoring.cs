@@ -1,14 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.OnlineUI;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ELREVIA.LadderObject;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.OnlineUI;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ELREVIA.LadderObject;
 using _3S.ELREVIA.LadderObjectAP;
-using _3S.ELREVIA.LadderObject.Identification;
-using _3S.ELREVIA.LadderObject.Layout.Elements;
+using PELTELOR.ELREVIA.LadderObjectAP;
+using PELTELOR.ELREVIA.LadderObject.Identification;
+using PELTELOR.ELREVIA.LadderObject.Layout.Elements;
 
 namespace _3S.ELREVIA.LadderEditor.Monitoring
 {

@@ -4,12 +4,12 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 
-using _3S.ELREVIA.LadderObject.Identification;
-using _3S.ELREVIA.LadderObject.Layout.Elements;
-using _3S.ELREVIA.LadderObject.Layout.RenderingAttributes;
+using PELTELOR.ELREVIA.LadderObject.Identification;
+using PELTELOR.ELREVIA.LadderObject.Layout.Elements;
+using PELTELOR.ELREVIA.LadderObject.Layout.RenderingAttributes;
 using _3S.ELREVIA.LadderEditor.Indication;
 using _3S.ELREVIA.LadderEditor.Monitoring;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Messages;
 
 namespace _3S.ELREVIA.LadderEditor.Paint
 {

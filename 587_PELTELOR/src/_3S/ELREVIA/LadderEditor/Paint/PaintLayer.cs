@@ -14,7 +14,8 @@ namespace _3S.ELREVIA.LadderEditor.Paint
 		/// </summary>
 		None,														// Unbestimmt
 		Editor,													// Zeichnen innerhalb des Programmeditors
-		Print														// Zeichnen innerhalb des Programmdruckers
+		Print,														// Zeichnen innerhalb des Programmdruckers
+		PaintBuffer
 	}
 
 	/// <summary>

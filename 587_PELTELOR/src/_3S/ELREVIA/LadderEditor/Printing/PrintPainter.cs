@@ -3,13 +3,11 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
-using _3S.ELREVIA.LadderEditor.ApplicationSupport;
 using _3S.ELREVIA.LadderEditor.Paint;
-using _3S.ELREVIA.LadderObject;
-using _3S.ELREVIA.LadderObject.Layout.Elements;
-using _3S.ELREVIA.LadderObject.Layout.RenderingAttributes;
-using _3S.ELREVIA.Utilities;
-using static _3S.ELREVIA.LadderEditor.Paint.RenderingAttributesExtensions;
+using PELTELOR.ELREVIA.LadderObject;
+using PELTELOR.ELREVIA.LadderObject.Layout.Elements;
+using PELTELOR.ELREVIA.LadderObject.Layout.RenderingAttributes;
+using static PELTELOR.ELREVIA.LadderEditor.Paint.RenderingAttributesExtensions;
 using _3S.ELREVIA.LadderObjectAP;
 
 namespace _3S.ELREVIA.LadderEditor.Printing
