@@ -137,7 +137,7 @@ namespace PELTELOR.ELREVIA.LadderObject.Modification {
         }
 
         public ModificationPromise ChangeText(string text, EditorState state) {
-            ILadderPath path = state.Selection.FirstOrDefault();
+            ILadderPath path = TextPath(state);
             object target = path == null ? null : state.IdentificationModel.GetObject(path.WithoutPart());
             if (target == null || LadderRewriter.GetText(target, path.Part) == null) {
                 return null;
@@ -146,13 +146,16 @@ namespace PELTELOR.ELREVIA.LadderObject.Modification {
         }
 
         public ModificationPromise ChangeText(int offset, int length, string replacement, EditorState state) {
-            ILadderPath path = state.Selection.FirstOrDefault();
+            ILadderPath path = TextPath(state);
             string text = path == null ? null : LadderRewriter.GetText(state.IdentificationModel.GetObject(path.WithoutPart()), path.Part);
             if (text == null || offset < 0 || length < 0 || offset + length > text.Length) {
                 return null;
             }
             return ChangeText(text.Substring(0, offset) + (replacement ?? string.Empty) + text.Substring(offset + length), state);
         }
+
+        /// <summary>The path whose text an edit changes: the path the edit is made at, else the first selected one.</summary>
+        private static ILadderPath TextPath(EditorState state) => state.DropPath ?? state.Selection.FirstOrDefault();
 
         /// <summary>
         /// The sequence the insertion goes into and the index in it: before the drop path's element, after the selected element,

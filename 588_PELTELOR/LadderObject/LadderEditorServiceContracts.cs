@@ -57,10 +57,10 @@ namespace PELTELOR.ELREVIA.LadderObject.Modification {
         /// <summary>Applies the command to the selected elements; null where it applies to none of them.</summary>
         ModificationPromise ExecuteCommand(ModificationCommand command, EditorState state, string[] args = null);
 
-        /// <summary>Sets the whole text the selected path names.</summary>
+        /// <summary>Sets the whole text the state's path (or else its first selected path) names.</summary>
         ModificationPromise ChangeText(string text, EditorState state);
 
-        /// <summary>Replaces the span of the text the selected path names.</summary>
+        /// <summary>Replaces the span of the text the state's path (or else its first selected path) names.</summary>
         ModificationPromise ChangeText(int offset, int length, string replacement, EditorState state);
     }
 }

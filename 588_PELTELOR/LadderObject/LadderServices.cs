@@ -80,7 +80,10 @@ namespace PELTELOR.ELREVIA.LadderObject.Modification {
 
         public ILadderPath[] Selection { get; }
 
-        /// <summary>Where dropped or inserted elements go: before the element it names; null after the selection.</summary>
+        /// <summary>
+        /// The path the edit is made at: dropped or inserted elements go before the element it names (null: after the
+        /// selection); a text edit changes its text.
+        /// </summary>
         public ILadderPath DropPath { get; }
 
         /// <summary>How the edit was made (keyboard, toolbox, copy, move).</summary>

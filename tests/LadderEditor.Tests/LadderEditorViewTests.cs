@@ -1,0 +1,95 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using PELTELOR.ELREVIA.LadderEditor.Controls;
+using PELTELOR.ELREVIA.LadderObject;
+using PELTELOR.ELREVIA.LadderObject.Identification;
+using PELTELOR.ELREVIA.LadderObject.Layout.Elements;
+using PELTELOR.ELREVIA.LadderObject.Layout.RenderingAttributes;
+using PELTELOR.ELREVIA.LadderObjectAP;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.POUEditor;
+using PELTELOR.ElreVia.POUObject;
+using Xunit;
+
+namespace LadderEditor.Tests
+{
+   /// <summary>The ladder editor as the host opens it for a POU with a ladder body: through its factory, inside the POU editor.</summary>
+   public class LadderEditorViewTests
+   {
+      private static readonly Guid LadderPOUEditorFactoryTypeGuid = new Guid("{669A9B8F-7EFF-4F33-B5A2-B0B5BC8CEC33}");
+      private static readonly Guid POUObjectFactoryTypeGuid = new Guid("{39C4ED2B-903C-464c-9041-7DF4ECEE9609}");
+      private const string LadderImplementationObjectFactoryTypeGuid = "{9CB75521-CC3E-44E6-A4F7-E66D155FADA2}";
+      private const string Declaration = "PROGRAM PLC_PRG\nVAR\n  bStart : BOOL;\n  bMotor : BOOL;\nEND_VAR";
+
+      static LadderEditorViewTests()
+      {
+         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(LadderEditorViewTests).Assembly.Location));
+         ComponentManager.SetRelativePlugInsFolder(".");
+      }
+
+      private static IObjectManager ObjectMgr => ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+
+      /// <summary>A project with a POU whose ladder body is one network: contact bStart, coil bMotor.</summary>
+      private static Guid CreateLadderPouInProject(out int nHandle)
+      {
+         nHandle = ObjectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "Test.project", Path.GetTempPath());
+         var factory = (IObjectFactory2)ComponentManager.Singleton.CreateInstance(POUObjectFactoryTypeGuid);
+         var pou = (IPOUObject)factory.Create(new[] { "", LadderImplementationObjectFactoryTypeGuid, "", Declaration, ((int)POULevel.Application).ToString() });
+         Guid objectGuid = ObjectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), pou, "PLC_PRG", -1);
+         IMetaObject metaObject = ObjectMgr.GetObjectToModify(nHandle, objectGuid);
+         var network = new Network("Start", string.Empty, string.Empty, string.Empty, false, new Sequence(new ILadderElement[] {
+            new Contact(new Operand("bStart", string.Empty, Modifier.None)),
+            new Coil(new Operand("bMotor", string.Empty, Modifier.None)) }));
+         ((ILadderImplementationObject)((IPOUObject)metaObject.Object).Implementation).SetModels(new LadderDataModel(new[] { network }), null);
+         ObjectMgr.SetObject(metaObject, true, null);
+         return objectGuid;
+      }
+
+      private static T Find<T>(Control control) where T : Control =>
+         control as T ?? control.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(c => c != null);
+
+      private static ILayoutElementBase[] All(ILayoutElementBase element) =>
+         new[] { element }.Concat((element as System.Collections.Generic.IEnumerable<ILayoutElementBase>)?.SelectMany(All) ?? Enumerable.Empty<ILayoutElementBase>()).ToArray();
+
+      [Fact]
+      public void TheHostOpensTheLadderEditorForALadderPouWithItsNetworkAndAnEditedOperandReachesThePou()
+      {
+         Guid objectGuid = CreateLadderPouInProject(out int nHandle);
+         using (var form = new Form())
+         {
+            var factory = (IModelessEditorViewFactory)ComponentManager.Singleton.CreateInstance(LadderPOUEditorFactoryTypeGuid);
+            Assert.True(factory.AcceptsObjectType(typeof(IPOUObject), new[] { typeof(PELTELOR.ElreVia.VarDeclObject.IVarDeclObject), typeof(LadderImplementationObject) }));
+            IEditorView view = factory.Create();
+            ((IEditor)view).SetObject(nHandle, objectGuid);
+            view.Control.Dock = DockStyle.Fill;
+            form.Controls.Add(view.Control);
+            form.Show();
+            ((IEditor)view).Reload();
+            Application.DoEvents();
+
+            var ladderEditor = (PELTELOR.ELREVIA.LadderEditor.LadderEditor)((IPOUEditor)view).ImplementationEditorView;
+            LadderControl control = Find<LadderControl>(ladderEditor.Control);
+            ILayoutElementBase[] elements = All(control.CurrentLayout);
+            ILayoutElementBase networkLayout = Assert.Single(elements, e => e.Path != null && e.Path.ElementPath.Length == 0 && e is IContainerElement);
+            Assert.Contains(elements, e => e.RenderingAttributes.ContainsKey(GraphicalElement.Glyph) && (Glyph)e.RenderingAttributes[GraphicalElement.Glyph] == Glyph.Contact);
+            Assert.Contains(elements, e => e.RenderingAttributes.ContainsKey(GraphicalElement.Glyph) && (Glyph)e.RenderingAttributes[GraphicalElement.Glyph] == Glyph.Coil);
+            Assert.Contains(elements, e => e is IDynamicTextElement text && text.GetContent(control.CurrentDM) == "bStart");
+
+            ILadderImplementationObject body = ladderEditor.GetImplementationObject(false);
+            ILadderPath contactPath = body.IdentificationModel.GetPath(body.DataModel.Networks[0].Sequence.Elements[0]);
+            ladderEditor.ChangeTextOfItem("bRun", contactPath.WithPart(LadderPathPart.Operand), false);
+            ((IEditor)view).Save(true);
+         }
+
+         var pou = (IPOUObject)ObjectMgr.GetObjectToRead(nHandle, objectGuid).Object;
+         LadderDataModel model = ((ILadderImplementationObject)pou.Implementation).DataModel;
+         Assert.Equal("bRun", ((Contact)model.Networks.Single().Sequence.Elements[0]).Operand.Expression);
+         Assert.Equal("bMotor", ((Coil)model.Networks.Single().Sequence.Elements[1]).Operand.Expression);
+      }
+   }
+}
