@@ -185,14 +185,14 @@ namespace PELTELOR.ELREVIA.LadderObject.Layout {
         }
 
         /// <summary>
-        /// The elements whose path is one of the paths (with withDescendants, also the elements below them), and their
-        /// absolute positions.
+        /// The elements of the objects the paths name, each part of them (with withDescendants, also the elements below
+        /// them), and their absolute positions; callers pick the exact paths among them.
         /// </summary>
         public IEnumerable<ILayoutElementBase> Find(ILayoutElementBase layout, ILadderPath[] paths, bool withDescendants, out IDictionary<ILayoutElementBase, FloatPair> positions) {
-            var wanted = new HashSet<ILadderPath>(paths ?? new ILadderPath[0]);
+            var wanted = new HashSet<ILadderPath>((paths ?? new ILadderPath[0]).Where(p => p != null).Select(p => p.WithoutPart()));
             var found = new List<KeyValuePair<ILayoutElementBase, PointF>>();
             Collect(layout, PointF.Empty, (element, origin) => element.Path != null &&
-                (wanted.Contains(element.Path) || (withDescendants && wanted.Any(path => IsBelow(element.Path, path)))), found, false);
+                (wanted.Contains(element.Path.WithoutPart()) || (withDescendants && wanted.Any(path => IsBelow(element.Path, path)))), found, false);
             positions = found.ToDictionary(pair => pair.Key, pair => new FloatPair(pair.Value.X, pair.Value.Y));
             return found.Select(pair => pair.Key).ToArray();
         }

@@ -91,5 +91,25 @@ namespace LadderEditor.Tests
          Assert.Equal("bRun", ((Contact)model.Networks.Single().Sequence.Elements[0]).Operand.Expression);
          Assert.Equal("bMotor", ((Coil)model.Networks.Single().Sequence.Elements[1]).Operand.Expression);
       }
+
+      /// <summary>The option page as the host's options dialog creates and saves it (the editor reads the options when it opens).</summary>
+      [Fact]
+      public void TheOptionPageShowsTheLadderOptionsAndSavesAChangedOne()
+      {
+         var optionEditor = (PELTELOR.ElreVia.Core.Options.IOptionEditor)ComponentManager.Singleton.CreateInstance(new Guid("{5D1B8C2E-7A43-4F69-9E05-C3A2B4D6E871}"));
+         using (Control page = optionEditor.CreateControl())
+         {
+            CheckBox networkTitles = page.Controls.Find("_checkboxNwTitle", true).Cast<CheckBox>().Single();
+            Assert.Equal("Show network titles", networkTitles.Text);
+            Assert.Equal(PELTELOR.ELREVIA.LadderEditor.OptionsHelper.ShowNetworkTitle, networkTitles.Checked);
+            bool before = networkTitles.Checked;
+            networkTitles.Checked = !before;
+            string message = null;
+            Control failed = null;
+            Assert.True(optionEditor.Save(page, ref message, ref failed));
+            Assert.Equal(!before, PELTELOR.ELREVIA.LadderEditor.OptionsHelper.ShowNetworkTitle);
+            PELTELOR.ELREVIA.LadderEditor.OptionsHelper.ShowNetworkTitle = before;
+         }
+      }
    }
 }
