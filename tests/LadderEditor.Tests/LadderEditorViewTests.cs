@@ -60,7 +60,7 @@ namespace LadderEditor.Tests
       public void TheHostOpensTheLadderEditorForALadderPouWithItsNetworkAndAnEditedOperandReachesThePou()
       {
          Guid objectGuid = CreateLadderPouInProject(out int nHandle);
-         using (var form = new Form())
+         using (var form = new Form { Width = 900, Height = 500 })
          {
             var factory = (IModelessEditorViewFactory)ComponentManager.Singleton.CreateInstance(LadderPOUEditorFactoryTypeGuid);
             Assert.True(factory.AcceptsObjectType(typeof(IPOUObject), new[] { typeof(PELTELOR.ElreVia.VarDeclObject.IVarDeclObject), typeof(LadderImplementationObject) }));
@@ -79,6 +79,11 @@ namespace LadderEditor.Tests
             Assert.Contains(elements, e => e.RenderingAttributes.ContainsKey(GraphicalElement.Glyph) && (Glyph)e.RenderingAttributes[GraphicalElement.Glyph] == Glyph.Contact);
             Assert.Contains(elements, e => e.RenderingAttributes.ContainsKey(GraphicalElement.Glyph) && (Glyph)e.RenderingAttributes[GraphicalElement.Glyph] == Glyph.Coil);
             Assert.Contains(elements, e => e is IDynamicTextElement text && text.GetContent(control.CurrentDM) == "bStart");
+            // The control paints its layout (the painter visits every element).
+            using (var picture = new System.Drawing.Bitmap(control.Width, control.Height))
+            {
+               control.DrawToBitmap(picture, new System.Drawing.Rectangle(0, 0, picture.Width, picture.Height));
+            }
 
             ILadderImplementationObject body = ladderEditor.GetImplementationObject(false);
             ILadderPath contactPath = body.IdentificationModel.GetPath(body.DataModel.Networks[0].Sequence.Elements[0]);
