@@ -389,6 +389,7 @@ namespace PELTELOR.ELREVIA.LadderObject.Layout {
             if (elements.Count == 0) {
                 // An empty sequence is a line to draw on and drop into.
                 var empty = new PlainElement(path, Glyph.PositionLast);
+                empty.RenderingAttributes[GraphicalElement.OverlayWithConnection] = null;
                 empty.Width = LayoutService.GlyphWidth * 2;
                 empty.Height = LayoutService.GlyphHeight;
                 empty.LeftAxis = empty.RightAxis = LayoutService.GlyphHeight / 2;
@@ -469,11 +470,12 @@ namespace PELTELOR.ELREVIA.LadderObject.Layout {
             container.Children.Add(operand);
             y += operand.Height;
 
+            // The glyph's box spans the element: the painter centres the glyph in it and draws the connection line to its edges.
             var symbol = new PlainElement(path.WithPart(LadderPathPart.Self), glyph);
             SetModifier(symbol, element.Operand.Modifier);
-            symbol.X = (width - LayoutService.GlyphWidth) / 2;
+            symbol.X = 0;
             symbol.Y = y;
-            symbol.Width = LayoutService.GlyphWidth;
+            symbol.Width = width;
             symbol.Height = LayoutService.GlyphHeight;
             symbol.LeftAxis = symbol.RightAxis = LayoutService.GlyphHeight / 2;
             container.Children.Add(symbol);
@@ -625,9 +627,9 @@ namespace PELTELOR.ELREVIA.LadderObject.Layout {
             }
             float width = Math.Max(LayoutService.GlyphWidth, label.Width) + 2 * LayoutService.Padding;
             label.X = (width - label.Width) / 2;
-            symbol.X = (width - LayoutService.GlyphWidth) / 2;
+            symbol.X = 0;
             symbol.Y = label.Height;
-            symbol.Width = LayoutService.GlyphWidth;
+            symbol.Width = width;
             symbol.Height = LayoutService.GlyphHeight;
             symbol.LeftAxis = symbol.RightAxis = LayoutService.GlyphHeight / 2;
             container.Children.Add(label);
