@@ -15,7 +15,6 @@ using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.PlcLogicObject;
 using PELTELOR.ElreVia.TextDocument;
-using PELTELOR.ElreVia.TextListObject;
 using PELTELOR.ElreVia.ImagePool;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 using PELTELOR.ElreVia.ApplicationObject;
@@ -24,6 +23,7 @@ using PELTELOR.ElreVia.Commands;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.LibManEditor;
 using PELTELOR.ElreVia.Refactoring;
+using EEditorPosition = PELTELOR.ElreVia.VisualElem.EEditorPosition;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

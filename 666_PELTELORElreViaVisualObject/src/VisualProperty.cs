@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Core.Controls;
-using PELTELOR.ElreVia.Core.SearchReplace;
 using PELTELOR.ElreVia.POUObject;
 using PELTELOR.ElreVia.ProjectInfoObject;
 using PELTELOR.ElreVia.RepositoryElementsResolver;

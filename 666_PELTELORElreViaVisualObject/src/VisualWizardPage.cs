@@ -8,8 +8,6 @@ using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.TaskConfigUtilities;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.RepositoryAccessor;
-using PELTELOR.ElreVia.RepositoryElementResolver;
 using PELTELOR.ElreVia.Core.Engine;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Core.Views;

@@ -5,7 +5,6 @@ using PELTELOR.ElreVia.Core.Document;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Library;
 using PELTELOR.ElreVia.Core.Library.LibraryManagement;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.Text;
 using PELTELOR.ElreVia.STObject;
 using PELTELOR.ElreVia.TargetSettings;

@@ -8,12 +8,10 @@ using PELTELOR.ElreVia.DeviceObject;
 
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.Application;
 using PELTELOR.ElreVia.Core.Document;
 
 using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.PouObject;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.OnlineHelper;
 using PELTELOR.ElreVia.ExportHelper;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-using PELTELOR.ElreVia.Core.ASCompiler;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualElem;
 

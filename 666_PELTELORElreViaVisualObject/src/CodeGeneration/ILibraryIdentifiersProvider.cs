@@ -1,6 +1,5 @@
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.Core.Object;
 
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration

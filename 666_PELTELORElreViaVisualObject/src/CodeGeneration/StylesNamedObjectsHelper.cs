@@ -40,7 +40,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         }
     }
 
-    internal static class StylesNamedObjectsHelper
+    internal static partial class StylesNamedObjectsHelper
     {
         private const string NamedObjectPrefix = "g__VisuStyle__NamedObject__";
         internal const string GVLName = "Visu__NamedStyles";
@@ -58,21 +58,6 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             sb.Append(NamedObjectPrefix);
             sb.Append(Utilities.EscapeIdent(stName, false));
             return sb.ToString();
-        }
-
-        internal static LM.IExpression GetNamedObjectIdentifierExpr(string name, bool qualified, LanguageModelHelper lmHelp)
-        {
-            Debug.Assert(!string.IsNullOrEmpty(name), "!string.IsNullOrEmpty(name)");
-            Debug.Assert(lmHelp != null, "lmHelp != null");
-
-            // Here the prefix is escaped together with the name, while the string form above
-            // escapes only the name, so the two can differ for names that escaping changes.
-            string stIdentifier = Utilities.EscapeIdent(NamedObjectPrefix + name, false);
-            if (qualified)
-            {
-                return ((LM.ILanguageModelBuilder)lmHelp.Builder).CreateCompoAccessExpression((LM.IExprementPosition)null, (LM.IExpression)lmHelp.CreateVarExpr(GVLName), lmHelp.CreateVarExpr(stIdentifier));
-            }
-            return lmHelp.CreateVarExpr(stIdentifier);
         }
     }
 }

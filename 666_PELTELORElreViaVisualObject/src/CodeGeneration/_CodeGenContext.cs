@@ -5,7 +5,6 @@ using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.Core.Compression;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using System.Security.Cryptography;
@@ -20,13 +19,7 @@ using PELTELOR.ElreVia.VisualEditor;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core.ObjectManager;
 using PELTELOR.ElreVia.VisualObject.CodeGenerationTableDefinition;
-using PELTELOR.ElreVia.Win32;
-using PELTELOR.ElreVia.Core.ExtendedTypeSystem;
-using PELTELOR.ElreVia.Core.DUTObject;
-using PELTELOR.ElreVia.PouObject;
-using PELTELOR.ElreVia.Core.DeclarationObject;
 using System.Linq;
-using PELTELOR.ElreVia.Core.VarDeclObject;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {

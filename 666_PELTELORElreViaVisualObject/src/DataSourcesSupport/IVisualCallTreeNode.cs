@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.DataSourcesObject;
 
 namespace PELTELOR.ElreVia.VisualObject.DataSourcesSupport

@@ -78,7 +78,7 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    [ReleasedInterface]
-   public interface IVariableExpression2 : IVariableExpression
+   public interface IVariableExpression2 : IVariableExpression, IExpression2
    {
       IVariable GetVariable(IPrecompileScope5 scope);
 

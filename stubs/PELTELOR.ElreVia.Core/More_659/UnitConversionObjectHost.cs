@@ -75,7 +75,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       IVariableExpression2 CreateVariableExpression(IExprementPosition position, string stName);
 
-      IExpression CreateCompoAccessExpression(IExprementPosition position, IExpression expression, IVariableExpression2 member);
+      ICompoAccessExpression2 CreateCompoAccessExpression(IExprementPosition position, IExpression expression, IVariableExpression2 member);
 
       IIfStatement CreateIfStatement(IExprementPosition position, IExpression condition, ISequenceStatement2 thenBlock, ISequenceStatement2 elseBlock);
 

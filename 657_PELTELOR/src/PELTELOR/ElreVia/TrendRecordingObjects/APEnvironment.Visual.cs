@@ -1,5 +1,5 @@
-// APEnvironment's member that names the visual object's named-styles helper (666's IStylesNamedObjectsHelper, out
-// for now in 164's build), moved here unchanged; out for now with it.
+// APEnvironment's member that names the visual object's named-styles helper (666's IStylesNamedObjectsHelper),
+// moved here unchanged.
 using PELTELOR.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.TrendRecordingObjects
