@@ -31,7 +31,7 @@ namespace PELTELOR.ElreVia.VisualObject.FontSettings
         [DefaultSerialization("FontDownloadType")]
         [StorageVersion("3.5.8.0")]
         [DefaultDuplication(DuplicationMethod.Clone)]
-        private FontDownloadSetting _FontDownloadType = FontDownloadSetting.OnlyUsedFonts;
+        private FontDownloadSetting _FontDownloadType = FontDownloadSetting.MinimalDownload;
         #endregion
         #region c'tors
         public FontDownloadConfiguration()

@@ -5,6 +5,7 @@ namespace PELTELOR.ElreVia.VisualObject.FontSettings
     using System.Text;
     using System.IO;
     using System.Diagnostics;
+    using PELTELOR.ElreVia.Core;
     using PELTELOR.ElreVia.Core.Components;
     using PELTELOR.ElreVia.Utilities;
 

@@ -445,10 +445,6 @@ namespace PELTELOR.ElreVia.VisualElem
     {
     }
 
-    public interface ISingleFontAndRangeInfo
-    {
-    }
-
     public interface ITextfieldCreator2
     {
     }

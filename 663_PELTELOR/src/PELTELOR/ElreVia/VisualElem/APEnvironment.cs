@@ -506,7 +506,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			get { return s_bag.Value.XYChartConfiguratorProvider.Value; }
 		}
 
-		public static ISingleFontAndRangeInfo CreateSingleFontAndRangeInfo()
+		public static PELTELOR.ElreVia.VisualObject.ISingleFontAndRangeInfo CreateSingleFontAndRangeInfo()
 		{
 			return s_bag.Value.SingleFontAndRangeInfoProvider.Create();
 		}
