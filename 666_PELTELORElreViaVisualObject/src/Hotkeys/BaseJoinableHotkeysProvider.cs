@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.VisualEditor.Hotkeys;
 
 
 namespace PELTELOR.ElreVia.VisualObject.Hotkeys

@@ -7,7 +7,6 @@ using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.VisualEditor.Hotkeys;
 
 namespace PELTELOR.ElreVia.VisualObject.Hotkeys
 {
