@@ -1,4 +1,3 @@
-using PELTELOR.Visu;
 using System.Collections.Generic;
 
 using System;

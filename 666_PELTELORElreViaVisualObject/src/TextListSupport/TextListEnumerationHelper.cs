@@ -1,5 +1,6 @@
 namespace PELTELOR.ElreVia.VisualObject.TextListSupport
 {
+    using PELTELOR.ElreVia.Core;
     using PELTELOR.ElreVia.Core.LanguageModel;
     using PELTELOR.ElreVia.Core.Objects;
     using System;
@@ -73,7 +74,7 @@ namespace PELTELOR.ElreVia.VisualObject.TextListSupport
                             node.Attributes.HasAttribute("VisuElemsWinControlsVisuFbElemTextFieldTextChanges"))
                         {
                             VisualElem.ITypeNode data = node.GetChild(0);
-                            if (conversionType == TextlistUpdateType.Add)
+                            if (conversionType == TextlistUpdateType.AddTextList)
                             {
                                 retVal |= AddTextListUpdate(((IObject)vo).MetaObject.ObjectGuid, bCheckOnly, precompileContext, data);
                             }

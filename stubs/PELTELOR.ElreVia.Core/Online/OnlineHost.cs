@@ -197,7 +197,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the x86-64 generator V351320 (264) reads: names of other versions pointed at the same member, the rest their own.
       USERDEFTYPE = Userdef, __POINTER = T_POINTER,
       // Read by the trend recording objects (657).
-      ANYNUM = ANY_NUM
+      ANYNUM = ANY_NUM,
+      // Read by the visual object's text list support (666): an enumeration, and one whose texts stand in a text list.
+      Enumeration = Enum, TlEnum = 9650
    }
 }
 
