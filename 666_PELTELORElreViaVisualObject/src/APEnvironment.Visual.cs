@@ -62,7 +62,6 @@ namespace PELTELOR.ElreVia.VisualObject
 		public static PELTELOR.ElreVia.Core.LanguageModel.IBuildProperty3 CreateBuildProperty() { return s_bag.Value.BuildPropertyProvider.Create(); }
 		public static PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceService2 CrossReferenceService { get { return s_bag.Value.CrossReferenceServiceProvider.Value; } }
 		public static PELTELOR.ElreVia.ImagePool.IImagePoolObjectProperty CreateImagePoolObjectProperty() { return s_bag.Value.ImagePoolObjectPropertyProvider.Create(); }
-		public static PELTELOR.ElreVia.VisualStyles.IVisualizationStylesRepository VisualizationStylesRepository { get { return s_bag.Value.VisualizationStylesRepositoryProvider.Value; } }
 		public static PELTELOR.ElreVia.VisualStyles.IStyleUtilities3 StyleUtilities { get { return s_bag.Value.StyleUtilitiesProvider.Value; } }
 		public static PELTELOR.ElreVia.Simulation.ISimulationManager SimulationMgr { get { return s_bag.Value.SimulationMgrProvider.Value; } }
 		public static PELTELOR.ElreVia.ImagePool.ISVGFileInfoCache SVGFileInfoCache { get { return s_bag.Value.SVGFileInfoCacheProvider.Value; } }

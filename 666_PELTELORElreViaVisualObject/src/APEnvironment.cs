@@ -258,6 +258,8 @@ namespace PELTELOR.ElreVia.VisualObject
 			return s_bag.Value.InputAssistantImagePoolEditorProvider.Create();
 		}
 
+		public static PELTELOR.ElreVia.VisualStyles.IVisualizationStylesRepository VisualizationStylesRepository { get { return s_bag.Value.VisualizationStylesRepositoryProvider.Value; } }
+
 		public static PELTELOR.ElreVia.VisualElem.IInputAssistantTextListEditor CreateInputAssistantTextListEditor()
 		{
 			return s_bag.Value.InputAssistantTextListEditorProvider.Create();

@@ -85,8 +85,6 @@ namespace PELTELOR.ElreVia.VisualObject
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<IImagePoolObjectProperty> ImagePoolObjectPropertyProvider { get; private set; }
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<IVisualizationStylesRepository> VisualizationStylesRepositoryProvider { get; private set; }
-		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IStyleUtilities3> StyleUtilitiesProvider { get; private set; }
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<ISimulationManager> SimulationMgrProvider { get; private set; }

@@ -355,5 +355,7 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// </summary>
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<IVisualInformationService2> VisualizationInformationServiceProvider { get; private set; }
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.VisualStyles.IVisualizationStylesRepository> VisualizationStylesRepositoryProvider { get; private set; }
     }
 }

@@ -18,3 +18,61 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    [ReleasedInterface]
    public interface ICompoAccessExpression2 : ICompoAccessExpression, IExpression2 { }
 }
+
+namespace PELTELOR.ElreVia.ImagePool
+{
+   using PELTELOR.ElreVia.Core.Components;
+
+   /// <summary>An image path the generated code builds from an expression (the prefix) and a relative path.</summary>
+   [ReleasedInterface]
+   public interface IImagePathReplacementInfo
+   {
+      string PathPrefixExpression { get; }
+
+      string PathSuffix { get; }
+   }
+
+   /// <summary>Special handling of the absolute image paths of one image pool.</summary>
+   [ReleasedInterface]
+   public interface IAbsoluteImagePathHandling
+   {
+      IImagePathReplacementInfo GetPathReplacement(string pathToCheck);
+   }
+
+   /// <summary>The expressions the generated code uses for the image paths.</summary>
+   [ReleasedInterface]
+   public interface IImagePoolCodeGenerationAdjustmentExpressions
+   {
+      string SVGFileExtension { get; }
+
+      string SVGTinyFileExtension { get; }
+
+      string ProjectPath { get; }
+
+      string ImageReplacementExtension { get; }
+
+      string TransferFilesToPlc { get; }
+
+      string RootPath { get; }
+   }
+
+   /// <summary>What a plug-in tells the image pool's code generation about image paths.</summary>
+   [ReleasedInterface]
+   public interface IImagePoolCodeGenerationEnvironment
+   {
+      IImagePoolCodeGenerationAdjustmentExpressions PathAdjustmentExpressions { get; }
+
+      IImagePathReplacementInfo GetPathReplacementIfNecessary(string pathToCheck);
+
+      IAbsoluteImagePathHandling IsHandledSpecially(IImagePoolObject imagePool);
+   }
+
+   /// <summary>Replaces the absolute image paths of older image pools in the generated code.</summary>
+   [ReleasedInterface]
+   public interface ILegacyAbsoluteImagePathProvider
+   {
+      void Initialize(IImagePoolObject imagePool, string concatExpression);
+
+      string GetReplacedPath(string pathToCheck);
+   }
+}
