@@ -75,6 +75,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		TriggerOn = Activate,
 		TriggerOff = Deactivate,
 		Return = Confirm,
+		// The alarm editors' (018) name of the acknowledgement.
+		Ack = Acknowledge,
 	}
 	
 	//**********************************************************************************************
@@ -225,7 +227,13 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		UserDefined = Undefined,
 		VariableName = 25,
 		ConfirmationVariable1 = 26,
-		SetpointSup2 = 27
+		SetpointSup2 = 27,
+		// The alarm group editor controller's names of other versions (aliases): the delay before the alarm comes,
+		// the delay before it goes (its edit action's second kind), the higher priority alarm and the observation.
+		AlarmDelayTime = MinPendingTime,
+		ConfirmationDelayTime = OffDelayTime,
+		HigherPrio = HigherPrioAlarm,
+		Observation = ObservationType
 	}
 	
 	//**********************************************************************************************
@@ -445,7 +453,68 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		AlarmTemplateAlarmGroupInstance = 163,
 		LValue = VariableNotifiableLValue,
 		RValue = VariableNotifiableRValue,
-		NotificationActionRowMask = 0x0F
+		NotificationActionRowMask = 0x0F,
+		// The alarm group editor's names of other versions (aliases): its focus positions of the deactivation, the
+		// observation fields (in this order), the storage, the text list and the alarm definition's type and instance,
+		// and the undefined position under the names its controller, view and actions give it.
+		POS_RISE = AlarmGroupDeactivation,
+		POWER = AlarmGroupDeactivation,
+		Input = AlarmGroupDeactivation,
+		FB_CONTROL_SINGLE_EXPRESSION = DigitalExpression,
+		FB_CONTROL_SINGLE_COMPLEMENTARYVALUE = DigitalExpressionToCompareWith,
+		FB_CONTROL_UPPER_EXPRESSION = UpperLimitExpression,
+		FB_CONTROL_UPPER_LIMIT = UpperLimitExpressionToCompareWith,
+		FB_CONTROL_UPPER_HYSTERESIS = UpperLimitHysteresis,
+		FB_CONTROL_LOWER_EXPRESSION = LowerLimitExpression,
+		FB_CONTROL_LOWER_LIMIT = LowerLimitExpressionToCompareWith,
+		FB_CONTROL_LOWER_HYSTERESIS = LowerLimitHysteresis,
+		FB_CONTROL_OUTOFAREA_EXPRESSION = OutOfAreaExpression,
+		FB_CONTROL_OUTOFAREA_LOWER_BOUND = OutOfAreaLowerBoundExpression,
+		FB_CONTROL_OUTOFAREA_UPPER_BOUND = OutOfAreaUpperBoundExpression,
+		FB_CONTROL_OUTOFAREA_HYSTERESIS = OutOfAreaHysteresis,
+		FB_CONTROL_FORBIDDENAREA_EXPRESSION = ForbiddenAreaExpression,
+		FB_CONTROL_FORBIDDENAREA_LOWER_BOUND = ForbiddenAreaLowerBoundExpression,
+		FB_CONTROL_FORBIDDENAREA_UPPER_BOUND = ForbiddenAreaUpperBoundExpression,
+		FB_CONTROL_FORBIDDENAREA_HYSTERESIS = ForbiddenAreaHysteresis,
+		FB_CONTROL_EXPRESSION = ChangeExpression,
+		FB_AS_MISSING_AS_AS_NAME = AlarmGroupAlarmStorage,
+		DataStorateLink = AlarmGroupAlarmStorage,
+		FB_WRITE_MISSING_TEXTLIST_TEXTLISTNAME = TextList,
+		AlarmGroup_TextList = TextList,
+		POS_ALARM_PRIORITY = TypeForAlarmDefinition,
+		FB_POWER_USERDEFBDTYPE = TypeForAlarmDefinition,
+		AlarmGroup_TypeForAlarmDefinition = TypeForAlarmDefinition,
+		AlarmGroup_InstanceForAlarmDefinition = InstanceForAlarmDefinition,
+		UNKNOWN = Undefined,
+		INAVLID = Undefined,
+		ALARMGROUP = Undefined,
+		AlarmGroup_Undefined = Undefined,
+		Default = Undefined,
+		// The observation type actions' names of other versions (aliases of the same fields).
+		ONTRUE_COMPARISON = DigitalComparison,
+		ONTRUE_EXPR2COMPARE = DigitalExpressionToCompareWith,
+		ONRISINGEDGE_COMPARISON = UpperLimitComparison,
+		ONRISINGEDGE_EXPR2COMPARE = UpperLimitExpressionToCompareWith,
+		ONRISINGEDGE_HYSTERESIS = UpperLimitHysteresis,
+		ONFALLINGEDGE_COMPARISON = LowerLimitComparison,
+		ONFALLINGEDGE_EXPR2COMPARE = LowerLimitExpressionToCompareWith,
+		ONFALLINGEDGE_HYSTERESIS = LowerLimitHysteresis,
+		ONAREALEAVE_COMPARISON2LOWERBOUND = OutOfAreaLowerBoundOperator,
+		ONAREALEAVE_LOWERBOUND = OutOfAreaLowerBoundExpression,
+		ONAREALEAVE_COMPARISON2UPPERBOUND = OutOfAreaUpperBoundOperator,
+		ONAREALEAVE_UPPERBOUND = OutOfAreaUpperBoundExpression,
+		ONAREALEAVE_HYSTERESIS = OutOfAreaHysteresis,
+		ONAREAENTER_COMPARISON2LOWERBOUND = ForbiddenAreaLowerBoundOperator,
+		ONAREAENTER_LOWERBOUND = ForbiddenAreaLowerBoundExpression,
+		ONAREAENTER_COMPARISON2UPPERBOUND = ForbiddenAreaUpperBoundOperator,
+		ONAREAENTER_UPPERBOUND = ForbiddenAreaUpperBoundExpression,
+		ONAREAENTER_HYSTERESIS = ForbiddenAreaHysteresis,
+		Alarm_ObservationTypeRisingEdge = UpperLimitExpression,
+		Alarm_ObservationTypeFallingEdge = LowerLimitExpression,
+		Alarm_ObservationTypeRange = OutOfAreaExpression,
+		Alarm_ObservationTypeDelta = ChangeExpression,
+		Alarm_ObservationTypeOline = Undefined,
+		Alarm_ObservationTypeNever = Undefined
 	}
 
 	/// <summary>
@@ -517,6 +586,12 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		/// <summary>
 		/// Special column of the alarm configuration editor in the alarm instance manager
 		/// </summary>
-		[Core.Components.ReleasedEnumMember()]	      AlarmsInstanceEditorRemoveInstance
+		[Core.Components.ReleasedEnumMember()]	      AlarmsInstanceEditorRemoveInstance,
+		// The alarm table's names of other versions (aliases).
+		EMB_ALARM_NAME = Alarms,
+		ALARM_ALARMS = Alarms,
+		AlarmID = Alarms,
+		TABLE = Alarms,
+		PrioName = Alarms
 	}
 }

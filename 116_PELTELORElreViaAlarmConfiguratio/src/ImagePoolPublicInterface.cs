@@ -608,6 +608,33 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         IChangeObservationType = Change,
         IAlarmAPIObservationType = AlarmAPI,
         INamedAlarmAPIObservationType = AlarmAPI,
+        // The alarm group editor's names of other versions: the kinds by their upper-case and observation names
+        // (aliases), and kinds this version does not have (an event alarm that does not latch, a combined and an
+        // other observation, a data point of a source).
+        DIGITAL = Digital,
+        UPPER_LIMIT = UpperLimit,
+        LOWER_LIMIT = LowerLimit,
+        OUT_OF_AREA = OutOfArea,
+        FORBIDDEN_AREA = ForbiddenArea,
+        CHANGE = Change,
+        EventObservation = Event,
+        EventNonLatching = 17,
+        Combi = 18,
+        Other = 19,
+        SourceDataPointObservation = 20,
+        // The observation type actions' names of two other versions: by the event that raises the alarm (aliases
+        // of the kinds that watch for it), and an observation that is online or never raises (kinds of their own).
+        OnTrue = Digital,
+        OnRisingEdge = UpperLimit,
+        OnFallingEdge = LowerLimit,
+        OnAreaEnter = ForbiddenArea,
+        OnAreaLeave = OutOfArea,
+        RisingEdge = UpperLimit,
+        FallingEdge = LowerLimit,
+        Range = OutOfArea,
+        Delta = Change,
+        Online = 21,
+        Never = 22,
     }
     #endregion
 

@@ -42,5 +42,11 @@ namespace PELTELOR.ElreVia.Utilities
         {
             return string.Join(".", _components);
         }
+
+        /// <summary>The components joined by the separator ("A.B" with ".").</summary>
+        public string ToString(string stSeparator)
+        {
+            return string.Join(stSeparator, _components);
+        }
     }
 }

@@ -53,7 +53,9 @@ namespace PELTELOR.ElreVia.Core
       // The names the online manager (481) reads.
       YES = Yes,
       // The name the security manager (644) reads.
-      NO = No
+      NO = No,
+      // The alarm editors' (018) name of the answer not given yet.
+      Ambiguous = Unknown
    }
 
    /// <summary>

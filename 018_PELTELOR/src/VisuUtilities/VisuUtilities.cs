@@ -5,6 +5,7 @@ using System;
 using PELTELOR.ElreVia.ImagePool;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.TaskConfig;
+using IImagePoolSearcher = PELTELOR.ElreVia.ImagePool.IImagePoolSearcher;
 
 namespace VisuUtilities
 {

@@ -35,6 +35,9 @@ namespace PELTELOR.ElreVia.TextList
 
 		[ReleasedEnumMember]
 		UnicodeTextFile = 4,
+
+		// The alarm group editor's (018) name of the plain text format.
+		Ascii = TXT,
 	}
 
 	#endregion

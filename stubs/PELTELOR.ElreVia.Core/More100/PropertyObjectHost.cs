@@ -544,7 +544,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       HIDE_REFERENCE_TO_USEDLIBS = 1L << 54, ignoreCompiledLibraryFlag = 1L << 55, ignoreCompiledLibraryPropertyFlag = 1L << 56,
       GUIHidingFlags_AllExceptTabsRef = All,
       // Read by the browser commands (434) (a bit of its own)
-      PARENT_COMMANDS = 1L << 60
+      PARENT_COMMANDS = 1L << 60,
+      // Read by the alarm editors (018): keywords and comment variables are not shown (a bit of its own)
+      ShowNoKeywordsOrCommentVariables = 1L << 61
    }
 
    public partial interface ILanguageModelManager22

@@ -697,7 +697,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       SFC_MultiTime = 7990, SFC_MultiTimeDT = 7991, SFC_MultiTimeTOD = 7992, Test = 7993, TestEqual = 7994, TestNot = 7995, TestNotEqual = 7996,
       TruncTest = 7997, TruncTestNot = 7998,
       // Read by the trend recording objects (657): the address and inequality operators, an array range, a property of a statement, the type of an operand.
-      AddrOf = ADR, NotEquals = Ne, Rang = 8200, StatementProp = 8201, Typeof = 8202
+      AddrOf = ADR, NotEquals = Ne, Rang = 8200, StatementProp = 8201, Typeof = 8202,
+      // Read by the alarm editors (018): the structure and user-defined data type kinds of a signature.
+      StructType = Struct, UserDefinedDataType = DUT
    }
 
    public partial interface IScanner

@@ -76,7 +76,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
         FullContent = Entire, ValueArea = Value, WithoutPadding = Content, None = 4166,
         // The safety editors' (639) names of other versions.
         Full = Entire, Background = Entire, Visible = Entire, ContentAndError = Content, LabelArea = Label, EditorBounds = Edit,
-        TextIconAndButton = Content
+        TextIconAndButton = Content,
+        // Named by the alarm editors (018): the whole cell, the place an edit control opens at.
+        TotalCell = Entire, InplaceEditAnchor = Edit, CellContent = Content
     }
 
     /// <summary>Tells which view node is dragged.</summary>

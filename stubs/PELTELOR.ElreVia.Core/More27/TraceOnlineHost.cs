@@ -167,7 +167,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       select_func = 7501,
       Extensible = 7502,
       // Read by the trend recording objects (657).
-      PRIVATE = Private, CONSTANT = Constant, ANY_INPUT = Input, ANY_OUTPUT = Output
+      PRIVATE = Private, CONSTANT = Constant, ANY_INPUT = Input, ANY_OUTPUT = Output,
+      // Read by the alarm editors (018): a latch variable (a value of its own) and a local internal variable.
+      LATCH = 9850, InternalLocal = VARFLAG_INTERNAL
    }
 
    public enum SignatureFlag : long

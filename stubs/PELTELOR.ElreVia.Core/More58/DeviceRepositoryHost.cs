@@ -179,7 +179,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
    }
 
    /// <summary>Renders a boolean cell as a check box.</summary>
-   public class CheckBoxTreeTableViewRenderer : ITreeTableViewRenderer
+   public partial class CheckBoxTreeTableViewRenderer : ITreeTableViewRenderer
    {
       public static readonly CheckBoxTreeTableViewRenderer CheckBox = new CheckBoxTreeTableViewRenderer();
 
@@ -231,7 +231,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
    {
       public static readonly MultiLineTextBoxTreeTableViewEditor TextBox = new MultiLineTextBoxTreeTableViewEditor();
 
-      public Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
+      public virtual Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
       {
          TextBox textBox = new TextBox();
          textBox.Multiline = true;
@@ -239,7 +239,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
          return textBox;
       }
 
-      public object AcceptEdit(TreeTableViewNode node, Control control) { return control.Text; }
+      public virtual object AcceptEdit(TreeTableViewNode node, Control control) { return control.Text; }
 
       public bool OneClickEdit(TreeTableViewNode node, int nColumnIndex) { return false; }
    }

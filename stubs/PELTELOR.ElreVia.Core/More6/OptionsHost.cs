@@ -29,6 +29,8 @@ namespace PELTELOR.ElreVia.Core.Options
       Extensions,
       All,
       AskAlways,
+      // The current user's options, as the alarm editors (018) name them.
+      CURRENT_USER = HKCU,
       // The per-user options of a project, which the GVL object (413) keeps.
       ProjectUserSpecific,
       // The user options that the NWL object (595) keeps.

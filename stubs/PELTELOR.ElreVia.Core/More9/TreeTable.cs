@@ -148,7 +148,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
             internal string Name;
             internal HorizontalAlignment Alignment;
             internal ITreeTableViewRenderer Renderer;
-            internal ITreeTableViewEditor Editor;
+            public ITreeTableViewEditor Editor;
             internal bool Editable;
         }
 

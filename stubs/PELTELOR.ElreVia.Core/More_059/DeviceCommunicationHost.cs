@@ -613,21 +613,18 @@ namespace PELTELOR.ElreVia.Controls.Collections
 namespace PELTELOR.ElreVia.Controls.Controls
 {
    /// <summary>Edits a cell by choosing one of the icon combo box entries.</summary>
-   public class IconComboBoxTreeTableViewEditor : ITreeTableViewEditor
+   public partial class IconComboBoxTreeTableViewEditor : ITreeTableViewEditor
    {
-      private readonly IconComboBoxItem[] _items;
+      private IconComboBoxItem[] _items;
 
       public IconComboBoxTreeTableViewEditor(IEnumerable<IconComboBoxItem> items)
       {
          _items = System.Linq.Enumerable.ToArray(items ?? throw new ArgumentNullException(nameof(items)));
       }
 
-      public Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
+      public virtual Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
       {
-         ComboBox comboBox = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
-         comboBox.Items.AddRange(_items);
-         comboBox.SelectedIndex = GetIndexToSelect(node.CellValues[nColumnIndex]);
-         return comboBox;
+         return BeginEdit(node.CellValues[nColumnIndex], System.Drawing.Rectangle.Empty, System.Drawing.SystemColors.Window, System.Drawing.SystemColors.WindowText, null, nColumnIndex, cImmediate, ref bEditComplete);
       }
 
       /// <summary>The index of the entry the cell value selects; -1 for none.</summary>

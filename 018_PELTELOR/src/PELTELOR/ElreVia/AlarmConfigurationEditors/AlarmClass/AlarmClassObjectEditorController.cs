@@ -1249,7 +1249,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass
                     // The caret is compared with the lengths found around " := " to decide whether
                     // it is on the right or left side. If neither test matches, the cell itself is
                     // selected.
-                    if (Common.Utils.FindOperator(stNotifiable, out iActiveLvalueLength, out iActiveRvalueLength, " := "))
+                    if (AlarmConfigurationEditors.Common.Utils.FindOperator(stNotifiable, out iActiveLvalueLength, out iActiveRvalueLength, " := "))
                     {
                         if(iActiveRvalueLength <= iCaretPosition)
                         {

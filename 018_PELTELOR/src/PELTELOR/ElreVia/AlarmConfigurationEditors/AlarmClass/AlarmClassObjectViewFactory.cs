@@ -43,7 +43,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass
 
         public System.Drawing.Icon SmallIcon
         {
-            get { return Common.Utils.GetIcon("AlarmClassSmall"); }
+            get { return AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmClassSmall"); }
         }
     }
 }

@@ -42,7 +42,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass
 
         public System.Drawing.Icon SmallIcon
         {
-            get { return Common.Utils.GetIcon("AlarmClassTemplateSmall"); }
+            get { return AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmClassTemplateSmall"); }
         }
     }
 }

@@ -261,7 +261,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass.DetailViews
         #endregion
 
         #region Private Methods
-        internal void InitializeIntellisense(int iProjectHandle, System.Guid applObjectGuid, InputAssistant.IInputAssistantCategory[] inputAssistantCategories, InputAssistant.IInputAssistantCategory[] intellisenseCategories, Common.IAlarmObjectEditorModelListener alarmObjectEditorModelListener)
+        internal void InitializeIntellisense(int iProjectHandle, System.Guid applObjectGuid, PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory[] inputAssistantCategories, PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory[] intellisenseCategories, Common.IAlarmObjectEditorModelListener alarmObjectEditorModelListener)
         {
             _fbInstanceControl.InitializeIntellisense(iProjectHandle, applObjectGuid, inputAssistantCategories, intellisenseCategories, alarmObjectEditorModelListener);
             // The text-changed handler is attached here and not in InitializeComponent, so changes
@@ -680,7 +680,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass.DetailViews
         #endregion
 
         #region Private Methods
-        internal void InitializeIntellisense(int iProjectHandle, System.Guid applObjectGuid, InputAssistant.IInputAssistantCategory[] inputAssistantCategoriesLValue, InputAssistant.IInputAssistantCategory[] inputAssistantCategoriesRValue, InputAssistant.IInputAssistantCategory[] intellisenseCategories, Common.IAlarmObjectEditorModelListener alarmObjectEditorModelListener)
+        internal void InitializeIntellisense(int iProjectHandle, System.Guid applObjectGuid, PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory[] inputAssistantCategoriesLValue, PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory[] inputAssistantCategoriesRValue, PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory[] intellisenseCategories, Common.IAlarmObjectEditorModelListener alarmObjectEditorModelListener)
         {
             // Both editors share the project, application and intellisense categories. Only the
             // input-assistant categories differ between the left and right sides.

@@ -12,8 +12,10 @@ using PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Textlist;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.Common;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.IECTextEditor;
 using PELTELOR.ElreVia.ImagePool;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
@@ -517,7 +519,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 				&& APEnvironment.ObjectMgr.ExistsObject(_nProjectHandle, _objectGuid))
 			{
 				IAlarmGroupTemplateCollector alarmClassTemplateCollector = APEnvironment.AlarmGroupTemplateCollector;
-				Guid guidApplication = Utils.GetApplicationGuid(_nProjectHandle, _objectGuid);
+				Guid guidApplication = AlarmConfigurationEditors.Common.Utils.GetApplicationGuid(_nProjectHandle, _objectGuid);
 				foreach(IMetaObjectStub meta in alarmClassTemplateCollector.GetAllAlarmClassObject(_nProjectHandle, guidApplication))
 				{
 					IMetaObject metaToRead = APEnvironment.ObjectMgr.GetObjectToRead(meta.ProjectHandle, meta.ObjectGuid);
@@ -1305,7 +1307,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 			// Fix 0056731 ( Alarm configuration editor can not connect to the target when the alarm config. is located within a Pool library )
 			if (AlarmGroupObjectToRead is IAlarmGroupTemplateObject)
 			{
-				Guid applicationGuid = Utils.GetApplicationGuid(this.ProjectHandle, AlarmGroupObjectToRead.MetaObject.ObjectGuid);
+				Guid applicationGuid = AlarmConfigurationEditors.Common.Utils.GetApplicationGuid(this.ProjectHandle, AlarmGroupObjectToRead.MetaObject.ObjectGuid);
 				if (! applicationGuid.Equals(Guid.Empty))
 				{
 					return _objectGuid;
@@ -1316,7 +1318,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 			}
 
 			//fix: ONLY use ApplicationGuid (because \Pool Editing is broken (bug 0032161)
-			return Utils.GetApplicationGuid(_nProjectHandle, _metaObject.ObjectGuid);
+			return AlarmConfigurationEditors.Common.Utils.GetApplicationGuid(_nProjectHandle, _metaObject.ObjectGuid);
 		}
 
 		#endregion
@@ -1330,7 +1332,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 			//2) handle template definitions
 			if (null != alarms && 0<alarms.Length)
 			{
-				IAlarmColumnLookup2 lookup = Utils.GetAlarmColumnLookup(alarms[0]);
+				IAlarmColumnLookup2 lookup = AlarmConfigurationEditors.Common.Utils.GetAlarmColumnLookup(alarms[0]);
 				_iCountLatchVariables = lookup.CountLatchVariables;
 				_iCountMessageIDs = lookup.CountMessageColumns;
 			}
@@ -1651,7 +1653,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 		private IUndoableAction CreateUndoableActionAlarmTableColumn(AlarmTreeTableNode node, int iCol, object value)
 		{
 			IUndoableAction action = null;
-			IAlarmColumnLookup2 lookup = Utils.GetAlarmColumnLookup(node.Alarm);
+			IAlarmColumnLookup2 lookup = AlarmConfigurationEditors.Common.Utils.GetAlarmColumnLookup(node.Alarm);
 
 			int iAlarmDelayTimeIndex = lookup.GetColumnIndex(AlarmProperty.AlarmDelayTime);
 			int iConfirmationDelayTimeIndex = lookup.GetColumnIndex(AlarmProperty.ConfirmationDelayTime);
@@ -1858,7 +1860,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 			if(null != nodes && nodes.Length > 0)
 			{
 				IAlarm alarm = nodes[0].Alarm;
-				AlarmProperty property = Utils.GetAlarmColumnLookup(alarm).GetProperty(iColumn);
+				AlarmProperty property = AlarmConfigurationEditors.Common.Utils.GetAlarmColumnLookup(alarm).GetProperty(iColumn);
 				// A negative caret position means no caret inside the observation cell. That case
 				// falls through to plain cell selection, like any other column.
 				if(AlarmProperty.Observation == property && 0 <= iCaretPosition)
@@ -1904,7 +1906,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 						// field. The caret at or before the end of the first value selects the
 						// expression. A caret inside the operator itself matches neither test and
 						// sets no focus.
-						if (Utils.FindOperator(stDetails, out iValue1StartIndex, out iValue2StartIndex, " = ", " <> "))
+						if (AlarmConfigurationEditors.Common.Utils.FindOperator(stDetails, out iValue1StartIndex, out iValue2StartIndex, " = ", " <> "))
 						{
 							if (iValue2StartIndex <= iCaretPosition)
 							{
@@ -1922,7 +1924,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 					{
 						int iValue1StartIndex = 0;
 						int iValue2StartIndex = 0;
-						if (Utils.FindOperator(stDetails, out iValue1StartIndex, out iValue2StartIndex, " > ", " >= "))
+						if (AlarmConfigurationEditors.Common.Utils.FindOperator(stDetails, out iValue1StartIndex, out iValue2StartIndex, " > ", " >= "))
 						{
 							if (iValue2StartIndex <= iCaretPosition)
 							{
@@ -1940,7 +1942,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 					{
 						int iValue1StartIndex = 0;
 						int iValue2StartIndex = 0;
-						if (Utils.FindOperator(stDetails, out iValue1StartIndex, out iValue2StartIndex, " < ", " <= "))
+						if (AlarmConfigurationEditors.Common.Utils.FindOperator(stDetails, out iValue1StartIndex, out iValue2StartIndex, " < ", " <= "))
 						{
 							if (iValue2StartIndex <= iCaretPosition)
 							{
@@ -1961,7 +1963,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 						// Area observations are shown as "lower < expression AND expression <
 						// upper". The string is split at " AND ", and each half is searched for
 						// its own comparison operator.
-						if (Utils.FindOperator(stDetails, out iAndStartIndex, out iAndEndIndex, " AND "))
+						if (AlarmConfigurationEditors.Common.Utils.FindOperator(stDetails, out iAndStartIndex, out iAndEndIndex, " AND "))
 						{
 							string stLeftSubString = stDetails.Substring(0, iAndStartIndex);
 							string stRightSubString = stDetails.Substring(iAndEndIndex);
@@ -1969,8 +1971,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 							int iLeftLowerEndIndex = 0;
 							int iRightUpperStartIndex = 0;
 							int iRightUpperEndIndex = 0;
-							if (Utils.FindOperator(stLeftSubString, out iLeftLowerStartIndex, out iLeftLowerEndIndex, "<", "<=") &&
-								Utils.FindOperator(stRightSubString, out iRightUpperStartIndex, out iRightUpperEndIndex, "<", "<="))
+							if (AlarmConfigurationEditors.Common.Utils.FindOperator(stLeftSubString, out iLeftLowerStartIndex, out iLeftLowerEndIndex, "<", "<=") &&
+								AlarmConfigurationEditors.Common.Utils.FindOperator(stRightSubString, out iRightUpperStartIndex, out iRightUpperEndIndex, "<", "<="))
 							{
 								// The right-half operator positions are relative to the substring
 								// after " AND ". Adding iAndEndIndex makes them comparable with

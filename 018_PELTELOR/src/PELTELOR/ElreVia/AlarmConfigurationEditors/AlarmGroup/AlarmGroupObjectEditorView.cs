@@ -253,7 +253,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
         {
             get
             {
-                return Utils.GetIcon("AlarmGroupSmall"); 
+                return AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmGroupSmall"); 
             }
         }
 
@@ -1099,7 +1099,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
                 _cmbTextlist.Items.Clear();
                 if (textListAdapter != null)
                 {
-                    Icon icon = Utils.GetIcon("TextListSmall");
+                    Icon icon = AlarmConfigurationEditors.Common.Utils.GetIcon("TextListSmall");
                     for (int i = 0; i < textListAdapter.Length; i++)
                     {
                         // The adapter is stored as the item's Tag. Both

@@ -1,6 +1,5 @@
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmGroupObjectData;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Textlist;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels;
 

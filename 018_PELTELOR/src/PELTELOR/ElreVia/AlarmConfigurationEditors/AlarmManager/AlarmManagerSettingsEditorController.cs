@@ -38,7 +38,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager
 
         internal ITargetSettings TargetSettings
         {
-            get { return Common.Utils.GetTargetSettings(AlarmConfigurationObjectToRead); }
+            get { return AlarmConfigurationEditors.Common.Utils.GetTargetSettings(AlarmConfigurationObjectToRead); }
         }
 
         public IAlarmConfigurationObject5 AlarmConfigurationObjectToRead

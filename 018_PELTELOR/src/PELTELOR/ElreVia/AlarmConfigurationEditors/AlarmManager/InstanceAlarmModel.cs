@@ -170,19 +170,19 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager
 
         internal static Icon DetermineIcon()
         {
-            return Common.Utils.GetIcon("AlarmGroupSmall");
+            return AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmGroupSmall");
         }
 
         internal static Icon DetermineAGTIcon()
         {
-            return Common.Utils.GetIcon("AlarmGroupTemplateSmall");
+            return AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmGroupTemplateSmall");
         }
 
         internal static Bitmap DetermineComboboxBitmap()
         {
             // Returns null when the icon cannot be found, and the renderer then gets no combobox
             // bitmap.
-            return Common.Utils.GetIcon("DownSmall")?.ToBitmap();
+            return AlarmConfigurationEditors.Common.Utils.GetIcon("DownSmall")?.ToBitmap();
         }
 
         /// <summary>

@@ -481,7 +481,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Common
         protected void AddErrorMessage(String stErrMsg, EditorPosition position)
         {
             
-            Utils.AddMessage(stErrMsg, _nProjectHandle, _objectGuid, position, Severity.Error);
+            AlarmConfigurationEditors.Common.Utils.AddMessage(stErrMsg, _nProjectHandle, _objectGuid, position, Severity.Error);
         }
 
         /// <summary>
@@ -640,16 +640,16 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Common
             if (pr == PromptResult.Yes)
             {
                 // Nothing happens if the alarm configuration cannot be read.
-                IAlarmConfigurationObject alarmObject = Utils.GetAlarmConfigurationToRead(ProjectHandle, ObjectGuid);
+                IAlarmConfigurationObject alarmObject = AlarmConfigurationEditors.Common.Utils.GetAlarmConfigurationToRead(ProjectHandle, ObjectGuid);
                 if (alarmObject != null)
                 {
                     // Each returned name gets one information message at position 0. An empty list
                     // adds no messages.
-                    List<String> updatedAlarms = idGenerator.FindAndUpdateAllDuplicateInternalIDs(alarmObject);
+                    List<String> updatedAlarms = new List<String>(idGenerator.FindAndUpdateAllDuplicateInternalIDs(alarmObject));
 
                     foreach (String alarm in updatedAlarms)
                     {
-                        Utils.AddMessage(
+                        AlarmConfigurationEditors.Common.Utils.AddMessage(
                             String.Format(Strings.AlarmUpdateInternalID_Information, alarm),
                             ProjectHandle, ObjectGuid,
                             0,

@@ -4,6 +4,7 @@ using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.WorkspaceObject;
 using PELTELOR.ElreVia.Core;
+using ELREVIA.AuthZipArchive;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Common
 {

@@ -99,7 +99,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Common
                 }
                 else
                 {
-                    preferredBounds = outer._iecTextEditor.Bounds;
+                    preferredBounds = outer._iecTextEditor.Control.Bounds;
                 }
 
                 preferredBounds.X = 2;

@@ -489,7 +489,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Common
             ISignature signatureToUse = signature;
             // The variable is matched by precompile id and also by OrgName, because the same id
             // may map to a different variable in a derived signature.
-            IVariable4 variableOfBaseSignatureTmp = ((ISignature6)signature).GetVariableForPrecompileId(((IVariable4)variable).PrecompileId);            
+            IVariable4 variableOfBaseSignatureTmp = (IVariable4)((ISignature6)signature).GetVariableForPrecompileId(((IVariable4)variable).PrecompileId);            
           
             // The loop climbs base signatures until one holds the variable under its own name; if
             // the chain runs out, the original signature is returned.
@@ -498,7 +498,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Common
                 signatureToUse = APEnvironment.LanguageModelMgr.GetBaseSignature((ISignature2)signatureToUse);
                 if (signatureToUse != null)
                 {
-                    variableOfBaseSignatureTmp = ((ISignature6)signatureToUse).GetVariableForPrecompileId(((IVariable4)variable).PrecompileId);
+                    variableOfBaseSignatureTmp = (IVariable4)((ISignature6)signatureToUse).GetVariableForPrecompileId(((IVariable4)variable).PrecompileId);
                 }
                 else
                 {
@@ -532,7 +532,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Common
         /// <returns></returns>
         internal static ITargetSettings GetTargetSettings(IObject obj)
         {
-            IDeviceIdentification deviceId = Utils.GetDeviceId(obj);
+            IDeviceIdentification deviceId = AlarmConfigurationEditors.Common.Utils.GetDeviceId(obj);
 
             // deviceId may be null here when no owning device is found.
             return APEnvironment.TargetSettingsMgr.Settings.GetTargetSettingsById(deviceId);

@@ -412,8 +412,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.DBFileAlarmStorage
 			{
 				// The combo holds StorageSizeUnit values added by SetStorageSizeUnits, so the
 				// selected item unboxes directly to that enum.
-				RuntimeStorage.StorageSizeUnit unit
-					= (RuntimeStorage.StorageSizeUnit)_cmbUnit.SelectedItem;
+				StorageSizeUnit unit
+					= (StorageSizeUnit)_cmbUnit.SelectedItem;
 				_databaseFileAlarmStorageObjectEditorViewListener.StorageSizeUnitChanged(unit);
 			}
 			CheckStorageSizeOverflow();
@@ -570,7 +570,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.DBFileAlarmStorage
 			}
 		}
 
-		public void SetStorageSizeUnits(RuntimeStorage.StorageSizeUnit[] units)
+		public void SetStorageSizeUnits(StorageSizeUnit[] units)
 		{
 			_bFromController = true;
 			try
@@ -593,7 +593,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.DBFileAlarmStorage
 			}
 		}
 
-		public void StorageSizeUnitChanged(RuntimeStorage.StorageSizeUnit unit)
+		public void StorageSizeUnitChanged(StorageSizeUnit unit)
 		{
 			_bFromController = true;
 			try
@@ -625,7 +625,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.DBFileAlarmStorage
 			IDatabaseFileAlarmStorageObject obDatabaseFile = (IDatabaseFileAlarmStorageObject)CurrentMetaObject.Object;
 
 			// Get the device
-			IDeviceIdentification deviceId = Common.Utils.GetDeviceId(CurrentMetaObject.Object);
+			IDeviceIdentification deviceId = AlarmConfigurationEditors.Common.Utils.GetDeviceId(CurrentMetaObject.Object);
 
 			ITargetSettings2 targetSettings = APEnvironment.TargetSettingsMgr.Settings.GetTargetSettingsById(deviceId) as ITargetSettings2;
 			if (targetSettings != null)
@@ -672,7 +672,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.DBFileAlarmStorage
 				// Size in bytes is the entered value times the numeric value of the selected unit.
 				// For example, 10 in a unit whose value is 1024 gives 10240, which is flagged when
 				// the maximum is 8192.
-				string err = (_nudStorageSize.Value * (ulong)(RuntimeStorage.StorageSizeUnit)_cmbUnit.SelectedItem > (ulong)this._maxStorageSize) ? string.Format(Strings.MaxStorageSizeExceeded_Error, _maxStorageSize) : null;
+				string err = (_nudStorageSize.Value * (ulong)(StorageSizeUnit)_cmbUnit.SelectedItem > (ulong)this._maxStorageSize) ? string.Format(Strings.MaxStorageSizeExceeded_Error, _maxStorageSize) : null;
 				_errorProvider.SetError(_nudStorageSize, err);
 			}
 		}

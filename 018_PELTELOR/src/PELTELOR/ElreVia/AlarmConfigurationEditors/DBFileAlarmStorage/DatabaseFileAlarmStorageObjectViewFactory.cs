@@ -92,7 +92,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.DBFileAlarmStorage	//Note: 
 		public Icon SmallIcon
 		{				
 			// The large icon returns this same icon, so both sizes share one resource.
-			get { return Utils.GetIcon("AlarmStorageFilesystemSmall"); }
+			get { return AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmStorageFilesystemSmall"); }
 		}
 	}
 }

@@ -60,7 +60,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.DBFileAlarmStorage
 		{
 			get
 			{
-				return Utils.GetIcon("AlarmStorageTemplateSmall");
+				return AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmStorageTemplateSmall");
 			}
 		}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Utilities;
 using System.ComponentModel;
 using System.Drawing;
 

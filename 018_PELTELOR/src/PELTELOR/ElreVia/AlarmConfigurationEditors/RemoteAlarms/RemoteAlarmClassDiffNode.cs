@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
 
 		internal RemoteAlarmClassDiffNode(IDiffGenericContentProviderBase provider, IDiffGenericModificationsTable modificationsTable,
 			IRemoteAlarmClass remoteAlarmClass)
-			: base(provider, Utils.GetIcon("AlarmClassSmall"))
+			: base(provider, AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmClassSmall"))
 		{
 			_remoteAlarmClass = remoteAlarmClass;
 		}

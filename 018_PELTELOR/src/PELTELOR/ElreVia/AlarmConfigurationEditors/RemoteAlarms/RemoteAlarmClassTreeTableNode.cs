@@ -59,7 +59,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
             {
                 case RemoteAlarmsModel.COLUMN_IDX_NAME:
                 {
-                    Icon icon = Utils.GetIcon("AlarmClassSmall");
+                    Icon icon = AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmClassSmall");
                     return new IconLabelTreeTableViewCellData(icon == null ? null : Bitmap.FromHicon(icon.Handle), _alarmClass.Name);
                 }
                 case RemoteAlarmsModel.COLUMN_IDX_MAPTOLOCAL:

@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
 
 		internal RemoteAlarmGroupDiffNode(IDiffGenericContentProviderBase provider, IDiffGenericModificationsTable modificationsTable,
 			IRemoteAlarmGroup remoteAlarmGroup)
-			: base(provider, Utils.GetIcon("AlarmGroupSmall"))
+			: base(provider, AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmGroupSmall"))
 		{
 			_remoteAlarmGroup = remoteAlarmGroup;
 		}

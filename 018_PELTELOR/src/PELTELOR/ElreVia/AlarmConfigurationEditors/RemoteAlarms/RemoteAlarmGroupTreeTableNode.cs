@@ -68,7 +68,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
                 case RemoteAlarmsModel.COLUMN_IDX_NAME:
                 {
                     // The icon may be missing; the cell then shows the label without an image.
-                    Icon icon = Utils.GetIcon("AlarmGroupSmall");
+                    Icon icon = AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmGroupSmall");
                     return new IconLabelTreeTableViewCellData(icon == null ? null : Bitmap.FromHicon(icon.Handle), _alarmGroup.Name);
                 }
                 case RemoteAlarmsModel.COLUMN_IDX_MAPTOLOCAL:

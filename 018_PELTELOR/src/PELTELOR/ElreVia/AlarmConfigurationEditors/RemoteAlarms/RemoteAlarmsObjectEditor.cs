@@ -12,7 +12,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
-using PELTELOR.ElreVia.AlarmConfigurationObjects.Resource;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.RemoteAlarms;
 using PELTELOR.ElreVia.DataSourcesObject;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;
@@ -342,7 +341,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
     }
     public Icon LargeIcon
     {
-      get { return Utils.GetIcon("DistributedAlarmsLarge"); }
+      get { return AlarmConfigurationEditors.Common.Utils.GetIcon("DistributedAlarmsLarge"); }
     }
 
     public Guid ObjectGuid
@@ -367,7 +366,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
 
     public Icon SmallIcon
     {
-      get { return Utils.GetIcon("DistributedAlarmsSmall"); }
+      get { return AlarmConfigurationEditors.Common.Utils.GetIcon("DistributedAlarmsSmall"); }
     }
     #endregion
 

@@ -24,7 +24,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
     
     public Icon LargeIcon
     {
-      get { return Utils.GetIcon("DistributedAlarmsLarge"); }
+      get { return AlarmConfigurationEditors.Common.Utils.GetIcon("DistributedAlarmsLarge"); }
     }
     
     public string Name
@@ -34,7 +34,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
     
     public Icon SmallIcon
     {
-      get { return Utils.GetIcon("DistributedAlarmsSmall"); }
+      get { return AlarmConfigurationEditors.Common.Utils.GetIcon("DistributedAlarmsSmall"); }
     }
     
     public bool AcceptsObjectType(Type objectType, Type[] embeddedObjectTypes)

@@ -67,7 +67,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
             {
                 case RemoteAlarmsModel.COLUMN_IDX_NAME:
                 {
-                    Icon icon = Utils.GetIcon("ApplicationSmall");
+                    Icon icon = AlarmConfigurationEditors.Common.Utils.GetIcon("ApplicationSmall");
                     // The label is the configured application name, not the live one, so it can
                     // differ from what the data source reports.
                     return new IconLabelTreeTableViewCellData(icon == null ? null : Bitmap.FromHicon(icon.Handle), _alarmConfiguration.Application);

@@ -67,7 +67,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
             {
                 case RemoteAlarmsModel.COLUMN_IDX_NAME:
                 {
-                    Icon icon = Utils.GetIcon("DeviceSmall");
+                    Icon icon = AlarmConfigurationEditors.Common.Utils.GetIcon("DeviceSmall");
                     // The icon may be missing; the cell then shows the label without an image.
                     return new IconLabelTreeTableViewCellData(icon == null ? null : Bitmap.FromHicon(icon.Handle), _remoteDevice.Name);
                 }

@@ -278,7 +278,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
 
         internal LList<AlarmConfigInfoTreeTableNode> Children => _children;
 
-        internal override Icon Icon => Utils.GetIcon("DeviceSmall");
+        internal override Icon Icon => AlarmConfigurationEditors.Common.Utils.GetIcon("DeviceSmall");
 
         public override ITreeTableNode Parent => null;
 
@@ -400,7 +400,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
 
         internal LList<AbstractAlarmConfigInfoTreeTableNode> Children { get; }
 
-        internal override Icon Icon => Utils.GetIcon("ApplicationSmall");
+        internal override Icon Icon => AlarmConfigurationEditors.Common.Utils.GetIcon("ApplicationSmall");
 
         public override ITreeTableNode Parent => InternalParent;
 
@@ -577,7 +577,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
 
         internal string MappedLocalAlarmClass => _stMappedLocalAlarmClass;
 
-        internal override Icon Icon => Utils.GetIcon("AlarmClassSmall");
+        internal override Icon Icon => AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmClassSmall");
 
         public override object GetValue(int nColumnIndex)
         {
@@ -606,7 +606,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
 
         internal int CountAlarms => _nCountAlarms;
 
-        internal override Icon Icon => Utils.GetIcon("AlarmGroupSmall");
+        internal override Icon Icon => AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmGroupSmall");
 
         public override object GetValue(int nColumnIndex)
         {

@@ -3,6 +3,7 @@ using System;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
+using ELREVIA.Objects.Attributes;
 
 using PELTELOR.ElreVia.AlarmConfigurationEditors.Common;
 

@@ -57,7 +57,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 		/// <summary>
 		/// <see cref="PELTELOR.ElreVia.Core.Views.IEditorViewFactory.SmallIcon">IEditorViewFactory.SmallIcon</see>
 		/// </summary>
-		public Icon SmallIcon { get { return Utils.GetIcon("AlarmGroupSmall"); } }
+		public Icon SmallIcon { get { return AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmGroupSmall"); } }
 		#endregion
 	}
 	#endregion

@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 	{
 		public override Icon SmallIcon
 		{
-			get { return Utils.GetIcon("AlarmGroupTemplateSmall"); }
+			get { return AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmGroupTemplateSmall"); }
 		}
 	}
 	#endregion
@@ -70,7 +70,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 		/// <summary>
 		/// <see cref="PELTELOR.ElreVia.Core.Views.IEditorViewFactory.SmallIcon">IEditorViewFactory.SmallIcon</see>
 		/// </summary>
-		public Icon SmallIcon { get { return Utils.GetIcon("AlarmGroupTemplateSmall"); } }
+		public Icon SmallIcon { get { return AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmGroupTemplateSmall"); } }
 		#endregion
 	}
 	#endregion

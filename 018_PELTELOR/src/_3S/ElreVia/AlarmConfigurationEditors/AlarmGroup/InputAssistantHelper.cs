@@ -193,7 +193,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 		/// </summary>
 		private static bool OnDeactivationVariableInputAssistantCallback(IPreCompileContext pcc, ISignature signature, IVariable variable, ISignature signTopLevel, ISignature signCurrent)
 		{
-			if (!Utils.InputAssistantCallbackCheckShowVariable(signature, variable))
+			if (!AlarmConfigurationEditors.Common.Utils.InputAssistantCallbackCheckShowVariable(signature, variable))
 				return false;
 
 			// Type is read without a null check; the shared check before it is relied on to pass
@@ -207,7 +207,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 
 		private static bool OnDigitalVariableInputAssistantCallback(IPreCompileContext pcc, ISignature signature, IVariable variable, ISignature signTopLevel, ISignature signCurrent)
 		{
-			if (!Utils.InputAssistantCallbackCheckShowVariable(signature, variable))
+			if (!AlarmConfigurationEditors.Common.Utils.InputAssistantCallbackCheckShowVariable(signature, variable))
 				return false;
 
 			// Enums are allowed too, since a digital observation may compare an enum value.
@@ -222,7 +222,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 		/// </summary>
 		private static bool OnLatchVariableInputAssistantCallback(IPreCompileContext pcc, ISignature signature, IVariable variable, ISignature signTopLevel, ISignature signCurrent)
 		{
-			if (!Utils.InputAssistantCallbackCheckShowVariable(signature, variable))
+			if (!AlarmConfigurationEditors.Common.Utils.InputAssistantCallbackCheckShowVariable(signature, variable))
 				return false;
 
 			// wenn latch, dann wird anstelle des latch-parameters "..." geschrieben
@@ -238,7 +238,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 		/// </summary>
 		private static bool OnDeactivationVariableInputAssistantIntellisenseCallback(IPreCompileContext pcc, ISignature signature, IVariable variable, ISignature signTopLevel, ISignature signCurrent)
 		{
-			if (!Utils.InputAssistantCallbackCheckShowVariable(signature, variable))
+			if (!AlarmConfigurationEditors.Common.Utils.InputAssistantCallbackCheckShowVariable(signature, variable))
 				return false;
 
 			// wenn latch, dann wird anstelle des latch-parameters "..." geschrieben

@@ -66,7 +66,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager
 
         public string Description => APEnvironment.ObjectMgr.GetFullName(_nProjectHandle, _objectGuid);
 
-        public System.Drawing.Icon SmallIcon => Utils.GetIcon("AlarmConfigurationSmall");
+        public System.Drawing.Icon SmallIcon => AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmConfigurationSmall");
 
 
         public System.Drawing.Icon LargeIcon => SmallIcon;

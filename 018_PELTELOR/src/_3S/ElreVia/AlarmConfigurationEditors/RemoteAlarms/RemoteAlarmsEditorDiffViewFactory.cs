@@ -629,7 +629,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
 
         internal RemoteDeviceDiffNode(IDiffGenericContentProviderBase provider, IDiffGenericModificationsTable modificationsTable,
             IRemoteDevice remoteDevice)
-            : base(provider, Utils.GetIcon("DeviceSmall"))
+            : base(provider, AlarmConfigurationEditors.Common.Utils.GetIcon("DeviceSmall"))
         {
             _remoteDevice = remoteDevice;
         }
@@ -705,7 +705,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
 
         internal RemoteApplicationDiffNode(IDiffGenericContentProviderBase provider, IDiffGenericModificationsTable modificationsTable,
             IRemoteAlarmConfiguration remoteAlarmConfig)
-            : base(provider, Utils.GetIcon("ApplicationSmall"))
+            : base(provider, AlarmConfigurationEditors.Common.Utils.GetIcon("ApplicationSmall"))
         {
             _remoteAlarmConfig = remoteAlarmConfig;
         }

@@ -649,20 +649,3 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.Notification
         }
     }
 }
-
-namespace PELTELOR.ElreVia.AlarmConfigurationObjects
-{
-    internal static class AlarmCodeGenerationExtensions
-    {
-        /// <summary>The path's components joined by the separator ("A.B").</summary>
-        internal static string ToString(this PELTELOR.ElreVia.Utilities.DPath path, string stSeparator)
-        {
-            var components = new string[path.NumComponents];
-            for (int i = 0; i < components.Length; i++)
-            {
-                components[i] = path[i];
-            }
-            return string.Join(stSeparator, components);
-        }
-    }
-}

@@ -131,7 +131,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass.TableModels {
 		/// <summary>
 		/// Makes the l-value column at least a given width unless a stored width exists for it.
 		/// </summary>
-		private sealed class MinimumWidthLabelTreeTableViewRenderer : Common.Renderer.ColumnWidthPreservingTreeTableRenderer {
+		private sealed class MinimumWidthLabelTreeTableViewRenderer : AlarmConfigurationEditors.Common.Renderer.ColumnWidthPreservingTreeTableRenderer {
 			private int _iMinWidth;
 
 			internal MinimumWidthLabelTreeTableViewRenderer(int iMinWidth) 

@@ -112,7 +112,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass.TableModels {
 			// right after the action column.
 			_transitions = alarmStateGraph.Transitions;
 			for ( int i = 0; i < _transitions.Length; ++i ) {
-				string stName = Utils.GetAlarmStateTransitionName(_transitions[i], bAckInsteadOfConfirm);
+				string stName = AlarmConfigurationEditors.Common.Utils.GetAlarmStateTransitionName(_transitions[i], bAckInsteadOfConfirm);
 
 				// Note: ack and confirm may share same name!
 				if (!notificationTransitions.ContainsKey(stName)) {
@@ -354,7 +354,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass.TableModels {
 
 			// For example a row whose first cell is the empty string returned for an empty node
 			// counts as empty.
-			if ( 0 < node.CellValues.Count ) {
+			if ( 0 < node.CellValues.Length ) {
 				bNotEmpty = node.CellValues[0] is IAlarmNotifiable;
 			}
 			return bNotEmpty;

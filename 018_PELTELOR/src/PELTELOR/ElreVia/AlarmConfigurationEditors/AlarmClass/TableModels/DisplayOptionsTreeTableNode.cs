@@ -96,7 +96,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass.TableModels
             switch (nColumnIndex)
             {
                 case DisplayOptionsTableColumns.COLIDX_STATE:
-                    retVal = Utils.GetAlarmStateName(_state, _bAckInsteadOfConfirm);
+                    retVal = AlarmConfigurationEditors.Common.Utils.GetAlarmStateName(_state, _bAckInsteadOfConfirm);
                     break;
                 case DisplayOptionsTableColumns.COLIDX_FONT:
                     // With no font name the font stays null and the colour stays black unless
@@ -109,7 +109,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass.TableModels
                         {
                             // Stored sizes are in pixels, while Font expects points, so the size
                             // is converted first.
-                            float iPointSize = Utils.FontSizePx2Pt(_displayOptions.FontSize);
+                            float iPointSize = AlarmConfigurationEditors.Common.Utils.FontSizePx2Pt(_displayOptions.FontSize);
                             FontStyle fs = ConvertFontStyleFlags(_displayOptions.Style);
                             tmpFont = new Font(_displayOptions.FontName, iPointSize, fs);
                         }

@@ -30,7 +30,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Actions {
 			
 			if(iLength > 0) {
 				for(int i=0; i < iLength; i++) {
-					String stID = Utils.GetAdditionalTextID(alarms[i], _iNewCountMessages);
+					String stID = AlarmConfigurationEditors.Common.Utils.GetAdditionalTextID(alarms[i], _iNewCountMessages);
 					_stNewIDs[i] = stID;
 					_bNewIdsAlreadyExist[i] = alarmGroupObjectEditorController.TextListAdapter.ContainsId(stID);
 				}

@@ -133,7 +133,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
 
 			try
 			{
-				AlarmGroupObjectEditorController controller = Common.Utils.GetAlarmGroupObjectEditorController();
+				AlarmGroupObjectEditorController controller = AlarmConfigurationEditors.Common.Utils.GetAlarmGroupObjectEditorController();
 				if (controller != null)
 				{
 					IAlarmGroupObject alarmGroupObject = controller.AlarmGroupObjectToModify;
@@ -165,7 +165,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
 
 		public override Icon SmallIcon
 		{
-			get { return Utils.GetIcon("ExportAlarmsSmall"); }
+			get { return AlarmConfigurationEditors.Common.Utils.GetIcon("ExportAlarmsSmall"); }
 		}
 
 		public override string[] CreateBatchArguments()
@@ -224,7 +224,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
 						int iCountMessageColumns = 1;
 						if (alarms != null && 0 != alarms.Length)
 						{
-							IAlarmColumnLookup2 columnLookup = Common.Utils.GetAlarmColumnLookup(alarms[0]);
+							IAlarmColumnLookup2 columnLookup = AlarmConfigurationEditors.Common.Utils.GetAlarmColumnLookup(alarms[0]);
 							iCountLatchVariables = columnLookup.CountLatchVariables;
 							iCountMessageColumns = columnLookup.CountMessageColumns;
 						}

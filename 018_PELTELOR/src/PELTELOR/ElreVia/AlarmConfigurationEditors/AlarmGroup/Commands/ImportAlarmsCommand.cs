@@ -47,7 +47,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
         {
             get
             {
-                return Common.Utils.GetTypeGuid(typeof(ImportAlarmsCommand));
+                return AlarmConfigurationEditors.Common.Utils.GetTypeGuid(typeof(ImportAlarmsCommand));
             }
         }
 
@@ -153,7 +153,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
         {
             get
             {
-                return Common.Utils.GetIcon("ImportAlarmsSmall");
+                return AlarmConfigurationEditors.Common.Utils.GetIcon("ImportAlarmsSmall");
             }
         }
 
@@ -485,7 +485,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
                                                 }
                                                 else
                                                 {
-                                                    if (!Common.Utils.IsValidAlarmID(astTokens[i]))
+                                                    if (!AlarmConfigurationEditors.Common.Utils.IsValidAlarmID(astTokens[i]))
                                                     {
                                                         bErrorFound = true;
                                                         APEnvironment.MessageStorage.AddMessage(ImportMessageCategory.Singleton, new AlarmImportMessage(string.Format(Strings.InvalidID_Error, astTokens[i]), Severity.Error, iRowIndex, i));
@@ -509,7 +509,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
                                                         additionalTextsRow = new ITextListRow[iNumberMessages - 1];
                                                         for (int j = 2; j <= iNumberMessages; j++)
                                                         {
-                                                            string stFollowUpTextID = Common.Utils.GetAdditionalTextID(alarm3, j);
+                                                            string stFollowUpTextID = AlarmConfigurationEditors.Common.Utils.GetAdditionalTextID(alarm3, j);
                                                             textlist.AddEmptyRow();
                                                             iTextRowIndex++;
                                                             additionalTextsRow[j - 2] = textlist.GetTextListRowAt(iTextRowIndex);

@@ -49,7 +49,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
 
     public override void ExecuteBatch(string[] arguments)
     {
-      AlarmGroupObjectEditorController controller = Utils.GetAlarmGroupObjectEditorController();
+      AlarmGroupObjectEditorController controller = AlarmConfigurationEditors.Common.Utils.GetAlarmGroupObjectEditorController();
       if (controller != null)
       {
         // The index is read again at execution time, so it follows whatever cell holds focus when
@@ -60,7 +60,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
     }
     public override string Name => Strings.RemoveLatchVarColumnCommandName;
 
-    public override Icon SmallIcon => Utils.GetIcon("RemoveLatchVarColumnSmall");
+    public override Icon SmallIcon => AlarmConfigurationEditors.Common.Utils.GetIcon("RemoveLatchVarColumnSmall");
 
     private int GetSelectedLatchVarIndex()
     {
@@ -75,7 +75,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
           int iFocussedColumnIndex = editorView.FocussedTableColumnIndex;
           // Leaves -1 in place only if IsLatchVariable does not overwrite its out value for a
           // non-latch column.
-          Utils.AlarmColumnLookup.IsLatchVariable(iFocussedColumnIndex, out iIndexOfLatchVariable);
+          AlarmConfigurationEditors.Common.Utils.AlarmColumnLookup.IsLatchVariable(iFocussedColumnIndex, out iIndexOfLatchVariable);
         }
       }
 

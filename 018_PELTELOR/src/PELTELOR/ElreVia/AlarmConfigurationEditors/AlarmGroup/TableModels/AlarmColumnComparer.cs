@@ -80,7 +80,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels
         default:
           // Delay, variable name and latch columns move with the number of message and latch
           // columns, so their indices come from the alarm's column lookup rather than constants.
-          IAlarmColumnLookup colLookup = (Common.Utils.GetAlarmColumnLookup(xObject.Alarm) as IAlarmColumnLookup);
+          IAlarmColumnLookup colLookup = (AlarmConfigurationEditors.Common.Utils.GetAlarmColumnLookup(xObject.Alarm) as IAlarmColumnLookup);
           int iColumnDelay = colLookup.GetColumnIndex(AlarmProperty.Delay);
           int iColumnVariableName = colLookup.GetColumnIndex(AlarmProperty.VariableName);
           int iColumnLatchVariable1 = colLookup.GetColumnIndex(AlarmProperty.LatchVariable1);

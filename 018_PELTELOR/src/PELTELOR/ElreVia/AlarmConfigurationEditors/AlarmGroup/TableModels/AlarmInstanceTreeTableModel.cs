@@ -176,7 +176,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels
                 {
                     // For example, namespace "Lib" with template name "G" gives "Lib.G". A blank
                     // namespace gives just "G".
-                    string stName = alarmGroup.GetLibraryNameSpace(_iAlarmConfigProjectHandle, Common.Utils.GetApplicationGuid(_iAlarmConfigProjectHandle, _gdAlarmConfig));
+                    string stName = alarmGroup.GetLibraryNameSpace(_iAlarmConfigProjectHandle, AlarmConfigurationEditors.Common.Utils.GetApplicationGuid(_iAlarmConfigProjectHandle, _gdAlarmConfig));
                     // Library name spaces can't be white space chars only
                     if (string.IsNullOrWhiteSpace(stName)) // alarmGroup defined locally
                     {

@@ -381,7 +381,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels
                 }
 
                 // Only root-level rows are sorted.
-                _ = UnderlyingModel.Sort(
+                UnderlyingModel.Sort(
                     UnderlyingModel.Sentinel,
                     false,
                     new AlarmColumnComparer(iColumnIndex, _bLastSortedAscending));
@@ -395,7 +395,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels
         /// </summary>
         internal void RestoreOrder(AlarmTreeTableNode[] nodes)
         {
-            _ = UnderlyingModel.Sort(
+            UnderlyingModel.Sort(
                 UnderlyingModel.Sentinel,
                 false,
                 new AlarmSortingRestorer(nodes));
@@ -532,7 +532,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels
             // options or no image.
             if (null == icon)
             {
-                icon = Utils.GetIcon(@"AlarmClassSmall");
+                icon = AlarmConfigurationEditors.Common.Utils.GetIcon(@"AlarmClassSmall");
             }
             return icon;
         }
@@ -680,7 +680,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels
         {
             bool bIsEmpty = true;
 
-            if (1 < node.CellValues.Count)
+            if (1 < node.CellValues.Length)
             {
                 bIsEmpty = node.CellValues[1] is IObservationType;
             }

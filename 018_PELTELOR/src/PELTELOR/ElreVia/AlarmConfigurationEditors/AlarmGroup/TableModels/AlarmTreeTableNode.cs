@@ -123,7 +123,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels
 								{
 									// IAlarm4 resolves the class against the application the alarm
 									// group belongs to; older alarms use the project handle alone.
-									Guid guidApplication = Utils.GetApplicationGuid(_owningModel.ProjectHandle, _owningModel.AlarmGroupObject);
+									Guid guidApplication = AlarmConfigurationEditors.Common.Utils.GetApplicationGuid(_owningModel.ProjectHandle, _owningModel.AlarmGroupObject);
 									alarmClassObject = alarm4.GetAlarmClass2(_owningModel.ProjectHandle, guidApplication);
 								}
 								else
@@ -148,7 +148,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels
 								EditorPosition ep = APEnvironment.EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.AlarmID, i, (byte) nColumnIndex);
 								// This runs each time the cell value is read, so a missing class
 								// can add the message again on every read.
-								Utils.AddMessage(stMsg, _owningModel.ProjectHandle, _owningModel.AlarmGroupObject, ep, Severity.Error);
+								AlarmConfigurationEditors.Common.Utils.AddMessage(stMsg, _owningModel.ProjectHandle, _owningModel.AlarmGroupObject, ep, Severity.Error);
 							}
 						}
 						else 
@@ -170,7 +170,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels
 
 				// Columns past 5 vary by alarm version, so their positions are looked up instead
 				// of fixed.
-				IAlarmColumnLookup2 alarmColumnLookup2 = Utils.GetAlarmColumnLookup(_alarm);
+				IAlarmColumnLookup2 alarmColumnLookup2 = AlarmConfigurationEditors.Common.Utils.GetAlarmColumnLookup(_alarm);
 
 				int iColumn = alarmColumnLookup2.GetColumnIndex(AlarmProperty.MinPendingTime);
 				int iColumnHigherPrioAlarm = alarmColumnLookup2.GetColumnIndex(AlarmProperty.HigherPrioAlarm);
@@ -270,7 +270,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels
 			}
 			else 
 			{
-				IAlarmColumnLookup2 alarmColumnLookup2 = Utils.GetAlarmColumnLookup(_alarm);
+				IAlarmColumnLookup2 alarmColumnLookup2 = AlarmConfigurationEditors.Common.Utils.GetAlarmColumnLookup(_alarm);
 				int iColumn = alarmColumnLookup2.GetColumnIndex(AlarmProperty.MinPendingTime);
 				int iColumnOffDelayTime = alarmColumnLookup2.GetColumnIndex(AlarmProperty.OffDelayTime);
 

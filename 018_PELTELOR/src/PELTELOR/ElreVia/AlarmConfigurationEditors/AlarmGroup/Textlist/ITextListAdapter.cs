@@ -57,6 +57,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Textlist
         Existing,
         NotExisting,
         CreatedNew,
-        Modified
+        Modified,
+        // The name the additional message action gives a stored row it has not changed.
+        Unchanged = Existing
     }
 }

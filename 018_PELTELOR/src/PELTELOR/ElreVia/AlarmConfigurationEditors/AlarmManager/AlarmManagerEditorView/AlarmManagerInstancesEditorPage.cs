@@ -84,7 +84,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager.AlarmManagerEd
         {
             get
             {
-                return Utils.GetIcon("AlarmGroupTemplateSmall");
+                return AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmGroupTemplateSmall");
             }
         }
 

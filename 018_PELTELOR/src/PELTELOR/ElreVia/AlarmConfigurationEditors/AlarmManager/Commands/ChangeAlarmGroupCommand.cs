@@ -66,7 +66,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager.Commands
 		{
 			get
 			{
-				return Utils.GetIcon("AlarmGroupSmall");
+				return AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmGroupSmall");
 			}
 		}
 
@@ -74,7 +74,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager.Commands
 		{
 			get
 			{
-				return Utils.GetTypeGuid(typeof(AlarmConfigCommandCategory));
+				return AlarmConfigurationEditors.Common.Utils.GetTypeGuid(typeof(AlarmConfigCommandCategory));
 
 			}
 		}

@@ -75,7 +75,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager.Commands
 		{
 			get
 			{
-				return Utils.GetTypeGuid(typeof(AlarmConfigCommandCategory));
+				return AlarmConfigurationEditors.Common.Utils.GetTypeGuid(typeof(AlarmConfigCommandCategory));
 			}
 		}
 

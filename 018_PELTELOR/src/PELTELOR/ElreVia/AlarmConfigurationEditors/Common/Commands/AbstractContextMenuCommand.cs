@@ -15,7 +15,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Common.Commands{
 		public void RemovedFromUI(){}
 
 		public Guid Category{
-			get{return Utils.GetTypeGuid(typeof(AlarmConfigCommandCategory));}
+			get{return AlarmConfigurationEditors.Common.Utils.GetTypeGuid(typeof(AlarmConfigCommandCategory));}
 		}
 
 		public virtual bool Enabled{

@@ -5,7 +5,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Common.Commands{
 	/// <summary>
 	/// The TypeGuid identifies this category, and context menu commands report it through
-	/// Utils.GetTypeGuid.
+	/// AlarmConfigurationEditors.Common.Utils.GetTypeGuid.
 	/// </summary>
 	[TypeGuid("{BFD25178-601A-4C58-9309-2DA9E11C70E3}")]
 	public sealed class AlarmConfigCommandCategory: ICommandCategory{

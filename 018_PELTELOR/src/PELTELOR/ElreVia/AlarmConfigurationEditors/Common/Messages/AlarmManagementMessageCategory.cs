@@ -91,7 +91,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Common.Messages
         /// </summary>
         public Icon Icon
         {
-            get { return Utils.GetIcon("AlarmConfigurationSmall"); }
+            get { return AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmConfigurationSmall"); }
         }
 
         #endregion

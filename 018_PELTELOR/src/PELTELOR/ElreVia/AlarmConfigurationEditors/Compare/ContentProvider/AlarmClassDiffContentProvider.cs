@@ -67,7 +67,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider
             titledNode.AddChild(node);
 
             titledNode = new TitledDiffNode(Strings.CompareAlarmClassArchiving_Text,
-                                            Common.Utils.GetIcon("AlarmStorageSmall"));
+                                            AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmStorageSmall"));
             root.AddChild(titledNode);
             titledNode.AddChild(new BoolEditableDiffNode(ac.Archiving, ConfigurationEntry.AlarmClassArchiving));
 
@@ -119,7 +119,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider
                         // attribute and so skips the acknowledge method check.
                         bool relevantTransition = (AlarmStateTransition.None != transition);
 
-                        TitledDiffNode onArrivalGroupNode = new TitledDiffNode(Common.Utils.GetAlarmStateTransitionName(
+                        TitledDiffNode onArrivalGroupNode = new TitledDiffNode(AlarmConfigurationEditors.Common.Utils.GetAlarmStateTransitionName(
                             transition,
                             refAckInsteadOfConfirm),
                                                                                null);
@@ -139,7 +139,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider
 
                     TitledDiffNode onDeactivationGroupNode = new TitledDiffNode(Strings.
                                                                                     CompareDeactivation_Text, 
-                                                                                Utils.GetIcon("StopSmall"));
+                                                                                AlarmConfigurationEditors.Common.Utils.GetIcon("StopSmall"));
                     anNode.AddChild(onDeactivationGroupNode);
                     onDeactivationGroupNode.AddChild(new EditableDiffNode(actions[i].Deactivation,
                                                                           ConfigurationEntry.NotificationActionDeactivation,

@@ -236,7 +236,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider
             if (alarmConfigurationObject != null)
             {
                 // Global unique alarm IDs
-                var groupIdNode = new AlarmConfigMainStaticDiffNode(Strings.GlobalUniqueAlarmIds, Utils.GetIcon("AlarmGroupTemplateSmall"));
+                var groupIdNode = new AlarmConfigMainStaticDiffNode(Strings.GlobalUniqueAlarmIds, AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmGroupTemplateSmall"));
                 var groupIdDataNode = new EditableDiffNode(alarmConfigurationObject.GlobalUniqueAlarmIds, ConfigurationEntry.GlobalUniqueAlarmIds);
                 groupIdNode.AddChild(groupIdDataNode);
 
@@ -258,7 +258,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider
 
         private AlarmConfigMainStaticDiffNode GetDiffNodeAlarmInstances(IObject obj)
         {
-            var alarmInstanceRootNode = new AlarmConfigMainStaticDiffNode(Strings.AlarmConfigCompare_AlarmInstances, Utils.GetIcon("AlarmGroupTemplateSmall"));
+            var alarmInstanceRootNode = new AlarmConfigMainStaticDiffNode(Strings.AlarmConfigCompare_AlarmInstances, AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmGroupTemplateSmall"));
 
             var alarmConfigurationObject = obj as IAlarmConfigurationObject3;
             if (alarmConfigurationObject != null)
@@ -285,7 +285,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider
                         var instanceAlarmVariableDiffNode = new InstanceAlarmVariableDiffNode(this, instance);
 
                         var alarmTemplateNode = new InstanceAlarmGroupTemplateDiffNode(this, instance);
-                        var subNode = new AlarmConfigMainStaticDiffNode(Strings.AlarmGroupTemplateObject_Name, Utils.GetIcon("AlarmGroupTemplateSmall"));
+                        var subNode = new AlarmConfigMainStaticDiffNode(Strings.AlarmGroupTemplateObject_Name, AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmGroupTemplateSmall"));
 
                         subNode.AddChild(alarmTemplateNode);
                         instanceAlarmVariableDiffNode.AddChild(subNode);
@@ -293,7 +293,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider
                         // The group node also receives the guid of the configuration object, which
                         // is needed to resolve the instance's group.
                         var alarmGroupNode = new InstanceAlarmGroupDiffNode(this, instance, ((IObject)alarmConfigurationObject).MetaObject.ObjectGuid);
-                        subNode = new AlarmConfigMainStaticDiffNode(Strings.AlarmGroupObject_Name, Utils.GetIcon("AlarmGroupSmall"));
+                        subNode = new AlarmConfigMainStaticDiffNode(Strings.AlarmGroupObject_Name, AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmGroupSmall"));
                         subNode.AddChild(alarmGroupNode);
                         instanceAlarmVariableDiffNode.AddChild(subNode);
 
@@ -313,7 +313,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider
 
         private AlarmConfigMainStaticDiffNode GetDiffNodeAlarmSettings(IObject obj)
         {
-            var taskBaseSettingsDiffNode = new AlarmConfigMainStaticDiffNode(Strings.CompareAlarmTaskSettings, Utils.GetIcon("ApplicationSmallGray"));
+            var taskBaseSettingsDiffNode = new AlarmConfigMainStaticDiffNode(Strings.CompareAlarmTaskSettings, AlarmConfigurationEditors.Common.Utils.GetIcon("ApplicationSmallGray"));
 
             // Storage task settings require IAlarmConfigurationObject5; on older objects the
             // section header is shown with no children.

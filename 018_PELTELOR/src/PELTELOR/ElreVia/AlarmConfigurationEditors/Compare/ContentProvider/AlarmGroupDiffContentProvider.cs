@@ -55,13 +55,13 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider
 			TitledDiffNode titledNode;
 			EditableDiffNode editableNode;
 			
-			titledNode = new TitledDiffNode(Strings.CompareTextlist_Text, Common.Utils.GetIcon("TextListSmall"));
+			titledNode = new TitledDiffNode(Strings.CompareTextlist_Text, AlarmConfigurationEditors.Common.Utils.GetIcon("TextListSmall"));
 			rootNode.AddChild(titledNode);
 
 			editableNode = new ObjectEditableDiffNode(alarmGroup.TextList, ConfigurationEntry.TextList);
 			titledNode.AddChild(editableNode);
 
-			titledNode = new TitledDiffNode(Strings.DiffviewDeactivation_Text, Common.Utils.GetIcon("StopSmall"));
+			titledNode = new TitledDiffNode(Strings.DiffviewDeactivation_Text, AlarmConfigurationEditors.Common.Utils.GetIcon("StopSmall"));
 			rootNode.AddChild(titledNode);
 
 			editableNode = new EditableDiffNode(alarmGroup.Deactivation, ConfigurationEntry.AlarmGroupDeactivation);
@@ -72,7 +72,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider
 			IAlarmGroupTemplateObject alarmGroupTemplate = alarmGroup as IAlarmGroupTemplateObject;
 			if (alarmGroupTemplate != null)
 			{
-				titledNode = new TitledDiffNode(Strings.DiffviewTypeForAlarmDefinition_Text, Common.Utils.GetIcon("DUTSmall"));
+				titledNode = new TitledDiffNode(Strings.DiffviewTypeForAlarmDefinition_Text, AlarmConfigurationEditors.Common.Utils.GetIcon("DUTSmall"));
 				rootNode.AddChild(titledNode);
 
 				editableNode = new EditableDiffNode(alarmGroupTemplate.TypeForAlarmDefinition, ConfigurationEntry.TypeForAlarmDefinition);
@@ -97,7 +97,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider
 					alarmNode.AddAttribute(NodeUtilities.ATTRIBUTE_SUPPORTS_INSERT_OR_DELETE);
 					alarmsNode.AddChild(alarmNode);
 
-					titledNode = new TitledDiffNode(Strings.CompareAlarmID_Text, Common.Utils.GetIcon("IDSmall"));
+					titledNode = new TitledDiffNode(Strings.CompareAlarmID_Text, AlarmConfigurationEditors.Common.Utils.GetIcon("IDSmall"));
 					alarmNode.AddChild(titledNode);
 
 					editableNode = new EditableDiffNode(alarms[iAlarm].ID, ConfigurationEntry.AlarmID, alarmAssignmentDescription);
@@ -117,7 +117,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider
 						treeBuilder.AddChildNodes(titledNode, alarmAssignmentDescription, null);
 					}
 
-					titledNode = new TitledDiffNode(Strings.CompareDeactivation_Text, Common.Utils.GetIcon("StopSmall"));
+					titledNode = new TitledDiffNode(Strings.CompareDeactivation_Text, AlarmConfigurationEditors.Common.Utils.GetIcon("StopSmall"));
 					alarmNode.AddChild(titledNode);
 
 					editableNode = new EditableDiffNode(alarms[iAlarm].Deactivation, ConfigurationEntry.AlarmDeactivation, alarmAssignmentDescription);
@@ -129,7 +129,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider
 					// node holding null.
 					if (alarmClass == null)
 					{
-						iconAlarmClass = Common.Utils.GetIcon("AlarmClassSmall");
+						iconAlarmClass = AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmClassSmall");
 					}
 					else
 					{
@@ -151,14 +151,14 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider
 						// the count is below 2.
 						for (int iMsg = 2; iMsg <= alarm3.CountMessages; iMsg++)
 						{
-							titledNode = new TitledDiffNode(String.Format(Strings.CompareAdditionalMessageID_Text, iMsg), Common.Utils.GetIcon("TextListSmall"));
+							titledNode = new TitledDiffNode(String.Format(Strings.CompareAdditionalMessageID_Text, iMsg), AlarmConfigurationEditors.Common.Utils.GetIcon("TextListSmall"));
 							alarmNode.AddChild(titledNode);
 
 							titledNode.AddChild(new NonEditableDiffNode(alarm3.GetMessageID(iMsg)));
 						}
 					}
 
-					titledNode = new TitledDiffNode(Strings.CompareAlarmMinPendingTime_Text, Common.Utils.GetIcon("TimeSmall"));
+					titledNode = new TitledDiffNode(Strings.CompareAlarmMinPendingTime_Text, AlarmConfigurationEditors.Common.Utils.GetIcon("TimeSmall"));
 					alarmNode.AddChild(titledNode);
 
 					editableNode = new EditableDiffNode(alarms[iAlarm].MinPendingTime, ConfigurationEntry.MinPendingTime, alarmAssignmentDescription);
@@ -167,7 +167,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider
 					IAlarm5 alarm5 = alarms[iAlarm] as IAlarm5;
 					if (alarm5 != null)
 					{
-						titledNode = new TitledDiffNode(Strings.CompareAlarmOffDelayTime_Text, Common.Utils.GetIcon("TimeSmall"));
+						titledNode = new TitledDiffNode(Strings.CompareAlarmOffDelayTime_Text, AlarmConfigurationEditors.Common.Utils.GetIcon("TimeSmall"));
 						alarmNode.AddChild(titledNode);
 
 						editableNode = new EditableDiffNode(alarm5.OffDelayTime, ConfigurationEntry.OffDelayTime, alarmAssignmentDescription);
@@ -176,7 +176,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider
 
 					// Latch variables 1 and 2 exist on every alarm; numbers 3 and up exist only on
 					// IAlarm3 and get their own assignment descriptions.
-					Icon iconLatchVar = Common.Utils.GetIcon("VarSmall");
+					Icon iconLatchVar = AlarmConfigurationEditors.Common.Utils.GetIcon("VarSmall");
 
 					titledNode = new TitledDiffNode(String.Format(Strings.CompareAlarmLatchVar_Text, 1), iconLatchVar);
 					alarmNode.AddChild(titledNode);
@@ -206,7 +206,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider
 						}
 					}
 
-					titledNode = new TitledDiffNode(Strings.CompareAlarmHigherPrioAlarm_Text, Common.Utils.GetIcon("HigherPrioAlarmSmall"));
+					titledNode = new TitledDiffNode(Strings.CompareAlarmHigherPrioAlarm_Text, AlarmConfigurationEditors.Common.Utils.GetIcon("HigherPrioAlarmSmall"));
 					alarmNode.AddChild(titledNode);
 
 					string idHigherPrioAlarm = alarms[iAlarm].HigherPrioAlarm;

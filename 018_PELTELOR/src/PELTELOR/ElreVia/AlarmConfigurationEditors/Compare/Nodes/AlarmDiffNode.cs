@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.Nodes
         /// <param name="iIndex">Index of the  alarm.</param>
         /// <param name="alarm">The alarm itself.</param>
         internal AlarmDiffNode(int iIndex, IAlarm alarm)
-            : base(string.Format(Strings.CompareAlarm_Text, iIndex + 1), Utils.GetIcon("AlarmSmall"))
+            : base(string.Format(Strings.CompareAlarm_Text, iIndex + 1), AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmSmall"))
         {
             // The index is zero based. The title shows it plus one, so index 0 appears as alarm 1.
             _iIndex = iIndex;

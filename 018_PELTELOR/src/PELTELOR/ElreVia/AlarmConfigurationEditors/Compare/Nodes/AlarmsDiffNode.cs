@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.Nodes
         /// Creates an empty diff node.
         /// </summary>
         internal AlarmsDiffNode()
-            : base(Strings.CompareAlarms_Text, Utils.GetIcon("AlarmGroupSmall"))
+            : base(Strings.CompareAlarms_Text, AlarmConfigurationEditors.Common.Utils.GetIcon("AlarmGroupSmall"))
         {
         }
 

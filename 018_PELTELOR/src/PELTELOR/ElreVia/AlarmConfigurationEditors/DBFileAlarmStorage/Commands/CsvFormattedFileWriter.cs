@@ -60,7 +60,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.DBFileAlarmStorage.Commands
             this._bLocaltime = bLocaltime;
             this._printf = new PrintFImplementation(stRealFormat);
 			this._htTypes = new Dictionary<TypeClass, IType>();
-			this._byteOrder = Utils.GetByteOrder(mosAppl.ObjectGuid);
+			this._byteOrder = AlarmConfigurationEditors.Common.Utils.GetByteOrder(mosAppl.ObjectGuid);
 
 			//= cache all needed alarm group text lists
 			this._htTextLists = new Dictionary<IAlarmGroupObject, ITextListObject>();
@@ -124,7 +124,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.DBFileAlarmStorage.Commands
             ref string stFormatString,
             string stDefaultFormatString)
 		{
-			DateTime dt = Utils.ConvertToDateTime(lTimestamp);
+			DateTime dt = AlarmConfigurationEditors.Common.Utils.ConvertToDateTime(lTimestamp);
 
 			if (this._bLocaltime)
             {

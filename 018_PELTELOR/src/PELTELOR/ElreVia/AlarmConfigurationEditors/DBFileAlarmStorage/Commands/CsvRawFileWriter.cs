@@ -144,7 +144,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.DBFileAlarmStorage.Commands
 				Dictionary<string, int> htMap = ((IAlarmConfigurationObject3)this.AlarmConfigurationObject).AlarmInstanceManager.AlarmClassIdMapping;
 				if (null != htMap)
 				{
-					string stQALifl = Utils.GetQualifiedNameOfObject(alarmClass.MetaObject, this._mosAppl.ProjectHandle, this._mosAppl.ObjectGuid);
+					string stQALifl = AlarmConfigurationEditors.Common.Utils.GetQualifiedNameOfObject(alarmClass.MetaObject, this._mosAppl.ProjectHandle, this._mosAppl.ObjectGuid);
 					if (htMap.ContainsKey(stQALifl))
 					{
 						uiInternalID = (uint) htMap[stQALifl];

@@ -564,10 +564,10 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.DBFileAlarmStorage.Export
 				lFromTimestamp = TimestampToLocal(lFromTimestamp);
 				lToTimestamp = TimestampToLocal(lToTimestamp);
 
-				DateTime dtMinTimestamp = Common.Utils.ConvertToDateTime(lMinTimestamp);
-				DateTime dtMaxTimestamp = Common.Utils.ConvertToDateTime(lMaxTimestamp);
-				DateTime dtFrom = Common.Utils.ConvertToDateTime(lFromTimestamp);
-				DateTime dtTo = Common.Utils.ConvertToDateTime(lToTimestamp);
+				DateTime dtMinTimestamp = AlarmConfigurationEditors.Common.Utils.ConvertToDateTime(lMinTimestamp);
+				DateTime dtMaxTimestamp = AlarmConfigurationEditors.Common.Utils.ConvertToDateTime(lMaxTimestamp);
+				DateTime dtFrom = AlarmConfigurationEditors.Common.Utils.ConvertToDateTime(lFromTimestamp);
+				DateTime dtTo = AlarmConfigurationEditors.Common.Utils.ConvertToDateTime(lToTimestamp);
 				// The values are set before MinDate and MaxDate are narrowed. A DateTimePicker
 				// throws if the current Value lies outside a new MinDate or MaxDate, so a value
 				// left over from an earlier range could fail once the new bounds are applied.
@@ -774,7 +774,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.DBFileAlarmStorage.Export
 				// The picker holds local time, so its value is shifted back to UTC ticks before
 				// the listener gets it. This mirrors the conversion done in
 				// ShowMinMaxTimestampRange.
-				long lTimestampFrom = Common.Utils.ConvertFromDateTime(_dtpFrom.Value);
+				long lTimestampFrom = AlarmConfigurationEditors.Common.Utils.ConvertFromDateTime(_dtpFrom.Value);
 				lTimestampFrom = TimestampToUTC(lTimestampFrom);
 				_alarmStorageExportConfigViewListener.TimestampFromChanged(lTimestampFrom);
 			}
@@ -784,7 +784,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.DBFileAlarmStorage.Export
 		{
 			if(!_bFromController)
 			{
-				long lTimestampTo = Common.Utils.ConvertFromDateTime(_dtpTo.Value);
+				long lTimestampTo = AlarmConfigurationEditors.Common.Utils.ConvertFromDateTime(_dtpTo.Value);
 				lTimestampTo = TimestampToUTC(lTimestampTo);
 				_alarmStorageExportConfigViewListener.TimestampToChanged(lTimestampTo);
 			}

@@ -147,11 +147,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.DBFileAlarmStorage.Export
 
 		/// <summary>
 		/// Only for display; the fixed pattern has no time zone, so the text shows whatever
-		/// Common.Utils.ConvertToDateTime returns.
+		/// AlarmConfigurationEditors.Common.Utils.ConvertToDateTime returns.
 		/// </summary>
 		internal static string TimestampToString(Int64 lTimestamp)
 		{
-			return Common.Utils.ConvertToDateTime(lTimestamp).ToString("yyyy.MM.dd HH:mm:ss");
+			return AlarmConfigurationEditors.Common.Utils.ConvertToDateTime(lTimestamp).ToString("yyyy.MM.dd HH:mm:ss");
 		}
 
 
@@ -161,7 +161,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.DBFileAlarmStorage.Export
 		/// </summary>
 		internal static Int64 StringToTimestamp(string stTimestamp)
 		{
-			return Common.Utils.ConvertFromDateTime(DateTime.Parse(stTimestamp));
+			return AlarmConfigurationEditors.Common.Utils.ConvertFromDateTime(DateTime.Parse(stTimestamp));
 		}
 
 		#endregion

@@ -33,7 +33,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.DBFileAlarmStorage.Service
             _mosAppl = mosAppl;
 		    _gdAppl = mosAppl.ObjectGuid;
 
-		    _byteOrder = Utils.GetByteOrder(_gdAppl);
+		    _byteOrder = AlarmConfigurationEditors.Common.Utils.GetByteOrder(_gdAppl);
 	    }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
 		{
 			// Batch execution uses the shared controller lookup; the private GetController is not
 			// called here.
-			AlarmGroupObjectEditorController controller = Utils.GetAlarmGroupObjectEditorController();
+			AlarmGroupObjectEditorController controller = AlarmConfigurationEditors.Common.Utils.GetAlarmGroupObjectEditorController();
 			if (null != controller)
 			{
 				controller.AddLatchVariable();
@@ -52,7 +52,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
 
 		public override Icon SmallIcon
 		{
-			get { return Utils.GetIcon("AddLatchVarColumnSmall"); }
+			get { return AlarmConfigurationEditors.Common.Utils.GetIcon("AddLatchVarColumnSmall"); }
 		}
 
 		#region utility methods

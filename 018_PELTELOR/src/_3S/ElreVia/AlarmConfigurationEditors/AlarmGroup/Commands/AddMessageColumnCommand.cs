@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
 
 		public override void ExecuteBatch(String[] arguments)
 		{
-			AlarmGroupObjectEditorController controller = Utils.GetAlarmGroupObjectEditorController();
+			AlarmGroupObjectEditorController controller = AlarmConfigurationEditors.Common.Utils.GetAlarmGroupObjectEditorController();
 			if (null != controller)
 			{
 				// Does nothing when no alarm group controller can be found.
@@ -51,7 +51,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
 
 		public override Icon SmallIcon
 		{
-			get { return Utils.GetIcon("AddMessageColumnSmall"); }
+			get { return AlarmConfigurationEditors.Common.Utils.GetIcon("AddMessageColumnSmall"); }
 		}
 	}
 }

@@ -44,7 +44,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
 
 		public override void ExecuteBatch(String[] arguments)
 		{
-			AlarmGroupObjectEditorController controller = Utils.GetAlarmGroupObjectEditorController();
+			AlarmGroupObjectEditorController controller = AlarmConfigurationEditors.Common.Utils.GetAlarmGroupObjectEditorController();
 			if (null != controller)
 			{
 				// Re-reads the focused column at run time, so the index can differ from the one
@@ -61,7 +61,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
 
 		public override Icon SmallIcon
 		{
-			get { return Utils.GetIcon("RemoveMessageColumnSmall"); }
+			get { return AlarmConfigurationEditors.Common.Utils.GetIcon("RemoveMessageColumnSmall"); }
 		}
 
 		private int GetSelectedMessageColumnIndex()
@@ -77,7 +77,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
 					int nColumnIndex = view.FocussedTableColumnIndex;
 					// nIndex keeps -1 only if IsMessageColumn leaves it unchanged for a
 					// non-message column; the return value is not checked.
-					Utils.AlarmColumnLookup.IsMessageColumn(nColumnIndex, out nIndex);
+					AlarmConfigurationEditors.Common.Utils.AlarmColumnLookup.IsMessageColumn(nColumnIndex, out nIndex);
 				}
 			}
 			return nIndex;

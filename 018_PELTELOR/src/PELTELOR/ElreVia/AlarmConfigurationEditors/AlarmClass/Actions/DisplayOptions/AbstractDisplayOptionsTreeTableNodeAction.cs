@@ -129,7 +129,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass.Actions.DisplayO
                     // new sizes share one unit.
                     if (font.Unit == GraphicsUnit.Point)
                     {
-                        _fNewFontSize = Utils.FontSizePt2Px(font.Size);
+                        _fNewFontSize = AlarmConfigurationEditors.Common.Utils.FontSizePt2Px(font.Size);
                     }
                     else
                     {

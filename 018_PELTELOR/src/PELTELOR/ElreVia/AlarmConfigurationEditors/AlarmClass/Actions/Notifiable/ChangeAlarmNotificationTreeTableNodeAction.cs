@@ -95,7 +95,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass.Actions.Notifiab
 						if (!bAnySelected)
 						{
 							EditorPosition editorPosition = APEnvironment.EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.NotificationActions, iRow, (byte)iCol);
-							Utils.AddMessage(Strings.SelectAtLeastOneTransistion_Error, ((IObject)_alarmClassObjectModel.AlarmClassObjectToModify).MetaObject.ProjectHandle, ((IObject)_alarmClassObjectModel.AlarmClassObjectToModify).MetaObject.ObjectGuid, editorPosition, Severity.Error);
+							AlarmConfigurationEditors.Common.Utils.AddMessage(Strings.SelectAtLeastOneTransistion_Error, ((IObject)_alarmClassObjectModel.AlarmClassObjectToModify).MetaObject.ProjectHandle, ((IObject)_alarmClassObjectModel.AlarmClassObjectToModify).MetaObject.ObjectGuid, editorPosition, Severity.Error);
 						}
 					}
 				}

@@ -69,7 +69,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Actions.Alarm
 					for (int i=2; i <= iCountMessages; i++)
 					{
 						int index = i-1;
-						string stNewID              = Utils.GetAdditionalTextID(newAlarm3, i);
+						string stNewID              = AlarmConfigurationEditors.Common.Utils.GetAdditionalTextID(newAlarm3, i);
 						_stNewIDs[index]            = stNewID;
 						_bNewIdsAlreadyExist[index] = alarmGroupObjectModel.TextListAdapter.ContainsId(stNewID);
 						newAlarm3.AddMessage();

@@ -119,7 +119,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Actions.Alarm {
             Guid appGuid = _alarmGroupObjectModel.AlarmGroupObjectToRead.MetaObject.ObjectGuid;
             // The application guid is resolved once and passed to both writes so the shown row and
             // the working copy get the same context.
-            Guid applicationGuid = Utils.GetApplicationGuid(iProjectHandle, appGuid);
+            Guid applicationGuid = AlarmConfigurationEditors.Common.Utils.GetApplicationGuid(iProjectHandle, appGuid);
             SetAlarmClass(_node.Alarm, alarmClass, iProjectHandle, applicationGuid);
 
             IAlarmGroupObject alarmGroupObjectToModify = _alarmGroupObjectModel.AlarmGroupObjectToModify;

@@ -49,7 +49,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Actions.Alarm
 			bool bIsValid        = false;
 			if (null != stNewID)
 			{
-				if (false == Utils.IsValidAlarmID(stNewID))
+				if (false == AlarmConfigurationEditors.Common.Utils.IsValidAlarmID(stNewID))
 				{
 					APEnvironment.MessageService.Error(String.Format(Strings.InvalidID_Error, stNewID), String.Empty, null);
 					return null;
@@ -70,7 +70,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Actions.Alarm
 								stOldIDs[iMessage - 1] = alarm3.GetMessageID(iMessage);
 								// Additional text IDs are derived from the new alarm ID and the
 								// message number, so they follow the rename.
-								stNewIDs[iMessage - 1] = Utils.GetAdditionalTextID(stNewID, iMessage);
+								stNewIDs[iMessage - 1] = AlarmConfigurationEditors.Common.Utils.GetAdditionalTextID(stNewID, iMessage);
 							}
 						}
 						bIsValid = true;

@@ -95,7 +95,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Actions.Alarm
                         {
                             string stMessageID = alarm3.GetMessageID(j);
                             this._alarmsToInsert[i].SetOldAdditionalTextID(j, stMessageID);
-                            stMessageID = Utils.GetAdditionalTextID(stAlarmID, j);
+                            stMessageID = AlarmConfigurationEditors.Common.Utils.GetAdditionalTextID(stAlarmID, j);
                             alarm3.SetMessageID(j, stMessageID);
                         }
                     }
@@ -347,7 +347,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Actions.Alarm
                 {
                     alarm3.AddMessage();
                     int iAdditionalTextColumnIndex = alarm3.CountMessages;
-                    string stMessageID = Utils.GetAdditionalTextID(alarm, iAdditionalTextColumnIndex);
+                    string stMessageID = AlarmConfigurationEditors.Common.Utils.GetAdditionalTextID(alarm, iAdditionalTextColumnIndex);
                     alarm3.SetMessageID(iAdditionalTextColumnIndex, stMessageID);
                 }
             }

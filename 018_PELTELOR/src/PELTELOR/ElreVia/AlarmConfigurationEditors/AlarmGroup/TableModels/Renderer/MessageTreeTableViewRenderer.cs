@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.AlarmConfigurationEditors.Common.TableModels.Renderer;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Textlist;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.Common.Renderer;
 

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.AlarmConfigurationEditors.Common.TableModels.Renderer;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.Common.Renderer;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels.Editor;

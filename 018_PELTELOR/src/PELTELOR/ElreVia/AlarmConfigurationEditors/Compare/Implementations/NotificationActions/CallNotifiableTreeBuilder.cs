@@ -39,7 +39,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.Implementations.Not
             {
                 var structureNode = new TitledDiffNode(string.Format(Strings.CompareCallNotifiableAdditionalParameterStructure_Text, 
                                                                     _callNotifiable.AdditionalParameterStructure),
-                                                                    Common.Utils.GetIcon("DUTSmall"));
+                                                                    AlarmConfigurationEditors.Common.Utils.GetIcon("DUTSmall"));
                 advanceCallNotifiableTypeNode.AddChild(structureNode);
 
                 var components = _callNotifiable.StructureComponents;
@@ -61,7 +61,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.Implementations.Not
 
                         // This reuses the variable that held the function block node; that node is
                         // already attached, so reassigning it does not disturb it.
-                        activeFBInstanceNode = new TitledDiffNode(components[i].LValue, Common.Utils.GetIcon("VarSmall"));
+                        activeFBInstanceNode = new TitledDiffNode(components[i].LValue, AlarmConfigurationEditors.Common.Utils.GetIcon("VarSmall"));
                         structureNode.AddChild(activeFBInstanceNode);
 
                         activeFBInstanceNode.AddChild(new EditableDiffNode(components[i].RValue, ConfigurationEntry.CallNotifiableAdditionalParameterAssigment,
