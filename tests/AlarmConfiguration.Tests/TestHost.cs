@@ -1,12 +1,16 @@
 // Test helper: the host services the alarm configuration objects (019) ask the component manager for and that no
 // built part serves here (the IDE host is not rebuilt; the event listener that serves the project structure events
-// and the visual parts' token replacer and alarm table delegate are out of the build). None does work in these jobs.
+// and the visual parts' token replacer and alarm table delegate are out of the build; the image pool's searchers, three
+// input assistant categories of the IEC editors, the input assistant's tool tips, the alarm instance service, the open projects and the literal reading of the language model manager, which the editors (018) ask for).
+// None does work in these jobs.
 using System;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.ImagePool;
+using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject;
@@ -35,14 +39,20 @@ namespace AlarmConfiguration.Tests
    {
       public PELTELOR.ElreVia.Core.Views.IFrame Frame => null;
       public IMessageService MessageService => null;
-      public IResourceManager ResourceManager => null;
-      public IOEMCustomization OEMCustomization => null;
+      public IResourceManager ResourceManager => new AlarmTestResourceManager();
+      public IOEMCustomization OEMCustomization => new HostOEMCustomization();
       public object InvokeInPrimaryThread(Delegate dlgt, object[] args, bool bAsync) => dlgt.DynamicInvoke(args);
       public void SetMessageService(IMessageService messageService) { }
       public void ReportConsoleReady() { }
       public event EngineStateHandler ConsoleReady { add { } remove { } }
       public event EngineStateHandler UIReady { add { } remove { } }
       public event ExitingEventHandler Exiting { add { } remove { } }
+   }
+
+   /// <summary>The engine as the option storage (316) and the editors ask for it: an installation without OEM customization.</summary>
+   [SystemInterface("PELTELOR.ElreVia.Core.IEngine3")]
+   public class AlarmTestEngine3 : AlarmTestEngine
+   {
    }
 
    [SystemInterface("PELTELOR.ElreVia.AlarmConfigurationObjects.IProjectStructureEventListenerManager")]
@@ -78,5 +88,102 @@ namespace AlarmConfiguration.Tests
    public class AlarmTestLanguageModelUtilities : ILanguageModelUtilities
    {
       public IPreCompileUtilities PreCompileUtils => null;
+   }
+
+   [TypeGuid("{6E1D2B70-3C55-4C8A-9C4B-1A2B3C4D5E01}")]
+   public class AlarmTestImagePoolSearcher : PELTELOR.ElreVia.ImagePool.IImagePoolSearcher
+   {
+      public void Initialize(int nProjectHandle, Guid gdSearchingObject, bool bSearchingObjIsApplication) { }
+      public IImagePoolObject SearchForImagePool(string stImageId) => null;
+   }
+
+   [TypeGuid("{6E1D2B70-3C55-4C8A-9C4B-1A2B3C4D5E02}")]
+   public class AlarmTestGlobalImagePoolSearcher : PELTELOR.ElreVia.ImagePool.IGlobalImagePoolSearcher
+   {
+      public void Initialize(int nProjectHandle, Guid gdSearchingObject, bool bSearchingObjIsApplication) { }
+      public PELTELOR.ElreVia.Core.Objects.IMetaObjectStub SearchForImagePool(string stImageId, out bool bPrecompiled, out string stHierarchy) { bPrecompiled = false; stHierarchy = null; return null; }
+   }
+
+   /// <summary>An input assistant category with no items.</summary>
+   public abstract class AlarmTestInputAssistantCategory : INamedInputAssistantCategory
+   {
+      public string Name { get; set; }
+      public bool EnableStructuredView => false;
+      public IInputAssistantItem[] GetItems(bool bStructuredView, int nProjectHandle, Guid objectGuid) => new IInputAssistantItem[0];
+      public bool Sorted => true;
+      public bool GetFlag(CategoryFlags cfFlag) => false;
+      public void SetFlag(CategoryFlags cfFlag, bool bSetTrue) { }
+      public bool IsEmpty(int nProjectHandle, Guid objectGuid) => true;
+   }
+
+   [TypeGuid("{6E1D2B70-3C55-4C8A-9C4B-1A2B3C4D5E03}")]
+   public class AlarmTestKeywordsCategory : AlarmTestInputAssistantCategory, ISTImplementationKeywordsInputAssistantCategory { }
+
+   [TypeGuid("{6E1D2B70-3C55-4C8A-9C4B-1A2B3C4D5E04}")]
+   public class AlarmTestConversionOperatorsCategory : AlarmTestInputAssistantCategory, IConversionOperatorsInputAssistantCategory { }
+
+   [TypeGuid("{6E1D2B70-3C55-4C8A-9C4B-1A2B3C4D5E05}")]
+   public class AlarmTestInstanceCallsCategory : AlarmTestInputAssistantCategory, IInstanceCallsInputAssistantCategory
+   {
+      public AcceptSignatureEventHandler CallbackSignature { set { } }
+      public AcceptSubSignatureEventHandler CallbackSubSignature { set { } }
+      public AcceptVariableEventHandler CallbackVariable { set { } }
+   }
+
+   [TypeGuid("{6E1D2B70-3C55-4C8A-9C4B-1A2B3C4D5E06}")]
+   public class AlarmTestInstanceService : IAlarmInstanceService2
+   {
+      public void CreateOrUpdateAlarmInstance(int projectHandle, Guid objectGuid, EInstanceAlarmOptions instanceAlarmOptions) { }
+      public void UpdateAlarmClassIdMapping(IAlarmInstanceManager aimToModify, Guid alarmConfigurationGuid) { }
+      public void UpdateAlarmInstance(int projectHandle, Guid objectGuid, System.Collections.Generic.Dictionary<string, IAlarmInstanceData> alarmInstances, EInstanceAlarmOptions instanceAlarmOptions) { }
+   }
+
+   [SystemInterface("PELTELOR.ElreVia.LanguageModelUtilities.IToolTipService2")]
+   public class AlarmTestToolTipService : IToolTipService2
+   {
+      public string ConvertReStructuredTextDocuCommentToPlainText(string stDocuComment) => stDocuComment;
+   }
+
+   /// <summary>The host's projects: no library project is open beside the test's project.</summary>
+   [SystemInterface("PELTELOR.ElreVia.Core.IProjectManager")]
+   public class AlarmTestProjectManager : IProjectManager
+   {
+      public IProject PrimaryProject => null;
+      public IProject[] Projects => new IProject[0];
+      public IProject GetProjectByHandle(int nProjectHandle) => null;
+      public event PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched { add { } remove { } }
+      public event PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched { add { } remove { } }
+      public event PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched { add { } remove { } }
+   }
+
+   /// <summary>The host resource manager: the icons, pictures and texts a plug-in keeps in its assembly.</summary>
+   public class AlarmTestResourceManager : IResourceManager
+   {
+      private readonly PropertyObject.Tests.TestResourceManager _resources = new PropertyObject.Tests.TestResourceManager();
+      public System.Drawing.Icon GetIcon(Type type, string stResourceName) => _resources.GetIcon(type, stResourceName);
+      public System.Drawing.Bitmap GetBitmap(Type type, string stResourceName) => new System.Drawing.Bitmap(type.Assembly.GetManifestResourceStream(stResourceName));
+      public System.Windows.Forms.Cursor GetCursor(Type type, string stResourceName) => _resources.GetCursor(type, stResourceName);
+      public object GetObject(Type type, string stName) => _resources.GetObject(type, stName);
+      public object GetObject(Type type, string stName, System.Globalization.CultureInfo culture) => _resources.GetObject(type, stName, culture);
+      public string GetString(Type type, string stName) => _resources.GetString(type, stName);
+      public string GetString(Type type, string stName, System.Globalization.CultureInfo culture) => _resources.GetString(type, stName, culture);
+   }
+
+   /// <summary>
+   /// The language model manager as the alarm editors ask for it (version 22): the property object tests' manager, with
+   /// the compiler's literal reading of version 14 (not rebuilt: it reads no literal here).
+   /// </summary>
+   [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager22")]
+   public class AlarmTestLanguageModelManager : PropertyObject.Tests.TestLanguageModelManager, ILanguageModelManager14
+   {
+      public ICompileContext GetReferenceContextIfAvailable(Guid guidApplication) => null;
+      public IScanner CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4) => throw new NotSupportedException();
+      public IParser CreateParser(IScanner scanner) => throw new NotSupportedException();
+      public IExpressionTypifier CreateTypifier(Guid guidApplication, int nPosition) => null;
+      public IPreCompileContext GetPrecompileContext(Guid guidApplication) => null;
+      public IConverterFromIEC GetConverterFromIEC() => Moq.Mock.Of<IConverterFromIEC>();
+      public ILiteralConverter GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => throw new NotSupportedException();
+      public byte[] ConvertToRaw(object value, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
+      public object ConvertRaw(byte[] raw, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
    }
 }

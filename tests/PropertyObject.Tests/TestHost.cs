@@ -177,12 +177,12 @@ namespace PropertyObject.Tests
       string INamedInputAssistantCategory.Name { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
    }
 
-   /// <summary>The input assistant's structured types (not used by these jobs).</summary>
+   /// <summary>The input assistant's structured types (not used by these jobs; the alarm editors' tests (018) set it up, as an editor does).</summary>
    [TypeGuid("{7F2E6D1B-9C0A-4F64-8B3E-2A4D5C6B7E82}")]
    public class TestStructuredTypesCategory : IStructuredTypesInputAssistantCategory
    {
-      Operator[] IStructuredTypesInputAssistantCategory.POUTypes { set => throw new NotSupportedException(); }
-      AcceptSignatureEventHandler IStructuredTypesInputAssistantCategory.CallbackSignature { set => throw new NotSupportedException(); }
+      Operator[] IStructuredTypesInputAssistantCategory.POUTypes { set { } }
+      AcceptSignatureEventHandler IStructuredTypesInputAssistantCategory.CallbackSignature { set { } }
       string IInputAssistantCategory.Name { get => throw new NotSupportedException(); }
       bool IInputAssistantCategory.EnableStructuredView { get => throw new NotSupportedException(); }
       bool IInputAssistantCategory2.Sorted { get => throw new NotSupportedException(); }
@@ -190,7 +190,7 @@ namespace PropertyObject.Tests
       bool IInputAssistantCategory2.GetFlag(CategoryFlags cfFlag) { throw new NotSupportedException(); }
       void IInputAssistantCategory2.SetFlag(CategoryFlags cfFlag, bool bSetTrue) { throw new NotSupportedException(); }
       bool IInputAssistantCategory2.IsEmpty(int nProjectHandle, Guid objectGuid) { throw new NotSupportedException(); }
-      string INamedInputAssistantCategory.Name { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+      string INamedInputAssistantCategory.Name { get => throw new NotSupportedException(); set { } }
    }
 
    /// <summary>The project compare's text comparer (part 632 is not built; not used by these jobs).</summary>
