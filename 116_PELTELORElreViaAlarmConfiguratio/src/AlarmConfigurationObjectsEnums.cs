@@ -262,7 +262,9 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		/// </summary>
 		[Core.Components.ReleasedEnumMember]		Deactivation,
 		// The variable notification's generator names the cell of its assignment so: it stands in the details.
-		Variable = Details
+		Variable = Details,
+		// The alarm class editor's name of a call notification's instance, shown in the details (alias).
+		FunctionblockInstance = Details
 	}
 
 	//**********************************************************************************************
@@ -514,7 +516,42 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		Alarm_ObservationTypeRange = OutOfAreaExpression,
 		Alarm_ObservationTypeDelta = ChangeExpression,
 		Alarm_ObservationTypeOline = Undefined,
-		Alarm_ObservationTypeNever = Undefined
+		Alarm_ObservationTypeNever = Undefined,
+		// The alarm class editor's names of other versions (aliases): its fields, the cells of its notification table
+		// and the undefined position.
+		Root_Priority = AlarmClassPriority,
+		Priority = AlarmClassPriority,
+		Root_Archiving = AlarmClassArchiving,
+		Archiving = AlarmClassArchiving,
+		Root_AcknowledgeMethods = AlarmClassAcknowledgeMethod,
+		AcknowledgeMethod = AlarmClassAcknowledgeMethod,
+		Root_AcknowledgeSeparately = AlarmClassAcknowledgeSeparately,
+		AcknowledgeSeparately = AlarmClassAcknowledgeSeparately,
+		VariableNotifiable_LValue = VariableNotifiableLValue,
+		ALARMNOTIFICATIONLVALUE = VariableNotifiableLValue,
+		DropdownListLvalue = VariableNotifiableLValue,
+		VariableNotifiable_RValue = VariableNotifiableRValue,
+		ALARMNOTIFICATIONRVALUE = VariableNotifiableRValue,
+		DropdownListRvalue = VariableNotifiableRValue,
+		MessageNotifiable_Message = MessageNotifiableMessage,
+		ALARMNOTIFICATIONMESSAGE = MessageNotifiableMessage,
+		ExecuteNotifiable_Executable = ExecuteNotifiableExecutable,
+		ALARMNOTIFICATIONEXECUTABLE = ExecuteNotifiableExecutable,
+		ExecuteNotifable_Argument = ExecuteNotifiableParameters,
+		ALARMNOTIFICATIONPARAMETERS = ExecuteNotifiableParameters,
+		CallNotifiable_FunctionblockInstance = CallNotifiableFBInstance,
+		TextBoxFunctionBlockInstance = CallNotifiableFBInstance,
+		Structure = CallNotifiableFBInstance,
+		Root_ReAlarmTime = ReAlarmTime,
+		TextBoxReAlarmTime = ReAlarmTime,
+		Root_AutoResetDigitalAlarms = AutoResetDigitalAlarms,
+		CircularButtonAutoReset = AutoResetDigitalAlarms,
+		Root_AckInsteadOfConfirm = AckInsteadOfConfirm,
+		CircularButtonAckInsteadOfConfirm = AckInsteadOfConfirm,
+		Root_InternalId = AlarmClassInternalIDNotUnique,
+		None = Undefined,
+		UnConstrained = Undefined,
+		_InvalidEditorPosition = Undefined
 	}
 
 	/// <summary>
@@ -547,7 +584,13 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		/// Text with a line through it.
 		/// </summary>
 		[Core.Components.ReleasedEnumMember()]
-		StrikeOut = 0x0008
+		StrikeOut = 0x0008,
+		// The display option actions' names of other versions (aliases).
+		CND_STYLE_FLAG_ITALIC = Italic,
+		CND_STYLE_FLAG_BOLD = Bold,
+		CND_STYLE_FLAG_UNDERLINE = Underline,
+		CND_STYLE_FLAG_STRIKEOUT = StrikeOut,
+		Strikeout = StrikeOut
 	}
 
 	/// <summary>
@@ -592,6 +635,16 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		ALARM_ALARMS = Alarms,
 		AlarmID = Alarms,
 		TABLE = Alarms,
-		PrioName = Alarms
+		PrioName = Alarms,
+		// The alarm class editor's names of its tables of other versions (aliases).
+		None = NoSubelement,
+		NotificationAction = AlarmNotificationActions,
+		NotificationActions = AlarmNotificationActions,
+		AlarmNotificationTable = AlarmNotificationActions,
+		AlarmNotificationTreeTable = AlarmNotificationActions,
+		Option = DisplayOptions,
+		DISPLAYOPTIONS = DisplayOptions,
+		AlarmDisplayOptionsTable = DisplayOptions,
+		ADDITIONALPARAMETERSTRUCTURECOMPONENTS = AdditionalParameterStructure
 	}
 }

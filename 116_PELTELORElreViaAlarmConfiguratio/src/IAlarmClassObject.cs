@@ -61,6 +61,10 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		AutoResetByInputVariableChange = 4707,
 		AutoResetByInputVariableChangeWithAck = 4708,
 
+		// The alarm class editor's (018) names of no method set (a stored class without one is shown as none).
+		Undefined = 0,
+		None = Undefined,
+
 	}
 	
 	//**********************************************************************************************

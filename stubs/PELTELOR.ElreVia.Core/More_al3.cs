@@ -70,6 +70,119 @@ namespace PELTELOR.ElreVia.Controls.Controls
    }
 }
 
+namespace PELTELOR.ElreVia.Controls.Controls
+{
+   /// <summary>A font and its colour, the value of a font cell.</summary>
+   public class ColorFont
+   {
+      public ColorFont(Color color, Font font)
+      {
+         Color = color;
+         Font = font;
+      }
+
+      public Color Color { get; set; }
+
+      public Font Font { get; set; }
+
+      public override string ToString() => Font == null ? string.Empty : new FontConverter().ConvertToInvariantString(Font);
+   }
+
+   /// <summary>Renders a <see cref="ColorFont"/> cell as its description, in its font and colour.</summary>
+   public class ColoredFontViewRenderer : LabelTreeTableViewRenderer
+   {
+      public ColoredFontViewRenderer(bool bMultiLine) : base(bMultiLine)
+      {
+      }
+
+      public override void DrawCell(TreeTableViewNode node, int nColumnIndex, Graphics g)
+      {
+         ColorFont value = node.CellValues[nColumnIndex] as ColorFont;
+         if (value?.Font == null)
+         {
+            base.DrawCell(node, nColumnIndex, g);
+            return;
+         }
+         using (SolidBrush brush = new SolidBrush(value.Color))
+            g.DrawString(value.ToString(), value.Font, brush, node.GetBounds(nColumnIndex, CellBoundsPortion.Cell));
+      }
+   }
+
+   /// <summary>Edits a <see cref="ColorFont"/> cell as the text of its font (name, size, style); the colour stays.</summary>
+   public class ColoredFontTreeTableViewEditor : ITreeTableViewEditor
+   {
+      public Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
+      {
+         ColorFont value = node.CellValues[nColumnIndex] as ColorFont;
+         return new TextBox { Text = Convert.ToString(value), Tag = value };
+      }
+
+      public object AcceptEdit(TreeTableViewNode node, Control control)
+      {
+         ColorFont old = control.Tag as ColorFont;
+         Font font = (Font)new FontConverter().ConvertFromInvariantString(control.Text);
+         return new ColorFont(old?.Color ?? Color.Black, font);
+      }
+
+      public bool OneClickEdit(TreeTableViewNode node, int nColumnIndex) => false;
+   }
+
+   /// <summary>Edits a colour cell by choosing one of the known colours (the system colours too, where asked).</summary>
+   public class ColorTreeTableViewEditor : ITreeTableViewEditor
+   {
+      private readonly bool _bShowSystemColors;
+
+      public ColorTreeTableViewEditor(bool bShowCustomColors, bool bShowSystemColors)
+      {
+         _bShowSystemColors = bShowSystemColors;
+      }
+
+      public Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
+      {
+         ComboBox comboBox = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
+         foreach (KnownColor known in Enum.GetValues(typeof(KnownColor)))
+         {
+            Color color = Color.FromKnownColor(known);
+            if (_bShowSystemColors || !color.IsSystemColor)
+               comboBox.Items.Add(color);
+         }
+         if (node.CellValues[nColumnIndex] is Color current)
+            comboBox.SelectedItem = Color.FromName(current.Name);
+         return comboBox;
+      }
+
+      public object AcceptEdit(TreeTableViewNode node, Control control) => ((ComboBox)control).SelectedItem;
+
+      public bool OneClickEdit(TreeTableViewNode node, int nColumnIndex) => false;
+   }
+}
+
+namespace PELTELOR.ElreVia.ImagePool
+{
+   /// <summary>An image pool item that gives its picture (or why it could not be read).</summary>
+   public interface IImagePoolItem3 : IImagePoolItem
+   {
+      ImagePoolItemImageInfo ImageInfo { get; }
+   }
+
+   /// <summary>The picture of an image pool item, or the exception that reading it gave.</summary>
+   public class ImagePoolItemImageInfo
+   {
+      public Image Image { get; set; }
+
+      public Exception ImageAccessException { get; set; }
+   }
+
+   public static class ImagePoolExtensions_al3
+   {
+      /// <summary>Adds an item of the id to a global image pool: the image pool is not hosted here, so it refuses.</summary>
+      public static void AddImagePoolItem(this IGlobalImagePoolObject pool, string stId)
+      {
+         throw new NotSupportedException("The image pool is not hosted: no item can be added to " + pool + ".");
+      }
+   }
+}
+
 namespace PELTELOR.ElreVia.Core.Views
 {
    /// <summary>A tool tip that may show an image beside its text; this stand-in shows the text.</summary>

@@ -78,7 +78,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
         Full = Entire, Background = Entire, Visible = Entire, ContentAndError = Content, LabelArea = Label, EditorBounds = Edit,
         TextIconAndButton = Content,
         // Named by the alarm editors (018): the whole cell, the place an edit control opens at.
-        TotalCell = Entire, InplaceEditAnchor = Edit, CellContent = Content
+        TotalCell = Entire, InplaceEditAnchor = Edit, CellContent = Content, AfterImage = Label
     }
 
     /// <summary>Tells which view node is dragged.</summary>

@@ -247,6 +247,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the input assistant (512): names of other versions pointed at the existing members, the rest its own. (Its bits are all taken: the new members have values of their own.)
       ALIAS = Alias, IsAlias = Alias, AliasType = Alias, FromLibrary = IsFromLibrary, HiddenMemeber = Hidden,
       FB_IsMethod = Method, FB_IsProperty = Property, AccessPuBl = FlAccessPublic, Enumeration = 4000,
+      // Read by the alarm editors (018): an enumeration.
+      IsEnum = Enumeration,
       EnumeratedTypeAlias = 4001, IsInterfaceType = 4002, IsPragma = 4003, LibOverride = 4004, NotDownloadable = 4005,
       PROPERTY_SETTER = 4006, Structure = 4007, AccessPuEb = 4008, AtToken = 4009, Deprecated = 4010, Hardware = 4011,
       FB_HasPropSet = 4012, ARGUMENTS_LISTED = 4013, ALLINONE = 4014,

@@ -14,6 +14,14 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass.TableModels {
 	public sealed class AdditionalParameterStructureTreeTableModel : AbstractTreeTableModel {
 
 		/// <summary>
+		/// The columns in the order the constructor adds them (the nodes, renderers and actions read them by these names).
+		/// </summary>
+		internal const int COLIDX_LVALUE = (int)AdditionalParameterStructureColEnum.LVALUE;
+		internal const int COLIDX_TYPE = (int)AdditionalParameterStructureColEnum.TYPE;
+		internal const int COLIDX_MANDATORY = (int)AdditionalParameterStructureColEnum.MANDATORY;
+		internal const int COLIDX_RVALUE = (int)AdditionalParameterStructureColEnum.RVALUE;
+
+		/// <summary>
 		/// Represents the table model for the additional parameter structure editor control.
 		/// </summary>
 		/// <param name="iProjectHandle">The project handle.</param>

@@ -18,6 +18,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass.TableModels {
 		/// column.
 		/// </summary>
 		internal const int COLIDX_DEACTIVATE = -1;
+		/// <summary>
+		/// The column of the action's notifiable, by the name the alarm class editor's controller checks it under: the
+		/// action column.
+		/// </summary>
+		internal const int Notifiable = COLIDX_ACTION;
 
 		private int _iColDeactivate;
 		private int _iColDetails;

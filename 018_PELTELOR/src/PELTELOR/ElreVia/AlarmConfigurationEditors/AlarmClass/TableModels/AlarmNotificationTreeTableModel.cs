@@ -140,7 +140,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass.TableModels {
 			// derive the transition count as ColumnCount - 3.
 			UnderlyingModel.AddColumn(Strings.NotificationTableDetails_Label, 
 				HorizontalAlignment.Left, 
-				new Common.Renderer.DetailTreeTableViewRenderer(240, false, Strings.AddNewNotificationActionHint_Text), 
+				new AlarmConfigurationEditors.Common.Renderer.DetailTreeTableViewRenderer(240, false, Strings.AddNewNotificationActionHint_Text), 
 				details, true);
 			// Create deactivation column
 			SingleLineIECTextEditorControlTreeTableViewEditor deactivation = 

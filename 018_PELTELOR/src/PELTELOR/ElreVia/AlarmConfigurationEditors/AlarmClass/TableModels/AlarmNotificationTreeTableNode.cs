@@ -145,7 +145,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass.TableModels {
 					}
 				} else if (ColDetails == nColumnIndex) {
 					// The details cell gets a new adapter on each read.
-					oValue = Adapter.DefaultDetailAdapter.CreateInstance(_alarmNotificationAction.Executable);
+					oValue = Common.Adapter.DefaultDetailAdapter.CreateInstance(_alarmNotificationAction.Executable);
 				} else {
 					// Transition columns start at 1, so column 1 maps to wrapper 0.
 					oValue = _alarmStateTransitionsWrappers[nColumnIndex - 1].Selected;
