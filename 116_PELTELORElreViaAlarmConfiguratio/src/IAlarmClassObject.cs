@@ -46,13 +46,6 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		[Core.Components.ReleasedEnumMember()]
 		ACK_REP_ACK	 = 7,		//0000 0111, if this is set , the reset bit sets each affected alarm free separate and the global acknowledge bit is allowed
 
-		// The names 019's state graph factory gives the five kinds above (its StateGraphAck, Rep, RepAck, AckRep, AckRepAck).
-		AckOnce = ACK,
-		ReturnOnce = REP,
-		ReturnAndAck = REP_ACK,
-		AckAndReturn = ACK_REP,
-		AckAndReturnAndAck = ACK_REP_ACK,
-
 		// Kinds of another version that 019 names (the default, the predefined classes' and the auto-reset kinds).
 		Normal = 4703,
 		Confirm = 4704,

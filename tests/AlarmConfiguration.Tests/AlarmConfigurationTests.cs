@@ -79,12 +79,12 @@ namespace AlarmConfiguration.Tests
       {
          var factory = (IAlarmStateGraphFactory)ComponentManager.Singleton.CreateInstance(AlarmStateGraphFactoryTypeGuid);
 
-         IAlarmStateGraph ackReturnAck = factory.CreateInstance(AcknowledgeMethod.AckAndReturnAndAck);
+         IAlarmStateGraph ackReturnAck = factory.CreateInstance(AcknowledgeMethod.ACK_REP_ACK);
          Assert.Equal(new[] { AlarmState.Idle, AlarmState.Alarm, AlarmState.SafeAlarm, AlarmState.SafeIdle }, ackReturnAck.States);
          Assert.Equal(new[] { AlarmStateTransition.TriggerOn, AlarmStateTransition.TriggerOff, AlarmStateTransition.Acknowledge, AlarmStateTransition.Return },
             ackReturnAck.Transitions);
 
-         IAlarmStateGraph ackOnce = factory.CreateInstance(AcknowledgeMethod.AckOnce);
+         IAlarmStateGraph ackOnce = factory.CreateInstance(AcknowledgeMethod.ACK);
          Assert.DoesNotContain(AlarmStateTransition.Return, ackOnce.Transitions);
          Assert.Contains(AlarmStateTransition.Acknowledge, ackOnce.Transitions);
 

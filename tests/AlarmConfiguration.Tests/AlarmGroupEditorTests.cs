@@ -16,6 +16,7 @@ namespace AlarmConfiguration.Tests
    public class AlarmGroupEditorTests
    {
       private static readonly Guid ViewFactoryTypeGuid = new Guid("{58585B75-F2B6-4350-BDB4-8AEE170633A0}");
+      private static readonly Guid ClassViewFactoryTypeGuid = new Guid("{A6E13154-5D75-4260-B649-C6CA0E67203D}");
       private static readonly Guid AlarmConfigurationFactoryTypeGuid = new Guid("{9648A4D4-B4EA-4911-BF8B-CB330FFEE21B}");
       private static readonly Guid AlarmGroupFactoryTypeGuid = new Guid("{060F8799-F661-4043-8D59-FE05CD42AB6A}");
       private static readonly Guid AlarmClassFactoryTypeGuid = new Guid("{F479A5CE-C1B3-42c5-8B3A-2248ABFBED0E}");
@@ -40,7 +41,8 @@ namespace AlarmConfiguration.Tests
       }
 
       /// <summary>
-      /// A project with an application, its alarm configuration, an alarm class below it and an alarm group with one
+      /// A project with an application, its alarm configuration, an alarm class below it (acknowledged, returned and
+      /// acknowledged again) and an alarm group with one
       /// digital alarm on PLC_PRG.bOverheat, its messages in the text list of the group's name.
       /// </summary>
       private static Guid CreateAlarmGroup(out int nProject, out Guid gdClass)
@@ -49,7 +51,9 @@ namespace AlarmConfiguration.Tests
          var application = Moq.Mock.Of<PELTELOR.ElreVia.ApplicationObject.IApplicationObject>();
          Guid gdApplication = ObjectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), application, "Application", -1);
          Guid gdConfiguration = ObjectMgr.AddObject(nProject, gdApplication, Guid.NewGuid(), Create(AlarmConfigurationFactoryTypeGuid), "AlarmConfiguration", -1);
-         gdClass = ObjectMgr.AddObject(nProject, gdConfiguration, Guid.NewGuid(), Create(AlarmClassFactoryTypeGuid), "Error", -1);
+         var alarmClass = (IAlarmClassObject)Create(AlarmClassFactoryTypeGuid);
+         alarmClass.AcknowledgeMethod = AcknowledgeMethod.ACK_REP_ACK;
+         gdClass = ObjectMgr.AddObject(nProject, gdConfiguration, Guid.NewGuid(), alarmClass, "Error", -1);
          var textList = ((IObjectFactory)ComponentManager.Singleton.CreateInstance(TextListFactoryTypeGuid)).Create();
          ObjectMgr.AddObject(nProject, gdConfiguration, Guid.NewGuid(), textList, "Motor", -1);
          var group = (IAlarmGroupObject)Create(AlarmGroupFactoryTypeGuid);
@@ -64,11 +68,12 @@ namespace AlarmConfiguration.Tests
       }
 
       /// <summary>As the host opens an editor: the view factory from the component manager, the view on the object.</summary>
-      private static IEditorView OpenEditor(int nProject, Guid gdGroup, Form form)
+      private static IEditorView OpenEditor(int nProject, Guid gdObject, Form form, Guid factoryTypeGuid)
       {
-         var factory = (IModelessEditorViewFactory)ComponentManager.Singleton.CreateInstance(ViewFactoryTypeGuid);
+         var factory = (IModelessEditorViewFactory)ComponentManager.Singleton.CreateInstance(factoryTypeGuid);
+         Assert.True(factory.AcceptsObjectType(ObjectMgr.GetObjectToRead(nProject, gdObject).Object.GetType(), new Type[0]));
          IEditorView view = factory.Create();
-         view.Editor.SetObject(nProject, gdGroup);
+         view.Editor.SetObject(nProject, gdObject);
          view.Control.Dock = DockStyle.Fill;
          form.Controls.Add(view.Control);
          form.Show();
@@ -90,7 +95,7 @@ namespace AlarmConfiguration.Tests
          Guid gdGroup = CreateAlarmGroup(out int nProject, out Guid gdClass);
          using (var form = new Form())
          {
-            IEditorView view = OpenEditor(nProject, gdGroup, form);
+            IEditorView view = OpenEditor(nProject, gdGroup, form, ViewFactoryTypeGuid);
             ITreeTableModel table = AlarmTable(view);
             ITreeTableNode row = table.Sentinel.GetChild(0);
             Assert.Equal("1", row.GetValue(0));
@@ -101,6 +106,25 @@ namespace AlarmConfiguration.Tests
 
             IAlarmClassObject alarmClass = Read(nProject, gdGroup).Alarms.Single().GetAlarmClass(nProject);
             Assert.Equal(gdClass, alarmClass?.MetaObject.ObjectGuid);
+         }
+      }
+
+      /// <summary>
+      /// The host creates the alarm class editor for an alarm class; a priority set in its view reaches the alarm
+      /// class object.
+      /// </summary>
+      [Fact]
+      public void APrioritySetInTheAlarmClassEditorReachesTheClass()
+      {
+         CreateAlarmGroup(out int nProject, out Guid gdClass);
+         using (var form = new Form())
+         {
+            IEditorView view = OpenEditor(nProject, gdClass, form, ClassViewFactoryTypeGuid);
+            var priority = Assert.IsAssignableFrom<NumericUpDown>(Assert.Single(view.Control.Controls.Find("_nudPriority", true)));
+
+            priority.Value = 42;
+
+            Assert.Equal(42, ((IAlarmClassObject)ObjectMgr.GetObjectToRead(nProject, gdClass).Object).Priority);
          }
       }
    }

@@ -161,7 +161,11 @@ namespace AlarmConfiguration.Tests
    {
       private readonly PropertyObject.Tests.TestResourceManager _resources = new PropertyObject.Tests.TestResourceManager();
       public System.Drawing.Icon GetIcon(Type type, string stResourceName) => _resources.GetIcon(type, stResourceName);
-      public System.Drawing.Bitmap GetBitmap(Type type, string stResourceName) => new System.Drawing.Bitmap(type.Assembly.GetManifestResourceStream(stResourceName));
+      public System.Drawing.Bitmap GetBitmap(Type type, string stResourceName)
+      {
+         System.IO.Stream stream = type.Assembly.GetManifestResourceStream(stResourceName);
+         return stream == null ? null : new System.Drawing.Bitmap(stream);
+      }
       public System.Windows.Forms.Cursor GetCursor(Type type, string stResourceName) => _resources.GetCursor(type, stResourceName);
       public object GetObject(Type type, string stName) => _resources.GetObject(type, stName);
       public object GetObject(Type type, string stName, System.Globalization.CultureInfo culture) => _resources.GetObject(type, stName, culture);

@@ -19,19 +19,19 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
             switch (acknowledgeMethod)
             {
-                case AcknowledgeMethod.AckOnce:
+                case AcknowledgeMethod.ACK:
                     sg = new StateGraphAck();
                     break;
-                case AcknowledgeMethod.ReturnOnce:
+                case AcknowledgeMethod.REP:
                     sg = new StateGraphRep();
                     break;
-                case AcknowledgeMethod.ReturnAndAck:
+                case AcknowledgeMethod.REP_ACK:
                     sg = new StateGraphRepAck();
                     break;
-                case AcknowledgeMethod.AckAndReturn:
+                case AcknowledgeMethod.ACK_REP:
                     sg = new StateGraphAckRep();
                     break;
-                case AcknowledgeMethod.AckAndReturnAndAck:
+                case AcknowledgeMethod.ACK_REP_ACK:
                     sg = new StateGraphAckRepAck();
                     break;
                 default:
