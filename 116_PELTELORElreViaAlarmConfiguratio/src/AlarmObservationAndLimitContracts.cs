@@ -53,6 +53,14 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         NoLimit,
         StorageSizeLimit,
         CountRecordsLimit,
+        // The alarm storage editor's (018) names of other versions (aliases).
+        FileLimit_None = NoLimit,
+        FileLimit_StorageSize = StorageSizeLimit,
+        MaxStorageSize = StorageSizeLimit,
+        StorageSize = StorageSizeLimit,
+        FileLimit_CountRecords = CountRecordsLimit,
+        MaxRecordCount = CountRecordsLimit,
+        NumberOfRecords = CountRecordsLimit,
     }
 
     /// <summary>A storage size unit; its value is its size in bytes (the storage check multiplies by 1024 to step up).</summary>

@@ -364,21 +364,21 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.DBFileAlarmStorage
 		{
 			if (_bFromController == false && _rbNoLimit.Checked)
 			{
-				_databaseFileAlarmStorageObjectEditorViewListener.LimitChanged(RuntimeStorage.FileLimit.NoLimit);
+				_databaseFileAlarmStorageObjectEditorViewListener.LimitChanged(FileLimit.NoLimit);
 			}
 		}
 		private void _rbMaxRecordCount_CheckedChanged(object sender, EventArgs e)
 		{
 			if (_bFromController == false && _rbMaxRecordCount.Checked)
 			{
-				_databaseFileAlarmStorageObjectEditorViewListener.LimitChanged(RuntimeStorage.FileLimit.MaxRecordCount);
+				_databaseFileAlarmStorageObjectEditorViewListener.LimitChanged(FileLimit.MaxRecordCount);
 			}
 		}
 		private void _rbStorageSize_CheckedChanged(object sender, EventArgs e)
 		{
 			if (_bFromController == false && _rbStorageSize.Checked)
 			{
-				_databaseFileAlarmStorageObjectEditorViewListener.LimitChanged(RuntimeStorage.FileLimit.MaxStorageSize);
+				_databaseFileAlarmStorageObjectEditorViewListener.LimitChanged(FileLimit.MaxStorageSize);
 			}
 		}
 
@@ -632,7 +632,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.DBFileAlarmStorage
 			{
 				// The "no limit" choice is hidden only while another limit is selected, so an
 				// object already set to NoLimit keeps its visible, checked button.
-				if (((IDatabaseFileRuntimeStorage)obDatabaseFile).FileLimit.Type != FileLimit.NoLimit)
+				if (((IDatabaseFileAlarmStorageObject)obDatabaseFile).FileLimit.Type != FileLimit.NoLimit)
 				{
 					if (targetSettings.HasSetting("alarmmanager\\storage\\HideNoLimit") && Common.LocalTargetSettings.HideNoLimit.GetBoolValue(targetSettings))
 					{

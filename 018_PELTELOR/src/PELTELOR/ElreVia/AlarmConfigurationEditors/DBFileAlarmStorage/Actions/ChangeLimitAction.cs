@@ -103,7 +103,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.DBFileAlarmStorage.Actions
 
             ulong ulCountRecords = 0;
             ulong ulSize = 0;
-            StorageSizeUnit unit = StorageSizeUnit.Byte;
+            StorageSizeUnit unit = StorageSizeUnit.Bytes;
 
             switch (limit.Type)
             {
