@@ -12,10 +12,12 @@ using Xunit;
 
 namespace AlarmConfiguration.Tests
 {
-   /// <summary>The alarm group editor (part 018): the view the host opens on an alarm group of an alarm configuration.</summary>
-   public class AlarmGroupEditorTests
+   /// <summary>The alarm configuration editors (part 018): the views the host opens on an alarm group, an alarm class and an alarm storage of an alarm configuration.</summary>
+   public class AlarmEditorsTests
    {
       private static readonly Guid ViewFactoryTypeGuid = new Guid("{58585B75-F2B6-4350-BDB4-8AEE170633A0}");
+      private static readonly Guid StorageViewFactoryTypeGuid = new Guid("{C8783216-8168-4630-8E9F-5F652EF672D8}");
+      private static readonly Guid StorageFactoryTypeGuid = new Guid("{788ACBC5-13A2-4365-90A8-B9757D27E5EE}");
       private static readonly Guid ClassViewFactoryTypeGuid = new Guid("{A6E13154-5D75-4260-B649-C6CA0E67203D}");
       private static readonly Guid AlarmConfigurationFactoryTypeGuid = new Guid("{9648A4D4-B4EA-4911-BF8B-CB330FFEE21B}");
       private static readonly Guid AlarmGroupFactoryTypeGuid = new Guid("{060F8799-F661-4043-8D59-FE05CD42AB6A}");
@@ -24,9 +26,9 @@ namespace AlarmConfiguration.Tests
       private static readonly Guid TextListFactoryTypeGuid = new Guid("{7A60005B-E690-45b3-8ACA-CD15950A3E73}");
       private static readonly Guid DigitalObservationTypeGuid = new Guid("{49b5b622-1e6e-4135-86f1-cbdaed25643c}");
 
-      static AlarmGroupEditorTests()
+      static AlarmEditorsTests()
       {
-         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(AlarmGroupEditorTests).Assembly.Location));
+         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(AlarmEditorsTests).Assembly.Location));
          ComponentManager.SetRelativePlugInsFolder(".");
       }
 
@@ -125,6 +127,28 @@ namespace AlarmConfiguration.Tests
             priority.Value = 42;
 
             Assert.Equal(42, ((IAlarmClassObject)ObjectMgr.GetObjectToRead(nProject, gdClass).Object).Priority);
+         }
+      }
+
+      /// <summary>
+      /// The host creates the alarm storage editor for a database file storage; choosing the record count limit in its
+      /// view gives the storage that limit.
+      /// </summary>
+      [Fact]
+      public void ARecordCountLimitChosenInTheStorageEditorReachesTheStorage()
+      {
+         CreateAlarmGroup(out int nProject, out Guid gdClass);
+         Guid gdConfiguration = ObjectMgr.GetMetaObjectStub(nProject, gdClass).ParentObjectGuid;
+         Guid gdStorage = ObjectMgr.AddObject(nProject, gdConfiguration, Guid.NewGuid(), Create(StorageFactoryTypeGuid), "Storage", -1);
+         using (var form = new Form())
+         {
+            IEditorView view = OpenEditor(nProject, gdStorage, form, StorageViewFactoryTypeGuid);
+            var recordCount = Assert.IsAssignableFrom<RadioButton>(Assert.Single(view.Control.Controls.Find("_rbMaxRecordCount", true)));
+
+            recordCount.Checked = true;
+
+            var storage = (IDatabaseFileAlarmStorageObject)ObjectMgr.GetObjectToRead(nProject, gdStorage).Object;
+            Assert.Equal(FileLimit.CountRecordsLimit, storage.FileLimit.Type);
          }
       }
    }
