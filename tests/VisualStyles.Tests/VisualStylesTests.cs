@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.VisualStyles;
 using Xunit;
@@ -40,6 +42,19 @@ namespace VisualStyles.Tests
          Assert.False(style.TryGetEntry("Element-Missing-Color", out entry));
          Assert.True(style.TryGetEntry("Border-Width", out entry));
          Assert.Equal(VisualizationStyleEntryType.Integer, entry.Type);
+      }
+
+      /// <summary>Started by the host, the styles repository gets its services from it and, once the engine is
+      /// initialized, reads its sources from the options: with none stored, the system repository is its one source.</summary>
+      [Fact]
+      public void TheStylesRepositoryStartedByTheHostHoldsTheSystemRepository()
+      {
+         var repository = ComponentManager.Singleton.GetSystemInstance<IVisualizationStylesRepository>();
+
+         ((ISystemInstanceRequiresInitialization)repository).OnAllSystemInstancesAvailable();
+         SystemInstances.Engine.Initialize();
+
+         Assert.Equal(new[] { "System" }, repository.Sources.Select(source => source.Name).ToArray());
       }
 
       /// <summary>A file whose root is no style, or whose colour is no number, is refused with the line it fails at.</summary>
