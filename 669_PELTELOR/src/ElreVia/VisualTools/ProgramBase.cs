@@ -54,7 +54,9 @@ namespace PELTELOR.ElreVia.VisualTools
 
     protected void OnUnhandledException (object sender, UnhandledExceptionEventArgs e)
     {
-      MessageBox.Show(string.Format(Resources.UnhandledExceptionMsg, (object) ((Exception) e.ExceptionObject).Message), this.Caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+      // The message's exception details are the exception's message and its stack trace.
+      Exception exception = (Exception) e.ExceptionObject;
+      MessageBox.Show(string.Format(Resources.UnhandledExceptionMsg, (object) exception.Message, (object) exception.StackTrace), this.Caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
       Environment.Exit(1);
     }
 
