@@ -35,7 +35,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    /// context, nothing compiles; its scanner reads IEC identifiers (what the visual styles check names with).
    /// </summary>
    [TypeGuid("{9C5F48D0-7C8E-4B4E-8C6A-7BE7B0BD73E3}")]
-   public sealed class NoCompilerLanguageModelManager_vst : ILanguageModelManager21, ILanguageModelManager
+   public sealed class NoCompilerLanguageModelManager_vst : ILanguageModelManager22, ILanguageModelManager21, ILanguageModelManager
    {
       private static NotSupportedException NoCompiler() => new NotSupportedException("No compiler is installed");
 
@@ -67,6 +67,21 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       public string GetApplicationNameByGuid(Guid guidApplication) => null;
       public int PendingLibrariesInLoadQueue => 0;
       public ITypeInfo TypeInfo => throw NoCompiler();
+
+      // Version 22, which the library manager (574) asks for: no library is ever read into a language model.
+      public event EventHandler AfterClearAll { add { } remove { } }
+      public event EventHandler<SetLibraryPreCompileContextCompletionPostProcessEventArgs> SetLibraryPreCompileContextCompletionPostProcess { add { } remove { } }
+      public IPreCompileContext CheckInterfaceLibraryCompatibility(IPreCompileContext master, IPreCompileContext client) => null;
+      public void ClearAll(bool bClearReferenceContexts) { }
+      public void SaveToProject(int nProjectHandle) { }
+      public void RemoveLanguageModelOfProject(string stProjectId) { }
+      public Guid GetApplicationGuidByName(string stName) => Guid.Empty;
+      public IPreCompileContext GetLibraryPrecompileContext(string stLibrary) => null;
+      public IPreCompileContext GetPrecompileContextOfSignature(ISignature signature) => null;
+      public ISignature6 GetSignatureForPrecompileID(int nId) => null;
+      public void EnqueueSetLibraryPreCompileContextFromArchive(System.IO.Stream stream, Guid guid, string stLibrary, PELTELOR.ElreVia.Core.Objects.ISharedDataStorage storage, EventHandler<SetLibraryPreCompileContextCompletionEventArgs> completion, object callerData) => throw NoCompiler();
+      public void SetLibraryPreCompileContextFromArchive(PELTELOR.ElreVia.Core.Objects.IArchiveReader reader, string stLibrary) => throw NoCompiler();
+      public void SetLibraryPreCompileContextFromArchive(PELTELOR.ElreVia.Core.Objects.IArchiveReader2 reader, string stLibrary, PELTELOR.ElreVia.Core.Objects.ISharedDataStorage storage) => throw NoCompiler();
    }
 
    /// <summary>

@@ -1,5 +1,5 @@
 // Stand-in for the IDE platform's engine (the host, not rebuilt): a console engine with no main
-// window and no resources. It takes the program's message service and hosts no project storage.
+// window; its resources are the plug-ins' embedded ones (ConsoleEngine.Resources.cs). It takes the program's message service and hosts no project storage.
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 
@@ -14,7 +14,7 @@ namespace PELTELOR.ElreVia.Engine
 
       public IMessageService MessageService => _messageService;
 
-      public IResourceManager ResourceManager => null;
+      public IResourceManager ResourceManager => _resourceManager;
 
       public event EngineStateHandler UIReady { add { } remove { } }
 

@@ -318,8 +318,9 @@ namespace PELTELOR.ElreVia.Core.Components
       }
 
       /// <summary>
-      /// Creates the system instance of every system interface found, then tells those that ask
-      /// for it that all are there.
+      /// Creates the system instance of every system interface found (where the active profile lists
+      /// plug-ins, only those of its plug-ins and the host's own), then tells those that ask for it that
+      /// all are there.
       /// </summary>
       public void CreateSystemInstances(object callback)
       {
@@ -336,8 +337,14 @@ namespace PELTELOR.ElreVia.Core.Components
                LoadPlugInsFolder();
             }
             Scan();
+            Profile profile = _activeProfile;
+            HashSet<Guid> plugIns = profile == null ? null : new HashSet<Guid>(profile.GetEntries());
             foreach (Type type in _systemTypes.Values.Distinct())
             {
+               if (plugIns != null && plugIns.Count > 0 && type.Assembly != typeof(ComponentManager).Assembly && !plugIns.Contains(PlugInCache.GetPlugInGuid(type.Assembly)))
+               {
+                  continue;
+               }
                if (!_systemInstances.ContainsKey(type))
                {
                   _systemInstances.Add(type, Activator.CreateInstance(type, true));

@@ -169,13 +169,18 @@ namespace PELTELOR.ElreVia.Core.Components
 
       public Profile ActiveProfile
       {
-         get { return _stActiveProfileName == null ? null : ProfileList.GetProfile(_stActiveProfileName); }
+         get { return _activeProfile ?? (_stActiveProfileName == null ? null : ProfileList.GetProfile(_stActiveProfileName)); }
       }
 
+      /// <summary>Activates the profile as the program gives it (with the constraints it merged in).</summary>
       public void SetActiveProfile(string stProfileName, Profile profile)
       {
          _stActiveProfileName = stProfileName;
+         _activeProfile = profile;
       }
+
+      // The profile the program activated, or null where it named one only.
+      private Profile _activeProfile;
 
       private string PlugInCacheFile
       {
