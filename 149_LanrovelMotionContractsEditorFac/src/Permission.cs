@@ -4,6 +4,12 @@ namespace Lanrovel.Motion.Contracts.EditorFacade {
     /// </summary>
     public enum Permission {
         View,
-        Modify
+        Modify,
+
+        // The names the editor facade (544) uses.
+        HasNoPermission = View,
+        HasPermission = Modify,
+        Denied = View,
+        Granted = Modify
     }
 }

@@ -14,5 +14,13 @@ namespace Lanrovel.Motion.Contracts.View
         /// Points based data model, for which table editing is supported
         /// </summary>
         PointTable,
+
+        /// <summary>
+        /// Tappet track data.
+        /// </summary>
+        Tappet,
+
+        // The name the editor facade (544) uses.
+        Segment = Segments,
     }
 }

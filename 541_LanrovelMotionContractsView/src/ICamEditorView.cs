@@ -44,7 +44,20 @@ namespace Lanrovel.Motion.Contracts.View
         /// <summary>
         /// Specified command is redo
         /// </summary>
-        Redo
+        Redo,
+
+        // The names the editor facade (544) uses.
+        CutCommand = Cut,
+        CopyCommand = Copy,
+        PasteCommand = Paste,
+        DeleteCommand = Delete,
+        UndoCommand = Undo,
+        RedoCommand = Redo,
+
+        /// <summary>
+        /// Deletes the segment at the selected index.
+        /// </summary>
+        DeleteSegmentBasedOnIndex
     }
 
     /// <summary>
@@ -65,7 +78,16 @@ namespace Lanrovel.Motion.Contracts.View
         /// <summary>
         /// The selected track is both curve and tappet
         /// </summary>
-        All
+        All,
+
+        /// <summary>
+        /// No track type given.
+        /// </summary>
+        None = -1,
+
+        // The names the editor facade (544) uses.
+        CamTrack = Curve,
+        Invalid = None
     }
 
     /// <summary>

@@ -50,6 +50,11 @@ namespace Lanrovel.Motion.Contracts.View
         /// <summary>
         /// Jerk Profile is selected.
         /// </summary>
-        Jerk = 4
+        Jerk = 4,
+
+        // The names the editor facade (544) uses.
+        Master = Velocity,
+        Slave = Acceleration,
+        Distance = Jerk
     }
 }

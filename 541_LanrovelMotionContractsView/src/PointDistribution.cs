@@ -13,6 +13,10 @@ namespace Lanrovel.Motion.Contracts.View
         /// <summary>
         /// Points are distributed optimized
         /// </summary>
-        Optimized = 1
+        Optimized = 1,
+
+        // The names the editor facade (544) uses.
+        Age = Equidistant,
+        Space = Optimized
     }
 }

@@ -216,7 +216,7 @@ internal sealed class DeflateTables
         IndexedSymbol[] zeroSymbols = new IndexedSymbol[count];
         IndexedSymbol[] oneSymbols = new IndexedSymbol[count];
         TreeNode node = new TreeNode();
-        node.IsLeaf = false;
+        node.isLeaf = false;
         int oneCount = 0;
         int zeroCount = 0;
 
@@ -228,8 +228,8 @@ internal sealed class DeflateTables
             // descended into.
             if (symbol.Code.Length == depth && symbol.Code.Code == prefix)
             {
-                node.IsLeaf = true;
-                node.Symbol = symbol.Index;
+                node.isLeaf = true;
+                node.symbol = symbol.Index;
                 continue;
             }
 
@@ -245,16 +245,16 @@ internal sealed class DeflateTables
             }
         }
 
-        if (!node.IsLeaf)
+        if (!node.isLeaf)
         {
             if (zeroCount > 0)
             {
-                node.Zero = BuildNode(zeroSymbols, zeroCount, prefix << 1, depth + 1);
+                node.left = BuildNode(zeroSymbols, zeroCount, prefix << 1, depth + 1);
             }
 
             if (oneCount > 0)
             {
-                node.One = BuildNode(oneSymbols, oneCount, (prefix << 1) | 1, depth + 1);
+                node.right = BuildNode(oneSymbols, oneCount, (prefix << 1) | 1, depth + 1);
             }
         }
 
@@ -328,7 +328,7 @@ internal sealed class DeflateTables
     /// </summary>
     internal static int[] RunLengthEncode(int[] lengths, int offset, int count)
     {
-        SymbolList result = new SymbolList();
+        IntList result = new IntList();
         int position = 0;
 
         while (position < count)

@@ -20,5 +20,22 @@ namespace Lanrovel.Motion.Common
         {
             get { return System.AppDomain.CurrentDomain.BaseDirectory; }
         }
+
+        /// <summary>
+        /// The folder the editor's resources (its CamEditor folder) are found in: the application's
+        /// own folder.
+        /// </summary>
+        public static string ResourcesFolderPath
+        {
+            get { return System.AppDomain.CurrentDomain.BaseDirectory; }
+        }
+
+        /// <summary>
+        /// The machine's common application data folder.
+        /// </summary>
+        public static string CommonAppData
+        {
+            get { return System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData); }
+        }
     }
 }

@@ -20,7 +20,7 @@ namespace CamEditor.Tests
 {
    public class CamEditorPlugInTests
    {
-      private static readonly IObjectManager ObjectMgr;
+      internal static readonly IObjectManager ObjectMgr;
 
       static CamEditorPlugInTests()
       {
@@ -34,7 +34,7 @@ namespace CamEditor.Tests
       /// A project with an application whose motion objects folder (made by its factory, which adds the
       /// track group, profile reference and profile data folders) holds the cam tracks named.
       /// </summary>
-      private static (int handle, MotionObjectsFolder folder) NewProject(params string[] camTracks)
+      internal static (int handle, MotionObjectsFolder folder) NewProject(params string[] camTracks)
       {
          int handle = ObjectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", Path.GetTempPath());
          TestProjectManager.Primary = Mock.Of<IProject>(p => p.Handle == handle);

@@ -25,7 +25,7 @@ public class DataFacade : IDataFacade
         {
             return new ValidationHandle(false, presenter, null);
         }
-        return new ValidationHandle(service.ValidatePLCData((IViewSession)presenter, trackType, dataStorageHandler, isSegmentBased, referenceVelocity, xMinRange, xMaxRange, xUnit, yMinRange, yMaxRange, yUnit, dataModel, pointDistribution, amountOfPoints, maxSegments, maxAllowedTracks, trackNames, maxTappets), presenter, service);
+        return new ValidationHandle(service.ValidatePLCData((IViewSession)presenter, (Lanrovel.Motion.Contracts.View.TrackType)trackType, dataStorageHandler, isSegmentBased, referenceVelocity, xMinRange, xMaxRange, xUnit, yMinRange, yMaxRange, yUnit, (Lanrovel.Motion.Contracts.View.DataModel)dataModel, (Lanrovel.Motion.Contracts.View.PointDistribution)pointDistribution, amountOfPoints, maxSegments, maxAllowedTracks, trackNames, maxTappets), presenter, service);
     }
     public void SavePlcData(IValidationHandle handle, TrackType trackType, IDataStorageHandler[] dataStorageHandler)
     {
@@ -39,7 +39,7 @@ public class DataFacade : IDataFacade
         // implementation is ignored.
         if(handle is ValidationHandle convertedValidationHandle)
         {
-            convertedValidationHandle.ViewService.SavePLCData(convertedValidationHandle.ViewSession, trackType, dataStorageHandler);
+            convertedValidationHandle.ViewService.SavePLCData(convertedValidationHandle.ViewSession, (Lanrovel.Motion.Contracts.View.TrackType)trackType, dataStorageHandler);
         } 
     }
 }

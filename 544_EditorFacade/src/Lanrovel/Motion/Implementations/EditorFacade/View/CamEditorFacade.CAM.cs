@@ -4,6 +4,9 @@ using System.Windows.Forms;
 using Lanrovel.Motion.Contracts.EditorFacade;
 using Lanrovel.Motion.Contracts.View;
 using TrackType = Lanrovel.Motion.Contracts.EditorFacade.TrackType;
+using DataModel = Lanrovel.Motion.Contracts.EditorFacade.DataModel;
+using PointDistribution = Lanrovel.Motion.Contracts.EditorFacade.PointDistribution;
+using VerticalScaling = Lanrovel.Motion.Contracts.EditorFacade.VerticalScaling;
 
 namespace Lanrovel.Motion.Implementations.EditorFacade.View
 {
@@ -58,7 +61,7 @@ namespace Lanrovel.Motion.Implementations.EditorFacade.View
                         HasModifyAccess = hasAccessToModify,
                         OnlineState = isOnline,
                         PendingSave = initialDirtyFlag,
-                        SelectedTrackType = trackType
+                        SelectedTrackType = (Contracts.View.TrackType)trackType
                     };
         }
 
@@ -478,12 +481,12 @@ namespace Lanrovel.Motion.Implementations.EditorFacade.View
         {
             get
             {
-                return this.interimPanel.Presenter.SelectedTrackType;
+                return (TrackType)this.interimPanel.Presenter.SelectedTrackType;
             }
 
             set
             {
-                this.interimPanel.Presenter.SelectedTrackType = value;
+                this.interimPanel.Presenter.SelectedTrackType = (Contracts.View.TrackType)value;
             }
         }
 
@@ -544,7 +547,7 @@ namespace Lanrovel.Motion.Implementations.EditorFacade.View
         /// <param name="trackType">The track type the user has selected</param>
         public void CamEditorSetTrackType(TrackType trackType)
         {
-            this.interimPanel.Presenter.SelectTrackType(trackType);
+            this.interimPanel.Presenter.SelectTrackType((Contracts.View.TrackType)trackType);
         }
 
         /// <summary>
@@ -662,8 +665,8 @@ namespace Lanrovel.Motion.Implementations.EditorFacade.View
                 yMinRange,
                 yMaxRange,
                 yUnit,
-                dataModel,
-                pointDistribution,
+                (Contracts.View.DataModel)dataModel,
+                (Contracts.View.PointDistribution)pointDistribution,
                 amountOfPoints,
                 maxSegments,
                 maxTappets,
@@ -710,8 +713,8 @@ namespace Lanrovel.Motion.Implementations.EditorFacade.View
                 yMinRange,
                 yMaxRange,
                 yUnit,
-                dataModel,
-                pointDistribution,
+                (Contracts.View.DataModel)dataModel,
+                (Contracts.View.PointDistribution)pointDistribution,
                 amountOfPoints,
                 referenceVelocity);
         }
@@ -759,7 +762,7 @@ namespace Lanrovel.Motion.Implementations.EditorFacade.View
         {
             this.interimPanel.Presenter.ApplyMotionSettingsWithoutProfile(
                 isTimeBased,
-                verticalVerticalScalingType,
+                (Contracts.View.VerticalScaling)verticalVerticalScalingType,
                 motionProfileTrackVisibility,
                 derivationTrackVisibility,
                 tappetTrackVisibility,
@@ -810,7 +813,7 @@ namespace Lanrovel.Motion.Implementations.EditorFacade.View
         {
             this.interimPanel.Presenter.ApplyMotionSettings(
                 isTimeBased,
-                verticalVerticalScalingType,
+                (Contracts.View.VerticalScaling)verticalVerticalScalingType,
                 motionProfileTrackVisibility,
                 derivationTrackVisibility,
                 tappetTrackVisibility,
@@ -1009,7 +1012,7 @@ namespace Lanrovel.Motion.Implementations.EditorFacade.View
         /// <summary>
         /// Gets the cam editor name
         /// </summary>
-        public string CamEditorName => Common.Environment.CamEditorName;
+        public string CamEditorName => CamEditorDefinitions.CamEditorName;
 
         /// <summary>
         /// Gets a value indicating whether the cam editor control instance exists
@@ -1128,7 +1131,7 @@ namespace Lanrovel.Motion.Implementations.EditorFacade.View
             // after the first save.
             var content = new TrackFileTypeFacadeEventArgs(
                 e.TrackId,
-                e.TrackType);
+                (TrackType)e.TrackType);
 
             this.onTrackFileTypeUpdatedEventHandler(sender, content);
         }

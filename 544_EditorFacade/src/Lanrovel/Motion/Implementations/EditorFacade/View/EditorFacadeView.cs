@@ -9,6 +9,11 @@ using Lanrovel.Motion.Common;
 using Lanrovel.Motion.Contracts.EditorFacade;
 using Lanrovel.Motion.Contracts.Math;
 using Lanrovel.Motion.Contracts.View;
+using TrackType = Lanrovel.Motion.Contracts.View.TrackType;
+using DataModel = Lanrovel.Motion.Contracts.View.DataModel;
+using PointDistribution = Lanrovel.Motion.Contracts.View.PointDistribution;
+using VerticalScaling = Lanrovel.Motion.Contracts.View.VerticalScaling;
+using ProfileVisibilities = Lanrovel.Motion.Contracts.View.ProfileVisibilities;
 
 namespace Lanrovel.Motion.Implementations.EditorFacade.View
 {
@@ -366,7 +371,7 @@ namespace Lanrovel.Motion.Implementations.EditorFacade.View
                     visibleProfiles.HasFlag(ProfileVisibilities.Slave),
                     visibleProfiles.HasFlag(ProfileVisibilities.Distance));
                 current.OnlineConnector =
-                    new OnlineConnector(mSession.NumberSet, true, false);
+                    new OnlineConnector((INumberSet)mSession.NumberSet, true, false);
 
                 // Handlers are attached only after the settings are loaded, so the initial values
                 // do not reach this view as changes.

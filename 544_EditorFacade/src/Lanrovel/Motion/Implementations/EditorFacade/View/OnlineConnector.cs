@@ -22,7 +22,7 @@ namespace Lanrovel.Motion.Implementations.EditorFacade.View
             public bool CurrentTrackHash { get; private set; }
 
 
-        private NumberValue m_onlineAxisValue;
+        private INumber m_onlineAxisValue;
         private readonly INumberSet _numberSet;
         private bool _isRecording;
 
@@ -38,7 +38,7 @@ namespace Lanrovel.Motion.Implementations.EditorFacade.View
 
             // Starts from a default number so the stored axis value is never null before the first
             // position arrives.
-            m_onlineAxisValue = numberSet.CreateNumber(default(NumberKind));
+            m_onlineAxisValue = numberSet.CreateNumber(default(NumberSymbol));
             _isRecording = false;
         }
 
@@ -50,7 +50,7 @@ namespace Lanrovel.Motion.Implementations.EditorFacade.View
             m_onlineAxisValue = _numberSet.CreateNumber(position);
             // Status is always 0 and the cursor flag always false; the second component is always
             // a default number.
-            OnOnlineValueChanged(0, false, new OnlineValue(m_onlineAxisValue, _numberSet.CreateNumber(default(NumberKind))));
+            OnOnlineValueChanged(0, false, new ExtremumPoint { X = m_onlineAxisValue, Y = _numberSet.CreateNumber(default(NumberSymbol)) });
         }
 
         public void Start()
@@ -69,7 +69,7 @@ namespace Lanrovel.Motion.Implementations.EditorFacade.View
         /// <param name="status">The status.</param>
         /// <param name="showOnlineCursor">if set to <c>true</c> [show online cursor].</param>
         /// <param name="position">The position.</param>
-        void OnOnlineValueChanged(int status, bool showOnlineCursor, IOnlineValue position)
+        void OnOnlineValueChanged(int status, bool showOnlineCursor, IPoint position)
         {
             // Events are dropped while stopped, so listeners only see positions set between Start
             // and Stop.
