@@ -31,6 +31,24 @@ namespace Lanrovel.Motion.Common
         }
 
         /// <summary>
+        /// The folder relative configuration files (the views' command configuration) are found
+        /// in: the application's own folder.
+        /// </summary>
+        public static string RootLocation
+        {
+            get { return System.AppDomain.CurrentDomain.BaseDirectory; }
+        }
+
+        /// <summary>
+        /// The folder of the editor's shape and image lists (Shapes.xml, Images.xml): the
+        /// motion configuration folder.
+        /// </summary>
+        public static string ConfigurationFolderPath
+        {
+            get { return MotionConfigurationPath; }
+        }
+
+        /// <summary>
         /// The machine's common application data folder.
         /// </summary>
         public static string CommonAppData

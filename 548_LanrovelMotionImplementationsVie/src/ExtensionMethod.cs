@@ -19,7 +19,7 @@ namespace Lanrovel.Motion.Implementations.View
         /// </summary>
         /// <param name="point">The point.</param>
         /// <returns>System.Drawing.PointF.</returns>
-        public static PointF ToPointF(this IPointXY point)
+        public static PointF ToPointF(this IPoint point)
         {
             // Converts both coordinates to float, as System.Drawing needs, so precision can be
             // lost.
@@ -31,7 +31,7 @@ namespace Lanrovel.Motion.Implementations.View
         /// </summary>
         /// <param name="points">The points.</param>
         /// <returns>System.Drawing.PointF[].</returns>
-        public static PointF[] ToPointFArray(this IEnumerable<IPointXY> points)
+        public static PointF[] ToPointFArray(this IEnumerable<IPoint> points)
         {
             // Evaluated at once, so the array does not reflect later changes to the source.
             return points.Select(p => p.ToPointF()).ToArray();
@@ -43,14 +43,14 @@ namespace Lanrovel.Motion.Implementations.View
         /// <param name="point">The point.</param>
         /// <param name="numberFactory">The number set.</param>
         /// <returns>The created point.</returns>
-        public static IPointXY ToPointXY(this PointF point, INumberSet numberFactory)
+        public static IPoint ToPointXY(this PointF point, INumberSet numberFactory)
         {
             // Both coordinates are created through numberFactory, so the point uses that set's
             // number type.
             var x = numberFactory.CreateNumber(point.X);
             var y = numberFactory.CreateNumber(point.Y);
 
-            return new PointXY(x, y);
+            return new ExtremumPoint { X = x, Y = y };
         }
 
         /// <summary>

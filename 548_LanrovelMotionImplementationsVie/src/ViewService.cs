@@ -8,6 +8,9 @@ namespace Lanrovel.Motion.Implementations.View
     using Lanrovel.Motion.Contracts.View;
     using Lanrovel.Motion.Gui.GraphControl.Contracts;
     using Lanrovel.Motion.Implementations.View.Views;
+    using TrackType = Lanrovel.Motion.Contracts.View.TrackType;
+    using DataModel = Lanrovel.Motion.Contracts.View.DataModel;
+    using PointDistribution = Lanrovel.Motion.Contracts.View.PointDistribution;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -289,7 +289,7 @@ namespace Lanrovel.Motion.Implementations.View.Dialogs
 			}
 		}
 
-		public void ShowPrintDialog(OverridePaintHandler operation, IView view, PrintData printData)
+		public void ShowPrintDialog(OverridePaintHandler operation, IView view, ICamTrackData printData)
 		{
 			try
 			{

@@ -18,13 +18,13 @@ namespace Lanrovel.Motion.Implementations.View.Views
         /// value.
         /// </summary>
         public string MeasureSystemType;
-        public Quantity RangeMin;
-        public Quantity RangeMax;
-        public Quantity MinRangeLimit;
-        public Quantity MaxRangeLimit;
+        public INumber RangeMin;
+        public INumber RangeMax;
+        public INumber MinRangeLimit;
+        public INumber MaxRangeLimit;
         public string ScaleUnit;
         public TraverseType TraverseType;
-        public Quantity ReferenceVelocity;
+        public INumber ReferenceVelocity;
         public bool IsScalable;
 
         /// <summary>
@@ -33,8 +33,8 @@ namespace Lanrovel.Motion.Implementations.View.Views
         /// keep that ordering.
         /// </summary>
         public MeasureSystem(ScaleType scaleType, string measureSystemName, string scaleUnit, TraverseType traverseType,
-            Quantity rangeMin, Quantity rangeMax, Quantity minRangeLimit, Quantity maxRangeLimit,
-            Quantity referenceVelocity, bool isScalable)
+            INumber rangeMin, INumber rangeMax, INumber minRangeLimit, INumber maxRangeLimit,
+            INumber referenceVelocity, bool isScalable)
         {
             ScaleType = scaleType;
             MeasureSystemType = measureSystemName;
