@@ -133,5 +133,26 @@ namespace Lanrovel.Motion.Contracts.Presenter
         ComponentStateInfo = 128,
         DeltaX = 129,
         DeltaY = 130,
+
+        // The names the view service (548) uses.
+        XScaleType = ScaleType,
+        XMeasurementType = MeasureSystemType,
+        XUnit = ScaleUnit,
+        XTraverseType = TraverseType,
+        XRangeMin = RangeMin,
+        XRangeMax = RangeMax,
+        XMinRangeLimit = MinRangeLimit,
+        XMaxRangeLimit = MaxRangeLimit,
+        XReferenceVelocity = ReferenceVelocity,
+        XIsScalable = IsScalable,
+        MaxTappets = MaxAllowedTappets,
+        TrackType = TrackFileType,
+        TrackID = TrackId,
+        SettingsParameter = Settings,
+        SetNoOftracksAndTappets = NoOfTracks,
+        MaximumAllowedSegment = MaxAllowedSegments,
+        IsSegmentBased = SegmentBased,
+        DataStorageCollectionHandler = CurveTrackDataStorageHandler,
+        DataStorageHandlerList = TappetTrackDataStorageHandler,
     }
 }

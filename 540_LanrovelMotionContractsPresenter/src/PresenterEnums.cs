@@ -137,6 +137,9 @@ namespace Lanrovel.Motion.Contracts.Presenter
         Succeeded = 2,
         Failed = 3,
         Cancelled = 4,
+
+        // The name the view service (548) uses.
+        Completed = Succeeded,
     }
 
     public enum PatternKind

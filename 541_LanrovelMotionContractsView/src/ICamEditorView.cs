@@ -87,6 +87,8 @@ namespace Lanrovel.Motion.Contracts.View
 
         // The names the editor facade (544) uses.
         CamTrack = Curve,
+        CurveTrack = Curve,
+        TappetTrack = Tappet,
         Invalid = None
     }
 

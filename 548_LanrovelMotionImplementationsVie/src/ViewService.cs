@@ -11,6 +11,8 @@ namespace Lanrovel.Motion.Implementations.View
     using TrackType = Lanrovel.Motion.Contracts.View.TrackType;
     using DataModel = Lanrovel.Motion.Contracts.View.DataModel;
     using PointDistribution = Lanrovel.Motion.Contracts.View.PointDistribution;
+    using TraverseType = Lanrovel.Motion.Contracts.Presenter.Adapters.TraverseMode;
+    using ExecutionState = Lanrovel.Motion.Contracts.Presenter.ExecutionStatus;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -405,7 +407,7 @@ bool isSegmentBased, double referenceVelocity, double xMinRange, double xMaxRang
         /// <param name="dataStorageHandler">The data storage handler.</param>
         public void SavePLCData(IViewSession viewSession, TrackType trackType, IDataStorageHandler[] dataStorageHandler)
         {
-            Contracts.Presenter.Command command = null;
+            IUndoableCommand command = null;
             var toolBarPresenter = viewSession.GetPresenter<IToolBarPresenter>();
             IGraphAdapter graphAdapter = toolBarPresenter.GetAdapter<IGraphAdapter>();
             DummyView dummyView = new DummyView();

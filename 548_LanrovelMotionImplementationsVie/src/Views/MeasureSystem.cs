@@ -1,5 +1,6 @@
 using Lanrovel.Motion.Contracts.Math;
 using Lanrovel.Motion.Gui.GraphControl.Contracts;
+using TraverseType = Lanrovel.Motion.Contracts.Presenter.Adapters.TraverseMode;
 
 // ReSharper disable once CheckNamespace
 namespace Lanrovel.Motion.Implementations.View.Views

@@ -16,5 +16,10 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
         DisplacementScale = 7,
         VelocityScale = 8,
         TemporalScale = 9,
+
+        // The kinds of a measure system's scale the view service (548) creates: the master's
+        // linear scale and the slave's circular one.
+        Linear = 10,
+        Circular = 11,
     }
 }
