@@ -3,15 +3,12 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 
-using Lanrovel.Motion.Common.Collections;
-using Lanrovel.Motion.Common.Extensions;
 using Lanrovel.Motion.Contracts.EditorFacade;
 using Lanrovel.Motion.Contracts.Presenter.Adapters;
 using Lanrovel.Motion.Contracts.Presenter.Presenters;
 using Lanrovel.Motion.Contracts.View;
 using Lanrovel.Motion.Gui.OtherControls;
 using Lanrovel.Motion.Implementations.View.Entities;
-using Lanrovel.Motion.Implementations.View.Modes;
 
 namespace Lanrovel.Motion.Implementations.View.Views
 {

@@ -80,7 +80,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
         /// <param name="supportedCurves">The supported curves.</param>
         /// <returns></returns>
         public IEnumerable<IGrouping<int, ValidModeAttributes>> GetValidatedModes(
-            ReadOnlyCollection<ICurveSpecification> supportedCurves)
+            ReadOnlyCollection<ICurveAdapter> supportedCurves)
         {
             // Joins mapping rows from model type key through category to view, keeping only this
             // view's modes. CurveViewMapDataSet must be set first. An empty supportedCurves gives
