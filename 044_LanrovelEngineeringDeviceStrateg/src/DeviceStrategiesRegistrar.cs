@@ -53,6 +53,10 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies
             SystemManager.RegisterStrategyComponent<IAxisDetector, AxisDetectori700>();
 
             SystemManager.RegisterStrategyComponent<IAxisDetector, AxisDetectori900>();
+
+            SystemManager.RegisterStrategyComponent<IManualControl, ManualControlI900>();
+
+            SystemManager.RegisterStrategyComponent<IManualControl, ManualControli700>();
         }
     }
 }

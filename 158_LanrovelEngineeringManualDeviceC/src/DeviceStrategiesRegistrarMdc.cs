@@ -19,6 +19,10 @@ namespace Lanrovel.Engineering.ManualDeviceControl.StrategyLibrary
             // Binds the axis detector contract to the 8400 implementation, which reports a single
             // axis with no selectable entries.
             SystemManager.RegisterStrategyComponent<IAxisDetector, AxisDetector8400>();
+
+            // Binds the manual control contract to the 8400 strategy; the two registrations are
+            // independent of each other.
+            SystemManager.RegisterStrategyComponent<IManualControl, ManualControl8400>();
         }
     }
 }

@@ -3,12 +3,27 @@ namespace Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts
     using System;
 
     /// <summary>
-    /// ForControl applies to taking control, ForRunning to starting a movement.
+    /// ForControl applies to taking control, ForRunning to starting a movement; Warning blocks neither.
     /// </summary>
     public enum PreconditionType
     {
         ForControl,
-        ForRunning
+        ForRunning,
+
+        /// <summary>
+        /// Only informs: it is shown, and blocks no command.
+        /// </summary>
+        Warning,
+
+        // The names the strategies of other versions use for the same checks.
+        ForStarting = ForControl,
+        Connect = ForControl,
+        BlockingForRunningState = ForRunning,
+        Required = ForRunning,
+        Error = ForRunning,
+        TestMovement = ForRunning,
+        Ignorable = Warning,
+        Optional = Warning
     }
 
     /// <summary>

@@ -52,4 +52,30 @@ namespace Lanrovel.Engineering.ManualDeviceControl.StrategyLibrary.Device8400
         /// </summary>
         public static readonly CodeId Timeout = new CodeId(464, 1);
     }
+
+    /// <summary>
+    /// Values of C00462/1, the manual control mode: off, or the drive controlled by the tool.
+    /// </summary>
+    internal enum Value_ManualControlOnOff : ushort
+    {
+        Off = 0,
+        Controller = 1
+    }
+
+    /// <summary>
+    /// Values of the controller inhibit command C00002/16.
+    /// </summary>
+    internal enum Value_ControllerInhibit : byte
+    {
+        NoInhibit = 0,
+        Inhibit = 1
+    }
+
+    /// <summary>
+    /// The value of the status word C00150 while the drive is under the control of the tool.
+    /// </summary>
+    internal enum Value_ParameterC150 : ushort
+    {
+        Controller = 1
+    }
 }

@@ -8,7 +8,11 @@ namespace Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts.OpenLoop
     public enum OpenLoopProfile
     {
         Profile1,
-        Profile2
+        Profile2,
+
+        // The names the i950 strategy uses.
+        TrapezoidalProfile = Profile1,
+        TriangularProfile = Profile2
     }
 
     /// <summary>
@@ -17,7 +21,11 @@ namespace Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts.OpenLoop
     public enum MoveDirection
     {
         Normal,
-        Inverse
+        Inverse,
+
+        // The names the i950 strategy uses.
+        Right = Normal,
+        Left = Inverse
     }
 
     /// <summary>

@@ -26,6 +26,14 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
         }
 
         /// <summary>
+        /// The ID of the object of the index itself (subindex 0).
+        /// </summary>
+        public IndexId(int index)
+            : this(index, 0)
+        {
+        }
+
+        /// <summary>
         /// Creates an ID from the specified string.
         /// </summary>
         /// <param name="idValue">The textual representation of the index id.</param>
