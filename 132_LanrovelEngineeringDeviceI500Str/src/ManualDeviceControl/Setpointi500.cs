@@ -6,11 +6,9 @@ using Lanrovel.Engineering.Parameter.Contracts;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts;
-using Lanrovel.Engineering.Device.Contracts.Devicecommands;
 using Lanrovel.Engineering.DeviceStrategies.Strategies.ManualDeviceControl;
 using Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts;
-using Lanrovel.Engineering.Module.Contracts;
-using Lanrovel.Engineering.ReactionEngine;
+using Lanrovel.Engineering.ManualDeviceControl.StrategyLibrary.DeviceI500;
 using Lanrovel.Model.Device;
 using DeviceParameter = Lanrovel.Engineering.Parameter.Contracts.Model.IParameter;
 

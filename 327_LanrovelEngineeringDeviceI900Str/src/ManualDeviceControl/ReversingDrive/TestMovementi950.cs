@@ -229,7 +229,7 @@ namespace Lanrovel.Engineering.DeviceI900.Strategies.ManualDeviceControl.Reversi
              type: PreconditionType.Error,
              condition: ids => this.RunSingleParameterCondition<ushort>(ids.Single(), val => (val & 0x07) != 0x07),
              textId: TextData.PreconditionControllerInhibited,
-             maxHistory: 0,
+             axisNumber: 0,
              parameters: Parameters.P6041Status);
 
             yield return new ParameterPrecondition(
@@ -237,7 +237,7 @@ namespace Lanrovel.Engineering.DeviceI900.Strategies.ManualDeviceControl.Reversi
                 type: PreconditionType.Error,
                 condition: ids => this.RunSingleParameterCondition<ushort>(ids.Single(), val => (val & 0x10) != 0),
                 textId: TextData.PreconditionNoUndervoltage,
-                maxHistory: 0,
+                axisNumber: 0,
                 parameters: Parameters.P6041Status);
 
             yield return new ParameterPrecondition(
@@ -245,7 +245,7 @@ namespace Lanrovel.Engineering.DeviceI900.Strategies.ManualDeviceControl.Reversi
                 type: PreconditionType.Error,
                 condition: ids => this.RunSingleParameterCondition<ushort>(ids.Single(), val => (val & 0x8000) != 0),
                 textId: TextData.PreconditionNoSto,
-                maxHistory: 0,
+                axisNumber: 0,
                 parameters: Parameters.P6041Status);
 
             yield return new ParameterPrecondition(
@@ -253,7 +253,7 @@ namespace Lanrovel.Engineering.DeviceI900.Strategies.ManualDeviceControl.Reversi
                 type: PreconditionType.Error,
                 condition: ids => this.RunSingleParameterCondition<ushort>(ids.Single(), val => (val & 0x8) == 0),
                 textId: TextData.PreconditionForRunningNoActiveError,
-                maxHistory: 0,
+                axisNumber: 0,
                 parameters: Parameters.P6041Status);
 
             yield return new ParameterPrecondition(
@@ -261,7 +261,7 @@ namespace Lanrovel.Engineering.DeviceI900.Strategies.ManualDeviceControl.Reversi
                 type: PreconditionType.Warning,
                 condition: ids => this.RunSingleParameterCondition<ushort>(ids.Single(), val => (val & 0x10) != 0),
                 textId: TextData.PreconditionNoUndervoltage,
-                maxHistory: 0,
+                axisNumber: 0,
                 parameters: Parameters.P6041Status);
 
             yield return new ParameterPrecondition(
@@ -269,7 +269,7 @@ namespace Lanrovel.Engineering.DeviceI900.Strategies.ManualDeviceControl.Reversi
                 type: PreconditionType.Warning,
                 condition: ids => this.RunSingleParameterCondition<ushort>(ids.Single(), val => (val & 0x8000) != 0),
                 textId: TextData.PreconditionNoSto,
-                maxHistory: 0,
+                axisNumber: 0,
                 parameters: Parameters.P6041Status);
 
             yield return new ParameterPrecondition(
@@ -277,7 +277,7 @@ namespace Lanrovel.Engineering.DeviceI900.Strategies.ManualDeviceControl.Reversi
                type: PreconditionType.Warning,
                condition: ids => this.RunSingleParameterCondition<ushort>(ids.Single(), val => (val & 0x8) == 0),
                textId: TextData.PreconditionForRunningNoActiveError,
-               maxHistory: 0,
+               axisNumber: 0,
                parameters: Parameters.P6041Status);
 
             // Passes only when all three torque limits exist and none is zero.
@@ -286,7 +286,7 @@ namespace Lanrovel.Engineering.DeviceI900.Strategies.ManualDeviceControl.Reversi
                             type: PreconditionType.Warning,
                             condition: this.ConditionTorqueLimits,
                             textId: TextData.PreconditionTorqueSet,
-                            maxHistory: 0,
+                            axisNumber: 0,
                             Parameters.P60E0TorqueLimit,
                             Parameters.P60E1TorqueLimit,
                             Parameters.P6072TorqueLimit);
