@@ -1,8 +1,11 @@
 using System;
 using System.Linq;
 using System.Threading;
+using Lanrovel.Engineering.DeviceI900.Strategies.DeviceStrategies;
+using Lanrovel.Engineering.DeviceI900.Strategies.ManualDeviceControl.ManualOpenLoop;
 using Lanrovel.Engineering.DeviceStrategies.Strategies;
 using Lanrovel.Engineering.DeviceStrategies.Strategies.ManualDeviceControl.DeviceI700;
+using Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts.OpenLoop;
 using Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts.RotationIndication;
 using Lanrovel.Engineering.ManualDeviceControl.StrategyLibrary;
 using Lanrovel.Engineering.ManualDeviceControl.StrategyLibrary.Device8400;
@@ -31,11 +34,18 @@ namespace DeviceStrategies.Tests
             StrategySystem.CodeRecord(464, "UNSIGNED_16", 1) + StrategySystem.CodeRecord(729, "UNSIGNED_16", 1, 2),
             string.Empty, "IManualControl", "ManualControl8400"));
 
+        private static readonly IDevice I950 = Registered(() => StrategySystem.Online("1950#11#0", string.Empty,
+            StrategySystem.Object("6040", "UNSIGNED_16", 0) + StrategySystem.Object("6041", "UNSIGNED_16", 0) +
+            StrategySystem.Object("603F", "UNSIGNED_16", 0) + StrategySystem.Object("2824", "UNSIGNED_8", 0) +
+            StrategySystem.Object("2C67", "UNSIGNED_8", 0) + StrategySystem.Object("6060", "INTEGER_8", 0),
+            "IManualMOLProfile", "ManualMOLProfilei950"));
+
         private static T Registered<T>(Func<T> create)
         {
             StrategySystem.DeviceStrategyManager
                 .AddDeviceStrategies(new DeviceStrategiesRegistrar())
-                .AddDeviceStrategies(new DeviceStrategiesRegistrarMdc());
+                .AddDeviceStrategies(new DeviceStrategiesRegistrarMdc())
+                .AddDeviceStrategies(new DeviceStrategiesRegistrarI900());
             return create();
         }
 
@@ -93,6 +103,26 @@ namespace DeviceStrategies.Tests
 
             control.SetSpeed(0, 12.34, CancellationToken.None);
             Assert.Equal(1234, Convert.ToInt32(StrategySystem.ParameterManager.Read(StrategySystem.ParameterManager.GetParameter(E84, new CodeId(729, 2))).ParameterValue.DeviceValue));
+        }
+    
+        // The i950 open loop (327, I900_MANUAL_CONTROL) is offered where the device has 0x2C67;
+        // control is not taken while STO is active (status bit 15 clear), and the direction is
+        // bit 5 of the control word.
+        [Fact]
+        public void TheI950OpenLoopRefusesControlUnderStoAndSetsTheDirectionBit()
+        {
+            var profile = StrategySystem.DeviceStrategyManager.GetStrategy<IManualMOLProfile>(I950);
+            Assert.IsType<ManualMOLProfilei950>(profile);
+            Assert.True(profile.IsSupported());
+
+            StrategySystem.Write(I950, 0x6041, (ushort)0x0040);
+            Assert.Throws<InvalidOperationException>(() => profile.TakeControl(0, CancellationToken.None));
+            Assert.Equal(0, Convert.ToInt32(StrategySystem.Read(I950, 0x6060)));
+
+            StrategySystem.Write(I950, 0x6040, (ushort)0x0006);
+            profile.SetDirection(MoveDirection.Left);
+            Assert.Equal(0x0026, Convert.ToInt32(StrategySystem.Read(I950, 0x6040)));
+            Assert.Equal(MoveDirection.Left, profile.GetDirection());
         }
     }
 }
