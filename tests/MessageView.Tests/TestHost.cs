@@ -47,13 +47,14 @@ namespace MessageView.Tests
       public string GetString(Type type, string stName, CultureInfo culture) => new System.Resources.ResourceManager(type).GetString(stName, culture);
    }
 
-   /// <summary>The host's projects: none open.</summary>
+   /// <summary>The host's projects: those a test opens.</summary>
    [SystemInterface("PELTELOR.ElreVia.Core.IProjectManager")]
    public class TestProjectManager : IProjectManager
    {
-      public IProject PrimaryProject => null;
-      public IProject[] Projects => new IProject[0];
-      public IProject GetProjectByHandle(int nProjectHandle) => null;
+      public IProject PrimaryProject { get; set; }
+      public List<IProject> Opened { get; } = new List<IProject>();
+      public IProject[] Projects => Opened.ToArray();
+      public IProject GetProjectByHandle(int nProjectHandle) => Opened.FirstOrDefault(p => p.Handle == nProjectHandle);
       public event PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched;
       public event PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched, AfterPrimaryProjectSwitched;
    }
@@ -82,8 +83,10 @@ namespace MessageView.Tests
       public void DisplayContextMenu(Guid defaultCommandGuid, Guid[] additionalCommandGuids, ContextMenuFilterCallback filterCallback, Control control, Point clientPos) { }
 
       public Form Form => null;
-      public IViewFactoryManager ViewFactoryManager => null;
-      public IEditorView OpenEditorView(IMetaObjectStub metaObject, Guid factoryGuid, string stInstanceData) => null;
+      public IViewFactoryManager ViewFactoryManager { get; set; }
+      /// <summary>The editors the frame opens, by object guid; no editor opens for any other object.</summary>
+      public Dictionary<Guid, IEditorView> Editors { get; } = new Dictionary<Guid, IEditorView>();
+      public IEditorView OpenEditorView(IMetaObjectStub metaObject, Guid factoryGuid, string stInstanceData) => Editors.TryGetValue(metaObject.ObjectGuid, out IEditorView editor) ? editor : null;
       public IEditorView[] GetEditorViews() => new IEditorView[0];
       public IEditorView[] GetEditorViews(IMetaObjectStub metaObject) => new IEditorView[0];
       public IEditorView[] GetEditorViews(int nProjectHandle, Guid objectGuid) => new IEditorView[0];

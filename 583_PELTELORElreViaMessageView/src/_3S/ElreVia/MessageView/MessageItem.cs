@@ -4,8 +4,8 @@ using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
 #if LIBMAN
-using _3S.ElreVia.LibManEditor;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.LibManEditor;
+using PELTELOR.ElreVia.LibManObject;
 #endif
 using PELTELOR.ElreVia.MessageStorage;
 #if OPTIONSTORAGE // namespace of 316 (out); nothing here uses it
@@ -226,7 +226,7 @@ namespace PELTELOR.ElreVia.MessageView
         #endregion
 
 
-#if LIBMAN // waits on 090 (ILibManObject, ILibManItem)
+#if LIBMAN
         private bool ContainsLibrary(int nProjectHandle, Guid guidLibMan, IProject proj, bool bRecursiv)
         {
             IMetaObject lmo = APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle, guidLibMan);
@@ -348,7 +348,7 @@ namespace PELTELOR.ElreVia.MessageView
                     long combinedPosition = PositionHelper.CombinePosition(_message.Position, _message.PositionOffset);
                     view.Select(combinedPosition, (int)_message.Length);
                 }
-#if LIBMAN // the library navigation waits on 090 (ILibManObject, ILibManItem) and ILibManEditor2
+#if LIBMAN
                 else
                 {
                     // When no editor opens, the message may come from a compiled library; this
