@@ -148,11 +148,11 @@ namespace ELREVIA.OpcUaInformationModelRepository
                     IRepositorySource destRepos;
                     bool bInfoModelExists = DetermineTargetRepository(ident, out destRepos);
                     var ePromptRes = DetermineFileOverwriteBehaviour(bInfoModelExists, stExtractedFolder, stArchiveItemId, notifyHandler, destRepos, ident);
-                    // Only Overwrite installs. Cancel returns false and aborts, and Skip or any
+                    // Only Yes (overwrite) installs. Cancel returns false and aborts, and No or any
                     // other result returns true without installing.
                     switch (ePromptRes)
                     {
-                        case PromptOverwriteResult.Overwrite: break;
+                        case PromptOverwriteResult.Yes: break;
                         case PromptOverwriteResult.Cancel: return false;
                         default: return true;
                     }
@@ -466,7 +466,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
             IRepositorySource destRepos,
             IOpcUaInformationModelIdentification ident)
         {
-            PromptOverwriteResult eRes = PromptOverwriteResult.Skip; // default
+            PromptOverwriteResult eRes = PromptOverwriteResult.No; // default
 
             // Identical XML content is skipped. Different content asks the handler, and without a
             // handler Skip stays.
@@ -476,7 +476,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
                 // otherwise prompt for user action
                 if (FolderContentsEqual(stExtractedFolder, Path.GetDirectoryName(destRepos.GetFilePath(ident))))
                 {
-                    eRes = PromptOverwriteResult.Skip;
+                    eRes = PromptOverwriteResult.No;
                 }
                 else if (notifyHandler != null)
                 {
@@ -486,7 +486,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
             else
             {
                 // A model that is not present is always installed.
-                eRes = PromptOverwriteResult.Overwrite;
+                eRes = PromptOverwriteResult.Yes;
             }
             return eRes;
         }
