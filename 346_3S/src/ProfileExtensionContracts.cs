@@ -8,12 +8,19 @@ namespace PELTELOR.ElreVia.ObjectManagerUtilities
     /// <summary>How the user answered the profile extension dialog.</summary>
     public enum ProfileExtensionResult
     {
-        Cancel,
-        InstallLegacyContent,
-        InstallPackages,
-        /// <summary>The object commands' (229) names: export under the extended profile file, or under the informational profile.</summary>
-        ExtendProfile = InstallLegacyContent,
-        DoNotExtend = InstallPackages
+        UserCanceled,
+        /// <summary>Save under the profile chosen before, unextended.</summary>
+        UseOriginalProfile,
+        /// <summary>Save under the profile extended by the chosen add-ons, written to a profile file (ProfileToUse).</summary>
+        UseSemiCustomizedProfile,
+        /// <summary>Save under the extended profile the user stored under a name (ProfileToUse).</summary>
+        UseCustomizedProfile,
+        /// <summary>The callers' names (270's save as, 229's export): a profile file, a named profile, cancel.</summary>
+        InstallLegacyContent = UseSemiCustomizedProfile,
+        InstallPackages = UseCustomizedProfile,
+        ExtendProfile = UseSemiCustomizedProfile,
+        DoNotExtend = UseCustomizedProfile,
+        Cancel = UserCanceled
     }
 
     /// <summary>Finds the packages that hold the types a profile cannot save.</summary>

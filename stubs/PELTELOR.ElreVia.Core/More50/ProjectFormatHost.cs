@@ -22,7 +22,7 @@ namespace PELTELOR.ElreVia.Core.Objects
    }
 
    [ReleasedClass]
-   public class MissingTypeInformation2
+   public partial class MissingTypeInformation2
    {
       /// <summary>The package that holds the type; Guid.Empty where none does.</summary>
       public Guid OwningPackageId { get; set; }

@@ -42,7 +42,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
    }
 
    /// <summary>Edits a fixed-choice cell in a drop-down list; the edit gives a new cell value with the picked entry.</summary>
-   public class GenericCellTreeTableViewEditor : ITreeTableViewEditor
+   public partial class GenericCellTreeTableViewEditor : ITreeTableViewEditor
    {
       public static readonly GenericCellTreeTableViewEditor Prompt = new GenericCellTreeTableViewEditor();
 

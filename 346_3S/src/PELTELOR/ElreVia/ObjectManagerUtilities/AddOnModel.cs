@@ -1,4 +1,5 @@
 using PELTELOR.ElreVia.Controls.Controls;
+using _3S.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Utilities;

@@ -1,5 +1,7 @@
+using _3S.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.PackageManagement;
 using PELTELOR.ElreVia.PackageManagement;
 using PELTELOR.ElreVia.Utilities;
 using System;

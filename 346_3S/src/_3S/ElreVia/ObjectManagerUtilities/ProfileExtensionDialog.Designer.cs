@@ -20,7 +20,7 @@ namespace _3S.ElreVia.ObjectManagerUtilities
 			this.components = new System.ComponentModel.Container();
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ProfileExtensionDialog));
 			this._lbInfo = new System.Windows.Forms.Label();
-			this._addonView = new _3S.ElreVia.Controls.Controls.TreeTableView();
+			this._addonView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
 			this._btnSaveProfile = new System.Windows.Forms.Button();
 			this._btnNo = new System.Windows.Forms.Button();
 			this._btnYes = new System.Windows.Forms.Button();
@@ -121,7 +121,7 @@ namespace _3S.ElreVia.ObjectManagerUtilities
 		#endregion
 
 		private System.Windows.Forms.Label _lbInfo;
-		private _3S.ElreVia.Controls.Controls.TreeTableView _addonView;
+		private PELTELOR.ElreVia.Controls.Controls.TreeTableView _addonView;
 		private System.Windows.Forms.Button _btnSaveProfile;
 		private System.Windows.Forms.Button _btnNo;
 		private System.Windows.Forms.Button _btnYes;

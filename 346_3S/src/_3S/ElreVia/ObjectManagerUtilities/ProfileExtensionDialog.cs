@@ -4,14 +4,15 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
 using _3S.ElreVia.ObjectManagerUtilities.Properties;
 using _3S.ElreVia.PackageManagement;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
 
 
 namespace _3S.ElreVia.ObjectManagerUtilities
@@ -42,7 +43,7 @@ namespace _3S.ElreVia.ObjectManagerUtilities
 			else
 				Icon = Properties.Resources.ELREVIA;
 			_addonView.Model = _model;
-			_addonView.Model.Changed += OnModelChanged;
+			_addonView.Model.NodesChanged += OnModelChanged;
 		}
 
 		void OnModelChanged(object sender, TreeTableModelEventArgs e)
@@ -178,7 +179,7 @@ namespace _3S.ElreVia.ObjectManagerUtilities
 
 		protected override void OnHandleDestroyed(EventArgs e)
 		{
-			_addonView.Model.Changed -= OnModelChanged;
+			_addonView.Model.NodesChanged -= OnModelChanged;
 			base.OnHandleDestroyed(e);
 		}
 

@@ -16,6 +16,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
 #if PACKAGEMANAGEMENT
 using _3S.ElreVia.PackageManagement;
+using ELREVIA.AuthZipArchive;
 #endif
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Controls.Controls;
