@@ -33,6 +33,20 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
         public static IDeviceRepository DeviceRepository => s_bag.Value.DeviceRepositoryProvider.Value;
         public static IEnumerable<IHiddenObjectAdorner> HiddenObjectAdorners => s_bag.Value.HiddenObjectAdornersProvider.Value;
         public static IWinFormWrapper FrameForm => s_bag.Value.FrameFormProxy.FrameForm;
+        /// <summary>The language model manager's compile events (the notifications check the devices before a compile).</summary>
+        public static ILanguageModelManager21 LanguageModelMgrEvents => (ILanguageModelManager21)LanguageModelMgr;
+        /// <summary>The device repository's install and update events (the EDS export follows them while it installs its file).</summary>
+        public static IDeviceRepository7 DeviceRepository7 => (IDeviceRepository7)DeviceRepository;
+        public static ICIPNotification CIPNotification => s_bag.Value.CIPNotificationProvider.Value;
+        public static EtherNetIP.IEnipAdapterNotification ENIPAdapterNotification => s_bag.Value.ENIPAdapterNotificationProvider.Value;
+
+        /// <summary>The gateway device factory of the type guid (a plug-in), or null where none is installed.</summary>
+        public static Gateways.ICIPGatewayDeviceFactory TryCreateGatewayDeviceFactory(Guid typeGuid) =>
+            ComponentManager.Singleton.TryCreateInstance(typeGuid) as Gateways.ICIPGatewayDeviceFactory;
+
+        /// <summary>The command that replaces a device by another description, or null where no plug-in holds it.</summary>
+        public static PELTELOR.ElreVia.Core.Commands.IStandardCommand TryCreateReplaceDeviceCmd() =>
+            ComponentManager.Singleton.TryCreateInstance(new Guid("{361c88a2-559e-4893-9fc5-c2fc635dcbc4}")) as PELTELOR.ElreVia.Core.Commands.IStandardCommand;
 
         public static IDeviceDescriptionConverterFactory CreateEdsDeviceDescriptionConverterFactory() =>
             (IDeviceDescriptionConverterFactory)ComponentManager.Singleton.CreateInstance(EdsDeviceDescriptionConverterFactoryTypeGuid);
@@ -76,5 +90,11 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 
         [InjectFrameForm]
         public IWinFormWrapperProxy FrameFormProxy { get; private set; }
+
+        [InjectSingleInstance(Shared = true)]
+        public ISharedSingleInstanceProvider<ICIPNotification> CIPNotificationProvider { get; private set; }
+
+        [InjectSingleInstance(Shared = true)]
+        public ISharedSingleInstanceProvider<EtherNetIP.IEnipAdapterNotification> ENIPAdapterNotificationProvider { get; private set; }
     }
 }

@@ -46,7 +46,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
             // Handlers are attached here rather than in a constructor so that every other system
             // instance they use is already there.
             APEnvironment.ObjectMgr.ObjectAdded += new ObjectEventHandler(OnObjectAdded);
-            APEnvironment.LanguageModelMgr.BeforeCompile += new CompileEventHandler(OnCompile);
+            APEnvironment.LanguageModelMgrEvents.BeforeCompile += new CompileEventHandler(OnCompile);
 
             APEnvironment.ObjectMgr.ProjectLoadFinished += ObjectMgr_ProjectLoadFinished;
             APEnvironment.Engine.Projects.PrimaryProjectSwitched += OnPrimaryProjectSwitched;
@@ -115,8 +115,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
                             int iProjektHandle = change.AffectedNode.ProjectHandle;
                             Guid guiDevice = change.AffectedNode.ObjectGuid;
                             IMetaObjectStub IDeviceMetaObject = APEnvironment.ObjectMgr.GetMetaObjectStub(iProjektHandle, guiDevice);
-                            GatewayDevice.CipDeviceType gatewayType = CIPHelper.GetCipDeviceType(IDeviceMetaObject);
-                            if (gatewayType != GatewayDevice.CipDeviceType.DEVICE_UNKNOWN)
+                            CipDeviceType gatewayType = CIPHelper.GetCipDeviceType(IDeviceMetaObject);
+                            if (gatewayType != CipDeviceType.NONE)
                             {
                                 gatewayCheckRequired = true;
                             }

@@ -170,6 +170,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
     public enum AssemblyType
     {
         Assem,
+        /// <summary>The EDS export's name for a main assembly (neither proxy nor proxied).</summary>
+        MainAssem = Assem,
         ProxyAssem,
         ProxiedAssem
     }

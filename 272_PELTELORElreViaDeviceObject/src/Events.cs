@@ -1144,6 +1144,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 		CT_CYCLICREADWRITE = Output,
 		// The channels of the safety network variables' additional module parameters (639): the sender's and
 		// receiver's frames, their common and module-specific settings, and the module's update frames.
+		/// <summary>The CIP notifications' (034) name for a parameter that only configures the device (no I/O channel).</summary>
+		Configuration = None,
 		NetVarSender = 9800, NetVarReceiver = 9801, NetVarCommon = 9802, ModuleSpecific = 9803, ModuleUpdateTop = 9804,
 		ModuleUpdateBottom = 9805
 	}
@@ -1214,7 +1216,10 @@ namespace PELTELOR.ElreVia.DeviceObject
 		eChild = Child,
 		// The motion-and-logic plug-in's (624) names.
 		CR_HOST = Parent,
-		CR_MODULE = Child
+		CR_MODULE = Child,
+		// The CIP notifications' (034) names: the connector a scanner provides to its children, and a child's.
+		provider = Parent,
+		client = Child
 	}
 
 	/// <summary>

@@ -13,7 +13,9 @@ namespace PELTELOR.ElreVia.Core.Objects
    {
       None = 0,
       /// <summary>Nodes match when their object guids are equal (else only the same node matches).</summary>
-      FindByObjectGuid = 1
+      FindByObjectGuid = 1,
+      /// <summary>Only the changes of the nodes below the node asked for match (the CIP gateway manager, 034).</summary>
+      LowerLevels = 10250
    }
 
    public partial class PSChangedEventArgs
@@ -27,6 +29,15 @@ namespace PELTELOR.ElreVia.Core.Objects
             bool bSameNode = (flags & FindChangesFlags.FindByObjectGuid) != 0
                ? change.AffectedNode != null && node != null && change.AffectedNode.ObjectGuid == node.ObjectGuid
                : ReferenceEquals(change.AffectedNode, node);
+            if ((flags & FindChangesFlags.LowerLevels) == FindChangesFlags.LowerLevels)
+            {
+               // only the changes of nodes below the node
+               bSameNode = false;
+               for (IPSNode parent = change.AffectedNode?.ParentNode; parent != null && node != null && !bSameNode; parent = parent.ParentNode)
+               {
+                  bSameNode = (flags & FindChangesFlags.FindByObjectGuid) != 0 ? parent.ObjectGuid == node.ObjectGuid : ReferenceEquals(parent, node);
+               }
+            }
             if (bSameNode && change.Action == action)
             {
                found.Add(change);

@@ -46,3 +46,21 @@ namespace PELTELOR.ElreVia.Controls.Controls
       public static GenericCellTreeTableViewEditor Silent => Prompt;
    }
 }
+
+namespace PELTELOR.ElreVia.DeviceIdentification
+{
+   /// <summary>
+   /// The device identification's type codes that the CIP device editor (034) compares with: the CIP kinds take the
+   /// codes of its CIPConstants (DeviceNet scanner 48 and target 49, EtherNet/IP module 102, adapter 120); no part
+   /// names the codes of a network device or an Anybus module, so they take codes of their own.
+   /// </summary>
+   public enum DeviceType
+   {
+      MASTER = 48,
+      MODULE = 49,
+      MODULE_GENERIC_ENIP = 102,
+      ADAPTER = 120,
+      NETWORK = 10250,
+      EIPANYBUS = 10251
+   }
+}

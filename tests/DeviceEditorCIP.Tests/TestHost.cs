@@ -27,7 +27,7 @@ namespace DeviceEditorCIP.Tests
 
    /// <summary>The host's compiler (not rebuilt): the jobs tested here convert no values.</summary>
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager")]
-   public class TestLanguageModel : ILanguageModelManager14, ICompilerVersionManager6
+   public class TestLanguageModel : ILanguageModelManager14, ILanguageModelManager21, ICompilerVersionManager6
    {
       public ICompileContext GetReferenceContextIfAvailable(Guid guidApplication) => null;
       public event EventHandler<CompilerVersionChangedEventArgs> CompilerVersionChanged { add { } remove { } }
@@ -64,13 +64,52 @@ namespace DeviceEditorCIP.Tests
       public byte[] ConvertToRaw(object value, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
       public object ConvertRaw(byte[] raw, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
       public bool CompilerVersionGreaterEq(int nMajor, int nMinor, int nServicePack, int nPatch) => true;
+      // No compile runs in these tests.
+      public event CompileEventHandler BeforeCompile { add { } remove { } }
+      event EventHandler<SignatureChangedEventArgs> ILanguageModelManager21.SignatureInserted { add { } remove { } }
+      event EventHandler<SignatureChangedEventArgs> ILanguageModelManager21.SignatureChanged { add { } remove { } }
+      event EventHandler ILanguageModelManager21.AfterLazyLibraryLoad { add { } remove { } }
+      ILanguageModelBuilder ILanguageModelManager21.CreateLanguageModelBuilder() => throw new NotSupportedException();
+      int ILanguageModelManager21.PendingLibrariesInLoadQueue => 0;
+      ITypeInfo ILanguageModelManager21.TypeInfo => throw new NotSupportedException();
+      IPreCompileContext[] ILanguageModelManager21.LibraryContexts => new IPreCompileContext[0];
+      ISignature ILanguageModelManager21.FindSignature(Guid guidObject, out IPreCompileContext context) => throw new NotSupportedException();
+      IVariable[] ILanguageModelManager21.GetAllVariables(ISignature2 signature) => throw new NotSupportedException();
+      IPreCompileContext[] ILanguageModelManager21.AllPreCompileContexts(bool bApplications, bool bLibraries) => new IPreCompileContext[0];
+      bool ILanguageModelManager21.IsExcludedFromBuild(int nProjectHandle, Guid guidObject) => false;
+      void ILanguageModelManager21.PutLanguageModel(ILanguageModelProvider provider, bool bUpdate) => throw new NotSupportedException();
+      void ILanguageModelManager21.RemoveLanguageModelOfObject(int nProjectHandle, Guid guidObject) => throw new NotSupportedException();
+      void ILanguageModelManager21.ForceRebuildAll(Guid guidApplication) => throw new NotSupportedException();
+      void ILanguageModelManager21.ClearDownloadContext(Guid guidApplication) => throw new NotSupportedException();
+      bool ILanguageModelManager21.ExecutionpointLoggingEnabled(Guid guidApplication) => false;
+      string ILanguageModelManager21.GetApplicationNameByGuid(Guid guidApplication) => throw new NotSupportedException();
+      IExpressionTypifier ILanguageModelManager21.CreateTypifier(Guid guidApplication, int nPosition, bool b1, bool b2) => throw new NotSupportedException();
+      ICompileContext ILanguageModelManager21.GetCompileContext(Guid guidApplication) => throw new NotSupportedException();
+   }
+
+   /// <summary>The host's projects: none open in these tests.</summary>
+   [SystemInterface("PELTELOR.ElreVia.Core.IProjectManager")]
+   public class TestProjectManager : IProjectManager
+   {
+      public IProject PrimaryProject => null;
+      public IProject[] Projects => new IProject[0];
+      public IProject GetProjectByHandle(int nProjectHandle) => null;
+      public event PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched { add { } remove { } }
+      public event PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched { add { } remove { } }
+      public event PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched { add { } remove { } }
    }
 
    /// <summary>The host's device manager (not rebuilt): no devices in these tests.</summary>
    [SystemInterface("PELTELOR.ElreVia.DeviceObject.IDeviceManager")]
    public class TestDeviceManager : IDeviceManager
    {
-      public IDeviceManagerBuffer CreateDeviceBuffer(Predicate<IDeviceManagerInfo> match) => throw new NotSupportedException();
+      public IDeviceManagerBuffer CreateDeviceBuffer(Predicate<IDeviceManagerInfo> match) => new Buffer();
+
+      /// <summary>The devices that match a predicate: none, as no project is open.</summary>
+      private class Buffer : IDeviceManagerBuffer
+      {
+         public ICollection<Guid> DeviceGuids { get; } = new List<Guid>();
+      }
       public IEnumerable<IDeviceManagerInfo> GetChildDevices(IConnector parentCon) => new IDeviceManagerInfo[0];
       public IDeviceManagerInfo GetParent(IConnector iConnector) => null;
       public IDeviceManagerInfo CreateInfo(PELTELOR.ElreVia.Core.Objects.IObject iObject) => null;

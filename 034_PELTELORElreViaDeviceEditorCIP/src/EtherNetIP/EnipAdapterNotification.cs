@@ -1,3 +1,5 @@
+using PELTELOR.ElreVia.DeviceIdentification;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
@@ -31,7 +33,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
             LocalModuleBuffer = APEnvironment.DeviceMgr.CreateDeviceBuffer(IsLocalModule);
 
             APEnvironment.DeviceMgr.DeviceUpdated += OnDeviceUpdated;
-            APEnvironment.LanguageModelMgr.BeforeCompile += OnBeforeCompile;
+            APEnvironment.LanguageModelMgrEvents.BeforeCompile += OnBeforeCompile;
         }
 
         /// <summary>

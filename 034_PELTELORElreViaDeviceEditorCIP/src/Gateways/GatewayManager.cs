@@ -71,7 +71,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Gateways
         private void InitEvents()
         {
             APEnvironment.Engine.Projects.AfterPrimaryProjectSwitched += OnPrimaryProjectSwitched;
-            APEnvironment.LanguageModelMgr.BeforeCompile += OnBeforeCompile;
+            APEnvironment.LanguageModelMgrEvents.BeforeCompile += OnBeforeCompile;
             APEnvironment.ObjectMgr.ProjectSaving += OnProjectSaving;
         }
 

@@ -311,11 +311,11 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.LocalAdapter
                 _bOverwritePromptShown = false;
                 _updateInfos = new LList<UpdateInformation>();
 
-                APEnvironment.DeviceRepository.DescriptionUpdating +=
+                APEnvironment.DeviceRepository7.DescriptionUpdating +=
                     OnDeviceDescriptionUpdating;
-                APEnvironment.DeviceRepository.DescriptionInstalled +=
+                APEnvironment.DeviceRepository7.DescriptionInstalled +=
                     OnDeviceDescriptionInstalledOrUpdated;
-                APEnvironment.DeviceRepository.DescriptionUpdated +=
+                APEnvironment.DeviceRepository7.DescriptionUpdated +=
                     OnDeviceDescriptionInstalledOrUpdated;
 
                 string productName = _model.ProductName;
@@ -379,11 +379,11 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.LocalAdapter
             }
             finally
             {
-                APEnvironment.DeviceRepository.DescriptionUpdating -=
+                APEnvironment.DeviceRepository7.DescriptionUpdating -=
                     OnDeviceDescriptionUpdating;
-                APEnvironment.DeviceRepository.DescriptionInstalled -=
+                APEnvironment.DeviceRepository7.DescriptionInstalled -=
                     OnDeviceDescriptionInstalledOrUpdated;
-                APEnvironment.DeviceRepository.DescriptionUpdated -=
+                APEnvironment.DeviceRepository7.DescriptionUpdated -=
                     OnDeviceDescriptionInstalledOrUpdated;
 
                 if (!string.IsNullOrEmpty(strTempFolder) && System.IO.Directory.Exists(strTempFolder))

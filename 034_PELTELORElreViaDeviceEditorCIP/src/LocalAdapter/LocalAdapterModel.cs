@@ -16,6 +16,12 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.LocalAdapter
     /// </summary>
     public class LocalAdapterModel : AbstractViewModel
     {
+        /// <summary>The adapter's host parameters by their ids: TargetID is the identity struct (LocalAdapterConstants.PARAMETERID_DEVICEINFO).</summary>
+        public enum ParameterOffset
+        {
+            TargetID = LocalAdapterConstants.PARAMETERID_DEVICEINFO
+        }
+
         private readonly DeviceInformation _deviceInformation = new DeviceInformation();
 
         private bool _vendorIDEnabled;

@@ -23,6 +23,8 @@ namespace PELTELOR.ElreVia.Core.Objects
       Remove = Delete,
       // The names the task-configuration editor (652) reads.
       NodeCreated = Insert,
+      // The CIP notifications' (034) name: an object set (stored again).
+      ObjectSet = DataModify,
       NodeChanged = DataModify,
       NodeDeleted = Delete,
       NodeDeleted2 = TreeRemove,

@@ -197,7 +197,10 @@ namespace PELTELOR.ElreVia.Core.Objects
       Step_Undo = Undo,
       Step_Redo = Redo,
       OpenSave = 4405,
-      Copy = 4406
+      Copy = 4406,
+      // The CIP notifications' (034) names: changes while a transaction is cleaned up or rolled back.
+      Cleanup = 10250,
+      RollBack = 10251
    }
 
    /// <summary>Change event arguments that also tell the transaction the change comes from.</summary>
