@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core;
@@ -103,12 +104,17 @@ namespace DeviceEditorCIP.Tests
    [SystemInterface("PELTELOR.ElreVia.DeviceObject.IDeviceManager")]
    public class TestDeviceManager : IDeviceManager
    {
-      public IDeviceManagerBuffer CreateDeviceBuffer(Predicate<IDeviceManagerInfo> match) => new Buffer();
+      /// <summary>The devices of the project, as a test adds them (by object guid).</summary>
+      public static readonly Dictionary<Guid, IDeviceManagerInfo> Devices = new Dictionary<Guid, IDeviceManagerInfo>();
 
-      /// <summary>The devices that match a predicate: none, as no project is open.</summary>
+      public IDeviceManagerBuffer CreateDeviceBuffer(Predicate<IDeviceManagerInfo> match) => new Buffer(match);
+
+      /// <summary>The devices that match a predicate.</summary>
       private class Buffer : IDeviceManagerBuffer
       {
-         public ICollection<Guid> DeviceGuids { get; } = new List<Guid>();
+         private readonly Predicate<IDeviceManagerInfo> _match;
+         public Buffer(Predicate<IDeviceManagerInfo> match) { _match = match; }
+         public ICollection<Guid> DeviceGuids => Devices.Where(d => _match(d.Value)).Select(d => d.Key).ToList();
       }
       public IEnumerable<IDeviceManagerInfo> GetChildDevices(IConnector parentCon) => new IDeviceManagerInfo[0];
       public IDeviceManagerInfo GetParent(IConnector iConnector) => null;
