@@ -15,7 +15,7 @@ namespace PELTELOR.ElreVia.Core.Objects
       /// <summary>Nodes match when their object guids are equal (else only the same node matches).</summary>
       FindByObjectGuid = 1,
       /// <summary>Only the changes of the nodes below the node asked for match (the CIP gateway manager, 034).</summary>
-      LowerLevels = 10250
+      LowerLevels = 2
    }
 
    public partial class PSChangedEventArgs
