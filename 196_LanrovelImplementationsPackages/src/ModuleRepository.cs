@@ -14,6 +14,9 @@ namespace Lanrovel.Implementations.Packages
     using Engineering.PackageManagement.Contracts.Services;
     using Engineering.PackageManagement.Contracts.Services.Strategies;
     using Lanrovel.SystemManagement.Utilities;
+    using Engineering.Ldp;
+    using Engineering.PackageDictionaries.DictionaryView;
+    using Lanrovel.Implementations.Packages.Model;
 
     /// <summary>
     /// The local repository of installed packages. It lives in the package repository folder of
@@ -26,6 +29,7 @@ namespace Lanrovel.Implementations.Packages
         private readonly object syncRoot = new object();
         private readonly ITracing tracing = SystemManager.GetTracing(typeof(ModuleRepository));
         private PackageDictionary installedPackages;
+        private ImportPreparerBase importPreparer;
 
         public event EventHandler InstalledPackagesChanged;
 
@@ -143,7 +147,17 @@ namespace Lanrovel.Implementations.Packages
                 }
 
                 manifest.SetInstallationInfo(DateTime.Now, installationSource, size);
-                PackageRepository.AddPackage(dictionary, package, string.Format(CultureInfo.InvariantCulture, "{0}_{1}.lpk", manifest.IdString, manifest.Version));
+                var storedName = string.Format(CultureInfo.InvariantCulture, "{0}_{1}.lpk", manifest.IdString, manifest.Version);
+                try
+                {
+                    PackageRepository.AddPackage(dictionary, package, storedName);
+                }
+                catch (InvalidOperationException)
+                {
+                    // A package read for an import is opened read-only and cannot be saved: its
+                    // modules are stored in a writable copy with the same manifest.
+                    PackageRepository.AddPackage(dictionary, CreateWritableCopy(package), storedName);
+                }
             }
 
             InstalledPackagesChanged?.Invoke(this, EventArgs.Empty);
@@ -201,6 +215,174 @@ namespace Lanrovel.Implementations.Packages
         {
             var strategy = PackageStrategyManager.GetStrategy(packageManifest);
             return strategy != null ? strategy.GetDisplayName(packageManifest) : packageManifest.PackageName.Text;
+        }
+
+        /// <summary>
+        /// Installs as the two-argument form does. The dictionary file is written by every
+        /// install (the package repository writes it when it adds the package), so
+        /// updatePackageDictionaryFile asks for nothing more.
+        /// </summary>
+        public string InstallPackage(FileInfo packageFile, bool updatePackageDictionaryFile, string installationSource)
+        {
+            return InstallPackage(packageFile, installationSource);
+        }
+
+        public string InstallPackage(LPK package, bool updatePackageDictionaryFile, string installationSource)
+        {
+            return InstallPackage(package, installationSource);
+        }
+
+        /// <summary>
+        /// Removes the packages one by one on a worker thread, reporting the share removed.
+        /// </summary>
+        public System.Threading.Tasks.Task RemovePackagesAsync(IEnumerable<PackageManifest> packages, IProgress<ProgressBase> progress)
+        {
+            var list = packages.ToList();
+            return System.Threading.Tasks.Task.Run(() =>
+            {
+                for (int i = 0; i < list.Count; i++)
+                {
+                    progress?.Report(new ProgressValue(i * 100 / list.Count, list[i].PackageName?.Text));
+                    RemovePackages(new[] { list[i] });
+                }
+
+                progress?.Report(new ProgressValue(100));
+            });
+        }
+
+        /// <summary>
+        /// Lists the installed packages with the file each is exported to in the destination: the
+        /// stored package file's name, or the package name with .mdxf for motor data exchange.
+        /// </summary>
+        public IPackageExportList PreparePackageExport(PackageDictionary dictionary, IEnumerable<PackageManifest> packages, DirectoryInfo destination, ExportFormat exportFormat)
+        {
+            var exportList = new PackageExportList { ExportFormat = exportFormat };
+            foreach (var package in packages)
+            {
+                var installed = dictionary.GetPackage(package) ?? package;
+                string fileName = exportFormat == ExportFormat.MotorDataExchange
+                    ? installed.PackageName.Text + ".mdxf"
+                    : dictionary.GetPackageFileInfo(installed)?.Name ?? string.Format(CultureInfo.InvariantCulture, "{0}_{1}.lpk", installed.IdString, installed.Version);
+                exportList.Add(installed, new FileInfo(Path.Combine(destination.FullName, fileName)));
+            }
+
+            return exportList;
+        }
+
+        /// <summary>
+        /// Writes the stored package file of an installed package to the export file.
+        /// </summary>
+        public void ExportPackage(PackageManifest packageManifest, FileInfo packageFile, PackageDictionaryView dictionaryView)
+        {
+            var storedFile = PackageRepository.GetPackageFile(InstalledPackagesDictionary, packageManifest);
+            if (storedFile == null)
+            {
+                throw new PackageManagementException(packageManifest.Id, string.Format(CultureInfo.InvariantCulture, "The package file of {0} is not in the repository.", packageManifest.PackageName.Text));
+            }
+
+            packageFile.Directory?.Create();
+            storedFile.CopyTo(packageFile.FullName, true);
+            packageFile.Refresh();
+        }
+
+        /// <summary>
+        /// Writes the motor description of an installed motor package (its first module, a device
+        /// description package) as a motor data exchange file.
+        /// </summary>
+        public void ExportMotorDataExchangeFile(PackageManifest packageManifest, FileInfo packageFile, PackageDictionaryView dictionaryView)
+        {
+            var installed = InstalledPackagesDictionary.GetPackage(packageManifest) ?? packageManifest;
+            var ldpFile = installed.Modules.Count > 0 ? GetModuleFile(installed, installed.Modules[0].Name) : null;
+            if (ldpFile == null || !ldpFile.Exists)
+            {
+                throw new PackageManagementException(packageManifest.Id, string.Format(CultureInfo.InvariantCulture, "The motor description of {0} is not installed.", packageManifest.PackageName.Text));
+            }
+
+            var tempDirectory = new DirectoryInfo(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")));
+            tempDirectory.Create();
+            try
+            {
+                var ldp = new LDP();
+                ldp.Open(ldpFile.FullName, FileAccess.Read);
+                var structure = ldp.ExportLXDFileStructure(ldp.GetMainDocumentNames()[0], tempDirectory.FullName);
+                ldp.Close();
+                var lxd = new DorsaVo.LXDReader().Read(structure.MainDocumentPath);
+                packageFile.Directory?.Create();
+                SelleVik.Mdxf.MotorLxd2MdxfConverter.Convert(lxd).Save(packageFile.FullName);
+            }
+            finally
+            {
+                tempDirectory.Delete(true);
+            }
+        }
+
+        /// <summary>
+        /// Takes an imported package dictionary view as the repository's view file.
+        /// </summary>
+        public bool InstallPackageDictionaryView(FileInfo viewFile)
+        {
+            if (viewFile == null || !viewFile.Exists)
+            {
+                return false;
+            }
+
+            var target = GlobalInstallationFolder.AddFileName(FileNames.DictionaryViewFileName);
+            if (!string.Equals(viewFile.FullName, target.FullName, StringComparison.OrdinalIgnoreCase))
+            {
+                viewFile.CopyTo(target.FullName, true);
+            }
+
+            return true;
+        }
+
+        public void UpdatePackageDictionaryFile()
+        {
+            lock (this.syncRoot)
+            {
+                PackageRepository.WriteDictionary(InstalledPackagesDictionary, GlobalInstallationFolder);
+            }
+        }
+
+        /// <summary>
+        /// Reads the package files of a folder on a worker thread and hands the result to
+        /// onCompleteAction.
+        /// </summary>
+        public void StartPrepareImport(DirectoryInfo importDirectory, bool includeSubFolders, Action<IPrepareImportResult> onCompleteAction)
+        {
+            StartPrepareImport(new ImportPreparer(importDirectory, includeSubFolders, onCompleteAction));
+        }
+
+        /// <summary>
+        /// Reads the packages of a packages archive, unpacked into temporaryDirectory, on a worker
+        /// thread and hands the result to onCompleteAction.
+        /// </summary>
+        public void StartPrepareImport(FileInfo packagesZipFileInfo, DirectoryInfo temporaryDirectory, Action<IPrepareImportResult> onCompleteAction)
+        {
+            StartPrepareImport(new PackagesZipImportPreparer(packagesZipFileInfo, temporaryDirectory, onCompleteAction));
+        }
+
+        public void CancelPrepareImport()
+        {
+            this.importPreparer?.Cancel();
+        }
+
+        private void StartPrepareImport(ImportPreparerBase preparer)
+        {
+            this.importPreparer = preparer;
+            System.Threading.Tasks.Task.Run(() => preparer.DoPrepare());
+        }
+
+        private static LPK CreateWritableCopy(LPK package)
+        {
+            var copy = new LPK(package.PackageManifest);
+            var tempDirectory = new DirectoryInfo(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")));
+            tempDirectory.Create();
+            foreach (var module in package.Modules.ToList())
+            {
+                copy.AddModule(package.ExportModuleFile(module, tempDirectory), module.Name, module.Version);
+            }
+
+            return copy;
         }
 
         /// <summary>

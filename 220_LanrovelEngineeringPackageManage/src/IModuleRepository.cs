@@ -49,5 +49,31 @@ namespace Lanrovel.Engineering.PackageManagement.Contracts.Services
         InstallationState GetInstallationState(LPK package);
 
         string GetDisplayName(PackageManifest packageManifest);
+
+        // The members below are the ones the package manager's commands and import dialog call
+        // (the older contract of 388 holds them under the same names).
+
+        /// <summary>Installs; updatePackageDictionaryFile false leaves the dictionary file to UpdatePackageDictionaryFile.</summary>
+        string InstallPackage(FileInfo packageFile, bool updatePackageDictionaryFile, string installationSource);
+
+        string InstallPackage(LPK package, bool updatePackageDictionaryFile, string installationSource);
+
+        System.Threading.Tasks.Task RemovePackagesAsync(IEnumerable<PackageManifest> packages, IProgress<ProgressBase> progress);
+
+        IPackageExportList PreparePackageExport(PackageDictionary dictionary, IEnumerable<PackageManifest> packages, DirectoryInfo destination, ExportFormat exportFormat);
+
+        void ExportPackage(PackageManifest packageManifest, FileInfo packageFile, Lanrovel.Engineering.PackageDictionaries.DictionaryView.PackageDictionaryView dictionaryView);
+
+        void ExportMotorDataExchangeFile(PackageManifest packageManifest, FileInfo packageFile, Lanrovel.Engineering.PackageDictionaries.DictionaryView.PackageDictionaryView dictionaryView);
+
+        bool InstallPackageDictionaryView(FileInfo viewFile);
+
+        void UpdatePackageDictionaryFile();
+
+        void StartPrepareImport(DirectoryInfo importDirectory, bool includeSubFolders, Action<IPrepareImportResult> onCompleteAction);
+
+        void StartPrepareImport(FileInfo packagesZipFileInfo, DirectoryInfo temporaryDirectory, Action<IPrepareImportResult> onCompleteAction);
+
+        void CancelPrepareImport();
     }
 }

@@ -8,5 +8,13 @@ namespace Lanrovel.Engineering.PackageManagement.Contracts.Model
     public interface IImportFileSupplement
     {
         LPK Package { get; }
+
+        /// <summary>The name of the file the package was read from (the import dialog and its commands read it).</summary>
+        string PackageFileName { get; }
+
+        /// <summary>What the import found for the file: the package, or why it is skipped.</summary>
+        string Text { get; }
+
+        Lanrovel.Engineering.PackageDictionaries.Dictionary.HashValue GetPackageFileHashValue();
     }
 }
