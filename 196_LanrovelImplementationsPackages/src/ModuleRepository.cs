@@ -156,7 +156,16 @@ namespace Lanrovel.Implementations.Packages
                 {
                     // A package read for an import is opened read-only and cannot be saved: its
                     // modules are stored in a writable copy with the same manifest.
-                    PackageRepository.AddPackage(dictionary, CreateWritableCopy(package), storedName);
+                    var tempDirectory = new DirectoryInfo(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")));
+                    tempDirectory.Create();
+                    try
+                    {
+                        PackageRepository.AddPackage(dictionary, CreateWritableCopy(package, tempDirectory), storedName);
+                    }
+                    finally
+                    {
+                        tempDirectory.Delete(true);
+                    }
                 }
             }
 
@@ -372,11 +381,9 @@ namespace Lanrovel.Implementations.Packages
             System.Threading.Tasks.Task.Run(() => preparer.DoPrepare());
         }
 
-        private static LPK CreateWritableCopy(LPK package)
+        private static LPK CreateWritableCopy(LPK package, DirectoryInfo tempDirectory)
         {
             var copy = new LPK(package.PackageManifest);
-            var tempDirectory = new DirectoryInfo(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")));
-            tempDirectory.Create();
             foreach (var module in package.Modules.ToList())
             {
                 copy.AddModule(package.ExportModuleFile(module, tempDirectory), module.Name, module.Version);
