@@ -154,5 +154,22 @@ namespace Lanrovel.Motion.Contracts.Presenter
         IsSegmentBased = SegmentBased,
         DataStorageCollectionHandler = CurveTrackDataStorageHandler,
         DataStorageHandlerList = TappetTrackDataStorageHandler,
+        // The names the table view (548) uses.
+        SourceId = ComponentId,
+        SourceIds = ComponentIds,
+        ObjectIdList = ComponentIds,
+        View = ActiveView,
+        PositionIndex = ControlPointIndex,
+        SelectionValue = Selection,
+        CurveType = CurveIdentifier,
+        FlipOrientation = FlipStyle,
+        Point = Position,
+        ModifiedPosition = CurrentLocation,
+        OldPosition = PreviousLocation,
+        Rules = 131,
+        SnappingType = 132,
+        XYAxisTolerance = 133,
+        ModelTypeKey = 134,
+        FGCLocation = 135,
     }
 }

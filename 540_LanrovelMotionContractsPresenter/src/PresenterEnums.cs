@@ -54,6 +54,11 @@ namespace Lanrovel.Motion.Contracts.Presenter
         None = 0,
         Partial = 1,
         Full = 2,
+
+        // The names the table view (548) uses.
+        Select = Full,
+        UnSelect = None,
+        CurveSelection = Full,
     }
 
     public enum EdgeSide
@@ -137,6 +142,7 @@ namespace Lanrovel.Motion.Contracts.Presenter
         Succeeded = 2,
         Failed = 3,
         Cancelled = 4,
+        ExecutedSuccessfully = Succeeded,
 
         // The name the view service (548) uses.
         Completed = Succeeded,

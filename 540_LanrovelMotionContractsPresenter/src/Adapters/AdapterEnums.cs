@@ -42,6 +42,10 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         Beginning = 4,
         DC = 5,
         CMD = 6,
+
+        // The names the table view (548) uses.
+        StartPoint = Start,
+        EndPoint = End,
     }
 
     public enum TrackMode

@@ -51,9 +51,47 @@ namespace Lanrovel.Motion.Implementations.View.Views
     using Gui.TableControl.Implementation.Data;
     using Motion.Common;
     using Properties;
-    using IDiscreteAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IEndPositionAdapter;
-    using IDiscreteObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IEndPositionAdapter;
-    using IDiscreteValueAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IEndPositionAdapter;
+    // Other-version names of the adapters and enums, pointed at this product's contracts.
+    using IDiscreteAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
+    using IDiscreteObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
+    using IDiscreteValueAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
+    using IDiscreteTimingComponentAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
+    using IGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
+    using IModelAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
+    using IPointAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
+    using IImageAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
+    using IAppliedMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
+    using IVelocityStartPointAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IVelocityStartConditionAdapter;
+    using VelocityTrigger = Lanrovel.Motion.Contracts.Presenter.Adapters.IVelocityStartConditionAdapter;
+    using IGraphDrawSegmentInformation = Lanrovel.Motion.Contracts.Presenter.Adapters.IVelocityStartConditionAdapter;
+    using PositionCheckableTableValueViewAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IVelocityStartConditionAdapter;
+    using IAccelerationStartPointAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IAccelerationStartConditionAdapter;
+    using AccelerationTrigger = Lanrovel.Motion.Contracts.Presenter.Adapters.IAccelerationStartConditionAdapter;
+    using IGraphDrawAccelerationInformation = Lanrovel.Motion.Contracts.Presenter.Adapters.IAccelerationStartConditionAdapter;
+    using AccelerationCheckableTableValueViewAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IAccelerationStartConditionAdapter;
+    using IJerkStartPointAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IJerkStartConditionAdapter;
+    using JerkTrigger = Lanrovel.Motion.Contracts.Presenter.Adapters.IJerkStartConditionAdapter;
+    using IGraphDrawJerkInformation = Lanrovel.Motion.Contracts.Presenter.Adapters.IJerkStartConditionAdapter;
+    using JerkCheckableTableValueViewAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IJerkStartConditionAdapter;
+    using IVelocityEndPointAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IVelocityEndConditionAdapter;
+    using VelocityRange = Lanrovel.Motion.Contracts.Presenter.Adapters.IVelocityEndConditionAdapter;
+    using IGraphDrawVelocityEndConditionInformation = Lanrovel.Motion.Contracts.Presenter.Adapters.IVelocityEndConditionAdapter;
+    using PositionVelocityEndTableValueViewAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IVelocityEndConditionAdapter;
+    using IAccelerationEndPointAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IAccelerationEndConditionAdapter;
+    using AccelerationRange = Lanrovel.Motion.Contracts.Presenter.Adapters.IAccelerationEndConditionAdapter;
+    using IGraphDrawAccelerationEndConditionInformation = Lanrovel.Motion.Contracts.Presenter.Adapters.IAccelerationEndConditionAdapter;
+    using AccelerationVelocityEndTableValueViewAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IAccelerationEndConditionAdapter;
+    using IJerkEndPointAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IJerkEndConditionAdapter;
+    using JerkRange = Lanrovel.Motion.Contracts.Presenter.Adapters.IJerkEndConditionAdapter;
+    using IGraphDrawJerkEndConditionInformation = Lanrovel.Motion.Contracts.Presenter.Adapters.IJerkEndConditionAdapter;
+    using JerkAccelerationEndTableValueViewAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IJerkEndConditionAdapter;
+    using CurvePointType = Lanrovel.Motion.Contracts.Presenter.Adapters.MarginValueKind;
+    using CommandExecutionState = Lanrovel.Motion.Contracts.Presenter.ExecutionStatus;
+    using SelectState = Lanrovel.Motion.Contracts.Presenter.SelectionState;
+    using CurveSelectionMode = Lanrovel.Motion.Contracts.Presenter.SelectionState;
+    using FlipType = Lanrovel.Motion.Gui.GraphControl.Contracts.FlipStates;
+    using IoPoint = Lanrovel.Motion.Contracts.Math.INumber;
+    using UnitConversionHelper = Lanrovel.Motion.Contracts.Math.NumberHelper;
 
     public partial class TableView : ViewBase, IContextMenuSupported
     {
@@ -68,19 +106,19 @@ namespace Lanrovel.Motion.Implementations.View.Views
 
         private bool regreshRowAfterActivated;
 
-        private IPresenterCommand _addGraphicalObjectCommand;
-        private IPresenterCommand _selectGraphicalObjectCommand;
-        private IPresenterCommand _removeGraphicalObjectCommand;
-        private IPresenterCommand _moveControlPointCommand;
-        private IPresenterCommand _setConditionCommand;
-        private IPresenterCommand _changeCurveTypeCommand;
-        private IPresenterCommand _moveSegmentCommand;
-        private IPresenterCommand _cutGraphicalObjectCommand;
-        private IPresenterCommand _copyGraphicalObjectCommand;
-        private IPresenterCommand _pasteGraphicalObjectCommand;
-        private IPresenterCommand _flipGraphicalObjectCommand;
-        private IPresenterCommand _setActiveViewCommand;
-        private IPresenterCommand _selectSegmentCommand;
+        private IUndoableCommand _addGraphicalObjectCommand;
+        private IUndoableCommand _selectGraphicalObjectCommand;
+        private IUndoableCommand _removeGraphicalObjectCommand;
+        private IUndoableCommand _moveControlPointCommand;
+        private IUndoableCommand _setConditionCommand;
+        private IUndoableCommand _changeCurveTypeCommand;
+        private IUndoableCommand _moveSegmentCommand;
+        private IUndoableCommand _cutGraphicalObjectCommand;
+        private IUndoableCommand _copyGraphicalObjectCommand;
+        private IUndoableCommand _pasteGraphicalObjectCommand;
+        private IUndoableCommand _flipGraphicalObjectCommand;
+        private IUndoableCommand _setActiveViewCommand;
+        private IUndoableCommand _selectSegmentCommand;
         private ToolStripMenuItem _contextMenuItemCut;
         private ToolStripMenuItem _contextMenuItemCopy;
         private ToolStripMenuItem _contextMenuItemPaste;
@@ -147,7 +185,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
             this._session = session;
             this._presenter = this._session.GetPresenter<IParentGraphPresenter>();
             this._graphAdapter = this._presenter.GetAdapter<IGraphAdapter>();
-            this._numberFactory = this._session.NumberSet;
+            this._numberFactory = (INumberSet)this._session.NumberSet;
 
             // Commands must be fetched before the adapter events are wired, since adapter changes
             // can add rows whose cells depend on the commands' read-only state.
@@ -335,7 +373,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
             // Only the Uui measure system adapter is observed; property changes on other measure
             // systems do not reach this view.
             this._graphAdapter
-                .GetAppliedMeasureSystemAdapter<IAppliedMeasureSystemAdapter>(MeasureSystem.Uui)
+                .GetAppliedMeasureSystemAdapter<IAppliedMeasureSystemAdapter>(MeasureSystemType.Position)
                 .PropertyChanged += this.OnAppliedMeasurementSystemPropertyChanged;
         }
 
@@ -349,7 +387,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
             this._graphAdapter.GraphicalAdapterCollectionChanged -= this.OnGraphicalObjectAdapterCollectionChanged;
             this._graphAdapter.SegmentAttachmentChanged -= this.OnSegmentAttachmentChanged;
             this._graphAdapter
-                .GetAppliedMeasureSystemAdapter<IAppliedMeasureSystemAdapter>(MeasureSystem.Uui)
+                .GetAppliedMeasureSystemAdapter<IAppliedMeasureSystemAdapter>(MeasureSystemType.Position)
                 .PropertyChanged -= this.OnAppliedMeasurementSystemPropertyChanged;
         }
 
@@ -515,6 +553,31 @@ namespace Lanrovel.Motion.Implementations.View.Views
             }
         }
 
+        /// <summary>
+        /// Selects in the graph the rows the user selected in the table, or deselects the rows left.
+        /// </summary>
+        private void OnTableControlSelectGraphicalObject(object sender, SelectionChangedEventArgs e)
+        {
+            if (_graphAdapter.ActiveView != this)
+            {
+                _setActiveViewCommand.Execute(this, new Dictionary<ParameterName, object> { { ParameterName.View, this } }, false);
+            }
+
+            var parameters = new Dictionary<ParameterName, object>();
+            if (e.SelectedIdentifiers.Count > 0)
+            {
+                parameters.Add(ParameterName.ObjectIdList, e.SelectedIdentifiers.ToIntArray());
+                parameters.Add(ParameterName.SelectionValue, SelectState.Select);
+                _selectGraphicalObjectCommand.Execute(this, parameters, false);
+            }
+            else if (e.DeselectedIdentifiers.Count > 0)
+            {
+                parameters.Add(ParameterName.ObjectIdList, e.DeselectedIdentifiers.ToIntArray());
+                parameters.Add(ParameterName.SelectionValue, SelectState.UnSelect);
+                _selectGraphicalObjectCommand.Execute(this, parameters, false);
+            }
+        }
+
         private void OnTableControlActivated(object sender, EventArgs e)
         {
             // Raised with this view as sender rather than the table control, and with null event
@@ -577,7 +640,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
                 // With ReadWrite permission the caller's request is dropped, so each cell's state
                 // comes only from the segment conditions below; for "CurveType" this always yields
                 // false.
-                if (session.UserPermission == Permission.ReadWrite)
+                if (session.UserPermission == Permission.Modify)
                 {
                     readOnly = false;
                 }
@@ -845,8 +908,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
           case "IsSelected":
             // Tagging the state with the Table origin lets selection that came from elsewhere be
             // told apart from selection made in the table itself.
-            row.IsSelected = SelectionConverter.ToSelectionState(
-              discreteAdapter.IsSelected, SelectionOrigin.Table);
+            row.IsSelected = discreteAdapter.IsSelected == SelectionState.Full;
             break;
         }
       }
@@ -865,8 +927,8 @@ namespace Lanrovel.Motion.Implementations.View.Views
                             // A selection change on a segment is mirrored onto the table row of
                             // the model that owns it, using the segment's ComponentId to find the
                             // model adapter.
-                            var modelAdapter = _graphAdapter.GetGraphicalObjectAdapter<IModelAdapter>(segmentAdapter.ComponentId);
-                            _tableManager.GetData(modelAdapter.ComponentId).IsSelected = modelAdapter.IsSelected.IsSelectedIn(SelectionView.EditorView);
+                            var modelAdapter = _graphAdapter.GetGraphicalObjectAdapter<IModelAdapter>(_graphAdapter.GetComponentAdapterBySegmentId(segmentAdapter.SegmentId).ComponentId);
+                            _tableManager.GetData(modelAdapter.ComponentId).IsSelected = modelAdapter.IsSelected == SelectionState.Full;
                         }
                         break;
                     case nameof(IGraphAdapter.IsSegmentLocked):
@@ -875,10 +937,10 @@ namespace Lanrovel.Motion.Implementations.View.Views
                     case nameof(IGraphAdapter.ModelTypeKey):
                         // Picking the AT curve type does not change a row's type; it inserts a new
                         // object into the selected model instead.
-                        if (_graphAdapter.ModelTypeKey == Convert.ToInt32(CurveDrawMode.AT, CultureInfo.InvariantCulture))
+                        if (_graphAdapter.ModelTypeKey == Convert.ToInt32(CurveDrawMode.DrawModifiedAccelerationTrapezoid, CultureInfo.InvariantCulture))
                         {
                             var items = _graphAdapter.GetGraphicalObjectAdapters<IModelAdapter>();
-                            var modelAdapter = items.FirstOrDefault(c => c.IsSelected.IsSelectedIn(SelectionView.EditorView));
+                            var modelAdapter = items.FirstOrDefault(c => c.IsSelected == SelectionState.Full);
                             // The object is inserted only when this view is the active one, so
                             // other open views reacting to the same change do not each insert a
                             // copy.
@@ -890,7 +952,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
                                 var param = new Dictionary<ParameterName, object>
                                 {
                                     { ParameterName.ModelTypeKey, _graphAdapter.ModelTypeKey },
-                                    { ParameterName.Point, new Vector2D(modelAdapter.EndPosition.X.Sub(modelAdapter.Position.X).Div(2).Add(modelAdapter.Position.X), modelAdapter.Position.Y) }
+                                    { ParameterName.Point, new ExtremumPoint { X = modelAdapter.EndPosition.X.Sub(modelAdapter.Position.X).Div(2).Add(modelAdapter.Position.X), Y = modelAdapter.Position.Y } }
                                 };
                                 _addGraphicalObjectCommand.Execute(this, param, true);
                             }
@@ -927,7 +989,9 @@ namespace Lanrovel.Motion.Implementations.View.Views
 
         private void OnSegmentAttachmentChanged(object sender, PositionStateEventArgs e)
         {
-            var row = _tableManager.GetData(e.ComponentId);
+            // The arguments carry the segment's index; its id and its component come from the graph adapter.
+            var segmentId = _graphAdapter.GetSegmentAdapterByIndex(e.Index).SegmentId;
+            var row = _tableManager.GetData(_graphAdapter.GetComponentAdapterBySegmentId(segmentId).ComponentId);
             // Rows can be missing for components that have no table data; those changes are
             // ignored.
             if (row == null)
@@ -935,8 +999,8 @@ namespace Lanrovel.Motion.Implementations.View.Views
                 return;
             }
 
-            ((dynamic)row["X0"]).ReadOnly = _graphAdapter.IsFirstSegment(e.SegmentId) || _graphAdapter.IsSegmentLocked;
-            ((dynamic)row["X1"]).ReadOnly = _graphAdapter.IsLastSegment(e.SegmentId) || _graphAdapter.IsSegmentLocked;
+            ((dynamic)row["X0"]).ReadOnly = _graphAdapter.IsFirstSegment(segmentId) || _graphAdapter.IsSegmentLocked;
+            ((dynamic)row["X1"]).ReadOnly = _graphAdapter.IsLastSegment(segmentId) || _graphAdapter.IsSegmentLocked;
         }
 
         #endregion
@@ -1109,8 +1173,8 @@ namespace Lanrovel.Motion.Implementations.View.Views
             var discreteAdapter = _graphAdapter.GetGraphicalObjectAdapters<IDiscreteTimingComponentAdapter>().First(discreteObject => discreteObject.ComponentId == Convert.ToInt32(identifier, CultureInfo.CurrentCulture));
             // The new discrete object is placed halfway along the selected one in X, at its end Y.
             // For example, X from 2 to 6 with end Y 5 gives the point (4, 5).
-            IPoint modifiedPosition = new Point(discreteAdapter.Position.X.Add(discreteAdapter.EndPosition.X).Div(2), discreteAdapter.EndPosition.Y);
-            disrecordParameter.Add(ParameterName.CurveType, CurveDrawMode.Discrete);
+            IPoint modifiedPosition = new ExtremumPoint { X = discreteAdapter.Position.X.Add(discreteAdapter.EndPosition.X).Div(2), Y = discreteAdapter.EndPosition.Y };
+            disrecordParameter.Add(ParameterName.CurveType, CurveDrawMode.DrawPoint);
             disrecordParameter.Add(ParameterName.Position, modifiedPosition);
             _addGraphicalObjectCommand.Execute(this, disrecordParameter, true);
         }
@@ -1135,7 +1199,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
             ISegmentAdapter selectedSegment = null;
             ISegmentAdapter previousSegment = null;
             // The edited value is handled as text here, and each column parses it in its own way.
-            string eValueValString = e.Value.Val.ToString();
+            string eValueValString = ((dynamic)e.Value).Val.ToString();
             // Column names are matched as literal strings. Renaming a table column without
             // updating these cases makes the edit run no command and skip the revert.
             switch (e.DataPropertyName)
@@ -1181,7 +1245,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
                         return;
                     }
 
-                    newPosition = new Point(oldPosition.X, number);
+                    newPosition = new ExtremumPoint { X = oldPosition.X, Y = number };
                     id = 0;
                     parameters.Add(ParameterName.SourceId, adapter.ComponentId);
                     // Index 0 addresses the start control point of the component. Y1 uses the
@@ -1205,7 +1269,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
                         return;
                     }
 
-                    newPosition = new Point(oldPosition.X, number);
+                    newPosition = new ExtremumPoint { X = oldPosition.X, Y = number };
                     id = adapter.EndPositionIndex;
                     parameters.Add(ParameterName.SourceId, adapter.ComponentId);
                     parameters.Add(ParameterName.PositionIndex, id);
@@ -1461,7 +1525,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
                     {
                         parameters.Add(ParameterName.ObjectIdList, _tableManager.SelectedIdentifier.ToIntArray());
                         parameters.Add(ParameterName.ClipboardAction, ClipboardAction.Cut);
-                        _cutGraphicalObjectCommand.Execute(this, parameters);
+                        _cutGraphicalObjectCommand.Execute(this, parameters, false);
                     }
                     break;
 
@@ -1470,7 +1534,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
                     {
                         parameters.Add(ParameterName.ObjectIdList, _tableManager.SelectedIdentifier.ToIntArray());
                         parameters.Add(ParameterName.ClipboardAction, ClipboardAction.Copy);
-                        _copyGraphicalObjectCommand.Execute(this, parameters);
+                        _copyGraphicalObjectCommand.Execute(this, parameters, false);
                     }
                     break;
 
@@ -1481,7 +1545,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
                         // keyboard paste has no point on a graph to place the objects at.
                         var location = _numberFactory.CreateNumber(0.0f);
                         parameters.Add(ParameterName.FGCLocation, location);
-                        _pasteGraphicalObjectCommand.Execute(this, parameters);
+                        _pasteGraphicalObjectCommand.Execute(this, parameters, false);
                     }
                     break;
 
@@ -1489,7 +1553,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
                     if (_removeGraphicalObjectCommand.CanExecute)
                     {
                         parameters.Add(ParameterName.ObjectIdList, _tableManager.SelectedIdentifier.ToIntArray());
-                        _removeGraphicalObjectCommand.Execute(this, parameters);
+                        _removeGraphicalObjectCommand.Execute(this, parameters, false);
                     }
                     break;
 
@@ -1524,7 +1588,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
                     {
                         parameters.Add(ParameterName.ObjectIdList, _tableManager.SelectedIdentifier.ToIntArray());
                         parameters.Add(ParameterName.FlipOrientation, FlipType.Horizontal);
-                        _flipGraphicalObjectCommand.Execute(this, parameters);
+                        _flipGraphicalObjectCommand.Execute(this, parameters, false);
                     }
                     break;
 
@@ -1533,7 +1597,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
                     {
                         parameters.Add(ParameterName.ObjectIdList, _tableManager.SelectedIdentifier.ToIntArray());
                         parameters.Add(ParameterName.FlipOrientation, FlipType.Vertical);
-                        _flipGraphicalObjectCommand.Execute(this, parameters);
+                        _flipGraphicalObjectCommand.Execute(this, parameters, false);
                     }
                     break;
             }
@@ -1718,9 +1782,9 @@ namespace Lanrovel.Motion.Implementations.View.Views
             var supportedValueRange = discreteAdapter.MinimumYValues;
             var supportedValueRange2 = discreteAdapter.MaximumYValues;
 
-            var valueRangeBandwidthVelocity = (discreteAdapter.MaximumYValues[1] - discreteAdapter.MinimumYValues[1]);
-            var valueRangeBandwidthAcceleration = (discreteAdapter.MaximumYValues[2] - discreteAdapter.MinimumYValues[2]);
-            var valueRangeBandwidthJerk = (discreteAdapter.MaximumYValues[3] - discreteAdapter.MinimumYValues[3]);
+            var valueRangeBandwidthVelocity = discreteAdapter.MaximumYValues[1].Sub(discreteAdapter.MinimumYValues[1]);
+            var valueRangeBandwidthAcceleration = discreteAdapter.MaximumYValues[2].Sub(discreteAdapter.MinimumYValues[2]);
+            var valueRangeBandwidthJerk = discreteAdapter.MaximumYValues[3].Sub(discreteAdapter.MinimumYValues[3]);
 
             // The range cells are always read-only; they only display limits that come from the
             // adapter.

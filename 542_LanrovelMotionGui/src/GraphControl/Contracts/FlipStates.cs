@@ -30,5 +30,9 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
         /// </summary>
         Start = HorizontallyFliped,
         End = VerticallyFliped,
+
+        // The names the table view (548) uses.
+        Horizontal = HorizontallyFliped,
+        Vertical = VerticallyFliped,
     }
 }

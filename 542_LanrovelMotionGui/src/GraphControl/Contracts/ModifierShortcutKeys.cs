@@ -10,5 +10,6 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
         Shift = 1,
         Alt = 2,
         AltGr = 3,
+        None = 4,
     }
 }

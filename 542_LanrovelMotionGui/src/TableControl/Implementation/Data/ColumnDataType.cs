@@ -12,5 +12,6 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation.Data
         Image = 3,
         StringArray = 4,
         TrackTappet = 5,
+        Numeric = 6,
     }
 }
