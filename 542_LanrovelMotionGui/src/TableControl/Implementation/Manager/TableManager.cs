@@ -676,7 +676,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation.Manager
             var colType = _source.Columns[e.ColumnIndex + 1].DataType;
 
             dynamic v = CreateDefaultValue(colType);
-            v.value = assignCellValue(_dataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value, colType);
+            v.Val = assignCellValue(_dataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value, colType);
             var dataPropertyName = _dataGridView.Columns[e.ColumnIndex].DataPropertyName;
 
             // Skip rows that are not yet part of the table.
@@ -925,7 +925,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation.Manager
             var dataPropertyName = _dataGridView.Columns[colIdx].DataPropertyName;
 
             dynamic v = CreateDefaultValue(colType);
-            v.value = newText;
+            v.Val = newText;
 
             var eventArgs = new DataChangedEventArgs { Identifier = rowView.Row[0], Value = v, DataPropertyName = dataPropertyName };
             OnDataChanged(this, eventArgs);
