@@ -19,6 +19,15 @@ namespace PELTELOR.ElreVia.PropertyView
         /// Value can be modified.
         /// </summary>
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
-		WRITE_ACCESS
+		WRITE_ACCESS,
+		// The names the visual element model (663) of another version gives the same access.
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+		Read = READ_ACCESS,
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+		ReadOnly = READ_ACCESS,
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+		Info = READ_ACCESS,
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
+		ReadWrite = WRITE_ACCESS
 	}
 }

@@ -228,5 +228,53 @@ namespace PELTELOR.ElreVia.PropertyView
         VALUEASSISTANCE,
         [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
         VALUERANGEASSISTANCE,
+        // The names the visual element model (663) of another version gives the types: aliases where the
+        // type is one of the above, the others after them.
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        Bool = BOOL,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        Boolean = BOOL,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        String = STRING,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        SimpleString = STRING,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        Enum = ENUM,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        Expression = EXPRESSION,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        Category = CATEGORY,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        MultiLineString = MULTILINESTRING,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        GradientColor = GRADIENTCOLOR,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        IntValueRange = INTVALUERANGE,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        ImageList = IMAGEPOOLLIST,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        StyleOrCustomColor = STYLEOROWNVALUE,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        Alpha = TRANSPARENCYVALUE,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        Action = VALUERANGEASSISTANCE + 1,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        CategoryContextMenu,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        ComboBoxIECObjectWrapper,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        ComboBoxPlusDialog,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        ComplexPropertyParent,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        Custom,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        NamedColor,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        NamedFont,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        PlcEnumWrapper,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        StringList,
 	}
 }
