@@ -168,6 +168,11 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IArrayTypeNode : ITypeNode
     {
+        /// <summary>The array's lower bound.</summary>
+        int LowerBound { get; }
+
+        /// <summary>The array's upper bound.</summary>
+        int UpperBound { get; }
     }
 
     public interface IArrayVariableDescription
@@ -363,6 +368,11 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IConstantWithOptionalExpression
     {
+        /// <summary>The constant value.</summary>
+        object Constant { get; set; }
+
+        /// <summary>The optional expression that gives the value instead.</summary>
+        string Expression { get; set; }
     }
 
     public interface IConversionForVariableEditorFactory
@@ -601,13 +611,24 @@ namespace PELTELOR.ElreVia.VisualElem
         long Id { get; }
     }
 
-    public interface IVisualElemMemberList
+    public interface IVisualElemMemberList : System.Collections.IEnumerable
     {
         int Count { get; }
 
         int Add(IVisualElemMember visualElemMember);
 
         IVisualElemMember GetVisualElemMember(int nIndex);
+
+        // Held by the implementer (663's VisualElemMemberList) and called by the element and its type nodes.
+        IVisualElemMember this[int nIndex] { get; }
+
+        void Insert(int nIndex, IVisualElemMember visualElemMember);
+
+        void Remove(IVisualElemMember visualElemMember);
+
+        void RemoveByTypeNodeId(long id);
+
+        IVisualElemMember GetVisualElemMemberByTypeNodeId(long id);
     }
 
     public interface IVisualElemMemberProvider
@@ -643,6 +664,11 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualElemTransformation
     {
+        /// <summary>Whether the element is drawn rotated.</summary>
+        bool IsRotation { get; }
+
+        /// <summary>Turns a point of the element's rectangle as the element's rotation turns it.</summary>
+        void RotatePoint(ref System.Drawing.Point pt);
     }
 
     public interface IVisualElemUndoRedo
@@ -696,18 +722,64 @@ namespace PELTELOR.ElreVia.VisualElem
     {
     }
 
+    // The visualization's interface (its VAR_INPUT/VAR_IN_OUT declarations): held by the implementer (666's
+    // VisualInterfaceService and VisualInterfaceVariable) and read by the element model and the visual object.
     public interface IVisualInterfaceService
     {
+        void Initialize(PELTELOR.ElreVia.VisualObject.IVisualObject vo);
+
+        IVisualInterfaceVariable[] GetVariables(PELTELOR.ElreVia.VisualObject.GetVariablesRequest req);
+
+        PELTELOR.ElreVia.VisualObject.IVisualInterfaceErrorMessage[] GetErrorMessages();
     }
 
     public interface IVisualInterfaceService2 : IVisualInterfaceService
     {
+        string GetDeclarationForLanguageModel();
+    }
+
+    public interface IVisualInterfaceService3 : IVisualInterfaceService2
+    {
+        IVisualInterfaceVariable[] GetVariables(PELTELOR.ElreVia.VisualObject.GetVariablesRequest req, bool bWithComments);
+    }
+
+    public interface IVisualInterfaceService4 : IVisualInterfaceService3
+    {
+    }
+
+    public interface IVisualInterfaceService5 : IVisualInterfaceService4
+    {
+        void Initialize(PELTELOR.ElreVia.VisualObject.IVisualObject vo, bool xOnlyTextualInterface);
     }
 
     public interface IVisualInterfaceVariable
     {
         string Name { get; set; }
-        /// VariableType { get; }
+        string Type { get; }
+        bool Reference { get; }
+        PELTELOR.ElreVia.Core.LanguageModel.Operator VariableType { get; }
+    }
+
+    public interface IVisualInterfaceVariable1 : IVisualInterfaceVariable
+    {
+        string OrgName { get; }
+    }
+
+    public interface IVisualInterfaceVariable2 : IVisualInterfaceVariable1
+    {
+        Dictionary<string, string> Attributes { get; }
+        long SourcePosition { get; }
+    }
+
+    public interface IVisualInterfaceVariable3 : IVisualInterfaceVariable2
+    {
+        PELTELOR.ElreVia.Core.LanguageModel.IExpression InitialValue { get; }
+        string Comment { get; }
+    }
+
+    public interface IVisualInterfaceVariable4 : IVisualInterfaceVariable3
+    {
+        string TypeOrgSpelling { get; }
     }
 
     public interface IVisualizationNode : ITypeNode

@@ -366,6 +366,24 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>Node represents a standard property of an element</summary>
 		[ReleasedEnumMember]
 		StandardPropertyNode = 32,
+		/// <summary>Node of a frame's tab information that the find function looks into</summary>
+		[ReleasedEnumMember]
+		ContainedStuff = 64,
+		/// <summary>Node already updated from the referenced visualization's interface</summary>
+		[ReleasedEnumMember]
+		Handled = 128,
+		/// <summary>Node that adds no part to the complex path of its children</summary>
+		[ReleasedEnumMember]
+		NoComplexPath = 256,
+		/// <summary>Interface variable of a reference type</summary>
+		[ReleasedEnumMember]
+		Reference = 512,
+		/// <summary>Node whose value is restricted to the defined values</summary>
+		[ReleasedEnumMember]
+		RestrictedToDefinedValues = 1024,
+		/// <summary>Interface variable that is not of a reference type</summary>
+		[ReleasedEnumMember]
+		Retain = 2048,
 	}
 
 	/// <summary>
@@ -537,7 +555,31 @@ namespace PELTELOR.ElreVia.VisualElem
 		HasChildNodes = 0x80000000000,
 		/// <summary>Node represents a variable to generate by the property, the node is attached to.</summary>
 		[ReleasedEnumMember]
-		VariableNameToGenerate = 0x100000000000
+		VariableNameToGenerate = 0x100000000000,
+		/// <summary>Node of a hierarchical category</summary>
+		[ReleasedEnumMember]
+		IsHierarchicalCategoryNode = 0x200000000000,
+		/// <summary>Node configuring the device symbols</summary>
+		[ReleasedEnumMember]
+		DeviceSymbolConfiguration = 0x400000000000,
+		/// <summary>Element of a complex toggle input</summary>
+		[ReleasedEnumMember]
+		ComplexToggleInputElement = 0x800000000000,
+		// The names the element model (663) of another version gives the attributes above.
+		[ReleasedEnumMember]
+		Visible = Visibility,
+		[ReleasedEnumMember]
+		VisibleChildren = VisibilityChildren,
+		[ReleasedEnumMember]
+		ComplexElementInitProvider = ComplexInitProv,
+		[ReleasedEnumMember]
+		VisuBlobInit = BlobInit,
+		[ReleasedEnumMember]
+		OverlayOnly = OverlayVisuOnly,
+		[ReleasedEnumMember]
+		TextId = TextIdNode,
+		[ReleasedEnumMember]
+		TooltipId = TooltipIdNode
 	}
 
 	/// <summary>
@@ -554,7 +596,14 @@ namespace PELTELOR.ElreVia.VisualElem
 		Expression = 1,
 		/// <summary>Child type constant node, no type is set for the expression; constant node is parent node</summary>
 		[ReleasedEnumMember]
-		ConstantChild = 2
+		ConstantChild = 2,
+		// The names the element model (663) of another version gives the same types.
+		[ReleasedEnumMember]
+		ConstantWith0Expression = Constant,
+		[ReleasedEnumMember]
+		ConstantWith1Expression = Expression,
+		[ReleasedEnumMember]
+		NoConstantWithExpression = ConstantChild
 	}
 
 	/// <summary>

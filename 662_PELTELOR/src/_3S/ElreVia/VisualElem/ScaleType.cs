@@ -17,5 +17,15 @@ namespace PELTELOR.ElreVia.VisualElem
 		Scrollable = 3,
 		[ReleasedEnumMember]
 		ScrollableDynamic = 4,
+		// The names the element model (663) of another version gives a frame's scaling: aliases where the scaling
+		// is one of the above, the others after them.
+		[ReleasedEnumMember]
+		AnisotropicRatio = Anisotropic,
+		[ReleasedEnumMember]
+		FixedRatio = Fixed,
+		[ReleasedEnumMember]
+		NoScaling = 5,
+		[ReleasedEnumMember]
+		Vector = 6,
 	}
 }
