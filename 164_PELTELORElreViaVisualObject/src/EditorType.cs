@@ -39,6 +39,8 @@ namespace PELTELOR.ElreVia.VisualObject
 		NoneProperty = 4894,
 		GenericEditor = 4895,
 		DefaultEditor = 4896,
+		// The editor of a value that the visualization's own interface variable holds (663's type node tree).
+		EmbeddedValue = 4897,
 		Boolean = BooleanCheckbox
 	}
 }

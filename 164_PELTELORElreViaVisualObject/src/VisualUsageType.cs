@@ -14,6 +14,18 @@ namespace PELTELOR.ElreVia.VisualObject
         [ReleasedEnumMember]
         NumKeypad = 2,
         [ReleasedEnumMember]
-        Login = 3
+        Login = 3,
+        // The names the element model (663) and the visual object's documentation of other versions read.
+        [ReleasedEnumMember]
+        Keypad = NumKeypad,
+        [ReleasedEnumMember]
+        KeypadNumpad = NumKeypad,
+        // A visualization that is not offered for selection, one of a library, and the selection of all of them.
+        [ReleasedEnumMember]
+        Hidden = 4,
+        [ReleasedEnumMember]
+        Library = 5,
+        [ReleasedEnumMember]
+        Both = 6
     }
 }

@@ -468,6 +468,18 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 		/// <summary>
 		/// Returns true, if compiler version is greater or equal to than 3.5.20.0.
 		/// </summary>
+		internal static bool GE_3_3_1_0 { get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 3, 1, 0); } }
+
+		internal static bool GE_3_3_2_0 { get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 3, 2, 0); } }
+
+		internal static bool GE_34 { get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 0, 0); } }
+
+		internal static bool GE_34_3 { get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 3, 0); } }
+
+		internal static bool GE_V35_6_60 { get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 6, 60); } }
+
+		internal static bool GE_V35_11_30 { get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 11, 30); } }
+
 		internal static bool GE_V35_20 { get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 20, 0); } }
 
 		/// <summary>

@@ -25,6 +25,18 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 	[ReleasedInterface]
 	public interface IVisualElementIdentification
 	{
+		// Held by the implementer (665's VisualElementIdentification) and read by the element model (663).
+		/// <summary>The element's type name, the key the repository finds it by.</summary>
+		string TypeName { get; }
+		/// <summary>The element's name.</summary>
+		string Name { get; }
+		/// <summary>The kind of element.</summary>
+		VisualElementType ElementType { get; }
+		/// <summary>The names of the element's sub element types.</summary>
+		string[] SubElementTypes { get; }
+		/// <summary>The type node tree of the element's generic description.</summary>
+		PELTELOR.ElreVia.VisualElem.ITypeNodeTree GenericElementTree { get; }
+
 		/// <summary>Stores optional symbol by which the elements get identified, eg "RECTANGLE" or "COMBOBOX"</summary>
 		/// <returns>just returns the member value</returns>
 		string Symbol { get; }

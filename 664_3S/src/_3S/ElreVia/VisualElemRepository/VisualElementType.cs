@@ -20,7 +20,12 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		Frame,
 		/// <summary>Pie element</summary>
 		[ReleasedEnumMember]
-		Pie
+		Pie,
+		// The names the element model (663) of another version gives the kinds above.
+		[ReleasedEnumMember]
+		Rect = Rectangle,
+		[ReleasedEnumMember]
+		Nested = Frame
 	}
 	#endregion
 }

@@ -36,7 +36,10 @@ namespace PELTELOR.ElreVia.VisualStyles
         TypeImage = Image,
         TypeFont = Font,
         TypeColor = Color,
-        TypeFontColor = FontColor
+        TypeFontColor = FontColor,
+        ColoredFont = FontColor,
+        // An entry whose value is one of an enumeration's values (the element model, 663, reads it).
+        Enumeration = Float + 2
     }
 
     /// <summary>How far the base styles of a partial style were resolved.</summary>
@@ -200,6 +203,36 @@ namespace PELTELOR.ElreVia.VisualStyles
     public interface IInitializationFromStyle : IReferencedStyleEntryWithValue
     {
         string MemberPath { get; }
+    }
+
+    /// <summary>The style entries a visual element type takes its initial values from and the entries it needs.
+    /// Written from its callers (the element model 663, the visual object's constraint checkers 666).</summary>
+    public interface IStyleEntriesVisualElementAttributesEvaluator
+    {
+        void Intialize(string stElementTypeName);
+        IEnumerable<IInitializationFromStyle> GetStyleInitializations();
+        IEnumerable<IReferencedStyleEntry> AllRequiredStyleEntries();
+    }
+
+    /// <summary>Finds the style a visualization uses and the entries of a style; written from StyleUtilities and its
+    /// callers.</summary>
+    public interface IStyleUtilities
+    {
+        IVisualizationStyle DeriveStyle(int nProjectHandle, Guid gdObject, out string stStyleNotInstalled);
+        ICollection<IVisualizationStyleEntry> FilterStyleEntries(IVisualizationStyle style, VisualizationStyleEntryType typeToFilterFor);
+    }
+
+    public interface IStyleUtilities2 : IStyleUtilities
+    {
+        string GetDefaultStyleDisplayName();
+        IVisualizationStyle FindNewestInstalledStyle(string stName, string stCompany);
+    }
+
+    public interface IStyleUtilities3 : IStyleUtilities2
+    {
+        IVisualizationStyle DeriveStyle(int nProjectHandleContext, Guid gdObjectContext, bool cached, out string stStyleNotInstalled);
+        string GetDefaultStyleDisplayNameDeviceDependent(PELTELOR.ElreVia.Core.Objects.IMetaObject metaObject);
+        string GetDefaultStyleDisplayNameDeviceDependent(bool bGradientSupported);
     }
 
     /// <summary>An entry of a style selection list; its text is the displayed name.</summary>
