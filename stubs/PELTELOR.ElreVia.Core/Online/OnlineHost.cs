@@ -129,7 +129,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The ladder editor's monitoring (587).
       Undefined = T_UNKNOWN, Function = 9900,
       // The names the online manager (481) reads.
-      TC_STRING = T_STRING, TC_WSTRING = T_WSTRING, TC_NONE = T_UNKNOWN, None = T_UNKNOWN, PT_None = T_UNKNOWN, UserDef = Userdef,
+      TC_STRING = T_STRING, TC_WSTRING = T_WSTRING, TC_NONE = T_UNKNOWN, None = T_UNKNOWN, none = T_UNKNOWN, PT_None = T_UNKNOWN, UserDef = Userdef,
       // The parameter plug-in (627): the type classes of an integer and a real literal, a type not yet known.
       TC_ANYINT = 2700, TC_ANYREAL = 2701, UNDEFINED = T_UNKNOWN,
       PT_Real = T_REAL, PT_LReal = T_LREAL, PT_Date = T_DATE, PT_DT = T_DT, T_TYPEREF = 100, Method = 101,

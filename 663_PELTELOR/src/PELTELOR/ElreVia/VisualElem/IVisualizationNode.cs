@@ -297,7 +297,7 @@ namespace PELTELOR.ElreVia.VisualElem
             }
             INT nVisuHandle;
             Guid gdVis;
-            IVisualizationAlgorithmHelper helper = APEnvironment.CreateVisualizationAlgorithmHelper();
+            IVisualObjectSearchAlgorithms2 helper = APEnvironment.CreateVisualizationAlgorithmHelper();
 			
             bool visuExists = helper.FindVisualization(_stVisu, nProjectHandle, gdApp, out nVisuHandle, out gdVis);
 

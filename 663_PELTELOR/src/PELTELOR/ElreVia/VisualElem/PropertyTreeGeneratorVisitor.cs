@@ -22,6 +22,8 @@ using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualStyles;
 using Debug = System.Diagnostics.Debug;
 
+using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
+
 namespace PELTELOR.ElreVia.VisualElem
 {
 	/// <summary>

@@ -5,6 +5,8 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 
+using CaseInsensitiveHashtable = PELTELOR.ElreVia.VisualObject.CodeGeneration.CaseInsensitiveHashtable;
+
 namespace PELTELOR.ElreVia.VisualElem
 {	
 	[TypeGuid("{D1BC1121-8169-4A91-9E0E-6AE6FF936BD6}"), StorageVersion("3.3.0.0")]

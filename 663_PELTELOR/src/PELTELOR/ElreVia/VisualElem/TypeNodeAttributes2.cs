@@ -260,13 +260,21 @@ namespace PELTELOR.ElreVia.VisualElem
 			return new LocalizationInfo(libId, textId, descId, useParentDesc, elementId);
 		}
 
-		public LocalizationInfo(string libId, string textId, string descId, bool useParentDesc, string elementId)
+		public LocalizationInfo(string libId, string textId, string descId, bool useParentDescription, string elementId)
 		{
 			_libId = libId;
 			_textId = textId;
 			_descId = descId;
-			_useParentDesc = useParentDesc;
+			_useParentDesc = useParentDescription;
 			_elementId = elementId;
+		}
+
+		/// <summary>
+		/// The call form of the visualization node's interface variables, which belong to no element.
+		/// </summary>
+		public LocalizationInfo(string libId, string textId, string descId, bool useParentDescription)
+			: this(libId, textId, descId, useParentDescription, null)
+		{
 		}
 
 		/// <summary>

@@ -32,6 +32,8 @@ using PELTELOR.ElreVia.STObject;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using System.Diagnostics.CodeAnalysis;
 
+using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
+
 namespace PELTELOR.ElreVia.VisualElem
 {
     /// <summary>

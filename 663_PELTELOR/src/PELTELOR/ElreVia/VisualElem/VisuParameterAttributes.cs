@@ -13,6 +13,15 @@ namespace PELTELOR.ElreVia.VisualElem
 	/// </summary>
 	internal static class VisuParameterAttributes
 	{
+		#region Attribute names
+
+		// The names of the attributes the visualization's interface nodes get or are read by.
+		public const string ExpressionAllowed = "ExpressionAllowed";
+		public const string Visible = "Visible";
+		public const string Editable = "Editable";
+		public const string Html5ControlEditorType = "Html5ControlEditorType";
+
+		#endregion
 
 		#region Interpret attributes
 

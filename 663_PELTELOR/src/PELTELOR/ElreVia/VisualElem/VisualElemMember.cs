@@ -11,6 +11,8 @@ using PELTELOR.ElreVia.PropertyView;
 
 using PELTELOR.ElreVia.Controls;
 
+using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
+
 namespace PELTELOR.ElreVia.VisualElem
 {
     /// <summary>

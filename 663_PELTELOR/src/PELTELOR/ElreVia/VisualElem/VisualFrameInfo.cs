@@ -9,6 +9,8 @@ using PELTELOR.ElreVia.Core.Components;
 
 using PELTELOR.ElreVia.Utilities;
 
+using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
+
 namespace PELTELOR.ElreVia.VisualElem
 {
 	/// <summary>

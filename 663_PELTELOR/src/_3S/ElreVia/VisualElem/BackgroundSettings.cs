@@ -5,7 +5,7 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.PropertyView;
-using _3S.ElreVia.VisuGenerated;
+using PELTELOR.ElreVia.VisuGenerated;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -10,6 +10,8 @@ using PELTELOR.ElreVia.Core.Platform;
 using System.Diagnostics;
 using PELTELOR.ElreVia.Core.Components;
 
+using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
+
 namespace PELTELOR.ElreVia.VisualElem {
 
 	[TypeGuid("{1DE566F6-72A7-494C-9353-9A418172C96E}")]

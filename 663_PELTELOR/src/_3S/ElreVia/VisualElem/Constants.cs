@@ -209,7 +209,7 @@ namespace PELTELOR.ElreVia.VisualElem
         }
     }
 
-	internal class ImplicitAttributesAdder:VisuElems.IImplicitAttributesAdder
+	internal class ImplicitAttributesAdder:IImplicitAttributesAdder
 	{
 		public System.Collections.Hashtable GetImplicitAttributes(string stAttr, string stValue)
 		{
@@ -254,7 +254,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		}
 	}
 
-    internal class AttributeSetConverter :VisuElems.IAttributeConverter
+    internal class AttributeSetConverter :IAttributeConverter
     {
         private static System.Collections.Hashtable s_htAttrMappings;
         private static System.Collections.Hashtable s_htValueMappings;
@@ -317,7 +317,7 @@ namespace PELTELOR.ElreVia.VisualElem
     }
 	#endregion
 
-    public class XmlDumpGeneratorVisitor : TypeNodeVisitor.ITypeNodeVisitor
+    public class XmlDumpGeneratorVisitor : ITypeNodeVisitor
     {
         /// <summary>
         /// Member for dump generation
@@ -339,7 +339,7 @@ namespace PELTELOR.ElreVia.VisualElem
         /// <summary>
         /// Visitor function for basic type
         /// </summary>
-        public void visit(TypeNode.BasicType.IBasicTypeNode node)
+        public void visit(IBasicTypeNode node)
         {
             m_writer.WriteStartElement("BasicType");
             if(node.Name != null && node.Name.Length > 0)
@@ -356,13 +356,13 @@ namespace PELTELOR.ElreVia.VisualElem
         /// <summary>
         /// Visitor function for pointer type
         /// </summary>
-        public void visit(TypeNode.Pointer.IPointerTypeNode node)
+        public void visit(IPointerTypeNode node)
         {
             m_writer.WriteStartElement("PointerType");
             if(node.Name != null && node.Name.Length > 0)
                 m_writer.WriteAttributeString("name", node.Name);
             WriteAttributes(node);
-            foreach(PELTELOR.ElreVia.VisualElem.TypeNode.ITypeNode subNode in node)
+            foreach(ITypeNode subNode in node)
             {
                 subNode.Accept(this);
             }
@@ -371,7 +371,7 @@ namespace PELTELOR.ElreVia.VisualElem
         /// <summary>
         /// Visitor function for array type
         /// </summary>
-        public void visit(TypeNode.Array.IArrayTypeNode node)
+        public void visit(IArrayTypeNode node)
         {
             m_writer.WriteStartElement("ArrayType");
             if(node.Name != null && node.Name.Length > 0)
@@ -380,7 +380,7 @@ namespace PELTELOR.ElreVia.VisualElem
             m_writer.WriteAttributeString("lowerbound", node.LowerBound.ToString());
             m_writer.WriteAttributeString("upperbound", node.UpperBound.ToString());
             WriteAttributes(node);
-            foreach(PELTELOR.ElreVia.VisualElem.TypeNode.ITypeNode subNode in node)
+            foreach(ITypeNode subNode in node)
             {
                 subNode.Accept(this);
             }
@@ -389,13 +389,13 @@ namespace PELTELOR.ElreVia.VisualElem
         /// <summary>
         /// Visitor function for structured type
         /// </summary>
-        public void visit(TypeNode.Structured.IStructuredTypeNode node)
+        public void visit(IStructuredTypeNode node)
         {
             m_writer.WriteStartElement("StructuredType");
             if(node.Name != null && node.Name.Length > 0)
                 m_writer.WriteAttributeString("name", node.Name);
             WriteAttributes(node);
-            foreach(PELTELOR.ElreVia.VisualElem.TypeNode.ITypeNode subNode in node)
+            foreach(ITypeNode subNode in node)
             {
                 subNode.Accept(this);
             }
@@ -404,7 +404,7 @@ namespace PELTELOR.ElreVia.VisualElem
         /// <summary>
         /// Visitor function for dynamic array type
         /// </summary>
-        public void visit(TypeNode.DynamicArray.IDynamicArrayNode node)
+        public void visit(IDynamicArrayNode node)
         {
             m_writer.WriteStartElement("DynamicArrayType");
             if(node.Name != null && node.Name.Length > 0)
@@ -414,7 +414,7 @@ namespace PELTELOR.ElreVia.VisualElem
             if(node.Type != null)
                 m_writer.WriteAttributeString("type", node.Type.Name);
             WriteAttributes(node);
-            foreach(PELTELOR.ElreVia.VisualElem.TypeNode.ITypeNode subNode in node)
+            foreach(ITypeNode subNode in node)
             {
                 subNode.Accept(this);
             }
@@ -423,7 +423,7 @@ namespace PELTELOR.ElreVia.VisualElem
         /// <summary>
         /// Visitor function for visualization node
         /// </summary>
-        public void visit(TypeNode.Visualization.IVisualizationNode node)
+        public void visit(IVisualizationNode node)
         {
             m_writer.WriteStartElement("VisualizationNode");
             if(node.Name != null && node.Name.Length > 0)
@@ -450,7 +450,7 @@ namespace PELTELOR.ElreVia.VisualElem
                 m_writer.WriteAttributeString("ErrorInReference", "");
             }
             WriteAttributes(node);
-            foreach(PELTELOR.ElreVia.VisualElem.TypeNode.ITypeNode subNode in node)
+            foreach(ITypeNode subNode in node)
             {
                 subNode.Accept(this);
             }
@@ -465,11 +465,11 @@ namespace PELTELOR.ElreVia.VisualElem
         /// <summary>
         /// write attributes to xml file
         /// </summary>
-        private void WriteAttributes(PELTELOR.ElreVia.VisualElem.TypeNode.ITypeNode node)
+        private void WriteAttributes(ITypeNode node)
         {
             // Only the concrete TypeNodeAttributes type is dumped; any other implementation leaves
             // the node without an attribute block.
-            TypeNode.TypeNodeAttributes attr = node.Attributes as TypeNode.TypeNodeAttributes;
+            TypeNodeAttributes attr = node.Attributes as TypeNodeAttributes;
             if(attr == null)
                 return;
 
