@@ -14,5 +14,10 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         {
 
         }
+
+        /// <summary>A copy of the entries of the given table, with keys compared as above (663's type node attributes).</summary>
+        public CaseInsensitiveHashtable(System.Collections.IDictionary d) : base(d, System.StringComparer.OrdinalIgnoreCase)
+        {
+        }
     }
 }

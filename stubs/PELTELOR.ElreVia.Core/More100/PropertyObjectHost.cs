@@ -133,6 +133,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       CaseInsensitive = 128,
       // Read by the cross-reference view (404).
       NameEquals = Exact,
+      // Read by the visual element model (663): a match in a text, and a match of a variable's name.
+      Textual = Text,
+      Variable = Name,
       // Searched by the refactoring (254).
       IgnoreCase = 256,
       // The names the refactoring (254) uses.

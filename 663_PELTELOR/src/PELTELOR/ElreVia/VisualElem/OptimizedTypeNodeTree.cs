@@ -177,6 +177,15 @@ namespace PELTELOR.ElreVia.VisualElem
 			}
 		}
 
+		/// <summary>
+		/// The call form of the complex inputs: their members belong to no element and are assigned for the
+		/// development system's view (VisualTargetType.ElreVia), without a prefix.
+		/// </summary>
+		public ITypeNodeTree GetTypeNodeTreeByInstance(IVisualElemMemberList elemMemberList)
+		{
+			return GetTypeNodeTreeByInstance(elemMemberList, null, VisualTargetType.ElreVia, null);
+		}
+
 		public ITypeNodeTree GetTypeNodeTreeByInstance(IVisualElemMemberList elemMemberList, IVisualElem elem, VisualTargetType targetType, string stPrefix)
 		{
 			if (m_typeNodeTree != null)

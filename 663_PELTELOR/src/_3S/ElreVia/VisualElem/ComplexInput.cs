@@ -3,6 +3,7 @@ using PELTELOR.ElreVia.PropertyView;
 using System.Collections;
 using FENVAVEL3 = _3S.ElreVia;
 using FENVAVEL = PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualElemRepository;
 using System.Xml;

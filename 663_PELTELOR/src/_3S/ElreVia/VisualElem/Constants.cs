@@ -118,6 +118,10 @@ namespace PELTELOR.ElreVia.VisualElem
     /// </summary>
     internal abstract class RecursiveAttributes
     {
+        /// <summary>The attribute whose '|'-separated child names are hidden recursively in the legacy
+        /// visualization only (read by the type tree generator).</summary>
+        public const string HideChildByNameLegacyVisuOnly = Attributes.RecursivelyHideByNameInLegacyVisuOnly;
+
         private static System.Collections.Hashtable s_htAttrs;
         static RecursiveAttributes()
         {
