@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Commands;
 using PELTELOR.ElreVia.Compiler;
-using PELTELOR.ElreVia.ComponentModel;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
@@ -45,7 +44,7 @@ namespace PELTELOR.ElreVia.VisualEditor
   /// <summary>
   /// Provides access to several classes via static properties.
   /// </summary>
-  internal static class APEnvironment
+  internal static partial class APEnvironment
   {
     /// <summary>
     /// Every property reads the provider's Value, so callers of the same property get whatever
@@ -146,7 +145,7 @@ namespace PELTELOR.ElreVia.VisualEditor
       return s_bag.Value.FlatVisualElementWrapperProvider.Create();
     }
 
-    public static PELTELOR.ElreVia.ProjectCompare.IDiffGenericSnippetProvider CreateInputActionsFromVisuElementDiffSnippetProvider()
+    public static _3S.ElreVia.ProjectCompare.IDiffGenericSnippetProvider CreateInputActionsFromVisuElementDiffSnippetProvider()
     {
       return s_bag.Value.InputActionsFromVisuElementDiffSnippetProviderProvider.Create();
     }
@@ -166,7 +165,7 @@ namespace PELTELOR.ElreVia.VisualEditor
       return s_bag.Value.TraceMgrPacketDiffGenericSnippetContextProvider.Create();
     }
 
-    public static PELTELOR.ElreVia.ProjectCompare.IDiffGenericSnippetProvider CreateTraceMgrPacketDiffContentProvider()
+    public static _3S.ElreVia.ProjectCompare.IDiffGenericSnippetProvider CreateTraceMgrPacketDiffContentProvider()
     {
       return s_bag.Value.TraceMgrPacketDiffContentProviderProvider.Create();
     }
@@ -176,7 +175,7 @@ namespace PELTELOR.ElreVia.VisualEditor
       return s_bag.Value.TraceMgrVariableDiffGenericSnippetContextProvider.Create();
     }
 
-    public static PELTELOR.ElreVia.ProjectCompare.IDiffGenericSnippetProvider CreateTraceMgrVariableDiffContentProvider()
+    public static _3S.ElreVia.ProjectCompare.IDiffGenericSnippetProvider CreateTraceMgrVariableDiffContentProvider()
     {
       return s_bag.Value.TraceMgrVariableDiffContentProviderProvider.Create();
     }
@@ -221,11 +220,6 @@ namespace PELTELOR.ElreVia.VisualEditor
     public static PELTELOR.ElreVia.VisualElemRepository.Profiles.IVisualizationProfileManager5 VisualProfileMgr
     {
       get { return s_bag.Value.VisualProfileMgrProvider.Value; }
-    }
-
-    public static PELTELOR.ElreVia.VisualObject.IVisualInterfaceService CreateVisualInterfaceService()
-    {
-      return s_bag.Value.VisualInterfaceServiceProvider.Create();
     }
 
     public static PELTELOR.ElreVia.VisualObject.IVisualizationInterfaceChecksumCalculator CreateVisualizationInterfaceChecksumCalculator()
@@ -296,7 +290,7 @@ namespace PELTELOR.ElreVia.VisualEditor
       return s_bag.Value.OptionsHelperAccessRightsProvider.Create();
     }
 
-    public static PELTELOR.ElreVia.ProjectCompare.IDiffGenericModificationsTable CreateDiffModificationsTable()
+    public static _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable CreateDiffModificationsTable()
     {
       return s_bag.Value.DiffModificationsTableProvider.Create();
     }
@@ -306,7 +300,7 @@ namespace PELTELOR.ElreVia.VisualEditor
       return s_bag.Value.InputActionsFromHotkeysDiffSnippetProviderProvider.Create();
     }
 
-    public static PELTELOR.ElreVia.ProjectCompare.IDiffGenericListModificationAlgorithm CreateDiffGenericListModification()
+    public static _3S.ElreVia.ProjectCompare.IDiffGenericListModificationAlgorithm CreateDiffGenericListModification()
     {
       return s_bag.Value.DiffGenericListModificationProvider.Create();
     }
@@ -390,33 +384,6 @@ namespace PELTELOR.ElreVia.VisualEditor
       return s_bag.Value.InitializeAssignmentsCollectorProvider.Create();
     }
 
-    public static PELTELOR.ElreVia.Core.LanguageModel.IBuildProperty CreateBuildProperty()
-    {
-      return s_bag.Value.BuildPropertyProvider.Create();
-    }
-
-    /// <summary>
-    /// Reads only the provider's TypeGuid and never calls Create, so it is usable without building
-    /// a build property.
-    /// </summary>
-    public static Guid BuildPropertyTypeGuid
-    {
-      get { return s_bag.Value.BuildPropertyProvider.TypeGuid; }
-    }
-
-    /// <summary>
-    /// Takes only the first factory the provider yields, and ignores any others registered.
-    /// </summary>
-    public static PELTELOR.ElreVia.VisualPaintCommands.IVisualPaintCommandFactoryEx2 CreateFirstVisualPaintCommandFactory()
-    {
-      return s_bag.Value.VisualPaintCommandFactoriesProvider.CreateFirst();
-    }
-
-    public static PELTELOR.ElreVia.ImagePool.IImagePoolSearcher2 CreateImagePoolSearcher()
-    {
-      return s_bag.Value.ImagePoolSearcherProvider.Create();
-    }
-
     public static PELTELOR.ElreVia.VisualElem.ICommonInputAssistantCategories2 CreateCommonInputAssistantCategories()
     {
       return s_bag.Value.CommonInputAssistantCategoriesProvider.Create();
@@ -432,14 +399,9 @@ namespace PELTELOR.ElreVia.VisualEditor
       return s_bag.Value.TargetVisuLightProvider.Create();
     }
 
-    public static PELTELOR.ElreVia.ProjectCompare.IDiffGenericViewer CreateGenericDiffView()
+    public static _3S.ElreVia.ProjectCompare.IDiffGenericViewer CreateGenericDiffView()
     {
       return s_bag.Value.GenericDiffViewProvider.Create();
-    }
-
-    public static PELTELOR.ElreVia.VisualObject.IVisualInformationService2 CreateVisualizationInformationService()
-    {
-      return s_bag.Value.VisualizationInformationServiceProvider.Create();
     }
 
     public static PELTELOR.ElreVia.VisualElemRepository.IVisualElementRepository5 VisualElementRepository
@@ -481,11 +443,6 @@ namespace PELTELOR.ElreVia.VisualEditor
       return s_bag.Value.StandaloneTrendStorageConfiguratorProvider.Create();
     }
 
-    public static PELTELOR.ElreVia.TrendRecordingObjects.ITrendRecordingObject2 CreateTrendRecordingObject()
-    {
-      return s_bag.Value.TrendRecordingObjectProvider.Create();
-    }
-
     public static PELTELOR.ElreVia.VisualElem.ITraceMgrPacket3 CreateTraceMgrPacket()
     {
       return s_bag.Value.TraceMgrPacketProvider.Create();
@@ -499,11 +456,6 @@ namespace PELTELOR.ElreVia.VisualEditor
     public static PELTELOR.ElreVia.VisualElem.INameGuidObject CreateNameGuidObject()
     {
       return s_bag.Value.NameGuidObjectProvider.Create();
-    }
-
-    public static PELTELOR.ElreVia.TrendRecordingObjects.ITrendRecordingManagerObject CreateTrendRecordingMgrObject()
-    {
-      return s_bag.Value.TrendRecordingMgrObjectProvider.Create();
     }
 
     public static PELTELOR.ElreVia.TaskConfigUtilities.ITaskConfigUtilities2 CreateTaskConfigUtilities()
@@ -525,11 +477,6 @@ namespace PELTELOR.ElreVia.VisualEditor
       return s_bag.Value.TokenBasedReplacerProvider.Create();
     }
 
-    public static PELTELOR.ElreVia.ImagePool.IImagePoolInputAssistantHelper CreateInputAssistantImagePoolTreeTableViewEditor()
-    {
-      return s_bag.Value.InputAssistantImagePoolTreeTableViewEditorProvider.Create();
-    }
-
     public static PELTELOR.ElreVia.VisualEditor.IVisualElemListNodeItemFactory CreateVisualElemListNodeItemFactory()
     {
       return s_bag.Value.VisualElemListNodeItemFactoryProvider.Create();
@@ -548,11 +495,6 @@ namespace PELTELOR.ElreVia.VisualEditor
     public static PELTELOR.ElreVia.VisualObject.IVisualSourcePosition14 CreateVisualSourcePosition()
     {
       return s_bag.Value.VisualSourcePositionProvider.Create();
-    }
-
-    public static PELTELOR.ElreVia.VisualStyles.IStyleUtilities2 CreateStyleUtilities()
-    {
-      return s_bag.Value.StyleUtilitiesProvider.Create();
     }
 
     public static PELTELOR.ElreVia.VisualObject.IVisualizationClientInstantiation CreateVisualizationInstantiation()
@@ -638,12 +580,7 @@ namespace PELTELOR.ElreVia.VisualEditor
       get { return s_bag.Value.DpiAdapterProvider.Value; }
     }
 
-    public static PELTELOR.ElreVia.LanguageModelUtilities.IMonitoringUtilities CreateMonitoringUtilities()
-    {
-      return s_bag.Value.MonitoringUtilitiesProvider.Create();
-    }
-
-    public static PELTELOR.ElreVia.ProjectCompare.IDiffGenericComparisonService CreateDiffGenericComparisonService()
+    public static _3S.ElreVia.ProjectCompare.IDiffGenericComparisonService CreateDiffGenericComparisonService()
     {
       return s_bag.Value.DiffGenericComparisonServiceProvider.Create();
     }
@@ -676,11 +613,6 @@ namespace PELTELOR.ElreVia.VisualEditor
       get { return s_bag.Value.DeviceRepositoryProvider.Value; }
     }
 
-    public static PELTELOR.ElreVia.VisualObject.IVisuUserMgmtUtilities CreateUtilitiesVisuUserMgmt()
-    {
-      return s_bag.Value.UtilitiesVisuUserMgmtProvider.Create();
-    }
-
     public static PELTELOR.ElreVia.VisualElem.IXYChartConfigurator2 XYChartConfigurator
     {
       get { return s_bag.Value.XYChartConfiguratorProvider.Value; }
@@ -696,14 +628,9 @@ namespace PELTELOR.ElreVia.VisualEditor
       return s_bag.Value.XYChartPacketDiffGenericSnippetContextProvider.Create();
     }
 
-    public static PELTELOR.ElreVia.ProjectCompare.IDiffGenericSnippetProvider CreateXYChartPacketDiffContentProvider()
+    public static _3S.ElreVia.ProjectCompare.IDiffGenericSnippetProvider CreateXYChartPacketDiffContentProvider()
     {
       return s_bag.Value.XYChartPacketDiffContentProviderProvider.Create();
-    }
-
-    public static PELTELOR.ELREVIA.WebBrowserIntegration.IWebBrowserIntegration2 WebBrowserIntegration
-    {
-      get { return s_bag.Value.WebBrowserIntegrationProvider.Value; }
     }
 
     /// <summary>
@@ -768,11 +695,6 @@ namespace PELTELOR.ElreVia.VisualEditor
     public static PELTELOR.ElreVia.VisualObject.IHierarchicalPropertiesFactory CreateHierarchicalPropertiesFactory()
     {
       return s_bag.Value.HierarchicalPropertiesFactoryProvider.Create();
-    }
-
-    public static PELTELOR.ElreVia.VisualElem.XYChart.IXYChartConfigDialog CreateXYChartSettingsDialog()
-    {
-      return s_bag.Value.XYChartSettingsDialogProvider.Create();
     }
 
     public static PELTELOR.ElreVia.VisualElem.INamedFontDescription2 CreateNamedFontDescription()

@@ -3,7 +3,6 @@ using System.Text;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.VisualEditor.Properties;
 using System.Drawing;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using System.Globalization;

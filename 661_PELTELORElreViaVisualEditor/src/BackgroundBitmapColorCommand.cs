@@ -11,9 +11,9 @@ namespace PELTELOR.ElreVia.VisualEditor
     /// Implementiert den Konfigurationsbefehl "Hintergrund editieren ...".
     /// </summary>
     [TypeGuid("{DF2EB79B-29DA-4c1c-84AF-CC6D606890CC}")]
-    [OnlineHelp.AssociatedOnlineHelpTopic("core_visualization.chm::/_visu_cmd_background.htm")]
-    [OnlineHelp.AssociatedOnlineHelpTopic("core_Visualization.chm::/background.htm")]
-    [OnlineHelp.AssociatedOnlineHelpTopic("core.VisualCommands.VisualCommands.chm::/Background.htm")]
+    [Core.OnlineHelp.AssociatedOnlineHelpTopic("core_visualization.chm::/_visu_cmd_background.htm")]
+    [Core.OnlineHelp.AssociatedOnlineHelpTopic("core_Visualization.chm::/background.htm")]
+    [Core.OnlineHelp.AssociatedOnlineHelpTopic("core.VisualCommands.VisualCommands.chm::/Background.htm")]
     public class BackgroundBitmapColorCommand : IStandardCommand
     {
         /// <summary>

@@ -899,12 +899,12 @@ namespace PELTELOR.ElreVia.VisualEditor
         /// Accepting single differences is not supported, so visual properties are shown for
         /// comparison only.
         /// </summary>
-        public bool AcceptSingle(PELTELOR.ElreVia.ProjectCompare.IDiffGenericNodePair selection)
+        public bool AcceptSingle(_3S.ElreVia.ProjectCompare.IDiffGenericNodePair selection)
         {
             return false;
         }
 
-        public bool CanAcceptSingle(PELTELOR.ElreVia.ProjectCompare.IDiffGenericNodePair selection)
+        public bool CanAcceptSingle(_3S.ElreVia.ProjectCompare.IDiffGenericNodePair selection)
         {
             return false;
         }
@@ -919,7 +919,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 
         }
 
-        public PELTELOR.ElreVia.ProjectCompare.IDiffGenericNode GetTree(IObject obj, PELTELOR.ElreVia.ProjectCompare.IDiffGenericSnippetContext ctx)
+        public _3S.ElreVia.ProjectCompare.IDiffGenericNode GetTree(IObject obj, _3S.ElreVia.ProjectCompare.IDiffGenericSnippetContext ctx)
         {
             VisualPropertyRootNode root = new VisualPropertyRootNode(Parent, Strings.VisualProperty, Icons.PropertiesSmall);
             IVisualPropertyGenericSnippetContext ctxVisProp = ctx as IVisualPropertyGenericSnippetContext;
@@ -970,12 +970,12 @@ namespace PELTELOR.ElreVia.VisualEditor
         /// <param name="provider">The reference provider.</param>
         /// <param name="text">The text shown in the GUI.</param>
         /// <param name="icon">The icon shown in the GUI.</param>
-        internal VisualPropertyRootNode(PELTELOR.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider, String text, System.Drawing.Icon icon)
+        internal VisualPropertyRootNode(_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider, String text, System.Drawing.Icon icon)
             : base(provider, text, icon)
         {
         }
 
-        public override bool EqualsFlat(PELTELOR.ElreVia.ProjectCompare.IDiffGenericNode other_)
+        public override bool EqualsFlat(_3S.ElreVia.ProjectCompare.IDiffGenericNode other_)
         {
             // The root is a category only, so it always compares equal, and any differences come
             // from its child nodes.

@@ -1,4 +1,3 @@
-using PELTELOR.ElreVia.Core.Environments;
 
 namespace PELTELOR.ElreVia.VisualEditor
 {

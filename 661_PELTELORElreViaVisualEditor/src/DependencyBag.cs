@@ -34,7 +34,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 	/// every setter is private. A new dependency is added by declaring another attributed property;
 	/// no code in this class has to change.
 	/// </summary>
-	class DependencyBag : IDependencyInjectable
+	partial class DependencyBag : IDependencyInjectable
 	{
 		public DependencyBag()
 		{
@@ -128,7 +128,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		/// next to it.
 		/// </summary>
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.ProjectCompare.IDiffGenericSnippetProvider>InputActionsFromVisuElementDiffSnippetProviderProvider { get; private set; }
+		public ISingleInstanceProvider<_3S.ElreVia.ProjectCompare.IDiffGenericSnippetProvider>InputActionsFromVisuElementDiffSnippetProviderProvider { get; private set; }
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<PELTELOR.ElreVia.Core.Objects.IArchiveWriter> BinaryArchiveWriterProvider { get; private set; }
@@ -141,7 +141,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		TraceMgrPacketDiffGenericSnippetContextProvider { get; private set; }
 
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.ProjectCompare.IDiffGenericSnippetProvider>
+		public ISingleInstanceProvider<_3S.ElreVia.ProjectCompare.IDiffGenericSnippetProvider>
 		TraceMgrPacketDiffContentProviderProvider { get; private set; }
 
 		[InjectSingleInstance]
@@ -149,7 +149,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		TraceMgrVariableDiffGenericSnippetContextProvider { get; private set; }
 
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.ProjectCompare.IDiffGenericSnippetProvider>
+		public ISingleInstanceProvider<_3S.ElreVia.ProjectCompare.IDiffGenericSnippetProvider>
 		TraceMgrVariableDiffContentProviderProvider { get; private set; }
 
 		/// <summary>
@@ -178,9 +178,6 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.VisualElemRepository.Profiles.IVisualizationProfileManager5> VisualProfileMgrProvider { get; private set; }
-
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualObject.IVisualInterfaceService> VisualInterfaceServiceProvider { get; private set; }
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualObject.IVisualizationInterfaceChecksumCalculator>VisualizationInterfaceChecksumCalculatorProvider { get; private set; }
@@ -230,7 +227,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		OptionsHelperAccessRightsProvider { get; private set; }
 
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.ProjectCompare.IDiffGenericModificationsTable>
+		public ISingleInstanceProvider<_3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable>
 		DiffModificationsTableProvider { get; private set; }
 
 		[InjectSingleInstance]
@@ -238,7 +235,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		InputActionsFromHotkeysDiffSnippetProviderProvider { get; private set; }
 
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.ProjectCompare.IDiffGenericListModificationAlgorithm>
+		public ISingleInstanceProvider<_3S.ElreVia.ProjectCompare.IDiffGenericListModificationAlgorithm>
 		DiffGenericListModificationProvider { get; private set; }
 
 		[InjectSingleInstance]
@@ -296,21 +293,6 @@ namespace PELTELOR.ElreVia.VisualEditor
 		InitializeAssignmentsCollectorProvider { get; private set; }
 
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.Core.LanguageModel.IBuildProperty> BuildPropertyProvider { get; private set; }
-
-		/// <summary>
-		/// These multiple-instance providers are not optional. The paint-command factories and the
-		/// device catalogues are expected to be registered, unlike the optional input-action and
-		/// category providers.
-		/// </summary>
-		[InjectMultipleInstances]
-		public IMultipleInstancesProvider<IVisualPaintCommandFactoryEx2>
-		VisualPaintCommandFactoriesProvider { get; private set; }
-
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.ImagePool.IImagePoolSearcher2> ImagePoolSearcherProvider { get; private set; }
-
-		[InjectSingleInstance]
 		public ISingleInstanceProvider<ICommonInputAssistantCategories2>
 		CommonInputAssistantCategoriesProvider { get; private set; }
 
@@ -321,10 +303,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualObject.ITargetVisuLight> TargetVisuLightProvider { get; private set; }
 
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.ProjectCompare.IDiffGenericViewer> GenericDiffViewProvider { get; private set; }
-
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualObject.IVisualInformationService2> VisualizationInformationServiceProvider { get; private set; }
+		public ISingleInstanceProvider<_3S.ElreVia.ProjectCompare.IDiffGenericViewer> GenericDiffViewProvider { get; private set; }
 
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.VisualElemRepository.IVisualElementRepository5> VisualElementRepositoryProvider { get; private set; }
@@ -360,10 +339,6 @@ namespace PELTELOR.ElreVia.VisualEditor
 		StandaloneTrendStorageConfiguratorProvider { get; private set; }
 
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.TrendRecordingObjects.ITrendRecordingObject2>
-		TrendRecordingObjectProvider { get; private set; }
-
-		[InjectSingleInstance]
 		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualElem.ITraceMgrPacket3> TraceMgrPacketProvider { get; private set; }
 
 		[InjectSingleInstance]
@@ -373,10 +348,6 @@ namespace PELTELOR.ElreVia.VisualEditor
 		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualElem.INameGuidObject> NameGuidObjectProvider { get; private set; }
 
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.TrendRecordingObjects.ITrendRecordingManagerObject>
-		TrendRecordingMgrObjectProvider { get; private set; }
-
-		[InjectSingleInstance]
 		public ISingleInstanceProvider<PELTELOR.ElreVia.TaskConfigUtilities.ITaskConfigUtilities2> TaskConfigUtilitiesProvider { get; private set; }
 
 		[InjectAnyInstance]
@@ -384,9 +355,6 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<PELTELOR.ElreVia.LanguageModelUtilities.ITokenBasedReplacer> TokenBasedReplacerProvider { get; private set; }
-		
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.ImagePool.IImagePoolInputAssistantHelper>InputAssistantImagePoolTreeTableViewEditorProvider { get; private set; }
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualEditor.IVisualElemListNodeItemFactory> VisualElemListNodeItemFactoryProvider { get; private set; }
@@ -399,9 +367,6 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualObject.IVisualSourcePosition14> VisualSourcePositionProvider { get; private set; }
-
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualStyles.IStyleUtilities2> StyleUtilitiesProvider { get; private set; }
 		
 		[InjectSingleInstance]
  		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualObject.IVisualizationClientInstantiation>
@@ -471,10 +436,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Views.IDpiAdapter> DpiAdapterProvider { get; private set; }
 
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.LanguageModelUtilities.IMonitoringUtilities> MonitoringUtilitiesProvider { get; private set; }
-
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.ProjectCompare.IDiffGenericComparisonService> DiffGenericComparisonServiceProvider { get; private set; }
+		public ISingleInstanceProvider<_3S.ElreVia.ProjectCompare.IDiffGenericComparisonService> DiffGenericComparisonServiceProvider { get; private set; }
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<PELTELOR.ElreVia.TextList.ITextListObject2> TextListObjectProvider { get; private set; }
@@ -491,10 +453,6 @@ namespace PELTELOR.ElreVia.VisualEditor
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.DeviceObject.IDeviceRepository> DeviceRepositoryProvider { get; private set; }
 
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualObject.IVisuUserMgmtUtilities>
-		UtilitiesVisuUserMgmtProvider { get; private set; }
-
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.VisualElem.IXYChartConfigurator2> XYChartConfiguratorProvider { get; private set; }
 
@@ -506,11 +464,8 @@ namespace PELTELOR.ElreVia.VisualEditor
 		XYChartPacketDiffGenericSnippetContextProvider { get; private set; }
 
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.ProjectCompare.IDiffGenericSnippetProvider>
+		public ISingleInstanceProvider<_3S.ElreVia.ProjectCompare.IDiffGenericSnippetProvider>
 		XYChartPacketDiffContentProviderProvider { get; private set; }
-
-		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<PELTELOR.ELREVIA.WebBrowserIntegration.IWebBrowserIntegration2> WebBrowserIntegrationProvider { get; private set; }
 
 		/// <summary>
 		/// VisualProfileMgrProvider above already supplies version 5 of the profile manager
@@ -556,9 +511,6 @@ namespace PELTELOR.ElreVia.VisualEditor
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualObject.IHierarchicalPropertiesFactory>
 		HierarchicalPropertiesFactoryProvider { get; private set; }
-
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualElem.XYChart.IXYChartConfigDialog> XYChartSettingsDialogProvider { get; private set; }
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualElem.INamedFontDescription2> NamedFontDescriptionProvider { get; private set; }

@@ -11,15 +11,15 @@ namespace PELTELOR.ElreVia.VisualEditor
     /// Diff row for a dynamic array whose size or referenced screens differ. EqualsFlat always
     /// returns false, so the row never matches the other side.
     /// </summary>
-    internal sealed class DynamicArrayDiffNode : VisualDiffNodeBase, IDiffVisualNodeWithSimpleValue, ProjectCompare.IDiffGenericNodeWithSimpleValue, ProjectCompare.IDiffGenericNodeOpposeDespiteChanges
+    internal sealed class DynamicArrayDiffNode : VisualDiffNodeBase, IDiffVisualNodeWithSimpleValue, _3S.ElreVia.ProjectCompare.IDiffGenericNodeWithSimpleValue, _3S.ElreVia.ProjectCompare.IDiffGenericNodeOpposeDespiteChanges
     {
         private readonly PropertyDiffNode _reference;
-        private readonly ProjectCompare.IDiffGenericModificationsTable _modificationsTable;
+        private readonly _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable _modificationsTable;
         private IVisualElem _visualElem;
         private object _value;
         private string _string;
 
-        internal DynamicArrayDiffNode(ProjectCompare.IDiffGenericContentProviderBase provider, ProjectCompare.IDiffGenericModificationsTable modificationsTable, PropertyDiffNode reference, string @string, IVisualElem visualElem)
+        internal DynamicArrayDiffNode(_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider, _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable modificationsTable, PropertyDiffNode reference, string @string, IVisualElem visualElem)
             : base(provider)
         {
             _reference = reference;
@@ -35,7 +35,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             }
             // Takes over the referencing node's children, so this node shows the whole array
             // subtree.
-            foreach (ProjectCompare.IDiffGenericNode node in _reference.ChildNodes)
+            foreach (_3S.ElreVia.ProjectCompare.IDiffGenericNode node in _reference.ChildNodes)
             {
                 AddChild(node);
             }
@@ -70,7 +70,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             get { return _value; }
         }
 
-        public override bool EqualsFlat(ProjectCompare.IDiffGenericNode other_)
+        public override bool EqualsFlat(_3S.ElreVia.ProjectCompare.IDiffGenericNode other_)
         {
             return false;
         }

@@ -6,9 +6,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Global;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.WizardUtilities;
 
 namespace PELTELOR.ElreVia.VisualEditor
 {

@@ -2,8 +2,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.OnlineInterpreter;
-using PELTELOR.ElreVia.VisualEditor.GenerateObject;
 using PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor;
 using PELTELOR.ElreVia.VisualObject;
 using System;

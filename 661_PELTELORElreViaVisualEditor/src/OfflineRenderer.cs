@@ -12,8 +12,6 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.PersistenceUtilities;
-using PELTELOR.ElreVia.Core.Transactions;
 using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Engine;
@@ -28,9 +26,7 @@ using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisuGenerated.VisualElement;
 using PELTELOR.ElreVia.Online;
-using PELTELOR.ElreVia.VisualEditor.Commands;
 using PELTELOR.ElreVia.VisualEditor.OfflinePainting;
-using PELTELOR.ElreVia.VisualEditor.Versioning;
 
 namespace PELTELOR.ElreVia.VisualEditor
 {

@@ -8,12 +8,10 @@ using PELTELOR.ElreVia.Engine;
 using PELTELOR.ElreVia.OnlineUI;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.OnlineUI.WorkingWithOnlineViews;
 using PELTELOR.ElreVia.EngineWin;
 
 using PELTELOR.ElreVia.Controls;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.TrendRecordingObjectsInterface;
 using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.PropertyView;
 using PELTELOR.ElreVia.VisualElem;
@@ -21,13 +19,9 @@ using Snippet = PELTELOR.ElreVia.VisualEditor.Snippet;
 using EditorStrings = PELTELOR.ElreVia.VisualEditor.Strings;
 using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.UndoManager;
-using PELTELOR.ElreVia.ImagePool.WindowsImplementation;
-using PELTELOR.ElreVia.Controls.Flicker;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Printing.MetaFilePrinter;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.ProjectCompare.ViewImplementation;
 
 namespace PELTELOR.ElreVia.VisualEditor
 {
@@ -36,12 +30,12 @@ namespace PELTELOR.ElreVia.VisualEditor
     /// bInit set to record sizes and referenced screens, then again to compare what both sides
     /// recorded.
     /// </summary>
-    internal class PropertyDiffNode : IconStringDiffNode, ProjectCompare.IDiffGenericNodeWithAttribute
+    internal class PropertyDiffNode : IconStringDiffNode, _3S.ElreVia.ProjectCompare.IDiffGenericNodeWithAttribute
     {
         private PropertyView.IPropertyViewNode3 _node;
         private ITypeNode _typeNode;
-        private ProjectCompare.IDiffGenericListNode _listNode;
-        private ProjectCompare.IDiffGenericNodeWithSimpleValue _dynamicArrayNode;
+        private _3S.ElreVia.ProjectCompare.IDiffGenericListNode _listNode;
+        private _3S.ElreVia.ProjectCompare.IDiffGenericNodeWithSimpleValue _dynamicArrayNode;
         private int _iID;
         private bool _bHasCriticalNodeAttribute;
         private IVisualElem _visualElem;
@@ -50,7 +44,7 @@ namespace PELTELOR.ElreVia.VisualEditor
         /// iIndexInParent is filled in place by the child loop, so the same array is shared down
         /// the whole recursion.
         /// </summary>
-        internal PropertyDiffNode(ProjectCompare.IDiffGenericContentProviderBase provider, ProjectCompare.IDiffGenericModificationsTable modificationsTable, PropertyView.IPropertyViewNode3 node, VisualObject.IVisualObject visualObject,
+        internal PropertyDiffNode(_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider, _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable modificationsTable, PropertyView.IPropertyViewNode3 node, VisualObject.IVisualObject visualObject,
             IVisualElem visualElem, string stElement, int iID, bool bInit, bool bLeft, bool bEmptyValue, ref int[] iIndexInParent)
 
             : base(provider, node.Item.Name, null)
@@ -399,20 +393,20 @@ namespace PELTELOR.ElreVia.VisualEditor
             get { return _node; }
         }
 
-        internal ProjectCompare.IDiffGenericListNode ListNode
+        internal _3S.ElreVia.ProjectCompare.IDiffGenericListNode ListNode
         {
             get { return _listNode; }
         }
 
 
-        internal ProjectCompare.IDiffGenericNodeWithSimpleValue DynamicArrayNode
+        internal _3S.ElreVia.ProjectCompare.IDiffGenericNodeWithSimpleValue DynamicArrayNode
         {
             get { return _dynamicArrayNode; }
         }
 
 
 
-        public override bool EqualsFlat(ProjectCompare.IDiffGenericNode other_)
+        public override bool EqualsFlat(_3S.ElreVia.ProjectCompare.IDiffGenericNode other_)
         {
             PropertyDiffNode pdn = other_ as PropertyDiffNode;
             if (pdn == null)
@@ -441,7 +435,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                 return true;
             }
 
-            foreach (ProjectCompare.IDiffGenericNode node in propertyDiffNode.ChildNodes)
+            foreach (_3S.ElreVia.ProjectCompare.IDiffGenericNode node in propertyDiffNode.ChildNodes)
             {
                 if (node is PropertyDiffNode)
                 {

@@ -1,5 +1,4 @@
 using System;
-using PELTELOR.ElreVia.VisualEditor.Properties;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core;

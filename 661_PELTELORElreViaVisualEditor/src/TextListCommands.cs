@@ -7,7 +7,6 @@ using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.VisualizationTextlistService;
 
 namespace PELTELOR.ElreVia.VisualEditor
 {

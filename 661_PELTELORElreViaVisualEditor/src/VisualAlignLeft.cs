@@ -10,9 +10,9 @@ namespace PELTELOR.ElreVia.VisualEditor
     /// Command to align the position of VisualElements.
     /// </summary>
     [TypeGuid("{C2B51FC7-2F6A-4035-9E17-15A524FE49C0}")]
-    [OnlineHelp.AssociatedOnlineHelpTopic("core_visualization.chm::/_visu_cmd_alignment.htm")]
-    [OnlineHelp.AssociatedOnlineHelpTopic("core_Visualization.chm::/Align_left.htm")]
-    [OnlineHelp.AssociatedOnlineHelpTopic("core.VisualCommands.VisualCommands.chm::/Align_left.htm")]
+    [Core.OnlineHelp.AssociatedOnlineHelpTopic("core_visualization.chm::/_visu_cmd_alignment.htm")]
+    [Core.OnlineHelp.AssociatedOnlineHelpTopic("core_Visualization.chm::/Align_left.htm")]
+    [Core.OnlineHelp.AssociatedOnlineHelpTopic("core.VisualCommands.VisualCommands.chm::/Align_left.htm")]
     public class VisualAlignLeft : IStandardCommand
     {
 

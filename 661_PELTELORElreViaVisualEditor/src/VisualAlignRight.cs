@@ -10,9 +10,9 @@ namespace PELTELOR.ElreVia.VisualEditor
     /// Command to align the position of VisualElements.
     /// </summary>
     [TypeGuid("{55C24226-D2D4-440f-A29A-17FEC9CFC21D}")]
-    [OnlineHelp.AssociatedOnlineHelpTopic("core_visualization.chm::/_visu_cmd_alignment.htm")]
-    [OnlineHelp.AssociatedOnlineHelpTopic("core_Visualization.chm::/Align_right.htm")]
-    [OnlineHelp.AssociatedOnlineHelpTopic("core.VisualCommands.VisualCommands.chm::/Align_right.htm")]
+    [Core.OnlineHelp.AssociatedOnlineHelpTopic("core_visualization.chm::/_visu_cmd_alignment.htm")]
+    [Core.OnlineHelp.AssociatedOnlineHelpTopic("core_Visualization.chm::/Align_right.htm")]
+    [Core.OnlineHelp.AssociatedOnlineHelpTopic("core.VisualCommands.VisualCommands.chm::/Align_right.htm")]
     public class VisualAlignRight : IStandardCommand
     {
 

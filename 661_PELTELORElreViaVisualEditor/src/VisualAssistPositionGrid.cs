@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.VisualEditor
     /// Command to align the position of VisualElements.
     /// </summary>
     [TypeGuid("{29F0A073-0672-4C1B-B9F9-3C60CF7F2432}")]
-    [OnlineHelp.AssociatedOnlineHelpTopic("core_visualization.chm::/_visu_editor.htm")]
+    [Core.OnlineHelp.AssociatedOnlineHelpTopic("core_visualization.chm::/_visu_editor.htm")]
     public class VisualAssistPositionGrid : IToggleCommand
     {
         /// <summary>

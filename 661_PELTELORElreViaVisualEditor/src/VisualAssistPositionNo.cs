@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.VisualEditor
     /// Command to align the position of VisualElements.
     /// </summary>
     [TypeGuid("{70332B79-FA7A-4DC4-956E-0D3B964C3F8C}")]
-    [OnlineHelp.AssociatedOnlineHelpTopic("core_visualization.chm::/_visu_editor.htm")]
+    [Core.OnlineHelp.AssociatedOnlineHelpTopic("core_visualization.chm::/_visu_editor.htm")]
     public class VisualAssistPositionNo : IToggleCommand
     {
         /// <summary>

@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.VisualEditor
     /// Command to align the position of VisualElements.
     /// </summary>
     [TypeGuid("{86ECCC46-AC99-4A66-B012-A386332A65FF}")]
-    [OnlineHelp.AssociatedOnlineHelpTopic("core_visualization.chm::/_visu_editor.htm")]
+    [Core.OnlineHelp.AssociatedOnlineHelpTopic("core_visualization.chm::/_visu_editor.htm")]
     public class VisualAssistPositionSnap : IToggleCommand
     {
         /// <summary>

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Globalization;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.VisualEditor.Properties;
 using PELTELOR.ElreVia.VisualEditor;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 

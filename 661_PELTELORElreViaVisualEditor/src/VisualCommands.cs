@@ -19,7 +19,6 @@ namespace PELTELOR.ElreVia.VisualEditor
     using PELTELOR.ElreVia.Core.UndoManager;
     using PELTELOR.ElreVia.ObjectManagerUtilities;
     using PELTELOR.ElreVia.VisualEditor.VisualElemList;
-    using PELTELOR.ElreVia.VisualEditor.VisualElemList.UndoCommands;
     using PELTELOR.ElreVia.VisualElem;
     using PELTELOR.ElreVia.VisualObject;
 

@@ -9,18 +9,14 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Engine;
 using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.ObjectManagerUtilities;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.UndoManager;
 using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.Core.VisualElemRepository;
 using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.TextDocument;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.VisualElem.ElemRepository;
 using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.VisualObject.Visu;
 
 namespace PELTELOR.ElreVia.VisualEditor {
   internal class VisualDiffContentProvider : IDiffGenericContentProvider, IDiffGenericContentProviderBlockAccept, ITraceMgrPacketDiffGenericContentProvider2 {

@@ -15,20 +15,20 @@ namespace PELTELOR.ElreVia.VisualEditor
     using VisualObject;
     using PropertyView;
 
-    internal abstract class VisualDiffNodeBase : PELTELOR.ElreVia.ProjectCompare.IDiffGenericNode, PELTELOR.ElreVia.ProjectCompare.IDiffGenericNodeWithProvider
+    internal abstract class VisualDiffNodeBase : _3S.ElreVia.ProjectCompare.IDiffGenericNode, _3S.ElreVia.ProjectCompare.IDiffGenericNodeWithProvider
 	{
 		#region class variables
 
 		/// <summary>
 		/// Source VisualObject
 		/// </summary>
-		protected ProjectCompare.IDiffGenericContentProviderBase _provider;
+		protected _3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase _provider;
 
 		#endregion
 
 		#region constructor
 
-		protected VisualDiffNodeBase(ProjectCompare.IDiffGenericContentProviderBase provider)
+		protected VisualDiffNodeBase(_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider)
 		{
 			// The check runs only in debug builds. Release builds accept null, and the failure
 			// shows up later where Provider is used.
@@ -42,16 +42,16 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		#region class _children
 
-		protected LList<ProjectCompare.IDiffGenericNode> _children =
-			new LList<ProjectCompare.IDiffGenericNode>();
-		public IList<ProjectCompare.IDiffGenericNode> ChildNodes { get { return _children; } }
+		protected LList<_3S.ElreVia.ProjectCompare.IDiffGenericNode> _children =
+			new LList<_3S.ElreVia.ProjectCompare.IDiffGenericNode>();
+		public IList<_3S.ElreVia.ProjectCompare.IDiffGenericNode> ChildNodes { get { return _children; } }
 
 		public virtual Icon Icon { get { return null; } }
 
-		public abstract bool EqualsFlat(ProjectCompare.IDiffGenericNode other);
+		public abstract bool EqualsFlat(_3S.ElreVia.ProjectCompare.IDiffGenericNode other);
 		public abstract string GetString();
 
-		internal void AddChild(ProjectCompare.IDiffGenericNode node)
+		internal void AddChild(_3S.ElreVia.ProjectCompare.IDiffGenericNode node)
 		{
 			Debug.Assert(node != null, "node != null");
 
@@ -60,7 +60,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		#endregion
 		#region IDiffGenericNodeWithProvider Member
 
-		public ProjectCompare.IDiffGenericContentProviderBase Provider
+		public _3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase Provider
 		{
 			get { return this._provider; }
 		}
@@ -73,7 +73,7 @@ namespace PELTELOR.ElreVia.VisualEditor
     internal sealed class SentinelDiffNode : VisualDiffNodeBase
     {
 		#region constructor
-		internal SentinelDiffNode(ProjectCompare.IDiffGenericContentProviderBase provider)
+		internal SentinelDiffNode(_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider)
 			: base(provider) { }
 		#endregion
 
@@ -81,7 +81,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		/// A sentinel never matches any node, so it is never paired with a node from the other
 		/// version.
 		/// </summary>
-		public override bool EqualsFlat(ProjectCompare.IDiffGenericNode other)
+		public override bool EqualsFlat(_3S.ElreVia.ProjectCompare.IDiffGenericNode other)
 		{
 			return false;
 		}
@@ -105,7 +105,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		#endregion
 
 		#region constructor
-		internal IconStringDiffNode(ProjectCompare.IDiffGenericContentProviderBase provider, string @string, Icon icon)
+		internal IconStringDiffNode(_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider, string @string, Icon icon)
 			: base(provider)
 		{
 			Debug.Assert(@string != null, "@string != null");
@@ -117,7 +117,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		#region DiffNode Members
 
-		public override bool EqualsFlat(ProjectCompare.IDiffGenericNode other_)
+		public override bool EqualsFlat(_3S.ElreVia.ProjectCompare.IDiffGenericNode other_)
 		{
 			// Requires the exact same runtime type, so a CategoryDiffNode never matches a plain
 			// IconStringDiffNode with the same text.
@@ -151,7 +151,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 	/// </summary>
 	internal class CategoryDiffNode : IconStringDiffNode
 	{
-		internal CategoryDiffNode(ProjectCompare.IDiffGenericContentProviderBase provider, string category, Icon icon)
+		internal CategoryDiffNode(_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider, string category, Icon icon)
 			: base(provider, category, icon)
 		{ }
 	}
@@ -161,11 +161,11 @@ namespace PELTELOR.ElreVia.VisualEditor
     /// value type; but since this is a reference type it can also exist "in between" value types as the sentinel for
     /// a list.
     /// </summary>
-    internal class SentinelCategoryDiffNode : CategoryDiffNode, PELTELOR.ElreVia.ProjectCompare.IDiffGenericNodeOpposeDespiteChanges, PELTELOR.ElreVia.ProjectCompare.IDiffGenericNodeWithSimpleValue
+    internal class SentinelCategoryDiffNode : CategoryDiffNode, _3S.ElreVia.ProjectCompare.IDiffGenericNodeOpposeDespiteChanges, _3S.ElreVia.ProjectCompare.IDiffGenericNodeWithSimpleValue
     {
         private object _value;
 
-		internal SentinelCategoryDiffNode(ProjectCompare.IDiffGenericContentProviderBase provider, string category, Icon icon)
+		internal SentinelCategoryDiffNode(_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider, string category, Icon icon)
             : base(provider, category, icon)
         {
             // Until a value is assigned, the category text serves as the value.
@@ -189,11 +189,11 @@ namespace PELTELOR.ElreVia.VisualEditor
     /// <summary>
     /// Decorator for CategoryDiffNode that make it a list node
     /// </summary>
-    internal class ListCategoryNodeWrapper : CategoryDiffNode, ProjectCompare.IDiffGenericListNode
+    internal class ListCategoryNodeWrapper : CategoryDiffNode, _3S.ElreVia.ProjectCompare.IDiffGenericListNode
     {
-		private ProjectCompare.IDiffGenericListNode _listNode;
+		private _3S.ElreVia.ProjectCompare.IDiffGenericListNode _listNode;
 
-		internal ListCategoryNodeWrapper(ProjectCompare.IDiffGenericContentProviderBase provider, string category, Icon icon)
+		internal ListCategoryNodeWrapper(_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider, string category, Icon icon)
 			: base(provider, category, icon)
 		{ }
 
@@ -201,7 +201,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		/// Must be called before InsertAndDeleteFromList, which forwards to this list node without
 		/// checking it.
 		/// </summary>
-		internal void SetBaseList(ProjectCompare.IDiffGenericListNode listNode)
+		internal void SetBaseList(_3S.ElreVia.ProjectCompare.IDiffGenericListNode listNode)
 		{
 			Debug.Assert(listNode != null, "listNode != null");
 			this._listNode = listNode;
@@ -209,7 +209,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		#region IDiffGenericNodeList Member
 
-		public void InsertAndDeleteFromList(Core.Objects.IObject obj, IEnumerable<ProjectCompare.IDiffGenericListMemberNode> insertions, IEnumerable<ProjectCompare.IDiffGenericListMemberNode> deletions)
+		public void InsertAndDeleteFromList(Core.Objects.IObject obj, IEnumerable<_3S.ElreVia.ProjectCompare.IDiffGenericListMemberNode> insertions, IEnumerable<_3S.ElreVia.ProjectCompare.IDiffGenericListMemberNode> deletions)
 		{
 			this._listNode.InsertAndDeleteFromList(obj, insertions, deletions);
 		}
@@ -224,13 +224,13 @@ namespace PELTELOR.ElreVia.VisualEditor
         /// <summary>
         /// The setting node wraps exactly one child holding the compared value.
         /// </summary>
-        internal SettingDiffNode(ProjectCompare.IDiffGenericContentProviderBase provider, string setting, ProjectCompare.IDiffGenericNode node)
+        internal SettingDiffNode(_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider, string setting, _3S.ElreVia.ProjectCompare.IDiffGenericNode node)
 			: base(provider, setting, null)
 		{
 			this.AddChild(node);
 		}
 
-		internal SettingDiffNode(ProjectCompare.IDiffGenericContentProviderBase provider, ProjectCompare.IDiffGenericModificationsTable modificationsTable, string setting, object value, AssignmentDelegate assignDelegate)
+		internal SettingDiffNode(_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider, _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable modificationsTable, string setting, object value, AssignmentDelegate assignDelegate)
 			: base(provider, setting, null)
 		{
 			// Builds the value child from the raw value and the delegate that writes accepted
@@ -243,9 +243,9 @@ namespace PELTELOR.ElreVia.VisualEditor
 	/// <summary>
 	/// Node that represents the interface of a node ("InterfaceControl").
 	/// </summary>
-	internal sealed class InterfaceListNode : IconStringDiffNode, ProjectCompare.IDiffGenericListNode
+	internal sealed class InterfaceListNode : IconStringDiffNode, _3S.ElreVia.ProjectCompare.IDiffGenericListNode
 	{
-		internal InterfaceListNode(ProjectCompare.IDiffGenericContentProviderBase provider, string @string, Icon icon)
+		internal InterfaceListNode(_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider, string @string, Icon icon)
 			: base(provider, @string, icon)
 		{ }
 
@@ -253,14 +253,14 @@ namespace PELTELOR.ElreVia.VisualEditor
 		/// Force a flat comparison to always succeed. This way we can print an old interface and a new interface if someone
 		/// has modified the interface.
 		/// </summary>
-		public override bool EqualsFlat(ProjectCompare.IDiffGenericNode other)
+		public override bool EqualsFlat(_3S.ElreVia.ProjectCompare.IDiffGenericNode other)
 		{
 			return true;
 		}
 
 		#region IDiffGenericNodeList Member
 
-		public void InsertAndDeleteFromList(Core.Objects.IObject obj, IEnumerable<ProjectCompare.IDiffGenericListMemberNode> insertions, IEnumerable<ProjectCompare.IDiffGenericListMemberNode> deletions)
+		public void InsertAndDeleteFromList(Core.Objects.IObject obj, IEnumerable<_3S.ElreVia.ProjectCompare.IDiffGenericListMemberNode> insertions, IEnumerable<_3S.ElreVia.ProjectCompare.IDiffGenericListMemberNode> deletions)
 		{
 			IVisualObject visualObject = obj as IVisualObject;
 			Debug.Assert(visualObject != null, "visualObject != null");
@@ -328,18 +328,18 @@ namespace PELTELOR.ElreVia.VisualEditor
 		#endregion
 	}
 
-    internal sealed class NamedColorBackgroundValueNode : VisualDiffNodeBase, ProjectCompare.IDiffGenericNodeWithSimpleValue
+    internal sealed class NamedColorBackgroundValueNode : VisualDiffNodeBase, _3S.ElreVia.ProjectCompare.IDiffGenericNodeWithSimpleValue
     {
 		#region class variables
 
-        private readonly ProjectCompare.IDiffGenericModificationsTable _modificationsTable;
+        private readonly _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable _modificationsTable;
         private object _value;
         private int _virtualIndex = -1;
 		#endregion
 
         #region constructor
 
-		internal NamedColorBackgroundValueNode(ProjectCompare.IDiffGenericContentProviderBase provider, ProjectCompare.IDiffGenericModificationsTable modificationsTable, object value)
+		internal NamedColorBackgroundValueNode(_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider, _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable modificationsTable, object value)
 			: base(provider)
         {
             this._modificationsTable = modificationsTable;
@@ -348,7 +348,7 @@ namespace PELTELOR.ElreVia.VisualEditor
         #endregion
         #region DiffNode Members
 
-        public override bool EqualsFlat(ProjectCompare.IDiffGenericNode other_)
+        public override bool EqualsFlat(_3S.ElreVia.ProjectCompare.IDiffGenericNode other_)
         {
             NamedColorBackgroundValueNode other = other_ as NamedColorBackgroundValueNode;
             if (other == null)
@@ -417,18 +417,18 @@ namespace PELTELOR.ElreVia.VisualEditor
 		#endregion
 	}
 
-    internal sealed class InterfaceValueNode : VisualDiffNodeBase, ProjectCompare.IDiffGenericNodeWithSimpleValue, ProjectCompare.IDiffGenericListMemberNode
+    internal sealed class InterfaceValueNode : VisualDiffNodeBase, _3S.ElreVia.ProjectCompare.IDiffGenericNodeWithSimpleValue, _3S.ElreVia.ProjectCompare.IDiffGenericListMemberNode
     {
 		#region class variables
 
-        private readonly ProjectCompare.IDiffGenericModificationsTable _modificationsTable;
+        private readonly _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable _modificationsTable;
         private object _value;
         private int _virtualIndex = -1;
 		#endregion
 
         #region constructor
 
-		internal InterfaceValueNode(ProjectCompare.IDiffGenericContentProviderBase provider, ProjectCompare.IDiffGenericModificationsTable modificationsTable, object value)
+		internal InterfaceValueNode(_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider, _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable modificationsTable, object value)
 			: base(provider)
         {
             this._modificationsTable = modificationsTable;
@@ -437,7 +437,7 @@ namespace PELTELOR.ElreVia.VisualEditor
         #endregion
         #region DiffNode Members
 
-        public override bool EqualsFlat(ProjectCompare.IDiffGenericNode other_)
+        public override bool EqualsFlat(_3S.ElreVia.ProjectCompare.IDiffGenericNode other_)
         {
             InterfaceValueNode other = other_ as InterfaceValueNode;
             if (other == null)
@@ -495,11 +495,11 @@ namespace PELTELOR.ElreVia.VisualEditor
     /// <summary>
     /// A DiffNode for a parameter on a FrameVisualization
     /// </summary>
-    internal sealed class FrameParameterDiffNode : PropertyDiffNode, ProjectCompare.IDiffGenericNodeOpposeDespiteChanges, IDiffVisualNodeWithSimpleValue, ProjectCompare.IDiffGenericNodeWithSimpleValue
+    internal sealed class FrameParameterDiffNode : PropertyDiffNode, _3S.ElreVia.ProjectCompare.IDiffGenericNodeOpposeDespiteChanges, IDiffVisualNodeWithSimpleValue, _3S.ElreVia.ProjectCompare.IDiffGenericNodeWithSimpleValue
     {
         private IVisualizationNode vnRefNode;
 
-        public FrameParameterDiffNode(ProjectCompare.IDiffGenericContentProviderBase provider, ProjectCompare.IDiffGenericModificationsTable modificationsTable, PropertyView.IPropertyViewNode3 node, VisualObject.IVisualObject visualObject, IVisualElem visualElem,
+        public FrameParameterDiffNode(_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider, _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable modificationsTable, PropertyView.IPropertyViewNode3 node, VisualObject.IVisualObject visualObject, IVisualElem visualElem,
             string stElement, int iID, bool bInit, bool bLeft, bool bEmptyValue, ref int[] iIndexInParent, IVisualizationNode vnRefNode)
             : base(provider, modificationsTable, node, visualObject, visualElem, stElement, iID, bInit, bLeft, bEmptyValue, ref iIndexInParent)
         {
@@ -577,7 +577,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             }
         }
 
-        public override bool EqualsFlat(ProjectCompare.IDiffGenericNode other_)
+        public override bool EqualsFlat(_3S.ElreVia.ProjectCompare.IDiffGenericNode other_)
         {
 			FrameParameterDiffNode other = other_ as FrameParameterDiffNode;
             if (other == null)

@@ -15,16 +15,11 @@ using PELTELOR.ElreVia.OnlineUI;
 using PELTELOR.ElreVia.ToolBox;
 using PELTELOR.ElreVia.PropertyView;
 using IOleUndoManager = PELTELOR.ElreVia.UndoManager.IOleUndoManager;
-using PELTELOR.ElreVia.VisualEditor.ResourceLocal;
-using PELTELOR.ElreVia.VisualCommands;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.Core.Objects; // IEditor
-using PELTELOR.ElreVia.Core.Declarations;
 using PELTELOR.ElreVia.VisualEditor.OfflinePainting;
-using PELTELOR.ElreVia.VisualEditor.OnlinePainting;
 using PELTELOR.ElreVia.VisualEditor.WebBased;
-using PELTELOR.ElreVia.VisualEditor.Optimization;
 using System.Diagnostics.CodeAnalysis;
 
 

@@ -23,16 +23,12 @@ namespace PELTELOR.ElreVia.VisualEditor
 	using PELTELOR.ElreVia.OnlineUI;
 	using PELTELOR.ElreVia.Online;
 	using PELTELOR.ElreVia.PropertyView;
-	using PELTELOR.ElreVia.UIAutomationProvider;
 	using PELTELOR.ElreVia.TaskConfigUtilities;
 
 	using PELTELOR.ElreVia.VisualElem;
-	using PELTELOR.ElreVia.VisualElem.Repository;
 
 	using PELTELOR.ElreVia.VisualObject;
 
-	using PELTELOR.ElreVia.VisualEditor.Tools;
-	using PELTELOR.ElreVia.VisualEditor.VisuElements;
 	using PELTELOR.ElreVia.VisualEditor.OfflinePainting;
 	using PELTELOR.ElreVia.VisualEditor.WebBased;
 	using PELTELOR.ElreVia.TraceConfigInterface;

@@ -11,9 +11,9 @@ namespace PELTELOR.ElreVia.VisualEditor
     /// Command to select all VisualElements
     /// </summary>
     [TypeGuid("{04F25B75-8EBF-41f2-86B5-8A7B4153C1D2}")]
-    [OnlineHelp.AssociatedOnlineHelpTopic("core_visualization.chm::/_visu_cmd_group.htm")]
-    [OnlineHelp.AssociatedOnlineHelpTopic("core_Visualization.chm::/Select_all_visu.htm")]
-    [OnlineHelp.AssociatedOnlineHelpTopic("core.VisualCommands.VisualCommands.chm::/select_all_visu.htm")]
+    [Core.OnlineHelp.AssociatedOnlineHelpTopic("core_visualization.chm::/_visu_cmd_group.htm")]
+    [Core.OnlineHelp.AssociatedOnlineHelpTopic("core_Visualization.chm::/Select_all_visu.htm")]
+    [Core.OnlineHelp.AssociatedOnlineHelpTopic("core.VisualCommands.VisualCommands.chm::/select_all_visu.htm")]
     public class VisualSelectAll : IStandardCommand
     {
 

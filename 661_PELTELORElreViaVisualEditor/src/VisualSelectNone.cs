@@ -11,9 +11,9 @@ namespace PELTELOR.ElreVia.VisualEditor
     /// Command to select no VisualElements
     /// </summary>
     [TypeGuid("{85A0DF4A-D8EB-4790-8F05-70B0B54458ED}")]
-    [OnlineHelp.AssociatedOnlineHelpTopic("core_visualization.chm::/_visu_cmd_select_none.htm")]
-    [OnlineHelp.AssociatedOnlineHelpTopic("core_Visualization.chm::/Select_none.htm")]
-    [OnlineHelp.AssociatedOnlineHelpTopic("core.VisualCommands.VisualCommands.chm::/Select_none.htm")]
+    [Core.OnlineHelp.AssociatedOnlineHelpTopic("core_visualization.chm::/_visu_cmd_select_none.htm")]
+    [Core.OnlineHelp.AssociatedOnlineHelpTopic("core_Visualization.chm::/Select_none.htm")]
+    [Core.OnlineHelp.AssociatedOnlineHelpTopic("core.VisualCommands.VisualCommands.chm::/Select_none.htm")]
     public class VisualSelectNone : IStandardCommand
     {
 

@@ -6,14 +6,8 @@ using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.EditorHelpRes;
-using PELTELOR.ElreVia.EditorStorage;
 using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.IOManager;
 using PELTELOR.ElreVia.ObjectManager.Utilities;
-using PELTELOR.ElreVia.ObjectManager.Utilities.Interfaces;
-using PELTELOR.ElreVia.VisualEditor.Interfaces;
-using PELTELOR.ElreVia.VisualEditor.Properties;
 
 namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 {

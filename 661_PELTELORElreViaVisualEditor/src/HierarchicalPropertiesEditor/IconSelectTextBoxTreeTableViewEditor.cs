@@ -11,7 +11,6 @@ using Panel = System.Windows.Forms.Panel;
 
 namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 {
-    using PELTELOR.ElreVia.VisualEditor.Interfaces;
 
 	/// <summary>
 	/// TreeTableViewEditor for an editable treeTableView control, which provides

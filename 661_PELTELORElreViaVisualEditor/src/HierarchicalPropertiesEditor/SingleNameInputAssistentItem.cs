@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.Textlist;
 
 namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 {

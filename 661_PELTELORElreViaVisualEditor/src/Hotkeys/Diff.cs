@@ -466,6 +466,8 @@ namespace PELTELOR.ElreVia.VisualEditor.Hotkeys
                 get { return _id; }
             }
 
+            public IDiffGenericViewer ParentViewer { get; set; }
+
             #endregion
         }
 

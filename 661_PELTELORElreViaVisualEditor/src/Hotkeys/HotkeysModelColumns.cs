@@ -3,7 +3,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualElem;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Language.InputAssistant;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.InputAssistant;
 

@@ -13,7 +13,6 @@ using PELTELOR.ElreVia.ConvertedIECCode;
 using PELTELOR.ElreVia.OptionStorage;
 using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.VisualPaintCommands;
-using PELTELOR.ElreVia.VisualTypes.Jobs;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.ObjectManager.Utilities;
 using PELTELOR.ElreVia.Utilities;

@@ -1,9 +1,7 @@
 using System;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.Printing;
 using PELTELOR.ElreVia.ConvertedIECCode;
 using PELTELOR.ElreVia.Core.Object;
-using PELTELOR.ElreVia.VisualEditor.VisualPaintCommands;
 using PELTELOR.ElreVia.VisuGenerated.VisualElement;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.Online;

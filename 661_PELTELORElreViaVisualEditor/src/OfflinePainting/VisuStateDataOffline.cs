@@ -1,5 +1,4 @@
 using PELTELOR.ElreVia.Commands;
-using PELTELOR.ElreVia.Core.CommandMgmt;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.MessageService;
 using PELTELOR.ElreVia.VisualElem;

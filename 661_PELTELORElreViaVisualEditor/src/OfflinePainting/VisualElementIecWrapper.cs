@@ -1,13 +1,11 @@
 using System;
 
-using PELTELOR.ElreVia.Printing;
 using PELTELOR.ElreVia.VisualPaintCommands;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisualElem;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Online;
 using PELTELOR.ElreVia.Engine;
-using PELTELOR.ElreVia.VisualEditor.VisualPaintCommands;
 using PELTELOR.ElreVia.ConvertedIECCode;
 using PELTELOR.ElreVia.VisuGenerated.VisualElement;
 using System.Collections;

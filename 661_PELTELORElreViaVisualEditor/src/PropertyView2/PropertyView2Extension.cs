@@ -1,8 +1,6 @@
 using PELTELOR.ElreVia.PropertyView;
 using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.VisualLib;
-using PELTELOR.ElreVia.VisualNameToVisualObjectConnection;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Drawing;
 
-using PELTELOR.ElreVia.Core.VisualElements;
 using PELTELOR.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.UserManagement;
 

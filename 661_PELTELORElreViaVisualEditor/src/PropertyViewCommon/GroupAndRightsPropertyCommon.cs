@@ -3,25 +3,19 @@ using PELTELOR.ElreVia.VisualObject;
 
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.ClipboardHelper;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Global;
 using PELTELOR.ElreVia.Core.UndoManager;
 using PELTELOR.ElreVia.Core.Help;
 using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.Utilities;
 
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Controls.Editors;
-using PELTELOR.ElreVia.Forms;
 
 using PELTELOR.ElreVia.PropertyView;
 using PELTELOR.ElreVia.PropertyView.Editors;
-using PELTELOR.ElreVia.PropertyView.Views;
 using PELTELOR.ElreVia.PropertyView.Controls;
 
-using PELTELOR.ElreVia.AccessManagementObject;
 using PELTELOR.ElreVia.RuntimeStorage;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Compiler;

@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.LanguageModelWin;
 
 namespace PELTELOR.ElreVia.VisualEditor.VisuElementMultiplier
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.LanguageModelWin;
 
 namespace PELTELOR.ElreVia.VisualEditor.VisuElementMultiplier
 {

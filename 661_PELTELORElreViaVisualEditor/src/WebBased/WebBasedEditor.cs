@@ -6,11 +6,9 @@ using System.Threading.Tasks;
 using System.Resources;
 using System.Drawing;
 
-using PELTELOR.ElreVia.AutomationInterfaceVisualization;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.OfflinePainting;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualEditor.OfflinePainting;

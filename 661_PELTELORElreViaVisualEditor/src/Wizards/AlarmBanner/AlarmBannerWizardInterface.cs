@@ -1,10 +1,7 @@
 using PELTELOR.ElreVia.LibraryManagement;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.PersistenceOption;
 using PELTELOR.ElreVia.Core.Help;
-using PELTELOR.ElreVia.Core.AspectObjects;
 using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.Message;
 using PELTELOR.ElreVia.Core.UndoManager;
 using PELTELOR.ElreVia.Core.Compiler;
 using PELTELOR.ElreVia.Core.LanguageModel;
@@ -12,13 +9,9 @@ using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisualEditor.Wizards.Common;
-using PELTELOR.ElreVia.AccessManagementObject;
 using PELTELOR.ElreVia.Controls.Controls;
 
-using PELTELOR.ElreVia.VisualEditor.Wizards.Util;
-using PELTELOR.ElreVia.VisuUtilities;
 using PELTELOR.ElreVia.ApplicationObject;
-using PELTELOR.ElreVia.VisualEditor.Wizards.FileCopyUtil;
 using PELTELOR.ElreVia.TextList;
 using System.Windows.Forms;
 

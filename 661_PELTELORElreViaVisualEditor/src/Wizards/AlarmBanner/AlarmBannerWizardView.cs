@@ -14,7 +14,6 @@ using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisuGenerated;
-using PELTELOR.ElreVia.VisualEditor.VisuObject;
 using PELTELOR.ElreVia.VisualEditor.Wizards.Common;
 using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.Core.OnlineHelp;

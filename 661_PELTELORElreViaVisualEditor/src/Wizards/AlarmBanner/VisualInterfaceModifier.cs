@@ -5,7 +5,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.Core.Engine;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.VisuSTImport;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualEditor.Wizards.Common;

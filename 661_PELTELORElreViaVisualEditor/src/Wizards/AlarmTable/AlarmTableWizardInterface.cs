@@ -1,7 +1,6 @@
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualEditor.Wizards.Common;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.VisualEditor.Wizards.Util;
 using PELTELOR.ElreVia.TextList;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.Help;

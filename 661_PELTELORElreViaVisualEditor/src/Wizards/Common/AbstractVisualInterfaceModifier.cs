@@ -4,7 +4,6 @@ using System.Text;
 
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.LanguageModel.IECExtensions;
 using PELTELOR.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualEditor.Wizards.Common

@@ -5,52 +5,35 @@ using System.Xml.XPath;
 using System.Windows.Forms;
 
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.BatchCompile;
 using PELTELOR.ElreVia.Compiler;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.AccessManagementObject;
-using PELTELOR.ElreVia.Core.PersistenceOption;
-using PELTELOR.ElreVia.Core.PersistenceOption.Expanded;
 using PELTELOR.ElreVia.Core.Help;
 using PELTELOR.ElreVia.Core.UndoManager;
-using PELTELOR.ElreVia.Core.Message;
-using PELTELOR.ElreVia.GeneratedCode;
-using PELTELOR.ElreVia.Library;
 using PELTELOR.ElreVia.Online;
 using PELTELOR.ElreVia.ProjectCompare;
-using PELTELOR.ElreVia.ProjectCompare.RefactoringUtilities;
 using PELTELOR.ElreVia.RuntimeStorage;
-using PELTELOR.ElreVia.TargetSetting;
 using PELTELOR.ElreVia.TaskConfiguration;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.VisualEditor.Wizards.FileCopyUtil;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisuGenerated;
 
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Controls.Editors;
-using PELTELOR.ElreVia.Controls.Pickers;
 
 using PELTELOR.ElreVia.PropertyView;
 using PELTELOR.ElreVia.PropertyView.Controls;
 using PELTELOR.ElreVia.PropertyView.Editors;
-using PELTELOR.ElreVia.PropertyView.Views;
 
 using PELTELOR.ElreVia.TextList;
-using PELTELOR.ElreVia.VisuUtilities;
 
 using PELTELOR.ElreVia.ApplicationObject;
-using PELTELOR.ElreVia.VisualEditor.Wizards.Util;
 
 using PELTELOR.ElreVia.VisualEditor.Wizards.Trend;
 using PELTELOR.ElreVia.VisualEditor.Wizards.Trace;
 using PELTELOR.ElreVia.VisualEditor.VisuNavigator;
-using PELTELOR.ElreVia.Core.Lang;
 
 using PELTELOR.ElreVia.LibraryManagement;
-using PELTELOR.ElreVia.Core.AspectObjects;
 using PELTELOR.ElreVia.InputAssistant;
 
 

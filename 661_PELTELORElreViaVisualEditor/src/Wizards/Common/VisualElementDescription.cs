@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects.TypeConversion;
 using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
-using PELTELOR.ElreVia.Core.Objects.IECObjects;
 using System.Diagnostics;
 using System.Drawing;
 using PELTELOR.ElreVia.DeviceObject;

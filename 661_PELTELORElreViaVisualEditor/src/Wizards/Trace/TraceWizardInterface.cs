@@ -2,11 +2,8 @@ using System.Collections.Generic;
 
 using PELTELOR.ElreVia.LibraryManagement;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.PersistenceOption;
 using PELTELOR.ElreVia.Core.Help;
-using PELTELOR.ElreVia.Core.AspectObjects;
 using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.Message;
 using PELTELOR.ElreVia.Core.UndoManager;
 using PELTELOR.ElreVia.Core.Compiler;
 using PELTELOR.ElreVia.Core.LanguageModel;
@@ -14,13 +11,9 @@ using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisualEditor.Wizards.Common;
-using PELTELOR.ElreVia.AccessManagementObject;
 using PELTELOR.ElreVia.Controls.Controls;
 
-using PELTELOR.ElreVia.VisualEditor.Wizards.Util;
-using PELTELOR.ElreVia.VisuUtilities;
 using PELTELOR.ElreVia.ApplicationObject;
-using PELTELOR.ElreVia.VisualEditor.Wizards.FileCopyUtil;
 
 namespace PELTELOR.ElreVia.VisualEditor.Wizards.Trace
 {

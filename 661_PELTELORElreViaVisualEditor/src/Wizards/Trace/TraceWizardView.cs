@@ -9,7 +9,6 @@ using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core.Device;
-using PELTELOR.ElreVia.DeviceObject.Controls;
 
 namespace PELTELOR.ElreVia.VisualEditor.Wizards.Trace
 {

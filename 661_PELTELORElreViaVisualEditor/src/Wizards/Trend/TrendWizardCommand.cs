@@ -8,7 +8,6 @@ using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.VisualEditor;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Resource;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualEditor.Wizards.Common;

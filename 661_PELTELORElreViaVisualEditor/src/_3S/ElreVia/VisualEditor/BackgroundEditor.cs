@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.VisualEditor
+namespace PELTELOR.ElreVia.VisualEditor
 {
 	using System;
 	using System.ComponentModel;
@@ -7,20 +7,16 @@ namespace _3S.ElreVia.VisualEditor
 	using System.Collections.Generic;
 	using System.Diagnostics;
 	using System.Windows.Forms;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.AbstractPlugins;
-	using _3S.ElreVia.Core.OnlineHelp;
-	using _3S.ElreVia.Compiler;
-	using _3S.ElreVia.Controls.Primitives;
-	using _3S.ElreVia.Controls;
-	using _3S.ElreVia.Controls.Controls;
-	using _3S.ElreVia.corlib;
-	using _3S.ElreVia.Core.CommandManagement;
-	using _3S.ElreVia.LibraryManager;
-	using _3S.ElreVia.PropertyView;
-	using _3S.ElreVia.VisualElem;
-	using _3S.ElreVia.VisualObject;
-	using _3S.ElreVia.VisualStyles;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.OnlineHelp;
+	using PELTELOR.ElreVia.Compiler;
+	using PELTELOR.ElreVia.Controls;
+	using PELTELOR.ElreVia.Controls.Controls;
+	using PELTELOR.ElreVia.LibraryManager;
+	using PELTELOR.ElreVia.PropertyView;
+	using PELTELOR.ElreVia.VisualElem;
+	using PELTELOR.ElreVia.VisualObject;
+	using PELTELOR.ElreVia.VisualStyles;
 
 	/// <summary>
 	/// Background settings editor
@@ -36,7 +32,7 @@ namespace _3S.ElreVia.VisualEditor
 		private System.Windows.Forms.Control		_controlImageEditor;
 		private System.Windows.Forms.Button			_btnOk;
 		private System.Windows.Forms.Button			_btnCancel;
-		private _3S.ElreVia.Controls.Controls.ColorPicker		colorPicker;
+		private PELTELOR.ElreVia.Controls.Controls.ColorPicker		colorPicker;
 		private System.Windows.Forms.CheckBox		_cbBitmap;
 		private System.Windows.Forms.GroupBox		_gbColorSettings;
 		private System.Windows.Forms.RadioButton	_rbGradient;
@@ -44,13 +40,13 @@ namespace _3S.ElreVia.VisualEditor
 		private System.Windows.Forms.Button			_btColor;
 		private System.Windows.Forms.Button			_btGradient;
 		private System.Windows.Forms.Panel			panel1;
-		private _3S.ElreVia.PropertyView.GradientView _gradientView = null;
+		private PELTELOR.ElreVia.PropertyView.GradientView _gradientView = null;
 
-		private _3S.ElreVia.PropertyView.IGradientControl		_gradientControl = null;
+		private PELTELOR.ElreVia.PropertyView.IGradientControl		_gradientControl = null;
 
 		private System.Windows.Forms.CheckBox		_cbUseBgColor;
 		private System.Windows.Forms.GroupBox	    _gbImageSettings;
-		private _3S.ElreVia.VisualStyles.IVisualizationStyle _style;
+		private PELTELOR.ElreVia.VisualStyles.IVisualizationStyle _style;
 		object[][] _namedColors;
 		object _targetColors;
 
@@ -351,7 +347,7 @@ namespace _3S.ElreVia.VisualEditor
 				IVisualizationStyleEntry colorEntry;
 				// The style's current value replaces the stored color only when the canonical name
 				// resolves to a color entry. Otherwise the picker keeps its previous selection.
-				if (_style.TryGetEntry(_3S.ElreVia.Controls.Controls.NamedColorHelper.GetCanonicalName((object[])col), out colorEntry) && colorEntry.Type == VisualizationStyleEntryType.Color)
+				if (_style.TryGetEntry(PELTELOR.ElreVia.Controls.Controls.NamedColorHelper.GetCanonicalName((object[])col), out colorEntry) && colorEntry.Type == VisualizationStyleEntryType.Color)
 				{
 					namedColorArray[0] = (Color) colorEntry.Value;
 					this.colorPicker.SelectedNamedColor = namedColorArray;
@@ -389,7 +385,7 @@ namespace _3S.ElreVia.VisualEditor
 			this.textBoxBitmap = new System.Windows.Forms.TextBox();
 			this._btnOk = new System.Windows.Forms.Button();
 			this._btnCancel = new System.Windows.Forms.Button();
-			this.colorPicker = new _3S.ElreVia.Controls.Controls.ColorPicker();
+			this.colorPicker = new PELTELOR.ElreVia.Controls.Controls.ColorPicker();
 			this._cbBitmap = new System.Windows.Forms.CheckBox();
 			this._gbColorSettings = new System.Windows.Forms.GroupBox();
 			this._cbUseBgColor = new System.Windows.Forms.CheckBox();

@@ -1,21 +1,17 @@
-namespace _3S.ElreVia.VisualEditor
+namespace PELTELOR.ElreVia.VisualEditor
 {
 	using System;
 	using System.Diagnostics;
 	using System.Drawing;
 	using System.Windows.Forms;
-	using _3S.ElreVia.AbstractPlugins;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Commands;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.Utilities;
-	using _3S.ElreVia.corlib;
-	using _3S.ElreVia.Editor;
-	using _3S.ElreVia.Engine;
-    using _3S.ElreVia.LibraryManager;
-    using _3S.ElreVia.ObjectManagerUtilities;
-    using _3S.ElreVia.OnlineUtilities;
-    using _3S.ElreVia.VisualObject;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Commands;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Utilities;
+	using PELTELOR.ElreVia.Engine;
+    using PELTELOR.ElreVia.LibraryManager;
+    using PELTELOR.ElreVia.ObjectManagerUtilities;
+    using PELTELOR.ElreVia.VisualObject;
 
 	/// <summary>
 	/// Implements a customized command.

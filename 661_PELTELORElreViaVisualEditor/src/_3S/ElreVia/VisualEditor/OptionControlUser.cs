@@ -1,8 +1,8 @@
-namespace _3S.ElreVia.VisualEditor
+namespace PELTELOR.ElreVia.VisualEditor
 {
-    using _3S.ElreVia.Controls.Common;
-    using _3S.ElreVia.Core.Device;
-    using _3S.ElreVia.Core.OnlineHelp;
+    using PELTELOR.ElreVia.Controls.Common;
+    using PELTELOR.ElreVia.Core.Device;
+    using PELTELOR.ElreVia.Core.OnlineHelp;
     using System;
     using System.ComponentModel;
     using System.Resources;
@@ -147,7 +147,7 @@ namespace _3S.ElreVia.VisualEditor
                     string id = strArray[1];
                     string version = strArray[2];
                     this._devId = APEnvironment.DeviceRepository.CreateDeviceIdentification(type, id, version);
-                    _3S.ElreVia.DeviceObject.IDeviceDescription device = APEnvironment.DeviceRepository.GetDevice(this._devId);
+                    PELTELOR.ElreVia.DeviceObject.IDeviceDescription device = APEnvironment.DeviceRepository.GetDevice(this._devId);
                     if (device != null)
                     {
                         this._labelGS_DevName.Text = device.DeviceInfo.Name;
@@ -451,7 +451,7 @@ namespace _3S.ElreVia.VisualEditor
 
         private void _bGS_Device_Click(object sender, EventArgs e)
         {
-            _3S.ElreVia.VisualEditor.Wizards.DeviceSelection.DeviceSelectionDialog dialog = new _3S.ElreVia.VisualEditor.Wizards.DeviceSelection.DeviceSelectionDialog(this._devId);
+            PELTELOR.ElreVia.VisualEditor.Wizards.DeviceSelection.DeviceSelectionDialog dialog = new PELTELOR.ElreVia.VisualEditor.Wizards.DeviceSelection.DeviceSelectionDialog(this._devId);
             if (dialog.ShowDialog() == DialogResult.OK)
             {
                 this._devId = dialog.SelectedDeviceId;

@@ -1,8 +1,8 @@
-namespace _3S.ElreVia.VisualEditor
+namespace PELTELOR.ElreVia.VisualEditor
 {
 	using System.Drawing;
 	using System.Windows.Forms;
-	using _3S.ElreVia.PropertyView;
+	using PELTELOR.ElreVia.PropertyView;
 
 	/// <summary>
 	/// Describes the node that is edited by a property view editor

@@ -1,10 +1,10 @@
-namespace _3S.ElreVia.VisualEditor
+namespace PELTELOR.ElreVia.VisualEditor
 {
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.VisualObject;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.VisualObject;
 
 	/// <summary>
 	/// Implements IVisuUsageCheckerCached: Access Class for GetVisualizationUsers with cached algorithm 

@@ -1,14 +1,14 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.VisualElem;
-using _3S.ElreVia.VisualObject;
-using _3S.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualObject;
+using PELTELOR.ElreVia.InputAssistant;
 
-namespace _3S.ElreVia.VisualEditor.Instantiation
+namespace PELTELOR.ElreVia.VisualEditor.Instantiation
 {
     /// <summary>
     /// Modal dialog that lets the user pick which visualization a visual instance object refers to;

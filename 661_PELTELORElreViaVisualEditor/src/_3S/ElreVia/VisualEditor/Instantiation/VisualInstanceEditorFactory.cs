@@ -1,12 +1,12 @@
 using System;
 using System.Drawing;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.VisualObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.VisualObject;
 
-namespace _3S.ElreVia.VisualEditor.Instantiation
+namespace PELTELOR.ElreVia.VisualEditor.Instantiation
 {
 	///<summary>
 	/// Defines a default <see cref="VisualInstanceEditorFactory"/>.

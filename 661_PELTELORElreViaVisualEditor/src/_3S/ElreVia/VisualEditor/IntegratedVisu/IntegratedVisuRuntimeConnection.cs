@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
-using _3S.ElreVia.ConvertedIECCode;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.ConvertedIECCode;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Messages;
 using _3S.ElreVia.VisuGenerated;
-using _3S.ElreVia.VisualObject;
+using PELTELOR.ElreVia.VisualObject;
 
-namespace _3S.ElreVia.VisualEditor.IntegratedVisu
+namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
 {
     /// <summary>
     /// The runtime connection of the integrated visualization
@@ -209,7 +209,7 @@ namespace _3S.ElreVia.VisualEditor.IntegratedVisu
                     IVisualObject visualisation = visualisationParameterAccess.GetVisualObject();
                     if (visualisation != null && visualisation.MetaObject != null)
                     {
-                        _3S.ElreVia.Core.Objects.IMetaObject metaObj = visualisation.MetaObject;
+                        PELTELOR.ElreVia.Core.Objects.IMetaObject metaObj = visualisation.MetaObject;
                         bFound = metaObj.ProjectHandle == iProjectHandleVisu && metaObj.ObjectGuid == gdVisu;
                     }
                 }

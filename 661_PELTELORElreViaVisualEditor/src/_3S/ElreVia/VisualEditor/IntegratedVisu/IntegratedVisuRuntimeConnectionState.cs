@@ -1,13 +1,13 @@
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Online;
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
 using _3S.ElreVia.VisuGenerated;
-using _3S.ElreVia.VisualObject;
-using _3S.ElreVia.ConvertedIECCode;
+using PELTELOR.ElreVia.VisualObject;
+using PELTELOR.ElreVia.ConvertedIECCode;
 
-namespace _3S.ElreVia.VisualEditor.IntegratedVisu
+namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
 {
     /// <summary>
     /// The initial state; decides whether a client id has to be requested before the visualization is initialized

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 
-namespace _3S.ElreVia.VisualEditor.IntegratedVisu
+namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
 {
     /// <summary>
     /// Executes the functionality of the predefined PrintF-FB
@@ -12,7 +12,7 @@ namespace _3S.ElreVia.VisualEditor.IntegratedVisu
 
 
         private int _iMaxEntriesCount;
-        private Dictionary<string, _3S.ElreVia.UtilitiesContrib.PrintFImplementation> _dictFormatString2Printf = new Dictionary<string,_3S.ElreVia.UtilitiesContrib.PrintFImplementation>();
+        private Dictionary<string, PELTELOR.ElreVia.UtilitiesContrib.PrintFImplementation> _dictFormatString2Printf = new Dictionary<string,PELTELOR.ElreVia.UtilitiesContrib.PrintFImplementation>();
         
         /// <summary>
         /// Ctor to create a new instance of the PrintFCache class
@@ -38,7 +38,7 @@ namespace _3S.ElreVia.VisualEditor.IntegratedVisu
         /// <returns>A string containing the text to be displayed</returns>
         public string PrintF(string stFormat, params object[] args)
         {            
-            _3S.ElreVia.UtilitiesContrib.PrintFImplementation stPrintf = GetPrintf(stFormat);
+            PELTELOR.ElreVia.UtilitiesContrib.PrintFImplementation stPrintf = GetPrintf(stFormat);
             Debug.Assert(stPrintf != null);
             return stPrintf.Printf(args);
         }
@@ -47,9 +47,9 @@ namespace _3S.ElreVia.VisualEditor.IntegratedVisu
         /// A formatter is built once per distinct format string and reused on every later call with
         /// the same text.
         /// </summary>
-        private _3S.ElreVia.UtilitiesContrib.PrintFImplementation GetPrintf(string stFormat)
+        private PELTELOR.ElreVia.UtilitiesContrib.PrintFImplementation GetPrintf(string stFormat)
         {
-            _3S.ElreVia.UtilitiesContrib.PrintFImplementation printfFormatter;
+            PELTELOR.ElreVia.UtilitiesContrib.PrintFImplementation printfFormatter;
             if (_dictFormatString2Printf.TryGetValue(stFormat, out printfFormatter))
             {
                 return printfFormatter;
@@ -64,7 +64,7 @@ namespace _3S.ElreVia.VisualEditor.IntegratedVisu
                 _dictFormatString2Printf.Clear();
             }
 
-            printfFormatter = new _3S.ElreVia.UtilitiesContrib.PrintFImplementation(stFormat);
+            printfFormatter = new PELTELOR.ElreVia.UtilitiesContrib.PrintFImplementation(stFormat);
             _dictFormatString2Printf.Add(stFormat, printfFormatter);
             return printfFormatter;
         }

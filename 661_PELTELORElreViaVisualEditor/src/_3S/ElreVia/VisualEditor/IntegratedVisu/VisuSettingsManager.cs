@@ -1,11 +1,11 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ConvertedIECCode;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ConvertedIECCode;
 using System;
 using _3S.ElreVia.VisuGenerated;
-using _3S.ElreVia.VisualObject;
+using PELTELOR.ElreVia.VisualObject;
 
-namespace _3S.ElreVia.VisualEditor.IntegratedVisu {
+namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu {
     /// <summary>
     /// Implements the IVisuSettingsMgr which allows to retrieve some settings from the HMI library (= entry in library manager)  
     /// </summary>

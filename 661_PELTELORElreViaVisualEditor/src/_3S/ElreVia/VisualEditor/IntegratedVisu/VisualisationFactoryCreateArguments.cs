@@ -1,8 +1,8 @@
 using System;
-using _3S.ElreVia.ConvertedIECCode;
+using PELTELOR.ElreVia.ConvertedIECCode;
 using _3S.ElreVia.VisuGenerated;
 
-namespace _3S.ElreVia.VisualEditor.IntegratedVisu
+namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
 {
     /// <summary>
     /// Defines the additional variables which can be passed to the Visualisation factory. ElreVia will always pass 

@@ -1,12 +1,12 @@
-namespace _3S.ElreVia.VisualEditor.VisuElementMultiplier
+namespace PELTELOR.ElreVia.VisualEditor.VisuElementMultiplier
 {
 	using System;
 	using System.ComponentModel;
 	using System.Drawing;
 	using System.Windows.Forms;
 	using System.Collections.Generic;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.OnlineHelp;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.OnlineHelp;
 	
 	/// <summary>
 	/// The view half of the dialog. User edits go to the controller through

@@ -4,16 +4,16 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using _3S.ElreVia;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.Collections;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls.Collections;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.Views;
 using ComponentResources = System.ComponentModel.ComponentResourceManager;
 
-namespace _3S.ElreVia.VisualEditor.VisualElemList
+namespace PELTELOR.ElreVia.VisualEditor.VisualElemList
 {
 	/// <summary>
 	/// User control for displaying the list of visual elements in a <see cref="VisualEditor"/>.

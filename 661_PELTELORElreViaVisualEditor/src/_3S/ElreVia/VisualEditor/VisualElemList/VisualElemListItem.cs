@@ -1,9 +1,9 @@
 using System;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using System.Drawing;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 
-namespace _3S.ElreVia.VisualEditor.VisualElemList
+namespace PELTELOR.ElreVia.VisualEditor.VisualElemList
 {
 	/// <summary>
 	/// Item that represents an element of the list editor.

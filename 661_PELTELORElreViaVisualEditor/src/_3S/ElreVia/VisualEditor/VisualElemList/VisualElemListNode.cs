@@ -1,14 +1,14 @@
 using System;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
 using System.Drawing;
 using System.Resources;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using System.Collections;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls;
 
-namespace _3S.ElreVia.VisualEditor.VisualElemList
+namespace PELTELOR.ElreVia.VisualEditor.VisualElemList
 {
 	/// <summary>
 	/// Node of the list editor.

@@ -1,10 +1,9 @@
 using System.ComponentModel.Design;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.InfoService;
-using _3S.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Options;
 
-namespace _3S.ElreVia.VisualEditor.VisualElemList
+namespace PELTELOR.ElreVia.VisualEditor.VisualElemList
 {
 	/// <summary>
 	/// Factory class for creating VisualElemListNodeItem instances. 

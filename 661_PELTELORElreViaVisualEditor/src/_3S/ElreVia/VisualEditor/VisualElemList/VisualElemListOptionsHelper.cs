@@ -1,8 +1,8 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Options;
 
-namespace _3S.ElreVia.VisualEditor.VisualElemList
+namespace PELTELOR.ElreVia.VisualEditor.VisualElemList
 {
     /// <summary>
     /// Helper class for handling options for Visual element list.

@@ -1,12 +1,12 @@
-namespace _3S.ElreVia.VisualEditor.Wizards.Trace
+namespace PELTELOR.ElreVia.VisualEditor.Wizards.Trace
 {
 	using System;
-	using _3S.ElreVia.Core.Commands;
+	using PELTELOR.ElreVia.Core.Commands;
 	using System.Drawing;
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Components;
 	using System.Windows.Forms;
 	using VisualElem;
-	using _3S.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.Core.Objects;
 
 
 	/// <summary>

@@ -1,9 +1,9 @@
-namespace _3S.ElreVia.VisualEditor.Wizards.Trace
+namespace PELTELOR.ElreVia.VisualEditor.Wizards.Trace
 {
-	using _3S.ElreVia.VisualEditor;
-	using _3S.ElreVia.Core.OnlineHelp;
-	using _3S.ElreVia.VisualElem;
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.VisualEditor;
+	using PELTELOR.ElreVia.Core.OnlineHelp;
+	using PELTELOR.ElreVia.VisualElem;
+	using PELTELOR.ElreVia.Core.Components;
 
 	/// <summary>
 	/// The command to configure trace managers, which are not used globally.

@@ -1,17 +1,17 @@
-namespace _3S.ElreVia.VisualEditor.Wizards.Trace
+namespace PELTELOR.ElreVia.VisualEditor.Wizards.Trace
 {
 	using System;
 	using System.Collections.Generic;
 	using System.Windows.Forms;
-	using _3S.ElreVia.Controls;
-	using _3S.ElreVia.Core.Commands;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.Engine;
-	using _3S.ElreVia.Engine;
-	using _3S.ElreVia.DeviceObject;
-	using _3S.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.Controls;
+	using PELTELOR.ElreVia.Core.Commands;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Engine;
+	using PELTELOR.ElreVia.Engine;
+	using PELTELOR.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.Core.Objects;
 	using System.Diagnostics;
-	using _3S.ElreVia.VisualEditor.Wizards.Common;
+	using PELTELOR.ElreVia.VisualEditor.Wizards.Common;
 
 
 	/// <summary>

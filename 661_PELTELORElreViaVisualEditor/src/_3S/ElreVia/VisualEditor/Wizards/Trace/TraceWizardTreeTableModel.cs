@@ -1,11 +1,11 @@
-namespace _3S.ElreVia.VisualEditor.Wizards.Trace
+namespace PELTELOR.ElreVia.VisualEditor.Wizards.Trace
 {
 	using System;
 	using System.Collections.Generic;
-	using _3S.ElreVia.Controls.Controls;
+	using PELTELOR.ElreVia.Controls.Controls;
 	using System.Windows.Forms;
 	using System.Drawing;
-	using _3S.ElreVia.VisualEditor.Wizards.Common;
+	using PELTELOR.ElreVia.VisualEditor.Wizards.Common;
 
 	/// <summary>
 	/// Describes a node within the TreeTableModel

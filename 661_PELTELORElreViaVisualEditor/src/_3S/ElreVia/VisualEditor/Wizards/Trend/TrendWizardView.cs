@@ -1,11 +1,11 @@
-namespace _3S.ElreVia.VisualEditor.Wizards.Trend {
+namespace PELTELOR.ElreVia.VisualEditor.Wizards.Trend {
 	using System;
 	using System.Collections.Generic;
 	using System.Windows.Forms;
 	using System.Drawing;
-	using _3S.ElreVia.Controls;
-	using _3S.ElreVia.Core.OnlineHelp;
-	using _3S.ElreVia.Controls.Controls;
+	using PELTELOR.ElreVia.Controls;
+	using PELTELOR.ElreVia.Core.OnlineHelp;
+	using PELTELOR.ElreVia.Controls.Controls;
 
 	/// <summary>
 	/// Describes the interface of the wizard to create trend control elements
@@ -63,7 +63,7 @@ namespace _3S.ElreVia.VisualEditor.Wizards.Trend {
 		private void InitializeComponent() {
 			this.components = new System.ComponentModel.Container();
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(TrendWizardView));
-			this._tblVariables = new _3S.ElreVia.Controls.Controls.TreeTableView();
+			this._tblVariables = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
 			this._btnCancel = new System.Windows.Forms.Button();
 			this._btnOk = new System.Windows.Forms.Button();
 			this._errorProvider = new System.Windows.Forms.ErrorProvider(this.components);

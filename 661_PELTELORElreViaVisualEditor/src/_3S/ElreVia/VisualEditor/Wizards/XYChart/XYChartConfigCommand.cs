@@ -1,14 +1,14 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.VisualElem;
-using _3S.ElreVia.VisualElem.XYChart;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElem.XYChart;
 
-namespace _3S.ElreVia.VisualEditor.Wizards.XYChart
+namespace PELTELOR.ElreVia.VisualEditor.Wizards.XYChart
 {
     /// <summary>
     /// Command that opens the configuration dialog for the XY chart selected in the open visual

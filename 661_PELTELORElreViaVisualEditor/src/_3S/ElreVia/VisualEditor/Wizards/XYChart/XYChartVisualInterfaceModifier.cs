@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Text;
-using _3S.ElreVia.VisualElemRepository;
-using _3S.ElreVia.VisualObject;
-using _3S.ElreVia.VisualEditor.Wizards.Common;
+using PELTELOR.ElreVia.VisualElemRepository;
+using PELTELOR.ElreVia.VisualObject;
+using PELTELOR.ElreVia.VisualEditor.Wizards.Common;
 
 
-namespace _3S.ElreVia.VisualEditor.Wizards.XYChart
+namespace PELTELOR.ElreVia.VisualEditor.Wizards.XYChart
 {
     /// <summary>
     /// Declares the zoom and pan control variables of an XY chart, all as BOOL, in the interface of

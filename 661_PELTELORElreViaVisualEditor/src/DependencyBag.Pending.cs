@@ -1,0 +1,82 @@
+using PELTELOR.ELREVIA.WebBrowserIntegration;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ImagePool;
+using PELTELOR.ElreVia.IECTextEditor;
+using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.OnlineExpressionInterpreter;
+using PELTELOR.ElreVia.PropertyView;
+using PELTELOR.ElreVia.PropertyView2;
+using PELTELOR.ElreVia.RuntimeStorage;
+using PELTELOR.ElreVia.TaskConfigUtilities;
+using PELTELOR.ElreVia.TextList;
+using PELTELOR.ElreVia.TrendRecordingObjects;
+using PELTELOR.ElreVia.VisualElemRepository.Html5Controls;
+using PELTELOR.ElreVia.VisualElemRepository.Profiles;
+using PELTELOR.ElreVia.VisualEditor.VisuNavigator;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElem.XYChart;
+using PELTELOR.ElreVia.VisualPaintCommands;
+using PELTELOR.ElreVia.VisualStyles;
+
+namespace PELTELOR.ElreVia.VisualEditor
+{
+	partial class DependencyBag
+	{
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualObject.IVisualInterfaceService> VisualInterfaceServiceProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.Core.LanguageModel.IBuildProperty> BuildPropertyProvider { get; private set; }
+
+		/// <summary>
+		/// These multiple-instance providers are not optional. The paint-command factories and the
+		/// device catalogues are expected to be registered, unlike the optional input-action and
+		/// category providers.
+		/// </summary>
+		[InjectMultipleInstances]
+		public IMultipleInstancesProvider<IVisualPaintCommandFactoryEx2>
+		VisualPaintCommandFactoriesProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.ImagePool.IImagePoolSearcher2> ImagePoolSearcherProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualObject.IVisualInformationService2> VisualizationInformationServiceProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.TrendRecordingObjects.ITrendRecordingObject2>
+		TrendRecordingObjectProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.TrendRecordingObjects.ITrendRecordingManagerObject>
+		TrendRecordingMgrObjectProvider { get; private set; }
+		
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.ImagePool.IImagePoolInputAssistantHelper>InputAssistantImagePoolTreeTableViewEditorProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualStyles.IStyleUtilities2> StyleUtilitiesProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.LanguageModelUtilities.IMonitoringUtilities> MonitoringUtilitiesProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualObject.IVisuUserMgmtUtilities>
+		UtilitiesVisuUserMgmtProvider { get; private set; }
+
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<PELTELOR.ELREVIA.WebBrowserIntegration.IWebBrowserIntegration2> WebBrowserIntegrationProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualElem.XYChart.IXYChartConfigDialog> XYChartSettingsDialogProvider { get; private set; }
+ }
+}
