@@ -36,6 +36,8 @@ using PELTELOR.ElreVia.VisualPaintCommands;
 using PELTELOR.ElreVia.VisualEditor.Frameselection;
 using PELTELOR.ElreVia.VisualStyles;
 
+using IVisualizationStyle = PELTELOR.ElreVia.VisualStyles.IVisualizationStyle;
+
 namespace PELTELOR.ElreVia.VisualEditor
 {
 	public abstract class Utilities
