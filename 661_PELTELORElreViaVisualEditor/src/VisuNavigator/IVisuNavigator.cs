@@ -50,6 +50,20 @@ namespace PELTELOR.ElreVia.VisualEditor.VisuNavigator
         Guid ObjectGuid { get; }
     }
 
+    /// <summary>
+    /// A visualization (or image pool) in the navigator.
+    /// </summary>
+    public interface IVisuNavigatorVisuNode : IVisuNavigatorObjectNode
+    {
+    }
+
+    /// <summary>
+    /// A folder of the project in the navigator.
+    /// </summary>
+    public interface IVisuNavigatorFolderNode : IVisuNavigatorObjectNode
+    {
+    }
+
     public interface IVisuNavigatorNamespaceNode : IVisuNavigatorNode
     {
         string Namespace { get; }
