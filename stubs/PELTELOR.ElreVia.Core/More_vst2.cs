@@ -1,0 +1,92 @@
+// Stand-in for the host's language model service provider (the compiler is not rebuilt), which the library manager
+// (574, held by the version compatibility manager beside the visual styles editor 669 and the HTML5 control editor
+// 505) asks for at its first idle: its services answer as a host with no compiler plug-in does, like the language
+// model manager of More_vst: nothing is cached, compiled or precompiled; building a language model is refused; its
+// scanner reads IEC identifiers. Beside it, the host's project manager where the program opens no project.
+// The service provider is a plug-in class with a type guid, not a system class: the component manager hands it out only where no system
+// class (of a part or a test host) serves the interface. Called members only.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   /// <summary>The language model services where no compiler plug-in is installed.</summary>
+   [TypeGuid("{0B7C1E52-5C7F-4A0E-9B8E-3F1B2D6A9C41}")]
+   public sealed class NoCompilerLMServiceProvider_vst2 : ILMServiceProvider, ILMCachingService, ILMDownloadedApplicationService,
+      ILMCreatorService, ILMPreCompileService, ILMCompileService, ILMLanguageModelProviderService, ILMPreCompileSmartCodingService
+   {
+      private static NotSupportedException NoCompiler() => new NotSupportedException("No compiler is installed");
+
+      public ILMCachingService CachingService => this;
+      public ILMDownloadedApplicationService DownloadedApplicationService => this;
+      public ILMCreatorService CreatorService => this;
+      public ILMPreCompileService PreCompileService => this;
+      public ILMCompileService CompileService => this;
+      public ILMLanguageModelProviderService LanguageModelProviderService => this;
+      public ILMPreCompileSmartCodingService PreCompileSmartCodingService => this;
+
+      // Caching: no language model is ever built, so there is none to store, and none is read back.
+      public void StoreCachedLanguageModel(Stream stream) { }
+      public bool LoadCachedLanguageModel(Stream stream) => false;
+
+      // Creating: the scanner reads identifiers; a builder needs the compiler.
+      public ILanguageModelBuilder CreateLanguageModelBuilder() => throw NoCompiler();
+      public IScanner CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4) => new IdentifierScanner_vst(stText);
+      public ITypeInfo TypeInfo => throw NoCompiler();
+
+      // Downloaded and compiled applications: none is compiled, none is ever up to date, nothing is added late.
+      public event EventHandler<AddLanguageModelEventArgs> AddLateLanguageModel { add { } remove { } }
+      public ILMCompiledApplicationTypification GetTypificator(Guid applicationGuid) => null;
+      public ILMCompiledApplicationSet GetCompiledApplicationSet(Guid applicationGuid) => null;
+      public ILMCompiledApplicationQuery QueryCompiledApplicationSet(Guid applicationGuid) => null;
+      public bool IsUpToDate(Guid applicationGuid) => false;
+
+      // Precompiling: no signature and no precompile set exist.
+      public IEnumerable<ISignature> GetAllInterfaces(ISignature signature, Guid applicationGuid) => new ISignature[0];
+      public ISignature2 GetBaseSignature(ISignature signature, Guid applicationGuid) => null;
+      public bool IsHiddenSignature(ISignature signature, GUIHidingFlags flags) => false;
+      public ISignature GetSignatureForPrecompileID(int nId) => null;
+      public ILMPouSet GetPrecompileSetOfSignature(ISignature signature) => null;
+      public bool IsHiddenVariable(ISignature6 signature, IVariable variable, GUIHidingFlags flags) => false;
+      public ISignature FindSignature(Guid guidObject, out ILMPreCompileSet set) { set = null; return null; }
+      public IEnumerable<ISignature> AllPrecompiledSignatures(bool bApplications, bool bLibraries) => new ISignature[0];
+      public ILMPreCompileSet GetPreCompileSet(Guid applicationGuid) => null;
+      public ILMPreCompileSet GetLibraryPrecompileSet(string stLibrary) => null;
+      public IEnumerable<ILMPreCompileSet> AllPreCompileSets(bool bApplications, bool bLibraries) => new ILMPreCompileSet[0];
+      public IPrecompileScope CreatePrecompileScope(ILMPreCompileSet set, Guid guidObject) => throw NoCompiler();
+
+      // Language model providers: putting one needs the compiler; an object never has one to remove; no library loads.
+      public event EventHandler AfterLazyLibraryLoad { add { } remove { } }
+      public void PutLanguageModel(ILanguageModelProvider provider, bool bUpdate) => throw NoCompiler();
+      public void RemoveLanguageModelOfObject(int nProjectHandle, Guid guidObject) { }
+      public bool DelayedLoaderWorking => false;
+
+      // Smart coding: no expression is known at any position.
+      public IExprement FindExpressionAtSourcePosition(ISourcePosition position, WhatToFind what, out ILMPreCompileSet set) { set = null; return null; }
+   }
+}
+
+namespace PELTELOR.ElreVia.Core
+{
+   /// <summary>
+   /// The host's project manager where the program opens no project (the visual tools, 669 and 505, edit files, not
+   /// projects; the library manager's idle work asks for the projects): no project is open, none becomes primary.
+   /// The stand-in's own system class: a part's or a test host's serves instead where there is one.
+   /// </summary>
+   [SystemInterface("PELTELOR.ElreVia.Core.IProjectManager")]
+   public sealed class NoProjectManager_vst2 : IProjectManager
+   {
+      // No project is ever opened, so the primary project never switches.
+      public event PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched { add { } remove { } }
+      public event PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched { add { } remove { } }
+      public event PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched { add { } remove { } }
+
+      public IProject PrimaryProject => null;
+
+      public IProject[] Projects => new IProject[0];
+
+      public IProject GetProjectByHandle(int nHandle) => null;
+   }
+}
