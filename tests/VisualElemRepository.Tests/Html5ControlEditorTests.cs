@@ -1,6 +1,9 @@
+using System;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using PELTELOR.Html5ControlEditor;
+using VisualStyles.Tests;
 using Xunit;
 
 namespace VisualElemRepository.Tests
@@ -17,6 +20,21 @@ namespace VisualElemRepository.Tests
             Application.DoEvents();
             Assert.Equal("Html5ControlEditor", form.Text);
             Assert.NotEmpty(form.MenuBar.Items);
+         }
+      }
+
+      /// <summary>
+      /// The editor starts as the README command starts it (its profile beside the exe): its main window appears and
+      /// it still runs after the library manager's first idle.
+      /// </summary>
+      [Fact]
+      public void TheHtml5ControlEditorStartsFromItsCommandAndKeepsRunning()
+      {
+         using (var program = new StartedProgram("505_PELTELOR", "Html5ControlEditor.exe", "--profile=Std"))
+         {
+            Assert.True(program.WaitForWindow("Html5ControlEditor", TimeSpan.FromSeconds(60)), program.Output.ToString());
+            Thread.Sleep(5000);
+            Assert.False(program.HasExited, program.Output.ToString());
          }
       }
    }

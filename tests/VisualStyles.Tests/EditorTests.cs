@@ -1,3 +1,5 @@
+using System;
+using System.Threading;
 using System.Windows.Forms;
 using PELTELOR.VisualStylesEditor;
 using Xunit;
@@ -20,6 +22,21 @@ namespace VisualStyles.Tests
             Application.DoEvents();
             Assert.Equal("Visual Styles Editor", form.Text);
             Assert.NotEmpty(form.MenuBar.Items);
+         }
+      }
+
+      /// <summary>
+      /// The editor starts as the README command starts it (its profile beside the exe): its main window appears and
+      /// it still runs after the library manager's first idle.
+      /// </summary>
+      [Fact]
+      public void TheEditorStartsFromItsCommandAndKeepsRunning()
+      {
+         using (var program = new StartedProgram("669_PELTELOR", "VisualStylesEditor.exe", "--profile=Std"))
+         {
+            Assert.True(program.WaitForWindow("Visual Styles Editor", TimeSpan.FromSeconds(60)), program.Output.ToString());
+            Thread.Sleep(5000);
+            Assert.False(program.HasExited, program.Output.ToString());
          }
       }
    }
