@@ -50,7 +50,7 @@ namespace Exchange.Tests
       {
          var file = new XDocument(new XElement(Ns + "Project", new XAttribute("schemaVersion", "1.0"),
             new XElement(Ns + "FileHeader", new XAttribute("companyName", "c"), new XAttribute("productName", "p"), new XAttribute("productVersion", "1")),
-            new XElement(Ns + "ContentHeader", new XAttribute("name", "x"), new XAttribute("creationDateTime", "2020-01-01T00:00:00")),
+            new XElement(Ns + "ContentHeader", new XAttribute("name", "x"), new XAttribute("version", "1.2"), new XAttribute("creationDateTime", "2020-01-01T00:00:00")),
             new XElement(Ns + "Types", new XElement(Ns + "GlobalNamespace", types)),
             new XElement(Ns + "Instances")));
          return new MemoryStream(Encoding.UTF8.GetBytes(file.ToString()));
@@ -110,6 +110,9 @@ namespace Exchange.Tests
          Assert.IsType<PELTELOR.ElreVia.ProjectInfoObject.ProjectInfoObject>(info);
          Assert.Equal("x", info.Title);
          Assert.Equal("c", info.Company);
+         // A two-part version stays two-part (150's VersionImpl: no build, no revision).
+         Assert.Equal(new Version(1, 2), info.Version.ToVersion());
+         Assert.Equal(-1, info.Version.Build);
       }
 
       /// <summary>A file is checked against the IEC 61131-10 schema before it is read.</summary>

@@ -213,16 +213,4 @@ namespace Exchange.Tests
    {
       public string Documentation { get; set; }
    }
-
-   [TypeGuid("{E1A4C6B8-3D27-4F59-9E0B-7C2D5A8F1E36}")]
-   public class TestVersion : IVersion
-   {
-      public int Major => throw new NotSupportedException();
-      public int Minor => throw new NotSupportedException();
-      public int Build => throw new NotSupportedException();
-      public int Revision => throw new NotSupportedException();
-      public Version ToVersion() => throw new NotSupportedException();
-      public void FromString(string stVersion) => throw new NotSupportedException();
-      public void FromVersion(Version version) => throw new NotSupportedException();
-   }
 }
