@@ -81,4 +81,17 @@ namespace PELTELOR.ElreVia.VisualElemRepository
     {
         string[] AdditionalLibrariesToLoad { get; }
     }
+
+    /// <summary>An input event of the repository that has a localized category (665's AvailableInputEvent; read by the
+    /// element model's input event helper).</summary>
+    public interface IAvailableInputEvent2 : PELTELOR.ElreVia.VisualElem.IAvailableInputEvent
+    {
+        string LocalizedCategory { get; }
+    }
+
+    /// <summary>An input event of the repository that has a localized description.</summary>
+    public interface IAvailableInputEvent3 : IAvailableInputEvent2
+    {
+        string LocalizedDescription { get; }
+    }
 }

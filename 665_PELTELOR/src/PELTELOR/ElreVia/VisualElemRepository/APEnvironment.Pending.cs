@@ -67,10 +67,6 @@ namespace PELTELOR.ElreVia.VisualElemRepository
             }
         }
 
-        public static PELTELOR.ElreVia.VisuElementToolkit.IVisuElementToolkit TryCreateVisuElementToolkit()
-        {
-            return s_bag.Value.VisuElementToolkitProvider.Create();
-        }
 
         public static IImagePoolSearcher2 CreateImagePoolSearcher()
         {

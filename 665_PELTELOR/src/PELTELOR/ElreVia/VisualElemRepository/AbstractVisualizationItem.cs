@@ -6,6 +6,7 @@ using System.IO;
 using System.Xml;
 
 using PELTELOR.ElreVia.PackageManagement;
+using _3S.ElreVia.PackageManagement;
 
 namespace PELTELOR.ElreVia.VisualElemRepository
 {
@@ -41,7 +42,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		#region IPathBasedItem
 
 		[Obsolete("Interface has been deprecated.")]
-		public event PELTELOR.ElreVia.PackageManagement.PathChangedEventHandler PathChanged;
+		public event _3S.ElreVia.PackageManagement.PathChangedEventHandler PathChanged;
 
 		#endregion
 
@@ -50,7 +51,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		/// XmlSchemaException. The element may carry no attributes and only children listed in
 		/// names.
 		/// </summary>
-		protected AbstractVisualizationItem(System.Xml.XmlElement element, PELTELOR.ElreVia.PackageManagement.IPackage4 package, PELTELOR.ElreVia.PackageManagement.IPackageManagerExtensionHelper helper, string[] names)
+		protected AbstractVisualizationItem(System.Xml.XmlElement element, _3S.ElreVia.PackageManagement.IPackage4 package, _3S.ElreVia.PackageManagement.IPackageManagerExtensionHelper helper, string[] names)
 		{
 			if (element == null)
 				throw new ArgumentNullException("element");
@@ -144,12 +145,12 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		/// The data id is the name plus repository, so two items with the same name in different
 		/// repositories stay distinct.
 		/// </summary>
-		public virtual string GetDataId(PELTELOR.ElreVia.PackageManagement.IPackageInstallationContext context)
+		public virtual string GetDataId(_3S.ElreVia.PackageManagement.IPackageInstallationContext context)
 		{
 			return DisplayName;
 		}
 
-		public virtual string GetSourceChecksum(PELTELOR.ElreVia.PackageManagement.IPackageInstallationContext context)
+		public virtual string GetSourceChecksum(_3S.ElreVia.PackageManagement.IPackageInstallationContext context)
 		{
 			return _helper.CalculateDirectoryChecksum(ExtractedLocalPath);
 		}
@@ -164,12 +165,12 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 			return DisplayName;
 		}
 
-		public virtual bool RequiresElevation(PELTELOR.ElreVia.PackageManagement.IPackageInstallationContext context)
+		public virtual bool RequiresElevation(_3S.ElreVia.PackageManagement.IPackageInstallationContext context)
 		{
 			return false;
 		}
 
-		protected virtual bool NeedOptionProtection(PELTELOR.ElreVia.PackageManagement.IPackageInstallationContext context)
+		protected virtual bool NeedOptionProtection(_3S.ElreVia.PackageManagement.IPackageInstallationContext context)
 		{
 			return false;
 		}
@@ -178,19 +179,19 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		/// The option protection flag is asked only after the install call returns, so a throwing
 		/// install leaves both outputs unset.
 		/// </summary>
-		public virtual void CreateTarget(PELTELOR.ElreVia.PackageManagement.IPackageInstallationContext context, out bool bNeedRestart, out bool bNeedOptionProtection)
+		public virtual void CreateTarget(_3S.ElreVia.PackageManagement.IPackageInstallationContext context, out bool bNeedRestart, out bool bNeedOptionProtection)
 		{
 			CreateTarget(context, out bNeedRestart);
 			bNeedOptionProtection = NeedOptionProtection(context);
 		}
 
-		public void OverwriteTarget(PELTELOR.ElreVia.PackageManagement.IPackageInstallationContext context, out bool bNeedRestart, out bool bNeedOptionProtection)
+		public void OverwriteTarget(_3S.ElreVia.PackageManagement.IPackageInstallationContext context, out bool bNeedRestart, out bool bNeedOptionProtection)
 		{
 			OverwriteTarget(context, out bNeedRestart);
 			bNeedOptionProtection = NeedOptionProtection(context);
 		}
 
-		public void DeleteTarget(PELTELOR.ElreVia.PackageManagement.IPackageInstallationContext context, out bool bNeedRestart, out bool bNeedOptionProtection)
+		public void DeleteTarget(_3S.ElreVia.PackageManagement.IPackageInstallationContext context, out bool bNeedRestart, out bool bNeedOptionProtection)
 		{
 			DeleteTarget(context, out bNeedRestart);
 			bNeedOptionProtection = NeedOptionProtection(context);

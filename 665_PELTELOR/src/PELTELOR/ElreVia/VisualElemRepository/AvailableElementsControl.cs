@@ -12,10 +12,8 @@ using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Controls.Collections;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Controls.DialogForms;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.LibManObject;
-using PELTELOR.ElreVia.ComponentModel;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 

@@ -2,12 +2,10 @@
 using System;
 using System.Collections;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.ProjectInformation;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
-using PELTELOR.ElreVia.External.Cm;
 #endregion
 
 namespace PELTELOR.ElreVia.VisualElemRepository

@@ -73,12 +73,6 @@ namespace PELTELOR.ElreVia.VisualElemRepository
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IStyleUtilities3> StyleUtilitiesProvider { get; private set; }
 
-        /// <summary>
-        /// Optional; the element toolkit may be missing from the host.
-        /// </summary>
-        [InjectSingleInstance(Optional = true)]
-        public ISingleInstanceProvider<IVisuElementToolkit> VisuElementToolkitProvider { get; private set; }
-
         // access of individual ImagePool
         [InjectSingleInstance]
         public ISingleInstanceProvider<IImagePoolSearcher2> ImagePoolSearcherProvider { get; private set; }

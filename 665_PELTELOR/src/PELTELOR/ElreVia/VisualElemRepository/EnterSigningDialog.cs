@@ -4,7 +4,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Security;
-using PELTELOR.ElreVia.VisuElemRepository;
 
 namespace PELTELOR.ElreVia.VisualElemRepository
 {

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.ExceptionReporting;
-using PELTELOR.ElreVia.VisualElemRepository.TargetVisu;
 
 namespace PELTELOR.ElreVia.VisualElemRepository
 {

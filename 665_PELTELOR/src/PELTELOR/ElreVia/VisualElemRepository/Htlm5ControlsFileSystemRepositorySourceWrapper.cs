@@ -4,14 +4,12 @@ using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.FormatInfo;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.ObjectsWin;
 using System.Xml.Serialization;
 using System.Drawing;
-using PELTELOR.ElreVia.VisuElementToolkit;
 using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.DeviceObject;
 

@@ -27,7 +27,6 @@ using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualObjectUtilities;
-using PELTELOR.ElreVia.VisualElemRepository.Properties;
 using PELTELOR.ElreVia.DeviceIdentification;
 using PELTELOR.ElreVia.Core.Exceptions;
 using PELTELOR.ElreVia.OEMAccess;

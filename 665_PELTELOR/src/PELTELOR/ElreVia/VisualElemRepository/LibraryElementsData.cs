@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.External.Cm;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.LibManObject;
 #endregion

@@ -7,7 +7,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.VisuUtilities;
 using PELTELOR.ElreVia.IniFiles;
 
 namespace PELTELOR.ElreVia.VisualElemRepository {

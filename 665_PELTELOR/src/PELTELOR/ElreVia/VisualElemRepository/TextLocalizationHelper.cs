@@ -11,6 +11,10 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.PackageManagement;
+using IPackageManagerExtensionItemFactory = _3S.ElreVia.PackageManagement.IPackageManagerExtensionItemFactory;
+using IPackageManagerExtensionHelper = _3S.ElreVia.PackageManagement.IPackageManagerExtensionHelper;
+using IPackage4 = _3S.ElreVia.PackageManagement.IPackage4;
+using InstallationState = _3S.ElreVia.PackageManagement.InstallationState;
 using PELTELOR.ElreVia.VisualElemRepository.Localization;
 
 namespace PELTELOR.ElreVia.VisualElemRepository

@@ -19,7 +19,6 @@ using Org.BouncyCastle.X509.Store;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Security;
-using PELTELOR.ElreVia.Core.VisuElement;
 using PELTELOR.ElreVia.ProjectInfoObject;
 using PELTELOR.ElreVia.Utilities;
 namespace PELTELOR.ElreVia.VisualElemRepository

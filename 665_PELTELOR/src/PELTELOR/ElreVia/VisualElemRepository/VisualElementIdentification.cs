@@ -11,6 +11,7 @@ using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualStyles;
+using PELTELOR.ElreVia.ProjectInfoObject;
 
 namespace PELTELOR.ElreVia.VisualElemRepository
 {
@@ -778,6 +779,51 @@ namespace PELTELOR.ElreVia.VisualElemRepository
             {
                 SetForPersistencyBase(value);
             }
+        }
+
+        #endregion
+
+        #region IVisualElementIdentification
+
+        /// <summary>The symbol the element is identified by: this version keeps its type name for it.</summary>
+        public string Symbol
+        {
+            get { return _stTypeName; }
+        }
+
+        /// <summary>The source the element was installed from; null while none is assigned.</summary>
+        public IRepositorySource SourceInstalledFrom
+        {
+            get { return _src; }
+        }
+
+        public string LibraryInstalledFrom
+        {
+            get { return _stInstallationLibrary; }
+        }
+
+        /// <summary>This version holds no create function: the element model's creators make the elements from
+        /// TypeName, so there is no instance to hand out here.</summary>
+        public IVisualElement GetVisuElemInstance()
+        {
+            return null;
+        }
+
+        /// <summary>The element's image in the style, in the nearest size available.</summary>
+        public Image GetImage(IVisualizationStyle style)
+        {
+            return GetImageWithPreferedImageSize(style, 0);
+        }
+
+        /// <summary>This version keeps only the number of language model guids (NumberOfLanguageModelGuids); the
+        /// element makes the guids itself, so none is held for an index in range.</summary>
+        public string GetLanguageModelGuid(int nIndex)
+        {
+            if (nIndex < 0 || nIndex >= _nNumberOfLmGuids)
+            {
+                throw new ArgumentOutOfRangeException("nIndex");
+            }
+            return null;
         }
 
         #endregion

@@ -16,7 +16,7 @@ using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Core.Exceptions;
 using PELTELOR.ElreVia.Core.OptionStorage;
-using PELTELOR.ElreVia.VisualElemRepository.Properties;
+using PELTELOR.ElreVia.ProjectInfoObject;
 
 namespace PELTELOR.ElreVia.VisualElemRepository
 {

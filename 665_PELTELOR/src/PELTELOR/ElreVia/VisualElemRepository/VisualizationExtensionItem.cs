@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using PELTELOR.ElreVia.PackageManagement;
+using _3S.ElreVia.PackageManagement;
 
 namespace PELTELOR.ElreVia.VisualElemRepository
 {
@@ -16,7 +17,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		private string _stCompany = string.Empty;
 		private string _stVersion = string.Empty;
 
-		internal VisualizationExtensionItem(System.Xml.XmlElement element, PELTELOR.ElreVia.PackageManagement.IPackage4 package, IPackageManagerExtensionHelper helper, string[] names) : base(element, package, helper, names)
+		internal VisualizationExtensionItem(System.Xml.XmlElement element, _3S.ElreVia.PackageManagement.IPackage4 package, IPackageManagerExtensionHelper helper, string[] names) : base(element, package, helper, names)
 		{
 			// The base constructor already throws for null; this only guards the Company and
 			// Version reads below.

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using PELTELOR.ElreVia.PackageManagement;
+using _3S.ElreVia.PackageManagement;
 
 namespace PELTELOR.ElreVia.VisualElemRepository
 {
@@ -14,7 +15,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 	{
 		private string _stVersion = string.Empty;
 
-		internal VisualizationHtml5ControlItem(System.Xml.XmlElement element, PELTELOR.ElreVia.PackageManagement.IPackage4 package, PELTELOR.ElreVia.PackageManagement.IPackageManagerExtensionHelper helper, string[] names) : base(element, package, helper, names)
+		internal VisualizationHtml5ControlItem(System.Xml.XmlElement element, _3S.ElreVia.PackageManagement.IPackage4 package, _3S.ElreVia.PackageManagement.IPackageManagerExtensionHelper helper, string[] names) : base(element, package, helper, names)
 		{
 			// The base constructor already throws for null; this check never fires but keeps the
 			// element use below guarded.

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using PELTELOR.ElreVia.PackageManagement;
+using _3S.ElreVia.PackageManagement;
 
 namespace PELTELOR.ElreVia.VisualElemRepository
 {
@@ -17,7 +18,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		/// The base constructor does all parsing, so a profile element accepts only the children
 		/// listed in names.
 		/// </summary>
-		internal VisualizationProfileItem(System.Xml.XmlElement element, PELTELOR.ElreVia.PackageManagement.IPackage4 package, IPackageManagerExtensionHelper helper, string[] names) : base(element, package, helper, names)
+		internal VisualizationProfileItem(System.Xml.XmlElement element, _3S.ElreVia.PackageManagement.IPackage4 package, IPackageManagerExtensionHelper helper, string[] names) : base(element, package, helper, names)
 		{
 			if (element == null)
 				throw new ArgumentNullException("element");

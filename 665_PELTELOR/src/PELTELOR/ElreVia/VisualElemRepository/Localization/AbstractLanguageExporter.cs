@@ -6,7 +6,6 @@ using System.Text;
 using System.Xml;
 
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Languages;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.LibManObject;

@@ -16,7 +16,6 @@ using PELTELOR.ElreVia.TextDocument;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VarDeclObject;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.VisualElemRepository.VisuElementToolkit;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using ElreViaStrings = PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter.Strings;
+using ElreViaStrings = PELTELOR.ElreVia.VisualElemRepository.Strings;
 
 namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 {

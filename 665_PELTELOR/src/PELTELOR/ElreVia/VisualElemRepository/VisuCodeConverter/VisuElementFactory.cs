@@ -4,7 +4,7 @@ using PELTELOR.ElreVia.IECCodeConverter;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.Core.Attributes;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using ElreViaStrings = PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter.Strings;
+using ElreViaStrings = PELTELOR.ElreVia.VisualElemRepository.Strings;
 
 namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 {

@@ -199,7 +199,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 			return sbGetterDecl.ToString();
 		}
 
-		private bool IsComplexInput(LanguageModel.ISignature baseClassSignature)
+		private bool IsComplexInput(Core.LanguageModel.ISignature baseClassSignature)
 		{
 			if (baseClassSignature == null)
 				return false;
@@ -211,7 +211,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 		/// Emits nothing for signatures without a visual element attribute, leaving an empty string
 		/// for the caller to append.
 		/// </summary>
-		private string GetSetErrorStateMethod(IECCodeConverter.IConverterContext converterContext, IECCodeConverter.IIndentation indentation, LanguageModel.ISignature signature)
+		private string GetSetErrorStateMethod(IECCodeConverter.IConverterContext converterContext, IECCodeConverter.IIndentation indentation, Core.LanguageModel.ISignature signature)
 		{
 			StringBuilder sbSetErrorState = new StringBuilder();
 			
@@ -237,7 +237,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 			return sbSetErrorState.ToString();
 		}
 
-		private string GetSetErrorTextMethod(IECCodeConverter.IConverterContext converterContext, IECCodeConverter.IIndentation indentation, LanguageModel.ISignature signature)
+		private string GetSetErrorTextMethod(IECCodeConverter.IConverterContext converterContext, IECCodeConverter.IIndentation indentation, Core.LanguageModel.ISignature signature)
 		{
 			StringBuilder sbSetErrorText = new StringBuilder();
 	
@@ -259,7 +259,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 			return sbSetErrorText.ToString();
 		}
 	
-		private String GenerateErrorStateFunctionCall(IECCodeConverter.IConverterContext converterContext, LanguageModel.ISignature signature)
+		private String GenerateErrorStateFunctionCall(IECCodeConverter.IConverterContext converterContext, Core.LanguageModel.ISignature signature)
 		{
 			StringBuilder sb = new StringBuilder();
 	
@@ -268,7 +268,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 			if (signature.Name.Equals("paint", StringComparison.OrdinalIgnoreCase) &&
 				signature.ParentSignatureId != -1)
 			{
-				LanguageModel.ISignature foundSignature = converterContext.CompileContext.GetSignatureById(signature.ParentSignatureId);
+				Core.LanguageModel.ISignature foundSignature = converterContext.CompileContext.GetSignatureById(signature.ParentSignatureId);
 				if (foundSignature.HasAttribute("VisualElement") ||
 					foundSignature.HasAttribute("UsesIEmbeddedVisualElement"))
 				{
@@ -319,14 +319,14 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 			return sb.ToString();
 		}
 
-		private string GenerateAddChecksumFunctionCall( IECCodeConverter.IConverterContext converterContext, LanguageModel.ISignature signature  )
+		private string GenerateAddChecksumFunctionCall( IECCodeConverter.IConverterContext converterContext, Core.LanguageModel.ISignature signature  )
 		{
 			StringBuilder sb = new StringBuilder();
 			
 			if (signature.Name.Equals("checksum", StringComparison.OrdinalIgnoreCase) &&
 				signature.ParentSignatureId != -1)
 			{
-				LanguageModel.ISignature foundSignature = converterContext.CompileContext.GetSignatureById(signature.ParentSignatureId);
+				Core.LanguageModel.ISignature foundSignature = converterContext.CompileContext.GetSignatureById(signature.ParentSignatureId);
 				if (foundSignature.HasAttribute("VisualElement") ||
 					foundSignature.HasAttribute("UsesIEmbeddedVisualElement"))
 				{
@@ -355,13 +355,13 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 			return sb.ToString();
 		}
 
-        private string GenerateGetTooltipExtension(IECCodeConverter.IConverterContext converterContext, LanguageModel.ISignature signature)
+        private string GenerateGetTooltipExtension(IECCodeConverter.IConverterContext converterContext, Core.LanguageModel.ISignature signature)
 		{
 			StringBuilder sb = new StringBuilder();
 			if (signature.Name.Equals("gettooltip", StringComparison.OrdinalIgnoreCase) &&
 				signature.ParentSignatureId != -1)
 			{
-				LanguageModel.ISignature foundSignature = converterContext.CompileContext.GetSignatureById(signature.ParentSignatureId);
+				Core.LanguageModel.ISignature foundSignature = converterContext.CompileContext.GetSignatureById(signature.ParentSignatureId);
 				if (foundSignature.HasAttribute("VisualElement") ||
 					foundSignature.HasAttribute("UsesIEmbeddedVisualElement"))
 				{
@@ -402,7 +402,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 		/// Searches the signature and then its base signatures for the first variable carrying the
 		/// attribute; returns null and adds a warning if none has it.
 		/// </summary>
-		private string FindVariable(IECCodeConverter.IConverterContext converterContext, LanguageModel.ISignature signature, string stAttribute)
+		private string FindVariable(IECCodeConverter.IConverterContext converterContext, Core.LanguageModel.ISignature signature, string stAttribute)
 		{
 			string stResult = null;
 
@@ -456,7 +456,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 		/// <summary>
 		/// Delegates to the toolkit; throws if the toolkit could not be created.
 		/// </summary>
-		public bool IsExternallyImplemented(IECCodeConverter.IConverterContext converterContext, LanguageModel.ISignature signature, out Guid gdType)
+		public bool IsExternallyImplemented(IECCodeConverter.IConverterContext converterContext, Core.LanguageModel.ISignature signature, out Guid gdType)
 		{
             return _visuElementToolkit.IsExternallyImplemented( converterContext, signature, out gdType );
         }
@@ -731,7 +731,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 		#region private implementation helper
 
 		private string AddPredefinedInterface(IECCodeConverter.IConverterContext converterContext, 
-			LanguageModel.ISignature signature, string stAttribute, string stInterface, string stInterfaceDecl)
+			Core.LanguageModel.ISignature signature, string stAttribute, string stInterface, string stInterfaceDecl)
 		{
 			string stResult = stInterfaceDecl;
 	

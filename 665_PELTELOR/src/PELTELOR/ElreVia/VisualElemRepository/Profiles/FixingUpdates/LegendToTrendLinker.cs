@@ -6,7 +6,6 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
 	using PELTELOR.ElreVia.Core.LanguageModel;
 	using PELTELOR.ElreVia.Core.Messages;
 	using PELTELOR.ElreVia.Core.Objects;
-	using PELTELOR.ElreVia.Core.Utilities.System;
 	using PELTELOR.ElreVia.VisualElem;
 	using PELTELOR.ElreVia.VisualObject;
 

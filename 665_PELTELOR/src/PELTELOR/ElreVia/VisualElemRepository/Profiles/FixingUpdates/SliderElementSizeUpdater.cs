@@ -5,17 +5,10 @@ using System.Drawing;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.VisuElemToolkit.Reflection.Internal;
-using PELTELOR.ElreVia.VisuElemToolkit.Reflection;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.VisualElemRepository.Profiles.ProfileSwitch;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.UtilitiesContrib;
-using PELTELOR.ElreVia.VisualElemRepository.TypeFiles;
-using PELTELOR.ElreVia.VisuElemToolkit;
-using PELTELOR.ElreVia.VisualElemRepository._Internals;
 using PELTELOR.ElreVia.VisualStyles;
-using PELTELOR.ElreVia.VisuElemToolkit.Hooks;
 
 namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
 {

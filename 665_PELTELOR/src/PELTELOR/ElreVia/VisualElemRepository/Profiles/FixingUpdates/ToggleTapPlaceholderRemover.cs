@@ -2,7 +2,6 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
 {
 	using System;
 	using PELTELOR.ElreVia.Core.Objects;
-	using PELTELOR.ElreVia.Core.Utilities.System;
 	using PELTELOR.ElreVia.VisualElem;
 	using PELTELOR.ElreVia.VisualObject;
 
