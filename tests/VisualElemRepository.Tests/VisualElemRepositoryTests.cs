@@ -143,6 +143,8 @@ namespace VisualElemRepository.Tests
       private sealed class InstalledControl : IHtml5VisualElementIdentification
       {
          public string ElementRootPath { get; set; }
+         public string Company => "Test";
+         public string Version => "1.0.0.0";
       }
    }
 }

@@ -50,6 +50,12 @@ namespace PELTELOR.ElreVia.VisualElemRepository
    {
       /// <summary>The folder the control's files are installed in.</summary>
       string ElementRootPath { get; }
+
+      /// <summary>The company the control is installed under.</summary>
+      string Company { get; }
+
+      /// <summary>The control's version.</summary>
+      string Version { get; }
    }
 
    /// <summary>
@@ -76,11 +82,18 @@ namespace PELTELOR.ElreVia.VisualElemRepository
    [ReleasedInterface]
    public interface IRepositoryContent
    {
+      /// <summary>The elements installed in the content.</summary>
+      IVisualElementIdentification[] Elements { get; }
+
+      /// <summary>The inputs installed in the content.</summary>
+      IVisualElementInputInformation[] Inputs { get; }
    }
 
    [ReleasedInterface]
    public interface IRepositoryContent2 : IRepositoryContent
    {
+      /// <summary>The assembly converted from the content's elements, if the profile uses converted code.</summary>
+      string ContentAssembly { get; }
    }
 
    /// <summary>

@@ -66,6 +66,23 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
 		/// <summary>Method to get the id of a language model</summary>
 		string GetLanguageModelGuid (int nIndex);
+		
+		/// <summary>The source the element is installed in.</summary>
+		IRepositorySource Source { get; }
+		
+		string Name { get; }
+		
+		string TypeName { get; }
+		
+		string[] SubElementTypes { get; }
+		
+		Icon[] SmallIcons { get; }
+		
+		Icon[] LargeIcons { get; }
+		
+		ITypeNodeTree GenericElementTree { get; }
+		
+		IVisualElementInputInformation[] AvailableInputs { get; }
 	}
 	#endregion
 

@@ -28,11 +28,6 @@ namespace PELTELOR.ElreVia.VisualElemRepository
             return s_bag.Value.NamedStyleColorProvider.Create();
         }
 
-        public static PELTELOR.ElreVia.VisualObject.IFlatVisualElementList CreateFlatVisualElementWrapper()
-        {
-            return s_bag.Value.FlatVisualElementWrapperProvider.Create();
-        }
-
         public static PELTELOR.ElreVia.VisualObject.IVisualInformationService TryCreateVisualizationInformationService()
         {
             return s_bag.Value.VisualizationInformationServiceProvider.Create();
@@ -41,14 +36,6 @@ namespace PELTELOR.ElreVia.VisualElemRepository
         public static PELTELOR.ElreVia.VisualElem.IVisualElem CreateGenericVisualElem()
         {
             return s_bag.Value.GenericVisualElemProvider.Create();
-        }
-
-        public static VisualElementRepository VisualElementRepository
-        {
-            get
-            {
-                return s_bag.Value.VisualElementRepositoryProvider.Value;
-            }
         }
 
         public static PELTELOR.ElreVia.VisualElem.ITypeNodeTreeGenerator3 TypeNodeTreeGenerator

@@ -48,9 +48,6 @@ namespace PELTELOR.ElreVia.VisualElemRepository
         [InjectSingleInstance]
         public ISingleInstanceProvider<INamedStyleColor2> NamedStyleColorProvider { get; private set; }
 
-        [InjectSingleInstance]
-        public ISingleInstanceProvider<IFlatVisualElementList> FlatVisualElementWrapperProvider { get; private set; }
-
         /// <summary>
         /// Optional; the visualization information service may be absent in some hosts.
         /// </summary>
@@ -59,13 +56,6 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
         [InjectSingleInstance]
         public ISingleInstanceProvider<IVisualElem> GenericVisualElemProvider { get; private set; }
-
-        /// <summary>
-        /// Provides the repository itself through the shared component model. Use this instead of
-        /// constructing a new VisualElementRepository.
-        /// </summary>
-        [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<VisualElementRepository> VisualElementRepositoryProvider { get; private set; }
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<ITypeNodeTreeGenerator3> TypeNodeTreeGeneratorProvider { get; private set; }
