@@ -1665,7 +1665,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
             // Listeners receive the active profile, which can be null.
             VisualizationProfileEventArgs args = new VisualizationProfileEventArgs(_activeProfileInfo.Profile);
             if (_ehActiveProfileInformationLoaded != null)
-                _ehActiveProfileInformationLoaded(new object[] { this, args });
+                _ehActiveProfileInformationLoaded.Invoke(new object[] { this, args });
         }
 
         private void RaiseBeforeActiveProfileChanging(IVisualizationProfile newProfile)
@@ -1673,7 +1673,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
             //PR 2014 (22)979: Automatic visu profile conversion if profile preset changed
             VisualizationProfileChangingEventArgs args = new VisualizationProfileChangingEventArgs(ActiveProfile, newProfile);
             if (_ehProfileChanging != null)
-                _ehProfileChanging(new object[] { this, args });
+                _ehProfileChanging.Invoke(new object[] { this, args });
             // A cancel exception set by a listener is thrown to the caller of the setter.
             if (args.CancelException != null)
                 throw args.CancelException;
@@ -1683,7 +1683,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
         {
             VisualizationExtensionsChangingEventArgs args = new VisualizationExtensionsChangingEventArgs(oldExtensions, newExtensions);
             if (_ehExtensionsChanging != null)
-                _ehExtensionsChanging(new object[] { this, args });
+                _ehExtensionsChanging.Invoke(new object[] { this, args });
             if (args.CancelException != null)
                 throw args.CancelException;
         }
@@ -1719,7 +1719,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
             // Listeners are always notified, with or without visualizations.
             VisualizationProfileChangedEventArgs args = new VisualizationProfileChangedEventArgs(oldProfile, ActiveProfile);
             if (_ehProfileChanged != null)
-                _ehProfileChanged(new object[] { this, args });
+                _ehProfileChanged.Invoke(new object[] { this, args });
         }
 
         private void RaiseAfterActiveExtensionsChanged(IVisualizationProfile[] oldExtensions, IVisualizationProfile[] newExtensions, bool bContainsVisualizations)
@@ -1727,19 +1727,19 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
             //PR 2013 (21)1130: Visu Device with stored extensions implementation
             VisualizationExtensionsChangedEventArgs args = new VisualizationExtensionsChangedEventArgs(oldExtensions, newExtensions);
             if (_ehExtensionsChanged != null)
-                _ehExtensionsChanged(new object[] { this, args });
+                _ehExtensionsChanged.Invoke(new object[] { this, args });
         }
 
         private void RaiseProfileAdded(IVisualizationProfile profile)
         {
             if (_ehProfileAdded != null)
-                _ehProfileAdded(new object[] { this, new VisualizationProfileEventArgs(profile) });
+                _ehProfileAdded.Invoke(new object[] { this, new VisualizationProfileEventArgs(profile) });
         }
 
         private void RaiseProfileRemoved(IVisualizationProfile profile)
         {
             if (_ehProfileRemoved != null)
-                _ehProfileRemoved(new object[] { this, new VisualizationProfileEventArgs(profile) });
+                _ehProfileRemoved.Invoke(new object[] { this, new VisualizationProfileEventArgs(profile) });
         }
 
 
