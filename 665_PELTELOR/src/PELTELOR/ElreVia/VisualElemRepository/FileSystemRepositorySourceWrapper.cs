@@ -1,6 +1,7 @@
 namespace PELTELOR.ElreVia.VisualElemRepository
 {
     using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core;
     using PELTELOR.ElreVia.Core.Objects;
     using PELTELOR.ElreVia.Utilities;
     using PELTELOR.ElreVia.VisualElemRepository.Profiles;

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Text;
 using System.Drawing;
 using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Utilities;
 
