@@ -41,6 +41,8 @@ namespace PELTELOR.ElreVia.VisualObject
 		DefaultEditor = 4896,
 		// The editor of a value that the visualization's own interface variable holds (663's type node tree).
 		EmbeddedValue = 4897,
+		// The native elements' default editor (NativeElementVisitor), any editor but the array range one.
+		Common = 4898,
 		Boolean = BooleanCheckbox
 	}
 }

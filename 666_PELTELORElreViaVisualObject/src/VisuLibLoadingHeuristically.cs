@@ -8,11 +8,8 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Versions;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Scheduling;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Organization;
 using PELTELOR.ElreVia.Core.Utilities;
 using PELTELOR.ElreVia.Core.Online;
 

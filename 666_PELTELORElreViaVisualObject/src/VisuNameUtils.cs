@@ -1,8 +1,6 @@
 using System;
 
-using PELTELOR.ElreVia.Core.IEC_Command;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.ProgrammingSystem;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete;
 
 namespace PELTELOR.ElreVia.VisualObject

@@ -2,8 +2,6 @@ using System;
 
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Objects.Visitor;
-using PELTELOR.ElreVia.Core.ProjectVersion;
 using PELTELOR.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualObject

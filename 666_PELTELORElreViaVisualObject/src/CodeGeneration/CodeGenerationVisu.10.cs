@@ -9,7 +9,6 @@ using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.Engine;
 using PELTELOR.ElreVia.STObject;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Simulation;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using PELTELOR.ElreVia.Core.ApplicationObject;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.ObjectManagerUtilities;
 using PELTELOR.ElreVia.VisualElem;
 using System.IO;
 using PELTELOR.ElreVia.Core.Messages;

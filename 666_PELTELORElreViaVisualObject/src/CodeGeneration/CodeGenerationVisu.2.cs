@@ -13,8 +13,6 @@ using PELTELOR.ElreVia.Core.Document;
 
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.OnlineHelper;
-using PELTELOR.ElreVia.ExportHelper;
 using PELTELOR.ElreVia.Compiler;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.TaskConfigUtilities;

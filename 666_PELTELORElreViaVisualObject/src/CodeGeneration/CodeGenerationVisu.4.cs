@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Text;
 
-using PELTELOR.ElreVia.CodeGeneration;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Messages;
@@ -13,7 +12,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.RepositoryElementsResolver;
 using PELTELOR.ElreVia.TargetSettings;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.VisualObject.InternalObjects;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {

@@ -8,20 +8,11 @@ using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Extension;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {
-	internal class CodeGenerationVisu
+	internal partial class CodeGenerationVisu
 	{
-		readonly CodeGenContext _context; //!< internal codegen context
-        readonly FunctionBlock _visuFb; //!< generated FuncBlock
-        const string LOOP_VAR = "_visu_localloop_element_index"; //!< name of visu counter variable
-        const string DEACTIVEPARENT_LOOK = "xParentVisuDeactive";
-
-        ILanguageModelBuilder3 LMBuilder { get; }
-        LanguageModelHelper LMHelp { get; }
-
         /// <summary>
         /// Builds the statements that wrap one element's paint call. When greying is on, the
         /// element is asked for its draw-deactivated state and painted with the deactive look set

@@ -1,7 +1,6 @@
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Reference;
-using PELTELOR.ElreVia.External;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject;
 using System.Diagnostics.CodeAnalysis;
@@ -19,18 +18,6 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
     /// </summary>
     internal partial class CodeGenerationVisu
     {
-        #region private members
-        private readonly CodeGenContext _context;
-        private readonly CodeGenerationInputs _inputsGeneration;
-        private readonly FunctionBlock _visuFb;
-
-        private readonly ElementInstanceNameHelper _instanceNameHelp;
-
-        private int _iTabOrderArraySize = 0;
-
-        #endregion
-        private ILanguageModelBuilder3 LMBuilder { get; }
-        private LanguageModelHelper LMHelp { get; }
         /// <summary>
         /// Generation of visu_run.Update method content
         /// </summary>
@@ -197,11 +184,6 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             return LMHelp.CreateMethodCallStatement(visuClientObjectMgrInstanceExpr, "Update");
         }
 
-        private const string LOOP_VAR = "_visu_localloop_element_index";
-        private const string ELEMENT_VISIBLE = "xElementVisible";
-        private const string VISUAL_ELEMENT_VISIBILITY = "visualElementVisibility";
-        private readonly UniqueVarNameHelper _varNamesHelper;
-        private readonly GeneratedVisuFbVariables _variables;
 
         /// <summary>
         /// Generation update statement for BAE visu

@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElemRepository;
-using PELTELOR.ElreVia.VisualObject.VisuCMD;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration {
     internal partial class CodeGenerationVisu {

@@ -1,6 +1,5 @@
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.ObjectManager.ComponentModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.ExternalAPI.Online;
 using PELTELOR.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration

@@ -8,8 +8,6 @@ using PELTELOR.ElreVia.VisualElem;
 using System.Linq;
 using Operator = PELTELOR.ElreVia.Core.LanguageModel.Operator;
 using PELTELOR.ElreVia.VisualObject.Hotkeys;
-using PELTELOR.ElreVia.VisualEditor.Hotkeys;
-using PELTELOR.ElreVia.Utilities.VarInfoProviding;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {

@@ -16,7 +16,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ImagePool;
 using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Core.ProjectDb.CompileInfo;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject.FontSettings;
 using PELTELOR.ElreVia.VisualStyles;

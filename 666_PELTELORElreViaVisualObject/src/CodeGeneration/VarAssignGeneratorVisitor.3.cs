@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
-using PELTELOR.ElreVia.VisualObject.VisuUtilities;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {

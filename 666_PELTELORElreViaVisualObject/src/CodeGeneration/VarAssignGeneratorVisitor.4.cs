@@ -5,11 +5,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
   using System.Diagnostics;
   using System.Diagnostics.CodeAnalysis;
   using System.Linq;
-  using PELTELOR.ElreVia.ApplicationAnalysis;
-  using PELTELOR.ElreVia.AtExpression;
   using PELTELOR.ElreVia.Core.LanguageModel;
   using PELTELOR.ElreVia.LanguageModelUtilities;
-  using PELTELOR.ElreVia.VisualObject.Properties;
   using PELTELOR.ElreVia.VisualElem;
   using Newtonsoft.Json;
   using Newtonsoft.Json.Linq;

@@ -9,7 +9,6 @@ using PELTELOR.ElreVia.Core.ObjectManager;
 using System.Xml;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.TypeSystem;
 using PELTELOR.ElreVia.Core.Compiler;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.VisualObject.CodeGenerationTableDefinition;

@@ -1,4 +1,3 @@
-using PELTELOR.ElreVia.Core.EditorLib;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.VisualElem;
 using System.Collections.Generic;

@@ -4,8 +4,6 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
   using System.Collections.Generic;
   using System.Diagnostics;
   using PELTELOR.ElreVia.Core.LanguageModel;
-  using PELTELOR.ElreVia.Core.EditorLib;
-  using PELTELOR.ElreVia.Online.Inputs;
   using PELTELOR.ElreVia.VisualElem;
 
   /// <summary>

@@ -5,7 +5,6 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
   using System.Linq;
   using System.Diagnostics;
   using PELTELOR.ElreVia.Core.LanguageModel;
-  using PELTELOR.ElreVia.Core.EditorLib;
   using PELTELOR.ElreVia.VisualElem;
 
   [DebuggerDisplay("InputHandlingFBMethod: {_baseMethod.Name}")]
