@@ -1,5 +1,6 @@
 namespace PELTELOR.ElreVia.VisualObject.SyncDownload
 {
+    using PELTELOR.ElreVia.Core;
     using PELTELOR.ElreVia.VisualObject.CodeGeneration;
     using System;
     using System.Diagnostics.CodeAnalysis;

@@ -488,7 +488,9 @@ namespace PELTELOR.ElreVia.Core.Online
       // The alarm configuration's files (019): images before a connection is made, its description before login.
       BeforeConnect = 7600, BeforeLogin = 7601,
       // Read by the trend recording objects (657).
-      AfterDownload = RightAfterApplicationDownloaded
+      AfterDownload = RightAfterApplicationDownloaded,
+      // The visual object's sync files (666): sent while the application is downloaded.
+      WhenDownloading = 10350
    }
 
    /// <summary>What a device tells about itself when a connection to it is made.</summary>
