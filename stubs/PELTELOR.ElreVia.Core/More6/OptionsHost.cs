@@ -80,7 +80,9 @@ namespace PELTELOR.ElreVia.Core.Options
       Current = 4200,
       UserProject = 4201,
       // The root of the options dialog, where the motion-and-logic plug-in (624) places its version page.
-      Root = 5300
+      Root = 5300,
+      // The machine's options, as the visual object's trace option helper (666) names them.
+      HKLocalMachine = HKLM
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.
