@@ -1,6 +1,7 @@
 using System;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.RuntimeStorage;
 
 // The alarm configuration contracts that the other contracts of this part name and that no part declares;
 // bases as the sibling object contracts (IAlarmGroupObject, IAlarmClassObject) have them. Called members only.

@@ -40,6 +40,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		Alarm = Active,
 		SafeAlarm = ActiveAcknowledged,
 		SafeIdle = WaitingForConfirmation,
+		// The alarm class compare's (018) names of the states that carry display options: the alarm comes in, goes
+		// (not yet confirmed), is acknowledged.
+		Incoming = Active,
+		Outgoing = WaitingForConfirmation,
+		Acknowledged = ActiveAcknowledged,
 
 	}
 
@@ -77,6 +82,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		Return = Confirm,
 		// The alarm editors' (018) name of the acknowledgement.
 		Ack = Acknowledge,
+		// No transition (the alarm class compare lists it without its acknowledge method check).
+		None = 0,
 	}
 	
 	//**********************************************************************************************

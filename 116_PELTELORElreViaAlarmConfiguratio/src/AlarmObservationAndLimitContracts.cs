@@ -1,6 +1,8 @@
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
-// The observation kinds and storage file limits that 019's objects implement and no part declares; each kind
+// The observation kinds that 019's objects implement and no part declares (the storage file limits are in
+// RuntimeStorage/RuntimeStorageFileLimitContracts.cs); each kind
 // on the base its class derives from (019's ExpressionObservation, HysteresisSupportingObservation). Called
 // members only.
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects
@@ -10,16 +12,29 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
     {
         /// <summary>The expression the observed expression is compared with (019's value provider reads it).</summary>
         string ExpressionToCompare { get; set; }
+
+        /// <summary>The operator the expressions are compared with (the alarm compare (018) reads it).</summary>
+        Operator Comparison { get; set; }
     }
 
     [ReleasedInterface]
     public interface IUpperLimitObservation : IHysteresisSupportingObservation
     {
+        /// <summary>The operator the expression is compared with the limit by (the alarm compare (018) reads it).</summary>
+        Operator Comparison { get; set; }
+
+        /// <summary>The limit expression the observed expression is compared with.</summary>
+        string ExpressionToCompare { get; set; }
     }
 
     [ReleasedInterface]
     public interface ILowerLimitObservation : IHysteresisSupportingObservation
     {
+        /// <summary>The operator the expression is compared with the limit by (the alarm compare (018) reads it).</summary>
+        Operator Comparison { get; set; }
+
+        /// <summary>The limit expression the observed expression is compared with.</summary>
+        string ExpressionToCompare { get; set; }
     }
 
     [ReleasedInterface]
@@ -45,50 +60,5 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
     [ReleasedInterface]
     public interface IAlarmAPIObservation : IObservationType
     {
-    }
-
-    /// <summary>The kinds of limit an alarm storage file keeps to.</summary>
-    public enum FileLimit
-    {
-        NoLimit,
-        StorageSizeLimit,
-        CountRecordsLimit,
-        // The alarm storage editor's (018) names of other versions (aliases).
-        FileLimit_None = NoLimit,
-        FileLimit_StorageSize = StorageSizeLimit,
-        MaxStorageSize = StorageSizeLimit,
-        StorageSize = StorageSizeLimit,
-        FileLimit_CountRecords = CountRecordsLimit,
-        MaxRecordCount = CountRecordsLimit,
-        NumberOfRecords = CountRecordsLimit,
-    }
-
-    /// <summary>A storage size unit; its value is its size in bytes (the storage check multiplies by 1024 to step up).</summary>
-    public enum StorageSizeUnit : long
-    {
-        Bytes = 1L,
-        Kb = 1024L,
-        Mb = 1024L * 1024L,
-        Gb = 1024L * 1024L * 1024L,
-    }
-
-    [ReleasedInterface]
-    public interface IFileLimit
-    {
-        FileLimit Type { get; }
-    }
-
-    [ReleasedInterface]
-    public interface IStorageSizeLimit : IFileLimit
-    {
-        ulong Size { get; set; }
-
-        StorageSizeUnit Unit { get; set; }
-    }
-
-    [ReleasedInterface]
-    public interface ICountRecordsLimit : IFileLimit
-    {
-        ulong CountRecords { get; set; }
     }
 }

@@ -635,6 +635,9 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         Delta = Change,
         Online = 21,
         Never = 22,
+        // The alarm compare's (018) names of the two area kinds (aliases).
+        AreaOutside = OutOfArea,
+        AreaInside = ForbiddenArea,
     }
     #endregion
 

@@ -7,6 +7,7 @@ using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.RuntimeStorage;
 using PELTELOR.ElreVia.Core.Views;
 using Xunit;
 

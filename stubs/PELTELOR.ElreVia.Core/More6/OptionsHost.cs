@@ -82,7 +82,9 @@ namespace PELTELOR.ElreVia.Core.Options
       // The root of the options dialog, where the motion-and-logic plug-in (624) places its version page.
       Root = 5300,
       // The machine's options, as the visual object's trace option helper (666) names them.
-      HKLocalMachine = HKLM
+      HKLocalMachine = HKLM,
+      // The user's own data, where the alarm storage export (018) keeps its settings.
+      UserData = User
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

@@ -1,12 +1,11 @@
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualElem;
-using _3S.ElreVia.ProjectCompare;
 
 // The trend recording contracts of namespace PELTELOR.ElreVia.RuntimeStorage, which no part declares: written from
 // their implementers in this part (the trend recording and its manager, the storage limits) and their callers (657,
-// the trend elements of 663). The enums carry the names of the several versions that call them, as aliases of one
-// value each; those that are stored carry a type guid of their own, as the archive asks. Called members only.
+// the trend elements of 663); the storage file limits they use are 116's (RuntimeStorageFileLimitContracts.cs).
+// The enums carry the names of the several versions that call them, as aliases of one value each; those that are stored carry a type guid of their own, as the archive asks. Called members only.
 namespace PELTELOR.ElreVia.RuntimeStorage
 {
     /// <summary>How a trend recording records: on each change of its values, or every interval.</summary>
@@ -32,45 +31,6 @@ namespace PELTELOR.ElreVia.RuntimeStorage
         eTIME_MINUTE = 3, etsMinute = 3, Minutes = 3,
         eTIME_HOUR = 4, etsHour = 4, Hours = 4,
         eTIME_DAY = 5, etsDay = 5, Days = 5,
-    }
-
-    /// <summary>The kinds of limit a trend storage file keeps to.</summary>
-    public enum FileLimit
-    {
-        NoLimit = 0, None = 0, Unlimited = 0,
-        CountRecordsLimited = 1, RecordCount = 1, Records = 1, CountRecords = 1,
-        SizeLimited = 2, StorageSize = 2, DataSize = 2, Size = 2,
-    }
-
-    /// <summary>A storage size unit.</summary>
-    [TypeGuid("{7063A5B8-E170-4A19-967F-4DD73D032B70}")]
-    public enum StorageSizeUnit
-    {
-        Byte = 0, Bytes = 0,
-        KB = 1,
-        MB = 2,
-        GB = 3,
-        TB = 4,
-    }
-
-    [ReleasedInterface]
-    public interface IFileLimit : IGenericObject
-    {
-        FileLimit Type { get; }
-    }
-
-    [ReleasedInterface]
-    public interface ICountRecordsLimit : IFileLimit
-    {
-        ulong CountRecords { get; set; }
-    }
-
-    [ReleasedInterface]
-    public interface IStorageSizeLimit : IFileLimit
-    {
-        ulong Size { get; set; }
-
-        StorageSizeUnit Unit { get; set; }
     }
 
     [ReleasedInterface]
@@ -121,23 +81,5 @@ namespace PELTELOR.ElreVia.RuntimeStorage
     [ReleasedInterface]
     public interface ITrendRecordingManagerObject3 : ITrendRecordingManagerObject2
     {
-    }
-
-    /// <summary>The snippet context of a storage limit in a project compare: the limit the snippet shows (the trend
-    /// recording and alarm storage compares hand it to the file limit's snippet provider).</summary>
-    [ReleasedInterface]
-    public interface IFileLimitDiffGenericSnippetContext : IDiffGenericSnippetContext
-    {
-        IFileLimit FileLimit { get; set; }
-    }
-
-    /// <summary>A compare's content provider of an object that holds a storage limit: reads and sets that limit on the
-    /// object being merged.</summary>
-    [ReleasedInterface]
-    public interface IFileLimitDiffGenericContentProvider : IDiffGenericContentProviderBase
-    {
-        IFileLimit GetFileLimit(IObject modifiableObject);
-
-        void SetFileLimit(IObject modifiableObject, IFileLimit fileLimit);
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Diagnostics;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.Common;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.DBFileAlarmStorage.Actions;
@@ -307,8 +308,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.DBFileAlarmStorage
       }
 
       // Copies the enum values into a typed array in the order Enum.GetValues returns them, which
-      // fills the unit choices.
-      Array units = Enum.GetValues(typeof (StorageSizeUnit));
+      // fills the unit choices; a unit of several names (the versions' aliases) is offered once.
+      Array units = Enum.GetValues(typeof (StorageSizeUnit)).Cast<StorageSizeUnit>().Distinct().ToArray();
       StorageSizeUnit[] unitsArr = new StorageSizeUnit[units.Length];
       int i = 0;
 

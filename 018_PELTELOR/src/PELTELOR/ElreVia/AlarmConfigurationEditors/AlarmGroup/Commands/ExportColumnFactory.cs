@@ -58,11 +58,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
         {
           column = new SimpleExportColumn(eColumnToken);
           // decode indexed vars
-          if ((int)eColumnToken >= (int)EExportColumns.Variable1 && (int)eColumnToken <= (int)EExportColumns.Variable9)
+          if ((int)eColumnToken >= (int)EExportColumns.Message2 && (int)eColumnToken <= (int)EExportColumns.Message10)
           {
-            // Variable1..Variable9 map to message columns 2..10, e.g. Variable3 gives 2 + 2 =
+            // Message2..Message10 map to message columns 2..10, e.g. Message4 gives 2 + 2 =
             // message 4, because message 1 is the plain Message column.
-            column = new MessageExportColumn(2 + (int)eColumnToken - (int)EExportColumns.Variable1, "");
+            column = new MessageExportColumn(2 + (int)eColumnToken - (int)EExportColumns.Message2, "");
           }
         }
       }

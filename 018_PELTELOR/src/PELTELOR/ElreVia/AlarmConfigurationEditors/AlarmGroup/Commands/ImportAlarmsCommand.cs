@@ -275,8 +275,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
                                     Dictionary<int, MessageColumnOrderCheck> htMessageColumnOrderChecks = new Dictionary<int, MessageColumnOrderCheck>();
                                     for (int i = 0; i < astTokens.Length; i++)
                                     {
-                                        IExportColumn column = ExportColumnFactory.Instance.CreateInstance(astTokens[i], AlarmsExportImportColumnPosition.Header);
-                                        if (column.ColumnType == EExportColumns.Unknown)
+                                        IExportColumn column = ExportColumnFactory.Instance.CreateInstance(astTokens[i], COUNT_COLUMNS_DETAIL_SECTION);
+                                        if (column.ColumnType == EExportColumns.Undefined)
                                         {
                                             Object data = column.Data;
                                             string stData = null;
@@ -403,14 +403,14 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
                                     for (int i = 0; i < astTokens.Length; )
                                     {
                                         int iAdvance = 1;
-                                        EExportColumns columnType = EExportColumns.Unknown;
+                                        EExportColumns columnType = EExportColumns.Undefined;
                                         if(i < columns.Length)
                                         {
                                             columnType = columns[i].ColumnType;
                                         }
                                         switch (columnType)
                                         {
-                                            case EExportColumns.Unknown:
+                                            case EExportColumns.Undefined:
                                                 break;
                                             case EExportColumns.Class:
                                                 IAlarmClassObject alarmClass = null;

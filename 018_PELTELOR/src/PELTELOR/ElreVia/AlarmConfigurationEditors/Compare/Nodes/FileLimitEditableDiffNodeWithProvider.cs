@@ -23,7 +23,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.Nodes
 		/// <param name="value">The represented value.</param>
 		/// <param name="eConfigurationEntry">The represented configuration entry.</param>
 		internal FileLimitEditableDiffNodeWithProvider(IDiffGenericContentProviderBase provider, object value, ConfigurationEntry eConfigurationEntry)
-			: base(value, eConfigurationEntry, null)
+			: base(value, eConfigurationEntry, (IAssignmentDescription)null)
 		{
 			_provider = provider;
 		}

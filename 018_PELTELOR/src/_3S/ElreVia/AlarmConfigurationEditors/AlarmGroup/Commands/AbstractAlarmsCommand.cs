@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands
 		private static readonly String SUB_KEY = "{51E3DCF5-DF6D-4AE7-B171-5320AA685771}";
 		protected const int COUNT_COLUMNS_DETAIL_SECTION = 6;
 
-		protected bool IsSyntacticallyValidPath(string stFilePath)
+		protected static bool IsSyntacticallyValidPath(string stFilePath)
 		{
 			bool bOk = false;
 			// Null, blank or paths with invalid characters are rejected before the Path calls.

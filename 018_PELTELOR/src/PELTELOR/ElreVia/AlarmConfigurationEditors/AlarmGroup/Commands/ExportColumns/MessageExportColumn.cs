@@ -22,7 +22,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Commands.ExportC
 		{
 			// Message 1 maps to Message and later messages count up from Messages. For example,
 			// message 3 becomes Messages+1.
-			get { return _iWhichMessage == DEFAULT_MESSAGE ? EExportColumns.Message : EExportColumns.Messages + (_iWhichMessage - (DEFAULT_MESSAGE + 1)); }
+			get { return _iWhichMessage == DEFAULT_MESSAGE ? EExportColumns.Message : EExportColumns.Message2 + (_iWhichMessage - (DEFAULT_MESSAGE + 1)); }
 		}
 
 		public string ColumnHeader
