@@ -48,7 +48,7 @@ namespace AlarmConfiguration.Tests
       /// acknowledged again) and an alarm group with one
       /// digital alarm on PLC_PRG.bOverheat, its messages in the text list of the group's name.
       /// </summary>
-      private static Guid CreateAlarmGroup(out int nProject, out Guid gdClass)
+      internal static Guid CreateAlarmGroup(out int nProject, out Guid gdClass)
       {
          nProject = ObjectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", Path.GetTempPath());
          var application = Moq.Mock.Of<PELTELOR.ElreVia.ApplicationObject.IApplicationObject>();
@@ -71,7 +71,7 @@ namespace AlarmConfiguration.Tests
       }
 
       /// <summary>As the host opens an editor: the view factory from the component manager, the view on the object.</summary>
-      private static IEditorView OpenEditor(int nProject, Guid gdObject, Form form, Guid factoryTypeGuid)
+      internal static IEditorView OpenEditor(int nProject, Guid gdObject, Form form, Guid factoryTypeGuid)
       {
          var factory = (IModelessEditorViewFactory)ComponentManager.Singleton.CreateInstance(factoryTypeGuid);
          Assert.True(factory.AcceptsObjectType(ObjectMgr.GetObjectToRead(nProject, gdObject).Object.GetType(), new Type[0]));

@@ -37,7 +37,9 @@ namespace AlarmConfiguration.Tests
    [SystemInterface("PELTELOR.ElreVia.Core.IEngine8")]
    public class AlarmTestEngine : IEngine8
    {
-      public PELTELOR.ElreVia.Core.Views.IFrame Frame => null;
+      /// <summary>The host's main window; a test that needs the editor in front sets one (none by default).</summary>
+      public static PELTELOR.ElreVia.Core.Views.IFrame TestFrame;
+      public PELTELOR.ElreVia.Core.Views.IFrame Frame => TestFrame;
       public IMessageService MessageService => null;
       public IResourceManager ResourceManager => new AlarmTestResourceManager();
       public IOEMCustomization OEMCustomization => new HostOEMCustomization();

@@ -25,7 +25,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       LittleEndian = LSBFirst,
       BigEndian = MSBFirst,
       IntelByteOrder = LSBFirst,
-      PritatroByteOrder = MSBFirst
+      PritatroByteOrder = MSBFirst,
+      // The alarm storage service client's (018) name.
+      LittleEndianness = LSBFirst
    }
 
    /// <summary>A target's code generator.</summary>

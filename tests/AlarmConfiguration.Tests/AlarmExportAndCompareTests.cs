@@ -1,0 +1,84 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using _3S.ElreVia.ProjectCompare;
+using PELTELOR.ElreVia.AlarmConfigurationObjects;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+using Xunit;
+
+namespace AlarmConfiguration.Tests
+{
+   /// <summary>The alarm group's export command and the project compare of two alarm groups (part 018).</summary>
+   public class AlarmExportAndCompareTests
+   {
+      private static readonly Guid ViewFactoryTypeGuid = new Guid("{58585B75-F2B6-4350-BDB4-8AEE170633A0}");
+      private static readonly Guid ExportAlarmsCommandTypeGuid = new Guid("{7003635C-E8D3-4184-8A1B-4442522A3F9E}");
+      private static readonly Guid AlarmGroupDiffViewerTypeGuid = new Guid("{7CF6668D-9079-4399-9105-0EAFD20D4886}");
+
+      private static IObjectManager ObjectMgr => ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+
+      /// <summary>
+      /// The export command of the alarm group editor in front writes the group's alarms to the file it is given:
+      /// the header of the export columns, then one line per alarm with its ID, observation and expression.
+      /// </summary>
+      [Fact]
+      public void TheExportWritesTheAlarmsOfTheGroupInTheEditorInFront()
+      {
+         Guid gdGroup = AlarmEditorsTests.CreateAlarmGroup(out int nProject, out _);
+         string stFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
+         using (var form = new Form())
+         {
+            IEditorView view = AlarmEditorsTests.OpenEditor(nProject, gdGroup, form, ViewFactoryTypeGuid);
+            AlarmTestEngine.TestFrame = Moq.Mock.Of<IFrame>(frame => frame.EditorViewInFront == view);
+            try
+            {
+               var command = (ICommand)ComponentManager.Singleton.CreateInstance(ExportAlarmsCommandTypeGuid);
+               command.ExecuteBatch(new[] { stFile });
+            }
+            finally
+            {
+               AlarmTestEngine.TestFrame = null;
+            }
+         }
+         string[] lines = File.ReadAllLines(stFile, Encoding.Unicode).Where(line => line.Length > 0).ToArray();
+         File.Delete(stFile);
+         Assert.StartsWith("ID;ObservationType;", lines.First(line => line.StartsWith("ID;")));
+         string alarmLine = Assert.Single(lines, line => line.StartsWith("1;"));
+         Assert.Contains("PLC_PRG.bOverheat", alarmLine);
+      }
+
+      /// <summary>
+      /// The host's diff viewer factory of alarm groups builds the compare tree of two groups: an alarm that only the
+      /// right group has stands on the right side alone, one both have on both sides.
+      /// </summary>
+      [Fact]
+      public void TheCompareBuildsTheTreeOfTwoAlarmGroups()
+      {
+         Guid gdLeft = AlarmEditorsTests.CreateAlarmGroup(out int nLeftProject, out _);
+         Guid gdRight = AlarmEditorsTests.CreateAlarmGroup(out int nRightProject, out _);
+         IMetaObject moRight = ObjectMgr.GetObjectToModify(nRightProject, gdRight);
+         var rightGroup = (IAlarmGroupObject)moRight.Object;
+         var second = (IAlarm)ComponentManager.Singleton.CreateInstance(new Guid("{24DB3D30-991E-4330-9002-3D2815BBA445}"));
+         second.ID = "2";
+         second.ObservationType = rightGroup.Alarms[0].ObservationType;
+         rightGroup.AddAlarm(second);
+         ObjectMgr.SetObject(moRight, true, null);
+
+         var factory = (IEmbeddedDiffViewerFactory)ComponentManager.Singleton.CreateInstance(AlarmGroupDiffViewerTypeGuid);
+         Assert.True(factory.AcceptsObjectType(typeof(IAlarmGroupObject), null));
+         var viewer = Assert.IsAssignableFrom<IDiffGenericViewer>(factory.Create(nLeftProject, gdLeft, nRightProject, gdRight, false, false, false, "left", "right"));
+
+         // As the host's compare view: the viewer's contents are built when it is shown.
+         viewer.UpdateContents(false);
+         IDiffGenericNodePair[] alarms = viewer.FindNodes("SupportsInsertOrDelete").ToArray();
+         Assert.Equal(2, alarms.Length);
+         Assert.Single(alarms, pair => pair.Left != null && pair.Right != null);
+         Assert.Single(alarms, pair => pair.Left == null && pair.Right != null);
+      }
+   }
+}
