@@ -363,7 +363,9 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		/// </summary>
 		[Core.Components.ReleasedEnumMember()]		PromptForLatchVarChange = 0,
 		[Core.Components.ReleasedEnumMember()]		SilentLatchVarChangeForceDownload = 1,
-		[Core.Components.ReleasedEnumMember()]		SilentLatchVarChange = 2
+		[Core.Components.ReleasedEnumMember()]		SilentLatchVarChange = 2,
+		// The alarm manager editor's name of the default (no silent change).
+		None = PromptForLatchVarChange
 	}
 
 	//**********************************************************************************************
@@ -434,6 +436,13 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		[Core.Components.ReleasedEnumMember()]		AlarmConfigurationSettings = 151,
 		[Core.Components.ReleasedEnumMember()]		UpdateAlarmInstance = 152,
 		[Core.Components.ReleasedEnumMember()]		RemoveAlarmInstance = 153,
+		// The alarm manager editor's names of its pages' positions (aliases): the instance page's generation button and
+		// instance check, the settings page.
+		InstanceAlarmEditorButtonGenerationInstanceAlarms = CreateOrUpdateAlarmInstance,
+		ALARMMANAGER_SETTINGS_ALARMPRESENTATION = CreateOrUpdateAlarmInstance,
+		InstanceAlarmEditorCheckAlarmInstance = UpdateAlarmInstance,
+		ALARM_MANAGER_OBJECT = AlarmConfigurationSettings,
+		ALARMMANAGER_SETTINGS_GLOBALREACTIONS = AlarmConfigurationSettings,
 		/// <summary>
 		/// The alarm definition type and instance start at 180.
 		/// </summary>
@@ -652,6 +661,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		Option = DisplayOptions,
 		DISPLAYOPTIONS = DisplayOptions,
 		AlarmDisplayOptionsTable = DisplayOptions,
-		ADDITIONALPARAMETERSTRUCTURECOMPONENTS = AdditionalParameterStructure
+		ADDITIONALPARAMETERSTRUCTURECOMPONENTS = AdditionalParameterStructure,
+		// The alarm manager editor's names of its instance table, its delete command and its settings (aliases).
+		InstanceAlarm = AlarmsInstanceEditor,
+		EMBEDDEDSUBELEMENT_ALARMINSTANCE = AlarmsInstanceEditor,
+		InstanceAlarmContextMenuCommandDelete = AlarmsInstanceEditorRemoveInstance,
+		EMBEDDEDSUBELEMENT_ALARMINSTANCE_REACTION = AlarmsSettingsEditor
 	}
 }

@@ -13,12 +13,13 @@ using Xunit;
 
 namespace AlarmConfiguration.Tests
 {
-   /// <summary>The alarm group's export command and the project compare of two alarm groups (part 018).</summary>
+   /// <summary>The alarm group's export command, the project compare of two alarm groups and the alarm manager editor (part 018).</summary>
    public class AlarmExportAndCompareTests
    {
       private static readonly Guid ViewFactoryTypeGuid = new Guid("{58585B75-F2B6-4350-BDB4-8AEE170633A0}");
       private static readonly Guid ExportAlarmsCommandTypeGuid = new Guid("{7003635C-E8D3-4184-8A1B-4442522A3F9E}");
       private static readonly Guid AlarmGroupDiffViewerTypeGuid = new Guid("{7CF6668D-9079-4399-9105-0EAFD20D4886}");
+      private static readonly Guid AlarmManagerViewFactoryTypeGuid = new Guid("{F4B502D7-A8D5-478C-8951-3EBA0BAC6375}");
 
       private static IObjectManager ObjectMgr => ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
 
@@ -79,6 +80,40 @@ namespace AlarmConfiguration.Tests
          Assert.Equal(2, alarms.Length);
          Assert.Single(alarms, pair => pair.Left != null && pair.Right != null);
          Assert.Single(alarms, pair => pair.Left == null && pair.Right != null);
+      }
+
+      /// <summary>
+      /// The host opens the alarm manager editor on an alarm configuration: its instances and settings pages show, and
+      /// a storage setting chosen on the settings page goes through its controller and undoable action into the
+      /// configuration.
+      /// </summary>
+      [Fact]
+      public void TheAlarmManagerEditorOpensAndASettingChosenReachesTheConfiguration()
+      {
+         Guid gdGroup = AlarmEditorsTests.CreateAlarmGroup(out int nProject, out _);
+         Guid gdConfiguration = ObjectMgr.GetMetaObjectStub(nProject, gdGroup).ParentObjectGuid;
+         // The alarm manager's instances page works on the primary project.
+         AlarmTestProjectManager.TestPrimaryProject = Moq.Mock.Of<PELTELOR.ElreVia.Core.IProject>(project => project.Handle == nProject);
+         try
+         {
+            using (var form = new Form())
+            {
+               IEditorView view = AlarmEditorsTests.OpenEditor(nProject, gdConfiguration, form, AlarmManagerViewFactoryTypeGuid);
+               TabControl pages = Assert.IsAssignableFrom<TabControl>(Assert.Single(view.Control.Controls.Find("_tabControl", true)));
+               Assert.Equal(2, pages.TabPages.Count);
+               Assert.False(((IAlarmConfigurationObject5)ObjectMgr.GetObjectToRead(nProject, gdConfiguration).Object).ChangeStateToNormal);
+
+               var checkBox = Assert.IsAssignableFrom<CheckBox>(Assert.Single(view.Control.Controls.Find("_cbChangeStateToNormal", true)));
+               checkBox.Checked = true;
+               view.Editor.Save(true);
+
+               Assert.True(((IAlarmConfigurationObject5)ObjectMgr.GetObjectToRead(nProject, gdConfiguration).Object).ChangeStateToNormal);
+            }
+         }
+         finally
+         {
+            AlarmTestProjectManager.TestPrimaryProject = null;
+         }
       }
    }
 }

@@ -150,7 +150,9 @@ namespace AlarmConfiguration.Tests
    [SystemInterface("PELTELOR.ElreVia.Core.IProjectManager")]
    public class AlarmTestProjectManager : IProjectManager
    {
-      public IProject PrimaryProject => null;
+      /// <summary>The primary project; a test whose editor works on the primary project sets it (none by default).</summary>
+      public static IProject TestPrimaryProject;
+      public IProject PrimaryProject => TestPrimaryProject;
       public IProject[] Projects => new IProject[0];
       public IProject GetProjectByHandle(int nProjectHandle) => null;
       public event PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched { add { } remove { } }

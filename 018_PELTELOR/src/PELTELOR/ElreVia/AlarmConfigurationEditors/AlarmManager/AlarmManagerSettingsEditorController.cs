@@ -189,16 +189,16 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager
         /// </summary>
         public bool CanExecuteStandardCommand(Guid commandGuid)
         {
-            if (Common.Guids.EDIT_UNDO == commandGuid)
+            if (AlarmConfigurationEditors.Common.Guids.EDIT_UNDO == commandGuid)
                 return this._undoMgr.CanUndo;
-            else if (Common.Guids.EDIT_REDO == commandGuid)
+            else if (AlarmConfigurationEditors.Common.Guids.EDIT_REDO == commandGuid)
                 return this._undoMgr.CanRedo;
             return false;
         }
 
         public void ExecuteStandardCommand(Guid commandGuid)
         {
-            if (Common.Guids.EDIT_UNDO == commandGuid)
+            if (AlarmConfigurationEditors.Common.Guids.EDIT_UNDO == commandGuid)
             {
                 // Undo and redo are skipped when no modifiable object is available, even if the
                 // stack has entries, because the actions would have nothing to write to.
@@ -207,7 +207,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager
                     this._undoMgr.Undo();
                 }
             }
-            else if (Common.Guids.EDIT_REDO == commandGuid)
+            else if (AlarmConfigurationEditors.Common.Guids.EDIT_REDO == commandGuid)
             {
                 if (GetObjectToModify() != null)
                 {

@@ -36,6 +36,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager
         private bool _bLastSortedAscending = false;
 
         private readonly IAlarmManagerInstancesTemplateMappingHelper _alarmManagerInstancesTemplateLookup;
+
+        // The column indices the editor's change events name (the order CreateColumns adds them in).
+        internal const int COL_IDX_TEMPLATE_NAME = (int)ColumnIndices.AlarmgroupTemplate;
+        internal const int COL_IDX_ALARM_GROUP_NAME = (int)ColumnIndices.AlarmgroupInstance;
+        internal const int COL_IDX_CREATE = (int)ColumnIndices.Create;
         #endregion
 
         #region [Constructor]

@@ -15,7 +15,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager
 {
     // Edit settings of the alarm manager
     // and the alarm instances.
-    public partial class AlarmManagerObjectEditorView : UserControl, IEditorView
+    public partial class AlarmManagerObjectEditorView : UserControl, IEditorView, IEditor
     {
         public AlarmManagerObjectEditorView()
         {

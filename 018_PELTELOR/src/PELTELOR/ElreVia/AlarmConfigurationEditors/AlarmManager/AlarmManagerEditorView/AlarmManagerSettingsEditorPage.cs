@@ -31,7 +31,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager.AlarmManagerEd
 
         public String PageName
         {
-            get { return global::PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager.AlarmManagerEditorView.Strings.AlarmManagerSettingsTabName; }
+            get { return global::PELTELOR.ElreVia.AlarmConfigurationEditors.Strings.AlarmManagerSettingsTabName; }
         }
 
         public Icon Icon
@@ -162,11 +162,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager.AlarmManagerEd
                 // Results other than the ones listed below leave the current error text as it is.
                 switch (APEnvironment.AlarmSettingsCheck.CheckTaskPriority(n))
                 {
-                    case AlarmSettingsCheckError.NO_ERROR:
+                    case AlarmSettingsCheckError.NoError:
                         errorProvider1.SetError(_textBoxTaskPriority, "");
                         break;
-                    case AlarmSettingsCheckError.TASK_MIN_DATA_NOT_FOUND:
-                    case AlarmSettingsCheckError.INVALID_PRIORITY:
+                    case AlarmSettingsCheckError.LowerLimit:
+                    case AlarmSettingsCheckError.UpperLimit:
                         // A missing task minimum reports the same range message as an invalid
                         // priority. If the target has no ITargetTaskInfo3, the message falls back
                         // to the range 0..31.
@@ -213,11 +213,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager.AlarmManagerEd
             {
                 switch (APEnvironment.AlarmSettingsCheck.CheckTaskInterval(n))
                 {
-                    case AlarmSettingsCheckError.NO_ERROR:
+                    case AlarmSettingsCheckError.NoError:
                         errorProvider1.SetError(_textBoxTaskInterval, "");
                         break;
-                    case AlarmSettingsCheckError.TASK_MIN_DATA_NOT_FOUND:
-                    case AlarmSettingsCheckError.INVALID_CYCLE_TIME:
+                    case AlarmSettingsCheckError.LowerLimit:
+                    case AlarmSettingsCheckError.UpperLimit:
                         // The target settings hold microseconds, and integer division gives whole
                         // milliseconds. For example, 1500 µs shows as 1 ms and 999 µs shows as 0
                         // ms.
