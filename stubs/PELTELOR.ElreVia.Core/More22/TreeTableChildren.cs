@@ -78,7 +78,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
         Full = Entire, Background = Entire, Visible = Entire, ContentAndError = Content, LabelArea = Label, EditorBounds = Edit,
         TextIconAndButton = Content,
         // Named by the alarm editors (018): the whole cell, the place an edit control opens at.
-        TotalCell = Entire, InplaceEditAnchor = Edit, CellContent = Content, AfterImage = Label
+        TotalCell = Entire, InplaceEditAnchor = Edit, CellContent = Content, AfterImage = Label,
+        // Named by the remote alarms editor (018): the place an edit control opens at, the tree's plus/minus sign.
+        EditControl = Edit, PlusMinus = 10500
     }
 
     /// <summary>Tells which view node is dragged.</summary>

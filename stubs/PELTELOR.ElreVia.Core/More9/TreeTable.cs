@@ -41,7 +41,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
     }
 
     /// <summary>Renders an <see cref="IconLabelTreeTableViewCellData"/> as its image and label.</summary>
-    public class IconLabelTreeTableViewRenderer : LabelTreeTableViewRenderer
+    public partial class IconLabelTreeTableViewRenderer : LabelTreeTableViewRenderer
     {
         public static new readonly IconLabelTreeTableViewRenderer NormalString = new IconLabelTreeTableViewRenderer(false);
 

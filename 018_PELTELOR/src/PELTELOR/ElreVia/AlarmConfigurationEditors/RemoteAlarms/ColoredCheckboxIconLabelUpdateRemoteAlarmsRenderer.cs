@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.AlarmConfigurationEditors.Common;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Utilities;
+using ImageConverterHelper = PELTELOR.ElreVia.UtilitiesContrib.ImageConverterHelper;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
 {

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Utilities;
+using ImageConverterHelper = PELTELOR.ElreVia.UtilitiesContrib.ImageConverterHelper;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
 {

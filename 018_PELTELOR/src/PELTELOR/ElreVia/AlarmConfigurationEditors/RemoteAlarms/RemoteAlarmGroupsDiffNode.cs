@@ -48,7 +48,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
 				var indexedNodes = new SortedList<int, IDiffGenericListMemberNode>();
 				// Existing children and insertions share one sorted list so that positions reflect
 				// the merged order, e.g. keys 0, 2, 5 with insertion 3 gives it position 2.
-				foreach (var node in ChildNodes) { indexedNodes.Add(node.VirtualIndex, node); }
+				foreach (IDiffGenericListMemberNode node in ChildNodes) { indexedNodes.Add(node.VirtualIndex, node); }
 				foreach (var node in insertions) { indexedNodes.Add(node.VirtualIndex, node); }
 				foreach (var node in deletions)
 				{

@@ -57,7 +57,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
 
     #region RemoteAlarmsDiffContentProvider
 
-    internal class RemoteAlarmsDiffContentProvider : IDiffGenericContentProviderBlockAccept
+    internal class RemoteAlarmsDiffContentProvider : IDiffGenericContentProvider, IDiffGenericContentProviderBlockAccept
     {
         #region		Data
 
