@@ -20,6 +20,8 @@ namespace AlarmConfiguration.Tests
       private static readonly Guid ExportAlarmsCommandTypeGuid = new Guid("{7003635C-E8D3-4184-8A1B-4442522A3F9E}");
       private static readonly Guid AlarmGroupDiffViewerTypeGuid = new Guid("{7CF6668D-9079-4399-9105-0EAFD20D4886}");
       private static readonly Guid AlarmManagerViewFactoryTypeGuid = new Guid("{F4B502D7-A8D5-478C-8951-3EBA0BAC6375}");
+      private static readonly Guid RemoteAlarmsFactoryTypeGuid = new Guid("{44C78967-7768-4560-BB8A-3C2958ACF2DF}");
+      private static readonly Guid RemoteAlarmsViewFactoryTypeGuid = new Guid("{7030538F-C41D-48D9-820E-E1EEB3183C95}");
 
       private static IObjectManager ObjectMgr => ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
 
@@ -113,6 +115,24 @@ namespace AlarmConfiguration.Tests
          finally
          {
             AlarmTestProjectManager.TestPrimaryProject = null;
+         }
+      }
+
+      /// <summary>The host opens the remote alarms editor on a remote alarms object: its table shows the object's remote device.</summary>
+      [Fact]
+      public void TheRemoteAlarmsEditorShowsTheRemoteDevices()
+      {
+         Guid gdGroup = AlarmEditorsTests.CreateAlarmGroup(out int nProject, out _);
+         Guid gdConfiguration = ObjectMgr.GetMetaObjectStub(nProject, gdGroup).ParentObjectGuid;
+         var remoteAlarms = (PELTELOR.ElreVia.AlarmConfigurationObjects.RemoteAlarms.IRemoteAlarmsObject)((IObjectFactory)ComponentManager.Singleton.CreateInstance(RemoteAlarmsFactoryTypeGuid)).Create();
+         remoteAlarms.AddRemoteDevice("Remote_PLC");
+         Guid gdRemoteAlarms = ObjectMgr.AddObject(nProject, gdConfiguration, Guid.NewGuid(), remoteAlarms, "RemoteAlarms", -1);
+         using (var form = new Form())
+         {
+            IEditorView view = AlarmEditorsTests.OpenEditor(nProject, gdRemoteAlarms, form, RemoteAlarmsViewFactoryTypeGuid);
+            var table = Assert.IsAssignableFrom<PELTELOR.ElreVia.Controls.Controls.TreeTableView>(Assert.Single(view.Control.Controls.Find("_ttvGroupsAndClasses", true)));
+            Assert.Equal(1, table.Model.Sentinel.ChildCount);
+            Assert.Contains("Remote_PLC", table.Model.Sentinel.GetChild(0).GetValue(0).ToString());
          }
       }
    }
