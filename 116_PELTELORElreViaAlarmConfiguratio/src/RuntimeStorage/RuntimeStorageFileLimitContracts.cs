@@ -16,6 +16,10 @@ namespace PELTELOR.ElreVia.RuntimeStorage
         FileLimit_CountRecords = 1, MaxRecordCount = 1, NumberOfRecords = 1,
         SizeLimited = 2, StorageSize = 2, DataSize = 2, Size = 2, StorageSizeLimit = 2,
         FileLimit_StorageSize = 2, MaxStorageSize = 2,
+        // The trend elements' (663) names.
+        eFILELIMIT_NONE = 0, FileLimitNone = 0,
+        eFILELIMIT_RECORDS = 1, FileLimitMaxRecordCount = 1,
+        eFILELIMIT_SIZE = 2, FileLimitMaxStorageSize = 2,
     }
 
     /// <summary>A storage size unit; its value is its size in bytes (the storage checks multiply by 1024 to step up,
@@ -28,6 +32,11 @@ namespace PELTELOR.ElreVia.RuntimeStorage
         MB = 1024L * 1024L, Mb = 1024L * 1024L,
         GB = 1024L * 1024L * 1024L, Gb = 1024L * 1024L * 1024L,
         TB = 1024L * 1024L * 1024L * 1024L,
+        // The trend elements' (663) names.
+        eSTORAGESIZEUNIT_BYTE = Bytes,
+        eSTORAGESIZEUNIT_KB = KB, StorageSizeUnitKibiByte = KB,
+        eSTORAGESIZEUNIT_MB = MB,
+        eSTORAGESIZEUNIT_GB = GB,
     }
 
     [ReleasedInterface]
