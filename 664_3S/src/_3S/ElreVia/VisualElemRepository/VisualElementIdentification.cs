@@ -70,17 +70,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		/// <summary>The source the element is installed in.</summary>
 		IRepositorySource Source { get; }
 		
-		string Name { get; }
-		
-		string TypeName { get; }
-		
-		string[] SubElementTypes { get; }
-		
 		Icon[] SmallIcons { get; }
 		
 		Icon[] LargeIcons { get; }
-		
-		ITypeNodeTree GenericElementTree { get; }
 		
 		IVisualElementInputInformation[] AvailableInputs { get; }
 	}
