@@ -31,6 +31,11 @@ namespace PELTELOR.ElreVia.VisualToolsUtilities.Interfaces
 	{
 		General,
 		Hierarchical,
-		Strings
+		Strings,
+		// The style editor's (668) names of the same pages: its style entries page stands second, its localization third.
+		Style = Hierarchical,
+		Entries = Hierarchical,
+		StyleEntries = Hierarchical,
+		Localization = Strings
 	}
 }
