@@ -33,6 +33,10 @@ namespace PELTELOR.ElreVia.ProjectArchive
         /// The file/item and all that follow should be overwritten.
         /// </summary>
         ApplyToAll,
+
+        // The style archive category's (668) names: overwrite this item, or stop the whole extraction.
+        Overwrite = Yes,
+        Abort,
     }
 
     /// <summary>

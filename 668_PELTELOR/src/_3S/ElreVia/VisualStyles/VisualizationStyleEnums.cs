@@ -12,7 +12,9 @@ namespace PELTELOR.ElreVia.VisualStyles
     {
         UseLastStyle,
         UseDefaultStyle,
-        UseExplicitStyle
+        UseExplicitStyle,
+        // The options page's name of the first.
+        UseLastUsedStyle = UseLastStyle
     }
 
     /// <summary>
