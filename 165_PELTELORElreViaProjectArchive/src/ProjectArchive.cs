@@ -33,10 +33,6 @@ namespace PELTELOR.ElreVia.ProjectArchive
         /// The file/item and all that follow should be overwritten.
         /// </summary>
         ApplyToAll,
-
-        // The style archive category's (668) names: overwrite this item, or stop the whole extraction.
-        Overwrite = Yes,
-        Abort,
     }
 
     /// <summary>

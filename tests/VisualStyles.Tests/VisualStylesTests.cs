@@ -25,15 +25,6 @@ namespace VisualStyles.Tests
          ComponentManager.SetRelativePlugInsFolder(".");
       }
 
-      /// <summary>The styles repository as the host starts it (once for all tests).</summary>
-      internal static readonly Lazy<IVisualizationStylesRepository> StartedRepository = new Lazy<IVisualizationStylesRepository>(() =>
-      {
-         var repository = ComponentManager.Singleton.GetSystemInstance<IVisualizationStylesRepository>();
-         ((ISystemInstanceRequiresInitialization)repository).OnAllSystemInstancesAvailable();
-         SystemInstances.Engine.Initialize();
-         return repository;
-      });
-
       internal static string StyleFile => Path.Combine(Path.GetDirectoryName(typeof(VisualStylesTests).Assembly.Location), "Blue.visustyle.xml");
 
       [Fact]
@@ -58,7 +49,10 @@ namespace VisualStyles.Tests
       [Fact]
       public void TheStylesRepositoryStartedByTheHostHoldsTheSystemRepository()
       {
-         var repository = StartedRepository.Value;
+         var repository = ComponentManager.Singleton.GetSystemInstance<IVisualizationStylesRepository>();
+
+         ((ISystemInstanceRequiresInitialization)repository).OnAllSystemInstancesAvailable();
+         SystemInstances.Engine.Initialize();
 
          Assert.Equal(new[] { "System" }, repository.Sources.Select(source => source.Name).ToArray());
       }

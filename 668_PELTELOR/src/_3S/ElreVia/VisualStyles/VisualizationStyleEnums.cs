@@ -12,9 +12,7 @@ namespace PELTELOR.ElreVia.VisualStyles
     {
         UseLastStyle,
         UseDefaultStyle,
-        UseExplicitStyle,
-        // The options page's name of the first.
-        UseLastUsedStyle = UseLastStyle
+        UseExplicitStyle
     }
 
     /// <summary>
