@@ -95,11 +95,6 @@ namespace PELTELOR.ElreVia.Controls.Controls
       {
       }
 
-      // The style editor's (668) form: the second flag (show the colour) is not told apart, the colour is always drawn.
-      public ColoredFontViewRenderer(bool bMultiLine, bool bShowColor) : base(bMultiLine)
-      {
-      }
-
       public override void DrawCell(TreeTableViewNode node, int nColumnIndex, Graphics g)
       {
          ColorFont value = node.CellValues[nColumnIndex] as ColorFont;
@@ -116,15 +111,6 @@ namespace PELTELOR.ElreVia.Controls.Controls
    /// <summary>Edits a <see cref="ColorFont"/> cell as the text of its font (name, size, style); the colour stays.</summary>
    public class ColoredFontTreeTableViewEditor : ITreeTableViewEditor
    {
-      public ColoredFontTreeTableViewEditor()
-      {
-      }
-
-      // The style editor's (668) form: the colour always stays, shown or not.
-      public ColoredFontTreeTableViewEditor(bool bShowColor)
-      {
-      }
-
       public Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
       {
          ColorFont value = node.CellValues[nColumnIndex] as ColorFont;

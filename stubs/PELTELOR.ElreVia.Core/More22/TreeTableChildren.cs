@@ -29,8 +29,6 @@ namespace PELTELOR.ElreVia.Controls.Controls
         Cell,
         Icon,
         Edit,
-        // The style editor's (668) name of the cell's area.
-        RectWithAlignment = Cell,
         // The EtherCAT editor's (035) name of the editing area.
         Editor = Edit,
         Editable,

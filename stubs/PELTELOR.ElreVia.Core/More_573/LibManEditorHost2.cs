@@ -185,11 +185,6 @@ namespace PELTELOR.ElreVia.Controls.Controls
          _stTitle = stTitle;
       }
 
-      // The style editor's (668) form: the guid names the dialog's remembered state, which the stand-in keeps none of.
-      public FileTreeTableViewEditor(string stFilter, string stTitle, System.Guid gdDialogState) : this(stFilter, stTitle)
-      {
-      }
-
       public Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
       {
          using (OpenFileDialog dialog = new OpenFileDialog { Filter = _stFilter ?? string.Empty, Title = _stTitle ?? string.Empty })

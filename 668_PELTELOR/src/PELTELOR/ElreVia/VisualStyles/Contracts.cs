@@ -39,14 +39,7 @@ namespace PELTELOR.ElreVia.VisualStyles
         TypeFontColor = FontColor,
         ColoredFont = FontColor,
         // An entry whose value is one of an enumeration's values (the element model, 663, reads it).
-        Enumeration = Float + 2,
-        // The style editor's names (668): the hex-valued special type, and the type of no category (no predecessor entry).
-        HexString = Hash,
-        AREA = Unknown,
-        // The element attribute evaluator's (668) names: a font with its colour, and the integer types.
-        FillColor = FontColor,
-        UInt = DWord,
-        Int = Integer
+        Enumeration = Float + 2
     }
 
     /// <summary>How far the base styles of a partial style were resolved.</summary>
@@ -150,9 +143,16 @@ namespace PELTELOR.ElreVia.VisualStyles
     }
 
     /// <summary>The model of a style file that the style editor shows.</summary>
-    /// <summary>The style editor's model: a host content model, which the editor's pages are handed.</summary>
-    public interface IStyleContentModel : IHostContentModel
+    public interface IStyleContentModel
     {
+        void Initialize(bool bReadOnly);
+        void Load(string stPath);
+        void CreateNew(string stPath, string optVisuProfile);
+        bool Save(string stPath);
+        string Validate();
+        bool Modified { get; }
+        bool ReadOnly { get; }
+        event EventHandler ModifiedChanged;
     }
 
     public interface IStyleContentModel2 : IStyleContentModel
@@ -203,6 +203,36 @@ namespace PELTELOR.ElreVia.VisualStyles
     public interface IInitializationFromStyle : IReferencedStyleEntryWithValue
     {
         string MemberPath { get; }
+    }
+
+    /// <summary>The style entries a visual element type takes its initial values from and the entries it needs.
+    /// Written from its callers (the element model 663, the visual object's constraint checkers 666).</summary>
+    public interface IStyleEntriesVisualElementAttributesEvaluator
+    {
+        void Intialize(string stElementTypeName);
+        IEnumerable<IInitializationFromStyle> GetStyleInitializations();
+        IEnumerable<IReferencedStyleEntry> AllRequiredStyleEntries();
+    }
+
+    /// <summary>Finds the style a visualization uses and the entries of a style; written from StyleUtilities and its
+    /// callers.</summary>
+    public interface IStyleUtilities
+    {
+        IVisualizationStyle DeriveStyle(int nProjectHandle, Guid gdObject, out string stStyleNotInstalled);
+        ICollection<IVisualizationStyleEntry> FilterStyleEntries(IVisualizationStyle style, VisualizationStyleEntryType typeToFilterFor);
+    }
+
+    public interface IStyleUtilities2 : IStyleUtilities
+    {
+        string GetDefaultStyleDisplayName();
+        IVisualizationStyle FindNewestInstalledStyle(string stName, string stCompany);
+    }
+
+    public interface IStyleUtilities3 : IStyleUtilities2
+    {
+        IVisualizationStyle DeriveStyle(int nProjectHandleContext, Guid gdObjectContext, bool cached, out string stStyleNotInstalled);
+        string GetDefaultStyleDisplayNameDeviceDependent(PELTELOR.ElreVia.Core.Objects.IMetaObject metaObject);
+        string GetDefaultStyleDisplayNameDeviceDependent(bool bGradientSupported);
     }
 
     /// <summary>An entry of a style selection list; its text is the displayed name.</summary>
@@ -318,9 +348,6 @@ namespace PELTELOR.ElreVia.VisualStyles
     /// <summary>Renders the preview pictures of styles.</summary>
     public interface IVisualizationStylesPreviewRendererCallback
     {
-        void StartRendering(int nCount);
-        void Progress(int nIndex);
-        void EndRendering();
     }
 
     public interface IVisualizationStylesPreviewRenderer : IDisposable
@@ -330,11 +357,13 @@ namespace PELTELOR.ElreVia.VisualStyles
     }
 
     /// <summary>The preview pictures of the installed styles.</summary>
+    /// <remarks>
+    /// Only the members of the built code: LoadOrCreatePreviewImage and CreatePreviewCreator render through
+    /// the visual editor and come with StylesPreview.Renderer.cs.
+    /// </remarks>
     public interface IVisualizationStylesPreview
     {
         Image TryLoadPreviewImage(string displayName);
-        Image LoadOrCreatePreviewImage(string displayName);
-        IVisualizationStylesPreviewRenderer CreatePreviewCreator();
     }
 
     /// <summary>The installed visualization styles: their sources, lookup, installation and events.</summary>
@@ -383,41 +412,5 @@ namespace PELTELOR.ElreVia.VisualStyles
         IEnumerable<IVisualizationStyleMetaInformation> GetAllStylesUnchecked(IRepositorySource repository);
         IEnumerable<IVisualizationStyleMetaInformation> GetAllStylesUnchecked();
         IEnumerable<IVisualizationStyleMetaInformation> GetAllStylesUnchecked(string stVendor, string stName, Version version);
-    }
-    // Written from StyleUtilities (668) and its callers in the visual editor, the element model and the repository.
-    public interface IStyleUtilities
-    {
-        IVisualizationStyle DeriveStyle(int nProjectHandle, Guid gdObject, out string stStyleNotInstalled);
-        ICollection<IVisualizationStyleEntry> FilterStyleEntries(IVisualizationStyle style, VisualizationStyleEntryType typeToFilterFor);
-    }
-
-    public interface IStyleUtilities2 : IStyleUtilities
-    {
-        string GetDefaultStyleDisplayName();
-        IVisualizationStyle FindNewestInstalledStyle(string stName, string stCompany);
-    }
-
-    public interface IStyleUtilities3 : IStyleUtilities2
-    {
-        IVisualizationStyle DeriveStyle(int nProjectHandleContext, Guid gdObjectContext, bool cached, out string stStyleNotInstalled);
-        string GetDefaultStyleDisplayNameDeviceDependent(PELTELOR.ElreVia.Core.Objects.IMetaObject metaObject);
-        string GetDefaultStyleDisplayNameDeviceDependent(bool bGradientSupported);
-    }
-
-    // Written from the visual object's StylesImagePoolUtils (666) and its caller, the element image renderer (665).
-    public interface IStyleImagePoolUtils
-    {
-        void UpdateStylesImagePool(PELTELOR.ElreVia.Core.Objects.IMetaObject metaObjectToVisuManager);
-    }
-
-    // Written from StyleEntriesVisualElementAttributesEvaluator (668) and its callers in the element model and the visual object.
-    public interface IStyleEntriesVisualElementAttributesEvaluator
-    {
-        void Intialize(string stElementTypeName);
-        IEnumerable<IReferencedStyleEntry> AllRequiredStyleEntries();
-        IEnumerable<IReferencedStyleEntry> AllRecommendedStyleEntries();
-        IEnumerable<IReferencedStyleEntry> RequiredStyleEntriesOfType(VisualizationStyleEntryType type);
-        IEnumerable<IReferencedStyleEntry> RecommendedStyleEntriesOfType(VisualizationStyleEntryType type);
-        IEnumerable<IInitializationFromStyle> GetStyleInitializations();
     }
 }

@@ -127,7 +127,7 @@ namespace PELTELOR.ElreVia.VisualStyles
 
             foreach (IRepositorySource rs in _repos.Sources)
             {
-                IEnumerable<IVisualizationStyleIdentification> styleIdents = _repos.GetAllStyles(rs);
+                IVisualizationStyleIdentification[] styleIdents = _repos.GetAllStyles(rs);
 
                 foreach (IVisualizationStyleIdentification styleIdent in styleIdents)
                 {

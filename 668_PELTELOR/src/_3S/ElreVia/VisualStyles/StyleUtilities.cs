@@ -50,7 +50,7 @@ namespace PELTELOR.ElreVia.VisualStyles
 			if (objStub.ParentObjectGuid == Guid.Empty)
 				return DerivePoolOrLibStyle(nProjectHandle, out stStyleNotInstalled);
 
-			Guid visuMgr = PELTELOR.ElreVia.VisualStyles.Utilities.FindVisualManager(nProjectHandle, objStub.ParentObjectGuid);
+			Guid visuMgr = PELTELOR.ElreVia.VisualObject.Utilities.FindVisualManager(nProjectHandle, objStub.ParentObjectGuid);
 			if (visuMgr != Guid.Empty)
 			{
 				return StyleFromVisuMgr(nProjectHandle, visuMgr, out stStyleNotInstalled);

@@ -31,11 +31,6 @@ namespace PELTELOR.ElreVia.VisualToolsUtilities.Interfaces
 	{
 		General,
 		Hierarchical,
-		Strings,
-		// The style editor's (668) names of the same pages: its style entries page stands second, its localization third.
-		Style = Hierarchical,
-		Entries = Hierarchical,
-		StyleEntries = Hierarchical,
-		Localization = Strings
+		Strings
 	}
 }

@@ -17,17 +17,6 @@ namespace PELTELOR.ElreVia.VisualStyles.Editor
     {
         internal static readonly char TOKEN_SEPARATOR = '-';
 
-        /// <summary>The column indices, in the order the constructor adds the columns (Optional is the attributes column).</summary>
-        internal enum ModelColumns
-        {
-            Name,
-            Value,
-            Type,
-            Optional,
-            UsedBy,
-            Comment
-        }
-
         internal StyleControlStylesModel()
         {
             // The column order here is the column index order that renderers and editors rely on:
