@@ -35,6 +35,7 @@ namespace VisualElemRepository.Tests
             Assert.True(program.WaitForWindow("Html5ControlEditor", TimeSpan.FromSeconds(60)), program.Output.ToString());
             Thread.Sleep(5000);
             Assert.False(program.HasExited, program.Output.ToString());
+            Assert.False(program.Shows("OK"), "the start-up shows an error box");
          }
       }
    }

@@ -37,6 +37,7 @@ namespace VisualStyles.Tests
             Assert.True(program.WaitForWindow("Visual Styles Editor", TimeSpan.FromSeconds(60)), program.Output.ToString());
             Thread.Sleep(5000);
             Assert.False(program.HasExited, program.Output.ToString());
+            Assert.False(program.Shows("OK"), "the start-up shows an error box");
          }
       }
    }

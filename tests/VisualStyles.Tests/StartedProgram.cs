@@ -62,6 +62,9 @@ namespace VisualStyles.Tests
          return false;
       }
 
+      /// <summary>Whether a window of that caption is shown (an error box of the start-up shows an "OK" button).</summary>
+      public bool Shows(string caption) => Windows().Contains("\"" + caption + "\"");
+
       private static string Windows()
       {
          var info = new ProcessStartInfo("xwininfo", "-root -tree") { UseShellExecute = false, RedirectStandardOutput = true };
