@@ -105,7 +105,7 @@ namespace UnitConversion.Tests
             Builder.Setup(b => b.ParseExpression(It.IsAny<string>())).Returns((string stText) => Text<IExpression>(stText));
             Builder.Setup(b => b.CreateVariableExpression(It.IsAny<IExprementPosition>(), It.IsAny<string>())).Returns((IExprementPosition position, string stName) => Text<IVariableExpression2>(stName));
             Builder.Setup(b => b.CreateCompoAccessExpression(It.IsAny<IExprementPosition>(), It.IsAny<IExpression>(), It.IsAny<IVariableExpression2>()))
-               .Returns((IExprementPosition position, IExpression left, IVariableExpression2 member) => Text<IExpression>(left + "." + member));
+               .Returns((IExprementPosition position, IExpression left, IVariableExpression2 member) => Text<ICompoAccessExpression2>(left + "." + member));
             Builder.Setup(b => b.CreateLiteralExpression(It.IsAny<ISourcePosition>(), It.IsAny<bool>())).Returns((ISourcePosition position, bool value) => Text<ILiteralExpression>(Convert.ToString(value)));
             Builder.Setup(b => b.CreateLiteralExpression(It.IsAny<ISourcePosition>(), It.IsAny<string>())).Returns((ISourcePosition position, string value) => Text<ILiteralExpression>(value));
             Builder.Setup(b => b.CreateOperatorExpression(It.IsAny<IExprementPosition>(), Operator.AddressOf, It.IsAny<IExpression>()))
