@@ -3,15 +3,16 @@ using System.Diagnostics;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 
+// Public (not internal as the other shared visualization utilities): the alarm configuration editors (018) use this one, 019's, instead of compiling a second copy.
 namespace VisuUtilities {
-    class IECValueChecker {
+    public class IECValueChecker {
         #region Members
 
         private readonly IConverterFromIEC _converterFromIEC;
 
         #endregion
 
-        internal IECValueChecker(ILanguageModelManager21 lmm) {
+        public IECValueChecker(ILanguageModelManager21 lmm) {
             Debug.Assert(lmm != null, "lmm != null");
             _converterFromIEC = lmm.GetConverterFromIEC();
         }
@@ -20,7 +21,7 @@ namespace VisuUtilities {
         /// Only a FormatException counts as invalid; any other exception from the converter reaches
         /// the caller.
         /// </summary>
-        internal bool IsValidDuration(string value) {
+        public bool IsValidDuration(string value) {
             try {
                 _converterFromIEC.GetDuration(value);
                 return true;
