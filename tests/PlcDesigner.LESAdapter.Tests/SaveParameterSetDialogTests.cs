@@ -55,6 +55,13 @@ namespace PlcDesigner.LESAdapter.Tests
 
    public class SaveParameterSetDialogTests
    {
+      // The plug-ins are the test's own folder, as for the other classes here, whichever class the runner starts with.
+      static SaveParameterSetDialogTests()
+      {
+         ComponentManager.SetRootFolder(System.IO.Path.GetDirectoryName(typeof(SaveParameterSetDialogTests).Assembly.Location));
+         ComponentManager.SetRelativePlugInsFolder(".");
+      }
+
       // The host creates the save command (623's, by its type guid); it is offered in menus, not in context menus,
       // and stays disabled while no login of the primary project's active application came: a login of another
       // application leaves it so, and executing it then starts no save.
