@@ -164,6 +164,7 @@ namespace PELTELOR.ElreVia.Core.Components
          {
             ProfileList.GetProfile(value);
             _stActiveProfileName = value;
+            _activeProfile = null;
          }
       }
 
