@@ -97,6 +97,44 @@ namespace LadderEditor.Tests
          Assert.Equal("bMotor", ((Coil)model.Networks.Single().Sequence.Elements[1]).Operand.Expression);
       }
 
+      /// <summary>The POU diff viewer as the project compare creates it for two ladder POUs: the network only the right one has
+      /// is shown as a difference, and accepting it brings it into the left POU.</summary>
+      [Fact]
+      public void TheDiffViewerOfTwoLadderPousTakesTheNetworkOnlyTheRightOneHasIntoTheLeft()
+      {
+         Guid leftGuid = CreateLadderPouInProject(out int nHandle);
+         Guid rightGuid = CreateLadderPouInProject(out int nRightHandle);
+         IMetaObject right = ObjectMgr.GetObjectToModify(nRightHandle, rightGuid);
+         var rightBody = (ILadderImplementationObject)((IPOUObject)right.Object).Implementation;
+         var added = new Network("Lamp", string.Empty, string.Empty, string.Empty, false, new Sequence(new ILadderElement[] {
+            new Contact(new Operand("bStop", string.Empty, Modifier.None)),
+            new Coil(new Operand("bLamp", string.Empty, Modifier.None)) }));
+         rightBody.SetModels(new LadderDataModel(new[] { rightBody.DataModel.Networks[0], added }), null);
+         ObjectMgr.SetObject(right, true, null);
+
+         var factory = (_3S.ElreVia.ProjectCompare.IEmbeddedDiffViewerFactory)ComponentManager.Singleton.CreateInstance(new Guid("{825A00D6-28ED-4791-81B0-F5F655B5C51F}"));
+         var viewer = factory.Create(nHandle, leftGuid, nRightHandle, rightGuid, false, false, false, "left", "right");
+         using (var form = new Form { Width = 900, Height = 500 })
+         {
+            viewer.EmbeddedControl.Dock = DockStyle.Fill;
+            form.Controls.Add(viewer.EmbeddedControl);
+            form.Show();
+            viewer.UpdateContents(false);
+            Application.DoEvents();
+
+            var ladderViewer = Find<PELTELOR.ELREVIA.LadderEditor.Compare.LadderEmbeddedDiffViewer>(viewer.EmbeddedControl);
+            Assert.True(ladderViewer.CanNextDiff);
+            ladderViewer.NextDiff();
+            ladderViewer.AcceptSingle();
+            Assert.True(ladderViewer.IsDirty());
+            ladderViewer.Finish(true);
+         }
+
+         LadderDataModel model = ((ILadderImplementationObject)((IPOUObject)ObjectMgr.GetObjectToRead(nHandle, leftGuid).Object).Implementation).DataModel;
+         Assert.Equal(2, model.Networks.Length);
+         Assert.Equal("bLamp", ((Coil)model.Networks[1].Sequence.Elements[1]).Operand.Expression);
+      }
+
       /// <summary>The option page as the host's options dialog creates and saves it (the editor reads the options when it opens).</summary>
       [Fact]
       public void TheOptionPageShowsTheLadderOptionsAndSavesAChangedOne()

@@ -35,9 +35,10 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.Compare {
         [ElreVia.Core.Components.ReleasedEnumMemberAttribute]
         Content,
 
-        // The sides the ladder object's diff (588) takes a difference from.
-        TakeLeft,
+        // The ladder object's diff (588) names the same states by the side a row takes: the left
+        // (the change not accepted) or the right (its content accepted).
+        TakeLeft = None,
 
-        TakeRight
+        TakeRight = Content
     }
 }
