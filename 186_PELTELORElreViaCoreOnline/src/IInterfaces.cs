@@ -109,6 +109,8 @@ namespace PELTELOR.ElreVia.Core.Online
 
     // The i9xx device family plug-in's (261) name for it: an offline boot application was written.
     BootOfflineApplication = File,
+    // The trend recording objects' (657) name for it: the offline boot application was written.
+    Offline = File,
   }
   
   /// <summary>

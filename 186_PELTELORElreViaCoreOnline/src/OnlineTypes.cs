@@ -618,6 +618,11 @@ namespace PELTELOR.ElreVia.Core.Online {
     CopyControllerDataToPlc = 1202,
     // The names that the symbol configuration object (114) reads.
     Init = Initialize,
+    // The file download's stages as the trend storage download (657) names them.
+    ReadFlagsAndSize = GetInfo,
+    CreateFile = Initialize,
+    WriteData = Download,
+    Close = Finish,
     Transfer = Download,
     End = Finish,
     // The names the online manager (481) reads.

@@ -1435,6 +1435,12 @@ namespace PELTELOR.ElreVia.DeviceObject
 		InvalidParameter = 3,
 		[ReleasedEnumMember]
 		InvalidParameterType = 4,
+		// The names the trend recording object (657) reads; an indirect parameter address is a state of its own.
+		ok = Ok,
+		notFound = ParameterNotFound,
+		isInvalidParam = InvalidParameter,
+		isWrongParamType = InvalidParameterType,
+		indirect = 10700,
 	}
 
 	/// <summary>

@@ -248,7 +248,7 @@ namespace APExtensionMethods
         /// The order is: the group marked as default, then the first group when multicore is
         /// supported, then the target's default group, then "IEC-Tasks".
         /// </summary>
-        internal static string GetDefaultTaskGroup(IObjectManager8 objectManager, int nProjectHandle, Guid guidApp, bool supportsMulticore)
+        internal static string GetDefaultTaskGroup(this IObjectManager8 objectManager, int nProjectHandle, Guid guidApp, bool supportsMulticore)
         {
             List<IObject> objects = objectManager.GetAllObjectsOfApplication(nProjectHandle, typeof(ITaskConfigObject3), guidApp, false);
             string candidateName = string.Empty;

@@ -143,6 +143,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       TextContentMatch = 1024,
       Shadow = Shadowed,
       Sensitive = 2048,
+      // The trend recording objects' (657) name: a variable's name read in an expression.
+      VariableRead = Variable,
       NameMatch = Name
    }
 

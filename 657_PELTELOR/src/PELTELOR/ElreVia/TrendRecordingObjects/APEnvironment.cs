@@ -27,8 +27,8 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
     {
         public static IMessageServiceWithKeys MessageService { get { return s_bag.Value.MessageServiceProvider.Value; } }
         public static Profile Profile { get { return s_bag.Value.ProfileInformation.Profile; } }
-        public static ILanguageModelManager LanguageModelMgr { get { return s_bag.Value.LanguageModelMgrProvider.Value; } }
-        public static IOnlineManager9 OnlineMgr { get { return s_bag.Value.OnlineMgrProvider.Value; } }
+        public static ILanguageModelManager22 LanguageModelMgr { get { return s_bag.Value.LanguageModelMgrProvider.Value; } }
+        public static IOnlineManager15 OnlineMgr { get { return s_bag.Value.OnlineMgrProvider.Value; } }
         public static IEngine8 Engine { get { return s_bag.Value.EngineProvider.Value; } }
         public static IObjectManager8 ObjectMgr { get { return s_bag.Value.ObjectMgrProvider.Value; } }
         /// <summary>

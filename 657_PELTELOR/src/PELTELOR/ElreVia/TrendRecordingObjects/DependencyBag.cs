@@ -48,9 +48,9 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
     /// below can yield separate instances.
     /// </summary>
     [InjectSingleInstance(Shared = true)]
-    public ISharedSingleInstanceProvider<ILanguageModelManager> LanguageModelMgrProvider { get; private set; }
+    public ISharedSingleInstanceProvider<ILanguageModelManager22> LanguageModelMgrProvider { get; private set; }
     [InjectSingleInstance(Shared = true)]
-    public ISharedSingleInstanceProvider<IOnlineManager9> OnlineMgrProvider { get; private set; }
+    public ISharedSingleInstanceProvider<IOnlineManager15> OnlineMgrProvider { get; private set; }
     [InjectSingleInstance(Shared = true)]
     public ISharedSingleInstanceProvider<IEngine8> EngineProvider { get; private set; }
     [InjectSingleInstance(Shared = true)]

@@ -289,7 +289,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 				IMetaObject objectToRead = APEnvironment.ObjectMgr.GetObjectToRead(deviceObject.ProjectHandle, deviceObject.ObjectGuid);
 				Debug.Assert(objectToRead != null, "moDevice != null");
 				IDeviceObject5 device = (IDeviceObject5)objectToRead.Object;
-				TrendStorageDownloader trendStorageDownloader = new TrendStorageDownloader(string.Empty, bThrowException: false, device);
+				TrendStorageDownloader trendStorageDownloader = new TrendStorageDownloader(string.Empty, bSupportsSynchronizedFileTransfer: false, device);
 				trendStorageDownloader.DownloadTrendStorageFiles(this, nProjectHandle, gdAppl);
 			}
 		}
@@ -452,7 +452,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 					List<IAssignmentExpression> list2 = new List<IAssignmentExpression>();
 					list2.Add(lmbuilder.CreateAssignmentExpression(null, lmbuilder.CreateVariableExpression(null, "m_sTaskName"), lmbuilder.CreateLiteralExpression(null, key)));
 					list2.Add(lmbuilder.CreateAssignmentExpression(null, lmbuilder.CreateVariableExpression(null, "m_udiCycleTime"), lmbuilder.CreateLiteralExpression(null, (long)_htTaskCycleTimes[key])));
-					IStructureInitialization item = lmbuilder.CreateStructureInitialisation(null, list2);
+					IStructureInitialization item = (IStructureInitialization)lmbuilder.CreateStructureInitialisation(null, list2);
 					list.Add(item);
 				}
 				IArrayInitialization right = lmbuilder.CreateArrayInitialisation(null, list);

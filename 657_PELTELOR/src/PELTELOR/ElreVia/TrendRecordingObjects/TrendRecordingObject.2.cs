@@ -93,7 +93,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 		{
 			IGVLBuilder2 gvlbuilder = APEnvironment.CreateGVLBuilder();
 			gvlbuilder.Initialize(lmbuilder, _metaObject.ObjectGuid, _metaObject.ObjectGuid);
-			gvlbuilder.Name = this.GetGvlName(_metaObject.Name);
+			gvlbuilder.Name = GetGvlName(_metaObject.Name);
 			// Each DataSourceIgnore attribute is added right before the declaration it marks, so
 			// the order of these calls matters.
 			if (!bCodegenerationForHMI)

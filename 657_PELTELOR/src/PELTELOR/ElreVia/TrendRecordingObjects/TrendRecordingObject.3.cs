@@ -390,7 +390,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
             ISequenceStatement2 mgrIfFalseStatement = lmbuilder.CreateSequenceStatement(null);
             mgrIfFalseStatement.AddStatement(CreateMessageStatement(lmbuilder, Strings.OldCmpTraceMgr_Error, Severity.Warning));
 
-            IPragmaIfStatement elseIfStatement = lmbuilder.CreatePragmaIfStatement(
+            IPragmaIfStatement elseIfStatement = (IPragmaIfStatement)lmbuilder.CreatePragmaIfStatement(
                 null, definedExpression, mgrIfTrueStatement, mgrIfFalseStatement);
             fbInitMethod.AddStatement(null, elseIfStatement);
 

@@ -68,7 +68,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 						}
 						// Records per KB are derived from the per-record byte size for the
 						// configured maximum number of variables, not the current count.
-						uint dWord = this.CalculateBytesPerRecord(trendRecordingObject.MaxNumberOfVariables);
+						uint dWord = TrendRecordingObject.CalculateBytesPerRecord(trendRecordingObject.MaxNumberOfVariables);
 						// Older compilers use a fixed base of 171 KB with integer math. Newer ones
 						// use INITIAL_DATABASE_SIZE_KB with a fractional rate.
 						if (!TrendRecordingObjects.CodeGeneration.CompilerVersions.GE_V35_10)
@@ -82,7 +82,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 						}
 						else
 						{
-							double num3 = this.CalculateCountRecordsPerKB(dWord);
+							double num3 = TrendRecordingObject.CalculateCountRecordsPerKB(dWord);
 							// The division is done in double for a fractional records-per-KB rate.
 							// The cast back to ulong truncates, so 100.9 KB becomes 100.
 							ulong num4 = (ulong)(TrendRecordingObject.INITIAL_DATABASE_SIZE_KB + (ulong)iCountRecordsLimit.CountRecords / num3);

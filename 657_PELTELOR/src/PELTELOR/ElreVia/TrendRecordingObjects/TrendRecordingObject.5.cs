@@ -29,7 +29,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 
             // The position is derived from the editor field and the variable index, so each
             // variable's messages map to its own slot.
-            long lExprPosition = APEnvironment.EditorPositionCalculator.CalculateEditorPosition(editorPosition, iVariableIndex);
+            long lExprPosition = (long)APEnvironment.EditorPositionCalculator.CalculateEditorPosition(editorPosition, iVariableIndex);
             IExprementPosition experimentPosition = lmbuilder.CreateExprementPosition(lExprPosition);
 
             //Verifica si es parametro
@@ -100,7 +100,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 
             //Defined(Var) / Assign Defs // Else Msg erro
             IVariableReference variableReference = lmbuilder.CreateVariableReference(null, expression);
-            IDefinedExpression definedExpression = lmbuilder.CreateDefinedExpression(null, variableReference);
+            IDefinedExpression definedExpression = (IDefinedExpression)lmbuilder.CreateDefinedExpression(null, variableReference);
 
             ISequenceStatement2 sequenceStatement = lmbuilder.CreateSequenceStatement(null);
 
@@ -118,7 +118,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
                     lmbuilder.CreateLiteralExpression(null, false),
                     lmbuilder.CreateLiteralExpression(null, false)
                 };
-                IExpressionStatement fbInitCallStatement = lmbuilder3.CreateNonFormalCallStatement(null, fbInitExpression, null, null, parameters, new List<IAssignmentExpression>());
+                IExpressionStatement fbInitCallStatement = (IExpressionStatement)lmbuilder3.CreateNonFormalCallStatement(null, fbInitExpression, null, null, parameters, new List<IAssignmentExpression>());
                 sequenceStatement.AddStatement(fbInitCallStatement);
             }
 
@@ -173,7 +173,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
             // raised in the controller compile rather than now.
             seqStatement.AddStatement(CreateMessageStatement(lmbuilder, experimentPosition, string.Format(Strings.TraceInvalidVariable_Error, stVariable), Severity.Error));
 
-            IPragmaIfStatement pragmaIfStatement = lmbuilder.CreatePragmaIfStatement(null, definedExpression, sequenceStatement, seqStatement);
+            IPragmaIfStatement pragmaIfStatement = (IPragmaIfStatement)lmbuilder.CreatePragmaIfStatement(null, definedExpression, sequenceStatement, seqStatement);
 
             fbInitMethod.AddStatement(null, pragmaIfStatement);
         }
@@ -242,7 +242,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
             // need their own expression instance.
             IExpression2 expression = APEnvironment.StylesNamedObjectsHelperImpl.GetNamedObjectIdentifier(lmbuilder, null, namedStyleColor.CanonicalName, true);
             IVariableReference variableReference = lmbuilder.CreateVariableReference(null, expression);
-            IDefinedExpression definedExpression = lmbuilder.CreateDefinedExpression(null, variableReference);
+            IDefinedExpression definedExpression = (IDefinedExpression)lmbuilder.CreateDefinedExpression(null, variableReference);
 
             ISequenceStatement2 sequenceStatement = lmbuilder.CreateSequenceStatement(null);
             expression = APEnvironment.StylesNamedObjectsHelperImpl.GetNamedObjectIdentifier(lmbuilder, null, namedStyleColor.CanonicalName, true);
@@ -270,7 +270,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
         {
             IExpression2 expression = APEnvironment.StylesNamedObjectsHelperImpl.GetNamedObjectIdentifier(lmbuilder, null, namedStyleColor.CanonicalName, true);
             IVariableReference variableReference = lmbuilder.CreateVariableReference(null, expression);
-            IDefinedExpression definedExpression = lmbuilder.CreateDefinedExpression(null, variableReference);
+            IDefinedExpression definedExpression = (IDefinedExpression)lmbuilder.CreateDefinedExpression(null, variableReference);
 
             ISequenceStatement2 sequenceStatement = lmbuilder.CreateSequenceStatement(null);
             expression = APEnvironment.StylesNamedObjectsHelperImpl.GetNamedObjectIdentifier(lmbuilder, null, namedStyleColor.CanonicalName, true);

@@ -12,6 +12,7 @@ using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.TrendRecordingObjects.CodeGeneration;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElem;
+using CompilerVersions = PELTELOR.ElreVia.TrendRecordingObjects.CodeGeneration.CompilerVersions;
 
 namespace PELTELOR.ElreVia.TrendRecordingObjects
 {
@@ -384,7 +385,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 
                 var varExpression = lmbuilder.CreateVariableExpression(null, "g_Datasources");
                 var varReference = lmbuilder.CreateVariableReference(null, varExpression);
-                IDefinedExpression defExpr = lmbuilder.CreateDefinedExpression(null, varReference);
+                IDefinedExpression defExpr = (IDefinedExpression)lmbuilder.CreateDefinedExpression(null, varReference);
                 // The generated order is BeginDataConfiguration(TRUE), then UseData for each
                 // variable, then UseData for the optional condition, then EndDataConfiguration.
                 // The End call must come last to close the configuration.

@@ -326,7 +326,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 			get
 			{
 				var archiveWriter = APEnvironment.CreateBinaryArchiveWriter();
-				return ObjectContentChecksum.CalculateObjectChecksum(this._metaObject, archiveWriter, null);
+				return ObjectContentChecksum.CalculateObjectChecksum(this._metaObject.Object as IArchivable, archiveWriter, null);
 			}
 		}
 

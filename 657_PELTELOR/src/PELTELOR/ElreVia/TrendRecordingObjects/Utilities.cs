@@ -215,11 +215,11 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
         }
 
 
-        internal static IEnumerable<IMetaObjectStub> CollectPrimProjectTrendRecMgr(Guid deviceObject)
+        internal static IList<IMetaObjectStub> CollectPrimProjectTrendRecMgr(Guid deviceObject)
         {
             Debug.Assert(APEnvironment.Engine.Projects.PrimaryProject != null, "APEnvironment.Engine.Projects.PrimaryProject != null");
 
-            return CollectChildObjectsOfTypeRec<TrendRecordingManagerObject>(APEnvironment.Engine.Projects.PrimaryProject.Handle, deviceObject);
+            return new List<IMetaObjectStub>(CollectChildObjectsOfTypeRec<TrendRecordingManagerObject>(APEnvironment.Engine.Projects.PrimaryProject.Handle, deviceObject));
         }
 
         /// <summary>

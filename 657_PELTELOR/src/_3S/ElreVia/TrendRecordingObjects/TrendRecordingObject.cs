@@ -10,6 +10,7 @@ using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.TrendRecordingObjects.CodeGeneration;
+using APExtensionMethods;
 
 namespace PELTELOR.ElreVia.TrendRecordingObjects
 {

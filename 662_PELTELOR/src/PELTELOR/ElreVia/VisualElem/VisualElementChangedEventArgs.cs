@@ -751,6 +751,11 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// </summary>
 		[ReleasedEnumMember]
 		Area
+		,
+		/// <summary>Names of the trend recording object (657): the curve without an area</summary>
+		Normal = Line,
+		Spline = Line,
+		Directly = Line,
 	}
 
 	/// <summary>
@@ -811,6 +816,20 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>Editor to the slow down factor number</summary>
 		[ReleasedEnumMember]
 		TrendMeasureSlowdownFactor,
+		/// <summary>Names of the trend recording object (657) for the positions above</summary>
+		NAME = Variable,
+		VariableTableVariableName = Variable,
+		Var = Variable,
+		VariableDescription = Variable,
+		CONDITION = RecordCondition,
+		GeneralRecordCondition = RecordCondition,
+		Pou = RecordCondition,
+		CONDITIONOFVARIABLE = VariableRecordCondition,
+		VariableTableVariableRecordCondition = VariableRecordCondition,
+		IO = VariableRecordCondition,
+		STOREEVERYNMILLISECONDS = TrendMeasureSlowdownFactor,
+		GeneralMeasureSlowdownFactor = TrendMeasureSlowdownFactor,
+		ConditionalMeasurement_SlowdownFactor = TrendMeasureSlowdownFactor,
 	}
 
 	/// <summary>
@@ -841,6 +860,10 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>Background is a gradient</summary>
 		[ReleasedEnumMember]
 		Gradient = 2
+		,
+		/// <summary>Names of the trend recording object (657)</summary>
+		none = NoBackground,
+		gradient = Gradient
 	}
 
 	/// <summary>
@@ -906,6 +929,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>Step between the points, small circle at the position of the points</summary>
 		[ReleasedEnumMember]
 		StepWithSmallCircle	= 17,
+		/// <summary>Name of the trend recording object (657): only the measured points</summary>
+		DiscretMeasureValue = Point,
 	}
 
 	/// <summary>
@@ -967,6 +992,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>Outline is not drawn</summary>
 		[ReleasedEnumMember]
 		Hollow		= 5,
+		/// <summary>Name of the trend recording object (657)</summary>
+		eSolid = Solid,
 	}
 
 	/// <summary>

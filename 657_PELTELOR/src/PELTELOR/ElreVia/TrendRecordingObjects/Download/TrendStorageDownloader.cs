@@ -226,7 +226,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects.Download
             // Polls every 10 ms so progress can be reported and the UI pumped between checks.
             while (!async.AsyncWaitHandle.WaitOne(10, false))
             {
-               fileUpload.GetProgress(async, ref uploadProgress, ref lBytesDone, ref lBytesTotal);
+               fileUpload.GetProgress(async, out uploadProgress, out lBytesDone, out lBytesTotal);
                switch (uploadProgress)
                {
                   case UploadProgress.ReadingFileInfo:

@@ -10,6 +10,8 @@ using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.TrendRecordingObjects.Download;
+using ITraceMgrVariable = PELTELOR.ElreVia.VisualElem.ITraceMgrVariable;
+using CrossReferenceMatchType = PELTELOR.ElreVia.Core.LanguageModel.CrossReferenceMatchType;
 
 namespace PELTELOR.ElreVia.TrendRecordingObjects.Refactoring
 {

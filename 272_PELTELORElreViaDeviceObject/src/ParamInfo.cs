@@ -1,0 +1,38 @@
+// The information on a parameter location that the host's parameter helper gives (read by the trend recording
+// object's generated code, 657): in no part; written from its callers. The helper is the host's (not rebuilt): a
+// helper of this version implements IParamHelper2.
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	/// <summary>A parameter location resolved to the device parameter it addresses.</summary>
+	public interface IParamInfo
+	{
+		EParamState State { get; }
+
+		long ParameterId { get; }
+
+		long ModuleType { get; }
+
+		long Instance { get; }
+
+		long Offset { get; }
+
+		long Size { get; }
+
+		TypeClass Clazz { get; }
+	}
+
+	/// <summary>The parameter helper that resolves a parameter location.</summary>
+	public interface IParamHelper2 : IParamHelper
+	{
+		IParamInfo GetParamInfo(string stParamLoc);
+	}
+
+	public static class ParamHelperExtensions_tr2
+	{
+		/// <summary>Resolves the parameter location through a helper of the version that can.</summary>
+		public static IParamInfo GetParamInfo(this IParamHelper helper, string stParamLoc) => ((IParamHelper2)helper).GetParamInfo(stParamLoc);
+	}
+}
