@@ -13,8 +13,13 @@ namespace PELTELOR.ElreVia.ScriptDriverVisualization
   /// through one lazily built dependency bag, so nothing is injected until the first member is
   /// touched.
   /// </summary>
-  internal static partial class APEnvironment
+  internal static class APEnvironment
   {
+    public static IVisualElementRepository10 VisualElementRepository
+    {
+      get { return s_bag.Value.VisualElementRepositoryProvider.Value; }
+    }
+
     public static IVisualElementSigning CreateVisualElementSigning()
     {
       return s_bag.Value.VisualElementSigningProvider.Create();

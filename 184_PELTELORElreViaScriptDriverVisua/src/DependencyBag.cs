@@ -11,7 +11,7 @@ namespace PELTELOR.ElreVia.ScriptDriverVisualization
   /// Holds the injected providers; the component model fills the properties during construction, so
   /// they are set before the constructor returns.
   /// </summary>
-  internal partial class DependencyBag : IDependencyInjectable
+  internal class DependencyBag : IDependencyInjectable
   {
     public DependencyBag()
     {
@@ -26,6 +26,9 @@ namespace PELTELOR.ElreVia.ScriptDriverVisualization
     /// Shared providers hand out one common instance, while the unshared ones behind the Create
     /// methods build a new instance per call.
     /// </summary>
+    [InjectSingleInstance(Shared = true)]
+    public ISharedSingleInstanceProvider<IVisualElementRepository10> VisualElementRepositoryProvider { get; private set; }
+
     [InjectSingleInstance]
     public ISingleInstanceProvider<IVisualElementSigning> VisualElementSigningProvider { get; private set; }
 

@@ -45,7 +45,7 @@ namespace PELTELOR.ElreVia.ScriptDriverVisualization
       IRepositorySource2 repo = FindRepositorySource(stReposName);
       if (repo == null)
       {
-        throw new RepositoryNotFoundException(stReposName);
+        throw new VisualElementRepositoryNotFoundException(stReposName);
       }
 
       // The repository reports failure as false rather than throwing, so it is turned into an
@@ -70,7 +70,7 @@ namespace PELTELOR.ElreVia.ScriptDriverVisualization
       IRepositorySource2 repo = FindRepositorySource(stReposName);
       if (repo == null)
       {
-        throw new RepositoryNotFoundException(stReposName);
+        throw new VisualElementRepositoryNotFoundException(stReposName);
       }
 
       IVisualElementIdentification identification = FindHtml5ControlIdent(repo, stCompany, stElementName, stVersion);

@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.ScriptDriverVisualization.VisualObject
       var creator = (IChangeVisuInputActionCreator)_inputActionFactory.CreateInstance("ChangeVisuInputAction");
       // The script enum is cast by its numeric value, so both enums must keep identical member
       // values.
-      creator.Type = (PELTELOR.ElreVia.VisualElem.ChangeShownVisualizationType)type;
+      creator.Type = (PELTELOR.ElreVia.VisualElem.ChangeType)type;
       // Only the field matching the chosen type carries the text; the other is cleared to an empty
       // string, so stale values never leak into the action.
       creator.Assign = type == ChangeShownVisualizationType.Assignment ? assignment : string.Empty;

@@ -96,6 +96,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public enum FrameSelectionType
     {
+        // The kinds of frame selection change the script driver (184) creates.
+        Local,
+        Global,
     }
 
     public enum GlobalAssignType
@@ -577,6 +580,9 @@ namespace PELTELOR.ElreVia.VisualElem
         int Add(IVisualElem visualElem);
 
         void Insert(int nIndex, IVisualElem visualElem);
+
+        // Held by 663's element list; the script driver (184) removes elements.
+        void Remove(IVisualElem visualElem);
     }
 
     public interface IVisualElemList2 : IVisualElemList
@@ -685,6 +691,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualFrameInfo3 : IVisualFrameInfo2
     {
+        // Held by 663's frame information; the visual editor (661) and the script driver (184) set the frame's visualizations.
+        void SetContainedVisualizations(string[] stsNewVisus, int nProjectHandle, Guid gdUsingApplication);
     }
 
     public interface IVisualFrameInfo4 : IVisualFrameInfo3

@@ -850,15 +850,5 @@ namespace PELTELOR.ElreVia.VisualElem
 	}
 
 
-	#region IChangeVisuInputActionCreator Member
-
-	internal interface IChangeVisuInputActionCreator : IInputActionCreator
-	{
-		ChangeType Type { set; }
-		string Assign { set; }
-		string AssignExpression { set; }
-	}
-	#endregion
-
 	#pragma warning restore 612,618
 }
