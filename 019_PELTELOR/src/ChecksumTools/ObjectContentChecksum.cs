@@ -10,7 +10,7 @@ namespace ChecksumTools {
     /// <summary>
     /// Calculates a CRC32 checksum of the canonical representation of an object.
     /// </summary>
-    static class ObjectContentChecksum {
+    public static class ObjectContentChecksum {
         /// <summary>
         /// Calculates a CRC32 checksum of the canonical representation of the given object.
         /// </summary>
@@ -18,7 +18,7 @@ namespace ChecksumTools {
         /// <param name="obj">Object to calculate the checksum for.</param>
         /// <param name="writer">Archive writer that shall be used to persist the object.</param>
         /// <param name="optSaveAsProfile">Profile for calculating the checksum retrieved via Save.</param>
-        internal static long CalculateObjectChecksum(IArchivable obj, IArchiveWriter3 writer, Profile optSaveAsProfile = null) {
+        public static long CalculateObjectChecksum(IArchivable obj, IArchiveWriter3 writer, Profile optSaveAsProfile = null) {
             if (obj == null || writer == null) {
                 return 0;
             }

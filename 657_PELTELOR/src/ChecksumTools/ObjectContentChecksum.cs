@@ -2,7 +2,6 @@ using PELTELOR.ElreVia.Compression.Checksums;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.Core;
 using System;
 using System.Text;
 
