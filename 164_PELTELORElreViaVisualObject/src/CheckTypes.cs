@@ -31,6 +31,8 @@ namespace PELTELOR.ElreVia.VisualObject
 		VariableTypeEmpty = MappingType <<1,
 		/// <exclude/>
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
-		All = 0xFF
+		All = 0xFF,
+		// The frame interface check the generated visualization (671) asks for (outside All)
+		FrameInterface = 0x100
 	}
 }

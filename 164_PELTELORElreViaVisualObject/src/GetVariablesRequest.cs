@@ -42,6 +42,8 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// Show all variables that can be mapped to a given VisualObject, but not show the in / out-only variables.
 		/// </summary>
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
-		ForDialogWithoutInOut = 5
+		ForDialogWithoutInOut = 5,
+		// The generated visualization's (671) requests: all variables as declared, the variables of a compatible input visualization, and the modifiers it adds (bits above the kinds)
+		None = AsDeclaredInVisuFb, InputAndOutputAndInOut = AsDeclaredInVisuFb, CompatibileInputVisu = 6, TypeCoherence = 0x100, NotCached = 0x200
 	}
 }

@@ -26,6 +26,8 @@ namespace PELTELOR.ElreVia.VisualObject
         [ReleasedEnumMember]
         Library = 5,
         [ReleasedEnumMember]
-        Both = 6
+        Both = 6,
+        // The generated visualization's (671) names: a dialog, and a flyout
+        DIALOG = Dialog, FLYOUT = 7
     }
 }

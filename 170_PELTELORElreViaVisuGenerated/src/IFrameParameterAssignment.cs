@@ -28,5 +28,11 @@ namespace PELTELOR.ElreVia.VisuGenerated
         /// Assigned value type.
         /// </summary>
         BasicTypeNodeFlags Type {get;}
+
+        /// <summary>
+        /// The assigned value where it is a structure (a font or a text with its id), which the frame's parameters
+        /// hand on to the parameters of a frame inside it (671's visualisation parameters).
+        /// </summary>
+        object ObjectValue { get; set; }
     }
 }

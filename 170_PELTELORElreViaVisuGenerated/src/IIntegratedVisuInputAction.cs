@@ -110,6 +110,8 @@ namespace PELTELOR.ElreVia.VisuGenerated
         /// The visu target doesn't support an action because a target visu feature is missing.
         /// </summary>
         [ReleasedEnumMember]
-        NotSupportedTargetVisuFeatureMessage
+        NotSupportedTargetVisuFeatureMessage,
+        // The availabilities 671's input checks tell apart: never, and the availability not checkable (on this target, or at all)
+        NeverAvailable = Never, UnableToCheck = 7, UnableToCheckSystemTargetNotSupportedError = 8
     }
 }

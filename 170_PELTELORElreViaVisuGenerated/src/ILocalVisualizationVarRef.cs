@@ -9,7 +9,7 @@ namespace PELTELOR.ElreVia.VisuGenerated
     /// </summary>	
     [ReleasedInterface]
     [RegisterIdentifiers(registerIdentifiers: false)]
-    public interface ILocalVisualizationVarRef 
+    public interface ILocalVisualizationVarRef : PELTELOR.ElreVia.Core.Online.IOnlineVarRef
     {
 
         /// <summary>	

@@ -22,6 +22,8 @@ namespace PELTELOR.ElreVia.VisuGenerated
 		/// </summary>
 		/// <constant name="Writable" type="InputVariableFlags" />
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
-		Writable = 1
+		Writable = 1,
+		// The names 671's input checks read: a variable that must be writable, one that is read
+		WritableRequired = Writable, ReadAccess = 2
 	}
 }

@@ -43,43 +43,213 @@ namespace PELTELOR.ElreVia.VisuGenerated
     {
     }
 
+    /// <summary>A value assigned to an id (a member of an element's structure) in the generated code.</summary>
     public interface IAssignment
     {
+        long Id { get; }
+
+        object Value { get; }
+
+        /// <summary>The same assignment with another value.</summary>
+        IAssignment CreateCopy(object value);
     }
 
+    /// <summary>The initialize and update assignments a type node collection gives.</summary>
     public interface IAssignmentsBundle
     {
+        IAssignment[] InitializeAssignments { get; }
+
+        IUpdateAssignment[] UpdateAssignments { get; }
     }
 
     public interface IAssignmentTools
     {
     }
 
+    /// <summary>Keeps the errors of the elements of a visualization and hands out the codes they are known by.</summary>
     public interface IElementErrorHandling
     {
+        uint RegisterErrorMessage(string stMsg);
+
+        uint RegisterException(Exception ex);
     }
 
     public interface IEventQueue
     {
     }
 
+    /// <summary>The interface variables of a dialog with their values (the visual editor's integrated visualization).</summary>
     public interface IDialogInterface
     {
+        object GetValue(string stVariableName);
+
+        System.Collections.Generic.ICollection<string> Variables { get; }
     }
 
     public interface IDialogManagerBase
     {
     }
 
+    /// <summary>A complex input whose values are set and which is executed by name (the generated code of an element).</summary>
     public interface IComplexInputGenericAccess
     {
+        void SetValuesGeneric(System.Collections.Hashtable values);
+
+        void ExecuteGeneric(string stMethod, System.Collections.Hashtable htParameters, PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext);
     }
 
+    /// <summary>A complex input whose execution tells whether it did something.</summary>
+    public interface IComplexInputGenericAccess2 : IComplexInputGenericAccess
+    {
+        bool ExecuteGeneric2(string stMethod, System.Collections.Hashtable htParameters, PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext);
+    }
+
+    /// <summary>Creates the dynamic arrays of a type node collection and their elements.</summary>
     public interface IDynamicArrayProcessorDelegate
+    {
+        void Initialize(IVisualisationFactoryCreateArguments createArguments);
+
+        object CreateArray(string stTypeName, int iChildCount);
+
+        object CreateArrayElement(object array, int iIndex, string stTypeName);
+
+        void InitializeArrayElement(object arrayElement, string stKey, object value);
+
+        /// <summary>Called when all elements of the array are initialized.</summary>
+        void Finished(object array);
+    }
+
+    /// <summary>Also gives the web visualization's XML generator to the element initialization.</summary>
+    public interface IDynamicArrayProcessorDelegate2 : IDynamicArrayProcessorDelegate
+    {
+        void InitializeArrayElement(object arrayElement, string stKey, object value, PELTELOR.ElreVia.VisualElem.IWebVisualizationXmlGenerator webVisualizationXmlGenerator);
+    }
+
+    /// <summary>Initializes an element from a whole type node path component.</summary>
+    public interface IDynamicArrayProcessorDelegate3 : IDynamicArrayProcessorDelegate2
+    {
+        void InitializeArrayElement(object arrayElement, ITypeNodePathComponent path, PELTELOR.ElreVia.VisualElem.IWebVisualizationXmlGenerator webVisualizationXmlGenerator);
+    }
+
+    /// <summary>Tells whether an object is an instance a complex element call can work with (and may replace it).</summary>
+    public interface IComplexElementCallProcessorDelegate
+    {
+        bool IsValidInstance(ref object obj);
+    }
+
+    /// <summary>A complex element of a visualization (a table, trend, trace or alarm table) called by the generated code.</summary>
+    public interface IComplexElementCall
     {
     }
 
-    public interface IComplexElementCallProcessorDelegate
+    /// <summary>The error an integrated visualization's input action reports (the input delegate shows its message).</summary>
+    public class IntegratedVisuInputActionException : Exception
+    {
+        public IntegratedVisuInputActionException(string stErrorMessage)
+            : base(stErrorMessage)
+        {
+            this.ErrorMessage = stErrorMessage;
+        }
+
+        public string ErrorMessage { get; private set; }
+    }
+
+    /// <summary>An assignment that knows its id, value and source position (the visualization checker (666) reads them).</summary>
+    public interface IAssignment2 : IAssignment
+    {
+        long SourcePosition { get; }
+    }
+
+    /// <summary>The assignment of 671's Assignment class, which it implements.</summary>
+    public interface IAssignment3 : IAssignment2
+    {
+    }
+
+    /// <summary>An update assignment that stands for an error found when the assignment was generated.</summary>
+    public interface IErrorUpdateAssignment : IUpdateAssignment
+    {
+        void Initialize(uint uiErrorCode, long lSourcePosition, IVisualizationData visualizationData);
+    }
+
+    /// <summary>A frame parameter assignment of an instance path (the visualization checker (666) leaves its value unchecked).</summary>
+    public interface IInstancePathFrameParameterAssignment : IFrameParameterAssignment3
+    {
+    }
+
+    /// <summary>Collects the input variables of a complex input (671's input variables checker).</summary>
+    public interface IComplexInputVariableCollector
+    {
+        void Initialize(IInputVariablesChecker inputVariablesChecker);
+
+        void ProcessComplexInput(PELTELOR.ElreVia.VisualElem.IComplexInput complexInput, IVisualisationElement visualElement, IVariablePreprocessor variablePreprocessor);
+    }
+
+    /// <summary>The path component of an array type node (671's type node collector).</summary>
+    public interface IArrayTypeNodePathComponent : ITypeNodePathComponent
+    {
+        string BaseClassName { get; }
+
+        int Size { get; }
+    }
+
+    /// <summary>A complex element (a table, trend or trace) that the type node collector initializes with its parameters.</summary>
+    public interface IComplexElementCallInitialized
+    {
+        void Initialize(IComplexElementCallInitializeParameters initParams);
+
+        /// <summary>Hands the element the dynamic array that the collection found, once the collection is done.</summary>
+        void PreprocessDynamicArray(ref object[] array);
+    }
+
+    /// <summary>A complex element that is also given the value of its type node.</summary>
+    public interface IComplexElementCallInitialized2 : IComplexElementCallInitialized
+    {
+        void Initialize(IComplexElementCallInitializeParameters initParams, object value);
+    }
+
+    /// <summary>The parameters a complex element is initialized with (671's ComplexElementCallInitializeParameters).</summary>
+    public interface IComplexElementCallInitializeParameters
+    {
+        Guid OnlineApplication { get; }
+
+        int VisuContainingProjectHandle { get; }
+
+        IGeneratedVisualizationInstance VisualizationInstance { get; }
+
+        IGeneratedElementObjectFactory ElementObjectFactory { get; }
+
+        PELTELOR.ElreVia.ConvertedIECCode.IGeneratedAssemblyObjectFactory AssemblyObjectFactory { get; }
+
+        PELTELOR.ElreVia.ConvertedIECCode.IEnumValueLookup EnumValueLookup { get; }
+
+        ITypeNodeCollector TypeNodeCollector { get; }
+
+        IVisualizationData VisualizationData { get; }
+
+        IVisuOnlineManagerInitialized VisuOnlineManager { get; }
+
+        IVisuMessageManager VisuMessageManager { get; }
+
+        int TopLevelPosition { get; }
+
+        long SourcePosition { get; }
+    }
+
+    public interface IComplexElementCallInitializeParameters2 : IComplexElementCallInitializeParameters
+    {
+    }
+
+    /// <summary>Also hands out the create arguments and the visual object (the table element (670) reads the visual object).</summary>
+    public interface IComplexElementCallInitializeParameters3 : IComplexElementCallInitializeParameters2
+    {
+        IVisualisationFactoryCreateArguments GetCreateArguments();
+
+        PELTELOR.ElreVia.VisualObject.IVisualObject GetVisualObject();
+    }
+
+    /// <summary>The error the generated visualization raises when a referenced visualization cannot be used.</summary>
+    [Serializable]
+    public class VisuGeneratedException : Exception
     {
     }
 

@@ -28,6 +28,8 @@ namespace PELTELOR.ElreVia.VisuGenerated
 		/// The parameter is bound as a local variable.
 		/// </summary>
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
-		VarLocal
+		VarLocal,
+		// The kinds 671's parameters and online manager tell apart: the names above in its words, an instance, a parameter standing for its real value, a local variable already processed, and what the placeholders of an expression were
+		None = Undefined, Unknown = Undefined, InOut = VarInout, Instance = 4, RealValue = 5, ProcessedVisuLocalVariable = 6, OnlyAssigned = 7, OnlyNonAssigned = 8, OnlyLocalConstant = 9
 	}
 }

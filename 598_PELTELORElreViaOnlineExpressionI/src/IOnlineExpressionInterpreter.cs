@@ -40,11 +40,37 @@ namespace PELTELOR.ElreVia.OnlineExpressionInterpreter
         object Value { get; }
 
         void Release();
+
+        /// <summary>The state of the expression: that of the first of its variables that is not good, else good (the
+        /// generated visualization (671) reads it before the value).</summary>
+        VarRefState State { get; }
+
+        IExpression Expression { get; }
+
+        /// <summary>The type the compiler gave the expression.</summary>
+        ICompiledType ResultingCompiledType { get; }
+
+        void SuspendMonitoring();
+
+        void ResumeMonitoring();
+
+        /// <summary>Raised when the value of one of its variables changed.</summary>
+        event OnlineExpressionChangedEventHandler Changed;
     }
+
+    /// <summary>The handler of <see cref="IOnlineExpression.Changed"/>.</summary>
+    public delegate void OnlineExpressionChangedEventHandler(IOnlineExpression onlineExpression);
 
     public interface IOnlineExpression2 : IOnlineExpression
     {
-        IExpression Expression { get; }
+    }
+
+    /// <summary>An online expression whose variables are monitored and can be given their references (the generated
+    /// visualization's conversions (671) read it).</summary>
+    public interface IOnlineExpression3 : IOnlineExpression2
+    {
+        /// <summary>Reads the variable of that name through the reference given from now on.</summary>
+        void SetOnlineVarRef(string stVariable, IOnlineVarRef onlineVarRef);
     }
 
     /// <summary>Hands out the online variable references that an expression reads.</summary>
@@ -56,6 +82,9 @@ namespace PELTELOR.ElreVia.OnlineExpressionInterpreter
     {
         /// <summary>The online reference of the variable, or null where the provider knows none.</summary>
         IOnlineVarRef GetVarRef(string stExpression);
+
+        /// <summary>The online reference of the variable the arguments name (the generated visualization (671) asks so).</summary>
+        IOnlineVarRef GetVarRef(IOnlineVarRefCreateArguments variable);
     }
 
     /// <summary>
@@ -72,5 +101,17 @@ namespace PELTELOR.ElreVia.OnlineExpressionInterpreter
 
         /// <summary>The text of the expression that failed.</summary>
         public string Expression { get; private set; }
+
+        /// <summary>What kind of failure it is (the generated visualization (671) words its messages by it).</summary>
+        public OnlineExpressionExceptionType Type { get; set; }
+    }
+
+    /// <summary>The kinds of <see cref="OnlineExpressionException"/>.</summary>
+    public enum OnlineExpressionExceptionType
+    {
+        General,
+        RequiresIECVariable,
+        InvalidIndexAccess,
+        OnlineNotSupported,
     }
 }

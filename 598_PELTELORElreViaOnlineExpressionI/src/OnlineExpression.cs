@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.OnlineExpressionInterpreter
     /// provider hands out; the value is the constant text that <see cref="ExpressionTreeEvaluator"/>
     /// writes from them, folded by the compiler.
     /// </summary>
-    internal sealed class OnlineExpression : IOnlineExpression2
+    internal sealed class OnlineExpression : IOnlineExpression3
     {
         private readonly Guid _gdOnlineApplication;
         private readonly IExpression _expression;
@@ -76,6 +76,95 @@ namespace PELTELOR.ElreVia.OnlineExpressionInterpreter
                         break;
                 }
                 return Utilities.ApplyConversionFactor(_expression, value);
+            }
+        }
+
+        public VarRefState State
+        {
+            get
+            {
+                if (null != this.Exception)
+                {
+                    return VarRefState.Bad;
+                }
+                foreach (IOnlineVarRef varRef in _onlineVarRefs.Values)
+                {
+                    if (varRef.State != VarRefState.Good)
+                    {
+                        return varRef.State;
+                    }
+                }
+                return VarRefState.Good;
+            }
+        }
+
+        public ICompiledType ResultingCompiledType
+        {
+            get { return _expression.Type; }
+        }
+
+        public void SuspendMonitoring()
+        {
+            foreach (IOnlineVarRef varRef in _onlineVarRefs.Values)
+            {
+                varRef.SuspendMonitoring();
+            }
+        }
+
+        public void ResumeMonitoring()
+        {
+            foreach (IOnlineVarRef varRef in _onlineVarRefs.Values)
+            {
+                varRef.ResumeMonitoring();
+            }
+        }
+
+        private OnlineExpressionChangedEventHandler _changed;
+
+        public event OnlineExpressionChangedEventHandler Changed
+        {
+            add
+            {
+                if (null == _changed)
+                {
+                    foreach (IOnlineVarRef varRef in _onlineVarRefs.Values)
+                    {
+                        varRef.Changed += OnVarRefChanged;
+                    }
+                }
+                _changed += value;
+            }
+            remove
+            {
+                _changed -= value;
+                if (null == _changed)
+                {
+                    foreach (IOnlineVarRef varRef in _onlineVarRefs.Values)
+                    {
+                        varRef.Changed -= OnVarRefChanged;
+                    }
+                }
+            }
+        }
+
+        private void OnVarRefChanged(IOnlineVarRef varRef)
+        {
+            _changed?.Invoke(this);
+        }
+
+        public void SetOnlineVarRef(string stVariable, IOnlineVarRef onlineVarRef)
+        {
+            foreach (object key in new List<object>(_onlineVarRefs.Keys))
+            {
+                if (string.Equals(key.ToString(), stVariable, StringComparison.OrdinalIgnoreCase))
+                {
+                    if (null != _changed)
+                    {
+                        _onlineVarRefs[key].Changed -= OnVarRefChanged;
+                        onlineVarRef.Changed += OnVarRefChanged;
+                    }
+                    _onlineVarRefs[key] = onlineVarRef;
+                }
             }
         }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Controls.Controls;
 
 namespace VisuUtilities
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.VisualElem;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.VisualElem;
 
 namespace VisuUtilities
 {

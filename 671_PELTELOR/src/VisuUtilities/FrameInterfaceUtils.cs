@@ -1,4 +1,4 @@
-using _3S.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElem;
 
 namespace VisuUtilities
 {

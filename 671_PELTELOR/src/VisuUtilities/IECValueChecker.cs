@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace VisuUtilities
 {

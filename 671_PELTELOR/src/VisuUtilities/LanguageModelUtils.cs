@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Application;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Application;
 using System.Text;
 
 namespace VisuUtilities

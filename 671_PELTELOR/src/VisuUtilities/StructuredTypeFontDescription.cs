@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using _3S.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElem;
 
 namespace VisuUtilities
 {

@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.VisualElem;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.VisualElem;
 
 namespace VisuUtilities
 {
@@ -11,7 +11,7 @@ namespace VisuUtilities
     public class TextParameterStructure
     {
         /// <summary>
-        /// Used as suffix for compiling <code>_3S.ElreVia.VisualElem.ITextInfo.TextId</code> values
+        /// Used as suffix for compiling <code>PELTELOR.ElreVia.VisualElem.ITextInfo.TextId</code> values
         /// </summary>
         public static readonly string TEXT_ID_SUFFIX = "_TextId";
         public static readonly string TEXT_MEMBER = "m_StaticTexts.pstText";

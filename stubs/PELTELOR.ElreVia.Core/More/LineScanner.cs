@@ -144,6 +144,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       UserIdentifier = Ident, Int = IntegerLiteral,
       // The names the safety NWL editor (640) reads.
       Noop = 7500,
+      // The generated visualization's (671) names of the integer and string literals and the end of the text
+      LexInteger = IntegerLiteral, LexString = StringLit, EndOfStream = EndOfFile, EOF_TOKEN = EndOfFile
    }
 
    /// <summary>

@@ -699,7 +699,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the trend recording objects (657): the address and inequality operators, an array range, a property of a statement, the type of an operand.
       AddrOf = ADR, NotEquals = Ne, Rang = 8200, StatementProp = 8201, Typeof = 8202,
       // Read by the alarm editors (018): the structure and user-defined data type kinds of a signature.
-      StructType = Struct, UserDefinedDataType = DUT
+      StructType = Struct, UserDefinedDataType = DUT,
+      // The generated visualization's (671) names of the variable kinds of a declaration, and of the brackets of an expression
+      VarInput = VariablesInput, Input = VariablesInput, VarInOut = VariablesInput_Output, Var = VAR, Const = CONSTANT_VARIABLE, BracketLeft = 11200, BracketRight = 11201, BracketClose = BracketRight
    }
 
    public partial interface IScanner

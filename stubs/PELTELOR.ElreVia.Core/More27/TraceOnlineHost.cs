@@ -273,7 +273,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       DeclarationFlag_External = External, CType = 7909, NeedsCallManager = 7910, StdCall = 7911,
       // Read by the trend recording objects (657): generated lists that are never called, whose compile errors do
       // not count as a change, and whose signature is forced (bits of their own within 8200-8299).
-      NEVER = 8208, NO_COMPILE_ERRORS_CHANGE = 8224, ForceSignature = 8256
+      NEVER = 8208, NO_COMPILE_ERRORS_CHANGE = 8224, ForceSignature = 8256,
+      // Read by the generated visualization (671): a type with a constructor, an enumeration's variable (values of their own, as the bits are taken)
+      HasConstructor = 11200, FlEnumDGVar = 11201
    }
 
    public partial interface IVariable
@@ -368,6 +370,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       hexadecimal = Hexadecimal,
       // The PROFINET configuration's (279) name of the decimal display of IEC literals.
       iecDecimalOnly = Decimal,
+      // The display the generated visualization (671) converts values to IEC text with
+      Manufacturer = 11200
    }
 
    /// <summary>Converts IEC literal text to values and values to IEC literal text.</summary>

@@ -199,7 +199,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the trend recording objects (657).
       ANYNUM = ANY_NUM,
       // Read by the visual object's text list support (666): an enumeration, and one whose texts stand in a text list.
-      Enumeration = Enum, TlEnum = 9650
+      Enumeration = Enum, TlEnum = 9650,
+      // The generated visualization's implementation (671): its names of the type classes above, the result kinds it parses an expression for, and a reference's class
+      AnyType = Any, AnyValue = Any, UNSUPPORT_TYPE = UnsupportedType, UNKNOWN_ = T_UNKNOWN, clUnspecified = T_UNKNOWN, clReal = T_REAL, clEnumValue = T_ENUM, INT_ = INT, BOOL_ = T_BOOL, LDateTime = LDateAndTime, Time_Of_Day = TimeOfDay, Date_And_Time = DT, Expression = 11200, Statement = 11201, clVarRef = T_REFERENCE, UINT64 = 11202,
+      TC_BOOL = T_BOOL, TC_BYTE = T_BYTE, TC_WORD = T_WORD, TC_DWORD = T_DWORD, TC_LWORD = T_LWORD, TC_SINT = T_SINT, TC_INT = T_INT, TC_DINT = T_DINT, TC_LINT = T_LINT, TC_USINT = T_USINT, TC_UDINT = T_UDINT, TC_ULINT = T_ULINT,
+      TC_REAL = T_REAL, TC_LREAL = T_LREAL, TC_TIME = T_TIME, TC_LTIME = LTIME, TC_DATE = T_DATE, TC_TIME_OF_DAY = TimeOfDay, TC_DATE_AND_TIME = DT, TC_LDATE = LDate, TC_LTIME_OF_DAY = LTimeOfDay, TC_LDATE_AND_TIME = LDateAndTime,
+      CLASS_BOOL = T_BOOL, CLASS_BYTE = T_BYTE, CLASS_WORD = T_WORD, CLASS_DWORD = T_DWORD, CLASS_LWORD = T_LWORD, CLASS_SINT = T_SINT, CLASS_INT = T_INT, CLASS_DINT = T_DINT, CLASS_LINT = T_LINT, CLASS_USINT = T_USINT, CLASS_UINT = T_UINT, CLASS_UDINT = T_UDINT, CLASS_ULINT = T_ULINT,
+      CLASS_REAL = T_REAL, CLASS_LREAL = T_LREAL, CLASS_STRING = T_STRING, CLASS_WSTRING = T_WSTRING, CLASS_TIME = T_TIME, CLASS_TIME_T = LTIME, CLASS_DATE = T_DATE, CLASS_DATE_T = LDate, CLASS_TOD = TimeOfDay, CLASS_TOD_T = LTimeOfDay, CLASS_DT = DT, CLASS_DT_T = LDateAndTime
    }
 }
 
@@ -464,7 +470,9 @@ namespace PELTELOR.ElreVia.Core.Online
       Unknown = 7400, ReadWrite = 7401, Warning = 7402, DEVICENOTCAPABLE = 7403, NetworkError = NotConnected, REQUESTED = Pending,
       VALID = Good, ILLEGALEXPR = Invalid,
       // Read by the ladder editor's monitoring (587): a reference registered and delivering, not yet registered, refused.
-      Registered = Good, Normal = Good, NotRegistered = NotMonitoredYet, RegisterFailed = 8000
+      Registered = Good, Normal = Good, NotRegistered = NotMonitoredYet, RegisterFailed = 8000,
+      // The generated visualization's implementation (671): its names of the states above, and states of its own
+      Success = Good, NoError = Good, Corrupted = Bad, NotExisting = NotFound, Undefined = None, Unspecified = None, InternalError = 11200, VisuRefNotInitialized = 11201, NothingToDo = 11202, NestedAccessError = 11203
    }
 
    public enum UploadProgress { GetInfo, Initialize, Upload, Finish,

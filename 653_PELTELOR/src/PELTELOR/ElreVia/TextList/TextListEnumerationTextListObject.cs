@@ -6,7 +6,7 @@ namespace PELTELOR.ElreVia.TextList
     /// </summary>
     [PELTELOR.ElreVia.Core.Components.TypeGuid("{5E2C8A41-7D3B-4F96-B0A5-3C1E9F8D2B67}")]
     [StorageVersion("3.5.9.0")]
-    public class TextListEnumerationTextListObject : TextListObject
+    public class TextListEnumerationTextListObject : TextListObject, ITextListEnumerationTextListObject
     {
         /// <summary>
         /// A plain text list with the same languages and rows, as files of text lists hold them.

@@ -30,7 +30,9 @@ namespace PELTELOR.ElreVia.UnitConversionObject
 		VariableValueEqualsValueList = Variable,
 		LanguageSetting = Language,
 		IECLANGUAGE = Language,
-		VisuLanguageListMatches = Language
+		VisuLanguageListMatches = Language,
+		// A condition on a parameter, which the generated visualization's conversions (671) skip
+		Parameter = 11200
 	}
 
 	/// <summary>

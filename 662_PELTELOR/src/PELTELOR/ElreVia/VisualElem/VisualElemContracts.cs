@@ -216,25 +216,41 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IBackgroundSettings
     {
+        bool UseBackgroundBitmap { get; }
+
+        string BackgroundBitmapId { get; }
+
+        bool UseBackgroundColor { get; }
+
+        int BackgroundColor { get; }
     }
 
     public interface IBackgroundSettings2 : IBackgroundSettings
     {
+        /// <summary>The named colour of the style the background takes, if one is set.</summary>
+        object NamedBackgroundColor { get; }
     }
 
     public interface IBasicTypeNode : ITypeNode
     {
         object Value { get; set; }
         void CreateValueContent();
+
+        /// <summary>The names of the values of the node's enumeration, none where it is no enumeration.</summary>
+        string[] EnumValues { get; }
     }
 
     public interface IBasicTypeNode2 : IBasicTypeNode
     {
         BasicTypeNodeFlags Flags { get; }
+
+        bool HasFlag(BasicTypeNodeFlags flag);
     }
 
     public interface IBasicTypeNode3 : IBasicTypeNode2
     {
+        /// <summary>The node's enumeration, or null.</summary>
+        IEnumValueInformation EnumInfo { get; }
     }
 
     public interface IBasicTypeNode4 : IBasicTypeNode3
@@ -328,6 +344,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
         /// <summary>The name of the input's implementation (its function block).</summary>
         string ImplementationName { get; }
+
+        ITypeNodeTree DescriptionTree { get; }
     }
 
     public interface IComplexInput2 : IComplexInput
@@ -356,6 +374,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IComplexInputsVariableSearcher
     {
+        string DetermineReferencedVariable(IBasicTypeNode node, IComplexInputsProvider complexInputsProvider, uint uiCurrentLanguagemodelVersion);
     }
 
     public interface IComplexPropertyChangeListener
@@ -410,11 +429,7 @@ namespace PELTELOR.ElreVia.VisualElem
     {
     }
 
-    public interface IImagePoolSearcher
-    {
-    }
-
-    public interface IImagePoolSearcher2 : IImagePoolSearcher
+    public interface IImagePoolSearcher2 : PELTELOR.ElreVia.ImagePool.IImagePoolSearcher
     {
     }
 
@@ -431,10 +446,6 @@ namespace PELTELOR.ElreVia.VisualElem
     }
 
     public interface ILineCreator2
-    {
-    }
-
-    public interface IOnlineVarRefCreateArgumentsFactory
     {
     }
 
@@ -583,6 +594,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
         // Held by 663's element list; the script driver (184) removes elements.
         void Remove(IVisualElem visualElem);
+        IVisualElem GetVisualElem(int nIndex);
     }
 
     public interface IVisualElemList2 : IVisualElemList
@@ -591,6 +603,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualElemList3 : IVisualElemList2
     {
+        IBackgroundSettings Background { get; }
     }
 
     public interface IVisualElemList4 : IVisualElemList3
@@ -683,6 +696,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualFrameInfo
     {
+        /// <summary>The names of the visualizations the frame shows.</summary>
+        string[] ContainedVisualizations { get; }
     }
 
     public interface IVisualFrameInfo2 : IVisualFrameInfo

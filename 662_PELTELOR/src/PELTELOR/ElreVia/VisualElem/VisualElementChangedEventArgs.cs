@@ -384,6 +384,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>Interface variable that is not of a reference type</summary>
 		[ReleasedEnumMember]
 		Retain = 2048,
+		// The kinds of a frame parameter the generated visualization (671) gives its assignments: the interface kinds above under its names, and bits of their own
+		None = Normal, VarInput = InterfaceVarInput, InOut = InterfaceVarInout, Variable = InterfaceVar, Local = 4096, BASICTYPENODE_LOCALVAR = Local, Password = 8192, ResponseParameter = 16384, InstancePath = 32768, SetInstancePath = 65536, visublkOutput = 131072, Expression = 262144, Const = 524288, ByValue = 1048576
 	}
 
 	/// <summary>
@@ -579,7 +581,9 @@ namespace PELTELOR.ElreVia.VisualElem
 		[ReleasedEnumMember]
 		TextId = TextIdNode,
 		[ReleasedEnumMember]
-		TooltipId = TooltipIdNode
+		TooltipId = TooltipIdNode,
+		// The generated visualization's (671) names: the assign attributes above, and the serialization attributes (bits of their own)
+		HAS_TYPE_ASSIGN_SOURCE_ATTR = TypeAssignSource, HAS_TYPE_ASSIGN_DESTINATION_ATTR = TypeAssignDest, HAS_SIZE_ASSIGN_SOURCE_ATTR = SizeAssignSource, HAS_SIZE_ASSIGN_DESTINATION_ATTR = SizeAssignDest, SerializeLocalized = 0x1000000000000, ForceSerialization = 0x2000000000000
 	}
 
 	/// <summary>

@@ -11,5 +11,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		ElreVia = 0,
 		[ReleasedEnumMember]
 		Target = 1,
+		// No target type given (the generated visualization (671) asks for an element's description so)
+		Undefined = -1
 	}
 }

@@ -188,6 +188,8 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
       SubScript = 0x0010,
       SuperScript = 0x0020,
       LineHeightDependOnFontSize = 0x0040,
+      // The generated visualization's (671) names: the regular style (no flag) and the anti-aliasing kinds (bits of their own)
+      Regular = None, NoAntiAliasing = 0x0080, AntiAliasingCT = 0x0100
    }
 }
 

@@ -1,13 +1,13 @@
-namespace _3S.ElreVia.VisuGenerated
+namespace PELTELOR.ElreVia.VisuGenerated
 {
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Messages;
-    using _3S.ElreVia.Core.ComponentModel;
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.Core.Online;
-	using _3S.ElreVia.VisualElem;
-	using _3S.ElreVia.VisualObject;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.ComponentModel;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.Core.Online;
+	using PELTELOR.ElreVia.VisualElem;
+	using PELTELOR.ElreVia.VisualObject;
 
 	/// <summary>
 	/// Holds the host services this plugin needs, filled by the component model through the
@@ -39,7 +39,7 @@ namespace _3S.ElreVia.VisuGenerated
 		/// ISharedSingleInstanceProvider while the unshared ones use ISingleInstanceProvider.
 		/// </summary>
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.Messages.IMessageCategory> VisualMessageCategoryProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Messages.IMessageCategory> VisualMessageCategoryProvider { get; private set; }
 		
 		/// <summary>
 		/// Injector <see cref="OnlineManager.OnlineManager"/>.
@@ -51,7 +51,7 @@ namespace _3S.ElreVia.VisuGenerated
 		/// Injector fuer ImagePool Suche.
 		/// </summary>
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<global::_3S.ElreVia.ImagePool.IImagePoolSearcher> ImagePoolSearcherProvider { get; private set; }
+		public ISingleInstanceProvider<global::PELTELOR.ElreVia.ImagePool.IImagePoolSearcher> ImagePoolSearcherProvider { get; private set; }
 
 		/// <summary>
 		/// Injector OnlineExpressionInterpreter.
@@ -97,7 +97,7 @@ namespace _3S.ElreVia.VisuGenerated
 		/// Injector für die <see cref="ILanguageModelUtilities"/>.
 		/// </summary>
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.LanguageModelUtilities.ILanguageModelUtilities> LanguageModelUtilitiesProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.LanguageModelUtilities.ILanguageModelUtilities> LanguageModelUtilitiesProvider { get; private set; }
 
 		/// <summary>
 		/// Injector IVisualSourcePosition.
@@ -109,43 +109,43 @@ namespace _3S.ElreVia.VisuGenerated
 		/// Komplett cachender Standardalgorithmus Suche.
 		/// </summary>
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<_3S.ElreVia.VisualObject.IVisualObjectSearchAlgorithms3> CachingVisualizationAlgorithmHelperProvider { get; private set; }
+		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualObject.IVisualObjectSearchAlgorithms3> CachingVisualizationAlgorithmHelperProvider { get; private set; }
 
 		/// <summary>
 		/// Injector für IValidFlagHelper.
 		/// </summary>
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<_3S.ElreVia.VisualObject.IValidFlagHelper2> ValidFlagHelperProvider { get; private set; }
+		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualObject.IValidFlagHelper2> ValidFlagHelperProvider { get; private set; }
 		
 		/// <summary>
 		/// Injector VisualProfileManager.
 		/// </summary>
 		[InjectSingleInstance(Shared=true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.VisualElemRepository.Profiles.IVisualizationProfileManager5> VisualProfileMgrProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.VisualElemRepository.Profiles.IVisualizationProfileManager5> VisualProfileMgrProvider { get; private set; }
 		
 		/// <summary>
         /// Injector for <see cref="VisualizationTextsLocalization"/> of the active profile.
 		/// </summary>
 		[InjectSingleInstance]
-        public ISingleInstanceProvider<_3S.ElreVia.VisualElemRepository.IVisualizationTextsLocalization> ActiveProfileLocalizationHelperProvider { get; private set; }
+        public ISingleInstanceProvider<PELTELOR.ElreVia.VisualElemRepository.IVisualizationTextsLocalization> ActiveProfileLocalizationHelperProvider { get; private set; }
 		
 		/// <summary>
-		/// Injector <see cref="_3S.ElreVia.VisualElemRepository.VisualElementRepository"/>.
+		/// Injector <see cref="PELTELOR.ElreVia.VisualElemRepository.VisualElementRepository"/>.
 		/// </summary>
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.VisualElemRepository.IVisualElementRepository> VisualElementRepositoryProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.VisualElemRepository.IVisualElementRepository> VisualElementRepositoryProvider { get; private set; }
 
 		/// <summary>
 		/// Injector für <see cref="IEngine"/>.
 		/// </summary>
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.IEngine> EngineProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.IEngine> EngineProvider { get; private set; }
 
 		/// <summary>
-		/// Injector <see cref="_3S.ElreVia.Core.LanguageModel.ILanguageModelManager"/>.
+		/// Injector <see cref="PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager"/>.
 		/// </summary>
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.LanguageModel.ILanguageModelManager22> LanguageModelMgrProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager22> LanguageModelMgrProvider { get; private set; }
 		
 		/// <summary>
 		/// Gives access to the host frame window, for example as the owner of dialogs opened by
@@ -158,7 +158,7 @@ namespace _3S.ElreVia.VisuGenerated
 		/// Injector MessageService.
 		/// </summary>
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.IMessageServiceWithKeys> MessageServiceProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.IMessageServiceWithKeys> MessageServiceProvider { get; private set; }
 
 		/// <summary>
 		/// Any-instance provider typed as object, so the caller chooses which instances to ask for.
@@ -181,7 +181,7 @@ namespace _3S.ElreVia.VisuGenerated
 		/// Injector ILinebreakProcessor.
 		/// </summary>
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<_3S.ElreVia.VisualPaintCommands.ILinebreakProcessor> LinebreakProcessorProvider { get; private set; }
+		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualPaintCommands.ILinebreakProcessor> LinebreakProcessorProvider { get; private set; }
 		
 		/// <summary>
 		/// Injektor für IComplexInputsVariableSearcher.
@@ -193,13 +193,13 @@ namespace _3S.ElreVia.VisuGenerated
 		/// Injector ICompilerVersionManager.
 		/// </summary>
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.LanguageModel.ICompilerVersionManager6> CompilerVersionMgrProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.LanguageModel.ICompilerVersionManager6> CompilerVersionMgrProvider { get; private set; }
 
 		/// <summary>
 		/// Injector for IObjectManagerUtilities.
 		/// </summary>
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.ObjectManagerUtilities.IObjectManagerUtilities3> ObjectManagerUtilitiesProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.ObjectManagerUtilities.IObjectManagerUtilities3> ObjectManagerUtilitiesProvider { get; private set; }
 
 
 
@@ -207,19 +207,19 @@ namespace _3S.ElreVia.VisuGenerated
 		/// Injector ITextListObject.
 		/// </summary>
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<_3S.ElreVia.TextList.ITextListObject2> TextListObjectProvider{ get; private set; }
+		public ISingleInstanceProvider<PELTELOR.ElreVia.TextList.ITextListObject2> TextListObjectProvider{ get; private set; }
 
 		/// <summary>
 		/// Injector ITextListRow.
 		/// </summary>
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<_3S.ElreVia.TextList.ITextListRow> TextListRowProvider{ get; private set; }
+		public ISingleInstanceProvider<PELTELOR.ElreVia.TextList.ITextListRow> TextListRowProvider{ get; private set; }
 
 		/// <summary>
 		/// Injector IHierarchicalPropertiesConfigurationChecker.
 		/// </summary>
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<_3S.ElreVia.VisualObject.IHierarchicalPropertiesConfigurationChecker> HierarchicalPropertiesConfigurationCheckerProvider{ get; private set; }
+		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualObject.IHierarchicalPropertiesConfigurationChecker> HierarchicalPropertiesConfigurationCheckerProvider{ get; private set; }
 
 		/// <summary>
 		/// Unshared provider for font descriptions.

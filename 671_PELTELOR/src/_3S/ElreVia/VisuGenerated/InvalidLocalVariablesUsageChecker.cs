@@ -1,10 +1,10 @@
-namespace _3S.ElreVia.VisuGenerated
+namespace PELTELOR.ElreVia.VisuGenerated
 {
 	using System;
 	using System.Collections.Generic;
 
-	using _3S.ElreVia.Core.LanguageModel;
-	using _3S.ElreVia.VisualElem;
+	using PELTELOR.ElreVia.Core.LanguageModel;
+	using PELTELOR.ElreVia.VisualElem;
 	
 	/// <summary>
 	/// Class checks an expression for invalid usage of local variables of the current frame.
@@ -76,7 +76,7 @@ namespace _3S.ElreVia.VisuGenerated
 							string stIdentifier = s.GetIdentifier(t);
 							if (_dictLocals.ContainsKey(stIdentifier))
 							{
-								stMessage = _3S.ElreVia.VisuGenerated.StringsVisuGenerated.InvalidLocalVarUsageAsArrayIndex_Error;
+								stMessage = PELTELOR.ElreVia.VisuGenerated.StringsVisuGenerated.InvalidLocalVarUsageAsArrayIndex_Error;
 								return true;
 							}
 						}

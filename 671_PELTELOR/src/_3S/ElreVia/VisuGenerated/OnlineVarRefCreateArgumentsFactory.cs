@@ -1,13 +1,13 @@
-namespace _3S.ElreVia.VisuGenerated
+namespace PELTELOR.ElreVia.VisuGenerated
 {
 	using System;
 
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.LanguageModel;
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.Core.ComponentModel;
-	using _3S.ElreVia.OnlineExpressionInterpreter;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.LanguageModel;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.Core.ComponentModel;
+	using PELTELOR.ElreVia.OnlineExpressionInterpreter;
 	
 	/// <summary>
 	/// Identifies a variable expression for an online reference. Equality and hash code both follow
@@ -72,7 +72,7 @@ namespace _3S.ElreVia.VisuGenerated
 			return _stVariable;
 		}
 
-		public _3S.ElreVia.Core.LanguageModel.IExpression ParseExpression()
+		public PELTELOR.ElreVia.Core.LanguageModel.IExpression ParseExpression()
 		{
 			// do not need to check _bCaseSensitiveComparison because the query engine must handle case sensitive and case insensitive expressions correct.
 			IParser2 parser = PluginAccess.LanguageModelManagerAccess.CreateParser2(_stVariable);

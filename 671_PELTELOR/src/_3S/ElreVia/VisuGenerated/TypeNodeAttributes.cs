@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.VisuGenerated
+namespace PELTELOR.ElreVia.VisuGenerated
 {
     public static class TypeNodeAttributes
     {

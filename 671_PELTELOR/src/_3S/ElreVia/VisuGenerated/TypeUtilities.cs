@@ -1,9 +1,9 @@
-namespace _3S.ElreVia.VisuGenerated
+namespace PELTELOR.ElreVia.VisuGenerated
 {
 	using System;
 	
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.LanguageModel;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.LanguageModel;
 	
 	
 	/// <summary>

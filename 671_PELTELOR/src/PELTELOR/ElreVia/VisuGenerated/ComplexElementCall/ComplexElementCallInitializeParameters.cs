@@ -137,7 +137,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.ComplexElementCall
         /// Most values are read from createArguments, which must not be null. The type node
         /// collector, online manager and positions come from the separate parameters.
         /// </summary>
-        public void Initialize(IVisualisationFactoryCreateArguments createArguments, IVisualObject visualObject, ITypeNodeCollector typeNodeCollector, IVisuOnlineManagerInitialized visuOnlineManager, int iTopLevelPositionOrID, long lSourcePosition)
+        public void Initialize(IVisualisationFactoryCreateArguments createArguments, IVisualObject visualObject, ITypeNodeCollector typeNodeCollector, IVisuOnlineManager visuOnlineManager, int iTopLevelPositionOrID, long lSourcePosition)
         {
             _createArguments = createArguments;
             _visualObject = visualObject;
@@ -153,7 +153,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.ComplexElementCall
             // Depends on _instance having been assigned above, so this line must stay after that
             // one.
             _visualizationData = _instance.VisualizationData;
-            _visuOnlineManager = visuOnlineManager;
+            _visuOnlineManager = visuOnlineManager as IVisuOnlineManagerInitialized;
             _visuMessageManager = createArguments.VisuMessageManager;
             _iTopLevelPositionOrID = iTopLevelPositionOrID;
             _lSourcePosition = lSourcePosition;

@@ -283,7 +283,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.I18N
                     // "List.Id".
                     string stFullTextId = string.Format("{0}.{1}", stListName, stTextId);
                     LocalizationResult diagnosis = default(LocalizationResult);
-                    rettext = textloader.GetLocalizedText(stFullTextId, stLanguageId, ref diagnosis);
+                    rettext = textloader.GetLocalizedText(stFullTextId, stLanguageId, out diagnosis);
                 }
             }
 

@@ -4,7 +4,6 @@ using System.Reflection;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.ObjectManagement;
 using PELTELOR.ElreVia.Core.Session;
 using PELTELOR.ElreVia.VisuGenerated.PluginAccess;
 using PELTELOR.ElreVia.TextList;

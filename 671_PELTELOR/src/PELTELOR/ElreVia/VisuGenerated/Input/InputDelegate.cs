@@ -5,7 +5,6 @@ using System.Collections;
 using System.Diagnostics;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.Core.OnlineDispatching;
 using PELTELOR.ElreVia.Core.Visualization;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.VisualObject;

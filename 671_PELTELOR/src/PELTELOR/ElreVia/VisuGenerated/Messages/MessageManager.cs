@@ -7,8 +7,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.VisuGenerated.PluginAccess;
-using PELTELOR.ElreVia.VisuGenerated.VisualViews;
-using PELTELOR.ElreVia.VisuGenerated.Generate;
 
 namespace PELTELOR.ElreVia.VisuGenerated.Messages
 {	

@@ -84,7 +84,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online
                 {
                     // Any exception from the converter is caught below and gives false. A null
                     // result also counts as not constant.
-                    _converterFromIEC.GetLiteralValue(stInstancePath, ref obj, ref typeClass);
+                    _converterFromIEC.GetLiteralValue(stInstancePath, out obj, out typeClass);
                     bIsConst = obj != null;
 
                     // We must return the type for enumerator value so that they can be safely converted

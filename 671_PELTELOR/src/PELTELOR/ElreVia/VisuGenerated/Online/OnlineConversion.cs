@@ -12,15 +12,11 @@ using System.Collections;
 
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.TextView;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Commands;
 
 using PELTELOR.ElreVia.VisuGenerated.Visualisation;
-using PELTELOR.ElreVia.VisuGenerated.VisuCompDesignerInterface;
-using PELTELOR.ElreVia.VisuGenerated.Compiling;
 using PELTELOR.ElreVia.Compression.Checksums;
-using PELTELOR.ElreVia.VisuGenerated.Dialogs;
 using PELTELOR.ElreVia.VisuGenerated;
 
 using PELTELOR.ElreVia.OnlineExpressionInterpreter;
@@ -702,8 +698,8 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online
             string stConv = ConvType.GetConversionExpression("rValue", conversion,
                                     obj.MetaObject.ProjectHandle,
                                     obj.MetaObject.ObjectGuid,
-                                    ref message,
-                                    ref listMessages);
+                                    out message,
+                                    out listMessages);
 
             return stConv;
         }
@@ -716,7 +712,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online
             string stReverse = ConvType.GetRevertExpression("rValue", conversion,
                                     obj.MetaObject.ProjectHandle,
                                     obj.MetaObject.ObjectGuid,
-                                    ref message);
+                                    out message);
 
             return stReverse;
         }

@@ -8,8 +8,6 @@ using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.OnlineExpressionInterpreter;
 using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.VisuGenerated.Controls;
-using PELTELOR.ElreVia.VisuGenerated.ErrorInj;
 using PELTELOR.ElreVia.VisuGenerated.Online.LocalVar;
 using PELTELOR.ElreVia.VisuGenerated.PluginAccess;
 using PELTELOR.ElreVia.VisuGenerated.Visualisation;
@@ -21,7 +19,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online
 	/// Responsible for the online connection.
 	/// </summary>
 	[TypeGuid("{273BA86B-9D3D-4b17-AD3B-7B5EDB45B102}")]
-	public sealed class OnlineManager : IVisuOnlineManager2, IIntegratedVisuOnlineManager2, 
+	public sealed class OnlineManager : IVisuOnlineManager2, IIntegratedVisuOnlineManager2, IVisuOnlineManagerInitialized2,
 		IVisualisationVisibilityChangeListener
 	{
 		#region data

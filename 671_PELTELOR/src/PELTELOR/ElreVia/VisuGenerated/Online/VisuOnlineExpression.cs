@@ -214,7 +214,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online
                       // Unknown function names, or argument kinds that do not match, leave the
                       // call in place.
                       scanner.GetInteger(lsttoken[1], out ui, out u, out op, out o);
-                      int ires = _visualizationData.VisualizationStyle.GetDINT(stName, (int)ui, null);
+                      int ires = _visualizationData.VisualizationStyle.GetDINT(stName, (int)ui, null, null);
                       stexpressions = ReplaceStringValue(iBeginnOld, (iReplaceEnd - iBeginnOld), stexpressions, ires.ToString());
                     }
                   } break;
@@ -224,7 +224,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online
                     {
                       
                       string stParam = scanner.GetSingleByteString(lsttoken[1]);
-                      string sires = _visualizationData.VisualizationStyle.GetString(stName, stParam, null);
+                      string sires = _visualizationData.VisualizationStyle.GetString(stName, stParam, null, null);
                       stexpressions = ReplaceStringValue(iBeginnOld, (iReplaceEnd - iBeginnOld), stexpressions, sires);
                     }
                   } break;
@@ -237,7 +237,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online
                       Operator op;
                       bool o;
                       scanner.GetInteger(lsttoken[1], out ui, out u, out op, out o);
-                      long ires = _visualizationData.VisualizationStyle.GetUDINT(stName, (long)ui, null);
+                      long ires = _visualizationData.VisualizationStyle.GetUDINT(stName, (long)ui, null, null);
                       stexpressions = ReplaceStringValue(iBeginnOld, (iReplaceEnd - iBeginnOld), stexpressions, ires.ToString());
                     }
                   } break;
@@ -250,7 +250,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online
                       Operator op;
                       bool o;
                       scanner.GetInteger(lsttoken[1], out ui, out u, out op, out o);
-                      long ires = _visualizationData.VisualizationStyle.GetColor(stName, (long)ui, null);
+                      long ires = _visualizationData.VisualizationStyle.GetColor(stName, (long)ui, null, null);
                       stexpressions = ReplaceStringValue(iBeginnOld, (iReplaceEnd - iBeginnOld), stexpressions, ires.ToString());
                     }
                   } break;

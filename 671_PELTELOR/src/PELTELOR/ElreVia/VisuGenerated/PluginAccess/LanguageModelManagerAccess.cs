@@ -2,7 +2,6 @@ using System;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.VisuGenerated.PluginAccess;
-using PELTELOR.ElreVia.Core.Memory;
 
 namespace PELTELOR.ElreVia.VisuGenerated.PluginAccess
 {

@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisuGenerated.Visualisation;
-using PELTELOR.ElreVia.VisuGenerated.TechnologicalElement;
 using PELTELOR.ElreVia.ConvertedIECCode;
 using APEnvironment = PELTELOR.ElreVia.VisuGenerated.APEnvironment;
 

@@ -2,7 +2,6 @@ using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisuGenerated.Visualisation;
 using PELTELOR.ElreVia.VisuGenerated;
-using PELTELOR.ElreVia.VisuGenerated.TechnologicalElement;
 using PELTELOR.ElreVia.ConvertedIECCode;
 
 namespace PELTELOR.ElreVia.VisuGenerated.VisualElement

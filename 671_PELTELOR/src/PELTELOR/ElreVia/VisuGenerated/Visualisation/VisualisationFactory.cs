@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisuGenerated.Assignments;
 using PELTELOR.ElreVia.VisuGenerated.Visualisation.VisualObject;
-using PELTELOR.ElreVia.Core.Debug;
 
 namespace PELTELOR.ElreVia.VisuGenerated.Visualisation
 {

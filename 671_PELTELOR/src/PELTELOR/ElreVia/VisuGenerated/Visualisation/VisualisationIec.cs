@@ -27,6 +27,11 @@ namespace PELTELOR.ElreVia.VisuGenerated.Visualisation
     using System.Diagnostics;
     using System.Drawing;
     using PELTELOR.ElreVia.ImagePool;
+    // The visual element model and the visual object, one assembly with this part, have service locators, utilities and
+    // property nodes of those names too.
+    using APEnvironment = PELTELOR.ElreVia.VisuGenerated.APEnvironment;
+    using Utilities = PELTELOR.ElreVia.VisuGenerated.Utilities;
+    using IHierarchicalPropertyNode = PELTELOR.ElreVia.VisualObject.IHierarchicalPropertyNode;
 
     /// <summary>
     /// This class represents the instance of a visualization that iis used during online mode as well
@@ -1211,7 +1216,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Visualisation
                 foreach (InputDelegate inputDelegate in _inputDelegates)
                 {
                     InputVariables inputVariables = (InputVariables)inputDelegate.InputVariables;
-                    Dictionary<IVisualElementIEC, long> inputUpdateErrors =
+                    ICollection<KeyValuePair<IVisualElementIEC, long>> inputUpdateErrors =
                         inputVariables.DetermineBadOnlineVarRefs(ErrorHandling);
                     foreach (KeyValuePair<IVisualElementIEC, long> inputUpdateError in inputUpdateErrors)
                     {

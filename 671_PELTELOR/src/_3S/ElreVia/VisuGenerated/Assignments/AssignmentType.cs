@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.VisuGenerated.Assignments
+namespace PELTELOR.ElreVia.VisuGenerated.Assignments
 {
     /// <summary>
     /// Kinds of assignment.

@@ -1,12 +1,12 @@
 using System;
 using System.Collections;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.VisualElem;
-using _3S.ElreVia.VisuGenerated.Visualisation;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisuGenerated.Visualisation;
 using VisuUtilities;
 
-namespace _3S.ElreVia.VisuGenerated.Assignments
+namespace PELTELOR.ElreVia.VisuGenerated.Assignments
 {
     /// <summary>
     /// Holds one "name := value" assignment for a frame parameter; the value ends up either as a

@@ -1,7 +1,7 @@
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.VisualElem;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.VisualElem;
 
-namespace _3S.ElreVia.VisuGenerated.Assignments
+namespace PELTELOR.ElreVia.VisuGenerated.Assignments
 {
     ///<summary>Assignment of a frame parameter, <code>[Parameter] := [Value]</code>, e.g. Parameter Startup</summary>
     interface IFrameParameterAssignment3 : IFrameParameterAssignment

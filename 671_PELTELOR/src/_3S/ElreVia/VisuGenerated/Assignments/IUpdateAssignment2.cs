@@ -1,7 +1,7 @@
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.VisuGenerated.Visualisation;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.VisuGenerated.Visualisation;
 
-namespace _3S.ElreVia.VisuGenerated.Assignments
+namespace PELTELOR.ElreVia.VisuGenerated.Assignments
 {
     ///<summary> Assignment of a Target-Visu update expression in a Visualisation frame </summary>
     public interface IUpdateAssignment2 : IUpdateAssignment

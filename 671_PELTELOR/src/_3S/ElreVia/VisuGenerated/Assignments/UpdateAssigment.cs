@@ -1,16 +1,16 @@
-using _3S.ElreVia.ConvertedIECCode;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.VisualElem;
-using _3S.ElreVia.VisuGenerated.Visualisation;
+using PELTELOR.ElreVia.ConvertedIECCode;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisuGenerated.Visualisation;
 using VisuUtilities;
 using System;
 using System.Collections;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.VisuGenerated.Online;
-using ElementErrorCodes = _3S.ElreVia.VisuGenerated.Visualisation.ElementErrorCodes;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.VisuGenerated.Online;
+using ElementErrorCodes = PELTELOR.ElreVia.VisuGenerated.Visualisation.ElementErrorCodes;
 
-namespace _3S.ElreVia.VisuGenerated.Assignments
+namespace PELTELOR.ElreVia.VisuGenerated.Assignments
 {
     /// <summary>
     /// Update expression that is evaluated online against the running application.
@@ -49,18 +49,18 @@ namespace _3S.ElreVia.VisuGenerated.Assignments
 
         #region IUpdateAssignment Member
 
-        public void ResumeMonitoring()
+        public virtual void ResumeMonitoring()
         {
             // The null check allows calls before Initialize.
             _visuOnlineExpression?.Resume();
         }
 
-        public void SuspendMonitoring()
+        public virtual void SuspendMonitoring()
         {
             _visuOnlineExpression?.Suspend();
         }
 
-        public void Initialize(Guid gdOnlineApplication, long lId, object value, string stCompletePath, IVisualisationIEC visualisationIEC, IVisuMessageManager messageManager, IVisualizationData visualizationData, long lSourcePosition, TypeClass resultType, bool bIgnoreOnlineExpressionErrors, bool bExpressionAllowed, string stType)
+        public virtual void Initialize(Guid gdOnlineApplication, long lId, object value, string stCompletePath, IVisualisationIEC visualisationIEC, IVisuMessageManager messageManager, IVisualizationData visualizationData, long lSourcePosition, TypeClass resultType, bool bIgnoreOnlineExpressionErrors, bool bExpressionAllowed, string stType)
         {
             Initialize(lId, value, stCompletePath, bExpressionAllowed, lSourcePosition, stType);
             // value must not be null, because ToString is called on it.

@@ -1,13 +1,13 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.VisualElem;
-using _3S.ElreVia.VisualObject;
-using _3S.ElreVia.VisuGenerated.Online;
-using _3S.ElreVia.VisuGenerated.Online.LocalVar;
-using _3S.ElreVia.VisuGenerated.Visualisation;
-using _3S.ElreVia.VisuGenerated.Visualisation.Placeholder;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualObject;
+using PELTELOR.ElreVia.VisuGenerated.Online;
+using PELTELOR.ElreVia.VisuGenerated.Online.LocalVar;
+using PELTELOR.ElreVia.VisuGenerated.Visualisation;
+using PELTELOR.ElreVia.VisuGenerated.Visualisation.Placeholder;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -18,10 +18,10 @@ using System.Linq;
 - Types used in visualisation frame parameters (assigned frame parameters and dynamic frame parameters) are not language model projetc specific!
 */
 
-namespace _3S.ElreVia.VisuGenerated.Assignments
+namespace PELTELOR.ElreVia.VisuGenerated.Assignments
 {
     [TypeGuid("{D6845C7C-3068-4761-BB51-E53B068F3BE0}")]
-    sealed class VisualisationParameters : IVisualisationParameters4, _3S.ElreVia.OnlineExpressionInterpreter.IOnlineVarRefProvider2
+    sealed class VisualisationParameters : IVisualisationParameters4, PELTELOR.ElreVia.OnlineExpressionInterpreter.IOnlineVarRefProvider2
     {
 
         public VisualisationParameters()
@@ -227,9 +227,9 @@ namespace _3S.ElreVia.VisuGenerated.Assignments
             return iCount;
         }
 
-        public void SetValue(string stVariableName, object value, _3S.ElreVia.ConvertedIECCode.IGlobalContext globalContext)
+        public void SetValue(string stVariableName, object value, PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext)
         {
-            _3S.ElreVia.OnlineExpressionInterpreter.IOnlineVarRefCreateArguments args =
+            PELTELOR.ElreVia.OnlineExpressionInterpreter.IOnlineVarRefCreateArguments args =
                 _visualizationData.GetOnlineVarRefCreateArgumentsFactory().CreateInstance(stVariableName);
 
             ILocalVisualizationVarRef varRef;
@@ -242,7 +242,7 @@ namespace _3S.ElreVia.VisuGenerated.Assignments
 
         public bool HasVariable(string stVariableName)
         {
-            _3S.ElreVia.OnlineExpressionInterpreter.IOnlineVarRefCreateArguments args =
+            PELTELOR.ElreVia.OnlineExpressionInterpreter.IOnlineVarRefCreateArguments args =
                 _visualizationData.GetOnlineVarRefCreateArgumentsFactory().CreateInstance(stVariableName);
 
             return _localVisualisationVariables.ContainsKey(args);
@@ -825,7 +825,7 @@ namespace _3S.ElreVia.VisuGenerated.Assignments
         /// <returns>
         /// found <code>IVisuOnlineVariable</code> or <code>null</code>
         /// </returns>
-        public IVisuOnlineVariable GetVariable(_3S.ElreVia.OnlineExpressionInterpreter.IOnlineVarRefCreateArguments variableName)
+        public IVisuOnlineVariable GetVariable(PELTELOR.ElreVia.OnlineExpressionInterpreter.IOnlineVarRefCreateArguments variableName)
         {
             IVisuOnlineVariable var = null;
             ILocalVisualizationVarRef lvvr = GetVarRef(variableName) as ILocalVisualizationVarRef;
@@ -856,7 +856,7 @@ namespace _3S.ElreVia.VisuGenerated.Assignments
         /// found <code>IOnlineVarRef</code> or <code>null</code>
         /// </returns>
         public Core.Online.IOnlineVarRef GetVarRef(
-            _3S.ElreVia.OnlineExpressionInterpreter.IOnlineVarRefCreateArguments variable)
+            PELTELOR.ElreVia.OnlineExpressionInterpreter.IOnlineVarRefCreateArguments variable)
         {
             ILocalVisualizationVarRef var = null;
 
@@ -873,7 +873,7 @@ namespace _3S.ElreVia.VisuGenerated.Assignments
         /// returns the VarRefFactory
         /// </summary>
         /// <returns>_visualizationData.GetOnlineVarRefCreateArgumentsFactory();</returns>
-        public _3S.ElreVia.OnlineExpressionInterpreter.IOnlineVarRefCreateArgumentsFactory GetFactory()
+        public PELTELOR.ElreVia.OnlineExpressionInterpreter.IOnlineVarRefCreateArgumentsFactory GetFactory()
         {
             return this._visualizationData.GetOnlineVarRefCreateArgumentsFactory();
         }
@@ -1002,7 +1002,7 @@ namespace _3S.ElreVia.VisuGenerated.Assignments
                             if (lvRef.Variable is ILocalVisualizationVariable && literalValue != null)
                             {
                                 varRef = new LocalVisualizationBitVarRef(
-                                    lvRef.Variable as ILocalVisualizationVariable, literalValue, globalContext);
+                                    lvRef.Variable as Online.LocalVar.ILocalVisualizationVariable, literalValue, globalContext);
                                 return true;
                             }
                         }
@@ -1199,21 +1199,21 @@ namespace _3S.ElreVia.VisuGenerated.Assignments
             return typeClass;
         }
 
-        private static _3S.ElreVia.Core.LanguageModel.IExpressionTypifier2 CreateExpressionTypifier2(Guid gdOnlineApplication,
-            _3S.ElreVia.Core.LanguageModel.IExpression expression)
+        private static PELTELOR.ElreVia.Core.LanguageModel.IExpressionTypifier2 CreateExpressionTypifier2(Guid gdOnlineApplication,
+            PELTELOR.ElreVia.Core.LanguageModel.IExpression expression)
         {
             // A scope id of -1 means no specific signature scope.
             return CreateExpressionTypifier2(gdOnlineApplication, expression, -1);
         }
 
-        private static _3S.ElreVia.Core.LanguageModel.IExpressionTypifier2 CreateExpressionTypifier2(Guid gdOnlineApplication,
-            _3S.ElreVia.Core.LanguageModel.IExpression expression, int scopeId)
+        private static PELTELOR.ElreVia.Core.LanguageModel.IExpressionTypifier2 CreateExpressionTypifier2(Guid gdOnlineApplication,
+            PELTELOR.ElreVia.Core.LanguageModel.IExpression expression, int scopeId)
         {
-            return (_3S.ElreVia.Core.LanguageModel.IExpressionTypifier2)(APEnvironment.LanguageModelMgr.CreateTypifier(gdOnlineApplication, scopeId, false, false));
+            return (PELTELOR.ElreVia.Core.LanguageModel.IExpressionTypifier2)(APEnvironment.LanguageModelMgr.CreateTypifier(gdOnlineApplication, scopeId, false, false));
         }
 
 
-        private static _3S.ElreVia.Core.LanguageModel.ICompiledType GetTypeForComparison(string typeText,
+        private static PELTELOR.ElreVia.Core.LanguageModel.ICompiledType GetTypeForComparison(string typeText,
             TypeClass tcExpected, Guid onlineApplication, int projectHandleScope, ref string stErrMsg)
         {
             // Scalar types are parsed directly. Other types are compiled through a cast expression
@@ -1240,13 +1240,13 @@ namespace _3S.ElreVia.VisuGenerated.Assignments
                 return -1;
             }
 
-            _3S.ElreVia.Core.LanguageModel.ICompileContext compileContext = APEnvironment.LanguageModelMgr.GetCompileContext(onlineApplication);
+            PELTELOR.ElreVia.Core.LanguageModel.ICompileContext compileContext = APEnvironment.LanguageModelMgr.GetCompileContext(onlineApplication);
             if (compileContext == null)
             {
                 return -1;
             }
 
-            foreach (_3S.ElreVia.Core.LanguageModel.ISignature signature in compileContext.AllSignatures)
+            foreach (PELTELOR.ElreVia.Core.LanguageModel.ISignature signature in compileContext.AllSignatures)
             {
                 // The first signature whose library path equals the project id (case-insensitive)
                 // defines the scope.
@@ -1263,19 +1263,19 @@ namespace _3S.ElreVia.VisuGenerated.Assignments
             return -1;
         }
 
-        private static _3S.ElreVia.Core.LanguageModel.ICompiledType CompileTypeString(string type,
+        private static PELTELOR.ElreVia.Core.LanguageModel.ICompiledType CompileTypeString(string type,
             Guid onlineApplication, int projectHandleScope, ref string stErrMsg)
         {
-            _3S.ElreVia.Core.LanguageModel.IParser2 expressionParser = (PluginAccess.LanguageModelManagerAccess.CreateParser2(
+            PELTELOR.ElreVia.Core.LanguageModel.IParser2 expressionParser = (PluginAccess.LanguageModelManagerAccess.CreateParser2(
                 String.Format("__CAST(__targetInfo.uiMajor, {0})", type), true));
 
             if (expressionParser != null)
             {
-                _3S.ElreVia.Core.LanguageModel.IExpression expression = expressionParser.ParseExpression();
+                PELTELOR.ElreVia.Core.LanguageModel.IExpression expression = expressionParser.ParseExpression();
 
                 if (expression != null)
                 {
-                    _3S.ElreVia.Core.LanguageModel.IExpressionTypifier2 expressionTypifier =
+                    PELTELOR.ElreVia.Core.LanguageModel.IExpressionTypifier2 expressionTypifier =
                         CreateExpressionTypifier2(onlineApplication, expression,
                         GetSignatureIdFromProjectHandle(onlineApplication, projectHandleScope, type, ref stErrMsg));
 
@@ -1300,7 +1300,7 @@ namespace _3S.ElreVia.VisuGenerated.Assignments
         ///
         /// <returns></returns>
         private static bool IsCompatible(string stExpectedType,
-            _3S.ElreVia.Core.LanguageModel.ICompiledType parameterType, Guid gdOnlineApplication,
+            PELTELOR.ElreVia.Core.LanguageModel.ICompiledType parameterType, Guid gdOnlineApplication,
             int projectHandleScope, out string stErrMsg)
         {
             stErrMsg = string.Empty;
@@ -1314,7 +1314,7 @@ namespace _3S.ElreVia.VisuGenerated.Assignments
                 throw new ArgumentNullException("type");
             }
 
-            _3S.ElreVia.Core.LanguageModel.ICompiledType expectedType = GetTypeForComparison(stExpectedType, parameterType.Class,
+            PELTELOR.ElreVia.Core.LanguageModel.ICompiledType expectedType = GetTypeForComparison(stExpectedType, parameterType.Class,
                 gdOnlineApplication, projectHandleScope, ref stErrMsg);
 
             // A failure with a message returns false so the caller can show that message. A null

@@ -1,9 +1,9 @@
 using System;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.VisualElem;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.VisualElem;
 
-namespace _3S.ElreVia.VisuGenerated.Input
+namespace PELTELOR.ElreVia.VisuGenerated.Input
 {
 	/// <summary>
 	/// Walks the description tree of a complex input and passes every basic node marked

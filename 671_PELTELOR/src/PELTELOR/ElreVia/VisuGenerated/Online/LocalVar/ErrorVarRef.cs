@@ -4,7 +4,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online.LocalVar
     /// Fallback reference for invalid variables. State is always Corrupted and any value access
     /// throws, so callers must check State or GetStateMessage first.
     /// </summary>
-    internal class ErrorVarRef : PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.ILocalVisualizationVarRef, PELTELOR.ElreVia.Core.Online.IOnlineVarRef
+    internal class ErrorVarRef : PELTELOR.ElreVia.VisuGenerated.ILocalVisualizationVarRef, PELTELOR.ElreVia.Core.Online.IOnlineVarRef
     {
         private PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.ErrorVariable _errorVar = new PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.ErrorVariable();
 
@@ -16,9 +16,9 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online.LocalVar
         /// <summary>
         /// The dummy expression has no type, only the placeholder text "ErrorVarRef".
         /// </summary>
-        private PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.DummyExpression _expression = new PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.DummyExpression(null, "ErrorVarRef");
+        private PELTELOR.ElreVia.OnlineExpressionInterpreter.DummyExpression _expression = new PELTELOR.ElreVia.OnlineExpressionInterpreter.DummyExpression(null, "ErrorVarRef");
         
-        public PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.IVisuOnlineVariable Variable
+        public PELTELOR.ElreVia.VisuGenerated.IVisuOnlineVariable Variable
         {
             get { return _errorVar; }
         }

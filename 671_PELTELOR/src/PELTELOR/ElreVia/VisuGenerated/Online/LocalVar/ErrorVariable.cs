@@ -1,6 +1,6 @@
 namespace PELTELOR.ElreVia.VisuGenerated.Online.LocalVar
 {
-    internal class ErrorVariable : PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.IVisuOnlineVariable
+    internal class ErrorVariable : PELTELOR.ElreVia.VisuGenerated.IVisuOnlineVariable
     {
         public bool IsGood(PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext)
         {

@@ -5,7 +5,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online.LocalVar
     /// in a separate bit variable whose changes are written back into the parent.
     /// </summary>
     [PELTELOR.ElreVia.Core.Components.TypeGuidAttribute("{2219ACC5-D4BE-43C5-92CF-A41D14811A74}")]
-    internal sealed class LocalVisualizationBitVarRef : PELTELOR.ElreVia.Core.Online.IOnlineVarRef, PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.ILocalVisualizationVarRef2, PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.ILocalVisualizationVarRef
+    internal sealed class LocalVisualizationBitVarRef : PELTELOR.ElreVia.Core.Online.IOnlineVarRef, PELTELOR.ElreVia.VisuGenerated.ILocalVisualizationVarRef2, PELTELOR.ElreVia.VisuGenerated.ILocalVisualizationVarRef
     {
         private PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.LocalVisualizationVariable _localVisualizationVariable;
         
@@ -103,12 +103,12 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online.LocalVar
 
         public event PELTELOR.ElreVia.Core.Online.OnlineVarRefEventHandler Changed;
 
-        public PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.IVisuOnlineVariable Variable
+        public PELTELOR.ElreVia.VisuGenerated.IVisuOnlineVariable Variable
         {
             get { return _localVisualizationVariableBit; }
         }
 
-        public void Initialize(PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.ILocalVisualizationVariable localVisualizationVariable, PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext)
+        public void Initialize(PELTELOR.ElreVia.VisuGenerated.ILocalVisualizationVariable localVisualizationVariable, PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext)
         {
             if ((object)localVisualizationVariable == null)
             {
@@ -138,7 +138,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online.LocalVar
             // back into the parent.
             _localVisualizationVariableBit.Changed += OnBitVariableChanged;
 
-            _expr = new PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.DummyExpression(TypeUtilities.BoolType, _localVisualizationVariable.InstancePath);
+            _expr = new PELTELOR.ElreVia.OnlineExpressionInterpreter.DummyExpression(TypeUtilities.BoolType, _localVisualizationVariable.InstancePath);
         }
 
         /// <summary>

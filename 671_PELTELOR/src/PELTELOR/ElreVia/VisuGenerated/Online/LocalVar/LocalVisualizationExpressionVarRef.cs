@@ -5,7 +5,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online.LocalVar
     /// expression; prepared values are ignored.
     /// </summary>
     [PELTELOR.ElreVia.Core.Components.TypeGuidAttribute("{2BDFE745-0800-4580-BB8F-5058A3C4F704}")]
-    public sealed class LocalVisualizationExpressionVarRef : PELTELOR.ElreVia.Core.Online.IOnlineVarRef, PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.ILocalVisualizationVarRef, PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.ILocalVisualizationExpressionVarRef
+    public sealed class LocalVisualizationExpressionVarRef : PELTELOR.ElreVia.Core.Online.IOnlineVarRef, PELTELOR.ElreVia.VisuGenerated.ILocalVisualizationVarRef, PELTELOR.ElreVia.VisuGenerated.ILocalVisualizationExpressionVarRef
     {
         private PELTELOR.ElreVia.OnlineExpressionInterpreter.IOnlineExpression _onlineExpression;
 
@@ -42,7 +42,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online.LocalVar
             _onlineExpression.Changed += OnBaseExpressionChanged;
 
             _localVisualizationExpressionVariable = new LocalVisualizationExpressionVariable(onlineExpression, type);
-            _expr = new PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.DummyExpression(type, stExpression);
+            _expr = new PELTELOR.ElreVia.OnlineExpressionInterpreter.DummyExpression(type, stExpression);
         }
         
         public PELTELOR.ElreVia.Core.LanguageModel.IExpression Expression
@@ -111,7 +111,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online.LocalVar
 
         public event PELTELOR.ElreVia.Core.Online.OnlineVarRefEventHandler Changed;
 
-        public PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.IVisuOnlineVariable Variable
+        public PELTELOR.ElreVia.VisuGenerated.IVisuOnlineVariable Variable
         {
             get { return _localVisualizationExpressionVariable; }
         }

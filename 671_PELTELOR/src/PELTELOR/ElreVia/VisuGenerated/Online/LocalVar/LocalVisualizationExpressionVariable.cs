@@ -4,7 +4,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online.LocalVar
     /// Wraps an online expression as a read-only visualization variable. The global context is
     /// ignored; state and value come straight from the expression.
     /// </summary>
-    internal sealed class LocalVisualizationExpressionVariable : IVisuOnlineVariable, PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.IVisuOnlineVariableVarRef
+    internal sealed class LocalVisualizationExpressionVariable : IVisuOnlineVariable, PELTELOR.ElreVia.VisuGenerated.IVisuOnlineVariableVarRef
     {
         private PELTELOR.ElreVia.OnlineExpressionInterpreter.IOnlineExpression _onlineExpression;
         private PELTELOR.ElreVia.Core.LanguageModel.ICompiledType _type;

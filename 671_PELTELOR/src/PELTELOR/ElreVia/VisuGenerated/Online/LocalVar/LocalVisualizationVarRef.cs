@@ -5,7 +5,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online.LocalVar
     /// Good, and reads and writes go straight to the variable with the stored context.
     /// </summary>
     [PELTELOR.ElreVia.Core.Components.TypeGuidAttribute("{2AC1BA18-BE6C-4715-BF81-FF53F692A52B}")]
-    internal sealed class LocalVisualizationVarRef : PELTELOR.ElreVia.Core.Online.IOnlineVarRef, PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.ILocalVisualizationVarRef2, PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.ILocalVisualizationVarRef
+    internal sealed class LocalVisualizationVarRef : PELTELOR.ElreVia.Core.Online.IOnlineVarRef, PELTELOR.ElreVia.VisuGenerated.ILocalVisualizationVarRef2, PELTELOR.ElreVia.VisuGenerated.ILocalVisualizationVarRef
     {
         private PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.LocalVisualizationVariable _localVisualizationVariable;
         
@@ -90,12 +90,12 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online.LocalVar
 
         public event PELTELOR.ElreVia.Core.Online.OnlineVarRefEventHandler Changed;
 
-        public PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.IVisuOnlineVariable Variable
+        public PELTELOR.ElreVia.VisuGenerated.IVisuOnlineVariable Variable
         {
             get { return _localVisualizationVariable; }
         }
 
-        public void Initialize(PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.ILocalVisualizationVariable localVisualizationVariable, PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext)
+        public void Initialize(PELTELOR.ElreVia.VisuGenerated.ILocalVisualizationVariable localVisualizationVariable, PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext)
         {
             if ((object)localVisualizationVariable == null)
             {
@@ -117,7 +117,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online.LocalVar
 
             // The expression carries the variable's type and instance path, so it names this
             // variable in the visualization.
-            _expr = new PELTELOR.ElreVia.VisuGenerated.Online.LocalVar.DummyExpression(_localVisualizationVariable.Type, _localVisualizationVariable.InstancePath);
+            _expr = new PELTELOR.ElreVia.OnlineExpressionInterpreter.DummyExpression(_localVisualizationVariable.Type, _localVisualizationVariable.InstancePath);
         }
 
         private void OnBaseVariableChanged(object sender, System.EventArgs e)

@@ -1,5 +1,4 @@
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.DataTypes;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisuGenerated.Visualisation;

@@ -1,4 +1,3 @@
-using PELTELOR.ElreVia.Core.DataTypes;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElemRepository;

@@ -1,19 +1,15 @@
 using System;
 using System.Security.Permissions;
-using PELTELOR.ElreVia.VisuGenerated.Exceptions;
 using PELTELOR.ElreVia.Core.Components;
 using System.Drawing;
 using PELTELOR.ElreVia.VisuGenerated.PluginAccess;
-using PELTELOR.ElreVia.VisuGenerated.Generate;
 using System.Drawing.Design;
 using PELTELOR.ElreVia.UnitConversionObject;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualElem;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.VisuGenerated.ImageCompression;
 using PELTELOR.ElreVia.VisuGenerated.VisualElement;
-using PELTELOR.ElreVia.VisuGenerated.VisualViews;
 
 namespace PELTELOR.ElreVia.VisuGenerated.VisualElement.TypeNode
 {

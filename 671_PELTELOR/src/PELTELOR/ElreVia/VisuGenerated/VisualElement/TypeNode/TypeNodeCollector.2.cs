@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 
 using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.VisualControls;
 using PELTELOR.ElreVia.VisuGenerated.Assignments;
 using PELTELOR.ElreVia.VisuGenerated.Visualisation;
 using PELTELOR.ElreVia.VisuGenerated;
@@ -791,6 +790,14 @@ namespace  PELTELOR.ElreVia.VisuGenerated.VisualElement.TypeNode
 			position.SetElementNumber( (short)this._iTopLevelPositionOrID );
 			position.SetTypeNodeId( typeNode.IdNumber );
 			return position.Position;
+		}
+
+		/// <summary>Reports an issue of a type node when the collection runs for the online visualization (not when the
+		/// code is generated or a static evaluation is made). Written from its caller; no part held it.</summary>
+		private void AddErrorIfOnline( string issue, PELTELOR.ElreVia.VisualElem.ITypeNode typeNode )
+		{
+			if( this._evaluationType == EvaluationType.Standard )
+				this._createArguments.VisuMessageManager.AddError( issue, DetermineSourcePosition( typeNode ) );
 		}
 
 		private IVisualizationStyle GetStyleIfAvailable()

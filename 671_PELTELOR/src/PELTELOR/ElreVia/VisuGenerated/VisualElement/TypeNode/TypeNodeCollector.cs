@@ -10,7 +10,7 @@ using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisuGenerated.Assignments;
 using PELTELOR.ElreVia.VisuGenerated.ComplexElementCall;
 using PELTELOR.ElreVia.VisuGenerated.Online;
-using PELTELOR.ElreVia.VisuGenerated.Utilities;
+using static PELTELOR.ElreVia.VisuGenerated.Utilities;
 using PELTELOR.ElreVia.VisuGenerated.Visualisation;
 
 namespace PELTELOR.ElreVia.VisuGenerated.VisualElement.TypeNode

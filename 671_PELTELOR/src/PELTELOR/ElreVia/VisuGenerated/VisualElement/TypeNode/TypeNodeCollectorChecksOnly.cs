@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.DataTypes;
 using PELTELOR.ElreVia.Core.Text;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Applications;

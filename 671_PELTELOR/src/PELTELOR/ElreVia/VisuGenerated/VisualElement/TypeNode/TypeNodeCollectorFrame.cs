@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.DataTypes;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisuGenerated.Assignments;
 using PELTELOR.ElreVia.VisuGenerated.Visualisation;

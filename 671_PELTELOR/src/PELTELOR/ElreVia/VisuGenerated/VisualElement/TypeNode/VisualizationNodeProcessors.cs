@@ -7,7 +7,6 @@ using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisuGenerated.Assignments;
 using PELTELOR.ElreVia.VisuGenerated.Visualisation;
-using PELTELOR.ElreVia.VisuGenerated.VisuUtilities;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.ConvertedIECCode;
 namespace PELTELOR.ElreVia.VisuGenerated.VisualElement.TypeNode

@@ -3,12 +3,12 @@ using System.Windows.Forms;
 using System.Globalization;
 using System.Diagnostics;
 
-using _3S.ElreVia.ConvertedIECCode;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.ConvertedIECCode;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Online;
 
-namespace _3S.ElreVia.VisuGenerated.Online.LocalVar
+namespace PELTELOR.ElreVia.VisuGenerated.Online.LocalVar
 {
 	/// <summary>
 	/// Screen-local variable held in memory only, with no controller connection behind it.
@@ -278,7 +278,7 @@ namespace _3S.ElreVia.VisuGenerated.Online.LocalVar
 		/// Null when the variable was initialized with a type class that Initialize does not
 		/// handle.
 		/// </summary>
-		public _3S.ElreVia.Core.LanguageModel.ICompiledType Type
+		public PELTELOR.ElreVia.Core.LanguageModel.ICompiledType Type
 		{
 			get
 			{

@@ -1,6 +1,6 @@
 using System.Text;
 
-namespace _3S.ElreVia.VisuGenerated.Visualisation.Placeholder
+namespace PELTELOR.ElreVia.VisuGenerated.Visualisation.Placeholder
 {
     /// <summary>
     /// Replaces tokens inside the builder and reports whether the first token was replaced.
