@@ -17,6 +17,7 @@ namespace OnlineExpression.Tests
          IOnlineExpression expression = interpreter.Parse(Guid.NewGuid(), "42");
          Assert.True(expression.Constant);
          Assert.Equal(42L, expression.Value);
+         Assert.Equal(PELTELOR.ElreVia.Core.Online.VarRefState.Good, expression.State);
 
          OnlineExpressionException ex = Assert.Throws<OnlineExpressionException>(() => interpreter.Parse(Guid.NewGuid(), "42 +"));
          Assert.Equal("There is an syntax error in your Expression '42 +'", ex.Message);

@@ -57,5 +57,21 @@ namespace VisuGenerated.Tests
          Assert.True(GeneratedInterfaces.Count(t => t.GetCustomAttribute<GenerateSetterAttribute>() != null) >= 3);
          Assert.Empty(missing);
       }
+
+      /// <summary>A frame parameter assignment as the generated code creates it (671, by its type guid): a boolean value
+      /// is kept upper case, as the IEC check of the frame's parameters compares it, and a new value replaces it.</summary>
+      [Fact]
+      public void FrameParameterAssignmentKeepsABooleanUpperCaseAndTakesANewValue()
+      {
+         var assignment = (IFrameParameterAssignment3)PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance(new Guid("{3E641C15-AD94-4728-B784-C6D02FB6A5ED}"));
+
+         assignment.Initialize("xEnable", "True", PELTELOR.ElreVia.VisualElem.BasicTypeNodeFlags.InterfaceVarInput);
+         Assert.Equal("xEnable", assignment.Parameter);
+         Assert.Equal("TRUE", assignment.Value);
+         Assert.Equal(PELTELOR.ElreVia.VisualElem.BasicTypeNodeFlags.InterfaceVarInput, assignment.Type);
+
+         assignment.SetValue("PLC_PRG.xOther");
+         Assert.Equal("PLC_PRG.xOther", assignment.Value);
+      }
    }
 }
