@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
 {
     [TypeGuid("{CF2CFCE8-D0F1-4ec1-8159-87ED6EC03282}")]
     [StorageVersion("3.4.4.70")]
-    public class SafetyNWLImplementationObject : GenericObject2, ISafetyNWLImplementationObject
+    public partial class SafetyNWLImplementationObject : GenericObject2, ISafetyNWLImplementationObject
     {
         [DefaultSerialization("NetworkListComment")]
         [StorageVersion("3.4.4.70")]

@@ -182,7 +182,7 @@ namespace PELTELOR.ElreVia.Safety.Application
                                         if ("FUNCTION_BLOCK" == pouObj.POUType)
                                         {
                                             // Function blocks without declarers are shown in gray
-                                            if (signature.DeclarerIds.Length == 0)
+                                            if (signature is ISignature9 && ((ISignature9)signature).DeclarerIds.Length == 0)
                                             {
                                                 // Returning here keeps the grey from being
                                                 // overwritten by the default black below.

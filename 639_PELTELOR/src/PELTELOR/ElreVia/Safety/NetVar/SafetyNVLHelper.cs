@@ -646,7 +646,7 @@ namespace PELTELOR.ElreVia.Safety.NetVar
             if (scope != null)
             {
                 SafetyMappingNameCreator nameCreator = new SafetyMappingNameCreator(localName, listSynonyms);
-                IIdentifierInfo[] arrayDeclarations = scope.GetAllDeclarations();
+                IIdentifierInfo[] arrayDeclarations = scope is IPrecompileScope8 ? ((IPrecompileScope8)scope).GetAllDeclarations() : new IIdentifierInfo[0];
 
                 bool bNameConflictDetected = true;
                 int nArrayLength = arrayDeclarations.Length;
