@@ -11,12 +11,12 @@ namespace SafetyNwl.Tests
    /// <summary>The host language model in the version the editor asks for (the compiler is not rebuilt; these jobs do
    /// not reach it).</summary>
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager19")]
-   public class TestLanguageModelManager19 : ILanguageModelManager19
+   public partial class TestLanguageModelManager19 : ILanguageModelManager19
    {
       object ILanguageModelManager14.ConvertRaw(byte[] raw, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
       byte[] ILanguageModelManager14.ConvertToRaw(object value, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
       IParser ILanguageModelManager14.CreateParser(IScanner scanner) => throw new NotSupportedException();
-      IScanner ILanguageModelManager14.CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4) => throw new NotSupportedException();
+      IScanner ILanguageModelManager14.CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4) => new SafetyTestScanner(stText);
       IExpressionTypifier ILanguageModelManager14.CreateTypifier(Guid guidApplication, int nPosition) => throw new NotSupportedException();
       IConverterFromIEC ILanguageModelManager14.GetConverterFromIEC() => throw new NotSupportedException();
       ILiteralConverter ILanguageModelManager14.GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => throw new NotSupportedException();
