@@ -9,6 +9,7 @@ using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.Safety.NWLObject;
 using PELTELOR.ElreVia.Safety.POU;
 using PELTELOR.ElreVia.Safety.VarDecl;
+using _3S.ElreVia.Safety.Application;
 using Xunit;
 
 namespace SafetyNwl.Tests
@@ -23,6 +24,7 @@ namespace SafetyNwl.Tests
       private static readonly Guid BoxTreeOperandTypeGuid = new Guid("{C40C8C53-D061-4611-B830-313A150F6368}");
       private static readonly Guid BoxTreeBoxTypeGuid = new Guid("{F0E5C6F3-BAA1-4953-9A4E-8EE17C5447F0}");
       private static readonly Guid BoxTreeAssignTypeGuid = new Guid("{7EBC3E49-33CB-44ce-AC61-2A4680CEABDA}");
+      private static readonly Guid SafetyTaskObjectTypeGuid = new Guid("{6A1C3E52-7E0B-4F0C-9B52-3D1E4C7A9F21}");
       private static readonly Guid OperandTypeGuid = new Guid("{834C5BC2-815C-439b-9342-FBD54D781713}");
 
       static SafetyApplicationJobTests()
@@ -41,23 +43,41 @@ namespace SafetyNwl.Tests
          return tree;
       }
 
-      /// <summary>A project of the host's object manager with a safety application and, below it, a basic safety
-      /// program whose network list holds the networks given and whose declarations are the entries given.</summary>
-      private static AbstractSafetyPOUObject ProgramInAnApplication(ISafetyDeclarationTableEntry[] entries, params INetwork[] networks)
+      private static IObjectManager ObjectMgr => ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+
+      /// <summary>A project of the host's object manager, the primary one, with a safety application in it.</summary>
+      private static (int nHandle, Guid guidApplication) ProjectWithAnApplication()
       {
-         var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-         int nHandle = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "safety", Path.GetTempPath());
+         int nHandle = ObjectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "safety", Path.GetTempPath());
          TestProjectManager.Primary = new TestProject(nHandle);
          var application = Create<ISafetyApplicationObject>(SafetyApplicationObjectTypeGuid);
-         Guid guidApplication = objectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), application, "SafetyApp", -1);
+         return (nHandle, ObjectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), application, "SafetyApp", -1));
+      }
 
+      /// <summary>A basic safety program below the application whose declarations and networks are the ones given.</summary>
+      private static AbstractSafetyPOUObject AddProgram((int nHandle, Guid guidApplication) project, string stName,
+         ISafetyDeclarationTableEntry[] entries, params INetwork[] networks)
+      {
          var pou = Create<AbstractSafetyPOUObject>(SafetyBasicPOUObjectTypeGuid);
          pou.Interface.TableEntries.AddRange(entries);
          var implObj = (ISafetyNWLImplementationObject)pou.Implementation;
          foreach (INetwork network in networks)
             implObj.AppendNetwork(network);
-         Guid guidPou = objectMgr.AddObject(nHandle, guidApplication, Guid.NewGuid(), pou, "SafetyPrg", -1);
-         return (AbstractSafetyPOUObject)objectMgr.GetObjectToRead(nHandle, guidPou).Object;
+         Guid guidPou = ObjectMgr.AddObject(project.nHandle, project.guidApplication, Guid.NewGuid(), pou, stName, -1);
+         return (AbstractSafetyPOUObject)ObjectMgr.GetObjectToRead(project.nHandle, guidPou).Object;
+      }
+
+      private static AbstractSafetyPOUObject ProgramInAnApplication(ISafetyDeclarationTableEntry[] entries, params INetwork[] networks)
+      {
+         return AddProgram(ProjectWithAnApplication(), "SafetyPrg", entries, networks);
+      }
+
+      /// <summary>The POU's networks after its code was generated and the POU rebuilt from it, as on loading.</summary>
+      private static INetwork[] RoundTrip(AbstractSafetyPOUObject pou)
+      {
+         pou.GenerateCode();
+         pou.BuildObjectFromCode();
+         return ((ISafetyNWLImplementationObject)pou.Implementation).NetworkList;
       }
 
       /// <summary>A network "bOut := bA AND bB AND TRUE" with the ids given from 10 on.</summary>
@@ -100,12 +120,7 @@ namespace SafetyNwl.Tests
       {
          AbstractSafetyPOUObject pou = ProgramInAnApplication(AndDeclarations, AndNetwork());
 
-         pou.GenerateCode();
-         Assert.NotEmpty(pou.Code);
-         pou.BuildObjectFromCode();
-
-         INetwork[] networks = ((ISafetyNWLImplementationObject)pou.Implementation).NetworkList;
-         INetwork network = Assert.Single(networks);
+         INetwork network = Assert.Single(RoundTrip(pou));
          Assert.Equal("Release", network.Title);
          Assert.Equal("lblRelease", network.Label);
          Assert.Equal(10, ((INWLItem)network).Id);
@@ -117,6 +132,90 @@ namespace SafetyNwl.Tests
          Assert.Equal(new[] { "bA", "bB", "TRUE" }, box.InputItemList.Select(i => ((IBoxTreeOperand)i).Operand.OperandExpr));
          Assert.Equal(new long[] { 12, 13, 14 }, box.InputItemList.Select(i => i.Id));
          Assert.Equal(new[] { "bA", "bB", "bOut" }, pou.Interface.TableEntries.Select(e => e.Name));
+      }
+      /// <summary>A function block call writes its inputs, instance, type and outputs between CallBegin and CallEnd: an
+      /// empty input pin, a negated input and the outputs (one assigned, one empty) come back as the call had them; an
+      /// outcommented network stays outcommented.</summary>
+      [Fact]
+      public void AFunctionBlockCallAndAnOutcommentedNetworkComeBackFromTheCode()
+      {
+         var call = Create<IBoxTreeBox>(BoxTreeBoxTypeGuid);
+         call.BoxType = "SF_EmergencyStop";
+         call.Instance.OperandExpr = "fbEStop";
+         var activate = OperandTree("bActivate", 21);
+         var estop = OperandTree("bEStopIn", 22);
+         ((IFlags2)estop.Flags).Negation2 = true;
+         var reset = OperandTree("", 23);
+         ((ISafetyOperand)reset.Operand).EmptyPin = true;
+         foreach (var (stParam, tree) in new[] { ("Activate", (IBoxTree)activate), ("S_EStopIn", estop), ("S_AutoReset", reset) })
+         {
+            ((PELTELOR.ElreVia.Safety.NWLImplementation.ParamList)call.InputParams).AppendParam(stParam, "SAFEBOOL");
+            call.AppendInputItem(tree);
+         }
+         var ready = Create<IOperand>(OperandTypeGuid);
+         ready.OperandExpr = "bReady";
+         var error = Create<IOperand>(OperandTypeGuid);
+         ((ISafetyOperand)error).EmptyPin = true;
+         ((PELTELOR.ElreVia.Safety.NWLImplementation.ParamList)call.OutputParams).AppendParam("S_EStopOut", "SAFEBOOL");
+         ((PELTELOR.ElreVia.Safety.NWLImplementation.ParamList)call.OutputParams).AppendParam("Error", "BOOL");
+         call.Outputs.AppendOutputItem(ready);
+         call.Outputs.AppendOutputItem(error);
+         var network = Create<INetwork4>(NetworkTypeGuid);
+         network.AppendTree(call);
+         INetwork4 commented = AndNetwork();
+         commented.OutCommented = true;
+         var entries = AndDeclarations.Concat(new ISafetyDeclarationTableEntry[]
+         {
+            new SafetyDeclarationTableEntry("VAR", "fbEStop", "SF_EmergencyStop", "", "", false),
+            new SafetyDeclarationTableEntry("VAR", "bActivate", "BOOL", "", "", false),
+            new SafetyDeclarationTableEntry("VAR", "bEStopIn", "SAFEBOOL", "", "", false),
+            new SafetyDeclarationTableEntry("VAR", "bReady", "SAFEBOOL", "", "", false),
+         }).ToArray();
+
+         INetwork[] networks = RoundTrip(ProgramInAnApplication(entries, network, commented));
+
+         Assert.Equal(new[] { false, true }, networks.Select(n => n.OutCommented));
+         var box = Assert.IsAssignableFrom<IBoxTreeBox>(networks[0].GetTree(0));
+         Assert.Equal("SF_EmergencyStop", box.BoxType);
+         Assert.Equal("fbEStop", box.Instance.OperandExpr);
+         Assert.Equal(new[] { "Activate", "S_EStopIn", "S_AutoReset" }, box.InputParams.Names);
+         IBoxTreeOperand[] inputs = box.InputItemList.Cast<IBoxTreeOperand>().ToArray();
+         Assert.Equal("bActivate", inputs[0].Operand.OperandExpr);
+         Assert.True(((IFlags2)inputs[1].Flags).Negation2);
+         Assert.False(((IFlags2)inputs[0].Flags).Negation2);
+         Assert.True(((ISafetyOperand)inputs[2].Operand).EmptyPin);
+         Assert.Equal(new[] { "S_EStopOut", "Error" }, box.OutputParams.Names);
+         Assert.Equal("bReady", box.Outputs.List[0].OperandExpr);
+         Assert.True(((ISafetyOperand)box.Outputs.List[1]).EmptyPin);
+         Assert.Equal("AND", ((IBoxTreeBox)((IBoxTreeAssign)networks[1].GetTree(0)).RValue).BoxType);
+      }
+
+      /// <summary>The task's job: the program below the application enters the task's list, and the task code written for
+      /// the checked program is read back (as on loading) into the list's check state and the cycle time.</summary>
+      [Fact]
+      public void ATaskCallsAProgramOfItsApplicationAndReadsItBackFromItsCode()
+      {
+         var project = ProjectWithAnApplication();
+         AddProgram(project, "SafetyPrg", AndDeclarations, AndNetwork());
+         var task = Create<SafetyTaskObject>(SafetyTaskObjectTypeGuid);
+         Guid guidTask = ObjectMgr.AddObject(project.nHandle, project.guidApplication, Guid.NewGuid(), task, "SafetyTask", -1);
+         task = (SafetyTaskObject)ObjectMgr.GetObjectToRead(project.nHandle, guidTask).Object;
+
+         task.UpdateTaskListEntries();
+         ISafetyTaskListEntry entry = Assert.Single(task.TaskListEntries);
+         Assert.Equal("SafetyPrg", entry.Program);
+         Assert.False(entry.Checked);
+         entry.Checked = true;
+         task.CycleTime = 20;
+         task.GenerateCode();
+         byte[] code = task.Code;
+
+         entry.Checked = false;
+         task.CycleTime = 5;
+         task.Code = code;
+
+         Assert.True(task.IsProgramCheckedInTaskList("SafetyPrg"));
+         Assert.Equal(20, task.CycleTime);
       }
    }
 }

@@ -217,7 +217,7 @@ namespace _3S.ElreVia.Safety.Application
 
             new SafetyTaskTimeWriter(scw, (int)Math.Round(_dCycleTime)).WriteSection();
 
-            scw.WriteStartOfCodeSection((int)CodeFormatSectionTags.ModTaskCode);
+            scw.WriteStartOfCodeSection((int)CodeFormatSectionTags.ModTaskCode << 24);
             foreach (ISafetyDeclarationTableEntry instance in instances)
             {
                 scw.WriteCodeLine((int)SafetyOpCodes.CallBegin, 0);

@@ -272,7 +272,8 @@ namespace PELTELOR.ElreVia.Core.Objects
          project.AuxiliaryFiles[stName] = content.ToArray();
       }
       public IStructuredView GetStructuredView(int nProjectHandle, Guid structuredViewGuid) => GetHostStructuredView(nProjectHandle, structuredViewGuid);
-      public bool IsObjectLoaded(int nProjectHandle, Guid objectGuid) => throw NotHosted();
+      // The stand-in keeps every object of an open project in memory: an object that exists is loaded.
+      public bool IsObjectLoaded(int nProjectHandle, Guid objectGuid) => ExistsObject(nProjectHandle, objectGuid);
       public void RemoveObjectWithoutParentCheck(int nProjectHandle, Guid objectGuid) => throw NotHosted();
       public void EnableEncryption(int nProjectHandle, string stPassword) => throw NotHosted();
       public void DisableEncryption(int nProjectHandle) => throw NotHosted();
