@@ -217,5 +217,22 @@ namespace SafetyNwl.Tests
          Assert.True(task.IsProgramCheckedInTaskList("SafetyPrg"));
          Assert.Equal(20, task.CycleTime);
       }
+      /// <summary>Code whose network code holds a line that is no instruction of the safety set does not rebuild the
+      /// POU: loading it fails with the deserialization error (its text, named after its key, is the resource's).</summary>
+      [Fact]
+      public void APOUWhoseNetworkCodeHoldsAnUnknownInstructionDoesNotRebuild()
+      {
+         AbstractSafetyPOUObject pou = ProgramInAnApplication(AndDeclarations, AndNetwork());
+         pou.GenerateCode();
+         byte[] code = pou.Code;
+         // The code section (tag 0x26 in the top byte) starts with the network's head: make it an unknown op code.
+         int nSection = Enumerable.Range(0, code.Length / 4).Select(i => i * 4)
+            .First(n => BitConverter.ToInt32(code, n) == 0x26000000);
+         Assert.Equal(0x01, code[nSection + 11]);
+         code[nSection + 11] = 0x7E;
+
+         var error = Assert.Throws<SafetyException>(() => pou.BuildObjectFromCode());
+         Assert.Equal("ErrorDeserialization0", error.Message);
+      }
    }
 }
