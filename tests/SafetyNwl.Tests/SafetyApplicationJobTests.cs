@@ -234,5 +234,35 @@ namespace SafetyNwl.Tests
          var error = Assert.Throws<SafetyException>(() => pou.BuildObjectFromCode());
          Assert.Equal("ErrorDeserialization0", error.Message);
       }
+      /// <summary>The selection boxes: SEL (its three inputs) and MUX (its selector and the cases, PushVal 0, one MuxIf a
+      /// case and MuxEnd) come back from the code as the boxes they were.</summary>
+      [Fact]
+      public void TheSelectionBoxesComeBackFromTheCode()
+      {
+         INetwork4 Assignment(string stBoxType, string stOutput, params string[] inputs)
+         {
+            var box = Create<IBoxTreeBox>(BoxTreeBoxTypeGuid);
+            box.BoxType = stBoxType;
+            foreach (string stInput in inputs)
+               box.AppendInputItem(OperandTree(stInput, -1));
+            var assign = Create<IBoxTreeAssign>(BoxTreeAssignTypeGuid);
+            assign.RValue = box;
+            var output = Create<IOperand>(OperandTypeGuid);
+            output.OperandExpr = stOutput;
+            assign.Outputs.AppendOutputItem(output);
+            var network = Create<INetwork4>(NetworkTypeGuid);
+            network.AppendTree(assign);
+            return network;
+         }
+
+         INetwork[] networks = RoundTrip(ProgramInAnApplication(AndDeclarations,
+            Assignment("SEL", "bOut", "bA", "bB", "TRUE"), Assignment("MUX", "nOut", "nK", "n0", "n1", "n2")));
+
+         var boxes = networks.Select(n => (IBoxTreeBox)((IBoxTreeAssign)n.GetTree(0)).RValue).ToArray();
+         Assert.Equal(new[] { "SEL", "MUX" }, boxes.Select(b => b.BoxType));
+         Assert.Equal(new[] { "bA", "bB", "TRUE" }, boxes[0].InputItemList.Select(i => ((IBoxTreeOperand)i).Operand.OperandExpr));
+         Assert.Equal(new[] { "nK", "n0", "n1", "n2" }, boxes[1].InputItemList.Select(i => ((IBoxTreeOperand)i).Operand.OperandExpr));
+         Assert.Equal("nOut", ((IBoxTreeAssign)networks[1].GetTree(0)).Outputs.List[0].OperandExpr);
+      }
    }
 }

@@ -3,7 +3,7 @@
 // safety checker (637's instruction checker) read them. Each network starts with a NetworkHead (its title, comment
 // and label after it); an operand is PushVar (variable) or PushVal (constant); an operator box pushes its inputs and
 // chains its operator (the third and later input with the extension flag); SEL, MUX (PushVal 0, selector, one MuxIf
-// per input, MuxEnd), EQ..GE and the conversions (ToBool/NormVal/ChkVal, input type in bits 8-15, result type in the low
+// per input, MuxEnd with the last case), EQ..GE and the conversions (ToBool/NormVal/ChkVal, input type in bits 8-15, result type in the low
 // byte) likewise; a function block call is CallBegin, its inputs (value, PopVar instance.input, or EmptyPin), PushAdr
 // instance, CallPou type, its outputs (PushVar instance.output, PopVar target, or EmptyPin), CallEnd; an assignment is
 // CopyVar per output (CondJump/CondReturn for jumps and returns); a negated pin is NOT with the extension flag; a box
@@ -443,7 +443,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
                         WriteTree(inputs[i]);
                         Write(SafetyOpCodes.MuxIf, i - 1, null);
                     }
-                    Write(SafetyOpCodes.MuxEnd, inputs.Length - 1, box);
+                    Write(SafetyOpCodes.MuxEnd, inputs.Length - 2, box);
                 }
                 else if (box.BoxType == "SEL")
                 {
