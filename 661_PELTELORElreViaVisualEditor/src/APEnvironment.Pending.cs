@@ -43,17 +43,6 @@ namespace PELTELOR.ElreVia.VisualEditor
 
   internal static partial class APEnvironment
   {
-
-    public static PELTELOR.ElreVia.VisualObject.IVisualInterfaceService CreateVisualInterfaceService()
-    {
-      return s_bag.Value.VisualInterfaceServiceProvider.Create();
-    }
-
-    public static PELTELOR.ElreVia.Core.LanguageModel.IBuildProperty CreateBuildProperty()
-    {
-      return s_bag.Value.BuildPropertyProvider.Create();
-    }
-
     /// <summary>
     /// Takes only the first factory the provider yields, and ignores any others registered.
     /// </summary>
@@ -62,34 +51,9 @@ namespace PELTELOR.ElreVia.VisualEditor
       return s_bag.Value.VisualPaintCommandFactoriesProvider.CreateFirst();
     }
 
-    public static PELTELOR.ElreVia.ImagePool.IImagePoolSearcher2 CreateImagePoolSearcher()
-    {
-      return s_bag.Value.ImagePoolSearcherProvider.Create();
-    }
-
-    public static PELTELOR.ElreVia.VisualObject.IVisualInformationService2 CreateVisualizationInformationService()
-    {
-      return s_bag.Value.VisualizationInformationServiceProvider.Create();
-    }
-
-    public static PELTELOR.ElreVia.TrendRecordingObjects.ITrendRecordingObject2 CreateTrendRecordingObject()
-    {
-      return s_bag.Value.TrendRecordingObjectProvider.Create();
-    }
-
-    public static PELTELOR.ElreVia.TrendRecordingObjects.ITrendRecordingManagerObject CreateTrendRecordingMgrObject()
-    {
-      return s_bag.Value.TrendRecordingMgrObjectProvider.Create();
-    }
-
     public static PELTELOR.ElreVia.ImagePool.IImagePoolInputAssistantHelper CreateInputAssistantImagePoolTreeTableViewEditor()
     {
       return s_bag.Value.InputAssistantImagePoolTreeTableViewEditorProvider.Create();
-    }
-
-    public static PELTELOR.ElreVia.VisualStyles.IStyleUtilities2 CreateStyleUtilities()
-    {
-      return s_bag.Value.StyleUtilitiesProvider.Create();
     }
 
     public static PELTELOR.ElreVia.LanguageModelUtilities.IMonitoringUtilities CreateMonitoringUtilities()
@@ -97,28 +61,9 @@ namespace PELTELOR.ElreVia.VisualEditor
       return s_bag.Value.MonitoringUtilitiesProvider.Create();
     }
 
-    public static PELTELOR.ElreVia.VisualObject.IVisuUserMgmtUtilities CreateUtilitiesVisuUserMgmt()
-    {
-      return s_bag.Value.UtilitiesVisuUserMgmtProvider.Create();
-    }
-
-    public static PELTELOR.ELREVIA.WebBrowserIntegration.IWebBrowserIntegration2 WebBrowserIntegration
-    {
-      get { return s_bag.Value.WebBrowserIntegrationProvider.Value; }
-    }
-
     public static PELTELOR.ElreVia.VisualElem.XYChart.IXYChartConfigDialog CreateXYChartSettingsDialog()
     {
       return s_bag.Value.XYChartSettingsDialogProvider.Create();
-    }
-
-    /// <summary>
-    /// Reads only the provider's TypeGuid and never calls Create, so it is usable without building
-    /// a build property.
-    /// </summary>
-    public static Guid BuildPropertyTypeGuid
-    {
-      get { return s_bag.Value.BuildPropertyProvider.TypeGuid; }
     }
   }
 }

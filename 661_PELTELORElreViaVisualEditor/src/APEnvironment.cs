@@ -782,5 +782,59 @@ namespace PELTELOR.ElreVia.VisualEditor
     /// process.
     /// </summary>
     static Lazy<DependencyBag> s_bag = new Lazy<DependencyBag>(() => new DependencyBag());
+  
+    public static PELTELOR.ElreVia.VisualElem.IVisualInterfaceService CreateVisualInterfaceService()
+    {
+      return s_bag.Value.VisualInterfaceServiceProvider.Create();
+    }
+
+    public static PELTELOR.ElreVia.Core.Objects.IBuildProperty CreateBuildProperty()
+    {
+      return s_bag.Value.BuildPropertyProvider.Create();
+    }
+
+    public static PELTELOR.ElreVia.VisualElem.IImagePoolSearcher2 CreateImagePoolSearcher()
+    {
+      return s_bag.Value.ImagePoolSearcherProvider.Create();
+    }
+
+    public static PELTELOR.ElreVia.VisualElem.IVisualInformationService2 CreateVisualizationInformationService()
+    {
+      return s_bag.Value.VisualizationInformationServiceProvider.Create();
+    }
+
+    public static PELTELOR.ElreVia.RuntimeStorage.ITrendRecordingObject2 CreateTrendRecordingObject()
+    {
+      return s_bag.Value.TrendRecordingObjectProvider.Create();
+    }
+
+    public static PELTELOR.ElreVia.RuntimeStorage.ITrendRecordingManagerObject CreateTrendRecordingMgrObject()
+    {
+      return s_bag.Value.TrendRecordingMgrObjectProvider.Create();
+    }
+
+    public static PELTELOR.ElreVia.VisualStyles.IStyleUtilities2 CreateStyleUtilities()
+    {
+      return s_bag.Value.StyleUtilitiesProvider.Create();
+    }
+
+    public static PELTELOR.ElreVia.VisualElem.IVisuUserMgmtUtilities CreateUtilitiesVisuUserMgmt()
+    {
+      return s_bag.Value.UtilitiesVisuUserMgmtProvider.Create();
+    }
+
+    /// <summary>
+    /// Reads only the provider's TypeGuid and never calls Create, so it is usable without building
+    /// a build property.
+    /// </summary>
+    public static Guid BuildPropertyTypeGuid
+    {
+      get { return s_bag.Value.BuildPropertyProvider.TypeGuid; }
+    }
+
+    public static PELTELOR.ELREVIA.WebBrowserIntegration.IWebBrowserIntegration2 WebBrowserIntegration
+    {
+      get { return s_bag.Value.WebBrowserIntegrationProvider.Value; }
+    }
   }
 }

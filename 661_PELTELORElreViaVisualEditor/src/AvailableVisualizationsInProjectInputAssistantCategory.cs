@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
-using Qualalor.CmpVisualEditor.Properties;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.Core.Objects;
 using System.Linq;

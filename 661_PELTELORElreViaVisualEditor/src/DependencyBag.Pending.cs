@@ -30,13 +30,6 @@ namespace PELTELOR.ElreVia.VisualEditor
 {
 	partial class DependencyBag
 	{
-
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualObject.IVisualInterfaceService> VisualInterfaceServiceProvider { get; private set; }
-
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.Core.LanguageModel.IBuildProperty> BuildPropertyProvider { get; private set; }
-
 		/// <summary>
 		/// These multiple-instance providers are not optional. The paint-command factories and the
 		/// device catalogues are expected to be registered, unlike the optional input-action and
@@ -47,36 +40,12 @@ namespace PELTELOR.ElreVia.VisualEditor
 		VisualPaintCommandFactoriesProvider { get; private set; }
 
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.ImagePool.IImagePoolSearcher2> ImagePoolSearcherProvider { get; private set; }
-
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualObject.IVisualInformationService2> VisualizationInformationServiceProvider { get; private set; }
-
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.TrendRecordingObjects.ITrendRecordingObject2>
-		TrendRecordingObjectProvider { get; private set; }
-
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.TrendRecordingObjects.ITrendRecordingManagerObject>
-		TrendRecordingMgrObjectProvider { get; private set; }
-		
-		[InjectSingleInstance]
 		public ISingleInstanceProvider<PELTELOR.ElreVia.ImagePool.IImagePoolInputAssistantHelper>InputAssistantImagePoolTreeTableViewEditorProvider { get; private set; }
-
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualStyles.IStyleUtilities2> StyleUtilitiesProvider { get; private set; }
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<PELTELOR.ElreVia.LanguageModelUtilities.IMonitoringUtilities> MonitoringUtilitiesProvider { get; private set; }
 
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualObject.IVisuUserMgmtUtilities>
-		UtilitiesVisuUserMgmtProvider { get; private set; }
-
-		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<PELTELOR.ELREVIA.WebBrowserIntegration.IWebBrowserIntegration2> WebBrowserIntegrationProvider { get; private set; }
-
-		[InjectSingleInstance]
 		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualElem.XYChart.IXYChartConfigDialog> XYChartSettingsDialogProvider { get; private set; }
- }
+	}
 }

@@ -567,5 +567,34 @@ namespace PELTELOR.ElreVia.VisualEditor
 		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualEditor.ICallbackHelper> CallbackHelperProvider { get; private set; }
 
 
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualElem.IVisualInterfaceService> VisualInterfaceServiceProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.Core.Objects.IBuildProperty> BuildPropertyProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualElem.IImagePoolSearcher2> ImagePoolSearcherProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualElem.IVisualInformationService2> VisualizationInformationServiceProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.RuntimeStorage.ITrendRecordingObject2>
+		TrendRecordingObjectProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.RuntimeStorage.ITrendRecordingManagerObject>
+		TrendRecordingMgrObjectProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualStyles.IStyleUtilities2> StyleUtilitiesProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualElem.IVisuUserMgmtUtilities>
+		UtilitiesVisuUserMgmtProvider { get; private set; }
+
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<PELTELOR.ELREVIA.WebBrowserIntegration.IWebBrowserIntegration2> WebBrowserIntegrationProvider { get; private set; }
 	}
 }

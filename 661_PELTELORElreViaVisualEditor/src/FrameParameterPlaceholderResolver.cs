@@ -4,6 +4,7 @@ using System.Drawing;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.Controls.Controls;
+using IHierarchicalPropertyNode = PELTELOR.ElreVia.VisualObject.IHierarchicalPropertyNode;
 
 namespace PELTELOR.ElreVia.VisualEditor
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using PELTELOR.ElreVia.VisualElem;
-using Qualalor.CmpVisualEditor.Properties;
 using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.VisualObject;

@@ -971,7 +971,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             {
 
                 // Values are only applied when no drag is in progress or a drag is only starting.
-                if (_dragInfo.ObjectDrag == DragType.NONE || 
+                if (_dragInfo.ObjectDrag == DragType.IDLE || 
                     _dragInfo.ObjectDrag == DragType.START)
                 {
                     Debug.Assert(i < e.Nodes.Length && i < e.Values.Count, "The node and value count must be the same as the selection count");

@@ -35,7 +35,6 @@ using PELTELOR.ElreVia.VisualEditor.DnD;
 using PELTELOR.ElreVia.VisualEditor.OfflinePainting;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.ToolBox;
-using TargetAnalysis;
 
 
 

@@ -37,7 +37,6 @@ using PELTELOR.ElreVia.VisuGenerated;
 using System.Windows.Media;
 using PELTELOR.ElreVia.Core.UI;
 using System.Linq.Expressions;
-using VisuPopupEditor;
 using System.Diagnostics.Contracts;
 using PELTELOR.ElreVia.CompilerInterface;
 using PELTELOR.ElreVia.Compiler;

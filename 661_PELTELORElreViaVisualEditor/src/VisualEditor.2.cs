@@ -862,7 +862,6 @@ namespace PELTELOR.ElreVia.VisualEditor
         VisualEditor.VisibilityInfoForOnlineHandling _onlineVisiblityInfo;
         object _lastPositionInfo;
 
-        bool _bInOnMonitoringTick = false;
 
         volatile int _omitPainting;
         #endregion

@@ -630,9 +630,9 @@
       {
         if (mtType == VisualElem.MessageType.MouseMove)
         {
-          if (_dragInfo.ObjectDrag == DragInformation.DragTypes.None)
+          if (_dragInfo.ObjectDrag == DragType.IDLE)
           {
-            if (_dragInfo.AreaDrag == DragInformation.DragTypes.None)
+            if (_dragInfo.AreaDrag == DragType.IDLE)
               SetCurrentCursor(mouseOnCanvas.X, mouseOnCanvas.Y, bShift, bControl);
             UpdateStatusByPos(mouseOnCanvas.X, mouseOnCanvas.Y, -1);
           }

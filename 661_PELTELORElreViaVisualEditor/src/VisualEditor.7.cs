@@ -294,7 +294,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 			{
 				cursor = Cursors.SizeAll;
 			}
-			if (_dragInfo.ObjectDrag != ObjectDragOperations.None)
+			if (_dragInfo.ObjectDrag != DragType.IDLE)
 			{
 				if(groupOrUngroup)
 				{

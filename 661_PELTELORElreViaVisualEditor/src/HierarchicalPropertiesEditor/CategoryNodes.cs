@@ -8,6 +8,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
     using PELTELOR.ElreVia.ProjectCompare;
     using PELTELOR.ElreVia.VisualElem;
     using PELTELOR.ElreVia.VisualObject;
+    using IHierarchicalPropertyNode = PELTELOR.ElreVia.VisualObject.IHierarchicalPropertyNode;
 
     /// <summary>
     /// Helper shared by list-like diff nodes: it applies the insertions and deletions chosen in the

@@ -287,7 +287,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
         {
             // Only unmapped values get a type-specific editor. Mapped values, and text lists or
             // enums with no entries, are edited as plain text.
-            if (propertyNode.DataEntry.MappingType == MappingType.None)
+            if (propertyNode.DataEntry.MappingType == MappingType.CreateNew)
             {
                 switch (
                     propertyNode.DataEntry.GenericValue.EditorType)

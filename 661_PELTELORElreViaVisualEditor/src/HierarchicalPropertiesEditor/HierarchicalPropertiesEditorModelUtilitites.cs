@@ -8,6 +8,7 @@ using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Controls;
+using IHierarchicalPropertyNode = PELTELOR.ElreVia.VisualObject.IHierarchicalPropertyNode;
 
 namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 {

@@ -40,7 +40,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
                     {
                         case MappingType.CreateNew:
                             return Strings.HierarchicalPropertiesMapCreateNew_Tooltip;
-                        case MappingType.Existing:
+                        case MappingType.MapToExisting:
                             return Strings.HierarchicalPropertiesMapToExisting_Tooltip;
                         case MappingType.CreateNewVarInOut:
                             return Strings.HierarchicalPropertiesMapCreateNewVarInOut_Tooltip;

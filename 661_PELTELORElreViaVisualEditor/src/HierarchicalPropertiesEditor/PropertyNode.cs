@@ -3,6 +3,7 @@ using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualObject;
+using PELTELOR.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 {
@@ -79,11 +80,11 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
     {
       switch (mappingType)
       {
-        case MappingType.None:
-          return HierarchicalEditorIcons.GetCreateNew();
-        case MappingType.Existing:
-          return HierarchicalEditorIcons.GetMapToExisting();
         case MappingType.CreateNew:
+          return HierarchicalEditorIcons.GetCreateNew();
+        case MappingType.MapToExisting:
+          return HierarchicalEditorIcons.GetMapToExisting();
+        case MappingType.CreateNewVarInOut:
           return HierarchicalEditorIcons.GetCreateNewVarInOut();
         default:
           // Every mapping type needs a case here, because GetNextIcon cycles through all enum
@@ -188,7 +189,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
     {
       // Example: variable type "E_Mode" and input "Auto" are stored as "E_Mode.Auto". Empty or
       // non-string input is stored unchanged.
-      if (DataEntry.GenericValue.EditorType == EditorType.Item &&
+      if (DataEntry.GenericValue.EditorType == EditorType.Combobox &&
           !string.IsNullOrWhiteSpace(value as string))
       {
         return DataEntry.VariableType + "." + (string) value;
@@ -198,21 +199,18 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
     }
 
     /// <summary>
-    /// Checks the editor type for listbox, colorpicker or item and sets the default value.
+    /// Checks the editor type for list box (the enum items' combo box), colorpicker and sets the default value.
     /// </summary>
     private void CheckSetDefaultValues()
     {
       switch (DataEntry.GenericValue.EditorType)
       {
-        case EditorType.Listbox:
+        case EditorType.Combobox:
           DataEntry.GenericValue.Value = string.Empty;
           break;
         case EditorType.Color:
           // The color default is black, with the color name used for both name arguments.
           DataEntry.GenericValue.Value = NamedColorHelper.CreateNamedColor(Color.Black, Color.Black.Name, Color.Black.Name);
-          break;
-        case EditorType.Item:
-          DataEntry.GenericValue.Value = string.Empty;
           break;
       }
     }
@@ -223,7 +221,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
     private object GetValueColumn()
     {
       // A mapped property takes its value from the variable, so the value cell shows as empty.
-      if (DataEntry.MappingType != MappingType.None)
+      if (DataEntry.MappingType != MappingType.CreateNew)
       {
         return string.Empty;
       }
@@ -235,7 +233,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
           return string.Empty;
         }
       }
-      else if (DataEntry.GenericValue.EditorType == EditorType.Item)
+      else if (DataEntry.GenericValue.EditorType == EditorType.Combobox)
       {
         var itemValue = DataEntry.GenericValue.Value as string;
         if (itemValue != null)
@@ -257,7 +255,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
     {
       // Reset first, because the lookup below sets it to true again only on a match.
       _variableTypeReadOnly = false;
-      if (DataEntry.MappingType == MappingType.Existing)
+      if (DataEntry.MappingType == MappingType.MapToExisting)
       {
         // A matching interface variable decides the type, so the readonly check below is skipped.
         if (DetermineVariableTypeFromInterfaceVar(onReload))
@@ -265,10 +263,10 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
           return;
         }
       }
-      else if (DataEntry.MappingType == MappingType.CreateNew && !onReload)
+      else if (DataEntry.MappingType == MappingType.CreateNewVarInOut && !onReload)
       {
         // Only on a user edit. On reload the stored editor type is kept.
-        DataEntry.GenericValue.EditorType = EditorType.Listbox;
+        DataEntry.GenericValue.EditorType = EditorType.Combobox;
       }
 
       string variableType;
@@ -298,7 +296,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
       if (visualInterfaceService != null && visualObject != null)
       {
         visualInterfaceService.Initialize(visualObject, true);
-        var interfaceVariables = visualInterfaceService.GetVariables(GetVariablesRequest.All, false)
+        var interfaceVariables = visualInterfaceService.GetVariables(GetVariablesRequest.AsDeclaredInVisuFb, false)
           .Where(v => string.Equals(v.Name, this.DataEntry.Variable, StringComparison.InvariantCultureIgnoreCase));
 
         if (interfaceVariables.Any())
@@ -335,14 +333,14 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 
       if (interfaceVariable.VariableType == Operator.eVisuFbSymbolConfiguration)
       {
-        DataEntry.GenericValue.EditorType = EditorType.Listbox;
+        DataEntry.GenericValue.EditorType = EditorType.Combobox;
       }
       else if (interfaceVariable.VariableType == Operator.eVisuFbEditor)
       {
         switch (interfaceVariable.Type)
         {
           case "BOOL":
-            DataEntry.GenericValue.EditorType = EditorType.Activate;
+            DataEntry.GenericValue.EditorType = EditorType.Checkbox;
             break;         
           case "VISUELEMS.VISUSTRUCTFONT":
             DataEntry.GenericValue.EditorType = EditorType.Font;
@@ -380,10 +378,10 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
       if (column == EditorColumns.Value)
       {
         // column value: editable only if not mapped to a variable
-        var isEditable = DataEntry.MappingType == MappingType.None;
+        var isEditable = DataEntry.MappingType == MappingType.CreateNew;
 
         // item dropdown list: editable only if enum values exist
-        if (isEditable && DataEntry.GenericValue.EditorType == EditorType.Item)
+        if (isEditable && DataEntry.GenericValue.EditorType == EditorType.Combobox)
         {
           isEditable = HasEnumValues();
         }
