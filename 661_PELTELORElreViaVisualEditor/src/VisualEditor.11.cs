@@ -690,7 +690,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             }
         }
 
-        public IPropertyNode GetPropertyRootNode()
+        public PELTELOR.ElreVia.PropertyView.Controls.IPropertyNode GetPropertyRootNode()
         {
             return null;
         }

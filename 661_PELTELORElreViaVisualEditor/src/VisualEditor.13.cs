@@ -9,8 +9,6 @@ using System.Drawing.Printing;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Xml;
-using Helper = PELTELOR.ElreVia.Core.HelperFunctions;
-using FENVAVELMessageBox = PELTELOR.ElreVia.Utilities.FENVAVELMessageBox;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Extensions;

@@ -47,7 +47,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		IHasAssociatedOnlineHelpTopic,
 		INotifyOnVisibilityChanged,
 		PELTELOR.ElreVia.PropertyView.IPropertyViewModelProviderSaveWhenFocusedConditionally,
-		PELTELOR.ElreVia.VisualEditorInterface.IVisualEditorCopyPasteCounter,
+		IVisualEditorCopyPasteCounter,
        PELTELOR.ElreVia.PropertyView2.IPropertyView2Support
 	{
 		#region IGenericInterfaceExtensionProvider Members
