@@ -12,7 +12,8 @@ namespace Lanrovel.AddIn.Devicei500
     /// <summary>
     /// The i500 add-in (in no part; written from the i5xx device family plug-in that registers it, as
     /// its i700 and c500 siblings are): the diagnosis page (the ixxx diagnosis control, 118, as the i400 add-in
-    /// opens it) and the logbook page of an i500 device.
+    /// opens it) and the logbook page of an i500 device; the safety diagnosis page of an i650 Motec with a safety option
+    /// (ES, ES on CIP Safety, ES with safe I/O).
     /// </summary>
     public class Devicei500AddIn : IAddIn
     {
@@ -21,6 +22,7 @@ namespace Lanrovel.AddIn.Devicei500
         /// </summary>
         private IAddInControlDescription diagnosisControlDescription;
         private IAddInControlDescription logbookControlDescription;
+        private IAddInControlDescription safetyDiagnosisControlDescription;
 
         public void StartUpAddIn()
         {
@@ -32,6 +34,17 @@ namespace Lanrovel.AddIn.Devicei500
 
         public ReadOnlyCollection<IAddInControlDescription> GetControlDescriptions(object context)
         {
+            if (HasSafetyOption(context))
+            {
+                if (this.safetyDiagnosisControlDescription == null)
+                {
+                    this.safetyDiagnosisControlDescription = SystemManager.GetService<IAddInManager>().CreateAddInControlDescription(
+                        this, "Lanrovel.i500.SafetyDiagnosis", CommonResources.TabPageNameSafetyDiagnosis, 1200, null);
+                }
+
+                return new ReadOnlyCollection<IAddInControlDescription>(new List<IAddInControlDescription> { this.safetyDiagnosisControlDescription });
+            }
+
             if (!IsI500(context))
             {
                 return null;
@@ -54,7 +67,19 @@ namespace Lanrovel.AddIn.Devicei500
 
         public IAddInControl GetControl(IAddInControlDescription controlDescription, object context)
         {
-            if (controlDescription == null || controlDescription.AddIn != this || !IsI500(context))
+            if (controlDescription == null || controlDescription.AddIn != this)
+            {
+                return null;
+            }
+
+            if (controlDescription == this.safetyDiagnosisControlDescription && HasSafetyOption(context))
+            {
+                var safetyDiagnosisControl = new SafetyDiagnosis.SafetyDiagnosisControl();
+                safetyDiagnosisControl.Initialize(context as IDevice, controlDescription);
+                return safetyDiagnosisControl;
+            }
+
+            if (!IsI500(context))
             {
                 return null;
             }
@@ -85,6 +110,16 @@ namespace Lanrovel.AddIn.Devicei500
         private static bool IsI500(object context)
         {
             return Lanrovel.Engineering.DeviceI500.Strategies.I500EncodedTypeEquator.Isi500(context);
+        }
+
+        /// <summary>
+        /// Whether the context is an i650 Motec with one of the safety options the safety diagnosis page shows.
+        /// </summary>
+        private static bool HasSafetyOption(object context)
+        {
+            return Lanrovel.Engineering.DeviceI500.Strategies.I500EncodedTypeEquator.Isi650MotecES(context)
+                || Lanrovel.Engineering.DeviceI500.Strategies.I500EncodedTypeEquator.Isi650MotecES_CIP(context)
+                || Lanrovel.Engineering.DeviceI500.Strategies.I500EncodedTypeEquator.Isi650MotecES_IO(context);
         }
     }
 }

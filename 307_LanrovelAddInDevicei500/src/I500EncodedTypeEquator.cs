@@ -66,6 +66,68 @@ namespace Lanrovel.Engineering.DeviceI500.Strategies
             return StartsWithAny(encodedType, EncodedTypePrefixForI6) && !StartsWithAny(encodedType, EncodedTypePrefixesForI500Motec);
         }
 
+        /// <summary>
+        /// The i650 Motec with the safety option ES: its device description names the safety firmware
+        /// ISFW5MD in 0x2000:18 (as 109's safety data component tells the parameterised safety option
+        /// of an iSeries Motec), on any fieldbus but EtherNet/IP.
+        /// </summary>
+        public static bool Isi650MotecES(object context)
+        {
+            return GetI650MotecSafetyFirmware(context) == "ISFW5MD" && !IsEtherNetIp(context);
+        }
+
+        /// <summary>
+        /// The ES safety option on EtherNet/IP, where the safety data run over CIP Safety.
+        /// </summary>
+        public static bool Isi650MotecES_CIP(object context)
+        {
+            return GetI650MotecSafetyFirmware(context) == "ISFW5MD" && IsEtherNetIp(context);
+        }
+
+        /// <summary>
+        /// The safety option with safe inputs and outputs: the other safety firmware, ISFW5ME (inferred from
+        /// the order of the two firmwares 109 names).
+        /// </summary>
+        public static bool Isi650MotecES_IO(object context)
+        {
+            return GetI650MotecSafetyFirmware(context) == "ISFW5ME";
+        }
+
+        private static bool IsEtherNetIp(object context)
+        {
+            return context is IDevice device && Lanrovel.Gui.Deviceixxx.ParameterDialogs.Defines.GetFieldBusType(device) == Lanrovel.Gui.Deviceixxx.ParameterDialogs.FieldbusTypes.EtherNetIp;
+        }
+
+        /// <summary>
+        /// The first seven characters of the safety firmware that an i650 Motec's (IOFW68) description names
+        /// in 0x2000:18; null for another device or none named.
+        /// </summary>
+        private static string GetI650MotecSafetyFirmware(object context)
+        {
+            var device = context as IDevice;
+            if (device == null || !StartsWithAny(GetEncodedType(device), "IOFW68"))
+            {
+                return null;
+            }
+
+            var description = SystemManager.GetService<IDescriptionManager>().GetDescription(device);
+            var patterns = SystemManager.GetService<ILxdDescriptionManager>()?.GetLxd(description)?.Device?.Identity?.LanrovelSoftwareIdentification?.ObjectValuePatterns;
+            if (patterns == null)
+            {
+                return null;
+            }
+
+            foreach (var pattern in patterns)
+            {
+                if (pattern.Index == 8192 && pattern.SubIndex == 18 && pattern.Pattern != null && pattern.Pattern.Length >= 7)
+                {
+                    return pattern.Pattern.Substring(0, 7);
+                }
+            }
+
+            return null;
+        }
+
         private static bool StartsWithAny(string encodedType, params string[] prefixes)
         {
             return !string.IsNullOrEmpty(encodedType) && Array.Exists(prefixes, prefix => encodedType.StartsWith(prefix, StringComparison.OrdinalIgnoreCase));

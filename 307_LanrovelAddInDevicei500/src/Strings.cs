@@ -5,7 +5,7 @@ namespace Lanrovel.AddIn.Devicei500
 {
     /// <summary>
     /// The texts of the i500 add-in's device application upload, read from Strings.resx (declared by no part;
-    /// its names are those the upload transfers and 008's i400 upload read, the texts derived from them).
+    /// its names are those the upload transfers and 008's i400 upload read, and the safety diagnosis page's terminal and LED texts; the texts derived from them).
     /// </summary>
     public static class Strings
     {
@@ -63,5 +63,25 @@ namespace Lanrovel.AddIn.Devicei500
         public static string X30IoLinkActivatedButNoIoLinkDeviceConnected => ResourceManager.GetString("X30IoLinkActivatedButNoIoLinkDeviceConnected", Culture);
 
         public static string X30NoIoddForConnectedDevice => ResourceManager.GetString("X30NoIoddForConnectedDevice", Culture);
+
+        public static string Text_n_c => ResourceManager.GetString("Text_n_c", Culture);
+
+        public static string TextGND => ResourceManager.GetString("TextGND", Culture);
+
+        public static string Text_24V => ResourceManager.GetString("Text_24V", Culture);
+
+        public static string Text_CLA1 => ResourceManager.GetString("Text_CLA1", Culture);
+
+        public static string Text_CLB1 => ResourceManager.GetString("Text_CLB1", Culture);
+
+        public static string text_CLA1_CLB1_24V_N_C => ResourceManager.GetString("text_CLA1_CLB1_24V_N_C", Culture);
+
+        public static string Text_GND_N_C => ResourceManager.GetString("Text_GND_N_C", Culture);
+
+        public static string ToolTipDataExchange => ResourceManager.GetString("ToolTipDataExchange", Culture);
+
+        public static string ToolTipNoDataExchange => ResourceManager.GetString("ToolTipNoDataExchange", Culture);
+
+        public static string ToolTipStatusUnknown => ResourceManager.GetString("ToolTipStatusUnknown", Culture);
     }
 }

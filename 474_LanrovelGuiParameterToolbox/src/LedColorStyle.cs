@@ -12,6 +12,8 @@ namespace Lanrovel.Gui.ParameterToolbox
 		/// <summary>The c5xx EtherCAT page's name for <see cref="Yellow"/>.</summary>
 		Warning = Yellow,
 		// The i5xx diagnosis pages' (118) LED for a set value.
-		ValueOn = Green
+		ValueOn = Green,
+		/// <summary>Green when on and red when off (the i500 safety diagnosis page's, 307).</summary>
+		RedGreenHighLow = 4
 	}
 }

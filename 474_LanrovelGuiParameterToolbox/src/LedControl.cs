@@ -140,7 +140,7 @@ namespace Lanrovel.Gui.ParameterToolbox
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint(e);
-			Color color = !this.ledState ? Color.Gray
+			Color color = !this.ledState ? (this.LedColorStyle == LedColorStyle.RedGreenHighLow ? Color.Red : Color.Gray)
 				: this.LedColorStyle == LedColorStyle.Red ? Color.Red
 				: this.LedColorStyle == LedColorStyle.Yellow ? Color.Yellow
 				: this.LedColorStyle == LedColorStyle.Orange ? Color.Orange

@@ -25,11 +25,15 @@ namespace Lanrovel.Gui.ParameterToolbox
 			this.Controls.Add(this.textLabel);
 			this.Controls.Add(this.unitLabel);
 			this.valueBox.KeyDown += this.ValueBoxKeyDown;
+			this.valueBox.DoubleClick += this.ValueBoxDoubleClick;
 			this.textLabel.LinkClicked += (sender, e) => this.LinkClicked?.Invoke(this, e);
 		}
 
 		/// <summary>Raised when the name is shown as a link and clicked.</summary>
 		public event System.EventHandler<System.EventArgs> LinkClicked;
+
+		/// <summary>Raised when the value field is double-clicked, before it opens the value for editing.</summary>
+		public event System.EventHandler<ParameterEditorEventArgs> ShowParameterEditor;
 
 		/// <summary>Shows the name before the value as a link that raises LinkClicked.</summary>
 		public bool LinkEnabled
@@ -151,6 +155,20 @@ namespace Lanrovel.Gui.ParameterToolbox
 		public void Notify(IParameterResult parameterResult)
 		{
 			this.valueBox.Text = parameterResult.HasError || parameterResult.ParameterValue == null ? string.Empty : parameterResult.ParameterValue.ValueText;
+		}
+
+		/// <summary>
+		/// A double-click opens an editable value for editing (its text selected), unless a ShowParameterEditor handler takes it.
+		/// </summary>
+		private void ValueBoxDoubleClick(object sender, System.EventArgs e)
+		{
+			var args = new ParameterEditorEventArgs(this.parameter);
+			this.ShowParameterEditor?.Invoke(this, args);
+			if (!args.Handled && !this.valueBox.ReadOnly)
+			{
+				this.valueBox.SelectAll();
+				this.valueBox.Focus();
+			}
 		}
 
 		/// <summary>

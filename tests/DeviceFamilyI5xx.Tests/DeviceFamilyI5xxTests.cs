@@ -25,9 +25,26 @@ namespace DeviceFamilyI5xx.Tests
             SystemManager.Initialize().Add(new AddInManagerModule(manager => manager.RegisterAddIn(new Devicei500AddIn())));
             SystemManager.RegisterInstance(Descriptions.Object);
             SystemManager.RegisterInstance(Mock.Of<Lanrovel.Engineering.Parameter.Contracts.Services.IParameterManager>());
+            SystemManager.RegisterInstance(Mock.Of<Lanrovel.Engineering.Parameter.Contracts.Services.IParameterFormater>());
+            SystemManager.RegisterInstance(Mock.Of<Lanrovel.Engineering.ConnectionManager.Contracts.Services.IConnectionManager>());
+            SystemManager.RegisterInstance(Lxds.Object);
             SystemManager.Startup();
             return SystemManager.GetService<IAddInManager>();
         });
+
+        private static readonly Mock<ILxdDescriptionManager> Lxds = new Mock<ILxdDescriptionManager>();
+
+        // An i650 Motec whose description names the safety firmware in 0x2000:18.
+        private static IDevice DeviceWithSafetyFirmware(string encodedType, string safetyFirmware)
+        {
+            var device = DeviceOfType(encodedType);
+            var lxd = new DorsaVo.LXD();
+            var software = new DorsaVo.LXDLanrovelSoftwareIdentification(new DorsaVo.LXDIdentity(new DorsaVo.LXDDevice(lxd)));
+            new DorsaVo.LXDObjectValuePattern(software) { Index = 0x2000, SubIndex = 18, Pattern = safetyFirmware };
+            var description = Descriptions.Object.GetDescription(device);
+            Lxds.Setup(m => m.GetLxd(It.Is<IDescription>(d => d == description))).Returns(lxd);
+            return device;
+        }
 
         private static IDevice DeviceOfType(string encodedType)
         {
@@ -113,6 +130,31 @@ namespace DeviceFamilyI5xx.Tests
                 host.Show();
                 Assert.True(page.IOTerminalVisible);
                 Assert.True(page.FieldBusDiagnosisVisible);
+            }
+        }
+    
+        // An i650 Motec with the safety option with safe I/O (ISFW5ME) gets the safety diagnosis page, which shows its
+        // I/O and function status panels and not those of ES; an i650 Motec without a safety option gets no page.
+        [Fact]
+        public void TheSafetyDiagnosisPageOfAnI650MotecShowsItsSafetyOptionsPanels()
+        {
+            var addInManager = AddInManager.Value;
+            var motec = DeviceWithSafetyFirmware("IOFW68AAE", "ISFW5ME0");
+            var safety = addInManager.GetAddInControlDescriptions(motec).Single(d => d.AddIn is Devicei500AddIn);
+            Assert.Equal("Lanrovel.i500.SafetyDiagnosis", safety.SystemName);
+            Assert.DoesNotContain(addInManager.GetAddInControlDescriptions(DeviceWithSafetyFirmware("IOFW68AAE", "ISFW5XX0")), d => d.AddIn is Devicei500AddIn);
+
+            using (var host = new System.Windows.Forms.Form())
+            using (var page = (Lanrovel.AddIn.Devicei500.SafetyDiagnosis.SafetyDiagnosisControl)safety.AddIn.GetControl(safety, motec))
+            {
+                host.Controls.Add(page);
+                host.Show();
+                page.OnShowAddInControl();
+                var panels = page.Controls.Find("expandablePanel_IO_For_ESIO", true);
+                Assert.True(Assert.Single(panels).Visible);
+                Assert.False(page.Controls.Find("expandablePanel_IO_For_ES_and_ESCIP", true).Single().Visible);
+                Assert.False(page.Controls.Find("expandablePanel_Function_status_ES", true).Single().Visible);
+                page.OnHideAddInControl();
             }
         }
     }

@@ -1,16 +1,13 @@
 using System;
 using System.Globalization;
 using System.Windows.Forms;
-using Lanrovel.Engineering.AddInManagement.AddInManagement;
 using Lanrovel.Engineering.AddInManagement.Contracts.Model;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
 using Lanrovel.Engineering.DeviceI500.Strategies;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
-using Lanrovel.Engineering.Parameter.CoreFramework.Utilities;
 using Lanrovel.Gui.Deviceixxx.ParameterDialogs;
 using Lanrovel.Gui.ParameterToolbox;
 using Lanrovel.Model.Device;
-using Lanrovel.Model.Device.Contracts;
 
 namespace Lanrovel.AddIn.Devicei500.SafetyDiagnosis
 {
