@@ -321,7 +321,7 @@ namespace Lanrovel.Gui.Deviceixxx.DiagnosisDialogs.DiagnosticDialogs
                     {
                         if (inputSignalFlow?.SignalPool != null)
                         {
-                            if (inputSignalFlow.SignalPool.Type == SignalPoolType.Boolean && inputCapabilities.BinarySignalBlockList.Count > binaryIndexUsage)
+                            if (inputSignalFlow.SignalPool.Type == SignalPoolType.Binary && inputCapabilities.BinarySignalBlockList.Count > binaryIndexUsage)
                             {
                                 var signalBlock = inputCapabilities.BinarySignalBlockList[binaryIndexUsage++];
                                 if (signalBlock != null)
@@ -336,7 +336,7 @@ namespace Lanrovel.Gui.Deviceixxx.DiagnosisDialogs.DiagnosticDialogs
                                     binaryInSignFlowControlList.Add(signalBlock, flowControl);
                                 }
                             }
-                            else if (inputSignalFlow.SignalPool.Type == SignalPoolType.Float32 && inputCapabilities.AnalogSignalBlockList.Count > analogIndexUsage)
+                            else if (inputSignalFlow.SignalPool.Type == SignalPoolType.Analog && inputCapabilities.AnalogSignalBlockList.Count > analogIndexUsage)
                             {
                                 var signalBlock = inputCapabilities.AnalogSignalBlockList[analogIndexUsage++];
                                 if (signalBlock != null)
@@ -374,7 +374,7 @@ namespace Lanrovel.Gui.Deviceixxx.DiagnosisDialogs.DiagnosticDialogs
                     {
                         if (outputSignalFlow?.SignalPool != null)
                         {
-                            if (outputSignalFlow.SignalPool.Type == SignalPoolType.Boolean && outputCapabilities.BinarySignalBlockList.Count > binaryIndexUsage)
+                            if (outputSignalFlow.SignalPool.Type == SignalPoolType.Binary && outputCapabilities.BinarySignalBlockList.Count > binaryIndexUsage)
                             {
                                 var signalBlock = outputCapabilities.BinarySignalBlockList[binaryIndexUsage++];
                                 if (signalBlock != null)
@@ -388,7 +388,7 @@ namespace Lanrovel.Gui.Deviceixxx.DiagnosisDialogs.DiagnosticDialogs
                                     binaryOutSignFlowControlList.Add(flowControl);
                                 }
                             }
-                            else if (outputSignalFlow.SignalPool.Type == SignalPoolType.Float32 && outputCapabilities.AnalogSignalBlockList.Count > analogIndexUsage)
+                            else if (outputSignalFlow.SignalPool.Type == SignalPoolType.Analog && outputCapabilities.AnalogSignalBlockList.Count > analogIndexUsage)
                             {
                                 var signalBlock = outputCapabilities.AnalogSignalBlockList[analogIndexUsage++];
                                 if (signalBlock != null)
@@ -473,7 +473,7 @@ namespace Lanrovel.Gui.Deviceixxx.DiagnosisDialogs.DiagnosticDialogs
         /// </summary>
         private IEnumerable<IParameter> GetSignalConsumer(InputSignalBlock signalBlock)
         {
-            if (signalBlock.Type == SignalPoolType.Boolean)
+            if (signalBlock.Type == SignalPoolType.Binary)
             {
                 return _binarySignalConsumer ?? (_binarySignalConsumer = ioLinkStrategy.GetBinaryIoLinkSignalConsumer(_device));
             }

@@ -968,6 +968,12 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs {
             }
         }
 
+        internal static string NotConnected {
+            get {
+                return ResourceManager.GetString("NotConnected", resourceCulture);
+            }
+        }
+
         internal static string ChangeTerminalModeInDeviceInstantlyTitle {
             get {
                 return ResourceManager.GetString("ChangeTerminalModeInDeviceInstantlyTitle", resourceCulture);
