@@ -15,6 +15,11 @@ namespace Lanrovel.Gui.DiagnosisControl
         Communication = FieldBus,
         TimerAndCounters = TimersAndCounter,
         SafetyEngineering = SafetyDiagnosis,
-        TechnologyApplication = TechnologyFunction
+        TechnologyApplication = TechnologyFunction,
+
+        // The 8400 diagnosis dialog maker's (005) names.
+        Fieldbus = FieldBus,
+        Io = IOTerminal,
+        Safety = SafetyDiagnosis
     }
 }

@@ -22,6 +22,7 @@ namespace Device9400.Tests
     {
         private static readonly Mock<IDescriptionManager> DescriptionManager = new Mock<IDescriptionManager>();
         private static readonly Mock<IConnectionManager> ConnectionManager = new Mock<IConnectionManager>();
+        private static readonly Mock<IDeviceModuleManager> DeviceModuleManager = new Mock<IDeviceModuleManager>();
 
         static Device9400AddInTests()
         {
@@ -30,6 +31,7 @@ namespace Device9400.Tests
             SystemManager.Startup();
             SystemManager.RegisterInstance(DescriptionManager.Object);
             SystemManager.RegisterInstance(ConnectionManager.Object);
+            SystemManager.RegisterInstance(DeviceModuleManager.Object);
         }
 
         private static IDevice Device(string encodedType, ConnectionState state = ConnectionState.Disconnected)
@@ -71,6 +73,52 @@ namespace Device9400.Tests
             Assert.Same(diagnosis, axisPage.AddInControlDescription);
             addIn.ReleaseAddInControl(powerSupplyPage);
             addIn.ReleaseAddInControl(axisPage);
+        }
+    
+        // The diagnosis tab's Fieldbus button opens the fieldbus dialog of the device: the device's own CAN first, then
+        // one tab per fieldbus module in an MXI slot, titled with its slot; a module of another slot type gets none.
+        [Fact]
+        public void DiagnosisTabOpensTheFieldbusDialogWithATabPerFieldbusModule()
+        {
+            var addInManager = SystemManager.GetService<IAddInManager>();
+            var axis = Device("E94AMHE0044");
+            var etherCat = Mock.Of<IDeviceModule>();
+            var other = Mock.Of<IDeviceModule>();
+            var mxi1 = Mock.Of<ISlot>(slot => slot.Type == "MXI9400" && slot.Offset == 13000);
+            var memory = Mock.Of<ISlot>(slot => slot.Type == "MMI9400" && slot.Offset == 0);
+            DeviceModuleManager.Setup(m => m.GetSlots(axis)).Returns(new[] { memory, mxi1 });
+            DeviceModuleManager.Setup(m => m.GetDeviceModule(mxi1)).Returns(etherCat);
+            DeviceModuleManager.Setup(m => m.GetDeviceModule(memory)).Returns(other);
+            DescriptionManager.Setup(m => m.GetDescription(etherCat)).Returns(Mock.Of<IDeviceModuleDescription>(d => d.Identity.EncodedType == "E94AYCET"));
+            DescriptionManager.Setup(m => m.GetDescription(other)).Returns(Mock.Of<IDeviceModuleDescription>(d => d.Identity.EncodedType == "E94AYCET"));
+            var diagnosis = addInManager.GetAddInControlDescriptions(axis).First(d => d.SystemName == "Lanrovel.9400.Diagnosis");
+
+            using (var host = new System.Windows.Forms.Form())
+            using (var page = (DiagnosisControl)diagnosis.AddIn.GetControl(diagnosis, axis))
+            {
+                host.Controls.Add(page);
+                host.Show();
+                string[] tabs = null;
+                var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                timer.Tick += (sender, e) =>
+                {
+                    var opened = System.Windows.Forms.Application.OpenForms.OfType<Lanrovel.Gui.DiagnosisControl.DiagnosisExtensionForm>().FirstOrDefault();
+                    if (opened == null)
+                    {
+                        return;
+                    }
+
+                    var container = (Lanrovel.Gui.DiagnosisControl.DiagnosisExtensionContainerControl)opened.DiagnosisControl;
+                    tabs = container.MonitorControls.Cast<System.Windows.Forms.Control>().Select(c => c.Text).ToArray();
+                    opened.Close();
+                };
+                timer.Start();
+                page.Controls.OfType<System.Windows.Forms.ToolStrip>().Single().Items.Cast<System.Windows.Forms.ToolStripItem>().Single(item => item.Text == "Fieldbus").PerformClick();
+                timer.Dispose();
+
+                Assert.True(page.IOTerminalVisible);
+                Assert.Equal(new[] { "CAN", "MXI1 - EtherCAT" }, tabs);
+            }
         }
     }
 }

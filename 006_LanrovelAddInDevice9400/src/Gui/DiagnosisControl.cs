@@ -8,7 +8,8 @@ namespace Lanrovel.AddIn.Device9400
 {
     /// <summary>
     /// The diagnosis tab of a 9400 device, declared by no part: the common diagnosis page with the
-    /// device's help. Its logbook, fieldbus and I/O pages need pieces no part holds, so the page offers none.
+    /// device's help. Its Fieldbus and I/O terminal buttons open the pages the part's control makers give the device
+    /// in a diagnosis dialog, as the 8400 add-in's dialog maker opens them.
     /// </summary>
     public class DiagnosisControl : DiagnosisMainControl
     {
@@ -25,9 +26,32 @@ namespace Lanrovel.AddIn.Device9400
             this.AddInControlDescription = addInControlDescription;
             this.Device = device;
             this.LogbookVisible = false;
-            this.IOTerminalVisible = false;
-            this.FieldBusDiagnosisVisible = false;
+            this.IOTerminalVisible = new EncodedTypeEquator().Is9400(device);
+            this.FieldBusDiagnosisVisible = true;
             this.DeviceIdentificationVisible = false;
+        }
+
+        /// <summary>The dialog of the option's page for the device, or null where the device has no such page.</summary>
+        internal DiagnosisExtensionForm CreateDiagnosisDialog(DiagnosisOption option)
+        {
+            IControlMaker controlMaker = option == DiagnosisOption.FieldBus ? new Device9400FieldBusControlMaker()
+                : option == DiagnosisOption.IOTerminal ? (IControlMaker)new Device9400IOControlMaker() : null;
+            IDiagnosisMonitorControl diagnosisControl = controlMaker?.GetControl(this.Device);
+            if (diagnosisControl == null)
+            {
+                return null;
+            }
+
+            diagnosisControl.Initialize(this.Device);
+            return new DiagnosisExtensionForm(diagnosisControl, controlMaker.Title, System.Windows.Forms.FormBorderStyle.Sizable);
+        }
+
+        protected override void OnDiagnosisOptionButtonClick(DiagnosisOption option)
+        {
+            using (var dialog = this.CreateDiagnosisDialog(option))
+            {
+                dialog?.ShowDialog(this);
+            }
         }
     }
 
