@@ -1,6 +1,5 @@
-// Written for the build: the 8400 add-in is in no part. Its one job is the start-up that joins the part's function
-// strategy factory to the program, as the sibling device add-ins (006, 008) do; the 8400 pages (diagnosis, extras,
-// BaseLine logbook) wait on pieces no part holds, so it offers no tabs yet.
+// Written for the build: the 8400 add-in is in no part. Its start-up joins the part's function strategy factory to the
+// program, and it offers an 8400 device the diagnosis tab, as the sibling device add-ins (006, 008) do.
 using System;
 using Lanrovel.AddIn.Device8400.FunctionExtensions;
 using Lanrovel.Engineering;
@@ -12,10 +11,15 @@ using Lanrovel.Model.Device;
 namespace Lanrovel.AddIn.Device8400
 {
     /// <summary>
-    /// Add-in of the 8400 devices: registers the 8400 function strategy factory at start-up.
+    /// Add-in of the 8400 devices: registers the 8400 function strategy factory at start-up; the diagnosis tab.
     /// </summary>
     public class Device8400AddIn : IAddIn
     {
+        /// <summary>
+        /// Created once and reused, because GetControl matches the description by reference.
+        /// </summary>
+        private IAddInControlDescription diagnosisControlDescription;
+
         public void StartUpAddIn()
         {
             SystemManager.FunctionStrategyManager.RegisterFunctionStrategyFactory(new FunctionStrategyFactory(Is8400));
@@ -27,16 +31,35 @@ namespace Lanrovel.AddIn.Device8400
 
         public ReadOnlyCollection<IAddInControlDescription> GetControlDescriptions(object context)
         {
-            return null;
+            if (!Is8400(context))
+            {
+                return null;
+            }
+
+            if (this.diagnosisControlDescription == null)
+            {
+                this.diagnosisControlDescription = SystemManager.GetService<IAddInManager>().CreateAddInControlDescription(
+                    this, "Lanrovel.8400.Diagnosis", Lanrovel.Gui.Common.CommonResources.TabPageNameDiagnosis, 1000, null);
+            }
+
+            return new ReadOnlyCollection<IAddInControlDescription>(new System.Collections.Generic.List<IAddInControlDescription> { this.diagnosisControlDescription });
         }
 
         public IAddInControl GetControl(IAddInControlDescription controlDescription, object context)
         {
-            return null;
+            if (controlDescription == null || controlDescription != this.diagnosisControlDescription || !Is8400(context))
+            {
+                return null;
+            }
+
+            var diagnosisControl = new DiagnosisControl();
+            diagnosisControl.Initialize(controlDescription, context as IDevice);
+            return diagnosisControl;
         }
 
         public void ReleaseAddInControl(IAddInControl addInControl)
         {
+            (addInControl as System.Windows.Forms.UserControl)?.Dispose();
         }
 
         /// <summary>

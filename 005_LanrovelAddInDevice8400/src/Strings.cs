@@ -72,5 +72,11 @@ namespace Lanrovel.AddIn.Device8400
         internal static string TransferSafetyParameters => ResourceManager.GetString("TransferSafetyParameters", Culture);
 
         internal static string WriteParametersetToDevice => ResourceManager.GetString("WriteParametersetToDevice", Culture);
+
+        internal static string FieldbusDiagnosisTitle => ResourceManager.GetString("FieldbusDiagnosisTitle", Culture);
+
+        internal static string IODiagnosisTitle => ResourceManager.GetString("IODiagnosisTitle", Culture);
+
+        internal static string SafetyDiagnosis => ResourceManager.GetString("SafetyDiagnosis", Culture);
     }
 }

@@ -287,6 +287,46 @@ namespace Device8400.Tests
             Assert.Null(strategies.GetFunctionStrategy<IMotorThermalSensorCommissioningExtension>(i400));
         }
 
+        // The add-in gives an 8400 its diagnosis tab: a TopLine's I/O terminal button opens the I/O dialog with the
+        // HighLine/TopLine terminal page; only a Protec gets the Safety diagnosis button; another device gets no tab.
+        [Fact]
+        public void DiagnosisTabOpensTheIoPageOfTheDevicesVariant()
+        {
+            var addInManager = SystemManager.GetService<Lanrovel.Engineering.AddInManagement.Contracts.Services.IAddInManager>();
+            var addIn = new Lanrovel.AddIn.Device8400.Device8400AddIn();
+            addInManager.RegisterAddIn(addIn);
+            IDevice topLine = Device("E84AFGTC"), protec = Device("E84DFGHC");
+            var diagnosis = Assert.Single(addInManager.GetAddInControlDescriptions(topLine), d => d.AddIn == addIn);
+            Assert.DoesNotContain(addInManager.GetAddInControlDescriptions(Device("IOFW52Ax")), d => d.AddIn == addIn);
+
+            using (var host = new Form())
+            using (var page = (Lanrovel.AddIn.Device8400.DiagnosisControl)addIn.GetControl(diagnosis, topLine))
+            using (var protecPage = (Lanrovel.AddIn.Device8400.DiagnosisControl)addIn.GetControl(diagnosis, protec))
+            {
+                host.Controls.Add(page);
+                host.Show();
+                Lanrovel.Gui.DiagnosisControl.IDiagnosisMonitorControl shown = null;
+                string title = null;
+                var timer = new Timer { Interval = 200 };
+                timer.Tick += (sender, e) =>
+                {
+                    var opened = Application.OpenForms.OfType<Lanrovel.Gui.DiagnosisControl.DiagnosisExtensionForm>().FirstOrDefault();
+                    shown = opened?.DiagnosisControl;
+                    title = opened?.Text;
+                    opened?.Close();
+                };
+                timer.Start();
+                page.Controls.OfType<ToolStrip>().Single().Items.Cast<ToolStripItem>().Single(item => item.Text == "I/O terminal").PerformClick();
+                timer.Dispose();
+
+                Assert.IsType<Lanrovel.AddIn.Device8400.IOTabControls.Device8400HighlineToplineIOTabControl>(shown);
+                Assert.Same(topLine, ((Lanrovel.AddIn.Device8400.Device8400DiagnosisPage)shown).Device);
+                Assert.Equal("I/O diagnosis", title);
+                Assert.False(page.SafetyDiagnosisVisible);
+                Assert.True(protecPage.SafetyDiagnosisVisible);
+            }
+        }
+
         // The logbook extension reads the device's logbook in the background through the 8400 logbook reader
         // (entry selected by code 171, read from code 167, up to the empty entry) and hands it on as text lines,
         // the column headers first.
