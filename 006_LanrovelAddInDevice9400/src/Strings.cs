@@ -4,8 +4,8 @@ using System.Resources;
 namespace Lanrovel.AddIn.Device9400
 {
     /// <summary>
-    /// The texts of the 9400 add-in's diagnosis dialogs, read from Strings.resx (declared by no part; its names are those
-    /// the control makers read, the texts derived from them).
+    /// The texts of the 9400 add-in's diagnosis dialogs and logbook window, read from Strings.resx (declared by no part; its names are those
+    /// the control makers and the logbook window read, the texts derived from them).
     /// </summary>
     internal static class Strings
     {
@@ -29,5 +29,15 @@ namespace Lanrovel.AddIn.Device9400
         internal static string FieldbusDiagnosisTitle => ResourceManager.GetString("FieldbusDiagnosisTitle", Culture);
 
         internal static string IODiagnosisTitle => ResourceManager.GetString("IODiagnosisTitle", Culture);
+
+        internal static string DeleteLogbookError => ResourceManager.GetString("DeleteLogbookError", Culture);
+
+        internal static string ErrorForOperation => ResourceManager.GetString("ErrorForOperation", Culture);
+
+        internal static string ResetError => ResourceManager.GetString("ResetError", Culture);
+
+        internal static string ErrorOccursWhenResettingFaultAtTheDevice => ResourceManager.GetString("ErrorOccursWhenResettingFaultAtTheDevice", Culture);
+
+        internal static string Module => ResourceManager.GetString("Module", Culture);
     }
 }

@@ -23,6 +23,7 @@ namespace Device9400.Tests
         private static readonly Mock<IDescriptionManager> DescriptionManager = new Mock<IDescriptionManager>();
         private static readonly Mock<IConnectionManager> ConnectionManager = new Mock<IConnectionManager>();
         private static readonly Mock<IDeviceModuleManager> DeviceModuleManager = new Mock<IDeviceModuleManager>();
+        private static readonly Mock<Lanrovel.Engineering.Parameter.Contracts.Services.ICodeParameterManager> ParameterManager = new Mock<Lanrovel.Engineering.Parameter.Contracts.Services.ICodeParameterManager> { DefaultValue = DefaultValue.Mock };
 
         static Device9400AddInTests()
         {
@@ -32,6 +33,10 @@ namespace Device9400.Tests
             SystemManager.RegisterInstance(DescriptionManager.Object);
             SystemManager.RegisterInstance(ConnectionManager.Object);
             SystemManager.RegisterInstance(DeviceModuleManager.Object);
+            SystemManager.RegisterInstance(ParameterManager.Object);
+            SystemManager.RegisterInstance<Lanrovel.Engineering.Parameter.Contracts.Services.IParameterManager>(ParameterManager.Object);
+            SystemManager.RegisterInstance(Mock.Of<Lanrovel.Engineering.Action.Contracts.Services.IActionManager>());
+            SystemManager.RegisterInstance(new Mock<Lanrovel.Engineering.GciManager.Contracts.Services.IGciManager> { DefaultValue = DefaultValue.Mock }.Object);
         }
 
         private static IDevice Device(string encodedType, ConnectionState state = ConnectionState.Disconnected)
@@ -118,6 +123,47 @@ namespace Device9400.Tests
 
                 Assert.True(page.IOTerminalVisible);
                 Assert.Equal(new[] { "CAN", "MXI1 - EtherCAT" }, tabs);
+            }
+        }
+    
+        // The diagnosis tab's Logbook button opens the 9400 logbook window for the device; below the engineer level its
+        // delete and reset buttons stay off.
+        [Fact]
+        public void DiagnosisTabOpensTheLogbookWindow()
+        {
+            var addInManager = SystemManager.GetService<IAddInManager>();
+            var axis = Device("E94AMHE0044");
+            var diagnosis = addInManager.GetAddInControlDescriptions(axis).First(d => d.SystemName == "Lanrovel.9400.Diagnosis");
+
+            using (var host = new System.Windows.Forms.Form())
+            using (var page = (DiagnosisControl)diagnosis.AddIn.GetControl(diagnosis, axis))
+            {
+                host.Controls.Add(page);
+                host.Show();
+                System.Windows.Forms.Form opened = null;
+                bool deleteEnabled = true;
+                var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                timer.Tick += (sender, e) =>
+                {
+                    opened = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().FirstOrDefault(form => form != host);
+                    if (opened != null)
+                    {
+                        deleteEnabled = opened.Controls.Find("deviceOperationButtonDeleteLogbook", true).Single().Enabled;
+                        opened.Close();
+                    }
+                };
+                timer.Start();
+                try
+                {
+                    page.Controls.OfType<System.Windows.Forms.ToolStrip>().Single().Items.Cast<System.Windows.Forms.ToolStripItem>().Single(item => item.Text == "Logbook").PerformClick();
+                }
+                finally
+                {
+                    timer.Dispose();
+                }
+
+                Assert.IsType<Lanrovel.AddIn.Device9400.Logbook.LogbookControl>(opened);
+                Assert.False(deleteEnabled);
             }
         }
     }

@@ -9,7 +9,7 @@ namespace Lanrovel.AddIn.Device9400
     /// <summary>
     /// The diagnosis tab of a 9400 device, declared by no part: the common diagnosis page with the
     /// device's help. Its Fieldbus and I/O terminal buttons open the pages the part's control makers give the device
-    /// in a diagnosis dialog, as the 8400 add-in's dialog maker opens them.
+    /// in a diagnosis dialog, as the 8400 add-in's dialog maker opens them; its Logbook button the logbook window.
     /// </summary>
     public class DiagnosisControl : DiagnosisMainControl
     {
@@ -25,7 +25,7 @@ namespace Lanrovel.AddIn.Device9400
 
             this.AddInControlDescription = addInControlDescription;
             this.Device = device;
-            this.LogbookVisible = false;
+            this.LogbookVisible = true;
             this.IOTerminalVisible = new EncodedTypeEquator().Is9400(device);
             this.FieldBusDiagnosisVisible = true;
             this.DeviceIdentificationVisible = false;
@@ -48,6 +48,17 @@ namespace Lanrovel.AddIn.Device9400
 
         protected override void OnDiagnosisOptionButtonClick(DiagnosisOption option)
         {
+            if (option == DiagnosisOption.Logbook)
+            {
+                using (var logbook = new Logbook.LogbookControl())
+                {
+                    logbook.Init(this.Device);
+                    logbook.ShowDialog(this);
+                }
+
+                return;
+            }
+
             using (var dialog = this.CreateDiagnosisDialog(option))
             {
                 dialog?.ShowDialog(this);

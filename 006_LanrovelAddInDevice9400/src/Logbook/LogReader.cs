@@ -7,7 +7,6 @@ using System.Timers;
 
 
 using Lanrovel.Engineering;
-using Lanrovel.Engineering.ComponentModel;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Services;
 using Lanrovel.Engineering.DataTransferManager.Contracts.Services;

@@ -18,7 +18,6 @@ using Microsoft.Practices.Unity;
 using Lanrovel.Engineering.Action.Contracts.Services;
 using Lanrovel.Engineering.HelpManager.Contracts.Services;
 using Lanrovel.Engineering.HelpManager.Contracts.Services.Utilities;
-using Lanrovel.Engineering.Gui.Common;
 using Lanrovel.Model.ProjectManager;
 
 namespace Lanrovel.AddIn.Device9400.Logbook

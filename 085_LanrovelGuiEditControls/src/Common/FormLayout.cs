@@ -32,6 +32,17 @@ namespace Lanrovel.Gui.Common
         }
 
         /// <summary>
+        /// Makes the form a window of the program (the 9400 logbook window, 006): sizable, centred on its parent and
+        /// without a taskbar entry.
+        /// </summary>
+        public static void InitializeCommonWindow(Form form)
+        {
+            form.ShowInTaskbar = false;
+            form.StartPosition = FormStartPosition.CenterParent;
+            form.FormBorderStyle = FormBorderStyle.Sizable;
+        }
+
+        /// <summary>
         /// Makes the form a dialog centred on its parent, without minimise and maximise boxes and
         /// taskbar entry; fixed unless <paramref name="sizable"/>.
         /// </summary>

@@ -38,6 +38,10 @@ namespace Lanrovel.Engineering.Action.Contracts.Services
         /// </summary>
         Editing = AllActionsExecutable,
         /// <summary>
+        /// The 9400 logbook window's (006) name for <see cref="AllActionsExecutable"/>: the logbook may be deleted and errors reset.
+        /// </summary>
+        Engineer = AllActionsExecutable,
+        /// <summary>
         /// The c5xx EtherCAT master page's (174) names for <see cref="AllActionsExecutable"/>: its commands may be sent.
         /// </summary>
         Execute = AllActionsExecutable,
