@@ -4,7 +4,7 @@ using System.Resources;
 namespace Lanrovel.AddIn.Device8400
 {
     /// <summary>
-    /// The texts of the 8400 add-in's transfers and data dialogs, read from Strings.resx.
+    /// The texts of the 8400 add-in's transfers, data dialogs, diagnosis dialogs and BaseLine logbook page, read from Strings.resx.
     /// </summary>
     internal static class Strings
     {
@@ -78,5 +78,35 @@ namespace Lanrovel.AddIn.Device8400
         internal static string IODiagnosisTitle => ResourceManager.GetString("IODiagnosisTitle", Culture);
 
         internal static string SafetyDiagnosis => ResourceManager.GetString("SafetyDiagnosis", Culture);
+
+        internal static string ComboEntryMatchingAll => ResourceManager.GetString("ComboEntryMatchingAll", Culture);
+
+        internal static string ErrorTypeArretWarning => ResourceManager.GetString("ErrorTypeArretWarning", Culture);
+
+        internal static string ErrorTypeNoReaction => ResourceManager.GetString("ErrorTypeNoReaction", Culture);
+
+        internal static string ErrorTypePulseLock => ResourceManager.GetString("ErrorTypePulseLock", Culture);
+
+        internal static string ErrorTypeTrouble => ResourceManager.GetString("ErrorTypeTrouble", Culture);
+
+        internal static string ErrorTypeUnknown => ResourceManager.GetString("ErrorTypeUnknown", Culture);
+
+        internal static string ExportLogbookFailed => ResourceManager.GetString("ExportLogbookFailed", Culture);
+
+        internal static string LogbookIsEmpty => ResourceManager.GetString("LogbookIsEmpty", Culture);
+
+        internal static string LogbookStateReadEntries => ResourceManager.GetString("LogbookStateReadEntries", Culture);
+
+        internal static string LogbookStateReadEntriesStart => ResourceManager.GetString("LogbookStateReadEntriesStart", Culture);
+
+        internal static string LogbookStateUpdateEntries => ResourceManager.GetString("LogbookStateUpdateEntries", Culture);
+
+        internal static string QueryResetLogBook => ResourceManager.GetString("QueryResetLogBook", Culture);
+
+        internal static string TitleLogBook => ResourceManager.GetString("TitleLogBook", Culture);
+
+        internal static string TitleResetLogBook => ResourceManager.GetString("TitleResetLogBook", Culture);
+
+        internal static string Unknown => ResourceManager.GetString("Unknown", Culture);
     }
 }

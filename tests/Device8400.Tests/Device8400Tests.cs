@@ -51,6 +51,8 @@ namespace Device8400.Tests
             SystemManager.RegisterInstance(ControllerState.Object);
             SystemManager.RegisterInstance(LxdDescriptionManager.Object);
             SystemManager.RegisterInstance(DeviceModuleManager.Object);
+            SystemManager.RegisterInstance(Mock.Of<Lanrovel.Engineering.ConnectionManager.Contracts.Services.IConnectionManager>());
+            SystemManager.RegisterInstance(Mock.Of<Lanrovel.Engineering.Action.Contracts.Services.IActionManager>());
         }
 
         private static IDevice Device(string encodedType, string version = "1.0")
@@ -324,6 +326,50 @@ namespace Device8400.Tests
                 Assert.Equal("I/O diagnosis", title);
                 Assert.False(page.SafetyDiagnosisVisible);
                 Assert.True(protecPage.SafetyDiagnosisVisible);
+            }
+        }
+
+        // A BaseLine's diagnosis tab offers the Logbook button, which opens the BaseLine logbook page with the device's
+        // error texts as its subjects; a TopLine gets no Logbook button.
+        [Fact]
+        public void DiagnosisTabOpensTheBaseLineLogbookPage()
+        {
+            var addInManager = SystemManager.GetService<Lanrovel.Engineering.AddInManagement.Contracts.Services.IAddInManager>();
+            var addIn = new Lanrovel.AddIn.Device8400.Device8400AddIn();
+            addInManager.RegisterAddIn(addIn);
+            IDevice baseLine = Device("E84AFGBE");
+            var lxd = new LXDDevice(new LXD());
+            new LXDError(new LXDErrorList(lxd)) { Number = 0x30005, CDATA = "Overvoltage" };
+            LxdDescriptionManager.Setup(m => m.GetLxd(baseLine)).Returns(lxd);
+            var diagnosis = Assert.Single(addInManager.GetAddInControlDescriptions(baseLine), d => d.AddIn == addIn);
+
+            using (var host = new Form())
+            using (var page = (Lanrovel.AddIn.Device8400.DiagnosisControl)addIn.GetControl(diagnosis, baseLine))
+            using (var topLinePage = (Lanrovel.AddIn.Device8400.DiagnosisControl)addIn.GetControl(diagnosis, Device("E84AFGTC")))
+            {
+                host.Controls.Add(page);
+                host.Show();
+                Lanrovel.AddIn.Device8400.LogbookBaseline.LogBookControl shown = null;
+                var timer = new Timer { Interval = 300 };
+                timer.Tick += (sender, e) =>
+                {
+                    var opened = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form != host);
+                    shown = opened?.Controls.OfType<Lanrovel.AddIn.Device8400.LogbookBaseline.LogBookControl>().FirstOrDefault();
+                    opened?.Close();
+                };
+                timer.Start();
+                try
+                {
+                    page.Controls.OfType<ToolStrip>().Single().Items.Cast<ToolStripItem>().Single(item => item.Text == "Logbook").PerformClick();
+                }
+                finally
+                {
+                    timer.Dispose();
+                }
+
+                Assert.NotNull(shown);
+                Assert.True(page.LogbookVisible);
+                Assert.False(topLinePage.LogbookVisible);
             }
         }
 

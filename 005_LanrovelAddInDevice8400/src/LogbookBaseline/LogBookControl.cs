@@ -9,7 +9,7 @@ using Lanrovel.Engineering;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
 using Lanrovel.Engineering.HelpManager.Contracts.Services;
 using Lanrovel.Engineering.HelpManager.Contracts.Services.Utilities;
-using Lanrovel.Engineering.Lxd.Common;
+
 using Lanrovel.Gui.Action;
 using Lanrovel.Gui.Common;
 using Lanrovel.Model.Device;

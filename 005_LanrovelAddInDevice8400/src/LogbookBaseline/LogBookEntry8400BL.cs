@@ -1,6 +1,6 @@
 using System;
 using Lanrovel.Engineering;
-using Lanrovel.Engineering.Lxd.Common;
+
 using Lanrovel.Model.Device;
 
 namespace Lanrovel.AddIn.Device8400.LogbookBaseline

@@ -42,6 +42,10 @@ namespace Lanrovel.Engineering.Action.Contracts.Services
         /// </summary>
         Engineer = AllActionsExecutable,
         /// <summary>
+        /// The 8400 BaseLine logbook page's (005) name for <see cref="AllActionsExecutable"/>: errors may be reset.
+        /// </summary>
+        Powerflo = AllActionsExecutable,
+        /// <summary>
         /// The c5xx EtherCAT master page's (174) names for <see cref="AllActionsExecutable"/>: its commands may be sent.
         /// </summary>
         Execute = AllActionsExecutable,
