@@ -3,7 +3,7 @@ namespace Lanrovel.AddIn.Device9400
     using System.CodeDom.Compiler;
     using System.Collections.Generic;
     using System.Diagnostics.CodeAnalysis;
-    using Lanrovel.Engineering.Lxd.Common;
+    using DorsaVo;
     using Lanrovel.Engineering.Parameter.Contracts.Model;
     using Lanrovel.Gui.ParameterDialogs;
 

@@ -23,6 +23,7 @@ namespace Device9400.Tests
         private static readonly Mock<IDescriptionManager> DescriptionManager = new Mock<IDescriptionManager>();
         private static readonly Mock<IConnectionManager> ConnectionManager = new Mock<IConnectionManager>();
         private static readonly Mock<IDeviceModuleManager> DeviceModuleManager = new Mock<IDeviceModuleManager>();
+        private static readonly Mock<ILxdDescriptionManager> LxdDescriptionManager = new Mock<ILxdDescriptionManager>();
         private static readonly Mock<Lanrovel.Engineering.Parameter.Contracts.Services.ICodeParameterManager> ParameterManager = new Mock<Lanrovel.Engineering.Parameter.Contracts.Services.ICodeParameterManager> { DefaultValue = DefaultValue.Mock };
 
         static Device9400AddInTests()
@@ -37,6 +38,7 @@ namespace Device9400.Tests
             SystemManager.RegisterInstance<Lanrovel.Engineering.Parameter.Contracts.Services.IParameterManager>(ParameterManager.Object);
             SystemManager.RegisterInstance(Mock.Of<Lanrovel.Engineering.Action.Contracts.Services.IActionManager>());
             SystemManager.RegisterInstance(new Mock<Lanrovel.Engineering.GciManager.Contracts.Services.IGciManager> { DefaultValue = DefaultValue.Mock }.Object);
+            SystemManager.RegisterInstance(LxdDescriptionManager.Object);
         }
 
         private static IDevice Device(string encodedType, ConnectionState state = ConnectionState.Disconnected)
@@ -165,6 +167,28 @@ namespace Device9400.Tests
                 Assert.IsType<Lanrovel.AddIn.Device9400.Logbook.LogbookControl>(opened);
                 Assert.False(deleteEnabled);
             }
+        }
+    
+        // The settings tab's dialog tree (behind the licence, so built as the tab builds it): a PROFIBUS module in the first
+        // extension slot adds the fieldbus page with its two process data pages; without a module there is none.
+        [Fact]
+        public void SettingsTreeHoldsTheFieldbusPageOfTheModuleInTheFirstSlot()
+        {
+            var withProfibus = Device("E94AMHE0044");
+            var without = Device("E94AMHE0044");
+            var slot = Mock.Of<ISlot>();
+            var module = Mock.Of<IDeviceModule>();
+            DeviceModuleManager.Setup(m => m.GetSlot(withProfibus, "Slot_ExtensionModule_1")).Returns(slot);
+            DeviceModuleManager.Setup(m => m.GetDeviceModule(slot)).Returns(module);
+            var lxdModule = new DorsaVo.LXDDeviceModule(new DorsaVo.LXD());
+            new DorsaVo.LXDLanrovelSoftwareIdentification(new DorsaVo.LXDIdentity(lxdModule)) { EncodedType = "E94AYCPM" };
+            LxdDescriptionManager.Setup(m => m.GetLxd(module)).Returns(lxdModule);
+
+            var fieldbus = Defines.Overview(withProfibus).SubElements.Single(page => page.Id == Defines.PdIdFieldbusSetup);
+
+            Assert.Equal(typeof(Lanrovel.AddIn.Device9400.Settings.FieldbusSetup.ProfibusControl), ((Lanrovel.Gui.ParameterDialogs.ParameterDialogDescription)fieldbus).ParameterDialogType);
+            Assert.Equal(new[] { "Process data 1 to 16", "Process data 17 to 32" }, fieldbus.SubElements.Select(page => page.DisplayName));
+            Assert.DoesNotContain(Defines.Overview(without).SubElements, page => page.Id == Defines.PdIdFieldbusSetup);
         }
     }
 }
