@@ -373,6 +373,30 @@ namespace Device8400.Tests
             }
         }
 
+        // The extras view model: excluding the motor parameters from the saved set keeps the groups excluded before,
+        // and a device password typed after the stored one is written to the offline device and marks the application
+        // modified.
+        [Fact]
+        public void ExtrasViewModelKeepsTheOtherExcludedGroupsAndStoresTheTypedPassword()
+        {
+            IDevice device = Device("E84AVTCE");
+            var facade = new Mock<Lanrovel.Engineering.ApplicationLogic.Contracts.Services.IOfflineDeviceFacade>();
+            var applications = new Mock<Lanrovel.Engineering.DeviceApplication.Contracts.Services.IDeviceApplicationManager>();
+            facade.Setup(m => m.GetDevicePassword(device)).Returns("stored");
+            facade.Setup(m => m.GetExcludedParameterGroups(device)).Returns(Lanrovel.Engineering.ApplicationLogic.Contracts.Services.ParameterGroups.CommunicationParameters);
+            SystemManager.RegisterInstance(facade.Object);
+            SystemManager.RegisterInstance(Mock.Of<Lanrovel.Engineering.SafetyEditor.Contracts.Services.ISafetyManager>());
+            SystemManager.RegisterInstance(applications.Object);
+            var viewModel = new Lanrovel.AddIn.Device8400.Extras.Extras8400ViewModel(device);
+
+            viewModel.ExcludeMotorParameter = true;
+            viewModel.DevicePassword.Text = "typed";
+
+            facade.Verify(m => m.SetExcludedParameterGroups(device, Lanrovel.Engineering.ApplicationLogic.Contracts.Services.ParameterGroups.CommunicationParameters | Lanrovel.Engineering.ApplicationLogic.Contracts.Services.ParameterGroups.MotorParameters));
+            facade.Verify(m => m.SetDevicePassword(device, "typed"));
+            applications.Verify(m => m.SetIsModified(device));
+        }
+
         // The logbook extension reads the device's logbook in the background through the 8400 logbook reader
         // (entry selected by code 171, read from code 167, up to the empty entry) and hands it on as text lines,
         // the column headers first.

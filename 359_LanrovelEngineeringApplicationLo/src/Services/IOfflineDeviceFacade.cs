@@ -98,7 +98,11 @@ namespace Lanrovel.Engineering.ApplicationLogic.Contracts.Services
         /// <summary>
         /// Bit 2 has the value 4, so all three groups together have the value 7.
         /// </summary>
-        SafeParameters = 1 << 2
+        SafeParameters = 1 << 2,
+
+        // The 8400 extras view model's (005) names.
+        PcCommunication = CommunicationParameters,
+        Motor = MotorParameters
     }
 
 }
