@@ -66,6 +66,16 @@ namespace Lanrovel.Gui.EditControls
 
         public IParameterResultNotification ParameterResultNotification { get; set; }
 
+        public IParameterValue EditedParameterValue { get; private set; }
+
+        private IParameter valueParameter;
+
+        public void Initialize(IParameter parameter, IParameter valueParameter, IParameterValue parameterValue)
+        {
+            this.Initialize(parameter, parameterValue);
+            this.valueParameter = valueParameter;
+        }
+
         /// <summary>
         /// Lists the bits of the parameter's bit field, checked as they are set in the value.
         /// </summary>
@@ -114,7 +124,14 @@ namespace Lanrovel.Gui.EditControls
             {
                 var parameterManager = SystemManager.GetService<IParameterManager>();
                 object value = this.GetValue();
-                parameterManager.StartWrite(this.ParameterResultNotification, parameterManager.CreateParameterValue(this.parameter, value, value));
+                if (this.valueParameter != null)
+                {
+                    this.EditedParameterValue = parameterManager.CreateParameterValue(this.valueParameter, value, value);
+                }
+                else
+                {
+                    parameterManager.StartWrite(this.ParameterResultNotification, parameterManager.CreateParameterValue(this.parameter, value, value));
+                }
             }
 
             this.DialogResult = DialogResult.OK;

@@ -22,6 +22,19 @@ namespace Lanrovel.Engineering.ParameterGuiManager.Contracts.Model
         void Initialize(IParameter parameter, IParameterValue parameterValue);
 
         /// <summary>
+        /// The i900 grids' form (351): the parameter that describes the value (its bit field), the parameter the value
+        /// belongs to and the value the dialog starts from. The dialog then writes nothing: on OK its value is
+        /// <see cref="EditedParameterValue"/>, which the caller writes.
+        /// </summary>
+        void Initialize(IParameter parameter, IParameter valueParameter, IParameterValue parameterValue);
+
+        /// <summary>
+        /// Gets the value edited in the dialog for the value parameter given to the three-argument Initialize; null
+        /// before OK.
+        /// </summary>
+        IParameterValue EditedParameterValue { get; }
+
+        /// <summary>
         /// Shows the editor as a modal dialog.
         /// </summary>
         DialogResult ShowDialog(IWin32Window owner);

@@ -194,5 +194,77 @@ namespace Lanrovel.ParameterDialogs.Devicei900 {
                 return (System.Drawing.Bitmap)ResourceManager.GetObject("Digital_frequency_in_SubD9_175x100", resourceCulture);
             }
         }
+        
+        internal static string SystembusDevices {
+            get {
+                return ResourceManager.GetString("SystembusDevices", resourceCulture);
+            }
+        }
+        
+        internal static string TaSpecific {
+            get {
+                return ResourceManager.GetString("TaSpecific", resourceCulture);
+            }
+        }
+        
+        internal static string TaSpeedProfileProfileAcceleration {
+            get {
+                return ResourceManager.GetString("TaSpeedProfileProfileAcceleration", resourceCulture);
+            }
+        }
+        
+        internal static string TaSpeedProfileProfileDeceleration {
+            get {
+                return ResourceManager.GetString("TaSpeedProfileProfileDeceleration", resourceCulture);
+            }
+        }
+        
+        internal static string TaSpeedProfileProfileJerk {
+            get {
+                return ResourceManager.GetString("TaSpeedProfileProfileJerk", resourceCulture);
+            }
+        }
+        
+        internal static string TaSpeedProfileProfileVelocity {
+            get {
+                return ResourceManager.GetString("TaSpeedProfileProfileVelocity", resourceCulture);
+            }
+        }
+        
+        internal static string TaTpProfilesPositioningMode {
+            get {
+                return ResourceManager.GetString("TaTpProfilesPositioningMode", resourceCulture);
+            }
+        }
+        
+        internal static string ThisDevice {
+            get {
+                return ResourceManager.GetString("ThisDevice", resourceCulture);
+            }
+        }
+        
+        internal static string Timestamp {
+            get {
+                return ResourceManager.GetString("Timestamp", resourceCulture);
+            }
+        }
+        
+        internal static string Torque {
+            get {
+                return ResourceManager.GetString("Torque", resourceCulture);
+            }
+        }
+        
+        internal static string Unit {
+            get {
+                return ResourceManager.GetString("Unit", resourceCulture);
+            }
+        }
+        
+        internal static string ValueDiffersFactorySettings {
+            get {
+                return ResourceManager.GetString("ValueDiffersFactorySettings", resourceCulture);
+            }
+        }
     }
 }

@@ -40,5 +40,8 @@ namespace Lanrovel.Gui.Common
         public static Image DeviceErrorInfo => new Bitmap(SystemIcons.Error.ToBitmap(), 16, 16);
 
         public static Image NoDeviceDescription_16x16 => new Bitmap(SystemIcons.Question.ToBitmap(), 16, 16);
+
+        /// <summary>The mark of a value that differs from the factory setting (the i900 grids, 351).</summary>
+        public static Image LanrovelSettingDifference => new Bitmap(SystemIcons.Information.ToBitmap(), 16, 16);
     }
 }

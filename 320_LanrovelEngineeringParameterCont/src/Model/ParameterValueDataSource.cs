@@ -73,6 +73,9 @@ namespace Lanrovel.Engineering.Parameter.Contracts.Model
         // user's change, which go where a view's edit goes.
         ChangeRequest = View,
         // The ixxx fieldbus diagnosis pages' (118) name for a value the parameter manager holds, not read from the device.
-        Manager = Offline
+        Manager = Offline,
+        // The i900 grids' (351) names: a value of the template (the project's offline data set) and one read from a file.
+        TemplateDb = Project,
+        File = Offline
     }
 }

@@ -41,6 +41,8 @@ namespace Lanrovel.Engineering.ConnectionManager.Contracts.Model
         /// <summary>The i900 and i750 diagnosis pages' state of a device that is connected but whose firmware does not fit the project.</summary>
         Incompatible = 6200,
         /// <summary>The i900 add-in's name (009) for a connected device.</summary>
-        Active = Ok
+        Active = Ok,
+        /// <summary>The i900 system bus grid's (351) name for a connected device.</summary>
+        NetworkDevice = Ok
     }
 }

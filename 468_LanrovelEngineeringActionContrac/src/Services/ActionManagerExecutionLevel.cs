@@ -61,6 +61,10 @@ namespace Lanrovel.Engineering.Action.Contracts.Services
         /// <summary>
         /// The i750 motor feedback page's (351) name for <see cref="AllActionsExecutable"/>: its commands may be sent.
         /// </summary>
-        ClassBFull = AllActionsExecutable
+        ClassBFull = AllActionsExecutable,
+        /// <summary>The i900 grids' (351) names for <see cref="AllActionsExecutable"/>: their values may be edited.</summary>
+        Simulation = AllActionsExecutable,
+        Any = AllActionsExecutable,
+        SimulationBlockCreation = AllActionsExecutable
     }
 }

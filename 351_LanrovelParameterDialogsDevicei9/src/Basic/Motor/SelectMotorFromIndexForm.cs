@@ -9,10 +9,10 @@ using System.Threading;
 using System.ComponentModel;
 using Lanrovel.Engineering;
 using Lanrovel.Gui.Common;
-using Lanrovel.Engineering.Gui.Common;
+
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using ParameterId = Lanrovel.Engineering.Parameter.Contracts.Model.ParameterId;
-using Lanrovel.Engineering.Lxd.Common;
+using DorsaVo;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Model.Device;
 using Lanrovel.Engineering.Motor.Contracts.Services;

@@ -9,6 +9,8 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Communication.Systembus
     using System.Reflection;
     using System.Threading;
     using System.Windows.Forms;
+    using Lanrovel.Engineering.ParameterGuiManager.Contracts.Model;
+    using Lanrovel.Gui.EditControls;
     using Engineering.Action.Contracts.Services;
     using Engineering.ApplicationController.Contracts.Services;
     using Engineering.ConnectionManager.Contracts.Model;
@@ -20,7 +22,6 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Communication.Systembus
     using Gui.ParameterList;
     using Gui.ParameterToolbox;
     using Model.Device;
-    using ParameterValueColumn = ParameterDialogs.Devicei900.Communication.Systembus.ParameterValueColumn;
 
     public class GridControl : UserControl, IGrid
     {

@@ -18,6 +18,8 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using Lanrovel.Engineering.ParameterGuiManager.Contracts.Model;
+using Lanrovel.Gui.EditControls;
 
 namespace Lanrovel.ParameterDialogs.Devicei900.Communication.Systembus
 {

@@ -7,6 +7,8 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using Lanrovel.Engineering.ParameterGuiManager.Contracts.Model;
+using Lanrovel.Gui.EditControls;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Action.Contracts.Services;
 using Lanrovel.Engineering.ApplicationController.Contracts.Services;

@@ -8,6 +8,8 @@ namespace Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.TablePositi
     using System.Text.RegularExpressions;
     using System.Threading;
     using System.Windows.Forms;
+    using Lanrovel.Engineering.ParameterGuiManager.Contracts.Model;
+    using Lanrovel.Gui.EditControls;
     using Engineering;
     using Engineering.Action.Contracts.Services;
     using Engineering.ApplicationController.Contracts.Services;
@@ -1314,35 +1316,35 @@ namespace Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.TablePositi
             // 
             // pictureBoxRefA
             // 
-            this.pictureBoxRefA.Image = global::Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.Resource.reference_A_16x16;
+            this.pictureBoxRefA.Image = global::Lanrovel.ParameterDialogs.Devicei900.Resource.reference_A_16x16;
             resources.ApplyResources(this.pictureBoxRefA, "pictureBoxRefA");
             this.pictureBoxRefA.Name = "pictureBoxRefA";
             this.pictureBoxRefA.TabStop = false;
             // 
             // pictureBoxRefB
             // 
-            this.pictureBoxRefB.Image = global::Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.Resource.reference_B_16x16;
+            this.pictureBoxRefB.Image = global::Lanrovel.ParameterDialogs.Devicei900.Resource.reference_B_16x16;
             resources.ApplyResources(this.pictureBoxRefB, "pictureBoxRefB");
             this.pictureBoxRefB.Name = "pictureBoxRefB";
             this.pictureBoxRefB.TabStop = false;
             // 
             // pictureBoxRefC
             // 
-            this.pictureBoxRefC.Image = global::Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.Resource.reference_C_16x16;
+            this.pictureBoxRefC.Image = global::Lanrovel.ParameterDialogs.Devicei900.Resource.reference_C_16x16;
             resources.ApplyResources(this.pictureBoxRefC, "pictureBoxRefC");
             this.pictureBoxRefC.Name = "pictureBoxRefC";
             this.pictureBoxRefC.TabStop = false;
             // 
             // pictureBoxRefD
             // 
-            this.pictureBoxRefD.Image = global::Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.Resource.reference_D_16x16;
+            this.pictureBoxRefD.Image = global::Lanrovel.ParameterDialogs.Devicei900.Resource.reference_D_16x16;
             resources.ApplyResources(this.pictureBoxRefD, "pictureBoxRefD");
             this.pictureBoxRefD.Name = "pictureBoxRefD";
             this.pictureBoxRefD.TabStop = false;
             // 
             // pictureBoxRefE
             // 
-            this.pictureBoxRefE.Image = global::Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.Resource.reference_E_16x16;
+            this.pictureBoxRefE.Image = global::Lanrovel.ParameterDialogs.Devicei900.Resource.reference_E_16x16;
             resources.ApplyResources(this.pictureBoxRefE, "pictureBoxRefE");
             this.pictureBoxRefE.Name = "pictureBoxRefE";
             this.pictureBoxRefE.TabStop = false;
@@ -1419,35 +1421,35 @@ namespace Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.TablePositi
             // 
             // pictureBoxRefF
             // 
-            this.pictureBoxRefF.Image = global::Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.Resource.reference_F_16x16;
+            this.pictureBoxRefF.Image = global::Lanrovel.ParameterDialogs.Devicei900.Resource.reference_F_16x16;
             resources.ApplyResources(this.pictureBoxRefF, "pictureBoxRefF");
             this.pictureBoxRefF.Name = "pictureBoxRefF";
             this.pictureBoxRefF.TabStop = false;
             // 
             // pictureBoxRefG
             // 
-            this.pictureBoxRefG.Image = global::Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.Resource.reference_G_16x16;
+            this.pictureBoxRefG.Image = global::Lanrovel.ParameterDialogs.Devicei900.Resource.reference_G_16x16;
             resources.ApplyResources(this.pictureBoxRefG, "pictureBoxRefG");
             this.pictureBoxRefG.Name = "pictureBoxRefG";
             this.pictureBoxRefG.TabStop = false;
             // 
             // pictureBoxRefH
             // 
-            this.pictureBoxRefH.Image = global::Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.Resource.reference_H_16x16;
+            this.pictureBoxRefH.Image = global::Lanrovel.ParameterDialogs.Devicei900.Resource.reference_H_16x16;
             resources.ApplyResources(this.pictureBoxRefH, "pictureBoxRefH");
             this.pictureBoxRefH.Name = "pictureBoxRefH";
             this.pictureBoxRefH.TabStop = false;
             // 
             // pictureBoxRef1
             // 
-            this.pictureBoxRef1.Image = global::Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.Resource.reference_1_16x16;
+            this.pictureBoxRef1.Image = global::Lanrovel.ParameterDialogs.Devicei900.Resource.reference_1_16x16;
             resources.ApplyResources(this.pictureBoxRef1, "pictureBoxRef1");
             this.pictureBoxRef1.Name = "pictureBoxRef1";
             this.pictureBoxRef1.TabStop = false;
             // 
             // pictureBoxRef2
             // 
-            this.pictureBoxRef2.Image = global::Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.Resource.reference_2_16x16;
+            this.pictureBoxRef2.Image = global::Lanrovel.ParameterDialogs.Devicei900.Resource.reference_2_16x16;
             resources.ApplyResources(this.pictureBoxRef2, "pictureBoxRef2");
             this.pictureBoxRef2.Name = "pictureBoxRef2";
             this.pictureBoxRef2.TabStop = false;

@@ -7,6 +7,9 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using Lanrovel.Engineering.ParameterGuiManager.Contracts.Model;
+using Lanrovel.Gui.EditControls;
+using ConnectionState = Lanrovel.Engineering.ConnectionManager.Contracts.Model.ConnectionState;
 
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Action.Contracts.Services;
