@@ -266,5 +266,29 @@ namespace Lanrovel.ParameterDialogs.Devicei900 {
                 return ResourceManager.GetString("ValueDiffersFactorySettings", resourceCulture);
             }
         }
+        
+        internal static string Error {
+            get {
+                return ResourceManager.GetString("Error", resourceCulture);
+            }
+        }
+        
+        internal static string DeltaConnection {
+            get {
+                return ResourceManager.GetString("DeltaConnection", resourceCulture);
+            }
+        }
+        
+        internal static string CompatibilityHint1 {
+            get {
+                return ResourceManager.GetString("CompatibilityHint1", resourceCulture);
+            }
+        }
+        
+        internal static string CompatibilityHint2 {
+            get {
+                return ResourceManager.GetString("CompatibilityHint2", resourceCulture);
+            }
+        }
     }
 }

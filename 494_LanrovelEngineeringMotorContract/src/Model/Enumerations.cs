@@ -73,7 +73,11 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
 
         /// <summary>The ixxx motor selection's names: an electrical incompatibility blocks the motor, a mechanical one is only shown.</summary>
         ConstructionElectrics = Request,
-        ConstructionMechanics = Information
+        ConstructionMechanics = Information,
+
+        /// <summary>The i900 motor selection's (351) names: an incompatibility that blocks the motor, and one only shown.</summary>
+        Abort = Request,
+        Warning = Information
     }
 
     /// <summary>
@@ -107,7 +111,10 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
 
         /// <summary>The motor kinds the 8400 thermal sensor commissioning (005) tells apart.</summary>
         Synchronous,
-        Asynchronous = ASynchronous
+        Asynchronous = ASynchronous,
+
+        /// <summary>The i900 motor selection's (351) name for a catalogue motor, whose thermal sensor its description gives.</summary>
+        YesThermalSensorPresent = LanrovelMotor
     }
 
     /// <summary>
@@ -237,7 +244,9 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
         /// <summary>The LES adapter's (623) names.</summary>
         KTY83110 = Kty83110,
         KTY832xPTC = Kty83And2XPtc,
-        PT1000_2xPTC = Pt1000And2XPtc
+        PT1000_2xPTC = Pt1000And2XPtc,
+        /// <summary>The i900 motor selection's (351) name for the combination of three sensors, a Pt1000 and two PTC.</summary>
+        Combi3 = Pt1000And2XPtc
     }
 
     /// <summary>
@@ -258,6 +267,8 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
         ManufacturerMotorDescription = LanrovelMotorDescription,
         StandardMotor = LanrovelMotorDescription,
         CustomerMotorDescription = UserMotorDescription,
-        UserMotor = UserMotorDescription
+        UserMotor = UserMotorDescription,
+        /// <summary>The i900 motor selection's (351) name for a user's (custom) motor description.</summary>
+        Custom = UserMotorDescription
     }
 }

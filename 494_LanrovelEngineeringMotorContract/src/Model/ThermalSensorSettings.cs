@@ -459,7 +459,11 @@ namespace Lanrovel.Engineering.Motor.Contracts.Model {
             PTCDIN44081With3InterpolationPoints = Ptc2 + 1,
             PTCDIN44082With3InterpolationPoints,
             PTCULWith4InterpolationPoints,
-            PTCSEWWith6InterpolationPoints
+            PTCSEWWith6InterpolationPoints,
+            // The i900 motor selection's (351) names: the specific characteristic curve and the curve approximated from
+            // three key points.
+            SpecificCharacteristicCurve = Specific,
+            ApproximationToLinearCurveBasedOnThreeKey = SplineApproximation
         }
     }
 }

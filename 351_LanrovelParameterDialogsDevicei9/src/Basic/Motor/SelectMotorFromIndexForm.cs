@@ -9,7 +9,7 @@ using System.Threading;
 using System.ComponentModel;
 using Lanrovel.Engineering;
 using Lanrovel.Gui.Common;
-
+using Lanrovel.Engineering.Gui.Common;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using ParameterId = Lanrovel.Engineering.Parameter.Contracts.Model.ParameterId;
 using DorsaVo;
@@ -127,8 +127,8 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
       // replace Drive Product Name with current System Variable ValueV
       ICustomization customization = SystemManager.GetService<ICustomization>();
       this.pictureBoxIndexEmptyInfo.Image = Lanrovel.Gui.Common.CommonResources.ImageInfo;
-      this.richTextBoxIndexEmptyInfo.Text = customization.ReplaceProductNames(Lanrovel.ParameterDialogs.Devicei900.Basic.Resource.MotorDescriptionIndexIsEmptyText);
-      this.labelIndexEmptyInfo.Text = Lanrovel.ParameterDialogs.Devicei900.Basic.Resource.MotorDescriptionIndexIsEmptyLabel;
+      this.richTextBoxIndexEmptyInfo.Text = customization.ReplaceProductNames(Lanrovel.ParameterDialogs.Devicei900.Resource.MotorDescriptionIndexIsEmptyText);
+      this.labelIndexEmptyInfo.Text = Lanrovel.ParameterDialogs.Devicei900.Resource.MotorDescriptionIndexIsEmptyLabel;
 
       tracing = SystemManager.GetTracing(this);
     }
@@ -1776,7 +1776,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
       // 
       // pictureBoxWarningMonitoring
       // 
-      this.pictureBoxWarningMonitoring.Image = global::Lanrovel.ParameterDialogs.Devicei900.Basic.Resource.message_warning_20x20;
+      this.pictureBoxWarningMonitoring.Image = global::Lanrovel.ParameterDialogs.Devicei900.Resource.message_warning_20x20;
       resources.ApplyResources(this.pictureBoxWarningMonitoring, "pictureBoxWarningMonitoring");
       this.pictureBoxWarningMonitoring.Name = "pictureBoxWarningMonitoring";
       this.pictureBoxWarningMonitoring.TabStop = false;
@@ -1807,9 +1807,9 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
       // 
       // pbxLoadMomentOfInertiaWarning
       // 
-      this.pbxLoadMomentOfInertiaWarning.Image = global::Lanrovel.ParameterDialogs.Devicei900.Basic.Resource.message_warning_20x20;
+      this.pbxLoadMomentOfInertiaWarning.Image = global::Lanrovel.ParameterDialogs.Devicei900.Resource.message_warning_20x20;
       resources.ApplyResources(this.pbxLoadMomentOfInertiaWarning, "pbxLoadMomentOfInertiaWarning");
-      this.pbxLoadMomentOfInertiaWarning.InitialImage = global::Lanrovel.ParameterDialogs.Devicei900.Basic.Resource.message_question_40x40;
+      this.pbxLoadMomentOfInertiaWarning.InitialImage = global::Lanrovel.ParameterDialogs.Devicei900.Resource.message_question_40x40;
       this.pbxLoadMomentOfInertiaWarning.Name = "pbxLoadMomentOfInertiaWarning";
       this.pbxLoadMomentOfInertiaWarning.TabStop = false;
       // 
@@ -1895,7 +1895,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
       // 
       // pictureBoxWarningThermalSensor
       // 
-      this.pictureBoxWarningThermalSensor.Image = global::Lanrovel.ParameterDialogs.Devicei900.Basic.Resource.message_warning_20x20;
+      this.pictureBoxWarningThermalSensor.Image = global::Lanrovel.ParameterDialogs.Devicei900.Resource.message_warning_20x20;
       resources.ApplyResources(this.pictureBoxWarningThermalSensor, "pictureBoxWarningThermalSensor");
       this.pictureBoxWarningThermalSensor.Name = "pictureBoxWarningThermalSensor";
       this.pictureBoxWarningThermalSensor.TabStop = false;
