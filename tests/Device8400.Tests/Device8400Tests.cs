@@ -430,6 +430,43 @@ namespace Device8400.Tests
             Assert.DoesNotContain("Overvoltage", ready.LogbookEntries[0]);
         }
 
+        // The BaseLine logbook page's reader reads a connected BaseLine's logbook through 650's BaseLine reader into the
+        // page's entries (their reactions from bits 29-26 of the error number) up to the empty entry, and reports it read.
+        [Fact]
+        public void BaseLineLogbookReaderReadsTheEntriesOfAConnectedDevice()
+        {
+            IDevice device = Device("E84AFGBE");
+            var lxd = new LXDDevice(new LXD());
+            new LXDError(new LXDErrorList(lxd)) { Number = 0x30005, CDATA = "Overvoltage" };
+            LxdDescriptionManager.Setup(m => m.GetLxd(device)).Returns(lxd);
+            var entries = new[] { LogbookEntry(0x08030005, 3725), LogbookEntry(0x10030005, 4000), LogbookEntry(0, 0) };
+            byte selected = 0;
+            var communication = new Mock<IParameterCommunication>();
+            communication.Setup(c => c.WriteByte(device, new CodeId(171, 0), It.IsAny<byte>()))
+                .Callback<IDevice, ParameterId, byte>((d, id, line) => selected = line).Returns(new Result<ParameterId, bool>(new CodeId(171, 0), true));
+            communication.Setup(c => c.ReadByteArray(device, new CodeId(167, 0))).Returns(() => new Result<ParameterId, byte[]>(new CodeId(167, 0), entries[selected]));
+            SystemManager.RegisterInstance(communication.Object);
+            SystemManager.RegisterInstance(Mock.Of<Lanrovel.Engineering.ConnectionManager.Contracts.Services.IConnectionManager>(
+                m => m.GetConnectionState(device) == Lanrovel.Engineering.ConnectionManager.Contracts.Model.ConnectionState.Connected));
+            try
+            {
+                var reader = new Lanrovel.AddIn.Device8400.LogbookBaseline.LogReader();
+                var done = new System.Threading.ManualResetEventSlim();
+                reader.UpdateStatusLabel += (sender, e) => { if (reader.LogbookFullyRead) done.Set(); };
+
+                reader.Init(device);
+
+                Assert.True(done.Wait(10000));
+                Assert.Equal(new[] { Lanrovel.AddIn.Device8400.LogbookBaseline.ErrorType.Trouble, Lanrovel.AddIn.Device8400.LogbookBaseline.ErrorType.ArretWarning },
+                    reader.LogbookEntries.Select(entry => entry.ErrorType).ToArray());
+                reader.Destroy();
+            }
+            finally
+            {
+                SystemManager.RegisterInstance(Mock.Of<Lanrovel.Engineering.ConnectionManager.Contracts.Services.IConnectionManager>());
+            }
+        }
+
         // Thermal sensor: the scenario is built for synchronous motors with the resolver and the multiple encoder
         // characteristic (C1190/1 and /2); a sensor is supported where the device's C1190/1 offers its id.
         [Fact]
