@@ -766,6 +766,23 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
         /// <since>3.5.11.0</since>
         void exportonlydifference(string importfile, string exportfile);
     }
+
+    /// <summary>
+    /// Second script view adding the qualifiedPath flag to file import and export.
+    /// </summary>
+    [VersionHint("4.2.0.0")]
+    [ReleasedInterface]
+    public interface IScriptTextListObject2: IScriptTextListObject, IScriptTextListMarker
+    {
+
+        /// <summary>
+        /// These overloads sit beside the older ones, so scripts written for the first view keep
+        /// working.
+        /// </summary>
+        void importfile(string importfile, bool qualifiedPath);
+        void export(string exportfile, bool qualifiedPath);
+        void exportonlydifference(string importfile, string exportfile, bool qualifiedPath);
+    }
     
     /// <summary>
     /// Creates the an instance of the <see cref="IScriptTextListObject"/>

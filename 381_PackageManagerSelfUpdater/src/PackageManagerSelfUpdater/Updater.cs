@@ -146,14 +146,27 @@ namespace PackageManagerSelfUpdater
 
         private string GetPlatformDependendFilePath(FileNode fileNode)
         {
-            string sourceFilePath64 = Path.Combine(_stTempFolder, fileNode.SourcePathX64);
-            string sourceFilePath = Path.Combine(_stTempFolder, fileNode.SourcePath);
+            string sourceFilePath64 = CombineWithin(_stTempFolder, fileNode.SourcePathX64);
+            string sourceFilePath = CombineWithin(_stTempFolder, fileNode.SourcePath);
             //If its a 64-Bit system and the file is contained in the package, use the 64-Bit path
             if (_isTargetX64 && File.Exists(sourceFilePath64))
             {
                 sourceFilePath = sourceFilePath64;
             }
             return sourceFilePath;
+        }
+
+        private static string CombineWithin(string baseFolder, string relativePath)
+        {
+            string basePath = Path.GetFullPath(string.IsNullOrEmpty(baseFolder) ? "." : baseFolder);
+            string fullPath = Path.GetFullPath(Path.Combine(basePath, relativePath));
+            // The trailing separator stops C:\Temp2 from passing as inside C:\Temp.
+            string prefix = basePath.EndsWith(Path.DirectorySeparatorChar.ToString()) ? basePath : basePath + Path.DirectorySeparatorChar;
+            if (!fullPath.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
+            {
+                throw new FormatException(Strings.ManifestReadError);
+            }
+            return fullPath;
         }
 
         public void Install()
@@ -180,14 +193,14 @@ namespace PackageManagerSelfUpdater
                     string destinationPath = ReplacePlaceholder(Path.Combine(targetFolder, fileNode.SourcePath));
                     if (!File.Exists(destinationPath) || fileNode.ShouldOverride)
                     {
-                        File.Copy(Path.Combine(_stTempFolder, fileNode.SourcePath), destinationPath, true);
+                        File.Copy(CombineWithin(_stTempFolder, fileNode.SourcePath), destinationPath, true);
                     }
                 }
 
                 foreach (PlugInNode pluginNode in _plugInNodes)
                 {
                     Console.WriteLine(string.Format(Strings.InstallingPlugin, Path.GetFileName(pluginNode.SourcePath)));
-                    this._componentManager.InstallPlugIn(Path.Combine(_stTempFolder, Path.GetDirectoryName(pluginNode.SourcePath), Path.GetFileName(pluginNode.SourcePath)));
+                    this._componentManager.InstallPlugIn(CombineWithin(_stTempFolder, Path.Combine(Path.GetDirectoryName(pluginNode.SourcePath), Path.GetFileName(pluginNode.SourcePath))));
                 }
 
                 Console.WriteLine(Strings.UpdatingProfile);
