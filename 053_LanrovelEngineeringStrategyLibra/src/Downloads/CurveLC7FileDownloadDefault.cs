@@ -6,7 +6,7 @@ using Lanrovel.Engineering.CurveLC7FileTransfer.Contracts.Strategies;
 using Lanrovel.Engineering.CurveLC7FileTransfer.Contracts.SystemFacade;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
-using Lanrovel.Engineering.Parameter.Contracts.SystemFacade;
+using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.StrategyLibrary;
 using Lanrovel.Model.Device;
 using Microsoft.Practices.Unity;
