@@ -1052,6 +1052,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 		// The motion-and-logic plug-in's (624) names.
 		AC_ALL = ReadWrite,
 		AC_BROWSE = Read,
+		// The PROFINET IO configuration's (279) names: IO is its planned IRT data, which the program reads and writes.
+		READ = Read, HIDDEN = None, IO = ReadWrite, ReadWriteForced = ReadWrite,
 	}
 
 	/// <summary>
@@ -1070,6 +1072,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 		Insert,
 		[ReleasedEnumMember]
 		Plug,
+		// The PROFINET IO configuration's (279) names.
+		ADC_SUBMODULE_ADD = Append, ADC_SUBMODULE_REPLACE = Update, ADC_CONNECTOR_ADD = Plug, ADC_MODULE_REPLACE = 11050,
 	}
 
 	public enum AdditionalParameterEnum
@@ -1142,6 +1146,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 		CT_ADRESS = None,
 		CT_PROCESS_IMAGE = Input,
 		CT_CYCLICREADWRITE = Output,
+		// The PROFINET IO configuration's (279) names: application inputs and outputs, and the other (non-IO) channels.
+		ApplInputs = Input, ApplOutputs = Output, OtherChannels = None, Parameter = None, Byte = None,
 		// The channels of the safety network variables' additional module parameters (639): the sender's and
 		// receiver's frames, their common and module-specific settings, and the module's update frames.
 		/// <summary>The CIP notifications' (034) name for a parameter that only configures the device (no I/O channel).</summary>
@@ -1219,7 +1225,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 		CR_MODULE = Child,
 		// The CIP notifications' (034) names: the connector a scanner provides to its children, and a child's.
 		provider = Parent,
-		client = Child
+		client = Child,
+		// The PROFINET IO configuration's (279) names.
+		ParentConnector = Parent, ChildConnector = Child, Server = Parent, HOST_TRANSPORT = Parent, Plug = Child
 	}
 
 	/// <summary>
@@ -1400,7 +1408,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 		Acknowledge	= 2,
 		/// <summary>The EtherCAT editor's (035) names: the open diagnosis text and its acknowledge flag.</summary>
 		DiagOpen = Diagnosis,
-		DiagAcknowledge = Acknowledge
+		DiagAcknowledge = Acknowledge,
+		// The PROFINET IO configuration's (279) names: the slave's general status diagnosis and its reset, and a component's diagnosis.
+		GeneralStatusDiagnosticParameter = Diagnosis, ResetGeneralStatusDiagnosticParameter = Acknowledge, Component = 11050
 	}
 
 	[TypeGuid("{96A7290C-B036-44E1-A965-C279CDDF134B}")]

@@ -1078,6 +1078,10 @@ namespace PELTELOR.ElreVia.DeviceObject {
       /// </summary>
       [ReleasedEnumMember()]
       ModuleRedundancyPassive = 0x800,
+      // The PROFINET IO configuration's (279) names.
+      Enabled = ModuleEnabled, Registered = DriverFound, Found = ModuleFound, InstanceFound = ModuleFound, Configured = ModuleConfigured,
+      Active = ModuleActive, Diag = ModuleDiagnosis, Diagnosis = ModuleDiagnosis, Error = ModuleError, ErrorManual = ModuleError,
+      PlugError = BusError, ErrorNotFound = BusError,
 
       /// <summary>
       /// If this error bit is set then the error was cleared after the last call of the 'errorquery״ method.

@@ -19,6 +19,7 @@ namespace PELTELOR.ElreVia.FdtCommunicationManager
    public enum FdtServiceResults
    {
       GoodOk = 0,
+      Success = GoodOk,
       BadCommunication,
       BadService,
       BadMessageFormat,

@@ -20,7 +20,8 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 	}
 
 	[ReleasedInterface]
-	public interface IBuilderDevice
+	// Its connectors, modules and adapters (037's DeviceBuilderBase), which the PROFINET IO configuration (279) builds.
+	public interface IBuilderDevice : IBuilderDeviceModuleElements
 	{
 	}
 
@@ -36,7 +37,8 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 	}
 
 	[ReleasedInterface]
-	public interface IBuilderModuleDevice
+	// A module's connectors, modules and adapters, as a device's (037's DeviceBuilderBase; 279 builds them).
+	public interface IBuilderModuleDevice : IBuilderDeviceModuleElements
 	{
 	}
 
@@ -98,7 +100,8 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 	}
 
 	[ReleasedInterface]
-	public interface IBuilderBitfieldType
+	// Its bits are components (037's BitfieldTypeBuilder; 279 adds them).
+	public interface IBuilderBitfieldType : IBuilderAddComponent
 	{
 	}
 

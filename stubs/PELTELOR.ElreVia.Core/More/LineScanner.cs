@@ -69,6 +69,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Name,
       // Read by the NVL object (336).
       Identifier = Ident,
+      // The PROFINET IO configuration's (279) names of a plain identifier.
+      TEXT = Ident, MultiCharId = Ident,
       Eof = EndOfFile,
       KeyWord,
       // Read by the NWL object (595).

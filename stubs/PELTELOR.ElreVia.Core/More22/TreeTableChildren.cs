@@ -31,6 +31,8 @@ namespace PELTELOR.ElreVia.Controls.Controls
         Edit,
         // The EtherCAT editor's (035) name of the editing area.
         Editor = Edit,
+        // The PROFINET IO configuration's (279) names.
+        EditBounds = Edit, FullPortion = Entire, WholeCell = Entire, CELLAREA = Cell,
         Editable,
         TextAndImage,
         EntireCell,

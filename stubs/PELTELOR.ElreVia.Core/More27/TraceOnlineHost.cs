@@ -353,6 +353,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Type_DecimalPrefix3S = 3950,
       // The EtherCAT editor's (035) name of the plain display.
       NORMAL = Readable,
+      // The PROFINET IO configuration's (279) name of the plain display.
+      DisplayDisabled = Readable,
       // The EtherCAT editor's (035) names of other versions, and its modes the stand-in's converters show as plain text.
       Std = Readable,
       DecimalUnsigned = Decimal,

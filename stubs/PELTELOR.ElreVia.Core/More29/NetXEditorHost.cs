@@ -21,6 +21,8 @@ namespace PELTELOR.ElreVia.Core.Objects
       Add = Insert,
       Change = DataModify,
       Remove = Delete,
+      // The PROFINET IO configuration's (279) names.
+      Create = Insert, Removed = Delete,
       // The names the task-configuration editor (652) reads.
       NodeCreated = Insert,
       // The CIP notifications' (034) name: an object set (stored again).

@@ -18,6 +18,8 @@ namespace PELTELOR.ElreVia.Core.Options
       Document = 7500,
       // The frame's (the IDE window's) options, as the LES adapter's online help (623) names them.
       Frame = 5400,
+      // The dictionary of the PROFINET IO configuration's (279) options.
+      Dictionary = 11050,
       User,
       Global,
       Project,

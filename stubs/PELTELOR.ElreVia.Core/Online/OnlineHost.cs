@@ -103,6 +103,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       LrealTyp = T_LREAL, String = T_STRING, Strings = T_STRING, WString = T_WSTRING, TimeTyp = T_TIME, LtimeTyp = LTIME, DateTyp = T_DATE,
       DateTimeTyp = T_DATETIME, Pointer = T_POINTER, Reference = T_REFERENCE, Subrange = T_SUBRANGE, Array = T_ARRAY, clsARRAY = T_ARRAY,
       UserDefined = Userdef,
+      // The PROFINET IO configuration's (279) names.
+      REAL4 = T_REAL, REAL8 = T_LREAL, USERBASE = Userdef,
       // Read by the breakpoints (022).
       FunctionBlock = 2400,
       // Read by the trace object (654).
@@ -448,6 +450,8 @@ namespace PELTELOR.ElreVia.Core.Online
    public enum VarRefState { Good, Ready, Bad, Suspend,
       // Read by the data sources object (299).
       OK = Good,
+      // The PROFINET IO configuration's (279) names of a valid, running monitoring.
+      VAR_VALID = Good, Running = Good,
       // The state the safety NWL editor (640) reads.
       None = 7500,
       // The states the online manager (481) sets on monitored expressions.

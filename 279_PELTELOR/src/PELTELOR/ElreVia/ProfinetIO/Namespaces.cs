@@ -20,7 +20,6 @@ namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter.Config { internal static
 namespace PELTELOR.ElreVia.ProfinetIO.FSU { internal static class NamespaceDoc { } }
 namespace PELTELOR.ElreVia.ProfinetIO.IOControllerWin { internal static class NamespaceDoc { } }
 namespace PELTELOR.ElreVia.ProfinetIO.Logger { internal static class NamespaceDoc { } }
-namespace PELTELOR.ElreVia.ProfinetIO.Parameters { internal static class NamespaceDoc { } }
 namespace PELTELOR.ElreVia.ProfinetIO.Properties { internal static class NamespaceDoc { } }
 namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor.Depovisitor { internal static class NamespaceDoc { } }
 namespace PELTELOR.ElreVia.ProfinetIO.Tasks { internal static class NamespaceDoc { } }

@@ -97,7 +97,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Config
                                             {
                                                 subslot = config.subslots[deviceIndex];
                                             }
-                                            deviceItemID = GsdmlUtil.GetItemID(parentDevice.DeviceIdentification.Id);
+                                            deviceItemID = GSDML_Schema.GsdmlUtil.GetItemID(parentDevice.DeviceIdentification.Id);
                                         }
                                     }
                                 }
@@ -150,7 +150,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Config
                                         subslot = config.subslots[searchIndex];
                                         isDAPConnector = true;
 
-                                        deviceItemID = GsdmlUtil.GetItemID(parentDevice.DeviceIdentification.Id);
+                                        deviceItemID = GSDML_Schema.GsdmlUtil.GetItemID(parentDevice.DeviceIdentification.Id);
                                     }
                                 }
                             }

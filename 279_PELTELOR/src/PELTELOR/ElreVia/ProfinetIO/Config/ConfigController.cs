@@ -91,7 +91,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
 
             APEnvironment.ObjectMgr.ProjectLoadFinished += new ProjectLoadFinishedEventHandler(objectManager_ProjectLoadFinished);
 
-            APEnvironment.LanguageModelMgr.BeforeCompile += new CompileEventHandler(OnCompile);
+            // The compile and task configuration events are the later versions' of the language model manager.
+            ILanguageModelManager21 compileEvents = APEnvironment.LanguageModelMgr as ILanguageModelManager21;
+            if (compileEvents != null)
+                compileEvents.BeforeCompile += new CompileEventHandler(OnCompile);
             // The buffers track the devices that have a PN master connector and those that have a
             // PN device connector. The reload and change logic reads them instead of searching the
             // tree.
@@ -106,7 +109,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
             APEnvironment.DeviceMgr.DevicePlugged += new DeviceEventHandler(OnDevicePlugged);
             APEnvironment.DeviceMgr.DevicePlugging += new DeviceCancelEventHandler(OnDevicePlugging);
 
-            APEnvironment.LanguageModelMgr.TaskConfigChanged += new CompileEventHandler(OnTaskConfigChanged);
+            ILanguageModelManagerTaskConfigEvents taskConfigEvents = APEnvironment.LanguageModelMgr as ILanguageModelManagerTaskConfigEvents;
+            if (taskConfigEvents != null)
+                taskConfigEvents.TaskConfigChanged += new CompileEventHandler(OnTaskConfigChanged);
 
             // The update handlers are registered only when PNIO2 creation is on. Without them no
             // update snapshot is ever taken.

@@ -19,7 +19,11 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
         /// <summary>
         /// UDP takes 4, after the numbered classes.
         /// </summary>
-        RT_CLASS_UDP = 4
+        RT_CLASS_UDP = 4,
+        // The names of the interface's supported classes (PDevConfig) and of the validator: class 2 with
+        // fragmentation is the fifth bit of SupportedRT_Classes; RTC4 a class no supported-classes bit names.
+        RT_Class_1 = RT_CLASS_1, RT_Class_2 = RT_CLASS_2, RT_Class_3 = RT_CLASS_3, RT_Class_UDP = RT_CLASS_UDP,
+        RT_Class_2_Fragmentation = 5, RTC3 = RT_CLASS_3, RTC4 = 6
     }
 
     /// <summary>

@@ -8,7 +8,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
         /// <summary>
         /// Big-endian: {192,168,0,1} gives 0xC0A80001. Needs at least 4 bytes.
         /// </summary>
-        internal static uint ConvertIPBytes(byte[] addressBytes)
+        internal static uint ConvertIPBytes(this byte[] addressBytes)
         {
             uint IP = (uint)(addressBytes[0] * 0x1000000 + addressBytes[1] * 0x10000 + addressBytes[2] * 0x100 + addressBytes[3]);
             return IP;

@@ -6,6 +6,7 @@ using PELTELOR.ElreVia.ProfinetIO.Config;
 using PELTELOR.ElreVia.ProfinetIO.Import;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Device;
 using System;
 
 namespace PELTELOR.ElreVia.ProfinetIO.Config
@@ -28,7 +29,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                 if (deviceManagerInfo.IsDevice)
                 {
                     var device = deviceManagerInfo.Object as IDeviceObject;
-                    foreach (var con in device.Connectors)
+                    foreach (IConnector con in device.Connectors)
                     {
                         if (con.ConnectorRole == ConnectorRole.Child &&
                             ConfigManager.CheckChildConnectorUsed(con) &&
@@ -63,7 +64,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                     if (metaObject != null && metaObject.IsToModify)
                     {
                         var device = metaObject.Object as IDeviceObject;
-                        foreach (var con in device.Connectors)
+                        foreach (IConnector con in device.Connectors)
                         {
                             bool match = con.ModuleType == 81 ||
                                     con.ModuleType == 82 ||

@@ -100,6 +100,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
         /// <summary>
         /// Error in fast start-up
         /// </summary>
-        FastStartup = (1L << 32 | 32L)
+        FastStartup = (1L << 32 | 32L),
+
+        // The names the communication and IP parameter controls show their errors under.
+        RTClass = RT_Class, RatioClock = ReductionRatio, Watchdog = DataholdFactor,
+        IPAddress = IP, SubnetMask = Subnet, DefaultRouterAddress = Gateway
     }
 }

@@ -48,7 +48,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
             this.label4 = new System.Windows.Forms.Label();
             this.label6 = new System.Windows.Forms.Label();
             this._comboRTClass = new System.Windows.Forms.ComboBox();
-            this.watchdogUpDown = new PELTELOR.ElreVia.ProfinetIO.ConfigControls.WatchdogUpDown();
+            this.watchdogUpDown = new PELTELOR.ElreVia.ProfinetIO.WatchdogUpDown();
             this.errorProvider = new System.Windows.Forms.ErrorProvider(this.components);
             ((System.ComponentModel.ISupportInitialize)(this._numVLANID)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.watchdogUpDown)).BeginInit();

@@ -227,7 +227,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
 										// its device access point read from the connector.
 										if (com == null)
 										{
-											DeviceAccessPointItemT dap = GsdmlUtil.GetDAP(connector);
+											DeviceAccessPointItemT dap = GSDML_Schema.GsdmlUtil.GetDAP(connector);
 											if(dap != null)
 											{
 												com = new Config.CommunicationModel();

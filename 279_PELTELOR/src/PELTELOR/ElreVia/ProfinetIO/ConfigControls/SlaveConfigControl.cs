@@ -407,7 +407,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls {
                 bool initOk = false;
 
                 CommunicationModel communicationModel = null;
-                DeviceAccessPointItemT dap = connector.GetDAP();
+                DeviceAccessPointItemT dap = GSDML_Schema.GsdmlUtil.GetDAP(connector);
 
                 // check fastStartUp
                 if (pnioConfig != null && dap == null) {

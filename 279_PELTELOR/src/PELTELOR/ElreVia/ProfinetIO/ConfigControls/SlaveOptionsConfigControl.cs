@@ -131,7 +131,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
 				IConnector slaveConnector = _editor.ConnectorEditorFrame.GetConnector(_editor.ConnectorId, false);
 				if (slaveConnector != null)
 				{
-					_dapItem = GsdmlUtil.GetDAP(slaveConnector);
+					_dapItem = GSDML_Schema.GsdmlUtil.GetDAP(slaveConnector);
 				}
 
 				foreach (SlaveConfig slaveConfig in pnioConfig.slaveDevices)

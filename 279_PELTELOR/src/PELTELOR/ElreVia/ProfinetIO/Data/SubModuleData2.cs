@@ -169,13 +169,13 @@ namespace PELTELOR.ElreVia.ProfinetIO.Data
                             // The port number is the low byte of the subslot number, so 0x9003
                             // gives port 3.
                             portData.PortNr = (ushort)(result.subslotNumber & 0x00ff);
-                            portData.portInfo = Import.PDevConfig.ReadPortInfo(subModuleNr, paramSetAdapter);
+                            portData.portInfo = PDevConfig.ReadPortInfo(subModuleNr, paramSetAdapter);
                             // A port entry is attached only when port info could be read. A
                             // missing peer configuration still keeps the port, just without a peer
                             // station name or port number.
                             if (portData.portInfo != null)
                             {
-                                portData.peerPort = Import.PDevConfig.ReadPortConfig(subModuleNr, paramSetAdapter);
+                                portData.peerPort = PDevConfig.ReadPortConfig(subModuleNr, paramSetAdapter);
                                 if (portData.peerPort != null)
                                 {
                                     portData.PeerStationName = portData.peerPort.StationName;
@@ -201,7 +201,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Data
             ParamChannelInfo result = new ParamChannelInfo();
             result.paramID = (int)parameter.Id;
             result.accessRight = parameter.GetAccessRight(false);
-            result.download = parameter.Download;
+            result.download = parameter is IParameter4 && ((IParameter4)parameter).Download;
             result.hasSafetyChannelFunction = DeviceData.HasSafetyChannelFunction(parameter);
             result.SafetyChannel = DeviceData.GetSafetyChannel(parameter); 
             IDataElement2 dataElement = parameter as IDataElement2;

@@ -23,7 +23,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.EL6631
              // calling. Any type not listed below throws.
              if (sdo.Type == EthercatType.OctetString)
             {
-                return (UInt32)(sdo.Data.Length * 8);
+                return (UInt32)(((byte[])sdo.Data).Length * 8);
             }
             else
                 return GetBitSize(sdo.Type);
@@ -119,7 +119,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.EL6631
                     // The low 16 bits hold the peer port number. The high 16 bits hold the peer
                     // station's device index plus one. A peer station name missing from the
                     // dictionary leaves the high word 0.
-                    UInt32 uiTemp = subModule.port.PeerPortNr & 0xffff;
+                    UInt32 uiTemp = (UInt32)(subModule.port.PeerPortNr & 0xffff);
                     if (dictStationNames.TryGetValue(subModule.port.PeerStationName, out int iStationIndex))
                     {
                         uiTemp = (UInt32)((uiTemp) | (((iStationIndex + 1) & 0xffff) << 16));

@@ -133,7 +133,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.EL6631
             // slots.
             int slotCount = mods.Count + 1;
 
-            DeviceModel model = new DeviceModel();
+            ConfigControls.DeviceModel model = new ConfigControls.DeviceModel();
             System.Collections.Generic.IList<IConnector> cons = headInfo.FindConnectors(83 /*Fieldbus*/, ConnectorRole.Parent);
             foreach (IConnector con in cons)
             {
@@ -516,7 +516,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.EL6631
         {
             if (sdo.Type == EthercatType.HEX_DATA)
             {
-                return (uint)(sdo.Data.Length * 8);
+                return (uint)(((byte[])sdo.Data).Length * 8);
             }
             else
             {

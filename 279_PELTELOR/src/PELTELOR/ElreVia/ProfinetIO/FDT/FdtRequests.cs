@@ -85,6 +85,12 @@ namespace PELTELOR.ElreVia.ProfinetIO.FDT
         internal byte[] data;
     }
 
+    /// <summary>The root of an FDT frame: its requests and responses.</summary>
+    internal class FDT
+    {
+        internal object[] Items;
+    }
+
     internal class FdtOnlineWriteService : FdtOnlineComService
     {
         internal uint api;
@@ -93,5 +99,45 @@ namespace PELTELOR.ElreVia.ProfinetIO.FDT
         internal ushort index;
         internal ushort dataLen;
         internal byte[] data;
+
+        uint version = 0;
+        internal byte[] comRefRes;
+        internal uint status;
+
+        /// <summary>The write response (the reference and the PNIO status), or the controller's communication error.</summary>
+        internal bool ReadResponse(PELTELOR.ElreVia.Core.Online.IServiceTagReader reader, PELTELOR.ElreVia.FdtCommunicationManager.IFdtService fdtservice)
+        {
+            version = reader.ReadUInt();
+            FdtServiceType serviceType = (FdtServiceType)reader.ReadUInt();
+            if (serviceType == FdtServiceType.WriteResponse)
+            {
+                comRefRes = reader.ReadBytes(16);
+                status = reader.ReadUInt();
+            }
+            else if (serviceType == FdtServiceType.CommunicationError)
+            {
+                comError = reader.ReadUInt();
+                if (comError == 0)
+                {
+                    comError = uint.MaxValue;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>The write request: as the read request, with the data length and the data.</summary>
+        internal void WriteRequest(PELTELOR.ElreVia.Core.Online.IDataNodeWriter writer, PELTELOR.ElreVia.FdtCommunicationManager.IFdtService fdtservice)
+        {
+            writer.Write((uint)1); // Version
+            writer.Write((uint)FdtServiceType.WriteRequest);  // Service Id
+            writer.Write(comRef);
+            writer.Write(api);
+            writer.Write(slot);
+            writer.Write(subslot);
+            writer.Write(index);
+            writer.Write(dataLen);
+            writer.Write((ushort)0); // filler
+            writer.Write(data);
+        }
     }
 }

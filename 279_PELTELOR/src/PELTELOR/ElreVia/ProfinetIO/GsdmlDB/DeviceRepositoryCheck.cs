@@ -22,7 +22,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.GsdmlDB {
     #region ISystemInstanceRequiresInitialization Members
 
     public void OnAllSystemInstancesAvailable() {
-      IDeviceRepository devRepos = APEnvironment.DeviceRepository;
+      IDeviceRepository3 devRepos = APEnvironment.DeviceRepository;
 
       devRepos.DescriptionInstalled += new DescriptionEventHandler(devRepos_DescriptionInstalled);
       devRepos.DescriptionUninstalled += new DescriptionEventHandler(devRepos_DescriptionUninstalled);

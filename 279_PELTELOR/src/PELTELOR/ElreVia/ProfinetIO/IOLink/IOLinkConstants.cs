@@ -15,6 +15,8 @@ namespace PELTELOR.ElreVia.ProfinetIO.IOLink
         public static readonly uint IOL_Profile = 19969u;
 
         public static readonly int CT_IOLINK_MASTER = 160;
+        // The master's connector module type, under the name the status pages look for it.
+        public static readonly ushort IOL_Master = 160;
         public static readonly int CT_IOLINK_DEVICE_101 = 162;
         public static readonly int CT_IOLINK_DEVICE_11 = 163;
         public static readonly int CT_IOLINK_SIO = 176;

@@ -5,6 +5,7 @@ using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
 using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.ProfinetIO.ProfinetIRTErrorV3;
 using PELTELOR.ElreVia.Utilities;
 

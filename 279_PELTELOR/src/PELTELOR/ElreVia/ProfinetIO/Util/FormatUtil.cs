@@ -83,7 +83,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Util
         /// <summary>
         /// Create ip string of a byte 
         /// </summary>
-        internal static string CreateIP(byte[] byData)
+        internal static string CreateIP(this byte[] byData)
         {
             // Dotted decimal with no padding, e.g. {192,168,0,1} gives 192.168.0.1.
             string stValue = string.Empty;
@@ -157,7 +157,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Util
         /// <summary>
         /// Formats an array of byte values as IEC array string
         /// </summary>
-        internal static string CreateIECArray(byte[] data)
+        internal static string CreateIECArray(this byte[] data)
         {
             StringBuilder result = new StringBuilder();
             result.Append("[");
@@ -554,7 +554,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Util
         /// <summary>
         /// Decodes the stationname of a Device according to "PROFINET IEC 61158 / IEC 61784 Part 5/..., F.2.2 Rules for unscrambling the NameOfStation"
         /// </summary>
-        internal static string DecodeStationname(string stationNameAscii)
+        internal static string DecodeStationname(this string stationNameAscii)
         {
             try
             {

@@ -34,6 +34,9 @@ namespace _3S.ElreVia.ProfinetIO.RecordDataEditor
         TimeDifferencewithoutdateindication = 0x0036,
         NetworkTime                         = 0x003A,
         NetworkTimeDifference               = 0x003B,
+        // The time spans CheckIsTimeSpan names, without and with date indication.
+        TimeDifference16                    = TimeDifferencewithoutdateindication,
+        TimeDifference32                    = TimeDifferencewithdateindication,
 
         VisibleString                       = 0x0009,
         OctetString                         = 0x000A,
