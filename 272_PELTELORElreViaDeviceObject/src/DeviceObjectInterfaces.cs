@@ -94,20 +94,23 @@ namespace PELTELOR.ElreVia.DeviceObject
 		AlwaysMappingMode AlwaysMappingMode { get; set; }
 	}
 
+	/// <summary>A parameter whose IO channel can be kept out of the IO mapping (the PROFINET IO-Link configuration, 279,
+	/// switches it off for a port without an IO device).</summary>
 	[ReleasedInterface]
-	public interface IParameterSet5 : IParameterSet
+	public interface IParameter20 : IParameter16
+	{
+		bool DisableMapping { get; set; }
+	}
+
+	[ReleasedInterface]
+	// A later version of IParameterSet2: the named sections of the set (the soft plc parameter devices, 627) and
+	// parameters added into a section (the PROFINET IO configuration's IRT data, 279) come from there.
+	public interface IParameterSet5 : IParameterSet2
 	{
 		/// <summary>Brackets a batch of changes, told as one (the CIP editor's mapping creators, 034; the EtherCAT editor, 035).</summary>
 		void BeginUpdate();
 
 		void EndUpdate();
-
-		// The members the soft plc parameter devices (627) call: the named sections of the set.
-		IStringTable StringTable { get; }
-
-		IParameterSection2[] GetTopLevelSections();
-
-		IParameterSection2 AddParameterSection(IStringRef name, IStringRef description, int nIndex);
 	}
 
 	/// <summary>The parameter set as the CIP editor's mapping creators (034) ask for it.</summary>
@@ -346,6 +349,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 	{
 		int ProjectHandle { get; }
 		System.Guid ObjectGuid { get; }
+		// The connector of the device whose status changed (the PROFINET status pages, 279, match it).
+		int ConnectorId { get; }
 	}
 
 	[ReleasedInterface]

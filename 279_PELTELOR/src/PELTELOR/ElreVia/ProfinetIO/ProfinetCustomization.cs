@@ -6,6 +6,9 @@ namespace PELTELOR.ElreVia.ProfinetIO
     /// Reads vendor switches from the ProfinetIO section of the OEM customization; a missing or
     /// non-bool value falls back to the default given below.
     /// </summary>
+    /// <summary>The customization's per-project decision whether the device's runtime services (scan, identify, record data) are offered.</summary>
+    public delegate bool IsRuntimeServicesSupported(int nProjectHandle, Guid objectGuid);
+
     public static class ProfinetCustomization
     {
         public const string SECTION = "ProfinetIO";
@@ -23,9 +26,9 @@ namespace PELTELOR.ElreVia.ProfinetIO
             object o = GetCustomizationValue(IS_RTS_SERVICE_SUPPORTED);
             // The value may be a delegate for a decision per project and object; if it throws, the
             // code falls through to the bool check and then the default.
-            if (o is IsRuntimeServicesSupported)
+            if (o is PELTELOR.ElreVia.ProfinetIO.IsRuntimeServicesSupported)
             {
-                IsRuntimeServicesSupported f = o as IsRuntimeServicesSupported;
+                PELTELOR.ElreVia.ProfinetIO.IsRuntimeServicesSupported f = o as PELTELOR.ElreVia.ProfinetIO.IsRuntimeServicesSupported;
                 if (f != null)
                 {
                     try

@@ -15,7 +15,7 @@ namespace PELTELOR.ElreVia.DeviceEditor.Util
     {
         //IConverters are immutable so no interlock or lock necessary
         private static IConverterFromIEC fromIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
-        private static IConverterToIEC toIEC = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.iecDecimalOnly);
+        private static IConverterToIEC toIEC = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.iecDecimalOnly) as IConverterToIEC;
 
         /// <summary>
         /// Returns false with default(T) for null or empty text, for text the converter gives no

@@ -97,7 +97,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Config
                                             {
                                                 subslot = config.subslots[deviceIndex];
                                             }
-                                            deviceItemID = GSDML_Schema.GsdmlUtil.GetItemID(parentDevice.DeviceIdentification.Id);
+                                            deviceItemID = PELTELOR.ElreVia.ProfinetIO.GSDML_Schema.GsdmlUtil.GetItemID(parentDevice.DeviceIdentification.Id);
                                         }
                                     }
                                 }
@@ -150,7 +150,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Config
                                         subslot = config.subslots[searchIndex];
                                         isDAPConnector = true;
 
-                                        deviceItemID = GSDML_Schema.GsdmlUtil.GetItemID(parentDevice.DeviceIdentification.Id);
+                                        deviceItemID = PELTELOR.ElreVia.ProfinetIO.GSDML_Schema.GsdmlUtil.GetItemID(parentDevice.DeviceIdentification.Id);
                                     }
                                 }
                             }

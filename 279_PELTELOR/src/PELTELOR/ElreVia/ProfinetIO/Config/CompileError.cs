@@ -29,6 +29,12 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
             this.position = position;
         }
 
+        /// <summary>A message that points at no position in the object (the IO-Link configuration's checks).</summary>
+        internal CompileError(Guid masterGuid, string message, Severity severity, Guid objectGuid)
+            : this(masterGuid, message, severity, objectGuid, 0)
+        {
+        }
+
         /// <summary>
         /// Not part of IMessage. Code in this assembly can set and read it, and it is not passed to
         /// the constructor.

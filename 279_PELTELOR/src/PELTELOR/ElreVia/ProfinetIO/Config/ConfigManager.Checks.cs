@@ -128,10 +128,19 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                 SubModuleData2.UpdateIOXS(con, submodule, ioxs);
         }
 
-        /// <summary>Switches one status byte of a submodule on or off (the IO status editor's cells).</summary>
-        internal static void UpdateIOXS(IConnector con, Submodule submodule, IOxS.IOxSNode.IOxSType type, bool active)
+        /// <summary>
+        /// Switches one status byte of a submodule on or off in that device tree entry's connector of that module type
+        /// (the IO status editor's cells); returns whether the entry was changed.
+        /// </summary>
+        internal bool UpdateIOXS(int projectHandle, Guid objectGuid, int moduleType, Submodule submodule, IOxS.IOxSNode.IOxSType type, bool active)
         {
-            SubModuleData2.UpdateIOXS(con, submodule, type, active);
+            bool done = false;
+            Modify(projectHandle, objectGuid, moduleType, ConnectorRole.Child, con =>
+            {
+                SubModuleData2.UpdateIOXS(con, submodule, type, active);
+                done = true;
+            });
+            return done;
         }
 
         /// <summary>

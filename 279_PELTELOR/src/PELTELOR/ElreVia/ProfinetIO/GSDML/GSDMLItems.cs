@@ -358,7 +358,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.GSDML
 
         /// <remarks/>
         [XmlAttribute]
-        public string ObjectUUID_LocalIndex { get; set; }
+        public ushort ObjectUUID_LocalIndex { get; set; }
 
         /// <remarks/>
         [XmlAttribute]

@@ -13,6 +13,8 @@ using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.ProfinetIO.Online;
 using System.Data.SQLite;
+using ByteData = PELTELOR.ElreVia.ProfinetIO.Scan.ByteData;
+using IDeviceDescription = PELTELOR.ElreVia.DeviceObject.IDeviceDescription;
 
 namespace PELTELOR.ElreVia.ProfinetIO.GsdmlDB
 {
@@ -117,7 +119,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.GsdmlDB
                 {
                   foreach (IScannedDevice scanned in scannedDevices)
                   {
-                    DeviceScanAdditionalParameters addParams = DevicePNIOScanFactory.FindAdditionalParam(scanned.AdditionalParams, (long)Additional.StationName);
+                    DeviceScanAdditionalParameters addParams = DevicePNIOScanFactory.FindAdditionalParam(scanned.AdditionalParams, ParamID.StationName);
                     if (addParams != null && !String.IsNullOrEmpty(addParams.stValue) && addParams.stValue.Equals(scanInfo.StationName))
                     {
                       if (scanned.DevDesc != null)

@@ -52,7 +52,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.IOLink
                 // Stored for AdjustIOLinkConfig, which takes its undo manager from this handle.
                 projectHandle = newProject.Handle;
                 ps = APEnvironment.ObjectMgr.GetProjectStructure(newProject.Handle);
-                ps.Changed += new EventHandler<PSChangedEventArgs>(ProjectChanged);
+                ps.Changed += new PSChangedEventHandler(ProjectChanged);
             }
             else if (oldProject != null)
             {
@@ -240,7 +240,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.IOLink
                             {
                                 // Validation/BackUp supported and !!! DI_CQ mode only with Port_Configured!! //
                                 bool IDMatch = pcr.PortConfig.DeviceID == IODD.DeviceID && pcr.PortConfig.VendorID == IODD.VendorID;
-                                if (IDMatch == false && pcr.PortConfig.ValidationBackup != Port_Config.ValBkup.depEnabled)
+                                if (IDMatch == false && pcr.PortConfig.ValidationBackup != IOLinkValidationBackup.NoCheck)
                                 {
                                     if (!compoundActionActive)
                                     {
@@ -383,7 +383,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.IOLink
                     {
                         // Validation/BackUp supported and !!! DI_CQ mode only with Port_Configured!! //
                         bool IDMatch = pcr.PortConfig.DeviceID == IODD.DeviceID && pcr.PortConfig.VendorID == IODD.VendorID;
-                        if (IDMatch == false && pcr.PortConfig.ValidationBackup != Port_Config.ValBkup.depEnabled)
+                        if (IDMatch == false && pcr.PortConfig.ValidationBackup != IOLinkValidationBackup.NoCheck)
                         {
                             string message = "DeviceID and VendorID do not match configured IODD!";
                             compileErrors.Add(new CompileError(submoduleConfig.guid, message, Severity.Warning, submoduleConfig.guid));

@@ -30,14 +30,14 @@ namespace PELTELOR.ElreVia.ProfinetIO.IOxS
 		{
 			this.control = control;
 			this.ps = APEnvironment.ObjectMgr.GetProjectStructure( PrimaryProjectHandle );
-			this.ps.Changed += new EventHandler<PSChangedEventArgs>( ProjectChanged );
+			this.ps.Changed += new PSChangedEventHandler( ProjectChanged );
 		}
 
 		public void Dispose()
 		{
 			if( this.ps != null )
 			{
-				this.ps.Changed -= new EventHandler<PSChangedEventArgs>( ProjectChanged );
+				this.ps.Changed -= new PSChangedEventHandler( ProjectChanged );
 				this.ps = null;
 			}
 		}

@@ -1121,7 +1121,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
                             }
 
                             // the logical IO device is only visible if profisafe is activated                        
-                            safeSubModConv.GenerateDevice(gsdmlFile, moduleName, submoduleId, ref retValue);
+                            safeSubModConv.GenerateDevice(gsdmlFile, moduleName, submoduleId, out retValue);
 
                             // and register for visu preperation (example safe ..., sine ...)
                             _devdescConverter.SubmoduleConverters.Add(safeSubModConv);
@@ -1138,7 +1138,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
                             SubmoduleItemBaseT item = gsdSubmodule.submoduleItem;
 
                             // Generate Device-Description
-                            subModConv.GenerateDevice(gsdmlFile, moduleName, submoduleId, ref retValue);
+                            subModConv.GenerateDevice(gsdmlFile, moduleName, submoduleId, out retValue);
 
                             // register for visu preperation (example safe ..., sine ...)
                             _devdescConverter.SubmoduleConverters.Add(subModConv);

@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 		/// </summary>
 		internal DevDescBuilder.IBuilderConnector3 CreateConnector(int hostPath, DevDescBuilder.IBuilderModuleDevice2 moduleDevice, string interfaceName, DevDescBuilder.IBuilderAdapter adapter, List<string> possibleModules)
 		{
-			var builder = moduleDevice.AddConnector(TransportType.Pnio2, interfaceName, adapter) as DevDescBuilder.IBuilderConnector3;
+			var builder = moduleDevice.AddConnector((int)ModuleType.PnIo2_Module, interfaceName, adapter) as DevDescBuilder.IBuilderConnector3;
 			builder.SetConnectorId(this.connectorID);
 			builder.SetConnectorRole(ConnectorRole.Parent);
 			builder.SetHostPath(hostPath);

@@ -11,6 +11,7 @@ using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder;
 using PELTELOR.ElreVia.ProfinetIO.RecordDataEditor;
+using ChunkedMemoryStream = PELTELOR.Core.ChunkedMemoryStream;
 
 
 namespace PELTELOR.ElreVia.ProfinetIO.ImportDevice

@@ -16,6 +16,7 @@ using PELTELOR.ElreVia.ProfinetIO.PNStructures;
 using PELTELOR.ElreVia.DeviceSearch;
 using PELTELOR.ElreVia.UtilitiesContrib;
 using IDeviceDescription = PELTELOR.ElreVia.DeviceObject.IDeviceDescription;
+using ByteData = PELTELOR.ElreVia.ProfinetIO.Scan.ByteData;
 
 namespace PELTELOR.ElreVia.ProfinetIO.Online
 {

@@ -179,7 +179,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.OnlineStatus
                 ackDiagCmd.Options = Options;
 
 
-                _service.SendProfinetService(ProfinetOnlineService.ServicType.AckDiagnosis, ackDiagCmd, ackDiagCmd.Write, ackDiagCmd.Read);
+                _service.SendProfinetService(ProfinetOnlineService.ServicType.ACK_DIAG, ackDiagCmd, ackDiagCmd.Write, ackDiagCmd.Read);
             }
             catch (Exception exc)
             {

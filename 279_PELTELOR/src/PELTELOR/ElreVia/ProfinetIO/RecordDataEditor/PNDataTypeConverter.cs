@@ -1,5 +1,6 @@
 using System;
 using PELTELOR.ElreVia.ProfinetIO.Converter;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
 {

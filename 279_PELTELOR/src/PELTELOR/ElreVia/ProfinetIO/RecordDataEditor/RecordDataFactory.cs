@@ -44,7 +44,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
             }
             if (moduleItem.SystemDefinedSubmoduleList != null)
             {
-                foreach (BuiltInPortSubmoduleItemT portItem in moduleItem.SystemDefinedSubmoduleList)
+                foreach (BuiltInPortSubmoduleItemT portItem in moduleItem.SystemDefinedSubmoduleList.PortSubmoduleItem)
                 {
                     GsdSubmodule submodule = GetSubmodule(portItem);
                     config.Add(submodule);

@@ -372,7 +372,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
                                 bool isConsistent = portConfigRecord.PortConfig.DeviceID == iodd.DeviceID && portConfigRecord.PortConfig.VendorID == iodd.VendorID;
                                 // IDs are rewritten only when they differ and the validation mode
                                 // checks them; with NoCheck a mismatch is left alone.
-                                if (!isConsistent && portConfigRecord.PortConfig.ValidationBackup != PDPortDataCheckMode.NoCheck)
+                                if (!isConsistent && portConfigRecord.PortConfig.ValidationBackup != IOLinkValidationBackup.NoCheck)
                                 {
                                     // Masked to the low 16 bits to fit the ushort field.
                                     portConfigRecord.PortConfig.VendorID = (ushort)(iodd.VendorID & 0xFFFF);

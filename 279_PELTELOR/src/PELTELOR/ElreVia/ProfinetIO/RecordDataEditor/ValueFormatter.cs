@@ -33,19 +33,19 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
             PNDataType dttype = dataRef.DataType;
             if (dttype == PNDataType.Unipolar216)
             {
-                IConvertible value = encoder.ReadNumber(System.TypeCode.UInt16, dataRef.ByteOffset);
+                IConvertible value = encoder.ReadNumber(System.TypeCode.UInt16, (int)dataRef.ByteOffset);
                 if (value is ushort)
                     return FormatUnipolar216(value);
             }
             else if (dttype == PNDataType.E2)
             {
-                IConvertible value = encoder.ReadNumber(System.TypeCode.UInt16, dataRef.ByteOffset);
+                IConvertible value = encoder.ReadNumber(System.TypeCode.UInt16, (int)dataRef.ByteOffset);
                 if (value is ushort)
                     return FormatE2(value);
             }
             else if (dttype == PNDataType.C4)
             {
-                IConvertible value = encoder.ReadNumber(System.TypeCode.Int32, dataRef.ByteOffset);
+                IConvertible value = encoder.ReadNumber(System.TypeCode.Int32, (int)dataRef.ByteOffset);
                 if (value is int)
                     return FormatC4(value);
             }
@@ -56,7 +56,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
             }
             else if (dttype == PNDataType.Boolean)
             {
-                IConvertible value = encoder.ReadNumber(System.TypeCode.Byte, dataRef.ByteOffset);
+                IConvertible value = encoder.ReadNumber(System.TypeCode.Byte, (int)dataRef.ByteOffset);
                 bool b = false;
                 if (value is byte)
                 {
@@ -70,7 +70,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
             }
             else if (dttype == PNDataType.V2 || dttype == PNDataType.L2)
             {
-                IConvertible value = encoder.ReadNumber(System.TypeCode.UInt16, dataRef.ByteOffset);
+                IConvertible value = encoder.ReadNumber(System.TypeCode.UInt16, (int)dataRef.ByteOffset);
                 if (value is ushort)
                 {
                     ushort v = (ushort)value;
@@ -97,7 +97,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
             }
             else if (dttype == PNDataType.Unsigned16_S)
             {
-                IConvertible value = encoder.ReadNumber(System.TypeCode.UInt16, dataRef.ByteOffset);
+                IConvertible value = encoder.ReadNumber(System.TypeCode.UInt16, (int)dataRef.ByteOffset);
                 if (value is ushort)
                 {
                     ushort v = (ushort)value;
@@ -108,7 +108,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
             }
             else if (dttype == PNDataType.Integer16_S)
             {
-                IConvertible value = encoder.ReadNumber(System.TypeCode.Int16, dataRef.ByteOffset);
+                IConvertible value = encoder.ReadNumber(System.TypeCode.Int16, (int)dataRef.ByteOffset);
                 if (value is short)
                 {
                     short v = (short)value;
@@ -119,7 +119,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
             }
             else if (dttype == PNDataType.Unsigned8_S)
             {
-                IConvertible value = encoder.ReadNumber(System.TypeCode.Byte, dataRef.ByteOffset);
+                IConvertible value = encoder.ReadNumber(System.TypeCode.Byte, (int)dataRef.ByteOffset);
                 if (value is byte)
                 {
                     byte v = (byte)value;
@@ -188,7 +188,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
             }
             else if (dttype == PNDataType.TimeStampDifferenceShort)
             {
-                IConvertible value = encoder.ReadNumber(System.TypeCode.Int64, dataRef.ByteOffset);
+                IConvertible value = encoder.ReadNumber(System.TypeCode.Int64, (int)dataRef.ByteOffset);
                 // The cast is unchecked, so a read that does not return a long throws here instead
                 // of falling through to the empty string.
                 return FormatTimeDifferenceShort((long)value);
@@ -327,7 +327,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
             }
             else
             {
-                IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.DisplayDisabled);
+                IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.DisplayDisabled) as IConverterToIEC;
                 // Other durations go to the converter in whole milliseconds, so any
                 // sub-millisecond part is cut off.
                 return conv.GetDuration(Convert.ToInt64(timeSpan.TotalMilliseconds)).Replace("T#", string.Empty);

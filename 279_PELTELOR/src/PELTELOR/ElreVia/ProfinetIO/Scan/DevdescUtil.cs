@@ -214,7 +214,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Scan
             {
                 // extended Format: GSDML-<VendorId>-<DeviceId>-<GsdId>[<nameLen>]<DAPItemId> (GsdId = GsdmlName without .xml)
                 // old Format: GSDML-<VendorId>-<DeviceId>-<GsdId>[[:<revision>]:][[:<moduleSignature>]:]<DAPItemId>
-                GsdmlItemID gsdTuple = GsdmlUtil.GetItemID(dd.DeviceIdentification.Id);
+                GsdmlItemID gsdTuple = GSDML_Schema.GsdmlUtil.GetItemID(dd.DeviceIdentification.Id);
                 if (gsdTuple.ItemID == dapID)
                 {
                     // search for newest gsd

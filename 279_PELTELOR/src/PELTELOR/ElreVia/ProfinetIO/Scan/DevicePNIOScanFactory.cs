@@ -629,8 +629,8 @@ namespace PELTELOR.ElreVia.ProfinetIO.Scan
 							}
 							else if (isNewGSDML && isLocalGSDML)
 							{
-								GsdmlItemID newId = GsdmlUtil.GetItemID(devDesc.DeviceIdentification.Id);
-								GsdmlItemID localId = GsdmlUtil.GetItemID(newestDevDesc.DeviceIdentification.Id);
+								GsdmlItemID newId = GSDML_Schema.GsdmlUtil.GetItemID(devDesc.DeviceIdentification.Id);
+								GsdmlItemID localId = GSDML_Schema.GsdmlUtil.GetItemID(newestDevDesc.DeviceIdentification.Id);
 								DateTime newGSDMLDate;
 								if (newId != null &&
 									localId != null &&

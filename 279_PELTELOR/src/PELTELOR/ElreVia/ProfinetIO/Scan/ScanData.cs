@@ -99,5 +99,41 @@ namespace PELTELOR.ElreVia.ProfinetIO.Scan
                 }
             }
         }
+
+        /// <summary>Whether the scan reads the module ident numbers too (the controller supports it).</summary>
+        internal bool IsIdentNrEnabled
+        {
+            get { return MasterConfig != null && MasterConfig.ScanModuleIdentNrSupported; }
+        }
+
+        /// <summary>
+        /// The station name a device of that description gets by default: the description's name in lower case,
+        /// each character a station name may not hold replaced by '-'; empty where that is no valid station name.
+        /// </summary>
+        internal static string GetDefaultStationname(IDeviceDescription devdesc)
+        {
+            if (devdesc == null || devdesc.DeviceInfo == null || string.IsNullOrEmpty(devdesc.DeviceInfo.Name))
+                return string.Empty;
+            System.Text.StringBuilder name = new System.Text.StringBuilder();
+            foreach (char c in devdesc.DeviceInfo.Name.Trim().ToLowerInvariant())
+                name.Append((c >= 'a' && c <= 'z') || (c >= '0' && c <= '9') || c == '.' ? c : '-');
+            string stationName = name.ToString().Trim('-', '.');
+            return StationNameValidator.CheckStationName(stationName) ? stationName : string.Empty;
+        }
+
+        /// <summary>Writes the scanned identification (station name and addresses) into the device's device connector.</summary>
+        internal bool SaveData(List<DeviceScanAdditionalParameters> parameters, IDeviceObject device, IDeviceObject rootdevice)
+        {
+            foreach (IConnector con in device.Connectors)
+            {
+                if (con.ModuleType != ConfigManager.MODULETYPE_SLAVE || con.ConnectorRole != ConnectorRole.Child)
+                    continue;
+                SlaveIdentification identification = SlaveData.LoadSlaveIdentification(con) ?? new SlaveIdentification();
+                InitSlaveData(identification, parameters);
+                SlaveData.UpdateSlaveIdentification(con, identification);
+                return true;
+            }
+            return false;
+        }
     }
 }

@@ -54,7 +54,7 @@ using System.Collections;
 			int deviceNr = 0;
 			foreach (IScanConnector connector in connectors)
 			{
-				PNScanInfo scanInfo = DeviceScanner.GetScanInfo(connector);
+				PNScanInfo scanInfo = Online.DeviceScanner.GetScanInfo(connector);
 				scanInfo.scanIndex = deviceNr++;
 				ScannedSlaves.Add(scanInfo);
 			}

@@ -154,7 +154,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Topology
                         List<PNScanInfo> scanInfos = new List<PNScanInfo>();
                         foreach (IScanConnector scanConnector in _scanConnectors)
                         {
-                            PNScanInfo info = DeviceScanner.GetScanInfo(scanConnector);
+                            PNScanInfo info = Online.DeviceScanner.GetScanInfo(scanConnector);
                             scanInfos.Add(info);
                         }
                         // The port data reads run one device after another through callbacks, so
