@@ -139,7 +139,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter
 
     public enum FCheckiParValue { NoCheck, Check }
 
-    public enum FSILValue { SIL1, SIL2, SIL3, NoSIL }
+    public enum FSILValue { SIL1, SIL2, SIL3, NoSIL, NO_SIL = NoSIL }
 
     public enum FCRCLengthValue { Use3ByteCrc, Use4ByteCrc, Item3ByteCRC = Use3ByteCrc, Item4ByteCRC = Use4ByteCrc }
 
