@@ -805,6 +805,32 @@ namespace PELTELOR.ElreVia.ProfinetIO.GSDML
         public string TextId { get; set; }
     }
 
+    /// <remarks>A value of a unit diagnosis (the Ref of a UnitDiagTypeItem), which the record data editor shows.</remarks>
+    [XmlType(Namespace = "http://www.profibus.com/GSDML/2003/11/DeviceProfile")]
+    public partial class UnitDiagTypeItemTRef : ValueItemReferenceT
+    {
+        /// <remarks/>
+        [XmlAttribute]
+        public UnitDiagRefTypeEnumT DataType { get; set; }
+
+        /// <remarks/>
+        [XmlAttribute]
+        public string TextId { get; set; }
+    }
+
+    /// <remarks>A value of a profile's unit diagnosis (the Ref of a ProfileUnitDiagTypeItem).</remarks>
+    [XmlType(Namespace = "http://www.profibus.com/GSDML/2003/11/DeviceProfile")]
+    public partial class ProfileUnitDiagTypeItemTRef : ValueItemReferenceT
+    {
+        /// <remarks/>
+        [XmlAttribute]
+        public UnitDiagRefTypeEnumT DataType { get; set; }
+
+        /// <remarks/>
+        [XmlAttribute]
+        public string TextId { get; set; }
+    }
+
     /// <remarks/>
     [XmlType(Namespace = "http://www.profibus.com/GSDML/2003/11/DeviceProfile")]
     public partial class ValueItemReferenceT

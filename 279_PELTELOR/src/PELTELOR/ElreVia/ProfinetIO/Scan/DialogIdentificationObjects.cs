@@ -210,7 +210,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Scan
 		public System.Windows.Forms.Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
 		{
 			TreeTableView view = node.View;
-			TreeTableViewModelNode modelNode = view.GetModelNode(node);
+			ITreeTableNode modelNode = view.GetModelNode(node);
 			object value = modelNode.GetValue(nColumnIndex);
 
 			IpTextBox textBox = new IpTextBox();

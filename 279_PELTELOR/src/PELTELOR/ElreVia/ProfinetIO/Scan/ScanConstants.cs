@@ -67,7 +67,7 @@ namespace PELTELOR.ElreVia.ProfinetIO
     /// <summary>Connector module types of the scan beside those of ModuleType: a module that identifies several devices (its own number).</summary>
     internal enum ModuleTypes : uint
     {
-        ModuleType_IdentMultiple = 86
+        ModuleType_IdentMultiple = 88
     }
 
     /// <summary>The modes of the DCP reset to factory settings (PROFINET's ResetToFactory block).</summary>
