@@ -23,15 +23,26 @@ namespace PELTELOR.ElreVia.ProfinetIO.Data
         private const long DriverOptionsID = 5L;
         private const long ModuleStructID = 0x00011000;
 
-        /// <summary>The device connector of that device tree entry (module type 83, the device's own side); null if it has none.</summary>
+        /// <summary>The module type of the connector a module of such a device is plugged with (DevicePNIOEditorFactory's "IO Controller module").</summary>
+        private const int ModuleTypeDeviceModule = 87;
+
+        /// <summary>
+        /// The device connector of that device tree entry (module type 83, the side its modules hang on, which the
+        /// device page edits); null if it has none.
+        /// </summary>
         internal IConnector GetDeviceConnector(IDeviceManagerInfo info)
         {
-            IDeviceObject device = info?.Object as IDeviceObject;
+            return FindConnector(info, ConfigManager.MODULETYPE_DEVICE, ConnectorRole.Parent);
+        }
+
+        private static IConnector FindConnector(IDeviceManagerInfo info, int moduleType, ConnectorRole role)
+        {
+            IDeviceObject device = info != null ? info.Object as IDeviceObject : null;
             if (device == null)
                 return null;
             foreach (IConnector con in device.Connectors)
             {
-                if (con.ModuleType == ConfigManager.MODULETYPE_DEVICE && con.ConnectorRole == ConnectorRole.Child)
+                if (con.ModuleType == moduleType && con.ConnectorRole == role)
                     return con;
             }
             return null;
@@ -151,21 +162,16 @@ namespace PELTELOR.ElreVia.ProfinetIO.Data
             return parameter == null ? null : reader.CreateChannelInfo(parameter);
         }
 
-        /// <summary>The modules below that device, each read from its device connector, with its position among the children.</summary>
+        /// <summary>The modules below that device, each read from its module connector (87), with its position among the children.</summary>
         internal List<DeviceModule> LoadModules(IDeviceManagerInfo info)
         {
             List<DeviceModule> modules = new List<DeviceModule>();
-            IConnector parent = null;
-            foreach (IConnector con in (info.Object as IDeviceObject).Connectors)
-            {
-                if (con.ModuleType == ConfigManager.MODULETYPE_DEVICE && con.ConnectorRole == ConnectorRole.Parent)
-                    parent = con;
-            }
+            IConnector parent = GetDeviceConnector(info);
             if (parent == null)
                 return modules;
             foreach (IDeviceManagerInfo child in APEnvironment.DeviceMgr.GetChildDevices(parent))
             {
-                IConnector con = GetDeviceConnector(child);
+                IConnector con = FindConnector(child, ModuleTypeDeviceModule, ConnectorRole.Child);
                 DeviceModule module = LoadModule(child, con);
                 if (module != null)
                 {
