@@ -19,6 +19,9 @@ namespace PELTELOR.ElreVia.VisualObject
 		HMI = 4,
 		/// <exclude/>
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
-		IntegratedVisualization = 8
+		IntegratedVisualization = 8,
+		// The element model (663) names the web visualization's browser client Browser (alias).
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		Browser = WebVisu
 	}
 }

@@ -7,6 +7,9 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// <exclude />
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
 		Usable = 0,
+		// The element model (663) names the usable overlay NoReason (alias).
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		NoReason = Usable,
 		/// <exclude />
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
 		NotUsable,

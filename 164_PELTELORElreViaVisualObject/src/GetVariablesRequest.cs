@@ -44,6 +44,13 @@ namespace PELTELOR.ElreVia.VisualObject
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
 		ForDialogWithoutInOut = 5,
 		// The generated visualization's (671) requests: all variables as declared, the variables of a compatible input visualization, and the modifiers it adds (bits above the kinds)
-		None = AsDeclaredInVisuFb, InputAndOutputAndInOut = AsDeclaredInVisuFb, CompatibileInputVisu = 6, TypeCoherence = 0x100, NotCached = 0x200
+		None = AsDeclaredInVisuFb, InputAndOutputAndInOut = AsDeclaredInVisuFb, CompatibileInputVisu = 8, TypeCoherence = 0x100, NotCached = 0x200,
+
+		// Requests the element model (663) makes: the visible variables only, and all of them.
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		OnlyVisible = 6,
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		Num = 7
 	}
 }

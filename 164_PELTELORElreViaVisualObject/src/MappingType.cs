@@ -25,6 +25,14 @@ namespace PELTELOR.ElreVia.VisualObject
         /// Like create new, but pointer variables are made VAR_IN_OUT (e.g. for lists and arrays)
         /// </summary> 
         [ReleasedEnumMember]
-        CreateNewVarInOut = 2
+        CreateNewVarInOut = 2,
+
+        // The kinds of a frame parameter's mapping the element model (663) reads: a single mapping, and a mapping to
+        // a variable of the frame's interface.
+        [ReleasedEnumMember]
+        SingleMapping = 3,
+
+        [ReleasedEnumMember]
+        InterfaceVariable = 4
     }
 }

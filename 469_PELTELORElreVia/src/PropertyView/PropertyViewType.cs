@@ -256,6 +256,25 @@ namespace PELTELOR.ElreVia.PropertyView
         StyleOrCustomColor = STYLEOROWNVALUE,
         [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
         Alpha = TRANSPARENCYVALUE,
+        // The names the element model's IEC type converter (663) gives the plain value types (aliases).
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        ObjectType = OBJECT,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        BooleanType = BOOL,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        ByteType = BYTE,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        Int16Type = SHORT,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        UInt16Type = USHORT,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        UInt32Type = UINT,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        FloatType = FLOAT,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        DoubleType = DOUBLE,
+        [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
+        ConstStringType = STRING,
         [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
         Action = VALUERANGEASSISTANCE + 1,
         [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]

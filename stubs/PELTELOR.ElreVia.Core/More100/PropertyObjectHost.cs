@@ -545,6 +545,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       OutDislpay = 1L << 45, InOutDisplay = 1L << 46, InstalledLibDecls = 1L << 47, EmbeddedLibDecls = 1L << 48,
       ExtendedLocalVariables = 1L << 49, PropertyAccessors = 1L << 50, IgnorePouName = 1L << 51,
       HIDE_OBJECT_IN_ATTRIBUTE_DIALOG = 1L << 52, HIDE_OBJECT_IN_OBJECTORGANIZER = 1L << 53,
+      // Read by the visual element model's input assistant (663): the caller's own hiding is not applied (a bit of its own).
+      IgnoreCaller = 1L << 57,
       HIDE_OBJECT_EVERYWHERE = HIDE_OBJECT_IN_ATTRIBUTE_DIALOG | HIDE_OBJECT_IN_OBJECTORGANIZER | AllDialogs,
       HIDE_REFERENCE_TO_USEDLIBS = 1L << 54, ignoreCompiledLibraryFlag = 1L << 55, ignoreCompiledLibraryPropertyFlag = 1L << 56,
       GUIHidingFlags_AllExceptTabsRef = All,

@@ -120,6 +120,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Plc = 2400,
       // The declaration kind of the safety NVL helper's (639) GVL builder calls.
       DeclVar = 9800,
+      // Read by the visual element model's input assistant categories (663): the declaration kinds of its variables.
+      DECLARATION_INPUT = Input, DECLARATION_OUTPUT = Output, DECLARATION_IN_OUT = Inout, DECLARATION_STATIC = Static,
+      DECLARATION_TEMP = Temp, DESCRIBES_ENUM_VALUE = 10850,
       // Read by the static analysis (649).
       Reserved = 210, PartialRef, ImplicitInit, HideVariable, SemTemp = Temp, local = Local,
       // Read by the task-configuration editor (652).
@@ -275,7 +278,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // not count as a change, and whose signature is forced (bits of their own within 8200-8299).
       NEVER = 8208, NO_COMPILE_ERRORS_CHANGE = 8224, ForceSignature = 8256,
       // Read by the generated visualization (671): a type with a constructor, an enumeration's variable (values of their own, as the bits are taken)
-      HasConstructor = 11200, FlEnumDGVar = 11201
+      HasConstructor = 11200, FlEnumDGVar = 11201,
+      // Read by the visual element model's type nodes (663): an enumeration, a basic data type.
+      VotedEnum = enumeration, BasicType = 10850
    }
 
    public partial interface IVariable

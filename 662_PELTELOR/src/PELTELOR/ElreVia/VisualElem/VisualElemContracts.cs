@@ -192,6 +192,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IAvailableInputEvent
     {
+        string EventName { get; }
+
+        string MethodName { get; }
     }
 
     public interface IAxisSettings
@@ -417,10 +420,6 @@ namespace PELTELOR.ElreVia.VisualElem
     {
     }
 
-    public interface IHierarchicalPropertyNode
-    {
-    }
-
     public interface IHtml5ElementCreator
     {
     }
@@ -495,6 +494,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisuUserMgmtUtilities
     {
+        bool CheckRemoteUserMgmtsSettings(PELTELOR.ElreVia.VisualObject.IVisualManagerObject5 visManObjParent, out PELTELOR.ElreVia.VisualObject.IVisuUserManagement visuUserMgmtToUse);
     }
 
     public interface IVisualElemDelegate2
@@ -739,6 +739,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualInformationService
     {
+        bool UsesIntegratedVisualization(int iProjectHandle, Guid gdApplication);
+
+        PELTELOR.ElreVia.VisualObject.EDisplayVariant GetCurrentDisplayVariants(int iProjectHandle, Guid gdApplication);
     }
 
     public interface IVisualInformationService2 : IVisualInformationService

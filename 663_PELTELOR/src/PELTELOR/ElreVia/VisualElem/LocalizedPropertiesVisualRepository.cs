@@ -11,7 +11,6 @@ using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core.UndoManager;
 using PELTELOR.ElreVia.ActionObject;
 using PELTELOR.ElreVia.VisualElemRepository;
-using PELTELOR.ElreVia.VisualElemRepository.BasicLibraryManager;
 
 using PELTELOR.ElreVia.VisualElem.Obsolete;
 

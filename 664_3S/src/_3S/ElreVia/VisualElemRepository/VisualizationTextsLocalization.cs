@@ -44,7 +44,10 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		/// Text list found, but not a displayText like found id key.
 		[ReleasedEnumMember] TextNotFound,
 		/// Text found, but the wanted language for resource database file.
-		[ReleasedEnumMember] LanguageTextNotFound
+		[ReleasedEnumMember] LanguageTextNotFound,
+		/// Text not found in the specific culture (e.g. "de-AT"): the caller may try the neutral one (e.g. "de"). The
+		/// element model's localized properties (663) read it.
+		[ReleasedEnumMember] FailedFallback
 	}
 	#endregion
 
