@@ -43,6 +43,17 @@ namespace PELTELOR.ElreVia.VisualObject
 		EmbeddedValue = 4897,
 		// The native elements' default editor (NativeElementVisitor), any editor but the array range one.
 		Common = 4898,
-		Boolean = BooleanCheckbox
+		Boolean = BooleanCheckbox,
+		// The names the element model's hierarchical properties type tree (663) gives the editors: aliases where the
+		// editor is one of the above (the multilanguage text is the text list's); the dynamic text list its own.
+		EditStandard = Text,
+		EditVariable = Variable,
+		EditColor = Color,
+		EditFont = Font,
+		CheckBox = Checkbox,
+		EditMultilanguageText = Textlist,
+		ComboBox = Combobox,
+		EditArrayRange = ArrayRange,
+		DynamicTextList = 10850
 	}
 }

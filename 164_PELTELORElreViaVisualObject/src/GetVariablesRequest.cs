@@ -51,6 +51,9 @@ namespace PELTELOR.ElreVia.VisualObject
 		OnlyVisible = 6,
 
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
-		Num = 7
+		Num = 7,
+
+		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
+		FrameInterface = 8
 	}
 }

@@ -33,6 +33,17 @@ namespace PELTELOR.ElreVia.VisualObject
         SingleMapping = 3,
 
         [ReleasedEnumMember]
-        InterfaceVariable = 4
+        InterfaceVariable = 4,
+
+        // The mappings the element model's hierarchical properties type tree (663) reads: derived from the interface,
+        // to an input, to an output.
+        [ReleasedEnumMember]
+        DeriveFromInterface = 5,
+
+        [ReleasedEnumMember]
+        Input = 6,
+
+        [ReleasedEnumMember]
+        Output = 7
     }
 }

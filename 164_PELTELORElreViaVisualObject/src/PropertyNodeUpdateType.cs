@@ -19,6 +19,9 @@ namespace PELTELOR.ElreVia.VisualObject
         [ReleasedEnumMember]
         Update,
         // The hierarchical properties' data entry (666) names it.
-        Automatic = 4897
+        Automatic = 4897,
+        // The element model's hierarchical properties type tree (663): a value of the function block's initialization.
+        [ReleasedEnumMember]
+        FbInit = 10850
     }
 }

@@ -381,7 +381,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       None = 0,
       // Read by the visual element model (663): the POU kinds of a visual element and a visual type, an input
       // variable, and the version comparisons of a style's visibility condition.
-      VISU_ELEMENT = 10850, VISU_TYPE = 10851, Input = VariablesInput,
+      VISU_ELEMENT = 10850, VISU_TYPE = 10851, Input = VariablesInput, FBVarInput = VariablesInput, FBVarOutput = VariablesOutput,
       Achor_LargerOrEqual = GreaterEqual, Achor_Larger = Greater, Achor_SmallerOrEqual = LessEqual, Achor_Smaller = Less,
       MINADDR = 40, MAXADDR = 41, ROLDWORD = 45, RORDWORD = 46, SHLDWORD = 47, SHRDWORD = 48, EXPTDREAL = 50,
       ADDINT = 122, SUBINT = 123, MULTINT = 124, DIVINT = 125, MODINT = 126, ANDBOOL = 127, ORBOOL = 129, XORBOOL = 131,

@@ -130,6 +130,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Tod = T_TOD, Datetime = T_DATETIME, Widestring = T_WSTRING, Biton = T_BIT8, Structured = T_STRUCT, Unknown = T_UNKNOWN,
       // The ladder editor's monitoring (587).
       Undefined = T_UNKNOWN, Function = 9900,
+      // The element model's hierarchical properties type tree (663): a structure, as STRUCT.
+      t_structure = Userdef,
       // The names the online manager (481) reads.
       TC_STRING = T_STRING, TC_WSTRING = T_WSTRING, TC_NONE = T_UNKNOWN, None = T_UNKNOWN, none = T_UNKNOWN, PT_None = T_UNKNOWN, UserDef = Userdef,
       // The parameter plug-in (627): the type classes of an integer and a real literal, a type not yet known.

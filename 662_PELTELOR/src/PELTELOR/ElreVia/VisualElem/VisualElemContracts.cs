@@ -238,6 +238,7 @@ namespace PELTELOR.ElreVia.VisualElem
     {
         object Value { get; set; }
         void CreateValueContent();
+        bool AcceptsExpression { get; }
 
         /// <summary>The names of the values of the node's enumeration, none where it is no enumeration.</summary>
         string[] EnumValues { get; }
@@ -258,6 +259,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IBasicTypeNode4 : IBasicTypeNode3
     {
+        void SetValue(object value, bool bAssignToMemberIfPossible);
     }
 
     public interface IBitmapElementCreator
@@ -1040,6 +1042,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IXYChartPropertiesPacketContainer
     {
+        IXYChartPropertiesPacket Packet { get; }
     }
 
     public interface IXYGradientViewEx

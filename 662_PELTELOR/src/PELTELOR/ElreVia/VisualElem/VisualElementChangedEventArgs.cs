@@ -384,8 +384,16 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>Interface variable that is not of a reference type</summary>
 		[ReleasedEnumMember]
 		Retain = 2048,
+		// A frame interface variable read or written by the frame, and a node in the simple standard category (the
+		// hierarchical properties type tree sets them).
+		[ReleasedEnumMember]
+		IsFrameInterfaceRead = 4096,
+		[ReleasedEnumMember]
+		IsFrameInterfaceWrite = 8192,
+		[ReleasedEnumMember]
+		IsSimpleStandardCategory = 16384,
 		// The kinds of a frame parameter the generated visualization (671) gives its assignments: the interface kinds above under its names, and bits of their own
-		None = Normal, VarInput = InterfaceVarInput, InOut = InterfaceVarInout, Variable = InterfaceVar, Local = 4096, BASICTYPENODE_LOCALVAR = Local, Password = 8192, ResponseParameter = 16384, InstancePath = 32768, SetInstancePath = 65536, visublkOutput = 131072, Expression = 262144, Const = 524288, ByValue = 1048576
+		None = Normal, VarInput = InterfaceVarInput, InOut = InterfaceVarInout, Variable = InterfaceVar, Local = 32768, BASICTYPENODE_LOCALVAR = Local, Password = 65536, ResponseParameter = 131072, InstancePath = 262144, SetInstancePath = 524288, visublkOutput = 1048576, Expression = 2097152, Const = 4194304, ByValue = 8388608
 	}
 
 	/// <summary>
