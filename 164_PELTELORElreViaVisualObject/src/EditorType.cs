@@ -44,16 +44,7 @@ namespace PELTELOR.ElreVia.VisualObject
 		// The native elements' default editor (NativeElementVisitor), any editor but the array range one.
 		Common = 4898,
 		Boolean = BooleanCheckbox,
-		// The names the element model's hierarchical properties type tree (663) gives the editors: aliases where the
-		// editor is one of the above (the multilanguage text is the text list's); the dynamic text list its own.
-		EditStandard = Text,
-		EditVariable = Variable,
-		EditColor = Color,
-		EditFont = Font,
-		CheckBox = Checkbox,
-		EditMultilanguageText = Textlist,
-		ComboBox = Combobox,
-		EditArrayRange = ArrayRange,
+		// The dynamic text list editor the element model's hierarchical properties type tree (663) names.
 		DynamicTextList = 10850
 	}
 }

@@ -86,7 +86,7 @@ namespace PELTELOR.ElreVia.VisualElem
         {
             var editorType = dataEntry.GenericValue.EditorType;               
 
-            if (editorType == EditorType.EditColor || editorType == EditorType.EditFont || editorType == EditorType.CheckBox || editorType == EditorType.ComboBox)
+            if (editorType == EditorType.Color || editorType == EditorType.Font || editorType == EditorType.Checkbox || editorType == EditorType.Combobox)
             {
                     if (bHasInputVariable)									
 						return true;
@@ -144,7 +144,7 @@ namespace PELTELOR.ElreVia.VisualElem
                     typeNode._Attributes.AddAttribute("VariableNameToGenerate", entry.DataEntry.Variable);
                 }
 
-                if (entry.DataEntry.GenericValue.EditorType == EditorType.EditStandard)
+                if (entry.DataEntry.GenericValue.EditorType == EditorType.Text)
                 {
                     // Standard EditorType
                     typeNode._Attributes.AddAttribute("Html5ControlEditorType", "EditorType.Text");                
@@ -157,7 +157,7 @@ namespace PELTELOR.ElreVia.VisualElem
                     typeNode._Attributes.AddAttribute("ConstantOrExpression", false);
                 }
 
-                if (entry.DataEntry.GenericValue.EditorType == EditorType.EditArrayRange)
+                if (entry.DataEntry.GenericValue.EditorType == EditorType.ArrayRange)
                 {                
                     typeNode._Attributes.AddAttribute("Html5ControlEditorType", "EditorType.ArrayRange");
                 }
@@ -251,22 +251,22 @@ namespace PELTELOR.ElreVia.VisualElem
 
             switch (entry.DataEntry.GenericValue.EditorType)
             {
-                case EditorType.EditMultilanguageText:
-                case EditorType.EditArrayRange:
+                case EditorType.Textlist:
+                case EditorType.ArrayRange:
                     // The value is assigned as-is, without type conversion.
                     basicTypeNode.Value = entry.DataEntry.GenericValue.Value;
                     typeNode._Attributes.AddAttribute("ExpressionAllowed", false);
                     typeNode._Attributes.AddAttribute("Animation", false);                
                     break;
                 
-                case EditorType.EditColor:
+                case EditorType.Color:
                     basicTypeNode.Value = GetColorValue(entry.DataEntry);                    
                     typeNode._Attributes.AddAttribute("EditorType", "Color");
                     typeNode._Attributes.AddAttribute("ShowTransparencyNode", "True");
                 	typeNode._Attributes.AddAttribute("ExpressionAllowed", "false");
 					break;
 
-                case EditorType.EditFont:
+                case EditorType.Font:
                     var structuredTypeNode = typeNode as StructuredTypeNode;
                     if (structuredTypeNode != null)
                     {
@@ -281,16 +281,16 @@ namespace PELTELOR.ElreVia.VisualElem
                     typeNode._Attributes.AddAttribute("IsHierarchicalCategoryNode");                    
                     break;
 
-                case EditorType.EditStandard:
+                case EditorType.Text:
                     AssignPropertyNodeAttributesText(entry, basicTypeNode);
                     break;
 
-                case EditorType.CheckBox:
+                case EditorType.Checkbox:
                     // Unboxing cast: it throws if the stored value is not a bool.
                     basicTypeNode.Value = (bool)entry.DataEntry.GenericValue.Value;                    
                     break;
 
-                case EditorType.EditVariable:
+                case EditorType.Variable:
                         // A non-string value leaves the node's current value unchanged.
                         var value = entry.DataEntry.GenericValue.Value as string;
                         if (value != null)
@@ -311,7 +311,7 @@ namespace PELTELOR.ElreVia.VisualElem
 					typeNode._Attributes.AddAttribute("ExpressionAllowed", "false");
 					break;
 
-                case EditorType.ComboBox:
+                case EditorType.Combobox:
                     AssignPropertyNodeAttributesCombobox(typeNode, entry);
                     break;
             }
@@ -514,7 +514,7 @@ namespace PELTELOR.ElreVia.VisualElem
         {
             // Both checks must hold: the type must be VisuStructFont and the editor must be
             // EditFont.
-            return tnt.QualifiedName.Equals("VisuElems.VisuStructFont") && entry.DataEntry.GenericValue.EditorType == EditorType.EditFont;
+            return tnt.QualifiedName.Equals("VisuElems.VisuStructFont") && entry.DataEntry.GenericValue.EditorType == EditorType.Font;
         }
 
         /// <summary>
@@ -525,17 +525,17 @@ namespace PELTELOR.ElreVia.VisualElem
         {
             switch (entry.DataEntry.GenericValue.EditorType)
             {
-                case EditorType.EditStandard:
-                case EditorType.EditMultilanguageText:
-                case EditorType.EditArrayRange:
+                case EditorType.Text:
+                case EditorType.Textlist:
+                case EditorType.ArrayRange:
                     return true;
 
-                case EditorType.EditColor:
-                case EditorType.EditFont:
-                case EditorType.CheckBox:
+                case EditorType.Color:
+                case EditorType.Font:
+                case EditorType.Checkbox:
                 case EditorType.DynamicTextList:
-                case EditorType.EditVariable:
-                case EditorType.ComboBox:
+                case EditorType.Variable:
+                case EditorType.Combobox:
                     if (!bHasInputVariable)
                         return true;
                     break;

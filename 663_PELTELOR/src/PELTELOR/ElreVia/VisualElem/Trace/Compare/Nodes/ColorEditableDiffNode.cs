@@ -7,7 +7,6 @@ using PELTELOR.ElreVia.VisualEditor;
 using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.VisualElem.Trace.Compare.AssignmentDescription;
 using PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes;
-using PELTELOR.ElreVia.VisualEditor.Styling;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualElem.CommonObjects;
