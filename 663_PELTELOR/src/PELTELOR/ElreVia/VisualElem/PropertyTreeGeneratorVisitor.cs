@@ -690,7 +690,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			Debug.Assert(tn != null, "tn != null");
 			Debug.Assert(stSingleCategoryKey != null, "stSingleCategoryKey != null");
 
-			ITypeNode3 parentAsITypeNode3 = tn.Parent as ITypeNode3;
+			ITypeNode3 parentAsITypeNode3 = ((ITypeNode)tn).Parent as ITypeNode3;
 			if (parentAsITypeNode3 != null)
 			{
 				if (parentAsITypeNode3.LibraryId != null)

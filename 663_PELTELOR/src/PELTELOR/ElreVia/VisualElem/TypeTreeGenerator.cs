@@ -964,7 +964,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			ISignature2 sign2 = sign as ISignature2;
 			if (sign2 != null && sign2.BaseExpression != null)
 			{
-				ISignature2 signBase = APEnvironment.LanguageModelMgr.GetBaseSignature(sign2);
+				ISignature2 signBase = APEnvironment.LanguageModelMgr.GetBaseSignature(sign2) as ISignature2;
 				if (signBase != null)
 				{
 					// Variables of the base signature, collected recursively, are appended after

@@ -1014,7 +1014,7 @@ namespace PELTELOR.ElreVia.VisualElem
             // stored afterwards.
             if (updateFlags == VisualUpdateFlags.GlobalTextListTextAppended)
             {
-                Guid projectGuid = APEnvironment.Engine.Projects.PrimaryProject.Handle;
+                int projectGuid = APEnvironment.Engine.Projects.PrimaryProject.Handle;
                 List<IMetaObject> textListsToModify = new List<IMetaObject>();
 
                 try
