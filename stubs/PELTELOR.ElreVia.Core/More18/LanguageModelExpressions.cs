@@ -705,7 +705,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the alarm editors (018): the structure and user-defined data type kinds of a signature.
       StructType = Struct, UserDefinedDataType = DUT,
       // The generated visualization's (671) names of the variable kinds of a declaration, and of the brackets of an expression
-      VarInput = VariablesInput, Input = VariablesInput, VarInOut = VariablesInput_Output, Var = VAR, Const = CONSTANT_VARIABLE, BracketLeft = 11200, BracketRight = 11201, BracketClose = BracketRight,
+      VarInput = VariablesInput, VarInOut = VariablesInput_Output, Var = VAR, Const = CONSTANT_VARIABLE, BracketLeft = 11200, BracketRight = 11201, BracketClose = BracketRight,
       // Read by the visual editor's frame parameters (661): the kinds of a visualization's interface variable that
       // configure its symbol or choose its editor.
       eVisuFbSymbolConfiguration = 11000, eVisuFbEditor = 11001
