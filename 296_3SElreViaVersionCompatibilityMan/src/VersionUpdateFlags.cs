@@ -66,6 +66,9 @@ namespace PELTELOR.ElreVia.VersionCompatibilityManager
         UpdateUnresolvedUnboundPlaceholders = 0x0000000000000100,
         // The flags the file commands (270) set: a project made by a wizard, and a project told that it was updated.
         Wizard = 0x0000000000000200,
-        NotifyProjectIsUpdated = 0x0000000000000400
+        NotifyProjectIsUpdated = 0x0000000000000400,
+        // Another version's names (665).
+        None = Regular,
+        All = UpdateAll,
     }
 }

@@ -83,6 +83,13 @@ namespace PELTELOR.ElreVia.Utilities
          File.WriteAllBytes(stPath, bytes);
       }
 
+      /// <summary>Reads a signature file (not verified itself); null when there is none.</summary>
+      public static byte[] ReadAllSignatureBytes(string stPath, out bool bExists)
+      {
+         bExists = File.Exists(stPath);
+         return bExists ? File.ReadAllBytes(stPath) : null;
+      }
+
       public static DateTime GetLastWriteTime(string stPath)
       {
          return File.GetLastWriteTime(stPath);

@@ -46,5 +46,7 @@ namespace PELTELOR.ElreVia.IECCodeConverter
         [ReleasedEnumMember] ErrorneousPointerAssignment = 28,
         [ReleasedEnumMember] InvalidOutputParameterInitialization = 29,
         [ReleasedEnumMember] InvalidOutputParameterInitializationFunctionCall = 30,
+        // Another version's name.
+        NONE = NoError,
     }
 }

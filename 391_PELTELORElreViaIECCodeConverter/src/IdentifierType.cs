@@ -35,5 +35,17 @@ namespace PELTELOR.ElreVia.IECCodeConverter
         /// </summary>
         [ReleasedEnumMember]
         Unknown,
+        // The names of another version the visual element repository (665) uses: aliases where the kind is the same, new values for a POU, a local variable, a global PLC identifier, a member and an external method.
+        VAR = Variable,
+        VariableName = Variable,
+        VarIdentifier = Variable,
+        INTERFACE = Interface,
+        MethodIdentifier = Method,
+        PROGRAM = 10950,
+        POUIdentifier = PROGRAM,
+        VARLOCAL = 10951,
+        GlobalPLCIdentifier = 10952,
+        Member = 10953,
+        ExternalMethodName = 10954,
     }
 }

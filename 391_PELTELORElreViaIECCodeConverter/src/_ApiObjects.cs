@@ -11,6 +11,8 @@ namespace PELTELOR.ElreVia.IECCodeConverter
         Java = 0,
         [ReleasedEnumMember]
         CSharp = 1,
+        // The .NET target of another version's name.
+        Net = CSharp,
     }
 
     /// <summary>
@@ -26,6 +28,8 @@ namespace PELTELOR.ElreVia.IECCodeConverter
         StringVariable = 2,
         [ReleasedEnumMember]
         StructureVariable = 3,
+        // A static variable (665's dynamic array filter).
+        Static = 10950,
     }
 
 }

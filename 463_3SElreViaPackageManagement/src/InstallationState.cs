@@ -34,7 +34,10 @@ namespace _3S.ElreVia.PackageManagement
 		/// <summary>
 		/// Item already exists in the target and was left as it is (the visual styles' log text, 668).
 		/// </summary>
-		AlreadyExists = 3803
-
+		AlreadyExists = 3803,
+		// Another version's names (665's package items).
+		Success = Installed,
+		WarningExistingItemOverwrite = Overwritten,
+		WarningAlreadyExistingItemNotInstalled = AlreadyExists,
 	}
 }

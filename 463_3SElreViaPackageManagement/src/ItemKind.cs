@@ -208,6 +208,8 @@ namespace _3S.ElreVia.PackageManagement
         /// Link item to order plug-in and interface items
         /// </summary>
         [ReleasedEnumMember("3.5.19.20")]
-        Link = 0x20
+        Link = 0x20,
+        // An HTML5 visualization element (665's package item).
+        VisualizationElement = 10950,
     }
 }

@@ -27,7 +27,13 @@ namespace PELTELOR.ElreVia.Compression.Zip
       public string Name => Entry.Name;
 
       /// <summary>The uncompressed size of the data, -1 where it is not known yet.</summary>
-      public long Size => Entry.Size;
+      public long Size { get => Entry.Size; set => Entry.Size = value; }
+
+      /// <summary>The entry's time of last change, and the checksum of its data (set before the entry is written by
+      /// the repository's archive category, 665).</summary>
+      public DateTime DateTime { get => Entry.DateTime; set => Entry.DateTime = value; }
+
+      public long Crc { get => Entry.Crc; set => Entry.Crc = value; }
    }
 
    /// <summary>A zip archive read from a stream; closing it closes the stream.</summary>

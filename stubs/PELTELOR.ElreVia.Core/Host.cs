@@ -135,7 +135,9 @@ namespace PELTELOR.ElreVia.Core.Messages
       // The plain debug message of the safety online part (641).
       Mesg = Text,
       // The severity of the safety device's application messages (641).
-      Application = 7400
+      Application = 7400,
+      // Named by the visual element repository (665) (vrep3).
+      Info = Information,
    }
 }
 

@@ -115,6 +115,60 @@ namespace VisualElemRepository.Tests
          Assert.Throws<InvalidVisuUpdateAttributeException>(() => helper.AddUpdatesFromAttribute("VisuElems", "Maker", new Version(4, 2), "FrameUpdater:new", null));
       }
 
+      /// <summary>An HTML5 control's definition file made for the test, read through the repository's parser as the
+      /// repository reads an installed control, and written back by the control's serializer: the general information
+      /// survives the round trip; a definition without its general part, or with a root of another name, is
+      /// refused.</summary>
+      [Fact]
+      public void AnHtml5ControlDefinitionIsReadThroughTheParserAndWrittenBackByTheSerializer()
+      {
+         string stFolder = Path.Combine(Path.GetTempPath(), "html5definition-" + Guid.NewGuid().ToString("N"));
+         Directory.CreateDirectory(stFolder);
+         try
+         {
+            string stDefinition = Path.Combine(stFolder, "Gauge.html5control");
+            File.WriteAllText(stDefinition,
+               "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n" +
+               "<Html5Control>\n" +
+               "  <General>\n" +
+               "    <Name>Gauge</Name>\n" +
+               "    <DisplayName>Round gauge</DisplayName>\n" +
+               "    <Company>Maker</Company>\n" +
+               "    <Version>1.2.0.0</Version>\n" +
+               "    <Description>A round gauge</Description>\n" +
+               "    <Image>gauge.png</Image>\n" +
+               "    <File>gauge.js</File>\n" +
+               "    <File>gauge.css</File>\n" +
+               "    <Category>Measurement</Category>\n" +
+               "  </General>\n" +
+               "</Html5Control>\n");
+
+            Html5ControlDataModel model = Html5ControlParser.ParseFileToDataModel(stDefinition, false);
+            Assert.Equal(new[] { "Gauge", "Round gauge", "Maker", "1.2.0.0", "A round gauge", "gauge.png", "Measurement" },
+               new[] { model.Name, model.DisplayName, model.Company, model.VersionString, model.Description, model.Image, model.Category.SelectedItem });
+            Assert.Equal(new[] { "gauge.js", "gauge.css" }, model.AdditionalFiles);
+
+            using (var stream = new MemoryStream())
+            {
+               new Html5ControlSerializer(model, System.Text.Encoding.UTF8).Save(stream);
+               stream.Position = 0;
+               Html5ControlDataModel reread = new Html5ControlParser(stream, stFolder, false).ParseHtml5ControlDataModel();
+               Assert.Equal(new[] { model.Name, model.DisplayName, model.Company, model.VersionString, model.Description, model.Image, model.Category.SelectedItem },
+                  new[] { reread.Name, reread.DisplayName, reread.Company, reread.VersionString, reread.Description, reread.Image, reread.Category.SelectedItem });
+               Assert.Equal(model.AdditionalFiles, reread.AdditionalFiles);
+            }
+
+            File.WriteAllText(stDefinition, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<Html5Control><ControlProperties/></Html5Control>\n");
+            Assert.Throws<InvalidHtml5ControlDefinitionException>(() => Html5ControlParser.ParseFileToDataModel(stDefinition, false));
+            File.WriteAllText(stDefinition, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<Control><General/></Control>\n");
+            Assert.ThrowsAny<Exception>(() => Html5ControlParser.ParseFileToDataModel(stDefinition, false));
+         }
+         finally
+         {
+            Directory.Delete(stFolder, true);
+         }
+      }
+
       /// <summary>A control's description, as the control editor's data model holds it.</summary>
       private sealed class ControlDescription : IHtml5ControlDataModel2
       {

@@ -100,14 +100,12 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
          {
             throw new InvalidOperationException("Property " + property.DeclaringType.FullName + "." + property.Name + " cannot take an injected single instance");
          }
-         if (!ComponentManager.Singleton.HasImplementation(instanceType))
+         if (single.Optional && !ComponentManager.Singleton.HasImplementation(instanceType))
          {
-            if (single.Optional)
-            {
-               return Activator.CreateInstance(typeof(NoInstanceProvider<>).MakeGenericType(instanceType));
-            }
-            throw new InvalidOperationException("No plug-in implements " + instanceType.FullName + " for " + property.DeclaringType.FullName + "." + property.Name);
+            return Activator.CreateInstance(typeof(NoInstanceProvider<>).MakeGenericType(instanceType));
          }
+         // A required instance that no loaded plug-in serves fails where a job asks for it (the provider's Value or
+         // Create throws), not when the bag is made: the bag still serves the jobs whose instances are there.
          Type implementation = (single.Shared ? typeof(SharedSingleInstanceProvider<>) : typeof(SingleInstanceProvider<>)).MakeGenericType(instanceType);
          return Activator.CreateInstance(implementation);
       }

@@ -708,7 +708,16 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       VarInput = VariablesInput, VarInOut = VariablesInput_Output, Var = VAR, Const = CONSTANT_VARIABLE, BracketLeft = 11200, BracketRight = 11201, BracketClose = BracketRight,
       // Read by the visual editor's frame parameters (661): the kinds of a visualization's interface variable that
       // configure its symbol or choose its editor.
-      eVisuFbSymbolConfiguration = 11000, eVisuFbEditor = 11001
+      eVisuFbSymbolConfiguration = 11000, eVisuFbEditor = 11001,
+      // Names the visual element repository (665) uses (vrep3); VarInput, VarInOut and Const as above.
+      VAR_INPUT = VariablesInput,
+      VAR_IN_OUT = VariablesInput_Output,
+      VAR_OUTPUT = VariablesOutput,
+      Undefined = None,
+      Functionblock = function_block,
+      Structuretype = Struct,
+      End = 10950,
+      NonVolatile = 10951,
    }
 
    public partial interface IScanner

@@ -82,7 +82,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
         // Named by the alarm editors (018): the whole cell, the place an edit control opens at.
         TotalCell = Entire, InplaceEditAnchor = Edit, CellContent = Content, AfterImage = Label,
         // Named by the remote alarms editor (018): the place an edit control opens at, the tree's plus/minus sign.
-        EditControl = Edit, PlusMinus = 10500
+        EditControl = Edit, PlusMinus = 10500,
+        // The cell's additional data area (665's element model) (vrep3).
+        AdditionalData = 10950,
     }
 
     /// <summary>Tells which view node is dragged.</summary>

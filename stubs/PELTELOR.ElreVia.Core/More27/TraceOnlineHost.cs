@@ -174,7 +174,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the trend recording objects (657).
       PRIVATE = Private, CONSTANT = Constant, ANY_INPUT = Input, ANY_OUTPUT = Output,
       // Read by the alarm editors (018): a latch variable (a value of its own) and a local internal variable.
-      LATCH = 9850, InternalLocal = VARFLAG_INTERNAL
+      LATCH = 9850, InternalLocal = VARFLAG_INTERNAL,
+      // Named by the visual element repository (665) (vrep3).
+      NonVolatile = 10950,
    }
 
    public enum SignatureFlag : long
@@ -280,7 +282,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the generated visualization (671): a type with a constructor, an enumeration's variable (values of their own, as the bits are taken)
       HasConstructor = 11200, FlEnumDGVar = 11201,
       // Read by the visual element model's type nodes (663): an enumeration, a basic data type.
-      VotedEnum = enumeration, BasicType = 10850
+      VotedEnum = enumeration, BasicType = 10850,
+      // A structure marked for output (665's element interface signature wrapper) (vrep3).
+      Output = 10950,
    }
 
    public partial interface IVariable

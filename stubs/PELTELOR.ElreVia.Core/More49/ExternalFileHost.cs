@@ -17,7 +17,9 @@ namespace PELTELOR.ElreVia.Core.External
       Auto,
       Prompt,
       // Read by the data sources object (299).
-      AutoUpdateOn = Auto
+      AutoUpdateOn = Auto,
+      // Named by the visual element repository (665) (vrep3).
+      Never = Nothing,
    }
 
    public partial interface IFileReference

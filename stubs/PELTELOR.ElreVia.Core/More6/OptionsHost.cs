@@ -86,7 +86,11 @@ namespace PELTELOR.ElreVia.Core.Options
       // The machine's options, as the visual object's trace option helper (666) names them.
       HKLocalMachine = HKLM,
       // The user's own data, where the alarm storage export (018) keeps its settings.
-      UserData = User
+      UserData = User,
+      // Named by the visual element repository (665) (vrep3).
+      CU = HKCU,
+      None = 10950,
+      DOCUMENTS_AND_SETTINGS = 10951,
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.

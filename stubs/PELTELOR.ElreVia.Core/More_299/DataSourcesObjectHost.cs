@@ -340,7 +340,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
    using System.Windows.Forms;
 
    /// <summary>A progress display: the current task, a bar over its items and, when abortable, an abort button.</summary>
-   public class ProgressControl : UserControl
+   public partial class ProgressControl : UserControl
    {
       private readonly Label _task = new Label { Dock = DockStyle.Top };
       private readonly ProgressBar _bar = new ProgressBar { Dock = DockStyle.Top };
@@ -386,6 +386,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
       public void Finish()
       {
          _bar.Value = _bar.Maximum;
+         OnFinished();
       }
    }
 }

@@ -25,7 +25,9 @@ namespace PELTELOR.ElreVia.ImagePool
       SearchLargestContainedAxis,
       // Named by the paint commands (667): the exact size, and the size with the image's aspect ratio.
       Discrete = 4802,
-      Isotropic = 4803
+      Isotropic = 4803,
+      // Named by the visual element repository (665) (vrep3).
+      Antialias = 10950,
    }
 }
 

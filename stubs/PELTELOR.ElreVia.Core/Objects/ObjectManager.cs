@@ -223,7 +223,7 @@ namespace PELTELOR.ElreVia.Core.Objects
       }
 
       public IObjectFactoryManager ObjectFactoryManager => HostObjectFactoryManager.Instance;
-      public IProjectConverterFactoryManager ProjectConverterFactoryManager => throw NotHosted();
+      public IProjectConverterFactoryManager ProjectConverterFactoryManager => HostProjectConverterFactoryManager.Instance;
       public int ImportProject(IProjectConverter converter, Stream stream, string stStreamName, string stWorkingFolder) => throw NotHosted();
       public void FinishLoadProject(int nProjectHandle) => throw NotHosted();
       public bool IsLoadProjectFinished(int nProjectHandle, out int nObjectsRemaining) => throw NotHosted();

@@ -167,6 +167,10 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IArrayInfoUpdater
     {
+        // Held by the implementer (663's data array listener) and called by 665's histogram updater.
+        bool IsToUpdateForWrongBorders(IVisualElemMemberProvider visualElemMemberProvider, int projectHandle, System.Guid objectGuid);
+
+        bool UpdateArrayVarInfo(IVisualElemMemberProvider visualElemMemberProvider, int projectHandle, System.Guid objectGuid);
     }
 
     public interface IArrayTypeNode : ITypeNode
@@ -238,6 +242,8 @@ namespace PELTELOR.ElreVia.VisualElem
     {
         object Value { get; set; }
         void CreateValueContent();
+
+        // Held by the implementer (663's BasicTypeNode) and read by 665's code converter and updaters.
         bool AcceptsExpression { get; }
 
         /// <summary>The names of the values of the node's enumeration, none where it is no enumeration.</summary>
@@ -253,6 +259,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IBasicTypeNode3 : IBasicTypeNode2
     {
+        // Held by the implementer (663's BasicTypeNode) and read by 665's code converter.
         /// <summary>The node's enumeration, or null.</summary>
         IEnumValueInformation EnumInfo { get; }
     }
@@ -432,6 +439,14 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IImagePoolSearcher2 : PELTELOR.ElreVia.ImagePool.IImagePoolSearcher
     {
+        // Called by the element model (663) and the repository's image helper (665) on the searcher the host hands out.
+        void Initialize(int nProjectHandle, Guid gdSearchingObject, bool bSearchingObjIsApplication);
+
+        PELTELOR.ElreVia.ImagePool.IImagePoolObject SearchForImagePool(string stImageId);
+
+        bool LookInGlobalImagePool { get; set; }
+
+        bool LookInLibraries { get; set; }
     }
 
     public interface IImagePoolUtilities
@@ -601,6 +616,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualElemList2 : IVisualElemList
     {
+        // Held by the implementer (663's VisualElemList) and called by 665's profile switch updaters.
+        void Update(VisualUpdateFlags updateFlags);
     }
 
     public interface IVisualElemList3 : IVisualElemList2
@@ -659,6 +676,15 @@ namespace PELTELOR.ElreVia.VisualElem
         IVisualElemMember GetVisualElemMember(string stPathForCRCCalculation, bool bCreate, object initValue);
     }
 
+    /// <summary>
+    /// The member by its type node's id (the checksum of its path), as the element (663's GenericVisualElem) holds it
+    /// and 665's profile switch updaters call it.
+    /// </summary>
+    public interface IVisualElemMemberProvider2 : IVisualElemMemberProvider
+    {
+        IVisualElemMember GetVisualElemMember(long id, string stPathForDebuggingPurposesOnly, bool bCreate, object initValue);
+    }
+
     public interface IVisualElemSpecialPainting
     {
         SpecialPaintMode PaintMode { get; }
@@ -714,6 +740,10 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualFrameInfo4 : IVisualFrameInfo3
     {
+        // Held by the implementer (663's VisualFrameInfo) and called by 665's frame updater.
+        IEnumerable<IVisualFrameReference> ReferencedVisualizations { get; }
+
+        void SetReferencedVisualizations(IEnumerable<IVisualFrameReference> newReferencedVisualizations, int projectHandle, System.Guid usingApplication);
     }
 
     public interface IVisualFrameInfo5 : IVisualFrameInfo4
@@ -733,14 +763,19 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualFrameReferenceParameters2 : IVisualFrameReferenceParameters
     {
+        // Held by the implementers (663's VisualFrameInfo and frame selection control) and read by 665's frame updater.
+        IVisualizationNode VisualizationNode { get; }
     }
 
     public interface IVisualFrameReferenceParameters3 : IVisualFrameReferenceParameters2
     {
+        void SetNodeTab(ITypeNode node);
     }
 
     public interface IVisualInformationService
     {
+        // Held by the implementer (666's VisualizationInformationService) and asked by the element model (663) and the
+        // repository's active profile resolver (665).
         bool UsesIntegratedVisualization(int iProjectHandle, Guid gdApplication);
 
         PELTELOR.ElreVia.VisualObject.EDisplayVariant GetCurrentDisplayVariants(int iProjectHandle, Guid gdApplication);

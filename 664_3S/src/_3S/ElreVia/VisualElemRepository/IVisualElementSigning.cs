@@ -44,7 +44,32 @@ namespace PELTELOR.ElreVia.VisualElemRepository
         TSACertificateUntrusted,
         /// <summary>The user accepted the control as it is (the value a reference stored before results were recorded reads as).</summary>
         [ReleasedEnumMember]
-        Accepted
+        Accepted,
+        // The names 665's signing, verifier and element model use: aliases where the result is the same, new values for a file error, no valid signature among several, a missing signature date, a certificate not found and one not for code signing.
+        NoError = Ok,
+        VerifiedSignature = Ok,
+        UnknownError = Error,
+        NotSigned = Unsigned,
+        NoSignature = Unsigned,
+        VerifyFailed = SignatureInvalid,
+        InvalidSignature = SignatureInvalid,
+        CertUntrusted = CertificateUntrusted,
+        NoTrustedCertificate = CertificateUntrusted,
+        TimestampDigestFailed = TimeStampInvalid,
+        VerifyTSAFailed = TimeStampInvalid,
+        TSACertUntrusted = TSACertificateUntrusted,
+        TimeStampCertificateTooOld = TSACertificateExpired,
+        FileIOError = 10950,
+        NoValidSignature = 10951,
+        SignatureDateMissing = 10952,
+        CertNotFound = 10953,
+        CertificateInvalidUsage = 10954,
+        // The names 665's HTML5 control details dialog uses: aliases, and new values for a revoked certificate and an expired one whose signing time a timestamp proves.
+        FileNotSigned = Unsigned,
+        InvalidCertificate = CertificateInvalid,
+        UntrustedRootCertificate = CertificateUntrusted,
+        RevokedCertificate = 10955,
+        ExpiredCertificateButTimestampedSigningTime = 10956,
     }
     #endregion
 

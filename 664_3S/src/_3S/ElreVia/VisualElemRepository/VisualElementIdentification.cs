@@ -75,6 +75,12 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		Icon[] LargeIcons { get; }
 		
 		IVisualElementInputInformation[] AvailableInputs { get; }
+
+		// Held by the implementer (665's VisualElementIdentification) and shown by the HTML5 control details dialog.
+		/// <summary>The element's description.</summary>
+		string Description { get; }
+		/// <summary>The toolbox category the element is sorted into.</summary>
+		string Category { get; }
 	}
 	#endregion
 

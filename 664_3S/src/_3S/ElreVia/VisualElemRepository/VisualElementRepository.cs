@@ -30,6 +30,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		/// <summary>Converted code. Used if element has been built using converting IEC projects.</summary>
 		[ReleasedEnumMember]
 		ConvertedIecCode,
+		// Another version's names, and the drawing from an SVG image (665).
+		ConvertedCode = ConvertedIecCode,
+		Svg = 10950,
 		}
 	#endregion
 

@@ -25,7 +25,12 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		[ReleasedEnumMember]
 		Rect = Rectangle,
 		[ReleasedEnumMember]
-		Nested = Frame
+		Nested = Frame,
+		// Another version's names (665's profile switch updaters).
+		ntRectangle = Rectangle,
+		ntPolygon = Polygon,
+		ntFrame = Frame,
+		ntPie = Pie,
 	}
 	#endregion
 }

@@ -47,7 +47,13 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		[ReleasedEnumMember] LanguageTextNotFound,
 		/// Text not found in the specific culture (e.g. "de-AT"): the caller may try the neutral one (e.g. "de"). The
 		/// element model's localized properties (663) read it.
-		[ReleasedEnumMember] FailedFallback
+		[ReleasedEnumMember] FailedFallback,
+		// The names 665's localization helpers use (aliases), and no text of the asked language.
+		NoProject = UnknownProject,
+		UnqualifiedTextListId = InvalidTextIdFormat,
+		TextListTextNotFound = TextNotFound,
+		TextListLanguageTextNotFound = LanguageTextNotFound,
+		NoLanguageMatch = 10950,
 	}
 	#endregion
 

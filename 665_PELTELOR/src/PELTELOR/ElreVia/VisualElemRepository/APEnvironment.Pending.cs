@@ -1,6 +1,6 @@
 // APEnvironment members moved here unchanged from APEnvironment.cs: they name the visual editor (274/661), the visual
-// element class and type node tree generator (663, out there), the visual styles utilities (668, out there), the visual
-// object's element list and information service (164/666) or the element repository class, none built yet; out for now.
+// element class and type node tree generator (663), the visual styles utilities (668), the visual object's style image
+// pool and information service (164/666), the offline renderer and painter and the localized properties helper.
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Application;
 using PELTELOR.ElreVia.Core.Views;
@@ -28,7 +28,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
             return s_bag.Value.NamedStyleColorProvider.Create();
         }
 
-        public static PELTELOR.ElreVia.VisualObject.IVisualInformationService TryCreateVisualizationInformationService()
+        public static PELTELOR.ElreVia.VisualElem.IVisualInformationService TryCreateVisualizationInformationService()
         {
             return s_bag.Value.VisualizationInformationServiceProvider.Create();
         }
@@ -55,7 +55,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
         }
 
 
-        public static IImagePoolSearcher2 CreateImagePoolSearcher()
+        public static PELTELOR.ElreVia.VisualElem.IImagePoolSearcher2 CreateImagePoolSearcher()
         {
             return s_bag.Value.ImagePoolSearcherProvider.Create();
         }

@@ -357,7 +357,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 			IVisualizationProfile profile = this._reposDialog.SelectedActiveProfile;
 			Debug.Assert(profile != null);
 
-			if (!this._reposDialog.PromptOverwriteProfile(profile, repoSource.Name))
+			if (!this._reposDialog.PromptOverwriteProfile((VisualizationProfile)profile, repoSource.Name))
 				return;
 
 			this._longOperation = this._reposDialog.StartLengthyOperation();

@@ -88,7 +88,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		{
 			// Methods marked Internal are skipped; every other method is exposed, including those
 			// without an EventSink2 attribute.
-			ISignature2[] eventMethods = ((ILanguageModelManager4)APEnvironment.LanguageModelMgr).GetAllMethods((ISignature2)_signInput);
+			ISignature2[] eventMethods = APEnvironment.LanguageModelMgr.GetAllMethods((ISignature2)_signInput);
 			List<VisualElementInputMethod> res = new List<VisualElementInputMethod>();
 			foreach (ISignature2 eventMethod in eventMethods)
 			{

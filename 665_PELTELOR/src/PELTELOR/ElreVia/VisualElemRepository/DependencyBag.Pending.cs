@@ -1,7 +1,7 @@
 // DependencyBag members moved here unchanged from DependencyBag.cs, with the using lines they need: they name the
-// visual editor (274/661), the visual element class and type node tree generator (663, out there), the visual styles
-// utilities (668, out there), the visual object's element list and information service (164/666), the element toolkit
-// or the element repository class, none built yet; out for now.
+// visual editor (274/661), the visual element class and type node tree generator (663), the visual styles utilities
+// (668), the visual object's style image pool and information service (164/666), the offline renderer and painter
+// and the localized properties helper (most of the classes that serve them are not in the build yet).
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.ComponentModel;
 using PELTELOR.ElreVia.IECCodeConverter;
@@ -9,7 +9,6 @@ using PELTELOR.ElreVia.VersionCompatibilityManager;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.VisuElementToolkit;
-using PELTELOR.ElreVia.Core.Valuebase;
 using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.Core.Objects;

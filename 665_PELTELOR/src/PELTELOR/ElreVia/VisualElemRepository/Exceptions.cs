@@ -103,4 +103,30 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		public LibrariesNotInstalledException(string stLibName)
 			: base(stLibName) { }
 	}
+	/// <summary>
+	/// An HTML5 control whose definition the checker rejects; the message is the checker's.
+	/// </summary>
+	public class Html5ElementRepositoryException : VisualElementRepositoryExceptionBase
+	{
+		public Html5ElementRepositoryException(string stParameter)
+			: base(stParameter) { }
+	}
+	/// <summary>
+	/// An extension brings an element that the profile already holds.
+	/// </summary>
+	public class ExtensionElementInProfileException : VisualElementRepositoryExceptionBase
+	{
+		private readonly string[] _stParameters;
+
+		public ExtensionElementInProfileException(string stProfile, string stElementName, string stExtension, IRepositorySource src)
+			: base(stElementName)
+		{
+			_stParameters = new string[] { stProfile, stElementName, stExtension, src != null ? src.Name : string.Empty };
+		}
+
+		public override string Message
+		{
+			get { return string.Format(APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), GetType().Name), _stParameters); }
+		}
+	}
 }

@@ -150,7 +150,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
             String[] stImagesToSearch = stImageIds.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
 
             // Search by ids.
-            IImagePoolSearcher2 searcher = APEnvironment.CreateImagePoolSearcher();
+            PELTELOR.ElreVia.VisualElem.IImagePoolSearcher2 searcher = APEnvironment.CreateImagePoolSearcher();
             searcher.Initialize(iProjectHandle, gdObject, false);
             foreach (String stImageToSearch in stImagesToSearch)
             {

@@ -277,7 +277,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 			System.Diagnostics.Debug.Assert(tn != null, "tn != null");
 			System.Diagnostics.Debug.Assert(stSingleCategoryKey != null, "stSingleCategoryKey != null");
 			
-			ITypeNode3 tn3Parent = tn.Parent as ITypeNode3;
+			ITypeNode3 tn3Parent = ((ITypeNode)tn).Parent as ITypeNode3;
 			if (tn3Parent != null)
 			{
 				if (tn3Parent.LibraryId != null)

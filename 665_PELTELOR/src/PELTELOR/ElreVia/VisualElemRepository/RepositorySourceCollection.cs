@@ -8,6 +8,7 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.IniFiles;
+using VisuUtilities;
 
 namespace PELTELOR.ElreVia.VisualElemRepository {
 	[TypeGuid("{4C92A7E0-49EB-4244-B3EE-C29CC0A57DCD}")]

@@ -1569,6 +1569,24 @@ namespace PELTELOR.ElreVia.VisualElemRepository {
             }
         }
         
+        internal static string CertByNameNotFound {
+            get {
+                return ResourceManager.GetString("CertByNameNotFound", resourceCulture);
+            }
+        }
+        
+        internal static string CertNoSigningSupport {
+            get {
+                return ResourceManager.GetString("CertNoSigningSupport", resourceCulture);
+            }
+        }
+        
+        internal static string CertNotFound {
+            get {
+                return ResourceManager.GetString("CertNotFound", resourceCulture);
+            }
+        }
+        
         internal static string VisuElemSigning_InvalidCert {
             get {
                 return ResourceManager.GetString("VisuElemSigning_InvalidCert", resourceCulture);

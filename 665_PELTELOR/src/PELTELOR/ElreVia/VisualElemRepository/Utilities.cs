@@ -128,6 +128,17 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		}
 
 		/// <summary>
+		/// The part of a profile's or extension's name that a name check is for (the type InvalidProfileNameException
+		/// names in its message).
+		/// </summary>
+		public enum ProfileVersionPart
+		{
+			eCompany = 0,
+			eName = 1,
+			eVersion = 2,
+		}
+
+		/// <summary>
 		/// Checks if the profile name is valid and throws an exception otherwise.
 		/// </summary>
 		/// <param name="stProfileName"></param>

@@ -217,7 +217,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
             TimeStampToken timeStampToken = tsResponse.TimeStampToken;
 
             // find tsa cert and validate the token with it
-            List<Org.BouncyCastle.X509.X509Certificate> tsCerts = timeStampToken.GetCertificates("Collection").GetMatches(timeStampToken.SignerID).Cast<Org.BouncyCastle.X509.X509Certificate>().ToList();
+            List<Org.BouncyCastle.X509.X509Certificate> tsCerts = timeStampToken.GetCertificates().EnumerateMatches(timeStampToken.SignerID).Cast<Org.BouncyCastle.X509.X509Certificate>().ToList();
             // Assumes the token contains a certificate matching its signer ID; an empty match list
             // throws and fails the signing.
             timeStampToken.Validate(tsCerts[0]);

@@ -297,10 +297,10 @@ namespace PELTELOR.ElreVia.VisualElemRepository
             // Every signer of the token must match exactly one certificate and verify; the first
             // failure stops with false.
             IEnumerable<SignerInformation> signers = timeStampToken.ToCmsSignedData().GetSignerInfos().GetSigners().Cast<SignerInformation>();
-            IX509Store x509Certs = timeStampToken.GetCertificates("Collection");
+            Org.BouncyCastle.Utilities.Collections.IStore<Org.BouncyCastle.X509.X509Certificate> x509Certs = timeStampToken.GetCertificates();
             foreach (SignerInformation tsaSigner in signers)
             {
-                List<Org.BouncyCastle.X509.X509Certificate> certs = x509Certs.GetMatches(tsaSigner.SignerID).Cast<Org.BouncyCastle.X509.X509Certificate>().ToList();
+                List<Org.BouncyCastle.X509.X509Certificate> certs = x509Certs.EnumerateMatches(tsaSigner.SignerID).Cast<Org.BouncyCastle.X509.X509Certificate>().ToList();
                 bResult = (certs.Count == 1);
 
                 if (bResult)
@@ -326,7 +326,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
                 //problem: Org.BouncyCastle TimeStampToken.SignerID.serialNumber is not match with the certificate
                 //(in x509Certs.GetMatches(tsaSigner.SignerID).Cast<X509Certificate>().ToList();)
                 //we just take the valid certificate
-                additionalCerts = x509Certs.GetMatches(null).Cast<Org.BouncyCastle.X509.X509Certificate>().Where<Org.BouncyCastle.X509.X509Certificate>(c => c != bcCert).Select(c => SigningUtilities.ConvertToSystemX509Cert2(c));
+                additionalCerts = x509Certs.EnumerateMatches(null).Cast<Org.BouncyCastle.X509.X509Certificate>().Where<Org.BouncyCastle.X509.X509Certificate>(c => c != bcCert).Select(c => SigningUtilities.ConvertToSystemX509Cert2(c));
             }
             return bResult;
         }

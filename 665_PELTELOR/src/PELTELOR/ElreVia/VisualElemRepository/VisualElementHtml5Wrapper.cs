@@ -69,7 +69,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
 			// The element signature gets the image pool guid, so Valid depends on CreateElementFB
 			// having produced a signature first.
-			SignElement.ObjectGuid = gdImagePool;
+			((ISignatureWithObjectGuid)SignElement).ObjectGuid = gdImagePool;
 		}
 
 		private void InitializeGenericInput()

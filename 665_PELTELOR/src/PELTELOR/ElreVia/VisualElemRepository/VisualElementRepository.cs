@@ -114,7 +114,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository {
 		/// </summary>
 		public void OnAllSystemInstancesAvailable() {
 			// to make sure that the view window is open, wait for the engine Initialized event:
-			APEnvironment.Engine.Initialized += OnEngineInitialized;
+			((IEngine9)APEnvironment.Engine).Initialized += OnEngineInitialized;
 			// creating control parameters has to be done after everything is consitent:
 			APEnvironment.Engine.ConsoleReady += OnEngineConsoleReady;
 
@@ -1361,7 +1361,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository {
 		private void OnEngineInitialized() {
 			// Unsubscribed first so Initialize runs only once, even if the engine raises
 			// Initialized again.
-			APEnvironment.Engine.Initialized -= this.OnEngineInitialized;
+			((IEngine9)APEnvironment.Engine).Initialized -= this.OnEngineInitialized;
 			this.Initialize();
 		}
 		/// <summary>

@@ -136,7 +136,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 			{
 				int depth = 2;
 
-				while ((baseSign = APEnvironment.LanguageModelMgr.GetBaseSignature(baseSign)) != null)
+				while ((baseSign = APEnvironment.LanguageModelMgr.GetBaseSignature(baseSign) as ISignature2) != null)
 				{
 					for (int i = 0; i < depth; i++)
 					{

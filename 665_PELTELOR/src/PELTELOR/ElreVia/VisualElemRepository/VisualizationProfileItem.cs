@@ -28,7 +28,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
 		public override ItemKind Kind
 		{
-			get { return PELTELOR.ElreVia.PackageManagement.ItemKind.VisualizationElement; }
+			get { return _3S.ElreVia.PackageManagement.ItemKind.VisualizationElement; }
 		}
 
 		#endregion

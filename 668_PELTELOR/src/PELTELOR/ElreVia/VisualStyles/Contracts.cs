@@ -235,6 +235,14 @@ namespace PELTELOR.ElreVia.VisualStyles
         string GetDefaultStyleDisplayNameDeviceDependent(bool bGradientSupported);
     }
 
+    /// <summary>Brings the images a visualization's style names into the project's style image pool; written from its
+    /// implementer (the visual object's StylesImagePoolUtils) and its callers (665's element image renderer).</summary>
+    public interface IStyleImagePoolUtils
+    {
+        void UpdateStylesImagePool(PELTELOR.ElreVia.Core.Objects.IMetaObject metaObjectToVisuManager);
+        void UpdatePoolStylesImagePool(int projectHandle);
+    }
+
     /// <summary>An entry of a style selection list; its text is the displayed name.</summary>
     public interface IStyleListItem
     {

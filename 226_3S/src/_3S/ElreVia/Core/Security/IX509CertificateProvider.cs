@@ -152,7 +152,9 @@ namespace PELTELOR.ElreVia.Core.Security
 		[ReleasedEnumMember]
 		CertificateCantUsedForCodeSigning = 2,
 		[ReleasedEnumMember]
-		CertificateExpired = 3
+		CertificateExpired = 3,
+		// Named by the visual element repository's verifier (665).
+		SignedNotSignedByRoot = 10950,
 	}
 
 	[ReleasedClass]
@@ -488,6 +490,10 @@ namespace PELTELOR.ElreVia.Core.Security
 		[ReleasedEnumMember]
 		USE_TIMESTAMP = 69,
 		[ReleasedEnumMember]
-		IPSEC_CERTIFICATE = 70
+		IPSEC_CERTIFICATE = 70,
+		// Named by the visual element repository's signing (665).
+		CodeSigning = Signing,
+		Com = 10950,
+		Ucs_PublishRelease = 10951,
 	};
 }

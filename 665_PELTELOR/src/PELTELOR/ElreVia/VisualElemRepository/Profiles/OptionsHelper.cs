@@ -20,6 +20,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
         private const string LIBRARIES_TO_ADD_KEY = "LibrariesToAdd";
         private const string DONTASKFORPROFILEASSIGNMENT = "DontAskForProfileAssignInExistingProject";
         private const string HTML5_CONTROL_PATH = "Html5ControlPath";
+        private const string REPOSITORY_SOURCES_KEY = "RepositorySources";
         /// <summary>
         /// All values of this class are kept under this one sub key, in the user, project and
         /// project-user roots alike.
@@ -290,6 +291,36 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
         }
         #endregion
 
+        #region repository sources
+
+        /// <summary>
+        /// The user's repository sources, as StoreRepositorySources kept them; null when none are stored or the stored
+        /// value cannot be read.
+        /// </summary>
+        public static RepositorySourceCollection LoadRepositorySources()
+        {
+            string serializedString = LoadProfileRawValueFromOptions(GetUserOptionKey(), REPOSITORY_SOURCES_KEY);
+            if (serializedString != null)
+            {
+                try
+                {
+                    return new ArchiveAsStringWrapper(serializedString).LoadedObject as RepositorySourceCollection;
+                }
+                catch
+                {
+                }
+            }
+            return null;
+        }
+
+        public static void StoreRepositorySources(RepositorySourceCollection sources)
+        {
+            Debug.Assert(sources != null);
+            GetUserOptionKey()[REPOSITORY_SOURCES_KEY] = new ArchiveAsStringWrapper(sources).SerializeString;
+        }
+
+        #endregion
+
         public static string Html5ControlFolder
         {
             get
@@ -309,21 +340,21 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
         /// </summary>
         private static IOptionKey GetUserOptionKey()
         {
-            IOptionKeyRoot root = APEnvironment.OptionStorage.GetRootKey(OptionRoot.User);
+            IOptionKey root = APEnvironment.OptionStorage.GetRootKey(OptionRoot.User);
             IOptionKey result = root.CreateSubKey(SUB_KEY);
             return result;
         }
 
         internal static IOptionKey GetProjectOptionKey()
         {
-            IOptionKeyRoot root = APEnvironment.OptionStorage.GetRootKey(OptionRoot.Project);
+            IOptionKey root = APEnvironment.OptionStorage.GetRootKey(OptionRoot.Project);
             IOptionKey result = root.CreateSubKey(SUB_KEY);
             return result;
         }
 
         private static IOptionKey GetProjectUserOptionKey()
         {
-            IOptionKeyRoot root = APEnvironment.OptionStorage.GetRootKey(OptionRoot.ProjectUser);
+            IOptionKey root = APEnvironment.OptionStorage.GetRootKey(OptionRoot.ProjectUser);
             IOptionKey result = root.CreateSubKey(SUB_KEY);
             return result;
         }

@@ -656,8 +656,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
                                 // A hidden element right combined with a non-operable hotkey, or a
                                 // visible right with an operable hotkey, are both collected into
                                 // the listed groups.
-                                if ((aERInfo.AccessRight == VisuAccessRightType.AccessRightHidden && !hkrights[iCount].IsOperable) ||
-                                    (aERInfo.AccessRight != VisuAccessRightType.AccessRightHidden && hkrights[iCount].IsOperable))
+                                if ((aERInfo.AccessRight == VisuAccessRightType.Invisible && !hkrights[iCount].IsOperable) ||
+                                    (aERInfo.AccessRight != VisuAccessRightType.Invisible && hkrights[iCount].IsOperable))
                                 {
                                     if (!bFirst)
                                     {
@@ -1829,12 +1829,14 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
                         typeof(AlarmConfigurationObjects.IAlarmGroupObject),
                         typeof(AlarmConfigurationObjects.IAlarmClassObject),
                         typeof(AlarmConfigurationObjects.RemoteAlarms.IRemoteAlarmsObject),
-                        typeof(TrendRecordingObjects.ITrendRecordingObject2),
-                        typeof(TrendRecordingObjects.ITrendRecordingManagerObject),
-                        typeof(RuntimeStorage.IRuntimeStorage)
+                        // The trend recording contracts are in the trend recording objects' assembly, which
+                        // references this one: looked up by name (null where no loaded assembly declares one).
+                        Type.GetType("PELTELOR.ElreVia.RuntimeStorage.ITrendRecordingObject2, PELTELOR.ElreVia.TrendRecordingObjects"),
+                        Type.GetType("PELTELOR.ElreVia.RuntimeStorage.ITrendRecordingManagerObject, PELTELOR.ElreVia.TrendRecordingObjects"),
+                        Type.GetType("PELTELOR.ElreVia.RuntimeStorage.IRuntimeStorage, PELTELOR.ElreVia.TrendRecordingObjects")
                         })
                 {
-                    if (type.IsAssignableFrom(t))
+                    if (type != null && type.IsAssignableFrom(t))
                     {
                         return true;
                     }

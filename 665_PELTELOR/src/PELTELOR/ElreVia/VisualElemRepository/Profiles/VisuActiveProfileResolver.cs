@@ -404,7 +404,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 
 			void CheckVisualizationMode()
 			{
-				IVisualInformationService visuInfoSrv = APEnvironment.TryCreateVisualizationInformationService();
+				PELTELOR.ElreVia.VisualElem.IVisualInformationService visuInfoSrv = APEnvironment.TryCreateVisualizationInformationService();
 				if (visuInfoSrv == null || !APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 3, 2, 0))
 				{
 					SetVisuMode(true);

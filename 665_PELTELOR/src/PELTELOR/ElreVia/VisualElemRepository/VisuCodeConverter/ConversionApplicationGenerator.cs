@@ -251,8 +251,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 						PROGRAM_NAME,
 						conversionConfiguration,
 						stVersionInfo,
-						ref messages,
-						ref stVisuConverterOutput,
+						out messages,
+						out stVisuConverterOutput,
 						generationArguments.ProfilePathToLink + ".dll",
 						stUserExtension,
 						visualElementInterface);
@@ -264,8 +264,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 						PROGRAM_NAME,
 						conversionConfiguration,
 						stVersionInfo,
-						ref messages,
-						ref stVisuConverterOutput,
+						out messages,
+						out stVisuConverterOutput,
 						string.Empty,
 						string.Empty,
 						visualElementInterface);
@@ -277,8 +277,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 						PROGRAM_NAME,
 						conversionConfiguration,
 						stVersionInfo,
-						ref messages,
-						ref stVisuConverterOutput);
+						out messages,
+						out stVisuConverterOutput);
 				}
 
 				if(generationArguments.CopyResult)

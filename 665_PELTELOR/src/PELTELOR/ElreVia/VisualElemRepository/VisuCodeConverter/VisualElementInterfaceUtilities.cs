@@ -1079,7 +1079,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
         /// </summary>
         public static void SeachForElementInterface(string stVisuElemBaseLibrary, List<string> interfaceList, List<IdentifierType> identifierTypes, List<string> declList, List<string> implList)
         {
-            IProjects projectManager = APEnvironment.Engine.Projects;
+            IProjectManager projectManager = APEnvironment.Engine.Projects;
             String libName = stVisuElemBaseLibrary.ToLowerInvariant();
             if (String.IsNullOrEmpty(libName))
             {
@@ -1099,7 +1099,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
                         if (stub.Name.Equals(PublicPartsFolderName)
                             && typeof(IFolderObject).IsAssignableFrom(stub.ObjectType))
                         {
-                            IFolderObject infoMeta = (IFolderObject)(APEnvironment.ObjectMgr.GetMetaObjectStub(project.Handle, stub.ObjectGuid).Object);
+                            IFolderObject infoMeta = (IFolderObject)(APEnvironment.ObjectMgr.GetObjectToRead(project.Handle, stub.ObjectGuid).Object);
                             IStructuredView structView = APEnvironment.ObjectMgr.GetStructuredView(project.Handle, infoMeta.StructuredViewGuid);
 
                             List<NameSVNodeObject> sortedList = new List<NameSVNodeObject>();

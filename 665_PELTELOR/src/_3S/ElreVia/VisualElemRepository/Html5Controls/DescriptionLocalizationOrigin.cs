@@ -7,6 +7,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
 	{
 		GeneralTabPage = 0,
 		DescNodeDefaultValue = 1,
-		DescNodeDescriptionId = 2
+		DescNodeDescriptionId = 2,
+		// The control's own description (Html5ControlDataModel).
+		ControlDescription = 3,
 	}
 }

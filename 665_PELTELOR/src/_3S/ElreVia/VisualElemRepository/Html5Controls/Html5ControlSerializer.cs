@@ -175,7 +175,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
 					// Only property nodes without a bound variable warn; saving still continues.
 					if (hierarchicalPropertiesNodeBase is IHierarchicalPropertyNode && string.IsNullOrEmpty(hierarchicalPropertiesNodeBase.DataEntry.Variable))
 					{
-						APEnvironment.MessageService.Warning(string.Format(VisualElemRepository.Strings.Html5ControlEditorUnassignedCallMethod, hierarchicalPropertiesNodeBase.DataEntry.Name));
+						APEnvironment.MessageService.Warning(string.Format(VisualElemRepository.Strings.Html5ControlEditorUnassignedCallMethod, hierarchicalPropertiesNodeBase.DataEntry.Name), "Html5ControlSerializer");
 					}
 				}
 			}

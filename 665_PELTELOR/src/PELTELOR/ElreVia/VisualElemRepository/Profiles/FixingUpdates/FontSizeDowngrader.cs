@@ -95,7 +95,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
             {
                 // Only objects implementing IVisualObject6 are walked; other visual objects are
                 // left unchanged.
-                foreach (IVisualElem visualElement in vo6.GetVisualElems(EVisualElemType.VE_ALL))
+                foreach (IVisualElem visualElement in vo6.GetVisualElems(EVisualElemType.All))
                 {
                     IVisualElem5 visualElem5;
                     if ((visualElem5 = visualElement as IVisualElem5) != null)

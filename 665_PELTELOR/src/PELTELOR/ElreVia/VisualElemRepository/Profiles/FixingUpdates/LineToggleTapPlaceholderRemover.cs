@@ -38,7 +38,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
             IVisualObject6 visu = vo as IVisualObject6;
             if (visu != null)
             {
-                foreach (IVisualElem ve_i in visu.GetVisualElems(EVisualElemType.VE_ALL))
+                foreach (IVisualElem ve_i in visu.GetVisualElems(EVisualElemType.All))
                 {
                     // Both the element name and the type name must match exactly before the member
                     // is touched.

@@ -32,7 +32,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
 			if (wvo != null)
 			{
 				// handle the placeholder as "set the member variable to null"
-				foreach (IVisualElem element in wvo.GetVisualElems(EVisualElemType.Undefined))
+				foreach (IVisualElem element in wvo.GetVisualElems(EVisualElemType.All))
 				{
 					IVisualElem5 element5 = element as IVisualElem5;
 					if (element5 != null)

@@ -24,6 +24,20 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter.Constants
         /// This is a high-bit flag in the error code. A value of "0" means no error.
         /// </summary>
         internal const string ERRORCODE_FLAG_DONOTDRAW = "0x80000000";
+
+        // The names the generic access generator reads (written from its callers): the attribute keys of the type
+        // nodes (those AdditionalConverterAttributes and the converter's own attributes hold are the same keys), the
+        // namespace of the generated public access interfaces and the error ids it reports.
+        internal const string Attribute_VisuCodeConversion_GenericSetter_StringTarget = AdditionalConverterAttributes.GENERICSETTER_STRING_TARGET;
+        internal const string Attribute_VisuCodeConversion_TypeNodeCrcId = AdditionalConverterAttributes.TYPENODE_CRC_ID;
+        internal const string Attribute_VisuCodeConversion_GenericSetter_VisualElement = "visucodeconversion_genericsetter_visualelement";
+        internal const string Attribute_VisuCodeConversion_GenericSetter_InitializedFlag = "visucodeconversion_genericsetter_initializedflag";
+        internal const string Attribute_VisuCodeConversion_ComplexElement_InitProvider = "visucodeconversion_complexelement_initprovider";
+        internal const string Attribute_IECCodeConversion_Array = PELTELOR.ElreVia.IECCodeConverter.ConverterAttributes.ARRAY;
+        internal const string NS_VISU_GENERATED = PUBLICACCESS_INTERFACES_NAMESPACE;
+        internal const PELTELOR.ElreVia.IECCodeConverter.ErrorId ErrorIdUnset = PELTELOR.ElreVia.IECCodeConverter.ErrorId.Undefined;
+        internal const PELTELOR.ElreVia.IECCodeConverter.ErrorId ErrorMissingCrcIdAttribute = PELTELOR.ElreVia.IECCodeConverter.ErrorId.MissingCrcIdAttribute;
+        internal const PELTELOR.ElreVia.IECCodeConverter.ErrorId ErrorInvalidChildElementsListAttribute = PELTELOR.ElreVia.IECCodeConverter.ErrorId.InvalidChildElementsListAttribute;
 	}
 
 	internal sealed class AdditionalConverterAttributes

@@ -9,6 +9,9 @@ using PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter.VisualElem.TypeNod
 
 namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter.VisualElem
 {
+	// The class of the constants, which the folder's namespace of the same name hides.
+	using Constants = PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter.Constants.Constants;
+
 	/// <summary>
 	/// This class is used by generated VisualElements to support generic access to the VisualElements(E.g. for WebVisu)
 	/// </summary>

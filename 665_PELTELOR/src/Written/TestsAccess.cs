@@ -1,0 +1,2 @@
+// The tests write an HTML5 control back through its serializer, which is internal to the repository.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("VisualElemRepository.Tests")]
