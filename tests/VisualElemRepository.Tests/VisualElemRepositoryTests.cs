@@ -169,6 +169,21 @@ namespace VisualElemRepository.Tests
          }
       }
 
+      /// <summary>The project archive's item id of a repository's profile: it holds no character a file name may
+      /// not hold and reads back as the repository and profile it was made of; an id with no separator is
+      /// refused.</summary>
+      [Fact]
+      public void AProfilesArchiveIdReadsBackAsItsRepositoryAndProfile()
+      {
+         var id = new ArchiveId("System: Repository", "Std<2>");
+
+         Assert.Equal(-1, id.ArchiveItemId.IndexOfAny(new[] { ':', '<', '>', '|' }));
+         var read = new ArchiveId(id.ArchiveItemId);
+         Assert.Equal("System: Repository", read.RepositoryName);
+         Assert.Equal("Std<2>", read.ProfileName);
+         Assert.Throws<ArgumentException>(() => new ArchiveId("Std"));
+      }
+
       /// <summary>A control's description, as the control editor's data model holds it.</summary>
       private sealed class ControlDescription : IHtml5ControlDataModel2
       {

@@ -54,6 +54,10 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		TextListTextNotFound = TextNotFound,
 		TextListLanguageTextNotFound = LanguageTextNotFound,
 		NoLanguageMatch = 10950,
+		// The names 665's active profile localization helper uses: aliases, and no text library configured in the profile.
+		TextIdNotFound = TextNotFound,
+		InvalidInputString = InvalidTextIdFormat,
+		NoLibraryConfigured = 10951,
 	}
 	#endregion
 

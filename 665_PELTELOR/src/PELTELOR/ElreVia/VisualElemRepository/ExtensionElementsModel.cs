@@ -7,10 +7,7 @@ using System.Windows.Forms;
 
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Profiles;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Repository;
-using PELTELOR.ElreVia.Core.Versioning;
 using PELTELOR.ElreVia.Core.Compiler;
 using PELTELOR.ElreVia.Core.Components;
 

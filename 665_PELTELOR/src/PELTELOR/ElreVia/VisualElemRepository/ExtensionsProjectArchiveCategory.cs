@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 using PELTELOR.ElreVia.ProjectArchive;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
+using PELTELOR.ElreVia.Core;
 
 namespace PELTELOR.ElreVia.VisualElemRepository
 {

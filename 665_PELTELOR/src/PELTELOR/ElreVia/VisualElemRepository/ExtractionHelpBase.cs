@@ -5,6 +5,7 @@ using System.IO;
 using System.Reflection;
 using PELTELOR.ElreVia.ProjectArchive;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
+using PELTELOR.ElreVia.Core;
 
 namespace PELTELOR.ElreVia.VisualElemRepository
 {

@@ -79,7 +79,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 						foreach (SingleLibraryInformation singleLibraryInformation in profile.ProfileInfo.Libraries._Libraries) 
 						{
 							// Libraries with usage type NoneOfBoth are not inserted.
-							if (singleLibraryInformation.UsageType == LibraryUsageType.NoneOfBoth)
+							if (singleLibraryInformation.UsageType == VisuLibraryUsage.None)
 							{
 								continue;
 							}

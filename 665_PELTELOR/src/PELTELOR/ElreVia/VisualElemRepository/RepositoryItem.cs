@@ -52,7 +52,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
                 }
             }
             else
-                APEnvironment.VisualElementRepository.UninstallHtml5Element(_src, _html5VisualElementIdentification);
+                APEnvironment.VisualElementRepository.UninstallHtml5Element(_src, (IVisualElementIdentification)_html5VisualElementIdentification);
         }
 
         private readonly RepositorySource _src;

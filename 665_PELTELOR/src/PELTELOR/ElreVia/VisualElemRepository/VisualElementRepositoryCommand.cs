@@ -11,7 +11,6 @@ using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Core.UI;
-using PELTELOR.ElreVia.Core.Dialog;
 
 #endregion
 

@@ -7,13 +7,10 @@ using System.Windows.Forms;
 using System.ComponentModel.Design;
 
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Profiles;
 using PELTELOR.ElreVia.Core.Compiler;
-using PELTELOR.ElreVia.Core.Versioning;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Repository;
 using PELTELOR.ElreVia.Core.Views;
 
 using PELTELOR.ElreVia.VisualElem;

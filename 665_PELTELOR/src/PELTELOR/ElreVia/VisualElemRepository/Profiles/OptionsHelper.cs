@@ -7,6 +7,7 @@ using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.VisualElemRepository.Html5Controls;
 
 namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 {
@@ -21,6 +22,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
         private const string DONTASKFORPROFILEASSIGNMENT = "DontAskForProfileAssignInExistingProject";
         private const string HTML5_CONTROL_PATH = "Html5ControlPath";
         private const string REPOSITORY_SOURCES_KEY = "RepositorySources";
+        private const string HTML5_CONTROL_REFERENCES_KEY = "Html5ControlReferences";
         /// <summary>
         /// All values of this class are kept under this one sub key, in the user, project and
         /// project-user roots alike.
@@ -317,6 +319,35 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
         {
             Debug.Assert(sources != null);
             GetUserOptionKey()[REPOSITORY_SOURCES_KEY] = new ArchiveAsStringWrapper(sources).SerializeString;
+        }
+
+        /// <summary>
+        /// The HTML5 controls the primary project references, kept in its options as an archived string; an empty
+        /// list where none are stored or the stored value cannot be read.
+        /// </summary>
+        public static IHtml5ControlReferences Html5ControlReferences
+        {
+            get
+            {
+                string serializedString = LoadProfileRawValueFromOptions(GetProjectOptionKey(), HTML5_CONTROL_REFERENCES_KEY);
+                if (serializedString != null)
+                {
+                    try
+                    {
+                        IHtml5ControlReferences references = new ArchiveAsStringWrapper(serializedString).LoadedObject as IHtml5ControlReferences;
+                        if (references != null)
+                            return references;
+                    }
+                    catch
+                    {
+                    }
+                }
+                return new Html5ControlReferences();
+            }
+            set
+            {
+                GetProjectOptionKey()[HTML5_CONTROL_REFERENCES_KEY] = new ArchiveAsStringWrapper((IArchivable)value).SerializeString;
+            }
         }
 
         #endregion
