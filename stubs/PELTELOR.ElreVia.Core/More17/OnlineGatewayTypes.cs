@@ -93,7 +93,7 @@ namespace PELTELOR.ElreVia.Core.Online
    }
 
    /// <summary>The parameter values of a gateway connection, by the ids of the driver's parameter descriptions.</summary>
-   public class GatewayParams : IGatewayParams
+   public class GatewayParams : IGatewayParams, ICloneable
    {
       private readonly SortedDictionary<long, object> _values = new SortedDictionary<long, object>();
 
@@ -106,6 +106,17 @@ namespace PELTELOR.ElreVia.Core.Online
       public long[] Ids => _values.Keys.ToArray();
 
       public bool Equals(IGatewayParams gwparams) => gwparams != null && gwparams.Ids.SequenceEqual(Ids) && Ids.All(id => object.Equals(this[id], gwparams[id]));
+
+      /// <summary>A copy with the same values (the host's parameters are generic objects, which clone).</summary>
+      public object Clone()
+      {
+         var copy = new GatewayParams();
+         foreach (KeyValuePair<long, object> entry in _values)
+         {
+            copy._values[entry.Key] = entry.Value;
+         }
+         return copy;
+      }
    }
 
    public class OnlineManagerException : Exception
