@@ -11,6 +11,9 @@ namespace Lanrovel.Gui.CustomPrintDialog
     /// </summary>
     public enum Direction
     {
-        Vertical
+        Vertical,
+
+        // The motion report (548) lays its sections across; the sections still stack in call order.
+        Across
     }
 }

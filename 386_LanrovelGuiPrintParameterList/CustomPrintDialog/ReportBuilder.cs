@@ -40,6 +40,30 @@ namespace Lanrovel.Gui.CustomPrintDialog
             CurrentDocument.PageHeader.Add(section);
         }
 
+        /// <summary>
+        /// The page header's sections; AddSection adds one below the ones already there.
+        /// </summary>
+        public SectionList PageHeader => new SectionList(CurrentDocument.PageHeader);
+
+        public void AddPageHeader(string text, HorizontalAlignment alignment)
+        {
+            AddPageHeader(new SectionText(text, TextStyle.PageHeader) { HorizontalAlignment = alignment });
+        }
+
+        public void AddSection(Section section)
+        {
+            CurrentDocument.Body.Add(section);
+        }
+
+        /// <summary>
+        /// Whether the last table prints the images its cells hold as pictures.
+        /// </summary>
+        public bool UseImageColumn
+        {
+            get { return Table != null && Table.UseImageColumn; }
+            set { Table.UseImageColumn = value; }
+        }
+
         public void AddPageFooterLine()
         {
             CurrentDocument.PageFooter.Add(new SectionLine(CurrentDocument.ThinPen));

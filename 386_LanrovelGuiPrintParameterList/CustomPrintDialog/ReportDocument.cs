@@ -28,6 +28,13 @@ namespace Lanrovel.Gui.CustomPrintDialog
 
         public Pen NormalPen { get; }
 
+        /// <summary>
+        /// Whether the pages are counted before printing, so that "%tp" prints as the page count.
+        /// </summary>
+        public bool CountPages { get; set; }
+
+        private int totalPages;
+
         internal List<Section> PageHeader { get; } = new List<Section>();
 
         internal List<Section> PageFooter { get; } = new List<Section>();
@@ -77,50 +84,17 @@ namespace Lanrovel.Gui.CustomPrintDialog
             DrawAll(graphics, PageFooter, bounds.Left, bounds.Bottom - footerHeight, bounds.Width);
             float bottom = bounds.Bottom - footerHeight;
 
-            var tableParts = new List<KeyValuePair<SectionTable.Row, RectangleF>>();
-            bool pageEmpty = true;
-            while (nextRow < bodyRows.Count)
+            if (CountPages && pageNumber == 1)
             {
-                Section section = bodyRows[nextRow];
-                if (section is SectionPageBreak)
+                totalPages = 0;
+                for (int row = 0; row < bodyRows.Count; totalPages++)
                 {
-                    nextRow++;
-                    if (!pageEmpty)
-                    {
-                        break;
-                    }
-
-                    continue;
+                    row = LayOut(graphics, bounds, top, bottom, row, null);
                 }
-
-                var row = section as SectionTable.Row;
-                // A table that goes on from the page before starts this page with its header row.
-                if (pageEmpty && row != null && !row.IsHeader && !row.Table.SuppressHeaderRow)
-                {
-                    var header = row.Table.GetRows().First();
-                    top += Place(graphics, header, bounds, top, tableParts);
-                }
-
-                float height = section.Measure(graphics, bounds.Width);
-                if (!pageEmpty && top + height > bottom)
-                {
-                    break;
-                }
-
-                if (row != null)
-                {
-                    Place(graphics, row, bounds, top, tableParts);
-                }
-                else
-                {
-                    section.Draw(graphics, new RectangleF(bounds.Left, top, bounds.Width, height), pageNumber);
-                }
-
-                top += height;
-                nextRow++;
-                pageEmpty = false;
             }
 
+            var tableParts = new List<KeyValuePair<SectionTable.Row, RectangleF>>();
+            nextRow = LayOut(graphics, bounds, top, bottom, nextRow, tableParts);
             // The outer lines go round each table's rows on this page.
             foreach (var table in tableParts.GroupBy(part => part.Key.Table))
             {
@@ -133,6 +107,62 @@ namespace Lanrovel.Gui.CustomPrintDialog
             }
 
             e.HasMorePages = nextRow < bodyRows.Count;
+        }
+
+        /// <summary>
+        /// Lays the body rows from the given one on a page and returns the first row of the next
+        /// page; with no table parts to collect it only measures.
+        /// </summary>
+        private int LayOut(Graphics graphics, RectangleF bounds, float top, float bottom, int index, List<KeyValuePair<SectionTable.Row, RectangleF>> tableParts)
+        {
+            bool pageEmpty = true;
+            while (index < bodyRows.Count)
+            {
+                Section section = bodyRows[index];
+                if (section is SectionPageBreak)
+                {
+                    index++;
+                    if (!pageEmpty)
+                    {
+                        break;
+                    }
+
+                    continue;
+                }
+
+                var tableRow = section as SectionTable.Row;
+                // A table that goes on from the page before starts this page with its header row.
+                if (pageEmpty && tableRow != null && !tableRow.IsHeader && !tableRow.Table.SuppressHeaderRow)
+                {
+                    var header = tableRow.Table.GetRows().First();
+                    top += tableParts == null ? header.Measure(graphics, bounds.Width) : Place(graphics, header, bounds, top, tableParts);
+                }
+
+                float height = section.Measure(graphics, bounds.Width);
+                if (!pageEmpty && top + height > bottom)
+                {
+                    break;
+                }
+
+                if (tableParts == null)
+                {
+                    // Only measuring: nothing is drawn.
+                }
+                else if (tableRow != null)
+                {
+                    Place(graphics, tableRow, bounds, top, tableParts);
+                }
+                else
+                {
+                    section.Draw(graphics, new RectangleF(bounds.Left, top, bounds.Width, height), pageNumber);
+                }
+
+                top += height;
+                index++;
+                pageEmpty = false;
+            }
+
+            return index;
         }
 
         private static float Place(Graphics graphics, SectionTable.Row row, RectangleF bounds, float top, List<KeyValuePair<SectionTable.Row, RectangleF>> tableParts)
@@ -149,6 +179,7 @@ namespace Lanrovel.Gui.CustomPrintDialog
             foreach (Section section in sections)
             {
                 float height = section.Measure(graphics, width);
+                section.TotalPages = totalPages;
                 section.Draw(graphics, new RectangleF(left, top, width, height), pageNumber);
                 top += height;
             }

@@ -48,6 +48,11 @@ namespace Lanrovel.Gui.CustomPrintDialog
         /// </summary>
         public bool UseFullHeight { get; set; }
 
+        /// <summary>
+        /// Whether cells that hold an image print it as a picture, as high as a text line.
+        /// </summary>
+        public bool UseImageColumn { get; set; }
+
         internal IEnumerable<Row> GetRows()
         {
             if (!SuppressHeaderRow)
@@ -133,10 +138,19 @@ namespace Lanrovel.Gui.CustomPrintDialog
                         graphics.FillRectangle(style.BackgroundBrush, cell);
                     }
 
+                    Image image = IsHeader || !Table.UseImageColumn ? null : Table.dataView[index][Table.Columns[i].MappingName] as Image;
                     using (Font font = style.GetFont())
                     {
                         cell.Inflate(-Padding, -Padding);
-                        graphics.DrawString(GetText(Table.Columns[i]), font, style.Brush, cell, Format(Wraps(Table.Columns[i]), StringAlignment.Near));
+                        if (image != null)
+                        {
+                            float side = System.Math.Min(cell.Height, font.GetHeight(graphics));
+                            graphics.DrawImage(image, cell.Left, cell.Top, side * image.Width / System.Math.Max(1, image.Height), side);
+                        }
+                        else
+                        {
+                            graphics.DrawString(GetText(Table.Columns[i]), font, style.Brush, cell, Format(Wraps(Table.Columns[i]), StringAlignment.Near));
+                        }
                     }
 
                     x += widths[i];

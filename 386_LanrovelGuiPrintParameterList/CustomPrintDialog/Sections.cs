@@ -9,6 +9,16 @@ namespace Lanrovel.Gui.CustomPrintDialog
     {
         internal abstract float Measure(Graphics graphics, float width);
 
+        /// <summary>
+        /// The page count of a document that counts its pages, for "%tp" in page headers and footers.
+        /// </summary>
+        internal int TotalPages { get; set; }
+
+        internal string WithPageNumbers(string text, int pageNumber)
+        {
+            return text.Replace("%tp", TotalPages.ToString(System.Globalization.CultureInfo.InvariantCulture)).Replace("%p", pageNumber.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        }
+
         internal abstract void Draw(Graphics graphics, RectangleF bounds, int pageNumber);
 
         internal static StringFormat Format(bool wrap, StringAlignment alignment)
@@ -31,6 +41,8 @@ namespace Lanrovel.Gui.CustomPrintDialog
             this.style = style;
         }
 
+        public HorizontalAlignment HorizontalAlignment { get; set; }
+
         internal override float Measure(Graphics graphics, float width)
         {
             using (Font font = style.GetFont())
@@ -43,7 +55,7 @@ namespace Lanrovel.Gui.CustomPrintDialog
         {
             using (Font font = style.GetFont())
             {
-                graphics.DrawString(text.Replace("%p", pageNumber.ToString(System.Globalization.CultureInfo.InvariantCulture)), font, style.Brush, bounds, Format(true, StringAlignment.Near));
+                graphics.DrawString(WithPageNumbers(text, pageNumber), font, style.Brush, bounds, Format(true, (StringAlignment)HorizontalAlignment));
             }
         }
     }
@@ -82,7 +94,7 @@ namespace Lanrovel.Gui.CustomPrintDialog
             {
                 for (int i = 0; i < texts.Length; i++)
                 {
-                    string text = texts[i].Replace("%p", pageNumber.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    string text = WithPageNumbers(texts[i], pageNumber);
                     graphics.DrawString(text, font, style.Brush, bounds, Format(false, alignments[i]));
                 }
             }

@@ -23,4 +23,9 @@ internal static class xxystehysyibiopqt
 	{
 		get { throw new System.InvalidOperationException("Hidden string table missing: lnn"); }
 	}
+
+	internal static string ozo
+	{
+		get { throw new System.InvalidOperationException("Hidden string table missing: ozo"); }
+	}
 }

@@ -27,7 +27,11 @@ namespace Lanrovel.Motion.Contracts.View
         /// <summary>
         /// Represents question with Ok and Cancel options
         /// </summary>
-        OkCancel
+        OkCancel,
+
+        // The names the dialog service (548) switches on.
+        Info = Information,
+        YesNo = OkCancel
     }
 
     /// <summary>

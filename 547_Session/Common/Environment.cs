@@ -55,5 +55,22 @@ namespace Lanrovel.Motion.Common
         {
             get { return System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData); }
         }
+
+        /// <summary>
+        /// The name the editor's dialogs and reports show, and the name of its folder under the
+        /// user's documents: the running application's product name.
+        /// </summary>
+        public static string ApplicationName
+        {
+            get { return System.Windows.Forms.Application.ProductName; }
+        }
+
+        /// <summary>
+        /// The user's documents folder, where the editor's dialogs start.
+        /// </summary>
+        public static string DocumentsPath
+        {
+            get { return System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments); }
+        }
     }
 }

@@ -21,6 +21,9 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         Current = 5,
         PositionStep = 6,
         AccelerationStep = 7,
+
+        // The report (548) reads a track's scale as Degree unless it is time based.
+        Degree = Angle,
     }
 
     public enum TraverseMode

@@ -5,7 +5,8 @@ using System.Threading;
 using System.Windows.Forms;
 using Lanrovel.Motion.Contracts.Presenter;
 using Lanrovel.Motion.Gui.Printing;
-using Lanrovel.Motion.Gui.Printing.Report;
+using Lanrovel.Gui.CustomPrintDialog;
+using IPrintableData = Lanrovel.Motion.Contracts.Presenter.ICamTrackData;
 
 namespace Lanrovel.Motion.Implementations.View.Print
 {

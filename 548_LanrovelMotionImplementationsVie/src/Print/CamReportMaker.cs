@@ -15,9 +15,13 @@ using Lanrovel.Motion.Contracts.Math;
 using Lanrovel.Motion.Contracts.Presenter;
 using Lanrovel.Motion.Contracts.Presenter.Adapters;
 using Lanrovel.Motion.Gui.Printing.HelperClasses;
-using Lanrovel.Motion.Gui.Printing.Report;
+using Lanrovel.Gui.CustomPrintDialog;
 using Lanrovel.Motion.Implementations.View.Properties;
-using HorizontalAlignment = Lanrovel.Motion.Gui.Printing.Report.HorizontalAlignment;
+using HorizontalAlignment = Lanrovel.Gui.CustomPrintDialog.HorizontalAlignment;
+using IMeasuringSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
+using METScaleType = Lanrovel.Motion.Contracts.Presenter.Adapters.MeasureSystemType;
+using Number = Lanrovel.Motion.Contracts.Math.INumber;
+using PrintData = Lanrovel.Motion.Contracts.Presenter.ICamTrackData;
 
 #endregion
 
@@ -92,6 +96,11 @@ namespace Lanrovel.Motion.Implementations.View.Print
 
         #endregion private Methods
         #region Implementation of IReportMaker
+
+        // The report framework's notices around MakeDocument; this report maker raises neither.
+        public event EventHandler StartingMakeDocument;
+
+        public event EventHandler FinishedMakeDocument;
 
         /// <summary>
         /// Implements the report generation.

@@ -3,6 +3,7 @@
 using System.Windows.Forms;
 using Lanrovel.Motion.Common;
 using Lanrovel.Motion.Contracts.Presenter;
+using PrintData = Lanrovel.Motion.Contracts.Presenter.ICamTrackData;
 
 #endregion
 
