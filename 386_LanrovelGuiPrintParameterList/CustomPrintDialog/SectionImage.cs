@@ -40,8 +40,8 @@ namespace Lanrovel.Gui.CustomPrintDialog
 
     /// <summary>
     /// A picture: as wide as the page where UseFullWidth is set, else at its own size, never higher
-    /// than MaxHeight (when set); PreserveAspectRatio keeps its proportions. UseFullHeight lets it
-    /// take the rest of the page.
+    /// than MaxHeight (when set); PreserveAspectRatio keeps its proportions. UseFullHeight is kept
+    /// for the callers, as the table's is; it does not change the size.
     /// </summary>
     public class SectionImage : Section
     {
