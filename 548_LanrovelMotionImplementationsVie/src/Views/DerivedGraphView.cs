@@ -19,6 +19,13 @@ namespace Lanrovel.Motion.Implementations.View.Views
     using Lanrovel.Motion.Contracts.Presenter.Presenters;
     using Lanrovel.Motion.Contracts.View;
     using Lanrovel.Motion.Gui.Printing.HelperClasses;
+    using Command = Lanrovel.Motion.Contracts.Presenter.IPresenterCommand;
+    using ICommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
+    using ICommandBase = Lanrovel.Motion.Contracts.Presenter.IPresenterCommand;
+    using IExecutableCommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
+    using IGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
+    using MeasurementScaleType = Lanrovel.Motion.Gui.GraphControl.Contracts.ScaleType;
+    using XYPoint = Lanrovel.Motion.Contracts.Math.ExtremumPoint;
 
     public partial class DerivedGraphView : ViewBase, IGraphBitmap
     {

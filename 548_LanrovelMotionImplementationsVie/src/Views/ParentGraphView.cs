@@ -1,5 +1,30 @@
 #define CODE_ANALYSIS
 
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Lanrovel.Motion.Common;
+using Lanrovel.Motion.Contracts.EditorFacade;
+using Lanrovel.Motion.Contracts.Math;
+using Lanrovel.Motion.Contracts.Presenter;
+using Lanrovel.Motion.Contracts.Presenter.Adapters;
+using Lanrovel.Motion.Contracts.Presenter.Presenters;
+using Lanrovel.Motion.Contracts.View;
+using Lanrovel.Motion.Gui.GraphControl.Contracts;
+using Lanrovel.Motion.Gui.GraphControl.Implementation;
+using Lanrovel.Motion.Gui.Printing.HelperClasses;
+using Command = Lanrovel.Motion.Contracts.Presenter.IPresenterCommand;
+using ICommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
+using ICommandBase = Lanrovel.Motion.Contracts.Presenter.IPresenterCommand;
+using IExecutableCommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
+using IGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
+using INumberValue = Lanrovel.Motion.Contracts.Math.INumber;
+using PointXY = Lanrovel.Motion.Contracts.Math.ExtremumPoint;
+
 namespace Lanrovel.Motion.Implementations.View.Views;
 
 internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphView, IContextMenuSupported
@@ -37,8 +62,8 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
     private ToolStripMenuItem _contextMenuItemVerticalFlip;
     private INumberSet numberFactory;
     private List<int> supportedModelTypeKeys;
-    private Adapters.IMeasureSystemAdapter measureSystemAdapterX;
-    private Adapters.IMeasureSystemAdapter measureSystemAdapterY;
+    private IMeasureSystemAdapter measureSystemAdapterX;
+    private IMeasureSystemAdapter measureSystemAdapterY;
     private bool showToolTip;
 
     public event EventHandler OnActivate;
@@ -162,7 +187,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
         set
         {
             graph.XScale.TimeBased = value;
-            Adapters.IMeasureSystemAdapter adapter = graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAdapter>(ScaleType.X);
+            IMeasureSystemAdapter adapter = graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(ScaleType.X);
             graph.XScale.ReferenceVelocity = adapter.ReferenceVelocity.ToDouble();
             this.InvalidateGraphControl(true);
         }
@@ -175,8 +200,8 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
     /// </summary>
     private void RegisterAdapter(bool register)
     {
-        this.measureSystemAdapterX = graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAdapter>(ScaleType.X);
-        this.measureSystemAdapterY = graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAdapter>(ScaleType.Y);
+        this.measureSystemAdapterX = graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(ScaleType.X);
+        this.measureSystemAdapterY = graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(ScaleType.Y);
         if(register)
         {
             ((INotifyPropertyChanged) graphAdapter).PropertyChanged += OnGraphAdapterPropertyChanged;
@@ -350,8 +375,8 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
         {
             return;
         }
-        IMeasureSystemAdapter xAddapter = this.graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAdapter>(ScaleType.X);
-        IMeasureSystemAdapter yAddapter = this.graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAdapter>(ScaleType.Y);
+        IMeasureSystemAdapter xAddapter = this.graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(ScaleType.X);
+        IMeasureSystemAdapter yAddapter = this.graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(ScaleType.Y);
         INumberValue xPixelValue = xAddapter.RangeMax.Sub(xAddapter.RangeMin).Div(this.graph.PlotAreaWidth);
         INumberValue yPixelValue = yAddapter.RangeMax.Sub(yAddapter.RangeMin).Div(this.graph.PlotAreaHeight);
         // An empty range (max equal to min) gives zero units per pixel. Dividing by a zero Y value
@@ -365,8 +390,8 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
             return;
         }
         this.AspectRatio = xPixelValue.Div(yPixelValue);
-        var componentAdapters = this.graphAdapter.GetGraphicalObjectAdapters<Adapters.IGraphicalObjectAdapter>();
-        foreach (Adapters.IGraphicalObjectAdapter componentAdapter in componentAdapters)
+        var componentAdapters = this.graphAdapter.GetGraphicalObjectAdapters<IGraphicalObjectAdapter>();
+        foreach (IGraphicalObjectAdapter componentAdapter in componentAdapters)
         {
             componentAdapter.UpdateControlPoints("ControlPoints", this.AspectRatio);
         }
@@ -443,10 +468,10 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                     // Select All toggles. When every object is already selected it sends false to
                     // clear them, otherwise true. With no objects, 0 equals 0, so false is sent.
                     bool selected = (
-                        from c in this.graphAdapter.GetGraphicalObjectAdapters<Adapters.IGraphicalObjectAdapter>()
+                        from c in this.graphAdapter.GetGraphicalObjectAdapters<IGraphicalObjectAdapter>()
                         where c.IsSelected.IsSelected(SelectionType.Replace)
                         select c
-                        ).Count() == this.graphAdapter.GetGraphicalObjectAdapters<Adapters.IGraphicalObjectAdapter>().Count();
+                        ).Count() == this.graphAdapter.GetGraphicalObjectAdapters<IGraphicalObjectAdapter>().Count();
                     parameters.Add(ParameterName.SelectAll, !selected);
                     this.selectAllGraphicalObjectCommand.Execute(this, parameters, false);
                 }
@@ -575,7 +600,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                             if(segmentAdapters[segmentAdapters.Length - 1].Index > mouseClickedsegment.Index)
                             {
                                 int segmentId = segmentAdapters[segmentAdapters.Length - 1].SegmentId;
-                                Adapters.IGraphicalObjectAdapter segmentComponent = this.graphAdapter.GetComponentAdapterBySegmentId(segmentId);
+                                IGraphicalObjectAdapter segmentComponent = this.graphAdapter.GetComponentAdapterBySegmentId(segmentId);
                                 selectedObjetIds = (from g in this.graph.SelectedGraphicalObjectIds select g.Id).ToList();
                                 selectedObjetIds.Remove(segmentComponent.ComponentId);
                             }
@@ -586,7 +611,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                                 Adapters.ISegmentAdapter leftSegment = this.graphAdapter.GetSegmentAdapterByIndex(segmentAdapters[0].Index - 1);
                                 if(leftSegment != null)
                                 {
-                                    Adapters.IGraphicalObjectAdapter leftSegmentComponent = this.graphAdapter.GetComponentAdapterBySegmentId(leftSegment.SegmentId);
+                                    IGraphicalObjectAdapter leftSegmentComponent = this.graphAdapter.GetComponentAdapterBySegmentId(leftSegment.SegmentId);
                                     selectedObjetIds = (from g in this.graph.SelectedGraphicalObjectIds select g.Id).ToList();
                                     selectedObjetIds.Add(leftSegmentComponent.ComponentId);
                                 }
@@ -628,14 +653,14 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                                 Adapters.ISegmentAdapter appendedLeftSegmentAdapter = this.graphAdapter.GetSegmentAdapterByIndex(lastSegmentIndex + 1);
                                 if(appendedLeftSegmentAdapter != null)
                                 {
-                                    Adapters.IGraphicalObjectAdapter appendedSegmentComponent = this.graphAdapter.GetComponentAdapterBySegmentId(appendedLeftSegmentAdapter.SegmentId);
+                                    IGraphicalObjectAdapter appendedSegmentComponent = this.graphAdapter.GetComponentAdapterBySegmentId(appendedLeftSegmentAdapter.SegmentId);
                                     selectedObjetIds = (from g in this.graph.SelectedGraphicalObjectIds select g.Id).ToList();
                                     selectedObjetIds.Add(appendedSegmentComponent.ComponentId);
                                 }
                             }
                             else
                             {
-                                Adapters.IGraphicalObjectAdapter appendedSegmentComponent = this.graphAdapter.GetComponentAdapterBySegmentId(segmentAdapters[0].SegmentId);
+                                IGraphicalObjectAdapter appendedSegmentComponent = this.graphAdapter.GetComponentAdapterBySegmentId(segmentAdapters[0].SegmentId);
                                 selectedObjetIds = (from g in this.graph.SelectedGraphicalObjectIds select g.Id).ToList();
                                 selectedObjetIds.Remove(appendedSegmentComponent.ComponentId);
                             }
@@ -675,9 +700,9 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
 
     private void ApplyDefaultMeasureSystems()
     {
-        Adapters.IMeasureSystemAdapter xMeasureSystemAdapter = graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAdapter>(ScaleType.X);
+        IMeasureSystemAdapter xMeasureSystemAdapter = graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(ScaleType.X);
         this.UpdateGraphScale(ScaleType.X, xMeasureSystemAdapter);
-        Adapters.IMeasureSystemAdapter yMeasureSystemAdapter = graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAdapter>(ScaleType.Y);
+        IMeasureSystemAdapter yMeasureSystemAdapter = graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(ScaleType.Y);
         this.UpdateGraphScale(ScaleType.Y, yMeasureSystemAdapter);
     }
 
@@ -685,7 +710,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
     /// The adapter's scale type is converted to the graph's own enum by name. X and Y currently get
     /// the same actual range call, followed by the outer range.
     /// </summary>
-    private void UpdateGraphScale(ScaleType pScaleType, Adapters.IMeasureSystemAdapter measureSystemAdapter)
+    private void UpdateGraphScale(ScaleType pScaleType, IMeasureSystemAdapter measureSystemAdapter)
     {
         Lanrovel.Motion.Gui.GraphControl.Contracts.ScaleType dScaleType = Lanrovel.Motion.Gui.GraphControl.Contracts.ScaleTypeConverter.Parse(PScaleTypeConverter.ToString(pScaleType));
         if(pScaleType == ScaleType.X)
@@ -708,7 +733,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
     /// </summary>
     private void OnGraphicalAdapterCollectionChanged(object sender, CollectionChangeEventArgs e)
     {
-        Adapters.IGraphicalObjectAdapter componentAdapter = e.Element as Adapters.IGraphicalObjectAdapter;
+        IGraphicalObjectAdapter componentAdapter = e.Element as IGraphicalObjectAdapter;
         if(componentAdapter == null)
         {
             return;
@@ -760,7 +785,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
     }
 
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA1801:ReviewUnusedParameters")]
-    private void LoadAppliedMeasureSystem(ScaleType mScaleType, Adapters.IMeasureSystemAdapter measureSystemAdapter)
+    private void LoadAppliedMeasureSystem(ScaleType mScaleType, IMeasureSystemAdapter measureSystemAdapter)
     {
         switch(mScaleType)
         {
@@ -792,7 +817,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
     /// <summary>
     /// Unsubscribes before removing, so the removed adapter's later notifications reach no handler.
     /// </summary>
-    private void RemoveSingleComponentFromGraph(Adapters.IGraphicalObjectAdapter componentAdapter)
+    private void RemoveSingleComponentFromGraph(IGraphicalObjectAdapter componentAdapter)
     {
         if(componentAdapter != null)
         {
@@ -807,7 +832,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
     /// subscription comes first, so RemoveSingleComponentFromGraph can always unsubscribe. isStatic
     /// is true unless the adapter already has a Singular selection.
     /// </summary>
-    private void AddSingleComponent(Adapters.IGraphicalObjectAdapter componentAdapter, bool isStatic)
+    private void AddSingleComponent(IGraphicalObjectAdapter componentAdapter, bool isStatic)
     {
         if (componentAdapter == null)
         {
@@ -875,7 +900,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
             {
                 return;
             }
-            if(!(caeAe.Sender is Adapters.IGraphicalObjectAdapter componentAdapter))
+            if(!(caeAe.Sender is IGraphicalObjectAdapter componentAdapter))
             {
                 return;
             }
@@ -1418,7 +1443,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                     this.InvalidateGraphControl(true);
                     break;
                 case "MarginValueSettingSynchronized":
-                    Adapters.IGraphicalObjectAdapter componentAdapter =
+                    IGraphicalObjectAdapter componentAdapter =
                         this.graphAdapter.GetComponentAdapterBySegmentId(segmentAdapter.SegmentId);
                     if(componentAdapter != null)
                     {
@@ -1586,8 +1611,8 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
         switch(property)
         {
             case "Name":
-                IMeasureSystemAdapter xMeasureSystemAdapter = graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAdapter>(ScaleType.X);
-                IMeasureSystemAdapter yMeasureSystemAdapter = graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAdapter>(ScaleType.Y);
+                IMeasureSystemAdapter xMeasureSystemAdapter = graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(ScaleType.X);
+                IMeasureSystemAdapter yMeasureSystemAdapter = graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(ScaleType.Y);
 
                 if (xMeasureSystemAdapter.Equals(sender))
                 {
@@ -1600,8 +1625,8 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                 this.InvalidateGraphControl(true);
                 break;
             case "ResetActualRange":
-                IMeasureSystemAdapter xMeasureSystemAdapter2 = graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAdapter>(ScaleType.X);
-                IMeasureSystemAdapter yMeasureSystemAdapter2 = graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAdapter>(ScaleType.Y);
+                IMeasureSystemAdapter xMeasureSystemAdapter2 = graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(ScaleType.X);
+                IMeasureSystemAdapter yMeasureSystemAdapter2 = graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(ScaleType.Y);
 
                 if (xMeasureSystemAdapter2.Equals(sender))
                 {
@@ -1629,8 +1654,8 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                 this.InvalidateGraphControl(true);
                 break;
             case "ActualRange":
-                IMeasureSystemAdapter xMeasureSystemAdapter3 = graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAdapter>(ScaleType.X);
-                IMeasureSystemAdapter yMeasureSystemAdapter3 = graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAdapter>(ScaleType.Y);
+                IMeasureSystemAdapter xMeasureSystemAdapter3 = graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(ScaleType.X);
+                IMeasureSystemAdapter yMeasureSystemAdapter3 = graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(ScaleType.Y);
                 if (xMeasureSystemAdapter3.Equals(sender))
                 {
                     this.graph.SetActualRange(GraphConstants.FirstScaleId, Lanrovel.Motion.Gui.GraphControl.Contracts.ScaleType.X,
@@ -1644,8 +1669,8 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                 this.InvalidateGraphControl(true);
                 break;
             case "Range":
-                IMeasureSystemAdapter xMeasureSystemAdapter4 = graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAdapter>(ScaleType.X);
-                IMeasureSystemAdapter yMeasureSystemAdapter4 = graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAdapter>(ScaleType.Y);
+                IMeasureSystemAdapter xMeasureSystemAdapter4 = graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(ScaleType.X);
+                IMeasureSystemAdapter yMeasureSystemAdapter4 = graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(ScaleType.Y);
                 if (xMeasureSystemAdapter4.Equals(sender))
                 {
                     this.graph.SetRange(GraphConstants.FirstScaleId, Lanrovel.Motion.Gui.GraphControl.Contracts.ScaleType.X,
@@ -1659,7 +1684,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                 this.InvalidateGraphControl(true);
                 break;
             case "TraverseType":
-                IMeasureSystemAdapter xMeasureSystemAdapter5 = graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAdapter>(ScaleType.X);
+                IMeasureSystemAdapter xMeasureSystemAdapter5 = graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(ScaleType.X);
                 if (xMeasureSystemAdapter5.Equals(sender))
                 {
                     // Traverse type only applies to the X scale.
@@ -1667,7 +1692,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                 }
                 break;
             case "ReferenceVelocity":
-                IMeasureSystemAdapter xMeasureSystemAdapter6 = graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAdapter>(ScaleType.X);
+                IMeasureSystemAdapter xMeasureSystemAdapter6 = graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(ScaleType.X);
                 this.graph.XScale.ReferenceVelocity = xMeasureSystemAdapter6.ReferenceVelocity.ToDouble();
                 break;
 
@@ -1724,8 +1749,8 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
     internal void AddInitialCurve()
     {
         this.parameters.Clear();
-        Adapters.IMeasureSystemAdapter xResolutionSystem = graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAdapter>(ScaleType.X);
-        Adapters.IMeasureSystemAdapter yResolutionSystem = graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAdapter>(ScaleType.Y);
+        IMeasureSystemAdapter xResolutionSystem = graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(ScaleType.X);
+        IMeasureSystemAdapter yResolutionSystem = graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(ScaleType.Y);
         INumberValue xValue = xResolutionSystem.RangeMin;
         INumberValue yValue = yResolutionSystem.RangeMin.Factory.CreateNumber(0);
         parameters.Add(ParameterName.ControlPoint, new PointXY(xValue, yValue));
@@ -1784,7 +1809,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
         {
             return;
         }
-        Adapters.IGraphicalObjectAdapter adapter = this.graphAdapter.GetComponentAdapterBySegmentId(graphDragEvent.SegmentId);
+        IGraphicalObjectAdapter adapter = this.graphAdapter.GetComponentAdapterBySegmentId(graphDragEvent.SegmentId);
         if(adapter == null)
         {
             return;
@@ -1860,8 +1885,8 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
     /// </summary>
     private void OnGraphAdapterControlUpdationResumed(object sender, EventArgs e)
     {
-        this.graph.XScale.ScaleUnit = this.graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAdapter>(ScaleType.X).Unit;
-        this.graph.YScale.ScaleUnit = this.graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAdapter>(ScaleType.Y).Unit;
+        this.graph.XScale.ScaleUnit = this.graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(ScaleType.X).Unit;
+        this.graph.YScale.ScaleUnit = this.graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(ScaleType.Y).Unit;
         this.graph.ResumeUpdate();
     }
 
@@ -1929,10 +1954,10 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
         _contextMenuItemSelectAll.Enabled = selectAllGraphicalObjectCommand.CanExecute;
         if(_contextMenuItemSelectAll.Enabled)
         {
-            _contextMenuItemSelectAll.Checked = (from c in graphAdapter.GetGraphicalObjectAdapters<Adapters.IGraphicalObjectAdapter>()
+            _contextMenuItemSelectAll.Checked = (from c in graphAdapter.GetGraphicalObjectAdapters<IGraphicalObjectAdapter>()
                                                 where c.IsSelected.IsSelected(SelectionType.Replace)
                                                  select c
-                    ).Count() == graphAdapter.GetGraphicalObjectAdapters<Adapters.IGraphicalObjectAdapter>().Count();
+                    ).Count() == graphAdapter.GetGraphicalObjectAdapters<IGraphicalObjectAdapter>().Count();
         }
         _contextMenuItemHorizontalFlip.Enabled = flipGraphicalObjectCommand.CanExecute;
         _contextMenuItemVerticalFlip.Enabled = flipGraphicalObjectCommand.CanExecute;

@@ -20,6 +20,11 @@ namespace Lanrovel.Motion.Implementations.View.Views
     using System.IO;
     using CustomPropertyChangedEventArgs = Gui.PropertyControl.CustomPropertyChangedEventArgs;
     using System.Diagnostics.CodeAnalysis;
+    using Command = Lanrovel.Motion.Contracts.Presenter.IPresenterCommand;
+    using ICommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
+    using ICommandBase = Lanrovel.Motion.Contracts.Presenter.IPresenterCommand;
+    using IExecutableCommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
+    using IDiscreteObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
 
     /// <summary>
     /// User control for properties view

@@ -20,6 +20,11 @@ using Lanrovel.Motion.Gui.TableControl.Contracts;
 using Lanrovel.Motion.Gui.TableControl.Implementation.Data;
 using Lanrovel.Motion.Implementations.View.HelperClasses;
 using Lanrovel.Motion.Implementations.View.Properties;
+using Command = Lanrovel.Motion.Contracts.Presenter.IPresenterCommand;
+using ICommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
+using ICommandBase = Lanrovel.Motion.Contracts.Presenter.IPresenterCommand;
+using IExecutableCommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
+using ITableControl = Lanrovel.Motion.Gui.TableControl.Contracts.ITappetTableControl;
 
 namespace Lanrovel.Motion.Implementations.View.Views
 {

@@ -16,13 +16,19 @@ namespace Lanrovel.Motion.Implementations.View.Views
 	using Lanrovel.Motion.Contracts.EditorFacade;
 	using Lanrovel.Motion.Contracts.Presenter;
 	using Lanrovel.Motion.Gui.GraphControl.Contracts;
-	using Lanrovel.Motion.Contracts.Presenter.ExpertDC.Main;
 	using Lanrovel.Motion.Contracts.Presenter.Presenters;
 	using Lanrovel.Motion.Contracts.Presenter.Adapters;
 	using Lanrovel.Motion.Implementations.View.Entities;
 	using Lanrovel.Motion.Implementations.View.Properties;
 	using Lanrovel.Motion.Gui.GraphControl.Implementation;
 	using Lanrovel.Motion.Gui.Printing.HelperClasses;
+	using Command = Lanrovel.Motion.Contracts.Presenter.IPresenterCommand;
+	using ICommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
+	using ICommandBase = Lanrovel.Motion.Contracts.Presenter.IPresenterCommand;
+	using IExecutableCommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
+	using PScaleType = Lanrovel.Motion.Contracts.Presenter.AxisScale;
+	using XPosition = Lanrovel.Motion.Contracts.Math.INumber;
+	using XYPosition = Lanrovel.Motion.Contracts.Math.ExtremumPoint;
 	
 	/// <summary>
 	/// Defines the Tappet view.

@@ -18,6 +18,13 @@ using Lanrovel.Motion.Implementations.View.Properties;
 using Lanrovel.Motion.Common;
 using Lanrovel.Motion.Implementations.View.HelperClasses;
 using Environment = Lanrovel.Motion.Common.Environment;
+using Command = Lanrovel.Motion.Contracts.Presenter.IPresenterCommand;
+using ICommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
+using ICommandBase = Lanrovel.Motion.Contracts.Presenter.IPresenterCommand;
+using IExecutableCommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
+using DataModel = Lanrovel.Motion.Contracts.View.DataModel;
+using PointDistribution = Lanrovel.Motion.Contracts.View.PointDistribution;
+using TrackType = Lanrovel.Motion.Contracts.View.TrackType;
 
 namespace Lanrovel.Motion.Implementations.View.Views
 {
