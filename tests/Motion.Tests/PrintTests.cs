@@ -3,11 +3,15 @@ using System.Collections.ObjectModel;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Linq;
+using Lanrovel.Motion.Contracts.EditorFacade;
 using Lanrovel.Motion.Contracts.Math;
 using Lanrovel.Motion.Contracts.Presenter;
 using Lanrovel.Motion.Contracts.Presenter.Adapters;
 using Lanrovel.Motion.Gui.Printing.HelperClasses;
+using Lanrovel.Motion.Contracts.View;
+using Lanrovel.Motion.Implementations.View.Dialogs;
 using Lanrovel.Motion.Implementations.View.Print;
+using System.Windows.Forms;
 using Moq;
 using Xunit;
 
@@ -78,6 +82,34 @@ namespace Motion.Tests
             // Four: the parent graph, then the velocity, acceleration and jerk graphs; each is as wide
             // as the page, so each takes a page of its own.
             Assert.Equal(5, PrintedPages(Track(4)));
+        }
+
+        [Fact]
+        public void DialogServiceOpensThePrintWindowWithTheViewsPaintingSuspendedUntilItCloses()
+        {
+            var view = Mock.Of<IView>();
+            var calls = new List<bool>();
+            Form shown = null;
+            using (var timer = new Timer { Interval = 100 })
+            {
+                // The window is modal: it is closed from the message loop it runs.
+                timer.Tick += (sender, e) =>
+                {
+                    shown = Application.OpenForms.OfType<PrintWindow>().FirstOrDefault();
+                    if (shown != null)
+                    {
+                        timer.Stop();
+                        Assert.Equal(new[] { false }, calls);
+                        shown.Close();
+                    }
+                };
+                timer.Start();
+                new DialogService().ShowPrintDialog((v, resume) => { Assert.Same(view, v); calls.Add(resume); }, view, Track(1));
+            }
+
+            Assert.NotNull(shown);
+            Assert.Single(shown.Controls.OfType<CamPrintControl>());
+            Assert.Equal(new[] { false, true }, calls);
         }
     }
 }
