@@ -140,6 +140,23 @@ namespace PELTELOR.ElreVia.VisuGenerated
     /// <summary>A complex element of a visualization (a table, trend, trace or alarm table) called by the generated code.</summary>
     public interface IComplexElementCall
     {
+        /// <summary>A call of the generated code without parameters (670's calls answer true).</summary>
+        bool ElementCall(IVisualElementIEC pVisElement, IVisualisationIEC parentVis, long dwFlags, PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext);
+
+        /// <summary>A call of the generated code with its call parameters (a structure the element's kind defines).</summary>
+        bool ElementCall(IVisualElementIEC pVisElement, IVisualisationIEC parentVis, object callParams, PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext);
+    }
+
+    /// <summary>A generated element that gives the elements of its dynamic arrays (the converter's interface name IDynamicArrayElementGetterProvider).</summary>
+    public interface IDynamicArrayElementGetterProvider
+    {
+        PELTELOR.ElreVia.ConvertedIECCode.IGenericSetterProvider GetDynamicArrayElementGeneric(string stArrayName, int iIndex);
+    }
+
+    /// <summary>A generated element embedded in another (the attribute UsesIEmbeddedVisualElement), which gives its owner.</summary>
+    public interface IEmbeddedVisualElement
+    {
+        IVisualElementIEC GetOwner(PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext);
     }
 
     /// <summary>The error an integrated visualization's input action reports (the input delegate shows its message).</summary>

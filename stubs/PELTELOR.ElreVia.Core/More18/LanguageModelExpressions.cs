@@ -337,7 +337,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       INTEGER = SignedLong, UINTEGER = UnsignedLong, REAL = FloatingPoint, STRING = String, LT_BOOL = Bool, LT_SIGNED_INTEGER = SignedLong,
       LT_UNSIGNED_INTEGER = UnsignedLong, LT_LIST = 7901, LT_STRUCTURE = 7902,
       // The names the x86-64 generator V351320 (264) reads: names of other versions pointed at the same member, the rest their own.
-      DirectUnsignedLong = 7903
+      DirectUnsignedLong = 7903,
+      // The visu element implementation extensions' (670) names (aliases).
+      SignedInteger = SignedLong, Floating = FloatingPoint, kolSigned = SignedLong, kolUnsigned = UnsignedLong
    }
 
    /// <summary>A constant expression folded by the compiler.</summary>

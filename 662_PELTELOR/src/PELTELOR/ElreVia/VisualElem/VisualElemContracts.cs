@@ -159,6 +159,17 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IArrayBoundDescription
     {
+        /// <summary>The bound as configured (a literal or a constant's name).</summary>
+        string BoundIdentifier { get; }
+
+        /// <summary>The bound's value at configuration time.</summary>
+        int BoundValue { get; }
+    }
+
+    /// <summary>A bound that may be a variable (663's ArrayBound).</summary>
+    public interface IArrayBoundDescription2 : IArrayBoundDescription
+    {
+        bool IsVariableBound { get; }
     }
 
     public interface IArrayDeclaration
@@ -184,6 +195,21 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IArrayVariableDescription
     {
+        IArrayBoundDescription[] ArrayBounds { get; }
+
+        string DataArrayType { get; }
+
+        int ColumnCount { get; }
+
+        int RowCount { get; }
+
+        int FirstColumnIndex { get; }
+
+        int FirstRowIndex { get; }
+
+        string[] ColumnNames { get; }
+
+        PELTELOR.ElreVia.Core.LanguageModel.TypeClass[] ColumnTypes { get; }
     }
 
     public interface IAssignmentDescription

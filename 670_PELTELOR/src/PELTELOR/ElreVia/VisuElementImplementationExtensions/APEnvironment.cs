@@ -12,17 +12,13 @@ using PELTELOR.ElreVia.TrendRecordingObjects;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using PELTELOR.ElreVia.VisuGenerated;
-using PELTELOR.ElreVia.VisuInterfaceExtensions;
-using PELTELOR.ElreVia.VisuInterfaceExtensions.AlarmTable;
-using PELTELOR.ElreVia.VisuInterfaceExtensions.Trace;
-using PELTELOR.ElreVia.VisuInterfaceExtensions.XYChart;
 using System;
 using System.Diagnostics.CodeAnalysis;
 
 namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
 {
     /// <summary>This class provides convenient access to Environment objects for this addon</summary>
-    static class APEnvironment
+    static partial class APEnvironment
     {
         /// <summary>
         /// Each Create method asks its provider for an instance; properties such as OnlineMgr
@@ -73,21 +69,6 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
             }
         }
 
-        public static IPlotLib CreatePlotlib()
-        {
-            return s_bag.Value.PlotlibProvider.Create();
-        }
-
-        public static IAlarmManagerServiceClient2 CreateAlarmMgrServiceClient()
-        {
-            return s_bag.Value.AlarmMgrServiceClientProvider.Create();
-        }
-
-        public static ITraceComplexElementCallDelegate CreateTraceComplexElementCallDelegate()
-        {
-            return s_bag.Value.TraceComplexElementCallDelegateProvider.Create();
-        }
-
         public static IParamHelper ParamHelper
         {
             get
@@ -112,11 +93,6 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
             }
         }
 
-        public static ITraceMgrVariable CreateTraceMgrVariable()
-        {
-            return s_bag.Value.TraceMgrVariableProvider.Create();
-        }
-
         public static ITableComplexElementDelegate6 CreateTableComplexElementDelegate()
         {
             return s_bag.Value.TableComplexElementDelegateProvider.Create();
@@ -125,11 +101,6 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
         public static IAlarmTableComplexElementDelegate CreateAlarmTableComplexElementDelegate()
         {
             return s_bag.Value.AlarmTableComplexElementDelegateProvider.Create();
-        }
-
-        public static ITraceMgrPacket CreateTraceMgrPacket()
-        {
-            return s_bag.Value.TraceMgrPacketProvider.Create();
         }
 
         public static IGlobalTextListSearcher CreateGlobalTextListSearcher()
@@ -161,28 +132,6 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
             }
         }
 
-        /// <summary>
-        /// The provider is injected with Optional set, so this may be the one member whose provider
-        /// is absent; callers should be ready for that.
-        /// </summary>
-        public static ITrendRecordingObject2 TryCreateTrendRecordingObject()
-        {
-            return s_bag.Value.TrendRecordingObjectProvider.Create();
-        }
-
-        public static IXYChartElementInitialization CreateXYChartElementInitialization()
-        {
-            return s_bag.Value.XYChartElementInitializationProvider.Create();
-        }
-
-        public static IXYChartConfigurator2 XYChartConfigurator
-        {
-            get
-            {
-                return s_bag.Value.XYChartConfiguratorProvider.Value;
-            }
-        }
-
         public static IVisualizationProfileManager6 VisualizationProfileMgr
         {
             get
@@ -202,7 +151,7 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
     /// Holds one provider per service; the attributes on each property tell the component model
     /// whether to inject a per-call or a shared single-instance provider.
     /// </summary>
-    class DependencyBag : IDependencyInjectable
+    partial class DependencyBag : IDependencyInjectable
     {
         public DependencyBag()
         {
@@ -235,15 +184,6 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IObjectManager> ObjectMgrProvider { get; private set; }
 
-        [InjectSingleInstance]
-        public ISingleInstanceProvider<IPlotLib> PlotlibProvider { get; private set; }
-
-        [InjectSingleInstance]
-        public ISingleInstanceProvider<IAlarmManagerServiceClient2> AlarmMgrServiceClientProvider { get; private set; }
-
-        [InjectSingleInstance]
-        public ISingleInstanceProvider<ITraceComplexElementCallDelegate> TraceComplexElementCallDelegateProvider { get; private set; }
-
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IParamHelper> ParamHelperProvider { get; private set; }
 
@@ -254,16 +194,10 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
         public ISharedSingleInstanceProvider<ILanguageModelUtilities> LanguageModelUtilitiesProvider { get; private set; }
 
         [InjectSingleInstance]
-        public ISingleInstanceProvider<ITraceMgrVariable> TraceMgrVariableProvider { get; private set; }
-
-        [InjectSingleInstance]
         public ISingleInstanceProvider<ITableComplexElementDelegate6> TableComplexElementDelegateProvider { get; private set; }
 
         [InjectSingleInstance]
         public ISingleInstanceProvider<IAlarmTableComplexElementDelegate> AlarmTableComplexElementDelegateProvider { get; private set; }
-
-        [InjectSingleInstance]
-        public ISingleInstanceProvider<ITraceMgrPacket> TraceMgrPacketProvider { get; private set; }
 
         [InjectSingleInstance]
         public ISingleInstanceProvider<IGlobalTextListSearcher> GlobalTextListSearcherProvider { get; private set; }
@@ -276,19 +210,6 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<ICompilerVersionManager6> CompilerVersionMgrProvider { get; private set; }
-
-        /// <summary>
-        /// Optional injection lets construction succeed without a trend recording component;
-        /// TryCreateTrendRecordingObject reads this provider.
-        /// </summary>
-        [InjectSingleInstance(Optional = true)]
-        public ISingleInstanceProvider<ITrendRecordingObject2> TrendRecordingObjectProvider { get; private set; }
-
-        [InjectSingleInstance]
-        public ISingleInstanceProvider<IXYChartElementInitialization> XYChartElementInitializationProvider { get; private set; }
-
-        [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<IXYChartConfigurator2> XYChartConfiguratorProvider { get; private set; }
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IVisualizationProfileManager6> VisualizationProfileMgrProvider { get; private set; }

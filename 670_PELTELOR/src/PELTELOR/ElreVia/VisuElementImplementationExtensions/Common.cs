@@ -4,7 +4,6 @@ using System.Diagnostics;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.Core.Object;
 
 
 namespace PELTELOR.ElreVia.VisuElementImplementationExtensions

@@ -19,7 +19,7 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
   /// Implementation of Table element
   /// </summary>
   [TypeGuid("{5AD87B97-CED9-4624-B401-45034FFB7B86}")]
-  public class TableComplexElementCall : IComplexElementCall,
+  public partial class TableComplexElementCall : IComplexElementCall,
                                          IComplexElementCallInitialized,
                                          IVariablePreprocessor2,
                                          IVariablePreprocessor,
@@ -1209,61 +1209,7 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
       return true;
     }
     #endregion
-    #region Get LanguageModel context
 
-    internal static LanguageModelContext GetLanguageModelContext(Guid appGuid, IMetaObjectStub mosVisu)
-    {
-      Debug.Assert(mosVisu != null);
-
-      var cci = DerivePrecompileContextInfo(mosVisu);
-      if (cci != null)
-      {
-        // The visualisation's own signature is used if it exists; otherwise the last signature in
-        // the precompile context is used as scope.
-        if (cci.Item1.GetSignature(mosVisu.ObjectGuid) != null)
-        {
-          return new LanguageModelContext(cci.Item2, appGuid, mosVisu.ObjectGuid);
-        }
-        else
-        {
-          ISignature[] allSignatures = cci.Item1.AllSignatures;
-          if (allSignatures != null && allSignatures.Length > 0)
-          {
-            return new LanguageModelContext(cci.Item2, appGuid, allSignatures[allSignatures.Length - 1].ObjectGuid);
-          }
-        }
-      }
-
-      // The fallback is used when no precompile context applies or it has no signatures.
-      return new LanguageModelContext(mosVisu.ProjectHandle, appGuid, mosVisu.ObjectGuid);
-
-    }
-
-    /// <summary>
-    /// Derives the precompile context for the given visualisation meta object.
-    /// </summary>
-    /// <param name="mosVisu">The visualisation meta object to derive the context for.</param>
-    /// <returns>A tuple containing: 
-    /// 1.) The derived precompile context (may be null if none exists)
-    /// 2.) The project handle where the visualisation should live in the scope of</returns>
-    private static Tuple<IPreCompileContext, int> DerivePrecompileContextInfo(IMetaObjectStub mosVisu)
-    {
-      IProject prjContaining = APEnvironment.Engine.Projects.GetProjectByHandle(mosVisu.ProjectHandle);
-      // Primary or primary virtual project + parent is library --> check library's (virtual) parent library precompile context
-      if (APEnvironment.Engine.Projects.PrimaryProject != null
-        && mosVisu.ProjectHandle != APEnvironment.Engine.Projects.PrimaryProject.Handle
-        && prjContaining != null)
-      {
-        IPreCompileContext libraryPreCompileContext = APEnvironment.LanguageModelMgr.GetLibraryPrecompileContext(prjContaining.Id);
-        if (libraryPreCompileContext != null)
-        {
-          return new Tuple<IPreCompileContext, int>(libraryPreCompileContext, mosVisu.ProjectHandle);
-        }
-      }
-      return new Tuple<IPreCompileContext, int>(APEnvironment.LanguageModelMgr.GetPrecompileContext(mosVisu.ParentObjectGuid), mosVisu.ProjectHandle);
-    }
-
-    #endregion
   }
 
 }

@@ -2,15 +2,14 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.ConvertedIECCode;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.VisuElementImplementationExtensions.Properties;
-using _3S.ElreVia.VisuGenerated;
-using _3S.ElreVia.VisualElem;
-using _3S.ElreVia.VisuInterfaceExtensions.ComboBoxArray;
+using PELTELOR.ElreVia.ConvertedIECCode;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VisuGenerated;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisuInterfaceExtensions.ComboBoxArray;
 
-namespace _3S.ElreVia.VisuElementImplementationExtensions
+namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
 {
     /// <summary>
     /// Implements an ComplexElementCall for TabelComplexElement

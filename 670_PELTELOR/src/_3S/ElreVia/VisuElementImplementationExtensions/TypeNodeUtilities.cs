@@ -1,12 +1,12 @@
 using System;
-using _3S.ElreVia.Core.Compilation;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.VisuGenerated;
-using _3S.ElreVia.VisualElem;
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.Core.LanguageModel; 
+using PELTELOR.ElreVia.Core.Compilation;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.VisuGenerated;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.Core.LanguageModel; 
 
-namespace _3S.ElreVia.VisuElementImplementationExtensions
+namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
 {
     /// <summary>
     /// stores the infos of a cell (type node and row index)
