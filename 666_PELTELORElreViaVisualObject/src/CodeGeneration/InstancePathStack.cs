@@ -8,9 +8,7 @@ using PELTELOR.ElreVia.Core.Parser;
 using PELTELOR.ElreVia.Core.Reference;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.DeviceObjectSettings;
 using PELTELOR.ElreVia.ObjectStorage;
-using PELTELOR.ElreVia.Utilities.SafeNaming;
 using System.Collections;
 
 

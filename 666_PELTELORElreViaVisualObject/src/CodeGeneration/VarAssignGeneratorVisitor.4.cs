@@ -10,7 +10,6 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
   using PELTELOR.ElreVia.VisualElem;
   using Newtonsoft.Json;
   using Newtonsoft.Json.Linq;
-  using LMUtils = PELTELOR.ElreVia.LanguageModelUtilities.LanguageModelUtils;
 
   /// <summary>
   /// node visitor to create the var assignment statements.
