@@ -37,7 +37,6 @@ using PELTELOR.ElreVia.VisualEditor;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.DataSourcesObject;
 using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.OnlineAccess;
 using PELTELOR.ElreVia.RepositoryElementsResolver;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;
 using PELTELOR.ElreVia.VisualElemRepository.Html5Controls;

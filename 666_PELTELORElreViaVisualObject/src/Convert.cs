@@ -3,7 +3,6 @@ using System.Text;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Refactoring;
-using Section = PELTELOR.ElreVia.TextDocument.ITextLanguageElement;
 
 
 namespace PELTELOR.ElreVia.VisualObject

@@ -44,15 +44,11 @@ using PELTELOR.ElreVia.Simulation;
 using PELTELOR.ElreVia.ImagePool;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.UnitConversionObject;
-using PELTELOR.ElreVia.UnitConversion;
 using PELTELOR.ElreVia.TaskConfigUtilities;
 using Newtonsoft.Json;
 using PELTELOR.ElreVia.Core.Compiler;
-using PELTELOR.ElreVia.External;
-using PELTELOR.ElreVia.VariableDeclarationObject;
 using PELTELOR.ElreVia.ProjectInfoObject;
 using PELTELOR.ElreVia.VersionCompatibilityManager;
-using PELTELOR.ElreVia.VisualEditor.XmlEditor;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

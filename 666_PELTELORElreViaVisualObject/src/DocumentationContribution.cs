@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.DocumentationModel;
 using PELTELOR.ElreVia.DocExport;
 using PELTELOR.ElreVia.Utilities;
 

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Parameters;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Application;
 using PELTELOR.ElreVia.Utilities;

@@ -1,4 +1,3 @@
-using PELTELOR.ElreVia.DocumentationModel;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

@@ -4,7 +4,6 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
-using PELTELOR.ElreVia.VisualObject.VisuUtilities;
 using PELTELOR.ElreVia.VisualStyles;
 
 namespace PELTELOR.ElreVia.VisualObject

@@ -20,7 +20,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.Core.Services;
-using PELTELOR.ElreVia.Core.PropertyControls;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.UndoManager;
 using PELTELOR.ElreVia.Core.Messages;
@@ -42,8 +41,6 @@ using PELTELOR.ElreVia.TrendRecordingObjects;
 using PELTELOR.ElreVia.UnitConversionObject;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Compression;
-using PELTELOR.ElreVia.VisualObject.Controls;
-using PELTELOR.ElreVia.VisualObject.VisualPropertyPages;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 
 namespace PELTELOR.ElreVia.VisualObject

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using PELTELOR.ElreVia.RevisionControlHooks;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;

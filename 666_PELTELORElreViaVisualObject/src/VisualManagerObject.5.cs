@@ -15,22 +15,18 @@ namespace PELTELOR.ElreVia.VisualObject
 	using PELTELOR.ElreVia.Core.Components;
 	using PELTELOR.ElreVia.Core.Commands;
 	using PELTELOR.ElreVia.Core.Extensibility;
-	using PELTELOR.ElreVia.AlarmConfigurationObject;
     using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 	using PELTELOR.ElreVia.VisualObject.VisualizationChecking;
 
 	using PELTELOR.ElreVia.Utilities;
 	using PELTELOR.ElreVia.ApplicationObject;
 	using PELTELOR.ElreVia.DeviceObject;
-    using PELTELOR.ElreVia.CodeGeneration;
 
     using TargetSettingsPlugIn;
 
 	using PELTELOR.ElreVia.Streams.Compression;
 	using PELTELOR.ElreVia.AlarmConfigurationObject.Versions31;
     using PELTELOR.ElreVia.ObjectManagerUtilities;
-	using PELTELOR.ElreVia.DeviceObject.Generated;
-	using PELTELOR.ElreVia.VisualizationLibrary;
 	using PELTELOR.ElreVia.VisualObject.NativeElement;
     using PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete;
 

@@ -1,12 +1,9 @@
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Core.ErrorUtilities;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.DataBinding;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.ObjectData;
 using PELTELOR.ElreVia.UnitConversionObject;
 using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.ImagePool;
@@ -14,8 +11,6 @@ using PELTELOR.ElreVia.Online;
 using PELTELOR.ElreVia.Core.Security;
 using PELTELOR.ElreVia.TargetSettings;
 using PELTELOR.ElreVia.Visu;
-using PELTELOR.ElreVia.Core.Migration;
-using PELTELOR.ElreVia.VisualComponent;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,26 +25,16 @@ using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualPaintCommands;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.RepositoryElementsResolver;
-using PELTELOR.ElreVia.CompilerService;
-using PELTELOR.ElreVia.PlcVersionChecking;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
-using PELTELOR.ElreVia.VisualObject.SettingsUI;
 using PELTELOR.ElreVia.VisualElemRepository;
 
 using Diag = System.Diagnostics.Debug;
 using PELTELOR.ElreVia.DeviceIdentification;
-using PELTELOR.ElreVia.MessageService.Internals;
-using PELTELOR.ElreVia.SimulationManager;
-using PELTELOR.ElreVia.DeviceContracts;
-using PELTELOR.ElreVia.Core.Security.UserManagement;
-using PELTELOR.ElreVia.ExpressionEvaluation;
 using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.UndoManager;
 using PELTELOR.ElreVia.CodeGeneration.Text;
-using PELTELOR.ElreVia.VisualizationSettings;
-using PELTELOR.ElreVia.PropertiesManagement;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

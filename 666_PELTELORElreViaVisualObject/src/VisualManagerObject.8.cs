@@ -15,7 +15,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.VisualObject.Hotkeys;
 using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.VisualObject.PropertyPages;
 using PELTELOR.ElreVia.VisualStyles;
 
 #endregion

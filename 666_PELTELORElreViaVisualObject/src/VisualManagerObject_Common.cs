@@ -13,26 +13,17 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.POUObject;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.DataSource;
-using PELTELOR.ElreVia.VisualObject.HelperObjects;
 using System.CodeDom;
-using PELTELOR.ElreVia.VisualObject.RemoteAccess;
 using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.VisualObject.TargetSettings;
 using PELTELOR.ElreVia.ObjectManager;
 using PELTELOR.ElreVia.VisualObject.HelperObjects.WebReachText;
-using PELTELOR.ElreVia.VersionCompatibility;
 using PELTELOR.ElreVia.Core.Engine;
 using PELTELOR.ElreVia.RepositoryElementsResolver;
-using PELTELOR.ElreVia.VisualObject.SubCommands;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.VisualObject.FontSettings;
 using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.VisualObject.CodeGeneration.Hmi5CodeGenerationTargets;
 using PELTELOR.ElreVia.Commands;
-using PELTELOR.ElreVia.VisualObject.UndoCommands;
 using PELTELOR.ElreVia.VisualObject.TargetSettings.DialogControls;
-using PELTELOR.ElreVia.STObject.Utilities;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

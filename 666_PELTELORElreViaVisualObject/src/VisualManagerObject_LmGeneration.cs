@@ -14,7 +14,6 @@ namespace PELTELOR.ElreVia.VisualObject
     using PELTELOR.ElreVia.Core.Online;
     using PELTELOR.ElreVia.DeviceObject;
     using PELTELOR.ElreVia.ImagePool;
-    using PELTELOR.ElreVia.ImagePool.OnlineUpload;
     using PELTELOR.ElreVia.Online;
     using PELTELOR.ElreVia.TextDocument;
     using PELTELOR.ElreVia.TextList;
@@ -22,9 +21,6 @@ namespace PELTELOR.ElreVia.VisualObject
     using PELTELOR.ElreVia.VisualObject.CodeGeneration;
     using PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete;
     using PELTELOR.ElreVia.VisualObject.Hotkeys;
-    using PELTELOR.ElreVia.VisualObject.Localization;
-    using PELTELOR.ElreVia.VisualObject.OnlineChange;
-    using PELTELOR.ElreVia.VisualObject.Skinning;
 
     /// <summary>
     /// This is a part of class <see cref="VisualManagerObject"/>

@@ -12,7 +12,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Core.Reference;
 using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.LibraryConfiguration;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.TargetSettings;
 using PELTELOR.ElreVia.VisualEditor;

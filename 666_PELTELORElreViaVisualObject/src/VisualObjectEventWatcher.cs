@@ -39,7 +39,6 @@ using PELTELOR.ElreVia.Refactoring;
 using PELTELOR.ElreVia.Commands;
 using PELTELOR.ElreVia.TraceObject;
 using PELTELOR.ElreVia.UserManagement;
-using PELTELOR.ElreVia.UserManagement.IovLookup;
 
 
 namespace PELTELOR.ElreVia.VisualObject

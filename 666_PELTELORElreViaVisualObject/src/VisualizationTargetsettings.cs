@@ -8,7 +8,6 @@ namespace PELTELOR.ElreVia.VisualObject
     using System.Collections;
     using System.Collections.Generic;
     using System.Linq;
-    using Compiler = PELTELOR.ElreVia.LanguageModelUtilities.Compiler;
     using PELTELOR.ElreVia.Core.Objects;
     using PELTELOR.ElreVia.Core.TargetSettings;
     using PELTELOR.ElreVia.Core.LanguageModel;

@@ -4,7 +4,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.XmlSerialization;
 using PELTELOR.ElreVia.Core.TargetSettings;
 using guid = System.Guid;
 using System.Collections.Generic;

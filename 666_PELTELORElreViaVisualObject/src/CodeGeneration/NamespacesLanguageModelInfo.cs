@@ -4,7 +4,6 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core;
 using System.Text;
 using System.Diagnostics;
-using PELTELOR.ElreVia.VisualElemLink;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {

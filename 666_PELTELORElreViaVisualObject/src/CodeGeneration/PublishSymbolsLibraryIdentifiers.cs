@@ -1,4 +1,3 @@
-using PELTELOR.ElreVia.Visu.CodeGeneration;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {

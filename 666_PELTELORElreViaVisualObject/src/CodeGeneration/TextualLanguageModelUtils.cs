@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.VisualElem;
 using Drawing = System.Drawing;
 
-using PELTELOR.ElreVia.VisualObject.CodeGeneration.Attributes;
+using static PELTELOR.ElreVia.VisualObject.CodeGeneration.Attributes;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete;
 using VisuUtilities = PELTELOR.ElreVia.VisualObject.Utilities;
 

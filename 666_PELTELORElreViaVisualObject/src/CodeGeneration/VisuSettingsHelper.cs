@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using PELTELOR.ElreVia.LanguageModelUtil;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Compilation;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete;
 using PELTELOR.ElreVia.Core.Expressions;
-using PELTELOR.ElreVia.TargetSettingsPlgDevice;
 using CompileAttributes = PELTELOR.ElreVia.Core.LanguageModel.CompileAttributes;
 using System.Diagnostics;
 

@@ -3,7 +3,6 @@
 using System.Xml.Xsl;
 using System.Xml.XPath;
 using C = PELTELOR.ElreVia.Core;
-using CompCompatMgr = PELTELOR.ElreVia.Core.CompilerCompatibilityProvider;
 using PELTELOR.ElreVia.Core.Components;
 
 

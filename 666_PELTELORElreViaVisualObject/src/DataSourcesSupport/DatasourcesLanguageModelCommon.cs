@@ -5,8 +5,6 @@ using System.Linq;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.VisualObject.VisuModel;
-using PELTELOR.ElreVia.VisualObject.VisuUtilities;
 
 namespace PELTELOR.ElreVia.VisualObject.DataSourcesSupport
 {

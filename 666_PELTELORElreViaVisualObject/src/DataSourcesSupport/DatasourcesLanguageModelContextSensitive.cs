@@ -8,9 +8,6 @@ using PELTELOR.ElreVia.DataSourcesObject;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
-using PELTELOR.ElreVia.VisualObject.VisuModel;
-using PELTELOR.ElreVia.VisualObject.VisualizationUsage;
-using PELTELOR.ElreVia.VisualObject.VisuUtilities;
 
 namespace PELTELOR.ElreVia.VisualObject.DataSourcesSupport
 {

@@ -6,8 +6,7 @@ using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
-using PELTELOR.ElreVia.VisualObject.CodeGeneration.FunctionBlockTemplates;
-using PELTELOR.ElreVia.VisualEditor.Hotkeys;
+using static PELTELOR.ElreVia.VisualObject.CodeGeneration.FunctionBlockTemplates;
 
 namespace PELTELOR.ElreVia.VisualObject.Hotkeys
 {

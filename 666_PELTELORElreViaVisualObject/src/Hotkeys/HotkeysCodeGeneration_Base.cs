@@ -5,7 +5,6 @@ using System.Text;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.VisualEditor.Hotkeys;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 
 namespace PELTELOR.ElreVia.VisualObject.Hotkeys

@@ -7,7 +7,6 @@ using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
-using PELTELOR.ElreVia.LanguageModelUtilities.NewCompiler;
 
 namespace PELTELOR.ElreVia.VisualObject.NativeElement
 {

@@ -1,6 +1,5 @@
 #region Using
 
-using PELTELOR.ElreVia.PersistenceHelper;
 
 #endregion
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.PersistenceHelper;
 using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.VisualObject.NativeElement

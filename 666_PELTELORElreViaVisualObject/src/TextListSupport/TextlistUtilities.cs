@@ -2,7 +2,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.External;
 using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.TrendRecordingObjects;
 using PELTELOR.ElreVia.VisualElem;

@@ -1,6 +1,5 @@
 using System;
 
-using PELTELOR.ElreVia.Control;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Application;

@@ -1,8 +1,5 @@
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 {
-	using PELTELOR.ElreVia.CompilerRess;
-	using PELTELOR.ElreVia.CompilerInfo;
-	using PELTELOR.ElreVia.VisualElemIndex;
 	using PELTELOR.ElreVia.VisualObject;
 	using PELTELOR.ElreVia.VisualElemRepository;
 	using System.Text;

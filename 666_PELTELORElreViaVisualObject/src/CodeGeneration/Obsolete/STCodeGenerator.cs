@@ -15,12 +15,8 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Core.Objects.ST;
 using PELTELOR.ElreVia.Core.Document;
 using TextualObjectFactory = PELTELOR.ElreVia.Core.Objects.TextualObjectFactory;
-using PELTELOR.ElreVia.Core.Document.ST;
-using PELTELOR.ElreVia.VisualObject.ImplTypeDesc;
-using PELTELOR.ElreVia.VisualObject.GenCallerReferences;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 {

@@ -10,7 +10,6 @@ using System.Text.RegularExpressions;
 
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Core.LanguageModel.Languages;
 
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.DeviceObject;

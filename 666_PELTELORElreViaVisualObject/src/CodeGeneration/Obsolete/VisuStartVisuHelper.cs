@@ -9,9 +9,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Online;
 using PELTELOR.ElreVia.POUObject;
 using PELTELOR.ElreVia.VisualObject.CodeGenerationAlarmTableDefinition;
-using PELTELOR.ElreVia.VisualObject.CodeGenerationAlarmTable;
 using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.VisuElements;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete

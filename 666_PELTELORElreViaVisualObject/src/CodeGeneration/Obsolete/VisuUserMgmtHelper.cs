@@ -9,14 +9,11 @@ using PELTELOR.ElreVia.Engine;
 using PELTELOR.ElreVia.Online;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.AlarmConfigurationObject;
 using PELTELOR.ElreVia.CompilerInterface;
-using PELTELOR.ElreVia.DeviceObjectExtension;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.POUObject;
 using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.VisuElements;
 using PELTELOR.ElreVia.OnlineExpressionInterpreter;
 using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.UserManagement;
@@ -25,7 +22,6 @@ using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Simulation;
 using PELTELOR.ElreVia.VersionCompatibilityManager;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
-using PELTELOR.ElreVia.VisualElementsRepository;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete

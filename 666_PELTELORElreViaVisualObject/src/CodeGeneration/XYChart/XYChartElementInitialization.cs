@@ -13,10 +13,6 @@ using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElem.XYChart;
 
 using VisuUtilities;
-using VisuUtilities.Enums;
-using VisuUtilities.Evaluator;
-using VisuUtilities.Dependencies;
-using VisuUtilities.FormatString;
 
 using PELTELOR.ElreVia.Compiler;
 

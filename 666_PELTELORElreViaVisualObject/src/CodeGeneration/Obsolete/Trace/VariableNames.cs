@@ -4,10 +4,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
     using System.Diagnostics;
 
     using PELTELOR.ElreVia.Core.Components;
-    using PELTELOR.ElreVia.Core.LangModelUtils;
     using PELTELOR.ElreVia.Core.Objects;
     using PELTELOR.ElreVia.VisualElem;
-    using PELTELOR.ElreVia.VisualElem.VisuGenerated;
     using PELTELOR.ElreVia.VisualObject.Utilities;
 
     /// <summary>

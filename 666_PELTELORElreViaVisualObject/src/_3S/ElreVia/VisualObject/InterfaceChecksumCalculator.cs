@@ -8,7 +8,6 @@ namespace PELTELOR.ElreVia.VisualObject
 	using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 	using PELTELOR.ElreVia.Core;
 	using PELTELOR.ElreVia.Core.LanguageModel;
-	using PELTELOR.ElreVia.Core.LanguageModel.SharedAPI;
 	using PELTELOR.ElreVia.Core.Messages;
 	using PELTELOR.ElreVia.Core.Commands;
 	using PELTELOR.ElreVia.LibManObject;

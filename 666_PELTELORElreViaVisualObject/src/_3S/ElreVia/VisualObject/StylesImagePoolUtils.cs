@@ -9,7 +9,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.External;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Objects.Serialization;
 using PELTELOR.ElreVia.ImagePool;
 using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.UserManagement;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.Message;
-using PELTELOR.ElreVia.Core.Tools;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.MessageStorage;
 using _3S.ElreVia.VisuGenerated;
