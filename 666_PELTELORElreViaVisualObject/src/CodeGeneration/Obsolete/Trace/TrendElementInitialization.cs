@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
     using PELTELOR.ElreVia.Core.Components;
     using PELTELOR.ElreVia.Core.Objects;
     using PELTELOR.ElreVia.VisualElem;
-    using PELTELOR.ElreVia.VisualObject.Utilities;
+    using static PELTELOR.ElreVia.VisualObject.Utilities;
 
     /// <summary>
     /// Represents an initialization of a trend element.
