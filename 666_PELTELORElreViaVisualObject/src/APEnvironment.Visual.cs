@@ -55,7 +55,7 @@ namespace PELTELOR.ElreVia.VisualObject
 		public static IVisualisationFactory CreateVisualisationFactory() { return s_bag.Value.VisualisationFactoryProvider.Create(); }
 		public static IComplexElementInitializationProvider CreateComplexElementInitializationProvider(Guid typeGuid) { return s_bag.Value.AnyComplexElementInitializationProviderProvider.Create(typeGuid); }
 		public static PELTELOR.ElreVia.DeviceObject.IParamHelper ParamHelper { get { return s_bag.Value.ParamHelperProvider.Value; } }
-		public static IEditorPositionCalculator EditorPositionCalculator { get { return s_bag.Value.EditorPositionCalculatorProvider.Value; } }
+		public static PELTELOR.ElreVia.VisualElem.IEditorPositionCalculator EditorPositionCalculator { get { return s_bag.Value.EditorPositionCalculatorProvider.Value; } }
 		public static PELTELOR.ElreVia.VisualStyles.IStyleEntriesVisualElementAttributesEvaluator CreateStyleEntriesVisualElementAttributesEvaluator() { return s_bag.Value.StyleEntriesVisualElementAttributesEvaluatorProvider.Create(); }
 		public static PELTELOR.ElreVia.VisualElemRepository.IVisualElementPainter7 CreateVisualElementPainter() { return s_bag.Value.VisualElementPainterProvider.Create(); }
 		public static PELTELOR.ElreVia.Core.LanguageModel.IBuildProperty3 CreateBuildProperty() { return s_bag.Value.BuildPropertyProvider.Create(); }

@@ -73,7 +73,7 @@ namespace PELTELOR.ElreVia.VisualObject
 		[InjectAnyInstance]
 		public IAnyInstanceProvider<IComplexElementInitializationProvider> AnyComplexElementInitializationProviderProvider { get; private set; }
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<IEditorPositionCalculator> EditorPositionCalculatorProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.VisualElem.IEditorPositionCalculator> EditorPositionCalculatorProvider { get; private set; }
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<IStyleEntriesVisualElementAttributesEvaluator> StyleEntriesVisualElementAttributesEvaluatorProvider { get; private set; }
 		[InjectSingleInstance]
