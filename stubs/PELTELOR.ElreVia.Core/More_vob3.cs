@@ -1,7 +1,7 @@
 // Stand-in for the IDE platform's language-model engine and image pool pieces that the visual object's code generator
 // (666) names and no part declares (the platform host is not rebuilt): the language model's data type (a DUT the
-// generator builds and adds to the model), the exception handler an expression finder reports to, and the SVG profile
-// a device's image pool supports. The builder and model members of the version the generator was written against
+// generator builds and adds to the model), the exception handler an expression finder reports to, the SVG profile
+// a device's image pool supports, the image pool's SVG file information cache and its download property. The builder and model members of the version the generator was written against
 // stand in new numbered interfaces; the extension class hands the generator's calls to them. Called members only.
 using System;
 using System.Collections.Generic;
@@ -71,5 +71,19 @@ namespace PELTELOR.ElreVia.ImagePool
    {
       Full = 0,
       Tiny = 1,
+   }
+
+   /// <summary>The image pool's knowledge of SVG files (system instance): the profile an SVG file needs.</summary>
+   [ReleasedInterface]
+   public interface ISVGFileInfoCache
+   {
+      SVGProfileType DeriveSVGProfileType(PELTELOR.ElreVia.Core.External.IFileReference fileReference);
+   }
+
+   /// <summary>The image pool object's property whether only the images the visualizations use are downloaded.</summary>
+   [ReleasedInterface]
+   public interface IImagePoolObjectProperty : PELTELOR.ElreVia.Core.Objects.IObjectProperty
+   {
+      bool DownloadOnlyUsedImages { get; set; }
    }
 }
