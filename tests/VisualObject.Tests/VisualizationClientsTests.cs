@@ -26,9 +26,9 @@ namespace VisualObject.Tests
       [Fact]
       public void TheStorageSortsTheIndependentClientsByChecksumAndKeepsThemInTheProject()
       {
-         var first = new VisualizationClientsReference(Guid.NewGuid());
-         var second = new VisualizationClientsReference(Guid.NewGuid());
-         var mainApplication = new VisualizationMainApplicationDownloadClientsReference(new[] { Guid.NewGuid(), Guid.NewGuid() });
+         var first = new VisualizationClientsReference(new Guid("{5D0A3C21-7B4E-4F19-A2C6-1E8B9D0F3A47}"));
+         var second = new VisualizationClientsReference(new Guid("{C3E17F90-2A5B-4D86-9F04-B71D6E2C8A15}"));
+         var mainApplication = new VisualizationMainApplicationDownloadClientsReference(new[] { first.ClientObjectGuids[0], second.ClientObjectGuids[0] });
 
          Type utils = VisualObjectAssembly.GetType("PELTELOR.ElreVia.VisualObject.InstantiationUtils", true);
          var sorted = ((ICollection<VisualizationClientsReference>)utils.GetMethod("GetSortedClientsList").Invoke(null,
@@ -36,7 +36,8 @@ namespace VisualObject.Tests
 
          Assert.Equal(2, sorted.Count);
          Assert.DoesNotContain(sorted, c => c.Equals(mainApplication));
-         Assert.True((int)sorted[0].CalculateChecksum() <= (int)sorted[1].CalculateChecksum());
+         // The storage compares the checksums' low 32 bits by subtraction.
+         Assert.True(unchecked((int)sorted[0].CalculateChecksum() - (int)sorted[1].CalculateChecksum()) <= 0);
 
          var read = VisualObjectTests.SavedAndReadBack(first);
          Assert.Equal(first, read);
