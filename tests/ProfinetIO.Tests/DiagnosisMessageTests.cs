@@ -60,3 +60,37 @@ namespace ProfinetIO.Tests
         }
     }
 }
+
+namespace ProfinetIO.Tests
+{
+    using System.Collections.Generic;
+    using Moq;
+    using PELTELOR.ElreVia.ProfinetIO.GSDML_Schema;
+    using PELTELOR.ElreVia.TextList;
+
+    /// <summary>279: the PROFINET diagnosis text list (GsdmlTextList) that the text list factory fills.</summary>
+    public class DiagnosisTextListTests
+    {
+        [Fact]
+        public void TheDiagnosisTextListHoldsTheChannelErrorTextsByErrorType()
+        {
+            var rows = new List<ITextListRow>();
+            var textList = new Mock<ITextListObject2>();
+            textList.Setup(t => t.AddEmptyRow()).Callback(() =>
+            {
+                var row = new Mock<ITextListRow>();
+                row.SetupProperty(r => r.ID);
+                row.SetupProperty(r => r.Default);
+                rows.Add(row.Object);
+            });
+            textList.Setup(t => t.Count).Returns(() => rows.Count);
+            textList.Setup(t => t.GetTextListRowAt(It.IsAny<int>())).Returns((int i) => rows[i]);
+
+            GsdmlTextList.CreateDiagMessages(1, textList.Object);
+
+            Assert.Contains(rows, r => r.ID == "1" && r.Default == "Short circuit");
+            Assert.Contains(rows, r => r.ID == "32768" && r.Default == "Data transmission impossible");
+            Assert.Equal(rows.Count, new HashSet<string>(rows.ConvertAll(r => r.ID)).Count);
+        }
+    }
+}

@@ -36,6 +36,12 @@ namespace PELTELOR.ElreVia.ProfinetIO
             { 0x800C, "System redundancy mismatch" }, { 0x800D, "Multiple interface mismatch" },
         };
 
+        /// <summary>The standard channel error types and their texts, by error type.</summary>
+        internal static IEnumerable<KeyValuePair<ushort, string>> StandardErrorTypes
+        {
+            get { return s_standardErrorTypes; }
+        }
+
         internal DiagMessageFactory(ISO15745Profile gsdml)
         {
             this.gsdml = gsdml;
