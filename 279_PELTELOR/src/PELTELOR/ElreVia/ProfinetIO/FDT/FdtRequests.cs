@@ -62,29 +62,6 @@ namespace PELTELOR.ElreVia.ProfinetIO.FDT
         internal uint comError;
     }
 
-    internal class FdtOnlineConnectService : FdtOnlineComService
-    {
-        internal string stationName;
-        internal ushort vendorID;
-        internal ushort deviceID;
-        internal ushort instance;
-    }
-
-    internal class FdtOnlineDisconnectService : FdtOnlineComService
-    {
-    }
-
-    /// <summary>Reads a record; data holds what the device answered.</summary>
-    internal class FdtOnlineReadService : FdtOnlineComService
-    {
-        internal uint api;
-        internal ushort slot;
-        internal ushort subslot;
-        internal ushort index;
-        internal ushort length;
-        internal byte[] data;
-    }
-
     /// <summary>The root of an FDT frame: its requests and responses.</summary>
     internal class FDT
     {
