@@ -556,6 +556,40 @@ namespace Lanrovel.Motion.Implementations.View.Views
 
         public bool ControlLoaded { get; set; }
 
+        /// <summary>
+        /// Applies the stored motion settings: the horizontal scaling, the shown graph views and
+        /// tappet tracks, and the splitter percentages (laid out on the next resize). Nothing is
+        /// reported back while they load.
+        /// </summary>
+        public void LoadMotionSettings(bool timeBasedHorizontalScaling, Contracts.View.VerticalScaling verticalVerticalScaling,
+            bool motionProfileTrackVisibility, bool derivationTrackVisibility, bool tappetTrackVisibility,
+            int[] visibleTappetTrackIds, int innerSplitterDistance, int outerSplitterDistance, int tableViewColumnVisibility, int tappetTableViewColumnVisibility)
+        {
+            this.isMotionSettingLoading = true;
+            try
+            {
+                OnTimeBasedScaleEvent(this, new TimeBasedScaleEventArgs(timeBasedHorizontalScaling));
+                ShowGraphView(new GraphViewChangedEventArgs(ViewType.Parent, motionProfileTrackVisibility));
+                ShowGraphView(new GraphViewChangedEventArgs(ViewType.Derived, derivationTrackVisibility));
+                ShowGraphView(new GraphViewChangedEventArgs(ViewType.Tappet, tappetTrackVisibility));
+                this.TappetTrackVisibility = tappetTrackVisibility;
+                if (visibleTappetTrackIds != null && this.graphAdapter != null)
+                {
+                    foreach (var trackAdapter in this.graphAdapter.AllTrackAdapters)
+                    {
+                        this.toolBarView.ShowHideTracks(trackAdapter.Id, visibleTappetTrackIds.Contains(trackAdapter.Id));
+                    }
+                }
+                this.innerSplitterDist = innerSplitterDistance;
+                this.outerSplitterDist = outerSplitterDistance;
+                this.loadMotionSettings = true;
+            }
+            finally
+            {
+                this.isMotionSettingLoading = false;
+            }
+        }
+
         public void UpdateProfileVisibility(bool velocity, bool acceleration, bool jerk)
         {
             // Nothing happens if the presenter has no UpdateProfile command for DerivedGraphView.

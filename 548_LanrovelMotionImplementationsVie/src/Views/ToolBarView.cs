@@ -44,8 +44,6 @@ namespace Lanrovel.Motion.Implementations.View.Views
 		private IViewSession session;
 		private IToolBarPresenter presenter;
 		private INumberSet numberFactory;
-		private SettingsWindow settingsWindow;
-		private DebugWindow debugWindow;
 		private Dictionary<string, string> commandCollection;
 		private IExecutableCommand setModelTypeKeyCommand;
 		private IExecutableCommand enableZoomCommand;
