@@ -74,6 +74,14 @@ namespace Lanrovel.Motion.Implementations.View
             return maxValue;
         }
 
+        /// <summary>
+        /// Runs the command as a first execution (the views' call without the re-execution flag).
+        /// </summary>
+        public static Contracts.Presenter.ICommandResult Execute(this Contracts.Presenter.IUndoableCommand command, Contracts.EditorFacade.IView view, Dictionary<Contracts.Presenter.ParameterName, object> parameters)
+        {
+            return command.Execute(view, parameters, false);
+        }
+
         #endregion Public methods
     }
 }

@@ -25,7 +25,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
     using IExecutableCommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
     using IGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
     using MeasurementScaleType = Lanrovel.Motion.Gui.GraphControl.Contracts.ScaleType;
-    using XYPoint = Lanrovel.Motion.Contracts.Math.ExtremumPoint;
+    using XYPoint = Lanrovel.Motion.Implementations.View.HelperClasses.PointXY;
 
     public partial class DerivedGraphView : ViewBase, IGraphBitmap
     {

@@ -17,13 +17,14 @@ using Lanrovel.Motion.Contracts.View;
 using Lanrovel.Motion.Gui.GraphControl.Contracts;
 using Lanrovel.Motion.Gui.GraphControl.Implementation;
 using Lanrovel.Motion.Gui.Printing.HelperClasses;
-using Command = Lanrovel.Motion.Contracts.Presenter.IPresenterCommand;
+using Command = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
 using ICommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
 using ICommandBase = Lanrovel.Motion.Contracts.Presenter.IPresenterCommand;
 using IExecutableCommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
 using IGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
 using INumberValue = Lanrovel.Motion.Contracts.Math.INumber;
-using PointXY = Lanrovel.Motion.Contracts.Math.ExtremumPoint;
+using PointXY = Lanrovel.Motion.Implementations.View.HelperClasses.PointXY;
+using Adapters = Lanrovel.Motion.Contracts.Presenter.Adapters;
 
 namespace Lanrovel.Motion.Implementations.View.Views;
 
@@ -1047,7 +1048,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                             switch(componentAdapter.SelectedControlPointIndex)
                             {
                                 case 1:
-                                    if(componentAdapter is Adapters.IVelocityStartCondition vel)
+                                    if(componentAdapter is Adapters.IVelocityStartConditionAdapter vel)
                                     {
                                         data.Add(new ToolTipData
                                         {
@@ -1067,7 +1068,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                                         });
                                     }
 
-                                    if(componentAdapter is Adapters.IAccelerationStartCondition acc)
+                                    if(componentAdapter is Adapters.IAccelerationStartConditionAdapter acc)
                                     {
                                         data.Add(new ToolTipData
                                         {
@@ -1087,7 +1088,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                                         });
                                     }
 
-                                    if(componentAdapter is Adapters.IJerkStartCondition jerk)
+                                    if(componentAdapter is Adapters.IJerkStartConditionAdapter jerk)
                                     {
                                         data.Add(new ToolTipData
                                         {
@@ -1111,7 +1112,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                                     this.graph.SetReferenceLinePosition(new PointF(componentAdapter.Position.X.ToSingle(), componentAdapter.Position.Y.ToSingle()), data.ToArray(), false);
                                     break;
                                 case 2:
-                                    if(componentAdapter is Adapters.IVelocityEndCondition vel2)
+                                    if(componentAdapter is Adapters.IVelocityEndConditionAdapter vel2)
                                     {
                                         data.Add(new ToolTipData
                                         {
@@ -1131,7 +1132,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                                         });
                                     }
 
-                                    if(componentAdapter is Adapters.IAccelerationEndCondition acc2)
+                                    if(componentAdapter is Adapters.IAccelerationEndConditionAdapter acc2)
                                     {
                                         data.Add(new ToolTipData
                                         {
@@ -1151,7 +1152,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                                         });
                                     }
 
-                                    if(componentAdapter is Adapters.IJerkEndCondition jerk2)
+                                    if(componentAdapter is Adapters.IJerkEndConditionAdapter jerk2)
                                     {
                                         data.Add(new ToolTipData
                                         {

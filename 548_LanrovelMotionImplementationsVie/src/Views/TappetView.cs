@@ -28,7 +28,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
 	using IExecutableCommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
 	using PScaleType = Lanrovel.Motion.Contracts.Presenter.AxisScale;
 	using XPosition = Lanrovel.Motion.Contracts.Math.INumber;
-	using XYPosition = Lanrovel.Motion.Contracts.Math.ExtremumPoint;
+	using XYPosition = Lanrovel.Motion.Implementations.View.HelperClasses.PointXY;
 	
 	/// <summary>
 	/// Defines the Tappet view.
