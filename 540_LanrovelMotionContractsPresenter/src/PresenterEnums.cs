@@ -35,6 +35,10 @@ namespace Lanrovel.Motion.Contracts.Presenter
     {
         Primary = 0,
         Secondary = 1,
+
+        // The graph and tappet views (548) name the axes.
+        X = Primary,
+        Y = Secondary,
     }
 
     public enum EditMode

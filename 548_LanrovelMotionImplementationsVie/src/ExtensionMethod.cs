@@ -82,6 +82,15 @@ namespace Lanrovel.Motion.Implementations.View
             return command.Execute(view, parameters, false);
         }
 
+        /// <summary>
+        /// The measure system applied to the graph control's X or Y axis.
+        /// </summary>
+        public static T GetAppliedMeasureSystemAdapter<T>(this Contracts.Presenter.Adapters.IGraphAdapter graphAdapter, Gui.GraphControl.Contracts.ScaleType axis)
+            where T : Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter
+        {
+            return graphAdapter.GetAppliedMeasureSystemAdapter<T>(axis == Gui.GraphControl.Contracts.ScaleType.Y ? Contracts.Presenter.AxisScale.Y : Contracts.Presenter.AxisScale.X);
+        }
+
         #endregion Public methods
     }
 }

@@ -248,6 +248,11 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         T GetAppliedMeasureSystemAdapter<T>(MeasureSystemType type) where T : IMeasureSystemAppliedAdapter;
 
         /// <summary>
+        /// The measure system applied to an axis of the graph (the graph and tappet views ask by axis).
+        /// </summary>
+        T GetAppliedMeasureSystemAdapter<T>(AxisScale axis) where T : IMeasureSystemAppliedAdapter;
+
+        /// <summary>
         /// Occurs when a collection change of measure system template adapters has taken place.
         /// The argument <see cref="CollectionChangeEventArgs.Action"/> property designates the type of change.
         /// </summary>

@@ -31,6 +31,9 @@ using IExecutableCommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
 using DataModel = Lanrovel.Motion.Contracts.View.DataModel;
 using PointDistribution = Lanrovel.Motion.Contracts.View.PointDistribution;
 using TrackType = Lanrovel.Motion.Contracts.View.TrackType;
+using IMeasurementSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
+using ICurveMeasurementSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScaledMeasureSystemAdapter;
+using AxisType = Lanrovel.Motion.Contracts.Presenter.AxisScale;
 #endregion
 
 namespace Lanrovel.Motion.Implementations.View.Views

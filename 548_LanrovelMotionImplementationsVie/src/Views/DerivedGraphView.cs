@@ -26,6 +26,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
     using IGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
     using MeasurementScaleType = Lanrovel.Motion.Gui.GraphControl.Contracts.ScaleType;
     using XYPoint = Lanrovel.Motion.Implementations.View.HelperClasses.PointXY;
+    using IMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
 
     public partial class DerivedGraphView : ViewBase, IGraphBitmap
     {

@@ -25,6 +25,7 @@ using IGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.ISc
 using INumberValue = Lanrovel.Motion.Contracts.Math.INumber;
 using PointXY = Lanrovel.Motion.Implementations.View.HelperClasses.PointXY;
 using Adapters = Lanrovel.Motion.Contracts.Presenter.Adapters;
+using IMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
 
 namespace Lanrovel.Motion.Implementations.View.Views;
 

@@ -25,6 +25,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
     using ICommandBase = Lanrovel.Motion.Contracts.Presenter.IPresenterCommand;
     using IExecutableCommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
     using IDiscreteObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
+    using IMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
 
     /// <summary>
     /// User control for properties view

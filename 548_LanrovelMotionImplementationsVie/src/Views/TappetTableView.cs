@@ -25,6 +25,7 @@ using ICommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
 using ICommandBase = Lanrovel.Motion.Contracts.Presenter.IPresenterCommand;
 using IExecutableCommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
 using ITableControl = Lanrovel.Motion.Gui.TableControl.Contracts.ITappetTableControl;
+using IMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
 
 namespace Lanrovel.Motion.Implementations.View.Views
 {

@@ -29,6 +29,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
 	using PScaleType = Lanrovel.Motion.Contracts.Presenter.AxisScale;
 	using XPosition = Lanrovel.Motion.Contracts.Math.INumber;
 	using XYPosition = Lanrovel.Motion.Implementations.View.HelperClasses.PointXY;
+	using IMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
 	
 	/// <summary>
 	/// Defines the Tappet view.

@@ -25,6 +25,7 @@ using IExecutableCommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
 using DataModel = Lanrovel.Motion.Contracts.View.DataModel;
 using PointDistribution = Lanrovel.Motion.Contracts.View.PointDistribution;
 using TrackType = Lanrovel.Motion.Contracts.View.TrackType;
+using IMeasurementSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
 
 namespace Lanrovel.Motion.Implementations.View.Views
 {
