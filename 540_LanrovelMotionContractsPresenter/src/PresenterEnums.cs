@@ -63,6 +63,7 @@ namespace Lanrovel.Motion.Contracts.Presenter
         Select = Full,
         UnSelect = None,
         CurveSelection = Full,
+        Selected = Full,
     }
 
     public enum EdgeSide

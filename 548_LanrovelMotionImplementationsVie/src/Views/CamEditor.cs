@@ -34,6 +34,7 @@ using TrackType = Lanrovel.Motion.Contracts.View.TrackType;
 using IMeasurementSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
 using ICurveMeasurementSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScaledMeasureSystemAdapter;
 using AxisType = Lanrovel.Motion.Contracts.Presenter.AxisScale;
+using IGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
 #endregion
 
 namespace Lanrovel.Motion.Implementations.View.Views

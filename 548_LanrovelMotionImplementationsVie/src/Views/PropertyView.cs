@@ -26,6 +26,8 @@ namespace Lanrovel.Motion.Implementations.View.Views
     using IExecutableCommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
     using IDiscreteObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
     using IMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
+    using MarginLocation = Lanrovel.Motion.Contracts.Presenter.Adapters.MarginValueKind;
+    using IGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
 
     /// <summary>
     /// User control for properties view

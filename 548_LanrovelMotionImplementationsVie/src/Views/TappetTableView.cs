@@ -26,6 +26,7 @@ using ICommandBase = Lanrovel.Motion.Contracts.Presenter.IPresenterCommand;
 using IExecutableCommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
 using ITableControl = Lanrovel.Motion.Gui.TableControl.Contracts.ITappetTableControl;
 using IMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
+using IGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
 
 namespace Lanrovel.Motion.Implementations.View.Views
 {

@@ -21,5 +21,9 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
         // linear scale and the slave's circular one.
         Linear = 10,
         Circular = 11,
+
+        // The derived graph view (548) names the axes so.
+        ScaleX = X,
+        ScaleY = Y,
     }
 }
