@@ -25,7 +25,15 @@ namespace Lanrovel.Motion.Contracts.View
         /// <summary>
         /// Individual tappet.
         /// </summary>
-        TappetIndividualTrack
+        TappetIndividualTrack,
+
+        // The names the cam editor and its views (548) use.
+        Derived = Derivation,
+        DerivedView = Derivation,
+        BaseView = Parent,
+        MultitrackView = Tappet,
+        TappetTrack = TappetIndividualTrack,
+        IndividualTrackView = TappetIndividualTrack,
     }
 
     /// <summary>

@@ -57,7 +57,11 @@ namespace Lanrovel.Motion.Contracts.View
         /// <summary>
         /// Deletes the segment at the selected index.
         /// </summary>
-        DeleteSegmentBasedOnIndex
+        DeleteSegmentBasedOnIndex,
+
+        // The names the cam editor (548) uses.
+        Remove = Delete,
+        Select = SelectAll
     }
 
     /// <summary>
@@ -89,7 +93,10 @@ namespace Lanrovel.Motion.Contracts.View
         CamTrack = Curve,
         CurveTrack = Curve,
         TappetTrack = Tappet,
-        Invalid = None
+        Invalid = None,
+
+        // The cam editor and its views (548) name the curve-and-tappet track so.
+        Both = All
     }
 
     /// <summary>

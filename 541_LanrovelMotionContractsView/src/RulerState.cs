@@ -18,6 +18,19 @@ namespace Lanrovel.Motion.Contracts.View
         /// <summary>
         /// Reference lines are set automatically
         /// </summary>
-        Auto = 2
+        Auto = 2,
+
+        // The names the toolbar, the cam editor and the graph and tappet views (548) use: the
+        // toolbar steps Normal -> DualMode (lines placed by a click) -> AutoTune (online only).
+        Normal = Off,
+        Hide = Off,
+        None = Off,
+        Automatic = Off,
+        DualMode = Manual,
+        Show = Manual,
+        AutoTune = Auto,
+        Execution = Auto,
+        AutoVisible = Auto,
+        Visible = Auto
     }
 }

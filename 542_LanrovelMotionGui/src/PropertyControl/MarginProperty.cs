@@ -18,5 +18,13 @@ namespace Lanrovel.Motion.Gui.PropertyControl
         Astop = AccelerationEnd,
         Jstart = JerkStart,
         Jstop = JerkEnd,
+
+        // The names the property view (548) uses.
+        VelocityStartCondition = VelocityStart,
+        VelocityEndCondition = VelocityEnd,
+        AccelerationStartCondition = AccelerationStart,
+        AccelerationEndCondition = AccelerationEnd,
+        JerkStartCondition = JerkStart,
+        JerkEndCondition = JerkEnd,
     }
 }

@@ -11,5 +11,11 @@ namespace Lanrovel.Motion.Gui.PropertyControl
         Length = 2,
         WorkDirection = 3,
         Mode = 4,
+
+        // The names the property view (548) uses.
+        Position = Left,
+        WorkingDirection = WorkDirection,
+        TrackMode = Mode,
+        Distance = 5,
     }
 }

@@ -23,6 +23,11 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
         /// In this state User Has Already Created
         /// required type of object
         /// </summary>
-        Created
+        Created,
+
+        // The names the graph views (548) use for a finished creation.
+        End = Created,
+        Completed = Created,
+        PostCreate = Created
     }
 }

@@ -34,5 +34,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
         // The names the table view (548) uses.
         Horizontal = HorizontallyFliped,
         Vertical = VerticallyFliped,
+
+        HorizontalFlipped = HorizontallyFliped,
     }
 }

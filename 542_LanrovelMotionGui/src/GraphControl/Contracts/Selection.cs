@@ -8,5 +8,11 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
     {
         Unselected = 0,
         Selected = 1,
+
+        // The names the graph views (548) use.
+        Added = Selected,
+        Removed = Unselected,
+        Deselected = Unselected,
+        None = Unselected,
     }
 }

@@ -9,5 +9,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
         Low = 0,
         Normal = 1,
         High = 2,
+
+        Moderate = Normal,
     }
 }

@@ -13,5 +13,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation.Data
         StringArray = 4,
         TrackTappet = 5,
         Numeric = 6,
+
+        StringType = String,
     }
 }
