@@ -64,6 +64,8 @@ namespace Lanrovel.Motion.Contracts.Presenter
         UnSelect = None,
         CurveSelection = Full,
         Selected = Full,
+        SelectedSingle = Full,
+        NotSelected = None,
     }
 
     public enum EdgeSide
@@ -151,6 +153,7 @@ namespace Lanrovel.Motion.Contracts.Presenter
 
         // The name the view service (548) uses.
         Completed = Succeeded,
+        Success = Succeeded,
     }
 
     public enum PatternKind

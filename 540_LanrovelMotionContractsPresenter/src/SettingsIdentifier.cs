@@ -16,5 +16,17 @@ namespace Lanrovel.Motion.Contracts.Presenter
         MinSegmentsRequierd = 9,
         NoOfTracks = 10,
         ProfileName = 11,
+
+        // The keys the cam editor (548) hands with MeasureSystemModificationValues.
+        XScaleMinRange = XRangeMin,
+        XScaleMaxRange = XRangeMax,
+        YScaleMinRange = YRangeMin,
+        YScaleMaxRange = YRageMax,
+        ReferenceVelocity = DefaultVelocity,
+        XScaleUnit = XUnit,
+        YScaleUnit = YUnit,
+        AmountOfPoints = 12,
+        CamTrackName = 13,
+        TappetTrackNames = 14,
     }
 }

@@ -35,6 +35,7 @@ using IMeasurementSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.I
 using ICurveMeasurementSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScaledMeasureSystemAdapter;
 using AxisType = Lanrovel.Motion.Contracts.Presenter.AxisScale;
 using IGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
+using MeasureSystemModificationKey = Lanrovel.Motion.Contracts.Presenter.SettingsIdentifier;
 #endregion
 
 namespace Lanrovel.Motion.Implementations.View.Views

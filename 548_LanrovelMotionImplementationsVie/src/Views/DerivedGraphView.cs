@@ -27,6 +27,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
     using MeasurementScaleType = Lanrovel.Motion.Gui.GraphControl.Contracts.ScaleType;
     using XYPoint = Lanrovel.Motion.Implementations.View.HelperClasses.PointXY;
     using IMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
+    using SegmentConfigurationType = Lanrovel.Motion.Contracts.Presenter.Adapters.MarginValueKind;
 
     public partial class DerivedGraphView : ViewBase, IGraphBitmap
     {

@@ -27,6 +27,7 @@ using INumberValue = Lanrovel.Motion.Contracts.Math.INumber;
 using PointXY = Lanrovel.Motion.Implementations.View.HelperClasses.PointXY;
 using Adapters = Lanrovel.Motion.Contracts.Presenter.Adapters;
 using IMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
+using MarginSettingType = Lanrovel.Motion.Contracts.Presenter.Adapters.MarginValueKind;
 
 namespace Lanrovel.Motion.Implementations.View.Views;
 

@@ -28,6 +28,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
     using IMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
     using MarginLocation = Lanrovel.Motion.Contracts.Presenter.Adapters.MarginValueKind;
     using IGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
+    using CommandExecutedState = Lanrovel.Motion.Contracts.Presenter.ExecutionStatus;
 
     /// <summary>
     /// User control for properties view

@@ -27,6 +27,8 @@ using IExecutableCommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
 using ITableControl = Lanrovel.Motion.Gui.TableControl.Contracts.ITappetTableControl;
 using IMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
 using IGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
+using ComponentSelection = Lanrovel.Motion.Contracts.Presenter.SelectionState;
+using TwipsPointType = Lanrovel.Motion.Implementations.View.HelperClasses.PointXY;
 
 namespace Lanrovel.Motion.Implementations.View.Views
 {
