@@ -13,13 +13,13 @@ namespace Lanrovel.Motion.Contracts.Presenter
         /// <value>
         /// The command.
         /// </value>
-        public IPresenterCommand Command
+        public IUndoableCommand Command
         {
             // The command is not set by a constructor, so it stays null until a caller assigns it.
             get { return command; }
             set { command = value; }
         }
 
-        private IPresenterCommand command;
+        private IUndoableCommand command;
     }
 }

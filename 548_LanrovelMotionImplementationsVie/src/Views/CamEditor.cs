@@ -36,6 +36,7 @@ using ICurveMeasurementSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapt
 using AxisType = Lanrovel.Motion.Contracts.Presenter.AxisScale;
 using IGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
 using MeasureSystemModificationKey = Lanrovel.Motion.Contracts.Presenter.SettingsIdentifier;
+using NLogger = Lanrovel.Motion.Implementations.View.HelperClasses.NLogger;
 #endregion
 
 namespace Lanrovel.Motion.Implementations.View.Views

@@ -28,6 +28,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
     using XYPoint = Lanrovel.Motion.Implementations.View.HelperClasses.PointXY;
     using IMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
     using SegmentConfigurationType = Lanrovel.Motion.Contracts.Presenter.Adapters.MarginValueKind;
+    using IXYPoint = Lanrovel.Motion.Contracts.Math.IPoint;
 
     public partial class DerivedGraphView : ViewBase, IGraphBitmap
     {

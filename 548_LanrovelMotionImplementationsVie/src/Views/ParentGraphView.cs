@@ -28,6 +28,7 @@ using PointXY = Lanrovel.Motion.Implementations.View.HelperClasses.PointXY;
 using Adapters = Lanrovel.Motion.Contracts.Presenter.Adapters;
 using IMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
 using MarginSettingType = Lanrovel.Motion.Contracts.Presenter.Adapters.MarginValueKind;
+using IPointXY = Lanrovel.Motion.Contracts.Math.IPoint;
 
 namespace Lanrovel.Motion.Implementations.View.Views;
 

@@ -29,6 +29,8 @@ namespace Lanrovel.Motion.Implementations.View.Views
     using MarginLocation = Lanrovel.Motion.Contracts.Presenter.Adapters.MarginValueKind;
     using IGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
     using CommandExecutedState = Lanrovel.Motion.Contracts.Presenter.ExecutionStatus;
+    using INumberPointXYA = Lanrovel.Motion.Contracts.Math.IPoint;
+    using NumberPoint = Lanrovel.Motion.Implementations.View.HelperClasses.PointXY;
 
     /// <summary>
     /// User control for properties view

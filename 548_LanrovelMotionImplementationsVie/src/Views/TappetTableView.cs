@@ -29,6 +29,7 @@ using IMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeas
 using IGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
 using ComponentSelection = Lanrovel.Motion.Contracts.Presenter.SelectionState;
 using TwipsPointType = Lanrovel.Motion.Implementations.View.HelperClasses.PointXY;
+using NLogger = Lanrovel.Motion.Implementations.View.HelperClasses.NLogger;
 
 namespace Lanrovel.Motion.Implementations.View.Views
 {
