@@ -72,5 +72,26 @@ namespace Lanrovel.Motion.Common
         {
             get { return System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments); }
         }
+
+        /// <summary>
+        /// True in a debug build: the toolbar then shows its diagnostic buttons and labels.
+        /// </summary>
+        public static bool IsDebugOrQa
+        {
+#if DEBUG
+            get { return true; }
+#else
+            get { return false; }
+#endif
+        }
+
+        /// <summary>
+        /// True in any build but a release one: the toolbar then shows its edit buttons (cut, copy,
+        /// paste, delete, undo, redo).
+        /// </summary>
+        public static bool IsNonRelease
+        {
+            get { return IsDebugOrQa; }
+        }
     }
 }

@@ -31,6 +31,8 @@ namespace Lanrovel.Motion.Implementations.View.Views
     using CommandExecutedState = Lanrovel.Motion.Contracts.Presenter.ExecutionStatus;
     using INumberPointXYA = Lanrovel.Motion.Contracts.Math.IPoint;
     using NumberPoint = Lanrovel.Motion.Implementations.View.HelperClasses.PointXY;
+    using TrackMode = Lanrovel.Motion.Contracts.Presenter.Adapters.TrackMode;
+    using WorkingDirection = Lanrovel.Motion.Contracts.Presenter.WorkingDirection;
 
     /// <summary>
     /// User control for properties view

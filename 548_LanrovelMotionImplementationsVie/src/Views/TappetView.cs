@@ -30,6 +30,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
 	using XPosition = Lanrovel.Motion.Contracts.Math.INumber;
 	using XYPosition = Lanrovel.Motion.Implementations.View.HelperClasses.PointXY;
 	using IMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
+	using ITappetTrackAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.ITrackAdapter;
 	
 	/// <summary>
 	/// Defines the Tappet view.

@@ -26,6 +26,7 @@ using DataModel = Lanrovel.Motion.Contracts.View.DataModel;
 using PointDistribution = Lanrovel.Motion.Contracts.View.PointDistribution;
 using TrackType = Lanrovel.Motion.Contracts.View.TrackType;
 using IMeasurementSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
+using ITappetPointAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.ITappetAdapter;
 
 namespace Lanrovel.Motion.Implementations.View.Views
 {
