@@ -5,5 +5,9 @@ namespace Lanrovel.Motion.Contracts.Presenter
         Positive = 0,
         Negative = 1,
         Both = 2,
+
+        // The names the property view (548) uses.
+        Forward = Positive,
+        Backward = Negative,
     }
 }

@@ -33,6 +33,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
     using NumberPoint = Lanrovel.Motion.Implementations.View.HelperClasses.PointXY;
     using TrackMode = Lanrovel.Motion.Contracts.Presenter.Adapters.TrackMode;
     using WorkingDirection = Lanrovel.Motion.Contracts.Presenter.WorkingDirection;
+    using TraverseType = Lanrovel.Motion.Contracts.Presenter.Adapters.TraverseMode;
 
     /// <summary>
     /// User control for properties view
