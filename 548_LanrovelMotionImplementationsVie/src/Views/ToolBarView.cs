@@ -27,6 +27,7 @@ using PointDistribution = Lanrovel.Motion.Contracts.View.PointDistribution;
 using TrackType = Lanrovel.Motion.Contracts.View.TrackType;
 using IMeasurementSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
 using ITappetPointAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.ITappetAdapter;
+using CommandType = Lanrovel.Motion.Contracts.Presenter.CommandType;
 
 namespace Lanrovel.Motion.Implementations.View.Views
 {

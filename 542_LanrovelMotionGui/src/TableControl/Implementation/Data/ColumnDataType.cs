@@ -15,5 +15,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation.Data
         Numeric = 6,
 
         StringType = String,
+        ImageType = Image,
+        IdentifierType = Integer,
     }
 }
