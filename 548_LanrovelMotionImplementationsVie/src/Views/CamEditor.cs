@@ -37,6 +37,7 @@ using AxisType = Lanrovel.Motion.Contracts.Presenter.AxisScale;
 using IGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
 using MeasureSystemModificationKey = Lanrovel.Motion.Contracts.Presenter.SettingsIdentifier;
 using NLogger = Lanrovel.Motion.Implementations.View.HelperClasses.NLogger;
+using ILogicalTappetAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.ITappetAdapter;
 #endregion
 
 namespace Lanrovel.Motion.Implementations.View.Views

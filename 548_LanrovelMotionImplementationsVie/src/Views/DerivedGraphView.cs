@@ -29,6 +29,10 @@ namespace Lanrovel.Motion.Implementations.View.Views
     using IMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
     using SegmentConfigurationType = Lanrovel.Motion.Contracts.Presenter.Adapters.MarginValueKind;
     using IXYPoint = Lanrovel.Motion.Contracts.Math.IPoint;
+    using IDiscreteGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
+    using IDescribableGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
+    using IPlurallyMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScaledMeasureSystemAdapter;
+    using ILambdaDiscreteGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.ILambdaAdapter;
 
     public partial class DerivedGraphView : ViewBase, IGraphBitmap
     {

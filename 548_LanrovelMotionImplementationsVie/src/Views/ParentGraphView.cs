@@ -217,7 +217,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
             graphAdapter.ControlUpdationResumed += OnGraphAdapterControlUpdationResumed;
             ((INotifyPropertyChanged)this.measureSystemAdapterX).PropertyChanged += OnDefaultMeasureSystemAdapterPropertyChanged;
             ((INotifyPropertyChanged)this.measureSystemAdapterY).PropertyChanged += OnDefaultMeasureSystemAdapterPropertyChanged;
-            ((INotifyPropertyChanged) graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IIndependendSystem>(ScaleType.Y)).PropertyChanged += OnAppliedMeasurementSystemPropertyChanged;
+            ((INotifyPropertyChanged) graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAppliedAdapter>(ScaleType.Y)).PropertyChanged += OnAppliedMeasurementSystemPropertyChanged;
         }
         else
         {
@@ -229,7 +229,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
             graphAdapter.ControlUpdationResumed -= OnGraphAdapterControlUpdationResumed;
             ((INotifyPropertyChanged)this.measureSystemAdapterX).PropertyChanged -= OnDefaultMeasureSystemAdapterPropertyChanged;
             ((INotifyPropertyChanged)this.measureSystemAdapterY).PropertyChanged -= OnDefaultMeasureSystemAdapterPropertyChanged;
-            ((INotifyPropertyChanged) graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IIndependendSystem>(ScaleType.Y)).PropertyChanged -= OnAppliedMeasurementSystemPropertyChanged;
+            ((INotifyPropertyChanged) graphAdapter.GetAppliedMeasureSystemAdapter<Adapters.IMeasureSystemAppliedAdapter>(ScaleType.Y)).PropertyChanged -= OnAppliedMeasurementSystemPropertyChanged;
         }
 
         // Update Scale Information
@@ -510,7 +510,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                     }
                     int selectedObjectId = this.graph.SelectedGraphicalObjectIds.Select(o => o.Id).First();
 
-                    IPointXY startLocation = (this.graphAdapter.GetGraphicalObjectAdapter<Adapters.IMovableObjectAdapter>(selectedObjectId).Position);
+                    IPointXY startLocation = (this.graphAdapter.GetGraphicalObjectAdapter<Adapters.IComponentAdapter>(selectedObjectId).Position);
                     PointXY currentLocation = new PointXY(startLocation.X, startLocation.Y.Add(step));
                     parameters.Add(ParameterName.ObjectIds, this.graph.SelectedGraphicalObjectIds.Select(o=>o.Id).ToArray());
                     // Start and previous are the same point, so the whole one-step move is
@@ -532,7 +532,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                     }
                     int selectedObjectId = this.graph.SelectedGraphicalObjectIds.Select(o => o.Id).First();
 
-                    IPointXY startLocation = (this.graphAdapter.GetGraphicalObjectAdapter<Adapters.IMovableObjectAdapter>(selectedObjectId).Position);
+                    IPointXY startLocation = (this.graphAdapter.GetGraphicalObjectAdapter<Adapters.IComponentAdapter>(selectedObjectId).Position);
                     PointXY currentLocation = new PointXY(startLocation.X, startLocation.Y.Sub(step));
                     parameters.Add(ParameterName.ObjectIds, this.graph.SelectedGraphicalObjectIds.Select(o => o.Id).ToArray());
                     parameters.Add(ParameterName.StartLocation, startLocation);
@@ -554,7 +554,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                     }
                     int selectedObjectId = this.graph.SelectedGraphicalObjectIds.Select(o => o.Id).First();
 
-                    IPointXY startLocation = (this.graphAdapter.GetGraphicalObjectAdapter<Adapters.IMovableObjectAdapter>(selectedObjectId).Position);
+                    IPointXY startLocation = (this.graphAdapter.GetGraphicalObjectAdapter<Adapters.IComponentAdapter>(selectedObjectId).Position);
                     PointXY currentLocation = new PointXY(startLocation.X.Sub(step), startLocation.Y);
                     parameters.Add(ParameterName.ObjectIds, this.graph.SelectedGraphicalObjectIds.Select(o=>o.Id).ToArray());
                     parameters.Add(ParameterName.StartLocation, startLocation);
@@ -573,7 +573,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                         return;
                     }
                     int selectedObjectId = this.graph.SelectedGraphicalObjectIds.Select(o => o.Id).First();
-                    IPointXY startLocation = (this.graphAdapter.GetGraphicalObjectAdapter<Adapters.IMovableObjectAdapter>(selectedObjectId).Position);
+                    IPointXY startLocation = (this.graphAdapter.GetGraphicalObjectAdapter<Adapters.IComponentAdapter>(selectedObjectId).Position);
                     PointXY currentLocation = new PointXY(startLocation.X.Add(step), startLocation.Y);
 
                     parameters.Add(ParameterName.ObjectIds, this.graph.SelectedGraphicalObjectIds.Select(o=>o.Id).ToArray());
@@ -744,7 +744,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
             return;
         }
 
-        if(!(componentAdapter is Adapters.IMovableObjectAdapter))
+        if(!(componentAdapter is Adapters.IComponentAdapter))
         {
             return;
         }
@@ -863,14 +863,14 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
             this.graph.DrawMode = originalDrawMode;
         }
         IControllableObject controlObject = graphicalObject.GetCapabilityModule<IControllableObject>();
-        Adapters.IMovableObjectAdapter movableObjectAdapter = componentAdapter as Adapters.IMovableObjectAdapter;
+        Adapters.IComponentAdapter movableObjectAdapter = componentAdapter as Adapters.IComponentAdapter;
         if(controlObject != null)
         {
             // Movable adapters supply control points through IControlPointTrackable at
             // ZeroIndexed. Other adapters fall back to their plain ControlPoints list.
             controlObject.SetControlPoints(graphicalObject,
                 movableObjectAdapter != null
-                    ? ((Adapters.IControlPointTrackable)movableObjectAdapter).GetControlPoints(Lanrovel.Motion.Gui.GraphControl.Contracts.GraphConstants.ZeroIndexed)
+                    ? ((Adapters.IControlPointsProvider)movableObjectAdapter).GetControlPoints(Lanrovel.Motion.Gui.GraphControl.Contracts.GraphConstants.ZeroIndexed)
                         .ToPointFArray()
                     : componentAdapter.ControlPoints.ToPointFArray());
         }
@@ -900,7 +900,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                 return;
             }
             this.Refreshing = true;
-            Adapters.IPropertyChangedEventArgs caeAe = e as Adapters.IPropertyChangedEventArgs;
+            Adapters.IGraphicalObjectPropertyChangedEventArgs caeAe = e as Adapters.IGraphicalObjectPropertyChangedEventArgs;
             if(caeAe == null)
             {
                 return;
@@ -909,7 +909,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
             {
                 return;
             }
-            Adapters.IControlPointTrackable controlPointTrackable = componentAdapter as Adapters.IControlPointTrackable;
+            Adapters.IControlPointsProvider controlPointTrackable = componentAdapter as Adapters.IControlPointsProvider;
             PointF[] controlPoints = controlPointTrackable != null
                 ? controlPointTrackable.GetControlPoints(SupportedDifferentialDegree)
                     .ToPointFArray()
@@ -920,7 +920,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
             {
                 return;
             }
-            Adapters.IMovableObjectAdapter movableObjectAdapter = componentAdapter as Adapters.IMovableObjectAdapter;
+            Adapters.IComponentAdapter movableObjectAdapter = componentAdapter as Adapters.IComponentAdapter;
             Adapters.IExtrudeObject extrudeObjectAdapter = componentAdapter as Adapters.IExtrudeObject;
             switch(e.PropertyName)
             {
@@ -1209,7 +1209,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                                 pointF);
                         }
                     }
-                    Adapters.ILambdaObject lambdaObjectAdapter = componentAdapter as Adapters.ILambdaObject;
+                    Adapters.ILambdaAdapter lambdaObjectAdapter = componentAdapter as Adapters.ILambdaAdapter;
                     if(lambdaObjectAdapter != null)
                     {
                         // Relies on every lambda object also being movable, because
@@ -1344,7 +1344,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                 return;
             }
             this.Refreshing = true;
-            Adapters.IPropertyChangedEventArgs caeAe = e as Adapters.IPropertyChangedEventArgs;
+            Adapters.IGraphicalObjectPropertyChangedEventArgs caeAe = e as Adapters.IGraphicalObjectPropertyChangedEventArgs;
             if(caeAe == null)
             {
                 return;
@@ -1514,7 +1514,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                 return;
             }
             this.Refreshing = true;
-            Adapters.IPropertyChangedEventArgs caeAe = e as Adapters.IPropertyChangedEventArgs;
+            Adapters.IGraphicalObjectPropertyChangedEventArgs caeAe = e as Adapters.IGraphicalObjectPropertyChangedEventArgs;
             if(caeAe == null)
             {
                 return;
@@ -2244,7 +2244,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
             int id = e.ObjectIds[0].Id;
             // PreviousLocation is the current end position of the dragged segment's component. The
             // ! assumes that component is movable.
-            IPointXY prevEndPosition = ((this.graphAdapter.GetComponentAdapterBySegmentId(id) as Adapters.IMovableObjectAdapter)!).EndPosition;
+            IPointXY prevEndPosition = ((this.graphAdapter.GetComponentAdapterBySegmentId(id) as Adapters.IComponentAdapter)!).EndPosition;
             this.parameters.Add(ParameterName.ObjectIds, this.graph.SelectedGraphicalObjectIds.Select(o => o.Id).ToArray());
             this.parameters.Add(ParameterName.StartLocation, e.StartLocation.ToPointXY(numberFactory));
             this.parameters.Add(ParameterName.PreviousLocation, prevEndPosition);
@@ -2274,7 +2274,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
         else
         {
             int id = e.ObjectIds[0].Id;
-            IPointXY prevEndPosition = ((this.graphAdapter.GetComponentAdapterBySegmentId(id) as Adapters.IMovableObjectAdapter)!).EndPosition;
+            IPointXY prevEndPosition = ((this.graphAdapter.GetComponentAdapterBySegmentId(id) as Adapters.IComponentAdapter)!).EndPosition;
             this.parameters.Add(ParameterName.ObjectIds, this.graph.SelectedGraphicalObjectIds.Select(o => o.Id).ToArray());
             this.parameters.Add(ParameterName.StartLocation, e.StartLocation.ToPointXY(numberFactory));
             this.parameters.Add(ParameterName.PreviousLocation, prevEndPosition);

@@ -34,6 +34,9 @@ namespace Lanrovel.Motion.Implementations.View.Views
     using TrackMode = Lanrovel.Motion.Contracts.Presenter.Adapters.TrackMode;
     using WorkingDirection = Lanrovel.Motion.Contracts.Presenter.WorkingDirection;
     using TraverseType = Lanrovel.Motion.Contracts.Presenter.Adapters.TraverseMode;
+    using IPolynomialAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IPolynomialCurveAdapter;
+    using ILinearAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.ISlopeCurveAdapter;
+    using ILambdaSectionAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.ILambdaAdapter;
 
     /// <summary>
     /// User control for properties view

@@ -30,6 +30,7 @@ using IGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.ISc
 using ComponentSelection = Lanrovel.Motion.Contracts.Presenter.SelectionState;
 using TwipsPointType = Lanrovel.Motion.Implementations.View.HelperClasses.PointXY;
 using NLogger = Lanrovel.Motion.Implementations.View.HelperClasses.NLogger;
+using IPropertyChangedEventArgsEx = Lanrovel.Motion.Contracts.Presenter.Adapters.IGraphicalObjectPropertyChangedEventArgs;
 
 namespace Lanrovel.Motion.Implementations.View.Views
 {

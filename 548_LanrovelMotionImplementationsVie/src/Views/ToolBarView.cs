@@ -28,6 +28,7 @@ using TrackType = Lanrovel.Motion.Contracts.View.TrackType;
 using IMeasurementSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
 using ITappetPointAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.ITappetAdapter;
 using CommandType = Lanrovel.Motion.Contracts.Presenter.CommandType;
+using ISegmentPointAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
 
 namespace Lanrovel.Motion.Implementations.View.Views
 {
