@@ -66,6 +66,8 @@ namespace Lanrovel.Motion.Contracts.Presenter
         Selected = Full,
         SelectedSingle = Full,
         NotSelected = None,
+        Replace = Full,
+        Singular = Partial,
     }
 
     public enum EdgeSide

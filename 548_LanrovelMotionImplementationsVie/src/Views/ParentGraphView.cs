@@ -29,6 +29,7 @@ using Adapters = Lanrovel.Motion.Contracts.Presenter.Adapters;
 using IMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
 using MarginSettingType = Lanrovel.Motion.Contracts.Presenter.Adapters.MarginValueKind;
 using IPointXY = Lanrovel.Motion.Contracts.Math.IPoint;
+using SelectionType = Lanrovel.Motion.Contracts.Presenter.SelectionState;
 
 namespace Lanrovel.Motion.Implementations.View.Views;
 
