@@ -62,5 +62,43 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
             // assigned back.
             return flags & (~value);
         }
+
+        /// <summary>
+        /// True when every bit of the value is set (the graph and tappet views' selection checks).
+        /// </summary>
+        public static bool IsSelected(
+            this SelectionState flags,
+            SelectionState value)
+        {
+            return flags.ContainsAll(value);
+        }
+
+        /// <summary>
+        /// True when the selection of the value is shown, that is, when all its bits are set.
+        /// </summary>
+        public static bool GetVisibilityState(
+            this SelectionState flags,
+            SelectionState value)
+        {
+            return flags.ContainsAll(value);
+        }
+
+        /// <summary>
+        /// True when any bit of the value is set.
+        /// </summary>
+        public static bool HasSelection(
+            this SelectionState flags,
+            SelectionState value)
+        {
+            return (flags & value) != 0;
+        }
+
+        /// <summary>
+        /// True when anything is selected.
+        /// </summary>
+        public static bool ToBool(this SelectionState flags)
+        {
+            return flags != SelectionState.None;
+        }
     }
 }
