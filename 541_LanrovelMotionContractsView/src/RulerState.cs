@@ -21,16 +21,18 @@ namespace Lanrovel.Motion.Contracts.View
         Auto = 2,
 
         // The names the toolbar, the cam editor and the graph and tappet views (548) use: the
-        // toolbar steps Normal -> DualMode (lines placed by a click) -> AutoTune (online only).
+        // toolbar steps Normal -> DualMode (lines shown, moved by the user) -> AutoTune (online
+        // only: the views place the line, online positions move it); the views show and place
+        // the line for Auto and only show it for Manual.
         Normal = Off,
         Hide = Off,
         None = Off,
         Automatic = Off,
         DualMode = Manual,
-        Show = Manual,
+        AutoVisible = Manual,
+        Visible = Manual,
         AutoTune = Auto,
         Execution = Auto,
-        AutoVisible = Auto,
-        Visible = Auto
+        Show = Auto
     }
 }
