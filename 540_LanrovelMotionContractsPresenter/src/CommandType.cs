@@ -4,5 +4,8 @@ namespace Lanrovel.Motion.Contracts.Presenter
     {
         Generic = 0,
         Specific = 1,
+
+        // The name the toolbar view (548) uses.
+        TargetSpecific = Specific,
     }
 }

@@ -28,6 +28,9 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
         // The names the graph views (548) use for a finished creation.
         End = Created,
         Completed = Created,
-        PostCreate = Created
+        PostCreate = Created,
+
+        // Before the creation starts (the tappet view).
+        PreCreate = SelectToCreate
     }
 }

@@ -7,6 +7,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
     [System.Flags]
     public enum Operabilities
     {
+        None = 0,
         Move = 1,
         Slide = 2,
         Split = 4,
