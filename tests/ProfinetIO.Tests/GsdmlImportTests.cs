@@ -55,6 +55,34 @@ namespace ProfinetIO.Tests
         }
 
         [Fact]
+        public void DeviceTemplateTakesTheIdentificationAndTheDeviceConnectorOfTheGsdmlFile()
+        {
+            CreateConverter();
+            var template = (PELTELOR.ElreVia.ProfinetIO.ImportDevice.ProfinetDeviceDevdescTemplate)ComponentManager.Singleton.CreateInstance(new Guid("{476A1A44-3641-4A80-99B0-6B3DBEE76658}"));
+            using (Stream file = OpenSmallDevice())
+            {
+                Assert.True(template.Import(file, "GSDML-V2.35-Maker-SmallDevice-20260101.xml"));
+            }
+            template.DevdescID = "0000 002A 0101";
+            template.DevdescVersion = "1.0.0.0";
+
+            var output = new MemoryStream();
+            template.GetDeviceDescription(0, output);
+
+            var description = new XmlDocument();
+            description.LoadXml(System.Text.Encoding.UTF8.GetString(output.ToArray()).TrimStart('\uFEFF'));
+            var ns = new XmlNamespaceManager(description.NameTable);
+            ns.AddNamespace("d", "http://www.3s-software.com/schemas/DeviceDescription-1.0.xsd");
+            Assert.Equal("0000 002A 0101", description.SelectSingleNode("//d:DeviceIdentification/d:Id", ns).InnerText);
+            Assert.Equal("Small device", description.SelectSingleNode("//d:DeviceInfo/d:Name", ns).InnerText);
+            XmlNode deviceConnector = description.SelectSingleNode("//d:Connector[@connectorId='1']", ns);
+            Assert.Equal("PN-Device.0x002A_0x0101", deviceConnector.Attributes["interface"].Value);
+            string[] identification = deviceConnector.SelectNodes("d:HostParameterSet/d:Parameter[1]/d:Default/d:Element", ns).Cast<XmlNode>().Select(e => e.InnerText).ToArray();
+            Assert.Equal(new[] { "'Small IO'", "'Small IO'", "16#002A", "16#0101" }, identification.Take(4));
+            Assert.True(deviceConnector.SelectNodes("d:HostParameterSet/d:Parameter", ns).Count > 1);
+        }
+
+        [Fact]
         public void FileNotNamedAsAGsdmlFileIsRefused()
         {
             IDeviceDescriptionConverter converter = CreateConverter();
