@@ -8,9 +8,10 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 namespace ProfinetIO.Tests
 {
     /// <summary>
-    /// Test host: the language model manager of the IDE, whose compiler is not rebuilt. Its scanner reads IEC identifiers (no
-    /// keywords), its parser knows the elementary IEC types (in any case, as IEC reads them), which the device description builder checks
-    /// the "std:" types of a description with; nothing else compiles.
+    /// Test host: the language model manager of the IDE, whose compiler is not rebuilt. Its scanner reads IEC identifiers
+    /// (no keywords), its parser the elementary IEC types in any case, strings of a literal length and arrays of literal
+    /// borders: what the device description builder checks the identifiers and "std:" types of a description with.
+    /// Nothing else compiles.
     /// </summary>
     [TypeGuid("{0D7E3A52-6C1B-4F29-8E4A-3B5F7C9D1E26}")]
     [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager")]
@@ -32,7 +33,7 @@ namespace ProfinetIO.Tests
             IToken token = Mock.Of<IToken>(t => t.Type == TokenType.TEXT);
             var scanner = new Mock<IScanner>();
             scanner.Setup(s => s.GetNext(out token)).Returns(TokenType.TEXT);
-            int nLength = System.Text.RegularExpressions.Regex.Match(stText ?? string.Empty, "^[A-Za-z_][A-Za-z0-9_]*").Length;
+            int nLength = Regex.Match(stText ?? string.Empty, "^[A-Za-z_][A-Za-z0-9_]*").Length;
             IToken identifier = nLength == 0 ? null : Mock.Of<IToken>(t => t.Type == TokenType.Ident && t.Length == nLength);
             scanner.Setup(s => s.Match(TokenType.Ident, false, out identifier)).Returns(nLength);
             return scanner.Object;
