@@ -14,7 +14,7 @@ using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.TrendRecordingObjects;
+using PELTELOR.ElreVia.RuntimeStorage;
 using PELTELOR.ElreVia.VisualPaintCommands;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.POUObject;
@@ -54,12 +54,12 @@ namespace PELTELOR.ElreVia.VisualObject
 		public static IVisualElemAdditionalCheck CreateVisualElemAdditionalCheck(Guid typeGuid) { return s_bag.Value.AnyVisualElemAdditionalCheckProvider.Create(typeGuid); }
 		public static IVisualisationFactory CreateVisualisationFactory() { return s_bag.Value.VisualisationFactoryProvider.Create(); }
 		public static IComplexElementInitializationProvider CreateComplexElementInitializationProvider(Guid typeGuid) { return s_bag.Value.AnyComplexElementInitializationProviderProvider.Create(typeGuid); }
-		public static PELTELOR.ElreVia.DeviceObject.IParamHelper ParamHelper { get { return s_bag.Value.ParamHelperProvider.Value; } }
+		public static PELTELOR.ElreVia.LanguageModelUtilities.IParamHelper ParamHelper { get { return s_bag.Value.ParamHelperProvider.Value; } }
 		public static PELTELOR.ElreVia.VisualElem.IEditorPositionCalculator EditorPositionCalculator { get { return s_bag.Value.EditorPositionCalculatorProvider.Value; } }
 		public static PELTELOR.ElreVia.VisualStyles.IStyleEntriesVisualElementAttributesEvaluator CreateStyleEntriesVisualElementAttributesEvaluator() { return s_bag.Value.StyleEntriesVisualElementAttributesEvaluatorProvider.Create(); }
 		public static PELTELOR.ElreVia.VisualElemRepository.IVisualElementPainter7 CreateVisualElementPainter() { return s_bag.Value.VisualElementPainterProvider.Create(); }
-		public static PELTELOR.ElreVia.Core.LanguageModel.IBuildProperty3 CreateBuildProperty() { return s_bag.Value.BuildPropertyProvider.Create(); }
-		public static PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceService2 CrossReferenceService { get { return s_bag.Value.CrossReferenceServiceProvider.Value; } }
+		public static PELTELOR.ElreVia.Core.Objects.IBuildProperty3 CreateBuildProperty() { return s_bag.Value.BuildPropertyProvider.Create(); }
+		public static PELTELOR.ElreVia.Core.LanguageModel.ICrossReferenceService2 CrossReferenceService { get { return s_bag.Value.CrossReferenceServiceProvider.Value; } }
 		public static PELTELOR.ElreVia.ImagePool.IImagePoolObjectProperty CreateImagePoolObjectProperty() { return s_bag.Value.ImagePoolObjectPropertyProvider.Create(); }
 		public static PELTELOR.ElreVia.VisualStyles.IStyleUtilities3 StyleUtilities { get { return s_bag.Value.StyleUtilitiesProvider.Value; } }
 		public static PELTELOR.ElreVia.Simulation.ISimulationManager SimulationMgr { get { return s_bag.Value.SimulationMgrProvider.Value; } }
@@ -85,7 +85,7 @@ namespace PELTELOR.ElreVia.VisualObject
 		public static PELTELOR.ElreVia.VisualPaintCommands.ICommandReaderUtility CommandReaderUtility { get { return s_bag.Value.CommandReaderUtilityProvider.Value; } }
 		public static IRectangularShape CreateRectangularShape() { return s_bag.Value.RectangularShapeProvider.Create(); }
 		public static IVisuUsageCheckerCached CreateVisuUsageCheckerCached() { return s_bag.Value.VisuUsageCheckerCachedProvider.Create(); }
-		public static PELTELOR.ElreVia.LanguageModelUtilities.IExpressionFinder CreateExpressionFinder() { return s_bag.Value.ExpressionFinderProvider.Create(); }
+		public static PELTELOR.ElreVia.Core.LanguageModel.IExpressionFinder CreateExpressionFinder() { return s_bag.Value.ExpressionFinderProvider.Create(); }
 		public static PELTELOR.ElreVia.VisualStyles.IStyleElementImageUtilities CreateStyleElemImageUtil() { return s_bag.Value.StyleElemImageUtilProvider.Create(); }
 		public static PELTELOR.ElreVia.VisualElemRepository.IVisualElementPainter3 CreateGeneratedAssemblyBasedOfflinePainter() { return s_bag.Value.GeneratedAssemblyBasedOfflinePainterProvider.Create(); }
 		/// <summary>

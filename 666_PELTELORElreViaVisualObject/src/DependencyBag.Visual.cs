@@ -39,7 +39,7 @@ using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.STObject;
 using PELTELOR.ElreVia.UserManagement;
-using PELTELOR.ElreVia.TrendRecordingObjects;
+using PELTELOR.ElreVia.RuntimeStorage;
 using PELTELOR.ElreVia.Simulation;
 using PELTELOR.ElreVia.ImagePool;
 using PELTELOR.ElreVia.ObjectManagerUtilities;

@@ -37,7 +37,7 @@ using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.PlcLogicObject;
-using PELTELOR.ElreVia.TrendRecordingObjects;
+using PELTELOR.ElreVia.RuntimeStorage;
 using PELTELOR.ElreVia.UnitConversionObject;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Compression;

@@ -649,7 +649,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 			}
 			else
 			{
-				_blobInitBuilder.OpenStruct();
+				_blobInitBuilder.OpenStruct(node.Name);
 				foreach (PELTELOR.ElreVia.VisualElem.ITypeNode childNode in node)
 				{
 					childNode.Accept(this);
