@@ -22,10 +22,7 @@ namespace PELTELOR.ElreVia.VisualObject
 	using PELTELOR.ElreVia.ApplicationObject;
 	using PELTELOR.ElreVia.DeviceObject;
 
-    using TargetSettingsPlugIn;
 
-	using PELTELOR.ElreVia.Streams.Compression;
-	using PELTELOR.ElreVia.AlarmConfigurationObject.Versions31;
     using PELTELOR.ElreVia.ObjectManagerUtilities;
 	using PELTELOR.ElreVia.VisualObject.NativeElement;
     using PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete;

@@ -34,7 +34,6 @@ using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.UndoManager;
-using PELTELOR.ElreVia.CodeGeneration.Text;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

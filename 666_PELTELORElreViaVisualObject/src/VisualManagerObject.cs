@@ -21,6 +21,7 @@ using PELTELOR.ElreVia.Simulation;
 using PELTELOR.ElreVia.Core.Engine;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisualObject.SyncDownload;
+using PELTELOR.ElreVia.VisualObject.FontSettings;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

@@ -16,22 +16,18 @@ using PELTELOR.ElreVia.Core.Objects;
 using System.CodeDom;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.ObjectManager;
-using PELTELOR.ElreVia.VisualObject.HelperObjects.WebReachText;
 using PELTELOR.ElreVia.Core.Engine;
 using PELTELOR.ElreVia.RepositoryElementsResolver;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.VisualObject.FontSettings;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Commands;
-using PELTELOR.ElreVia.VisualObject.TargetSettings.DialogControls;
 
 namespace PELTELOR.ElreVia.VisualObject
 {
     /// <summary>
     /// Represents the visualization manager object.
     /// </summary>
-    [TypeGuid("{4D3FDB8F-AB50-4c35-9D3A-D4BB9BB9A628}")]
-    [StorageVersion("3.3.0.0")]
     public partial class VisualManagerObject : GenericObject2,
         IVisualManagerObject11, IVisualManagerObject10, IVisualManagerObject9, IVisualManagerObject8, IVisualManagerObject7, IVisualManagerObject6, IVisualManagerObject5, IVisualManagerObject4, IVisualManagerObject3, IVisualManagerObject2, IVisualManagerObject,
         ILanguageModelProvider, IMergeableObject, IFindReplace, IStructuredLanguageModelProvider

@@ -15,10 +15,8 @@ using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Commands;
 using PELTELOR.ElreVia.Core.Engine;
 using PELTELOR.ElreVia.STObject;
-using PELTELOR.ElreVia.STObject.Utilities.TypeMapping;
 using System.Xml;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.Components.Device.Profile;
 using PELTELOR.ElreVia.DeviceIdentification;
 namespace PELTELOR.ElreVia.VisualObject
 {
