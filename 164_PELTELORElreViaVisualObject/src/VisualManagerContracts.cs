@@ -110,6 +110,8 @@ namespace PELTELOR.ElreVia.VisualObject
 	[ReleasedInterface]
 	public interface IVisualManagerViewSettings : IGenericObject
 	{
+		/// <summary>The name of the visualization the clients start with (the HMI project wizard sets it).</summary>
+		string StartVisu { get; set; }
 	}
 
 	/// <exclude/>

@@ -725,6 +725,9 @@ namespace PELTELOR.ElreVia.Core.Online {
     /// The target description will be called directly with its children.</summary>
     [ReleasedEnumMember]
     Invisible = 2,
+    // The kinds of gateway the HMI project wizard (504) does not offer: a local router, an emulation.
+    LocalRouter = 11652,
+    Emulating = 11656,
   }
 
   /// <summary>

@@ -1394,7 +1394,12 @@ namespace PELTELOR.ElreVia.DeviceObject
 		// The names the online manager (481) reads.
 		ByName = Name,
 		ByIPAddress = IPAddressUdp,
-		ByDns = DNS
+		ByDns = DNS,
+		// The names of the HMI project wizard's device connect page (504): the kind of text typed in, or none.
+		AddressDiscovery = SystemAddress,
+		IpAddressDiscovery = IPAddressUdp,
+		NameResolution = Name,
+		Undefined = 11650
 	}
 
 	[TypeGuid("{55948f0f-941b-4544-a1c2-3169f7256355}")]

@@ -3,6 +3,7 @@ using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.DeviceObject;
@@ -303,7 +304,7 @@ namespace PELTELOR.ElreVia.HMIProjectWizard {
 			IVisualManagerObject visuMgrObj = (IVisualManagerObject)visuMgrFactory.Create();
             // This must match the name of the visualization created above, "Visualization".
             visuMgrObj.ViewSettings.StartVisu = "Visualization";
-			Guid visuMgrGuid = APEnvironment.ObjectMgr.AddObject(project.Handle, applicationObjectGuid, System.Guid.NewGuid(), visuMgrObj, Strings.VisualManagerObjectName, -1);
+			Guid visuMgrGuid = APEnvironment.ObjectMgr.AddObject(project.Handle, applicationObjectGuid, System.Guid.NewGuid(), (IObject)visuMgrObj, Strings.VisualManagerObjectName, -1);
 
 			var depIdFactory = visuMgrFactory as IObjectFactory2;
 			if (depIdFactory != null)
@@ -618,7 +619,7 @@ namespace PELTELOR.ElreVia.HMIProjectWizard {
         /// </summary>
         void ActivateCompileOptionUtf8Encoding()
         {
-            ILMCompileOptions compileOptions = APEnvironment.LMServiceProvider.ConfigurationService.CompileOptions;
+            ILMCompileOptions compileOptions = (ILMCompileOptions)APEnvironment.LMServiceProvider.ConfigurationService.CompileOptions;
             // The property is found by reflection, so the option is set only when the compile
             // options type has a bool property named UTF8Encoding; otherwise nothing happens.
             System.Reflection.PropertyInfo piUTF8EncInfo = compileOptions.GetType().GetProperty("UTF8Encoding", typeof(bool));

@@ -3,7 +3,6 @@ using System.Drawing;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.Core.CommandManager;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.HMIProjectWizard.Navigator;
 

@@ -59,7 +59,7 @@ namespace PELTELOR.ElreVia.HMIProjectWizard.HMIWizardControls
             // 
             // _pictureBoxPreview
             // 
-            this._pictureBoxPreview.Image = global::PELTELOR.ElreVia.HMIProjectWizard.Language.Strings.ELREVIAPreview;
+            this._pictureBoxPreview.Image = global::PELTELOR.ElreVia.HMIProjectWizard.Strings.ELREVIAPreview;
             resources.ApplyResources(this._pictureBoxPreview, "_pictureBoxPreview");
             this._pictureBoxPreview.Name = "_pictureBoxPreview";
             this._pictureBoxPreview.TabStop = false;

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.HMIProjectWizard.Language;
 
 namespace PELTELOR.ElreVia.HMIProjectWizard.HMIWizardControls
 {

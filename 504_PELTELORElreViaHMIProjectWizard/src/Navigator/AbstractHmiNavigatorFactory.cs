@@ -278,7 +278,7 @@ namespace PELTELOR.ElreVia.HMIProjectWizard.Navigator
                             // The walk goes up through parent Guids until it reaches Guid.Empty or
                             // an object that no longer exists; expanded ancestors are skipped.
                             if (!control.Expanded(objGuid))
-                                    control.UpdateNodes(objGuid);
+                                    control.UpdateNodes(new Guid[] { objGuid });
                         }
 
                     // Regenerate singular nodes

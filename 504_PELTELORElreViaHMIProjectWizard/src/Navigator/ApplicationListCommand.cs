@@ -5,7 +5,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.HMIProjectWizard.Properties;
 
 namespace PELTELOR.ElreVia.HMIProjectWizard.Navigator {
 

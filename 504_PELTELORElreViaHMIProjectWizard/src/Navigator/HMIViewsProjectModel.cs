@@ -33,12 +33,12 @@ namespace PELTELOR.ElreVia.HMIProjectWizard.Navigator
 		internal HMIViewsProjectModel(IStructuredView structuredView)
 		{
 			_structuredView = structuredView;
-			_structuredView.NodeAdded += new SVNodeEventHandler(OnNodeAdded);
-			_structuredView.NodeRemoved += new SVNodeEventHandler(OnNodeRemoved);
-			_structuredView.NodeLoaded += new SVNodeEventHandler(OnNodeLoaded);
-			_structuredView.NodeModified += new SVNodeModifiedEventHandler(OnNodeModified);
-			_structuredView.NodeMoved += new SVNodeMovedEventHandler(OnNodeMoved);
-			_structuredView.NodeRenamed += new SVNodeRenamedEventHandler(OnNodeRenamed);
+			_structuredView.NodeAdded += OnNodeAdded;
+			_structuredView.NodeRemoved += OnNodeRemoved;
+			_structuredView.NodeLoaded += OnNodeLoaded;
+			_structuredView.NodeModified += OnNodeModified;
+			_structuredView.NodeMoved += OnNodeMoved;
+			_structuredView.NodeRenamed += OnNodeRenamed;
 		}
 
 		/// <summary>
@@ -47,12 +47,12 @@ namespace PELTELOR.ElreVia.HMIProjectWizard.Navigator
 		/// </summary>
 		public void Dispose()
 		{
-			_structuredView.NodeAdded -= new SVNodeEventHandler(OnNodeAdded);
-			_structuredView.NodeRemoved -= new SVNodeEventHandler(OnNodeRemoved);
-			_structuredView.NodeLoaded -= new SVNodeEventHandler(OnNodeLoaded);
-			_structuredView.NodeModified -= new SVNodeModifiedEventHandler(OnNodeModified);
-			_structuredView.NodeMoved -= new SVNodeMovedEventHandler(OnNodeMoved);
-			_structuredView.NodeRenamed -= new SVNodeRenamedEventHandler(OnNodeRenamed);
+			_structuredView.NodeAdded -= OnNodeAdded;
+			_structuredView.NodeRemoved -= OnNodeRemoved;
+			_structuredView.NodeLoaded -= OnNodeLoaded;
+			_structuredView.NodeModified -= OnNodeModified;
+			_structuredView.NodeMoved -= OnNodeMoved;
+			_structuredView.NodeRenamed -= OnNodeRenamed;
 			_structuredView = null;
 		}
 
@@ -221,7 +221,7 @@ namespace PELTELOR.ElreVia.HMIProjectWizard.Navigator
 			if (_structuredView is IStructuredView7)
 			{
 				bool objectsWereSkippedLocal = false;
-				((IStructuredView7)_structuredView).PasteFromStream(svDestinationNode, stream, GUID_BINARYARCHIVEREADER, null, null, delegate(object sender, StructuredViewPasteSkipEventArgs e)
+				((IStructuredView7)_structuredView).PasteFromStream(svDestinationNode, stream, GUID_BINARYARCHIVEREADER, null, null, delegate(object sender, EventArgs e)
 				                                                                                        			{
 				                                                                                        				objectsWereSkippedLocal = true;
 				                                                                                        			}, PasteFolderHandling.UnvoidFolders);

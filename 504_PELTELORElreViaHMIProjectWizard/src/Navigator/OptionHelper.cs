@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.WorkspaceObject;

@@ -3,7 +3,6 @@ using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Options;
-using PELTELOR.ElreVia.HMIProjectWizard.HMIProjectExport;
 using System;
 
 namespace PELTELOR.ElreVia.HMIProjectWizard.Navigator

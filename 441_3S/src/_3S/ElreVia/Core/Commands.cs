@@ -537,7 +537,9 @@ namespace PELTELOR.ElreVia.Core
 			[ReleasedEnumMember]
 			DropDown,
 			[ReleasedEnumMember]
-			DropDownList
+			DropDownList,
+			// The drop-down shown as a context menu (the HMI project wizard's application list, 504).
+			ContextMenu = 11650
 		}
 
 		[ReleasedInterface]

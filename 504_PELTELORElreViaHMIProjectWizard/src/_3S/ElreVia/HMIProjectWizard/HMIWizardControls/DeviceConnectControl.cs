@@ -1,15 +1,16 @@
 using System;
 using System.Windows.Forms;
 using System.Net;
+using PELTELOR.ElreVia.Core;
 using System.Text.RegularExpressions;
 
-using APDevice = _3S.ElreVia.DeviceObject;
-using APOnline = _3S.ElreVia.Core.Online;
-using APDevice2 = _3S.ElreVia.Core.Device;
-using _3S.ElreVia.DeviceCommunicationEditor;
-using _3S.ElreVia.DeviceEditor;
+using APDevice = PELTELOR.ElreVia.DeviceObject;
+using APOnline = PELTELOR.ElreVia.Core.Online;
+using APDevice2 = PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.DeviceCommunicationEditor;
+using PELTELOR.ElreVia.DeviceEditor;
 
-namespace _3S.ElreVia.HMIProjectWizard.HMIWizardControls
+namespace PELTELOR.ElreVia.HMIProjectWizard.HMIWizardControls
 {
     /// <summary>
     /// Wizard page for choosing a gateway and a target device, by scan dialog or by typing a name,

@@ -2,9 +2,9 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Text;
-using APDevice = _3S.ElreVia.DeviceObject;
+using APDevice = PELTELOR.ElreVia.DeviceObject;
 
-namespace _3S.ElreVia.HMIProjectWizard.HMIWizardControls
+namespace PELTELOR.ElreVia.HMIProjectWizard.HMIWizardControls
 {
     /// <summary>
     /// Shows icon, image and text details of a device description, or an italic notice when none is

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace _3S.ElreVia.HMIProjectWizard.HMIWizardControls
+namespace PELTELOR.ElreVia.HMIProjectWizard.HMIWizardControls
 {
     /// <summary>
     /// Wizard page of check boxes for the project objects to create. Each property reports whether
