@@ -58,10 +58,6 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		Undefined = 0,
 		None = Undefined,
 
-		// The HMI project wizard's (504) names of the predefined classes' kinds (as 019 gives them: Error, Warning, Info).
-		AutoReset = ConfirmWithoutReset,
-		ManualReset = Confirm,
-
 	}
 	
 	//**********************************************************************************************

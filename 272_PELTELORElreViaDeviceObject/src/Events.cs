@@ -1395,10 +1395,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		ByName = Name,
 		ByIPAddress = IPAddressUdp,
 		ByDns = DNS,
-		// The names of the HMI project wizard's device connect page (504): the kind of text typed in, or none.
-		AddressDiscovery = SystemAddress,
-		IpAddressDiscovery = IPAddressUdp,
-		NameResolution = Name,
+		// The HMI project wizard's device connect page (504): text typed in that is no address nor name.
 		Undefined = 11650
 	}
 

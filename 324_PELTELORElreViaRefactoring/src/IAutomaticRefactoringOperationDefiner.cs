@@ -49,8 +49,6 @@ namespace PELTELOR.ElreVia.Refactoring
         // The names the unit conversion editor (658) gives Performed and NotApplicable.
         Done = Performed,
         OmittedOrSkipped = NotApplicable,
-        // The name the HMI project wizard's navigator (504) gives Performed: the rename may go on.
-        Accepted = Performed,
         // The name the auto-declare service (021) gives NotApplicable: nothing was refactored, it edits itself.
         DontRefactor = NotApplicable,
         // The refactoring (254) failed: nothing was changed.

@@ -404,9 +404,9 @@ namespace PELTELOR.ElreVia.HMIProjectWizard {
 			Guid iidAlarmConfigurationObject = APEnvironment.ObjectMgr.AddObject(iProjectHandle, applicationObjectGuid, System.Guid.NewGuid(), alarmConfigObject, "Alarm Configuration", -1);
 
 			// add predefined alarm classes
-            AddPredefinedAlarmClass(iProjectHandle, iidAlarmConfigurationObject, "Error", 10, AlarmConfigurationObjects.AcknowledgeMethod.AutoReset);
-            AddPredefinedAlarmClass(iProjectHandle, iidAlarmConfigurationObject, "Warning", 30, AlarmConfigurationObjects.AcknowledgeMethod.ManualReset);
-            AddPredefinedAlarmClass(iProjectHandle, iidAlarmConfigurationObject, "Info", 100, AlarmConfigurationObjects.AcknowledgeMethod.ManualReset);
+            AddPredefinedAlarmClass(iProjectHandle, iidAlarmConfigurationObject, "Error", 10, AlarmConfigurationObjects.AcknowledgeMethod.ConfirmWithoutReset);
+            AddPredefinedAlarmClass(iProjectHandle, iidAlarmConfigurationObject, "Warning", 30, AlarmConfigurationObjects.AcknowledgeMethod.Confirm);
+            AddPredefinedAlarmClass(iProjectHandle, iidAlarmConfigurationObject, "Info", 100, AlarmConfigurationObjects.AcknowledgeMethod.Confirm);
 
             // add alarm storage object
             AlarmConfigurationObjects.IDatabaseFileAlarmStorageObject ldbFileAlarmStorageObject = APEnvironment.CreateDatabaseFileAlarmStorageObject();

@@ -143,7 +143,7 @@ namespace PELTELOR.ElreVia.HMIProjectWizard.Navigator
 			var refactoringService = APEnvironment.RefactoringServiceOrNull;
 			// A declined or cancelled refactoring query stops the rename; without a refactoring
 			// service the node is renamed directly.
-			if (refactoringService != null && refactoringService.AutomaticRefactoringHelper.TryQueryAndPerformRenameOfObject(NavigatorControlAutomaticRefactoringOperationDefinitions.ConfigContext_Navigator, _svNode.ProjectHandle, _svNode.ObjectGuid, newName) != AutomaticRefactoringQueryResult.Accepted)
+			if (refactoringService != null && refactoringService.AutomaticRefactoringHelper.TryQueryAndPerformRenameOfObject(NavigatorControlAutomaticRefactoringOperationDefinitions.ConfigContext_Navigator, _svNode.ProjectHandle, _svNode.ObjectGuid, newName) != AutomaticRefactoringQueryResult.Performed)
 				return;
 			_svNode.Rename(newName);
 		}	

@@ -224,7 +224,7 @@ namespace PELTELOR.ElreVia.HMIProjectWizard.Navigator
 				((IStructuredView7)_structuredView).PasteFromStream(svDestinationNode, stream, GUID_BINARYARCHIVEREADER, null, null, delegate(object sender, EventArgs e)
 				                                                                                        			{
 				                                                                                        				objectsWereSkippedLocal = true;
-				                                                                                        			}, PasteFolderHandling.UnvoidFolders);
+				                                                                                        			}, PasteFolderHandling.IntegrateAndPreserveFolders);
 				objectsWereSkipped = objectsWereSkippedLocal;
 			}
 			else if (_structuredView is IStructuredView2)

@@ -38,8 +38,6 @@ namespace PELTELOR.ElreVia.Core.Objects
    {
       IntegrateAndPreserveFolders,
       FolderIgnoreAlways,
-      // The HMI project wizard's navigator (504): folders are kept, as the paste integrates them.
-      UnvoidFolders = IntegrateAndPreserveFolders,
       // Named by the object manager (596).
       CreateUnderlyingChildFolder = 10003,
       Merge = 10004,

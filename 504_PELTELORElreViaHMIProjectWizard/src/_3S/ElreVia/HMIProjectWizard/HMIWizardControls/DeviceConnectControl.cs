@@ -557,13 +557,13 @@ namespace PELTELOR.ElreVia.HMIProjectWizard.HMIWizardControls
                 UInt16 usPort = 0;
 
                 if (IsValidSystemAddress(stInput))
-                    return APDevice.DeviceTrackingMode.AddressDiscovery;
+                    return APDevice.DeviceTrackingMode.SystemAddress;
 
                 if (IsValidIPAddress(stInput, out ip, out usPort))
-                    return APDevice.DeviceTrackingMode.IpAddressDiscovery;
+                    return APDevice.DeviceTrackingMode.IPAddressUdp;
 
                 if (IsValidName(stInput))
-                    return APDevice.DeviceTrackingMode.NameResolution;
+                    return APDevice.DeviceTrackingMode.Name;
 
                 return APDevice.DeviceTrackingMode.Undefined;
             }
@@ -666,7 +666,7 @@ namespace PELTELOR.ElreVia.HMIProjectWizard.HMIWizardControls
 
                 if (gateway != null)
                 {
-                    if (IsValidSystemAddress(stIdentifier) && (addDeviceMode == APDevice.DeviceTrackingMode.AddressDiscovery))
+                    if (IsValidSystemAddress(stIdentifier) && (addDeviceMode == APDevice.DeviceTrackingMode.SystemAddress))
                     {
                         // address discovery - as system address
                         if ((stIdentifier.StartsWith("[") == true) && (stIdentifier.EndsWith("]") == true))
