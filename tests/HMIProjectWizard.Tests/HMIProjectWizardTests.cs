@@ -27,6 +27,18 @@ namespace HMIProjectWizard.Tests
          Assert.IsType<PELTELOR.ElreVia.HMIProjectWizard.HMIProjectWizard>(Assert.IsAssignableFrom<IProjectWizard>(wizard));
       }
 
+      /// <summary>The wizard's dialog builds its pages and fills the device page from the host's device repository
+      /// (none here that is an HMI device): nothing is chosen, so no device would be added.</summary>
+      [Fact]
+      public void TheWizardDialogOpensOnItsDevicePageWithNoDeviceChosen()
+      {
+         using (var dialog = new PELTELOR.ElreVia.HMIProjectWizard.HMIWizardDialog())
+         {
+            dialog.Initialize();
+            Assert.Null(dialog.DeviceDescription);
+         }
+      }
+
       /// <summary>The connect page tells what was typed: a bracketed system address, an IP address (with port), a name, or nothing.</summary>
       [Fact]
       public void TheConnectPageTellsAnAddressAnIPAddressAndANameApart()
