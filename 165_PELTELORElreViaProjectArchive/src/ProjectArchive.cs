@@ -33,6 +33,12 @@ namespace PELTELOR.ElreVia.ProjectArchive
         /// The file/item and all that follow should be overwritten.
         /// </summary>
         ApplyToAll,
+
+        /// <summary>
+        /// The names the style archive category (668) uses: Overwrite is Yes; Abort stops the complete extraction.
+        /// </summary>
+        Overwrite = Yes,
+        Abort,
     }
 
     /// <summary>

@@ -73,7 +73,7 @@ namespace PELTELOR.ElreVia.Utilities
         public static Pair<T1, T2> Pair<T1, T2>(T1 first, T2 second) { return new Pair<T1, T2>(first, second); }
 
         /// <summary>The elements in reverse order, in a list.</summary>
-        public static IEnumerable<T> Reversed<T>(IEnumerable<T> seq) { return seq.Reverse().ToList(); }
+        public static IEnumerable<T> Reversed<T>(this IEnumerable<T> seq) { return seq.Reverse().ToList(); }
 
         public static bool IsEmpty<T>(IEnumerable<T> seq) { return !seq.Any(); }
 

@@ -95,6 +95,11 @@ namespace PELTELOR.ElreVia.Controls.Controls
       {
       }
 
+      /// <summary>The style editor's (668) form; the second flag is not read by the stand-in.</summary>
+      public ColoredFontViewRenderer(bool bMultiLine, bool bShowColorName) : base(bMultiLine)
+      {
+      }
+
       public override void DrawCell(TreeTableViewNode node, int nColumnIndex, Graphics g)
       {
          ColorFont value = node.CellValues[nColumnIndex] as ColorFont;
@@ -111,6 +116,15 @@ namespace PELTELOR.ElreVia.Controls.Controls
    /// <summary>Edits a <see cref="ColorFont"/> cell as the text of its font (name, size, style); the colour stays.</summary>
    public class ColoredFontTreeTableViewEditor : ITreeTableViewEditor
    {
+      public ColoredFontTreeTableViewEditor()
+      {
+      }
+
+      /// <summary>The style editor's (668) form; the flag is not read by the stand-in.</summary>
+      public ColoredFontTreeTableViewEditor(bool bShowColor)
+      {
+      }
+
       public Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
       {
          ColorFont value = node.CellValues[nColumnIndex] as ColorFont;

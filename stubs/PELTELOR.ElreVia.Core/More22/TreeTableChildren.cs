@@ -27,6 +27,8 @@ namespace PELTELOR.ElreVia.Controls.Controls
         All = Entire,
         Label,
         Cell,
+        // The cell's rectangle as its alignment places it (the style editor, 668): the cell here.
+        RectWithAlignment = Cell,
         Icon,
         Edit,
         // The EtherCAT editor's (035) name of the editing area.

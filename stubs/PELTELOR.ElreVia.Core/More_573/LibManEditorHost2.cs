@@ -185,6 +185,11 @@ namespace PELTELOR.ElreVia.Controls.Controls
          _stTitle = stTitle;
       }
 
+      /// <summary>The style editor's (668) form: the guid keys the last folder, which the stand-in does not keep.</summary>
+      public FileTreeTableViewEditor(string stFilter, string stTitle, Guid gdLastFolderKey) : this(stFilter, stTitle)
+      {
+      }
+
       public Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
       {
          using (OpenFileDialog dialog = new OpenFileDialog { Filter = _stFilter ?? string.Empty, Title = _stTitle ?? string.Empty })

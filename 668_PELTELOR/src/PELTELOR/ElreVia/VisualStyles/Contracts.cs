@@ -38,6 +38,12 @@ namespace PELTELOR.ElreVia.VisualStyles
         TypeColor = Color,
         TypeFontColor = FontColor,
         ColoredFont = FontColor,
+        // The style editor's and the element attribute evaluator's names.
+        HexString = Hash,
+        AREA = Unknown,
+        FillColor = FontColor,
+        UInt = DWord,
+        Int = Integer,
         // An entry whose value is one of an enumeration's values (the element model, 663, reads it).
         Enumeration = Float + 2
     }
@@ -143,7 +149,7 @@ namespace PELTELOR.ElreVia.VisualStyles
     }
 
     /// <summary>The model of a style file that the style editor shows.</summary>
-    public interface IStyleContentModel
+    public interface IStyleContentModel : PELTELOR.ElreVia.VisualToolsUtilities.Interfaces.IHostContentModel
     {
         void Initialize(bool bReadOnly);
         void Load(string stPath);
@@ -356,6 +362,9 @@ namespace PELTELOR.ElreVia.VisualStyles
     /// <summary>Renders the preview pictures of styles.</summary>
     public interface IVisualizationStylesPreviewRendererCallback
     {
+        void StartRendering(int nCount);
+        void Progress(int nIndex);
+        void EndRendering();
     }
 
     public interface IVisualizationStylesPreviewRenderer : IDisposable
@@ -372,6 +381,8 @@ namespace PELTELOR.ElreVia.VisualStyles
     public interface IVisualizationStylesPreview
     {
         Image TryLoadPreviewImage(string displayName);
+        Image LoadOrCreatePreviewImage(string displayName);
+        IVisualizationStylesPreviewRenderer CreatePreviewCreator();
     }
 
     /// <summary>The installed visualization styles: their sources, lookup, installation and events.</summary>

@@ -243,8 +243,8 @@ namespace PELTELOR.ElreVia.VisualStyles
 
         private List<IStyleListItem> GetAvailableStyles(string stSelection)
         {
-            List<IStyleListItem> lstStyleItems = new StyleListHelper().GetAllAvailableStyles(stSelection, true, false,
-                !OptionsHelper.DisplayAllStyleVersions);
+            List<IStyleListItem> lstStyleItems = new List<IStyleListItem>(new StyleListHelper().GetAllAvailableStyles(stSelection, true, false,
+                !OptionsHelper.DisplayAllStyleVersions));
 
             return new List<IStyleListItem>(lstStyleItems);
         }

@@ -16,7 +16,6 @@ using PELTELOR.ElreVia.VisualEditor;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualStyles.Resources;
-using PELTELOR.ElreVia.Objects;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.VisualStyles
@@ -127,7 +126,7 @@ namespace PELTELOR.ElreVia.VisualStyles
 
             foreach (IRepositorySource rs in _repos.Sources)
             {
-                IVisualizationStyleIdentification[] styleIdents = _repos.GetAllStyles(rs);
+                IEnumerable<IVisualizationStyleIdentification> styleIdents = _repos.GetAllStyles(rs);
 
                 foreach (IVisualizationStyleIdentification styleIdent in styleIdents)
                 {

@@ -1,8 +1,6 @@
 using System;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.VisualObject.XmlSerializable;
-using PELTELOR.ElreVia.VisualStyles.LibraryProvider;
 
 namespace PELTELOR.ElreVia.VisualStyles
 {

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.VisualStyles.Resources;
 using PELTELOR.ElreVia.VersionCompatibilityManager;
@@ -74,7 +75,7 @@ namespace PELTELOR.ElreVia.VisualStyles
                     if (info.SelectedUpdateVersion != null)
                     {
                         dictStyleToUpdate[info.StyleIdent.DisplayName] = DisplayNameHelper.BuildDisplayName(
-                            info.StyleIdent.Name, info.StyleIdent.GetCompanyCompatible(), info.SelectedUpdateVersion);
+                            info.StyleIdent.Name, StyleUtilities.GetCompanyCompatible(info.StyleIdent), info.SelectedUpdateVersion);
                     }
                 }
                 if (dictStyleToUpdate.Count > 0)
@@ -104,7 +105,7 @@ namespace PELTELOR.ElreVia.VisualStyles
                                         // Runs even when the update throws, so an object opened
                                         // for modification is always handed back.
                                         if (metaObject != null && metaObject.IsToModify)
-                                            APEnvironment.ObjectMgr.SetObject(metaObject, true);
+                                            APEnvironment.ObjectMgr.SetObject(metaObject, true, null);
                                     }
                                 }
                             }
@@ -157,7 +158,7 @@ namespace PELTELOR.ElreVia.VisualStyles
         /// </summary>
         private string GetStyleKey(IVisualizationStyleIdentification ident)
         {
-            return string.Format("{0}\t{1}", ident.Name, ident.GetCompanyCompatible());
+            return string.Format("{0}\t{1}", ident.Name, StyleUtilities.GetCompanyCompatible(ident));
         }
         
         /// <summary>

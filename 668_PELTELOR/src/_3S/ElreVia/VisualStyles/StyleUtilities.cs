@@ -7,7 +7,6 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.VisualObject.LAFInterfaces;
 
 
 namespace PELTELOR.ElreVia.VisualStyles
@@ -50,7 +49,7 @@ namespace PELTELOR.ElreVia.VisualStyles
 			if (objStub.ParentObjectGuid == Guid.Empty)
 				return DerivePoolOrLibStyle(nProjectHandle, out stStyleNotInstalled);
 
-			Guid visuMgr = PELTELOR.ElreVia.VisualObject.Utilities.FindVisualManager(nProjectHandle, objStub.ParentObjectGuid);
+			Guid visuMgr = PELTELOR.ElreVia.VisualStyles.Utilities.FindVisualManager(nProjectHandle, objStub.ParentObjectGuid);
 			if (visuMgr != Guid.Empty)
 			{
 				return StyleFromVisuMgr(nProjectHandle, visuMgr, out stStyleNotInstalled);

@@ -12,7 +12,8 @@ namespace PELTELOR.ElreVia.VisualStyles
     {
         UseLastStyle,
         UseDefaultStyle,
-        UseExplicitStyle
+        UseExplicitStyle,
+        UseLastUsedStyle = UseLastStyle
     }
 
     /// <summary>

@@ -31,6 +31,11 @@ namespace PELTELOR.ElreVia.VisualToolsUtilities.Interfaces
 	{
 		General,
 		Hierarchical,
-		Strings
+		Strings,
+		// The style editor's (668) names of its pages.
+		Style = Hierarchical,
+		Entries = Hierarchical,
+		StyleEntries = Hierarchical,
+		Localization = Strings
 	}
 }

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.StyleEngine;
 using PELTELOR.ElreVia.VisualToolsUtilities.Interfaces;
 using TD.SandDock;
 using TD.SandDock.Rendering;

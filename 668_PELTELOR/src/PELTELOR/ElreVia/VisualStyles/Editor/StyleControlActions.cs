@@ -494,7 +494,7 @@ namespace PELTELOR.ElreVia.VisualStyles.Editor
             // rebuilt when a rebuild is forced or the number of name levels changes. A name with
             // two tokens renamed to one with three needs a rebuild, while renaming with the same
             // token count only resorts.
-            _bRebuildModel = StylesControl.StylesModel.ModelType == StyleControlStylesModel.StyleControlStylesModelType.Hierarchical
+            _bRebuildModel = StylesControl.StylesModel.ModelType == StyleControlStylesModelType.Hierarchical
                 && (forceRebuildModelInHierarchicalMode || 
                     newValue.Split(StyleControlStylesModel.TOKEN_SEPARATOR).Length !=
                     oldValue.Split(StyleControlStylesModel.TOKEN_SEPARATOR).Length);
@@ -551,7 +551,7 @@ namespace PELTELOR.ElreVia.VisualStyles.Editor
             _nodeId = nodeId;
             // A rebuild is needed only when the new token contains the separator and so adds
             // levels. The same flag is used for undo, which then rebuilds as well.
-            _bRebuildModel = StylesControl.StylesModel.ModelType == StyleControlStylesModel.StyleControlStylesModelType.Hierarchical
+            _bRebuildModel = StylesControl.StylesModel.ModelType == StyleControlStylesModelType.Hierarchical
                 && newValue.Contains(StyleControlStylesModel.TOKEN_SEPARATOR.ToString());
             _bDoFocus = bDoFocus;
         }

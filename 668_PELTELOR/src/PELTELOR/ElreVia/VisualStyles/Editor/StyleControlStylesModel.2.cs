@@ -312,7 +312,7 @@ namespace PELTELOR.ElreVia.VisualStyles.Editor
 
          // Hierarchical models split the name into tokens and show only the last one per node.
          // Flat models show and rename the whole name.
-         if (Model.ModelType == ModelType.HierarchicalTreeModel)
+         if (Model.ModelType == StyleControlStylesModelType.Hierarchical)
          {
             _entriesNode = new StyleEntriesTreeNode(new TokenizedEntry(dataEntry));
          }

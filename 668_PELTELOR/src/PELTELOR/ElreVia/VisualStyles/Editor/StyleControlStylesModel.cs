@@ -17,6 +17,17 @@ namespace PELTELOR.ElreVia.VisualStyles.Editor
     {
         internal static readonly char TOKEN_SEPARATOR = '-';
 
+        /// <summary>The columns in the order the constructor adds them (Optional is the attributes column).</summary>
+        internal enum ModelColumns
+        {
+            Name,
+            Value,
+            Type,
+            Optional,
+            UsedBy,
+            Comment
+        }
+
         internal StyleControlStylesModel()
         {
             // The column order here is the column index order that renderers and editors rely on:

@@ -7,7 +7,6 @@ using System.Globalization;
 using System.IO;
 using System.Text;
 using PELTELOR.ElreVia.Commands;
-using PELTELOR.ElreVia.Components;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
@@ -16,7 +15,6 @@ using PELTELOR.ElreVia.Core.Undo;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.VisualStyles.Resources;
-using PELTELOR.ElreVia.VisualStyles.UndoOperations;
 using PELTELOR.ElreVia.VisualToolsUtilities;
 using PELTELOR.ElreVia.VisualToolsUtilities.Interfaces;
 using PELTELOR.ElreVia.VisualToolsUtilities.Localization;
@@ -72,7 +70,7 @@ namespace PELTELOR.ElreVia.VisualStyles.Editor
 				// At most 10 messages are listed. With 11 or more, a " <...>" line marks that the
 				// list was cut short.
 				bool tooManyErrors = msgs.Count() > 10;
-				IEnumerable<string> problems = Fun.TakeN(10, Fun.Map<ValidationMessage, string>(msg => msg.Message, msgs));
+				IEnumerable<string> problems = Fun.Map<ValidationMessage, string>(msg => msg.Message, msgs).Take(10);
 				StringBuilder sb = new StringBuilder();
 				sb.AppendLine(Strings.ErrorsInStyle);
 				sb.AppendLine();

@@ -386,7 +386,7 @@ namespace PELTELOR.ElreVia.VisualStyles.Editor
             // one. Example: with the value "X", any current displayAfter value is replaced by
             // "displayAfter=X".
             attr = this.RemoveDisplayAfterAttribute(attr);
-            return PELTELOR.ElreVia.VisualStyles.StyleAttributesHelper.AddAttribute(attr, Constants.DisplayAfterAttributePrefix + newDisplayAfterAttributeValue);
+            return PELTELOR.ElreVia.VisualStyles.Editor.StyleAttributesHelper.AddAttribute(attr, Constants.DisplayAfterAttributePrefix + newDisplayAfterAttributeValue);
         }
 
         private string RemoveDisplayAfterAttribute(string attr)
