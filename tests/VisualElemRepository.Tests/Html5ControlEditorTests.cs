@@ -10,6 +10,14 @@ namespace VisualElemRepository.Tests
 {
    public class Html5ControlEditorTests
    {
+      /// <summary>The main form asks the host for plug-ins: the host looks for them beside the tests, as the repository's
+      /// tests (which may run after this one) need.</summary>
+      static Html5ControlEditorTests()
+      {
+         PELTELOR.ElreVia.Core.Components.ComponentManager.SetRootFolder(System.IO.Path.GetDirectoryName(typeof(Html5ControlEditorTests).Assembly.Location));
+         PELTELOR.ElreVia.Core.Components.ComponentManager.SetRelativePlugInsFolder(".");
+      }
+
       /// <summary>The HTML5 control editor's main form starts with its name and the menu its commands make.</summary>
       [Fact]
       public void TheHtml5ControlEditorsMainFormStartsWithItsCommands()

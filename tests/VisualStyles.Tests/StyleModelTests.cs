@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Windows.Forms;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.VisualStyles.Editor;
@@ -40,6 +43,38 @@ namespace VisualStyles.Tests
          finally
          {
             Directory.Delete(Path.GetDirectoryName(stPath), true);
+         }
+      }
+      /// <summary>The style editor's control and model, created by their type guids as the styles editor (669) does:
+      /// the control shows the loaded style's name on its general page.</summary>
+      [Fact]
+      public void TheStyleEditorsControlShowsTheLoadedStyle()
+      {
+         // The general page lists the installed styles as base styles: the repository reads its sources once the host
+         // has started it (as the editor's start does).
+         var repository = ComponentManager.Singleton.GetSystemInstance<IVisualizationStylesRepository>();
+         if (repository.Sources == null)
+         {
+            ((ISystemInstanceRequiresInitialization)repository).OnAllSystemInstancesAvailable();
+            SystemInstances.Engine.Initialize();
+         }
+         var control = ComponentManager.Singleton.CreateInstance<IStyleContentControl>(new Guid("{E5A4A9F3-449E-41d6-BC76-7766FE97E319}"));
+         var model = ComponentManager.Singleton.CreateInstance<IStyleContentModel>(new Guid("{DB613CB4-4201-4cf8-9EA0-CA46EED465CA}"));
+         model.Initialize(false);
+         model.Load(VisualStylesTests.StyleFile);
+
+         control.SetModel(model);
+
+         Assert.Contains(AllControls(control.Control), c => c is TextBox && c.Text == "Blue");
+      }
+
+      private static IEnumerable<Control> AllControls(Control parent)
+      {
+         foreach (Control child in parent.Controls)
+         {
+            yield return child;
+            foreach (Control grandChild in AllControls(child))
+               yield return grandChild;
          }
       }
    }
