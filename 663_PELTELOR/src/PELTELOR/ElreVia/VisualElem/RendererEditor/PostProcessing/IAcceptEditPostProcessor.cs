@@ -16,6 +16,6 @@ namespace PELTELOR.ElreVia.VisualElem.RendererEditor.PostProcessing
         /// </summary>
         /// <param name="selectionPrerequisites">Context in which the value was edited.</param>
         /// <param name="value">The new value.</param>
-        void PostProcess(Object selectionPrerequisites, Object value);
+        void PostProcess(object selectionPrerequisites, object value);
     }
 }
