@@ -43,6 +43,16 @@ namespace PELTELOR.ElreVia.PropertyView
 		/// IsFrameReferenceListParentNode.
 		/// </summary>
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
-		IsFrameReferenceListParentNode = 4
+		IsFrameReferenceListParentNode = 4,
+
+		/// <summary>
+		/// The sentinel node of the objects added to a diff view (the element model's property tree).
+		/// </summary>
+		SentinelForAddedObjects = 8,
+
+		/// <summary>
+		/// The node's first column is drawn bold (the element model's input event rows).
+		/// </summary>
+		ShowFirstColumnBold = 16
 	}
 }

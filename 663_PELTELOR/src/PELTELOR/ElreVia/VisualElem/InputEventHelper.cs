@@ -94,7 +94,7 @@ namespace PELTELOR.ElreVia.VisualElem
 				((IPropertyViewNode3)node).SetId(eventInfo.Name);
 
 			if (node is IPropertyViewNode4 pvnode4)
-				pvnode4.AdditionalFlag |= PropertyViewNodeAdditionalFlags.ShowFirstColumnBold;
+				pvnode4.AdditionalFlag |= (int)PropertyViewNodeAdditionalFlag.ShowFirstColumnBold;
 
 			// item
 			item.Name = eventInfo.Name;
