@@ -27,11 +27,10 @@ namespace PELTELOR.ElreVia.VisuGenerated.Visualisation
     using System.Diagnostics;
     using System.Drawing;
     using PELTELOR.ElreVia.ImagePool;
-    // The visual element model and the visual object, one assembly with this part, have service locators, utilities and
-    // property nodes of those names too.
+    // The visual element model and the visual object, one assembly with this part, have service locators and utilities of
+    // those names too.
     using APEnvironment = PELTELOR.ElreVia.VisuGenerated.APEnvironment;
     using Utilities = PELTELOR.ElreVia.VisuGenerated.Utilities;
-    using IHierarchicalPropertyNode = PELTELOR.ElreVia.VisualObject.IHierarchicalPropertyNode;
 
     /// <summary>
     /// This class represents the instance of a visualization that iis used during online mode as well
