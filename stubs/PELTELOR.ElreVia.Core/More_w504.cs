@@ -1,17 +1,15 @@
-// Stand-in for the host's online manager member the HMI project wizard (504) calls: a gateway by its name.
-using System;
-using System.Linq;
+// Stand-in for the host's online manager member the HMI project wizard (504) calls on the manager it is given: a
+// gateway by its name, handed on to the gateway configuration's own lookup (IOnlineManager3), as GetGateways is.
 using PELTELOR.ElreVia.Core.Online;
 
 namespace PELTELOR.ElreVia.Core
 {
    public static class OnlineManagerGatewayByName_w504
    {
-      /// <summary>The gateway of the host's gateway list of that name (case-insensitive); null where none has it.</summary>
+      /// <summary>The gateway of that name; null where the manager has no gateway configuration or no gateway of the name.</summary>
       public static IGateway GetGateway(this IOnlineManager manager, string stGatewayName)
       {
-         return manager.GetGateways()
-            .FirstOrDefault(gateway => string.Equals(gateway.Name, stGatewayName, StringComparison.OrdinalIgnoreCase));
+         return (manager as IOnlineManager3)?.GetGateway(stGatewayName);
       }
    }
 }
