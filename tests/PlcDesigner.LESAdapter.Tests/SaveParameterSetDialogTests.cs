@@ -90,13 +90,16 @@ namespace PlcDesigner.LESAdapter.Tests
          form.Initialize(device, new List<ISaveParameterSets> { step });
          form.Show();
          Button close = form.Controls.OfType<Button>().Single();
+         RichTextBox logging = form.Controls.OfType<RichTextBox>().Single();
          var watch = Stopwatch.StartNew();
-         while (close.Text != Resources.Close && watch.Elapsed < TimeSpan.FromSeconds(15))
+         // The timer thread sets the button's text before it writes the log's last line: wait for both.
+         while ((close.Text != Resources.Close || !logging.Text.EndsWith(Resources.CommandFinished + "\n"))
+                && watch.Elapsed < TimeSpan.FromSeconds(15))
          {
             Application.DoEvents();
             Thread.Sleep(20);
          }
-         string log = form.Controls.OfType<RichTextBox>().Single().Text;
+         string log = logging.Text;
          form.Dispose();
          return log;
       }
