@@ -11,11 +11,12 @@ namespace ProfinetIO.Tests
     /// Test host: the language model manager of the IDE, whose compiler is not rebuilt. Its scanner reads IEC identifiers
     /// (no keywords), its parser the elementary IEC types in any case, strings of a literal length and arrays of literal
     /// borders: what the device description builder checks the identifiers and "std:" types of a description with.
+    /// Its literal converter reads IEC integer literals (123, 16#7B, 2#1, 8#7): the values of device parameters.
     /// Nothing else compiles.
     /// </summary>
     [TypeGuid("{0D7E3A52-6C1B-4F29-8E4A-3B5F7C9D1E26}")]
     [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager")]
-    public class TestLanguageModel : ILanguageModelManager17
+    public class TestLanguageModel : ILanguageModelManager17, IConverterFromIEC
     {
         private static readonly string[] ElementaryTypes =
         {
@@ -74,8 +75,22 @@ namespace ProfinetIO.Tests
         private static IExpression Literal() => Mock.Of<IExpression>(e => e.IsLiteral);
 
         public IExpressionTypifier CreateTypifier(Guid guidApplication, int nPosition) => throw new NotSupportedException();
-        public IConverterFromIEC GetConverterFromIEC() => throw new NotSupportedException();
-        public ILiteralConverter GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => throw new NotSupportedException();
+        public IConverterFromIEC GetConverterFromIEC() => this;
+
+        public void GetInteger(string stLiteral, out object value, out TypeClass typeClass)
+        {
+            string st = stLiteral.Replace("_", string.Empty).Trim();
+            int nHash = st.IndexOf('#');
+            int nBase = nHash < 0 ? 10 : int.Parse(st.Substring(0, nHash));
+            value = Convert.ToUInt64(st.Substring(nHash + 1), nBase);
+            typeClass = TypeClass.T_ULINT;
+        }
+
+        public void GetLiteralValue(string stLiteral, out object value, out TypeClass typeClass) => GetInteger(stLiteral, out value, out typeClass);
+        public string GetLiteralText(object value, TypeClass typeClass) => Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
+        public string GetSingleByteString(string stLiteral) => throw new NotSupportedException();
+        public string GetDoubleByteString(string stLiteral) => throw new NotSupportedException();
+        public ILiteralConverter GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => this;
         public byte[] ConvertToRaw(object value, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
         public object ConvertRaw(byte[] raw, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
         public void PutLanguageModel(ILanguageModelProvider provider, bool bUpdate) => throw new NotSupportedException();

@@ -330,6 +330,23 @@ namespace PELTELOR.ElreVia.DeviceRepository
 		#endregion
 
 		#region auxiliary
+		/// <summary>
+		/// The connector of the owner's device object with this connector's id; null where there is none.
+		/// </summary>
+		private IConnector DeviceObjectConnector()
+		{
+			IDeviceObject deviceObj = _owner.DeviceObject;
+			if (deviceObj != null)
+			{
+				foreach (IConnector conn in deviceObj.Connectors)
+				{
+					if (conn.ConnectorId == _nConnectorId)
+						return conn;
+				}
+			}
+			return null;
+		}
+
 		private void ReadDriverInfo(XmlReader reader)
 		{
 			// Only the needsBusCycle attribute is read; the rest of the DriverInfo element is
@@ -404,9 +421,12 @@ namespace PELTELOR.ElreVia.DeviceRepository
             get { throw new NotImplementedException("The method or operation is not implemented."); }
         }
 
+        /// <summary>
+        /// The pages of the matching connector of the device object, as for the adapters; null without one.
+        /// </summary>
         public string[] AllowedPages
         {
-            get { throw new NotImplementedException("The method or operation is not implemented."); }
+            get { return (DeviceObjectConnector() as IConnector6)?.AllowedPages; }
         }
 
         #endregion
@@ -498,9 +518,12 @@ namespace PELTELOR.ElreVia.DeviceRepository
 
         #region IConnector7 Members
 
+        /// <summary>
+        /// The driver info of the matching connector of the device object, as for the adapters; null without one.
+        /// </summary>
         public IDriverInfo DriverInfo
         {
-            get { throw new NotImplementedException("The method or operation is not implemented."); }
+            get { return (DeviceObjectConnector() as IConnector2)?.DriverInfo; }
         }
 
         #endregion
