@@ -62,6 +62,7 @@ namespace ProfinetIO.Tests
                 var configController = (ConfigController)ComponentManager.Singleton.GetSystemInstance<IConfigController>();
                 ((ISystemInstanceRequiresInitialization)configController).OnAllSystemInstancesAvailable();
                 var deviceMgr = (TestDeviceManager)ComponentManager.Singleton.GetSystemInstance<IDeviceManager>();
+                ConfigManager configManager = configController.ConfigManager;
 
                 // The project's PLC, at the top of its device tree, that the controller is plugged below.
                 Guid plcGuid = objectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), Mock.Of<IDeviceObject>(), "PLC", -1);
@@ -70,7 +71,7 @@ namespace ProfinetIO.Tests
 
                 // The controller's configuration, loaded when it was plugged, is marked to be read again.
                 Assert.True(configController.PNConfigs[controllerGuid].reload);
-                PNIOConfig config = configController.ConfigManager.LoadUpdateConfig(deviceMgr.CreateInfo(nProject, controllerGuid));
+                PNIOConfig config = configManager.LoadUpdateConfig(deviceMgr.CreateInfo(nProject, controllerGuid));
                 SlaveConfig slave = config.slaveDevices.Single();
                 Assert.Equal(slaveGuid, slave.guid);
                 Assert.Equal("Small_device", slave.deviceName);
@@ -84,6 +85,11 @@ namespace ProfinetIO.Tests
                 Assert.Equal(0, slave.module.slotNumber);
                 Assert.Equal(new[] { 1, 32768, 32769 }, slave.internalSubmodules.Select(s => (int)s.subslotNumber));
                 Assert.Same(slave, config.index[slaveGuid]);
+
+                // The device's connector leads up to its controller's; the controller has no device connector.
+                IDeviceManagerInfo slaveInfo = deviceMgr.CreateInfo(nProject, slaveGuid);
+                Assert.Equal(ConfigManager.MODULETYPE_MASTER, configManager.GetPNMasterConnector(configManager.GetSlaveChildConnector(slaveInfo)).ModuleType);
+                Assert.Null(configManager.LoadSlaveConfig(deviceMgr.CreateInfo(nProject, controllerGuid)));
             }
             finally
             {
