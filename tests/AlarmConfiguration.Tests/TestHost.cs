@@ -1,7 +1,7 @@
 // Test helper: the host services the alarm configuration objects (019) ask the component manager for and that no
-// built part serves here (the IDE host is not rebuilt; the event listener that serves the project structure events
-// and the visual parts' token replacer and alarm table delegate are out of the build; the image pool's searchers, three
-// input assistant categories of the IEC editors, the input assistant's tool tips, the alarm instance service, the open projects and the literal reading of the language model manager, which the editors (018) ask for).
+// built part serves here (the IDE host is not rebuilt; the visual parts' token replacer is out of the build; the image
+// pool's searchers, three input assistant categories of the IEC editors, the input assistant's tool tips, the open
+// projects and the literal reading of the language model manager, which the editors (018) ask for).
 // None does work in these jobs.
 using System;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
@@ -54,17 +54,6 @@ namespace AlarmConfiguration.Tests
    /// <summary>The engine as the option storage (316) and the editors ask for it: an installation without OEM customization.</summary>
    [SystemInterface("PELTELOR.ElreVia.Core.IEngine3")]
    public class AlarmTestEngine3 : AlarmTestEngine
-   {
-   }
-
-   [SystemInterface("PELTELOR.ElreVia.AlarmConfigurationObjects.IProjectStructureEventListenerManager")]
-   public class AlarmTestEventListenerManager : IProjectStructureEventListenerManager
-   {
-      public bool EnableProjectStructureEvents { get; set; } = true;
-   }
-
-   [SystemInterface("PELTELOR.ElreVia.VisualElem.IAlarmTableComplexElementDelegate")]
-   public class AlarmTestAlarmTableDelegate : IAlarmTableComplexElementDelegate
    {
    }
 
@@ -132,14 +121,6 @@ namespace AlarmConfiguration.Tests
       public AcceptVariableEventHandler CallbackVariable { set { } }
    }
 
-   [TypeGuid("{6E1D2B70-3C55-4C8A-9C4B-1A2B3C4D5E06}")]
-   public class AlarmTestInstanceService : IAlarmInstanceService2
-   {
-      public void CreateOrUpdateAlarmInstance(int projectHandle, Guid objectGuid, EInstanceAlarmOptions instanceAlarmOptions) { }
-      public void UpdateAlarmClassIdMapping(IAlarmInstanceManager aimToModify, Guid alarmConfigurationGuid) { }
-      public void UpdateAlarmInstance(int projectHandle, Guid objectGuid, System.Collections.Generic.Dictionary<string, IAlarmInstanceData> alarmInstances, EInstanceAlarmOptions instanceAlarmOptions) { }
-   }
-
    [SystemInterface("PELTELOR.ElreVia.LanguageModelUtilities.IToolTipService2")]
    public class AlarmTestToolTipService : IToolTipService2
    {
@@ -179,11 +160,13 @@ namespace AlarmConfiguration.Tests
 
    /// <summary>
    /// The language model manager as the alarm editors ask for it (version 22): the property object tests' manager, with
-   /// the compiler's literal reading of version 14 (not rebuilt: it reads no literal here).
+   /// the compiler's literal reading of version 14 (not rebuilt: it reads no literal here); it takes the language models
+   /// the alarm objects put (no compiler here to read them).
    /// </summary>
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager22")]
-   public class AlarmTestLanguageModelManager : PropertyObject.Tests.TestLanguageModelManager, ILanguageModelManager14
+   public class AlarmTestLanguageModelManager : PropertyObject.Tests.TestLanguageModelManager, ILanguageModelManager14, ILanguageModelManager21
    {
+      void ILanguageModelManager21.PutLanguageModel(ILanguageModelProvider provider, bool bUpdate) { }
       public ICompileContext GetReferenceContextIfAvailable(Guid guidApplication) => null;
       public IScanner CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4) => throw new NotSupportedException();
       public IParser CreateParser(IScanner scanner) => throw new NotSupportedException();

@@ -475,9 +475,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
          return (manager5 == null ? null : manager5.MapFromInternalToOEMText(internalVersion)) ?? internalVersion.ToString();
       }
 
-      public static string MapFromInternalToOEM(this ICompilerVersionManager6 manager, Version internalVersion)
+      /// <summary>The product's version for the internal one: its name where that is a version, else the internal version.</summary>
+      public static Version MapFromInternalToOEM(this ICompilerVersionManager6 manager, Version internalVersion)
       {
-         return MapFromInternalToOEMText(manager, internalVersion);
+         Version oemVersion;
+         return Version.TryParse(MapFromInternalToOEMText(manager, internalVersion), out oemVersion) ? oemVersion : internalVersion;
       }
    }
 }

@@ -104,6 +104,15 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
         public static ICompilerVersionManager6 CompilerVersionMgr => s_bag.Value.CompilerVersionMgrProvider.Value;
 
+        /// <summary>
+        /// The same managers in the versions whose events the event listener subscribes to: the language model
+        /// manager's late language models and after compile (30) and before clear all (25), the compiler version
+        /// manager's changing event.
+        /// </summary>
+        public static ILanguageModelManager30 LanguageModelMgr30 => (ILanguageModelManager30)LanguageModelMgr;
+
+        public static ICompilerVersionManager8 CompilerVersionMgr8 => (ICompilerVersionManager8)CompilerVersionMgr;
+
         public static IRefactoringService RefactoringService => s_bag.Value.RefactoringServiceProvider.Value;
 
         public static IOptionStorage OptionStorage => s_bag.Value.OptionStorageProvider.Value;

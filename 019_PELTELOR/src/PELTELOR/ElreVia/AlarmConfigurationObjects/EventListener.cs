@@ -75,15 +75,15 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			APEnvironment.Engine.Projects.PrimaryProjectSwitched +=OnEngine_PrimaryProjectSwitched;
 
 			APEnvironment.CompilerVersionMgr.CompilerVersionChanged += OnCompilerVersionChanged;
-			APEnvironment.CompilerVersionMgr.CompilerVersionChanging += OnCompilerVersionChanging;
+			APEnvironment.CompilerVersionMgr8.CompilerVersionChanging += OnCompilerVersionChanging;
 
 			//Eventhandler for updating the alarm page once after compilation
 			//Note: we need to subscribe OnBeforeCompile to guarantee it is called before AlarmConfigurationObject.OnCompilationOutputCreated
 			APEnvironment.LanguageModelMgr.BeforeCompile += OnLanguageModelMgr_BeforeCompile;
-			APEnvironment.LanguageModelMgr.AddLateLanguageModel += OnAddLateLanguageModel;
-			APEnvironment.LanguageModelMgr.AfterCompile += OnAfterCompileEvent;
+			APEnvironment.LanguageModelMgr30.AddLateLanguageModel += OnAddLateLanguageModel;
+			APEnvironment.LanguageModelMgr30.AfterCompile += OnAfterCompileEvent;
 
-            APEnvironment.LanguageModelMgr.BeforeClearAll += LanguageModelMgr_BeforeClearAll;
+            APEnvironment.LanguageModelMgr30.BeforeClearAll += LanguageModelMgr_BeforeClearAll;
 			APEnvironment.LanguageModelMgr.AfterClearAll += LanguageModelMgr_AfterClearAll;
 			APEnvironment.ObjectMgr.ProjectLoadFinished += ObjectMgr_ProjectLoadFinished;
 		}

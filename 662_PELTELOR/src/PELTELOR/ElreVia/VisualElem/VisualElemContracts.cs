@@ -111,6 +111,13 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IAlarmTableComplexElementDelegate
     {
+        void Initialize(IVisualElem visualElem);
+
+        string GetAlarmGroups();
+
+        string GetAlarmClasses();
+
+        string GetAllValue();
     }
 
     public interface IAlarmTableComplexElementDelegate2 : IAlarmTableComplexElementDelegate
