@@ -91,6 +91,8 @@ namespace PELTELOR.ElreVia.Core.Options
       CU = HKCU,
       None = 10950,
       DOCUMENTS_AND_SETTINGS = 10951,
+      // The project settings, where the visual element repository's (665) profile properties page stands (alm2).
+      Project_Settings = Project,
    }
 
    // Needs "partial" on IOptionStorage and IOptionKey in ../Host.cs.
