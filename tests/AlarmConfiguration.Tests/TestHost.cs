@@ -160,13 +160,52 @@ namespace AlarmConfiguration.Tests
 
    /// <summary>
    /// The language model manager as the alarm editors ask for it (version 22): the property object tests' manager, with
-   /// the compiler's literal reading of version 14 (not rebuilt: it reads no literal here); it takes the language models
-   /// the alarm objects put (no compiler here to read them).
+   /// the compiler's literal reading of version 14 (not rebuilt: it reads no literal here); it keeps the language models
+   /// the alarm objects put (no compiler here reads them) and raises its before-compile event where a test compiles an
+   /// application; the events of versions 25 and 30 (the event listener subscribes to them) are never raised.
    /// </summary>
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager22")]
-   public class AlarmTestLanguageModelManager : PropertyObject.Tests.TestLanguageModelManager, ILanguageModelManager14, ILanguageModelManager21
+   public class AlarmTestLanguageModelManager : PropertyObject.Tests.TestLanguageModelManager, ILanguageModelManager14, ILanguageModelManager21, ILanguageModelManager30
    {
-      void ILanguageModelManager21.PutLanguageModel(ILanguageModelProvider provider, bool bUpdate) { }
+      public readonly System.Collections.Generic.List<ILanguageModelProvider> PutProviders = new System.Collections.Generic.List<ILanguageModelProvider>();
+      private CompileEventHandler _beforeCompile;
+      public void RaiseBeforeCompile(Guid guidApplication) => _beforeCompile?.Invoke(this, new CompileEventArgs(guidApplication));
+      void ILanguageModelManager21.PutLanguageModel(ILanguageModelProvider provider, bool bUpdate) => PutProviders.Add(provider);
+      event CompileEventHandler ILanguageModelManager21.BeforeCompile { add { _beforeCompile += value; } remove { _beforeCompile -= value; } }
+      public event CompileEventHandler AfterLocation { add { } remove { } }
+      public event EventHandler BeforeClearAll { add { } remove { } }
+      public event AddLanguageModelEventHandler AddLateLanguageModel { add { } remove { } }
+      public event SimulationModeChangedEventHandler AfterSimulationModeChanged { add { } remove { } }
+      public event CompileEventHandler AfterGenerateCode { add { } remove { } }
+      public event EventHandler<LibraryContextDeletedEventArgs> LibraryContextDeleted { add { } remove { } }
+      public event EventHandler<SignatureChangedEventArgs> SignatureDeleted { add { } remove { } }
+      public event CompileEventHandler AfterCompile { add { } remove { } }
+      public event EventHandler<CompiledPOUChangedEventArgs> CompiledPOUChanged { add { } remove { } }
+      public void ProcessQueuedLibraryPreCompileContexts(bool bWait) => throw new NotSupportedException();
+      IConverterToIEC ILanguageModelManager30.GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => throw new NotSupportedException();
+      public bool IsUpToDate(Guid guidApplication) => throw new NotSupportedException();
+      public bool Compile(Guid guidApplication) => throw new NotSupportedException();
+      public bool GenerateCode(Guid guidApplication) => throw new NotSupportedException();
+      public void GetCompiledIds(Guid guidApplication, out Guid codeId, out Guid dataId) => throw new NotSupportedException();
+      public Guid GetParentApplicationGuid(Guid guidApplication) => throw new NotSupportedException();
+      public ISignature GetBaseSignature(ISignature2 signature) => throw new NotSupportedException();
+      public ICompileContext[] ReferenceContexts => throw new NotSupportedException();
+      public bool IsHiddenSignature(ISignature signature, GUIHidingFlags flags) => throw new NotSupportedException();
+      public IVarRef GetVarReference(Guid guidApplication, string stSignature, string stExpression, int nPosition, Guid guidObject) => throw new NotSupportedException();
+      public IVarRef GetVarReference(Guid guidApplication, string stExpression) => throw new NotSupportedException();
+      public IVarRef GetVarReference(string stQualifiedExpression) => throw new NotSupportedException();
+      public IVarRef GetVarReference(Guid guidApplication, string stExpression, bool bAllowStackVariables) => throw new NotSupportedException();
+      public IExpressionTypifier CreateTypifier(Guid guidApplication, IScope scope, bool b1, bool b2) => throw new NotSupportedException();
+      public void UpdateDownloadContext(Guid guidApplication) => throw new NotSupportedException();
+      public IVariable GetVariable(string stQualifiedName, bool bIncludeHidden) => throw new NotSupportedException();
+      public void GetDownloadIds(Guid guidApplication, out Guid codeId, out Guid dataId) => throw new NotSupportedException();
+      public IDownloadInfo GetOnlineBootProjectInfo(Guid guidApplication) => throw new NotSupportedException();
+      public void UpdateDownloadContext(Guid guidApplication, bool bKeep) => throw new NotSupportedException();
+      public void UpdateDownloadContextSynchWriteContext(Guid guidApplication) => throw new NotSupportedException();
+      public void UpdateDownloadContextSynchWriteContext(Guid guidApplication, bool bKeep) => throw new NotSupportedException();
+      public void CreateBootDuplicate(Guid guidApplication) => throw new NotSupportedException();
+      public bool GenerateCodeForSystemApp(Guid guidApplication, string stLibraryId) => throw new NotSupportedException();
+      public IApplicationContent BuildApplicationContentFromUpload(byte[] data, bool bPritatroByteOrder, bool bByteSupport) => throw new NotSupportedException();
       public ICompileContext GetReferenceContextIfAvailable(Guid guidApplication) => null;
       public IScanner CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4) => throw new NotSupportedException();
       public IParser CreateParser(IScanner scanner) => throw new NotSupportedException();
@@ -176,5 +215,15 @@ namespace AlarmConfiguration.Tests
       public ILiteralConverter GetConverterToIEC(bool b1, bool b2, DisplayMode mode) => throw new NotSupportedException();
       public byte[] ConvertToRaw(object value, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
       public object ConvertRaw(byte[] raw, IType type, Guid guidApplication, ByteOrder byteOrder) => throw new NotSupportedException();
+   }
+
+   /// <summary>The project's compiler version (not rebuilt: a test's version, the newest by default); it never changes.</summary>
+   [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ICompilerVersionManager6")]
+   public class AlarmTestCompilerVersionManager : ICompilerVersionManager8
+   {
+      public Version Version = new Version(3, 5, 19, 0);
+      public event EventHandler<CompilerVersionChangedEventArgs> CompilerVersionChanged { add { } remove { } }
+      public event EventHandler<CompilerVersionChangingEventArgs> CompilerVersionChanging { add { } remove { } }
+      public bool CompilerVersionGreaterEq(int nMajor, int nMinor, int nServicePack, int nPatch) => Version >= new Version(nMajor, nMinor, nServicePack, nPatch);
    }
 }
