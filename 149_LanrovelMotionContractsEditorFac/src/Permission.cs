@@ -10,6 +10,13 @@ namespace Lanrovel.Motion.Contracts.EditorFacade {
         HasNoPermission = View,
         HasPermission = Modify,
         Denied = View,
-        Granted = Modify
+        Granted = Modify,
+
+        // The names the views (548) use.
+        None = View,
+        ReadOnly = View,
+        ReadWrite = Modify,
+        FabExpert = 2,
+        Administrator = 3
     }
 }

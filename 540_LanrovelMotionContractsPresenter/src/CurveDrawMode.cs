@@ -42,5 +42,12 @@ namespace Lanrovel.Motion.Contracts.Presenter
         DrawHarmonicCombinationVR = 18,
         [Description("Harmonic Combination RV")]
         DrawHarmonicCombinationRV = 19,
+
+        // The graph and tappet views (548) name these modes.
+        NormalCurve = MouseSelection,
+        Tappet = DrawTappet,
+        CurveTappet = DrawTappet,
+        CamShaft = 20,
+        Symmetric = 21,
     }
 }

@@ -68,6 +68,7 @@ namespace Lanrovel.Motion.Contracts.Presenter
         NotSelected = None,
         Replace = Full,
         Singular = Partial,
+        Local = Full,
     }
 
     public enum EdgeSide

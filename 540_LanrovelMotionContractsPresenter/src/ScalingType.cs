@@ -5,5 +5,10 @@ namespace Lanrovel.Motion.Contracts.Presenter
         NormedScaling = 0,
         ReferenceVelocityBasedScaling = 1,
         XYBasedScaling = 2,
+
+        // The toolbar view (548) names the reference velocity options so.
+        NormedConstant = NormedScaling,
+        VelocityConstant = ReferenceVelocityBasedScaling,
+        XYConstant = XYBasedScaling,
     }
 }

@@ -96,7 +96,11 @@ namespace Lanrovel.Motion.Contracts.View
         Invalid = None,
 
         // The cam editor and its views (548) name the curve-and-tappet track so.
-        Both = All
+        Both = All,
+
+        // The toolbar view (548) hides its buttons for these tracks.
+        GearingTrack = 3,
+        UnsynchronizedTrack = 4
     }
 
     /// <summary>

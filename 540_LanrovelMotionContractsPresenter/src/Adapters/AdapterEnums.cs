@@ -24,6 +24,11 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
 
         // The report (548) reads a track's scale as Degree unless it is time based.
         Degree = Angle,
+
+        // The views (548) ask for the applied velocity system (SV) and the inching system (SIS).
+        Velocity = 8,
+        SV = Velocity,
+        SIS = 9,
     }
 
     public enum TraverseMode

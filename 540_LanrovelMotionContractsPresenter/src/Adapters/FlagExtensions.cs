@@ -94,6 +94,26 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         }
 
         /// <summary>
+        /// True when every bit of the value is set (the toolbar's selected components).
+        /// </summary>
+        public static bool Contains(
+            this SelectionState flags,
+            SelectionState value)
+        {
+            return flags.ContainsAll(value);
+        }
+
+        /// <summary>
+        /// True when every bit of the value is set (the toolbar's locally selected tappets).
+        /// </summary>
+        public static bool Matches(
+            this SelectionState flags,
+            SelectionState value)
+        {
+            return flags.ContainsAll(value);
+        }
+
+        /// <summary>
         /// True when anything is selected.
         /// </summary>
         public static bool ToBool(this SelectionState flags)

@@ -23,7 +23,23 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
             this.Adapter = adapter;
         }
 
+        public AdapterPropertyChangedEventArgs(string propertyName, IElementAdapter adapter, object newValue)
+            : this(propertyName, adapter)
+        {
+            this.NewValue = newValue;
+        }
+
         public IElementAdapter Adapter { get; }
+
+        /// <summary>
+        /// The adapter whose property changed (the name the views (548) read).
+        /// </summary>
+        public object Source => this.Adapter;
+
+        /// <summary>
+        /// The property's new value, where the raiser hands it on.
+        /// </summary>
+        public object NewValue { get; }
 
         public IElementAdapter GraphicalObjectAdapter => this.Adapter;
     }

@@ -31,6 +31,8 @@ using ComponentSelection = Lanrovel.Motion.Contracts.Presenter.SelectionState;
 using TwipsPointType = Lanrovel.Motion.Implementations.View.HelperClasses.PointXY;
 using NLogger = Lanrovel.Motion.Implementations.View.HelperClasses.NLogger;
 using IPropertyChangedEventArgsEx = Lanrovel.Motion.Contracts.Presenter.Adapters.IGraphicalObjectPropertyChangedEventArgs;
+using MeasureSystemKind = Lanrovel.Motion.Contracts.Presenter.Adapters.MeasureSystemType;
+using ExecutionState = Lanrovel.Motion.Contracts.Presenter.ExecutionStatus;
 
 namespace Lanrovel.Motion.Implementations.View.Views
 {
@@ -537,7 +539,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
             var eventArgsEx = e as IPropertyChangedEventArgsEx;
             if (eventArgsEx == null)
                 return;
-            var tappetAdapter = eventArgsEx.ObservableObject as ITappetAdapter;
+            var tappetAdapter = eventArgsEx.GraphicalObjectAdapter as ITappetAdapter;
             if (tappetAdapter != null)
             {
                 switch (e.PropertyName)
@@ -881,7 +883,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
             var eventArgsEx = e as IPropertyChangedEventArgsEx;
             if (eventArgsEx == null)
                 return;
-            var trackAdapter = eventArgsEx.ObservableObject as ITrackAdapter;
+            var trackAdapter = eventArgsEx.GraphicalObjectAdapter as ITrackAdapter;
             if (trackAdapter != null)
             {
                 switch (e.PropertyName)

@@ -25,10 +25,13 @@ using IExecutableCommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
 using DataModel = Lanrovel.Motion.Contracts.View.DataModel;
 using PointDistribution = Lanrovel.Motion.Contracts.View.PointDistribution;
 using TrackType = Lanrovel.Motion.Contracts.View.TrackType;
-using IMeasurementSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
+using IMeasurementSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScaledMeasureSystemAdapter;
 using ITappetPointAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.ITappetAdapter;
 using CommandType = Lanrovel.Motion.Contracts.Presenter.CommandType;
 using ISegmentPointAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
+using MeasurementSystemTypes = Lanrovel.Motion.Contracts.Presenter.Adapters.MeasureSystemType;
+using PropertySelectStates = Lanrovel.Motion.Contracts.Presenter.SelectionState;
+using FlipType = Lanrovel.Motion.Gui.GraphControl.Contracts.FlipStates;
 
 namespace Lanrovel.Motion.Implementations.View.Views
 {
@@ -1587,6 +1590,60 @@ namespace Lanrovel.Motion.Implementations.View.Views
 				 i++)
 			{
 				tsButtonViewShow.DropDownItems[i].Visible = visible;
+			}
+		}
+
+		/// <summary>
+		///     Runs the command of a clicked tool strip button: the toolbar's own commands by button,
+		///     the edit commands (cut, copy, paste, delete, select all) of the active view by the
+		///     command name in the button's tag.
+		/// </summary>
+		private void OnToolStripItemClicked(object sender, ToolStripItemClickedEventArgs e)
+		{
+			var item = e.ClickedItem;
+			var param = new Dictionary<ParameterName, object>();
+			if (item == this.tsBtnReferenceLine)
+			{
+				this.SetRulerState();
+			}
+			else if (item == this.tsBtnViewChange)
+			{
+				this.ShowGraphicalView();
+			}
+			else if (item == this.tsBtnAddSegment || item == this.tsBtnAddTappet)
+			{
+				// A checked creation button is left by a second click (ResetCreationState clicks it
+				// so); the graph adapter's ModelTypeKey then checks the buttons again.
+				var drawMode = item == this.tsBtnAddTappet ? CurveDrawMode.Tappet : CurveDrawMode.DrawLine;
+				param.Add(ParameterName.CurveDrawMode, ((ToolStripButton)item).Checked ? CurveDrawMode.MouseSelection : drawMode);
+				this.setModelTypeKeyCommand.Execute(this, param, false);
+			}
+			else if (item == this.tsBtnFlipHorizontal || item == this.tsBtnFlipVertical)
+			{
+				param.Add(ParameterName.FlipType, item == this.tsBtnFlipHorizontal ? FlipType.Horizontal : FlipType.Vertical);
+				this.flipGraphicalObjectCommand?.Execute(this, param, false);
+			}
+			else
+			{
+				var command = item == this.tsBtnZoomPlus ? this.enableZoomCommand
+					: item == this.tsBtnZoomMinus ? this.resetZoomCommand
+					: item == this.tsBtnSettings ? this.modifySettingsCommand
+					: item == this.tsBtnUndo ? this.undoCommand
+					: item == this.tsBtnRedo ? this.redoCommand
+					: item == this.tsBtnPrint ? this.printCommand
+					: item == this.tsBtnFunctionPoint ? this.showFunctionPointsCommand
+					: item == this.tsBtnNew ? this.newProfileCommand
+					: null;
+				var activeView = this.presenter.GetAdapter<IGraphAdapter>().ActiveView;
+				if (command == null && item.Tag is string commandName && activeView != null)
+				{
+					this.genericCommandCollection.TryGetValue(new CommandViewPair(commandName, activeView.ViewName), out command);
+				}
+
+				if (command != null && command.CanExecute)
+				{
+					command.Execute(this, param, false);
+				}
 			}
 		}
 

@@ -11,5 +11,9 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
         Alt = 2,
         AltGr = 3,
         None = 4,
+
+        // The tappet table view (548) names a key without a modifier, and control with shift.
+        Application = None,
+        ControlShift = 5,
     }
 }
