@@ -37,3 +37,86 @@ namespace Lanrovel.Motion.Contracts.Presenter
         Static = 1,
     }
 }
+
+namespace Lanrovel.Motion.Contracts.Presenter
+{
+    /// <summary>
+    /// Whether a selection command relays its execution to the other views
+    /// (ParameterName.NoRelayCommandExecution).
+    /// </summary>
+    public enum RelayCommandExecution
+    {
+        Relayed = 0,
+        Skipped = 1,
+    }
+}
+
+namespace Lanrovel.Motion.Contracts.Presenter.Adapters
+{
+    using System;
+    using Lanrovel.Motion.Contracts.Math;
+
+    /// <summary>
+    /// The mouse position a graph or tappet view reports to the cam editor's status bar: the
+    /// position in the view's numbers, the unit and index of its Y scale, and the control's index
+    /// at that position (on a tappet track, 0 when no tappet is on).
+    /// </summary>
+    public class SegmentCoordinatesChangedEventArgs : EventArgs
+    {
+        public SegmentCoordinatesChangedEventArgs(string viewName, IPoint coordinates, string yUnit, byte profileType, int toggleState)
+        {
+            this.ViewName = viewName;
+            this.Coordinates = coordinates;
+            this.YUnit = yUnit;
+            this.ProfileType = profileType;
+            this.ToggleState = toggleState;
+        }
+
+        public string ViewName { get; }
+
+        public IPoint Coordinates { get; }
+
+        public string YUnit { get; }
+
+        public byte ProfileType { get; }
+
+        public int ToggleState { get; }
+    }
+}
+
+namespace Lanrovel.Motion.Contracts.Presenter.Adapters
+{
+    using System.ComponentModel;
+
+    /// <summary>
+    /// A measure system applied to (or taken from) an axis of the graph
+    /// (IGraphAdapter.AppliedMeasureSystemAdapterCollectionChanged), as the graph views read it.
+    /// </summary>
+    public interface IEditorMeasureSystemCollectionChangeEventArgs
+    {
+        AxisScale Scale { get; }
+
+        IMeasureSystemAppliedAdapter Element { get; }
+    }
+
+    /// <summary>
+    /// The arguments an applied measure system's registration raises: the axis and the system.
+    /// </summary>
+    public class AppliedMeasureSystemAdapterRegistrationArgs : CollectionChangeEventArgs, IEditorMeasureSystemCollectionChangeEventArgs
+    {
+        public AppliedMeasureSystemAdapterRegistrationArgs(CollectionChangeAction action, AxisScale scale, IMeasureSystemAppliedAdapter measureSystemAdapter)
+            : base(action, measureSystemAdapter)
+        {
+            this.Scale = scale;
+            this.MeasureSystemAdapter = measureSystemAdapter;
+        }
+
+        public AxisScale Scale { get; }
+
+        public AxisScale PScale => this.Scale;
+
+        public IMeasureSystemAppliedAdapter MeasureSystemAdapter { get; }
+
+        IMeasureSystemAppliedAdapter IEditorMeasureSystemCollectionChangeEventArgs.Element => this.MeasureSystemAdapter;
+    }
+}

@@ -69,6 +69,9 @@ namespace Lanrovel.Motion.Contracts.Presenter
         Replace = Full,
         Singular = Partial,
         Local = Full,
+
+        // The tappet view (548) shows a segment whose component is highlighted.
+        Highlighted = 4,
     }
 
     public enum EdgeSide
@@ -157,6 +160,7 @@ namespace Lanrovel.Motion.Contracts.Presenter
         // The name the view service (548) uses.
         Completed = Succeeded,
         Success = Succeeded,
+        Sucessfully = Succeeded,
     }
 
     public enum PatternKind

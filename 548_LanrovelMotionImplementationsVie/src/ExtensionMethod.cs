@@ -91,6 +91,57 @@ namespace Lanrovel.Motion.Implementations.View
             return graphAdapter.GetAppliedMeasureSystemAdapter<T>(axis == Gui.GraphControl.Contracts.ScaleType.Y ? Contracts.Presenter.AxisScale.Y : Contracts.Presenter.AxisScale.X);
         }
 
+        /// <summary>
+        /// The graph control's axis of a presenter axis.
+        /// </summary>
+        public static Gui.GraphControl.Contracts.ScaleType ToScaleType(this Contracts.Presenter.AxisScale axis)
+        {
+            return axis == Contracts.Presenter.AxisScale.Y ? Gui.GraphControl.Contracts.ScaleType.Y : Gui.GraphControl.Contracts.ScaleType.X;
+        }
+
+        /// <summary>
+        /// The controls' working direction of an adapter's (Positive, Negative, Both: the same names).
+        /// </summary>
+        public static Gui.PropertyControl.WorkingDirection ToControlValue(this Contracts.Presenter.WorkingDirection direction)
+        {
+            return (Gui.PropertyControl.WorkingDirection)Enum.Parse(typeof(Gui.PropertyControl.WorkingDirection), direction.ToString());
+        }
+
+        /// <summary>
+        /// The controls' track mode of an adapter's: Normal unless the control knows the same name.
+        /// </summary>
+        public static Gui.PropertyControl.TrackMode ToControlValue(this Contracts.Presenter.Adapters.TrackMode mode)
+        {
+            return Enum.TryParse(mode.ToString(), out Gui.PropertyControl.TrackMode controlMode) ? controlMode : Gui.PropertyControl.TrackMode.Normal;
+        }
+
+        /// <summary>
+        /// The graph control's traverse type of a measure system's: a cyclic axis runs modulo, an
+        /// axis that moves to and fro is limited, any other is unlimited.
+        /// </summary>
+        public static Gui.GraphControl.Contracts.TraverseType ToControlValue(this Contracts.Presenter.Adapters.TraverseMode mode)
+        {
+            switch (mode)
+            {
+                case Contracts.Presenter.Adapters.TraverseMode.Cyclic:
+                    return Gui.GraphControl.Contracts.TraverseType.Modulo;
+                case Contracts.Presenter.Adapters.TraverseMode.Bounceless:
+                case Contracts.Presenter.Adapters.TraverseMode.LeftRight:
+                case Contracts.Presenter.Adapters.TraverseMode.UpDown:
+                    return Gui.GraphControl.Contracts.TraverseType.Limited;
+                default:
+                    return Gui.GraphControl.Contracts.TraverseType.Unlimited;
+            }
+        }
+
+        /// <summary>
+        /// The motion editor's number of a number: the views' numbers already are.
+        /// </summary>
+        public static INumber ToMotionEditorNumber(this INumber number)
+        {
+            return number;
+        }
+
         #endregion Public methods
     }
 }

@@ -2478,5 +2478,28 @@ namespace Lanrovel.Motion.Implementations.View.Views
             this.Name = "DerivedGraphView";
             this.ResumeLayout(false);
         }
+
+        /// <summary>
+        /// Shows an added or removed segment of the graph adapter on the graph.
+        /// </summary>
+        private void OnSegmentAdapterCollectionChanged(object sender, CollectionChangeEventArgs e)
+        {
+            ShowSegmentChange(this.graph, e, null);
+        }
+
+        /// <summary>
+        /// Hands the graph's new selection to the presenter: the objects selected on the graph
+        /// replace the selection.
+        /// </summary>
+        private void OnGraphicalObjectSelectionChanged(object sender, GraphicalObjectSelectionChangedEventArgs e)
+        {
+            var selectionParameters = new Dictionary<ParameterName, object>
+            {
+                { ParameterName.ObjectIds, e.SelectedObjectIds.Select(id => id.Id).Distinct().ToArray() },
+                { ParameterName.IsSelected, SelectionState.Replace },
+                { ParameterName.SelectionType, SelectionState.Replace },
+            };
+            this.selectGraphicalObjectCommand.Execute(this, selectionParameters, true);
+        }
     }
 }

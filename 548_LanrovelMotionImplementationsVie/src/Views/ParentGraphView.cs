@@ -2013,8 +2013,8 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                 if(graphScaleX != null)
                 {
                     float minX = graphScaleX.MaxRanges[0];
-                    PointF clickedPoint = new PointF(this.Session.NumberSet.CreateNumber(minX).Div(2).ToSingle(),
-                        this.Session.NumberSet.CreateNumber(0).ToSingle());
+                    PointF clickedPoint = new PointF(((INumberSet)this.Session.NumberSet).CreateNumber(minX).Div(2).ToSingle(),
+                        ((INumberSet)this.Session.NumberSet).CreateNumber(0).ToSingle());
                     this.graph.SetReferenceLinePosition(new PointF(clickedPoint.X, 0), null, true);
                 }
                 break;
@@ -2033,7 +2033,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
     {
         this.graph.ReferenceLineColor = System.Drawing.Color.FromArgb(-16777088);
         this.graph.AutoReferenceMode = true;
-        PointF tmpRefLinePosition = new PointF(refLinePosition.X, this.Session.NumberSet.CreateNumber(0).ToSingle());
+        PointF tmpRefLinePosition = new PointF(refLinePosition.X, ((INumberSet)this.Session.NumberSet).CreateNumber(0).ToSingle());
         Lanrovel.Motion.Gui.GraphControl.Implementation.GraphScale graphScaleX = this.graph.XScale as Lanrovel.Motion.Gui.GraphControl.Implementation.GraphScale;
         if(graphScaleX != null)
         {
@@ -2043,13 +2043,13 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
             // scale.
             if(tmpRefLinePosition.X < minX)
             {
-                tmpRefLinePosition = new PointF(this.session.NumberSet.CreateNumber(minX).ToSingle(),
-                    this.session.NumberSet.CreateNumber(0).ToSingle());
+                tmpRefLinePosition = new PointF(((INumberSet)this.session.NumberSet).CreateNumber(minX).ToSingle(),
+                    ((INumberSet)this.session.NumberSet).CreateNumber(0).ToSingle());
             }
             else if(tmpRefLinePosition.X > maxX)
             {
-                tmpRefLinePosition = new PointF(this.session.NumberSet.CreateNumber(maxX).ToSingle(),
-                    this.session.NumberSet.CreateNumber(0).ToSingle());
+                tmpRefLinePosition = new PointF(((INumberSet)this.session.NumberSet).CreateNumber(maxX).ToSingle(),
+                    ((INumberSet)this.session.NumberSet).CreateNumber(0).ToSingle());
             }
         }
         List<ToolTipData> data = new List<ToolTipData>();
@@ -2395,5 +2395,28 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
         {
             this.MouseLeaveGraphPanel(this, e);
         }
+    }
+
+    /// <summary>
+    /// Shows an added or removed segment of the graph adapter on the graph.
+    /// </summary>
+    private void OnSegmentAdapterCollectionChanged(object sender, CollectionChangeEventArgs e)
+    {
+        ShowSegmentChange(this.graph, e, this.OnSegmentAdapterPropertyChanged);
+    }
+
+    /// <summary>
+    /// Hands the graph's new selection to the presenter: the objects selected on the graph
+    /// replace the selection.
+    /// </summary>
+    private void OnGraphicalObjectSelectionChanged(object sender, GraphicalObjectSelectionChangedEventArgs e)
+    {
+        var selectionParameters = new Dictionary<ParameterName, object>
+        {
+            { ParameterName.ObjectIds, e.SelectedObjectIds.Select(id => id.Id).Distinct().ToArray() },
+            { ParameterName.IsSelected, SelectionType.Replace },
+            { ParameterName.SelectionType, SelectionType.Replace },
+        };
+        this.selectGraphicalObjectCommand.Execute(this, selectionParameters, true);
     }
 }

@@ -29,7 +29,9 @@ namespace Lanrovel.Motion.Implementations.View.Views
 	using PScaleType = Lanrovel.Motion.Contracts.Presenter.AxisScale;
 	using XPosition = Lanrovel.Motion.Contracts.Math.INumber;
 	using XYPosition = Lanrovel.Motion.Implementations.View.HelperClasses.PointXY;
+	using Lanrovel.Motion.Implementations.View.HelperClasses;
 	using IMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeasureSystemAppliedAdapter;
+	using ExecutionState = Lanrovel.Motion.Contracts.Presenter.ExecutionStatus;
 	using ITappetTrackAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.ITrackAdapter;
 	
 	/// <summary>
@@ -387,7 +389,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
 			tappetControl.ClockColor = Color.FromArgb(-5952982);
 			foreach (ITappetTrackAdapter trackAdapter in _graphAdapter.AllTrackAdapters)
 			{
-				tappetControl.AddTrack(trackAdapter.Id, trackAdapter.Name, trackAdapter.WorkingDirection, trackAdapter.IsVisible);
+				tappetControl.AddTrack(trackAdapter.Id, trackAdapter.Name, trackAdapter.WorkingDirection.ToControlValue(), trackAdapter.IsVisible);
 				((INotifyPropertyChanged)trackAdapter).PropertyChanged -= OnTrackAdapterPropertyChanged;
 				((INotifyPropertyChanged)trackAdapter).PropertyChanged += OnTrackAdapterPropertyChanged;
 			}
@@ -604,7 +606,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
 		/// <param name="measureSystemAdapter">Applied measure system to x/y scale</param>
 		private void UpdateGraphScale(PScaleType pScaleType, IMeasureSystemAdapter measureSystemAdapter)
 		{
-			ScaleType scaleType = ScaleTypeConverter.Parse(PScaleTypeConverter.ToString(pScaleType));
+			ScaleType scaleType = pScaleType.ToScaleType();
 			if (pScaleType == PScaleType.X)
 			{
 				// The actual range is set before the full range, the reverse of
@@ -667,7 +669,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
 			var xyPosition = new XYPosition(xValue, yValue);
 			CurrentMousePosition = xyPosition;
 
-			MousePositionChangeEventArgs mouseChangeNotification = new MousePositionChangeEventArgs(
+			SegmentCoordinatesChangedEventArgs mouseChangeNotification = new SegmentCoordinatesChangedEventArgs(
 				ViewName,
 				xyPosition,
 				tappetControl.XScale.ScaleUnit,
@@ -1109,8 +1111,8 @@ namespace Lanrovel.Motion.Implementations.View.Views
 				}
 				// The full range is set before the visible actual range, so the actual range is
 				// applied after its bounds.
-				tappetControl.SetRange(0, mScaleType, measureSystemAdapter.RangeMin.ToSingle(), measureSystemAdapter.RangeMax.ToSingle());
-				tappetControl.SetActualRange(0, mScaleType, measureSystemAdapter.ActualRangeMin.ToSingle(), measureSystemAdapter.ActualRangeMax.ToSingle());
+				tappetControl.SetRange(0, mScaleType.ToScaleType(), measureSystemAdapter.RangeMin.ToSingle(), measureSystemAdapter.RangeMax.ToSingle());
+				tappetControl.SetActualRange(0, mScaleType.ToScaleType(), measureSystemAdapter.ActualRangeMin.ToSingle(), measureSystemAdapter.ActualRangeMax.ToSingle());
 				tappetControl.InvalidateAndUpdateControl(true);
 			}
 		}
@@ -1437,7 +1439,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
 					IMeasureSystemAdapter traverseXscale = this._graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(PScaleType.X);
 					if (traverseXscale.Equals(sender))
 					{
-						tappetControl.SetXScaleTraverseType(traverseXscale.TraverseType);
+						tappetControl.SetXScaleTraverseType(traverseXscale.TraverseType.ToControlValue());
 					}
 					break;
 				case "ReferenceVelocity":
@@ -2030,7 +2032,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
 				switch (e.PropertyName)
 				{
 					case "WorkingDirection":
-						tappetControl.SetTrackWorkingDirection(tappetTrackAdapter.Id, tappetTrackAdapter.WorkingDirection);
+						tappetControl.SetTrackWorkingDirection(tappetTrackAdapter.Id, tappetTrackAdapter.WorkingDirection.ToControlValue());
 						// A change of working direction also raises TrackVisibilityChanged with
 						// the unchanged visibility, so listeners refresh the track.
 						if (this.TrackVisibilityChanged != null)
@@ -2045,7 +2047,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
 						break;
 					case "TrackMode":
 					{
-						this.tappetControl.SetTrackMode(tappetTrackAdapter.Id, tappetTrackAdapter.TrackMode);
+						this.tappetControl.SetTrackMode(tappetTrackAdapter.Id, tappetTrackAdapter.TrackMode.ToControlValue());
 						// Time-based tracks show a localized suffix after their name. The name is
 						// rebuilt on both mode and name changes.
 						if (tappetTrackAdapter.TrackMode == TrackMode.TimeBased)
@@ -2096,7 +2098,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
 				case CollectionChangeAction.Add:
 					// Tracks added later get the same property handler as those loaded in
 					// Initialize.
-					tappetControl.AddTrack(trackAdapter.Id, trackAdapter.Name, trackAdapter.WorkingDirection, trackAdapter.IsVisible);
+					tappetControl.AddTrack(trackAdapter.Id, trackAdapter.Name, trackAdapter.WorkingDirection.ToControlValue(), trackAdapter.IsVisible);
 					((INotifyPropertyChanged)trackAdapter).PropertyChanged += OnTrackAdapterPropertyChanged;
 					break;
 				case CollectionChangeAction.Remove:
@@ -2227,9 +2229,9 @@ namespace Lanrovel.Motion.Implementations.View.Views
 							// In Auto mode the reference line is centred on the scale maximum. For
 							// example, MaxRanges[0] of 360 puts it at 180. Y is always 0.
 							PointF centerPoint = new PointF(
-								this.Session.NumberSet.CreateNumber(graphMaxXRange)
+								((INumberSet)this.Session.NumberSet).CreateNumber(graphMaxXRange)
 								.Div(2)
-								.ToSingle(), this.Session.NumberSet.CreateNumber(0).ToSingle());
+								.ToSingle(), ((INumberSet)this.Session.NumberSet).CreateNumber(0).ToSingle());
 							tappetControl.SetReferenceLinePosition(new PointF(centerPoint.X, 0), null, true);
 
 						}
@@ -2255,7 +2257,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
 			// update of the reference line then skips its own positioning and tooltip.
 			tappetControl.AutoReferenceMode = true;
 			// Only X is used; the line's Y is always 0.
-			PointF position = new PointF(refLinePosition.X, this.Session.NumberSet.CreateNumber(0).ToSingle());
+			PointF position = new PointF(refLinePosition.X, ((INumberSet)this.Session.NumberSet).CreateNumber(0).ToSingle());
 			var graphScale = tappetControl.XScale as GraphScale;
 			if (graphScale != null)
 			{
@@ -2358,5 +2360,27 @@ namespace Lanrovel.Motion.Implementations.View.Views
 			this.ResumeLayout(false);
 		}
 		#endregion Component Designer generated code
+
+		/// <summary>
+		/// Shows an added or removed segment of the graph adapter on the tappet control.
+		/// </summary>
+		private void OnSegmentAdapterCollectionChanged(object sender, CollectionChangeEventArgs e)
+		{
+			ShowSegmentChange(this.graphControl as IGraphControl, e, this.OnSegmentAdapterPropertyChanged);
+		}
+
+		/// <summary>
+		/// Hands the tappet control's new selection to the presenter: the tappets selected on the
+		/// control are selected.
+		/// </summary>
+		private void OnGraphicalObjectSelectionChanged(object sender, GraphicalObjectSelectionChangedEventArgs e)
+		{
+			var selectionParameters = new Dictionary<ParameterName, object>
+			{
+				{ ParameterName.TappetObjectIds, e.SelectedObjectIds.Select(id => id.Id).Distinct().ToArray() },
+				{ ParameterName.IsSelect, SelectionState.Selected },
+			};
+			this._selectTappetCommand.Execute(this, selectionParameters, true);
+		}
 	}
 }

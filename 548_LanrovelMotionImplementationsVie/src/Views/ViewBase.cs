@@ -30,6 +30,48 @@ namespace Lanrovel.Motion.Implementations.View.Views
         public virtual IViewSession Session { get; }
 
         /// <summary>
+        /// Shows the graph adapter's segments on a graph or tappet control
+        /// (IGraphAdapter.SegmentAdapterCollectionChanged): an added segment is created on the
+        /// control over its position and width and followed by the view's segment handler; a
+        /// removed one is deleted from the control.
+        /// </summary>
+        protected static void ShowSegmentChange(IGraphControl control, CollectionChangeEventArgs e, PropertyChangedEventHandler segmentPropertyChanged)
+        {
+            var segmentAdapter = e.Element as ISegmentAdapter;
+            if (control == null || segmentAdapter == null)
+            {
+                return;
+            }
+
+            switch (e.Action)
+            {
+                case CollectionChangeAction.Add:
+                    if (segmentPropertyChanged != null)
+                    {
+                        segmentAdapter.PropertyChanged += segmentPropertyChanged;
+                    }
+
+                    control.CreateSegment(segmentAdapter.SegmentId, segmentAdapter.Position.ToSingle(), segmentAdapter.Width.ToSingle(), Operabilities.Move, System.Drawing.SystemColors.ControlLight, System.Drawing.SystemColors.Highlight);
+                    control.SelectSegment(segmentAdapter.SegmentId, segmentAdapter.IsSelected);
+                    break;
+                case CollectionChangeAction.Remove:
+                    if (segmentPropertyChanged != null)
+                    {
+                        segmentAdapter.PropertyChanged -= segmentPropertyChanged;
+                    }
+
+                    if (control.ContainSegment(segmentAdapter.SegmentId))
+                    {
+                        control.DeleteSegment(segmentAdapter.SegmentId);
+                    }
+
+                    break;
+            }
+
+            control.InvalidateAndUpdateControl(true);
+        }
+
+        /// <summary>
         /// Without an override this is null, so no mapping view name equals it and
         /// GetValidatedModes yields nothing.
         /// </summary>

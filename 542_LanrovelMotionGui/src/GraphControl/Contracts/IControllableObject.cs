@@ -25,7 +25,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
         /// <param name="controlPointIndex">Index of the control point's location to be set</param>
         /// <param name="currentPaperMouseDownPoint">X and Y coordinates of the current mouse location in Y-Up coordinate system while Mouse Down</param>
         /// <param name="currentPaperMouseMovedPoint">X and Y coordinates of the current mouse location in Y-Up coordinate system while Mouse Move</param>
-        void SetControlPointLocation(IGraphicalElement graphicalElement, Selection selection, int controlPointIndex, PointF? currentPaperMouseDownPoint, PointF? currentPaperMouseMovedPoint);
+        void SetControlPointLocation(IGraphicalElement graphicalElement, Selection selection, int controlPointIndex, PointF? currentPaperMouseDownPoint = null, PointF? currentPaperMouseMovedPoint = null);
 
         /// <summary>
         /// Sets the controllable object's all the control point's location.

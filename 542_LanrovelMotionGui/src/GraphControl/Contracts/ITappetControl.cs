@@ -11,7 +11,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
     /// <summary>
     /// The graph control as the tappet view uses it.
     /// </summary>
-    public interface ITappetControl
+    public interface ITappetControl : IControl
     {
         event System.EventHandler ClientSizeChanged;
 
@@ -130,6 +130,8 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
 
         void SetReferenceLinePosition(PointF position);
 
+        void SetReferenceLinePosition(PointF position, ToolTipData[] tooltips, bool isTooltipFixed);
+
         void SetStartControlPointColors(ReadOnlyCollection<Color> colors);
 
         void SetTrackMode(int trackId, TrackMode trackMode);
@@ -157,6 +159,8 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
         event EventHandler<TrackSelectionChangedEventArgs> TrackSelectionChanged;
 
         void UpdateToolTip(PointF position, ToolTipPriority toolTipPriority);
+
+        void UpdateToolTip(PointF position, ToolTipPriority toolTipPriority, ToolTipData[] tooltips);
 
         IScale XScale { get; }
 

@@ -13,5 +13,11 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
         Split = 4,
         Vary = 8,
         VaryPoints = 16,
+
+        // The graph and tappet views (548) name these.
+        Edit = VaryPoints,
+        HorizontalMove = Move,
+        DeviceCapabilityEdit = 32,
+        All = Move | Slide | Split | Vary | VaryPoints,
     }
 }
