@@ -120,3 +120,15 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         IMeasureSystemAppliedAdapter IEditorMeasureSystemCollectionChangeEventArgs.Element => this.MeasureSystemAdapter;
     }
 }
+
+namespace Lanrovel.Motion.Contracts.Presenter.Adapters
+{
+    /// <summary>
+    /// A curve with a single inner handle (an extruded or motion-cycle object): when flipped
+    /// horizontally, the handle stands for the end margin instead of the start margin. The graph
+    /// views (548) show its handle so.
+    /// </summary>
+    public interface IExtrudeObject : IScalableCurveAdapter
+    {
+    }
+}

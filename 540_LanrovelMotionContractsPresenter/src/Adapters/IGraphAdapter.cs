@@ -217,7 +217,7 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         /// </summary>
         /// <param name="segmentId">The Id of the Segment for which plant type is to be retreived.</param>
         /// <returns>The associated plant type adapter currently applied to the specified segment.</returns>
-        IComponentAdapter GetComponentAdapterBySegmentId(int segmentId);
+        IScalableCurveAdapter GetComponentAdapterBySegmentId(int segmentId);
 
         /// <summary>
         /// Gets the read-only collection of measure system template ids.

@@ -10,6 +10,11 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
     public interface IGraphicalObjectPropertyChangedEventArgs
     {
         IElementAdapter GraphicalObjectAdapter { get; }
+
+        /// <summary>
+        /// The adapter that raised the change (the name the graph views (548) read).
+        /// </summary>
+        object Sender { get; }
     }
 
     /// <summary>
@@ -35,6 +40,8 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         /// The adapter whose property changed (the name the views (548) read).
         /// </summary>
         public object Source => this.Adapter;
+
+        public object Sender => this.Adapter;
 
         /// <summary>
         /// The property's new value, where the raiser hands it on.

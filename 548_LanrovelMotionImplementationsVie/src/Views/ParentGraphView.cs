@@ -30,6 +30,8 @@ using IMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IMeas
 using MarginSettingType = Lanrovel.Motion.Contracts.Presenter.Adapters.MarginValueKind;
 using IPointXY = Lanrovel.Motion.Contracts.Math.IPoint;
 using SelectionType = Lanrovel.Motion.Contracts.Presenter.SelectionState;
+using FlipType = Lanrovel.Motion.Gui.GraphControl.Contracts.FlipStates;
+using Lanrovel.Motion.Implementations.View.Entities;
 
 namespace Lanrovel.Motion.Implementations.View.Views;
 
@@ -109,7 +111,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
     public override void Initialize(IViewSession theSession)
     {
         session = theSession;
-        session.UserPermissionChanged += OnUserPermissionChanged;
+        ((IPresenterSession)session).UserPermissionChanged += OnUserPermissionChanged;
         _presenter = theSession.GetPresenter<IParentGraphPresenter>();
         graphAdapter = _presenter.GetAdapter<IGraphAdapter>();
         parameters = new Dictionary<ParameterName, object>();
@@ -126,7 +128,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
             graph.GraphName = "Displacement Graph";
             graph.YScale.Width = 80;
             graphControl.Refresh();
-            numberFactory = session.NumberSet;
+            numberFactory = (INumberSet)session.NumberSet;
             List<System.Drawing.Color> colors = new List<System.Drawing.Color>
             {
                 (System.Drawing.Color.FromArgb(-16777216))
@@ -175,7 +177,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
         this.UpdateAspectRatio();
         // Applies the current permission once, because UserPermissionChanged only reports later
         // changes.
-        this.OnUserPermissionChanged(this, new UserPermissionChangedEventArgs { Permission = session.UserPermission });
+        this.OnUserPermissionChanged(this, new UserPermissionChangedEventArgs { Permission = ((IPresenterSession)session).UserPermission });
     }
 
     private void OnUserPermissionChanged(object sender, UserPermissionChangedEventArgs e)
@@ -718,7 +720,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
     /// </summary>
     private void UpdateGraphScale(ScaleType pScaleType, IMeasureSystemAdapter measureSystemAdapter)
     {
-        Lanrovel.Motion.Gui.GraphControl.Contracts.ScaleType dScaleType = Lanrovel.Motion.Gui.GraphControl.Contracts.ScaleTypeConverter.Parse(PScaleTypeConverter.ToString(pScaleType));
+        Lanrovel.Motion.Gui.GraphControl.Contracts.ScaleType dScaleType = pScaleType;
         if(pScaleType == ScaleType.X)
         {
             graph.SetActualRange(Lanrovel.Motion.Gui.GraphControl.Contracts.GraphConstants.FirstScaleId, dScaleType,
@@ -782,7 +784,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
         {
             case CollectionChangeAction.Add:
                 ((INotifyPropertyChanged) collectionEvent.Element).PropertyChanged += OnDefaultMeasureSystemAdapterPropertyChanged;
-                this.LoadAppliedMeasureSystem(collectionEvent.Scale, collectionEvent.Element);
+                this.LoadAppliedMeasureSystem(collectionEvent.Scale.ToScaleType(), collectionEvent.Element);
                 break;
             case CollectionChangeAction.Remove:
                 ((INotifyPropertyChanged) collectionEvent.Element).PropertyChanged -= OnDefaultMeasureSystemAdapterPropertyChanged;
@@ -864,7 +866,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
             this.graph.DrawMode = originalDrawMode;
         }
         IControllableObject controlObject = graphicalObject.GetCapabilityModule<IControllableObject>();
-        Adapters.IComponentAdapter movableObjectAdapter = componentAdapter as Adapters.IComponentAdapter;
+        Adapters.IScalableCurveAdapter movableObjectAdapter = componentAdapter as Adapters.IScalableCurveAdapter;
         if(controlObject != null)
         {
             // Movable adapters supply control points through IControlPointTrackable at
@@ -921,7 +923,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
             {
                 return;
             }
-            Adapters.IComponentAdapter movableObjectAdapter = componentAdapter as Adapters.IComponentAdapter;
+            Adapters.IScalableCurveAdapter movableObjectAdapter = componentAdapter as Adapters.IScalableCurveAdapter;
             Adapters.IExtrudeObject extrudeObjectAdapter = componentAdapter as Adapters.IExtrudeObject;
             switch(e.PropertyName)
             {
@@ -1694,7 +1696,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                 if (xMeasureSystemAdapter5.Equals(sender))
                 {
                     // Traverse type only applies to the X scale.
-                    this.graph.SetXScaleTraverseType(xMeasureSystemAdapter5.TraverseType);
+                    this.graph.SetXScaleTraverseType(xMeasureSystemAdapter5.TraverseType.ToControlValue());
                 }
                 break;
             case "ReferenceVelocity":
@@ -2245,7 +2247,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
             int id = e.ObjectIds[0].Id;
             // PreviousLocation is the current end position of the dragged segment's component. The
             // ! assumes that component is movable.
-            IPointXY prevEndPosition = ((this.graphAdapter.GetComponentAdapterBySegmentId(id) as Adapters.IComponentAdapter)!).EndPosition;
+            IPointXY prevEndPosition = ((this.graphAdapter.GetComponentAdapterBySegmentId(id) as Adapters.IScalableCurveAdapter)!).EndPosition;
             this.parameters.Add(ParameterName.ObjectIds, this.graph.SelectedGraphicalObjectIds.Select(o => o.Id).ToArray());
             this.parameters.Add(ParameterName.StartLocation, e.StartLocation.ToPointXY(numberFactory));
             this.parameters.Add(ParameterName.PreviousLocation, prevEndPosition);
@@ -2275,7 +2277,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
         else
         {
             int id = e.ObjectIds[0].Id;
-            IPointXY prevEndPosition = ((this.graphAdapter.GetComponentAdapterBySegmentId(id) as Adapters.IComponentAdapter)!).EndPosition;
+            IPointXY prevEndPosition = ((this.graphAdapter.GetComponentAdapterBySegmentId(id) as Adapters.IScalableCurveAdapter)!).EndPosition;
             this.parameters.Add(ParameterName.ObjectIds, this.graph.SelectedGraphicalObjectIds.Select(o => o.Id).ToArray());
             this.parameters.Add(ParameterName.StartLocation, e.StartLocation.ToPointXY(numberFactory));
             this.parameters.Add(ParameterName.PreviousLocation, prevEndPosition);
@@ -2382,7 +2384,7 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
         PointXY xy = new PointXY(xt, yt);
         // Kept for the segment boundary tooltip, which is drawn at the mouse position.
         CurrentMousePosition = xy;
-        Adapters.MousePositionChangeOnViewEventArgs eventParam = new Adapters.MousePositionChangeOnViewEventArgs(this.ViewName, xy, this.graph.YScale.ScaleUnit, this.graph.YScale.SelectedScale, e.Index);
+        Adapters.SegmentCoordinatesChangedEventArgs eventParam = new Adapters.SegmentCoordinatesChangedEventArgs(this.ViewName, xy, this.graph.YScale.ScaleUnit, this.graph.YScale.SelectedScale, e.Index);
         if(this.MousePositionChangeOnView != null)
         {
             this.MousePositionChangeOnView(this, eventParam);

@@ -36,5 +36,6 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
         Vertical = VerticallyFliped,
 
         HorizontalFlipped = HorizontallyFliped,
+        VerticalFlipped = VerticallyFliped,
     }
 }

@@ -21,11 +21,11 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
         /// Sets the controllable object's indexed control point to the specified location.
         /// </summary>
         /// <param name="graphicalElement">Corresponding graphical element of the controllable object.</param>
-        /// <param name="selection">Current selection.</param>
+        /// <param name="selected">Current selection.</param>
         /// <param name="controlPointIndex">Index of the control point's location to be set</param>
         /// <param name="currentPaperMouseDownPoint">X and Y coordinates of the current mouse location in Y-Up coordinate system while Mouse Down</param>
         /// <param name="currentPaperMouseMovedPoint">X and Y coordinates of the current mouse location in Y-Up coordinate system while Mouse Move</param>
-        void SetControlPointLocation(IGraphicalElement graphicalElement, Selection selection, int controlPointIndex, PointF? currentPaperMouseDownPoint = null, PointF? currentPaperMouseMovedPoint = null);
+        void SetControlPointLocation(IGraphicalElement graphicalElement, Selection selected, int controlPointIndex, PointF? currentPaperMouseDownPoint = null, PointF? currentPaperMouseMovedPoint = null);
 
         /// <summary>
         /// Sets the controllable object's all the control point's location.

@@ -8,7 +8,7 @@ namespace Lanrovel.Motion.Gui.Printing.HelperClasses
 
     public static class CaptureControl
     {
-        public static byte[] ToByteArray(Image image)
+        public static byte[] ToByteArray(this Image image)
         {
             using (var stream = new MemoryStream())
             {
