@@ -115,6 +115,10 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
 
         public AxisScale PScale => this.Scale;
 
+        public AxisScale ScaleType => this.Scale;
+
+        public IMeasureSystemAppliedAdapter AddedOrRemovedItem => this.MeasureSystemAdapter;
+
         public IMeasureSystemAppliedAdapter MeasureSystemAdapter { get; }
 
         IMeasureSystemAppliedAdapter IEditorMeasureSystemCollectionChangeEventArgs.Element => this.MeasureSystemAdapter;
@@ -130,5 +134,18 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
     /// </summary>
     public interface IExtrudeObject : IScalableCurveAdapter
     {
+    }
+}
+
+namespace Lanrovel.Motion.Contracts.Presenter
+{
+    /// <summary>
+    /// What a selection command's ids name (ParameterName.SelectionCategory): graphical objects or
+    /// the segments they lie on.
+    /// </summary>
+    public enum GraphCommandSelectionCategory
+    {
+        GraphicalObject = 0,
+        Segment = 1,
     }
 }

@@ -72,6 +72,14 @@ namespace Lanrovel.Motion.Contracts.Presenter
 
         // The tappet view (548) shows a segment whose component is highlighted.
         Highlighted = 4,
+
+        // The derived graph view (548) selects a component per derivative degree: the
+        // displacement (XY), velocity, acceleration and jerk scales; the whole Y scale is all three.
+        XYWholeScale = 8,
+        XvelY = 16,
+        XaccY = 32,
+        XjerkY = 64,
+        YWholeScale = XvelY | XaccY | XjerkY,
     }
 
     public enum EdgeSide

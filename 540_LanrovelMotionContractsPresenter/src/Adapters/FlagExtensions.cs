@@ -120,5 +120,13 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         {
             return flags != SelectionState.None;
         }
+
+        /// <summary>
+        /// True when any bit of the value is set (the derived graph view's selection per degree).
+        /// </summary>
+        public static bool ToBool(this SelectionState flags, SelectionState value)
+        {
+            return flags.HasSelection(value);
+        }
     }
 }

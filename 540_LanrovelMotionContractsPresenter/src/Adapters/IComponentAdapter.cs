@@ -120,7 +120,7 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
     /// <summary>
     /// Represents a component adapter having an end position.
     /// </summary>
-    public interface IEndPositionAdapter : IComponentAdapter
+    public interface IEndPositionAdapter : IComponentAdapter, INumberProvider
     {
         /// <summary>
         /// Gets the end position.
@@ -131,11 +131,6 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         /// Gets the index of the end position.
         /// </summary>
         int EndPositionIndex { get; }
-
-        /// <summary>
-        /// Gets the number factory.
-        /// </summary>
-        INumberSet NumberFactory { get; }
     }
 
     /// <summary>

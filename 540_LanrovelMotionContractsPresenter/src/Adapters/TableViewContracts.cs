@@ -43,6 +43,8 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
 
         public object Sender => this.Adapter;
 
+        public object OriginalSource => this.Adapter;
+
         /// <summary>
         /// The property's new value, where the raiser hands it on.
         /// </summary>

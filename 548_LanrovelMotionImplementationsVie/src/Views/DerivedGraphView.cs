@@ -33,6 +33,12 @@ namespace Lanrovel.Motion.Implementations.View.Views
     using IDescribableGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
     using IPlurallyMeasureSystemAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScaledMeasureSystemAdapter;
     using ILambdaDiscreteGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.ILambdaAdapter;
+    using NotifierPropertyChangedEventArgs = Lanrovel.Motion.Contracts.Presenter.Adapters.AdapterPropertyChangedEventArgs;
+    using MousePositionChangedEventArgs = Lanrovel.Motion.Contracts.Presenter.Adapters.SegmentCoordinatesChangedEventArgs;
+    using MotionEditorCollectionChangedEventArgs = Lanrovel.Motion.Contracts.Presenter.Adapters.AppliedMeasureSystemAdapterRegistrationArgs;
+    using ITrajectoryObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IVelocityStartConditionAdapter;
+    using ITrajectoryToCyclicTransitionObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IVelocityEndConditionAdapter;
+    using IMotionCycleObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IExtrudeObject;
 
     public partial class DerivedGraphView : ViewBase, IGraphBitmap
     {
@@ -1517,13 +1523,13 @@ namespace Lanrovel.Motion.Implementations.View.Views
             }
 
             // Both branches do the same work for X and Y scales.
-            if (changedEventArgs.ScaleType == MeasurementScaleType.X)
+            if (changedEventArgs.ScaleType.ToScaleType() == MeasurementScaleType.X)
             {
                 switch (changedEventArgs.Action)
                 {
                     case CollectionChangeAction.Add:
                         changedEventArgs.AddedOrRemovedItem.PropertyChanged += new PropertyChangedEventHandler(this.OnDefaultMeasureSystemAdapterPropertyChanged);
-                        this.LoadAppliedMeasureSystem(changedEventArgs.ScaleType, changedEventArgs.AddedOrRemovedItem);
+                        this.LoadAppliedMeasureSystem(changedEventArgs.ScaleType.ToScaleType(), changedEventArgs.AddedOrRemovedItem);
                         break;
                     case CollectionChangeAction.Remove:
                         changedEventArgs.AddedOrRemovedItem.PropertyChanged -= new PropertyChangedEventHandler(this.OnDefaultMeasureSystemAdapterPropertyChanged);
@@ -1536,7 +1542,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
                 {
                     case CollectionChangeAction.Add:
                         changedEventArgs.AddedOrRemovedItem.PropertyChanged += new PropertyChangedEventHandler(this.OnDefaultMeasureSystemAdapterPropertyChanged);
-                        this.LoadAppliedMeasureSystem(changedEventArgs.ScaleType, changedEventArgs.AddedOrRemovedItem);
+                        this.LoadAppliedMeasureSystem(changedEventArgs.ScaleType.ToScaleType(), changedEventArgs.AddedOrRemovedItem);
                         break;
                     case CollectionChangeAction.Remove:
                         changedEventArgs.AddedOrRemovedItem.PropertyChanged -= new PropertyChangedEventHandler(this.OnDefaultMeasureSystemAdapterPropertyChanged);
@@ -1683,7 +1689,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
                     var xCase5 = this.graphAdapter.GetAppliedMeasureSystemAdapter<IMeasureSystemAdapter>(MeasurementScaleType.X);
                     if (xCase5.Equals(sender))
                     {
-                        this.graph.SetXScaleTraverseType(xCase5.TraverseType);
+                        this.graph.SetXScaleTraverseType(xCase5.TraverseType.ToControlValue());
                     }
 
                     break;

@@ -14,5 +14,8 @@ namespace Lanrovel.Motion.Gui.GraphControl.Contracts
         Removed = Unselected,
         Deselected = Unselected,
         None = Unselected,
+
+        // The derived graph view (548) clears the control point selection (index -1) so.
+        ControlPoint = Unselected,
     }
 }
