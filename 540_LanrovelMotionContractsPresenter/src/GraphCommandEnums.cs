@@ -149,3 +149,17 @@ namespace Lanrovel.Motion.Contracts.Presenter
         Segment = 1,
     }
 }
+
+namespace Lanrovel.Motion.Contracts.Presenter.Adapters
+{
+    using Lanrovel.Motion.Contracts.Math;
+
+    /// <summary>
+    /// A point table's point with a third value A beside X and Y; the property view (548) shows
+    /// the A column when the table's points carry it.
+    /// </summary>
+    public interface IPointXYA : IPoint
+    {
+        INumber A { get; }
+    }
+}

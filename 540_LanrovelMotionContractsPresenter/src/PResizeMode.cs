@@ -4,5 +4,8 @@ namespace Lanrovel.Motion.Contracts.Presenter
     {
         OriginalSizeFixed = 0,
         Resizable = 1,
+
+        // The name the property view (548) uses.
+        Relative = Resizable,
     }
 }

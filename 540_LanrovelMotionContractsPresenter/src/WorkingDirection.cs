@@ -9,5 +9,8 @@ namespace Lanrovel.Motion.Contracts.Presenter
         // The names the property view (548) uses.
         Forward = Positive,
         Backward = Negative,
+
+        // The property view (548) shows a track that has arrived (it moves no more) with its distance.
+        Arrived = 3,
     }
 }

@@ -93,5 +93,38 @@ namespace Lanrovel.Motion.Common
         {
             get { return IsDebugOrQa; }
         }
+
+        /// <summary>
+        /// The folder the cam editor keeps its per-graph temporary folders in: the temporary folder.
+        /// </summary>
+        public static string BaseDirectory
+        {
+            get { return TemporaryDirectory; }
+        }
+
+        /// <summary>
+        /// The folder a point table's stored relative path starts from: the editor's folder under
+        /// the user's documents.
+        /// </summary>
+        public static string UserDatabaseFolder
+        {
+            get { return System.IO.Path.Combine(DocumentsPath, ApplicationName); }
+        }
+
+        /// <summary>
+        /// Whether the views align numbers to the left (the views' default).
+        /// </summary>
+        public static bool NumericPrecision
+        {
+            get { return true; }
+        }
+
+        /// <summary>
+        /// Whether the views align text to the left (by default they align it to the right).
+        /// </summary>
+        public static bool TextPrecision
+        {
+            get { return false; }
+        }
     }
 }

@@ -100,11 +100,26 @@ namespace Lanrovel.Motion.Implementations.View
         }
 
         /// <summary>
-        /// The controls' working direction of an adapter's (Positive, Negative, Both: the same names).
+        /// The controls' working direction of an adapter's (Positive, Negative and Both have the
+        /// same values in both).
         /// </summary>
         public static Gui.PropertyControl.WorkingDirection ToControlValue(this Contracts.Presenter.WorkingDirection direction)
         {
-            return (Gui.PropertyControl.WorkingDirection)Enum.Parse(typeof(Gui.PropertyControl.WorkingDirection), direction.ToString());
+            return (Gui.PropertyControl.WorkingDirection)(int)direction;
+        }
+
+        /// <summary>
+        /// The adapters' working direction of a control's: Positive, Negative and Both by value,
+        /// Forward and Backward by name, any other as Both.
+        /// </summary>
+        public static Contracts.Presenter.WorkingDirection ToPresenterValue(this Gui.PropertyControl.WorkingDirection direction)
+        {
+            if (direction <= Gui.PropertyControl.WorkingDirection.Both)
+            {
+                return (Contracts.Presenter.WorkingDirection)(int)direction;
+            }
+
+            return Enum.TryParse(direction.ToString(), out Contracts.Presenter.WorkingDirection presenterDirection) ? presenterDirection : Contracts.Presenter.WorkingDirection.Both;
         }
 
         /// <summary>

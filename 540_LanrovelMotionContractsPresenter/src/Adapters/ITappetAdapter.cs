@@ -15,6 +15,11 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         /// Gets the range of the domain inspector.
         /// </summary>
         MotionNumber Lambda { get; }
+
+        /// <summary>
+        /// The section's second parameter, which the property box shows beside lambda.
+        /// </summary>
+        MotionNumber C { get; }
     }
 
     /// <summary>

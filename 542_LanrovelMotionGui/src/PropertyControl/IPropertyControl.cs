@@ -10,5 +10,9 @@ namespace Lanrovel.Motion.Gui.PropertyControl
         event System.EventHandler<CustomPropertyChangedEventArgs> PropertyChanged;
 
         void Initialize(System.Windows.Forms.HorizontalAlignment numberAlignment, System.Windows.Forms.HorizontalAlignment textAlignment);
+
+        bool HasError { get; set; }
+
+        string ErrorMessage { get; set; }
     }
 }

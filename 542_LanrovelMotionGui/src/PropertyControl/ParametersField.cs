@@ -8,5 +8,9 @@ namespace Lanrovel.Motion.Gui.PropertyControl
     {
         LAMBDA = 0,
         SECTION = 1,
+
+        // The names the property view (548) uses.
+        Lambda = LAMBDA,
+        Section = SECTION,
     }
 }

@@ -8,5 +8,9 @@ namespace Lanrovel.Motion.Gui.PropertyControl
     {
         UpperBound = 0,
         LowerBound = 1,
+
+        // The names the property view (548) uses.
+        UpperValue = UpperBound,
+        LowerValue = LowerBound,
     }
 }

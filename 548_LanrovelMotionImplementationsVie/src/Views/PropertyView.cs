@@ -29,7 +29,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
     using MarginLocation = Lanrovel.Motion.Contracts.Presenter.Adapters.MarginValueKind;
     using IGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
     using CommandExecutedState = Lanrovel.Motion.Contracts.Presenter.ExecutionStatus;
-    using INumberPointXYA = Lanrovel.Motion.Contracts.Math.IPoint;
+    using INumberPointXYA = Lanrovel.Motion.Contracts.Presenter.Adapters.IPointXYA;
     using NumberPoint = Lanrovel.Motion.Implementations.View.HelperClasses.PointXY;
     using TrackMode = Lanrovel.Motion.Contracts.Presenter.Adapters.TrackMode;
     using WorkingDirection = Lanrovel.Motion.Contracts.Presenter.WorkingDirection;
@@ -37,6 +37,11 @@ namespace Lanrovel.Motion.Implementations.View.Views
     using IPolynomialAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IPolynomialCurveAdapter;
     using ILinearAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.ISlopeCurveAdapter;
     using ILambdaSectionAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.ILambdaAdapter;
+    using PresenterSessionArgs = Lanrovel.Motion.Contracts.Presenter.ICommandResult;
+    using DisplayType = Lanrovel.Motion.Contracts.Presenter.Adapters.MeasureSystemType;
+    using VerticalScaling = Lanrovel.Motion.Gui.PropertyControl.Properties.VerticalScaling;
+    using Channel = System.Int32;
+    using Lanrovel.Motion.Implementations.View.HelperClasses;
 
     /// <summary>
     /// User control for properties view
@@ -101,12 +106,12 @@ namespace Lanrovel.Motion.Implementations.View.Views
         /// <summary>
         /// Adapter containing the left segment of the selected group
         /// </summary>
-        private IComponentAdapter leftGroupAdapter;
+        private IScalableCurveAdapter leftGroupAdapter;
 
         /// <summary>
         /// Adapter containing the right segment of the selected group
         /// </summary>
-        private IComponentAdapter rightGroupAdapter;
+        private IScalableCurveAdapter rightGroupAdapter;
 
         /// <summary>
         /// Contains the curve types supported by the selected graphical object
@@ -262,7 +267,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
 
             this.presenter = this.session.GetPresenter<IPropertyViewPresenter>();
             this.graphAdapter = this.presenter.GetAdapter<IGraphAdapter>();
-            this.numberFactory = this.session.NumberSet;
+            this.numberFactory = (INumberSet)this.session.NumberSet;
             var graphicalAdapterIdList = this.graphAdapter.GetSelectedGraphicalObjectAdapterIds<IGraphicalObjectAdapter>();
             if (graphicalAdapterIdList.Count() > 0)
             {
@@ -454,7 +459,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
                 {
                     case TappetTrackField.WorkingDirection:
                         Dictionary<ParameterName, object> WorkParameters = new Dictionary<ParameterName, object>();
-                        var workingDirection = WorkingDirectionConverter.Parse((e.EventArgs as TappetTrackPropertyEventArgs).Value.ToString());
+                        var workingDirection = WorkingDirectionValueConverter.Parse((e.EventArgs as TappetTrackPropertyEventArgs).Value.ToString()).ToPresenterValue();
                         WorkParameters.Add(Lanrovel.Motion.Contracts.Presenter.ParameterName.VehicleId, propertyControl.TrackId);
                         WorkParameters.Add(Lanrovel.Motion.Contracts.Presenter.ParameterName.VehicleWorkingDirection, workingDirection);
                         this.presenter.ExecuteIndirectCommand(changeTrackWorkingDirection, WorkParameters, true);
@@ -1012,6 +1017,41 @@ namespace Lanrovel.Motion.Implementations.View.Views
             }
         }
                        
+        /// <summary>
+        /// Sets a margin condition typed in the property box on the selected component: the
+        /// SetCondition command with the condition's rule, in the order the table view passes them
+        /// (V0, A0, J0, V1, A1, J1).
+        /// </summary>
+        private void OnMarginPropertyChanged(object sender, CustomPropertyChangedEventArgs e)
+        {
+            var marginSettings = sender as IPropertyControl;
+            var eventargs = e.EventArgs as MarginPropertyEventArgs;
+            if (this.discreteObjectAdapter == null || eventargs == null || marginSettings == null || !this.ValidateTextInput(eventargs.Value, marginSettings))
+            {
+                return;
+            }
+
+            ConditionValueRange rule;
+            switch (eventargs.Parameter)
+            {
+                case MarginProperty.VelocityStart: rule = ConditionValueRange.FromMin; break;
+                case MarginProperty.AccelerationStart: rule = ConditionValueRange.BetweenFromMinAndValue; break;
+                case MarginProperty.JerkStart: rule = ConditionValueRange.BetweenValueAndToMax; break;
+                case MarginProperty.VelocityEnd: rule = ConditionValueRange.ToMax; break;
+                case MarginProperty.AccelerationEnd: rule = ConditionValueRange.GreaterThanToMax; break;
+                default: rule = ConditionValueRange.GreaterThanZeroAndLessThanToMax; break;
+            }
+
+            var rules = new Dictionary<ConditionValueRange, INumber> { { rule, this.numberFactory.CreateNumber(eventargs.Value, CultureInfo.CurrentCulture) } };
+            var parameters = new Dictionary<ParameterName, object> { { ParameterName.SourceId, this.discreteObjectAdapter.ComponentId }, { ParameterName.Rules, rules } };
+            var result = this.presenter.ExecuteIndirectCommand(this.setConditionCommand, parameters, true);
+            if (result != null && result.ExecutionState != CommandExecutedState.Success)
+            {
+                marginSettings.HasError = true;
+                marginSettings.ErrorMessage = "Invalid value";
+            }
+        }
+
         /// <summary>
         /// Fires whenever a property is changed in Vertical scaling expander.
         /// </summary>
@@ -1599,8 +1639,8 @@ namespace Lanrovel.Motion.Implementations.View.Views
                                 var orderedAdapters = segmentAdapters.OrderBy(s => s.Index);
                                 // The left and right group adapters are replaced here without
                                 // unregistering the previous ones first.
-                                this.leftGroupAdapter = this.graphAdapter.GetComponentAdapterBySegmentId(orderedAdapters.First().SegmentId) as IComponentAdapter;
-                                this.rightGroupAdapter = this.graphAdapter.GetComponentAdapterBySegmentId(orderedAdapters.Last().SegmentId) as IComponentAdapter;
+                                this.leftGroupAdapter = this.graphAdapter.GetComponentAdapterBySegmentId(orderedAdapters.First().SegmentId);
+                                this.rightGroupAdapter = this.graphAdapter.GetComponentAdapterBySegmentId(orderedAdapters.Last().SegmentId);
                                 this.RegisterGroupAdapter();
                                 this.propertyBox.PopulatePropertyBox(98);
                                 this.ResetGroupPositionView();
@@ -2123,7 +2163,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
                                 }
                             }
 
-                            this.propertyBox.SetTrackValue(trackAdapter.Id, trackAdapter.Name, TrackModeConverter.ToString(trackAdapter.TrackMode), WorkingDirectionConverter.ToString(trackAdapter.WorkingDirection));
+                            this.propertyBox.SetTrackValue(trackAdapter.Id, trackAdapter.Name, TrackModeConverter.ToString(trackAdapter.TrackMode.ToControlValue()), WorkingDirectionValueConverter.ToString(trackAdapter.WorkingDirection.ToControlValue()));
                         }
                     }
                 }                
@@ -2137,7 +2177,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
         {
             if (this.trackObjectAdapter != null)
             {
-                this.propertyBox.SetTrackValue(this.trackObjectAdapter.Id, this.trackObjectAdapter.Name, TrackModeConverter.ToString(this.trackObjectAdapter.TrackMode), WorkingDirectionConverter.ToString(this.trackObjectAdapter.WorkingDirection));
+                this.propertyBox.SetTrackValue(this.trackObjectAdapter.Id, this.trackObjectAdapter.Name, TrackModeConverter.ToString(this.trackObjectAdapter.TrackMode.ToControlValue()), WorkingDirectionValueConverter.ToString(this.trackObjectAdapter.WorkingDirection.ToControlValue()));
                 var pSession = this.session as Lanrovel.Motion.Contracts.EditorFacade.IPresenterSession;
                 if (pSession != null && pSession.UserPermission == Permission.FabExpert)
                 {
@@ -2474,7 +2514,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
                     else if (this.discreteObjectAdapter is ILinearAdapter)
                     {
                         var adapter = this.discreteObjectAdapter as ILinearAdapter;
-                        coefficients.Add(0, adapter.C.ToString(valueFormat, CultureInfo.CurrentCulture));
+                        coefficients.Add(0, adapter.Intercept.ToString(valueFormat, CultureInfo.CurrentCulture));
                         coefficients.Add(1, adapter.Slope.ToString(valueFormat, CultureInfo.CurrentCulture));
                         // A linear model is shown as a degree-1 polynomial, with C as coefficient
                         // 0 and Slope as coefficient 1.
