@@ -4,5 +4,8 @@ namespace Lanrovel.Motion.Contracts.Presenter
     {
         DataChanging = 0,
         NonDataChanging = 1,
+
+        // The cam editor (548) reports the tracks that the data changing (executor) commands changed.
+        Executor = DataChanging,
     }
 }

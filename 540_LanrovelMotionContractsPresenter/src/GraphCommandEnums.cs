@@ -163,3 +163,15 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         INumber A { get; }
     }
 }
+
+namespace Lanrovel.Motion.Contracts.Presenter.Adapters
+{
+    /// <summary>
+    /// The order the graph adapter gives selected ids in.
+    /// </summary>
+    public enum SortType
+    {
+        None = 0,
+        SegmentByXPosition = 1,
+    }
+}

@@ -175,6 +175,9 @@ namespace Lanrovel.Motion.Contracts.Presenter
     {
         Synchronous = 0,
         Asynchronous = 1,
+
+        // The cam editor (548) ignores a result whose execution failed.
+        Error = 2,
     }
 
     public enum ResultKind

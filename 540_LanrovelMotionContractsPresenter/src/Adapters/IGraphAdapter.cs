@@ -172,6 +172,12 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
         int[] GetSelectedGraphicalObjectAdapterIds<T>(SelectionState selection) where T : IComponentAdapter;
 
         /// <summary>
+        /// The ids of the selected adapters of the type, in the given order (the cam editor's
+        /// clipboard commands take them sorted by X position).
+        /// </summary>
+        int[] GetSelectedGraphicalObjectAdapterIds<T>(SortType sortType) where T : IComponentAdapter;
+
+        /// <summary>
         /// return boolean value indicating whether the adapter contains adapter of particular segment.
         /// </summary>
         /// <param name="segmentId">segment id.</param>

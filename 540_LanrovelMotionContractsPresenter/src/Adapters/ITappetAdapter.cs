@@ -82,6 +82,11 @@ namespace Lanrovel.Motion.Contracts.Presenter.Adapters
     public interface ITappetAdapter : IComponentAdapter
     {
         /// <summary>
+        /// The id of the track the tappet lies on.
+        /// </summary>
+        int TrackId { get; }
+
+        /// <summary>
         /// Gets the end position of the tappet.
         /// </summary>
         IPoint EndPosition { get; }

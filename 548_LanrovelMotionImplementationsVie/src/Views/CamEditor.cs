@@ -38,6 +38,11 @@ using IGraphicalObjectAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.ISc
 using MeasureSystemModificationKey = Lanrovel.Motion.Contracts.Presenter.SettingsIdentifier;
 using NLogger = Lanrovel.Motion.Implementations.View.HelperClasses.NLogger;
 using ILogicalTappetAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.ITappetAdapter;
+using ICurveAdapter = Lanrovel.Motion.Contracts.Presenter.Adapters.IScalableCurveAdapter;
+using IScalePoint2D = Lanrovel.Motion.Contracts.Math.IPoint;
+using TraverseType = Lanrovel.Motion.Contracts.Presenter.Adapters.TraverseMode;
+using ExecutionCompletionSourceType = Lanrovel.Motion.Contracts.Presenter.PatternKind;
+using CommandExecutionState = Lanrovel.Motion.Contracts.Presenter.ExecutionStatus;
 #endregion
 
 namespace Lanrovel.Motion.Implementations.View.Views
