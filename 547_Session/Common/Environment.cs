@@ -14,29 +14,38 @@ namespace Lanrovel.Motion.Common
 
         /// <summary>
         /// The folder of the motion editor's configuration files (the property box's property
-        /// dictionary): the application's own folder.
+        /// dictionary): the editor's own folder.
         /// </summary>
         public static string MotionConfigurationPath
         {
-            get { return System.AppDomain.CurrentDomain.BaseDirectory; }
+            get { return EditorFolder; }
         }
 
         /// <summary>
-        /// The folder the editor's resources (its CamEditor folder) are found in: the application's
-        /// own folder.
+        /// The folder the editor's resources (its CamEditor module) are found in: the editor's own
+        /// folder.
         /// </summary>
         public static string ResourcesFolderPath
         {
-            get { return System.AppDomain.CurrentDomain.BaseDirectory; }
+            get { return EditorFolder; }
         }
 
         /// <summary>
         /// The folder relative configuration files (the views' command configuration) are found
-        /// in: the application's own folder.
+        /// in: the editor's own folder.
         /// </summary>
         public static string RootLocation
         {
-            get { return System.AppDomain.CurrentDomain.BaseDirectory; }
+            get { return EditorFolder; }
+        }
+
+        /// <summary>
+        /// The folder the motion editor's assemblies are installed in (beside the plug-in that loads
+        /// them, which need not be the host application's folder).
+        /// </summary>
+        private static string EditorFolder
+        {
+            get { return System.IO.Path.GetDirectoryName(typeof(Environment).Assembly.Location) + System.IO.Path.DirectorySeparatorChar; }
         }
 
         /// <summary>
