@@ -266,5 +266,12 @@ namespace Lanrovel.Motion.Contracts.Presenter
         ActualXMax = XScaleActualRangeMax,
         AccelerationVisible = 208,
         AccelerationValue = 209,
+
+        // The debug window's export points command (548): the number of points and the curves.
+        NoOfpoints = NoOfPoints,
+        XValues = 211,
+        YValues = 212,
+        ZValues = 213,
+        WValues = 214,
     }
 }

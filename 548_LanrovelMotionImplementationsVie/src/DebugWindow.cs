@@ -9,6 +9,7 @@ namespace Lanrovel.Motion.Implementations.View
     using Lanrovel.Motion.Contracts.Presenter;
     using Lanrovel.Motion.Contracts.Presenter.Presenters;
     using Lanrovel.Motion.Gui.OtherControls;
+    using ICommand = Lanrovel.Motion.Contracts.Presenter.IUndoableCommand;
 
     /// <summary>
     /// Debug Window for graph points dialog

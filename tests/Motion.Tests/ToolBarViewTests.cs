@@ -126,5 +126,31 @@ namespace Motion.Tests
                 Assert.Equal(new[] { "TableView.CutGraphicalObject" }, host.Runs);
             }
         }
+
+        // The toolbar's debug window exports the chosen number of points of the chosen curves
+        // through the export points command.
+        [Fact]
+        public void TheDebugWindowExportsTheChosenPointsThroughTheExportCommand()
+        {
+            var presenter = new Mock<IToolBarPresenter>();
+            var export = Mock.Of<IUndoableCommand>();
+            Dictionary<ParameterName, object> exported = null;
+            presenter.Setup(p => p.ExecuteIndirectCommand(export, It.IsAny<Dictionary<ParameterName, object>>(), false))
+                .Callback((IPresenterCommand c, Dictionary<ParameterName, object> p, bool s) => exported = p);
+            using (var window = new Lanrovel.Motion.Implementations.View.DebugWindow())
+            {
+                window.InitializeDebugWindow(presenter.Object, null, null, export);
+                window.Show();
+                var control = window.Controls.OfType<Lanrovel.Motion.Gui.OtherControls.DebugControl>().Single();
+                control.NoOfPoints = 500;
+                control.Controls.OfType<CheckBox>().Single(c => c.Text == "Jerk").Checked = true;
+                control.Controls.OfType<Button>().Single().PerformClick();
+            }
+
+            Assert.Equal(500, exported[ParameterName.NoOfPoints]);
+            Assert.Equal(true, exported[ParameterName.XValues]);
+            Assert.Equal(false, exported[ParameterName.YValues]);
+            Assert.Equal(true, exported[ParameterName.WValues]);
+        }
     }
 }

@@ -1610,6 +1610,15 @@ namespace Lanrovel.Motion.Implementations.View.Views
 			{
 				this.ShowGraphicalView();
 			}
+			else if (item == this.tsBtnDebug)
+			{
+				// The debug builds' export of the graph's points.
+				using (var debugWindow = new DebugWindow())
+				{
+					debugWindow.InitializeDebugWindow(this.presenter, this.modifySettingsCommand, this.session, this.exportPointsCommand);
+					debugWindow.ShowDialog(this);
+				}
+			}
 			else if (item == this.tsBtnAddSegment || item == this.tsBtnAddTappet)
 			{
 				// A checked creation button is left by a second click (ResetCreationState clicks it
