@@ -1636,7 +1636,6 @@ namespace Lanrovel.Motion.Implementations.View.Views
 			{
 				var command = item == this.tsBtnZoomPlus ? this.enableZoomCommand
 					: item == this.tsBtnZoomMinus ? this.resetZoomCommand
-					: item == this.tsBtnSettings ? this.modifySettingsCommand
 					: item == this.tsBtnUndo ? this.undoCommand
 					: item == this.tsBtnRedo ? this.redoCommand
 					: item == this.tsBtnPrint ? this.printCommand
