@@ -144,21 +144,6 @@ namespace FileCommands.Tests
       public event ProjectPathChangedHandler PathChanged { add { } remove { } }
    }
 
-   [TypeGuid("{5E0C2B7A-8D41-4F36-9A1E-3C7B5D9F2E60}")]
-   public class TestProfileExtensionDialog : IProfileExtensionDialog2
-   {
-      public void Initalize(Profile informationalProfile, string stInformationalProfile, IEnumerable<MissingTypeInformation2> missingTypes) => throw new NotSupportedException();
-      public void Execute() => throw new NotSupportedException();
-      public ProfileExtensionResult Result => throw new NotSupportedException();
-      public string ProfileToUse => throw new NotSupportedException();
-   }
-
-   [TypeGuid("{6F1D3C8B-9E52-4A47-8B2F-4D8C6EA03F71}")]
-   public class TestProfileExtensionService : IProfileExtensionService2
-   {
-      public IEnumerable<MissingTypeInformation2> GetMissingTypeInformation(IEnumerable<Guid> incompatibleTypes) => throw new NotSupportedException();
-   }
-
    [TypeGuid("{7A2E4D9C-AF63-4B58-9C30-5E9D7FB14A82}")]
    public class TestLoginService : ILoginService2
    {

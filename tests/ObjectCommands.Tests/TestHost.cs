@@ -144,21 +144,6 @@ namespace ObjectCommands.Tests
       public void AdaptControl(System.Windows.Forms.Control control, ref Size size) { }
    }
 
-   [TypeGuid("{6EA14F85-9D30-4B2C-BF54-807D2EA15C46}")]
-   public class TestProfileExtensionDialog : IProfileExtensionDialog2
-   {
-      public void Initalize(Profile informationalProfile, string stInformationalProfile, IEnumerable<MissingTypeInformation2> missingTypes) => throw new NotSupportedException();
-      public void Execute() => throw new NotSupportedException();
-      public ProfileExtensionResult Result => throw new NotSupportedException();
-      public string ProfileToUse => throw new NotSupportedException();
-   }
-
-   [TypeGuid("{7FB25096-AE41-4C3D-8065-918E3FB26D57}")]
-   public class TestProfileExtensionService : IProfileExtensionService2
-   {
-      public IEnumerable<MissingTypeInformation2> GetMissingTypeInformation(IEnumerable<Guid> incompatibleTypes) => throw new NotSupportedException();
-   }
-
    [TypeGuid("{80C361A7-BF52-4D4E-9176-A29F40C37E68}")]
    public class TestObjectManagerUtilities : IObjectManagerUtilities2
    {
