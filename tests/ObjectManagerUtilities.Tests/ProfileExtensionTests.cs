@@ -79,6 +79,32 @@ namespace ObjectManagerUtilities.Tests
          return stPackage;
       }
 
+      /// <summary>The active profile holds the add-on plug-in, as an extension or as a plug-in of its own.</summary>
+      private static void ActivateProfileWithAddOn(bool bExtension)
+      {
+         var active = new Profile();
+         active.SetVersionConstraint(AddOnPlugIn, new ExactVersionConstraint(new Version(2, 1, 0, 0)));
+         active.SetExtension(AddOnPlugIn, bExtension);
+         ComponentManager.Singleton.ProfileList.SaveProfile("Active", active);
+         ComponentManager.Singleton.ActiveProfileName = "Active";
+      }
+
+      /// <summary>Installs the add-on package through the package engine that the host finds.</summary>
+      private void InstallAddOnPackage()
+      {
+         IPackageEngine16 engine = (IPackageEngine16)ComponentManager.Singleton.GetSharedInstance(typeof(IPackageEngine16));
+         string stPackage = MakeAddOnPackage();
+         IPackage package;
+         using (Stream stream = File.OpenRead(stPackage))
+            package = engine.LoadCompressedPackage(stream);
+         Assert.True(engine.Install(engine.CreateContext(package, stPackage), true));
+      }
+
+      private static IProfileExtensionService2 CreateService()
+      {
+         return (IProfileExtensionService2)ComponentManager.Singleton.CreateInstance(new Guid("{6436B1AD-31CF-48E9-82D8-6961E5CD6035}"));
+      }
+
       /// <summary>
       /// The add-on package is installed through the package engine (394) that the host finds beside this part; the
       /// profile extension service finds that package as the owner of a type the profile lacks; the dialog, answered
@@ -87,21 +113,10 @@ namespace ObjectManagerUtilities.Tests
       [Fact]
       public void TheInstalledPackageOfAMissingAddOnTypeExtendsTheProfile()
       {
-         // the active profile holds the add-on plug-in as an extension
-         var active = new Profile();
-         active.SetVersionConstraint(AddOnPlugIn, new ExactVersionConstraint(new Version(2, 1, 0, 0)));
-         active.SetExtension(AddOnPlugIn, true);
-         ComponentManager.Singleton.ProfileList.SaveProfile("Active", active);
-         ComponentManager.Singleton.ActiveProfileName = "Active";
-         IPackageEngine16 engine = (IPackageEngine16)ComponentManager.Singleton.GetSharedInstance(typeof(IPackageEngine16));
-         string stPackage = MakeAddOnPackage();
-         IPackage package;
-         using (Stream stream = File.OpenRead(stPackage))
-            package = engine.LoadCompressedPackage(stream);
-         Assert.True(engine.Install(engine.CreateContext(package, stPackage), true));
+         ActivateProfileWithAddOn(true);
+         InstallAddOnPackage();
 
-         var service = (IProfileExtensionService2)ComponentManager.Singleton.CreateInstance(new Guid("{6436B1AD-31CF-48E9-82D8-6961E5CD6035}"));
-         MissingTypeInformation2 missing = Assert.Single(service.GetMissingTypeInformation(new[] { AddOnType }));
+         MissingTypeInformation2 missing = Assert.Single(CreateService().GetMissingTypeInformation(new[] { AddOnType }));
          Assert.Equal(PackageGuid, missing.OwningPackageId);
          Assert.Equal("Add-on", missing.OwningPackageName);
          Assert.Equal(new Version(1, 0, 0, 0), missing.OwningPackageVersion);
@@ -124,6 +139,20 @@ namespace ObjectManagerUtilities.Tests
          Assert.True(extended.IsExtension(AddOnPlugIn));
          // the types that the extension brings in are recorded with the project
          Assert.True(objectManager.ExistsAuxiliaryFileEntry(nProjectHandle, "MissingTypeInformation"));
+      }
+
+      /// <summary>
+      /// A type whose plug-in the active profile holds as a plug-in of its own, not as an extension, names no
+      /// package, though an installed package holds that plug-in.
+      /// </summary>
+      [Fact]
+      public void ATypeOfAPlugInThatIsNoExtensionNamesNoPackage()
+      {
+         ActivateProfileWithAddOn(false);
+         InstallAddOnPackage();
+
+         MissingTypeInformation2 missing = Assert.Single(CreateService().GetMissingTypeInformation(new[] { AddOnType }));
+         Assert.Equal(Guid.Empty, missing.OwningPackageId);
       }
    }
 }
