@@ -14,5 +14,9 @@ namespace Lanrovel.AddIn.Devicec500
         public static string ErrorReadingFavorites => ResourceManager.GetString("ErrorReadingFavorites");
 
         public static string Favorites => ResourceManager.GetString("Favorites");
+
+        public static string Overview => ResourceManager.GetString("Overview");
+
+        public static string TabPageNameSettings => ResourceManager.GetString("TabPageNameSettings");
     }
 }

@@ -33,6 +33,9 @@ namespace Lanrovel.Engineering.HelpManager.Contracts.Model
         ParameterList = MainHelp,
         None = MainHelp,
 
+        // The IPC motion settings page's name for a page found in the main help by its keyword.
+        KeyWord = MainHelp,
+
         // The device add-ins' name for the help of the device.
         Device = DeviceHelp,
 

@@ -179,7 +179,7 @@ namespace Lanrovel.AddIn.Devicec500.MotionSettings
             ///   Gets or sets the parent node.
             /// </summary>
             /// <value>The parent node.</value>
-            public ComboTreeBox.ComboTreeNode ParentNode { get; set; }
+            public Lanrovel.Gui.ComboTreeBox.ComboTreeBox.ComboTreeNode ParentNode { get; set; }
 
             /// <summary>
             ///   Gets the sub menu description.

@@ -449,7 +449,7 @@ namespace Lanrovel.AddIn.Devicec500.MotionSettings
                 }
                 else
                 {
-                    var parameterControl = control as Gui.ParameterList.ParameterListControl;
+                    var parameterControl = control as Lanrovel.Gui.ParameterList.ParameterListControl;
                     if (parameterControl != null)
                     {
                         parameterControl.SuspendCommunication();

@@ -7,7 +7,7 @@ namespace Lanrovel.AddIn.DeviceIPC.MotionSettings
 	using System.Linq;
 	using System.Windows.Forms;
 
-	using Lanrovel.AddIn.Resources;
+	using Lanrovel.AddIn.Devicec500.MotionSettings;
 	using Lanrovel.Engineering.AddInManagement.Contracts.Model;
 	using Lanrovel.Engineering.DeviceIPC.Contracts;
 	using Lanrovel.Engineering.HelpManager.Contracts.Model;

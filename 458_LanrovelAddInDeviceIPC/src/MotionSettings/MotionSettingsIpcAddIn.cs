@@ -2,12 +2,11 @@ namespace Lanrovel.AddIn.DeviceIPC.MotionSettings
 {
 	using Microsoft.Practices.Unity;
 
-	using Lanrovel.AddIn.Resources;
 	using Lanrovel.Engineering;
 	using Lanrovel.Engineering.AddInManagement.Contracts.Model;
 	using Lanrovel.Engineering.AddInManagement.Contracts.Services;
 	using Lanrovel.Engineering.Device.Contracts.Services;
-	using Lanrovel.Engineering.Lxd.Common;
+	using DorsaVo;
 	using Lanrovel.GUI.HelpManager;
 	using Lanrovel.Model.Device;
 

@@ -116,5 +116,10 @@ namespace Lanrovel.AddIn.DeviceIPC
         {
             get { return ResourceManager.GetString("UploadLogBookFailed", resourceCulture); }
         }
+
+        internal static string TabPageNameSettings
+        {
+            get { return ResourceManager.GetString("TabPageNameSettings", resourceCulture); }
+        }
     }
 }
