@@ -12,22 +12,32 @@ using Moq;
 namespace DeviceC500.Tests
 {
     /// <summary>
-    /// The engineering system with the add-in manager, the c500 add-in registered as its host plug-in
-    /// (163) registers it, the i900 and i750 add-ins as the i9xx device family plug-in (261) does; device descriptions and parameters come from Moq doubles.
+    /// The engineering system with the add-in manager, the c500 add-ins found in their assembly as the add-in folder's
+    /// scan finds them (the device add-in, which its host plug-in (163) also registers, and the motion settings add-in),
+    /// the i900 and i750 add-ins as the i9xx device family plug-in (261) does; device descriptions, applications and
+    /// parameters come from Moq doubles.
     /// </summary>
     internal static class DeviceSystem
     {
         public static readonly Mock<IDescriptionManager> DescriptionManager = new Mock<IDescriptionManager>();
         public static readonly Mock<IIndexParameterManager> ParameterManager = new Mock<IIndexParameterManager>();
+        public static readonly Mock<IApplicationManager> ApplicationManager = new Mock<IApplicationManager>();
+        public static readonly Mock<ILxdDescriptionManager> LxdDescriptionManager = new Mock<ILxdDescriptionManager>();
 
         static DeviceSystem()
         {
             SystemManager.Initialize()
-                .Add(new AddInManagerModule(addInManager => addInManager.RegisterAddIn(new Devicec500AddIn()).RegisterAddIn(new Lanrovel.AddIn.DeviceI900.DeviceI900AddIn()).RegisterAddIn(new Lanrovel.AddIn.DeviceI750.DeviceI750AddIn())));
+                .Add(new AddInManagerModule(addInManager =>
+                {
+                    ((AddInManager)addInManager).RegisterAssembly(typeof(Devicec500AddIn).Assembly);
+                    addInManager.RegisterAddIn(new Lanrovel.AddIn.DeviceI900.DeviceI900AddIn()).RegisterAddIn(new Lanrovel.AddIn.DeviceI750.DeviceI750AddIn());
+                }));
             SystemManager.Startup();
             SystemManager.RegisterInstance(DescriptionManager.Object);
             SystemManager.RegisterInstance(ParameterManager.Object);
             SystemManager.RegisterInstance<IParameterManager>(ParameterManager.Object);
+            SystemManager.RegisterInstance(ApplicationManager.Object);
+            SystemManager.RegisterInstance(LxdDescriptionManager.Object);
         }
 
         public static IDevice Device(string encodedType)

@@ -56,6 +56,13 @@ namespace DeviceIPC.Tests
             "<FacilityList><Facility Number=\"1\">Kernel</Facility><Facility Number=\"4\">Network</Facility></FacilityList>" +
             "<MessageList><Message Number=\"5\">Temperature %1!d! above %2!s!</Message></MessageList></LogDescription>";
 
+        /// <summary>The motion menu of the application package: an overview with one axis (AXIS_REF) at index 8192.</summary>
+        public const string MotionConfiguration =
+            "<?xml version=\"1.0\" encoding=\"utf-8\"?><DorsaVo SchemaVersion=\"1.0\" Lang=\"en-US\"><Menu>" +
+            "<SubMenu><Name><![CDATA[Overview]]></Name><NodeType><![CDATA[Navigation.Overview]]></NodeType>" +
+            "<SubMenu><Name><![CDATA[Axis 1]]></Name><Index Value=\"8192\"/><NodeType><![CDATA[AXIS_REF]]></NodeType></SubMenu>" +
+            "</SubMenu></Menu></DorsaVo>";
+
         private static readonly Dictionary<object, IpcDevice> devicesByItem = new Dictionary<object, IpcDevice>();
         private static readonly Dictionary<object, Tuple<IpcDevice, int, int>> addresses = new Dictionary<object, Tuple<IpcDevice, int, int>>();
 
@@ -70,6 +77,7 @@ namespace DeviceIPC.Tests
             folder.Create();
             Package(folder, "IPC3200", string.Format(Lxd, "IPC3200", 4801, "IPC"), true);
             Package(folder, "E94AMHE", string.Format(Lxd, "E94AMHE", 4802, "9400"), false);
+            Package(folder, "Motion", "<DorsaVo SchemaVersion=\"1.0\" Lang=\"en-US\"><DescriptionInformation PDBID=\"4803\"/><Application><ApplicationIdentity><Name><![CDATA[Motion]]></Name></ApplicationIdentity></Application></DorsaVo>", false, "SoftPlcEasyStarterConfig.xml", MotionConfiguration);
             SystemManager.RegisterInstance((IConfiguration)new DescriptionFolderConfiguration(folder.FullName).GetTransparentProxy());
             EngineeringModulesContainer modules = SystemManager.Initialize()
                 .Add(new AddInManagerModule(addInManager => addInManager.RegisterAddIn(new DeviceIPCAddIn())))
@@ -144,7 +152,7 @@ namespace DeviceIPC.Tests
             return devicesByItem[((GciConnection)gciConnection).Device];
         }
 
-        private static void Package(DirectoryInfo folder, string name, string xml, bool withLogDescription)
+        private static void Package(DirectoryInfo folder, string name, string xml, bool withLogDescription, string dataFileName = null, string dataFile = null)
         {
             string lxdPath = Path.Combine(folder.FullName, name + ".lxd");
             File.WriteAllText(lxdPath, xml);
@@ -157,6 +165,14 @@ namespace DeviceIPC.Tests
                 File.WriteAllText(logDescriptionPath, LogDescription);
                 ldp.AddDataFile(logDescriptionPath, name + ".lxd");
                 File.Delete(logDescriptionPath);
+            }
+
+            if (dataFileName != null)
+            {
+                string dataFilePath = Path.Combine(folder.FullName, dataFileName);
+                File.WriteAllText(dataFilePath, dataFile);
+                ldp.AddDataFile(dataFilePath, name + ".lxd");
+                File.Delete(dataFilePath);
             }
 
             ldp.Close();

@@ -447,13 +447,9 @@ namespace Lanrovel.AddIn.Devicec500.MotionSettings
                 {
                     motionControl.StopCommunication();
                 }
-                else
+                else if (control is UserControl)
                 {
-                    var parameterControl = control as Lanrovel.Gui.ParameterList.ParameterListControl;
-                    if (parameterControl != null)
-                    {
-                        parameterControl.SuspendCommunication();
-                    }
+                    SuspendParameterList(control);
                 }
             }
 
@@ -468,6 +464,20 @@ namespace Lanrovel.AddIn.Devicec500.MotionSettings
                         motionControl.StopCommunication();
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// A parameter list stops its communication. Its own method, reached only for a user control, since under
+        /// Mono the parameter list's type (its WPF info box) cannot load and the panel's label and tabs are none.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void SuspendParameterList(object control)
+        {
+            var parameterControl = control as Lanrovel.Gui.ParameterList.ParameterListControl;
+            if (parameterControl != null)
+            {
+                parameterControl.SuspendCommunication();
             }
         }
 

@@ -585,13 +585,9 @@ namespace Lanrovel.AddIn.DeviceIPC.MotionSettings
 				{
 					motionControl.StopCommunication();
 				}
-				else
+				else if(control is UserControl)
 				{
-					ParameterListControl plControl = control as ParameterListControl;
-					if(null != plControl)
-					{
-						plControl.SuspendCommunication();
-					}
+					SuspendParameterList(control);
 				}
 			}
 
@@ -607,6 +603,20 @@ namespace Lanrovel.AddIn.DeviceIPC.MotionSettings
 						motionControl.StopCommunication();
 					}
 				}
+			}
+		}
+
+		/// <summary>
+		/// A parameter list stops its communication. Its own method, reached only for a user control, since under
+		/// Mono the parameter list's type (its WPF info box) cannot load and the panel's label and tabs are none.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private static void SuspendParameterList(object control)
+		{
+			ParameterListControl plControl = control as ParameterListControl;
+			if(null != plControl)
+			{
+				plControl.SuspendCommunication();
 			}
 		}
 
