@@ -22,7 +22,6 @@ namespace DeviceC500.Tests
         public static readonly Mock<IDescriptionManager> DescriptionManager = new Mock<IDescriptionManager>();
         public static readonly Mock<IIndexParameterManager> ParameterManager = new Mock<IIndexParameterManager>();
         public static readonly Mock<IApplicationManager> ApplicationManager = new Mock<IApplicationManager>();
-        public static readonly Mock<ILxdDescriptionManager> LxdDescriptionManager = new Mock<ILxdDescriptionManager>();
 
         static DeviceSystem()
         {
@@ -37,7 +36,6 @@ namespace DeviceC500.Tests
             SystemManager.RegisterInstance(ParameterManager.Object);
             SystemManager.RegisterInstance<IParameterManager>(ParameterManager.Object);
             SystemManager.RegisterInstance(ApplicationManager.Object);
-            SystemManager.RegisterInstance(LxdDescriptionManager.Object);
         }
 
         public static IDevice Device(string encodedType)

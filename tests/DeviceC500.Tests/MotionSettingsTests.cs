@@ -5,6 +5,8 @@ using System.Windows.Forms;
 using Lanrovel.AddIn.Devicec500.MotionSettings;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.AddInManagement.Contracts.Services;
+using Lanrovel.Engineering.Device.Contracts.Services;
+using Lanrovel.Engineering.HelpManager.Contracts.Services.Utilities;
 using Lanrovel.Engineering.Ldp;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Gui.MotionControls;
@@ -34,13 +36,8 @@ namespace DeviceC500.Tests
             var applicationDescription = Mock.Of<IApplicationDescription>();
             DeviceSystem.ApplicationManager.Setup(m => m.GetApplication(c550)).Returns(application);
             DeviceSystem.DescriptionManager.Setup(m => m.GetDescription(application)).Returns(applicationDescription);
-            string package = Package(Path.Combine(Path.GetTempPath(), "DeviceC500TestsMotion"));
-            DeviceSystem.LxdDescriptionManager.Setup(m => m.GetLdp(It.IsAny<IDescription>())).Returns(() =>
-            {
-                var ldp = new LDP();
-                ldp.Open(package, FileAccess.Read);
-                return ldp;
-            });
+            string package = Package(Path.Combine(Path.GetTempPath(), "DeviceC500TestsMotion"), Configuration);
+            Packages(package);
 
             var speed = DeviceSystem.Parameter(c550, 8192, 1);
             Mock.Get(speed).Setup(p => p.DisplayName).Returns("Speed");
@@ -81,20 +78,80 @@ namespace DeviceC500.Tests
             }
         }
 
+        [Fact]
+        public void ConfigurationNamesTheNodesInTheUiLanguageAndGivesTheHelpOfTheAxisParameters()
+        {
+            var c550 = DeviceSystem.Device("2550000031");
+            var application = Mock.Of<IApplication>();
+            DeviceSystem.ApplicationManager.Setup(m => m.GetApplication(c550)).Returns(application);
+            string package = Package(Path.Combine(Path.GetTempPath(), "DeviceC500TestsMotionHelp"), Configuration.Replace("<Index Value=\"8192\"/>", "<Index Value=\"8192\"/><HelpOffset Value=\"500\"/>"),
+                "de-DE", "<DorsaVo SchemaVersion=\"1.0\" Lang=\"de-DE\"><StringTable><Entry RID=\"2\"><![CDATA[Achse 1]]></Entry><Entry RID=\"1\">Plain</Entry></StringTable></DorsaVo>");
+            Packages(package);
+            var help = new Mock<IHelpProviderFactory>();
+            SystemManager.RegisterInstance(help.Object);
+            var language = CultureSettings.Language;
+            CultureSettings.Language = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var configuration = new MotionParameterConfiguration(c550);
+                configuration.Initialize();
+                var overview = configuration.LoadMotionAxisTree().SubMenus.Single();
+
+                // A name is translated by its RID in the string table of the UI language; an entry without CDATA text is none.
+                Assert.Equal("Overview", overview.NodeName);
+                Assert.Equal("Achse 1", overview.SubMenus.Single().NodeName);
+
+                // The configuration helps with the parameters of its axes: the topic is the subindex after the axis's help offset.
+                help.Verify(h => h.Register(configuration));
+                var axisParameter = Mock.Of<IIndexParameter>(p => p.Index == 8192 && p.SubIndex == 3);
+                Assert.Equal(503, configuration.GetTopicId(axisParameter));
+                Assert.Equal("AXIS_REF", configuration.GetTechApplicationId(axisParameter));
+                var otherParameter = Mock.Of<IIndexParameter>(p => p.Index == 8193 && p.SubIndex == 3);
+                Assert.Equal(0, configuration.GetTopicId(otherParameter));
+                Assert.Null(configuration.GetTechApplicationId(otherParameter));
+            }
+            finally
+            {
+                CultureSettings.Language = language;
+            }
+        }
+
+        /// <summary>The description manager of the packages hands out the package (the i900's tests register their own).</summary>
+        private static void Packages(string package)
+        {
+            var packages = new Mock<ILxdDescriptionManager>();
+            packages.Setup(m => m.GetLdp(It.IsAny<IDescription>())).Returns(() =>
+            {
+                var ldp = new LDP();
+                ldp.Open(package, FileAccess.Read);
+                return ldp;
+            });
+            SystemManager.RegisterInstance(packages.Object);
+        }
+
         /// <summary>An application description package whose main document carries the motion menu configuration.</summary>
-        internal static string Package(string folder)
+        internal static string Package(string folder, string configuration, params string[] stringTable)
         {
             Directory.CreateDirectory(folder);
             string lxdPath = Path.Combine(folder, "Motion.lxd");
             string configurationPath = Path.Combine(folder, "SoftPlcEasyStarterConfig.xml");
             string packagePath = Path.Combine(folder, "Motion.ldp");
             File.WriteAllText(lxdPath, "<DorsaVo SchemaVersion=\"1.0\" Lang=\"en-US\"><Application><Identity><ProductName>Motion</ProductName></Identity></Application></DorsaVo>");
-            File.WriteAllText(configurationPath, Configuration);
+            File.WriteAllText(configurationPath, configuration);
             File.Delete(packagePath);
             var ldp = new LDP();
             ldp.Create(packagePath, "LDP/Application");
             ldp.AddMainDocumentFile(lxdPath);
             ldp.AddDataFile(configurationPath, "Motion.lxd");
+            if (stringTable.Length == 2)
+            {
+                // The string table of one language: SoftPlcEasyStarterConfig.<language>.xml.
+                string stringTablePath = Path.Combine(folder, "SoftPlcEasyStarterConfig." + stringTable[0] + ".xml");
+                File.WriteAllText(stringTablePath, stringTable[1]);
+                ldp.AddDataFile(stringTablePath, "Motion.lxd");
+                File.Delete(stringTablePath);
+            }
+
             ldp.Close();
             File.Delete(lxdPath);
             File.Delete(configurationPath);
