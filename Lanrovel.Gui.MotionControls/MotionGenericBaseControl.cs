@@ -21,6 +21,9 @@ namespace Lanrovel.Gui.MotionControls
             this.Dock = DockStyle.Fill;
             this.Controls.Add(this.links);
             this.Controls.Add(this.title);
+
+            // The hosting page adds each navigation page to its panel beside the earlier ones: the new one goes in front.
+            this.ParentChanged += (sender, e) => this.BringToFront();
         }
 
         public void Initialize(IMotionControlHandler motionControlHandler, Collection<int> indexList, IMotionMenuDescription menuDescription)

@@ -62,8 +62,10 @@ namespace DeviceC500.Tests
                 var overview = All(control).OfType<MotionGenericBaseControl>().Single();
                 Assert.Equal(new[] { "Axis 1" }, All(overview).OfType<LinkLabel>().Select(l => l.Text));
 
-                // The axis offers its parameter page, which the settings tab shows.
+                // The axis's own page, in front of the overview's, offers its parameter page, which the settings tab shows.
                 var axis = control.SelectedItem.SubMenus.Single();
+                control.SetSelectedNode(null, axis);
+                Assert.Equal(new[] { "Parameters" }, All(control.Panel.Controls[0]).OfType<LinkLabel>().Select(l => l.Text));
                 control.SetSelectedNode(null, axis.ControlList.Single());
                 var page = All(control).OfType<AxisParameterControl>().Single();
                 var grid = All(page).OfType<DataGridView>().Single();
