@@ -19,6 +19,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
    {
       private const int SWATCH_WIDTH = 16;
 
+      /// <summary>The shared single-line renderer.</summary>
+      public static readonly ColorLabelTreeTableViewRenderer ColorLabel = new ColorLabelTreeTableViewRenderer(false);
+
       public ColorLabelTreeTableViewRenderer(bool bMultiLine) : base(bMultiLine)
       {
       }
@@ -144,16 +147,34 @@ namespace PELTELOR.ElreVia.Controls.Controls
    /// <summary>Edits a colour cell by choosing one of the known colours (the system colours too, where asked).</summary>
    public class ColorTreeTableViewEditor : ITreeTableViewEditor
    {
+      /// <summary>The shared editor of the known colours.</summary>
+      public static readonly ColorTreeTableViewEditor ColorEditor = new ColorTreeTableViewEditor(true);
+
       private readonly bool _bShowSystemColors;
+
+      private readonly object[][] _namedColors;
 
       public ColorTreeTableViewEditor(bool bShowCustomColors, bool bShowSystemColors)
       {
          _bShowSystemColors = bShowSystemColors;
       }
 
+      public ColorTreeTableViewEditor(bool bAllowAdditionalColors) : this(bAllowAdditionalColors, false)
+      {
+      }
+
+      /// <summary>Offers the named colours (each its name and its colour) before the known ones.</summary>
+      public ColorTreeTableViewEditor(object[][] namedColors, bool bAllowAdditionalColors) : this(bAllowAdditionalColors, false)
+      {
+         _namedColors = namedColors;
+      }
+
       public Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
       {
          ComboBox comboBox = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
+         foreach (object[] namedColor in _namedColors ?? new object[0][])
+            if (namedColor != null && namedColor.Length > 1 && namedColor[1] is Color)
+               comboBox.Items.Add(namedColor[1]);
          foreach (KnownColor known in Enum.GetValues(typeof(KnownColor)))
          {
             Color color = Color.FromKnownColor(known);

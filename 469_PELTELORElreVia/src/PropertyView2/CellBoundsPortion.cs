@@ -32,6 +32,10 @@ namespace PELTELOR.ElreVia.PropertyView2
 		/// Cell bounds portion.
 		/// </summary>
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember()]
-		Editable
+		Editable,
+		// The visual editor's (661) names: the cell's contents and its text (the label), the edited part.
+		Content = Cell,
+		Text = CellLabel,
+		Entry = Editable
 	}
 }

@@ -9,6 +9,8 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
     using PELTELOR.ElreVia.VisualElem;
     using PELTELOR.ElreVia.VisualObject;
     using IHierarchicalPropertyNode = PELTELOR.ElreVia.VisualObject.IHierarchicalPropertyNode;
+    using APEnvironment = PELTELOR.ElreVia.VisualEditor.APEnvironment;
+    using Strings = PELTELOR.ElreVia.VisualEditor.Strings;
 
     /// <summary>
     /// Helper shared by list-like diff nodes: it applies the insertions and deletions chosen in the

@@ -10,6 +10,7 @@ using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject;
+using NamedFontEditorHierarchical = PELTELOR.ElreVia.VisualEditor.PropertyView2.NamedFontEditorHierarchical;
 
 namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 {
@@ -292,23 +293,23 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
                 switch (
                     propertyNode.DataEntry.GenericValue.EditorType)
                 {
-                    case EditorType.INamedStyleColor:
+                    case EditorType.Color:
                         return CreateColorTreeTableViewEditor();
 
-                    case EditorType.INamedFontDescription:
+                    case EditorType.Font:
                         return ColorFontOneCellTreeTableViewEditor.CreateColorFontPickerTreeTableViewEditor(_editorHost);
 
-                    case EditorType.Bool:
+                    case EditorType.BooleanCheckbox:
                         return CheckBoxTreeTableViewEditor.CheckBox;
 
-                    case EditorType.String:
-                    case EditorType.Expression:
+                    case EditorType.Text:
+                    case EditorType.Variable:
                         return IntellisenseEditorWithoutConstants;
 
-                    case EditorType.ImageSingle:
+                    case EditorType.Image:
                         return IntellisenseEditorForImages;
 
-                    case EditorType.TextList:
+                    case EditorType.Textlist:
                         var nameList = PropertyViewCommon.DynamicTextListProvider.GetDynamicTextLists();
                         if (nameList.Count > 0)
                         {
@@ -320,7 +321,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
                         }
                         break;
 
-                    case EditorType.Enum:
+                    case EditorType.Combobox:
                         List<string> names = HierarchicalPropertiesEditorUtilities.GetEnumValues(Model.BaseEditorObject, propertyNode.DataEntry.VariableType);
                         if (names.Count > 0)
                         {

@@ -116,7 +116,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
         {
             var visualInterfaceService = APEnvironment.CreateVisualInterfaceService();
 			visualInterfaceService.Initialize(vo);
-			var variables = visualInterfaceService.GetVariables(GetVariablesRequest.Explicit);
+			var variables = visualInterfaceService.GetVariables(GetVariablesRequest.AsDeclaredInVisuFb);
 			return variables;
         }
 

@@ -1,4 +1,5 @@
 using System;
+using PELTELOR.ElreVia.Core;
 
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.VisualElem;
@@ -139,9 +140,9 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
                         return ColorLabelTreeTableViewRenderer.ColorLabel;
                     case EditorType.Font:
                         return GetFontEditorRenderer();
-                    case EditorType.YesNo:
+                    case EditorType.BooleanCheckbox:
                         return CheckBoxStringTreeTableViewRenderer.Renderer;
-                    case EditorType.Integer:
+                    case EditorType.Text:
                         return LabelTreeTableViewRenderer.NormalString;
                 }
             }

@@ -1,4 +1,5 @@
 using System;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
@@ -17,11 +18,11 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
             }
             // Variable wins over signature when both flags are set, because it is tested first;
             // with neither flag the result is null.
-            if ((iii.Flags & IdentifierInfoFlags.Variable) != 0)
+            if ((iii.Flags & IdFlags.Variable) != 0)
             {
                 return GetIcon(iii.Variable);
             }
-            if ((iii.Flags & IdentifierInfoFlags.Signature) != 0)
+            if ((iii.Flags & IdFlags.Signature) != 0)
             {
                 return GetIcon(iii.Signature);
             }

@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.IECTextEditor;
 using PELTELOR.ElreVia.VisualObject;
-using TextList = PELTELOR.ElreVia.TextList.TextList;
 using Panel = System.Windows.Forms.Panel;
 
 namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
@@ -115,7 +114,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 
 				// Variable suggestions are offered only for variable mappings and only while the
 				// base entry is usable.
-				if((view.GetModelNode(node) as PropertyNode).DataEntry.MappingType == MappingType.Variable && BaseEditorAvailable)
+				if((view.GetModelNode(node) as PropertyNode).DataEntry.MappingType == MappingType.MapToExisting && BaseEditorAvailable)
 				{
 					editor.SetIntelliSenseItemsCallback(GeneralIntellisenseCallback);
 				}
@@ -255,7 +254,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 			{
 				// The error glyph is placed on the parent panel, not on the editor itself.
 				_errorProviderHelper.SetControl(control.Parent);
-				_errorProviderHelper.UpdateErrors(_nProjectHandle, _gdObject, control, _currentEntry, CheckTypes.DataType | CheckTypes.ValConst | CheckTypes.NoVarConst);
+				_errorProviderHelper.UpdateErrors(_nProjectHandle, _gdObject, control, _currentEntry, CheckTypes.VariableName | CheckTypes.VariableType);
 			}
 #pragma warning restore 253
 		}

@@ -35,7 +35,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
             _errorProviderHelper.SetControl(tb);
             string stImageName = tb.Text;
 
-            IImagePoolSearcher imagePoolSearcher = APEnvironment.CreateImagePoolSearcher();
+            PELTELOR.ElreVia.VisualElem.IImagePoolSearcher2 imagePoolSearcher = APEnvironment.CreateImagePoolSearcher();
             // The third argument tells the searcher whether the object sits under an application.
             imagePoolSearcher.Initialize(_nProj, _gdObject, CollectorUtils.GetParentApplicationIf(_nProj, _gdObject) != null);
             // The global pool and libraries are searched too, so an image defined there counts as

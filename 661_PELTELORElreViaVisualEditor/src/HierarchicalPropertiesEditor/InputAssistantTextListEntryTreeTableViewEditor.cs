@@ -53,11 +53,11 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
                 return;
 
             this._errorProviderHelper.SetControl(control);
-            CheckTypes checkTypes = CheckTypes.CheckStandardProperties;
+            CheckTypes checkTypes = CheckTypes.Property;
             // Column 5 holds property values and is checked as such. All other columns get the
             // standard-property check.
             if (_nColumnIdx == 5)
-                checkTypes = CheckTypes.CheckPropertyValues;
+                checkTypes = CheckTypes.VariableType;
 
             _errorProviderHelper.UpdateErrors(_nProj, _gdObject, control, entry, checkTypes);
 

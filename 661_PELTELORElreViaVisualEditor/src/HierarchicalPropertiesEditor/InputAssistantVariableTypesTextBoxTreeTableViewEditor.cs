@@ -65,7 +65,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
                 return;
 
             this._errorProviderHelper.SetControl(control);
-            _errorProviderHelper.UpdateErrors(_nProjectHandle, _gdObject, control, entry, CheckTypes.CheckPropertyVariables);
+            _errorProviderHelper.UpdateErrors(_nProjectHandle, _gdObject, control, entry, CheckTypes.VariableType);
         }
     }
 }

@@ -181,7 +181,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
 
             // DoubleFontSize is used only when it is above 0.1; otherwise the integral Size
             // applies. Both are treated as pixel sizes.
-            ColorFontView colorFontView = new PropertyView.ColorFontView(color, new Font(font.Name, font is IFontDescription3 && ((IFontDescription3)font).DoubleFontSize > 0.1f ? ((IFontDescription3)font).DoubleFontSize : font.Size, font.Style, GraphicsUnit.Pixel));
+            ColorFontView colorFontView = new PropertyView.ColorFontView(color, new Font(font.Name, font is IFontDescription3 && ((IFontDescription3)font).DoubleFontSize > 0.1f ? (float)((IFontDescription3)font).DoubleFontSize : font.Size, font.Style, GraphicsUnit.Pixel));
             colorFontView.FontName = font.Name;
             dialog.ColorFontView = colorFontView;
 
@@ -458,7 +458,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
                 {
                     // Same size rule as the dialog: DoubleFontSize above 0.1 wins over Size. For
                     // 16 pixels the point size shown is rounded to whole points.
-                    float doubleFontSize = fontDesc  is IFontDescription3 && ((IFontDescription3)fontDesc).DoubleFontSize > 0.1f ? ((IFontDescription3)fontDesc).DoubleFontSize : fontDesc.Size;
+                    float doubleFontSize = fontDesc  is IFontDescription3 && ((IFontDescription3)fontDesc).DoubleFontSize > 0.1f ? (float)((IFontDescription3)fontDesc).DoubleFontSize : fontDesc.Size;
                     stDrawString = fontName + "; " + Math.Round(Utilities.FontSizePx2Pt(doubleFontSize), 0);
                 }
                 else

@@ -146,5 +146,19 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
 		}
 
 		#endregion
+
+		/// <summary>The edited cell of the tree table: its node and column, the cell data the base's hooks take.</summary>
+		private sealed class NodeIndexCellData
+		{
+			internal NodeIndexCellData(TreeTableViewNode node, int nColumnIndex)
+			{
+				Node = node;
+				ColumnIndex = nColumnIndex;
+			}
+
+			internal TreeTableViewNode Node { get; private set; }
+
+			internal int ColumnIndex { get; private set; }
+		}
 	}
 }

@@ -252,39 +252,6 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
         }
     }
 
-    #region NodeIndexCellData
-
-    /// <summary>
-    /// Pairs a view node with a model column index, so that it can be passed as a single object.
-    /// </summary>
-    internal class NodeIndexCellData
-    {
-        private readonly ITreeTableViewNode _node;
-        private readonly int _nModelColumnIndex;
-
-        public NodeIndexCellData(ITreeTableViewNode node, int nModelColumnIndex)
-        {
-            _node = node;
-            _nModelColumnIndex = nModelColumnIndex;
-        }
-
-        public ITreeTableViewNode Node
-        {
-            get
-            {
-                return _node;
-            }
-        }
-
-        public int ColumnIndex
-        {
-            get
-            {
-                return _nModelColumnIndex;
-            }
-        }
-    }
-    #endregion NodeIndexCellData
    
     #region StringChoiceTreeTableViewEditor
 

@@ -9,11 +9,9 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.PropertyView;
 using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.VisuGenerated;
-using PropertyStuff = PELTELOR.ElreVia.Controls.PropertyGrid;
 using VisuFuGenerated = PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using VisualEditor = PELTELOR.ElreVia.VisualEditor;
-using ObjMgrGenerated = PELTELOR.ElreVia.ObjectManagerGenerated;
 
 namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 {
@@ -136,7 +134,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 			if(mos.Name==string.Empty)
 				return false;
 
-				ITextListObjectProperty textListProp = mos.GetProperty(VisuGenerated.Utilities.ObjectTypeGuids.TEXTLIST_PROPERTY_TYPEGUID) as ITextListObjectProperty;
+				ITextListObjectProperty textListProp = mos.GetProperty(VisuUtilities.ObjectTypeGuids.TEXTLIST_PROPERTY_TYPEGUID) as ITextListObjectProperty;
 				ITextListObjectProperty4 textListProp4 = textListProp as ITextListObjectProperty4;
 				IBuildProperty buildProp = mos.GetProperty(GUID_BUILDPROPERTY) as IBuildProperty;
 				if (buildProp != null)

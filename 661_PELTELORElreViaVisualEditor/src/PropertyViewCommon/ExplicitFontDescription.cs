@@ -26,7 +26,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 		[DefaultSerialization("SerializeExplicitFontName")]
 		[StorageVersion("4.2.0.0")] // --> changed from "4.1.0.0"
 		[StorageDefaultValue(null)]
-		readonly string _stFontName;
+		string _stFontName;
 
 		[DefaultSerialization("FontName")]
     [StorageVersion("4.1.0.0-4.1.99.0")]
@@ -41,7 +41,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 		[DefaultSerialization("SerializeExplicitFontStyle")]
 		[StorageVersion("4.2.0.0")] // --> changed from reflecting the FontStyle enum to int
 		[StorageDefaultValue(0)]
-		readonly int _style;
+		int _style;
 
 		[DefaultSerialization("FontStyle")]
 		[StorageVersion("4.1.0.0-4.1.99.0")]
@@ -72,7 +72,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 		[DefaultSerialization("SizeInPx")]
     [StorageVersion("4.1.0.0")]
 		[DefaultDuplication(DuplicationMethod.None)]
-		readonly int _sizeInPx;
+		int _sizeInPx;
 
 		[DefaultSerialization("FontSizeInPx")]
 		[StorageVersion("4.1.0.0")]
@@ -211,6 +211,16 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 		#endregion
 
 	  #region IFontDescription2 Members
+
+	  /// <summary>
+	  /// sets the font's name, style and size (in pixels)
+	  /// </summary>
+	  public void SetFontProperties(string stFontName, Drawing.FontStyle fontstyle, int iFontSize)
+	  {
+		  _stFontName = stFontName;
+		  _style = (int)fontstyle;
+		  _sizeInPx = iFontSize;
+	  }
 
 	  /// <summary>
 	  /// gets the flags to declare an additional font style

@@ -209,7 +209,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 
       /// <summary>
       /// A copy with the same field values (arrays and objects are shared, except that an object of a field marked
-      /// DuplicationMethod.Clone is cloned with it, and a list of a field marked DuplicationMethod.Generic is copied
+      /// DuplicationMethod.Clone or Deep is cloned with it, and a list of a field marked DuplicationMethod.Generic is copied
       /// with its objects cloned); AfterClone runs on the copy.
       /// </summary>
       public override object Clone()
@@ -221,7 +221,7 @@ namespace PELTELOR.ElreVia.Core.Objects
             foreach (FieldInfo field in type.GetFields(flags))
             {
                DuplicationMethod? method = (Attribute.GetCustomAttribute(field, typeof(DefaultDuplicationAttribute)) as DefaultDuplicationAttribute)?.Method;
-               if (field.GetValue(this) is GenericObject value && method == DuplicationMethod.Clone)
+               if (field.GetValue(this) is GenericObject value && (method == DuplicationMethod.Clone || method == DuplicationMethod.Deep))
                   field.SetValue(copy, value.Clone());
                else if (field.GetValue(this) is System.Collections.IList list && !(list is Array) && method == DuplicationMethod.Generic)
                {

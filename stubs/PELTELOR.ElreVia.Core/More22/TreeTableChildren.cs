@@ -41,11 +41,15 @@ namespace PELTELOR.ElreVia.Controls.Controls
         Columns,
         IconAndLabel,
         ContentArea,
+        // The visual editor's (661) names: the cell with its border, and the whole cell.
+        Border = Entire, Whole = Entire,
         // The cell without the tree's own part (indent and plus/minus), the standard wizard's (625) name of the content area.
         CellWithoutLabel = ContentArea,
         ContentsWithPadding,
         Content,
         Contents,
+        // The visual editor's (661) name of the cell's contents.
+        CellContents = Contents,
         Data,
         TextArea,
         TextContentBounds,

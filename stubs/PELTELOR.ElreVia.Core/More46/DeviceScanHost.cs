@@ -257,14 +257,14 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
    public partial class IconTextBoxTreeTableViewEditor
    {
-      public Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
+      public virtual Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
       {
          TextBox textBox = new TextBox();
          textBox.Text = cImmediate != '\0' ? cImmediate.ToString() : Convert.ToString(node.CellValues[nColumnIndex]);
          return textBox;
       }
 
-      public object AcceptEdit(TreeTableViewNode node, Control control)
+      public virtual object AcceptEdit(TreeTableViewNode node, Control control)
       {
          // the edited cell is the focused one
          int nColumnIndex;
@@ -273,7 +273,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
          return new IconLabelTreeTableViewCellData(data != null ? data.Image : null, control.Text);
       }
 
-      public bool OneClickEdit(TreeTableViewNode node, int nColumnIndex) { return false; }
+      public virtual bool OneClickEdit(TreeTableViewNode node, int nColumnIndex) { return false; }
    }
 
    /// <summary>The cell of an edit and the value it was given; Cancel rejects the value.</summary>

@@ -206,6 +206,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
          if (IsValidValue(value))
             g.DrawImage(GetImageByValue(value), node.GetBounds(nColumnIndex, CellBoundsPortion.Cell).Location);
       }
+
+      /// <summary>The text of the cell: its value's string.</summary>
+      public virtual string GetStringRepresentation(TreeTableViewNode node, int nColumnIndex) => System.Convert.ToString(node.CellValues[nColumnIndex]);
    }
 
    /// <summary>Edits a boolean cell with a check box: one click toggles it.</summary>

@@ -34,6 +34,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
     {
         public static readonly LabelTreeTableViewRenderer NormalString = new LabelTreeTableViewRenderer(false);
 
+        /// <summary>The format of a single-line text drawn from the cell's left.</summary>
+        protected static readonly StringFormat _leftFormat = new StringFormat(StringFormatFlags.NoWrap) { Alignment = StringAlignment.Near, LineAlignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter };
+
         public LabelTreeTableViewRenderer(bool bMultiLine) { }
 
         /// <summary>The font style of a cell; the text of the cell is its value's string.</summary>

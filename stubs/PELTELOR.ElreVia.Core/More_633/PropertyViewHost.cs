@@ -247,7 +247,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
         public object[][] NamedColors { get; set; }
 
-        public Color[] Colors { get; private set; }
+        public Color[] Colors { get; set; }
 
         public bool AllowAdditionalColors { get; private set; }
 

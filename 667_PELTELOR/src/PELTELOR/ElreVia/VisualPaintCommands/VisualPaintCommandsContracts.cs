@@ -189,7 +189,10 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
       SuperScript = 0x0020,
       LineHeightDependOnFontSize = 0x0040,
       // The generated visualization's (671) names: the regular style (no flag) and the anti-aliasing kinds (bits of their own)
-      Regular = None, NoAntiAliasing = 0x0080, AntiAliasingCT = 0x0100
+      Regular = None, NoAntiAliasing = 0x0080, AntiAliasingCT = 0x0100,
+      // The font weights, the struck-out, inverted and flashing styles the visual editor's font editors (661) set
+      Light = 0x0200, Medium = 0x0400, Black = 0x0800, CrossedOut = Strikeout,
+      Inverted = 0x1000, FlashInverted = 0x2000, FlashHidden = 0x4000
    }
 }
 
