@@ -20,7 +20,7 @@ using PELTELOR.ElreVia.VisualPaintCommands;
 using PELTELOR.ElreVia.Online;
 using PELTELOR.ElreVia.ProjectCompare;
 
-using VisuUtilities.MessageBoxUtils;
+using static VisuUtilities.MessageBoxUtils;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -11,7 +11,6 @@ using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.PropertyView;
 using PELTELOR.ElreVia.ToolBox;
 using PELTELOR.ElreVia.VisualObject;
-using ExtensionMethods = PELTELOR.ElreVia.Core.Objects.ExtensionMethods;
 using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.OnlineUI;
 using PELTELOR.ElreVia.Core.OnlineHelp;

@@ -143,7 +143,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 
         TextBox m_tbEdit;
 
-        OnlineState _onlineState = null;
+        OnlineState _onlineState;
 
         #endregion
 

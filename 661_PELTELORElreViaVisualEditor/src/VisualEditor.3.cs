@@ -14,7 +14,6 @@ using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.OnlineUI;
 using PELTELOR.ElreVia.ToolBox;
 using PELTELOR.ElreVia.PropertyView;
-using IOleUndoManager = PELTELOR.ElreVia.UndoManager.IOleUndoManager;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.Core.Objects; // IEditor
