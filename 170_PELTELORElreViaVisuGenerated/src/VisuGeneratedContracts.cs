@@ -46,7 +46,11 @@ namespace PELTELOR.ElreVia.VisuGenerated
     /// <summary>A value assigned to an id (a member of an element's structure) in the generated code.</summary>
     public interface IAssignment
     {
-        long Id { get; }
+        /// <summary>Set where a table's column template gets the id of its path relative to the template (670).</summary>
+        long Id { get; set; }
+
+        /// <summary>The member path the assignment sets (670's table and combo box read it).</summary>
+        string CompletePath { get; }
 
         object Value { get; }
 
@@ -62,8 +66,13 @@ namespace PELTELOR.ElreVia.VisuGenerated
         IUpdateAssignment[] UpdateAssignments { get; }
     }
 
+    /// <summary>Turns assignments into the id-to-value tables an element's SetValuesGeneric takes (671's AssignmentTools).</summary>
     public interface IAssignmentTools
     {
+        System.Collections.Hashtable GetAssignments(IAssignment[] assignments);
+
+        /// <summary>Evaluates update assignments; lErrorCode gets the error state of the element.</summary>
+        System.Collections.Hashtable GetAssignments(IUpdateAssignment[] updateAssignments, PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext, IElementErrorHandling errorHandling, ref long lErrorCode);
     }
 
     /// <summary>Keeps the errors of the elements of a visualization and hands out the codes they are known by.</summary>

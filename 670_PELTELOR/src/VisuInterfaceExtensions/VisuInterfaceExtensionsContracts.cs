@@ -61,9 +61,9 @@ namespace PELTELOR.ElreVia.VisuInterfaceExtensions
 
 namespace PELTELOR.ElreVia.VisuInterfaceExtensions.ComboBoxArray
 {
-    /// <summary>The call structure of the combo box: the text of the selected row goes back through it.</summary>
+    /// <summary>The call structure of the combo box: the text of the selected row (an IEC string pointer, as the text converter gives it) goes back through it.</summary>
     public interface IVisuStructElementCallParam
     {
-        void Set_pstseltext(string stSelectionText);
+        void Set_pstseltext(char[] pstSelText);
     }
 }

@@ -1021,12 +1021,12 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
       Debug.Assert(inputDelegate != null);
       // Requires InputVariables to be set, which is only the case after a first RegisterVariables.
       // A delegate that has never been registered would throw here.
-      IOnlineVarRef[] onlineVarRefs = inputDelegate.InputVariables.OnlineVarRefs;
+      ICollection<IOnlineVarRef> onlineVarRefs = inputDelegate.InputVariables.OnlineVarRefs;
       foreach (IOnlineVarRef vr in onlineVarRefs)
       {
         vr.Release();
       }
-      IOnlineExpression[] onlineExpressions = inputDelegate.InputVariables.OnlineExpressions;
+      ICollection<IOnlineExpression> onlineExpressions = inputDelegate.InputVariables.OnlineExpressions;
       foreach (IOnlineExpression oe in onlineExpressions)
       {
         oe.Release();
@@ -1046,12 +1046,12 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
     private void ActivateVariables(PELTELOR.ElreVia.VisuGenerated.IInputDelegateInitialized inputDelegate)
     {
       Debug.Assert(inputDelegate != null);
-      IOnlineVarRef[] onlineVarRefs = inputDelegate.InputVariables.OnlineVarRefs;
+      ICollection<IOnlineVarRef> onlineVarRefs = inputDelegate.InputVariables.OnlineVarRefs;
       foreach (IOnlineVarRef vr in onlineVarRefs)
       {
         vr.ResumeMonitoring();
       }
-      IOnlineExpression[] onlineExpressions = inputDelegate.InputVariables.OnlineExpressions;
+      ICollection<IOnlineExpression> onlineExpressions = inputDelegate.InputVariables.OnlineExpressions;
       foreach (IOnlineExpression oe in onlineExpressions)
       {
         oe.ResumeMonitoring();
@@ -1151,7 +1151,7 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
         // _iMaxArrayRowIndex, unlike the TableCellVisualElement path.
         String stRowIndex = String.Format("{0}", _iFirstRowIndex + _iFirstVisibleRow + rowIndex);
         variableExpression = _tableComplexElementDelegate.GetResolvedIndexExpression(
-          variableExpression, stRowIndex, _onlineVarRefCreateArgumentsFactory, GetVisualObject(), ref bWasResolved);
+          variableExpression, stRowIndex, _onlineVarRefCreateArgumentsFactory, GetVisualObject(), out bWasResolved);
         // The counter is only rolled back when it was moved forward, that is, for call type 0 with
         // _bLastInputAction set.
         if (!bWasResolved && _iCallType == 0 && _bLastInputAction)
@@ -1170,7 +1170,7 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
         // The cell's own row index is used, clamped to the highest array row index.
         String stRowIndex = String.Format("{0}", System.Math.Min(tcve.RowIndex, _iMaxArrayRowIndex));
         bool bIsResolvedIndexExpression = false;
-        variableExpression = _tableComplexElementDelegate.GetResolvedIndexExpression(variableExpression, stRowIndex, _onlineVarRefCreateArgumentsFactory, GetVisualObject(), ref bIsResolvedIndexExpression);
+        variableExpression = _tableComplexElementDelegate.GetResolvedIndexExpression(variableExpression, stRowIndex, _onlineVarRefCreateArgumentsFactory, GetVisualObject(), out bIsResolvedIndexExpression);
       }
       else
       {

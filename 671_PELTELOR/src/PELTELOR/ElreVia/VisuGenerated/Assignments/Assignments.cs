@@ -185,6 +185,12 @@ namespace PELTELOR.ElreVia.VisuGenerated.Assignments
             return UpdateAssignments.GetAssignments(updateAssignments, globalContext, errorHandling, out lErrorCode);
         }
 
+        /// <summary>The form the complex element calls (670) use: the error code they pass in is overwritten.</summary>
+        Hashtable IAssignmentTools.GetAssignments(IUpdateAssignment[] updateAssignments, IGlobalContext globalContext, IElementErrorHandling errorHandling, ref long lErrorCode)
+        {
+            return UpdateAssignments.GetAssignments(updateAssignments, globalContext, errorHandling, out lErrorCode);
+        }
+
         public void HandleArrayAssignments(IUpdateAssignment[] updateAssignments, IGlobalContext globalContext, IElementErrorHandling errorHandling ,  out long lErrorCode)
         {
             UpdateAssignments.HandleArrayAssignments(updateAssignments, globalContext, errorHandling, out lErrorCode);
