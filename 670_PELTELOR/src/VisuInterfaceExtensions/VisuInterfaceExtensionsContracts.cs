@@ -67,3 +67,177 @@ namespace PELTELOR.ElreVia.VisuInterfaceExtensions.ComboBoxArray
         void Set_pstseltext(char[] pstSelText);
     }
 }
+
+namespace PELTELOR.ElreVia.VisuInterfaceExtensions.Trace
+{
+    // The trace's function blocks and structures as the generated code implements or calls them; written from 670's
+    // trace classes, which implement them (the members by their regions) and call them.
+
+    /// <summary>A font of the trace (name, size and flags).</summary>
+    public interface IFontDesc
+    {
+        string GetName(IGlobalContext globalContext);
+        sbyte GetSize(IGlobalContext globalContext);
+        long GetFlags(IGlobalContext globalContext);
+    }
+
+    /// <summary>An axis of the trace as the plot reads it.</summary>
+    public interface IAxisSettings
+    {
+        long GetColor(IGlobalContext globalContext);
+        bool IsDrawGrid(IGlobalContext globalContext);
+        bool IsDrawDescription(IGlobalContext globalContext);
+    }
+
+    public interface IAxisSettings2 : IAxisSettings
+    {
+        char[] GetDescription(IGlobalContext globalContext);
+        long GetGridColor(IGlobalContext globalContext);
+        float GetMinVal(IGlobalContext globalContext);
+        void SetMinVal(float rVal, IGlobalContext globalContext);
+        float GetMaxVal(IGlobalContext globalContext);
+        void SetMaxVal(float rVal, IGlobalContext globalContext);
+        float GetRange(IGlobalContext globalContext);
+        void SetRange(float rRange, IGlobalContext globalContext);
+        short GetMode(IGlobalContext globalContext);
+        IFontDesc GetFont(IGlobalContext globalContext);
+        long GetTickMarkFixedSubdivisions(IGlobalContext globalContext);
+    }
+
+    /// <summary>The axis's limits as LINT values (time axes).</summary>
+    public interface IAxisSettings3 : IAxisSettings2
+    {
+        char[] GetDescription2(IGlobalContext globalContext);
+        void SetRange2(long liRange, IGlobalContext globalContext);
+        void SetMinVal2(long liVal, IGlobalContext globalContext);
+        long GetMinVal2(IGlobalContext globalContext);
+        void SetMaxVal2(long liVal, IGlobalContext globalContext);
+        long GetMaxVal2(IGlobalContext globalContext);
+        long GetRange2(IGlobalContext globalContext);
+    }
+
+    /// <summary>The axis's tick marks at a fixed distance.</summary>
+    public interface IAxisSettings4 : IAxisSettings3
+    {
+        bool IsTickMarkFixedSpacing(IGlobalContext globalContext);
+        float GetTickMarkFixedDistance(IGlobalContext globalContext);
+    }
+
+    /// <summary>Handed to the error container by the generated code; the container does not call it.</summary>
+    public interface IErrorChecker
+    {
+    }
+
+    /// <summary>The errors of the trace element, read one after the other by the generated code.</summary>
+    public interface IErrorContainer
+    {
+        short GetErrorCount(IGlobalContext globalContext);
+        string GetFirstError(IGlobalContext globalContext);
+        string GetNextError(IGlobalContext globalContext);
+    }
+
+    public interface IErrorContainer2 : IErrorContainer
+    {
+        short GetErrorCount2(IErrorChecker itfErrorChecker, IGlobalContext globalContext);
+    }
+
+    /// <summary>The gradient a curve is filled with (VISU_STRUCT_TRACE_GRADIENT_COLOR).</summary>
+    public interface IVisuStructTraceGradientColor
+    {
+        short GetAngle(IGlobalContext globalContext);
+        void SetAngle(short iValue, IGlobalContext globalContext);
+        short GetBrightness(IGlobalContext globalContext);
+        void SetBrightness(short iValue, IGlobalContext globalContext);
+        short GetCenterX(IGlobalContext globalContext);
+        void SetCenterX(short iValue, IGlobalContext globalContext);
+        short GetCenterY(IGlobalContext globalContext);
+        void SetCenterY(short iValue, IGlobalContext globalContext);
+        int GetColor1(IGlobalContext globalContext);
+        void SetColor1(int diValue, IGlobalContext globalContext);
+        int GetColor2(IGlobalContext globalContext);
+        void SetColor2(int diValue, IGlobalContext globalContext);
+        long GetColorBrightness(IGlobalContext globalContext);
+        void SetColorBrightness(long dwValue, IGlobalContext globalContext);
+        short GetGradientType(IGlobalContext globalContext);
+        void SetGradientType(short eValue, IGlobalContext globalContext);
+        short GetTranspColor1(IGlobalContext globalContext);
+        void SetTranspColor1(short iValue, IGlobalContext globalContext);
+        short GetTranspColor2(IGlobalContext globalContext);
+        void SetTranspColor2(short iValue, IGlobalContext globalContext);
+        bool GetUseTwoColors(IGlobalContext globalContext);
+        void SetUseTwoColors(bool xValue, IGlobalContext globalContext);
+    }
+
+    public interface IVisuStructTraceGradientColor2 : IVisuStructTraceGradientColor
+    {
+    }
+
+    /// <summary>An additional y axis of the trace's plot (a trace variable's axis; the trace call's members on it come
+    /// with that call).</summary>
+    public interface IAdditionalYAxis
+    {
+    }
+
+    /// <summary>Told by the plot where it places the additional y axes.</summary>
+    public interface IAdditionalYAxisObserver
+    {
+        void BeforePositionCalculation(short iCountAdditionalYAxes, IGlobalContext globalContext);
+        void DefaultYAxisXPositionCalculated(short iX, IGlobalContext globalContext);
+        void XPositionCalculated(short iWhichAdditionalAxis, short iX, IGlobalContext globalContext);
+    }
+
+    /// <summary>A variable of the trace as the generated code reads it.</summary>
+    public interface ITraceMgrVariable
+    {
+        int GetGraphColor(IGlobalContext globalContext);
+        short GetGraphType(IGlobalContext globalContext);
+        float GetMinWarningArea(IGlobalContext globalContext);
+        int GetMinColor(IGlobalContext globalContext);
+        bool IsActivateMinWarning(IGlobalContext globalContext);
+        float GetMaxWarningArea(IGlobalContext globalContext);
+        int GetMaxColor(IGlobalContext globalContext);
+        bool IsActivateMaxWarning(IGlobalContext globalContext);
+        string GetVariableName(IGlobalContext globalContext);
+        bool IsVisible(IGlobalContext globalContext);
+        bool IsDisplayVariableName(IGlobalContext globalContext);
+        string GetDescriptionTextID(IGlobalContext globalContext);
+    }
+
+    public interface ITraceMgrVariable4 : ITraceMgrVariable
+    {
+        void SetYAxis(IAdditionalYAxis itfAdditionalYAxis, IGlobalContext globalContext);
+        IAdditionalYAxis GetYAxis(IGlobalContext globalContext);
+    }
+
+    public interface ITraceMgrVariable5 : ITraceMgrVariable4
+    {
+        short GetLineStyle(IGlobalContext globalContext);
+        short GetLineWidth(IGlobalContext globalContext);
+        void SetLineStyle(short sLineStyle);
+        void SetLineWidth(short sLineWidth);
+    }
+
+    public interface ITraceMgrVariable6 : ITraceMgrVariable5
+    {
+        void SetVisibility(bool xVisible, IGlobalContext globalContext);
+    }
+
+    public interface ITraceMgrVariable7 : ITraceMgrVariable6
+    {
+        short GetCurveFillingAlpha(IGlobalContext globalContext);
+        int GetCurveFillingColor(IGlobalContext globalContext);
+        short GetCurveFillingType(IGlobalContext globalContext);
+        short GetCurveType(IGlobalContext globalContext);
+        IVisuStructTraceGradientColor GetCurveFillingGradient(IGlobalContext globalContext);
+        void SetCurveFillingAlpha(short iValue, IGlobalContext globalContext);
+        void SetCurveFillingColor(int diValue, IGlobalContext globalContext);
+        void SetCurveFillingType(short eValue, IGlobalContext globalContext);
+        void SetCurveType(short eValue, IGlobalContext globalContext);
+    }
+
+    public interface ITraceMgrVariable8 : ITraceMgrVariable7
+    {
+        IVisuStructTraceGradientColor GetCurveFillingGradient2(IGlobalContext globalContext);
+        void SetCurveFillingGradient2(IVisuStructTraceGradientColor itfGrad, IGlobalContext globalContext);
+    }
+}

@@ -40,16 +40,6 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
             return s_bag.Value.TraceComplexElementCallDelegateProvider.Create();
         }
 
-        public static ITraceMgrVariable CreateTraceMgrVariable()
-        {
-            return s_bag.Value.TraceMgrVariableProvider.Create();
-        }
-
-        public static ITraceMgrPacket CreateTraceMgrPacket()
-        {
-            return s_bag.Value.TraceMgrPacketProvider.Create();
-        }
-
         /// <summary>
         /// The provider is injected with Optional set, so this may be the one member whose provider
         /// is absent; callers should be ready for that.
@@ -83,12 +73,6 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
 
         [InjectSingleInstance]
         public ISingleInstanceProvider<ITraceComplexElementCallDelegate> TraceComplexElementCallDelegateProvider { get; private set; }
-
-        [InjectSingleInstance]
-        public ISingleInstanceProvider<ITraceMgrVariable> TraceMgrVariableProvider { get; private set; }
-
-        [InjectSingleInstance]
-        public ISingleInstanceProvider<ITraceMgrPacket> TraceMgrPacketProvider { get; private set; }
 
         /// <summary>
         /// Optional injection lets construction succeed without a trend recording component;

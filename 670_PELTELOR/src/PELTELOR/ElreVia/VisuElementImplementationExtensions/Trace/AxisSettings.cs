@@ -5,7 +5,9 @@ using PELTELOR.ElreVia.VisuInterfaceExtensions.Trace;
 using PELTELOR.ElreVia.VisualElem;
 
 using IAxisSettings = PELTELOR.ElreVia.VisualElem.IAxisSettings;
+using IAxisSettings2 = PELTELOR.ElreVia.VisualElem.IAxisSettings2;
 using IAxisSettings3 = PELTELOR.ElreVia.VisualElem.IAxisSettings3;
+using IAxisSettings4 = PELTELOR.ElreVia.VisuInterfaceExtensions.Trace.IAxisSettings4;
 using IFontDesc = PELTELOR.ElreVia.VisuInterfaceExtensions.Trace.IFontDesc;
 
 namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trace

@@ -7,6 +7,8 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trace
 	using PELTELOR.ElreVia.VisualElem;
 	using PELTELOR.ElreVia.VisuGenerated;
 	using PELTELOR.ElreVia.VisuInterfaceExtensions.Trace;
+	using IAppearanceSettings = PELTELOR.ElreVia.TraceObject.IAppearanceSettings;
+	using IAxisSettings = PELTELOR.ElreVia.VisualElem.IAxisSettings;
 
     //------------------------------------------------------------------------------
     /// <summary>

@@ -23,6 +23,8 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trace {
     using FPlot = PELTELOR.ElreVia.VisuInterfaceExtensions.FPlot;
     using Elem = PELTELOR.ElreVia.VisualElem;
     using VisuTrace = PELTELOR.ElreVia.VisuInterfaceExtensions.Trace;
+    using IFontDesc = PELTELOR.ElreVia.VisuInterfaceExtensions.Trace.IFontDesc;
+    using IAppearanceSettings = PELTELOR.ElreVia.TraceObject.IAppearanceSettings;
 
     [TypeGuid("{7032D4EB-E769-48E9-B25F-1738261CC016}")]
     public class TraceComplexElementCall2 : IComplexElementCall, IComplexElementCallInitialized, IAdditionalYAxisObserver

@@ -7,6 +7,8 @@ using PELTELOR.ElreVia.VisuInterfaceExtensions.Trace;
 using PELTELOR.ElreVia.VisuElementImplementationExtensions;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.Utilities;
+using PacketFlags = PELTELOR.ElreVia.Core.Online.PacketFlags;
+using TriggerEdge = PELTELOR.ElreVia.Core.Online.TriggerEdge;
 
 namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trace
 {
