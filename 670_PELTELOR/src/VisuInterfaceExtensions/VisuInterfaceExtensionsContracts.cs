@@ -241,3 +241,96 @@ namespace PELTELOR.ElreVia.VisuInterfaceExtensions.Trace
         void SetCurveFillingGradient2(IVisuStructTraceGradientColor itfGrad, IGlobalContext globalContext);
     }
 }
+
+namespace PELTELOR.ElreVia.VisuInterfaceExtensions.AlarmTable
+{
+    // The alarm table's data sources as the generated code reads them; written from 670's meta object stubs and value
+    // bundle, which implement them (the members by their regions), and their callers.
+
+    /// <summary>A value with its IEC type (the type's number as the alarm table's conversion knows it).</summary>
+    public interface ITypedValue
+    {
+        object GetValue(IGlobalContext globalContext);
+
+        long GetType(IGlobalContext globalContext);
+    }
+
+    /// <summary>A typed value that is set from the raw bytes the alarm manager sends.</summary>
+    public interface ITypedValue2 : ITypedValue
+    {
+        void SetRawValue(short[] pabyValue, long eTypeToSet, IGlobalContext globalContext);
+    }
+
+    /// <summary>One alarm as a row of the alarm table or banner.</summary>
+    public interface IAlarmMetaObjectStub
+    {
+        void SetState(short sState);
+        long GetID(IGlobalContext globalcontext);
+        string GetAlarmGroup(IGlobalContext globalcontext);
+        short GetState(IGlobalContext globalcontext);
+        void SetAcknowledge(bool bAcknowledgeMultiple, IGlobalContext globalcontext);
+        long GetChecksum(IGlobalContext globalcontext);
+        ITypedValue GetCurrentValue(IGlobalContext globalcontext);
+        ITypedValue GetTriggerValue(IGlobalContext globalcontext);
+        ITypedValue GetLatchVar1Value(IGlobalContext globalcontext);
+        ITypedValue GetLatchVar2Value(IGlobalContext globalcontext);
+        long GetTimestampLast(IGlobalContext globalcontext);
+        long GetTimestampAcknowledge(IGlobalContext globalcontext);
+        long GetTimestampActive(IGlobalContext globalcontext);
+        long GetTimestampInactive(IGlobalContext globalcontext);
+    }
+
+    public interface IAlarmMetaObjectStub3 : IAlarmMetaObjectStub
+    {
+    }
+
+    /// <summary>A row that spans several lines of the table.</summary>
+    public interface IAlarmMetaObjectStubSupportsRowSpan
+    {
+        bool __setRowSpan(short rowspan, IGlobalContext globalContext);
+        short __getRowSpan(IGlobalContext globalContext);
+    }
+
+    public interface IAlarmMetaObjectStubSupportsMultiline : IAlarmMetaObjectStubSupportsRowSpan
+    {
+    }
+
+    /// <summary>The latch variables of an alarm beyond the first two, by their number.</summary>
+    public interface IAlarmMetaObjectStubSupportsAdditionalLatchVariables
+    {
+        ITypedValue2 GetLatchVarValue(short iWhichLatchVar, IGlobalContext globalContext);
+        short GetCountLatchVariables(IGlobalContext globalContext);
+        void SetLatchVarValue(short iWhichLatchVar, ITypedValue itfTypedValueLatchVar, IGlobalContext globalContext);
+    }
+
+    public interface IAlarmMetaObjectStubSupportsAdditionalLatchVariables2 : IAlarmMetaObjectStubSupportsAdditionalLatchVariables
+    {
+    }
+
+    /// <summary>The latch variables an alarm of the alarm storage keeps, and their reset.</summary>
+    public interface IAlarmAdditionalLatchVariables
+    {
+        short GetCountLatchVariables(IGlobalContext globalContext);
+        ITypedValue2 GetLatchVarValue(short iWhichLatchVar, IGlobalContext globalContext);
+        void SetLatchVarValue(short iWhichLatchVar, ITypedValue itfTypedValueLatchVar, IGlobalContext globalContext);
+        void ResetAllLatchVarValues();
+    }
+
+    /// <summary>An alarm read from the alarm storage: the alarm manager's service client sets what it reads.</summary>
+    public interface IAlarmStorageMetaObjectStub : IAlarmMetaObjectStub
+    {
+        void SetTimestampLast(long lTimestamp);
+        void SetTimestampAcknowledge(long lTimestamp);
+        void SetTimestampActive(long lTimestamp);
+        void SetTimestampInactive(long lTimestamp);
+        void SetID(long uiId);
+        void SetAlarmGroup(string stId);
+        void SetTriggerValue(ITypedValue value);
+        void SetLatchVar1Value(ITypedValue value);
+        void SetLatchVar2Value(ITypedValue value);
+    }
+
+    public interface IAlarmStorageMetaObjectStub2 : IAlarmStorageMetaObjectStub
+    {
+    }
+}

@@ -3,7 +3,6 @@ using PELTELOR.ElreVia.ConvertedIECCode;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisuElementImplementationExtensions.AlarmTable;
 using PELTELOR.ElreVia.VisuGenerated;
-using PELTELOR.ElreVia.VisuGenerated.AlarmTable;
 using PELTELOR.ElreVia.VisuInterfaceExtensions.AlarmTable;
 
 namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.AlarmTable.MetaObjectStubs

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.ConvertedIECCode;
 using PELTELOR.ElreVia.VisuGenerated;
-using PELTELOR.ElreVia.VisuGenerated.AlarmTable;
 using PELTELOR.ElreVia.VisuInterfaceExtensions.AlarmTable;
 
 namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.AlarmTable.MetaObjectStubs
