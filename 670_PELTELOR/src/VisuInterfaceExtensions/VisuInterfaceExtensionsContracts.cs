@@ -1,7 +1,7 @@
 // The interfaces of the visu interface extensions: the .NET interfaces of the visualization library's function blocks and
 // call structures (VisuInterfaceExtensions.dll in the common folder, which 665's converter loads beside VisuGenerated.dll),
-// which the generated code implements and 670's complex element calls call. No part holds them: written from their callers,
-// with only the members they call.
+// which the generated code implements and 670's complex element calls call, and which 670's own classes implement for the
+// generated code. No part holds them: written from their callers (only the members they call) and from 670's implementers.
 using PELTELOR.ElreVia.ConvertedIECCode;
 
 namespace PELTELOR.ElreVia.VisuInterfaceExtensions
@@ -184,6 +184,87 @@ namespace PELTELOR.ElreVia.VisuInterfaceExtensions.Trace
         void BeforePositionCalculation(short iCountAdditionalYAxes, IGlobalContext globalContext);
         void DefaultYAxisXPositionCalculated(short iX, IGlobalContext globalContext);
         void XPositionCalculated(short iWhichAdditionalAxis, short iX, IGlobalContext globalContext);
+    }
+
+    /// <summary>The plot library's view of a trace record (the older trace call): its axes, graphs and colours, which
+    /// 670's Plotlib reads from the plot lib's settings table.</summary>
+    public interface IPlotLib
+    {
+        void Initialize(System.Collections.Hashtable htPlotLib);
+        bool GetBindAllXAxis();
+        System.Drawing.Color GetBackColor();
+        System.Drawing.Color GetBackColorOnSelection();
+        bool GetVisibleEx();
+        string GetAppearanceName();
+        IAxisSystemInterface[] GetAxis();
+        IGraphInterface[] GetGraph();
+    }
+
+    public interface IAxisSystemInterface
+    {
+        IAxisSystemConfigClass GetProperties();
+    }
+
+    /// <summary>An axis system of the plot: its subdivisions, pen, position and frontiers.</summary>
+    public interface IAxisSystemConfigClass
+    {
+        ISubDivisionConfigClass[] GetPsubX();
+        ISubDivisionConfigClass[] GetPsubY();
+        string GetDescriptionXText();
+        System.Drawing.Pen GetPen();
+        System.Drawing.Point GetDirection();
+        System.Drawing.Point GetPosition();
+        object[] GetXFrontiers();
+        object[] GetYFrontiers();
+        int GetPaintArrow();
+        int GetArrowSize();
+        int GetDescriptionXStyle();
+        int GetDescriptionYStyle();
+        int GetForceFrontiers();
+    }
+
+    public interface IGraphInterface
+    {
+        IGraphTypeConfigClass GetProperties();
+    }
+
+    /// <summary>A graph of the plot: its pens, warnings, type and labels.</summary>
+    public interface IGraphTypeConfigClass
+    {
+        System.Drawing.Pen GetPen();
+        System.Drawing.Pen GetMaximumWarningPen();
+        object GetMaximumWarning();
+        object GetMinimumWarning();
+        string GetTypeName();
+        int GetLabeled();
+        int GetNType();
+    }
+
+    /// <summary>A subdivision of an axis: distance, division, labels and grid.</summary>
+    public interface ISubDivisionConfigClass
+    {
+        float GetDistance();
+        float GetDivision();
+        int GetSize();
+        int GetLabelAlignmentType();
+        int GetTypeOfLabel();
+        bool GetGrid();
+        System.Drawing.Point GetDirection();
+        System.Drawing.Pen GetGridPen();
+        System.Drawing.Pen GetPen();
+        System.Drawing.Font GetLabelFont();
+        System.Drawing.SolidBrush GetLabelColor();
+    }
+
+    /// <summary>Finds the trace object and record a trace element shows and makes its plot library (the older trace
+    /// call; 670's TraceComplexElementCallDelegate).</summary>
+    public interface ITraceComplexElementCallDelegate
+    {
+        PELTELOR.ElreVia.TraceObject.ITraceObject GetTraceObject(PELTELOR.ElreVia.VisualElem.IVisualElem pVisElement, PELTELOR.ElreVia.VisuGenerated.IComplexElementCallInitializeParameters initParams);
+        string GetTrace(PELTELOR.ElreVia.VisualElem.IVisualElem pVisElement, PELTELOR.ElreVia.VisuGenerated.IComplexElementCallInitializeParameters initParams);
+        PELTELOR.ElreVia.TraceObject.ITraceRecord GetTraceRecord(PELTELOR.ElreVia.TraceObject.ITraceObject5 pTraceObject);
+        IPlotLib GetPlotLib(PELTELOR.ElreVia.TraceObject.ITraceObject traceObject, PELTELOR.ElreVia.TraceObject.ITraceRecord traceRecord);
+        string GetVariableType(PELTELOR.ElreVia.VisuGenerated.IComplexElementCallInitializeParameters initParams, PELTELOR.ElreVia.TraceObject.ITraceRecord traceRecord, string stVariable);
     }
 
     /// <summary>A variable of the trace as the generated code reads it.</summary>

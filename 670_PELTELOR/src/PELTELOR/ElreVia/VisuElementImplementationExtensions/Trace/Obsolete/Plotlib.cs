@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia._PlotLib;
+using _3S.ElreVia._PlotLib;
 
 namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trace.Obsolete
 {
