@@ -415,3 +415,13 @@ namespace PELTELOR.ElreVia.VisuInterfaceExtensions.AlarmTable
     {
     }
 }
+
+namespace PELTELOR.ElreVia.VisuInterfaceExtensions.XYChart
+{
+    /// <summary>Measures a text of the XY chart for wrapping (the XY chart call hands 670's XYChartStringApproxMeasure to
+    /// its call structure): the text as it is drawn, its width, height and lines through the wrappers.</summary>
+    public interface IXYChartStringApproxMeasure
+    {
+        char[] XYChartMeasureStringApproximately(short[] pabyCharWidths, char[] pbyString, bool xWstring, short iBufferSize, string sFontName, short iFontHeight, long dwFontFlags, short iMaxLength, ShortWrapper iLength, ShortWrapper iHeight, ShortWrapper iCountLines, IGlobalContext globalContext);
+    }
+}
