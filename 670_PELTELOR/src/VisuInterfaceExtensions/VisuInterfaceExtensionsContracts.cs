@@ -424,4 +424,83 @@ namespace PELTELOR.ElreVia.VisuInterfaceExtensions.XYChart
     {
         char[] XYChartMeasureStringApproximately(short[] pabyCharWidths, char[] pbyString, bool xWstring, short iBufferSize, string sFontName, short iFontHeight, long dwFontFlags, short iMaxLength, ShortWrapper iLength, ShortWrapper iHeight, ShortWrapper iCountLines, IGlobalContext globalContext);
     }
+
+    // The XY chart's structures of the visu library that 670's data providers only keep and hand out (the XY chart call,
+    // out for now, reads and writes their members).
+    public interface IXYChartVisuStruct { }
+
+    public interface IXYChartVisuStructAxis { }
+
+    public interface IXYChartVisuStructCurve { }
+
+    public interface IXYChartVisuStructLevelLine { }
+
+    public interface IXYChartFont { }
+
+    public interface IXYChartStructWorkingDataAxis { }
+
+    public interface IXYChartStructWorkingDataCurve { }
+
+    /// <summary>A value of the XY chart (a variable or a constant) as the generated code reads and sets it.</summary>
+    public interface IXYChartGenericVariable
+    {
+        bool GetValueBOOL(IGlobalContext GlobalContext);
+        float GetValueREAL(IGlobalContext GlobalContext);
+        long GetValueUDINT(IGlobalContext GlobalContext);
+        void SetValueREAL(float rValue, IGlobalContext GlobalContext);
+    }
+
+    public interface IXYChartGenericVariable2 : IXYChartGenericVariable
+    {
+        long GetValueDINT(IGlobalContext GlobalContext);
+        void SetValueDINT(long diValue, IGlobalContext GlobalContext);
+    }
+
+    /// <summary>The data of one curve.</summary>
+    public interface IXYChartDataProviderCurve
+    {
+        float GetDataXUnchecked(int diPos, IGlobalContext globalContext);
+        float GetDataYUnchecked(int diPos, IGlobalContext globalContext);
+        IXYChartGenericVariable GetFirstDataXItf(IGlobalContext globalContext);
+        IXYChartGenericVariable GetFirstDataYItf(IGlobalContext globalContext);
+        int GetLowerBorder(short iDataForAx, IGlobalContext globalContext);
+        long GetRawDataXUnchecked(int diPos, IGlobalContext globalContext);
+        long GetRawDataYUnchecked(int diPos, IGlobalContext globalContext);
+        int GetUpperBorder(short iDataForAx, IGlobalContext globalContext);
+        IXYChartGenericVariable GetVariableItf(short eWhich, IGlobalContext globalContext);
+    }
+
+    /// <summary>The variables of one axis.</summary>
+    public interface IXYChartDataProviderAxis
+    {
+        IXYChartGenericVariable2 GetVariableItf(short eWhich, IGlobalContext globalContext);
+    }
+
+    /// <summary>The XY chart's data as the generated code reads it: its structure, axes, curves, level lines and fonts
+    /// by their numbers (670's XYChartDataProvider, which the XY chart call fills).</summary>
+    public interface IXYChartDataProvider
+    {
+        IXYChartDataProviderCurve GetDataProviderCurve(short iWhich, IGlobalContext globalContext);
+        short GetNumberOfAxes(IGlobalContext GlobalContext);
+        short GetNumberOfCurves(IGlobalContext globalContext);
+        IXYChartVisuStructAxis GetPntAxis(short iWhich, IGlobalContext globalContext);
+        IXYChartVisuStructCurve GetPntCurve(short iWhich, IGlobalContext globalContext);
+        IXYChartVisuStruct GetPntData(IGlobalContext GlobalContext);
+        IXYChartStructWorkingDataAxis GetPntWorkingDataAxis(short iWhich, IGlobalContext globalContext);
+        IXYChartStructWorkingDataCurve GetPntWorkingDataCurve(short iWhich, IGlobalContext globalContext);
+        short GetUpdateType(IGlobalContext globalContext);
+        IXYChartGenericVariable GetVariableItf(short eWhich, IGlobalContext globalContext);
+        bool IsAxisVarLocal(short iWhich, IGlobalContext globalContext);
+        bool IsCurveVarLocal(short iWhich, IGlobalContext globalContext);
+        bool IsElementVarLocal(IGlobalContext globalContext);
+        IXYChartFont GetAxisFontLabel(short iWhich, IGlobalContext GlobalContext);
+        IXYChartVisuStructLevelLine GetLineLevelStruct(short iWhichAx, short iWhichLv, IGlobalContext GlobalContext);
+        IXYChartFont GetLineLevelFont(short iWhichAx, short iWhichLv, IGlobalContext GlobalContext);
+    }
+
+    /// <summary>Also gives the variables of each axis.</summary>
+    public interface IXYChartDataProvider2 : IXYChartDataProvider
+    {
+        IXYChartDataProviderAxis GetDataProviderAxis(short iWhich, IGlobalContext globalContext);
+    }
 }
