@@ -267,6 +267,35 @@ namespace PELTELOR.ElreVia.VisuInterfaceExtensions.Trace
         string GetVariableType(PELTELOR.ElreVia.VisuGenerated.IComplexElementCallInitializeParameters initParams, PELTELOR.ElreVia.TraceObject.ITraceRecord traceRecord, string stVariable);
     }
 
+    /// <summary>The recording settings of a trace packet as the generated code reads and sets them (670's trend keeps a copy
+    /// of the configured packet's).</summary>
+    public interface ITraceMgrPacket
+    {
+        void SetTaskName(string psTaskName, IGlobalContext globalContext);
+        void SetBufferEntries(long udiBufferEntries, IGlobalContext globalContext);
+        short GetTriggerEdge(IGlobalContext globalContext);
+        void SetCondition(string sConditionVariable, IGlobalContext globalContext);
+        void SetPacketName(string psPacketName, IGlobalContext globalContext);
+        string GetTriggerLevel(IGlobalContext globalContext);
+        void SetPacketFlags(long ePacketFlagsToSet, IGlobalContext globalContext);
+        void SetComment(string psComment, IGlobalContext globalContext);
+        void SetEveryNCycles(long udiEveryNCycles, IGlobalContext globalContext);
+        void SetTriggerVariable(string sTriggerVariable, IGlobalContext globalContext);
+        string GetPacketName(IGlobalContext globalContext);
+        string GetCondition(IGlobalContext globalContext);
+        void SetTriggerEdge(short eEdge, IGlobalContext globalContext);
+        long GetEveryNCycles(IGlobalContext globalContext);
+        long GetPostTriggerSamples(IGlobalContext globalContext);
+        long SetTriggerFlags(long eFlags, IGlobalContext globalContext);
+        long GetPacketFlags(IGlobalContext globalContext);
+        string GetComment(IGlobalContext globalContext);
+        long GetTriggerFlags(IGlobalContext globalContext);
+        void SetPostTriggerSamples(long udiPostTriggerSamples, IGlobalContext globalContext);
+        long GetBufferEntries(IGlobalContext globalContext);
+        string GetTaskName(IGlobalContext globalContext);
+        string GetTriggerVariable(IGlobalContext globalContext);
+    }
+
     /// <summary>A variable of the trace as the generated code reads it.</summary>
     public interface ITraceMgrVariable
     {
