@@ -22,6 +22,9 @@ namespace PELTELOR.ElreVia.VisualObject
 		IntegratedVisualization = 8,
 		// The element model (663) names the web visualization's browser client Browser (alias).
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
-		Browser = WebVisu
+		Browser = WebVisu,
+		// The element model (663) reads the web visualization under its other name (alias), the web visualization server on
+		// the target, and the anyX display variants (the plain one, the text one, which includes it, and the 32 bit GPU one).
+		CEDV_WEBVISU = WebVisu, CEDV_TARGET_WEBVISUSERVER = 16, CDV_ANYX = 32, CDV_ANYXTEXT = 96, CDV_ANYX32GPU = 128
 	}
 }

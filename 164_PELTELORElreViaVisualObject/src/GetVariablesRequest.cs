@@ -54,6 +54,8 @@ namespace PELTELOR.ElreVia.VisualObject
 		Num = 7,
 
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
-		FrameInterface = 8
+		FrameInterface = 8,
+		// The table (663) asks for all variables as declared, the input actions for the inputs only (aliases).
+		All = AsDeclaredInVisuFb, InputVariables = OnlyVarInputs
 	}
 }

@@ -147,7 +147,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the safety NWL editor (640) reads.
       Noop = 7500,
       // The generated visualization's (671) names of the integer and string literals and the end of the text
-      LexInteger = IntegerLiteral, LexString = StringLit, EndOfStream = EndOfFile, EOF_TOKEN = EndOfFile
+      LexInteger = IntegerLiteral, LexString = StringLit, EndOfStream = EndOfFile, EOF_TOKEN = EndOfFile,
+      // The element model's input utilities (663) read an identifier under this name (alias).
+      QUALIFIED_IDENTIFIER = Ident
    }
 
    /// <summary>

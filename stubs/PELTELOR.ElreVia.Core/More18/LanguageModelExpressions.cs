@@ -339,7 +339,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The names the x86-64 generator V351320 (264) reads: names of other versions pointed at the same member, the rest their own.
       DirectUnsignedLong = 7903,
       // The visu element implementation extensions' (670) names (aliases).
-      SignedInteger = SignedLong, Floating = FloatingPoint, kolSigned = SignedLong, kolUnsigned = UnsignedLong
+      SignedInteger = SignedLong, Floating = FloatingPoint, kolSigned = SignedLong, kolUnsigned = UnsignedLong,
+      // The visual element model's table (663): the integer and real constants (aliases).
+      CONST_INTEGER = SignedLong, CONST_REAL = FloatingPoint
    }
 
    /// <summary>A constant expression folded by the compiler.</summary>
@@ -720,6 +722,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Structuretype = Struct,
       End = 10950,
       NonVolatile = 10951,
+      // The visual element model's table (663) reads these names of another version (aliases).
+      VAR_CONSTANT = CONSTANT_VARIABLE, BEG_STRUCT = Struct, PROG = Program
    }
 
    public partial interface IScanner

@@ -177,6 +177,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       LATCH = 9850, InternalLocal = VARFLAG_INTERNAL,
       // Named by the visual element repository (665) (vrep3).
       NonVolatile = 10950,
+      // The element model's attached element editor (663) skips property variables under this name (alias).
+      CategoryProperty = PROPERTY_VARIABLE
    }
 
    public enum SignatureFlag : long

@@ -161,7 +161,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the input assistant (512): names of other versions pointed at the existing members, the rest its own.
       FindOnlyVisbile = IecCheckVisibility,
       // The fields of a structure, as the ladder editor's input assistant (587) asks for them.
-      Fields = 9902
+      Fields = 9902,
+      // The element model's intellisense (663): identifiers and function block instances (bits of their own).
+      FindIdents = 0x4000000, FindFbInstances = 0x8000000
    }
 
    [ReleasedInterface]

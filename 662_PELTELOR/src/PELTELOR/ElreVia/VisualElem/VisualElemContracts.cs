@@ -377,10 +377,14 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface ICommonInputAssistantCategories
     {
+        /// <summary>The input assistant categories of an expression in the calling object's context.</summary>
+        PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory[] GetExpressionCategoriesWithContext(int projectHandle, Guid callingObject);
     }
 
     public interface ICommonInputAssistantCategories2 : ICommonInputAssistantCategories
     {
+        /// <summary>The categories offering the variables whose type matches the given type (in/out variables too, if asked).</summary>
+        PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory[] GetCategoriesForVariableMatchType(int projectHandle, Guid callingObject, string stVariableType, bool bVarInOut);
     }
 
     public interface IComplexInput

@@ -690,7 +690,9 @@ namespace PELTELOR.ElreVia.VisualElem
 		ArrayOfStruct   = 3,
 		/// <summary>The array is a variable e. g. ARRAY[0..10] OF INT</summary>
 		[ReleasedEnumMember]
-		Variable        = 4
+		Variable        = 4,
+		// The table merge (663 DataVariableInformation) names them after what they hold (aliases).
+		Unknown = Undefined, Single = Variable, ArrayDim1 = OneDimensional, ArrayDim2 = TwoDimensional, Struct = ArrayOfStruct
 	}
 
 	/// <summary>
@@ -1056,7 +1058,9 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// Visualization consumer of the data (the trend recording editor's view)
 		/// </summary>
 		[ReleasedEnumMember]
-		Visualization = 2
+		Visualization = 2,
+		// The trace appearance editor of a visualization element (663) names its consumer so (alias).
+		TmpcFunctionBlock = Visualization
 	}
 
 	/// <summary>

@@ -2414,7 +2414,7 @@ namespace PELTELOR.ElreVia.VisualElem
 					}
 					bool isLocalized = false;
 					//quelle: CivProp Lokalisierung oder .Style Lokaliziert:
-					String localized = _style.Localization.GetLocalizedText(stEnumValues, ref isLocalized);
+					String localized = _style.Localization.GetLocalizedText(stEnumValues, out isLocalized);
 					if(isLocalized)
 					{
 						// The localized and original lists are matched by index, so a localization
@@ -2688,7 +2688,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			if (!bHideCompleteSubTree && this.NodeHasVisibleChilds(node))
 			{				
 				ITypeNode additionalChild = null;
-				bool bAdditionalVisibleChild = this.NodeHasAdditionalChild(this._descriptionTree, node, out additionalChild);
+				bool bAdditionalVisibleChild = NodeHasAdditionalChild(this._descriptionTree, node, out additionalChild);
 				
 				if(theNewNode != null)
 				{
@@ -2840,7 +2840,7 @@ namespace PELTELOR.ElreVia.VisualElem
 					}
 				}
 				ITypeNode additionalChild = null;
-				if (this.NodeHasAdditionalChild(_descriptionTree, node, out additionalChild))
+				if (NodeHasAdditionalChild(_descriptionTree, node, out additionalChild))
 				{
 					this.AddAdditionalChildWithCommonChecks(additionalChild);
 				}

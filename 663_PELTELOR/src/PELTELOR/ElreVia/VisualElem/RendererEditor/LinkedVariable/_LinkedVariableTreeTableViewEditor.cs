@@ -228,7 +228,7 @@ namespace PELTELOR.ElreVia.VisualElem.RendererEditor.LinkedVariable
 			}
 		}
 
-		private void LinkButton_Click(Object sender, EventArgs e)
+		private void LinkButton_Click(object sender, EventArgs e)
 		{
 			Control control = sender as Control;
 			if (null != control)

@@ -18,7 +18,6 @@ using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.DataSourcesObject;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.TrendRecordingObjects;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 
@@ -386,7 +385,7 @@ namespace PELTELOR.ElreVia.VisualElem.RendererEditor.Object
 
             public SelectionCardinality SelectionCardinality
             {
-                get { return SelectionCardinality.MultipleItems; }
+                get { return SelectionCardinality.atLeast1; }
             }
 
             public bool AllowEmptySelection
@@ -394,7 +393,7 @@ namespace PELTELOR.ElreVia.VisualElem.RendererEditor.Object
                 get { return false; }
             }
 
-            public uint Count
+            public int Count
             {
                 get { return 0; }
             }
@@ -417,7 +416,7 @@ namespace PELTELOR.ElreVia.VisualElem.RendererEditor.Object
 
             public SelectionCardinality SelectionCardinality
             {
-                get { return SelectionCardinality.ExactlyOneItem; }
+                get { return SelectionCardinality.exactly; }
             }
 
             public bool AllowEmptySelection
@@ -425,7 +424,7 @@ namespace PELTELOR.ElreVia.VisualElem.RendererEditor.Object
                 get { return false; }
             }
 
-            public uint Count
+            public int Count
             {
                 get { return 1; }
             }

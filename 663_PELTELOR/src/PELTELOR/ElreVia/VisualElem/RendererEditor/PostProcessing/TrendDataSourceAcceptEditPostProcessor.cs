@@ -4,7 +4,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DataSourcesObject;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
-using PELTELOR.ElreVia.TrendRecordingObjects;
+using PELTELOR.ElreVia.RuntimeStorage;
 
 namespace PELTELOR.ElreVia.VisualElem.RendererEditor.PostProcessing
 {

@@ -11,7 +11,7 @@ using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.PropertyView;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.ApplicationObject;
-using PELTELOR.ElreVia.TrendRecordingObjects;
+using PELTELOR.ElreVia.RuntimeStorage;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;
 using PELTELOR.ElreVia.DataSourcesObject;
 

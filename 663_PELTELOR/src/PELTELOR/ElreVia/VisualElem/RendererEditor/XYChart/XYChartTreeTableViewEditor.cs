@@ -1,4 +1,5 @@
 using System;
+using PELTELOR.ElreVia.Core;
 using System.Drawing;
 using System.Windows.Forms;
 

@@ -1,4 +1,4 @@
-using _3S.ElreVia.VisuGenerated;
+using PELTELOR.ElreVia.VisuGenerated;
 
 namespace PELTELOR.ElreVia.VisualElem.RendererEditor.Time
 {

@@ -1,0 +1,79 @@
+// Stand-in for the IDE platform's intellisense pop-up (vel5): the list the text editors open under the caret. A plain
+// WinForms list in a drop-down; only the members the visual element model's text editor calls.
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace PELTELOR.ElreVia.Controls.Controls
+{
+   public delegate void IntelliSenseEventHandler(object sender, IntelliSenseEventArgs e);
+
+   /// <summary>The item chosen when the list closed; null when it was cancelled.</summary>
+   public class IntelliSenseEventArgs : EventArgs
+   {
+      public IntelliSenseEventArgs(IntelliSenseItem selectedItem)
+      {
+         SelectedItem = selectedItem;
+      }
+
+      public IntelliSenseItem SelectedItem { get; private set; }
+   }
+
+   /// <summary>A list of intellisense items shown below a position of its owner control.</summary>
+   public class IntelliSenseView
+   {
+      private Control _owner;
+      private IntelliSenseItem[] _items = new IntelliSenseItem[0];
+      private ListBox _list;
+      private ToolStripDropDown _dropDown;
+
+      public event IntelliSenseEventHandler Done;
+
+      /// <summary>The owner control the list opens in, its items, and an image list for their icons (may be null).</summary>
+      public void Initialize(Control owner, IntelliSenseItem[] items, ImageList images)
+      {
+         _owner = owner;
+         _items = items ?? new IntelliSenseItem[0];
+         _list = new ListBox();
+         foreach (IntelliSenseItem item in _items)
+            _list.Items.Add(item.MainText);
+      }
+
+      /// <summary>Opens the list at a point of the owner (its client coordinates), at most nMaxWidth wide.</summary>
+      public void Show(Point point, int nMaxWidth)
+      {
+         _list.Width = Math.Max(50, nMaxWidth);
+         _dropDown = new ToolStripDropDown();
+         _dropDown.Items.Add(new ToolStripControlHost(_list));
+         _dropDown.Show(_owner, point);
+      }
+
+      /// <summary>Selects the first item whose text starts with the typed text (case ignored); bExact asks for the whole text.</summary>
+      public void SetSelection(string stText, bool bExact)
+      {
+         for (int i = 0; i < _items.Length; i++)
+         {
+            string stItem = _items[i].MainText ?? string.Empty;
+            if (bExact ? string.Equals(stItem, stText, StringComparison.OrdinalIgnoreCase)
+                       : stItem.StartsWith(stText ?? string.Empty, StringComparison.OrdinalIgnoreCase))
+            {
+               _list.SelectedIndex = i;
+               return;
+            }
+         }
+         _list.SelectedIndex = -1;
+      }
+
+      /// <summary>Closes the list; Done tells the selected item, or none when bCancel.</summary>
+      public void Close(bool bCancel)
+      {
+         IntelliSenseItem selected = !bCancel && _list != null && _list.SelectedIndex >= 0 ? _items[_list.SelectedIndex] : null;
+         if (_dropDown != null)
+         {
+            _dropDown.Close();
+            _dropDown = null;
+         }
+         Done?.Invoke(this, new IntelliSenseEventArgs(selected));
+      }
+   }
+}
