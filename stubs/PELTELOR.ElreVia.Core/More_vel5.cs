@@ -1,5 +1,5 @@
-// Stand-in for the IDE platform's intellisense pop-up (vel5): the list the text editors open under the caret. A plain
-// WinForms list in a drop-down; only the members the visual element model's text editor calls.
+// Stand-ins for the IDE platform (vel5): the intellisense pop-up the text editors open under the caret (a plain WinForms
+// list in a drop-down), and the precompile utilities' library look-up by namespace; only the members the visual element model calls.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -74,6 +74,21 @@ namespace PELTELOR.ElreVia.Controls.Controls
             _dropDown = null;
          }
          Done?.Invoke(this, new IntelliSenseEventArgs(selected));
+      }
+   }
+}
+
+namespace PELTELOR.ElreVia.LanguageModelUtilities
+{
+   public static class PreCompileUtilitiesVel5Members
+   {
+      extension(IPreCompileUtilities3 utilities)
+      {
+         /// <summary>
+         /// The library project that a namespace path of the project names (the element model's text list look-up). The
+         /// stand-in host loads no library projects, so no namespace names one: null, and the caller stays in its project.
+         /// </summary>
+         public PELTELOR.ElreVia.Core.IProject GetProjectByLibNamespacePath(int nProjectHandle, string stNamespacePath) => null;
       }
    }
 }

@@ -458,7 +458,8 @@ namespace PELTELOR.ElreVia.VisualElem
     {
     }
 
-    public interface IGlobalImagePoolSearcher
+    /// <summary>The host's global image pool searcher (the element model initializes it and searches the pool of an image file).</summary>
+    public interface IGlobalImagePoolSearcher : PELTELOR.ElreVia.ImagePool.IGlobalImagePoolSearcher
     {
     }
 
@@ -542,8 +543,10 @@ namespace PELTELOR.ElreVia.VisualElem
     {
     }
 
-    public interface IUnitConversionInputAssistantCategory
+    /// <summary>The input assistant category of one unit conversion object's conversions (661's category holds it).</summary>
+    public interface IUnitConversionInputAssistantCategory : PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory
     {
+        void SetObjectData(int nProjectHandle, Guid objGuid, string name);
     }
 
     public interface IVisuUserMgmtUtilities
@@ -553,6 +556,11 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualElemDelegate2
     {
+        /// <summary>A child was appended to a dynamic array of the element's description (the table, trace and alarm delegates hold it).</summary>
+        void DynamicArrayChildInserted(IVisualElemMemberProvider visualElemMemberProvider, IDynamicArrayNode dynamicArrayNode, ITypeNode child);
+
+        /// <summary>The child at the index was deleted from a dynamic array of the element's description.</summary>
+        void DynamicArrayChildDeleted(IVisualElemMemberProvider visualElemMemberProvider, IDynamicArrayNode dynamicArrayNode, int iDeleteIndex);
     }
 
     public interface IVisualElemDelegate3 : IVisualElemDelegate2

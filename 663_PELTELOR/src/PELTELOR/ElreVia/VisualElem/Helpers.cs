@@ -508,7 +508,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <returns>Found Text</returns>
 		internal static string LoadText(int nProjHandle, string stFullQualifiedTextListEntry, out string stErrorMsg)
 		{
-			DPath comps = new DPath(stFullQualifiedTextListEntry, '.');
+			DPath comps = new DPath(stFullQualifiedTextListEntry.Split('.'));
 			
 			// At least a list name and an entry ID are required. "TextList1" alone fails here.
 			if (comps.NumComponents < 2)
@@ -524,7 +524,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			if (comps.NumComponents > 2)
 			{
 				//1 component for Id of the entry, 1 component for name of the textlist
-				stNamespace = DPath.SubPath(comps, 0, comps.NumComponents - 2).ToString(".");
+				stNamespace = string.Join(".", stFullQualifiedTextListEntry.Split('.'), 0, comps.NumComponents - 2);
 			}
 			
 			return LoadText(nProjHandle, stNamespace, stTextlistName, stId, out stErrorMsg);
@@ -565,7 +565,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			
 			// Returns the first text list whose name matches case-insensitively. With duplicate
 			// names across folders, the first one enumerated wins.
-			return Fun.Find(Fun.Bind2nd<IMetaObjectStub, string, bool>(NameEq, stObjName), GetAllTextLists(nProj));
+			return Fun.Find<IMetaObjectStub>(mos => NameEq(mos, stObjName), GetAllTextLists(nProj));
 		}
 
 		private static bool NameEq(IMetaObjectStub mos, string stName)

@@ -268,7 +268,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		internal static IVisualInterfaceVariable[] GetNumpadKeypadParameters(string stDialog, int iProjectHandleApplication, Guid gdApplication)
 		{
 			IVisualInterfaceVariable[] vars = null;
-			IMetaObjectStub[] visuStubs = PELTELOR.ElreVia.VisualObject.Utilities.GetAllVisualizationStubs();
+			IMetaObjectStub[] visuStubs = PELTELOR.ElreVia.VisualObject.Utilities.GetAllVisualizationStubs().ToArray();
 			// first check only the standard dialogs defined within same application
 			vars = GetNumpadKeypadParameters(visuStubs, stDialog, iProjectHandleApplication, gdApplication, true);
 			if (vars == null)

@@ -158,7 +158,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			if (iVar != null && iVar.HasAttribute("ComplexElementInitProvider") && iVar.HasAttribute("VariableValueType"))
 			{
 				//this is a complex typed variable which should be handled as a basic type some visu elements (e.g. lrep) could use this feature
-				TypeNodeType basicType = TypeNodeType.FromKeyword(iVar.GetAttributeValue("VariableValueType"), allowAlias: true);
+				TypeNodeType basicType = TypeNodeType.FromKeyword(iVar.GetAttributeValue("VariableValueType"));
 				return CreateBasicTypeNode(parent, basicType, iVar, stLibraryId);
 			}
 

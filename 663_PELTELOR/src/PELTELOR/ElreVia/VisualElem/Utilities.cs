@@ -167,7 +167,7 @@ namespace PELTELOR.ElreVia.VisualElem
             System.Diagnostics.Debug.Assert(projectHandle >= 0);
             IGlobalTextListSearcher glsearcher = APEnvironment.CreateGlobalTextListSearcher();
             glsearcher.Initialize(projectHandle, guidOwningObject, bApplicationGuid);
-            GlobalTextListInformation globalTextListInfo = glsearcher.SearchForTextList(stText, out bExists, out stId);
+            IMetaObjectStub globalTextListInfo = glsearcher.SearchForTextList(stText, out bExists, out stId);
 
             return globalTextListInfo.ObjectGuid;
         }
@@ -305,7 +305,7 @@ namespace PELTELOR.ElreVia.VisualElem
             System.Diagnostics.Debug.Assert(projectHandle >= 0);
             IGlobalImagePoolSearcher poolSearcher = APEnvironment.CreateGlobalImagePoolSearcher();
             poolSearcher.Initialize(projectHandle, guidOwningObject, false);
-            GlobalImagePoolInformation imagePoolInfo = poolSearcher.SearchForImagePool(stFileName, out bExists, out stId);
+            IMetaObjectStub imagePoolInfo = poolSearcher.SearchForImagePool(stFileName, out bExists, out stId);
             return imagePoolInfo.ObjectGuid;
         }
 

@@ -124,7 +124,7 @@ namespace PELTELOR.ElreVia.VisualElem
             {
                 foreach (Guid guid in ve.GetElementSpecificLanguageModelGuids())
                 {
-                    APEnvironment.LanguageModelMgr.RemoveLanguageModelOfObject(APEnvironment.Engine.Projects.PrimaryProject.Handle, guid, false);
+                    APEnvironment.LanguageModelMgr.RemoveLanguageModelOfObject(APEnvironment.Engine.Projects.PrimaryProject.Handle, guid);
                 }
             }
         }
@@ -214,7 +214,7 @@ namespace PELTELOR.ElreVia.VisualElem
                     elemTransformator.RotatePoint(ref p3);
                     elemTransformator.RotatePoint(ref p4);
                     
-                    if (rectArea.Contains(p1, p2, p3, p4))
+                    if (rectArea.Contains(p1) && rectArea.Contains(p2) && rectArea.Contains(p3) && rectArea.Contains(p4))
                         currentElement.Selected = true;
                 }
                 //for conventional objects select if bounding box/rectangle is inside the selection area

@@ -10,6 +10,8 @@ using PELTELOR.ElreVia.DataSourcesObject;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.PropertyView;
 using PELTELOR.ElreVia.VisualElem.RendererEditor.PostProcessing;
+// The data source's provider settings tell their features in the provider's enumeration.
+using EFeatures = PELTELOR.ElreVia.DataSourcesObject.Provider.EFeatures;
 
 namespace PELTELOR.ElreVia.VisualElem.RendererEditor.DataSource
 {
@@ -63,7 +65,7 @@ namespace PELTELOR.ElreVia.VisualElem.RendererEditor.DataSource
                     // get the data source object
                     if (null != datasources && 1 == datasources.Count)
                     {
-                        IObject[] dsSources = ((IObjectManagerUtilities)APEnvironment.ObjectMgrUtilities).GetAllObjects(_iProjectHandle, typeof(IDataSourceObject), datasources[0].ObjectGuid);
+                        IObject[] dsSources = ((IObjectManagerUtilities)APEnvironment.ObjectMgrUtilities).GetAllObjects(_iProjectHandle, typeof(IDataSourceObject), datasources[0].ObjectGuid).ToArray();
                         foreach (IObject item in dsSources)
                         {
                             IDataSourceObject obj = item as IDataSourceObject;
