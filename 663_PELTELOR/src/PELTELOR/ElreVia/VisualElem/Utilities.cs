@@ -966,6 +966,23 @@ namespace PELTELOR.ElreVia.VisualElem
             return retVal;
         }
 
+        /// <summary>
+        /// Finds typenodes by completepath in a whole description tree: its root nodes and their descendants (the
+        /// table's column actions search the tree of the element).
+        /// </summary>
+        public static ITypeNode[] FindTypeNodesByPath(ITypeNodeTree typeNodeTree, string sPath)
+        {
+            ArrayList alRet = new ArrayList();
+            if (sPath != null)
+            {
+                foreach (ITypeNode node in typeNodeTree.TypeNodes)
+                {
+                    FindTypeNodesByPath(node, sPath, alRet);
+                }
+            }
+            return (ITypeNode[])alRet.ToArray(typeof(ITypeNode));
+        }
+
         private static void FindTypeNodesByPath(ITypeNode typeNode, string sPath, ArrayList alRet)
         {
             System.Diagnostics.Debug.Assert(alRet != null);

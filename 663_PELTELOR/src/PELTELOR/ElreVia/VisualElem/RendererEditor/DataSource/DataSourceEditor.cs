@@ -10,8 +10,6 @@ using PELTELOR.ElreVia.DataSourcesObject;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.PropertyView;
 using PELTELOR.ElreVia.VisualElem.RendererEditor.PostProcessing;
-// The data source's provider settings tell their features in the provider's enumeration.
-using EFeatures = PELTELOR.ElreVia.DataSourcesObject.Provider.EFeatures;
 
 namespace PELTELOR.ElreVia.VisualElem.RendererEditor.DataSource
 {

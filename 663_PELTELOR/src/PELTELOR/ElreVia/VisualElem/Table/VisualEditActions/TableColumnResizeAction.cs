@@ -82,7 +82,7 @@ namespace PELTELOR.ElreVia.VisualElem.Table.VisualEditActions
             }
 
             ITypeNode[] matches = Utilities.FindTypeNodesByPath(
-                _visualElem.DescriptionTree.TypeNodes[(int)TypeNodeAreaType.TypeNodeAreaSymbolic],
+                _visualElem.DescriptionTree,
                 stPath);
             if (null != matches && 0 < matches.Length && matches[0] is IBasicTypeNode)
             {

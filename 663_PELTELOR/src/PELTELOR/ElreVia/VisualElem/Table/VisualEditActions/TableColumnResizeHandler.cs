@@ -180,8 +180,7 @@ namespace PELTELOR.ElreVia.VisualElem.Table.VisualEditActions
 
                             visMember.Value = iColWidth;
                             ITypeNode[] matches = Utilities.FindTypeNodesByPath(
-                                GetOwner().DescriptionTree.TypeNodes[
-                                    (int)TypeNodeAreaType.TypeNodeAreaSymbolic],
+                                GetOwner().DescriptionTree,
                                 stColumnWidthSymbolPath);
 
                             if (null != matches && 0 < matches.Length && matches[0] is IBasicTypeNode)
