@@ -1,5 +1,7 @@
 // Stand-ins for the IDE platform (vel5): the intellisense pop-up the text editors open under the caret (a plain WinForms
 // list in a drop-down), and the precompile utilities' library look-up by namespace; only the members the visual element model calls.
+// Also: the precompile service's search of signatures by name (handed on to the language model manager) and the constant
+// evaluator that names the owning signature (contract only).
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -89,6 +91,35 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
          /// stand-in host loads no library projects, so no namespace names one: null, and the caller stays in its project.
          /// </summary>
          public PELTELOR.ElreVia.Core.IProject GetProjectByLibNamespacePath(int nProjectHandle, string stNamespacePath) => null;
+      }
+   }
+}
+
+namespace PELTELOR.ElreVia.LanguageModelUtilities
+{
+   /// <summary>
+   /// A constant evaluator that also tells the signature owning the evaluated name (an enumeration, a global
+   /// constant's list): the table element's array bounds qualify the bound's name with it. The stand-in's
+   /// precompile utilities create no evaluator of this kind, so its callers take their fallback.
+   /// </summary>
+   [PELTELOR.ElreVia.Core.Components.ReleasedInterface]
+   public interface IConstantEvaluator2 : IConstantEvaluator
+   {
+      PELTELOR.ElreVia.Core.LanguageModel.ILiteralValue Evaluate(string stExpression, out PELTELOR.ElreVia.Core.LanguageModel.ISignature owningSignature);
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   public static class PreCompileServiceVel5Members
+   {
+      extension(ILMPreCompileService service)
+      {
+         /// <summary>The signatures of a name as the object in the application sees them (the table element's data type):
+         /// handed on to the host's language model manager.</summary>
+         public ISignature[] FindSignaturesByName(int nProjectHandle, Guid guidApplication, Guid guidObject, string stName)
+            => ((ILanguageModelManager21)PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>())
+               .FindSignaturesByName(nProjectHandle, guidApplication, guidObject, stName);
       }
    }
 }

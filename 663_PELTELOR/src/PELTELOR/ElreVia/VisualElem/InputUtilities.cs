@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualObject;
+using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.IECTextEditor;
 using PELTELOR.ElreVia.VisuGenerated;
@@ -236,7 +237,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			// determine name of ST structure if not set
 			foreach (IMetaObjectStub visuMo in visus)
 			{
-				IVisualProperty visuProp = visuMo.GetProperty(PELTELOR.ElreVia.VisualObject.Utilities.VisualPropertyGuid) as IVisualProperty;
+				IVisualProperty visuProp = visuMo.GetProperty(Utilities.VisualPropertyGuid) as IVisualProperty;
 				if (visuProp == null)
 					continue;
 				if (VisualUsageType.Dialog == visuProp.UsageType)
@@ -246,7 +247,7 @@ namespace PELTELOR.ElreVia.VisualElem
 					{
 						// With bCheckFullVisuName the full name relative to the application is
 						// compared; otherwise only the plain object name is.
-						stVisuIdentifier = PELTELOR.ElreVia.VisualObject.Utilities.GetFullVisuname(visuMo, iProjectHandleApplication, gdApplication);
+						stVisuIdentifier = Utilities.GetFullVisuname(visuMo, iProjectHandleApplication, gdApplication);
 					}
 					else
 					{
