@@ -105,7 +105,7 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
    [PELTELOR.ElreVia.Core.Components.ReleasedInterface]
    public interface IConstantEvaluator2 : IConstantEvaluator
    {
-      PELTELOR.ElreVia.Core.LanguageModel.ILiteralValue Evaluate(string stExpression, out PELTELOR.ElreVia.Core.LanguageModel.ISignature owningSignature);
+      PELTELOR.ElreVia.Core.LanguageModel.ILiteralValue Evaluate(PELTELOR.ElreVia.Core.LanguageModel.IExpression expression, out PELTELOR.ElreVia.Core.LanguageModel.ISignature owningSignature);
    }
 }
 
@@ -120,6 +120,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
          public ISignature[] FindSignaturesByName(int nProjectHandle, Guid guidApplication, Guid guidObject, string stName)
             => ((ILanguageModelManager21)PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>())
                .FindSignaturesByName(nProjectHandle, guidApplication, guidObject, stName);
+      }
+
+      extension(IPrecompileScope3 scope)
+      {
+         /// <summary>The signature a name expression names in the global scope (the table element's data type):
+         /// the scope's own search of that form.</summary>
+         public ISignature FindSignatureGlobal(IExpression nameExpression) => ((IPrecompileScope2)scope).FindSignatureGlobal(nameExpression);
       }
    }
 }
