@@ -72,5 +72,24 @@ namespace VisualElem.Tests
          Assert.Equal("nSize", bare.Expression);
          Assert.Equal("pt", bare.Unit);
       }
+
+      /// <summary>A time typed into the time editor is read as number-unit parts summed to milliseconds; a part with
+      /// no known unit (the "T#" prefix, a bare number) adds nothing.</summary>
+      [Fact]
+      public void ATypedTimeIsSummedFromItsUnitParts()
+      {
+         var editor = new PELTELOR.ElreVia.VisualElem.RendererEditor.Time.TimeTreeTableViewEditor(false);
+         object Accept(string typed)
+         {
+            using (var box = new TextBox { Text = typed })
+               return editor.AcceptEdit(new Row(0L), box);
+         }
+
+         Assert.Equal(5400000L, Accept("1h30m"));
+         Assert.Equal(8L * 24 * 3600 * 1000, Accept("1w1d"));
+         Assert.Equal(2000L, Accept("1s1s"));
+         Assert.Equal(120250L, Accept("T#2m250ms"));
+         Assert.Equal(0L, Accept("500"));
+      }
    }
 }
