@@ -56,6 +56,8 @@ namespace PELTELOR.ElreVia.VisualObject
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
 		FrameInterface = 8,
 		// The table (663) asks for all variables as declared, the input actions for the inputs only (aliases).
-		All = AsDeclaredInVisuFb, InputVariables = OnlyVarInputs
+		All = AsDeclaredInVisuFb, InputVariables = OnlyVarInputs,
+		// The element model's local variables provider (663) asks for the interface as the editor currently holds it (a modifier bit).
+		PreferCurrentEditorContent = 0x400
 	}
 }

@@ -723,7 +723,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       End = 10950,
       NonVolatile = 10951,
       // The visual element model's table (663) reads these names of another version (aliases).
-      VAR_CONSTANT = CONSTANT_VARIABLE, BEG_STRUCT = Struct, PROG = Program
+      VAR_CONSTANT = CONSTANT_VARIABLE, BEG_STRUCT = Struct, PROG = Program,
+      // The element model's variable input assistant item (663): the in/out and output declaration kinds (aliases).
+      InOut = VariablesInput_Output, VarOutput = VariablesOutput
    }
 
    public partial interface IScanner

@@ -4,7 +4,7 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.InputAssistant;
-using _3S.ElreVia.VisualEditor;
+using PELTELOR.ElreVia.VisualEditor;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.VisualStyles;
@@ -30,6 +30,12 @@ namespace PELTELOR.ElreVia.VisualElem
 			_objectGuid = objectGuid;
 			_stVariableType = stVariableType;
 			_bVarInOut = bVarInOut;
+		}
+
+		/// <summary>The same items: the provider's project and visualization are its own, not the asking category's.</summary>
+		public IInputAssistantItem[] GetItems(bool bStructuredView, int nProjectHandle, Guid objectGuid)
+		{
+			return GetAdditionalItems();
 		}
 
 		/// <summary>
