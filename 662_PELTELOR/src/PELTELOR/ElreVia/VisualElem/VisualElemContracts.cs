@@ -918,6 +918,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IXYChartConfigurator
     {
+        /// <summary>Gives a new XY chart's properties packet the defaults of the visualization's style (the configuration dialog holds it).</summary>
+        void SetDefaultPackageValues(IXYChartPropertiesPacket packet, PELTELOR.ElreVia.VisualStyles.IVisualizationStyle visualizationStyle);
     }
 
     public interface IXYChartConfigurator2 : IXYChartConfigurator

@@ -34,6 +34,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		VisualElementType ElementType { get; }
 		/// <summary>The names of the element's sub element types.</summary>
 		string[] SubElementTypes { get; }
+		// The member of the element that holds its sub element (665's identification holds it, 663's input utilities read it).
+		string SubElementMember { get; }
 		/// <summary>The type node tree of the element's generic description.</summary>
 		PELTELOR.ElreVia.VisualElem.ITypeNodeTree GenericElementTree { get; }
 

@@ -235,7 +235,7 @@ namespace PELTELOR.ElreVia.VisualElem.RendererEditor.Object
             // The result, items and all flag are copied out before Dispose, because the dialog
             // cannot be queried afterwards.
             SelectionContainingControl selectionContainingControl = new SelectionContainingControl(multipleSelectionDialog.ShowDialog(APEnvironment.Engine.Frame.Form), multipleSelectionDialog.GetSelectedItems(), multipleSelectionDialog.AllSelected);
-            multipleSelectionDialog.Dispose();
+            ((IDisposable)multipleSelectionDialog).Dispose();
 
             
             return selectionContainingControl;
