@@ -31,11 +31,18 @@ namespace PELTELOR.ElreVia.VisualElem
 
         public bool Libraries { get; private set; }
 
+        /// <summary>Whether the filter takes an object of the type: the global text list is a text list of its own kind.</summary>
         internal bool Accepts(Type objectType)
         {
-            return (GlobalTextList && typeof(IGlobalTextListObject).IsAssignableFrom(objectType))
-                || (TextLists && typeof(ITextListObject).IsAssignableFrom(objectType))
-                || (EnumerationTextLists && typeof(ITextListEnumerationObject).IsAssignableFrom(objectType));
+            if (typeof(IGlobalTextListObject).IsAssignableFrom(objectType))
+            {
+                return GlobalTextList;
+            }
+            if (typeof(ITextListEnumerationObject).IsAssignableFrom(objectType))
+            {
+                return EnumerationTextLists;
+            }
+            return TextLists && typeof(ITextListObject).IsAssignableFrom(objectType);
         }
     }
 
