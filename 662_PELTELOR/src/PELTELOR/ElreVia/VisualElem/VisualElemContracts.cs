@@ -160,8 +160,14 @@ namespace PELTELOR.ElreVia.VisualElem
     {
     }
 
+    /// <summary>The application an element's data lives in (663's ApplicationConfigurationEvaluator holds it; the trace and XY chart editors, 666 and 661 ask).</summary>
     public interface IApplicationConfigurationEvaluator
     {
+        /// <summary>The name of the application the element is configured for; empty when none is.</summary>
+        string GetDataContainingApplication(IVisualElem visuElem);
+
+        /// <summary>The configured application, else the one owning the visualization; null when none.</summary>
+        PELTELOR.ElreVia.Core.Objects.IMetaObjectStub GetDataContainingApplication(PELTELOR.ElreVia.Core.Objects.IMetaObject moVisu, IVisualElem visuElem);
     }
 
     public interface IArrayBoundDescription
