@@ -298,7 +298,7 @@ namespace Device8400.Tests
             var addIn = new Lanrovel.AddIn.Device8400.Device8400AddIn();
             addInManager.RegisterAddIn(addIn);
             IDevice topLine = Device("E84AFGTC"), protec = Device("E84DFGHC");
-            var diagnosis = Assert.Single(addInManager.GetAddInControlDescriptions(topLine), d => d.AddIn == addIn);
+            var diagnosis = Assert.Single(addInManager.GetAddInControlDescriptions(topLine), d => d.AddIn == addIn && d.SystemName == "Lanrovel.8400.Diagnosis");
             Assert.DoesNotContain(addInManager.GetAddInControlDescriptions(Device("IOFW52Ax")), d => d.AddIn == addIn);
 
             using (var host = new Form())
@@ -341,7 +341,7 @@ namespace Device8400.Tests
             var lxd = new LXDDevice(new LXD());
             new LXDError(new LXDErrorList(lxd)) { Number = 0x30005, CDATA = "Overvoltage" };
             LxdDescriptionManager.Setup(m => m.GetLxd(baseLine)).Returns(lxd);
-            var diagnosis = Assert.Single(addInManager.GetAddInControlDescriptions(baseLine), d => d.AddIn == addIn);
+            var diagnosis = Assert.Single(addInManager.GetAddInControlDescriptions(baseLine), d => d.AddIn == addIn && d.SystemName == "Lanrovel.8400.Diagnosis");
 
             using (var host = new Form())
             using (var page = (Lanrovel.AddIn.Device8400.DiagnosisControl)addIn.GetControl(diagnosis, baseLine))
@@ -395,6 +395,39 @@ namespace Device8400.Tests
             facade.Verify(m => m.SetExcludedParameterGroups(device, Lanrovel.Engineering.ApplicationLogic.Contracts.Services.ParameterGroups.CommunicationParameters | Lanrovel.Engineering.ApplicationLogic.Contracts.Services.ParameterGroups.MotorParameters));
             facade.Verify(m => m.SetDevicePassword(device, "typed"));
             applications.Verify(m => m.SetIsModified(device));
+        }
+
+        // The add-in gives an offline 8400 its Extras tab, after the diagnosis tab; an 8400 online gets none. The page's view model
+        // (its WPF view does not run here) stores a typed loader password as the safety manager's hash of it.
+        [Fact]
+        public void ExtrasTabIsOfferedForAnOffline8400AndStoresTheLoaderPasswordHash()
+        {
+            var addInManager = SystemManager.GetService<Lanrovel.Engineering.AddInManagement.Contracts.Services.IAddInManager>();
+            var addIn = new Lanrovel.AddIn.Device8400.Device8400AddIn();
+            addInManager.RegisterAddIn(addIn);
+            IDevice offline = Device("E84AVTCE"), online = Device("E84AVTCE");
+            var safety = new Mock<Lanrovel.Engineering.SafetyEditor.Contracts.Services.ISafetyManager>();
+            byte[] hash = { 4, 7 };
+            safety.Setup(m => m.CalculateSafetyPassword("typed")).Returns(hash);
+            SystemManager.RegisterInstance(safety.Object);
+            SystemManager.RegisterInstance(Mock.Of<Lanrovel.Engineering.ApplicationLogic.Contracts.Services.IOfflineDeviceFacade>());
+            SystemManager.RegisterInstance(Mock.Of<Lanrovel.Engineering.ConnectionManager.Contracts.Services.IConnectionManager>(
+                m => m.GetConnectionState(online) == Lanrovel.Engineering.ConnectionManager.Contracts.Model.ConnectionState.Connected));
+            try
+            {
+                var tabs = addInManager.GetAddInControlDescriptions(offline).Where(d => d.AddIn == addIn).ToList();
+                Assert.Equal(new[] { "Lanrovel.8400.Diagnosis", "Lanrovel.8400.Extras" }, tabs.OrderBy(d => d.DisplayOrder).Select(d => d.SystemName));
+                Assert.Equal(Lanrovel.Gui.Common.CommonResources.TabPageNameExtras, tabs[1].Text);
+                Assert.DoesNotContain(addInManager.GetAddInControlDescriptions(online), d => d.AddIn == addIn && d.SystemName == "Lanrovel.8400.Extras");
+
+                var viewModel = new Lanrovel.AddIn.Device8400.Extras.Extras8400ViewModel(offline);
+                viewModel.LoaderPassword.Text = "typed";
+                safety.Verify(m => m.SetLoaderPassword(offline, hash));
+            }
+            finally
+            {
+                SystemManager.RegisterInstance(Mock.Of<Lanrovel.Engineering.ConnectionManager.Contracts.Services.IConnectionManager>());
+            }
         }
 
         // The logbook extension reads the device's logbook in the background through the 8400 logbook reader
