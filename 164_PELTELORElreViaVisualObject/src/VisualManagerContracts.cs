@@ -112,6 +112,12 @@ namespace PELTELOR.ElreVia.VisualObject
 	{
 		/// <summary>The name of the visualization the clients start with (the HMI project wizard sets it).</summary>
 		string StartVisu { get; set; }
+
+		/// <summary>The size in bytes of the visualization's memory buffer (its linear memory manager's).</summary>
+		int MemoryBufferSize { get; set; }
+
+		/// <summary>The size of the paint buffer (the integrated visualization reads it as the HMI library's setting).</summary>
+		int PaintBufferSize { get; set; }
 	}
 
 	/// <exclude/>
@@ -132,6 +138,12 @@ namespace PELTELOR.ElreVia.VisualObject
 	[ReleasedInterface]
 	public interface IVisualManagerViewSettings11 : IVisualManagerViewSettings10
 	{
+		/// <summary>The dialogs of the user management: login, change password, change configuration (empty: the library's).</summary>
+		string LoginDialog { get; set; }
+
+		string ChangePasswordDialog { get; set; }
+
+		string ChangeConfigDialog { get; set; }
 	}
 
 	/// <exclude/>

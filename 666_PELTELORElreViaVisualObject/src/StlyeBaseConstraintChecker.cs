@@ -5,7 +5,7 @@ namespace PELTELOR.ElreVia.VisualObject
     /// <summary>
     /// Visu constraint checker.
     /// </summary>
-    internal abstract class StlyeBaseConstraintChecker : BaseConstraintChecker, IVisualConstraintChecker2
+    internal abstract class StyleBaseConstraintChecker : BaseConstraintChecker, IVisualConstraintChecker2
     {
         /// <summary>
         /// Holds the style passed as activeStyle to the last Init call.
@@ -28,7 +28,7 @@ namespace PELTELOR.ElreVia.VisualObject
         /// <summary>
         /// Protected, so only derived checkers construct it.
         /// </summary>
-        protected StlyeBaseConstraintChecker()
+        protected StyleBaseConstraintChecker()
         { }
     }
 }
