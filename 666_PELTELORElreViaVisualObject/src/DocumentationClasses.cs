@@ -13,12 +13,7 @@ using PELTELOR.ElreVia.TrendRecordingObjects;
 
 namespace PELTELOR.ElreVia.VisualObject
 {
-	public interface ITypeNodeVisu
-    {
-        string Class { get; }
-        string Verbatim { get; }
-        ITypeNodeVisu BaseType { set; get; }
-    }
+	// ITypeNodeVisu: declared in VisualObjectDefinitions.cs (the fuller copy, with setters)
 
     internal class TypeSimpleVisu : AbstractTypeNodeVisu
     {

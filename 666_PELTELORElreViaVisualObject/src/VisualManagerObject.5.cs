@@ -14,7 +14,6 @@ namespace PELTELOR.ElreVia.VisualObject
 	using PELTELOR.ElreVia.Core.LanguageModel;
 	using PELTELOR.ElreVia.Core.Components;
 	using PELTELOR.ElreVia.Core.Commands;
-	using PELTELOR.ElreVia.Core.Extensibility;
     using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 	using PELTELOR.ElreVia.VisualObject.VisualizationChecking;
 

@@ -7,7 +7,6 @@ using System.Globalization;
 using System.Xml.Serialization;
 using System.Xml;
 using System.Diagnostics;
-using TextualObjectFactoryHelper = PELTELOR.ElreVia.Core.Objects.TextualObjectFactoryHelper;
 using System.Text;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.ImagePool;
@@ -16,7 +15,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.Document;
-using TextualObjectFactory = PELTELOR.ElreVia.Core.Objects.TextualObjectFactory;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 {

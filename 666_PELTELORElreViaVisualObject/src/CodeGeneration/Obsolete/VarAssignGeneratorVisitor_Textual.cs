@@ -4,10 +4,12 @@ using System.Collections;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using LanguageModel = PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 {
+	// inside the namespace: PELTELOR.ElreVia.LanguageModel would hide an alias declared outside it
+	using LanguageModel = PELTELOR.ElreVia.Core.LanguageModel;
+
 	#region VarAssignGeneratorVisitor_Textual
 	internal class VarAssignGeneratorVisitor_Textual : ITypeNodeVisitor
 	{
