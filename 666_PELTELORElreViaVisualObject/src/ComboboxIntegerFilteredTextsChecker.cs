@@ -1,4 +1,5 @@
 using System;
+using PELTELOR.ElreVia.Core;
 using System.Collections.Generic;
 
 using PELTELOR.ElreVia.Core.Objects;

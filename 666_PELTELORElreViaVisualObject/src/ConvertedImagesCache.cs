@@ -1,4 +1,5 @@
 using System;
+using PELTELOR.ElreVia.Core;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;

@@ -9,7 +9,7 @@ using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.TargetSettings;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.TrendRecordingObjects;
+using PELTELOR.ElreVia.RuntimeStorage;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

@@ -11,11 +11,12 @@ using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.ImplementationObject;
 using PELTELOR.ElreVia.STObject;
-using PELTELOR.ElreVia.TrendRecordingObjects;
+using PELTELOR.ElreVia.RuntimeStorage;
 using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.TargetSettings;
 using System.Diagnostics;
 using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

@@ -1,4 +1,5 @@
 using System;
+using PELTELOR.ElreVia.Core;
 using System.Text;
 using System.Collections;
 using System.Diagnostics;

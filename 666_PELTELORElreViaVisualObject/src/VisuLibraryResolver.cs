@@ -4,6 +4,7 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.LibManObject;
 using guid = System.Guid;
 
 namespace PELTELOR.ElreVia.VisualObject

@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 
-using PELTELOR.ElreVia.deprecated.Controls;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

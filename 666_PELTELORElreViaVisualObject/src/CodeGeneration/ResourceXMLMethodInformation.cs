@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         /// Returns null unless a declaration, a name attribute and a variables element were all
         /// found.
         /// </summary>
-        public static ResourceXMLMethodInformation FromXml(ILibraryIdentifiers idents, XmlElement elem, bool bGenerateAccessRightsCode)
+        public static ResourceXMLMethodInformation FromXml(ILibraryIdentifiers idents, XmlElement elem, bool bGenerateAccessRightsCode = false)
         {
             Debug.Assert(idents != null);
             ResourceXMLMethodInformation mi = new ResourceXMLMethodInformation();

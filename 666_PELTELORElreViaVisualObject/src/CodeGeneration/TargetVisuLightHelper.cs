@@ -1,4 +1,5 @@
 using System;
+using PELTELOR.ElreVia.Core;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -25,6 +25,9 @@ namespace PELTELOR.ElreVia.VisualObject.NativeElement
         /// </summary>
         ArrayDimension[] Dimensions { get; }
     }
+    interface IScalarType : ITypeBase
+    {
+    }
     interface IStructuredType : ITypeBase
     {
         System.Collections.Generic.ICollection<ITypeBase> Members { get; }

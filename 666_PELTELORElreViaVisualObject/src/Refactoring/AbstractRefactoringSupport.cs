@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.VisualObject.Refactoring
 {

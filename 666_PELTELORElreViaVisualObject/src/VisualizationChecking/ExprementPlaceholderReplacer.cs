@@ -8,6 +8,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using System.Diagnostics;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
+using PELTELOR.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualObject.VisualizationChecking
 {

@@ -1,4 +1,5 @@
 using System;
+using PELTELOR.ElreVia.Core;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -11,7 +12,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.MessageStorage;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.TrendRecordingObjects;
+using PELTELOR.ElreVia.RuntimeStorage;
 using PELTELOR.ElreVia.UserManagement;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisuGenerated;
@@ -378,7 +379,7 @@ namespace PELTELOR.ElreVia.VisualObject.VisualizationChecking
 							IEnumerator<IMetaObjectStub> tenued = Utilities.
 								FindApplicationObjectsByType(
 									_checker._visuToCheck.MetaObject.ProjectHandle,
-									typeof(PELTELOR.ElreVia.TrendRecordingObjects.ITrendRecordingManagerObject3),
+									typeof(PELTELOR.ElreVia.RuntimeStorage.ITrendRecordingManagerObject3),
 									_checker._comconForCheck.ApplicationGuid).
 								GetEnumerator();
 							try

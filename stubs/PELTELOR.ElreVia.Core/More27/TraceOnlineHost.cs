@@ -102,6 +102,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       InitOnly, StrongTypedVariable,
       // Read by the unit conversion object (659).
       Var = Local, VarInOut = Inout, VarOutput = Output,
+      // Read by the visual object's code generators (666, vob5).
+      VarStat = Static, Const = Constant,
       // Read by the PLCopenXML plug-in (370): the scopes and kinds of a variable list.
       Persistent, PersistentRetain, Access, GlobalToLocal, Final, Default, Disappeared,
       // Read by the IEC exchange plug-in (507).

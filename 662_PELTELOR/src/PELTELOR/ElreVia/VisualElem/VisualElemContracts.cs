@@ -868,7 +868,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualInterfaceVariable
     {
-        string Name { get; set; }
+        string Name { get; }
         string Type { get; }
         bool Reference { get; }
         PELTELOR.ElreVia.Core.LanguageModel.Operator VariableType { get; }

@@ -14,8 +14,8 @@ using PELTELOR.ElreVia.DocExport;
 using PELTELOR.ElreVia.ImagePool;
 using _3S.ElreVia.TextList;
 using PELTELOR.ElreVia.Utilities;
-using _3S.ElreVia.VisualEditor;
-using _3S.ElreVia.VisuGenerated;
+using PELTELOR.ElreVia.VisualEditor;
+using PELTELOR.ElreVia.VisuGenerated;
 using Newtonsoft.Json;
 
 namespace PELTELOR.ElreVia.VisualObject

@@ -1,6 +1,7 @@
 namespace PELTELOR.ElreVia.VisualObject
 {
   using System;
+  using PELTELOR.ElreVia.Core;
   using System.Collections.Generic;
   using System.Diagnostics;
   using PELTELOR.ElreVia.ApplicationObject;

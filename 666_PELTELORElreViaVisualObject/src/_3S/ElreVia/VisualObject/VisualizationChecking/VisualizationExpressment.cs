@@ -5,7 +5,7 @@ using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.MessageStorage;
-using _3S.ElreVia.VisuGenerated;
+using PELTELOR.ElreVia.VisuGenerated;
 
 
 namespace PELTELOR.ElreVia.VisualObject.VisualizationChecking
