@@ -9,6 +9,7 @@ using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.VisualElem;
+using VisualizationProfileVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.VisualizationProfileVersions;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

@@ -23,6 +23,7 @@ using PELTELOR.ElreVia.Commands;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.LibManEditor;
 using PELTELOR.ElreVia.Refactoring;
+using VisualizationProfileVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.VisualizationProfileVersions;
 using EEditorPosition = PELTELOR.ElreVia.VisualElem.EEditorPosition;
 
 namespace PELTELOR.ElreVia.VisualObject

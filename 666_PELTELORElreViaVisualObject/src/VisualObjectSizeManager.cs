@@ -9,6 +9,7 @@ using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.VisuGenerated;
 using System.Linq;
 using System.Diagnostics;
+using VisualizationProfileVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.VisualizationProfileVersions;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

@@ -18,6 +18,7 @@ using PELTELOR.ElreVia.ObjectManagerUtilities;
 
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Device;
+using VisualizationProfileVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.VisualizationProfileVersions;
 
 #endregion
 

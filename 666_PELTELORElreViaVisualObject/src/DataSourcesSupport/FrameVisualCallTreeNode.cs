@@ -7,6 +7,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.DataSourcesObject;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
+using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
 
 namespace PELTELOR.ElreVia.VisualObject.DataSourcesSupport
 {

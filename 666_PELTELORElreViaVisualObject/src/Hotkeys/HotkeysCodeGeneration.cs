@@ -6,6 +6,7 @@ using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
+using VisualizationProfileVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.VisualizationProfileVersions;
 using static PELTELOR.ElreVia.VisualObject.CodeGeneration.FunctionBlockTemplates;
 
 namespace PELTELOR.ElreVia.VisualObject.Hotkeys
