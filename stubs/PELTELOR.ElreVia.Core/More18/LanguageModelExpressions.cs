@@ -724,8 +724,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       NonVolatile = 10951,
       // The visual element model's table (663) reads these names of another version (aliases).
       VAR_CONSTANT = CONSTANT_VARIABLE, BEG_STRUCT = Struct, PROG = Program,
-      // The element model's variable input assistant item (663): the in/out and output declaration kinds (aliases).
-      InOut = VariablesInput_Output, VarOutput = VariablesOutput,
+      // The element model's variable input assistant item (663) and the visual object's code generators (666): InOut is the
+      // input section (666 declares FB_Init's bInitRetains and bInCopyCode and a method's parameters under it), VarOutput the output one.
+      InOut = VariablesInput, VarOutput = VariablesOutput,
       // The visual object's code generators (666, vob5): the sections of a declaration (VarInfo.GetVarTypeString); Var_Input is
       // a method's VAR_INPUT (the IVisualisation methods template's parameters), Temporary a VAR_TEMP, VarLocal a VAR.
       VarInst = VAR, VarLocal = VAR, VarOut = VariablesOutput, VarGlobal = VAR_GLOBAL, VarTemp = 11800, VarStat = 11801, Temporary = VarTemp,
