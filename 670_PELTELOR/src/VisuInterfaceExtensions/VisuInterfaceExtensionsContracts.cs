@@ -443,6 +443,130 @@ namespace PELTELOR.ElreVia.VisuInterfaceExtensions.AlarmTable
     public interface IAlarmStorageMetaObjectStub2 : IAlarmStorageMetaObjectStub
     {
     }
+
+    // The alarm table's and banner's call structures, data blocks, display options, the generated code's factory and
+    // global context members, and the alarm manager's service client: written from 670's alarm table and banner calls and
+    // 670's AlarmManagerServiceClient, which implements the client (the members they call, by their IEC names).
+
+    /// <summary>The rows (alarms) the table shows: the active alarms or those read from the alarm storage.</summary>
+    public interface IAlarmDataBlock2
+    {
+        void SetActiveAlarms(IAlarmMetaObjectStub[] activeAlarms, IGlobalContext globalContext);
+        void SetCountRows(short iCountRows, IGlobalContext globalContext);
+        void SetTotalCountRows(int diTotalCountRows, IGlobalContext globalContext);
+        IAlarmMetaObjectStub GetAlarmMetaObjectStub(short iRow, short iColumn, IGlobalContext globalContext);
+    }
+
+    /// <summary>The call structure of the alarm table and banner: the call type and what goes to and comes from it.</summary>
+    public interface IVisuStructAlarmTableElementCallParam3
+    {
+        short Get_icalltype();
+        bool Get_binhistorymode();
+        short Get_imaxrowstoread();
+        short Get_irowstoskip();
+        short Get_itypeofdata();
+        IAlarmMetaObjectStub3 Get_alarmmetaobjectstub();
+        bool Get_browidvalid();
+        void Set_browidvalid(bool bRowIdValid);
+        int Get_dirowid();
+        void Set_dirowid(int diRowId);
+        void Set_alarmdatablock(IAlarmDataBlock2 alarmDataBlock);
+        void Set_dialarmstatetransitioncounter(int diAlarmStateTransitionCounter);
+        void Set_dialarmstoragecounter(int diAlarmStorageCounter);
+        void Set_dicountrowsinalarmstorage(int diCountRowsInAlarmStorage);
+        void Set_pstdata(char[] pstData);
+        void Set_pdisplayoptions(IVisuStructAlarmDisplayOptions pDisplayOptions);
+    }
+
+    public interface IVisuStructAlarmTableElementCallParam4 : IVisuStructAlarmTableElementCallParam3
+    {
+        void Set_itfstringapproxmeasurer(PELTELOR.ElreVia.VisuGenerated.IStringApproxMeasurer itfStringApproxMeasurer);
+        void Set_pausirowspans(short[] pausiRowSpans);
+        void Set_icountrowspans(short iCountRowSpans);
+    }
+
+    public interface IVisuStructAlarmTableElementCallParam5 : IVisuStructAlarmTableElementCallParam4
+    {
+        IVisuStructAlarmElementCallError Get_error();
+    }
+
+    public interface IVisuStructAlarmTableElementCallParam6 : IVisuStructAlarmTableElementCallParam5
+    {
+        void Set_ecandeterminealarmstorageonplc(short eCanDetermineAlarmStorageOnPlc);
+        void Set_xexistsalarmstorageonplc(bool xExistsAlarmStorageOnPlc);
+    }
+
+    /// <summary>The error the alarm table shows (its error code).</summary>
+    public interface IVisuStructAlarmElementCallError
+    {
+        void Set_udierrcode(long udiErrCode);
+    }
+
+    /// <summary>How a row of an alarm class in a state is drawn: font, colours, image.</summary>
+    public interface IVisuStructAlarmDisplayOptions
+    {
+        void Set_fontname(string stFontName);
+        void Set_fontheight(short iFontHeight);
+        void Set_fontflags(int diFontFlags);
+        void Set_fontcolor(int diFontColor);
+        void Set_backgroundcolor(int diBackgroundColor);
+        void Set_stimageid(string stImageId);
+        void Set_btransparent(bool bTransparent);
+        void Set_transparentcolor(int diTransparentColor);
+    }
+
+    /// <summary>The generated code's factory of the alarm table's IEC objects.</summary>
+    public interface IGeneratedAlarmTableAssemblyObjectFactory2
+    {
+        StringUtils.ICharBufferString CreateICharBufferString(int diLength, int diSize, IGlobalContext globalContext);
+        IVisuStructAlarmDisplayOptions CreateIVisuStructAlarmDisplayOptions(IGlobalContext globalContext);
+    }
+
+    /// <summary>The visualization's global context as the alarm table uses it.</summary>
+    public interface IVisuGlobalContextAlarmTableAccess2
+    {
+    }
+
+    public interface IVisuGlobalContextAlarmTableAccess3 : IVisuGlobalContextAlarmTableAccess2
+    {
+        /// <summary>Replaces the alarm placeholders (the message among them) of a text line for an alarm.</summary>
+        void ReplaceAlarmPlaceholdersConverted(
+            StringUtils.ICharBufferString messageCharBufferString,
+            StringUtils.ICharBufferString textLineCharBufferString,
+            IAlarmMetaObjectStub3 alarmMetaObjectStub,
+            char[] textLine,
+            string stMessageIdentifier,
+            short usiPriority,
+            string stAlarmClassName,
+            IGlobalContext globalContext);
+    }
+
+    /// <summary>The alarm manager's online service client: reads the alarm storage of the controller.</summary>
+    public interface IAlarmManagerServiceClient2
+    {
+        void Initialize(PELTELOR.ElreVia.Core.Online.IOnlineDevice onlineDevice,
+            PELTELOR.ElreVia.VisualElem.IAlarmTableComplexElementDelegate alarmTableComplexElementDelegate,
+            PELTELOR.ElreVia.AlarmConfigurationObjects.IAlarmManagerToolkit alarmManagerToolkit,
+            PELTELOR.ElreVia.Core.Objects.IMetaObjectStub mosAppl,
+            PELTELOR.ElreVia.VisuGenerated.IVisuMessageManager visuMessageManager);
+
+        int GetCount(IAlarmDataBlock2 alarmDataBlock, IGlobalContext globalContext);
+
+        void GetAlarms(IVisuStructAlarmTableElementCallParam3 alarmTableElementCallParam,
+            IAlarmDataBlock2 alarmDataBlock,
+            System.Collections.Generic.Dictionary<uint, PELTELOR.ElreVia.AlarmConfigurationObjects.IAlarmGroupObject> htAlarmGroups,
+            IGlobalContext globalContext);
+    }
+}
+
+namespace PELTELOR.ElreVia.VisuInterfaceExtensions.StringUtils
+{
+    /// <summary>An IEC string buffer of the generated code.</summary>
+    public interface ICharBufferString
+    {
+        void InitConverted(char[] buffer, int diLength, IGlobalContext globalContext);
+        char[] AsWString(IGlobalContext globalContext);
+    }
 }
 
 namespace PELTELOR.ElreVia.VisuInterfaceExtensions.XYChart

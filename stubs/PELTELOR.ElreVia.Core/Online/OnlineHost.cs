@@ -105,6 +105,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       UserDefined = Userdef,
       // The PROFINET IO configuration's (279) names.
       REAL4 = T_REAL, REAL8 = T_LREAL, USERBASE = Userdef,
+      // The type class numbers the alarm manager's service client (670) reads from the controller's alarm storage.
+      BoolClass = T_BOOL, ByteClass = T_BYTE, WordClass = T_WORD, DWordClass = T_DWORD, LWordClass = T_LWORD, SintClass = T_SINT, IntClass = T_INT,
+      DIntClass = T_DINT, LIntClass = T_LINT, USintClass = T_USINT, UIntClass = T_UINT, UDIntClass = T_UDINT, ULIntClass = T_ULINT, RealClass = T_REAL,
+      LRealClass = T_LREAL, StringWClass = T_WSTRING,
       // Read by the breakpoints (022).
       FunctionBlock = 2400,
       // Read by the trace object (654).

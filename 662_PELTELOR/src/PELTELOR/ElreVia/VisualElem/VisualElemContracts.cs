@@ -118,6 +118,14 @@ namespace PELTELOR.ElreVia.VisualElem
         string GetAlarmClasses();
 
         string GetAllValue();
+
+        byte GetPriorityFrom();
+
+        byte GetPriorityTo();
+
+        string GetFilterCriterion();
+
+        PELTELOR.ElreVia.Core.Objects.IMetaObjectStub GetApplication(Guid gdApplication, int iProjectHandle);
     }
 
     public interface IAlarmTableComplexElementDelegate2 : IAlarmTableComplexElementDelegate

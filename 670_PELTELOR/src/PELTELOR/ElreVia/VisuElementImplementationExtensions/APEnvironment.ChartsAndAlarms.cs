@@ -16,13 +16,14 @@ using PELTELOR.ElreVia.VisuInterfaceExtensions;
 using PELTELOR.ElreVia.VisuInterfaceExtensions.AlarmTable;
 using PELTELOR.ElreVia.VisuInterfaceExtensions.Trace;
 using PELTELOR.ElreVia.VisuInterfaceExtensions.XYChart;
+using PELTELOR.ElreVia.RuntimeStorage;
 using System;
 using System.Diagnostics.CodeAnalysis;
 
 namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
 {
     // The members of APEnvironment and its DependencyBag that the trace, trend, XY chart and alarm table calls use,
-    // moved here unchanged; out for now with those calls (see OutForNow.props).
+    // moved here unchanged (the trend recording contract named by its namespace, 657's RuntimeStorage).
     static partial class APEnvironment
     {
         public static IPlotLib CreatePlotlib()

@@ -936,7 +936,7 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.AlarmTable
         {
             // The alarm class is null when it could not be resolved; this call then throws because
             // display options are taken from the class without a check.
-            IDisplayOptions displayOptions = alarmClass.GetDisplayOptions( (AlarmState) sState );
+            IDisplayOptions displayOptions = alarmClass.GetDisplayOptions( (PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmState) sState );
             if ( displayOptions == null )
             {
                 alarmTableElementCallParam.Set_pdisplayoptions( null );

@@ -12,6 +12,8 @@ using System.Collections.Generic;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisuElementImplementationExtensions.AlarmTable.MetaObjectStubs;
+// The online device hands back the service reply as the online layer's service reader.
+using IServiceResponse = PELTELOR.ElreVia.Core.Online.IServiceReader;
 
 namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.AlarmTable.AlarmStorage
 {
