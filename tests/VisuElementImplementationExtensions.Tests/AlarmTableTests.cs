@@ -6,8 +6,13 @@ using System.Runtime.Serialization;
 using Moq;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.ConvertedIECCode;
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.VisuGenerated;
+using PELTELOR.ElreVia.VisuInterfaceExtensions.AlarmTable;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisuElementImplementationExtensions;
 using Xunit;
@@ -82,7 +87,99 @@ namespace VisuElementImplementationExtensions.Tests
          tableDelegate.Verify(d => d.Initialize(It.IsAny<IVisualElem>()), Times.Once());
       }
 
-      /// <summary>The toolkit and delegate the call's service locator hands out, set in its dependency bag.</summary>
+      private readonly Dictionary<int, Mock<IDataNodeWriter>> _requestTags = new Dictionary<int, Mock<IDataNodeWriter>>();
+      private readonly Mock<IVisuMessageManager> _messages = new Mock<IVisuMessageManager>();
+
+      /// <summary>The alarm manager's service client, created by its type guid, set up for an application whose alarm
+      /// storage (service 0x81 of the alarm manager's command group) answers with the given reply tags.</summary>
+      private IAlarmManagerServiceClient2 CreateServiceClient(params IServiceTagReader[] replyTags)
+      {
+         IMetaObjectStub application = Mock.Of<IMetaObjectStub>(m => m.Name == "App" && m.ObjectGuid == Guid.NewGuid());
+         var tableDelegate = new Mock<IAlarmTableComplexElementDelegate>();
+         tableDelegate.Setup(d => d.GetAlarmGroups()).Returns("Temperatures,Pressures");
+         tableDelegate.Setup(d => d.GetAlarmClasses()).Returns("__All");
+         tableDelegate.Setup(d => d.GetPriorityFrom()).Returns(2);
+         tableDelegate.Setup(d => d.GetPriorityTo()).Returns(255);
+
+         IAlarmGroupObject[] groups = { Mock.Of<IAlarmGroupObject>(g => g.InternalID == 3u), Mock.Of<IAlarmGroupObject>(g => g.InternalID == 8u) };
+         IAlarmClassObject[] classes = null;
+         bool bNotAll = false, bAll = true;
+         var toolkit = new Mock<IAlarmManagerToolkit>();
+         toolkit.Setup(t => t.DetermineAlarmGroups("Temperatures,Pressures", application, out groups, out bNotAll)).Returns((string)null);
+         toolkit.Setup(t => t.DetermineAlarmClasses("__All", application, out classes, out bAll)).Returns((string)null);
+         SetHostServices(toolkit.Object, tableDelegate.Object);
+
+         var request = new Mock<ITaggedServiceWriter>();
+         request.Setup(w => w.AddDataTag(It.IsAny<int>(), It.IsAny<ContentAlignment>())).Returns((int nTagId, ContentAlignment align) =>
+         {
+            _requestTags[nTagId] = new Mock<IDataNodeWriter>();
+            return _requestTags[nTagId].Object;
+         });
+         var reply = new Mock<IServiceReader>();
+         reply.Setup(r => r.GetEnumerator()).Returns(() => Enumerator(replyTags));
+         var device = new Mock<IOnlineDevice>();
+         device.Setup(d => d.CreateService(0x0018, 0x0081)).Returns(request.Object);
+         device.Setup(d => d.ExecuteService(request.Object)).Returns(reply.Object);
+
+         var client = (IAlarmManagerServiceClient2)ComponentManager.Singleton.CreateInstance(new Guid("{AEB31D26-0885-4732-B22B-8A700E111015}"));
+         client.Initialize(device.Object, tableDelegate.Object, toolkit.Object, application, _messages.Object);
+         return client;
+      }
+
+      private static IServiceTagEnumerator Enumerator(IServiceTagReader[] tags)
+      {
+         int n = -1;
+         var enumerator = new Mock<IServiceTagEnumerator>();
+         enumerator.Setup(e => e.MoveNext()).Returns(() => ++n < tags.Length);
+         enumerator.SetupGet(e => e.Current).Returns(() => tags[n]);
+         return enumerator.Object;
+      }
+
+      /// <summary>The count of the alarm storage's rows is asked for with the element's filter (the application, the
+      /// selected groups' internal ids and the priority range; no class tag when all classes are selected) and read
+      /// after the reply's return code; the data block gets it as its total.</summary>
+      [Fact]
+      public void CountsTheStoredAlarmsOfTheElementsFilter()
+      {
+         var returnCodeAndCount = new Mock<IServiceTagReader>();
+         returnCodeAndCount.SetupGet(t => t.TagId).Returns(0x0001);
+         returnCodeAndCount.Setup(t => t.ReadUShort()).Returns(0);
+         returnCodeAndCount.Setup(t => t.ReadUInt()).Returns(42u);
+         IAlarmManagerServiceClient2 client = CreateServiceClient(returnCodeAndCount.Object);
+         var dataBlock = new Mock<IAlarmDataBlock2>();
+
+         Assert.Equal(42, client.GetCount(dataBlock.Object, null));
+
+         dataBlock.Verify(b => b.SetTotalCountRows(42, null));
+         Assert.Equal(new[] { 0x0001, 0x0002, 0x0004 }, _requestTags.Keys);
+         _requestTags[0x0001].Verify(w => w.Write("App", System.Text.Encoding.ASCII));
+         _requestTags[0x0002].Verify(w => w.Write(2));
+         _requestTags[0x0002].Verify(w => w.Write(3u));
+         _requestTags[0x0002].Verify(w => w.Write(8u));
+         _requestTags[0x0004].Verify(w => w.Write((byte)2));
+         _requestTags[0x0004].Verify(w => w.Write((byte)255));
+      }
+
+      /// <summary>A reply without a return code is reported and counts no rows; a return code other than ok (a buffer
+      /// overflow) is reported, and the count that follows it is still read.</summary>
+      [Fact]
+      public void ReportsAReplyWithoutOrWithAFailingReturnCode()
+      {
+         var dataBlock = new Mock<IAlarmDataBlock2>();
+         Assert.Equal(0, CreateServiceClient().GetCount(dataBlock.Object, null));
+         dataBlock.Verify(b => b.SetTotalCountRows(0, null));
+         _messages.Verify(m => m.AddError(StringsVisuElementImplementationExtensions.NoServiceResponse_Error, 0));
+
+         var overflow = new Mock<IServiceTagReader>();
+         overflow.SetupGet(t => t.TagId).Returns(0x0001);
+         overflow.Setup(t => t.ReadUShort()).Returns(2);
+         overflow.Setup(t => t.ReadUInt()).Returns(7u);
+         Assert.Equal(7, CreateServiceClient(overflow.Object).GetCount(dataBlock.Object, null));
+         _messages.Verify(m => m.AddError(StringsVisuElementImplementationExtensions.ReturnCodeBufferOverflow_Error, 0));
+      }
+
+      /// <summary>The toolkit and delegate the call's service locator hands out, set in its dependency bag (the
+      /// language model has no compile context for the application here).</summary>
       private static void SetHostServices(IAlarmManagerToolkit toolkit, IAlarmTableComplexElementDelegate tableDelegate)
       {
          Assembly assembly = typeof(Common).Assembly;
@@ -90,6 +187,9 @@ namespace VisuElementImplementationExtensions.Tests
          object bag = FormatterServices.GetUninitializedObject(bagType);
          Set(bag, "AlarmMgrToolkitProvider", toolkit);
          Set(bag, "AlarmTableComplexElementDelegateProvider", tableDelegate);
+         var languageModel = new Mock<ISharedSingleInstanceProvider<ILanguageModelManager22>>();
+         languageModel.SetupGet(p => p.Value).Returns(Mock.Of<ILanguageModelManager22>());
+         bagType.GetProperty("LanguageModelMgrProvider").GetSetMethod(true).Invoke(bag, new object[] { languageModel.Object });
 
          Type lazyType = typeof(Lazy<>).MakeGenericType(bagType);
          Delegate factory = Expression.Lambda(typeof(Func<>).MakeGenericType(bagType), Expression.Constant(bag, bagType)).Compile();
