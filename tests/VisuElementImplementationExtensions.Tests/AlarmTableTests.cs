@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -11,6 +12,7 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.OnlineExpressionInterpreter;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisuInterfaceExtensions.AlarmTable;
 using PELTELOR.ElreVia.VisualElem;
@@ -32,7 +34,10 @@ namespace VisuElementImplementationExtensions.Tests
       {
          var alarm = new Mock<IAlarm>();
          alarm.Setup(a => a.GetAlarmClass(It.IsAny<int>())).Returns(alarmClass);
-         alarm.SetupGet(a => a.ObservationType).Returns(Mock.Of<IExpressionObservation>(o => o.Expression == stExpression));
+         if (stExpression != null)
+         {
+            alarm.SetupGet(a => a.ObservationType).Returns(Mock.Of<IExpressionObservation>(o => o.Expression == stExpression));
+         }
          alarm.SetupGet(a => a.LatchVariable1).Returns(stLatchVariable1);
          return alarm;
       }
@@ -178,6 +183,83 @@ namespace VisuElementImplementationExtensions.Tests
          _messages.Verify(m => m.AddError(StringsVisuElementImplementationExtensions.ReturnCodeBufferOverflow_Error, 0));
       }
 
+      /// <summary>The alarm banner with the filter criterion "most important": once its alarms are registered (call type
+      /// 0), an active alarm is watched from the first "get active alarms" call on and shown from the next; of the
+      /// active alarms of the element's filter only those of the most important priority (the lowest number) are
+      /// handed to the data block.</summary>
+      [Fact]
+      public void TheBannerShowsTheMostImportantActiveAlarms()
+      {
+         var group = new Mock<IAlarmGroupObject>();
+         group.SetupGet(g => g.InternalID).Returns(1u);
+         group.SetupGet(g => g.MetaObject).Returns(Mock.Of<IMetaObject>(m => m.Name == "Temperatures"));
+         group.SetupGet(g => g.Alarms).Returns(new[]
+         {
+            Alarm(AlarmClass("Error", 5), null).Object,
+            Alarm(AlarmClass("Error", 2), null).Object,
+            Alarm(AlarmClass("Error", 2), null).Object,
+            Alarm(AlarmClass("Error", 1), null).Object,
+         });
+         IMetaObjectStub application = Mock.Of<IMetaObjectStub>();
+         var tableDelegate = new Mock<IAlarmTableComplexElementDelegate>();
+         tableDelegate.Setup(d => d.GetAlarmGroups()).Returns("Temperatures");
+         tableDelegate.Setup(d => d.GetAlarmClasses()).Returns("Error");
+         tableDelegate.Setup(d => d.GetPriorityTo()).Returns(255);
+         tableDelegate.Setup(d => d.GetFilterCriterion()).Returns("MostImportant");
+         tableDelegate.Setup(d => d.GetApplication(It.IsAny<Guid>(), It.IsAny<int>())).Returns(application);
+         IAlarmGroupObject[] groups = { group.Object };
+         IAlarmClassObject[] classes = null;
+         bool bAll = true;
+         var toolkit = new Mock<IAlarmManagerToolkit>();
+         toolkit.Setup(t => t.DetermineAlarmGroups("Temperatures", application, out groups, out bAll)).Returns((string)null);
+         toolkit.Setup(t => t.DetermineAlarmClasses("Error", application, out classes, out bAll)).Returns((string)null);
+         toolkit.Setup(t => t.GetGeneratedArrayName(group.Object)).Returns("Temperatures_Array");
+         SetHostServices(toolkit.Object, tableDelegate.Object);
+
+         // The alarms 0 to 2 are active (state 2), the alarm 3 (the most important class) is not.
+         var onlineManager = new Mock<IVisuOnlineManagerInitialized>();
+         onlineManager.As<IVisuOnlineManager>()
+            .Setup(m => m.RegisterVariable(It.IsAny<IVisualElementIEC>(), It.IsAny<string>(), It.IsAny<IGlobalContext>()))
+            .Returns((IVisualElementIEC owner, string stPath, IGlobalContext context) =>
+            {
+               var variable = new Mock<IVisuOnlineVariable>();
+               variable.Setup(v => v.IsGood(It.IsAny<IGlobalContext>())).Returns(true);
+               variable.Setup(v => v.GetValueAsDouble(It.IsAny<IGlobalContext>())).Returns(stPath.EndsWith("m_eState") && !stPath.Contains("[3]") ? 2 : 0);
+               variable.Setup(v => v.GetValue(It.IsAny<IGlobalContext>())).Returns(0L);
+               return variable.Object;
+            });
+         // The generated data block is one of the generated code's objects (a setter provider).
+         var dataBlock = new Mock<IAlarmDataBlock2>();
+         dataBlock.As<IGenericSetterProvider>();
+         var initParams = new Mock<IComplexElementCallInitializeParameters> { DefaultValue = DefaultValue.Mock };
+         initParams.SetupGet(p => p.VisuOnlineManager).Returns(onlineManager.Object);
+         initParams.SetupGet(p => p.VisuMessageManager).Returns(_messages.Object);
+         Mock.Get(initParams.Object.AssemblyObjectFactory).Setup(f => f.CreateInstance("VisuFbActiveAlarmsDataBlock", It.IsAny<IGlobalContext>())).Returns((IGenericSetterProvider)dataBlock.Object);
+         Mock.Get(initParams.Object.EnumValueLookup).Setup(l => l.GetEnumValue("VisuEnumAlarmBannerFilterCriterion", "MostImportant")).Returns((short)0);
+
+         var banner = (IComplexElementCall)ComponentManager.Singleton.CreateInstance(new Guid("{B20D3CC9-0D3D-4217-B39A-96F918787CD1}"));
+         ((IComplexElementCallInitialized)banner).Initialize(initParams.Object);
+         Assert.True(banner.ElementCall(null, null, CallParam(0).Object, null));
+         banner.ElementCall(null, null, CallParam(1).Object, null);
+         dataBlock.Verify(b => b.SetCountRows(0, null));
+
+         IAlarmMetaObjectStub[] shown = null;
+         dataBlock.Setup(b => b.SetActiveAlarms(It.IsAny<IAlarmMetaObjectStub[]>(), null)).Callback((IAlarmMetaObjectStub[] rows, IGlobalContext context) => shown = rows);
+         var get = CallParam(1);
+         banner.ElementCall(null, null, get.Object, null);
+
+         dataBlock.Verify(b => b.SetCountRows(2, null));
+         Assert.Equal(new long[] { 1, 2 }, Array.ConvertAll(shown, row => row.GetID(null)).OrderBy(id => id));
+         get.Verify(p => p.Set_alarmdatablock(dataBlock.Object));
+      }
+
+      private static Mock<IVisuStructAlarmTableElementCallParam3> CallParam(short iCallType)
+      {
+         var param = new Mock<IVisuStructAlarmTableElementCallParam3>();
+         param.Setup(p => p.Get_icalltype()).Returns(iCallType);
+         return param;
+      }
+
       /// <summary>The toolkit and delegate the call's service locator hands out, set in its dependency bag (the
       /// language model has no compile context for the application here).</summary>
       private static void SetHostServices(IAlarmManagerToolkit toolkit, IAlarmTableComplexElementDelegate tableDelegate)
@@ -190,11 +272,22 @@ namespace VisuElementImplementationExtensions.Tests
          var languageModel = new Mock<ISharedSingleInstanceProvider<ILanguageModelManager22>>();
          languageModel.SetupGet(p => p.Value).Returns(Mock.Of<ILanguageModelManager22>());
          bagType.GetProperty("LanguageModelMgrProvider").GetSetMethod(true).Invoke(bag, new object[] { languageModel.Object });
+         SetShared(bag, "OnlineExpressionInterpreterProvider", Mock.Of<IOnlineExpressionInterpreter>());
+         SetShared<IOnlineManager>(bag, "OnlineMgrProvider", new Mock<IOnlineManager6> { DefaultValue = DefaultValue.Mock }.Object);
+         SetShared(bag, "CompilerVersionMgrProvider", Mock.Of<ICompilerVersionManager6>());
+         Set(bag, "AlarmMgrServiceClientProvider", Mock.Of<IAlarmManagerServiceClient2>());
 
          Type lazyType = typeof(Lazy<>).MakeGenericType(bagType);
          Delegate factory = Expression.Lambda(typeof(Func<>).MakeGenericType(bagType), Expression.Constant(bag, bagType)).Compile();
          assembly.GetType("PELTELOR.ElreVia.VisuElementImplementationExtensions.APEnvironment")
             .GetField("s_bag", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Activator.CreateInstance(lazyType, factory));
+      }
+
+      private static void SetShared<T>(object bag, string stProperty, T value)
+      {
+         var shared = new Mock<ISharedSingleInstanceProvider<T>>();
+         shared.SetupGet(p => p.Value).Returns(value);
+         bag.GetType().GetProperty(stProperty).GetSetMethod(true).Invoke(bag, new object[] { shared.Object });
       }
 
       private static void Set<T>(object bag, string stProperty, T value)
