@@ -513,7 +513,7 @@ namespace PELTELOR.ElreVia.VisualObject
         internal static bool IsHierarchicalCategoryNode(IStructuredTypeNode /*!nna*/ tn, uint currentLanguageModelVersion)
         {
             if ((tn?.Attributes is ITypeNodeAttributes3 attributes3)
-                && attributes3.HasAttribute(CommonAttributes.AttributeVariableGenerationMask, currentLanguageModelVersion, out _))
+                && attributes3.HasAttribute(CommonAttributes.IsHierarchicalCategoryNode, currentLanguageModelVersion, out _))
             {
                 // category; may or may not be a group
                 // means the type cannot exist on its own, but be multi-instantiated in variables only;
@@ -530,7 +530,7 @@ namespace PELTELOR.ElreVia.VisualObject
         {
             if (tn?.Attributes is ITypeNodeAttributes3 attributes3)
             {
-                if (attributes3.HasAttribute(CommonAttributes.AttributeName, currentLanguageModelVersion, out bool bHasAttribute)
+                if (attributes3.HasAttribute(CommonAttributes.VariableNameToGenerate, currentLanguageModelVersion, out bool bHasAttribute)
                     || (bHasAttribute && attributes3.HasAttribute("VariableNameToGenerate")))
                 {
                     stGeneratedVariableName = attributes3.GetAttributeValue("VariableNameToGenerate");
