@@ -15,7 +15,7 @@ namespace VisualObject.Tests
          var fb = new FbHelper("MyVisu", " EXTENDS VisuElems.VisuElemBase") { DoRuntimeChecks = true };
          fb.Declaration.AddVariable("INT", "iCount");
          var paint = new MethodHelper("Paint", "BOOL") { DoRuntimeChecks = true };
-         paint.Declaration.AddVariable(Operator.InOut, "DWORD", "dwFlags");
+         paint.Declaration.AddVariable(Operator.Var_Input, "DWORD", "dwFlags");
          paint.Statements = new Statement("Paint := TRUE;");
          fb.AddMethod(paint);
          return fb;
