@@ -157,7 +157,7 @@ namespace PELTELOR.ElreVia.VisualObject
                     }
                     else
                     {
-                        viewSettings.ClientOperationType = eDefaultInputSetting.Touch;
+                        viewSettings.ClientOperationType = eDefaultInputSetting.Touchscreen;
                     }
 
                     // Size.Empty is 0 by 0; in that case the client keeps its default size.
