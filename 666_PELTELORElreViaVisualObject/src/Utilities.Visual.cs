@@ -42,6 +42,7 @@ using PELTELOR.ElreVia.UnitConversionObject;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Compression;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
+using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

@@ -22,6 +22,7 @@ namespace PELTELOR.ElreVia.VisualObject
     using PELTELOR.ElreVia.VisualObject.Hotkeys.Obsolete;
 
 	using PELTELOR.ElreVia.DataSourcesObject;
+	using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
 
     using VariableNameTypeTuple = PELTELOR.ElreVia.VisualObject.Hotkeys.VariableNameTypeTuple;
 

@@ -34,6 +34,7 @@ using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.UndoManager;
+using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

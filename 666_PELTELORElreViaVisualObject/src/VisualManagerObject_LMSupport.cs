@@ -18,6 +18,7 @@ using PELTELOR.ElreVia.STObject;
 using System.Xml;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.DeviceIdentification;
+using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
 namespace PELTELOR.ElreVia.VisualObject
 {
     partial class VisualManagerObject

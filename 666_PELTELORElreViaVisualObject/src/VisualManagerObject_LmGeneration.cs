@@ -21,6 +21,7 @@ namespace PELTELOR.ElreVia.VisualObject
     using PELTELOR.ElreVia.VisualObject.CodeGeneration;
     using PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete;
     using PELTELOR.ElreVia.VisualObject.Hotkeys;
+    using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
 
     /// <summary>
     /// This is a part of class <see cref="VisualManagerObject"/>

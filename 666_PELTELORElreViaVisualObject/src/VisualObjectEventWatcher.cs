@@ -39,6 +39,7 @@ using PELTELOR.ElreVia.Refactoring;
 using PELTELOR.ElreVia.Commands;
 using PELTELOR.ElreVia.TraceObject;
 using PELTELOR.ElreVia.UserManagement;
+using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
 
 
 namespace PELTELOR.ElreVia.VisualObject
