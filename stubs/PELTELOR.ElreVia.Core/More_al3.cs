@@ -210,11 +210,28 @@ namespace PELTELOR.ElreVia.ImagePool
 
    public static class ImagePoolExtensions_al3
    {
-      /// <summary>Adds an item of the id to a global image pool: the image pool is not hosted here, so it refuses.</summary>
-      public static void AddImagePoolItem(this IGlobalImagePoolObject pool, string stId)
+      /// <summary>Adds an item of the id at the end of a global image pool and returns it.</summary>
+      public static IImagePoolItem AddImagePoolItem(this IGlobalImagePoolObject pool, string stId)
       {
-         throw new NotSupportedException("The image pool is not hosted: no item can be added to " + pool + ".");
+         IImagePoolItem item = new AddedImagePoolItem(stId);
+         pool[pool.Count] = item;
+         return item;
       }
+   }
+
+   /// <summary>The item AddImagePoolItem adds: its id, no file yet, and an item id of its own.</summary>
+   internal class AddedImagePoolItem : IImagePoolItem2
+   {
+      internal AddedImagePoolItem(string stId)
+      {
+         ID = stId;
+      }
+
+      public string ID { get; set; }
+
+      public string FileID { get; set; }
+
+      public Guid ItemId { get; } = Guid.NewGuid();
    }
 }
 
