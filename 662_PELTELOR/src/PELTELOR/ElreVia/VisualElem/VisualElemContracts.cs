@@ -248,7 +248,7 @@ namespace PELTELOR.ElreVia.VisualElem
         string MethodName { get; }
     }
 
-    public interface IAxisSettings
+    public interface IAxisSettings : PELTELOR.ElreVia.TraceObject.IAxisSettings
     {
     }
 
@@ -258,6 +258,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IAxisSettings3 : IAxisSettings2
     {
+        INamedStyleColor GridStyleColor { get; set; }
     }
 
     public interface IAxisSettings4 : IAxisSettings3
@@ -1144,12 +1145,12 @@ namespace PELTELOR.ElreVia.VisualElem
     public interface IXYGradientViewEx
     {
         IXYGradientViewEx CloneInterface();
-        int Color1 { get; }
-        object[] NamedColor1 { get; }
-        int Color2 { get; }
-        object[] NamedColor2 { get; }
-        int ColorBrightness { get; }
-        object[] NamedColorBrightness { get; }
+        int Color1 { get; set; }
+        object[] NamedColor1 { get; set; }
+        int Color2 { get; set; }
+        object[] NamedColor2 { get; set; }
+        int ColorBrightness { get; set; }
+        object[] NamedColorBrightness { get; set; }
         int Angle { get; }
         int CenterX { get; }
         int CenterY { get; }

@@ -9,6 +9,7 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.VisuFbAnalyzeTwoD
 	using PELTELOR.ElreVia.VisuGenerated;
 	using PELTELOR.ElreVia.VisualElem;
 	using PELTELOR.ElreVia.VisuInterfaceExtensions;
+	using Common = PELTELOR.ElreVia.VisuElementImplementationExtensions.Common;
 
 	//------------------------------------------------------------------------------
 	/// <summary>
