@@ -15,6 +15,7 @@ using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisuElementImplementationExtensions;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisuInterfaceExtensions;
+using Common = PELTELOR.ElreVia.VisuElementImplementationExtensions.Common;
 using Xunit;
 
 namespace VisuElementImplementationExtensions.Tests
