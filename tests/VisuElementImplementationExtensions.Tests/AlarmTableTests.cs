@@ -17,6 +17,7 @@ using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisuInterfaceExtensions.AlarmTable;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisuElementImplementationExtensions;
+using Common = PELTELOR.ElreVia.VisuElementImplementationExtensions.Common;
 using Xunit;
 
 namespace VisuElementImplementationExtensions.Tests
