@@ -94,6 +94,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    public interface IIecTypeForAddr { }
 
+   [Components.TypeGuid("{3F6C9B2E-7D41-4A8C-B5E0-12400A7C1E01}")] // archived with the type nodes of the visual element descriptions (663/665)
    public enum TypeClass { T_BOOL, T_BIT, T_BYTE, T_WORD, T_DWORD, T_LWORD, T_SINT, T_INT, T_DINT, T_LINT, T_USINT, T_UINT, T_UDINT, T_ULINT, T_REAL, T_LREAL, T_STRING, T_WSTRING, T_TIME, T_DATE, T_DATETIME, T_DT, T_TOD, T_ENUM, T_UNKNOWN = 29, SINT = T_SINT, INT = T_INT, DINT = T_DINT, LINT = T_LINT, TIME = T_TIME, LTIME = 35, TOD = T_TOD, DT = T_DT, t_real = 38, t_lreal, t_ptr, t_funcptr, t_null, T_BIT8, T_BIT16, T_BIT32, T_BIT64, T_POINTER, T_REFERENCE, T_SUBRANGE, T_ARRAY, T_STRUCT, T_VOID, Userdef,
       // An input variable that allows several type classes, as the visual element model (663) names it.
       MultipleTypes = 7000,

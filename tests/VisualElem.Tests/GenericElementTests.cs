@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Moq;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElemRepository;
+using PELTELOR.ElreVia.VisualElemRepository.Profiles;
+using Xunit;
+
+namespace VisualElem.Tests
+{
+   /// <summary>Issue 15: a generic element of a visualization made for the test, created through the host.</summary>
+   public class GenericElementTests
+   {
+      private const string LampTypeName = "VisuElemTestLamp";
+
+      static GenericElementTests()
+      {
+         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(GenericElementTests).Assembly.Location));
+         ComponentManager.SetRelativePlugInsFolder(".");
+      }
+
+      /// <summary>
+      /// The element of the test's library (a rectangle element with a colour input; its description made from the
+      /// element's signature, as the repository's install does) is written to the folder of a profile in a repository
+      /// folder made for the test, as the repository writes an element's folder and its repository info; with a project
+      /// open, the host's repository finds it installed in the active profile, read back from the folder with the type
+      /// node tree of its input.
+      /// </summary>
+      [Fact]
+      public void AnElementWrittenToTheProfilesFolderIsFoundInstalledWithItsTypeNodeTree()
+      {
+         string root = Path.Combine(Path.GetTempPath(), "vel7-" + Guid.NewGuid().ToString("N"));
+         Directory.CreateDirectory(root);
+         try
+         {
+            var repository = ComponentManager.Singleton.GetSystemInstance<IVisualElementRepository>();
+            ComponentManager.Singleton.GetSystemInstance<IVisualizationProfileManager>();
+            var source = new RepositorySource { RootFolder = root };
+            var profile = new VisualizationProfile("Test", source);
+            var element = new VisualElementIdentification(LampSignature(), "TestLib", new string[0]);
+            var content = new RepositoryContent(source, new IVisualElementIdentification[] { element }, new IVisualElementInputInformation[0]);
+            var writer = new FileSystemRepositorySourceProfileWrapper(source, new RepositoryProfile(profile, content));
+            string profileFolder = FileSystemRepositorySourceProfileWrapper.ProfileRelativePath(source, profile, string.Empty);
+            Directory.CreateDirectory(profileFolder);
+            new WriteElementFolderAction(profileFolder, element, new UndoManager()).Redo();
+            writer.SaveRepositoryInfo(content);
+            VisualProfileManager.Singleton.AddProfile(profile);
+
+            var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+            int nProject = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", root);
+            ElementTestProjectManager.TestPrimaryProject = Mock.Of<IProject>(project => project.Handle == nProject);
+
+            IVisualElementIdentification installed = repository.FindInstalledElement(LampTypeName);
+            Assert.NotNull(installed);
+            Assert.NotSame(element, installed);
+            Assert.Equal("m_dwColor", Assert.Single(installed.GenericElementTree.TypeNodes).Name);
+         }
+         finally
+         {
+            ElementTestProjectManager.TestPrimaryProject = null;
+            Directory.Delete(root, true);
+         }
+      }
+
+      /// <summary>The test library's element: a visual element POU whose one input is a colour.</summary>
+      private static ISignature LampSignature()
+      {
+         var attributes = new Dictionary<string, string> { { "VisualElement", "" }, { "ElementType", "RectangleType" } };
+         var color = new Mock<IVariable> { DefaultValue = DefaultValue.Mock };
+         color.SetupGet(v => v.Name).Returns("M_DWCOLOR");
+         color.SetupGet(v => v.OrgName).Returns("m_dwColor");
+         color.SetupGet(v => v.Type).Returns(Mock.Of<IType>(t => t.Class == TypeClass.DWORD));
+         color.Setup(v => v.HasAttribute(It.IsAny<string>())).Returns(false);
+         var sign = new Mock<ISignature> { DefaultValue = DefaultValue.Mock };
+         sign.SetupGet(s => s.Name).Returns(LampTypeName);
+         sign.SetupGet(s => s.OrgName).Returns(LampTypeName);
+         sign.SetupGet(s => s.LibraryPath).Returns("TestLib");
+         sign.SetupGet(s => s.POUType).Returns(Operator.VISU_ELEMENT);
+         sign.SetupGet(s => s.Inputs).Returns(new[] { color.Object });
+         sign.SetupGet(s => s.All).Returns(new[] { color.Object });
+         sign.SetupGet(s => s.Attributes).Returns(attributes.Keys.ToArray());
+         sign.Setup(s => s.HasAttribute(It.IsAny<string>())).Returns<string>(attributes.ContainsKey);
+         sign.Setup(s => s.GetAttributeValue(It.IsAny<string>())).Returns<string>(a => attributes.TryGetValue(a, out string v) ? v : null);
+         return sign.Object;
+      }
+   }
+
+   /// <summary>Test helper: the host's open projects (not rebuilt), with the project the test opens as the primary one.</summary>
+   [SystemInterface("PELTELOR.ElreVia.Core.IProjectManager")]
+   public class ElementTestProjectManager : IProjectManager
+   {
+      public static IProject TestPrimaryProject;
+      public IProject PrimaryProject => TestPrimaryProject;
+      public IProject[] Projects => TestPrimaryProject == null ? new IProject[0] : new[] { TestPrimaryProject };
+      public IProject GetProjectByHandle(int nProjectHandle) => TestPrimaryProject != null && TestPrimaryProject.Handle == nProjectHandle ? TestPrimaryProject : null;
+      public event PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched { add { } remove { } }
+      public event PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched { add { } remove { } }
+      public event PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched { add { } remove { } }
+   }
+
+   /// <summary>Test helper: the interface of the test's visualization (the visual object's interface service, 666, is out
+   /// for now): it declares no interface variables.</summary>
+   [TypeGuid("{6B0E2C71-3D4A-4E58-9F21-7A5C0D1E8B33}")]
+   public class TestVisualizationInterfaceService : IVisualInterfaceService2
+   {
+      public void Initialize(PELTELOR.ElreVia.VisualObject.IVisualObject vo) { }
+      public IVisualInterfaceVariable[] GetVariables(PELTELOR.ElreVia.VisualObject.GetVariablesRequest req) => new IVisualInterfaceVariable[0];
+      public PELTELOR.ElreVia.VisualObject.IVisualInterfaceErrorMessage[] GetErrorMessages() => new PELTELOR.ElreVia.VisualObject.IVisualInterfaceErrorMessage[0];
+      public string GetDeclarationForLanguageModel() => string.Empty;
+   }
+}
