@@ -31,10 +31,12 @@ namespace VisualElem.Tests
       /// element's signature, as the repository's install does) is written to the folder of a profile in a repository
       /// folder made for the test, as the repository writes an element's folder and its repository info; with a project
       /// open, the host's repository finds it installed in the active profile, read back from the folder with the type
-      /// node tree of its input.
+      /// node tree of its input. The host creates a generic element in the test's visualization and initializes it with
+      /// the installed type (as the visual editor's factory does); the colour set through the element's own member (made
+      /// from its property tree) is read back through the element.
       /// </summary>
       [Fact]
-      public void AnElementWrittenToTheProfilesFolderIsFoundInstalledWithItsTypeNodeTree()
+      public void TheHostCreatesAGenericElementOfTheInstalledTypeAndItsChangedPropertyIsReadBack()
       {
          string root = Path.Combine(Path.GetTempPath(), "vel7-" + Guid.NewGuid().ToString("N"));
          Directory.CreateDirectory(root);
@@ -61,6 +63,17 @@ namespace VisualElem.Tests
             Assert.NotNull(installed);
             Assert.NotSame(element, installed);
             Assert.Equal("m_dwColor", Assert.Single(installed.GenericElementTree.TypeNodes).Name);
+
+            ComponentManager.Singleton.GetSystemInstance<LocalizedProperties>();
+            ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.VisualStyles.IVisualizationStylesRepository2>();
+            Guid visualization = Guid.NewGuid();
+            objectMgr.AddObject(nProject, Guid.Empty, visualization, new FolderObject(), "Visualization", -1);
+            var elem = (GenericVisualElem)ComponentManager.Singleton.CreateInstance(new Guid("{F86C2928-8614-4cca-824B-E819AC4D58C4}"));
+            elem.Init(Mock.Of<IVisualElemInitData5>(d => d.TypeName == installed.TypeName && d.Identifier == "Lamp"
+               && d.ProjectHandle == nProject && d.OwningObjectGuid == visualization && d.InitByDefault));
+            elem.GetVisualElemMember("m_dwColor", true).Value = 0xFF0000u;
+            Assert.Equal(LampTypeName, elem.TypeName);
+            Assert.Equal(0xFF0000u, elem.GetVisualElemMember("m_dwColor").Value);
          }
          finally
          {
@@ -114,5 +127,33 @@ namespace VisualElem.Tests
       public IVisualInterfaceVariable[] GetVariables(PELTELOR.ElreVia.VisualObject.GetVariablesRequest req) => new IVisualInterfaceVariable[0];
       public PELTELOR.ElreVia.VisualObject.IVisualInterfaceErrorMessage[] GetErrorMessages() => new PELTELOR.ElreVia.VisualObject.IVisualInterfaceErrorMessage[0];
       public string GetDeclarationForLanguageModel() => string.Empty;
+   }
+
+   /// <summary>Test helper: the visualization manager of the test's project (666's is out for now): no overlay define.</summary>
+   [TypeGuid("{6B0E2C71-3D4A-4E58-9F21-7A5C0D1E8B34}")]
+   public class TestVisualManager : GenericObject2, PELTELOR.ElreVia.VisualObject.IVisualManagerObject11
+   {
+      public IMetaObject MetaObject => null;
+      public PELTELOR.ElreVia.VisualObject.IVisualManagerViewSettings ViewSettings => null;
+      public bool IsOverlayVisuDefineSet() => false;
+      public PELTELOR.ElreVia.VisualObject.EOverlayNotUsableReason IsOverlayUsable() => default(PELTELOR.ElreVia.VisualObject.EOverlayNotUsableReason);
+      public string OverlayCompilerAttribute => string.Empty;
+      public PELTELOR.ElreVia.VisualObject.IHotkeysConfiguration Hotkeys => null;
+      public PELTELOR.ElreVia.VisualObject.IVisualizationTargetProperties TargetProperties => null;
+      public bool CreateVisualizationFiles(string stPath, bool bWithSubDirectory) => false;
+      public PELTELOR.ElreVia.VisualObject.IVisuUserManagement VisuUserMgmt => null;
+      public PELTELOR.ElreVia.VisualObject.ILanguageFontsConfiguration LanguageFontsConfig => null;
+      public PELTELOR.ElreVia.VisualObject.IFontDownloadConfig FontDownloadConfig => null;
+      public void CreateEmptyFontDownloadConfig() { }
+      public PELTELOR.ElreVia.VisualObject.IVisualizationClientInstantiationStorage VisualizationInstantiationStorage => null;
+   }
+
+   /// <summary>Test helper: the visualization information of the test's project (666's service is out for now): no
+   /// integrated visualization, the default display variant.</summary>
+   [TypeGuid("{6B0E2C71-3D4A-4E58-9F21-7A5C0D1E8B35}")]
+   public class TestVisualizationInformationService : IVisualInformationService2
+   {
+      public bool UsesIntegratedVisualization(int iProjectHandle, Guid gdApplication) => false;
+      public PELTELOR.ElreVia.VisualObject.EDisplayVariant GetCurrentDisplayVariants(int iProjectHandle, Guid gdApplication) => default(PELTELOR.ElreVia.VisualObject.EDisplayVariant);
    }
 }
