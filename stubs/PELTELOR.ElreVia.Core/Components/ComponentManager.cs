@@ -16,6 +16,8 @@ namespace PELTELOR.ElreVia.Core.Components
       private readonly object _lock = new object();
       private readonly HashSet<Assembly> _scanned = new HashSet<Assembly>();
       private readonly Dictionary<Guid, Type> _typesByGuid = new Dictionary<Guid, Type>();
+      // Abstract classes with a type guid: named by archives (the element type of a stored array), never created.
+      private readonly Dictionary<Guid, Type> _abstractTypesByGuid = new Dictionary<Guid, Type>();
       private readonly Dictionary<string, Type> _systemTypes = new Dictionary<string, Type>();
       // Every class with a system interface, also those another class serves before under the same name.
       private readonly List<Type> _allSystemTypes = new List<Type>();
@@ -95,6 +97,11 @@ namespace PELTELOR.ElreVia.Core.Components
                // Enums with a type guid are found too: archives name the type of a stored enum value by it.
                if ((!type.IsClass || type.IsAbstract) && !type.IsEnum)
                {
+                  if (type.IsClass && Attribute.GetCustomAttribute(type, typeof(TypeGuidAttribute), false) is TypeGuidAttribute abstractGuid
+                      && !_abstractTypesByGuid.ContainsKey(abstractGuid.Guid))
+                  {
+                     _abstractTypesByGuid.Add(abstractGuid.Guid, type);
+                  }
                   continue;
                }
                TypeGuidAttribute typeGuid = (TypeGuidAttribute)Attribute.GetCustomAttribute(type, typeof(TypeGuidAttribute), false);
@@ -156,6 +163,20 @@ namespace PELTELOR.ElreVia.Core.Components
             _typesByGuid.TryGetValue(typeGuid, out type);
          }
          return type;
+      }
+
+      /// <summary>
+      /// The abstract class of the loaded parts that carries the type guid, or null: archives name the element type of a
+      /// stored array by it (the type nodes of a visual element's description, 663/665); it is never created.
+      /// </summary>
+      public Type FindAbstractClass(Guid typeGuid)
+      {
+         lock (_lock)
+         {
+            Scan();
+            Type type;
+            return _abstractTypesByGuid.TryGetValue(typeGuid, out type) ? type : null;
+         }
       }
 
       private Type FindSystemType(Type interfaceType)

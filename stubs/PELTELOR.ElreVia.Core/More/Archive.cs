@@ -151,10 +151,10 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
    {
       public Type GetType(Guid typeGuid)
       {
-         // A class of the loaded parts first (an instance tells its type; an abstract one is named by its guid, More_vel7),
+         // A class of the loaded parts first (an instance tells its type; an abstract one is named by its guid),
          // then the installed plug-ins.
          object instance = ComponentManager.Singleton.TryCreateInstance(typeGuid);
-         return instance != null ? instance.GetType() : AbstractClassTypes_vel7.FindAbstractClass(typeGuid) ?? ComponentManager.Singleton.GetPlugInType(typeGuid, true);
+         return instance != null ? instance.GetType() : ComponentManager.Singleton.FindAbstractClass(typeGuid) ?? ComponentManager.Singleton.GetPlugInType(typeGuid, true);
       }
 
       public TypeInformation TryGetTypeInformation(Guid typeGuid)
