@@ -58,11 +58,13 @@ namespace Lanrovel.Motion.Common
         }
 
         /// <summary>
-        /// The machine's common application data folder.
+        /// The folder the editor's installed modules are found under (Lanrovel/Motion/Modules, where
+        /// 544's session loader reads the presenter module): the editor's own folder, where the
+        /// build lays them out.
         /// </summary>
         public static string CommonAppData
         {
-            get { return System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData); }
+            get { return EditorFolder; }
         }
 
         /// <summary>

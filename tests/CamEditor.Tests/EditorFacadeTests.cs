@@ -129,27 +129,53 @@ namespace CamEditor.Tests
          Assert.StartsWith("Hidden string table missing", stop.Message);
       }
 
-      // The PLC data check opens an editor session from the editor's presenter module; where no
-      // module is installed the check fails, and saving after a failed check writes nothing.
+      // The PLC data check opens the cam in an editor session that the facade's session loader
+      // creates from the presenter module the build lays out beside the facade: the track is loaded
+      // from its storage in the PLC's axes and saved back as a track file that the checker reads
+      // with the new ranges; a file whose checksum fails stops the check, and nothing is saved.
       [Fact]
-      public void ThePlcDataCheckFailsWithoutTheEditorModuleAndNothingIsSaved()
+      public void ThePlcDataCheckOpensTheCamInTheEditorSessionAndSavesItsTrackFile()
       {
          IDataFacade dataFacade = CamEditorFacadeFactory.CreateNewDataFacade();
-         var storage = new CountingStorage();
+         var storage = new CountingStorage(TrackFile(curve: true, tappet: false));
 
-         IValidationHandle handle = dataFacade.ValidatePlcData(true, TrackType.Cam, new IDataStorageHandler[] { storage }, true, 1.0, 0, 360, "deg", -10, 50, "mm", DataModel.Segments, PointDistribution.Equidistant, 100, 20, 1, new System.Collections.Generic.List<string> { "Lift" }, new System.Collections.Generic.List<int>());
+         IValidationHandle handle = Check(dataFacade, storage);
          dataFacade.SavePlcData(handle, TrackType.Cam, new IDataStorageHandler[] { storage });
 
+         Assert.True(handle.ValidationResult);
+         Assert.Equal(1, storage.Saves);
+         ITrackFileChecker checker = CamEditorFacadeFactory.CreateNewTrackFileChecker();
+         checker.Read(storage.Content);
+         Assert.False(checker.ReadError);
+         Assert.Equal(720.0, checker.Xmax);
+         Assert.Equal(80.0, checker.Ymax);
+         Assert.Equal("mm", checker.YUnit);
+         Assert.Equal(21u, checker.SegmentCount);
+         Assert.Equal((int)checker.TimeCode, storage.TimeCode);
+
+         byte[] broken = TrackFile(curve: true, tappet: false);
+         broken[100] ^= 0x01;
+         var brokenStorage = new CountingStorage(broken);
+         handle = Check(dataFacade, brokenStorage);
+         dataFacade.SavePlcData(handle, TrackType.Cam, new IDataStorageHandler[] { brokenStorage });
          Assert.False(handle.ValidationResult);
-         Assert.Equal(0, storage.Saves);
+         Assert.Equal(0, brokenStorage.Saves);
+      }
+
+      private static IValidationHandle Check(IDataFacade dataFacade, IDataStorageHandler storage)
+      {
+         return dataFacade.ValidatePlcData(true, TrackType.Cam, new[] { storage }, true, 1.0, 0, 720, "deg", -10, 80, "mm", DataModel.Segments, PointDistribution.Equidistant, 100, 20, 1, new System.Collections.Generic.List<string> { "Lift" }, new System.Collections.Generic.List<int>());
       }
 
       private sealed class CountingStorage : IDataStorageHandler
       {
          internal int Saves;
-         public void Save(byte[] data, int timeCode) => Saves++;
-         public void Save(byte[] data, int timeCode, int requiredPointsCount) => Saves++;
-         public byte[] Load() => TrackFile(curve: true, tappet: false);
+         internal byte[] Content;
+         internal int TimeCode;
+         internal CountingStorage(byte[] content) => Content = content;
+         public void Save(byte[] data, int timeCode) { Saves++; Content = data; TimeCode = timeCode; }
+         public void Save(byte[] data, int timeCode, int requiredPointsCount) => Save(data, timeCode);
+         public byte[] Load() => Content;
          public void Flush() { }
          public int LastWrittenChecksum => 0;
          public int LastWrittenTimeCode => 0;
