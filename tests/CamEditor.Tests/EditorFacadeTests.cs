@@ -160,6 +160,15 @@ namespace CamEditor.Tests
          dataFacade.SavePlcData(handle, TrackType.Cam, new IDataStorageHandler[] { brokenStorage });
          Assert.False(handle.ValidationResult);
          Assert.Equal(0, brokenStorage.Saves);
+
+         // A cam without a file yet opens as an empty track; its first save writes its file.
+         var newStorage = new CountingStorage(new byte[0]);
+         handle = Check(dataFacade, newStorage);
+         dataFacade.SavePlcData(handle, TrackType.Cam, new IDataStorageHandler[] { newStorage });
+         checker.Read(newStorage.Content);
+         Assert.False(checker.ReadError);
+         Assert.Equal("deg", checker.XUnit);
+         Assert.Equal(0u, checker.SegmentCount);
       }
 
       private static IValidationHandle Check(IDataFacade dataFacade, IDataStorageHandler storage)
