@@ -10,6 +10,8 @@ using Lanrovel.Engineering.Oscilloscope.Contracts;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Data;
 using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
 using Lanrovel.Engineering.Oscilloscope.Contracts.View;
+using Lanrovel.Engineering.Parameter.Contracts.Model;
+using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Implementations.AddInManagement;
 using Lanrovel.Model.Device;
 using Moq;
@@ -151,48 +153,125 @@ namespace OscilloscopeAddIn.Tests
             Assert.NotEqual(clean.Channels[1u].Div.ToDouble(), withOutlier.Channels[1u].Div.ToDouble());
         }
 
-        // The view factory shares one printer view, and gives no safety views while the safety validation is
-        // not supported.
-        [Fact]
-        public void ViewFactorySharesThePrinterAndHasNoSafetyViewsWithoutSafetyValidation()
+        /// <summary>A device with the safety module: its parameter 0xF980:2 reads as the parameter managers give it.</summary>
+        private static IDevice DeviceWithSafetyModule()
         {
-            var tool = OpenOscilloscope(StartAddInManager(), DeviceOfType("690750AB")).ToolBase;
-
-            Assert.False(tool.FrameSafetyValidationFactory.CreateSafetyValidation().IsSafetyValidationSupported);
-            Assert.False(tool.DeviceFacade.IsSafetyValidationSupportedByDevice);
-            Assert.Same(tool.ViewFactory.CreateView<IPrinterView>(tool), tool.ViewFactory.CreateView<IPrinterView>(tool));
-            Assert.Null(tool.ViewFactory.CreateView<ISafetyNotesDangerView>(tool));
-            Assert.NotSame(tool.ViewFactory.CreateView<IToolSettingsView>(tool), tool.ViewFactory.CreateView<IToolSettingsView>(tool));
+            var device = DeviceOfType("690750AB");
+            var parameter = Mock.Of<IIndexParameter>();
+            var indexParameters = new Mock<IIndexParameterManager>();
+            indexParameters.Setup(m => m.GetIndexParameter(device, 0xF980, 2)).Returns(parameter);
+            var parameters = new Mock<IParameterManager>();
+            parameters.Setup(m => m.Read(parameter)).Returns(Mock.Of<IParameterResult>(r => r.ParameterValue == Mock.Of<IParameterValue>(v => v.Value == (object)1)));
+            SystemManager.RegisterInstance(indexParameters.Object);
+            SystemManager.RegisterInstance(parameters.Object);
+            return device;
         }
 
-        // The tool bar's "create protocol" job: the tool's safety validation writes the protocol from the embedded
-        // (blank) Word template into the device's output folder; without the device data written there before, it
-        // fails and writes none.
+        // The i750 tool offers the safety validation, with its views, for a device with the safety module, and not
+        // for one without; the view factory shares one printer view.
         [Fact]
-        public void SafetyValidationWritesTheProtocolFromTheDeviceData()
+        public void SafetyValidationIsOfferedForADeviceWithTheSafetyModule()
         {
-            var tool = OpenOscilloscope(StartAddInManager(), DeviceOfType("690750AB")).ToolBase;
+            var addInManager = StartAddInManager();
+            var tool = OpenOscilloscope(addInManager, DeviceWithSafetyModule()).ToolBase;
+
+            Assert.True(tool.FrameSafetyValidationFactory.CreateSafetyValidation().IsSafetyValidationSupported);
+            Assert.True(tool.DeviceFacade.IsSafetyValidationSupportedByDevice);
+            Assert.NotNull(tool.ViewFactory.CreateView<ISafetyNotesDangerView>(tool));
+            Assert.NotNull(tool.ViewFactory.CreateView<ISelectFunctionTests>(tool));
+            Assert.Same(tool.ViewFactory.CreateView<IPrinterView>(tool), tool.ViewFactory.CreateView<IPrinterView>(tool));
+
+            Assert.False(OpenOscilloscope(addInManager, DeviceOfType("690750AC")).ToolBase.DeviceFacade.IsSafetyValidationSupportedByDevice);
+        }
+
+        // The parameter upload reads the safety configuration's .epc file: its parameters' addresses for the safety
+        // functions, and their values, by address, for the safety parameter storage; the device's folder becomes the
+        // active one.
+        [Fact]
+        public void ParameterUploadReadsTheEpcFile()
+        {
+            var tool = OpenOscilloscope(StartAddInManager(), DeviceWithSafetyModule()).ToolBase;
+            var validation = tool.FrameSafetyValidationFactory.CreateSafetyValidation();
+            byte[] epc = System.Text.Encoding.UTF8.GetBytes("<EPC><Parameter Index=\"0x2824\" SubIndex=\"1\" Value=\"3\"/><Parameter Index=\"10370\" SubIndex=\"3\" Value=\"1.5\"/></EPC>");
+
+            var addresses = validation.GetAddressListFromEpcFile(epc, tool).Cast<IIndexAddress>().ToList();
+            Assert.Equal(new[] { (0x2824, 1), (10370, 3) }, addresses.Select(a => (a.Index, a.SubIndex)));
+
+            string file = Path.Combine(Path.GetTempPath(), "OscilloscopeAddInTests.epc");
+            File.WriteAllBytes(file, epc);
+            var upload = (Lanrovel.Oscilloscope2.SafetyValidation.Views.ParameterUploadView)tool.ViewFactory.CreateView<IParameterUploadView>(tool);
+            upload.DeviceFolderName = "OscilloscopeAddInTests";
+            upload.EpcFileName = file;
+            upload.Upload();
+            var storage = tool.ModelFactory.CreateSafetyParameterValueStorage(tool, upload.OverallEpcFileHashTable);
+
+            Assert.Equal(3, storage.GetNumericValue(addresses[0]).ToInt64());
+            Assert.Equal(1.5, storage.GetNumericValue(addresses[1]).ToDouble());
+            Assert.Empty(upload.BinFileHashTable);
+            Assert.Equal(Path.Combine(validation.SafetyValidationOutputFolderPath, "OscilloscopeAddInTests"), validation.ActiveDeviceSafetyValidationOutputFolderPath);
+            Directory.Delete(validation.ActiveDeviceSafetyValidationOutputFolderPath, true);
+            File.Delete(file);
+        }
+
+        // A file that is no .epc document, or names a parameter by no number, is refused.
+        [Fact]
+        public void ABadEpcFileIsRefused()
+        {
+            var tool = OpenOscilloscope(StartAddInManager(), DeviceWithSafetyModule()).ToolBase;
+            var validation = tool.FrameSafetyValidationFactory.CreateSafetyValidation();
+
+            Assert.Throws<System.Xml.XmlException>(() => validation.GetAddressListFromEpcFile(System.Text.Encoding.UTF8.GetBytes("Id0=10370.3;1"), tool));
+            Assert.Throws<InvalidDataException>(() => validation.GetAddressListFromEpcFile(System.Text.Encoding.UTF8.GetBytes("<EPC><Parameter Index=\"SLS\" SubIndex=\"1\"/></EPC>"), tool));
+        }
+
+        // The tool bar's "create protocol" job: the device data taken in the device data view are kept in the device's
+        // folder, and the tool's safety validation writes the protocol from the embedded Word template with them and
+        // the machine data kept there; without the machine data it fails and writes none.
+        [Fact]
+        public void SafetyValidationWritesTheProtocolWithTheDeviceData()
+        {
+            var tool = OpenOscilloscope(StartAddInManager(), DeviceWithSafetyModule()).ToolBase;
             System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
             string folder = Path.Combine(Path.GetTempPath(), "OscilloscopeAddInTests.Safety");
+            if (Directory.Exists(folder))
+            {
+                Directory.Delete(folder, true);
+            }
             Directory.CreateDirectory(folder);
-            File.Delete(Path.Combine(folder, "DeviceData.xml"));
-            File.Delete(Path.Combine(folder, "Protocol.docx"));
-            File.WriteAllText(Path.Combine(folder, "MachineData.xml"), "<MachineData><Machine>Press 4</Machine></MachineData>");
             var validation = tool.FrameSafetyValidationFactory.CreateSafetyValidation();
             validation.ActiveDeviceSafetyValidationOutputFolderPath = folder;
+
+            var deviceDataView = (Lanrovel.Oscilloscope2.SafetyValidation.Views.SafetyDeviceDataView)tool.ViewFactory.CreateView<ISafetyDeviceDataView>(tool);
+            var dialog = new Mock<IViewContainerPopupDialogExtended>();
+            deviceDataView.ParentDialog = dialog.Object;
+            deviceDataView.Initialize();
+            deviceDataView.Data.AcceptanceTestNo = "AT-17";
+            deviceDataView.Data.CarriedOutBy = "J. Doe";
+            var window = new Form();
+            window.Controls.Add(deviceDataView);
+            window.Show();
+            deviceDataView.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>().Single(b => b.Text == "Continue").PerformClick();
+            dialog.Verify(d => d.Commit());
+            Assert.Equal("AT-17", validation.GetDeviceData().AcceptanceTestNo);
+
             var storage = new Mock<Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation.ISafetyParameterValueStorage>().Object;
             var tests = new System.Collections.Generic.List<Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation.ISafetyTest>();
             var functions = new System.Collections.Generic.List<Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation.ISafetyFunction>();
-
             Assert.Throws<FileNotFoundException>(() => validation.CreateSafetyValidationProtocol(tool, storage, tests, functions));
             Assert.False(File.Exists(Path.Combine(folder, "Protocol.docx")));
 
-            File.WriteAllText(Path.Combine(folder, "DeviceData.xml"), "<DeviceData><Serial>4711</Serial></DeviceData>");
+            File.WriteAllText(Path.Combine(folder, "MachineData.xml"), "<MachineData><Machine>Press 4</Machine></MachineData>");
             validation.CreateSafetyValidationProtocol(tool, storage, tests, functions);
             using (var protocol = System.IO.Compression.ZipFile.OpenRead(Path.Combine(folder, "Protocol.docx")))
+            using (var reader = new StreamReader(protocol.GetEntry("word/document.xml").Open()))
             {
-                Assert.NotNull(protocol.GetEntry("word/document.xml"));
+                string document = reader.ReadToEnd();
+                Assert.Contains(">AT-17<", document);
+                Assert.Contains(">J. Doe<", document);
+                Assert.Contains(">Press 4<", document);
+                Assert.DoesNotContain("{P1", document);
             }
+            window.Close();
             Directory.Delete(folder, true);
         }
     }
