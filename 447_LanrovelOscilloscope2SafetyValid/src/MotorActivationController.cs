@@ -106,9 +106,9 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation
         private void OnSpeedChanged (Object sender, SpeedChangedEventArgs e)
         {
             StateChangeFlags flags  = UpdateState(e.IsRunning, e.Speed);
-            // Only a change of movement state that ends in Idle triggers the stop. Other speed
+            // Only a change of movement state that ends back home triggers the stop. Other speed
             // updates just refresh the state.
-            Boolean          doStop = flags.HasFlag(StateChangeFlags.MovementStateChanged) && this.state.StateOfMovement == MovementState.Idle;
+            Boolean          doStop = flags.HasFlag(StateChangeFlags.Movement) && this.state.StateOfMovement == MovementState.TurningPointHome;
             if (!doStop) return;
 
             // The stop runs on a thread-pool thread instead of the thread that raised the strategy
@@ -143,17 +143,17 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation
         private StateChangeFlags UpdateState(Boolean isRunning, Int32 speed)
         {
             // A stopped motor or a zero speed means None, and the sign of the speed gives the
-            // direction. For example, running at -300 means Backward.
+            // direction. For example, running at -300 means CounterClockwise.
             MovementDirection direction = !isRunning || speed == 0 
                             ? MovementDirection.None 
                             : speed > 0 
-                                ? MovementDirection.Forward 
-                                : MovementDirection.Backward;
+                                ? MovementDirection.Clockwise 
+                                : MovementDirection.CounterClockwise;
             StateChangeFlags flags      = this.state.Update (direction);
-            Boolean          mustStop   = this.state.StateOfMovement == MovementState.SoftStop || this.state.StateOfMovement == MovementState.Stop;
+            Boolean          mustStop   = this.state.StateOfMovement == MovementState.TurningPoint;
 
-            // During a soft stop or stop the motor is still treated as running, so the keep-alive
-            // messages go on until the movement is idle.
+            // At the turning point the motor is still treated as running, so the keep-alive
+            // messages go on until the movement is back home.
             this.SetIsRunning(isRunning || mustStop, -1, keepAliveInterval);
             this.DirectionChanged?.Invoke(this, new MovementDirectionEventArgs(this.state.CurrentDirection));
 
@@ -204,7 +204,7 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation
             // through CalculateOperationMode.
             IConditionResult[] items               = this.conditionResultCache.SetResults(PreconditionType.TestMovement, this.strategy?.GetPreconditions(this.axisNumber));
             this.allRunningConditionsOk            = items.All(c => c.IsOk);
-            this.SetOperationMode  ( this.allRunningConditionsOk ? DeviceOperationMode.AvailableWithRunCondition : DeviceOperationMode.AvailableWithoutRunCondition);
+            this.SetOperationMode  ( this.allRunningConditionsOk ? DeviceOperationMode.ReadyToRun : DeviceOperationMode.RunningConditionCheck);
             this.PreconditionsChanged?.Invoke (this, new PreconditionsChangedEventArguments(true, items));
         }
 
@@ -226,14 +226,14 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation
             state              .SetGuiSpeed       (Convert.ToInt32(parameterValue_0x2921Sub3));
             strategy?          .SetRevolutions      (Convert.ToInt32(parameterValue_0x2921Sub2));
             strategy?          .SetConfiguredSpeed  (Convert.ToInt32(parameterValue_0x2921Sub3));
-            this.RunInThread   (RunOption.EnterThread, () =>
+            this.RunInThread   (RunOption.SignalBusy, () =>
             {
                 // Disposal may have been requested while this call was waiting for the semaphore.
                 if (this.DisposeCancelToken.IsCancellationRequested) 
                     return;
                 // Running is only allowed while all run conditions are fulfilled. Otherwise this
                 // throws and RunInThread ignores the error.
-                this.Validate(DeviceOperationMode.AvailableWithRunCondition);
+                this.Validate(DeviceOperationMode.ReadyToRun);
                 Int32 axis         = this.axisNumber;
                 // The interval is stored so that later SetIsRunning calls can start the keep-alive
                 // timer with it.
@@ -284,7 +284,7 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation
                     this.FireRunConditionsChanged();
                 } 
                 catch (Exception ex) { this.ShowErrorMessage(ex.Message); }
-                finally              { this.SetOperationMode(DeviceOperationMode.NotAvailable); }
+                finally              { this.SetOperationMode(DeviceOperationMode.Off); }
             });
 
             t.Start();
@@ -312,7 +312,7 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation
           IConditionResult[] res    = this.conditionResultCache.SetResults (PreconditionType.Connect, this.strategy?.GetPreconditions(this.axisNumber));
             // Failing connect preconditions put the controller into
             // AvailableWithoutActiveConnection.
-            if (!res.All      (c => c.IsOk)) SetOperationMode (DeviceOperationMode.AvailableWithoutActiveConnection );
+            if (!res.All      (c => c.IsOk)) SetOperationMode (DeviceOperationMode.ControlConditionCheck );
 
             return res.All    (c => c.IsOk);
         }
@@ -351,28 +351,28 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation
         /// Select device / axis in a seperate thread.
         /// </summary>
         internal void SelectAsync() => this.RunInThread
-        (   RunOption.EnterThread, 
+        (   RunOption.SignalBusy, 
             () =>
             {
                 this.keepAliveTimer.Stop();
-                var                     result = ControlRequestState.Succeeded;
+                var                     result = ControlRequestState.ShowHome;
                 // The mode is reset to NotAvailable first, so the Validate call in
                 // TakeControlAction accepts it.
-                this.SetOperationMode (DeviceOperationMode.NotAvailable);
+                this.SetOperationMode (DeviceOperationMode.Off);
                 IConditionResult[]       items = Array.Empty<IConditionResult>();
                 try
                 {
                     items = this.conditionResultCache.SetResults(PreconditionType.Connect, this.strategy?.GetPreconditions(this.axisNumber));
                     if (!items.All(c => c.IsOk))
                     {
-                        result = ControlRequestState.Failed;
-                        this.SetOperationMode(DeviceOperationMode.AvailableWithoutActiveConnection);
+                        result = ControlRequestState.ShowConditions;
+                        this.SetOperationMode(DeviceOperationMode.ControlConditionCheck);
                         return;
                     }
 
                     this.TakeControlAction();
-                    result   = ControlRequestState.Connected;
-                    this.SetOperationMode(DeviceOperationMode.AvailableWithoutRunCondition);
+                    result   = ControlRequestState.ShowMovementExecution;
+                    this.SetOperationMode(DeviceOperationMode.RunningConditionCheck);
                     this.FireRunConditionsChanged();
                 }
                 finally
@@ -388,8 +388,8 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation
         protected void TakeControlAction()
         {
             // Control can only be taken when no connection is active.
-            this.Validate         (DeviceOperationMode.NotAvailable ,
-                                   DeviceOperationMode.AvailableWithoutActiveConnection);
+            this.Validate         (DeviceOperationMode.Off ,
+                                   DeviceOperationMode.ControlConditionCheck);
             Boolean isRunning =   this.strategy.GetIsRunning (out Int32 speed);
             this.state.ResetState ();
             this.UpdateState          (isRunning, speed);
@@ -446,18 +446,18 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation
             try
             {
                 // When disposing, the drive is also stopped if it is only ready to run.
-                if (this.OperationMode == DeviceOperationMode.Running || (isDisposing && this.OperationMode == DeviceOperationMode.AvailableWithRunCondition))
+                if (this.OperationMode == DeviceOperationMode.Running || (isDisposing && this.OperationMode == DeviceOperationMode.ReadyToRun))
                 {
                     this.strategy?.Stop(this.axisNumber);
-                    this.SetOperationMode(DeviceOperationMode.NotAvailable);
+                    this.SetOperationMode(DeviceOperationMode.Off);
                 }
 
-                if ((this.OperationMode == DeviceOperationMode.AvailableWithRunCondition
-                  || this.OperationMode == DeviceOperationMode.AvailableWithoutRunCondition 
-                  || this.OperationMode == DeviceOperationMode.AvailableWithoutActiveConnection) && isManualSelected)
+                if ((this.OperationMode == DeviceOperationMode.ReadyToRun
+                  || this.OperationMode == DeviceOperationMode.RunningConditionCheck 
+                  || this.OperationMode == DeviceOperationMode.ControlConditionCheck) && isManualSelected)
                         this.strategy?.ReleaseControl();
             }
-            finally { this.SetOperationMode(DeviceOperationMode.NotAvailable); }
+            finally { this.SetOperationMode(DeviceOperationMode.Off); }
         }
         
         /// <summary>
@@ -523,7 +523,7 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation
 
                     // this is a self healing feature for an unexpected stop of the motor
                     this.keepAliveTimer.Stop();
-                    this.RunInThread (RunOption.DontAsyncShowExceptions, () =>
+                    this.RunInThread (RunOption.SuppressException, () =>
                     {
                         this.strategy?.OnUnexpectedStop (this.axisNumber);
                     }, null, this.cancelKeepAlive.Token, timeout);
@@ -533,7 +533,7 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation
                     // Keep-alive work goes through the same semaphore as the other operations, so
                     // it never overlaps a start, select or shutdown. Its errors do not change the
                     // operation mode.
-                    this.RunInThread (RunOption.DontAsyncShowExceptions, this.KeepAliveAction, null, this.cancelKeepAlive.Token, timeout);
+                    this.RunInThread (RunOption.SuppressException, this.KeepAliveAction, null, this.cancelKeepAlive.Token, timeout);
                 }
             }
             catch (ObjectDisposedException) { }
@@ -587,14 +587,14 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation
                         {
                             // Only EnterThread operations set the busy flag. Keep-alive ticks run
                             // without reporting busy.
-                            if (option.HasFlag(RunOption.EnterThread)) SetOperationMode(isBusyValue: true);
+                            if (option.HasFlag(RunOption.SignalBusy)) SetOperationMode(isBusyValue: true);
                             callback?.Invoke();
                         }
                         finally
                         {
                             // The busy flag is cleared and the semaphore is released even when the
                             // callback throws.
-                            if (option.HasFlag(RunOption.EnterThread)) SetOperationMode(isBusyValue: false);
+                            if (option.HasFlag(RunOption.SignalBusy)) SetOperationMode(isBusyValue: false);
                             this.busySemaphore.Release();
                         }   else throw new TimeoutException();
                 }
@@ -605,7 +605,7 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation
                     ex = ex2;
                     // Other errors are reported through OperationModeChanged unless the caller
                     // asked for silent handling. The done callback always receives the exception.
-                    if (!option.HasFlag(RunOption.DontAsyncShowExceptions))
+                    if (!option.HasFlag(RunOption.SuppressException))
                     {
                         SetOperationMode(ex: ex);
                     }
@@ -620,25 +620,25 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation
         private void CalculateOperationMode()
         {
             // precondition is not ok => stop motor if running
-            if (!this.allRunningConditionsOk && (this.OperationMode == DeviceOperationMode.Running || this.OperationMode == DeviceOperationMode.AvailableWithRunCondition))
+            if (!this.allRunningConditionsOk && (this.OperationMode == DeviceOperationMode.Running || this.OperationMode == DeviceOperationMode.ReadyToRun))
             {
                 // When the run conditions fail, a running or ready controller falls back and the
                 // running flag is cleared.
-                this.SetOperationMode(DeviceOperationMode.AvailableWithoutRunCondition);
+                this.SetOperationMode(DeviceOperationMode.RunningConditionCheck);
                 this.isRunningFlag             = false;
                 return;
             }
 
-            if (!this.allRunningConditionsOk && this.OperationMode == DeviceOperationMode.AvailableWithoutRunCondition)
+            if (!this.allRunningConditionsOk && this.OperationMode == DeviceOperationMode.RunningConditionCheck)
             {
-                this.SetOperationMode(DeviceOperationMode.AvailableWithRunCondition);
+                this.SetOperationMode(DeviceOperationMode.ReadyToRun);
                 return;
             }
 
             if (this.allRunningConditionsOk)
             {
                 // When the conditions are met, the mode follows the running flag.
-                this.SetOperationMode(this.isRunningFlag ? DeviceOperationMode.Running : DeviceOperationMode.AvailableWithRunCondition);
+                this.SetOperationMode(this.isRunningFlag ? DeviceOperationMode.Running : DeviceOperationMode.ReadyToRun);
                 return;
             }
         }

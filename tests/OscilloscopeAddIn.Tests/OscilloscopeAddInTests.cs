@@ -12,6 +12,7 @@ using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
 using Lanrovel.Engineering.Oscilloscope.Contracts.View;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
+using Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts.ReversingDrive;
 using Lanrovel.Implementations.AddInManagement;
 using Lanrovel.Model.Device;
 using Moq;
@@ -153,15 +154,21 @@ namespace OscilloscopeAddIn.Tests
             Assert.NotEqual(clean.Channels[1u].Div.ToDouble(), withOutlier.Channels[1u].Div.ToDouble());
         }
 
-        /// <summary>A device with the safety module: its parameter 0xF980:2 reads as the parameter managers give it.</summary>
-        private static IDevice DeviceWithSafetyModule()
+        /// <summary>
+        /// A device with the safety module: its parameter 0xF980:2, and the other parameters given, read as the
+        /// parameter managers give them.
+        /// </summary>
+        private static IDevice DeviceWithSafetyModule(params (int Index, int SubIndex, int Value)[] values)
         {
             var device = DeviceOfType("690750AB");
-            var parameter = Mock.Of<IIndexParameter>();
             var indexParameters = new Mock<IIndexParameterManager>();
-            indexParameters.Setup(m => m.GetIndexParameter(device, 0xF980, 2)).Returns(parameter);
             var parameters = new Mock<IParameterManager>();
-            parameters.Setup(m => m.Read(parameter)).Returns(Mock.Of<IParameterResult>(r => r.ParameterValue == Mock.Of<IParameterValue>(v => v.Value == (object)1)));
+            foreach (var (index, subIndex, value) in values.Concat(new[] { (0xF980, 2, 1) }))
+            {
+                var parameter = Mock.Of<IIndexParameter>();
+                indexParameters.Setup(m => m.GetIndexParameter(device, index, subIndex)).Returns(parameter);
+                parameters.Setup(m => m.Read(parameter)).Returns(Mock.Of<IParameterResult>(r => r.ParameterValue == Mock.Of<IParameterValue>(v => v.Value == (object)value)));
+            }
             SystemManager.RegisterInstance(indexParameters.Object);
             SystemManager.RegisterInstance(parameters.Object);
             return device;
@@ -273,6 +280,28 @@ namespace OscilloscopeAddIn.Tests
             }
             window.Close();
             Directory.Delete(folder, true);
+        }
+
+        // The motor activation of a test with manual movement runs the drive's test movement with the revolutions
+        // and speed set in the device.
+        [Fact]
+        public void MotorActivationRunsTheTestMovementWithTheDevicesSettings()
+        {
+            var addInManager = StartAddInManager();
+            var device = DeviceWithSafetyModule((0x2921, 2, 5), (0x2921, 3, 300));
+            var movement = new Mock<ITestMovement>();
+            SystemManager.RegisterInstance(Mock.Of<IDeviceStrategyManager>(m => m.GetStrategy<ITestMovement>(device) == movement.Object));
+            var tool = OpenOscilloscope(addInManager, device).ToolBase;
+
+            var view = (Lanrovel.Oscilloscope2.SafetyValidation.Views.MotorActivationView)tool.ViewFactory.CreateView<IMotorActivationView>(tool);
+            view.SafetyTest = Mock.Of<Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation.ISafetyTest>(t => t.IsManualMovementEnabled);
+            view.Initialize();
+            view.StartMotor();
+
+            movement.Verify(m => m.Initialize(-1));
+            movement.Verify(m => m.SetRevolutions(5));
+            movement.Verify(m => m.SetConfiguredSpeed(300));
+            view.OnClose();
         }
     }
 }

@@ -67,5 +67,11 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation
         internal static string Apply => ResourceManager.GetString("Apply", Culture);
 
         internal static string Cancel => ResourceManager.GetString("Cancel", Culture);
+
+        internal static string TakeControl => ResourceManager.GetString("TakeControl", Culture);
+
+        internal static string StartMotor => ResourceManager.GetString("StartMotor", Culture);
+
+        internal static string StopMotor => ResourceManager.GetString("StopMotor", Culture);
     }
 }

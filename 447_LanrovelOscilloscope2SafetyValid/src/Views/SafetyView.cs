@@ -45,7 +45,7 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation.Views
         {
         }
 
-        public void OnClose()
+        public virtual void OnClose()
         {
         }
 
