@@ -167,6 +167,7 @@ namespace OscilloscopeAddIn.Tests
             {
                 var parameter = Mock.Of<IIndexParameter>();
                 indexParameters.Setup(m => m.GetIndexParameter(device, index, subIndex)).Returns(parameter);
+                parameters.Setup(m => m.GetParameter(device, new IndexId(index, subIndex))).Returns(parameter);
                 parameters.Setup(m => m.Read(parameter)).Returns(Mock.Of<IParameterResult>(r => r.ParameterValue == Mock.Of<IParameterValue>(v => v.Value == (object)value)));
             }
             SystemManager.RegisterInstance(indexParameters.Object);
@@ -218,6 +219,27 @@ namespace OscilloscopeAddIn.Tests
             Assert.Equal(Path.Combine(validation.SafetyValidationOutputFolderPath, "OscilloscopeAddInTests"), validation.ActiveDeviceSafetyValidationOutputFolderPath);
             Directory.Delete(validation.ActiveDeviceSafetyValidationOutputFolderPath, true);
             File.Delete(file);
+        }
+
+        // A test's verdict keeps the device's values of its function's .epc parameters in a .gdc file: each read from
+        // the device, handed to the parameter file manager's GDC writer.
+        [Fact]
+        public void TheEpcParametersValuesAreWrittenToAGdcFile()
+        {
+            var addInManager = StartAddInManager();
+            var device = DeviceWithSafetyModule((0x2824, 1, 3));
+            var writer = Mock.Of<Lanrovel.Engineering.ParameterFileManager.Contracts.Services.IParameterSetWriter>();
+            var fileManager = new Mock<Lanrovel.Engineering.ParameterFileManager.Contracts.Services.IParameterFileManager>();
+            fileManager.Setup(m => m.GetParameterSetWriter(Lanrovel.Engineering.ParameterFileManager.Contracts.Model.ParameterSetFileFormat.Gdc)).Returns(writer);
+            SystemManager.RegisterInstance(fileManager.Object);
+            var tool = OpenOscilloscope(addInManager, device).ToolBase;
+            var validation = tool.FrameSafetyValidationFactory.CreateSafetyValidation();
+            var file = new FileInfo(Path.Combine(Path.GetTempPath(), "STO OK.gdc"));
+
+            var addresses = validation.GetAddressListFromEpcFile(System.Text.Encoding.UTF8.GetBytes("<EPC><Parameter Index=\"0x2824\" SubIndex=\"1\" Value=\"3\"/></EPC>"), tool);
+            validation.CreateGdcFileForParametersInEpcFile(addresses, device, file);
+
+            fileManager.Verify(m => m.WriteParameterFile(writer, file, device, It.Is<System.Collections.Generic.IEnumerable<IParameterValue>>(values => values.Single().Value.Equals(3))));
         }
 
         // A file that is no .epc document, or names a parameter by no number, is refused.
