@@ -175,6 +175,12 @@ namespace OscilloscopeAddIn.Tests
             return device;
         }
 
+        /// <summary>The button of a safety view's button row that bears the text.</summary>
+        private static Button ButtonOf(Control view, string text)
+        {
+            return view.Controls.OfType<FlowLayoutPanel>().SelectMany(row => row.Controls.OfType<Button>()).Single(button => button.Text == text);
+        }
+
         // The i750 tool offers the safety validation, with its views, for a device with the safety module, and not
         // for one without; the view factory shares one printer view.
         [Fact]
@@ -279,7 +285,7 @@ namespace OscilloscopeAddIn.Tests
             var window = new Form();
             window.Controls.Add(deviceDataView);
             window.Show();
-            deviceDataView.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>().Single(b => b.Text == "Continue").PerformClick();
+            ButtonOf(deviceDataView, "Continue").PerformClick();
             dialog.Verify(d => d.Commit());
             Assert.Equal("AT-17", validation.GetDeviceData().AcceptanceTestNo);
 
@@ -324,6 +330,34 @@ namespace OscilloscopeAddIn.Tests
             movement.Verify(m => m.SetRevolutions(5));
             movement.Verify(m => m.SetConfiguredSpeed(300));
             view.OnClose();
+        }
+
+        // The test selection lists the tests, those that cannot be selected hidden while the tool's validation keeps
+        // them hidden, and hands on the test chosen.
+        [Fact]
+        public void TestSelectionHandsOnTheChosenTest()
+        {
+            var tool = OpenOscilloscope(StartAddInManager(), DeviceWithSafetyModule()).ToolBase;
+            tool.FrameSafetyValidationFactory.CreateSafetyValidation().HideUnselectableTestsState = true;
+            var sto = Mock.Of<Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation.ISafetyTest>(t => t.IsTestSelectable && t.TestNameForDialog == "STO");
+            var ss1 = Mock.Of<Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation.ISafetyTest>(t => t.TestNameForDialog == "SS1");
+            var view = (Lanrovel.Oscilloscope2.SafetyValidation.Views.SelectFunctionTestsView)tool.ViewFactory.CreateView<ISelectFunctionTests>(tool);
+            var dialog = new Mock<IViewContainerPopupDialogExtended>();
+            view.ParentDialog = dialog.Object;
+            view.SafetyTests = new System.Collections.Generic.List<Lanrovel.Engineering.Oscilloscope.Contracts.Model.SafetyValidation.ISafetyTest> { ss1, sto };
+            view.Initialize();
+            var window = new Form();
+            window.Controls.Add(view);
+            window.Show();
+
+            Assert.Equal(new[] { sto }, view.TestList.Items.Cast<object>());
+            view.TestList.SelectedItem = sto;
+            ButtonOf(view, "Start test").PerformClick();
+
+            Assert.Same(sto, view.SelectedSafetyTest);
+            Assert.False(view.IsToCreateProtocol);
+            dialog.Verify(d => d.Commit());
+            window.Close();
         }
     }
 }
