@@ -248,25 +248,68 @@ namespace PELTELOR.ElreVia.VisualElem
         string MethodName { get; }
     }
 
-    public interface IAxisSettings : PELTELOR.ElreVia.TraceObject.IAxisSettings
+    /// <summary>The trace element's appearance: its time axis, common value axis and diagram (663's AppearanceSettings).</summary>
+    [ReleasedInterface]
+    public interface IAppearanceSettings : IGenericObject
     {
+        IAxisSettings TimeAxis { get; set; }
+
+        IAxisSettings YAxisCommon { get; set; }
+
+        IDiagramSettings Diagram { get; set; }
+    }
+
+    /// <summary>An axis of the trace element (663's AxisSettings holds the members of all versions).</summary>
+    [ReleasedInterface]
+    public interface IAxisSettings : IGenericObject
+    {
+        EAxisScaleMode Mode { get; set; }
+
+        double MinVal { get; set; }
+
+        double MaxVal { get; set; }
+
+        double Range { get; set; }
+
+        bool DrawDescription { get; set; }
+
+        string Description { get; set; }
+
+        Color Color { get; set; }
+
+        IFontDesc Font { get; set; }
+
+        bool DrawGrid { get; set; }
+
+        Color GridColor { get; set; }
     }
 
     public interface IAxisSettings2 : IAxisSettings
     {
+        bool TickMarkFixedSpacing { get; set; }
+
+        double TickMarkFixedDistance { get; set; }
+
+        int TickMarkFixedSubdivisions { get; set; }
     }
 
     public interface IAxisSettings3 : IAxisSettings2
     {
         INamedStyleColor GridStyleColor { get; set; }
+
+        INamedFontDescription StyleFont { get; set; }
     }
 
     public interface IAxisSettings4 : IAxisSettings3
     {
+        INamedStyleColor AxisStyleColor { get; set; }
     }
 
     public interface IAxisSettings5 : IAxisSettings4
     {
+        string MinimumVariable { get; set; }
+
+        string MaximumVariable { get; set; }
     }
 
     public interface IBackgroundSettings

@@ -709,6 +709,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>Adjusted by application</summary>
 		[ReleasedEnumMember]
 		Fixed,
+		/// <summary>The trace element's axis settings' name (663)</summary>
+		Automatic = Auto,
 	}
 
 	/// <summary>
@@ -766,7 +768,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		[ReleasedEnumMember]
 		Area
 		,
-		/// <summary>Names of the trend recording object (657): the curve without an area</summary>
+		/// <summary>Names of the trend recording object (657) and the trace variable (663): the curve without an area</summary>
+		Standard = Line,
 		Normal = Line,
 		Spline = Line,
 		Directly = Line,
@@ -790,6 +793,12 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>Background is taken from current Style</summary>
 		[ReleasedEnumMember]
 		FromStyle
+		,
+		/// <summary>The trace element's diagram settings' names (663): not set yet, a plain colour, none, the style's</summary>
+		Unknown = Undefined,
+		PlainColor = DrawBackground,
+		TransparentBackground = NoBackground,
+		UseGlobalSettings = FromStyle
 	}
 
 	/// <summary>
@@ -875,9 +884,10 @@ namespace PELTELOR.ElreVia.VisualElem
 		[ReleasedEnumMember]
 		Gradient = 2
 		,
-		/// <summary>Names of the trend recording object (657)</summary>
+		/// <summary>Names of the trend recording object (657) and the trace variable (663: a plain fill)</summary>
 		none = NoBackground,
-		gradient = Gradient
+		gradient = Gradient,
+		Standard = DrawBackground
 	}
 
 	/// <summary>
@@ -945,6 +955,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		StepWithSmallCircle	= 17,
 		/// <summary>Name of the trend recording object (657): only the measured points</summary>
 		DiscretMeasureValue = Point,
+		/// <summary>Name of the trace variable (663): the default graph of a variable, a line through its points</summary>
+		Value = LineWithPoints,
 	}
 
 	/// <summary>

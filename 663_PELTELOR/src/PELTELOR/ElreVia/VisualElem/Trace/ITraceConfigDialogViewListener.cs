@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.TrendRecordingObjects;
+using PELTELOR.ElreVia.RuntimeStorage;
 using PELTELOR.ElreVia.VisualElem.Trend.Record;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace

@@ -10,7 +10,7 @@ using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.TargetSettings;
-using PELTELOR.ElreVia.TrendRecordingObjects;
+using PELTELOR.ElreVia.RuntimeStorage;
 using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.VisualElem.Trace.Appearance;
 using PELTELOR.ElreVia.VisualElem.Trace.Common;

@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.EngineWin;
-using _3S.ElreVia.IECTextEditor;
+using PELTELOR.ElreVia.IECTextEditor;
 using PELTELOR.ElreVia.ImagePool;
 using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.LanguageModelUtilities;
@@ -16,13 +16,11 @@ using _3S.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.OnlineExpressionInterpreter;
 using PELTELOR.ElreVia.OptionStorage;
 using PELTELOR.ElreVia.PropertyView;
-using _3S.ElreVia.STObject;
 using _3S.ElreVia.TargetSettings;
 using PELTELOR.ElreVia.TaskConfig;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.VisualObject;
-using _3S.ElreVia.VisuGenerated.Elements;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -808,7 +806,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trend
     #region RecordSettingsControl...
     namespace Record
 	{
-		using _3S.ElreVia.IECTextEditor;
+		using PELTELOR.ElreVia.IECTextEditor;
 		using PELTELOR.ElreVia.VisualElem.Trace;
 		using PELTELOR.ElreVia.VisualElem.Trace.Common;
 		using PELTELOR.ElreVia.VisualElem.Trace.Common.Task;

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.TrendRecordingObjects;
+using PELTELOR.ElreVia.RuntimeStorage;
 using PELTELOR.ElreVia.VisualElem.Trace.Common.Task;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Record

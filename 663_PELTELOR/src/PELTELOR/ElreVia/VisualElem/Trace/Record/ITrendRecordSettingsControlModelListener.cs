@@ -1,5 +1,5 @@
 using PELTELOR.ElreVia.VisualElem.Trace.Common;
-using PELTELOR.ElreVia.TrendRecordingObjects;
+using PELTELOR.ElreVia.RuntimeStorage;
 using PELTELOR.ElreVia.IECTextEditor;
 using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.VisualElem.Trend.Record;

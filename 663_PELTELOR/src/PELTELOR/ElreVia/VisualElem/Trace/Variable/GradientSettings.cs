@@ -12,7 +12,6 @@ using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.ObjectCommands;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.VisualEditor.VisuWysiwygEditor;
 using PELTELOR.ElreVia.PropertyView;
 using PELTELOR.ElreVia.VisualPaintCommands;
 using PELTELOR.ElreVia.Refactoring;

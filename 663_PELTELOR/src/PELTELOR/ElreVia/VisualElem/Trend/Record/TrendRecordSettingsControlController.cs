@@ -11,7 +11,7 @@ using PELTELOR.ElreVia.ObjectsWin;
 using PELTELOR.ElreVia.RuntimeStorage;
 using PELTELOR.ElreVia.TargetSettings;
 using PELTELOR.ElreVia.TraceObject;
-using PELTELOR.ElreVia.TrendRecordingObjects;
+using PELTELOR.ElreVia.RuntimeStorage;
 using PELTELOR.ElreVia.VisualElem.Trace.Common;
 using PELTELOR.ElreVia.VisualElem.Trace.Common.Task;
 using PELTELOR.ElreVia.VisualElem.Trace.Record;

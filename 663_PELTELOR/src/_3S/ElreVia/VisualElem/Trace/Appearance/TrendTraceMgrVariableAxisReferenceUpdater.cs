@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.Core.Objects;
 using _3S.ElreVia.ObjectManagerUtilities;
-using _3S.ElreVia.TrendRecordingObjects;
+using PELTELOR.ElreVia.RuntimeStorage;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Appearance
 {

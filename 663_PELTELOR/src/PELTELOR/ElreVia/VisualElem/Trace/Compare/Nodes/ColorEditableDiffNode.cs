@@ -13,9 +13,6 @@ using PELTELOR.ElreVia.VisualElem.CommonObjects;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes
 {
-    using IAxisSettings = PELTELOR.ElreVia.TraceObject.IAxisSettings;
-    using IDiagramSettings = PELTELOR.ElreVia.TraceObject.IDiagramSettings;
-
     #region class ColorEditableDiffNode
     /// <summary>
     /// Diff node for one color setting. It holds either a plain Color or a named style color and
