@@ -119,10 +119,17 @@ namespace PELTELOR.ElreVia.VisualElem
         }
 
         /// <summary>A Color or a NamedStyleColor.</summary>
+        private object _color = System.Drawing.Color.Black;
+
+        /// <summary>The font colour as the archive stores it: a plain colour by its ARGB value, a named colour as itself.</summary>
         [DefaultSerialization("FontColor")]
         [StorageVersion("3.5.9.0")]
         [DefaultDuplication(DuplicationMethod.Deep)]
-        private object _color = System.Drawing.Color.Black;
+        private object SerializeFontColor
+        {
+            get { return _color is System.Drawing.Color ? (object)((System.Drawing.Color)_color).ToArgb() : _color; }
+            set { _color = value is int ? System.Drawing.Color.FromArgb((int)value) : value; }
+        }
 
         public NamedStyleFont()
         {
