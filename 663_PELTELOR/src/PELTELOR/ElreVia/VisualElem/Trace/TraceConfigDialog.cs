@@ -13,6 +13,9 @@ using PELTELOR.ElreVia.VisualElem.Trace.Common;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace
 {
+    // The trace dialogs' helpers (Trace.Common.Utils); PELTELOR.ElreVia.Utils, a namespace, would be found first.
+    using Utils = PELTELOR.ElreVia.VisualElem.Trace.Common.Utils;
+
     /// <summary>
     /// This class implements a dialog for entering and changing the trace configuration
     /// </summary>

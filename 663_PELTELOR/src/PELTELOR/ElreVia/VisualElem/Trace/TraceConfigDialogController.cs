@@ -22,6 +22,9 @@ using PELTELOR.ElreVia.VisualElem.Trend.Record;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace
 {
+    // The trace dialogs' helpers (Trace.Common.Utils); PELTELOR.ElreVia.Utils, a namespace, would be found first.
+    using Utils = PELTELOR.ElreVia.VisualElem.Trace.Common.Utils;
+
   /// <summary>
   /// The controller of the trace configuration dialog.
   /// </summary>

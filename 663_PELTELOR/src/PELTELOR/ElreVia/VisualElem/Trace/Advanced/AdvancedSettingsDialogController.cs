@@ -7,6 +7,9 @@ using System.Collections.Generic;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Advanced
 {
+    // The trace dialogs' helpers (Trace.Common.Utils); PELTELOR.ElreVia.Utils, a namespace, would be found first.
+    using Utils = PELTELOR.ElreVia.VisualElem.Trace.Common.Utils;
+
     internal sealed class AdvancedSettingsDialogController : IAdvancedSettingsDialogViewListener
     {
         private IAdvancedSettingsDialogModelListener _advancedSettingsDialogModelListener = null;

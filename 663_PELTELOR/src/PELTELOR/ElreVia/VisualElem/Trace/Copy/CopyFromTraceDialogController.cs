@@ -10,6 +10,9 @@ using PELTELOR.ElreVia.VisualElem.Trace.Objects;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Copy
 {
+    // The trace dialogs' helpers (Trace.Common.Utils); PELTELOR.ElreVia.Utils, a namespace, would be found first.
+    using Utils = PELTELOR.ElreVia.VisualElem.Trace.Common.Utils;
+
     /// <summary>
     /// Controller which implements the behaviour of trace copy from other instance.
     /// </summary>

@@ -17,6 +17,9 @@ using System.Text;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Record
 {
+    // The trace dialogs' helpers (Trace.Common.Utils); PELTELOR.ElreVia.Utils, a namespace, would be found first.
+    using Utils = PELTELOR.ElreVia.VisualElem.Trace.Common.Utils;
+
     
     /// <summary>
     /// This is the view side of the record settings. Show* methods put controller values into the

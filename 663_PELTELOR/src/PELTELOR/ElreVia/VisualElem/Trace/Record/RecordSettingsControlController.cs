@@ -26,6 +26,9 @@ using PELTELOR.ElreVia.VisuGenerated;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Record
 {
+    // The trace dialogs' helpers (Trace.Common.Utils); PELTELOR.ElreVia.Utils, a namespace, would be found first.
+    using Utils = PELTELOR.ElreVia.VisualElem.Trace.Common.Utils;
+
     #region RecordSettingsControlController
     internal class RecordSettingsControlController : AbstractTraceConfigController, IRecordSettingsControlViewListener
     {

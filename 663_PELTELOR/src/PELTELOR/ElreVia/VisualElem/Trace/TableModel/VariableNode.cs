@@ -11,6 +11,9 @@ using PELTELOR.ElreVia.VisualStyles;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.TableModel
 {
+    // The trace dialogs' helpers (Trace.Common.Utils); PELTELOR.ElreVia.Utils, a namespace, would be found first.
+    using Utils = PELTELOR.ElreVia.VisualElem.Trace.Common.Utils;
+
     /// <summary>
     /// Persisted under this type GUID; only the variable field is serialized, so the model, parent
     /// and style references must be set again after loading.

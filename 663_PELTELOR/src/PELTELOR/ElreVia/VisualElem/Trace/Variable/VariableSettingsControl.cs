@@ -13,6 +13,9 @@ using PELTELOR.ElreVia.VisualStyles;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Variable
 {
+    // The trace dialogs' helpers (Trace.Common.Utils); PELTELOR.ElreVia.Utils, a namespace, would be found first.
+    using Utils = PELTELOR.ElreVia.VisualElem.Trace.Common.Utils;
+
     /// <summary>
     /// View side of a controller pair. The IVariableSettingsControlModelListener methods write
     /// controller state into the controls. The event handlers report user edits through the

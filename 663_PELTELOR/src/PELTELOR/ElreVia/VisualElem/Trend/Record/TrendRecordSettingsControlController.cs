@@ -18,6 +18,9 @@ using PELTELOR.ElreVia.VisualElem.Trace.Record;
 
 namespace PELTELOR.ElreVia.VisualElem.Trend.Record
 {
+    // The trace dialogs' helpers (Trace.Common.Utils); PELTELOR.ElreVia.Utils, a namespace, would be found first.
+    using Utils = PELTELOR.ElreVia.VisualElem.Trace.Common.Utils;
+
     #region Class TrendRecordSettingsControlController
 
     /// <summary>

@@ -14,6 +14,9 @@ using System.Collections.Generic;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Variable
 {
+    // The trace dialogs' helpers (Trace.Common.Utils); PELTELOR.ElreVia.Utils, a namespace, would be found first.
+    using Utils = PELTELOR.ElreVia.VisualElem.Trace.Common.Utils;
+
     // controller for configuration of Trace variable settings
     internal sealed class VariableSettingsControlController : AbstractTraceConfigController, IVariableSettingsControlViewListener
     {
