@@ -1,8 +1,8 @@
 // Members of the element model's contracts moved unchanged out of ElreVia.VisualElem.cs: they name the visual
-// styles (668, IVisualizationStyleEntry) or the generated visualization (170/671, IOnlineVarRefCreateArguments),
-// whose projects reference this assembly. Out for now (663_PELTELOR/OutForNow.props).
+// styles (668, IVisualizationStyleEntry) or the online expression interpreter (598, IOnlineVarRefCreateArguments).
 using System;
 using System.Collections.Generic;
+using PELTELOR.ElreVia.OnlineExpressionInterpreter;
 using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.VisuGenerated;
 

@@ -214,6 +214,16 @@ namespace PELTELOR.ElreVia.VisualElem
             _stCanonicalName = stIdentifier ?? string.Empty;
         }
 
+        /// <summary>The font entry of a visualization style, with the colour to use.</summary>
+        public void Initialize(IVisualizationStyleEntry fontEntry, object color = null)
+        {
+            SetIdentifier(fontEntry.Key);
+            IVisualizationStyleFont font = fontEntry.Value as IVisualizationStyleFont;
+            if (font != null)
+                SetFontProperties(font.Name, font.Style, font.Size);
+            _color = color;
+        }
+
         public void SetFontProperties(string stFontName, FontStyle fontstyle, int iFontSize)
         {
             _stFontName = stFontName;

@@ -12,6 +12,7 @@ using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElem.Table.TableModel;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisuGenerated;
+using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
 
 namespace PELTELOR.ElreVia.VisualElem.Table
 {
@@ -558,7 +559,7 @@ namespace PELTELOR.ElreVia.VisualElem.Table
             IComplexElementCallInitializeParameters initParameters = (IComplexElementCallInitializeParameters)initParams; 
             IAssignment[] initializeTemplateAssignments = null;
             IUpdateAssignment[] updateTemplateAssignments = null;
-            initParameters.TypeNodeCollector.CollectAssignments(templateNode, initParameters.TopLevelPosition, ref initializeTemplateAssignments, ref updateTemplateAssignments);
+            initParameters.TypeNodeCollector.CollectAssignments(templateNode, initParameters.TopLevelPosition, out initializeTemplateAssignments, out updateTemplateAssignments);
             
             initializeAssignments = initializeTemplateAssignments;
             updateAssignments = updateTemplateAssignments;
