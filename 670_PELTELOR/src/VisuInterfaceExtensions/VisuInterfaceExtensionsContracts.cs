@@ -578,17 +578,152 @@ namespace PELTELOR.ElreVia.VisuInterfaceExtensions.XYChart
         char[] XYChartMeasureStringApproximately(short[] pabyCharWidths, char[] pbyString, bool xWstring, short iBufferSize, string sFontName, short iFontHeight, long dwFontFlags, short iMaxLength, ShortWrapper iLength, ShortWrapper iHeight, ShortWrapper iCountLines, IGlobalContext globalContext);
     }
 
-    // The XY chart's structures of the visu library that 670's data providers only keep and hand out (the XY chart call,
-    // out for now, reads and writes their members).
-    public interface IXYChartVisuStruct { }
+    // The XY chart's structures of the visu library: 670's data providers keep and hand them out, the XY chart call
+    // fills them from the element's property packet (the members it sets).
 
-    public interface IXYChartVisuStructAxis { }
+    /// <summary>What the generated code asks of the XY chart call (its call structure's call type): the chart's
+    /// structures and data provider, or the variables of a curve's data.</summary>
+    public enum EXYElementCalltype
+    {
+        ExyEcInitialize = 0,
+        ExyEcDataCurve = 1,
+    }
 
-    public interface IXYChartVisuStructCurve { }
+    /// <summary>The XY chart call's answer in its call structure.</summary>
+    public enum EXYElementCallErrors
+    {
+        ExyEcErrorOK = 0,
+        ExyEcErrorInvalidParameter = 1,
+    }
 
-    public interface IXYChartVisuStructLevelLine { }
+    /// <summary>The XY chart call's call structure: the call type and curve position it is called with, the error it
+    /// answers and the data provider, string measurer and curve data it hands to the generated code.</summary>
+    public interface IXYChartStructElementCallParam
+    {
+        short Get_icalltype();
+        short Get_icurve();
+        int Get_diarraypos();
+        short Get_ierror();
+        void Set_ierror(short iError);
+        void Set_itfdataprovider(IXYChartDataProvider itfDataProvider);
+        void Set_itfstringapproxmeasurer(IXYChartStringApproxMeasure itfStringApproxMeasurer);
+        void Set_itfxdata(IXYChartGenericVariable itfXData);
+        void Set_itfydata(IXYChartGenericVariable itfYData);
+    }
 
-    public interface IXYChartFont { }
+    /// <summary>Creates the XY chart's structures in the generated code.</summary>
+    public interface IGeneratedXYChartAssemblyObjectFactory
+    {
+        IXYChartVisuStruct CreateIXYChartVisuStruct(IGlobalContext globalContext);
+        IXYChartVisuStructAxis CreateIXYChartVisuStructAxis(IGlobalContext globalContext);
+        IXYChartVisuStructCurve CreateIXYChartVisuStructCurve(IGlobalContext globalContext);
+        IXYChartVisuStructLevelLine CreateIXYChartVisuStructLevelLine(IGlobalContext globalContext);
+        IXYChartFont CreateIXYChartFont(IGlobalContext globalContext);
+        IXYChartStructWorkingDataAxis CreateIXYChartStructWorkingDataAxis(IGlobalContext globalContext);
+        IXYChartStructWorkingDataCurve CreateIXYChartStructWorkingDataCurve(IGlobalContext globalContext);
+    }
+
+    /// <summary>A colour gradient of the XY chart's background or an axis's background.</summary>
+    public interface IXYChartVisuStructGradient
+    {
+        void Set_dicolor1(int diColor1);
+        void Set_btranspcolor1(short bTranspColor1);
+        void Set_dicolor2(int diColor2);
+        void Set_btranspcolor2(short bTranspColor2);
+        void Set_iangle(short iAngle);
+        void Set_icenterx(short iCenterX);
+        void Set_icentery(short iCenterY);
+        void Set_egradienttype(short eGradientType);
+        void Set_xusetwocolors(bool xUseTwoColors);
+        void Set_dwcolorbrightness(int dwColorBrightness);
+    }
+
+    /// <summary>The chart: background, zero line, cursors, grid and the focused curve.</summary>
+    public interface IXYChartVisuStruct
+    {
+        void Set_ebackgroundtype(short eBackgroundType);
+        void Set_dicolorbg(int diColorBg);
+        void Set_btranspbg(short bTranspBg);
+        void Set_dicolorsecondbg(int diColorSecondBg);
+        IXYChartVisuStructGradient Get_bggradient();
+        void Set_bggradient(IXYChartVisuStructGradient bgGradient);
+        void Set_wsipimage(string wsIpImage);
+        void Set_eimgstyle(short eImgStyle);
+        void Set_diimgtranspcolor(int diImgTranspColor);
+        void Set_ezline(short eZLine);
+        void Set_ezlinestyle(short eZLineStyle);
+        void Set_izlinewidth(short iZLineWidth);
+        void Set_dizlinecolor(int diZLineColor);
+        void Set_ecursor(short eCursor);
+        void Set_ecursortype(short eCursorType);
+        void Set_ecursorstylem(short eCursorStyleM);
+        void Set_dicursorcolorm(int diCursorColorM);
+        void Set_ecursorstyles(short eCursorStyleS);
+        void Set_dicursorcolors(int diCursorColorS);
+        void Set_egrid(short eGrid);
+        void Set_eglinestyle(short eGLineStyle);
+        void Set_digcolor(int diGColor);
+        void Set_wsfocus(string wsFocus);
+    }
+
+    /// <summary>An axis: name, limits, position, colours, background, options, image and label.</summary>
+    public interface IXYChartVisuStructAxis
+    {
+        void Set_wsaxname(string wsAxName);
+        void Set_rmin(float rMin);
+        void Set_rmax(float rMax);
+        void Set_eposition(short ePosition);
+        void Set_xautoscale(bool xAutoscale);
+        void Set_dicolor(int diColor);
+        void Set_ebackgroundtype(short eBackgroundType);
+        void Set_dicolorbg(int diColorBg);
+        void Set_btranspbg(short bTranspBg);
+        IXYChartVisuStructGradient Get_bggradient();
+        void Set_bggradient(IXYChartVisuStructGradient bgGradient);
+        void Set_dwflags(int dwFlags);
+        void Set_wsipimage(string wsIpImage);
+        void Set_eimgstyle(short eImgStyle);
+        void Set_diimgtranspcolor(int diImgTranspColor);
+        void Set_wstllabel(string wsTlLabel);
+        void Set_irotationlb(short iRotationLb);
+    }
+
+    /// <summary>Also the rotation and replacement text of the axis's numbers.</summary>
+    public interface IXYChartVisuStructAxis2 : IXYChartVisuStructAxis
+    {
+        void Set_rnumrotationangle(float rNumRotationAngle);
+        void Set_xnumrotationaligntomark(bool xNumRotationAlignToMark);
+        void Set_wstlnumberreplace(string wsTlNumberReplace);
+    }
+
+    /// <summary>A curve: its name and the axis it is drawn on.</summary>
+    public interface IXYChartVisuStructCurve
+    {
+        void Set_wscvname(string wsCvName);
+        void Set_wsaxattach(string wsAxAttach);
+    }
+
+    /// <summary>A level line of an axis: value, line and label.</summary>
+    public interface IXYChartVisuStructLevelLine
+    {
+        void Set_xenable(bool xEnable);
+        void Set_rvalue(float rValue);
+        void Set_elinestyle(short eLineStyle);
+        void Set_ilinewidth(short iLineWidth);
+        void Set_dicolor(int diColor);
+        void Set_wstllabel(string wsTlLabel);
+        void Set_irotationlb(short iRotationLb);
+        void Set_eposition(short ePosition);
+    }
+
+    /// <summary>A label font: name, height, style flags and colour.</summary>
+    public interface IXYChartFont
+    {
+        void Set_name(string stName);
+        void Set_height(short iHeight);
+        void Set_flags(int dwFlags);
+        void Set_color(int diColor);
+    }
 
     public interface IXYChartStructWorkingDataAxis { }
 

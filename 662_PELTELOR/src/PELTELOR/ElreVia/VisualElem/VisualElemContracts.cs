@@ -84,6 +84,10 @@ namespace PELTELOR.ElreVia.VisualElem
         NotReferenced_ATTR = 10,
         Unknown = 11,
         UserDefinied = 12,
+        // The XY chart call's (670) names of another version: an axis limit given as a literal number, or as a
+        // named constant.
+        ExyAaVariable = Literal,
+        ExyAaConstvalue = CONST,
     }
 
     public enum EZeroLineTypes
@@ -92,6 +96,8 @@ namespace PELTELOR.ElreVia.VisualElem
         No = 1,
         X = 2,
         Y = 3,
+        // The XY chart call's (670) name of another version.
+        ExyZlNo = No,
     }
 
     public enum FrameSelectionType
@@ -982,10 +988,48 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IXYChartConfigurator2 : IXYChartConfigurator
     {
+        /// <summary>The value of a named constant of the application (an axis limit given by name; the configuration
+        /// dialog holds it).</summary>
+        bool GetConstValue(string variableName, Guid guidApplication, Guid guidVisualization, out int value);
     }
 
     public interface IXYChartElementInitialization
     {
+        /// <summary>The runtime value of an editor value of one of the XY chart's enumerations (666's XY chart element
+        /// initialization holds it; the XY chart call fills the chart's structures with it).</summary>
+        int GetEnumValueRT(EXYEnumForConversion useEnum, int value);
+
+        /// <summary>The number of axis option bits.</summary>
+        int GetNumAxisOption();
+    }
+
+    /// <summary>The XY chart's enumerations whose editor values are converted to runtime values (in no part: written
+    /// from 666's XY chart element initialization, which converts them, and the XY chart call (670), which names them
+    /// as another version does).</summary>
+    public enum EXYEnumForConversion
+    {
+        XY_ENUM_BGTYPE,
+        XY_ENUM_AXBGTYPE,
+        XY_ENUM_GRADIENTTYPE,
+        XY_ENUM_IMAGETYPE,
+        XY_ENUM_ZEROLINETYPE,
+        XY_ENUM_PENSTYLE,
+        XY_ENUM_GRIDTYPE,
+        XY_ENUM_AXISPOS,
+        XY_ENUM_OPTIONS,
+        XY_ENUM_LVLLABELPOS,
+        XY_ENUM_CURSORTYPE,
+        ExyEnumeffBck = XY_ENUM_BGTYPE,
+        ExyEnumeffAx = XY_ENUM_AXBGTYPE,
+        ExyEnumGradientType = XY_ENUM_GRADIENTTYPE,
+        ExyEnumImageStyle = XY_ENUM_IMAGETYPE,
+        ExyEnumZeroType = XY_ENUM_ZEROLINETYPE,
+        ExyEnumLineStyle = XY_ENUM_PENSTYLE,
+        ExyEnumGridType = XY_ENUM_GRIDTYPE,
+        ExyEnumPosition = XY_ENUM_AXISPOS,
+        ExyEnumAxisOptions = XY_ENUM_OPTIONS,
+        ExyEnumPositionLabel = XY_ENUM_LVLLABELPOS,
+        ExyEnumCursorType = XY_ENUM_CURSORTYPE,
     }
 
     public interface IXYChartPacketDiffContentProvider

@@ -748,7 +748,10 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// obsolete since the second cross cursor became part of the core functionality.
 		/// </summary>
 		[ReleasedEnumMember]
-		Interceptor = 4
+		Interceptor = 4,
+		// The XY chart call's (670) names of another version.
+		ExyCuNone = None,
+		ExyCuVertical = Vertical,
 	}
 
 	/// <summary>
@@ -992,6 +995,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>Narrow grid but only the vertical lines on y-axis</summary>
 		[ReleasedEnumMember]
 		VNarrow		= 8,
+		// The XY chart call's (670) name of another version.
+		ExyGrNone = None,
 	}
 
 	/// <summary>
@@ -1145,6 +1150,10 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>Right vertical axis.</summary>
 		[ReleasedEnumMember]
 		Axis_Right = 2,
+		// The XY chart call's (670) names of another version; ExyAxExtLeft is its further left axis (drawn at the
+		// left, added after the others), which no editor of this version sets.
+		ExyAxLeft = Axis_Left,
+		ExyAxExtLeft = 3,
 	}
 
 	/// <summary>
@@ -1166,6 +1175,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>Surface is drawn to occupy an area with the width and height specified in the viewport.</summary>
 		[ReleasedEnumMember]
 		Fixed = 2,
+		// The XY chart call's (670) name of another version: the image at its own size, placed at the top left corner.
+		ExyBimgPlaceTopLeftCorner = Fixed,
 	}
 
 	/// <summary>

@@ -8,6 +8,7 @@ using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisuInterfaceExtensions.XYChart;
 using System.Drawing;
 using System.Globalization;
+using EXYAxAttrib = PELTELOR.ElreVia.VisualElem.EXYVariableAttrib;
 
 namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.XYChart
 {
@@ -857,7 +858,7 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.XYChart
             value = 0;
             if (_XYChartConfigurator != null)
             {
-                ret = _XYChartConfigurator.GetConstValue(variableName, Guid.Empty, Guid.Empty, ref value);
+                ret = _XYChartConfigurator.GetConstValue(variableName, Guid.Empty, Guid.Empty, out value);
             }
             return ret;
         }
