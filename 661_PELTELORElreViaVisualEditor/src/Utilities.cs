@@ -1154,36 +1154,6 @@ namespace PELTELOR.ElreVia.VisualEditor
 			return Fun.Map((string stRef) => GetFrameReferenceObject(stRef), fi.ContainedVisualizations);
 		}
 
-		public static Version GetCurrentVisuElemsVersion()
-		{
-			return GetCurrentVisuLibVersion("System", "VisuElems");
-		}
-
-		public static Version GetCurrentVisuElemBaseVersion()
-		{
-			return GetCurrentVisuLibVersion("System", "VisuElemBase");
-		}
-
-		private static Version GetCurrentVisuLibVersion(string company, string title)
-		{
-			IVisualizationProfile profile = APEnvironment.VisualizationProfileMgr.ActiveProfile;
-			if (profile == null)
-			{
-				return null;
-			}
-
-			foreach (IVisualizationLibrary lib in profile.Libraries)
-			{
-				if (lib.Company.Equals(company, StringComparison.OrdinalIgnoreCase) &&
-					lib.Title.Equals(title, StringComparison.OrdinalIgnoreCase))
-				{
-					return lib.Version;
-				}
-			}
-
-			return null;
-		}
-
 		internal static void UpdateVisualizationProfile()
 		{
 			IVisualizationProfile loadedProfile = APEnvironment.VisualizationProfileMgr.LoadedProfile;

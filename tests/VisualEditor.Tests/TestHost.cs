@@ -6,7 +6,7 @@ namespace VisualEditor.Tests
 {
    /// <summary>The host engine that the platform hands to its plug-ins (the project archive asks for it): no frame.</summary>
    [SystemInterface("PELTELOR.ElreVia.Core.IEngine")]
-   public class TestEngine : IEngine9, IOEMCustomization
+   public class TestEngine : IEngine9, IEngine10, IOEMCustomization
    {
       public event EngineStateHandler Initialized;
       public PELTELOR.ElreVia.Core.Views.IFrame Frame => null;

@@ -383,6 +383,14 @@ namespace PELTELOR.ElreVia.VisualEditor.Hotkeys
     internal sealed class HotkeyActionNode : HotkeyRelatedDiffNode, IDiffGenericNodeWithReplacableChildren
     {
         /// <summary>
+        /// The child slots of an action node: the action itself, at index 0 (AssignChildReplacements expects it there).
+        /// </summary>
+        internal enum HotkeyActionChild
+        {
+            Action = 0
+        }
+
+        /// <summary>
         /// Children come from the input action provider's tree, with the hotkey Id passed as
         /// context. They are added only for standard actions; any other action type, or none, gives
         /// an empty action node.

@@ -58,7 +58,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Hotkeys
 			_columnCalculator = new HotkeysColumnsCalculator(_availableHotkeys, _optElementProvider);
 
 			IHotkeyActionFactory actionFactory = hotkeysConfig.ActionFactory;
-			IList<InputActionFactoryInfo> infos = 
+			ICollection<InputActionFactoryInfo> infos = 
 					InputActionUtils.GetKeyboardAvailableInputActions(
 							((_optElementProvider != null) ? true : false), CalledFromVisualObject(),
 							actionFactory, _gdObject, CallerObj);

@@ -377,7 +377,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Hotkeys
 						IVisuAccessRightInfo _ScrElem = (IVisuAccessRightInfo)item;
 						_OutElem.GroupId = _ScrElem.GroupId;
 						_OutElem.GroupName = _ScrElem.GroupName;
-						_OutElem.IsOperable = _ScrElem.AccessRight == VisuAccessRightType.Inherited;
+						_OutElem.IsOperable = _ScrElem.AccessRight == VisuAccessRightType.Operable;
 						_Result.Add(_OutElem);
 					}
 					catch {  /* Element doesn't support type IVisuAccessRightInfo */ }

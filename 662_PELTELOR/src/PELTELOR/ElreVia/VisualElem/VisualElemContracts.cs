@@ -1253,6 +1253,11 @@ namespace PELTELOR.ElreVia.VisualElem
         ExplicitSelection = 1,
         MouseEntered = 2,
         MouseLeft = 3,
+        // The conditions under which the hotkeys editor (661) offers a keyboard action: an action that sets an
+        // output variable, one usable for the whole visualization, one that needs an element.
+        OutputVariable = 4,
+        VisuAccessRights = 5,
+        ElementAccessRights = 6,
     }
 
     public interface InputActionDiffNode

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The visual editor's tests hand the hotkeys editor the provider of a visualization's hotkeys, as the compound editor does.
+[assembly: InternalsVisibleTo("VisualEditor.Tests")]
