@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
 			return node.CellValues[1];
 		}
 
-		public Control BeginEdit(ITreeTableViewNode node, int nColumnIndex, char cImmediate, out bool bEditComplete)
+		public Control BeginEdit(ITreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
 		{
 			// The panel's Tag keeps this cell's value, but AcceptEdit reads column 1 regardless of
 			// nColumnIndex.

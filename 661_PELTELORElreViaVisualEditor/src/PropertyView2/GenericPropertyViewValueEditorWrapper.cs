@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
 		/// While the wrapped editor builds its control, the node's cell values are swapped for
 		/// plain replacements, and the finally always restores them, even if BeginEdit throws.
 		/// </summary>
-		public Control BeginEdit(ITreeTableViewNode node, int nColumnIndex, char cImmediate, out bool bEditComplete)
+		public Control BeginEdit(ITreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
 		{
 			Panel control = new Panel
 			{
@@ -50,7 +50,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
 			{
 				// set bool value or enum value for editing
 				node.ReplaceCellValues(Utilities.GetReplacementValues(node, this._type));
-				generalControl = this._editor.BeginEdit(node, nColumnIndex, cImmediate, out bEditComplete);
+				generalControl = this._editor.BeginEdit(node, nColumnIndex, cImmediate, ref bEditComplete);
 
 				// For checkbox views the wrapped editor's control is replaced by a new CheckBox;
 				// the cast assumes the original cell value is a bool and throws otherwise.

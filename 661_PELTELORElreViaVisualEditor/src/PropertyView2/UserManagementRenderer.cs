@@ -42,7 +42,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
 
             StringFormat sf = GetStringFormat(node.View, nColumnIndex);
             
-			Rectangle boundsText = node.GetBounds(nColumnIndex, CellBoundsPortion.Pure);			
+			Rectangle boundsText = node.GetBounds(nColumnIndex, CellBoundsPortion.CellLabel);			
 			using (Brush brush = GetBackColorBrush(node, nColumnIndex))
 			using (Brush textBrush = GetForeColorBrush(node, nColumnIndex))			
 			using (Font font = new Font(node.View.Font, GetFontStyle(node, nColumnIndex)))

@@ -129,15 +129,15 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 				// no box set, the right stays unchanged.
 				if((bool)((ITreeTableNode)node).GetValue(COLIDX_OPERABLE))
 				{
-					currenRightinfo.AccessRight = VisuAccessRightType.Operate;
+					currenRightinfo.AccessRight = VisuAccessRightType.Operable;
 				}
 				if((bool)((ITreeTableNode)node).GetValue(COLIDX_VISIBLE))
 				{
-					currenRightinfo.AccessRight = VisuAccessRightType.ReadOnly;
+					currenRightinfo.AccessRight = VisuAccessRightType.OnlyVisible;
 				}
 				if((bool)((ITreeTableNode)node).GetValue(COLIDX_INVISIBLE))
 				{
-					currenRightinfo.AccessRight = VisuAccessRightType.NoAccess;
+					currenRightinfo.AccessRight = VisuAccessRightType.Invisible;
 				}
 				// The value is written back into the list shared with AccessRightsDialog.
 				_groupsAndRights[i] = currenRightinfo;

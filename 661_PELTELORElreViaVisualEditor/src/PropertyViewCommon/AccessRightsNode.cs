@@ -2,7 +2,6 @@ using System;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.Controls.Controls;
 using System.Windows.Forms.Design;
-using PropertyStuff = PELTELOR.ElreVia.Controls.PropertyGrid;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.VisualEditor;
 using Drawing = System.Drawing;
@@ -34,7 +33,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 			_groupname = groupAndRight.GroupName;
 			if (groupAndRight.AccessRight == VisuAccessRightType.Operable)
 				this._bOperable = true;
-			else if(groupAndRight.AccessRight == VisuAccessRightType.Visible)
+			else if(groupAndRight.AccessRight == VisuAccessRightType.OnlyVisible)
 				this._bVisible = true;
 			else if (groupAndRight.AccessRight == VisuAccessRightType.Invisible)
 				this._bInvisible = true;
@@ -354,7 +353,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 				case COLIDX_VISIBLE:
 					//user has clicked on visible
 					if ((bool)value)//if new value is true
-						stNodeAccessRight = VisuAccessRightType.Visible;
+						stNodeAccessRight = VisuAccessRightType.OnlyVisible;
 					return stNodeAccessRight;
 				case COLIDX_INVISIBLE:
 					//user has clicked on invisible
@@ -417,7 +416,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 			if (_bOperable)
 				return VisuAccessRightType.Operable;
 			if (_bVisible)
-				return VisuAccessRightType.Visible;
+				return VisuAccessRightType.OnlyVisible;
 			return VisuAccessRightType.Invisible;
 		}
 
@@ -433,7 +432,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 					this._bVisible = false;
 					this._bInvisible = false;
 					break;
-				case VisuAccessRightType.Visible:
+				case VisuAccessRightType.OnlyVisible:
 					this._bOperable = false;
 					this._bVisible = true;
 					this._bInvisible = false;

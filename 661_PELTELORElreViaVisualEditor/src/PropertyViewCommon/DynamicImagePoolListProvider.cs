@@ -8,7 +8,6 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.ImagePool;
-using PropertyStuff = PELTELOR.ElreVia.Controls.PropertyGrid;
 using Storage = PELTELOR.ElreVia.Core.Storage;
 using VisuUtilities = PELTELOR.ElreVia.VisualObject.Utilities;
 using VisualEditor = PELTELOR.ElreVia.VisualEditor;
