@@ -20,7 +20,7 @@ namespace PELTELOR.ElreVia.VisualEditor
         /// </summary>
         [DefaultSerialization("ArrayListClipboardData")]
         [StorageVersion("4.2.0.0")]
-        [DefaultDuplication(DuplicationMethod.Object)]
+        [DefaultDuplication(DuplicationMethod.Deep)]
         ArrayList _al;
 
         public ArrayListArchivable()

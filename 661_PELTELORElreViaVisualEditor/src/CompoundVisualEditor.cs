@@ -389,7 +389,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		#region IPropertyViewModelProvider Members
 
-		public IPropertyNode GetPropertyRootNode()
+		public PELTELOR.ElreVia.PropertyView.Controls.IPropertyNode GetPropertyRootNode()
 		{
 			return _visualEditor.GetPropertyRootNode();
 		}

@@ -24,6 +24,8 @@ namespace PELTELOR.ElreVia.VisualEditor
             _stInstanceName = stInstanceName;
         }
 
+        public IDiffGenericViewer ParentViewer { get; set; }
+
         public string InstanceName
         {
             get { return _stInstanceName; }

@@ -1183,6 +1183,11 @@ namespace PELTELOR.ElreVia.VisualEditor
        #endregion IBatchCommand
 
        #region ICommand
+       public string[] BatchCommand
+       {
+           get { return BATCH_COMMAND; }
+       }
+
        /// <summary>
        /// Do not call it.
        /// Shows off toolbar UI.

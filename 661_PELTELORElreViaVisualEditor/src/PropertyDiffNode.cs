@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Objects;
 using PELTELOR.ElreVia.Engine;
 
 using PELTELOR.ElreVia.OnlineUI;
@@ -15,7 +14,6 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.PropertyView;
 using PELTELOR.ElreVia.VisualElem;
-using Snippet = PELTELOR.ElreVia.VisualEditor.Snippet;
 using EditorStrings = PELTELOR.ElreVia.VisualEditor.Strings;
 using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.UndoManager;

@@ -1411,7 +1411,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 			return GetReplacementValues(node.CellValues, type);
 		}
 
-		internal static List<object> GetReplacementValues(PropertyView.ITreeTableViewNode node,
+		internal static List<object> GetReplacementValues(PELTELOR.ElreVia.PropertyView2.ITreeTableViewNode node,
 			ConstantWithOptionalExpressionType type)
 		{
 			return GetReplacementValues(node.CellValues, type);

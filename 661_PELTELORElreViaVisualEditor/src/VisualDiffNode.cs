@@ -499,7 +499,7 @@ namespace PELTELOR.ElreVia.VisualEditor
     {
         private IVisualizationNode vnRefNode;
 
-        public FrameParameterDiffNode(_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider, _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable modificationsTable, PropertyView.IPropertyViewNode3 node, VisualObject.IVisualObject visualObject, IVisualElem visualElem,
+        public FrameParameterDiffNode(_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider, _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable modificationsTable, PELTELOR.ElreVia.PropertyView.IPropertyViewNode3 node, VisualObject.IVisualObject visualObject, IVisualElem visualElem,
             string stElement, int iID, bool bInit, bool bLeft, bool bEmptyValue, ref int[] iIndexInParent, IVisualizationNode vnRefNode)
             : base(provider, modificationsTable, node, visualObject, visualElem, stElement, iID, bInit, bLeft, bEmptyValue, ref iIndexInParent)
         {

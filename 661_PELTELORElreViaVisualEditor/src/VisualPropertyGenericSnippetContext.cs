@@ -13,6 +13,8 @@ namespace PELTELOR.ElreVia.VisualEditor
     [TypeGuid("{E4BA6FC2-EB0D-4101-BDCC-72F2F7690C49}")]
     internal sealed class VisualPropertyGenericSnippetContext : IVisualPropertyGenericSnippetContext, IDiffGenericSnippetContext
     {
+        public IDiffGenericViewer ParentViewer { get; set; }
+
         #region IVisualPropertyGenericSnippetContext Members
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.TrendRecordingObjects;
+using PELTELOR.ElreVia.RuntimeStorage;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.VisualElem;

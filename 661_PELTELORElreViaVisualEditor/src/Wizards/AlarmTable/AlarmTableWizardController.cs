@@ -3,6 +3,7 @@ using System.Linq;
 using System.Drawing;
 
 using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualEditor.Wizards.AlarmTable

@@ -35,6 +35,7 @@ using PELTELOR.ElreVia.VisualEditor.VisuNavigator;
 
 using PELTELOR.ElreVia.LibraryManagement;
 using PELTELOR.ElreVia.InputAssistant;
+using TreeTableViewNode = PELTELOR.ElreVia.Controls.Controls.TreeTableViewNode;
 
 
 namespace PELTELOR.ElreVia.VisualEditor.Wizards.Common
