@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.PropertyView2;
+using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
@@ -66,7 +67,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
             IVisualInterfaceService visualInterfaceService = APEnvironment.CreateVisualInterfaceService();
             visualInterfaceService.Initialize(curObject.Object as IVisualObject);
             // Input variables of the visual object's interface are matched case-insensitively.
-            foreach(IVisualInterfaceVariable visualInterfaceVariable in visualInterfaceService.GetVariables(GetVariablesRequest.Inputs))
+            foreach(IVisualInterfaceVariable visualInterfaceVariable in visualInterfaceService.GetVariables(GetVariablesRequest.InputVariables))
             {
                 if(string.Compare(visualInterfaceVariable.Name, stTextlistItem, StringComparison.OrdinalIgnoreCase) == 0)
                 {

@@ -26,13 +26,13 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
         {
             switch (item.Type)
             {
-                case PropertyViewType.Font:
+                case PropertyViewType.NamedFont:
                     {
                         if (item.Tag is IEnumerable<INamedFontDescription>)
                             return NamedFontRenderer.Singleton;
                     }
                     break;
-                case PropertyViewType.AccessRights:
+                case PropertyViewType.Custom:
                     return new UserManagementRenderer();
                 case PropertyViewType.FrameElementType:
                     {
@@ -172,11 +172,11 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
         {
             switch (item.Type)
             {
-                case PropertyViewType.Font:
+                case PropertyViewType.NamedFont:
                     {
                         return CreateFontEditor(item);
                     }
-                case PropertyViewType.DynamicTextList:
+                case PropertyViewType.StringList:
                     {
                         // An empty provider list gives no editor here. When the list has entries,
                         // an empty first entry lets the user clear the value.
@@ -184,21 +184,22 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
                         if (symbols.Count > 0)
                         {
                             symbols.Insert(0, String.Empty);
-                            int nTextListIndex = -1;
-                            Guid textListObjectTypeGuid = Guid.Empty;
-                            // The Tag may carry the text list object index and type guid. Without
-                            // it the index stays at -1 and the guid stays empty.
+                            int nProjectHandle = -1;
+                            Guid objGuid = Guid.Empty;
+                            // The Tag may carry the project handle and the guid of the element's object
+                            // (the element model sets them). Without it the handle stays at -1 and the
+                            // guid stays empty.
                             Tuple<int, Guid> tagContent = item.Tag as Tuple<int, Guid>;
                             if (tagContent != null)
                             {
-                                nTextListIndex = tagContent.Item1;
-                                textListObjectTypeGuid = tagContent.Item2;
+                                nProjectHandle = tagContent.Item1;
+                                objGuid = tagContent.Item2;
                             }
-                            return new ExtendedStringChoiceTreeTableViewEditor(symbols, bSorted: true, isEditable: true, textListObjectIndex: nTextListIndex, textListObjectTypeGuid: textListObjectTypeGuid);
+                            return new ExtendedStringChoiceTreeTableViewEditor(symbols, true, true, nProjectHandle, objGuid);
                         }
                     }
                     break;
-                case PropertyViewType.DyanmicImagePoolImage:
+                case PropertyViewType.ImageList:
                     {
                         ArrayList symbols = DynamicImagePoolListProvider.GetDynamicImagePools();
                         if (symbols.Count > 0)
@@ -210,7 +211,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
                         }
                     }
                     break;
-                case PropertyViewType.AccessRights:
+                case PropertyViewType.Custom:
                     {
                         Guid guid = Guid.Empty;
                         // With no user management tag, the editor gets an empty owner guid.
