@@ -1,5 +1,6 @@
 using PELTELOR.ElreVia.ImagePool;
 using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.VisualElem;
 using System;
 
 namespace PELTELOR.ElreVia.VisualEditor
@@ -91,7 +92,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                 // scaled from a bitmap.
                 if (vectorImageInfo != null)
                 {
-                    return vectorImageInfo.RenderImage(new System.Drawing.Size(iPreferredSize, iPreferredSize), ImageScalingMode.MaintainImageSizeAndScale);
+                    return vectorImageInfo.RenderImage(new System.Drawing.Size(iPreferredSize, iPreferredSize), ImageScalingMode.Isotropic);
                 }
 
                 System.Drawing.Image image = item3.ImageInfo.Image;

@@ -315,7 +315,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		{
             // Built once per process from the icon handle. It is the last fallback in GetImage and
             // is shared by all items.
-            IMAGE_DEFAULT = Image.FromHicon(APEnvironment.Engine.ResourceManager.GetIcon(typeof(VisualElemToolBoxItem), "PELTELOR.ElreVia.VisualEditor.Resources.VisualEditorSmall.ico").Handle);
+            IMAGE_DEFAULT = Bitmap.FromHicon(APEnvironment.Engine.ResourceManager.GetIcon(typeof(VisualElemToolBoxItem), "PELTELOR.ElreVia.VisualEditor.Resources.VisualEditorSmall.ico").Handle);
 		}
 
 		/// <summary>
