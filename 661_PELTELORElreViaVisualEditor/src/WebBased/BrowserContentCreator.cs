@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Diagnostics.CodeAnalysis;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisuGenerated;

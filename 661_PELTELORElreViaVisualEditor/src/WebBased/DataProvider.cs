@@ -9,8 +9,8 @@ using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.VisuGenerated;
-using static PELTELOR.ElreVia.VisualElem.VisualizationElementConstants;
 using PELTELOR.ElreVia.Core.Objects;
+using IVisualizationStyle = PELTELOR.ElreVia.VisualStyles.IVisualizationStyle;
 
 namespace PELTELOR.ElreVia.VisualEditor.WebBased
 {

@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Runtime.InteropServices;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElem;
-using static PELTELOR.ElreVia.VisualElem.VisualizationElementConstants;
 
 namespace PELTELOR.ElreVia.VisualEditor.WebBased
 {

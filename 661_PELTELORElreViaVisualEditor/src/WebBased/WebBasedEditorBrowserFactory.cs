@@ -15,7 +15,6 @@ using PELTELOR.ElreVia.Utilities;
 using System.Reflection;
 using Microsoft.Web.WebView2.WinForms;
 using Microsoft.Web.WebView2.Core;
-using static PELTELOR.ElreVia.VisualElem.VisualizationElementConstants;
 using PELTELOR.ElreVia.Core.Views;
 
 namespace PELTELOR.ElreVia.VisualEditor.WebBased
