@@ -2,6 +2,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 {
     #region using
 
+    using PELTELOR.ElreVia.Core;
     using System;
     using System.Diagnostics;
     using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using PELTELOR.ElreVia.Core;
 using System;
 using PELTELOR.ElreVia.IECTextEditor;
 using PELTELOR.ElreVia.VisualElem;

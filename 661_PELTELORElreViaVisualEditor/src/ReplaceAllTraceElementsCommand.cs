@@ -1,3 +1,4 @@
+using PELTELOR.ElreVia.Core;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;

@@ -1,3 +1,4 @@
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.DeviceObject;

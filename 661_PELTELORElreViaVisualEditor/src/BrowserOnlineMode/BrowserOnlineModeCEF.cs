@@ -21,6 +21,8 @@ namespace PELTELOR.ElreVia.VisualEditor.BrowserOnlineMode
 	using PELTELOR.ElreVia.ApplicationObject;
 	using PELTELOR.ElreVia.DeviceObject;
 	using PELTELOR.ElreVia.VisualObject;
+	using APEnvironment = PELTELOR.ElreVia.VisualEditor.APEnvironment;
+	using Utilities = PELTELOR.ElreVia.VisualEditor.Utilities;
 	using PELTELOR.ElreVia.VisualEditor;
 	using PELTELOR.ElreVia.Utilities;
 	using IWBIWebBrowser = PELTELOR.ELREVIA.WebBrowserIntegration.IWBIWebBrowser;

@@ -1,3 +1,4 @@
+using PELTELOR.ElreVia.Core;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -26,7 +26,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 		public const int COLIDX_VISIBLE = 2;
 		public const int COLIDX_INVISIBLE = 3;
 
-		private static readonly Drawing.Image IMAGE_GROUP = Drawing.Bitmap.FromHicon((VisualEditor.APEnvironment.Engine as IEngine).ResourceManager.GetIcon(typeof(AccessRightsNode), "PELTELOR.ElreVia.VisualEditor.Resources.UsersAndGroupsSmall.ico").Handle);	
+		private static readonly Drawing.Image IMAGE_GROUP = Drawing.Bitmap.FromHicon((APEnvironment.Engine as IEngine).ResourceManager.GetIcon(typeof(AccessRightsNode), "PELTELOR.ElreVia.VisualEditor.Resources.UsersAndGroupsSmall.ico").Handle);	
 
 		public AccessRightsNode(IVisuAccessRightInfo groupAndRight, AccessRightsModel model)
 		{

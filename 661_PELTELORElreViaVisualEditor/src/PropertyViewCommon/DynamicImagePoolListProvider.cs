@@ -29,9 +29,9 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 		{
 			List<IMetaObjectStub> listImagePools = new List<IMetaObjectStub>();
 			//primary project
-			foreach (Guid gd in VisualEditor.APEnvironment.ObjectMgr.GetAllObjects(iProjectHandle))
+			foreach (Guid gd in APEnvironment.ObjectMgr.GetAllObjects(iProjectHandle))
 			{
-				IMetaObjectStub mos = VisualEditor.APEnvironment.ObjectMgr.GetMetaObjectStub(iProjectHandle, gd);
+				IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(iProjectHandle, gd);
 				if (IsRelevantImagePool(mos))
 				{
 					listImagePools.Add(mos);
@@ -39,13 +39,13 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 			}
 			//all libraries
 			ElreVia.VisualObject.IReferencedLibrariesSearcher referencedLibSearcher=
-				 VisualEditor.APEnvironment.CreateReferencedLibrariesHelper();
+				 APEnvironment.CreateReferencedLibrariesHelper();
 			referencedLibSearcher.Initialize(iProjectHandle, gdApp);
 			foreach (ElreVia.Core.IProject proj in referencedLibSearcher.AllLibraryProjects)
 			{
-				foreach (Guid gd in VisualEditor.APEnvironment.ObjectMgr.GetAllObjects(proj.Handle))
+				foreach (Guid gd in APEnvironment.ObjectMgr.GetAllObjects(proj.Handle))
 				{
-					IMetaObjectStub mos = VisualEditor.APEnvironment.ObjectMgr.GetMetaObjectStub(proj.Handle, gd);
+					IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(proj.Handle, gd);
 					if (IsRelevantImagePool(mos))
 					{
 						listImagePools.Add(mos);
@@ -83,9 +83,9 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 			//collect object names of all available objects
 			ArrayList listDynamicImagePools = new ArrayList();
 			// Guid.Empty is passed as the application to the library searcher.
-			foreach (IMetaObjectStub mos in GetAllImagePools(VisualEditor.APEnvironment.Engine.Projects.PrimaryProject.Handle, Guid.Empty))
+			foreach (IMetaObjectStub mos in GetAllImagePools(APEnvironment.Engine.Projects.PrimaryProject.Handle, Guid.Empty))
 			{
-				IMetaObject mo = VisualEditor.APEnvironment.ObjectMgr.GetObjectToRead(mos.ProjectHandle, mos.ObjectGuid);
+				IMetaObject mo = APEnvironment.ObjectMgr.GetObjectToRead(mos.ProjectHandle, mos.ObjectGuid);
 				IImagePoolObject imgPoolObject = mo.Object as IImagePoolObject;
 				if (imgPoolObject != null)
 					if (listDynamicImagePools.Contains(mo.Name) == false)//do not add same image pools multiple times

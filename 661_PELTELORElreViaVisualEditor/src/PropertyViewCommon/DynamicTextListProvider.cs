@@ -60,8 +60,8 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 		public static ArrayList GetDynamicTextLists()
 		{
 			ArrayList listDynamicTextLists = new ArrayList();
-			IMetaObjectStub[] mosArray = prvGetAllTextLists(VisualEditor.APEnvironment.Engine.Projects.PrimaryProject.Handle, Guid.Empty);
-			VisualObject.IVisualObjectSearchAlgorithms3 visualizationHelper = VisualEditor.APEnvironment.CreateCachingVisualizationAlgorithmHelper();
+			IMetaObjectStub[] mosArray = prvGetAllTextLists(APEnvironment.Engine.Projects.PrimaryProject.Handle, Guid.Empty);
+			VisualObject.IVisualObjectSearchAlgorithms3 visualizationHelper = APEnvironment.CreateCachingVisualizationAlgorithmHelper();
 
 			//collect object names of all available objects
 			foreach (IMetaObjectStub mos in mosArray)
@@ -70,7 +70,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 
 				// Lists from libraries get a context path so that they can be told apart from
 				// local lists; primary-project lists use their bare name.
-				if (VisualEditor.APEnvironment.Engine.Projects.PrimaryProject.Handle != mos.ProjectHandle)
+				if (APEnvironment.Engine.Projects.PrimaryProject.Handle != mos.ProjectHandle)
 				{
 					stObjPath = visualizationHelper.GetObjectPathWithContext(mos.ProjectHandle, mos.ObjectGuid, -1, Guid.Empty);
 				}
@@ -92,22 +92,22 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 		{
 			List<IMetaObjectStub> listTextLists = new List<IMetaObjectStub>();
 			//primary project
-			foreach (Guid gd in VisualEditor.APEnvironment.ObjectMgr.GetAllObjects(iProjectHandle))
+			foreach (Guid gd in APEnvironment.ObjectMgr.GetAllObjects(iProjectHandle))
 			{
-				IMetaObjectStub mos = VisualEditor.APEnvironment.ObjectMgr.GetMetaObjectStub(iProjectHandle, gd);
+				IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(iProjectHandle, gd);
 				if (prvIsRelevantTextList(mos))
 				{
 					listTextLists.Add(mos);
 				}
 			}
 			//all libraries
-			ElreVia.VisualObject.IReferencedLibrariesSearcher referencedLibSearcher = VisualEditor.APEnvironment.CreateReferencedLibrariesHelper();
+			ElreVia.VisualObject.IReferencedLibrariesSearcher referencedLibSearcher = APEnvironment.CreateReferencedLibrariesHelper();
 			referencedLibSearcher.Initialize(iProjectHandle, gdApp);
 			foreach (ElreVia.Core.IProject proj in referencedLibSearcher.AllLibraryProjects)
 			{
-				foreach (Guid gd in VisualEditor.APEnvironment.ObjectMgr.GetAllObjects(proj.Handle))
+				foreach (Guid gd in APEnvironment.ObjectMgr.GetAllObjects(proj.Handle))
 				{
-					IMetaObjectStub mos = VisualEditor.APEnvironment.ObjectMgr.GetMetaObjectStub(proj.Handle, gd);
+					IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(proj.Handle, gd);
 					if (prvIsRelevantTextList(mos))
 					{
 						listTextLists.Add(mos);

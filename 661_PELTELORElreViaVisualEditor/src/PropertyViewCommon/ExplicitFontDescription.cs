@@ -149,7 +149,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 
       _style = (int)font.Style;
       // Size is truncated to whole pixels, and _dFontSizeInPx is not set here.
-      _sizeInPx = (int)VisualEditor.Utilities.FontSizePt2Px(font.SizeInPoints);
+      _sizeInPx = (int)Utilities.FontSizePt2Px(font.SizeInPoints);
       _color = color;
       _additionalFontStyle = (ushort)additionalFontStyle;
       _iScriptIdentification = iScriptIdentification;
@@ -163,7 +163,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
     {
       _stFontName = stFontName;
       _style = (int)style;
-      _sizeInPx = (int)VisualEditor.Utilities.FontSizePt2Px(fSizeInPoints);
+      _sizeInPx = (int)Utilities.FontSizePt2Px(fSizeInPoints);
       _color = color;
       _additionalFontStyle = (ushort)additionalFontStyle;
       _iScriptIdentification = iScriptIdentification;

@@ -721,12 +721,29 @@ namespace PELTELOR.ElreVia.VisualElem
         // Held by 663's element list; the script driver (184) removes elements.
         void Remove(IVisualElem visualElem);
         IVisualElem GetVisualElem(int nIndex);
+
+        // Held by the implementer (663's VisualElemList) and called by 665's profile switch updaters and the visual
+        // editor (661): the update, and the editor's selection, hit tests and element access.
+        void Update(VisualUpdateFlags updateFlags);
+        bool IsToUpdate(VisualUpdateFlags updateFlags);
+        IVisualElem[] SelectedElements { get; }
+        int SelectionCount { get; }
+        void SelectAll(bool bSelect);
+        bool Select(System.Windows.Forms.Control cControl, int x, int y, bool bShift, bool bCtrl);
+        bool SelectRect(ref Rectangle rectArea, bool bShift);
+        void OffsetSelection(int xOffset, int yOffset);
+        void PaintSelection(Graphics g);
+        int GetSelectionRect(ref Rectangle rect);
+        int FindElement(int x, int y);
+        int FindElement(IVisualElem visualElem);
+        int FindToEdit(int x, int y, ref Rectangle rect);
+        int FindToModify(int x, int y);
+        Cursor GetCursor(int x, int y, ref CursorState csState);
+        IVisualElem GetVisualElemToModify(int nIndex);
     }
 
     public interface IVisualElemList2 : IVisualElemList
     {
-        // Held by the implementer (663's VisualElemList) and called by 665's profile switch updaters.
-        void Update(VisualUpdateFlags updateFlags);
     }
 
     public interface IVisualElemList3 : IVisualElemList2

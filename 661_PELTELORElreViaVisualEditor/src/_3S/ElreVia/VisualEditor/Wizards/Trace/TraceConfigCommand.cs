@@ -1,6 +1,8 @@
 namespace PELTELOR.ElreVia.VisualEditor.Wizards.Trace
 {
 	using PELTELOR.ElreVia.VisualEditor;
+	using APEnvironment = PELTELOR.ElreVia.VisualEditor.APEnvironment;
+	using Strings = PELTELOR.ElreVia.VisualEditor.Strings;
 	using PELTELOR.ElreVia.Core.OnlineHelp;
 	using PELTELOR.ElreVia.VisualElem;
 	using PELTELOR.ElreVia.Core.Components;
