@@ -16,14 +16,15 @@ using Xunit;
 namespace VisualElem.Tests
 {
    /// <summary>Issue 15: a generic element of a visualization made for the test, created through the host.</summary>
+   [Collection(InstalledElementsFixture.Collection)]
    public class GenericElementTests
    {
-      private const string LampTypeName = "VisuElemTestLamp";
+      private const string LampTypeName = InstalledElementsFixture.LampTypeName;
+      private readonly InstalledElementsFixture _installed;
 
-      static GenericElementTests()
+      public GenericElementTests(InstalledElementsFixture installed)
       {
-         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(GenericElementTests).Assembly.Location));
-         ComponentManager.SetRelativePlugInsFolder(".");
+         _installed = installed;
       }
 
       /// <summary>
@@ -38,52 +39,27 @@ namespace VisualElem.Tests
       [Fact]
       public void TheHostCreatesAGenericElementOfTheInstalledTypeAndItsChangedPropertyIsReadBack()
       {
-         string root = Path.Combine(Path.GetTempPath(), "vel7-" + Guid.NewGuid().ToString("N"));
-         Directory.CreateDirectory(root);
-         try
-         {
-            var repository = ComponentManager.Singleton.GetSystemInstance<IVisualElementRepository>();
-            ComponentManager.Singleton.GetSystemInstance<IVisualizationProfileManager>();
-            var source = new RepositorySource { RootFolder = root };
-            var profile = new VisualizationProfile("Test", source);
-            var element = new VisualElementIdentification(LampSignature(), "TestLib", new string[0]);
-            var content = new RepositoryContent(source, new IVisualElementIdentification[] { element }, new IVisualElementInputInformation[0]);
-            var writer = new FileSystemRepositorySourceProfileWrapper(source, new RepositoryProfile(profile, content));
-            string profileFolder = FileSystemRepositorySourceProfileWrapper.ProfileRelativePath(source, profile, string.Empty);
-            Directory.CreateDirectory(profileFolder);
-            new WriteElementFolderAction(profileFolder, element, new UndoManager()).Redo();
-            writer.SaveRepositoryInfo(content);
-            VisualProfileManager.Singleton.AddProfile(profile);
+         var repository = ComponentManager.Singleton.GetSystemInstance<IVisualElementRepository>();
+         var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+         int nProject = _installed.ProjectHandle;
 
-            var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-            int nProject = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", root);
-            ElementTestProjectManager.TestPrimaryProject = Mock.Of<IProject>(project => project.Handle == nProject);
+         IVisualElementIdentification installed = repository.FindInstalledElement(LampTypeName);
+         Assert.NotNull(installed);
+         Assert.NotSame(_installed.Lamp, installed);
+         Assert.Equal("m_dwColor", Assert.Single(installed.GenericElementTree.TypeNodes).Name);
 
-            IVisualElementIdentification installed = repository.FindInstalledElement(LampTypeName);
-            Assert.NotNull(installed);
-            Assert.NotSame(element, installed);
-            Assert.Equal("m_dwColor", Assert.Single(installed.GenericElementTree.TypeNodes).Name);
-
-            ComponentManager.Singleton.GetSystemInstance<LocalizedProperties>();
-            ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.VisualStyles.IVisualizationStylesRepository2>();
-            Guid visualization = Guid.NewGuid();
-            objectMgr.AddObject(nProject, Guid.Empty, visualization, new FolderObject(), "Visualization", -1);
-            var elem = (GenericVisualElem)ComponentManager.Singleton.CreateInstance(new Guid("{F86C2928-8614-4cca-824B-E819AC4D58C4}"));
-            elem.Init(Mock.Of<IVisualElemInitData5>(d => d.TypeName == installed.TypeName && d.Identifier == "Lamp"
-               && d.ProjectHandle == nProject && d.OwningObjectGuid == visualization && d.InitByDefault));
-            elem.GetVisualElemMember("m_dwColor", true).Value = 0xFF0000u;
-            Assert.Equal(LampTypeName, elem.TypeName);
-            Assert.Equal(0xFF0000u, elem.GetVisualElemMember("m_dwColor").Value);
-         }
-         finally
-         {
-            ElementTestProjectManager.TestPrimaryProject = null;
-            Directory.Delete(root, true);
-         }
+         Guid visualization = Guid.NewGuid();
+         objectMgr.AddObject(nProject, Guid.Empty, visualization, new FolderObject(), "Visualization", -1);
+         var elem = (GenericVisualElem)ComponentManager.Singleton.CreateInstance(new Guid("{F86C2928-8614-4cca-824B-E819AC4D58C4}"));
+         elem.Init(Mock.Of<IVisualElemInitData5>(d => d.TypeName == installed.TypeName && d.Identifier == "Lamp"
+            && d.ProjectHandle == nProject && d.OwningObjectGuid == visualization && d.InitByDefault));
+         elem.GetVisualElemMember("m_dwColor", true).Value = 0xFF0000u;
+         Assert.Equal(LampTypeName, elem.TypeName);
+         Assert.Equal(0xFF0000u, elem.GetVisualElemMember("m_dwColor").Value);
       }
 
       /// <summary>The test library's element: a visual element POU whose one input is a colour.</summary>
-      private static ISignature LampSignature()
+      internal static ISignature LampSignature(string typeName)
       {
          var attributes = new Dictionary<string, string> { { "VisualElement", "" }, { "ElementType", "RectangleType" } };
          var color = new Mock<IVariable> { DefaultValue = DefaultValue.Mock };
@@ -92,8 +68,8 @@ namespace VisualElem.Tests
          color.SetupGet(v => v.Type).Returns(Mock.Of<IType>(t => t.Class == TypeClass.DWORD));
          color.Setup(v => v.HasAttribute(It.IsAny<string>())).Returns(false);
          var sign = new Mock<ISignature> { DefaultValue = DefaultValue.Mock };
-         sign.SetupGet(s => s.Name).Returns(LampTypeName);
-         sign.SetupGet(s => s.OrgName).Returns(LampTypeName);
+         sign.SetupGet(s => s.Name).Returns(typeName);
+         sign.SetupGet(s => s.OrgName).Returns(typeName);
          sign.SetupGet(s => s.LibraryPath).Returns("TestLib");
          sign.SetupGet(s => s.POUType).Returns(Operator.VISU_ELEMENT);
          sign.SetupGet(s => s.Inputs).Returns(new[] { color.Object });
@@ -103,6 +79,63 @@ namespace VisualElem.Tests
          sign.Setup(s => s.GetAttributeValue(It.IsAny<string>())).Returns<string>(a => attributes.TryGetValue(a, out string v) ? v : null);
          return sign.Object;
       }
+   }
+
+   /// <summary>
+   /// Test helper: the elements of the test's library (the generic element's lamp and the element creators' lamp), their
+   /// descriptions made from the elements' signatures as the repository's install does, written to the folder of a
+   /// profile "Test" in a repository folder made for the tests, as the repository writes an element's folder and its
+   /// repository info; a project is opened and made primary. Once for the tests of the collection (the host's repository
+   /// keeps the active profile's elements).
+   /// </summary>
+   public sealed class InstalledElementsFixture : IDisposable
+   {
+      public const string Collection = "Installed elements";
+      public const string LampTypeName = "VisuElemTestLamp";
+      public const string CreatorLampTypeName = "VisuFbElemLamp";
+      public readonly VisualElementIdentification Lamp;
+      public readonly int ProjectHandle;
+      private readonly string _root = Path.Combine(Path.GetTempPath(), "vel7-" + Guid.NewGuid().ToString("N"));
+
+      public InstalledElementsFixture()
+      {
+         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(InstalledElementsFixture).Assembly.Location));
+         ComponentManager.SetRelativePlugInsFolder(".");
+         Directory.CreateDirectory(_root);
+         ComponentManager.Singleton.GetSystemInstance<IVisualElementRepository>();
+         ComponentManager.Singleton.GetSystemInstance<IVisualizationProfileManager>();
+         var source = new RepositorySource { RootFolder = _root };
+         var profile = new VisualizationProfile("Test", source);
+         Lamp = new VisualElementIdentification(GenericElementTests.LampSignature(LampTypeName), "TestLib", new string[0]);
+         var creatorLamp = new VisualElementIdentification(GenericElementTests.LampSignature(CreatorLampTypeName), "TestLib", new string[0]);
+         var elements = new IVisualElementIdentification[] { Lamp, creatorLamp };
+         var content = new RepositoryContent(source, elements, new IVisualElementInputInformation[0]);
+         var writer = new FileSystemRepositorySourceProfileWrapper(source, new RepositoryProfile(profile, content));
+         string profileFolder = FileSystemRepositorySourceProfileWrapper.ProfileRelativePath(source, profile, string.Empty);
+         Directory.CreateDirectory(profileFolder);
+         foreach (VisualElementIdentification element in elements)
+            new WriteElementFolderAction(profileFolder, element, new UndoManager()).Redo();
+         writer.SaveRepositoryInfo(content);
+         VisualProfileManager.Singleton.AddProfile(profile);
+
+         var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+         ProjectHandle = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", _root);
+         int nProject = ProjectHandle;
+         ElementTestProjectManager.TestPrimaryProject = Mock.Of<IProject>(project => project.Handle == nProject);
+         ComponentManager.Singleton.GetSystemInstance<LocalizedProperties>();
+         ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.VisualStyles.IVisualizationStylesRepository2>();
+      }
+
+      public void Dispose()
+      {
+         ElementTestProjectManager.TestPrimaryProject = null;
+         Directory.Delete(_root, true);
+      }
+   }
+
+   [CollectionDefinition(InstalledElementsFixture.Collection)]
+   public class InstalledElementsCollection : ICollectionFixture<InstalledElementsFixture>
+   {
    }
 
    /// <summary>Test helper: the host's open projects (not rebuilt), with the project the test opens as the primary one.</summary>

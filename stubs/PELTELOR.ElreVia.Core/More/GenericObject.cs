@@ -105,6 +105,8 @@ namespace PELTELOR.ElreVia.Core.Objects
       ObjectSerializable = 10000,
       ObjectCloneable = 10001,
       NewCopy = 10002,
+      // Named by the visual element model's element creators (663): the copy shares the field's object.
+      Connected = Reference,
    }
 
    /// <summary>

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using PELTELOR.ElreVia.OnlineExpressionInterpreter;
 using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.VisuGenerated;
+using PELTELOR.ElreVia.OnlineExpressionInterpreter;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

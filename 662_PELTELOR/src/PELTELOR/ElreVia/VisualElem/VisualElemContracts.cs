@@ -475,6 +475,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IComplexInputCreator
     {
+        // The name of the complex input it configures (663's creators hold it, the element creators key them by it).
+        string ImplementationName { get; }
     }
 
     public interface IComplexInputCreatorFactory

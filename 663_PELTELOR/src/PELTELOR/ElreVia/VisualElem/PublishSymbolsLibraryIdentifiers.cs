@@ -1,3 +1,5 @@
+using PELTELOR.ElreVia.VisualObject.CodeGeneration;
+
 namespace PELTELOR.ElreVia.VisualElem
 {
     /// <summary>

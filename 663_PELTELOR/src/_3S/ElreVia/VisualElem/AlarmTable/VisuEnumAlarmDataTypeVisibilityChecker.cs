@@ -1,6 +1,6 @@
 using System;
 using PELTELOR.ElreVia.Core.Components;
-using _3S.ElreVia.AlarmConfigurationObjects;
+using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.Core.Objects;
 using _3S.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.DataSourcesObject;
@@ -31,7 +31,7 @@ namespace PELTELOR.ElreVia.VisualElem.AlarmTable
         /// Prepare attributes for visibility checks:
         /// Determine number of configured messages for corresponding AlarmGroupFB template
         /// </summary>
-        public void Initialize(int iProjectHandle, Guid gdVisu, IVisualElem visualElem, PELTELOR.ElreVia.Core.Objects.ITypeNodeTree typeNodeTree)
+        public void Initialize(int iProjectHandle, Guid gdVisu, IVisualElem visualElem, ITypeNodeTree typeNodeTree)
         {
             IVisualElemMember visualElemMember;
             IMetaObject visuObj;
@@ -42,7 +42,7 @@ namespace PELTELOR.ElreVia.VisualElem.AlarmTable
             IMetaObjectStub confAppStub = visuMoDelegate.GetAlarmConfigurationContainingApplication(visuObj);
 
             // Based on the current value of "Datasource", determine the count of messages for the current Alarm Group
-            _3S.ElreVia.AlarmConfigurationObjects.IAlarmManagerToolkit alarmApi = APEnvironment.CreateAlarmManagerToolkit();
+            PELTELOR.ElreVia.AlarmConfigurationObjects.IAlarmManagerToolkit alarmApi = APEnvironment.CreateAlarmManagerToolkit();
 
             // Without an application holding the alarm configuration, fixed limits of 1 message
             // and 2 latch variables are used. The 2 equals
@@ -115,7 +115,7 @@ namespace PELTELOR.ElreVia.VisualElem.AlarmTable
                 // configuration object exists, which hides every choice that requires at least 1.
                 _iMaxCountLatchVariables = 0;
                 // fallback to default, if datasource could not be accessed, e.g. Provider removed
-                var alarmApi4 = alarmApi as _3S.ElreVia.AlarmConfigurationObjects.IAlarmManagerToolkit4;
+                var alarmApi4 = alarmApi as PELTELOR.ElreVia.AlarmConfigurationObjects.IAlarmManagerToolkit4;
                 if (alarmApi4 != null)
                 {
                     var alarmConfigObj =

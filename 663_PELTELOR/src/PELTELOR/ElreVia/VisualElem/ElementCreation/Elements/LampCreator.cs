@@ -31,7 +31,7 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements
 		/// its default image.
 		/// </summary>
 		private BackgroundImageElementCreatorHelper _backgroundImageElementCreatorHelper =
-			new BackgroundImageElementCreatorHelper("Element-Lamp-Lamp1-", VisuEnumBackgroundImage.LAMP1);
+			new BackgroundImageElementCreatorHelper("Element-Lamp-Lamp1-", VisuEnumBackgroundImage.Yellow);
 
 		#endregion
 

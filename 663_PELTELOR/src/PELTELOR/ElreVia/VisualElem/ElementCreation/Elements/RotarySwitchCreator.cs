@@ -20,7 +20,7 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements
 		private ScalingElementCreatorHelper _scalingElementCreatorHelper = new ScalingElementCreatorHelper("m_BitmapInfo.m_nIsotropicType", ScalingElementCreatorHelper.IMAGE_SCALING_TYPES);
         private SwitchElementCreatorHelper _switchElementCreatorHelper = new SwitchElementCreatorHelper() ;
 		private BackgroundImageElementCreatorHelper _backgroundImageElementCreatorHelper =
-			new BackgroundImageElementCreatorHelper("Element-Switch-RotarySwitch-", VisuEnumBackgroundImage.LAMP1);
+			new BackgroundImageElementCreatorHelper("Element-Switch-RotarySwitch-", VisuEnumBackgroundImage.Yellow);
 
 		private bool _colorchange;
 		private VisuEnumRotarySwitchOrientation _orientation;

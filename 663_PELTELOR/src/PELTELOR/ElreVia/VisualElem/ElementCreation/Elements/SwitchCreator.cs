@@ -68,7 +68,7 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements
             // the helper completes it from the chosen image.
             string backgroundImageUid = string.Format("Element-Switch-{0}-", switchTypeName);
             _backgroundImageElementCreatorHelper = new BackgroundImageElementCreatorHelper(
-                backgroundImageUid, VisuEnumBackgroundImage.FromUidByte);
+                backgroundImageUid, VisuEnumBackgroundImage.Yellow);
         }
 
         #endregion

@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements
         /// <summary>
         /// Defaults to undefined; only values whose integer form is 0 or more are written.
         /// </summary>
-        private VisuEnumShadow _shadowType = VisuEnumShadow.undefined;
+        private VisuEnumShadow _shadowType = (VisuEnumShadow)(-1);
         private SimpleRectangularElementCreator _simpleRectangularElementCreatorHelper = 
             new SimpleRectangularElementCreator();
 		/// <summary>

@@ -99,7 +99,7 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements
 
 			// Every orientation except VERTICAL is written as HORIZONTAL.
 			string orientation = "HORIZONTAL";
-			if (EElementOrientation.VERTICAL == _eElementOrientation)
+			if (EElementOrientation.Vertical == _eElementOrientation)
 			{
 				orientation = "VERTICAL";
 			}

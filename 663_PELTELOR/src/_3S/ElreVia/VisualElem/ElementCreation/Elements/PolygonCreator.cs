@@ -71,7 +71,7 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements
 
 		#endregion
 
-		protected override void SetVisualElementMembers(GenericVisualElem.GenericVisualElem genericVisualElem)
+		protected override void SetVisualElementMembers(GenericVisualElem genericVisualElem)
 		{
 			// The base members are written first, so the polygon-specific members and helper
 			// values below are applied after them.
@@ -87,7 +87,7 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements
 			// element keeps its current geometry.
 			if (_bPositionSet)
 			{
-				VisualPolygon polygon = genericVisualElem.GetVisualElem() as VisualPolygon;
+				GenericVisualElem.VisualPolygon polygon = genericVisualElem.GetVisualElem() as GenericVisualElem.VisualPolygon;
 				// A null Position leaves the element's points as they are, even though the
 				// position flag is set.
 				if (polygon != null && _position != null)
@@ -504,12 +504,12 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements
 
     #region Implementation of ICreatorFillingFromElement members
 
-    public override void Fill(GenericVisualElem.GenericVisualElem genericVisualElem)
+    public override void Fill(GenericVisualElem genericVisualElem)
     {
       // The base values are filled first, and then the polygon's own points and centre.
       base.Fill(genericVisualElem);
 
-      VisualPolygon polygon = genericVisualElem.GetVisualElem() as VisualPolygon;
+      GenericVisualElem.VisualPolygon polygon = genericVisualElem.GetVisualElem() as GenericVisualElem.VisualPolygon;
 
       var points = new List<Point>();
 

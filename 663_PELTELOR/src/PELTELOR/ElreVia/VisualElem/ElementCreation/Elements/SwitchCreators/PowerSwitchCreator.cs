@@ -8,7 +8,7 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.SwitchCreators
 	{
 		public PowerSwitchCreator()
 		{
-			SwitchType = VisuEnumSwitchType.VST_POWERSWITCH;
+			SwitchType = VisuEnumSwitchType.PowerSwitch;
 		}
 	}
 
@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.SwitchCreators
 	{
 		public RockerSwitchCreator()
 		{
-			SwitchType = VisuEnumSwitchType.VST_ROCKERSWITCH;
+			SwitchType = VisuEnumSwitchType.RockerSwitch;
 		}
 	}
 
@@ -24,7 +24,7 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.SwitchCreators
 	{
 		public PushSwitchLedCreator()
 		{
-			SwitchType = VisuEnumSwitchType.VST_PUSHSWITCH_LED;
+			SwitchType = VisuEnumSwitchType.PushSwitchLed;
 		}
 	}
 
@@ -32,7 +32,7 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.SwitchCreators
 	{
 		public PushSwitchCreator()
 		{
-			SwitchType = VisuEnumSwitchType.VST_PUSHSWITCH;
+			SwitchType = VisuEnumSwitchType.PushSwitch;
 		}
 	}
 
@@ -40,7 +40,7 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.SwitchCreators
 	{
 		public DipSwitchCreator()
 		{
-			SwitchType = VisuEnumSwitchType.VST_DIPSWITCH;
+			SwitchType = VisuEnumSwitchType.DipSwitch;
 		}
 	}
 }

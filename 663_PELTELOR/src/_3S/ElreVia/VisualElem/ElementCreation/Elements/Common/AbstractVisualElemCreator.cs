@@ -8,13 +8,12 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.UndoManager;
 using PELTELOR.ElreVia.PropertyView;
-using _3S.ElreVia.VisuGenerated;
-using PELTELOR.ElreVia.VisuGenerated2;
+using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElem.ElementCreation;
 using PELTELOR.ElreVia.VisualElem.ElementCreation.ComplexInputs;
 using PELTELOR.ElreVia.VisualElem.ElementCreation.Inputs;
-using _3S.ElreVia.VisualEditor;
+using PELTELOR.ElreVia.VisualEditor;
 using PELTELOR.ElreVia.VisualPaintCommands;
 using System;
 using System.Collections;
@@ -342,7 +341,7 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common
 		        // The size is cut down to a whole number, so 8.75 pt is stored as 8. The font
 		        // itself is not stored, only its description.
 		        FontDescription fontDescription = new FontDescription( font.Name, (int) font.Size, font.Style,
-		                                                               color, FontStyleFlags.Normal, 0 );
+		                                                               color, FontStyleFlags.None, 0 );
 		        ArrayList array = new ArrayList();
 		        array.Add(fontDescription);
 		        SetVisualElementMember(genericVisualElem, stPath, array);

@@ -34,6 +34,14 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
 			this._lstAllowedScaleTypes = new List<VisuEnumIsotropicType>();
 			this._lstAllowedScaleTypes.AddRange(allowedScaleTypes);
 		}
+
+		/// <summary>
+		/// A helper whose member can take every value of <see cref="VisuEnumIsotropicType"/> (the frame's form).
+		/// </summary>
+		internal ScalingElementCreatorHelper(string stPath)
+			: this(stPath, (VisuEnumIsotropicType[])Enum.GetValues(typeof(VisuEnumIsotropicType)))
+		{
+		}
 		#endregion
 		#region setting the members in the element
 		/// <summary>
@@ -59,9 +67,9 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
 		internal static readonly VisuEnumIsotropicType[] IMAGE_SCALING_TYPES =
 			new VisuEnumIsotropicType[]
 			{
-				VisuEnumIsotropicType.INDEX_X,
-				VisuEnumIsotropicType.INDEX_NONE,
-				VisuEnumIsotropicType.INDEX_Y
+				VisuEnumIsotropicType.ISOTROPIC,
+				VisuEnumIsotropicType.ANISOTROPIC,
+				VisuEnumIsotropicType.FIXED
 			};
 #endregion
 		#region setter methods to be exposed in the API
