@@ -112,6 +112,8 @@ namespace PELTELOR.ElreVia.VisuGenerated
         [ReleasedEnumMember]
         NotSupportedTargetVisuFeatureMessage,
         // The availabilities 671's input checks tell apart: never, and the availability not checkable (on this target, or at all)
-        NeverAvailable = Never, UnableToCheck = 7, UnableToCheckSystemTargetNotSupportedError = 8
+        NeverAvailable = Never, UnableToCheck = 7, UnableToCheckSystemTargetNotSupportedError = 8,
+        // The ST snippet action's (663) names: a target visu feature missing, and its initialization failed
+        NotAvailableFeatureNotSupportedByTarget = NotSupportedTargetVisuFeatureMessage, NotAvailableInitializingFailed = 9
     }
 }

@@ -24,6 +24,9 @@ namespace PELTELOR.ElreVia.VisuGenerated
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
 		Writable = 1,
 		// The names 671's input checks read: a variable that must be writable, one that is read
-		WritableRequired = Writable, ReadAccess = 2
+		WritableRequired = Writable, ReadAccess = 2,
+		// The element model's input actions' (663) names of a variable written by the action (the toggled variable, an
+		// assignment's target)
+		LeftValue = Writable, OUTPUTVARIABLE = Writable
 	}
 }

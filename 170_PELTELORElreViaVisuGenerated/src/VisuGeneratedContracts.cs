@@ -299,5 +299,9 @@ namespace PELTELOR.ElreVia.VisualElem
     /// <summary>The web visualization's XML generator, second version; the generated visualization's element factory uses it.</summary>
     public interface IWebVisualizationXmlGenerator2 : IWebVisualizationXmlGenerator
     {
+        /// <summary>The complex variable in the normalized form the configuration names it by (the input actions call it).</summary>
+        string AddNormalizedComplexVariable(string stVariable);
+        /// <summary>The type of the expression's result, where the typifier gives none (the dialog action's parameters).</summary>
+        PELTELOR.ElreVia.Core.LanguageModel.ICompiledType DetermineResultType(string stExpression);
     }
 }

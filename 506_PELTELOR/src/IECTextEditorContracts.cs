@@ -79,6 +79,8 @@ namespace PELTELOR.ElreVia.IECTextEditor
    [ReleasedInterface]
    public interface IIECTextEditor4 : IIECTextEditor3
    {
+      /// <summary>Whether Ctrl+Return makes a new line (and Return is left to the editor's host); the IEC text editor holds it, the input actions' ST editor sets it.</summary>
+      bool ControlReturnForNewline { get; set; }
    }
 
    [ReleasedInterface]

@@ -222,7 +222,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       TYPECLASS_POINTER = T_POINTER,
       TYPECLASS_USERDEF = Userdef,
       // The visu element implementation extensions' (670) names of the date and time classes (aliases).
-      T_TIME_OF_DAY = TimeOfDay, T_DATE_AND_TIME = DT, T_LDATE_AND_TIME = LDateAndTime, T_LTIME_OF_DAY = LTimeOfDay
+      T_TIME_OF_DAY = TimeOfDay, T_DATE_AND_TIME = DT, T_LDATE_AND_TIME = LDateAndTime, T_LTIME_OF_DAY = LTimeOfDay,
+      // The element model's input actions (663): the class of an input variable of any type (its AnyType's).
+      ANY_GENERIC = Any
    }
 }
 

@@ -997,6 +997,22 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IWebVisualizationXmlGenerator
     {
+        // The members the input actions call as they write their part of the web visualization's configuration (the
+        // generator is handed in by the web visualization's file generator; no part implements it).
+        /// <summary>The application the configuration is written for.</summary>
+        System.Guid OnlineApplication { get; }
+        /// <summary>The expression in reverse polish notation, one snippet per operand or operator.</summary>
+        System.Collections.Generic.IEnumerable<IXmlSnippet> GetRPN(string stExpression);
+        /// <summary>The web visualization's type name for the IEC type name in the application.</summary>
+        string GetJavaTypeForIECType(string stIecType, System.Guid gdApplication);
+        /// <summary>Reports an error of the generation.</summary>
+        void AddError(string stMessage);
+    }
+
+    /// <summary>A piece of the web visualization's configuration XML (an operand or operator of an expression).</summary>
+    public interface IXmlSnippet
+    {
+        void AppendXmlSnippet(System.Xml.XmlTextWriter xmlwriter);
     }
 
     public interface IXYChartConfigurator
@@ -1277,10 +1293,6 @@ namespace PELTELOR.ElreVia.VisualElem
         OutputVariable = 4,
         VisuAccessRights = 5,
         ElementAccessRights = 6,
-    }
-
-    public interface InputActionDiffNode
-    {
     }
 
     public interface Interval

@@ -20,6 +20,7 @@ namespace PELTELOR.ElreVia.VisualElem
   using PELTELOR.ElreVia.Utilities;
   using PELTELOR.ElreVia.VisualStyles;
   using PELTELOR.ElreVia.VisuGenerated;
+  using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
 
   /// <summary>
   /// Implementation of the interface <see cref="IInputAction" />

@@ -10,6 +10,7 @@ using PELTELOR.ElreVia.VisuGenerated;
 
 using System.Collections.Generic;
 using System.Windows.Forms;
+using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

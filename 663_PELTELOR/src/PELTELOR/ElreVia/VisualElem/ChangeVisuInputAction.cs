@@ -18,6 +18,7 @@ using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.LanguageModelUtilities;
+using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// constructor leaves Tag null and Flags at the enum default.
 		/// </summary>
 		internal InputVariable(string stName, VisuGenerated.IInputVariableType type, VisuGenerated.IVariablePreprocessor variablePreprocessor, 
-			object tag, VisuGenerated.InputVariableFlags flags) : this(stName, type, variablePreprocessor)
+			object tag, VisuGenerated.InputVariableFlags flags = VisuGenerated.InputVariableFlags.None) : this(stName, type, variablePreprocessor)
 		{
 			_tag = tag;
 			_flags = flags;

@@ -30,7 +30,6 @@ using IStatementList = PELTELOR.ElreVia.Core.LanguageModel.IStatementList;
 using ITypeDeclaration = PELTELOR.ElreVia.Core.LanguageModel.ITypeDeclaration;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 using ISymbol = PELTELOR.ElreVia.Core.LanguageModel.ISymbol;
 using IFunctionNameOverloadExpression = PELTELOR.ElreVia.Core.LanguageModel.IFunctionNameOverloadExpression;
 using IIndexAccessExpression = PELTELOR.ElreVia.Core.LanguageModel.IIndexAccessExpression;

@@ -714,19 +714,19 @@ namespace PELTELOR.ElreVia.VisualElem
 
             switch (literalValue.KindOf)
             {
-                case KindOfLiteral.eSignedLong:
+                case KindOfLiteral.SignedLong:
                     literal = literalValue.SignedLong;
                     break;
-                case KindOfLiteral.eUnsignedLong:
+                case KindOfLiteral.UnsignedLong:
                     literal = literalValue.UnsignedLong;
                     break;
-                case KindOfLiteral.eFloat:
+                case KindOfLiteral.FloatingPoint:
                     literal = literalValue.Float;
                     break;
-                case KindOfLiteral.eBool:
+                case KindOfLiteral.Bool:
                     literal = literalValue.Bool;
                     break;
-                case KindOfLiteral.eString:
+                case KindOfLiteral.String:
                     // Only a string made of exactly one quote or one dollar is escaped. Longer
                     // strings that contain them are quoted as they are.
                     if (literalValue.String == "'" || literalValue.String == "$")

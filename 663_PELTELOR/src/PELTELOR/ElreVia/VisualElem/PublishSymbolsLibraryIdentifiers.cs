@@ -1,5 +1,3 @@
-using PELTELOR.ElreVia.VisualObject.CodeGeneration;
-
 namespace PELTELOR.ElreVia.VisualElem
 {
     /// <summary>

@@ -231,7 +231,7 @@ namespace PELTELOR.ElreVia.VisualElem
         public void  SetObject(int iProjectHandle, System.Guid objectGuid)
         {
 	        _iProjectHandle = iProjectHandle;
-	        VisualObject.IVisualInformationService visualService = APEnvironment.CreateVisualizationInformationService();
+	        IVisualInformationService visualService = APEnvironment.CreateVisualizationInformationService();
 	        IMetaObjectStub containerStub;
 	        try
 	        {

@@ -28,6 +28,7 @@ namespace PELTELOR.ElreVia.VisualElem
 	using PELTELOR.ElreVia.VisualObject;
 	using PELTELOR.ElreVia.VisuGenerated;
 	using PELTELOR.ElreVia.Utilities;
+	using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
 
 	/// <summary>
 	/// Control belonging to <see cref="ToggleVarInputAction"/>
@@ -623,7 +624,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
 				IVisualInterfaceService2 service2 = APEnvironment.CreateVisualInterfaceService();
 				service2.Initialize(obj);
-				return service2.GetVariables(GetVariablesRequest.OnlyInputs);
+				return service2.GetVariables(GetVariablesRequest.OnlyVarInputs);
 			}
 			catch (Exception e)
 			{

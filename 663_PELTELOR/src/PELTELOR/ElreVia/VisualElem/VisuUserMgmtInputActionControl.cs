@@ -4,6 +4,7 @@ using PELTELOR.ElreVia.IECTextEditor;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisuGenerated;
+using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -16,6 +16,9 @@ namespace PELTELOR.ElreVia.VisualElem.Meter
 	using PELTELOR.ElreVia.VisualElem;
 	using PELTELOR.ElreVia.Core.Engine;
 	using PELTELOR.ElreVia.PropertyView;
+	// The element model's own service locator and strings (the visual object's are of the same names).
+	using APEnvironment = PELTELOR.ElreVia.VisualElem.APEnvironment;
+	using Strings = PELTELOR.ElreVia.VisualElem.Strings;
 	
     /// <summary>
     /// Instance of this class is called when the scale of a visualization element of the gauge type changes.
@@ -652,7 +655,7 @@ namespace PELTELOR.ElreVia.VisualElem.Meter
                 // message.
                 string stMessage = string.Format(
                     ((IEngine) APEnvironment.Engine).ResourceManager.GetString(
-                        typeof(PELTELOR.ElreVia.VisualElem.Meter.Strings), stError));
+                        typeof(Strings), stError));
                 
                 APEnvironment.MessageService.Error(stMessage, stError);
                 

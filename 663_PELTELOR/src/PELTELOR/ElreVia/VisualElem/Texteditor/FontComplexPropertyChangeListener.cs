@@ -14,6 +14,9 @@ namespace PELTELOR.ElreVia.VisualElem.Texteditor
 	using PELTELOR.ElreVia.VisualElem;
 	using PELTELOR.ElreVia.Core.Engine;
 	using PELTELOR.ElreVia.PropertyView;
+	// The element model's own service locator and strings (the visual object's are of the same names).
+	using APEnvironment = PELTELOR.ElreVia.VisualElem.APEnvironment;
+	using Strings = PELTELOR.ElreVia.VisualElem.Strings;
 	
 	/// <summary>
 	/// A instance of this class will be called when the font of a visualization element of the editor type changes.
@@ -117,7 +120,7 @@ namespace PELTELOR.ElreVia.VisualElem.Texteditor
             if (0 >= nFontHeight)
             {
                 currentValue = nFontHeightOld;
-                APEnvironment.MessageService.Warning(PELTELOR.ElreVia.VisualElem.Texteditor.Strings.InvalidFontSize_Error, string.Empty);
+                APEnvironment.MessageService.Warning(Strings.InvalidFontSize_Error, string.Empty);
                 return true;
             }
             
@@ -129,7 +132,7 @@ namespace PELTELOR.ElreVia.VisualElem.Texteditor
             if (!stFontName.Equals(font.Name))
             {
                 currentValue = stFontNameOld;
-                APEnvironment.MessageService.Warning(System.String.Format(PELTELOR.ElreVia.VisualElem.Texteditor.Strings.UnknownFontName_Error, stFontName), string.Empty);
+                APEnvironment.MessageService.Warning(System.String.Format(Strings.UnknownFontName_Error, stFontName), string.Empty);
                 return true;
             }
 
@@ -167,7 +170,7 @@ namespace PELTELOR.ElreVia.VisualElem.Texteditor
                 {
                     // The old name is restored even when the height was the edited property.
                     currentValue = stFontNameOld;
-                    APEnvironment.MessageService.Warning(PELTELOR.ElreVia.VisualElem.Texteditor.Strings.NoMonospacedFont_Error, string.Empty);
+                    APEnvironment.MessageService.Warning(Strings.NoMonospacedFont_Error, string.Empty);
                 }
             }
             

@@ -126,7 +126,7 @@ namespace PELTELOR.ElreVia.VisualElem.AlarmTable
                     {
                         // The latch count comes before the message count in this call, the reverse
                         // of the field order used above.
-                        alarmApi4.GetMaxCountLatchVariablesAndMessages(alarmConfigObj, ref _iMaxCountLatchVariables, ref _iMaxCountMessages);
+                        alarmApi4.GetMaxCountLatchVariablesAndMessages(alarmConfigObj, out _iMaxCountLatchVariables, out _iMaxCountMessages);
                     }                    
                 }
             }

@@ -1,0 +1,20 @@
+// Stand-ins for the IDE platform (vel8): the language model's scope of the global signatures, handed on to a language
+// model manager that offers it; only what the visual element model's input actions call.
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   /// <summary>A language model manager that gives the scope of the global signatures.</summary>
+   public interface ILanguageModelManagerWithGlobalSignatures
+   {
+      IScope GlobalSignatures(bool bWithLibraries);
+   }
+
+   public static class LanguageModelManagerExtensions_vel8
+   {
+      extension(ILanguageModelManager22 manager)
+      {
+         /// <summary>The scope in which the global signatures are found (a literal's value is read in it), or null
+         /// where the manager gives none.</summary>
+         public IScope GlobalSignatures(bool bWithLibraries) => (manager as ILanguageModelManagerWithGlobalSignatures)?.GlobalSignatures(bWithLibraries);
+      }
+   }
+}
