@@ -421,6 +421,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface ICodeGenContext
     {
+        /// <summary>The name of the element's instance in the generated code (666's CodeGenContext holds it, the file
+        /// transfer input actions' code providers ask it).</summary>
+        string GetInstanceName(IVisualElem element);
     }
 
     public interface IColoredElementCreator
@@ -485,6 +488,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IComplexInputsProvider
     {
+        /// <summary>The complex inputs configured for the node (the generated visualization's type node collector holds it,
+        /// the complex inputs' variable searcher asks it).</summary>
+        IComplexInput[] DetermineComplexInputs(IBasicTypeNode node);
     }
 
     public interface IComplexInputsVariableSearcher

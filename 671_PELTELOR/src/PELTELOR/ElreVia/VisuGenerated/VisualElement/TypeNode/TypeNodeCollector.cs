@@ -395,7 +395,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.VisualElement.TypeNode
 				{
 					// Only non-empty string values are looked up; the searcher calls back into
 					// this class through IComplexInputsProvider.DetermineComplexInputs.
-					string refVar = ComplexInputsVariableSearcher.DetermineReferencedVariable(btn, this, 0u);
+					string refVar = Utilities.ComplexInputsVariableSearcher.DetermineReferencedVariable(btn, this, 0u);
 					if (refVar != null)
 					{
 						value = refVar;
