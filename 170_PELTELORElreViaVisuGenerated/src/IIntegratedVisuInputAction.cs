@@ -114,6 +114,8 @@ namespace PELTELOR.ElreVia.VisuGenerated
         // The availabilities 671's input checks tell apart: never, and the availability not checkable (on this target, or at all)
         NeverAvailable = Never, UnableToCheck = 7, UnableToCheckSystemTargetNotSupportedError = 8,
         // The ST snippet action's (663) names: a target visu feature missing, and its initialization failed
-        NotAvailableFeatureNotSupportedByTarget = NotSupportedTargetVisuFeatureMessage, NotAvailableInitializingFailed = 9
+        NotAvailableFeatureNotSupportedByTarget = NotSupportedTargetVisuFeatureMessage, NotAvailableInitializingFailed = 9,
+        // The input box action's (663) name of an action that is always available
+        Enabled = Always
     }
 }

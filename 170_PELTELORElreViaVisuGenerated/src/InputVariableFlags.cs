@@ -27,6 +27,8 @@ namespace PELTELOR.ElreVia.VisuGenerated
 		WritableRequired = Writable, ReadAccess = 2,
 		// The element model's input actions' (663) names of a variable written by the action (the toggled variable, an
 		// assignment's target)
-		LeftValue = Writable, OUTPUTVARIABLE = Writable
+		LeftValue = Writable, OUTPUTVARIABLE = Writable,
+		// a variable the input box writes in simulation mode too
+		SimulationModeWriteable = 4
 	}
 }

@@ -92,11 +92,28 @@ namespace PELTELOR.ElreVia.VisuGenerated
     {
         object GetValue(string stVariableName);
 
+        /// <summary>Sets a variable of the dialog's interface (661's DialogInterface holds it, the input actions set the dialog's inputs).</summary>
+        void SetValue(string stVariableName, object value);
+
         System.Collections.Generic.ICollection<string> Variables { get; }
     }
 
     public interface IDialogManagerBase
     {
+        // The members the input actions call on the visualization's dialog manager in the integrated visualization (the
+        // generated code of the library's dialog manager implements it; no part does).
+        /// <summary>The dialog of the name, or null.</summary>
+        IVisualisationDialogIEC GetDialog(string stDialogName, PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext);
+        /// <summary>The interface of the dialog for the client.</summary>
+        IDialogInterface GetClientInterface(IVisualisationDialogIEC dialog, IVisuStructClientData clientData, PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext);
+        /// <summary>Opens the dialog for the client, modal or not, at the position (null: where the dialog says).</summary>
+        void OpenDialog(IVisualisationDialogIEC dialog, IVisuStructClientData clientData, bool bModal, IVisuStructSimpleRectangle position, PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext);
+    }
+
+    /// <summary>A dialog manager that opens a dialog with flags and the element it was opened from (the input actions ask for it).</summary>
+    public interface IDialogManagerSupportsCallingElement : IDialogManagerBase
+    {
+        void OpenDialog4(IVisualisationDialogIEC dialog, IVisuStructClientData clientData, bool bModal, IVisuStructSimpleRectangle position, object positionReference, long flags, IVisualElementIEC callingElement, PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext);
     }
 
     /// <summary>A complex input whose values are set and which is executed by name (the generated code of an element).</summary>

@@ -224,7 +224,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The visu element implementation extensions' (670) names of the date and time classes (aliases).
       T_TIME_OF_DAY = TimeOfDay, T_DATE_AND_TIME = DT, T_LDATE_AND_TIME = LDateAndTime, T_LTIME_OF_DAY = LTimeOfDay,
       // The element model's input actions (663): the class of an input variable of any type (its AnyType's).
-      ANY_GENERIC = Any
+      ANY_GENERIC = Any,
+      // and the string classes its input box control tells apart (the long strings have no class above).
+      Stringtype = T_STRING, WStringtype = T_WSTRING, LStringtype = 12550, LWStringtype = 12551
    }
 }
 

@@ -522,10 +522,6 @@ namespace PELTELOR.ElreVia.VisualElem
     {
     }
 
-    public interface IDialogInterface
-    {
-    }
-
     public interface IFrameCreator3
     {
     }

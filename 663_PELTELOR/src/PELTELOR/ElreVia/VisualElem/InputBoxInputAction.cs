@@ -19,23 +19,16 @@ using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.VisuGenerated;
 using Utilities = PELTELOR.ElreVia.VisualElem.Utilities;
 using IExpression = PELTELOR.ElreVia.Core.LanguageModel.IExpression;
-using IFunctionCallExpression = PELTELOR.ElreVia.Core.LanguageModel.IFunctionCallExpression;
-using IFunctionDeclaration = PELTELOR.ElreVia.Core.LanguageModel.IFunctionDeclaration;
 using ILanguageModelManager = PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager;
-using ILanguageModelManager20 = PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager20;
 using ILanguageModelManager21 = PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21;
 using ILanguageModelManager31 = PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager31;
 using IScanner = PELTELOR.ElreVia.Core.LanguageModel.IScanner;
-using IStatementList = PELTELOR.ElreVia.Core.LanguageModel.IStatementList;
-using ITypeDeclaration = PELTELOR.ElreVia.Core.LanguageModel.ITypeDeclaration;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using PELTELOR.ElreVia.VisualObject;
-using ISymbol = PELTELOR.ElreVia.Core.LanguageModel.ISymbol;
-using IFunctionNameOverloadExpression = PELTELOR.ElreVia.Core.LanguageModel.IFunctionNameOverloadExpression;
+using CaseInsensitiveHashtable = PELTELOR.ElreVia.VisualObject.CodeGeneration.CaseInsensitiveHashtable;
+using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
 using IIndexAccessExpression = PELTELOR.ElreVia.Core.LanguageModel.IIndexAccessExpression;
 using IToken = PELTELOR.ElreVia.Core.LanguageModel.IToken;
-using ILibraryManager7 = PELTELOR.ElreVia.Core.Projects.LibraryManager.ILibraryManager7;
-using IFunctionCallExpression2 = PELTELOR.ElreVia.Core.LanguageModel.IFunctionCallExpression2;
 using IMetaObject = PELTELOR.ElreVia.Core.Objects.IMetaObject;
 using IMetaObjectStub = PELTELOR.ElreVia.Core.Objects.IMetaObjectStub;
 using IScanner3 = PELTELOR.ElreVia.Core.LanguageModel.IScanner3;
@@ -1835,9 +1828,9 @@ namespace PELTELOR.ElreVia.VisualElem
                         
                         // The lower right point of 10,10 is a fixed value; the position comes only
                         // from the upper left corner.
-                        IVisuStructPoint leftUpperCorner = arguments.ObjectFactory.CreateIVisuStructPoint((short)resultX.AsInt, (short)resultY.AsInt, context);
-                        IVisuStructPoint rightLowerCorner = arguments.ObjectFactory.CreateIVisuStructPoint(10, 10, context);
-                        positionSetting = arguments.ObjectFactory.CreateIVisuStructSimpleRectangle(leftUpperCorner, rightLowerCorner, context);
+                        IVisuStructPoint leftUpperCorner = ((IVisuGeneratedAssemblyObjectFactory)arguments.ObjectFactory).CreateIVisuStructPoint((short)resultX.AsInt, (short)resultY.AsInt, context);
+                        IVisuStructPoint rightLowerCorner = ((IVisuGeneratedAssemblyObjectFactory)arguments.ObjectFactory).CreateIVisuStructPoint(10, 10, context);
+                        positionSetting = ((IVisuGeneratedAssemblyObjectFactory)arguments.ObjectFactory).CreateIVisuStructSimpleRectangle(leftUpperCorner, rightLowerCorner, context);
                     }
                     dialogManager2.OpenDialog4(visualisationDialog, arguments.ClientData, true, positionSetting, null, flags, visualElementIEC, context);
                 } 

@@ -14,6 +14,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.VisualElem.Table;
+using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
 
 #endregion
 
