@@ -108,6 +108,8 @@ namespace PELTELOR.ElreVia.VisuGenerated
         IDialogInterface GetClientInterface(IVisualisationDialogIEC dialog, IVisuStructClientData clientData, PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext);
         /// <summary>Opens the dialog for the client, modal or not, at the position (null: where the dialog says).</summary>
         void OpenDialog(IVisualisationDialogIEC dialog, IVisuStructClientData clientData, bool bModal, IVisuStructSimpleRectangle position, PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext);
+        /// <summary>Opens the dialog and, after the results the list's flags name, writes its outputs to the list's variables.</summary>
+        void OpenDialog2(IVisualisationDialogIEC dialog, IVisuStructClientData clientData, bool bModal, IVisuStructSimpleRectangle position, IVisuStructDialogOutputInfoList outputInfoList, PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext);
     }
 
     /// <summary>A dialog manager that opens a dialog with flags and the element it was opened from (the input actions ask for it).</summary>

@@ -1,5 +1,6 @@
 // Stand-ins for the IDE platform (vel8): the language model's scope of the global signatures, handed on to a language
-// model manager that offers it; only what the visual element model's input actions call.
+// model manager that offers it, and a tree-table model's column editor; only what the visual element model's input
+// actions call.
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    /// <summary>A language model manager that gives the scope of the global signatures.</summary>
@@ -15,6 +16,19 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
          /// <summary>The scope in which the global signatures are found (a literal's value is read in it), or null
          /// where the manager gives none.</summary>
          public IScope GlobalSignatures(bool bWithLibraries) => (manager as ILanguageModelManagerWithGlobalSignatures)?.GlobalSignatures(bWithLibraries);
+      }
+   }
+}
+
+namespace PELTELOR.ElreVia.Controls.Controls
+{
+   public static class TreeTableModelExtensions_vel8
+   {
+      extension(ITreeTableModel model)
+      {
+         /// <summary>The editor of the model's column (the open-dialog action's value column), or null where the model
+         /// keeps no columns of its own.</summary>
+         public ITreeTableViewEditor GetColumnEditor(int nColumnIndex) => (model as AbstractTreeTableModel)?.UnderlyingModel.GetColumn(nColumnIndex).Editor;
       }
    }
 }

@@ -5,6 +5,7 @@ using System.Text;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElem.ElementCreation.Inputs;
 using PELTELOR.ElreVia.XmlArchive;
 using Xunit;
 
@@ -14,6 +15,7 @@ namespace VisualElem.Tests
    public class InputActionTests
    {
       private static readonly Guid ChangeVisuInputActionFactoryGuid = new Guid("{63A2CC67-9085-41BD-BF46-97F0908EFD56}");
+      private static readonly Guid OpenDialogInputActionFactoryGuid = new Guid("{35D45270-C5A5-44ff-9FD4-2D336919356A}");
 
       static InputActionTests()
       {
@@ -50,6 +52,29 @@ namespace VisualElem.Tests
          creator.Type = ChangeType.Previous;
          var action = (ChangeVisuInputAction)((IInputActionFactory)creator).CreateInputAction();
          Assert.Empty(action.STSnippets);
+      }
+
+      /// <summary>
+      /// The open-dialog action's creator makes an action for the dialog with the parameters given; saved and read back,
+      /// the action passes the same parameters, whose values are its ST snippets in the parameters' order.
+      /// </summary>
+      [Fact]
+      public void TheOpenDialogActionOfTheCreatorIsSavedAndReadBackWithItsParameters()
+      {
+         var creator = (IOpenDialogInputActionCreator)ComponentManager.Singleton.CreateInstance(OpenDialogInputActionFactoryGuid);
+         creator.Dialog = "dlgConfirm";
+         creator.Parameters = new[]
+         {
+            new System.Collections.Generic.KeyValuePair<string, string>("stTitle", "'Quit?'"),
+            new System.Collections.Generic.KeyValuePair<string, string>("bResult", "PLC_PRG.bQuit"),
+         };
+         var action = (InputOpenDialogAction)((IInputActionFactory)creator).CreateInputAction();
+
+         var readBack = SavedAndReadBack(action);
+
+         Assert.Equal(new[] { "bResult=PLC_PRG.bQuit", "stTitle='Quit?'" },
+            readBack.Parameters.Select(p => p.Key + "=" + p.Value).OrderBy(p => p, StringComparer.Ordinal));
+         Assert.Equal(new[] { "PLC_PRG.bQuit", "'Quit?'" }, readBack.STSnippets.Select(snippet => snippet.Code));
       }
 
       private static T SavedAndReadBack<T>(T obj) where T : IArchivable

@@ -20,6 +20,7 @@ using PELTELOR.ElreVia.ConvertedIECCode;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject;
 using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
+using CaseInsensitiveHashtable = PELTELOR.ElreVia.VisualObject.CodeGeneration.CaseInsensitiveHashtable;
 
 namespace PELTELOR.ElreVia.VisualElem
 {
@@ -1632,7 +1633,7 @@ namespace PELTELOR.ElreVia.VisualElem
                             outputInfos.Add(objFactory.CreateIVisuStructDialogOutputInfo(v, global));
                         }
                     }
-                    IVisuStructDialogOutputInfo[] arrInfo = (IVisuStructDialogOutputInfo[])objFactory.CreateArray("VisuStructDialogOutputInfo", outputInfos.Count, global);
+                    IVisuStructDialogOutputInfo[] arrInfo = (IVisuStructDialogOutputInfo[])arguments.ObjectFactory.CreateArray("VisuStructDialogOutputInfo", outputInfos.Count, global);
                     outputInfos.CopyTo(arrInfo);
                     structOutputInfoList.Set_arrinfo(arrInfo);
                     // Each result number sets its own bit; for example, {1, 3} gives 2 | 8 = 10.
