@@ -245,7 +245,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 // This snippet is the CASE ELSE branch, so an element number with no file-transfer
                 // action yields a zero pointer.
                 string sCode = string.Format("\r\n{0} := 0;\r\n", method.Name);
-                ISequenceStatement2 s2 = lmHelper.Builder.ParseSTSnippet(sCode, true);
+                ISequenceStatement2 s2 = (ISequenceStatement2)lmHelper.Builder.ParseSTSnippet(sCode, true);
                 ((ISequenceStatement)method.Implementation).AddStatement((IStatement)lmHelper.Builder.CreateCaseStatement(null, varNum, method.Cases, s2));
 
                 this.AddAdditionalInitVarsForFT(inputsFb.GetMethod(InitMethod).Method, elements);

@@ -230,9 +230,9 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 			// Compile-time checks pick the LogAdd call form: with a plain LOG_WARNING the first
 			// call is used, otherwise LogClass.LOG_WARNING converted from DINT to UDINT, and with
 			// neither nothing is logged.
-			IDefinedExpression cond2 = LMBuilder.CreateDefinedExpression(null,
+			IDefinedExpression cond2 = (IDefinedExpression)LMBuilder.CreateDefinedExpression(null,
 				LMBuilder.CreateVariableReference(null, LMHelp.CreateVarExpr("LOG_WARNING")));
-			IDefinedExpression cond3 = LMBuilder.CreateDefinedExpression(null,
+			IDefinedExpression cond3 = (IDefinedExpression)LMBuilder.CreateDefinedExpression(null,
 				LMBuilder.CreateVariableReference(null, LMBuilder.CreateCompoAccessExpression(null,
 					LMHelp.CreateVarExpr("LogClass"),
 					LMHelp.CreateVarExpr("LOG_WARNING"))));
@@ -245,7 +245,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 				LMHelp.CreateSequenceStatement(emptyLogAddStatement), LMHelp.CreateSequenceStatement(logStmt3));
 
 			// The whole logging block is only compiled when a LogAdd function exists.
-			IDefinedExpression cond = LMBuilder.CreateDefinedExpression(null,
+			IDefinedExpression cond = (IDefinedExpression)LMBuilder.CreateDefinedExpression(null,
 				LMBuilder.CreatePouReference(null, LMHelp.CreateVarExpr("LogAdd")));
 
 			IStatement logStmt = LMBuilder.CreatePragmaIfStatement(null, cond, LMHelp.CreateSequenceStatement(logBodyStmt), null);

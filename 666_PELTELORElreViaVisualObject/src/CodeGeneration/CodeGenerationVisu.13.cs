@@ -231,7 +231,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 IStatement stmtAssign = LMBuilder.CreateAssignmentStatement(null, exprStErr, exprNewStruct);
                 ISequenceStatement2 seqStat = LMHelp.CreateSequenceStatement(stmtAssign);
                 IExpression refStErr = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), stVariable);
-                IDefinedExpression definedExpr = LMBuilder.CreateDefinedExpression(null, LMBuilder.CreateVariableReference(null, refStErr));
+                IDefinedExpression definedExpr = (IDefinedExpression)LMBuilder.CreateDefinedExpression(null, LMBuilder.CreateVariableReference(null, refStErr));
 
                 // The defined expression is duplicated, presumably so the same expression node is
                 // not attached to the tree a second time.

@@ -48,7 +48,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                     conversionAssignmentSequence.AddStatement(innerAssignment);
 
                     IExpression condition = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), stWStringVariable);
-                    IDefinedExpression innerCondition = LMBuilder.CreateDefinedExpression(null, LMBuilder.CreateVariableReference(null, condition));
+                    IDefinedExpression innerCondition = (IDefinedExpression)LMBuilder.CreateDefinedExpression(null, LMBuilder.CreateVariableReference(null, condition));
                     returnStatement = LMBuilder.CreatePragmaIfStatement(null, LMHelp.Duplicate(innerCondition), assignmentSequence, conversionAssignmentSequence);
                 }
                 else

@@ -249,7 +249,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 					// check if present UserMgmt library
 					IExpression existingUserMgmtVisuExpr =
 						LMBuilder.CreateCompoAccessExpression(null, LMHelp.CreateVarExpr("Visu__VisualManager__GVL__3"), LMHelp.CreateVarExpr("__VisuUserMgmt_Exist"));
-					IDefinedExpression definedExpr = LMBuilder.CreateDefinedExpression(null, LMBuilder.CreateVariableReference(null, existingUserMgmtVisuExpr));
+					IDefinedExpression definedExpr = (IDefinedExpression)LMBuilder.CreateDefinedExpression(null, LMBuilder.CreateVariableReference(null, existingUserMgmtVisuExpr));
 
 					if (denyFoundInElements)
 					{
@@ -556,7 +556,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
 					IExpression existingUserMgmtVisuExpr =
 						LMBuilder.CreateCompoAccessExpression(null, LMHelp.CreateVarExpr("Visu__VisualManager__GVL__3"), LMHelp.CreateVarExpr("__VisuUserMgmt_Exist"));
-					IDefinedExpression definedExpr = LMBuilder.CreateDefinedExpression(null, LMBuilder.CreateVariableReference(null, existingUserMgmtVisuExpr));
+					IDefinedExpression definedExpr = (IDefinedExpression)LMBuilder.CreateDefinedExpression(null, LMBuilder.CreateVariableReference(null, existingUserMgmtVisuExpr));
 
 					IStatement pragStmt = LMBuilder.CreatePragmaIfStatement(null, LMHelp.Duplicate(definedExpr), tmpForBlock2, null);
 					localUserInplStat.AddStatement(pragStmt);

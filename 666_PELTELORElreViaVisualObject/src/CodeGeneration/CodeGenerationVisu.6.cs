@@ -116,7 +116,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                     var restoreSeq = LMHelp.CreateSequenceStatement();
                     restoreSeq.AddStatement(deactivateParentLookStatement2);
 
-                    var restoreCond = LMBuilder.CreateOperatorExpression(null, Operator.Equals, LMHelp.CreateVarExpr(DEACTIVEPARENT_LOOK), LMBuilder.CreateLiteralExpression(null, false));
+                    var restoreCond = LMBuilder.CreateOperatorExpression(null, Operator.Equal, LMHelp.CreateVarExpr(DEACTIVEPARENT_LOOK), LMBuilder.CreateLiteralExpression(null, false));
                     // This replaces the unconditional reset with the guarded one, so the ifSeqLook
                     // additions below pick up the guarded version.
                     deactivateParentLookStatement2 = LMBuilder.CreateIfStatement(null, restoreCond, restoreSeq);
@@ -167,7 +167,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
                     // At runtime the screen manager's global flag picks between greyed painting
                     // and a plain call without any checks.
-                    IExpression condition = LMBuilder.CreateOperatorExpression(null, Operator.Equals,
+                    IExpression condition = LMBuilder.CreateOperatorExpression(null, Operator.Equal,
                         LMHelp.CreateObjectExpression("Visu__VisualManager__GVL__3.g_bPaintDeactiveElementsGrayedOut"),
                         LMBuilder.CreateLiteralExpression(null, true));
 

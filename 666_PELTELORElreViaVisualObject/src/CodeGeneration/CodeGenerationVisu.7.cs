@@ -227,7 +227,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 const string queryVisibilityInterfaceCode = "IF __QUERYINTERFACE(IElemArray[_visu_localloop_element_index], visualElementVisibility) THEN\r\n" +
                                                             "visualElementVisibility.Visible := xElementVisible;\r\n" +
                                                             "END_IF";
-                ISequenceStatement2 queryVisibilityInterface = LMHelp.Builder.ParseSTSnippet(queryVisibilityInterfaceCode, true);
+                ISequenceStatement2 queryVisibilityInterface = (ISequenceStatement2)LMHelp.Builder.ParseSTSnippet(queryVisibilityInterfaceCode, true);
 
                 paramAssignList.AddStatement(queryVisibilityInterface);
 

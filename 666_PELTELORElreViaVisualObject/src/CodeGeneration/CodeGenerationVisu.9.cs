@@ -46,7 +46,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 						visualSourcePos.SetElementNumber((short)idElem.Id);
 
 					IExpression exprIsMultitouchActive = LMBuilder.CreateDefinedExpression(null, LMBuilder.CreateVariableReference(null, LMHelp.CreateVarExpr("__VISU_MULTITOUCH_ACTIVE")));
-					IExpression exprNotMultitouchActive = LMBuilder.CreatePragmaOperatorExpression(null, Operator.not, exprIsMultitouchActive, null);
+					IExpression exprNotMultitouchActive = LMBuilder.CreatePragmaOperatorExpression(null, Operator.Not, exprIsMultitouchActive, null);
 
 					IStatement warning = LMHelp.CreateMessageStatement(Strings.Warning_SwipePreviewWithoutMultitouch, Severity.Warning, visualSourcePos.Position, true);
 					IStatement pragIf = LMBuilder.CreatePragmaIfStatement(null, exprNotMultitouchActive, LMHelp.CreateSequenceStatement(warning), null);
@@ -77,7 +77,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 					if (elem is IVisualElem6 idElem)
 						visualSourcePos.SetElementNumber((short)idElem.Id);
 
-					IExpression exprNoWarning = LMBuilder.CreatePragmaOperatorExpression(null, Operator.not, LMHelp.CreateCompilerDefineDefined("VISU_NO_SWIPING_TV_WARNING"), null);
+					IExpression exprNoWarning = LMBuilder.CreatePragmaOperatorExpression(null, Operator.Not, LMHelp.CreateCompilerDefineDefined("VISU_NO_SWIPING_TV_WARNING"), null);
 					IExpression exprIsTargetVisu = LMBuilder.CreateDefinedExpression(null, LMBuilder.CreateVariableReference(null, LMHelp.CreateVarExpr("__VISU_TARGETVISU_ACTIVE")));
 					// The warning fires only when the target visu is active and
 					// VISU_NO_SWIPING_TV_WARNING is not defined, so defining that symbol
@@ -115,7 +115,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 						visualSourcePos.SetElementNumber((short)idElem.Id);
 
 
-					IExpression exprWarningNotActive = LMBuilder.CreatePragmaOperatorExpression(null, Operator.not, LMHelp.CreateCompilerDefineDefined("VISU_NO_UNSUPPORTED_BLINK_WARNING"), null);
+					IExpression exprWarningNotActive = LMBuilder.CreatePragmaOperatorExpression(null, Operator.Not, LMHelp.CreateCompilerDefineDefined("VISU_NO_UNSUPPORTED_BLINK_WARNING"), null);
 
 
 					IExpression exprVar = LMBuilder.CreateCompoAccessExpression(null, LMHelp.CreateVarExpr("Visu_Superglobal_Constants"), LMHelp.CreateVarExpr("__VISU_WEBVISU_ACTIVE"));

@@ -106,7 +106,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                             activateDataSourcesCall = LMHelp.CreateFunctionCallStatement(_codeGen._context.Identifiers.Visu_FctActivateDataSourcesVar, new IExpression[]
                             {
                                 LMHelp.CreateMethodCallExpression(DUP(datasourceFrameManagerExpr), "GetReplacedPath",
-                                    LMBuilder.CreateOperatorExpression(null, Operator.Addr, DUP(tempStrVar)),
+                                    LMBuilder.CreateOperatorExpression(null, Operator.AddressOf, DUP(tempStrVar)),
                                     LMHelp.CreateDerefCompo(Param, "dwParam2")),
                                 DUP(boolVar)
                             });
@@ -119,7 +119,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                         // literal path. No frame replacement is applied to them.
                         activateDataSourcesCall = LMHelp.CreateFunctionCallStatement(_codeGen._context.Identifiers.Visu_FctActivateDataSourcesVar, new IExpression[]
                         {
-                            LMBuilder.CreateOperatorExpression(null, Operator.Addr, LMBuilder.CreateLiteralExpression(null, path)),
+                            LMBuilder.CreateOperatorExpression(null, Operator.AddressOf, LMBuilder.CreateLiteralExpression(null, path)),
                             DUP(boolVar)
                         });
                         pragmaElseSeqStatement.AddStatement(activateDataSourcesCall);
@@ -140,7 +140,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                     activateVisibilityCall = LMHelp.CreateFunctionCallStatement(_codeGen._context.Identifiers.Visu_FctForwardElementInfoCall, new IExpression[]
                     {
                         Param,
-                        LMBuilder.CreateOperatorExpression(null, Operator.Addr, LMHelp.CreateVarExpr("IElemArray")),
+                        LMBuilder.CreateOperatorExpression(null, Operator.AddressOf, LMHelp.CreateVarExpr("IElemArray")),
                         LMBuilder.CreateLiteralExpression(null, _codeGen._context.VisualElemList.Count)
                     });
                 // Data sources are switched before the visibility request is forwarded, so the
@@ -232,7 +232,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                             activateDataServerCall = LMHelp.CreateFunctionCallStatement(_codeGen._context.Identifiers.Visu_FctActivateDataServerVar, new IExpression[]
                             {
                             LMHelp.CreateMethodCallExpression(DUP(dataServerFrameManagerExpr), "GetReplacedPath",
-                                LMBuilder.CreateOperatorExpression(null, Operator.Addr, DUP(tempStrVar)),
+                                LMBuilder.CreateOperatorExpression(null, Operator.AddressOf, DUP(tempStrVar)),
                                 LMHelp.CreateDerefCompo(Param, "dwParam2")),
                             DUP(boolVar)
                             });
@@ -243,7 +243,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                     {
                         activateDataServerCall = LMHelp.CreateFunctionCallStatement(_codeGen._context.Identifiers.Visu_FctActivateDataServerVar, new IExpression[]
                         {
-                            LMBuilder.CreateOperatorExpression(null, Operator.Addr, LMBuilder.CreateLiteralExpression(null, path)),
+                            LMBuilder.CreateOperatorExpression(null, Operator.AddressOf, LMBuilder.CreateLiteralExpression(null, path)),
                             DUP(boolVar)
                         });
                         pragmaElseSeqStatement.AddStatement(activateDataServerCall);
@@ -255,7 +255,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 IStatement activateVisibilityCall = LMHelp.CreateFunctionCallStatement(_codeGen._context.Identifiers.Visu_FctForwardElementInfoCall, new IExpression[]
                 {
                     Param,
-                    LMBuilder.CreateOperatorExpression(null, Operator.Addr, LMHelp.CreateVarExpr("IElemArray")),
+                    LMBuilder.CreateOperatorExpression(null, Operator.AddressOf, LMHelp.CreateVarExpr("IElemArray")),
                     LMBuilder.CreateLiteralExpression(null, _codeGen._context.VisualElemList.Count)
                 });
                 var activateVisibilitySeq = LMHelp.CreateSequenceStatement(new IStatement[] { dataServerPragmaIfStatement, activateVisibilityCall });

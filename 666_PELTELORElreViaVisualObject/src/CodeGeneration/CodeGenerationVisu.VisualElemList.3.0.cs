@@ -248,7 +248,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration {
                 if (!Utilities.GenerateOverlayVisu || !VisualizationProfileVersions.GE_V35_16) {
                     var topLayerExpr = GenerateTopLayerExpression();
                     var wcs = LMHelp.CreateFunctionCallStatement(_context.Identifiers.Visu_FctDrawBackgroundAndStaticElements2, LMBuilder.CreateOperatorExpression(null, Operator.Reference, DUP(tempStructVar)), topLayerExpr);
-                    IDefinedExpression definedExpr = LMBuilder.CreateDefinedExpression(null, LMBuilder.CreatePouReference(null, LMBuilder.CreateCompoAccessExpression(null, LMHelp.CreateVarExpr("VisuElems"), LMHelp.CreateVarExpr("Visu_FctDrawBackgroundAndStaticElements2"))));
+                    IDefinedExpression definedExpr = (IDefinedExpression)LMBuilder.CreateDefinedExpression(null, LMBuilder.CreatePouReference(null, LMBuilder.CreateCompoAccessExpression(null, LMHelp.CreateVarExpr("VisuElems"), LMHelp.CreateVarExpr("Visu_FctDrawBackgroundAndStaticElements2"))));
                     IStatement pragmaIfExpr = LMBuilder.CreatePragmaIfStatement(null, definedExpr, LMHelp.CreateSequenceStatement(wcs), LMHelp.CreateSequenceStatement(cs));
                     paintBackgroundStatement.AddStatement(pragmaIfExpr);
                 }

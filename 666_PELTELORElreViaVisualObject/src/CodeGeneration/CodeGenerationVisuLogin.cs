@@ -74,7 +74,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             // The trailing ";" gives the implementation an empty statement to end on.
             builder.AppendLine(";");
 
-            ISequenceStatement2 methodResult = LMHelp.Builder.ParseSTSnippet(builder.ToString(), true);
+            ISequenceStatement2 methodResult = (ISequenceStatement2)LMHelp.Builder.ParseSTSnippet(builder.ToString(), true);
 
             seq.AddStatement(methodResult);
         }

@@ -26,7 +26,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             System.Diagnostics.Debug.Assert(variablePath != null);
             IExpression pragmaExpr = lmh.CreateObjectExpression(variablePath);
 
-            IDefinedExpression definedExpr = lmh.Builder.CreateDefinedExpression(null, lmh.Builder.CreateVariableReference(null, pragmaExpr));
+            IDefinedExpression definedExpr = (IDefinedExpression)lmh.Builder.CreateDefinedExpression(null, lmh.Builder.CreateVariableReference(null, pragmaExpr));
 
             ISequenceStatement2 errorStmts = lmh.CreateSequenceStatement(lmh.CreateMessageStatement(Strings.VisuProfileTooOldOrCompilerTooNew, Severity.Error, true));
 

@@ -93,7 +93,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                     mInit.DisableWarning(394);
 
                 string stInitMethodsImp = string.Concat(compilePosition.PositionPragma, provider.GenerateInitFbInitializeImplementation(/* GenerateInitFbInitializeImplementation will only consider the pou name, not the full qualified pou name */ "ElementCall", /* never generate FbFast version */ false));
-                ISequenceStatement2 initFbImp = context.LMHelp.Builder.ParseSTSnippet(stInitMethodsImp, true);
+                ISequenceStatement2 initFbImp = (ISequenceStatement2)context.LMHelp.Builder.ParseSTSnippet(stInitMethodsImp, true);
 
 
                 // These variables are declared only when an input action converts units.

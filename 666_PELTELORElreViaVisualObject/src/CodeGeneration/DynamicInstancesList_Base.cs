@@ -6,6 +6,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
     using PELTELOR.ElreVia.Core.LanguageModel;
     using PELTELOR.ElreVia.Utilities;
     using PELTELOR.ElreVia.VisualElem;
+    using Utilities = PELTELOR.ElreVia.VisualObject.Utilities;
     /// <summary>
     /// Verwaltet alle benötigten Variablen in dem Generierten Code für VisuStatements
     /// </summary>

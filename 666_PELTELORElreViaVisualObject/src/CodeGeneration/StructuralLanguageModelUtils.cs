@@ -25,13 +25,13 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             IExpression hasProfileCompatibilityAttr = lmHelp.CreatePouHasAttribute(stPouName, stProfileAttribute);
             IExpression notHasProfileCompatibilityAttr_Pragma = lmHelp.Builder.CreatePragmaOperatorExpression(
                 null,
-                Operator.PragmaNot,
+                Operator.Not,
                 hasProfileCompatibilityAttr,
                 null);
 
             IExpression notIgnoreCompatCheck_Pragma = lmHelp.Builder.CreatePragmaOperatorExpression(
                 null,
-                Operator.PragmaNot,
+                Operator.Not,
                 lmHelp.CreateCompilerDefineDefined("VISU_PROFILECOMPATIBILITY_IGNORE"),
                 null);
 
@@ -39,7 +39,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             // gives VISU_PROFILECOMPATIBILITY_IGNORE_A_B.
             IExpression notIgnoreCompatCheckSingle_Pragma = lmHelp.Builder.CreatePragmaOperatorExpression(
                 null,
-                Operator.PragmaNot,
+                Operator.Not,
                 lmHelp.CreateCompilerDefineDefined(string.Format("VISU_PROFILECOMPATIBILITY_IGNORE_{0}",
                     stPouName.Replace('.', '_'))),
                 null);
@@ -47,17 +47,17 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             // A POU without visuattr_hasprofilecompatibility never triggers the error.
             IExpression profileMismatch = lmHelp.Builder.CreatePragmaOperatorExpression(
                 null,
-                Operator.PragmaAnd,
+                Operator.And,
                 hasVisuAttr_HasProfileCompatibility,
                 notHasProfileCompatibilityAttr_Pragma);
             IExpression compatCheckNotIgnored = lmHelp.Builder.CreatePragmaOperatorExpression(
                 null,
-                Operator.PragmaAnd,
+                Operator.And,
                 notIgnoreCompatCheck_Pragma,
                 notIgnoreCompatCheckSingle_Pragma);
             IExpression issueError = lmHelp.Builder.CreatePragmaOperatorExpression(
                 null,
-                Operator.PragmaAnd,
+                Operator.And,
                 profileMismatch,
                 compatCheckNotIgnored);
 

@@ -313,7 +313,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             return string.Format("{0}.Name := '{1}';"+"\r\n"+
                                  "{0}.Height := {2};" + "\r\n" +
                                  "{0}.Flags := {3};" + "\r\n",
-                                 stCurAccess, fontDesc.Name, fontDesc.Size, Common.Utilities.ConvertFontStyle(fontDesc));
+                                 stCurAccess, fontDesc.Name, fontDesc.Size, VisuUtilities.ConvertFontStyle(fontDesc));
         }
 
         /// <summary>
@@ -369,7 +369,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             if (fontDesc == null)
                 return false;
 
-            if (!Common.Utilities.NodeHasAttribute(stn, CommonAttributes.TYPE_NODE_ATTR_TYPE_CAST, context.LanguageModelVersionCombined, "EditorType") ||
+            if (!VisuUtilities.NodeHasAttribute(stn, CommonAttributes.TYPE_NODE_ATTR_TYPE_CAST, context.LanguageModelVersionCombined, "EditorType") ||
                 ((ITypeNode)stn).Attributes.GetAttributeValue("EditorType") != "Font")
             {
                 if (constExpr == null)

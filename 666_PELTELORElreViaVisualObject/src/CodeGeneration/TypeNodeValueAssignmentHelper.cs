@@ -5,6 +5,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 	using PELTELOR.ElreVia.Core;
 	using PELTELOR.ElreVia.Core.LanguageModel;
 	using PELTELOR.ElreVia.VisualElem;
+	using Common = PELTELOR.ElreVia.VisualObject.Common;
+	using Utilities = PELTELOR.ElreVia.VisualObject.Utilities;
 
 	/// <summary>
 	/// Parameter structure used in <see cref="TypeNodeValueAssignmentHelper.HandleNamedObjectAssignment"/>

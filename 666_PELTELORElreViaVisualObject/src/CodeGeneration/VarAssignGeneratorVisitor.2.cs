@@ -44,7 +44,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 							basePos.Position = basePos.Position | 0x0F;
 
 							// {IF defined(pou:<loginTypeName>)} {error ErrorMessage} {END_IF}
-							IDefinedExpression defEx = LMBuilder.CreateDefinedExpression(null, LMBuilder.CreatePouReference(null, LMHelp.CreateObjectExpression(loginTypeName)));
+							IDefinedExpression defEx = (IDefinedExpression)LMBuilder.CreateDefinedExpression(null, LMBuilder.CreatePouReference(null, LMHelp.CreateObjectExpression(loginTypeName)));
 							IStatement errorStmt = LMHelp.CreateMessageStatement(errorMessage, Severity.Error, basePos, true);
 							IStatement IfStmt = LMBuilder.CreatePragmaIfStatement(null, defEx, LMHelp.CreateSequenceStatement(errorStmt), null);
 							AddStatement(IfStmt, node);
@@ -81,8 +81,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 						IExpression expEmptyInterface = LMHelp.CreatePouHasAttribute(visuTypeName, "visuattr_emptyinterface");
 
 						// (defined(VISU_ITFCHECKS_IGNORE) OR <old interface>) OR (hasattribute(<checksum>) OR hasattribute(visuattr_emptyinterface))
-						IExpression expCondition1 = LMBuilder.CreatePragmaOperatorExpression(null, Operator.BitOR, expIfnore, LMHelp.Duplicate(isInterfaceOld));
-						IExpression expCondition = LMBuilder.CreatePragmaOperatorExpression(null, Operator.BitOR, expCondition1, LMBuilder.CreatePragmaOperatorExpression(null, Operator.BitOR, expCheckSum, expEmptyInterface));
+						IExpression expCondition1 = LMBuilder.CreatePragmaOperatorExpression(null, Operator.Or, expIfnore, LMHelp.Duplicate(isInterfaceOld));
+						IExpression expCondition = LMBuilder.CreatePragmaOperatorExpression(null, Operator.Or, expCondition1, LMBuilder.CreatePragmaOperatorExpression(null, Operator.Or, expCheckSum, expEmptyInterface));
 
 						ISequenceStatement2 assignments = GenerateVisuParameterAssignments(node, visuInstance);
 

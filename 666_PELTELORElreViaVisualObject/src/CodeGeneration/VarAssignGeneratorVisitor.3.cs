@@ -6,6 +6,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
+using TextParameterStructure = VisuUtilities.TextParameterStructure;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {

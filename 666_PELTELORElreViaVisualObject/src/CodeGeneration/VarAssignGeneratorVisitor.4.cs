@@ -8,6 +8,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
   using PELTELOR.ElreVia.Core.LanguageModel;
   using PELTELOR.ElreVia.LanguageModelUtilities;
   using PELTELOR.ElreVia.VisualElem;
+  using Utilities = PELTELOR.ElreVia.VisualObject.Utilities;
   using Newtonsoft.Json;
   using Newtonsoft.Json.Linq;
 

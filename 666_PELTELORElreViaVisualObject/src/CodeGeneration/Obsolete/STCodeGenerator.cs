@@ -310,7 +310,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
             stl.AddStatement(GenerateAllocateClientDataCode());//Allocate client data
 
             stl.AddStatement(string.Format("{0} := FALSE;", _genVariables.InitializationVar));//Initialization has succesfully finished
-            stl.AddStatement(string.Format("{0} := {1};", "_VisParent", mh.Declaration.GetVar(Operator.InOut, 0).name));//Initialise visparent
+            stl.AddStatement(string.Format("{0} := {1};", "_VisParent", mh.Declaration.GetVar(Operator.Var_Input, 0).name));//Initialise visparent
 
             stl.AddStatement(string.Format("{0} := {1}();", "_uiLastFoundVersion", "GetInitializeVersion"));
 
@@ -888,8 +888,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 
             StatementList stl = new StatementList();
 
-            System.Diagnostics.Debug.Assert(mh.Declaration.GetVarCount(Operator.InOut) == 1);
-            string stEventParam = mh.Declaration.GetVar(Operator.InOut, 0).name;
+            System.Diagnostics.Debug.Assert(mh.Declaration.GetVarCount(Operator.Var_Input) == 1);
+            string stEventParam = mh.Declaration.GetVar(Operator.Var_Input, 0).name;
 
             const string stGenHandleKeyEvent = "HandleKeyEventIf";
 
@@ -964,11 +964,11 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 
             // MethodString
             string stPaint = string.Format("{0}[{1}].{2}(", "IElemArray", m_TemplForHelper.RunVar, "Paint");
-            int iInputCount = mh.Declaration.GetVarCount(Operator.InOut);
+            int iInputCount = mh.Declaration.GetVarCount(Operator.Var_Input);
 
             for (int i = 0; i < iInputCount; i++)
             {
-                stPaint += string.Format("{0}", mh.Declaration.GetVar(Operator.InOut, i).name);
+                stPaint += string.Format("{0}", mh.Declaration.GetVar(Operator.Var_Input, i).name);
 
                 if (i < iInputCount - 1)
                     stPaint += ",";
@@ -999,8 +999,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 
             const string stElementIndex = "_visu_localloop_element_index";
 
-            System.Diagnostics.Debug.Assert(mh.Declaration.GetVarCount(Operator.InOut) == 1);
-            string stVarUpdateIndex = mh.Declaration.GetVar(Operator.InOut, 0).name;
+            System.Diagnostics.Debug.Assert(mh.Declaration.GetVarCount(Operator.Var_Input) == 1);
+            string stVarUpdateIndex = mh.Declaration.GetVar(Operator.Var_Input, 0).name;
 
             mh.Declaration.AddVariable(Operator.Temporary, "INT", stElementIndex);
 
@@ -1120,20 +1120,20 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
             stl.AddStatement(
                 string.Format("\r\nIF {0} <> {1}() THEN\r\n\t{0} := {1}();\r\n    {8}\r\n\t{2}({3});\r\n\t{4}();\r\n\t{6}({5});\r\n    {7}\r\nEND_IF",
                               "_uiLastFoundVersion", "GetInitializeVersion", "Initialize", "_visParent",
-                              "SetStaticState", mh.Declaration.GetVar(Operator.InOut, 0).name, _cgContext.Identifiers.Visu_FctInvalidateAll, stPerhapsInvalidateAll, stExitInit));
+                              "SetStaticState", mh.Declaration.GetVar(Operator.Var_Input, 0).name, _cgContext.Identifiers.Visu_FctInvalidateAll, stPerhapsInvalidateAll, stExitInit));
 
             stl.AddStatement(string.Format("\r\nIF {0} THEN\r\n\t\t{1}(0);\r\n\t\t{2}();\r\nEND_IF", _genVariables.InitializationVar, "Initialize", "SetStaticState"));
 
             //Save initialized clientdata as member
-            stl.AddStatement(string.Format("{0} := {1};", "_pCurrentClientData", mh.Declaration.GetVar(Operator.InOut, 0).name));
+            stl.AddStatement(string.Format("{0} := {1};", "_pCurrentClientData", mh.Declaration.GetVar(Operator.Var_Input, 0).name));
 
             // MethodString
             string stSetClientData = string.Format("{0}[{1}].{2}(", "IElemArray", m_TemplForHelper.RunVar, "SetClientData");
-            int iInputCount = mh.Declaration.GetVarCount(Operator.InOut);
+            int iInputCount = mh.Declaration.GetVarCount(Operator.Var_Input);
 
             for (int i = 0; i < iInputCount; i++)
             {
-                stSetClientData += string.Format("{0}", mh.Declaration.GetVar(Operator.InOut, i).name);
+                stSetClientData += string.Format("{0}", mh.Declaration.GetVar(Operator.Var_Input, i).name);
 
                 if (i < iInputCount - 1)
                     stSetClientData += ",";
@@ -1178,7 +1178,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
                 mh = new MethodHelper("ElementInfo", "INT");
 
                 mh.Declaration.AddVariable(
-                    Operator.InOut, "pData",
+                    Operator.Var_Input, "pData",
                     string.Format("POINTER TO {0}", _cgContext.Identifiers.Visu_StructElementInfo));
 
                 m_FbGenerator.AddMethod(mh);
@@ -1249,9 +1249,9 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
             if (mh == null)
             {
                 mh = new MethodHelper("SetVisuFlagsInternal", "BOOL");
-                mh.Declaration.AddVariable(Operator.InOut, SetVisuFlagsInternalHelper.Param1Type,
+                mh.Declaration.AddVariable(Operator.Var_Input, SetVisuFlagsInternalHelper.Param1Type,
                     SetVisuFlagsInternalHelper.Param1);
-                mh.Declaration.AddVariable(Operator.InOut, SetVisuFlagsInternalHelper.Param2Type,
+                mh.Declaration.AddVariable(Operator.Var_Input, SetVisuFlagsInternalHelper.Param2Type,
                     SetVisuFlagsInternalHelper.Param2);
 
                 m_FbGenerator.AddMethod(mh);
@@ -1277,7 +1277,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
             if (mh == null)
             {
                 mh = new MethodHelper("GetName", "STRING");
-                mh.Declaration.AddVariable(Operator.InOut, "BOOL", varName);
+                mh.Declaration.AddVariable(Operator.Var_Input, "BOOL", varName);
                 m_FbGenerator.AddMethod(mh);
             }
 
@@ -1327,7 +1327,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 
             StatementList stl = new StatementList();
 
-            stl.AddStatement(new Statement(string.Format("\r\nIF NOT {0} AND {1} <> -1 THEN\r\n\t{2}.UnregisterClientData({1});\r\n\t{1} := -1;\r\nEND_IF", mh.Declaration.GetVar(Operator.InOut, 0).name, "_iBackgroundVarClientIndex", _cgContext.Identifiers.AddtionalClientDataManagerInst)));
+            stl.AddStatement(new Statement(string.Format("\r\nIF NOT {0} AND {1} <> -1 THEN\r\n\t{2}.UnregisterClientData({1});\r\n\t{1} := -1;\r\nEND_IF", mh.Declaration.GetVar(Operator.Var_Input, 0).name, "_iBackgroundVarClientIndex", _cgContext.Identifiers.AddtionalClientDataManagerInst)));
 
             if (CompilerVersions.GE_V32_1_1)
             {   // Note: FB_Exit is not symmetric with FB_Init
@@ -1693,14 +1693,14 @@ nElementCount := {2};
 
 
 
-            string lastSignatureVar = mhPaintMethod.Declaration.GetVar(Operator.InOut, 0).name;
+            string lastSignatureVar = mhPaintMethod.Declaration.GetVar(Operator.Var_Input, 0).name;
 
             string stIfCondition = string.Format(" ({0} AND {1}.Background) <> 0 ", 
                 lastSignatureVar, _cgContext.Identifiers.Visu_EnumPaintFlags);
             if (_cgContext.MajorLanguageModelVersion == MajorLanguageModelVersion.Version_0)
             {
-                string stOtherNg1 = mhPaintMethod.Declaration.GetVar(Operator.InOut, 1).name;
-                string stOutherNg2 = mhPaintMethod.Declaration.GetVar(Operator.InOut, 2).name;
+                string stOtherNg1 = mhPaintMethod.Declaration.GetVar(Operator.Var_Input, 1).name;
+                string stOutherNg2 = mhPaintMethod.Declaration.GetVar(Operator.Var_Input, 2).name;
                 stIfCondition = string.Format(" {0} = FALSE AND {1} = FALSE ", stOtherNg1, stOutherNg2);
             }
 
@@ -2317,7 +2317,7 @@ nElementCount := {2};
                         {
                             List<string> subErrors = new List<string>();
                             
-                            if (vi.vartype != Operator.InOut )
+                            if (vi.vartype != Operator.Var_Input )
                             {
                                 subErrors.Add(
                                     string.Format(Strings.ParameterStringOfOnlyOnInputs_Error_Pattern,

@@ -1,6 +1,7 @@
 // Written from its callers (STCodeGenerator, ObsoleteObjectFactory): no part held it. The textual form of
 // VisuBlobElemIdInitialization: the same declaration and initial values, as ST text.
 using System.Text;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 {

@@ -1081,7 +1081,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
 			string sMinVal = "m_rMinVal";
 			string sMaxVal = "m_rMaxVal";
 			bool bResult = false;
-			if (axisSettings.Mode == VisualElem.EAxisScaleMode.ExternalScale && 
+			if (axisSettings.Mode == PELTELOR.ElreVia.TraceObject.EAxisScaleMode.Manual && 
 				axisSettings is VisualElem.IAxisSettings5)
 			{
 				VisualElem.IAxisSettings5 axisSettings5 = axisSettings as VisualElem.IAxisSettings5;
@@ -1910,48 +1910,48 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
 		/// </summary>
 		private static int MakeFrontierModeFlag(
 			// one of value EAxisScaleMode
-			PELTELOR.ElreVia.VisualElem.EAxisScaleMode x,
+			PELTELOR.ElreVia.TraceObject.EAxisScaleMode x,
 			// one of value EAxisScaleMode
-			PELTELOR.ElreVia.VisualElem.EAxisScaleMode y)
+			PELTELOR.ElreVia.TraceObject.EAxisScaleMode y)
 		{
 			switch (x)
 			{
-				case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.Auto):
+				case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.Automatic):
 					switch (y)
 					{
-						case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.Auto):
+						case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.Automatic):
 							return 0x0001;
-						case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.Graph):
+						case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.FixedSize):
 							return 0x0010 | 0x0002;
-						case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.ExternalScale):
+						case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.Manual):
 							return 0x002;
 						default:
 							break;
 					}
 					break;
 
-				case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.Graph):
+				case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.FixedSize):
 					switch (y)
 					{
-						case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.Auto):
+						case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.Automatic):
 							return 0x000C;
-						case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.Graph):
+						case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.FixedSize):
 							return 0x0010 | 0x0008 /* ET_YAXIS_IGNORE */;
-						case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.ExternalScale):
+						case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.Manual):
 							return 0x008;
 						default:
 							break;
 					}
 					break;
 
-				case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.ExternalScale):
+				case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.Manual):
 					switch (y)
 					{
-						case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.Auto):
+						case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.Automatic):
 							return 0x0004;
-						case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.Graph):
+						case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.FixedSize):
 							return 0x0010 /* ET_XAXIS_OPEN */;
-						case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.ExternalScale):
+						case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.Manual):
 							return 0x000;
 						default:
 							break;

@@ -4,6 +4,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
   using PELTELOR.ElreVia.Core.Messages;
   using PELTELOR.ElreVia.Core.ObjectStorage;
   using PELTELOR.ElreVia.VisualElem;
+  using Common = PELTELOR.ElreVia.VisualObject.Common;
+  using Utilities = PELTELOR.ElreVia.VisualObject.Utilities;
   using PELTELOR.ElreVia.VisualElemRepository;
   using System;
   using System.Collections.Generic;
@@ -25,7 +27,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         IExpression rightSideExpr = LMBuilder.CreateOperatorExpression(null, op, CreateOnlineChangeInitializeCounterExpression(), LMBuilder.CreateLiteralExpression(null, 1));
         IExpressionStatement increaseDecreaseCounter = LMBuilder.CreateAssignmentStatement(null, CreateOnlineChangeInitializeCounterExpression(), rightSideExpr);
         List<IStatement> statements = new List<IStatement> { increaseDecreaseCounter };
-        IDefinedExpression counterStillExist = LMBuilder.CreateDefinedExpression(null, LMBuilder.CreateVariableReference(null, CreateOnlineChangeInitializeCounterExpression()));
+        IDefinedExpression counterStillExist = (IDefinedExpression)LMBuilder.CreateDefinedExpression(null, LMBuilder.CreateVariableReference(null, CreateOnlineChangeInitializeCounterExpression()));
         IStatement pragmaIfStmt = LMBuilder.CreatePragmaIfStatement(null, counterStillExist, LMBuilder.CreateSequenceStatement(null, statements));
 
         workToDoOnOnlineChange.AddStatement(pragmaIfStmt);
@@ -163,7 +165,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
           // The index argument is a running slot counter that is passed to every element in turn.
           // Each call therefore has to advance it by the number of slots that element takes.
-          IExpression expr_plus1 = LMBuilder.CreateOperatorExpression(null, Operator.AdditionAssignment, DUP(indexVar), LMHelp.Value_1_Literal);
+          IExpression expr_plus1 = LMBuilder.CreateOperatorExpression(null, Operator.Plus, DUP(indexVar), LMHelp.Value_1_Literal);
           IStatement inc_elem_cnt_stmt = LMBuilder.CreateAssignmentStatement(null, DUP(indexVar), expr_plus1);
 
           // The loop covers firstIndex to currElemIndex - 1, both inclusive. Each single-entry
@@ -193,7 +195,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
           // Advancing by 1 here would misalign every element that follows. For example, a group
           // holding two single-entry children advances by 3.
           IExpression nestedElemCount = GetNestedElementCount(elem, framesCounter);
-          IExpression expr_plusN = LMBuilder.CreateOperatorExpression(null, Operator.AdditionAssignment, DUP(indexVar), nestedElemCount);
+          IExpression expr_plusN = LMBuilder.CreateOperatorExpression(null, Operator.Plus, DUP(indexVar), nestedElemCount);
           parentStmt.AddStatement(LMBuilder.CreateAssignmentStatement(null, DUP(indexVar), expr_plusN));
 
           currElemIndex++;
@@ -252,7 +254,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         // around it.
         return nestElemCountExpressions.Count == 1 ? nestElemCountExpressions[0] :
           LMBuilder.CreateOperatorExpression(null,
-            Operator.AdditionAssignment, nestElemCountExpressions);
+            Operator.Plus, nestElemCountExpressions);
         }
       else
         {
