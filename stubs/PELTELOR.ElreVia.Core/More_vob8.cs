@@ -19,6 +19,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
+   using System.Collections.Generic;
+   using System.Linq;
+
    /// <summary>A type check is an expression of a pragma condition (combined with OR/AND like any other).</summary>
    public partial interface IHasTypeExpression : IExpression { }
 
@@ -60,6 +63,16 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
          public IHasTypeExpression CreateHasCompatibleTypeExpression(IExprementPosition position, IVariableReference reference, ICompiledType type)
             => ((ILanguageModelBuilderHasCompatibleType)builder).CreateHasCompatibleTypeExpression(position, reference, type);
+      }
+
+      extension(ILanguageModelBuilder3 builder)
+      {
+         /// <summary>A non-formal call with its arguments in any sequence (the stand-in's form takes lists).</summary>
+         public ICallExpression2 CreateNonFormalCallExpression(IExprementPosition position, IExpression callee, IExpression instance, IExpression result, IEnumerable<IExpression> inputs, IEnumerable<IAssignmentExpression> outputs)
+            => ((ILanguageModelBuilder5)builder).CreateNonFormalCallExpression(position, callee, instance, result, inputs.ToList(), outputs.ToList());
+
+         public IStatement CreateNonFormalCallStatement(IExprementPosition position, IExpression callee, IExpression instance, IExpression result, IEnumerable<IExpression> inputs, IEnumerable<IAssignmentExpression> outputs)
+            => builder.CreateNonFormalCallStatement(position, callee, instance, result, inputs.ToList(), outputs.ToList());
       }
 
       extension(ILanguageModelBuilder6 builder)

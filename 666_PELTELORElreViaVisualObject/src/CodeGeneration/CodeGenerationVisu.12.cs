@@ -170,7 +170,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             Debug.Assert(instance != null, "instance != null");
             // Forwards both parameters unchanged, so every nested frame runs the same flag
             // handling in turn.
-            bodyStatements.AddStatement(_codeGen.LMHelp.CreateMethodCallStatement(instance, "SetVisuFlagsInternal", Param1, Param2));
+            bodyStatements.AddStatement(_codeGen.LMHelp.CreateMethodCallStatement(instance, "SetVisuFlagsInternal", new IExpression[] { Param1, Param2 }));
          }
 
          return bodyStatements;
@@ -441,8 +441,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             IStatement callInit = LMHelp.CreateMethodCallStatement(
                 LMBuilder.CreateDeRefAccessExpression(null, DUP(dialogStructExpr)),
                 "FB_Init",
-                LMHelp.Value_TRUE_Literal,
-                LMHelp.Value_FALSE_Literal);
+                new IExpression[] { LMHelp.Value_TRUE_Literal, LMHelp.Value_FALSE_Literal });
 
             return CreateCase(_elemInfoIdents.DialogStructDefaultInit, LMHelp.CreateSequenceStatement(assignment, callInit));
          }

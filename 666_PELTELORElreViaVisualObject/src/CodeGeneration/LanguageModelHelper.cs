@@ -148,7 +148,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         /// <param name="methodName">no var</param>
         /// <param name="inputArguments"></param>
         /// <returns></returns>
-        internal IExpression CreateMethodCallExpression(IExpression objectExpr, string methodName, IExpression[] inputArguments)
+        internal IExpression CreateMethodCallExpression(IExpression objectExpr, string methodName, params IExpression[] inputArguments)
         {
             Debug.Assert(objectExpr != null, "objectExpr != null");
             Debug.Assert(methodName != null, "methodName != null");
@@ -582,7 +582,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             // statement list without emitting any code. The same position is used for both.
             IStatement emptyST = _builder.CreateEmptyStatement(optPos);
             // The flag maps true to CompileOnly and false to Always.
-            _builder.CreateCompilerMessage(optPos, emptyST, msg, sev, showCompileOnly ? ShowAttribute.CompileOnly : ShowAttribute.Always);
+            _builder.CreateCompilerMessage(optPos, emptyST, msg, sev, showCompileOnly ? ShowAttribute.ShowCompilerOnly : ShowAttribute.AlwaysShow);
             return emptyST;
         }
 
@@ -615,7 +615,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             // the empty statement and its message.
             IExprementPosition pos = _builder.CreateExprementPosition(position);
             IStatement emptyST = _builder.CreateEmptyStatement(pos);
-            _builder.CreateCompilerMessage(pos, emptyST, msg, sev, showCompileOnly ? ShowAttribute.CompileOnly : ShowAttribute.Always);
+            _builder.CreateCompilerMessage(pos, emptyST, msg, sev, showCompileOnly ? ShowAttribute.ShowCompilerOnly : ShowAttribute.AlwaysShow);
             return emptyST;
         }
 
@@ -628,7 +628,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             Debug.Assert(msg != null, "msg != null");
             IExprementPosition pos = _builder.CreateExprementPosition(position);
             IStatement emptyST = _builder.CreateEmptyStatement(pos);
-            _builder.CreateCompilerMessage(pos, emptyST, msg, sev, showCompileOnly ? ShowAttribute.CompileOnly : ShowAttribute.Always, uiMessageId, stMessagePrefix);
+            _builder.CreateCompilerMessage(pos, emptyST, msg, sev, showCompileOnly ? ShowAttribute.ShowCompilerOnly : ShowAttribute.AlwaysShow, uiMessageId, stMessagePrefix);
             return emptyST;
         }
 

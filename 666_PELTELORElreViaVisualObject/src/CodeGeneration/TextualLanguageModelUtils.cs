@@ -9,7 +9,6 @@ using Drawing = System.Drawing;
 
 using static PELTELOR.ElreVia.VisualObject.CodeGeneration.Attributes;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete;
-using VisuUtilities = PELTELOR.ElreVia.VisualObject.Utilities;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {
@@ -313,7 +312,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             return string.Format("{0}.Name := '{1}';"+"\r\n"+
                                  "{0}.Height := {2};" + "\r\n" +
                                  "{0}.Flags := {3};" + "\r\n",
-                                 stCurAccess, fontDesc.Name, fontDesc.Size, VisuUtilities.ConvertFontStyle(fontDesc));
+                                 stCurAccess, fontDesc.Name, fontDesc.Size, Utilities.ConvertFontStyle(fontDesc));
         }
 
         /// <summary>
@@ -369,7 +368,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             if (fontDesc == null)
                 return false;
 
-            if (!VisuUtilities.NodeHasAttribute(stn, CommonAttributes.TYPE_NODE_ATTR_TYPE_CAST, context.LanguageModelVersionCombined, "EditorType") ||
+            if (!Utilities.NodeHasAttribute(stn, CommonAttributes.TYPE_NODE_ATTR_TYPE_CAST, context.LanguageModelVersionCombined, "EditorType") ||
                 ((ITypeNode)stn).Attributes.GetAttributeValue("EditorType") != "Font")
             {
                 if (constExpr == null)

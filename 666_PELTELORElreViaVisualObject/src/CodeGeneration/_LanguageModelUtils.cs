@@ -98,7 +98,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 		/// <param name="bGenerateAccessRightsCode"></param>
 		/// <param name="methName"></param>
 		/// <returns>der umgearbeitete String; bei <c>null</c> oder leerer Eingabe wird diese unverändert zurückgegeben</returns>
-		public static string ReplaceXMLTemplateIdentifierPlaceholders(ILibraryIdentifiers idents, string stCode, bool bGenerateAccessRightsCode, string methName)
+		public static string ReplaceXMLTemplateIdentifierPlaceholders(ILibraryIdentifiers idents, string stCode, bool bGenerateAccessRightsCode = false, string methName = "")
 		{
 			// Null and empty input come back unchanged, so idents is not needed for them.
 			if (String.IsNullOrEmpty(stCode))

@@ -813,7 +813,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 					{
 						if (nd3.EnumInfo != null)
 						{
-							tc = LanguageModel.TypeClass.EnumType;
+							tc = LanguageModel.TypeClass.Enum;
 						}
 					}
 					else
@@ -822,7 +822,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 
 						if (node.EnumValues.Length != 0)
 						{
-							tc = LanguageModel.TypeClass.EnumType;
+							tc = LanguageModel.TypeClass.Enum;
 						}
 					}
 				}
@@ -831,7 +831,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 				// Enum literals not already starting with the type name get qualified. Example:
 				// type "Color", literal "RED" gives "Color.RED", with a namespace prefix if the
 				// type map asks for one.
-				if (tc == LanguageModel.TypeClass.EnumType
+				if (tc == LanguageModel.TypeClass.Enum
 					&& !stValue.ToUpperInvariant().StartsWith(node.Type.Name.ToUpperInvariant()))
 				{
 					stValue = string.Format("{0}.{1}", Utilities.GetTypeWithOptionalNamespacePrefix(node, optTypesMap), stValue);
@@ -937,7 +937,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 				case LanguageModel.TypeClass.ULInt:
 				case LanguageModel.TypeClass.Pointer:
 
-				case LanguageModel.TypeClass.EnumType:					
+				case LanguageModel.TypeClass.Enum:					
 					return "0";
 
 				case LanguageModel.TypeClass.LReal:
@@ -1110,7 +1110,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 									bool bVarInOut = false;
 									if (btn is PELTELOR.ElreVia.VisualElem.IBasicTypeNode2)
 									{
-										if (((PELTELOR.ElreVia.VisualElem.IBasicTypeNode2) btn).HasFlag(PELTELOR.ElreVia.VisualElem.BasicTypeNodeFlags.VarInOut))
+										if (((PELTELOR.ElreVia.VisualElem.IBasicTypeNode2) btn).HasFlag(PELTELOR.ElreVia.VisualElem.BasicTypeNodeFlags.InterfaceVarInout))
 											bVarInOut = true;
 									}
 									// A VAR_IN_OUT bound to the literal "0" cannot reference
@@ -1159,7 +1159,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 									// default. Unassigned inputs just keep their defaults and
 									// produce no statement.
 									if (btn is PELTELOR.ElreVia.VisualElem.IBasicTypeNode2
-										&& ((PELTELOR.ElreVia.VisualElem.IBasicTypeNode2) btn).HasFlag(PELTELOR.ElreVia.VisualElem.BasicTypeNodeFlags.VarInOut))
+										&& ((PELTELOR.ElreVia.VisualElem.IBasicTypeNode2) btn).HasFlag(PELTELOR.ElreVia.VisualElem.BasicTypeNodeFlags.InterfaceVarInout))
 									{
 										AddCompilerMessagePrecomp("InterfaceParameterNotAssigned", true, btn, false, btn.Name);
 									}
@@ -1209,7 +1209,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 								bool bVarInOut = false;
 								if (btn is PELTELOR.ElreVia.VisualElem.IBasicTypeNode2)
 								{
-									if (((PELTELOR.ElreVia.VisualElem.IBasicTypeNode2) btn).HasFlag(PELTELOR.ElreVia.VisualElem.BasicTypeNodeFlags.VarInOut))
+									if (((PELTELOR.ElreVia.VisualElem.IBasicTypeNode2) btn).HasFlag(PELTELOR.ElreVia.VisualElem.BasicTypeNodeFlags.InterfaceVarInout))
 										bVarInOut = true;
 								}
 
@@ -1240,7 +1240,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 
 			bool bError = false;
 			if (btn is PELTELOR.ElreVia.VisualElem.IBasicTypeNode2
-				&& ((PELTELOR.ElreVia.VisualElem.IBasicTypeNode2) btn).HasFlag(PELTELOR.ElreVia.VisualElem.BasicTypeNodeFlags.VarInOut))
+				&& ((PELTELOR.ElreVia.VisualElem.IBasicTypeNode2) btn).HasFlag(PELTELOR.ElreVia.VisualElem.BasicTypeNodeFlags.InterfaceVarInout))
 			{
 				bError = true;
 				AddCompilerMessagePrecomp("ParameterStringOfOnlyOnInputs_Error_Pattern", true, btn, false, "ParameterStringOf");

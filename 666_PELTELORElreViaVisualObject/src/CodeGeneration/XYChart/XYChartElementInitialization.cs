@@ -1001,7 +1001,7 @@ END_VAR
 				int k;
 				foreach(IXYChartPropertiesAxis axis in arrPropAxes)
 				{
-					if (axis.AxisPosition == EXYAxisPosition.XY_AXES_LEFTSIDE)
+					if (axis.AxisPosition == EXYAxisPosition.Axis_Left)
 					{
 						// A left-side axis always takes the last slot, _numAxes - 1, and does not
 						// advance the counter. Every other axis fills the slots from 0 upward in
@@ -1356,7 +1356,7 @@ END_VAR
 				i = 0;
 				foreach(IXYChartPropertiesAxis axis in arrPropAxes)
 				{
-					if (axis.AxisPosition == EXYAxisPosition.XY_AXES_LEFTSIDE)
+					if (axis.AxisPosition == EXYAxisPosition.Axis_Left)
 					{
 						// The X (left-side) axis is pinned to the last array slot and the other
 						// axes are packed from 0. For example, 3 axes ordered [left, right, right]
@@ -1558,7 +1558,7 @@ END_VAR
 		private string GetAxisVarTypeFromCurve(IXYChartPropertiesAxis4 axis4)
 		{
 			IXYChartPropertiesCurve[] curvesArr = _packet.Curves;
-			if (axis4.AxisPosition == EXYAxisPosition.XY_AXES_LEFTSIDE)
+			if (axis4.AxisPosition == EXYAxisPosition.Axis_Left)
 			{
 			    // The left-side axis takes the X base type of the first curve. Any other axis
 			    // takes the Y base type of the first curve attached to it by name, or empty if
@@ -2460,7 +2460,7 @@ END_VAR
 
 				foreach(IXYChartPropertiesAxis axis in arrPropAxes)
 				{
-					if (axis.AxisPosition == EXYAxisPosition.XY_AXES_LEFTSIDE)
+					if (axis.AxisPosition == EXYAxisPosition.Axis_Left)
 					{
 						// Same slot mapping as CreateAxesPacketStatements: left-side axis at
 						// _numAxes - 1, the others at 0, 1, ... in order. The two loops must
