@@ -1,9 +1,10 @@
 // Stand-in for the IDE platform (the host, not rebuilt), vob8: the compile attributes the visual object's code generators
 // (666) set on the code they generate: the methods that use instance lazies, the constant blob-initialized variables
-// (with online change support), the access to VAR_IN_OUT of an outer instance, the initialization on online change and
-// the checks of implicit code; and the language model builder's statement and expression forms those generators call
-// (handed on to the builder interfaces that hold them, as More_vob5 does; a has-compatible-type check as the host's own
-// interface, since the stand-in's ILanguageModelBuilder3 gains no members).
+// (with online change support), the access to VAR_IN_OUT of an outer instance, the initialization on online change,
+// the checks of implicit code, of the implemented interfaces and of the super global; and the language model builder's
+// statement and expression forms those generators call (handed on to the builder interfaces that hold them, as More_vob5
+// does; a has-compatible-type check as the host's own interface, since the stand-in's ILanguageModelBuilder3 gains no
+// members).
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    public static partial class CompileAttributes
@@ -14,6 +15,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       public const string ATTRIBUTE_ALLOW_EXTERNAL_VAR_IN_OUT_ACCESS = "allow_external_var_in_out_access";
       public const string ATTRIBUTE_INIT_ON_ONLCHANGE = "init_on_onlchange";
       public const string DO_CHECKS_FOR_IMPLICIT_CODE = "do_checks_for_implicit_code";
+      public const string ATTRIBUTE_SKIP_IMPLEMENTED_ITF_CHECK = "skip_implemented_itf_check";
+      public const string ATTRIBUTE_CHECKSUPERGLOBAL = "checksuperglobal";
    }
 }
 

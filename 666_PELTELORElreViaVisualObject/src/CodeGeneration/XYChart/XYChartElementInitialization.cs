@@ -13,6 +13,7 @@ using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElem.XYChart;
 
 using VisuUtilities;
+using AdditionalTimeTypes = VisuUtilities.Enums.AdditionalTimeTypes;
 
 using PELTELOR.ElreVia.Compiler;
 
@@ -1856,12 +1857,12 @@ END_VAR
 			bool dtBased = false;
 			if (varStr.Length > 0)  //Like 2.4 in "AX1.gr.AxisX.MinValueVar": 2.4
 			{
-				literalType = LanguageModelUtils.GetLiteralExpressionType(APEnvironment.LanguageModelMgr, varStr);
+				literalType = global::VisuUtilities.LanguageModelUtils.GetLiteralExpressionType(APEnvironment.LanguageModelMgr, varStr);
 				
 				if (String.IsNullOrEmpty(literalType))  //If not a literal without quotation marks
 				{
 					
-					dtBased = isDateOrTimeBasedType(LanguageModelUtils.GetVariableType(APEnvironment.LanguageModelMgr, varStr, 
+					dtBased = isDateOrTimeBasedType(global::VisuUtilities.LanguageModelUtils.GetVariableType(APEnvironment.LanguageModelMgr, varStr, 
 						APEnvironment.Engine.Projects.PrimaryProject.ActiveApplication).ToString().ToUpper());
 				}
 				else if (literalType == "STRING")  //Var not used yet
@@ -1935,27 +1936,27 @@ END_VAR
 
 		    // For a variable rather than a literal, the variable's declared type must equal the
 		    // axis data type exactly.
-		    if (!valMinIsLiteral && LanguageModelUtils.GetVariableType(lmm, axis4.MinValueVar, app) != axis4.AxisDataType)
+		    if (!valMinIsLiteral && global::VisuUtilities.LanguageModelUtils.GetVariableType(lmm, axis4.MinValueVar, app) != axis4.AxisDataType)
             {
                 AppendVariableErrorMessage(sb, Strings.XY_ERR_NotMatchingAxMinType, axis4.MinValueVar, sPos, "        ");
             }
 			if (!valMaxIsLiteral)
 			{
-				var maxVarType = LanguageModelUtils.GetVariableType(lmm, axis4.MaxValueVar, app);
+				var maxVarType = global::VisuUtilities.LanguageModelUtils.GetVariableType(lmm, axis4.MaxValueVar, app);
 				// The max value passes if the type is equal or if IsTypeNumericOrEq accepts the
 				// pair.
-				if (maxVarType != axis4.AxisDataType && !LanguageModelUtils.IsTypeNumericOrEq(maxVarType.ToString().ToUpper(), axisType))
+				if (maxVarType != axis4.AxisDataType && !global::VisuUtilities.LanguageModelUtils.IsTypeNumericOrEq(maxVarType.ToString().ToUpper(), axisType))
                 {
                     AppendVariableErrorMessage(sb, Strings.XY_ERR_NotMatchingAxMaxType, axis4.MaxValueVar, sPos, "        ");
                 }
             }
 			else
 			{
-				if (!LanguageModelUtils.IsTypeNumericOrEq(maxLiteralType.ToUpper(), axisType))
+				if (!global::VisuUtilities.LanguageModelUtils.IsTypeNumericOrEq(maxLiteralType.ToUpper(), axisType))
 					AppendAxisMinMaxError(false, sb, axis4, maxLiteralType, sPos);
 			}
 
-			if (valMinIsLiteral && !LanguageModelUtils.IsTypeNumericOrEq(minLiteralType.ToUpper(), axisType))
+			if (valMinIsLiteral && !global::VisuUtilities.LanguageModelUtils.IsTypeNumericOrEq(minLiteralType.ToUpper(), axisType))
 				AppendAxisMinMaxError(true, sb, axis4, minLiteralType, sPos);
 		}
 
@@ -2520,7 +2521,7 @@ END_VAR
             sb.AppendLine("      // Minimum value");
 
             string stDefinePosition;
-            var minVarStrLiteralType = LanguageModelUtils.GetLiteralExpressionType(APEnvironment.LanguageModelMgr, axis2.MinValueVar);
+            var minVarStrLiteralType = global::VisuUtilities.LanguageModelUtils.GetLiteralExpressionType(APEnvironment.LanguageModelMgr, axis2.MinValueVar);
             if (isAxisMinMaxVarNotNumeric(axis2.MinValueVarAttrib, axis2.MinValueVar, minVarStrLiteralType))
             {
                 stDefinePosition = GetPositionPragma(EXYCodeGenPosition.XYCGPosMinVarCreation, posInPacket + 1, 0);
@@ -2552,7 +2553,7 @@ END_VAR
                 sb.AppendFormat("      {0}[{1}].{2}.{3} := 0;\r\n", LB__fbDataProviderAxis, k, FB_VAR_minVar, FB_GENVAR_pVar); 	// Min variable
             }
 
-			var maxVarStrLiteralType = LanguageModelUtils.GetLiteralExpressionType(APEnvironment.LanguageModelMgr, axis2.MaxValueVar);
+			var maxVarStrLiteralType = global::VisuUtilities.LanguageModelUtils.GetLiteralExpressionType(APEnvironment.LanguageModelMgr, axis2.MaxValueVar);
             sb.AppendLine();
             sb.AppendLine("      // Maximum value");
             if (isAxisMinMaxVarNotNumeric(axis2.MaxValueVarAttrib, axis2.MaxValueVar, maxVarStrLiteralType))

@@ -126,7 +126,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
 				//- we can´t use argument substitution:
 				//$[LABEL]#generatedCodeCallbackInst.TraceConfigFromFile
 				//so we have to remove any reference to quantities
-				stYAxisLabelVariable = GetYAxisLabelVariableDeclaration(_traceMgrPacket.Appearance.YAxisCommon, YAxisDescriptionVariable);
+				stYAxisLabelVariable = GetYAxisLabelVariableDeclaration((VisualElem.IAxisSettings)_traceMgrPacket.Appearance.YAxisCommon, YAxisDescriptionVariable);
 
 				//For customization === END
 
@@ -718,7 +718,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
 
 
 					//First: Y-Axis
-					TraceFontDescription tfs = CreateFontDescription(_traceMgrPacket.Appearance.YAxisCommon, -1);
+					TraceFontDescription tfs = CreateFontDescription((VisualElem.IAxisSettings)_traceMgrPacket.Appearance.YAxisCommon, -1);
 					// The common axis font is only added to diffFonts, so additional axes sharing
 					// it get no gen_arrFonts slot.
 					diffFonts.Add(tfs, null);
@@ -906,7 +906,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
 		protected void CreateCallbackUpdateMinMaxLimits(CodeWriter w)
 		{
 			CreateUpdateAxisMinMaxLimits(w, 
-				_traceMgrPacket.Appearance.YAxisCommon, 
+				(VisualElem.IAxisSettings)_traceMgrPacket.Appearance.YAxisCommon, 
 				"appearanceSettingsConf.m_yAxisCommon",
 				"appearanceSettingsCurr.m_yAxisCommon");
 
@@ -1263,9 +1263,9 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
 			}
 		
 			w.AppendWithoutPrefix("appearanceSettingsConf.m_diagramSettings.m_siFrontierModeFlag := 16#{0:X};", iFrontierModeFlag);
-			CreateInitializationAxis(w, _traceMgrPacket.Appearance.TimeAxis, "appearanceSettingsConf.m_timeAxis", null, true);
+			CreateInitializationAxis(w, (VisualElem.IAxisSettings)_traceMgrPacket.Appearance.TimeAxis, "appearanceSettingsConf.m_timeAxis", null, true);
 			
-			CreateInitializationAxis(w, _traceMgrPacket.Appearance.YAxisCommon, "appearanceSettingsConf.m_yAxisCommon", YAxisDescriptionVariable, false);
+			CreateInitializationAxis(w, (VisualElem.IAxisSettings)_traceMgrPacket.Appearance.YAxisCommon, "appearanceSettingsConf.m_yAxisCommon", YAxisDescriptionVariable, false);
 			
 			// Curr is copied from Conf before the style fixups and SetAppearanceSettings. Both are
 			// then passed through SuppressWhiteBackground separately, because the copy has already
