@@ -179,7 +179,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         // (V5), so the same plugin GUID, objectGuid and method name always give the same GUID,
         // even with a new desc.
         if (desc.Methods[m.Name] == null) // generate a new guid
-          desc.Methods[m.Name] = GuidHelper.CreateNameBasedGuid (Guids.PluginGuid, objectGuid, m.Name, GuidHelper.UUIDVersion.V5Sha1);
+          desc.Methods[m.Name] = GuidHelper.CreateNameBasedGuid (Guids.PluginGuid, objectGuid, m.Name, GuidHelper.UUIDVersion.Version5);
         m.LanguageModelGuid = (Guid)desc.Methods[m.Name];
       }
       foreach (Property p in fb.Properties)
@@ -188,7 +188,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         // The same rule applies to properties: the GUID is made on first use from objectGuid and
         // the property name, then reused from desc.
         if (desc.Properties[p.Name] == null) // generate a new guid
-          desc.Properties[p.Name] = GuidHelper.CreateNameBasedGuid (Guids.PluginGuid, objectGuid, p.Name, GuidHelper.UUIDVersion.V5Sha1);
+          desc.Properties[p.Name] = GuidHelper.CreateNameBasedGuid (Guids.PluginGuid, objectGuid, p.Name, GuidHelper.UUIDVersion.Version5);
         p.LanguageModelGuid = (Guid)desc.Properties[p.Name];
       }
 
