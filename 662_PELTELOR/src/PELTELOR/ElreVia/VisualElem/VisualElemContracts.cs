@@ -290,7 +290,7 @@ namespace PELTELOR.ElreVia.VisualElem
         Color GridColor { get; set; }
     }
 
-    public interface IAxisSettings2 : IAxisSettings, PELTELOR.ElreVia.TraceObject.IAxisSettings2
+    public interface IAxisSettings2 : IAxisSettings
     {
         bool TickMarkFixedSpacing { get; set; }
 
