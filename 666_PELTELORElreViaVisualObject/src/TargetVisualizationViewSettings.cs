@@ -66,9 +66,9 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// <summary>
 		/// Older storage without this field loads as Secure.
 		/// </summary>
-		[DefaultSerialization("ClientOperationType"), StorageVersion("3.5.4.0"), StorageDefaultValue(eDefaultInputSetting.Secure)]
+		[DefaultSerialization("ClientOperationType"), StorageVersion("3.5.4.0"), StorageDefaultValue(eDefaultInputSetting.Undefined)]
 		[DefaultDuplication(DuplicationMethod.Assign)]
-		private eDefaultInputSetting _ClientOperationType = eDefaultInputSetting.Secure;
+		private eDefaultInputSetting _ClientOperationType = eDefaultInputSetting.Undefined;
 
 		/// <summary>
 		/// Storage default values apply when data from older storage versions lacks these fields.

@@ -9,6 +9,7 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.ImagePool;
+using PELTELOR.ElreVia.RevisionControlHooks;
 
 #endregion
 

@@ -65,7 +65,7 @@ namespace PELTELOR.ElreVia.VisualObject {
         /// these names.
         /// </summary>
         [DefaultSerialization("GlobalOpenNumpadKeypadType")]
-        [StorageDefaultValue(GlobalOpenNumpadKeypadType.none)]
+        [StorageDefaultValue(GlobalOpenNumpadKeypadType.OpenCentered)]
         [StorageVersion("3.5.11.0")]
         [DefaultDuplication(DuplicationMethod.Standard)]
         private GlobalOpenNumpadKeypadType _GlobalOpenNumpadKeypadType;

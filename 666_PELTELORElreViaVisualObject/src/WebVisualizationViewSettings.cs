@@ -330,9 +330,9 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// </summary>
 		[DefaultSerialization("ClientOperationType")]
 		[StorageVersion(VisualMngrVersions.v3_5_4)]
-		[StorageDefaultValue(eDefaultInputSetting.eLocal)]
+		[StorageDefaultValue(eDefaultInputSetting.Undefined)]
 		[DefaultDuplication(DuplicationMethod.CreateObject)]
-		eDefaultInputSetting _ClientOperationType = eDefaultInputSetting.eLocal;
+		eDefaultInputSetting _ClientOperationType = eDefaultInputSetting.Undefined;
 
 		[DefaultSerialization("HandleTouchEvents")]
 		[StorageVersion(VisualMngrVersions.v4_0)]
@@ -352,9 +352,9 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// </summary>
         [DefaultSerialization("ClientSizeModeNew")]
         [StorageVersion(VisualMngrVersions.v4_7)]
-        [StorageDefaultValue(VisualClientSizeMode.eUseClientSize)]
+        [StorageDefaultValue(VisualClientSizeMode.AutoDetect)]
         [DefaultDuplication(DuplicationMethod.CreateObject)]
-        VisualClientSizeMode _dwClientSizeMode = VisualClientSizeMode.eUseClientSize;
+        VisualClientSizeMode _dwClientSizeMode = VisualClientSizeMode.AutoDetect;
 
         /// <summary>
         /// The field default is false, but ObjectCreated sets it to true. So only newly created

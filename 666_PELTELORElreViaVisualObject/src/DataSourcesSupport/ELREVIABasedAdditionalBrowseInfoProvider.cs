@@ -11,7 +11,7 @@ using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
-using PELTELOR.ElreVia.TrendRecordingObjects;
+using PELTELOR.ElreVia.RuntimeStorage;
 using PELTELOR.ElreVia.TaskConfig;
 
 using PELTELOR.ElreVia.Core.Components;

@@ -76,6 +76,7 @@ namespace PELTELOR.ElreVia.RuntimeStorage
     [ReleasedInterface]
     public interface ITrendRecordingManagerObject2 : ITrendRecordingManagerObject
     {
+        string GetTrendRecordingDescription();
     }
 
     [ReleasedInterface]

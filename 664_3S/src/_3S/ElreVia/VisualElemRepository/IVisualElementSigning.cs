@@ -70,6 +70,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository
         UntrustedRootCertificate = CertificateUntrusted,
         RevokedCertificate = 10955,
         ExpiredCertificateButTimestampedSigningTime = 10956,
+        // The names the visual object's HTML5 control verification uses: a valid signature (an alias), and an element meant for the desktop only.
+        Valid = Ok,
+        IsDesktopOnlyElement = 12450,
     }
     #endregion
 
