@@ -28,6 +28,9 @@ namespace PELTELOR.ElreVia.VisualObject
         [ReleasedEnumMember]
         Both = 6,
         // The generated visualization's (671) names: a dialog, and a flyout
-        DIALOG = Dialog, FLYOUT = 7
+        DIALOG = Dialog, FLYOUT = 7,
+        // The visual object's name (of another version) for a visualization shown in a frame.
+        [ReleasedEnumMember]
+        Frame = Visualization
     }
 }

@@ -10,6 +10,7 @@ using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using PELTELOR.ElreVia.VisualObject.NativeElement.Html5ModificationDetection;
+using VisualMessage = PELTELOR.ElreVia.VisualElem.VisualMessage;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

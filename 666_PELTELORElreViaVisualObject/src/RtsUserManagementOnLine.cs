@@ -5,6 +5,7 @@ using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.ApplicationObject;
+using VisualMessage = PELTELOR.ElreVia.VisualElem.VisualMessage;
 namespace PELTELOR.ElreVia.VisualObject
 {
     /// <summary>

@@ -16,6 +16,7 @@ using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.VisualObject.Hotkeys;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualStyles;
+using VisualMessage = PELTELOR.ElreVia.VisualElem.VisualMessage;
 
 #endregion
 

@@ -19,6 +19,7 @@ using System.Xml;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.DeviceIdentification;
 using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
+using VisualMessage = PELTELOR.ElreVia.VisualElem.VisualMessage;
 namespace PELTELOR.ElreVia.VisualObject
 {
     partial class VisualManagerObject

@@ -11,6 +11,8 @@ namespace PELTELOR.ElreVia.VisualObject
 	using PELTELOR.ElreVia.Core.Components;
 	using PELTELOR.ElreVia.Core.Objects;
 	using PELTELOR.ElreVia.VisualElem;
+	using PELTELOR.ElreVia.VisualElemRepository;
+	using PELTELOR.ElreVia.VisualObject.Instantiation;
 
 	[TypeGuid("{5D2C8A41-7E6B-4F93-B0A8-3C1E9F4D6A27}")]
 	public class VisualizationInstantiation : IVisualizationClientInstantiation2
@@ -104,7 +106,7 @@ namespace PELTELOR.ElreVia.VisualObject
 			VisualProperty vp = mos.GetProperty (VisualProperty.Guid) as VisualProperty;
 			if (vp != null && vp.Internal)
 				return;
-			VisualUsageType usage = vp != null ? vp.UsageType : VisualUsageType.UT_None;
+			VisualUsageType usage = vp != null ? vp.UsageType : VisualUsageType.Visualization;
 
 			bool bStdDialogs;
 			bool bUserMgmtDialogs;

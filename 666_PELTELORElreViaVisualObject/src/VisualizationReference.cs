@@ -37,7 +37,7 @@ namespace PELTELOR.ElreVia.VisualObject
             _stName = stub.Name;
 
             VisualProperty vp = stub.GetProperty(VisualProperty.Guid) as VisualProperty;
-            VisualUsageType usg = VisualUsageType.UT_None;
+            VisualUsageType usg = VisualUsageType.Visualization;
             if (vp != null)
                 usg = vp.UsageType;
             _usageType = usg;

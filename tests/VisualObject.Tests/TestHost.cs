@@ -19,4 +19,17 @@ namespace VisualObject.Tests
       public event ExitingEventHandler Exiting;
       public event EngineStateHandler UIReady;
    }
+   /// <summary>The host's message service: the keys of the informations shown are collected for the tests.</summary>
+   [SystemInterface("PELTELOR.ElreVia.Core.IMessageServiceWithKeys")]
+   public class TestMessageService : IMessageServiceWithKeys
+   {
+      public static readonly System.Collections.Generic.List<string> InformationKeys = new System.Collections.Generic.List<string>();
+      public void Error(string stMessage, string stMessageKey, params object[] messageArguments) { }
+      public void Warning(string stMessage, string stMessageKey, params object[] messageArguments) { }
+      public void Information(string stMessage, string stMessageKey, params object[] messageArguments) => InformationKeys.Add(stMessageKey);
+      public PromptResult Prompt(string stMessage, PromptChoice choice, PromptResult defaultResult, string stMessageKey, params object[] messageArguments) => defaultResult;
+      public PromptResult Prompt(string stMessage, object[] items, PromptChoice choice, PromptResult defaultResult, out bool[] selection, string stMessageKey, params object[] messageArguments) { selection = null; return defaultResult; }
+      public PromptResult Prompt(string stMessage, PromptChoice choice, PromptResult defaultResult, string stStoreResultText, string stStoredResultKey, string stMessageKey, params object[] messageArguments) => defaultResult;
+      public void ResetStoredResult(string stStoredResultKey) { }
+   }
 }

@@ -36,6 +36,18 @@ namespace PELTELOR.ElreVia.VisualElem
 		}
 
         /// <summary>
+        /// The visual object's forms: the object and project the message is tied to, and where the text is known, the
+        /// length and position of the source the message points at.
+        /// </summary>
+        public VisualMessage(Guid objGuid, int nProjectHandle, string stText, Core.Messages.Severity sev) : base(nProjectHandle, objGuid, stText, (int)sev, 0, 0, 0)
+        {
+        }
+
+        public VisualMessage(Guid objGuid, int nProjectHandle, string stText, Core.Messages.Severity sev, short sLength, long lPosition) : base(nProjectHandle, objGuid, stText, (int)sev, sLength, lPosition, 0)
+        {
+        }
+
+        /// <summary>
         /// Casts the stored integer back to the severity enum the constructors stored.
         /// </summary>
         public Core.Messages.Severity Severity { get { return (Core.Messages.Severity)SeverityInt; } }

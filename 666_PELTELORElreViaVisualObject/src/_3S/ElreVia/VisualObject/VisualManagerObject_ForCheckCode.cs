@@ -3,6 +3,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ImagePool;
 using _3S.ElreVia.TextList;
+using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete;
 using System;

@@ -6,6 +6,7 @@ using System.IO;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Messages;
 using System.Collections.Generic;
+using VisualMessage = PELTELOR.ElreVia.VisualElem.VisualMessage;
 
 namespace PELTELOR.ElreVia.VisualObject.VisualUserManagement
 {
