@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.VisualObject
     /// Represents the visual property part of the VisualObject component.
     /// </summary>
     [ReleasedInterface]
-	public interface IVisualProperty
+	public interface IVisualProperty : IObjectProperty
 	{
 		/// <summary>
 		/// Gets or sets the usage of the visualization.

@@ -44,6 +44,12 @@ namespace PELTELOR.ElreVia.VisualObject
         Input = 6,
 
         [ReleasedEnumMember]
-        Output = 7
+        Output = 7,
+
+        // The visual object's names (of another version) for the same mappings: to an input (VAR_INPUT), and to an
+        // in/out variable the frame writes (VAR_IN_OUT), which the element model flags as written.
+        VAR_INPUT = Input,
+        VAR_IN_OUT = Output,
+        InOut = Output
     }
 }

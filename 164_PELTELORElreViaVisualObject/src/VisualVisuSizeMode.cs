@@ -14,5 +14,9 @@ namespace PELTELOR.ElreVia.VisualObject
         AutoDetectWithBgImage,
         [ReleasedEnumMember]
         Specified,
+        // The visual object's properties page names the two automatic modes so (aliases): with the background image's
+        // size taken in, and without it.
+        Auto = AutoDetectWithBgImage,
+        AutoWithoutBackgroundImage = AutoDetect,
     }
 }

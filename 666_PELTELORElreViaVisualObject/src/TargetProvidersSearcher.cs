@@ -91,7 +91,7 @@ namespace PELTELOR.ElreVia.VisualObject
             }
 
             // In this fallback only slot 0 is filled; the constraints slot stays null.
-            targetProviders[0] = new VisualObject.Hotkeys.AllStandardKeysHotkeyProvider();
+            targetProviders[0] = new Hotkeys.AllStandardKeysHotkeyProvider();
             return targetProviders;
         }
 
@@ -160,7 +160,7 @@ namespace PELTELOR.ElreVia.VisualObject
                         // The second argument is false here and true in the default path, where no
                         // device identification is passed.
                         visuSettings.Initialize(deviceId, false);
-                        IAvailableHotkeysProvider hotkeyProvider = new VisualObject.Hotkeys.UnifiingHotkeysProvider();
+                        IAvailableHotkeysProvider hotkeyProvider = new Hotkeys.UnifiingHotkeysProvider();
                         IJoinableHotkeysProvider hotkeyJoinable = (IJoinableHotkeysProvider)hotkeyProvider;
 
                         VisualizationTargetProperties visuTarProp = new VisualizationTargetProperties();
@@ -197,7 +197,7 @@ namespace PELTELOR.ElreVia.VisualObject
 
             // This default gives all standard keys and constraint settings created without a
             // device.
-            targetProviders[0] = new VisualObject.Hotkeys.AllStandardKeysHotkeyProvider();
+            targetProviders[0] = new Hotkeys.AllStandardKeysHotkeyProvider();
             targetProviders[1] = new VisualizationTargetsettings();
             if (targetProviders[1] is IAvailableTargetConstraintsProviderInit)
             {
@@ -231,7 +231,7 @@ namespace PELTELOR.ElreVia.VisualObject
                 // several, the user option decides.
                 if (allVisuManagers.Count == 1)
                 {
-                    IAvailableHotkeysProvider hotkeyProvider = new VisualObject.Hotkeys.UnifiingHotkeysProvider();
+                    IAvailableHotkeysProvider hotkeyProvider = new Hotkeys.UnifiingHotkeysProvider();
                     IJoinableHotkeysProvider hotkeyJoinable = (IJoinableHotkeysProvider)hotkeyProvider;
                     IAvailableTargetConstraintsProvider visuTgt = null;
 
@@ -300,7 +300,7 @@ namespace PELTELOR.ElreVia.VisualObject
             }
             // When the object is not an IVisualManagerObject2, only standard keys are given and
             // the constraints slot stays null.
-            targetProviders[0] = new VisualObject.Hotkeys.AllStandardKeysHotkeyProvider();
+            targetProviders[0] = new Hotkeys.AllStandardKeysHotkeyProvider();
             return targetProviders;
         }
 

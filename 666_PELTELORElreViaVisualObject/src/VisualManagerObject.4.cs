@@ -1,3 +1,4 @@
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualObject.VisualizationChecking;
 using System;

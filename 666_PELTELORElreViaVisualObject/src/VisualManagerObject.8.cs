@@ -643,17 +643,17 @@ namespace PELTELOR.ElreVia.VisualObject
             switch (option)
             {
                 case 0:
-                    download = VisuTypeForDownload.None;
+                    download = VisuTypeForDownload.NoDownloadType;
                     break;
                 case 1:
                     download = VisuTypeForDownload.Font;
                     break;
                 default:
-                    download = VisuTypeForDownload.None;
+                    download = VisuTypeForDownload.NoDownloadType;
                     break;
             }
 
-            if (download == VisuTypeForDownload.None)
+            if (download == VisuTypeForDownload.NoDownloadType)
             {
                 return;
             }

@@ -13,7 +13,7 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.DocExport;
 using PELTELOR.ElreVia.ImagePool;
 using _3S.ElreVia.TextList;
-using PELTELOR.ElreVia.TextList;
+using ITextListObject = PELTELOR.ElreVia.TextList.ITextListObject;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualEditor;
 using PELTELOR.ElreVia.VisuGenerated;

@@ -3,7 +3,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ImagePool;
 using _3S.ElreVia.TextList;
-using PELTELOR.ElreVia.TextList;
+using ITextListObject = PELTELOR.ElreVia.TextList.ITextListObject;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete;
 using System;
