@@ -136,10 +136,15 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IAlarmTableComplexElementDelegate2 : IAlarmTableComplexElementDelegate
     {
+        // The members the visual object's alarm table generator calls (663's delegate holds them).
+        int GetMaximumNumberOfVisibleRows();
     }
 
     public interface IAlarmTableComplexElementDelegate3 : IAlarmTableComplexElementDelegate2
     {
+        string GetAlarmConfigurationContainingApplication();
+
+        PELTELOR.ElreVia.Core.Objects.IMetaObjectStub GetAlarmConfigurationContainingApplication(PELTELOR.ElreVia.Core.Objects.IMetaObject moVisu);
     }
 
     public interface IAnimatedBitmapElementCreator
