@@ -10,7 +10,13 @@ namespace PELTELOR.ElreVia.VisualObject
     [ReleasedInterface]
     public interface IVisualizationExprementContext 
     {
-        // The exprement and whether it was typified stand in IVisualizationExprementInfo, which the checker hands
-        // beside the context (IVisualizationChecker.ExprementFound); no context of the checker holds them.
+        /// <summary>
+        /// Exprement
+        /// </summary> 
+        IExprement Exprement { get; }
+        /// <summary>
+        /// Contains true if the exprement has been correctly typified, otherwise false
+        /// </summary>
+        bool CorrectlyTypified { get; }
     }
 }
