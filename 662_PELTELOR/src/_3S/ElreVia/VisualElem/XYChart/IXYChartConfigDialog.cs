@@ -5,7 +5,6 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualElem;
 
-using XYChartCreation = PELTELOR.ElreVia.VisualElem.ElementCreation.XYChart;
 
 using System.Windows.Forms;
 

@@ -5,7 +5,7 @@ using System.Drawing;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElem.XYChart;
 
-using Res = PELTELOR.ElreVia.VisualElem.Resources;
+using Res = PELTELOR.ElreVia.VisualElem.XYChart.Resources;
 using PELTELOR.ElreVia.OptionStorage;
 using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.PropertyView;
@@ -335,6 +335,28 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart.Axis
 
         #endregion //Overrides
         
+        /// <summary>
+        /// The input assistant categories of the axis page's variable fields, each with its IntelliSense callback,
+        /// as the background page creates its own; then the packet's values are shown.
+        /// </summary>
+        public void Initialize()
+        {
+            _inpAssCategoriesNumeric = new IInputAssistantCategory[] { CreateVarInputCategory(Res.NumericVars,
+                s_AxisMinMaxDataAllowed, new AcceptVariableEventHandler(OnInputAssistantVariable), out _allowPointerForNumericVariable) };
+            _inpAssCategoriesUserdef = new IInputAssistantCategory[] { CreateVarInputCategory(Res.UserdefVars,
+                s_UserDefTypeClasses, new AcceptVariableEventHandler(OnInputAssistantVariable), out _allowPointerForUserdefVariable) };
+            bool bAllowPointerForFormatStr;
+            _inpAssCategoriesFormatStr = new IInputAssistantCategory[] { CreateVarInputCategory(Res.GenericText_Variable,
+                new TypeClass[] { TypeClass.String, TypeClass.WString }, new AcceptVariableEventHandler(OnInputAssistantVariable), out bAllowPointerForFormatStr) };
+
+            _modelListener.InitializeISVariableSelection(EAxControlPosition.Min, _inpAssCategoriesNumeric, new IntelliSenseItemsCallback(IntelliSenseNumVarCallback));
+            _modelListener.InitializeISVariableSelection(EAxControlPosition.Max, _inpAssCategoriesNumeric, new IntelliSenseItemsCallback(IntelliSenseNumVarCallback));
+            _modelListener.InitializeISVariableSelection(EAxControlPosition.AxisVariable, _inpAssCategoriesUserdef, new IntelliSenseItemsCallback(IntelliSenseUserdefVarCallback));
+            _modelListener.InitializeISVariableSelection(EAxControlPosition.FormatStr, _inpAssCategoriesFormatStr, new IntelliSenseItemsCallback(IntelliSenseFormatStrVarCallback));
+
+            UpdateData();
+        }
+
         #region IAxisControlViewListener Members
         /// <summary>
         /// Handler for input assistant button clicks

@@ -11,6 +11,7 @@ using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.PropertyView;
 using PELTELOR.ElreVia.VisualStyles;
+using ColorSetting = PELTELOR.ElreVia.VisualElem.Trace.Variable.FIllColorSetting;
 
 
 namespace PELTELOR.ElreVia.VisualElem.XYChart.Background

@@ -10,6 +10,7 @@ using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElem.Trace.Common;
 using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.PropertyView;
+using ColorSetting = PELTELOR.ElreVia.VisualElem.Trace.Variable.FIllColorSetting;
 
 namespace PELTELOR.ElreVia.VisualElem.XYChart.Curve
 {

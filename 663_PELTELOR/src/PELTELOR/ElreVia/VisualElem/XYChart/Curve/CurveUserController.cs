@@ -94,6 +94,28 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart.Curve
 		#endregion
 
 
+		/// <summary>
+		/// The input assistant categories of the curve page's variable fields (the curve data arrays, numeric index
+		/// limits and cursor, the curve's own structure), each with its IntelliSense callback; then the packet's values
+		/// are shown.
+		/// </summary>
+		public void Initialize()
+		{
+			_inpAssCategoriesCurveData = new IInputAssistantCategory[] { CreateVarInputCategory(Resources.CurveVars,
+				s_CurveArrayDataType, new AcceptVariableEventHandler(OnInputAssistantVariable), out _allowPointerForCurveDataVariable) };
+			_inpAssCategoriesNumeric = new IInputAssistantCategory[] { CreateVarInputCategory(Resources.NumericVars,
+				s_NumericTypeClasses, new AcceptVariableEventHandler(OnInputAssistantVariable), out _allowPointerForNumericVariable) };
+			_inpAssCategoriesUserdef = new IInputAssistantCategory[] { CreateVarInputCategory(Resources.UserdefVars,
+				s_UserDefTypeClasses, new AcceptVariableEventHandler(OnInputAssistantVariable), out _allowPointerForUserdefVariable) };
+
+			_modelListener.InitializeISVariableSelection(ECvControlPosition.DataXVariable, _inpAssCategoriesCurveData, new IntelliSenseItemsCallback(IntelliSenseCurveCallback));
+			_modelListener.InitializeISVariableSelection(ECvControlPosition.DataYVariable, _inpAssCategoriesCurveData, new IntelliSenseItemsCallback(IntelliSenseCurveCallback));
+			_modelListener.InitializeISVariableSelection(ECvControlPosition.DataIxMinValue, _inpAssCategoriesNumeric, new IntelliSenseItemsCallback(IntelliSenseNumVarCallback));
+			_modelListener.InitializeISVariableSelection(ECvControlPosition.DataIxMaxValue, _inpAssCategoriesNumeric, new IntelliSenseItemsCallback(IntelliSenseNumVarCallback));
+
+			UpdateData();
+		}
+
 		#region Controller
 
 		/// <summary>

@@ -11,6 +11,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart.AxisSettings.Axis
 	using PELTELOR.ElreVia.IECTextEditor;
 	using PELTELOR.ElreVia.PropertyView;
 	using PELTELOR.ElreVia.VisualElem.XYChart.Axis;
+	using ColorSetting = PELTELOR.ElreVia.VisualElem.Trace.Variable.FIllColorSetting;
 	
 	/// <summary>
 	/// User control to show the properties of an axis object
