@@ -50,8 +50,8 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
         /// </summary>
         private static S_EXYBgType[] s_BgType = 
         {
-            new S_EXYBgType { eBg = EXYBackgroundType.None     , eBgDisp = EXYBackgroundTypeDisplay.NoBackground} ,
-            new S_EXYBgType { eBg = EXYBackgroundType.Draw     , eBgDisp = EXYBackgroundTypeDisplay.DrawBackground   },
+            new S_EXYBgType { eBg = EXYBackgroundType.NoBackground     , eBgDisp = EXYBackgroundTypeDisplay.NoBackground} ,
+            new S_EXYBgType { eBg = EXYBackgroundType.DrawBackground     , eBgDisp = EXYBackgroundTypeDisplay.DrawBackground   },
             new S_EXYBgType { eBg = EXYBackgroundType.Gradient , eBgDisp = EXYBackgroundTypeDisplay.Gradient        },
             new S_EXYBgType { eBg = EXYBackgroundType.Image    , eBgDisp = EXYBackgroundTypeDisplay.Image           },
             new S_EXYBgType { eBg = EXYBackgroundType.FromStyle, eBgDisp = EXYBackgroundTypeDisplay.FromStyle        }
@@ -59,8 +59,8 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
 
         private static S_EXYBgAxType[] s_BgAxType = 
         {
-            new S_EXYBgAxType { eBg = EXYAxisBackgroundType.None     , eBgDisp = EXYAxisBackgroundTypeDisplay.NoBackground} ,
-            new S_EXYBgAxType { eBg = EXYAxisBackgroundType.Draw     , eBgDisp = EXYAxisBackgroundTypeDisplay.DrawBackground   },
+            new S_EXYBgAxType { eBg = EXYAxisBackgroundType.NoBackground     , eBgDisp = EXYAxisBackgroundTypeDisplay.NoBackground} ,
+            new S_EXYBgAxType { eBg = EXYAxisBackgroundType.DrawBackground     , eBgDisp = EXYAxisBackgroundTypeDisplay.DrawBackground   },
             new S_EXYBgAxType { eBg = EXYAxisBackgroundType.Gradient , eBgDisp = EXYAxisBackgroundTypeDisplay.Gradient        },
             new S_EXYBgAxType { eBg = EXYAxisBackgroundType.Image    , eBgDisp = EXYAxisBackgroundTypeDisplay.Image           },
         };
@@ -201,20 +201,20 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
 
             tCursorTypeNames = new Dictionary<ECursorTypes, string>()
             {
-                { ECursorTypes.Normal, Resources.CursorTypeNone },
+                { ECursorTypes.None, Resources.CursorTypeNone },
                 { ECursorTypes.Vertical, Resources.CursorTypeVertical },
-                { ECursorTypes.BigCross, Resources.CursorTypeCrossBig },
-                { ECursorTypes.SmallCross, Resources.CursorTypeCrossSmall },
-                { ECursorTypes.Dynamic, Resources.CursorTypeInterceptor },
+                { ECursorTypes.Cross_big, Resources.CursorTypeCrossBig },
+                { ECursorTypes.Cross_small, Resources.CursorTypeCrossSmall },
+                { ECursorTypes.Interceptor, Resources.CursorTypeInterceptor },
             };
 
             tCursorTypeIconNames = new Dictionary<ECursorTypes, string>()
             {
-                { ECursorTypes.Normal      , @"PELTELOR.ElreVia.VisualElem.XYChart.Resources.None.ico" },
+                { ECursorTypes.None      , @"PELTELOR.ElreVia.VisualElem.XYChart.Resources.None.ico" },
                 { ECursorTypes.Vertical    , @"PELTELOR.ElreVia.VisualElem.XYChart.Resources.CursorVertical.ico" },
-                { ECursorTypes.BigCross    , @"PELTELOR.ElreVia.VisualElem.XYChart.Resources.CursorCrossBig.ico" },
-                { ECursorTypes.SmallCross  , @"PELTELOR.ElreVia.VisualElem.XYChart.Resources.CursorCrossSmall.ico" },
-                { ECursorTypes.Dynamic     , @"PELTELOR.ElreVia.VisualElem.XYChart.Resources.CursorInterceptor.ico" }
+                { ECursorTypes.Cross_big    , @"PELTELOR.ElreVia.VisualElem.XYChart.Resources.CursorCrossBig.ico" },
+                { ECursorTypes.Cross_small  , @"PELTELOR.ElreVia.VisualElem.XYChart.Resources.CursorCrossSmall.ico" },
+                { ECursorTypes.Interceptor     , @"PELTELOR.ElreVia.VisualElem.XYChart.Resources.CursorInterceptor.ico" }
             };
 
             tGridTypeNames = new Dictionary<PELTELOR.ElreVia.VisualElem.EGridTypes, string>()
@@ -222,8 +222,8 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
                 { EGridTypes.None        , Resources.GridTypeNone },
                 { EGridTypes.Large       , Resources.GridTypeLarge },
                 { EGridTypes.Narrow      , Resources.GridTypeNarrow  },
-                { EGridTypes.DotLarge    , Resources.GridTypeDotLarge  },
-                { EGridTypes.DotNarrow   , Resources.GridTypeDotNarrow  },
+                { EGridTypes.Dot_large    , Resources.GridTypeDotLarge  },
+                { EGridTypes.Dot_narrow   , Resources.GridTypeDotNarrow  },
                 { EGridTypes.HLarge      , Resources.GridTypeHLarge  },
                 { EGridTypes.HNarrow     , Resources.GridTypeHNarrow  },
                 { EGridTypes.VLarge      , Resources.GridTypeVLarge  },
@@ -235,8 +235,8 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
                 { EGridTypes.None        , @"PELTELOR.ElreVia.VisualElem.XYChart.Resources.None.ico" },
                 { EGridTypes.Large       , @"PELTELOR.ElreVia.VisualElem.XYChart.Resources.GridLineLarge.ico" },
                 { EGridTypes.Narrow      , @"PELTELOR.ElreVia.VisualElem.XYChart.Resources.GridLineNarrow.ico" },
-                { EGridTypes.DotLarge    , @"PELTELOR.ElreVia.VisualElem.XYChart.Resources.GridDotLarge.ico" },
-                { EGridTypes.DotNarrow   , @"PELTELOR.ElreVia.VisualElem.XYChart.Resources.GridDotNarrow.ico" },
+                { EGridTypes.Dot_large    , @"PELTELOR.ElreVia.VisualElem.XYChart.Resources.GridDotLarge.ico" },
+                { EGridTypes.Dot_narrow   , @"PELTELOR.ElreVia.VisualElem.XYChart.Resources.GridDotNarrow.ico" },
                 { EGridTypes.HLarge      , @"PELTELOR.ElreVia.VisualElem.XYChart.Resources.GridHLineLarge.ico" },
                 { EGridTypes.HNarrow     , @"PELTELOR.ElreVia.VisualElem.XYChart.Resources.GridHLineNarrow.ico" },
                 { EGridTypes.VLarge      , @"PELTELOR.ElreVia.VisualElem.XYChart.Resources.GridVLineLarge.ico" },
@@ -303,9 +303,9 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
 
             tGradientLookType = new Dictionary<GradientLookType, string>
             {
-                { GradientLookType.Axial , Resources.GradientType_Axial },
-                { GradientLookType.Linear , Resources.GradientType_Linear },
-                { GradientLookType.Radial , Resources.GradientType_Radial },
+                { GradientLookType.axial , Resources.GradientType_Axial },
+                { GradientLookType.linear , Resources.GradientType_Linear },
+                { GradientLookType.radial , Resources.GradientType_Radial },
             };
 
             tZeroLineType = new Dictionary<EZeroLineTypes, string>
@@ -338,9 +338,9 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
 
             tAxisPosition = new Dictionary<EXYAxisPosition, string>
             {
-                { EXYAxisPosition.XAxis , Resources.AxisPos_x },
-                { EXYAxisPosition.Left , Resources.AxisPos_Left },
-                { EXYAxisPosition.Right , Resources.AxisPos_Right },
+                { EXYAxisPosition.Axis_X , Resources.AxisPos_x },
+                { EXYAxisPosition.Axis_Left , Resources.AxisPos_Left },
+                { EXYAxisPosition.Axis_Right , Resources.AxisPos_Right },
             };
            
             tBgAxTypeDisplay = new Dictionary<EXYAxisBackgroundTypeDisplay, string>
@@ -837,7 +837,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
         /// </summary>
         internal static EXYBackgroundType BgTypeDisplay_to_BgType(EXYBackgroundTypeDisplay eBg)
         {
-            EXYBackgroundType eBgDisp = EXYBackgroundType.None;
+            EXYBackgroundType eBgDisp = EXYBackgroundType.NoBackground;
 
             for (int i = 0; i < s_BgType.Length; i++)
             {
@@ -874,7 +874,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
         /// </summary>
         internal static EXYAxisBackgroundType BgTypeDisplay_to_BgType(EXYAxisBackgroundTypeDisplay eBg)
         {
-            EXYAxisBackgroundType eBgDisp = EXYAxisBackgroundType.None;
+            EXYAxisBackgroundType eBgDisp = EXYAxisBackgroundType.NoBackground;
 
             for (int i = 0; i < s_BgAxType.Length; i++)
             {
@@ -974,7 +974,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
                         IConstantEvaluator2 eval2 = eval as IConstantEvaluator2;
                         ILiteralValue iLiteralValue = null;
                         if (eval2 != null)
-                            iLiteralValue = eval2.Evaluate(expr, ref owningSignature);
+                            iLiteralValue = eval2.Evaluate(expr, out owningSignature);
                         else
                             iLiteralValue = eval.Evaluate(expr);
 
@@ -983,12 +983,12 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
                             // Only decimal, hex or binary integer literals count; a constant of
                             // any other kind leaves the result false even when evaluation
                             // succeeds.
-                            if (iLiteralValue.KindOf == KindOfLiteral.DecimalInteger ||
-                                iLiteralValue.KindOf == KindOfLiteral.HexOrBinInteger)
+                            if (iLiteralValue.KindOf == KindOfLiteral.SignedLong ||
+                                iLiteralValue.KindOf == KindOfLiteral.UnsignedLong)
                             {
                                 // GetInt fails when the literal does not fit an int, and value is
                                 // reset to 0 so a partial result is never returned.
-                                if (iLiteralValue.GetInt(ref value) == false)
+                                if (iLiteralValue.GetInt(out value) == false)
                                 {
                                     value = 0;
                                 }

@@ -60,7 +60,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart.TreeView
             if (_properties != null)
             {
                 axisName = _properties.AxisName;
-                stX_Y = (_properties.AxisPosition == EXYAxisPosition.X ? " (X)" : " (Y)");
+                stX_Y = (_properties.AxisPosition == EXYAxisPosition.Axis_X ? " (X)" : " (Y)");
             }
 
             // Daten für TreeList holen
