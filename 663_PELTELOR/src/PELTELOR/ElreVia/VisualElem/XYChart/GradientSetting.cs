@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
             ColorOrNamedColor brightness = new ColorOrNamedColor(System.Drawing.Color.Black);
             // Black to white, horizontal; used until a gradient is set, and whenever SetGradient
             // gets null.
-            _gradientViewDefault = new GradientView(color1, color2, 0, new System.Drawing.Point(), GradientLookType.Horizontal, 0, 0, brightness, null);
+            _gradientViewDefault = new GradientView(color1, color2, 0, new System.Drawing.Point(), GradientLookType.linear, 0, 0, brightness, null);
             _gradientView = _gradientViewDefault;
 
             if (_gradientControl != null && gradientPanel != null)
