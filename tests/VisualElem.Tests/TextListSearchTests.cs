@@ -52,5 +52,24 @@ namespace VisualElem.Tests
          Assert.Equal(new[] { "GlobalTextList" }, Search(new TextListSearchFilter(true, false, false, false)));
          Assert.Equal(new[] { "E_Modes", "GlobalTextList", "Labels" }, Search(new TextListSearchFilter(true, true, true, false)));
       }
+
+      /// <summary>The text list editor that the host serves for a text list id box completes the text typed so far to the
+      /// one text list the filter admits that starts with it, and reports that to those registered.</summary>
+      [Fact]
+      public void TheTextListEditorCompletesATypedPrefixToTheOneTextListThatStartsWithIt()
+      {
+         var editor = (IInputAssistantTextListEditor)ComponentManager.Singleton.CreateInstanceOf(typeof(IInputAssistantTextListEditor));
+         var textBox = new System.Windows.Forms.TextBox { Text = "lab" };
+         object reported = null;
+         editor.SetWorkingTextBox(textBox);
+         editor.RegisterIntelliSenseDoneEvent((sender, e) => reported = sender);
+         editor.Initialize(_nHandle, Guid.Empty);
+         var complete = editor.GetType().GetMethod("TextBoxCharacterHandler");
+
+         complete.Invoke(editor, new object[] { 'b', new TextListSearchFilter(true, true, false, false) });
+
+         Assert.Equal("Labels", textBox.Text);
+         Assert.Same(textBox, reported);
+      }
    }
 }

@@ -110,8 +110,14 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
 
 		public string OpenTextListInputAssistantDialog(IWin32Window owner)
 		{
+			return OpenInputAssistantDialog(owner, _filter);
+		}
+
+		/// <summary>The input assistant over the text lists the filter admits; the chosen name, or null.</summary>
+		public string OpenInputAssistantDialog(IWin32Window owner, TextListSearchFilter filter)
+		{
 			Guid gdApplication = InputAssistantUtilities.GetApplicationGuid(_nProjectHandle, _objectGuid);
-			IInputAssistantCategory[] categories = InputAssistantUtilities.CollectTextListInputAssistantCategory(_nProjectHandle, gdApplication, _filter).ToArray();
+			IInputAssistantCategory[] categories = InputAssistantUtilities.CollectTextListInputAssistantCategory(_nProjectHandle, gdApplication, filter).ToArray();
 			string stResult = APEnvironment.CreateInputAssistantService().Invoke(categories, null, null, null, null, null,
 				_nProjectHandle, gdApplication, owner);
 			if (string.IsNullOrEmpty(stResult))
@@ -120,6 +126,33 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
 				_textBox.Text = stResult;
 			IntelliSenseDone?.Invoke(_textBox, EventArgs.Empty);
 			return stResult;
+		}
+
+		/// <summary>
+		/// A character typed into the working text box: where exactly one text list that the filter admits starts
+		/// with the text typed so far, the text box is completed to its name (the project's own, and libraries' where
+		/// the filter names them) and IntelliSenseDone reported.
+		/// </summary>
+		public void TextBoxCharacterHandler(char ch, TextListSearchFilter filter)
+		{
+			if (_textBox == null || _textBox.Text.Length == 0)
+				return;
+			Guid gdApplication = InputAssistantUtilities.GetApplicationGuid(_nProjectHandle, _objectGuid);
+			string stMatch = null;
+			foreach (PELTELOR.ElreVia.Core.Objects.IMetaObjectStub textList in TextLibSearcher.GetAllTextLists(_nProjectHandle, gdApplication, filter))
+			{
+				if (!textList.Name.StartsWith(_textBox.Text, StringComparison.OrdinalIgnoreCase))
+					continue;
+				if (stMatch != null)
+					return;
+				stMatch = textList.Name;
+			}
+			if (stMatch != null && stMatch != _textBox.Text)
+			{
+				_textBox.Text = stMatch;
+				_textBox.SelectionStart = stMatch.Length;
+				IntelliSenseDone?.Invoke(_textBox, EventArgs.Empty);
+			}
 		}
 
 		public void RegisterIntelliSenseDoneEvent(EventHandler eventH)
