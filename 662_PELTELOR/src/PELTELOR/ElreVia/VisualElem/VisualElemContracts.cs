@@ -109,6 +109,10 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public enum GlobalAssignType
     {
+        // The script driver (184) casts its SwitchFrameVisualizationGloballyType (Assignment = 0,
+        // AssignmentExpression) to this type; the frame selection control's AssignType has the same values.
+        Directly = 0,
+        Expression = 1,
     }
 
     public enum HotkeyRaiseEvents
