@@ -610,10 +610,14 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface ITraceConfigurationUtilities
     {
+        /// <summary>A duration in microseconds as text in its fitting time unit (the tick distance gives the precision).</summary>
+        string TimeToStr(double dTimeInMicros, double dTickDist);
     }
 
     public interface ITraceConfigurationUtilities2 : ITraceConfigurationUtilities
     {
+        /// <summary>The cycle time of the named task of an application in microseconds; null where none can be found.</summary>
+        ulong? TaskCycleTimeMicros2(int iProjectHandle, Guid gdApplication, string stTaskName, PELTELOR.ElreVia.TaskConfig.ITaskObject taskObject);
     }
 
     public interface ITrendVariableSettingsControl

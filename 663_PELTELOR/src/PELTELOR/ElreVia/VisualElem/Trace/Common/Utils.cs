@@ -272,24 +272,24 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Common
 
             switch (eGraphType)
             {
-                case EGraphType.Line:
-                case EGraphType.LineNoPoint:
-                case EGraphType.LineCross:
-                case EGraphType.LineBigCircle:
-                case EGraphType.LineSmallCircle:
+                case EGraphType.LineWithPoints:
+                case EGraphType.Lines:
+                case EGraphType.LinesWithCrosses:
+                case EGraphType.LinesWithBigCircle:
+                case EGraphType.LinesWithSmallCircle:
                     eLineType = ELineType.Line;
                     break;
 
+                case EGraphType.StepWithPoints:
                 case EGraphType.Step:
-                case EGraphType.StepNoPoint:
-                case EGraphType.StepCross:
-                case EGraphType.StepBigCircle:
-                case EGraphType.StepSmallCircle:
+                case EGraphType.StepWithCrosses:
+                case EGraphType.StepWithBigCircle:
+                case EGraphType.StepWithSmallCircle:
                     eLineType = ELineType.Step;
                     break;
 
                 case EGraphType.Cross:
-                case EGraphType.Dot:
+                case EGraphType.Point:
                 case EGraphType.BigCircle:
                 case EGraphType.SmallCircle:
                     eLineType = ELineType.None;
@@ -313,27 +313,27 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Common
 
             switch (eGraphType)
             {
-                case EGraphType.Line:
-                case EGraphType.Step:
-                case EGraphType.Dot:
+                case EGraphType.LineWithPoints:
+                case EGraphType.StepWithPoints:
+                case EGraphType.Point:
                     ePointType = EPointType.Dot;
                     break;
 
                 case EGraphType.Cross:
-                case EGraphType.LineCross:
-                case EGraphType.StepCross:
+                case EGraphType.LinesWithCrosses:
+                case EGraphType.StepWithCrosses:
                     ePointType = EPointType.Cross;
                     break;
 
                 case EGraphType.BigCircle:
-                case EGraphType.LineBigCircle:
-                case EGraphType.StepBigCircle:
+                case EGraphType.LinesWithBigCircle:
+                case EGraphType.StepWithBigCircle:
                     ePointType = EPointType.BigCircle;
                     break;
 
                 case EGraphType.SmallCircle:
-                case EGraphType.LineSmallCircle:
-                case EGraphType.StepSmallCircle:
+                case EGraphType.LinesWithSmallCircle:
+                case EGraphType.StepWithSmallCircle:
                     ePointType = EPointType.SmallCircle;
                     break;
 
@@ -460,18 +460,18 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Common
             PacketFlags flags = traceMgrPacket.PacketFlags;
 
             // Default
-            PELTELOR.ElreVia.VisualElem.Trace.Variable.Resolution eResolution = PELTELOR.ElreVia.VisualElem.Trace.Variable.Resolution.MilliSeconds;
+            PELTELOR.ElreVia.VisualElem.Trace.Resolution eResolution = PELTELOR.ElreVia.VisualElem.Trace.Resolution.MilliSeconds;
 
-            if ((flags & PacketFlags.MillisecondsResolution) != 0)
+            if ((flags & PacketFlags.Timestamp_MS) != 0)
             {
-                eResolution = PELTELOR.ElreVia.VisualElem.Trace.Variable.Resolution.MilliSeconds;
+                eResolution = PELTELOR.ElreVia.VisualElem.Trace.Resolution.MilliSeconds;
             }
-            else if ((flags & PacketFlags.MicrosecondsResolution) != 0)
+            else if ((flags & PacketFlags.Timestamp_US) != 0)
             {
-                eResolution = PELTELOR.ElreVia.VisualElem.Trace.Variable.Resolution.MicroSeconds;
+                eResolution = PELTELOR.ElreVia.VisualElem.Trace.Resolution.MicroSeconds;
             }
 
-            return PELTELOR.ElreVia.VisualElem.Trace.Variable.Resolution.MicroSeconds == eResolution;
+            return PELTELOR.ElreVia.VisualElem.Trace.Resolution.MicroSeconds == eResolution;
         }
 
         /// <summary>
@@ -518,13 +518,13 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Common
             double dRange = 0;
             switch (axisSettingsX.Mode)
             {
-                case EAxisScaleMode.Linear:
+                case EAxisScaleMode.Fixed:
                     dRange = axisSettingsX.MaxVal - axisSettingsX.MinVal;
                     break;
-                case EAxisScaleMode.SlidingWindow:
+                case EAxisScaleMode.Auto:
                     dRange = axisSettingsX.MaxVal - axisSettingsX.MinVal;
                     break;
-                case EAxisScaleMode.SlidingWindowStatic:
+                case EAxisScaleMode.FixedLength:
                     dRange = axisSettingsX.Range;
                     break;
                 default:
