@@ -175,7 +175,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
             set { _trackBar.Value = Math.Max(0, Math.Min(255, value)); }
         }
 
-        public event EventHandler ValueChanged;
+        public event EventHandler<EventArgs> ValueChanged;
     }
 }
 

@@ -612,6 +612,9 @@ namespace PELTELOR.ElreVia.VisualElem
     {
         /// <summary>A duration in microseconds as text in its fitting time unit (the tick distance gives the precision).</summary>
         string TimeToStr(double dTimeInMicros, double dTickDist);
+
+        /// <summary>Parses a duration "number(time unit)"; the result is in microseconds.</summary>
+        bool ParseDuration(string stDuration, bool bMicroSeconds, out double dDurationInMicros);
     }
 
     public interface ITraceConfigurationUtilities2 : ITraceConfigurationUtilities

@@ -16,6 +16,7 @@ using ColorSetting = PELTELOR.ElreVia.VisualElem.Trace.Variable.FIllColorSetting
 
 namespace PELTELOR.ElreVia.VisualElem.XYChart.Background
 {
+    using Utils = PELTELOR.ElreVia.VisualElem.Trace.Common.Utils;
     /// <summary>
     /// This panel edits an XY chart's background, update mode, cursors, grid and zero line. The
     /// controller fills it through the Show methods and receives user edits through

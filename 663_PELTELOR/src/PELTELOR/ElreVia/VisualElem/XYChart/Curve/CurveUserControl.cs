@@ -14,6 +14,7 @@ using ColorSetting = PELTELOR.ElreVia.VisualElem.Trace.Variable.FIllColorSetting
 
 namespace PELTELOR.ElreVia.VisualElem.XYChart.Curve
 {
+    using Utils = PELTELOR.ElreVia.VisualElem.Trace.Common.Utils;
     public partial class CurveUserControl : UserControl, ICurveControlModelListener
     {
         /// <summary>

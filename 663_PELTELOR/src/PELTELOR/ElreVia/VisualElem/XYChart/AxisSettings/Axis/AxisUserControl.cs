@@ -12,6 +12,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart.AxisSettings.Axis
 	using PELTELOR.ElreVia.PropertyView;
 	using PELTELOR.ElreVia.VisualElem.XYChart.Axis;
 	using ColorSetting = PELTELOR.ElreVia.VisualElem.Trace.Variable.FIllColorSetting;
+	using Common = PELTELOR.ElreVia.VisualElem.XYChart.Common;
 	
 	/// <summary>
 	/// User control to show the properties of an axis object
