@@ -13,6 +13,9 @@ namespace PELTELOR.ElreVia.Utilities
     {
         public static int Count<T>(IEnumerable<T> seq) { return seq.Count(); }
 
+        /// <summary>The index of the first element of the array equal to the value; -1 where none is.</summary>
+        public static int FindFirstEqIdx<T>(T value, T[] array) { return array == null ? -1 : Array.FindIndex(array, x => EqualityComparer<T>.Default.Equals(x, value)); }
+
         /// <summary>Sorts the array in place by its elements' own order; equal elements keep their order.</summary>
         public static void StableSort<T>(T[] array) { Array.Copy(array.OrderBy(x => x, Comparer<T>.Default).ToArray(), array, array.Length); }
 

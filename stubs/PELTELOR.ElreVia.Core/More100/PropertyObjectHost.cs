@@ -537,7 +537,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       ACCESSOR = 2048, HideInInputAssistant = lmDontShowAsAssistant, AllCommon = HideFromDiagnosis | AllDialogs | lmDontShowAsAssistant,
       // Read by the input assistant (512): names of other versions pointed at the existing members, the rest its own.
       // (single bits of their own: a flag value that shares bits with others would match them too)
-      Intellisense = lmDontShowAsAssistant, Argument = 1L << 32, IA_SHOW_ALL_PROPERTY_ACESSOR = 1L << 33,
+      Intellisense = lmDontShowAsAssistant, INTELLISENSE_HIDE = Intellisense, Argument = 1L << 32, IA_SHOW_ALL_PROPERTY_ACESSOR = 1L << 33,
       InAILibraryPool = 1L << 34, InAIVariableList = 1L << 35, Parameter = 1L << 36, PropertiesAsVariables = 1L << 37, TopLevel = 1L << 38,
       // Read by the library manager editor (573): what its documentation, contents and graphical views leave out
       // (bits of their own, above the ones the parts read so far).

@@ -180,7 +180,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Named by the visual element repository (665) (vrep3).
       NonVolatile = 10950,
       // The element model's attached element editor (663) skips property variables under this name (alias).
-      CategoryProperty = PROPERTY_VARIABLE
+      CategoryProperty = PROPERTY_VARIABLE,
+      // A variable of the canonical data name (663's XY chart dialog, vel11).
+      CANONICAL_DATA_NAME = 12900
    }
 
    public enum SignatureFlag : long
@@ -289,6 +291,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       VotedEnum = enumeration, BasicType = 10850,
       // A structure marked for output (665's element interface signature wrapper) (vrep3).
       Output = 10950,
+      // A function block's signature (663's XY chart dialog, vel11).
+      FUNBLOCK = 12900,
    }
 
    public partial interface IVariable
