@@ -1054,6 +1054,12 @@ namespace PELTELOR.ElreVia.VisualElem
 
         /// <summary>The number of axis option bits.</summary>
         int GetNumAxisOption();
+
+        /// <summary>The type names of the chart's element, axis and curve structures (a variable the dialog takes for
+        /// one of them must be of that type).</summary>
+        string ElemStructName { get; }
+        string AxisStructName { get; }
+        string CurveStructName { get; }
     }
 
     /// <summary>The XY chart's enumerations whose editor values are converted to runtime values (in no part: written
