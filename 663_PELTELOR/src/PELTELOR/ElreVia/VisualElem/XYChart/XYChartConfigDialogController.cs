@@ -21,6 +21,7 @@ using PELTELOR.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem.XYChart
 {
+    using Utils = PELTELOR.ElreVia.VisualElem.Trace.Common.Utils;
     /// <summary>
     /// This class acts as controller class of MVC Model for Xychart Config Dialog.
     /// It makes the connection between the Dialog visual controls and the View model

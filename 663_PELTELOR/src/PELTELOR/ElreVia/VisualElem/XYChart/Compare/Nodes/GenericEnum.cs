@@ -9,6 +9,7 @@ using PELTELOR.ElreVia.VisualElem.Trace.Common;
 
 namespace PELTELOR.ElreVia.VisualElem.XYChart.Compare.Nodes
 {
+    using Utils = PELTELOR.ElreVia.VisualElem.Trace.Common.Utils;
 	/// <summary>
 	/// Base for enum-valued nodes. A null value, or an empty text from GetEnumText, displays as an
 	/// empty string.
