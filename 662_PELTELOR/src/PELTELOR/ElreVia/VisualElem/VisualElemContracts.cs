@@ -69,21 +69,24 @@ namespace PELTELOR.ElreVia.VisualElem
         Variable = 6,
     }
 
+    // A variable's attributes, combined as flags by the XY chart's controllers (|=, &): one bit each; Unknown, the
+    // value the controllers start from, is none.
+    [Flags]
     public enum EXYVariableAttrib
     {
-        Array = 0,
-        CONST = 1,
-        CURVE = 2,
-        Default = 3,
-        IMAGEINDEX_CONST = 4,
-        IsCAN = 5,
-        IsDynamic = 6,
-        IsStruct = 7,
-        Konstant = 8,
-        Literal = 9,
-        NotReferenced_ATTR = 10,
-        Unknown = 11,
-        UserDefinied = 12,
+        Unknown = 0,
+        Array = 0x1,
+        CONST = 0x2,
+        CURVE = 0x4,
+        Default = 0x8,
+        IMAGEINDEX_CONST = 0x10,
+        IsCAN = 0x20,
+        IsDynamic = 0x40,
+        IsStruct = 0x80,
+        Konstant = 0x100,
+        Literal = 0x200,
+        NotReferenced_ATTR = 0x400,
+        UserDefinied = 0x800,
         // The XY chart call's (670) names of another version: an axis limit given as a literal number, or as a
         // named constant.
         ExyAaVariable = Literal,
