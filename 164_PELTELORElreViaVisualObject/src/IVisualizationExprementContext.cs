@@ -10,13 +10,7 @@ namespace PELTELOR.ElreVia.VisualObject
     [ReleasedInterface]
     public interface IVisualizationExprementContext 
     {
-        /// <summary>
-        /// Exprement
-        /// </summary> 
-        IExprement Exprement { get; }
-        /// <summary>
-        /// Contains true if the exprement has been correctly typified, otherwise false
-        /// </summary>
-        bool CorrectlyTypified { get; }
+        // The exprement and whether it was correctly typified stand in IVisualizationExprementInfo, which the checker
+        // hands beside the context (IVisualizationChecker.ExprementFound); the contexts hold only the position.
     }
 }

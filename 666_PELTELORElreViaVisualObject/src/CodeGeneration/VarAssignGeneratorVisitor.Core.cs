@@ -397,6 +397,13 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
         #endregion
 
+        /// <summary>The complex inputs of the element's input configuration, read at construction (the complex inputs'
+        /// variable searcher asks for them).</summary>
+        public IComplexInput[] DetermineComplexInputs(IBasicTypeNode node)
+        {
+            return _complexInputs;
+        }
+
         #region helpers the visits call
 
         private static bool HasSelectableStructuredTypeNode(ITypeNode node)

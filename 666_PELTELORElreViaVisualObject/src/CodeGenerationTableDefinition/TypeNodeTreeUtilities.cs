@@ -9,6 +9,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGenerationTableDefinition
     using System.Diagnostics.CodeAnalysis;
     using System.Text;
     using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
+    using ILibraryIdentifiers = PELTELOR.ElreVia.VisualObject.CodeGeneration.ILibraryIdentifiers;
 
     /// <summary>Utility class for analyzing a tree of type nodes</summary>
     [SuppressMessage("Major Bug", "S3453:Classes should not have only \"private\" constructors", Justification = "As designed, see comment at private constructor")]
