@@ -275,8 +275,8 @@ namespace PELTELOR.ElreVia.VisualObject
                     if (YAxis != null)
                     {
                         int index = 0;
-                        CreateTextBlock(EEditorPosition.EEP_TrendVarYMinimum, index, YAxis.MinimumVariable);
-                        CreateTextBlock(EEditorPosition.EEP_TrendVarYMaximum, index, YAxis.MaximumVariable);
+                        CreateTextBlock(EEditorPosition.MinimumVariable, index, YAxis.MinimumVariable);
+                        CreateTextBlock(EEditorPosition.MaximumVariable, index, YAxis.MaximumVariable);
                         index++;
                         IDiagramSettings4 diagramSettings = appearanceSettings.Diagram as IDiagramSettings4;
                         if (diagramSettings != null)
@@ -286,8 +286,8 @@ namespace PELTELOR.ElreVia.VisualObject
                                 IAxisSettings5 additionalYSettings = aY as IAxisSettings5;
                                 if (additionalYSettings != null)
                                 {
-                                    CreateTextBlock(EEditorPosition.EEP_TrendVarYMinimum, index, additionalYSettings.MinimumVariable);
-                                    CreateTextBlock(EEditorPosition.EEP_TrendVarYMaximum, index, additionalYSettings.MaximumVariable);
+                                    CreateTextBlock(EEditorPosition.MinimumVariable, index, additionalYSettings.MinimumVariable);
+                                    CreateTextBlock(EEditorPosition.MaximumVariable, index, additionalYSettings.MaximumVariable);
                                 }
                                 index++;
                             }
@@ -300,7 +300,7 @@ namespace PELTELOR.ElreVia.VisualObject
                     {
                         for (int index = 0; index < variablesList.Count; index++)
                         {
-                            EEditorPosition readOverEditorPosition = APEnvironment.EditorPositionCalculator.CalculateEditorPosition(EEditorPosition.EEP_TrendVarList, index);
+                            EEditorPosition readOverEditorPosition = APEnvironment.EditorPositionCalculator.CalculateEditorPosition(EEditorPosition.TrendDisplaySettingVariableName, index);
                             VisualSourcePosition sourcePos = new VisualSourcePosition();
                             sourcePos.ElementNumber = (short)_elemIndexOrID._iElemIndexOrID;
                             sourcePos.SetElementSpecificPosition((ushort)readOverEditorPosition);
@@ -315,7 +315,7 @@ namespace PELTELOR.ElreVia.VisualObject
 
                             if (!String.IsNullOrEmpty(variablesList[index].VisibilityValue))
                             {
-                                readOverEditorPosition = APEnvironment.EditorPositionCalculator.CalculateEditorPosition(EEditorPosition.EEP_TrendVarListVisibilityVariable, index);
+                                readOverEditorPosition = APEnvironment.EditorPositionCalculator.CalculateEditorPosition(EEditorPosition.TrendDisplaySettingVariableVisibility, index);
                                 // Visibility variables use the element's compile position, unlike
                                 // the variable name above, which uses a fresh position.
                                 sourcePos = VisualSourcePosition.GetCompilePositionForElement(_elemIndexOrID);

@@ -71,7 +71,7 @@ namespace PELTELOR.ElreVia.VisualObject
 
         private void CheckPropertyName(CheckTypes checktype, string stToCheck, List<IVisualInterfaceErrorMessage> ret)
         {
-            if ((checktype & CheckTypes.PropertyName) == CheckTypes.PropertyName)
+            if ((checktype & CheckTypes.Property) == CheckTypes.Property)
             {
                 string name = stToCheck ?? _node.DataEntry.Name;
                 DoCheckUniqueName(ret, name);
@@ -91,8 +91,8 @@ namespace PELTELOR.ElreVia.VisualObject
         {
             // Either flag enters the type check; DoVariableTypeChecks then decides which of the
             // two rules applies.
-            if ((checktype & CheckTypes.DataType) == CheckTypes.DataType ||
-                (checktype & CheckTypes.UseCustomDataType) == CheckTypes.UseCustomDataType)
+            if ((checktype & CheckTypes.VariableType) == CheckTypes.VariableType ||
+                (checktype & CheckTypes.VariableTypeEmpty) == CheckTypes.VariableTypeEmpty)
             {
                 string name = stToCheck ?? _node.DataEntry.VariableType;
                 DoVariableTypeChecks(checktype, ret, name);
@@ -329,8 +329,8 @@ namespace PELTELOR.ElreVia.VisualObject
                 return null;
 
             var interfaceService = new VisualInterfaceService();
-            interfaceService.Initialize(visuObj, isEmbeddedVisu: true);
-            var vars = interfaceService.GetVariables();
+            interfaceService.Initialize(visuObj);
+            var vars = interfaceService.GetVariables(GetVariablesRequest.InputVariables);
             // Only the searched name is upper-cased, so this relies on interface names being
             // stored upper-case.
             return vars.FirstOrDefault(viv => String.Equals(viv.Name, stVarName.ToUpper()));
@@ -344,7 +344,7 @@ namespace PELTELOR.ElreVia.VisualObject
 
             // A custom data type must be non-empty; when it is empty the existence check is
             // skipped.
-            if ((checktype & CheckTypes.UseCustomDataType) == CheckTypes.UseCustomDataType &&
+            if ((checktype & CheckTypes.VariableTypeEmpty) == CheckTypes.VariableTypeEmpty &&
                 string.IsNullOrEmpty(stTypeName))
             {
                 messages.Add(new VisualInterfaceErrorMessage(String.Format(Strings.ConfigError_TypeDoesNotExist, stTypeName),
@@ -352,7 +352,7 @@ namespace PELTELOR.ElreVia.VisualObject
                 return;
             }
 
-            if ((checktype & CheckTypes.DataType) == CheckTypes.DataType)
+            if ((checktype & CheckTypes.VariableType) == CheckTypes.VariableType)
             {
                 DoesTypeExist(messages, stTypeName, sourcePos.Position);
             }

@@ -323,34 +323,34 @@ namespace PELTELOR.ElreVia.VisualObject.HierarchicalProperties
 			posInfo.HierarchicalPropertyEditorPosition = true;
 			var textBlockHelper = new SearchableTextBlockHelper();
 
-			posInfo.HierarchicalPropertyColumnIdx = (int)EditorColumns.propertyName;
+			posInfo.HierarchicalPropertyColumnIdx = (int)EditorColumns.Name;
 			textBlockHelper.AddText(node.DataEntry.Name, posInfo.Position);
 
-			posInfo.HierarchicalPropertyColumnIdx = (int)EditorColumns.descriptionId;
+			posInfo.HierarchicalPropertyColumnIdx = (int)EditorColumns.DescriptionId;
 			textBlockHelper.AddText(node.DataEntry.DescriptionId, posInfo.Position);
 
 			if (!(node is IHierarchicalDescriptionNode))
 			{
-				posInfo.HierarchicalPropertyColumnIdx = (int)EditorColumns.textId;
+				posInfo.HierarchicalPropertyColumnIdx = (int)EditorColumns.TextId;
 				textBlockHelper.AddText(node.DataEntry.TextId, posInfo.Position);
 			}
 			
 			if ((node is IHierarchicalPropertyNode || node is IHierarchicalDescriptionNode) && node.DataEntry.GenericValue.ValueIsString)
 			{
-				posInfo.HierarchicalPropertyColumnIdx = (int)EditorColumns.propertyValue;
+				posInfo.HierarchicalPropertyColumnIdx = (int)EditorColumns.Value;
 				textBlockHelper.AddText(node.DataEntry.GenericValue.Value.ToString(), posInfo.Position);
 			}
 
 			if (node is IHierarchicalPropertyNode)
 			{
-				posInfo.HierarchicalPropertyColumnIdx = (int)EditorColumns.variableName;
+				posInfo.HierarchicalPropertyColumnIdx = (int)EditorColumns.Variable;
 				textBlockHelper.AddText(node.DataEntry.Variable, posInfo.Position);
 
 				// A variable type that cannot be edited is left out of search so replace never
 				// targets it.
 				if (!node.DataEntry.IsVariableTypeReadonly(out var type))
 				{
-					posInfo.HierarchicalPropertyColumnIdx = (int)EditorColumns.variableType;
+					posInfo.HierarchicalPropertyColumnIdx = (int)EditorColumns.VariableType;
 					textBlockHelper.AddText(node.DataEntry.VariableType, posInfo.Position);
 				}
 			}
@@ -374,24 +374,24 @@ namespace PELTELOR.ElreVia.VisualObject.HierarchicalProperties
 
 				switch (columnIndex)
 				{
-					case EditorColumns.propertyName:
+					case EditorColumns.Name:
 						node.DataEntry.Name = ReplaceInString(node.DataEntry.Name, nContextFromBook, nLength, stReplacement);
 						break;
-					case EditorColumns.propertyValue:
+					case EditorColumns.Value:
 						// Search only produced value blocks for string values, so this cast
 						// assumes the value is still a string.
 						node.DataEntry.GenericValue.Value = ReplaceInString((string)node.DataEntry.GenericValue.Value, nContextFromBook, nLength, stReplacement);
 						break;
-					case EditorColumns.variableName:
+					case EditorColumns.Variable:
 						node.DataEntry.Variable = ReplaceInString(node.DataEntry.Variable, nContextFromBook, nLength, stReplacement);
 						break;
-					case EditorColumns.variableType:
+					case EditorColumns.VariableType:
 						node.DataEntry.VariableType = ReplaceInString(node.DataEntry.VariableType, nContextFromBook, nLength, stReplacement);
 						break;
-					case EditorColumns.textId:
+					case EditorColumns.TextId:
 						node.DataEntry.TextId = ReplaceInString(node.DataEntry.TextId, nContextFromBook, nLength, stReplacement);
 						break;
-					case EditorColumns.descriptionId:
+					case EditorColumns.DescriptionId:
 						node.DataEntry.DescriptionId = ReplaceInString(node.DataEntry.DescriptionId, nContextFromBook, nLength, stReplacement);
 						break;
 				}
@@ -437,23 +437,23 @@ namespace PELTELOR.ElreVia.VisualObject.HierarchicalProperties
 			string value = string.Empty;
 			switch (HierarchicalNodePositionInfo)
 			{
-				case EditorColumns.propertyName:
+				case EditorColumns.Name:
 					value = node.DataEntry.Name;
 					break;
-				case EditorColumns.propertyValue:
+				case EditorColumns.Value:
 					if (node.DataEntry.GenericValue.ValueIsString)
 						value = node.DataEntry.GenericValue.Value.ToString();
 					break;
-				case EditorColumns.variableType:
+				case EditorColumns.VariableType:
 					value = node.DataEntry.VariableType;
 					break;
-				case EditorColumns.textId:
+				case EditorColumns.TextId:
 					value = node.DataEntry.TextId;
 					break;
-				case EditorColumns.descriptionId:
+				case EditorColumns.DescriptionId:
 					value = node.DataEntry.DescriptionId;
 					break;
-				case EditorColumns.variableName:
+				case EditorColumns.Variable:
 					value = node.DataEntry.Variable;
 					break;
 			}

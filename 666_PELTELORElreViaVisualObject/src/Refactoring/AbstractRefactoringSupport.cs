@@ -107,7 +107,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
             string newName = string.Empty;
             // Shadowed text nodes carry their own old and new text. If the node is not an
             // ICrossReferenceNode2, both names stay empty.
-            if (CrossReferenceMatchType.ShadowedText == node.MatchType)
+            if (CrossReferenceMatchType.Shadowed == node.MatchType)
             {
                 ICrossReferenceNode2 node2 = node as ICrossReferenceNode2;
                 if (node2 != null)

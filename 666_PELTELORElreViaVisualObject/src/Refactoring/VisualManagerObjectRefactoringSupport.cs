@@ -12,6 +12,7 @@ using PELTELOR.ElreVia.Refactoring;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Core.References;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.VisualObject.Refactoring
 {
@@ -100,14 +101,14 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
 									// Init code and the X and Y positions each use their own
 									// position id, so at most one of these three branches matches
 									// a node.
-									if (VisualSourcePosition.VisuManagerGeneralPositions.InitPrg == visualSourcePosition.VisuManagerGeneralPosition)
+									if ((ushort)VisuManagerGeneralPositionEntry.InitialisationCode == visualSourcePosition.VisuManagerGeneralPosition)
 									{
 										string strVisuInitializationCode = visualMgrObj.VisuInitializationCode;
 										if (!String.IsNullOrEmpty(strVisuInitializationCode))
 										{
 											// Replaces only the references described by this node
 											// inside the initialization code.
-											string strVisuInitializationAfterReplace = Replace(strVisuInitializationCode, renameOperation, node, CrossReferenceMatchType.CS);
+											string strVisuInitializationAfterReplace = Replace(strVisuInitializationCode, renameOperation, node, CrossReferenceMatchType.Sensitive);
 											visualMgrObj.VisuInitializationCode = strVisuInitializationAfterReplace;
 											// Comparison uses the original string; the property is
 											// written back even when nothing was replaced.
@@ -121,7 +122,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
 											}
 										}
 									}
-									if (VisualSourcePosition.VisuManagerGeneralPositions.PositionX == visualSourcePosition.VisuManagerGeneralPosition)
+									if ((ushort)VisuManagerGeneralPositionEntry.PositionX == visualSourcePosition.VisuManagerGeneralPosition)
 									{
 										// PositionX and PositionY exist only on the version 14
 										// view settings; older settings are left unchanged.
@@ -134,7 +135,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
 											// are left as they are.
 											if (!String.IsNullOrEmpty(strPositionX))
 											{
-												string strPositionXAfterReplace = Replace(strPositionX, renameOperation, node, CrossReferenceMatchType.CS);
+												string strPositionXAfterReplace = Replace(strPositionX, renameOperation, node, CrossReferenceMatchType.Sensitive);
 												viewSettings.PositionX = strPositionXAfterReplace;
 												if (!strPositionX.Equals(strPositionXAfterReplace))
 												{
@@ -144,7 +145,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
 											}
 										}
 									}
-									if (VisualSourcePosition.VisuManagerGeneralPositions.PositionY == visualSourcePosition.VisuManagerGeneralPosition)
+									if ((ushort)VisuManagerGeneralPositionEntry.PositionY == visualSourcePosition.VisuManagerGeneralPosition)
 									{
 										IVisualManagerViewSettings14 viewSettings = 
 											visualMgrObj.ViewSettings as IVisualManagerViewSettings14;
@@ -153,7 +154,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
 											string strPositionY = viewSettings.PositionY;
 											if (!String.IsNullOrEmpty(strPositionY))
 											{
-												string strPositionYAfterReplace = Replace(strPositionY, renameOperation, node, CrossReferenceMatchType.CS);
+												string strPositionYAfterReplace = Replace(strPositionY, renameOperation, node, CrossReferenceMatchType.Sensitive);
 												viewSettings.PositionY = strPositionYAfterReplace;
 												if (!strPositionY.Equals(strPositionYAfterReplace))
 												{

@@ -109,7 +109,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                             ITypeNode node = FindTypeNodeInDescriptionTree(elem.DescriptionTree, sTypeNodeId);
                                             if (node != null)
                                             {
-                                                string stNewName = Replace(node.Name, renameOperation, currentNode, CrossReferenceMatchType.Identifier);
+                                                string stNewName = Replace(node.Name, renameOperation, currentNode, CrossReferenceMatchType.Exact);
 
                                                 // Only nodes whose parent is IVisualizationNode5 can
                                                 // take the new declaration; other parents leave the
@@ -356,7 +356,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                             {
                                 if (member.Value is string Variable)
                                 {
-                                    string stVarNew = Replace(Variable, renameOperation, node, CrossReferenceMatchType.Identifier);
+                                    string stVarNew = Replace(Variable, renameOperation, node, CrossReferenceMatchType.Exact);
                                     member.Value = stVarNew;
                                     // The result reflects only the last column that held a string,
                                     // so a rename in an earlier column can be reported as not
@@ -401,7 +401,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                         // Members of the description tree hold a whole identifier, while members
                         // of a complex input are renamed as a member name inside a longer
                         // expression.
-                        CrossReferenceMatchType renameMatchType = CrossReferenceMatchType.Identifier; //entire name renamed
+                        CrossReferenceMatchType renameMatchType = CrossReferenceMatchType.Exact; //entire name renamed
                         if (complexInput == null)
                         {
                             //reflective elements are standalone type nodes that can be used instead of
@@ -445,7 +445,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                             {
                                 member = complexInputWithMembers.GetVisualElemMember(node2.CRCIdNumber);
                             }
-                            renameMatchType = CrossReferenceMatchType.MemberName;
+                            renameMatchType = CrossReferenceMatchType.Exact;
                         }
 
                         if (null != member)
@@ -582,24 +582,24 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                     {
                         case EEditorPosition.TriggerVariable:
                             stVar = packet.TriggerVariable;
-                            stVar = Replace(stVar, renameOperation, node, CrossReferenceMatchType.Identifier, false, IsParameter(stVar));
+                            stVar = Replace(stVar, renameOperation, node, CrossReferenceMatchType.Exact, false, IsParameter(stVar));
                             packet.TriggerVariable = stVar;
                             bFound = true;
                             break;
-                        case EEditorPosition.ConditionVariable:
+                        case EEditorPosition.RecordCondition:
                             string stExpr = packet.Condition;
                             stExpr = Replace(stExpr, renameOperation, node);
                             packet.Condition = stExpr;
                             bFound = true;
                             break;
-                        case EEditorPosition.NameVariable:
+                        case EEditorPosition.Variable:
                             variables = packet.Variables;
                             // The index is checked against the variable array, so a position for a
                             // deleted trace variable renames nothing.
                             if (0 <= iWhichOne && iWhichOne < variables.Length)
                             {
                                 stVar = variables[iWhichOne].VariableName;
-                                stVar = Replace(stVar, renameOperation, node, CrossReferenceMatchType.Identifier, false, IsParameter(stVar));
+                                stVar = Replace(stVar, renameOperation, node, CrossReferenceMatchType.Exact, false, IsParameter(stVar));
                                 variables[iWhichOne].VariableName = stVar;
                                 bFound = true;
                             }
@@ -618,7 +618,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                 }
                             }
                             break;
-                        case EEditorPosition.XYChartVariable:
+                        case EEditorPosition.VariableRecordCondition:
                             variables = packet.Variables;
                             if (0 <= iWhichOne && iWhichOne < variables.Length)
                             {
@@ -632,7 +632,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                 }
                             }
                             break;
-                        case EEditorPosition.EditorVariable:
+                        case EEditorPosition.TrendDisplaySettingVariableName:
                             var editorAxis = packet?.Appearance?.Diagram as IDiagramSettings5;
                             // An index outside the variable settings is not checked here, only
                             // null settings are.
@@ -645,7 +645,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                 bFound = true;
                             }
                             break;
-                        case EEditorPosition.EditorVisibilityVariable:
+                        case EEditorPosition.TrendDisplaySettingVariableVisibility:
                             var editorAxis2 = packet?.Appearance?.Diagram as IDiagramSettings5;
                             var varConfig2 = editorAxis2?.VariableSettings?[iWhichOne];
                             if (varConfig2 != null)
@@ -656,22 +656,22 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                 bFound = true;
                             }
                             break;
-                        case EEditorPosition.EditorYAxisMin:
-                        case EEditorPosition.EditorYAxisMax:
+                        case EEditorPosition.MinimumVariable:
+                        case EEditorPosition.MaximumVariable:
                             var yAxisCommonConfig = packet?.Appearance?.YAxisCommon as IAxisSettings5;
                             // Index 0 is the common y axis; indexes from 1 upward count the
                             // additional y axes in their stored order, so an index past the last
                             // axis renames nothing.
                             if (iWhichOne == 0)
                             {
-                                if (fePosition == EEditorPosition.EditorYAxisMin && yAxisCommonConfig != null)
+                                if (fePosition == EEditorPosition.MinimumVariable && yAxisCommonConfig != null)
                                 {
                                     stVar = yAxisCommonConfig.MinimumVariable;
                                     stVar = Replace(stVar, renameOperation, node);
                                     yAxisCommonConfig.MinimumVariable = stVar;
                                     bFound = true;
                                 }
-                                else if (fePosition == EEditorPosition.EditorYAxisMax && yAxisCommonConfig != null)
+                                else if (fePosition == EEditorPosition.MaximumVariable && yAxisCommonConfig != null)
                                 {
                                     stVar = yAxisCommonConfig.MaximumVariable;
                                     stVar = Replace(stVar, renameOperation, node);
@@ -690,14 +690,14 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                         var additionalYAxis = yAxis as IAxisSettings5;
                                         if (additionalYAxis != null && iWhichOne == (index))
                                         {
-                                            if (fePosition == EEditorPosition.EditorYAxisMin)
+                                            if (fePosition == EEditorPosition.MinimumVariable)
                                             {
                                                 stVar = additionalYAxis.MinimumVariable;
                                                 stVar = Replace(stVar, renameOperation, node);
                                                 additionalYAxis.MinimumVariable = stVar;
                                                 bFound = true;
                                             }
-                                            else if (fePosition == EEditorPosition.EditorYAxisMax)
+                                            else if (fePosition == EEditorPosition.MaximumVariable)
                                             {
                                                 stVar = additionalYAxis.MaximumVariable;
                                                 stVar = Replace(stVar, renameOperation, node);
@@ -885,7 +885,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                 {
                                     // A minimum or maximum marked as constant holds a number, not
                                     // a variable, and is left as it is.
-                                    if (GetXYChartCurvePacket(packet, iWhichOne) is IXYChartPropertiesCurve2 packetCvPos && (packetCvPos.DataIxMinValueAttrib & PropertiesCurveVariableAttributes.Constant) == 0)
+                                    if (GetXYChartCurvePacket(packet, iWhichOne) is IXYChartPropertiesCurve2 packetCvPos && (packetCvPos.DataIxMinValueAttrib & EXYVariableAttrib.IMAGEINDEX_CONST) == 0)
                                     {
                                         string stVar = packetCvPos.DataIxMinValue;
                                         stVar = Replace(stVar, renameOperation, node);
@@ -896,7 +896,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                 }
                             case EXYCodeGenPosition.XMaxValue:
                                 {
-                                    if (GetXYChartCurvePacket(packet, iWhichOne) is IXYChartPropertiesCurve2 packetCvPos && (packetCvPos.DataIxMaxValueAttrib & PropertiesCurveVariableAttributes.Constant) == 0)
+                                    if (GetXYChartCurvePacket(packet, iWhichOne) is IXYChartPropertiesCurve2 packetCvPos && (packetCvPos.DataIxMaxValueAttrib & EXYVariableAttrib.IMAGEINDEX_CONST) == 0)
                                     {
                                         string stVar = packetCvPos.DataIxMaxValue;
                                         stVar = Replace(stVar, renameOperation, node);

@@ -133,7 +133,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring {
 					IVisualElem5 elem5 = (IVisualElem5)elemToModify;
 					IVisualElem8 elem8 = elemToModify as IVisualElem8;
 					IVisualElem18 elem18 = elemToModify as IVisualElem18;
-					IList<IVisualElemMember> members = elem5.MemberList;
+					IVisualElemMemberList members = elem5.MemberList;
 
 					IComplexInput complexInputAffected = null;
 					// The node's name text narrows matches inside complex inputs, where several
@@ -223,7 +223,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring {
 				ITraceMgrVariable[] ar = null;
 				string stText = null;
 				switch (ePos) {
-					case EEditorPosition.TRACE_TRIGGERVAR: {
+					case EEditorPosition.TriggerVariable: {
 							// Removing a variable clears the field instead of editing the text, so
 							// no condition is left referring to a deleted variable.
 							if (isRemovingVariable) {
@@ -239,7 +239,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring {
 							}
 							break;
 						}
-					case EEditorPosition.TRACE_RECORDINGCONDITION:
+					case EEditorPosition.RecordCondition:
 						if (isRemovingVariable) {
 							packet.Condition = string.Empty;
 							bResult = true;
@@ -250,7 +250,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring {
 								packet.Condition = triggerCondition;
 						}
 						break;
-					case EEditorPosition.TRACE_VARIABLE:
+					case EEditorPosition.Variable:
 						if (isRemovingVariable) {
 							ar = packet.Variables;
 							// Removal drops the whole trace variable entry. Later entries shift
@@ -273,7 +273,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring {
 							}
 						}
 						break;
-					case EEditorPosition.TRACE_VARVISCONDITION: {
+					case EEditorPosition.VisibilityVariable: {
 							ar = packet.Variables;
 							// An index outside the variable array, or a variable lacking the newer
 							// interface, leaves the packet unchanged and the result false.
@@ -295,7 +295,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring {
 							}
 							break;
 						}
-					case EEditorPosition.TRACE_VARACTIVCONDITION: {
+					case EEditorPosition.VariableRecordCondition: {
 							ar = packet.Variables;
 							ITraceMgrVariable8 variableEx8 = null;
 							if (0 <= iTraceVisuVarNr && iTraceVisuVarNr < ar.Length) {

@@ -180,8 +180,8 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                     // particular trace variable.
                     int iVariableIndex = -1;
 
-                    AddTraceVariable(flatVisualElementEntry, lstCrossReferenceCandidates, EEditorPosition.eTriggerVariable, packet.TriggerVariable, iVariableIndex);
-                    AddTraceVariable(flatVisualElementEntry, lstCrossReferenceCandidates, EEditorPosition.eCondition, packet.Condition, iVariableIndex);
+                    AddTraceVariable(flatVisualElementEntry, lstCrossReferenceCandidates, EEditorPosition.TriggerVariable, packet.TriggerVariable, iVariableIndex);
+                    AddTraceVariable(flatVisualElementEntry, lstCrossReferenceCandidates, EEditorPosition.RecordCondition, packet.Condition, iVariableIndex);
 
                     ITraceMgrVariable[] variables = packet.Variables;
 
@@ -189,18 +189,18 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                     {
                         for (int iIndex = 0; iIndex < variables.Length; iIndex++)
                         {
-                            AddTraceVariable(flatVisualElementEntry, lstCrossReferenceCandidates, EEditorPosition.eName, variables[iIndex].VariableName, iIndex);
+                            AddTraceVariable(flatVisualElementEntry, lstCrossReferenceCandidates, EEditorPosition.Variable, variables[iIndex].VariableName, iIndex);
 
                             ITraceMgrVariable3 traceMgrVariable3 = variables[iIndex] as ITraceMgrVariable3;
                             if (traceMgrVariable3 != null)
                             {
-                                AddTraceVariable(flatVisualElementEntry, lstCrossReferenceCandidates, EEditorPosition.eVisibilityVariableName, traceMgrVariable3.VisibilityVariableName, iIndex);
+                                AddTraceVariable(flatVisualElementEntry, lstCrossReferenceCandidates, EEditorPosition.VisibilityVariable, traceMgrVariable3.VisibilityVariableName, iIndex);
                             }
 
                             ITraceMgrVariable8 traceMgrVariable8 = variables[iIndex] as ITraceMgrVariable8;
                             if (traceMgrVariable8 != null)
                             {
-                                AddTraceVariable(flatVisualElementEntry, lstCrossReferenceCandidates, EEditorPosition.eRecordCondition, traceMgrVariable8.RecordCondition, iIndex);
+                                AddTraceVariable(flatVisualElementEntry, lstCrossReferenceCandidates, EEditorPosition.VariableRecordCondition, traceMgrVariable8.RecordCondition, iIndex);
                             }
                         }
                     }
@@ -608,8 +608,8 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                     ITraceMgrPacket packet = ((ITraceMgrPacketContainer)basicTypeNode.Value).Packet;
                     int iVariableIndex = -1;
 
-                    AddTraceVariableForDeviceParameter(flatVisualElementEntry, additionalCrossReferences, EEditorPosition.eTriggerVariable, packet.TriggerVariable, moVisu, gdApplication, iVariableIndex);
-                    AddTraceVariableForDeviceParameter(flatVisualElementEntry, additionalCrossReferences, EEditorPosition.eCondition, packet.Condition, moVisu, gdApplication, iVariableIndex);
+                    AddTraceVariableForDeviceParameter(flatVisualElementEntry, additionalCrossReferences, EEditorPosition.TriggerVariable, packet.TriggerVariable, moVisu, gdApplication, iVariableIndex);
+                    AddTraceVariableForDeviceParameter(flatVisualElementEntry, additionalCrossReferences, EEditorPosition.RecordCondition, packet.Condition, moVisu, gdApplication, iVariableIndex);
 
                     ITraceMgrVariable[] variables = packet.Variables;
 
@@ -617,18 +617,18 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                     {
                         for (int iIndex = 0; iIndex < variables.Length; iIndex++)
                         {
-                            AddTraceVariableForDeviceParameter(flatVisualElementEntry, additionalCrossReferences, EEditorPosition.eName, variables[iIndex].VariableName, moVisu, gdApplication, iIndex);
+                            AddTraceVariableForDeviceParameter(flatVisualElementEntry, additionalCrossReferences, EEditorPosition.Variable, variables[iIndex].VariableName, moVisu, gdApplication, iIndex);
 
                             ITraceMgrVariable3 traceMgrVariable3 = variables[iIndex] as ITraceMgrVariable3;
                             if (traceMgrVariable3 != null)
                             {
-                                AddTraceVariableForDeviceParameter(flatVisualElementEntry, additionalCrossReferences, EEditorPosition.eVisibilityVariableName, traceMgrVariable3.VisibilityVariableName, moVisu, gdApplication, iIndex);
+                                AddTraceVariableForDeviceParameter(flatVisualElementEntry, additionalCrossReferences, EEditorPosition.VisibilityVariable, traceMgrVariable3.VisibilityVariableName, moVisu, gdApplication, iIndex);
                             }
 
                             ITraceMgrVariable8 traceMgrVariable8 = variables[iIndex] as ITraceMgrVariable8;
                             if (traceMgrVariable8 != null)
                             {
-                                AddTraceVariableForDeviceParameter(flatVisualElementEntry, additionalCrossReferences, EEditorPosition.eRecordCondition, traceMgrVariable8.RecordCondition, moVisu, gdApplication, iIndex);
+                                AddTraceVariableForDeviceParameter(flatVisualElementEntry, additionalCrossReferences, EEditorPosition.VariableRecordCondition, traceMgrVariable8.RecordCondition, moVisu, gdApplication, iIndex);
                             }
                         }
                     }
@@ -669,7 +669,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                 (short)stTextualSnippet.Length);
             IAccessInfo2 access = (IAccessInfo2)APEnvironment.CrossReferenceService.CreateAccessInfo(
                 pos,
-                AccessFlag.Explicit,
+                AccessFlag.Verbatim,
                 metaObject.ParentObjectGuid,
                 metaObject.ObjectGuid);
 
@@ -678,7 +678,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
             // as the owner of the virtual reference.
             ISignature signature = ((IPreCompileContext9)APEnvironment.LanguageModelMgr.GetPrecompileContext(gdApplication)).AllSignatures[0];
 
-            return APEnvironment.CrossReferenceService.CreateNode(stTextualSnippet, access, null, signature, CrossRefSearchType.Generic, CrossRefOccurence.Implementation, CrossReferenceMatchType.Perfect);
+            return APEnvironment.CrossReferenceService.CreateNode(stTextualSnippet, access, null, signature, CrossRefSearchType.POU, CrossRefOccurence.Usage, CrossReferenceMatchType.Exact);
         }
 
         private void AddTraceVariableForDeviceParameter(FlatVisualElementEntry flatVisualElementEntry, List<ICrossReferenceNode> additionalCrossReferences, EEditorPosition eEditorPosition, string stVariable, IMetaObject moVisu, Guid gdApplication, [global::System.Runtime.InteropServices.Optional]int iVariableIndex)
@@ -849,13 +849,13 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                 {
                     string name = variableInfo.varExp.ToString();
                     ISourcePosition pos = CreateSourcePos(moVisu, newSourcePos.Position, (short)name.Length, variableInfo.varExp.Position.PositionOffset);
-                    CrossRefSearchType searchType = CrossRefSearchType.Generic;
+                    CrossRefSearchType searchType = CrossRefSearchType.POU;
                     if (variableInfo.variable != null)
                     {
-                        searchType = CrossRefSearchType.Var;
+                        searchType = CrossRefSearchType.Variable;
                     }
                     ICrossReferenceNode node = CreateCrossReferenceNode(moVisu, variableInfo.varExp.ToString(), variableInfo.variable, variableInfo.sig, pos, searchType,
-                        CrossReferenceMatchType.Perfect, variableInfo.access
+                        CrossReferenceMatchType.Exact, variableInfo.access
                     );
                     if (node != null)
                     {
@@ -879,7 +879,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
             if (yAxisCommon != null)
             {
                 var packet = traceMgrPacketContainer.Packet;
-                backgroundCrossRefs = GetTraceVariableSpecificVirtualCrossReferences(EEditorPosition.eMinimumVariableCommon, 0, flatVisualElementEntry, moVisu, gdApplication, yAxisCommon.MinimumVariable);
+                backgroundCrossRefs = GetTraceVariableSpecificVirtualCrossReferences(EEditorPosition.MinimumVariable, 0, flatVisualElementEntry, moVisu, gdApplication, yAxisCommon.MinimumVariable);
                 foreach (var crossReference in backgroundCrossRefs)
                 {
                     if (crossReference != null)
@@ -887,7 +887,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                         yield return crossReference;
                     }
                 }
-                backgroundCrossRefs = GetTraceVariableSpecificVirtualCrossReferences(EEditorPosition.eMaximumVariableCommon, 0, flatVisualElementEntry, moVisu, gdApplication, yAxisCommon.MaximumVariable);
+                backgroundCrossRefs = GetTraceVariableSpecificVirtualCrossReferences(EEditorPosition.MaximumVariable, 0, flatVisualElementEntry, moVisu, gdApplication, yAxisCommon.MaximumVariable);
                 foreach (var crossReference in backgroundCrossRefs)
                 {
                     if (crossReference != null)
@@ -909,7 +909,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                         var axisSettings5 = axisSettings as IAxisSettings5;
                         if (axisSettings5 != null)
                         {
-                            backgroundCrossRefs = GetTraceVariableSpecificVirtualCrossReferences(EEditorPosition.eMinimumVariableCommon, iIndex, flatVisualElementEntry, moVisu, gdApplication, axisSettings5.MinimumVariable);
+                            backgroundCrossRefs = GetTraceVariableSpecificVirtualCrossReferences(EEditorPosition.MinimumVariable, iIndex, flatVisualElementEntry, moVisu, gdApplication, axisSettings5.MinimumVariable);
                             foreach (var crossReference in backgroundCrossRefs)
                             {
                                 if (crossReference != null)
@@ -917,7 +917,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                     yield return crossReference;
                                 }
                             }
-                            backgroundCrossRefs = GetTraceVariableSpecificVirtualCrossReferences(EEditorPosition.eMaximumVariableCommon, iIndex, flatVisualElementEntry, moVisu, gdApplication, axisSettings5.MaximumVariable);
+                            backgroundCrossRefs = GetTraceVariableSpecificVirtualCrossReferences(EEditorPosition.MaximumVariable, iIndex, flatVisualElementEntry, moVisu, gdApplication, axisSettings5.MaximumVariable);
                             foreach (var crossReference in backgroundCrossRefs)
                             {
                                 if (crossReference != null)
@@ -936,7 +936,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                 for (int iVariableDisplayInfoIndex = 0; iVariableDisplayInfoIndex < variableSettings.Count; iVariableDisplayInfoIndex++)
                 {
                     backgroundCrossRefs = GetTraceVariableSpecificVirtualCrossReferences(
-                        EEditorPosition.eBackgroundVariableName, iVariableDisplayInfoIndex, flatVisualElementEntry, moVisu, gdApplication, variableSettings[iVariableDisplayInfoIndex].VariableName);
+                        EEditorPosition.TrendDisplaySettingVariableName, iVariableDisplayInfoIndex, flatVisualElementEntry, moVisu, gdApplication, variableSettings[iVariableDisplayInfoIndex].VariableName);
                     foreach (var crossReference in backgroundCrossRefs)
                     {
                         if (crossReference != null)
@@ -964,7 +964,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
         private ICrossReferenceNode CreateCrossReferenceNode(IMetaObject moVisu, string stName, IVariable variable, ISignature signature, ISourcePosition pos, CrossRefSearchType searchType, CrossReferenceMatchType matchType, AccessFlag access)
         {
             IAccessInfo2 access2 = (IAccessInfo2)APEnvironment.CrossReferenceService.CreateAccessInfo(pos, access, moVisu.ParentObjectGuid, moVisu.ObjectGuid);
-            return APEnvironment.CrossReferenceService.CreateNode(stName, access2, variable, signature, searchType, CrossRefOccurence.Implementation, matchType);
+            return APEnvironment.CrossReferenceService.CreateNode(stName, access2, variable, signature, searchType, CrossRefOccurence.Usage, matchType);
         }
 
         private ISourcePosition CreateSourcePos(IMetaObject mosVisu, long lPosition, short sLength, short sOffset)
@@ -999,12 +999,12 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
 
                         if (variableInfo.sig != null)
                         {
-                            CrossRefSearchType searchType = CrossRefSearchType.Var;
+                            CrossRefSearchType searchType = CrossRefSearchType.Variable;
                             if (variableInfo.variable == null) 
                             {
-                                searchType = CrossRefSearchType.Generic;
+                                searchType = CrossRefSearchType.POU;
                             }
-                            ICrossReferenceNode node = CreateCrossReferenceNode(moVisu, name, variableInfo.variable, variableInfo.sig, CreateSourcePos(moVisu, lPos, sLength, sOffset), searchType, CrossReferenceMatchType.Perfect, variableInfo.access);
+                            ICrossReferenceNode node = CreateCrossReferenceNode(moVisu, name, variableInfo.variable, variableInfo.sig, CreateSourcePos(moVisu, lPos, sLength, sOffset), searchType, CrossReferenceMatchType.Exact, variableInfo.access);
                             additionalCrossReferences.Add(node);
                         }
                     }
@@ -1029,10 +1029,10 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                                                                                             0,
                                                                                                             (short)crossReferenceCandidate.ConfiguredCodeSnippet.Length);
                             IAccessInfo2 access = (IAccessInfo2)APEnvironment.CrossReferenceService.CreateAccessInfo(pos,
-                                                                                                                     AccessFlag.Explicit, moVisu.ParentObjectGuid,
+                                                                                                                     AccessFlag.Verbatim, moVisu.ParentObjectGuid,
                                                                                                                      moVisu.ObjectGuid);
 
-                            ICrossReferenceNode node = CreateCrossReferenceNode(moVisu, crossReferenceCandidate.ConfiguredCodeSnippet, null, findedSignature[0], pos, CrossRefSearchType.Generic, CrossReferenceMatchType.Perfect, AccessFlag.Explicit);
+                            ICrossReferenceNode node = CreateCrossReferenceNode(moVisu, crossReferenceCandidate.ConfiguredCodeSnippet, null, findedSignature[0], pos, CrossRefSearchType.POU, CrossReferenceMatchType.Exact, AccessFlag.Verbatim);
 
                             additionalCrossReferences.Add(node);
                         }

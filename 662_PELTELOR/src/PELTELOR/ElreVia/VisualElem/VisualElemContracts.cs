@@ -482,6 +482,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IComplexInput3 : IComplexInput2
     {
+        // The member by its type node's id (the visual object's refactoring asks for it; 663's ComplexInput holds it).
+        IVisualElemMember GetVisualElemMember(long id);
     }
 
     public interface IComplexInput4 : IComplexInput3
@@ -897,6 +899,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualFrameInfo5 : IVisualFrameInfo4
     {
+        // The names alone, as the visual object's refactoring renames a frame's visualization (663's VisualFrameInfo holds it).
+        void OnlySetContainedVisualizations(string[] stsNewVisus);
     }
 
     public interface IVisualFrameReference
@@ -1014,6 +1018,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualizationNode5 : IVisualizationNode4
     {
+        // The visual object's refactoring and the visual editor's diff rename a declaration the node references (663's VisualizationNode holds it).
+        void UpdateReferencedDeclaration(long cRCIdNumber, string stReplacedExpression, IVisualElem owningElem);
     }
 
     public interface IWebVisualizationXmlGenerator
@@ -1047,6 +1053,12 @@ namespace PELTELOR.ElreVia.VisualElem
         /// <summary>The value of a named constant of the application (an axis limit given by name; the configuration
         /// dialog holds it).</summary>
         bool GetConstValue(string variableName, Guid guidApplication, Guid guidVisualization, out int value);
+
+        /// <summary>The chart's variables as searchable texts, and the field and index an element position stands for
+        /// (the visual object's search and refactoring call them; the configuration dialog holds them).</summary>
+        IList<PELTELOR.ElreVia.Core.Objects.SearchableTextBlock> GetSearchableVariables(IXYChartPropertiesPacket packet, int iElemIndexOrID);
+
+        EXYCodeGenPosition DetermineEditorPosition(ushort position, out int auxIndex);
     }
 
     public interface IXYChartElementInitialization

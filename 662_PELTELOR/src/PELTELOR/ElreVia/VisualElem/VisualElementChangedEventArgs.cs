@@ -856,6 +856,27 @@ namespace PELTELOR.ElreVia.VisualElem
 		STOREEVERYNMILLISECONDS = TrendMeasureSlowdownFactor,
 		GeneralMeasureSlowdownFactor = TrendMeasureSlowdownFactor,
 		ConditionalMeasurement_SlowdownFactor = TrendMeasureSlowdownFactor,
+		/// <summary>Names of the visual object (666) for the positions above: its trace settings, checker and code generator</summary>
+		Unknown = Undefined,
+		TraceTrigger = TriggerVariable,
+		VISUELEM_POSIT_TRACE_TRIGGERVAR_ADDR = TriggerVariable,
+		TraceCondition = RecordCondition,
+		VISUELEM_POSIT_TRACE_CONDITION_ADDR = RecordCondition,
+		TrendVariableName = Variable,
+		VISUELEM_POSIT_TRACE_VAR = Variable,
+		TrendVisibilityVariable = VisibilityVariable,
+		VISUELEM_POSIT_HIDE_VARIABLE_EXPR = VisibilityVariable,
+		TrendRecordCondition = VariableRecordCondition,
+		VariableName = TrendDisplaySettingVariableName,
+		VisibilityValue = TrendDisplaySettingVariableVisibility,
+		IndexInList = TrendDisplaySettingVariableVisibility,
+		MinVariableValue = MinimumVariable,
+		TraceYMin = MinimumVariable,
+		MaxVariableValue = MaximumVariable,
+		TraceYMax = MaximumVariable,
+		MeasureSlowdownFactor = TrendMeasureSlowdownFactor,
+		/// <summary>The colour column of the trend's variable display settings (the visual object names it; no position of the first commit)</summary>
+		VariableColor = 13300,
 	}
 
 	/// <summary>
