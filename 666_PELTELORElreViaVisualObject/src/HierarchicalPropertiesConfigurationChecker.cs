@@ -151,7 +151,7 @@ namespace PELTELOR.ElreVia.VisualObject
             // Only manually mapped entries with a variable that exists in the interface are judged
             // by that variable's declaration; every other entry falls back to the entry's own
             // VariableType.
-            if (_node.DataEntry.MappingType == MappingType.Manual && !String.IsNullOrWhiteSpace(_node.DataEntry.Variable))
+            if (_node.DataEntry.MappingType == MappingType.MapToExisting && !String.IsNullOrWhiteSpace(_node.DataEntry.Variable))
             {
                 var varFromInterface = FindVarInInterface(_node.DataEntry.Variable);
                 if (varFromInterface != null)
@@ -168,7 +168,7 @@ namespace PELTELOR.ElreVia.VisualObject
             stReason = String.Empty;
             // An in/out interface variable accepts only the default editor.
             if (interfaceVar.VariableType == Operator.VarInOut &&
-                _node.DataEntry.GenericValue.EditorType != EditorType.Default)
+                _node.DataEntry.GenericValue.EditorType != EditorType.DefaultEditor)
             {
                 stReason = Strings.ConfigError_InvalidEditor_VarInOut;
                 return true;
@@ -218,8 +218,8 @@ namespace PELTELOR.ElreVia.VisualObject
                     return (_node.DataEntry.VariableType != TypeClass.String.ToString().ToUpper());
 
                 // These editors accept any data type.
-                case EditorType.AssignText:
-                case EditorType.None:
+                case EditorType.Text:
+                case EditorType.NoneProperty:
                 default:
                     return false;
             }
@@ -268,7 +268,7 @@ namespace PELTELOR.ElreVia.VisualObject
                 // A non-manual entry also collides with a variable of the same name in the
                 // visual's interface, because it would create that variable itself.
                 if (FindEntryByVarName(_hierarchicalProperties.Entries, stToCheck, _node) != null ||
-                    (_node.DataEntry.MappingType != MappingType.Manual && FindVarInInterface(stToCheck) != null))
+                    (_node.DataEntry.MappingType != MappingType.MapToExisting && FindVarInInterface(stToCheck) != null))
                 {
                     messages.Add(new VisualInterfaceErrorMessage(String.Format(Strings.ConfigError_NameNotUnique, stToCheck),
                         lPosition, Severity.Error));
@@ -283,7 +283,7 @@ namespace PELTELOR.ElreVia.VisualObject
                 if (curEntry is IHierarchicalPropertyNode)
                 {
                     // Mapped variables can be in the form of 'NodeName.Variable', these need to be treated differently than manually editable variable names.
-                    if (curEntry.DataEntry.MappingType == MappingType.Manual
+                    if (curEntry.DataEntry.MappingType == MappingType.MapToExisting
                         || !String.Equals(curEntry.DataEntry.Variable, stName, StringComparison.InvariantCultureIgnoreCase)
                         || (excludedFromSearch != null && excludedFromSearch.IsEqual(curEntry)))
                         continue;
@@ -309,7 +309,7 @@ namespace PELTELOR.ElreVia.VisualObject
 
         private void ExistsMappedVariable(ICollection<IVisualInterfaceErrorMessage> messages, string stNewValue, long lPosition)
         {
-            if (_node.DataEntry.MappingType == MappingType.Manual &&
+            if (_node.DataEntry.MappingType == MappingType.MapToExisting &&
                 FindVarInInterface(stNewValue) == null)
             {
                 messages.Add(new VisualInterfaceErrorMessage(String.Format(Strings.ConfigError_MappedVarDoesNotExist, stNewValue),
@@ -432,7 +432,7 @@ namespace PELTELOR.ElreVia.VisualObject
 
         private void DoTypesMatch(ICollection<IVisualInterfaceErrorMessage> messages, string stTypeToCheck, long lPosition)
         {
-            if (_node.DataEntry.MappingType == MappingType.Manual)
+            if (_node.DataEntry.MappingType == MappingType.MapToExisting)
             {
                 var varFromInterface = FindVarInInterface(_node.DataEntry.Variable);
                 // Only the checked type is upper-cased before the case-sensitive comparison with

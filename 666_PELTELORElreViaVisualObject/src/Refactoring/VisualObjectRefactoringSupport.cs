@@ -731,7 +731,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                         EXYCodeGenPosition position = APEnvironment.XYChartConfigurator.DetermineEditorPosition(usPosition, out iWhichOne);
                         switch (position)
                         {
-                            case EXYCodeGenPosition.UpdateRoutineName:
+                            case EXYCodeGenPosition.UpdateVariable:
                                 {
                                     string stVar = packet.VariableUpdate;
                                     stVar = Replace(stVar, renameOperation, node);
@@ -739,7 +739,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                     bFound = true;
                                     break;
                                 }
-                            case EXYCodeGenPosition.DataUpdateRoutine:
+                            case EXYCodeGenPosition.AutoUpdEnaVar:
                                 {
                                     string stVar = packet.AutoUpdEnaVariable;
                                     stVar = Replace(stVar, renameOperation, node);
@@ -747,7 +747,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                     bFound = true;
                                     break;
                                 }
-                            case EXYCodeGenPosition.PermanentUpdateVariable:
+                            case EXYCodeGenPosition.ElementVariable:
                                 {
                                     string stVar = packet.VariableElement;
                                     stVar = Replace(stVar, renameOperation, node);
@@ -755,7 +755,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                     bFound = true;
                                     break;
                                 }
-                            case EXYCodeGenPosition.ValueLineUpdateVariable:
+                            case EXYCodeGenPosition.CursorVariable:
                                 {
                                     string stVar = packet.MainCursorPosVariable;
                                     stVar = Replace(stVar, renameOperation, node);
@@ -775,7 +775,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                     }
                                     break;
                                 }
-                            case EXYCodeGenPosition.AxisMinValue:
+                            case EXYCodeGenPosition.AxisMinValueVar:
                                 {
                                     var axis = GetXYChartAxisPacket(packet, iWhichOne) as IXYChartPropertiesAxis2;
                                     if (null != axis)
@@ -787,7 +787,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                     }
                                     break;
                                 }
-                            case EXYCodeGenPosition.AxisMaxValue:
+                            case EXYCodeGenPosition.AxisMaxValueVar:
                                 {
                                     var axis = GetXYChartAxisPacket(packet, iWhichOne) as IXYChartPropertiesAxis2;
                                     if (null != axis)
@@ -811,7 +811,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                     }
                                     break;
                                 }
-                            case EXYCodeGenPosition.CurveChangedVariable:
+                            case EXYCodeGenPosition.CurveCursorVariable:
                                 {
                                     IXYChartPropertiesCurve packetCvPos = GetXYChartCurvePacket(packet, iWhichOne);
                                     if (null != packetCvPos)
@@ -823,7 +823,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                     }
                                     break;
                                 }
-                            case EXYCodeGenPosition.CurveXVariable:
+                            case EXYCodeGenPosition.CurveDataX:
                                 {
                                     IXYChartPropertiesCurve packetCvPos = GetXYChartCurvePacket(packet, iWhichOne);
                                     if (null != packetCvPos)
@@ -840,7 +840,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                     }
                                     break;
                                 }
-                            case EXYCodeGenPosition.CurveYVariable:
+                            case EXYCodeGenPosition.CurveDataY:
                                 {
                                     IXYChartPropertiesCurve packetCvPos = GetXYChartCurvePacket(packet, iWhichOne);
                                     if (null != packetCvPos)
@@ -857,7 +857,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                     }
                                     break;
                                 }
-                            case EXYCodeGenPosition.CurveXElementNameVariable:
+                            case EXYCodeGenPosition.CurveDataXStrElem:
                                 {
                                     IXYChartPropertiesCurve packetCvPos = GetXYChartCurvePacket(packet, iWhichOne);
                                     if (null != packetCvPos)
@@ -869,7 +869,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                     }
                                     break;
                                 }
-                            case EXYCodeGenPosition.CurveYElementNameVariable:
+                            case EXYCodeGenPosition.CurveDataYStrElem:
                                 {
                                     IXYChartPropertiesCurve packetCvPos = GetXYChartCurvePacket(packet, iWhichOne);
                                     if (null != packetCvPos)
@@ -881,7 +881,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                     }
                                     break;
                                 }
-                            case EXYCodeGenPosition.XMinValue:
+                            case EXYCodeGenPosition.CurveDataIxMin:
                                 {
                                     // A minimum or maximum marked as constant holds a number, not
                                     // a variable, and is left as it is.
@@ -894,7 +894,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                     }
                                     break;
                                 }
-                            case EXYCodeGenPosition.XMaxValue:
+                            case EXYCodeGenPosition.CurveDataIxMax:
                                 {
                                     if (GetXYChartCurvePacket(packet, iWhichOne) is IXYChartPropertiesCurve2 packetCvPos && (packetCvPos.DataIxMaxValueAttrib & EXYVariableAttrib.IMAGEINDEX_CONST) == 0)
                                     {
@@ -905,7 +905,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                     }
                                     break;
                                 }
-                            case EXYCodeGenPosition.AxisTimeLanguageNumRep:
+                            case EXYCodeGenPosition.AxisTLNumberReplace:
                                 {
                                     if (GetXYChartAxisPacket(packet, iWhichOne) is IXYChartPropertiesAxis2 axis && axis is IXYChartPropertiesAxis3 axis2)
                                     {
@@ -916,7 +916,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                     }
                                 }
                                 break;
-                            case EXYCodeGenPosition.AxisLabelID:
+                            case EXYCodeGenPosition.AxisTLLabel:
                                 {
                                     if (GetXYChartAxisPacket(packet, iWhichOne) is IXYChartPropertiesAxis2 axis && axis is IXYChartPropertiesAxis3 axis2)
                                     {
@@ -933,7 +933,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                     }
                                 }
                                 break;
-                            case EXYCodeGenPosition.AxisLevelLineLabelID:
+                            case EXYCodeGenPosition.AxisTLLevelLineLabel:
                                 {
                                     if (GetXYChartAxisPacket(packet, iWhichOne) is IXYChartPropertiesAxis2 axis && axis is IXYChartPropertiesAxis3 axis2)
                                     {
@@ -949,7 +949,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                     }
                                 }
                                 break;
-                            case EXYCodeGenPosition.AxisFormatStrID:
+                            case EXYCodeGenPosition.AxisFormatStrTL:
                                 {
                                     if (GetXYChartAxisPacket(packet, iWhichOne) is IXYChartPropertiesAxis2 axis && axis is IXYChartPropertiesAxis4 axis3)
                                     {
