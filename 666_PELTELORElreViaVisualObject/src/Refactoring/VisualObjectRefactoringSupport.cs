@@ -109,7 +109,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                             ITypeNode node = FindTypeNodeInDescriptionTree(elem.DescriptionTree, sTypeNodeId);
                                             if (node != null)
                                             {
-                                                string stNewName = Replace(node.Name, renameOperation, currentNode, CrossReferenceMatchType.Exact);
+                                                string stNewName = Replace(node.Name, renameOperation, currentNode, CrossReferenceMatchType.Name);
 
                                                 // Only nodes whose parent is IVisualizationNode5 can
                                                 // take the new declaration; other parents leave the
@@ -356,7 +356,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                             {
                                 if (member.Value is string Variable)
                                 {
-                                    string stVarNew = Replace(Variable, renameOperation, node, CrossReferenceMatchType.Exact);
+                                    string stVarNew = Replace(Variable, renameOperation, node, CrossReferenceMatchType.Name);
                                     member.Value = stVarNew;
                                     // The result reflects only the last column that held a string,
                                     // so a rename in an earlier column can be reported as not
@@ -401,7 +401,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                         // Members of the description tree hold a whole identifier, while members
                         // of a complex input are renamed as a member name inside a longer
                         // expression.
-                        CrossReferenceMatchType renameMatchType = CrossReferenceMatchType.Exact; //entire name renamed
+                        CrossReferenceMatchType renameMatchType = CrossReferenceMatchType.Name; //entire name renamed
                         if (complexInput == null)
                         {
                             //reflective elements are standalone type nodes that can be used instead of
@@ -445,7 +445,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                             {
                                 member = complexInputWithMembers.GetVisualElemMember(node2.CRCIdNumber);
                             }
-                            renameMatchType = CrossReferenceMatchType.Exact;
+                            renameMatchType = CrossReferenceMatchType.Name;
                         }
 
                         if (null != member)
@@ -582,7 +582,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                     {
                         case EEditorPosition.TriggerVariable:
                             stVar = packet.TriggerVariable;
-                            stVar = Replace(stVar, renameOperation, node, CrossReferenceMatchType.Exact, false, IsParameter(stVar));
+                            stVar = Replace(stVar, renameOperation, node, CrossReferenceMatchType.Name, false, IsParameter(stVar));
                             packet.TriggerVariable = stVar;
                             bFound = true;
                             break;
@@ -599,7 +599,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                             if (0 <= iWhichOne && iWhichOne < variables.Length)
                             {
                                 stVar = variables[iWhichOne].VariableName;
-                                stVar = Replace(stVar, renameOperation, node, CrossReferenceMatchType.Exact, false, IsParameter(stVar));
+                                stVar = Replace(stVar, renameOperation, node, CrossReferenceMatchType.Name, false, IsParameter(stVar));
                                 variables[iWhichOne].VariableName = stVar;
                                 bFound = true;
                             }

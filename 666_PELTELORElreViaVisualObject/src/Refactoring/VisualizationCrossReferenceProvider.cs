@@ -678,7 +678,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
             // as the owner of the virtual reference.
             ISignature signature = ((IPreCompileContext9)APEnvironment.LanguageModelMgr.GetPrecompileContext(gdApplication)).AllSignatures[0];
 
-            return APEnvironment.CrossReferenceService.CreateNode(stTextualSnippet, access, null, signature, CrossRefSearchType.POU, CrossRefOccurence.Usage, CrossReferenceMatchType.Exact);
+            return APEnvironment.CrossReferenceService.CreateNode(stTextualSnippet, access, null, signature, CrossRefSearchType.POU, CrossRefOccurence.Usage, CrossReferenceMatchType.Name);
         }
 
         private void AddTraceVariableForDeviceParameter(FlatVisualElementEntry flatVisualElementEntry, List<ICrossReferenceNode> additionalCrossReferences, EEditorPosition eEditorPosition, string stVariable, IMetaObject moVisu, Guid gdApplication, [global::System.Runtime.InteropServices.Optional]int iVariableIndex)
@@ -855,7 +855,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                         searchType = CrossRefSearchType.Variable;
                     }
                     ICrossReferenceNode node = CreateCrossReferenceNode(moVisu, variableInfo.varExp.ToString(), variableInfo.variable, variableInfo.sig, pos, searchType,
-                        CrossReferenceMatchType.Exact, variableInfo.access
+                        CrossReferenceMatchType.Name, variableInfo.access
                     );
                     if (node != null)
                     {
@@ -1004,7 +1004,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                             {
                                 searchType = CrossRefSearchType.POU;
                             }
-                            ICrossReferenceNode node = CreateCrossReferenceNode(moVisu, name, variableInfo.variable, variableInfo.sig, CreateSourcePos(moVisu, lPos, sLength, sOffset), searchType, CrossReferenceMatchType.Exact, variableInfo.access);
+                            ICrossReferenceNode node = CreateCrossReferenceNode(moVisu, name, variableInfo.variable, variableInfo.sig, CreateSourcePos(moVisu, lPos, sLength, sOffset), searchType, CrossReferenceMatchType.Name, variableInfo.access);
                             additionalCrossReferences.Add(node);
                         }
                     }
@@ -1032,7 +1032,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
                                                                                                                      AccessFlag.Verbatim, moVisu.ParentObjectGuid,
                                                                                                                      moVisu.ObjectGuid);
 
-                            ICrossReferenceNode node = CreateCrossReferenceNode(moVisu, crossReferenceCandidate.ConfiguredCodeSnippet, null, findedSignature[0], pos, CrossRefSearchType.POU, CrossReferenceMatchType.Exact, AccessFlag.Verbatim);
+                            ICrossReferenceNode node = CreateCrossReferenceNode(moVisu, crossReferenceCandidate.ConfiguredCodeSnippet, null, findedSignature[0], pos, CrossRefSearchType.POU, CrossReferenceMatchType.Name, AccessFlag.Verbatim);
 
                             additionalCrossReferences.Add(node);
                         }
