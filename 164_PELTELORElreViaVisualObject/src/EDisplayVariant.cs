@@ -27,6 +27,8 @@ namespace PELTELOR.ElreVia.VisualObject
 		// the target, and the anyX display variants (the plain one, the text one, which includes it, and the 32 bit GPU one).
 		CEDV_WEBVISU = WebVisu, CEDV_TARGET_WEBVISUSERVER = 16, CDV_ANYX = 32, CDV_ANYXTEXT = 96, CDV_ANYX32GPU = 128,
 		// The visual object's client checks name the target and the web visualization so (aliases).
-		Target = TargetVisu, Web = WebVisu
+		Target = TargetVisu, Web = WebVisu,
+		// The utilities compare the display variants with the web visualization alone under this name (alias).
+		WebVisuOnly = WebVisu
 	}
 }

@@ -19,6 +19,10 @@ namespace PELTELOR.ElreVia.VisualObject
 		LimitedDownload = 2,
 		/// <exclude />
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
-		FullDownload = 3
+		FullDownload = 3,
+		// The visual manager's dialog default and the light target visualization's font code name the settings so
+		// (aliases): no download, only the used fonts, all fonts, the individually limited range.
+		Off = NoDownload, Inactive = NoDownload, Smart = MinimalDownload, Complete = FullDownload,
+		Individual = LimitedDownload, Limited = LimitedDownload
 	}
 }

@@ -9,9 +9,20 @@ using PELTELOR.ElreVia.VisualStyles;
 namespace PELTELOR.ElreVia.VisualObject
 {
 	// base class for code-sharing
-	internal class ImageRefCountCheckerBase : StyleBaseConstraintChecker
+	internal class ImageRefCountCheckerBase : StyleBaseConstraintChecker, IVisualConstraintChecker3
 	{
 		protected IVisualErrorHandler _errorHandler;
+		// The visual manager (and its project) under which a style's image is searched again; the cache hands them in.
+		private int _nProjectHandle;
+		private Guid _gdVisuManager;
+
+		public void Init(IAvailableTargetProvider[] targetProviders, IVisualErrorHandler errorHandler, IVisualConstraintCheckerCache constraintCheckerCache,
+			PELTELOR.ElreVia.Core.Objects.IMetaObject metaObject, IVisualizationStyle activeStyle, int nProjectHandle, Guid gdApplication, Guid gdVisuManager)
+		{
+			_nProjectHandle = nProjectHandle;
+			_gdVisuManager = gdVisuManager;
+			Init(targetProviders, errorHandler, constraintCheckerCache, metaObject, activeStyle);
+		}
 
 		public ImageRefCountCheckerBase() : base()
 		{
@@ -158,19 +169,19 @@ namespace PELTELOR.ElreVia.VisualObject
 				}
 			}
 			// default
-			return ScaleType.PER_DEVICE;
+			return ScaleType.Isotropic;
 		}
 
 		/// <summary>
-		/// The comparison ignores case, so "fixed" and "FIXED" both give FIXED.
+		/// The comparison ignores case, so "fixed" and "FIXED" both give Fixed; any other value gives the isotropic scaling.
 		/// </summary>
 		private static ScaleType ParseScaleType(string value)
 		{
 			if (value.Equals("ANISOTROPIC", StringComparison.OrdinalIgnoreCase))
-				return ScaleType.ANISOTROPIC;
+				return ScaleType.Anisotropic;
 			if (value.Equals("FIXED", StringComparison.OrdinalIgnoreCase))
-				return ScaleType.FIXED;
-			return ScaleType.PER_DEVICE;
+				return ScaleType.Fixed;
+			return ScaleType.Isotropic;
 		}
 	}
 
@@ -381,7 +392,7 @@ namespace PELTELOR.ElreVia.VisualObject
 				if (background.UseBackgroundBitmap)
 				{
 					this.AddImagePoolItem(background.BackgroundBitmapId,
-						false, null, true, ScaleType.FIXED);
+						false, null, true, ScaleType.Fixed);
 				}
 			}
 		}

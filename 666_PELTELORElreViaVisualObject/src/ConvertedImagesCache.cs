@@ -355,7 +355,7 @@ namespace PELTELOR.ElreVia.VisualObject
 					{
 						// The cast assumes the entry length fits in an int.
 						_stream = new CloseOurselfsStreamWrapper((int)source.Length);
-						source.CopyStream(_stream);
+						Utilities.CopyStream(source, _stream);
 					}
 				}
 				return _stream;
@@ -415,7 +415,7 @@ namespace PELTELOR.ElreVia.VisualObject
         private static Image RenderSizeImage(IImageInfoVectorBased vectorImage, ImageSizeInfo sizeInfo)
         {
             Debug.Assert(vectorImage != null, "vectorImage != null");
-            return vectorImage.RenderImage(sizeInfo.Size, sizeInfo.Isotropic ? ImageScalingMode.Isotropic : ImageScalingMode.AllowAnisotropic);
+            return vectorImage.RenderImage(sizeInfo.Size, sizeInfo.Isotropic ? ImageScalingMode.Isotropic : ImageScalingMode.Discrete);
         }
 
         private string ZipFileName
@@ -572,7 +572,7 @@ namespace PELTELOR.ElreVia.VisualObject
                         Stream str = kvp.Value.GetStream();
                         // Rewinds because callers may have read the shared stream to its end.
                         str.Position = 0;
-                        str.CopyStream(zipOutput);
+                        Utilities.CopyStream(str, zipOutput);
                         ((CloseOurselfsStreamWrapper) str).DoDispose();
                     }
                     // The index is written last, after all image entries.

@@ -96,7 +96,7 @@ namespace PELTELOR.ElreVia.VisualObject
 			// object is treated as a non-dialog.
 			if (metaObject != null && CodeGeneration.CompilerVersions.GE_V35_2)
 			{
-				isDialog = metaObject.IsDialogVisualization();
+				isDialog = Utilities.IsDialogVisualization(metaObject);
 			}
 
 			// Dialogs do not have a static visualization part.
@@ -347,7 +347,7 @@ namespace PELTELOR.ElreVia.VisualObject
 			bool isDialog = false;
 			if (metaObject != null && CodeGeneration.CompilerVersions.GE_V35_2)
 			{
-				isDialog = metaObject.IsDialogVisualization();
+				isDialog = Utilities.IsDialogVisualization(metaObject);
 			}
 
 			// Dialogs keep their full element list; only elements with optimized background

@@ -1,6 +1,8 @@
 using System;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualStyles;
+// The style bits Utilities.ConvertFontStyle gives (the paint commands' font style flags).
+using FontStyleFlags = PELTELOR.ElreVia.VisualPaintCommands.FontStyleFlags;
 
 namespace PELTELOR.ElreVia.VisualObject
 {
@@ -196,15 +198,15 @@ namespace PELTELOR.ElreVia.VisualObject
         /// </summary>
         private string DeriveStringFontStyle(UInt32 uiValue)
         {
-            if ((uiValue & (UInt32)VisualFontStyle.FontStyleBold) != 0 && (uiValue & (UInt32)VisualFontStyle.FontStyleItalic) != 0)
+            if ((uiValue & (UInt32)FontStyleFlags.Bold) != 0 && (uiValue & (UInt32)FontStyleFlags.Italic) != 0)
             {
                 return "bold_italic";
             }
-            else if ((uiValue & (UInt32)VisualFontStyle.FontStyleBold) != 0)
+            else if ((uiValue & (UInt32)FontStyleFlags.Bold) != 0)
             {
                 return "bold";
             }
-            else if ((uiValue & (UInt32)VisualFontStyle.FontStyleItalic) != 0)
+            else if ((uiValue & (UInt32)FontStyleFlags.Italic) != 0)
             {
                 return "italic";
             }
@@ -440,7 +442,7 @@ namespace PELTELOR.ElreVia.VisualObject
                     if (((IBasicTypeNode)node).Value.ToString().Equals("VCENTER") || ((IBasicTypeNode)node).Value.ToString().Equals("BOTTOM") ||
                        ((IBasicTypeNode)node).Value.ToString().Equals("HCENTER") || ((IBasicTypeNode)node).Value.ToString().Equals("RIGHT"))
                     {
-                        _errorHandler.AddError(VisualErrorSeverity.Message, Strings.UnsupportetButtonImagePosition_Warning,
+                        _errorHandler.AddError(VisualErrorSeverity.Information, Strings.UnsupportetButtonImagePosition_Warning,
                         GetSourcePosition(iElemIndexOrID, node));
                     }
                 }

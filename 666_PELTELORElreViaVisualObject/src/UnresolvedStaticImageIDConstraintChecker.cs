@@ -54,12 +54,12 @@ namespace PELTELOR.ElreVia.VisualObject
 
             //check if it is a static image reference, 
             //if that is the case, then check if the referenced resource is existing
-            if (StaticImageCheckUtils.ShouldAddWarning(_metaObject.ProjectHandle, _metaObject.ObjectGuid, cvUsed, imagePoolSearcher))
+            if (global::VisuUtilities.StaticImageCheckUtils.ShouldAddWarning(_metaObject.ProjectHandle, _metaObject.ObjectGuid, cvUsed, imagePoolSearcher))
             {
                 // Style images are looked up again through the visualization manager, and only a
                 // failure there too gives a warning.
                 bool bDefaultStyle = sRes.StartsWith("__VisualizationStyle.");
-                if(bDefaultStyle && StaticImageCheckUtils.ShouldAddWarning(_nProjectHandle, _gdVisuManager, cvUsed, imagePoolSearcher))
+                if(bDefaultStyle && global::VisuUtilities.StaticImageCheckUtils.ShouldAddWarning(_nProjectHandle, _gdVisuManager, cvUsed, imagePoolSearcher))
                 {
                     _errorHandler.AddError(VisualErrorSeverity.Warning,
                         Strings.Warning_ConstraintChecker_UnresolvedStaticImageId, GetSourcePosition(iElemIndexOrID, cvUsed));

@@ -86,7 +86,7 @@ namespace PELTELOR.ElreVia.VisualObject
             {
                 // Language model updates are held back while objects change and are done per
                 // visualization afterwards in DoUpdateLanguageModel.
-                APEnvironment.Engine.BeginSuppressUpdateLanguageModel();
+                ((IEngine10)APEnvironment.Engine).BeginSuppressUpdateLanguageModel();
 
                 foreach (Guid gdVisu in _lstVisusToCheck)
                 {
@@ -111,7 +111,7 @@ namespace PELTELOR.ElreVia.VisualObject
             }
             finally
             {
-                APEnvironment.Engine.EndSuppressUpdateLanguageModel();
+                ((IEngine10)APEnvironment.Engine).EndSuppressUpdateLanguageModel();
             }
 
             // Runs after all visualizations are checked, because any element may set the flag.

@@ -322,7 +322,7 @@ namespace PELTELOR.ElreVia.VisualObject
         {
             get
             {
-                ILibraryIdentifiers identifiers = LibraryIdentifiersFactory.CreateLibraryIdentifiers();
+                ILibraryIdentifiers identifiers = LibraryIdentifiersFactory.CreateLibraryIdentifiers(null);
                 System.Diagnostics.Debug.Assert(identifiers != null);
                 // With neither object known the library name is used, because there is nothing to
                 // test for TargetVisuLight.
@@ -569,7 +569,7 @@ namespace PELTELOR.ElreVia.VisualObject
                         obj.ViewSettings.StartVisu = stStartVisu;
                     }
 
-                    Guid g = APEnvironment.ObjectMgr.AddObject(_iProjHandle, _mosApplication.ObjectGuid, Guid.NewGuid(), obj,
+                    Guid g = APEnvironment.ObjectMgr.AddObject(_iProjHandle, _mosApplication.ObjectGuid, Guid.NewGuid(), (IObject)obj,
                         APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "VisualManagerObjectName"),
                         -1);
                     fac.ObjectCreated(_iProjHandle, g);

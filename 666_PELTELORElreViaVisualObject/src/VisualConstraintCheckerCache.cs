@@ -225,7 +225,7 @@ namespace PELTELOR.ElreVia.VisualObject
 					FlatVisualElementList elements = new FlatVisualElementList(visualObject.VisualElemList);
 					for (int iElem = 0; iElem < elements.Count; iElem++)
 					{
-						IVisualElem elem = elements[iElem];
+						IVisualElem elem = elements[iElem].Element;
 						ITypeNodeTree tree = elem.DescriptionTree;
 						IVisualElem5 elem5 = elem as IVisualElem5;
 						if (elem5 != null && tree != null)
@@ -373,7 +373,7 @@ namespace PELTELOR.ElreVia.VisualObject
 			}
 			sb.AppendLine("VAR_GLOBAL");
 			sb.AppendLine("END_VAR");
-			Guid gdList = GuidHelper.CreateNameBasedGuid(Guids.PluginGuid, _gdApplication, ConstraintErrorsGVLName, GuidHelper.UUIDVersion.V5Sha1);
+			Guid gdList = GuidHelper.CreateNameBasedGuid(Guids.PluginGuid, _gdApplication, ConstraintErrorsGVLName, GuidHelper.UUIDVersion.Version5);
 			TextualLanguageModelUtils.WriteGlobalVarList(writer, gdList, ConstraintErrorsGVLName, sb.ToString(), stMessageGuidPragma,
 				string.Empty, VisuSignatureFlag.LinkAlways, false);
 		}

@@ -29,17 +29,13 @@ namespace PELTELOR.ElreVia.VisualObject {
                     targetMetaObject = APEnvironment.ObjectMgr.GetObjectToModify(nTargetProjectHandle, targetObjectGuid);
                     VisualManagerObject target = (VisualManagerObject)targetMetaObject.Object;
 
-                    target._ViewSettings.BestFit = source._ViewSettings.BestFit;
-                    target._ViewSettings.ClientSize = source._ViewSettings.ClientSize;
-                    target._ViewSettings.ClientSizeMode = source._ViewSettings.ClientSizeMode;
-                    target._ViewSettings.ExtendedSettings = source._ViewSettings.ExtendedSettings;
+                    // The client size, best fit and extended settings and the target visualization stand in the
+                    // manager's client objects (target and web visualization), which are merged as objects of their own.
                     target._ViewSettings.MemoryBufferSize = source._ViewSettings.MemoryBufferSize;
-                    // The source is read through the accessor that skips the target check, so the
-                    // stored value is copied even if the current target would not allow it.
-                    target._ViewSettings.OpenTargetvisu = source._ViewSettings.OpenTargetVisuWithoutTargetCheck;
                     target._ViewSettings.PaintBufferSize = source._ViewSettings.PaintBufferSize;
                     target._ViewSettings.StartVisu = source._ViewSettings.StartVisu;
-                    target._ViewSettings.InternalVisualization = source._ViewSettings.InternalVisualizationWithoutTargetCheck;
+                    // The stored value is copied (its accessor does no target check).
+                    target._ViewSettings.InternalVisualization = source._ViewSettings.InternalVisualization;
                     target._ViewSettings.UseCurrentVisuGlobally = source._ViewSettings.UseCurrentVisuGlobally;
 
                     // Project-wide Unicode and overlay options are only touched when the target
@@ -49,8 +45,8 @@ namespace PELTELOR.ElreVia.VisualObject {
                         Boolean exists = false;
                         // Only acts when the source asks for the opposite of the current option; a
                         // source set to neither Enable nor Disable leaves the option unchanged.
-                        if ((source.UnicodeSupport == UnicodeSupport.Enable && !VisualOptionsWatcher.Singleton.UseUnicodeStrings) ||
-                                (source.UnicodeSupport == UnicodeSupport.Disable && VisualOptionsWatcher.Singleton.UseUnicodeStrings)) {
+                        if ((source.UnicodeSupport == UnicodeSupport.Enabled && !VisualOptionsWatcher.Singleton.UseUnicodeStrings) ||
+                                (source.UnicodeSupport == UnicodeSupport.Disabled && VisualOptionsWatcher.Singleton.UseUnicodeStrings)) {
                             // Looks for any other manager in the target project, because switching
                             // the option also affects that manager, so the user must confirm.
                             foreach (Guid guid in APEnvironment.ObjectMgr.GetAllObjects(nTargetProjectHandle)) {
@@ -65,10 +61,10 @@ namespace PELTELOR.ElreVia.VisualObject {
                             // default.
                             if (!exists || APEnvironment.MessageService.Prompt(Strings.SetUnicodeConfirmation_Text, PromptChoice.YesNo, PromptResult.Yes, "VisualManagerObject_SetUnicodeConfirmation_Text") == PromptResult.Yes) {
                                 switch (source.UnicodeSupport) {
-                                    case UnicodeSupport.Enable:
+                                    case UnicodeSupport.Enabled:
                                         VisualOptionsWatcher.Singleton.UseUnicodeStrings = true;
                                         break;
-                                    case UnicodeSupport.Disable:
+                                    case UnicodeSupport.Disabled:
                                         VisualOptionsWatcher.Singleton.UseUnicodeStrings = false;
                                         break;
                                     default:
@@ -79,8 +75,8 @@ namespace PELTELOR.ElreVia.VisualObject {
                         // Reset so that a manager found during the Unicode check does not skip the
                         // search for the overlay check.
                         exists = false;
-                        if ((source.OverlaySupport == OverlaySupport.Enable && !VisualOptionsWatcher.Singleton.UseOverlay) ||
-                                (source.OverlaySupport == OverlaySupport.Disable && VisualOptionsWatcher.Singleton.UseOverlay)) {
+                        if ((source.OverlaySupport == OverlaySupport.Enabled && !VisualOptionsWatcher.Singleton.UseOverlay) ||
+                                (source.OverlaySupport == OverlaySupport.Disabled && VisualOptionsWatcher.Singleton.UseOverlay)) {
                             foreach (Guid guid in APEnvironment.ObjectMgr.GetAllObjects(nTargetProjectHandle)) {
                                 IMetaObjectStub metaobject = APEnvironment.ObjectMgr.GetMetaObjectStub(nTargetProjectHandle, guid);
                                 if (typeof(VisualManagerObject).IsAssignableFrom(metaobject.ObjectType) && targetObjectGuid != metaobject.ObjectGuid) {
@@ -90,10 +86,10 @@ namespace PELTELOR.ElreVia.VisualObject {
                             }
                             if (!exists || APEnvironment.MessageService.Prompt(Strings.SetUseOverlayConfirmation_Text, PromptChoice.YesNo, PromptResult.Yes, "VisualManagerObject_SetUseOverlayConfirmation_Text") == PromptResult.Yes) {
                                 switch (source.OverlaySupport) {
-                                    case OverlaySupport.Enable:
+                                    case OverlaySupport.Enabled:
                                         VisualOptionsWatcher.Singleton.UseOverlay = true;
                                         break;
-                                    case OverlaySupport.Disable:
+                                    case OverlaySupport.Disabled:
                                         VisualOptionsWatcher.Singleton.UseOverlay = false;
                                         break;
                                     default:

@@ -25,6 +25,7 @@ using PELTELOR.ElreVia.LibManEditor;
 using PELTELOR.ElreVia.Refactoring;
 using VisualizationProfileVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.VisualizationProfileVersions;
 using EEditorPosition = PELTELOR.ElreVia.VisualElem.EEditorPosition;
+using LibraryIdentifiersFactory = PELTELOR.ElreVia.VisualObject.CodeGeneration.LibraryIdentifiersFactory;
 
 namespace PELTELOR.ElreVia.VisualObject
 {
@@ -1813,7 +1814,7 @@ namespace PELTELOR.ElreVia.VisualObject
 				{
 					// member is already known to be non-null here, so memberId is always
 					// member.Id.
-					int memberId = (null != member) ? member.Id : -1;
+					long memberId = (null != member) ? member.Id : -1;
 					if (node.CRCIdNumber == memberId)
 					{
 						string stComponentGuid = node.Attributes.GetAttributeValue("ComplexPropertyChangeListener");
@@ -2563,7 +2564,7 @@ namespace PELTELOR.ElreVia.VisualObject
 			{
 				signatureGuid = MetaObject.ObjectGuid;
 				stDescription = MetaObject.Name;
-				return RefactoringContextType.Visual;
+				return RefactoringContextType.ObjectProvidingLanguageModel;
 			}
 			else
 			{

@@ -80,7 +80,10 @@ namespace PELTELOR.ElreVia.VisualObject
                 (APEnvironment.Engine.Projects as IProjects2).ProjectImported += OnProjectImported;
             }
 
-            APEnvironment.OnlineMgr.DuringApplicationDownload += OnOnlineMgr_DuringApplicationDownload;
+            if (APEnvironment.OnlineMgr is IOnlineManager9)
+            {
+                (APEnvironment.OnlineMgr as IOnlineManager9).DuringApplicationDownload += OnOnlineMgr_DuringApplicationDownload;
+            }
 
             if (APEnvironment.ObjectMgr.ProjectConverterFactoryManager is IProjectConverterFactoryManager2)
             {
@@ -96,7 +99,10 @@ namespace PELTELOR.ElreVia.VisualObject
             APEnvironment.VisualizationStylesRepository.StyleUninstalled += StylesInstallationChanged;
             
             APEnvironment.CompilerVersionMgr.CompilerVersionChanged += OnCompilerVersionChanged;
-            APEnvironment.CompilerVersionMgr.CompilerVersionChanging += OnCompilerVersionChanging;
+            if (APEnvironment.CompilerVersionMgr is ICompilerVersionManager8)
+            {
+                (APEnvironment.CompilerVersionMgr as ICompilerVersionManager8).CompilerVersionChanging += OnCompilerVersionChanging;
+            }
 
 
             APEnvironment.VisualizationProfileMgr.BeforeActiveProfileChanging += VisualProfileManager_BeforeActiveProfileChanging;
@@ -192,7 +198,7 @@ namespace PELTELOR.ElreVia.VisualObject
                         // In internal display mode the variables are not counted, and the cache
                         // stays marked as not loaded, so the rebuild runs again on the next
                         // switch.
-                        if (cv != EDisplayVariant.VariantInternal)
+                        if (cv != EDisplayVariant.IntegratedVisualization)
                         {
                             service.Initialize(vmo, false);
 
@@ -634,7 +640,7 @@ namespace PELTELOR.ElreVia.VisualObject
                         helper.AssureImagePoolUpToDate();
                         // The language model is put again after the pool update, because the style
                         // image pool contents feed into the manager's generated model.
-                        APEnvironment.LanguageModelMgr.PutLanguageModel(vmo, false);
+                        APEnvironment.LanguageModelMgr.PutLanguageModel((ILanguageModelProvider)vmo, false);
                     }
                 }
             }
@@ -1043,12 +1049,12 @@ namespace PELTELOR.ElreVia.VisualObject
             IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(e.ProjectHandle, e.ObjectGuid);
             Debug.Assert(mos != null, "mos != null");
             // Renaming the task named "VISU_TASK" (matched regardless of case) asks for
-            // confirmation only when the application shows a visualization variant. No is the
+            // confirmation only when the application has a target or web client (the clients the task serves). No is the
             // default answer.
             if (typeof(TaskConfig.ITaskObject).IsAssignableFrom(mos.ObjectType) && "VISU_TASK".Equals(mos.Name, StringComparison.OrdinalIgnoreCase))
             {
                 Guid gApp = Utilities.GetApplicationGuid(mos);
-                if ((VisualModeUtilities.GetDisplayVariants(mos.ProjectHandle, gApp) & (EDisplayVariant.VariantVisuAndVariantVisuClient | EDisplayVariant.VariantVisu)) != 0)
+                if ((VisualModeUtilities.GetDisplayVariants(mos.ProjectHandle, gApp) & (EDisplayVariant.Target | EDisplayVariant.Web)) != 0)
                 {
                     if (APEnvironment.MessageService.Prompt(Strings.PromptRenameVisuTask, PromptChoice.YesNo, PromptResult.No, "VisualObject_PromptRenameVisuTask") == PromptResult.No)
                     {
@@ -1086,7 +1092,7 @@ namespace PELTELOR.ElreVia.VisualObject
                 IMetaObject mo = APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle, gdObject);
                 VisualUsageType usage = Utilities.DeriveUsageType(mo);
 
-                if (usage == VisualUsageType.VisualUsageLoginVisu)
+                if (usage == VisualUsageType.Login)
                 {
                     // When changed - remove login warnings and errors since they'll be updated anyway.
                     RemoveAllLoginVisuMessages(mo);
@@ -1654,8 +1660,8 @@ namespace PELTELOR.ElreVia.VisualObject
                     {
                         // Reacts only when a pasted manager forces a text encoding that differs
                         // from the current option.
-                        if (vmo.UnicodeSupport == UnicodeSupport.ForceAnsi && VisualOptionsWatcher.Singleton.UseUnicodeStrings ||
-                            vmo.UnicodeSupport == UnicodeSupport.ForceUnicode && !VisualOptionsWatcher.Singleton.UseUnicodeStrings)
+                        if (vmo.UnicodeSupport == UnicodeSupport.Disabled && VisualOptionsWatcher.Singleton.UseUnicodeStrings ||
+                            vmo.UnicodeSupport == UnicodeSupport.Enabled && !VisualOptionsWatcher.Singleton.UseUnicodeStrings)
                         {
                             // Means the two options are conflicting
                             bool multipleVisuManagers = false;
@@ -1676,10 +1682,10 @@ namespace PELTELOR.ElreVia.VisualObject
                             {
                                 switch (vmo.UnicodeSupport)
                                 {
-                                    case UnicodeSupport.ForceUnicode:
+                                    case UnicodeSupport.Enabled:
                                         VisualOptionsWatcher.Singleton.UseUnicodeStrings = true;
                                         break;
-                                    case UnicodeSupport.ForceAnsi:
+                                    case UnicodeSupport.Disabled:
                                         VisualOptionsWatcher.Singleton.UseUnicodeStrings = false;
                                         break;
                                     default:
@@ -1710,8 +1716,8 @@ namespace PELTELOR.ElreVia.VisualObject
                     {
                         // Same rule as the Unicode check: the option changes only on conflict, and
                         // asks first when other managers exist.
-                        if (vmo.OverlaySupport == OverlaySupport.NoOverlay && VisualOptionsWatcher.Singleton.UseOverlay ||
-                            vmo.OverlaySupport == OverlaySupport.Overlay && !VisualOptionsWatcher.Singleton.UseOverlay)
+                        if (vmo.OverlaySupport == OverlaySupport.Disabled && VisualOptionsWatcher.Singleton.UseOverlay ||
+                            vmo.OverlaySupport == OverlaySupport.Enabled && !VisualOptionsWatcher.Singleton.UseOverlay)
                         {
                             // Means the two options are conflicting
                             bool multipleVisuManagers = false;
@@ -1730,10 +1736,10 @@ namespace PELTELOR.ElreVia.VisualObject
                             {
                                 switch (vmo.OverlaySupport)
                                 {
-                                    case OverlaySupport.Overlay:
+                                    case OverlaySupport.Enabled:
                                         VisualOptionsWatcher.Singleton.UseOverlay = true;
                                         break;
-                                    case OverlaySupport.NoOverlay:
+                                    case OverlaySupport.Disabled:
                                         VisualOptionsWatcher.Singleton.UseOverlay = false;
                                         break;
                                     default:
@@ -1865,7 +1871,7 @@ namespace PELTELOR.ElreVia.VisualObject
 
                 // All element kinds, nested ones included, get the owning guid of this
                 // visualization.
-                IVisualElem[] ary = vo6.GetVisualElems(EVisualElemType.AllVisualElems);
+                IEnumerable<IVisualElem> ary = vo6.GetVisualElems(EVisualElemType.All);
                 foreach (IVisualElem elem in ary)
                 {
                     elem.OwningObjectGuid = mo.ObjectGuid;
@@ -2293,7 +2299,7 @@ namespace PELTELOR.ElreVia.VisualObject
                 return;
             }
 
-            IUndoMgr undoMgr = APEnvironment.ObjectMgr.GetUndoManager(e.ProjectHandle);
+            IUndoManager undoMgr = APEnvironment.ObjectMgr.GetUndoManager(e.ProjectHandle);
             if (!undoMgr.InUndo)
             {
                 CheckVisualizationAddedOrMoved(e.ProjectHandle, e.ObjectGuid, VisuAddedOrMovedTasks.ProjectModifications | VisuAddedOrMovedTasks.VisuInternalUpdates);
@@ -2311,7 +2317,7 @@ namespace PELTELOR.ElreVia.VisualObject
             }
 
             ObjectEventArgs args = new ObjectEventArgs(e.ProjectHandle, e.ObjectGuid, -1);
-            IUndoMgr undoMgr = APEnvironment.ObjectMgr.GetUndoManager(e.ProjectHandle);
+            IUndoManager undoMgr = APEnvironment.ObjectMgr.GetUndoManager(e.ProjectHandle);
             if (!undoMgr.InUndo)
             {
                 CheckVisualizationAddedOrMoved(e.ProjectHandle, e.ObjectGuid, VisuAddedOrMovedTasks.ProjectModifications | VisuAddedOrMovedTasks.VisuInternalUpdates);
@@ -2452,7 +2458,7 @@ namespace PELTELOR.ElreVia.VisualObject
                 PSChangedEventArgs2 e2 = e as PSChangedEventArgs2;
                 if (e2 != null)
                 {
-                    IUndoMgr undoMgr = APEnvironment.ObjectMgr.GetUndoManager(e2.ProjectHandle);
+                    IUndoManager undoMgr = APEnvironment.ObjectMgr.GetUndoManager(e2.ProjectHandle);
                     // Undo replays are ignored so the undo does not recreate tasks or managers.
                     if (undoMgr.InUndo)
                     {
@@ -2470,7 +2476,7 @@ namespace PELTELOR.ElreVia.VisualObject
                     {
                         HandleProjectStructurechangeAddOrMove(change);
                     }
-                    else if (change.Action == PSChangeAction.MetaObjectChanged)
+                    else if (change.Action == PSChangeAction.DataName || change.Action == PSChangeAction.DataModify)
                     {
                         HandleProjectStructurechangeModify(change);
                     }

@@ -228,11 +228,11 @@ namespace PELTELOR.ElreVia.VisualObject
             if (properties != null)
             {
                 // A constant size wins over everything, including the elements.
-                if (properties.VisuSizeMode == VisualVisuSizeMode.SetToConstValue)
+                if (properties.VisuSizeMode == VisualVisuSizeMode.Specified)
                 {
                     return properties.Size;
                 }
-                if (properties.VisuSizeMode == VisualVisuSizeMode.UseBackgroundImageSize)
+                if (properties.VisuSizeMode == VisualVisuSizeMode.AutoDetectWithBgImage)
                 {
                     var bgSettings = (elemList as IVisualElemList3)?.Background;
                     if (bgSettings != null)

@@ -332,19 +332,21 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IBackgroundSettings
     {
-        bool UseBackgroundBitmap { get; }
+        // Set by the visual object (the static element optimizer copies them, the image pool move sets the id) and the
+        // visual editor; 663's BackgroundSettings holds the setters.
+        bool UseBackgroundBitmap { get; set; }
 
-        string BackgroundBitmapId { get; }
+        string BackgroundBitmapId { get; set; }
 
-        bool UseBackgroundColor { get; }
+        bool UseBackgroundColor { get; set; }
 
-        int BackgroundColor { get; }
+        int BackgroundColor { get; set; }
     }
 
     public interface IBackgroundSettings2 : IBackgroundSettings
     {
         /// <summary>The named colour of the style the background takes, if one is set.</summary>
-        object NamedBackgroundColor { get; }
+        object NamedBackgroundColor { get; set; }
     }
 
     public interface IBasicTypeNode : ITypeNode
@@ -421,6 +423,10 @@ namespace PELTELOR.ElreVia.VisualElem
 
         /// <summary>Whether the element comes to the foreground while it moves (an expression), or empty.</summary>
         string BringToForeground { get; set; }
+
+        // The visual object's static element optimizer and client animation builder ask it (663's element configuration
+        // holds it).
+        bool AnimationConfigured { get; }
     }
 
     public interface IClientObjectConfiguration2 : IClientObjectConfiguration
@@ -478,12 +484,12 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IComplexInput2 : IComplexInput
     {
+        // The member by its type node's id (663's ComplexInput holds it); the visual object looks up a position's member.
+        IVisualElemMember GetVisualElemMember(long id);
     }
 
     public interface IComplexInput3 : IComplexInput2
     {
-        // The member by its type node's id (the visual object's refactoring asks for it; 663's ComplexInput holds it).
-        IVisualElemMember GetVisualElemMember(long id);
     }
 
     public interface IComplexInput4 : IComplexInput3
@@ -887,6 +893,9 @@ namespace PELTELOR.ElreVia.VisualElem
     {
         // Held by 663's frame information; the visual editor (661) and the script driver (184) set the frame's visualizations.
         void SetContainedVisualizations(string[] stsNewVisus, int nProjectHandle, Guid gdUsingApplication);
+
+        // Held by 663's frame information; the visual object's project import updater renames the frame's visualizations.
+        void UpdateReferenceNames(string[] stsNewNames);
     }
 
     public interface IVisualFrameInfo4 : IVisualFrameInfo3
@@ -1005,6 +1014,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualizationNode2 : IVisualizationNode
     {
+        // The visual object's event watcher and project import updater take a frame reference's new children from a
+        // duplicate (663's VisualizationNode holds it).
+        void UpdateChildren(IVisualizationNode2 accordingNewNode, IVisualElem owningElem);
     }
 
     public interface IVisualizationNode3 : IVisualizationNode2
@@ -1014,6 +1026,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualizationNode4 : IVisualizationNode3
     {
+        IVisualizationNode4 GetDuplicateWithRecentChildren(int nProjectHandleContext, System.Guid gdAppContext);
     }
 
     public interface IVisualizationNode5 : IVisualizationNode4
@@ -1059,6 +1072,14 @@ namespace PELTELOR.ElreVia.VisualElem
         IList<PELTELOR.ElreVia.Core.Objects.SearchableTextBlock> GetSearchableVariables(IXYChartPropertiesPacket packet, int iElemIndexOrID);
 
         EXYCodeGenPosition DetermineEditorPosition(ushort position, out int auxIndex);
+
+        // The visual object finds, names and replaces the variables of an XY chart at an editor position (the
+        // configuration dialog holds them).
+        string GetVariableNameFromPosition(IXYChartPropertiesPacket packet, ushort position);
+
+        string GetVariablePositionPath(IXYChartPropertiesPacket packet, ushort position);
+
+        void ReplaceVariableNameFromPosition(IXYChartPropertiesPacket packet, ushort position, int positionOffset, int length, string replacement);
     }
 
     public interface IXYChartElementInitialization

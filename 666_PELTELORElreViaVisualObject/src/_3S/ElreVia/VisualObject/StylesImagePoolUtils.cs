@@ -117,7 +117,7 @@ namespace PELTELOR.ElreVia.VisualObject
 
         private void InvalidateVisuManagerLanguageModel()
         {
-            APEnvironment.LanguageModelMgr.PutLanguageModel(_vmo, false);
+            APEnvironment.LanguageModelMgr.PutLanguageModel((Core.LanguageModel.ILanguageModelProvider)_vmo, false);
         }
 
         internal void CreateImagePoolIfNecessary()

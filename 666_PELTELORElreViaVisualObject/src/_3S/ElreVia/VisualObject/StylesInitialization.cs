@@ -78,7 +78,7 @@ namespace PELTELOR.ElreVia.VisualObject
         ///<summary>Called when all instances of Engine, ObjectStorage and VisualElementRepository are available. </summary>
         public void OnAllSystemInstancesAvailable()
         {
-            ((IEngine)APEnvironment.Engine).Exiting += OnExiting;
+            ((IEngine3)APEnvironment.Engine).Exiting += OnExiting;
 
             ExtractImages();
         }

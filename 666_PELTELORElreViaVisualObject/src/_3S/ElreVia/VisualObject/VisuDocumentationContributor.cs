@@ -14,6 +14,14 @@ using PELTELOR.ElreVia.DocExport;
 using PELTELOR.ElreVia.ImagePool;
 using _3S.ElreVia.TextList;
 using ITextListObject = PELTELOR.ElreVia.TextList.ITextListObject;
+using ITextListEnumerationObject = PELTELOR.ElreVia.TextList.ITextListEnumerationObject;
+using IGlobalTextListObject = PELTELOR.ElreVia.TextList.IGlobalTextListObject;
+using ITextListRow = PELTELOR.ElreVia.TextList.ITextListRow;
+using IVisualInterfaceVariable = PELTELOR.ElreVia.VisualElem.IVisualInterfaceVariable;
+using IVisualInterfaceVariable1 = PELTELOR.ElreVia.VisualElem.IVisualInterfaceVariable1;
+using IVisualInterfaceVariable4 = PELTELOR.ElreVia.VisualElem.IVisualInterfaceVariable4;
+using ILibManObject = PELTELOR.ElreVia.LibManObject.ILibManObject;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualEditor;
 using PELTELOR.ElreVia.VisuGenerated;
@@ -596,11 +604,11 @@ namespace PELTELOR.ElreVia.VisualObject
 									}
 									switch (vProp.VisuSizeMode)
 									{
-										case VisualVisuSizeMode.Automatic:
-										case VisualVisuSizeMode.Default:
+										case VisualVisuSizeMode.AutoDetect:
+										case VisualVisuSizeMode.AutoDetectWithBgImage:
 											sizemode = "Automatic size";
 											break;
-										case VisualVisuSizeMode.Fixed:
+										case VisualVisuSizeMode.Specified:
 											sizemode = "Specific size";
 											// A fixed size is written as width, " x ", height, for
 											// example "800 x 600". Automatic and default modes

@@ -4,6 +4,8 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ImagePool;
 using _3S.ElreVia.TextList;
 using ITextListObject = PELTELOR.ElreVia.TextList.ITextListObject;
+using ITextListObjectContainer = PELTELOR.ElreVia.TextList.ITextListObjectContainer;
+using ITextListObjectImplementation = PELTELOR.ElreVia.TextList.ITextListObjectImplementation;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete;
 using System;
@@ -466,7 +468,7 @@ END_VAR
                                 VisualProperty vp = Utilities.GetVisualizationProperties(
                                     _metaObject.ProjectHandle, stStartVisu);
                                 if (vp != null && 
-                                    vp.UsageType == VisualUsageType.VisualizationIsLogin)
+                                    vp.UsageType == VisualUsageType.Login)
                                 {
                                     string stError = string.Format(Strings.StartVisuIsLogin, stStartVisu);
                                     sbBody.AppendFormat(

@@ -232,11 +232,11 @@ namespace PELTELOR.ElreVia.VisualObject
           }
         }
 
-        // Local is reported only when no client flag was set and integrated mode applies, so it is
+        // The integrated (local) variant is reported only when no client flag was set and integrated mode applies, so it is
         // never combined with Target, Web or HMI.
         if (displayVariant == EDisplayVariant.None && IsChildVisualizationUsedInInternalMode(nProjectHandle, gdApplication, VisualizationModeIgnoreItems.Nothing))
         {
-          displayVariant |= EDisplayVariant.Local;
+          displayVariant |= EDisplayVariant.IntegratedVisualization;
         }
       }
 
