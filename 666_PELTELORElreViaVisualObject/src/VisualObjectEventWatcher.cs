@@ -1049,8 +1049,8 @@ namespace PELTELOR.ElreVia.VisualObject
             IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(e.ProjectHandle, e.ObjectGuid);
             Debug.Assert(mos != null, "mos != null");
             // Renaming the task named "VISU_TASK" (matched regardless of case) asks for
-            // confirmation only when the application has a target or web client (the clients the task serves). No is the
-            // default answer.
+            // confirmation only when the application has a target or web client (the clients the
+            // task serves). No is the default answer.
             if (typeof(TaskConfig.ITaskObject).IsAssignableFrom(mos.ObjectType) && "VISU_TASK".Equals(mos.Name, StringComparison.OrdinalIgnoreCase))
             {
                 Guid gApp = Utilities.GetApplicationGuid(mos);
