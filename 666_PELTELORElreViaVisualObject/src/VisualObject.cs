@@ -2211,7 +2211,7 @@ namespace PELTELOR.ElreVia.VisualObject
 				}
 				else
 				{
-					lVersion = ChecksumTools.ObjectContentChecksum.CalculateObjectChecksum(_metaObject, APEnvironment.CreateBinaryArchiveWriter(), null);
+					lVersion = ChecksumTools.ObjectContentChecksum.CalculateObjectChecksum((IArchivable)_metaObject, APEnvironment.CreateBinaryArchiveWriter(), null);
 				}
 				// The offset is added to the content checksum, so raising _iTimestampOffset
 				// changes the version even when the content is unchanged.
