@@ -228,7 +228,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 			else
 			{
 				IStatement messageVariable = lmBuilder.CreateEmptyStatement(pos);
-				lmBuilder.CreateCompilerMessage(pos, messageVariable, msg.Text, msg.Severity, ShowAttribute.Show | ShowAttribute.Highlight | ShowAttribute.DetailView | ShowAttribute.DocumentTab | ShowAttribute.TaskBarLv2 | ShowAttribute.BuildLv2);
+				lmBuilder.CreateCompilerMessage(pos, messageVariable, msg.Text, msg.Severity, ShowAttribute.AlwaysShow);
 				result.AddStatement(messageVariable);
 			}
 			return result;

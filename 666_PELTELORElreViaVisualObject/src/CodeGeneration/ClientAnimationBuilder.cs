@@ -186,7 +186,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         /// node keeps being processed. Either way the instance type is registered only once per
         /// element.
         /// </summary>
-        public bool TryAddDynamicInstance(ITypeNode node, IPointerTypeNode parent)
+        public bool TryAddDynamicInstance(ITypeNode node, IPointerTypeNode parent = null)
         {
             bool isStaticAngle = IsStaticAngle(node as IBasicTypeNode);
             if (parent != null || isStaticAngle)

@@ -159,7 +159,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 varNamespace.AddAttribute("init_namespace");
                 if (CompilerVersions.GE_V35_16)
                 {
-                    varNamespace.vartype = Operator.CONSTANT;
+                    varNamespace.vartype = Operator.Constant;
                 }
 
                 inputsFb.DeclareVariable(varNamespace);

@@ -260,7 +260,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
 			// The same condition is used twice: the outer IF guards the registration call and the
 			// inner IF tests the index it returned, so a copy is made for the second use.
-			IExpression ifCond = LMBuilder.CreateOperatorExpression(null, Operator.UNEQUAL_TO,
+			IExpression ifCond = LMBuilder.CreateOperatorExpression(null, Operator.NotEqual,
 				LMHelp.CreateVarExpr(VisuFbBaseClassMember.BackgroundClientIndexVar),
 				LMBuilder.CreateLiteralExpression(null, -1L));
 

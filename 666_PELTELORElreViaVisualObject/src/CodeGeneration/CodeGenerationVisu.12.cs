@@ -34,7 +34,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                // mismatch.
                if(VisualOptionsWatcher.Singleton.UseOverlay)
                {
-                  paramExpr = _codeGen.LMBuilder.CreatePragmaOperatorExpression(null, Operator.NotOperator, paramExpr, null);
+                  paramExpr = _codeGen.LMBuilder.CreatePragmaOperatorExpression(null, Operator.Not, paramExpr, null);
                }
                IStatement ifStatement = _codeGen.LMBuilder.CreatePragmaIfStatement(
                   null,

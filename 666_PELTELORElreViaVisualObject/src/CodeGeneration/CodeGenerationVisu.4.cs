@@ -543,7 +543,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 						innerBlock1.Add(CreateRangeElementLoop(applyAllStatements2Sequence, 0, uniqueAccessRights.Count - 1));
 
 						IAssignmentExpression initialLoopVariable = LMBuilder.CreateAssignmentExpression(null, LMHelp.CreateVarExpr(LOOP_VAR2), LMBuilder.CreateLiteralExpression(null, 0));
-						IForStatement forStmt = LMBuilder.CreateForStatement(null, initialLoopVariable, DUP(currAddUserCount_gt_0), LMBuilder.CreateLiteralExpression(null, 1), LMBuilder.CreateSequenceStatement(null, innerBlock1));
+						IForStatement forStmt = (IForStatement)LMBuilder.CreateForStatement(null, initialLoopVariable, DUP(currAddUserCount_gt_0), LMBuilder.CreateLiteralExpression(null, 1), LMBuilder.CreateSequenceStatement(null, innerBlock1));
 						statements.Add(forStmt);
 
 						// The count from the client's global data is saved so the Intern wrappers

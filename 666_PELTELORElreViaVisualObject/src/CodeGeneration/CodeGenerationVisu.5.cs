@@ -126,7 +126,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 				LM.Operator.SubSignConvert,
 				DUP<IExpression>(countVariable),
 				LMBuilder.CreateLiteralExpression(null, (Int64)1));
-			IForStatement forStatement = LMBuilder.CreateForStatement(
+			IForStatement forStatement = (IForStatement)LMBuilder.CreateForStatement(
 				null,
 				iAssignmentExpression,
 				expr,
@@ -333,7 +333,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 			{
 				// Start and end measurement calls are added as a pair around the whole body; both
 				// use the same value 40.
-				AddMethodMeasurementCall(body, "VisuPerformanceMeasurementStart", 40);
+				AddMethodMeasurementCall((ISequenceStatement2)body, "VisuPerformanceMeasurementStart", 40);
 			}
 
 			IExpression argument = GetNthInputArgument(handleInputMethod, 0);
@@ -400,7 +400,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
 			if (Common.GenerateVisuMeasurementCode)
 			{
-				AddMethodMeasurementCall(body, "VisuPerformanceMeasurementEnd", 40);
+				AddMethodMeasurementCall((ISequenceStatement2)body, "VisuPerformanceMeasurementEnd", 40);
 			}
 
 		}

@@ -23,7 +23,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         {
             ISequenceStatement2 seq = LMHelp.CreateSequenceStatement();
 
-            TypeClass typeClass = TypeClass.T_pVOID;
+            TypeClass typeClass = TypeClass.T_POINTER;
             // The dwParam1 conversions use this type: pointer-sized from compiler V3.5.5 on, DWORD
             // for older compilers.
             if (!CompilerVersions.GE_V35_5)

@@ -281,7 +281,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration {
                             // code.
                             IStatement emptyStmt = LMBuilder.CreateEmptyStatement(null);
                             IExprementPosition pos = LMBuilder.CreateExprementPosition(outMes.Position);
-                            LMBuilder.CreateCompilerMessage(pos, emptyStmt, outMes.Text, outMes.Severity, ShowAttribute.VisualEditor);
+                            LMBuilder.CreateCompilerMessage(pos, emptyStmt, outMes.Text, outMes.Severity, ShowAttribute.ShowInSourceView);
                             code.AddStatement(emptyStmt);
                         }
                     }

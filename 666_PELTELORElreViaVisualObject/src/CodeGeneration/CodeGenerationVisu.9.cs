@@ -454,7 +454,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 		/// </summary>
 		private IStmt GenerateAssignElementNumbersCode()
 		{
-			var stmt = LMBuilder.CreateOperatorExpression(null, Operator.adrOf,
+			var stmt = LMBuilder.CreateOperatorExpression(null, Operator.AddressOf,
 				LMHelp.CreateVarExpr("IElemArray"));
 
 

@@ -268,7 +268,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration {
                 return LMHelp.Value_FALSE_Literal;
             }
             else {
-                return LMBuilder.CreateOperatorExpression(null, Operator.BinOr, LMHelp.CreateVarExpr("_visParent"), LMBuilder.CreateLiteralExpression(null, 0L));
+                return LMBuilder.CreateOperatorExpression(null, Operator.BitOr, LMHelp.CreateVarExpr("_visParent"), LMBuilder.CreateLiteralExpression(null, 0L));
             }
         }
 

@@ -35,7 +35,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
       }
       // Members are wrapped in a DUT-flagged variable list, then in a sequence, as the struct
       // declaration expects its body.
-      var varListStmt = lmBuilder.CreateVariableDeclarationListStatement(null, VarFlag.DUT, seqStatement);
+      var varListStmt = lmBuilder.CreateVariableDeclarationListStatement(null, VarFlag.StructMember, seqStatement);
       var seqInterface = lmBuilder.CreateSequenceStatement(null);
       seqInterface.AddStatement(varListStmt);
 
@@ -114,7 +114,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         seqStatement.AddStatement(varDeclStmt);
       }
       // All variables go into one Var_Global list, with no struct wrapper unlike DUT.
-      var varListStmt = lmBuilder.CreateVariableDeclarationListStatement(null, VarFlag.Var_Global, seqStatement);
+      var varListStmt = lmBuilder.CreateVariableDeclarationListStatement(null, VarFlag.Global, seqStatement);
       return CreateDeclaration(lmBuilder, varListStmt);
     }
 

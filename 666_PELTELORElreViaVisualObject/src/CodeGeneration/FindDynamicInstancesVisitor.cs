@@ -84,7 +84,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 _optClientAnimations?.TryAddDynamicInstance(node);
             }
 
-            if (Utilities.NodeHasOldAttribute(node, CommonAttributes.IsComplexElementInitProvider, "ComplexElementInitProvider"))
+            if (Utilities.NodeHasOldAttribute(node, CommonAttributes.ComplexElementInitProvider, "ComplexElementInitProvider"))
             {
                 _InstancesInfo.AddComplexInitInstance(_currentVisualElem, node);
 
@@ -278,7 +278,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 Push(AnimationType.POINTER_TO_ANIM, node);
             }
 
-            if (Utilities.NodeHasOldAttribute(node, CommonAttributes.HasMultipleUsages, "MultipleUsage"))
+            if (Utilities.NodeHasOldAttribute(node, CommonAttributes.MultipleUsage, "MultipleUsage"))
             {
                 HandleMultipleUsagePointerNode(node);
             }

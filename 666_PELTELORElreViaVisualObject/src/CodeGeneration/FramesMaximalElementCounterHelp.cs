@@ -236,7 +236,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         internal VarInfo GetDeclaration()
         {
             VarInfo var = VarInfo.Create();
-            var.vartype = Operator.Var_Local;
+            var.vartype = Operator.VarLocal;
             // Upper bound is Count - 1; five frames give ARRAY[0..4] OF INT.
             var.type = string.Format("ARRAY[0..{0}] OF INT", _dictCalculatedFrames.Count - 1);
             var.name = _varName;

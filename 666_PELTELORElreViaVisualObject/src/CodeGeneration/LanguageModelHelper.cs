@@ -322,7 +322,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             IVariableReference varRef = _builder.CreateVariableReference(null, variableExpr);
             // Type-creation errors come back through the out parameter and are not checked here. A
             // bad type name still yields an expression built from whatever complexType holds.
-            IComplexType complexType = _builder.CreateComplexType(type, out errors);
+            ICompiledType complexType = _builder.CreateComplexType(type, out errors);
             return _builder.CreateHasCompatibleTypeExpression(null, varRef, complexType);
         }
 
@@ -374,7 +374,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         {
             // The params array is copied into a new list, so the caller's array is not shared with
             // the operator node.
-            return _builder.CreateOperatorExpression(pos, op, new List<IExpression>(args));
+            return (IOperatorExpression)_builder.CreateOperatorExpression(pos, op, new List<IExpression>(args));
         }
 
         /// <summary>
@@ -734,7 +734,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 baseExpr = AssureNumericIfLiteral(baseExpr);
             }
 
-            return _builder.CreateConversionExpression(null, TypeClass.Num, destType, baseExpr);
+            return _builder.CreateConversionExpression(null, TypeClass.ANY_NUM, destType, baseExpr);
         }
 
         /// <summary>
@@ -750,7 +750,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             // The value is converted to DInt first, so the modulo runs on an integer. The result
             // is then converted to the destination type, e.g. 370 gives 370 MOD 360 = 10. The sign
             // of the result for negative inputs follows the target language's MOD operator.
-            IExpression cast = _builder.CreateConversionExpression(null, TypeClass.Num, TypeClass.DInt, baseExpr);
+            IExpression cast = _builder.CreateConversionExpression(null, TypeClass.ANY_NUM, TypeClass.DInt, baseExpr);
             IExpression mod = _builder.CreateOperatorExpression(null, Operator.Modulo, cast, LIT(360));
             return _builder.CreateConversionExpression(null, TypeClass.DInt, destType, mod);
         }

@@ -1,4 +1,5 @@
 using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -91,14 +92,14 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 foreach (MultipleUsageStructure_Base mu in this[stType])
                 {
                     VarInfo vi = VarInfo.Create();
-                    vi.vartype = Operator.Var_Static_CS;
+                    vi.vartype = Operator.VarStat;
                     vi.name = mu.Instance;
                     vi.type = stType;
                     // From this compiler version on the shared instances are declared as normal
                     // variables instead of static ones.
                     if (CompilerVersions.GE_V35_16)
                     {
-                        vi.vartype = Operator.Var_Normal;
+                        vi.vartype = Operator.VarInst;
                     }
                     retval.Add(vi);
                 }

@@ -2186,7 +2186,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             {
                 IStatement errorStatement = lmBuilder.CreateEmptyStatement(pos);
                 lmBuilder.CreateCompilerMessage(pos, errorStatement,
-                                                    imsg.Text, imsg.Severity, ShowAttribute.Compile | ShowAttribute.LiveCheck | ShowAttribute.Visual | ShowAttribute.WatchExpression);
+                                                    imsg.Text, imsg.Severity, ShowAttribute.AlwaysShow);
                 varSeq.AddStatement(errorStatement);
 
             }

@@ -368,7 +368,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             if (fontDesc == null)
                 return false;
 
-            if (!Utilities.NodeHasAttribute(stn, CommonAttributes.TYPE_NODE_ATTR_TYPE_CAST, context.LanguageModelVersionCombined, "EditorType") ||
+            if (!Utilities.NodeHasAttribute(stn, CommonAttributes.EditorType, context.LanguageModelVersionCombined, "EditorType") ||
                 ((ITypeNode)stn).Attributes.GetAttributeValue("EditorType") != "Font")
             {
                 if (constExpr == null)

@@ -135,7 +135,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 IExpression     arg      = parameters.lmHelp.Builder.CreateVariableReference(null, parameters.lmHelp.Duplicate(valueNamed));
                 IExpression     argUsed;
                 if (CompilerVersions.GE_V35_15)
-                    argUsed = parameters.lmHelp.Builder.CreateDefinedExpression(null, arg);
+                    argUsed = parameters.lmHelp.Builder.CreateDefinedExpression(null, (IVariableReference)arg);
                 else
                     argUsed = arg;
 
@@ -336,7 +336,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
                 // With the image-with-default editor type an empty string is kept as a value
                 // instead of giving null.
-                if (Utilities.NodeHasAttribute(btn, CommonAttributes.AttributeEditorType, context.LanguageModelVersionCombined, "EditorType") 
+                if (Utilities.NodeHasAttribute(btn, CommonAttributes.EditorType, context.LanguageModelVersionCombined, "EditorType") 
                         && btn.Attributes.GetAttributeValue("EditorType").Equals(Common.ImageWithDefaultValue))
                 {
                         noModificaton = true;

@@ -104,7 +104,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 if (scan.Match(TokenType.Integer, true, out tok) > 0)
                 {
                     Debug.Assert(tok != null);
-                    scan.GetInteger(tok, ref iRet, ref bSigned, ref opSign, ref bOverflow);
+                    scan.GetInteger(tok, out iRet, out bSigned, out opSign, out bOverflow);
                     // The ulong result is narrowed to int without a check, so values above
                     // int.MaxValue wrap around.
                     return (int)iRet;

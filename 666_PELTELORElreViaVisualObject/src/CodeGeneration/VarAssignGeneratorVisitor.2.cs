@@ -41,7 +41,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 							// Sets the low four bits of the node position so this generated login
 							// error is reported at a position distinct from the node's own
 							// statements.
-							basePos.Position = basePos.Position | 0x0F;
+							basePos = LMBuilder.CreateExprementPosition(basePos.Position | 0x0F);
 
 							// {IF defined(pou:<loginTypeName>)} {error ErrorMessage} {END_IF}
 							IDefinedExpression defEx = (IDefinedExpression)LMBuilder.CreateDefinedExpression(null, LMBuilder.CreatePouReference(null, LMHelp.CreateObjectExpression(loginTypeName)));
@@ -385,7 +385,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 					rvalue = LMBuilder.CreateOperatorExpression(null, Operator.AddressOf, LMHelp.CreateVarExpr(null, "_stNamespace"));
 					IExprementPosition basePos = NodePosition(typeNode);
 					IExpressionStatement assignmentStatement = LMBuilder.CreateAssignmentStatement(basePos, lvalue, rvalue);
-					IPragmaIfStatement ifStatement = LMBuilder.CreatePragmaIfStatement(NodePosition(typeNode), condExpr, LMHelp.CreateSequenceStatement(assignmentStatement), null);
+					IPragmaIfStatement ifStatement = (IPragmaIfStatement)LMBuilder.CreatePragmaIfStatement(NodePosition(typeNode), condExpr, LMHelp.CreateSequenceStatement(assignmentStatement), null);
 					_frameCaseGen.AddCaseStatement(instInfo, ifStatement);
 					bCallerNamespaceSet = true;
 				}
@@ -417,7 +417,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 			bool vis9Attr;
 			// For newer attribute versions, the generate-name attribute alone also counts as a
 			// frame interface entry.
-			if (at.HasAttribute(CommonAttributes.FrameInterfaceEntryConfigurationEntry, _context.LanguageModelVersionCombined, out vis9Attr) || (vis9Attr && at.HasAttribute("VariableNameToGenerate")))
+			if (at.HasAttribute(CommonAttributes.VariableNameToGenerate, _context.LanguageModelVersionCombined, out vis9Attr) || (vis9Attr && at.HasAttribute("VariableNameToGenerate")))
 			{
 				varName = at.GetAttributeValue("VariableNameToGenerate");
 			}
@@ -464,7 +464,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
 		private bool CreateAssignmentStatement(IVisualizationNode node, string instInfo, IBasicTypeNode btn, bool bRefAssign, IExpression lvalue, IExpression rvalue)
 		{
-			Operator operation = bRefAssign ? Operator.RefAssignment : Operator.Assignment;
+			Operator operation = bRefAssign ? Operator.RefAssign : Operator.Assignment;
 			IStatement assignStatement;
 			IExprementPosition basePos = NodePosition(btn);
 			if (bRefAssign)

@@ -24,7 +24,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         {
             Debug.Assert(seq != null, "seq != null");
 
-            if (btn is IBasicTypeNode2 btn2 && btn2.HasFlag(BasicTypeNodeFlags.Interface))
+            if (btn is IBasicTypeNode2 btn2 && btn2.HasFlag(BasicTypeNodeFlags.InterfaceVarInout))
             {
                 seq.AddStatement(GetCompilerMessagePrecomp("InterfaceParameterNotAssigned", true, false,
                     btn, btn.Name));
@@ -57,7 +57,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                             if (value != string.Empty)
                             {
                                 bool bInOut = false;
-                                if (btn is IBasicTypeNode2 btn2 && btn2.HasFlag(BasicTypeNodeFlags.Interface))
+                                if (btn is IBasicTypeNode2 btn2 && btn2.HasFlag(BasicTypeNodeFlags.InterfaceVarInout))
                                 {
                                     bInOut = true;
                                 }
@@ -153,7 +153,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             bool bCompilerMsg = false;
             // ParameterStringOf is allowed only on inputs, so an interface (in-out) parameter is
             // reported instead of assigned.
-            if (btn is IBasicTypeNode2 btn2 && btn2.HasFlag(BasicTypeNodeFlags.Interface))
+            if (btn is IBasicTypeNode2 btn2 && btn2.HasFlag(BasicTypeNodeFlags.InterfaceVarInout))
             {
                 bCompilerMsg = true;
                 result.AddStatement(GetCompilerMessagePrecomp("ParameterStringOfOnlyOnInputs_Error_Pattern", true, false,
@@ -254,7 +254,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                     // Only input variables that carry a ParameterStringOf attribute are collected,
                     // keyed by the name they point to; when two inputs name the same source, the
                     // later one in the variable list wins.
-                    if (varInfo.vartype == Operator.QueryIn && varInfo.GetAttributeValue("ParameterStringOf") != null)
+                    if (varInfo.vartype == Operator.VarInput && varInfo.GetAttributeValue("ParameterStringOf") != null)
                     {
                         dict[varInfo.GetAttributeValue("ParameterStringOf")] = varInfo;
                     }
@@ -306,7 +306,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                             var styleEntryObjectId = StylesNamedObjectsHelper.GetNamedObjectIdentifier(styleEntryName, true);
                             IExpression definedCondition = LMHelp.CreateObjectDefined(styleEntryObjectId);
                             IExpression definedConditionWithNegation =
-                                LMBuilder.CreatePragmaOperatorExpression(null, Operator.PragmaNegation,
+                                LMBuilder.CreatePragmaOperatorExpression(null, Operator.Not,
                                     definedCondition, null);
 
                             IStatement statement = LanguageModelUtils.CreateStyleEntryNotExistingWarning(LMHelp, styleEntryName, posPtrTypeNode);
@@ -496,7 +496,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         {
             // Only nodes marked for text allocation are handled; the method returns true when it
             // has produced, or deliberately omitted, the assignment.
-            if (btn != null && Utilities.NodeHasOldAttribute(btn, CommonAttributes.TextAllocation, "AllocateText"))
+            if (btn != null && Utilities.NodeHasOldAttribute(btn, CommonAttributes.AllocateText, "AllocateText"))
             {
                 var ret = HandleFrameParameterTextCodeGeneration(btn, _elem, _context.VisualObject, curAccess);
                 if (ret)

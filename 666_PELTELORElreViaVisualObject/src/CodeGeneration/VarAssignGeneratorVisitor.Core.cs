@@ -173,7 +173,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
             // A string value on the complex element init provider names the variable that holds the
             // initial values defined in XML: it is not assigned itself.
-            if (Utilities.NodeHasOldAttribute(node, CommonAttributes.IsComplexElementInitProvider, "ComplexElementInitProvider")
+            if (Utilities.NodeHasOldAttribute(node, CommonAttributes.ComplexElementInitProvider, "ComplexElementInitProvider")
                 && node.Value is string)
                 return;
 

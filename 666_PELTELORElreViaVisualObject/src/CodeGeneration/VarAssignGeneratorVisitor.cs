@@ -42,7 +42,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             IStatement stmt;
             // Address assignment takes priority over unit conversion, which takes priority over a
             // plain value.
-            if (Utilities.NodeHasOldAttribute(node, CommonAttributes.Update, "AddressAssign"))
+            if (Utilities.NodeHasOldAttribute(node, CommonAttributes.AddressAssign, "AddressAssign"))
             {
                 bool isOnlyVarAccess = node.Attributes.HasAttribute("OnlyVarAccess");
                 string exactTypeString = this.EvaluateAttributeExactType(node);
@@ -65,7 +65,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         {
             // A default value counts as default initialisation only when the node does not request
             // its init value and background drawing is not switched off.
-            if (IsDefaultValue(value, node.Type.Class) && !Utilities.NodeHasAttribute(node, CommonAttributes.ReadOnly, _context.LanguageModelVersionCombined, "UseInitValue") && !bDeactivateBackgroundDrawingInFrame)
+            if (IsDefaultValue(value, node.Type.Class) && !Utilities.NodeHasAttribute(node, CommonAttributes.UseInitValue, _context.LanguageModelVersionCombined, "UseInitValue") && !bDeactivateBackgroundDrawingInFrame)
                 return true;
             if (IsDefaultInitialisation(node, value, this._needsCenter))
                 return true;
@@ -98,7 +98,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
                 // Angles cast into integer types use the special rotation-angle cast; REAL and
                 // LREAL targets take the normal cast.
-                if (Utilities.NodeHasCommonAttribute(node, CommonAttributes.AngleType, _context.LanguageModelVersionCombined) && destType != TypeClass.Real && destType != TypeClass.LReal)
+                if (Utilities.NodeHasCommonAttribute(node, CommonAttributes.RotationAngle, _context.LanguageModelVersionCombined) && destType != TypeClass.Real && destType != TypeClass.LReal)
                 {
                     value2 = LMHelp.CreateAnyNumToNumericCastRotationAngle(value2, destType);
                 }
@@ -199,7 +199,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 return;
 
             bool possibleOnlyVarAccess = false;
-            if (_bCheckForPossibleOnlyVarAccess && Utilities.NodeHasAttribute(node, CommonAttributes.DescUpdateModifiable1, _context.LanguageModelVersionCombined, "PossibleOnlyVarAccess"))
+            if (_bCheckForPossibleOnlyVarAccess && Utilities.NodeHasAttribute(node, CommonAttributes.PossibleOnlyVarAccess, _context.LanguageModelVersionCombined, "PossibleOnlyVarAccess"))
                 possibleOnlyVarAccess = true;
 
             if (possibleOnlyVarAccess && value != null)
@@ -225,9 +225,9 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             if (!CompilerVersions.GE_V35_6)
                 return;
 
-            bool requirementChecked = Utilities.NodeHasAttribute(node, CommonAttributes.ValueHelp, _context.LanguageModelVersionCombined, "RequiresValue");
+            bool requirementChecked = Utilities.NodeHasAttribute(node, CommonAttributes.RequiresValue, _context.LanguageModelVersionCombined, "RequiresValue");
 
-            if (this._bCheckForPossibleRequiredValue && Utilities.NodeHasAttribute(node, CommonAttributes.DescUpdateModifiable2, _context.LanguageModelVersionCombined, "PossibleRequiredValue"))
+            if (this._bCheckForPossibleRequiredValue && Utilities.NodeHasAttribute(node, CommonAttributes.PossibleRequiredValue, _context.LanguageModelVersionCombined, "PossibleRequiredValue"))
                 requirementChecked = true;
 
             if (requirementChecked && value == null)
@@ -283,7 +283,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
         private bool DoVisit_AttachedInstanceVariable(IBasicTypeNode node)
         {
-            if (Utilities.NodeHasAttribute(node, CommonAttributes.GroupAssign, this._context.LanguageModelVersionCombined, "AttachedInstanceVariable"))
+            if (Utilities.NodeHasAttribute(node, CommonAttributes.AttachedInstanceVariable, this._context.LanguageModelVersionCombined, "AttachedInstanceVariable"))
             {
                 string instanceName = node.Attributes.GetAttributeValue("AttachedInstanceVariable");
                 if (node.Value != null && node.Value is string)
@@ -437,12 +437,12 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                             // From this profile on, the variable may also be a REFERENCE TO the
                             // enum type, so the assertion accepts either type.
                             IHasTypeExpression exprIsEnumReference = this.LMBuilder.CreateHasTypeExpression(NodePosition(node), varRef, this.LMBuilder.ParseType("REFERENCE TO " + compilType.ToString(), false));
-                            IPragmaOperatorExpression fullExpr = this.LMBuilder.CreatePragmaOperatorExpression(NodePosition(node), Operator.LogicalOr, exprIs, exprIsEnumReference);
+                            IPragmaOperatorExpression fullExpr = (IPragmaOperatorExpression)this.LMBuilder.CreatePragmaOperatorExpression(NodePosition(node), Operator.LogicalOr, exprIs, exprIsEnumReference);
                             asrt = this.LMBuilder.CreatePragmaAssertion(NodePosition(node), fullExpr, asrtMsg);
                         }
                         else
                         {
-                            asrt = this.LMBuilder.CreatePragmaAssertion(NodePosition(node), exprIs, asrtMsg);
+                            asrt = (IPragmaAssertion)this.LMBuilder.CreatePragmaAssertion(NodePosition(node), exprIs, asrtMsg);
                         }
                         this.AddStatement(asrt, node);
 

@@ -8,6 +8,7 @@ using PELTELOR.ElreVia.DeviceObject;
 
 using PELTELOR.ElreVia.Core.LanguageModel;
 using System.Diagnostics;
+using VisualMessage = PELTELOR.ElreVia.VisualElem.VisualMessage;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {

@@ -259,7 +259,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 }
                 //Not possible, storageplace const can not be used for initialization. Saving initialization expression in code is fine though -> init_on_onlchange:
                 info.AddAttribute(CompileAttributes.ATTRIBUTE_INIT_ON_ONLCHANGE);
-                info.vartype = Operator.Var_Retain;
+                info.vartype = Operator.Retain;
                 info.InitValueExpr = bc.InitializationValue;
                 yield return info;
             }

@@ -90,7 +90,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 else
                 {
                     Debug.Assert(this._structStack.Count == 0, "_structStack.Count == 0");
-                    _result = init;
+                    _result = (IStructureInitialization)init;
                 }
             }
         }

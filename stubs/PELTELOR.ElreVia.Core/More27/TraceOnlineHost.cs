@@ -182,7 +182,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The element model's attached element editor (663) skips property variables under this name (alias).
       CategoryProperty = PROPERTY_VARIABLE,
       // A variable of the canonical data name (663's XY chart dialog, vel11).
-      CANONICAL_DATA_NAME = 12900
+      CANONICAL_DATA_NAME = 12900,
+      // Read by the visual object (666): its documentation's persistent and access scopes, and a forward-declared variable (kn2).
+      RetainPersist = PersistentRetain, Hold = Persistent, IsInterfaceVariable = Access, ForwardDeclared = 13100
    }
 
    public enum SignatureFlag : long

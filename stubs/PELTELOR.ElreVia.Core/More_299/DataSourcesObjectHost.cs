@@ -35,7 +35,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       /// <summary>Also in the source view (the alarm configuration's instance check, 019).</summary>
       ShowInSourceView = 7600,
       /// <summary>Also in the trend viewer (the trend recording objects, 657).</summary>
-      TrendViewer = 8200
+      TrendViewer = 8200,
+      /// <summary>Not shown (the visual object's tab order check, 666).</summary>
+      No = None
    }
 
    [ReleasedInterface]

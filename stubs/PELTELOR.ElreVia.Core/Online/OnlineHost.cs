@@ -137,6 +137,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Undefined = T_UNKNOWN, Function = 9900,
       // The element model's hierarchical properties type tree (663): a structure, as STRUCT.
       t_structure = Userdef,
+      // The visual manager (666) reads a structure under this name, as STRUCT (kn2).
+      Structure = Userdef,
       // The names the online manager (481) reads.
       TC_STRING = T_STRING, TC_WSTRING = T_WSTRING, TC_NONE = T_UNKNOWN, None = T_UNKNOWN, none = T_UNKNOWN, PT_None = T_UNKNOWN, UserDef = Userdef,
       // The parameter plug-in (627): the type classes of an integer and a real literal, a type not yet known.

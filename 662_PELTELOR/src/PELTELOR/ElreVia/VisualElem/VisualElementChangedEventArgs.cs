@@ -393,7 +393,10 @@ namespace PELTELOR.ElreVia.VisualElem
 		[ReleasedEnumMember]
 		IsSimpleStandardCategory = 16384,
 		// The kinds of a frame parameter the generated visualization (671) gives its assignments: the interface kinds above under its names, and bits of their own
-		None = Normal, VarInput = InterfaceVarInput, InOut = InterfaceVarInout, Variable = InterfaceVar, Local = 32768, BASICTYPENODE_LOCALVAR = Local, Password = 65536, ResponseParameter = 131072, InstancePath = 262144, SetInstancePath = 524288, visublkOutput = 1048576, Expression = 2097152, Const = 4194304, ByValue = 8388608
+		None = Normal, VarInput = InterfaceVarInput, InOut = InterfaceVarInout, Variable = InterfaceVar, Local = 32768, BASICTYPENODE_LOCALVAR = Local, Password = 65536, ResponseParameter = 131072, InstancePath = 262144, SetInstancePath = 524288, visublkOutput = 1048576, Expression = 2097152, Const = 4194304, ByValue = 8388608,
+		// Bits the visual object's code generator (666) reads: an object property and an input object (bound by reference), a style property
+		// (its value comes from the style) and an alarm parameter (left out of the flattened interface parameters); no element model sets them yet
+		FlagObjectProperty = 0x1000000, FlagInputObject = 0x2000000, StyleProperty = 0x4000000, AlarmParameter = 0x8000000
 	}
 
 	/// <summary>
@@ -591,7 +594,9 @@ namespace PELTELOR.ElreVia.VisualElem
 		[ReleasedEnumMember]
 		TooltipId = TooltipIdNode,
 		// The generated visualization's (671) names: the assign attributes above, and the serialization attributes (bits of their own)
-		HAS_TYPE_ASSIGN_SOURCE_ATTR = TypeAssignSource, HAS_TYPE_ASSIGN_DESTINATION_ATTR = TypeAssignDest, HAS_SIZE_ASSIGN_SOURCE_ATTR = SizeAssignSource, HAS_SIZE_ASSIGN_DESTINATION_ATTR = SizeAssignDest, SerializeLocalized = 0x1000000000000, ForceSerialization = 0x2000000000000
+		HAS_TYPE_ASSIGN_SOURCE_ATTR = TypeAssignSource, HAS_TYPE_ASSIGN_DESTINATION_ATTR = TypeAssignDest, HAS_SIZE_ASSIGN_SOURCE_ATTR = SizeAssignSource, HAS_SIZE_ASSIGN_DESTINATION_ATTR = SizeAssignDest, SerializeLocalized = 0x1000000000000, ForceSerialization = 0x2000000000000,
+		// The visual object's (666) typed form of the attribute ComplexPropertyChangeListener (a bit of its own)
+		ComplexPropertyChangeListener = 0x4000000000000
 	}
 
 	/// <summary>

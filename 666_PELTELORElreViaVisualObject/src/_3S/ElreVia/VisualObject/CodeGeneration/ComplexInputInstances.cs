@@ -153,7 +153,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         {
           VarInfo info = VarInfo.Create();
           info.name = item.Value.Key;
-          info.vartype = Operator.VAR_Local;
+          info.vartype = Operator.VarLocal;
           //Achtung!!! Hier ist wirklich die Groesste Zahl und nicht das (groesste Zahl + Plus Eins) Element erwartet!
           info.type = string.Format("ARRAY[0..{0}] OF {1}", item.Value.Value, item.Key.String2);
           result.Add(info);

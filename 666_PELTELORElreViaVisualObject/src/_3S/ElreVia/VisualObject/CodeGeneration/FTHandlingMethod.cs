@@ -29,7 +29,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
       string s = string.Format("\r\n{0} := adr({1});\r\n", Name, "FTActionParams");
       code += s;
       // The branch is keyed by CurrentElemID, so that property must be set before each call.
-      cases.Add(lmHelp.CreateSingleIntegralCase(CurrentElemID, lmHelp.Builder.ParseSTSnippet(code, true)));
+      cases.Add(lmHelp.CreateSingleIntegralCase(CurrentElemID, (ISequenceStatement2)lmHelp.Builder.ParseSTSnippet(code, true)));
     }
 
     public int CurrentElemID { get; set; }

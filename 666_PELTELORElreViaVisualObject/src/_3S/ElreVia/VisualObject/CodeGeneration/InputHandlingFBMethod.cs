@@ -161,7 +161,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             VarInfo info = VarInfo.Create();
             info.name = varDecl.VariableNames[i];
             info.type = varDecl.Type;
-            info.vartype = Operator.VAR_TempVAR;
+            info.vartype = Operator.VarTemp;
             if (initials != null)
             {
               // A null entry inside a non-null InitialValues array is rejected; an empty string
@@ -182,7 +182,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
           info.name = ahDecl.VariableName;
           // For example, bounds 0 and 4 with base type INT give "ARRAY[0..4] OF INT".
           info.type = string.Format("ARRAY[{0}..{1}] OF {2}", ahDecl.LowerBound, ahDecl.UpperBound, ahDecl.BaseType);
-          info.vartype = Operator.VAR_TempVAR;
+          info.vartype = Operator.VarTemp;
           _baseMethod.DeclareVariable(info);
         }
 
