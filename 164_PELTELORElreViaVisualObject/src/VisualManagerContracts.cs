@@ -42,6 +42,8 @@ namespace PELTELOR.ElreVia.VisualObject
 	[ReleasedInterface]
 	public interface IVisualManagerObject3 : IVisualManagerObject2
 	{
+		/// <summary>The storage of which visualizations each client instantiates.</summary>
+		IVisualizationClientInstantiationStorage VisualizationInstantiationStorage { get; }
 	}
 
 	/// <exclude/>

@@ -5,8 +5,9 @@
 // check of a POU, the position of a built expression, an empty statement, a sequence of a statement list, an
 // assertion of any condition, a FOR loop over one statement, a compiler message with its id; a POU declaration's
 // return type, base and declaration lists; the removal of an object's language model with its flag; and the host's
-// expression finder (the variable accesses of an expression, its errors to a handler). Forms that another builder
-// version holds are handed on to it; the new ones are declared on new host interfaces. Called members only.
+// expression finder (the variable accesses of an expression, its errors to a handler); a literal expression's value.
+// Forms that another builder version holds are handed on to it; the new ones are declared on new host interfaces.
+// Called members only.
 using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core.Components;
@@ -167,6 +168,24 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
          /// <summary>Removes the language model an object put (the other version's flag: the stand-in keeps no more than the model).</summary>
          public void RemoveLanguageModelOfObject(int nProjectHandle, Guid guidObject, bool bFlag)
             => ((ILanguageModelManager21)manager).RemoveLanguageModelOfObject(nProjectHandle, guidObject);
+      }
+   }
+}
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+   /// <summary>A literal expression with its value (bool, integer, real or string), as the visual object's generator reads it.</summary>
+   public interface ILiteralExpressionKn2 : ILiteralExpression
+   {
+      object Value { get; }
+   }
+
+   public static class LiteralExpressionKn2
+   {
+      extension(ILiteralExpression literal)
+      {
+         /// <summary>The literal's value.</summary>
+         public object Value => ((ILiteralExpressionKn2)literal).Value;
       }
    }
 }

@@ -90,7 +90,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             {
                 ICase theCase = null;
 
-                if (_codeGen._usage == VisualUsageType.VisuDialogType)
+                if (_codeGen._usage == VisualUsageType.Dialog)
                 {
                     IVisualElemList childList = _codeGen._context.VisualElemList;
                     int count = childList.Count;
@@ -120,7 +120,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             {
                 ICase theCase = null;
 
-                if (_codeGen._usage == VisualUsageType.VisuDialogType)
+                if (_codeGen._usage == VisualUsageType.Dialog)
                 {
                     IExpression visuElemsExp = LMBuilder.CreateCompoAccessExpression(null, LMHelp.CreateVarExpr("VisuElems"), LMHelp.CreateVarExpr("Visu_InputFlags"));
 

@@ -85,7 +85,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 									uniqueAccessRights.Add(GroupEntry);
 								}
 								UserGroupandElement NameNoteEntry = new UserGroupandElement(userGroupId, nObjectIndex);
-								if (accessRightInfo.AccessRight == VisuAccessRightType.Deny)
+								if (accessRightInfo.AccessRight == VisuAccessRightType.Invisible)
 								{
 									denyGroupList.Add(NameNoteEntry);
 									if (elementsWithLocalRights.Contains(userGroupId) == false)
@@ -97,7 +97,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 									// add no element entries.
 									bGenerateCode = true;
 								}
-								else if (accessRightInfo.AccessRight == VisuAccessRightType.InputOnly)
+								else if (accessRightInfo.AccessRight == VisuAccessRightType.OnlyVisible)
 								{
 									inputOnlyList.Add(NameNoteEntry);
 									if (elementsWithLocalRights.Contains(userGroupId) == false)

@@ -191,7 +191,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 			}
 			else
 			{
-				fullVisuname = VisuNameUtils.GetFullVisuname(this._context.VisualObject);
+				fullVisuname = VisuNameUtils.GetFullVisuname(this._context.VisualObject, Guid.Empty, false);
 			}
 
 			// Both names are checked because either one can end up as the GetName result; going

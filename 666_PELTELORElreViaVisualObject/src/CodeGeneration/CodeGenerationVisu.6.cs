@@ -158,7 +158,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 if (bWithUserManagement)
                 {
                     var accessId = LMHelp.CreateFunctionCallExpression("HasVisibilityAccess", LMBuilder.CreateLiteralExpression(null, -1L), LMHelp.CreateVarExpr(LOOP_VAR));
-                    finalComputationStatement = LMBuilder.CreateIfStatement(null, accessId, computationSeq);
+                    finalComputationStatement = LMBuilder.CreateIfStatement(null, accessId, (ISequenceStatement2)computationSeq);
                 }
 
                 if (useLegacyVisuCode22025) //if no application is set then we take the bad version to be default conform with bugreport: 84432 we use the officially contact bug from FENVAVEL or CFW

@@ -362,7 +362,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             // The FOR start assignment always writes LOOP_VAR, so every loop built here iterates
             // that one variable.
             IAssignmentExpression varAssignStart = LMBuilder.CreateAssignmentExpression(null, LMHelp.CreateVarExpr(LOOP_VAR), startIndex);
-            return LMBuilder.CreateForStatement(null, varAssignStart, uptoIndex, by, controlled);
+            return (IForStatement)LMBuilder.CreateForStatement(null, varAssignStart, uptoIndex, by, controlled);
         }
 
         private IExpression CreateElementAccessInLoop()

@@ -462,7 +462,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 			// covers the whole IElemArray starting at its first entry.
 			var arraySize = LMBuilder.CreateLiteralExpression(null, _context.VisualElemList.Count);
 			var sourceOffsetVal = LMBuilder.CreateLiteralExpression(null, 0);
-			var call = LMHelp.CreateFunctionCallStatement(_context.Identifiers.Visu_FctAssignElemNumbers, new[] { stmt, arraySize, sourceOffsetVal });
+			var call = LMHelp.CreateFunctionCallStatement(_context.Identifiers.Visu_FctAssignElemNumbers, new IExpression[] { stmt, arraySize, sourceOffsetVal });
 
 			return call;
 		}

@@ -65,7 +65,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             _usage = Utilities.DeriveUsageType(visuObj.MetaObject, out _bDialogIsOpaque);
 
             var visuTypeName = Common.GetVisuTypename(visuObj.MetaObject.Name);
-            if (_usage == VisualUsageType.FRAME)
+            if (_usage == VisualUsageType.Frame)
             {
                 _visuFb = FunctionBlockTemplates.CreateVisuFb(
                     context.LMHelp.Builder, visuTypeName, visuObj.LanguageModelEntries.VisuFbDescription,
@@ -108,7 +108,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             }
 
             // The dialog attribute is added only for non-frame usage on supported compilers.
-            if (CompilerVersions.GE_V35_7 && _usage != VisualUsageType.FRAME)
+            if (CompilerVersions.GE_V35_7 && _usage != VisualUsageType.Frame)
             {
                 _visuFb.AddAttribute("dialogvisualization");
             }

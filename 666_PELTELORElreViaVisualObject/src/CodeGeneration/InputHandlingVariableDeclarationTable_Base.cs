@@ -114,7 +114,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 InputHandlingMethodVariables vars = AssureMethodAvailable(methodName);
 
                 var executeStandardAction = hotkeyInput.InputAction as IExecuteStandardAction;
-                var executeMouseAction = hotkeyInput.InputAction as ExecuteMouseInputAction;
+                var executeMouseAction = hotkeyInput.InputAction as PELTELOR.ElreVia.VisualEditor.Hotkeys.ExecuteMouseInputAction;
                 if (executeStandardAction != null && executeStandardAction.InputAction != null)
                 {
                     var action2 = executeStandardAction.InputAction as IInputAction2;
@@ -240,7 +240,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         {
             // Each action instance may be registered only once. In a release build, Add throws
             // when the same action is added twice.
-            Debug.Assert(!(_action2FbVariables.ContainsKey(action)));
+            Debug.Assert(!(_action2FbVariables.ContainsKey((IInputAction)action)));
             if (action != null)
             {
                 var vars = action.GetFbVariablesToDeclare(nProjectHandle, gdOwningObject, elem);
@@ -255,7 +255,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                             _methodsWithLazies.Add(stMethodName);
                         }
                     }
-                    _action2FbVariables.Add(action, vars);
+                    _action2FbVariables.Add((IInputAction)action, vars);
                 }
             }
         }

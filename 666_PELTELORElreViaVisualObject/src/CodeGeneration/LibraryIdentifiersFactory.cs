@@ -14,7 +14,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 		/// IMPORTANT: The semantic behavior of the resultant object changed with compiler version 3.2.1.20,
 		/// so this method implements an as large as possible code path to produce the proper behavior regardless of the used compiler version.
 		/// </summary>
-		public static ILibraryIdentifiers CreateLibraryIdentifiers(IMetaObject mo /* currently not used */)
+		public static ILibraryIdentifiers CreateLibraryIdentifiers(IMetaObject mo = null /* currently not used */)
 		{
 			ILibraryIdentifiers ret;
 			if (CompilerVersions.LT_V32_1_20)

@@ -1608,7 +1608,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                                 // only the visu (and not the dialogs) have to be collected here
                                 // the dialogs are called with showdialog
                                 bool isDialogVisu = Utilities.IsDialogVisualization(visuObj.MetaObject);
-                                VarInfoInterfaceHelper viHelper = new VarInfoInterfaceHelper(isDialogVisu ? GetVariablesRequest.IO_Dialog : GetVariablesRequest.IO_Local);
+                                VarInfoInterfaceHelper viHelper = new VarInfoInterfaceHelper(isDialogVisu ? GetVariablesRequest.ForDialog : GetVariablesRequest.AsDeclaredInVisuFb);
                                 viHelper.ParseObject(visuObj, false);
 
                                 if (!isDialogVisu)
@@ -2104,7 +2104,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 {
                     IVisualObject visuObj = (IVisualObject)visuMetaObj.Object;
                     bool isDialogVisu = Utilities.IsDialogVisualization(visuObj.MetaObject);
-                    VarInfoInterfaceHelper viHelper = new VarInfoInterfaceHelper(isDialogVisu ? GetVariablesRequest.IO_Dialog : GetVariablesRequest.IO_Local);
+                    VarInfoInterfaceHelper viHelper = new VarInfoInterfaceHelper(isDialogVisu ? GetVariablesRequest.ForDialog : GetVariablesRequest.AsDeclaredInVisuFb);
                     viHelper.ParseObject(visuObj, false);
 
 
@@ -2340,7 +2340,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                     {
                         for (int i = 0; i < ipo.Count; i++)
                         {
-                            IImagePoolItem ipoi = ipo.GetImagePoolItem(i);
+                            IImagePoolItem ipoi = ipo[i];
 
                             if (!string.IsNullOrEmpty(ipoi.ID))
                             {

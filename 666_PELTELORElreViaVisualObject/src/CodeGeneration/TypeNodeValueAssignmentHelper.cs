@@ -48,7 +48,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 		{
 
 		    return GetBasicNodeAssignmentValue
-		        (APEnvironment.LanguageModelMgr.GetConverterToIEC(true, false, DisplayMode.VisualElem)
+		        (APEnvironment.LanguageModelMgr.GetConverterToIEC(true, false, DisplayMode.Manufacturer)
 		        ,btn
 		        ,context
 		        ,position

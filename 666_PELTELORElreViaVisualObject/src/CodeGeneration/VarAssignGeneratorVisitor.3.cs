@@ -7,6 +7,7 @@ using PELTELOR.ElreVia.TextList;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using TextParameterStructure = VisuUtilities.TextParameterStructure;
+using FrameInterfaceUtils = VisuUtilities.FrameInterfaceUtils;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {

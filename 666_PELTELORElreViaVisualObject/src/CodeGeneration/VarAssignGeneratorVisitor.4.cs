@@ -307,7 +307,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             }
           }
 
-          msg = String.Format(Strings.WrongExpressionType_Error, value.ToString(), stForcedType);
+          msg = String.Format(PELTELOR.ElreVia.VisualObject.Strings.WrongExpressionType_Error, value.ToString(), stForcedType);
           typeAssert = LMBuilder.CreatePragmaAssertion(nodePos, condExpr, msg);
         }
 
@@ -316,7 +316,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
           seqstReturn.AddStatement(LMHelp.Builder6.CreatePragmaStatement2(null, "warning disable C0355"));
         }
 
-        if (this.PropertySupportActive(node))
+        if (PropertySupportActive(node))
         {
           if (!bConversion)
           {
@@ -368,7 +368,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
           seqstReturn.AddStatement(LMBuilder.CreateAssignmentStatement(nodePos, DUP<PELTELOR.ElreVia.Core.LanguageModel.IExpression>(varLazy), DUP<PELTELOR.ElreVia.Core.LanguageModel.IExpression>(value)));
           // Before V35_3, or without property support, the plain address assignment is used.
           if (CompilerVersions.GE_V35_3 
-            && this.PropertySupportActive(node))
+            && PropertySupportActive(node))
           {
               GeneratePropertyAwareAssignment(curAccess, DUP<PELTELOR.ElreVia.Core.LanguageModel.IExpression>(varLazy), node, nodePos, seqstReturn);
           }

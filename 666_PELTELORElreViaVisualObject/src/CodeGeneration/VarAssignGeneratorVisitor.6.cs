@@ -160,7 +160,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                     // Loop runs _frameVisuIndexes[0] from _frameVisuIndexes[1] to
                     // _frameVisuIndexes[2] in steps of 1, with the case statement as the body; the
                     // call result must be assigned before this, hence the sequence order.
-                    IForStatement forloop = LMBuilder.CreateForStatement(null, forInit, LMHelp.Duplicate(_frameVisuIndexes[2]), LMBuilder.CreateLiteralExpression(null, 1L), caseStmt);
+                    IForStatement forloop = (IForStatement)LMBuilder.CreateForStatement(null, forInit, LMHelp.Duplicate(_frameVisuIndexes[2]), LMBuilder.CreateLiteralExpression(null, 1L), caseStmt);
 
                     return LMHelp.CreateSequenceStatement(call, forloop);
                 }

@@ -73,7 +73,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             _elem = elem;
             _optClientAnimations = optClientAnimations;
             _ReplaceMoveAbsolute = addInstanceToName;
-            _converter = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, false, DisplayMode.VisualElem);
+            _converter = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, false, DisplayMode.Manufacturer);
             _instancePath = new InstancePathStack(instance, LMHelp);
             _statements = LMHelp.CreateSequenceStatement();
             _bOptimizeColorCodeGeneration = CompilerVersions.GE_V35_8;

@@ -91,7 +91,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 // so compile messages from the init script point there.
                 VisualSourcePosition visualPosition = new VisualSourcePosition();
                 visualPosition.IsVisuManagerGeneralPosition = true;
-                visualPosition.VisuManagerGeneralPosition = (int)VisuManagerGeneralPosition.VisualizationInitialization;
+                visualPosition.VisuManagerGeneralPosition = (ushort)VisuManagerGeneralPositionEntry.InitialisationCode;
 
                 LStringBuilder b = new LStringBuilder();
                 b.AppendLine(_vmo.MessageGuidPragma);

@@ -607,7 +607,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             // standard translation; all others use their default DescriptionTree.
             if (elem is IVisualElem9 me9Provider)
             {
-                _cacheByGuid.Add(elem.Identification, me9Provider.GetDescriptionTree(VisualTargetType.DeviceWithStdTranslation));
+                _cacheByGuid.Add(elem.Identification, me9Provider.GetDescriptionTree(VisualTargetType.Target));
             }
             else
             {

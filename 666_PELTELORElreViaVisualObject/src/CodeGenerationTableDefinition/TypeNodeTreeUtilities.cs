@@ -10,6 +10,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGenerationTableDefinition
     using System.Text;
     using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
     using ILibraryIdentifiers = PELTELOR.ElreVia.VisualObject.CodeGeneration.ILibraryIdentifiers;
+    using LibraryIdentifiersFactory = PELTELOR.ElreVia.VisualObject.CodeGeneration.LibraryIdentifiersFactory;
 
     /// <summary>Utility class for analyzing a tree of type nodes</summary>
     [SuppressMessage("Major Bug", "S3453:Classes should not have only \"private\" constructors", Justification = "As designed, see comment at private constructor")]

@@ -490,6 +490,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IComplexInput3 : IComplexInput2
     {
+        /// <summary>The input's name in the user's language (its name where it has none).</summary>
+        string LocalizedName { get; }
     }
 
     public interface IComplexInput4 : IComplexInput3
@@ -792,6 +794,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualElemList6 : IVisualElemList5
     {
+        /// <summary>Whether every element of the list has a dynamic visibility (the list then draws no static background).</summary>
+        bool AllElementsHaveDynamicVisibility { get; }
     }
 
     public interface IVisualElemList7 : IVisualElemList6

@@ -45,7 +45,9 @@ namespace PELTELOR.ElreVia.VisualStyles
         UInt = DWord,
         Int = Integer,
         // An entry whose value is one of an enumeration's values (the element model, 663, reads it).
-        Enumeration = Float + 2
+        Enumeration = Float + 2,
+        // A gradient entry, which the visual object's older style code generation (666) skips; no style of this version holds one.
+        Gradient = 13101
     }
 
     /// <summary>How far the base styles of a partial style were resolved.</summary>

@@ -379,7 +379,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
           { 
             statements.Add(stmt);
 
-            IStatement warningStmt = LMHelp.CreateMessageStatement(Strings.InactiveAntialiasing_LT3_5_12_0_Warning);
+            IStatement warningStmt = LMHelp.CreateMessageStatement(PELTELOR.ElreVia.VisualObject.Strings.InactiveAntialiasing_LT3_5_12_0_Warning, Severity.Warning, true);
 
             statements.Add(warningStmt);
           }
