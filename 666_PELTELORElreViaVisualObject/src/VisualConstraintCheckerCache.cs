@@ -457,6 +457,12 @@ namespace PELTELOR.ElreVia.VisualObject
 			return _imageReferences.TryGetValue(itemInfo, out referencing) ? referencing.Count : 0;
 		}
 
+		/// <summary>The number of objects that reference the image pool's item (its id in lower case, as the image checker counts it).</summary>
+		internal int GetRefCountFromImagePoolItem(IMetaObject moImagePool, string stItemId)
+		{
+			return GetRefCount(new ItemObjectInfo(moImagePool, stItemId));
+		}
+
 		public void StoreTextlistinfo(IComboboxTextlistInfo textlistInfo)
 		{
 			if (!_textlistInfos.Exists(info => info.TextlistGuid == textlistInfo.TextlistGuid))

@@ -115,7 +115,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration {
 								        null,
 								        LMHelp.CreateVarExpr(varInfo.name),
 								        LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), varInfo.name),
-								        Operator.AssignPointer
+								        Operator.RefAssign
 							        )
 						        )
 					        );
@@ -201,7 +201,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration {
 										null,
 										LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), varInfo.name),
 										LMHelp.CreateVarExpr(varInfo.name),
-										Operator.AssignPointer
+										Operator.RefAssign
 									)
 								)
 							);
