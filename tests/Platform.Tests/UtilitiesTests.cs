@@ -36,5 +36,22 @@ namespace Platform.Tests
             Directory.Delete(stFolder, true);
          }
       }
+
+      [Fact]
+      public void FloatFormatWritesAnIecLiteralWhateverTheCulture()
+      {
+         // The XY chart's code generation writes axis limits with it into the generated IEC code.
+         var previous = System.Threading.Thread.CurrentThread.CurrentCulture;
+         System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+         try
+         {
+            Assert.Equal("2.4", FloatFormat.Free(2.4));
+            Assert.Equal(0.1, double.Parse(FloatFormat.Free(0.1), System.Globalization.CultureInfo.InvariantCulture));
+         }
+         finally
+         {
+            System.Threading.Thread.CurrentThread.CurrentCulture = previous;
+         }
+      }
    }
 }
