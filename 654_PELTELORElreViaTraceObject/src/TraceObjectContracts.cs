@@ -252,6 +252,10 @@ namespace PELTELOR.ElreVia.TraceObject
     {
         [Obsolete("Replaced by ITraceDiagram.Appearance and ITraceRecord6.TimeAxis")]
         IAppearanceSettings Appearance { get; set; }
+
+        /// <summary>The record's settings as the old plot library's table (TraceRecord holds it; the older trace
+        /// element's code generation (666) and call (670) read it).</summary>
+        System.Collections.Hashtable GetLegacyPlotLibConfig();
     }
 
     [ReleasedInterface]
@@ -284,6 +288,11 @@ namespace PELTELOR.ElreVia.TraceObject
     public interface ITraceRecordList : IGenericObject, IArchivable, ICloneable, IComparable, IEnumerable
     {
         void Clear();
+
+        // The records, as TraceRecordList holds them and the older trace's readers (661, 666, 670) count and index them.
+        int Count { get; }
+
+        ITraceRecord this[int nIndex] { get; set; }
     }
 
     [ReleasedInterface]
@@ -405,6 +414,8 @@ namespace PELTELOR.ElreVia.TraceObject
     [ReleasedInterface]
     public interface ITraceObject5 : ITraceObject4
     {
+        /// <summary>The records of an older trace (TraceObject holds it; the older trace's readers use it).</summary>
+        ITraceRecordList RecordList { get; }
     }
 
     [ReleasedInterface]

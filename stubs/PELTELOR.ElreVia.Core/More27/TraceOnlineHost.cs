@@ -392,7 +392,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The PROFINET configuration's (279) name of the decimal display of IEC literals.
       iecDecimalOnly = Decimal,
       // The display the generated visualization (671) converts values to IEC text with
-      Manufacturer = 11200
+      Manufacturer = 11200,
+      // The display the visual object's textual code generation (666) converts element values to IEC text with.
+      LETTERCASE = 13000
    }
 
    /// <summary>Converts IEC literal text to values and values to IEC literal text.</summary>

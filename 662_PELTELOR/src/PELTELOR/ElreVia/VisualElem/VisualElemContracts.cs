@@ -12,61 +12,76 @@ using PELTELOR.ElreVia.ProjectCompare;
 
 namespace PELTELOR.ElreVia.VisualElem
 {
+    // The XY chart's editor values (numbered as the code generation's tables read them: 666's XY chart element
+    // initialization turns each value into the runtime literal); the names of other versions are aliases, where the
+    // code shows the same meaning.
     public enum EXYCurveChartType
     {
-        Area = 0,
+        Line = 0,
         Bar = 1,
-        Bars = 2,
-        Line = 3,
-        Off = 4,
-        XY_CURVE_CHART_TYPE_BAR = 5,
-        XY_CURVE_CHART_TYPE_LINE = 6,
+        Area = 2,
+        Off = 3,
+        Bars = Bar,
+        XY_CURVE_CHART_TYPE_BAR = Bar,
+        XY_CURVE_CHART_TYPE_LINE = Line,
+        XY_CURVE_CHARTTYPE_LINE = Line,
+        XY_CURVE_CHARTTYPE_BAR = Bar,
+        XY_CURVE_CHARTTYPE_AREA = Area,
     }
 
     public enum EXYCurveFillingType
     {
-        Draw = 0,
-        Gradient = 1,
-        None = 2,
+        None = 0,
+        Draw = 1,
+        Gradient = 2,
         WithReference_FT = 3,
+        XY_CURVE_AREA_PLAIN = Draw,
+        XY_CURVE_AREA_GRADIENT = Gradient,
     }
 
     public enum EXYCurveLineType
     {
         Line = 0,
-        None = 1,
-        Point = 2,
-        StepH = 3,
-        StepL = 4,
+        StepL = 1,
+        StepH = 2,
+        Point = 3,
+        None = 4,
+        XY_CURVE_LINE_LINE = Line,
     }
 
     public enum EXYLvLLabelPosition
     {
-        Above = 0,
-        Below = 1,
-        Inline = 2,
+        Inline = 0,
+        Above = 1,
+        Below = 2,
         Left = 3,
         Right = 4,
+        XY_LVLLABEL_INLINE = Inline,
     }
 
     public enum EXYPointType
     {
-        BigO = 0,
-        Cross = 1,
-        Dot = 2,
-        None = 3,
-        SmallO = 4,
+        None = 0,
+        Dot = 1,
+        Cross = 2,
+        SmallO = 3,
+        BigO = 4,
+        XY_CURVE_POINT_NONE = None,
     }
 
+    // Variable: the chart is updated when the update variable is set (the editor's Step/Cyclic page shows and checks
+    // that variable); Automatic: updated by itself, optionally enabled by a variable (PlcTask/AutoUpdate).
     public enum EXYUpdateType
     {
-        AutoUpdate = 0,
+        Variable = 0,
         Automatic = 1,
-        Cyclic = 2,
-        PlcTask = 3,
-        Standard = 4,
-        Step = 5,
-        Variable = 6,
+        Standard = 2,
+        UPD_VARIABLE = Variable,
+        Step = Variable,
+        Cyclic = Variable,
+        UPD_AUTOMATIC = Automatic,
+        PlcTask = Automatic,
+        AutoUpdate = Automatic,
     }
 
     // A variable's attributes, combined as flags by the XY chart's controllers (|=, &): one bit each; Unknown, the
@@ -87,6 +102,11 @@ namespace PELTELOR.ElreVia.VisualElem
         Literal = 0x200,
         NotReferenced_ATTR = 0x400,
         UserDefinied = 0x800,
+        // Set where the text is an expression (written as it stands into the generated code); no editor of this
+        // version sets it.
+        VAR_ATTR_IS_EXPRESSION = 0x1000,
+        // A number written as it stands: an axis limit (Literal) or a curve index (IMAGEINDEX_CONST).
+        VAR_ATTR_IS_LITERAL = Literal | IMAGEINDEX_CONST,
         // The XY chart call's (670) names of another version: an axis limit given as a literal number, or as a
         // named constant.
         ExyAaVariable = Literal,
@@ -249,6 +269,10 @@ namespace PELTELOR.ElreVia.VisualElem
         string[] ColumnNames { get; }
 
         PELTELOR.ElreVia.Core.LanguageModel.TypeClass[] ColumnTypes { get; }
+
+        /// <summary>The kind of the array (663's DataVariableInformation holds it; the two-dimensional array's
+        /// initialization of the textual code generation reads it).</summary>
+        EArrayType ArrayType { get; }
     }
 
     public interface IAssignmentDescription
@@ -1063,6 +1087,14 @@ namespace PELTELOR.ElreVia.VisualElem
     {
         /// <summary>Gives a new XY chart's properties packet the defaults of the visualization's style (the configuration dialog holds it).</summary>
         void SetDefaultPackageValues(IXYChartPropertiesPacket packet, PELTELOR.ElreVia.VisualStyles.IVisualizationStyle visualizationStyle);
+
+        /// <summary>The code generation's position of an editor position, for the chart, a curve or an axis (index+1),
+        /// and the variable types the editor allows at a position (the configuration dialog holds them; the XY chart's
+        /// code generation calls them).</summary>
+        ushort CalculatePosition(EXYCodeGenPosition editorPosition, int auxIndex);
+        ushort CalculatePositionForCurve(EXYCodeGenPosition editorPosition, int curve);
+        ushort CalculatePositionForAxis(EXYCodeGenPosition editorPosition, int axis);
+        bool GetVariableTypes(EXYCodeGenPosition position, ArrayList types);
     }
 
     public interface IXYChartConfigurator2 : IXYChartConfigurator
