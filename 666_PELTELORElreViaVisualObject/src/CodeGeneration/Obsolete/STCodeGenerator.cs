@@ -57,7 +57,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 
 
             //Create an empty Fb for in visualisation
-            if (usageType == VisualUsageType.Normal || usageType == VisualUsageType.CompiledPrototype)
+            if (usageType == VisualUsageType.Visualization || usageType == VisualUsageType.CompiledPrototype)
             {
                 m_FbGenerator = GenericFbGenerator.CreateEmptyIVisualisationFb(string.Empty,
                     desc, cgContext.MajorLanguageModelVersion);
@@ -143,7 +143,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 
 
                 this.GenerateGetTranslator(m_FbGenerator);
-                if (m_FbGenerator.MajorLanguageModelVersion == MajorLanguageModelVersion.Version_0)
+                if (_cgContext.MajorLanguageModelVersion == MajorLanguageModelVersion.Version_0)
                 {
                     this.GenerateGetClientData(m_FbGenerator);
                     this.GenerateGetClientSpecificData();
@@ -1345,7 +1345,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
         {
             var mh = m_FbGenerator.GetMethod("GetInitializeVersion");
             uint checksum = 0;
-            checksum = (uint)((ChecksumTools.ObjectContentChecksum.CalculateObjectChecksum(_cgContext.VisualObject.MetaObject, APEnvironment.CreateBinaryArchiveWriter(), null))
+            checksum = (uint)((ChecksumTools.ObjectContentChecksum.CalculateObjectChecksum(_cgContext.VisualObject.MetaObject.Object as IArchivable, APEnvironment.CreateBinaryArchiveWriter(), null))
                 + _cgContext.VisualObject._iTimestampOffset);
             mh.Statements = new Statement(string.Format("{0} := {1}", "GetInitializeVersion", checksum));
             m_FbGenerator.AddMethod(mh);
@@ -1548,7 +1548,7 @@ nElementCount := {2};
             decl.AddVariable(stVarType, "IElemArray");
 
 
-            List<VarInfo> infos = usedDynInstances.UsedDynamicInstances.GetDeclarations();
+            IEnumerable<VarInfo> infos = usedDynInstances.UsedDynamicInstances.GetDeclarations();
             foreach (VarInfo var in infos)
             {
                 decl.AddVariable(var);

@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 	public class STInputsGenerator
 	{
 		private CodeGenContext _cgContext;
-		private protected ComplexInputsCache _complexInputsCache = new ComplexInputsCache_Textual();
+		private protected ComplexInputsCache _complexInputsCache = new ComplexInputsCache();
 		protected ComplexInputInstanceList _complexInputInstances;
 
         private bool _bOptimization = true;

@@ -1327,7 +1327,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 			LanguageModel.IToken token;
 			// Only a value that starts with an identifier token can carry a prefix. Anything else
 			// (number, string, operator) gives no nested value.
-			if (scanner.GetNext(out token) != LanguageModel.TokenType.IdentifierOp)
+			if (scanner.GetNext(out token) != LanguageModel.TokenType.Identifier)
 			{
 				return null;
 			}

@@ -193,7 +193,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
                     if (CompilerVersions.GE_V35_17)
                     {
                         var visProps = Utilities.GetVisualizationProperties(projectHandle, stStartVisu);
-                        if (visProps != null && visProps.UsageType == VisualUsageType.LoginView)
+                        if (visProps != null && visProps.UsageType == VisualUsageType.Login)
                         {
                             string message = String.Format(Strings.StartVisuIsLogin, stStartVisu);
                             sb.AppendFormat("\r\n{0}\r\n{{p {1}}}{{error '{2}' show_compile}}\r\n", stMessageGuid, pos.Position, message);

@@ -110,18 +110,13 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 		        // empty for the first group. That statement is then added again as it is.
 		        switch (g.LogOffTimeUnit)
 		        {
-		            case TimeUnit.min:
+		            case TimeUnit.Minute:
 		                stStmt = String.Format("UserGroups[{0}].dwID := {1};\r\nUserGroups[{0}].wstGroupName := {2};\r\nUserGroups[{0}].xAutoLogout := {3};\r\nUserGroups[{0}].tAutoLogout := T#{4}M;\r\nUserGroups[{0}].dwFlags := 0;\r\n{5}\r\nUserGroupsTextIds[{0}] := {6};", i, g.Id, "\"" + g.Name + "\"", g.AutoLogOff, g.LogOffTimeValue, g.RightToChangeUser ? String.Format("UserGroups[{0}].dwFlags := UserGroups[{0}].dwFlags OR VisuUserManagement.VUM_GVL_Constant.USERGROUPFLAG_RIGHT_TO_CHANGE_USER;", i) : "", g.GroupNameIndex);
 		                break;
-		            case TimeUnit.sec:
+		            case TimeUnit.Second:
 		                stStmt = String.Format("UserGroups[{0}].dwID := {1};\r\nUserGroups[{0}].wstGroupName := {2};\r\nUserGroups[{0}].xAutoLogout := {3};\r\nUserGroups[{0}].tAutoLogout := T#{4}S;\r\nUserGroups[{0}].dwFlags := 0;\r\n{5}\r\nUserGroupsTextIds[{0}] := {6};", i, g.Id, "\"" + g.Name + "\"", g.AutoLogOff, g.LogOffTimeValue, g.RightToChangeUser ? String.Format("UserGroups[{0}].dwFlags := UserGroups[{0}].dwFlags OR VisuUserManagement.VUM_GVL_Constant.USERGROUPFLAG_RIGHT_TO_CHANGE_USER;", i) : "", g.GroupNameIndex);
 		                break;
-		            case TimeUnit.ms:
-		                // Milliseconds are written with the M suffix, the same suffix as minutes.
-		                // For example, 500 ms comes out as T#500M.
-		                stStmt = String.Format("UserGroups[{0}].dwID := {1};\r\nUserGroups[{0}].wstGroupName := {2};\r\nUserGroups[{0}].xAutoLogout := {3};\r\nUserGroups[{0}].tAutoLogout := T#{4}M;\r\nUserGroups[{0}].dwFlags := 0;\r\n{5}\r\nUserGroupsTextIds[{0}] := {6};", i, g.Id, "\"" + g.Name + "\"", g.AutoLogOff, g.LogOffTimeValue, g.RightToChangeUser ? String.Format("UserGroups[{0}].dwFlags := UserGroups[{0}].dwFlags OR VisuUserManagement.VUM_GVL_Constant.USERGROUPFLAG_RIGHT_TO_CHANGE_USER;", i) : "", g.GroupNameIndex);
-		                break;
-		            case TimeUnit.h:
+		            case TimeUnit.Hour:
 		                stStmt = String.Format("UserGroups[{0}].dwID := {1};\r\nUserGroups[{0}].wstGroupName := {2};\r\nUserGroups[{0}].xAutoLogout := {3};\r\nUserGroups[{0}].tAutoLogout := T#{4}H;\r\nUserGroups[{0}].dwFlags := 0;\r\n{5}\r\nUserGroupsTextIds[{0}] := {6};", i, g.Id, "\"" + g.Name + "\"", g.AutoLogOff, g.LogOffTimeValue, g.RightToChangeUser ? String.Format("UserGroups[{0}].dwFlags := UserGroups[{0}].dwFlags OR VisuUserManagement.VUM_GVL_Constant.USERGROUPFLAG_RIGHT_TO_CHANGE_USER;", i) : "", g.GroupNameIndex);
 		                break;
 		        }

@@ -1146,7 +1146,7 @@ END_VAR
 				AddStyleColorAssignment(sb, _packet.BackgroundStyleColor, stMemberElem);
 
 
-			if (_packet.BackgroundType == EXYBackgroundType.XY_ELEM_BKGRD_GRADIENT)
+			if (_packet.BackgroundType == EXYBackgroundType.Gradient)
 			{
 				stMemberElem = string.Format("{0}^.{1}", LB_pVarElement, STR_EL_BgGradient);
 				AddGradient(sb, _packet.BackgroundGradient, stMemberElem);
@@ -1300,7 +1300,7 @@ END_VAR
 
 				// ANISOTROPIC is never written, so it stays whatever value the struct already
 				// holds.
-				if (_packet.BackgroundImageStyle != EXYBackgroundImageStyle.ANISOTROPIC)
+				if (_packet.BackgroundImageStyle != EXYBackgroundImageStyle.Anisotropic)
 				{
 					string stLiteral = GetEnumString(s_ImageType, (int)_packet.BackgroundImageStyle);
 					sb.AppendFormat("      {0}^.{1} := {2}.{3}.{4};\r\n", 
@@ -1454,7 +1454,7 @@ END_VAR
 						   STR_AX_bTranspBg,
 						   axis.BackgroundAlphaColor);
 
-			if (axis.BackgroundType == EXYAxisBackgroundType.XY_AXIS_BGRD_GRADIENT)
+			if (axis.BackgroundType == EXYAxisBackgroundType.Gradient)
 			{
 				stMemberElem = string.Format("{0}^.{1}", LB_pVarAxis, STR_AX_BgGradient);
 				AddGradient(sb, axis.BackgroundGradient, stMemberElem);
@@ -1637,8 +1637,8 @@ END_VAR
 			ILanguageModelManager lmm = APEnvironment.LanguageModelMgr;
 			for (int i =0; i<curvesArr.Length; i++)
 			{
-				var curXArrValueType = LanguageModelUtils.GetArrayType(lmm, curvesArr[i].DataXVariable, app);
-				var curYArrValueType = LanguageModelUtils.GetArrayType(lmm, curvesArr[i].DataYVariable, app);
+				var curXArrValueType = global::VisuUtilities.LanguageModelUtils.GetArrayType(lmm, curvesArr[i].DataXVariable, app);
+				var curYArrValueType = global::VisuUtilities.LanguageModelUtils.GetArrayType(lmm, curvesArr[i].DataYVariable, app);
 				
 				//Check for each axis if it has the same type (if datetimebased)
 				if (axisTypesDict.ContainsKey(curvesArr[i].AxisToUse))
@@ -2124,7 +2124,7 @@ END_VAR
 							   STR_AX_wsIPImage,
 							   axis.BackgroundImageID);
 
-				if (axis.BackgroundImageStyle != EXYBackgroundImageStyle.ANISOTROPIC)
+				if (axis.BackgroundImageStyle != EXYBackgroundImageStyle.Anisotropic)
 				{
 					string stLiteral = GetEnumString(s_ImageType, (int)axis.BackgroundImageStyle);
 					sb.AppendFormat("      {0}^.{1} := {2}.{3}.{4};\r\n", 
@@ -2376,7 +2376,7 @@ END_VAR
 			if (curve.ChartType == EXYCurveChartType.XY_CURVE_CHARTTYPE_BAR)
 			{
 				// Bar type
-				if (curve.ChartBarType != EXYChartBarType.XY_CURVE_BAR_FIXED)
+				if (curve.ChartBarType != EXYChartBarType.Fixed)
 				{
 					string stLiteral = GetEnumString(s_ChartBarType, (int)curve.ChartBarType);
 					sb.AppendFormat("      {0}^.{1} := {2}.{3}.{4};\r\n",
@@ -3053,7 +3053,7 @@ END_VAR
 		// Li lib component
 		private void AddLineStyle(StringBuilder sb, EPenStyle lineStyle, string stIecMemberName)
 		{
-			if (lineStyle != EPenStyle.XY_PS_SOLID)
+			if (lineStyle != EPenStyle.Solid)
 			{
 				string stLiteral = GetEnumString(s_PenStyle, (int)lineStyle);
 				sb.AppendFormat("      {0} := {1}.{2}.{3};\r\n", stIecMemberName, LIBID_NAME_SPACE, LIBID_ENUM_PEN_STYLE, stLiteral);
@@ -3277,9 +3277,9 @@ END_VAR
 			// is asked. GetVariableTypes receives and may modify this list.
 			ArrayList varTypes = new ArrayList();
 
-			foreach (AdditionalTimeTypes type in TypeArrays.s_AdditionalTimeTypes)
+			foreach (AdditionalTimeTypes timeType in TypeArrays.s_AdditionalTimeTypes)
 			{
-			    varTypes.Add(type.ToString());
+			    varTypes.Add(timeType.ToString());
 			}
 			
 			// If the configurator reports no type restriction (returns false or an empty list), no

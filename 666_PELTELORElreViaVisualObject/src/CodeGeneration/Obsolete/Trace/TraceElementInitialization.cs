@@ -609,7 +609,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
 							// Wenn es sich um eine kompatible Variable handelt
 							w.AppendWithoutPrefix("{{IF (hastype(variable:{0}, BIT) OR hastype(variable:{0}, BOOL))}}", variable.VisibilityVariableName);
 
-							positionPragma = GetPositionPragma(VisualElem.EEditorPosition.VISUELEM_POSIT_HIDE_VARIABLE_EXPR, i);
+							positionPragma = GetPositionPragma(VisualElem.EEditorPosition.VisibilityVariable, i);
 							w.AppendWithoutPrefix("pElementCallParam^.xVariableVisible := {0}{1};", positionPragma, variable.VisibilityVariableName);
 							
 							w.AppendWithoutPrefix("{{ELSE}}"); // variable is not assignment compatible
@@ -801,7 +801,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
 				{
 					int iVarIndex = _lstHidableVariables[i];
 					sb.AppendFormat("aitfBoolVarAnalyzer[{0}] := boolVarAnalyzer{0};\r\n", iVarIndex);
-					string stPositionPragma = GetPositionPragma(VisualElem.EEditorPosition.VISUELEM_POSIT_HIDE_VARIABLE_EXPR,
+					string stPositionPragma = GetPositionPragma(VisualElem.EEditorPosition.VisibilityVariable,
 							iVarIndex);
 					VisualElem.ITraceMgrVariable3 variable3 = variables[iVarIndex] as VisualElem.ITraceMgrVariable3;
 					if (variable3 != null)
@@ -1081,7 +1081,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
 			string sMinVal = "m_rMinVal";
 			string sMaxVal = "m_rMaxVal";
 			bool bResult = false;
-			if (axisSettings.Mode == PELTELOR.ElreVia.TraceObject.EAxisScaleMode.Manual && 
+			if (axisSettings.Mode == PELTELOR.ElreVia.VisualElem.EAxisScaleMode.Fixed && 
 				axisSettings is VisualElem.IAxisSettings5)
 			{
 				VisualElem.IAxisSettings5 axisSettings5 = axisSettings as VisualElem.IAxisSettings5;
@@ -1225,13 +1225,13 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
 					PELTELOR.ElreVia.VisualElem.EDiagramBackground draw = diagramSettings4.DrawBackground;
 					switch (draw)
 					{
-						case VisualElem.EDiagramBackground.None:
+						case VisualElem.EDiagramBackground.NoBackground:
 							xUseBgColor = false;
 							break;
-						case VisualElem.EDiagramBackground.Color:
+						case VisualElem.EDiagramBackground.DrawBackground:
 							xUseBgColor = true;
 							break;
-						case VisualElem.EDiagramBackground.Named:
+						case VisualElem.EDiagramBackground.FromStyle:
 							xUseBgColor = true;
 							break;
 					}
@@ -1474,7 +1474,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
 					(memberStopTrace.Value is Boolean) &&
 					(bool)memberStopTrace.Value)
 				{
-					packetFlags |= VisualElem.PacketFlags.StopTraceInitial;
+					packetFlags |= VisualElem.PacketFlags.InitialStop;
 				}
 			}
 			w.AppendWithoutPrefix("traceMgrPacket.m_ePacketFlags := {0};", (uint)packetFlags);
@@ -1493,7 +1493,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
 			w.AppendWithoutPrefix("traceMgrPacket.m_sTriggerVariable := '{0}';", GetVariableName(stTriggerVariable));
 			AddVariableDescription(w, "traceMgrPacket.m_TriggerInfo",
 				stTriggerVariable,
-				GetPositionPragma(VisualElem.EEditorPosition.VISUELEM_POSIT_TRACE_TRIGGERVAR_ADDR, -1));
+				GetPositionPragma(VisualElem.EEditorPosition.TriggerVariable, -1));
 
 			string stTriggerLevel = _traceMgrPacket.TriggerLevel;
 			if (stTriggerLevel == null)
@@ -1511,7 +1511,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
 			w.AppendWithoutPrefix("traceMgrPacket.m_sCondition := '{0}';", stCondition);
 			AddVariableDescription(w, "traceMgrPacket.m_ConditionInfo", 
 				stCondition,
-				GetPositionPragma(VisualElem.EEditorPosition.VISUELEM_POSIT_TRACE_CONDITION_ADDR, -1));
+				GetPositionPragma(VisualElem.EEditorPosition.RecordCondition, -1));
 
 			CreateInitializationTraceMgr_Variables(w, iCountVariables);
 
@@ -1575,7 +1575,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
 				string stIecMemberName = string.Format("arrTraceMgrVariablesImpl[{0}].m_VariableInfo", i);
 				AddVariableDescription(w, stIecMemberName,
 					variables[i].VariableName,
-					GetPositionPragma(VisualElem.EEditorPosition.VISUELEM_POSIT_TRACE_VAR, i));
+					GetPositionPragma(VisualElem.EEditorPosition.Variable, i));
 
 				// _TRACEMANAGERUTILS_VERSION_LARGEROREQUAL_3_5_7_0_
 				if (CompilerVersions.GE_V35_7)
@@ -1595,11 +1595,11 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
 			{
 				// Line width 1 and an undefined style are treated as defaults and not emitted,
 				// which keeps older libraries compiling.
-				if (variable5.LineStyle != VisualElem.EPenStyle.Undefined ||
+				if (variable5.LineStyle != VisualElem.EPenStyle.Solid ||
 					1 < variable5.LineWidth)
 				{
 					w.AppendWithoutPrefix("{{IF defined(variable:VisuElemTrace._TRACEMANAGERUTILS_VERSION_LARGEROREQUAL_3_5_8_0_)}}");
-					if (variable5.LineStyle != VisualElem.EPenStyle.Undefined)
+					if (variable5.LineStyle != VisualElem.EPenStyle.Solid)
 						w.AppendWithoutPrefix("arrTraceMgrVariablesImpl[{0}].m_eLineStyle := {1};", i, (Int16)variable5.LineStyle);
 
 					if (1 < variable5.LineWidth)
@@ -1679,10 +1679,10 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
 			if (variable7 == null)
 				return;
 
-			if (variable7.CurveType != VisualElem.ECurveType.None)
+			if (variable7.CurveType != VisualElem.ECurveType.Standard)
 				w.AppendWithoutPrefix("arrTraceMgrVariablesImpl[{0}].m_eCurveType := {1};", i, (int)variable7.CurveType);
 
-			if (variable7.CurveAreaFillingType != VisualElem.EFillingType.None)
+			if (variable7.CurveAreaFillingType != VisualElem.EFillingType.NoBackground)
 				w.AppendWithoutPrefix("arrTraceMgrVariablesImpl[{0}].m_eFillingType := {1};", i, (int)variable7.CurveAreaFillingType);
 
 			if (variable7.CurveAreaFillingType == VisualElem.EFillingType.Gradient)
@@ -1756,13 +1756,13 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
 
 			switch (gratientView.GradientType)
 			{
-				case (int)VisualElem.ETraceGradientType.LinearG:
+				case (int)PELTELOR.ElreVia.PropertyView.GradientLookType.linear:
 					stIecMemberName = "LINEAR";
 					break;
-				case (int)VisualElem.ETraceGradientType.RadialG:
+				case (int)PELTELOR.ElreVia.PropertyView.GradientLookType.radial:
 					stIecMemberName = "RADIAL";
 					break;
-				case (int)VisualElem.ETraceGradientType.AxialG:
+				case (int)PELTELOR.ElreVia.PropertyView.GradientLookType.axial:
 					stIecMemberName = "AXIAL";
 					break;
 				default:
@@ -1910,48 +1910,48 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
 		/// </summary>
 		private static int MakeFrontierModeFlag(
 			// one of value EAxisScaleMode
-			PELTELOR.ElreVia.TraceObject.EAxisScaleMode x,
+			PELTELOR.ElreVia.VisualElem.EAxisScaleMode x,
 			// one of value EAxisScaleMode
-			PELTELOR.ElreVia.TraceObject.EAxisScaleMode y)
+			PELTELOR.ElreVia.VisualElem.EAxisScaleMode y)
 		{
 			switch (x)
 			{
-				case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.Automatic):
+				case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.Auto):
 					switch (y)
 					{
-						case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.Automatic):
+						case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.Auto):
 							return 0x0001;
-						case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.FixedSize):
+						case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.FixedLength):
 							return 0x0010 | 0x0002;
-						case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.Manual):
+						case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.Fixed):
 							return 0x002;
 						default:
 							break;
 					}
 					break;
 
-				case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.FixedSize):
+				case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.FixedLength):
 					switch (y)
 					{
-						case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.Automatic):
+						case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.Auto):
 							return 0x000C;
-						case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.FixedSize):
+						case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.FixedLength):
 							return 0x0010 | 0x0008 /* ET_YAXIS_IGNORE */;
-						case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.Manual):
+						case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.Fixed):
 							return 0x008;
 						default:
 							break;
 					}
 					break;
 
-				case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.Manual):
+				case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.Fixed):
 					switch (y)
 					{
-						case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.Automatic):
+						case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.Auto):
 							return 0x0004;
-						case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.FixedSize):
+						case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.FixedLength):
 							return 0x0010 /* ET_XAXIS_OPEN */;
-						case (PELTELOR.ElreVia.TraceObject.EAxisScaleMode.Manual):
+						case (PELTELOR.ElreVia.VisualElem.EAxisScaleMode.Fixed):
 							return 0x000;
 						default:
 							break;

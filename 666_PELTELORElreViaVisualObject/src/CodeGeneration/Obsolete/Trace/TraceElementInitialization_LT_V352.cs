@@ -13,6 +13,10 @@ using PELTELOR.ElreVia.TraceObject;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia._PlotLib;
+// The plot library's configuration classes and interfaces (383 declares them under _3S), and the online layer's trace
+// packet (the record's buffer entries; the element model's packet of that name is another contract).
+using _3S.ElreVia._PlotLib;
+using ITraceMgrPacket = PELTELOR.ElreVia.Core.Online.ITraceMgrPacket;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
 {

@@ -9,6 +9,9 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
     using PELTELOR.ElreVia.VisualElem;
     using VisualizationProfileVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.VisualizationProfileVersions;
     using static PELTELOR.ElreVia.VisualObject.Utilities;
+    // The visual object's service locator and strings (the element model's of the same names are hidden by them).
+    using APEnvironment = PELTELOR.ElreVia.VisualObject.APEnvironment;
+    using Strings = PELTELOR.ElreVia.VisualObject.Strings;
 
     /// <summary>
     /// Represents an initialization of a trend element.
@@ -330,7 +333,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete.Trace
                             else
                                 w.AppendWithoutPrefix("ELSIF pElementCallParam^.sFilename = '{0}' THEN", stVarName);
 
-                            w.AppendWithoutPrefix("pElementCallParam^.xVariableVisible := {0}{1};", GetPositionPragma(EEditorPosition.IndexInList, i), variableSettings[i].VisibilityValue);
+                            w.AppendWithoutPrefix("pElementCallParam^.xVariableVisible := {0}{1};", GetPositionPragma(EEditorPosition.TrendDisplaySettingVariableVisibility, i), variableSettings[i].VisibilityValue);
                         }
                     }
 
