@@ -413,7 +413,7 @@ END_VAR
                 {
                     VisualSourcePosition vsp                = new VisualSourcePosition();
                     vsp.IsVisuManagerGeneralPosition        = true;
-                    vsp.VisuManagerGeneralPosition          = (uint)VisuManagerGeneralPositions.VisuUsesVisuStyle;
+                    vsp.VisuManagerGeneralPosition          = (ushort)VisuManagerGeneralPositionEntry.Style;
                     sbBody.AppendLine(vsp.PositionPragma);
 
                     string st = string.Format(@"{{IF NOT defined(variable:{0})}}
@@ -595,7 +595,7 @@ END_VAR
                 {
                     VisualSourcePosition vsp             = new VisualSourcePosition();
                     vsp.IsVisuManagerGeneralPosition     = true;
-                    vsp.VisuManagerGeneralPosition       = (uint)VisuManagerGeneralPositions.VisuUsesVisuStyle;
+                    vsp.VisuManagerGeneralPosition       = (ushort)VisuManagerGeneralPositionEntry.Style;
                     sbBody.AppendLine(vsp.PositionPragma);
 
                     string stCode = string.Format(@"{{IF NOT defined(variable:{0})}}
@@ -815,7 +815,7 @@ END_VAR
                 VisualSourcePosition vsp             = new VisualSourcePosition();
                 vsp.IsVisuManagerGeneralPosition     = true;
                 vsp.VisuManagerGeneralPosition       = 
-                    (uint)VisuManagerGeneralPositions.SettingsInAdvanceSetting;
+                    (ushort)VisuManagerGeneralPositionEntry.AdvancedSettings;
                 sb.AppendLine(vsp.PositionPragma);
                 sb.AppendLine(string.Format(@"
 {{IF NOT defined(variable:dummyVarForCompiler)}}
