@@ -45,6 +45,8 @@ namespace PELTELOR.ElreVia.VisualObject
 		Common = 4898,
 		Boolean = BooleanCheckbox,
 		// The dynamic text list editor the element model's hierarchical properties type tree (663) names.
-		DynamicTextList = 10850
+		DynamicTextList = 10850,
+		// The hierarchical properties checker's names (666): the default editor, no editor (aliases), and the text assignment editor, which takes any data type.
+		Default = DefaultEditor, None = NoneProperty, AssignText = 13620
 	}
 }

@@ -56,7 +56,15 @@ namespace PELTELOR.ElreVia.VisualObject
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
 		FrameInterface = 8,
 		// The table (663) asks for all variables as declared, the input actions for the inputs only (aliases).
-		All = AsDeclaredInVisuFb, InputVariables = OnlyVarInputs,
+		All = AsDeclaredInVisuFb,
+		// The visual object's interface service (666) answers four requests, the first four kinds: the interface as declared (inputs, in-outs, references),
+		// all as references, the plain inputs only, and a dialog's inputs and outputs; None and All ask it for the first.
+		InputVariables = AsDeclaredInVisuFb, InputAndOutputParameters = ForDialog,
+		// The visual object's other requests: a dialog's declaration and the light target visualization's dialog interface read in-outs as inputs (the dialog kind),
+		// a visualization's own interface and the placeholder replacement's interface variables as declared.
+		Declaration = ForDialog, IO_Dialog = ForDialog, IO_Local = AsDeclaredInVisuFb, DropOmittedSupportedVars = AsDeclaredInVisuFb,
+		// Kinds the interface helper only compares with, or that no parse follows (numbers of kn7's range).
+		UIElements = 13600, VA_AUTODECL = 13601,
 		// The element model's local variables provider (663) asks for the interface as the editor currently holds it (a modifier bit).
 		PreferCurrentEditorContent = 0x400
 	}

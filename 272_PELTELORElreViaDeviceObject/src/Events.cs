@@ -1453,6 +1453,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 		isInvalidParam = InvalidParameter,
 		isWrongParamType = InvalidParameterType,
 		indirect = 10700,
+		// The names the visual object's trace code generation (666) reads: a parameter location that is no parameter, one not found, an invalid one, one of a wrong type.
+		OK = Ok, DMId = NotAParameter, NoId = ParameterNotFound, DMIType = InvalidParameter, DMType = InvalidParameterType,
 	}
 
 	/// <summary>

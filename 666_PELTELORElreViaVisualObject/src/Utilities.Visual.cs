@@ -753,7 +753,7 @@ namespace PELTELOR.ElreVia.VisualObject
             {
                 VisualInterfaceService visInterfaceService = new VisualInterfaceService();
                 visInterfaceService.Initialize(vo);
-                IVisualInterfaceVariable[] var = visInterfaceService.GetVariables(GetVariablesRequest.AllVariables);
+                IVisualInterfaceVariable[] var = visInterfaceService.GetVariables(GetVariablesRequest.All);
                 if (var.Length > 0)
                 {
                     // The flag starts as true and turns false on the first interface variable that

@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.VisualObject
         private static bool _bAddComments;
         private bool _xOnlyTextualInterface;
 
-        private GetVariablesRequest _variablesRequest = GetVariablesRequest.Variables;
+        private GetVariablesRequest _variablesRequest = GetVariablesRequest.AsDeclaredInVisuFb;
         private readonly List<VarInfo> _lstVarInfos = new List<VarInfo>();
         private readonly List<VisualInterfaceErrorMessage> _lstErrorMsgs = new List<VisualInterfaceErrorMessage>();
 
@@ -111,7 +111,7 @@ namespace PELTELOR.ElreVia.VisualObject
 
                 // Variables that trigger the address or init warnings are still added; only the
                 // address and initial value are left out.
-                _lstVarInfos.Add(CreateVarInfo(@var, _variablesRequest == GetVariablesRequest.VariablesForDialog));
+                _lstVarInfos.Add(CreateVarInfo(@var, _variablesRequest == GetVariablesRequest.ForDialog));
             }
         }
 
@@ -201,7 +201,7 @@ namespace PELTELOR.ElreVia.VisualObject
         {
             // Constants are accepted only for UI element and dialog requests. For all requests,
             // inputs, in-outs and outputs are accepted.
-            if (GetVariablesRequest.UIElements == _variablesRequest || GetVariablesRequest.VariablesForDialog == _variablesRequest)
+            if (GetVariablesRequest.UIElements == _variablesRequest || GetVariablesRequest.ForDialog == _variablesRequest)
             {
                 if (@var.HasFlag(VarFlag.Constant))
                     return true;
@@ -496,9 +496,9 @@ namespace PELTELOR.ElreVia.VisualObject
 
                 string stVariableName = dataEntry.Variable;
                 var sType = dataEntry.CanonicalVariableType;
-                // Formatted string entries are always declared with this structure type, whatever
+                // Text editor entries (formatted strings) are always declared with this structure type, whatever
                 // canonical type they list.
-                if (dataEntry.GenericValue.EditorType == EditorType.FormattedString)
+                if (dataEntry.GenericValue.EditorType == EditorType.Text)
                     sType = "VisuElems.VisuStructTextAndId";
                 varDeclBuilder.Append(stVariableName + " : " + sType);
                 AppendInitialization(dataEntry, toplevelEntry.Id, varDeclBuilder);
@@ -549,7 +549,7 @@ namespace PELTELOR.ElreVia.VisualObject
                     sourcePos.HierarchicalPropertyColumnIdx = 1;
                     // Formatted strings are declared as VisuStructTextAndId, so their text is not
                     // written as an initializer.
-                    if (dataEntry.GenericValue.EditorType != EditorType.FormattedString)
+                    if (dataEntry.GenericValue.EditorType != EditorType.Text)
                         varDeclBuilder.Append(string.Format(":= {0}{1}", sourcePos.PositionPragma, dataEntry.GenericValue.Value));
                 }
                 return;

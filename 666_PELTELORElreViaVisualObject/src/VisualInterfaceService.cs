@@ -53,8 +53,8 @@ namespace PELTELOR.ElreVia.VisualObject
 				throw new Exception("The instance is not initialized correctly");
 			}
 			// Only these four request kinds are accepted; output-parameter requests are rejected.
-			if (req != GetVariablesRequest.InputParameters && req != GetVariablesRequest.InputVariables &&
-				req != GetVariablesRequest.InputVariablesOnlyNotStVisu && req != GetVariablesRequest.InputAndOutputParameters) {
+			if (req != GetVariablesRequest.AsDeclaredInInputFb && req != GetVariablesRequest.InputVariables &&
+				req != GetVariablesRequest.OnlyVarInputs && req != GetVariablesRequest.InputAndOutputParameters) {
 				throw new ArgumentOutOfRangeException("req");
 			}
 
@@ -70,7 +70,7 @@ namespace PELTELOR.ElreVia.VisualObject
 			}
 
 			// This request returns plain inputs only, never marked as references.
-			if (req == GetVariablesRequest.InputVariablesOnlyNotStVisu) {
+			if (req == GetVariablesRequest.OnlyVarInputs) {
 				return GetOnlyInputs(vis);
 			}
 
@@ -82,7 +82,7 @@ namespace PELTELOR.ElreVia.VisualObject
             }
 
             // For InputParameters every returned variable is flagged as a reference.
-            return ConvertVarInfosToVisualInterfaceVariables(lvis.ToArray(), (req == GetVariablesRequest.InputParameters));
+            return ConvertVarInfosToVisualInterfaceVariables(lvis.ToArray(), (req == GetVariablesRequest.AsDeclaredInInputFb));
         }
 
         private IVisualInterfaceVariable[] GetOnlyInputs(VarInfo[] vis) {

@@ -39,8 +39,8 @@ namespace PELTELOR.ElreVia.VisualObject
 		
 		public static VisualizationInterfaceInfo CreateIfNeeded(IVisualObject vo, bool bDialog, bool xOnlyTextualInterface) {
 			return CreateIfNeeded(vo, bDialog
-				? GetVariablesRequest.OutputParameters
-				: GetVariablesRequest.InterfaceInputParameters, xOnlyTextualInterface);
+				? GetVariablesRequest.ForDialogWithoutInOut
+				: GetVariablesRequest.AsDeclaredInVisuFb, xOnlyTextualInterface);
 		}
 		
 		public static VisualizationInterfaceInfo CreateIfNeeded(IVisualObject vo, GetVariablesRequest variablesRequest, bool xOnlyTextualInterface) {
@@ -222,7 +222,7 @@ namespace PELTELOR.ElreVia.VisualObject
 			{
 				// Only output-parameter requests filter; all others return the stored array
 				// itself, so callers must not modify it.
-				if (_variablesRequest != GetVariablesRequest.OutputParameters) {
+				if (_variablesRequest != GetVariablesRequest.ForDialogWithoutInOut) {
 					return _declarations;
 				}
 
@@ -238,7 +238,7 @@ namespace PELTELOR.ElreVia.VisualObject
 
 		public VarInfo[] VariablesWithVarInOutAsPointer {
 			get {
-				if (_variablesRequest != GetVariablesRequest.OutputParameters) {
+				if (_variablesRequest != GetVariablesRequest.ForDialogWithoutInOut) {
 					return _declarations;
 				}
 
@@ -251,7 +251,7 @@ namespace PELTELOR.ElreVia.VisualObject
 
 				// Kind 186 entries with the VAR_IN_OUT_AS_POINTER attribute are appended after the
 				// others, so they end up last, not in declaration order.
-				if (CompilerVersions.GE_V35_10_20 && _variablesRequest == GetVariablesRequest.OutputParameters) {
+				if (CompilerVersions.GE_V35_10_20 && _variablesRequest == GetVariablesRequest.ForDialogWithoutInOut) {
 					foreach (var variableInfo in _declarations) {
 						if ((int)variableInfo.vartype == 186 && ContainsAttributeVarInOutAsPointer(variableInfo.AttributesEnumeration))
 							allParameters.Add(variableInfo);
@@ -263,7 +263,7 @@ namespace PELTELOR.ElreVia.VisualObject
 		}
 
 		public bool IsRedirectedVariable(VarInfo vi) {
-			return IsRedirectedVariable(vi, GetVariablesRequest.InterfaceInputParameters);
+			return IsRedirectedVariable(vi, GetVariablesRequest.AsDeclaredInVisuFb);
 		}
 
         public bool IsRedirectedVariable(VarInfo vi, GetVariablesRequest req)

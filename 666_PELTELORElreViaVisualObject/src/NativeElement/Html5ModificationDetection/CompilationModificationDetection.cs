@@ -165,10 +165,10 @@ namespace PELTELOR.ElreVia.VisualObject.NativeElement.Html5ModificationDetection
                 switch (result)
                 {
                     case VerificationResult.IsDesktopOnlyElement:
-                    case VerificationResult.CertChainExpired:
-                    case VerificationResult.UntrustedCertChain:
-                    case VerificationResult.TimestampedCertExpired:
-                    case VerificationResult.UntrustedTimestampAuthority:
+                    case VerificationResult.CertificateExpired:
+                    case VerificationResult.CertificateUntrusted:
+                    case VerificationResult.TSACertificateExpired:
+                    case VerificationResult.TSACertificateUntrusted:
                         return Severity.Warning;
                     default:
                         return Severity.Error;
@@ -411,28 +411,28 @@ namespace PELTELOR.ElreVia.VisualObject.NativeElement.Html5ModificationDetection
                     case VerificationResult.SignatureInvalid:
                         resourceKey = "Html5ControlSignatureInvalidPrompt";
                         break;
-                    case VerificationResult.InvalidCertChain:
+                    case VerificationResult.CertificateInvalid:
                         resourceKey = "Html5ControlInvalidCertPrompt";
                         break;
-                    case VerificationResult.TimestampInvalid:
+                    case VerificationResult.TimeStampInvalid:
                         resourceKey = "Html5ControlTimeStampInvalidPrompt";
                         break;
-                    case VerificationResult.InvalidTimestampAuthority:
+                    case VerificationResult.TSACertificateInvalid:
                         resourceKey = "Html5ControlInvalidTSACertPrompt";
                         break;
                     case VerificationResult.IsDesktopOnlyElement:
                         resourceKey = "Html5ControlUnsignedPrompt";
                         break;
-                    case VerificationResult.UntrustedCertChain:
+                    case VerificationResult.CertificateUntrusted:
                         resourceKey = "Html5ControlUntrustedCertPrompt";
                         break;
-                    case VerificationResult.CertChainExpired:
+                    case VerificationResult.CertificateExpired:
                         resourceKey = "Html5ControlExpiredCertPrompt";
                         break;
-                    case VerificationResult.UntrustedTimestampAuthority:
+                    case VerificationResult.TSACertificateUntrusted:
                         resourceKey = "Html5ControlUntrustedTSACertPrompt";
                         break;
-                    case VerificationResult.TimestampedCertExpired:
+                    case VerificationResult.TSACertificateExpired:
                         resourceKey = "Html5ControlExpiredTSACertPrompt";
                         break;
                 }
