@@ -476,7 +476,7 @@ namespace PELTELOR.ElreVia.VisualObject
                 }
                 string[] pathArray = (GetTargetConstraintsKey("TargetVisualElementProperties")).Split(PATH_DELIMITER);
                 ITargetSection targetSection = null;
-                ITargetSectionList sections = _ts.Sections;
+                ITargetSectionCollection sections = _ts.Sections;
                 // This repeats the walk done in GetSectionByPath. After the loop, "sections" holds
                 // the subsections of the last section that was found, so the leaf name can be
                 // looked up among them.
@@ -517,9 +517,9 @@ namespace PELTELOR.ElreVia.VisualObject
                             foreach (ITargetSetting targetSetting in targetSectionTemp.Settings)
                             {
                                 string stTargetProperty = targetSetting.Name;
-                                if (targetSetting.Type == SettingType.Value)
+                                if (targetSetting.Type == SettingType.String)
                                 {
-                                    // Only settings of type Value are collected. Hashtable.Add
+                                    // Only the string settings (the restricted properties) are collected. Hashtable.Add
                                     // throws when the same property name appears in two
                                     // subsections, and the catch then returns null for the whole
                                     // table instead of a partial merge.
@@ -832,7 +832,7 @@ namespace PELTELOR.ElreVia.VisualObject
             ITargetSection targetSection = null;
             // This dereferences _ts without a check, so every caller must make sure _ts is not
             // null first.
-            ITargetSectionList sections = _ts.Sections;
+            ITargetSectionCollection sections = _ts.Sections;
             int i = 0;
             for (; i < (pathArray.Length - 1); i++)
             {

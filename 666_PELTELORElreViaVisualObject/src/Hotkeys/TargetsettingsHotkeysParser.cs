@@ -165,7 +165,7 @@ namespace PELTELOR.ElreVia.VisualObject.Hotkeys
                 {
                     // Only int settings are used; the key code comes from the default value, not
                     // from a current value.
-                    if (item.Type == SettingType.Int && !String.IsNullOrEmpty(item.Name) && item.DefaultValue is int)
+                    if (item.Type == SettingType.Integer && !String.IsNullOrEmpty(item.Name) && item.DefaultValue is int)
                     {
                         string name = item.Name;
                         if (PELTELOR.ElreVia.VisualEditor.Hotkeys.HotkeyUtils.IsValidHotkeyCanonicalName(name))
