@@ -28,9 +28,13 @@ namespace PELTELOR.ElreVia.VisualObject
         public void OnAllSystemInstancesAvailable()
         {
             APEnvironment.LanguageModelMgr.BeforeCompile += OnLanguageModelMgr_BeforeCompile;
-            APEnvironment.LanguageModelMgr.BeforeMessageOutput += OnBeforeMessageOutput;
-            APEnvironment.LanguageModelMgr.FilterMessageOutput += OnFilterMessageOutput;
-            APEnvironment.LanguageModelMgr.AfterMessageOutput += OnAfterMessageOutput;
+            // The message output events stand in later versions of the manager's interface.
+            if (APEnvironment.LanguageModelMgr is ILanguageModelManagerClearAndOutputEvents lmmEvents)
+                lmmEvents.BeforeMessageOutput += OnBeforeMessageOutput;
+            if (APEnvironment.LanguageModelMgr is ILanguageModelManager31 lmm31)
+                lmm31.FilterMessageOutput += OnFilterMessageOutput;
+            if (APEnvironment.LanguageModelMgr is ILanguageModelManager23 lmm23)
+                lmm23.AfterMessageOutput += OnAfterMessageOutput;
         }
 
         private void OnBeforeMessageOutput(object sender, MessageOutputEventArgs e)

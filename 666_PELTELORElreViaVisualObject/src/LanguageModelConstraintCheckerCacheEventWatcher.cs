@@ -10,10 +10,12 @@ namespace PELTELOR.ElreVia.VisualObject
     {
         public void OnAllSystemInstancesAvailable()
         {
-            APEnvironment.LanguageModelMgr.BeforeClearAll += OnLanguageModelMgr_BeforeClearAll;
+            if (APEnvironment.LanguageModelMgr is ILanguageModelManagerClearAndOutputEvents lmmEvents)
+                lmmEvents.BeforeClearAll += OnLanguageModelMgr_BeforeClearAll;
 
             // SimulationModeChanged events are not treated as ClearAll events in LanguageModelManager
-            APEnvironment.LanguageModelMgr.AfterSimulationModeChanged += OnAfterSimulationModeChanged;
+            if (APEnvironment.LanguageModelMgr is ILanguageModelManager30 lmm30)
+                lmm30.AfterSimulationModeChanged += OnAfterSimulationModeChanged;
         }
 
         /// <summary>

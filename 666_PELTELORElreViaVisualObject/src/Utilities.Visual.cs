@@ -43,6 +43,7 @@ using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Compression;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 using CompilerVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.CompilerVersions;
+using IVisualizationStyle = PELTELOR.ElreVia.VisualStyles.IVisualizationStyle;
 
 namespace PELTELOR.ElreVia.VisualObject
 {
@@ -1054,7 +1055,7 @@ namespace PELTELOR.ElreVia.VisualObject
             Debug.Assert(currentProjectHandle >= 0);
             IGlobalTextListSearcher globalTextListSearcher = APEnvironment.CreateGlobalTextListSearcher();
             globalTextListSearcher.Initialize(currentProjectHandle, guidOwningObject, false);
-            IGlobalTextListObject textList = globalTextListSearcher.SearchForTextList(stText, out bExists, out stId);
+            IMetaObjectStub textList = globalTextListSearcher.SearchForTextList(stText, out bExists, out stId);
             // The searcher is assumed to return a text list object. A null result throws here.
             return textList.ObjectGuid;
         }
@@ -1159,7 +1160,7 @@ namespace PELTELOR.ElreVia.VisualObject
             IArchiveWriter writer = APEnvironment.CreateNewBinaryArchiveWriter();
             Debug.Assert(writer != null, "writer != null");
             writer.Initialize(stream, Encoding.Unicode);
-            writer.Save(convObject);
+            writer.Save((IArchivable)convObject);
             stream.Position = 0;
 
             // deserialize

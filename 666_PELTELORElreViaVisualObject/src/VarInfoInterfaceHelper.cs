@@ -119,7 +119,7 @@ namespace PELTELOR.ElreVia.VisualObject
         {
             Debug.Assert(sign != null);
 
-            foreach (var msg in sign.Messages)
+            foreach (var msg in ((ISignature2)sign).Messages)
             {
                 if (msg is IMessage4)
                 {
@@ -389,7 +389,7 @@ namespace PELTELOR.ElreVia.VisualObject
                         case Severity.Warning:
                             sColor = "warning";
                             break;
-                        case Severity.InfoText:
+                        case Severity.Text:
                             sColor = "text";
                             break;
                         default:

@@ -40,7 +40,8 @@ namespace PELTELOR.ElreVia.VisualObject
 		public void OnAllSystemInstancesAvailable()
 		{
 			APEnvironment.LanguageModelMgr.AfterLazyLibraryLoad += OnAfterLazyLibraryLoad;
-			APEnvironment.LanguageModelMgr.BeforeClearAll += OnBeforeClearAll;
+			if (APEnvironment.LanguageModelMgr is ILanguageModelManagerClearAndOutputEvents lmmEvents)
+				lmmEvents.BeforeClearAll += OnBeforeClearAll;
 			APEnvironment.LanguageModelMgr.BeforeCompile += OnBeforeCompile;
 
 			APEnvironment.OnlineMgr.BeforeApplicationLogin += OnlineMgr_BeforeApplicationLogin;
@@ -327,7 +328,7 @@ namespace PELTELOR.ElreVia.VisualObject
 					IMetaObject mo = APEnvironment.ObjectMgr.GetObjectToRead(obj.ProjectHandle, obj.ObjectGuid);
 					try
 					{
-						((ILanguageModelManager21)APEnvironment.LanguageModelMgr).PutLanguageModel(mo.Object, false);
+						((ILanguageModelManager21)APEnvironment.LanguageModelMgr).PutLanguageModel((ILanguageModelProvider)mo.Object, false);
 					}
 					catch
 					{

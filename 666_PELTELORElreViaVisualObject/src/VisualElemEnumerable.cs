@@ -14,11 +14,11 @@ namespace PELTELOR.ElreVia.VisualObject
         {
             foreach (IVisualElem elem in vo.VisualElemList)
             {
-                if (0 != (EVisualElemType.TLEVEL & whichElems))
+                if (0 != (EVisualElemType.Normal & whichElems))
                 {
                     this.Add(elem);
                 }
-                // Nested elements are collected even when TLEVEL is not set, so the list can hold
+                // Nested elements are collected even when Normal is not set, so the list can hold
                 // children without their parents.
                 Fill(elem, whichElems);
             }
@@ -26,7 +26,7 @@ namespace PELTELOR.ElreVia.VisualObject
 
         private void Fill(PELTELOR.ElreVia.VisualElem.IVisualElem elem, EVisualElemType whichElems)
         {
-            if (0 != (EVisualElemType.COMPLEXVISU & whichElems))
+            if (0 != (EVisualElemType.NestedElements & whichElems))
             {
                 IVisualElem5 visuElem = elem as IVisualElem5;
                 if (visuElem != null)
@@ -44,7 +44,7 @@ namespace PELTELOR.ElreVia.VisualObject
             }
             // When both complex flags are set, an element that has both kinds of children adds
             // both lists, visu children first.
-            if (0 != (EVisualElemType.COMPLEXFBTYPE & whichElems))
+            if (0 != (EVisualElemType.SubElements & whichElems))
             {
                 IVisualElem8 visuElem = elem as IVisualElem8;
                 if (visuElem != null)

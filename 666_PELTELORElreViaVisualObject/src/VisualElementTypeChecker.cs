@@ -282,7 +282,7 @@ namespace PELTELOR.ElreVia.VisualObject
                             {
                                 // Checks ImageSize of ImaPool Images
                                 string sImagePath = imgPath.Value.ToString();
-                                PELTELOR.ElreVia.ImagePool.IImagePoolSearcher2 imagePoolSearcher = APEnvironment.CreateImagePoolSearcher();
+                                PELTELOR.ElreVia.VisualElem.IImagePoolSearcher2 imagePoolSearcher = APEnvironment.CreateImagePoolSearcher();
                                 imagePoolSearcher.Initialize(_metaObject.ProjectHandle, elem.OwningObjectGuid, false);
                                 PELTELOR.ElreVia.ImagePool.IImagePoolObject imagePool = imagePoolSearcher.SearchForImagePool(sImagePath);
                                 if (imagePool != null)

@@ -3,6 +3,7 @@ using System.Reflection;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.LanguageModelUtilities;
 
 namespace PELTELOR.ElreVia.VisualObject
 {
@@ -100,7 +101,7 @@ namespace PELTELOR.ElreVia.VisualObject
             {
                 // The compile options expose UTF8Encoding only through reflection here; if it has
                 // no such bool property the result is false.
-                ILMCompileOptions compileOptions = APEnvironment.LMServiceProvider.ConfigurationService.CompileOptions;
+                ILMCompileOptions compileOptions = (ILMCompileOptions)APEnvironment.LMServiceProvider.ConfigurationService.CompileOptions;
                 PropertyInfo info = compileOptions.GetType().GetProperty("UTF8Encoding", typeof(bool));
                 return info != null && Convert.ToBoolean(info.GetValue(compileOptions));
             }

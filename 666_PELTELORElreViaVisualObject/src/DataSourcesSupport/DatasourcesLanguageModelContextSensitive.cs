@@ -106,7 +106,7 @@ namespace PELTELOR.ElreVia.VisualObject.DataSourcesSupport
 
                     //Additionally call the initialization of VisuDataSourceManager.FramePathManager
                     var itfVar = (IExpression) _lmh.CreateVarExpr("g_ElemDatasourcesItf");
-                    var exprItfVar = _lmh.Builder6.CreateDefinedExpression(null, _lmh.Builder6.CreateVariableReference(null, itfVar));
+                    var exprItfVar = _lmh.Builder6.CreateDefinedExpression(null, ((ILanguageModelBuilder)_lmh.Builder6).CreateVariableReference(null, itfVar));
 
                     var globalVarCall = _lmh.CreateSequenceStatement(null, //If
                         //Then

@@ -7,6 +7,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 using VisualizationProfileVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.VisualizationProfileVersions;
+using ExecuteMouseInputAction = PELTELOR.ElreVia.VisualEditor.Hotkeys.ExecuteMouseInputAction;
 using static PELTELOR.ElreVia.VisualObject.CodeGeneration.FunctionBlockTemplates;
 
 namespace PELTELOR.ElreVia.VisualObject.Hotkeys
@@ -228,7 +229,7 @@ namespace PELTELOR.ElreVia.VisualObject.Hotkeys
 				}
 				// Only the modifier bits of the parameter are compared, so other flag bits do not
 				// affect matching. Each modifier group is an exact match, not a subset.
-				IExpression binaryAndExprModifiers = LMBuilder.CreateOperatorExpression(null, Operator.BinaryAnd, DUP(keyModifiersVar), LMBuilder.CreateLiteralExpression(null, (int)HotkeyModifierMasks.Modifiers));
+				IExpression binaryAndExprModifiers = LMBuilder.CreateOperatorExpression(null, Operator.BinaryAnd, DUP(keyModifiersVar), LMBuilder.CreateLiteralExpression(null, (int)HotkeyModifiers.AllKnownModifiers));
 				IExpression conditionModifier = LMBuilder.CreateOperatorExpression(null, Operator.Equal, binaryAndExprModifiers, LMBuilder.CreateLiteralExpression(null, (int)keyInputs.Modifier));
 
 				ISequenceStatement2 codeModifier = _lmHelp.CreateSequenceStatement();

@@ -7,6 +7,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 using VisualizationProfileVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.VisualizationProfileVersions;
+using ExecuteMouseInputAction = PELTELOR.ElreVia.VisualEditor.Hotkeys.ExecuteMouseInputAction;
 
 namespace PELTELOR.ElreVia.VisualObject.Hotkeys
 {

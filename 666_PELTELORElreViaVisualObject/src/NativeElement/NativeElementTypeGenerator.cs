@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using PELTELOR.ElreVia.LanguageModelUtilities;
 // ReSharper disable RedundantNameQualifier
 
 namespace PELTELOR.ElreVia.VisualObject.NativeElement

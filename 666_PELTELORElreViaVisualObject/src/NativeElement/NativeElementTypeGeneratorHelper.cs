@@ -173,7 +173,7 @@ namespace PELTELOR.ElreVia.VisualObject.NativeElement
             IAssignmentExpression exprStmt = _lmbh.LMB.CreateAssignmentExpression(null, _lmbh.Var("_iMemberCounter"), _lmbh.LMB.CreateLiteralExpression(null, 0));
             // The FOR loop runs from 0 to iComponentCounter-1 inclusive. For example, 4 components
             // produce FOR _iMemberCounter := 0 TO 3 BY 1.
-            IForStatement forStmt = _lmbh.LMB.CreateForStatement(null, exprStmt, _lmbh.LMB.CreateLiteralExpression(null, iComponentCounter - 1), _lmbh.LMB.CreateLiteralExpression(null, 1), forStmtBody);
+            IForStatement forStmt = (IForStatement)_lmbh.LMB.CreateForStatement(null, exprStmt, _lmbh.LMB.CreateLiteralExpression(null, iComponentCounter - 1), _lmbh.LMB.CreateLiteralExpression(null, 1), forStmtBody);
             _program.AddStatement(null, forStmt);
         }
 

@@ -159,7 +159,7 @@ namespace PELTELOR.ElreVia.VisualObject.NativeElement
 
 						_program.AddVariableDeclaration(null, VarFlag.Local, sInstVarName, "__LAZY");
 
-						IVariableExpression2 instVariableExpression = _lmbh.LMB.CreateVariableExpression(null, sInstVarName);
+						IVariableExpression2 instVariableExpression = (IVariableExpression2)_lmbh.LMB.CreateVariableExpression(null, sInstVarName);
 
 						IExpressionStatement expressionStatement = _lmbh.LMB.CreateExpressionStatement(
 							_lmbh.LMB.CreateOperatorExpression(null, Operator.CallImplicit,

@@ -163,7 +163,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The fields of a structure, as the ladder editor's input assistant (587) asks for them.
       Fields = 9902,
       // The element model's intellisense (663): identifiers and function block instances (bits of their own).
-      FindIdents = 0x4000000, FindFbInstances = 0x8000000
+      FindIdents = 0x4000000, FindFbInstances = 0x8000000,
+      // The visual object's native elements (666): a structure's members (the fields), with their variable information, each once (values of kn7's range).
+      Varlist = Fields, Withvarinfo = 13601, NoDuplicates = 13602
    }
 
    [ReleasedInterface]

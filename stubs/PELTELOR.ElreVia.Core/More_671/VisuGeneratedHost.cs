@@ -40,9 +40,28 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       extension(ILiteralValue literal)
       {
-         public void GetSignedLong(out long value) => value = literal.SignedLong;
+         // Whether the integer literal's value fits (the visual object's native element types (666) read the result; kn7).
+         public bool GetSignedLong(out long value)
+         {
+            if (literal.KindOf == KindOfLiteral.UnsignedLong)
+            {
+               value = unchecked((long)literal.UnsignedLong);
+               return literal.UnsignedLong <= long.MaxValue;
+            }
+            value = literal.SignedLong;
+            return literal.KindOf == KindOfLiteral.SignedLong;
+         }
 
-         public void GetUnsignedLong(out ulong value) => value = literal.UnsignedLong;
+         public bool GetUnsignedLong(out ulong value)
+         {
+            if (literal.KindOf == KindOfLiteral.SignedLong)
+            {
+               value = unchecked((ulong)literal.SignedLong);
+               return literal.SignedLong >= 0;
+            }
+            value = literal.UnsignedLong;
+            return literal.KindOf == KindOfLiteral.UnsignedLong;
+         }
       }
    }
 }

@@ -801,6 +801,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualElemList2 : IVisualElemList
     {
+        // Called by the visual object's text list utilities (666) after a global text list changed; 663's list holds it.
+        void UpdateGlobalTextList(object globalTextListIn);
     }
 
     public interface IVisualElemList3 : IVisualElemList2
