@@ -47,6 +47,8 @@ namespace PELTELOR.ElreVia.VisualObject
 		// The dynamic text list editor the element model's hierarchical properties type tree (663) names.
 		DynamicTextList = 10850,
 		// The hierarchical properties checker's names (666): the default editor, no editor (aliases), and the text assignment editor, which takes any data type.
-		Default = DefaultEditor, None = NoneProperty, AssignText = 13620
+		Default = DefaultEditor, None = NoneProperty, AssignText = 13620,
+		// The code generator's name (666) for the text editor, whose variable is a text with its id (VisuStructTextAndId), unlike a text list entry's.
+		Scalar = Text
 	}
 }
