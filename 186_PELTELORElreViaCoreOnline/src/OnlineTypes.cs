@@ -78,6 +78,10 @@ namespace PELTELOR.ElreVia.Core.Online {
     I2CParameterId = APPLICATIONOBJECT_ADDRESS,
     Instance = APPLICATIONOBJECT_OFFSETADDRESS,
     Bridge = MANAGERSEGMENT,
+    // The trace call's (670) names: no address yet, a device parameter (the generated code's IOConfig), a property.
+    NotAvailable = 0x0,
+    ParameterId = IOConfig,
+    VariableId = Property,
     VariableCode = MONITORINGSERVICE,
     VariableCode2 = MONITORING2BYTECODE,
     // The names the online manager (481) reads.

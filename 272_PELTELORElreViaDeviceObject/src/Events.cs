@@ -1455,6 +1455,13 @@ namespace PELTELOR.ElreVia.DeviceObject
 		indirect = 10700,
 		// The names the visual object's trace code generation (666) reads: a parameter location that is no parameter, one not found, an invalid one, one of a wrong type.
 		OK = Ok, DMId = NotAParameter, NoId = ParameterNotFound, DMIType = InvalidParameter, DMType = InvalidParameterType,
+		// The trace call's (670) names: a device parameter not found, an indirect (address info) location, an invalid
+		// parameter id, a parameter of a type class that cannot be traced.
+		eOK = Ok,
+		eDeviceNotFound = ParameterNotFound,
+		eAddressInfoError = indirect,
+		eInvalidParameterId = InvalidParameter,
+		eInvalidClass = InvalidParameterType,
 	}
 
 	/// <summary>

@@ -11,28 +11,37 @@ namespace PELTELOR.ElreVia.DeviceObject
 	{
 		EParamState State { get; }
 
-		long ParameterId { get; }
+		uint ParameterId { get; }
 
-		long ModuleType { get; }
+		uint ModuleType { get; }
 
-		long Instance { get; }
+		uint Instance { get; }
 
-		long Offset { get; }
+		uint Offset { get; }
 
-		long Size { get; }
+		uint Size { get; }
 
 		TypeClass Clazz { get; }
+
+		/// <summary>The bit within the parameter's value (the trace call, 670, reads it).</summary>
+		int BitOffset { get; }
 	}
 
 	/// <summary>The parameter helper that resolves a parameter location.</summary>
 	public interface IParamHelper2 : IParamHelper
 	{
 		IParamInfo GetParamInfo(string stParamLoc);
+
+		/// <summary>The name a parameter location is shown under (the trace call, 670, shows it).</summary>
+		string VisibleName(string stParamLoc, bool bWithDevice);
 	}
 
 	public static class ParamHelperExtensions_tr2
 	{
 		/// <summary>Resolves the parameter location through a helper of the version that can.</summary>
 		public static IParamInfo GetParamInfo(this IParamHelper helper, string stParamLoc) => ((IParamHelper2)helper).GetParamInfo(stParamLoc);
+
+		/// <summary>The name a parameter location is shown under, by a helper of the version that has it.</summary>
+		public static string VisibleName(this IParamHelper helper, string stParamLoc, bool bWithDevice) => ((IParamHelper2)helper).VisibleName(stParamLoc, bWithDevice);
 	}
 }

@@ -172,10 +172,11 @@ namespace PELTELOR.ElreVia.VisuInterfaceExtensions.Trace
     {
     }
 
-    /// <summary>An additional y axis of the trace's plot (a trace variable's axis; the trace call's members on it come
-    /// with that call).</summary>
+    /// <summary>An additional y axis of the trace's plot (a trace variable's axis).</summary>
     public interface IAdditionalYAxis
     {
+        void AddVariable(ITraceMgrVariable itfVariable, IGlobalContext globalContext);
+        void SetActiveAxis(bool xActive, IGlobalContext globalContext);
     }
 
     /// <summary>Told by the plot where it places the additional y axes.</summary>
@@ -790,5 +791,260 @@ namespace PELTELOR.ElreVia.VisuInterfaceExtensions.XYChart
     public interface IXYChartDataProvider2 : IXYChartDataProvider
     {
         IXYChartDataProviderAxis GetDataProviderAxis(short iWhich, IGlobalContext globalContext);
+    }
+}
+
+namespace PELTELOR.ElreVia.VisuInterfaceExtensions.Trace
+{
+    using PELTELOR.ElreVia.VisuInterfaceExtensions.FPlot;
+
+    // The trace element's call structures (VISU_STRUCT_ELEMENT_CALL_PARAM_TRACE), object factory and helpers, as the
+    // trace and trend calls call them.
+
+    /// <summary>The error a call reports to the generated code.</summary>
+    public interface IVisuStructElementCallError
+    {
+        void Set_udierrcode(long udiErrCode);
+    }
+
+    public interface IVisuStructElementCallParamTrace2
+    {
+        IVisuStructElementCallError Get_error();
+    }
+
+    public interface IVisuStructElementCallParamTrace3 : IVisuStructElementCallParamTrace2
+    {
+        short Get_icalltype();
+        bool Get_xvisualizationonline();
+        IVisuFbConfigurationHelper Get_itfvisufbconfigurationhelper();
+        long Get_dwvariableindex();
+        void Set_svalue(char[] sValue);
+        bool Get_xtriggertimestampvalue();
+        long Get_dwtimestamp();
+        void Set_dwtimestamp(long dwTimestamp);
+        void Set_itferrorcontainer(IErrorContainer itfErrorContainer);
+        string Get_sfilename();
+    }
+
+    public interface IVisuStructElementCallParamTrace4 : IVisuStructElementCallParamTrace3
+    {
+        void Set_itfstringapproxmeasurer(PELTELOR.ElreVia.VisuGenerated.IStringApproxMeasurer itfMeasurer);
+        void Set_uditracestate(long udiTraceState);
+        void Set_uditriggerstate(long udiTriggerState);
+    }
+
+    /// <summary>The trend's call structure: the stored range, the packet and variables shown, and the values read.</summary>
+    public interface IVisuStructElementCallParamTrace5 : IVisuStructElementCallParamTrace4
+    {
+        short Get_ecomplexelementcallstate();
+        void Set_ecomplexelementcallstate(short eState);
+        void Set_icountvariables(short iCountVariables);
+        void Set_itftracemgrpacket(ITraceMgrPacket itfPacket);
+        void Set_paitftracemgrvariables(ITraceMgrVariable[] paItfVariables);
+        void Set_paxrelevantvariables(bool[] paxRelevantVariables);
+        void Set_parvalues(float[] parValues);
+        long Get_litimestamp();
+        long Get_litimestampfrom();
+        void Set_litimestampfrom(long liTimestamp);
+        long Get_litimestampto();
+        void Set_litimestampto(long liTimestamp);
+        long Get_liabspacketstarttime();
+        void Set_liabspacketstarttime(long liTimestamp);
+    }
+
+    public interface IVisuStructElementCallParamTrace6 : IVisuStructElementCallParamTrace5
+    {
+        void Set_dwmintimestamp(long dwTimestamp);
+        void Set_dwmaxtimestamp(long dwTimestamp);
+    }
+
+    public interface IVisuStructElementCallParamTrace7 : IVisuStructElementCallParamTrace6
+    {
+        void Set_icountdatapoints(short iCountDatapoints);
+    }
+
+    public interface IVisuStructElementCallParamTrace8 : IVisuStructElementCallParamTrace7
+    {
+        void Set_xvariablevisible(bool xVisible);
+    }
+
+    public interface IVisuStructElementCallParamTrace9 : IVisuStructElementCallParamTrace8
+    {
+        short Get_ixposition();
+        long Get_dwfirstcolor();
+        long Get_dwsecondcolor();
+        char[] Get_psformatstring();
+    }
+
+    /// <summary>Creates the plot's parts for the trace call (the generated assembly's object factory).</summary>
+    public interface IGeneratedTraceAssemblyObjectFactory3
+    {
+        IVisuTracePlotData CreateIVisuTracePlotData(IGlobalContext globalContext);
+        IAxisScaler CreateIAxisScaler(IAxisSettings axisSettingsX, IAxisSettings axisSettingsY, IGlobalContext globalContext);
+        IVisuFbOnlineHelper CreateIVisuFbOnlineHelper(IGlobalContext globalContext);
+        IVisuStructInterval CreateIVisuStructInterval(float rMin, float rMax, IGlobalContext globalContext);
+        IVisuStructPlotDiagramConfig CreateIVisuStructPlotDiagramConfig(long dwBackgroundColor, long dwBackgroundColorSelected, bool xUseBackgroundColor, IGlobalContext globalContext);
+    }
+
+    public interface IGeneratedTraceAssemblyObjectFactory4 : IGeneratedTraceAssemblyObjectFactory3
+    {
+        IVisuTracePlotData2 CreateIVisuTracePlotData2(IGlobalContext globalContext);
+        IAxisScaler CreateIAxisScaler2(IAxisSettings axisSettingsX, IAxisSettings axisSettingsY, IGlobalContext globalContext);
+        IPlotAxis3 CreateIPlotAxis3(IGlobalContext globalContext);
+        IAxisValueFormatter2 CreateIAxisValueFormatter2(IGlobalContext globalContext);
+        IVisuFbOnlineHelper2 CreateIVisuFbOnlineHelper2(IGlobalContext globalContext);
+    }
+
+    /// <summary>Scales the plot to the data read online.</summary>
+    public interface IVisuFbOnlineHelper
+    {
+        void UpdatePlotScales(IAxisSettings axisSettingsXConf, IAxisSettings axisSettingsXRun, long udiBufferPerVariable, IVisuTracePlotData[] paPlotData, short iCountPlotData, IVisuFbFPlot itfPlot, IGlobalContext globalContext);
+    }
+
+    public interface IVisuFbOnlineHelper2 : IVisuFbOnlineHelper
+    {
+        float GetNullValue(IGlobalContext globalContext);
+        void UpdateTrendPlotScales(long liFrom, long liTo, IAxisSettings axisSettingsXRun, IVisuFbFPlot itfPlot, IGlobalContext globalContext);
+    }
+
+    /// <summary>Turns the trace's settings into the plot's configuration structures.</summary>
+    public interface IVisuFbConfigurationHelper
+    {
+        IVisuStructPlotAxisConfig ConvertAxisSettings(IAxisSettings axisSettings, short sAxisType, bool xUpdateScaleOnDemand, IGlobalContext globalContext);
+        IVisuStructPlotConfig FillVisuStructPlotConfig(ITraceMgrVariable itfVariable, IGlobalContext globalContext);
+    }
+
+    public interface IVisuFbConfigurationHelper2 : IVisuFbConfigurationHelper
+    {
+        IVisuStructPlotAxisConfig ConvertAxisSettings2(IAxisSettings axisSettings, short sAxisType, bool xMicroseconds, IAxisValueFormatter itfFormatter, IGlobalContext globalContext);
+    }
+
+    /// <summary>The samples of one traced variable as the plot draws them.</summary>
+    public interface IVisuTracePlotData
+    {
+        void Initialize(long udiBufferEntries, IGlobalContext globalContext);
+        void SetTimestamp(int iIndex, float rTimestamp, IGlobalContext globalContext);
+        void SetYValue(int iIndex, float rValue, IGlobalContext globalContext);
+        void SetLastUsedIndex(int iIndex, IGlobalContext globalContext);
+    }
+
+    public interface IVisuTracePlotData2 : IVisuTracePlotData
+    {
+        void AddSample(long liTimestamp, float rValue, IGlobalContext globalContext);
+        long GetDataPointX(int iIndex, IGlobalContext globalContext);
+        float GetDataPointY(int iIndex, IGlobalContext globalContext);
+    }
+}
+
+namespace PELTELOR.ElreVia.VisuInterfaceExtensions.FPlot
+{
+    using PELTELOR.ElreVia.VisuInterfaceExtensions.Trace;
+
+    // The plot function block of the visualization library (FPlot) and its parts and structures, as the trace and trend
+    // calls call them.
+
+    public interface IVisuFbFPlot
+    {
+        void BeginUpdate(IGlobalContext globalContext);
+        void EndUpdate(IGlobalContext globalContext);
+        void SetCommonDiagramConfig(IVisuStructPlotDiagramConfig config, IGlobalContext globalContext);
+        void SetCommonXAxisConfig(IVisuStructPlotAxisConfig config, IGlobalContext globalContext);
+        void SetCommonYAxisConfig(IVisuStructPlotAxisConfig config, IGlobalContext globalContext);
+        void ChangeScaler(IAxisScaler itfScaler, IGlobalContext globalContext);
+        void RemoveAllPlots(IGlobalContext globalContext);
+        void AddPlot(IPlotAxis itfAxisY, IPlotDiagram itfDiagram, IPlot itfPlot, IVisuStructPlotConfig config, IGlobalContext globalContext);
+        IPlotAxis GetAxisX(IGlobalContext globalContext);
+        IDisplayDriver GetDisplayDriver(IGlobalContext globalContext);
+    }
+
+    public interface IVisuFbFPlot2 : IVisuFbFPlot
+    {
+        void SetAxisX(IPlotAxis itfAxis, short iLinesPerTick, IGlobalContext globalContext);
+    }
+
+    /// <summary>The plot with additional y axes.</summary>
+    public interface IVisuFbFPlot3 : IVisuFbFPlot2
+    {
+        void RemoveAdditionalYAxes(IGlobalContext globalContext);
+        void AddYAxis(IPlotAxis itfAxis, IGlobalContext globalContext);
+        IAdditionalYAxis GetAxisYCommon(IGlobalContext globalContext);
+        void AssignPlotsToAdditionalYAxes(ITraceMgrVariable[] paItfVariables, IPlot[] paItfPlots, short iCountPlots, IGlobalContext globalContext);
+        void SetAdditionalYAxisObserver(IAdditionalYAxisObserver itfObserver, IGlobalContext globalContext);
+        void SetDrawBackground(bool xDrawBackground, long dwFirstColor, long dwSecondColor, IGlobalContext globalContext);
+    }
+
+    public interface IVisuFbFPlot4 : IVisuFbFPlot3
+    {
+        void SetFrameSize(short iFrameSize, IGlobalContext globalContext);
+    }
+
+    public interface IPlot
+    {
+        void Initialize(IVisuStructPlotConfig config, IDisplayDriver itfDisplayDriver, IGlobalContext globalContext);
+    }
+
+    public interface IPlot2 : IPlot
+    {
+        void SetVisible(bool xVisible, IGlobalContext globalContext);
+    }
+
+    public interface IPlot3 : IPlot2
+    {
+        void SetYAxis(IAdditionalYAxis itfAxis, IGlobalContext globalContext);
+    }
+
+    public interface IPlotAxis
+    {
+        void Initialize2(IVisuStructPlotAxisConfig config, IDisplayDriver itfDisplayDriver, IGlobalContext globalContext);
+        void SetConfig(IVisuStructPlotAxisConfig config, IGlobalContext globalContext);
+        void SetRange(IVisuStructInterval interval, IGlobalContext globalContext);
+    }
+
+    public interface IPlotAxis3 : IPlotAxis
+    {
+        void SetAxisValueFormatter(IAxisValueFormatter itfFormatter, IGlobalContext globalContext);
+    }
+
+    public interface IPlotDiagram
+    {
+        void Initialize(IVisuStructPlotDiagramConfig config, IPlotAxis itfAxisX, IPlotAxis itfAxisY, IDisplayDriver itfDisplayDriver, IGlobalContext globalContext);
+    }
+
+    public interface IPlotData
+    {
+        int GetCount(IGlobalContext globalContext);
+    }
+
+    public interface IAxisScaler { }
+
+    public interface IAxisScalerSupportsMultipleYAxes
+    {
+        void SetAdditionalYAxes(IPlotAxis[] paItfAxes, IAxisSettings[] paItfSettings, short iCountAxes, IGlobalContext globalContext);
+    }
+
+    public interface IAxisValueFormatter { }
+
+    public interface IAxisValueFormatter2 : IAxisValueFormatter { }
+
+    /// <summary>Formats the trend's time axis.</summary>
+    public interface ITrendTimeAxisValueFormatter : IAxisValueFormatter
+    {
+        void SetAbsoluteTimestamps(bool xAbsolute, IGlobalContext globalContext);
+        void SetMicroseconds(bool xMicroseconds, IGlobalContext globalContext);
+    }
+
+    public interface ITrendTimeAxisValueFormatter2 : ITrendTimeAxisValueFormatter
+    {
+        void SetDateTimeFormattingOptions(bool xTwoLines, bool xCompactTimestamps, string sDatePattern, string sTimePattern, IGlobalContext globalContext);
+    }
+
+    public interface IDisplayDriver { }
+    public interface IVisuStructInterval { }
+    public interface IVisuStructPlotAxisConfig { }
+    public interface IVisuStructPlotDiagramConfig { }
+
+    public interface IVisuStructPlotConfig
+    {
+        void Set_m_plotdata(IPlotData itfPlotData);
     }
 }

@@ -463,10 +463,15 @@ namespace PELTELOR.ElreVia.Core.Online
       TF_Enabled = TRIGGERED,
       TF_BlockTrigger = 0x4,
       // The trace script driver's (642) name of the active trigger.
-      TF_Trigger = TRIGGERED
+      TF_Trigger = TRIGGERED,
+      // The trace call's (670) names: no flags yet, the trigger variable watched and triggering.
+      Unknown = None, Trigger = TRIGGERED, Watch = 0x3400
    }
 
-   public enum TriggerState { }
+   public enum TriggerState {
+      // The trace call's (670) state of a packet whose trigger has fired.
+      Triggered = 13300
+   }
 
    public enum VarRefState { Good, Ready, Bad, Suspend,
       // Read by the data sources object (299).

@@ -716,6 +716,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		Fixed,
 		/// <summary>The trace element's axis settings' name (663)</summary>
 		Automatic = Auto,
+		/// <summary>The trace call's (670) name of the axis from 0 over its range</summary>
+		Value = FixedLength,
 	}
 
 	/// <summary>
@@ -781,6 +783,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		Normal = Line,
 		Spline = Line,
 		Directly = Line,
+		/// <summary>The trace variable's (670) default: no area</summary>
+		eCTypeOff = Line,
 	}
 
 	/// <summary>
@@ -806,7 +810,11 @@ namespace PELTELOR.ElreVia.VisualElem
 		Unknown = Undefined,
 		PlainColor = DrawBackground,
 		TransparentBackground = NoBackground,
-		UseGlobalSettings = FromStyle
+		UseGlobalSettings = FromStyle,
+		/// <summary>The trace call's (670) names: no background, a filled one, white unless the style suppresses it</summary>
+		WhiteOverWritten = NoBackground,
+		Filled = DrawBackground,
+		WhiteOrWritten = FromStyle
 	}
 
 	/// <summary>
@@ -916,7 +924,9 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>Names of the trend recording object (657) and the trace variable (663: a plain fill)</summary>
 		none = NoBackground,
 		gradient = Gradient,
-		Standard = DrawBackground
+		Standard = DrawBackground,
+		/// <summary>The trace variable's (670) default: a solid fill</summary>
+		eFtSolid = DrawBackground
 	}
 
 	/// <summary>

@@ -67,5 +67,8 @@ namespace PELTELOR.ElreVia.VisualElem
         /// </summary>
         [ReleasedEnumMember]
         UseTaskforTrendRecordSetting = 0x00000080,
+
+        // The trend call's (670) name of the microsecond timestamps.
+        ResolutionMicrosecond = Timestamp_US,
     }
 }

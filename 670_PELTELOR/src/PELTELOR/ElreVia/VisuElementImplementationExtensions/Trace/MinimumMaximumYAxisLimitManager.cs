@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trace
 	using PELTELOR.ElreVia.VisualElem;
 	using PELTELOR.ElreVia.VisuGenerated;
 	using PELTELOR.ElreVia.VisuInterfaceExtensions.Trace;
-	using IAppearanceSettings = PELTELOR.ElreVia.TraceObject.IAppearanceSettings;
+	using IAppearanceSettings = PELTELOR.ElreVia.VisualElem.IAppearanceSettings;
 	using IAxisSettings = PELTELOR.ElreVia.VisualElem.IAxisSettings;
 
     //------------------------------------------------------------------------------

@@ -24,7 +24,7 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trace {
     using Elem = PELTELOR.ElreVia.VisualElem;
     using VisuTrace = PELTELOR.ElreVia.VisuInterfaceExtensions.Trace;
     using IFontDesc = PELTELOR.ElreVia.VisuInterfaceExtensions.Trace.IFontDesc;
-    using IAppearanceSettings = PELTELOR.ElreVia.TraceObject.IAppearanceSettings;
+    using IAppearanceSettings = PELTELOR.ElreVia.VisualElem.IAppearanceSettings;
 
     [TypeGuid("{7032D4EB-E769-48E9-B25F-1738261CC016}")]
     public class TraceComplexElementCall2 : IComplexElementCall, IComplexElementCallInitialized, IAdditionalYAxisObserver

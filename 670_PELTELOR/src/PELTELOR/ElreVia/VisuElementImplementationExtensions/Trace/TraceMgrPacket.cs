@@ -102,8 +102,8 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trace
 
 		public PacketFlags pfPacketFlags
 		{
-			get { return _traceMgrPacket.PacketFlags; }
-			set { _traceMgrPacket.PacketFlags = value; }
+			get { return (PacketFlags)_traceMgrPacket.PacketFlags; }
+			set { _traceMgrPacket.PacketFlags = (PELTELOR.ElreVia.VisualElem.PacketFlags)value; }
 		}
 
 		public string stTriggerVariable
@@ -142,8 +142,8 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trace
 
 		public TriggerEdge teTriggerEdge
 		{
-			get { return _traceMgrPacket.TriggerEdge; }
-			set { _traceMgrPacket.TriggerEdge = value; }
+			get { return (TriggerEdge)_traceMgrPacket.TriggerEdge; }
+			set { _traceMgrPacket.TriggerEdge = (PELTELOR.ElreVia.VisualElem.TriggerEdge)value; }
 		}
 
 		public byte byTriggerPosition

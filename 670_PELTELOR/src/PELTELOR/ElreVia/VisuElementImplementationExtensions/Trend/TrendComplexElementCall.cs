@@ -4,7 +4,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ConvertedIECCode;
-using PELTELOR.ElreVia.Engine.Objects.ObjectMgrUtilities;
 using PELTELOR.ElreVia.TrendRecordingObjects;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisuGenerated;
@@ -14,6 +13,10 @@ using PELTELOR.ElreVia.VisuElementImplementationExtensions.Trace.Iterator;
 using PELTELOR.ElreVia.VisuElementImplementationExtensions.Trend.TrendStorage;
 using PELTELOR.ElreVia.VisuInterfaceExtensions.FPlot;
 using PELTELOR.ElreVia.VisuInterfaceExtensions.Trace;
+using PELTELOR.ElreVia.RuntimeStorage;
+using ITraceMgrVariable = PELTELOR.ElreVia.VisuInterfaceExtensions.Trace.ITraceMgrVariable;
+using ITraceMgrPacket = PELTELOR.ElreVia.VisuInterfaceExtensions.Trace.ITraceMgrPacket;
+using IAxisSettings = PELTELOR.ElreVia.VisualElem.IAxisSettings;
 
 namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trend {
 
@@ -518,7 +521,7 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trend {
 
          // The element must belong to an application. The recording is searched under the first
          // trend recording manager of that application.
-         _mosApplication = (IApplicationObject)APEnvironment.ObjectMgrUtilities.FindOwningObject(APEnvironment.Engine.Projects.PrimaryProject.Handle, _visualElem.OwningObjectGuid, typeof(IApplicationObject));
+         _mosApplication = APEnvironment.ObjectMgrUtilities.FindOwningObject(APEnvironment.Engine.Projects.PrimaryProject.Handle, _visualElem.OwningObjectGuid, typeof(IApplicationObject));
          
          if (_mosApplication != null) {
             

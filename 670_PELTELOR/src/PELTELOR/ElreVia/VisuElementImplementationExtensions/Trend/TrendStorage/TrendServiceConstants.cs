@@ -42,4 +42,44 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trend.TrendStorag
 		internal const ushort SUBT_LINE_PROPERTIES = 11;
 		internal const ushort SUBT_AREA_PROPERTIES = 12;
 	}
+
+	// The service client's names of the commands and tags above.
+	internal enum TraceSrvCommand : ushort
+	{
+		DetermineMinMaxTimestamps = TrendServiceConstants.COMMAND_GET_MINMAX_TIMESTAMPS,
+		ReadCurveData = TrendServiceConstants.COMMAND_READ_TREND_DATA
+	}
+
+	internal enum TraceServiceTag : ushort
+	{
+		// The request's tags.
+		AppName = TrendServiceConstants.TAG_APPLICATION_NAME,
+		PcksGrpDone = TrendServiceConstants.TAG_PACKET_NAME,
+		ReadTimeRange = TrendServiceConstants.TAG_TIMESTAMPS,
+		SelectedVariables = TrendServiceConstants.TAG_VARIABLES,
+		// The answer's tags (outer frame).
+		Error = TrendServiceConstants.TAG_ERROR,
+		MinMaxTimestamp = TrendServiceConstants.TAG_GET_MINMAX_TIMESTAMPS,
+		CurveDataNrVars = TrendServiceConstants.TAG_COUNT_VARIABLES,
+		VarListSendDone = TrendServiceConstants.TAG_READ_TREND_DATA_VARIABLES,
+		CurveDataTraceConfig = TrendServiceConstants.TAG_RELEVANT_VARIABLES,
+		CurveDataNrSamples = TrendServiceConstants.TAG_READ_TREND_DATA_TIMESTAMPS,
+		TraceData = TrendServiceConstants.TAG_READ_TREND_DATA_DATA,
+		TraceValidityData = TrendServiceConstants.TAG_READ_TREND_DATA_VALIDITY,
+		RedeemerTrigger = TrendServiceConstants.TAG_READ_TREND_DATA_PACKET,
+		// The inner packets.
+		VarCfgNrEntries = TrendServiceConstants.TAG_COUNT_VARIABLES,
+		VarCfgEntry = TrendServiceConstants.SUBT_READ_TREND_DATA_VARIABLE,
+		SingleTraceConfigEntry = TrendServiceConstants.SUBT_RELEVANT_VARIABLE,
+		DescriptionEntry = TrendServiceConstants.SUBT_VARIABLE_DESCRIPTION,
+		LineVisualizationEntry = TrendServiceConstants.SUBT_LINE_PROPERTIES,
+		CurveVisualizationEntry = TrendServiceConstants.SUBT_AREA_PROPERTIES
+	}
+
+	// The error codes of the service's error tag that the client tells apart: too little memory for the samples asked
+	// for (the trend call's ERR_BUFFER_TOO_SMALL), so that it asks for fewer.
+	internal enum TraceServiceTagError
+	{
+		NotEnoughMemory = 8195
+	}
 }
