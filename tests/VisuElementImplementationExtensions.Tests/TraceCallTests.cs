@@ -163,15 +163,16 @@ namespace VisuElementImplementationExtensions.Tests
 
       /// <summary>The host services behind the call's service locator: the online manager, the object manager
       /// utilities (the element belongs to no device here), the engine and the parameter helper.</summary>
-      internal static void SetHostServices()
+      internal static void SetHostServices(IOnlineManager onlineMgr = null, IObjectManagerUtilities3 objectMgrUtilities = null, Action<Type, object> setMore = null)
       {
          Assembly assembly = typeof(Common).Assembly;
          Type bagType = assembly.GetType("PELTELOR.ElreVia.VisuElementImplementationExtensions.DependencyBag");
          object bag = FormatterServices.GetUninitializedObject(bagType);
-         Shared<IOnlineManager>(bagType, bag, "OnlineMgrProvider", new Mock<IOnlineManager6> { DefaultValue = DefaultValue.Mock }.Object);
-         Shared<IObjectManagerUtilities3>(bagType, bag, "ObjectMgrUtilitiesProvider", Mock.Of<IObjectManagerUtilities3>());
-         Shared<IEngine>(bagType, bag, "EngineProvider", new Mock<IEngine> { DefaultValue = DefaultValue.Mock }.Object);
-         Shared<IParamHelper>(bagType, bag, "ParamHelperProvider", Mock.Of<IParamHelper>());
+         Shared(bagType, bag, "OnlineMgrProvider", onlineMgr ?? new Mock<IOnlineManager6> { DefaultValue = DefaultValue.Mock }.Object);
+         Shared(bagType, bag, "ObjectMgrUtilitiesProvider", objectMgrUtilities ?? Mock.Of<IObjectManagerUtilities3>());
+         Shared(bagType, bag, "EngineProvider", new Mock<IEngine> { DefaultValue = DefaultValue.Mock }.Object);
+         Shared(bagType, bag, "ParamHelperProvider", Mock.Of<IParamHelper>());
+         setMore?.Invoke(bagType, bag);
 
          Type lazyType = typeof(Lazy<>).MakeGenericType(bagType);
          Delegate factory = Expression.Lambda(typeof(Func<>).MakeGenericType(bagType), Expression.Constant(bag, bagType)).Compile();
@@ -179,10 +180,17 @@ namespace VisuElementImplementationExtensions.Tests
             .GetField("s_bag", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Activator.CreateInstance(lazyType, factory));
       }
 
-      private static void Shared<T>(Type bagType, object bag, string property, T value) where T : class
+      internal static void Shared<T>(Type bagType, object bag, string property, T value) where T : class
       {
          var provider = new Mock<ISharedSingleInstanceProvider<T>>();
          provider.SetupGet(p => p.Value).Returns(value);
+         bagType.GetProperty(property).GetSetMethod(true).Invoke(bag, new object[] { provider.Object });
+      }
+
+      internal static void Single<T>(Type bagType, object bag, string property, T value) where T : class
+      {
+         var provider = new Mock<ISingleInstanceProvider<T>>();
+         provider.Setup(p => p.Create()).Returns(value);
          bagType.GetProperty(property).GetSetMethod(true).Invoke(bag, new object[] { provider.Object });
       }
    }
