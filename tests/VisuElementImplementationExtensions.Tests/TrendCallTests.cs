@@ -17,6 +17,7 @@ using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisuInterfaceExtensions.FPlot;
 using PELTELOR.ElreVia.VisuInterfaceExtensions.Trace;
 using Elem = PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisuElementImplementationExtensions;
 using Xunit;
 
 namespace VisuElementImplementationExtensions.Tests
@@ -33,6 +34,9 @@ namespace VisuElementImplementationExtensions.Tests
       private readonly Mock<IOnlineDevice6> _device = new Mock<IOnlineDevice6> { DefaultValue = DefaultValue.Mock };
       private readonly List<Mock<IVisuTracePlotData2>> _plotData = new List<Mock<IVisuTracePlotData2>>();
       private readonly Mock<IVisuFbFPlot3> _fplot = new Mock<IVisuFbFPlot3>();
+      private readonly List<Mock<IDataNodeWriter>> _timeRanges = new List<Mock<IDataNodeWriter>>();
+      private readonly List<int> _commands = new List<int>();
+      private readonly Queue<IServiceReader> _replies = new Queue<IServiceReader>();
 
       private IComplexElementCall CreateOnlineCall()
       {
@@ -101,10 +105,16 @@ namespace VisuElementImplementationExtensions.Tests
          request.Setup(w => w.AddDataTag(It.IsAny<int>(), It.IsAny<ContentAlignment>())).Returns((int nTagId, ContentAlignment align) =>
          {
             _requestTags[nTagId] = new Mock<IDataNodeWriter>();
+            if (nTagId == 3)
+               _timeRanges.Add(_requestTags[nTagId]);
             return _requestTags[nTagId].Object;
          });
-         _device.Setup(d => d.CreateService(30L, 132)).Returns(request.Object);
-         _device.Setup(d => d.ExecuteService(request.Object)).Returns(() => Reply());
+         _device.Setup(d => d.CreateService(30L, It.IsAny<int>())).Returns((long group, int command) =>
+         {
+            _commands.Add(command);
+            return request.Object;
+         });
+         _device.Setup(d => d.ExecuteService(request.Object)).Returns(() => _replies.Count > 0 ? _replies.Dequeue() : Reply());
 
          var call = (IComplexElementCall)ComponentManager.Singleton.CreateInstance(new Guid("{46A2E896-4719-4EEF-B9FC-6CEBE87B6573}"));
          ((IComplexElementCallInitialized)call).Initialize(initParams.Object);
@@ -145,8 +155,12 @@ namespace VisuElementImplementationExtensions.Tests
             r.SetupSequence(t => t.ReadBytes(4)).Returns(BitConverter.GetBytes(1.5f)).Returns(BitConverter.GetBytes(2.5f))
                .Returns(BitConverter.GetBytes(3.5f)).Returns(BitConverter.GetBytes(4.5f));
          });
+         return Reply(variableList, count, config, timestamps, values);
+      }
+
+      private static IServiceReader Reply(params IServiceTagReader[] tags)
+      {
          var reply = new Mock<IServiceReader>();
-         IServiceTagReader[] tags = { variableList, count, config, timestamps, values };
          reply.Setup(r => r.GetEnumerator()).Returns(() => Enumerator(tags));
          return reply.Object;
       }
@@ -176,6 +190,7 @@ namespace VisuElementImplementationExtensions.Tests
       private Mock<IVisuStructElementCallParamTrace9> CallParams(short callType, out IVisualElementIEC trendElement)
       {
          var element = new Mock<IVisualElementIEC>();
+         element.As<IVisualElementIECGenericAccess>();
          element.As<IGenericGetterProvider>().Setup(g => g.GetValueGeneric("m_fplot")).Returns(_fplot.Object);
          trendElement = element.Object;
          var callParams = new Mock<IVisuStructElementCallParamTrace9> { DefaultValue = DefaultValue.Mock };
@@ -212,6 +227,48 @@ namespace VisuElementImplementationExtensions.Tests
          _plotData[0].Verify(d => d.AddSample(6000L, 3.5f, null));
          _plotData[1].Verify(d => d.AddSample(5000L, 2.5f, null));
          _plotData[1].Verify(d => d.AddSample(6000L, 4.5f, null));
+         Assert.Equal(new[] { 132 }, _commands);
+      }
+
+      /// <summary>When the device has too little memory for the samples asked for, the storage client asks again for
+      /// half as many, and the element shows the buffer overflow error.</summary>
+      [Fact]
+      public void TooLittleMemoryOnTheDeviceAsksForHalfTheSamples()
+      {
+         IComplexElementCall call = CreateOnlineCall();
+         Mock<IVisuStructElementCallParamTrace9> init = CallParams(0, out IVisualElementIEC element);
+         Assert.True(call.ElementCall(element, Mock.Of<IVisualisationIEC>(), init.Object, null));
+         _replies.Enqueue(Reply(Tag(1, r => r.Setup(t => t.ReadUShort()).Returns(8195))));
+
+         Assert.True(call.ElementCall(element, Mock.Of<IVisualisationIEC>(), CallParams(1, out _).Object, null));
+
+         Assert.Equal(2, _timeRanges.Count);
+         _timeRanges[0].Verify(w => w.Write(200));
+         _timeRanges[1].Verify(w => w.Write(100));
+         _plotData[0].Verify(d => d.AddSample(5000L, 1.5f, null));
+         var access = Mock.Get((IVisualElementIECGenericAccess)element);
+         access.Verify(a => a.SetErrorState(8195));
+         access.Verify(a => a.SetErrorText(StringsVisuElementImplementationExtensions.TrendComminucationBufferOverflow_Error));
+      }
+
+      /// <summary>The range of the stored samples (call type 13) is asked for (command 131) and handed to the call
+      /// structure: the first and last timestamp and the packet's start time.</summary>
+      [Fact]
+      public void TheStoredRangeIsHandedToTheCallStructure()
+      {
+         IComplexElementCall call = CreateOnlineCall();
+         Mock<IVisuStructElementCallParamTrace9> init = CallParams(0, out IVisualElementIEC element);
+         Assert.True(call.ElementCall(element, Mock.Of<IVisualisationIEC>(), init.Object, null));
+         _replies.Enqueue(Reply(Tag(2, r => r.SetupSequence(t => t.ReadLong()).Returns(1000L).Returns(9000L).Returns(500L))));
+
+         Mock<IVisuStructElementCallParamTrace9> range = CallParams(13, out _);
+         Assert.True(call.ElementCall(element, Mock.Of<IVisualisationIEC>(), range.Object, null));
+
+         Assert.Equal(new[] { 131 }, _commands);
+         _requestTags[2].Verify(w => w.Write(It.IsAny<string>(), System.Text.Encoding.ASCII));
+         range.Verify(p => p.Set_litimestampfrom(1000L));
+         range.Verify(p => p.Set_litimestampto(9000L));
+         range.Verify(p => p.Set_liabspacketstarttime(500L));
       }
    }
 }
