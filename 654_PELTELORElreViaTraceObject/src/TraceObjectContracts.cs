@@ -414,8 +414,8 @@ namespace PELTELOR.ElreVia.TraceObject
     [ReleasedInterface]
     public interface ITraceObject5 : ITraceObject4
     {
-        /// <summary>The records of an older trace (TraceObject holds it; the older trace's readers use it).</summary>
-        ITraceRecordList RecordList { get; }
+        /// <summary>The records of an older trace object (the older trace call, 670, reads them).</summary>
+        ITraceRecordList RecordList { get; set; }
     }
 
     [ReleasedInterface]

@@ -1048,3 +1048,113 @@ namespace PELTELOR.ElreVia.VisuInterfaceExtensions.FPlot
         void Set_m_plotdata(IPlotData itfPlotData);
     }
 }
+
+namespace PELTELOR.ElreVia.VisuInterfaceExtensions.Trace
+{
+    using PELTELOR.ElreVia.VisuGenerated;
+
+    // The IEC plot library's function blocks and structures, as the older trace call (670's Obsolete
+    // TraceComplexElementCall) creates and fills them from a trace record's plot library settings.
+
+    /// <summary>The call type values of the trace's generated code.</summary>
+    public interface IVisuGlobalContextTraceAccess
+    {
+        short GetElementCallFindTimestampPositionValue();
+        short GetElementCallGetVariableNameValue();
+        short GetElementCallGetVariableValueValue();
+    }
+
+    /// <summary>The style bits of a font as the visualization's font structure holds them (those of 670's
+    /// TraceComplexElementCall2.GetFontFlags).</summary>
+    public enum eLOGFONTFlags
+    {
+        FontItalic = 1,
+        FontBold = 2,
+        FontUnderline = 4,
+        FontStrikeout = 8
+    }
+
+    public interface IGeneratedTraceAssemblyObjectFactory
+    {
+        ISubDivisionConfigVector CreateISubDivisionConfigVector(IGlobalContext globalContext);
+        IStringVector CreateIStringVector(IGlobalContext globalContext);
+        IRealVector CreateIRealVector(IGlobalContext globalContext);
+        IVisuStructElementPen CreateIVisuStructElementPen(short sWidth, IVisuStructColors colors, IVisuStructElementLook look, IGlobalContext globalContext);
+        IVisu_FbSubDivisionConfig CreateIVisu_FbSubDivisionConfig(IVisuStructPoint direction, IVisuStructElementPen penGrid, short sLengthArrow, float fDivision, float fDistance, short sLabelAlignment, short sLabelType, IVisuStructFont fontLabels, IVisuStructColors colorsLabels, IVisuStructTextProperties textProperties, bool bShowGrid, IVisuStructElementPen pen, IGlobalContext globalContext);
+        IVisu_FbAxisSystemConfig CreateIVisu_FbAxisSystemConfig(IRealVector frontiersX, IRealVector frontiersY, IVisuStructPoint position, IVisuStructPoint direction, ISubDivisionConfigVector subDivisionsX, ISubDivisionConfigVector subDivisionsY, short sForceFrontier, IVisuStructElementLook look, short sArrowPaint, short sLengthArrow, IStringVector descriptionX, IStringVector descriptionY, short sLabelXStyle, short sLabelYStyle, IVisuStructFont fontDescriptionX, IVisuStructFont fontDescriptionY, IGlobalContext globalContext);
+        IVisu_FbAxisSystem CreateIVisu_FbAxisSystem(bool bInit, IVisu_FbAxisSystemConfig config, IGlobalContext globalContext);
+        IVisu_FbGraphTypeConfig CreateIVisu_FbGraphTypeConfig(short sType, string stTypeName, IVisuStructElementPen pen, short sLabeled, bool bActivateMaximumWarning, bool bActivateMinimumWarning, float fMaximumWarning, float fMinimumWarning, IVisuStructElementPen penWarning, IGlobalContext globalContext);
+        IVisu_FbLineGraph CreateIVisu_FbLineGraph(IGlobalContext globalContext);
+    }
+
+    public interface IGeneratedTraceAssemblyObjectFactory2 : IGeneratedTraceAssemblyObjectFactory
+    {
+        IRealVector2Dim CreateIRealVector2Dim(IGlobalContext globalContext);
+    }
+
+    /// <summary>The plot library's function block.</summary>
+    public interface IVisu_FbPlotLib
+    {
+        void __setBindAllAxisX(bool bValue, IGlobalContext globalContext);
+        void __setSelected(bool bValue, IGlobalContext globalContext);
+        void __setBackColor(IVisuStructColors colors, IGlobalContext globalContext);
+        void __setBackColorOnSelection(IVisuStructColors colors, IGlobalContext globalContext);
+        void __setVisibleEx(bool bValue, IGlobalContext globalContext);
+        void __setAppearanceName(string stValue, IGlobalContext globalContext);
+        void __setInitialized(bool bValue, IGlobalContext globalContext);
+        void __setOnline(bool bValue, IGlobalContext globalContext);
+        void AddAxis(IVisu_FbAxisSystem axis, IGlobalContext globalContext);
+        void AddGraph(IVisu_FbAxisSystem axis, IVisu_FbGraphTypeConfig config, IVisu_FbLineGraph graph, IGlobalContext globalContext);
+    }
+
+    public interface IVisu_FbPlotLib2 : IVisu_FbPlotLib
+    {
+        void FillData(int iGraph, IRealVector2Dim xData, IRealVector2Dim yData, IGlobalContext globalContext);
+    }
+
+    public interface IVisu_FbAxisSystem
+    {
+        void EditProperties(IVisu_FbAxisSystemConfig config, IGlobalContext globalContext);
+    }
+
+    public interface IVisu_FbAxisSystemConfig { }
+
+    public interface IVisu_FbSubDivisionConfig
+    {
+        void SetLabelFontName(string stFontName, IGlobalContext globalContext);
+    }
+
+    public interface IVisu_FbGraphTypeConfig { }
+
+    public interface IVisu_FbLineGraph
+    {
+        void Initialize(IVisu_FbAxisSystem axis, IVisu_FbGraphTypeConfig config, IVisu_FbPlotLib plotLib, IGlobalContext globalContext);
+    }
+
+    public interface IVisuStructElementPen { }
+
+    public interface ISubDivisionConfigVector
+    {
+        void Clear(IGlobalContext globalContext);
+        void AddSubDivisionConfig(IVisu_FbSubDivisionConfig config, IGlobalContext globalContext);
+    }
+
+    public interface IStringVector
+    {
+        void Clear(IGlobalContext globalContext);
+        void AddString(string stValue, IGlobalContext globalContext);
+    }
+
+    public interface IRealVector
+    {
+        void Clear(IGlobalContext globalContext);
+        void AddReal(float fValue, IGlobalContext globalContext);
+        void SetReal(int iIndex, float fValue, IGlobalContext globalContext);
+    }
+
+    public interface IRealVector2Dim
+    {
+        void AddRealVector(IRealVector vector, IGlobalContext globalContext);
+        void SetReal(long lVector, int iIndex, float fValue, IGlobalContext globalContext);
+    }
+}

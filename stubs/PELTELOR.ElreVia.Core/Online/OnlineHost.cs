@@ -480,6 +480,8 @@ namespace PELTELOR.ElreVia.Core.Online
       VAR_VALID = Good, Running = Good,
       // The state the safety NWL editor (640) reads.
       None = 7500,
+      // The older trace call's (670) names: a variable whose monitoring is not set up yet, one in error.
+      VARREF_NOT_INIT = 13300, VARREF_ERROR = Bad,
       // The states the online manager (481) sets on monitored expressions.
       Ok = Good, Initialized, NotMonitored, NotMonitoredYet, MonitoringSuspended, Suspended, Idle, Pending, CallPending, CallPendingOverMultipleCycles,
       Invalid, Invalidated, InvalidRef, InvalidVarRef, BadState, NotConnected, NotLoggedIn, TimeOut, UnknownType, Forced, ForcedRunning,

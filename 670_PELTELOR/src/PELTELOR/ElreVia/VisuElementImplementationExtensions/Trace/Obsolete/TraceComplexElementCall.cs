@@ -10,6 +10,8 @@ using PELTELOR.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trace.Obsolete
 {
+	using ITraceMgrPacket = PELTELOR.ElreVia.Core.Online.ITraceMgrPacket;
+
 	/// <summary>
 	/// Complex element call implementation for elements of type ElementTrace
 	/// </summary>
