@@ -48,7 +48,7 @@ namespace VisuElementImplementationExtensions.Tests
       private readonly Mock<IPlotAxis> _additionalAxis = new Mock<IPlotAxis>();
       private readonly Mock<IGeneratedAssemblyObjectFactory> _factory = new Mock<IGeneratedAssemblyObjectFactory> { DefaultValue = DefaultValue.Mock };
 
-      private IComplexElementCall CreateCall()
+      private IComplexElementCall CreateCall(Action<Elem.IAppearanceSettings> adjust = null)
       {
          SetHostServices();
          var packet = (Elem.ITraceMgrPacket)ComponentManager.Singleton.CreateInstance(new Guid("{FEE3662D-4A4F-4476-A66F-BBAB4723D827}"));
@@ -59,6 +59,7 @@ namespace VisuElementImplementationExtensions.Tests
          diagram.DrawBackground = EDiagramBackground.Filled;
          diagram.AdditionalYAxes = new[] { Axis(0, 3000, "Speed") };
          appearance.Diagram = diagram;
+         adjust?.Invoke(appearance);
          packet.Appearance = appearance;
          packet.Variables = new[] { Variable("PLC_PRG.rSpeed", "Speed"), Variable("PLC_PRG.rTorque", null) };
 
@@ -159,6 +160,25 @@ namespace VisuElementImplementationExtensions.Tests
          nameQuery.Setup(p => p.Set_svalue(It.IsAny<char[]>())).Callback((char[] s) => name = s);
          Assert.True(call.ElementCall(traceElement, Mock.Of<IVisualisationIEC>(), nameQuery.Object, null));
          Assert.Equal("PLC_PRG.rTorque", new string(name).TrimEnd('\0'));
+      }
+
+      /// <summary>A value axis in value mode spans 0 to its range, whatever minimum and maximum it stores.</summary>
+      [Fact]
+      public void AnAxisInValueModeSpansZeroToItsRange()
+      {
+         IComplexElementCall call = CreateCall(appearance =>
+         {
+            appearance.YAxisCommon.Mode = EAxisScaleMode.Value;
+            appearance.YAxisCommon.Range = 500;
+         });
+
+         Mock<IVisuStructElementCallParamTrace9> init = CallParams(0, out IVisualElementIEC traceElement);
+
+         Assert.True(call.ElementCall(traceElement, Mock.Of<IVisualisationIEC>(), init.Object, null));
+
+         var yAxisCommon = (VisuTrace.IAxisSettings2)_convertedAxes[1];
+         Assert.Equal(0f, yAxisCommon.GetMinVal(null));
+         Assert.Equal(500f, yAxisCommon.GetMaxVal(null));
       }
 
       /// <summary>The host services behind the call's service locator: the online manager, the object manager
