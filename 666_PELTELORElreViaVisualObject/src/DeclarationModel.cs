@@ -15,7 +15,7 @@ namespace PELTELOR.ElreVia.VisualObject {
 
 			IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(text.Text, true, true, true, true);
 			IToken token;
-			Operator previous = Operator.IllegalOperator;
+			Operator previous = Operator.UnkownOperator;
 			bool fAssigned = false;
 			bool fNewLine = false;
 			while (scanner.GetNext(out token) != TokenType.EOF) {
@@ -41,23 +41,23 @@ namespace PELTELOR.ElreVia.VisualObject {
 							case Operator.PROPERTY:
 								type = ModelTokenType.Property;
 								break;
-							case Operator.TYPE:
+							case Operator.Type:
 								type = ModelTokenType.Type;
 								break;
-							case Operator.COLON:
+							case Operator.Colon:
 								type = ModelTokenType.Colon;
 								break;
 							case Operator.STRUCT:
 								type = ModelTokenType.Struct;
 								break;
-							case Operator.UNION:
+							case Operator.Union:
 								type = ModelTokenType.Union;
 								break;
-							case Operator.LEFTPARENTHESIS:
+							case Operator.LeftParen:
 								// Only operators update previous, so a parenthesis after a colon
 								// counts as an enum parenthesis even with whitespace or comments
 								// in between, as in "E : (A, B)".
-								if (previous == Operator.COLON) {
+								if (previous == Operator.Colon) {
 									type = ModelTokenType.EnumLeftParenthesis;
 									break;
 								} else {
@@ -68,10 +68,10 @@ namespace PELTELOR.ElreVia.VisualObject {
 							case Operator.VAR:
 								type = ModelTokenType.Var;
 								break;
-							case Operator.VAR_ACCESS:
+							case Operator.AccessVariables:
 								type = ModelTokenType.VarAccess;
 								break;
-							case Operator.VAR_CONFIG:
+							case Operator.ConfigVariables:
 								type = ModelTokenType.VarConfig;
 								break;
 							case Operator.VAR_EXTERNAL:
@@ -89,10 +89,10 @@ namespace PELTELOR.ElreVia.VisualObject {
 							case Operator.VAR_OUTPUT:
 								type = ModelTokenType.VarOutput;
 								break;
-							case Operator.VAR_STAT:
+							case Operator.VarStat:
 								type = ModelTokenType.VarStat;
 								break;
-							case Operator.VAR_TEMP:
+							case Operator.VarTemp:
 								type = ModelTokenType.VarTemp;
 								break;
 							case Operator.IMPLEMENTS:
@@ -101,23 +101,23 @@ namespace PELTELOR.ElreVia.VisualObject {
 							case Operator.EXTENDS:
 								type = ModelTokenType.Extends;
 								break;
-							case Operator.END_VAR:
+							case Operator.EndVariables:
 								type = ModelTokenType.EndVar;
 								break;
 							case Operator.CONSTANT:
 								type = ModelTokenType.Constant;
 								break;
-							case Operator.RETAIN:
+							case Operator.RETAIN_VARIABLE:
 								type = ModelTokenType.Retain;
 								break;
-							case Operator.PERSISTENT:
+							case Operator.Persistent:
 								type = ModelTokenType.Persistent;
 								break;
-							case Operator.SEMICOLON:
+							case Operator.Semicolon:
 								type = ModelTokenType.Semicolon;
 								fAssigned = false;
 								break;
-							case Operator.AT:
+							case Operator.At:
 								type = ModelTokenType.At;
 								break;
 							case Operator.ASSIGN:
@@ -139,7 +139,7 @@ namespace PELTELOR.ElreVia.VisualObject {
 					}
 					break;
 
-					case TokenType.CPlusPlusComment:
+					case TokenType.Comment:
 						// Scanner comments not starting with "//" become PascalComment. A "//"
 						// comment with only blanks before it on its line is FirstInLine; one after
 						// code on the same line is LastInLine.
@@ -152,7 +152,7 @@ namespace PELTELOR.ElreVia.VisualObject {
 							type = ModelTokenType.PascalComment;
 						break;
 
-					case TokenType.DocumentationComment:
+					case TokenType.DocuComment:
 						type = ModelTokenType.DocumentationComment;
 						break;
 
@@ -161,7 +161,7 @@ namespace PELTELOR.ElreVia.VisualObject {
 						fNewLine = false;
 						break;
 
-					case TokenType.Whitespace:
+					case TokenType.Space:
 						type = ModelTokenType.Whitespace;
 						break;
 

@@ -332,7 +332,7 @@ namespace PELTELOR.ElreVia.VisualObject
                         var inputAssignment = new[]
                         {
                             lmBuilder.CreateAssignmentExpression(null, lmBuilder.CreateVariableExpression(null, "methodId"), CreateRegisterMethodNameExpression(methodName, context.LMHelp)),
-                            lmBuilder.CreateAssignmentExpression(null, lmBuilder.CreateVariableExpression(null, "pParameterList"), lmBuilder.CreateOperatorExpression(null, Operator.AddressPointer, lmBuilder.ParseExpression(null, method.GetParameterListName(context), true))),
+                            lmBuilder.CreateAssignmentExpression(null, lmBuilder.CreateVariableExpression(null, "pParameterList"), lmBuilder.CreateOperatorExpression(null, Operator.AddressOf, lmBuilder.ParseExpression(null, method.GetParameterListName(context), true))),
                             lmBuilder.CreateAssignmentExpression(null, lmBuilder.CreateVariableExpression(null, "methodFlags"), lmBuilder.CreateLiteralExpression(null, (long) method.UpdateType, TypeClass.Byte))
                         };
                         inputAssignments.AddRange(inputAssignment);
@@ -479,7 +479,7 @@ namespace PELTELOR.ElreVia.VisualObject
                 var parameterList = VarInfo.Create(GetParameterListName(context), VISU_NATIVE_ELEMENT_METHOD_PARAMETER_LIST);
                 IAssignmentExpression[] inputAssignments =
                 {
-                    lmBuilder.CreateAssignmentExpression(null, lmBuilder.CreateVariableExpression(null, "pParams"), lmBuilder.CreateOperatorExpression(null, Operator.AddressPointer, lmBuilder.ParseExpression(null, GetParameterArrayName(context), true))),
+                    lmBuilder.CreateAssignmentExpression(null, lmBuilder.CreateVariableExpression(null, "pParams"), lmBuilder.CreateOperatorExpression(null, Operator.AddressOf, lmBuilder.ParseExpression(null, GetParameterArrayName(context), true))),
                     lmBuilder.CreateAssignmentExpression(null, lmBuilder.CreateVariableExpression(null, "nParams"), lmBuilder.CreateLiteralExpression(null, parameterCount))
                 };
 
@@ -528,7 +528,7 @@ namespace PELTELOR.ElreVia.VisualObject
                 var hasTypeLDT = lmBuilder.CreateHasTypeExpression(null, lhsDate, ldtType);
                 var hasTypeLTOD = lmBuilder.CreateHasTypeExpression(null, lhsDate, ltodType);
                 // Nested lazy ORs combine the four type tests: ((LD or LT) or LDT) or LTOD.
-                var valueCheckNotLDateTypes = lmBuilder.CreatePragmaOperatorExpression(null, Operator.Lazy_Or, lmBuilder.CreatePragmaOperatorExpression(null, Operator.Lazy_Or, lmBuilder.CreatePragmaOperatorExpression(null, Operator.Lazy_Or, hasTypeLD, hasTypeLT), hasTypeLDT), hasTypeLTOD);
+                var valueCheckNotLDateTypes = lmBuilder.CreatePragmaOperatorExpression(null, Operator.OrElse, lmBuilder.CreatePragmaOperatorExpression(null, Operator.OrElse, lmBuilder.CreatePragmaOperatorExpression(null, Operator.OrElse, hasTypeLD, hasTypeLT), hasTypeLDT), hasTypeLTOD);
                 var postInitStatements = new List<IStatement>();
                 var msgStmt = context.LMHelp.CreateMessageStatement(Strings.Html5Control_LDateTypesNotSupportedYet, Severity.Error, SourcePosition.Position);
                 postInitStatements.Add(msgStmt);
@@ -550,7 +550,7 @@ namespace PELTELOR.ElreVia.VisualObject
             {
                 var safePtrAssignment = lmBuilder.CreateAssignmentStatement(GetExprementPosition(lmBuilder),
                         lmBuilder.CreateCompoAccessExpression(null, DUP(curArrayExpr, context), lmBuilder.CreateVariableExpression(null, "pVar")),
-                        lmBuilder.CreateOperatorExpression(GetExprementPosition(lmBuilder), Operator.AddressPointer, DUP(value, context)));
+                        lmBuilder.CreateOperatorExpression(GetExprementPosition(lmBuilder), Operator.AddressOf, DUP(value, context)));
 
                 var typeLWord = lmBuilder.ParseType("BIT");
                 var typeBool = lmBuilder.ParseType("BOOL");
@@ -582,7 +582,7 @@ namespace PELTELOR.ElreVia.VisualObject
                     var getOffsetAssignExpr = lmBuilder.CreateOperatorExpression(null, Operator.Minus, DUP(lwordPointerOffset, context), lmBuilder.CreateConversionExpression(null, TypeClass.Int, TypeClass.UInt, caller.GetPointerOffsetVar(context.LMHelp)));
                     postInitStatements.Add(lmBuilder.CreateAssignmentStatement(null, lwordPointerOffset, getOffsetAssignExpr));
                 }
-                var checkLTypeLWord = lmBuilder.CreatePragmaOperatorExpression(null, Operator.Lazy_Or, hasTypeLWordTargetTypeLWord, hasTypeLWordTargetTypeBool);
+                var checkLTypeLWord = lmBuilder.CreatePragmaOperatorExpression(null, Operator.OrElse, hasTypeLWordTargetTypeLWord, hasTypeLWordTargetTypeBool);
                 // The else branch repeats only the pointer assignment, so the offset correction
                 // runs only for the bit-sized types tested above.
                 return lmBuilder.CreatePragmaIfStatement(null, checkLTypeLWord, lmBuilder.CreateSequenceStatement(null, postInitStatements), context.LMHelp.CreateSequenceStatement(safePtrAssignment));
@@ -606,7 +606,7 @@ namespace PELTELOR.ElreVia.VisualObject
             /// </summary>
             private void AddVarTypeSizeAssignment(ILanguageModelBuilder3 lmBuilder, CodeGenContext context, IIndexAccessExpression curArrayExpr, IExpression variable, IExpression typeOf, IExpression sizeOf, ref ISequenceStatement2 assignments)
             {
-                var dynamicAssignment = lmBuilder.CreateAssignmentStatement(GetExprementPosition(lmBuilder), lmBuilder.CreateCompoAccessExpression(null, DUP(curArrayExpr, context), lmBuilder.CreateVariableExpression(null, "pVar")), lmBuilder.CreateOperatorExpression(GetExprementPosition(lmBuilder), Operator.AddressPointer, DUP(variable, context)));
+                var dynamicAssignment = lmBuilder.CreateAssignmentStatement(GetExprementPosition(lmBuilder), lmBuilder.CreateCompoAccessExpression(null, DUP(curArrayExpr, context), lmBuilder.CreateVariableExpression(null, "pVar")), lmBuilder.CreateOperatorExpression(GetExprementPosition(lmBuilder), Operator.AddressOf, DUP(variable, context)));
                 var typeAssignment = lmBuilder.CreateAssignmentStatement(null, lmBuilder.CreateCompoAccessExpression(null, DUP(curArrayExpr, context), lmBuilder.CreateVariableExpression(null, "dwVarType")), DUP(typeOf, context));
                 var sizeAssignment = lmBuilder.CreateAssignmentStatement(GetExprementPosition(lmBuilder), lmBuilder.CreateCompoAccessExpression(null, DUP(curArrayExpr, context), lmBuilder.CreateVariableExpression(null, "dwVarSize")), DUP(sizeOf, context));
                 assignments.AddStatement(dynamicAssignment);
@@ -639,7 +639,7 @@ namespace PELTELOR.ElreVia.VisualObject
                 var addressColor = lmBuilder.CreateOperatorExpression(null, Operator.SizeOf, DUP(exprInstVarColor, context));
 
                 IStatement assignValue;
-                IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true,false,DisplayMode.IEC);
+                IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true,false,DisplayMode.IECSyntax);
                 var assignParameters = new HandleNamedObjectAssignmentParameters
                 {
                     bOptimizeColorCodeGeneration = true,
@@ -832,7 +832,7 @@ namespace PELTELOR.ElreVia.VisualObject
                         var cwoe = btn.Value as IConstantWithOptionalExpression2;
                         // Constant values replace the stored parameter text, so this change
                         // remains for later passes as well.
-                        if (cwoe != null && cwoe.UsingType == ConstantWithOptionalExpressionType.constant)
+                        if (cwoe != null && cwoe.UsingType == ConstantWithOptionalExpressionType.Constant)
                         {
                             _parameters[i] = cwoe.Expression;
                         }
@@ -1045,7 +1045,7 @@ namespace PELTELOR.ElreVia.VisualObject
 
             public void AddAddressAssignment(ITypeNode node, IExpression lValue, IExpression rValue)
             {
-                var addr = LMBuilder.CreateOperatorExpression(null, Operator.AddressPointer, rValue);
+                var addr = LMBuilder.CreateOperatorExpression(null, Operator.AddressOf, rValue);
                 AddAssignment(node, lValue, addr);
             }
 
@@ -1214,7 +1214,7 @@ namespace PELTELOR.ElreVia.VisualObject
             if (isParentHasValueNode != null)
             {
                 var cwoe = isParentHasValueNode.Value as IConstantWithOptionalExpression2;
-                if (cwoe != null && cwoe.UsingType == ConstantWithOptionalExpressionType.constant)
+                if (cwoe != null && cwoe.UsingType == ConstantWithOptionalExpressionType.Constant)
                 {
                     value = cwoe.Expression;
                 }
@@ -1385,13 +1385,13 @@ namespace PELTELOR.ElreVia.VisualObject
                     if (nativeElementDesc.InitMethodsCount == 0)
                         pInitMethods = lmBuilder.ParseExpression(null, "VisuElems.NULL", true);
                     else
-                        pInitMethods = lmBuilder.CreateOperatorExpression( null, Operator.AddressPointer, lmBuilder.ParseExpression(null, nativeElementDesc.GetInitMethodsArrayName(context), true));
+                        pInitMethods = lmBuilder.CreateOperatorExpression( null, Operator.AddressOf, lmBuilder.ParseExpression(null, nativeElementDesc.GetInitMethodsArrayName(context), true));
 
                     IExpression pUpdateMethods;
                     if (nativeElementDesc.UpdateMethodsCount == 0)
                         pUpdateMethods = lmBuilder.ParseExpression(null, "VisuElems.NULL", true);
                     else
-                        pUpdateMethods = lmBuilder.CreateOperatorExpression( null, Operator.AddressPointer, lmBuilder.ParseExpression(null, nativeElementDesc.GetUpdateMethodsArrayName(context), true));
+                        pUpdateMethods = lmBuilder.CreateOperatorExpression( null, Operator.AddressOf, lmBuilder.ParseExpression(null, nativeElementDesc.GetUpdateMethodsArrayName(context), true));
 
 
                     IAssignmentExpression[] inputAssignment =

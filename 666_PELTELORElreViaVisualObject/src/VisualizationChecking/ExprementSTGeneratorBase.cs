@@ -293,9 +293,9 @@ namespace PELTELOR.ElreVia.VisualObject.VisualizationChecking
       // Operands of the assignment are visited with InCall false, so an assignment nested inside
       // them gets its own parentheses.
       Push(false, false);
-      // For STAssignMoveRef the two sides are written in the opposite order from the other
-      // assignment kinds, right value first and left value second.
-      if (assign.KindOf == Operator.STAssignMoveRef)
+      // For the reverse assignment (=:) the two sides are written in the opposite order from the
+      // other assignment kinds, right value first and left value second.
+      if (assign.KindOf == Operator.ReverseAssignment)
       {
         visitBasicExpression(assign.RValue);
         _sbResult.Append(" " + s_scanner.GetOperatorText(assign.KindOf) + " ");
@@ -739,46 +739,36 @@ namespace PELTELOR.ElreVia.VisualObject.VisualizationChecking
         case Operator.Mul:
         case Operator.Div:
         case Operator.Mod:
-        case Operator.PwrOf:
-        case Operator.LogOr:
-        case Operator.LogAnd:
-        case Operator.LogXor:
+        case Operator.Expt:
+        case Operator.BoolOr:
+        case Operator.BoolAnd:
+        case Operator.BoolXor:
         case Operator.Plus:
         case Operator.Minus:
-        case Operator.STAnd:
-        case Operator.STMul:
-        case Operator.STNE:
-        case Operator.STPlus:
         case Operator.STPlusPlus:
-        case Operator.STMinus:
-        case Operator.STMod:
-        case Operator.STDiv:
-        case Operator.STExponent:
         case Operator.STEqv:
         case Operator.STIs:
         case Operator.STIs0:
-        case Operator.STNot:
-        case Operator.STOr:
-        case Operator.STExor:
-        case Operator.ArrayAccess:
-        case Operator.RefAdrOf:
-        case Operator.PtrDeref:
+        case Operator.Not:
+        case Operator.ArrayElement:
+        case Operator.Ref:
+        case Operator.Deref:
         case Operator.NoOp:
         case Operator.ActionQUALIFIER_end:
         case Operator.Defined:
-        case Operator.STAssign:             // :=
-        case Operator.STAssignMoveRef:      // :=.      IEC 61131-3 3rd edition
-        case Operator.STAssignRef:          // REF_TO   IEC 61131-3 3rd edition
+        case Operator.Assignment:             // :=
+        case Operator.ReverseAssignment:      // =:
+        case Operator.ReferenceAssignment:    // REF=
           return true;
 
         // NO FUNC operators
         case Operator.STPointStar:
-        case Operator.STComma:
-        case Operator.STLBracket:
-        case Operator.STSemicolon:
-        case Operator.STColon:
-        case Operator.STLParenthesis:
-        case Operator.STAssocArrow:           // =>
+        case Operator.Separator:
+        case Operator.LBracket:
+        case Operator.Semicolon:
+        case Operator.Colon:
+        case Operator.LeftParen:
+        case Operator.AssignmentWithFormalCall:           // =>
         case Operator.SystemValue:            // $$
         case Operator.CommentedOutLongComment:
         case Operator.CommentedOutShortComment:
@@ -786,7 +776,7 @@ namespace PELTELOR.ElreVia.VisualObject.VisualizationChecking
         case Operator.Defonly:
 
         case Operator.DivSign1:
-        case Operator.Invalid:
+        case Operator.UnkownOperator:
         case Operator.STAssignMoveExtRef:
         case Operator.STIsString:
         case Operator.STLParenthStar:

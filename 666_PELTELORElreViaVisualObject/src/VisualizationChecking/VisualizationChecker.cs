@@ -1289,32 +1289,32 @@ namespace PELTELOR.ElreVia.VisualObject.VisualizationChecking
 
 			private bool CallsForbidden
 			{
-				get { return ((_checks & VisualizationChecks.Call) != 0); }
+				get { return ((_checks & VisualizationChecks.CallUsed) != 0); }
 			}
 
 			private bool PointerForbidden
 			{
-				get { return ((_checks & VisualizationChecks.Pointer) != 0); }
+				get { return ((_checks & VisualizationChecks.PointerUsed) != 0); }
 			}
 
 			private bool ReferencesForbidden
 			{
-				get { return ((_checks & VisualizationChecks.Reference) != 0); }
+				get { return ((_checks & VisualizationChecks.ReferenceUsed) != 0); }
 			}
 
 			private bool VariableIndicesForbidden
 			{
-				get { return ((_checks & VisualizationChecks.Index) != 0); }
+				get { return ((_checks & VisualizationChecks.NonConstantArrayAccess) != 0); }
 			}
 
 			private bool LibraryGlobalsForbidden
 			{
-				get { return ((_checks & VisualizationChecks.LibraryGlobalVariables) != 0); }
+				get { return ((_checks & VisualizationChecks.LibraryGlobalVariablesUsed) != 0); }
 			}
 
 			private bool DirectAddressesForbidden
 			{
-				get { return ((_checks & VisualizationChecks.DirectAddressAccess) != 0); }
+				get { return ((_checks & VisualizationChecks.DirectAddressUsed) != 0); }
 			}
 
 			#endregion
@@ -1662,32 +1662,32 @@ namespace PELTELOR.ElreVia.VisualObject.VisualizationChecking
 
 			private bool CallsForbidden
 			{
-				get { return ((_checks & VisualizationChecks.Call) != 0); }
+				get { return ((_checks & VisualizationChecks.CallUsed) != 0); }
 			}
 
 			private bool PointerForbidden
 			{
-				get { return ((_checks & VisualizationChecks.Pointer) != 0); }
+				get { return ((_checks & VisualizationChecks.PointerUsed) != 0); }
 			}
 
 			private bool ReferencesForbidden
 			{
-				get { return ((_checks & VisualizationChecks.Reference) != 0); }
+				get { return ((_checks & VisualizationChecks.ReferenceUsed) != 0); }
 			}
 
 			private bool VariableIndicesForbidden
 			{
-				get { return ((_checks & VisualizationChecks.Index) != 0); }
+				get { return ((_checks & VisualizationChecks.NonConstantArrayAccess) != 0); }
 			}
 
 			private bool LibraryGlobalsForbidden
 			{
-				get { return ((_checks & VisualizationChecks.LibraryGlobalVariables) != 0); }
+				get { return ((_checks & VisualizationChecks.LibraryGlobalVariablesUsed) != 0); }
 			}
 
 			private bool DirectAddressesForbidden
 			{
-				get { return ((_checks & VisualizationChecks.DirectAddressAccess) != 0); }
+				get { return ((_checks & VisualizationChecks.DirectAddressUsed) != 0); }
 			}
 
 			#endregion

@@ -731,6 +731,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // a method's VAR_INPUT (the IVisualisation methods template's parameters), Temporary a VAR_TEMP, VarLocal a VAR.
       VarInst = VAR, VarLocal = VAR, VarOut = VariablesOutput, VarGlobal = VAR_GLOBAL, VarTemp = 11800, VarStat = 11801, Temporary = VarTemp,
       Var_Input = VariablesInput, Var_In_Out = VariablesInput_Output, Var_Output = VariablesOutput,
+      // The visual object's (666, kn3) scanner tokens, pragma and internal operators that no member above stands for: the DEFINED
+      // pragma operator, the compiler's internal evaluation, type index and bit offset operators, the scanner's other tokens.
+      Defined = 13200, D_Eval = 13201, D_GetVarTypeIndex = 13202, D_StoreBitOffset = 13203, STPlusPlus = 13204, STEqv = 13205,
+      STIs = 13206, STIs0 = 13207, ActionQUALIFIER_end = 13208, STPointStar = 13209, SystemValue = 13210, CommentedOutLongComment = 13211,
+      CommentedOutShortComment = 13212, IncludeFile = 13213, Defonly = 13214, DivSign1 = 13215, STAssignMoveExtRef = 13216,
+      STIsString = 13217, STLParenthStar = 13218, STLSquarePast = 13219, STNE0 = 13220,
+      // Read by the visual object's declaration model (666) and code generator: the section qualifier CONSTANT.
+      CONSTANT = CONSTANT_VARIABLE,
    }
 
    public partial interface IScanner
