@@ -203,6 +203,9 @@ namespace PELTELOR.ElreVia.VisuGenerated
     public interface IAssignment2 : IAssignment
     {
         long SourcePosition { get; }
+
+        /// <summary>Whether the assigned property takes an expression (the checker checks only those).</summary>
+        bool ExpressionAllowed { get; }
     }
 
     /// <summary>The assignment of 671's Assignment class, which it implements.</summary>

@@ -19,6 +19,7 @@ using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Device;
 using VisualizationProfileVersions = PELTELOR.ElreVia.VisualObject.CodeGeneration.VisualizationProfileVersions;
+using LibraryIdentifiersFactory = PELTELOR.ElreVia.VisualObject.CodeGeneration.LibraryIdentifiersFactory;
 
 #endregion
 
@@ -387,11 +388,11 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGenerationAlarmTableDefinition
                         }
                     }
 
-                    // Collects a font for every alarm state of each class, from 0 through
-                    // ClearedNotAcknowledged; this relies on those enum values being contiguous.
+                    // Collects a font for every alarm state of each class, from 0 through the highest,
+                    // ActiveAcknowledged; a value between that names no state has no display options.
                     for (int c = 0; c < _alarmClasses.Length; c++)
                     {
-                        for (AlarmState state = 0; state <= AlarmState.ClearedNotAcknowledged; ++state)
+                        for (AlarmState state = 0; state <= AlarmState.ActiveAcknowledged; ++state)
                         {
                             IDisplayOptions displayOption = _alarmClasses[c].GetDisplayOptions(state);
                             if (displayOption != null)

@@ -274,6 +274,29 @@ namespace PELTELOR.ElreVia.VisualObject.VisualizationChecking
 			private VisuNodeProcessorDelegate _visuNodeProcessor;
 			private VisualizationChecker _checker;
 
+			/// <summary>
+			/// The checks to do, and a collector that only checks: it gets the create arguments of
+			/// the object to check in the checked application, and hands frame references to the
+			/// node processor.
+			/// </summary>
+			public CheckingContext(VisualizationChecker checker, VisualizationChecks checksToDo)
+			{
+				Debug.Assert(checker != null, "checker != null");
+				_checker = checker;
+				_checksTodo = checksToDo;
+
+				IMetaObject mo = checker._visuToCheck != null ? checker._visuToCheck.MetaObject : checker._vmoToCheck.MetaObject;
+				IVisualisationFactoryCreateArguments createArguments = APEnvironment.CreateVisualisationFactoryCreateArgumentsBuilder()
+					.CreateInstance(mo.ProjectHandle, mo.ObjectGuid, checker._comconForCheck.ApplicationGuid);
+				IDynamicArrayProcessorDelegate dynamicArrayProcessor = APEnvironment.CreateDynamicArrayProcessorDelegate();
+				dynamicArrayProcessor.Initialize(createArguments);
+
+				_visuNodeProcessor = new VisuNodeProcessorDelegate();
+				_collector = APEnvironment.CreateTypeNodeCollectorChecksOnly();
+				_collector.Initialize(createArguments, VisualizationAlgorithmFactory.CreateAlgorithm() as IVisualObjectSearchAlgorithms2,
+					null, dynamicArrayProcessor, _visuNodeProcessor, new ComplexElementCallProcessorDelegate());
+			}
+
 			public VisualizationChecks ChecksToDo
 			{
 				get { return _checksTodo; }
@@ -307,7 +330,7 @@ namespace PELTELOR.ElreVia.VisualObject.VisualizationChecking
 					{
 						ITraceMgrVariable[] packetvars = packet.Variables;
 						IDiagramSettings5 diag = packet.Appearance?.Diagram as IDiagramSettings5;
-						IVariableGroupSettings[] varGrpSettings = diag?.VariableSettings;
+						IList<ITrendVariableDisplayInfo> varGrpSettings = diag?.VariableSettings;
 
 						// packet is non-null here, but Appearance is dereferenced without a check
 						// on these two lines, unlike the line above.
@@ -631,7 +654,7 @@ namespace PELTELOR.ElreVia.VisualObject.VisualizationChecking
 				List<string> lstWarnings = new List<string>();
 				warnings = lstWarnings;
 
-				ITypeNodeTree tnt = elem11.GetDescriptionTreeWithPrefix(VisualTargetType.BestSuited, stPrefix);
+				ITypeNodeTree tnt = elem11.GetDescriptionTreeWithPrefix(VisualTargetType.Undefined, stPrefix);
 				if (tnt == null)
 					return null;
 

@@ -82,5 +82,7 @@ namespace PELTELOR.ElreVia.RuntimeStorage
     [ReleasedInterface]
     public interface ITrendRecordingManagerObject3 : ITrendRecordingManagerObject2
     {
+        /// <summary>The manager's trend recordings (the visualization checker reads their packets and slowdown factors).</summary>
+        System.Collections.Generic.IEnumerable<ITrendRecordingObject2> TrendRecord { get; }
     }
 }
