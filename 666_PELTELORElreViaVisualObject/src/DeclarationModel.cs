@@ -418,6 +418,46 @@ namespace PELTELOR.ElreVia.VisualObject {
 		}
 	}
 
+	/// <summary>
+	/// The header of a declaration: from its first keyword (the POU kind or TYPE) up to where its
+	/// body starts, the first variable section or the structure, union or enumeration of a type,
+	/// or the semicolon of an alias type. Pragmas and attributes before the keyword are not part
+	/// of it; comments and blanks inside it become one space each, e.g. "FUNCTION_BLOCK FB
+	/// EXTENDS FB_Base".
+	/// </summary>
+	internal class DeclarationHeader {
+		private const ModelTokenType HeaderStart = ModelTokenType.Function | ModelTokenType.FunctionBlock | ModelTokenType.Interface |
+			ModelTokenType.Method | ModelTokenType.Program | ModelTokenType.Property | ModelTokenType.Type;
+
+		private const ModelTokenType BodyStart = ModelTokenType.Var | ModelTokenType.VarAccess | ModelTokenType.VarConfig |
+			ModelTokenType.VarExternal | ModelTokenType.VarGlobal | ModelTokenType.VarInOut | ModelTokenType.VarInput |
+			ModelTokenType.VarOutput | ModelTokenType.VarStat | ModelTokenType.VarTemp | ModelTokenType.Struct |
+			ModelTokenType.Union | ModelTokenType.EnumLeftParenthesis | ModelTokenType.Semicolon;
+
+		private readonly ModelTokenRange _range;
+
+		/// <summary>
+		/// Throws when the tokens hold no declaration keyword.
+		/// </summary>
+		internal DeclarationHeader(LinkedList<ModelToken> tokens) {
+			LinkedListNode<ModelToken> first = tokens.First;
+			while (first != null && !first.Value.HasType(HeaderStart))
+				first = first.Next;
+			if (first == null)
+				throw new InvalidOperationException("The declaration has no header keyword.");
+
+			LinkedListNode<ModelToken> next = first.Next;
+			while (next != null && !next.Value.HasType(BodyStart))
+				next = next.Next;
+
+			_range = new ModelTokenRange(first, next);
+		}
+
+		internal string GetNormalizedText() {
+			return _range.GetNormalizedText();
+		}
+	}
+
 	internal class LibraryNode {
 		public string Name { get; set; }
 		public string Version { get; set; }
