@@ -39,7 +39,7 @@ namespace VisualObject.Tests
       }
    }
 
-   /// <summary>The host's language model (the compiler is not rebuilt): only its scanner is used here.</summary>
+   /// <summary>The host's language model (the compiler is not rebuilt): only its scanner is used by these jobs.</summary>
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager")]
    public class TestLanguageModelManager : ILanguageModelManager22
    {
@@ -83,7 +83,7 @@ namespace VisualObject.Tests
    }
 
    /// <summary>The host's scanner for a declaration: keywords and punctuation as operators, identifiers, blanks, line
-   /// ends, comments and pragmas as their own tokens.</summary>
+   /// ends, comments and pragmas as their own tokens; the texts of the operators the expression generator writes.</summary>
    public class DeclarationScanner : IScanner
    {
       private sealed class Token : IToken
@@ -100,6 +100,11 @@ namespace VisualObject.Tests
          { "FUNCTION_BLOCK", Operator.function_block }, { "EXTENDS", Operator.Extends }, { "TYPE", Operator.Type },
          { "STRUCT", Operator.Struct }, { "VAR_INPUT", Operator.VariablesInput }, { "END_VAR", Operator.EndVariables },
          { ":", Operator.Colon }, { ":=", Operator.Assign }, { ";", Operator.Semicolon },
+      };
+
+      private static readonly System.Collections.Generic.Dictionary<Operator, string> s_operatorTexts = new System.Collections.Generic.Dictionary<Operator, string>
+      {
+         { Operator.And, "AND" }, { Operator.Assignment, ":=" }, { Operator.ReverseAssignment, "=:" },
       };
 
       private readonly string _stText;
@@ -148,7 +153,7 @@ namespace VisualObject.Tests
       public Operator GetOperator(IToken token) => s_operators.TryGetValue(((Token)token).Text, out Operator op) ? op : Operator.None;
       public string GetTokenText(IToken token) => ((Token)token).Text;
       public string GetIdentifier(IToken token) => ((Token)token).Text;
-      public string GetOperatorText(Operator op) => throw new NotSupportedException();
+      public string GetOperatorText(Operator op) => s_operatorTexts[op];
       public void SetPosition(IToken token) => throw new NotSupportedException();
       public string GetSingleByteString(IToken token) => throw new NotSupportedException();
       public string GetPragma(IToken token) => throw new NotSupportedException();
