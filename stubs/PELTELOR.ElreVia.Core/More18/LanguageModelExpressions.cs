@@ -739,6 +739,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       STIsString = 13217, STLParenthStar = 13218, STLSquarePast = 13219, STNE0 = 13220,
       // Read by the visual object's declaration model (666) and code generator: the section qualifier CONSTANT.
       CONSTANT = CONSTANT_VARIABLE,
+      // The visual object's (666) other names, each read in several places: a VAR_TEMP and a local VAR section;
+      // and its operators and variable kinds no member above stands for: a function's return variable, a
+      // declaration written as given, an in-out variable without its own declaration, string concatenation, the
+      // trigger operator, bit size and bit coding, the implicit call, the sign conversion of a subtraction, the
+      // bit offset and mask of an access, the inline IF of a pragma.
+      VAR_TempVAR = VarTemp, Local = VAR,
+      ReturnVar = 13221, Verbatim = 13222, VarInOutNoVarDecl = 13223, StringConcatenation = 13224, Trigger = 13225,
+      BitSize = 13226, BitCoding = 13227, CallImplicit = 13228, SubSignConvert = 13229, BitOffsetAndMask = 13230, InlineIf = 13231,
    }
 
    public partial interface IScanner
