@@ -43,27 +43,9 @@ namespace PELTELOR.ElreVia.VisualEditor
 
   internal static partial class APEnvironment
   {
-    /// <summary>
-    /// Takes only the first factory the provider yields, and ignores any others registered.
-    /// </summary>
-    public static PELTELOR.ElreVia.VisualPaintCommands.IVisualPaintCommandFactoryEx2 CreateFirstVisualPaintCommandFactory()
-    {
-      return s_bag.Value.VisualPaintCommandFactoriesProvider.CreateFirst();
-    }
-
-    public static PELTELOR.ElreVia.ImagePool.IImagePoolInputAssistantHelper CreateInputAssistantImagePoolTreeTableViewEditor()
-    {
-      return s_bag.Value.InputAssistantImagePoolTreeTableViewEditorProvider.Create();
-    }
-
     public static PELTELOR.ElreVia.LanguageModelUtilities.IMonitoringUtilities CreateMonitoringUtilities()
     {
       return s_bag.Value.MonitoringUtilitiesProvider.Create();
-    }
-
-    public static PELTELOR.ElreVia.VisualElem.XYChart.IXYChartConfigDialog CreateXYChartSettingsDialog()
-    {
-      return s_bag.Value.XYChartSettingsDialogProvider.Create();
     }
   }
 }

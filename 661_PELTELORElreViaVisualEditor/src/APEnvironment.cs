@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Commands;
 using PELTELOR.ElreVia.Compiler;
@@ -835,6 +835,24 @@ namespace PELTELOR.ElreVia.VisualEditor
     public static PELTELOR.ELREVIA.WebBrowserIntegration.IWebBrowserIntegration2 WebBrowserIntegration
     {
       get { return s_bag.Value.WebBrowserIntegrationProvider.Value; }
+    }
+
+    /// <summary>
+    /// Takes only the first factory the provider yields, and ignores any others registered.
+    /// </summary>
+    public static PELTELOR.ElreVia.VisualPaintCommands.IOfflinePaintCommandFactoryEx3 CreateFirstVisualPaintCommandFactory()
+    {
+      return s_bag.Value.VisualPaintCommandFactoriesProvider.CreateFirst();
+    }
+
+    public static PELTELOR.ElreVia.VisualElem.IInputAssistantImagePoolEditor CreateInputAssistantImagePoolTreeTableViewEditor()
+    {
+      return s_bag.Value.InputAssistantImagePoolTreeTableViewEditorProvider.Create();
+    }
+
+    public static PELTELOR.ElreVia.VisualElem.XYChart.IXYChartConfigDialog CreateXYChartSettingsDialog()
+    {
+      return s_bag.Value.XYChartSettingsDialogProvider.Create();
     }
   }
 }

@@ -38,5 +38,22 @@ namespace PELTELOR.ElreVia.VisualEditor
                 return (_btData != null && _btData.Length > 0);
             }
         }
+        /// <summary>
+        /// The tags of the events the online renderer posts: the mouse and keyboard messages (as MouseMessages and
+        /// KeyboardMessages number them) and the visualization's own requests, numbered above the window messages.
+        /// WM_UNDEFINED marks an event that is not posted.
+        /// </summary>
+        public enum WMessages : uint
+        {
+            WM_UNDEFINED = 0,
+            WM_KEYDOWN = KeyboardMessages.WM_KEYDOWN,
+            WM_KEYUP = KeyboardMessages.WM_KEYUP,
+            WM_CHAR = KeyboardMessages.WM_CHAR,
+            WM_MOUSEMOVE = MouseMessages.WM_MOUSEMOVE,
+            WM_LBUTTONDOWN = MouseMessages.WM_LBUTTONDOWN,
+            WM_LBUTTONUP = MouseMessages.WM_LBUTTONUP,
+            WM_VISU_SET_AREA_AND_SCALING_MODE = 0x8001,
+            WM_VISU_SET_CLIENT_VERSION = 0x8002,
+        }
     }
 }

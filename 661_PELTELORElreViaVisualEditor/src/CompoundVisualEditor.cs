@@ -352,7 +352,12 @@ namespace PELTELOR.ElreVia.VisualEditor
 			get { return _interfaceEditorView; }
 		}
 
-		public IVisualEditor VisualEditor
+		public VisualEditor VisualEditor
+		{
+			get { return _visualEditor; }
+		}
+
+		IVisualEditor ICompoundVisualEditor.VisualEditor
 		{
 			get { return _visualEditor; }
 		}

@@ -1,4 +1,4 @@
-using PELTELOR.ELREVIA.WebBrowserIntegration;
+﻿using PELTELOR.ELREVIA.WebBrowserIntegration;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.ComponentModel;
 using PELTELOR.ElreVia.Core.LanguageModel;
@@ -30,22 +30,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 {
 	partial class DependencyBag
 	{
-		/// <summary>
-		/// These multiple-instance providers are not optional. The paint-command factories and the
-		/// device catalogues are expected to be registered, unlike the optional input-action and
-		/// category providers.
-		/// </summary>
-		[InjectMultipleInstances]
-		public IMultipleInstancesProvider<IVisualPaintCommandFactoryEx2>
-		VisualPaintCommandFactoriesProvider { get; private set; }
-
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.ImagePool.IImagePoolInputAssistantHelper>InputAssistantImagePoolTreeTableViewEditorProvider { get; private set; }
-
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<PELTELOR.ElreVia.LanguageModelUtilities.IMonitoringUtilities> MonitoringUtilitiesProvider { get; private set; }
-
-		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualElem.XYChart.IXYChartConfigDialog> XYChartSettingsDialogProvider { get; private set; }
 	}
 }

@@ -1,4 +1,4 @@
-using PELTELOR.ELREVIA.WebBrowserIntegration;
+﻿using PELTELOR.ELREVIA.WebBrowserIntegration;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.ComponentModel;
 using PELTELOR.ElreVia.Core.LanguageModel;
@@ -596,5 +596,20 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<PELTELOR.ELREVIA.WebBrowserIntegration.IWebBrowserIntegration2> WebBrowserIntegrationProvider { get; private set; }
+
+		/// <summary>
+		/// These multiple-instance providers are not optional. The paint-command factories and the
+		/// device catalogues are expected to be registered, unlike the optional input-action and
+		/// category providers.
+		/// </summary>
+		[InjectMultipleInstances]
+		public IMultipleInstancesProvider<IOfflinePaintCommandFactoryEx3>
+		VisualPaintCommandFactoriesProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualElem.IInputAssistantImagePoolEditor>InputAssistantImagePoolTreeTableViewEditorProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualElem.XYChart.IXYChartConfigDialog> XYChartSettingsDialogProvider { get; private set; }
 	}
 }

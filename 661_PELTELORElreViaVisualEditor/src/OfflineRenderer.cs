@@ -348,7 +348,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                 string imageId = BackgroundBitmapId;
                 if (imageId != null && imageId.Length > 0)
                 {
-                    IVisualPaintCommandFactoryEx2 factory = APEnvironment.CreateFirstVisualPaintCommandFactory();
+                    IOfflinePaintCommandFactoryEx3 factory = APEnvironment.CreateFirstVisualPaintCommandFactory();
                     IVisualPaintCommand drawableImageCommand;
                     Rectangle imageRect = new Rectangle(0, 0, 0, 0);
                     imageRect.Size = GetImageSize(imageId);
@@ -371,7 +371,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             // This fixed image id marks elements that are missing or failed to draw; it is scaled
             // like a normal bitmap so it covers the element's own rectangle.
             Guid g = new Guid("{C14F2200-4A8E-4520-8730-3505CF19C4A6}");
-            IVisualPaintCommandFactoryEx2 factory = APEnvironment.CreateFirstVisualPaintCommandFactory();
+            IOfflinePaintCommandFactoryEx3 factory = APEnvironment.CreateFirstVisualPaintCommandFactory();
             IVisualPaintCommand drawableImageCommand;
 
             string sgId = g.ToString();

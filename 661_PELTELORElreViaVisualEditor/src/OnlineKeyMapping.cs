@@ -19,183 +19,183 @@ namespace PELTELOR.ElreVia.VisualEditor
 			// The offset arithmetic needs KEY0..KEY9 and KEYA..KEYZ to be consecutive in
 			// HotkeysKeyCode, as Keys.D0..D9 and Keys.A..Z are.
 			if (key >= Keys.D0 && key <= Keys.D9)
-				iMapped = HotkeysKeyCode.KEY0 + ((int)key - (int)Keys.D0);
+				iMapped = HotkeysKeyCode.Num_0 + ((int)key - (int)Keys.D0);
 			else if (key >= Keys.A && key <= Keys.Z)
-				iMapped = HotkeysKeyCode.KEYA + ((int)key - (int)Keys.A);
+				iMapped = HotkeysKeyCode.Char_A + ((int)key - (int)Keys.A);
 			else
 			{
 				switch (key)
 				{
 					case Keys.Back:
-						iMapped = HotkeysKeyCode.VKEY_BACK;
+						iMapped = HotkeysKeyCode.Back;
 						break;
 					case Keys.Tab:
-						iMapped = HotkeysKeyCode.VKEY_TAB;
+						iMapped = HotkeysKeyCode.Tab;
 						break;
 					case Keys.Return:
-						iMapped = HotkeysKeyCode.VKEY_RETURN;
+						iMapped = HotkeysKeyCode.Return;
 						break;
 					case Keys.Pause:
-						iMapped = HotkeysKeyCode.VKEY_PAUSE;
+						iMapped = HotkeysKeyCode.Pause;
 						break;
 					case Keys.Escape:
-						iMapped = HotkeysKeyCode.VKEY_ESCAPE;
+						iMapped = HotkeysKeyCode.Escape;
 						break;
 					case Keys.Space:
-						iMapped = HotkeysKeyCode.VKEY_SPACE;
+						iMapped = HotkeysKeyCode.Space;
 						break;
 					case Keys.Prior:
-						iMapped = HotkeysKeyCode.VKEY_PRIOR;
+						iMapped = HotkeysKeyCode.Prior;
 						break;
 					case Keys.Next:
-						iMapped = HotkeysKeyCode.VKEY_NEXT;
+						iMapped = HotkeysKeyCode.Next;
 						break;
 					case Keys.End:
-						iMapped = HotkeysKeyCode.VKEY_END;
+						iMapped = HotkeysKeyCode.End;
 						break;
 					case Keys.Home:
-						iMapped = HotkeysKeyCode.VKEY_HOME;
+						iMapped = HotkeysKeyCode.Home;
 						break;
 					case Keys.Left:
-						iMapped = HotkeysKeyCode.VKEY_LEFT;
+						iMapped = HotkeysKeyCode.Left;
 						break;
 					case Keys.Up:
-						iMapped = HotkeysKeyCode.VKEY_UP;
+						iMapped = HotkeysKeyCode.Up;
 						break;
 					case Keys.Right:
-						iMapped = HotkeysKeyCode.VKEY_RIGHT;
+						iMapped = HotkeysKeyCode.Right;
 						break;
 					case Keys.Down:
-						iMapped = HotkeysKeyCode.VKEY_DOWN;
+						iMapped = HotkeysKeyCode.Down;
 						break;
 					case Keys.Print:
-						iMapped = HotkeysKeyCode.VKEY_PRINT;
+						iMapped = HotkeysKeyCode.Print;
 						break;
 					case Keys.Insert:
-						iMapped = HotkeysKeyCode.VKEY_INSERT;
+						iMapped = HotkeysKeyCode.Insert;
 						break;
 					case Keys.Delete:
-						iMapped = HotkeysKeyCode.VKEY_DELETE;
+						iMapped = HotkeysKeyCode.Delete;
 						break;
 					case Keys.NumPad0:
-						iMapped = HotkeysKeyCode.VKEY_NUMPAD0;
+						iMapped = HotkeysKeyCode.Numpad0;
 						break;
 					case Keys.NumPad1:
-						iMapped = HotkeysKeyCode.VKEY_NUMPAD1;
+						iMapped = HotkeysKeyCode.Numpad1;
 						break;
 					case Keys.NumPad2:
-						iMapped = HotkeysKeyCode.VKEY_NUMPAD2;
+						iMapped = HotkeysKeyCode.Numpad2;
 						break;
 					case Keys.NumPad3:
-						iMapped = HotkeysKeyCode.VKEY_NUMPAD3;
+						iMapped = HotkeysKeyCode.Numpad3;
 						break;
 					case Keys.NumPad4:
-						iMapped = HotkeysKeyCode.VKEY_NUMPAD4;
+						iMapped = HotkeysKeyCode.Numpad4;
 						break;
 					case Keys.NumPad5:
-						iMapped = HotkeysKeyCode.VKEY_NUMPAD5;
+						iMapped = HotkeysKeyCode.Numpad5;
 						break;
 					case Keys.NumPad6:
-						iMapped = HotkeysKeyCode.VKEY_NUMPAD6;
+						iMapped = HotkeysKeyCode.Numpad6;
 						break;
 					case Keys.NumPad7:
-						iMapped = HotkeysKeyCode.VKEY_NUMPAD7;
+						iMapped = HotkeysKeyCode.Numpad7;
 						break;
 					case Keys.NumPad8:
-						iMapped = HotkeysKeyCode.VKEY_NUMPAD8;
+						iMapped = HotkeysKeyCode.Numpad8;
 						break;
 					case Keys.NumPad9:
-						iMapped = HotkeysKeyCode.VKEY_NUMPAD9;
+						iMapped = HotkeysKeyCode.Numpad9;
 						break;
 					case Keys.Multiply:
-						iMapped = HotkeysKeyCode.VKEY_MULTIPLY;
+						iMapped = HotkeysKeyCode.Multiply;
 						break;
 					case Keys.Add:
-						iMapped = HotkeysKeyCode.VKEY_ADD;
+						iMapped = HotkeysKeyCode.Add;
 						break;
 					case Keys.Separator:
-						iMapped = HotkeysKeyCode.VKEY_SEPARATOR;
+						iMapped = HotkeysKeyCode.Separator;
 						break;
 					case Keys.Subtract:
-						iMapped = HotkeysKeyCode.VKEY_SUBTRACT;
+						iMapped = HotkeysKeyCode.Subtract;
 						break;
 					case Keys.Decimal:
-						iMapped = HotkeysKeyCode.VKEY_DECIMAL;
+						iMapped = HotkeysKeyCode.Decimal;
 						break;
 					case Keys.Divide:
-						iMapped = HotkeysKeyCode.VKEY_DIVIDE;
+						iMapped = HotkeysKeyCode.Divide;
 						break;
 					case Keys.F1:
-						iMapped = HotkeysKeyCode.VKEY_F1;
+						iMapped = HotkeysKeyCode.F1;
 						break;
 					case Keys.F2:
-						iMapped = HotkeysKeyCode.VKEY_F2;
+						iMapped = HotkeysKeyCode.F2;
 						break;
 					case Keys.F3:
-						iMapped = HotkeysKeyCode.VKEY_F3;
+						iMapped = HotkeysKeyCode.F3;
 						break;
 					case Keys.F4:
-						iMapped = HotkeysKeyCode.VKEY_F4;
+						iMapped = HotkeysKeyCode.F4;
 						break;
 					case Keys.F5:
-						iMapped = HotkeysKeyCode.VKEY_F5;
+						iMapped = HotkeysKeyCode.F5;
 						break;
 					case Keys.F6:
-						iMapped = HotkeysKeyCode.VKEY_F6;
+						iMapped = HotkeysKeyCode.F6;
 						break;
 					case Keys.F7:
-						iMapped = HotkeysKeyCode.VKEY_F7;
+						iMapped = HotkeysKeyCode.F7;
 						break;
 					case Keys.F8:
-						iMapped = HotkeysKeyCode.VKEY_F8;
+						iMapped = HotkeysKeyCode.F8;
 						break;
 					case Keys.F9:
-						iMapped = HotkeysKeyCode.VKEY_F9;
+						iMapped = HotkeysKeyCode.F9;
 						break;
 					case Keys.F10:
-						iMapped = HotkeysKeyCode.VKEY_F10;
+						iMapped = HotkeysKeyCode.F10;
 						break;
 					case Keys.F11:
-						iMapped = HotkeysKeyCode.VKEY_F11;
+						iMapped = HotkeysKeyCode.F11;
 						break;
 					case Keys.F12:
-						iMapped = HotkeysKeyCode.VKEY_F12;
+						iMapped = HotkeysKeyCode.F12;
 						break;
 					case Keys.F13:
-						iMapped = HotkeysKeyCode.VKEY_F13;
+						iMapped = HotkeysKeyCode.F13;
 						break;
 					case Keys.F14:
-						iMapped = HotkeysKeyCode.VKEY_F14;
+						iMapped = HotkeysKeyCode.F14;
 						break;
 					case Keys.F15:
-						iMapped = HotkeysKeyCode.VKEY_F15;
+						iMapped = HotkeysKeyCode.F15;
 						break;
 					case Keys.F16:
-						iMapped = HotkeysKeyCode.VKEY_F16;
+						iMapped = HotkeysKeyCode.F16;
 						break;
 					case Keys.F17:
-						iMapped = HotkeysKeyCode.VKEY_F17;
+						iMapped = HotkeysKeyCode.F17;
 						break;
 					case Keys.F18:
-						iMapped = HotkeysKeyCode.VKEY_F18;
+						iMapped = HotkeysKeyCode.F18;
 						break;
 					case Keys.F19:
-						iMapped = HotkeysKeyCode.VKEY_F19;
+						iMapped = HotkeysKeyCode.F19;
 						break;
 					case Keys.F20:
-						iMapped = HotkeysKeyCode.VKEY_F20;
+						iMapped = HotkeysKeyCode.F20;
 						break;
 					case Keys.F21:
-						iMapped = HotkeysKeyCode.VKEY_F21;
+						iMapped = HotkeysKeyCode.F21;
 						break;
 					case Keys.F22:
-						iMapped = HotkeysKeyCode.VKEY_F22;
+						iMapped = HotkeysKeyCode.F22;
 						break;
 					case Keys.F23:
-						iMapped = HotkeysKeyCode.VKEY_F23;
+						iMapped = HotkeysKeyCode.F23;
 						break;
 					case Keys.F24:
-						iMapped = HotkeysKeyCode.VKEY_F24;
+						iMapped = HotkeysKeyCode.F24;
 						break;
 					// Keys with no runtime hotkey code map to 0.
 					default:
@@ -215,11 +215,11 @@ namespace PELTELOR.ElreVia.VisualEditor
 			HotkeyModifiers iMapped = 0;
 
 			if ((modifiers & Keys.Alt) != 0)
-				iMapped |= HotkeyModifiers.MODIFIER_ALT;
+				iMapped |= HotkeyModifiers.Alt;
 			if ((modifiers & Keys.Control) != 0)
-				iMapped |= HotkeyModifiers.MODIFIER_CTRL;
+				iMapped |= HotkeyModifiers.Control;
 			if ((modifiers & Keys.Shift) != 0)
-				iMapped |= HotkeyModifiers.MODIFIER_SHIFT;
+				iMapped |= HotkeyModifiers.Shift;
 
 			return (uint)iMapped;
 		}

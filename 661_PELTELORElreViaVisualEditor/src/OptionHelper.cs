@@ -1154,7 +1154,7 @@ namespace PELTELOR.ElreVia.VisualEditor
         public static IOptionKey GetOptionKey( Guid persistenceGuid ){
             // Unlike the private helpers, this nests the persistence GUID in braces ("B" format)
             // under SUB_KEY in the per-user root, and creates both levels if absent.
-            return (APEnvironment.OptionStorage.GetRootKey( OptionRoot.HKEY_CURRENT_USER ).CreateSubKey( SUB_KEY )).CreateSubKey(persistenceGuid.ToString("B"));
+            return (APEnvironment.OptionStorage.GetRootKey( OptionRoot.HKCU ).CreateSubKey( SUB_KEY )).CreateSubKey(persistenceGuid.ToString("B"));
         }
 
         private static IOptionKey OptionKey
@@ -1163,7 +1163,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             {
                 // Machine-wide store under HKEY_LOCAL_MACHINE: properties backed by OptionKey read
                 // and write the same value for every user of the machine.
-                return APEnvironment.OptionStorage.GetRootKey(OptionRoot.HKEY_LOCAL_MACHINE).CreateSubKey(SUB_KEY);
+                return APEnvironment.OptionStorage.GetRootKey(OptionRoot.HKLM).CreateSubKey(SUB_KEY);
             }
         }
 
@@ -1174,7 +1174,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                 // Per-user store under the same SUB_KEY as OptionKey, so a name such as
                 // IMAGES_WITHOUT_PATH can hold different values in the two roots; the User*
                 // properties read this one.
-                return APEnvironment.OptionStorage.GetRootKey(OptionRoot.HKEY_CURRENT_USER).CreateSubKey(SUB_KEY);
+                return APEnvironment.OptionStorage.GetRootKey(OptionRoot.HKCU).CreateSubKey(SUB_KEY);
             }
         }
 
@@ -1185,7 +1185,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             {
                 // Kept under its own GUID, separate from SUB_KEY, so custom colour sub-keys never
                 // mix with the editor options.
-                return APEnvironment.OptionStorage.GetRootKey(OptionRoot.HKEY_CURRENT_USER).CreateSubKey(SUB_KEY_PROPERTY_VIEW);
+                return APEnvironment.OptionStorage.GetRootKey(OptionRoot.HKCU).CreateSubKey(SUB_KEY_PROPERTY_VIEW);
             }
         }
         
@@ -1195,7 +1195,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             {
                 // Project-scoped store: values written here follow the user and the open project,
                 // unlike OptionKeyUser, which is per user only and shared by every project.
-                return APEnvironment.OptionStorage.GetRootKey(OptionRoot.HKEY_APPLICATION_LOCAL_PER_USER).CreateSubKey(SUB_KEY);
+                return APEnvironment.OptionStorage.GetRootKey(OptionRoot.CurrentUserThisMachine).CreateSubKey(SUB_KEY);
             }
         }
 

@@ -291,13 +291,13 @@ namespace PELTELOR.ElreVia.VisualEditor
 				
 				if (stElementName.Equals("TabControl") && 
 				    _styleContext.Style.TryGetEntry("TabControl-Frame-Border", out entry) == true && 
-				    entry.Type == VisualizationStyleEntryType.Uint)
+				    entry.Type == VisualizationStyleEntryType.UInt)
 				{
 					return (int)entry.Value;
 				}
 				if (stElementName.Equals("GroupBox") && 
 				    _styleContext.Style.TryGetEntry("GroupBox-Frame-Border", out entry) == true && 
-				    entry.Type == VisualizationStyleEntryType.Uint)
+				    entry.Type == VisualizationStyleEntryType.UInt)
 				{
 					return (int)entry.Value;
 				}
@@ -321,13 +321,13 @@ namespace PELTELOR.ElreVia.VisualEditor
 				
 				if (stElementName.Equals("TabControl") && 
 				    _styleContext.Style.TryGetEntry("TabControl-Text-Frame-Border", out entry) == true && 
-				    entry.Type == VisualizationStyleEntryType.Uint)
+				    entry.Type == VisualizationStyleEntryType.UInt)
 				{
 					return (int)entry.Value;
 				}
 				if (stElementName.Equals("GroupBox") && 
 				    _styleContext.Style.TryGetEntry("GroupBox-Text-Frame-Border", out entry) == true && 
-				    entry.Type == VisualizationStyleEntryType.Uint)
+				    entry.Type == VisualizationStyleEntryType.UInt)
 				{
 					return (int)entry.Value;
 				}
@@ -363,7 +363,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 					{
 					    if ((Int16)vemTabHeight.Value == -1)
 					    {
-							if (_styleContext.Style.TryGetEntry("TabControl-TabHeight", out entry) == true && entry.Type == VisualizationStyleEntryType.Uint)
+							if (_styleContext.Style.TryGetEntry("TabControl-TabHeight", out entry) == true && entry.Type == VisualizationStyleEntryType.UInt)
 							{
 								iOffsetY = (int)entry.Value;
 								if (iOffsetY != -1)
@@ -414,7 +414,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 					_styleContext.Style != null)
 				{
 					if (_styleContext.Style.TryGetEntry("ScrollBar-Size", out entry) == true &&
-						entry.Type == VisualizationStyleEntryType.Uint)
+						entry.Type == VisualizationStyleEntryType.UInt)
 					{
 						scrollBarSize = (int)entry.Value;
 					}	

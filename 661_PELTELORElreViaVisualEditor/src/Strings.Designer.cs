@@ -739,6 +739,12 @@ namespace PELTELOR.ElreVia.VisualEditor {
             }
         }
         
+        internal static string VisualMessageCategory {
+            get {
+                return ResourceManager.GetString("VisualMessageCategory", resourceCulture);
+            }
+        }
+        
         internal static string font_black {
             get {
                 return ResourceManager.GetString("font_black", resourceCulture);

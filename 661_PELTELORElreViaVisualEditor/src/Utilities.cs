@@ -1475,7 +1475,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 			{
 				IVisualizationStyleEntry entry;
 				style.TryGetEntry(stEntry, out entry);
-				if (entry != null && entry.Type == VisualizationStyleEntryType.DInt)
+				if (entry != null && entry.Type == VisualizationStyleEntryType.DINT)
 				{
 					value = (int) entry.Value;
 					bMatch = true;

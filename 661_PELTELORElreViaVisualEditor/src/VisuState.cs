@@ -167,7 +167,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                 {
                     FontStyleFlags visuFontFlags = (FontStyleFlags)fontStyleFlags;
                     IVisualTargetFont2 targetFont2 = targetFont as IVisualTargetFont2;
-                    if ((visuFontFlags & FontStyleFlags.VISU_FONTSTYLE_LIGHT) == FontStyleFlags.VISU_FONTSTYLE_LIGHT && targetFont2 != null)
+                    if ((visuFontFlags & FontStyleFlags.Light) == FontStyleFlags.Light && targetFont2 != null)
                     {
                         if (targetFont.FontName.Equals(stTargetFont) && !string.IsNullOrEmpty(targetFont2.WindowsMatchingFontNameLight))
                         {
@@ -175,7 +175,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                             return true;
                         }
                     }
-                    else if ((visuFontFlags & FontStyleFlags.VISU_FONTSTYLE_MEDIUM) == FontStyleFlags.VISU_FONTSTYLE_MEDIUM && targetFont2 != null)
+                    else if ((visuFontFlags & FontStyleFlags.Medium) == FontStyleFlags.Medium && targetFont2 != null)
                     {
                         if (targetFont.FontName.Equals(stTargetFont) && !string.IsNullOrEmpty(targetFont2.WindowsMatchingFontNameMedium))
                         {
@@ -183,7 +183,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                             return true;
                         }
                     }
-                    else if ((visuFontFlags & FontStyleFlags.VISU_FONTSTYLE_BLACK) == FontStyleFlags.VISU_FONTSTYLE_BLACK && targetFont2 != null)
+                    else if ((visuFontFlags & FontStyleFlags.Black) == FontStyleFlags.Black && targetFont2 != null)
                     {
                         if (targetFont.FontName.Equals(stTargetFont) && !string.IsNullOrEmpty(targetFont2.WindowsMatchingFontNameBlack))
                         {

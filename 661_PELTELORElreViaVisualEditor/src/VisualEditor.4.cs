@@ -459,13 +459,13 @@ namespace PELTELOR.ElreVia.VisualEditor
 			// steps drift, e.g. 3.9999 would otherwise permit a step to 4.0999. The clamps below
 			// keep the result within 0.1 to 4 either way.
 			double zoomRounded = Math.Round(ZoomFactor, 1);
-			if (zoomDirection == ZoomDirection.zoomOut)
+			if (zoomDirection == ZoomDirection.Minus)
 			{
 				if (zoomRounded > 0.1)
 					ZoomFactor -= 0.1f;
 			}
 			else
-			if (zoomDirection == ZoomDirection.zoomIn)
+			if (zoomDirection == ZoomDirection.Plus)
 			{
 				if (zoomRounded < 4)
 					ZoomFactor += 0.1f;
@@ -481,11 +481,11 @@ namespace PELTELOR.ElreVia.VisualEditor
 		private ZoomDirection GetZoomDirection(MouseEventArgs e)
 		{
 			if (Math.Sign(e.Delta) < 0)
-				return ZoomDirection.zoomOut;
+				return ZoomDirection.Minus;
 			if (Math.Sign(e.Delta) > 0)
-				return ZoomDirection.zoomIn;
+				return ZoomDirection.Plus;
 			// A zero delta yields none, which leaves the zoom unchanged.
-			return ZoomDirection.none;
+			return ZoomDirection.None;
 		}
 
         internal IMetaObjectStub GetOwningDevice()

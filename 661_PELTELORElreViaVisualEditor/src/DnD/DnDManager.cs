@@ -56,7 +56,7 @@ namespace PELTELOR.ElreVia.VisualEditor.DnD
         {
             PELTELOR.ElreVia.Core.LanguageModel.IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(stString, true, true, true, true);
             PELTELOR.ElreVia.Core.LanguageModel.IToken tokenIdentifier = null;
-            bool bIdentifier = (scanner.Match(PELTELOR.ElreVia.Core.LanguageModel.TokenType.IDENT, true, out tokenIdentifier) > 0);
+            bool bIdentifier = (scanner.Match(PELTELOR.ElreVia.Core.LanguageModel.TokenType.Ident, true, out tokenIdentifier) > 0);
             return bIdentifier;
         }
 

@@ -62,7 +62,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Frameselection
             if(slte7 != null)
             {
                 slte7.CueEvenIfFocused = true;
-                slte7.CueText = VisualEditor.Strings.FrameSelectionFilterHint;
+                slte7.CueText = global::PELTELOR.ElreVia.VisualEditor.Strings.FrameSelectionFilterHint;
                 slte7.AcceptsTab = false;
                 // Tab leaves the editor, while Enter and Escape are handled by it.
                 slte7.AcceptsEnter = slte7.AcceptsEscape = true;

@@ -1,7 +1,6 @@
 using System;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.ConvertedIECCode;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.VisuGenerated.VisualElement;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.Online;

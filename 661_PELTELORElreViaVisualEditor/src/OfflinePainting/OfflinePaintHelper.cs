@@ -313,13 +313,13 @@ namespace PELTELOR.ElreVia.VisualEditor.OfflinePainting
     [Core.Components.TypeGuid("{65E04EE9-2692-4F84-A06E-004F1305D07B}")]
     public class OfflineHtml5Painter : IHtml5VisualElementPainter
     {
-        private readonly IVisualPaintCommandFactoryEx3 pcf;
+        private readonly IOfflinePaintCommandFactoryEx3 pcf;
         public OfflineHtml5Painter()
         {
             var pcf2 = APEnvironment.CreateFirstVisualPaintCommandFactory();
             // The factory must support IVisualPaintCommandFactoryEx3 to create HTML5 control
             // commands; otherwise pcf is null and DrawElement fails.
-            pcf = pcf2 as IVisualPaintCommandFactoryEx3;
+            pcf = pcf2 as IOfflinePaintCommandFactoryEx3;
             Debug.Assert(pcf != null, "pcf != null");
         }
         public IOfflinePaintCommandStream DrawElement(IVisualElem elem, IHtml5VisualElementIdentification htmlVisualElementIdentification)

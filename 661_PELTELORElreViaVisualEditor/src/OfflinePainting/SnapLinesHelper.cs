@@ -6,6 +6,7 @@ namespace PELTELOR.ElreVia.VisualEditor.OfflinePainting
     using System.Runtime.CompilerServices;
     using VisualElem;
     using VisualElemRepository;
+    using OptionHelper = PELTELOR.ElreVia.VisualEditor.OptionHelper;
 
     /// <summary>
     /// Tracks one snapping session (start, move, check, elaborate) and passes the candidate

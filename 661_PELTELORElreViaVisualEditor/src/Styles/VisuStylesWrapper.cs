@@ -228,19 +228,19 @@ namespace PELTELOR.ElreVia.VisualEditor.Styles
                     FontStyleFlags flags = 0;
                     if ((styleFont.Style & FontStyle.Bold) != 0)
                     {
-                        flags |= FontStyleFlags.DTXTEFFECT_BOLD;
+                        flags |= FontStyleFlags.Bold;
                     }
                     if ((styleFont.Style & FontStyle.Italic) != 0)
                     {
-                        flags |= FontStyleFlags.DTXTEFFECT_ITALIC;
+                        flags |= FontStyleFlags.Italic;
                     }
                     if ((styleFont.Style & FontStyle.Underline) != 0)
                     {
-                        flags |= FontStyleFlags.DTXTEFFECT_USELINE;
+                        flags |= FontStyleFlags.Underline;
                     }
                     if ((styleFont.Style & FontStyle.Strikeout) != 0)
                     {
-                        flags |= FontStyleFlags.DTXTEFFECT_STRIKEOUT;
+                        flags |= FontStyleFlags.Strikeout;
                     }
 
                     // A fractional font size is cut to a whole number, e.g. 10.5 becomes 10.
@@ -266,7 +266,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Styles
 
         public long GetUDINT(string stStyleKey, long uiDefault, LongWrapper optResult, IGlobalContext globalContext)
         {
-            return HelpGet<uint>(stStyleKey, (uint)uiDefault, VisualizationStyleEntryType.PositiveInteger, optResult);
+            return HelpGet<uint>(stStyleKey, (uint)uiDefault, VisualizationStyleEntryType.UDINT, optResult);
         }
 
         #endregion Getters

@@ -84,6 +84,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Colon,
       // Read by the safety network (639).
       identifier = Ident,
+      // The EXTERN keyword, which the visual editor's (661) frame argument matcher looks for.
+      EXTERN = 13700,
       colon = Colon,
       Delimiter = 3900,
       Declaration = 3901,

@@ -20,6 +20,8 @@ namespace PELTELOR.ElreVia.Core.Options
       Frame = 5400,
       // The dictionary of the PROFINET IO configuration's (279) options.
       Dictionary = 11050,
+      // The languages page of the options, where the visual editor's (661) option editor stands.
+      Languages = 13700,
       User,
       Global,
       Project,

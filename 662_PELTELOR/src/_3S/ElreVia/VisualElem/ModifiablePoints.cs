@@ -40,5 +40,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		// The names the element class (663, GenericVisualElem) gives the same points.
 		NONE = None, TOP_LEFT = TopLeft, TOP = Top, TOP_RIGHT = TopRight, RIGHT = Right,
 		BOTTOM_RIGHT = BottomRight, BOTTOM = Bottom, BOTTOM_LEFT = BottomLeft, LEFT = Left,
+		// The visual editor's (661) names of the edges, and the break point of a line or polygon (a bit of its own).
+		EdgeLeft = Left, EdgeTop = Top, EdgeRight = Right, EdgeBottom = Bottom,
+		BreakPoint = 0x200,
 	}
 }

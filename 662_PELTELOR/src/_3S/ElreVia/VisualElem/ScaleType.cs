@@ -27,5 +27,14 @@ namespace PELTELOR.ElreVia.VisualElem
 		NoScaling = 5,
 		[ReleasedEnumMember]
 		Vector = 6,
+		// The visual editor's (661) names: no scaling, a constant aspect ratio (isotropic), the scrollable frame that
+		// sizes itself (dynamic), the position scaling of a group box, and the stretched anchors of the web-based editor.
+		None = NoScaling,
+		ConstantAspectRatio = Isotropic,
+		ScrollableAuto = ScrollableDynamic,
+		Pos = 7,
+		StretchAnchorTopLeft = 8,
+		StretchAnchorCenter = 9,
+		StretchAnchorBottomRight = 10,
 	}
 }

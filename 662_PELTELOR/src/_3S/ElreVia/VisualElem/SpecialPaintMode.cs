@@ -22,6 +22,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>Painted after all visual elements (the table's overlay).</summary>
 		PaintAfterVisualElems = 8,
 		// The name the element class (663, GenericVisualElem) gives Normal.
-		None = Normal
+		None = Normal,
+		// The visual editor's (661) names: painting before and after the element's commands, or instead of them.
+		Before = BeforePaintCommands, After = AfterPaintCommands, Simulate = InsteadPaintCommands,
     }
 }

@@ -19,5 +19,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		RaisedEvents = 4,
 		[ReleasedEnumMember]
 		AccessRightsFromElem = 5,
+		// The visual editor's (661) names of the same changes.
+		KeyName = Keyname, AltState = ModifierAlt, ShiftState = ModifierShift, CtrlState = ModifierControl,
+		HotkeyEvents = RaisedEvents, AccessRight = AccessRightsFromElem,
 	}
 }

@@ -47,7 +47,9 @@ namespace PELTELOR.ElreVia.VisualStyles
         // An entry whose value is one of an enumeration's values (the element model, 663, reads it).
         Enumeration = Float + 2,
         // A gradient entry, which the visual object's older style code generation (666) skips; no style of this version holds one.
-        Gradient = 13101
+        Gradient = 13101,
+        // A reference to a module of the style (no readable value; the visual editor, 661, skips it).
+        ModuleReference = Float + 3
     }
 
     /// <summary>How far the base styles of a partial style were resolved.</summary>

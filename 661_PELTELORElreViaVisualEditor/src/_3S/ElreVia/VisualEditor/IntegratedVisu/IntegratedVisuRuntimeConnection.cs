@@ -6,7 +6,7 @@ using System.Linq;
 using PELTELOR.ElreVia.ConvertedIECCode;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Messages;
-using _3S.ElreVia.VisuGenerated;
+using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu

@@ -3,7 +3,7 @@ using System;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
-using _3S.ElreVia.VisuGenerated;
+using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.ConvertedIECCode;
 

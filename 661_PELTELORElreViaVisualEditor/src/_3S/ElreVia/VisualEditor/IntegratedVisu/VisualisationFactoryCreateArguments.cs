@@ -1,6 +1,6 @@
 using System;
 using PELTELOR.ElreVia.ConvertedIECCode;
-using _3S.ElreVia.VisuGenerated;
+using PELTELOR.ElreVia.VisuGenerated;
 
 namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
 {
