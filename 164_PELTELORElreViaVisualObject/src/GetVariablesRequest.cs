@@ -66,6 +66,10 @@ namespace PELTELOR.ElreVia.VisualObject
 		// Kinds the interface helper only compares with, or that no parse follows (numbers of kn7's range).
 		UIElements = 13600, VA_AUTODECL = 13601,
 		// The element model's local variables provider (663) asks for the interface as the editor currently holds it (a modifier bit).
-		PreferCurrentEditorContent = 0x400
+		PreferCurrentEditorContent = 0x400,
+		// The visual editor's (661) requests: the variables a frame initializes, the global ones, and the local ones only.
+		Initialization = 9,
+		Global = 10,
+		LocalOnly = 11
 	}
 }

@@ -31,6 +31,11 @@ namespace PELTELOR.ElreVia.VisualObject
         DIALOG = Dialog, FLYOUT = 7,
         // The visual object's name (of another version) for a visualization shown in a frame.
         [ReleasedEnumMember]
-        Frame = Visualization
+        Frame = Visualization,
+        // The visual editor's (661) names: a keyboard dialog and a container block (dialogs of their own kinds), and
+        // no usage type (an object without a visual property).
+        KeyboardDialog = 8,
+        ContainerBlock = 9,
+        None = 10
     }
 }

@@ -18,5 +18,7 @@ namespace PELTELOR.ElreVia.VisualObject
         // size taken in, and without it.
         Auto = AutoDetectWithBgImage,
         AutoWithoutBackgroundImage = AutoDetect,
+        // The visual editor's (661) name of the size given by the visualization manager's settings.
+        FromVisuManager = 3,
     }
 }

@@ -1298,25 +1298,25 @@ namespace PELTELOR.ElreVia.VisualEditor
 			{
 									if (_splitContainer.Panel1Minimized)
 									{
-										return MovableSplitterPosition.Min2;
+										return MovableSplitterPosition.Pane1Minimized;
 									}
 				else if (_splitContainer.Panel2Minimized)
 				{
-					return MovableSplitterPosition.Min1;
+					return MovableSplitterPosition.Pane2Minimized;
 				}
-									return MovableSplitterPosition.Dynamic;
+									return MovableSplitterPosition.Restored;
 			}
 			set
 			{
 				switch (value)
 				{
-					case MovableSplitterPosition.Min2:
+					case MovableSplitterPosition.Pane1Minimized:
 						_splitContainer.MinimizePanel1();
 						break;
-										case MovableSplitterPosition.Min1:
+										case MovableSplitterPosition.Pane2Minimized:
 											_splitContainer.MinimizePanel2();
 											break;
-										case MovableSplitterPosition.Dynamic:
+										case MovableSplitterPosition.Restored:
 											_splitContainer.RestorePanels();
 											break;
 				}

@@ -35,5 +35,15 @@ namespace PELTELOR.ElreVia.VisualEditor
                 };
             }
         }
+        /// <summary>
+        /// The tags of the events the editor's event queue treats apart: a configuration event (dropped) and the
+        /// refresh of the mimic (a refresh following another at the queue's tail replaces it). Flags beside the
+        /// monitoring (1) and invalidating (0x100000) tags; no part posts them.
+        /// </summary>
+        public enum Tags : uint
+        {
+            OnlineSetConfiguration = 0x200000u,
+            OnlineRefreshMimic = 0x400000u,
+        }
 	}
 }

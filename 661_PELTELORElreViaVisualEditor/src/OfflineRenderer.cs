@@ -27,6 +27,7 @@ using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisuGenerated.VisualElement;
 using PELTELOR.ElreVia.Online;
 using PELTELOR.ElreVia.VisualEditor.OfflinePainting;
+using IVisualizationStyle = PELTELOR.ElreVia.VisualStyles.IVisualizationStyle;
 
 namespace PELTELOR.ElreVia.VisualEditor
 {
@@ -815,7 +816,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 
                 // Commands are only appended when the element was newly drawn, because a cache hit
                 // produces no fresh output in the paint helper.
-                if ((EditorRendererOptionalActivities & OfflineEditorRendererOptionalActivities.KeepPaintBuffer) != OfflineEditorRendererOptionalActivities.None)
+                if ((EditorRendererOptionalActivities & OfflineEditorRendererOptionalActivities.MaintainPaintBuffer) != 0)
                 {
                     int cmdCount;
                     _paintStream.AddRange(PaintHelper.GetPaintBuffer(out cmdCount));
@@ -883,7 +884,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             IOfflinePaintCommandStream pcs = null;
             IVisualElem24 visuClient = null;
 
-            if ((EditorRendererOptionalActivities & OfflineEditorRendererOptionalActivities.GenerateUrlInfo) != OfflineEditorRendererOptionalActivities.None)
+            if ((EditorRendererOptionalActivities & OfflineEditorRendererOptionalActivities.UrlEvaluation) != 0)
             {
                 visuClient = elem as IVisualElem24;
                 if (visuClient != null)

@@ -22,6 +22,21 @@ namespace PELTELOR.ElreVia.VisualEditor
         internal static readonly Guid TextListCommandCategory = new Guid("{C9D546B1-4E1F-47ac-91A8-DA252AE3927A}");
 
         /// <summary>
+        /// The text list editor in front (a switchable enumeration editor's active text list editor), or null.
+        /// In no part: written from the text list commands' calls.
+        /// </summary>
+        internal static ITextListEditor CurrentTextListEditor
+        {
+            get
+            {
+                object activeView = APEnvironment.Engine.Frame != null ? APEnvironment.Engine.Frame.ActiveView : null;
+                if (activeView is ISwitchableTextListEnumerationEditor2 switchableEditor)
+                    return switchableEditor.ActiveEditor as ITextListEditor;
+                return activeView as ITextListEditor;
+            }
+        }
+
+        /// <summary>
         /// Check TextIds in the given visualizations. If invalid ids are found, the detailed messages can be saved to a text file.
         /// Otherwise a confirmation message is shown.
         /// </summary>

@@ -93,7 +93,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 			// script that runs this command without an open editor continues silently.
 			VisualEditor ve = VisualCommandHelper.CurrentOpenVisualEditorWithinCompoundElementList;
 			if (ve != null)
-				ve.AlignSelection(AlignType.CenterHor);
+				ve.AlignSelection(VisualEditor.AlignAction.CenterHor);
 		}
 
 		public void AddedToUI()
@@ -192,7 +192,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 			// The call is skipped when no visual editor is open.
 			VisualEditor ve = VisualCommandHelper.CurrentOpenVisualEditorWithinCompoundElementList;
 			if (ve != null)
-				ve.AlignSelection(AlignType.Top);
+				ve.AlignSelection(VisualEditor.AlignAction.Top);
 		}
 
 		public void AddedToUI()
@@ -285,7 +285,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 			// The call does nothing when no visual editor is open.
 			VisualEditor ve = VisualCommandHelper.CurrentOpenVisualEditorWithinCompoundElementList;
 			if (ve != null)
-				ve.AlignSelection(AlignType.Bottom);
+				ve.AlignSelection(VisualEditor.AlignAction.Bottom);
 		}
 
 		public void AddedToUI()
@@ -375,7 +375,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 			// The call does nothing when no visual editor is open.
 			VisualEditor ve = VisualCommandHelper.CurrentOpenVisualEditorWithinCompoundElementList;
 			if (ve != null)
-				ve.AlignSelection(AlignType.CenterVert);
+				ve.AlignSelection(VisualEditor.AlignAction.CenterVert);
 		}
 
 		public void AddedToUI()
@@ -384,7 +384,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		public System.Drawing.Icon SmallIcon
 		{
-			// This command uses the AlignVertical icon, matching its AlignType.CenterVert value.
+			// This command uses the AlignVertical icon, matching its AlignAction.CenterVert value.
 			get { return APEnvironment.Engine.ResourceManager.GetIcon(this.GetType(), "PELTELOR.ElreVia.VisualEditor.Resources.AlignVertical.ico"); }
 		}
 

@@ -617,10 +617,10 @@ namespace PELTELOR.ElreVia.VisualEditor
 						bool supportGradientFill = false;
 						if (prov2 is IAvailableTargetConstraintsProvider4)
 							supportGradientFill = ((IAvailableTargetConstraintsProvider4)prov2).SupportGradientFill;
-						// Gradient fill support is expressed as the DrawSemiTransparent default
+						// Gradient fill support is expressed as the SupportGradientFill default
 						// constraint.
 						if(supportGradientFill)
-							constraints.AddDefaultConstraint(TargetConstraintNamesEnum.DrawSemiTransparent, null);
+							constraints.AddDefaultConstraint(TargetConstraintNamesEnum.SupportGradientFill, null);
 
 						constraints.AddDefaultBoolConstraintTrueIfType<IAvailableTargetConstraintsProvider5>(prov2, p => { return p.SupportButtonImagePosition; }, TargetConstraintNamesEnum.SupportButtonImagePosition);
 						constraints.AddDefaultBoolConstraintTrueIfType<IAvailableTargetConstraintsProvider7>(prov2, p => { return p.SupportSemiTransparentDrawing; }, TargetConstraintNamesEnum.SupportSemiTransparentDrawing);

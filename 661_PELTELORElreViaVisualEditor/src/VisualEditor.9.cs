@@ -326,7 +326,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		/// <param name="vcType">Indicates which type of size command shall be executed.</param>
 		public void ChangeSize(VisualCommandType vcType)
 		{
-			IObject objectToModify = GetObjectToModify();
+			IMetaObject objectToModify = GetObjectToModify();
 			if(objectToModify == null)
 				return;
 
@@ -506,7 +506,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		/// <param name="vcType">Indicates which type of spacing command shall be executed.</param>
 		public void MakeSpacing(VisualCommandType vcType)
 		{
-			IObject objectToModify = GetObjectToModify();
+			IMetaObject objectToModify = GetObjectToModify();
 			if(objectToModify == null)
 				return;
 
@@ -769,6 +769,27 @@ namespace PELTELOR.ElreVia.VisualEditor
 		}
 
 		/// <summary>
+		/// The alignments of <see cref="AlignSelection(int)"/>, numbered as its directions.
+		/// </summary>
+		public enum AlignAction
+		{
+			Left = 0,
+			Right = 1,
+			Top = 2,
+			Bottom = 3,
+			CenterVert = 4,
+			CenterHor = 5,
+		}
+
+		/// <summary>
+		/// Aligns the selected elements as the alignment names it.
+		/// </summary>
+		public void AlignSelection(AlignAction action)
+		{
+			AlignSelection((int)action);
+		}
+
+		/// <summary>
 		/// Aligns the selected elements
 		/// </summary>
 		/// <param name="nDirection">Indicates the type of alignment:
@@ -780,7 +801,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		/// 5 = Align Center Horizontally </param>
 		public void AlignSelection(int nDirection)
 		{
-			IObject objectToModify = GetObjectToModify();
+			IMetaObject objectToModify = GetObjectToModify();
 			if(objectToModify == null)
 				return;
 
@@ -876,7 +897,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		/// <param name="bInFront">true =^> front; false =^> back.</param>
 		public void Order(bool bInFront)
 		{
-			IObject objectToModify = GetObjectToModify();
+			IMetaObject objectToModify = GetObjectToModify();
 			if(objectToModify == null)
 				return;
 
@@ -951,7 +972,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		{
 			bool bUnselectedPassed = false;
 
-			IObject objectToModify = GetObjectToModify();
+			IMetaObject objectToModify = GetObjectToModify();
 			if(objectToModify == null)
 				return;
 

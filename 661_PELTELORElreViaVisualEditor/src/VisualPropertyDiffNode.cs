@@ -84,7 +84,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                     return Strings.VisualPropertyUsageType_Visualization;
                 case VisualUsageType.Dialog:
                     return Strings.VisualPropertyUsageType_Dialog;
-                case VisualUsageType.Numpad:
+                case VisualUsageType.NumKeypad:
                     return Strings.VisualPropertyUsageType_Numpad;
                 case VisualUsageType.Login:
                     return Strings.VisualPropertyUsageType_Login;
@@ -98,11 +98,11 @@ namespace PELTELOR.ElreVia.VisualEditor
         {
             switch (sm)
             {
-                case VisualVisuSizeMode.Auto:
+                case VisualVisuSizeMode.AutoDetect:
                     return Strings.VisualPropertySizeMode_AutoDetect;
-                case VisualVisuSizeMode.AutoBg:
+                case VisualVisuSizeMode.AutoDetectWithBgImage:
                     return Strings.VisualPropertySizeMode_AutoDetectBg;
-                case VisualVisuSizeMode.Manual:
+                case VisualVisuSizeMode.Specified:
                     return Strings.VisualPropertySizeMode_Specified;
                 default:
                     return string.Empty;

@@ -26,6 +26,10 @@ namespace PELTELOR.ElreVia.VisualEditor.BrowserOnlineMode
 	using PELTELOR.ElreVia.VisualEditor;
 	using PELTELOR.ElreVia.Utilities;
 	using IWBIWebBrowser = PELTELOR.ELREVIA.WebBrowserIntegration.IWBIWebBrowser;
+	using Strings = PELTELOR.ElreVia.VisualEditor.Strings;
+	using Common = PELTELOR.ElreVia.VisualEditor.Common;
+	using LocalTargetSettings = PELTELOR.ElreVia.VisualEditor.LocalTargetSettings;
+	using Message = System.Windows.Forms.Message;
 	
 	internal class BrowserOnlineModeCEF : IBrowserOnlineMode, IDisposable
 	{

@@ -290,8 +290,8 @@ namespace PELTELOR.ElreVia.VisualEditor.OfflinePainting
 
             // The renderer's optional-activity flags are re-read on every call, so a change to
             // them takes effect on the next element painted without rebuilding this helper.
-            _painter.MaintainPaintBuffer = (_offlineRenderer.EditorRendererOptionalActivities & EditorRendererOptionalActivities.MaintainPaintBuffer) != 0;
-            _painter.UseOnline = (_offlineRenderer.EditorRendererOptionalActivities & EditorRendererOptionalActivities.TryingOnlineDuringUpdate) != 0;
+            _painter.MaintainPaintBuffer = (_offlineRenderer.EditorRendererOptionalActivities & OfflineEditorRendererOptionalActivities.MaintainPaintBuffer) != 0;
+            _painter.UseOnline = (_offlineRenderer.EditorRendererOptionalActivities & OfflineEditorRendererOptionalActivities.UseOnlineMode) != 0;
            
             // When the paint buffer is maintained, DrawElement2 is used so the commands also land
             // in the buffer that GetPaintBuffer later returns; otherwise DrawElement paints

@@ -98,7 +98,11 @@ namespace PELTELOR.ElreVia.VisualEditor.OfflinePainting
         /// Selects the pen style used to draw a snap line.
         /// </summary>
         Dash,
-        Solid
+        Solid,
+        /// <summary>
+        /// The two-colour dashed line shown on the screen (the renderer's name of Dash).
+        /// </summary>
+        ToDisplay = Dash
     }
 
     /// <summary>

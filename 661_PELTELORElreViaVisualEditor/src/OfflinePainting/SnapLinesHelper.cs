@@ -7,6 +7,7 @@ namespace PELTELOR.ElreVia.VisualEditor.OfflinePainting
     using VisualElem;
     using VisualElemRepository;
     using OptionHelper = PELTELOR.ElreVia.VisualEditor.OptionHelper;
+    using Utilities = PELTELOR.ElreVia.VisualEditor.Utilities;
 
     /// <summary>
     /// Tracks one snapping session (start, move, check, elaborate) and passes the candidate

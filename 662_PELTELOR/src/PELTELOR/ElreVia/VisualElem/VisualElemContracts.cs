@@ -138,8 +138,13 @@ namespace PELTELOR.ElreVia.VisualElem
         Expression = 1,
     }
 
+    [Flags]
     public enum HotkeyRaiseEvents
     {
+        // The events a hotkey raises, as the visual editor (661) reads them: on key-down, on key-up, or both.
+        None = 0,
+        KeyDown = 1,
+        KeyUp = 2,
     }
 
     public interface IAlarmTableComplexElementDelegate
@@ -1413,6 +1418,12 @@ namespace PELTELOR.ElreVia.VisualElem
         MouseUp = 11,
         Remove = 12,
         UP = 13,
+        // The visual editor's (661) names: a double click, the right button, and leaving the editor.
+        MouseDoubleClick = DoubleClick,
+        Up = UP,
+        MouseRightDown = 14,
+        MouseRightUp = 15,
+        LeaveVisualEditor = 16,
     }
 
 }

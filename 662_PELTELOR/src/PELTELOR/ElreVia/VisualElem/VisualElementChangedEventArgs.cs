@@ -396,7 +396,12 @@ namespace PELTELOR.ElreVia.VisualElem
 		None = Normal, VarInput = InterfaceVarInput, InOut = InterfaceVarInout, Variable = InterfaceVar, Local = 32768, BASICTYPENODE_LOCALVAR = Local, Password = 65536, ResponseParameter = 131072, InstancePath = 262144, SetInstancePath = 524288, visublkOutput = 1048576, Expression = 2097152, Const = 4194304, ByValue = 8388608,
 		// Bits the visual object's code generator (666) reads: an object property and an input object (bound by reference), a style property
 		// (its value comes from the style) and an alarm parameter (left out of the flattened interface parameters); no element model sets them yet
-		FlagObjectProperty = 0x1000000, FlagInputObject = 0x2000000, StyleProperty = 0x4000000, AlarmParameter = 0x8000000
+		FlagObjectProperty = 0x1000000, FlagInputObject = 0x2000000, StyleProperty = 0x4000000, AlarmParameter = 0x8000000,
+		// The visual editor's (661) names: an input of the frame's interface, and the frame parameter update's flags (a
+		// parameter that is to be assigned explicitly in the frame, one whose explicit assignment is ignored, and one
+		// with a default value).
+		Input = InterfaceVarInput, ShallBeExplicitlyAssignedInFrame = 0x10000000, IgnoreExplicitlyAssignedInFrame = 0x20000000,
+		HasDefaultValue = 0x40000000
 	}
 
 	/// <summary>

@@ -17,6 +17,9 @@ namespace PELTELOR.ElreVia.VisualElem
 		[ReleasedEnumMember]
 		Right = 4,
 		[ReleasedEnumMember]
-		Bottom = 8
+		Bottom = 8,
+		// The visual editor's (661) names: no offset, and the corner of the top and right offsets.
+		Neither = None,
+		TopRightCorner = Top | Right
 	}
 }
