@@ -626,7 +626,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 			}
 			else
 			{
-				CurrentVisualElemList.SelectAll(all: true);
+				CurrentVisualElemList.SelectAll(true);
 			}
 			CheckSelectionForInstalledElements();
 		}
@@ -648,7 +648,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		public void SelectVisualElem(IVisualElem elem)
 		{
-			CurrentVisualElemList.SelectAll(all: false);
+			CurrentVisualElemList.SelectAll(false);
 			elem.Selected = true;
 			Invalidate();
 			Update();

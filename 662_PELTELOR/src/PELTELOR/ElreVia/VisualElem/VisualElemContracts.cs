@@ -376,6 +376,12 @@ namespace PELTELOR.ElreVia.VisualElem
     {
         /// <summary>The named colour of the style the background takes, if one is set.</summary>
         object NamedBackgroundColor { get; set; }
+
+        // The background's gradient and whether it is used (663's BackgroundSettings holds them, 661's background
+        // editor reads and writes them).
+        bool UseBackgroundGradient { get; set; }
+
+        GradientView BackgroundGradient { get; set; }
     }
 
     public interface IBasicTypeNode : ITypeNode
@@ -821,6 +827,13 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualElemList5 : IVisualElemList4
     {
+        // The element ids at a point, as 663's VisualElemList holds them and the visual editor (661) asks for them:
+        // the element to modify, the one to edit (with its edit rectangle) and the one found there.
+        int FindToModifyId(int x, int y);
+
+        int FindToEditId(int x, int y, ref Rectangle rect);
+
+        int FindElementId(int x, int y);
     }
 
     public interface IVisualElemList6 : IVisualElemList5
@@ -831,6 +844,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualElemList7 : IVisualElemList6
     {
+        // Selects the elements of the top level only (663's VisualElemList; the visual editor, 661, calls it).
+        void SelectAllTopLevel();
     }
 
     public interface IVisualElemMember
@@ -912,6 +927,10 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualElemUndoRedo
     {
+        // The element's position kept for undo and given back, as 663's GenericVisualElem holds them.
+        object CreatePositionInfoObject();
+
+        void ApplyPositionInfoObject(object positionInfo);
     }
 
     public interface IVisualFrameInfo
@@ -1052,6 +1071,8 @@ namespace PELTELOR.ElreVia.VisualElem
         // The visual object's event watcher and project import updater take a frame reference's new children from a
         // duplicate (663's VisualizationNode holds it).
         void UpdateChildren(IVisualizationNode2 accordingNewNode, IVisualElem owningElem);
+        // A copy with the referenced visualization's current interface as children (663's VisualizationNode).
+        IVisualizationNode2 GetDuplicateWithRecentChildren();
     }
 
     public interface IVisualizationNode3 : IVisualizationNode2
