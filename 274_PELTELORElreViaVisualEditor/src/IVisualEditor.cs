@@ -794,7 +794,9 @@ namespace PELTELOR.ElreVia.VisualEditor
     Cursor = 4,
     // Named by the paint commands' render location command (667).
     Default = 4800,
-    LedOverlay = 4801
+    LedOverlay = 4801,
+    // The offline state's location (661): painted into an image or file, not shown.
+    File = 4802
   }
   #endregion
 

@@ -140,7 +140,7 @@ namespace PELTELOR.ElreVia.VisualEditor.VisuNavigator
       Debug.Assert(pro != null, "pro != null");
       // The node text is the project file name without directory and extension. For example, a
       // project stored as Line1.project shows as Line1.
-      _name = Path.GetFileNameWithoutExtension(pro.Path);
+      _name = System.IO.Path.GetFileNameWithoutExtension(pro.Path);
     } // VisuNodeProject
 
 
