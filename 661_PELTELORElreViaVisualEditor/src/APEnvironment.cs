@@ -813,7 +813,7 @@ namespace PELTELOR.ElreVia.VisualEditor
       return s_bag.Value.TrendRecordingMgrObjectProvider.Create();
     }
 
-    public static PELTELOR.ElreVia.VisualStyles.IStyleUtilities2 CreateStyleUtilities()
+    public static PELTELOR.ElreVia.VisualStyles.IStyleUtilities3 CreateStyleUtilities()
     {
       return s_bag.Value.StyleUtilitiesProvider.Create();
     }

@@ -21,6 +21,7 @@ using PELTELOR.ElreVia.Online;
 using PELTELOR.ElreVia.ProjectCompare;
 
 using static VisuUtilities.MessageBoxUtils;
+using MessageBoxUtils = VisuUtilities.MessageBoxUtils;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.VisualEditor
     [AssociatedOnlineHelpTopic("core_visualization.chm::/_visu_editor.htm")]	// old online help
     [AssociatedOnlineHelpTopic("core_Visualization.chm::/f_visualization_editor.htm")]
     [AssociatedOnlineHelpTopic("ELREVIA.chm::/core_visualeditor_editor_home.htm")]
-	public class CompoundVisualEditor : UserControl, ICompoundVisualEditor2, IKeyHandlingView, IViewHasMovableSplitter, IRefactoringCommandContext, INotifyOnVisibilityChanged, IViewSupportsBeforeClose, IPrintable, IHasAssociatedOnlineHelpTopic, IPropertyViewModelProviderSaveWhenFocusedConditionally, IHierarchicalEditorHostSupportsBaseEditor, IHierarchicalPropertiesEditorHost, IHierarchicalEditorHostSupportsNodeState, IPropertyView2Support, IVisualCurrentObjectProvider
+	public class CompoundVisualEditor : UserControl, ICompoundVisualEditor2, IEditor, IKeyHandlingView, IViewHasMovableSplitter, IRefactoringCommandContext, INotifyOnVisibilityChanged, IViewSupportsBeforeClose, IPrintable, IHasAssociatedOnlineHelpTopic, IPropertyViewModelProviderSaveWhenFocusedConditionally, IHierarchicalEditorHostSupportsBaseEditor, IHierarchicalPropertiesEditorHost, IHierarchicalEditorHostSupportsNodeState, IPropertyView2Support, IVisualCurrentObjectProvider
 	{
 
 		#region Refactoring
@@ -89,7 +89,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 					{
 						signatureGuid = ObjectGuid;
 						stDescription = variable.OrgName;
-						return RefactoringContextType.Signatures;
+						return RefactoringContextType.Signature;
 					}
 				}
 			}

@@ -588,7 +588,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		TrendRecordingMgrObjectProvider { get; private set; }
 
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualStyles.IStyleUtilities2> StyleUtilitiesProvider { get; private set; }
+		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualStyles.IStyleUtilities3> StyleUtilitiesProvider { get; private set; }
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<PELTELOR.ElreVia.VisualElem.IVisuUserMgmtUtilities>

@@ -416,7 +416,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                     }
 
                     // The property view is refreshed only while an object drag is active.
-                    if (editor._dragInfo.ObjectDrag != ObjectDragType.None)
+                    if (editor._dragInfo.ObjectDrag != DragType.IDLE)
                     {
                         editor.UpdatePropertyView();
                     }
@@ -748,7 +748,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                             trendRecordingObj.StoreEveryNMilliseconds = 10000;
                             var sizeLimit = APEnvironment.CreateStorageSizeLimit();
                             // Together with Size = 16 this gives a 16 MB storage limit.
-                            sizeLimit.Unit = (StorageSizeUnit)StorageSizeUnitMultipliers.MB;
+                            sizeLimit.Unit = StorageSizeUnit.MB;
                             sizeLimit.Size = 16;
                             trendRecordingObj.Limit = sizeLimit;
                             var trendRecordingObj3 = trendRecordingObj as ITrendRecordingObject3;

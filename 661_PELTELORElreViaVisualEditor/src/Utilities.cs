@@ -777,18 +777,18 @@ namespace PELTELOR.ElreVia.VisualEditor
 				// reinterpreted as long. Any other literal kind leaves the result at 0.
 				switch (value.KindOf)
 				{
-					case KindOfLiteral.Constant:
+					case KindOfLiteral.SignedLong:
 						value.GetSignedLong(out unsignedInteger);
 						break;
 
-					case KindOfLiteral.UnassignedLocation:
+					case KindOfLiteral.UnsignedLong:
 						ulong testUnsignedInteger;
 						value.GetUnsignedLong(out testUnsignedInteger);
 						unsignedInteger = (long)testUnsignedInteger;
 						break;
 				}
 			}
-			catch (ConstantEvaluationException)
+			catch (LanguageModelUtilitiesException)
 			{
 				return 0;
 			}
@@ -1201,7 +1201,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 			bool bExportAllowed = GenerateOverlayVisu;
 			bool bHasBrowserTarget = false;
 			EDisplayVariant dispVariant = APEnvironment.CreateVisualizationInformationService().GetCurrentDisplayVariants(nProjectHandle, gdApp);
-			if ((dispVariant & EDisplayVariant.BrowserClient) != 0)
+			if ((dispVariant & EDisplayVariant.Browser) != 0)
 			{
 				bHasBrowserTarget = true;
 			}

@@ -363,7 +363,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             signatureVerificationResult = APEnvironment.CreateVisualElementSigning().VerifyHtml5Control(visualElementIdentification, out signatureInfo);
             // Only a successful verification is recorded. Unsigned or invalid controls leave the
             // stored references unchanged.
-            if (signatureVerificationResult != VerificationResult.Successful)
+            if (signatureVerificationResult != VerificationResult.Ok)
             {
                 // control is unsigned or invalid -> no need for further verification
                 return;

@@ -36,6 +36,7 @@ using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.OnlineUI;
 using PELTELOR.ElreVia.ToolBox;
 using PELTELOR.ElreVia.TextList;
+using TreeTableModelEventArgs = PELTELOR.ElreVia.Controls.Controls.TreeTableModelEventArgs;
 
 namespace PELTELOR.ElreVia.VisualEditor
 {
@@ -465,7 +466,7 @@ namespace PELTELOR.ElreVia.VisualEditor
         {
             get
             {
-                return DockingPosition.Editor;
+                return DockingPosition.Document;
             }
         }
 

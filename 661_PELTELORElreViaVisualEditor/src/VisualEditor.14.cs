@@ -435,7 +435,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 			var allElements = new List<IVisualElem>();
 
-			foreach (var vElem in CurrentVisualElemList)
+			foreach (IVisualElem vElem in CurrentVisualElemList)
 			{
 				allElements.Add(vElem);
 			}

@@ -222,7 +222,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             {
                 foreach (IVisuAccessRightInfo userAccessInfo in (elem6 as IVisualElem14).UserMgmtAccesRights)
                 {
-                    if (userAccessInfo.AccessRight != VisuAccessRightType.NoRestriction)
+                    if (userAccessInfo.AccessRight != VisuAccessRightType.Operable)
                     {
                         item.LimitedAccessRights = true;
                         break;
@@ -759,7 +759,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 
         public PropertyViewNodeExpansionType ExpansionType
         {
-            get { return PropertyViewNodeExpansionType.Persist; }
+            get { return PropertyViewNodeExpansionType.EXPAND_AS_BEFORE; }
         }
 
         public string[] GetExpandedNodes(Guid persistenceGuid)

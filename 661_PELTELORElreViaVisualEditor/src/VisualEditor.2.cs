@@ -100,7 +100,7 @@ namespace PELTELOR.ElreVia.VisualEditor
         const int DRAGGING_SYMBOL_OFFSET_X = 10;
         const int DRAGGING_SYMBOL_OFFSET_Y = -8;
 
-        CreateElementByMouse _createElemByMouse = CreateElementByMouse.Nothing;
+        CreateElementByMouse _createElemByMouse = null;
         int _nProjectHandle = 0;
 
 
@@ -893,7 +893,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 
         bool _isSnappingStopByKey;
 
-        SnapActivityType _lastStartType = SnapActivityType.SnapOff;
+        SnapActivityType _lastStartType = SnapActivityType.None;
 
         #endregion
 

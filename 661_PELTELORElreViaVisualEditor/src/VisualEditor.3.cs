@@ -941,7 +941,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                         DoOfflineRender(grfx);
                         // however: offline rendering
                         this._dragInfo.DrawSelectionRectangleIfNecessary(
-                            grfx, this._penSelectionBlack, this._penSelectionWhite);
+                            grfx, _penSelectionBlack, _penSelectionWhite);
 
                         // and snap lines if forced visible
                         DoSnapLines(grfx);

@@ -119,7 +119,7 @@
 
         if (elemByMouse == null)
         {
-          elemModify.GetModifyPointInfo(out _, out var modifyPoint);
+          elemModify.GetModifyPointInfo(out var modifyPoint, out _);
           // Dragging a break point is never snapped. This check applies only to an existing
           // element, not to one being created by mouse.
           if ((modifyPoint & VisualElem.ModifiablePoints.BreakPoint) != 0)

@@ -227,7 +227,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 							{
 								if (nLength > 0)
 								{
-									propertyView.SetEditPositionOffset(selectedNode, 1, ControlPositionHelper.CombinePosition(nColumn, nLength));
+									propertyView.SetEditPositionOffset(selectedNode, 1, ControlPositionHelper.CombinePosition(nColumn, nLength), false);
 									if (!bGlobalPositionInstance && propertyView.GetEditPositionOffset(selectedNode, 1) != ControlPositionHelper.CombinePosition(nColumn, nLength))
 									{
 										bRedundantPositionMarking = false;
@@ -681,7 +681,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 				IVisualObject6 vo = mo.Object as IVisualObject6;
 				if (vo != null)
 				{
-					IVisualElem[] visualElems = vo.GetVisualElems(EVisualElemType.VisuAll);
+					IVisualElem[] visualElems = vo.GetVisualElems(EVisualElemType.All);
 					foreach (IVisualElem elem in visualElems)
 					{
 						ITraceMgrPacketContainer traceMgrPkgs = GetTraceMgrPacketContainerIfElemIsTraceElement(elem);
@@ -807,7 +807,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 				for (int iElemMemberIndex = elemMemberList.Count - 1; iElemMemberIndex >= 0; iElemMemberIndex--)
 				{
 					IVisualElemMember member = elemMemberList[iElemMemberIndex];
-					if (!itvl.IsSupportedElementMember(elem, member.Id))
+					if (!itvl.IsSupportedElementMember(elem, member.Id, false))
 					{
 						elemMemberList.Remove(member);
 					}

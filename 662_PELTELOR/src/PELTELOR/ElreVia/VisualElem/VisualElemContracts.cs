@@ -823,6 +823,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualElemList4 : IVisualElemList3
     {
+        // Lets the elements that paint beyond their commands do so (663's VisualElemList; the visual editor, 661, calls it).
+        void DoAdditionalPainting(Graphics graphics);
     }
 
     public interface IVisualElemList5 : IVisualElemList4

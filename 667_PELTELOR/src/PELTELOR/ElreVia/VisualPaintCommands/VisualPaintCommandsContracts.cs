@@ -25,6 +25,9 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
    [ReleasedInterface]
    public interface IVisualInvalidateCommand : IVisualPaintCommand
    {
+      // Invalidates on the renderer what the command names (its implementers, the invalidate-rectangle and close-tooltip
+      // commands, hold it; the visual editor's online renderer, 661, calls it).
+      void ExecuteInvalidate(IVisualEditorRenderer rend);
    }
 
    /// <summary>An offline paint command that can be moved and scaled with its element.</summary>
@@ -48,6 +51,9 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
    [ReleasedInterface]
    public interface IOfflinePaintCommandStream
    {
+      // Executes the stream's commands on the renderer (the visual editor's offline renderer, 661, calls it; its
+      // OfflinePaintCommandStream holds it).
+      void Execute(Graphics g, IVisualEditorRenderer rend);
    }
 
    /// <summary>An offline paint command stream whose commands can be set.</summary>
