@@ -681,7 +681,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 				IVisualObject6 vo = mo.Object as IVisualObject6;
 				if (vo != null)
 				{
-					IVisualElem[] visualElems = vo.GetVisualElems(EVisualElemType.All);
+					IVisualElem[] visualElems = vo.GetVisualElems(EVisualElemType.All).ToArray();
 					foreach (IVisualElem elem in visualElems)
 					{
 						ITraceMgrPacketContainer traceMgrPkgs = GetTraceMgrPacketContainerIfElemIsTraceElement(elem);

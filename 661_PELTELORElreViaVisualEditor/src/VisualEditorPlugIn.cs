@@ -23,6 +23,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualEditor
 {

@@ -121,7 +121,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             Debug.Assert(ve != null, "ve != null");
             IVisualObject7 vo = ve.CurrentVisualObject as IVisualObject7;
             Debug.Assert(vo != null, "vo != null");
-            return vo.GetVisualElems(EVisualElemType.TopLevel);
+            return vo.GetVisualElems(EVisualElemType.Normal);
         }
 
         public override System.Windows.Rect BoundingRectangle
