@@ -10,6 +10,7 @@ using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualObject.Hotkeys;
+using TargetSettingsProvider = _3S.ElreVia.TargetSettings.TargetSettingsProvider;
 using Xunit;
 
 namespace VisualObject.Tests
